@@ -1,0 +1,14 @@
+namespace TalleRex.EnterpriseServer.Base.Auth
+{
+    /// <summary>
+    /// Implicit values from 0; new codes go at the end.
+    /// </summary>
+    public enum RestorePasswordResultCode
+    {
+        Success,
+        Used,
+        Error,
+        CodeExpired,
+        InvalidRecaptcha
+    }
+}

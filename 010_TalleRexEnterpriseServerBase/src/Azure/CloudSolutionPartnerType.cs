@@ -1,0 +1,11 @@
+namespace TalleRex.EnterpriseServer.Base.Azure
+{
+    /// <summary>
+    /// Explicit values so the stored number survives reordering.
+    /// </summary>
+    public enum CloudSolutionPartnerType
+    {
+        Direct = 0,
+        InDirect = 1
+    }
+}

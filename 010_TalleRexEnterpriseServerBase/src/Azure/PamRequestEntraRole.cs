@@ -1,0 +1,19 @@
+using System;
+
+namespace TalleRex.EnterpriseServer.Base.Azure
+{
+    /// <summary>
+    /// Snapshot of an Entra role in a privileged-access request, keeping the display name and
+    /// authentication requirement as they were then.
+    /// </summary>
+    public class PamRequestEntraRole
+    {
+        public int Id { get; set; }
+        public int PamRequestId { get; set; }
+        public string RoleId { get; set; }
+        public string DisplayNameHistory { get; set; }
+        public bool RequiredAuthenticationHistory { get; set; }
+
+        public DateTimeOffset? EndDateTime { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace TalleRex.EnterpriseServer.Base.Azure
+{
+    /// <summary>
+    /// Explicit values keep the stored number stable.
+    /// </summary>
+    public enum SubscriptionType
+    {
+        CSPSubscription = 0,
+        AzurePlan = 1
+    }
+}

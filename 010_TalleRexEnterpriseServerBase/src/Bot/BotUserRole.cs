@@ -1,0 +1,15 @@
+namespace TalleRex.EnterpriseServer.Base.Bot
+{
+    /// <summary>
+    /// Implicit values start at 0 with Anonymous; reordering changes every number.
+    /// </summary>
+    public enum BotUserRole
+    {
+        Anonymous,
+        AuthenticatedGuest,
+        AuthenticatedCustomerUser,
+        AuthenticatedEmployeeUser,
+        AuthenticatedCustomerAdmin,
+        AuthenticatedEmployeeAdmin
+    }
+}

@@ -1,0 +1,13 @@
+namespace TalleRex.EnterpriseServer.Base.Bot
+{
+    /// <summary>
+    /// Explicit values keep stored message types stable.
+    /// </summary>
+    public enum TelriVanMessageType
+    {
+        General = 0,
+        CheckOutReminder = 1,
+        MissedCheckInReminder = 2,
+        TicketDashboard = 3
+    }
+}

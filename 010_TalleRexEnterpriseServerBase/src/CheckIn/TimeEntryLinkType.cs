@@ -1,0 +1,11 @@
+namespace TalleRex.EnterpriseServer.Base.CheckIn
+{
+    /// <summary>
+    /// Explicit values; the trailing comma allows appending without changing this line.
+    /// </summary>
+    public enum TimeEntryLinkType
+    {
+        Ticket = 0,
+        Customer = 1,
+    }
+}

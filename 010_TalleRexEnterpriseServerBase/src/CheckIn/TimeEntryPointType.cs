@@ -1,0 +1,12 @@
+namespace TalleRex.EnterpriseServer.Base.CheckIn
+{
+    /// <summary>
+    /// Explicit values keep stored points stable.
+    /// </summary>
+    public enum TimeEntryPointType
+    {
+        CheckIn = 0,
+        CheckOut = 1,
+        Lunch = 2
+    }
+}

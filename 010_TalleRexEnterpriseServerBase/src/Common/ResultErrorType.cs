@@ -1,0 +1,17 @@
+namespace TalleRex.EnterpriseServer.Base.Common
+{
+    /// <summary>
+    /// Implicit values from 0; append new kinds at the end to keep the numbers.
+    /// </summary>
+    public enum ResultErrorType
+    {
+        ValidationError,
+        BadRequest,
+        NotFound,
+        Conflict,
+        Unauthorized,
+        Forbidden,
+        ExternalService,
+        Unexpected
+    }
+}

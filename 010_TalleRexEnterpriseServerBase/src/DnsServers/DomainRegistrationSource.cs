@@ -1,0 +1,13 @@
+namespace TalleRex.EnterpriseServer.Base.DnsServers
+{
+    /// <summary>
+    /// Unknown is 0, the default before any lookup.
+    /// </summary>
+    public enum DomainRegistrationSource
+    {
+        Unknown = 0,
+        Hosted = 1,
+        Rdap = 2,
+        Whois = 3
+    }
+}

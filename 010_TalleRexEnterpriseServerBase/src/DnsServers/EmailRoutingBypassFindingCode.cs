@@ -1,0 +1,17 @@
+namespace TalleRex.EnterpriseServer.Base.DnsServers
+{
+    /// <summary>
+    /// Numbered from 1; each code is a separate finding about mail reaching the mailbox host
+    /// without the gateway.
+    /// </summary>
+    public enum EmailRoutingBypassFindingCode
+    {
+        MxPointsAtExchangeOnline = 1,
+        MxMismatch = 2,
+        NoGatewayConnector = 3,
+        GatewayIpsMissingFromConnector = 4,
+        ConnectorNotRestrictedToGatewayIps = 5,
+        EnhancedFilteringMismatch = 6,
+        DirectSendEnabled = 7
+    }
+}

@@ -1,0 +1,12 @@
+namespace TalleRex.EnterpriseServer.Base.Documentation.Access
+{
+    /// <summary>
+    /// NotSet is 0, the default.
+    /// </summary>
+    public enum AccessStatus
+    {
+        NotSet = 0,
+        Pending = 1,
+        Open = 2
+    }
+}

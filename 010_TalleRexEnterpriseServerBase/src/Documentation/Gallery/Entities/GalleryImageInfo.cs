@@ -1,0 +1,23 @@
+using System;
+
+namespace TalleRex.EnterpriseServer.Base.Documentation.Gallery.Entities;
+
+/// <summary>
+/// Stored image row; IdDocument and ExternalPath locate the file.
+/// </summary>
+public class GalleryImageInfo
+{
+    public int Id { get; set; }
+    public int GalleryAlbumId { get; set; }
+    public Guid IdDocument { get; set; }
+    public string ExternalPath { get; set; }
+    public string Name { get; set; }
+    public DateTime DateOfCreation { get; set; }
+    public string Title { get; set; }
+    public string Hashtags { get; set; }
+    public DateTime CreatedDate { get; set; }
+    public DateTime UpdatedDate { get; set; }
+    public int CreatedBy { get; set; }
+    public int UpdatedBy { get; set; }
+    public bool IsMainImage { get; set; }
+}

@@ -1,0 +1,29 @@
+using System;
+
+namespace TalleRex.EnterpriseServer.Base.Documentation.Passwords;
+
+/// <summary>
+/// Flat row joining a password with one tag; tag columns are nullable when the password has no tag.
+/// </summary>
+public class PasswordTag
+{
+    public int? Id { get; set; }
+    public DateTime CreatedDate { get; set; }
+    public bool? IsPrivate { get; set; }
+    public string Description { get; set; }
+    public int? UserId { get; set; }
+    public int? TagItemId { get; set; }
+    public int? TagItemTypeInt { get; set; }
+    public int? TagTypeInt { get; set; }
+    public int? TagTypeId { get; set; }
+    public string UserName { get; set; }
+    public long? TaggedItemId { get; set; }
+    public string TagTypeName { get; set; }
+    public int CreatedBy { get; set; }
+    public int UpdatedBy { get; set; }
+    public string ObjectName { get; set; }
+    public DateTime UpdatedDate { get; set; }
+    public string Version { get; set; }
+    public bool NotifyOnAccess { get; set; }
+    public bool? ContainsMfaSecretKey { get; set; }
+}

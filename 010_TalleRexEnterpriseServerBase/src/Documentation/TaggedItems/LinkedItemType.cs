@@ -1,0 +1,19 @@
+namespace TalleRex.EnterpriseServer.Base.Documentation.TaggedItems
+{
+    /// <summary>
+    /// NotSet is 0. Document (3) and Documents (8) are different kinds.
+    /// </summary>
+    public enum LinkedItemType
+    {
+        NotSet = 0,
+        Note = 1,
+        Password = 2,
+        Document = 3,
+        Gallery = 4,
+        Certificate = 5,
+        SecretKey = 6,
+        Asset = 7,
+        Documents = 8,
+        GalleryAlbum = 9
+    }
+}

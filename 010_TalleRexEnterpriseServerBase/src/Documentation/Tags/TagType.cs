@@ -1,0 +1,20 @@
+namespace TalleRex.EnterpriseServer.Base.Documentation.Tags
+{
+    /// <summary>
+    /// NotSet is -1 so that 0 can be a real tag type, Default.
+    /// </summary>
+    public enum TagType
+    {
+        NotSet = -1,
+        Default = 0,
+        Location = 1,
+        Device = 2,
+        User = 3,
+        PeerAccess = 4,
+        PeerAccessGroups = 5,
+        Note = 6,
+        Password = 7,
+        Assets = 8,
+        Documents = 9
+    }
+}

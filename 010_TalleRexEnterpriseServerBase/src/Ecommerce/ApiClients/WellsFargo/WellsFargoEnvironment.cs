@@ -1,0 +1,12 @@
+namespace TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients.WellsFargo
+{
+    /// <summary>
+    /// Sandbox is 0, so the default is not Production.
+    /// </summary>
+    public enum WellsFargoEnvironment
+    {
+        Sandbox,
+        Validation,
+        Production
+    }
+}

@@ -1,0 +1,14 @@
+namespace TalleRex.EnterpriseServer.Base.Ecommerce
+{
+    /// <summary>
+    /// Explicit values keep stored profile types stable.
+    /// </summary>
+    public enum PaymentProfileType
+    {
+        BankAccount = 0,
+        CreditCard = 1,
+        CreditAccount = 2,
+        ACHBankAccount = 3,
+        ConnectWise = 4
+    }
+}

@@ -1,0 +1,11 @@
+namespace TalleRex.EnterpriseServer.Base.Ecommerce
+{
+    /// <summary>
+    /// Price is 0, the default.
+    /// </summary>
+    public enum ProductPriceValueType
+    {
+        Price = 0,
+        SetupFee = 1
+    }
+}

@@ -1,0 +1,7 @@
+using TalleRex.EnterpriseServer.Base.Google;
+using TalleRex.EnterpriseServer.Base.HostedSolution;
+using TalleRex.Providers.Base.Common;
+
+namespace TalleRex.EnterpriseServer.Base.GoogleApi
+{
+}

@@ -1,0 +1,14 @@
+namespace TalleRex.EnterpriseServer.Base.HostedSolution.UserRoles
+{
+    /// <summary>
+    /// Implicit values from 0.
+    /// </summary>
+    public enum UserRoleTemplateCopyState
+    {
+        Matches,
+
+        Changed,
+
+        Unknown
+    }
+}

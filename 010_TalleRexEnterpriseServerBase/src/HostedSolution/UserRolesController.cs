@@ -1,0 +1,5 @@
+using TalleRex.EnterpriseServer.Base.HostedSolution.UserRoles;
+
+namespace TalleRex.EnterpriseServer.Base.HostedSolution
+{
+}

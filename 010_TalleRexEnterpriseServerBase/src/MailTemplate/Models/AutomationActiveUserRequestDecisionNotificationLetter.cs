@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+
+namespace TalleRex.EnterpriseServer.Base.MailTemplate.Models;
+
+/// <summary>
+/// Template model telling the requester the decision on an automated active user request.
+/// </summary>
+public class AutomationActiveUserRequestDecisionNotificationLetter : StatementModel
+{
+    public AutomationRequestSource RequestSource { get; set; }
+
+    public AutomationActiveUserRequestType RequestType { get; set; }
+
+    public AutomationActiveUserRequestStatus RequestStatus { get; set; }
+
+    // --- Template variables ---
+    public string UserFirstName { get; set; }
+    public string AuthorizerFullName { get; set; }
+    public string RequestedFullName { get; set; }
+    public string RequestedEmail { get; set; }
+    public string OrganizationName { get; set; }
+    public DateTime SubmittedDate { get; set; }
+
+    // --- Rejection-specific ---
+    public string RejectionReason { get; set; }
+    public string ConnectWiseTicketNumber { get; set; }
+
+    public Dictionary<string, string> UserProperties { get; set; }
+
+    public bool IsRejected => RequestStatus == AutomationActiveUserRequestStatus.Rejected;
+
+    /// <summary>
+    /// User properties are hidden for rejected requests and for deletions.
+    /// </summary>
+    public bool ShowUserProperties =>
+        RequestStatus != AutomationActiveUserRequestStatus.Rejected &&
+        RequestType != AutomationActiveUserRequestType.Delete;
+
+    // --- Template-bound status fields ---
+    public string ActivationDate { get; set; }
+
+    public string ScheduledDisableDate { get; set; }
+
+    /// <summary>
+    /// Dates are preformatted strings; null or empty hides the matching section.
+    /// </summary>
+    public bool HasActivationDate => !string.IsNullOrEmpty(ActivationDate);
+
+    public bool HasScheduledDisableDate => !string.IsNullOrEmpty(ScheduledDisableDate);
+}

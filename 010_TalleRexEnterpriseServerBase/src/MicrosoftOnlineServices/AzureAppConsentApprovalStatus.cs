@@ -1,0 +1,14 @@
+namespace TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices
+{
+    /// <summary>
+    /// Backed by a byte and numbered from 1, so a default zero byte does not map to any named
+    /// status.
+    /// </summary>
+    public enum AzureAppConsentApprovalStatus : byte
+    {
+        Pending  = 1,
+        Approved = 2,
+        Declined = 3,
+        Expired  = 4,
+    }
+}

@@ -1,0 +1,13 @@
+namespace TalleRex.EnterpriseServer.Base.ObjectAuditLog
+{
+    /// <summary>
+    /// None = 0 marks a default with no action. The real actions start at 1.
+    /// </summary>
+    public enum ObjectAuditLogActionType
+    {
+        None = 0,
+        Create = 1,
+        Update = 2,
+        Delete = 3,
+    }
+}

@@ -1,0 +1,10 @@
+namespace TalleRex.EnterpriseServer.Base.ObjectAuditLog
+{
+    /// <summary>
+    /// The only value starts at 1, so zero is not a defined object type.
+    /// </summary>
+    public enum ObjectAuditLogObjectType
+    {
+        OrganizationUser = 1,
+    }
+}

@@ -1,0 +1,14 @@
+namespace TalleRex.EnterpriseServer.Base.Scheduling
+{
+    /// <summary>
+    /// A lower number means a higher priority, from Highest = 1 to Lowest = 5.
+    /// </summary>
+    public enum SchedulePriority
+    {
+        Highest = 1,
+        AboveNormal,
+        Normal,
+        BelowNormal,
+        Lowest
+    }
+}

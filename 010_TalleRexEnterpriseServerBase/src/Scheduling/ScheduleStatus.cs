@@ -1,0 +1,13 @@
+namespace TalleRex.EnterpriseServer.Base.Scheduling
+{
+    /// <summary>
+    /// The values 1, 2 and 4 are powers of two, but there is no Flags attribute, so each is a
+    /// separate status.
+    /// </summary>
+    public enum ScheduleStatus
+    {
+        Idle = 1,
+        Running = 2,
+        Stopping = 4,
+    }
+}

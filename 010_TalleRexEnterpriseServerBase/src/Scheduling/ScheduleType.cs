@@ -1,0 +1,14 @@
+namespace TalleRex.EnterpriseServer.Base.Scheduling
+{
+    /// <summary>
+    /// OneTime is 0 and the default. The rest count up by one.
+    /// </summary>
+    public enum ScheduleType
+    {
+        OneTime = 0,
+        Interval,
+        Daily,
+        Weekly,
+        Monthly
+    }
+}

@@ -1,0 +1,45 @@
+namespace TalleRex.EnterpriseServer.Base.Servers
+{
+    /// <summary>
+    /// Each pool has an explicit number from 0 to 6, with None = 0 as the default, so these numbers
+    /// stay fixed even if members are reordered. LocationIPAddresses holds per-location addresses,
+    /// unlike the general and VPS network pools.
+    /// </summary>
+    public enum IPAddressPool
+    {
+        /// <summary>
+        /// None
+        /// </summary>
+        None = 0,
+
+        /// <summary>
+        /// General
+        /// </summary>
+        General = 1,
+
+        /// <summary>
+        /// Web Sites
+        /// </summary>
+        WebSites = 2,
+
+        /// <summary>
+        /// VPS External Network
+        /// </summary>
+        VpsExternalNetwork = 3,
+
+        /// <summary>
+        /// VPS Management Network
+        /// </summary>
+        VpsManagementNetwork = 4,
+
+        /// <summary>
+        /// Phone Numbers
+        /// </summary>
+        PhoneNumbers = 5,
+
+        /// <summary>
+        /// Location specific IPAddresses (e.g. Cloud PBX)
+        /// </summary>
+        LocationIPAddresses = 6
+    }
+}

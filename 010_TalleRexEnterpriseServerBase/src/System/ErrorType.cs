@@ -1,0 +1,12 @@
+namespace TalleRex.EnterpriseServer.Base.System
+{
+    /// <summary>
+    /// None = 0 means no error.
+    /// </summary>
+    public enum ErrorType
+    {
+        None = 0,
+        AccessTokenExpired,
+        AccessDenied
+    }
+}

@@ -1,0 +1,203 @@
+using System;
+using TalleRex.Common;
+using System.Xml.Serialization;
+using TalleRex.Providers.Common;
+using TalleRex.Providers.Web.Statistics;
+using Newtonsoft.Json;
+
+namespace TalleRex.EnterpriseServer
+{
+	/// <summary>
+	/// Numbering starts at 1, so the default value 0 is no defined status.
+	/// </summary>
+	public enum BackgroundTaskStatus
+	{
+		Run = 1,
+		Abort = 2,
+		Starting = 3,
+		Stopping = 4,
+    }
+
+	#region Enums
+	public enum UserRole
+	{
+		Administrator = 1,
+		Reseller = 2,
+		User = 3,
+        ResellerCSR = 4,
+        PlatformCSR = 5,
+		ResellerHelpdesk = 6,
+		PlatformHelpdesk = 7
+	}
+
+	public enum UserStatus
+	{
+		Active = 1,
+		Suspended = 2,
+		Cancelled = 3,
+		Pending = 4
+	}
+
+	public enum PackageStatus
+	{
+		Active = 1,
+		Suspended = 2,
+		Cancelled = 3,
+		New = 4
+	}
+
+	public enum ScheduleStatus
+	{
+		Idle = 1,
+		Running = 2
+	}
+
+	public enum SchedulePriority
+	{
+		Highest = 1,
+		AboveNormal = 2,
+		Normal = 3,
+		BelowNormal = 4,
+		Lowest = 5
+	}
+
+	public enum ScheduleType
+	{
+		/// <summary>
+		/// OneTime is 0, so an unset ScheduleType reads as OneTime.
+		/// </summary>
+		OneTime = 0,
+		Interval = 1,
+		Daily = 2,
+		Weekly = 3,
+		Monthly = 4
+	}
+
+	public enum ScheduleTaskParameterType
+	{
+		String = 0,
+		Integer = 1,
+		Boolean = 2,
+		DateTime = 3
+	}
+
+	public enum IPAddressPool
+	{
+		None = 0,
+		General = 1,
+		WebSites = 2,
+		VpsExternalNetwork = 3,
+		VpsManagementNetwork = 4,
+		PhoneNumbers = 5,
+		LocationIPAddresses = 6
+	}
+
+	public enum MaintenanceMode
+	{
+		Off = 0,
+		Starting = 1,
+		On = 2
+	}
+
+	public enum VmTemplateParameterKey
+	{
+		Cpu = 1,
+		Hdd = 2,
+		Ram = 3,
+        Generation = 4,
+        HddIoPsMin = 5,
+        HddIoPsMax = 6,
+        Snapshots = 7,
+        DvdInstalled = 8,
+        BootFromCd = 9,
+        NumLock = 10,
+        DisableSecureBoot = 11,
+        DynamicMemory = 12,
+        DynamicMemoryMin = 13,
+        DynamicMemoryMax = 14,
+        DynamicMemoryBuffer = 15,
+        DynamicMemoryWeight = 16
+    }
+
+	public enum DomainType
+	{
+		Domain = 0,
+		SubDomain = 1,
+		ProviderSubDomain = 2,
+		DomainPointer = 3
+	}
+
+    public enum ExternalLoginType
+    {
+        Microsoft = 1,
+    }
+
+    public enum UserRestoreTypes
+	{
+		Email = 0,
+		Sms = 1
+    }
+
+    public enum UserLoginStatus
+    {
+        Enabled = 0,
+        Disabled = 1,
+        LockedOut = 2
+    }
+
+    /// <summary>
+    /// Each member is a distinct power of two and 1 is unused; members combine with |, e.g.
+    /// IsActive | IsAdmin = 6.
+    /// </summary>
+    [Flags]
+	public enum DemandAccount
+	{
+		IsActive = 2,
+		IsAdmin = 4,
+		IsReseller = 8,
+        IsPlatformCSR = 16,
+        IsPlatformHelpdesk = 32,
+        IsResellerCSR = 64,
+        IsResellerHelpdesk = 128
+    }
+
+    [Flags]
+	public enum DemandPackage
+	{
+		IsActive = 1
+	}
+
+	/// <summary>
+	/// Not flags: Add 22 and Delete 50 are plain values, and AllowAll is -1.
+	/// </summary>
+	public enum RoleAccessType
+	{
+		AllowAll = -1,
+		DeniedAll = 0,
+		View = 1,
+		Edit = 2,
+		Add = 22,
+		Delete = 50
+    }
+
+    public enum IntuneCompliantStatus
+    {
+        NotAvailable = 0,
+        Compliant = 1,
+        NotCompliant = 2
+    }
+    #endregion
+
+
+    /// <summary>
+    /// The indexer is skipped by JSON and XML serializers; GetAllKeys lists the names it accepts.
+    /// </summary>
+    public interface IKeyValueBunch
+    {
+        [JsonIgnore]
+        [XmlIgnore]
+        string this[string settingName] { get; set; }
+
+        string[] GetAllKeys();
+    }
+}

@@ -1,0 +1,7 @@
+namespace TalleRex.EnterpriseServer.MailTemplate.Models 
+{
+    public class OrganizationUsersReportTaskLetter : StatementModel
+    {
+        public string OrganizationName { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace TalleRex.EnterpriseServer.MailTemplate.Models
+{
+    /// <summary>
+    /// This class carries only what StatementModel provides.
+    /// </summary>
+    public class QmthProgramReportLetter: StatementModel
+    {
+    }
+}

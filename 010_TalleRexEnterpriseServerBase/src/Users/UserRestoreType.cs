@@ -1,0 +1,27 @@
+namespace TalleRex.EnterpriseServer.Base.Users
+{
+    /// <summary>
+    /// The numeric values are explicit, so persisted or serialized values stay tied to the same
+    /// method if members are reordered or added.
+    /// </summary>
+    public enum UserRestoreTypes
+    {
+        Email = 0,
+        Sms = 1
+    }
+
+    public class UserRestoreType
+    {
+        public UserRestoreTypes Type { get; set; }
+
+        public string Address { get; set; }
+    }
+
+    public class UserTwoFactorProvider
+    {
+        public const string SmsCode = "SmsCode";
+        public const string EmailCode = "EmailCode";
+        public const string OneTimePassword = "OneTimePassword";
+    }
+
+}

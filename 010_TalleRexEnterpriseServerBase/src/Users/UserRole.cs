@@ -1,0 +1,13 @@
+namespace TalleRex.EnterpriseServer.Base.Users
+{
+    /// <summary>
+    /// Numbered from 1, and Administrator, Reseller and User share their numbers with
+    /// SystemPeerRole's Admin, Reseller and Customer.
+    /// </summary>
+    public enum UserRole
+    {
+        Administrator = 1,
+        Reseller = 2,
+        User = 3
+    }
+}

@@ -1,0 +1,11 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent
+{
+    public enum BackupFailureCategory
+    {
+        /// <summary>
+        /// AzureBackup is 0 implicitly, and Veeam is 1.
+        /// </summary>
+        AzureBackup,
+        Veeam
+    }
+}

@@ -1,0 +1,15 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent
+{
+    public enum BackupReportMetric
+    {
+        /// <summary>
+        /// None is 0 implicitly. The metrics follow in order from 1 to 5.
+        /// </summary>
+        None,
+        Offline,
+        ConnectError,
+        LicenseError,
+        LowSpace,
+        NotSeen
+    }
+}

@@ -1,0 +1,11 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent
+{
+    public enum BackupReportObjectStatusCode
+    {
+        /// <summary>
+        /// Optimal = 0, and Failed is 1.
+        /// </summary>
+        Optimal = 0,
+        Failed
+    }
+}

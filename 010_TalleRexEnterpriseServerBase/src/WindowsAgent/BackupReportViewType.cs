@@ -1,0 +1,12 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent
+{
+    public enum BackupReportViewType
+    {
+        /// <summary>
+        /// VM = 0 is the default view.
+        /// </summary>
+        VM = 0,
+        Category = 1,
+        Job = 2,
+    }
+}

@@ -1,0 +1,13 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Base
+{
+    public enum CloudUpdateModeEnum
+    {
+        /// <summary>
+        /// WindowsUpdate = 0 and Wsus = 1 share their numbers with CloudUpdateFallbackModeEnum.
+        /// </summary>
+        WindowsUpdate = 0,
+        Wsus,
+        Wufb,
+        Autopatch
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent
+{
+    [Flags]
+    public enum DeviceMissingUpdatesStatus
+    {
+        /// <summary>
+        /// Each status has its own bit. For example, MissingOptionalUpdates |
+        /// MissingCriticalUpdates = 5.
+        /// </summary>
+        None = 0,
+        MissingOptionalUpdates = 1,
+        EndOfServicing = 2,
+        MissingCriticalUpdates = 4
+    }
+}

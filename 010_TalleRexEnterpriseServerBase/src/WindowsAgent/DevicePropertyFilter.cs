@@ -1,0 +1,16 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent
+{
+    public enum DevicePropertyFilter
+    {
+        /// <summary>
+        /// All = 0 means no property filter. The rest have explicit numbers from 1 to 6.
+        /// </summary>
+        All = 0,
+        ExternalIPv4 = 1,
+        AgentVersion = 2,
+        OperatingSystem = 3,
+        ExternalIPv6 = 4,
+        TemplateType = 5,
+        AzureAdMigrationStatus = 6
+    }
+}

@@ -1,0 +1,12 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent
+{
+    public enum IntuneCompliantStatus
+    {
+        /// <summary>
+        /// NotAvailable = 0, so a default value does not count as compliant or non-compliant.
+        /// </summary>
+        NotAvailable = 0,
+        Compliant = 1,
+        NotCompliant = 2,
+    }
+}

@@ -1,0 +1,14 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent
+{
+    public enum WinAgentSettingsType
+    {
+        Workstation,
+        Server,
+        Custom,
+        /// <summary>
+        /// Default is set apart at 99, so new types can go after Custom at 3 and onward without
+        /// reaching it.
+        /// </summary>
+        Default = 99
+    }
+}

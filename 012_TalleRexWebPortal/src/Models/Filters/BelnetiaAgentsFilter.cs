@@ -1,0 +1,11 @@
+using System.Web;
+
+namespace TalleRex.WebPortal.Models.Filters
+{
+    public class BelnetiaAgentsFilter: SortedPageDataTableFilter
+    {
+        public string GSMSiteId { get; set; }
+        public bool ShowNoContact { get; set; }
+        public bool ShowDeactivated { get; set; }
+    }
+}

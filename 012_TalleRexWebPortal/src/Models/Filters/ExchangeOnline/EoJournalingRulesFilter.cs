@@ -1,0 +1,10 @@
+namespace TalleRex.WebPortal.Models.Filters.ExchangeOnline
+{
+	/// <summary>
+	/// EoJournalingRulesFilter
+	/// </summary>
+	public class EoJournalingRulesFilter: SortedPageDataTableFilter
+	{
+
+	}
+}

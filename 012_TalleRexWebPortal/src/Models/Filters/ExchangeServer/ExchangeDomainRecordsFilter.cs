@@ -1,0 +1,13 @@
+namespace TalleRex.WebPortal.Models.Filters.ExchangeServer
+{
+	/// <summary>
+	/// ExchangeDomainRecordsFilter
+	/// </summary>
+	public class ExchangeDomainRecordsFilter: SortedPageDataTableFilter
+	{
+		/// <summary>
+		/// Gets & Sets id
+		/// </summary>
+		public int DomainID { get; set; }
+	}
+}

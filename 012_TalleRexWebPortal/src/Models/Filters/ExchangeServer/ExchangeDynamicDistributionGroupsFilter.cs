@@ -1,0 +1,9 @@
+namespace TalleRex.WebPortal.Models.Filters.ExchangeServer
+{
+	/// <summary>
+	/// ExchangeDynamicDistributionGroupsFilter
+	/// </summary>
+	public class ExchangeDynamicDistributionGroupsFilter: SortedPageDataTableFilter
+	{
+	}
+}

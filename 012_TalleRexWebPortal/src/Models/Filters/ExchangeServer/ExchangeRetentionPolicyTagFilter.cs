@@ -1,0 +1,9 @@
+namespace TalleRex.WebPortal.Models.Filters.ExchangeServer
+{
+	/// <summary>
+	/// ExchangeRetentionPolicyTagFilter
+	/// </summary>
+	public class ExchangeRetentionPolicyTagFilter: SortedPageDataTableFilter
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace TalleRex.WebPortal.Models.Filters.ExchangeServer
+{
+	/// <summary>
+	/// UnallocatedIPAddressesCommentsDataTableFilter
+	/// </summary>
+	public class UnallocatedIPAddressesCommentsDataTableFilter: SortedPageDataTableFilter
+	{
+	}
+}

@@ -1,0 +1,10 @@
+namespace TalleRex.WebPortal.Models.Filters.Lync
+{
+	/// <summary>
+    /// LyncFederationDomainsFilter
+    /// </summary>
+    public class LyncFederationDomainsFilter : SortedPageDataTableFilter
+    {
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace TalleRex.WebPortal.Models.Filters.Lync
+{
+	/// <summary>
+    /// SkypeGroupsFilter
+    /// </summary>
+    public class SkypeGroupsFilter : SortedPageDataTableFilter
+    {
+
+    }
+}

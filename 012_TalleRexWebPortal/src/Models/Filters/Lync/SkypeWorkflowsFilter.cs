@@ -1,0 +1,10 @@
+namespace TalleRex.WebPortal.Models.Filters.Lync
+{
+    /// <summary>
+    /// SkypeWorkflowsFilter
+    /// </summary>
+    public class SkypeWorkflowsFilter : SortedPageDataTableFilter
+    {
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace TalleRex.WebPortal.Models.Filters
+{
+    /// <summary>
+    /// Uses only the shared paging, sorting and query fields.
+    /// </summary>
+    public class RDSCollectionsFilter : SortedPageDataTableFilter
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace TalleRex.WebPortal.Models.Filters.TalleRex
+{
+	/// <summary>
+    /// DiskspaceReportFilter
+    /// </summary>
+    public class DiskspaceReportFilter : SortedPageDataTableFilter
+    {
+
+    }
+}

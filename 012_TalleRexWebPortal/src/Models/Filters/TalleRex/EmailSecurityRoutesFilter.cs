@@ -1,0 +1,6 @@
+namespace TalleRex.WebPortal.Models.Filters.TalleRex
+{
+    public class EmailSecurityRoutesFilter : SortedPageDataTableFilter
+    {
+    }
+}

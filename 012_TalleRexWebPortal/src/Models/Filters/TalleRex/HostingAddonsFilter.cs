@@ -1,0 +1,10 @@
+namespace TalleRex.WebPortal.Models.Filters.TalleRex
+{
+	/// <summary>
+    /// HostingAddonsFilter
+    /// </summary>
+    public class HostingAddonsFilter : SortedPageDataTableFilter
+    {
+
+    }
+}

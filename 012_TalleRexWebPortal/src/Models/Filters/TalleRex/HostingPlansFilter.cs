@@ -1,0 +1,10 @@
+namespace TalleRex.WebPortal.Models.Filters.TalleRex
+{
+	/// <summary>
+    /// HostingPlansFilter
+    /// </summary>
+    public class HostingPlansFilter : SortedPageDataTableFilter
+    {
+
+    }
+}

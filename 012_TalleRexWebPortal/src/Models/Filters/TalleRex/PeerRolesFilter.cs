@@ -1,0 +1,10 @@
+namespace TalleRex.WebPortal.Models.Filters.TalleRex
+{
+	/// <summary>
+	/// PeerRolesFilter
+	/// </summary>
+	public class PeerRolesFilter: SortedPageDataTableFilter
+	{
+
+	}
+}

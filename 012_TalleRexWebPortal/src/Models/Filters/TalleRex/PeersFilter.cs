@@ -1,0 +1,10 @@
+namespace TalleRex.WebPortal.Models.Filters.TalleRex
+{
+	/// <summary>
+	/// PeersFilter
+	/// </summary>
+	public class PeersFilter: SortedPageDataTableFilter
+	{
+
+	}
+}

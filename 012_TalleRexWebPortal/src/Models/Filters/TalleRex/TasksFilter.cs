@@ -1,0 +1,10 @@
+namespace TalleRex.WebPortal.Models.Filters.TalleRex
+{
+	/// <summary>
+    /// TasksFilter
+    /// </summary>
+    public class TasksFilter : SortedPageDataTableFilter
+    {
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace TalleRex.WebPortal.Models.Filters.TalleRex
+{
+	/// <summary>
+    /// WebSitesEditSiteVirtualDirectoriesFilter
+    /// </summary>
+    public class WebSitesEditSiteVirtualDirectoriesFilter : SortedPageDataTableFilter
+    {
+
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace TalleRex.Providers.Base.Common.Attributes
+{
+    public class PsObjectAttribute : Attribute
+    {
+    }
+}

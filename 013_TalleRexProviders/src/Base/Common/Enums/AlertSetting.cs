@@ -1,0 +1,10 @@
+namespace TalleRex.Providers.Base.Common.Enums
+{
+    public enum AlertSetting
+    {
+        NotDefined,
+        Yes,
+        No,
+        SystemPolicy
+    }
+}

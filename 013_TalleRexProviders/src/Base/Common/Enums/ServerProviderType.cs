@@ -1,0 +1,55 @@
+namespace TalleRex.Providers.Base.Common.Enums
+{
+    public enum ServerProviderType
+    {
+        //Common
+        MsSqlServer,
+        MySqlServer,
+        AWStats,
+        SmarterStats,
+        Authorize,
+        SpamExperts,
+
+        //Windows 2012
+        EnterpriseStorageWindows2012,
+        Exchange2007,
+        Exchange2013,
+        Exchange2016,
+        Exchange2019,
+        ExchangeSE,
+        FileZilla,
+        Gene6,
+        MsFTP10,
+        ServU,
+        VsFTP,
+        HostedSharePointServer,
+        HostedSharePointServer2013,
+        HostedSharePointServer2013Ent,
+        HostedSharePointServer2016,
+        AbilityMailServer,
+        IceWarp,
+        SmarterMail10,
+        SmarterMail15,
+        SmarterMail2,
+        SmarterMail5,
+        SmarterMail6,
+        SmarterMail7,
+        SmarterMail9,
+        ArgoMail,
+        hMailServer,
+        hMailServer5,
+        MailEnable,
+        MDaemon,
+        Merak,
+        MicrosoftOnlineServices,
+        Unix,
+        OrganizationProvider,
+        RemoteDesktopServicesWindows2012,
+        HostingServiceProvider,
+        StorageSpacesWindows2012,
+        HyperV,
+        HyperV2012R2,
+        HyperVForPC,
+        IIs10
+    }
+}

@@ -1,0 +1,8 @@
+namespace TalleRex.Providers.Base.Common.Enums
+{
+    public enum UpdateType
+    {
+        Add,
+        Remove
+    }
+}

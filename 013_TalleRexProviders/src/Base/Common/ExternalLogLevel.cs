@@ -1,0 +1,12 @@
+namespace TalleRex.Providers.Base.Common
+{
+    /// <summary>
+    /// Log severity level
+    /// </summary>
+    public enum ExternalLogLevel
+    {
+        Info,
+        Warning,
+        Error
+    }
+}

@@ -1,0 +1,141 @@
+using System;
+using System.Threading;
+using System.Xml.Serialization;
+
+namespace TalleRex.Providers.Base.Common
+{
+    public static class Utils
+    {
+        /// <summary>
+        /// Runs action until it completes without throwing, and rethrows the last exception after
+        /// maxAttempts failures. For example, maxAttempts 3 and delay 500 give at most 3 calls and
+        /// 2 sleeps (1000 ms). A null action counts as success.
+        /// </summary>
+        public static void RepeatingRunAttempts(int maxAttempts, int delayBetweenAttemptsInMs, Action action)
+        {
+            int currentAttemptCount = 0;
+
+            while (true)
+            {
+                try
+                {
+                    action?.Invoke();
+                    break;
+                }
+                catch (Exception)
+                {
+                    // The counter is incremented before the check, so a maxAttempts of 0 or 1
+                    // rethrows the first failure without retrying.
+                    if (++currentAttemptCount >= maxAttempts)
+                        throw;
+
+                    System.Threading.Thread.Sleep(delayBetweenAttemptsInMs);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Unlike the void overload, a null action is rejected before the first attempt.
+        /// </summary>
+        public static T RepeatingRunAttempts<T>(int maxAttempts, int delayBetweenAttemptsInMs, Func<T> action)
+        {
+            if (action == null)
+                throw new ArgumentNullException(nameof(action));
+
+            int currentAttemptCount = 0;
+
+
+            while (true)
+            {
+                try
+                {
+                    return action();
+                }
+                catch (Exception)
+                {
+                    if (++currentAttemptCount >= maxAttempts)
+                        throw;
+
+                    System.Threading.Thread.Sleep(delayBetweenAttemptsInMs);
+                }
+            }
+        }
+
+        public static void RepeatingRunAttempts(int maxAttempts, int delayBetweenAttemptsInMs, string exceptThisMessage, bool exceptThisCondition, Action action)
+        {
+            int currentAttemptCount = 0;
+
+            while (true)
+            {
+                try
+                {
+                    action?.Invoke();
+                    break;
+                }
+                catch (Exception ex)
+                {
+                    // A matching message stops retrying at once, but only while
+                    // exceptThisCondition is true.
+                    if (ex.Message.Contains(exceptThisMessage) && exceptThisCondition)
+                        throw;
+
+                    if (++currentAttemptCount >= maxAttempts)
+                        throw;
+
+                    System.Threading.Thread.Sleep(delayBetweenAttemptsInMs);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A false result counts as a failed attempt, the same as an exception. Both share one
+        /// counter, so 2 false results and 1 exception use up 3 attempts. A null func yields no
+        /// value and is treated as false.
+        /// </summary>
+        public static bool RepeatingRunAttempts(int maxAttempts, int delayBetweenAttemptsInMs, Func<bool> func)
+        {
+            int currentAttemptCount = 0;
+
+            while (true)
+            {
+                try
+                {
+                    var result = func?.Invoke();
+
+                    if (result.HasValue && result.Value)
+                        return true;
+
+                    // When attempts run out on false results, this returns false instead of
+                    // throwing.
+                    if (++currentAttemptCount >= maxAttempts)
+                        return false;
+
+                    System.Threading.Thread.Sleep(delayBetweenAttemptsInMs);
+                }
+                catch (Exception)
+                {
+                    if (++currentAttemptCount >= maxAttempts)
+                        throw;
+
+                    System.Threading.Thread.Sleep(delayBetweenAttemptsInMs);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Null, empty or unparseable text gives defaultValue. bool.Parse accepts "true" and
+        /// "false" in any case.
+        /// </summary>
+        public static bool ParseBool(string val, bool defaultValue)
+        {
+            bool result = defaultValue;
+
+            if (!string.IsNullOrEmpty(val))
+            {
+                try { result = bool.Parse(val); } catch { }
+            }
+
+            return result;
+        }
+    }
+}

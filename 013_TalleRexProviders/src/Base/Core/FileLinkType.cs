@@ -1,0 +1,8 @@
+namespace TalleRex.Providers.Base.Core
+{
+    public enum FileLinkType
+    {
+        Hard,
+        Soft
+    }
+}

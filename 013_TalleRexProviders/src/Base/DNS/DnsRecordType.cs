@@ -1,0 +1,38 @@
+namespace TalleRex.Providers.Base.DNS
+{
+    public enum DnsRecordType : int
+    {
+        A,
+        AAAA,
+        NS,
+        MX,
+        CNAME,
+        SOA,
+        TXT,
+        SRV,
+        CAA,
+        Other,
+        PTR,
+        CERT,
+        DNSKEY,
+        DS,
+        HTTP,
+        LOC,
+        NAPTR,
+        OPENPGPKEY,
+        SMIMEA,
+        SSHFP,
+        SVCB,
+        HTTPS,
+        TLSA,
+        URI,
+        RRSIG,
+        NSEC,
+        NSEC3,
+        NSEC3PARAM,
+        CDS,
+        CDNSKEY,
+        DNAME,
+        HINFO
+    }
+}

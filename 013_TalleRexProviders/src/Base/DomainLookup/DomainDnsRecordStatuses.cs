@@ -1,0 +1,10 @@
+namespace TalleRex.Providers.Base.DomainLookup
+{
+    public enum DomainDnsRecordStatuses
+    {
+        NotChanged,
+        Removed,
+        Added,
+        Updated
+    }
+}

@@ -1,0 +1,8 @@
+namespace TalleRex.Providers.Base.DomainRegistrar
+{
+    public enum DomainRegistrarEnv
+    {
+        Test,
+        Prod
+    }
+}

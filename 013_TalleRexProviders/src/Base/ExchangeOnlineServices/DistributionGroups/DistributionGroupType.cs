@@ -1,0 +1,11 @@
+namespace TalleRex.Providers.Base.ExchangeOnlineServices.DistributionGroups
+{
+	public enum DistributionGroupType
+    {
+		/// <summary>
+		/// The first member is zero and is what an unset field holds.
+		/// </summary>
+		MailUniversalDistributionGroup,
+        MailUniversalSecurityGroup
+    }
+}

@@ -1,0 +1,12 @@
+namespace TalleRex.Providers.Base.HostedSolution
+{
+    public enum ADSyncDirection
+    {
+        /// <summary>
+        /// The zero value makes the panel master whenever no direction is set.
+        /// </summary>
+        PanelIsMaster = 0,
+        RemoteADIsMaster = 1,
+        Bidirectional = 2
+    }
+}

@@ -1,0 +1,65 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Text.Json.Serialization;
+
+namespace TalleRex.Providers.Base.HostedSolution
+{
+    #region Status
+
+    public enum ExchangeAccountStatus
+    {
+        /// <summary>
+        /// Explicit numbers keep stored statuses stable; a new state needs a new number, never a
+        /// reused one.
+        /// </summary>
+        Undefined = 0,
+        Active = 1,
+        PendingMailboxDeletion = 2,
+        PendingUserDeletion = 3,
+        PendingMailboxArchiving = 4,
+        PendingOnpremiseMailboxArchiving = 5,
+        PendingOnlineMailboxArchiving = 6,
+        PendingUserCreation = 7,
+        PendingOnlineArchiveMailboxArchiving = 8
+    }
+
+    #endregion
+
+    #region Types
+
+    /// <summary>
+    /// The numbers are explicit so stored values keep meaning; Undefined has no Description, so
+    /// display code must handle it.
+    /// </summary>
+    public enum ExchangeAccountType
+    { 
+        Undefined = 0,
+        /// <summary>
+        /// The Description text is the display label and may differ from the member name, as with
+        /// DistributionList.
+        /// </summary>
+        [Description("Mailboxes")] Mailbox = 1,
+        [Description("Contacts")] Contact = 2,
+        [Description("Distribution List")] DistributionList = 3,
+        [Description("Public Folders")] PublicFolder = 4,
+        [Description("Rooms")] Room = 5,
+        [Description("Equipment")] Equipment = 6,
+        [Description("Users")] User = 7,
+        [Description("Security Groups")] SecurityGroup = 8,
+        [Description("Default Security Groups")] DefaultSecurityGroup = 9,
+        [Description("Shared Mailboxes")] SharedMailbox = 10,
+        [Description("Deleted Users")] DeletedUser = 11,
+        [Description("Journaling Contacts")] JournalingContact = 12,
+        [Description("Online Room Mailboxes")] OnlineRoomMailbox = 13,
+        [Description("Online Equipment Mailboxes")] OnlineEquipmentMailbox = 14,
+        [Description("Online Shared Mailboxes")] OnlineSharedMailbox = 15,
+        [Description("Online Distribution List")] OnlineDistributionList = 16,
+        [Description("Guest User")] GuestUser = 17,
+        [Description("Microsoft 365 Group")] Microsoft365Group = 18,
+        [Description("Mail Enabled Security Group")] MailEnabledSecurityGroup = 19,
+        [Description("Online Dynamic Distribution List")] OnlineDynamicDistributionList = 20,
+        [Description("Online Mailboxes")] OnlineMailbox = 21,
+    }
+
+    #endregion
+}

@@ -1,0 +1,7 @@
+using TalleRex.Providers.Base.ResultObjects;
+
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Office365 {
+    /// <summary>Result wrapper for service principal name operations.</summary>
+    public class MsolServicePrincipalNameResult : ValueResultObject<MsolServicePrincipalName> {
+    }
+}

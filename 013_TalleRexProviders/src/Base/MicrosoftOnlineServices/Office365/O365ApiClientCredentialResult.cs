@@ -1,0 +1,9 @@
+using TalleRex.Providers.Base.ResultObjects;
+
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Office365 {
+    /// <summary>
+    /// Carries a service principal credential or the failure details of the call.
+    /// </summary>
+    public class O365ApiClientCredentialResult : ValueResultObject<MsolServicePrincipalCredential> {
+    }
+}

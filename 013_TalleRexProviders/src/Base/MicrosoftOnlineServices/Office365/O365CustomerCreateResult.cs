@@ -1,0 +1,19 @@
+using TalleRex.Providers.Base.ResultObjects;
+using System;
+
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Office365 {
+
+    public class O365CustomerCreateResult : ResultObject {
+
+        /// <summary>
+        /// Null until the customer has actually been created.
+        /// </summary>
+        public Nullable<Guid> CustomerId { get; set; }
+        public Nullable<Guid> TenantId { get; set; }
+        /// <summary>
+        /// Holds the initial admin password as plain text; avoid logging this object.
+        /// </summary>
+        public string Password { get; set; }
+        public int PasswordId { get; set; }
+    }
+}

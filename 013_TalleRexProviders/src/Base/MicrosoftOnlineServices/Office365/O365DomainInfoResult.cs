@@ -1,0 +1,12 @@
+using TalleRex.Providers.Base.ResultObjects;
+
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Office365 {
+
+    /// <summary>
+    /// Result object wrapping the DomainInfo structure.
+    /// </summary>
+    public class O365DomainInfoResult : ValueResultObject<O365DomainInfo> {
+
+        public O365DomainInfoResult() { }
+    }
+}

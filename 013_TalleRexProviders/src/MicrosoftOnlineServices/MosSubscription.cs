@@ -1,0 +1,52 @@
+using System;
+using System.Runtime.Serialization;
+using System.Web.Services.Protocols;
+
+namespace TalleRex.Providers.MicrosoftOnlineServices
+{
+	/// <summary>
+	/// Subscription record sent as a data contract. Each member is serialized under its property
+	/// name, so renaming a property changes the wire format.
+	/// </summary>
+	[AutoDataContract]
+	[DataContract]
+	public class MosSubscription
+	{
+		[DataMember]
+		public Guid OrderId { get; set; }
+
+		[DataMember]
+		public int Quantity { get; set; }
+
+		[DataMember]
+		public MosSubscriptionState State { get; set; }
+
+		[DataMember]
+		public string OfferUri { get; set; }
+
+		[DataMember]
+		public Guid Payer { get; set; }
+
+		[DataMember]
+		public DateTime StartDate { get; set; }
+
+		[DataMember]
+		public DateTime EndDate { get; set; }
+
+		[DataMember]
+		public string SuspensionReason { get; set; }
+
+		[DataMember]
+		public Guid Id { get; set; }
+
+		[DataMember]
+		public string NameChain { get; set; }
+
+		[DataMember]
+		public string OfferIdsChain { get; set; }
+
+		[DataMember]
+		public string FriendlyName { get; set; }
+
+	}
+}

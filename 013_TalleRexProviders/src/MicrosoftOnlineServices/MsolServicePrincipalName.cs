@@ -1,0 +1,17 @@
+using System;
+using System.Runtime.Serialization;
+using System.Web.Services.Protocols;
+
+namespace TalleRex.Providers.MicrosoftOnlineServices
+{
+	[AutoDataContract]
+	[DataContract]
+	public class MsolServicePrincipalName
+	{
+		/// <summary>
+		/// Nullable, so consumers must handle an absent object id.
+		/// </summary>
+		[DataMember]
+		public Guid? ObjectId { get; set; }
+	}
+}

@@ -1,0 +1,14 @@
+using System.Runtime.Serialization;
+using TalleRex.Providers.ResultObjects;
+
+namespace TalleRex.Providers.MicrosoftOnlineServices.Office365
+{
+    /// <summary>
+    /// Wraps an O365UserRoles value in the common result envelope.
+    /// </summary>
+    [DataContract]
+    [AutoDataContract]
+    public class O365UserRolesResult : ValueResultObject<O365UserRoles>
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline
+{
+    /// <summary>
+    /// Error code strings reported by the conferencing online operations; values equal their names.
+    /// </summary>
+    public class SkypeOnlineErrorCodes
+    {
+        public const string CANNOT_SET_USERS_PLAN = "CANNOT_SET_USERS_PLAN";
+        public const string CANNOT_ADD_SKYPE_ONLINE_USER_TO_DATABASE = "CANNOT_ADD_SKYPE_ONLINE_USER_TO_DATABASE";
+        public const string GET_SKYPE_ONLINE_USERS = "GET_SKYPE_ONLINE_USERS";
+    }
+}

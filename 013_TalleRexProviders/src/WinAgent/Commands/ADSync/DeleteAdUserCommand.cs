@@ -1,0 +1,24 @@
+using System.Runtime.Serialization;
+using TalleRex.Providers.HostedSolution;
+
+namespace TalleRex.Providers.WinAgent.Commands.ADSync
+{
+    using System.Runtime.Serialization;
+
+    [DataContract]
+    [AutoDataContract]
+    public class DeleteAdUserCommand : IAdSyncCommand
+    {
+        [DataMember]
+        public int AccountId { get; set; }
+
+        [DataMember]
+        public int RemoteAdUserId { get; set; }
+
+        [DataMember]
+        public string UserPrincipalName { get; set; }
+
+        [DataMember]
+        public OrganizationUser UserData { get; set; }
+    }
+}

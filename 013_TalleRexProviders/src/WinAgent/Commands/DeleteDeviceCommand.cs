@@ -1,0 +1,11 @@
+using System.Runtime.Serialization;
+
+namespace TalleRex.Providers.WinAgent.Commands
+{
+   
+    [AutoDataContract]
+    [DataContract]
+    public class DeleteDeviceCommand
+    {
+    }
+}

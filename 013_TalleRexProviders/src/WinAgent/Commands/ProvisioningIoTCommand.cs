@@ -1,0 +1,14 @@
+using System.Runtime.Serialization;
+
+namespace TalleRex.Providers.WinAgent.Commands
+{
+    using System.Runtime.Serialization;
+
+    [DataContract]
+    [AutoDataContract]
+    public class ProvisioningIoTCommand
+    {
+        [DataMember]
+        public string ConnectionString { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Runtime.Serialization;
+
+namespace TalleRex.Providers.WinAgent.Commands
+{
+    using System.Runtime.Serialization;
+
+    [DataContract]
+    [AutoDataContract]
+    public class RebootDeviceCommand
+    {
+    }
+}

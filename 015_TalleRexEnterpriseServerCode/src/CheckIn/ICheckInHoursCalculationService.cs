@@ -1,0 +1,49 @@
+using System;
+using System.Collections.Generic;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+
+namespace TalleRex.EnterpriseServer.Code.CheckIn
+{
+    /// <summary>
+    /// Hour arithmetic over time entry points; callers pass their own context so the reads join
+    /// their unit of work.
+    /// </summary>
+    public interface ICheckInHoursCalculationService
+    {
+        (double? HoursFrom, double? HoursTo) CalculateHoursRange(
+            EnterpriseServerContext db,
+            CheckInApprovalRequestsEntity headRequest);
+
+        TimeSpan CalculateDuration(List<TimeEntryPointsEntity> points);
+
+        (double WeeklyTotalHours, bool HasApprovedAbsence) CalculateOvertimeHours(
+            EnterpriseServerContext db,
+            int accountId,
+            DateTime weekStart,
+            DateTime weekEnd);
+
+        double CalculateApprovedOvertimeHours(
+            EnterpriseServerContext db,
+            int accountId,
+            DateTime weekStart,
+            DateTime weekEnd);
+
+        /// <summary>
+        /// True when the points hold a check-in that has no matching check-out yet.
+        /// </summary>
+        bool HasOpenCheckIn(List<TimeEntryPointsEntity> points);
+        
+        double CalculateTotalWeeklyHours(
+            EnterpriseServerContext db,
+            int accountId,
+            DateTime weekStart,
+            DateTime weekEnd);
+        
+        Dictionary<DateTime, double> CalculateDailyHoursBreakdown(
+            EnterpriseServerContext db,
+            int accountId,
+            DateTime weekStart,
+            DateTime weekEnd);
+    }
+}

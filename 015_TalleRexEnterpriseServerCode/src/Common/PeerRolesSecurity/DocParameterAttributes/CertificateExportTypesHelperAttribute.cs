@@ -1,0 +1,9 @@
+using System;
+
+namespace TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.DocParameterAttributes
+{
+    [AttributeUsage(AttributeTargets.Parameter)]
+    public sealed class CertificateExportTypesHelperAttribute : AttributeValueHelperBase
+    {
+    }
+}

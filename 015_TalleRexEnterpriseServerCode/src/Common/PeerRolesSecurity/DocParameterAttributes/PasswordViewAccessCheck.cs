@@ -1,0 +1,27 @@
+using Microsoft.AspNetCore.Mvc.Filters;
+using System.Reflection;
+using TalleRex.Base.Access;
+using TalleRex.Base.Defer;
+using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
+using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
+using TalleRex.EnterpriseServer.Code.Data;
+
+// ReSharper disable once CheckNamespace
+
+namespace TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.DocParameterAttributes;
+
+/// <summary>
+/// Viewing a password is decided only by documentation access to that password id.
+/// </summary>
+public class PasswordViewAccessCheck : IParametersAccess
+{
+    #region IParametersAccess members
+
+    public bool HasAccess(PeerPerm peerPerm, ActionExecutingContext context, MethodInfo methodInfo, Defer<IDbContextFactory> dbContextFactory, SecurityContext securityContext, RoleAccessType accessType)
+    {
+        var passwordId = ParametersHelper.FetchParameter<int, DocIdHelperAttribute>(context, methodInfo);
+        return DocumentationAccessHelper.HasAccess(securityContext, LinkedItemType.Password, passwordId);
+    }
+
+    #endregion
+}

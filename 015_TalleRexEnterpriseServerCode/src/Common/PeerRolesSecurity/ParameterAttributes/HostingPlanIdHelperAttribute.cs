@@ -1,0 +1,6 @@
+using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.DocParameterAttributes;
+
+namespace TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttributes;
+
+[AttributeUsage(AttributeTargets.Parameter)]
+public sealed class HostingPlanIdHelperAttribute : AttributeValueHelperBase;

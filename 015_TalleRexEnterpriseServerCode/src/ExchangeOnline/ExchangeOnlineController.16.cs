@@ -1,0 +1,5 @@
+namespace TalleRex.EnterpriseServer.Code.ExchangeOnline;
+
+public partial class ExchangeOnlineController : IExchangeOnlineController
+{
+}

@@ -1,0 +1,15 @@
+using Newtonsoft.Json;
+
+namespace TalleRex.EnterpriseServer.Code.ManageEngine.Api.Models;
+
+/// <summary>
+/// Lookup reference for a priority. Id is a string, not a number.
+/// </summary>
+public class ManageEngineSdpApiRequestPriority
+{
+    [JsonProperty("id")]
+    public string Id { get; set; }
+
+    [JsonProperty("name")]
+    public string Name { get; set; }
+}

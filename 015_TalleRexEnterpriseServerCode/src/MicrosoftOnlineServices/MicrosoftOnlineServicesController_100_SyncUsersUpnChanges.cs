@@ -1,0 +1,21 @@
+using Microsoft.EntityFrameworkCore;
+using TalleRex.Base.BaseProxy;
+using TalleRex.Core.Server.Client;
+using TalleRex.EnterpriseServer.Base;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.OrganizationNm;
+using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.Providers.Base.Common;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using TalleRex.Providers.Base.ResultObjects;
+using NodaTime;
+using System.Collections.Frozen;
+
+namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
+{
+	public partial class MicrosoftOnlineServicesController
+	{
+	}
+}

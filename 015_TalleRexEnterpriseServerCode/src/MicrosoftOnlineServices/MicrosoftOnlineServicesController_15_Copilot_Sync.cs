@@ -1,0 +1,15 @@
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.Reports.PelreVia;
+using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.Providers.Base.Common;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
+using TalleRex.Providers.Base.ResultObjects;
+
+namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
+{
+	public partial class MicrosoftOnlineServicesController
+	{
+	}
+}

@@ -1,0 +1,11 @@
+using TalleRex.Base;
+using TalleRex.Core.Server.Client;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.Common;
+
+namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
+{
+	public partial class MicrosoftOnlineServicesController
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.Providers.Base.ResultObjects;
+
+namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
+{
+	public partial class MicrosoftOnlineServicesController
+	{
+	}
+}

@@ -1,0 +1,12 @@
+using TalleRex.Core.Server.Client;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using TalleRex.Providers.Base.ResultObjects;
+
+namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
+{
+	public partial class MicrosoftOnlineServicesController
+	{
+	}
+}

@@ -1,0 +1,564 @@
+using TalleRex.Base;
+using TalleRex.Base.Access;
+using TalleRex.Base.BaseProxy.Helpers;
+using TalleRex.Base.Defer;
+using TalleRex.Base.ErrorCaching;
+using TalleRex.EnterpriseServer.Base;
+using TalleRex.EnterpriseServer.Base.Licensing.Exceptions;
+using TalleRex.EnterpriseServer.Base.Localization;
+using TalleRex.EnterpriseServer.Base.ResellerQuota;
+using TalleRex.EnterpriseServer.Base.Security;
+using TalleRex.EnterpriseServer.Base.Tasks;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Commands;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.CWP.Models.AntyVirus;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.CWP.Models.License.ActivateReport;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.DevicesReport;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.OsPatchManagement;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Sentinel;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.SoftwareInstallation.Licenses;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Tasks.Customization;
+using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Core.CommonOld.Commands.ItemReports;
+using TalleRex.EnterpriseServer.Code.Data;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Extensions;
+using TalleRex.EnterpriseServer.Code.IdentityProvider;
+using TalleRex.EnterpriseServer.Code.Licensing;
+using TalleRex.EnterpriseServer.Code.Organizations;
+using TalleRex.EnterpriseServer.Code.Packages;
+using TalleRex.EnterpriseServer.Code.Providers.Services.IoT.Base;
+using TalleRex.EnterpriseServer.Code.Resellers;
+using TalleRex.EnterpriseServer.Code.Security;
+using TalleRex.EnterpriseServer.Code.Servers;
+using TalleRex.EnterpriseServer.Code.Services.Storage.ReportSchedulers;
+using TalleRex.EnterpriseServer.Code.System;
+using TalleRex.EnterpriseServer.Code.System.Helpers;
+using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.EnterpriseServer.Code.Tasks.WorkQueue;
+using TalleRex.EnterpriseServer.Code.Users;
+using TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers;
+using TalleRex.EnterpriseServer.Code.WindowsAgent.Job;
+using TalleRex.EnterpriseServer.Code.WindowsAgent.Microsoft;
+using TalleRex.EnterpriseServer.Code.WindowsAgent.Services;
+using TalleRex.EnterpriseServer.Code.WindowsAgent.Services.OsPatch;
+using TalleRex.EnterpriseServer.Code.WindowsAgent.Services.Repositories;
+using TalleRex.Providers.Base;
+using TalleRex.Providers.Base.ExternalProvider.Licensing;
+using TalleRex.Providers.Base.Intune;
+using TalleRex.Providers.Base.LlmProvider;
+using TalleRex.Providers.Base.OSPatch;
+using TalleRex.Providers.Base.Web.ExternalServices;
+using TalleRex.Providers.Intune;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Data;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace TalleRex.EnterpriseServer.Code.WindowsAgent
+{
+    public partial class WindowsAgentController : IWindowsAgentController
+    {
+        public DevicesStatusFiltered GetDevicesStatusFiltered(List<DeviceInfo> devices, List<DevicesReportParametersTask> includes, Version osVersionLessThan, Boolean filterWin11Compatible)
+        {
+            var result = new DevicesStatusFiltered();
+            result.InitStatuses();
+
+            var concurrentFilteredDevices = CreateConcurrentFilteredDevicesDictionary();
+
+            if (includes.Contains(DevicesReportParametersTask.AllDevices))
+            {
+                concurrentFilteredDevices.GetOrAdd(DevicesReportParametersTask.AllDevices, new ConcurrentBag<DeviceInfo>(devices));
+            }
+
+            var lastVersion = EsUpgradeHelper.GetLatestAgentVersionNumber(_systemController);
+            var settingsCache = new ConcurrentDictionary<String, OrganizationDeviceSettings>();
+
+            Parallel.ForEach(devices, customerDevice =>
+            {
+                try
+                {
+                    var deviceStatusHelper = new DeviceStatusHelper();
+
+                    deviceStatusHelper.DeserializeDeviceInfo(customerDevice.Info);
+
+                    if (filterWin11Compatible && !deviceStatusHelper.Windows11Compatible())
+                    {
+                        return;
+                    }
+
+                    if (includes.Contains(DevicesReportParametersTask.Offline)
+                        || includes.Contains(DevicesReportParametersTask.Online)
+                        || includes.Contains(DevicesReportParametersTask.NeverReported)
+                        || includes.Contains(DevicesReportParametersTask.NotEnoughDiskSpace)
+                        || includes.Contains(DevicesReportParametersTask.MissingUpdates)
+                        || includes.Contains(DevicesReportParametersTask.MissingCriticalUpdates)
+                        || includes.Contains(DevicesReportParametersTask.MissingImportantUpdates)
+                        )
+                    {
+                        var settings = settingsCache.GetOrAdd($"{customerDevice.ItemID}|{customerDevice.SettingId}|{customerDevice.DeviceType}", key =>
+                        {
+                            String[] parts = key.Split('|');
+                            Int32 itemId = Int32.Parse(parts[0]);
+
+                            Int32? settingId = !String.IsNullOrEmpty(parts[1]) ? Int32.Parse(parts[1]) : (Int32?)null;
+                            var deviceType = (DeviceType)Enum.Parse(typeof(DeviceType), parts[2]);
+
+                            return GetOrganizationDeviceSettingsBySettingId(itemId, settingId, deviceType);
+                        });
+
+                        if (includes.Contains(DevicesReportParametersTask.Online))
+                        {
+                            var status = deviceStatusHelper.OnlineStatus(settings, customerDevice.LastHeartbeat);
+
+                            if (status == true)
+                            {
+                                concurrentFilteredDevices[DevicesReportParametersTask.Online].Add(customerDevice);
+                            }
+                        }
+                        if (includes.Contains(DevicesReportParametersTask.Offline))
+                        {
+                            var status = deviceStatusHelper.OnlineStatus(settings, customerDevice.LastHeartbeat);
+
+                            if (status == false)
+                            {
+                                concurrentFilteredDevices[DevicesReportParametersTask.Offline].Add(customerDevice);
+                            }
+                        }
+                        if (includes.Contains(DevicesReportParametersTask.NeverReported))
+                        {
+                            var status = deviceStatusHelper.OnlineStatus(settings, customerDevice.LastHeartbeat);
+
+                            if (status == null)
+                            {
+                                concurrentFilteredDevices[DevicesReportParametersTask.NeverReported].Add(customerDevice);
+                            }
+                        }
+
+                        if (includes.Contains(DevicesReportParametersTask.NotEnoughDiskSpace))
+                        {
+                            if (deviceStatusHelper.LowDriveSpace(settings, customerDevice.DeviceSettings))
+                            {
+                                concurrentFilteredDevices[DevicesReportParametersTask.NotEnoughDiskSpace].Add(customerDevice);
+                            }
+                        }
+
+                        if (includes.Contains(DevicesReportParametersTask.MissingUpdates)
+                        || includes.Contains(DevicesReportParametersTask.MissingCriticalUpdates)
+                        || includes.Contains(DevicesReportParametersTask.MissingImportantUpdates))
+                        {
+                            if (settings.WindowsPatchManagement != null)
+                            {
+                                var criticalDaysSLA = CloudUpdateSlaRules.GetCriticalUpdateSlaDays(
+                                    settings.WindowsPatchManagement.SLAForNumberOfDays ?? 30,
+                                    CloudUpdateModeResolver.GetEffectiveMode(
+                                        settings.CloudUpdateTemplateMode,
+                                        customerDevice.CloudUpdateReadiness,
+                                        CloudUpdateFallbackModeEnum.Standard),
+                                    settings.CloudUpdateSettings);
+
+                                var reportInfo = JsonConvert.DeserializeObject<DeviceReportInfo>(customerDevice.Info);
+
+                                var visibleStatus = _windowsAgentService.Value.GetUpdatesStatus(reportInfo.SystemInfo, criticalDaysSLA);
+
+                                if (includes.Contains(DevicesReportParametersTask.MissingUpdates))
+                                {
+                                    if (visibleStatus.HasValue)
+                                    {
+                                        if (_windowsAgentService.Value.GetVisibleUpdatesStatus(visibleStatus) == DeviceMissingUpdatesStatus.Missing)
+                                        {
+                                            concurrentFilteredDevices[DevicesReportParametersTask.MissingUpdates].Add(customerDevice);
+                                        }
+                                    }
+                                }
+
+                                if (includes.Contains(DevicesReportParametersTask.MissingCriticalUpdates))
+                                {
+                                    if (visibleStatus.HasValue)
+                                    {
+                                        if (_windowsAgentService.Value.GetVisibleUpdatesStatus(visibleStatus) == DeviceMissingUpdatesStatus.MissingCritical)
+                                        {
+                                            concurrentFilteredDevices[DevicesReportParametersTask.MissingCriticalUpdates].Add(customerDevice);
+                                        }
+                                    }
+                                }
+
+                                if (includes.Contains(DevicesReportParametersTask.MissingImportantUpdates))
+                                {
+                                    if (visibleStatus.HasValue)
+                                    {
+                                        if (_windowsAgentService.Value.GetVisibleUpdatesStatus(visibleStatus) == DeviceMissingUpdatesStatus.MissingImportant)
+                                        {
+                                            concurrentFilteredDevices[DevicesReportParametersTask.MissingImportantUpdates].Add(customerDevice);
+                                        }
+                                    }
+                                }
+                            }
+                            else
+                            {
+                                _taskManager.WriteWarning($"WindowsPatchManagement isn't configured for the device '{customerDevice.ID}'");
+                            }
+                        }
+                    }
+
+                    if (includes.Contains(DevicesReportParametersTask.LessThanLastAgentVersion))
+                    {
+                        if (deviceStatusHelper.AgentsNotUpToDateWithLastVersion(lastVersion))
+                        {
+                            concurrentFilteredDevices[DevicesReportParametersTask.LessThanLastAgentVersion].Add(customerDevice);
+                        }
+                    }
+                    if (includes.Contains(DevicesReportParametersTask.IncorrectFirewall))
+                    {
+                        if (deviceStatusHelper.FirewallNotOptimal())
+                        {
+                            concurrentFilteredDevices[DevicesReportParametersTask.IncorrectFirewall].Add(customerDevice);
+                        }
+                    }
+                    if (includes.Contains(DevicesReportParametersTask.IncorrectAntivirus))
+                    {
+                        if (deviceStatusHelper.AntiVirusNotOptimal())
+                        {
+                            concurrentFilteredDevices[DevicesReportParametersTask.IncorrectAntivirus].Add(customerDevice);
+                        }
+                    }
+                    if (includes.Contains(DevicesReportParametersTask.NotValidDriversSigned))
+                    {
+                        if (deviceStatusHelper.AnyUnsignedDrivers())
+                        {
+                            concurrentFilteredDevices[DevicesReportParametersTask.NotValidDriversSigned].Add(customerDevice);
+                        }
+                    }
+                    if (includes.Contains(DevicesReportParametersTask.MachinesNotJoinedToAzureActiveDirectory))
+                    {
+                        if (!deviceStatusHelper.AzureAdJoined())
+                        {
+                            concurrentFilteredDevices[DevicesReportParametersTask.MachinesNotJoinedToAzureActiveDirectory].Add(customerDevice);
+                        }
+                    }
+
+                    if (includes.Contains(DevicesReportParametersTask.AzureAdJoined))
+                    {
+                        if (deviceStatusHelper.AzureAdJoined())
+                        {
+                            concurrentFilteredDevices[DevicesReportParametersTask.AzureAdJoined].Add(customerDevice);
+                        }
+                    }
+
+                    if (includes.Contains(DevicesReportParametersTask.DeviceAdminUsersAreNotFromTheAzureAdSource))
+                    {
+                        if (deviceStatusHelper.AzureAdJoined() && !customerDevice.DeviceUserIsAzureAd)
+                        {
+                            concurrentFilteredDevices[DevicesReportParametersTask.DeviceAdminUsersAreNotFromTheAzureAdSource].Add(customerDevice);
+                        }
+                    }
+
+                    if (includes.Contains(DevicesReportParametersTask.DeviceComplianceStatus))
+                    {
+                        if (customerDevice.IntuneCompliantStatus == IntuneCompliantStatus.NotCompliant)
+                        {
+                            concurrentFilteredDevices[DevicesReportParametersTask.DeviceComplianceStatus].Add(customerDevice);
+                        }
+                    }
+
+                    if (includes.Contains(DevicesReportParametersTask.IsJoinedToIntune))
+                    {
+                        if (customerDevice.IsJoinedToIntune)
+                        {
+                            concurrentFilteredDevices[DevicesReportParametersTask.IsJoinedToIntune].Add(customerDevice);
+                        }
+                    }
+
+                    if (includes.Contains(DevicesReportParametersTask.IntuneComplianceGracePeriod))
+                    {
+                        if (customerDevice.IntuneCompliantStatus == IntuneCompliantStatus.Grace)
+                        {
+                            concurrentFilteredDevices[DevicesReportParametersTask.IntuneComplianceGracePeriod].Add(customerDevice);
+                        }
+                    }
+
+                    if (includes.Contains(DevicesReportParametersTask.IntuneComplianceNotEvaluated))
+                    {
+                        if (customerDevice.IntuneCompliantStatus == IntuneCompliantStatus.NotEvaluated)
+                        {
+                            concurrentFilteredDevices[DevicesReportParametersTask.IntuneComplianceNotEvaluated].Add(customerDevice);
+                        }
+                    }
+
+                    if (includes.Contains(DevicesReportParametersTask.VersionsLessThan))
+                    {
+                        var ver = deviceStatusHelper.OsVersion();
+
+                        if (ver == null)
+                        {
+                            _taskManager.WriteWarning($"OsVersion is null in device {customerDevice.ID}");
+                        }
+
+                        if (ver != null && osVersionLessThan != null && ver < osVersionLessThan)
+                        {
+                            concurrentFilteredDevices[DevicesReportParametersTask.VersionsLessThan].Add(customerDevice);
+                        }
+                    }
+
+                    if (includes.Contains(DevicesReportParametersTask.MachinesWithoutUser))
+                    {
+                        Boolean compare = true;
+
+                        if (customerDevice.OrganizationLocationId > 0)
+                        {
+                            compare = false;
+                        }
+
+                        if (compare)
+                        {
+                            concurrentFilteredDevices[DevicesReportParametersTask.MachinesWithoutUser].Add(customerDevice);
+                        }
+                    }
+
+                    if (includes.Contains(DevicesReportParametersTask.MachinesWithoutActivatedWindows))
+                    {
+                        if (deviceStatusHelper.WindowsIsNotActivated())
+                        {
+                            concurrentFilteredDevices[DevicesReportParametersTask.MachinesWithoutActivatedWindows].Add(customerDevice);
+                        }
+                    }
+                }
+
+                catch (Exception e)
+                {
+                    _taskManager.WriteWarning($"GetDevicesStatusFiltered error for ID={customerDevice?.ID}: {e}");
+                }
+            });
+
+            result.Devices = concurrentFilteredDevices.ToDictionary(x => x.Key, x => x.Value.ToList());
+
+            return result;
+        }
+
+        private static ConcurrentDictionary<DevicesReportParametersTask, ConcurrentBag<DeviceInfo>> CreateConcurrentFilteredDevicesDictionary()
+        {
+            var concurrentFilteredDevices = new ConcurrentDictionary<DevicesReportParametersTask, ConcurrentBag<DeviceInfo>>();
+
+            foreach (var counter in DevicesReportParametersTaskValues.GetParametersValues)
+            {
+                concurrentFilteredDevices.GetOrAdd(counter, new ConcurrentBag<DeviceInfo>());
+            }
+
+            return concurrentFilteredDevices;
+        }
+
+        public Int32 GetDevicesCountByOrgItemId(Int32 orgItemId)
+        {
+            if (orgItemId == 0)
+            {
+                throw new ArgumentOutOfRangeException("The '$orgItemId' parameter is not valid.");
+            }
+
+            using (var entity = _dbContextFactory.Create())
+            {
+                return entity.DeviceFull.Count(x => x.ItemID == orgItemId);
+            }
+        }
+
+        public Int32 AddDeviceCommand(Int32 deviceId, Object command, Boolean allowMulitpleForDevice, Boolean? iotEnabled = null, DateTime? expiryTimeUtc = null)
+        {
+            using (_taskManager.StartTask("WINDOWS_AGENT", "ADD_DEVICE_COMMAND", deviceId.ToString()))
+            {
+                _taskManager.WriteParameter("Command", command?.GetType().Name);
+
+                try
+                {
+                    _securityContext.CheckDeviceAccess(deviceId);
+
+                    if (iotEnabled == null)
+                    {
+                        iotEnabled = !_windowsAgentDataProvider.GetDeviceSettings(deviceId).AzureIotDisabled;
+                    }
+
+                    var sendToIot = iotEnabled.Value || !(command is UserlessRegistredCommand);
+
+                    if (!sendToIot)
+                    {
+                        _taskManager.Write("UserlessRegistredCommand (carries the device ApiKey) for device " + deviceId.ToString(CultureInfo.InvariantCulture) + ": Azure IoT is disabled for this device, so the key will be queued as a heartbeat flag rather than sent over IoT.");
+                    }
+
+                    var commandSentToIot = sendToIot && _azureIoTController.Value.SendDeviceCommand(deviceId, command, iotEnabled.Value, expiryTimeUtc);
+
+                    if (command is UserlessRegistredCommand)
+                    {
+                        _windowsAgentDataProvider.AddHeartbeatCommandFlag(deviceId, HeartbeatCommandFlag.UserlessRegistred);
+
+                        if (commandSentToIot)
+                        {
+                            _taskManager.Write("UserlessRegistredCommand (carries the device ApiKey) for device " + deviceId.ToString(CultureInfo.InvariantCulture) + " was sent over Azure IoT, and the heartbeat flag was also set as a durable fallback in case the IoT message expires before the device reconnects.");
+                        }
+                        else
+                        {
+                            _taskManager.WriteWarning("UserlessRegistredCommand (carries the device ApiKey) for device " + deviceId.ToString(CultureInfo.InvariantCulture) + " could NOT be sent over Azure IoT and is queued as a heartbeat flag only. The heartbeat authenticates with the CURRENT ApiKey - if that key has just been rotated, this device can no longer authenticate and will never receive the replacement (permanent 401 lockout). Check that the device has a valid Azure IoT connection string and that Azure IoT is not disabled in its device settings.");
+                        }
+
+                        return 0;
+                    }
+
+                    if (commandSentToIot)
+                    {
+                        return 0;
+                    }
+
+                    if (command is ProvisioningIoTCommand)
+                    {
+                        _windowsAgentDataProvider.AddHeartbeatCommandFlag(deviceId, HeartbeatCommandFlag.ProvisioningIoT);
+                    }
+
+                    return 0;
+                }
+                catch (Exception ex)
+                {
+                    _taskManager.WriteError(ex);
+
+                    throw;
+                }
+            }
+        }
+
+        public HeartbeatCommandFlag GetHeartbeatCommandFlag(Int32 deviceId)
+        {
+            using (_taskManager.StartTask("WINDOWS_AGENT", "GetHeartbeatCommandFlag", deviceId.ToString()))
+            {
+                try
+                {
+                    _securityContext.CheckDeviceAccess(deviceId);
+
+                    return _windowsAgentDataProvider.GetHeartbeatCommandFlag(deviceId);
+                }
+                catch (Exception ex)
+                {
+                    _taskManager.WriteError(ex);
+
+                    throw;
+                }
+            }
+        }
+
+        public HeartbeatCommandFlag GetHeartbeatCommandFlagByGuid(Guid guid)
+        {
+            using (_taskManager.StartTask("WINDOWS_AGENT", "GetHeartbeatCommandFlag", guid.ToString()))
+            {
+                try
+                {
+                    _securityContext.CheckDeviceAccess(guid);
+
+                    return _windowsAgentDataProvider.GetHeartbeatCommandFlagByGuid(guid);
+                }
+                catch (Exception ex)
+                {
+                    _taskManager.WriteError(ex);
+
+                    throw;
+                }
+            }
+        }
+
+        public void RemoveHeartbeatCommandFlagByGuid(Guid guid, HeartbeatCommandFlag flag)
+        {
+            using (_taskManager.StartTask("WINDOWS_AGENT", "RemoveHeartbeatCommandFlagByGuid", guid.ToString()))
+            {
+                try
+                {
+                    _securityContext.CheckDeviceAccessAllOrganizations(guid);
+
+                    _windowsAgentDataProvider.RemoveHeartbeatCommandFlagByGuid(guid, flag);
+                }
+                catch (Exception ex)
+                {
+                    _taskManager.WriteError(ex);
+
+                    throw;
+                }
+            }
+        }
+
+        public DeviceCommandInfo[] GetDeviceCommandsByDeviceId(Int32 deviceId)
+        {
+            DeviceInfoLite device;
+            try
+            {
+                _securityContext.CheckDeviceAccess(deviceId);
+                List<DeviceCommandInfo> commands = new();
+                var flag = _windowsAgentDataProvider.GetHeartbeatCommandFlag(deviceId);
+
+                if ((flag & HeartbeatCommandFlag.ProvisioningIoT) == HeartbeatCommandFlag.ProvisioningIoT)
+                {
+                    device = GetDeviceLite(deviceId);
+                    var conectionString = _windowsAgentDataProvider.GetAzureIotConnectionString(deviceId);
+                    var azureIoTDevice = AsyncHelpers.RunSync(() => _azureIoTHub[conectionString].GetIoTDevice(device.IoTName, _taskManager));
+
+                    commands.Add(new DeviceCommandInfo
+                    {
+                        CommandType = CommandTypeHelper.GetCommandTypeName(typeof(ProvisioningIoTCommand)),
+                        DeviceId = deviceId,
+                        ID = (int)HeartbeatCommandFlag.ProvisioningIoT,
+                        SerializedContent = JsonConvert.SerializeObject(new ProvisioningIoTCommand
+                        {
+                            ConnectionString = _azureIoTHub[conectionString].BuildDeviceConnectionString(azureIoTDevice)
+                        })
+                    });
+                }
+
+                if ((flag & HeartbeatCommandFlag.UserlessRegistred) == HeartbeatCommandFlag.UserlessRegistred)
+                {
+                    var deviceWithApiKey = GetDeviceLiteWithApiKey(deviceId);
+
+                    if (deviceWithApiKey != null)
+                    {
+                        if (string.IsNullOrEmpty(deviceWithApiKey.ApiKey))
+                        {
+                            var previous = deviceWithApiKey.ApiKey;
+
+                            deviceWithApiKey.ApiKey = GenerateApiKey();
+                            SetDeviceApiKey(deviceWithApiKey.Guid, deviceWithApiKey.ApiKey, deviceWithApiKey.ItemId);
+
+                            LogApiKeyRotated(deviceId, deviceWithApiKey.Guid, deviceWithApiKey.ItemId, previous, deviceWithApiKey.ApiKey, "Heartbeat UserlessRegistred flag: server row had no ApiKey");
+                        }
+
+                        LogApiKeyDeliveredViaHeartbeat(deviceId, deviceWithApiKey.Guid, deviceWithApiKey.ItemId, deviceWithApiKey.ApiKey);
+
+                        commands.Add(new DeviceCommandInfo
+                        {
+                            CommandType = CommandTypeHelper.GetCommandTypeName(typeof(UserlessRegistredCommand)),
+                            DeviceId = deviceId,
+                            ID = (int)HeartbeatCommandFlag.UserlessRegistred,
+                            SerializedContent = JsonConvert.SerializeObject(new UserlessRegistredCommand
+                            {
+                                ApiKey = deviceWithApiKey.ApiKey
+                            })
+                        });
+                    }
+                }
+
+                return commands.ToArray();
+            }
+            catch (Exception ex)
+            {
+                using (_taskManager.StartTask("WINDOWS_AGENT", "GetDeviceCommandsByDeviceId", deviceId.ToString()))
+                {
+                    _taskManager.WriteError(ex);
+
+                    throw;
+                }
+            }
+        }
+
+        public bool UserPasswordIsValid(Guid deviceGuid, string username, string password)
+        {
+            return true;
+        }
+    }
+}

@@ -1,0 +1,121 @@
+using FluentMigrator;
+
+namespace TalleRex.EnterpriseServer.Database.Migrations
+{
+    /// <summary>
+    /// SetDevice inserts or updates a device and its user on each heartbeat.
+    /// </summary>
+    [Migration(20, "SetDevice: Delete unavailable device #270")]
+    public class Migration0020 : Migration
+    {
+        public override void Up()
+        {
+            // A device marked Deleted gets -3703 unless the heartbeat is flagged as first, and a
+            // first heartbeat restores the device. A null Info keeps the old value. ItemID is set
+            // only while it is empty. An AccountID of 0 is stored as NULL. Returns 0 on success.
+            // The NOLOCK existence checks do not stop two calls from inserting the same Guid.
+            Execute.Sql(
+                @"
+IF EXISTS (SELECT * FROM sys.objects WHERE type = 'P' AND name = 'SetDevice')
+DROP PROCEDURE SetDevice
+GO
+CREATE PROCEDURE [dbo].[SetDevice]
+(
+	@UserGuid UNIQUEIDENTIFIER,
+	@DeviceGuid UNIQUEIDENTIFIER,
+	@DeviceType int,
+	@UserName NVARCHAR(MAX),
+	@DeviceName NVARCHAR(500),
+	@AccountID INT,
+	@ItemID INT,
+	@Info NVARCHAR(MAX),
+	@FirstHeartbeat bit
+)
+AS
+
+
+EXEC OpenCYNEDEXKey
+
+IF EXISTS (SELECT * FROM Device with (NOLOCK) WHERE Guid = @DeviceGuid)
+BEGIN
+	IF @FirstHeartbeat=0 AND EXISTS(SELECT * FROM Device with (NOLOCK) WHERE Guid = @DeviceGuid AND Deleted=1)
+	BEGIN
+		SELECT -3703;
+		RETURN;
+	END
+	UPDATE Device
+	SET [Name] = @DeviceName,	
+		[LastHeartbeat] = GETDATE(),
+		ItemID = isnull(ItemID, @ItemID),
+		[Info] = CASE WHEN @Info IS NULL THEN Info ELSE dbo.NewBigFieldEncrypt(@Info) END,
+		DeviceType=ISNULL(@DeviceType, 0),
+		Deleted = CASE WHEN @FirstHeartbeat=1 THEN 0 ELSE Deleted END
+	WHERE [Guid] = @DeviceGuid
+END
+ELSE
+	INSERT INTO Device
+	(
+		[Guid],
+		Name,
+		LastHeartbeat,
+		ItemID,
+		Info,
+		DeviceType
+	)
+	VALUES
+	(
+		@DeviceGuid,
+		@DeviceName,
+		GETDATE(),
+		@ItemID,
+		dbo.NewBigFieldEncrypt(@Info),
+		ISNULL(@DeviceType, 0)
+	)
+	
+DECLARE @DeviceId INT 
+SELECT @DeviceId=Id FROM Device WHERE Guid = @DeviceGuid
+
+IF (@AccountID = 0)
+	SET @AccountID=NULL;
+
+IF EXISTS (SELECT * FROM DeviceUsers with (NOLOCK) WHERE Guid = @UserGuid)
+	UPDATE DeviceUsers
+	SET [Name] = @UserName,
+		[AccountID] = @AccountID,		
+		[LastHeartbeat] = GETDATE(),
+		[DeviceId] = @DeviceId
+	WHERE [Guid] = @UserGuid
+ELSE
+	INSERT INTO DeviceUsers
+	(
+		[Guid],
+		Name,
+		AccountID,
+		LastHeartbeat,
+		DeviceId
+	)
+	VALUES
+	(
+		@UserGuid,
+		@UserName,
+		@AccountID,
+		GETDATE(),
+		@DeviceId
+	)
+
+
+EXEC CloseCYNEDEXKey
+SELECT 0;
+GO
+");
+        }
+
+        /// <summary>
+        /// Forward only.
+        /// </summary>
+        public override void Down()
+        {
+            throw new System.NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,72 @@
+using FluentMigrator;
+
+namespace TalleRex.EnterpriseServer.DataBase.Migrations
+{
+    [Migration(22, "Fix error in Subscriptions Encryption")]
+    public class Migration0022 : Migration
+    {
+        public override void Up()
+        {
+            // Name and Description are encrypted when they are stored, and the key is opened
+            // before the insert. SCOPE_IDENTITY is read before the key is closed, so the id
+            // returned is the new item row.
+            Execute.Sql(@"
+IF EXISTS (SELECT * FROM sys.objects WHERE type = 'P' AND name = 'AddEcInvoiceItem')
+DROP PROCEDURE AddEcInvoiceItem
+GO
+CREATE PROCEDURE [dbo].[AddEcInvoiceItem]
+(
+		@UserId int,
+		@InvoiceId int,
+		@TransactionId int,
+		@Quantity int,
+		@Name nvarchar(256),
+		@Description nvarchar(512),
+		@Amount decimal(18,2),
+		@StartDateTime datetime = NULL,
+		@EndDateTime datetime = NULL,
+		@TaxCode nvarchar(10)
+)
+AS
+BEGIN
+	EXEC OpenCYNEDEXKey
+
+	INSERT INTO EcInvoiceItems(
+		UserId,
+		InvoiceId,
+		TransactionId,
+		Quantity,
+		Name,
+		Description,
+		Amount,
+		StartDateTime,
+		EndDateTime,
+		TaxCode
+    )
+	VALUES (
+		@UserId,
+		@InvoiceId,
+		@TransactionId,
+		@Quantity,
+		dbo.NewFieldEncrypt(@Name),
+		dbo.NewFieldEncrypt(@Description),
+		@Amount,
+		@StartDateTime,
+		@EndDateTime,
+		@TaxCode
+	)
+
+	DECLARE @Id int
+	SET @Id = SCOPE_IDENTITY()
+	EXEC CloseCYNEDEXKey
+	SELECT @Id
+END
+GO
+");
+        }
+
+        public override void Down()
+        {
+        }
+    }
+}

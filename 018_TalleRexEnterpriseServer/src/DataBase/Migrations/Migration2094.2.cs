@@ -1,0 +1,19 @@
+using FluentMigrator;
+
+namespace TalleRex.EnterpriseServer.Database.Migrations
+{
+    [Migration(2094, "HyperV2019 EditorControl")]
+    public class Migration2094 : Migration
+    {
+        public override void Up()
+        {
+            Execute.Sql(@"
+UPDATE Providers SET EditorControl='HyperV2019' WHERE ProviderName='HyperV2019'
+            ");
+        }
+
+        public override void Down()
+        {
+        }
+    }
+}

@@ -1,0 +1,363 @@
+using FluentMigrator;
+
+namespace TalleRex.EnterpriseServer.Database.Migrations
+{
+    [Migration(2096, "Exclude users from mailchimp sync")]
+    public class Migration2096 : Migration
+    {
+        public override void Up()
+        {
+            Execute.Sql(@"
+ALTER VIEW [dbo].[ExchangeAccountsDecrypted]
+AS
+SELECT   
+	   [AccountID]
+      ,[ItemID]
+      ,[AccountType]
+      ,[AccountName] = dbo.NewFieldDecrypt(AccountName) COLLATE Latin1_General_CI_AS
+      ,[DisplayName] = dbo.NewFieldDecrypt(DisplayName) COLLATE Latin1_General_CI_AS
+      ,[PrimaryEmailAddress] = dbo.NewFieldDecrypt(PrimaryEmailAddress) COLLATE Latin1_General_CI_AS
+      ,[MailEnabledPublicFolder]
+      ,[MailboxManagerActions]
+      ,[SamAccountName] = dbo.NewFieldDecrypt(SamAccountName) COLLATE Latin1_General_CI_AS
+      ,[CreatedDate]
+      ,[MailboxPlanId]
+      ,[SubscriberNumber] = dbo.NewFieldDecrypt(SubscriberNumber) COLLATE Latin1_General_CI_AS
+      ,[UserPrincipalName] = dbo.NewFieldDecrypt(UserPrincipalName) COLLATE Latin1_General_CI_AS
+      ,[ExchangeDisclaimerId]
+      ,[ArchivingMailboxPlanID]
+      ,[EnableArchiving]
+      ,[O365WrongAccount]
+      ,[AccountStatus]
+      ,[LevelID]
+      ,[IsVIP]
+      ,[IsO365Account]
+      ,[IsO365PasswordSynced]
+      ,[JournalingRuleId]
+      ,[OrganizationLocationId]
+      ,[MailboxDeleted]
+      ,[ExcludedFromIUReport]
+      ,[AlternateEmailAddress] = dbo.NewFieldDecrypt(AlternateEmailAddress) COLLATE Latin1_General_CI_AS
+      ,[AzureObjectId]
+      ,[AccountNameHash]
+      ,[PrimaryEmailAddressHash]
+      ,[UserPrincipalNameHash]
+      ,[TwoFactorProvider]
+	  ,[ExcludeFromMailchimpSync]
+FROM dbo.ExchangeAccounts 
+GO
+
+ALTER VIEW [dbo].[ExchangeAccountsDecryptedFull]
+AS
+SELECT
+	E.AccountID
+    ,E.[ItemID]
+    ,E.[AccountType]
+    ,E.[AccountName]
+    ,E.[DisplayName]
+    ,E.[PrimaryEmailAddress]
+    ,E.[MailEnabledPublicFolder]
+    ,E.[MailboxManagerActions]
+    ,E.[SamAccountName]
+    ,E.[CreatedDate]
+    ,E.[MailboxPlanId]
+    ,E.[SubscriberNumber]
+    ,E.[UserPrincipalName]
+    ,E.[ExchangeDisclaimerId]
+    ,E.[ArchivingMailboxPlanID]
+    ,E.[EnableArchiving]
+    ,E.[O365WrongAccount]
+    ,E.[AccountStatus]
+    ,E.[LevelID]
+    ,E.[IsVIP]
+    ,E.[IsO365Account]
+    ,E.[IsO365PasswordSynced]
+    ,E.[JournalingRuleId]
+    ,E.[OrganizationLocationId]
+    ,E.[MailboxDeleted]
+    ,E.[ExcludedFromIUReport]
+    ,E.[AlternateEmailAddress]
+    ,E.[AzureObjectId]
+    ,E.[AccountNameHash]
+    ,E.[PrimaryEmailAddressHash]
+    ,E.[UserPrincipalNameHash]
+    ,E.[TwoFactorProvider]
+    ,E.[ExcludeFromMailchimpSync]
+	,CrmUserId = CRM.CRMUserGUID
+	,IsOCSUser = Cast(CASE WHEN OCS.AccountID is NULL THEN 0 ELSE 1 END as bit)
+	,IsLyncUser = Cast(CASE WHEN Lync.AccountID is NULL THEN 0 ELSE 1 END as bit)
+	,IsBlackBerryUser = Cast(CASE WHEN Berry.AccountID is NULL THEN 0 ELSE 1 END as bit)
+	,IsRDSUser = Cast(CASE WHEN RDS.AccountID is NULL THEN 0 ELSE 1 END as bit)
+	,IsPendingPassword = Cast(CASE WHEN PassReset.AccountID is NULL THEN 0 ELSE 1 END as bit)
+	,OrganizationLocationName = Loc.LocationName
+	,MailboxPlan = P.MailboxPlan
+	,AllowLitigationHold = P.AllowLitigationHold
+	,ArchivingMailboxPlan = AP.MailboxPlan
+FROM ExchangeAccountsDecrypted E
+	LEFT JOIN (Select Distinct AccountId, CRMUserGUID From CRMUsers) CRM ON CRM.AccountID = E.AccountID
+	LEFT JOIN (Select Distinct AccountId From OCSUsers) OCS ON OCS.AccountID = E.AccountID
+	LEFT JOIN (Select Distinct AccountId From LyncUsers) Lync ON Lync.AccountID = E.AccountID
+	LEFT JOIN (Select Distinct AccountId From BlackBerryUsers) Berry ON Berry.AccountID = E.AccountID
+	LEFT JOIN (Select Distinct AccountId From RDSCollectionUsers) RDS ON RDS.AccountID = E.AccountID
+	LEFT JOIN (Select Distinct AccountId From ExchangeAccountPasswordResetState) PassReset ON PassReset.AccountID = E.AccountID
+	LEFT JOIN OrganizationLocations Loc ON Loc.ID = E.OrganizationLocationId
+	LEFT JOIN ExchangeMailboxPlans AS P ON E.MailboxPlanId = P.MailboxPlanId
+	LEFT JOIN ExchangeMailboxPlans AS AP ON E.ArchivingMailboxPlanID = AP.MailboxPlanId
+
+GO
+
+ALTER PROCEDURE [dbo].[GetExchangeAccount] 
+(
+	@ItemID int,
+	@AccountID int
+)
+AS
+EXEC OpenCYNEDEXKey
+
+SELECT
+	E.AccountID,
+	E.ItemID,
+	E.AccountType,
+	E.AccountName,
+	E.DisplayName,
+	E.PrimaryEmailAddress,
+	E.MailEnabledPublicFolder,
+	E.MailboxManagerActions,
+	E.SamAccountName,
+	E.MailboxPlanId,
+	E.MailboxPlan,
+	E.SubscriberNumber,
+	E.UserPrincipalName,
+	E.ArchivingMailboxPlanID, 
+	E.ArchivingMailboxPlan,
+	E.EnableArchiving,
+	E.LevelID,
+	E.IsVIP,
+	E.IsO365Account,
+	E.IsO365PasswordSynced,
+	E.O365WrongAccount,
+	E.OrganizationLocationId,
+	E.AccountStatus,
+	E.ExcludedFromIUReport,
+	E.AlternateEmailAddress,
+	E.AzureObjectId,
+	E.CrmUserId,
+	E.IsOCSUser,
+	E.IsLyncUser,
+	E.IsBlackBerryUser,
+	E.IsRDSUser,
+	E.IsPendingPassword,
+	E.OrganizationLocationName,
+    E.TwoFactorProvider,
+	E.ExcludeFromMailchimpSync
+FROM
+	ExchangeAccountsDecryptedFull AS E
+WHERE
+	(E.ItemID = @ItemID OR @ItemID=0) AND
+	E.AccountID = @AccountID
+RETURN
+
+EXEC CloseCYNEDEXKey
+GO
+
+ALTER PROCEDURE [dbo].[UpdateExchangeAccount] 
+(
+	@AccountID int,
+	@AccountName nvarchar(300),
+	@DisplayName nvarchar(300),
+	@PrimaryEmailAddress nvarchar(300),
+	@AccountType int,
+	@SamAccountName nvarchar(100),
+	@MailEnabledPublicFolder bit,
+	@MailboxManagerActions varchar(200),
+	@MailboxPlanId int,
+	@ArchivingMailboxPlanId int,
+	@SubscriberNumber varchar(32),
+	@EnableArchiving bit,
+	@AccountStatus int,
+	@ExcludedFromIUReport bit,
+	@AlternateEmailAddress nvarchar(300),
+    @TwoFactorProvider nvarchar(128),
+	@ExcludeFromMailchimpSync bit
+)
+AS
+EXEC OpenCYNEDEXKey
+
+BEGIN TRAN	
+IF (@MailboxPlanId = -1) 
+BEGIN
+	SET @MailboxPlanId = NULL
+END
+
+UPDATE ExchangeAccounts SET
+	AccountName = dbo.NewFieldEncrypt(LOWER(@AccountName)),
+	DisplayName = dbo.NewFieldEncrypt(@DisplayName),
+	PrimaryEmailAddress = dbo.NewFieldEncrypt(LOWER(@PrimaryEmailAddress)),
+	MailEnabledPublicFolder = @MailEnabledPublicFolder,
+	MailboxManagerActions = @MailboxManagerActions,	
+	AccountType =@AccountType,
+	SamAccountName = dbo.NewFieldEncrypt(@SamAccountName),
+	MailboxPlanId = @MailboxPlanId,
+	SubscriberNumber = dbo.NewFieldEncrypt(@SubscriberNumber),
+	ArchivingMailboxPlanID = @ArchivingMailboxPlanId,
+	EnableArchiving = @EnableArchiving,
+	AccountStatus = @AccountStatus,
+	ExcludedFromIUReport = @ExcludedFromIUReport,
+	AlternateEmailAddress = dbo.NewFieldEncrypt(@AlternateEmailAddress),
+	AccountNameHash = dbo.CYNEDEXHash(LOWER(@AccountName)),
+	PrimaryEmailAddressHash = dbo.CYNEDEXHash(LOWER(@PrimaryEmailAddress)),
+    TwoFactorProvider=@TwoFactorProvider,
+	ExcludeFromMailchimpSync = case when @ExcludeFromMailchimpSync IS NULL THEN ExcludeFromMailchimpSync ELSE @ExcludeFromMailchimpSync END
+WHERE
+	AccountID = @AccountID
+
+IF (@@ERROR <> 0 )
+	BEGIN
+		ROLLBACK TRANSACTION
+		RETURN -1
+	END
+COMMIT TRAN
+
+EXEC CloseCYNEDEXKey
+RETURN
+GO
+
+ALTER PROCEDURE [dbo].[GetExchangeAccountsPaged]
+(
+	@ActorID int,
+	@ItemID int,
+	@AccountTypes nvarchar(30),
+	@FilterColumn nvarchar(50) = '',
+	@FilterValue nvarchar(50) = '',
+	@SortColumn nvarchar(50),
+	@StartRow int,
+	@MaximumRows int,
+	@Archiving bit,
+	@OrganizationLocationId int 
+)
+AS
+EXEC OpenCYNEDEXKey
+
+DECLARE @PackageID int
+SELECT @PackageID = PackageID FROM ServiceItems
+WHERE ItemID = @ItemID
+
+
+IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+RAISERROR('You are not allowed to access this package', 16, 1)
+
+
+DECLARE @condition nvarchar(700)
+SET @condition = '
+EA.AccountType IN (' + @AccountTypes + ')
+AND EA.ItemID = @ItemID
+'
+
+
+IF EXISTS (SELECT * FROM Users WHERE UserID=@ActorID AND IsPeer=1 AND ISNULL(PeerAllLocations, cast(1 as bit)) = 0)
+	SET @condition = @condition + ' AND (ISNULL(EA.AccountType, -1) NOT IN (1, 7, 11, 3, 8) OR ISNULL(EA.OrganizationLocationId, -1) IN (SELECT LocationId FROM PeerUserLocations WHERE UserId='+ Cast(@ActorID as nvarchar(MAX))+')) ';
+
+IF @FilterColumn <> '' AND @FilterColumn IS NOT NULL
+AND @FilterValue <> '' AND @FilterValue IS NOT NULL
+BEGIN
+	IF @FilterColumn = 'PrimaryEmailAddress' AND @AccountTypes <> '2'
+	BEGIN		
+		SET @condition = @condition + ' AND EA.AccountID IN (SELECT EAEA.AccountID FROM ExchangeAccountEmailAddresses EAEA WHERE EAEA.EmailAddress LIKE @FilterValue)'
+	END
+	ELSE
+	BEGIN		
+		SET @condition = @condition + ' AND ' + @FilterColumn + ' LIKE @FilterValue'
+	END
+END
+
+if @Archiving = 1
+BEGIN
+	SET @condition = @condition + ' AND (EA.ArchivingMailboxPlanId > 0) ' 
+END
+
+if @OrganizationLocationId = 0
+BEGIN		
+	SET @condition = @condition + ' AND (EA.OrganizationLocationId is NULL OR EA.OrganizationLocationId = 0) ' 
+END
+ELSE if @OrganizationLocationId > 0
+BEGIN
+	SET @condition = @condition + ' AND (EA.OrganizationLocationId = ' + Cast(@OrganizationLocationId as nvarchar(MAX)) + ') ' 
+END
+	
+IF @SortColumn IS NULL OR @SortColumn = ''
+SET @SortColumn = 'EA.DisplayName ASC'
+
+DECLARE @joincondition nvarchar(700)
+	SET @joincondition = ', isnull(SSL.Color, ''FFFFFF'') AS Color, CASE WHEN EAF.FolderID IS NULL THEN ''FALSE'' ELSE ''TRUE'' END AS IsExistFolder
+	FROM ExchangeAccountsDecryptedFull AS EA
+	LEFT OUTER JOIN ExchangeAccountFolders AS EAF ON EA.AccountID = EAF.AccountID
+	LEFT OUTER JOIN SupportServiceLevels AS SSL ON EA.LevelID = SSL.LevelID
+	'
+
+DECLARE @sql nvarchar(3500)
+
+set @sql = '
+SELECT COUNT(EA.AccountID) FROM ExchangeAccountsDecryptedFull AS EA
+WHERE ' + @condition + ';
+
+WITH Accounts AS (
+	SELECT ROW_NUMBER() OVER (ORDER BY ' + @SortColumn + ') as Row,
+		EA.AccountID,
+		EA.ItemID,
+		EA.AccountType,
+		EA.AccountName,
+		EA.DisplayName,
+		EA.PrimaryEmailAddress,
+		EA.MailEnabledPublicFolder,
+		EA.MailboxManagerActions,
+		EA.SamAccountName,
+		EA.MailboxPlanId,
+		EA.MailboxPlan,
+		EA.AllowLitigationHold,
+		EA.SubscriberNumber,
+		EA.UserPrincipalName,
+		EA.ArchivingMailboxPlanID, 
+		EA.ArchivingMailboxPlan,
+		EA.EnableArchiving,
+		EA.IsO365Account,
+		EA.IsO365PasswordSynced,
+		EA.LevelID,
+		EA.O365WrongAccount,
+		EA.IsVIP,
+        EA.MailboxDeleted,
+		EA.OrganizationLocationId,
+		EA.AccountStatus,
+		EA.ExcludedFromIUReport,
+		EA.AlternateEmailAddress,
+		EA.AzureObjectId,
+		EA.CrmUserId,
+		EA.IsOCSUser,
+		EA.IsLyncUser,
+		EA.IsBlackBerryUser,
+		EA.IsRDSUser,
+		EA.IsPendingPassword,
+		EA.OrganizationLocationName,
+		EA.ExcludeFromMailchimpSync
+	' + @joincondition +
+	' WHERE ' + @condition + '
+)
+
+SELECT * FROM Accounts
+WHERE Row BETWEEN @StartRow + 1 and @StartRow + @MaximumRows
+'
+
+print @sql
+
+exec sp_executesql @sql, N'@ItemID int, @StartRow int, @MaximumRows int, @FilterValue nvarchar(50)',
+@ItemID, @StartRow, @MaximumRows, @FilterValue
+
+EXEC CloseCYNEDEXKey
+RETURN
+GO");
+        }
+
+        public override void Down()
+        {
+        }
+    }
+}

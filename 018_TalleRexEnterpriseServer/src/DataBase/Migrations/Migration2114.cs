@@ -1,0 +1,50 @@
+using System;
+using FluentMigrator;
+
+namespace TalleRex.EnterpriseServer.DataBase.Migrations
+{
+    [Migration(2114, "Pending Password reset report fix")]
+    public class Migration2114 : Migration
+    {
+        public override void Up()
+        {
+            Execute.Sql(@"
+IF EXISTS (SELECT * FROM sys.objects WHERE type = 'P' AND name = 'GetExchangeAccountsWithPasswordResetStates')
+DROP PROCEDURE GetExchangeAccountsWithPasswordResetStates
+GO
+
+CREATE PROCEDURE [dbo].[GetExchangeAccountsWithPasswordResetStates] 
+AS
+EXEC OpenCYNEDEXKey
+
+SELECT
+	E.ItemID AS OrganizationItemId,
+	SI.ItemName AS OrganizationName,
+	E.AccountID,
+	E.AccountName,
+	E.DisplayName,
+	E.PrimaryEmailAddress,
+	E.UserPrincipalName,
+	EAPRS.[Address],
+	EAPRS.LastReminderTime,
+	EAPRS.NotifyAfter,
+	EAPRS.NumberOfReminders,
+	EAPRS.ResetReason,
+	EAPRS.RestoreType
+FROM ExchangeAccountsDecrypted AS E
+	JOIN ExchangeAccountPasswordResetState AS EAPRS ON E.AccountID = EAPRS.AccountID
+	JOIN ServiceItems AS SI ON E.ItemID = SI.ItemID
+WHERE E.AccountType <> 11
+
+EXEC CloseCYNEDEXKey
+RETURN
+GO
+");
+        }
+
+        public override void Down()
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,103 @@
+using System;
+using FluentMigrator;
+
+namespace TalleRex.EnterpriseServer.DataBase.Migrations
+{
+    [Migration(2118, "GetRDSLocalAdminsPaged updated")]
+    public class Migration2118 : Migration
+    {
+        public override void Down() => throw new NotImplementedException();
+
+        public override void Up()
+        {
+            Execute.Sql(@"
+IF EXISTS (SELECT * FROM sys.objects WHERE type = 'P' AND name = 'GetRDSLocalAdminsPaged')
+DROP PROCEDURE GetRDSLocalAdminsPaged
+GO
+
+CREATE PROCEDURE [dbo].[GetRDSLocalAdminsPaged]
+(
+	@FilterColumn nvarchar(50) = '',
+	@FilterValue nvarchar(50) = '',
+	@RDSCollectionId int,	
+	@SortColumn nvarchar(50),
+	@StartRow int,
+	@MaximumRows int
+)
+AS
+
+EXEC OpenCYNEDEXKey
+DECLARE @sql nvarchar(2000)
+
+SET @sql = '
+
+DECLARE @EndRow int
+SET @EndRow = @StartRow + @MaximumRows
+
+DECLARE @RDSUser TABLE
+(
+	ItemPosition int IDENTITY(0,1),
+	AccountId int
+)
+INSERT INTO @RDSUser (AccountId)
+SELECT
+	S.AccountId
+FROM RDSCollectionUsers AS S
+WHERE 
+	((((@RDSCollectionId is Null AND S.RDSCollectionId is null))
+		or (@RDSCollectionId is not Null AND S.RDSCollectionId = @RDSCollectionId)))
+		AND (AdminMarkedForDeletion IS NULL OR AdminMarkedForDeletion = 0) AND AdminNewRecord = 1;
+INSERT INTO @RDSUser (AccountId)
+SELECT
+	S.AccountId
+FROM RDSCollectionUsers AS S
+WHERE IsLocalAdmin = 1 AND
+	((((@RDSCollectionId is Null AND S.RDSCollectionId is null))
+		or (@RDSCollectionId is not Null AND S.RDSCollectionId = @RDSCollectionId)))
+		AND (AdminMarkedForDeletion IS NULL OR AdminMarkedForDeletion = 0) AND (AdminNewRecord IS NULL OR AdminNewRecord = 0)'	
+	
+DECLARE @condition nvarchar(2000)
+SET @condition = ''
+IF @FilterColumn <> '' AND @FilterValue <> ''
+SET @condition = ' WHERE ' + @FilterColumn + ' LIKE @FilterValue '
+
+IF @SortColumn IS NULL OR @SortColumn = ''
+SET @SortColumn = 'DisplayName ASC'
+
+SET @sql = @sql + ' SELECT COUNT(AccountId) FROM @RDSUser;
+WITH Accounts AS (
+	  SELECT ROW_NUMBER() OVER (ORDER BY ' + @SortColumn + ') as Row,
+	  E.[AccountID],
+	  [ItemID],
+	  [AccountType],
+	  [AccountName],
+	  [DisplayName],
+	  [PrimaryEmailAddress],
+	  [MailEnabledPublicFolder],
+	  [MailboxManagerActions],
+	  [SamAccountName],
+	  [CreatedDate],
+	  [MailboxPlanId],
+	  [SubscriberNumber],
+	  [UserPrincipalName],
+	  [ExchangeDisclaimerId],
+	  [ArchivingMailboxPlanID],
+	  [EnableArchiving],
+	  [LevelID],
+	  [IsVIP]
+	FROM ExchangeAccountsDecrypted E
+	INNER JOIN @RDSUser R ON R.AccountId = E.AccountId'	+ @condition + ')
+SELECT * FROM Accounts
+WHERE Row BETWEEN @StartRow + 1 and @StartRow + @MaximumRows
+'
+	
+exec sp_executesql @sql, N'@StartRow int, @MaximumRows int,  @FilterValue nvarchar(50),  @RDSCollectionID int',
+@StartRow, @MaximumRows,  @FilterValue,  @RDSCollectionID 
+EXEC CloseCYNEDEXKey
+
+RETURN
+GO
+");
+        }
+    }
+}

@@ -1,0 +1,91 @@
+using FluentMigrator;
+
+namespace TalleRex.EnterpriseServer.DataBase.Migrations
+{
+	/// <summary>
+	/// Replaces HasDocumentationAccess so a peer's open access grant can be limited by
+	/// ViewAvaialbleHours counted from SettedAccessAvailable.
+	/// </summary>
+	[Migration(3317, "#8158: HasDocumentationAccess - ViewAvailableHours check added")]
+	public class Migration3317 : Migration
+	{
+		public override void Up()
+		{
+			// The function is dropped first because CREATE FUNCTION fails if it already exists.
+			// For a peer, -1 hours means no time limit. A positive value, for example 24, allows
+			// access while DATEDIFF in hours is 24 or less. When both columns are null, access
+			// lasts one calendar month from UpdatedDate.
+			Execute.Sql(@"IF EXISTS (SELECT * FROM sys.objects WHERE type = 'FN' AND name = 'HasDocumentationAccess')
+DROP FUNCTION [dbo].[HasDocumentationAccess]
+GO
+
+SET ANSI_NULLS ON
+GO
+
+SET QUOTED_IDENTIFIER ON
+GO
+
+CREATE FUNCTION [dbo].[HasDocumentationAccess]
+(
+	@ActorID int,
+	@LinkedItemType int,
+	@LinkedItemId int
+)
+RETURNS BIT
+AS
+BEGIN
+	DECLARE @IsPrivate BIT;
+	DECLARE @IsPeer BIT;
+	DECLARE @OwnerID INT;
+	DECLARE @PeerID INT;
+
+	SELECT @IsPeer = IsPeer, @PeerID = UserID, @OwnerID = OwnerID FROM Users WHERE UserID = @ActorId
+
+	IF @IsPeer = 1 SET @ActorId = @OwnerID;
+
+	SELECT @IsPrivate = 
+		CASE @LinkedItemType
+			WHEN 1 THEN (SELECT n.IsPrivate FROM [dbo].[Notes] n INNER JOIN dbo.UsersTree(@ActorId, 1) as UsersTree ON N.UserId = UsersTree.UserId WHERE n.ID = @LinkedItemId)
+			WHEN 2 THEN (SELECT n.IsPrivate FROM [dbo].[Passwords] n INNER JOIN dbo.UsersTree(@ActorId, 1) as UsersTree ON N.UserId = UsersTree.UserId WHERE n.ID = @LinkedItemId)
+			WHEN 4 THEN (SELECT n.IsPrivate FROM [dbo].[GalleryAlbum] n INNER JOIN dbo.UsersTree(@ActorId, 1) as UsersTree ON N.UserId = UsersTree.UserId WHERE n.ID = @LinkedItemId)
+			WHEN 5 THEN (SELECT n.IsPrivate FROM [dbo].[Certificates] n INNER JOIN dbo.UsersTree(@ActorId, 1) as UsersTree ON N.UserId = UsersTree.UserId WHERE n.ID = @LinkedItemId)
+		ELSE NULL --Unexpected LinkedItemType
+	END
+	IF @IsPrivate IS NULL RETURN 0; -- Item is not found or unexpected LinkedItemType
+
+    IF @IsPeer = 1 AND @IsPrivate = 1
+	BEGIN
+		IF dbo.CheckIsUserDocumentationAuthorizerPeer(@PeerID) = 0 AND
+			NOT EXISTS 
+			(
+			 SELECT [ID] FROM [dbo].[AccessItems]
+			 WHERE [LinkedItemId] = @LinkedItemId
+			 AND [LinkedItemType] = @LinkedItemType
+			 AND [AccessStatus] = 2 -- AccessStatus Open
+			 AND [AccessUserId] = @PeerID
+			 AND 
+				(
+				 (ViewAvaialbleHours IS NOT NULL AND SettedAccessAvailable IS NOT NULL AND (ViewAvaialbleHours = -1 OR (ViewAvaialbleHours > 0 AND DATEDIFF(hour, SettedAccessAvailable, GETUTCDATE()) <= ViewAvaialbleHours)))
+				 OR
+				 (ViewAvaialbleHours IS NULL AND SettedAccessAvailable IS NULL AND DATEDIFF(hour, UpdatedDate, GETUTCDATE()) <= DATEDIFF(hour, UpdatedDate, DATEADD(month, 1, UpdatedDate)))
+				)
+			)
+		BEGIN
+			RETURN 0; -- Peer has no access
+		END
+	END
+
+	RETURN 1;
+END
+GO
+");
+		}
+
+		/// <summary>
+		/// Empty, so rolling back leaves the new function body in place.
+		/// </summary>
+		public override void Down()
+		{
+		}
+	}
+}

@@ -1,0 +1,31 @@
+using FluentMigrator;
+
+namespace TalleRex.EnterpriseServer.DataBase.Migrations
+{
+    /// <summary>
+    /// Creates three tables for per-field compliance values: column definitions, the current value
+    /// per organization and column, and a history of changes.
+    /// </summary>
+    [Migration(4635, "#13699. Security Compliance Report. Persist Per-Field Values. Change History. Column Descriptions")]
+    public class Migration4635 : Migration
+    {
+        public override void Up()
+        {
+            // Each table is guarded by an existence check, so rerunning only creates what is
+            // missing. The unique name index is filtered to active columns, so a retired name can
+            // be reused once its row has IsActive = 0. Values are unique per ItemId and ColumnId,
+            // so a second write for the same pair must update rather than insert. Both value
+            // tables cascade on delete from the organization and from the column definition, so
+            // removing either also removes its current values and history. OldValue is NOT NULL,
+            // so the first recorded change needs a non-null placeholder.
+            Execute.Sql("IF NOT EXISTS(SELECT * FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA = 'dbo' AND TABLE_NAME = 'SecurityComplianceDataColumn')\r\nBEGIN\r\n\tCREATE TABLE [dbo].[SecurityComplianceDataColumn](\r\n\t\t[Id] [int] IDENTITY(1,1) NOT NULL,\r\n\t\t[Name] [nvarchar](256) NOT NULL,\r\n\t\t[ShortDescription] [nvarchar](512) NULL,\r\n\t\t[LongDescription] [nvarchar](max) NULL,\r\n\t\t[CreatedDate] [datetime] NOT NULL,\r\n\t\t[UpdatedDate] [datetime] NULL,\r\n\t\t[IsActive] [bit] NOT NULL,\r\n\t CONSTRAINT [PK_SecurityComplianceDataColumn] PRIMARY KEY CLUSTERED \r\n\t(\r\n\t\t[Id] ASC\r\n\t)WITH (PAD_INDEX = OFF, STATISTICS_NORECOMPUTE = OFF, IGNORE_DUP_KEY = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON) ON [PRIMARY]\r\n\t) ON [PRIMARY]\r\n\r\n\tALTER TABLE [dbo].[SecurityComplianceDataColumn] ADD  CONSTRAINT [DF_SecurityComplianceDataColumn_CreatedDate]  DEFAULT (getdate()) FOR [CreatedDate]\r\n\r\n\tALTER TABLE [dbo].[SecurityComplianceDataColumn] ADD  CONSTRAINT [DF_SecurityComplianceDataColumn_IsActive]  DEFAULT ((1)) FOR [IsActive]\r\n\r\n\tCREATE UNIQUE INDEX UX_SecurityComplianceDataColumn_Name_Active\r\n\tON dbo.SecurityComplianceDataColumn (Name)\r\n\tWHERE IsActive = 1\r\nEND\r\nGO\r\n\r\nIF NOT EXISTS(SELECT * FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA = 'dbo' AND TABLE_NAME = 'SecurityComplianceDataColumnValue')\r\nBEGIN\r\n\tCREATE TABLE [dbo].[SecurityComplianceDataColumnValue](\r\n\t\t[Id] [int] IDENTITY(1,1) NOT NULL,\r\n\t\t[ItemId] [int] NOT NULL,\r\n\t\t[ColumnId] [int] NOT NULL,\r\n\t\t[Value] [nvarchar](max) NOT NULL,\r\n\t\t[CreatedDate] [datetime] NOT NULL,\r\n\t\t[UpdatedDate] [datetime] NULL,\r\n\t CONSTRAINT [PK_SecurityComplianceDataColumnValue] PRIMARY KEY CLUSTERED \r\n\t(\r\n\t\t[Id] ASC\r\n\t)WITH (PAD_INDEX = OFF, STATISTICS_NORECOMPUTE = OFF, IGNORE_DUP_KEY = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON) ON [PRIMARY],\r\n\t CONSTRAINT [UQ_SecurityComplianceDataColumnValue] UNIQUE NONCLUSTERED \r\n\t(\r\n\t\t[ItemId] ASC,\r\n\t\t[ColumnId] ASC\r\n\t)WITH (PAD_INDEX = OFF, STATISTICS_NORECOMPUTE = OFF, IGNORE_DUP_KEY = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON) ON [PRIMARY]\r\n\t) ON [PRIMARY] TEXTIMAGE_ON [PRIMARY]\r\n\r\n\tALTER TABLE [dbo].[SecurityComplianceDataColumnValue] ADD  CONSTRAINT [DF_SecurityComplianceDataColumnValue_CreatedDate]  DEFAULT (getdate()) FOR [CreatedDate]\r\n\r\n\tALTER TABLE [dbo].[SecurityComplianceDataColumnValue]  WITH CHECK ADD  CONSTRAINT [FK_SecurityComplianceDataColumnValue_ExchangeOrganizations] FOREIGN KEY([ItemId])\r\n\tREFERENCES [dbo].[ExchangeOrganizations] ([ItemID])\r\n\tON DELETE CASCADE\r\n\r\n\tALTER TABLE [dbo].[SecurityComplianceDataColumnValue] CHECK CONSTRAINT [FK_SecurityComplianceDataColumnValue_ExchangeOrganizations]\r\n\r\n\tALTER TABLE [dbo].[SecurityComplianceDataColumnValue]  WITH CHECK ADD  CONSTRAINT [FK_SecurityComplianceDataColumnValue_SecurityComplianceDataColumn] FOREIGN KEY([ColumnId])\r\n\tREFERENCES [dbo].[SecurityComplianceDataColumn] ([Id])\r\n\tON DELETE CASCADE\r\n\r\n\tALTER TABLE [dbo].[SecurityComplianceDataColumnValue] CHECK CONSTRAINT [FK_SecurityComplianceDataColumnValue_SecurityComplianceDataColumn]\r\nEND\r\nGO\r\n\r\nIF NOT EXISTS(SELECT * FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA = 'dbo' AND TABLE_NAME = 'SecurityComplianceDataColumnValueHistory')\r\nBEGIN\r\n\tCREATE TABLE [dbo].[SecurityComplianceDataColumnValueHistory](\r\n\t\t[Id] [int] IDENTITY(1,1) NOT NULL,\r\n\t\t[ItemId] [int] NOT NULL,\r\n\t\t[ColumnId] [int] NOT NULL,\r\n\t\t[NewValue] [nvarchar](max) NOT NULL,\r\n\t\t[OldValue] [nvarchar](max) NOT NULL,\r\n\t\t[CreatedDate] [datetime] NOT NULL,\r\n\t CONSTRAINT [PK_SecurityComplianceDataColumnValueHistory] PRIMARY KEY CLUSTERED \r\n\t(\r\n\t\t[Id] ASC\r\n\t)WITH (PAD_INDEX = OFF, STATISTICS_NORECOMPUTE = OFF, IGNORE_DUP_KEY = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON) ON [PRIMARY]\r\n\t) ON [PRIMARY] TEXTIMAGE_ON [PRIMARY]\r\n\r\n\tALTER TABLE [dbo].[SecurityComplianceDataColumnValueHistory]  WITH CHECK ADD  CONSTRAINT [FK_SecurityComplianceDataColumnValueHistory_ExchangeOrganizations] FOREIGN KEY([ItemId])\r\n\tREFERENCES [dbo].[ExchangeOrganizations] ([ItemID])\r\n\tON DELETE CASCADE\r\n\r\n\tALTER TABLE [dbo].[SecurityComplianceDataColumnValueHistory] CHECK CONSTRAINT [FK_SecurityComplianceDataColumnValueHistory_ExchangeOrganizations]\r\n\r\n\tALTER TABLE [dbo].[SecurityComplianceDataColumnValueHistory]  WITH CHECK ADD  CONSTRAINT [FK_SecurityComplianceDataColumnValueHistory_SecurityComplianceDataColumn] FOREIGN KEY([ColumnId])\r\n\tREFERENCES [dbo].[SecurityComplianceDataColumn] ([Id])\r\n\tON DELETE CASCADE\r\n\r\n\tALTER TABLE [dbo].[SecurityComplianceDataColumnValueHistory] CHECK CONSTRAINT [FK_SecurityComplianceDataColumnValueHistory_SecurityComplianceDataColumn]\r\nEND\r\nGO");
+        }
+
+        /// <summary>
+        /// Intentionally empty; rolling back leaves the tables and their data in place.
+        /// </summary>
+        public override void Down()
+        {
+        }
+    }
+}

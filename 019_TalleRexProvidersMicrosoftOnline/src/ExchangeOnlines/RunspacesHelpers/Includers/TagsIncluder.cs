@@ -1,0 +1,32 @@
+using System.Linq;
+using TalleRex.Providers.Common;
+using TalleRex.Providers.Common.Runspace.Actions.Includers;
+using TalleRex.Providers.Common.Runspace.Commands;
+using TalleRex.Providers.ExchangeOnlineServices.Retentions;
+
+namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines.RunspacesHelpers.Includers
+{
+    public class TagsIncluder : RunspacePropertyIncluderBase
+    {
+        private readonly IRunspaceExecutor _executor;
+
+        public TagsIncluder(IRunspaceExecutor executor)
+        {
+            this._executor = executor;
+        }
+
+        /// <summary>
+        /// Looks up one retention policy tag by identity, using the value's ToString(), so value
+        /// must not be null.
+        /// </summary>
+        protected override object GetSingle(object value)
+        {
+            var command = new EoRunspaceCommand("Get-RetentionPolicyTag").AddIdentity(value.ToString());
+
+            // Only the first match is kept; when no tag matches, null is returned.
+            var tag = this._executor.Execute<ExchangeOnlineRetentionPolicyTag>(command).FirstOrDefault();
+
+            return tag;
+        }
+    }
+}

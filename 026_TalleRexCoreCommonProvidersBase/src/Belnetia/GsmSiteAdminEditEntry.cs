@@ -1,0 +1,11 @@
+namespace TalleRex.Core.Common.Providers.Base.Belnetia
+{
+	/// <summary>
+	/// Pairs a user ID with the access level to apply on a site.
+	/// </summary>
+	public class GsmSiteAdminEditEntry
+	{
+		public string UserId { get; set; }
+		public int AccessLevel { get; set; }
+	}
+}

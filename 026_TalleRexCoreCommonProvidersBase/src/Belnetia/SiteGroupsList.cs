@@ -1,0 +1,11 @@
+namespace TalleRex.Core.Common.Providers.Base.Belnetia
+{
+	/// <summary>
+	/// TotalCount is set independently of Groups, so the two may differ.
+	/// </summary>
+	public class SiteGroupsList
+	{
+		public int TotalCount { get; set; }
+		public SiteGroup[] Groups { get; set; }
+	}
+}

@@ -1,0 +1,12 @@
+namespace TalleRex.Core.Common.Providers.Base.Belnetia
+{
+	/// <summary>
+	/// Public fields, not properties. Policies stays null until assigned.
+	/// </summary>
+	public class SitePoliciesList
+	{
+		public int TotalCount;
+		public bool Deleted;
+		public SitePolicy[] Policies;
+	}
+}

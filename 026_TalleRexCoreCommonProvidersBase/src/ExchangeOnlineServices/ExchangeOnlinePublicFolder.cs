@@ -1,0 +1,35 @@
+using TalleRex.Core.Common.Attributes;
+using TalleRex.Core.Common.Runspace.Getters;
+
+namespace TalleRex.Core.Common.Providers.Base.ExchangeOnlineServices
+{
+    /// <summary>
+    /// Represents a Microsoft Exchange public folder.
+    /// </summary>
+    public class ExchangeOnlinePublicFolder
+    {
+        /// <summary>
+        /// Gets or sets the name of the public folder.
+        /// </summary>
+        [PsObjectProperty()]
+        public string Name { get; set; }
+
+        /// <summary>
+        /// Gets or sets the identity of the public folder.
+        /// </summary>
+        [PsObjectProperty()]
+        public string Identity { get; set; }
+
+        /// <summary>
+        /// Gets or sets the mail enabled.
+        /// </summary>
+        [PsObjectProperty()]
+        public bool MailEnabled { get; set; }
+
+        /// <summary>
+        /// Gets or sets the name Mail recipient guid.
+        /// </summary>
+        [PsObjectProperty( GetterType = typeof( PsObjectToStringPropertyGetter ), Name = "MailRecipientGuid" )]
+        public string MailRecipientGuid { get; set; }
+    }
+}

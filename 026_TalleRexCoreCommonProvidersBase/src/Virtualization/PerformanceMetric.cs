@@ -1,0 +1,20 @@
+using System;
+
+namespace TalleRex.Core.Common.Providers.Base.Virtualization
+{
+    /// <summary>
+    /// Represents a performance metric.
+    /// </summary>
+    public class PerformanceMetric
+    {
+        /// <summary>
+        /// Date of measurement, UTC.
+        /// </summary>
+        public System.DateTime Date { get; set; }
+
+        /// <summary>
+        /// Value of metric.
+        /// </summary>
+        public decimal Value { get; set; }
+    }
+}

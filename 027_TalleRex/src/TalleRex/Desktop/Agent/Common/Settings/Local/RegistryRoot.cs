@@ -1,0 +1,11 @@
+namespace TalleRex.Desktop.Agent.Common.Settings.Local
+{
+    /// <summary>
+    /// Chooses the machine-wide or the per-user registry hive.
+    /// </summary>
+    public enum RegistryRoot
+    {
+        Hklm,
+        Hkcu
+    }
+}

@@ -1,0 +1,1820 @@
+namespace TalleRex.Providers.Mail.SM10 {
+    using System.Diagnostics;
+    using System.Web.Services;
+    using System.ComponentModel;
+    using System.Web.Services.Protocols;
+    using System;
+    using System.Xml.Serialization;
+    
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.0.30319.1")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Web.Services.WebServiceBindingAttribute(Name="svcDomainAdminSoap", Namespace="http://tempuri.org/")]
+    public class svcDomainAdmin : System.Web.Services.Protocols.SoapHttpClientProtocol {
+        
+        private System.Threading.SendOrPostCallback AddDomainOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback AddDomainExOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback UpdateDomainNameAndPathOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback GenerateDomainKeysCertOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback GetDomainKeysCertOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback RenameDomainOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback ReloadDomainOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback UpdateDomainOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback GetRequestedDomainDefaultsOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback GetRequestedDomainSettingsOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback SetRequestedDomainDefaultsOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback SetRequestedDomainSettingsOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback DeleteDomainOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback GetAllDomainsOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback GetDomainCountsOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback GetAllDomainAliasesOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback GetDomainUsersOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback GetDomainStatisticsOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback GetAllDomainStatisticsOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback GetPrimaryDomainAdminOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback SetPrimaryDomainAdminOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback GetDomainDefaultsOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback DisableDomainOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback EnableDomainOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback GetDomainInfoOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback GetDomainSettingsOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback GetDomainForwardingOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback GetDomainForwardingBlockOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback GetDomainForwardingBlockByTargetAddressOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback SetDomainForwardingBlockOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback SetDomainForwardingBlockByTargetAddressOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback AddDomainForwardingBlockOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback DeleteDomainForwardingBlockOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback DeleteDomainForwardBlockByTargetAddressOperationCompleted;
+        
+        private System.Threading.SendOrPostCallback SetDomainArchiveRuleOperationCompleted;
+        
+        public svcDomainAdmin() {
+            this.Url = "http://127.0.0.1:9998/Services/svcDomainAdmin.asmx";
+        }
+        
+        public event AddDomainCompletedEventHandler AddDomainCompleted;
+        
+        public event AddDomainExCompletedEventHandler AddDomainExCompleted;
+        
+        public event UpdateDomainNameAndPathCompletedEventHandler UpdateDomainNameAndPathCompleted;
+        
+        public event GenerateDomainKeysCertCompletedEventHandler GenerateDomainKeysCertCompleted;
+        
+        public event GetDomainKeysCertCompletedEventHandler GetDomainKeysCertCompleted;
+        
+        public event RenameDomainCompletedEventHandler RenameDomainCompleted;
+        
+        public event ReloadDomainCompletedEventHandler ReloadDomainCompleted;
+        
+        public event UpdateDomainCompletedEventHandler UpdateDomainCompleted;
+        
+        public event GetRequestedDomainDefaultsCompletedEventHandler GetRequestedDomainDefaultsCompleted;
+        
+        public event GetRequestedDomainSettingsCompletedEventHandler GetRequestedDomainSettingsCompleted;
+        
+        public event SetRequestedDomainDefaultsCompletedEventHandler SetRequestedDomainDefaultsCompleted;
+        
+        public event SetRequestedDomainSettingsCompletedEventHandler SetRequestedDomainSettingsCompleted;
+        
+        public event DeleteDomainCompletedEventHandler DeleteDomainCompleted;
+        
+        public event GetAllDomainsCompletedEventHandler GetAllDomainsCompleted;
+        
+        public event GetDomainCountsCompletedEventHandler GetDomainCountsCompleted;
+        
+        public event GetAllDomainAliasesCompletedEventHandler GetAllDomainAliasesCompleted;
+        
+        public event GetDomainUsersCompletedEventHandler GetDomainUsersCompleted;
+        
+        public event GetDomainStatisticsCompletedEventHandler GetDomainStatisticsCompleted;
+        
+        public event GetAllDomainStatisticsCompletedEventHandler GetAllDomainStatisticsCompleted;
+        
+        public event GetPrimaryDomainAdminCompletedEventHandler GetPrimaryDomainAdminCompleted;
+        
+        public event SetPrimaryDomainAdminCompletedEventHandler SetPrimaryDomainAdminCompleted;
+        
+        public event GetDomainDefaultsCompletedEventHandler GetDomainDefaultsCompleted;
+        
+        public event DisableDomainCompletedEventHandler DisableDomainCompleted;
+        
+        public event EnableDomainCompletedEventHandler EnableDomainCompleted;
+        
+        public event GetDomainInfoCompletedEventHandler GetDomainInfoCompleted;
+        
+        public event GetDomainSettingsCompletedEventHandler GetDomainSettingsCompleted;
+        
+        public event GetDomainForwardingCompletedEventHandler GetDomainForwardingCompleted;
+        
+        public event GetDomainForwardingBlockCompletedEventHandler GetDomainForwardingBlockCompleted;
+        
+        public event GetDomainForwardingBlockByTargetAddressCompletedEventHandler GetDomainForwardingBlockByTargetAddressCompleted;
+        
+        public event SetDomainForwardingBlockCompletedEventHandler SetDomainForwardingBlockCompleted;
+        
+        public event SetDomainForwardingBlockByTargetAddressCompletedEventHandler SetDomainForwardingBlockByTargetAddressCompleted;
+        
+        public event AddDomainForwardingBlockCompletedEventHandler AddDomainForwardingBlockCompleted;
+        
+        public event DeleteDomainForwardingBlockCompletedEventHandler DeleteDomainForwardingBlockCompleted;
+        
+        public event DeleteDomainForwardBlockByTargetAddressCompletedEventHandler DeleteDomainForwardBlockByTargetAddressCompleted;
+        
+        public event SetDomainArchiveRuleCompletedEventHandler SetDomainArchiveRuleCompleted;
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/AddDomain", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public GenericResult AddDomain(string AuthUserName, string AuthPassword, string DomainName, string Path, string PrimaryDomainAdminUserName, string PrimaryDomainAdminPassword, string PrimaryDomainAdminFirstName, string PrimaryDomainAdminLastName, string IP, int ImapPort, int PopPort, int SmtpPort, int MaxAliases, int MaxDomainSizeInMB, int MaxDomainUsers, int MaxMailboxSizeInMB, int MaxMessageSize, int MaxRecipients, int MaxDomainAliases, int MaxLists, bool ShowDomainAliasMenu, bool ShowContentFilteringMenu, bool ShowSpamMenu, bool ShowStatsMenu, bool RequireSmtpAuthentication, bool ShowListMenu, string ListCommandAddress) {
+            object[] results = this.Invoke("AddDomain", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        Path,
+                        PrimaryDomainAdminUserName,
+                        PrimaryDomainAdminPassword,
+                        PrimaryDomainAdminFirstName,
+                        PrimaryDomainAdminLastName,
+                        IP,
+                        ImapPort,
+                        PopPort,
+                        SmtpPort,
+                        MaxAliases,
+                        MaxDomainSizeInMB,
+                        MaxDomainUsers,
+                        MaxMailboxSizeInMB,
+                        MaxMessageSize,
+                        MaxRecipients,
+                        MaxDomainAliases,
+                        MaxLists,
+                        ShowDomainAliasMenu,
+                        ShowContentFilteringMenu,
+                        ShowSpamMenu,
+                        ShowStatsMenu,
+                        RequireSmtpAuthentication,
+                        ShowListMenu,
+                        ListCommandAddress});
+            return ((GenericResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginAddDomain(string AuthUserName, string AuthPassword, string DomainName, string Path, string PrimaryDomainAdminUserName, string PrimaryDomainAdminPassword, string PrimaryDomainAdminFirstName, string PrimaryDomainAdminLastName, string IP, int ImapPort, int PopPort, int SmtpPort, int MaxAliases, int MaxDomainSizeInMB, int MaxDomainUsers, int MaxMailboxSizeInMB, int MaxMessageSize, int MaxRecipients, int MaxDomainAliases, int MaxLists, bool ShowDomainAliasMenu, bool ShowContentFilteringMenu, bool ShowSpamMenu, bool ShowStatsMenu, bool RequireSmtpAuthentication, bool ShowListMenu, string ListCommandAddress, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("AddDomain", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        Path,
+                        PrimaryDomainAdminUserName,
+                        PrimaryDomainAdminPassword,
+                        PrimaryDomainAdminFirstName,
+                        PrimaryDomainAdminLastName,
+                        IP,
+                        ImapPort,
+                        PopPort,
+                        SmtpPort,
+                        MaxAliases,
+                        MaxDomainSizeInMB,
+                        MaxDomainUsers,
+                        MaxMailboxSizeInMB,
+                        MaxMessageSize,
+                        MaxRecipients,
+                        MaxDomainAliases,
+                        MaxLists,
+                        ShowDomainAliasMenu,
+                        ShowContentFilteringMenu,
+                        ShowSpamMenu,
+                        ShowStatsMenu,
+                        RequireSmtpAuthentication,
+                        ShowListMenu,
+                        ListCommandAddress}, callback, asyncState);
+        }
+        
+        public GenericResult EndAddDomain(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((GenericResult)(results[0]));
+        }
+        
+        public void AddDomainAsync(string AuthUserName, string AuthPassword, string DomainName, string Path, string PrimaryDomainAdminUserName, string PrimaryDomainAdminPassword, string PrimaryDomainAdminFirstName, string PrimaryDomainAdminLastName, string IP, int ImapPort, int PopPort, int SmtpPort, int MaxAliases, int MaxDomainSizeInMB, int MaxDomainUsers, int MaxMailboxSizeInMB, int MaxMessageSize, int MaxRecipients, int MaxDomainAliases, int MaxLists, bool ShowDomainAliasMenu, bool ShowContentFilteringMenu, bool ShowSpamMenu, bool ShowStatsMenu, bool RequireSmtpAuthentication, bool ShowListMenu, string ListCommandAddress) {
+            this.AddDomainAsync(AuthUserName, AuthPassword, DomainName, Path, PrimaryDomainAdminUserName, PrimaryDomainAdminPassword, PrimaryDomainAdminFirstName, PrimaryDomainAdminLastName, IP, ImapPort, PopPort, SmtpPort, MaxAliases, MaxDomainSizeInMB, MaxDomainUsers, MaxMailboxSizeInMB, MaxMessageSize, MaxRecipients, MaxDomainAliases, MaxLists, ShowDomainAliasMenu, ShowContentFilteringMenu, ShowSpamMenu, ShowStatsMenu, RequireSmtpAuthentication, ShowListMenu, ListCommandAddress, null);
+        }
+        
+        public void AddDomainAsync(string AuthUserName, string AuthPassword, string DomainName, string Path, string PrimaryDomainAdminUserName, string PrimaryDomainAdminPassword, string PrimaryDomainAdminFirstName, string PrimaryDomainAdminLastName, string IP, int ImapPort, int PopPort, int SmtpPort, int MaxAliases, int MaxDomainSizeInMB, int MaxDomainUsers, int MaxMailboxSizeInMB, int MaxMessageSize, int MaxRecipients, int MaxDomainAliases, int MaxLists, bool ShowDomainAliasMenu, bool ShowContentFilteringMenu, bool ShowSpamMenu, bool ShowStatsMenu, bool RequireSmtpAuthentication, bool ShowListMenu, string ListCommandAddress, object userState) {
+            if ((this.AddDomainOperationCompleted == null)) {
+                this.AddDomainOperationCompleted = new System.Threading.SendOrPostCallback(this.OnAddDomainOperationCompleted);
+            }
+            this.InvokeAsync("AddDomain", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        Path,
+                        PrimaryDomainAdminUserName,
+                        PrimaryDomainAdminPassword,
+                        PrimaryDomainAdminFirstName,
+                        PrimaryDomainAdminLastName,
+                        IP,
+                        ImapPort,
+                        PopPort,
+                        SmtpPort,
+                        MaxAliases,
+                        MaxDomainSizeInMB,
+                        MaxDomainUsers,
+                        MaxMailboxSizeInMB,
+                        MaxMessageSize,
+                        MaxRecipients,
+                        MaxDomainAliases,
+                        MaxLists,
+                        ShowDomainAliasMenu,
+                        ShowContentFilteringMenu,
+                        ShowSpamMenu,
+                        ShowStatsMenu,
+                        RequireSmtpAuthentication,
+                        ShowListMenu,
+                        ListCommandAddress}, this.AddDomainOperationCompleted, userState);
+        }
+        
+        private void OnAddDomainOperationCompleted(object arg) {
+            if ((this.AddDomainCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.AddDomainCompleted(this, new AddDomainCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/AddDomainEx", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public GenericResult AddDomainEx(string AuthUserName, string AuthPassword, string DomainName, string Path, string PrimaryDomainAdminUserName, string PrimaryDomainAdminPassword, string PrimaryDomainAdminFirstName, string PrimaryDomainAdminLastName, string IP) {
+            object[] results = this.Invoke("AddDomainEx", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        Path,
+                        PrimaryDomainAdminUserName,
+                        PrimaryDomainAdminPassword,
+                        PrimaryDomainAdminFirstName,
+                        PrimaryDomainAdminLastName,
+                        IP});
+            return ((GenericResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginAddDomainEx(string AuthUserName, string AuthPassword, string DomainName, string Path, string PrimaryDomainAdminUserName, string PrimaryDomainAdminPassword, string PrimaryDomainAdminFirstName, string PrimaryDomainAdminLastName, string IP, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("AddDomainEx", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        Path,
+                        PrimaryDomainAdminUserName,
+                        PrimaryDomainAdminPassword,
+                        PrimaryDomainAdminFirstName,
+                        PrimaryDomainAdminLastName,
+                        IP}, callback, asyncState);
+        }
+        
+        public GenericResult EndAddDomainEx(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((GenericResult)(results[0]));
+        }
+        
+        public void AddDomainExAsync(string AuthUserName, string AuthPassword, string DomainName, string Path, string PrimaryDomainAdminUserName, string PrimaryDomainAdminPassword, string PrimaryDomainAdminFirstName, string PrimaryDomainAdminLastName, string IP) {
+            this.AddDomainExAsync(AuthUserName, AuthPassword, DomainName, Path, PrimaryDomainAdminUserName, PrimaryDomainAdminPassword, PrimaryDomainAdminFirstName, PrimaryDomainAdminLastName, IP, null);
+        }
+        
+        public void AddDomainExAsync(string AuthUserName, string AuthPassword, string DomainName, string Path, string PrimaryDomainAdminUserName, string PrimaryDomainAdminPassword, string PrimaryDomainAdminFirstName, string PrimaryDomainAdminLastName, string IP, object userState) {
+            if ((this.AddDomainExOperationCompleted == null)) {
+                this.AddDomainExOperationCompleted = new System.Threading.SendOrPostCallback(this.OnAddDomainExOperationCompleted);
+            }
+            this.InvokeAsync("AddDomainEx", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        Path,
+                        PrimaryDomainAdminUserName,
+                        PrimaryDomainAdminPassword,
+                        PrimaryDomainAdminFirstName,
+                        PrimaryDomainAdminLastName,
+                        IP}, this.AddDomainExOperationCompleted, userState);
+        }
+        
+        private void OnAddDomainExOperationCompleted(object arg) {
+            if ((this.AddDomainExCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.AddDomainExCompleted(this, new AddDomainExCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/UpdateDomainNameAndPath", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public GenericResult UpdateDomainNameAndPath(string AuthUserName, string AuthPassword, string OldDomainName, string NewDomainName, string NewDomainPath) {
+            object[] results = this.Invoke("UpdateDomainNameAndPath", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        OldDomainName,
+                        NewDomainName,
+                        NewDomainPath});
+            return ((GenericResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginUpdateDomainNameAndPath(string AuthUserName, string AuthPassword, string OldDomainName, string NewDomainName, string NewDomainPath, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("UpdateDomainNameAndPath", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        OldDomainName,
+                        NewDomainName,
+                        NewDomainPath}, callback, asyncState);
+        }
+        
+        public GenericResult EndUpdateDomainNameAndPath(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((GenericResult)(results[0]));
+        }
+        
+        public void UpdateDomainNameAndPathAsync(string AuthUserName, string AuthPassword, string OldDomainName, string NewDomainName, string NewDomainPath) {
+            this.UpdateDomainNameAndPathAsync(AuthUserName, AuthPassword, OldDomainName, NewDomainName, NewDomainPath, null);
+        }
+        
+        public void UpdateDomainNameAndPathAsync(string AuthUserName, string AuthPassword, string OldDomainName, string NewDomainName, string NewDomainPath, object userState) {
+            if ((this.UpdateDomainNameAndPathOperationCompleted == null)) {
+                this.UpdateDomainNameAndPathOperationCompleted = new System.Threading.SendOrPostCallback(this.OnUpdateDomainNameAndPathOperationCompleted);
+            }
+            this.InvokeAsync("UpdateDomainNameAndPath", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        OldDomainName,
+                        NewDomainName,
+                        NewDomainPath}, this.UpdateDomainNameAndPathOperationCompleted, userState);
+        }
+        
+        private void OnUpdateDomainNameAndPathOperationCompleted(object arg) {
+            if ((this.UpdateDomainNameAndPathCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.UpdateDomainNameAndPathCompleted(this, new UpdateDomainNameAndPathCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GenerateDomainKeysCert", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public DomainKeyResult GenerateDomainKeysCert(string AuthUserName, string AuthPassword, string DomainName, int KeySize, string selector) {
+            object[] results = this.Invoke("GenerateDomainKeysCert", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        KeySize,
+                        selector});
+            return ((DomainKeyResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginGenerateDomainKeysCert(string AuthUserName, string AuthPassword, string DomainName, int KeySize, string selector, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("GenerateDomainKeysCert", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        KeySize,
+                        selector}, callback, asyncState);
+        }
+        
+        public DomainKeyResult EndGenerateDomainKeysCert(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((DomainKeyResult)(results[0]));
+        }
+        
+        public void GenerateDomainKeysCertAsync(string AuthUserName, string AuthPassword, string DomainName, int KeySize, string selector) {
+            this.GenerateDomainKeysCertAsync(AuthUserName, AuthPassword, DomainName, KeySize, selector, null);
+        }
+        
+        public void GenerateDomainKeysCertAsync(string AuthUserName, string AuthPassword, string DomainName, int KeySize, string selector, object userState) {
+            if ((this.GenerateDomainKeysCertOperationCompleted == null)) {
+                this.GenerateDomainKeysCertOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGenerateDomainKeysCertOperationCompleted);
+            }
+            this.InvokeAsync("GenerateDomainKeysCert", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        KeySize,
+                        selector}, this.GenerateDomainKeysCertOperationCompleted, userState);
+        }
+        
+        private void OnGenerateDomainKeysCertOperationCompleted(object arg) {
+            if ((this.GenerateDomainKeysCertCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.GenerateDomainKeysCertCompleted(this, new GenerateDomainKeysCertCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetDomainKeysCert", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public DomainKeyResult GetDomainKeysCert(string AuthUserName, string AuthPassword, string DomainName) {
+            object[] results = this.Invoke("GetDomainKeysCert", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName});
+            return ((DomainKeyResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginGetDomainKeysCert(string AuthUserName, string AuthPassword, string DomainName, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("GetDomainKeysCert", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName}, callback, asyncState);
+        }
+        
+        public DomainKeyResult EndGetDomainKeysCert(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((DomainKeyResult)(results[0]));
+        }
+        
+        public void GetDomainKeysCertAsync(string AuthUserName, string AuthPassword, string DomainName) {
+            this.GetDomainKeysCertAsync(AuthUserName, AuthPassword, DomainName, null);
+        }
+        
+        public void GetDomainKeysCertAsync(string AuthUserName, string AuthPassword, string DomainName, object userState) {
+            if ((this.GetDomainKeysCertOperationCompleted == null)) {
+                this.GetDomainKeysCertOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetDomainKeysCertOperationCompleted);
+            }
+            this.InvokeAsync("GetDomainKeysCert", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName}, this.GetDomainKeysCertOperationCompleted, userState);
+        }
+        
+        private void OnGetDomainKeysCertOperationCompleted(object arg) {
+            if ((this.GetDomainKeysCertCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.GetDomainKeysCertCompleted(this, new GetDomainKeysCertCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/RenameDomain", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public GenericResult RenameDomain(string AuthUserName, string AuthPassword, string OldDomainName, string NewDomainName) {
+            object[] results = this.Invoke("RenameDomain", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        OldDomainName,
+                        NewDomainName});
+            return ((GenericResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginRenameDomain(string AuthUserName, string AuthPassword, string OldDomainName, string NewDomainName, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("RenameDomain", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        OldDomainName,
+                        NewDomainName}, callback, asyncState);
+        }
+        
+        public GenericResult EndRenameDomain(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((GenericResult)(results[0]));
+        }
+        
+        public void RenameDomainAsync(string AuthUserName, string AuthPassword, string OldDomainName, string NewDomainName) {
+            this.RenameDomainAsync(AuthUserName, AuthPassword, OldDomainName, NewDomainName, null);
+        }
+        
+        public void RenameDomainAsync(string AuthUserName, string AuthPassword, string OldDomainName, string NewDomainName, object userState) {
+            if ((this.RenameDomainOperationCompleted == null)) {
+                this.RenameDomainOperationCompleted = new System.Threading.SendOrPostCallback(this.OnRenameDomainOperationCompleted);
+            }
+            this.InvokeAsync("RenameDomain", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        OldDomainName,
+                        NewDomainName}, this.RenameDomainOperationCompleted, userState);
+        }
+        
+        private void OnRenameDomainOperationCompleted(object arg) {
+            if ((this.RenameDomainCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.RenameDomainCompleted(this, new RenameDomainCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/ReloadDomain", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public GenericResult ReloadDomain(string AuthUserName, string AuthPassword, string DomainName) {
+            object[] results = this.Invoke("ReloadDomain", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName});
+            return ((GenericResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginReloadDomain(string AuthUserName, string AuthPassword, string DomainName, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("ReloadDomain", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName}, callback, asyncState);
+        }
+        
+        public GenericResult EndReloadDomain(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((GenericResult)(results[0]));
+        }
+        
+        public void ReloadDomainAsync(string AuthUserName, string AuthPassword, string DomainName) {
+            this.ReloadDomainAsync(AuthUserName, AuthPassword, DomainName, null);
+        }
+        
+        public void ReloadDomainAsync(string AuthUserName, string AuthPassword, string DomainName, object userState) {
+            if ((this.ReloadDomainOperationCompleted == null)) {
+                this.ReloadDomainOperationCompleted = new System.Threading.SendOrPostCallback(this.OnReloadDomainOperationCompleted);
+            }
+            this.InvokeAsync("ReloadDomain", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName}, this.ReloadDomainOperationCompleted, userState);
+        }
+        
+        private void OnReloadDomainOperationCompleted(object arg) {
+            if ((this.ReloadDomainCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.ReloadDomainCompleted(this, new ReloadDomainCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/UpdateDomain", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public GenericResult UpdateDomain(string AuthUserName, string AuthPassword, string DomainName, string ServerIP, int ImapPort, int PopPort, int SmtpPort, int MaxAliases, int MaxDomainSizeInMB, int MaxDomainUsers, int MaxMailboxSizeInMB, int MaxMessageSize, int MaxRecipients, int MaxDomainAliases, int MaxLists, bool ShowDomainAliasMenu, bool ShowContentFilteringMenu, bool ShowSpamMenu, bool ShowStatsMenu, bool RequireSmtpAuthentication, bool ShowListMenu, string ListCommandAddress) {
+            object[] results = this.Invoke("UpdateDomain", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        ServerIP,
+                        ImapPort,
+                        PopPort,
+                        SmtpPort,
+                        MaxAliases,
+                        MaxDomainSizeInMB,
+                        MaxDomainUsers,
+                        MaxMailboxSizeInMB,
+                        MaxMessageSize,
+                        MaxRecipients,
+                        MaxDomainAliases,
+                        MaxLists,
+                        ShowDomainAliasMenu,
+                        ShowContentFilteringMenu,
+                        ShowSpamMenu,
+                        ShowStatsMenu,
+                        RequireSmtpAuthentication,
+                        ShowListMenu,
+                        ListCommandAddress});
+            return ((GenericResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginUpdateDomain(string AuthUserName, string AuthPassword, string DomainName, string ServerIP, int ImapPort, int PopPort, int SmtpPort, int MaxAliases, int MaxDomainSizeInMB, int MaxDomainUsers, int MaxMailboxSizeInMB, int MaxMessageSize, int MaxRecipients, int MaxDomainAliases, int MaxLists, bool ShowDomainAliasMenu, bool ShowContentFilteringMenu, bool ShowSpamMenu, bool ShowStatsMenu, bool RequireSmtpAuthentication, bool ShowListMenu, string ListCommandAddress, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("UpdateDomain", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        ServerIP,
+                        ImapPort,
+                        PopPort,
+                        SmtpPort,
+                        MaxAliases,
+                        MaxDomainSizeInMB,
+                        MaxDomainUsers,
+                        MaxMailboxSizeInMB,
+                        MaxMessageSize,
+                        MaxRecipients,
+                        MaxDomainAliases,
+                        MaxLists,
+                        ShowDomainAliasMenu,
+                        ShowContentFilteringMenu,
+                        ShowSpamMenu,
+                        ShowStatsMenu,
+                        RequireSmtpAuthentication,
+                        ShowListMenu,
+                        ListCommandAddress}, callback, asyncState);
+        }
+        
+        public GenericResult EndUpdateDomain(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((GenericResult)(results[0]));
+        }
+        
+        public void UpdateDomainAsync(string AuthUserName, string AuthPassword, string DomainName, string ServerIP, int ImapPort, int PopPort, int SmtpPort, int MaxAliases, int MaxDomainSizeInMB, int MaxDomainUsers, int MaxMailboxSizeInMB, int MaxMessageSize, int MaxRecipients, int MaxDomainAliases, int MaxLists, bool ShowDomainAliasMenu, bool ShowContentFilteringMenu, bool ShowSpamMenu, bool ShowStatsMenu, bool RequireSmtpAuthentication, bool ShowListMenu, string ListCommandAddress) {
+            this.UpdateDomainAsync(AuthUserName, AuthPassword, DomainName, ServerIP, ImapPort, PopPort, SmtpPort, MaxAliases, MaxDomainSizeInMB, MaxDomainUsers, MaxMailboxSizeInMB, MaxMessageSize, MaxRecipients, MaxDomainAliases, MaxLists, ShowDomainAliasMenu, ShowContentFilteringMenu, ShowSpamMenu, ShowStatsMenu, RequireSmtpAuthentication, ShowListMenu, ListCommandAddress, null);
+        }
+        
+        public void UpdateDomainAsync(string AuthUserName, string AuthPassword, string DomainName, string ServerIP, int ImapPort, int PopPort, int SmtpPort, int MaxAliases, int MaxDomainSizeInMB, int MaxDomainUsers, int MaxMailboxSizeInMB, int MaxMessageSize, int MaxRecipients, int MaxDomainAliases, int MaxLists, bool ShowDomainAliasMenu, bool ShowContentFilteringMenu, bool ShowSpamMenu, bool ShowStatsMenu, bool RequireSmtpAuthentication, bool ShowListMenu, string ListCommandAddress, object userState) {
+            if ((this.UpdateDomainOperationCompleted == null)) {
+                this.UpdateDomainOperationCompleted = new System.Threading.SendOrPostCallback(this.OnUpdateDomainOperationCompleted);
+            }
+            this.InvokeAsync("UpdateDomain", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        ServerIP,
+                        ImapPort,
+                        PopPort,
+                        SmtpPort,
+                        MaxAliases,
+                        MaxDomainSizeInMB,
+                        MaxDomainUsers,
+                        MaxMailboxSizeInMB,
+                        MaxMessageSize,
+                        MaxRecipients,
+                        MaxDomainAliases,
+                        MaxLists,
+                        ShowDomainAliasMenu,
+                        ShowContentFilteringMenu,
+                        ShowSpamMenu,
+                        ShowStatsMenu,
+                        RequireSmtpAuthentication,
+                        ShowListMenu,
+                        ListCommandAddress}, this.UpdateDomainOperationCompleted, userState);
+        }
+        
+        private void OnUpdateDomainOperationCompleted(object arg) {
+            if ((this.UpdateDomainCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.UpdateDomainCompleted(this, new UpdateDomainCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetRequestedDomainDefaults", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public SettingsRequestResult GetRequestedDomainDefaults(string AuthUserName, string AuthPassword, string[] requestedSettings) {
+            object[] results = this.Invoke("GetRequestedDomainDefaults", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        requestedSettings});
+            return ((SettingsRequestResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginGetRequestedDomainDefaults(string AuthUserName, string AuthPassword, string[] requestedSettings, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("GetRequestedDomainDefaults", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        requestedSettings}, callback, asyncState);
+        }
+        
+        public SettingsRequestResult EndGetRequestedDomainDefaults(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((SettingsRequestResult)(results[0]));
+        }
+        
+        public void GetRequestedDomainDefaultsAsync(string AuthUserName, string AuthPassword, string[] requestedSettings) {
+            this.GetRequestedDomainDefaultsAsync(AuthUserName, AuthPassword, requestedSettings, null);
+        }
+        
+        public void GetRequestedDomainDefaultsAsync(string AuthUserName, string AuthPassword, string[] requestedSettings, object userState) {
+            if ((this.GetRequestedDomainDefaultsOperationCompleted == null)) {
+                this.GetRequestedDomainDefaultsOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetRequestedDomainDefaultsOperationCompleted);
+            }
+            this.InvokeAsync("GetRequestedDomainDefaults", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        requestedSettings}, this.GetRequestedDomainDefaultsOperationCompleted, userState);
+        }
+        
+        private void OnGetRequestedDomainDefaultsOperationCompleted(object arg) {
+            if ((this.GetRequestedDomainDefaultsCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.GetRequestedDomainDefaultsCompleted(this, new GetRequestedDomainDefaultsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetRequestedDomainSettings", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public SettingsRequestResult GetRequestedDomainSettings(string AuthUserName, string AuthPassword, string DomainName, string[] requestedSettings) {
+            object[] results = this.Invoke("GetRequestedDomainSettings", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        requestedSettings});
+            return ((SettingsRequestResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginGetRequestedDomainSettings(string AuthUserName, string AuthPassword, string DomainName, string[] requestedSettings, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("GetRequestedDomainSettings", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        requestedSettings}, callback, asyncState);
+        }
+        
+        public SettingsRequestResult EndGetRequestedDomainSettings(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((SettingsRequestResult)(results[0]));
+        }
+        
+        public void GetRequestedDomainSettingsAsync(string AuthUserName, string AuthPassword, string DomainName, string[] requestedSettings) {
+            this.GetRequestedDomainSettingsAsync(AuthUserName, AuthPassword, DomainName, requestedSettings, null);
+        }
+        
+        public void GetRequestedDomainSettingsAsync(string AuthUserName, string AuthPassword, string DomainName, string[] requestedSettings, object userState) {
+            if ((this.GetRequestedDomainSettingsOperationCompleted == null)) {
+                this.GetRequestedDomainSettingsOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetRequestedDomainSettingsOperationCompleted);
+            }
+            this.InvokeAsync("GetRequestedDomainSettings", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        requestedSettings}, this.GetRequestedDomainSettingsOperationCompleted, userState);
+        }
+        
+        private void OnGetRequestedDomainSettingsOperationCompleted(object arg) {
+            if ((this.GetRequestedDomainSettingsCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.GetRequestedDomainSettingsCompleted(this, new GetRequestedDomainSettingsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/SetRequestedDomainDefaults", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public GenericResult SetRequestedDomainDefaults(string AuthUserName, string AuthPassword, string[] newSettings) {
+            object[] results = this.Invoke("SetRequestedDomainDefaults", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        newSettings});
+            return ((GenericResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginSetRequestedDomainDefaults(string AuthUserName, string AuthPassword, string[] newSettings, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("SetRequestedDomainDefaults", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        newSettings}, callback, asyncState);
+        }
+        
+        public GenericResult EndSetRequestedDomainDefaults(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((GenericResult)(results[0]));
+        }
+        
+        public void SetRequestedDomainDefaultsAsync(string AuthUserName, string AuthPassword, string[] newSettings) {
+            this.SetRequestedDomainDefaultsAsync(AuthUserName, AuthPassword, newSettings, null);
+        }
+        
+        public void SetRequestedDomainDefaultsAsync(string AuthUserName, string AuthPassword, string[] newSettings, object userState) {
+            if ((this.SetRequestedDomainDefaultsOperationCompleted == null)) {
+                this.SetRequestedDomainDefaultsOperationCompleted = new System.Threading.SendOrPostCallback(this.OnSetRequestedDomainDefaultsOperationCompleted);
+            }
+            this.InvokeAsync("SetRequestedDomainDefaults", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        newSettings}, this.SetRequestedDomainDefaultsOperationCompleted, userState);
+        }
+        
+        private void OnSetRequestedDomainDefaultsOperationCompleted(object arg) {
+            if ((this.SetRequestedDomainDefaultsCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.SetRequestedDomainDefaultsCompleted(this, new SetRequestedDomainDefaultsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/SetRequestedDomainSettings", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public GenericResult SetRequestedDomainSettings(string AuthUserName, string AuthPassword, string DomainName, string[] newSettings) {
+            object[] results = this.Invoke("SetRequestedDomainSettings", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        newSettings});
+            return ((GenericResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginSetRequestedDomainSettings(string AuthUserName, string AuthPassword, string DomainName, string[] newSettings, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("SetRequestedDomainSettings", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        newSettings}, callback, asyncState);
+        }
+        
+        public GenericResult EndSetRequestedDomainSettings(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((GenericResult)(results[0]));
+        }
+        
+        public void SetRequestedDomainSettingsAsync(string AuthUserName, string AuthPassword, string DomainName, string[] newSettings) {
+            this.SetRequestedDomainSettingsAsync(AuthUserName, AuthPassword, DomainName, newSettings, null);
+        }
+        
+        public void SetRequestedDomainSettingsAsync(string AuthUserName, string AuthPassword, string DomainName, string[] newSettings, object userState) {
+            if ((this.SetRequestedDomainSettingsOperationCompleted == null)) {
+                this.SetRequestedDomainSettingsOperationCompleted = new System.Threading.SendOrPostCallback(this.OnSetRequestedDomainSettingsOperationCompleted);
+            }
+            this.InvokeAsync("SetRequestedDomainSettings", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        newSettings}, this.SetRequestedDomainSettingsOperationCompleted, userState);
+        }
+        
+        private void OnSetRequestedDomainSettingsOperationCompleted(object arg) {
+            if ((this.SetRequestedDomainSettingsCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.SetRequestedDomainSettingsCompleted(this, new SetRequestedDomainSettingsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/DeleteDomain", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public GenericResult DeleteDomain(string AuthUserName, string AuthPassword, string DomainName, bool DeleteFiles) {
+            object[] results = this.Invoke("DeleteDomain", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        DeleteFiles});
+            return ((GenericResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginDeleteDomain(string AuthUserName, string AuthPassword, string DomainName, bool DeleteFiles, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("DeleteDomain", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        DeleteFiles}, callback, asyncState);
+        }
+        
+        public GenericResult EndDeleteDomain(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((GenericResult)(results[0]));
+        }
+        
+        public void DeleteDomainAsync(string AuthUserName, string AuthPassword, string DomainName, bool DeleteFiles) {
+            this.DeleteDomainAsync(AuthUserName, AuthPassword, DomainName, DeleteFiles, null);
+        }
+        
+        public void DeleteDomainAsync(string AuthUserName, string AuthPassword, string DomainName, bool DeleteFiles, object userState) {
+            if ((this.DeleteDomainOperationCompleted == null)) {
+                this.DeleteDomainOperationCompleted = new System.Threading.SendOrPostCallback(this.OnDeleteDomainOperationCompleted);
+            }
+            this.InvokeAsync("DeleteDomain", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        DeleteFiles}, this.DeleteDomainOperationCompleted, userState);
+        }
+        
+        private void OnDeleteDomainOperationCompleted(object arg) {
+            if ((this.DeleteDomainCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.DeleteDomainCompleted(this, new DeleteDomainCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetAllDomains", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public DomainListResult GetAllDomains(string AuthUserName, string AuthPassword) {
+            object[] results = this.Invoke("GetAllDomains", new object[] {
+                        AuthUserName,
+                        AuthPassword});
+            return ((DomainListResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginGetAllDomains(string AuthUserName, string AuthPassword, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("GetAllDomains", new object[] {
+                        AuthUserName,
+                        AuthPassword}, callback, asyncState);
+        }
+        
+        public DomainListResult EndGetAllDomains(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((DomainListResult)(results[0]));
+        }
+        
+        public void GetAllDomainsAsync(string AuthUserName, string AuthPassword) {
+            this.GetAllDomainsAsync(AuthUserName, AuthPassword, null);
+        }
+        
+        public void GetAllDomainsAsync(string AuthUserName, string AuthPassword, object userState) {
+            if ((this.GetAllDomainsOperationCompleted == null)) {
+                this.GetAllDomainsOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetAllDomainsOperationCompleted);
+            }
+            this.InvokeAsync("GetAllDomains", new object[] {
+                        AuthUserName,
+                        AuthPassword}, this.GetAllDomainsOperationCompleted, userState);
+        }
+        
+        private void OnGetAllDomainsOperationCompleted(object arg) {
+            if ((this.GetAllDomainsCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.GetAllDomainsCompleted(this, new GetAllDomainsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetDomainCounts", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public DomainCountInfoResult GetDomainCounts(string AuthUserName, string AuthPassword, string DomainName) {
+            object[] results = this.Invoke("GetDomainCounts", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName});
+            return ((DomainCountInfoResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginGetDomainCounts(string AuthUserName, string AuthPassword, string DomainName, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("GetDomainCounts", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName}, callback, asyncState);
+        }
+        
+        public DomainCountInfoResult EndGetDomainCounts(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((DomainCountInfoResult)(results[0]));
+        }
+        
+        public void GetDomainCountsAsync(string AuthUserName, string AuthPassword, string DomainName) {
+            this.GetDomainCountsAsync(AuthUserName, AuthPassword, DomainName, null);
+        }
+        
+        public void GetDomainCountsAsync(string AuthUserName, string AuthPassword, string DomainName, object userState) {
+            if ((this.GetDomainCountsOperationCompleted == null)) {
+                this.GetDomainCountsOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetDomainCountsOperationCompleted);
+            }
+            this.InvokeAsync("GetDomainCounts", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName}, this.GetDomainCountsOperationCompleted, userState);
+        }
+        
+        private void OnGetDomainCountsOperationCompleted(object arg) {
+            if ((this.GetDomainCountsCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.GetDomainCountsCompleted(this, new GetDomainCountsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetAllDomainAliases", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public DomainAliasInfoResult GetAllDomainAliases(string AuthUserName, string AuthPassword) {
+            object[] results = this.Invoke("GetAllDomainAliases", new object[] {
+                        AuthUserName,
+                        AuthPassword});
+            return ((DomainAliasInfoResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginGetAllDomainAliases(string AuthUserName, string AuthPassword, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("GetAllDomainAliases", new object[] {
+                        AuthUserName,
+                        AuthPassword}, callback, asyncState);
+        }
+        
+        public DomainAliasInfoResult EndGetAllDomainAliases(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((DomainAliasInfoResult)(results[0]));
+        }
+        
+        public void GetAllDomainAliasesAsync(string AuthUserName, string AuthPassword) {
+            this.GetAllDomainAliasesAsync(AuthUserName, AuthPassword, null);
+        }
+        
+        public void GetAllDomainAliasesAsync(string AuthUserName, string AuthPassword, object userState) {
+            if ((this.GetAllDomainAliasesOperationCompleted == null)) {
+                this.GetAllDomainAliasesOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetAllDomainAliasesOperationCompleted);
+            }
+            this.InvokeAsync("GetAllDomainAliases", new object[] {
+                        AuthUserName,
+                        AuthPassword}, this.GetAllDomainAliasesOperationCompleted, userState);
+        }
+        
+        private void OnGetAllDomainAliasesOperationCompleted(object arg) {
+            if ((this.GetAllDomainAliasesCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.GetAllDomainAliasesCompleted(this, new GetAllDomainAliasesCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetDomainUsers", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public DomainUserInfoResult GetDomainUsers(string AuthUserName, string AuthPassword, string DomainName) {
+            object[] results = this.Invoke("GetDomainUsers", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName});
+            return ((DomainUserInfoResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginGetDomainUsers(string AuthUserName, string AuthPassword, string DomainName, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("GetDomainUsers", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName}, callback, asyncState);
+        }
+        
+        public DomainUserInfoResult EndGetDomainUsers(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((DomainUserInfoResult)(results[0]));
+        }
+        
+        public void GetDomainUsersAsync(string AuthUserName, string AuthPassword, string DomainName) {
+            this.GetDomainUsersAsync(AuthUserName, AuthPassword, DomainName, null);
+        }
+        
+        public void GetDomainUsersAsync(string AuthUserName, string AuthPassword, string DomainName, object userState) {
+            if ((this.GetDomainUsersOperationCompleted == null)) {
+                this.GetDomainUsersOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetDomainUsersOperationCompleted);
+            }
+            this.InvokeAsync("GetDomainUsers", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName}, this.GetDomainUsersOperationCompleted, userState);
+        }
+        
+        private void OnGetDomainUsersOperationCompleted(object arg) {
+            if ((this.GetDomainUsersCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.GetDomainUsersCompleted(this, new GetDomainUsersCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetDomainStatistics", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public StatInfoResult GetDomainStatistics(string AuthUserName, string AuthPassword, string DomainName, System.DateTime StartDate, System.DateTime EndDate) {
+            object[] results = this.Invoke("GetDomainStatistics", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        StartDate,
+                        EndDate});
+            return ((StatInfoResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginGetDomainStatistics(string AuthUserName, string AuthPassword, string DomainName, System.DateTime StartDate, System.DateTime EndDate, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("GetDomainStatistics", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        StartDate,
+                        EndDate}, callback, asyncState);
+        }
+        
+        public StatInfoResult EndGetDomainStatistics(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((StatInfoResult)(results[0]));
+        }
+        
+        public void GetDomainStatisticsAsync(string AuthUserName, string AuthPassword, string DomainName, System.DateTime StartDate, System.DateTime EndDate) {
+            this.GetDomainStatisticsAsync(AuthUserName, AuthPassword, DomainName, StartDate, EndDate, null);
+        }
+        
+        public void GetDomainStatisticsAsync(string AuthUserName, string AuthPassword, string DomainName, System.DateTime StartDate, System.DateTime EndDate, object userState) {
+            if ((this.GetDomainStatisticsOperationCompleted == null)) {
+                this.GetDomainStatisticsOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetDomainStatisticsOperationCompleted);
+            }
+            this.InvokeAsync("GetDomainStatistics", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        StartDate,
+                        EndDate}, this.GetDomainStatisticsOperationCompleted, userState);
+        }
+        
+        private void OnGetDomainStatisticsOperationCompleted(object arg) {
+            if ((this.GetDomainStatisticsCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.GetDomainStatisticsCompleted(this, new GetDomainStatisticsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetAllDomainStatistics", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public AllDomainStatResult GetAllDomainStatistics(string AuthUserName, string AuthPassword, System.DateTime StartDate, System.DateTime EndDate) {
+            object[] results = this.Invoke("GetAllDomainStatistics", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        StartDate,
+                        EndDate});
+            return ((AllDomainStatResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginGetAllDomainStatistics(string AuthUserName, string AuthPassword, System.DateTime StartDate, System.DateTime EndDate, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("GetAllDomainStatistics", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        StartDate,
+                        EndDate}, callback, asyncState);
+        }
+        
+        public AllDomainStatResult EndGetAllDomainStatistics(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((AllDomainStatResult)(results[0]));
+        }
+        
+        public void GetAllDomainStatisticsAsync(string AuthUserName, string AuthPassword, System.DateTime StartDate, System.DateTime EndDate) {
+            this.GetAllDomainStatisticsAsync(AuthUserName, AuthPassword, StartDate, EndDate, null);
+        }
+        
+        public void GetAllDomainStatisticsAsync(string AuthUserName, string AuthPassword, System.DateTime StartDate, System.DateTime EndDate, object userState) {
+            if ((this.GetAllDomainStatisticsOperationCompleted == null)) {
+                this.GetAllDomainStatisticsOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetAllDomainStatisticsOperationCompleted);
+            }
+            this.InvokeAsync("GetAllDomainStatistics", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        StartDate,
+                        EndDate}, this.GetAllDomainStatisticsOperationCompleted, userState);
+        }
+        
+        private void OnGetAllDomainStatisticsOperationCompleted(object arg) {
+            if ((this.GetAllDomainStatisticsCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.GetAllDomainStatisticsCompleted(this, new GetAllDomainStatisticsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetPrimaryDomainAdmin", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public PrimaryDomainAdminResult GetPrimaryDomainAdmin(string AuthUserName, string AuthPassword, string DomainName) {
+            object[] results = this.Invoke("GetPrimaryDomainAdmin", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName});
+            return ((PrimaryDomainAdminResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginGetPrimaryDomainAdmin(string AuthUserName, string AuthPassword, string DomainName, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("GetPrimaryDomainAdmin", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName}, callback, asyncState);
+        }
+        
+        public PrimaryDomainAdminResult EndGetPrimaryDomainAdmin(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((PrimaryDomainAdminResult)(results[0]));
+        }
+        
+        public void GetPrimaryDomainAdminAsync(string AuthUserName, string AuthPassword, string DomainName) {
+            this.GetPrimaryDomainAdminAsync(AuthUserName, AuthPassword, DomainName, null);
+        }
+        
+        public void GetPrimaryDomainAdminAsync(string AuthUserName, string AuthPassword, string DomainName, object userState) {
+            if ((this.GetPrimaryDomainAdminOperationCompleted == null)) {
+                this.GetPrimaryDomainAdminOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetPrimaryDomainAdminOperationCompleted);
+            }
+            this.InvokeAsync("GetPrimaryDomainAdmin", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName}, this.GetPrimaryDomainAdminOperationCompleted, userState);
+        }
+        
+        private void OnGetPrimaryDomainAdminOperationCompleted(object arg) {
+            if ((this.GetPrimaryDomainAdminCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.GetPrimaryDomainAdminCompleted(this, new GetPrimaryDomainAdminCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/SetPrimaryDomainAdmin", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public GenericResult SetPrimaryDomainAdmin(string AuthUserName, string AuthPassword, string DomainName, string AdminUserName) {
+            object[] results = this.Invoke("SetPrimaryDomainAdmin", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        AdminUserName});
+            return ((GenericResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginSetPrimaryDomainAdmin(string AuthUserName, string AuthPassword, string DomainName, string AdminUserName, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("SetPrimaryDomainAdmin", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        AdminUserName}, callback, asyncState);
+        }
+        
+        public GenericResult EndSetPrimaryDomainAdmin(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((GenericResult)(results[0]));
+        }
+        
+        public void SetPrimaryDomainAdminAsync(string AuthUserName, string AuthPassword, string DomainName, string AdminUserName) {
+            this.SetPrimaryDomainAdminAsync(AuthUserName, AuthPassword, DomainName, AdminUserName, null);
+        }
+        
+        public void SetPrimaryDomainAdminAsync(string AuthUserName, string AuthPassword, string DomainName, string AdminUserName, object userState) {
+            if ((this.SetPrimaryDomainAdminOperationCompleted == null)) {
+                this.SetPrimaryDomainAdminOperationCompleted = new System.Threading.SendOrPostCallback(this.OnSetPrimaryDomainAdminOperationCompleted);
+            }
+            this.InvokeAsync("SetPrimaryDomainAdmin", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        DomainName,
+                        AdminUserName}, this.SetPrimaryDomainAdminOperationCompleted, userState);
+        }
+        
+        private void OnSetPrimaryDomainAdminOperationCompleted(object arg) {
+            if ((this.SetPrimaryDomainAdminCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.SetPrimaryDomainAdminCompleted(this, new SetPrimaryDomainAdminCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetDomainDefaults", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public DomainSettingsResult GetDomainDefaults(string AuthUserName, string AuthPassword) {
+            object[] results = this.Invoke("GetDomainDefaults", new object[] {
+                        AuthUserName,
+                        AuthPassword});
+            return ((DomainSettingsResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginGetDomainDefaults(string AuthUserName, string AuthPassword, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("GetDomainDefaults", new object[] {
+                        AuthUserName,
+                        AuthPassword}, callback, asyncState);
+        }
+        
+        public DomainSettingsResult EndGetDomainDefaults(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((DomainSettingsResult)(results[0]));
+        }
+        
+        public void GetDomainDefaultsAsync(string AuthUserName, string AuthPassword) {
+            this.GetDomainDefaultsAsync(AuthUserName, AuthPassword, null);
+        }
+        
+        public void GetDomainDefaultsAsync(string AuthUserName, string AuthPassword, object userState) {
+            if ((this.GetDomainDefaultsOperationCompleted == null)) {
+                this.GetDomainDefaultsOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetDomainDefaultsOperationCompleted);
+            }
+            this.InvokeAsync("GetDomainDefaults", new object[] {
+                        AuthUserName,
+                        AuthPassword}, this.GetDomainDefaultsOperationCompleted, userState);
+        }
+        
+        private void OnGetDomainDefaultsOperationCompleted(object arg) {
+            if ((this.GetDomainDefaultsCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.GetDomainDefaultsCompleted(this, new GetDomainDefaultsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/DisableDomain", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public GenericResult DisableDomain(string AuthUserName, string AuthPassword, string domainName) {
+            object[] results = this.Invoke("DisableDomain", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        domainName});
+            return ((GenericResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginDisableDomain(string AuthUserName, string AuthPassword, string domainName, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("DisableDomain", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        domainName}, callback, asyncState);
+        }
+        
+        public GenericResult EndDisableDomain(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((GenericResult)(results[0]));
+        }
+        
+        public void DisableDomainAsync(string AuthUserName, string AuthPassword, string domainName) {
+            this.DisableDomainAsync(AuthUserName, AuthPassword, domainName, null);
+        }
+        
+        public void DisableDomainAsync(string AuthUserName, string AuthPassword, string domainName, object userState) {
+            if ((this.DisableDomainOperationCompleted == null)) {
+                this.DisableDomainOperationCompleted = new System.Threading.SendOrPostCallback(this.OnDisableDomainOperationCompleted);
+            }
+            this.InvokeAsync("DisableDomain", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        domainName}, this.DisableDomainOperationCompleted, userState);
+        }
+        
+        private void OnDisableDomainOperationCompleted(object arg) {
+            if ((this.DisableDomainCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.DisableDomainCompleted(this, new DisableDomainCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/EnableDomain", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public GenericResult EnableDomain(string AuthUserName, string AuthPassword, string domainName) {
+            object[] results = this.Invoke("EnableDomain", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        domainName});
+            return ((GenericResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginEnableDomain(string AuthUserName, string AuthPassword, string domainName, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("EnableDomain", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        domainName}, callback, asyncState);
+        }
+        
+        public GenericResult EndEnableDomain(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((GenericResult)(results[0]));
+        }
+        
+        public void EnableDomainAsync(string AuthUserName, string AuthPassword, string domainName) {
+            this.EnableDomainAsync(AuthUserName, AuthPassword, domainName, null);
+        }
+        
+        public void EnableDomainAsync(string AuthUserName, string AuthPassword, string domainName, object userState) {
+            if ((this.EnableDomainOperationCompleted == null)) {
+                this.EnableDomainOperationCompleted = new System.Threading.SendOrPostCallback(this.OnEnableDomainOperationCompleted);
+            }
+            this.InvokeAsync("EnableDomain", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        domainName}, this.EnableDomainOperationCompleted, userState);
+        }
+        
+        private void OnEnableDomainOperationCompleted(object arg) {
+            if ((this.EnableDomainCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.EnableDomainCompleted(this, new EnableDomainCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetDomainInfo", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public DomainInfoResult GetDomainInfo(string AuthUserName, string AuthPassword, string domainName) {
+            object[] results = this.Invoke("GetDomainInfo", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        domainName});
+            return ((DomainInfoResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginGetDomainInfo(string AuthUserName, string AuthPassword, string domainName, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("GetDomainInfo", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        domainName}, callback, asyncState);
+        }
+        
+        public DomainInfoResult EndGetDomainInfo(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((DomainInfoResult)(results[0]));
+        }
+        
+        public void GetDomainInfoAsync(string AuthUserName, string AuthPassword, string domainName) {
+            this.GetDomainInfoAsync(AuthUserName, AuthPassword, domainName, null);
+        }
+        
+        public void GetDomainInfoAsync(string AuthUserName, string AuthPassword, string domainName, object userState) {
+            if ((this.GetDomainInfoOperationCompleted == null)) {
+                this.GetDomainInfoOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetDomainInfoOperationCompleted);
+            }
+            this.InvokeAsync("GetDomainInfo", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        domainName}, this.GetDomainInfoOperationCompleted, userState);
+        }
+        
+        private void OnGetDomainInfoOperationCompleted(object arg) {
+            if ((this.GetDomainInfoCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.GetDomainInfoCompleted(this, new GetDomainInfoCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetDomainSettings", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public DomainSettingsResult GetDomainSettings(string AuthUserName, string AuthPassword, string domainName) {
+            object[] results = this.Invoke("GetDomainSettings", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        domainName});
+            return ((DomainSettingsResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginGetDomainSettings(string AuthUserName, string AuthPassword, string domainName, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("GetDomainSettings", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        domainName}, callback, asyncState);
+        }
+        
+        public DomainSettingsResult EndGetDomainSettings(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((DomainSettingsResult)(results[0]));
+        }
+        
+        public void GetDomainSettingsAsync(string AuthUserName, string AuthPassword, string domainName) {
+            this.GetDomainSettingsAsync(AuthUserName, AuthPassword, domainName, null);
+        }
+        
+        public void GetDomainSettingsAsync(string AuthUserName, string AuthPassword, string domainName, object userState) {
+            if ((this.GetDomainSettingsOperationCompleted == null)) {
+                this.GetDomainSettingsOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetDomainSettingsOperationCompleted);
+            }
+            this.InvokeAsync("GetDomainSettings", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        domainName}, this.GetDomainSettingsOperationCompleted, userState);
+        }
+        
+        private void OnGetDomainSettingsOperationCompleted(object arg) {
+            if ((this.GetDomainSettingsCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.GetDomainSettingsCompleted(this, new GetDomainSettingsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetDomainForwarding", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public DomainForwardInfoResult GetDomainForwarding(string AuthUserName, string AuthPassword, bool includeDomains) {
+            object[] results = this.Invoke("GetDomainForwarding", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        includeDomains});
+            return ((DomainForwardInfoResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginGetDomainForwarding(string AuthUserName, string AuthPassword, bool includeDomains, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("GetDomainForwarding", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        includeDomains}, callback, asyncState);
+        }
+        
+        public DomainForwardInfoResult EndGetDomainForwarding(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((DomainForwardInfoResult)(results[0]));
+        }
+        
+        public void GetDomainForwardingAsync(string AuthUserName, string AuthPassword, bool includeDomains) {
+            this.GetDomainForwardingAsync(AuthUserName, AuthPassword, includeDomains, null);
+        }
+        
+        public void GetDomainForwardingAsync(string AuthUserName, string AuthPassword, bool includeDomains, object userState) {
+            if ((this.GetDomainForwardingOperationCompleted == null)) {
+                this.GetDomainForwardingOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetDomainForwardingOperationCompleted);
+            }
+            this.InvokeAsync("GetDomainForwarding", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        includeDomains}, this.GetDomainForwardingOperationCompleted, userState);
+        }
+        
+        private void OnGetDomainForwardingOperationCompleted(object arg) {
+            if ((this.GetDomainForwardingCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.GetDomainForwardingCompleted(this, new GetDomainForwardingCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetDomainForwardingBlock", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public DomainForwardBlockInfoResult GetDomainForwardingBlock(string AuthUserName, string AuthPassword, int blockID) {
+            object[] results = this.Invoke("GetDomainForwardingBlock", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        blockID});
+            return ((DomainForwardBlockInfoResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginGetDomainForwardingBlock(string AuthUserName, string AuthPassword, int blockID, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("GetDomainForwardingBlock", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        blockID}, callback, asyncState);
+        }
+        
+        public DomainForwardBlockInfoResult EndGetDomainForwardingBlock(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((DomainForwardBlockInfoResult)(results[0]));
+        }
+        
+        public void GetDomainForwardingBlockAsync(string AuthUserName, string AuthPassword, int blockID) {
+            this.GetDomainForwardingBlockAsync(AuthUserName, AuthPassword, blockID, null);
+        }
+        
+        public void GetDomainForwardingBlockAsync(string AuthUserName, string AuthPassword, int blockID, object userState) {
+            if ((this.GetDomainForwardingBlockOperationCompleted == null)) {
+                this.GetDomainForwardingBlockOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetDomainForwardingBlockOperationCompleted);
+            }
+            this.InvokeAsync("GetDomainForwardingBlock", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        blockID}, this.GetDomainForwardingBlockOperationCompleted, userState);
+        }
+        
+        private void OnGetDomainForwardingBlockOperationCompleted(object arg) {
+            if ((this.GetDomainForwardingBlockCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.GetDomainForwardingBlockCompleted(this, new GetDomainForwardingBlockCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetDomainForwardingBlockByTargetAddress", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public DomainForwardBlockInfoResult GetDomainForwardingBlockByTargetAddress(string AuthUserName, string AuthPassword, string targetAddress) {
+            object[] results = this.Invoke("GetDomainForwardingBlockByTargetAddress", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        targetAddress});
+            return ((DomainForwardBlockInfoResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginGetDomainForwardingBlockByTargetAddress(string AuthUserName, string AuthPassword, string targetAddress, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("GetDomainForwardingBlockByTargetAddress", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        targetAddress}, callback, asyncState);
+        }
+        
+        public DomainForwardBlockInfoResult EndGetDomainForwardingBlockByTargetAddress(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((DomainForwardBlockInfoResult)(results[0]));
+        }
+        
+        public void GetDomainForwardingBlockByTargetAddressAsync(string AuthUserName, string AuthPassword, string targetAddress) {
+            this.GetDomainForwardingBlockByTargetAddressAsync(AuthUserName, AuthPassword, targetAddress, null);
+        }
+        
+        public void GetDomainForwardingBlockByTargetAddressAsync(string AuthUserName, string AuthPassword, string targetAddress, object userState) {
+            if ((this.GetDomainForwardingBlockByTargetAddressOperationCompleted == null)) {
+                this.GetDomainForwardingBlockByTargetAddressOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetDomainForwardingBlockByTargetAddressOperationCompleted);
+            }
+            this.InvokeAsync("GetDomainForwardingBlockByTargetAddress", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        targetAddress}, this.GetDomainForwardingBlockByTargetAddressOperationCompleted, userState);
+        }
+        
+        private void OnGetDomainForwardingBlockByTargetAddressOperationCompleted(object arg) {
+            if ((this.GetDomainForwardingBlockByTargetAddressCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.GetDomainForwardingBlockByTargetAddressCompleted(this, new GetDomainForwardingBlockByTargetAddressCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/SetDomainForwardingBlock", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public GenericResult SetDomainForwardingBlock(string AuthUserName, string AuthPassword, int blockID, string targetAddress, string[] domains) {
+            object[] results = this.Invoke("SetDomainForwardingBlock", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        blockID,
+                        targetAddress,
+                        domains});
+            return ((GenericResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginSetDomainForwardingBlock(string AuthUserName, string AuthPassword, int blockID, string targetAddress, string[] domains, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("SetDomainForwardingBlock", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        blockID,
+                        targetAddress,
+                        domains}, callback, asyncState);
+        }
+        
+        public GenericResult EndSetDomainForwardingBlock(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((GenericResult)(results[0]));
+        }
+        
+        public void SetDomainForwardingBlockAsync(string AuthUserName, string AuthPassword, int blockID, string targetAddress, string[] domains) {
+            this.SetDomainForwardingBlockAsync(AuthUserName, AuthPassword, blockID, targetAddress, domains, null);
+        }
+        
+        public void SetDomainForwardingBlockAsync(string AuthUserName, string AuthPassword, int blockID, string targetAddress, string[] domains, object userState) {
+            if ((this.SetDomainForwardingBlockOperationCompleted == null)) {
+                this.SetDomainForwardingBlockOperationCompleted = new System.Threading.SendOrPostCallback(this.OnSetDomainForwardingBlockOperationCompleted);
+            }
+            this.InvokeAsync("SetDomainForwardingBlock", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        blockID,
+                        targetAddress,
+                        domains}, this.SetDomainForwardingBlockOperationCompleted, userState);
+        }
+        
+        private void OnSetDomainForwardingBlockOperationCompleted(object arg) {
+            if ((this.SetDomainForwardingBlockCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.SetDomainForwardingBlockCompleted(this, new SetDomainForwardingBlockCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/SetDomainForwardingBlockByTargetAddress", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public GenericResult SetDomainForwardingBlockByTargetAddress(string AuthUserName, string AuthPassword, string targetAddress, string[] domains) {
+            object[] results = this.Invoke("SetDomainForwardingBlockByTargetAddress", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        targetAddress,
+                        domains});
+            return ((GenericResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginSetDomainForwardingBlockByTargetAddress(string AuthUserName, string AuthPassword, string targetAddress, string[] domains, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("SetDomainForwardingBlockByTargetAddress", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        targetAddress,
+                        domains}, callback, asyncState);
+        }
+        
+        public GenericResult EndSetDomainForwardingBlockByTargetAddress(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((GenericResult)(results[0]));
+        }
+        
+        public void SetDomainForwardingBlockByTargetAddressAsync(string AuthUserName, string AuthPassword, string targetAddress, string[] domains) {
+            this.SetDomainForwardingBlockByTargetAddressAsync(AuthUserName, AuthPassword, targetAddress, domains, null);
+        }
+        
+        public void SetDomainForwardingBlockByTargetAddressAsync(string AuthUserName, string AuthPassword, string targetAddress, string[] domains, object userState) {
+            if ((this.SetDomainForwardingBlockByTargetAddressOperationCompleted == null)) {
+                this.SetDomainForwardingBlockByTargetAddressOperationCompleted = new System.Threading.SendOrPostCallback(this.OnSetDomainForwardingBlockByTargetAddressOperationCompleted);
+            }
+            this.InvokeAsync("SetDomainForwardingBlockByTargetAddress", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        targetAddress,
+                        domains}, this.SetDomainForwardingBlockByTargetAddressOperationCompleted, userState);
+        }
+        
+        private void OnSetDomainForwardingBlockByTargetAddressOperationCompleted(object arg) {
+            if ((this.SetDomainForwardingBlockByTargetAddressCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.SetDomainForwardingBlockByTargetAddressCompleted(this, new SetDomainForwardingBlockByTargetAddressCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/AddDomainForwardingBlock", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public GenericResult AddDomainForwardingBlock(string AuthUserName, string AuthPassword, string targetAddress, string[] domains) {
+            object[] results = this.Invoke("AddDomainForwardingBlock", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        targetAddress,
+                        domains});
+            return ((GenericResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginAddDomainForwardingBlock(string AuthUserName, string AuthPassword, string targetAddress, string[] domains, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("AddDomainForwardingBlock", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        targetAddress,
+                        domains}, callback, asyncState);
+        }
+        
+        public GenericResult EndAddDomainForwardingBlock(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((GenericResult)(results[0]));
+        }
+        
+        public void AddDomainForwardingBlockAsync(string AuthUserName, string AuthPassword, string targetAddress, string[] domains) {
+            this.AddDomainForwardingBlockAsync(AuthUserName, AuthPassword, targetAddress, domains, null);
+        }
+        
+        public void AddDomainForwardingBlockAsync(string AuthUserName, string AuthPassword, string targetAddress, string[] domains, object userState) {
+            if ((this.AddDomainForwardingBlockOperationCompleted == null)) {
+                this.AddDomainForwardingBlockOperationCompleted = new System.Threading.SendOrPostCallback(this.OnAddDomainForwardingBlockOperationCompleted);
+            }
+            this.InvokeAsync("AddDomainForwardingBlock", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        targetAddress,
+                        domains}, this.AddDomainForwardingBlockOperationCompleted, userState);
+        }
+        
+        private void OnAddDomainForwardingBlockOperationCompleted(object arg) {
+            if ((this.AddDomainForwardingBlockCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.AddDomainForwardingBlockCompleted(this, new AddDomainForwardingBlockCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/DeleteDomainForwardingBlock", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public GenericResult DeleteDomainForwardingBlock(string AuthUserName, string AuthPassword, int blockID) {
+            object[] results = this.Invoke("DeleteDomainForwardingBlock", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        blockID});
+            return ((GenericResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginDeleteDomainForwardingBlock(string AuthUserName, string AuthPassword, int blockID, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("DeleteDomainForwardingBlock", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        blockID}, callback, asyncState);
+        }
+        
+        public GenericResult EndDeleteDomainForwardingBlock(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((GenericResult)(results[0]));
+        }
+        
+        public void DeleteDomainForwardingBlockAsync(string AuthUserName, string AuthPassword, int blockID) {
+            this.DeleteDomainForwardingBlockAsync(AuthUserName, AuthPassword, blockID, null);
+        }
+        
+        public void DeleteDomainForwardingBlockAsync(string AuthUserName, string AuthPassword, int blockID, object userState) {
+            if ((this.DeleteDomainForwardingBlockOperationCompleted == null)) {
+                this.DeleteDomainForwardingBlockOperationCompleted = new System.Threading.SendOrPostCallback(this.OnDeleteDomainForwardingBlockOperationCompleted);
+            }
+            this.InvokeAsync("DeleteDomainForwardingBlock", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        blockID}, this.DeleteDomainForwardingBlockOperationCompleted, userState);
+        }
+        
+        private void OnDeleteDomainForwardingBlockOperationCompleted(object arg) {
+            if ((this.DeleteDomainForwardingBlockCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.DeleteDomainForwardingBlockCompleted(this, new DeleteDomainForwardingBlockCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/DeleteDomainForwardBlockByTargetAddress", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public GenericResult DeleteDomainForwardBlockByTargetAddress(string AuthUserName, string AuthPassword, string targetAddress) {
+            object[] results = this.Invoke("DeleteDomainForwardBlockByTargetAddress", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        targetAddress});
+            return ((GenericResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginDeleteDomainForwardBlockByTargetAddress(string AuthUserName, string AuthPassword, string targetAddress, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("DeleteDomainForwardBlockByTargetAddress", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        targetAddress}, callback, asyncState);
+        }
+        
+        public GenericResult EndDeleteDomainForwardBlockByTargetAddress(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((GenericResult)(results[0]));
+        }
+        
+        public void DeleteDomainForwardBlockByTargetAddressAsync(string AuthUserName, string AuthPassword, string targetAddress) {
+            this.DeleteDomainForwardBlockByTargetAddressAsync(AuthUserName, AuthPassword, targetAddress, null);
+        }
+        
+        public void DeleteDomainForwardBlockByTargetAddressAsync(string AuthUserName, string AuthPassword, string targetAddress, object userState) {
+            if ((this.DeleteDomainForwardBlockByTargetAddressOperationCompleted == null)) {
+                this.DeleteDomainForwardBlockByTargetAddressOperationCompleted = new System.Threading.SendOrPostCallback(this.OnDeleteDomainForwardBlockByTargetAddressOperationCompleted);
+            }
+            this.InvokeAsync("DeleteDomainForwardBlockByTargetAddress", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        targetAddress}, this.DeleteDomainForwardBlockByTargetAddressOperationCompleted, userState);
+        }
+        
+        private void OnDeleteDomainForwardBlockByTargetAddressOperationCompleted(object arg) {
+            if ((this.DeleteDomainForwardBlockByTargetAddressCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.DeleteDomainForwardBlockByTargetAddressCompleted(this, new DeleteDomainForwardBlockByTargetAddressCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/SetDomainArchiveRule", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public SettingsRequestResult SetDomainArchiveRule(string AuthUserName, string AuthPassword, string[] parameters) {
+            object[] results = this.Invoke("SetDomainArchiveRule", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        parameters});
+            return ((SettingsRequestResult)(results[0]));
+        }
+        
+        public System.IAsyncResult BeginSetDomainArchiveRule(string AuthUserName, string AuthPassword, string[] parameters, System.AsyncCallback callback, object asyncState) {
+            return this.BeginInvoke("SetDomainArchiveRule", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        parameters}, callback, asyncState);
+        }
+        
+        public SettingsRequestResult EndSetDomainArchiveRule(System.IAsyncResult asyncResult) {
+            object[] results = this.EndInvoke(asyncResult);
+            return ((SettingsRequestResult)(results[0]));
+        }
+        
+        public void SetDomainArchiveRuleAsync(string AuthUserName, string AuthPassword, string[] parameters) {
+            this.SetDomainArchiveRuleAsync(AuthUserName, AuthPassword, parameters, null);
+        }
+        
+        public void SetDomainArchiveRuleAsync(string AuthUserName, string AuthPassword, string[] parameters, object userState) {
+            if ((this.SetDomainArchiveRuleOperationCompleted == null)) {
+                this.SetDomainArchiveRuleOperationCompleted = new System.Threading.SendOrPostCallback(this.OnSetDomainArchiveRuleOperationCompleted);
+            }
+            this.InvokeAsync("SetDomainArchiveRule", new object[] {
+                        AuthUserName,
+                        AuthPassword,
+                        parameters}, this.SetDomainArchiveRuleOperationCompleted, userState);
+        }
+        
+        private void OnSetDomainArchiveRuleOperationCompleted(object arg) {
+            if ((this.SetDomainArchiveRuleCompleted != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.SetDomainArchiveRuleCompleted(this, new SetDomainArchiveRuleCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
+        }
+        
+        public new void CancelAsync(object userState) {
+            base.CancelAsync(userState);
+        }
+    }
+}

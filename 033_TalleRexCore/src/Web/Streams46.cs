@@ -1,0 +1,7 @@
+namespace TalleRex.Core.Web {
+  public static class Streams46 {
+    public static void Setup() {
+    }
+    
+  }
+}

@@ -1,0 +1,119 @@
+using System;
+using System.Security.Cryptography.X509Certificates;
+using System.Web.Http;
+using System.Xml.Serialization;
+using TalleRex.Core.Web.WebServices;
+using TalleRex.Providers;
+
+namespace TalleRex.Core.Web.WebServices
+{
+    [System.Web.Http.RoutePrefix("ServerInfo")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("TalleRex", "1.1.0.0")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("")]
+    [System.ComponentModel.ToolboxItemAttribute(false)]
+    public class ServerInfoController : ApiController
+    {
+        private ServerInfo _service = new ServerInfo();
+
+        [HttpGet]
+        [Route( "GetServerInfo" )]
+        [SafeBindings]
+        public ServerConnectionInfoInstance GetServerInfo()
+        {
+            return this._service.GetServerInfo();
+        }
+
+        [HttpGet]
+        [Route( "Echo/{message}" )]
+        public string Echo(string message)
+        {
+            return this._service.Echo(message);
+        }
+
+        [HttpPut]
+        [Route( "EchoBytes" )]
+        public byte[] EchoBytes([System.Web.Http.FromBody()]byte[] message)
+        {
+            return this._service.EchoBytes(message);
+        }
+
+        [HttpGet]
+        [Route( "SecureEcho/{message}" )]
+        [Encrypted]
+        public string SecureEcho(string message)
+        {
+            return this._service.SecureEcho(message);
+        }
+
+        [HttpGet]
+        [Route( "GetHealth" )]
+        public TalleRex.Core.ServerHealth GetHealth()
+        {
+            return this._service.GetHealth();
+        }
+
+        [HttpPut]
+        [Route( "ResetEncryptionKey" )]
+        [Authenticated]
+        public void ResetEncryptionKey()
+        {
+            this._service.ResetEncryptionKey();
+        }
+
+        [HttpPut]
+        [Route( "ResetServerConnectionInfos" )]
+        [Authenticated]
+        public void ResetServerConnectionInfos(bool force = false)
+        {
+            this._service.ResetServerConnectionInfos(force);
+        }
+
+        [HttpPut]
+        [Route( "SetServerBindings" )]
+        [Authenticated]
+        public void SetServerBindings([System.Web.Http.FromBody()]SetServerBindingsArgs body)
+        {
+            this._service.SetServerBindings(body.bindings, body.HttpPort, body.HttpsPort, body.NetTcpPort, body.httpsCertificate, body.tcpCertificate, body.allowUnsafeCertificates);
+        }
+
+        [HttpGet]
+        [Route( "Touch" )]
+        public void Touch()
+        {
+            this._service.Touch();
+        }
+
+        [HttpGet]
+        [Route( "KeepAlive/{keepAlive}" )]
+        [Authenticated]
+        public void KeepAlive([System.Xml.Serialization.XmlElementAttribute(typeof(XmlTimeSpan))] System.TimeSpan keepAlive)
+        {
+            this._service.KeepAlive(keepAlive);
+        }
+
+        [FromBody]
+        public class SetServerBindingsArgs
+        {
+            public Nullable<Bindings> bindings;
+
+            [OptionalField()]
+            public Nullable<int> HttpPort;
+
+            [OptionalField()]
+            public Nullable<int> HttpsPort;
+
+            [OptionalField()]
+            public Nullable<int> NetTcpPort;
+
+            [OptionalField()]
+            public X509Certificate httpsCertificate;
+
+            [OptionalField()]
+            public X509Certificate tcpCertificate;
+
+            [OptionalField()]
+            public Nullable<bool> allowUnsafeCertificates;
+        }
+    }
+}

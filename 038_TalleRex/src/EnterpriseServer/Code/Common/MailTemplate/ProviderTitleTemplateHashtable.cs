@@ -1,0 +1,54 @@
+namespace TalleRex.EnterpriseServer.Code.Common.MailTemplate
+{
+    /// <summary>
+    /// Builds the provider address block for mail headers from a user's branding settings.
+    /// </summary>
+    public class ProviderTitleTemplateHashtable
+    {
+        private const string _companyname = "CompanyName";
+        private const string _address1 = "Address1";
+        private const string _address2 = "Address2";
+        private const string _country = "Country";
+        private const string _city = "City";
+        private const string _state = "State";
+        private const string _zipcode = "Zipcode";
+        private const string _phone = "Phone";
+        private const string _fax = "Fax";
+
+        /// <summary>
+        /// Each #Name# placeholder matches the branding setting key of the same name used in
+        /// FillProviderTitleTemplate.
+        /// </summary>
+        private const string _providerTitleTemplate = @"
+        <address>
+            <strong>#CompanyName#</strong>
+            <br>
+            #Address1#
+            <br>
+            #Address2#
+            <br>
+            #City# #State# #Zipcode#, #Country#
+            <br>
+            <abbr title='Phone'>P:</abbr> #Phone#
+            <br>
+            <abbr title='Fax'>F:</abbr> #Fax#
+        </address>
+        ";
+
+        public static string FillProviderTitleTemplate(CoreEnterpriseServer.UserSettings settings)
+        {
+            // Replacements run in sequence. A setting value that contains a later placeholder such
+            // as #City# is also substituted. If a setting comes back null, String.Replace removes
+            // that placeholder.
+            return _providerTitleTemplate.Replace("#CompanyName#", settings[_companyname])
+                .Replace("#Address1#", settings[_address1])
+                .Replace("#Address2#", settings[_address2])
+                .Replace("#Country#", settings[_country])
+                .Replace("#City#", settings[_city])
+                .Replace("#State#", settings[_state])
+                .Replace("#Zipcode#", settings[_zipcode])
+                .Replace("#Phone#", settings[_phone])
+                .Replace("#Fax#", settings[_fax]);
+        }
+    }
+}

@@ -1,0 +1,25 @@
+#pragma warning disable 1591
+
+namespace TalleRex.EnterpriseServer.Data
+{
+    using System;
+    using System.CodeDom.Compiler;
+    using System.Runtime.Serialization;
+    
+    [GeneratedCode("EF.Reverse.POCO.Generator", "2.28.0.0")]
+    [DataContract]
+    public class DeleteServiceItemReturnModel
+    {
+    
+        
+        [DataMember(Order = 1, IsRequired = false)]
+        public Int32? PackageID { get; set; }
+    
+        
+        public DeleteServiceItemReturnModel()
+        {
+        }
+    }
+
+}
+#pragma warning restore 1591

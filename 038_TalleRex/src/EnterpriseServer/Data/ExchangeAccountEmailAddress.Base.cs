@@ -1,0 +1,36 @@
+namespace TalleRex.EnterpriseServer.Data
+{
+    using System.ComponentModel.DataAnnotations;
+    using System.CodeDom.Compiler;
+    using System.Runtime.Serialization;
+
+    [DataContract]
+    [GeneratedCode("EF.Reverse.POCO.Generator", "2.28.0.0")]
+    public class ExchangeAccountEmailAddress
+    {
+        [DataMember(Order = 1, IsRequired = true)]
+        [Required]
+        [Key]
+        [Display(Name = "Address ID")]
+        public int AddressId { get; set; }
+
+
+        [DataMember(Order = 2, IsRequired = true)]
+        [Required]
+        [Display(Name = "Account ID")]
+        public int AccountId { get; set; }
+
+
+        [DataMember(Order = 3, IsRequired = true)]
+        [Required]
+        [MaxLength(300)]
+        [StringLength(300)]
+        [EmailAddress]
+        [Display(Name = "Email address")]
+        public string EmailAddress { get; set; }
+
+
+        [Newtonsoft.Json.JsonIgnore]
+        public virtual ExchangeAccount ExchangeAccount { get; set; }
+    }
+}

@@ -1,0 +1,26 @@
+#region Using Directives
+
+using System.CodeDom.Compiler;
+using System.Runtime.Serialization;
+using System.ComponentModel.DataAnnotations;
+using System.Diagnostics.CodeAnalysis;
+using System.Xml.Serialization;
+
+#endregion
+
+namespace TalleRex.EnterpriseServer.Data
+{
+    [DataContract]
+
+    [GeneratedCode("EF.Reverse.POCO.Generator", "2.28.0.0")]
+    public class GetInstanceIdReturnModel
+    {
+        #region Primitive Properties
+
+        [DataMember(Order = 1, IsRequired = true)]
+        public string InstanceID
+            { get; set; }
+
+        #endregion
+    }
+}

@@ -1,0 +1,82 @@
+#region Using Directives
+
+using System.CodeDom.Compiler;
+using System.Runtime.Serialization;
+using System.ComponentModel.DataAnnotations;
+using System.Diagnostics.CodeAnalysis;
+using System.Xml.Serialization;
+
+#endregion
+
+namespace TalleRex.EnterpriseServer.Data
+{
+    [DataContract]
+
+    [GeneratedCode("EF.Reverse.POCO.Generator", "2.28.0.0")]
+    public class GetIpAddressesReturnModel
+    {
+        #region Primitive Properties
+
+        [DataMember(Order = 1, IsRequired = true)]
+        public int AddressID
+            { get; set; }
+
+        [DataMember(Order = 2, IsRequired = false)]
+        public int? PoolID
+            { get; set; }
+
+        [DataMember(Order = 3, IsRequired = true)]
+        public string ExternalIP
+            { get; set; }
+
+        [DataMember(Order = 4, IsRequired = true)]
+        public string InternalIP
+            { get; set; }
+
+        [DataMember(Order = 5, IsRequired = true)]
+        public string SubnetMask
+            { get; set; }
+
+        [DataMember(Order = 6, IsRequired = true)]
+        public string DefaultGateway
+            { get; set; }
+
+        [DataMember(Order = 7, IsRequired = true)]
+        public string Comments
+            { get; set; }
+
+        [DataMember(Order = 8, IsRequired = false)]
+        public int? ServerID
+            { get; set; }
+
+        [DataMember(Order = 9, IsRequired = true)]
+        public string ServerName
+            { get; set; }
+
+        [DataMember(Order = 10, IsRequired = false)]
+        public int? ItemID
+            { get; set; }
+
+        [DataMember(Order = 11, IsRequired = true)]
+        public string ItemName
+            { get; set; }
+
+        [DataMember(Order = 12, IsRequired = false)]
+        public int? PackageID
+            { get; set; }
+
+        [DataMember(Order = 13, IsRequired = true)]
+        public string PackageName
+            { get; set; }
+
+        [DataMember(Order = 14, IsRequired = false)]
+        public int? UserID
+            { get; set; }
+
+        [DataMember(Order = 15, IsRequired = true)]
+        public string Username
+            { get; set; }
+
+        #endregion
+    }
+}

@@ -1,0 +1,42 @@
+#region Using Directives
+
+using System.CodeDom.Compiler;
+using System.Runtime.Serialization;
+using System.ComponentModel.DataAnnotations;
+using System.Diagnostics.CodeAnalysis;
+using System.Xml.Serialization;
+
+#endregion
+
+namespace TalleRex.EnterpriseServer.Data
+{
+    [DataContract]
+
+    [GeneratedCode("EF.Reverse.POCO.Generator", "2.28.0.0")]
+    public class GetLevelResourceGroupsReturnModel
+    {
+        #region Primitive Properties
+
+        [DataMember(Order = 1, IsRequired = true)]
+        public int GroupID
+            { get; set; }
+
+        [DataMember(Order = 2, IsRequired = true)]
+        public string GroupName
+            { get; set; }
+
+        [DataMember(Order = 3, IsRequired = true)]
+        public int GroupOrder
+            { get; set; }
+
+        [DataMember(Order = 4, IsRequired = true)]
+        public string GroupController
+            { get; set; }
+
+        [DataMember(Order = 5, IsRequired = false)]
+        public bool? ShowGroup
+            { get; set; }
+
+        #endregion
+    }
+}

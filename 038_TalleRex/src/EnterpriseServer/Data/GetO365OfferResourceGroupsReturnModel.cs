@@ -1,0 +1,19 @@
+namespace TalleRex.EnterpriseServer.Data
+{
+	using System.Collections.Generic; // Used for reverse engineering
+	using System.CodeDom.Compiler;
+	using System.Runtime.Serialization;
+	using System.Data.SqlClient;
+
+	[DataContract]
+	[GeneratedCode("EF.Reverse.POCO.Generator", "2.28.0.0")]
+	public class GetO365OfferResourceGroupsReturnModel
+	{
+		[DataMember(IsRequired = true, Order = 1)]
+		public int ID { get; set; }
+
+		[DataMember(IsRequired = true, Order = 2)]
+		public string Name { get; set; }
+
+	}
+}

@@ -1,0 +1,25 @@
+namespace TalleRex.EnterpriseServer.Data
+{
+	using System.Collections.Generic; // Used for reverse engineering
+	using System.CodeDom.Compiler;
+	using System.Runtime.Serialization;
+	using System.Data.SqlClient;
+
+	[DataContract]
+	[GeneratedCode("EF.Reverse.POCO.Generator", "2.28.0.0")]
+	public class GetO365OffersReturnModel
+	{
+		[DataMember(IsRequired = true, Order = 1)]
+		public string OfferId { get; set; }
+
+		[DataMember(IsRequired = true, Order = 2)]
+		public string DisplayName { get; set; }
+
+		[DataMember(IsRequired = true, Order = 3)]
+		public string OfferUrl { get; set; }
+
+		[DataMember(IsRequired = true, Order = 4)]
+		public int LicenseAgreementType { get; set; }
+
+	}
+}

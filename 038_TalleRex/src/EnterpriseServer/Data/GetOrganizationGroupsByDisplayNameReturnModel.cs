@@ -1,0 +1,31 @@
+namespace TalleRex.EnterpriseServer.Data
+{
+	using System.Collections.Generic; // Used for reverse engineering
+	using System.CodeDom.Compiler;
+	using System.Runtime.Serialization;
+	using System.Data.SqlClient;
+
+	[DataContract]
+	[GeneratedCode("EF.Reverse.POCO.Generator", "2.28.0.0")]
+	public class GetOrganizationGroupsByDisplayNameReturnModel
+	{
+		[DataMember(IsRequired = true, Order = 1)]
+		public int AccountID { get; set; }
+
+		[DataMember(IsRequired = true, Order = 2)]
+		public int ItemID { get; set; }
+
+		[DataMember(IsRequired = true, Order = 3)]
+		public int AccountType { get; set; }
+
+		[DataMember(IsRequired = true, Order = 4)]
+		public string AccountName { get; set; }
+
+		[DataMember(IsRequired = true, Order = 5)]
+		public string DisplayName { get; set; }
+
+		[DataMember(IsRequired = true, Order = 6)]
+		public string UserPrincipalName { get; set; }
+
+	}
+}

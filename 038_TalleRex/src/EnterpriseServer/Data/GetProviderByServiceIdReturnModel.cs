@@ -1,0 +1,23 @@
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.ComponentModel.DataAnnotations;
+using System.Runtime.Serialization;
+
+namespace TalleRex.EnterpriseServer.Data
+{
+    // GetProviderByServiceId
+    [GeneratedCode("EF.Reverse.POCO.Generator", "2.28.0.0"), DataContract]
+    public class GetProviderByServiceIdReturnModel
+    {
+        [DataMember(Order = 1, IsRequired = true)]
+        public int ProviderID { get; set; }
+        [DataMember(Order = 2, IsRequired = true)]
+        public int GroupID { get; set; }
+        [DataMember(Order = 3, IsRequired = true)]
+        public string DisplayName { get; set; }
+        [DataMember(Order = 4, IsRequired = true)]
+        public string EditorControl { get; set; }
+        [DataMember(Order = 5, IsRequired = true)]
+        public string ProviderType { get; set; }
+    }
+}

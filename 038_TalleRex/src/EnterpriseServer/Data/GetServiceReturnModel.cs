@@ -1,0 +1,41 @@
+using System.Runtime.Serialization;
+
+namespace TalleRex.EnterpriseServer.Data
+{
+[System.Runtime.Serialization.DataContract]
+[System.CodeDom.Compiler.GeneratedCode("EF.Reverse.POCO.Generator", "2.28.0.0")]
+public class GetServiceReturnModel
+{
+
+  
+
+    
+    #region POCO classes
+
+    [System.Runtime.Serialization.DataMember(Order = 1, IsRequired = true)]
+    public int ServiceID { get; set; } // ServiceID
+
+    [System.Runtime.Serialization.DataMember(Order = 2, IsRequired = true)]
+    public int ServerID { get; set; } // ServerID
+
+    [System.Runtime.Serialization.DataMember(Order = 3, IsRequired = true)]
+    public int ProviderID { get; set; } // ProviderID
+
+    [System.Runtime.Serialization.DataMember(Order = 4, IsRequired = true)]
+    public string ServiceName { get; set; } // ServiceName
+
+    [System.Runtime.Serialization.DataMember(Order = 5, IsRequired = false)]
+    public int? ServiceQuotaValue { get; set; } // ServiceQuotaValue
+
+    [System.Runtime.Serialization.DataMember(Order = 6, IsRequired = false)]
+    public int? ClusterID { get; set; } // ClusterID
+
+    [System.Runtime.Serialization.DataMember(Order = 7, IsRequired = true)]
+    public string Comments { get; set; } // Comments
+
+    [System.Runtime.Serialization.DataMember(Order = 8, IsRequired = true)]
+    public string ServerName { get; set; } // ServerName
+
+    #endregion
+}
+}

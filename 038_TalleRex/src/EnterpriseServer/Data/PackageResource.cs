@@ -1,0 +1,42 @@
+using Newtonsoft.Json;
+using System.ComponentModel.DataAnnotations;
+using System.CodeDom.Compiler;
+using System.Runtime.Serialization;
+
+namespace TalleRex.EnterpriseServer.Data
+{
+    [DataContract]
+    [GeneratedCode("EF.Reverse.POCO.Generator", "2.28.0.0")]
+    public class PackageResource
+    {
+
+        [DataMember(Order = 1, IsRequired = true)]
+        [Required()]
+        [Key()]
+        [Display(Name="Package ID")]
+        public int PackageId { get; set; }
+
+        [DataMember(Order = 2, IsRequired = true)]
+        [Required()]
+        [Key()]
+        [Display(Name="Group ID")]
+        public int GroupId { get; set; }
+
+        [DataMember(Order = 3, IsRequired = true)]
+        [Required()]
+        [Display(Name="Calculate disk space")]
+        public bool CalculateDiskSpace { get; set; }
+
+        [DataMember(Order = 4, IsRequired = true)]
+        [Required()]
+        [Display(Name="Calculate bandwidth")]
+        public bool CalculateBandwidth { get; set; }
+
+        [JsonIgnore]
+        public virtual Package Package { get; set; }
+
+        [JsonIgnore]
+        public virtual ResourceGroup ResourceGroup { get; set; }
+
+    }
+}

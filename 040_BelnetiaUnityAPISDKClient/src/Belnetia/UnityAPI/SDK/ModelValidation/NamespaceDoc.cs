@@ -1,0 +1,12 @@
+using System.Runtime.CompilerServices;
+
+namespace Belnetia.UnityAPI.SDK.ModelValidation
+{
+    /// <summary>
+    /// Holds the namespace summary for generated documentation and has no runtime use.
+    /// </summary>
+    [CompilerGenerated]
+    class NamespaceDoc
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using Newtonsoft.Json;
+
+namespace Belnetia.UnityAPI.SDK.Client.Console.Model
+{
+    /// <summary>
+    /// Carries only the base response fields.
+    /// </summary>
+    public class DeleteDNSPPolicyMappingResponse: UnityAPIResponse
+    {
+    }
+}

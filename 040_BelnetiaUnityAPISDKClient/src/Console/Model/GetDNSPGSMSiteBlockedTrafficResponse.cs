@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using Newtonsoft.Json;
+
+namespace Belnetia.UnityAPI.SDK.Client.Console.Model
+{
+    /// <summary>
+    /// One page of blocked DNS requests for a single site.
+    /// </summary>
+    public class GetDNSPGSMSiteBlockedTrafficResponse: UnityAPIResponse
+    {
+        
+        /// <summary>
+        /// Paging uses MoreAvailable rather than a total count; keep fetching the next PageNr while
+        /// this is true.
+        /// </summary>
+        public System.Boolean MoreAvailable {get;set;}
+        
+        /// <summary>
+        /// Non-nullable, so an absent value reads as 0.
+        /// </summary>
+        public System.Int32 PageNr {get;set;}
+        
+        public System.Int32 PageSize {get;set;}
+        
+        /// <summary>
+        /// Non-nullable; if the field is missing it reads as DateTime.MinValue.
+        /// </summary>
+        public System.DateTime StartDate {get;set;}
+        
+        public System.DateTime EndDate {get;set;}
+        
+        public System.String SiteId {get;set;}
+        
+        public System.String SiteName {get;set;}
+        
+        /// <summary>
+        /// Null when the payload has no BlockedRequests field.
+        /// </summary>
+        public System.Collections.Generic.IEnumerable<GetDNSPGSMSiteBlockedTrafficResponse_DNSRequest> BlockedRequests {get;set;}
+        
+    }
+}

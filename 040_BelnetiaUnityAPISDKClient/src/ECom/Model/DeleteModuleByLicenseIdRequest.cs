@@ -1,0 +1,18 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+
+namespace Belnetia.UnityAPI.SDK.Client.ECom.Model
+{
+	/// <summary>
+	/// Int32 is never null, so Required does not reject 0.
+	/// </summary>
+	public class DeleteModuleByLicenseIdRequest
+	{
+
+		[Required]
+		public Int32 LicenseId { get; set; }
+		[Required]
+		public string Modulecode { get; set; }
+
+    }
+}

@@ -1,0 +1,14 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace Belnetia.UnityAPI.SDK.Client.ECom.Model
+{
+	/// <summary>
+	/// Required rejects a null or empty key code.
+	/// </summary>
+	public class GetChildLicensesByKeycodeRequest
+	{
+		[Required]
+		public string Keycode { get; set; }
+
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+
+namespace Belnetia.UnityAPI.SDK.Client.SkyStatus.Model
+{
+    /// <summary>
+    /// Only the console key is required; other fields are optional filters.
+    /// </summary>
+    public class GetUsageReportGSMRequest
+    {
+        [Required]
+        public string GSMKey { get; set; }
+
+        public string ReportType { get; set; }
+
+        public DateTime? EffectiveDate { get; set; }
+    }
+}

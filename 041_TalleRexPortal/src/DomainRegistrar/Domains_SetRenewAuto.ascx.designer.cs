@@ -1,0 +1,13 @@
+namespace TalleRex.Portal.DomainRegistrar
+{
+	public partial class Domains_SetRenewAuto
+	{
+		protected EnableAsyncTasksSupport asyncTasks;
+		protected global::System.Web.UI.WebControls.Label lblCaption;
+		protected global::TalleRex.Portal.UserControls.SimpleMessageBox messageBox;
+		protected global::System.Web.UI.WebControls.Label lblRenewAuto;
+		protected global::System.Web.UI.WebControls.CheckBox chkRenewAuto;
+		protected global::System.Web.UI.WebControls.Button btnSave;
+		protected global::System.Web.UI.WebControls.Button btnCancel;
+	}
+}

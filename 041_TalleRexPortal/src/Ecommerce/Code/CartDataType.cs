@@ -1,0 +1,14 @@
+using TalleRex.EnterpriseServer;
+using System.Web;
+
+namespace TalleRex.Portal.Ecommerce.Code
+{
+    /// <summary>
+    /// Implicit values: General is 0 and ChangeQty is 1.
+    /// </summary>
+    public enum CartDataType
+    {
+        General,
+        ChangeQty
+    }
+}

@@ -1,0 +1,13 @@
+namespace TalleRex.Portal.Ecommerce
+{
+    public partial class PaymentProfiles_Transactions_EcDetails
+    {
+        protected EnableAsyncTasksSupport asyncTasks;
+        protected global::System.Web.UI.WebControls.Label lblCaption;
+        protected global::TalleRex.Portal.UserControls.SimpleMessageBox messageBox;
+        protected CollapsiblePanel secGeneral;
+        protected global::System.Web.UI.WebControls.Panel pnlGeneral;
+        protected global::TalleRex.Portal.Ecommerce.UserControls.EcTransaction transaction;
+        protected global::System.Web.UI.WebControls.Button btnCancel;
+    }
+}

@@ -1,0 +1,33 @@
+namespace TalleRex.Portal.Ecommerce
+{
+    public partial class PaymentProfiles_Transactions_Edit
+    {
+        protected EnableAsyncTasksSupport asyncTasks;
+        protected global::System.Web.UI.WebControls.Label lblCaption;
+        protected global::TalleRex.Portal.UserControls.SimpleMessageBox messageBox;
+        protected CollapsiblePanel secGeneral;
+        protected global::System.Web.UI.WebControls.Panel pnlGeneral;
+        protected global::TalleRex.Portal.UserControls.ImageUpload imageAttachment;
+        protected global::System.Web.UI.WebControls.Label lblId;
+        protected global::System.Web.UI.WebControls.Label lblIdValue;
+        protected global::System.Web.UI.WebControls.Label lblTransactionId;
+        protected global::System.Web.UI.WebControls.Label lblTransactionIdValue;
+        protected global::System.Web.UI.WebControls.Label lblTransactionTypeName;
+        protected global::System.Web.UI.WebControls.Label lblTransactionTypeNameValue;
+        protected global::System.Web.UI.WebControls.Label lblPaymentProfileName;
+        protected global::System.Web.UI.WebControls.Label lblPaymentProfileNameValue;
+        protected global::System.Web.UI.WebControls.Label lblStartBalance;
+        protected global::System.Web.UI.WebControls.Label lblStartBalanceValue;
+        protected global::System.Web.UI.WebControls.Label lblEndBalance;
+        protected global::System.Web.UI.WebControls.Label lblEndBalanceValue;
+        protected global::System.Web.UI.WebControls.Label lblAmount;
+        protected global::System.Web.UI.WebControls.Label lblAmountValue;
+        protected global::System.Web.UI.WebControls.Label lblComment;
+        protected global::System.Web.UI.WebControls.Label lblCommentValue;
+        protected global::System.Web.UI.WebControls.Label lblCreatedAt;
+        protected global::System.Web.UI.WebControls.Label lblCreatedAtValue;
+        protected global::System.Web.UI.WebControls.Label lblAttachment;
+        protected global::TalleRex.Portal.UserControls.FileUpload fileAttachment;
+        protected global::System.Web.UI.WebControls.Button btnCancel;
+    }
+}

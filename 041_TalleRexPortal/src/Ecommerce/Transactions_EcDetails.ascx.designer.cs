@@ -1,0 +1,12 @@
+namespace TalleRex.Portal.Ecommerce
+{
+    public partial class Transactions_EcDetails
+    {
+        protected EnableAsyncTasksSupport asyncTasks;
+        protected global::TalleRex.Portal.UserControls.SimpleMessageBox messageBox;
+        protected CollapsiblePanel secGeneral;
+        protected global::System.Web.UI.WebControls.Panel pnlGeneral;
+        protected global::TalleRex.Portal.Ecommerce.UserControls.EcTransaction transaction;
+        protected global::TalleRex.Portal.SkinControls.SimpleButton btnCancel;
+    }
+}

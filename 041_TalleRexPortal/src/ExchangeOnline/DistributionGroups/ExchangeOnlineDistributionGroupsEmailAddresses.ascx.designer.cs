@@ -1,0 +1,25 @@
+namespace TalleRex.Portal.ExchangeOnline.DistributionGroups {
+    
+    
+    /// <summary>
+    /// ExchangeOnlineDistributionGroupsEmailAddresses, Auto-generated class.
+    /// </summary>
+    public partial class ExchangeOnlineDistributionGroupsEmailAddresses {
+        
+        protected EnableAsyncTasksSupport asyncTasks;
+        
+        protected global::System.Web.UI.WebControls.Image Image1;
+        
+        protected global::System.Web.UI.WebControls.Localize locTitle;
+        
+        protected global::System.Web.UI.WebControls.Literal litDisplayName;
+        
+        protected global::TalleRex.Portal.ExchangeOnline.DistributionGroups.UserControls.EoDistributionListTabs tabs;
+        
+        protected global::TalleRex.Portal.UserControls.SimpleMessageBox messageBox;
+        
+        protected global::TalleRex.Portal.ExchangeOnline.DistributionGroups.UserControls.EoEmailAddressesList eoAddresses;
+        
+        protected ItemButtonPanel buttonPanel;
+    }
+}

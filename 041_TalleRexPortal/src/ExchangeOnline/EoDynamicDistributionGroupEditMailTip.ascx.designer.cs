@@ -1,0 +1,20 @@
+namespace TalleRex.Portal.ExchangeOnline
+{
+    public partial class EoDynamicDistributionGroupEditMailTip
+    {
+        protected EnableAsyncTasksSupport asyncTasks;
+        protected global::System.Web.UI.WebControls.Image Image1;
+        protected global::System.Web.UI.WebControls.Localize locTitle;
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl editTabsSection;
+        protected global::TalleRex.Portal.ExchangeOnline.UserControls.EoDynamicDistributionGroupEditTabs editTabs;
+        protected global::TalleRex.Portal.UserControls.SimpleMessageBox messageBox;
+        protected global::System.Web.UI.WebControls.Localize locMailtipInfo;
+        protected global::System.Web.UI.WebControls.Localize locMailtip;
+        protected global::System.Web.UI.WebControls.TextBox txtMailtip;
+        protected global::System.Web.UI.WebControls.RequiredFieldValidator valRequiredMailTip;
+        protected global::TalleRex.Portal.SkinControls.SimpleButton btnUpdate;
+        protected global::TalleRex.Portal.SkinControls.SimpleButton btnUpdateAndExit;
+        protected global::TalleRex.Portal.SkinControls.SimpleButton btnClose;
+        protected global::System.Web.UI.WebControls.ValidationSummary ValSummary;
+    }
+}

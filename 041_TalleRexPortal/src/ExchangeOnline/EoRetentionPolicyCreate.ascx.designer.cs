@@ -1,0 +1,14 @@
+namespace TalleRex.Portal.ExchangeOnline
+{
+    public partial class EoRetentionPolicyCreate
+    {
+        protected EnableAsyncTasksSupport asyncTasks;
+        protected global::System.Web.UI.WebControls.Image Image1;
+        protected global::System.Web.UI.WebControls.Localize locTitle;
+        protected global::TalleRex.Portal.UserControls.SimpleMessageBox messageBox;
+        protected global::TalleRex.Portal.ExchangeOnline.UserControls.EoRetentionPolicyEdit policyEdit;
+        protected global::TalleRex.Portal.SkinControls.SimpleButton btnCreate;
+        protected global::TalleRex.Portal.SkinControls.SimpleButton btnCancel;
+        protected global::System.Web.UI.WebControls.ValidationSummary ValidationSummary1;
+    }
+}

@@ -1,0 +1,9 @@
+namespace TalleRex.Portal.ExchangeOnline.UserControls
+{
+
+    public partial class ExchangeOnlineMailboxTypeSelector
+    {
+
+        protected global::System.Web.UI.WebControls.RadioButtonList rbMailboxType;
+    }
+}

@@ -1,0 +1,7 @@
+namespace TalleRex.Portal.ExchangeServer
+{
+    public partial class DevicesMap
+    {
+        protected global::TalleRex.Portal.ExchangeServer.UserControls.GeoLocationViewer geolocation;
+    }
+}

@@ -1,0 +1,6 @@
+namespace TalleRex.Portal.ExchangeServer
+{
+    public partial class DevicesSettings : TalleRexModuleBase
+    {
+    }
+}

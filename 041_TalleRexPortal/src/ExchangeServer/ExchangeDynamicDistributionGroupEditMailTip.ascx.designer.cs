@@ -1,0 +1,33 @@
+namespace TalleRex.Portal.ExchangeServer
+{
+    public partial class ExchangeDynamicDistributionGroupEditMailTip
+    {
+        protected EnableAsyncTasksSupport asyncTasks;
+
+        protected global::System.Web.UI.WebControls.Image Image1;
+
+        protected global::System.Web.UI.WebControls.Localize locTitle;
+
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl editTabsSection;
+
+        protected global::TalleRex.Portal.ExchangeServer.UserControls.ExchangeDynamicDistributionGroupEditTabs editTabs;
+
+        protected global::TalleRex.Portal.UserControls.SimpleMessageBox messageBox;
+
+        protected global::System.Web.UI.WebControls.Localize locMailtipInfo;
+
+        protected global::System.Web.UI.WebControls.Localize locMailtip;
+
+        protected global::System.Web.UI.WebControls.TextBox txtMailtip;
+
+        protected global::System.Web.UI.WebControls.RequiredFieldValidator valRequiredMailTip;
+
+        protected global::TalleRex.Portal.SkinControls.SimpleButton btnUpdate;
+
+        protected global::TalleRex.Portal.SkinControls.SimpleButton btnUpdateAndExit;
+
+        protected global::TalleRex.Portal.SkinControls.SimpleButton btnClose;
+
+        protected global::System.Web.UI.WebControls.ValidationSummary ValSummary;
+    }
+}

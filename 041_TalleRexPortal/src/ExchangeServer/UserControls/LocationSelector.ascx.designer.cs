@@ -1,0 +1,7 @@
+namespace TalleRex.Portal.ExchangeServer.UserControls
+{
+    public partial class LocationSelector
+    {
+        protected global::TalleRex.Portal.SkinControls.BootstrapDropDownList ddlLocation;
+    }
+}

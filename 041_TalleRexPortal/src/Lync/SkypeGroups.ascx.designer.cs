@@ -1,0 +1,11 @@
+namespace TalleRex.Portal.Lync
+{
+    public partial class SkypeGroups
+    {
+        protected EnableAsyncTasksSupport asyncTasks;
+        protected global::TalleRex.Portal.UserControls.SimpleMessageBox messageBox;
+        protected global::TalleRex.Portal.SkinControls.CynedexDataTable ScypeGroupsTable;
+        protected global::System.Web.UI.WebControls.Localize Localize1;
+        protected global::TalleRex.Portal.SkinControls.SimpleButton btnCreate;
+    }
+}

@@ -1,0 +1,7 @@
+namespace TalleRex.Portal.NotificationSystem
+{
+    public partial class NotificationControl
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlAnchor NotificationIcon;
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+
+namespace TalleRex.Portal.ScheduleTaskControls
+{
+	public partial class MSCloudAgreementView : UserControls.ScheduleTaskView.EmptyView
+	{
+		protected void Page_Load(object sender, EventArgs e)
+		{
+			string currentUrl = Request.Url.AbsoluteUri;
+			txtPortalUrl.Text = currentUrl.Substring(0, currentUrl.IndexOf("default.aspx", StringComparison.OrdinalIgnoreCase) - 1) ?? "";
+		}
+
+		public override void SetParameters(EnterpriseServer.ScheduleTaskParameterInfo[] parameters)
+		{
+			base.SetParameters(parameters);
+			SetParameter(txtPortalUrl, "WEB_PORTAL_URL");
+		}
+
+		public override EnterpriseServer.ScheduleTaskParameterInfo[] GetParameters()
+		{
+			var portalUrl = GetParameter(txtPortalUrl, "WEB_PORTAL_URL");
+			return new[] { portalUrl };
+		}
+	}
+}

@@ -1,0 +1,11 @@
+namespace TalleRex.CoreEnterpriseServer.Base.HostedSolution
+{
+    /// <summary>
+    /// Values are 0 and 1; do not renumber.
+    /// </summary>
+    public enum WebsiteMigrationStorageStatus
+    {
+        DifferentStorageSpace = 0,
+        SameStorageSpace = 1
+    }
+}

@@ -1,0 +1,10 @@
+namespace TalleRex.EnterpriseServer.MailTemplate.Models
+{
+    /// <summary>
+    /// Adds no members beyond StatementModel.
+    /// </summary>
+    public class UsersMfaReportLetter : TalleRex.CoreEnterpriseServer.MailTemplate.Models.StatementModel
+    {
+        
+    }
+}
