@@ -1,5 +1,4 @@
 using System.Runtime.Serialization;
-using TalleRex.Server.WebPortal;
 using TalleRex.Providers.MicrosoftOnlineServices.AzureBilling;
 
 namespace TalleRex.EnterpriseServer.Base.Azure

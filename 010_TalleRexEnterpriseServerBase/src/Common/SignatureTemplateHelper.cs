@@ -93,15 +93,15 @@ public static class SignatureTemplateHelper
 
     private static string GetExpressionItem(string item, string initialString)
     {
-        return string.Format(System.Globalization.CultureInfo.InvariantCulture, preceedTemplate, item) + initialString +
-               string.Format(System.Globalization.CultureInfo.InvariantCulture, followTemplate, item);
+        return string.Format(global::System.Globalization.CultureInfo.InvariantCulture, preceedTemplate, item) + initialString +
+               string.Format(global::System.Globalization.CultureInfo.InvariantCulture, followTemplate, item);
     }
 
     private static string ProcessItem(string field, string tag, string template, string[] keys)
     {
         var matches = Regex.Matches(
             template,
-            string.Format(System.Globalization.CultureInfo.InvariantCulture, tagTemplate, tag, "#" + field + "#"),
+            string.Format(global::System.Globalization.CultureInfo.InvariantCulture, tagTemplate, tag, "#" + field + "#"),
             RegexOptions.IgnoreCase,
             TimeSpan.FromSeconds(regexTimeout));
 

@@ -2,7 +2,6 @@
 
 
 using TalleRex.EnterpriseServer.Base.Common;
-using TalleRex.EnterpriseServer.Base.Services;
 
 namespace TalleRex.EnterpriseServer.Base.Connectors
 {

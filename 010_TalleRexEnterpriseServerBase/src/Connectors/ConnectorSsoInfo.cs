@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 
 using TalleRex.EnterpriseServer.Base.Common;
-using TalleRex.EnterpriseServer.Base.Services;
 
 namespace TalleRex.EnterpriseServer.Base.Connectors
 {

@@ -3,7 +3,6 @@
 using System;
 
 using TalleRex.EnterpriseServer.Base.Common;
-using TalleRex.EnterpriseServer.Base.Services;
 
 namespace TalleRex.EnterpriseServer.Base.Connectors
 {

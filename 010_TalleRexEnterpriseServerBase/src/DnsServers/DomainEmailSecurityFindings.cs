@@ -31,7 +31,7 @@ public class DomainEmailSecurityTicket
 {
 	public ConnectWiseDomainEmailSecurityConfigType IssueType { get; set; }
 	public int TicketId { get; set; }
-	public System.DateTime CreatedDate { get; set; }
+	public global::System.DateTime CreatedDate { get; set; }
 }
 
 /// <summary>

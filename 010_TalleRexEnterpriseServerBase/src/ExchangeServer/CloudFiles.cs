@@ -45,9 +45,9 @@ namespace TalleRex.EnterpriseServer.Base.ExchangeServer
     {
         public string Path { get; set; }
         public string Sid { get; set; }
-        public System.Security.AccessControl.FileSystemRights FileSystemRight { get; set; }
-        public System.Security.AccessControl.InheritanceFlags InheritanceFlag { get; set; }
-        public System.Security.AccessControl.PropagationFlags PropagationFlags { get; set; }
-        public System.Security.AccessControl.AuditFlags AuditFlag { get; set; }
+        public global::System.Security.AccessControl.FileSystemRights FileSystemRight { get; set; }
+        public global::System.Security.AccessControl.InheritanceFlags InheritanceFlag { get; set; }
+        public global::System.Security.AccessControl.PropagationFlags PropagationFlags { get; set; }
+        public global::System.Security.AccessControl.AuditFlags AuditFlag { get; set; }
     }
 }

@@ -18,10 +18,10 @@ namespace TalleRex.EnterpriseServer.Base.ExchangeServer
         /// <summary>
         /// DisplayName values act as column captions when the report is exported.
         /// </summary>
-        [System.ComponentModel.DisplayName("Customer Name")]
+        [global::System.ComponentModel.DisplayName("Customer Name")]
         public string CustomerName { get; set; }
 
-        [System.ComponentModel.DisplayName("Customer Email")]
+        [global::System.ComponentModel.DisplayName("Customer Email")]
         public string CustomerEmail { get; set; }
 
         public List<CloudFoldersReportItemOrganization> Organizations { get; set; }
@@ -35,7 +35,7 @@ namespace TalleRex.EnterpriseServer.Base.ExchangeServer
     public class CloudFoldersReportItemOrganization
     {
 
-        [System.ComponentModel.DisplayName("Organization Name")]
+        [global::System.ComponentModel.DisplayName("Organization Name")]
         public string OrganizationName { get; set; }
 
         public List<CloudFoldersReportItemFolder> CloudFolders { get; set; }
@@ -47,22 +47,22 @@ namespace TalleRex.EnterpriseServer.Base.ExchangeServer
     /// </summary>
     public class CloudFoldersReportItemFolder 
     {
-        [System.ComponentModel.DisplayName("Folder Type")]
+        [global::System.ComponentModel.DisplayName("Folder Type")]
         public string Type { get; set; }
 
-        [System.ComponentModel.DisplayName("Folder Name")]
+        [global::System.ComponentModel.DisplayName("Folder Name")]
         public string Name { get; set; }
         
-        [System.ComponentModel.DisplayName("Folder Url")]
+        [global::System.ComponentModel.DisplayName("Folder Url")]
         public string Url { get; set; }
 
-        [System.ComponentModel.DisplayName("Folder DriveLetter")]
+        [global::System.ComponentModel.DisplayName("Folder DriveLetter")]
         public string DriveLetter { get; set; }
                 
-        [System.ComponentModel.DisplayName("Folder Quota (Gb)")]
+        [global::System.ComponentModel.DisplayName("Folder Quota (Gb)")]
         public decimal Quota { get; set; }
                 
-        [System.ComponentModel.DisplayName("Folder Size (Gb)")]
+        [global::System.ComponentModel.DisplayName("Folder Size (Gb)")]
         public decimal Size { get; set; }
 
         /// <summary>
@@ -73,34 +73,34 @@ namespace TalleRex.EnterpriseServer.Base.ExchangeServer
         /// <summary>
         /// A whole-number percentage, for example a 5 Gb size against a 10 Gb quota gives 50.
         /// </summary>
-        [System.ComponentModel.DisplayName("Folder UsagePercentage")]
+        [global::System.ComponentModel.DisplayName("Folder UsagePercentage")]
         public int UsagePercentage { get; set; }
         
-        [System.ComponentModel.DisplayName("Folder Over Quota")]
+        [global::System.ComponentModel.DisplayName("Folder Over Quota")]
         public string OverQuota { get; set; }
         
-        [System.ComponentModel.DisplayName("Quota Type")]
+        [global::System.ComponentModel.DisplayName("Quota Type")]
         public string QuotaType { get; set; }
 
-        [System.ComponentModel.DisplayName("Administrator Email")]
+        [global::System.ComponentModel.DisplayName("Administrator Email")]
         public string AdministratorEmail { get; set; }
 
         /// <summary>
         /// Stored as text rather than a number.
         /// </summary>
-        [System.ComponentModel.DisplayName("Generate notifications when usage reaches (%)")]
+        [global::System.ComponentModel.DisplayName("Generate notifications when usage reaches (%)")]
         public string GenerateNotification { get; set; }
        
-        [System.ComponentModel.DisplayName("Permission Read")]
+        [global::System.ComponentModel.DisplayName("Permission Read")]
         public string PermissionRead { get; set; }
         
-        [System.ComponentModel.DisplayName("Permission Read/Write")]
+        [global::System.ComponentModel.DisplayName("Permission Read/Write")]
         public string PermissionReadWrite { get; set; }
 
-        [System.ComponentModel.DisplayName("Files Count")]
+        [global::System.ComponentModel.DisplayName("Files Count")]
         public int FilesCount { get; set; }
 
-        [System.ComponentModel.DisplayName("Message")]
+        [global::System.ComponentModel.DisplayName("Message")]
         public string Message { get; set; }
     }
 

@@ -1,4 +1,3 @@
-using TalleRex.EnterpriseServer.Base.OCS;
 using TalleRex.Providers.OS;
 using TalleRex.Providers.Web;
 

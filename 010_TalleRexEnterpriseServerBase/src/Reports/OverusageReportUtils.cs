@@ -26,7 +26,7 @@ public static class OverusageReportUtils
     /// <summary>
     /// Returns the default only when the column is missing; a present DBNull gives an empty string.
     /// </summary>
-    public static string GetStringOrDefault(System.Data.DataRow dr, string column, string defaultValue)
+    public static string GetStringOrDefault(global::System.Data.DataRow dr, string column, string defaultValue)
     {
         string value = defaultValue;
         if (dr.Table.Columns.Contains(column))

@@ -8,6 +8,6 @@ namespace TalleRex.EnterpriseServer.Base.SchedulingInvitations
         /// <summary>
         /// Starts empty rather than null, so a calendar with no slots can be iterated directly.
         /// </summary>
-        public CalendarSlot[] AvailableSlots { get; set; } = System.Array.Empty<CalendarSlot>();
+        public CalendarSlot[] AvailableSlots { get; set; } = global::System.Array.Empty<CalendarSlot>();
     }
 }

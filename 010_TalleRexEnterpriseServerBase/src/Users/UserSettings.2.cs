@@ -2078,8 +2078,8 @@ Every number must come from the provided files; compare customers only on data t
         // Inventory of this module's sensitive policy keys, kept separately
         // from the storage list above.
 
-        private static readonly System.Collections.Generic.HashSet<string> SecretKeys =
-            new System.Collections.Generic.HashSet<string>(System.StringComparer.OrdinalIgnoreCase)
+        private static readonly global::System.Collections.Generic.HashSet<string> SecretKeys =
+            new global::System.Collections.Generic.HashSet<string>(global::System.StringComparer.OrdinalIgnoreCase)
             {
                 BOT_POLICY_API_KEY, BOT_POLICY_GET_HISTORY_API_KEY, BOT_POLICY_AZURE_SEARCH_API_KEY,
                 BOT_POLICY_AZURE_ALT_SEARCH_API_KEY, BOT_POLICY_AZURE_BUS_CONNECTION_STRING,
@@ -2106,8 +2106,8 @@ Every number must come from the provided files; compare customers only on data t
 
         // Companion keys that travel with each secret, so that a client
         // echo cannot cross-swap a secret with another key's companions.
-        private static readonly System.Collections.Generic.Dictionary<string, string[]> SecretTargets =
-            new System.Collections.Generic.Dictionary<string, string[]>(System.StringComparer.OrdinalIgnoreCase)
+        private static readonly global::System.Collections.Generic.Dictionary<string, string[]> SecretTargets =
+            new global::System.Collections.Generic.Dictionary<string, string[]>(global::System.StringComparer.OrdinalIgnoreCase)
             {
                 // Bot policy endpoints travel with their keys
                 [BOT_POLICY + "." + BOT_POLICY_GET_HISTORY_API_KEY] = new string[]

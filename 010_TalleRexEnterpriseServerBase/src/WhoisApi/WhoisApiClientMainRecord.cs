@@ -35,7 +35,7 @@ public class WhoisApiClientMainRecord
         }
         try
         {
-            return DateTime.ParseExact(value, "yyyy-MM-dd-THH:mm:ssZ", System.Globalization.CultureInfo.InvariantCulture).ToUniversalTime();
+            return DateTime.ParseExact(value, "yyyy-MM-dd-THH:mm:ssZ", global::System.Globalization.CultureInfo.InvariantCulture).ToUniversalTime();
         }
         catch (Exception)
         {

@@ -26,7 +26,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         /// Starts as an empty array, so the ranking table renders with no rows when nothing
         /// qualifies.
         /// </summary>
-        public DexDashboardRankingRow[] Ranking { get; set; } = System.Array.Empty<DexDashboardRankingRow>();
+        public DexDashboardRankingRow[] Ranking { get; set; } = global::System.Array.Empty<DexDashboardRankingRow>();
         public string[] LocationOptions { get; set; } = new string[0];
     }
 

@@ -15,9 +15,9 @@ public class OsServicingFamilyInfo
     /// Null means no end-of-servicing date is stored for that channel, so no lifecycle edge is
     /// reported for it.
     /// </summary>
-    public System.DateTime? EndOfServicingConsumer { get; set; }
-    public System.DateTime? EndOfServicingEnterprise { get; set; }
-    public System.DateTime? EndOfServicingLtsc { get; set; }
+    public global::System.DateTime? EndOfServicingConsumer { get; set; }
+    public global::System.DateTime? EndOfServicingEnterprise { get; set; }
+    public global::System.DateTime? EndOfServicingLtsc { get; set; }
     // Fleet size of this family (consumed by the §5.3 "end of servicing (N devices)" caption).
     public int DeviceCount { get; set; }
 };
@@ -43,7 +43,7 @@ public class OsCaptionCount
 // The GetServicingCatalog response: absent families vs unknown OS names are disjoint.
 public class OsServicingCatalog
 {
-    public System.DateTime EvaluatedOnUtc { get; set; }
+    public global::System.DateTime EvaluatedOnUtc { get; set; }
     public OsServicingCatalogEntry[] OperatingSystems { get; set; }
     /// <summary>
     /// A caption listed here is never also counted under OperatingSystems, so summing both device
@@ -62,9 +62,9 @@ public class OsServicingFamilyUpdate
     public string OsName { get; set; }
     public int Major { get; set; }
     public string DisplayVersion { get; set; }
-    public System.DateTime? EndOfServicingConsumer { get; set; }
-    public System.DateTime? EndOfServicingEnterprise { get; set; }
-    public System.DateTime? EndOfServicingLtsc { get; set; }
+    public global::System.DateTime? EndOfServicingConsumer { get; set; }
+    public global::System.DateTime? EndOfServicingEnterprise { get; set; }
+    public global::System.DateTime? EndOfServicingLtsc { get; set; }
 };
 
 // Outcome of one lifecycle-refresh pass: per-device edges (Serviced flips both ways).

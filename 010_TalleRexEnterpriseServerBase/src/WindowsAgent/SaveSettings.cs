@@ -63,9 +63,9 @@ public class ProfileSettingsEditResult
     /// <summary>
     /// Arrays start empty, not null, so a result with nothing changed serializes as empty lists.
     /// </summary>
-    public string[] Changed { get; set; } = System.Array.Empty<string>();
-    public ProfileSettingNotApplied[] NotApplied { get; set; } = System.Array.Empty<ProfileSettingNotApplied>();
-    public string[] Notes { get; set; } = System.Array.Empty<string>();
+    public string[] Changed { get; set; } = global::System.Array.Empty<string>();
+    public ProfileSettingNotApplied[] NotApplied { get; set; } = global::System.Array.Empty<ProfileSettingNotApplied>();
+    public string[] Notes { get; set; } = global::System.Array.Empty<string>();
 };
 
 // A named patch setting the profile + data model cannot apply, with its reason text.

@@ -2,13 +2,6 @@ using System;
 
 namespace TalleRex.EnterpriseServer.Base.o365
 {
-	public enum ActionType
-	{
-		Undefined,
-		Add,
-		Remove,
-		Change
-	}
     public class ChangeLicenseAction
     {
 		/// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using TalleRex.Providers.DNS;
+using TalleRex.Providers.Base.DNS;
 
 namespace TalleRex.Providers.DomainLookup
 {

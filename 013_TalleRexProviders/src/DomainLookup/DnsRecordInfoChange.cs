@@ -1,5 +1,6 @@
 using System.Runtime.Serialization;
 using TalleRex.Providers.DNS;
+using TalleRex.Providers.Base.DNS;
 
 
 namespace TalleRex.Providers.DomainLookup

@@ -1,3 +1,4 @@
+using TalleRex.Providers.Base.DNS;
 namespace TalleRex.Providers.DomainRegistrar
 {
 	using TalleRex.Providers.DNS;

@@ -1,7 +1,6 @@
 namespace TalleRex.Providers.Ecommerce
 {
 	using System;
-	using System.Web.Services.Protocols;
 
 	public interface IEcommerce
 	{

@@ -1,3 +1,4 @@
+using TalleRex.Providers.Base.EmailSecurity;
 namespace TalleRex.Providers.EmailSecurity
 {
 	using System;

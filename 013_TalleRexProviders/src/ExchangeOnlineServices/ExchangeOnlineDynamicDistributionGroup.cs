@@ -1,4 +1,3 @@
-using TalleRex.Providers.Common.JsonModels;
 using System;
 using System.Runtime.Serialization;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
 
 namespace TalleRex.Providers.ExchangeOnlineServices
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using TalleRex.Providers.Common.Attributes;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
 
 namespace TalleRex.Providers.ExchangeOnlineServices
 {

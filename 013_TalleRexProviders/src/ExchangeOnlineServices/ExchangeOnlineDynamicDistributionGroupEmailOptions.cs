@@ -1,7 +1,7 @@
-using TalleRex.Providers.Common.JsonModels;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
 
 namespace TalleRex.Providers.ExchangeOnlineServices
 {

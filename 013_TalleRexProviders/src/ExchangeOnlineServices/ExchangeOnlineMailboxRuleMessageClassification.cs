@@ -1,4 +1,3 @@
-using TalleRex.Providers.Common.JsonModels;
 using System.Runtime.Serialization;
 
 namespace TalleRex.Providers.ExchangeOnlineServices

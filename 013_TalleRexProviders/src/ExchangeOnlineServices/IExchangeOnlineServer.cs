@@ -2,7 +2,8 @@ using System;
 using System.Collections.Generic;
 
 using TalleRex.Providers.Common;
-using TalleRex.Providers.ExchangeOnlineServices.Journaling;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
+using TalleRex.Providers.Base.ExchangeOnlineServices.Journaling;
 
 namespace TalleRex.Providers.ExchangeOnlineServices
 {

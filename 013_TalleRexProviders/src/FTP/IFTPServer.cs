@@ -1,3 +1,4 @@
+using TalleRex.Providers.Base.FTP;
 namespace TalleRex.Providers.FTP
 {
     /// <summary>

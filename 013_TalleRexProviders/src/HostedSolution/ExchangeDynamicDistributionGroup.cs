@@ -1,5 +1,4 @@
 using TalleRex.Providers.Common.Attributes;
-using TalleRex.Providers.Common.Utils;
 using TalleRex.Providers.ResultObjects;
 using System;
 using System.Runtime.Serialization;

@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 using TalleRex.Providers.Common.Attributes;
-using TalleRex.Providers.Common.Utils;
 
 namespace TalleRex.Providers.HostedSolution
 {

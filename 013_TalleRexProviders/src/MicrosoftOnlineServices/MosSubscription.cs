@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.Serialization;
-using System.Web.Services.Protocols;
+using TalleRex.Providers.Base.MicrosoftOnlineServices;
 
 namespace TalleRex.Providers.MicrosoftOnlineServices
 {

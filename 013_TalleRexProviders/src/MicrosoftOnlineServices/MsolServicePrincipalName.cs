@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using System.Web.Services.Protocols;
 
 namespace TalleRex.Providers.MicrosoftOnlineServices
 {

@@ -3,7 +3,6 @@ using System;
 namespace TalleRex.Providers.MicrosoftOnlineServices
 {
 	using System.Runtime.Serialization;
-	using System.Web.Services.Protocols;
 	
 	/// <summary>
 	/// Contains information related to the password's expiry. Can be used to determine if a user's password has expired, when it will expire, and when to notify the user of an upcoming expiry date.

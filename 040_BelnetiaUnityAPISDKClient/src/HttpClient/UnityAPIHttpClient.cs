@@ -329,10 +329,11 @@ namespace Belnetia.UnityAPI.SDK.Client.HttpClient
             UnityAPISDKEventSource.Log.UnityHttpClient_SuccessResponse(uri);
             UnityAPISDKEventSource.Log.HttpResponseSuccessVerbose(uri, content);
             // An empty, whitespace-only or literal "" body yields a default model rather than a
-            // parse error, so bodiless replies such as a ping still return an object.
+            // parse error, so bodiless replies such as a ping still return an object. Json.NET
+            // reads the models' IEnumerable<T> lists, which LitJson cannot fill.
             TResponse responseModel = string.IsNullOrWhiteSpace(content) || content.Equals("\"\"")
                 ? new TResponse()
-                : JsonMapper.ToObject<TResponse>(content);
+                : Newtonsoft.Json.JsonConvert.DeserializeObject<TResponse>(content);
 
             // Set after deserializing so any ResponseMetadata in the body is replaced by the real
             // status code.

@@ -35,23 +35,23 @@ namespace TalleRex.EnterpriseServer.Base.Common.WebPortal
 
         public int Number {
             get {
-                var number = System.Web.HttpContext.Current.Cache[GetAnonymousUserIdentificator(_pageName)];
+                var number = global::System.Web.HttpContext.Current.Cache[GetAnonymousUserIdentificator(_pageName)];
                 // A missing or expired entry counts as zero.
                 return (int?)number ?? 0;
             }
             set {
                 // The sliding expiration restarts on every write, so the count only resets after
                 // RememberMinutes without a failure.
-                System.Web.HttpContext.Current.Cache.Insert(
+                global::System.Web.HttpContext.Current.Cache.Insert(
                     GetAnonymousUserIdentificator(_pageName), value, null,
-                    System.Web.Caching.Cache.NoAbsoluteExpiration,
+                    global::System.Web.Caching.Cache.NoAbsoluteExpiration,
                     new TimeSpan(0, _rechaptchaSettings.RememberMinutes, 0));
             }
         }
 
         public List<string> LastUsernames {
             get  {
-                var keys = System.Web.HttpContext.Current.Cache[
+                var keys = global::System.Web.HttpContext.Current.Cache[
                     GetAnonymousUserIdentificator(_pageName) + "_Name"
                 ] as List<string>;
                 // Returns a new empty list when nothing is cached, so adding to it alone stores
@@ -59,10 +59,10 @@ namespace TalleRex.EnterpriseServer.Base.Common.WebPortal
                 return keys ?? new List<string>();
             }
             set  {
-                System.Web.HttpContext.Current.Cache.Insert(
+                global::System.Web.HttpContext.Current.Cache.Insert(
                     GetAnonymousUserIdentificator(_pageName) + "_Name",
                     value, null,
-                    System.Web.Caching.Cache.NoAbsoluteExpiration,
+                    global::System.Web.Caching.Cache.NoAbsoluteExpiration,
                     new TimeSpan(0, _rechaptchaSettings.RememberMinutes, 0));
             }
         }
@@ -93,7 +93,7 @@ namespace TalleRex.EnterpriseServer.Base.Common.WebPortal
         /// address.
         /// </summary>
         private string GetUserIp() {
-            var address = System.Web.HttpContext.Current.Request.UserHostAddress;
+            var address = global::System.Web.HttpContext.Current.Request.UserHostAddress;
             return address;
         }
     }

@@ -48,7 +48,7 @@ namespace TalleRex.EnterpriseServer.Base.ConnectWise.Api
             if (string.IsNullOrEmpty(caption))
                 return false;
 
-            var stripped = new System.Text.StringBuilder(caption.Length);
+            var stripped = new global::System.Text.StringBuilder(caption.Length);
             foreach (var c in caption)
             {
                 if (char.IsLetterOrDigit(c))

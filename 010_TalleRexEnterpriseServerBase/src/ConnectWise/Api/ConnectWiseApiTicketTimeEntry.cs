@@ -1,5 +1,4 @@
 using TalleRex.EnterpriseServer.Base.Common;
-using TalleRex.EnterpriseServer.Base.Services;
 
 using System;
 

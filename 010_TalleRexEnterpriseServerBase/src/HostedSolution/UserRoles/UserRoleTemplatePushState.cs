@@ -1,4 +1,3 @@
-using TalleRex.EnterpriseServer.Base.PeerRoles.ACL;
 
 namespace TalleRex.EnterpriseServer.Base.HostedSolution.UserRoles
 {

@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Base.MailTemplate.Models
     /// <summary>
     /// The class is marked Serializable, so its field layout matters to binary serializers.
     /// </summary>
-    [System.Serializable]
+    [global::System.Serializable]
     public class CheckOutReminderOver8HoursLetter : StatementModel
     {
         public UserInfo User { get; set; }

@@ -1,5 +1,4 @@
 using System;
-using TalleRex.Common;
 using System.Xml.Serialization;
 using TalleRex.Providers.Common;
 using TalleRex.Providers.Web.Statistics;

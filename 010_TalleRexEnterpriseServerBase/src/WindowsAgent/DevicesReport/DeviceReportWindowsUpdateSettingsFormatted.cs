@@ -115,7 +115,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.DevicesReport
 		/// Yields the empty string for null and the member's description for a defined value.
 		/// </summary>
 		private static string FormatEnumField<T>(T? value)
-			where T : struct, System.Enum
+			where T : struct, global::System.Enum
 		{
 			if (!value.HasValue)
 			{
@@ -124,7 +124,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.DevicesReport
 
 			// A numeric value with no named member is kept visible as, for example, "7 (Unknown
 			// value)" instead of being dropped.
-			if (!System.Enum.IsDefined(typeof(T), value.Value))
+			if (!global::System.Enum.IsDefined(typeof(T), value.Value))
 			{
 				return value.Value.ToString() + " (Unknown value)";
 			}

@@ -15,25 +15,25 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.MissingUpdatesReport
             this.MissingUpdateInfos = new List<MissingUpdateInfo>();
         }
 
-        [System.ComponentModel.DisplayName("Organization Name")]
+        [global::System.ComponentModel.DisplayName("Organization Name")]
         public string OrganizationName { get; set; }
 
-        [System.ComponentModel.DisplayName("Update Type")]
+        [global::System.ComponentModel.DisplayName("Update Type")]
         public string UpdateType { get; set; }
 
-        [System.ComponentModel.DisplayName("Device Name")]
+        [global::System.ComponentModel.DisplayName("Device Name")]
         public string DeviceName { get; set; }
 
-        [System.ComponentModel.DisplayName("UpTime")]
+        [global::System.ComponentModel.DisplayName("UpTime")]
         public string UpTime { get; set; }
 
         /// <summary>
         /// Count is set separately and is not derived from MissingUpdateInfos.
         /// </summary>
-        [System.ComponentModel.DisplayName("Count")]
+        [global::System.ComponentModel.DisplayName("Count")]
         public int Count { get; set; }
 
-        [System.ComponentModel.DisplayName("Info")]
+        [global::System.ComponentModel.DisplayName("Info")]
         public List<MissingUpdateInfo> MissingUpdateInfos { get; set; }
     }
 }

@@ -6,49 +6,49 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.MissingUpdatesReport
     /// </summary>
     public class OrganizationMissingUpdatesInfo
     {
-        [System.ComponentModel.DisplayName("Customer Name")]
+        [global::System.ComponentModel.DisplayName("Customer Name")]
         public string CustomerName { get; set; }
 
-        [System.ComponentModel.DisplayName("Organization Name")]
+        [global::System.ComponentModel.DisplayName("Organization Name")]
         public string OrganizationName { get; set; }
 
-        [System.ComponentModel.DisplayName("Device Name")]
+        [global::System.ComponentModel.DisplayName("Device Name")]
         public string DeviceName { get; set; }
 
         /// <summary>
         /// UpTime is free text in the report and is not parsed.
         /// </summary>
-        [System.ComponentModel.DisplayName("UpTime")]
+        [global::System.ComponentModel.DisplayName("UpTime")]
         public string UpTime { get; set; }
 
-        [System.ComponentModel.DisplayName("Critical Updates")]
+        [global::System.ComponentModel.DisplayName("Critical Updates")]
         public int CriticalUpdatesCount { get; set; }
 
-        [System.ComponentModel.DisplayName("Definition Updates")]
+        [global::System.ComponentModel.DisplayName("Definition Updates")]
         public int DefinitionUpdatesCount { get; set; }
 
-        [System.ComponentModel.DisplayName("Drivers")]
+        [global::System.ComponentModel.DisplayName("Drivers")]
         public int DriversCount { get; set; }
 
-        [System.ComponentModel.DisplayName("Feature Packs")]
+        [global::System.ComponentModel.DisplayName("Feature Packs")]
         public int FeaturePacksCount { get; set; }
 
-        [System.ComponentModel.DisplayName("Security Updates")]
+        [global::System.ComponentModel.DisplayName("Security Updates")]
         public int SecurityUpdatesCount { get; set; }
 
-        [System.ComponentModel.DisplayName("Service Packs")]
+        [global::System.ComponentModel.DisplayName("Service Packs")]
         public int ServicePacksCount { get; set; }
 
-        [System.ComponentModel.DisplayName("Tools")]
+        [global::System.ComponentModel.DisplayName("Tools")]
         public int ToolsCount { get; set; }
 
-        [System.ComponentModel.DisplayName("Update Rollups")]
+        [global::System.ComponentModel.DisplayName("Update Rollups")]
         public int UpdateRollupsCount { get; set; }
 
         /// <summary>
         /// UpdatesCount covers only the general Updates category, not the sum of the others.
         /// </summary>
-        [System.ComponentModel.DisplayName("Updates")]
+        [global::System.ComponentModel.DisplayName("Updates")]
         public int UpdatesCount { get; set; }
     }
 }

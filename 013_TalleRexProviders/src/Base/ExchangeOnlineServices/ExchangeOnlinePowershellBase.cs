@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Security;
-using TalleRex.Providers.Base.ExchangeOnlineServices.Models.SMIMEContacts;
 using System.Resources;
 
 namespace TalleRex.Providers.Base.ExchangeOnlineServices

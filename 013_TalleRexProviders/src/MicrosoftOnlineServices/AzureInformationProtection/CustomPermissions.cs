@@ -1,4 +1,5 @@
 using System.Runtime.Serialization;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureInformationProtection;
 
 namespace TalleRex.Providers.MicrosoftOnlineServices.AzureInformationProtection
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor;
 
 namespace TalleRex.Providers.MicrosoftOnlineServices.AzureMonitor
 {

@@ -1,21 +1,15 @@
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor;
 namespace TalleRex.Providers.MicrosoftOnlineServices.AzureMonitor
 {
 	using System;
 	using System.Collections.Generic;
 	using System.Management.Automation;
 	using System.Xml.Serialization;
-	using System.Web.Services.Protocols;
 
 	using Newtonsoft.Json;
 	using Newtonsoft.Json.Linq;
 
-	using TalleRex.Common;
-	using TalleRex.Common.Utilities;
-	using TalleRex.Common.Configuration;
-	using TalleRex.Common.Exceptions;
 	using TalleRex.Providers.Common;
-	using TalleRex.Providers.Common.DataObjectField;
-	using TalleRex.Providers.Common.DataObjectIO;
 
 	public class ActionGroupEntity
 	{

@@ -6,14 +6,8 @@ namespace TalleRex.Providers.MicrosoftOnlineServices.AzureRM
 	using Newtonsoft.Json;
 	using Newtonsoft.Json.Linq;
 
-	using TalleRex.Common;
-	using TalleRex.Common.Utilities;
-	using TalleRex.Common.Configuration;
-	using TalleRex.Common.Exceptions;
 	using TalleRex.Providers.Common;
 	using TalleRex.Providers.Common.Attributes;
-	using TalleRex.Providers.Common.DataObjectField;
-	using TalleRex.Providers.Common.DataObjectIO;
 
 	/// <summary>
 	/// Properties starts as an empty list so entries can be added without a null check. Each entry

@@ -1,12 +1,12 @@
+using TalleRex.Providers.ExchangeOnlineServices.CommunicationService;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.CommunicationService;
 namespace TalleRex.Providers.MicrosoftOnlineServices.CommunicationService
 {
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;
 	using System.Runtime.Serialization;
-	using System.Web.Services.Protocols;
 
-	using TalleRex.Common.Utilities;
 
 	#region core service methods
 	/// <summary>

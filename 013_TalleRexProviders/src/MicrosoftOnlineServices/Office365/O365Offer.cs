@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
+using TalleRex.Providers.Base.MicrosoftOnlineServices;
 
 namespace TalleRex.Providers.MicrosoftOnlineServices.Office365
 {

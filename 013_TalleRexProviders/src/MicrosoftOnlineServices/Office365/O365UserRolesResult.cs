@@ -1,5 +1,6 @@
 using System.Runtime.Serialization;
 using TalleRex.Providers.ResultObjects;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 
 namespace TalleRex.Providers.MicrosoftOnlineServices.Office365
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter;
 
 namespace TalleRex.Providers.MicrosoftOnlineServices.PartnerCenter
 {

@@ -5,13 +5,7 @@ namespace TalleRex.Providers.MicrosoftOnlineServices.SecurityCenter
 	using Newtonsoft.Json;
 	using Newtonsoft.Json.Linq;
 
-	using TalleRex.Common;
-	using TalleRex.Common.Utilities;
-	using TalleRex.Common.Configuration;
-	using TalleRex.Common.Exceptions;
 	using TalleRex.Providers.Common;
-	using TalleRex.Providers.Common.DataObjectField;
-	using TalleRex.Providers.Common.DataObjectIO;
 
 	/// <summary>
 	/// Plain classes with no serialization attributes, so a serializer maps them by property name.

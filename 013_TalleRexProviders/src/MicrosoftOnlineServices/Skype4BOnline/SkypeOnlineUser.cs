@@ -2,6 +2,7 @@ using System;
 using TalleRex.Providers.HostedSolution;
 using TalleRex.Providers.Common.Attributes;
 using System.Runtime.Serialization;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.Skype4BOnline;
 
 namespace TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline
 {

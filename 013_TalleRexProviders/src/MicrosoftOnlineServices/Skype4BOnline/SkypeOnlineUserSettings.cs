@@ -1,5 +1,6 @@
 using TalleRex.Providers.Common.Attributes;
 using System;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.Skype4BOnline;
 
 namespace TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline
 {

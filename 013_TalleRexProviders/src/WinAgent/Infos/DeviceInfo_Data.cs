@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using System.Web.Script.Serialization;
+using System.Text.Json;
 using TalleRex.Providers.WinAgent.Infos;
 
 namespace TalleRex.Providers.WinAgent.Infos
@@ -11,9 +11,12 @@ namespace TalleRex.Providers.WinAgent.Infos
     {
         /// <summary>
         /// A public field without DataMember, so the data contract serializer does not carry it,
-        /// while JavaScriptSerializer output does include it.
+        /// while the JSON output of ToString does include it.
         /// </summary>
         public double TimeTaken_Seconds;
+
+        // Public fields as well as properties, and no regard for [DataContract].
+        private static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { IncludeFields = true };
 
         public DeviceInfo_Data()
         {
@@ -22,7 +25,7 @@ namespace TalleRex.Providers.WinAgent.Infos
 
         public override string ToString()
         {
-            return new JavaScriptSerializer().Serialize(this);
+            return JsonSerializer.Serialize(this, GetType(), JsonOptions);
         }
 
         /// <summary>
@@ -34,7 +37,7 @@ namespace TalleRex.Providers.WinAgent.Infos
             if (list == null)
                 return string.Empty;
             else
-                return new JavaScriptSerializer().Serialize(list);
+                return JsonSerializer.Serialize(list, JsonOptions);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using TalleRex.Providers.Base.StorageSpaces;
 
 namespace TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces
 {

@@ -1,4 +1,5 @@
 using TalleRex.Providers.Base.OS;
+using TalleRex.Providers.Base.StorageSpaces;
 
 namespace TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces
 {

@@ -1,5 +1,6 @@
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.Common.LogExtension.Attributes;
+using TalleRex.Providers.HostedSolution;
 
 namespace TalleRex.Providers.Base.HostedSolution.Journaling
 {

@@ -1,4 +1,5 @@
 using System;
+using TalleRex.Providers.HostedSolution;
 
 namespace TalleRex.Providers.Base.HostedSolution.Skype
 {

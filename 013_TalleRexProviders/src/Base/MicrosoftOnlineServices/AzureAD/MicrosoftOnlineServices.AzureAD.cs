@@ -4,7 +4,6 @@ using System.Linq;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.Common.Attributes;
 using System.Net;
-using TalleRex.Providers.Base.Common.EnumExtender;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using Newtonsoft.Json;
 

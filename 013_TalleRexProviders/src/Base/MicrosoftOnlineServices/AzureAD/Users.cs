@@ -1,3 +1,4 @@
+using TalleRex.Providers.MicrosoftOnlineServices.AzureAD;
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD
 {
     /// <summary>

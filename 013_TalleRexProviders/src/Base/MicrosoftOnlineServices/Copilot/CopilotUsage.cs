@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Reports;
 
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Copilot
 {

@@ -1,7 +1,4 @@
 using System;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureCompliance;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Directory.Authentication;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Identity;
 
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.CustomerSnapshotReport
 {

@@ -1,4 +1,5 @@
 using TalleRex.Providers.Base.ResultObjects;
+using TalleRex.Providers.MicrosoftOnlineServices;
 
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Office365 {
     /// <summary>

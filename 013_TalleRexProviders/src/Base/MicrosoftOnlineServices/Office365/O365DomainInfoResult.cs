@@ -1,4 +1,5 @@
 using TalleRex.Providers.Base.ResultObjects;
+using TalleRex.Providers.MicrosoftOnlineServices.Office365;
 
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Office365 {
 

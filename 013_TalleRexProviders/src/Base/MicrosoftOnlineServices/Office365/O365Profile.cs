@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using TalleRex.Providers.MicrosoftOnlineServices.Office365;
 
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Office365
 {

@@ -1,6 +1,4 @@
 using System;
-using TalleRex.Providers.Base.Common.Authentication;
-using TalleRex.Providers.Base.Common.Helpers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -1,5 +1,3 @@
-using TalleRex.Providers.Base.Common.Authentication;
-using TalleRex.Providers.Base.Common.Helpers;
 using Newtonsoft.Json;
 
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Sql

@@ -1,5 +1,4 @@
 using System.Linq;
-using TalleRex.Extensions;
 using TalleRex.Templates.Attributes;
 
 namespace TalleRex.EnterpriseServer.MailTemplate.Models

@@ -1,5 +1,4 @@
 using System.Linq;
-using TalleRex.Extensions;
 using TalleRex.Providers.HostedSolution;
 using TalleRex.Providers.MicrosoftOnlineServices.AzureAD;
 

@@ -9,7 +9,6 @@ using TalleRex.Providers.StorageSpaces.S2D;
 using TalleRex.Providers.Web;
 using TalleRex.Templates.Attributes;
 using System.Collections.Generic;
-using TalleRex.EnterpriseServer.Base.OCS;
 
 namespace TalleRex.EnterpriseServer.MailTemplate.Models
 {

@@ -1,4 +1,5 @@
 using TalleRex.Providers.Base.Common.Attributes;
+using TalleRex.Providers.Base.StorageSpaces.S2D;
 
 namespace TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces.S2D
 {

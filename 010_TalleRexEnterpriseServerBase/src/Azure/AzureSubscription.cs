@@ -1,0 +1,15 @@
+// Copied from 042 (the older copy of this library), in the namespace its callers name.
+using System;
+
+namespace TalleRex.EnterpriseServer.Base.Azure
+{
+    /// <summary>
+    /// Links an organization item to a subscription GUID.
+    /// </summary>
+    public class AzureSubscription
+    {
+        public int Code { get; set; }
+        public int OrganizationItemId { get; set; }
+        public Guid SubscriptionId { get; set; }
+    }
+}

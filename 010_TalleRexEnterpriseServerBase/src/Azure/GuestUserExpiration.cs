@@ -1,0 +1,16 @@
+// Copied from 042 (the older copy of this library), in the namespace its callers name.
+using System;
+
+namespace TalleRex.EnterpriseServer.Base.Azure
+{
+    /// <summary>
+    /// Expiration moment for one guest user object within an item.
+    /// </summary>
+    public class GuestUserExpiration
+    {
+        public Guid ObjectId { get; set; }
+        public int ItemId { get; set; }
+
+        public DateTime ExpirationTime { get; set; }
+    }
+}

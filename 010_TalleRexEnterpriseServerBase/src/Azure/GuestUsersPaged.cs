@@ -1,0 +1,14 @@
+// Copied from 042 (the older copy of this library), in the namespace its callers name.
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+
+namespace TalleRex.EnterpriseServer.Base.Azure
+{
+    /// <summary>
+    /// RecordsCount is the total across all pages, not the length of GuestUsersPage.
+    /// </summary>
+    public class GuestUsersPaged
+    {
+        public int RecordsCount { get; set; }
+        public GuestUser[] GuestUsersPage { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace TalleRex.EnterpriseServer.Base.CheckIn
+{
+    /// <summary>
+    /// The requesting or authorizing person named in an approval letter. Written from its callers.
+    /// </summary>
+    public class ApprovalRequestUserInfo
+    {
+        public string FullName { get; set; }
+        public string Email { get; set; }
+    }
+}

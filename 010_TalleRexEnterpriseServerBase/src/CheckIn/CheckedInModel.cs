@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+
+namespace TalleRex.EnterpriseServer.Base.CheckIn
+{
+    /// <summary>
+    /// Check-in facts shown in the check-in and check-out letters. Written from its callers.
+    /// </summary>
+    public class CheckedInModel
+    {
+        public DateTime Time { get; set; }
+        public string Type { get; set; }
+        public string Reason { get; set; }
+        public string Comment { get; set; }
+        public string SinceTime { get; set; }
+        public DateTime LastTime { get; set; }
+        public string LastReason { get; set; }
+        public string Location { get; set; }
+        public string ByUser { get; set; }
+    }
+}

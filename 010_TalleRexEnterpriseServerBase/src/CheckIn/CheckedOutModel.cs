@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace TalleRex.EnterpriseServer.Base.CheckIn
+{
+    /// <summary>
+    /// Check-out facts shown in the check-out letter. Written from its callers.
+    /// </summary>
+    public class CheckedOutModel
+    {
+        public DateTime Time { get; set; }
+        public string SinceTime { get; set; }
+        public string ByUser { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+
+namespace TalleRex.EnterpriseServer.Base.CheckIn
+{
+    /// <summary>
+    /// The check-in lines of one day sent for approval. Written from its callers.
+    /// </summary>
+    public class DayEntryApprovalInfo
+    {
+        public List<CheckInEntryInfo> CheckIns { get; set; } = new List<CheckInEntryInfo>();
+    }
+}

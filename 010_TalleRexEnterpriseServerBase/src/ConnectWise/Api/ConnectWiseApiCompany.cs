@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace TalleRex.EnterpriseServer.Base.ConnectWise.Api
+{
+    /// <summary>
+    /// A company of the ticketing system, by id and identifier. Written from its callers.
+    /// </summary>
+    public class ConnectWiseApiCompany
+    {
+        public int Id { get; set; }
+        public string Identifier { get; set; }
+        public string Name { get; set; }
+    }
+}

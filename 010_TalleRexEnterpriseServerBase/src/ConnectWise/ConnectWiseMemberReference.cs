@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace TalleRex.EnterpriseServer.Base.ConnectWise
+{
+    /// <summary>
+    /// Id, identifier and name that refer to a member. Written from its callers.
+    /// </summary>
+    public class ConnectWiseMemberReference
+    {
+        public int Id { get; set; }
+        public string Identifier { get; set; }
+        public string Name { get; set; }
+    }
+}

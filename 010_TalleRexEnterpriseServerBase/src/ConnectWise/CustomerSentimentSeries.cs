@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace TalleRex.EnterpriseServer.Base.ConnectWise
+{
+    /// <summary>
+    /// A customer's average sentiment score. Written from its callers.
+    /// </summary>
+    public class CustomerSentimentSeries
+    {
+        public string CustomerId { get; set; }
+        public string CustomerName { get; set; }
+        public double OverallAverageScore { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace TalleRex.EnterpriseServer.Base.ConnectWise
+{
+    /// <summary>
+    /// A resource's count of negative-sentiment notes. Written from its callers.
+    /// </summary>
+    public class ResourceSentimentSeries
+    {
+        public string ResourceId { get; set; }
+        public string ResourceName { get; set; }
+        public double NegativeSentimentCount { get; set; }
+    }
+}

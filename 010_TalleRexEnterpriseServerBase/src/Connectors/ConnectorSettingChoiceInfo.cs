@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace TalleRex.EnterpriseServer.Base.Connectors
+{
+    /// <summary>
+    /// One allowed value of a connector setting. Written from its callers.
+    /// </summary>
+    public class ConnectorSettingChoiceInfo
+    {
+        public string Value { get; set; }
+        public string Label { get; set; }
+    }
+}

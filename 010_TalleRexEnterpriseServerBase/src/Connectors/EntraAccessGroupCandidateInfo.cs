@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace TalleRex.EnterpriseServer.Base.Connectors
+{
+    /// <summary>
+    /// A directory group that may serve as a connector's access group, with why it cannot when it cannot. Written from its callers.
+    /// </summary>
+    public class EntraAccessGroupCandidateInfo
+    {
+        public string GroupId { get; set; }
+        public string DisplayName { get; set; }
+        public string UnusableReason { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+// Copied from 042 (the older copy of this library), in the namespace its callers name.
+namespace TalleRex.EnterpriseServer.Base.DomainRegistrar
+{
+    /// <summary>
+    /// A null Price means no price is set for the domain.
+    /// </summary>
+    public class DomainPrice
+    {
+        public string Domain { get; set; }
+        public decimal? Price { get; set; }
+    }
+}

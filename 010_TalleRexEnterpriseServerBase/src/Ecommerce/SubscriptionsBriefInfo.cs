@@ -1,0 +1,19 @@
+// Copied from 042 (the older copy of this library), in the namespace its callers name.
+using System;
+
+namespace TalleRex.EnterpriseServer.Base.Ecommerce
+{
+    /// <summary>
+    /// Billing summary for one user.
+    /// </summary>
+    public class SubscriptionsBriefInfo
+    {
+        public int UserId { get; set; }
+        public decimal CurrentBalance { get; set; }
+        public decimal InvoicesAmountPastDue { get; set; }
+        public int OpenInvoices { get; set; }
+        public DateTime NextBillingDateTime { get; set; }
+        public decimal NextBillingAmount { get; set; }
+        public decimal NotAppliedPaymentsAmount { get; set; }
+    }
+}

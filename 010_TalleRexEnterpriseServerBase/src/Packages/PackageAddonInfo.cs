@@ -1,0 +1,21 @@
+using System;
+
+namespace TalleRex.EnterpriseServer.Base.Packages
+{
+	/// <summary>
+	/// An add-on plan bought for a package, as the PackageAddons table holds it. Written from its
+	/// callers.
+	/// </summary>
+	[Serializable]
+	public class PackageAddonInfo
+	{
+		public int PackageAddonId { get; set; }
+		public int PackageId { get; set; }
+		public int PlanId { get; set; }
+		public int Quantity { get; set; }
+		public DateTime PurchaseDate { get; set; }
+		public int StatusId { get; set; }
+		public string Comments { get; set; }
+		public int ModifiedByUserId { get; set; }
+	}
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace TalleRex.EnterpriseServer.Base.Scheduling
+{
+	/// <summary>
+	/// One parameter value of a schedule, keyed by ParameterId. Written from its callers.
+	/// </summary>
+	[Serializable]
+	public class ScheduleTaskParameterInfo
+	{
+		public string TaskId { get; set; }
+		public string ParameterId { get; set; }
+		public ScheduleTaskParameterType DataType { get; set; }
+		public string ParameterValue { get; set; }
+	}
+}

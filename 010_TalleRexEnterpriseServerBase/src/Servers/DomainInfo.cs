@@ -1,0 +1,45 @@
+using System;
+
+namespace TalleRex.EnterpriseServer.Base.Servers
+{
+    /// <summary>
+    /// A domain of a hosting space, as the Domains table and its joins return it, with its
+    /// registration facts and its e-mail security routing. Written from its callers.
+    /// </summary>
+    [Serializable]
+    public class DomainInfo
+    {
+        public int DomainId { get; set; }
+        public int PackageId { get; set; }
+        public int ZoneItemId { get; set; }
+        public int DomainItemId { get; set; }
+        public string DomainName { get; set; }
+        public bool HostingAllowed { get; set; }
+        public int WebSiteId { get; set; }
+        public string WebSiteName { get; set; }
+        public int MailDomainId { get; set; }
+        public string MailDomainName { get; set; }
+        public string ZoneName { get; set; }
+        public bool IsSubDomain { get; set; }
+        public bool IsInstantAlias { get; set; }
+        public bool IsDomainPointer { get; set; }
+        public DateTime? CreationDate { get; set; }
+        public DateTime? ExpirationDate { get; set; }
+        public DateTime? WhoisLastRefreshedDate { get; set; }
+        public string RegistrarName { get; set; }
+        public bool IsDisableExpirationNotifications { get; set; }
+        public bool EmailSecurity { get; set; }
+        public int? EmailSecurityRouteId { get; set; }
+        public string EmailSecurityRouteName { get; set; }
+        public string EmailSecurityEmail { get; set; }
+        public string EmailSecurityPassword { get; set; }
+        public string EmailSecurityAdminContact { get; set; }
+        public string[] EmailSecurityDestinations { get; set; }
+        public bool ExcludeDomainFromDmarcAutoCorrection { get; set; }
+        public bool CwDisableTicketCreationSpfDnsMissing { get; set; }
+        public bool CwDisableTicketCreationDkimDnsMissing { get; set; }
+        public bool CwDisableTicketCreationDkimSignatureNotConfigured { get; set; }
+        public bool CwDisableTicketCreationDmarcDnsMissing { get; set; }
+        public bool CwDisableTicketCreationDmarcRecordIsNonCompliant { get; set; }
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+
+namespace TalleRex.EnterpriseServer.Base.Servers
+{
+    /// <summary>
+    /// A stored IP geolocation lookup. Written from its callers.
+    /// </summary>
+    public class IpGeolocationDataDbModel
+    {
+        public int Id { get; set; }
+        public int ItemId { get; set; }
+        public string Domains { get; set; }
+        public bool LocationExists { get; set; }
+        public string LocationFullText { get; set; }
+        public string LocationCountry { get; set; }
+        public string LocationRegion { get; set; }
+        public string LocationCity { get; set; }
+        public string LocationPostalCode { get; set; }
+        public double? LocationLatitude { get; set; }
+        public double? LocationLongitude { get; set; }
+        public string LocationTimezone { get; set; }
+        public long? LocationGeonameId { get; set; }
+        public long? AsAsn { get; set; }
+        public string AsName { get; set; }
+        public string AsRoute { get; set; }
+        public string AsDomain { get; set; }
+        public string AsType { get; set; }
+        public string Isp { get; set; }
+        public string ConnectionType { get; set; }
+    }
+}

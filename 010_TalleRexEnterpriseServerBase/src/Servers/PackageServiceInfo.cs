@@ -1,0 +1,18 @@
+// Copied from 042 (the older copy of this library), in the namespace its callers name.
+namespace TalleRex.EnterpriseServer.Base.Servers
+{
+    /// <summary>
+    /// Flat row joining a service, its server name and a package.
+    /// </summary>
+    public class PackageServiceInfo
+    {
+        public int ServiceID { get; set; }
+        public string ServiceName { get; set; }
+
+        public string ServerName { get; set; }
+
+        public int PackageId { get; set; }
+
+        public string PackageName { get; set; }
+    }
+}

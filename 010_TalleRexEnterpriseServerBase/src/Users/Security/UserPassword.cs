@@ -1,0 +1,12 @@
+// Copied from 042 (the older copy of this library), in the namespace its callers name.
+namespace TalleRex.EnterpriseServer.Base.Users.Security
+{
+    /// <summary>
+    /// A hash is only usable with the salt stored beside it.
+    /// </summary>
+    public class UserPassword
+    {
+        public string PasswordHash { get; set; }
+        public string Salt { get; set; }
+    }
+}

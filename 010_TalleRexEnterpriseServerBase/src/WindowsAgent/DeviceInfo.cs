@@ -1,0 +1,48 @@
+using System;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
+
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent
+{
+    /// <summary>
+    /// One managed device as the Devices table holds it (the enterprise server's mapper and its
+    /// data readers fill it by these names); Info carries the device's reported inventory JSON
+    /// when it was asked for. Written from its callers.
+    /// </summary>
+    [Serializable]
+    public class DeviceInfo
+    {
+        public int ID { get; set; }
+        public int ItemID { get; set; }
+        public int? PackageId { get; set; }
+        public Guid Guid { get; set; }
+        public string Name { get; set; }
+        public string FriendlyName { get; set; }
+        public DateTime LastHeartbeat { get; set; }
+        public bool Deleted { get; set; }
+        public bool IsRemoteAd { get; set; }
+        public string Settings { get; set; }
+        public string IoTName { get; set; }
+        public int? OrganizationLocationId { get; set; }
+        public DeviceType DeviceType { get; set; }
+        public int? SettingId { get; set; }
+        public string SettingName { get; set; }
+        public int? AssetId { get; set; }
+        public string AssetName { get; set; }
+        public IntuneCompliantStatus IntuneCompliantStatus { get; set; }
+        public int? IpGeolocationDataId { get; set; }
+        public bool UpdateInProcess { get; set; }
+        public bool DisableIpBasedLocation { get; set; }
+        public bool ExcludeFromIntuneCompliance { get; set; }
+        public string ExclusionReason { get; set; }
+        public string ExclusionReasonUpdatedBy { get; set; }
+        public DateTime? ExclusionReasonUpdatedOn { get; set; }
+        public AzureAdMigrationStatus AzureAdMigrationStatus { get; set; }
+        public string AzureAdMigrationStatusDescription { get; set; }
+        public string PrimaryUserPrincipalName { get; set; }
+        public CloudUpdateReadiness CloudUpdateReadiness { get; set; }
+        public CloudUpdateReadinessReasons CloudUpdateReadinessReasons { get; set; }
+        public DateTime? CloudUpdateReadinessEvaluatedUtc { get; set; }
+        public DateTime? IntuneLastSyncUtc { get; set; }
+        public string Info { get; set; }
+    }
+}

@@ -1,0 +1,66 @@
+// Copied from 042 (the older copy of this library), in the namespace its callers name.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.Serialization;
+
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent
+{
+    public class DeviceOrganizationInfo
+    {
+        public int ItemID { get; set; }
+        public string OrganizationID { get; set; }
+    }
+
+    public class DeviceSettings
+    {
+        /// <summary>
+        /// Default limits used when the device's Veeam policy values are null.
+        /// </summary>
+        public const int DefaultMaxLastSeenDaysCount = 10;
+        public const int DefaultMinRestorePointsCount = 1;
+        public const int DefaultMinCopiesCount = 1;
+
+        public bool AdEnabled { get; set; }
+        public bool AdLdapsEnabled { get; set; }
+        public string AdLogin { get; set; }
+        public string AdPass { get; set; }
+        public bool AdSyncPass { get; set; }
+        public bool? AdLastLoginResult { get; set; }
+        public string AdLastLoginMessage { get; set; }
+        public bool VeeamEnabled { get; set; }
+        public string VeeamServer { get; set; }
+        public string VeeamDb { get; set; }
+        public bool VeeamTrusted { get; set; }
+        public string VeeamLogin { get; set; }
+        public string VeeamPass { get; set; }
+        public bool? VeeamLastConnectResult { get; set; }
+        public string VeeamLastConnectMessage { get; set; }
+        public int? VeeamMaxLastSeenDaysCount { get; set; }
+        public int? VeeamMinRestorePointsCount { get; set; }
+        public int? VeeamMinCopiesCount { get; set; }
+        public O365Version? InstallO365 { get; set; }
+        public char[] ExcludedLowSpaceDrives { get; set; }
+
+        /// <summary>
+        /// Returns null unless the feature is enabled and both server and database are set. When
+        /// VeeamTrusted is true, integrated security is requested even though the login and
+        /// password are also written to the string.
+        /// </summary>
+        public string GetVeeamConnectionString()
+        {
+            return VeeamEnabled && !string.IsNullOrEmpty(VeeamServer) && !string.IsNullOrEmpty(VeeamDb)
+                ? new global::System.Data.SqlClient.SqlConnectionStringBuilder
+                {
+                    DataSource = VeeamServer,
+                    InitialCatalog = VeeamDb,
+                    UserID = VeeamLogin,
+                    Password = VeeamPass,
+                    IntegratedSecurity = VeeamTrusted
+                }.ToString()
+                : null;
+        }
+
+        public bool AzureIotDisabled { get; set; }
+    }
+}

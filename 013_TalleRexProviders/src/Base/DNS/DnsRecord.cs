@@ -1,0 +1,65 @@
+using System;
+
+namespace TalleRex.Providers.Base.DNS
+{
+    /// <summary>A record of a DNS zone, as DNS servers and domain registrars exchange it.</summary>
+    [Serializable]
+    public class DnsRecord
+    {
+        public DnsRecordType RecordType { get; set; }
+
+        public string RecordName { get; set; }
+
+        public string RecordData { get; set; }
+
+        public int MxPriority { get; set; }
+
+        public int SrvPriority { get; set; }
+
+        public int SrvWeight { get; set; }
+
+        public int SrvPort { get; set; }
+
+        /// <summary>"&lt;Type&gt;_&lt;Name&gt;": how the enterprise server finds a record again among a domain's records.</summary>
+        public string RecordIdentifier
+        {
+            get { return RecordType + "_" + RecordName; }
+        }
+    }
+
+    /// <summary>The start-of-authority record of a zone.</summary>
+    [Serializable]
+    public class DnsSOARecord : DnsRecord
+    {
+        public string PrimaryNsServer { get; set; }
+
+        public string PrimaryPerson { get; set; }
+
+        public string SerialNumber { get; set; }
+
+        public string RefreshInterval { get; set; }
+
+        public string RetryInterval { get; set; }
+
+        public string ExpireLimit { get; set; }
+
+        public string MinimumTimeToLive { get; set; }
+
+        public string SoaTimeToLive { get; set; }
+    }
+
+    /// <summary>The state of one zone, for a query about several zones at once.</summary>
+    [Serializable]
+    public class DnsZoneStateEntry
+    {
+        public string ZoneName { get; set; }
+
+        public DnsZoneState State { get; set; }
+    }
+
+    /// <summary>A zone record as an export lists it.</summary>
+    [Serializable]
+    public class ExportDnsRecord : DnsRecord
+    {
+    }
+}

@@ -1,0 +1,37 @@
+// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/ExchangeOnlineServices/ExchangeOnlineMailboxUsage.cs), the older copy of these contracts, under the namespace its callers here use.
+using TalleRex.Providers.Base.Common.Runspace.Getters;
+using TalleRex.Providers.Base.Common.Attributes;
+using TalleRex.Providers.Base.Common.Runspace.Getters;
+
+namespace TalleRex.Providers.Base.ExchangeOnlineServices
+{
+	/// <summary>
+	/// Properties are kept as strings, so any size or date parsing is left to the consumer.
+	/// </summary>
+	[AutoDataContract]
+	public class ExchangeOnlineMailboxUsage
+	{
+		[PsObjectProperty(null)]
+		public string WhenCreated { get; set; }
+
+		[PsObjectProperty(null)]
+		public string WhenChanged { get; set; }
+
+		[PsObjectProperty(null)]
+		public string LitigationHoldDuration { get; set; }
+
+		[PsObjectProperty(null)]
+		public string MaxReceiveSize { get; set; }
+
+		[PsObjectProperty(null)]
+		public string MaxSendSize { get; set; }
+
+		/// <summary>
+		/// TotalItemSize is stored as its string form rather than as a number.
+		/// </summary>
+		[PsObjectProperty("TotalItemSize", GetterType = typeof(PsObjectToStringPropertyGetter))]
+		public string StorageUsageSize { get; set; }
+
+		public string MailboxName { get; set; }
+	}
+}

@@ -1,0 +1,16 @@
+// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/ExchangeOnlineServices/ExchangeOnlineMailboxUsageLimitOnly.cs), the older copy of these contracts, under the namespace its callers here use.
+
+namespace TalleRex.Providers.Base.ExchangeOnlineServices
+{
+	/// <summary>
+	/// Used and limit sizes only, both in bytes.
+	/// </summary>
+	public class ExchangeOnlineMailboxUsageLimitOnly
+	{
+		public string MailboxName { get; set; }
+
+		public long UsageSizeInBytes { get; set; }
+
+		public long LimitSizeInBytes { get; set; }
+	}
+}

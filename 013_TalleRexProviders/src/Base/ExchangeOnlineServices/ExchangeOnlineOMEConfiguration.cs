@@ -1,0 +1,23 @@
+using TalleRex.Providers.Base.Common.Attributes;
+// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/ExchangeOnlineServices/ExchangeOnlineOMEConfiguration.cs), the older copy of these contracts, under the namespace its callers here use.
+
+namespace TalleRex.Providers.Base.ExchangeOnlineServices
+{
+    /// <summary>
+    /// Represents a Microsoft Exchange OME Configuration object.
+    /// </summary>
+    public class ExchangeOnlineOMEConfiguration
+    {
+        /// <summary>
+        /// Gets or sets the Identity of the OMEConfiguration.
+        /// </summary>
+        [PsObjectProperty()]
+        public string Identity { get; set; }
+
+        /// <summary>
+        /// Gets or sets the Name of the OMEConfiguration.
+        /// </summary>
+        [PsObjectProperty()]
+        public string Name { get; set; }
+    }
+}

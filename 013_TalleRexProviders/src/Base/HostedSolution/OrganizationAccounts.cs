@@ -1,0 +1,158 @@
+using System;
+using TalleRex.Providers.Base.Common;
+
+// Organization, account, user and group of a hosted organization: declared by no folder, written
+// with the members that the providers, the enterprise server and the portal read and set.
+namespace TalleRex.Providers.Base.HostedSolution
+{
+    [Serializable]
+    public class Organization : ServiceProviderItem
+    {
+        [Persistent]
+        public string OrganizationId { get; set; }
+
+        [Persistent]
+        public string DefaultDomain { get; set; }
+
+        [Persistent]
+        public string DistinguishedName { get; set; }
+
+        [Persistent]
+        public string HomeFolder { get; set; }
+    }
+
+    /// <summary>
+    /// A mailbox, contact, group or user account of an organization.
+    /// </summary>
+    [Serializable]
+    public class ExchangeAccount
+    {
+        public int AccountId { get; set; }
+
+        public int ItemId { get; set; }
+
+        public ExchangeAccountType AccountType { get; set; }
+
+        public string AccountName { get; set; }
+
+        public string DisplayName { get; set; }
+
+        public string PrimaryEmailAddress { get; set; }
+
+        public string UserPrincipalName { get; set; }
+
+        public string SamAccountName { get; set; }
+
+        public string AzureObjectId { get; set; }
+
+        public bool IsO365Account { get; set; }
+
+        public int MailboxPlanId { get; set; }
+
+        public string SubscriberNumber { get; set; }
+    }
+
+    /// <summary>
+    /// A user of an organization with its directory details.
+    /// </summary>
+    [Serializable]
+    public class OrganizationUser
+    {
+        public int AccountId { get; set; }
+
+        public int ItemId { get; set; }
+
+        public ExchangeAccountType AccountType { get; set; }
+
+        public string AccountName { get; set; }
+
+        public string DisplayName { get; set; }
+
+        public string PrimaryEmailAddress { get; set; }
+
+        public string UserPrincipalName { get; set; }
+
+        public string SamAccountName { get; set; }
+
+        public string AzureObjectId { get; set; }
+
+        public bool IsO365Account { get; set; }
+
+        public string FirstName { get; set; }
+
+        public string Initials { get; set; }
+
+        public string LastName { get; set; }
+
+        public string JobTitle { get; set; }
+
+        public string Company { get; set; }
+
+        public string Department { get; set; }
+
+        public string Office { get; set; }
+
+        public OrganizationUser Manager { get; set; }
+
+        public string BusinessPhone { get; set; }
+
+        public string Fax { get; set; }
+
+        public string HomePhone { get; set; }
+
+        public string MobilePhone { get; set; }
+
+        public string Pager { get; set; }
+
+        public string WebPage { get; set; }
+
+        public string Address { get; set; }
+
+        public string City { get; set; }
+
+        public string State { get; set; }
+
+        public string Zip { get; set; }
+
+        public string Country { get; set; }
+
+        public string Notes { get; set; }
+
+        public string ExternalEmail { get; set; }
+
+        public bool Disabled { get; set; }
+
+        public bool Locked { get; set; }
+
+        public bool PasswordNeverExpires { get; set; }
+
+        public bool UserMustChangePassword { get; set; }
+
+        public string SubscriberNumber { get; set; }
+    }
+
+    /// <summary>
+    /// A security group of an organization and its member accounts.
+    /// </summary>
+    [Serializable]
+    public class OrganizationSecurityGroup
+    {
+        public int AccountId { get; set; }
+
+        public string AccountName { get; set; }
+
+        public string DisplayName { get; set; }
+
+        public string PrimaryEmailAddress { get; set; }
+
+        public string UserPrincipalName { get; set; }
+
+        public string AzureObjectId { get; set; }
+
+        public bool IsO365Account { get; set; }
+
+        public string Notes { get; set; }
+
+        public ExchangeAccount[] MembersAccounts { get; set; }
+    }
+}

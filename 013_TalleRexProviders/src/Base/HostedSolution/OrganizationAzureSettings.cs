@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using TalleRex.Providers.Base.MicrosoftOnlineServices;
+
+namespace TalleRex.Providers.Base.HostedSolution
+{
+    /// <summary>
+    /// The Azure part of an organization's Microsoft 365 settings: its subscriptions, Azure plan,
+    /// budget and notification choices. Declared by no folder; these are the members its callers
+    /// read and set.
+    /// </summary>
+    public class OrganizationAzureSettings
+    {
+        public string SubscriptionId { get; set; }
+
+        public string[] SubscriptionsIds { get; set; }
+
+        public string FirstSubscriptionId { get; set; }
+
+        public string AzurePlanId { get; set; }
+
+        public string AzurePlanSubscriptionId { get; set; }
+
+        public string OfferId { get; set; }
+
+        public MosSubscriptionState MosSubscriptionState { get; set; }
+
+        public DateTime? SuspendDateTime { get; set; }
+
+        public DateTime? CreateResumeDateTime { get; set; }
+
+        public DateTime? MinUsageStartTime { get; set; }
+
+        public bool TransitionToAzurePlanPending { get; set; }
+
+        public bool DomainServiceCreatePending { get; set; }
+
+        public bool DomainServiceRemovePending { get; set; }
+
+        public string BillingApplicationId { get; set; }
+
+        [Common.SecretField]
+        public string BillingApplicationSecret { get; set; }
+
+        public int? Budget { get; set; }
+
+        public bool SendBudgetExceedAlert { get; set; }
+
+        public bool SendBudgetWarningAlert { get; set; }
+
+        public bool DisableBudgetNotifications { get; set; }
+
+        public string BudgetAlertEmail { get; set; }
+
+        public bool SendConsumptionReport { get; set; }
+
+        public bool IsSendAzureAdvisorReportToCustomer { get; set; }
+
+        public string AdvisorReportEmail { get; set; }
+
+        public List<string> SecurityContactEmails { get; set; }
+    }
+
+    /// <summary>The Azure settings as an older version stored them.</summary>
+    public class OrganizationAzureSettingsOldVersion
+    {
+    }
+}

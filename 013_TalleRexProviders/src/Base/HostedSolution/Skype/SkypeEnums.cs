@@ -1,0 +1,17 @@
+// Enums that no folder declares (Members named by their callers); their members are the ones their callers name.
+using System;
+
+namespace TalleRex.Providers.Base.HostedSolution.Skype
+{
+    public enum OverflowCandidateType
+    {
+    }
+
+    public enum ParticipationPolicyType
+    {
+    }
+
+    public enum RoutingMethodType
+    {
+    }
+}

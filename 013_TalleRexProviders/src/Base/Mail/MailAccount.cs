@@ -1,0 +1,12 @@
+using System;
+using TalleRex.Providers.Base.Common;
+
+namespace TalleRex.Providers.Base.Mail;
+
+/// <summary>
+/// A mail account of a hosting space; its Name is the address. Base of MailAlias.
+/// </summary>
+[Serializable]
+public class MailAccount : ServiceProviderItem
+{
+}

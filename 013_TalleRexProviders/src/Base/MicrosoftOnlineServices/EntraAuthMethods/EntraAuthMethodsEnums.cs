@@ -1,0 +1,20 @@
+// Enums that no folder declares (Members named by their callers); their members are the ones their callers name.
+using System;
+
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAuthMethods
+{
+    public enum AuthMethodType
+    {
+        Phone,
+        Email,
+        TemporaryAccessPass,
+        MicrosoftAuthenticator,
+        Fido2,
+        SoftwareOath,
+        WindowsHelloForBusiness
+    }
+
+    public enum AuthPhoneType
+    {
+    }
+}

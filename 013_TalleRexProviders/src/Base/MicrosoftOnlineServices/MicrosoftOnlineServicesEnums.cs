@@ -1,0 +1,76 @@
+// Enums that no folder declares (Members named by their callers); their members are the ones their callers name.
+using System;
+
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices
+{
+    public enum AdminRelationshipRequestAction
+    {
+        TerminateRequest,
+        ApproveRequest
+    }
+
+    public enum MosSubscriptionState
+    {
+        Started,
+        Suspended,
+        Inactive,
+        Active,
+        Enabled,
+        Deleted,
+        Disabled,
+        Succeeded,
+        Processing,
+        Pending,
+        Canceled,
+        Warning
+    }
+
+    public enum RiskySignInRiskState
+    {
+    }
+
+    public enum SubscriptionStateAction
+    {
+        SetQuantity,
+        SetActiveState,
+        SetInactiveState,
+        DontChangeState,
+        AddSuspension,
+        RemoveSuspension,
+        Resume,
+        NoAction,
+        Suspend,
+        SuspendPlan,
+        ResumePlan,
+        None,
+        NoChange,
+        Activate,
+        Disable,
+        Delete,
+        Unsuspend,
+        Change,
+        Resumed,
+        Suspended,
+        EnableRenew,
+        Deactivate,
+        SetQuantityOnly,
+        DeleteAddOnSubscription,
+        Reactivate,
+        Update,
+        EnableAutoRenew,
+        DisableAutoRenew,
+        Nothing
+    }
+
+    public enum UserMfaStateEnum
+    {
+        Enforced,
+        Disabled,
+        Enabled
+    }
+
+    public enum WindowsDefenderRecommendationStatusEnum
+    {
+        Active
+    }
+}

@@ -1,0 +1,24 @@
+// Enums that no folder declares (Members named by their callers); their members are the ones their callers name.
+using System;
+
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Teams
+{
+    public enum AudioMessageEnabledTypeEnum
+    {
+        Disabled
+    }
+
+    public enum CallingIDSubstituteType
+    {
+        Service
+    }
+
+    public enum ChannelsInChatListEnabledTypeEnum
+    {
+        DisabledUserOverride
+    }
+
+    public enum TeamsUserPlanType
+    {
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+
+namespace TalleRex.Providers.Base.OS
+{
+    /// <summary>
+    /// A file or folder on a managed server, with the quota and storage space that hold a hosted
+    /// folder. Declared by no folder; these are the members its callers read and set.
+    /// </summary>
+    [Serializable]
+    public class SystemFile
+    {
+        public int Id { get; set; }
+
+        public string Name { get; set; }
+
+        public string FullName { get; set; }
+
+        public string UncPath { get; set; }
+
+        public string Url { get; set; }
+
+        public string DriveLetter { get; set; }
+
+        public bool IsDirectory { get; set; }
+
+        public long Size { get; set; }
+
+        public DateTime Changed { get; set; }
+
+        public int StorageSpaceId { get; set; }
+
+        public int FRSMQuotaMB { get; set; }
+
+        public QuotaType FsrmQuotaType { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/Belnetia/AgentsList.cs), the older copy of these contracts, under the namespace its callers here use.
+
+namespace TalleRex.Providers.Belnetia
+{
+	/// <summary>
+	/// One page of agents, with the paging values that place it.
+	/// </summary>
+	public class AgentsList
+	{
+		public int TotalAvailable { get; set; }
+		public int PageNr { get; set; }
+		public int PageSize { get; set; }
+		public Agent[] Agents { get; set; }
+	}
+}

@@ -1,0 +1,15 @@
+// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/Belnetia/GsmSitesModule.cs), the older copy of these contracts, under the namespace its callers here use.
+using System;
+
+namespace TalleRex.Providers.Belnetia
+{
+	/// <summary>
+	/// One licensed module of a site. EndDate is null when none is given.
+	/// </summary>
+	public class GsmSitesModule
+	{
+		public string Type { get; set; }
+		public string LicenseType { get; set; }
+		public DateTime? EndDate { get; set; }
+	}
+}

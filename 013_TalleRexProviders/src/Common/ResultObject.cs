@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+
+namespace TalleRex.Providers.Common
+{
+    /// <summary>
+    /// Outcome of a provider or controller call. A new result is not a success until a caller
+    /// sets IsSuccess; every AddError turns it into a failure.
+    /// </summary>
+    [DataContract]
+    [Serializable]
+    public class ResultObject
+    {
+        public ResultObject()
+        {
+            ErrorCodes = new List<string>();
+            InfoMessages = new List<string>();
+        }
+
+        [DataMember]
+        public bool IsSuccess { get; set; }
+
+        /// <summary>Error codes and error texts, in the order they were added.</summary>
+        [DataMember]
+        public List<string> ErrorCodes { get; set; }
+
+        [DataMember]
+        public List<string> InfoMessages { get; set; }
+
+        public void AddError(string errorCode)
+        {
+            AddError(errorCode, null);
+        }
+
+        /// <summary>
+        /// Marks the result failed and records the code, then the exception's message when it
+        /// says something the code does not.
+        /// </summary>
+        public void AddError(string errorCode, Exception ex)
+        {
+            IsSuccess = false;
+            if (ErrorCodes == null)
+                ErrorCodes = new List<string>();
+
+            if (!string.IsNullOrEmpty(errorCode))
+                ErrorCodes.Add(errorCode);
+
+            if (ex != null && !string.IsNullOrEmpty(ex.Message) && ex.Message != errorCode)
+                ErrorCodes.Add(ex.Message);
+        }
+    }
+
+    [DataContract]
+    [Serializable]
+    public class BoolResult : ResultObject
+    {
+        [DataMember]
+        public bool Value { get; set; }
+    }
+
+    /// <summary>
+    /// A file path handed to the server as an object, so it travels in a request body.
+    /// </summary>
+    [DataContract]
+    [Serializable]
+    public class FileNameContainer
+    {
+        public FileNameContainer()
+        {
+        }
+
+        public FileNameContainer(string fileName)
+        {
+            FileName = fileName;
+        }
+
+        [DataMember]
+        public string FileName { get; set; }
+    }
+}

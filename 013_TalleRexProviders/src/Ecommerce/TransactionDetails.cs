@@ -1,0 +1,18 @@
+// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/Ecommerce/TransactionDetails.cs), the older copy of these contracts, under the namespace its callers here use.
+
+namespace TalleRex.Providers.Ecommerce
+{
+    public class TransactionDetails
+    {
+        public string Id { get; set; }
+        public string AuthCode { get; set; }
+        /// <summary>
+        /// The authorized amount and the settled amount can differ, so they are kept apart.
+        /// </summary>
+        public decimal AuthAmount { get; set; }
+        public string ResponseReasonDescription { get; set; }
+        public DateTime SubmitTime { get; set; }
+        public decimal SettleAmount { get; set; }
+        public string Status { get; set; }
+    }
+}

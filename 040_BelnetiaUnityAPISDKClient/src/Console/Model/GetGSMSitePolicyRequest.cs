@@ -1,0 +1,21 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using Newtonsoft.Json;
+
+namespace Belnetia.UnityAPI.SDK.Client.Console.Model
+{
+    /// <summary>
+    /// Request for one policy of a site.
+    /// </summary>
+    public class GetGSMSitePolicyRequest
+    {
+        [Required]
+        public System.String GsmKey {get;set;}
+
+        [Required]
+        public System.String SiteId {get;set;}
+
+        [Required]
+        public System.String PolicyId {get;set;}
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using Newtonsoft.Json;
+
+namespace Belnetia.UnityAPI.SDK.Client.Console.Model
+{
+    /// <summary>
+    /// Reuses the list response shape, so a single site arrives inside Sites.
+    /// </summary>
+    public class GetGSMSiteResponse: GetGSMSitesResponse
+    {
+    }
+}

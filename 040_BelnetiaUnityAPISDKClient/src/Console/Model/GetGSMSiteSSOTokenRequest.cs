@@ -1,0 +1,18 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using Newtonsoft.Json;
+
+namespace Belnetia.UnityAPI.SDK.Client.Console.Model
+{
+    /// <summary>
+    /// Request for a signed-in address of the web console of a site.
+    /// </summary>
+    public class GetGSMSiteSSOTokenRequest
+    {
+        [Required]
+        public System.String GsmKey {get;set;}
+
+        [Required]
+        public System.String SiteId {get;set;}
+    }
+}

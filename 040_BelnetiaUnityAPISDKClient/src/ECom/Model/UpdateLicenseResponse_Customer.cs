@@ -1,0 +1,20 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using Newtonsoft.Json;
+
+namespace Belnetia.UnityAPI.SDK.Client.ECom.Model
+{
+    /// <summary>
+    /// The customer of an updated order.
+    /// </summary>
+    public class UpdateLicenseResponse_Customer
+    {
+        public string ExternalAccountId { get; set; }
+
+        public string CompanyName { get; set; }
+
+        public string Email { get; set; }
+
+        public string Country { get; set; }
+    }
+}

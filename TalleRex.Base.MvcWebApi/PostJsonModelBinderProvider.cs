@@ -1,0 +1,138 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.ModelBinding;
+using Microsoft.AspNetCore.Mvc.ModelBinding.Metadata;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Options;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace TalleRex.Base.MvcWebApi
+{
+    /// <summary>
+    /// Binds the plain parameters of an action from a JSON request body, the way the REST proxies
+    /// post them: an action with one such parameter takes the whole body (or the body's only
+    /// property when it is named like the parameter); an action with several takes each from the
+    /// body's property of the same name (any case). Requests without a JSON body bind as usual.
+    /// </summary>
+    public class PostJsonModelBinderProvider : IModelBinderProvider
+    {
+        public static void Register(MvcOptions options)
+        {
+            options.ModelBinderProviders.Insert(0, new PostJsonModelBinderProvider());
+        }
+
+        public IModelBinder GetBinder(ModelBinderProviderContext context)
+        {
+            if (context.Metadata.MetadataKind != ModelMetadataKind.Parameter || context.BindingInfo?.BindingSource != null
+                || !IsJsonBindable(context.Metadata.ModelType))
+                return null;
+
+            // The usual binder for the parameter; the explicit source keeps this provider out of it.
+            var fallback = context.CreateBinder(context.Metadata, new BindingInfo(context.BindingInfo) { BindingSource = BindingSource.ModelBinding });
+            return new PostJsonModelBinder(fallback);
+        }
+
+        internal static bool IsJsonBindable(Type type)
+        {
+            return type != typeof(CancellationToken) && !typeof(IFormFile).IsAssignableFrom(type)
+                   && !typeof(IFormFileCollection).IsAssignableFrom(type) && !typeof(Stream).IsAssignableFrom(type);
+        }
+    }
+
+    public class PostJsonModelBinder : IModelBinder
+    {
+        private const string BodyKey = "TalleRex.PostJsonBody";
+
+        private readonly IModelBinder fallback;
+
+        public PostJsonModelBinder(IModelBinder fallback)
+        {
+            this.fallback = fallback;
+        }
+
+        public async Task BindModelAsync(ModelBindingContext bindingContext)
+        {
+            var httpContext = bindingContext.HttpContext;
+            var contentType = httpContext.Request.ContentType;
+            if (contentType == null || contentType.IndexOf("json", StringComparison.OrdinalIgnoreCase) < 0)
+            {
+                await fallback.BindModelAsync(bindingContext);
+                return;
+            }
+
+            JToken body;
+            try
+            {
+                body = await ReadBodyAsync(httpContext);
+            }
+            catch (JsonReaderException ex)
+            {
+                bindingContext.ModelState.TryAddModelError(bindingContext.ModelName, ex.Message);
+                bindingContext.Result = ModelBindingResult.Failed();
+                return;
+            }
+            var token = Select(body, bindingContext);
+            if (token == null)
+                return;
+
+            var settings = httpContext.RequestServices?.GetService<IOptions<MvcNewtonsoftJsonOptions>>()?.Value.SerializerSettings
+                           ?? new JsonSerializerSettings();
+            try
+            {
+                var value = token.ToObject(bindingContext.ModelType, JsonSerializer.Create(settings));
+                bindingContext.Result = ModelBindingResult.Success(value);
+            }
+            catch (Exception ex) when (ex is JsonException || ex is ArgumentException || ex is FormatException || ex is InvalidCastException)
+            {
+                bindingContext.ModelState.TryAddModelError(bindingContext.ModelName, ex.Message);
+                bindingContext.Result = ModelBindingResult.Failed();
+            }
+        }
+
+        /// <summary>
+        /// The part of the body that belongs to this parameter, or null when the body has none.
+        /// </summary>
+        internal static JToken Select(JToken body, ModelBindingContext bindingContext)
+        {
+            if (body == null)
+                return null;
+
+            var name = bindingContext.FieldName;
+            var bodyParameters = bindingContext.ActionContext.ActionDescriptor.Parameters
+                .Count(p => p.BindingInfo?.BindingSource == null && PostJsonModelBinderProvider.IsJsonBindable(p.ParameterType));
+            var property = (body as JObject)?.Properties().FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase));
+
+            if (bodyParameters > 1)
+                return property?.Value;
+            return property != null && ((JObject)body).Count == 1 ? property.Value : body;
+        }
+
+        private static async Task<JToken> ReadBodyAsync(HttpContext httpContext)
+        {
+            if (httpContext.Items.TryGetValue(BodyKey, out var cached))
+                return (JToken)cached;
+
+            httpContext.Request.EnableBuffering();
+            httpContext.Request.Body.Position = 0;
+            string text;
+            using (var reader = new StreamReader(httpContext.Request.Body, leaveOpen: true))
+                text = await reader.ReadToEndAsync();
+            httpContext.Request.Body.Position = 0;
+
+            JToken body = null;
+            if (!string.IsNullOrWhiteSpace(text))
+            {
+                using (var jsonReader = new JsonTextReader(new StringReader(text)) { DateParseHandling = DateParseHandling.None })
+                    body = JToken.ReadFrom(jsonReader);
+            }
+            httpContext.Items[BodyKey] = body;
+            return body;
+        }
+    }
+}
