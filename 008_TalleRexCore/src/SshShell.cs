@@ -20,12 +20,12 @@ namespace TalleRex.Core
             // starts with "ssh:" is left as it is.
             if (!url.StartsWith("ssh:")) url = "ssh:" + url;
             var uri = new Uri(url);
-            var result = new ConnectionInfo(uri.DnsSafeHost, uri.Port, user);
-            // Password and key authentication may both be added. If both are null, no
-            // authentication method is added.
-            if (password != null) result.AuthenticationMethods.Add(new PasswordAuthenticationMethod(user, password));
-            if (certificateFile != null) result.AuthenticationMethods.Add(new PrivateKeyAuthenticationMethod(user, new PrivateKeyFile(certificateFile)));
-            return result;
+            var methods = new System.Collections.Generic.List<AuthenticationMethod>();
+            // Password and key authentication may both be added. If both are null, ConnectionInfo
+            // refuses the empty list.
+            if (password != null) methods.Add(new PasswordAuthenticationMethod(user, password));
+            if (certificateFile != null) methods.Add(new PrivateKeyAuthenticationMethod(user, new PrivateKeyFile(certificateFile)));
+            return new ConnectionInfo(uri.DnsSafeHost, uri.Port, user, methods.ToArray());
         }
 
         public SshShell(string url, string user, string password = null, string certificateFile = null) : this(To(url, user, password, certificateFile))

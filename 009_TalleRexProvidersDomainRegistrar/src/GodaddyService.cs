@@ -178,7 +178,7 @@ namespace TalleRex.Providers.DomainRegistrar.Godaddy
         public RegistredDomain DomainInfo(string shopperId, string domain)
         {
             var resp = GetRequest<DomainInfoResponse>($"/v1/domains/{domain}", new NameValueCollection() { { "X-Shopper-Id", shopperId } });
-            return resp.GetDomainInfo();
+            return resp?.GetDomainInfo();
         }
 
         public RegistredDomain[] GetRegistredDomains(string shopperId)

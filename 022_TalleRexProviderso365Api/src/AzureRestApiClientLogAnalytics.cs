@@ -1,6 +1,7 @@
 using TalleRex.Providers.MicrosoftOnlineServices.AzureRM;
 using TalleRex.Providers.o365.Api.Entities.AzureRestApi.LogAnalytics;
 using System.Threading.Tasks;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM;
 
 namespace TalleRex.Providers.o365.Api
 {

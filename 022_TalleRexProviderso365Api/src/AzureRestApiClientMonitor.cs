@@ -10,6 +10,9 @@ using TalleRex.Providers.o365.Api.Entities.AzureRestApi.Monitor;
 using TalleRex.Providers.o365.Api.Entities.AzureRestApi.Monitor.AzureAlerts;
 using TalleRex.Providers.o365.Api.Http;
 using ActionGroupListResult = TalleRex.Providers.o365.Api.Entities.AzureRestApi.Monitor.ActionGroupListResult;
+using AlertCategory = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.AlertCategory;
+using AlertEventLevel = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.AlertEventLevel;
+using AlertStatus = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.AlertStatus;
 
 namespace TalleRex.Providers.o365.Api
 {

@@ -30,8 +30,8 @@ namespace TalleRex.Providers.o365.Api
             foreach (var domain in domainList)
             {
                 var requestData = new CommunicationServiceInfoRequest(
-                    registrationCookie: GetRegistrationCookie(),
-                    tenantDomains: new[] { domain },
+                    cookie: GetRegistrationCookie(),
+                    domains: new[] { domain },
                     locale: locale);
 
                 var requestResult = Task.Run(async () => await RequestManager.Post<Dictionary<string, ServiceInformation[]>>(

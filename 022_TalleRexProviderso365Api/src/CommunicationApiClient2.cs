@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
-using TalleRex.Extensions;
+using TalleRex.Base.Extensions;
 using TalleRex.Providers.MicrosoftOnlineServices.CommunicationService;
 using TalleRex.Providers.o365.Api.Authenticators;
 using TalleRex.Providers.o365.Api.Entities.CommunicationAPI;

@@ -1,4 +1,4 @@
-using TalleRex.Extensions;
+using TalleRex.Base.Extensions;
 using System;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -69,9 +69,9 @@ namespace TalleRex.Providers.o365.Api
 
             return
                 _requestManager.Get<T>(
-                    url: urlRequest,
+                    uriRequest: urlRequest,
                     contentType: "application/x-www-form-urlencoded",
-                    headers: headers);
+                    headerParameters: headers);
         }
 
         /// <summary>
@@ -92,10 +92,10 @@ namespace TalleRex.Providers.o365.Api
             var headers = GetRequiredHeaders(token.Token);
 
             return _requestManager.Post<T>(
-                url: urlRequest,
+                uriRequest: urlRequest,
                 contentType: "application/x-www-form-urlencoded",
-                headers: headers,
-                contentData: entity);
+                headerParameters: headers,
+                bodyObject: entity);
         }
 
         /// <summary>
@@ -121,10 +121,10 @@ namespace TalleRex.Providers.o365.Api
                 headers.Add("If-Match", $"\"{entity.Etag}\"");
 
             return _requestManager.Put<T>(
-                url: urlRequest,
+                uriRequest: urlRequest,
                 contentType: "application/x-www-form-urlencoded",
-                headers: headers,
-                contentData: entity);
+                headerParameters: headers,
+                bodyObject: entity);
         }
 
         /// <summary>
@@ -148,10 +148,10 @@ namespace TalleRex.Providers.o365.Api
                 headers.Add("If-Match", $"\"{entity.Etag}\"");
 
             return _requestManager.Patch<T>(
-                url: urlRequest,
+                uriRequest: urlRequest,
                 contentType: "application/x-www-form-urlencoded",
-                headers: headers,
-                contentData: entity);
+                headerParameters: headers,
+                bodyObject: entity);
         }
 
         /// <summary>

@@ -4,7 +4,6 @@ using System.Linq;
 using TalleRex.Providers.o365.Api.Authenticators;
 using TalleRex.Providers.o365.Api.Entities.CrestApi;
 using TalleRex.Providers.o365.Api.Entities.CrestApi.RequestEntities;
-using TalleRex.Providers.o365.Api.Entities.CrestApi.PatchOperations;
 
 namespace TalleRex.Providers.o365.Api
 {

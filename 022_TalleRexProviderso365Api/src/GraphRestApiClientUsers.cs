@@ -1,4 +1,4 @@
-using TalleRex.Extensions;
+using TalleRex.Base.Extensions;
 using TalleRex.Providers.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.o365.Api.Entities.GraphRestApi;
 using TalleRex.Providers.o365.Api.Http;

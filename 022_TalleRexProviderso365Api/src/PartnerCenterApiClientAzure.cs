@@ -6,10 +6,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using TalleRex.Extensions;
+using TalleRex.Base.Extensions;
 using Microsoft.Store.PartnerCenter.Exceptions;
 using Microsoft.Store.PartnerCenter.Models.ProductUpgrades;
 using Microsoft.Store.PartnerCenter.Models.Utilizations;
+using SubscriptionStatus = TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.SubscriptionStatus;
+using BillingType = TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.BillingType;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBilling;
 
 namespace TalleRex.Providers.o365.Api
 {

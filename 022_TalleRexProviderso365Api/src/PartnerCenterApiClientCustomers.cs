@@ -12,6 +12,7 @@ using TalleRex.Providers.ResultObjects;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TalleRex.Providers.Base.MicrosoftOnlineServices;
 
 
 namespace TalleRex.Providers.o365.Api

@@ -1,6 +1,6 @@
 using Microsoft.Store.PartnerCenter.Models;
 using Microsoft.Store.PartnerCenter.Models.Users;
-using TalleRex.Extensions;
+using TalleRex.Base.Extensions;
 using TalleRex.Providers.MicrosoftOnlineServices;
 using TalleRex.Providers.MicrosoftOnlineServices.Office365;
 using System;
@@ -12,6 +12,7 @@ using Microsoft.Store.PartnerCenter.Models.Orders;
 using Microsoft.Store.PartnerCenter.Models.Subscriptions;
 using Microsoft.Store.PartnerCenter.Models.Offers;
 using Microsoft.Store.PartnerCenter.Models.Licenses;
+using TalleRex.Providers.Base.MicrosoftOnlineServices;
 
 namespace TalleRex.Providers.o365.Api
 {

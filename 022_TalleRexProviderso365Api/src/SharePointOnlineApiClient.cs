@@ -387,6 +387,23 @@ namespace TalleRex.Providers.o365.Api
             return new SpoUser {DisplayName = site.Owner.Title, LoginName = site.Owner.LoginName};
         }
 
+        /// <summary>
+        /// Adds the user to each group of the site that holds the Read role.
+        /// </summary>
+        private void AssignReadOnlyUsers(string siteUrl, Tenant tenant, string userLogin)
+        {
+            var web = tenant.GetSiteByUrl(siteUrl).RootWeb;
+            _siteContext.Load(web.RoleAssignments, r => r.Include(a => a.Member, a => a.RoleDefinitionBindings));
+            _siteContext.ExecuteQuery();
+
+            var user = web.EnsureUser(userLogin);
+            foreach (var groupName in GetReadOnlyGroupName(web.RoleAssignments))
+            {
+                web.SiteGroups.GetByName(groupName).Users.AddUser(user);
+            }
+            _siteContext.ExecuteQuery();
+        }
+
         private static List<string> GetReadOnlyGroupName(RoleAssignmentCollection rac)
         {
             var rgs = new List<string>();

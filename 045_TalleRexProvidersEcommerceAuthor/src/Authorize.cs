@@ -330,7 +330,7 @@ namespace TalleRex.Providers.Ecommerce.Authorize
 
                 amount = transaction.Amount,
 
-                transactionType = transaction.TransactionType == TransactionType.Sale ? AuthorizeNet.Api.Contracts.V1.transactionTypeEnum.authCaptureTransaction.ToString() : AuthorizeNet.Api.Contracts.V1.transactionTypeEnum.refundTransaction.ToString()
+                transactionType = transaction.TransactionType == TransactionType.AuthCaptureTransaction ? AuthorizeNet.Api.Contracts.V1.transactionTypeEnum.authCaptureTransaction.ToString() : AuthorizeNet.Api.Contracts.V1.transactionTypeEnum.refundTransaction.ToString()
             };
 
             var request = new AuthorizeNet.Api.Contracts.V1.createTransactionRequest();

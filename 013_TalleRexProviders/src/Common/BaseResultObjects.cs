@@ -28,6 +28,12 @@ namespace TalleRex.Providers.Base.ResultObjects
 
     [DataContract]
     [Serializable]
+    public class BoolResult : ValueResultObject<bool>
+    {
+    }
+
+    [DataContract]
+    [Serializable]
     public class StringResultObject : ValueResultObject<string>
     {
     }

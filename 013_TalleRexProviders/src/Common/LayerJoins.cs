@@ -28,3 +28,22 @@ namespace TalleRex.Providers.HostedSolution
     {
     }
 }
+
+namespace TalleRex.Providers.ExchangeOnlineServices.Contacts
+{
+    public class ExchangeOnlineContact : TalleRex.Providers.Base.ExchangeOnlineServices.Contacts.ExchangeOnlineContact
+    {
+    }
+
+    public class ExchangeOnlineContactMailFlow : TalleRex.Providers.Base.ExchangeOnlineServices.Contacts.ExchangeOnlineContactMailFlow
+    {
+    }
+
+    public class ExchangeOnlineContactsTableItem : TalleRex.Providers.Base.ExchangeOnlineServices.Contacts.ExchangeOnlineContactsTableItem
+    {
+    }
+
+    public class ExchangeOnlineCreateContact : TalleRex.Providers.Base.ExchangeOnlineServices.Contacts.ExchangeOnlineCreateContact
+    {
+    }
+}

@@ -74,6 +74,12 @@ namespace TalleRex.Providers
         void ChangeServiceItemsState(ServiceProviderItem[] items, bool enabled);
 
         void DeleteServiceItems(ServiceProviderItem[] items);
+
+        SettingPair[] GetProviderDefaultSettings();
+
+        ServiceProviderItemDiskSpace[] GetServiceItemsDiskSpace(ServiceProviderItem[] items);
+
+        ServiceProviderItemBandwidth[] GetServiceItemsBandwidth(ServiceProviderItem[] items, DateTime since);
     }
 
     /// <summary>
@@ -97,6 +103,12 @@ namespace TalleRex.Providers
 
         public abstract bool IsInstalled();
 
+        /// <summary>What is missing when IsInstalled is false; null when the provider says nothing more.</summary>
+        public virtual string NotInstalledErrorMessage()
+        {
+            return null;
+        }
+
         public virtual void ChangeServiceItemsState(ServiceProviderItem[] items, bool enabled)
         {
         }
@@ -104,6 +116,36 @@ namespace TalleRex.Providers
         public virtual void DeleteServiceItems(ServiceProviderItem[] items)
         {
         }
+
+        /// <summary>The settings a new service of this provider starts with; none unless a provider says.</summary>
+        public virtual SettingPair[] GetProviderDefaultSettings()
+        {
+            return new SettingPair[0];
+        }
+
+        /// <summary>Disk space the items use; providers that measure it override this.</summary>
+        public virtual ServiceProviderItemDiskSpace[] GetServiceItemsDiskSpace(ServiceProviderItem[] items)
+        {
+            return new ServiceProviderItemDiskSpace[0];
+        }
+
+        /// <summary>Traffic of the items since a date; providers that measure it override this.</summary>
+        public virtual ServiceProviderItemBandwidth[] GetServiceItemsBandwidth(ServiceProviderItem[] items, DateTime since)
+        {
+            return new ServiceProviderItemBandwidth[0];
+        }
+    }
+
+    /// <summary>Disk space of one service item; the server agent hands it on, no line reads its members.</summary>
+    [Serializable]
+    public class ServiceProviderItemDiskSpace
+    {
+    }
+
+    /// <summary>Bandwidth of one service item; the server agent hands it on, no line reads its members.</summary>
+    [Serializable]
+    public class ServiceProviderItemBandwidth
+    {
     }
 }
 

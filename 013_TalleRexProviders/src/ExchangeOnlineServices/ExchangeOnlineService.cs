@@ -18,7 +18,7 @@ namespace TalleRex.Providers.RootServers
     }
 }
 
-namespace TalleRex.Providers.ExchangeOnlineServices.CommunicationService
+namespace TalleRex.Providers.MicrosoftOnlineServices.CommunicationService
 {
     public enum EventInfoType
     {

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using TalleRex.Providers.Common;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.ExchangeOnlineServices.Journaling;
+using DistributionGroups = TalleRex.Providers.Base.ExchangeOnlineServices.DistributionGroups;
+using Retentions = TalleRex.Providers.Base.ExchangeOnlineServices.Retentions;
 
 namespace TalleRex.Providers.ExchangeOnlineServices
 {
@@ -129,7 +131,7 @@ namespace TalleRex.Providers.ExchangeOnlineServices
         /// </summary>
         void SetDistributionGroupGeneralSettings(ExchangeOnlineCredentials credentials, DistributionGroups.ExchangeOnlineDistributionGroupGeneralSettings newSettings);
         // Membership
-        void UpdateDistributionGroupMembers(ExchangeOnlineCredentials credentials, string identity, ExchangeOnlineAccount[] members, Common.Enums.UpdateType updateType);
+        void UpdateDistributionGroupMembers(ExchangeOnlineCredentials credentials, string identity, ExchangeOnlineAccount[] members, Base.Common.Enums.UpdateType updateType);
         // Email Addresses
         List<ExchangeOnlineEmailAddress> GetDistributionGroupEmailAdresses(ExchangeOnlineCredentials credentials, string identity);
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
+using TalleRex.Providers.Base.HostedSolution;
 
 namespace TalleRex.Providers.HostedSolution
 {

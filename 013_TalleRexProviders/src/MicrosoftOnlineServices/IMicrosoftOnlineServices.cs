@@ -15,8 +15,25 @@ using TalleRex.Providers.MicrosoftOnlineServices.SecurityCenter;
 using TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline;
 using TalleRex.Providers.MicrosoftOnlineServices.SharePointOnline;
 using TalleRex.Providers.ResultObjects;
-using DeletedUser = TalleRex.Providers.MicrosoftOnlineServices.AzureAD.DeletedUser;
-using SecurityGroup = TalleRex.Providers.MicrosoftOnlineServices.AzureAD.SecurityGroup;
+using AlertCategory = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.AlertCategory;
+using AlertEventLevel = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.AlertEventLevel;
+using AlertStatus = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.AlertStatus;
+using AzurePlanInvoicePeriod = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBilling.AzurePlanInvoicePeriod;
+using BulkAssignResult = TalleRex.Providers.Base.MicrosoftOnlineServices.BulkAssignResult;
+using CreateUserInAADResult = TalleRex.Providers.Base.HostedSolution.CreateUserInAADResult;
+using DnsRecord = TalleRex.Providers.DNS.DnsRecord;
+using EwsFolder = TalleRex.Providers.Base.MicrosoftOnlineServices.EwsFolder;
+using EwsFolderChange = TalleRex.Providers.Base.MicrosoftOnlineServices.EwsFolderChange;
+using ISharePointOnlineService = TalleRex.Providers.Base.SharePointOnlineServices.ISharePointOnlineService;
+using MSCloudAgreement = TalleRex.Providers.Base.MicrosoftOnlineServices.MSCloudAgreement;
+using MessageForSavingToPst = TalleRex.Providers.Base.MicrosoftOnlineServices.MessageForSavingToPst;
+using MsolAccountLicense = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense;
+using O365UserRoles = TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365UserRoles;
+using OrganizationPasswordSettings = TalleRex.Providers.Base.HostedSolution.OrganizationPasswordSettings;
+using SkuNameEnum = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM.SkuNameEnum;
+using SubscriptionStateAction = TalleRex.Providers.Base.MicrosoftOnlineServices.SubscriptionStateAction;
+using SyncGroupWithO365Result = TalleRex.Providers.Base.MicrosoftOnlineServices.SyncGroupWithO365Result;
+using SynchronizeO365UsersResult = TalleRex.Providers.Base.MicrosoftOnlineServices.SynchronizeO365UsersResult;
 using User = TalleRex.Providers.MicrosoftOnlineServices.AzureAD.User;
 
 namespace TalleRex.Providers.MicrosoftOnlineServices

@@ -36,6 +36,11 @@ namespace TalleRex.Providers.o365.Api.Fetchers
             return PostAsync(url, order);
         }
 
+        public override Task<CrestOrder> GetById(Guid id)
+        {
+            return GetAsync<CrestOrder>(string.Format("{0}/orders/{1}", _accountId, id));
+        }
+
         public override Task<CrestOrder> GetByLink(CrestLinks link)
         {
             return ExecuteLink<CrestOrder>(link);

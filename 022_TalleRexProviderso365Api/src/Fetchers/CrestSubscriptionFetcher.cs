@@ -27,6 +27,11 @@ namespace TalleRex.Providers.o365.Api.Fetchers
         /// Action is appended raw as the last path segment, for example "suspend" or "unsuspend"; a
         /// null subscription Id throws on ToString.
         /// </summary>
+        public override Task<CrestSubscription> GetById(Guid id)
+        {
+            return GetAsync<CrestSubscription>(string.Format("{0}/subscriptions/{1}", _accountId, id));
+        }
+
         public Task<CrestSubscription> PostAsync(CrestSubscription subscription, string action)
         {
             // The whole subscription is sent as the body alongside the action path.

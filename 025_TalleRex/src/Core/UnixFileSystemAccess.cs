@@ -47,7 +47,7 @@ namespace TalleRex.Core
 
         protected override void SetUnixFilePermission(UnixPermission permission, string file)
         {
-            Mono.Unix.Native.Syscall.chmod(file, permission);
+            Mono.Unix.Native.Syscall.chmod(file, (FilePermissions)permission);
         }
 
         protected override UnixPermission GetUnixFilePermission(string file)
@@ -56,7 +56,7 @@ namespace TalleRex.Core
 
             Mono.Unix.Native.Syscall.stat(file, out stat);
 
-            return stat.st_mode;
+            return (UnixPermission)stat.st_mode;
         }
 
         protected override string GetUnixFileOwner(string file)
@@ -77,10 +77,10 @@ namespace TalleRex.Core
             return "'" + (value ?? "").Replace("'", "'\\''") + "'";
         }
 
-        public override void Link(string link, string target, FileLinkType mode = FileLinkType.Symbolic)
+        public override void Link(string link, string target, FileLinkType mode = FileLinkType.Soft)
         {
             // The target comes before the link name, the order that ln expects.
-            Shell.Bash.Execute("ln", mode == FileLinkType.Symbolic ? "-s " + Quote(target) + " " + Quote(link) : Quote(target) + " " + Quote(link));
+            Shell.Bash.Execute("ln", mode == FileLinkType.Soft ? "-s " + Quote(target) + " " + Quote(link) : Quote(target) + " " + Quote(link));
         }
 
         protected override void Unlink(string link)

@@ -1,8 +1,5 @@
 using TalleRex.Core.Common;
 using TalleRex.Core.Common.Providers.Base.OS;
-using TalleRex.Core.Web.WCF;
-using TalleRex.CoreBase.Core.Web;
-using TalleRex.CoreBase.OS.Runtime;
 using TalleRex.Extensions;
 using System;
 using System.Configuration;

@@ -1,12 +1,8 @@
 using System;
 using System.Runtime.Serialization;
-using TalleRex.ComponentModel;
 using TalleRex.Core.Common.Providers.Base.OS;
-using TalleRex.CoreBase.OS.Runtime;
-using TalleRex.Core.Web.TestTools;
 using TalleRex.Extensions;
 using TalleRex.Core.Common;
-using TalleRex.Core.Common.Attributes;
 
 namespace TalleRex.Core
 {

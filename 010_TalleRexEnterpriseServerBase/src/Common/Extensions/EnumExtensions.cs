@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 
@@ -17,6 +18,15 @@ namespace TalleRex.EnterpriseServer.Base.Common.Extensions
         {
             var field = value.GetType().GetField(value.ToString());
             return field?.GetCustomAttributes(typeof(T), false).OfType<T>().FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The member's [Description] text, the wording meant for display; the member's name when
+        /// it has none.
+        /// </summary>
+        public static string GetDescription(this Enum value)
+        {
+            return value.GetAttribute<DescriptionAttribute>()?.Description ?? value.ToString();
         }
     }
 }

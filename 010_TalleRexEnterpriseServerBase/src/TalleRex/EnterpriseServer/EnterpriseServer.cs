@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using TalleRex.Providers.Common;
-using TalleRex.Providers.Web.Statistics;
 using Newtonsoft.Json;
 
 namespace TalleRex.EnterpriseServer

@@ -5,9 +5,9 @@ namespace TalleRex.Providers.Base.EmailSecurity
     public class EmailSecurityRecipientProtectionReport
     {
         /// <summary>
-        /// Derived from Frequency: only Never disables the report.
+        /// Derived from Frequency: only Disabled turns the report off.
         /// </summary>
-        public bool IsEnabled => Frequency != EmailSecurityRecipientProtectionReportFrequencyEnum.Never;
+        public bool IsEnabled => Frequency != EmailSecurityRecipientProtectionReportFrequencyEnum.Disabled;
 
         public string Domain { get; set; }
 

@@ -59,18 +59,20 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter
     public enum SubscriptionStatus
     {
         /// <summary>
-        /// None is last, so default(SubscriptionStatus) is Active, not None, and an unset field
-        /// reads as an active subscription.
+        /// Active is first, so default(SubscriptionStatus) is Active, not None, and an unset field
+        /// reads as an active subscription. Disabled and Expired, which the Partner Center client
+        /// reads, follow None so the earlier numbers stay.
         /// </summary>
-        Active, Suspended, Deleted, None
+        Active, Suspended, Deleted, None, Disabled, Expired
     }
 
     public enum BillingType
     {
         /// <summary>
-        /// None is last, so default(BillingType) is License, not None.
+        /// License is first, so default(BillingType) is License, not None. Unknown, which the
+        /// Partner Center client reads, follows None so the earlier numbers stay.
         /// </summary>
-        License, Usage, None
+        License, Usage, None, Unknown
     }
 }
 

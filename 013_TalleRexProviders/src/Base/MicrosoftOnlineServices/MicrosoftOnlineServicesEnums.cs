@@ -1,4 +1,4 @@
-// Enums that no folder declares (Members named by their callers); their members are the ones their callers name.
+// Enums that no folder declares; their members are the ones their callers name.
 using System;
 
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices

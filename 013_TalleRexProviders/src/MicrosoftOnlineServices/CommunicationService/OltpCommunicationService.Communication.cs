@@ -1,5 +1,3 @@
-using TalleRex.Providers.ExchangeOnlineServices.CommunicationService;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.CommunicationService;
 namespace TalleRex.Providers.MicrosoftOnlineServices.CommunicationService
 {
 	using System;

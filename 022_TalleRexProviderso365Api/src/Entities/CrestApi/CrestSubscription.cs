@@ -2,6 +2,7 @@ using TalleRex.Providers.o365.Api.Entities.CrestApi.Links;
 using TalleRex.Providers.MicrosoftOnlineServices;
 using Newtonsoft.Json;
 using System;
+using TalleRex.Providers.Base.MicrosoftOnlineServices;
 
 namespace TalleRex.Providers.o365.Api.Entities.CrestApi
 {

@@ -27,7 +27,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor
                     }
 
                     // "/a/b/search1" gives "search1"; an Id ending in "/" gives an empty name.
-                    result = id.Split('/', System.StringSplitOptions.None).Last();
+                    result = id.Split(new[] { '/' }, System.StringSplitOptions.None).Last();
                 }
 
                 return result;

@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using TalleRex.Providers.MicrosoftOnlineServices.AzureRM;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM;
 
 namespace TalleRex.Providers.o365.Api.Entities.AzureRestApi.LogAnalytics
 {

@@ -1,4 +1,3 @@
-using TalleRex.Providers.MicrosoftOnlineServices.AzureMonitor.AzureAlerts;
 using Newtonsoft.Json;
 
 namespace TalleRex.Providers.o365.Api.Entities.AzureRestApi.Monitor.AzureAlerts

@@ -1,0 +1,16 @@
+using TalleRex.EnterpriseServer.Base.ConnectWise;
+
+namespace TalleRex.EnterpriseServer.Base.DnsServers
+{
+    /// <summary>
+    /// One way mail can reach the mailboxes around the e-mail security gateway, with what to do
+    /// about it. Written from its callers (the routing bypass analyzer).
+    /// </summary>
+    public class EmailRoutingBypassFinding
+    {
+        public EmailRoutingBypassFindingCode Code { get; set; }
+        public ConnectWiseDomainEmailSecurityConfigType IssueType { get; set; }
+        public string Message { get; set; }
+        public string Remediation { get; set; }
+    }
+}

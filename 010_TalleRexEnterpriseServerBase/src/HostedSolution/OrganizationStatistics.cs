@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using TalleRex.EnterpriseServer.Base.Packages;
+
+namespace TalleRex.EnterpriseServer.Base.HostedSolution
+{
+    /// <summary>
+    /// An organization's (or a space's) counts of created objects against their allocated
+    /// quotas; the "CurrentOrganization" counts cover the one organization when the others
+    /// cover the whole space. ServiceLevels and O365Offers hold the per-level and per-offer quota
+    /// values. Written from its callers.
+    /// </summary>
+    [Serializable]
+    public class OrganizationStatistics
+    {
+        public int AllocatedUsers { get; set; }
+        public int CreatedUsers { get; set; }
+        public int CreatedUsersCurrentOrganization { get; set; }
+        public int AllocatedDeletedUsers { get; set; }
+        public int DeletedUsers { get; set; }
+        public int DeletedUsersCurrentOrganization { get; set; }
+        public int AllocatedO365Users { get; set; }
+        public int O365Users { get; set; }
+        public int O365UsersCurrentOrganization { get; set; }
+        public int AllocatedO365SharedMailboxes { get; set; }
+        public int O365SharedMailboxes { get; set; }
+        public int AllocatedO365ResourceMailboxes { get; set; }
+        public int O365ResourceMailboxes { get; set; }
+        public int AllocatedJournalingRules { get; set; }
+        public int CreatedJournalingRules { get; set; }
+        public int CreatedJournalingRulesCurrentOrganization { get; set; }
+        public int CreatedSharePointOnlineSiteCollections { get; set; }
+        public int CreatedSharePointOnlineSiteCollectionsCurrentOrganization { get; set; }
+        public int AllocatedRdsUsers { get; set; }
+        public int CreatedRdsUsers { get; set; }
+        public int AllocatedEnterpriseStorageSpace { get; set; }
+        public int UsedEnterpriseStorageSpace { get; set; }
+        public List<QuotaValueInfo> ServiceLevels { get; set; } = new List<QuotaValueInfo>();
+        public List<QuotaValueInfo> O365Offers { get; set; } = new List<QuotaValueInfo>();
+    }
+}

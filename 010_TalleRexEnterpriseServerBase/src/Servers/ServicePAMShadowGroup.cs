@@ -1,0 +1,15 @@
+using System;
+
+namespace TalleRex.EnterpriseServer.Base.Servers
+{
+    /// <summary>
+    /// A shadow group of a service's privileged access management, into which users are put while
+    /// their elevated access lasts (UserPAMShadowGroup refers to it by Id). Written from its
+    /// callers.
+    /// </summary>
+    public class ServicePAMShadowGroup
+    {
+        public int Id { get; set; }
+        public string DisplayName { get; set; }
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+
+namespace TalleRex.EnterpriseServer.Base.Virtualization;
+
+/// <summary>
+/// An IP address of the pool allocated to a space, with the item (and location) it is bound to.
+/// Written from its callers.
+/// </summary>
+[Serializable]
+public class PackageIPAddress
+{
+    public int PackageAddressID { get; set; }
+    public int AddressID { get; set; }
+    public int PackageId { get; set; }
+    public int ItemId { get; set; }
+    public string ItemName { get; set; }
+    public string UserName { get; set; }
+    public string LocationName { get; set; }
+    public string ExternalIP { get; set; }
+    public string InternalIP { get; set; }
+    public string SubnetMask { get; set; }
+    public string DefaultGateway { get; set; }
+    public string Comments { get; set; }
+    public bool IsPrimary { get; set; }
+}

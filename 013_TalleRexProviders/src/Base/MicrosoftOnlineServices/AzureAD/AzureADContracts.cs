@@ -1,0 +1,20 @@
+using System;
+
+// Result types that the provider interfaces name but no line of the first commit fills or
+// reads; they carry no members until a caller needs one.
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD
+{
+    [Serializable]
+    public class RiskySignInDeviceDetail
+    {
+    }
+
+    /// <summary>Who raised a security alert: the product (Provider) and its maker (Vendor).</summary>
+    [Serializable]
+    public class SecurityAlertVendorInformation
+    {
+        public string Provider { get; set; }
+
+        public string Vendor { get; set; }
+    }
+}

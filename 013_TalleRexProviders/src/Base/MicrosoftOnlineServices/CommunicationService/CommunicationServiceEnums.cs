@@ -1,9 +1,0 @@
-// Enums that no folder declares (Members named by their callers); their members are the ones their callers name.
-using System;
-
-namespace TalleRex.Providers.Base.MicrosoftOnlineServices.CommunicationService
-{
-    public enum TenantType
-    {
-    }
-}

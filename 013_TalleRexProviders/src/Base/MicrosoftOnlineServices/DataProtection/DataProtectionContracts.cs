@@ -1,0 +1,46 @@
+using System;
+using Newtonsoft.Json;
+
+// Azure Resource Manager items named by the provider contract. Those whose ...Properties class
+// stands beside them have the shape of the other ARM items here (id, name, type, location,
+// properties; a sub-resource: name, properties); the rest carry no members, as no line reads one.
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.DataProtection
+{
+    [Serializable]
+    public class AzureBackupVaultItem
+    {
+        [JsonProperty("id")]
+        public string Id { get; set; }
+
+        [JsonProperty("name")]
+        public string Name { get; set; }
+
+        [JsonProperty("type")]
+        public string Type { get; set; }
+
+        [JsonProperty("location")]
+        public string Location { get; set; }
+
+        [JsonProperty("properties")]
+        public AzureBackupVaultProperties Properties { get; set; }
+    }
+
+    [Serializable]
+    public class AzureBackupResourceGuardProxyItem
+    {
+        [JsonProperty("id")]
+        public string Id { get; set; }
+
+        [JsonProperty("name")]
+        public string Name { get; set; }
+
+        [JsonProperty("type")]
+        public string Type { get; set; }
+
+        [JsonProperty("location")]
+        public string Location { get; set; }
+
+        [JsonProperty("properties")]
+        public AzureBackupResourceGuardProxyProperties Properties { get; set; }
+    }
+}

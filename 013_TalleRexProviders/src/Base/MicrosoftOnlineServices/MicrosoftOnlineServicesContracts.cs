@@ -1,0 +1,107 @@
+using System;
+using Newtonsoft.Json;
+
+// Azure Resource Manager items named by the provider contract. Those whose ...Properties class
+// stands beside them have the shape of the other ARM items here (id, name, type, location,
+// properties; a sub-resource: name, properties); the rest carry no members, as no line reads one.
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices
+{
+    [Serializable]
+    public class AzureDefenderSecureScore
+    {
+        [JsonProperty("id")]
+        public string Id { get; set; }
+
+        [JsonProperty("name")]
+        public string Name { get; set; }
+
+        [JsonProperty("type")]
+        public string Type { get; set; }
+
+        [JsonProperty("location")]
+        public string Location { get; set; }
+
+        [JsonProperty("properties")]
+        public TalleRex.Providers.Base.MicrosoftOnlineServices.DefenderForCloud.AzureDefenderSecureScoreProperties Properties { get; set; }
+    }
+
+    [Serializable]
+    public class AzureMetricQueryResult
+    {
+    }
+
+    [Serializable]
+    public class AzureNetworkInterfaceItem
+    {
+        [JsonProperty("id")]
+        public string Id { get; set; }
+
+        [JsonProperty("name")]
+        public string Name { get; set; }
+
+        [JsonProperty("type")]
+        public string Type { get; set; }
+
+        [JsonProperty("location")]
+        public string Location { get; set; }
+
+        [JsonProperty("properties")]
+        public TalleRex.Providers.Base.MicrosoftOnlineServices.Network.AzureNetworkInterfaceProperties Properties { get; set; }
+    }
+
+    [Serializable]
+    public class AzureReservationUtilizationItem
+    {
+    }
+
+    [Serializable]
+    public class AzureStorageTierUsage
+    {
+    }
+
+    [Serializable]
+    public class BprtTokenResult
+    {
+    }
+
+    [Serializable]
+    public class DefenderDevicePackageCollection
+    {
+    }
+
+    [Serializable]
+    public class EntraRoleAssignment
+    {
+    }
+
+    [Serializable]
+    public class M365AppUsagePeriod
+    {
+    }
+
+    [Serializable]
+    public class M365AppUserDetail
+    {
+    }
+
+    [Serializable]
+    public class SentinelWatchlist
+    {
+    }
+
+    [Serializable]
+    public class SiteList
+    {
+    }
+
+    [Serializable]
+    public class SiteUser
+    {
+    }
+
+    [Serializable]
+    public class VerifiedIdIssuanceResult
+    {
+    }
+
+}

@@ -1,0 +1,10 @@
+using System;
+
+// Named by the provider contract and the label deployment result; no line reads its members.
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.SensitivityLabels
+{
+    [Serializable]
+    public class TenantSensitivityLabel
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Teams
+{
+    /// <summary>
+    /// The Teams part of the Microsoft 365 provider contract. The first commit names it as a base
+    /// of IMicrosoftOnlineServices but declares none of its members here.
+    /// </summary>
+    public interface ITeamsService
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace TalleRex.Providers.Web
+{
+    /// <summary>A WebDAV access rule of a folder; named by IEnterpriseStorage, no line reads its members.</summary>
+    [Serializable]
+    public class WebDavFolderRule
+    {
+    }
+}

@@ -1,0 +1,24 @@
+using System;
+
+// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/ExchangeOnlineServices/ExchangeOnlineService.cs),
+// the older copy of the shared contracts that no project builds, under the namespace 043 imports.
+namespace TalleRex.Core.Common.Providers.Base.OS
+{
+    [Flags]
+    public enum ServerTypes : short
+    {
+        Min = 1,
+        Max = 256,
+        All = Min | 2 | 4 | 8 | 16 | 32 | 64 | 128 | 256,
+        None = 0,
+        Portal = 1,
+        EnterpriseServer = 2,
+        Server = 4,
+        WebDav = 8,
+        Scheduler = 16,
+        Combined = 32,
+        Tests = 64,
+        Installer = 128,
+        Other = 256
+    }
+}
