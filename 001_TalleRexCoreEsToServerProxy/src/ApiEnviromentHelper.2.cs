@@ -1,6 +1,6 @@
 using System;
-using TalleRex.Core.Common.HostedSolution;
-using TalleRex.Core.Common.Providers.Base;
+using TalleRex.Providers.HostedSolution;
+using TalleRex.Providers.Base.FTP;
 
 namespace TalleRex.CoreEsToServerProxy
 {

@@ -1,5 +1,5 @@
 using System;
-using TalleRex.Core.Common.ServerEntities;
+using TalleRex.Providers.Base.Common;
 
 namespace TalleRex.CoreEsToServerProxy
 {

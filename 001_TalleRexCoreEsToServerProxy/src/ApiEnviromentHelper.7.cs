@@ -1,5 +1,5 @@
 using System;
-using TalleRex.Core.Common;
+using TalleRex.Providers.Base.Common;
 
 namespace TalleRex.CoreEsToServerProxy
 {
@@ -35,7 +35,7 @@ namespace TalleRex.CoreEsToServerProxy
         /// The state is sent as its enum member name, so renaming a ServerState member changes the
         /// route the agent receives.
         /// </summary>
-        public Uri WSChangeSiteState(string siteId, Core.Common.Providers.Base.ServerState state) => new Uri(_baseUri, $"WebServer/ChangeSiteState/{PrepareParam(siteId)}/{PrepareParam(state)}/");
+        public Uri WSChangeSiteState(string siteId, TalleRex.Providers.Base.FTP.ServerState state) => new Uri(_baseUri, $"WebServer/ChangeSiteState/{PrepareParam(siteId)}/{PrepareParam(state)}/");
         public Uri WSGetSiteState(string siteId) => new Uri(_baseUri, $"WebServer/GetSiteState/{PrepareParam(siteId)}/");
         public Uri WSGetSiteId(string siteName) => new Uri(_baseUri, $"WebServer/GetSiteId/{PrepareParam(siteName)}/");
         public Uri GetSitesAccounts => new Uri(_baseUri, "WebServer/GetSitesAccounts");

@@ -1,8 +1,5 @@
-using TalleRex.Constants;
 using TalleRex.Core;
 using TalleRex.Extensions;
-using TalleRex.Providers.OS;
-using TalleRex.Providers.StorageSpaces.S2D;
 using System;
 using System.Collections.Generic;
 using System.IO;

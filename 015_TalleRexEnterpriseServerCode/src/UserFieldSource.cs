@@ -1,17 +1,6 @@
-using TalleRex.EnterpriseServer.Base.Exceptions;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.HostedSolution.UserRoles;
-using TalleRex.EnterpriseServer.Base.Processes;
 using TalleRex.EnterpriseServer.Base.Users;
-using TalleRex.EnterpriseServer.Code.Data.Entities.User;
-using TalleRex.EnterpriseServer.Code.Database;
-using TalleRex.EnterpriseServer.Code.HostedSolution.UserSearch.Mappers;
-using TalleRex.EnterpriseServer.Code.HostedSolution.UserSearch.Workers;
-using TalleRex.EnterpriseServer.Code.HostedSolution.Processors;
-using TalleRex.EnterpriseServer.Code.HostedSolution.Processors.Context;
-using TalleRex.EnterpriseServer.Code.MeteredBilling;
-using TalleRex.EnterpriseServer.Code.Pricing;
-using TalleRex.EnterpriseServer.Code.Statistics.Accounts;
 using TalleRex.Base;
 using TalleRex.Base.Access;
 using TalleRex.Providers.Base.HostedSolution;

@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using System.Web;
 using TalleRex.Providers.Base;
 using TalleRex.Providers.Common;
-using TalleRex.Providers.HostedSolution.SbrAgent;
 using TalleRex.SbrAgent.Config;
 using System.Linq;
 using System.IO;

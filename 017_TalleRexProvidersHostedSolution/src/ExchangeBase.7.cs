@@ -3,18 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Management.Automation;
 using System.Management.Automation.Runspaces;
-using TalleRex.Core.Configuration;
-using TalleRex.Core.Enums;
-using TalleRex.Core.Extensions;
 using TalleRex.Providers.Base;
 using Microsoft.Exchange.Data;
-using TalleRex.Providers.HostedSolution.Exchange2013;
-using TalleRex.Providers.HostedSolution.Lync;
 using System.DirectoryServices;
 using System.Dynamic;
-using TalleRex.SBR.Enums;
 using System.Web;
-using TalleRex.Providers.HostedSolution.Exchange2013.Enums;
 
 namespace TalleRex.Providers.HostedSolution
 {

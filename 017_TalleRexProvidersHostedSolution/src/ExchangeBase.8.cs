@@ -5,10 +5,7 @@ using System.Security;
 using System.Linq;
 using System.Management.Automation;
 using System.Management.Automation.Runspaces;
-using Microsoft.Exchange.Data.Directory.ActiveSyncMailboxPolicy;
-using Microsoft.Exchange.Data.Transport.Routing;
 using TalleRex.Providers.Common;
-using TalleRex.Providers.HostedSolution.ExchangeSchema;
 using TalleRex.Core;
 
 namespace TalleRex.Providers.HostedSolution

@@ -11,7 +11,6 @@ using System.Reflection;
 using Microsoft.Exchange.Data;
 using Microsoft.Win32;
 using TalleRex.Providers.Common;
-using TalleRex.SbrAgent.Client;
 
 namespace TalleRex.Providers.HostedSolution
 {
@@ -33,7 +32,7 @@ namespace TalleRex.Providers.HostedSolution
 
         #region Fields
         
-        protected static RunspaceConfiguration runspaceConfiguration = null;
+        protected static InitialSessionState runspaceConfiguration = null;
         protected static WSManConnectionInfo connectionInfo = null;
         protected static PSCredential AppPoolCredential;
         protected static PowershellUrlManager PowershellUrlManager;

@@ -7,7 +7,6 @@ using System.Management.Automation.Runspaces;
 using System.Net;
 using Microsoft.Azure.ActiveDirectory.GraphClient;
 using TalleRex.Core;
-using TalleRex.Core.Security.Password;
 using TalleRex.Providers.Base;
 using TalleRex.Providers.Common;
 using TalleRex.Providers.ExchangeOnlineServices;
@@ -23,8 +22,6 @@ using TalleRex.Providers.MicrosoftOnlineServices.SharePointOnline;
 using TalleRex.Providers.o365.Api;
 using TalleRex.Providers.o365.Api.Entities.CrestApi;
 using TalleRex.Providers.o365.Api.Interfaces;
-using TalleRex.Providers.o365.Api.Providers;
-using TalleRex.Providers.RemoteDesktopServices.Windows;
 
 namespace TalleRex.Providers.MicrosoftOnline
 {

@@ -31,8 +31,6 @@ namespace TalleRex.Providers.MicrosoftOnline
 {
 	public partial class MicrosoftOnlineServices : ExchangeOnline, IMicrosoftOnlineServices, ISharePointOnlineService, IExchangeOnlineServer, IAzureService, ISkypeOnlineService, IAzureInformationProtectionService
 	{
-		protected override string PartnerUserName { get; }
-		protected override string PartnerPassword { get; }
 
 		#region Common
 
@@ -249,7 +247,7 @@ namespace TalleRex.Providers.MicrosoftOnline
 				// The Where filter keeps the user only if at least one strong authentication
 				// method is registered. No output therefore means no MFA, and IsMfaEnabled returns
 				// false.
-				string connectToMsol = "Get-MsolUser -UserPrincipalName '" + QuotePowerShellLiteral(userPrincipalName) +
+				string connectToMsol = "Get-MsolUser -UserPrincipalName '" + EscapePowerShellLiteral(userPrincipalName) +
 										"' | where {$_.StrongAuthenticationMethods.Count -gt 0} | Select-Object -Property UserPrincipalName | Sort-Object userprincipalname";
 				// The second argument marks the text as a script rather than a cmdlet name, so the
 				// pipeline and the quoted literal are parsed by PowerShell.
@@ -280,7 +278,7 @@ namespace TalleRex.Providers.MicrosoftOnline
 			}
 		}
 
-		private static string QuotePowerShellLiteral(string value)
+		private static string EscapePowerShellLiteral(string value)
 		{
 			// Every quote character that PowerShell accepts as a single quote (the ASCII one and
 			// the typographic ones) is doubled, so the value stays one literal inside '...'. For

@@ -18,7 +18,6 @@ using TalleRex.Providers.o365.Api.Entities.AzureRestApi;
 using TalleRex.Providers.o365.Api.Entities.AzureRestApi.LogAnalytics;
 using TalleRex.Providers.o365.Api.Extensions;
 using TalleRex.Providers.o365.Api.Interfaces;
-using TalleRex.Providers.Office365.OfficeWebPartner;
 using AzureLocation = TalleRex.Providers.MicrosoftOnlineServices.AzureRM.AzureLocation;
 
 namespace TalleRex.Providers.MicrosoftOnline

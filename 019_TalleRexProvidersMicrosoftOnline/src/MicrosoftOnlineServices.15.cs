@@ -14,7 +14,7 @@ namespace TalleRex.Providers.MicrosoftOnline
 {
     public partial class MicrosoftOnlineServices : TalleRex.Providers.MicrosoftOnline.ExchangeOnlines.ExchangeOnline,
         TalleRex.Providers.MicrosoftOnlineServices.IMicrosoftOnlineServices,
-        TalleRex.Providers.MicrosoftOnlineServices.SharePointOnline.ISharePointOnlineService,
+        TalleRex.Providers.Base.SharePointOnlineServices.ISharePointOnlineService,
         TalleRex.Providers.ExchangeOnlineServices.IExchangeOnlineServer,
         TalleRex.Providers.MicrosoftOnlineServices.AzureAD.IAzureService,
         TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline.ISkypeOnlineService,
@@ -205,7 +205,7 @@ namespace TalleRex.Providers.MicrosoftOnline
             CreateOrUpdateAzureActivityLogAlert(OrganizationO365Settings o365Settings,
                 string resourceGroup, string locationForNewResourceGroup, string name, string description,
                 string resourceId,
-                TalleRex.Providers.MicrosoftOnlineServices.AzureMonitor.AlertCategory category, string operationName,
+                TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.AlertCategory category, string operationName,
                 AlertEventLevel eventLevel, AlertStatus status,
                 string caller,
                 string actionGroupId,

@@ -17,7 +17,6 @@ using Aspose.Email;
 using Microsoft.Azure.ActiveDirectory.GraphClient;
 using Microsoft.Win32;
 using TalleRex.Core;
-using TalleRex.Core.Filtering;
 using TalleRex.Providers.MicrosoftOnline.ExchangeOnlines;
 using TalleRex.Providers.o365.Api;
 

@@ -5,18 +5,15 @@ using System.Management.Automation.Runspaces;
 using TalleRex.Core;
 using TalleRex.Providers.Common;
 using TalleRex.Providers.HostedSolution;
-using TalleRex.Providers.MicrosoftOnlineServices.Commands;
 using TalleRex.Providers.ExchangeOnlineServices;
 using TalleRex.Providers.MicrosoftOnline.ExchangeOnlines;
 using TalleRex.Providers.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.MicrosoftOnlineServices.AzureInformationProtection;
 using TalleRex.Providers.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.MicrosoftOnlineServices.SharePointOnline;
-using TalleRex.Providers.MicrosoftOnlineApi;
 using TalleRex.Providers.MicrosoftOnlineServices;
 using Microsoft.Azure.ActiveDirectory.GraphClient;
 using TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline;
-using TalleRex.Providers.MicrosoftOnlineServices.AzureAD.MicrosoftAzure;
 
 namespace TalleRex.Providers.MicrosoftOnline
 {
@@ -310,17 +307,6 @@ namespace TalleRex.Providers.MicrosoftOnline
                 _runspaceHelper.CloseRunspace(runspace);
                 Log.WriteEnd("SetO365UserPrincipalName");
             }
-        }
-
-        private static string QuotePowerShellLiteral(string value)
-        {
-            var escaped = (value ?? string.Empty)
-                .Replace("'", "''")
-                .Replace("\u2018", "\u2018\u2018")
-                .Replace("\u2019", "\u2019\u2019")
-                .Replace("\u201A", "\u201A\u201A")
-                .Replace("\u201B", "\u201B\u201B");
-            return "'" + escaped + "'";
         }
 
         public ResultObject ChangeO365DomainType(OrganizationO365Settings settings, string domainName, MosDomainTypes type)

@@ -8,15 +8,12 @@ using System.Web;
 using Microsoft.Azure.ActiveDirectory.GraphClient;
 using TalleRex.Core;
 using TalleRex.Providers.MicrosoftOnline.ExchangeOnlines;
-using TalleRex.Providers.MicrosoftOnline.O365;
-using TalleRex.Providers.MicrosoftOnline.SharePointOnlineServices;
 using TalleRex.Providers.MicrosoftOnlineServices;
 using TalleRex.Providers.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.MicrosoftOnlineServices.AzureInformationProtection;
 using TalleRex.Providers.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.MicrosoftOnlineServices.SharePointOnline;
 using TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline;
-using TalleRex.Providers.o365.Api.Authorization;
 using TalleRex.Providers.o365.Api.Interfaces;
 using TalleRex.Providers.HostedSolution;
 

@@ -6,14 +6,12 @@ using System.Security;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Azure.ActiveDirectory.GraphClient;
-using Microsoft.Azure.ActiveDirectory.GraphClient.Extensions;
 using TalleRex.Core;
 using TalleRex.Extensions;
 using TalleRex.Providers.Common;
 using TalleRex.Providers.ExchangeOnlineServices;
 using TalleRex.Providers.HostedSolution;
 using TalleRex.Providers.MicrosoftOnline.ExchangeOnlines;
-using TalleRex.Providers.MicrosoftOnline.Services;
 using TalleRex.Providers.MicrosoftOnlineServices;
 using TalleRex.Providers.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.MicrosoftOnlineServices.AzureInformationProtection;
@@ -22,16 +20,11 @@ using TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline;
 using TalleRex.Providers.MicrosoftOnlineServices.SharePointOnline;
 using TalleRex.Providers.o365.Api;
 using TalleRex.Providers.o365.Api.Entities.CrestApi;
-using TalleRex.Providers.o365.Api.Entities.OutlookApi.Payloads;
-using TalleRex.Providers.o365.Api.Exceptions;
 using TalleRex.Providers.o365.Api.Extensions;
-using TalleRex.Providers.o365.Api.Helpers;
 using TalleRex.Providers.o365.Api.Interfaces;
 using TalleRex.Providers.ResultObjects;
 
-using SetMailboxPayload = TalleRex.Providers.o365.Api.Entities.OutlookApi.Payloads.SetMailboxPayload;
 
-using ExchangeOnlineService = TalleRex.Providers.o365.Api.Endpoints.ExchangeOnlineService;
 
 namespace TalleRex.Providers.MicrosoftOnline
 {

@@ -25,7 +25,7 @@ using aad = TalleRex.Providers.MicrosoftOnlineServices.AzureAD;
 
 namespace TalleRex.Providers.MicrosoftOnline
 {
-    public partial class MicrosoftOnlineServices : ExchangeOnlines.ExchangeOnline, TalleRex.Providers.MicrosoftOnlineServices.IMicrosoftOnlineServices, TalleRex.Providers.MicrosoftOnlineServices.SharePointOnline.ISharePointOnlineService, IExchangeOnlineServer, TalleRex.Providers.MicrosoftOnlineServices.AzureAD.IAzureService, TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline.ISkypeOnlineService, TalleRex.Providers.MicrosoftOnlineServices.AzureInformationProtection.IAzureInformationProtectionService
+    public partial class MicrosoftOnlineServices : ExchangeOnlines.ExchangeOnline, TalleRex.Providers.MicrosoftOnlineServices.IMicrosoftOnlineServices, TalleRex.Providers.Base.SharePointOnlineServices.ISharePointOnlineService, IExchangeOnlineServer, TalleRex.Providers.MicrosoftOnlineServices.AzureAD.IAzureService, TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline.ISkypeOnlineService, TalleRex.Providers.MicrosoftOnlineServices.AzureInformationProtection.IAzureInformationProtectionService
     {
         public const string O365ServicePrincipalName = "GraphWebClientApp";
 
@@ -49,9 +49,9 @@ namespace TalleRex.Providers.MicrosoftOnline
             };
         }
 
-        public HostedSolution.CreateUserInAADResult CreateUserInAAD(OrganizationO365Settings settings, string userPrincipalName, string country, bool passwordNeverExpired)
+        public Base.HostedSolution.CreateUserInAADResult CreateUserInAAD(OrganizationO365Settings settings, string userPrincipalName, string country, bool passwordNeverExpired)
         {
-            var res = new HostedSolution.CreateUserInAADResult
+            var res = new Base.HostedSolution.CreateUserInAADResult
             {
                 Result = new IntResult { IsSuccess = true },
                 AzureObjectId = string.Empty

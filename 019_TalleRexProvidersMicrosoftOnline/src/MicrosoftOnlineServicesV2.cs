@@ -12,7 +12,6 @@ using TalleRex.Providers.HostedSolution;
 using TalleRex.Providers.MicrosoftOnlineServices;
 using TalleRex.Providers.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.o365.Api;
-using TalleRex.Providers.RemoteDesktopServices.Windows.Models;
 
 namespace TalleRex.Providers.MicrosoftOnline
 {

@@ -306,15 +306,15 @@ namespace TalleRex.Providers.Belnetia
                 // Auth and service endpoints are derived from ApiUrl by appending "/AUTH/" and
                 // "/SERVICE/", so ApiUrl is expected without a trailing slash.
                 sdkClient = new UnityAPISDKClient(await UnityAPISDKCredentials.CreateFromPasswordAuthenticationAsync(
-                                                              authEndpointUri: this.credentials.ApiUrl + "/AUTH/",
-                                                              serviceEndpointUri: this.credentials.ApiUrl + "/SERVICE/",
+                                                              authServerBaseUri: this.credentials.ApiUrl + "/AUTH/",
+                                                              apiServerBaseUri: this.credentials.ApiUrl + "/SERVICE/",
                                                               clientId: this.credentials.ClientId,
                                                               clientSecret: this.credentials.ClientSecret,
                                                               username: this.credentials.UserName,
                                                               password: this.credentials.Password,
                                                               scopes: scopes,
-                                                              sourceId: sourceId,
-                                                              cancellationTokenSource: default(CancellationToken)));
+                                                              userAgentInformation: sourceId,
+                                                              cancellationToken: default(CancellationToken)));
                 clients.TryAdd(sdkClientKey, sdkClient);
             }
             else
@@ -1089,7 +1089,7 @@ namespace TalleRex.Providers.Belnetia
             {
                 KeyCode = this.GetGSMSiteResponse(siteId).AccountKeyCode,
                 MachineId = machineId,
-                ReturnedInfo = ReturnedInfo.Basic,
+                ReturnedInfo = ReturnedInfo.BasicInfo,
             })).Result;
 
             // An empty result is turned into an exception so the retry wrapper tries again and the

@@ -1,7 +1,7 @@
 using System;
 using TalleRex.Core.Common.Extensions;
-using TalleRex.Core.Common.ResultObjects;
-using TalleRex.CoreBase.Core.Web;
+using TalleRex.Providers.Common;
+using TalleRex.Base.Core.Web;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy

@@ -1,6 +1,6 @@
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
-using TalleRex.Core.Common.Providers.Base.Belnetia;
-using TalleRex.CoreEsToServerProxy.Proxy.Base.Models;
+using TalleRex.Providers.Belnetia;
+using TalleRex.Base.BaseProxy.Base.Models;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {

@@ -1,4 +1,5 @@
-using TalleRex.Core.Common.ResultObjects;
+using TalleRex.Providers.Base.ResultObjects;
+using TalleRex.Providers.ResultObjects;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
 using System;
 

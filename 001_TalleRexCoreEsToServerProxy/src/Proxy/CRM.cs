@@ -1,6 +1,7 @@
 using TalleRex.Core.Common.Extensions;
-using TalleRex.Core.Common.HostedSolution;
-using TalleRex.Core.Common.ResultObjects;
+using TalleRex.Providers.ResultObjects;
+using TalleRex.Providers.HostedSolution;
+using TalleRex.Providers.Common;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
 using System;
 

@@ -1,9 +1,9 @@
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {
     using Base;
-    using Base.Models;
+    using TalleRex.Base.BaseProxy.Base.Models;
     using Core.Common.Extensions;
-    using Core.Common.Providers.Base.DNS;
+    using TalleRex.Providers.Base.DNS;
 
     /// <summary>
     /// Synchronous proxy over the DNS server's web API. Each call blocks until the reply arrives

@@ -1,7 +1,7 @@
-using TalleRex.Core.Common.Providers.Base.DomainRegistrar;
-using TalleRex.Core.Common.Providers.Base.DomainRegistrar.Godaddy;
+using TalleRex.Providers.Base.DomainRegistrar;
+using TalleRex.Providers.Base.DomainRegistrar.Godaddy;
 using System;
-using DNS = TalleRex.Core.Common.Providers.Base.DNS;
+using DNS = TalleRex.Providers.Base.DNS;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {

@@ -1,11 +1,10 @@
 using System;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
-using TalleRex.CoreEsToServerProxy.Proxy.Base.Models;
+using TalleRex.Base.BaseProxy.Base.Models;
 using TalleRex.CoreEsToServerProxy.Proxy;
 using System.Net.Http;
 using Newtonsoft.Json;
-using TalleRex.Core.Common.Providers.Base.EsInterface;
-using TalleRex.Core.Common.Providers.Base.Ecommerce;
+using TalleRex.Providers.Ecommerce;
 using TalleRex.Core.Common.Extensions;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy

@@ -1,6 +1,6 @@
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
-using TalleRex.CoreEsToServerProxy.Proxy.Base.Models;
-using TalleRex.Core.Common.Providers.Base.EmailSecurity;
+using TalleRex.Base.BaseProxy.Base.Models;
+using TalleRex.Providers.Base.EmailSecurity;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {

@@ -1,7 +1,7 @@
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
-using TalleRex.CoreEsToServerProxy.Proxy.Base.Models;
+using TalleRex.Base.BaseProxy.Base.Models;
 using TalleRex.Core.Common.Extensions;
-using TalleRex.Core.Common.Web;
+using TalleRex.Providers.Web;
 using System;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy

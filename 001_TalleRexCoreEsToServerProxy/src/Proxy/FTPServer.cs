@@ -2,10 +2,9 @@ using System;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
 using TalleRex.Core.Common.Extensions;
 using TalleRex.CoreEsToServerProxy.Proxy;
-using TalleRex.Core.Common.Providers.Base.Ftp;
-using TalleRex.Core.Common.Providers.Base;
-using TalleRex.Core.Common.Providers;
-using TalleRex.CoreEsToServerProxy.Proxy.Base.Models;
+using TalleRex.Providers.Base.FTP;
+using TalleRex.Providers;
+using TalleRex.Base.BaseProxy.Base.Models;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {

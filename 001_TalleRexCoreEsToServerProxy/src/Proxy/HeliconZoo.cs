@@ -2,10 +2,9 @@ using System;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
 using TalleRex.Core.Common.Extensions;
 using TalleRex.CoreEsToServerProxy.Proxy;
-using TalleRex.Core.Common.Providers.Base;
-using TalleRex.Core.Common.Providers.Base.HeliconZoo;
+using TalleRex.Providers.HeliconZoo;
 using System.Net.Http;
-using TalleRex.CoreEsToServerProxy.Proxy.Base.Models;
+using TalleRex.Base.BaseProxy.Base.Models;
 using Newtonsoft.Json;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy

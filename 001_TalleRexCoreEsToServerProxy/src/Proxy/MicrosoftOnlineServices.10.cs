@@ -1,11 +1,11 @@
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
-using TalleRex.CoreEsToServerProxy.Proxy.Base.Models;
+using TalleRex.Base.BaseProxy.Base.Models;
 using System;
-using TalleRex.Core.Common.HostedSolution;
-using TalleRex.Core.Common.Enums;
-using TalleRex.Core.Common.Providers.Base.ExchangeOnlineServices;
-using TalleRex.Core.Common.Providers.Base.MicrosoftOnlineServices.Skype4BOnline;
-using TalleRex.Core.Common.Providers.Base.MicrosoftOnlineServices.AzureRM;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.Common.Enums;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.Skype4BOnline;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {

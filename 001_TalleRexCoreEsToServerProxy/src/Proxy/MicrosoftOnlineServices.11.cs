@@ -1,11 +1,13 @@
 using System;
 using TalleRex.Core.Common.Extensions;
-using TalleRex.Core.Common.HostedSolution;
-using TalleRex.Core.Common.Providers.Base.MicrosoftOnlineServices.AzureMonitor;
-using TalleRex.Core.Common.Providers.Base.MicrosoftOnlineServices.AzureRM;
-using TalleRex.Core.Common.Providers.Base.SharePointOnlineServices;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM;
+using ActionGroupEntity = TalleRex.Providers.MicrosoftOnlineServices.AzureMonitor.ActionGroupEntity;
+using SavedSearch = TalleRex.Providers.MicrosoftOnlineServices.AzureMonitor.SavedSearch;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
-using TalleRex.CoreEsToServerProxy.Proxy.Base.Models;
+using TalleRex.Base.BaseProxy.Base.Models;
+using TalleRex.Providers.MicrosoftOnlineServices.SharePointOnline;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {
@@ -14,7 +16,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
     /// completes. A failed result always surfaces as a plain Exception carrying the server's error
     /// text, so callers never see a partial result.
     /// </summary>
-    public class MicrosoftOnlineServices : ServiceProxy
+    public partial class MicrosoftOnlineServices : ServiceProxy
     {
         public ActionGroupEntity CreateOrUpdateAzureEmailActionGroup(OrganizationO365Settings o365Settings, string resourceGroup, string locationForNewResourceGroup, ActionGroupEntity actionGroup)
         {

@@ -1,18 +1,16 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using TalleRex.Core.Common;
+using TalleRex.Providers.Base.Common;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
-using TalleRex.CoreEsToServerProxy.Proxy.Base.Exceptions;
-using TalleRex.CoreEsToServerProxy.Proxy.Base.Models;
-using TalleRex.Core.Common.Providers.Base.MicrosoftOnlineServices;
-using TalleRex.Core.Common.Providers.Base.MicrosoftOnlineServices.AzureAD;
-using TalleRex.Core.Common.Providers.Base.MicrosoftOnlineServices.Office365;
-using TalleRex.Core.Common.HostedSolution;
-using TalleRex.Core.Common.Exceptions.ES;
-using TalleRex.Core.Common.CommonUtils;
+using TalleRex.Base.BaseProxy.Exceptions;
+using TalleRex.Base.BaseProxy.Base.Models;
+using TalleRex.Providers.Base.MicrosoftOnlineServices;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
+using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Core.Common.Extensions;
-using TalleRex.Core.Common.Providers.Base.ExchangeOnlineServices;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {

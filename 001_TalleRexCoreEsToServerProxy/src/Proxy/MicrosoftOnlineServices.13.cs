@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
 using TalleRex.Core.Common.Extensions;
-using TalleRex.Core.Common.Providers.Base.ExchangeOnlineServices;
-using TalleRex.Core.Common.ResultObjects;
-using TalleRex.CoreBase.InitUtilities;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
+using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy

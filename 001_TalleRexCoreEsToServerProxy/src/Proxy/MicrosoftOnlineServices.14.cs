@@ -1,4 +1,4 @@
-using TalleRex.Core.Common.Providers.Base.ExchangeOnlineServices;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Core.Common.Extensions;
 using System;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
@@ -9,7 +9,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
     /// Proxy for transport rule calls to the remote server API. Each method blocks until the
     /// response arrives and throws when the response reports failure.
     /// </summary>
-    public class MicrosoftOnlineServices : ServiceProxy
+    public partial class MicrosoftOnlineServices : ServiceProxy
     {
         #region TransportRules
 

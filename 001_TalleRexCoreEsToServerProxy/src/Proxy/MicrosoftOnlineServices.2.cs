@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using TalleRex.Core.Common.Extensions;
-using TalleRex.Core.Common.HostedSolution;
-using TalleRex.Core.Common.Providers.Base.MicrosoftOnlineServices;
-using TalleRex.Core.Common.Providers.Base.MicrosoftOnlineServices.Office365;
-using TalleRex.Core.Common.ResultObjects;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.MicrosoftOnlineServices;
+using CreateO365UserResult = TalleRex.Providers.HostedSolution.CreateO365UserResult;
+using TalleRex.Providers.Base.ResultObjects;
+using TalleRex.Providers.MicrosoftOnlineServices;
+using TalleRex.Providers.MicrosoftOnlineServices.Office365;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy

@@ -1,13 +1,13 @@
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {
     using TalleRex.Core.Common.Extensions;
-    using TalleRex.Core.Common.HostedSolution;
-    using TalleRex.Core.Common.HostedSolution.MicrosoftOnlineServices;
-    using TalleRex.Core.Common.Providers.Base.DNS;
-    using TalleRex.Core.Common.Providers.Base.MicrosoftOnlineServices;
-    using TalleRex.Core.Common.Providers.Base.MicrosoftOnlineServices.Office365;
+    using TalleRex.Providers.Base.HostedSolution;
+    using TalleRex.Providers.MicrosoftOnlineServices;
+    using TalleRex.Providers.Base.DNS;
+    using TalleRex.Providers.Base.MicrosoftOnlineServices;
+    using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
     using TalleRex.CoreEsToServerProxy.Proxy.Base;
-    using TalleRex.CoreEsToServerProxy.Proxy.Base.Models;
+    using TalleRex.Base.BaseProxy.Base.Models;
     using System;
     using System.Collections.Generic;
 

@@ -1,9 +1,10 @@
 using TalleRex.Core.Common.Extensions;
-using TalleRex.Core.Common.HostedSolution;
-using TalleRex.Core.Common.MicrosoftOnlineServices.Office365;
-using TalleRex.Core.Common.Providers.Base.ExchangeOnlineServices;
-using TalleRex.Core.Common.Providers.Base.MicrosoftOnlineServices.AzureAD;
-using TalleRex.Core.Common.ResultObjects;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using TalleRex.Providers.Base.ResultObjects;
+using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
 using System;
 using System.Collections.Generic;

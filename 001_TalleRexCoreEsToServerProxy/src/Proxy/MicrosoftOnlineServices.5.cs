@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using TalleRex.Core.Common.Providers.Base.MicrosoftOnlineServices;
+using TalleRex.Providers.Base.ExchangeOnlineServices.DistributionGroups;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
-using TalleRex.Core.Common.Providers.Base.ExchangeOnlineServices;
-using TalleRex.Core.Common.Providers.Base.ExchangeOnlineServices.Journaling;
-using TalleRex.CoreEsToServerProxy.Proxy.Base.Models;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
+using TalleRex.Providers.Base.ExchangeOnlineServices.Journaling;
+using TalleRex.Base.BaseProxy.Base.Models;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using TalleRex.Core.Common.Extensions;
-using TalleRex.Core.Common.Providers.Base.ExchangeOnlineServices;
-using TalleRex.Core.Common.Providers.Base.ExchangeOnlineServices.Contacts;
-using TalleRex.Core.Common.Providers.Base.ExchangeOnlineServices.DistributionGroups;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
+using TalleRex.Providers.Base.ExchangeOnlineServices.Contacts;
+using TalleRex.Providers.Base.ExchangeOnlineServices.DistributionGroups;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
-using TalleRex.CoreEsToServerProxy.Proxy.Base.Models;
+using TalleRex.Base.BaseProxy.Base.Models;
 using Newtonsoft.Json;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
@@ -15,7 +15,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
    /// arrives and turns any unsuccessful response into a plain Exception carrying the service's
    /// error text.
    /// </summary>
-   public class MicrosoftOnlineServices : ServiceProxy
+   public partial class MicrosoftOnlineServices : ServiceProxy
     {
         public ExchangeOnlineDistributionGroupGeneralSettings GetDistributionGroupGeneralSettings(ExchangeOnlineCredentials credentials, string identity)
         {

@@ -1,8 +1,8 @@
-using TalleRex.Core.Common.Providers.Base.ExchangeOnlineServices;
-using TalleRex.Core.Common.Providers.Base.ExchangeOnlineServices.Contacts;
-using TalleRex.Core.Common.Providers.Base.ExchangeOnlineServices.Journaling;
-using TalleRex.Core.Common.Providers.Base.ExchangeOnlineServices.Retentions;
-using TalleRex.Core.Common.ResultObjects;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
+using TalleRex.Providers.Base.ExchangeOnlineServices.Contacts;
+using TalleRex.Providers.Base.ExchangeOnlineServices.Journaling;
+using TalleRex.Providers.Base.ExchangeOnlineServices.Retentions;
+using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
 using System;
 using System.Collections.Generic;

@@ -1,16 +1,16 @@
 using System;
 using System.Collections.Generic;
 using TalleRex.Core.Common.Extensions;
-using TalleRex.Core.Common.HostedSolution;
-using TalleRex.Core.Common.MicrosoftOnlineServices.Office365;
-using TalleRex.Core.Common.Providers;
-using TalleRex.Core.Common.Providers.Base.MicrosoftOnlineServices.AzureBilling;
-using TalleRex.CoreEsToServerProxy.Client;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.ExchangeOnlineServices.CommunicationService;
+using TalleRex.Providers.MicrosoftOnlineServices;
+using TalleRex.Providers.MicrosoftOnlineServices.AzureBilling;
+using TalleRex.Providers.MicrosoftOnlineServices.CommunicationService;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
-using TalleRex.Core.Common.Providers.Base.ExchangeOnlineServices;
-using TalleRex.Core.Common.Providers.Base.ExchangeOnlineServices.CommunicationService;
-using TalleRex.Core.Common.Providers.Base.ExchangeOnlineServices.Journaling;
-using TalleRex.CoreEsToServerProxy.Proxy.Base.Models;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
+using TalleRex.Providers.Base.ExchangeOnlineServices.Journaling;
+using TalleRex.Base.BaseProxy.Base.Models;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {
@@ -19,7 +19,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
     /// AsyncHelpers.RunSync and turns a response whose IsSuccess is false into a plain Exception
     /// carrying response.Error, so callers see either data or a throw.
     /// </summary>
-    public class MicrosoftOnlineServices : ServiceProxy
+    public partial class MicrosoftOnlineServices : ServiceProxy
     {
         #region Exchnage Online requests
 

@@ -1,18 +1,15 @@
 using System;
 using TalleRex.Core.Common.Extensions;
-using TalleRex.Core.Common.Helpers;
-using TalleRex.Core.Common.HostedSolution;
-using TalleRex.Core.Common.HostedSolution.MicrosoftOnline;
-using TalleRex.Core.Common.Providers.Base.ExchangeOnlineServices;
-using TalleRex.Core.Common.Providers.Base.MicrosoftOnlineServices.AzureAD;
-using TalleRex.Core.Common.Providers.Base.MicrosoftOnlineServices.AzureBilling;
-using TalleRex.Core.Common.Providers.Base.MicrosoftOnlineServices.AzureException;
-using TalleRex.Core.Common.Providers.Base.MicrosoftOnlineServices.AzureInformationProtection;
-using TalleRex.Core.Common.Providers.Base.MicrosoftOnlineServices.Office365;
-using TalleRex.Core.Common.ResultObjects;
+using TalleRex.Providers.MicrosoftOnlineServices.AzureBilling;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Common;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
+using TalleRex.Providers.MicrosoftOnlineServices.Office365;
+using TalleRex.Providers.MicrosoftOnlineServices.AzureAD;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureInformationProtection;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
-using TalleRex.CoreEsToServerProxy.Proxy.Base.Models;
-using AadDevice = TalleRex.Core.Common.Providers.Base.MicrosoftOnlineServices.AzureAD.AadDevice;
+using TalleRex.Base.BaseProxy.Base.Models;
+using AadDevice = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.AadDevice;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {

@@ -4,7 +4,7 @@ using TalleRex.Core.Common.Extensions;
 using TalleRex.Core.Common.Providers.Base.RemoteDesktopServices;
 using TalleRex.Core.Common.Providers.Base.RemoteDesktopServices.Chocolatey;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
-using RdsCollection = TalleRex.Core.Common.Providers.Base.RemoteDesktopServices.RdsCollection;
+using RdsCollection = TalleRex.Providers.Base.RemoteDesktopServices.RdsCollection;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {

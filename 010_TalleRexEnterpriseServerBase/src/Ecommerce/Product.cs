@@ -27,7 +27,7 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce
     }
 
     /// <summary>
-    /// Price option for a plan; QuantityIntervals must be non-null for any scheme except Per_Unit,
+    /// Price option for a plan; QuantityIntervals must be non-null for any scheme except PerUnit,
     /// because GetPrice sorts them before branching.
     /// </summary>
     public class ProductPrice
@@ -53,7 +53,7 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce
         /// </summary>
         public decimal GetPrice(int quantity, ProductOverriddenPrice overriddenPrice, int privateDomainsQuantity)
         {
-            if (PricingScheme == PricingScheme.Per_Unit)
+            if (PricingScheme == PricingScheme.PerUnit)
             {
                 // Private domains are charged separately from the rest, e.g. price 5, private
                 // price 7, quantity 3 with 1 private: 5*2 + 7*1 = 17. An override price applies to

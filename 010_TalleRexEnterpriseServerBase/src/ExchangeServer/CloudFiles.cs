@@ -12,7 +12,7 @@ namespace TalleRex.EnterpriseServer.Base.ExchangeServer
 
         public CloudFilesReport()
         {
-            Items = new List<TalleRex.Providers.Base.OS.CloudFilesReportItem>();
+            Items = new List<CloudFilesReportItem>();
             MissingAuditRules = new List<MissingAuditRuleReportItem>();
         }
 
@@ -22,7 +22,7 @@ namespace TalleRex.EnterpriseServer.Base.ExchangeServer
 
         public int OrganizationId { get; set; }
 
-        public ICollection<TalleRex.Providers.Base.OS.CloudFilesReportItem> Items { get; private set; }
+        public ICollection<CloudFilesReportItem> Items { get; private set; }
 
         public ICollection<MissingAuditRuleReportItem> MissingAuditRules { get; private set; }
 

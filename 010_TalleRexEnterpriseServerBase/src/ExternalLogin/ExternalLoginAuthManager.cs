@@ -15,7 +15,7 @@ public class ExternalLoginAuthManager
         /// Handler variant: only the handler's type name is stored, and the handler is created
         /// again with its parameterless constructor on return.
         /// </summary>
-        public static void ExternalLoginHandler<T>(string url, ExternalLoginType type, ExternalLoginDest dest, IExternalLoginContext context)
+        public static void ExternalLoginHandler<T>(string url, Users.ExternalLoginType type, ExternalLoginDest dest, IExternalLoginContext context)
             where T : IExternalLoginHandler, new()
         {
             if (string.IsNullOrEmpty(url))
@@ -43,7 +43,7 @@ public class ExternalLoginAuthManager
         /// Delegate variant: the response factory and callback delegates themselves are kept in
         /// session.
         /// </summary>
-        public static void ExternalLoginChallange<T>(string url, ExternalLoginType type, ExternalLoginDest dest, 
+        public static void ExternalLoginChallange<T>(string url, Users.ExternalLoginType type, ExternalLoginDest dest, 
                                                   Func<KeyValue[], T> responseFunc,
                                                   Action<T> callback, 
                                                   IExternalLoginContext context)
@@ -87,7 +87,7 @@ public class ExternalLoginAuthManager
 
                 var dest = (ExternalLoginDest) context.GetSession(SessionExternalLoginDest);
 
-                var type = (ExternalLoginType) context.GetSession(SessionExternalLoginType);
+                var type = (Users.ExternalLoginType) context.GetSession(SessionExternalLoginType);
 
                 if (handler != null)
                 {

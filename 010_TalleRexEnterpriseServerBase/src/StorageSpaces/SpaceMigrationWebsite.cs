@@ -29,10 +29,10 @@ namespace TalleRex.EnterpriseServer.Base.StorageSpaces
             LogsPath = site.LogsPath;
             DataPath = site.DataPath;
             PackageId = site.PackageId;
-            // Moved means the site already sits on the target storage space or service. Each check
-            // is independent, so one can be Moved while the other is not.
-            StorageStatus = site.StorageSpaceId == storageSpaceId ? WebsiteMigrationStorageStatus.Moved : WebsiteMigrationStorageStatus.NotMoved;
-            ServiceStatus = site.ServiceId == serviceId ? WebsiteMigrationServiceStatus.Moved : WebsiteMigrationServiceStatus.NotMoved;
+            // Same... means the site already sits on the target storage space or service. Each check
+            // is independent, so one can be Same... while the other is not.
+            StorageStatus = site.StorageSpaceId == storageSpaceId ? WebsiteMigrationStorageStatus.SameStorageSpace : WebsiteMigrationStorageStatus.DifferentStorageSpace;
+            ServiceStatus = site.ServiceId == serviceId ? WebsiteMigrationServiceStatus.SameService : WebsiteMigrationServiceStatus.DifferentService;
         }
 
         public int PackageId { get; set; }

@@ -62,5 +62,13 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         }
 
         public bool AzureIotDisabled { get; set; }
+
+        // Not in 042's copy; named by the agent (046 SystemSettingsService reads them from the
+        // device settings answer) and by 015's WindowsAgentController, which fills and clears them.
+        public AzureAdMigrationStatus AzureAdMigrationStatus { get; set; }
+        public bool VeeamO365Enabled { get; set; }
+        public string VeeamO365ApiUrl { get; set; }
+        public string VeeamO365ApiLogin { get; set; }
+        public string VeeamO365ApiPass { get; set; }
     }
 }

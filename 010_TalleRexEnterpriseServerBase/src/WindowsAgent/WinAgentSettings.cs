@@ -178,7 +178,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
                 WarrantyInfoHpApiKey = this[WinAgentSettingsKey.WarrantyInfoHpApiKey].StringValue,
                 WarrantyInfoHpApiSecret = this[WinAgentSettingsKey.WarrantyInfoHpApiSecret].StringValue,
                 GeolocationEnabled = this[WinAgentSettingsKey.GeolocationEnabled].BoolValue ?? false,
-                AzureInfoProtectionEnabled = this[WinAgentSettingsKey.AzureInfoProtectionEnabled].BoolValue ?? false,
+                AzureInfoProtectionEnabled = this[WinAgentSettingsKey.PurviewInfoProtectionEnabled].BoolValue ?? false,
                 AzureInfoProtectionUrl = this[WinAgentSettingsKey.AzureInfoProtectionUrl].StringValue,
                 TelemetryEnabled = this[WinAgentSettingsKey.TelemetryEnabled].BoolValue ?? false,
                 MicrosoftTeamsEnabled = this[WinAgentSettingsKey.MicrosoftTeamsEnabled].BoolValue ?? false,
@@ -439,9 +439,9 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
                 this[WinAgentSettingsKey.InternetZoneSettings].Value = parent[WinAgentSettingsKey.InternetZoneSettings].Value;
             }
 
-            if (!parent[WinAgentSettingsKey.AzureInfoProtectionEnabled].AllowUserControl.GetValueOrDefault())
+            if (!parent[WinAgentSettingsKey.PurviewInfoProtectionEnabled].AllowUserControl.GetValueOrDefault())
             {
-                this[WinAgentSettingsKey.AzureInfoProtectionEnabled].Value = parent[WinAgentSettingsKey.AzureInfoProtectionEnabled].Value;
+                this[WinAgentSettingsKey.PurviewInfoProtectionEnabled].Value = parent[WinAgentSettingsKey.PurviewInfoProtectionEnabled].Value;
             }
 
             if (!parent[WinAgentSettingsKey.TelemetryEnabled].AllowUserControl.GetValueOrDefault())
@@ -721,9 +721,9 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
                     Reset(WinAgentSettingsKey.InternetZoneSettings);
                 }
 
-                if (!parent[WinAgentSettingsKey.AzureInfoProtectionEnabled].AllowUserControl.GetValueOrDefault())
+                if (!parent[WinAgentSettingsKey.PurviewInfoProtectionEnabled].AllowUserControl.GetValueOrDefault())
                 {
-                    Reset(WinAgentSettingsKey.AzureInfoProtectionEnabled);
+                    Reset(WinAgentSettingsKey.PurviewInfoProtectionEnabled);
                 }
 
                 if (!parent[WinAgentSettingsKey.TelemetryEnabled].AllowUserControl.GetValueOrDefault())

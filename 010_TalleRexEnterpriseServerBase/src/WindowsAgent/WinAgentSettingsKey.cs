@@ -81,7 +81,10 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public static readonly WinAgentSettingsKey WarrantyInfoHpApiSecret = new WinAgentSettingsKey("WarrantyInfoHpApiSecret", false, false, null);
         public static readonly WinAgentSettingsKey GeolocationEnabled = new WinAgentSettingsKey("GeolocationEnabled", true, true, bool.FalseString);
         public static readonly WinAgentSettingsKey GeolocationApiKey = new WinAgentSettingsKey("GeolocationApiKey", false, false, null);
-        public static readonly WinAgentSettingsKey AzureInfoProtectionEnabled = new WinAgentSettingsKey("AzureInfoProtectionEnabled", true, true, bool.FalseString);
+        // Named PurviewInfoProtectionEnabled since 018's Migration4275 renamed the stored key (the agent, 046, reads this name).
+        public static readonly WinAgentSettingsKey PurviewInfoProtectionEnabled = new WinAgentSettingsKey("PurviewInfoProtectionEnabled", true, true, bool.FalseString);
+        // The earlier name, which the portal (041) still uses; a property, so KeysDic does not list the key twice.
+        public static WinAgentSettingsKey AzureInfoProtectionEnabled => PurviewInfoProtectionEnabled;
         public static readonly WinAgentSettingsKey AzureInfoProtectionUrl = new WinAgentSettingsKey("AzureInfoProtectionUrl", false, false, "https://download.microsoft.com/download/4/9/1/491251F7-46BA-46EC-B2B5-099155DD3C27/AzInfoProtection_UL.exe");
         public static readonly WinAgentSettingsKey TelemetryEnabled = new WinAgentSettingsKey("TelemetryEnabled", true, true, bool.FalseString);
         public static readonly WinAgentSettingsKey MicrosoftTeamsEnabled = new WinAgentSettingsKey("MicrosoftTeamsEnabled", true, true, bool.FalseString);
@@ -97,6 +100,9 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public static readonly WinAgentSettingsKey InternetZoneSettings = new WinAgentSettingsKey("InternetZoneSettings", true, false, null);
 
         public static readonly WinAgentSettingsKey MimecastForOutlookEnabled = new WinAgentSettingsKey("MimecastForOutlookEnabled", true, true, bool.FalseString);
+        // Not in 042's copy; the agent (046) maps its phish-alert Outlook plug-in to this key. Named and
+        // flagged like the other app switches beside it.
+        public static readonly WinAgentSettingsKey PhishAlertOutlookPluginEnabled = new WinAgentSettingsKey("PhishAlertOutlookPluginEnabled", true, true, bool.FalseString);
         public static readonly WinAgentSettingsKey MimecastForOutlookUrl = new WinAgentSettingsKey("MimecastForOutlookUrl", false, false, "https://601905.app.netsuite.com/core/media/media.nl?id=108824825&c=601905&h=63056e1929c72e9a3712&_xt=.zip");
         public static readonly WinAgentSettingsKey MimecastForOutlookUrlX64 = new WinAgentSettingsKey("MimecastForOutlookUrlX64", false, false, "https://601905.app.netsuite.com/core/media/media.nl?id=108824824&c=601905&h=6db694a72f4b33635ea2&_xt=.zip");
         public static readonly WinAgentSettingsKey ScreenSaver = new WinAgentSettingsKey("Screen Saver", true, true, bool.FalseString);

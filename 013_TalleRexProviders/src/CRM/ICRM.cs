@@ -10,22 +10,22 @@ namespace TalleRex.Providers.CRM
 {
     public interface ICRM
     {
-        void CreateOrganization(System.Guid organizationId, string organizationUniqueName, string organizationFriendlyName, int baseLanguageCode, string ou, string baseCurrencyCode, string baseCurrencyName, string baseCurrencySymbol, string initialUserDomainName, string initialUserFirstName, string initialUserLastName, string initialUserPrimaryEmail, string organizationCollation, long maxSize);
-        void GetSupportedCollationNames();
-        void GetCurrencyList();
-        void GetInstalledLanguagePacks();
-        void DeleteOrganization(System.Guid orgId);
-        void CreateCRMUser(OrganizationUser user, string orgName, System.Guid organizationId, System.Guid baseUnitId, int CALType);
-        void GetOrganizationBusinessUnits(System.Guid organizationId, string orgName);
-        void GetAllCrmRoles(string orgName, System.Guid businessUnitId);
-        void GetCrmUserRoles(string orgName, System.Guid userId);
-        void SetUserRoles(string orgName, System.Guid userId, System.Guid[] roles);
-        void SetUserCALType(string orgName, System.Guid userId, int CALType);
-        void GetCrmUserByDomainName(string domainName, string orgName);
-        void GetCrmUserById(System.Guid crmUserId, string orgName);
-        void ChangeUserState(bool disable, string orgName, System.Guid crmUserId);
-        void GetDBSize(System.Guid organizationId);
-        void GetMaxDBSize(System.Guid organizationId);
-        void SetMaxDBSize(System.Guid organizationId, long maxSize);
+        TalleRex.Providers.Common.OrganizationResult CreateOrganization(System.Guid organizationId, string organizationUniqueName, string organizationFriendlyName, int baseLanguageCode, string ou, string baseCurrencyCode, string baseCurrencyName, string baseCurrencySymbol, string initialUserDomainName, string initialUserFirstName, string initialUserLastName, string initialUserPrimaryEmail, string organizationCollation, long maxSize);
+        string[] GetSupportedCollationNames();
+        TalleRex.Providers.HostedSolution.Currency[] GetCurrencyList();
+        int[] GetInstalledLanguagePacks();
+        TalleRex.Providers.Common.ResultObject DeleteOrganization(System.Guid orgId);
+        UserResult CreateCRMUser(OrganizationUser user, string orgName, System.Guid organizationId, System.Guid baseUnitId, int CALType);
+        CRMBusinessUnitsResult GetOrganizationBusinessUnits(System.Guid organizationId, string orgName);
+        CrmRolesResult GetAllCrmRoles(string orgName, System.Guid businessUnitId);
+        CrmRolesResult GetCrmUserRoles(string orgName, System.Guid userId);
+        ResultObject SetUserRoles(string orgName, System.Guid userId, System.Guid[] roles);
+        ResultObject SetUserCALType(string orgName, System.Guid userId, int CALType);
+        CrmUserResult GetCrmUserByDomainName(string domainName, string orgName);
+        CrmUserResult GetCrmUserById(System.Guid crmUserId, string orgName);
+        ResultObject ChangeUserState(bool disable, string orgName, System.Guid crmUserId);
+        long GetDBSize(System.Guid organizationId);
+        long GetMaxDBSize(System.Guid organizationId);
+        ResultObject SetMaxDBSize(System.Guid organizationId, long maxSize);
     }
 }

@@ -47,3 +47,14 @@ namespace TalleRex.Providers.ExchangeOnlineServices.Contacts
     {
     }
 }
+
+namespace TalleRex.Providers.Web
+{
+    public class WebSite : TalleRex.Providers.Base.Web.WebSite
+    {
+    }
+
+    public class SSLCertificate : TalleRex.Providers.Base.Web.SSLCertificate
+    {
+    }
+}

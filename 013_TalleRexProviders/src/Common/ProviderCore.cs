@@ -137,6 +137,15 @@ namespace TalleRex.Providers
     }
 
     /// <summary>Disk space of one service item; the server agent hands it on, no line reads its members.</summary>
+    /// <summary>
+    /// The service item as the server agent's web services receive it (044's ServiceProviderController
+    /// takes arrays of it and hands them on to IHostingServiceProvider as ServiceProviderItem[]).
+    /// </summary>
+    [Serializable]
+    public class SoapServiceProviderItem : ServiceProviderItem
+    {
+    }
+
     [Serializable]
     public class ServiceProviderItemDiskSpace
     {

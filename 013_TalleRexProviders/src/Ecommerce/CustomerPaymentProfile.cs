@@ -38,6 +38,40 @@ namespace TalleRex.Providers.Ecommerce
         public CustomerPaymentProfileCreditCard CreditCard { get; set; }
 
         public CustomerPaymentProfileBankAccount BankAccount { get; set; }
+
+        public override string ToString()
+        {
+            return ToString(true);
+        }
+
+        /// <summary>
+        /// The caption of the profile in the portal's lists: the card's or account's last four
+        /// digits, after its kind when includeType is set (the portal's grid shows the kind in a
+        /// column of its own and asks for the text without it). The enterprise server's
+        /// EsCustomerPaymentProfile overrides it for credit accounts.
+        /// </summary>
+        public virtual string ToString(bool includeType)
+        {
+            if (CreditCard != null)
+            {
+                return (includeType ? "Credit Card: " : "") + MaskNumber(CreditCard.CardNumber);
+            }
+            if (BankAccount != null)
+            {
+                var bank = string.IsNullOrEmpty(BankAccount.BankName) ? "" : BankAccount.BankName + " ";
+                return (includeType ? "Bank Account: " : "") + bank + MaskNumber(BankAccount.AccountNumber);
+            }
+            return CustomerPaymentProfileId ?? string.Empty;
+        }
+
+        private static string MaskNumber(string number)
+        {
+            if (string.IsNullOrEmpty(number))
+            {
+                return string.Empty;
+            }
+            return "****" + (number.Length > 4 ? number.Substring(number.Length - 4) : number);
+        }
     }
 
     [AutoDataContract]

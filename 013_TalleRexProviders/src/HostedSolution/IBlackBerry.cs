@@ -9,11 +9,11 @@ namespace TalleRex.Providers.HostedSolution
 {
     public interface IBlackBerry
     {
-        void CreateBlackBerryUser(string primaryEmailAddress);
-        void DeleteBlackBerryUser(string primaryEmailAddress);
-        void GetBlackBerryUserStats(string primaryEmailAddress);
-        void SetActivationPasswordWithExpirationTime(string primaryEmailAddress, string password, int time);
-        void SetEmailActivationPassword(string primaryEmailAddress);
-        void DeleteDataFromBlackBerryDevice(string primaryEmailAddress);
+        ResultObject CreateBlackBerryUser(string primaryEmailAddress);
+        ResultObject DeleteBlackBerryUser(string primaryEmailAddress);
+        BlackBerryUserStatsResult GetBlackBerryUserStats(string primaryEmailAddress);
+        ResultObject SetActivationPasswordWithExpirationTime(string primaryEmailAddress, string password, int time);
+        ResultObject SetEmailActivationPassword(string primaryEmailAddress);
+        ResultObject DeleteDataFromBlackBerryDevice(string primaryEmailAddress);
     }
 }

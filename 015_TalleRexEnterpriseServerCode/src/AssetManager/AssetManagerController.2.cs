@@ -1,12 +1,9 @@
 using Microsoft.EntityFrameworkCore;
-using TalleRex.EnterpriseServer.Base.CwmIntegration;
-using TalleRex.EnterpriseServer.Code.Cwm;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Mapper;
 using TalleRex.EnterpriseServer.Base.AssetManager;
-using TalleRex.EnterpriseServer.Base.Assets;
 using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
 
 namespace TalleRex.EnterpriseServer.Code.AssetManager;

@@ -1,5 +1,4 @@
 using Microsoft.EntityFrameworkCore;
-using TalleRex.Core.Code.Helper;
 using TalleRex.EnterpriseServer.Base.AssetManager;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;

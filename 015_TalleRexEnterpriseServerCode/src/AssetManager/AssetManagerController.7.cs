@@ -5,9 +5,7 @@ using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Types;
-using TalleRex.EnterpriseServer.Code.DirectProvisioning;
 using TalleRex.EnterpriseServer.Code.Mapper;
-using TalleRex.EnterpriseServer.Code.Security;
 
 namespace TalleRex.EnterpriseServer.Code.AssetManager;
 

@@ -1,23 +1,16 @@
 using TalleRex.Core.Server.Client.Exceptions;
 using TalleRex.EnterpriseServer.Base.AssetManager;
-using TalleRex.EnterpriseServer.Code.Browering;
-using TalleRex.EnterpriseServer.Code.Browering.Category;
-using TalleRex.EnterpriseServer.Code.Browering.Category.ConfigBank;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Extensions;
 using TalleRex.EnterpriseServer.Code.Mapper;
 using TalleRex.EnterpriseServer.Code.Users;
-using TalleRex.EnterpriseServer.Base.AssetManager.Search;
 using Microsoft.EntityFrameworkCore;
-using TalleRex.Security;
 using System;
 using System.Linq;
 using System.Net.Http.Json;
 using System.Threading.Tasks;
-using TalleRex.EnterpriseServer.Base.Permissions;
-using TalleRex.EnterpriseServer.Code.Browering.Category.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 
 namespace TalleRex.EnterpriseServer.Code.AssetManager;

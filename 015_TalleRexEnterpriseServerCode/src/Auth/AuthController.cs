@@ -15,7 +15,6 @@ using TalleRex.EnterpriseServer.Base.ExternalLogin;
 using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.EnterpriseServer.Base.Tasks;
 using TalleRex.EnterpriseServer.Code.System;
-using TalleRex.EnterpriseServer.Base.Users.Helpers;
 using TalleRex.EnterpriseServer.Code.Background;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using TalleRex.EnterpriseServer.Base.Bot.CynedexAuth;
-using TalleRex.EnterpriseServer.Base.Bot.UserPermission;
 using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
 using TalleRex.EnterpriseServer.Base.Bot;
 using TalleRex.EnterpriseServer.Base.Auth;

@@ -22,6 +22,7 @@ using TalleRex.Providers.Base.HostedSolution;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using JsonSerializer = System.Text.Json.JsonSerializer;
+using UserInfo = TalleRex.EnterpriseServer.Base.Users.UserInfo;
 
 namespace TalleRex.EnterpriseServer.Code.Bot
 {

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.AgentModel;
 using TalleRex.EnterpriseServer.Base.Auth;
 using TalleRex.EnterpriseServer.Base.Bot;
-using TalleRex.EnterpriseServer.Base.Bot.CynedexAuth;
 using TalleRex.EnterpriseServer.Base.Bot.Policy;
 using TalleRex.EnterpriseServer.Base.ConnectWise;
 using TalleRex.EnterpriseServer.Base.HostedSolution;

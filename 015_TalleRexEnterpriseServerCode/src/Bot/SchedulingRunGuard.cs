@@ -1,8 +1,8 @@
 namespace TalleRex.EnterpriseServer.Code.Bot
 {
     using System;
-    using System.Collections.Generic;
-    using System.Linq;
+    using global::System.Collections.Generic;
+    using global::System.Linq;
     using TalleRex.EnterpriseServer.Base.Bot;
     using TalleRex.EnterpriseServer.Base.ConnectWise;
     using TalleRex.EnterpriseServer.Base.SchedulingInvitations;

@@ -4,7 +4,6 @@ using NodaTime;
 using NodaTime.TimeZones;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.UserPreferences;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn;
 

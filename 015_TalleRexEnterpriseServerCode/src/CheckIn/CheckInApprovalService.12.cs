@@ -2,7 +2,6 @@ using Azure;
 using Azure.Messaging;
 using Azure.Messaging.EventHubs;
 using Microsoft.EntityFrameworkCore;
-using TalleRex.Base.Utilities.Proxy;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using System.Collections.Generic;

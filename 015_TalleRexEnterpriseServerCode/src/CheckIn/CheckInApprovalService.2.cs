@@ -1,11 +1,9 @@
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Base.CheckIn;
-using TalleRex.EnterpriseServer.Base.Common.ConstantStrings;
 using TalleRex.EnterpriseServer.Base.Common.Extensions;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Login;
 using TalleRex.EnterpriseServer.Code.Mapper;
 using TalleRex.EnterpriseServer.Code.MailTemplate;
 using TalleRex.EnterpriseServer.Code.Packages;

@@ -1,10 +1,6 @@
-using TalleRex.Base.Email;
-using TalleRex.EnterpriseServer.Base.Accounting;
 using TalleRex.EnterpriseServer.Base.Common.Extensions;
 using TalleRex.EnterpriseServer.Base.MailTemplate;
-using TalleRex.EnterpriseServer.Base.TalleRexApi;
 using TalleRex.EnterpriseServer.Base.Users;
-using TalleRex.EnterpriseServer.Code.Account;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;

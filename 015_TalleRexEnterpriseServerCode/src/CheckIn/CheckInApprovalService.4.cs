@@ -4,10 +4,6 @@ using System.Linq;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Enums;
-using TalleRex.BaseEnums.Enums;
-using TalleRex.EnterpriseServer.Code.Services.Notifications;
-using TalleRex.Base.DataProtection;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn
 {

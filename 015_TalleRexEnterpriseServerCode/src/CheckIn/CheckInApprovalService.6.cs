@@ -1,12 +1,7 @@
-using TalleRex.Base.Exceptions.Server;
-using TalleRex.Base.Helpers;
-using TalleRex.Core.Server.InterServer;
 using TalleRex.EnterpriseServer.Base.CheckIn;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Data.Entity.QueryMaps;
-using TalleRex.EnterpriseServer.Code.Services.BTCPay;
-using TalleRex.EnterpriseServer.Code.Services.Mail;
 using Newtonsoft.Json;
 
 

@@ -1,9 +1,7 @@
 using Microsoft.EntityFrameworkCore;
 using TalleRex.Base.DataTransferObjects.CheckInCompliance;
-using TalleRex.EnterpriseServer.Base.StaticDataProvider;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Scheduled;
 using TalleRex.EnterpriseServer.Code.CheckIn;
 using TalleRex.EnterpriseServer.Code.Helpers;
 

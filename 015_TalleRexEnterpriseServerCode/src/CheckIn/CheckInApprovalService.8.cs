@@ -3,7 +3,6 @@ using System.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Exchange;
-using TalleRex.EnterpriseServer.Code.TimeEntry;
 using TalleRex.EnterpriseServer.Code.Users;
 
 using Microsoft.EntityFrameworkCore;

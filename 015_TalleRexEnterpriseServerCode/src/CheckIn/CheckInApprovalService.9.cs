@@ -1,12 +1,6 @@
-using TalleRex.Core.Db;
 using TalleRex.Core.Server.Client;
-using TalleRex.EnterpriseServer.Base.Managers.CheckInManager;
-using TalleRex.EnterpriseServer.Base.Managers.CheckInManager.Models;
-using TalleRex.EnterpriseServer.Base.Managers.TimeEntryMergeManager;
-using TalleRex.EnterpriseServer.Code.Data.Common.Cache;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Services.Email;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Extensions;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
@@ -17,7 +11,6 @@ using System.Threading.Tasks;
 using TalleRex.Templates;
 using System.Text.Json;
 using Microsoft.Extensions.Configuration;
-using TalleRex.EnterpriseServer.Base.Strings;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn;
 

@@ -18,9 +18,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using TalleRex.EnterpriseServer.Base.UserProfile;
 using TalleRex.EnterpriseServer.Base.Users;
-using TalleRex.EnterpriseServer.Code.Security;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn;
 

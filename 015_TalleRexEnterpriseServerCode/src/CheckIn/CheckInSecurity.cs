@@ -2,7 +2,6 @@ using Microsoft.EntityFrameworkCore;
 
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Common.Extensions;
-using TalleRex.EnterpriseServer.Base.Logging;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
@@ -12,7 +11,6 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
-using TalleRex.EnterpriseServer.Base.Users.CheckIn;
 using TalleRex.EnterpriseServer.Base.CheckIn;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn;

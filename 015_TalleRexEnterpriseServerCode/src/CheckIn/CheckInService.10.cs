@@ -5,9 +5,6 @@ using Microsoft.EntityFrameworkCore;
 using TalleRex.Base.Access;
 using TalleRex.EnterpriseServer.Base.CheckIn;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
-using TalleRex.EnterpriseServer.Base.Notifications.RelevantSubscription;
-using TalleRex.EnterpriseServer.Code.Builders;
-using TalleRex.EnterpriseServer.Code.CacheServices;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
@@ -15,15 +12,8 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Enums;
 using TalleRex.EnterpriseServer.Code.Mapper;
 using TalleRex.EnterpriseServer.Code.Tasks;
-using TalleRex.EnterpriseServer.Providers.Clients.ConnectWise;
-using TalleRex.EnterpriseServer.Code.Notifications.Email;
-using TalleRex.EnterpriseServer.Code.Notifications.Entities;
-using TalleRex.EnterpriseServer.Code.Notifications.Push;
-using TalleRex.EnterpriseServer.Code.Notifications.Push.Model;
-using TalleRex.EnterpriseServer.Code.Notifications.Sms;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Common.Extensions;
-using TalleRex.EnterpriseServer.Base.Notification;
 
 // ReSharper disable PossibleMultipleEnumeration
 

@@ -6,15 +6,11 @@ using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Base.CheckIn;
 using TalleRex.EnterpriseServer.Base.Common.Extensions;
 using TalleRex.EnterpriseServer.Base.Users;
-using TalleRex.EnterpriseServer.Code.CheckIn.Comparers;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Mapper;
-using TalleRex.EnterpriseServer.Code.PhoenixServer;
-using TalleRex.Providers.Base.ConnectWise;
-using TalleRex.Providers.Base.ConnectWise.ConnectWiseAzureIndex;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
@@ -23,7 +19,6 @@ using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
-using TalleRex.EnterpriseServer.Code.Worker;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn
 {

@@ -1,24 +1,15 @@
-using TalleRex.Core.Cache;
-using TalleRex.Core.Logging;
 using TalleRex.EnterpriseServer.Base.CheckIn;
 using TalleRex.EnterpriseServer.Base.Common;
-using TalleRex.EnterpriseServer.Base.Common.Common;
-using TalleRex.EnterpriseServer.Base.Common.Serializers;
 using TalleRex.EnterpriseServer.Base.ConnectWise;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Base.Common.Extensions;
-using TalleRex.EnterpriseServer.Base.Common.ServiceInfo;
 using TalleRex.EnterpriseServer.Base.Scheduler;
 using TalleRex.EnterpriseServer.Code.Common;
-using TalleRex.EnterpriseServer.Code.Common.Identity;
 using TalleRex.EnterpriseServer.Code.ConnectWise;
 using TalleRex.EnterpriseServer.Code.DataProviders;
 using TalleRex.EnterpriseServer.Code.Helpers;
 using TalleRex.EnterpriseServer.Code.Users;
-using TalleRex.EnterpriseServer.Data.Entity.Extensions;
-using TalleRex.EnterpriseServer.Base.Api;
 using TalleRex.Providers.Base.HostedSolution;
-using TalleRex.StorageSpaces;
 using NodaTime;
 using System;
 using System.Collections.Generic;
@@ -26,13 +17,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
-using static TalleRex.EnterpriseServer.Base.Common.ServiceResponses;
-using TalleRex.EnterpriseServer.Base.Interfaces;
-using TalleRex.EnterpriseServer.Code.LLM;
-using TalleRex.EnterpriseServer.Code.Telephony;
 using TalleRex.EnterpriseServer.Code.Data.Entity.EntityExtensions;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using static TalleRex.EnterpriseServer.Base.Common.ServiceResponses.Responses;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn
 {

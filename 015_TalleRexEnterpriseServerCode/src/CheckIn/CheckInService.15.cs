@@ -6,12 +6,10 @@ using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using Microsoft.EntityFrameworkCore;
-using static TalleRex.EnterpriseServer.Base.Users.UserSettings;
 using System.Linq;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using TalleRex.EnterpriseServer.Code.Abstractions;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn;
 

@@ -1,8 +1,5 @@
 using Microsoft.EntityFrameworkCore;
-using TalleRex.EnterpriseServer.Base.Base.Attributes;
 using TalleRex.EnterpriseServer.Base.CheckIn;
-using TalleRex.EnterpriseServer.Base.CheckIn.Report;
-using TalleRex.EnterpriseServer.Base.CheckIn.TimeShare.Dto;
 using TalleRex.EnterpriseServer.Base.Common.Extensions;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Common.Extensions;

@@ -1,10 +1,8 @@
 using Microsoft.EntityFrameworkCore;
-using TalleRex.EnterpriseServer.Code.Tickets;
 using CI = TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using CM = TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Common.Extensions;
-using TalleRex.EnterpriseServer.Code.Security.Access;
 using TalleRex.EnterpriseServer.Code.Users;
 using System;
 using System.Collections.Generic;
@@ -12,13 +10,8 @@ using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Transactions;
-using TalleRex.EnterpriseServer.Code.Core;
 using TalleRex.EnterpriseServer.Code.Data;
-using TalleRex.EnterpriseServer.Code.Exceptions;
-using TalleRex.EnterpriseServer.Code.Helpers.ProfilesData;
-using TalleRex.EnterpriseServer.Code.Settings;
 using TalleRex.EnterpriseServer.Code.Tasks;
-using TalleRex.EnterpriseServer.Code.Users.UserData;
 using Microsoft.Data.SqlClient;
 using NodaTime;
 

@@ -13,8 +13,6 @@ using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Messaging;
-using TalleRex.EnterpriseServer.Code.Settings.Storage;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
 using TalleRex.EnterpriseServer.Code.ConnectWise;
 using TalleRex.EnterpriseServer.Code.Mapper;
@@ -25,8 +23,6 @@ using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.Common;
 using DocumentFormat.OpenXml.Wordprocessing;
 using DocumentFormat.OpenXml.Spreadsheet;
-using TalleRex.EnterpriseServer.Base.ConnectWise.Api.CompanyApi;
-using TalleRex.EnterpriseServer.Base.Common.General;
 using System.Linq;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn

@@ -14,6 +14,7 @@ using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Helpers;
 using TalleRex.EnterpriseServer.Code.Mapper;
+using Font = global::System.Drawing.Font;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn
 {

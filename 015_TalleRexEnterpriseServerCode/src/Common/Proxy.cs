@@ -7,6 +7,7 @@ using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Code.Servers;
+using TalleRex.Providers;
 using TalleRex.Providers.Base.Common;
 
 namespace TalleRex.EnterpriseServer.Code.Common
@@ -22,8 +23,8 @@ namespace TalleRex.EnterpriseServer.Code.Common
             get { return ServerProxyConfigurator.Settings(this); }
         }
 
-        public RemoteServerSettings ServerSettings { get; set; }
-        public ServiceProviderSettings ProviderSettings { get; set; }
+        public RemoteServerSettings ServerSettings { get; set; } = new RemoteServerSettings();
+        public ServiceProviderSettings ProviderSettings { get; set; } = new ServiceProviderSettings();
         public string Username { get; set; }
         public string Password { get; set; }
 
@@ -97,7 +98,7 @@ namespace TalleRex.EnterpriseServer.Code.Common
         public static IRemoteServerProxyConfiguration ForService(
             Defer<IServerController> serverController,
             int serviceId,
-            System.Collections.Specialized.StringDictionary additionalSettings = null)
+            global::System.Collections.Specialized.StringDictionary additionalSettings = null)
         {
             var service = serverController.Value.GetServiceInfo(serviceId);
             if (service == null)
@@ -176,7 +177,7 @@ namespace TalleRex.EnterpriseServer.Code.Common
         public static T ForService<T>(
             Defer<IServerController> serverController,
             int serviceId,
-            System.Collections.Specialized.StringDictionary additionalSettings = null,
+            global::System.Collections.Specialized.StringDictionary additionalSettings = null,
             IHttpClientFactory httpClientFactory = null)
             where T : ServiceProxy
         {

@@ -7,7 +7,6 @@ using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Documentation.Documents;
-using TalleRex.EnterpriseServer.Base.Database;
 using TalleRex.EnterpriseServer.Base.Documentation.Access;
 using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
@@ -50,7 +49,7 @@ public class SecurityContext
 
 	private readonly Dictionary<int, UserRole> _ownerRoles = [];
 
-	private readonly System.Collections.Concurrent.ConcurrentDictionary<(int UserId, int ItemId), bool> _grantedItems = new System.Collections.Concurrent.ConcurrentDictionary<(int, int), bool>();
+	private readonly global::System.Collections.Concurrent.ConcurrentDictionary<(int UserId, int ItemId), bool> _grantedItems = new System.Collections.Concurrent.ConcurrentDictionary<(int, int), bool>();
 
 	public EnterpriseServerPrincipal User
 	{

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using ConnectWiseProxy.GeneratedProxy;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
-using TalleRex.EnterpriseServer.Code.Constants;
 using TalleRex.EnterpriseServer.Code.Mapper;
 using TalleRex.EnterpriseServer.Code.Tasks;
 

@@ -21,7 +21,6 @@ using Microsoft.EntityFrameworkCore;
 using Member = ConnectWiseProxy.GeneratedProxy.Member;
 using Microsoft.Extensions.Caching.Memory;
 using TalleRex.EnterpriseServer.Base.Common;
-using TalleRex.EnterpriseServer.Base.HostedSolution.Graph;
 using TalleRex.Base.MvcWebApi;
 using System.Globalization;
 using ConnectWiseProxy.GeneratedProxy;

@@ -1,9 +1,6 @@
-using TalleRex.Base.Accounts;
-using TalleRex.EnterpriseServer.Base.Accounts;
 using TalleRex.EnterpriseServer.Base.ConnectWise;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Db;
-using TalleRex.EnterpriseServer.Base.ConnectWise.Models;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.CompanyTeamReport;

@@ -17,7 +17,6 @@ using TalleRex.EnterpriseServer.Code.ObjectAuditLog;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Base.Connectors;
 using TalleRex.EnterpriseServer.Base.ObjectAuditLog;
-using TalleRex.Connectors.Base.Connectors;
 using TalleRex.Connectors.Base.Models;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAccessGroups;
 

@@ -1,5 +1,4 @@
 using TalleRex.Base.Defer;
-using TalleRex.Connectors.Base;
 using TalleRex.EnterpriseServer.Base.Connectors;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Tasks;

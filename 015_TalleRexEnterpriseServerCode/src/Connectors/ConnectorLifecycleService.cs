@@ -1,11 +1,9 @@
 using System.Globalization;
 using TalleRex.Base.Defer;
-using TalleRex.Base.Diagnostics;
 using TalleRex.Connectors.Base;
 using TalleRex.Connectors.Base.Models;
 using TalleRex.EnterpriseServer.Base.Connectors;
 using TalleRex.EnterpriseServer.Base.ObjectAuditLog;
-using TalleRex.EnterpriseServer.Base.Tools;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;

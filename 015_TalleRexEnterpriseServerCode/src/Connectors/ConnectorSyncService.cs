@@ -11,7 +11,6 @@ using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
-using TalleRex.EnterpriseServer.Code.Ssl;
 using TalleRex.Base.Access;
 using TalleRex.Base.Defer;
 using TalleRex.Providers.Base.HostedSolution;

@@ -1,12 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Data.SqlClient;
-using TalleRex.Base.Data.Settings;
-using TalleRex.Base.Helpers;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.Providers.Base.AI.Request;
 using Microsoft.EntityFrameworkCore;
 
 namespace TalleRex.EnterpriseServer.Code.Cryptography

@@ -7,24 +7,17 @@ using TalleRex.Base;
 using Microsoft.Data.SqlClient;
 using System.Net.Http;
 using TalleRex.EnterpriseServer.Base.Ecommerce;
-using TalleRex.EnterpriseServer.Base.AppCatalog;
-using TalleRex.EnterpriseServer.Base.AppInstall;
 using TalleRex.EnterpriseServer.Code.Helpers;
 using TalleRex.EnterpriseServer.Code.Data.Helpers;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using TalleRex.EnterpriseServer.Base.StateMachine;
-using static TalleRex.EnterpriseServer.Code.ApplicationInsights;
 using SimpleContactInfo = TalleRex.EnterpriseServer.Base.Ecommerce.SimpleContactInfo;
 using NodaTime;
 using System.Collections.Concurrent;
-using TalleRex.Base.Access.Models;
 using TalleRex.EnterpriseServer.Code.Common.OfflineDocuments.Models;
 
 using Microsoft.Extensions.Configuration;
-using TalleRex.EnterpriseServer.Code.Common.OpenAI;
 using TalleRex.EnterpriseServer.Code.Common;
-using TalleRex.EnterpriseServer.Code.ServiceMonitoring;
 
 namespace TalleRex.EnterpriseServer.Code.Data;
 

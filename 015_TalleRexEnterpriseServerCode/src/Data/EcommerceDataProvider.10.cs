@@ -3,9 +3,9 @@ using Microsoft.Data.SqlClient;
 namespace TalleRex.EnterpriseServer.Code.Data
 {
     using System;
-    using System.Collections.Generic;
-    using System.Data;
-    using System.Linq;
+    using global::System.Collections.Generic;
+    using global::System.Data;
+    using global::System.Linq;
     using Base.Ecommerce;
     using Code.Common;
     using Code.Common.OfflineDocuments.Models;

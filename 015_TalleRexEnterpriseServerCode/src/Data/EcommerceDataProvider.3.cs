@@ -654,7 +654,7 @@ END";
 
             return expression;
         }
-        public System.Data.DataTable GetTransactionsDataSource(int userId, int? subscriptionId, string sortColumn, int startRow, int maximumRows, bool openInvoices)
+        public global::System.Data.DataTable GetTransactionsDataSource(int userId, int? subscriptionId, string sortColumn, int startRow, int maximumRows, bool openInvoices)
         {
 
             // Sort by creation date descending (newest first) by default; any other sort column

@@ -1,12 +1,6 @@
 using TalleRex.Base;
 using TalleRex.Base.Access;
 using TalleRex.EnterpriseServer.Base.Ecommerce;
-using TalleRex.EnterpriseServer.Base.Ecommerce.Exceptions;
-using TalleRex.EnterpriseServer.Base.Ecommerce.Logs;
-using TalleRex.EnterpriseServer.Base.Ecommerce.Modeling;
-using TalleRex.EnterpriseServer.Base.Ecommerce.Modeling.Exceptions;
-using TalleRex.EnterpriseServer.Base.Ecommerce.Modeling.Prices;
-using TalleRex.EnterpriseServer.Base.Ecommerce.Modeling.Products;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Ecommerce;
 using TalleRex.EnterpriseServer.Code.SchedulerTasks.Ecommerce;

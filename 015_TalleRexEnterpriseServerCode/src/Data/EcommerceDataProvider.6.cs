@@ -1,7 +1,6 @@
 using TalleRex.EnterpriseServer.Base.Ecommerce;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
-using TalleRex.EnterpriseServer.Code.SharedLibrary;
 using System;
 using System.Data;
 using System.Linq;

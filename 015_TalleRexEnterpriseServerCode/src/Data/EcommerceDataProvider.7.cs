@@ -6,7 +6,6 @@ using TalleRex.EnterpriseServer.Base.Ecommerce;
 using TalleRex.EnterpriseServer.Code.Data.Helpers;
 using TalleRex.EnterpriseServer.Code.Ecommerce;
 using Newtonsoft.Json;
-using static TalleRex.EnterpriseServer.Base.Common.BusinessErrorCodes;
 using TalleRex.Core.Server.Client;
 
 namespace TalleRex.EnterpriseServer.Code.Data

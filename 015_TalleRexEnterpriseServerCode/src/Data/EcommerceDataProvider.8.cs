@@ -1,5 +1,4 @@
 using Microsoft.Data.SqlClient;
-using TalleRex.EnterpriseServer.Base.API;
 using TalleRex.EnterpriseServer.Base.Ecommerce;
 using NodaTime;
 using System;

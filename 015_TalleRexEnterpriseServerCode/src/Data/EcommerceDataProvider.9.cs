@@ -4,8 +4,6 @@ using TalleRex.EnterpriseServer.Base.Ecommerce;
 using TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Ecommerce;
-using TalleRex.EnterpriseServer.Code.SmarterMail;
-using TalleRex.EnterpriseServer.Code.SqlServer;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using System.Data;
 using System.Linq;

@@ -11,10 +11,8 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities.SearchOptions;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities.SearchResults;
 using TalleRex.EnterpriseServer.Code.Data.Helpers;
-using TalleRex.EnterpriseServer.Code.Providers.WinAgentProvider;
 using TalleRex.EnterpriseServer.Code.Services;
 using TalleRex.EnterpriseServer.Base.Common;
-using TalleRex.EnterpriseServer.Code.Services.WindowsAgent;
 
 namespace TalleRex.EnterpriseServer.Code.Data
 {

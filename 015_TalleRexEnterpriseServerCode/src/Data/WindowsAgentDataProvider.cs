@@ -2,7 +2,6 @@ using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using System.Text.Json;
 
 using TalleRex.EnterpriseServer.Code.Cryptography;
-using TalleRex.EnterpriseServer.Base.Utils;
 using Microsoft.Data.SqlClient;
 using System;
 using System.Collections.Generic;
@@ -15,13 +14,8 @@ using System.Security.Cryptography.X509Certificates;
 using TalleRex.EnterpriseServer.Base.Users;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.Entities;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.Params;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.Settings;
-using static TalleRex.EnterpriseServer.Base.WindowsAgent.Settings.WinAgentJsonData.Settings;
 using Azure.Core;
 using Microsoft.Extensions.Configuration;
-using TalleRex.EnterpriseServer.Base.Utils.Extensions;
 
 namespace TalleRex.EnterpriseServer.Code.Data
 {

@@ -1,7 +1,5 @@
 using TalleRex.Core.Server.Client;
-using TalleRex.EnterpriseServer.Base.ApplicationPool;
 using TalleRex.EnterpriseServer.Base.Common;
-using TalleRex.EnterpriseServer.Base.DatabaseServers;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.Providers.Base.Database;

@@ -1663,7 +1663,7 @@ namespace TalleRex.EnterpriseServer.Code.DomainsReport
         /// baseline DMARC record on disk) listed in one place, so a preview run can be
         /// checked before it is let loose on the customers.
         /// </summary>
-        private GenerateExcelReportGeneralSheetModel BuildTicketPreviewSheet(Graphics g, System.Drawing.Font f)
+        private GenerateExcelReportGeneralSheetModel BuildTicketPreviewSheet(Graphics g, global::System.Drawing.Font f)
         {
             // Rows from stored tickets carry only Ids, so their names are looked up here. Null
             // results are cached too, to avoid repeated lookups.

@@ -1,15 +1,11 @@
 using TalleRex.Base.BaseProxy.Helpers;
-using TalleRex.Base.Data.Interfaces;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Ecommerce;
 using TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients;
-using TalleRex.EnterpriseServer.Base.Ecommerce.WellsFargo;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
-using TalleRex.EnterpriseServer.Base.Messages;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.RDS;
-using TalleRex.EnterpriseServer.Base.Sustainability.Connects;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Auth;
 using TalleRex.EnterpriseServer.Code.Common;
@@ -18,28 +14,20 @@ using TalleRex.EnterpriseServer.Code.Common.OfflineDocuments.Models;
 using TalleRex.EnterpriseServer.Code.Cryptography;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Ecommerce;
-using TalleRex.EnterpriseServer.Code.DomainLookup;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
-using TalleRex.EnterpriseServer.Code.Messages;
-using TalleRex.EnterpriseServer.Code.Messages.Email;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.EnterpriseServer.Code.SharePoint;
-using TalleRex.EnterpriseServer.Code.StreamingDocuments;
 using TalleRex.EnterpriseServer.Code.Tasks;
-using TalleRex.EnterpriseServer.Code.Tasks.QBO;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.SharePoint;
 using NodaTime;
 using NodaTime.Extensions;
-using TalleRex.EnterpriseServer.Base.Providers;
 using TalleRex.EnterpriseServer.Base.Servers;
-using TalleRex.EnterpriseServer.Base.Services;
 using TalleRex.EnterpriseServer.Code.ConnectWise;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Security.HostAccounts;
-using TalleRex.EnterpriseServer.Application.Abstractions.ConnectWise.Queues;
 
 namespace TalleRex.EnterpriseServer.Code.Ecommerce
 {

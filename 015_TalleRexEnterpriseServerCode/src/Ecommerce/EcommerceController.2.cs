@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using TalleRex.Base.BaseProxy.Common;
 using TalleRex.Base.BaseProxy.Helpers;
 using TalleRex.EnterpriseServer.Base.Ecommerce;
 using TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients;

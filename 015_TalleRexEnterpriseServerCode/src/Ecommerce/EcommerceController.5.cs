@@ -10,8 +10,6 @@ using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Ecommerce;
 using TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients;
 using TalleRex.EnterpriseServer.Base.ExchangeServer;
-using TalleRex.EnterpriseServer.Base.PrivateCloud;
-using TalleRex.EnterpriseServer.Base.Providers.Packages;
 using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;

@@ -12,7 +12,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
 	public partial class EcommerceController : IEcommerceController
 	{
 		/// <inheritdoc />
-		public void NewSubscription(int userId, int planId, int priceId, TalleRex.EnterpriseServer.Base.Ecommerce.ProductOverriddenPrice overriddenPrice, int? paymentProfileId, System.DateTime startBillingAt, int packageId, TalleRex.EnterpriseServer.Base.Ecommerce.EcAddonInfo[] addons, int? subscriptionId, TalleRex.EnterpriseServer.Base.Ecommerce.EcSubscriptionBillingAddress address)
+		public void NewSubscription(int userId, int planId, int priceId, TalleRex.EnterpriseServer.Base.Ecommerce.ProductOverriddenPrice overriddenPrice, int? paymentProfileId, global::System.DateTime startBillingAt, int packageId, TalleRex.EnterpriseServer.Base.Ecommerce.EcAddonInfo[] addons, int? subscriptionId, TalleRex.EnterpriseServer.Base.Ecommerce.EcSubscriptionBillingAddress address)
 		{
 			using (_taskManager.StartTask("ECOMMERCE", "NewSubscription", packageId))
 			{
@@ -209,7 +209,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
 		/// every saved subscription and rethrows. After that, failures are logged, the failed
 		/// add-on is deleted, and the saved list is still returned.
 		/// </summary>
-		private List<EcSavedSubscriptionInfo> ChargeAndRegisterDomains(int userId, int planId, int priceId, TalleRex.EnterpriseServer.Base.Ecommerce.ProductOverriddenPrice overriddenPrice, int? paymentProfileId, System.DateTime startBillingAt, int packageId, EcAddonInfo[] addons, int? subscriptionId, EcSubscriptionBillingAddress address, List<EcSavedSubscriptionInfo> savedList)
+		private List<EcSavedSubscriptionInfo> ChargeAndRegisterDomains(int userId, int planId, int priceId, TalleRex.EnterpriseServer.Base.Ecommerce.ProductOverriddenPrice overriddenPrice, int? paymentProfileId, global::System.DateTime startBillingAt, int packageId, EcAddonInfo[] addons, int? subscriptionId, EcSubscriptionBillingAddress address, List<EcSavedSubscriptionInfo> savedList)
 		{
 			var transactionStarted = false;
 			var paymentRequired = false;

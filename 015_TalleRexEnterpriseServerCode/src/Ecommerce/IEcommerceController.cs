@@ -6,9 +6,7 @@ using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common.OfflineDocuments.Models;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.SchedulerTasks.Ecommerce;
-using TalleRex.EnterpriseServer.Code.UserManagment;
 using TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients;
-using TalleRex.EnterpriseServer.Base.ProviderModel;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -23,8 +21,6 @@ using Microsoft.Data.SqlClient;
 
 using TalleRex.Providers.Common;
 
-using static TalleRex.EnterpriseServer.Code.Ecommerce.EcEventLogger;
-using static TalleRex.EnterpriseServer.Code.Common.OfflineDocuments.InvoiceDocumentService;
 using TalleRex.EnterpriseServer.Base.Azure;
 using TalleRex.EnterpriseServer.Code.Azure;
 using hz::TalleRex.Providers.HostedSolution;

@@ -10,7 +10,6 @@ using TalleRex.Providers.Base.HostedSolution;
 using hz::TalleRex.Providers.HostedSolution;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.Mail;
-using TalleRex.Providers.Base.EmailSecurity.Models;
 
 namespace TalleRex.EnterpriseServer.Code.EmailSecurity
 {

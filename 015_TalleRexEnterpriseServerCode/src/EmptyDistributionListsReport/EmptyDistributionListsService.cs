@@ -23,6 +23,7 @@ using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.ResultObjects;
 using ExchangeAccount = TalleRex.Providers.Base.HostedSolution.ExchangeAccount;
+using UserInfo = TalleRex.EnterpriseServer.Base.Users.UserInfo;
 
 namespace TalleRex.EnterpriseServer.Code.EmptyDistributionListsReport;
 

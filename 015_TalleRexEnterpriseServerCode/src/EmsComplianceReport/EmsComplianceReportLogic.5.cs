@@ -2,36 +2,20 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TalleRex.EnterpriseServer.Base;
-using TalleRex.EnterpriseServer.Base.Access;
 using TalleRex.EnterpriseServer.Base.Common.Extensions;
 using TalleRex.EnterpriseServer.Base.Common;
-using TalleRex.EnterpriseServer.Base.DataSets;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
-using TalleRex.EnterpriseServer.Base.Light.HostedSolution;
-using TalleRex.EnterpriseServer.Base.Receivers;
-using TalleRex.EnterpriseServer.Base.Shared;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Code.Cryptography;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
-using TalleRex.EnterpriseServer.Code.Parameters;
-using TalleRex.EnterpriseServer.Code.SaaS;
-using TalleRex.EnterpriseServer.Code.Server;
-using TalleRex.EnterpriseServer.Code.SqlProvider.Entity;
-using TalleRex.EnterpriseServer.Code.SystemLibrary;
-using TalleRex.EnterpriseServer.Code.WindowsAgentMethodsLibrary;
-using TalleRex.EnterpriseServer.Code.WindowsAgentMethodsLibrary.IntuneUserlessDevice;
 using TalleRex.Providers.Base;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;
-using TalleRex.Providers.Base.Shared;
-using TalleRexDiagnostics;
 using TalleRex.EnterpriseServer.Base.Azure;
 using TalleRex.EnterpriseServer.Code.ConnectWise;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
-using TalleRex.EnterpriseServer.Base.Offfice365SyncAgent;
-using TalleRex.Providers.Templates;
 
 namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
 {

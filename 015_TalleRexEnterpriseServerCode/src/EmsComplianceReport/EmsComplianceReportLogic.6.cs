@@ -13,17 +13,15 @@ using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Security;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.Packages;
-using TalleRex.EnterpriseServer.Code.Providers.HostedSolution.Exchange;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.EnterpriseServer.Base.Common;
-using TalleRex.EnterpriseServer.Code.HostedSolution.Exchange;
+using UserInfo = TalleRex.EnterpriseServer.Base.Users.UserInfo;
 
 namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
 {

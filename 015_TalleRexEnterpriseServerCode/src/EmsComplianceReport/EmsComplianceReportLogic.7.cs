@@ -1,11 +1,8 @@
 using TalleRex.Base.Defer;
-using TalleRex.Base.Enums;
-using TalleRex.Base.Validations;
 using TalleRex.EnterpriseServer.Base.Azure;
 using TalleRex.EnterpriseServer.Base.ExchangeServer;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.WindowsAutopilotTemplate;
-using TalleRex.EnterpriseServer.Code.Base;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.ExchangeOnline;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;

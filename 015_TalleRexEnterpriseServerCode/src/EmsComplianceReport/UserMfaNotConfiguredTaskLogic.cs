@@ -6,8 +6,8 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
 	using Code.HostedSolution;
 	using Code.Packages;
 	using System;
-	using System.Linq;
-	using System.Collections.Generic;
+	using global::System.Linq;
+	using global::System.Collections.Generic;
 	using Code.Tasks;
 	using Code.Users;
 	using MailTemplate.Extensions;

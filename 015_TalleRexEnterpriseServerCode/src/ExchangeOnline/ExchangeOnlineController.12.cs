@@ -6,7 +6,6 @@ using TalleRex.EnterpriseServer.Base.o365;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Common.Extensions;
-using TalleRex.EnterpriseServer.Code.Common.Identity.Claim;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.EmailSecurity;

@@ -6,9 +6,6 @@ using TalleRex.EnterpriseServer.Base.MailTemplate;
 using TalleRex.EnterpriseServer.Base.MailTemplate.Models;
 using TalleRex.EnterpriseServer.Base.o365;
 using TalleRex.EnterpriseServer.Base.Packages;
-using TalleRex.EnterpriseServer.Base.ScheduleTasks;
-using TalleRex.EnterpriseServer.Base.Service.Administrator;
-using TalleRex.EnterpriseServer.CodeHelpers;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.Packages;
@@ -22,7 +19,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using TalleRex.EnterpriseServer.Base.Common.DnsRecords;
 
 namespace TalleRex.EnterpriseServer.Code.ExchangeOnline;
 

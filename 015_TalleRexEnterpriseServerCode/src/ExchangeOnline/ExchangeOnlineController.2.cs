@@ -17,7 +17,6 @@ using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
-using TalleRex.EnterpriseServer.Code.PrivilegeAccessExport.MiddleWareExporters;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.ExchangeOnlineServices;

@@ -9,7 +9,6 @@ using TalleRex.Base.Access;
 using TalleRex.Base.Defer;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base;
-using TalleRex.EnterpriseServer.Base.Common.Filtering;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.ObjectAuditLog;
 using TalleRex.EnterpriseServer.Base.Tasks;

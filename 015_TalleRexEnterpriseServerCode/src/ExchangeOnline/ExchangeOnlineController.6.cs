@@ -9,39 +9,22 @@ using System.Net.Mail;
 using System.Threading.Tasks;
 using TalleRex.Base.Common;
 using TalleRex.Base.Defer;
-using TalleRex.Base.Providers;
-using TalleRex.Base.Utility;
 using TalleRex.Core.Server.Client;
-using TalleRex.EnterpriseServer.Code.BusinessLogicTier;
 using TalleRex.EnterpriseServer.Code.Common;
-using TalleRex.EnterpriseServer.Code.Common.Email;
 using TalleRex.EnterpriseServer.Code.Common.Extensions;
-using TalleRex.EnterpriseServer.Code.Common.LOC;
 using TalleRex.EnterpriseServer.Code.Data;
-using TalleRex.EnterpriseServer.Code.DataAccessTier;
-using TalleRex.EnterpriseServer.Code.DataAccessTier.Access;
-using TalleRex.EnterpriseServer.Code.DataAccessTier.Common;
 using TalleRex.EnterpriseServer.Code.DataProviders;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
-using TalleRex.EnterpriseServer.Code.OCS;
-using TalleRex.EnterpriseServer.Code.OCS.Webinar;
 using TalleRex.EnterpriseServer.Code.Providers;
-using TalleRex.EnterpriseServer.Code.Providers.ResultObjects;
 using TalleRex.EnterpriseServer.Code.SharePoint;
-using TalleRex.EnterpriseServer.Code.SharePoint.Query;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
-using TalleRex.Providers.Base.ExchangeServer;
 using TalleRex.Providers.Base.ExchangeOnlineServices.Journaling;
 using TalleRex.EnterpriseServer.Base.Tasks;
 using TalleRex.EnterpriseServer.Base.ObjectAuditLog;
 using TalleRex.Providers.Base.HostedSolution;
-using TalleRex.Providers.Base.OCS;
-using TalleRex.Providers.Base.OCS.Webinar;
-using TalleRex.Providers.Base.Packages;
 using TalleRex.Providers.Base.SharePoint;
-using TalleRex.Server.Utils;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using Address = TalleRex.Providers.Base.Common.Address;
 
@@ -501,7 +484,7 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
         /// 0 accounts → null.
         /// </summary>
         internal static ExchangeAccount PickAccountByUpn(
-            System.Collections.Generic.IReadOnlyCollection<ExchangeAccount> accounts)
+            global::System.Collections.Generic.IReadOnlyCollection<ExchangeAccount> accounts)
         {
             var preferred = accounts.FirstOrDefault(a =>
                 a.AccountType != ExchangeAccountType.Guest &&

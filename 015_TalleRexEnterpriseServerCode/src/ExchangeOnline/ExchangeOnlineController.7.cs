@@ -1,13 +1,8 @@
 using System.Text.RegularExpressions;
 using TalleRex.Base.Defer;
-using TalleRex.EnterpriseServer.Base.ExchangeOnline;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
-using TalleRex.EnterpriseServer.Code.ExchangeOnline.Helpers;
-using TalleRex.EnterpriseServer.Code.ExchangeOnline.Models;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
 using TalleRex.EnterpriseServer.Code.Tasks;
-using TalleRex.EnterpriseServer.Code.Utils.ADFilters;
-using TalleRex.EnterpriseServer.Data.Entity;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.ExchangeOnlineServices.Contacts;
 using TalleRex.Providers.Base.ExchangeOnlineServices.DistributionGroups;

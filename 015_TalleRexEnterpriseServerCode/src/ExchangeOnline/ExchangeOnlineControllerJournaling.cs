@@ -1,17 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TalleRex.EnterpriseServer.Code.BusinessLogic;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Common.Extensions;
 using TalleRex.EnterpriseServer.Code.DataProviders;
-using TalleRex.EnterpriseServer.Base.Common.Exceptions;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.Providers.Base;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
-using TalleRex.EnterpriseServer.Base.Common.Filtering;
 using TalleRex.Providers.Base.ExchangeOnlineServices.Contacts;
 using TalleRex.Providers.Base.ExchangeOnlineServices.Journaling;
 using TalleRex.Providers.Base.ExchangeOnlineServices.Retentions;

@@ -57,13 +57,13 @@ namespace TalleRex.EnterpriseServer.Code.FtpServers
         #endregion
 
         #region Import/export
-        List<string> GetImportableItems(int packageId, int itemTypeId, System.Type itemType, ResourceGroupInfo group);
+        List<string> GetImportableItems(int packageId, int itemTypeId, global::System.Type itemType, ResourceGroupInfo group);
 
-        void ImportItem(int packageId, int itemTypeId, System.Type itemType, ResourceGroupInfo group, string itemName);
+        void ImportItem(int packageId, int itemTypeId, global::System.Type itemType, ResourceGroupInfo group, string itemName);
 
         int BackupItem(string tempFolder, XmlWriter writer, ServiceProviderItem item, ResourceGroupInfo group);
 
-        int RestoreItem(string tempFolder, XmlNode itemNode, int itemId, System.Type itemType, string itemName, int packageId, int serviceId, ResourceGroupInfo group);
+        int RestoreItem(string tempFolder, XmlNode itemNode, int itemId, global::System.Type itemType, string itemName, int packageId, int serviceId, ResourceGroupInfo group);
 
         /// <summary>
         /// Nullable result, so callers must handle a missing last logon date.

@@ -25,6 +25,7 @@ using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.HostedSolution;
+using UserInfo = TalleRex.EnterpriseServer.Base.Users.UserInfo;
 
 namespace TalleRex.EnterpriseServer.Code.Google
 {

@@ -1,17 +1,11 @@
-using TalleRex.Core.Server.Client;
-using TalleRex.EnterpriseServer.Base.Exceptions;
 using TalleRex.EnterpriseServer.Base.IPGeolocationApi;
-using TalleRex.EnterpriseServer.Code.Security;
-using TalleRex.EnterpriseServer.Code.Settings;
 using Newtonsoft.Json;
 using System.Net.Http.Headers;
 
 namespace TalleRex.EnterpriseServer.Code.IPGeolocationApi
 {
 	using Microsoft.AspNetCore.Http;
-	using TalleRex.EnterpriseServer.Code.Helpers;
 	using TalleRex.EnterpriseServer.Code.Log;
-	using TalleRex.EnterpriseServer.Code.SystemLibrary;
 
 	/// <summary>
 	/// Client for the IP geolocation API. Looks up one IP and returns an

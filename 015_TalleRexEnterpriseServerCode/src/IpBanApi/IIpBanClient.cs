@@ -1,13 +1,5 @@
-using TalleRex.Core.Server.Client;
-using TalleRex.EnterpriseServer.Base.Exceptions;
-using TalleRex.EnterpriseServer.Base.Head;
 using TalleRex.EnterpriseServer.Base.IpBan;
-using TalleRex.EnterpriseServer.Base.Sentinelv2;
-using TalleRex.EnterpriseServer.Code.Data.Entities.Servers;
 using TalleRex.EnterpriseServer.Code.Log;
-using TalleRex.EnterpriseServer.Code.Log.Types;
-using TalleRex.EnterpriseServer.Code.Security;
-using TalleRex.EnterpriseServer.Code.Settings;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Collections.Concurrent;
@@ -16,11 +8,10 @@ using System.Threading.Tasks;
 
 namespace TalleRex.EnterpriseServer.Code.IpBanApi
 {
-	using TalleRex.EnterpriseServer.Code.SystemLibrary;
 	using TalleRex.Providers.Base.HostedSolution;
 	using Polly;
-	using System.Collections.Generic;
-	using System.Net.Http;
+	using global::System.Collections.Generic;
+	using global::System.Net.Http;
 
 	/// <summary>
 	/// Whitelist access for the IP ban service.

@@ -1,7 +1,4 @@
-using TalleRex.Core.Server.Client;
-using TalleRex.EnterpriseServer.Base.Exceptions;
 using TalleRex.EnterpriseServer.Code.Log;
-using TalleRex.EnterpriseServer.Code.Log.Types;
 using TalleRex.EnterpriseServer.Code.Servers;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
@@ -10,7 +7,6 @@ using System.Threading.Tasks;
 namespace TalleRex.EnterpriseServer.Code.IpBanApi
 {
 	using TalleRex.EnterpriseServer.Base.Common;
-	using TalleRex.EnterpriseServer.Code.Controller;
 	using TalleRex.Providers.Base.HostedSolution;
 
 	/// <summary>

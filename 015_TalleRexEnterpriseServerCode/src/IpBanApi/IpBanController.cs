@@ -16,16 +16,6 @@ using System.Threading.Tasks;
 
 namespace TalleRex.EnterpriseServer.Code.IpBanApi
 {
-    public interface IIpBanService
-    {
-        /// <summary>
-        /// Sync external ip addresses based on passed in address identifiers
-        /// </summary>
-        /// <param name="addressesIds"></param>
-        /// <returns></returns>
-        Task SyncIpAddresses(int[] addressesIds);
-    }
-
     public partial class IpBanService : IIpBanService
     {        
         private const char OrganizationsSeparator = '/';

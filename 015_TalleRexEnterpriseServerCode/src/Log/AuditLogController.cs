@@ -16,7 +16,6 @@ using Microsoft.Extensions.Localization;
 using Microsoft.Data.SqlClient;
 using System.Linq.Expressions;
 using System.Text.Json;
-using TalleRex.EnterpriseServer.Code.Management;
 
 namespace TalleRex.EnterpriseServer.Code.Log;
 

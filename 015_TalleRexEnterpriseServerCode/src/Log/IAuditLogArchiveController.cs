@@ -1,4 +1,3 @@
-using TalleRex.EnterpriseServer.Base.Exceptions;
 using TalleRex.EnterpriseServer.Base.Log;
 using System;
 using System.Data;
@@ -6,10 +5,9 @@ using System.Data;
 namespace TalleRex.EnterpriseServer.Code.Log
 {
 	using TalleRex.EnterpriseServer.Base.HostedSolution;
-	using TalleRex.EnterpriseServer.Code.Security;
 	using TalleRex.Providers.Base.HostedSolution;
 	using System;
-	using System.Data;
+	using global::System.Data;
 
 	/// <summary>
 	/// Read and purge of the audit log archive.

@@ -6,9 +6,8 @@ namespace TalleRex.EnterpriseServer.Code.Log
 {
 	using TalleRex.EnterpriseServer.Base.HostedSolution;
 	using TalleRex.EnterpriseServer.Code.Common;
-	using TalleRex.EnterpriseServer.Code.Security;
 	using TalleRex.Providers.Base.HostedSolution;
-	using System.Data;
+	using global::System.Data;
 
 	// Audit log record reads, XLSX export, the clear family and the manual
 	// CreateAuditLogEntry write path.

@@ -12,9 +12,9 @@ using System.Xml;
 namespace TalleRex.EnterpriseServer.Code.MailServers
 {
 	using TalleRex.Providers.Base.Common;
-	using System.Collections.Generic;
-	using System.Data;
-	using System.Xml;
+	using global::System.Collections.Generic;
+	using global::System.Data;
+	using global::System.Xml;
 
 	/// <summary>
 	/// Mail server operations per package: accounts, forwardings, groups, lists, domains, and

@@ -1,6 +1,4 @@
 using TalleRex.EnterpriseServer.Base.MailTemplate.Models;
-using TalleRex.EnterpriseServer.Base.MailTemplate.Models.DefaultFilters;
-using TalleRex.EnterpriseServer.Base.MailTemplate.Models.SecurityGroupsReport;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,5 @@
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Exceptions;
-using TalleRex.EnterpriseServer.Base.Mailchimp;
 using TalleRex.EnterpriseServer.Base.o365;
 using TalleRex.EnterpriseServer.Base.Users;
 using System.Collections.Generic;
@@ -10,13 +9,12 @@ namespace TalleRex.EnterpriseServer.Code.Mailchimp
 {
 	using TalleRex.EnterpriseServer.Base.Common;
 	using TalleRex.EnterpriseServer.Code.Common;
-	using TalleRex.EnterpriseServer.Code.Security;
 	using TalleRex.Providers.Base.HostedSolution;
 	using Newtonsoft.Json;
-	using System.Collections.Generic;
-	using System.Linq;
-	using System.Net.Http;
-	using System.Net.Http.Headers;
+	using global::System.Collections.Generic;
+	using global::System.Linq;
+	using global::System.Net.Http;
+	using global::System.Net.Http.Headers;
 
 	/// <summary>
 	/// Mailchimp list member sync and its report.

@@ -1,17 +1,12 @@
 using TalleRex.EnterpriseServer.Base;
-using TalleRex.EnterpriseServer.Base.AzureProvider;
 using TalleRex.EnterpriseServer.Base.Azure;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.ExchangeServer;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.ManageEngine;
-using TalleRex.EnterpriseServer.Base.ObjectAccessControl;
 using TalleRex.EnterpriseServer.Base.RDS;
-using TalleRex.EnterpriseServer.Base.RDS.Powershell;
 using TalleRex.EnterpriseServer.Base.ResourcesChart;
 using TalleRex.EnterpriseServer.Base.Scheduling;
-using TalleRex.EnterpriseServer.Base.Server;
-using TalleRex.EnterpriseServer.Base.Sfb.Powershell;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.HostedSolution;

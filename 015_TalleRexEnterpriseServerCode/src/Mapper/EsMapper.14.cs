@@ -3,14 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using TalleRex.EnterpriseServer.Base.AssetManager;
 using TalleRex.EnterpriseServer.Base.ConnectWise;
-using TalleRex.EnterpriseServer.Base.ConnectWise.Request.ConnectWise.Schemas.CWManageProductCatalog;
 using TalleRex.EnterpriseServer.Base.SchedulingGroups;
-using TalleRex.EnterpriseServer.Base.TicketProcessing.Triggering;
 using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
-using TalleRex.EnterpriseServer.Code.Bll.HelperServices;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.Templates.Email.Documents;
 using Riok.Mapperly.Abstractions;
 
 namespace TalleRex.EnterpriseServer.Code.Mapper;

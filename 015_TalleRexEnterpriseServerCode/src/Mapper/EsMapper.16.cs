@@ -6,7 +6,6 @@ using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Office;
 using Riok.Mapperly.Abstractions;
 
 namespace TalleRex.EnterpriseServer.Code.Mapper;

@@ -1,6 +1,4 @@
 using TalleRex.EnterpriseServer.Base.AccessControl;
-using TalleRex.EnterpriseServer.Base.Integrations.Ai;
-using TalleRex.EnterpriseServer.Base.PackagesAllocation;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Providers;

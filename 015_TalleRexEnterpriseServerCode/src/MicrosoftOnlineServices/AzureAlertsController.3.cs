@@ -4,14 +4,10 @@ using System.Linq;
 using TalleRex.Base.Defer;
 using TalleRex.Base.Extensions;
 #pragma warning disable CA2007
-using TalleRex.EnterpriseServer.Base.EnterpriseTasks;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Data.Sql;
-using TalleRex.EnterpriseServer.Code.Data.Sql.Dpo;
-using TalleRex.EnterpriseServer.Code.Helpers;
 using TalleRex.EnterpriseServer.Code.Mapper;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor;

@@ -1,7 +1,5 @@
 using Microsoft.EntityFrameworkCore;
 using TalleRex.Base;
-using TalleRex.Base.BusinessLogic.Controllers;
-using TalleRex.Base.BusinessLogic.Controllers.HostedSolution;
 using TalleRex.Base.Defer;
 using TalleRex.Base.Extensions;
 using TalleRex.EnterpriseServer.Base;
@@ -24,6 +22,9 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using AlertTemplate = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.AlertTemplate;
+using MetricAlertTemplate = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.MetricAlertTemplate;
+using ActivityLogAlertTemplate = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.ActivityLogAlertTemplate;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {

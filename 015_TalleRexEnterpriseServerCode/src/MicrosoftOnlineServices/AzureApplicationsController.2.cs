@@ -1,5 +1,4 @@
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
-using TalleRex.EnterpriseServer.Base.PanelClient;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;

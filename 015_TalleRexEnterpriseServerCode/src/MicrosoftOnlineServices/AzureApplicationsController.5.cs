@@ -7,12 +7,10 @@ using Microsoft.Graph;
 using Microsoft.Graph.Models.ODataErrors;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base;
-using TalleRex.EnterpriseServer.Base.Utils.Lists;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
-using TalleRex.EnterpriseServer.Code.Integrations;
 using TalleRex.EnterpriseServer.Code.Reports;
 using TalleRex.Providers.Base.Common;
 

@@ -1,10 +1,10 @@
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
     using System;
-    using System.Collections.Generic;
-    using System.Linq;
-    using System.Security.Cryptography;
-    using System.Text.Json;
+    using global::System.Collections.Generic;
+    using global::System.Linq;
+    using global::System.Security.Cryptography;
+    using global::System.Text.Json;
 
     using TalleRex.Base.Defer;
     using TalleRex.EnterpriseServer.Code.Data;

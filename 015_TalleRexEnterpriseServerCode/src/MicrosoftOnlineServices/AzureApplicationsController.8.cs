@@ -1,8 +1,8 @@
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
 	using System;
-	using System.Collections.Generic;
-	using System.Linq;
+	using global::System.Collections.Generic;
+	using global::System.Linq;
 	using TalleRex.EnterpriseServer.Code.Data;
 	using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 	using TalleRex.EnterpriseServer.Code.HostedSolution;

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.AzurePlanSubscriptions;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzurePlanSubscriptions;

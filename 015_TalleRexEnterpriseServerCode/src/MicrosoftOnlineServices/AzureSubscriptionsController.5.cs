@@ -7,7 +7,6 @@ using TalleRex.Base.Defer;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Azure;
-using TalleRex.EnterpriseServer.Base.AzureBilling;
 using TalleRex.EnterpriseServer.Base.Ecommerce;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;

@@ -14,7 +14,6 @@ using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBilling;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Monitoring;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter;
 using TalleRex.Providers.Base.ResultObjects;
 

@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 
 using System;
-using System.Text.RegularExpressions;
+using global::System.Text.RegularExpressions;
 
 /// <summary>
 /// Graph "directory object" delta links can expire or stop being supported for certain

@@ -1,8 +1,8 @@
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 
 using System;
-using System.Net;
-using System.Net.Http;
+using global::System.Net;
+using global::System.Net.Http;
 
 /// <summary>
 /// Detects Microsoft Graph "the resource we just created is not visible yet" responses, which

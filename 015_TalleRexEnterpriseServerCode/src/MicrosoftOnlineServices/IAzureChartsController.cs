@@ -1,18 +1,12 @@
-using TalleRex.EnterpriseServer.Base.AzureProvider;
 using TalleRex.EnterpriseServer.Base.Azure;
-using TalleRex.EnterpriseServer.Base.BackgroundTasks;
 using TalleRex.EnterpriseServer.Base.ExchangeServer;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Base.ResourcesChart;
 using TalleRex.EnterpriseServer.Code.Common;
-using TalleRex.EnterpriseServer.Code.Common.Documents.Aip;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
-using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Data.Providers.Aggregated;
 using TalleRex.Providers.Base;
-using TalleRex.Providers.Base.AzureProvider;
-using TalleRex.Providers.Base.Constants;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
@@ -22,13 +16,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzurePlanSubscriptions;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter;
-using TalleRex.Core.Server.Client;
-using TalleRex.EnterpriseServer.Code.Common.Email.Models;
-using TalleRex.EnterpriseServer.Code.Common.Email;
-using TalleRex.EnterpriseServer.Code.Common.Reports;
 using TalleRex.EnterpriseServer.Code.Common.OfflineDocuments.Models;
-using TalleRex.EnterpriseServer.Base.AzureLicenseRequests;
-using TalleRex.EnterpriseServer.Code.AzureLicenseRequests;
 using TalleRex.EnterpriseServer.Base.Common;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices

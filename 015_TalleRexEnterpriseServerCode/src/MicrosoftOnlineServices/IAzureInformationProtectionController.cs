@@ -1,22 +1,13 @@
 using TalleRex.EnterpriseServer.Base;
-using TalleRex.EnterpriseServer.Base.AzureProvider;
-using TalleRex.EnterpriseServer.Base.BackgroundTasks;
 using TalleRex.EnterpriseServer.Base.ExchangeServer;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.AzureInformationProtection;
-using TalleRex.EnterpriseServer.Base.ObjectAccessControl;
 using TalleRex.EnterpriseServer.Base.RDS;
-using TalleRex.EnterpriseServer.Base.RDS.Powershell;
 using TalleRex.EnterpriseServer.Base.ResourcesChart;
 using TalleRex.EnterpriseServer.Base.Scheduling;
-using TalleRex.EnterpriseServer.Base.Server;
-using TalleRex.EnterpriseServer.Base.Sfb.Powershell;
-using TalleRex.EnterpriseServer.Code.Common.Documents.Aip;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.Providers.Base;
-using TalleRex.Providers.Base.BackgroundTasks;
-using TalleRex.Providers.Base.Constants;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
@@ -28,12 +19,8 @@ using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.Providers.Virtualization;
 using TalleRex.EnterpriseServer.Base.Azure;
 using System.Threading.Tasks;
-using TalleRex.EnterpriseServer.Code.Providers.MicrosoftOnlineServices.AIP;
 using TalleRex.EnterpriseServer.Code.Providers;
 using TalleRex.Core.Server.Client;
-using TalleRex.EnterpriseServer.Code.RDS.Powershell;
-using TalleRex.EnterpriseServer.Code.Sfb.Powershell;
-using TalleRex.EnterpriseServer.Code.RDS;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices

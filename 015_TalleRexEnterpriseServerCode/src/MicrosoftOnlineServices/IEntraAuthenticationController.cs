@@ -102,5 +102,5 @@ public interface IEntraAuthenticationController
     /// Retrieves the time (in seconds) since multiple users have last verified with Microsoft Authenticator
     /// </summary>
     /// <returns>Dictionary mapping accountId to verification info</returns>
-    Task<System.Collections.Generic.Dictionary<int, TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.UserVerificationInfo>> LastVerificationSecondsAgoBatch(int orgItemId, int[] accountIds);
+    Task<global::System.Collections.Generic.Dictionary<int, TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.UserVerificationInfo>> LastVerificationSecondsAgoBatch(int orgItemId, int[] accountIds);
 }

@@ -83,7 +83,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         /// <summary>
         /// A null accountIds is the default when no accounts are listed.
         /// </summary>
-        System.Threading.Tasks.Task<ResultObject> SyncUsersO365Licenses(int itemId, UserInfo selectedUser = null, int[] accountIds = null, bool extendedLogging = false);
+        global::System.Threading.Tasks.Task<ResultObject> SyncUsersO365Licenses(int itemId, UserInfo selectedUser = null, int[] accountIds = null, bool extendedLogging = false);
         /// <summary>
         /// The flags default to false: leaveUserInO365 keeps the cloud user, deleteUser removes the
         /// account, and checkResultSubscriptionQty checks the subscription quantity afterwards.
@@ -104,7 +104,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         /// <summary>
         /// Paged by cursor: pass back the cursor from the previous page to get the next one.
         /// </summary>
-        System.Threading.Tasks.Task<OrganizationLicenseRowsPaged> GetOrganizationLicensesPaged(int itemId, string skuId, string offerId, bool onlyUnmatched, string cursor, int pageSize);
+        global::System.Threading.Tasks.Task<OrganizationLicenseRowsPaged> GetOrganizationLicensesPaged(int itemId, string skuId, string offerId, bool onlyUnmatched, string cursor, int pageSize);
         /// <summary>
         /// Filters the catalogue passed in. A null forSale or boundToAddon leaves that criterion
         /// out.
@@ -135,8 +135,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         /// termsAndBillings narrows the results to matching subscriptions.
         /// </summary>
         MosSubscriptionForOrg[] GetMosSubscriptionsNearExpiration(int daysBeforeExpiration, int itemId, string termsAndBillings);
-        System.Threading.Tasks.Task SetConnectWiseOpportunity(MosSubscriptionForOrg subscriptionFor);
-        System.Threading.Tasks.Task<MailboxLicenseOpportunityInfo> SetMailboxLicenseOpportunityAsync(int orgItemId, int packageId, string orgName, int accountId, string mailbox, string reason, bool isTestMode);
+        global::System.Threading.Tasks.Task SetConnectWiseOpportunity(MosSubscriptionForOrg subscriptionFor);
+        global::System.Threading.Tasks.Task<MailboxLicenseOpportunityInfo> SetMailboxLicenseOpportunityAsync(int orgItemId, int packageId, string orgName, int accountId, string mailbox, string reason, bool isTestMode);
         /// <summary>
         /// Restores subscriptions that are missing when the organization is unsuspended.
         /// </summary>

@@ -24,7 +24,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         /// <summary>
         /// startRow and count select the page; filter and sort are given by column name.
         /// </summary>
-        System.Threading.Tasks.Task<TeamsUsersPagedResult> GetTeamsUsersPaged(
+        global::System.Threading.Tasks.Task<TeamsUsersPagedResult> GetTeamsUsersPaged(
             int itemId,
             string filterColumn,
             string filter,
@@ -35,14 +35,14 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         /// <summary>
         /// Logging is on by default.
         /// </summary>
-        System.Threading.Tasks.Task<TeamsUser> GetTeamsUser(int itemId, int accountId, bool withLogging = true);
-        System.Threading.Tasks.Task<TeamsUsersPagedResult> GetTeamsUsers(int itemId);
+        global::System.Threading.Tasks.Task<TeamsUser> GetTeamsUser(int itemId, int accountId, bool withLogging = true);
+        global::System.Threading.Tasks.Task<TeamsUsersPagedResult> GetTeamsUsers(int itemId);
         TeamsUser GetTeamsUserGeneralSettings(int itemId, int accountId);
         TeamsUserPlan GetTeamsUserPlanWithGlobalSettings(int itemId);
         TeamsUserPlan GetTeamsUserPlanByAccountId(int accountId);
         List<TeamsUserPlan> GetTeamsUserPlans(int itemId, int customerId);
         int SetOrganizationDefaultTeamsUserPlan(int itemId, int planId);
-        System.Threading.Tasks.Task<List<TeamsUser>> GetTeamsUsersByPlanId(int itemId, int planId);
+        global::System.Threading.Tasks.Task<List<TeamsUser>> GetTeamsUsersByPlanId(int itemId, int planId);
         /// <summary>
         /// Returns whether a plan was assigned; none is assigned when the offer does not call for
         /// one.
@@ -55,7 +55,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         /// <summary>
         /// Moves a user from the source plan to the destination plan.
         /// </summary>
-        System.Threading.Tasks.Task ReStampTeamsUserPlan(int sourcePlanId, int destinationPlanId, int userId, bool notChangeOrgWidePolicies, int itemId);
+        global::System.Threading.Tasks.Task ReStampTeamsUserPlan(int sourcePlanId, int destinationPlanId, int userId, bool notChangeOrgWidePolicies, int itemId);
         /// <summary>
         /// Queues ReStampTeamsUserPlan as a background task and returns the task id.
         /// </summary>

@@ -1,18 +1,13 @@
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
-using TalleRex.Base.Access.Entities.EnterpriseServer;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base.MailTemplate.Models;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
-using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.Models;
-using TalleRex.EnterpriseServer.Code.Controllers.Generic;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Exchange;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
 using TalleRex.EnterpriseServer.Code.Tasks;
-using TalleRex.Providers.Base.Constants;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.M365Backups;
 
 // ReSharper disable once CheckNamespace
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;

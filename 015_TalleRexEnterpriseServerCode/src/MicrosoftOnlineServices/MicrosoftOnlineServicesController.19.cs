@@ -18,10 +18,10 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.DataCollectionRules;
 using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Text.Json;
-using System.Threading.Tasks;
+using global::System.Collections.Generic;
+using global::System.Linq;
+using global::System.Text.Json;
+using global::System.Threading.Tasks;
 
 public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineServicesController
 {

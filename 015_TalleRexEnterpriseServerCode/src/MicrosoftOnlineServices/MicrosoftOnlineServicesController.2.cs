@@ -3,8 +3,6 @@ using TalleRex.Base.Defer;
 using TalleRex.Base.Extensions;
 using TalleRex.EnterpriseServer.Base.Common.Extensions;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
-using TalleRex.EnterpriseServer.Code.HostedSolution.Calendars;
-using TalleRex.EnterpriseServer.Code.HostedSolution.MicrosoftOnlineServices.AzureRM;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.UnifiedAuditLogReport;
 using TalleRex.Providers.Base.Common;

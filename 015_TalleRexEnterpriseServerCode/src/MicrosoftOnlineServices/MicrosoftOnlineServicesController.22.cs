@@ -1,6 +1,4 @@
 using Microsoft.EntityFrameworkCore;
-using TalleRex.Base.Asynchronous;
-using TalleRex.Base.Builders.Common;
 using TalleRex.Base.Defer;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.Common;
@@ -15,7 +13,6 @@ using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.WindowsAgent;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using Newtonsoft.Json;
 using Task = System.Threading.Tasks.Task;

@@ -13,25 +13,19 @@ using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
-using TalleRex.EnterpriseServer.Code.OS;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.StorageSpaces;
-using TalleRex.EnterpriseServer.Code.SysLog;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using Microsoft.EntityFrameworkCore;
-using TalleRex.EnterpriseServer.Base.Services;
 using TalleRex.EnterpriseServer.Code.WindowsAgent;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.Providers.Base.ResultObjects;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Intune;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
-using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServicesUtils;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EDiscovery;
-using TalleRex.EnterpriseServer.Code.Settings;
 using Newtonsoft.Json;
 
 

@@ -12,7 +12,6 @@ using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Mapper;
-using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Actions;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;

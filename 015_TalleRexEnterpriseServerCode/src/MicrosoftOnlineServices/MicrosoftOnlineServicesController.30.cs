@@ -15,7 +15,6 @@ using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.Base.Defer;
 using TalleRex.Base.Extensions;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
-using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.Organizations;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;

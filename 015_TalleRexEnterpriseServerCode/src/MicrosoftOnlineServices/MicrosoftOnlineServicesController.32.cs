@@ -1,12 +1,9 @@
 using TalleRex.Base.Defer;
 using TalleRex.Base.Extensions;
-using TalleRex.EnterpriseServer.Base.Azure.AIIntegration;
 using TalleRex.EnterpriseServer.Base.Azure.AzureSecurity;
-using TalleRex.EnterpriseServer.Base.Core.RdsCollectionSettings;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
-using TalleRex.EnterpriseServer.Code.Favorites;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.Gdap;
 using TalleRex.Providers.Base.ResultObjects;

@@ -1,20 +1,12 @@
 using TalleRex.Base;
 using TalleRex.Base.Defer;
-using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Intune;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Helpers;
-using TalleRex.EnterpriseServer.Code.Mailbox;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Intune;
-using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Intune.Remediation;
-using TalleRex.EnterpriseServer.Code.OrganizationInfo;
-using TalleRex.EnterpriseServer.Code.Procedures;
 using TalleRex.EnterpriseServer.Code.Tasks;
-using TalleRex.EnterpriseServer.Code.User;
-using TalleRex.EnterpriseServer.Base.Identity;
 using TalleRex.Providers.Base.HostedSolution;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Caching.Memory;
@@ -23,9 +15,6 @@ using Microsoft.Graph.Models;
 using Microsoft.Graph.Users.Item.AssignLicense;
 using Newtonsoft.Json;
 using TalleRex.EnterpriseServer.Code.Data;
-using TalleRex.EnterpriseServer.Code.OrganizationInternetInfo;
-using TalleRex.EnterpriseServer.Base.Intune.AgentlessDevice;
-using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Intune.Device;
 using TalleRex.Providers.HostedSolution;
 
 

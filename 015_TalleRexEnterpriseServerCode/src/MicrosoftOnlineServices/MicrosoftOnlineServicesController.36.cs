@@ -3,8 +3,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
     #region init
 
     using System;
-    using System.Linq;
-    using System.Threading.Tasks;
+    using global::System.Linq;
+    using global::System.Threading.Tasks;
     using Microsoft.EntityFrameworkCore;
     using TalleRex.Base.Defer;
     using TalleRex.EnterpriseServer.Base.Intune;
@@ -18,7 +18,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
     using TalleRex.EnterpriseServer.Code.WindowsAgent;
     using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
     using Newtonsoft.Json;
-    using System.Collections.Generic;
+    using global::System.Collections.Generic;
 
     #endregion
 

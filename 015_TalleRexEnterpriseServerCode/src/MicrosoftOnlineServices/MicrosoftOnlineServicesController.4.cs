@@ -6,30 +6,26 @@ using Microsoft.EntityFrameworkCore.Storage;
 using TalleRex.Base.Extensions;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base;
-using TalleRex.EnterpriseServer.Base.API;
 using TalleRex.EnterpriseServer.Base.Azure;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Base.Tasks;
-using TalleRex.EnterpriseServer.Code.BusinessLayers.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Mapper;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.Providers;
-using TalleRex.EnterpriseServer.Code.ResourceExtensions;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.Gdap;
 using TalleRex.Providers.Base.ResultObjects;
-using TalleRex.Providers.Base.ServiceAccounts;
 using TalleRex.Providers.Base.HostedSolution;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.Subscriptions;
 using TalleRex.Providers.HostedSolution;
 using Polly;
 using JsonConvert = Newtonsoft.Json.JsonConvert;
+using OrganizationO365Settings = TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {

@@ -12,7 +12,6 @@ using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.SharePointOnline;
-using TalleRex.EnterpriseServer.Core.ConnectWiseMispObjects;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Code.MailTemplate.Extensions;
 using TalleRex.Core.Server.Client;

@@ -14,7 +14,6 @@ using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Mapper;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
-using TalleRex.EnterpriseServer.Resources;
 using TalleRex.Providers.Base;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;

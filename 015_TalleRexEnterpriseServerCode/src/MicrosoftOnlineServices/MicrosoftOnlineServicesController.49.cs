@@ -1,5 +1,4 @@
 #nullable disable
-using TalleRex.Core.Server.Client;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,7 +12,6 @@ using TalleRex.Base.Extensions;
 using TalleRex.Base.MvcWebApi;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Documentation.Passwords;
-using TalleRex.EnterpriseServer.Code.Exchange;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.HostedSolution;

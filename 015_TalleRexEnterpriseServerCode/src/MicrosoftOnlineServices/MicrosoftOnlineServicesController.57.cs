@@ -1,35 +1,21 @@
 using Azure.Core;
 using Microsoft.EntityFrameworkCore;
-using TalleRex.Base.Dao;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Access;
 using TalleRex.EnterpriseServer.Base.Common;
-using TalleRex.EnterpriseServer.Base.Connectivity;
 using TalleRex.EnterpriseServer.Base.Intune;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
-using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.ConditionalAccess;
-using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.ConditionalAccess.Named;
-using TalleRex.EnterpriseServer.Base.Monitor;
-using TalleRex.EnterpriseServer.Base.Monitor.Dto;
-using TalleRex.EnterpriseServer.Base.SaaS;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using TalleRex.EnterpriseServer.Code;
-using TalleRex.EnterpriseServer.Code.AI;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Exceptions;
 using TalleRex.EnterpriseServer.Code.Extensions;
 using TalleRex.EnterpriseServer.Code.Mapper;
-using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.ConditionalAccess;
-using TalleRex.EnterpriseServer.Code.Security;
 using TalleRex.EnterpriseServer.Code.Services;
 using TalleRex.EnterpriseServer.Code.Tasks;
-using TalleRex.EnterpriseServer.Templates;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Exchange;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.SharePoint;
 using System.Collections.Concurrent;
 
 using DeviceConfigurationContentProperty = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.DeviceConfigurationContentProperty;
@@ -40,7 +26,6 @@ using IntuneDeviceTemplateSetting = TalleRex.EnterpriseServer.Base.WindowsAgent.
 using WinAgentSettingsDataModel = TalleRex.EnterpriseServer.Base.WindowsAgent.WinAgentSettingsDataModel;
 using WindowsAgentSettingsDataModel = TalleRex.EnterpriseServer.Base.WindowsAgent.WinAgentSettingsDataModel;
 
-using static TalleRex.EnterpriseServer.Code.Security.SecureDataProtector;
 using ResourcesCWApi = TalleRex.Core.Server.Client.Model.Dataset.Resources;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices

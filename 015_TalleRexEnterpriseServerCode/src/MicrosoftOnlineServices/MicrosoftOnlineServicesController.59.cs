@@ -5,20 +5,14 @@ using System.Data;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureStorage;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureFileSync;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.ExchangeOnline;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.SharePointOnline;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.MicrosoftTeams;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
-using TalleRex.EnterpriseServer.Base.PlatformMonitoring;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
-using TalleRex.EnterpriseServer.Base.WindowsServer;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using System.Linq;
@@ -30,9 +24,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using SupportPackageDataProvider = TalleRex.EnterpriseServer.Code.SupportPackages.SupportPackageDataProvider;
 using TalleRex.Core.Server.Client;
-using TalleRex.EnterpriseServer.Code.MicrosoftAzureCdn;
-using TalleRex.EnterpriseServer.Code.Organization;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.MicrosoftDynamics;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices {
 	public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineServicesController {

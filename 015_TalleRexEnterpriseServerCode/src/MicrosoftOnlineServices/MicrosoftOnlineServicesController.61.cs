@@ -14,25 +14,16 @@ using DocumentFormat.OpenXml.Spreadsheet;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.Base;
 using TalleRex.Base.Access;
-using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base;
-using TalleRex.EnterpriseServer.Code.AO;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.OS;
-using TalleRex.EnterpriseServer.Code.Providers.MicrosoftOnlineServices.DynamicsCrm8;
 using TalleRex.EnterpriseServer.Code.Tasks;
-using TalleRex.Providers.Base.ExternalSolutions;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Exchange;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.SharePoint;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP;
-using TalleRex.Providers.Base.Office365;
-using TalleRex.Providers.Base.Office365.DataContracts;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 

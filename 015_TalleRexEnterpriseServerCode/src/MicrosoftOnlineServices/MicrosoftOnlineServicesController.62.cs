@@ -23,9 +23,7 @@ using System.ClientModel;
 using OpenAI.Chat;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Licenses;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP;
-using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.ServiceModels.Requests;
 using TalleRex.Providers.Base.HostedSolution;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices

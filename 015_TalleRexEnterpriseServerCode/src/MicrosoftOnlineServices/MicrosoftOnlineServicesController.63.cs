@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using Microsoft.Data.SqlClient;
 using TalleRex.Base;
 using TalleRex.EnterpriseServer.Base;
-using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.Providers.Base.HostedSolution;
 using Microsoft.EntityFrameworkCore;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
@@ -15,7 +14,6 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Base.Defer;
-using TalleRex.Base.IOC;
 using Newtonsoft.Json;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices

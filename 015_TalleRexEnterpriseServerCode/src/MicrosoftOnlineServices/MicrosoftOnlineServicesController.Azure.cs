@@ -5,14 +5,12 @@ using System.Linq;
 using TalleRex.Base.Access.Properties;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
-using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.Data.Azure;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Web;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 

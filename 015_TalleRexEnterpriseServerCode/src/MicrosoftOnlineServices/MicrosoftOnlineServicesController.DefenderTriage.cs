@@ -1,10 +1,6 @@
 using TalleRex.Base.MvcWebApi;
-using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.DefenderTriage;
-using TalleRex.EnterpriseServer.Code.ControlServer;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.DefenderTriage;
-using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Interfaces;
-using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Providers;
 using TalleRex.Providers;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.DefenderTriage;
 using System;

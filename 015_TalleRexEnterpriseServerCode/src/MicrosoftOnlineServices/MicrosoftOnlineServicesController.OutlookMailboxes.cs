@@ -1,8 +1,6 @@
 using TalleRex.EnterpriseServer.Base.HostedSolution;
-using TalleRex.EnterpriseServer.Code.SchedulerNm.Tasks;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.Outlook;
 using TalleRex.Providers.Base.ResultObjects;
 using System.Security.Principal;
 

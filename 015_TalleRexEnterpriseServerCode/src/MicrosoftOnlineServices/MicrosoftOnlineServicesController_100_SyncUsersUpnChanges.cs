@@ -1,10 +1,8 @@
 using Microsoft.EntityFrameworkCore;
 using TalleRex.Base.BaseProxy;
-using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.OrganizationNm;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;

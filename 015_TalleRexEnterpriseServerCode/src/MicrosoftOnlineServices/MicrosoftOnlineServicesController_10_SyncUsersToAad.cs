@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Directories;
-using TalleRex.EnterpriseServer.Code.Logging;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;

@@ -1,5 +1,4 @@
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Reports.PelreVia;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;

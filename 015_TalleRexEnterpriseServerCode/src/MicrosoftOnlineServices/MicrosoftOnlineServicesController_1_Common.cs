@@ -1,5 +1,4 @@
 using TalleRex.Base;
-using TalleRex.Core.Server.Client;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.Common;
 

@@ -1,4 +1,3 @@
-using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Tasks;

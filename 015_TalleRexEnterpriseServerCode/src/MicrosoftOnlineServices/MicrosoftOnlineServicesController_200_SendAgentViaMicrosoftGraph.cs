@@ -1,11 +1,6 @@
-using TalleRex.Core.Client.Client;
-using TalleRex.Core.Client.Model;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
-using TalleRex.EnterpriseServer.Code.Trillian;
-using TalleRex.EnterpriseServer.RemoteDesktopServices;
-using TalleRex.BravoNex;
 using TalleRex.Providers.Base;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;

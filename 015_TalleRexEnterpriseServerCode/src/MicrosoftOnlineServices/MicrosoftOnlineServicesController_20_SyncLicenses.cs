@@ -1,8 +1,5 @@
-using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
-using TalleRex.EnterpriseServer.Code.Threading;
-using TalleRex.EnterpriseServer.RemoteDesktopServices;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;

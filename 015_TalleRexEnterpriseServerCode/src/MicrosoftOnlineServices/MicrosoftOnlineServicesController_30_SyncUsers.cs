@@ -2,7 +2,6 @@ using System.Text.Json;
 using TalleRex.Base.BaseProxy;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Directories;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;

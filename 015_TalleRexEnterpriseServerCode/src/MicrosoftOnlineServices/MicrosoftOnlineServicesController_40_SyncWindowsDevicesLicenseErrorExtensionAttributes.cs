@@ -1,8 +1,4 @@
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
-using TalleRex.EnterpriseServer.Code.Directories;
-using TalleRex.EnterpriseServer.Code.Directories.ActiveDirectory;
-using TalleRex.EnterpriseServer.Code.OrganizationNm;
-using TalleRex.EnterpriseServer.RemoteDesktopServices;
 using TalleRex.Providers.Base.DNS;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;

@@ -1,4 +1,3 @@
-using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;

@@ -1,13 +1,8 @@
-using TalleRex.EnterpriseServer.Code.Mailboxes;
 using TalleRex.EnterpriseServer.Code.Tasks;
-using TalleRex.EnterpriseServer.RemoteDesktopServices;
-using TalleRex.BravoNex;
-using TalleRex.Providers.Base.Command;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.Outlook;
 using TalleRex.Providers.Base.ResultObjects;
 using OpenAI.Chat;
 using System.Collections.Frozen;

@@ -6,7 +6,6 @@ using System.IO;
 using System.Text.RegularExpressions;
 using TalleRex.Base.Extensions;
 using TalleRex.EnterpriseServer.Base.o365;
-using TalleRex.EnterpriseServer.Base.o365.Compose;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.HostedSolution;

@@ -22,7 +22,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         /// Paged list of an organization's stored licenses, filtered by SKU and/or offer, with
         /// stateless cursor paging ordered by the stored row id.
         /// </summary>
-        public async System.Threading.Tasks.Task<OrganizationLicenseRowsPaged> GetOrganizationLicensesPaged(
+        public async global::System.Threading.Tasks.Task<OrganizationLicenseRowsPaged> GetOrganizationLicensesPaged(
             int itemId, string skuId, string offerId, bool onlyUnmatched, string cursor, int pageSize)
         {
             var query = GetStoredOrganizationLicenses(itemId).OrderBy(l => l.Id).AsEnumerable();

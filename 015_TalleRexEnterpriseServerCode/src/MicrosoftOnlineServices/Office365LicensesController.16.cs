@@ -1,17 +1,13 @@
 using System.Diagnostics;
-using TalleRex.Base.Utils;
-using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Code.ConnectWise;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.OpportunitiesReport;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.RequestModel;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
-using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.Office365;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.Providers.Base.HostedSolution;

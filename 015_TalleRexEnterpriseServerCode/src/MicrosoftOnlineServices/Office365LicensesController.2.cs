@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using TalleRex.Base.Data.DataProviders.Sql;
 using TalleRex.Base.Defer;
 using TalleRex.Base.Extensions;
 using TalleRex.Core.Server.Client;

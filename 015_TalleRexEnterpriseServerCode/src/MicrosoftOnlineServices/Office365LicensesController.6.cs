@@ -15,7 +15,6 @@ using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
-using TalleRex.EnterpriseServer.Code.Providers.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;

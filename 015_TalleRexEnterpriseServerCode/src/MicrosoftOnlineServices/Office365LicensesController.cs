@@ -1,11 +1,8 @@
 using Microsoft.Kiota.Abstractions;
-using TalleRex.Templates.Common.Files;
 using TalleRex.Base.Defer;
-using TalleRex.Base.Validation;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.ExchangeServer;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
-using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.CloudCredentials;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.EnterpriseServer.Base.Tasks;
@@ -16,13 +13,9 @@ using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
-using TalleRex.EnterpriseServer.Code.Sfb;
-using TalleRex.EnterpriseServer.Code.Skype;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
-using TalleRex.Libs.Extensions;
-using TalleRex.Providers.Base.ConnectWise.ResultObjects;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
@@ -42,7 +35,6 @@ using TalleRex.EnterpriseServer.Code.Bot;
 using TalleRex.EnterpriseServer.Code.ObjectAuditLog;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.Scheduling;
-using TalleRex.Templates.Common.Routing;
 using SBSC = TalleRex.Providers.Base.MicrosoftOnlineServices.SubscriptionStateAction;
 
 

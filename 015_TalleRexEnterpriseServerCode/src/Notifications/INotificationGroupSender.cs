@@ -7,6 +7,6 @@ namespace TalleRex.EnterpriseServer.Code.Notifications
         /// <summary>
         /// The int that is returned is the result of the send.
         /// </summary>
-        Task<int> SendMessage(string from, string to, string cc, string bcc, string subject, string body, string css, System.Net.Mail.MailPriority priority, bool isHtml, System.Net.Mail.Attachment[] attachments, string aipProtect, string htmlFooter = null, string textFooter = null);
+        Task<int> SendMessage(string from, string to, string cc, string bcc, string subject, string body, string css, global::System.Net.Mail.MailPriority priority, bool isHtml, global::System.Net.Mail.Attachment[] attachments, string aipProtect, string htmlFooter = null, string textFooter = null);
     }
 }

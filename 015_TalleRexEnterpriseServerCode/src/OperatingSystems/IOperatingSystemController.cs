@@ -15,7 +15,7 @@ public interface IOperatingSystemController
     /// maximum row count.
     /// </summary>
     DataSet GetRawOdbcSourcesPaged(int packageId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows);
-    System.Collections.Generic.List<SystemDSN> GetOdbcSources(int packageId, bool recursive);
+    global::System.Collections.Generic.List<SystemDSN> GetOdbcSources(int packageId, bool recursive);
     string[] GetInstalledOdbcDrivers(int packageId);
     SystemDSN GetOdbcSource(int itemId);
     int AddOdbcSource(SystemDSN item);
@@ -42,7 +42,7 @@ public interface IOperatingSystemController
     /// The import, backup and restore members take a package or item rather than a server id. The
     /// caller supplies the item's CLR type and resource group.
     /// </summary>
-    System.Collections.Generic.List<string> GetImportableItems(int packageId, int itemTypeId, Type itemType, ResourceGroupInfo group);
+    global::System.Collections.Generic.List<string> GetImportableItems(int packageId, int itemTypeId, Type itemType, ResourceGroupInfo group);
     void ImportItem(int packageId, int itemTypeId, Type itemType, ResourceGroupInfo group, string itemName);
     /// <summary>
     /// Backup writes through the caller's XmlWriter, and restore reads back a single XmlNode.

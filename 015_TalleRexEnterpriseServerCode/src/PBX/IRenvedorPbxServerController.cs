@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using TalleRex.EnterpriseServer.Base.PBX;
-using TalleRex.Providers.Base.PBX;
 
 namespace TalleRex.EnterpriseServer.Code.PBX;
 

@@ -15,7 +15,6 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;
 using TalleRex.EnterpriseServer.Code.Common;
-using TalleRex.Providers.Base.PBX;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

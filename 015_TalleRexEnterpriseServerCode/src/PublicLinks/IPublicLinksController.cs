@@ -1,8 +1,5 @@
 using TalleRex.EnterpriseServer.Base.PublicLinks;
 using TalleRex.EnterpriseServer.Code.Common;
-using TalleRex.EnterpriseServer.Code.MailTemplates;
-using TalleRex.EnterpriseServer.Code.SqlDatabase;
-using TalleRex.EnterpriseServer.Code.SupportService.Controllers;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

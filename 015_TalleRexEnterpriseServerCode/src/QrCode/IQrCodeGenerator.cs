@@ -1,5 +1,4 @@
 using Microsoft.AspNetCore.Http;
-using TalleRex.EnterpriseServer.Code.MailTemplates;
 using TalleRex.Providers.Base.HostedSolution;
 using System.Collections;
 

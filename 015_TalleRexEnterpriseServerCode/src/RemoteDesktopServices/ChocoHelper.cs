@@ -5,7 +5,6 @@ using System.Net.Http;
 using System.Text;
 using System.Text.Json;
 using TalleRex.EnterpriseServer.Code.Common;
-using TalleRex.Providers.Base.RemoteDesktopServices.Chocolatey;
 
 
 namespace TalleRex.EnterpriseServer.Code.RemoteDesktopServices

@@ -4,7 +4,6 @@ using TalleRex.EnterpriseServer.Base.RDS;
 using TalleRex.EnterpriseServer.Base.RDS.Chocolatey;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.RemoteDesktopServices;
-using TalleRex.Providers.Base.RemoteDesktopServices.Chocolatey;
 using TalleRex.Providers.Base.ResultObjects;
 
 namespace TalleRex.EnterpriseServer.Code.RemoteDesktopServices
@@ -123,7 +122,7 @@ namespace TalleRex.EnterpriseServer.Code.RemoteDesktopServices
         /// This returns a Task, so failures surface only when the task is awaited.
         /// GetRdsCollectionLocalAdminsPages is the synchronous, paged counterpart.
         /// </summary>
-        System.Threading.Tasks.Task<List<OrganizationUser>> GetRdsCollectionLocalAdmins(int collectionId);
+        global::System.Threading.Tasks.Task<List<OrganizationUser>> GetRdsCollectionLocalAdmins(int collectionId);
         ResultObject SaveRdsCollectionLocalAdmins(int collectionId);
         ResultObject InstallSessionHostsCertificate(RdsServer rdsServer);
         RdsCertificate GetRdsCertificateByServiceId(int serviceId);
@@ -141,7 +140,7 @@ namespace TalleRex.EnterpriseServer.Code.RemoteDesktopServices
         /// This is asynchronous and takes an optional serviceId, whereas ImportCollectionAllowed
         /// needs a concrete one.
         /// </summary>
-        System.Threading.Tasks.Task<ResultObject> ImportCollection(int itemId, string collectionName, int? serviceId);
+        global::System.Threading.Tasks.Task<ResultObject> ImportCollection(int itemId, string collectionName, int? serviceId);
         bool ImportCollectionAllowed(int serviceId);
         ResultObject SendMessage(RdsMessageRecipient[] recipients, string text, int itemId, int rdsCollectionId, string userName);
         List<RdsMessage> GetRdsMessagesByCollectionId(int rdsCollectionId);
@@ -165,7 +164,7 @@ namespace TalleRex.EnterpriseServer.Code.RemoteDesktopServices
             string sortColumn, int startRow, int maximumRows, ChocoPackageStatus? status);
 
         void UpdateChocoPackages(int[] packageIds, ChocoPackageStatus status);
-        System.Threading.Tasks.Task UpdateRDSLocalAdmins(int collectionId);
+        global::System.Threading.Tasks.Task UpdateRDSLocalAdmins(int collectionId);
         List<OrganizationUser> GetRdsCollectionLocalAdminsPages(int collectionId, string filterColumn, 
             string filterValue, string sortColumn, int startRow, int maximumRows);
         
@@ -186,7 +185,7 @@ namespace TalleRex.EnterpriseServer.Code.RemoteDesktopServices
         /// This accepts the list type returned by GenerateRdsCollectionLocalAdminsReport, so the
         /// two calls chain. The result is an in-memory stream.
         /// </summary>
-        System.IO.MemoryStream GeneratRdsCollectionLocalAdminsReportExcelData(List<RDSUsersReport> users);
+        global::System.IO.MemoryStream GeneratRdsCollectionLocalAdminsReportExcelData(List<RDSUsersReport> users);
         
         /// <summary>
         /// Collection creation is split into steps. This step returns an int, the prepare step

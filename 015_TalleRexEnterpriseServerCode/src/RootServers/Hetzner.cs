@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
-using TalleRex.Providers.Base.RootServers;
 
 namespace TalleRex.EnterpriseServer.Code.RootServers
 {

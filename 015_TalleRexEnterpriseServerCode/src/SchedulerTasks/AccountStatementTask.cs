@@ -2,7 +2,6 @@ using System.Net.Mail;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.Configuration;
 using TalleRex.Base.Common;
-using TalleRex.Core.Client;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Code.Common;

@@ -71,7 +71,7 @@ public class AssignO365LicenseTask : SchedulerTask
 		_dataProvider = dataProvider;
 	}
 
-	public override async System.Threading.Tasks.Task DoWorkAsync()
+	public override async global::System.Threading.Tasks.Task DoWorkAsync()
 	{
 		// The method does all its work synchronously; this await only satisfies the async
 		// signature.

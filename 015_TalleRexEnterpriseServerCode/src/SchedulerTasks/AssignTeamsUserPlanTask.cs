@@ -32,7 +32,7 @@ public class AssignTeamsUserPlanTask : SchedulerTask
 		_packageController = packageController;
 	}
 
-	public override async System.Threading.Tasks.Task DoWorkAsync()
+	public override async global::System.Threading.Tasks.Task DoWorkAsync()
 	{
 		await System.Threading.Tasks.Task.CompletedTask;
 		try

@@ -23,7 +23,7 @@ public class AzureAdvisorRecommendationsTask : SchedulerTask
 		_azureAdvisorController = azureAdvisorController;
 	}
 
-	public override async System.Threading.Tasks.Task DoWorkAsync()
+	public override async global::System.Threading.Tasks.Task DoWorkAsync()
 	{
 		await System.Threading.Tasks.Task.CompletedTask;
 		string adminMailTo = string.Empty;

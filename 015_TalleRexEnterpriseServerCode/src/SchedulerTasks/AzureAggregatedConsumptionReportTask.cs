@@ -64,7 +64,7 @@ public class AzureAggregatedConsumptionReportTask : SchedulerTask
 		_reportBlobService = reportBlobService;
 	}
 
-	public override async System.Threading.Tasks.Task DoWorkAsync()
+	public override async global::System.Threading.Tasks.Task DoWorkAsync()
 	{
 		BackgroundTask task = _taskManager.TopTask;
 		byte[] reportData = Array.Empty<byte>();
@@ -112,7 +112,7 @@ public class AzureAggregatedConsumptionReportTask : SchedulerTask
 		}
 	}
 
-	private async System.Threading.Tasks.Task SendMailNotificationAsync(byte[] reportData, int userForNotificationId, int itemId, int billingYearFrom, int billingMonthFrom, int billingYearTo, int billingMonthTo)
+	private async global::System.Threading.Tasks.Task SendMailNotificationAsync(byte[] reportData, int userForNotificationId, int itemId, int billingYearFrom, int billingMonthFrom, int billingYearTo, int billingMonthTo)
 	{
 		UserInfoInternal user = _userController.Value.GetUserInternally(userForNotificationId);
 		bool isHtml = user.HtmlMail;

@@ -16,7 +16,6 @@ using TalleRex.EnterpriseServer.Code.Extensions;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.Scheduling;
-using TalleRex.EnterpriseServer.Code.Stubs;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;

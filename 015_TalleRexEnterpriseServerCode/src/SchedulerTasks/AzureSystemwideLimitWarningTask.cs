@@ -103,7 +103,7 @@ public class AzureSystemwideLimitWarningTask : SchedulerTask
 		_taskManager.Write("End AzureSystemwideLimitWarningTask");
 	}
 
-	protected System.Collections.Generic.List<ConsumedReport> GenerateReports(int azureBillingPeriodStartDay,
+	protected global::System.Collections.Generic.List<ConsumedReport> GenerateReports(int azureBillingPeriodStartDay,
 		UserInfo user,
 		int packageId,
 		int customerItemId)

@@ -23,7 +23,6 @@ using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
-using TalleRex.EnterpriseServer.Code.ConnectWise.Api.Exceptions;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.DomainRegistrar;
 using TalleRex.EnterpriseServer.Code.HostedSolution;

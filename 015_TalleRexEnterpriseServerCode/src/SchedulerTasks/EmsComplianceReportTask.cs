@@ -1199,7 +1199,7 @@ public class EmsComplianceReportTask : SchedulerTask
     }
 
     private async Task SendNotificationGroupMessage(int scheduleId, string from, string cc, string subject, string body,
-        System.Net.Mail.MailPriority priority, bool isHtml,
+        global::System.Net.Mail.MailPriority priority, bool isHtml,
         List<Attachment> attachments, string aipLabelId, string manualEmails = null)
     {
         try

@@ -47,7 +47,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 			_microsoftOnlineServicesController = microsoftOnlineServicesController;
 		}
 
-		public override async System.Threading.Tasks.Task DoWorkAsync()
+		public override async global::System.Threading.Tasks.Task DoWorkAsync()
 		{
 			await System.Threading.Tasks.Task.CompletedTask;
 			// Captured before the try so the finally block and the mail template lookup have it

@@ -72,7 +72,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
             _connectWiseController = connectWiseController;
         }
 
-        public override async System.Threading.Tasks.Task DoWorkAsync()
+        public override async global::System.Threading.Tasks.Task DoWorkAsync()
         {
             _taskManager.Write("Start M365BackupProtectionMonitorTask");
 

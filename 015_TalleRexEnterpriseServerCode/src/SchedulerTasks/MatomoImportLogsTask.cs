@@ -3,7 +3,6 @@ using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.EnterpriseServer.Code.Tasks;
-using TalleRex.Providers.Base.Statistics;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

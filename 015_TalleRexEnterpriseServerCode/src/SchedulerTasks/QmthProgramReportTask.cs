@@ -26,29 +26,29 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
     public class QmthProgramReportTask : SchedulerTask
     {
         private const string ReportName = "QmthProgramReport.xlsx";
-        private readonly Base.Defer.Defer<IMailHelper> _mailHelper;
-        private readonly Base.Defer.Defer<IMicrosoftOnlineServicesController> _microsoftOnlineServicesController;
-        private readonly Base.Defer.Defer<IOffice365LicensesController> _office365LicensesController;
-        private readonly Base.Defer.Defer<IOrganizationController> _organizationController;
-        private readonly Base.Defer.Defer<IPackageController> _packageController;
-        private readonly Base.Defer.Defer<IRemoteDesktopServicesController> _remoteDesktopServicesController;
-        private readonly Base.Defer.Defer<IReportBlobService> _reportBlobService;
-        private readonly Base.Defer.Defer<IReportsManager> _reportsManager;
+        private readonly TalleRex.Base.Defer.Defer<IMailHelper> _mailHelper;
+        private readonly TalleRex.Base.Defer.Defer<IMicrosoftOnlineServicesController> _microsoftOnlineServicesController;
+        private readonly TalleRex.Base.Defer.Defer<IOffice365LicensesController> _office365LicensesController;
+        private readonly TalleRex.Base.Defer.Defer<IOrganizationController> _organizationController;
+        private readonly TalleRex.Base.Defer.Defer<IPackageController> _packageController;
+        private readonly TalleRex.Base.Defer.Defer<IRemoteDesktopServicesController> _remoteDesktopServicesController;
+        private readonly TalleRex.Base.Defer.Defer<IReportBlobService> _reportBlobService;
+        private readonly TalleRex.Base.Defer.Defer<IReportsManager> _reportsManager;
         private readonly SecurityContext _securityContext;
         private readonly ITaskManager _taskManager;
-        private readonly Base.Defer.Defer<IUserController> _userController;
+        private readonly TalleRex.Base.Defer.Defer<IUserController> _userController;
 
         public QmthProgramReportTask(SecurityContext securityContext,
-            Base.Defer.Defer<IOrganizationController> organizationController,
-            Base.Defer.Defer<IMailHelper> mailHelper,
-            Base.Defer.Defer<IMicrosoftOnlineServicesController> microsoftOnlineServicesController,
-            Base.Defer.Defer<IUserController> userController,
+            TalleRex.Base.Defer.Defer<IOrganizationController> organizationController,
+            TalleRex.Base.Defer.Defer<IMailHelper> mailHelper,
+            TalleRex.Base.Defer.Defer<IMicrosoftOnlineServicesController> microsoftOnlineServicesController,
+            TalleRex.Base.Defer.Defer<IUserController> userController,
             ITaskManager taskManager,
-            Base.Defer.Defer<IReportsManager> reportsManager,
-            Base.Defer.Defer<IRemoteDesktopServicesController> remoteDesktopServicesController,
-            Base.Defer.Defer<IPackageController> packageController,
-            Base.Defer.Defer<IOffice365LicensesController> office365LicensesController,
-            Base.Defer.Defer<IReportBlobService> reportBlobService)
+            TalleRex.Base.Defer.Defer<IReportsManager> reportsManager,
+            TalleRex.Base.Defer.Defer<IRemoteDesktopServicesController> remoteDesktopServicesController,
+            TalleRex.Base.Defer.Defer<IPackageController> packageController,
+            TalleRex.Base.Defer.Defer<IOffice365LicensesController> office365LicensesController,
+            TalleRex.Base.Defer.Defer<IReportBlobService> reportBlobService)
         {
             _office365LicensesController = office365LicensesController;
             _mailHelper = mailHelper;

@@ -21,24 +21,24 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
     /// </summary>
     public class RDSLocalAdminsReportTask : SchedulerTaskWithAttachment
     {
-        private readonly Base.Defer.Defer<IMailHelper> _mailHelper;
-        private readonly Base.Defer.Defer<IOrganizationController> _organizationController;
-        private readonly Base.Defer.Defer<IPackageController> _packageController;
-        private readonly Base.Defer.Defer<IRemoteDesktopServicesController> _remoteDesktopServicesController;
-        private readonly Base.Defer.Defer<IReportBlobService> _reportBlobService;
+        private readonly TalleRex.Base.Defer.Defer<IMailHelper> _mailHelper;
+        private readonly TalleRex.Base.Defer.Defer<IOrganizationController> _organizationController;
+        private readonly TalleRex.Base.Defer.Defer<IPackageController> _packageController;
+        private readonly TalleRex.Base.Defer.Defer<IRemoteDesktopServicesController> _remoteDesktopServicesController;
+        private readonly TalleRex.Base.Defer.Defer<IReportBlobService> _reportBlobService;
         private readonly ITaskManager _taskManager;
-        private readonly Base.Defer.Defer<IUserController> _userController;
+        private readonly TalleRex.Base.Defer.Defer<IUserController> _userController;
 
         private readonly string EMAIL = "EMAIL";
         private readonly string SUBJECT = "SUBJECT";
 
         public RDSLocalAdminsReportTask(ITaskManager taskManager,
-            Base.Defer.Defer<IRemoteDesktopServicesController> remoteDesktopServicesController,
-            Base.Defer.Defer<IUserController> userController,
-            Base.Defer.Defer<IMailHelper> mailHelper,
-            Base.Defer.Defer<IPackageController> packageController,
-            Base.Defer.Defer<IOrganizationController> organizationController,
-            Base.Defer.Defer<IReportBlobService> reportBlobService)
+            TalleRex.Base.Defer.Defer<IRemoteDesktopServicesController> remoteDesktopServicesController,
+            TalleRex.Base.Defer.Defer<IUserController> userController,
+            TalleRex.Base.Defer.Defer<IMailHelper> mailHelper,
+            TalleRex.Base.Defer.Defer<IPackageController> packageController,
+            TalleRex.Base.Defer.Defer<IOrganizationController> organizationController,
+            TalleRex.Base.Defer.Defer<IReportBlobService> reportBlobService)
         {
             _mailHelper = mailHelper;
             _userController = userController;

@@ -14,11 +14,11 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
     public class ReapplyGlobalSpamFilteringTask : SchedulerTask
     {
         private readonly ITaskManager _taskManager;
-        private readonly Base.Defer.Defer<IReapplyGlobalSpamFilteringTaskLogic> _logic;
+        private readonly TalleRex.Base.Defer.Defer<IReapplyGlobalSpamFilteringTaskLogic> _logic;
         private readonly IDataProvider _dataProvider;
 
         public ReapplyGlobalSpamFilteringTask(ITaskManager taskManager,
-            Base.Defer.Defer<IReapplyGlobalSpamFilteringTaskLogic> logic,
+            TalleRex.Base.Defer.Defer<IReapplyGlobalSpamFilteringTaskLogic> logic,
             IDataProvider dataProvider)
         {
             _taskManager = taskManager;

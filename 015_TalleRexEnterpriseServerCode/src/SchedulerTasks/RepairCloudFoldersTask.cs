@@ -18,7 +18,6 @@ using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders;
 using TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces;
-using TalleRex.EnterpriseServer.Code.MailTemplate.Comparers;
 using TalleRex.EnterpriseServer.Code.MailTemplate.Extensions;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.SharePointOnline;

@@ -19,7 +19,6 @@ using TalleRex.EnterpriseServer.Code.Reports;
 using TalleRex.EnterpriseServer.Code.SchedulerTasks.Helpers;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.UltiPro;
-using TalleRex.EnterpriseServer.Code.UltiPro.Models;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;

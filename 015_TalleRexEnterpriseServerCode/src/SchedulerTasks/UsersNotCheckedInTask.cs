@@ -7,7 +7,6 @@ using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base.Bot;
 using TalleRex.EnterpriseServer.Base.MailTemplate;
 using TalleRex.EnterpriseServer.Base.MailTemplate.Models;
-using TalleRex.EnterpriseServer.Base.Messaging;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Bot;

@@ -213,7 +213,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
         }
 
         private void SendReport(UserInfo user, string email, string from, string subject, string body,
-            string cc, MailPriority priority, bool isHtml, string aipLabelId, System.Collections.Generic.List<Attachment> attachments)
+            string cc, MailPriority priority, bool isHtml, string aipLabelId, global::System.Collections.Generic.List<Attachment> attachments)
         {
             _taskManager.WriteParameter("from", from);
             _taskManager.WriteParameter("email", email);
@@ -246,7 +246,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
             string body,
             MailPriority priority,
             bool isHtml,
-            System.Collections.Generic.List<Attachment> attachments,
+            global::System.Collections.Generic.List<Attachment> attachments,
             string aipLabelId,
             string manualEmails = null)
         {

@@ -20,7 +20,6 @@ using Microsoft.ApplicationInsights.DataContracts;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using TalleRex.Base.Upgrade;
 
 namespace TalleRex.EnterpriseServer.Code.Scheduling;
 

@@ -1,6 +1,5 @@
 using Microsoft.Extensions.Configuration;
 using TalleRex.EnterpriseServer.Base;
-using TalleRex.EnterpriseServer.Base.Management;
 using System;
 
 namespace TalleRex.EnterpriseServer.Code.Scheduling;

@@ -11,6 +11,7 @@ using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Base.Utilities;
 using System.Security.Cryptography;
+using SecurityContext = TalleRex.EnterpriseServer.Code.Common.SecurityContext;
 
 namespace TalleRex.EnterpriseServer.Code.ScreenConnectHelper;
 

@@ -197,7 +197,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 			return _exchangeServerController.Value.GenerateExcelReportGeneral("IP Addresses", headerRow, rows.ToArray(), columnsWidth);
 		}
 
-		private System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.IPAddressInfo> GetIPAddressesReportData(int serverId, bool systemIPAddressesOnly)
+		private global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.IPAddressInfo> GetIPAddressesReportData(int serverId, bool systemIPAddressesOnly)
 		{
 			System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.IPAddressInfo> systemIPs = new();
 			try
@@ -256,20 +256,20 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 
 		#region Locations IP Addresses Report
 
-		public System.Collections.Generic.List<LocationsIPAddressesReportItem> GetLocationsIPAddressesSchedulerTaskReportData(int organizationId, bool includeAllIPAddresses)
+		public global::System.Collections.Generic.List<LocationsIPAddressesReportItem> GetLocationsIPAddressesSchedulerTaskReportData(int organizationId, bool includeAllIPAddresses)
 		{
 			bool geolocationApiEnabled = _serverController.Value.CheckIfIpGeolocationAPIEnabled();
 
 			return GetLocationsIPAddressesSchedulerTaskReportData(organizationId, geolocationApiEnabled, includeAllIPAddresses);
 		}
 
-		public byte[] GenerateLocationsIPAddressesShedulerTaskReportExcel(System.Collections.Generic.List<LocationsIPAddressesReportItem> reportData)
+		public byte[] GenerateLocationsIPAddressesShedulerTaskReportExcel(global::System.Collections.Generic.List<LocationsIPAddressesReportItem> reportData)
 		{
 			bool geolocationApiEnabled = _serverController.Value.CheckIfIpGeolocationAPIEnabled();
 			return GenerateLocationsIPAddressesReportExcelGeneral(reportData, geolocationApiEnabled, true);
 		}
 
-		public System.Collections.Generic.List<LocationsIPAddressesReportItem> GetLocationsIPAddressesSchedulerTaskReportData(int organizationId, bool geolocationApiEnabled, bool includeAllIPAddresses)
+		public global::System.Collections.Generic.List<LocationsIPAddressesReportItem> GetLocationsIPAddressesSchedulerTaskReportData(int organizationId, bool geolocationApiEnabled, bool includeAllIPAddresses)
 		{
 			var reportData = new System.Collections.Generic.List<LocationsIPAddressesReportItem>();
 
@@ -310,7 +310,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 			return reportData;
 		}
 
-		public System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.LocationsIPAddressesDeviceInfo> GetDevicesReportItemInfo(int orgId, bool includeNotAssociatedDeviceIps = true)
+		public global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.LocationsIPAddressesDeviceInfo> GetDevicesReportItemInfo(int orgId, bool includeNotAssociatedDeviceIps = true)
 		{
 			System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.LocationsIPAddressesDeviceInfo> result = new System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.LocationsIPAddressesDeviceInfo>();
 
@@ -396,7 +396,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 			return result;
 		}
 
-		public System.Collections.Generic.List<LocationsIPAddressesReportItem> GetLocationsIPAddressesReportItemsForOrganization(TalleRex.Providers.Base.HostedSolution.Organization org, bool geolocationApiEnabled, bool includeAllIPAddresses = false, string customerUsename = "")
+		public global::System.Collections.Generic.List<LocationsIPAddressesReportItem> GetLocationsIPAddressesReportItemsForOrganization(TalleRex.Providers.Base.HostedSolution.Organization org, bool geolocationApiEnabled, bool includeAllIPAddresses = false, string customerUsename = "")
 		{
 			_taskManager.Write($"Start for Organization ID: '{org.Id}'. Organization Name: '{org.Name}'");
 			var reportData = new System.Collections.Generic.List<LocationsIPAddressesReportItem>();
@@ -532,7 +532,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 			return value;
 		}
 
-		private byte[] GenerateLocationsIPAddressesReportExcelGeneral(System.Collections.Generic.List<LocationsIPAddressesReportItem> reportData, bool geolocationApiEnabled, bool includeCustomerColumns = false)
+		private byte[] GenerateLocationsIPAddressesReportExcelGeneral(global::System.Collections.Generic.List<LocationsIPAddressesReportItem> reportData, bool geolocationApiEnabled, bool includeCustomerColumns = false)
 		{
 			bool addedEmptyRow = false;
 
@@ -714,7 +714,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 			}
 		}
 
-		private System.Collections.Generic.List<string> RefreshDevicesGeolocationData(int orgId, int numberOfDaysBetweenIpGeolocationDataRefresh)
+		private global::System.Collections.Generic.List<string> RefreshDevicesGeolocationData(int orgId, int numberOfDaysBetweenIpGeolocationDataRefresh)
 		{
 			System.Collections.Generic.List<string> refreshedIPsList = new System.Collections.Generic.List<string>();
 
@@ -772,7 +772,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 			return refreshedIPsList;
 		}
 
-		private void RefreshOtherIpsGeolocationData(TalleRex.Providers.Base.HostedSolution.Organization org, int numberOfDaysBetweenIpGeolocationDataRefresh, System.Collections.Generic.List<string> refreshedIPsList = null)
+		private void RefreshOtherIpsGeolocationData(TalleRex.Providers.Base.HostedSolution.Organization org, int numberOfDaysBetweenIpGeolocationDataRefresh, global::System.Collections.Generic.List<string> refreshedIPsList = null)
 		{
 			try
 			{
@@ -827,7 +827,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 			}
 		}
 
-		public void CleanupUnallocatedIps(int orgId, int daysToKeepUnallocatedIPs, System.Collections.Generic.ISet<string> associatedExternalIPs = null)
+		public void CleanupUnallocatedIps(int orgId, int daysToKeepUnallocatedIPs, global::System.Collections.Generic.ISet<string> associatedExternalIPs = null)
 		{
 			_taskManager.Write($"Start cleanup unallocated IPs. Org ID: '{orgId}'. Days to keep: '{daysToKeepUnallocatedIPs}'.");
 
@@ -938,7 +938,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 		// Returns null only when the org has no devices at all (so the caller can distinguish "nothing to
 		// evaluate" from "everything is orphaned"). Otherwise returns the set of external IPs that
 		// non-deleted devices report.
-		private System.Collections.Generic.ISet<string> GetLiveDeviceExternalIPs(int orgId)
+		private global::System.Collections.Generic.ISet<string> GetLiveDeviceExternalIPs(int orgId)
 		{
 			TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceInfo[] devices = _windowsAgentController.Value.GetDevicesPaged(orgId, "", "", "", 0, int.MaxValue).Items;
 			if (devices.Length == 0)

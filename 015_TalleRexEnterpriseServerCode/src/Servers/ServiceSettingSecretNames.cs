@@ -89,7 +89,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
         /// Settings as offered to unprivileged callers: secret values are blanked and a companion key
         /// ([name] + ".useexisting") tells whether a value is stored. Incoming companion keys are dropped.
         /// </summary>
-        public static TalleRex.Providers.Base.Common.KeyValue[] Mask(System.Collections.Generic.IEnumerable<TalleRex.Providers.Base.Common.KeyValue> settings)
+        public static TalleRex.Providers.Base.Common.KeyValue[] Mask(global::System.Collections.Generic.IEnumerable<TalleRex.Providers.Base.Common.KeyValue> settings)
         {
             var masked = new System.Collections.Generic.List<TalleRex.Providers.Base.Common.KeyValue>();
             // A null sequence yields an empty array.
@@ -149,7 +149,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
         /// True when a secret is kept while a non-secret connection setting of the same credential
         /// group differs from its stored value, so the kept secret would be paired with another target.
         /// </summary>
-        public static bool KeepsSecretOfAnotherTarget(System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, string>> settings, System.Collections.Generic.IReadOnlyCollection<string> kept, System.Func<string, string> stored)
+        public static bool KeepsSecretOfAnotherTarget(global::System.Collections.Generic.IEnumerable<global::System.Collections.Generic.KeyValuePair<string, string>> settings, global::System.Collections.Generic.IReadOnlyCollection<string> kept, System.Func<string, string> stored)
         {
             // With nothing kept, no secret can be paired with another target.
             if (kept == null || kept.Count == 0)
@@ -166,7 +166,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
         /// true while the secret's own value is empty, or the SecretMask mask as the value. For
         /// repeated names the last value wins.
         /// </summary>
-        public static System.Collections.Generic.HashSet<string> KeptSecretNames(System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, string>> settings)
+        public static global::System.Collections.Generic.HashSet<string> KeptSecretNames(global::System.Collections.Generic.IEnumerable<global::System.Collections.Generic.KeyValuePair<string, string>> settings)
         {
             // The list is materialized because it is enumerated twice.
             var list = settings.ToList();

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using TalleRex.EnterpriseServer.Base.SharePoint;
 using TalleRex.EnterpriseServer.Base.Servers;
-using TalleRex.Providers.Base.Messages;
 using TalleRex.Providers.Base.SharePoint;
 
 namespace TalleRex.EnterpriseServer.Code.SharePoint;

@@ -1,7 +1,4 @@
 using Microsoft.EntityFrameworkCore;
-using TalleRex.Base.SharedServices.Attributes;
-using TalleRex.EnterpriseServer.Base.Implementation;
-using TalleRex.EnterpriseServer.Base.Model;
 using TalleRex.EnterpriseServer.Base.SkillsetDefinitions;
 using TalleRex.EnterpriseServer.Code.Data;
 

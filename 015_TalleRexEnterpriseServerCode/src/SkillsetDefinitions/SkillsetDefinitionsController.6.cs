@@ -1,22 +1,18 @@
 using System;
-using TalleRex.EnterpriseServer.Base.Enums;
 using TalleRex.Base.Logging;
 using TalleRex.Core.Server.Client;
 using System.Xml.Serialization;
-using TalleRex.EnterpriseServer.Base.SearchAndPaging;
 using TalleRex.EnterpriseServer.Base.SkillsetDefinitions;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Documentation.Documents;
-using TalleRex.EnterpriseServer.Code.SearchAndPaging.Linq;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.Base.Access;
 using TalleRex.Base.Defer;
-using TalleRex.Base.Files;
 using TalleRex.Base.Serialization;
 using Microsoft.EntityFrameworkCore;
 

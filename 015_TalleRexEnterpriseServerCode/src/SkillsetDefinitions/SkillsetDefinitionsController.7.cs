@@ -1,7 +1,6 @@
 using Microsoft.EntityFrameworkCore;
 using TalleRex.Base;
 using TalleRex.EnterpriseServer.Base.ConnectWise;
-using TalleRex.EnterpriseServer.Base.Settings;
 using TalleRex.EnterpriseServer.Base.SkillsetDefinitions;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;

@@ -6,7 +6,6 @@ using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.StatisticsServers;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.Providers.Base.Common;
-using TalleRex.Providers.Base.Statistics;
 
 namespace TalleRex.EnterpriseServer.Code.StatisticsServers;
 

@@ -17,7 +17,6 @@ using TalleRex.Base.Configuration;
 using TalleRex.Base.Defer;
 using TalleRex.Base.Extensions;
 using TalleRex.Base.OS;
-using TalleRex.Base.Upgrade;
 using TalleRex.Base.Utilities;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.Common;

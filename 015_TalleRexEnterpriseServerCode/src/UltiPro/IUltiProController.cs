@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using TalleRex.Providers.Base.HostedSolution;
-using TalleRex.EnterpriseServer.Code.UltiPro.Models;
 
 namespace TalleRex.EnterpriseServer.Code.UltiPro;
 

@@ -1,4 +1,3 @@
-using TalleRex.EnterpriseServer.Code.Users.Models;
 
 namespace TalleRex.EnterpriseServer.Code.Users;
 

@@ -103,7 +103,7 @@ namespace TalleRex.EnterpriseServer.Code.Users
         /// <summary>
         /// Builds a user from a data reader; the caller owns the reader and its position.
         /// </summary>
-        UserInfoInternal GetUser(System.Data.IDataReader reader);
+        UserInfoInternal GetUser(global::System.Data.IDataReader reader);
         List<UserInfo> GetUserAllParentsInternal(int userId);
         List<TinyUser> GetUserParents(int userId);
         /// <summary>
@@ -117,19 +117,19 @@ namespace TalleRex.EnterpriseServer.Code.Users
         /// startRow and maximumRows page the result; the recursive variant below takes the same
         /// arguments.
         /// </summary>
-        System.Data.DataSet GetUsersPaged(int userId, string filterColumn, string filterValue, int statusId, int roleId, string sortColumn, int startRow, int maximumRows);
-        System.Data.DataSet GetUsersPagedRecursive(int userId, string filterColumn, string filterValue, int statusId, int roleId, string sortColumn, int startRow, int maximumRows);
-        System.Data.DataSet GetUsersSummary(int userId);
-        System.Data.DataSet GetCurrentEffectiveUsersSummary();
-        System.Data.DataSet GetUserDomainsPaged(int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows);
+        global::System.Data.DataSet GetUsersPaged(int userId, string filterColumn, string filterValue, int statusId, int roleId, string sortColumn, int startRow, int maximumRows);
+        global::System.Data.DataSet GetUsersPagedRecursive(int userId, string filterColumn, string filterValue, int statusId, int roleId, string sortColumn, int startRow, int maximumRows);
+        global::System.Data.DataSet GetUsersSummary(int userId);
+        global::System.Data.DataSet GetCurrentEffectiveUsersSummary();
+        global::System.Data.DataSet GetUserDomainsPaged(int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows);
         List<UserInfo> GetUserPeers(int userId);
         UserPeerLocationsInfo GetUserPeerLocations(int userId);
-        System.Data.DataSet GetRawUserPeers(int userId);
+        global::System.Data.DataSet GetRawUserPeers(int userId);
         /// <summary>
         /// Same optional flags as GetUsers, but returns a raw DataSet keyed by ownerId.
         /// </summary>
-        System.Data.DataSet GetRawUsers(int ownerId, bool recursive, bool includePeers = false, bool includeChildCustomers = false);
-        System.Data.DataSet GetResellers();
+        global::System.Data.DataSet GetRawUsers(int ownerId, bool recursive, bool includePeers = false, bool includeChildCustomers = false);
+        global::System.Data.DataSet GetResellers();
         /// <summary>
         /// sendLetter decides whether the account letter is sent. isSelfCreatedUser defaults to
         /// false and baseApproveUrl to null; the approval URL is only supplied for self-created

@@ -1,12 +1,10 @@
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Common;
-using TalleRex.EnterpriseServer.Base.Entities;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Tasks;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.AzureIoT;
-using TalleRex.Providers.Base.Whitelabel;
 using System;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent
@@ -22,15 +20,15 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
         /// <summary>
         /// Desired properties are pushed to the device twin as a list of property entries.
         /// </summary>
-        void UpdateDesiredProperies(int deviceId, System.Collections.Generic.List<TwinProperty> desiredProperties);
-        System.Threading.Tasks.Task Unmap(int deviceId);
+        void UpdateDesiredProperies(int deviceId, global::System.Collections.Generic.List<TwinProperty> desiredProperties);
+        global::System.Threading.Tasks.Task Unmap(int deviceId);
 
-        System.Threading.Tasks.Task Remap(int deviceId);
+        global::System.Threading.Tasks.Task Remap(int deviceId);
 
         /// <summary>
         /// Nullable result, so callers must handle a missing uptime value.
         /// </summary>
-        System.Threading.Tasks.Task<TimeSpan?> GetUpTime(int deviceId);
+        global::System.Threading.Tasks.Task<TimeSpan?> GetUpTime(int deviceId);
 
         /// <summary>
         /// throwOnError defaults to true; pass false to get the bool result instead of an

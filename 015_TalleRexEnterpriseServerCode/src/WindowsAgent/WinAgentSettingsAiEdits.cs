@@ -1,6 +1,5 @@
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
-using TalleRex.Providers.Base.Wsus;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

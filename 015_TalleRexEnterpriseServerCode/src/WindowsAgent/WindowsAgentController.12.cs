@@ -1,4 +1,3 @@
-using TalleRex.Base.Common.Helpers;
 using System;
 using System.Data;
 using System.Linq;
@@ -10,15 +9,10 @@ using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Commands;
 
-using TalleRex.EnterpriseServer.Code.Messages;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.ScreenConnect;
-using TalleRex.EnterpriseServer.Code.AgentLog;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
-using TalleRex.EnterpriseServer.Code.Defer;
-using TalleRex.EnterpriseServer.Code.MDM;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
-using TalleRex.EnterpriseServer.Code.Otp;
 using TalleRex.EnterpriseServer.Code.WindowsAgent.Services;
 using Newtonsoft.Json;
 using Task = System.Threading.Tasks.Task;

@@ -4,14 +4,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Microsoft.EntityFrameworkCore;
-using TalleRex.Base.Base;
 using TalleRex.Base.Defer;
-using TalleRex.Base.Tools;
-using TalleRex.Base.Tools.Mail;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.Acronis;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.Commail;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.VeeamO365;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
@@ -20,12 +15,9 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Mapper;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.Tasks;
-using TalleRex.Providers.Base.Servers;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 
 using TalleRex.Providers.Base;
-using TalleRex.Providers.Base.Commail;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.ConnectWiseAutomate;
 
 using SchedulerController = TalleRex.EnterpriseServer.Code.Scheduling.SchedulerController;
 

@@ -5,18 +5,15 @@ using System.Data;
 using System.Linq;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Base;
-using TalleRex.EnterpriseServer.Base.Exceptions;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.SystemProcessor;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using System.IO;
 using System.IO.Compression;
 using System.Net.Mail;
-using TalleRex.EnterpriseServer.Base.HelpDesk;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.VeeamO365;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent

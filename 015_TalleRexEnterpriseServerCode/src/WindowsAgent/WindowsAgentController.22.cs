@@ -24,7 +24,6 @@ using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.WindowsAgent.DeviceHealth;
 using TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics;
-using TalleRex.EnterpriseServer.Code.WindowsAgent.Stamping;
 using Newtonsoft.Json;
 using Microsoft.Extensions.Caching.Memory;
 

@@ -1,6 +1,5 @@
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Commands.LocalUser;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.Commands.LocalUser.Payload;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Infos;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;

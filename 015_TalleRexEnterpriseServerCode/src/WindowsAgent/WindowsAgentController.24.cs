@@ -1,12 +1,9 @@
 using Microsoft.EntityFrameworkCore;
 using TalleRex.Base.Common;
 using TalleRex.Base.Defer;
-using TalleRex.Base.ScpLog;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Common;
-using TalleRex.EnterpriseServer.Base.Licenses;
 using TalleRex.EnterpriseServer.Base.Packages;
-using TalleRex.EnterpriseServer.Base.ServiceLevels;
 using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Infos;

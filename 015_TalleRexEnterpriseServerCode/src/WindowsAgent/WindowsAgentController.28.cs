@@ -8,7 +8,6 @@ using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Commands;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.Heartbeats;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.VeeamO365;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Extensions;
@@ -18,23 +17,13 @@ using Microsoft.Extensions.Configuration;
 using TalleRex.Base;
 using TalleRex.Base.Defer;
 using TalleRex.Base.Extensions;
-using TalleRex.EnterpriseServer.Base.ClientManager;
-using TalleRex.EnterpriseServer.Base.ControlPanel;
-using TalleRex.EnterpriseServer.Base.IoTHub;
-using TalleRex.EnterpriseServer.Base.OrgManager;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.OpenAI;
-using TalleRex.EnterpriseServer.Code.OrgManager;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.Tasks;
-using TalleRex.EnterpriseServer.Code.WindowsAgent.Data;
-using TalleRex.EnterpriseServer.Code.WindowsAgent.Jobs;
-using TalleRex.SecurityAudit.Shared;
-using TalleRex.Async;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent {
 public partial class WindowsAgentController : IWindowsAgentController {

@@ -12,7 +12,6 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
 using TalleRex.EnterpriseServer.Code.Mapper;
 using TalleRex.EnterpriseServer.Code.Tasks;
-using TalleRex.EnterpriseServer.Code.Tasks.Tasks.AllDevicesMetricsByOrg;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using Polly;
 using System;
@@ -26,7 +25,6 @@ using System.Threading.Tasks;
 using TalleRex.Base;
 using TalleRex.Base.Defer;
 using TalleRex.Base.Security;
-using TalleRex.Processes;
 using TalleRex.Base.MvcWebApi;
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 {

@@ -2,22 +2,14 @@ using System;
 using System.Linq;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.EDR;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Infos;
-using TalleRex.EnterpriseServer.Code.Backup;
-using TalleRex.EnterpriseServer.Code.CodeLib;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.DtoEntities;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Tasks;
-using TalleRex.EnterpriseServer.Code.Template;
 using TalleRex.EnterpriseServer.Code.Users;
-using TalleRex.Providers.Protection;
 using TalleRex.EnterpriseServer.Code.WindowsAgent;
-using TalleRex.EnterpriseServer.Code.WindowsAgent.Settings;
-using TalleRex.EnterpriseServer.Code.WindowsAgent.Server;
-using TalleRex.EnterpriseServer.Code.WindowsAgent.Telemetry;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 {

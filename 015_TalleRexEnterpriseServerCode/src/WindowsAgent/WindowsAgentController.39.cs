@@ -6,8 +6,6 @@ using System;
 using System.Linq;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
-using TalleRex.Providers.Base.Tokens;
-using TalleRex.EnterpriseServer.Base.Helpers.WindowsDevices;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 {

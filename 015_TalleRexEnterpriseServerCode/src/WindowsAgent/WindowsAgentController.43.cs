@@ -1,4 +1,3 @@
-using TalleRex.EnterpriseServer.Base.AgentCentral;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
-using TalleRex.EnterpriseServer.Code.WindowsAgent.Interfaces;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using Newtonsoft.Json;
 

@@ -17,7 +17,6 @@ using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Helpers;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
-using TalleRex.EnterpriseServer.Code.SystemLibrary.Diagnostics;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using Polly;

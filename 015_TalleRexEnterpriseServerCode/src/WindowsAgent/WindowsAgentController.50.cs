@@ -1,13 +1,10 @@
 using Microsoft.EntityFrameworkCore;
-using TalleRex.EnterpriseServer.Base.AntiSpam;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Helpers;
 using TalleRex.EnterpriseServer.Code.Mapper;
-using TalleRex.EnterpriseServer.Code.SysAdminService.CronExpressionDescriptor;
 using TalleRex.EnterpriseServer.Code.Utils;
-using TalleRex.Providers.Base.AntiSpam;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;

@@ -12,15 +12,11 @@ using TalleRex.Base.Extensions;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.AccessPolicy;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Infos;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.LocalWindowsAccounts;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.VeeamO365;
-using TalleRex.EnterpriseServer.Code.WindowsAgent.Accessors;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.WindowsAgent.Resolvers;
 using TalleRex.EnterpriseServer.Code.Helpers;
 using Newtonsoft.Json;
 

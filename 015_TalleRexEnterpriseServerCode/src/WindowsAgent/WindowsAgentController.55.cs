@@ -1,12 +1,6 @@
-using TalleRex.EnterpriseServer.Base.Enums;
-using TalleRex.EnterpriseServer.Base.Filters;
-using TalleRex.EnterpriseServer.Base.Param;
-using TalleRex.EnterpriseServer.Base.Param.Files;
-using TalleRex.EnterpriseServer.Base.Replies;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Infos;
-using TalleRex.EnterpriseServer.Code.ApplicableParam;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using Newtonsoft.Json;

@@ -2,7 +2,6 @@ using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
-using TalleRex.EnterpriseServer.Code.CoreService;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers;

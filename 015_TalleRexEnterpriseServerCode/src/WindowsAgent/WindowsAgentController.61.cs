@@ -1,7 +1,6 @@
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
-using TalleRex.EnterpriseServer.Code.Interfaces;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using Newtonsoft.Json;
 

@@ -1,7 +1,5 @@
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.AgentInfo;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.AuditLog;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Code.WindowsAgent.Services;
@@ -9,8 +7,6 @@ using Microsoft.EntityFrameworkCore;
 using NodaTime;
 using System.Collections.Concurrent;
 using System.Text.Json;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.macOS;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.Linux;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 {

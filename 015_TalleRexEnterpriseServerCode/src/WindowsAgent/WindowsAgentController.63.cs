@@ -3,8 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
-using TalleRex.EnterpriseServer.Base.LogReviewers;
-using TalleRex.EnterpriseServer.Base.IntuneComplianceProfiles;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Tasks;

@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
-using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
@@ -11,9 +10,6 @@ using TalleRex.EnterpriseServer.Base.Common;
 using Microsoft.EntityFrameworkCore;
 using NodaTime;
 using Microsoft.Extensions.Caching.Memory;
-using TalleRex.EnterpriseServer.Code.ActionCenter;
-using TalleRex.EnterpriseServer.Code.AuthorizationManager;
-using TalleRex.EnterpriseServer.Code.WindowsAgent.WindowsSpecialStatusCommand;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent;
 

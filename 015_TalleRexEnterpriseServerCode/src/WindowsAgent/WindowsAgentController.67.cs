@@ -2,15 +2,10 @@ using System.Data;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.Core.Server.Client.Services;
 using TalleRex.EnterpriseServer.Base;
-using TalleRex.EnterpriseServer.Base.AzureBlob;
-using TalleRex.EnterpriseServer.Base.Sentinel;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.ScriptSource;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Helpers;
-using TalleRex.Web.Models.Support.Response;
-using TalleRex.WindowsAgentClient.Helpers;
 using Newtonsoft.Json;
 using System.IO.Compression;
 

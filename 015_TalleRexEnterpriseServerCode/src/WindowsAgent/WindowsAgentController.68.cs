@@ -1,15 +1,12 @@
 using Microsoft.EntityFrameworkCore;
-using TalleRex.EnterpriseServer.Base.Api;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Infos;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Mapper;
 using TalleRex.EnterpriseServer.Code.WindowsAgent;
-using TalleRex.EnterpriseServer.Service;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using System.Diagnostics;
 using static TalleRex.EnterpriseServer.Code.Data.Entity.Entities.NotificationDefinitionEntity;
-using static TalleRex.EnterpriseServer.Code.WindowsAgent.Constants;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent;
 

@@ -1,5 +1,4 @@
 using TalleRex.Base;
-using TalleRex.Base.Services.Intune;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;

@@ -10,7 +10,6 @@ using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.WindowsAgent;
 using TalleRex.EnterpriseServer.Code.WindowsAgent.Services;
-using TalleRex.Providers.Base.Wsus;
 
 using Microsoft.EntityFrameworkCore;
 

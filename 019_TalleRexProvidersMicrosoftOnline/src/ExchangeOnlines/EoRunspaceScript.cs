@@ -1,4 +1,3 @@
-using TalleRex.Providers.Common.Runspace.Commands;
 
 namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
-using TalleRex.Providers.Common.Runspace.Commands;
 using TalleRex.Providers.ExchangeOnlineServices;
 using System.Management.Automation;
 using TalleRex.Providers.Common;

@@ -1,6 +1,5 @@
 using System;
 using TalleRex.Providers.ExchangeOnlineServices;
-using TalleRex.Providers.Common.Runspace.Commands;
 
 namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
 {

@@ -7,7 +7,6 @@ using System.Management.Automation.Runspaces;
 using System.Runtime.CompilerServices;
 using TalleRex.Core;
 using TalleRex.Providers.Common;
-using TalleRex.Providers.Common.Runspace.Commands;
 using TalleRex.Providers.ExchangeOnlineServices;
 using Aspose.Email.Mapi;
 

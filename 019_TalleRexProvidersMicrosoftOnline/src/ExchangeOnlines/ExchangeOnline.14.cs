@@ -4,11 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Management.Automation;
 using Microsoft.Azure.ActiveDirectory.GraphClient;
-using TalleRex.Providers.Common.Runspace;
-using TalleRex.Providers.Common.Runspace.Commands;
+using TalleRex.Providers.Base.Common.Runspace;
 using TalleRex.Providers.ExchangeOnlineServices;
-using TalleRex.Providers.MicrosoftOnline.CredentialServices;
-using TalleRex.Providers.MicrosoftOnline.MailboxServices;
 
 namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
 {

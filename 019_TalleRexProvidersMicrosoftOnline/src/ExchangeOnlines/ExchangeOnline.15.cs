@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using TalleRex.Core;
 using TalleRex.Providers.Common;
-using TalleRex.Providers.Common.Runspace.Commands;
 using TalleRex.Providers.ExchangeOnlineServices;
-using TalleRex.Providers.ExchangeOnlineServices.DistributionGroups;
+using TalleRex.Providers.Base.ExchangeOnlineServices.DistributionGroups;
 using TalleRex.Providers.MicrosoftOnline.ExchangeOnlines.RunspacesHelpers.Includers;
 
 

@@ -1,8 +1,6 @@
-using TalleRex.Providers.Common.Runspace;
-using TalleRex.Providers.Common.Runspace.Commands;
+using TalleRex.Providers.Base.Common.Runspace;
 using TalleRex.Providers.ExchangeOnlineServices;
 using TalleRex.Providers.MicrosoftOnline.ExchangeOnlines.RunspacesHelpers;
-using TalleRex.Providers.MicrosoftOnline.ExchangeOnlines.RunspacesHelpers.Actions;
 using TalleRex.Providers.MicrosoftOnline.ExchangeOnlines.RunspacesHelpers.Includers;
 using System;
 using System.Linq;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Management.Automation;
 using TalleRex.Extensions;
-using TalleRex.Logging;
 using TalleRex.Providers.ExchangeOnlineServices;
 
 namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines

@@ -4,11 +4,9 @@ using System.Linq;
 using System.Management.Automation;
 using System.Text.RegularExpressions;
 using TalleRex.Extensions;
-using TalleRex.Providers.Common.Enums;
-using TalleRex.Providers.Common.Runspace.Commands;
+using TalleRex.Providers.Base.Common.Enums;
 using TalleRex.Providers.ExchangeOnlineServices;
-using TalleRex.Providers.ExchangeOnlineServices.DistributionGroups;
-using TalleRex.Providers.ExchangeOnlineServices.Mailboxes;
+using TalleRex.Providers.Base.ExchangeOnlineServices.DistributionGroups;
 
 namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
 {

@@ -5,7 +5,6 @@ using System.Management.Automation;
 using System.Text.RegularExpressions;
 using TalleRex.Extensions;
 using TalleRex.Providers.Common;
-using TalleRex.Providers.Common.Runspace.Commands;
 using TalleRex.Providers.ExchangeOnlineServices;
 using TalleRex.Providers.ExchangeOnlineServices.Contacts;
 using TalleRex.Providers.ExchangeOnlineServices.Enums;

@@ -4,18 +4,12 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
     using System.Linq;
 
     using TalleRex.Providers.Common;
-    using TalleRex.Providers.Common.Runspace.Actions.Includers;
-    using TalleRex.Providers.Common.Runspace.Commands;
+    using TalleRex.Providers.Base.Common.Runspace.Actions.Includers;
     using TalleRex.Providers.ExchangeOnlineServices;
     using TalleRex.Providers.ExchangeOnlineServices.Contacts;
     using TalleRex.Providers.ExchangeOnlineServices.Enums;
-    using TalleRex.Providers.ExchangeOnlineServices.Retentions;
+    using TalleRex.Providers.Base.ExchangeOnlineServices.Retentions;
     using TalleRex.Providers.MicrosoftOnline.ExchangeOnlines.RunspacesHelpers.Includers;
-    using TalleRex.Providers.Object;
-    using TalleRex.Providers.Runspace.Commands;
-    using TalleRex.Providers.Runspace.Extensions;
-    using TalleRex.Providers.Runspace.Scripts;
-    using TalleRex.Providers.Utils;
 
     public abstract partial class ExchangeOnline
     {

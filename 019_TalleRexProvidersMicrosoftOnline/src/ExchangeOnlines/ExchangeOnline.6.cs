@@ -2,14 +2,13 @@ using System.Collections.Generic;
 using System.Linq;
 using TalleRex.Extensions;
 using TalleRex.Providers.Common;
-using TalleRex.Providers.Common.Runspace.Commands;
 using TalleRex.Providers.ExchangeOnlineServices;
-using TalleRex.Providers.ExchangeOnlineServices.Journaling;
-using TalleRex.Providers.ExchangeOnlineServices.Retentions;
+using TalleRex.Providers.Base.ExchangeOnlineServices.Journaling;
+using TalleRex.Providers.Base.ExchangeOnlineServices.Retentions;
 using TalleRex.Providers.HostedSolution;
-using TalleRex.Providers.Exceptions;
+using TalleRex.Providers.Base.Exceptions;
 using TalleRex.Providers.MicrosoftOnline.ExchangeOnlines.RunspacesHelpers.Includers;
-using ExchangeOnlineAccount = TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineAccount;
+using ExchangeOnlineAccount = TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineAccount;
 
 namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
 {

@@ -6,20 +6,11 @@ using System.Management.Automation.Runspaces;
 using System.Security;
 using System.Text;
 using Aspose.Email.Mapi;
-using TalleRex.Providers.ActiveDirectoryServices;
-using TalleRex.Providers.ActiveDirectoryServices.Users;
 using TalleRex.Providers.Base;
 using TalleRex.Providers.Common;
-using TalleRex.Providers.Common.Linq.Selector;
-using TalleRex.Providers.Common.Resources;
-using TalleRex.Providers.Common.Runspace;
-using TalleRex.Providers.Common.Runspace.Commands;
+using TalleRex.Providers.Base.Common.Runspace;
 using TalleRex.Providers.ExchangeOnlineServices;
-using TalleRex.Providers.ExchangeOnlineServices.DistributionGroups;
-using TalleRex.Providers.ExchangeOnlineServices.MailboxFolder;
-using TalleRex.Providers.ExchangeOnlineServices.Resources;
-using TalleRex.Providers.ExchangeOnlineServices.RetentionPolicy;
-using TalleRex.Providers.Common.References;
+using TalleRex.Providers.Base.ExchangeOnlineServices.DistributionGroups;
 
 
 

@@ -1,14 +1,7 @@
 using TalleRex.Providers.Common;
-using TalleRex.Providers.Common.Helpers;
-using TalleRex.Providers.Common.Runspace;
-using TalleRex.Providers.Common.Runspace.Commands;
+using TalleRex.Providers.Base.Common.Runspace;
 using TalleRex.Providers.ExchangeOnlineServices;
-using TalleRex.Providers.ExchangeOnlineServices.ActiveSync;
-using TalleRex.Providers.ExchangeOnlineServices.Mailbox;
-using TalleRex.Providers.ExchangeOnlineServices.Security;
-using TalleRex.Providers.ExchangeOnlineServices.ServiceAccount;
 using TalleRex.Providers.MicrosoftOnline.ExchangeOnlines;
-using TalleRex.Providers.MicrosoftOnline.Security;
 using System;
 using System.Linq;
 using System.Management.Automation;

@@ -3,17 +3,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TalleRex.Providers.Common;
-using TalleRex.Providers.Common.Runspace.Commands;
 using System.Management.Automation.Runspaces;
 using Aspose.Email.Mapi;
 using TalleRex.Providers.ExchangeOnlineServices;
 using System.Management.Automation;
 using TalleRex.Extensions;
 using Microsoft.Azure.ActiveDirectory.GraphClient;
-using TalleRex.Providers.o365.Api.O365Api;
-using TalleRex.Providers.o365.Api.O365Api.Data;
 using TalleRex.Providers.o365.Api;
-using ExchangeOnlineEmailAddress = TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineEmailAddress;
+using ExchangeOnlineEmailAddress = TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineEmailAddress;
 
 namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
 {

@@ -1,9 +1,7 @@
 namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
 {
     using TalleRex.Extensions;
-    using TalleRex.Providers.Common.Runspace.Commands;
     using TalleRex.Providers.ExchangeOnlineServices;
-    using TalleRex.Providers.MicrosoftOnline.Api;
     using TalleRex.Providers.MicrosoftOnline.ExchangeOnlines.RunspacesHelpers;
     using System;
     using System.Collections.Generic;
@@ -65,11 +63,6 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
         public T GetFieldValue<T>(PSObject item, string fieldName)
         {
             return (T)Convert.ChangeType(this.GetPSObjectProperty(item, fieldName), typeof(T));
-        }
-
-        private static string EscapeSingleQuoted(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
 
         private ExchangeOnlineCredentials GetExchangeOnlineCredentials(ExchangeOnlineCredentials credentials)

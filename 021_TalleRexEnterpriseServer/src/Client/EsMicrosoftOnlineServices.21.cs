@@ -11,7 +11,7 @@ namespace TalleRex.EnterpriseServer.Client {
     /// it carries, so callers never see a failed ApiResponse. Each blocking method and its Async
     /// twin post the same route and body, so a change to one must be mirrored in the other.
     /// </summary>
-    public class esMicrosoftOnlineServices : ServiceProxy {
+    public partial class esMicrosoftOnlineServices : ServiceProxy {
 
         /// <summary>
         /// Posts itemId and accountId as a two-field object whose property names become the body's

@@ -20,7 +20,7 @@ namespace TalleRex.EnterpriseServer.Client
 
 
 	// esBotService
-	public partial class esBotService: Base.BaseProxy.Base.ServiceProxy
+	public partial class esBotService: TalleRex.Base.BaseProxy.Base.ServiceProxy
 	{
 
 		/// <summary>

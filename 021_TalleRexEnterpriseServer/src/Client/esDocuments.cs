@@ -5,7 +5,6 @@ using TalleRex.Base.BaseProxy.Helpers;
 using System.Threading.Tasks;
 namespace TalleRex.EnterpriseServer.Client {
     using System;
-    using TalleRex.Base.BaseProxy.Base.Attributes;
     using TalleRex.Base.BaseProxy.Base;
     using TalleRex.Base.BaseProxy.Base.Models;
     

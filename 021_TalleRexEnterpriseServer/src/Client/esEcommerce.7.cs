@@ -1,9 +1,6 @@
 using System;
-using TalleRex.EnterpriseServer.Base.Api;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Azure;
-using TalleRex.EnterpriseServer.Base.Supremo;
-using TalleRex.EnterpriseServer.Base.GlobalDNS;
 using System.Net.Mail;
 using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.Ecommerce;

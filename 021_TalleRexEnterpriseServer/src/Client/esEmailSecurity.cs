@@ -1,15 +1,9 @@
 using System;
 using System.Threading.Tasks;
 using TalleRex.Base.BaseProxy.Base;
-using TalleRex.Base.BaseProxy.Base.Interfaces;
 using TalleRex.Base.BaseProxy.Base.Models;
-using TalleRex.Base.BaseProxy.Client.DTO;
-using TalleRex.Base.BaseProxy.Client.Interfaces;
-using TalleRex.Base.BaseProxy.Enums;
-using TalleRex.Base.BaseProxy.Helpers.Exceptions;
 using TalleRex.Base.BaseProxy.Helpers;
 using TalleRex.EnterpriseServer.Base.EmailSecurity;
-using TalleRex.Base.BaseProxy.Base.DTO;
 using TalleRex.Providers.Base.EmailSecurity;
 
 namespace TalleRex.EnterpriseServer.Client

@@ -6,7 +6,7 @@ using TalleRex.Providers.Base.ExchangeOnlineServices;
 
 namespace TalleRex.EnterpriseServer.Client;
 
-public partial class esExchangeOnline : Base.BaseProxy.Base.ServiceProxy
+public partial class esExchangeOnline : TalleRex.Base.BaseProxy.Base.ServiceProxy
 {
     #region Global Transport Rule Templates
 

@@ -1,10 +1,5 @@
 using TalleRex.Base.BaseProxy.Base.Models;
-using TalleRex.EnterpriseServer.Base.BaseProxy;
-using TalleRex.EnterpriseServer.Base.BaseProxy.Entities;
-using TalleRex.EnterpriseServer.Base.BaseProxy.Exchange;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
-using TalleRex.Providers.Base.Exchange.EmailFeatures;
-using TalleRex.EnterpriseServer.Base.BaseProxy.SkypeForBusiness;
 using System;
 using System.Threading.Tasks;
 

@@ -7,12 +7,10 @@ using System;
 using System.Threading.Tasks;
 
 using TalleRex.Base.BaseProxy.Base.Models;
-using TalleRex.Base.BaseProxy.Base.Exceptions;
 using TalleRex.Base.BaseProxy.Base;
 using TalleRex.EnterpriseServer.Base.Tasks;
 using TalleRex.Providers.Base;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
-using TalleRex.EnterpriseServer.Base.ExchangeOnline;
 
 #endregion
 

@@ -15,7 +15,7 @@ namespace TalleRex.EnterpriseServer.Client
     /// path with the same body; change both together or the two forms will call different server
     /// actions.
     /// </summary>
-    public class esMicrosoftOnlineServices : ServiceProxy
+    public partial class esMicrosoftOnlineServices : ServiceProxy
     {
         public byte[] GenerateJoinAadProvisioningPackage(int itemId)
         {

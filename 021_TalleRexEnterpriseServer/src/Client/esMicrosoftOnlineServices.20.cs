@@ -13,7 +13,7 @@ namespace TalleRex.EnterpriseServer.Client
     /// method that delegates to its async twin. The async twin POSTs the arguments and returns the
     /// response data, or throws when the response is not a success.
     /// </summary>
-    public class esMicrosoftOnlineServices : TalleRex.Base.BaseProxy.Base.ServiceProxy
+    public partial class esMicrosoftOnlineServices : TalleRex.Base.BaseProxy.Base.ServiceProxy
     {
         public IList<O365DomainDependencyInfo> GetO365DomainDependencies(int itemId, int domainId)
         {

@@ -1,8 +1,6 @@
 using System.Threading.Tasks;
 using TalleRex.Base.BaseProxy.Base;
-using TalleRex.Base.BaseProxy.Extensions;
 using TalleRex.Base.BaseProxy.Base.Models;
-using TalleRex.Base.BaseProxy.Setup;
 using TalleRex.Base.BaseProxy.Helpers;
 using TalleRex.EnterpriseServer.Base.Intune;
 

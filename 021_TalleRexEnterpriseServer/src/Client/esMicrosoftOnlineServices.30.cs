@@ -19,7 +19,7 @@ namespace TalleRex.EnterpriseServer.Client
     /// must keep the same route string and the same body shape, or the two will reach different
     /// server actions.
     /// </summary>
-    public class esMicrosoftOnlineServices : ServiceProxy
+    public partial class esMicrosoftOnlineServices : ServiceProxy
     {
         /// <summary>
         /// Only an async form exists for this endpoint. An empty anonymous object is posted because

@@ -12,7 +12,7 @@ namespace TalleRex.EnterpriseServer.Client;
 /// exception, so callers never get a failed response object back. On success the response data is
 /// returned unchanged.
 /// </summary>
-public class esMicrosoftOnlineServices : ServiceProxy
+public partial class esMicrosoftOnlineServices : ServiceProxy
 {
     /// <summary>
     /// Blocking counterpart of GetTeamsUserGeneralSettingsAsync. RunSync holds the calling thread

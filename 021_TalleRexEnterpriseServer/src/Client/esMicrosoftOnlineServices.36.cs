@@ -15,7 +15,7 @@ namespace TalleRex.EnterpriseServer.Client;
 /// server route, but changing the route string does. Each blocking method runs its asynchronous
 /// twin synchronously.
 /// </summary>
-public class esMicrosoftOnlineServices : ServiceProxy
+public partial class esMicrosoftOnlineServices : ServiceProxy
 {
     
     public bool CheckGetUserAuthenticatorMethod(int orgItemId, int accountId)

@@ -14,7 +14,7 @@ namespace TalleRex.EnterpriseServer.Client
     /// an awaitable form that share that path and the same payload. A change to one form's path or
     /// payload shape must be made in the other too, or the two will reach different endpoints.
     /// </summary>
-    public class esMicrosoftOnlineServices : ServiceProxy
+    public partial class esMicrosoftOnlineServices : ServiceProxy
     {
         public BackupReportNotificationSettings GetBackupNotificationSettings(int userId) {
             // RunSync blocks the calling thread until the request completes. Prefer the Async

@@ -15,7 +15,7 @@ namespace TalleRex.EnterpriseServer.Client
 	/// changing a payload, change both members of the pair, or the sync and async callers will send
 	/// different requests.
 	/// </summary>
-	public class esMicrosoftOnlineServices: TalleRex.Base.BaseProxy.Base.ServiceProxy
+	public partial class esMicrosoftOnlineServices: TalleRex.Base.BaseProxy.Base.ServiceProxy
 	{
 		#region Azure Costs
 		/// <summary>

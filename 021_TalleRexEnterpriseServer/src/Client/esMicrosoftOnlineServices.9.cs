@@ -18,7 +18,7 @@ namespace TalleRex.EnterpriseServer.Client;
 /// method and an Async twin that post the same body to the same route, so a route or argument
 /// change must be made in both or the two will reach different server actions.
 /// </summary>
-public class esMicrosoftOnlineServices : ServiceProxy
+public partial class esMicrosoftOnlineServices : ServiceProxy
 {
     #region  Methods
 

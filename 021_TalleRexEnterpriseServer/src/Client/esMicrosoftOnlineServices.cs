@@ -12,7 +12,7 @@ namespace TalleRex.EnterpriseServer.Client
     /// nameof. Renaming the class or a blocking method changes the URL it calls. Each method then
     /// has to be renamed on the server too.
     /// </summary>
-    public class esMicrosoftOnlineServices : ServiceProxy
+    public partial class esMicrosoftOnlineServices : ServiceProxy
     {
         /// <summary>
         /// The item id is posted as a bare value, not wrapped in an object. The server has to bind

@@ -1,6 +1,5 @@
 using TalleRex.Base.BaseProxy.Base;
 using TalleRex.Base.BaseProxy.Base.Models;
-using TalleRex.Base.BaseProxy.Base.Security;
 using TalleRex.Base.BaseProxy.Helpers;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.PasswordFilter;

@@ -7,14 +7,7 @@ using TalleRex.Base.BaseProxy.Base;
 
 
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
-using TalleRex.EnterpriseServer.Base.PackagesItems;
-using TalleRex.EnterpriseServer.Base.Replication;
-using TalleRex.EnterpriseServer.Base.Replication.Enums;
-using TalleRex.EnterpriseServer.Base.DomainLookup;
-using TalleRex.EnterpriseServer.Base.Cryptography;
-using TalleRex.EnterpriseServer.Base.Handlers;
 using TalleRex.EnterpriseServer.Base.RDS;
-using TalleRex.EnterpriseServer.Base.RDS.V2016;
 using TalleRex.EnterpriseServer.Base.Documentation.Passwords;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Documentation.Tags;

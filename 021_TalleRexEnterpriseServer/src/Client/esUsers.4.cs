@@ -1,15 +1,7 @@
 using System;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
-using TalleRex.EnterpriseServer.Base.HostedSolution.CRM;
-using TalleRex.EnterpriseServer.Base.SupportService;
-using TalleRex.Base.ServiceProvider.DataTypes;
 using TalleRex.Base.BaseProxy.Base;
-using TalleRex.Base.ServiceProvider;
-using TalleRex.Base.ServiceProvider.DataTypes.FileSystemItem;
-using TalleRex.EnterpriseServer.Base.DataTypes.ParentRelation;
 using TalleRex.Base.BaseProxy.Base.Models;
-using TalleRex.EnterpriseServer.Base.HostedSolution.Exchange;
-using TalleRex.Base.ServiceProvider.DataTypes.Miscellaneous;
 using TalleRex.Base.BaseProxy.Helpers;
 
 namespace TalleRex.EnterpriseServer.Client

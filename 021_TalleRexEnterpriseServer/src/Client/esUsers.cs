@@ -12,7 +12,7 @@ namespace TalleRex.EnterpriseServer.Client
     /// failed call. When adding or renaming an operation, change both forms together, or the two
     /// will drift onto different routes or payloads.
     /// </summary>
-    public class esUsers : ServiceProxy
+    public partial class esUsers : ServiceProxy
     {
     /// <summary>
 /// Performs HasAccessToUser operation (Synchronous)

@@ -1,8 +1,6 @@
 using TalleRex.Base.BaseProxy.Base.Models;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.ComplianceBaselines;
-using TalleRex.Providers.Base.Api.Web.Xml.Beans;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 

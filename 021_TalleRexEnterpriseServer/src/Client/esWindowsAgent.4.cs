@@ -14,7 +14,7 @@ namespace TalleRex.EnterpriseServer.Client
     /// change must be made in both. Every method throws the exception built by the response when
     /// IsSuccess is false, so callers never get a partial result.
     /// </summary>
-    public class esWindowsAgent : ServiceProxy
+    public partial class esWindowsAgent : ServiceProxy
     {
         #region Get
         /// <summary>

@@ -15,7 +15,7 @@ namespace TalleRex.EnterpriseServer.Client
     /// body shape has to be made in both. Any unsuccessful response is rethrown as the exception it
     /// carries, so callers never see a failed response object, only an exception or the data.
     /// </summary>
-    public class esWindowsAgent : ServiceProxy
+    public partial class esWindowsAgent : ServiceProxy
     {
         /// <summary>
         /// The id array is posted as the whole request body rather than wrapped in a named object,

@@ -73,6 +73,6 @@ namespace TalleRex.Core.Web
         /// Public field holding the raw provider settings that the settings properties above are
         /// built from.
         /// </summary>
-        public ServiceProviderSettingsSoapHeader settings = new ServiceProviderSettingsSoapHeader();
+        public ServiceProviderSettingsSoapHeader settings = ServiceProviderSettingsHeader.Current ?? new ServiceProviderSettingsSoapHeader();
     }
 }

@@ -1,4 +1,3 @@
-using TalleRex.Desktop.Agent.Common.Service.Agent;
 using System;
 
 namespace TalleRex.Desktop.Agent.Common.Service.CommandRunners

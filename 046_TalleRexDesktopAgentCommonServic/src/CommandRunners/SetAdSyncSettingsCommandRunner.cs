@@ -1,3 +1,4 @@
+using TalleRex.Desktop.Agent.Common.Model;
 using TalleRex.Desktop.Agent.Common.Service.Model;
 using TalleRex.Desktop.Agent.Common.Service.Services;
 using TalleRex.Desktop.Agent.Common.Service.Services.AdSync;

@@ -10,10 +10,9 @@ namespace TalleRex.Desktop.Agent.Common.Service.CommandRunners {
             // The second argument picks AC (true) or battery (false) power.
             PowerManagementService.Inst.SetSleepTimeout(cmd.SleepTimeout, true);
             PowerManagementService.Inst.SetSleepTimeout(cmd.SleepTimeoutDCPower, false);
-            // Display timeouts go through the same sleep-timeout call, again for AC and then
-            // battery.
-            PowerManagementService.Inst.SetSleepTimeout(cmd.DisplayTimeout, true);
-            PowerManagementService.Inst.SetSleepTimeout(cmd.DisplayTimeoutDCPower, false);
+            // Display timeouts, again for AC and then battery.
+            PowerManagementService.Inst.SetDisplayTimeout(cmd.DisplayTimeout, true);
+            PowerManagementService.Inst.SetDisplayTimeout(cmd.DisplayTimeoutDCPower, false);
         }
 
         public bool IsLongRunning => false;

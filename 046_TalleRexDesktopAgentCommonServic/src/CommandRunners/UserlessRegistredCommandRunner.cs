@@ -1,6 +1,7 @@
 using TalleRex.Desktop.Agent.Common.Model;
 using TalleRex.Desktop.Agent.Common.Service.Setting;
 using TalleRex.Desktop.Agent.Common.Services;
+using TalleRex.Desktop.Agent.Common.Service.Services;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Commands;
 
 namespace TalleRex.Desktop.Agent.Common.Service.CommandRunners

@@ -1,4 +1,3 @@
-using TalleRex.Desktop.Agent.Common.Service.Agent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Commands;
 using NLog;
 

@@ -27,8 +27,8 @@ namespace TalleRex.Desktop.Agent.Common.Service.Model
     using EnterpriseServer.Base.WindowsAgent.Infos;
     using EnterpriseServer.Base.WindowsAgent;
     using EnterpriseServer.Base.WindowsAgent.Base;
-    using EnterpriseServer.Base.WindowsAgent.AUS;
     using Setting;
+    using DeviceSettings = Setting.DeviceSettings;
 
     /// <summary>
     /// Collects the full device inventory in its constructor. Building an instance runs WMI,

@@ -1,5 +1,4 @@
 using System.Management;
-using static TalleRex.Desktop.Agent.Common.Win32Helper;
 
 namespace TalleRex.Desktop.Agent.Common.Service.Model
 {

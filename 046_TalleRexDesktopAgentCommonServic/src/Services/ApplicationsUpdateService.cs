@@ -10,7 +10,6 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
     using System.Globalization;
     using System.Collections.Generic;
     using Branding;
-    using Model.Base;
     using Microsoft.Win32;
     using Newtonsoft.Json;
     using System.Management;

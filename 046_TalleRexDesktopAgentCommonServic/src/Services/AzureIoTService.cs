@@ -5,7 +5,6 @@ using System.ServiceProcess;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using CredentialManagement;
 using Microsoft.Azure.Devices.Client;
 using Microsoft.Azure.Devices.Shared;
 using TalleRex.Desktop.Agent.Common;
@@ -14,11 +13,10 @@ using TalleRex.Desktop.Agent.Common.Model;
 using TalleRex.Desktop.Agent.Common.Service;
 using TalleRex.Desktop.Agent.Common.Service.Setting;
 using TalleRex.Desktop.Agent.Common.Services;
-using TalleRex.Desktop.Agent.Common.Tray;
-using TalleRex.Desktop.Agent.Common.User;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using Newtonsoft.Json;
+using DeviceSettings = TalleRex.Desktop.Agent.Common.Service.Setting.DeviceSettings;
 
 namespace TalleRex.Desktop.Agent.Common.Service.Services
 {

@@ -8,7 +8,6 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
-using static TalleRex.Desktop.Agent.Common.User.AgentCommon;
 
 namespace TalleRex.Desktop.Agent.Common.Service.Services
 {

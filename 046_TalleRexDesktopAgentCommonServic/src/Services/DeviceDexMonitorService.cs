@@ -9,7 +9,7 @@ using System.Linq;
 using System.Text;
 using System.Xml.Linq;
 
-namespace TalleRex.Desktop.Agent.Common.Service.Services
+namespace TalleRex.Desktop.Agent.Common.Service.Services.Diagnostics
 {
     /// <summary>
     /// Singleton that turns matching Windows event log records into report items, keeps them in a
@@ -30,7 +30,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
         private bool _started;
         private DeviceDexEventRule[] _rules;
         private readonly object _lockObj = new object();
-        private readonly List<EventLogWatcher> _watchers = new List<EventLogWatcher>();
+        private readonly List<IDisposable> _watchers = new List<IDisposable>();
         private readonly string _bufferPath = Path.Combine(Path.GetTempPath(), "TalleRex.Autopilot.DexEvents.buffer");
 
         private DeviceDexMonitorService()
@@ -149,7 +149,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
             {
                 try
                 {
-                    watcher.Enabled = false;
+                    ((EventLogWatcher)watcher).Enabled = false;
                     watcher.Dispose();
                 }
                 catch (Exception ex)
@@ -350,7 +350,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
             {
                 Category = rule.Category,
                 Severity = rule.Severity,
-                Source = DeviceDexEventSource.EventLog,
+                Source = DeviceDexEventSource.WindowsEventLog,
                 EventId = eventId,
                 Level = level,
                 RecordId = record.RecordId,

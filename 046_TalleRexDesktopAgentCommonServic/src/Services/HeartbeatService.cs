@@ -1,7 +1,5 @@
 using TalleRex.Desktop.Agent.Common.Model;
-using TalleRex.Desktop.Agent.Common.Model.Diagnostics;
 using TalleRex.Desktop.Agent.Common.Service.CommandRunners;
-using TalleRex.Desktop.Agent.Common.Service.Exceptions;
 using TalleRex.Desktop.Agent.Common.Service.Model;
 using TalleRex.Desktop.Agent.Common.Service.Services.AdSync;
 using TalleRex.Desktop.Agent.Common.Service.Services.Diagnostics;
@@ -21,6 +19,7 @@ using System.Net;
 using System.Security;
 using System.ServiceProcess;
 using System.Threading;
+using DeviceSettings = TalleRex.Desktop.Agent.Common.Service.Setting.DeviceSettings;
 
 namespace TalleRex.Desktop.Agent.Common.Service.Services
 {

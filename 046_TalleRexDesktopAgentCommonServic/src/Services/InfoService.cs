@@ -1,4 +1,3 @@
-using TalleRex.Desktop.Agent.Common.Service.Exceptions;
 using TalleRex.Desktop.Agent.Common.Service.Model;
 using TalleRex.Desktop.Agent.Common.Service.Services.Intall;
 using TalleRex.Desktop.Agent.Common.Service.Setting;
@@ -9,6 +8,8 @@ using TalleRex.EnterpriseServer.Base.WindowsAgent.Infos;
 using Newtonsoft.Json;
 using System;
 using System.Globalization;
+using DeviceInfo = TalleRex.Desktop.Agent.Common.Service.Model.DeviceInfo;
+using DeviceSettings = TalleRex.Desktop.Agent.Common.Service.Setting.DeviceSettings;
 
 namespace TalleRex.Desktop.Agent.Common.Service.Services
 {

@@ -1,5 +1,4 @@
 using TalleRex.Desktop.Agent.Common.Service.Setting;
-using static TalleRex.Desktop.Agent.Common.Win32Helper;
 
 namespace TalleRex.Desktop.Agent.Common.Service.Services
 {

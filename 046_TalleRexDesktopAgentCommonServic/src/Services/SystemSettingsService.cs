@@ -10,6 +10,8 @@ using TalleRex.EnterpriseServer.Base.WindowsAgent.Commands;
 using Newtonsoft.Json;
 using System;
 using DeviceSettings = TalleRex.Desktop.Agent.Common.Service.Setting.DeviceSettings;
+using AzureAdMigrationStatus = TalleRex.EnterpriseServer.Base.WindowsAgent.AzureAdMigrationStatus;
+using TalleRex.Desktop.Agent.Common.Service.Services.Diagnostics;
 
 namespace TalleRex.Desktop.Agent.Common.Service.Services
 {
@@ -60,17 +62,17 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
 
                 // A null InstallO365 is stored as null, because the null-conditional skips
                 // ToString.
-                Singleton<DeviceSettings>.Inst[DeviceSettingKeys.InstallO365VersionKey] = deviceSettings.InstallO365?.ToString();
+                Singleton<DeviceSettings>.Inst[DeviceSettingKeys.InstallO365] = deviceSettings.InstallO365?.ToString();
 
                 // The tenant-wide status is written before the per-SID loop. A failure later in
                 // this method does not roll it back.
                 MigrationRegistry.SetGlobalStatus(deviceSettings.AzureAdMigrationStatus.ToString());
 
                 // The statuses are compared as strings because the server value and the local
-                // registry values are both stored as text. When the server reports None, the
+                // registry values are both stored as text. When the server reports Disabled, the
                 // tenant-wide migration counts as finished, and all per-SID state below is flushed
                 // and removed.
-                bool serverSaysTenantMigrationDone = deviceSettings.AzureAdMigrationStatus.ToString() == AzureAdMigrationStatus.None.ToString();
+                bool serverSaysTenantMigrationDone = deviceSettings.AzureAdMigrationStatus.ToString() == AzureAdMigrationStatus.Disabled.ToString();
 
                 var migrationSids = MigrationRegistry.GetAllMigrationSids();
                 foreach (var sid in migrationSids)

@@ -11,7 +11,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
 {
     public class VeeamO365HttpClient : IDisposable
     {
-        private Configuration _configuration;
+        private VeeamO365.Client.Configuration _configuration;
         private readonly string url;
         private readonly string login;
         private readonly string pass;
@@ -32,7 +32,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
             OAuthTokenResponse token = authApi.Token("password", login, pass);
             // Replaces the whole configuration; API objects built earlier keep the old token,
             // which is why each property below builds a fresh one.
-            _configuration = new Configuration
+            _configuration = new VeeamO365.Client.Configuration
             {
                 BasePath = url,
                 DefaultHeader = new Dictionary<string, string>

@@ -1,3 +1,4 @@
+using TalleRex.Desktop.Agent.Common.Model;
 using TalleRex.Desktop.Agent.Common.Service.Model;
 using TalleRex.Desktop.Agent.Common.Service.Setting;
 using TalleRex.Desktop.Agent.Common.Services;

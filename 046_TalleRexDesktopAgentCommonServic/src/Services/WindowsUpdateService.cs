@@ -1,7 +1,6 @@
 using Microsoft.Win32;
 using TalleRex.Desktop.Agent.Common.Service.Setting;
 using TalleRex.Desktop.Agent.Common.Services;
-using TalleRex.Desktop.Agent.Common.WUA;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Infos;
 using System;
@@ -254,12 +253,12 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
 
                 // The scheduled day and time are kept only in AutoDownloadAndSchedule mode. In
                 // every other mode, or when no value is given, 0 is written.
-                Singleton<RegistryService>.Inst.SetHklmKey(AutoUpdateRegistryPath, "ScheduledInstallDay", settings.ScheduledInstallDay.HasValue && settings.AuOptions == WindowsUpdateOptions.AutoDownloadAndSchedule ? (int)settings.ScheduledInstallDay.Value : 0, RegistryValueKind.DWord);
-                Singleton<RegistryService>.Inst.SetHklmKey(AutoUpdateRegistryPath, "ScheduledInstallTime", settings.ScheduledInstallTime.HasValue && settings.AuOptions == WindowsUpdateOptions.AutoDownloadAndSchedule ? (int)settings.ScheduledInstallTime.Value : 0, RegistryValueKind.DWord);
+                Singleton<RegistryService>.Inst.SetHklmKey(AutoUpdateRegistryPath, "ScheduledInstallDay", settings.ScheduledInstallDay.HasValue && settings.AuOptions == WindowsUpdateOptions.AutomaticallyDownloadAndInstall ? (int)settings.ScheduledInstallDay.Value : 0, RegistryValueKind.DWord);
+                Singleton<RegistryService>.Inst.SetHklmKey(AutoUpdateRegistryPath, "ScheduledInstallTime", settings.ScheduledInstallTime.HasValue && settings.AuOptions == WindowsUpdateOptions.AutomaticallyDownloadAndInstall ? (int)settings.ScheduledInstallTime.Value : 0, RegistryValueKind.DWord);
 
                 // A given NoAutoRebootWithLoggedOnUsers value is honoured only in
                 // AutoDownloadAndSchedule mode. In every other case 1 is written.
-                Singleton<RegistryService>.Inst.SetHklmKey(AutoUpdateRegistryPath, "NoAutoRebootWithLoggedOnUsers", settings.NoAutoRebootWithLoggedOnUsers.HasValue == true && settings.AuOptions == WindowsUpdateOptions.AutoDownloadAndSchedule ? (settings.NoAutoRebootWithLoggedOnUsers.Value == true ? 1 : 0) : 1, RegistryValueKind.DWord);
+                Singleton<RegistryService>.Inst.SetHklmKey(AutoUpdateRegistryPath, "NoAutoRebootWithLoggedOnUsers", settings.NoAutoRebootWithLoggedOnUsers.HasValue == true && settings.AuOptions == WindowsUpdateOptions.AutomaticallyDownloadAndInstall ? (settings.NoAutoRebootWithLoggedOnUsers.Value == true ? 1 : 0) : 1, RegistryValueKind.DWord);
                 Singleton<RegistryService>.Inst.SetHklmKey(AutoUpdateRegistryPath, "IncludeRecommendedUpdates", (settings.IncludeRecommendedUpdates == true ? 1 : 0), true, RegistryValueKind.DWord);
 
                 this.SetWindowsUpdateSettingsAlwaysAutoRebootAtSheduleTime(settings);
@@ -283,16 +282,16 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
             // without the Windows flag deletes them.
             if (settings.ClassPolicySource != null)
             {
-                if ((settings.ClassPolicySource & WindowsUpdateClassPolicySource.Windows) == WindowsUpdateClassPolicySource.Windows)
+                if ((settings.ClassPolicySource & WindowsUpdateClassPolicySource.Enabled) == WindowsUpdateClassPolicySource.Enabled)
                 {
                     Singleton<RegistryService>.Inst.SetHklmKey(AutoUpdateRegistryPath, "UseUpdateClassPolicySource", 1, RegistryValueKind.DWord);
 
                     // The per-class flags are read only when the Windows flag is set. Each class
                     // gets an explicit 0 or 1.
-                    var feature = (settings.ClassPolicySource & WindowsUpdateClassPolicySource.Feature) == WindowsUpdateClassPolicySource.Feature;
-                    var quality = (settings.ClassPolicySource & WindowsUpdateClassPolicySource.Quality) == WindowsUpdateClassPolicySource.Quality;
-                    var driver = (settings.ClassPolicySource & WindowsUpdateClassPolicySource.Driver) == WindowsUpdateClassPolicySource.Driver;
-                    var other = (settings.ClassPolicySource & WindowsUpdateClassPolicySource.Other) == WindowsUpdateClassPolicySource.Other;
+                    var feature = (settings.ClassPolicySource & WindowsUpdateClassPolicySource.SetPolicyDrivenUpdateSourceForFeatureUpdates) == WindowsUpdateClassPolicySource.SetPolicyDrivenUpdateSourceForFeatureUpdates;
+                    var quality = (settings.ClassPolicySource & WindowsUpdateClassPolicySource.SetPolicyDrivenUpdateSourceForQualityUpdates) == WindowsUpdateClassPolicySource.SetPolicyDrivenUpdateSourceForQualityUpdates;
+                    var driver = (settings.ClassPolicySource & WindowsUpdateClassPolicySource.SetPolicyDrivenUpdateSourceForDriverUpdates) == WindowsUpdateClassPolicySource.SetPolicyDrivenUpdateSourceForDriverUpdates;
+                    var other = (settings.ClassPolicySource & WindowsUpdateClassPolicySource.SetPolicyDrivenUpdateSourceForOtherUpdates) == WindowsUpdateClassPolicySource.SetPolicyDrivenUpdateSourceForOtherUpdates;
 
                     Singleton<RegistryService>.Inst.SetHklmKey(WindowsUpdateRegistryPath, "SetPolicyDrivenUpdateSourceForFeatureUpdates", (feature ? 1 : 0), RegistryValueKind.DWord);
                     Singleton<RegistryService>.Inst.SetHklmKey(WindowsUpdateRegistryPath, "SetPolicyDrivenUpdateSourceForQualityUpdates", (quality ? 1 : 0), RegistryValueKind.DWord);
@@ -1056,9 +1055,9 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
             try
             {
                 Singleton<RegistryService>.Inst.SetHklmKey(WindowsUpdateRegistryPath, "SetAutoRestartRequiredNotificationDismissal", (settings.SetAutoRestartRequiredNotificationDismissal ? 1 : 0), RegistryValueKind.DWord);
-                // NoAdminDismissable is written as 1. Every other value is written as its numeric
+                // Auto is written as 1. Every other value is written as its numeric
                 // enum value.
-                Singleton<RegistryService>.Inst.SetHklmKey(WindowsUpdateRegistryPath, "AutoRestartRequiredNotificationDismissal", (settings.AutoRestartRequiredNotificationDismissal == AutoRestartRequiredNotificationDismissalEnum.NoAdminDismissable ? 1 : (int)settings.AutoRestartRequiredNotificationDismissal), RegistryValueKind.DWord);
+                Singleton<RegistryService>.Inst.SetHklmKey(WindowsUpdateRegistryPath, "AutoRestartRequiredNotificationDismissal", (settings.AutoRestartRequiredNotificationDismissal == AutoRestartRequiredNotificationDismissalEnum.Auto ? 1 : (int)settings.AutoRestartRequiredNotificationDismissal), RegistryValueKind.DWord);
             }
             catch (Exception exception)
             {

@@ -85,6 +85,13 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Base
 
         public string SetupO365Url { get; set; }
 
+        // As in 013's TalleRex.Providers.WinAgent.OrganizationDeviceSettings; the agent (046) reads them.
+        public bool? SetupBelnetia { get; set; }
+
+        public string SetupBelnetiaUrl { get; set; }
+
+        public string SetupBelnetiaKey { get; set; }
+
         public TrustedSite[] TrustedSites { get; set; }
 
         public bool WarrantyInfoEnabled { get; set; }

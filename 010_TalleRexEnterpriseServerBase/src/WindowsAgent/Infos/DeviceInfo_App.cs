@@ -9,6 +9,13 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Infos
     [AutoDataContract]
     public class DeviceInfo_App
     {
+        /// <summary>
+        /// Name of the agent setting (WinAgentSettingsKey.Name) that installs this app, when the agent
+        /// manages it (046 sets it; empty for other apps).
+        /// </summary>
+        [DataMember]
+        public string WinAgentSettingsKey { get; set; }
+
         [DataMember]
         public string Name { get; set; }
 

@@ -8,7 +8,7 @@ using TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics;
 
 namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Infos
 {
-    public class SystemInfo
+    public partial class SystemInfo
     {
         public DeviceInfo_OS OS { get; set; }
         public DeviceInfo_Network Network { get; set; }

@@ -3,7 +3,6 @@ using System.Reflection;
 using System.Web;
 
 using TalleRex.WebPortal.Models;
-using TalleRex.WebPortal.Models.EnterpriseServer;
 using TalleRex.WebPortal.Models.Filters;
 
 namespace TalleRex.WebPortal.Code.PortalModules

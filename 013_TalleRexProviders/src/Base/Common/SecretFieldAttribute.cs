@@ -9,5 +9,14 @@ namespace TalleRex.Providers.Base.Common
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
     public class SecretFieldAttribute : Attribute
     {
+        /// <summary>
+        /// The name of the bool property that asks to keep the stored secret when the incoming one
+        /// is blank: UseExisting followed by the secret's name (Password, UseExistingPassword), as
+        /// the models declare it. 010's SecretFields looks the flag up by this name.
+        /// </summary>
+        public static string UseExistingName(string memberName)
+        {
+            return "UseExisting" + memberName;
+        }
     }
 }

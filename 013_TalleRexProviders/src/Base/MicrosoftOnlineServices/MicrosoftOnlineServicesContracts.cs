@@ -89,9 +89,18 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices
     {
     }
 
+    /// <summary>
+    /// A list of a SharePoint site; 015 keeps the ones whose Type is "DocumentLibrary", and 010's
+    /// SiteListOfSite copies it with its site's URL and title.
+    /// </summary>
     [Serializable]
     public class SiteList
     {
+        public Guid Id { get; set; }
+
+        public string Name { get; set; }
+
+        public string Type { get; set; }
     }
 
     [Serializable]

@@ -29,6 +29,12 @@ namespace TalleRex.Providers.Base.OS
 
         public int StorageSpaceId { get; set; }
 
+        /// <summary>The hosting space of a hosted folder (010's SpaceMigrationFolder copies it).</summary>
+        public int PackageId { get; set; }
+
+        /// <summary>The domain a hosted folder serves (010's SpaceMigrationFolder copies it).</summary>
+        public string Domain { get; set; }
+
         public int FRSMQuotaMB { get; set; }
 
         public QuotaType FsrmQuotaType { get; set; }

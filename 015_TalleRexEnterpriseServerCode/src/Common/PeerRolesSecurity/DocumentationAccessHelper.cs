@@ -1,19 +1,12 @@
 using Microsoft.EntityFrameworkCore;
 using TalleRex.Base.Defer;
 using TalleRex.Core.Server.Client.Extensions;
-using TalleRex.Core.Server.SharedModels.Models;
 using TalleRex.EnterpriseServer.Base;
-using TalleRex.EnterpriseServer.Base.Docs.Models;
-using TalleRex.EnterpriseServer.Base.Documentation.SecureNotesModels;
-using TalleRex.EnterpriseServer.Base.Documentation.Tags.TagModels;
 using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
-using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems.TaggedItemsRepositoryMethodModels;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Data.Linq;
-using TalleRex.EnterpriseServer.Code.UserInterface.OrganizationModuleShared.MangeOrganizationPagesGUIShared;
 using System;
 using System.Linq;
 

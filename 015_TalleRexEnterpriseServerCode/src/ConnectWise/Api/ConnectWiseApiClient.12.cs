@@ -1,5 +1,4 @@
 using TalleRex.Base.Extensions;
-using TalleRex.Base.Utils;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Exceptions;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.CompanyTeamReport;

@@ -5,12 +5,8 @@ using System.Threading.Tasks;
 using ConnectWiseProxy.GeneratedProxy;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Exceptions;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Helpers;
-using TalleRex.EnterpriseServer.Code.ConnectWise.Models.AgreementsReports;
-using TalleRex.EnterpriseServer.Code.ConnectWise.Models.CompanySubTeamReport;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.CompanyTeamReport;
-using TalleRex.EnterpriseServer.Code.ConnectWise.Models.DefaultNotesReport;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.OpportunitiesReport;
-using TalleRex.EnterpriseServer.Code.ConnectWise.Models.StageDetailsReport;
 using TalleRex.EnterpriseServer.Code.Helpers;
 using TalleRex.EnterpriseServer.Code.Tasks;
 

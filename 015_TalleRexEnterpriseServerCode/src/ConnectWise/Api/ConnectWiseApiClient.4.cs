@@ -8,7 +8,6 @@ using TalleRex.Base.Defer;
 using TalleRex.Base.Extensions;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Common;
-using TalleRex.EnterpriseServer.Base.Common.Exceptions;
 using TalleRex.EnterpriseServer.Base.Common.Extensions;
 using TalleRex.EnterpriseServer.Base.ConnectWise;
 using TalleRex.EnterpriseServer.Base.Users;

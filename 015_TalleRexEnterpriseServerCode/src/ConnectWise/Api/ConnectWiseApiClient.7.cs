@@ -2,7 +2,6 @@ using ConnectWiseProxy.GeneratedProxy;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
-using TalleRex.EnterpriseServer.Base.ConnectWise.Api.Exceptions;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Helpers;
 using TalleRex.EnterpriseServer.Code.Helpers;
 using TalleRex.Providers.Base;

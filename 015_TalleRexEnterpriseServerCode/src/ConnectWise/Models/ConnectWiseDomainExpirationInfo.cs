@@ -1,7 +1,6 @@
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.Providers.Base.HostedSolution;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Applications;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Models;
 

@@ -3,8 +3,6 @@ using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Tasks;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.Providers.Base.HostedSolution;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Applications;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Users;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Models;
 

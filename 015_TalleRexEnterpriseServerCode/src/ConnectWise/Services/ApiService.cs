@@ -1,15 +1,9 @@
 using System;
 using System.Web;
-using TalleRex.EnterpriseServer.Code.Agent;
 using TalleRex.EnterpriseServer.Code.Auth;
-using TalleRex.EnterpriseServer.Code.Policies;
 using TalleRex.EnterpriseServer.Code.Tasks;
 
 using TalleRex.EnterpriseServer.Base.Access;
-using TalleRex.EnterpriseServer.Base.AzureCompute;
-using TalleRex.EnterpriseServer.Base.Entities;
-using TalleRex.EnterpriseServer.Base.hMailServer;
-using TalleRex.EnterpriseServer.Base.Microsoft;
 using TalleRex.EnterpriseServer.Base.Scheduler;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.System;
@@ -21,13 +15,13 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services;
 internal class ApiService : Interfaces.IApiService
 {
 	private readonly Interfaces.IConnectWisePolicy _connectWisePolicy;
-	private readonly System.Net.Http.IHttpClientFactory _httpClientFactory;
+	private readonly global::System.Net.Http.IHttpClientFactory _httpClientFactory;
 	private CynedexConnectWiseApi? _client;
 	private string? _clientId;
 
 	public ApiService(
 			TalleRex.Base.Defer.Defer<Interfaces.IConnectWisePolicy> connectWisePolicy,
-			System.Net.Http.IHttpClientFactory httpClientFactory)
+			global::System.Net.Http.IHttpClientFactory httpClientFactory)
 	{
 		ArgumentNullException.ThrowIfNull(connectWisePolicy, nameof(connectWisePolicy));
 		// The deferred policy is resolved here in the constructor, not on first use of the client.

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
-using TalleRex.EnterpriseServer.Code.Policies;
 using TalleRex.EnterpriseServer.Code.Tasks;
 
-using TalleRex.EnterpriseServer.Base.Access;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Db;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services;

@@ -11,7 +11,6 @@ using TalleRex.EnterpriseServer.Code.ConnectWise.Models;
 using TalleRex.EnterpriseServer.Code.Extensions;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
-using TalleRex.EnterpriseServer.Code.ConnectWise.Api.Builders;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services;

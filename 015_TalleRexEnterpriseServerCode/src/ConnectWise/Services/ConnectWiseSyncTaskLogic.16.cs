@@ -1,9 +1,7 @@
 using ConnectWiseProxy.GeneratedProxy;
 using TalleRex.Base.Defer;
-using TalleRex.Base.ExtensionMethods;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.ConnectWise;
-using TalleRex.EnterpriseServer.Base.ConnectWise.PackageSettings;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Extensions;

@@ -1,15 +1,10 @@
-using TalleRex.EnterpriseServer.Base.Aws.Models;
-using TalleRex.EnterpriseServer.Base.Azure.Models;
 using TalleRex.EnterpriseServer.Base.Common.Extensions;
 using TalleRex.EnterpriseServer.Base.ConnectWise;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Base.Servers;
-using TalleRex.EnterpriseServer.Code.Aws.Interfaces;
-using TalleRex.EnterpriseServer.Code.Azure.Interfaces;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models;
-using TalleRex.EnterpriseServer.Code.Servers.Interfaces;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using System;
 using System.Collections.Generic;

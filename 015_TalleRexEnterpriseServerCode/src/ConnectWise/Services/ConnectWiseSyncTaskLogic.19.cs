@@ -4,14 +4,9 @@ using System.Linq;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base.ConnectWise;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
-using TalleRex.EnterpriseServer.Base.ConnectWise.SyncProcess;
-using TalleRex.EnterpriseServer.Base.Microsoft.AzureTableAudit;
-using TalleRex.EnterpriseServer.Base.Microsoft.AzureTableAudit.Models;
-using TalleRex.EnterpriseServer.Base.Providers;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models;
-using TalleRex.EnterpriseServer.Code.ConnectWise.TicketStatusSyncProcess.Comparer;
 using TalleRex.EnterpriseServer.Code.Tasks;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services

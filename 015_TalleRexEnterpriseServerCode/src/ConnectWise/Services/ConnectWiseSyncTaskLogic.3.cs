@@ -1,12 +1,7 @@
-using TalleRex.Base.Conditions;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.ConnectWise;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
-using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.MicrosoftDefender;
-using TalleRex.EnterpriseServer.Base.Providers;
-using TalleRex.EnterpriseServer.Base.Providers.ConnectWise;
-using TalleRex.EnterpriseServer.Base.Providers.ConnectWise.StatusCriteria;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Extensions;
@@ -24,10 +19,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Exchange;
-using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.MicrosoftGraph;
-using TalleRex.Base.Exchange;
 using TalleRex.Base.Extensions;
-using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.MicrosoftThreatProtection;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.MicrosoftThreatProtectionApi;
 using Task = System.Threading.Tasks.Task;
 

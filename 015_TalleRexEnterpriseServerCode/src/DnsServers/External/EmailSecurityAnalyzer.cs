@@ -10,7 +10,7 @@ namespace TalleRex.EnterpriseServer.Code.DnsServers.External
     {
         public string Target { get; init; } = string.Empty;
         public bool IsOrganizationDomain { get; init; }
-        public System.Collections.Generic.IReadOnlyList<LookalikeSignal> Signals { get; init; } = Array.Empty<LookalikeSignal>();
+        public global::System.Collections.Generic.IReadOnlyList<LookalikeSignal> Signals { get; init; } = Array.Empty<LookalikeSignal>();
         /// <summary>
         /// The match scores as its strongest signal, not the sum; no signals gives 0.
         /// </summary>
@@ -25,7 +25,7 @@ namespace TalleRex.EnterpriseServer.Code.DnsServers.External
         /// <summary>
         /// Entries are bare registrable domains in lower case; order carries no meaning.
         /// </summary>
-        public static readonly System.Collections.Generic.IReadOnlyList<string> All = new[]
+        public static readonly global::System.Collections.Generic.IReadOnlyList<string> All = new[]
         {
             "microsoft.com", "microsoftonline.com", "office.com", "office365.com", "outlook.com",
             "live.com", "sharepoint.com", "onedrive.com", "docusign.com", "docusign.net",

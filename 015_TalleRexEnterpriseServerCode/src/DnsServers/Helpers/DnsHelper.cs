@@ -29,7 +29,7 @@ namespace TalleRex.EnterpriseServer.Code.DnsServers.Helpers
         /// Handles only TXT, MX, CNAME and SRV; any other type returns null, not an empty sequence,
         /// which GetRecord handles with the null-conditional operator.
         /// </summary>
-        internal static System.Collections.Generic.IEnumerable<DnsRecord> Parse(DnsMessage message, RecordType recordType)
+        internal static global::System.Collections.Generic.IEnumerable<DnsRecord> Parse(DnsMessage message, RecordType recordType)
         {
             switch (recordType)
             {

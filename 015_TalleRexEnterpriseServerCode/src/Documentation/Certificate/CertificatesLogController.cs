@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using TalleRex.EnterpriseServer.Base.Database;
 using System.Linq;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;

@@ -1,5 +1,4 @@
 using TalleRex.EnterpriseServer.Base.Users;
-using TalleRex.EnterpriseServer.Code.Documentation.Passwords.Configurations;
 using TalleRex.EnterpriseServer.Code.Users;
 
 namespace TalleRex.EnterpriseServer.Code.Documentation.Passwords;

@@ -21,7 +21,6 @@ using TalleRex.EnterpriseServer.Base.MailTemplate;
 using TalleRex.EnterpriseServer.Base.MailTemplate.Models;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.System;
-using TalleRex.EnterpriseServer.Base.Documentation.WindowsFeatures;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Client;
@@ -46,7 +45,6 @@ using TalleRex.Providers.Base.HostedSolution;
 using Azure.Identity;
 using Azure.Security.KeyVault.Secrets;
 using Microsoft.EntityFrameworkCore;
-using TalleRex.EnterpriseServer.Base.Documentation.Notes.Models;
 using NodaTime;
 
 namespace TalleRex.EnterpriseServer.Code.Documentation.Passwords

@@ -7,10 +7,7 @@ using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
-using TalleRex.EnterpriseServer.Code.Common.Threading;
 using TalleRex.EnterpriseServer.Code.Data;
-using TalleRex.EnterpriseServer.Code.Documentation.Common;
-using TalleRex.EnterpriseServer.Code.Footprint;
 using TalleRex.EnterpriseServer.Code.Tasks;
 
 namespace TalleRex.EnterpriseServer.Code.Documentation.Passwords

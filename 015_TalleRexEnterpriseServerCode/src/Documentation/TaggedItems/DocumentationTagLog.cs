@@ -1,11 +1,8 @@
 using TalleRex.Base.Defer;
-using TalleRex.EnterpriseServer.Base.Documentation.Certificate;
 using TalleRex.EnterpriseServer.Base.Documentation.Notes;
 using TalleRex.EnterpriseServer.Base.Documentation.Passwords;
 using TalleRex.EnterpriseServer.Base.Documentation.Tags;
 using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
-using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems.Notes;
-using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems.Passwords;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Documentation.Certificate;
 using TalleRex.EnterpriseServer.Code.Documentation.Notes;

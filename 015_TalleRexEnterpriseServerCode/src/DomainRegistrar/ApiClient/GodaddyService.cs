@@ -1,4 +1,3 @@
-using TalleRex.EnterpriseServer.Code.DomainRegistrar.ApiClient.Responses;
 using TalleRex.Providers.Base.DNS;
 using TalleRex.Providers.Base.DomainRegistrar;
 using TalleRex.Providers.Base.DomainRegistrar.Godaddy;

@@ -1,8 +1,8 @@
 namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport.AiSecurityAnalysis
 {
-	using System.Linq;
-	using System.Threading;
-	using System.Threading.Tasks;
+	using global::System.Linq;
+	using global::System.Threading;
+	using global::System.Threading.Tasks;
 	using TalleRex.EnterpriseServer.Code.AgentModels;
 	using TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Analysis;
 	using TalleRex.EnterpriseServer.Base.AgentModel;

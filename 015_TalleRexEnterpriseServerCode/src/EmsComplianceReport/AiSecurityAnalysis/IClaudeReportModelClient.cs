@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport.AiSecurityAnalysis
 {
-	using System.Threading;
-	using System.Threading.Tasks;
+	using global::System.Threading;
+	using global::System.Threading.Tasks;
 	using TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Analysis;
 
 	/// <summary>

@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport.AiSecurityAnalysis
 {
-	using System.Threading;
-	using System.Threading.Tasks;
+	using global::System.Threading;
+	using global::System.Threading.Tasks;
 
 	/// <summary>
 	/// Generates the admin-facing AI Security Report of the Security Compliance stage. A report that cannot be produced by an unavailable

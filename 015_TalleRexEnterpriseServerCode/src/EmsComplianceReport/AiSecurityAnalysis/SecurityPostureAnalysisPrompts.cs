@@ -1,10 +1,10 @@
 namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport.AiSecurityAnalysis
 {
 	using System;
-	using System.Collections.Generic;
-	using System.Globalization;
-	using System.Linq;
-	using System.Text;
+	using global::System.Collections.Generic;
+	using global::System.Globalization;
+	using global::System.Linq;
+	using global::System.Text;
 	using TalleRex.EnterpriseServer.Base.Users;
 
 	/// <summary>

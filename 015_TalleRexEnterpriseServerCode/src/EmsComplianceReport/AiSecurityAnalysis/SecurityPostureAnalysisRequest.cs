@@ -1,6 +1,6 @@
 namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport.AiSecurityAnalysis
 {
-	using System.Collections.Generic;
+	using global::System.Collections.Generic;
 
 	/// <summary>
 	/// Scope + data of one AI analysis run, gathered by the calling logic.

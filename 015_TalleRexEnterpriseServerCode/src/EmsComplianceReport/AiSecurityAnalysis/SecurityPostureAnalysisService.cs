@@ -1,11 +1,11 @@
 namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport.AiSecurityAnalysis
 {
 	using System;
-	using System.Collections.Generic;
-	using System.IO;
-	using System.Linq;
-	using System.Threading;
-	using System.Threading.Tasks;
+	using global::System.Collections.Generic;
+	using global::System.IO;
+	using global::System.Linq;
+	using global::System.Threading;
+	using global::System.Threading.Tasks;
 	using TalleRex.EnterpriseServer.Code.Reports;
 	using TalleRex.EnterpriseServer.Code.Tasks;
 	using NodaTime;

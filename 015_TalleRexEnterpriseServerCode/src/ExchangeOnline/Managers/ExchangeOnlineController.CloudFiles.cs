@@ -1,20 +1,13 @@
-using TalleRex.Core.Server.Client;
-using TalleRex.EnterpriseServer.Base.Exceptions;
 using TalleRex.EnterpriseServer.Base.ExchangeServer;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
-using TalleRex.EnterpriseServer.Code.Background_Tasks;
-using TalleRex.EnterpriseServer.Code.SecurityCompliance.Base;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.HostedSolution;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Core;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.ResultObjects;
 using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Text.Json;
-using TalleRex.Providers.Base.ExchangeOnlineServices.Office365;
-using TalleRex.EnterpriseServer.Base.Reporting;
 
 namespace TalleRex.EnterpriseServer.Code.ExchangeOnline.Managers;
 

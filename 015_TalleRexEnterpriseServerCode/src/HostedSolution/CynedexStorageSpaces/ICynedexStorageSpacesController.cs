@@ -174,7 +174,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces
         /// <summary>
         /// Returns the tasks themselves, so results exist only after the caller awaits them.
         /// </summary>
-        List<System.Threading.Tasks.Task<IEnumerable<SystemFile>>> SearchInStorageSpaceFolders(
+        List<global::System.Threading.Tasks.Task<IEnumerable<SystemFile>>> SearchInStorageSpaceFolders(
             IEnumerable<StorageSpaceFolderSearchRequest> requests);
 
         void SetStorageSpaceFolderAbeStatus(int storageSpaceFolderId, bool enabled);

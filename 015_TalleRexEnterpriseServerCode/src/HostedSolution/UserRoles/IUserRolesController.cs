@@ -1,7 +1,6 @@
 using TalleRex.EnterpriseServer.Base.Exceptions;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.HostedSolution.UserRoles;
-using TalleRex.EnterpriseServer.Code.Seeds;
 using TalleRex.Providers.Base.HostedSolution;
 using System.Collections.Generic;
 using System.Runtime.ExceptionServices;

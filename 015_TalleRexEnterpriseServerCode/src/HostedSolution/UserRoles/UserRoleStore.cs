@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using TalleRex.Base.Access;
-using TalleRex.Base.Access.Common;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
@@ -182,7 +181,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
         /// Creates or updates a user role and replaces all its child rows.
         /// </summary>
         internal UserRolesEntity SaveRoleEntity(EnterpriseServerContext db, UserRoleDefinition role,
-            System.Linq.Expressions.Expression<Func<UserRolesEntity, bool>> existingFilter,
+            global::System.Linq.Expressions.Expression<Func<UserRolesEntity, bool>> existingFilter,
             Action<UserRolesEntity> setOwnership)
         {
             // Ids of zero or below always create a new role; a positive id must match the caller's

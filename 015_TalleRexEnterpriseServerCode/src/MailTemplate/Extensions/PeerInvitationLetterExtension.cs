@@ -3,7 +3,7 @@ using TalleRex.EnterpriseServer.Code.Users;
 
 namespace TalleRex.EnterpriseServer.Code.MailTemplate.Extensions
 {
-	using System.Net.Mail;
+	using global::System.Net.Mail;
 	using Base.MailTemplate.Models;
 	using TalleRex.EnterpriseServer.Base.Users;
 

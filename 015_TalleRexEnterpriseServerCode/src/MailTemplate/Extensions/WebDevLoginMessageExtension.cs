@@ -1,4 +1,3 @@
-using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.MailTemplate.Models;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Base.Users;

@@ -1,6 +1,4 @@
-using TalleRex.EnterpriseServer.Code.Settings;
 using TalleRex.EnterpriseServer.Code.Users;
-using TalleRex.Providers.TemplateProvider.Azure;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureInformationProtection
 {

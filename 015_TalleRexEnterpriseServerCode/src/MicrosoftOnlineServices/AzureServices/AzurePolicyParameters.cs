@@ -7,7 +7,6 @@ using UsageFormulaType = TalleRex.EnterpriseServer.Base.Azure.UsageFormulaType;
 using SpecificAzureDetailImportType = TalleRex.EnterpriseServer.Base.Azure.SpecificAzureDetailImportType;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.Base;
-using TalleRex.Base.Packages;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureServices
 {

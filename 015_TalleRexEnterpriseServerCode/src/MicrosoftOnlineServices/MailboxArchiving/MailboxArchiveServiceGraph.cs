@@ -857,7 +857,7 @@ public partial class MailboxArchiveServiceGraph
 		};
 	}
 
-	private static System.DayOfWeek GetMapiCalendarDayOfWeek1(DayOfWeekObject day)
+	private static global::System.DayOfWeek GetMapiCalendarDayOfWeek1(DayOfWeekObject day)
 	{
 		return day switch
 		{

@@ -2,7 +2,7 @@ using System;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
 {
-    internal class WritePstException : System.Exception
+    internal class WritePstException : global::System.Exception
     {
         public WritePstException (Exception innerException) : base ("Exception on writing Pst file happened", innerException)
         {

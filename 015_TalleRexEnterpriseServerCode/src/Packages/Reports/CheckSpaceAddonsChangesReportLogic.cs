@@ -10,11 +10,11 @@ namespace TalleRex.EnterpriseServer.Code.Packages.Reports
 {
     public class CheckSpaceAddonsChangesReportLogic : ICheckSpaceAddonsChangesReportLogic
     {
-        private readonly Base.Defer.Defer<IPackageController> _packageController;
+        private readonly TalleRex.Base.Defer.Defer<IPackageController> _packageController;
         private readonly ITaskManager _taskManager;
-        private readonly Base.Defer.Defer<IUserController> _userController;
+        private readonly TalleRex.Base.Defer.Defer<IUserController> _userController;
 
-        public CheckSpaceAddonsChangesReportLogic(ITaskManager taskManager, Base.Defer.Defer<IUserController> userController, Base.Defer.Defer<IPackageController> packageController)
+        public CheckSpaceAddonsChangesReportLogic(ITaskManager taskManager, TalleRex.Base.Defer.Defer<IUserController> userController, TalleRex.Base.Defer.Defer<IPackageController> packageController)
         {
             _taskManager       = taskManager;
             _userController    = userController;

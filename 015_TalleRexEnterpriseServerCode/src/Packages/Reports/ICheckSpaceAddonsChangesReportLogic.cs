@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Code.Packages.Reports
 {
     using TalleRex.EnterpriseServer.Base.MailTemplate.Models;
-    using System.Collections.Generic;
+    using global::System.Collections.Generic;
 
     /// <summary>
     /// Builds the add-on change letters for spaces under a parent space.

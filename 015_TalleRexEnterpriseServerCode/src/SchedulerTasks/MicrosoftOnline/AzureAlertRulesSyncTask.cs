@@ -248,7 +248,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks.MicrosoftOnline
         }
 
         private async Task SendToNotificationGroups(int scheduleId, string from, string cc,
-            string subject, string body, string css, System.Net.Mail.MailPriority priority, bool isHtml,
+            string subject, string body, string css, global::System.Net.Mail.MailPriority priority, bool isHtml,
             string aipLabelId, List<string> alreadySentEmails)
         {
             try

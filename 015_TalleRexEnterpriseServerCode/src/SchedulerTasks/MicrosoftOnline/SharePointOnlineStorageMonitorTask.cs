@@ -13,7 +13,6 @@ using TalleRex.EnterpriseServer.Code.Reports;
 using TalleRex.EnterpriseServer.Code.SchedulerTasks.Helpers;
 using TalleRex.EnterpriseServer.Code.SharePointOnline.StorageMonitor;
 using TalleRex.EnterpriseServer.Code.Tasks;
-using TalleRex.EnterpriseServer.Code.Templates;
 
 namespace TalleRex.EnterpriseServer.Code.SchedulerTasks.MicrosoftOnline;
 

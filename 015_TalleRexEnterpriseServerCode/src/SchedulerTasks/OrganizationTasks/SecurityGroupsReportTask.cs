@@ -209,7 +209,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks.OrganizationTasks
 
         private void SendReport(UserInfo user, string email, string from, string subject, string body,
             string cc,
-            System.Net.Mail.MailPriority priority, bool isHtml, string aipLabelId, List<Attachment> attachments)
+            global::System.Net.Mail.MailPriority priority, bool isHtml, string aipLabelId, List<Attachment> attachments)
         {
             _taskManager.WriteParameter("from", from);
             _taskManager.WriteParameter("email", email);
@@ -237,7 +237,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks.OrganizationTasks
             string cc,
             string subject,
             string body,
-            System.Net.Mail.MailPriority priority,
+            global::System.Net.Mail.MailPriority priority,
             bool isHtml,
             List<Attachment> attachments,
             string aipLabelId,

@@ -14,7 +14,6 @@ using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.EnterpriseServer.Code.WindowsAgent;
 using TalleRex.Providers.Base.HostedSolution;
-using TalleRex.Providers.Base.Wsus;
 using System.Globalization;
 using Microsoft.EntityFrameworkCore;
 

@@ -1,7 +1,6 @@
 using TalleRex.Base.Configuration;
 using TalleRex.Base.Defer;
 using TalleRex.Base.OS;
-using TalleRex.Base.Upgrade;
 using TalleRex.EnterpriseServer.Base.Licensing;
 using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.EnterpriseServer.Base.Upgrade;

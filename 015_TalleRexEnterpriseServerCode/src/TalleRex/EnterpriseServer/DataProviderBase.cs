@@ -1,11 +1,12 @@
 using System;
 using System.Configuration;
 using System.Data;
-using System.Data.SqlClient;
+using Microsoft.Data.SqlClient;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using TalleRex.EnterpriseServer.Code.Common;
 using Microsoft.Win32;
+using SqlCommandBuilder = TalleRex.EnterpriseServer.Code.Data.SqlCommandBuilder;
 
 namespace TalleRex.EnterpriseServer
 {
@@ -26,7 +27,7 @@ namespace TalleRex.EnterpriseServer
                     return azureConnectionStr;
                 }
 
-                var altConnectionStringKey = Core.Settings.Server.AltConnectionString;
+                var altConnectionStringKey = TalleRex.Base.Configuration.Settings.Server.AltConnectionString;
                 string altConnectionString = string.Empty;
 
                 // The registry is read only when a value name is configured. A missing key or
@@ -168,5 +169,24 @@ ORDER BY ServiceID")
     /// </summary>
     public abstract class DataProviderBase : DataProviderBase<DataProviderBase>
     {
+        private readonly Microsoft.Extensions.Configuration.IConfiguration _configuration;
+
+        protected DataProviderBase()
+        {
+        }
+
+        protected DataProviderBase(Microsoft.Extensions.Configuration.IConfiguration configuration)
+        {
+            _configuration = configuration;
+        }
+
+        /// <summary>
+        /// With a configuration, its "AzureConnection" connection string wins, then "EnterpriseServer",
+        /// the order the static lookup follows; without one, the static lookup.
+        /// </summary>
+        public new string ConnectionString => (_configuration == null ? null
+                : Microsoft.Extensions.Configuration.ConfigurationExtensions.GetConnectionString(_configuration, "AzureConnection")
+                  ?? Microsoft.Extensions.Configuration.ConfigurationExtensions.GetConnectionString(_configuration, "EnterpriseServer"))
+            ?? DataProviderBase<DataProviderBase>.ConnectionString;
     }
 }

@@ -4,11 +4,11 @@ using TalleRex.Providers;
 using TalleRex.Providers.Common;
 using Microsoft.ApplicationBlocks.Data;
 using System.Data;
-using System.Data.SqlClient;
+using Microsoft.Data.SqlClient;
 using TalleRex.Providers.StorageSpaces.S2D;
 using TalleRex.Providers.StorageSpaces;
 using System.IO;
-using TalleRex.EnterpriseServer.Base.PackageTemplates;
+using SqlCommandBuilder = TalleRex.EnterpriseServer.Code.Data.SqlCommandBuilder;
 
 namespace TalleRex.EnterpriseServer
 {

@@ -8,7 +8,6 @@ using TalleRex.Base.Log;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.CloudDexMetrics;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Commands;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth;

@@ -9,15 +9,11 @@ using Microsoft.Extensions.Logging;
 using Microsoft.EntityFrameworkCore;
 
 using TalleRex.Base.Log;
-using TalleRex.EnterpriseServer.ClientConnection.Backup2;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.SchedulingGroups;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics.Analysis;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Analysis;
-using TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Collection;
-using TalleRex.Services.Base;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 {

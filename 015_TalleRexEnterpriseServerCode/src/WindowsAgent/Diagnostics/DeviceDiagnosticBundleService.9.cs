@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
-using TalleRex.Base.WindowsAgent.Diagnostics;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;

@@ -7,7 +7,6 @@ using Microsoft.Azure.Devices.Common.Exceptions;
 using Microsoft.Azure.Devices.Shared;
 using Microsoft.Hadoop.Avro;
 using Microsoft.Hadoop.Avro.Container;
-using TalleRex.EnterpriseServer.Base.Exceptions.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.AzureIoT;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
@@ -17,9 +16,7 @@ using Newtonsoft.Json.Linq;
 using System.Globalization;
 using System.Text;
 using System.Text.RegularExpressions;
-using TalleRex.EnterpriseServer.Code.Server;
 using TalleRex.EnterpriseServer.Code.Data;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.EntityObject;
 using Azure.Storage.Blobs.Specialized;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers;
@@ -725,7 +722,7 @@ public class AzureIoTHubItem
         }).Wait();
     }
 
-    public async System.Threading.Tasks.Task SendDeviceCommand(string deviceId, IDictionary<string, string> properties, ITaskManager taskManager, byte[] message = null, DateTime? expiryTimeUtc = null)
+    public async global::System.Threading.Tasks.Task SendDeviceCommand(string deviceId, IDictionary<string, string> properties, ITaskManager taskManager, byte[] message = null, DateTime? expiryTimeUtc = null)
     {
         try
         {
@@ -759,7 +756,7 @@ public class AzureIoTHubItem
         }
     }
 
-    public async System.Threading.Tasks.Task<CloudToDeviceMethodResult> InvokeMethod(
+    public async global::System.Threading.Tasks.Task<CloudToDeviceMethodResult> InvokeMethod(
         string deviceId, string methodName, ITaskManager taskManager, string content = "{}")
     {
         try
@@ -790,7 +787,7 @@ public class AzureIoTHubItem
         }
     }
 
-    public async System.Threading.Tasks.Task<Twin> GetTwin(string deviceName, ITaskManager taskManager)
+    public async global::System.Threading.Tasks.Task<Twin> GetTwin(string deviceName, ITaskManager taskManager)
     {
         try
         {

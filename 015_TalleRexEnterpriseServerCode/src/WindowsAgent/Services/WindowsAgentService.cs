@@ -21,7 +21,6 @@ using TalleRex.EnterpriseServer.Code.Reports;
 using TalleRex.Providers.Base.HostedSolution;
 using NodaTime;
 using Microsoft.EntityFrameworkCore;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.OsDetails;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Services

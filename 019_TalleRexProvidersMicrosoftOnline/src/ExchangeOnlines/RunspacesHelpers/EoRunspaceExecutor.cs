@@ -2,13 +2,11 @@ using System.Collections.Generic;
 using System.Management.Automation;
 using System.Management.Automation.Remoting;
 using System.Management.Automation.Runspaces;
-using TalleRex.Providers.Common;
-using TalleRex.Providers.Common.Runspace.Actions;
-using TalleRex.Providers.Common.Runspace.Actions.Includers;
-using TalleRex.Providers.Common.Runspace.Commands;
-using TalleRex.Providers.Common.WindowsPowerShellRunspaces;
+using TalleRex.Providers.Base.ResultObjects;
+using TalleRex.Providers.Base.Common.Runspace.Actions;
+using TalleRex.Providers.Base.Common.Runspace.Actions.Includers;
 using TalleRex.Providers.ExchangeOnlineServices;
-using TalleRex.Providers.ExchangeOnlineServices.Retentions;
+using TalleRex.Providers.Base.ExchangeOnlineServices.Retentions;
 using TalleRex.Providers.MicrosoftOnline.ExchangeOnlines.RunspacesHelpers.Includers;
 
 namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines.RunspacesHelpers

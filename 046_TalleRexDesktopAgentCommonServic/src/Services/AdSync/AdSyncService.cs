@@ -4,6 +4,7 @@ using System.DirectoryServices;
 using System.DirectoryServices.AccountManagement;
 using System.Linq;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
+using TalleRex.Desktop.Agent.Common.Model;
 using TalleRex.Desktop.Agent.Common.Service.Model;
 using TalleRex.Desktop.Agent.Common.Service.Setting;
 using Newtonsoft.Json;

@@ -7,7 +7,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services.Intall
     /// </summary>
     public class AzureInfoProtectionService : InstallServiceDefaultBase<AzureInfoProtectionService>
     {
-        protected override string ApplicationName => "Azure Information Protection";
+        public override string ApplicationName => "Azure Information Protection";
 
         protected override string InstallerUrl => Singleton<SystemSettingsService>.Inst.OrgSettings.AzureInfoProtectionUrl;
         protected override string InstallerArg => "/quiet";

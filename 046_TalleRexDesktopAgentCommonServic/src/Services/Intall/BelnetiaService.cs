@@ -10,7 +10,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services.Intall
         {
         }
 
-        protected override string ApplicationName => "Belnetia SecureAnywhere";
+        public override string ApplicationName => "Belnetia SecureAnywhere";
         protected override string InstallerUrl => Singleton<SystemSettingsService>.Inst.OrgSettings.SetupBelnetiaUrl;
         protected override string InstallerArg => "/key=" + Singleton<SystemSettingsService>.Inst.OrgSettings.SetupBelnetiaKey + " /silent";
 

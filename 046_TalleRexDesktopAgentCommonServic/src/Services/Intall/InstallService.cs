@@ -5,13 +5,10 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using Microsoft.Win32;
-using TalleRex.Desktop.Agent.Common.Common;
-using TalleRex.Desktop.Agent.Common.OutlookPlugins;
 using TalleRex.Desktop.Agent.Common.Services;
 using TalleRex.Desktop.Agent.Common.Service.Setting;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Infos;
-using CommonJobWorker;
 
 namespace TalleRex.Desktop.Agent.Common.Service.Services.Intall
 {

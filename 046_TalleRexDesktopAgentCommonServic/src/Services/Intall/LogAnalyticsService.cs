@@ -88,7 +88,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services.Intall
         }
 
         protected override bool RemoveIfNotEnabled => false;
-        protected override string ApplicationName => "Microsoft Monitoring Agent";
+        public override string ApplicationName => "Microsoft Monitoring Agent";
         private string LogAnalyticsDependencyName => "Dependency Agent";
         protected override bool IsEnabled => Singleton<SystemSettingsService>.Inst.OrgSettings.LogAnalyticsIntegrationEnabled;
 

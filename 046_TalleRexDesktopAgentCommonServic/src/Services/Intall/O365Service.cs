@@ -1,11 +1,10 @@
 using System;
 using System.IO;
 using Microsoft.Win32;
-using TalleRex.Desktop.Agent.Common.Common;
 using TalleRex.Desktop.Agent.Common.Service.Setting;
 using TalleRex.Desktop.Agent.Common.Services;
-using TalleRex.Desktop.Agent.Common.User;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using DeviceSettings = TalleRex.Desktop.Agent.Common.Service.Setting.DeviceSettings;
 
 namespace TalleRex.Desktop.Agent.Common.Service.Services.Intall
 {
@@ -21,7 +20,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services.Intall
 
         public override string ApplicationName => "Microsoft Office 365";
 
-        protected override bool IsEnabled => GetSettingO365Version().GetValueOrDefault() != O365Version.No365;
+        protected override bool IsEnabled => GetSettingO365Version().GetValueOrDefault() != O365Version.None;
 
         protected override bool RemoveIfNotEnabled => false;
 
@@ -66,20 +65,20 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services.Intall
 
             if (string.IsNullOrEmpty(productsToAdd))
             {
-                return O365Version.No365;
+                return O365Version.None;
             }
 
             if (productsToAdd.Contains(O365Businessretail))
             {
-                return O365Version.O365Businessretail;
+                return O365Version.Business;
             }
 
             if (productsToAdd.Contains(O365Proplusretail))
             {
-                return O365Version.O365Proplusretail;
+                return O365Version.ProfessionalPlus;
             }
 
-            return O365Version.No365;
+            return O365Version.None;
         }
 
         protected override void InstallInternal()
@@ -93,22 +92,22 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services.Intall
                 if (OldVersionInstalled)
                 {
                     Log.Warn("Old Office version is installed... Skipping...");
-                    if ((flag & SoftwareInstallationStatusFlag.O365NotInstalledBecauseOldVersionInstalled) !=
-                        SoftwareInstallationStatusFlag.O365NotInstalledBecauseOldVersionInstalled)
+                    if ((flag & SoftwareInstallationStatusFlag.OldOfficeVersionInstalled) !=
+                        SoftwareInstallationStatusFlag.OldOfficeVersionInstalled)
                     {
                         DeviceSettingsHelper.Set(DeviceSettings.Inst, DeviceSettingKeys.SoftwareInstallationStatusFlag,
-                            (int)flag | (int)SoftwareInstallationStatusFlag.O365NotInstalledBecauseOldVersionInstalled);
+                            (int)flag | (int)SoftwareInstallationStatusFlag.OldOfficeVersionInstalled);
                     }
 
                     return;
                 }
                 else
                 {
-                    if ((flag & SoftwareInstallationStatusFlag.O365NotInstalledBecauseOldVersionInstalled) ==
-                        SoftwareInstallationStatusFlag.O365NotInstalledBecauseOldVersionInstalled)
+                    if ((flag & SoftwareInstallationStatusFlag.OldOfficeVersionInstalled) ==
+                        SoftwareInstallationStatusFlag.OldOfficeVersionInstalled)
                     {
                         DeviceSettingsHelper.Set(DeviceSettings.Inst, DeviceSettingKeys.SoftwareInstallationStatusFlag,
-                            (int)flag ^ (int)SoftwareInstallationStatusFlag.O365NotInstalledBecauseOldVersionInstalled);
+                            (int)flag ^ (int)SoftwareInstallationStatusFlag.OldOfficeVersionInstalled);
                     }
                 }
                 
@@ -120,7 +119,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services.Intall
 
                 RemoveInternal();
 
-                if (o365Version == O365Version.No365)
+                if (o365Version == O365Version.None)
                 {
                     return;
                 }
@@ -143,7 +142,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services.Intall
                     var configurationPath = Path.Combine(tempO365Dir, "configuration.xml");
                     File.WriteAllText(configurationPath, $@"<Configuration>
     <Add OfficeClientEdition=""{(Environment.Is64BitOperatingSystem ? "64" : "32")}"" Channel=""Monthly"">
-        <Product ID=""{(o365Version == O365Version.O365Businessretail ? O365Businessretail : O365Proplusretail)}"">
+        <Product ID=""{(o365Version == O365Version.Business ? O365Businessretail : O365Proplusretail)}"">
             <Language ID=""en-us""/>
         </Product>
     </Add>

@@ -1,5 +1,4 @@
 using Microsoft.Win32;
-using TalleRex.Desktop.Agent.Common.Common;
 using TalleRex.Desktop.Agent.Common.Service.Setting;
 using System;
 using System.Diagnostics;

@@ -65,7 +65,9 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD
         DoNotAllowUserConsent,
         AllowUserConsentLowImpact,
         MicrosoftManagedRecommended,
-        DoNotAllow
+        DoNotAllow,
+        // 010's UserSettings takes it as the default of the baseline user-consent setting.
+        Self_Service_Consent_For_All_Apps
     }
 
     public enum AutopilotDeviceImportStatus

@@ -2,7 +2,6 @@ using TalleRex.Base.Access;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
 using TalleRex.EnterpriseServer.Code.Data;
-using TalleRex.EnterpriseServer.Code.Helpers;
 using Microsoft.AspNetCore.Mvc.Filters;
 using System.Reflection;
 

@@ -1,5 +1,4 @@
 #nullable disable
-using TalleRex.EnterpriseServer.Code.Common.DocParameterAttributes;
 using TalleRex.EnterpriseServer.Code.Common.Extensions;
 
 namespace TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttributes;

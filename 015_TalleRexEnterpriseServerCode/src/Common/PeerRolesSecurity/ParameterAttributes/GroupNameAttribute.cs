@@ -1,7 +1,6 @@
 #nullable disable
 using TalleRex.Base.Access;
 using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
-using TalleRex.EnterpriseServer.Code.Common.DocParameterAttributes;
 using TalleRex.EnterpriseServer.Code.Common.Extensions;
 using System.Collections.Generic;
 

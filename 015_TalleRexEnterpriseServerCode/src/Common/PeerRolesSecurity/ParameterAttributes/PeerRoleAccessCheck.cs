@@ -4,7 +4,6 @@ using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.DocParameterAttributes;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttributes;
-using TalleRex.EnterpriseServer.Code.Common.Security;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using Microsoft.AspNetCore.Mvc.Filters;

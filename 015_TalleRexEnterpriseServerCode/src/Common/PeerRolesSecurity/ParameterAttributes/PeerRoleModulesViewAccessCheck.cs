@@ -1,7 +1,6 @@
 using System.Reflection;
 using TalleRex.Base.Access;
 using TalleRex.Base.Defer;
-using TalleRex.EnterpriseServer.Code.Common.Exceptions;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.DocParameterAttributes;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;

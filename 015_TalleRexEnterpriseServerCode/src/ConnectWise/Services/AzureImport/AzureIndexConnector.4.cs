@@ -4,14 +4,9 @@ using Azure.Search.Documents;
 
 using Azure.Search.Documents.Models;
 using TalleRex.Core.Server.Client.Models;
-using TalleRex.EnterpriseServer.Base.Ticket;
-using TalleRex.EnterpriseServer.Code.Companies;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
-using TalleRex.EnterpriseServer.Code.ConnectWise.Models.CompanyInfo;
-using TalleRex.EnterpriseServer.Code.ConnectWise.Models.ProjectInfo;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.Ticket;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.Ticket.AlternativeIndex;
-using TalleRex.EnterpriseServer.Code.ConnectWise.Models.Ticket.Annotations;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.Ticket.Sentiments;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using System;

@@ -4,8 +4,6 @@ using TalleRex.EnterpriseServer.Base.ConnectWise;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Helpers;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.Ticket;
-using TalleRex.NetConnectWise.Model.Lib.Modules.ServiceDesk;
-using TalleRex.NetConnectWise.Toolkit.Resources;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Services.Models;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport;

@@ -3,14 +3,12 @@ using TalleRex.Base.Common;
 
 using ConnectWiseProxy.GeneratedProxy;
 using Newtonsoft.Json;
-using TalleRex.EnterpriseServer.Base.Common.Interfaces;
 using TalleRex.EnterpriseServer.Base.Common.Extensions;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Extensions.AzureImport;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.AzureImport;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.Ticket.AlternativeIndex;
 using TalleRex.EnterpriseServer.Code.Tasks;
-using TalleRex.EnterpriseServer.Code.ConnectWise.Common.Extensions;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.Ticket;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport.SocIntake;

@@ -26,21 +26,21 @@ public static class TicketEmailHeaderParser
     /// <summary>Cap on the HTML/plain body handed to the URL extractor, so a hostile GIGABYTE body cannot stall a request.</summary>
     private const int MaxScannedTextLength = 500000;
 
-    private static readonly System.Text.RegularExpressions.Regex UrlRegex = new(
+    private static readonly global::System.Text.RegularExpressions.Regex UrlRegex = new(
         @"https?://[^\s<>""'\)\]\}]+",
         System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Compiled,
         TimeSpan.FromSeconds(2));
 
-    private static readonly System.Text.RegularExpressions.Regex HrefRegex = new(
+    private static readonly global::System.Text.RegularExpressions.Regex HrefRegex = new(
         @"href\s*=\s*[""']\s*(https?://[^""'\s>]+)",
         System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Compiled,
         TimeSpan.FromSeconds(2));
 
-    private static readonly System.Text.RegularExpressions.Regex Ipv4Regex = new(
+    private static readonly global::System.Text.RegularExpressions.Regex Ipv4Regex = new(
         @"(?<![\d.])(?:\d{1,3}\.){3}\d{1,3}(?![\d.])", System.Text.RegularExpressions.RegexOptions.Compiled,
         TimeSpan.FromSeconds(2));
 
-    private static readonly System.Text.RegularExpressions.Regex Ipv6Regex = new(
+    private static readonly global::System.Text.RegularExpressions.Regex Ipv6Regex = new(
         @"\[(?:IPv6:)?([0-9a-fA-F:]{3,45})\]", System.Text.RegularExpressions.RegexOptions.Compiled,
         TimeSpan.FromSeconds(2));
 

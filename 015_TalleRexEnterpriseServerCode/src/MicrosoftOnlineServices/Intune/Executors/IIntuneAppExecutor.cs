@@ -13,7 +13,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Intune.Executor
         /// Returns whether the version or URL changed.
         /// </summary>
         Task<bool> UpdateAppVersionAndUrl(OrgContext orgContext);
-        Task<System.Guid> CreateAppInAzure(OrgContext orgContext);
+        Task<global::System.Guid> CreateAppInAzure(OrgContext orgContext);
         Task<string> UpdateAppInAzure(OrgContext orgContext);
         /// <summary>
         /// Returns true when the app needs a further update after it has been created.

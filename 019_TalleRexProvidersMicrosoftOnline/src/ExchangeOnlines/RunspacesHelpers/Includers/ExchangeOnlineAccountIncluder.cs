@@ -1,7 +1,6 @@
 using System.Linq;
 using TalleRex.Providers.Common;
-using TalleRex.Providers.Common.Runspace.Actions.Includers;
-using TalleRex.Providers.Common.Runspace.Commands;
+using TalleRex.Providers.Base.Common.Runspace.Actions.Includers;
 using TalleRex.Providers.ExchangeOnlineServices;
 
 namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines.RunspacesHelpers.Includers

@@ -1,8 +1,7 @@
 using System.Linq;
 using TalleRex.Providers.Common;
-using TalleRex.Providers.Common.Runspace.Actions.Includers;
-using TalleRex.Providers.Common.Runspace.Commands;
-using TalleRex.Providers.ExchangeOnlineServices.Retentions;
+using TalleRex.Providers.Base.Common.Runspace.Actions.Includers;
+using TalleRex.Providers.Base.ExchangeOnlineServices.Retentions;
 
 namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines.RunspacesHelpers.Includers
 {

@@ -1,4 +1,5 @@
 using System.Linq;
+using TalleRex.Base.Extensions;
 using TalleRex.Templates.Attributes;
 
 namespace TalleRex.EnterpriseServer.MailTemplate.Models

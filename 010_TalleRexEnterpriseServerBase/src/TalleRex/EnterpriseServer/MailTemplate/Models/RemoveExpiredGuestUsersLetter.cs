@@ -1,4 +1,5 @@
 using System.Linq;
+using TalleRex.Base.Extensions;
 using TalleRex.Providers.HostedSolution;
 using TalleRex.Providers.MicrosoftOnlineServices.AzureAD;
 

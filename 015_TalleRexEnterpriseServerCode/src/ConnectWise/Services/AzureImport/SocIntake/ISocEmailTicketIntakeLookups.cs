@@ -1,5 +1,4 @@
 using TalleRex.EnterpriseServer.Base.ConnectWise;
-using TalleRex.EnterpriseServer.Base.Organizations;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport.SocIntake;
 

@@ -1,4 +1,3 @@
-using TalleRex.EnterpriseServer.Base.Organizations;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.Ticket;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport.SocIntake;

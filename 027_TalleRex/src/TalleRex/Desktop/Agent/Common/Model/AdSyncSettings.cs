@@ -8,5 +8,6 @@ namespace TalleRex.Desktop.Agent.Common.Model
         public bool IsEnabled { get; set; }
         public string Login { get; set; }
         public string Password { get; set; }
+        public bool IsLdapsEnabled { get; set; }
     }
 }

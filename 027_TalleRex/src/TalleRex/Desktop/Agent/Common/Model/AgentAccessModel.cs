@@ -13,5 +13,6 @@ namespace TalleRex.Desktop.Agent.Common.Model
 
         public ApiKeyModel ApiKey { get; set; }
         public Guid DeviceGuid { get; set; }
+        public string JWToken { get; set; }
     }
 }

@@ -13,6 +13,17 @@ namespace TalleRex.Desktop.Agent.Common.Settings
         RemoteAppEnabled,
         DriveMappingProvider,
         AutomaticallyDetectSettings,
-        AzureAdMigrationStatus
+        AzureAdMigrationStatus,
+        ComputerGuid,
+        AutomaticOutlookSignatureEnabled,
+        AutomaticOutlookSignatureDisableRoaming,
+        AutomaticOutlookSignaturePrefix,
+        DriveMappingProviderWebDavDomains,
+        EntraMigrationStatus,
+        ExchangeCache,
+        ExcludedCloudFoldersProviders,
+        MapDrivesEnabled,
+        MapiProfileEnabled,
+        ProfileType
     }
 }

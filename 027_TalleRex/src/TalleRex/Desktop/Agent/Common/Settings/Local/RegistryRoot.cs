@@ -5,7 +5,7 @@ namespace TalleRex.Desktop.Agent.Common.Settings.Local
     /// </summary>
     public enum RegistryRoot
     {
-        Hklm,
-        Hkcu
+        LocalMachine,
+        CurrentUser
     }
 }

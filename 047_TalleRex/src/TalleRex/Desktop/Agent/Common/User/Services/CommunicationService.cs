@@ -4,6 +4,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
     using Common;
     using Model;
     using Settings;
+    using HeartbeatResult = TalleRex.Desktop.Agent.Common.Model.HeartbeatResult;
     using System;
     using System.IO;
     using System.Linq;

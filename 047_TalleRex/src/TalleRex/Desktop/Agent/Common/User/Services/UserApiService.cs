@@ -6,13 +6,14 @@ using System.Security;
 using System.Threading;
 using System.Threading.Tasks;
 using TalleRex.Desktop.Agent.Common.Model;
-using TalleRex.Desktop.Agent.Common.Security;
 using TalleRex.Desktop.Agent.Common.Services;
 using TalleRex.Desktop.Agent.Common.Settings;
 using TalleRex.Desktop.Agent.Common.User.Model;
 using TalleRex.Desktop.Agent.Common.User.Setting;
 using TalleRex.Desktop.Agent.Common.WebClient;
 using TalleRex.EnterpriseServer.Base.Security;
+using TalleRex.EnterpriseServer.Base.Auth;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteApps;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using Newtonsoft.Json;
 

@@ -1,0 +1,23 @@
+using System;
+
+// Declared by no folder; its fields are the columns that 015's IDataProvider.UpdateRDSCollection
+// takes one by one beside the overload that takes the whole collection.
+namespace TalleRex.Providers.Base.RemoteDesktopServices
+{
+    /// <summary>
+    /// A Remote Desktop session collection of an organization (ItemId).
+    /// </summary>
+    [Serializable]
+    public class RdsCollection
+    {
+        public int Id { get; set; }
+
+        public int ItemId { get; set; }
+
+        public string Name { get; set; }
+
+        public string Description { get; set; }
+
+        public string DisplayName { get; set; }
+    }
+}

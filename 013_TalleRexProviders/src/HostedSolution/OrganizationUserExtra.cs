@@ -1,0 +1,39 @@
+using System;
+
+// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/TalleRex/Core/Common/HostedSolution/OrganizationUsersReport.cs),
+// the older copy of these contracts, in the layer it had there (beside OrganizationUser). Its copy
+// constructor is left out: it needs an OrganizationUser(OrganizationUser) constructor and no line calls it.
+namespace TalleRex.Providers.HostedSolution
+{
+    [AutoDataContract]
+    public class OrganizationUserExtra : OrganizationUser
+    {
+        public OrganizationUserExtra()
+        {
+        }
+
+        public string ServiceLevelName { get; set; }
+        /// <summary>
+        /// Not nullable, so an unset time reads as DateTime.MinValue.
+        /// </summary>
+        public DateTime LastLoginTime { get; set; }
+        public DateTime PasswordLastSet { get; set; }
+
+        public int StorageUsage { get; set; }
+        public int ArchiveMailStorageUsage { get; set; }
+        public int LitigationMailStorageUsage { get; set; }
+
+        public string LocationName { get; set; }
+
+        public string SharedFoldersReadonlyAccess { get; set; }
+        public string SharedFoldersReadwriteAccess { get; set; }
+
+        public string PersonalFolder { get; set; }
+        public string PersonalFolderAllocatedSpace { get; set; }
+        public string PersonalFolderUsedSpace { get; set; }
+
+        public bool IsHasSharedFolders { get; set; }
+
+        public bool LocationExcludeFromManagerRequirement { get; set; }
+    }
+}

@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Threading.Tasks;
+using TalleRex.EnterpriseServer.Base.Common;
+using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Base.Users;
+using System.Linq;
+using TalleRex.Base.BaseProxy.Base;
+using TalleRex.Base.BaseProxy.Helpers;
+
+namespace TalleRex.EnterpriseServer.Client
+{
+    /// <summary>
+    /// The portal's proxy of the enterprise server's esScheduler service: each method posts its
+    /// arguments, by name, to "esScheduler/&lt;method&gt;" and throws the server's error when the call fails.
+    /// </summary>
+    public class esScheduler : ServiceProxy
+    {
+        public ScheduleInfo GetScheduleByTask(string taskId)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ScheduleInfo, object>(EnviromentHelper.GetUri("esScheduler/GetScheduleByTask"), new { taskId }));
+            if (!response.IsSuccess)
+                throw response.GetException();
+            return response.Data;
+        }
+
+        public DataSet GetSchedules(int packageId)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<DataSet, object>(EnviromentHelper.GetUri("esScheduler/GetSchedules"), new { packageId }));
+            if (!response.IsSuccess)
+                throw response.GetException();
+            return response.Data;
+        }
+
+        public ScheduleTaskParameterInfo[] GetScheduleParameters(string taskId, int scheduleId)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ScheduleTaskParameterInfo[], object>(EnviromentHelper.GetUri("esScheduler/GetScheduleParameters"), new { taskId, scheduleId }));
+            if (!response.IsSuccess)
+                throw response.GetException();
+            return response.Data;
+        }
+
+        public int AddSchedule(ScheduleInfo schedule)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esScheduler/AddSchedule"), new { schedule }));
+            if (!response.IsSuccess)
+                throw response.GetException();
+            return response.Data;
+        }
+
+        public int AddScheduleWithNoRestrictions(ScheduleInfo schedule)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esScheduler/AddScheduleWithNoRestrictions"), new { schedule }));
+            if (!response.IsSuccess)
+                throw response.GetException();
+            return response.Data;
+        }
+
+        public int UpdateScheduleWithNoRestrictions(ScheduleInfo schedule)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esScheduler/UpdateScheduleWithNoRestrictions"), new { schedule }));
+            if (!response.IsSuccess)
+                throw response.GetException();
+            return response.Data;
+        }
+
+        public int DeleteSchedule(int scheduleId)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esScheduler/DeleteSchedule"), new { scheduleId }));
+            if (!response.IsSuccess)
+                throw response.GetException();
+            return response.Data;
+        }
+
+        public int DeleteScheduleWithNoRestrictions(int scheduleId)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esScheduler/DeleteScheduleWithNoRestrictions"), new { scheduleId }));
+            if (!response.IsSuccess)
+                throw response.GetException();
+            return response.Data;
+        }
+
+        public ScheduleInfo[] GetSchedulesByTask(int packageId, string taskId)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ScheduleInfo[], object>(EnviromentHelper.GetUri("esScheduler/GetSchedulesByTask"), new { packageId, taskId }));
+            if (!response.IsSuccess)
+                throw response.GetException();
+            return response.Data;
+        }
+    }
+}

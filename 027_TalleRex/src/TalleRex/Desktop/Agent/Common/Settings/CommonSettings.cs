@@ -1,0 +1,17 @@
+using TalleRex.Desktop.Agent.Common.Services;
+
+namespace TalleRex.Desktop.Agent.Common.Settings
+{
+    /// <summary>
+    /// The device's common settings as the user-session programs see them: each read asks the agent
+    /// service over its local WCF endpoint.
+    /// </summary>
+    public class CommonSettings : Singleton<CommonSettings>, IReadOnlySettings<CommonSettingKeys>
+    {
+        private CommonSettings()
+        {
+        }
+
+        public string this[CommonSettingKeys key] => ServiceManagerProxy.Inst.GetCommonSettings(key);
+    }
+}

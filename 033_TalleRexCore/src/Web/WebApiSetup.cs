@@ -1,0 +1,25 @@
+// The Web API 2 start of a TalleRex web program, which Services.Init calls (WebApiSetup.InitWebApi) and the server
+// agent's Global.asax reaches. Declared by no folder of the first commit: registers the attribute routes of the
+// controllers ([RoutePrefix]/[Route]), found also in the assemblies AssemblyLoader loads (WebApiAssemblyResolver), the
+// Basic-auth filter (WebApiAuthentication) and the settings header.
+using System.Web.Http;
+using System.Web.Http.Dispatcher;
+
+namespace TalleRex.Core.Web
+{
+    public static class WebApiSetup
+    {
+        public static void InitWebApi()
+        {
+            GlobalConfiguration.Configure(Register);
+        }
+
+        public static void Register(HttpConfiguration config)
+        {
+            config.Services.Replace(typeof(IAssembliesResolver), new WebApiAssemblyResolver());
+            config.MapHttpAttributeRoutes();
+            config.Filters.Add(new WebApiAuthentication());
+            config.MessageHandlers.Add(new ServiceProviderSettingsHeader());
+        }
+    }
+}

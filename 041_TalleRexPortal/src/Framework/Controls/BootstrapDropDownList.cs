@@ -1,0 +1,18 @@
+using System.Web.UI;
+using System.Web.UI.WebControls;
+
+namespace TalleRex.Portal.SkinControls
+{
+    /// <summary>A drop-down list in the skin's Bootstrap style: "form-control" is added to its CSS classes.</summary>
+    public class BootstrapDropDownList : DropDownList
+    {
+        protected override void AddAttributesToRender(HtmlTextWriter writer)
+        {
+            var css = CssClass;
+            if (string.IsNullOrEmpty(css) || !(" " + css + " ").Contains(" form-control "))
+                CssClass = string.IsNullOrEmpty(css) ? "form-control" : css + " form-control";
+            base.AddAttributesToRender(writer);
+            CssClass = css;
+        }
+    }
+}

@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using System.Web;
+using TalleRex.EnterpriseServer.Client;
+using ServiceProxy = TalleRex.Base.BaseProxy.Base.ServiceProxy;
+
+namespace TalleRex.Portal
+{
+    /// <summary>
+    /// The modules' way to the enterprise server: ES.Services.X is the proxy of the esX service, set up by
+    /// PortalUtils.ConfigureEnterpriseServerProxy with the signed-in user's credentials (the *NoSecure ones
+    /// without them, for pages before sign-in). One set of proxies per request.
+    /// </summary>
+    public class ES
+    {
+        private const string ItemKey = "TalleRex.Portal.ES";
+
+        private readonly Dictionary<string, ServiceProxy> _proxies = new Dictionary<string, ServiceProxy>();
+
+        public static ES Services
+        {
+            get
+            {
+                var context = HttpContext.Current;
+                if (context == null) return new ES();
+                var services = context.Items[ItemKey] as ES;
+                if (services == null) context.Items[ItemKey] = services = new ES();
+                return services;
+            }
+        }
+
+        private T Get<T>(bool secure = true) where T : ServiceProxy, new()
+        {
+            var key = typeof(T).FullName + (secure ? "" : ":NoSecure");
+            ServiceProxy proxy;
+            if (!_proxies.TryGetValue(key, out proxy))
+            {
+                proxy = new T();
+                PortalUtils.ConfigureEnterpriseServerProxy(proxy, secure);
+                _proxies[key] = proxy;
+            }
+            return (T)proxy;
+        }
+
+        public esOrganizations Organizations => Get<esOrganizations>();
+        public esOrganizations OrganizationsNoSecure => Get<esOrganizations>(false);
+        public esMicrosoftOnlineServices MicrosoftOnline => Get<esMicrosoftOnlineServices>();
+        public esExchangeOnline ExchangeOnline => Get<esExchangeOnline>();
+        public esUsers Users => Get<esUsers>();
+        public esUsers UsersNoSecure => Get<esUsers>(false);
+        public esWindowsAgent WindowsAgent => Get<esWindowsAgent>();
+        public esCertificates Certificates => Get<esCertificates>();
+        public esPasswords Passwords => Get<esPasswords>();
+        public esNotes Notes => Get<esNotes>();
+        public esNotesLog NotesLog => Get<esNotesLog>();
+        public esAuditLog AuditLog => Get<esAuditLog>();
+        public esTaggedItems TaggedItems => Get<esTaggedItems>();
+        public esGallery Gallery => Get<esGallery>();
+        public esBotService Bot => Get<esBotService>();
+        public esRegionalData RegionalDataNoSecure => Get<esRegionalData>(false);
+    }
+}

@@ -1,0 +1,26 @@
+// The start of the server agent, which no file of the first commit holds: marks this program as a server, reads the
+// <TalleRex> section of web.config into TalleRex.Core.Settings, starts the assembly loader and registers the Web API 2
+// routes, the Basic-auth filter and the settings header (TalleRex.Core.Web.WebApiSetup). 033's Services.Init, which
+// does all this and more, takes its place once TalleRexServices.cs builds.
+using System;
+using System.Configuration;
+using System.Web;
+using TalleRex.Core;
+using TalleRex.Core.Common.Providers.Base.OS;
+using TalleRex.Core.Web;
+
+namespace TalleRex.Server
+{
+    public class Global : HttpApplication
+    {
+        protected void Application_Start(object sender, EventArgs e)
+        {
+            TalleRex.Core.Server.Type = ServerTypes.Server;
+            var section = ConfigurationManager.GetSection("TalleRex") as TalleRexSection;
+            if (section != null)
+                Settings.Current = section;
+            AssemblyLoader.Init();
+            WebApiSetup.InitWebApi();
+        }
+    }
+}

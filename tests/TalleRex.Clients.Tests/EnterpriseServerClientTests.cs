@@ -1,0 +1,54 @@
+using System;
+using Newtonsoft.Json.Linq;
+using TalleRex.Base.BaseProxy.Base;
+using TalleRex.Base.BaseProxy.Exceptions;
+using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
+using TalleRex.EnterpriseServer.Client;
+using Xunit;
+
+namespace TalleRex.Clients.Tests
+{
+    /// <summary>
+    /// 021/Client: the portal's proxies of the enterprise server (JSON POST to esX/Method).
+    /// </summary>
+    public class EnterpriseServerClientTests
+    {
+        [Fact]
+        public void Notes_page_is_posted_with_the_parameter_names_and_read_back()
+        {
+            using var es = new StandInServer(r => r.Path == "/esNotes/GetNotesPaged"
+                ? (200, "{\"Items\":[],\"Count\":42}")
+                : (404, null));
+            var notes = ServiceProxy.New<esNotes>(new ServerConfiguration(es.Url, "es-secret"));
+
+            var page = notes.GetNotesPaged(7, "Title", "invoice", "Created DESC", 20, 10, new TaggedItem[0]);
+
+            var request = Assert.Single(es.Requests);
+            Assert.Equal("POST", request.Method);
+            var body = JObject.Parse(request.Body);
+            Assert.Equal(7, (int)body["userId"]);
+            Assert.Equal("Title", (string)body["filterColumn"]);
+            Assert.Equal("invoice", (string)body["filterValue"]);
+            Assert.Equal("Created DESC", (string)body["sortColumn"]);
+            Assert.Equal(20, (int)body["startRow"]);
+            Assert.Equal(10, (int)body["maximumRows"]);
+            Assert.False((bool)body["fillUserAccess"]);
+            Assert.Equal(42, page.Count);
+            Assert.Empty(page.Items);
+        }
+
+        [Fact]
+        public void Server_failure_is_thrown_as_the_service_exception()
+        {
+            using var es = new StandInServer(r => (403, "{\"Message\":\"Access denied\",\"ExceptionType\":\"System.UnauthorizedAccessException\"}"));
+            var notes = ServiceProxy.New<esNotes>(new ServerConfiguration(es.Url, "es-secret"));
+
+            var failure = Assert.Throws<GeneralServiceException>(() => notes.GetActiveNotesCountByUserId(3));
+
+            Assert.Equal("Access denied", failure.Message);
+            Assert.Equal("System.UnauthorizedAccessException", failure.ExceptionType);
+            Assert.Equal(403, failure.StatusCode);
+            Assert.Equal("/esNotes/GetActiveNotesCountByUserId", Assert.Single(es.Requests).Path);
+        }
+    }
+}

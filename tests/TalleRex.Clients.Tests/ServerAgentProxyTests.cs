@@ -1,0 +1,60 @@
+using System;
+using System.Linq;
+using System.Text;
+using Newtonsoft.Json.Linq;
+using TalleRex.Base.BaseProxy.Base;
+using TalleRex.CoreEsToServerProxy.Proxy;
+using Xunit;
+
+namespace TalleRex.Clients.Tests
+{
+    /// <summary>
+    /// 001: the enterprise server's proxies of the server agent on a managed server.
+    /// </summary>
+    public class ServerAgentProxyTests
+    {
+        [Fact]
+        public void DnsServer_sends_zone_calls_on_the_agent_routes_and_reads_the_answers()
+        {
+            using var agent = new StandInServer(r => r.Path switch
+            {
+                "/DNSServer/AddPrimaryZone" => (204, null),
+                "/DNSServer/ZoneExists/my%20zone.com/" => (200, "true"),
+                "/DNSServer/GetZoneRecords/my%20zone.com/" => (200, "[{\"RecordName\":\"www\",\"RecordData\":\"10.0.0.1\",\"MxPriority\":5}]"),
+                _ => (404, null)
+            });
+            var dns = ServiceProxy.New<DNSServer>(new ServerConfiguration(agent.Url, "agent-secret"));
+
+            dns.AddPrimaryZone("my zone.com", new[] { "ns2.example.net" }, new[] { "ns3.example.net" });
+            var exists = dns.ZoneExists("my zone.com");
+            var records = dns.GetZoneRecords("my zone.com");
+
+            Assert.Equal(new[] { "POST", "GET", "GET" }, agent.Requests.Select(r => r.Method));
+            var body = JObject.Parse(agent.Requests[0].Body);
+            Assert.Equal("my zone.com", (string)body["zoneName"]);
+            Assert.Equal("ns2.example.net", (string)body["secondaryServers"][0]);
+            Assert.Equal("ns3.example.net", (string)body["notifyServers"][0]);
+            Assert.Equal("Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(":agent-secret")), agent.Requests[0].Authorization);
+            Assert.True(exists);
+            var record = Assert.Single(records);
+            Assert.Equal("www", record.RecordName);
+            Assert.Equal("10.0.0.1", record.RecordData);
+            Assert.Equal(5, record.MxPriority);
+        }
+
+        [Fact]
+        public void Agent_failure_and_a_slash_in_a_route_value_become_exceptions()
+        {
+            using var agent = new StandInServer(r => (500, "{\"Message\":\"Zone store is locked\"}"));
+            var dns = ServiceProxy.New<DNSServer>(new ServerConfiguration(agent.Url, "agent-secret"));
+
+            var failure = Assert.Throws<Exception>(() => dns.ZoneExists("example.com"));
+            Assert.Equal("Zone store is locked", failure.Message);
+
+            // A value with a slash would change the route: it is refused before any request.
+            var refused = Assert.Throws<Exception>(() => dns.GetZoneRecords("example.com/x"));
+            Assert.Contains("contains slash", refused.Message);
+            Assert.Single(agent.Requests);
+        }
+    }
+}

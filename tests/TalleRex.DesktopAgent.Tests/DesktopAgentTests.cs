@@ -1,0 +1,169 @@
+using System;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json;
+using NLog;
+using NLog.Config;
+using NLog.Targets;
+using TalleRex.Desktop.Agent.Common.Model;
+using TalleRex.Desktop.Agent.Common.Service.Services;
+using TalleRex.Desktop.Agent.Common.Service.Setting;
+using TalleRex.Desktop.Agent.Common.Services;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Commands;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace TalleRex.DesktopAgent.Tests
+{
+    public class DesktopAgentTests : IDisposable
+    {
+        public DesktopAgentTests()
+        {
+            // Each test starts from a device with no stored key and no cached token.
+            DeviceSettingsHelper.SetCredentials(DeviceSettings.Inst, DeviceSettingKeys.ApiKey, null);
+            AuthenticationService.Inst.ResetToken();
+        }
+
+        public void Dispose()
+        {
+            DeviceSettingsHelper.SetCredentials(DeviceSettings.Inst, DeviceSettingKeys.ApiKey, null);
+            AuthenticationService.Inst.ResetToken();
+        }
+
+        private static string TokenJson(string token) => JsonConvert.SerializeObject(new
+        {
+            Token = token,
+            ValidFrom = DateTime.UtcNow,
+            Expiration = DateTime.UtcNow.AddHours(1)
+        });
+
+        [Fact]
+        public void ServerCallCarriesTheTokenIssuedForTheStoredApiKey()
+        {
+            using (var server = new ServerStandIn(r =>
+                r.Path == "/api/v2/authentication/RequestUserToken" ? Tuple.Create(200, TokenJson("jwt-1"))
+                : r.Authorization == "Bearer jwt-1" ? Tuple.Create(200, "{\"Answer\":42}")
+                : Tuple.Create(401, "")))
+            {
+                SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.Url, Key = "key-1" });
+
+                var access = SystemApiService.Inst.GetAgentAccessModel();
+                var result = SystemApiService.Inst.GetFromApi(access, "/api/v2/setting/GetOrgDeviceSettings", true);
+
+                Assert.Equal("{\"Answer\":42}", result);
+                var tokenRequest = JsonConvert.DeserializeObject<AgentAccount>(server.Requests.First().Body);
+                Assert.Equal("key-1", tokenRequest.ApiKey);
+                Assert.Equal(GuidService.Inst.GetDeviceGuid(), tokenRequest.DeviceGuid);
+                Assert.Equal("/api/v2/setting/GetOrgDeviceSettings", server.Requests.Last().Path);
+            }
+        }
+
+        [Fact]
+        public void RejectedTokenIsReplacedAndTheCallRetriedOnce()
+        {
+            int issued = 0;
+            using (var server = new ServerStandIn(r =>
+                r.Path == "/api/v2/authentication/RequestUserToken" ? Tuple.Create(200, TokenJson("jwt-" + ++issued))
+                : r.Authorization == "Bearer jwt-2" ? Tuple.Create(200, "\"ok\"")
+                : Tuple.Create(401, "")))
+            {
+                SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.Url, Key = "key-2" });
+                var access = SystemApiService.Inst.GetAgentAccessModel();
+
+                var result = SystemApiService.Inst.UploadString(access, server.Url + "/api/v2/heartbeats/CommandExecuted?commandId=7", "");
+
+                Assert.Equal("\"ok\"", result);
+                Assert.Equal(2, issued);
+                Assert.Equal(2, server.Requests.Count(r => r.Path == "/api/v2/heartbeats/CommandExecuted"));
+            }
+        }
+
+        [Fact]
+        public void FailedCallGivesNullUnlessAskedToThrow()
+        {
+            using (var server = new ServerStandIn(r =>
+                r.Path == "/api/v2/authentication/RequestUserToken" ? Tuple.Create(200, TokenJson("jwt-x"))
+                : Tuple.Create(404, "")))
+            {
+                SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.Url, Key = "key-3" });
+                var access = SystemApiService.Inst.GetAgentAccessModel();
+
+                Assert.Null(SystemApiService.Inst.GetFromApi(access, "/api/v2/device/GetIp"));
+                Assert.Throws<System.Net.WebException>(() => SystemApiService.Inst.GetFromApi(access, "/api/v2/device/GetIp", true));
+            }
+        }
+
+        [Fact]
+        public void NoAccessWithoutAStoredApiKey()
+        {
+            Assert.Null(SystemApiService.Inst.GetApiKey());
+            Assert.Null(SystemApiService.Inst.GetAgentAccessModel());
+        }
+
+        [Fact]
+        public void SettingsAreWrittenAndReadBackTyped()
+        {
+            DeviceSettingsHelper.Set(DeviceSettings.Inst, DeviceSettingKeys.FirstHeartbeat, true);
+            Assert.True(DeviceSettingsHelper.Get<bool>(DeviceSettings.Inst, DeviceSettingKeys.FirstHeartbeat));
+
+            DeviceSettingsHelper.Set<string>(DeviceSettings.Inst, DeviceSettingKeys.FirstHeartbeat, null);
+            Assert.False(DeviceSettingsHelper.Get<bool>(DeviceSettings.Inst, DeviceSettingKeys.FirstHeartbeat));
+
+            var cache = new { UserName = "anna", Date = new DateTime(2026, 1, 2, 3, 4, 5) };
+            DeviceSettingsHelper.Set(DeviceSettings.Inst, DeviceSettingKeys.HeartbeatCache, cache);
+            var read = JsonConvert.DeserializeAnonymousType(DeviceSettings.Inst[DeviceSettingKeys.HeartbeatCache], cache);
+            Assert.Equal(cache, read);
+        }
+
+        [Fact]
+        public void EncryptedSettingIsNotStoredAsPlainText()
+        {
+            SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = "http://127.0.0.1:9", Key = "secret-key" });
+
+            Assert.Equal("secret-key", SystemApiService.Inst.GetApiKey().Key);
+            Assert.DoesNotContain("secret-key", File.ReadAllText(CredentialServiceStandInFile));
+        }
+
+        private static string CredentialServiceStandInFile => Path.Combine(
+            Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "TalleRex", "credentials.json");
+
+        [Fact]
+        public void ReturnedCommandIsDispatchedToItsRunner()
+        {
+            var memory = new MemoryTarget { Layout = "${logger}|${level}|${message}" };
+            var config = new LoggingConfiguration();
+            config.AddRuleForAllLevels(memory);
+            LogManager.Configuration = config;
+
+            var command = new AgentCommand
+            {
+                Id = 5,
+                CommandType = typeof(WriteLogCommand).AssemblyQualifiedName,
+                SerializedContent = JsonConvert.SerializeObject(new WriteLogCommand { Source = "Portal", Message = "hello", Type = WriteLogCommandLogType.Warn })
+            };
+            AgentCommand completed = null;
+            Exception failure = null;
+
+            CommandsService.Inst.Execute(command, command, c => completed = c, (c, back, e) => failure = e);
+
+            Assert.Null(failure);
+            Assert.Same(command, completed);
+            Assert.Contains("Portal|Warn|hello", memory.Logs);
+        }
+
+        [Fact]
+        public void CommandWithoutRunnerIsReportedAsFailed()
+        {
+            var command = new AgentCommand { Id = 6, CommandType = "Some.Namespace.UnknownCommand, Some.Assembly", SerializedContent = "{}" };
+            bool completed = false;
+            Exception failure = null;
+
+            CommandsService.Inst.Execute(command, command, c => completed = true, (c, back, e) => failure = e);
+
+            Assert.False(completed);
+            Assert.Contains("does not have a runner", failure.Message);
+        }
+    }
+}

@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Web.Http;
+using TalleRex.Base.BaseProxy.Base;
+using TalleRex.Base.BaseProxy.Configuration;
+using TalleRex.Core;
+using TalleRex.Core.Web;
+using TalleRex.Providers;
+using TalleRex.Providers.OCS;
+using Xunit;
+using EdgeProxy = TalleRex.CoreEsToServerProxy.Proxy.OCSEdgeServer;
+
+namespace TalleRex.ServerAgent.Tests
+{
+    /// <summary>The provider a call names in its settings; records what the agent hands it.</summary>
+    public class RecordingEdgeProvider : HostingServiceProviderBase, IOCSEdgeServer
+    {
+        public static readonly List<string> Calls = new List<string>();
+
+        public override bool IsInstalled() { return true; }
+
+        public void AddDomain(string domainName) { Calls.Add(ProviderSettings["EdgePool"] + " add " + domainName); }
+
+        public void DeleteDomain(string domainName) { Calls.Add(ProviderSettings["EdgePool"] + " delete " + domainName); }
+    }
+
+    [Collection("TalleRex.Core.Settings")]
+    public class ServiceChainTests : IDisposable
+    {
+        /// <summary>Gives every answer a body, as an answer read from the network has (an in-memory 204 has none).</summary>
+        private class NetworkLikeHandler : DelegatingHandler
+        {
+            public NetworkLikeHandler(HttpMessageHandler inner) : base(inner) { }
+
+            protected override async System.Threading.Tasks.Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, System.Threading.CancellationToken cancellationToken)
+            {
+                var response = await base.SendAsync(request, cancellationToken);
+                if (response.Content == null)
+                    response.Content = new ByteArrayContent(new byte[0]);
+                return response;
+            }
+        }
+
+        private class Configuration : IRemoteServerProxyConfiguration
+        {
+            public string Username => null;
+            public string Password { get; set; }
+            public TimeSpan Timeout => TimeSpan.FromSeconds(30);
+            public string ServerUrl => "http://localhost/";
+            public RemoteServerSettings ServerSettings { get; } = new RemoteServerSettings();
+            public ServiceProviderSettings ProviderSettings { get; } = new ServiceProviderSettings();
+            public ServiceProviderSettingsSoapHeader Settings => ServerProxyConfigurator.Settings(this);
+            public void Configure(ServiceProxy proxy) { ServerProxyConfigurator.Configure(proxy); }
+        }
+
+        private readonly HttpServer server;
+
+        public ServiceChainTests()
+        {
+            Settings.Current = new TalleRexSection();
+            Settings.Security.Password = "agent-password";
+            // ASP.NET loads every assembly of bin/; here the agent's controllers are loaded by naming one.
+            Assert.NotNull(typeof(TalleRex.Providers.OCS.WebServices.OCSEdgeServerController).Assembly);
+            var config = new HttpConfiguration();
+            WebApiSetup.Register(config);
+            config.EnsureInitialized();
+            server = new HttpServer(config);
+            RecordingEdgeProvider.Calls.Clear();
+        }
+
+        public void Dispose() { server.Dispose(); }
+
+        private EdgeProxy Proxy(string password, string providerType)
+        {
+            var configuration = new Configuration { Password = password };
+            configuration.ProviderSettings.ProviderName = "Edge";
+            configuration.ProviderSettings.ProviderType = providerType;
+            configuration.ProviderSettings["EdgePool"] = "pool1";
+            var proxy = ServiceProxy.New<EdgeProxy>(configuration);
+            proxy.ExternalHttpClient = new HttpClient(new NetworkLikeHandler(server));
+            return proxy;
+        }
+
+        [Fact]
+        public void EnterpriseServerProxyReachesTheProviderNamedInItsSettings()
+        {
+            Proxy("agent-password", typeof(RecordingEdgeProvider).AssemblyQualifiedName).AddDomain("contoso.test");
+            Proxy("agent-password", typeof(RecordingEdgeProvider).AssemblyQualifiedName).DeleteDomain("contoso.test");
+
+            Assert.Equal(new[] { "pool1 add contoso.test", "pool1 delete contoso.test" }, RecordingEdgeProvider.Calls);
+        }
+
+        [Fact]
+        public void CallsWithABadPasswordOrAnUnknownProviderFailWithoutReachingAProvider()
+        {
+            Assert.ThrowsAny<Exception>(() => Proxy("guess", typeof(RecordingEdgeProvider).AssemblyQualifiedName).AddDomain("contoso.test"));
+            Assert.ThrowsAny<Exception>(() => Proxy("agent-password", "No.Such.Provider, Nowhere").AddDomain("contoso.test"));
+            Assert.Empty(RecordingEdgeProvider.Calls);
+        }
+    }
+}
