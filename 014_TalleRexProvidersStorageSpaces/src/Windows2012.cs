@@ -1,4 +1,3 @@
-using TalleRex.Core;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

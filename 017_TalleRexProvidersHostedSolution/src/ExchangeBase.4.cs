@@ -291,7 +291,7 @@ namespace TalleRex.Providers.HostedSolution
 				{
 					// ProhibitSendReceiveQuota is used as the limit.
 					Int64? bytesLimit = ConvertUnlimitedToBytes(GetPSObjectProperty(oLimit, "ProhibitSendReceiveQuota"));
-					mailboxUsageAndLimit.LimitSizeInBytes = bytesLimit;
+					mailboxUsageAndLimit.LimitSizeInBytes = bytesLimit.GetValueOrDefault();
 				}
 
 				//Retrieve the usage
@@ -305,7 +305,7 @@ namespace TalleRex.Providers.HostedSolution
 					// Usage comes from a separate Get-MailboxStatistics call. A missing statistics
 					// object leaves UsageSizeInBytes unset without affecting the limit.
 					Int64? bytesUsage = ConvertUnlimitedToBytes(GetPSObjectProperty(oUsage, "TotalItemSize"));
-					mailboxUsageAndLimit.UsageSizeInBytes = bytesUsage;
+					mailboxUsageAndLimit.UsageSizeInBytes = bytesUsage.GetValueOrDefault();
 				}
 			}
 			catch (Exception ex)

@@ -6,8 +6,10 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 
 using TalleRex.EnterpriseServer;
+using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.Providers.Database;
 using TalleRex.Providers.FTP;
+using TalleRex.Providers.Base.FTP;
 using TalleRex.Providers.Mail;
 using TalleRex.Providers.OS;
 using TalleRex.Providers.Virtualization;

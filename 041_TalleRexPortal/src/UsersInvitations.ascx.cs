@@ -6,9 +6,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using TalleRex.Extensions;
 using TalleRex.EnterpriseServer;
-using TalleRex.Portal.Code.Controls.UsersGrid;
-using TalleRex.Portal.Code.Controls.UsersOverview;
-using TalleRex.Portal.Code.Controls.UsersView;
 using TalleRex.Portal.SkinControls;
 
 

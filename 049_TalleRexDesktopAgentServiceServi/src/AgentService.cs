@@ -8,6 +8,7 @@ using TalleRex.Desktop.Agent.Common.Interfaces;
 using TalleRex.Desktop.Agent.Common.Service.Services;
 using TalleRex.Desktop.Agent.Common.Service.Services.AdSync;
 using TalleRex.Desktop.Agent.Common.Service.Services.Diagnostics;
+using TalleRex.Desktop.Agent.Common.Service.Services.Intall;
 using TalleRex.Desktop.Agent.Service.Services;
 using Timer = System.Timers.Timer;
 
@@ -17,7 +18,8 @@ namespace TalleRex.Desktop.Agent.Service
     /// The agent's Windows service. On start it brings the settings key up to date, opens the local
     /// WCF host (ServiceManager on ProjectConfiguration.ServiceHostUrl and, on Windows,
     /// ServiceHostPipeUrl) for the user-session programs, starts the event monitor and the IoT
-    /// listener, and runs two timers: the heartbeat and the AD/Veeam sync.
+    /// listener, and runs two timers: the heartbeat, and the sync (AD users, Veeam backups, and the
+    /// organization's applications installed or removed as its settings say).
     /// </summary>
     public class AgentService : ServiceBase
     {
@@ -174,6 +176,7 @@ namespace TalleRex.Desktop.Agent.Service
                 if (AdSyncService.Inst.IsAdSyncEnabled())
                     AdSyncService.Inst.Run(accessModel);
                 VeeamSyncService.Inst.Run(accessModel);
+                TalleRex.Desktop.Agent.Common.Singleton<InstallAsyncQueue>.Inst.InstallOrRemoveIfNeed();
             }
             catch (Exception e)
             {

@@ -91,7 +91,7 @@ namespace TalleRex.DesktopAgent.Tests
         }
     
         [Fact]
-        public void StartedServiceSendsTheDeviceHeartbeatAndServesTheLocalEndpoint()
+        public void StartedServiceSendsTheDeviceHeartbeatAndRelaysTheUserHeartbeat()
         {
             var answer = JsonConvert.SerializeObject(new AgentResult { CommandsToExecute = new[] { WriteLog(21, "from service") } });
             using (var server = new ServerStandIn(r =>
@@ -110,12 +110,19 @@ namespace TalleRex.DesktopAgent.Tests
                         System.Threading.Thread.Sleep(100);
 
                     Assert.Contains(server.Requests, r => r.Path == "/api/v2/heartbeats/CommandExecuted" && r.Query == "?commandId=21");
-                    var local = TalleRex.Desktop.Agent.Common.Services.AppService.Inst.CreateServiceManager(1);
-                    Assert.True(local.ApiKeyIsSet());
+
+                    // The user-session program's heartbeat reaches the server through the service's local endpoint.
+                    TalleRex.Desktop.Agent.Common.Singleton<TalleRex.Desktop.Agent.Common.User.Services.CommunicationService>.Inst.Heartbeat();
+                    var userBeat = server.Requests.Last(r => r.Path == "/api/v2/heartbeats/Heartbeat");
+                    Assert.Equal(System.Security.Principal.WindowsIdentity.GetCurrent().Name, (string)JObject.Parse(userBeat.Body)["UserName"]);
                 }
                 finally
                 {
                     service.StopAgent();
+                    // Stopping the service stops the process-wide heartbeat for good; the other tests
+                    // in this process need it running again.
+                    typeof(HeartbeatService).GetField("_stoped", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .SetValue(HeartbeatService.Inst, false);
                 }
             }
         }

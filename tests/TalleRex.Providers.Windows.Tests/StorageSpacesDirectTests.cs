@@ -144,5 +144,22 @@ namespace TalleRex.Providers.Windows.Tests
                 "(Get-ClusterResource -Name 'Cluster Virtual Disk (O''Neil)').Name = 'Cluster Virtual Disk (New''Name)'",
                 provider.Scripts.Single().Single());
         }
+
+        [Fact]
+        public void ClusterStoragePathFallsBackWhenTheShareIsMissing()
+        {
+            var withShare = new RecordedS2D
+            {
+                Answer = c => c.CommandText == "Get-SmbShare" ? new object[] { new { Path = @"D:\ClusterStorage" } } : new object[0]
+            };
+            var withoutShare = new RecordedS2D
+            {
+                Errors = c => c.CommandText == "Get-SmbShare" ? new object[] { Error("MSFT_SmbShare not found") } : new object[0]
+            };
+
+            Assert.Equal(@"D:\ClusterStorage", withShare.GetClusterStoragePath());
+            Assert.Equal(@"C:\ClusterStorage", withoutShare.GetClusterStoragePath());
+            Assert.Equal("ClusterStorage$", withoutShare.Parameter(withoutShare.Commands.Single(), "Name"));
+        }
     }
 }

@@ -2,9 +2,9 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
 {
     using System.Data;
     using Base;
-    using Base.Models;
+    using TalleRex.Base.BaseProxy.Base.Models;
     using Core.Common.Extensions;
-    using Core.Common.Providers.Base.Database;
+    using TalleRex.Providers.Database;
 
     /// <summary>
     /// Synchronous proxy over the database server's web API. Every method blocks on the async

@@ -1,10 +1,17 @@
-using TalleRex.Core.Common;
+using TalleRex.Providers.ResultObjects;
 using TalleRex.Core.Common.Extensions;
-using TalleRex.Core.Common.HostedSolution;
-using TalleRex.Core.Common.HostedSolution.Journaling;
-using TalleRex.Core.Common.ResultObjects;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.HostedSolution.Journaling;
+using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
-using TalleRex.CoreEsToServerProxy.Proxy.Base.Models;
+using TalleRex.Base.BaseProxy.Base.Models;
+using TalleRex.Providers.HostedSolution;
+using ExchangeAcceptedDomainType = TalleRex.Providers.Base.HostedSolution.ExchangeAcceptedDomainType;
+using ExchangeAccount = TalleRex.Providers.Base.HostedSolution.ExchangeAccount;
+using ExchangeAccountType = TalleRex.Providers.Base.HostedSolution.ExchangeAccountType;
+using ExchangeRetentionPolicyTagAction = TalleRex.Providers.Base.HostedSolution.ExchangeRetentionPolicyTagAction;
+using ExchangeRetentionPolicyTagType = TalleRex.Providers.Base.HostedSolution.ExchangeRetentionPolicyTagType;
+using ExchangeTransportRule = TalleRex.Providers.Base.HostedSolution.ExchangeTransportRule;
 using System;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
@@ -1809,17 +1816,17 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
 		/// The transport-agent operations act on the server as a whole and take no organization or
 		/// account.
 		/// </summary>
-		public virtual Core.Common.HostedSolution.SbrAgent.TransportAgent GetSbrTransportAgent()
+		public virtual TalleRex.Providers.Base.HostedSolution.SbrAgent.TransportAgent GetSbrTransportAgent()
 		{
-			var response = AsyncHelpers.RunSync(() => SendGetRequestAsync<Core.Common.HostedSolution.SbrAgent.TransportAgent>(EnviromentHelper.GetSbrTransportAgent));
+			var response = AsyncHelpers.RunSync(() => SendGetRequestAsync<TalleRex.Providers.Base.HostedSolution.SbrAgent.TransportAgent>(EnviromentHelper.GetSbrTransportAgent));
 			if (!response.IsSuccess)
 				throw new Exception(response.Error);
 			return response.Data;
 		}
 
-		public virtual Core.Common.HostedSolution.SbrAgent.TransportAgent[] GetTransportAgents()
+		public virtual TalleRex.Providers.Base.HostedSolution.SbrAgent.TransportAgent[] GetTransportAgents()
 		{
-			var response = AsyncHelpers.RunSync(() => SendGetRequestAsync<Core.Common.HostedSolution.SbrAgent.TransportAgent[]>(EnviromentHelper.GetTransportAgents));
+			var response = AsyncHelpers.RunSync(() => SendGetRequestAsync<TalleRex.Providers.Base.HostedSolution.SbrAgent.TransportAgent[]>(EnviromentHelper.GetTransportAgents));
 			if (!response.IsSuccess)
 				throw new Exception(response.Error);
 			return response.Data;

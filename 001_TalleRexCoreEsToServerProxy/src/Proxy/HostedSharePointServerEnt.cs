@@ -1,9 +1,9 @@
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {
     using Base;
-    using Base.Models;
+    using TalleRex.Base.BaseProxy.Base.Models;
     using Core.Common.Extensions;
-    using Core.Common.Providers.Base.SharePoint;
+    using TalleRex.Providers.SharePoint;
     using System;
 
     /// <summary>

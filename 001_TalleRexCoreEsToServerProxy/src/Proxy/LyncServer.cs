@@ -1,6 +1,6 @@
-using TalleRex.Core.Common;
+using TalleRex.Providers.HostedSolution;
 using TalleRex.Core.Common.Extensions;
-using TalleRex.Core.Common.HostedSolution;
+using TalleRex.Providers.Base.HostedSolution.Skype;
 using System;
 using System.Collections.Generic;
 

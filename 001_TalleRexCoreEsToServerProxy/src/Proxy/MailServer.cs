@@ -1,5 +1,5 @@
 using TalleRex.Core.Common.Extensions;
-using TalleRex.Core.Common.Providers.Base.Mail;
+using TalleRex.Providers.Mail;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using TalleRex.Core.Common.Extensions;
 using TalleRex.Providers.Base.HostedSolution;
-using TalleRex.Providers.ExchangeOnlineServices.CommunicationService;
 using TalleRex.Providers.MicrosoftOnlineServices;
 using TalleRex.Providers.MicrosoftOnlineServices.AzureBilling;
 using TalleRex.Providers.MicrosoftOnlineServices.CommunicationService;

@@ -1,4 +1,4 @@
-using TalleRex.Core.Common.HostedSolution;
+using TalleRex.Providers.HostedSolution;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
 using System;
 

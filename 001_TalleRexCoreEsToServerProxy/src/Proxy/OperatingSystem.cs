@@ -1,12 +1,12 @@
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
-using TalleRex.Core.Common;
+using TalleRex.Providers.Base.Common;
 using TalleRex.Core.Common.Extensions;
-using TalleRex.Core.Common.Files;
-using TalleRex.Core.Common.OS;
-using TalleRex.Core.Common.Providers.Base.OS;
-using TalleRex.Core.Common.ServerEntities;
-using TalleRex.Core.Common.WPIEntries;
-using TalleRex.CoreBase.OS;
+using TalleRex.Providers.Base.Core;
+using TalleRex.Providers.Base.OS;
+using TalleRex.Providers.OS;
+using TalleRex.Providers.Common;
+using TalleRex.Providers;
+using TalleRex.Base.OS;
 using System; 
 
 namespace TalleRex.CoreEsToServerProxy.Proxy

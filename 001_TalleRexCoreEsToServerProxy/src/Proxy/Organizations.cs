@@ -1,12 +1,17 @@
 using System;
 using System.Collections.Generic;
 using TalleRex.Core.Common.Extensions;
-using TalleRex.Core.Common.HostedSolution;
-using TalleRex.Core.Common.HostedSolution.ACL;
-using TalleRex.Core.Common.Providers.Base.OS;
-using TalleRex.Core.Common.ResultObjects;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.HostedSolution.ACL;
+using TalleRex.Providers.Base.HostedSolution.Import;
+using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
-using TalleRex.CoreEsToServerProxy.Proxy.Base.Models;
+using TalleRex.Base.BaseProxy.Base.Models;
+using TalleRex.Providers.HostedSolution;
+using ExchangeAccount = TalleRex.Providers.Base.HostedSolution.ExchangeAccount;
+using OrganizationSecurityGroup = TalleRex.Providers.Base.HostedSolution.OrganizationSecurityGroup;
+using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser;
+using TalleRex.Providers.ResultObjects;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {

@@ -17,7 +17,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
     public class RemoteDesktopServices : ServiceProxy
     {
 
-        public bool CreateCollection(string organizationId, RdsCollection collection, string resourceUrl, string microsoftLoginUrl, Core.Common.HostedSolution.OrganizationO365Settings o365Settings)
+        public bool CreateCollection(string organizationId, RdsCollection collection, string resourceUrl, string microsoftLoginUrl, TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings)
         {
             // The reply body is read as a string and turned into a bool by ToBool, so the result
             // depends on how the backend spells its answer. The anonymous object's property names
@@ -48,7 +48,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         /// This overload sends the body and reads no data back, so success is judged only by
         /// IsSuccess and nothing is returned.
         /// </summary>
-        public void EditRdsCollectionSettings(string organizationId, RdsCollection collection, string resourceUrl, string microsoftLoginUrl, Core.Common.HostedSolution.OrganizationO365Settings o365Settings)
+        public void EditRdsCollectionSettings(string organizationId, RdsCollection collection, string resourceUrl, string microsoftLoginUrl, TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.EditRdsCollectionSettings, new
             {
@@ -142,7 +142,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         /// call. The O365 settings and login address are passed through unchanged, as in the other
         /// tenant-scoped calls.
         /// </summary>
-        public bool RemoveCollection(string organizationId, string collectionName, RdsServer[] servers, string resourceUrl, string microsoftLoginUrl, Core.Common.HostedSolution.OrganizationO365Settings o365Settings)
+        public bool RemoveCollection(string organizationId, string collectionName, RdsServer[] servers, string resourceUrl, string microsoftLoginUrl, TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, dynamic>(EnviromentHelper.RemoveCollection, new
             {
@@ -166,7 +166,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         /// The users array is sent as given. Whether an empty array clears the collection's users
         /// or is refused is decided by the backend.
         /// </summary>
-        public bool SetUsersInCollection(string organizationId, string collectionName, string[] users, string resourceUrl, string microsoftLoginUrl, Core.Common.HostedSolution.OrganizationO365Settings o365Settings)
+        public bool SetUsersInCollection(string organizationId, string collectionName, string[] users, string resourceUrl, string microsoftLoginUrl, TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, dynamic>(EnviromentHelper.SetUsersInCollection, new
             {
@@ -191,7 +191,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         /// field names, "server" and "servers". The backend binds each one separately, so the two
         /// names must stay distinct.
         /// </summary>
-        public void AddSessionHostServerToCollection(string organizationId, string collectionName, RdsServer server, string resourceUrl, string microsoftLoginUrl, Core.Common.HostedSolution.OrganizationO365Settings o365Settings)
+        public void AddSessionHostServerToCollection(string organizationId, string collectionName, RdsServer server, string resourceUrl, string microsoftLoginUrl, TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, dynamic>(EnviromentHelper.AddSessionHostServerToCollection, new
             {
@@ -209,7 +209,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             }
         }
 
-        public void AddSessionHostServersToCollection(string organizationId, string collectionName, RdsServer[] servers, string resourceUrl, string microsoftLoginUrl, Core.Common.HostedSolution.OrganizationO365Settings o365Settings)
+        public void AddSessionHostServersToCollection(string organizationId, string collectionName, RdsServer[] servers, string resourceUrl, string microsoftLoginUrl, TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, dynamic>(EnviromentHelper.AddSessionHostServersToCollection, new
             {
@@ -227,7 +227,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             }
         }
 
-        public void RemoveSessionHostServerFromCollection(string organizationId, string collectionName, RdsServer server, string resourceUrl, string microsoftLoginUrl, Core.Common.HostedSolution.OrganizationO365Settings o365Settings)
+        public void RemoveSessionHostServerFromCollection(string organizationId, string collectionName, RdsServer server, string resourceUrl, string microsoftLoginUrl, TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, dynamic>(EnviromentHelper.RemoveSessionHostServerFromCollection, new
             {
@@ -249,7 +249,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         /// The servers here are a List rather than an array, but both serialize to the same JSON
         /// array.
         /// </summary>
-        public void RemoveSessionHostServersFromCollection(string organizationId, string collectionName, List<RdsServer> servers, string resourceUrl, string microsoftLoginUrl, Core.Common.HostedSolution.OrganizationO365Settings o365Settings)
+        public void RemoveSessionHostServersFromCollection(string organizationId, string collectionName, List<RdsServer> servers, string resourceUrl, string microsoftLoginUrl, TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, dynamic>(EnviromentHelper.RemoveSessionHostServersFromCollection, new
             {
@@ -586,7 +586,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         /// name. Changing the spelling would send the collection name under a key the server does
         /// not read.
         /// </summary>
-        public bool CheckCollectionDriveMappingGPOExist(string organizationId, string collectionName, string resourceUrl, string microsoftLoginUrl, Core.Common.HostedSolution.OrganizationO365Settings o365Settings)
+        public bool CheckCollectionDriveMappingGPOExist(string organizationId, string collectionName, string resourceUrl, string microsoftLoginUrl, TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, dynamic>(EnviromentHelper.CheckCollectionDriveMappingGPOExist, new
             {
@@ -603,7 +603,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             return response.Data.ToBool();
         }
 
-        public void SaveRdsCollectionLocalAdmins(string[] users, string[] hosts, string organizationId, string collectionName, string resourceUrl, string microsoftLoginUrl, Core.Common.HostedSolution.OrganizationO365Settings o365Settings)
+        public void SaveRdsCollectionLocalAdmins(string[] users, string[] hosts, string organizationId, string collectionName, string resourceUrl, string microsoftLoginUrl, TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.SaveRdsCollectionLocalAdmins, new
             {
@@ -625,7 +625,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         /// This is a read sent as POST, because the tenant and O365 settings are passed in the
         /// body.
         /// </summary>
-        public List<string> GetRdsCollectionLocalAdmins(string organizationId, string collectionName, string resourceUrl, string microsoftLoginUrl, Core.Common.HostedSolution.OrganizationO365Settings o365Settings)
+        public List<string> GetRdsCollectionLocalAdmins(string organizationId, string collectionName, string resourceUrl, string microsoftLoginUrl, TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<List<string>, dynamic>(EnviromentHelper.GetRdsCollectionLocalAdmins, new
             {
@@ -642,7 +642,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             return response.Data;
         }
 
-        public void MoveRdsServerToTenantOU(RdsServer rdsServer, string organizationId, string resourceUrl, string microsoftLoginUrl, Core.Common.HostedSolution.OrganizationO365Settings o365Settings)
+        public void MoveRdsServerToTenantOU(RdsServer rdsServer, string organizationId, string resourceUrl, string microsoftLoginUrl, TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.MoveRdsServerToTenantOU, new
             {
@@ -658,7 +658,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             }
         }
 
-        public void RemoveRdsServerFromTenantOU(RdsServer rdsServer, string organizationId, string resourceUrl, string microsoftLoginUrl, Core.Common.HostedSolution.OrganizationO365Settings o365Settings)
+        public void RemoveRdsServerFromTenantOU(RdsServer rdsServer, string organizationId, string resourceUrl, string microsoftLoginUrl, TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.RemoveRdsServerFromTenantOU, new
             {
@@ -693,7 +693,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             }
         }
 
-        public void MoveSessionHostToRdsOU(RdsServer rdsServer, string resourceUrl, string microsoftLoginUrl, Core.Common.HostedSolution.OrganizationO365Settings o365Settings)
+        public void MoveSessionHostToRdsOU(RdsServer rdsServer, string resourceUrl, string microsoftLoginUrl, TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.MoveSessionHostToRdsOU, new
             {
@@ -712,7 +712,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         /// The collection name is sent twice, once as the separate collectionName field and once
         /// inside the collection object.
         /// </summary>
-        public void ApplyGPO(string organizationId, string collectionName, RdsServerSettings serverSettings, string resourceUrl, string microsoftLoginUrl, Core.Common.HostedSolution.OrganizationO365Settings o365Settings, RdsCollection collection)
+        public void ApplyGPO(string organizationId, string collectionName, RdsServerSettings serverSettings, string resourceUrl, string microsoftLoginUrl, TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings, RdsCollection collection)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.ApplyGPO, new
             {
@@ -743,7 +743,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             }
         }
 
-        public void MoveSessionHostsToCollectionOU(RdsServer[] servers, string collectionName, string organizationId, string resourceUrl, string microsoftLoginUrl, Core.Common.HostedSolution.OrganizationO365Settings o365Settings)
+        public void MoveSessionHostsToCollectionOU(RdsServer[] servers, string collectionName, string organizationId, string resourceUrl, string microsoftLoginUrl, TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.MoveSessionHostsToCollectionOU, new
             {
@@ -778,7 +778,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         /// The users are sent next to the collection so that import and user assignment happen in
         /// one request.
         /// </summary>
-        public void ImportCollection(string organizationId, RdsCollection collection, string[] users, string resourceUrl, string microsoftLoginUrl, Core.Common.HostedSolution.OrganizationO365Settings o365Settings)
+        public void ImportCollection(string organizationId, RdsCollection collection, string[] users, string resourceUrl, string microsoftLoginUrl, TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.ImportCollection, new
             {

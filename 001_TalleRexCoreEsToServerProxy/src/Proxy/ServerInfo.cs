@@ -1,12 +1,10 @@
 using System;
-using TalleRex.Core.Common;
+using TalleRex.Providers.Base.Core;
 using TalleRex.Core.Common.Extensions;
-using TalleRex.CoreBase;
-using TalleRex.CoreBase.Core;
-using TalleRex.CoreBase.Core.Web;
+using TalleRex.Providers.Common;
+using TalleRex.Base.Core.Web;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
-using TalleRex.CoreEsToServerProxy.Proxy.Base.Models;
-using TalleRex.CoreBase.WebServices;
+using TalleRex.Base.BaseProxy.Base.Models;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {

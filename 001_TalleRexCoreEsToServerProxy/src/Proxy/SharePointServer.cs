@@ -1,9 +1,9 @@
 using System;
-using TalleRex.Core.Common.Providers.Base.OS;
-using TalleRex.Core.Common.Providers.Base.SharePoint;
+using TalleRex.Providers.SharePoint;
+using TalleRex.Providers.OS;
 using TalleRex.Core.Common.Extensions;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
-using TalleRex.CoreEsToServerProxy.Proxy.Base.Models;
+using TalleRex.Base.BaseProxy.Base.Models;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {

@@ -1,9 +1,9 @@
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
-using TalleRex.CoreEsToServerProxy.Proxy.Base.Models;
+using TalleRex.Base.BaseProxy.Base.Models;
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using TalleRex.Core.Common.Providers.Base.Statistics;
+using TalleRex.Providers.Statistics;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {

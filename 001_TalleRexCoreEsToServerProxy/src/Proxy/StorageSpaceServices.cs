@@ -1,12 +1,10 @@
 using TalleRex.Core.Common.Extensions;
-using TalleRex.Core.Common.OS;
-using TalleRex.Core.Common.Providers.Base;
-using TalleRex.Core.Common.Providers.Base.OS;
-using TalleRex.Core.Common.Providers.Base.StorageSpaces;
-using TalleRex.Core.Common.Providers.Base.StorageSpaces.S2D;
-using TalleRex.CoreBase;
+using TalleRex.Providers.Base.OS;
+using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces.S2D;
+using TalleRex.Providers.OS;
+using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
-using TalleRex.CoreEsToServerProxy.Proxy.Base.Models;
+using TalleRex.Base.BaseProxy.Base.Models;
 using System;
 using System.Collections.Generic;
 

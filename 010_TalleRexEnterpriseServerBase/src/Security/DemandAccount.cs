@@ -3,14 +3,21 @@ using System;
 namespace TalleRex.EnterpriseServer.Base.Security
 {
     /// <summary>
-    /// The bits start at 0x02, and no value is defined for 0x01 or zero. Flags combine, so IsActive
-    /// | IsAdmin gives 6.
+    /// Flags combine, so IsActive | IsAdmin gives 6. The members after IsReseller are the further
+    /// demands that 015 and 023 name (Active is IsActive under its other name).
     /// </summary>
     [Flags]
     public enum DemandAccount
     {
         IsActive = 0x02,
         IsAdmin = 0x04,
-        IsReseller = 0x08
+        IsReseller = 0x08,
+        NotDemo = 0x01,
+        Active = IsActive,
+        IsActiveAdmin = IsActive | IsAdmin,
+        NotDemoAdmin = NotDemo | IsAdmin,
+        IsStandAlone = 0x100,
+        IsPrivilegedRoleAdministrator = 0x200,
+        SysAdmins = 0x400
     }
 }

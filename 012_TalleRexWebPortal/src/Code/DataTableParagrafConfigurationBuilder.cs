@@ -1,9 +1,6 @@
 using System.Security.AccessControl;
 using System.Web;
-using TalleRex.WebPortal.Controls.Modal;
-using TalleRex.WebPortal.Controls.Search;
 using TalleRex.WebPortal.Models;
-using TalleRex.WebPortal.Models.ERP;
 using PageDataTableChildsCellItem = TalleRex.WebPortal.Models.PageDataTableChildsCellItem;
 using PageDataTableParagrafCellItem = TalleRex.WebPortal.Models.PageDataTableParagrafCellItem;
 using PageDataTablePopoverCellItem = TalleRex.WebPortal.Models.PageDataTablePopoverCellItem;

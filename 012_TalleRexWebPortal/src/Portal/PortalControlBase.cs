@@ -15,10 +15,18 @@ namespace TalleRex.WebPortal
     {
         public const string ReturnUrlParameter = "ReturnUrl";
 
-        /// <summary>The module instance the control belongs to: mid of the request.</summary>
+        private int? _moduleId;
+
+        /// <summary>The module instance the control belongs to: set by the page that loads it, else mid of the request.</summary>
         public virtual int ModuleID
         {
-            get { int mid; return int.TryParse(HttpContext.Current?.Request["mid"], out mid) ? mid : 0; }
+            get
+            {
+                if (_moduleId.HasValue) return _moduleId.Value;
+                int mid;
+                return int.TryParse(HttpContext.Current?.Request.QueryString["mid"], out mid) ? mid : 0;
+            }
+            set { _moduleId = value; }
         }
 
         public int GetModuleId() => ModuleID;

@@ -22,7 +22,7 @@ namespace TalleRex.Portal
             {
                 var users = new esUsers();
                 ConfigureEnterpriseServerProxy(users);
-                user = null; //M-PENDING users.GetUserByUsername(context.User.Identity.Name);
+                user = users.GetUserByUsername(context.User.Identity.Name);
                 context.Items[CurrentUserItemKey] = user;
             }
             return user;

@@ -21,6 +21,9 @@ namespace TalleRex.Portal
     public static partial class PortalUtils
     {
         public const string DefaultPage = "~/Default.aspx";
+
+        /// <summary>The page links start from: the SiteSettings "DefaultPageURI" where the site sets one, else ~/Default.aspx.</summary>
+        public static string DefaultPageUrl => PortalConfiguration.SiteSettings["DefaultPageURI"] ?? DefaultPage;
         public const string SharedResourcesFile = "TalleRex_Shared";
         public const string EnterpriseServerUrlSetting = "EnterpriseServerUrl";
 
@@ -83,13 +86,13 @@ namespace TalleRex.Portal
 
         public static string NavigatePageURL(string pageId)
         {
-            return BuildUrl(pageId, null, null, null, null);
+            return BuildUrl(pageId, null, null, null);
         }
 
         /// <summary>~/Default.aspx?pid=PAGE&amp;KEY=VALUE&amp;extra... (an empty key leaves the pair out).</summary>
         public static string NavigatePageURL(string pageId, string keyName, string keyValue, params string[] additionalParams)
         {
-            return BuildUrl(pageId, keyName, keyValue, null, additionalParams);
+            return BuildUrl(pageId, keyName, keyValue, additionalParams);
         }
 
         /// <summary>A control of the module placed from moduleDefinitionId on the page: pid, mid and ctl.</summary>
@@ -100,7 +103,7 @@ namespace TalleRex.Portal
             if (mid > 0) parameters.Add("mid=" + mid);
             if (!string.IsNullOrEmpty(controlKey)) parameters.Add("ctl=" + controlKey);
             if (additionalParams != null) parameters.AddRange(additionalParams);
-            return BuildUrl(pageId, null, null, null, parameters.ToArray());
+            return BuildUrl(pageId, null, null, parameters.ToArray());
         }
 
         /// <summary>A control of the current page and module (pid, mid from the request).</summary>
@@ -111,12 +114,12 @@ namespace TalleRex.Portal
             if (!string.IsNullOrEmpty(mid)) parameters.Add("mid=" + mid);
             if (!string.IsNullOrEmpty(controlKey)) parameters.Add("ctl=" + controlKey);
             if (additionalParams != null) parameters.AddRange(additionalParams);
-            return BuildUrl(GetCurrentPageId(), keyName, keyValue, null, parameters.ToArray());
+            return BuildUrl(GetCurrentPageId(), keyName, keyValue, parameters.ToArray());
         }
 
-        private static string BuildUrl(string pageId, string keyName, string keyValue, string unused, string[] additionalParams)
+        private static string BuildUrl(string pageId, string keyName, string keyValue, string[] additionalParams)
         {
-            var url = new StringBuilder(DefaultPage).Append("?pid=").Append(pageId);
+            var url = new StringBuilder(DefaultPageUrl).Append("?pid=").Append(pageId);
             if (!string.IsNullOrEmpty(keyName) && keyValue != null)
                 url.Append('&').Append(keyName).Append('=').Append(keyValue);
             if (additionalParams != null)

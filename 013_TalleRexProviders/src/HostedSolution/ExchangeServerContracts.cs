@@ -195,26 +195,45 @@ namespace TalleRex.Providers.HostedSolution
     [Serializable]
     public class ExchangeOOO
     {
+        public ExchangeOOFState State { get; set; }
+        public DateTime StartTime { get; set; }
+        public DateTime EndTime { get; set; }
+        public string ExternalMessage { get; set; }
+        public string InternalMessage { get; set; }
     }
 
     [Serializable]
-    public class ExchangeMailboxRuleInstance
+    public class ExchangeMailboxRuleInstance : ExchangeMailboxRule
     {
+        public string AccountName { get; set; }
+        public string Identity { get; set; }
+        public int Priority { get; set; }
     }
 
     [Serializable]
     public class MailboxrRuleMessageClassification
     {
+        public string Identity { get; set; }
+        public string DisplayName { get; set; }
     }
 
     [Serializable]
     public class ExchangeTransportRulePropertyParameter
     {
+        public int Id { get; set; }
+        public string Name { get; set; }
+        public string Value { get; set; }
     }
 
     [Serializable]
     public class ExchangeTransportSensitiveInfoParameter
     {
+        public string Identity { get; set; }
+        public string Name { get; set; }
+        public string MinCount { get; set; }
+        public string MaxCount { get; set; }
+        public string MinConfidence { get; set; }
+        public string MaxConfidence { get; set; }
     }
 
     [Serializable]

@@ -433,7 +433,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
         {
             // SCOPE_IDENTITY() returns numeric, which comes back as decimal, so it is unboxed to
             // decimal before the int cast.
-            return (int)(decimal)TalleRex.EnterpriseServer.Base.HostedSolution.SqlHelper.ExecuteScalar(ConnectionString, CommandType.Text,
+            return (int)(decimal)SqlHelper.ExecuteScalar(ConnectionString, CommandType.Text,
                 "INSERT INTO Files (Base64, Name, OwnerUserId) VALUES(@Base64, @Name, @OwnerUserId);SELECT SCOPE_IDENTITY();",
                 new Microsoft.Data.SqlClient.SqlParameter("@Base64", file.Base64),
                 new Microsoft.Data.SqlClient.SqlParameter("@Name", file.Name),
@@ -444,7 +444,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
         public FileAccessInfo? GetFileAccessInfo(int id)
         {
             FileAccessInfo? info;
-            using (var reader = TalleRex.EnterpriseServer.Base.HostedSolution.SqlHelper.ExecuteReader(ConnectionString, CommandType.Text,
+            using (var reader = SqlHelper.ExecuteReader(ConnectionString, CommandType.Text,
                 "SELECT f.OwnerUserId,\r\n                         CASE WHEN EXISTS (SELECT 1 FROM EcProducts WHERE ImageId = @id)\r\n                                OR EXISTS (SELECT 1 FROM EcProductCategories WHERE ImageId = @id) THEN 1 ELSE 0 END AS IsCatalogImage\r\n                  FROM Files f WHERE f.FileId = @id",
                 new Microsoft.Data.SqlClient.SqlParameter("@id", id)))
             {
@@ -457,7 +457,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
                     IsCatalogImage = (int)reader["IsCatalogImage"] == 1
                 };
             }
-            using (var reader = TalleRex.EnterpriseServer.Base.HostedSolution.SqlHelper.ExecuteReader(ConnectionString, CommandType.Text,
+            using (var reader = SqlHelper.ExecuteReader(ConnectionString, CommandType.Text,
                 "SELECT UserId FROM EcTransactionAttachments WHERE FileId = @id\r\n                  UNION SELECT UserId FROM EcPaymentProfileTransactionAttachments WHERE FileId = @id\r\n                  UNION SELECT UserID FROM Users WHERE ThumbnailFileId = @id OR PhotoFileId = @id",
                 new Microsoft.Data.SqlClient.SqlParameter("@id", id)))
             {
@@ -479,7 +479,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
         /// <returns></returns>
         public BrilalinFileInfo GetFile(int id)
         {
-            using (var reader = TalleRex.EnterpriseServer.Base.HostedSolution.SqlHelper.ExecuteReader(ConnectionString, CommandType.Text, "SELECT * FROM Files WHERE FileId=@id",
+            using (var reader = SqlHelper.ExecuteReader(ConnectionString, CommandType.Text, "SELECT * FROM Files WHERE FileId=@id",
                 new Microsoft.Data.SqlClient.SqlParameter("id", id)))
             {
                 if (reader.Read())
@@ -502,7 +502,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
         /// <returns></returns>
         public string GetFileName(int id)
         {
-            using (var reader = TalleRex.EnterpriseServer.Base.HostedSolution.SqlHelper.ExecuteReader(ConnectionString, CommandType.Text, "SELECT Name FROM Files WHERE FileId=@id",
+            using (var reader = SqlHelper.ExecuteReader(ConnectionString, CommandType.Text, "SELECT Name FROM Files WHERE FileId=@id",
                 new Microsoft.Data.SqlClient.SqlParameter("id", id)))
             {
                 if (reader.Read())
@@ -522,7 +522,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
         {
             // Base64 encodes 3 bytes in 4 characters, so the size is estimated as length × 3 / 4.
             // For example, 400 characters gives about 300 bytes.
-            using (var reader = TalleRex.EnterpriseServer.Base.HostedSolution.SqlHelper.ExecuteReader(ConnectionString, CommandType.Text, "SELECT Name, DATALENGTH(Base64)*3/4 as Size FROM Files WHERE FileId=@id",
+            using (var reader = SqlHelper.ExecuteReader(ConnectionString, CommandType.Text, "SELECT Name, DATALENGTH(Base64)*3/4 as Size FROM Files WHERE FileId=@id",
                 new Microsoft.Data.SqlClient.SqlParameter("id", id)))
             {
                 if (reader.Read())

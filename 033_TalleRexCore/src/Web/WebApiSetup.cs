@@ -1,7 +1,7 @@
 // The Web API 2 start of a TalleRex web program, which Services.Init calls (WebApiSetup.InitWebApi) and the server
 // agent's Global.asax reaches. Declared by no folder of the first commit: registers the attribute routes of the
 // controllers ([RoutePrefix]/[Route]), found also in the assemblies AssemblyLoader loads (WebApiAssemblyResolver), the
-// Basic-auth filter (WebApiAuthentication) and the settings header.
+// Basic-auth filter (WebApiAuthentication) and the settings header; answers are JSON by property name.
 using System.Web.Http;
 using System.Web.Http.Dispatcher;
 
@@ -20,6 +20,9 @@ namespace TalleRex.Core.Web
             config.MapHttpAttributeRoutes();
             config.Filters.Add(new WebApiAuthentication());
             config.MessageHandlers.Add(new ServiceProviderSettingsHeader());
+            // The enterprise server's client (001) reads answers by property name; Web API's own resolver would write
+            // a [Serializable] data class (DnsRecord, ...) by its fields ("<RecordData>k__BackingField").
+            config.Formatters.JsonFormatter.SerializerSettings.ContractResolver = new Newtonsoft.Json.Serialization.DefaultContractResolver();
         }
     }
 }

@@ -1,4 +1,3 @@
-using TalleRex.Portal.Models.Report;
 using System;
 using System.Web;
 

@@ -57,6 +57,13 @@ namespace TalleRex.Portal
         public esTaggedItems TaggedItems => Get<esTaggedItems>();
         public esGallery Gallery => Get<esGallery>();
         public esBotService Bot => Get<esBotService>();
+        public esEcommerce Ecommerce => Get<esEcommerce>();
+        public esEmailSecurity EmailSecurity => Get<esEmailSecurity>();
+        public esExchangeServer ExchangeServer => Get<esExchangeServer>();
+        public esPackages Packages => Get<esPackages>();
+        public esFiles Files => Get<esFiles>();
+        public esScheduler Scheduler => Get<esScheduler>();
+        public esRemoteDesktopServices RDS => Get<esRemoteDesktopServices>();
         public esRegionalData RegionalDataNoSecure => Get<esRegionalData>(false);
     }
 }

@@ -13,7 +13,8 @@ namespace TalleRex.Portal
 
         public static string GetString(string key)
         {
-            return Request?[key];
+            var request = Request;
+            return request == null ? null : request.QueryString[key] ?? request.Form[key];
         }
 
         public static int GetInt(string key)

@@ -75,7 +75,7 @@ namespace TalleRex.Portal
             var user = items?[itemKey] as UserInfo;
             if (user == null || user.UserId != userId)
             {
-                user = null; //M-PENDING ES.Services.Users.GetUserById(userId);
+                user = ES.Services.Users.GetUserById(userId);
                 if (items != null) items[itemKey] = user;
             }
             return user;

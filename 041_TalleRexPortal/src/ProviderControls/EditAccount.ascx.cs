@@ -4,6 +4,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using TalleRex.EnterpriseServer;
 using TalleRex.Providers.FTP;
+using TalleRex.Providers.Base.FTP;
 using TalleRex.Portal.SkinControls;
 
 namespace TalleRex.Portal.ProviderControls

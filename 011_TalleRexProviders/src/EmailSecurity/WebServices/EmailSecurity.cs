@@ -6,6 +6,7 @@ using System.Xml.Serialization;
 using TalleRex.Core;
 using TalleRex.Core.Web;
 using TalleRex.Providers.EmailSecurity;
+using TalleRex.Providers.Base.EmailSecurity;
 
 namespace TalleRex.Providers.EmailSecurity.WebServices
 {

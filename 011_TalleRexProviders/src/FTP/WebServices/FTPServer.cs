@@ -4,6 +4,7 @@
 using System;
 using TalleRex.Core.Web;
 using TalleRex.Providers.FTP;
+using TalleRex.Providers.Base.FTP;
 using TalleRex.Providers;
 
 namespace TalleRex.Providers.FTP.WebServices

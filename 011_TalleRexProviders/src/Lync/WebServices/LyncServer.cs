@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using TalleRex.Core.Web;
 using TalleRex.Providers.Lync;
 using TalleRex.Providers.HostedSolution;
+using TalleRex.Providers.Base.HostedSolution.Skype;
 
 namespace TalleRex.Providers.Lync.WebServices
 {

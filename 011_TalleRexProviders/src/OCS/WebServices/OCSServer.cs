@@ -5,13 +5,8 @@ using System;
 using System.Xml.XPath;
 using System.Xml.Serialization;
 using TalleRex.Core.Web;
-using TalleRex.Core.Diagnostics;
-using TalleRex.Core.Serialization;
 using TalleRex.Providers;
 using TalleRex.Providers.HostedSolution;
-using TalleRex.Providers.Diagnostics;
-using TalleRex.Providers.DomainObjects;
-using TalleRex.Providers.DomainObjects.Organizations;
 
 namespace TalleRex.Providers.OCS.WebServices
 {

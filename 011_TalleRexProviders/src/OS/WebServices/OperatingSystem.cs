@@ -5,6 +5,10 @@ using System;
 using System.Collections.Generic;
 using TalleRex.Core.Web;
 using TalleRex.Core;
+using SystemFile = TalleRex.Providers.Base.OS.SystemFile;
+using QuotaType = TalleRex.Providers.Base.OS.QuotaType;
+using FileLinkType = TalleRex.Providers.Base.Core.FileLinkType;
+using SystemServiceStatus = TalleRex.Providers.Base.Common.SystemServiceStatus;
 
 namespace TalleRex.Providers.OS.WebServices
 {

@@ -7,7 +7,10 @@ using TalleRex.Providers.OS;
 using TalleRex.Providers.StorageSpaces;
 using TalleRex.Providers.StorageSpaces.WebServices;
 using System.Collections.Generic;
-using TalleRex.Providers.StorageSpaces.S2D;
+using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces.S2D;
+using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
+using SystemFile = TalleRex.Providers.Base.OS.SystemFile;
+using QuotaType = TalleRex.Providers.Base.OS.QuotaType;
 
 namespace TalleRex.Providers.StorageSpaces.WebServices
 {

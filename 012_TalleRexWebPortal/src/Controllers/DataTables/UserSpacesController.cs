@@ -1,4 +1,3 @@
-using TalleRex.WebPortal.Code.Attributes;
 using TalleRex.WebPortal.Code.PortalModules;
 using TalleRex.WebPortal.Models;
 using System.Web.Http;

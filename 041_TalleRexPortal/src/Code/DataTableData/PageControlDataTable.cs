@@ -4,7 +4,6 @@ using System.Linq;
 using System.Web;
 using TalleRex.WebPortal;
 using TalleRex.Portal.Code.Helpers;
-using TalleRex.Templates.Panel;
 
 namespace TalleRex.Portal.Code.DataTableData
 {

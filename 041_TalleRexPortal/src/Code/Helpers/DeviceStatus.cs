@@ -1,8 +1,5 @@
 using TalleRex.EnterpriseServer;
-using TalleRex.EnterpriseServer.Base.DataBlocks;
-using TalleRex.Portal.Code.Helpers.Email;
 using TalleRex.Portal.SkinControls;
-using TalleRex.EnterpriseServer.Base.DataBlocks.Devices;
 using TalleRex.WebPortal;
 
 namespace TalleRex.Portal.Code.Helpers

@@ -151,13 +151,13 @@ namespace TalleRex.Portal.Code.Helpers
         /// the count of the last select; this pairing only works when select and count use the same
         /// instance.
         /// </summary>
-        Notes.NotesPaged _notesPaged;
-        Notes.NotesLogPaged _notesLogPaged;
-        Passwords.PasswordsPaged _passwordsPaged;
-        Passwords.PasswordsLogPaged _passwordsLogPaged;
+        ESB.Documentation.Notes.NotesPaged _notesPaged;
+        ESB.Documentation.Notes.NotesLogPaged _notesLogPaged;
+        ESB.Documentation.Passwords.PasswordsPaged _passwordsPaged;
+        ESB.Documentation.Passwords.PasswordsLogPaged _passwordsLogPaged;
 
-        Certificates.CertificatesPaged _certificatesPaged;
-        Certificates.CertificatesLogPaged _certificatesLogPaged;
+        ESB.Documentation.Certificates.CertificatesPaged _certificatesPaged;
+        ESB.Documentation.Certificates.CertificatesLogPaged _certificatesLogPaged;
 
         /// <param name="users">filtered by users</param>
         /// <param name="locations">filtered by locations</param>

@@ -11,12 +11,8 @@ using TalleRex.Portal.Code.Models.Documentation;
 using TalleRex.EnterpriseServer;
 using TalleRex.EnterpriseServer.Base.Documentation.Access;
 using TalleRex.EnterpriseServer.Base.Documentation.Documents;
-using TalleRex.EnterpriseServer.Base.Documentation.DynamicContent;
 using TalleRex.EnterpriseServer.Base.Documentation.Tags;
 using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
-using TalleRex.EnterpriseServer.Base.Documentation.UrlTracking.TrackedItems;
-using TalleRex.EnterpriseServer.Base.Entities;
-using TalleRex.EnterpriseServer.Base.Helpers;
 
 namespace TalleRex.Portal.Documentation.Tags
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Web.UI.WebControls;
-using TalleRex.Portal.ExchangeServer.Code.Helpers;
 using TalleRex.Portal.SkinControls;
 using TalleRex.Portal.UserControls;
 using TalleRex.WebPortal;

@@ -54,14 +54,20 @@ namespace TalleRex.Portal.UserControls
             return PortalUtils.GetSharedLocalizedString("TalleRex", kind + "." + messageKey) ?? messageKey;
         }
 
-        public void ShowSuccessMessage(string messageKey, params string[] additionalParameters)
+        /// <summary>The arguments fill the {0}, {1} ... of the message.</summary>
+        public void ShowSuccessMessage(string messageKey, params object[] additionalParameters)
         {
-            RenderMessage(MessageBoxType.Information, Localize("Success", messageKey), null, null, additionalParameters);
+            RenderMessage(MessageBoxType.Information, Localize("Success", messageKey), null, null, ToStrings(additionalParameters));
         }
 
-        public void ShowWarningMessage(string messageKey, params string[] additionalParameters)
+        public void ShowWarningMessage(string messageKey, params object[] additionalParameters)
         {
-            RenderMessage(MessageBoxType.Warning, Localize("Warning", messageKey), null, null, additionalParameters);
+            RenderMessage(MessageBoxType.Warning, Localize("Warning", messageKey), null, null, ToStrings(additionalParameters));
+        }
+
+        private static string[] ToStrings(object[] values)
+        {
+            return values?.Select(v => Convert.ToString(v)).ToArray();
         }
 
         public void ShowWarningMessage(string messageKey, Exception ex)

@@ -8,6 +8,7 @@ using TalleRex.Core.Web;
 using TalleRex.Providers.DomainRegistrar;
 using TalleRex.Providers.DomainRegistrar.Godaddy;
 using TalleRex.Providers.DNS;
+using DnsRecordType = TalleRex.Providers.Base.DNS.DnsRecordType;
 
 
 namespace TalleRex.Providers.DomainRegistrar.WebServices {

@@ -7,6 +7,7 @@ using System.Xml.Serialization;
 using TalleRex.Core;
 using TalleRex.Core.Web;
 using TalleRex.Providers.EmailSecurity;
+using TalleRex.Providers.Base.EmailSecurity;
 namespace TalleRex.Providers.EmailSecurity.WebServices
 {
     [GeneratedCode("TalleRex", "2.0.0.2586"), SecurityPolicy("ServerPolicy")]

@@ -9,7 +9,12 @@ using TalleRex.Core;
 using TalleRex.Core.Web;
 using TalleRex.Providers.Common;
 using TalleRex.Providers.HostedSolution;
-using TalleRex.Providers.HostedSolution.SbrAgent;
+using Organization = TalleRex.Providers.Base.HostedSolution.Organization;
+using ImportInfo = TalleRex.Providers.Base.HostedSolution.ImportInfo;
+using ExchangeMailboxRule = TalleRex.Providers.Base.HostedSolution.ExchangeMailboxRule;
+using ExchangeItemStatistics = TalleRex.Providers.Base.HostedSolution.ExchangeItemStatistics;
+using TalleRex.Providers.Base.HostedSolution.Journaling;
+using TalleRex.Providers.Base.HostedSolution.SbrAgent;
 using TalleRex.Providers.ResultObjects;
 
 

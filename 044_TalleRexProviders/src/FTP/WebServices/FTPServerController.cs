@@ -7,6 +7,7 @@ using System.CodeDom.Compiler;
 
 using TalleRex.Core.Web;
 using TalleRex.Providers.FTP;
+using TalleRex.Providers.Base.FTP;
 using TalleRex.Providers;
 
 namespace TalleRex.Providers.FTP.WebServices

@@ -8,11 +8,9 @@ namespace TalleRex.Providers.HostedSolution.WebServices
     using System.Web.Services;
     using System.Web.Services.Protocols;
     using TalleRex.Server;
-    using TalleRex.Server.Authorization;
     using TalleRex.Providers.SharePoint;
     using System.Web.Http;
     using TalleRex.Core.Web;
-    using TalleRex.Core.WebApi;
 
     [ToolboxItem(false)]
     [RoutePrefix("HostedSharePointServerEnt")]

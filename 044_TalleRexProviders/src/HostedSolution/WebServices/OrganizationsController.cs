@@ -9,7 +9,12 @@ using TalleRex.Providers;
 using TalleRex.Providers.OS;
 using System.Collections.Generic;
 using TalleRex.Core;
-using TalleRex.Providers.HostedSolution.ACL;
+using TalleRex.Providers.Base.HostedSolution.ACL;
+using TalleRex.Providers.Base.HostedSolution.Import;
+using Organization = TalleRex.Providers.Base.HostedSolution.Organization;
+using OrganizationPasswordSettings = TalleRex.Providers.Base.HostedSolution.OrganizationPasswordSettings;
+using UserWithOrganizationId = TalleRex.Providers.Base.HostedSolution.UserWithOrganizationId;
+using UserWithLastLogonDate = TalleRex.Providers.Base.HostedSolution.UserWithLastLogonDate;
 
 namespace TalleRex.Providers.HostedSolution.WebServices
 {

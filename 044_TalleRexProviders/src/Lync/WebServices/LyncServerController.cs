@@ -9,6 +9,7 @@ using System.CodeDom.Compiler;
 using TalleRex.Core.Web;
 using TalleRex.Providers.Lync;
 using TalleRex.Providers.HostedSolution;
+using TalleRex.Providers.Base.HostedSolution.Skype;
 
 namespace TalleRex.Providers.Lync.WebServices
 {

@@ -5,14 +5,9 @@ using System.Web.Http;
 using System.Xml.Serialization;
 
 using TalleRex.Core.Web;
-using TalleRex.Core.Diagnostics;
-using TalleRex.Core.Serialization;
 using TalleRex.Providers;
 using TalleRex.Server;
 using TalleRex.Providers.HostedSolution;
-using TalleRex.Providers.Diagnostics;
-using TalleRex.Providers.DomainObjects;
-using TalleRex.Providers.DomainObjects.Organizations;
 
 namespace TalleRex.Providers.OCS.WebServices
 {

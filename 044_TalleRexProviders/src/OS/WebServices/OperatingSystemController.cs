@@ -6,6 +6,10 @@ using System.CodeDom.Compiler;
 using System.Diagnostics;
 using TalleRex.Core.Web;
 using TalleRex.Core;
+using SystemFile = TalleRex.Providers.Base.OS.SystemFile;
+using QuotaType = TalleRex.Providers.Base.OS.QuotaType;
+using FileLinkType = TalleRex.Providers.Base.Core.FileLinkType;
+using SystemServiceStatus = TalleRex.Providers.Base.Common.SystemServiceStatus;
 
 namespace TalleRex.Providers.OS.WebServices
 {

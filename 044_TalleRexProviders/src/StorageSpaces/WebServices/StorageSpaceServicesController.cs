@@ -7,7 +7,10 @@ using System.CodeDom.Compiler;
 using System.Web.Http;
 using System.ComponentModel;
 using System.Diagnostics;
-using TalleRex.Providers.StorageSpaces.S2D;
+using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces.S2D;
+using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
+using SystemFile = TalleRex.Providers.Base.OS.SystemFile;
+using QuotaType = TalleRex.Providers.Base.OS.QuotaType;
 
 namespace TalleRex.Providers.StorageSpaces.WebServices
 {

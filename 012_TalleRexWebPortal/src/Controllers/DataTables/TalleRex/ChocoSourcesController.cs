@@ -1,4 +1,3 @@
-using TalleRex.WebPortal.Code.Attributes;
 using TalleRex.WebPortal.Code.PortalModules.TalleRex;
 using TalleRex.WebPortal.Models;
 using TalleRex.WebPortal.Models.Filters.TalleRex;

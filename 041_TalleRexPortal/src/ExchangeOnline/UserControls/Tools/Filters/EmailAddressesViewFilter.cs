@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TalleRex.Providers.ExchangeOnlineServices;
-using TalleRex.Providers.ExchangeOnlineServices.Journaling;
 
 namespace TalleRex.Portal.ExchangeOnline.UserControls.Tools.Filters
 {

@@ -5,6 +5,8 @@ using System.Linq;
 using System.Management;
 using System.Runtime.InteropServices;
 using System.Security.Authentication;
+using TalleRex.Desktop.Agent.Common.Exceptions.Services;
+using TalleRex.Desktop.Agent.Common.Helpers;
 using TalleRex.Desktop.Agent.Common.Model;
 using TalleRex.Desktop.Agent.Common.Settings;
 using TalleRex.Desktop.Agent.Common.User.Model;
@@ -70,7 +72,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
                     ClientDrive[] clientDriveArray = this.GetMappedLogicalDisks(cloudFolders1);
                     // A server error leaves the drives untouched, so an outage does not unmap
                     // folders the user still has.
-                    if ((cloudFolders1.Error & UserDrivesError.ServerError) != UserDrivesError.ServerError)
+                    if ((cloudFolders1.Error & UserDrivesError.InternalErrorCloudFolders) != UserDrivesError.InternalErrorCloudFolders)
                     {
                         // Remap first unmaps every cloud-folder drive, then maps again from an
                         // empty set. A drive that failed to unmap stays in the list and counts as
@@ -108,7 +110,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
                     ClientDrive[] clientDriveArray = this.GetMappedLogicalDisks(cloudFolders);
                     // Unlike Remap, Sync keeps drives that still match and changes only the
                     // differences.
-                    if ((cloudFolders.Error & UserDrivesError.ServerError) != UserDrivesError.ServerError)
+                    if ((cloudFolders.Error & UserDrivesError.InternalErrorCloudFolders) != UserDrivesError.InternalErrorCloudFolders)
                         this.TryMergeDrives(ClientDriveType.CloudFolder, credentials, cloudFolders.CloudFoldersDrives, clientDriveArray, ref lastException);
                 }
             }

@@ -1,6 +1,5 @@
-using TalleRex.Desktop.Agent.Common.Helper;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteApps;
 using TalleRex.Desktop.Agent.Common.Services;
-using TalleRex.Desktop.Agent.Common.User.Helper;
 using TalleRex.Desktop.Agent.Common.User.Model;
 using Newtonsoft.Json;
 using System;

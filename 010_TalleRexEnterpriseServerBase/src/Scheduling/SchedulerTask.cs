@@ -1,0 +1,19 @@
+using System.Threading.Tasks;
+using TalleRex.EnterpriseServer.Base.Tasks;
+
+namespace TalleRex.EnterpriseServer.Base.Scheduling
+{
+    /// <summary>
+    /// The base of every scheduler task: the scheduler creates the task through dependency injection
+    /// and runs <see cref="DoWorkAsync"/>; a cancelled run gets <see cref="OnCancel"/>. Written from its
+    /// callers (015's Scheduling/Scheduler.cs and SchedulerTasks).
+    /// </summary>
+    public abstract class SchedulerTask
+    {
+        public abstract Task DoWorkAsync();
+
+        public virtual void OnCancel(BackgroundTask backgroundTask)
+        {
+        }
+    }
+}

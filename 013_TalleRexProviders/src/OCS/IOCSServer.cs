@@ -1,0 +1,24 @@
+// The OCS server contract that the server agent's "OCSServer" service (011) casts its provider to; its members are
+// the calls of 044's OCSServerController. OCSUser is the user settings answer (no line of the first commit reads a
+// member of it).
+using System;
+
+namespace TalleRex.Providers.OCS
+{
+    public interface IOCSServer
+    {
+        string CreateUser(string userUpn, string userDistinguishedName);
+        TalleRex.Providers.HostedSolution.OCSUser GetUserGeneralSettings(string instanceId);
+        void SetUserGeneralSettings(string instanceId, bool enabledForFederation, bool enabledForPublicIMConectivity, bool archiveInternalCommunications, bool archiveFederatedCommunications, bool enabledForEnhancedPresence);
+        void DeleteUser(string instanceId);
+        void SetUserPrimaryUri(string instanceId, string userUpn);
+    }
+}
+
+namespace TalleRex.Providers.HostedSolution
+{
+    [Serializable]
+    public class OCSUser
+    {
+    }
+}

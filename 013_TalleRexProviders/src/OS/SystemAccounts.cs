@@ -1,0 +1,38 @@
+// The operating-system values (users, groups, quotas, permissions, file listings) that the SharePoint, OS and storage providers hand through
+// under the TalleRex.Providers.OS names that 011/044 (SharePointServer, StorageSpaceServices), 015 and the portal use
+// (no line of the first commit reads a member of their own).
+using System;
+
+namespace TalleRex.Providers.OS
+{
+    [Serializable]
+    public class SystemUser : ServiceProviderItem
+    {
+    }
+
+    [Serializable]
+    public class SystemGroup : ServiceProviderItem
+    {
+    }
+}
+
+namespace TalleRex.Providers.OS
+{
+    /// <summary>A folder quota of a file server (no line of the agent reads a member of it).</summary>
+    [Serializable]
+    public class Quota
+    {
+    }
+
+    /// <summary>An account's rights on a folder, handed through the storage-space and OS providers.</summary>
+    [Serializable]
+    public class UserPermission
+    {
+    }
+
+    /// <summary>One entry of a recursive file listing (no line of the agent reads a member of it).</summary>
+    [Serializable]
+    public class FileCheckResult
+    {
+    }
+}

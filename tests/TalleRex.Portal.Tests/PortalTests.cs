@@ -1,0 +1,95 @@
+using System;
+using System.IO;
+using System.Web;
+using TalleRex.Portal;
+using TalleRex.Portal.Code.Helpers.Urls;
+using TalleRex.WebPortal;
+using Xunit;
+
+namespace TalleRex.Portal.Tests
+{
+    /// <summary>The portal's addressing rules: Default.aspx?pid=&amp;mid=&amp;ctl= links, the request's ids, the site structure.</summary>
+    [Collection("HttpContext")]
+    public class PortalTests
+    {
+        static PortalTests()
+        {
+            var data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TestData");
+            PortalConfiguration.Load(Path.Combine(data, "SiteSettings.config"), Path.Combine(data, "ModulesDefinitions.config"), Path.Combine(data, "Pages.config"));
+        }
+
+        private static void Request(string query)
+        {
+            HttpContext.Current = new HttpContext(new HttpRequest("Default.aspx", "http://localhost/Default.aspx?" + query, query), new HttpResponse(new StringWriter()));
+        }
+
+        [Fact]
+        public void ModuleLinkKeepsPageAndModuleOfTheRequestAndAddsTheControl()
+        {
+            Request("pid=SpaceExchangeServer&mid=2&ItemID=12&SpaceID=3&ctl=eo_dlists");
+
+            var url = new EoDistributionGroupsUrlHelper(new PortalControlBase()).GetGeneralSettingsUrl("sales");
+
+            Assert.Equal("~/Default.aspx?pid=SpaceExchangeServer&ItemID=12&mid=2&ctl=eo_dlists_general_settings&SpaceID=3&Name=sales", url);
+        }
+
+        [Fact]
+        public void RequestIdsReadMissingOrMalformedValuesAsZero()
+        {
+            Request("ItemID=abc&SpaceID=5&DynamicDistributionGroupId=not-a-guid");
+
+            Assert.Equal(0, PanelRequest.ItemID);
+            Assert.Equal(0, PanelRequest.AccountID);
+            Assert.Equal(5, PanelSecurity.PackageId);
+            Assert.Equal(Guid.Empty, PanelRequest.DynamicDistributionGroupId);
+            Assert.Null(PanelRequest.Ctl);
+        }
+
+        [Fact]
+        public void LinkToAnotherPageFindsTheModulePlacedFromTheDefinition()
+        {
+            Request("pid=Home");
+
+            var url = PortalControlBase.EditUrlStat("SpaceExchangeServer", "ExchangeServer", "ItemID", "12", "mailboxes", "SpaceID=3");
+
+            Assert.Equal("~/Default.aspx?pid=SpaceExchangeServer&ItemID=12&mid=2&ctl=mailboxes&SpaceID=3", url);
+            Assert.Equal("ExchangeServer/Mailboxes.ascx", PortalConfiguration.ModuleDefinitions["exchangeserver"].Controls["mailboxes"].Src);
+        }
+
+        [Fact]
+        public void PagesAreFoundWhateverTheCaseAndAnUnknownPageIsNull()
+        {
+            Assert.Equal("SpaceExchangeServer", PortalConfiguration.Site.Pages["spaceexchangeserver"].Name);
+            Assert.Equal("SpaceHome", PortalConfiguration.Site.Pages["SpaceExchangeServer"].ParentPage.Name);
+            Assert.Null(PortalConfiguration.Site.Pages["Configuration"]);
+            Assert.Null(PortalConfiguration.SiteSettings["DefaultPageURI"]);
+            Assert.Equal("userspaces", PortalConfiguration.Site.Pages["Home"].ContentPanes["ContentPane"].Modules[0].ModuleDefinitionID);
+        }
+
+        [Fact]
+        public void OnlyPathsOfThisSiteAreLocalUrls()
+        {
+            Assert.True(PortalUtils.IsLocalUrl("/Default.aspx?pid=Home"));
+            Assert.True(PortalUtils.IsLocalUrl("~/Default.aspx"));
+            Assert.False(PortalUtils.IsLocalUrl("//evil.example/x"));
+            Assert.False(PortalUtils.IsLocalUrl("/\\evil.example/x"));
+            Assert.False(PortalUtils.IsLocalUrl("http://evil.example/"));
+        }
+
+        [Fact]
+        public void UserTextIsEncodedAndOldValuesDecode()
+        {
+            Assert.DoesNotContain("<", PortalAntiXSS.Encode("<script>alert('x')</script>"));
+            Assert.DoesNotContain("'", PortalAntiXSS.Encode("O'Brien"));
+            Assert.Equal("O'Brien & Sons", PortalAntiXSS.DecodeOld(PortalAntiXSS.EncodeOld("O'Brien & Sons")));
+        }
+
+        [Fact]
+        public void WorkDateIsTodayInTheCurrentMonthElseTheMonthsLastDay()
+        {
+            var today = DateTime.Today;
+            Assert.Equal(today, PortalUtils.GetWorkDate(today.Year + "-" + today.Month));
+            Assert.Equal(new DateTime(2023, 2, 28), PortalUtils.GetWorkDate("2023-2"));
+        }
+    }
+}
