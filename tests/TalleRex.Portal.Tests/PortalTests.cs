@@ -4,6 +4,7 @@ using System.Web;
 using TalleRex.Portal;
 using TalleRex.Portal.Code.Helpers.Urls;
 using TalleRex.WebPortal;
+using TalleRex.WebPortal.Code.PortalModules;
 using Xunit;
 
 namespace TalleRex.Portal.Tests
@@ -64,6 +65,16 @@ namespace TalleRex.Portal.Tests
             Assert.Null(PortalConfiguration.Site.Pages["Configuration"]);
             Assert.Null(PortalConfiguration.SiteSettings["DefaultPageURI"]);
             Assert.Equal("userspaces", PortalConfiguration.Site.Pages["Home"].ContentPanes["ContentPane"].Modules[0].ModuleDefinitionID);
+        }
+
+        [Fact]
+        public void WebPortalReachesTheModulesFrameworkByName()
+        {
+            Request("pid=Home&UserID=7");
+
+            Assert.Equal(7, new PanelSecurityPortalModulesData().SelectedUserId);
+            Assert.Equal("Administrator", new PanelFormatterPortalModulesData().GetUserRoleName(1));
+            Assert.Equal("99", new PanelFormatterPortalModulesData().GetAccountStatusName(99));
         }
 
         [Fact]

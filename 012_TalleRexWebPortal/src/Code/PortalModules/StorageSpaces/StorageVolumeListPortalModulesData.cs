@@ -1,0 +1,38 @@
+using System;
+using System.Reflection;
+using TalleRex.WebPortal.Models;
+using TalleRex.WebPortal.Models.Filters.StorageSpaces;
+
+namespace TalleRex.WebPortal.Code.PortalModules.StorageSpaces
+{
+    /// <summary>
+    /// Adapter of the storage volume list table: calls StorageVolumeListDataTable.GetStorageVolumePaged in the modules assembly by reflection.
+    /// </summary>
+    public class StorageVolumeListPortalModulesData : BasePortalModulesData
+    {
+        private readonly string _getMethodName = "GetStorageVolumePaged";
+
+        private MethodInfo _getMethod;
+        private object _classObject;
+
+        public StorageVolumeListPortalModulesData() : base("TalleRex.Portal.Modules", "TalleRex.Portal.Code.DataTableData.StorageSpaces.StorageVolumeListDataTable")
+        {
+        }
+
+        protected MethodInfo GetMethod
+        {
+            get { return _getMethod ?? (_getMethod = Type.GetMethod(_getMethodName)); }
+        }
+
+        protected object ClassObject
+        {
+            get { return _classObject ?? (_classObject = Activator.CreateInstance(Type)); }
+        }
+
+        public PageDataTableModel GetStorageSpacePaged(StorageSpacesListFilter filter)
+        {
+            object[] invokeParams = { filter };
+            return (PageDataTableModel)GetMethod.Invoke(ClassObject, invokeParams);
+        }
+    }
+}
