@@ -87,8 +87,8 @@ namespace TalleRex.Base.BaseProxy.Base
         protected Task<ApiResponse<T>> SendDeleteRequestAsync<T>(Uri uri)
             => SendAsync<T>(HttpMethod.Delete, uri, null, false);
 
-        protected Task<ApiResponse> SendPostRequestAsync(Uri uri, object body)
-            => SendAsync(HttpMethod.Post, uri, body, true);
+        protected Task<ApiResponse> SendPostRequestAsync(Uri uri, object data, bool appendApiKey = false)
+            => SendAsync(HttpMethod.Post, uri, data, true);
 
         protected Task<ApiResponse<TResult>> SendPostRequestAsync<TResult>(Uri uri, object body, bool appendApiKey = false,
             CancellationToken cancellationToken = default, bool withCredentials = false, bool needAuthentication = false,
@@ -96,7 +96,7 @@ namespace TalleRex.Base.BaseProxy.Base
             => PostAsync<TResult>(uri, body, useJsonSerialization, throwIfFailed, cancellationToken);
 
         /// <summary>
-        /// Posts <paramref name="body"/> (as JSON unless <paramref name="useJsonSerialization"/> is
+        /// Posts <paramref name="data"/> (as JSON unless <paramref name="useJsonSerialization"/> is
         /// false, then as text) and, with <paramref name="throwIfFailed"/>, throws
         /// <see cref="ApiResponse.GetException"/> for a failure instead of returning it. The
         /// configured credentials go with every request, so <paramref name="appendApiKey"/>,
@@ -104,10 +104,19 @@ namespace TalleRex.Base.BaseProxy.Base
         /// callers say so, change nothing; nor does <paramref name="RunTransaction"/>, which no
         /// server reads.
         /// </summary>
-        protected Task<ApiResponse<TResult>> SendPostRequestAsync<TResult, TBody>(Uri uri, TBody body, bool appendApiKey = false,
+        protected Task<ApiResponse<TResult>> SendPostRequestAsync<TResult, TBody>(Uri uri, TBody data, bool appendApiKey = false,
             CancellationToken cancellationToken = default, bool withCredentials = false, bool needAuthentication = false,
             bool useJsonSerialization = true, bool throwIfFailed = false, bool RunTransaction = false)
-            => PostAsync<TResult>(uri, body, useJsonSerialization, throwIfFailed, cancellationToken);
+            => PostAsync<TResult>(uri, data, useJsonSerialization, throwIfFailed, cancellationToken);
+
+        /// <summary>The same posts for callers that hold the address as text.</summary>
+        protected Task<ApiResponse<TResult>> SendPostRequestAsync<TResult>(string uri, object data, bool appendApiKey = false,
+            CancellationToken cancellationToken = default)
+            => PostAsync<TResult>(new Uri(uri), data, true, false, cancellationToken);
+
+        protected Task<ApiResponse<TResult>> SendPostRequestAsync<TResult, TBody>(string uri, TBody data, bool appendApiKey = false,
+            CancellationToken cancellationToken = default)
+            => PostAsync<TResult>(new Uri(uri), data, true, false, cancellationToken);
 
         private async Task<ApiResponse<TResult>> PostAsync<TResult>(Uri uri, object body, bool json, bool throwIfFailed,
             CancellationToken cancellationToken)

@@ -27,5 +27,17 @@ namespace TalleRex.Portal
             }
             return user;
         }
+
+        /// <summary>Whether sign-in asks for a second factor: SiteSettings "TwoFactorAuthentication" = "true".</summary>
+        public static bool GetTwoFactorAuthenticationCheckbox()
+        {
+            return string.Equals(TalleRex.WebPortal.PortalConfiguration.SiteSettings["TwoFactorAuthentication"], "true", System.StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>The issuer an authenticator app shows: SiteSettings "TwoFactorAuthenticationName", else "TalleRex".</summary>
+        public static string GetTwoFactorAuthenticationName()
+        {
+            return TalleRex.WebPortal.PortalConfiguration.SiteSettings["TwoFactorAuthenticationName"] ?? "TalleRex";
+        }
     }
 }

@@ -32,6 +32,10 @@ using TalleRex.Providers.Web;
 using TalleRex.EnterpriseServer.Base.Virtualization;
 using AuthMechanisms = TalleRex.Providers.HostedSolution.AuthMechanisms;
 using AssociateExchangeDynamicDistributionGroup = TalleRex.Providers.HostedSolution.AssociateExchangeDynamicDistributionGroup;
+using LyncUserPlan = TalleRex.Providers.HostedSolution.LyncUserPlan;
+using ExchangeMailboxRuleInstance = TalleRex.Providers.HostedSolution.ExchangeMailboxRuleInstance;
+using AzureOffer = TalleRex.Providers.MicrosoftOnlineServices.Office365.AzureOffer;
+using HostingPlanQuotaInfo = TalleRex.EnterpriseServer.Base.Packages.HostingPlanQuotaInfo;
 namespace TalleRex.EnterpriseServer.Code.Data
 {
     /// <summary>

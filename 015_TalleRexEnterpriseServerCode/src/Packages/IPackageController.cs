@@ -1,4 +1,3 @@
-using TalleRex.Base.Security;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Packages;

@@ -14,6 +14,7 @@ using TalleRex.Providers.Base.OS;
 using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.Providers.DomainLookup;
 using BoolResult = TalleRex.Providers.Common.BoolResult;
+using QuotaInfo = TalleRex.EnterpriseServer.Base.Packages.QuotaInfo;
 namespace TalleRex.EnterpriseServer.Code.Servers
 {
     /// <summary>

@@ -576,6 +576,8 @@ namespace TalleRex.EnterpriseServer.DataBase
 
         public string UniqueIndexName => "UC_Version";
 
+        public bool CreateWithPrimaryKey => true;
+
         public object ApplicationContext { get; set; }
         public bool OwnsSchema { get; set; }
         public string SchemaName { get; set; }

@@ -34,6 +34,22 @@ namespace TalleRex.EnterpriseServer.Client
             return response.Data;
         }
 
+        public ChocoSource[] GetChocoSources()
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ChocoSource[], object>(EnviromentHelper.GetUri("esRemoteDesktopServices/GetChocoSources"), new { }));
+            if (!response.IsSuccess)
+                throw response.GetException();
+            return response.Data;
+        }
+
+        public int AddChocoSource(ChocoSource chocoSource)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esRemoteDesktopServices/AddChocoSource"), new { chocoSource }));
+            if (!response.IsSuccess)
+                throw response.GetException();
+            return response.Data;
+        }
+
         public void RemoveChocoSource(int id)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esRemoteDesktopServices/RemoveChocoSource"), new { id }));

@@ -1,13 +1,8 @@
 #pragma warning disable CS1591
 using TalleRex.Base.BaseProxy.Base;
-using TalleRex.Base.BaseProxy.Base.Enums;
 using TalleRex.Base.BaseProxy.Base.Models;
 using TalleRex.Base.BaseProxy.Helpers;
-using TalleRex.Base.BaseProxy.Models;
 using TalleRex.EnterpriseServer.Base;
-using TalleRex.EnterpriseServer.Base.Cryptography;
-using TalleRex.EnterpriseServer.Base.Installer;
-using TalleRex.EnterpriseServer.Base.Scheduler;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Base.Virtualization;
 using TalleRex.Providers.Base;

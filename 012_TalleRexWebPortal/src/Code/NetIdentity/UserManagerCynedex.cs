@@ -1,6 +1,4 @@
 using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.Owin;
-using Microsoft.Owin.Security.DataProtection;
 using TalleRex.EnterpriseServer;
 using TalleRex.WebPortal.Code.NetIdentity.TwoFactor;
 using TalleRex.WebPortal.Code.NetIdentity.TwoFactor.Providers;

@@ -1,4 +1,3 @@
-using TalleRex.EnterpriseServer.DataBase.Migrations.Base;
 using FluentMigrator;
 
 namespace TalleRex.EnterpriseServer.DataBase.Migrations

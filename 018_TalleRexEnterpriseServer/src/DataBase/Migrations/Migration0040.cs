@@ -1,5 +1,4 @@
 using FluentMigrator;
-using TalleRex.EnterpriseServer.Database.Extensions;
 using System;
 
 namespace TalleRex.EnterpriseServer.Database.Migrations

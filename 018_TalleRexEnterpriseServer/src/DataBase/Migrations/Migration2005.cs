@@ -1,5 +1,4 @@
 using FluentMigrator;
-using FluentMigrator.Extensions;
 using FluentMigrator.Expressions;
 using FluentMigrator.SqlServer;
 

@@ -1,9 +1,6 @@
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
-    using TalleRex.EnterpriseServer.Code.Data;
-    using TalleRex.EnterpriseServer.Code.Data.DTO;
     using FluentMigrator;
-    using TalleRex.EnterpriseServer.Code.Data.Entity.Upgrade;
 
     /// <summary>
     /// Records per statistics row whether it belongs to a cloud account and widens the unique key

@@ -1,9 +1,6 @@
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
-    using TalleRex.EnterpriseServer.Code.Data;
-    using TalleRex.EnterpriseServer.Code.Data.DTO;
     using FluentMigrator;
-    using TalleRex.EnterpriseServer.Code.Data.Entity.Upgrade;
 
     /// <summary>
     /// Adds a nullable bot-admin flag to accounts, passes it through both account views and the

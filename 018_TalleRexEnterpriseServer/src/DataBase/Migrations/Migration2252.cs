@@ -1,9 +1,6 @@
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
-    using TalleRex.EnterpriseServer.Code.Data;
-    using TalleRex.EnterpriseServer.Code.Data.DTO;
     using FluentMigrator;
-    using TalleRex.EnterpriseServer.Code.Data.Entity.Upgrade;
 
     /// <summary>
     /// Changes the account update so that a non-null device profile override is also written to

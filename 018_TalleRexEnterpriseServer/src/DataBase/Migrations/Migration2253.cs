@@ -1,10 +1,7 @@
 using System;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
-    using TalleRex.EnterpriseServer.Code.Data;
-    using TalleRex.EnterpriseServer.Code.Data.DTO;
     using FluentMigrator;
-    using TalleRex.EnterpriseServer.Code.Data.Entity.Upgrade;
 
     /// <summary>
     /// Recreates the paged listing of location IP addresses. It returns the total count first, then

@@ -1,5 +1,4 @@
 using FluentMigrator;
-using TalleRex.EnterpriseServer.DataBase.Helpers;
 
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {

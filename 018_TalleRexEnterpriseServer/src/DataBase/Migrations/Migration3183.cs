@@ -1,6 +1,4 @@
 using FluentMigrator;
-using TalleRex.EnterpriseServer.Code.Data;
-using TalleRex.EnterpriseServer.DataBase.Migrations.Abstraction;
 
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {

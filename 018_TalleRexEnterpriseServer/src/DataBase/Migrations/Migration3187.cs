@@ -1,6 +1,4 @@
 using FluentMigrator;
-using TalleRex.EnterpriseServer.Code.Data;
-using TalleRex.EnterpriseServer.DataBase.Migrations.Abstraction;
 using System;
 
 namespace TalleRex.EnterpriseServer.DataBase.Migrations

@@ -3,7 +3,6 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
     using System;
 
     using FluentMigrator;
-    using TalleRex.EnterpriseServer.Code.Constants;
 
     /// <summary>
     /// Changes the Loaded default to 0 and clears the flag on every existing row. The work runs

@@ -3,7 +3,6 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
     using System;
 
     using FluentMigrator;
-    using TalleRex.EnterpriseServer.Code.Constants;
 
     /// <summary>
     /// Adds the subgroup routing columns to SchedulingGroups. Each column is added only if it is

@@ -3,7 +3,6 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
     using System;
 
     using FluentMigrator;
-    using TalleRex.EnterpriseServer.Code.Constants;
 
     /// <summary>
     /// Adds the after-hours subgroup column and the AddAsResource flag, each added only when

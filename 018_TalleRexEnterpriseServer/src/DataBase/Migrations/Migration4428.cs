@@ -3,7 +3,6 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
     using System;
 
     using FluentMigrator;
-    using TalleRex.EnterpriseServer.Code.Constants;
 
     /// <summary>
     /// Adds the AssignOwnerIfExists flag, which is NOT NULL with default 0, so the flag is off for

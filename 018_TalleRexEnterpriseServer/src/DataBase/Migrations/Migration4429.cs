@@ -3,7 +3,6 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
     using System;
 
     using FluentMigrator;
-    using TalleRex.EnterpriseServer.Code.Constants;
 
     /// <summary>
     /// Registers the days-window parameter for the ConnectWise incidents sync task with a default

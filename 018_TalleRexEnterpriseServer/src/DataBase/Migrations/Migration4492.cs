@@ -1,6 +1,5 @@
 using FluentMigrator;
 using TalleRex.EnterpriseServer.DataBase.Extensions;
-using TalleRex.EnterpriseServer.DataBase.Metadata;
 
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {

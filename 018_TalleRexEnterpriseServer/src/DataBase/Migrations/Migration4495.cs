@@ -1,6 +1,5 @@
 using FluentMigrator;
 using TalleRex.EnterpriseServer.DataBase.Extensions;
-using TalleRex.EnterpriseServer.DataBase.Metadata;
 using System.Linq;
 
 namespace TalleRex.EnterpriseServer.DataBase.Migrations

@@ -2,7 +2,6 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     using FluentMigrator;
     using TalleRex.EnterpriseServer.DataBase.Extensions;
-    using TalleRex.EnterpriseServer.DataBase.Metadata;
     /// <summary>
     /// Cleans SmileBack cached data history
     /// </summary>

@@ -1,5 +1,4 @@
 using FluentMigrator;
-using TalleRex.EnterpriseServer.Code.Data.Entity;
 using System.Linq;
 
 // User Story 13706: Add BillThruDays support to Ecommerce Charge scheduled task (ConnectWise invoicing)

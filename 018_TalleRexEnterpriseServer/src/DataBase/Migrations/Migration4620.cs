@@ -1,5 +1,4 @@
 using FluentMigrator;
-using TalleRex.EnterpriseServer.Code.Data.Entity;
 using System;
 
 namespace TalleRex.EnterpriseServer.DataBase.Migrations

@@ -9,7 +9,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
 	/// so running Up again leaves one row per key with the values written here. Any edits an
 	/// administrator made to these templates in the database are overwritten, not merged.
 	/// </summary>
-	[Migration( migrationVersion: 4691,
+	[Migration( version: 4691,
 		 description: @"#13233 Add Active User Automation Outcome Mail Template" )]
 	public class Migration4691 : Migration
 	{

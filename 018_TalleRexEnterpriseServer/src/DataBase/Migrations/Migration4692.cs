@@ -6,7 +6,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
 	/// Removes the UPN column and adds a nullable integer account id. Existing UPN values are
 	/// dropped, not converted.
 	/// </summary>
-	[Migration( migrationVersion: 4692,
+	[Migration( version: 4692,
 		 description: "Replace MigrationDestinationUpn with MigrationDestinationAccountId in ExchangeAccounts" )]
 	public class Migration4692 : Migration
 	{

@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
 	/// <summary>
 	/// Adds a ticket-closed flag to ConnectWiseTickets.
 	/// </summary>
-	[Migration( migrationVersion: 4693, 
+	[Migration( version: 4693, 
 		description: "#12507  - [Connect Wise] Add IsTicketClosed to ConnectWiseTickets" )]
 	public class Migration4693 : Migration
 	{

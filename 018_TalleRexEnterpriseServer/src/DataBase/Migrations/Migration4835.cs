@@ -1,5 +1,4 @@
 using FluentMigrator;
-using TalleRex.EnterpriseServer.DataBase.Migrations.Abstract;
 
 namespace TalleRex.EnterpriseServer.DataBase.Migrations;
 

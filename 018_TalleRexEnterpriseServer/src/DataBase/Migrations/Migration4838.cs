@@ -1,4 +1,3 @@
-using TalleRex.EnterpriseServer.DataBase.Migrations.Abstract;
 using FluentMigrator;
 
 namespace TalleRex.EnterpriseServer.DataBase.Migrations;

@@ -1,0 +1,73 @@
+using System;
+
+namespace TalleRex.EnterpriseServer.Base.Packages
+{
+    // Written from 015's IPackageController and its callers (023's esPackagesController returns them). No
+    // implementation of IPackageController is in the tree; a class below without members is one whose members
+    // no line of the tree reads.
+
+    /// <summary>Outcome of adding or updating a hosting space, plan or add-on.</summary>
+    public class PackageResult
+    {
+    }
+
+    /// <summary>A quota with its value in a plan or space (an offer line).</summary>
+    public class DataSetQuotaValue
+    {
+    }
+
+    /// <summary>A resource group with its quotas.</summary>
+    public class DataSetQuotaGroup
+    {
+    }
+
+    /// <summary>A plan with its resource groups and quotas.</summary>
+    public class HostingPlanContext
+    {
+    }
+
+    /// <summary>Usage of one quota of a plan.</summary>
+    public class HostingPlanQuotaUsage
+    {
+    }
+
+    /// <summary>
+    /// One stored state of a space's add-on (015 Packages/Reports/CheckSpaceAddonsChangesReportLogic compares it
+    /// with the PackageAddonInfo and lists the changes newest first, by ModifiedDate then Id).
+    /// </summary>
+    public class PackageAddonHistory
+    {
+        public int Id { get; set; }
+        public int PackageAddonID { get; set; }
+        public int PlanID { get; set; }
+        public string AddonName { get; set; }
+        public int Quantity { get; set; }
+        public int StatusID { get; set; }
+        public PackageAddonStatusEnum Status { get; set; }
+        public DateTime PurchaseDate { get; set; }
+        public DateTime ModifiedDate { get; set; }
+        public string Comments { get; set; }
+        public bool EcommerceManaged { get; set; }
+        public string Ticket { get; set; }
+    }
+
+    /// <summary>A hosting add-on plan.</summary>
+    public class HostingAddonInfo
+    {
+    }
+
+    /// <summary>The plan of a space and its add-ons, in short.</summary>
+    public class PackagePlanSummary
+    {
+    }
+
+    /// <summary>A type of service item (ServiceItemTypes table).</summary>
+    public class ServiceProviderItemType
+    {
+    }
+
+    /// <summary>A resource group (ResourceGroups table).</summary>
+    public class ResourceGroup
+    {
+    }
+}

@@ -1,0 +1,21 @@
+namespace TalleRex.EnterpriseServer.Base.Packages
+{
+    // Written from 015's callers (IServerController, ISystemController, LicensingHelper, IPackageController)
+    // and the Quotas / HostingPlanQuotas rows.
+
+    public class QuotaInfo
+    {
+        public int QuotaId { get; set; }
+        public int GroupId { get; set; }
+        public string QuotaName { get; set; }
+        public string GroupName { get; set; }
+        public string QuotaDescription { get; set; }
+        public int QuotaTypeId { get; set; }
+    }
+
+    public class HostingPlanQuotaInfo
+    {
+        public int QuotaId { get; set; }
+        public int QuotaValue { get; set; }
+    }
+}

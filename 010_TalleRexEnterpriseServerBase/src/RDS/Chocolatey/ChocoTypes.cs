@@ -1,0 +1,37 @@
+// ChocoPackageStatus/ChocoSourceStatus copied from 026_TalleRexCoreCommonProvidersBase/src/ExchangeOnlineServices/ExchangeOnlineService.cs;
+// ChocoSource copied from 038_TalleRex/src/EnterpriseServer/Data/ChocoSource.cs (without its EF navigation);
+// ChocoPackage written from 038's GetChocoPackage row and 015's callers (ChocoHelper, IRemoteDesktopServicesController).
+using System;
+
+namespace TalleRex.EnterpriseServer.Base.RDS.Chocolatey
+{
+    public enum ChocoPackageStatus
+    {
+        Inactive, Active
+    }
+
+    public enum ChocoSourceStatus
+    {
+        Inactive, Active
+    }
+
+    public class ChocoSource
+    {
+        public int Id { get; set; }
+        public string Name { get; set; }
+        public string Url { get; set; }
+        public int Status { get; set; }
+    }
+
+    public class ChocoPackage
+    {
+        public int Id { get; set; }
+        public int SourceId { get; set; }
+        public string Name { get; set; }
+        public string Title { get; set; }
+        public string Version { get; set; }
+        public DateTime? PublishedDate { get; set; }
+        public string Description { get; set; }
+        public ChocoPackageStatus Status { get; set; }
+    }
+}

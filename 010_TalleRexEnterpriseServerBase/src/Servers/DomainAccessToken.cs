@@ -1,0 +1,20 @@
+// copied from 042_TalleRexCoreEnterpriseServer/src/Base/Servers/DomainAccessToken.cs (namespace as 015 names it)
+using System;
+
+namespace TalleRex.EnterpriseServer.Base.Servers
+{
+    /// <summary>
+    /// Both dates are non-nullable, so an unset date reads as DateTime.MinValue.
+    /// </summary>
+    public class DomainAccessToken
+    {
+        public int ID { get; set; }
+        public int OwnerUserID { get; set; }
+        public int CustomerID { get; set; }
+        public int DomainID { get; set; }
+        public Guid AccessTokenGuid { get; set; }
+        public DateTime ExpirationDate { get; set; }
+        public DomainAccessTokenTypeEnum TokenType { get; set; }
+        public DateTime CreatedDate { get; set; }
+    }
+}

@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+
+namespace TalleRex.EnterpriseServer.Base.Servers
+{
+    // ServerInfo, ServiceInfo, ProviderInfo: the columns of 038's rows (038_TalleRex/src/EnterpriseServer/Data:
+    // GetServerReturnModel, GetServiceReturnModel, GetProviderReturnModel) and the members 015's callers read;
+    // IPAddressInfo/IPAddressesPaged: the members 015's callers read. A class without members is one whose members
+    // no compiled line reads yet (its callers are still in 015's pending list).
+
+    public class ServerInfo
+    {
+        public int ServerId { get; set; }
+        public string ServerName { get; set; }
+        public string ServerUrl { get; set; }
+        public string Password { get; set; }
+        public string Comments { get; set; }
+        public bool VirtualServer { get; set; }
+        public string InstantDomainAlias { get; set; }
+        public int PrimaryGroupId { get; set; }
+        public string ADRootDomain { get; set; }
+        public string ADUsername { get; set; }
+        public string ADPassword { get; set; }
+        public bool ADEnabled { get; set; }
+        public string ADAuthenticationType { get; set; }
+        public string DatabaseVersion { get; set; }
+        public DateTime DatabaseDate { get; set; }
+        public string DatabaseError { get; set; }
+    }
+
+    public class ServiceInfo
+    {
+        public int ServiceId { get; set; }
+        public int ServerId { get; set; }
+        public int ProviderId { get; set; }
+        public string ServiceName { get; set; }
+        public string ServerName { get; set; }
+        public string Comments { get; set; }
+        public int ServiceQuotaValue { get; set; }
+        public int ClusterId { get; set; }
+    }
+
+    public class ProviderInfo
+    {
+        public int ProviderId { get; set; }
+        public int GroupId { get; set; }
+        public string ProviderName { get; set; }
+        public string DisplayName { get; set; }
+        public string ProviderType { get; set; }
+        public string EditorControl { get; set; }
+    }
+
+    public class ResourceGroupInfo
+    {
+    }
+
+    public class IPAddressInfo
+    {
+        public int AddressId { get; set; }
+        public IPAddressPool Pool { get; set; }
+        public int ServerId { get; set; }
+        public string ServerName { get; set; }
+        public string ExternalIP { get; set; }
+        public string InternalIP { get; set; }
+        public string SubnetMask { get; set; }
+        public string DefaultGateway { get; set; }
+        public string Comments { get; set; }
+        public int PackageId { get; set; }
+        public string PackageName { get; set; }
+        public string Username { get; set; }
+        public int ItemId { get; set; }
+        public string ItemName { get; set; }
+        public string LocationName { get; set; }
+    }
+
+    public class IPAddressesPaged
+    {
+        public int Count { get; set; }
+        public IPAddressInfo[] Items { get; set; }
+    }
+
+    public class ClusterInfo
+    {
+    }
+
+    public class VirtualGroupInfo
+    {
+    }
+
+    public class ServerServicesInfo
+    {
+    }
+}

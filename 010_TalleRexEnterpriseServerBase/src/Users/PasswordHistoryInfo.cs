@@ -1,0 +1,17 @@
+// copied from 042_TalleRexCoreEnterpriseServer/src/Base/Users/Security/PasswordHistoryInfo.cs (namespace as 015 names it)
+using System;
+
+namespace TalleRex.EnterpriseServer.Base.Users
+{
+    /// <summary>
+    /// Keeps each past password with its own salt and the date it was set.
+    /// </summary>
+    public class PasswordHistoryInfo
+    {
+        public int Id { get; set; }
+        public int UserId { get; set; }
+        public string Password { get; set; }
+        public string Salt { get; set; }
+        public DateTime PasswordDate { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.DefaultPage" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <meta charset="utf-8" />
+    <title></title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:PlaceHolder ID="skinPlaceHolder" runat="server" />
+    </form>
+</body>
+</html>
