@@ -87,8 +87,9 @@ namespace TalleRex.Base.BaseProxy.Base
         protected Task<ApiResponse<T>> SendDeleteRequestAsync<T>(Uri uri)
             => SendAsync<T>(HttpMethod.Delete, uri, null, false);
 
-        protected Task<ApiResponse> SendPostRequestAsync(Uri uri, object data, bool appendApiKey = false)
-            => SendAsync(HttpMethod.Post, uri, data, true);
+        protected Task<ApiResponse> SendPostRequestAsync(Uri uri, object data, bool appendApiKey = false,
+            CancellationToken cancellationToken = default)
+            => SendAsync(HttpMethod.Post, uri, data, true, cancellationToken);
 
         protected Task<ApiResponse<TResult>> SendPostRequestAsync<TResult>(Uri uri, object body, bool appendApiKey = false,
             CancellationToken cancellationToken = default, bool withCredentials = false, bool needAuthentication = false,
@@ -110,6 +111,10 @@ namespace TalleRex.Base.BaseProxy.Base
             => PostAsync<TResult>(uri, data, useJsonSerialization, throwIfFailed, cancellationToken);
 
         /// <summary>The same posts for callers that hold the address as text.</summary>
+        protected Task<ApiResponse> SendPostRequestAsync(string uri, object data, bool appendApiKey = false,
+            CancellationToken cancellationToken = default)
+            => SendPostRequestAsync(new Uri(uri), data, appendApiKey, cancellationToken);
+
         protected Task<ApiResponse<TResult>> SendPostRequestAsync<TResult>(string uri, object data, bool appendApiKey = false,
             CancellationToken cancellationToken = default)
             => PostAsync<TResult>(new Uri(uri), data, true, false, cancellationToken);
@@ -154,11 +159,12 @@ namespace TalleRex.Base.BaseProxy.Base
             return response;
         }
 
-        private async Task<ApiResponse> SendAsync(HttpMethod method, Uri uri, object body, bool hasBody)
+        private async Task<ApiResponse> SendAsync(HttpMethod method, Uri uri, object body, bool hasBody,
+            CancellationToken cancellationToken = default)
         {
             var response = new ApiResponse();
             using (var request = CreateRequest(method, uri, hasBody ? body : null, hasBody))
-                await ExecuteAsync(request, response, content => Task.CompletedTask, default).ConfigureAwait(false);
+                await ExecuteAsync(request, response, content => Task.CompletedTask, cancellationToken).ConfigureAwait(false);
             return response;
         }
 

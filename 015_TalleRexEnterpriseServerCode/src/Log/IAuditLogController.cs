@@ -1,4 +1,3 @@
-using TalleRex.EnterpriseServer.Base.Exceptions;
 using TalleRex.EnterpriseServer.Base.Log;
 using TalleRex.EnterpriseServer.Base.Tasks;
 

@@ -1,5 +1,4 @@
 using TalleRex.EnterpriseServer.Base.Common;
-using TalleRex.EnterpriseServer.Base.Exceptions;
 using TalleRex.EnterpriseServer.Base.o365;
 using TalleRex.EnterpriseServer.Base.Users;
 using System.Collections.Generic;

@@ -187,7 +187,7 @@ namespace TalleRex.EnterpriseServer.Client
 
                         // Uses the non-generic SendPostRequestAsync overload, because no payload
                         // is read back.
-                        ApiResponse result = TalleRex.Base.BaseProxy.Helpers.AsyncHelpers.RunSync<ApiResponse>(() => base.SendPostRequestAsync<int>(base.EnviromentHelper.GetUri("esBotService/DeleteResourceFromTicket"), scheduleEntryId, true));
+                        ApiResponse result = TalleRex.Base.BaseProxy.Helpers.AsyncHelpers.RunSync<ApiResponse>(() => base.SendPostRequestAsync(base.EnviromentHelper.GetUri("esBotService/DeleteResourceFromTicket"), scheduleEntryId, true));
                         if (!result.IsSuccess)
                         {
                                 throw result.GetException();

@@ -1,4 +1,3 @@
-using TalleRex.EnterpriseServer.Base.Exceptions;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.HostedSolution.UserRoles;
 using TalleRex.Providers.Base.HostedSolution;
