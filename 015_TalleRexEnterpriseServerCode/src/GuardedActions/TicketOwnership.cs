@@ -15,6 +15,6 @@ public static class TicketOwnership
 		// Both identifiers are trimmed and compared ignoring case, so a ticket counts as belonging
 		// only when the two company identifiers match exactly apart from case and surrounding
 		// spaces.
-		return string.Equals(Task.Run(() => source.GetTicketCompanyIdentifierAsync(ticketId)).GetAwaiter().GetResult()?.Trim(), target.Trim(), System.StringComparison.OrdinalIgnoreCase);
+		return string.Equals(Task.Run(() => source.GetTicketCompanyIdentifierAsync(ticketId)).GetAwaiter().GetResult()?.Trim(), target.Trim(), global::System.StringComparison.OrdinalIgnoreCase);
 	}
 }

@@ -58,7 +58,7 @@ internal static class AzurePlanSuspensionRules
 		// wrapped inner exception; a null ex returns false.
 		for (var current = ex; current != null; current = current.InnerException)
 		{
-			if (System.Text.RegularExpressions.Regex.IsMatch(current.Message, pattern))
+			if (global::System.Text.RegularExpressions.Regex.IsMatch(current.Message, pattern))
 			{
 				return true;
 			}

@@ -43,13 +43,13 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         /// GetMissingADUsers use the same signature.
         /// </summary>
         List<InactiveOrganizationUsers> GetMissingUsers(bool forAdmin,
-            System.Func<TalleRex.Providers.Base.HostedSolution.Organization, InactiveOrganizationUsers, TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings, InactiveOrganizationUsers> getMissingUsersForOrg);
+            global::System.Func<TalleRex.Providers.Base.HostedSolution.Organization, InactiveOrganizationUsers, TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings, InactiveOrganizationUsers> getMissingUsersForOrg);
         ResultObject UpdateAzureADUserMobilePhone(int itemId, int accountId, string mobilePhone);
         /// <summary>
         /// Returns pairs of strings describing the outcome of each account.
         /// </summary>
-        List<System.Tuple<string, string>> SetUsersSynchronizationWithO365(int itemId, int[] accountIds, bool syncStatus);
-        List<System.Tuple<string, string>> SetUserSynchronizationWithO365WithExtras(int itemId, bool syncStatus, int accountId, OrganizationUser user);
+        List<global::System.Tuple<string, string>> SetUsersSynchronizationWithO365(int itemId, int[] accountIds, bool syncStatus);
+        List<global::System.Tuple<string, string>> SetUserSynchronizationWithO365WithExtras(int itemId, bool syncStatus, int accountId, OrganizationUser user);
         int RunSyncUsersWithO365Task(int itemId, int[] accountIds, bool syncStatus);
         /// <summary>
         /// restoreFromRecycleBinOnly limits the work to restoring a deleted user. logError is true

@@ -91,9 +91,9 @@ namespace TalleRex.EnterpriseServer.Code.Servers
         /// </summary>
         public static TalleRex.Providers.Base.Common.KeyValue[] Mask(global::System.Collections.Generic.IEnumerable<TalleRex.Providers.Base.Common.KeyValue> settings)
         {
-            var masked = new System.Collections.Generic.List<TalleRex.Providers.Base.Common.KeyValue>();
+            var masked = new global::System.Collections.Generic.List<TalleRex.Providers.Base.Common.KeyValue>();
             // A null sequence yields an empty array.
-            foreach (var kv in settings ?? System.Linq.Enumerable.Empty<TalleRex.Providers.Base.Common.KeyValue>())
+            foreach (var kv in settings ?? global::System.Linq.Enumerable.Empty<TalleRex.Providers.Base.Common.KeyValue>())
             {
                 if (IsSecret(kv.Key))
                 {
@@ -149,16 +149,16 @@ namespace TalleRex.EnterpriseServer.Code.Servers
         /// True when a secret is kept while a non-secret connection setting of the same credential
         /// group differs from its stored value, so the kept secret would be paired with another target.
         /// </summary>
-        public static bool KeepsSecretOfAnotherTarget(global::System.Collections.Generic.IEnumerable<global::System.Collections.Generic.KeyValuePair<string, string>> settings, global::System.Collections.Generic.IReadOnlyCollection<string> kept, System.Func<string, string> stored)
+        public static bool KeepsSecretOfAnotherTarget(global::System.Collections.Generic.IEnumerable<global::System.Collections.Generic.KeyValuePair<string, string>> settings, global::System.Collections.Generic.IReadOnlyCollection<string> kept, global::System.Func<string, string> stored)
         {
             // With nothing kept, no secret can be paired with another target.
             if (kept == null || kept.Count == 0)
             {
                 return false;
             }
-            var keptGroups = new System.Collections.Generic.HashSet<string>(kept.Select(CredentialGroup), System.StringComparer.OrdinalIgnoreCase);
+            var keptGroups = new global::System.Collections.Generic.HashSet<string>(kept.Select(CredentialGroup), global::System.StringComparer.OrdinalIgnoreCase);
             // Values are compared ignoring case, surrounding whitespace and trailing slashes.
-            return settings.Any(s => IsTargetName(s.Key) && keptGroups.Contains(CredentialGroup(s.Key)) && !string.Equals(NormalizeValue(s.Value), NormalizeValue(stored(s.Key)), System.StringComparison.OrdinalIgnoreCase));
+            return settings.Any(s => IsTargetName(s.Key) && keptGroups.Contains(CredentialGroup(s.Key)) && !string.Equals(NormalizeValue(s.Value), NormalizeValue(stored(s.Key)), global::System.StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>
@@ -170,13 +170,13 @@ namespace TalleRex.EnterpriseServer.Code.Servers
         {
             // The list is materialized because it is enumerated twice.
             var list = settings.ToList();
-            var useExisting = new System.Collections.Generic.Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase);
+            var useExisting = new global::System.Collections.Generic.Dictionary<string, string>(global::System.StringComparer.OrdinalIgnoreCase);
             // Holds each secret's own submitted value. The last occurrence wins.
             foreach (var (k, v) in list.Where(p => !IsUseExistingKey(p.Key)))
             {
                 useExisting[k] = v;
             }
-            var kept = new System.Collections.Generic.HashSet<string>(System.StringComparer.OrdinalIgnoreCase);
+            var kept = new global::System.Collections.Generic.HashSet<string>(global::System.StringComparer.OrdinalIgnoreCase);
             foreach (var (k, v) in list)
             {
                 if (IsUseExistingKey(k))
@@ -184,7 +184,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
                     var sk = k.Substring(0, k.Length - UseExistingSuffix.Length);
                     // A companion set to true counts only when the secret's own value is empty or
                     // absent. A newly submitted value takes precedence.
-                    if (string.Equals(v, bool.TrueString, System.StringComparison.OrdinalIgnoreCase)
+                    if (string.Equals(v, bool.TrueString, global::System.StringComparison.OrdinalIgnoreCase)
                         && IsSecret(sk) && string.IsNullOrEmpty(useExisting.TryGetValue(sk, out var m) ? m : null))
                     {
                         kept.Add(sk);

@@ -106,7 +106,7 @@ internal static class StatsSiteLoginBuilder
 		}
 
 		var pairs = new List<KeyValuePair<string, string>>();
-		var values = System.Web.HttpUtility.ParseQueryString(withoutFragment[(query + 1)..]);
+		var values = global::System.Web.HttpUtility.ParseQueryString(withoutFragment[(query + 1)..]);
 
 		// Keys without a value of their own come back as null keys and are dropped here. Repeated
 		// keys arrive once, with their values joined by commas.

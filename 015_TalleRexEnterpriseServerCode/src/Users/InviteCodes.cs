@@ -20,7 +20,7 @@ namespace TalleRex.EnterpriseServer.Code.Users
         public static string CreateDead(string username) => Prefix + username + "|" + DeadFingerprint;
 
         public static bool IsCurrentFormat(string code) =>
-            code != null && code.StartsWith(Prefix, System.StringComparison.Ordinal);
+            code != null && code.StartsWith(Prefix, global::System.StringComparison.Ordinal);
 
         public static bool TryParse(string code, out string username, out string fingerprint)
         {

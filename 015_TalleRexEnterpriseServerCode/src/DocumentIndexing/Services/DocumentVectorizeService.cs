@@ -127,7 +127,7 @@ namespace TalleRex.EnterpriseServer.Code.DocumentIndexing.Services
 
         public async Task<List<DocumentIndex>> VectorizeDocumentsAsync(List<DocumentIndex> documents)
         {
-            var allChunks = new System.Collections.Concurrent.ConcurrentBag<DocumentIndex>();
+            var allChunks = new global::System.Collections.Concurrent.ConcurrentBag<DocumentIndex>();
 
             if (documents == null || documents.Count == 0)
             {

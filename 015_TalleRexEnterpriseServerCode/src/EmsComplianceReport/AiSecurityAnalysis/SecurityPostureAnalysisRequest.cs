@@ -27,20 +27,20 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport.AiSecurityAnalysis
 		/// <summary>
 		/// Every value the selected customer can appear under in the Blob User and Device reports.
 		/// </summary>
-		public IReadOnlyCollection<string> CustomerIdentifiers { get; set; } = System.Array.Empty<string>();
+		public IReadOnlyCollection<string> CustomerIdentifiers { get; set; } = global::System.Array.Empty<string>();
 
 		/// <summary>
 		/// Customers left out of the email report — kept out of the AI data too.
 		/// </summary>
-		public IReadOnlyCollection<string> ExcludedIdentifiers { get; set; } = System.Array.Empty<string>();
+		public IReadOnlyCollection<string> ExcludedIdentifiers { get; set; } = global::System.Array.Empty<string>();
 
 		/// <summary>Customers included in the email report, for the global portfolio summary.</summary>
-		public IReadOnlyList<string> PortfolioCustomerNames { get; set; } = System.Array.Empty<string>();
+		public IReadOnlyList<string> PortfolioCustomerNames { get; set; } = global::System.Array.Empty<string>();
 
 		/// <summary>
 		/// The attachment(s) the Security Compliance report stage produced this run.
 		/// </summary>
-		public IReadOnlyList<ReportFileContent> ComplianceFiles { get; set; } = System.Array.Empty<ReportFileContent>();
+		public IReadOnlyList<ReportFileContent> ComplianceFiles { get; set; } = global::System.Array.Empty<ReportFileContent>();
 	}
 
 	/// <summary>One file the AI analysis consumes, with its bytes loaded.</summary>

@@ -28,7 +28,7 @@ public static class SpreadsheetTextConverter
     /// </summary>
     public static SpreadsheetText Convert(string fileName, byte[] xlsx, Func<string, bool>? keepOrganization = null)
     {
-        var text = new System.Text.StringBuilder();
+        var text = new global::System.Text.StringBuilder();
         int totalRows = 0;
         int keptRows = 0;
         var unfilteredSheets = new List<string>();

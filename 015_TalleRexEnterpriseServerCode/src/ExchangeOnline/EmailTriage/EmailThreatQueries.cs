@@ -115,7 +115,7 @@ EmailAttachmentInfo
     internal static JToken ParseJson(string json)
     {
       // Dates stay as raw strings so timestamps are returned exactly as the service sent them.
-      using (JsonTextReader reader = new JsonTextReader(new System.IO.StringReader(json)) { DateParseHandling = DateParseHandling.None })
+      using (JsonTextReader reader = new JsonTextReader(new global::System.IO.StringReader(json)) { DateParseHandling = DateParseHandling.None })
         return JToken.Load(reader);
     }
 

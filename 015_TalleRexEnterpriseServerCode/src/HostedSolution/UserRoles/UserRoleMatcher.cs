@@ -84,7 +84,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
             return (roles ?? Enumerable.Empty<UserRoleDefinition>())
                 .Where(r => Matches(r, jobTitle, department, locationId))
                 .OrderBy(r => r.Id)
-                .ThenBy(r => r.Name ?? string.Empty, System.StringComparer.OrdinalIgnoreCase)
+                .ThenBy(r => r.Name ?? string.Empty, global::System.StringComparer.OrdinalIgnoreCase)
                 .ToArray();
         }
 
@@ -92,7 +92,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
         {
             // Null and whitespace-only input both become empty, so " Sales " matches "sales" but a
             // required title never matches a blank one.
-            return string.Equals((a ?? string.Empty).Trim(), (b ?? string.Empty).Trim(), System.StringComparison.OrdinalIgnoreCase);
+            return string.Equals((a ?? string.Empty).Trim(), (b ?? string.Empty).Trim(), global::System.StringComparison.OrdinalIgnoreCase);
         }
     }
 }

@@ -96,7 +96,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
                         return null;
                 }
             }
-            catch (System.Exception)
+            catch (global::System.Exception)
             {
                 try
                 {
@@ -104,7 +104,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
                     var description = (element as JObject)?["Description"]?.Value<string>();
                     return string.IsNullOrWhiteSpace(description) ? null : new UserRoleIssue { Description = description };
                 }
-                catch (System.Exception)
+                catch (global::System.Exception)
                 {
                     return null;
                 }
@@ -124,7 +124,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
                 // parse errors caught here rather than during later enumeration.
                 return JToken.Parse(json!) is JArray array ? array.ToList() : (IEnumerable<JToken>)Enumerable.Empty<JToken>();
             }
-            catch (System.Exception)
+            catch (global::System.Exception)
             {
                 // malformed JSON
                 return Enumerable.Empty<JToken>();

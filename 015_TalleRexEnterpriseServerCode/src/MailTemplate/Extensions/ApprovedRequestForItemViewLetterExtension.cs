@@ -17,7 +17,7 @@ namespace TalleRex.EnterpriseServer.Code.MailTemplate.Extensions
         {
             var settings = userController.Value.GetUserSettings(user.UserId, "ApprovedRequestForItemViewLetter");
 
-            MailPriority priority = System.Net.Mail.MailPriority.Normal;
+            MailPriority priority = global::System.Net.Mail.MailPriority.Normal;
             if (!String.IsNullOrEmpty(settings["Priority"]))
             {
                 // The match ignores case, e.g. "high" parses to High. A value that is not a

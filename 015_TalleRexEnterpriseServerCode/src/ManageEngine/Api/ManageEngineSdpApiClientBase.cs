@@ -201,7 +201,7 @@ public class ManageEngineSdpApiClientBase
     {
         var accessToken = _manageEngineSdpApiOAuthCachedService.GetAccessToken(_accountsServerUrl, _refreshToken,
             _clientId, _clientSecret);
-        request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(AuthorizationHeaderKey,
+        request.Headers.Authorization = new global::System.Net.Http.Headers.AuthenticationHeaderValue(AuthorizationHeaderKey,
             accessToken);
     }
 

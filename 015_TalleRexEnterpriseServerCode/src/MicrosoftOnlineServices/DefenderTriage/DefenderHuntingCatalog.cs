@@ -25,7 +25,7 @@ public static class DefenderHuntingCatalog
         // A null or blank name matches no entry and is rejected like any other unknown name; the
         // surrounding whitespace is ignored.
         string canonical = Tables
-            .FirstOrDefault(t => t.Name.Equals(table?.Trim(), System.StringComparison.OrdinalIgnoreCase))?.Name
+            .FirstOrDefault(t => t.Name.Equals(table?.Trim(), global::System.StringComparison.OrdinalIgnoreCase))?.Name
             ?? throw DefenderTriageErrors.Invalid(
                 $"'{table}' is not a Defender Advanced Hunting table. Use one of: {string.Join(", ", Tables.Select(t => t.Name))}.", nameof(table));
         // Returns the catalog's spelling, so the query always names the table exactly as listed.
@@ -90,7 +90,7 @@ public static class DefenderHuntingCatalog
     {
         // Case-insensitive, so a TableName that comes back in another casing still matches the
         // catalog lookup in FromProbe.
-        Dictionary<string, long> rows = new(System.StringComparer.OrdinalIgnoreCase);
+        Dictionary<string, long> rows = new(global::System.StringComparer.OrdinalIgnoreCase);
         foreach (JObject row in DefenderTriageJson.HuntingRows(json))
         {
             // Rows without a table name are skipped rather than stored under an empty key.
@@ -100,7 +100,7 @@ public static class DefenderHuntingCatalog
             // rather than failing the whole parse.
             long.TryParse(
                 DefenderTriageJson.Cell(row, "Rows"),
-                System.Globalization.NumberStyles.Integer,
+                global::System.Globalization.NumberStyles.Integer,
                 CultureInfo.InvariantCulture,
                 out long count);
             // A repeated table name keeps the last row's count.
@@ -111,7 +111,7 @@ public static class DefenderHuntingCatalog
 
     /// <summary>True when the server rejected the union for having no tables to read.</summary>
     public static bool IsNoTableError(string? message)
-        => message != null && message.IndexOf("must have at least one operand", System.StringComparison.OrdinalIgnoreCase) >= 0;
+        => message != null && message.IndexOf("must have at least one operand", global::System.StringComparison.OrdinalIgnoreCase) >= 0;
 
     /// <summary>Every probed table with its row count in the lookback window - zero included, so a quiet table
     /// reads as empty rather than unchecked. Unprobed tables never get a figure.</summary>

@@ -124,8 +124,8 @@ public static class ScheduleTaskParametersHelper
                 return defaultValueIfError.GetValueOrDefault();
             }
 
-            return DateTime.Parse(value, System.Globalization.CultureInfo.InvariantCulture,
-                System.Globalization.DateTimeStyles.None);
+            return DateTime.Parse(value, global::System.Globalization.CultureInfo.InvariantCulture,
+                global::System.Globalization.DateTimeStyles.None);
         }
         catch (Exception ex)
         {

@@ -23,7 +23,7 @@ public static class DiagnosisReportRenderer
         // A name made only of replaced characters falls back to "device".
         var name = cleaned.Length == 0 ? "device" : cleaned;
         // A null prefix is concatenated as empty, leaving a leading '-'.
-        return prefix + "-" + name + "-" + atUtc.ToString("yyyyMMdd-HHmm", System.Globalization.CultureInfo.InvariantCulture) + extension;
+        return prefix + "-" + name + "-" + atUtc.ToString("yyyyMMdd-HHmm", global::System.Globalization.CultureInfo.InvariantCulture) + extension;
     }
 
     /// <summary>The report a technician downloads: the explanation, each cause with its steps and cited evidence, what was not checked.</summary>
@@ -33,7 +33,7 @@ public static class DiagnosisReportRenderer
         // The device name is written as given, not the filename-cleaned form.
         md.AppendLine("# Diagnosis of " + deviceName);
         md.AppendLine();
-        md.AppendLine("Diagnosed " + diagnosedAtUtc.ToString("yyyy-MM-dd HH:mm", System.Globalization.CultureInfo.InvariantCulture) + " UTC. Analysis " + analysisId.ToString(System.Globalization.CultureInfo.InvariantCulture) + ", bundle " + bundleId.ToString(System.Globalization.CultureInfo.InvariantCulture) + ".");
+        md.AppendLine("Diagnosed " + diagnosedAtUtc.ToString("yyyy-MM-dd HH:mm", global::System.Globalization.CultureInfo.InvariantCulture) + " UTC. Analysis " + analysisId.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + ", bundle " + bundleId.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + ".");
 
         // Falls back to the summary when the explanation is blank.
         var explanation = Clean(result.Explanation) ?? Clean(result.Summary);
@@ -56,10 +56,10 @@ public static class DiagnosisReportRenderer
         foreach (var cause in causes)
         {
             md.AppendLine();
-            md.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "### {0}. {1}", cause.Rank, cause.Title);
+            md.AppendFormat(global::System.Globalization.CultureInfo.InvariantCulture, "### {0}. {1}", cause.Rank, cause.Title);
             md.AppendLine();
             md.AppendLine();
-            md.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "Impact {0} - urgency {1} - confidence {2}%", cause.Impact, cause.Urgency, cause.Confidence);
+            md.AppendFormat(global::System.Globalization.CultureInfo.InvariantCulture, "Impact {0} - urgency {1} - confidence {2}%", cause.Impact, cause.Urgency, cause.Confidence);
             md.AppendLine();
 
             if (!string.IsNullOrWhiteSpace(cause.Component))
@@ -148,7 +148,7 @@ public static class DiagnosisReportRenderer
         md.AppendLine();
         for (int i = 0; i < steps.Count; i++)
         {
-            md.AppendLine((i + 1).ToString(System.Globalization.CultureInfo.InvariantCulture) + ". " + steps[i]);
+            md.AppendLine((i + 1).ToString(global::System.Globalization.CultureInfo.InvariantCulture) + ". " + steps[i]);
         }
     }
 

@@ -87,7 +87,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
             {
                 // Casting TotalDays to int prints whole days only; with the 7-day window the text
                 // says 7.
-                return string.Format(System.Globalization.CultureInfo.InvariantCulture,
+                return string.Format(global::System.Globalization.CultureInfo.InvariantCulture,
                     "The device did not come online to collect this within {0} days of the request.",
                     (int)DeliveryWindow.TotalDays);
             }
@@ -96,7 +96,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
             // device could still be collecting against it.
             if (state.Attempts >= MaxAttempts && LastAttemptIsDead(state, nowUtc))
             {
-                return string.Format(System.Globalization.CultureInfo.InvariantCulture,
+                return string.Format(global::System.Globalization.CultureInfo.InvariantCulture,
                     "The request was sent to the device {0} times and the collection never started. The agent may be too old to collect against this request.",
                     state.Attempts);
             }

@@ -10,7 +10,7 @@ public static partial class TicketExtensions
     public static bool CreatedLessThanXMinutesAgo(this TicketIndex ticket, int minutes)
     {
         // DateEntered must be a parseable date string; otherwise this throws.
-        DateTimeOffset entered = DateTimeOffset.Parse(ticket.DateEntered, System.Globalization.CultureInfo.InvariantCulture);
+        DateTimeOffset entered = DateTimeOffset.Parse(ticket.DateEntered, global::System.Globalization.CultureInfo.InvariantCulture);
         // True while now is within the window, e.g. entered 10:00 with 15 minutes holds until
         // 10:15 inclusive.
         return entered.AddMinutes(minutes) >= DateTimeOffset.UtcNow;

@@ -40,7 +40,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
 				QueueType.Primary => UserSettings.BOT_POLICY_AZURE_BUS_PRIMARY_QUEUE,
 				QueueType.Secondary => UserSettings.BOT_POLICY_AZURE_BUS_SECONDARY_QUEUE,
 				QueueType.Security => UserSettings.BOT_POLICY_AZURE_BUS_SECURITY_QUEUE,
-				_ => throw new System.NotSupportedException()
+				_ => throw new global::System.NotSupportedException()
 			};
 
 			// The bot policy is read from the settings of user 1. A missing policy or one whose
@@ -49,13 +49,13 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
 
 			if (settings == null || settings[UserSettings.BOT_POLICY_ENABLED].ToUpperInvariant() != "TRUE")
 			{
-				throw new System.InvalidOperationException("Please enable Settings -> Policies -> Bot policy");
+				throw new global::System.InvalidOperationException("Please enable Settings -> Policies -> Bot policy");
 			}
 
 			if (string.IsNullOrEmpty(settings[UserSettings.BOT_POLICY_AZURE_BUS_CONNECTION_STRING]) ||
 				string.IsNullOrEmpty(settings[queueParameterName]))
 			{
-				throw new System.InvalidOperationException($"Please set Azure Service Bus settings in Settings -> Policies -> Bot policy (QueueType {queueType})");
+				throw new global::System.InvalidOperationException($"Please set Azure Service Bus settings in Settings -> Policies -> Bot policy (QueueType {queueType})");
 			}
 
 			var client = new ServiceBusClient(settings[UserSettings.BOT_POLICY_AZURE_BUS_CONNECTION_STRING]);

@@ -92,8 +92,8 @@ public static class DiagnosisHousekeeping
         // 1200. A value too large for int yields null.
         return match.Success
             && int.TryParse(match.Groups[1].Value.Replace(",", string.Empty),
-                System.Globalization.NumberStyles.Integer,
-                System.Globalization.CultureInfo.InvariantCulture,
+                global::System.Globalization.NumberStyles.Integer,
+                global::System.Globalization.CultureInfo.InvariantCulture,
                 out var days)
                 ? days
                 : null;

@@ -117,7 +117,7 @@ public static class MinidumpDebugger
     /// reason instead of leaving the operator to infer it.
     /// </remarks>
     public static string FullCollectionWouldHelpGap(int unattributedCount)
-        => unattributedCount.ToString(System.Globalization.CultureInfo.InvariantCulture) +
+        => unattributedCount.ToString(global::System.Globalization.CultureInfo.InvariantCulture) +
            (unattributedCount == 1 ? " minidump is" : " minidumps are") +
            " on the machine that Windows has not attributed to a driver." +
            " This was a Standard collection, which does not include dumps;" +
