@@ -222,38 +222,38 @@ namespace TalleRex.CoreEsToServerProxy
         /// </summary>
         public Uri FileOrDirectoryExists => new Uri(_baseUri, "StorageSpaceServices/FileOrDirectoryExists");
 
-        public Uri GetServerInfoApi => new Uri(_baseUri, "ServerInfoApi/GetServerInfo");
+        public Uri GetServerInfoApi => new Uri(_baseUri, "ServerInfo/GetServerInfo");
 
         /// <summary>
         /// The message travels in the path, so it goes through PrepareParam like every other path
         /// argument.
         /// </summary>
-        public Uri Echo(string message) => new Uri(_baseUri, "ServerInfoApi/Echo/" + PrepareParam(message) + "/");
+        public Uri Echo(string message) => new Uri(_baseUri, "ServerInfo/Echo/" + PrepareParam(message) + "/");
 
-        public Uri EchoBytes => new Uri(_baseUri, "ServerInfoApi/EchoBytes");
+        public Uri EchoBytes => new Uri(_baseUri, "ServerInfo/EchoBytes");
 
-        public Uri UpgradeServerTo1p1 => new Uri(_baseUri, "ServerInfoApi/UpgradeServerTo1p1");
+        public Uri UpgradeServerTo1p1 => new Uri(_baseUri, "ServerInfo/UpgradeServerTo1p1");
 
         /// <summary>
         /// The message is placed in the path exactly as in Echo. Only the action name differs.
         /// </summary>
-        public Uri SecureEcho(string message) => new Uri(_baseUri, "ServerInfoApi/SecureEcho/" + PrepareParam(message) + "/");
+        public Uri SecureEcho(string message) => new Uri(_baseUri, "ServerInfo/SecureEcho/" + PrepareParam(message) + "/");
 
-        public Uri GetHealth => new Uri(_baseUri, "ServerInfoApi/GetHealth");
+        public Uri GetHealth => new Uri(_baseUri, "ServerInfo/GetHealth");
 
-        public Uri ResetEncryptionKey => new Uri(_baseUri, "ServerInfoApi/ResetEncryptionKey");
+        public Uri ResetEncryptionKey => new Uri(_baseUri, "ServerInfo/ResetEncryptionKey");
 
-        public Uri ResetServerConnectionInfos => new Uri(_baseUri, "ServerInfoApi/ResetServerConnectionInfos");
+        public Uri ResetServerConnectionInfos => new Uri(_baseUri, "ServerInfo/ResetServerConnectionInfos");
 
-        public Uri SetServerBindings => new Uri(_baseUri, "ServerInfoApi/SetServerBindings");
+        public Uri SetServerBindings => new Uri(_baseUri, "ServerInfo/SetServerBindings");
 
-        public Uri Touch => new Uri(_baseUri, "ServerInfoApi/Touch");
+        public Uri Touch => new Uri(_baseUri, "ServerInfo/Touch");
 
         /// <summary>
         /// The TimeSpan is turned into a path segment by PrepareParam, so the agent must parse
         /// whatever form that produces.
         /// </summary>
-        public Uri KeepAlive(TimeSpan keepAlive) => new Uri(_baseUri, "ServerInfoApi/KeepAlive/" + PrepareParam(keepAlive) + "/");
+        public Uri KeepAlive(TimeSpan keepAlive) => new Uri(_baseUri, "ServerInfo/KeepAlive/" + PrepareParam(keepAlive) + "/");
 
         public Uri GetVirtualMachine(string vmId) => new Uri(_baseUri, "VirtualizationServer2016/GetVirtualMachine/" + PrepareParam(vmId) + "/");
 

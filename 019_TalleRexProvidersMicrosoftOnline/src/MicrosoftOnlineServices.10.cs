@@ -448,7 +448,7 @@ namespace TalleRex.Providers.MicrosoftOnline
                 // Only online accounts that are not themselves security groups are passed on as
                 // members; nested groups are not synchronised.
                 var membersUsers = members
-                    .Where(m => m.IsO365Account && m.AccountType != ExchangeAccountType.SecurityGroup)
+                    .Where(m => m.IsO365Account && m.AccountType != Base.HostedSolution.ExchangeAccountType.SecurityGroup)
                     .ToList();
 
                 // The previous member list is passed along so the client can tell which members
@@ -457,7 +457,7 @@ namespace TalleRex.Providers.MicrosoftOnline
                 messages = client.SetGroupMembers(o365Group?.DisplayName, membersUsers, oldMembers, deleteUnmatchedUsers);
             }
 
-            result.ResultMessages = messages.ToArray();
+            result.ResultMessages = messages.ToList();
 
             return result;
         }

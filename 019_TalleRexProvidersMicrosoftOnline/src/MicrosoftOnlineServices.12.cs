@@ -168,12 +168,12 @@ namespace TalleRex.Providers.MicrosoftOnline
 			Log.WriteWarning($"AuthString: {uri}\r\nClientId: {ClientId}\r\nApiBaseUrl: {ApiBaseUrl}\r\nResourceUrl: {ResourceUrl}\r\nAccountId: {AccountId}\r\nTenantId: {settings.TenantId.GetValueOrDefault(Guid.NewGuid()).ToString("D")}");
 
 			return new PartnerClient(
-				apiBaseUrl: new Uri(ApiBaseUrl),
+				baseUri: new Uri(ApiBaseUrl),
 				authString: uri.ToString(),
 				clientId: ClientId,
 				clientSecret: ClientSecret,
 				resourceUrl: ResourceUrl,
-				accountId: AccountId,
+				partnerAccountId: AccountId,
 				tenantId: settings.TenantId.GetValueOrDefault(Guid.NewGuid()).ToString("D"));
 		}
 

@@ -306,7 +306,7 @@ namespace TalleRex.Providers.MicrosoftOnline
             }
         }
 
-        private static void CheckSettingCorrectness(OrganizationO365Settings o365Settings)
+        private void CheckSettingCorrectness(OrganizationO365Settings o365Settings)
         {
             if (!o365Settings.TenantId.HasValue)
                 throw new Exception("Tenant is not configured for Organization");

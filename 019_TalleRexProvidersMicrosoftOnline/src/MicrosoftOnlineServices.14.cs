@@ -388,7 +388,7 @@ namespace TalleRex.Providers.MicrosoftOnline
             var graphApiClient = this.GetGraphApiClient(o365Settings);
             foreach (var roleAsignment in roleAsignments)
             {
-                var user = graphApiClient.GetUserByObjectId(roleAsignment.Properties.PrincipalId);
+                var user = graphApiClient.GetUserByObjectId(roleAsignment.Properties.PrincipalId, null);
                 if (user != null)
                 {
                     result.Add(new AzureUserRoleAssignment
@@ -434,7 +434,7 @@ namespace TalleRex.Providers.MicrosoftOnline
             // resource id /subscriptions/{sub}/resourceGroups/{group}/...: index 2 is the
             // subscription and index 4 is the group, because index 0 is the empty text before the
             // leading slash.
-            return apiClient.GetResources().Where(resource => !resource.Type.StartsWith("microsoft.insights", StringComparison.OrdinalIgnoreCase)).Select(resource => new AzureResource
+            return apiClient.GetResources(null).Where(resource => !resource.Type.StartsWith("microsoft.insights", StringComparison.OrdinalIgnoreCase)).Select(resource => new AzureResource
             {
                 Name = resource.Name,
                 Location = resource.Location,

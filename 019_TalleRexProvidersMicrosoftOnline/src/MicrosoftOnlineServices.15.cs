@@ -49,7 +49,7 @@ namespace TalleRex.Providers.MicrosoftOnline
                         new TalleRex.Providers.o365.Api.Entities.AzureRestApi.Monitor.EmailReceiver
                         {
                             Name = r.EmailAddress + "_-EmailAction-",
-                            Status = TalleRex.Providers.o365.Api.Entities.AzureRestApi.Monitor.ReceiverStatus.Connected,
+                            Status = TalleRex.Providers.o365.Api.Entities.AzureRestApi.Monitor.ReceiverStatus.Enabled,
                             EmailAddress = r.EmailAddress
                         }).ToArray(),
                     Enabled = true
@@ -186,7 +186,7 @@ namespace TalleRex.Providers.MicrosoftOnline
             return new TalleRex.Providers.MicrosoftOnlineServices.AzureMonitor.AlertTemplate
             {
                 Name = metricAlertResource.Name,
-                AlertType = AlertType.MetricAlert,
+                AlertType = AlertType.MetricsAlert,
                 Description = metricAlertResource.Properties.Description,
                 Enabled = metricAlertResource.Properties.Enabled,
                 ResourceId = metricAlertResource.ResourceId,

@@ -214,7 +214,7 @@ namespace TalleRex.Providers.MicrosoftOnline
             return new AlertTemplate
             {
                 Name = logAlertAction.Properties.Name,
-                AlertType = AlertType.Log,
+                AlertType = AlertType.LogAlert,
                 Description = logAlertAction.Properties.Description,
                 Enabled = schedule?.Properties.Enabled ?? false,
                 ResourceId = logAlertAction.Id,

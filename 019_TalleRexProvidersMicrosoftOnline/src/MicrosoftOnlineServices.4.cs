@@ -43,10 +43,10 @@ namespace TalleRex.Providers.MicrosoftOnline
                 // type name ends in ".AllowAllKnownDomains" means allow-all, and any other list
                 // type means allow-list only.
                 federationSettings.ExternalAccessType = !(bool)res.Properties["AllowFederatedUsers"].Value
-                    ? FederationExternalAccessType.Disabled
+                    ? FederationExternalAccessType.OffCompletely
                     : res.Properties["AllowedDomains"].TypeNameOfValue.EndsWith(".AllowAllKnownDomains")
-                          ? FederationExternalAccessType.EnabledAllowAll
-                          : FederationExternalAccessType.EnabledAllowList;
+                          ? FederationExternalAccessType.OnExceptForBlockingDomains
+                          : FederationExternalAccessType.OnOnlyForAllowedDomains;
                 return federationSettings;
             }
             // A null first result from the query is treated as fatal, so every public federation
@@ -93,14 +93,14 @@ namespace TalleRex.Providers.MicrosoftOnline
             if (existingSettings.ExternalAccessType != externalAccessType)
                 switch (externalAccessType)
                 {
-                    case FederationExternalAccessType.Disabled:
+                    case FederationExternalAccessType.OffCompletely:
                         {
                             var command = new Command("Set-CsTenantFederationConfiguration");
                             command.Parameters.Add("AllowFederatedUsers", false);
                             runspace.ExecuteShellCommandWithException(command);
                         }
                         break;
-                    case FederationExternalAccessType.EnabledAllowAll:
+                    case FederationExternalAccessType.OnExceptForBlockingDomains:
                         {
                             // The allow-all domains object is built and assigned in one script
                             // because $x only lives inside that script run; a single Command
@@ -116,7 +116,7 @@ namespace TalleRex.Providers.MicrosoftOnline
                             runspace.ExecuteShellCommandWithException(command);
                         }
                         break;
-                    case FederationExternalAccessType.EnabledAllowList:
+                    case FederationExternalAccessType.OnOnlyForAllowedDomains:
                         {
                             // In allow-list mode federation is enabled first and then the allowed
                             // list is replaced with an empty one, so switching into this mode
@@ -165,10 +165,10 @@ namespace TalleRex.Providers.MicrosoftOnline
                 var externalAccessType = GetFederationSettingsInternal(runspaceHelper).ExternalAccessType;
                 switch (externalAccessType)
                 {
-                    case FederationExternalAccessType.EnabledAllowAll:
+                    case FederationExternalAccessType.OnExceptForBlockingDomains:
                         AddFederationDomainBlocked(domainName, runspaceHelper);
                         break;
-                    case FederationExternalAccessType.EnabledAllowList:
+                    case FederationExternalAccessType.OnOnlyForAllowedDomains:
                         AddFederationDomainAllowed(domainName, runspaceHelper);
                         break;
                 }

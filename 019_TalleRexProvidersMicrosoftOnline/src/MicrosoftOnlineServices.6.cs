@@ -353,7 +353,7 @@ namespace TalleRex.Providers.MicrosoftOnline
                 // Throw instead of being returned in the result. The password file path is passed
                 // as a fixed value alongside SkipUserConversion.
                 Command cmd=null;
-                if (type == MosDomainTypes.Standard)
+                if (type == MosDomainTypes.Managed)
                 {
                     cmd = new Command("Convert-MsolDomainToStandard");
                     cmd.Parameters.Add("SkipUserConversion", true);

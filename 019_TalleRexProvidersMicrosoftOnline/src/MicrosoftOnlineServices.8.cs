@@ -516,7 +516,7 @@ namespace TalleRex.Providers.MicrosoftOnline
                 // method stops here.
                 if (accountSku == null)
                 {
-                    throw new ObjectNotFoundException($"AccountSku not found, SkuId: {skuToRemove.SkuId.Value}");
+                    throw new System.Data.ObjectNotFoundException($"AccountSku not found, SkuId: {skuToRemove.SkuId.Value}");
                 }
 
                 var azureUser = GetGraphApiClient(settings).GetUserByObjectId(azureObjectId, userPrincipalName);

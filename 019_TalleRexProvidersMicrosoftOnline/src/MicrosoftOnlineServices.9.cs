@@ -20,7 +20,6 @@ using TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline;
 using TalleRex.Providers.MicrosoftOnlineServices.SharePointOnline;
 using TalleRex.Providers.o365.Api;
 using TalleRex.Providers.o365.Api.Entities.CrestApi;
-using TalleRex.Providers.o365.Api.Extensions;
 using TalleRex.Providers.o365.Api.Interfaces;
 using TalleRex.Providers.ResultObjects;
 
@@ -377,7 +376,7 @@ namespace TalleRex.Providers.MicrosoftOnline
 
              var result = new SynchronizeO365UsersResult
             {
-                Result = new IntResult { IsSuccess = true },
+                Result = new Base.ResultObjects.IntResult { IsSuccess = true },
                 UsersList = new ExchangeAccount[0]
             };
 

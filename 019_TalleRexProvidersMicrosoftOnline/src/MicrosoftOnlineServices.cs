@@ -53,7 +53,7 @@ namespace TalleRex.Providers.MicrosoftOnline
         {
             var res = new Base.HostedSolution.CreateUserInAADResult
             {
-                Result = new IntResult { IsSuccess = true },
+                Result = new Base.ResultObjects.IntResult { IsSuccess = true },
                 AzureObjectId = string.Empty
             };
             try
@@ -139,7 +139,7 @@ namespace TalleRex.Providers.MicrosoftOnline
                 // The immutable id is the base64 of the directory object's GUID bytes; a user
                 // without a GUID gets a fresh random GUID, so the id then differs on every call
                 // and cannot match an earlier one.
-                immutableId = Convert.ToBase64String(user.Guid.GetValueOrDefault(Guid.NewGuid()).ToByteArray());
+                immutableId = System.Convert.ToBase64String(user.Guid.GetValueOrDefault(Guid.NewGuid()).ToByteArray());
                 // Looked up by object id, principal name and immutable id together; a non-null
                 // result means the cloud user already exists and nothing is created.
                 resultUser = client.GetUserByObjectId(azureObjectId, userPrincipalName, immutableId);

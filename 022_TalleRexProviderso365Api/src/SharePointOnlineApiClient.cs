@@ -25,7 +25,7 @@ namespace TalleRex.Providers.o365.Api
         private readonly string _siteUrl;
         private readonly string _owner;
 
-        public SharePointOnlineApiClient(string siteUrl, string adminName, string adminPassword, string owner)
+        public SharePointOnlineApiClient(string siteUrl, string adminName, string adminPassword, string owner = null)
         {
             _siteUrl = siteUrl;
             _adminName = adminName;

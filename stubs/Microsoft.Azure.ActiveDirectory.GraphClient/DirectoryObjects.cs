@@ -36,6 +36,7 @@ namespace Microsoft.Azure.ActiveDirectory.GraphClient
         bool? AccountEnabled { get; set; }
         IList<AssignedLicense> AssignedLicenses { get; }
         string City { get; set; }
+        string CompanyName { get; set; }
         string Country { get; set; }
         string Department { get; set; }
         string DisplayName { get; set; }
@@ -57,6 +58,7 @@ namespace Microsoft.Azure.ActiveDirectory.GraphClient
         string TelephoneNumber { get; set; }
         string UsageLocation { get; set; }
         string UserPrincipalName { get; set; }
+        Task<IUser> AssignLicenseAsync(IList<AssignedLicense> addLicenses, IList<Guid> removeLicenses);
     }
 
     public class User : DirectoryObject, IUser
@@ -64,6 +66,7 @@ namespace Microsoft.Azure.ActiveDirectory.GraphClient
         public bool? AccountEnabled { get; set; }
         public IList<AssignedLicense> AssignedLicenses { get; } = new List<AssignedLicense>();
         public string City { get; set; }
+        public string CompanyName { get; set; }
         public string Country { get; set; }
         public string Department { get; set; }
         public string DisplayName { get; set; }
@@ -85,6 +88,11 @@ namespace Microsoft.Azure.ActiveDirectory.GraphClient
         public string TelephoneNumber { get; set; }
         public string UsageLocation { get; set; }
         public string UserPrincipalName { get; set; }
+
+        public Task<IUser> AssignLicenseAsync(IList<AssignedLicense> addLicenses, IList<Guid> removeLicenses)
+        {
+            throw ActiveDirectoryClient.NoService();
+        }
     }
 
     public class PasswordProfile
@@ -149,6 +157,7 @@ namespace Microsoft.Azure.ActiveDirectory.GraphClient
 
     public interface IContract : IDirectoryObject
     {
+        Guid? CustomerContextId { get; set; }
         string DisplayName { get; set; }
         string DefaultDomainName { get; set; }
     }

@@ -50,5 +50,19 @@ namespace TalleRex.Clients.Tests
             Assert.Equal(403, failure.StatusCode);
             Assert.Equal("/esNotes/GetActiveNotesCountByUserId", Assert.Single(es.Requests).Path);
         }
+
+        [Fact]
+        public void Two_factor_code_is_checked_under_the_servers_body_names()
+        {
+            using var es = new StandInServer(r => r.Path == "/esAuthentication/ValidTwoFactorToken" ? (200, "true") : (404, null));
+            var auth = ServiceProxy.New<esAuthentication>(new ServerConfiguration(es.Url, "es-secret"));
+
+            Assert.True(auth.ValidTwoFactorToken("ann", "pw", "10.0.0.5", "123456"));
+
+            var body = JObject.Parse(Assert.Single(es.Requests).Body);
+            Assert.Equal("ann", (string)body["username"]);
+            Assert.Equal("10.0.0.5", (string)body["ip"]);
+            Assert.Equal("123456", (string)body["twoFactorToken"]);
+        }
     }
 }

@@ -4,6 +4,8 @@ namespace TalleRex.Providers.ExchangeOnlineServices
 {
     public class ExchangeOnlineCredentials : TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials
     {
+        // 019's Exchange Online runspace pool signs UserName in with this password.
+        public string Password { get; set; }
     }
 }
 
@@ -11,6 +13,15 @@ namespace TalleRex.Providers.HostedSolution
 {
     public class OrganizationO365Settings : TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings
     {
+        // 019 signs Username in with Password (MSOnline, OneDrive) and its Graph and Partner Center
+        // clients with the tenant application ClientId/ClientSecret.
+        [TalleRex.Providers.Base.Common.SecretField]
+        public string Password { get; set; }
+
+        public System.Guid? ClientId { get; set; }
+
+        [TalleRex.Providers.Base.Common.SecretField]
+        public string ClientSecret { get; set; }
     }
 }
 
@@ -18,10 +29,16 @@ namespace TalleRex.Providers.HostedSolution
 {
     public class ExchangeAccount : TalleRex.Providers.Base.HostedSolution.ExchangeAccount
     {
+        // 019 fills these from the Azure AD user (UsageLocation, AccountEnabled).
+        public string Country { get; set; }
+
+        public bool Disabled { get; set; }
     }
 
     public class OrganizationUser : TalleRex.Providers.Base.HostedSolution.OrganizationUser
     {
+        // 019's GetO365UsersRoles hands each account's Office 365 roles back in this.
+        public TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365UserRoles AzureRole { get; set; }
     }
 
     public class OrganizationSecurityGroup : TalleRex.Providers.Base.HostedSolution.OrganizationSecurityGroup

@@ -4,6 +4,7 @@ using TalleRex.Base.Access;
 using TalleRex.EnterpriseServer.Base.Users;
 
 namespace TalleRex.EnterpriseServer.Code.Common;
+using UserStatus = TalleRex.EnterpriseServer.Base.Users.UserStatus;
 
 public class EnterpriseServerPrincipal : ClaimsPrincipal
 {

@@ -11,7 +11,6 @@ using TalleRex.EnterpriseServer.Base.Documentation.Access;
 using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Packages;
-using TalleRex.EnterpriseServer.Base.Scheduler;
 using TalleRex.EnterpriseServer.Base.Security;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
@@ -20,6 +19,10 @@ using TalleRex.Providers.Base.ResultObjects;
 using NodaTime;
 
 namespace TalleRex.EnterpriseServer.Code.Common;
+// The old layer's enums of the same names in TalleRex.EnterpriseServer would win over the usings above.
+using UserRole = TalleRex.EnterpriseServer.Base.Users.UserRole;
+using UserStatus = TalleRex.EnterpriseServer.Base.Users.UserStatus;
+using DemandAccount = TalleRex.EnterpriseServer.Base.Security.DemandAccount;
 
 public class SecurityContext
 {
@@ -49,7 +52,7 @@ public class SecurityContext
 
 	private readonly Dictionary<int, UserRole> _ownerRoles = [];
 
-	private readonly global::System.Collections.Concurrent.ConcurrentDictionary<(int UserId, int ItemId), bool> _grantedItems = new System.Collections.Concurrent.ConcurrentDictionary<(int, int), bool>();
+	private readonly global::System.Collections.Concurrent.ConcurrentDictionary<(int UserId, int ItemId), bool> _grantedItems = new global::System.Collections.Concurrent.ConcurrentDictionary<(int, int), bool>();
 
 	public EnterpriseServerPrincipal User
 	{
@@ -177,9 +180,9 @@ public class SecurityContext
 
     public static SystemPeerRole SystemRoleOf(PeerPermContext accountType) => accountType switch
     {
-        PeerPermContext.Administrator => SystemPeerRole.Administrator,
+        PeerPermContext.Administrator => SystemPeerRole.Admin,
         PeerPermContext.Reseller => SystemPeerRole.Reseller,
-        _ => SystemPeerRole.RootUser
+        _ => SystemPeerRole.Customer
     };
 
     // True for an Administrator account type whose peer role is unset or is the Administrator system role.
@@ -192,7 +195,7 @@ public class SecurityContext
 		if (user.PeerRoleId == 0)
 			return true;
 
-		var systemAdminId = GetSystemPeerRoleId(SystemPeerRole.Administrator);
+		var systemAdminId = GetSystemPeerRoleId(SystemPeerRole.Admin);
 		return systemAdminId > 0 && user.PeerRoleId == systemAdminId;
 	}
 
@@ -202,7 +205,7 @@ public class SecurityContext
 	// Managed's real meaning is on the settable-fields grid, not here.
 	private static RoleAccessType Required(PeerPermAttribute attr, RoleAccessType accessType)
 	{
-		return attr.Type is PeerPermType.IsPresent && accessType is not RoleAccessType.None
+		return attr.Type is PeerPermType.IsPresent && accessType is not RoleAccessType.DeniedAll
 			? RoleAccessType.View
 			: accessType;
 	}
@@ -262,7 +265,7 @@ public class SecurityContext
 		// Lower numbers are stronger roles, so Math.Max keeps the weaker of the requested and
 		// owner roles. Example: owner Reseller (2), requested Administrator (1) gives Reseller. An
 		// id outside 1..3 counts as Customer.
-		return (UserRole)Math.Max(requestedRoleId is >= 1 and <= 3 ? requestedRoleId : (int)UserRole.Customer,
+		return (UserRole)Math.Max(requestedRoleId is >= 1 and <= 3 ? requestedRoleId : (int)UserRole.User,
 			(int)GetOwnerRole(ownerId));
 	}
 
@@ -275,7 +278,7 @@ public class SecurityContext
 		if (_ownerRoles.TryGetValue(ownerId, out var cached))
 			return cached;
 
-		var role = UserRole.Customer;
+		var role = UserRole.User;
 		var dbContextFactory = this._dbContextFactory?.Value;
 		if (dbContextFactory != null)
 		using (var context = dbContextFactory.Create())
@@ -669,7 +672,7 @@ public class SecurityContext
 
 		var required = UserSettingsWriteRules.RequiredPermission(settingsName);
 		// A setting that names a permission needs Managed level on it, whoever the target is.
-		if (required is not null && !HasPeerPerm(required.Value, RoleAccessType.Managed))
+		if (required is not null && !HasPeerPerm(required.Value, RoleAccessType.Edit))
 			throw new UnauthorizedAccessException(SettingsAccessDeniedMessage);
 
 		// In self-service mode, settings without a required permission must be self-service settings.
@@ -1158,7 +1161,7 @@ THEN 1 ELSE 0 END AS bit) AS Value").AsEnumerable().First();
 			.Where(a => a.LinkedItemId == linkedItemId
 						&& a.LinkedItemType == (int)linkedItemType
 						&& a.AccessUserId == User.UserId
-						&& a.AccessStatus == (int)AccessStatus.Approved)
+						&& a.AccessStatus == (int)AccessStatus.Open)
 			.ToArray();
 		foreach (var item in access)
 		{
@@ -1193,7 +1196,7 @@ THEN 1 ELSE 0 END AS bit) AS Value").AsEnumerable().First();
 		{
 			return period;
 		}
-		return DocAccessPeriodEnum.Hour;
+		return DocAccessPeriodEnum.Hours1;
 	}
 
 	private static int Hours(DocAccessPeriodEnum period, DateTime startDate)

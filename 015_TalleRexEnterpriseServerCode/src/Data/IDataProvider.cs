@@ -94,6 +94,20 @@ namespace TalleRex.EnterpriseServer.Code.Data
         DataSet GetUserPeers(int actorId, int userId);
 		IDataReader GetUserByExchangeOrganizationIdInternally(int ItemID);
         IDataReader GetUserByIdInternally(int userId);
+        /// <summary>
+        /// Reads the one user row of a Get*Internally reader into a UserInfo (null when the reader is
+        /// empty) and closes the reader.
+        /// </summary>
+        TalleRex.EnterpriseServer.Base.Users.UserInfo GetUser(IDataReader reader);
+        /// <summary>
+        /// The ID of the seeded peer role whose PeerRoles.SystemRole is systemRole (1 Admin,
+        /// 2 Reseller, 3 Customer); null when there is none.
+        /// </summary>
+        int? GetSystemPeerRoleId(int systemRole);
+        /// <summary>
+        /// The organization item (ExchangeAccounts.ItemID) of an account; null for an unknown account.
+        /// </summary>
+        int? TryGetItemIdByAccountId(int accountId);
 		IDataReader GetUserByUsernameInternally(string Username);
         IDataReader GetUserById(int actorId, int userId);
         IDataReader GetUserByUsername(int actorId, string Username);

@@ -380,7 +380,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
 			try
 			{
 				var accountIncluder = new ExchangeOnlineAccountIncluder(executor);
-				return executor.Execute(
+				return executor.Execute<ExchangeOnlineDynamicDistributionGroupDeliveryManagement>(
 
 
 						new EoRunspaceCommand<ExchangeOnlineDynamicDistributionGroupDeliveryManagement>("Get-DynamicDistributionGroup")

@@ -76,7 +76,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
             try
             {
                 var includer = new ExchangeOnlineAccountIncluder(exec);
-                var exOnlineMember = exec.Execute(new EoRunspaceCommand<ExchangeOnlineDynamicDistributionGroupMessageApproval>("Get-DynamicDistributionGroup")
+                var exOnlineMember = exec.Execute<ExchangeOnlineDynamicDistributionGroupMessageApproval>(new EoRunspaceCommand<ExchangeOnlineDynamicDistributionGroupMessageApproval>("Get-DynamicDistributionGroup")
                     .AddIdentity(identity)
                     .IncludeProperty(x => x.ModeratedBy, includer).IncludeProperty(x => x.BypassModerationFromSendersOrMembers, includer)).FirstOrDefault();
 

@@ -258,7 +258,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
             // group.
             var oldEmailAddresses = GetDistributionGroupEmailAdresses(credentials, identity);
 
-            UpdateRecipientEmailAddresses(credentials, ExchangeOnlineRecipientType.Group, identity, oldEmailAddresses, addresses);
+            UpdateRecipientEmailAddresses(credentials, ExchangeOnlineRecipientType.MailUniversalSecurityGroup, identity, oldEmailAddresses, addresses);
         }
 
         /// <summary>
@@ -350,7 +350,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
         {
             credentials = GetExchangeOnlineCredentials(credentials);
             return GetRecipientMailFlow<ExchangeOnlineDistributionGroupMailFlow>(credentials,
-                identity, ExchangeOnlineRecipientType.DistributionGroup);
+                identity, ExchangeOnlineRecipientType.MailUniversalDistributionGroup);
         }
 
         public void SetDistributionGroupMailFlow(ExchangeOnlineCredentials credentials, string identity,
@@ -358,7 +358,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
         {
             credentials = GetExchangeOnlineCredentials(credentials);
             SetRecipientMailFlow(credentials,
-                identity, ExchangeOnlineRecipientType.DistributionGroup, mailFlow);
+                identity, ExchangeOnlineRecipientType.MailUniversalDistributionGroup, mailFlow);
         }
         #endregion
 

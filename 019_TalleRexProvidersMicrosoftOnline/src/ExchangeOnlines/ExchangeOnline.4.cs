@@ -133,7 +133,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines {
 
 			var commands = new List<string>();
 
-			var setMailboxCommand = new EoRunspaceCommand(SetCommandByType(ExchangeOnlineRecipientType.Mailbox)).AddIdentity(mailboxName)
+			var setMailboxCommand = new EoRunspaceCommand(SetCommandByType(ExchangeOnlineRecipientType.UserMailbox)).AddIdentity(mailboxName)
 				.AddParameter("HiddenFromAddressListsEnabled", features.HideFromAdressBook)
 				.AddParameter("RetentionPolicy", features.CurrentRetentionPolicy.ToNullIfEmpty())
 				.AddParameter("AddressBookPolicy", features.CurrentAddressBookPolicy.ToNullIfEmpty())
@@ -292,11 +292,11 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines {
 			// Filter values other than HideJournaling and Journaling send Get-Contact with no
 			// filter.
 			switch ((ExchangeOnlineContactsFilter)filter) {
-				case ExchangeOnlineContactsFilter.HideJournaling:
+				case ExchangeOnlineContactsFilter.MailContacts:
 					// Hides contacts whose WindowsEmailAddress starts with journaling.
 					command = command.AddParameter("Filter", "{-not(WindowsEmailAddress -like 'journaling*')}");
 					break;
-				case ExchangeOnlineContactsFilter.Journaling:
+				case ExchangeOnlineContactsFilter.JournalRuleContacts:
 					command = command.AddParameter("Filter", "{WindowsEmailAddress -like 'journaling*'}");
 					break;
 			}
@@ -331,7 +331,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines {
 
 			// Get-Contact supplies the contact fields, and Manager is resolved through the
 			// includer; First throws if the contact is not found.
-			var item = executor.Execute(contactCommand).First();
+			var item = executor.Execute<ExchangeOnlineContact>(contactCommand).First();
 
 			var command = new EoRunspaceCommand("Get-MailContact").AddIdentity(identity);
 			var result = executor.Execute(command).First();

@@ -80,13 +80,13 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
             // Credentials are resolved here before being passed on, unlike the retention and
             // contact methods, which hand them straight to GetRunspaceExecutor.
             credentials = this.GetExchangeOnlineCredentials(credentials);
-            return this.GetRecipientMailFlow<ExchangeOnlineContactMailFlow>(credentials, identity, ExchangeOnlineRecipientType.Contact);
+            return this.GetRecipientMailFlow<ExchangeOnlineContactMailFlow>(credentials, identity, ExchangeOnlineRecipientType.MailContact);
         }
 
         public void SetContactMailFlow(ExchangeOnlineCredentials credentials, string identity, ExchangeOnlineContactMailFlow contactFlow)
         {
             credentials = this.GetExchangeOnlineCredentials(credentials);
-            this.SetRecipientMailFlow(credentials, identity, ExchangeOnlineRecipientType.Contact, contactFlow);
+            this.SetRecipientMailFlow(credentials, identity, ExchangeOnlineRecipientType.MailContact, contactFlow);
         }        
 
         public List<ExchangeOnlineRetentionPolicyTag> GetRetentionPolicyTags(ExchangeOnlineCredentials credentials)
@@ -118,7 +118,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
             var executor = this.GetRunspaceExecutor(credentials);
             // The result starts as successful, and Execute receives it so that errors from the
             // command can be recorded on it.
-            ResultObject result = new ResultObject() { IsSuccess = true };
+            Base.ResultObjects.ResultObject result = new Base.ResultObjects.ResultObject() { IsSuccess = true };
 
             // An age limit of -1 means retention is disabled: the command still receives 1 as its
             // age limit, and RetentionEnabled is sent as false, so -1 itself is never passed to
@@ -143,7 +143,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
         {
             var executor = this.GetRunspaceExecutor(credentials);
 
-            ResultObject result = new ResultObject() { IsSuccess = true };
+            Base.ResultObjects.ResultObject result = new Base.ResultObjects.ResultObject() { IsSuccess = true };
 
             // Same -1 rule as on creation: -1 is sent as an age limit of 1 with RetentionEnabled
             // false, and any other value is sent unchanged with retention enabled.

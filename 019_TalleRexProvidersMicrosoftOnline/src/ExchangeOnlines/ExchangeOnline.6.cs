@@ -174,7 +174,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
             var executor = GetRunspaceExecutor(credentials);
             var cmd = new EoRunspaceCommand("Get-OutboundConnector");
             // The result object collects errors from the run without the list call reading them.
-            var results = new ResultObject();
+            var results = new Base.ResultObjects.ResultObject();
             return executor.Execute(cmd, results).ConvertToList<ExchangeOnlineOutboundConnector>();
         }
 
@@ -183,7 +183,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
             var executor = GetRunspaceExecutor(credentials);
             var cmd = new EoRunspaceCommand("Get-OutboundConnector").AddIdentity(identity);
 
-            var results = new ResultObject();
+            var results = new Base.ResultObjects.ResultObject();
             // A missing connector yields null instead of an exception, which SetOutboundConnector
             // depends on.
             var result = executor.Execute(cmd, results).FirstOrDefault();

@@ -286,11 +286,11 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
             // over a request, so a device that has both a request and an ack time reports
             // WipeCompleted. A device with none of the three reports None.
             if (value3 != null)
-                mobileDevice.Status = ExchangeOnlineMobileDeviceStatus.WipeCompleted;
+                mobileDevice.Status = ExchangeOnlineMobileDeviceStatus.WipeSuccessful;
             else if (value2 != null || value != null)
-                mobileDevice.Status = ExchangeOnlineMobileDeviceStatus.WipeRequested;
+                mobileDevice.Status = ExchangeOnlineMobileDeviceStatus.PendingWipe;
             else
-                mobileDevice.Status = ExchangeOnlineMobileDeviceStatus.None;
+                mobileDevice.Status = ExchangeOnlineMobileDeviceStatus.OK;
 
             return mobileDevice;
         }
@@ -492,7 +492,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
             {
                 // Any failure discards the partly filled result, so callers get either full data
                 // or null, never a half-populated object.
-                Log.WriteError("Error on GetMailboxStorageUsageDetailed. ", ex);
+                TalleRex.Core.Log.WriteError("Error on GetMailboxStorageUsageDetailed. ", ex);
                 usage = null;
             }
 

@@ -47,10 +47,10 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
         {
             switch (type)
             {
-                case ExchangeOnlineRecipientType.Mailbox:
+                case ExchangeOnlineRecipientType.UserMailbox:
                     return "Get-Mailbox";
 
-                case ExchangeOnlineRecipientType.DistributionGroup:
+                case ExchangeOnlineRecipientType.MailUniversalDistributionGroup:
                     return "Get-DistributionGroup";
                 case ExchangeOnlineRecipientType.MailContact:
                     return "Get-MailContact";
@@ -67,10 +67,10 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
         {
             switch (type)
             {
-                case ExchangeOnlineRecipientType.Mailbox:
+                case ExchangeOnlineRecipientType.UserMailbox:
                     return "Set-Mailbox";
 
-                case ExchangeOnlineRecipientType.DistributionGroup:
+                case ExchangeOnlineRecipientType.MailUniversalDistributionGroup:
                     return "Set-DistributionGroup";
                 case ExchangeOnlineRecipientType.MailContact:
                     return "Set-MailContact";
@@ -91,12 +91,12 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
             string command = string.Empty;
             switch (type)
             {
-                case ExchangeOnlineRecipientType.Mailbox:
+                case ExchangeOnlineRecipientType.UserMailbox:
                     command = "Set-Mailbox";
                     break;
                 // A SecurityGroup maps to the distribution group cmdlet; any other type, including
                 // DistributionGroup, throws here.
-                case ExchangeOnlineRecipientType.SecurityGroup:
+                case ExchangeOnlineRecipientType.MailUniversalSecurityGroup:
                     command = "Set-DistributionGroup";
                     break;
                 default:
@@ -167,10 +167,10 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
             string command = string.Empty;
             switch (type)
             {
-                case ExchangeOnlineRecipientType.Mailbox:
+                case ExchangeOnlineRecipientType.UserMailbox:
                     command = "Set-Mailbox";
                     break;
-                case ExchangeOnlineRecipientType.SecurityGroup:
+                case ExchangeOnlineRecipientType.MailUniversalSecurityGroup:
                     command = "Set-DistributionGroup";
                     break;
                 default:

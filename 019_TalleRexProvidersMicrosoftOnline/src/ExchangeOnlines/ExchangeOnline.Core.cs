@@ -409,7 +409,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
 
             // A fresh ResultObject is passed for each call and is not checked afterwards, so any
             // errors recorded in it are not seen by the caller.
-            var result = new ResultObject();
+            var result = new Base.ResultObjects.ResultObject();
 
             return executor.Execute(command, result).ConvertToList<ExchangeOnlineRMSTemplate>();
         }
@@ -418,7 +418,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
             IRunspaceExecutor executor = GetRunspaceExecutor(credentials);
             var command = new EoRunspaceCommand("Get-OMEConfiguration");
 
-            var result = new ResultObject();
+            var result = new Base.ResultObjects.ResultObject();
 
             return executor.Execute(command, result).ConvertToList<ExchangeOnlineOMEConfiguration>();
         }
@@ -427,7 +427,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
             IRunspaceExecutor executor = GetRunspaceExecutor(credentials);
             var command = new EoRunspaceCommand("Get-DataClassification");
 
-            var result = new ResultObject();
+            var result = new Base.ResultObjects.ResultObject();
 
             return executor.Execute(command, result).ConvertToList<ExchangeOnlineDataClassification>();
         }

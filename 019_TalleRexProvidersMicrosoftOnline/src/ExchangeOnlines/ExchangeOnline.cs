@@ -109,7 +109,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
             {
                 if (ex.ToString().Contains("HoldForMigration"))
                 {
-                    return new List<ExchangeOnlineServices.ExchangeOnlinePublicFolder>();
+                    return new List<Base.ExchangeOnlineServices.ExchangeOnlinePublicFolder>();
                 }
                 throw;
             }
@@ -382,7 +382,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
             List<ExchangeOnlineEmailAddress> addresses)
         {
             var oldAddresses = this.GetMailboxEmailAddress(credentials, identity);
-            this.UpdateRecipientEmailAddresses(credentials, ExchangeOnlineRecipientType.Mailbox, identity, oldAddresses, addresses);
+            this.UpdateRecipientEmailAddresses(credentials, ExchangeOnlineRecipientType.UserMailbox, identity, oldAddresses, addresses);
         }
 
         public void AddMailBoxAddress(
@@ -402,7 +402,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
             return this.GetRecipientMailFlow<ExchangeOnlineMailboxMailFlow>(
                 credentials,
                 identity,
-                ExchangeOnlineRecipientType.Mailbox);
+                ExchangeOnlineRecipientType.UserMailbox);
         }
 
         public void SetMailboxMailFlow(
@@ -411,7 +411,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
             ExchangeOnlineMailboxMailFlow mailFlow)
         {
             credentials = this.GetExchangeOnlineCredentials(credentials);
-            this.SetRecipientMailFlow(credentials, identity, ExchangeOnlineRecipientType.Mailbox, mailFlow);
+            this.SetRecipientMailFlow(credentials, identity, ExchangeOnlineRecipientType.UserMailbox, mailFlow);
         }
     }
 }

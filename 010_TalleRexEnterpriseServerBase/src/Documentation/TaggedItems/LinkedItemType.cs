@@ -14,6 +14,9 @@ namespace TalleRex.EnterpriseServer.Base.Documentation.TaggedItems
         SecretKey = 6,
         Asset = 7,
         Documents = 8,
-        GalleryAlbum = 9
+        GalleryAlbum = 9,
+        // SecurityContext: a tenant's knowledge base article is authorized in DocumentAuthorizer as a Customer document.
+        Customer = 10,
+        KnowledgeBaseArticle = 11
     }
 }

@@ -1,0 +1,18 @@
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+using Microsoft.EntityFrameworkCore;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    /// <summary>
+    /// A row of EcSubscriptions: an e-commerce subscription of a user.
+    /// </summary>
+    [PrimaryKey(nameof(UserId), nameof(Id))]
+    public partial class EcSubscriptionsEntity
+    {
+        [Column("id")]
+        public int Id { get; set; }
+        [Column("user_id")]
+        public int UserId { get; set; }
+    }
+}

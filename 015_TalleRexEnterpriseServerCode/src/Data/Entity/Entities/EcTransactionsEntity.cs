@@ -1,0 +1,20 @@
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+using Microsoft.EntityFrameworkCore;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    /// <summary>
+    /// A row of EcTransactions: a payment transaction (TransactionId, e.g. a CW-prefixed invoice key) of a user.
+    /// </summary>
+    [PrimaryKey(nameof(Id), nameof(UserId))]
+    public partial class EcTransactionsEntity
+    {
+        [Column("id")]
+        public int Id { get; set; }
+        [Column("transaction_id")]
+        public string TransactionId { get; set; }
+        [Column("user_id")]
+        public int UserId { get; set; }
+    }
+}

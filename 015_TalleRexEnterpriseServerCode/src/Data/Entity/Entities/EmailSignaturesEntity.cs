@@ -1,0 +1,17 @@
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    /// <summary>
+    /// A row of EmailSignatures: an e-mail signature of an organization (ItemID).
+    /// </summary>
+    public partial class EmailSignaturesEntity
+    {
+        [Key]
+        [Column("id")]
+        public int ID { get; set; }
+        [Column("item_id")]
+        public int ItemID { get; set; }
+    }
+}

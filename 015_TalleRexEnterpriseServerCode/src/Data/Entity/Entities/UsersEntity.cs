@@ -1,0 +1,14 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    /// <summary>
+    /// A row of Users: the control panel's accounts.
+    /// </summary>
+    public partial class UsersEntity
+    {
+        [Key]
+        public int UserID { get; set; }
+        public int RoleID { get; set; }
+    }
+}
