@@ -64,5 +64,16 @@ namespace TalleRex.Clients.Tests
             Assert.Equal("10.0.0.5", (string)body["ip"]);
             Assert.Equal("123456", (string)body["twoFactorToken"]);
         }
+
+        [Fact]
+        public void Password_reminder_names_user_and_type_in_the_route_and_posts_the_ip()
+        {
+            using var es = new StandInServer(r => r.Path == "/esAuthentication/SendPasswordReminder/ann%20b/Sms" ? (200, "0") : (404, null));
+            var auth = ServiceProxy.New<esAuthentication>(new ServerConfiguration(es.Url, "es-secret"));
+
+            Assert.Equal(0, auth.SendPasswordReminder("ann b", "10.0.0.5", TalleRex.EnterpriseServer.UserRestoreTypes.Sms));
+
+            Assert.Equal("\"10.0.0.5\"", Assert.Single(es.Requests).Body);
+        }
     }
 }

@@ -45,6 +45,11 @@ namespace TalleRex.WebPortal
             return PortalUtils.EditUrl(null, null, controlKey);
         }
 
+        public string EditUrl(string controlKey, params string[] additionalParams)
+        {
+            return PortalUtils.EditUrl(null, null, controlKey, additionalParams);
+        }
+
         public string EditUrl(string keyName, string keyValue, string controlKey)
         {
             return PortalUtils.EditUrl(keyName, keyValue, controlKey);

@@ -28,6 +28,37 @@ namespace TalleRex.Portal
             return user;
         }
 
+        /// <summary>
+        /// Signs in through the enterprise server: a negative result is the failure code, handed back with
+        /// nobody signed in. Otherwise the account gets the sign-in cookie (result 102, two factors required:
+        /// the two-factor cookie that the code page completes; 101, password expired: marked expired) and
+        /// preferredLocale becomes the "UserCulture" cookie. The result code goes back to the login module.
+        /// </summary>
+        public static int AuthenticateUser(string username, string password, string ipAddress, bool rememberLogin,
+            string preferredLocale, string theme, string inviteCode, UserInfo externalUserInfo)
+        {
+            var auth = new esAuthentication();
+            ConfigureEnterpriseServerProxy(auth, false);
+            int result = auth.AuthenticateUser(username, password, ipAddress);
+            if (result < 0)
+                return result;
+
+            var users = new esUsers();
+            ConfigureEnterpriseServerProxy(users, false);
+            users.Username = username;
+            users.Password = password;
+            var user = users.GetUserByUsername(username);
+
+            if (result == 102)
+                new TalleRex.WebPortal.Code.NetIdentity.TwoFactor.TwoFactorAuthManager().IssueTwoFactorAuthToken(password, user.PasswordHash ?? "", rememberLogin, false, user);
+            else
+                new TalleRex.WebPortal.Code.NetIdentity.AuthManager().IssueAuthToken(password, user.PasswordHash ?? "", rememberLogin, result == 101, user);
+
+            if (!string.IsNullOrEmpty(preferredLocale))
+                HttpContext.Current.Response.Cookies.Add(new HttpCookie("UserCulture", preferredLocale));
+            return result;
+        }
+
         /// <summary>Whether sign-in asks for a second factor: SiteSettings "TwoFactorAuthentication" = "true".</summary>
         public static bool GetTwoFactorAuthenticationCheckbox()
         {

@@ -147,4 +147,31 @@ namespace TalleRex.EnterpriseServer.Client;
 			}
 			return result.Data;
 		}
+	
+
+		public int AuthenticateUser(string username, string password, string ip)
+		{
+			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(
+				EnviromentHelper.GetUri("esAuthentication/AuthenticateUser"), new { username, password, ip },
+				true, CancellationToken.None));
+
+			if (!result.IsSuccess)
+			{
+				throw result.GetException();
+			}
+			return result.Data;
+		}
+
+		public int SendPasswordReminder(string username, string ip, UserRestoreTypes type)
+		{
+			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(
+				EnviromentHelper.GetUri("esAuthentication/SendPasswordReminder/" + Uri.EscapeDataString(username ?? "") + "/" + type), ip,
+				true, CancellationToken.None));
+
+			if (!result.IsSuccess)
+			{
+				throw result.GetException();
+			}
+			return result.Data;
+		}
 	}

@@ -65,5 +65,7 @@ namespace TalleRex.Portal
         public esScheduler Scheduler => Get<esScheduler>();
         public esRemoteDesktopServices RDS => Get<esRemoteDesktopServices>();
         public esRegionalData RegionalDataNoSecure => Get<esRegionalData>(false);
+        public esAuthentication Authentication => Get<esAuthentication>();
+        public esSystem System => Get<esSystem>();
     }
 }

@@ -3,6 +3,7 @@ using TalleRex.Portal;
 using System;
 using System.Net.Http;
 using System.Web;
+using UserRestoreTypes = TalleRex.EnterpriseServer.UserRestoreTypes;
 
 namespace TalleRex.WebPortal.Code.Urls
 {

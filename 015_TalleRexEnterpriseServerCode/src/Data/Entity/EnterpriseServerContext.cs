@@ -27,6 +27,12 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<ServiceItemsEntity> ServiceItems { get; set; }
         public DbSet<BackgroundTasksEntity> BackgroundTasks { get; set; }
         public DbSet<BackgroundTaskParametersEntity> BackgroundTaskParameters { get; set; }
+        public DbSet<IntuneAppsEntity> IntuneApps { get; set; }
+        public DbSet<PeerRolesEntity> PeerRoles { get; set; }
+        public DbSet<PublicLinksEntity> PublicLinks { get; set; }
+        public DbSet<DeviceLogMailRequestsEntity> DeviceLogMailRequests { get; set; }
+        public DbSet<CloudAgreementAcceptancesEntity> CloudAgreementAcceptances { get; set; }
+        public DbSet<PtoRequestsEntity> PtoRequests { get; set; }
 
         /// <summary>
         /// Connects to the enterprise server database: the connection string comes from

@@ -1,5 +1,4 @@
 using FluentMigrator;
-using TalleRex.EnterpriseServer.DataBase.Migrations.Abstraction;
 
 
 namespace TalleRex.EnterpriseServer.DataBase.Migrations

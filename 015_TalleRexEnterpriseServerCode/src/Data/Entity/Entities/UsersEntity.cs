@@ -10,5 +10,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         [Key]
         public int UserID { get; set; }
         public int RoleID { get; set; }
+        public int? OwnerID { get; set; }
     }
 }
