@@ -15,7 +15,7 @@ namespace TalleRex.Core.Web
 {
     public class ServiceProviderSettingsHeader : DelegatingHandler
     {
-        public const string HeaderName = "X-TalleRex-Settings";
+        public const string HeaderName = TalleRex.Base.BaseProxy.Base.ServiceProxy.SettingsHeader;
 
         private static readonly AsyncLocal<ServiceProviderSettingsSoapHeader> current = new AsyncLocal<ServiceProviderSettingsSoapHeader>();
 
