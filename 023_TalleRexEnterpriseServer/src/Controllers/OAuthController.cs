@@ -151,7 +151,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         /// </summary>
         private IActionResult MapJwtResponse(JwtTokenResponse jwtResponse)
         {
-            if (jwtResponse.Result == JwtAuthResultCode.Successful)
+            if (jwtResponse.Result == JwtAuthResultCode.Success)
             {
                 // expires_in is the remaining lifetime in whole seconds, truncated. For example,
                 // an expiry 3599.7 s from now gives 3599. Clock skew or a token already past
@@ -175,14 +175,14 @@ namespace TalleRex.EnterpriseServer.Controllers
             // Map internal errors to OAuth error codes
             var (error, errorDescription) = jwtResponse.Result switch
             {
-                JwtAuthResultCode.InvalidUsernameOrPassword => ("invalid_grant", "Invalid username or password."),
+                JwtAuthResultCode.InvalidCredentials => ("invalid_grant", "Invalid username or password."),
                 JwtAuthResultCode.AccountLocked => ("invalid_grant", "Account is locked."),
                 JwtAuthResultCode.AccountNotActive => ("invalid_grant", "Account is not active."),
                 JwtAuthResultCode.TwoFactorRequired => ("mfa_required", "Two-factor authentication is required."),
-                JwtAuthResultCode.TwoFactorInvalid => ("invalid_grant", "Invalid two-factor code."),
+                JwtAuthResultCode.InvalidTwoFactor => ("invalid_grant", "Invalid two-factor code."),
                 JwtAuthResultCode.InvalidRefreshToken => ("invalid_grant", "Invalid or expired refresh token."),
-                JwtAuthResultCode.ExpiredToken => ("invalid_grant", "Token has expired."),
-                JwtAuthResultCode.Error => ("server_error", "Token authentication is not enabled on this server."),
+                JwtAuthResultCode.TokenExpired => ("invalid_grant", "Token has expired."),
+                JwtAuthResultCode.JwtNotEnabled => ("server_error", "Token authentication is not enabled on this server."),
                 JwtAuthResultCode.UserNotFound => ("invalid_grant", "User not found."),
                 _ => ("server_error", jwtResponse.ErrorMessage ?? "An unexpected error occurred.")
             };
