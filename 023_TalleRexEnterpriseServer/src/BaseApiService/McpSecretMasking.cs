@@ -209,7 +209,7 @@ namespace TalleRex.EnterpriseServer.BaseApiService
 
             // Structured content is always masked as JSON, even for text tools.
             if (result.StructuredContent != null)
-                result.StructuredContent = MaskNode(result.StructuredContent);
+                result.StructuredContent = JsonSerializer.SerializeToElement(MaskNode(JsonNode.Parse(result.StructuredContent.Value.GetRawText())));
 
             return result;
         }

@@ -173,7 +173,7 @@ namespace TalleRex.EnterpriseServer.BaseApiService
             if (accessAttributes.Count == 0)
                 return UnprotectedTools.ContainsKey(toolName) || securityContext.HasAdminSystemRole(securityContext.User);
             // Method grants are alternatives: any one attribute passing is enough.
-            if (!accessAttributes.Any(a => { AccessDenial denial = default; return a.CheckAccess(securityContext, null, method, dbContextFactory, ref denial); })) return false;
+            if (!accessAttributes.Any(a => { AccessDenial denial = default; return a.CheckAccess(securityContext, null, method, dbContextFactory, out denial); })) return false;
             string reason = null;
             // Parameter checks run only after a method grant passed, and every attribute on every
             // parameter must pass; one failure denies the whole call.
@@ -183,7 +183,7 @@ namespace TalleRex.EnterpriseServer.BaseApiService
                 if (parameterAttributes.Count == 0) continue;
                 object value = ArgumentValue(parameter, arguments);
                 foreach (IParameterAccessAttribute attribute in parameterAttributes)
-                    if (!attribute.CheckAccess(value, securityContext, ref reason)) return false;
+                    if (!attribute.CheckAccess(value, securityContext, out reason)) return false;
             }
             return true;
         }
