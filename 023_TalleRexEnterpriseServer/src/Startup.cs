@@ -317,9 +317,10 @@ public class Startup
 		.WithHttpTransport()
 		.AddAuthorizationFilters()
 		.WithToolsFromAssembly(typeof(esBotServiceController).Assembly, McpSecretMasking.SerializerOptions)
+		.WithRequestFilters(filters => filters
 		.AddCallToolFilter(McpSecretMasking.CallToolFilter)
 		.AddCallToolFilter(McpAccessEnforcement.CallToolFilter)
-		.AddCallToolFilter(GuardedActionMcpFilter.CallToolFilter);
+		.AddCallToolFilter(GuardedActionMcpFilter.CallToolFilter));
 
 	}
 
