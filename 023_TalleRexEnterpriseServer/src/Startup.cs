@@ -101,6 +101,7 @@ public class Startup
 		services.AddHostedService<TelemetryRelayService>();
 
 		services.AddScoped<IMigrationManager, MigrationManager>();
+		services.AddHostedService<DatabaseMigrationStartupService>();
 
 		services.AddMemoryCache();
 
