@@ -101,6 +101,7 @@ public class Startup
 		services.AddHostedService<TelemetryRelayService>();
 
 		services.AddScoped<IMigrationManager, MigrationManager>();
+		services.AddHostedService<DatabaseMigrationStartupService>();
 
 		services.AddMemoryCache();
 
@@ -317,9 +318,10 @@ public class Startup
 		.WithHttpTransport()
 		.AddAuthorizationFilters()
 		.WithToolsFromAssembly(typeof(esBotServiceController).Assembly, McpSecretMasking.SerializerOptions)
+		.WithRequestFilters(filters => filters
 		.AddCallToolFilter(McpSecretMasking.CallToolFilter)
 		.AddCallToolFilter(McpAccessEnforcement.CallToolFilter)
-		.AddCallToolFilter(GuardedActionMcpFilter.CallToolFilter);
+		.AddCallToolFilter(GuardedActionMcpFilter.CallToolFilter));
 
 	}
 
