@@ -7,6 +7,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="scriptManager" runat="server" />
         <asp:PlaceHolder ID="skinPlaceHolder" runat="server" />
     </form>
 </body>

@@ -1,7 +1,8 @@
 // The start of the server agent, which no file of the first commit holds: marks this program as a server, reads the
 // <TalleRex> section of web.config into TalleRex.Core.Settings, starts the assembly loader and registers the Web API 2
-// routes, the Basic-auth filter and the settings header (TalleRex.Core.Web.WebApiSetup). 033's Services.Init, which
-// does all this and more, takes its place once TalleRexServices.cs builds.
+// routes, the Basic-auth filter and the settings header (TalleRex.Core.Web.WebApiSetup). 033's Services.Init does this
+// and more, but it also builds the WCF bindings (WSHttpSecurity), which Mono's WCF lacks, and registers modules, which
+// ASP.NET takes only before the start: under Mono the agent starts with the Web API parts alone.
 using System;
 using System.Configuration;
 using System.Web;

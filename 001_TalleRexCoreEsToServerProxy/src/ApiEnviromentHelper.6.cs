@@ -1,6 +1,4 @@
 using System;
-using TalleRex.Core.Common.Providers.Base.OS;
-using TalleRex.Core.Common.Providers.Base.Virtualization;
 
 namespace TalleRex.CoreEsToServerProxy
 {

@@ -40,7 +40,7 @@ namespace TalleRex.Portal
                     return "";
 
                 // Admin status comes from the selected user's role, not the logged-in user's.
-                bool isAdmin = PanelSecurity.SelectedUser.Role == EnterpriseServer.UserRole.Administrator;
+                bool isAdmin = PanelSecurity.SelectedUser.Role == UserRole.Administrator;
                 bool isReseller = PanelSecurity.LoggedUser.IsPeer;
 
                 var mode = ES.Services.System.GetMaintenanceMode();

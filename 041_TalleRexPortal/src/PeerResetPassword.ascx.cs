@@ -44,7 +44,7 @@ namespace TalleRex.Portal
         #region Data binding
         private void BindSettings()
         {
-            TalleRex.EnterpriseServer.UserInfo peerUser = ES.Services.Users.GetUserById(PanelRequest.PeerID);
+            UserInfo peerUser = ES.Services.Users.GetUserById(PanelRequest.PeerID);
 
             PhoneNumberUtil phoneUtil = PhoneNumberUtil.GetInstance();
 

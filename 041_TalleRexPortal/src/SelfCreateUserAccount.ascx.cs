@@ -136,10 +136,10 @@ namespace TalleRex.Portal
 
 			// UserId 0 and OwnerId 1 describe a new account under user 1. HtmlMail is true only
 			// when the second mail-format entry (index 1) is chosen.
-			var newUser = new TalleRex.EnterpriseServer.UserInfo
+			var newUser = new UserInfo
 			{
 				UserId = 0,
-				Role = (TalleRex.EnterpriseServer.UserRole)Enum.Parse(typeof(TalleRex.EnterpriseServer.UserRole), role.SelectedValue),
+				Role = (UserRole)Enum.Parse(typeof(UserRole), role.SelectedValue),
 				StatusId = int.Parse(status.SelectedValue),
 				OwnerId = 1,
 				IsPeer = false,

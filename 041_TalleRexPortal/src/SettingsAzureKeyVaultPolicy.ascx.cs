@@ -33,7 +33,7 @@ namespace TalleRex.Portal
 			ModuleTitleName("SettingsAzureKeyVaultPolicy");
 		}
 
-		public void BindSettings(TalleRex.EnterpriseServer.UserSettings settings)
+		public void BindSettings(UserSettings settings)
 		{
 			chkEnablePasswordManager.Checked = settings["Enabled"] == "True";
 			chkEnableCertificateManager.Checked = settings["DocumentationEnableCertificates"] == "True";
@@ -45,7 +45,7 @@ namespace TalleRex.Portal
 			RefreshUi();
 		}
 
-		public void SaveSettings(TalleRex.EnterpriseServer.UserSettings settings)
+		public void SaveSettings(UserSettings settings)
 		{
 			settings["Enabled"] = chkEnablePasswordManager.Checked.ToString();
 			settings["DocumentationEnableCertificates"] = chkEnableCertificateManager.Checked.ToString();

@@ -16,12 +16,12 @@ namespace TalleRex.Portal
             }
         }
 
-        public void BindSettings(TalleRex.EnterpriseServer.UserSettings settings)
+        public void BindSettings(UserSettings settings)
         {
             ModuleTitleName("SettingsAzureOffer");
 
             // Offers are loaded only for an administrator; for other roles the grid stays unbound.
-            if (PanelSecurity.SelectedUser.Role == TalleRex.EnterpriseServer.UserRole.Administrator)
+            if (PanelSecurity.SelectedUser.Role == UserRole.Administrator)
             {
                 BindAzureOffers();
             }
@@ -31,7 +31,7 @@ namespace TalleRex.Portal
         /// Empty on purpose: offers are saved straight away by the update button, not with the
         /// other settings.
         /// </summary>
-        public void SaveSettings(TalleRex.EnterpriseServer.UserSettings settings)
+        public void SaveSettings(UserSettings settings)
         {
         }
 

@@ -17,7 +17,7 @@ namespace TalleRex.Portal
         }
 
 
-        public void BindSettings(TalleRex.EnterpriseServer.UserSettings settings)
+        public void BindSettings(UserSettings settings)
         {
             ModuleTitleName("SettingsAzurePolicy");
 
@@ -30,7 +30,7 @@ namespace TalleRex.Portal
             this.AipPolicyEditor1.BindSettings(settings);
         }
 
-        public void SaveSettings(TalleRex.EnterpriseServer.UserSettings settings)
+        public void SaveSettings(UserSettings settings)
         {
             settings["AzureBillingPolicy"] = this.azureBillingPolicy.Value;
             settings["OMSWorkspacePolicy"] = this.OMSWorkspacePolicy.Value;

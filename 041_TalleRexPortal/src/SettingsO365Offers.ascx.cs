@@ -30,7 +30,7 @@ namespace TalleRex.Portal
             }
         }
 
-        public void BindSettings(TalleRex.EnterpriseServer.UserSettings settings)
+        public void BindSettings(UserSettings settings)
         {
             ModuleTitleName("SettingsO365Offers");
             // Only administrators get the offer list bound; other roles see an empty grid.
@@ -44,7 +44,7 @@ namespace TalleRex.Portal
         /// The import runs only when a file was actually posted with a non-empty name; saving
         /// settings without an upload does nothing here.
         /// </summary>
-        public void SaveSettings(TalleRex.EnterpriseServer.UserSettings settings)
+        public void SaveSettings(UserSettings settings)
         {
             if ((offerImportFile.PostedFile != null) && !String.IsNullOrEmpty(offerImportFile.PostedFile.FileName))
             {

@@ -69,7 +69,7 @@ namespace TalleRex.Portal
 		{
 		}
 
-		public void BindSettings(TalleRex.EnterpriseServer.UserSettings settings)
+		public void BindSettings(UserSettings settings)
 		{
 			ModuleTitleName("SettingsVpsPolicy");
 
@@ -111,7 +111,7 @@ namespace TalleRex.Portal
 			ToggleControls();
 		}
 
-		public void SaveSettings(TalleRex.EnterpriseServer.UserSettings settings)
+		public void SaveSettings(UserSettings settings)
 		{
 			settings["AdministratorPasswordPolicy"] = adminPasswordPolicy.Value;
 

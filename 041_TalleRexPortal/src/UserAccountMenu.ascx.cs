@@ -145,7 +145,7 @@ namespace TalleRex.Portal
                             }
                         }
                         // check role access
-                        if (Code.Helpers.PeerRoleHelper.GetRoleAccess(pageId, null) == EnterpriseServer.RoleAccessType.None)
+                        if (Code.Helpers.PeerRoleHelper.GetRoleAccess(pageId, null) == RoleAccessType.None)
                             allowAccountMenuShow = false;
 
                         //security check
@@ -196,7 +196,7 @@ namespace TalleRex.Portal
                                 allowAccountMenuShow = Convert.ToBoolean(azureBlobSettings["DocumentationEnablePhotos"]);
 
                                 // Peers additionally need role access to the page itself.
-                                if (allowAccountMenuShow && PanelSecurity.LoggedUser.IsPeer && Code.Helpers.PeerRoleHelper.GetRoleAccess("DocumentationPhotoGallery", "") == EnterpriseServer.RoleAccessType.None)
+                                if (allowAccountMenuShow && PanelSecurity.LoggedUser.IsPeer && Code.Helpers.PeerRoleHelper.GetRoleAccess("DocumentationPhotoGallery", "") == RoleAccessType.None)
                                     allowAccountMenuShow = false;
                             }
                         }
@@ -212,7 +212,7 @@ namespace TalleRex.Portal
                             {
                                 allowAccountMenuShow = Convert.ToBoolean(documentNotesSettings["DocumentationEnableNotes"]);
 
-                                if (allowAccountMenuShow && PanelSecurity.LoggedUser.IsPeer && Code.Helpers.PeerRoleHelper.GetRoleAccess("DocumentationNotes", "") == EnterpriseServer.RoleAccessType.None)
+                                if (allowAccountMenuShow && PanelSecurity.LoggedUser.IsPeer && Code.Helpers.PeerRoleHelper.GetRoleAccess("DocumentationNotes", "") == RoleAccessType.None)
                                     allowAccountMenuShow = false;
                             }
                         }
@@ -232,7 +232,7 @@ namespace TalleRex.Portal
                             {
                                 allowAccountMenuShow = Convert.ToBoolean(documentSettings["Enabled"]);
 
-                                if (allowAccountMenuShow && PanelSecurity.LoggedUser.IsPeer && Code.Helpers.PeerRoleHelper.GetRoleAccess("DocumentationPasswords", "") == EnterpriseServer.RoleAccessType.None)
+                                if (allowAccountMenuShow && PanelSecurity.LoggedUser.IsPeer && Code.Helpers.PeerRoleHelper.GetRoleAccess("DocumentationPasswords", "") == RoleAccessType.None)
                                     allowAccountMenuShow = false;
                             }
                         }
@@ -249,7 +249,7 @@ namespace TalleRex.Portal
                             {
                                 allowAccountMenuShow = Convert.ToBoolean(documentSettings["DocumentationEnableCertificates"]);
 
-                                if (allowAccountMenuShow && PanelSecurity.LoggedUser.IsPeer && Code.Helpers.PeerRoleHelper.GetRoleAccess("DocumentationCertificates", "") == EnterpriseServer.RoleAccessType.None)
+                                if (allowAccountMenuShow && PanelSecurity.LoggedUser.IsPeer && Code.Helpers.PeerRoleHelper.GetRoleAccess("DocumentationCertificates", "") == RoleAccessType.None)
                                     allowAccountMenuShow = false;
                             }
                         }

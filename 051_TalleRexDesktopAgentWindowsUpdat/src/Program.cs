@@ -37,8 +37,8 @@ namespace TalleRex.Desktop.Agent.WindowsUpdate
                         CommandId = commandId,
                         Login = login,
                         Password = password,
-                        DeviceGuid = GuidHelper.GetDeviceGuid(null),
-                        ApiKey = ApiKeyHelper.GetApiKey()?.Key
+                        DeviceGuid = Common.Service.Services.GuidService.Inst.GetDeviceGuid(),
+                        ApiKey = Common.Service.Services.SystemApiService.Inst.GetApiKey()?.Key
                     };
 
                     Log.For(null).Info("Send request.");

@@ -41,6 +41,14 @@ namespace Microsoft.AspNet.Identity
                 identity.AddClaim(new Claim(ClaimTypes.NameIdentifier, Convert.ToString(named.Id)));
                 identity.AddClaim(new Claim(ClaimTypes.Name, named.UserName ?? ""));
             }
+            else
+            {
+                // A user class that carries IUser's Id and UserName without naming the interface (its library
+                // cannot reference this one) is read by those names.
+                var type = user.GetType();
+                identity.AddClaim(new Claim(ClaimTypes.NameIdentifier, Convert.ToString(type.GetProperty("Id")?.GetValue(user))));
+                identity.AddClaim(new Claim(ClaimTypes.Name, Convert.ToString(type.GetProperty("UserName")?.GetValue(user)) ?? ""));
+            }
             if (Store is IUserRoleStore<TUser, TKey> roles)
                 foreach (var role in await roles.GetRolesAsync(user).ConfigureAwait(false))
                     identity.AddClaim(new Claim(ClaimTypes.Role, role));

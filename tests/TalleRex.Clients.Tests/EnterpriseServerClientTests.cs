@@ -2,7 +2,11 @@ using System;
 using Newtonsoft.Json.Linq;
 using TalleRex.Base.BaseProxy.Base;
 using TalleRex.Base.BaseProxy.Exceptions;
+using TalleRex.EnterpriseServer.Base.Auth;
 using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
+using TalleRex.EnterpriseServer.Base.ObjectAuditLog;
+using TalleRex.EnterpriseServer.Base.Servers;
+using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Client;
 using Xunit;
 
@@ -74,6 +78,56 @@ namespace TalleRex.Clients.Tests
             Assert.Equal(0, auth.SendPasswordReminder("ann b", "10.0.0.5", TalleRex.EnterpriseServer.UserRestoreTypes.Sms));
 
             Assert.Equal("\"10.0.0.5\"", Assert.Single(es.Requests).Body);
+        }
+        [Fact]
+        public void WebDav_sign_in_posts_the_login_as_the_body_and_reads_the_two_factor_answer()
+        {
+            using var es = new StandInServer(r => r.Path == "/esWebDavAuth/Login"
+                ? (200, "{\"Result\":1,\"TwoFactorProviders\":[1,3],\"CurrentTwoFactorProvider\":3}")
+                : (404, null));
+            var webDav = ServiceProxy.New<esWebDavAuth>(new ServerConfiguration(es.Url, "es-secret"));
+
+            var result = webDav.Login(new WebDavAuthLogin { Login = "ann@contoso.com", Password = "pw", Ip = "10.0.0.5" });
+
+            var body = JObject.Parse(Assert.Single(es.Requests).Body);
+            Assert.Equal("ann@contoso.com", (string)body["Login"]);
+            Assert.Equal("10.0.0.5", (string)body["Ip"]);
+            Assert.Equal(WebDavAuthResultCode.TwoFactorRequired, result.Result);
+            Assert.Equal(new[] { TwoFactorProvider.EmailCode, TwoFactorProvider.SmsCode }, result.TwoFactorProviders);
+            Assert.Equal(TwoFactorProvider.SmsCode, result.CurrentTwoFactorProvider);
+        }
+
+        [Fact]
+        public void Background_domain_provisioning_nests_its_options_under_addDomain()
+        {
+            using var es = new StandInServer(r => r.Path == "/esServers/AddDomainWithBackgroundProvisioning" ? (200, "77") : (404, null));
+            var servers = ServiceProxy.New<esServers>(new ServerConfiguration(es.Url, "es-secret"));
+
+            var id = servers.AddDomainWithBackgroundProvisioning(12, new AddDomainWithProvisioningModel { DomainName = "contoso.com", CreateDnsZone = true });
+
+            var body = JObject.Parse(Assert.Single(es.Requests).Body);
+            Assert.Equal(12, (int)body["packageId"]);
+            Assert.Equal("contoso.com", (string)body["addDomain"]["DomainName"]);
+            Assert.True((bool)body["addDomain"]["CreateDnsZone"]);
+            Assert.Null(body["DomainName"]);
+            Assert.Equal(77, id);
+        }
+        [Fact]
+        public void User_note_logging_posts_its_values_and_throws_when_the_server_refuses()
+        {
+            using var es = new StandInServer(r => r.Path == "/esOrganizations/SetUserNoteLogging"
+                ? (JObject.Parse(r.Body)["noteId"].Value<int>() == 9 ? (204, null) : (500, "{\"Message\":\"Note not found\"}"))
+                : (404, null));
+            var organizations = ServiceProxy.New<esOrganizations>(new ServerConfiguration(es.Url, "es-secret"));
+
+            organizations.SetUserNoteLogging(5, 31, 9, ObjectAuditLogActionType.Update, "first text");
+            var failure = Assert.Throws<GeneralServiceException>(() => organizations.SetUserNoteLogging(5, 31, 10, ObjectAuditLogActionType.Delete, null));
+
+            var body = JObject.Parse(es.Requests[0].Body);
+            Assert.Equal(5, (int)body["orgItemId"]);
+            Assert.Equal(31, (int)body["accountId"]);
+            Assert.Equal("first text", (string)body["initialContent"]);
+            Assert.Equal("Note not found", failure.Message);
         }
     }
 }

@@ -56,5 +56,52 @@ namespace TalleRex.Clients.Tests
             Assert.Contains("contains slash", refused.Message);
             Assert.Single(agent.Requests);
         }
+        [Fact]
+        public void Operating_system_reads_log_pages_by_GET_and_patches_file_times()
+        {
+            using var agent = new StandInServer(r => r.Path switch
+            {
+                "/OperatingSystem/GetLogEntriesPaged/Application/40/20/" => (200, "{}"),
+                "/OperatingSystem/ChangeFileAttributes" => (204, null),
+                "/OperatingSystem/ClearLog/Security/" => (500, "{\"Message\":\"Access is denied\"}"),
+                _ => (404, null)
+            });
+            var os = ServiceProxy.New<TalleRex.CoreEsToServerProxy.Proxy.OperatingSystem>(new ServerConfiguration(agent.Url, "agent-secret"));
+
+            Assert.NotNull(os.GetLogEntriesPaged("Application", 40, 20));
+            os.ChangeFileAttributes(@"C:\HostingSpaces\a.txt", new DateTime(2024, 1, 2, 3, 4, 5, DateTimeKind.Utc), new DateTime(2024, 2, 3, 4, 5, 6, DateTimeKind.Utc));
+            var failure = Assert.Throws<Exception>(() => os.ClearLog("Security"));
+
+            Assert.Equal(new[] { "GET", "PATCH", "GET" }, agent.Requests.Select(r => r.Method));
+            var body = JObject.Parse(agent.Requests[1].Body);
+            Assert.Equal(@"C:\HostingSpaces\a.txt", (string)body["path"]);
+            Assert.Equal(new DateTime(2024, 2, 3, 4, 5, 6, DateTimeKind.Utc), ((DateTime)body["changedTime"]).ToUniversalTime());
+            Assert.Equal("Access is denied", failure.Message);
+        }
+            [Fact]
+        public void Service_provider_reads_install_state_installed_providers_and_the_latest_version()
+        {
+            using var agent = new StandInServer(r => r.Path switch
+            {
+                "/ServiceProvider/IsInstalled" => (200, "\" True \""),
+                "/ServiceProvider/AllInstalled" => (200, "[{\"Name\":\"TalleRex.Providers.DNS\",\"Version\":\"2.0.1\"}]"),
+                "/ServiceProvider/LatestVersion/None/" => (200, "{\"BuildDate\":\"2026-03-04T00:00:00\",\"ServerType\":4}"),
+                "/ServiceProvider/UpgradeServer/None/" => (500, "{\"Message\":\"Feed unreachable\"}"),
+                _ => (404, null)
+            });
+            var provider = ServiceProxy.New<ServiceProvider>(new ServerConfiguration(agent.Url, "agent-secret"));
+
+            Assert.True(provider.IsInstalled());
+            var installed = Assert.Single(provider.AllInstalled());
+            var latest = provider.LatestVersion();
+            var failure = Assert.Throws<Exception>(() => provider.UpgradeServer());
+
+            Assert.Equal("TalleRex.Providers.DNS", installed.Name);
+            Assert.Equal("2.0.1", installed.Version);
+            Assert.Equal(new DateTime(2026, 3, 4), latest.BuildDate);
+            Assert.Equal(TalleRex.Core.Common.Providers.Base.OS.ServerTypes.Server, latest.ServerType);
+            Assert.Equal("Feed unreachable", failure.Message);
+            Assert.All(agent.Requests, r => Assert.Equal("GET", r.Method));
+        }
     }
 }

@@ -12,6 +12,8 @@ using TalleRex.Core.Web;
 using TalleRex.Providers;
 using TalleRex.Providers.DomainRegistrar.Godaddy;
 using Xunit;
+using IRemoteServerProxyConfiguration = TalleRex.Base.BaseProxy.Configuration.IRemoteServerProxyConfiguration;
+using ServiceProxy = TalleRex.Base.BaseProxy.Base.ServiceProxy;
 using RegistrarProxy = TalleRex.CoreEsToServerProxy.Proxy.DomainRegistrar;
 
 namespace TalleRex.ServerAgent.Tests

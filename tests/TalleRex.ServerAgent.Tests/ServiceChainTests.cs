@@ -9,6 +9,8 @@ using TalleRex.Core.Web;
 using TalleRex.Providers;
 using TalleRex.Providers.OCS;
 using Xunit;
+using IRemoteServerProxyConfiguration = TalleRex.Base.BaseProxy.Configuration.IRemoteServerProxyConfiguration;
+using ServiceProxy = TalleRex.Base.BaseProxy.Base.ServiceProxy;
 using EdgeProxy = TalleRex.CoreEsToServerProxy.Proxy.OCSEdgeServer;
 
 namespace TalleRex.ServerAgent.Tests

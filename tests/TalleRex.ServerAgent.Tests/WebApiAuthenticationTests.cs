@@ -10,18 +10,6 @@ using Xunit;
 
 namespace TalleRex.ServerAgent.Tests
 {
-    /// <summary>A public service (no security policy) with a method for authenticated callers, as 033's ServerInfo is
-    /// declared; no such service of the agent builds yet.</summary>
-    [RoutePrefix("PublicProbe")]
-    public class PublicProbeController : ApiController
-    {
-        [HttpGet, Route("Ping")]
-        public string Ping() { return "pong"; }
-
-        [HttpGet, Route("Secret"), Authenticated]
-        public string Secret() { return "secret"; }
-    }
-
     [Collection("TalleRex.Core.Settings")]
     public class WebApiAuthenticationTests : IDisposable
     {
@@ -70,19 +58,21 @@ namespace TalleRex.ServerAgent.Tests
         [Fact]
         public void PublicServiceAnswersWithoutCredentialsButNotItsAuthenticatedMethods()
         {
-            Assert.Equal(HttpStatusCode.OK, Send(HttpMethod.Get, "PublicProbe/Ping").StatusCode);
-            Assert.Equal(HttpStatusCode.Unauthorized, Send(HttpMethod.Get, "PublicProbe/Secret", "guess").StatusCode);
-            Assert.Equal(HttpStatusCode.OK, Send(HttpMethod.Get, "PublicProbe/Secret", "agent-password").StatusCode);
+            var echo = Send(HttpMethod.Get, "ServerInfo/Echo/hello");
+            Assert.Equal(HttpStatusCode.OK, echo.StatusCode);
+            Assert.Equal("\"hello\"", echo.Content.ReadAsStringAsync().Result);
+            Assert.Equal(HttpStatusCode.Unauthorized, Send(HttpMethod.Put, "ServerInfo/ResetEncryptionKey", "guess").StatusCode);
+            Assert.True(Send(HttpMethod.Put, "ServerInfo/ResetEncryptionKey", "agent-password").IsSuccessStatusCode);
         }
 
         [Fact]
         public void ServerRequiringSslRefusesPlainHttpBeforeReadingCredentials()
         {
             Settings.Security.RequireSSLOnLAN = true;
-            var plain = Send(HttpMethod.Get, "PublicProbe/Ping", "agent-password");
+            var plain = Send(HttpMethod.Get, "ServerInfo/Echo/hello", "agent-password");
             Assert.Equal(HttpStatusCode.Unauthorized, plain.StatusCode);
             Assert.Equal("This service requires SSL.", plain.ReasonPhrase);
-            Assert.Equal(HttpStatusCode.OK, Send(HttpMethod.Get, "https://localhost/PublicProbe/Ping").StatusCode);
+            Assert.Equal(HttpStatusCode.OK, Send(HttpMethod.Get, "https://localhost/ServerInfo/Echo/hello").StatusCode);
         }
 
         [Fact]

@@ -1,15 +1,15 @@
-using TalleRex.Core.Common.HostedSolution;
-using TalleRex.Core.Common.Providers.Base.ExchangeOnlineServices;
-using TalleRex.Core.Common.Providers.Base.MicrosoftOnlineServices.AzureBilling;
-using TalleRex.Core.Common.Providers.Base.MicrosoftOnlineServices.PartnerCenter;
-using TalleRex.Core.Common.Providers.Base.MicrosoftOnlineServices.SecurityCenter;
-using TalleRex.Core.Common.Providers.Base.MicrosoftOnlineServices.Skype4BOnline;
-using TalleRex.Core.Common.ResultObjects;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
+using TalleRex.Providers.MicrosoftOnlineServices.AzureBilling;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.SecurityCenter;
+using TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline;
+using TalleRex.Providers.Base.ResultObjects;
 using Newtonsoft.Json;
 using System;
 using System.Net.Http;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
-using TalleRex.CoreEsToServerProxy.Proxy.Base.Models;
+using TalleRex.Base.BaseProxy.Base.Models;
 using TalleRex.Core.Common.Extensions;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy

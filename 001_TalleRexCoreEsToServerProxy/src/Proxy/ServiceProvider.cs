@@ -1,11 +1,8 @@
 using TalleRex.Core.Common;
 using TalleRex.Core.Common.Extensions;
-using TalleRex.Core.Common.Installers.TalleRex;
-using TalleRex.Core.Common.Providers.Base;
 using TalleRex.Core.Common.Providers.Base.OS;
-using TalleRex.CoreBase.Core.Web;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
-using TalleRex.CoreEsToServerProxy.Proxy.Base.Models;
+using TalleRex.Base.BaseProxy.Base.Models;
 using System;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
@@ -131,9 +128,9 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         }
 
         /// <exception cref="Exception">Method TalleRex.CoreEsToServerProxy.Proxy.LatestVersion returned a message with error: Error</exception>
-        public TalleRexVersion LatestVersion(ServerTypes servers = ServerTypes.none)
+        public TalleRexVersion LatestVersion(ServerTypes servers = ServerTypes.None)
         {
-            // With the default ServerTypes.none, that value is still passed to
+            // With the default ServerTypes.None, that value is still passed to
             // EnviromentHelper.LatestVersion, which builds the address from it.
             ApiResponse<TalleRexVersion> apiResponse = AsyncHelpers.RunSync(() => SendGetRequestAsync<TalleRexVersion>(EnviromentHelper.LatestVersion(servers)));
             if (!apiResponse.IsSuccess)
@@ -143,7 +140,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         }
 
         /// <exception cref="Exception">Method TalleRex.CoreEsToServerProxy.Proxy.UpgradeServer returned a message with error: Error</exception>
-        public void UpgradeServer(ServerTypes servers = ServerTypes.none)
+        public void UpgradeServer(ServerTypes servers = ServerTypes.None)
         {
             // The upgrade is started with a GET; the method returns once the server reports
             // success, and reports nothing beyond that.

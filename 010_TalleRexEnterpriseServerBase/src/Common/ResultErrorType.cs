@@ -12,6 +12,8 @@ namespace TalleRex.EnterpriseServer.Base.Common
         Unauthorized,
         Forbidden,
         ExternalService,
-        Unexpected
+        Unexpected,
+        // The automation API's name of ValidationError.
+        DataValidation = ValidationError
     }
 }

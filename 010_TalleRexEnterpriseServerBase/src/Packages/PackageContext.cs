@@ -13,18 +13,28 @@ namespace TalleRex.EnterpriseServer.Base.Packages
 	{
 		public PackageInfo Package { get; set; }
 
+		// The lookups stay off the wire: the arrays carry the groups and quotas, and a client (the portal's
+		// GetCachedPackageContext) builds the lookups from them.
+		[Newtonsoft.Json.JsonIgnore]
 		public Dictionary<string, HostingPlanGroupInfo> Groups { get; set; } = new Dictionary<string, HostingPlanGroupInfo>();
 
+		[Newtonsoft.Json.JsonIgnore]
 		public Dictionary<string, QuotaValueInfo> Quotas { get; set; } = new Dictionary<string, QuotaValueInfo>();
 
+		private HostingPlanGroupInfo[] _groupsArray;
+		private QuotaValueInfo[] _quotasArray;
+
+		/// <summary>The groups as received, else those of the lookup.</summary>
 		public HostingPlanGroupInfo[] GroupsArray
 		{
-			get { return new List<HostingPlanGroupInfo>(Groups.Values).ToArray(); }
+			get { return _groupsArray ?? new List<HostingPlanGroupInfo>(Groups.Values).ToArray(); }
+			set { _groupsArray = value; }
 		}
 
 		public QuotaValueInfo[] QuotasArray
 		{
-			get { return new List<QuotaValueInfo>(Quotas.Values).ToArray(); }
+			get { return _quotasArray ?? new List<QuotaValueInfo>(Quotas.Values).ToArray(); }
+			set { _quotasArray = value; }
 		}
 	}
 }

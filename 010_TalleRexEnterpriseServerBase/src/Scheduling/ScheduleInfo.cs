@@ -32,6 +32,8 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling
 		public ScheduleStatus Status { get; set; }
 		public int MinimumRecordSeverityForSave { get; set; }
 		public ScheduleTaskParameterInfo[] Parameters { get; set; }
+		// The notification groups the schedule reports to (the @NotificationGroupIds of the schedule procedures).
+		public int[] NotificationGroupIds { get; set; }
 
 		public ScheduleType ScheduleType
 		{

@@ -12,5 +12,6 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling
 		public string ParameterId { get; set; }
 		public ScheduleTaskParameterType DataType { get; set; }
 		public string ParameterValue { get; set; }
+		public string DefaultValue { get; set; }
 	}
 }

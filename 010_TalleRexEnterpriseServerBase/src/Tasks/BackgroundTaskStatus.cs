@@ -13,6 +13,20 @@ namespace TalleRex.EnterpriseServer.Base.Tasks
         Interrupted,
         PauseStart,
         Pausing,
-        Paused
+        Paused,
+
+        // The other names the code uses, which no line gives a value (an older copy of this enum in
+        // namespace TalleRex.EnterpriseServer held only Run to Stopping). Running names the same status
+        // as Run; the rest get their own values, in alphabetical order.
+        Running = Run,
+        Executing = 9,
+        Faulted = 10,
+        Finalizing = 11,
+        InProgress = 12,
+        Pending = 13,
+        Processing = 14,
+        Resuming = 15,
+        Waiting = 16,
+        WaitingToExecute = 17
     }
 }

@@ -5,6 +5,8 @@ namespace TalleRex.EnterpriseServer.Base.Users
     /// </summary>
     public enum TwoFactorProvider
     {
+        /// <summary>No provider chosen: the user's own preferred provider applies.</summary>
+        Undefined = -1,
         None = 0,
         EmailCode = 1,
         OneTimePassword = 2,

@@ -66,6 +66,13 @@ namespace TalleRex.EnterpriseServer.Base.Users
         }
 
         public int UserId { get; set; }
+
+        // The portal's names of UserId and Username.
+        [Newtonsoft.Json.JsonIgnore, global::System.Xml.Serialization.XmlIgnore]
+        public int Id => UserId;
+
+        [Newtonsoft.Json.JsonIgnore, global::System.Xml.Serialization.XmlIgnore]
+        public string UserName => Username;
         public int RoleId { get; set; }
         public int StatusId { get; set; }
         public int LoginStatusId { get; set; }

@@ -9,13 +9,8 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
     /// when it was asked for. Written from its callers.
     /// </summary>
     [Serializable]
-    public class DeviceInfo
+    public class DeviceInfo : DeviceInfoBase
     {
-        public int ID { get; set; }
-        public int ItemID { get; set; }
-        public int? PackageId { get; set; }
-        public Guid Guid { get; set; }
-        public string Name { get; set; }
         public string FriendlyName { get; set; }
         public DateTime LastHeartbeat { get; set; }
         public bool Deleted { get; set; }

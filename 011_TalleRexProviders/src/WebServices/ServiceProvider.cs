@@ -2,6 +2,8 @@
 // holds it. Written in the pattern of 011's services: the provider comes from the settings header
 // (HostingServiceProviderWebService), each call logs its start and end and hands on to the provider.
 using System;
+using System.Linq;
+using TalleRex.Core.Common.Providers.Base.OS;
 using TalleRex.Providers;
 using TalleRex.Core;
 using TalleRex.Core.Web;
@@ -138,6 +140,53 @@ namespace TalleRex.Providers.WebServices
                 TalleRex.Core.Log.WriteError(String.Format("'{0}' GetServiceItemsBandwidth", ProviderSettings.ProviderName), ex);
                 throw;
             }
+        }
+
+        /// <summary>The provider libraries installed on this server: the TalleRex.Providers assemblies of its bin folder.</summary>
+        public InstalledProvider[] AllInstalled()
+        {
+            var bin = Paths.Map("~/bin");
+            if (!System.IO.Directory.Exists(bin))
+                return new InstalledProvider[0];
+            return System.IO.Directory.GetFiles(bin, "TalleRex.Providers*.dll")
+                .Select(file => System.Reflection.AssemblyName.GetAssemblyName(file))
+                .Select(name => new InstalledProvider { Name = name.Name, Version = name.Version?.ToString() })
+                .OrderBy(provider => provider.Name)
+                .ToArray();
+        }
+
+        /// <summary>The version of the server program, when it was built and which program it is.</summary>
+        public TalleRexVersion CurrentVersion()
+        {
+            var assembly = typeof(ServiceProvider).Assembly;
+            return new TalleRexVersion
+            {
+                Version = assembly.GetName().Version,
+                BuildDate = System.IO.File.GetLastWriteTimeUtc(assembly.Location),
+                ServerType = TalleRex.Core.Server.Type
+            };
+        }
+
+        /// <summary>
+        /// The latest release on the installer's package feed. The installer layer (the Chocolatey package feed and its
+        /// installer classes, 043's left-out TalleRexInstaller) is in no folder of the first commit.
+        /// </summary>
+        public TalleRexVersion LatestVersion(ServerTypes servers)
+        {
+            throw new NotSupportedException("No installer package feed is configured on this server.");
+        }
+
+        /// <summary>Upgrades the server from the installer's package feed; see LatestVersion.</summary>
+        public void UpgradeServer(ServerTypes servers)
+        {
+            throw new NotSupportedException("No installer package feed is configured on this server.");
+        }
+
+        /// <summary>The log of the last installation on this server (App_Data/Install.log); empty when there was none.</summary>
+        public string GetInstallationLog()
+        {
+            var log = Paths.Map("~/App_Data/Install.log");
+            return System.IO.File.Exists(log) ? System.IO.File.ReadAllText(log) : "";
         }
     }
 }

@@ -22,7 +22,7 @@ namespace TalleRex.WebPortal.Controllers
 			var authManager = new TwoFactorAuthManager();
 			if (authManager.IsAuthenticated())
 			{
-				var user = Portal.PortalUtils.GetCurrentUser();
+				var user = global::TalleRex.Portal.PortalUtils.GetCurrentUser();
 				userInfo["Username"] = user.Username;
 				userInfo["UserName"] = user.UserName;
 				userInfo["CompanyName"] = user.CompanyName;

@@ -6,3 +6,12 @@ global using TalleRex.EnterpriseServer.Base.Users;
 global using TalleRex.EnterpriseServer.Client;
 // ... and the system settings (SystemSettings) that esSystem answers with, in TalleRex.EnterpriseServer.Base.System.
 global using TalleRex.EnterpriseServer.Base.System;
+// Models the controllers name through the old SOAP proxies' namespace ("TalleRex.EnterpriseServer", ...); 010 and 013
+// hold them under ".Base.". One alias a type, so that no name the files already import becomes ambiguous.
+global using PackageContext = TalleRex.EnterpriseServer.Base.Packages.PackageContext;
+global using QuotaValueInfo = TalleRex.EnterpriseServer.Base.Packages.QuotaValueInfo;
+global using FederationExternalAccessType = TalleRex.Providers.Base.MicrosoftOnlineServices.Skype4BOnline.FederationExternalAccessType;
+global using AlertType = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.AlertType;
+global using UserRole = TalleRex.EnterpriseServer.Base.Users.UserRole;
+global using BackgroundTaskLogRecord = TalleRex.EnterpriseServer.Base.Tasks.BackgroundTaskLogRecord;
+global using BackgroundTask = TalleRex.EnterpriseServer.Base.Tasks.BackgroundTask;

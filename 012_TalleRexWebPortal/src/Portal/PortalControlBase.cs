@@ -31,12 +31,17 @@ namespace TalleRex.WebPortal
 
         public int GetModuleId() => ModuleID;
 
+        /// <summary>The module instance (a host hands its own to the editors it places); it sets ModuleID too.</summary>
         public PageModule Module
         {
             get
             {
                 PageModule module;
                 return PortalConfiguration.Site.Modules.TryGetValue(ModuleID, out module) ? module : null;
+            }
+            set
+            {
+                if (value != null) _moduleId = value.ModuleId;
             }
         }
 
@@ -70,6 +75,12 @@ namespace TalleRex.WebPortal
             if (!int.TryParse(moduleId, out mid))
                 mid = PortalConfiguration.Site.GetModuleId(moduleId);
             return EditUrlStat(pageId, mid, keyName, keyValue, controlKey, additionalParams);
+        }
+
+        /// <summary>The same with a numeric key value (PlanID, AddressID, ...).</summary>
+        public static string EditUrlStat(string pageId, string moduleId, string keyName, int keyValue, string controlKey, params string[] additionalParams)
+        {
+            return EditUrlStat(pageId, moduleId, keyName, keyValue.ToString(), controlKey, additionalParams);
         }
 
         public static string EditUrlStat(string pageId, int moduleId, string keyName, string keyValue, string controlKey, params string[] additionalParams)

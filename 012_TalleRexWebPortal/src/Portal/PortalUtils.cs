@@ -34,7 +34,8 @@ namespace TalleRex.Portal
         {
             get
             {
-                var url = System.Configuration.ConfigurationManager.AppSettings[EnterpriseServerUrlSetting];
+                // Outside a hosted application (Mono's configuration then needs one) only SiteSettings hold it.
+                var url = System.Web.Hosting.HostingEnvironment.IsHosted ? System.Configuration.ConfigurationManager.AppSettings[EnterpriseServerUrlSetting] : null;
                 return string.IsNullOrEmpty(url) ? PortalConfiguration.SiteSettings[EnterpriseServerUrlSetting] : url;
             }
         }
@@ -168,6 +169,26 @@ namespace TalleRex.Portal
         public static string GetSharedLocalizedString(string moduleName, string resourceKey)
         {
             return GetGlobalResource(SharedResourcesFile, resourceKey) ?? GetGlobalResource(moduleName, resourceKey);
+        }
+
+        /// <summary>
+        /// The shared text of a result key the server answers with, looked up as "Error.KEY", "Warning.KEY" and
+        /// "Success.KEY" in turn; the prefix found gives the message box type. Where none holds it, the key itself
+        /// is the text, shown as an error.
+        /// </summary>
+        public static string GetSharedLocalizedString(string moduleName, string resourceKey, out TalleRex.WebPortal.Models.MessageBoxType messageType)
+        {
+            foreach (var type in new[] { TalleRex.WebPortal.Models.MessageBoxType.Error, TalleRex.WebPortal.Models.MessageBoxType.Warning, TalleRex.WebPortal.Models.MessageBoxType.Success })
+            {
+                var text = GetSharedLocalizedString(moduleName, type + "." + resourceKey);
+                if (text != null)
+                {
+                    messageType = type;
+                    return text;
+                }
+            }
+            messageType = TalleRex.WebPortal.Models.MessageBoxType.Error;
+            return resourceKey;
         }
 
         /// <summary>A string of the control's local resources (App_LocalResources/NAME.ascx.resx beside it).</summary>

@@ -53,11 +53,11 @@ namespace TalleRex.EnterpriseServer.Code.AgentModels
         {
             if (string.IsNullOrEmpty(json))
             {
-                return System.Array.Empty<AgentModelEndpoint>();
+                return global::System.Array.Empty<AgentModelEndpoint>();
             }
 
             // A JSON literal null deserializes to null, hence the empty-array fallback.
-            var endpoints = JsonConvert.DeserializeObject<AgentModelEndpoint[]>(json) ?? System.Array.Empty<AgentModelEndpoint>();
+            var endpoints = JsonConvert.DeserializeObject<AgentModelEndpoint[]>(json) ?? global::System.Array.Empty<AgentModelEndpoint>();
             foreach (var endpoint in endpoints)
             {
                 var stored = endpoint.ApiKey;
@@ -263,7 +263,7 @@ namespace TalleRex.EnterpriseServer.Code.AgentModels
                 return;
             }
 
-            stored = stored ?? System.Array.Empty<AgentModelEndpoint>();
+            stored = stored ?? global::System.Array.Empty<AgentModelEndpoint>();
             foreach (var endpoint in agentModel.AgentModelEndpoints)
             {
                 // Keys that are real values, or an empty key the client did not ask to keep, are
@@ -285,20 +285,20 @@ namespace TalleRex.EnterpriseServer.Code.AgentModels
                     // Match by URL and deployment name only when exactly one stored endpoint fits;
                     // never guess from array positions.
                     var matches = stored.Where(s =>
-                        string.Equals(s.ApiUrl, endpoint.ApiUrl, System.StringComparison.OrdinalIgnoreCase) &&
-                        string.Equals(s.DeployemntName, endpoint.DeployemntName, System.StringComparison.OrdinalIgnoreCase)).ToArray();
+                        string.Equals(s.ApiUrl, endpoint.ApiUrl, global::System.StringComparison.OrdinalIgnoreCase) &&
+                        string.Equals(s.DeployemntName, endpoint.DeployemntName, global::System.StringComparison.OrdinalIgnoreCase)).ToArray();
                     existing = matches.Length == 1 ? matches[0] : null;
                 }
 
                 // A stored key is reused only when the URL is unchanged, so a kept key is never
                 // sent to a different host; a masked key on a new URL resolves to an empty key.
-                var sameEndpoint = existing != null && string.Equals(existing.ApiUrl, endpoint.ApiUrl, System.StringComparison.OrdinalIgnoreCase);
+                var sameEndpoint = existing != null && string.Equals(existing.ApiUrl, endpoint.ApiUrl, global::System.StringComparison.OrdinalIgnoreCase);
                 // A null ApiKey here comes from DeserializeEndpoints with forKeep set, meaning the
                 // stored value could not be decrypted; failing is preferred over silently storing
                 // an empty key.
                 if (sameEndpoint && existing.ApiKey == null)
                 {
-                    throw new System.InvalidOperationException("The stored API key cannot be decrypted. Enter the API key again to replace it.");
+                    throw new global::System.InvalidOperationException("The stored API key cannot be decrypted. Enter the API key again to replace it.");
                 }
 
                 // The resolved key is plain text at this point; SerializeEndpoints encrypts it

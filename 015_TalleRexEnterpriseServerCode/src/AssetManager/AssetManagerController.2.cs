@@ -105,8 +105,8 @@ public partial class AssetManagerController : IAssetManagerController
 
     private IQueryable<TaggedItemsEntity> GetAssetsTagsByUserId(EnterpriseServerContext context, int userId)
         => context.TaggedItems.Where(t =>
-            t.LinkedItemType == (int) TaggedItemLinkType.AssetManagerAsset
-            && t.TagType == (int)TaggedItemTagType.User
+            t.LinkedItemType == (int) LinkedItemType.Asset
+            && t.TagType == (int)Base.Documentation.Tags.TagType.User
             && t.TagTypeId == userId);
 
     public async Task<AssetManagerAsset[]> GetAssets(int userId, bool? isActive, bool fillUserAccess = false)
@@ -157,7 +157,7 @@ public partial class AssetManagerController : IAssetManagerController
         // Tag filters are matched in memory after loading all of the user's asset tags, because
         // MatchesFilters runs on the mapped objects.
         var taggedItems = (await dbContext.TaggedItems.Where(t =>
-            t.LinkedItemType == (int) TaggedItemLinkType.AssetManagerAsset && t.UserId == userId)
+            t.LinkedItemType == (int) LinkedItemType.Asset && t.UserId == userId)
                 .ToListAsync()).ToArray(o => o.ToTaggedItem());
         var assetIds = taggedItems
             .Where(o => o.MatchesFilters(filterByTags))
@@ -188,7 +188,7 @@ public partial class AssetManagerController : IAssetManagerController
         var asset = assetEntity.ToAssetManagerAsset();
 
         var taggedItemsEntities = await dbContext.TaggedItems.Where(t =>
-            t.LinkedItemType == (int) TaggedItemLinkType.AssetManagerAsset &&
+            t.LinkedItemType == (int) LinkedItemType.Asset &&
             t.LinkedItemId == asset.Id && t.UserId == asset.UserId).ToListAsync();
         // Only tags owned by the asset's own user are attached.
         asset.Tags = taggedItemsEntities.ToArray(EsMapper.ToTaggedItem);
@@ -237,7 +237,7 @@ public partial class AssetManagerController : IAssetManagerController
 
         await CheckUniqueAssetSerialNumber(asset, dbContext);
         
-        await UpdateAssetInternal(asset, dbContext: dbContext);
+        await UpdateAssetInternal(asset, isReplacing: false, dbContext: dbContext);
     }
 
     public async Task DeleteAsset(int id)
@@ -252,7 +252,7 @@ public partial class AssetManagerController : IAssetManagerController
         }
 
         var taggedItemsEntities = await dbContext.TaggedItems.AsNoTracking().Where(t =>
-            t.LinkedItemType == (int)TaggedItemLinkType.AssetManagerAsset && t.LinkedItemId == id).ToListAsync();
+            t.LinkedItemType == (int)LinkedItemType.Asset && t.LinkedItemId == id).ToListAsync();
         dbContext.TaggedItems.RemoveRange(taggedItemsEntities);
 
         // The key-only stub avoids loading the asset; an id with no row makes SaveChangesAsync

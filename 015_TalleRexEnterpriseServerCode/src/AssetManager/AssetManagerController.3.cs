@@ -123,8 +123,8 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
                     // A null array is treated as empty, so every asset is marked as not collected;
                     // ids in the array that match no asset are ignored.
                     var status = collectedAssets != null && collectedAssets.Contains(asset.Id)
-                        ? AssetDispositionStatus.AssetCollected
-                        : AssetDispositionStatus.AssetNotCollected;
+                        ? AssetDispositionStatus.Unissued
+                        : AssetDispositionStatus.Uncollected;
 
                     asset.DispositionStatus = (int)status;
                 }

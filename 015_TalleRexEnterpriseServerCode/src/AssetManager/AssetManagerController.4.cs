@@ -118,7 +118,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
                     assetEntity.UserId,
                     tag.TagType, 
                     tag.TagTypeId, 
-                    LinkedItemType.AssetManagerAsset, 
+                    LinkedItemType.Asset, 
                     assetEntity.Id);
             }
 
@@ -128,7 +128,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
             {
                 LinkedItemId = assetEntity.Id,
                 UserId = assetEntity.UserId,
-                LinkedItemType = (int)LinkedItemType.AssetManagerAsset,
+                LinkedItemType = (int)LinkedItemType.Asset,
                 TagType = (int)tag.TagType,
                 TagTypeId = tag.TagTypeId,
                 TagTypeName = tag.TagTypeName,
@@ -141,7 +141,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
                 await dbContext.AccessItems.AddRangeAsync(asset.AccessItems.Select((item) =>
                     new AccessItemsEntity()
                     {
-                        LinkedItemType = (int)LinkedItemType.AssetManagerAsset,
+                        LinkedItemType = (int)LinkedItemType.Asset,
                         LinkedItemId = assetEntity.Id,
                         AccessUserId = item.AccessUserId,
                         SettedAccessAvailable = item.SettedAccessAvailable,
@@ -204,8 +204,8 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
             // IsActive counts as true. For example, DispositionStatus Retired with IsActive true
             // stores false.
             assetEntity.IsActive =
-                asset.DispositionStatus != AssetDispositionStatus.Lost &&
-                asset.DispositionStatus != AssetDispositionStatus.Retired &&
+                asset.DispositionStatus != AssetDispositionStatus.Unrecoverable &&
+                asset.DispositionStatus != AssetDispositionStatus.Decommissioned &&
                 (asset.IsActive ?? true);
 
             assetEntity.IsPrivate = asset.IsPrivate;
@@ -266,7 +266,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
         private async Task<string> UpdateAssetTagsInternal(AssetManagerAsset asset, AssetManagerAssetsEntity entity, EnterpriseServerContext dbContext)
         {
             var tags = await dbContext.TaggedItems
-                .Where(t => t.LinkedItemType == (int)LinkedItemType.AssetManagerAsset && t.LinkedItemId == asset.Id && t.UserId == entity.UserId)
+                .Where(t => t.LinkedItemType == (int)LinkedItemType.Asset && t.LinkedItemId == asset.Id && t.UserId == entity.UserId)
                 .ToListAsync();
 
             // Unchanged tags return an empty message, so no tag text reaches the log. The match is
@@ -311,14 +311,14 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
                     asset.UserId,
                     tag.TagType, 
                     tag.TagTypeId, 
-                    LinkedItemType.AssetManagerAsset, 
+                    LinkedItemType.Asset, 
                     asset.Id);
                 
                 var tagEntity = new TaggedItemsEntity()
                 {
                     LinkedItemId = asset.Id,
                     UserId = asset.UserId,
-                    LinkedItemType = (int)LinkedItemType.AssetManagerAsset,
+                    LinkedItemType = (int)LinkedItemType.Asset,
                     TagType = (int)tag.TagType,
                     TagTypeId = tag.TagTypeId,
                     TagTypeName = tag.TagTypeName,

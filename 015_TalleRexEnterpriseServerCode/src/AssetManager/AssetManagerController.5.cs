@@ -33,7 +33,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
             // The tag rows are loaded first, then grouped in memory by linked asset id. Only tags
             // owned by this user and linked as asset manager assets are included.
             var tagsByAssetId = (await dbContext.TaggedItems
-                .Where(t => t.LinkedItemType == (int)TaggedItemType.AssetManagerAsset && t.UserId == userId && assetIds.Contains(t.LinkedItemId))
+                .Where(t => t.LinkedItemType == (int)LinkedItemType.Asset && t.UserId == userId && assetIds.Contains(t.LinkedItemId))
                 .ToListAsync())
                 .GroupBy(t => t.LinkedItemId)
                 .ToDictionary(g => g.Key, g => EsMapper.ToArray(g.ToArray(), EsMapper.ToTaggedItem));

@@ -4,7 +4,6 @@ using TalleRex.EnterpriseServer.Base.AssetManager;
 using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Data.Entity.Types;
 using TalleRex.EnterpriseServer.Code.Mapper;
 
 namespace TalleRex.EnterpriseServer.Code.AssetManager;

@@ -1,4 +1,3 @@
-using TalleRex.Core.Server.Client.Exceptions;
 using TalleRex.EnterpriseServer.Base.AssetManager;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;

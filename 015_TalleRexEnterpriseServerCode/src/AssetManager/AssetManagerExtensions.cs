@@ -1,4 +1,5 @@
 using TalleRex.EnterpriseServer.Base.AssetManager;
+using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using System.Linq;
 
@@ -35,4 +36,10 @@ public static class AssetManagerExtensions
         // A filter object with no id set leaves the list unfiltered.
         return assets;
     }
+
+    /// <summary>
+    /// True when one of the filters names the tag: the same tag type and tag type id.
+    /// </summary>
+    public static bool MatchesFilters(this TaggedItem item, TagTypeFilter[] filters)
+        => filters.Any(f => f.TagType == (int)item.TagType && f.TagTypeId == item.TagTypeId);
 }

@@ -194,9 +194,9 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
             var result = new Bitmap(newW, newH, PixelFormat.Format24bppRgb);
             using (Graphics g = Graphics.FromImage(result))
             {
-                g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
-                g.PixelOffsetMode = System.Drawing.Drawing2D.PixelOffsetMode.HighQuality;
-                g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
+                g.InterpolationMode = global::System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
+                g.PixelOffsetMode = global::System.Drawing.Drawing2D.PixelOffsetMode.HighQuality;
+                g.SmoothingMode = global::System.Drawing.Drawing2D.SmoothingMode.HighQuality;
                 g.DrawImage(source, 0, 0, newW, newH);
             }
             return result;

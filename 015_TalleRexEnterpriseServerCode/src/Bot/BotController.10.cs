@@ -8,7 +8,6 @@ using TalleRex.EnterpriseServer.Base.Auth;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
-using TalleRex.EnterpriseServer.Base.Exchange;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.EnterpriseServer.Code.Tasks;

@@ -84,7 +84,7 @@ public partial class BotController : IBotController
         {
             // Five minutes allows for a slow scheduling run on the service side. Because the
             // client is disposed at the end of this block, each call opens its own connection.
-            using var httpClient = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromMinutes(5) };
+            using var httpClient = new global::System.Net.Http.HttpClient { Timeout = TimeSpan.FromMinutes(5) };
             var response = await httpClient.SendAsync(httpRequest);
             response.EnsureSuccessStatusCode();
             var responseContent = await response.Content.ReadAsStringAsync();
@@ -95,7 +95,7 @@ public partial class BotController : IBotController
             // audit log while the thrown message carries only the JSON path of the failure.
             try
             {
-                schedulingResult = System.Text.Json.JsonSerializer.Deserialize<SchedulingResultModel>(
+                schedulingResult = global::System.Text.Json.JsonSerializer.Deserialize<SchedulingResultModel>(
                     responseContent,
                     new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
             }
@@ -106,7 +106,7 @@ public partial class BotController : IBotController
                     $"Scheduling API returned a response that could not be read ({jsonEx.Path}). See the audit log for the full response.");
             }
 
-            plz.Write("Scheduling Results : " + System.Text.Json.JsonSerializer.Serialize(schedulingResult));
+            plz.Write("Scheduling Results : " + global::System.Text.Json.JsonSerializer.Serialize(schedulingResult));
 
             // A body of the literal JSON null deserializes without error to null, so this check is
             // still needed after a successful parse.
@@ -161,7 +161,7 @@ public partial class BotController : IBotController
                 InvitationToken = invitationToken,
                 ExpiredAt = DateTime.UtcNow.AddDays(7),
                 ScheduleDurationInMinutes = (int)(schedulingResult.SchedulingInfo.EndTime!.Value - schedulingResult.SchedulingInfo.StartTime!.Value).TotalMinutes,
-                MembersAndScoresJson = System.Text.Json.JsonSerializer.Serialize(schedulingResult.SchedulingDetails.AdvancedSchedulingDetails?.AllCandidates)
+                MembersAndScoresJson = global::System.Text.Json.JsonSerializer.Serialize(schedulingResult.SchedulingDetails.AdvancedSchedulingDetails?.AllCandidates)
             };
 
             return invitation;
@@ -277,10 +277,10 @@ public partial class BotController : IBotController
             httpRequest.Headers.Add("X-API-Key", apiKey);
             // The message is sent as a JSON string literal, so "hi" becomes the body "\"hi\""; a
             // null message is sent as an empty JSON string rather than JSON null.
-            httpRequest.Content = new StringContent(System.Text.Json.JsonSerializer.Serialize(message ?? string.Empty), Encoding.UTF8, "application/json");
+            httpRequest.Content = new StringContent(global::System.Text.Json.JsonSerializer.Serialize(message ?? string.Empty), Encoding.UTF8, "application/json");
 
             // Send request
-            using var httpClient = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromMinutes(2) };
+            using var httpClient = new global::System.Net.Http.HttpClient { Timeout = TimeSpan.FromMinutes(2) };
             var response = await httpClient.SendAsync(httpRequest);
             // A non-success status is not thrown; the body is logged and false returned, so
             // callers can tell only sent from not sent.
@@ -378,10 +378,10 @@ public partial class BotController : IBotController
             // Create HTTP request
             var httpRequest = new HttpRequestMessage(HttpMethod.Post, url);
             httpRequest.Headers.Add("X-API-Key", apiKey);
-            httpRequest.Content = new StringContent(System.Text.Json.JsonSerializer.Serialize(message ?? string.Empty), Encoding.UTF8, "application/json");
+            httpRequest.Content = new StringContent(global::System.Text.Json.JsonSerializer.Serialize(message ?? string.Empty), Encoding.UTF8, "application/json");
 
             // Send request
-            using var httpClient = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromMinutes(2) };
+            using var httpClient = new global::System.Net.Http.HttpClient { Timeout = TimeSpan.FromMinutes(2) };
             var response = await httpClient.SendAsync(httpRequest);
             // The batch reports true only from the overall status code; any per-recipient outcome
             // in the response body is not read.
@@ -453,7 +453,7 @@ public partial class BotController : IBotController
         {
             // Sixty seconds bounds the refresh call; the response body is returned to the caller
             // unparsed.
-            using var httpClient = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(60) };
+            using var httpClient = new global::System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(60) };
             var response = await httpClient.SendAsync(httpRequest);
             response.EnsureSuccessStatusCode();
 

@@ -183,7 +183,7 @@ public partial class BotController
     {
         // These two values are passed to every row builder below and used together with the cell
         // text to size the columns.
-        var font = exchangeServerController.GetSimpleGraphics(System.Drawing.GraphicsUnit.Pixel);
+        var font = exchangeServerController.GetSimpleGraphics(global::System.Drawing.GraphicsUnit.Pixel);
         var fynt = exchangeServerController.GetSimpleFont();
 
         List<string> headerInfo =
@@ -262,7 +262,7 @@ public partial class BotController
     /// </summary>
     public byte[] GetHuntingQueryReport(ThreadHuntingQueryExcelData data)
     {
-        var font = exchangeServerController.GetSimpleGraphics(System.Drawing.GraphicsUnit.Pixel);
+        var font = exchangeServerController.GetSimpleGraphics(global::System.Drawing.GraphicsUnit.Pixel);
         var fynt = exchangeServerController.GetSimpleFont();
 
         uint rowNum = 1;
@@ -297,7 +297,7 @@ public partial class BotController
     /// </summary>
     public byte[] GetThreadHuntingQueryReport(SignInLogModel[] signIns)
     {
-        var font = exchangeServerController.GetSimpleGraphics(System.Drawing.GraphicsUnit.Pixel);
+        var font = exchangeServerController.GetSimpleGraphics(global::System.Drawing.GraphicsUnit.Pixel);
         var fynt = exchangeServerController.GetSimpleFont();
 
         List<string> headerInfo =

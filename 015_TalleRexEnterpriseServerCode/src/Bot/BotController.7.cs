@@ -262,8 +262,8 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                     // Both versions are parsed as dotted numeric versions, so "1.10.0" compares
                     // greater than "1.9.0"; a value that does not parse throws and falls into the
                     // catch below.
-                    var installedVer = new System.Version(res.InstalledVersion);
-                    var localVerObj = new System.Version(localVer);
+                    var installedVer = new global::System.Version(res.InstalledVersion);
+                    var localVerObj = new global::System.Version(localVer);
 
                     // Comparison is numeric per component; for example 1.2.0 against 1.3.0 gives a
                     // negative result and marks the app for update.

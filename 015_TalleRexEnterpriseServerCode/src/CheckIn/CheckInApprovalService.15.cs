@@ -1,14 +1,11 @@
 using Microsoft.EntityFrameworkCore;
 using TalleRex.Base.Access;
 using TalleRex.Base.Core;
-using TalleRex.Base.Logging;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.CheckIn;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Data.Entity.Enums;
-using TalleRex.EnterpriseServer.Code.Data.Entity.JsonObjects;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn;
 

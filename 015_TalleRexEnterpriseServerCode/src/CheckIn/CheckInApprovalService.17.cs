@@ -1,7 +1,6 @@
 using System.Linq.Expressions;
 using System.Net.Mail;
 using Microsoft.EntityFrameworkCore;
-using TalleRex.Base.Core.Logging;
 using TalleRex.EnterpriseServer.Base.CheckIn;
 using TalleRex.EnterpriseServer.Base.MailTemplate;
 using TalleRex.EnterpriseServer.Base.MailTemplate.Models;

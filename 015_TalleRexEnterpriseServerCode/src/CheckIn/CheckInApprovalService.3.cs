@@ -36,7 +36,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             // contrast, is a deliberate opt-out and just returns.
             if (mailTemplate == null)
             {
-                throw new System.InvalidOperationException("Bulk Change Request Approval mail template not found");
+                throw new global::System.InvalidOperationException("Bulk Change Request Approval mail template not found");
             }
             if (!mailTemplate.Enable)
             {
@@ -195,7 +195,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             var mailTemplate = userController.GetMailTemplate((int)eIdentity.SYSTEM_OBJECT_ID_PREDEFINED, "BulkChangeRequestWeeklyOvertimeApprovalEmail");
             if (mailTemplate == null)
             {
-                throw new System.InvalidOperationException("Bulk Change Request Weekly Overtime Approval mail template not found");
+                throw new global::System.InvalidOperationException("Bulk Change Request Weekly Overtime Approval mail template not found");
             }
             if (!mailTemplate.Enable)
             {
@@ -277,7 +277,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             var mailTemplate = userController.GetMailTemplate((int)eIdentity.SYSTEM_OBJECT_ID_PREDEFINED, "BulkChangeRequestWeeklyOvertimeApprovalEmailForAuthorizer");
             if (mailTemplate == null)
             {
-                throw new System.InvalidOperationException("Bulk Change Request Weekly Overtime Approval for Authorizer mail template not found");
+                throw new global::System.InvalidOperationException("Bulk Change Request Weekly Overtime Approval for Authorizer mail template not found");
             }
             if (!mailTemplate.Enable)
             {

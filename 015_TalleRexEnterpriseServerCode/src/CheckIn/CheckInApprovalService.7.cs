@@ -1,9 +1,7 @@
 using Microsoft.EntityFrameworkCore;
-using TalleRex.Base.DataTransferObjects.CheckInCompliance;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.CheckIn;
-using TalleRex.EnterpriseServer.Code.Helpers;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn
 {

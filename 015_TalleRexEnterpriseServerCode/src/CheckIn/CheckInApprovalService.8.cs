@@ -2,7 +2,6 @@ using System.Data;
 
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Exchange;
 using TalleRex.EnterpriseServer.Code.Users;
 
 using Microsoft.EntityFrameworkCore;

@@ -686,7 +686,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 
             try
             {
-                using var cts = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(10));
+                using var cts = new global::System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(10));
 
                 // The rate type comparison ignores case, so "hourly" also qualifies.
                 var rateType = _userController.GetUserSettings(userId, UserSettings.RATE_TYPE)?[UserSettings.RATE_TYPE] ?? "Hourly";
@@ -709,7 +709,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 
                 return true;
             }
-            catch (System.OperationCanceledException)
+            catch (global::System.OperationCanceledException)
             {
                 _taskManager.WriteError($"Timeout checking overtime settings for user {userLabel}");
                 return false;
@@ -727,7 +727,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 
             try
             {
-                using var cts = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(10));
+                using var cts = new global::System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(10));
 
                 // Work week settings are read for the effective user of the current security
                 // context, not for the user whose time is being checked.
@@ -768,7 +768,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 var userLabel = GetUserLogLabel(userId);
                 _taskManager.Write($"Calculating weekly hours for user {userLabel} from {startDate:yyyy-MM-dd HH:mm} to {endDate:yyyy-MM-dd HH:mm} (includeActiveSession: {includeActiveSession})");
 
-                using var cts = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(30));
+                using var cts = new global::System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(30));
 
                 await using var db = _dbContext.Create();
 
@@ -875,7 +875,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 
             try
             {
-                using var cts = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(20));
+                using var cts = new global::System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(20));
 
                 await using var db = _dbContext.Create();
 
@@ -1112,7 +1112,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 
             try
             {
-                using var cts = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(20));
+                using var cts = new global::System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(20));
 
                 await using var db = _dbContext.Create();
 

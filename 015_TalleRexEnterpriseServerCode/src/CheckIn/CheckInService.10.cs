@@ -9,7 +9,6 @@ using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Data.Entity.Enums;
 using TalleRex.EnterpriseServer.Code.Mapper;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Base.Common;

@@ -58,7 +58,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 {
                     CheckInAccountId = checkIn.AccountId,
                     SiteAfter = (int)point.Site,
-                    Date = System.DateTime.Now,
+                    Date = global::System.DateTime.Now,
                     CheckInDate = point.Date.DateTime,
                     EditorId = checkIn.Editor?.UserID,
                     CheckInHistoryCustomers = point.Customers.Select(x => new CheckInHistoryCustomersEntity()
@@ -209,7 +209,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                     StartDate = pointsToMove.Min(p => p.Date),
                     EndDate = checkOutPoint.Date,
                     EditorId = checkIn.EditorId,
-                    LastUpdated = System.DateTimeOffset.Now
+                    LastUpdated = global::System.DateTimeOffset.Now
                 };
 
                 db.TimeEntries.Add(newTimeEntry);

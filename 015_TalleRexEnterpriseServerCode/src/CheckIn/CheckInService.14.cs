@@ -3,11 +3,8 @@ using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.ConnectWise;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Base.Common.Extensions;
-using TalleRex.EnterpriseServer.Base.Scheduler;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.ConnectWise;
-using TalleRex.EnterpriseServer.Code.DataProviders;
-using TalleRex.EnterpriseServer.Code.Helpers;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.HostedSolution;
 using NodaTime;
@@ -17,7 +14,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
-using TalleRex.EnterpriseServer.Code.Data.Entity.EntityExtensions;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn

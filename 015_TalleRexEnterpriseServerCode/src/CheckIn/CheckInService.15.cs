@@ -1,7 +1,6 @@
 using AngleSharp.Text;
 using TalleRex.EnterpriseServer.Base.CheckIn;
 using TalleRex.EnterpriseServer.Base.Common;
-using TalleRex.EnterpriseServer.Base.Exchange;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
@@ -51,7 +50,7 @@ public partial class CheckInService : ICheckInService
         };
         
         //apply filters
-        var filterColumnValues = new Dictionary<string, Func<string, System.Linq.Expressions.Expression<Func<CheckInHistoryEntity, bool>>>>() 
+        var filterColumnValues = new Dictionary<string, Func<string, global::System.Linq.Expressions.Expression<Func<CheckInHistoryEntity, bool>>>>() 
         {
             {"CheckInUser", filterValue => (x => x.CheckInAccount.DisplayName.ToLower().Contains(filterValue.ToLower()))},
             {"Type", filterValue => (z => enumMappings.Any(m => m.Key.Contains(filterValue.ToLower()) && m.Value == z.ChangeType))}
@@ -61,8 +60,8 @@ public partial class CheckInService : ICheckInService
             if (queryOptions.FilterColumn == null) //search all searchable columns
             {
                 //found a way to query any number of columns.... EF is awesome!
-                var param = System.Linq.Expressions.Expression.Parameter(typeof(CheckInHistoryEntity), "x");
-                System.Linq.Expressions.Expression compareExpression = System.Linq.Expressions.Expression.Constant(false);
+                var param = global::System.Linq.Expressions.Expression.Parameter(typeof(CheckInHistoryEntity), "x");
+                global::System.Linq.Expressions.Expression compareExpression = global::System.Linq.Expressions.Expression.Constant(false);
                 foreach (string column in queryOptions.SearchableColumns)
                 {
                     if (filterColumnValues.TryGetValue(column, out var filterType))
@@ -72,10 +71,10 @@ public partial class CheckInService : ICheckInService
                         // Each column's filter is OR-ed onto a starting constant false, so with no
                         // matching searchable columns the lambda stays false and the page comes
                         // back empty rather than unfiltered.
-                        compareExpression = System.Linq.Expressions.Expression.OrElse(compareExpression, System.Linq.Expressions.Expression.Invoke(filterValue, param));
+                        compareExpression = global::System.Linq.Expressions.Expression.OrElse(compareExpression, global::System.Linq.Expressions.Expression.Invoke(filterValue, param));
                     }
                 }
-                System.Linq.Expressions.Expression<Func<CheckInHistoryEntity, bool>> lambda = System.Linq.Expressions.Expression.Lambda<Func<CheckInHistoryEntity, bool>>(compareExpression, [param]);
+                global::System.Linq.Expressions.Expression<Func<CheckInHistoryEntity, bool>> lambda = global::System.Linq.Expressions.Expression.Lambda<Func<CheckInHistoryEntity, bool>>(compareExpression, [param]);
 
                 query = query.Where(lambda);
             }
@@ -93,7 +92,7 @@ public partial class CheckInService : ICheckInService
         // every matching row, not just the current page.
         int total = await query.CountAsync();
 
-        var orderByDict = new Dictionary<string, System.Linq.Expressions.Expression<Func<CheckInHistoryEntity, object>>>()
+        var orderByDict = new Dictionary<string, global::System.Linq.Expressions.Expression<Func<CheckInHistoryEntity, object>>>()
         {
             {"Type", x => (x.ChangeType)},
             { "Date", x => (x.Date)},

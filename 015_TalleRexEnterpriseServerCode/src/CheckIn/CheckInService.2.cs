@@ -13,7 +13,6 @@ using TalleRex.EnterpriseServer.Code.Extensions;
 using TalleRex.EnterpriseServer.Code.Notifications;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using Microsoft.EntityFrameworkCore;
-using TalleRex.Core.Server.Client.People;
 using TimeEntry = TalleRex.EnterpriseServer.Base.CheckIn.TimeEntry;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn

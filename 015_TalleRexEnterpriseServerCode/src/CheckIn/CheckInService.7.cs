@@ -34,7 +34,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             {
                 // InvariantCulture keeps the "AM"/"PM" designator fixed regardless of server
                 // culture, e.g. 12:30 becomes "12:30 PM".
-                return entryPoint.Date.ToString("h:mm tt", System.Globalization.CultureInfo.InvariantCulture);
+                return entryPoint.Date.ToString("h:mm tt", global::System.Globalization.CultureInfo.InvariantCulture);
             }
             return string.Empty;
         }

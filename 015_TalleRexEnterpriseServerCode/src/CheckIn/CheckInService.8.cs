@@ -38,7 +38,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             if (totalData.TimeEntries != null)
                 totalData.TimeEntries = totalData.TimeEntries.Select(x => x.FilterDeclinedPoints()).ToArray();
 
-            var g = pki.GetSimpleGraphics(System.Drawing.GraphicsUnit.Pixel);
+            var g = pki.GetSimpleGraphics(global::System.Drawing.GraphicsUnit.Pixel);
             var f = pki.GetSimpleFont();
 
             // Both ends of the range are inclusive. For example, Mon 1st to Sun 7th gives (7 - 1)

@@ -56,7 +56,7 @@ namespace TalleRex.EnterpriseServer.Code.Common
                 if (current is TimeoutException)
                     return true;
 
-                if (current is System.Net.Sockets.SocketException)
+                if (current is global::System.Net.Sockets.SocketException)
                     return true;
 
                 if (current is HttpRequestException)
@@ -138,7 +138,7 @@ namespace TalleRex.EnterpriseServer.Code.Common
                     TimeSpan wait = ComputeBackoff(initial, cap, attempt, jitterDivisor: 4);
                     // Blocks the calling thread for the whole wait, which can approach 50 s per
                     // retry with the defaults.
-                    System.Threading.Thread.Sleep(wait);
+                    global::System.Threading.Thread.Sleep(wait);
                 }
             }
         }
@@ -239,7 +239,7 @@ namespace TalleRex.EnterpriseServer.Code.Common
                     if (attempt < maxAttempts)
                     {
                         onRetry?.Invoke(ex, attempt);
-                        System.Threading.Thread.Sleep(wait);
+                        global::System.Threading.Thread.Sleep(wait);
                     }
                 }
             }

@@ -76,13 +76,13 @@ namespace TalleRex.EnterpriseServer.Code.Common
             // Secure is the fallback. The parse below replaces it only when the stored text is a
             // valid enum name, combination or number, compared case-insensitively. Null, empty or
             // unknown text throws inside the try, so Secure is kept.
-            proxy.ServerSettings.ADAuthenticationType = System.DirectoryServices.AuthenticationTypes.Secure;
+            proxy.ServerSettings.ADAuthenticationType = global::System.DirectoryServices.AuthenticationTypes.Secure;
 
             try
             {
                 proxy.ServerSettings.ADAuthenticationType =
-                    (System.DirectoryServices.AuthenticationTypes)Enum.Parse(
-                        typeof(System.DirectoryServices.AuthenticationTypes), server.ADAuthenticationType, true);
+                    (global::System.DirectoryServices.AuthenticationTypes)Enum.Parse(
+                        typeof(global::System.DirectoryServices.AuthenticationTypes), server.ADAuthenticationType, true);
             }
             catch
             {

@@ -16,7 +16,7 @@ public partial class ConnectWiseController : IConnectWiseController
     /// Adds one schedule entry; forceAdd is sent as AllowScheduleConflictsFlag so overlapping
     /// bookings can be accepted. Failures are logged and rethrown.
     /// </summary>
-    private async Task<CwScheduleEntry> AddSchedule(CwScheduleEntry schedule, bool forceAdd)
+    public async Task<CwScheduleEntry> AddSchedule(CwScheduleEntry schedule, bool forceAdd)
     {
         var taskInfo = _taskManager.StartTask(WorkCategories.CONNECT_WISE, WorkActions.ADD_SCHEDULE, schedule?.Name);
 

@@ -26,7 +26,6 @@ using Microsoft.Extensions.Caching.Memory;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Exceptions;
 using Newtonsoft.Json;
-using Document = ConnectWiseProxy.GeneratedProxy.Document;
 using ScheduleEntry = ConnectWiseProxy.GeneratedProxy.ScheduleEntry;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise
@@ -537,7 +536,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
             try
             {
                 ConnectWiseApiClient client = GetConnectWiseApiClient();
-                var calendar = await client.GetUserBusinessHoursCalendarAsync(userIdentifier);
+                var calendar = await client.GetBusinessHoursCalendarForMemberAsync(userIdentifier);
                 (TimeSpan startTimeOfDay, TimeSpan endTimeOfDay) = GetStartEndTimes(calendar, date.DayOfWeek);
                 // A weekday counts as a working day when either bound is non-zero. Only (Zero,
                 // Zero) means no shift.
@@ -551,7 +550,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
             }
         }
 
-        public async Task<(TimeSpan startTime, TimeSpan endTime)> GetUserWorkingHoursAsync(string userIdentifier, DateTime date)
+        public async Task<(TimeSpan Start, TimeSpan End)> GetUserWorkingHoursAsync(string userIdentifier, DateTime date)
         {
             // Cached per user and weekday, not per date, for five minutes, because the weekly
             // calendar gives the same hours for every occurrence of a weekday. A change to the
@@ -566,7 +565,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
             try
             {
                 ConnectWiseApiClient client = GetConnectWiseApiClient();
-                var calendar = await client.GetUserBusinessHoursCalendarAsync(userIdentifier);
+                var calendar = await client.GetBusinessHoursCalendarForMemberAsync(userIdentifier);
                 (TimeSpan startTimeOfDay, TimeSpan endTimeOfDay) = GetStartEndTimes(calendar, date.DayOfWeek);
                 _memoryCache.Set(cacheKey, (startTimeOfDay, endTimeOfDay), TimeSpan.FromMinutes(5));
                 _taskManager.Write($"User {userIdentifier} working hours for {date:yyyy-MM-dd} ({date.DayOfWeek}): {startTimeOfDay} - {endTimeOfDay}");

@@ -138,7 +138,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
                         continue;
                     }
 
-                    var calendar = await GetConnectWiseApiClient().GetUserBusinessHoursCalendarAsync(memberId);
+                    var calendar = await GetConnectWiseApiClient().GetBusinessHoursCalendarForMemberAsync(memberId);
                     var (lowHoursOfWork, highHoursOfWork) = GetStartEndTimes(calendar, effectiveCheckTime.DayOfWeek);
 
                     var currentTime = effectiveCheckTime.TimeOfDay;

@@ -5,7 +5,6 @@ using TalleRex.EnterpriseServer.Base.Ecommerce;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Common.OfflineDocuments.Models;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Helpers;
 
 namespace TalleRex.EnterpriseServer.Code.Data;
 

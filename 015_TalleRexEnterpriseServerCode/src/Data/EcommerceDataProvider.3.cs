@@ -702,8 +702,8 @@ SELECT * FROM  (SELECT ROW_NUMBER() OVER (ORDER BY  {sortColumn}) as RowN, T.*  
                     Type = dr["TransactionTypeName"].ToString(),
                     PaymentProfile = dr["PaymentProfileName"].ToString(),
                     Comment = dr["Comment"].ToString(),
-                    Amount = Convert.ToDecimal(dr["Amount"] is System.DBNull ? "0" : dr["Amount"]),
-                    Unpaid = Convert.ToDecimal(dr["Balance"] is System.DBNull ? "0": dr["Balance"])
+                    Amount = Convert.ToDecimal(dr["Amount"] is global::System.DBNull ? "0" : dr["Amount"]),
+                    Unpaid = Convert.ToDecimal(dr["Balance"] is global::System.DBNull ? "0": dr["Balance"])
                 })
                 .ToList();
         }

@@ -437,7 +437,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
                 "INSERT INTO Files (Base64, Name, OwnerUserId) VALUES(@Base64, @Name, @OwnerUserId);SELECT SCOPE_IDENTITY();",
                 new Microsoft.Data.SqlClient.SqlParameter("@Base64", file.Base64),
                 new Microsoft.Data.SqlClient.SqlParameter("@Name", file.Name),
-                new Microsoft.Data.SqlClient.SqlParameter("@OwnerUserId", (object)ownerUserId ?? System.DBNull.Value));
+                new Microsoft.Data.SqlClient.SqlParameter("@OwnerUserId", (object)ownerUserId ?? global::System.DBNull.Value));
         }
 
         /// <summary>Returns file access/ownership info, or null when the file does not exist.</summary>
@@ -453,7 +453,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
                     return null;
                 info = new FileAccessInfo
                 {
-                    OwnerUserId = reader["OwnerUserId"] != System.DBNull.Value ? (int?)reader["OwnerUserId"] : null,
+                    OwnerUserId = reader["OwnerUserId"] != global::System.DBNull.Value ? (int?)reader["OwnerUserId"] : null,
                     IsCatalogImage = (int)reader["IsCatalogImage"] == 1
                 };
             }

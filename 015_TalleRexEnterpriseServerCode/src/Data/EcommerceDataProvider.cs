@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
-using TalleRex.EnterpriseServer.Code.Helpers;
 
 using TalleRex.Providers.DomainLookup;
 using TalleRex.Providers.HostedSolution;
@@ -30,7 +29,6 @@ using Microsoft.Azure.Amqp.Framing;
 using System.Xml.Linq;
 using System.Net.Http.Json;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Models.HyperV;
-using TalleRex.EnterpriseServer.Code.Data.Entity.Models;
 using TalleRex.EnterpriseServer.Base.Azure;
 using NodaTime;
 using ConnectWiseProxy;

@@ -36,6 +36,7 @@ using LyncUserPlan = TalleRex.Providers.HostedSolution.LyncUserPlan;
 using ExchangeMailboxRuleInstance = TalleRex.Providers.HostedSolution.ExchangeMailboxRuleInstance;
 using AzureOffer = TalleRex.Providers.MicrosoftOnlineServices.Office365.AzureOffer;
 using HostingPlanQuotaInfo = TalleRex.EnterpriseServer.Base.Packages.HostingPlanQuotaInfo;
+using FolderType = TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces.FolderType;
 namespace TalleRex.EnterpriseServer.Code.Data
 {
     /// <summary>
@@ -50,6 +51,9 @@ namespace TalleRex.EnterpriseServer.Code.Data
     public interface IDataProvider
     {
         #region Utils
+        /// <summary>The connection string of the enterprise server's database (from the configuration).</summary>
+        string ConnectionString { get; }
+
         void UpdateBotUserAdminRole(int itemId, int accountId, bool isAdmin);
 
 		IDataReader GetSystemSettings(string settingsName);

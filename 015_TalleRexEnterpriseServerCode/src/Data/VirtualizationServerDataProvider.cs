@@ -269,7 +269,7 @@ JOIN UserSettings us  ON us.UserID= pk.UserID AND us.SettingsName = @settingsNam
 
 ")
                 .FillDataTable(ConnectionString).Rows
-                .Cast<System.Data.DataRow>()
+                .Cast<global::System.Data.DataRow>()
                 .ToDictionary(o => (int) o["ServiceID"], o=> (string) o["PropertyValue"]);
         }
 

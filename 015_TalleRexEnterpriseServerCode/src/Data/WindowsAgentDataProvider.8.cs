@@ -11,7 +11,6 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities.SearchOptions;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities.SearchResults;
 using TalleRex.EnterpriseServer.Code.Data.Helpers;
-using TalleRex.EnterpriseServer.Code.Services;
 using TalleRex.EnterpriseServer.Base.Common;
 
 namespace TalleRex.EnterpriseServer.Code.Data

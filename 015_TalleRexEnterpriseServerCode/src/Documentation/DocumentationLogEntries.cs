@@ -1,3 +1,4 @@
+using TalleRex.Base.Extensions;
 using TalleRex.EnterpriseServer.Base.Common.Extensions;
 using TalleRex.EnterpriseServer.Code.ExchangeOnline.EmailTriage;
 using TalleRex.EnterpriseServer.Code.Tasks;

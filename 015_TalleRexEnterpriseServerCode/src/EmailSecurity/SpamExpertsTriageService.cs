@@ -491,7 +491,7 @@ namespace TalleRex.EnterpriseServer.Code.EmailSecurity
                     // The async profile call is run on the thread pool and waited on, so it does
                     // not resume on a captured synchronization context while this thread blocks on
                     // it.
-                    EmailRoutingProfile profile = System.Threading.Tasks.Task.Run(() => _routingProfileService.Value.GetEmailRoutingProfileAsync(orgItemId, domain)).GetAwaiter().GetResult();
+                    EmailRoutingProfile profile = global::System.Threading.Tasks.Task.Run(() => _routingProfileService.Value.GetEmailRoutingProfileAsync(orgItemId, domain)).GetAwaiter().GetResult();
                     if (!profile.SpamExpertsProtected || !profile.GatewayRoute)
                     {
                         refusal = "The routing profile says SpamExperts is not the filtering layer for '" + domain + "' (no gateway route). Use the Tenant Allow/Block List instead.";

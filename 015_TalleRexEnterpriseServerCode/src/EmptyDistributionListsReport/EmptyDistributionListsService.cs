@@ -685,7 +685,7 @@ public class EmptyDistributionListsService : IEmptyDistributionListsService
 
             var templateHashtable = statementModel.GetTemplateHashtable(_userController.Value, _organizationController.Value);
 
-            var reportAttachments = new List<System.Net.Mail.Attachment>();
+            var reportAttachments = new List<global::System.Net.Mail.Attachment>();
             _mailHelper.Value.AddExcelAttachment(reportAttachments, ReportName, report);
 
             _mailHelper.Value.SendMessageWithAttachedReport(
@@ -768,7 +768,7 @@ public class EmptyDistributionListsService : IEmptyDistributionListsService
                             (r.ExchangeOnlineEmptyDistributionLists?.Count ?? 0)
                     }.GetTemplateHashtable(_userController.Value, _organizationController.Value);
 
-                    var reportAttachments = new List<System.Net.Mail.Attachment>();
+                    var reportAttachments = new List<global::System.Net.Mail.Attachment>();
                     _mailHelper.Value.AddExcelAttachment(reportAttachments, ReportName, report);
 
                     // send letter
@@ -876,7 +876,7 @@ public class EmptyDistributionListsService : IEmptyDistributionListsService
                                     (reportDataForGroupManager.ExchangeOnlineEmptyDistributionLists?.Count ?? 0)
                             }.GetTemplateHashtable(_userController.Value, _organizationController.Value);
 
-                            var reportAttachments = new List<System.Net.Mail.Attachment>();
+                            var reportAttachments = new List<global::System.Net.Mail.Attachment>();
                             _mailHelper.Value.AddExcelAttachment(reportAttachments, ReportName, report);
 
                             // send letter

@@ -11,7 +11,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
         /// Counts recommendations whose Status text equals the enum name Active, ignoring case; a
         /// status spelled any other way is not counted as unresolved.
         /// </summary>
-        public int UnresolvedRecommendationsCount => Recommendations?.Count(x => string.Equals(x.Status, WindowsDefenderRecommendationStatusEnum.Active.ToString(), System.StringComparison.InvariantCultureIgnoreCase)) ?? 0;
+        public int UnresolvedRecommendationsCount => Recommendations?.Count(x => string.Equals(x.Status, WindowsDefenderRecommendationStatusEnum.Active.ToString(), global::System.StringComparison.InvariantCultureIgnoreCase)) ?? 0;
         /// <summary>
         /// The three severity counts may not add up to Recommendations.Count when a recommendation
         /// has some other severity value. Example: High 2, Medium 3, Low 1 and one other gives 6 of

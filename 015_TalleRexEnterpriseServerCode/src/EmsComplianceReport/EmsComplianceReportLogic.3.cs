@@ -245,7 +245,7 @@ public partial class EmsComplianceReportLogic : IEmsComplianceReportLogic
 
             // Ids are formatted with the invariant culture and compared case-insensitively so that
             // the configured text matches regardless of the server's locale.
-            if (emsMfaMethods.Any(methodType => !emsSettingsEnforceStrongAuthTypes.Contains(methodType.Id.ToString(System.Globalization.CultureInfo.InvariantCulture)
+            if (emsMfaMethods.Any(methodType => !emsSettingsEnforceStrongAuthTypes.Contains(methodType.Id.ToString(global::System.Globalization.CultureInfo.InvariantCulture)
                     , StringComparer.InvariantCultureIgnoreCase)))
             {
                 return true;

@@ -383,8 +383,8 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                     {
                         // The invariant culture with "F2" always writes a dot and two decimals.
                         // For example, 12.5 becomes "12.50", whatever the server culture is.
-                        excelDataItem.MicrosoftDefenderSecureScoreAverage = mdssData.ScoreAverage.ToString("F2", System.Globalization.CultureInfo.InvariantCulture);
-                        excelDataItem.MicrosoftDefenderIdentitySecureScoreAverage = mdssData.IdentityScoreAverage.ToString("F2", System.Globalization.CultureInfo.InvariantCulture);
+                        excelDataItem.MicrosoftDefenderSecureScoreAverage = mdssData.ScoreAverage.ToString("F2", global::System.Globalization.CultureInfo.InvariantCulture);
+                        excelDataItem.MicrosoftDefenderIdentitySecureScoreAverage = mdssData.IdentityScoreAverage.ToString("F2", global::System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     var mduiData = reportItem.IncidentsReportData?.UnresolvedIncidentsData;

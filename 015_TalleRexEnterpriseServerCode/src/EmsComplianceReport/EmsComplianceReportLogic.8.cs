@@ -100,7 +100,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                 .ThenByDescending(c => c.DetectionTimeDateTime)
                 .ToList();
 
-            var g = _exchangeServerController.Value.GetSimpleGraphics(System.Drawing.GraphicsUnit.Pixel);
+            var g = _exchangeServerController.Value.GetSimpleGraphics(global::System.Drawing.GraphicsUnit.Pixel);
             var font = _exchangeServerController.Value.GetSimpleFont();
 
             // row index on the same sheet- increment for each new row
@@ -213,7 +213,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                 .ThenByDescending(c => c.CreatedDateTime)
                 .ToList();
 
-            var g = _exchangeServerController.Value.GetSimpleGraphics(System.Drawing.GraphicsUnit.Pixel);
+            var g = _exchangeServerController.Value.GetSimpleGraphics(global::System.Drawing.GraphicsUnit.Pixel);
             var font = _exchangeServerController.Value.GetSimpleFont();
 
             // row index on the same sheet- increment for each new row

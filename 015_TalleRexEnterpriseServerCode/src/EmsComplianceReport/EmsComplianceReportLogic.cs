@@ -22,7 +22,6 @@ using TalleRex.EnterpriseServer.Data;
 using TalleRex.EnterpriseServer.Extensions;
 using Microsoft.EntityFrameworkCore;
 using Exceptions = TalleRex.EnterpriseServer.Code.HostedSolution.Exceptions;
-using TalleRex.EnterpriseServer.Code.Helpers;
 
 namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
 {

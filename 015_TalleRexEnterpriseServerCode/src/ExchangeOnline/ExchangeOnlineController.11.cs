@@ -442,7 +442,7 @@ public partial class ExchangeOnlineController : IExchangeOnlineController
 			{
 				// A missing account is thrown rather than returned, so it is counted as failed
 				// through the same path as every other error.
-				throw new System.Management.Automation.ItemNotFoundException($"Account {accountId} was not found");
+				throw new global::System.Management.Automation.ItemNotFoundException($"Account {accountId} was not found");
 			}
 
 			// The UPN is used when there is no primary address. That name is also the identity

@@ -9,7 +9,6 @@ using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.Packages;
-using TalleRex.EnterpriseServer.Code.Services;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.ExchangeOnlineServices.EmailTriage;

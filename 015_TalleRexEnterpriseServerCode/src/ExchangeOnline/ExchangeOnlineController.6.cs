@@ -13,18 +13,15 @@ using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Common.Extensions;
 using TalleRex.EnterpriseServer.Code.Data;
-using TalleRex.EnterpriseServer.Code.DataProviders;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
-using TalleRex.EnterpriseServer.Code.Providers;
 using TalleRex.EnterpriseServer.Code.SharePoint;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.ExchangeOnlineServices.Journaling;
 using TalleRex.EnterpriseServer.Base.Tasks;
 using TalleRex.EnterpriseServer.Base.ObjectAuditLog;
 using TalleRex.Providers.Base.HostedSolution;
-using TalleRex.Providers.Base.SharePoint;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using Address = TalleRex.Providers.Base.Common.Address;
 

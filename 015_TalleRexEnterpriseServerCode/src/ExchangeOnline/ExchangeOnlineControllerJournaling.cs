@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Common.Extensions;
-using TalleRex.EnterpriseServer.Code.DataProviders;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.Providers.Base;
 using TalleRex.Providers.Base.Common;

@@ -456,9 +456,9 @@ public interface IExchangeOnlineController
     /// </summary>
     int SetEmailSecurity(int itemId, string identity, bool security, bool restoreDailyJournalEmailState = false);
     bool IsEmailSecurityEnabled(int itemId, string identity);
-    void SetDailyJournalEmailForMultipleUsers(int itemId, List<string> identities, bool enabled, EmailSecurity.EmailSecurityRecipientProtectionReportFrequencyEnum frequency);
-    void SetDailyJournalEmailForMultipleUsersBackgroundTask(int itemId, List<string> identities, bool enabled, EmailSecurity.EmailSecurityRecipientProtectionReportFrequencyEnum frequency);
-    int EnableDailyJournalEmail(int itemId, string identity, EmailSecurity.EmailSecurityRecipientProtectionReportFrequencyEnum frequency);
+    void SetDailyJournalEmailForMultipleUsers(int itemId, List<string> identities, bool enabled, Providers.Base.EmailSecurity.EmailSecurityRecipientProtectionReportFrequencyEnum frequency);
+    void SetDailyJournalEmailForMultipleUsersBackgroundTask(int itemId, List<string> identities, bool enabled, Providers.Base.EmailSecurity.EmailSecurityRecipientProtectionReportFrequencyEnum frequency);
+    int EnableDailyJournalEmail(int itemId, string identity, Providers.Base.EmailSecurity.EmailSecurityRecipientProtectionReportFrequencyEnum frequency);
     /// <summary>
     /// Queue and Run share the same parameters. createdBy is a required int, so every call must
     /// name who made the request.

@@ -74,7 +74,7 @@ public static class MailboxArchiveLicensing
         // A license whose name suggests Exchange but that carries no resource groups
         // cannot be read, so the result is unknown.
         if (licenses.Any(l => l.ResourceGroups is not { Count: > 0 }
-            && (l.Name ?? string.Empty).Contains("EXCHANGE", System.StringComparison.OrdinalIgnoreCase)))
+            && (l.Name ?? string.Empty).Contains("EXCHANGE", global::System.StringComparison.OrdinalIgnoreCase)))
         {
             // This check runs after the Exchange check, so a readable Exchange license does not
             // rescue a list that also holds an unreadable one named like Exchange.
@@ -87,7 +87,7 @@ public static class MailboxArchiveLicensing
             .Where(l => HasGroup(l, O365ResourceGroups.EXCHANGE))
             .Select(l => l.Name?.Trim())
             .Where(n => !string.IsNullOrEmpty(n))
-            .Distinct(System.StringComparer.OrdinalIgnoreCase));
+            .Distinct(global::System.StringComparer.OrdinalIgnoreCase));
 
         // Either flag is false only when the Exchange licenses were readable and none carries the
         // group; any one license with the group makes it true.
@@ -152,5 +152,5 @@ public static class MailboxArchiveLicensing
     /// matches that name exactly, ignoring case.
     /// </summary>
     private static bool HasGroup(O365UserLicense license, O365ResourceGroups group) =>
-        license.ResourceGroups.Any(g => string.Equals(g.Name, group.ToString(), System.StringComparison.OrdinalIgnoreCase));
+        license.ResourceGroups.Any(g => string.Equals(g.Name, group.ToString(), global::System.StringComparison.OrdinalIgnoreCase));
 }

@@ -21,6 +21,7 @@ using TalleRex.Providers.Base.HostedSolution.Journaling;
 using TalleRex.Providers.Base.ResultObjects;
 using Font = System.Drawing.Font;
 using O365 = TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
+using ExchangeMailboxRuleInstance = TalleRex.Providers.HostedSolution.ExchangeMailboxRuleInstance;
 
 namespace TalleRex.EnterpriseServer.Code.ExchangeServer;
 

@@ -634,7 +634,7 @@ namespace TalleRex.EnterpriseServer.Code.Google
 					NumberOfUsersFailedToSync = reportData != null ? reportData.Sum(x => x.NumberOfUsersFailedToSync) : 0
 				}.GetTemplateHashtable(_userController.Value, _organizationController.Value);
 
-				var attachments = new List<System.Net.Mail.Attachment>();
+				var attachments = new List<global::System.Net.Mail.Attachment>();
 
 				_mailHelper.Value.AddExcelAttachment(
 					attachments,
@@ -697,7 +697,7 @@ namespace TalleRex.EnterpriseServer.Code.Google
 							NumberOfUsersFailedToSync = item.NumberOfUsersFailedToSync
 						}.GetTemplateHashtable(_userController.Value, _organizationController.Value);
 
-						var attachments = new List<System.Net.Mail.Attachment>();
+						var attachments = new List<global::System.Net.Mail.Attachment>();
 
 						_mailHelper.Value.AddExcelAttachment(
 							attachments,

@@ -62,7 +62,7 @@ public class GoogleApiClientDomainSharedContacts : GoogleApiClientBase
         try
         {
             // Returns the Id assigned by the server to the new entry.
-            return new ContactsRequest(GetRequestSettings()).Insert(new System.Uri(ContactsQuery.CreateContactsUri(directory)), contact).Id;
+            return new ContactsRequest(GetRequestSettings()).Insert(new global::System.Uri(ContactsQuery.CreateContactsUri(directory)), contact).Id;
         }
         catch (GDataRequestException ex)
         {

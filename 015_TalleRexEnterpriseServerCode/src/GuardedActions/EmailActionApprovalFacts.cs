@@ -69,7 +69,7 @@ namespace TalleRex.EnterpriseServer.Code.GuardedActions
 
                 // A null recipient list counts as empty, and blank entries are dropped before
                 // counting, so RecipientCount matches the list shown.
-                var recipients = (quarantineMessage.RecipientAddress ?? new System.Collections.Generic.List<String>()).Where(r => !String.IsNullOrWhiteSpace(r)).ToList();
+                var recipients = (quarantineMessage.RecipientAddress ?? new global::System.Collections.Generic.List<String>()).Where(r => !String.IsNullOrWhiteSpace(r)).ToList();
 
                 return new ApprovalLookup(ApprovalLookupOutcome.Found,
                     new ApprovalMessageFacts(quarantineMessage.SenderAddress, quarantineMessage.Subject,
@@ -112,7 +112,7 @@ namespace TalleRex.EnterpriseServer.Code.GuardedActions
 
                 // Recipients are only counted: null or blank addresses are dropped, and the list
                 // itself is not passed on, so FactsLine prints a count rather than names.
-                var recipients = (analyzed.Recipients ?? new System.Collections.Generic.List<AnalyzedEmailRecipientInfo>())
+                var recipients = (analyzed.Recipients ?? new global::System.Collections.Generic.List<AnalyzedEmailRecipientInfo>())
                     .Select(r => r.Recipient).Where(r => !String.IsNullOrWhiteSpace(r)).Select(r => r).ToList();
 
                 return new ApprovalLookup(ApprovalLookupOutcome.Found,

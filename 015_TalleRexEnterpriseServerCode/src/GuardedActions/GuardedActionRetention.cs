@@ -201,7 +201,7 @@ namespace TalleRex.EnterpriseServer.Code.GuardedActions
 
 					// Counts are grouped after SaveChanges, so ExecutionsRemoved holds only
 					// deleted rows, keyed by status.
-					foreach (System.Linq.IGrouping<GuardedActionExecutionStatus, (int Id, byte Status)> byStatus in rows.GroupBy(r => (GuardedActionExecutionStatus)r.Status))
+					foreach (global::System.Linq.IGrouping<GuardedActionExecutionStatus, (int Id, byte Status)> byStatus in rows.GroupBy(r => (GuardedActionExecutionStatus)r.Status))
 					{
 						result.ExecutionsRemoved[byStatus.Key] = result.ExecutionsRemoved.GetValueOrDefault(byStatus.Key) + byStatus.Count();
 					}

@@ -47,7 +47,7 @@ using OrganizationO365TenantInfo = TalleRex.Providers.Base.HostedSolution.Organi
 using OrganizationDomainName = TalleRex.Providers.Base.HostedSolution.OrganizationDomainName;
 using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser;
 using OrganizationUsersPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUsersPaged;
-using OrganizationUserWhenChanged = TalleRex.Providers.Base.HostedSolution.OrganizationUserWhenChanged;
+using OrganizationUserWhenChanged = TalleRex.Providers.HostedSolution.OrganizationUserWhenChanged;
 using OrganizationUserProjectionsPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserProjectionsPaged;
 using OrganizationUserIncludesPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserIncludesPaged;
 using OrganizationUserSummariesPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserSummariesPaged;
@@ -64,7 +64,9 @@ using ExchangeAccountsPasswordChangeRequest = TalleRex.Providers.Base.HostedSolu
 using StorageSpaceFileItem = TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFileItem;
 using OrganizationDeletedUser = TalleRex.Providers.Base.HostedSolution.OrganizationDeletedUser;
 using OrganizationDeletedUsersPaged = TalleRex.Providers.Base.HostedSolution.OrganizationDeletedUsersPaged;
-using PasswordPolicyResult = TalleRex.Providers.Base.ResultObjects.PasswordPolicyResult;
+using PasswordPolicyResult = TalleRex.Providers.ResultObjects.PasswordPolicyResult;
+using DirectoryEntryForImportFilter = TalleRex.Providers.HostedSolution.DirectoryEntryForImportFilter;
+using SyncGroupWithO365Result = TalleRex.Providers.Base.MicrosoftOnlineServices.SyncGroupWithO365Result;
 using PasswordResetState = TalleRex.EnterpriseServer.Base.Users.PasswordResetState;
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution

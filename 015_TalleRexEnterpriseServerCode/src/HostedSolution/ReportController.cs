@@ -26,7 +26,6 @@ using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.SensitivityLabels;
-using TalleRex.Providers.Base.SharePoint;
 using Newtonsoft.Json;
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution

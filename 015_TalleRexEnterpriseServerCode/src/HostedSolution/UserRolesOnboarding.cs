@@ -192,7 +192,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution
                 return aggregateException.InnerExceptions.Any(IsTransientFailure);
             }
 
-            if (exception is TimeoutException || exception is System.Net.Http.HttpRequestException || exception is System.IO.IOException || exception is System.Net.Sockets.SocketException)
+            if (exception is TimeoutException || exception is global::System.Net.Http.HttpRequestException || exception is global::System.IO.IOException || exception is global::System.Net.Sockets.SocketException)
             {
                 return true;
             }

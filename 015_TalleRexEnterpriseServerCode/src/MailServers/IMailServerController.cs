@@ -1,5 +1,4 @@
 using TalleRex.Core.Server.Client;
-using TalleRex.EnterpriseServer.Base.Exceptions;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.Providers.Base.HostedSolution;

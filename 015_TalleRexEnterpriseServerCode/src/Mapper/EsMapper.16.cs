@@ -179,8 +179,8 @@ public static partial class EsMapper
     private static void Assign<T>(bool inPlace, T current, Action<T> set, T value)
     {
         // Try to assign value to existing object.
-        if (inPlace && current is System.Collections.ICollection && current is not Array &&
-            value is System.Collections.IEnumerable values and not string)
+        if (inPlace && current is global::System.Collections.ICollection && current is not Array &&
+            value is global::System.Collections.IEnumerable values and not string)
         {
             // The element type is not known at compile time, so Clear and Add are bound at run
             // time. A collection with no public Add that takes the item type, or a read-only one,

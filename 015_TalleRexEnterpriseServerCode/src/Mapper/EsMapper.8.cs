@@ -1,7 +1,5 @@
-using TalleRex.EnterpriseServer.Base.AccessControl;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Providers;
 using Riok.Mapperly.Abstractions;
 using System.Data;
 using App = TalleRex.EnterpriseServer.Base.HostedSolution.App;

@@ -142,7 +142,7 @@ public partial class AzureApplicationsController : IAzureApplicationsController
     {
         if (string.IsNullOrEmpty(json)) return string.Empty;
         // A JSON "null" yields an empty result, while malformed JSON throws from the deserializer.
-        var items = System.Text.Json.JsonSerializer.Deserialize<string[]>(json) ?? Array.Empty<string>();
+        var items = global::System.Text.Json.JsonSerializer.Deserialize<string[]>(json) ?? Array.Empty<string>();
         return string.Join(", ", items);
     }
 

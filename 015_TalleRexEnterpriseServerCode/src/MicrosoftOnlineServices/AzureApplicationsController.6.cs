@@ -228,7 +228,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     : ExcelReportGenerator.Red + "Never");
                 // Formatting with the invariant culture keeps the day count free of
                 // culture-specific digits and group separators.
-                daysColumn.Values.Add(r.DaysSinceLastSignIn.HasValue ? r.DaysSinceLastSignIn.Value.ToString(System.Globalization.CultureInfo.InvariantCulture) : string.Empty);
+                daysColumn.Values.Add(r.DaysSinceLastSignIn.HasValue ? r.DaysSinceLastSignIn.Value.ToString(global::System.Globalization.CultureInfo.InvariantCulture) : string.Empty);
                 overallColumn.Values.Add(FormatSignInStamp(r.LastSignInOverallDateUtc));
                 delegatedColumn.Values.Add(FormatSignInStamp(r.LastSignInDelegatedDateUtc));
                 appAuthColumn.Values.Add(FormatSignInStamp(r.LastSignInAppAuthDateUtc));

@@ -161,7 +161,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
                     // The "D" format gives the hyphenated GUID form without braces. A missing
                     // TenantId passes null on to the proxy.
-                    string tenantId = settings.TenantId?.ToString("D", System.Globalization.CultureInfo.InvariantCulture);
+                    string tenantId = settings.TenantId?.ToString("D", global::System.Globalization.CultureInfo.InvariantCulture);
 
                     // The whitelist matches display names only, ignoring case. A null whitelist
                     // would throw here.
@@ -228,7 +228,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 if (organizationItemId > 0 && org.Id != organizationItemId)
                     return;
 
-                string tenantId = settings.TenantId?.ToString("D", System.Globalization.CultureInfo.InvariantCulture);
+                string tenantId = settings.TenantId?.ToString("D", global::System.Globalization.CultureInfo.InvariantCulture);
                 CollectOrgCatalog(org.Id, org.Name, tenantId, settings.CustomerDeniesGdap, mos);
             });
         }

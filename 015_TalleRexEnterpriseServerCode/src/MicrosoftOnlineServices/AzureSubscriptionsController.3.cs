@@ -26,7 +26,6 @@ using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBilling;
-using TalleRex.Providers.Base.SharePoint;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {

@@ -129,7 +129,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 // The "D" format gives the hyphenated 36-character form, for example
                 // 00000000-0000-0000-0000-000000000000. The invariant culture keeps it the same on
                 // every server.
-                var tenantId = settings.TenantId.Value.ToString("D", System.Globalization.CultureInfo.InvariantCulture);
+                var tenantId = settings.TenantId.Value.ToString("D", global::System.Globalization.CultureInfo.InvariantCulture);
                 // A null answer is treated as an empty list, so it ends in the false return below.
                 var allPcSubscriptions = mos.GetAzurePlanSubscriptionsFullInfo(tenantId, settings.OrganizationAzureSettings.AzurePlanId) ?? [];
 

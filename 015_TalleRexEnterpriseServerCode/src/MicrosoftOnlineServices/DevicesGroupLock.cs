@@ -38,7 +38,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             _taskManager = taskManager;
         }
 
-        public async Task<T> ExecuteAsync<T>(int orgItemId, int templateId, System.Func<Task<T>> action)
+        public async Task<T> ExecuteAsync<T>(int orgItemId, int templateId, global::System.Func<Task<T>> action)
         {
             string lockKey = BuildLockKey(orgItemId, templateId);
             ImmutableHashSet<string> heldOnEntry = HeldLockKeys.Value ?? ImmutableHashSet<string>.Empty;
@@ -91,7 +91,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             }
         }
 
-        public Task ExecuteAsync(int orgItemId, int templateId, System.Func<Task> action)
+        public Task ExecuteAsync(int orgItemId, int templateId, global::System.Func<Task> action)
         {
             return ExecuteAsync<object>(orgItemId, templateId, async () =>
             {
@@ -120,7 +120,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 await connection.OpenAsync();
                 return connection;
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 if (connection != null)
                 {
@@ -170,7 +170,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     $"Could not take the devices group lock '{lockKey}' (sp_getapplock returned {result}). Continuing without it: the devices group is still resolved and created as before, but two overlapping passes could each create a group with the same name.");
                 return false;
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 _taskManager.WriteWarning(
                     e,
@@ -191,7 +191,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
                 await command.ExecuteNonQueryAsync();
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 _taskManager.WriteWarning(
                     e,

@@ -7,16 +7,12 @@ using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.AzureInformationPro
 using TalleRex.EnterpriseServer.Base.RDS;
 using TalleRex.EnterpriseServer.Base.ResourcesChart;
 using TalleRex.EnterpriseServer.Base.Scheduling;
-using TalleRex.EnterpriseServer.Base.SharePoint;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
-using TalleRex.EnterpriseServer.Code.DataProviders;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
-using TalleRex.EnterpriseServer.Code.Providers;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.Providers.Base;
-using TalleRex.Providers.Base.AzureProvider;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
@@ -26,8 +22,6 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzurePlanSubscriptions;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter;
-using TalleRex.Providers.Base.SharePoint;
-using TalleRex.Providers.Virtualization;
 using System.Collections.Generic;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices

@@ -16,10 +16,8 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzurePlanSubscriptions;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM;
 using TalleRex.Providers.Base.ResultObjects;
-using TalleRex.Providers.Virtualization;
 using TalleRex.EnterpriseServer.Base.Azure;
 using System.Threading.Tasks;
-using TalleRex.EnterpriseServer.Code.Providers;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 

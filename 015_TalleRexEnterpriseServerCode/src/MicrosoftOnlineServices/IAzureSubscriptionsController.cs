@@ -22,16 +22,13 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBilling;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter;
 using TalleRex.Providers.Base.ResultObjects;
-using TalleRex.Providers.Virtualization;
 using TalleRex.EnterpriseServer.Base.Azure;
-using TalleRex.EnterpriseServer.Code.Providers;
-using TalleRex.EnterpriseServer.Code.DataProviders;
 using System.IO;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor;
 using System.Threading.Tasks;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzurePlanSubscriptions;
-using TalleRex.Providers.Base.AzureProvider;
 using TalleRex.Core.Server.Client;
+using Rate = TalleRex.Providers.MicrosoftOnlineServices.AzureBilling.Rate;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {

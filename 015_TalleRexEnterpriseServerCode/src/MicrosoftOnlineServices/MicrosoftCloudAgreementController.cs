@@ -25,7 +25,6 @@ using TalleRex.EnterpriseServer.Code.Common.OfflineDocuments.Templates;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Helpers;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Mapper;
 using TalleRex.EnterpriseServer.Code.MailTemplate.Extensions;
@@ -74,7 +73,7 @@ public class MicrosoftCloudAgreementController : IMicrosoftCloudAgreementControl
         Defer<IMicrosoftOnlineServiceUtils> microsoftOnlineServicesUtils,
         IClock clock,
         Defer<PublicLinks.IPublicLinksController> publicLinksController,
-        Defer<System.ISystemController> systemController)
+        Defer<global::System.ISystemController> systemController)
     {
         this._mailHelper = mailHelper;
         this._hostingEnvironment = hostingEnvironment;

@@ -391,7 +391,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         // The original quantity is passed both as the quantity and as the value to
                         // remember, so the same amount can be restored on resume.
                         _subscriptionQuantityService.SetQuantity(mos, o365Settings, itemId, subscription.OfferId,
-                            subscription.Id.ToString("D", System.Globalization.CultureInfo.InvariantCulture),
+                            subscription.Id.ToString("D", global::System.Globalization.CultureInfo.InvariantCulture),
                             subscription.QuantityOrigin, SubscriptionStateAction.Suspend,
                             subscription.QuantityOrigin);
                     }
@@ -447,7 +447,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         {
                             // unsuspend the subscription with its full original quantity
                             _subscriptionQuantityService.SetQuantity(mos, o365Settings, itemId, subscription.OfferId,
-                                subscription.Id.ToString("D", System.Globalization.CultureInfo.InvariantCulture),
+                                subscription.Id.ToString("D", global::System.Globalization.CultureInfo.InvariantCulture),
                                 subscription.QuantityOrigin, SubscriptionStateAction.Unsuspend,
                                 subscription.QuantityOrigin);
                         }

@@ -619,7 +619,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
                         if (dependencies != null)
                         {
-                            var sb = new System.Text.StringBuilder();
+                            var sb = new global::System.Text.StringBuilder();
                             sb.AppendLine($"Found {dependencies.Count} dependencies for domain {domain.DomainName}:");
                             sb.AppendLine();
 

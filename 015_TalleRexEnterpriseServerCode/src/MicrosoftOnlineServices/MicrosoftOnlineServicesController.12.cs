@@ -326,7 +326,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     // The status is re-read one second after the record is written. A DNS change
                     // that has not yet propagated makes the check below fail and adds an error,
                     // even though the record stays in the zone.
-                    System.Threading.Thread.Sleep(1000);
+                    global::System.Threading.Thread.Sleep(1000);
 
                     // check
                     O365DomainInfo domainInfo = mosProxy.GetO365Domain(settings, domain.DomainName);

@@ -10,7 +10,6 @@ using TalleRex.EnterpriseServer.Base.Azure;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.MailTemplate.Models;
-using TalleRex.EnterpriseServer.Base.OCS;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
@@ -291,7 +290,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
                         // A Conflict status is reported with its own code so callers can tell it
                         // from other failures.
-                        if (apiResult.ErrorStatusCode == System.Net.HttpStatusCode.Conflict)
+                        if (apiResult.ErrorStatusCode == global::System.Net.HttpStatusCode.Conflict)
                         {
                             return -5105;
                         }

@@ -494,7 +494,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         {
             // Blocks the calling thread for a fixed 3 seconds and then returns an empty user. Both
             // arguments are ignored.
-            System.Threading.Thread.Sleep(3000);
+            global::System.Threading.Thread.Sleep(3000);
             return new OrganizationUser();
         }
 

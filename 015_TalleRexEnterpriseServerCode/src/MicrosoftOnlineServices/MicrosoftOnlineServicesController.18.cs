@@ -355,7 +355,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     if (RepeatCondition(attemptNumber, 3))
                     {
                         // Enter a 5-seconds idle to avoid causing any throttling to graph api due to multiple requests at the same time.
-                        System.Threading.Thread.Sleep(EntraAccessGroupAddDelayMs);
+                        global::System.Threading.Thread.Sleep(EntraAccessGroupAddDelayMs);
                         continue;
                     }
                     exitRepeat = true;

@@ -284,7 +284,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
     // Every subscription is queried on each lookup, so the remote work grows with the number of
     // subscriptions. Item2 of each tuple records which subscription the workspace came from.
     var subscriptions = GetAzureSubscriptions(orgItemId);
-    var result = new System.Collections.Generic.List<Tuple<AzureOMSWorkspace, string>>();
+    var result = new global::System.Collections.Generic.List<Tuple<AzureOMSWorkspace, string>>();
 
     // subscription id -> (AzureOMSWorkspace)
     foreach (var subscriptionId in subscriptions.Select(s => s.SubscriptionId))

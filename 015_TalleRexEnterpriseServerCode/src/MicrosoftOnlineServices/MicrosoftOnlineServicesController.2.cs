@@ -40,7 +40,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 				// A missing tenant id returns an empty array instead of throwing, so callers
 				// always receive an array.
 				_taskManager.Write($"TenantId is null for item id: {itemId}. Cannot retrieve audit logs.");
-				return System.Array.Empty<AuditLogRecord>();
+				return global::System.Array.Empty<AuditLogRecord>();
 			}
 
 			// Format "D" yields the 36-character hyphenated GUID without braces, and this same
@@ -59,7 +59,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 					? DateTime.Now.AddDays(inputData.GetDataStartWithinLastXDays * -1).GetDayStart() // e.g. now - 7 days, etc
 					: DateTime.Now.AddDays(-1).GetDayStart(),						 // e.g. midnight yesterday
 				FilterEndDateTime = DateTime.Now.GetDayEnd(),												 // e.g. right now
-				OperationFilters = inputData.FilterByOperations?.ToArray() ?? System.Array.Empty<string>(),  // e.g. 'SearchCreated'
+				OperationFilters = inputData.FilterByOperations?.ToArray() ?? global::System.Array.Empty<string>(),  // e.g. 'SearchCreated'
 				FreeText = inputData.FreeText,
 				UserPrincipalNameFilters = inputData.FilterByUserPrincipalNames
 			};
@@ -141,14 +141,14 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 						// ServiceUnavailable 503, or TooManyRequests 429) - log warning and return empty
 						// This is expected intermittent behavior with Azure/Graph API - not an actual error
 						_taskManager.WriteWarning($"Graph API connectivity issue (BadGateway/GatewayTimeout/ServiceUnavailable/TooManyRequests) for item ID: {itemId}. Unable to retrieve audit logs at this time.");
-						return System.Array.Empty<AuditLogRecord>();
+						return global::System.Array.Empty<AuditLogRecord>();
 					}
 
 					// A create call that returned null ends the whole method with no records. It
 					// does not start another outer attempt.
 					if (query == null)
 					{
-						return System.Array.Empty<AuditLogRecord>();
+						return global::System.Array.Empty<AuditLogRecord>();
 					}
 
 					// Abandon a query that has not completed after AuditLogQueryProcessingTimeoutInMinutes and create a new one
@@ -164,7 +164,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 						// Now sleep while the query is processing
 						if (getQueryAttempt > 1)
 						{
-							System.Threading.Tasks.Task.Delay(15000).Wait();
+							global::System.Threading.Tasks.Task.Delay(15000).Wait();
 						}
 
 						// Check elapsed time — if exceeded, abandon this query and start a fresh one
@@ -182,7 +182,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 								mos.DeleteAuditLogQuery(tenantId, query.Id);
 								_taskManager.Write($"Cancelled audit log query '{query.Id}' on Azure for item id: {itemId}.");
 							}
-							catch (System.Exception cancelEx)
+							catch (global::System.Exception cancelEx)
 							{
 								_taskManager.WriteWarning($"Failed to cancel audit log query '{query.Id}' on Azure for item id: {itemId}. {cancelEx.Message}");
 							}
@@ -205,7 +205,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 								if (failedGetQueryAttempts > maxGetQueryAttempts)
 								{
 									_taskManager.WriteWarning($"Attempt {getQueryAttempt:N0} - GetAuditLogQuery. No query returned for '{query.Id}', item id: {itemId}, after {maxGetQueryAttempts} attempts. Unable to retrieve audit logs.");
-									return System.Array.Empty<AuditLogRecord>();
+									return global::System.Array.Empty<AuditLogRecord>();
 								}
 								else
 								{
@@ -244,10 +244,10 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 									? $"Query '{query.Id}' not found for item id: {itemId}. Query has expired - unable to retrieve audit logs."
 									: $"Graph API connectivity issue (BadGateway/GatewayTimeout/ServiceUnavailable/TooManyRequests) for item ID: {itemId}. Unable to retrieve audit logs after {maxGetQueryAttempts} attempts.";
 								_taskManager.WriteWarning($"Attempt {getQueryAttempt:N0} - GetAuditLogQuery. {finalMessage}");
-								return System.Array.Empty<AuditLogRecord>();
+								return global::System.Array.Empty<AuditLogRecord>();
 							}
 						}
-						catch (System.Exception ex)
+						catch (global::System.Exception ex)
 						{
 							_taskManager.WriteWarning($"Attempt {getQueryAttempt:N0} - GetAuditLogQuery. Error on retrieving query '{query.Id}' for item id: {itemId}. Details: {Newtonsoft.Json.JsonConvert.SerializeObject(ex)}");
 							failedGetQueryAttempts++;
@@ -275,7 +275,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 				if (timeout)
 				{
 					_taskManager.WriteError($"Audit log query did not complete after {wantedMaxRetryAttempts} attempts of {auditLogQueryProcessingTimeoutInMinutes} minutes each for item id: {itemId}. Azure appears to be stuck processing the query.");
-					return System.Array.Empty<AuditLogRecord>();
+					return global::System.Array.Empty<AuditLogRecord>();
 				}
 
 				// At this point query is non-null, because every path that leaves query null
@@ -283,7 +283,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 				if (!query.Status.EqualsCI("succeeded"))
 				{
 					_taskManager.WriteWarning($"Query status is not succeeded: '{query.Status}'. Cannot retrieve audit logs.");
-					return System.Array.Empty<AuditLogRecord>();
+					return global::System.Array.Empty<AuditLogRecord>();
 				}
 				else
 				{
@@ -326,10 +326,10 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 							else
 							{
 								_taskManager.WriteWarning($"Attempt {recordAttempt} - GetAuditLogRecords. {errorReason}. Unable to retrieve audit logs.");
-								return System.Array.Empty<AuditLogRecord>();
+								return global::System.Array.Empty<AuditLogRecord>();
 							}
 						}
-						catch (System.Exception ex)
+						catch (global::System.Exception ex)
 						{
 							_taskManager.WriteWarning($"Attempt {recordAttempt} - GetAuditLogRecords. Error retrieving records from query '{query.Id}' for item id: {itemId}. {ex.Message}. ");
 							// Errors without a transient marker are also retried, but after the
@@ -347,7 +347,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 					if (records == null || records.Count == 0)
 					{
 						_taskManager.WriteWarning($"No audit log records found for item id: {itemId}.");
-						return System.Array.Empty<AuditLogRecord>();
+						return global::System.Array.Empty<AuditLogRecord>();
 					}
 					else
 					{
@@ -392,7 +392,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			{
 				// Callers can rely on Items being non-null. The other page fields keep their
 				// default values when the call returned nothing.
-				page = new AzureResourcesPage { Items = System.Array.Empty<AzureResource>() };
+				page = new AzureResourcesPage { Items = global::System.Array.Empty<AzureResource>() };
 			}
 			return page;
 		}
@@ -407,7 +407,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			// Check if tenant has Azure plan (subscription)
 			if (settings.OrganizationAzureSettings?.AzurePlanId == null)
 			{
-				return System.Array.Empty<AzureResource>();
+				return global::System.Array.Empty<AzureResource>();
 			}
 
 			// Get storage accounts from Resource Manager
@@ -431,12 +431,12 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			// Check if tenant has Azure plan (subscription)
 			if (settings.OrganizationAzureSettings?.AzurePlanId == null)
 			{
-				return System.Array.Empty<AzureStorageAccountsItem>();
+				return global::System.Array.Empty<AzureStorageAccountsItem>();
 			}
 
 			// Fetch storage account inventory from Azure RM API
 			var storageAccounts = mos.GetStorageAccounts(settings);
-			return storageAccounts ?? System.Array.Empty<AzureStorageAccountsItem>();
+			return storageAccounts ?? global::System.Array.Empty<AzureStorageAccountsItem>();
 		}
 
 		/// <summary>
@@ -449,12 +449,12 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			// Check if tenant has Azure plan (subscription)
 			if (settings.OrganizationAzureSettings?.AzurePlanId == null)
 			{
-				return System.Array.Empty<AzureStorageContainerItem>();
+				return global::System.Array.Empty<AzureStorageContainerItem>();
 			}
 
 			// Fetch blob container inventory from Azure RM API
 			var containers = mos.GetStorageContainers(settings, resourceGroupName, accountName);
-			return containers ?? System.Array.Empty<AzureStorageContainerItem>();
+			return containers ?? global::System.Array.Empty<AzureStorageContainerItem>();
 		}
 
 		/// <summary>
@@ -486,12 +486,12 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			// Check if tenant has Azure plan (subscription)
 			if (settings.OrganizationAzureSettings?.AzurePlanId == null)
 			{
-				return System.Array.Empty<AzureSqlServerItem>();
+				return global::System.Array.Empty<AzureSqlServerItem>();
 			}
 
 			// Fetch SQL Server inventory from Azure RM API
 			var sqlServers = mos.GetSqlServers(settings);
-			return sqlServers ?? System.Array.Empty<AzureSqlServerItem>();
+			return sqlServers ?? global::System.Array.Empty<AzureSqlServerItem>();
 		}
 
 		/// <summary>
@@ -504,12 +504,12 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			// Check if tenant has Azure plan (subscription)
 			if (settings.OrganizationAzureSettings?.AzurePlanId == null)
 			{
-				return System.Array.Empty<AzureAdvisorRecommendationItem>();
+				return global::System.Array.Empty<AzureAdvisorRecommendationItem>();
 			}
 
 			// Fetch Advisor recommendations from Azure RM API
 			var recommendations = mos.GetAdvisorRecommendationsByCategory(settings, string.IsNullOrWhiteSpace(category) ? "Cost" : category);
-			return recommendations ?? System.Array.Empty<AzureAdvisorRecommendationItem>();
+			return recommendations ?? global::System.Array.Empty<AzureAdvisorRecommendationItem>();
 		}
 
 		/// <summary>
@@ -556,12 +556,12 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			// Check if tenant has Azure plan (subscription)
 			if (settings.OrganizationAzureSettings?.AzurePlanId == null)
 			{
-				return System.Array.Empty<AzureReservationRecommendationItem>();
+				return global::System.Array.Empty<AzureReservationRecommendationItem>();
 			}
 
 			// Fetch reservation recommendations from Azure RM API
 			var recommendations = mos.GetReservationRecommendations(settings, lookBackPeriod);
-			return recommendations ?? System.Array.Empty<AzureReservationRecommendationItem>();
+			return recommendations ?? global::System.Array.Empty<AzureReservationRecommendationItem>();
 		}
 
 		/// <summary>
@@ -572,7 +572,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			var mos = _microsoftOnlineServiceUtils.Value.GetMicrosoftOnlineService(out var settings, itemId);
 			// No Azure plan check is made here, because partner reservations are read regardless
 			// of the tenant's plan. Only a null result is turned into an empty array.
-			return mos.GetPartnerReservations(settings) ?? System.Array.Empty<AzureReservationItem>();
+			return mos.GetPartnerReservations(settings) ?? global::System.Array.Empty<AzureReservationItem>();
 		}
 
 		/// <summary>
@@ -583,7 +583,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			var mos = _microsoftOnlineServiceUtils.Value.GetMicrosoftOnlineService(out var settings, itemId);
 			// Like partner reservations, this runs without the Azure plan check, and null becomes
 			// an empty array.
-			return mos.GetPartnerReservationUtilization(settings, reservationOrderId, reservationId, daily, from, to) ?? System.Array.Empty<AzureReservationUtilizationItem>();
+			return mos.GetPartnerReservationUtilization(settings, reservationOrderId, reservationId, daily, from, to) ?? global::System.Array.Empty<AzureReservationUtilizationItem>();
 		}
 
 		/// <summary>
@@ -596,12 +596,12 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			// Check if tenant has Azure plan (subscription)
 			if (settings.OrganizationAzureSettings?.AzurePlanId == null)
 			{
-				return System.Array.Empty<AzureSqlFirewallRuleItem>();
+				return global::System.Array.Empty<AzureSqlFirewallRuleItem>();
 			}
 
 			// Fetch SQL Server firewall rules from Azure RM API
 			var rules = mos.GetSqlServerFirewallRules(settings, resourceGroupName, serverName);
-			return rules ?? System.Array.Empty<AzureSqlFirewallRuleItem>();
+			return rules ?? global::System.Array.Empty<AzureSqlFirewallRuleItem>();
 		}
 
 		/// <summary>
@@ -614,12 +614,12 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			// Check if tenant has Azure plan (subscription)
 			if (settings.OrganizationAzureSettings?.AzurePlanId == null)
 			{
-				return System.Array.Empty<AzureDefenderPlanItem>();
+				return global::System.Array.Empty<AzureDefenderPlanItem>();
 			}
 
 			// Fetch Defender plans from Azure Security Center API
 			var plans = mos.GetDefenderPlans(settings);
-			return plans ?? System.Array.Empty<AzureDefenderPlanItem>();
+			return plans ?? global::System.Array.Empty<AzureDefenderPlanItem>();
 		}
 
 		/// <summary>
@@ -649,12 +649,12 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			// Check if tenant has Azure plan (subscription)
 			if (settings.OrganizationAzureSettings?.AzurePlanId == null)
 			{
-				return System.Array.Empty<AzureDefenderAssessmentItem>();
+				return global::System.Array.Empty<AzureDefenderAssessmentItem>();
 			}
 
 			// Fetch Defender assessments from Azure Management API
 			var assessments = mos.GetDefenderAssessments(settings);
-			return assessments ?? System.Array.Empty<AzureDefenderAssessmentItem>();
+			return assessments ?? global::System.Array.Empty<AzureDefenderAssessmentItem>();
 		}
 
 		/// <summary>
@@ -667,12 +667,12 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			// Check if tenant has Azure plan (subscription)
 			if (settings.OrganizationAzureSettings?.AzurePlanId == null)
 			{
-				return System.Array.Empty<AzureDefenderSecurityContactItem>();
+				return global::System.Array.Empty<AzureDefenderSecurityContactItem>();
 			}
 
 			// Fetch security contacts from Azure Management API
 			var contacts = mos.GetDefenderSecurityContacts(settings);
-			return contacts ?? System.Array.Empty<AzureDefenderSecurityContactItem>();
+			return contacts ?? global::System.Array.Empty<AzureDefenderSecurityContactItem>();
 		}
 
 		/// <summary>
@@ -685,12 +685,12 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			// Check if tenant has Azure plan (subscription)
 			if (settings.OrganizationAzureSettings?.AzurePlanId == null)
 			{
-				return System.Array.Empty<AzureMySqlServerItem>();
+				return global::System.Array.Empty<AzureMySqlServerItem>();
 			}
 
 			// Fetch MySQL Flexible Servers from Azure RM API
 			var servers = mos.GetMySqlFlexibleServers(settings);
-			return servers ?? System.Array.Empty<AzureMySqlServerItem>();
+			return servers ?? global::System.Array.Empty<AzureMySqlServerItem>();
 		}
 
 		#endregion

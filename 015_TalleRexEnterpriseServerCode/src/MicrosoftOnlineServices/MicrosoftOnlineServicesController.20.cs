@@ -1,9 +1,6 @@
 using Microsoft.EntityFrameworkCore;
 using TalleRex.Base.Defer;
-using TalleRex.Base.Logging;
-using TalleRex.Base.Security;
 using TalleRex.EnterpriseServer.Base;
-using TalleRex.EnterpriseServer.Base.Exchange;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.DefenderTriage;
@@ -12,7 +9,6 @@ using TalleRex.EnterpriseServer.Base.Virtualization;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Exchange;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.DefenderTriage;
 using TalleRex.EnterpriseServer.Code.Tasks;

@@ -4,7 +4,6 @@ using System.Data;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.WindowsAutopilotTemplate;
 using TalleRex.Base;
 using TalleRex.Base.Defer;
-using TalleRex.Base.Exceptions;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using System.Collections.Generic;

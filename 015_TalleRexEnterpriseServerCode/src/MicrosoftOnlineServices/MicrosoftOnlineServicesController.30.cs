@@ -108,7 +108,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             var processFiles = mos.GetFiles(folder.UncPath, processFilePattern);
             var storeFilePath = !newArchive
                 ? processFiles[0].Replace(".process", "", StringComparison.InvariantCultureIgnoreCase)
-                : System.IO.Path.Combine(folder.UncPath, storeFileName);
+                : global::System.IO.Path.Combine(folder.UncPath, storeFileName);
 
             // A resume is abandoned when its store file is gone or a full re-export is requested.
             // Old markers are removed and a fresh, newly timestamped store file is used instead.
@@ -119,7 +119,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 // The name is rebuilt from the clock at this point, so it can differ from the one
                 // computed earlier in this method.
                 storeFileName = GetNewStoreFileName(mailboxSmtpAddress, archiveMask);
-                storeFilePath = System.IO.Path.Combine(folder.UncPath, storeFileName);
+                storeFilePath = global::System.IO.Path.Combine(folder.UncPath, storeFileName);
             }
 
             _taskManager.Write("storeFilePath '" + storeFilePath + "'");

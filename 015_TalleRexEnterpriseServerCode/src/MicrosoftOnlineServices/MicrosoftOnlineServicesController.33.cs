@@ -10,7 +10,6 @@ using TalleRex.Base;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.ConnectWise;
 using TalleRex.EnterpriseServer.Base.Intune;
-using TalleRex.EnterpriseServer.Base.Organizations;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;

@@ -1,10 +1,8 @@
 using TalleRex.Base.Defer;
-using TalleRex.Base.Exceptions;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Common.Extensions;
-using TalleRex.EnterpriseServer.Base.Exchange;
 using TalleRex.EnterpriseServer.Base.Intune;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;

@@ -112,7 +112,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 // Columns array; those column names become the keys of each emitted object, and
                 // the output is a JSON array of such objects.
                 var metadata = JsonConvert.DeserializeObject<IntuneMultipleControlValues>(setting.AvailableValues);
-                var sb = new System.Text.StringBuilder();
+                var sb = new global::System.Text.StringBuilder();
                 sb.Append("[");
                 // Each non-empty line of the stored value is one row of a multi-column setting;
                 // "\r\n" is listed before "\r" so Windows line endings do not leave empty pieces
@@ -150,7 +150,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     var mosService = GetFirstMosService();
                     if (mosService == null)
                     {
-                        throw new System.Management.Automation.ItemNotFoundException("There is no Microsoft Online Services in system.");
+                        throw new global::System.Management.Automation.ItemNotFoundException("There is no Microsoft Online Services in system.");
                     }
 
                     var offers = _office365LicensesController.Value.GetNewCommerceOffers();

@@ -15,7 +15,6 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Mapper;
 using TalleRex.EnterpriseServer.Code.Packages;
-using TalleRex.EnterpriseServer.Code.Providers;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter;

@@ -45,7 +45,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     // Activation comes first and renewal is enabled only after the pause, so the
                     // two state changes are never sent back to back.
                     mos.UpdateOfferSubscriptionsQuantity(settings, offer, quotaAllocatedValue, SubscriptionStateAction.Activate);
-                    System.Threading.Thread.Sleep(EntraAccessGroupAddDelayMs);
+                    global::System.Threading.Thread.Sleep(EntraAccessGroupAddDelayMs);
                     mos.UpdateOfferSubscriptionsQuantity(settings, offer, quotaAllocatedValue, SubscriptionStateAction.EnableRenew);
                 }
             }
@@ -78,7 +78,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 // Activation is followed by the same pause used for online-services offers before
                 // any new subscription is created.
                 mos.UpdateOfferSubscriptionsQuantity(settings, offer, quotaAllocatedValue, SubscriptionStateAction.Activate);
-                System.Threading.Thread.Sleep(EntraAccessGroupAddDelayMs);
+                global::System.Threading.Thread.Sleep(EntraAccessGroupAddDelayMs);
             }
             // Top up by the delta (target - currently subscribed) with a new subscription.
             // Skipped when the subscribed quantity already reaches the target.
@@ -172,7 +172,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                                 if (partnerSubscriptions.Any(x => x.State == MosSubscriptionState.Active))
                                 {
                                     mosUtil.UpdateOfferSubscriptionsQuantity(settings, offer, 1, SubscriptionStateAction.EnableRenew);
-                                    System.Threading.Thread.Sleep(EntraAccessGroupAddDelayMs);
+                                    global::System.Threading.Thread.Sleep(EntraAccessGroupAddDelayMs);
                                     mosUtil.UpdateOfferSubscriptionsQuantity(settings, offer, 0, SubscriptionStateAction.Deactivate);
                                 }
 
@@ -180,7 +180,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                             else if (partnerSubscriptions.All(Office365LicensesController.IsSubscriptionDeactivated))
                             {
                                 mosUtil.UpdateOfferSubscriptionsQuantity(settings, offer, tenantOffer.Value, SubscriptionStateAction.Activate);
-                                System.Threading.Thread.Sleep(EntraAccessGroupAddDelayMs);
+                                global::System.Threading.Thread.Sleep(EntraAccessGroupAddDelayMs);
                                 mosUtil.UpdateOfferSubscriptionsQuantity(settings, offer, tenantOffer.Value, SubscriptionStateAction.EnableRenew);
                             }
                             else if (partnerSubscriptions.Any(x => x.Quantity != tenantOffer.Value))

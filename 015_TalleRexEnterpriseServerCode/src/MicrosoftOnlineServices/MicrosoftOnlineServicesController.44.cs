@@ -137,7 +137,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
 	/// </summary>
 	private static string BuildMissingO365UserDescription(OrganizationUserExtra user)
 	{
-		var sb = new System.Text.StringBuilder();
+		var sb = new global::System.Text.StringBuilder();
 		sb.AppendLine("A user exists in Azure AD but is missing from TalleRex.");
 		sb.AppendLine();
 		sb.AppendLine($"Display Name: {user.DisplayName ?? string.Empty}");

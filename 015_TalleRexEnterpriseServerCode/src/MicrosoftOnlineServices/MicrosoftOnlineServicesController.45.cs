@@ -22,7 +22,6 @@ using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
 using TalleRex.EnterpriseServer.Code.ObjectAuditLog;
 using TalleRex.EnterpriseServer.Code.Tasks;
-using TalleRex.EnterpriseServer.Code.Utils;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;

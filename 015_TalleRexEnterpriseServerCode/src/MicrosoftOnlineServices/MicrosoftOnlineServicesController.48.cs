@@ -522,7 +522,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
                         _organizationController.Value.UpdateOrganizationO365Settings(itemId, settings);
 
                         // Add a delay to ensure Microsoft Graph has propagated the app ID
-                        System.Threading.Thread.Sleep(EntraAccessGroupAddDelayMs);
+                        global::System.Threading.Thread.Sleep(EntraAccessGroupAddDelayMs);
                     }
 
                     // Re-fetches the proxy after the settings save, because the earlier proxy was

@@ -10,7 +10,6 @@ using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
-using TalleRex.EnterpriseServer.Base.OCS;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using TalleRex.Providers.Base.Automation;
@@ -20,7 +19,6 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.MicrosoftThreatProtectionApi;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.Base.Web;
-using TalleRex.EnterpriseServer.Code.Data.Entity.Extensions;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices

@@ -1,7 +1,6 @@
 using Azure.Core;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Base;
-using TalleRex.EnterpriseServer.Base.Access;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Intune;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
@@ -13,7 +12,6 @@ using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Extensions;
 using TalleRex.EnterpriseServer.Code.Mapper;
-using TalleRex.EnterpriseServer.Code.Services;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using System.Collections.Concurrent;

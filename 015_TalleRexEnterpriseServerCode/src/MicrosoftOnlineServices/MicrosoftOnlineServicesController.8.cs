@@ -351,7 +351,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
 		var org = _organizationController.Value.GetOrganization(itemId);
 		if (org == null)
 		{
-			throw new System.Management.Automation.ItemNotFoundException("Organization not found");
+			throw new global::System.Management.Automation.ItemNotFoundException("Organization not found");
 		}
 
 		var syncedUsers = _organizationController.Value.GetOrganizationUsers(itemId);
@@ -381,7 +381,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
 		var org = _organizationController.Value.GetOrganization(itemId);
 		if (org == null)
 		{
-			throw new System.Management.Automation.ItemNotFoundException("Organization not found");
+			throw new global::System.Management.Automation.ItemNotFoundException("Organization not found");
 		}
 
 		var syncedUsers = _organizationController.Value.GetOrganizationUsers(itemId);
@@ -459,7 +459,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
 		var org = _organizationController.Value.GetOrganization(itemId);
 		if (org == null)
 		{
-			throw new System.Management.Automation.ItemNotFoundException("Organization not found");
+			throw new global::System.Management.Automation.ItemNotFoundException("Organization not found");
 		}
 
 		var settings = _organizationController.Value.GetOrganizationO365Settings(itemId);

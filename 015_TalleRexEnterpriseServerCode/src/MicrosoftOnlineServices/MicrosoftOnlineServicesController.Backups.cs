@@ -507,7 +507,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 _reportBlobService, userId, bytes, "azure-backups", $"azure-backups-{userId}");
             // An empty workbook means no attachment, but the e-mail is still sent.
             var attachment = bytes.Length > 0
-                ? new System.Net.Mail.Attachment(new MemoryStream(bytes), "Report.xlsx")
+                ? new global::System.Net.Mail.Attachment(new MemoryStream(bytes), "Report.xlsx")
                 : null;
 
             SendEmail(userId, settings, "AzureBackupReportLetter", filteredModel.GetTemplateHashtable(_userController.Value, _organizationController.Value),

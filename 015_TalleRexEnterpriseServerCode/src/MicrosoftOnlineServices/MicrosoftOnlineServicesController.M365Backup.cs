@@ -304,7 +304,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 				// subscription, resource group, region and run counters carry over into the
 				// derived result.
 				var progress = stored ?? new M365BackupTakeoverProgress();
-				var completed = new System.Collections.Generic.List<string> { "Preflight" };
+				var completed = new global::System.Collections.Generic.List<string> { "Preflight" };
 				// The stages form a ladder, and each rung needs the one below it. For example, an
 				// enabled service with two active policies but no backup yet stops at
 				// PoliciesActivated, with five completed steps.

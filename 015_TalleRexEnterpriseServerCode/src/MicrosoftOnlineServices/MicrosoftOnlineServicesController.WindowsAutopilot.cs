@@ -29,7 +29,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 					p => p.Id,
 					p => p.Assignments.Where(a => IsWindowsAutopilotProfileGroupAssignmentForTarget(a, groupId)).ToList());
 
-			IntuneWindowsAutopilotProfile? selectedProfile = autopilotProfiles.FirstOrDefault(p => string.Equals(p.Id, autopilotProfileId, System.StringComparison.CurrentCultureIgnoreCase));
+			IntuneWindowsAutopilotProfile? selectedProfile = autopilotProfiles.FirstOrDefault(p => string.Equals(p.Id, autopilotProfileId, global::System.StringComparison.CurrentCultureIgnoreCase));
 			if (selectedProfile == null)
 			{
 				_taskManager.WriteWarning($"Windows Autopilot profile with Id '{autopilotProfileId}' not found. Org Id:'{orgId}'. GroupId:'{groupId}'.");
@@ -163,8 +163,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			string groupId)
 		{
 			return assignment.Target != null &&
-				string.Equals(assignment.Target.Type, IntuneWindowsAutopilotProfileAssignmentTargetType.AadGroupAssignment.GetDescription(), System.StringComparison.CurrentCultureIgnoreCase) &&
-				string.Equals(assignment.Target.GroupId, groupId, System.StringComparison.CurrentCultureIgnoreCase);
+				string.Equals(assignment.Target.Type, IntuneWindowsAutopilotProfileAssignmentTargetType.AadGroupAssignment.GetDescription(), global::System.StringComparison.CurrentCultureIgnoreCase) &&
+				string.Equals(assignment.Target.GroupId, groupId, global::System.StringComparison.CurrentCultureIgnoreCase);
 		}
 
 		void RemoveAllGroupAssignmentsFromWindowsAutopilotProfile(
@@ -250,7 +250,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 				_ => IntuneWindowsAutopilotProfileUserType.Standard
 			};
 
-			if (!string.Equals(outOfBoxExperienceSetting.UserType, expectedUserType.GetDescription(), System.StringComparison.CurrentCultureIgnoreCase))
+			if (!string.Equals(outOfBoxExperienceSetting.UserType, expectedUserType.GetDescription(), global::System.StringComparison.CurrentCultureIgnoreCase))
 				return false;
 
 			IntuneWindowsAutopilotProfileDeviceUsageType expectedDeviceUsageType = template.DeploymentMode switch
@@ -264,7 +264,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 				_ => IntuneWindowsAutopilotProfileDeviceUsageType.Shared
 			};
 
-			if (!string.Equals(outOfBoxExperienceSetting.DeviceUsageType, expectedDeviceUsageType.GetDescription(), System.StringComparison.CurrentCultureIgnoreCase))
+			if (!string.Equals(outOfBoxExperienceSetting.DeviceUsageType, expectedDeviceUsageType.GetDescription(), global::System.StringComparison.CurrentCultureIgnoreCase))
 				return false;
 
 			if (profile.PreprovisioningAllowed != template.PreprovisioningAllowed)

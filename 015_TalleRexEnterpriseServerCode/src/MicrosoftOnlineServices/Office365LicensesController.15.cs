@@ -17,7 +17,6 @@ using TalleRex.EnterpriseServer.Code.ConnectWise.Models;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.OpportunitiesReport;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Helpers;
 using TalleRex.EnterpriseServer.Code.Mapper;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;

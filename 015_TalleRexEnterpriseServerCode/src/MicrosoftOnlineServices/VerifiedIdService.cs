@@ -801,7 +801,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             // The comparison is byte-wise over UTF-8 and takes the same time wherever the first
             // difference falls. Inputs of different lengths simply return false.
             return CryptographicOperations.FixedTimeEquals(
-                System.Text.Encoding.UTF8.GetBytes(storedKey), System.Text.Encoding.UTF8.GetBytes(expected));
+                global::System.Text.Encoding.UTF8.GetBytes(storedKey), global::System.Text.Encoding.UTF8.GetBytes(expected));
         }
 
         /// <summary>

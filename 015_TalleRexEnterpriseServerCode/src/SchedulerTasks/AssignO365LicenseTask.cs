@@ -75,7 +75,7 @@ public class AssignO365LicenseTask : SchedulerTask
 	{
 		// The method does all its work synchronously; this await only satisfies the async
 		// signature.
-		await System.Threading.Tasks.Task.CompletedTask;
+		await global::System.Threading.Tasks.Task.CompletedTask;
 		UserInfo userInfo = null;
 		string text = "";
 		O365UserLicense license = null;

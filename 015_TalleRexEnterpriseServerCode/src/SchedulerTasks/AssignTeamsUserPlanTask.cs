@@ -34,7 +34,7 @@ public class AssignTeamsUserPlanTask : SchedulerTask
 
 	public override async global::System.Threading.Tasks.Task DoWorkAsync()
 	{
-		await System.Threading.Tasks.Task.CompletedTask;
+		await global::System.Threading.Tasks.Task.CompletedTask;
 		try
 		{
 			_taskManager.Write("Start AssignTeamsUserPlanTask");

@@ -25,7 +25,7 @@ public class AzureAdvisorRecommendationsTask : SchedulerTask
 
 	public override async global::System.Threading.Tasks.Task DoWorkAsync()
 	{
-		await System.Threading.Tasks.Task.CompletedTask;
+		await global::System.Threading.Tasks.Task.CompletedTask;
 		string adminMailTo = string.Empty;
 		bool customerMode = false;
 		bool adminMode = false;

@@ -32,7 +32,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
             // and no consented apps.
             var emailToSend = string.Empty;
             var applicationsExpirationsReportItems = Array.Empty<TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.ApplicationExpiration>();
-            var consentedAppsReportItems = new System.Collections.Generic.List<Providers.Base.MicrosoftOnlineServices.AzureAD.ConsentedAppReportItem>();
+            var consentedAppsReportItems = new global::System.Collections.Generic.List<Providers.Base.MicrosoftOnlineServices.AzureAD.ConsentedAppReportItem>();
 
             // Declared outside the try so the later stages use 0 when parameter parsing fails.
             var organizationId = 0;
@@ -43,7 +43,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 
                 var topTask = _taskManager.TopTask;
                 var daysToExpire = int.Parse(_taskManager.TopTask.GetParamValue("DAYS_TO_EXPIRE").ToString() ?? "0",
-                    System.Globalization.CultureInfo.InvariantCulture);
+                    global::System.Globalization.CultureInfo.InvariantCulture);
                 emailToSend = _taskManager.TopTask.GetParamValue("EMAIL_ADDRESS_TO_NOTIFY").ToString();
                 // A missing TEST_MODE parameter counts as test mode, not live.
                 var testMode = bool.Parse(topTask.GetParamValue("TEST_MODE")?.ToString() ?? "true");
@@ -54,7 +54,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                     .Split([';', ',', '\n'], StringSplitOptions.RemoveEmptyEntries).Select(s => s.Trim().TrimEnd('\r')).ToArray();
                 var notEscalateAfterHours = Helpers.ScheduleTaskParametersHelper.GetBoolParameter(topTask, "NOT_ESCALATE_AFTER_HOURS", _taskManager, false);
                 organizationId = int.Parse(topTask.GetParamValue("ORGANIZATION_ITEM_ID")?.ToString() ?? "0",
-                    System.Globalization.CultureInfo.InvariantCulture);
+                    global::System.Globalization.CultureInfo.InvariantCulture);
 
                 _taskManager.WriteParameter("daysToExpire", daysToExpire);
                 _taskManager.WriteParameter("mailTo", emailToSend);

@@ -71,7 +71,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                 // before any mail is sent.
                 var adminEmails = topTask.GetParamValue(AzureBudgetExceedTask.ADMIN_EMAIL_ADDRESSES_TO_NOTIFY).ToString();
                 var customerItemId = int.Parse(topTask.GetParamValue(AzureBudgetExceedTask.CUSTOMER_ITEM_ID).ToString(),
-                                               System.Globalization.CultureInfo.InvariantCulture);
+                                               global::System.Globalization.CultureInfo.InvariantCulture);
                 var notifyToAdmin = bool.Parse(topTask.GetParamValue(AzureBudgetExceedTask.NOTIFY_ON_ADMIN).ToString());
 
                 _taskManager.WriteParameter("adminEmails", adminEmails);
@@ -86,7 +86,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                 // 30-day period with alerts on.
                 var userSetting = _userController.Value.GetUserSettings(user.UserId, UserSettings.AZURE_POLICY)[UserSettings.AZURE_BILLING_POLICY];
                 var billingPeriodDays = int.Parse(userSetting.Split(';')[0],
-                                                  System.Globalization.CultureInfo.InvariantCulture);
+                                                  global::System.Globalization.CultureInfo.InvariantCulture);
                 var reports = GenerateReports(billingPeriodDays, topTask.PackageId, customerItemId);
 
                 // The comparison is strict, so spending exactly equal to the budget sends nothing.

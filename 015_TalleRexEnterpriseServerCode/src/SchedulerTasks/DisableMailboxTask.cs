@@ -75,7 +75,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
             // Forwardings arrive as a serialized List<ExchangeMailForwarding> in
             // EMAIL_FORWARDINGS_XML and are parsed before any mailbox change, so a bad payload
             // stops the job before the mailbox is touched.
-            var forwardings = ObjectUtils.Deserialize<System.Collections.Generic.List<ExchangeMailForwarding>>(topTask.GetParamValue("EMAIL_FORWARDINGS_XML").ToString());
+            var forwardings = ObjectUtils.Deserialize<global::System.Collections.Generic.List<ExchangeMailForwarding>>(topTask.GetParamValue("EMAIL_FORWARDINGS_XML").ToString());
 
             try
             {
@@ -145,7 +145,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                 string body = _packageController.Value.EvaluateTemplate(template.HtmlBody, variables);
                 string subject = _packageController.Value.EvaluateTemplate(template.Subject, variables);
 
-                System.Net.Mail.MailPriority priority = template.Priority;
+                global::System.Net.Mail.MailPriority priority = template.Priority;
 
                 // With no owner email address, only a warning is logged.
                 if (!string.IsNullOrEmpty(user.Email))
@@ -188,7 +188,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                 string body = _packageController.Value.EvaluateTemplate(template.HtmlBody, variables);
                 string subject = _packageController.Value.EvaluateTemplate(template.Subject, variables);
 
-                System.Net.Mail.MailPriority priority = template.Priority;
+                global::System.Net.Mail.MailPriority priority = template.Priority;
 
                 if (!string.IsNullOrEmpty(user.Email))
                 {

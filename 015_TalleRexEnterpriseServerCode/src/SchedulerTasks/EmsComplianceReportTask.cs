@@ -1169,7 +1169,7 @@ public class EmsComplianceReportTask : SchedulerTask
 
             string from = template.From;
             string cc = template.CC;
-            System.Net.Mail.MailPriority priority = template.Priority;
+            global::System.Net.Mail.MailPriority priority = template.Priority;
             string subject = template.Subject;
             // The owner's HtmlMail setting picks both the body template and the HTML flag passed
             // to the mail sender.

@@ -49,7 +49,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 
 		public override async global::System.Threading.Tasks.Task DoWorkAsync()
 		{
-			await System.Threading.Tasks.Task.CompletedTask;
+			await global::System.Threading.Tasks.Task.CompletedTask;
 			// Captured before the try so the finally block and the mail template lookup have it
 			// even when the import throws.
 			var userId = _securityContext.User.UserId;
@@ -71,7 +71,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 
 				result = _microsoftOnlineServicesController.Value.ImportNewCommerceOffers();
 			}
-			catch (System.OperationCanceledException)
+			catch (global::System.OperationCanceledException)
 			{
 				throw;
 			}

@@ -904,7 +904,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
         private async Task SendCompletionEmailAsync(AuditLogMigrationState state)
         {
             const string subject = "TalleRex: Audit Log Migration Completed Successfully";
-            string dbName    = System.Net.WebUtility.HtmlEncode(state.AuditLogDbName ?? "unknown");
+            string dbName    = global::System.Net.WebUtility.HtmlEncode(state.AuditLogDbName ?? "unknown");
             string startedAt = state.StartedUtc  is { } s  ? s.ToString("yyyy-MM-dd HH:mm:ss")  + " UTC" : "unknown";
             string doneAt    = state.CompletedUtc is { } c  ? c.ToString("yyyy-MM-dd HH:mm:ss")  + " UTC" : "unknown";
             string duration  = (state.StartedUtc is { } s2 && state.CompletedUtc is { } c2)
@@ -948,10 +948,10 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                 ? "TalleRex: Audit Log Migration Retry Failed — Action Required"
                 : "TalleRex: Audit Log Migration Error — Action Required";
 
-            string escapedError = System.Net.WebUtility.HtmlEncode(errorMessage);
+            string escapedError = global::System.Net.WebUtility.HtmlEncode(errorMessage);
             string dbName       = string.IsNullOrEmpty(state.AuditLogDbName)
                 ? "<em>not yet determined</em>"
-                : System.Net.WebUtility.HtmlEncode(state.AuditLogDbName);
+                : global::System.Net.WebUtility.HtmlEncode(state.AuditLogDbName);
             string startedAt    = state.StartedUtc  is { } s ? s.ToString("yyyy-MM-dd HH:mm:ss") + " UTC" : "not yet started";
             string errorAt      = state.LastErrorUtc is { } e ? e.ToString("yyyy-MM-dd HH:mm:ss") + " UTC" : "unknown";
             string retryNote    = _isRetryAttempt

@@ -314,7 +314,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                     {
                         this.taskManager.WriteParameter("to", t);
                         this.taskManager.WriteParameter("subject", subject);
-                        var attachments = new[] { new System.Net.Mail.Attachment(stream, ReportName, "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet") };
+                        var attachments = new[] { new global::System.Net.Mail.Attachment(stream, ReportName, "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet") };
                         this.mailHelper.Value.SendMessage(from, t, bcc, subject, body,
                             this.userController.Value.GetUserGlobalMailCSSSettings(user.UserId),
                             priority, isHtml, attachments, mailTemplate.AipLabelId);
@@ -372,7 +372,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                     {
                         this.taskManager.WriteParameter("to", t);
                         this.taskManager.WriteParameter("subject", subject);
-                        var attachments = new[] { new System.Net.Mail.Attachment(new MemoryStream(attachedFileData), ReportName, "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet") };
+                        var attachments = new[] { new global::System.Net.Mail.Attachment(new MemoryStream(attachedFileData), ReportName, "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet") };
                         this.mailHelper.Value.SendMessage(from, t, bcc, subject, body,
                             this.userController.Value.GetUserGlobalMailCSSSettings(user.UserId),
                             priority, isHtml, attachments, mailTemplate.AipLabelId);

@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Net;
 using TalleRex.EnterpriseServer.Base;
-using TalleRex.EnterpriseServer.Base.Exceptions;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.MailTemplate.Models;
 using TalleRex.EnterpriseServer.Base.Users;
@@ -168,34 +167,34 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 			var requiredNtfsPermissions = new[] { new FileSystemAccessPermission
 				{
 					AccountName = "Domain Admins",
-					FileSystemRights = System.Security.AccessControl.FileSystemRights.ListDirectory |
-									   System.Security.AccessControl.FileSystemRights.CreateFiles |
-									   System.Security.AccessControl.FileSystemRights.AppendData |
-									   System.Security.AccessControl.FileSystemRights.ReadExtendedAttributes |
-									   System.Security.AccessControl.FileSystemRights.WriteExtendedAttributes |
-									   System.Security.AccessControl.FileSystemRights.ExecuteFile |
-									   System.Security.AccessControl.FileSystemRights.ReadAttributes |
-									   System.Security.AccessControl.FileSystemRights.WriteAttributes |
-									   System.Security.AccessControl.FileSystemRights.Delete |
-									   System.Security.AccessControl.FileSystemRights.ReadPermissions |
-									   System.Security.AccessControl.FileSystemRights.Synchronize
+					FileSystemRights = global::System.Security.AccessControl.FileSystemRights.ListDirectory |
+									   global::System.Security.AccessControl.FileSystemRights.CreateFiles |
+									   global::System.Security.AccessControl.FileSystemRights.AppendData |
+									   global::System.Security.AccessControl.FileSystemRights.ReadExtendedAttributes |
+									   global::System.Security.AccessControl.FileSystemRights.WriteExtendedAttributes |
+									   global::System.Security.AccessControl.FileSystemRights.ExecuteFile |
+									   global::System.Security.AccessControl.FileSystemRights.ReadAttributes |
+									   global::System.Security.AccessControl.FileSystemRights.WriteAttributes |
+									   global::System.Security.AccessControl.FileSystemRights.Delete |
+									   global::System.Security.AccessControl.FileSystemRights.ReadPermissions |
+									   global::System.Security.AccessControl.FileSystemRights.Synchronize
 				}
 			};
 
 			var acceptedNtfsPermissions = new[] { new FileSystemAccessPermission
 				{
 					AccountName = "Exchange Servers",
-					FileSystemRights = System.Security.AccessControl.FileSystemRights.ListDirectory |
-									   System.Security.AccessControl.FileSystemRights.CreateFiles |
-									   System.Security.AccessControl.FileSystemRights.AppendData |
-									   System.Security.AccessControl.FileSystemRights.ReadExtendedAttributes |
-									   System.Security.AccessControl.FileSystemRights.WriteExtendedAttributes |
-									   System.Security.AccessControl.FileSystemRights.ExecuteFile |
-									   System.Security.AccessControl.FileSystemRights.ReadAttributes |
-									   System.Security.AccessControl.FileSystemRights.WriteAttributes |
-									   System.Security.AccessControl.FileSystemRights.Delete |
-									   System.Security.AccessControl.FileSystemRights.ReadPermissions |
-									   System.Security.AccessControl.FileSystemRights.Synchronize
+					FileSystemRights = global::System.Security.AccessControl.FileSystemRights.ListDirectory |
+									   global::System.Security.AccessControl.FileSystemRights.CreateFiles |
+									   global::System.Security.AccessControl.FileSystemRights.AppendData |
+									   global::System.Security.AccessControl.FileSystemRights.ReadExtendedAttributes |
+									   global::System.Security.AccessControl.FileSystemRights.WriteExtendedAttributes |
+									   global::System.Security.AccessControl.FileSystemRights.ExecuteFile |
+									   global::System.Security.AccessControl.FileSystemRights.ReadAttributes |
+									   global::System.Security.AccessControl.FileSystemRights.WriteAttributes |
+									   global::System.Security.AccessControl.FileSystemRights.Delete |
+									   global::System.Security.AccessControl.FileSystemRights.ReadPermissions |
+									   global::System.Security.AccessControl.FileSystemRights.Synchronize
 				}
 			}.Union(requiredNtfsPermissions);
 

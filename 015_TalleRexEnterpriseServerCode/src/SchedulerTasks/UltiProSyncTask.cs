@@ -4,7 +4,7 @@ using System.Linq;
 using System.Net.Mail;
 using System.Threading.Tasks;
 using TalleRex.Base.Defer;
-using TalleRex.Base.Extensions.StringExtensions;
+using static TalleRex.Base.Extensions.StringExtensions;
 using TalleRex.EnterpriseServer.Base.MailTemplate;
 using TalleRex.EnterpriseServer.Base.MailTemplate.Models;
 using TalleRex.EnterpriseServer.Base.Scheduling;

@@ -158,7 +158,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
             // "WindowsAgentPolicyReport.xlsx".
             string reportFileName = $"{reportName}.xlsx";
 
-            var mainAttachments = new System.Collections.Generic.List<Attachment>();
+            var mainAttachments = new global::System.Collections.Generic.List<Attachment>();
             PrepareAttachment(reportFileName, reportData, mainAttachments);
 
             var tpl = _userController.Value.GetMailTemplate(user.UserId, mailTemplate);
@@ -183,7 +183,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 
             SendReport(user, email, from, subject, body, cc, priority, isHtml, tpl.AipLabelId, mainAttachments);
 
-            var notificationAttachments = new System.Collections.Generic.List<Attachment>();
+            var notificationAttachments = new global::System.Collections.Generic.List<Attachment>();
             // The notification-group mail goes without an attachment when the report bytes are
             // null or empty.
             if (reportData != null && reportData.Length > 0)

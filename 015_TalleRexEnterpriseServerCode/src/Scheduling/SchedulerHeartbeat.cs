@@ -104,7 +104,7 @@ public class SchedulerHeartbeat
                     // RepeatableRead keeps the rows read here locked until commit, so the check
                     // for a live master and the claim that follows happen inside one transaction.
                     using var transaction = dbContext.Database.BeginTransaction(
-                        System.Data.IsolationLevel.RepeatableRead);
+                        global::System.Data.IsolationLevel.RepeatableRead);
 
                     var now = DateTimeOffset.Now;
                     var instance = dbContext.SchedulerInstances.Find(instanceId);

@@ -40,12 +40,12 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 				bool geolocationApiEnabled = _serverController.Value.CheckIfIpGeolocationAPIEnabled();
 				// The organization-level report always includes all IPs, not just unallocated
 				// ones, and leaves out the customer columns.
-				System.Collections.Generic.List<LocationsIPAddressesReportItem> reportData = GetLocationsIPAddressesReportItemsForOrganization(org, geolocationApiEnabled, true);
+				global::System.Collections.Generic.List<LocationsIPAddressesReportItem> reportData = GetLocationsIPAddressesReportItemsForOrganization(org, geolocationApiEnabled, true);
 
 				byte[] file = GenerateLocationsIPAddressesReportExcelGeneral(reportData, geolocationApiEnabled);
 				return file;
 			}
-			catch (System.Exception ex)
+			catch (global::System.Exception ex)
 			{
 				_taskManager.WriteError(ex, "Error on 'GetLocationsIPAddressesReportData'.");
 				return null;
@@ -59,10 +59,10 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 
 			try
 			{
-				System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.UnallocatedIPAddressComment> unallocatedIps = _serverController.Value.GetUnallocatedIPAddressesComments(orgId);
+				global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.UnallocatedIPAddressComment> unallocatedIps = _serverController.Value.GetUnallocatedIPAddressesComments(orgId);
 				_taskManager.Write($"Unallocated IP Addresses Count: {unallocatedIps.Count}.");
 
-				System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.LocationsIPAddressesDeviceInfo> allDevices = new System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.LocationsIPAddressesDeviceInfo>();
+				global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.LocationsIPAddressesDeviceInfo> allDevices = new global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.LocationsIPAddressesDeviceInfo>();
 				// Page size int.MaxValue loads every device of the org in one call.
 				TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceInfo[] liveDevices = _windowsAgentController.Value.GetDevicesPaged(orgId, "", "", "", 0, int.MaxValue).Items;
 				_taskManager.Write($"Devices Count: {liveDevices.Length}.");
@@ -85,7 +85,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 							LastHeartbeat = device.LastHeartbeat
 						});
 					}
-					catch (System.Exception ex)
+					catch (global::System.Exception ex)
 					{
 						_taskManager.WriteError(ex, $"Error on getting device ip. Device ID '{device.ID}'");
 					}
@@ -118,7 +118,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 
 				result.Succeeded = true;
 			}
-			catch (System.Exception ex)
+			catch (global::System.Exception ex)
 			{
 				result.Succeeded = false;
 				_taskManager.WriteError(ex, $"Error on updating last seen for unallocated ip addresses. Org ID: '{orgId}'.");
@@ -145,15 +145,15 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 
 		private byte[] GenerateIPAddressesReportExcel(int serverId, bool systemIPAddressesOnly)
 		{
-			System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.IPAddressInfo> reportData = GetIPAddressesReportData(serverId, systemIPAddressesOnly);
+			global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.IPAddressInfo> reportData = GetIPAddressesReportData(serverId, systemIPAddressesOnly);
 
 			// The Graphics and Font are used only to measure cell text so column widths fit the
 			// content.
-			System.Drawing.Graphics g = _exchangeServerController.Value.GetSimpleGraphics((System.Drawing.GraphicsUnit)2);
-			System.Drawing.Font font = _exchangeServerController.Value.GetSimpleFont();
+			global::System.Drawing.Graphics g = _exchangeServerController.Value.GetSimpleGraphics((global::System.Drawing.GraphicsUnit)2);
+			global::System.Drawing.Font font = _exchangeServerController.Value.GetSimpleFont();
 
 			DocumentFormat.OpenXml.Spreadsheet.Row headerRow = null;
-			System.Collections.Generic.List<double> columnsWidth = new();
+			global::System.Collections.Generic.List<double> columnsWidth = new();
 			uint rowIndex = 1;
 
 			headerRow = _exchangeServerController.Value.SingleRow(g, font, out columnsWidth, rowIndex++, new string[]
@@ -171,10 +171,10 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 				"Comments"
 			});
 
-			System.Collections.Generic.List<DocumentFormat.OpenXml.Spreadsheet.Row> rows = new();
+			global::System.Collections.Generic.List<DocumentFormat.OpenXml.Spreadsheet.Row> rows = new();
 			foreach (var item in reportData)
 			{
-				DocumentFormat.OpenXml.Spreadsheet.Row row = _exchangeServerController.Value.SingleRow(g, font, out System.Collections.Generic.List<double> columnsInfo, rowIndex++,
+				DocumentFormat.OpenXml.Spreadsheet.Row row = _exchangeServerController.Value.SingleRow(g, font, out global::System.Collections.Generic.List<double> columnsInfo, rowIndex++,
 				[
 					GetPoolFormattted(item.PoolId),
 					item.ExternalIP ?? string.Empty,
@@ -199,7 +199,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 
 		private global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.IPAddressInfo> GetIPAddressesReportData(int serverId, bool systemIPAddressesOnly)
 		{
-			System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.IPAddressInfo> systemIPs = new();
+			global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.IPAddressInfo> systemIPs = new();
 			try
 			{
 				// IP Addresses For All Pools Except LocationIPs
@@ -211,9 +211,9 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 					systemIPs.AddRange(locationsIps.Items.ToList());
 				}
 
-				return systemIPs.OrderBy(o => o.PoolId).ThenBy(o => System.Version.Parse(string.IsNullOrWhiteSpace(o.ExternalIP) ? "0.0" : o.ExternalIP)).ToList();
+				return systemIPs.OrderBy(o => o.PoolId).ThenBy(o => global::System.Version.Parse(string.IsNullOrWhiteSpace(o.ExternalIP) ? "0.0" : o.ExternalIP)).ToList();
 			}
-			catch (System.Exception ex)
+			catch (global::System.Exception ex)
 			{
 				_taskManager.WriteError(ex, $"Error on 'GetIPAddressesReportData'. Server Id: '{serverId}'. SystemIPAddressesOnly:'{systemIPAddressesOnly}'.");
 			}
@@ -228,7 +228,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 			// The number is parsed through its string form. Enum.TryParse accepts numeric strings
 			// even when they do not match a defined member, so undefined ids fall through to
 			// "Unknown".
-			if (!System.Enum.TryParse(poolId.ToString(), out TalleRex.EnterpriseServer.Base.Servers.IPAddressPool pool))
+			if (!global::System.Enum.TryParse(poolId.ToString(), out TalleRex.EnterpriseServer.Base.Servers.IPAddressPool pool))
 			{
 				pool = TalleRex.EnterpriseServer.Base.Servers.IPAddressPool.None;
 			}
@@ -271,7 +271,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 
 		public global::System.Collections.Generic.List<LocationsIPAddressesReportItem> GetLocationsIPAddressesSchedulerTaskReportData(int organizationId, bool geolocationApiEnabled, bool includeAllIPAddresses)
 		{
-			var reportData = new System.Collections.Generic.List<LocationsIPAddressesReportItem>();
+			var reportData = new global::System.Collections.Generic.List<LocationsIPAddressesReportItem>();
 
 			// A non-zero id reports only that organization, with an empty customer name. Zero goes
 			// through every customer's organizations.
@@ -281,7 +281,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 				return GetLocationsIPAddressesReportItemsForOrganization(org, geolocationApiEnabled, includeAllIPAddresses);
 			}
 
-			System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Users.UserInfo> customers = _userController.Value.GetUsers(1, true, false, false);
+			global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Users.UserInfo> customers = _userController.Value.GetUsers(1, true, false, false);
 			_taskManager.Write($"Customers Count: {customers.Count}");
 
 			foreach (TalleRex.EnterpriseServer.Base.Users.UserInfo customer in customers)
@@ -294,11 +294,11 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 					foreach (TalleRex.Providers.Base.HostedSolution.Organization org in orgs)
 					{
 						_taskManager.InterruptionPoint();
-						System.Collections.Generic.List<LocationsIPAddressesReportItem> orgData = GetLocationsIPAddressesReportItemsForOrganization(org, geolocationApiEnabled, includeAllIPAddresses, customer.UserName);
+						global::System.Collections.Generic.List<LocationsIPAddressesReportItem> orgData = GetLocationsIPAddressesReportItemsForOrganization(org, geolocationApiEnabled, includeAllIPAddresses, customer.UserName);
 						reportData.AddRange(orgData);
 					}
 				}
-				catch (System.Exception ex)
+				catch (global::System.Exception ex)
 				{
 					// A failure for one customer is logged and the rest still run; rows already
 					// added for that customer stay in the report.
@@ -312,7 +312,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 
 		public global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.LocationsIPAddressesDeviceInfo> GetDevicesReportItemInfo(int orgId, bool includeNotAssociatedDeviceIps = true)
 		{
-			System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.LocationsIPAddressesDeviceInfo> result = new System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.LocationsIPAddressesDeviceInfo>();
+			global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.LocationsIPAddressesDeviceInfo> result = new global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.LocationsIPAddressesDeviceInfo>();
 
 			foreach (TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceInfo device in _windowsAgentController.Value.GetDevicesPaged(orgId, "", "", "", 0, int.MaxValue).Items)
 			{
@@ -331,7 +331,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 						LastHeartbeat = device.LastHeartbeat
 					});
 				}
-				catch (System.Exception ex)
+				catch (global::System.Exception ex)
 				{
 					_taskManager.WriteError(ex, $"Error on getting device ip. Device ID '{device.ID}'");
 				}
@@ -346,7 +346,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 				AssociatedDevices = result.Where(t => t.ExternalIP == k.Key).Select(x => x.DeviceName).ToList()
 			}).ToList();
 
-			System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.UnallocatedIPAddressComment> unallocatedIps = _serverController.Value.GetUnallocatedIPAddressesComments(orgId);
+			global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.UnallocatedIPAddressComment> unallocatedIps = _serverController.Value.GetUnallocatedIPAddressesComments(orgId);
 
 			foreach (var dev in result)
 			{
@@ -382,7 +382,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 							LastHeartbeat = unIp.LastSeen,
 							IsDeleted = false,
 							NumberOfDevices = 0,
-							AssociatedDevices = new System.Collections.Generic.List<string>(),
+							AssociatedDevices = new global::System.Collections.Generic.List<string>(),
 							CommentId = unIp.ID,
 							Comments = string.IsNullOrWhiteSpace(unIp.Comments) ? string.Empty : unIp.Comments,
 							DeviceName = string.Empty,
@@ -399,12 +399,12 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 		public global::System.Collections.Generic.List<LocationsIPAddressesReportItem> GetLocationsIPAddressesReportItemsForOrganization(TalleRex.Providers.Base.HostedSolution.Organization org, bool geolocationApiEnabled, bool includeAllIPAddresses = false, string customerUsename = "")
 		{
 			_taskManager.Write($"Start for Organization ID: '{org.Id}'. Organization Name: '{org.Name}'");
-			var reportData = new System.Collections.Generic.List<LocationsIPAddressesReportItem>();
+			var reportData = new global::System.Collections.Generic.List<LocationsIPAddressesReportItem>();
 
 			try
 			{
-				System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Virtualization.PackageIPAddress> ips = _serverController.Value.GetAllLocationsIPAddresses(org.PackageId, org.Id, TalleRex.EnterpriseServer.Base.Servers.IPAddressPool.LocationIPs, string.Empty, string.Empty, string.Empty, 0, int.MaxValue, false, 0, geolocationApiEnabled).Items.ToList();
-				System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.LocationsIPAddressesDeviceInfo> devices = GetDevicesReportItemInfo(org.Id);
+				global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Virtualization.PackageIPAddress> ips = _serverController.Value.GetAllLocationsIPAddresses(org.PackageId, org.Id, TalleRex.EnterpriseServer.Base.Servers.IPAddressPool.LocationIPs, string.Empty, string.Empty, string.Empty, 0, int.MaxValue, false, 0, geolocationApiEnabled).Items.ToList();
+				global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.LocationsIPAddressesDeviceInfo> devices = GetDevicesReportItemInfo(org.Id);
 
 				foreach (TalleRex.EnterpriseServer.Base.Virtualization.PackageIPAddress ip in ips)
 				{
@@ -427,7 +427,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 						IsDeviceIP = deviceIp != null && deviceIp.IsDeleted == false,
 						LastHeartbeat = deviceIp?.LastHeartbeat,
 						NumberOfDevices = deviceIp != null ? deviceIp.NumberOfDevices : 0,
-						AssociatedDevices = deviceIp != null ? deviceIp.AssociatedDevices : new System.Collections.Generic.List<string>()
+						AssociatedDevices = deviceIp != null ? deviceIp.AssociatedDevices : new global::System.Collections.Generic.List<string>()
 					};
 
 					if (geolocationApiEnabled)
@@ -481,7 +481,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 					reportData = reportData.Where(x => x.IsUnallocated).ToList();
 				}
 			}
-			catch (System.Exception ex)
+			catch (global::System.Exception ex)
 			{
 				_taskManager.WriteError(ex);
 			}
@@ -544,13 +544,13 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 				.ThenBy(x => x.CustomerName)
 				.ThenBy(x => x.OrganizationName)
 				.ThenBy(o => o.LocationName)
-				.ThenBy(o => System.Version.Parse(string.IsNullOrWhiteSpace(o.ExternalIP) ? "0.0" : o.ExternalIP))
+				.ThenBy(o => global::System.Version.Parse(string.IsNullOrWhiteSpace(o.ExternalIP) ? "0.0" : o.ExternalIP))
 				.ToList();
 
-			System.Drawing.Graphics g = _exchangeServerController.Value.GetSimpleGraphics((System.Drawing.GraphicsUnit)2);
-			System.Drawing.Font font = _exchangeServerController.Value.GetSimpleFont();
+			global::System.Drawing.Graphics g = _exchangeServerController.Value.GetSimpleGraphics((global::System.Drawing.GraphicsUnit)2);
+			global::System.Drawing.Font font = _exchangeServerController.Value.GetSimpleFont();
 
-			System.Collections.Generic.List<string> headerCellsValues = new System.Collections.Generic.List<string>()
+			global::System.Collections.Generic.List<string> headerCellsValues = new global::System.Collections.Generic.List<string>()
 			{
 				"Location Name",
 				"IP Address",
@@ -567,7 +567,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 
 			if (includeCustomerColumns)
 			{
-				headerCellsValues.InsertRange(0, new System.Collections.Generic.List<string>()
+				headerCellsValues.InsertRange(0, new global::System.Collections.Generic.List<string>()
 				{
 					"Customer Name",
 					"Organization Name"
@@ -576,7 +576,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 
 			if (geolocationApiEnabled)
 			{
-				headerCellsValues.AddRange(new System.Collections.Generic.List<string>()
+				headerCellsValues.AddRange(new global::System.Collections.Generic.List<string>()
 				{
 					"Location - Country",
 					"Location - Region",
@@ -597,12 +597,12 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 			}
 
 			uint rowIndex = 1;
-			DocumentFormat.OpenXml.Spreadsheet.Row headerRow = _exchangeServerController.Value.SingleRow(g, font, out System.Collections.Generic.List<double> headerColumnsWidth, rowIndex++, headerCellsValues.ToArray());
+			DocumentFormat.OpenXml.Spreadsheet.Row headerRow = _exchangeServerController.Value.SingleRow(g, font, out global::System.Collections.Generic.List<double> headerColumnsWidth, rowIndex++, headerCellsValues.ToArray());
 
-			System.Collections.Generic.List<DocumentFormat.OpenXml.Spreadsheet.Row> rows = new System.Collections.Generic.List<DocumentFormat.OpenXml.Spreadsheet.Row>();
+			global::System.Collections.Generic.List<DocumentFormat.OpenXml.Spreadsheet.Row> rows = new global::System.Collections.Generic.List<DocumentFormat.OpenXml.Spreadsheet.Row>();
 			foreach (var item in reportData)
 			{
-				System.Collections.Generic.List<string> cells = new System.Collections.Generic.List<string>()
+				global::System.Collections.Generic.List<string> cells = new global::System.Collections.Generic.List<string>()
 				{
 					item.LocationName ?? string.Empty,
 					item.ExternalIP ?? string.Empty,
@@ -621,7 +621,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 				{
 					// Customer cells are put in front after the base cells are built, matching the
 					// header order, where the customer columns are also inserted at index 0.
-					cells.InsertRange(0, new System.Collections.Generic.List<string>()
+					cells.InsertRange(0, new global::System.Collections.Generic.List<string>()
 					{
 						item.CustomerName ?? string.Empty,
 						item.OrganizationName ?? string.Empty
@@ -630,7 +630,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 
 				if (geolocationApiEnabled)
 				{
-					cells.AddRange(new System.Collections.Generic.List<string>()
+					cells.AddRange(new global::System.Collections.Generic.List<string>()
 					{
 						item.LocationCountry ?? string.Empty,
 						item.LocationRegion ?? string.Empty,
@@ -657,7 +657,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 					addedEmptyRow = true;
 					if (rows.Count > 0)
 					{
-						rows.Add(_exchangeServerController.Value.SingleRow(g, font, out System.Collections.Generic.List<double> emptyColumnWidth, rowIndex++, ""));
+						rows.Add(_exchangeServerController.Value.SingleRow(g, font, out global::System.Collections.Generic.List<double> emptyColumnWidth, rowIndex++, ""));
 						rows.Add(_exchangeServerController.Value.SingleRow(g, font, out emptyColumnWidth, rowIndex++, ""));
 					}
 
@@ -666,7 +666,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 					rows.Add(_exchangeServerController.Value.GenerateUsersListTotalRow(ref rowIndex, g, font, "Unallocated IP Addresses"));
 				}
 
-				DocumentFormat.OpenXml.Spreadsheet.Row row = _exchangeServerController.Value.SingleRow(g, font, out System.Collections.Generic.List<double> columnsWidth, rowIndex++, cells.ToArray());
+				DocumentFormat.OpenXml.Spreadsheet.Row row = _exchangeServerController.Value.SingleRow(g, font, out global::System.Collections.Generic.List<double> columnsWidth, rowIndex++, cells.ToArray());
 
 				if (geolocationApiEnabled)
 				{
@@ -701,10 +701,10 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 				}
 				// Devices are refreshed first so the IPs they already covered are skipped in the
 				// second pass, and each IP is looked up at most once per run.
-				System.Collections.Generic.List<string> refreshedIPsList = RefreshDevicesGeolocationData(orgId, numberOfDaysBetweenIpGeolocationDataRefresh);
+				global::System.Collections.Generic.List<string> refreshedIPsList = RefreshDevicesGeolocationData(orgId, numberOfDaysBetweenIpGeolocationDataRefresh);
 				RefreshOtherIpsGeolocationData(org, numberOfDaysBetweenIpGeolocationDataRefresh, refreshedIPsList);
 			}
-			catch (System.Exception ex)
+			catch (global::System.Exception ex)
 			{
 				_taskManager.WriteError(ex, $"Error on refreshing geolocation. Org ID: '{orgId}'.");
 			}
@@ -716,7 +716,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 
 		private global::System.Collections.Generic.List<string> RefreshDevicesGeolocationData(int orgId, int numberOfDaysBetweenIpGeolocationDataRefresh)
 		{
-			System.Collections.Generic.List<string> refreshedIPsList = new System.Collections.Generic.List<string>();
+			global::System.Collections.Generic.List<string> refreshedIPsList = new global::System.Collections.Generic.List<string>();
 
 			try
 			{
@@ -758,13 +758,13 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 							_windowsAgentController.Value.UpdateDeviceIpGeolocationDataId(device.ID, null);
 						}
 					}
-					catch (System.Exception ex)
+					catch (global::System.Exception ex)
 					{
 						_taskManager.WriteError(ex, $"Error on check and refreshing device ip. Device Id: '{device.ID}'.");
 					}
 				}
 			}
-			catch (System.Exception ex)
+			catch (global::System.Exception ex)
 			{
 				_taskManager.WriteError(ex, "Error on refreshing devices geolocation data.");
 			}
@@ -776,31 +776,31 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 		{
 			try
 			{
-				System.Collections.Generic.List<string> uniqueIps = new System.Collections.Generic.List<string>();
+				global::System.Collections.Generic.List<string> uniqueIps = new global::System.Collections.Generic.List<string>();
 
 				// Other IPs
 				try
 				{
-					System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Virtualization.PackageIPAddress> ips = _serverController.Value.GetAllLocationsIPAddresses(org.PackageId, org.Id, TalleRex.EnterpriseServer.Base.Servers.IPAddressPool.LocationIPs, string.Empty, string.Empty, string.Empty, 0, int.MaxValue, false, 0, false).Items.ToList();
+					global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Virtualization.PackageIPAddress> ips = _serverController.Value.GetAllLocationsIPAddresses(org.PackageId, org.Id, TalleRex.EnterpriseServer.Base.Servers.IPAddressPool.LocationIPs, string.Empty, string.Empty, string.Empty, 0, int.MaxValue, false, 0, false).Items.ToList();
 					// Distinct compares PackageIPAddress instances, not IP strings, so the same IP
 					// can appear twice here. Only the second query below removes entries already
 					// in the list.
 					uniqueIps.AddRange(ips.Where(x => !string.IsNullOrWhiteSpace(x.ExternalIP) && (refreshedIPsList == null || !refreshedIPsList.Any(s => s?.Trim() == x.ExternalIP?.Trim()))).Distinct().Select(x => x.ExternalIP).ToList());
 				}
-				catch (System.Exception ex)
+				catch (global::System.Exception ex)
 				{
 					_taskManager.WriteError(ex, $"Error on get all locations ip addresses. OrgId:'{org.Id}'.");
 				}
 
 				try
 				{
-					System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.UnallocatedIPAddressComment> unIps = _serverController.Value.GetUnallocatedIPAddressesComments(org.Id);
+					global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.UnallocatedIPAddressComment> unIps = _serverController.Value.GetUnallocatedIPAddressesComments(org.Id);
 					// The !uniqueIps.Any check reads the list as it was before this AddRange, so
 					// it drops unallocated IPs already taken from location IPs but not duplicates
 					// among the unallocated records themselves.
 					uniqueIps.AddRange(unIps.Where(x => !string.IsNullOrWhiteSpace(x.ExternalIP) && !uniqueIps.Any(s => s?.Trim() == x.ExternalIP?.Trim()) && (refreshedIPsList == null || !refreshedIPsList.Any(s => s?.Trim() == x.ExternalIP?.Trim()))).Distinct().Select(x => x.ExternalIP).ToList());
 				}
-				catch (System.Exception ex)
+				catch (global::System.Exception ex)
 				{
 					_taskManager.WriteError(ex, $"Error on get unallocated ip addresses comments. OrgId:'{org.Id}'.");
 				}
@@ -814,14 +814,14 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 						// effect, which uses the given number of days.
 						_serverController.Value.GetIpGeolocation(ip, true, numberOfDaysBetweenIpGeolocationDataRefresh, org.Id);
 					}
-					catch (System.Exception ex)
+					catch (global::System.Exception ex)
 					{
 						_taskManager.WriteError(ex, "Error on check and refreshing geolocation data. IP '" + ip + "'.");
 					}
 				}
 
 			}
-			catch (System.Exception ex)
+			catch (global::System.Exception ex)
 			{
 				_taskManager.WriteError(ex, "Error on refreshing other ips geolocation data.");
 			}
@@ -835,7 +835,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 			{
 				// Use the liveness set the refresh already computed.
 				// Standalone runs fall back to recomputing it here.
-				System.Collections.Generic.ISet<string> associatedExternalIPsSet = associatedExternalIPs ?? GetLiveDeviceExternalIPs(orgId);
+				global::System.Collections.Generic.ISet<string> associatedExternalIPsSet = associatedExternalIPs ?? GetLiveDeviceExternalIPs(orgId);
 				// Null here only comes from GetLiveDeviceExternalIPs with zero devices. An empty
 				// set still goes ahead, so with no usable device IPs every record is treated as
 				// orphaned.
@@ -847,12 +847,12 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 
 				using TalleRex.EnterpriseServer.Code.Data.Entity.EnterpriseServerContext ctx = _dbContextFactory.Value.Create();
 
-				System.Collections.Generic.List<TalleRex.EnterpriseServer.Code.Data.Entity.Entities.UnallocatedIPAddressCommentEntity> unallocatedIps = ctx.UnallocatedIPAddressComment
+				global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Code.Data.Entity.Entities.UnallocatedIPAddressCommentEntity> unallocatedIps = ctx.UnallocatedIPAddressComment
 					.Where(x => x.ItemID == orgId)
 					.ToList();
 
 				_taskManager.Write($"Unallocated IP Addresses Count: {unallocatedIps.Count}.");
-				System.Collections.Generic.List<TalleRex.EnterpriseServer.Code.Data.Entity.Entities.UnallocatedIPAddressCommentEntity> ipsToDelete = new System.Collections.Generic.List<TalleRex.EnterpriseServer.Code.Data.Entity.Entities.UnallocatedIPAddressCommentEntity>();
+				global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Code.Data.Entity.Entities.UnallocatedIPAddressCommentEntity> ipsToDelete = new global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Code.Data.Entity.Entities.UnallocatedIPAddressCommentEntity>();
 
 				int preservedCount = 0;
 				foreach (TalleRex.EnterpriseServer.Code.Data.Entity.Entities.UnallocatedIPAddressCommentEntity unIp in unallocatedIps)
@@ -879,14 +879,14 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 
 					// LastSeen wins over CreatedDate; a CreatedDate equal to default(DateTime)
 					// counts as missing, so a record with neither value is never aged out.
-					System.DateTime? lastSeenOrCreated = unIp.LastSeen ?? (unIp.CreatedDate != default ? (System.DateTime?)unIp.CreatedDate : null);
+					global::System.DateTime? lastSeenOrCreated = unIp.LastSeen ?? (unIp.CreatedDate != default ? (global::System.DateTime?)unIp.CreatedDate : null);
 					if (!lastSeenOrCreated.HasValue)
 					{
 						_taskManager.Write($"Warning: Unallocated IP '{unIp.ExternalIP}' (ID: {unIp.ID}) has no valid timestamp. Skipping deletion.");
 						continue;
 					}
 
-					System.DateTime thresholdDate = System.DateTime.Now.AddDays(-daysToKeepUnallocatedIPs);
+					global::System.DateTime thresholdDate = global::System.DateTime.Now.AddDays(-daysToKeepUnallocatedIPs);
 					// Cutoff is local "now" minus the grace days. With days=30 on the 31st,
 					// anything last seen or created before the 1st of that month at the same time
 					// of day is deleted; a negative value would push the cutoff into the future
@@ -925,7 +925,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 					_taskManager.Write("No unallocated IP records to delete.");
 				}
 			}
-			catch (System.Exception ex)
+			catch (global::System.Exception ex)
 			{
 				_taskManager.WriteError(ex, $"Error on cleanup unallocated IPs. Org ID: '{orgId}'.");
 			}
@@ -948,7 +948,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 
 			// Case-insensitive, and IPs are trimmed before they are added, so membership checks in
 			// cleanup also compare trimmed values.
-			System.Collections.Generic.HashSet<string> result = new System.Collections.Generic.HashSet<string>(System.StringComparer.OrdinalIgnoreCase);
+			global::System.Collections.Generic.HashSet<string> result = new global::System.Collections.Generic.HashSet<string>(global::System.StringComparer.OrdinalIgnoreCase);
 			foreach (TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceInfo device in devices)
 			{
 				_taskManager.InterruptionPoint();
@@ -967,7 +967,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 						result.Add(externalIp);
 					}
 				}
-				catch (System.Exception ex)
+				catch (global::System.Exception ex)
 				{
 					_taskManager.WriteError(ex, $"Error on getting device ip. Device ID '{device.ID}'");
 				}

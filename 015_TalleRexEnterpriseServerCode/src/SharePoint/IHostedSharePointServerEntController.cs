@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using TalleRex.EnterpriseServer.Base.SharePoint;
 using TalleRex.EnterpriseServer.Base.Servers;
-using TalleRex.Providers.Base.SharePoint;
 
 namespace TalleRex.EnterpriseServer.Code.SharePoint;
 

@@ -5,7 +5,6 @@ using System.Xml;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.OS;
-using TalleRex.Providers.Base.SharePoint;
 
 namespace TalleRex.EnterpriseServer.Code.SharePoint;
 

@@ -10,7 +10,6 @@ using TalleRex.Base.Extensions;
 using TalleRex.Core.Common;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Code.Common;
-using TalleRex.EnterpriseServer.Code.DataProviders;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Tasks;
@@ -70,7 +69,7 @@ namespace TalleRex.EnterpriseServer.Code.SharePointOnline
 
                     return result.Result.ToList();
                 }
-                catch (System.Exception ex)
+                catch (global::System.Exception ex)
                 {
                     _taskManager.WriteError(ex);
                     throw;
@@ -309,7 +308,7 @@ namespace TalleRex.EnterpriseServer.Code.SharePointOnline
 
                     return result.Result;
                 }
-                catch (System.Exception ex)
+                catch (global::System.Exception ex)
                 {
                    _taskManager.WriteError(ex);
                     throw;

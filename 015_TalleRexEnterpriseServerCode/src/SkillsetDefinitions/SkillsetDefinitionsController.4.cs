@@ -99,8 +99,8 @@ namespace TalleRex.EnterpriseServer.Code.SkillsetDefinitions
                 UserId = userId,
                 PeerId = request.PeerId,
                 Status = "Pending",
-                SkillsJson = System.Text.Json.JsonSerializer.Serialize(request.Skills),
-                CertificationsJson = System.Text.Json.JsonSerializer.Serialize(request.CertificationIds),
+                SkillsJson = global::System.Text.Json.JsonSerializer.Serialize(request.Skills),
+                CertificationsJson = global::System.Text.Json.JsonSerializer.Serialize(request.CertificationIds),
                 CreatedDateUtc = DateTime.UtcNow,
                 UpdatedDateUtc = DateTime.UtcNow
             };
@@ -374,7 +374,7 @@ namespace TalleRex.EnterpriseServer.Code.SkillsetDefinitions
             {
                 try
                 {
-                    model.Skills = System.Text.Json.JsonSerializer.Deserialize<List<SkillsetUpdateRequestSkill>>(entity.SkillsJson) ?? new List<SkillsetUpdateRequestSkill>();
+                    model.Skills = global::System.Text.Json.JsonSerializer.Deserialize<List<SkillsetUpdateRequestSkill>>(entity.SkillsJson) ?? new List<SkillsetUpdateRequestSkill>();
                 }
                 catch
                 {
@@ -386,7 +386,7 @@ namespace TalleRex.EnterpriseServer.Code.SkillsetDefinitions
             {
                 try
                 {
-                    model.CertificationIds = System.Text.Json.JsonSerializer.Deserialize<List<int>>(entity.CertificationsJson) ?? new List<int>();
+                    model.CertificationIds = global::System.Text.Json.JsonSerializer.Deserialize<List<int>>(entity.CertificationsJson) ?? new List<int>();
                 }
                 catch
                 {
@@ -421,7 +421,7 @@ namespace TalleRex.EnterpriseServer.Code.SkillsetDefinitions
                 var reviewLink = BuildReviewLink(userId, request.Id);
                 // The date is formatted with the invariant culture so every email shows the same
                 // pattern, such as 3/7/2025 2:05:09 PM, whatever the server locale.
-                var requestDateTime = request.CreatedDateUtc.ToString("M/d/yyyy h:mm:ss tt", System.Globalization.CultureInfo.InvariantCulture);
+                var requestDateTime = request.CreatedDateUtc.ToString("M/d/yyyy h:mm:ss tt", global::System.Globalization.CultureInfo.InvariantCulture);
 
                 // One message per authorizer, so each gets their own first name in the greeting.
                 foreach (var authorizer in authorizers)

@@ -1,5 +1,4 @@
 using System;
-using TalleRex.Base.Logging;
 using TalleRex.Core.Server.Client;
 using System.Xml.Serialization;
 using TalleRex.EnterpriseServer.Base.SkillsetDefinitions;

@@ -176,7 +176,7 @@ namespace TalleRex.EnterpriseServer.Code.SmileBack
                            Uri.EscapeDataString(_smileBackPolicySettings.Password ?? "");
 
             var tokenResponse = await httpClient.PostAsync(new Uri(TokenUrl),
-                new StringContent(postData, System.Text.Encoding.UTF8,
+                new StringContent(postData, global::System.Text.Encoding.UTF8,
                     "application/x-www-form-urlencoded"));
             var rawResult = await tokenResponse.Content.ReadAsStringAsync();
             if (tokenResponse.IsSuccessStatusCode)

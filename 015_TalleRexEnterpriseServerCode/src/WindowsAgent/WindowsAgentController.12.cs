@@ -109,7 +109,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
         {
             // 512-bit CSPRNG key, transmitted as Base64 (88 characters).
             var bytes = new byte[64];
-            using (var rng = System.Security.Cryptography.RandomNumberGenerator.Create())
+            using (var rng = global::System.Security.Cryptography.RandomNumberGenerator.Create())
             {
                 rng.GetBytes(bytes);
             }
@@ -123,9 +123,9 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             if (string.IsNullOrEmpty(apiKey))
                 return "(none)";
 
-            using (var sha = System.Security.Cryptography.SHA256.Create())
+            using (var sha = global::System.Security.Cryptography.SHA256.Create())
             {
-                var hash = sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(apiKey));
+                var hash = sha.ComputeHash(global::System.Text.Encoding.UTF8.GetBytes(apiKey));
                 // Only 4 of the 32 hash bytes are used, giving 8 hex characters. That is enough to
                 // tell keys apart in logs while revealing nothing usable about the key.
                 return BitConverter.ToString(hash, 0, 4).Replace("-", "");

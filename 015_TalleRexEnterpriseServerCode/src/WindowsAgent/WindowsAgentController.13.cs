@@ -13,7 +13,6 @@ using Newtonsoft.Json.Linq;
 using TalleRex.Base.Defer;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base;
-using TalleRex.EnterpriseServer.Base.Access;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.ExchangeServer;
 using TalleRex.EnterpriseServer.Base.Security;

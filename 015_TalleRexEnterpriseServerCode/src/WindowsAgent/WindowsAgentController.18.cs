@@ -319,7 +319,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                     $"device-backup-{userId}");
             }
             var attachment = reportBytes != null && reportBytes.Length > 0
-                ? new System.Net.Mail.Attachment(new MemoryStream(reportBytes), "Report.xlsx")
+                ? new global::System.Net.Mail.Attachment(new MemoryStream(reportBytes), "Report.xlsx")
                 : null;
             SendEmail(userId, settings, "SettingsBackupReportEmailTemplate", scopedModel.GetTemplateHashtable(_userController.Value, _organizationController.Value), attachment);
         }

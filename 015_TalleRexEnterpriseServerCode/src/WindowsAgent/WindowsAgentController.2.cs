@@ -8,7 +8,6 @@ using Microsoft.EntityFrameworkCore;
 using TalleRex.Base;
 using TalleRex.Base.Messaging;
 using TalleRex.Base.MvcWebApi;
-using TalleRex.EnterpriseServer.Base.Reporting;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Code.Common;

@@ -73,11 +73,11 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             // Each call removes every occurrence of one character, so "A&B (x)/y" becomes "AB xy",
             // and spaces are kept. Ignoring case changes nothing for these symbols. The order of
             // the calls doesn't matter because no removal can create another removable character.
-            return groupName.Replace("+", "", System.StringComparison.InvariantCultureIgnoreCase)
-                .Replace("&", "", System.StringComparison.InvariantCultureIgnoreCase)
-                .Replace("(", "", System.StringComparison.InvariantCultureIgnoreCase)
-                .Replace(")", "", System.StringComparison.InvariantCultureIgnoreCase)
-                .Replace("/", "", System.StringComparison.InvariantCultureIgnoreCase);
+            return groupName.Replace("+", "", global::System.StringComparison.InvariantCultureIgnoreCase)
+                .Replace("&", "", global::System.StringComparison.InvariantCultureIgnoreCase)
+                .Replace("(", "", global::System.StringComparison.InvariantCultureIgnoreCase)
+                .Replace(")", "", global::System.StringComparison.InvariantCultureIgnoreCase)
+                .Replace("/", "", global::System.StringComparison.InvariantCultureIgnoreCase);
         }
 
         /// <summary>

@@ -6,7 +6,6 @@ using System.Linq;
 using Microsoft.Extensions.Caching.Memory;
 using TalleRex.Base.Extensions;
 using TalleRex.EnterpriseServer.Base.Common;
-using TalleRex.EnterpriseServer.Base.Exchange;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.EnterpriseServer.Base.Tasks;

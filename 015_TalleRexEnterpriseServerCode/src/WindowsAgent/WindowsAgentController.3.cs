@@ -24,7 +24,6 @@ using System.Threading.Tasks;
 
 using TalleRex.Base;
 using TalleRex.Base.Defer;
-using TalleRex.Base.Security;
 using TalleRex.Base.MvcWebApi;
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 {
@@ -386,7 +385,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
         {
             try
             {
-                var swGetAppDevicesTotal = System.Diagnostics.Stopwatch.GetTimestamp();
+                var swGetAppDevicesTotal = global::System.Diagnostics.Stopwatch.GetTimestamp();
                 var swQuery = swGetAppDevicesTotal;
                 using var db = _dbContextFactory.Create();
                 // orgItemId.Value is read inside the query, so this method needs an organisation.

@@ -1,6 +1,5 @@
 using TalleRex.Base;
 using TalleRex.Base.Defer;
-using TalleRex.EnterpriseServer.Base.Organizations;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth;
@@ -8,10 +7,8 @@ using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Data.Entity.Entities.WindowsAgent;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
-using TalleRex.EnterpriseServer.Code.Utils;
 using TalleRex.EnterpriseServer.Code.WindowsAgent.DeviceHealth;
 using TalleRex.Providers.Base;
 using TalleRex.Templates;

@@ -203,7 +203,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 			try
 			{
 				// A send failure is only logged, so one bad recipient does not abort the caller.
-				_mailHelper.Value.SendMessage(from, recipient, cc, subject, body, _userController.Value.GetUserGlobalMailCSSSettings(userId), System.Net.Mail.MailPriority.Normal, true, [], letterTemplate.AipLabelId);
+				_mailHelper.Value.SendMessage(from, recipient, cc, subject, body, _userController.Value.GetUserGlobalMailCSSSettings(userId), global::System.Net.Mail.MailPriority.Normal, true, [], letterTemplate.AipLabelId);
 			}
 			catch (Exception ex)
 			{
@@ -264,7 +264,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 				}
 
 				// insert a space wherever an uppercase letter begins a new word
-				var sb = new System.Text.StringBuilder(body.Length + 4);
+				var sb = new global::System.Text.StringBuilder(body.Length + 4);
 				sb.Append(body[0]);
 				for (var i = 1; i < body.Length; i++)
 				{

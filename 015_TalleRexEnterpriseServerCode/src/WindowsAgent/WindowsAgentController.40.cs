@@ -6,7 +6,6 @@ using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Extensions;
-using TalleRex.EnterpriseServer.Code.Services;
 using NodaTime;
 using System.Collections.Concurrent;
 using System.Xml.Serialization;

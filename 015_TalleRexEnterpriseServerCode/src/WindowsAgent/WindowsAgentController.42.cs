@@ -1,5 +1,4 @@
 using Microsoft.EntityFrameworkCore;
-using TalleRex.Base.Logging;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;

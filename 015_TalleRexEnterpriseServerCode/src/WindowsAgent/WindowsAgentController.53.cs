@@ -17,7 +17,6 @@ using TalleRex.EnterpriseServer.Base.WindowsAgent.Infos;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.VeeamO365;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Helpers;
 using Newtonsoft.Json;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent

@@ -21,7 +21,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             var deviceOrgResult = await _ormSecurityService.GetDeviceOrgIdAsync(deviceId);
             if (!deviceOrgResult.IsUseable || deviceOrgResult.Result == null)
             {
-                _taskManager.WriteWarning($"LinkNotificationGroups: Device {deviceId} not found, skipping status check", System.Array.Empty<string>());
+                _taskManager.WriteWarning($"LinkNotificationGroups: Device {deviceId} not found, skipping status check", global::System.Array.Empty<string>());
 
                 // Still proceed with linking - device might not exist yet
                 return await dbContext.NotificationGroups
@@ -58,7 +58,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                 // Check if device already has this notification
                 if (currentStatuses.Contains(notificationGroupId))
                 {
-                    _taskManager.Write($"Device {deviceId} already has notification {notificationGroupId}, skipping", System.Array.Empty<string>());
+                    _taskManager.Write($"Device {deviceId} already has notification {notificationGroupId}, skipping", global::System.Array.Empty<string>());
                     // Groups already linked stay in the result, so callers see the full set of
                     // linked groups and not just the new ones.
                     list.Add(notificationGroup);
@@ -75,11 +75,11 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                 // result.
                 if (orgNotification?.IsDisabled == true)
                 {
-                    _taskManager.Write($"Notification {notificationGroupId} is disabled for tenant {notificationGroupTenantId}, skipping", System.Array.Empty<string>());
+                    _taskManager.Write($"Notification {notificationGroupId} is disabled for tenant {notificationGroupTenantId}, skipping", global::System.Array.Empty<string>());
                     continue;
                 }
 
-                _taskManager.Write($"Adding notification {notificationGroupId}", System.Array.Empty<string>());
+                _taskManager.Write($"Adding notification {notificationGroupId}", global::System.Array.Empty<string>());
                 
                 // Each add is its own call, so a failure partway leaves earlier groups linked.
                 await this._ormSecurityService.UpdateDeviceNotificationGroupsAsync(deviceId, notificationGroupId, add: true);

@@ -2,7 +2,6 @@ using ConnectWiseProxy.Models;
 using Microsoft.Azure.Devices.Shared;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.Core.Server.Client;
-using TalleRex.Core.Server.Client.Models;
 using TalleRex.Core.Server.Client.Models.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Code.Data.Entity;

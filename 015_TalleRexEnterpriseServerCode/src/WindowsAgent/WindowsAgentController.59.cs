@@ -4,7 +4,6 @@ using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Linq;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
-using TalleRex.EnterpriseServer.Code.Helpers;
 using TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers;
 using TalleRex.Base;
 using TalleRex.EnterpriseServer.Base.Common;

@@ -1,7 +1,6 @@
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
-using TalleRex.EnterpriseServer.Code.Data.Entity.Entities.WindowsAgent;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using Microsoft.Azure.Devices;
 using Microsoft.EntityFrameworkCore;

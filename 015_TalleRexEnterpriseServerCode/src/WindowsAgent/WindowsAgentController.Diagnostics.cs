@@ -138,42 +138,42 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             {
                 // The verdict can carry FailureReason or the analysis summary, so it is encoded
                 // like the other analysis text.
-                return html + "<p>" + System.Net.WebUtility.HtmlEncode(verdict) + "</p>";
+                return html + "<p>" + global::System.Net.WebUtility.HtmlEncode(verdict) + "</p>";
             }
 
             if (!string.IsNullOrEmpty(analysis.Result.Summary))
             {
-                html += "<p>" + System.Net.WebUtility.HtmlEncode(analysis.Result.Summary) + "</p>";
+                html += "<p>" + global::System.Net.WebUtility.HtmlEncode(analysis.Result.Summary) + "</p>";
             }
             html += "<ol>";
             foreach (var cause in causes)
             {
                 // Each cause is one list item, and the ordered list supplies its number instead of
                 // Rank.
-                html += "<li><strong>" + System.Net.WebUtility.HtmlEncode(cause.Title) + "</strong>"
+                html += "<li><strong>" + global::System.Net.WebUtility.HtmlEncode(cause.Title) + "</strong>"
                     + " &mdash; " + cause.Confidence + "% confidence, " + cause.ComponentKind;
                 if (!string.IsNullOrEmpty(cause.Explanation))
                 {
-                    html += "<br />" + System.Net.WebUtility.HtmlEncode(cause.Explanation);
+                    html += "<br />" + global::System.Net.WebUtility.HtmlEncode(cause.Explanation);
                 }
                 if (!string.IsNullOrEmpty(cause.Remediation))
                 {
-                    html += "<br /><em>Suggested:</em> " + System.Net.WebUtility.HtmlEncode(cause.Remediation);
+                    html += "<br /><em>Suggested:</em> " + global::System.Net.WebUtility.HtmlEncode(cause.Remediation);
                 }
                 var triage = Triage(cause);
                 if (triage != null)
                 {
-                    html += "<br /><em>" + System.Net.WebUtility.HtmlEncode(triage) + "</em>";
+                    html += "<br /><em>" + global::System.Net.WebUtility.HtmlEncode(triage) + "</em>";
                 }
                 if (cause.ConfirmSteps != null && cause.ConfirmSteps.Count > 0)
                 {
                     html += "<br /><em>Confirm first:</em> "
-                        + System.Net.WebUtility.HtmlEncode(cause.ConfirmSteps[0]);
+                        + global::System.Net.WebUtility.HtmlEncode(cause.ConfirmSteps[0]);
                 }
                 if (!string.IsNullOrEmpty(cause.EscalateWhen))
                 {
                     html += "<br /><em>Escalate when:</em> "
-                        + System.Net.WebUtility.HtmlEncode(cause.EscalateWhen);
+                        + global::System.Net.WebUtility.HtmlEncode(cause.EscalateWhen);
                 }
 
                 html += "</li>";
@@ -186,12 +186,12 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                 html += "<p><strong>Ask the user:</strong></p><ul>";
                 foreach (var question in askHtml)
                 {
-                    html += "<li>" + System.Net.WebUtility.HtmlEncode(question) + "</li>";
+                    html += "<li>" + global::System.Net.WebUtility.HtmlEncode(question) + "</li>";
                 }
                 html += "</ul>";
             }
 
-            html += "<p><small>Produced by " + System.Net.WebUtility.HtmlEncode(analysis.ModelName)
+            html += "<p><small>Produced by " + global::System.Net.WebUtility.HtmlEncode(analysis.ModelName)
                 + " from this bundle's digest. It is a suggestion, not a verdict - the evidence behind"
                 + " each cause is on the Diagnostics tab.</small></p>";
             return html;
@@ -249,7 +249,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             // HH:mm:ssZ" shape whatever the server culture is. It does not convert the value, so
             // it prints the stored time followed by a Z.
             var expiry = notice.LinkExpiresAtUtc.ToString(
-                "u", System.Globalization.CultureInfo.InvariantCulture);
+                "u", global::System.Globalization.CultureInfo.InvariantCulture);
 
             if (!isHtml)
             {

@@ -1,6 +1,5 @@
 using TalleRex.Base.Access;
 using TalleRex.Base.Defer;
-using TalleRex.EnterpriseServer.Base.Organizations;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.System;

@@ -5,7 +5,6 @@ using TalleRex.EnterpriseServer.Base.ConnectWise;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Base.AgentModel;
 using TalleRex.EnterpriseServer.Base.TicketBoardRouting;
-using TalleRex.EnterpriseServer.Client.Contracts.Services;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -86,9 +86,9 @@ namespace TalleRex.EnterpriseServer.Client
 		/// Returns the availability result from the server. forTransfer is sent as given, so the
 		/// same domain can be checked for a transfer or for a new registration.
 		/// </summary>
-		public TalleRex.Providers.Base.DomainRegistrar.DomainAvailableResult CheckDomain(int packageId, string domain, bool forTransfer)
+		public TalleRex.Providers.Base.DomainRegistrar.Godaddy.DomainAvailableResult CheckDomain(int packageId, string domain, bool forTransfer)
 		{
-			var apiResponse = TalleRex.Base.BaseProxy.Helpers.AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.Providers.Base.DomainRegistrar.DomainAvailableResult, object>(
+			var apiResponse = TalleRex.Base.BaseProxy.Helpers.AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.Providers.Base.DomainRegistrar.Godaddy.DomainAvailableResult, object>(
 				EnviromentHelper.GetUri("esDomainRegistrar/CheckDomain"),
 				new { packageId, domain, forTransfer },
 				true));
@@ -102,9 +102,9 @@ namespace TalleRex.EnterpriseServer.Client
 			return apiResponse.Data;
 		}
 
-		public async System.Threading.Tasks.Task<TalleRex.Providers.Base.DomainRegistrar.DomainAvailableResult> CheckDomainAsync(int packageId, string domain, bool forTransfer)
+		public async System.Threading.Tasks.Task<TalleRex.Providers.Base.DomainRegistrar.Godaddy.DomainAvailableResult> CheckDomainAsync(int packageId, string domain, bool forTransfer)
 		{
-			var apiResponse = await SendPostRequestAsync<TalleRex.Providers.Base.DomainRegistrar.DomainAvailableResult, object>(
+			var apiResponse = await SendPostRequestAsync<TalleRex.Providers.Base.DomainRegistrar.Godaddy.DomainAvailableResult, object>(
 				EnviromentHelper.GetUri("esDomainRegistrar/CheckDomain"),
 				new { packageId, domain, forTransfer },
 				true);
@@ -437,7 +437,7 @@ namespace TalleRex.EnterpriseServer.Client
 		/// Every argument is forwarded in a single request. subscriptionId and enableLocalDns reach
 		/// the same route as the contact and period, so one call carries the whole order.
 		/// </summary>
-		public void RegisterDomain(int packageId, string domain, bool autoRenew, int periodYears, bool privacy, TalleRex.Providers.Base.DomainRegistrar.Contact contact, bool enableLocalDns, int subscriptionId)
+		public void RegisterDomain(int packageId, string domain, bool autoRenew, int periodYears, bool privacy, TalleRex.Providers.Base.DomainRegistrar.Godaddy.Contact contact, bool enableLocalDns, int subscriptionId)
 		{
 			var apiResponse = TalleRex.Base.BaseProxy.Helpers.AsyncHelpers.RunSync(() => SendPostRequestAsync(
 				EnviromentHelper.GetUri("esDomainRegistrar/RegisterDomain"),
@@ -450,7 +450,7 @@ namespace TalleRex.EnterpriseServer.Client
 			}
 		}
 
-		public async System.Threading.Tasks.Task RegisterDomainAsync(int packageId, string domain, bool autoRenew, int periodYears, bool privacy, TalleRex.Providers.Base.DomainRegistrar.Contact contact, bool enableLocalDns, int subscriptionId)
+		public async System.Threading.Tasks.Task RegisterDomainAsync(int packageId, string domain, bool autoRenew, int periodYears, bool privacy, TalleRex.Providers.Base.DomainRegistrar.Godaddy.Contact contact, bool enableLocalDns, int subscriptionId)
 		{
 			var apiResponse = await SendPostRequestAsync(
 				EnviromentHelper.GetUri("esDomainRegistrar/RegisterDomain"),
@@ -611,9 +611,9 @@ namespace TalleRex.EnterpriseServer.Client
 			}
 		}
 
-		public TalleRex.Providers.Base.DomainRegistrar.TopLevelDomain[] GetAvailableTopLevelDomains(int packageId)
+		public TalleRex.Providers.Base.DomainRegistrar.Godaddy.TopLevelDomain[] GetAvailableTopLevelDomains(int packageId)
 		{
-			var apiResponse = TalleRex.Base.BaseProxy.Helpers.AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.Providers.Base.DomainRegistrar.TopLevelDomain[], object>(
+			var apiResponse = TalleRex.Base.BaseProxy.Helpers.AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.Providers.Base.DomainRegistrar.Godaddy.TopLevelDomain[], object>(
 				EnviromentHelper.GetUri("esDomainRegistrar/GetAvailableTopLevelDomains"),
 				packageId,
 				true));
@@ -625,9 +625,9 @@ namespace TalleRex.EnterpriseServer.Client
 			return apiResponse.Data;
 		}
 
-		public async System.Threading.Tasks.Task<TalleRex.Providers.Base.DomainRegistrar.TopLevelDomain[]> GetAvailableTopLevelDomainsAsync(int packageId)
+		public async System.Threading.Tasks.Task<TalleRex.Providers.Base.DomainRegistrar.Godaddy.TopLevelDomain[]> GetAvailableTopLevelDomainsAsync(int packageId)
 		{
-			var apiResponse = await SendPostRequestAsync<TalleRex.Providers.Base.DomainRegistrar.TopLevelDomain[], object>(
+			var apiResponse = await SendPostRequestAsync<TalleRex.Providers.Base.DomainRegistrar.Godaddy.TopLevelDomain[], object>(
 				EnviromentHelper.GetUri("esDomainRegistrar/GetAvailableTopLevelDomains"),
 				packageId,
 				true);
@@ -643,9 +643,9 @@ namespace TalleRex.EnterpriseServer.Client
 		/// The agreements depend on privacy and forTransfer as well as the domain, so fetch them
 		/// again whenever either flag changes.
 		/// </summary>
-		public TalleRex.Providers.Base.DomainRegistrar.DomainAgreement[] GetAgreements(int packageId, string domain, bool privacy, bool forTransfer)
+		public TalleRex.Providers.Base.DomainRegistrar.Godaddy.DomainAgreement[] GetAgreements(int packageId, string domain, bool privacy, bool forTransfer)
 		{
-			var apiResponse = TalleRex.Base.BaseProxy.Helpers.AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.Providers.Base.DomainRegistrar.DomainAgreement[], object>(
+			var apiResponse = TalleRex.Base.BaseProxy.Helpers.AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.Providers.Base.DomainRegistrar.Godaddy.DomainAgreement[], object>(
 				EnviromentHelper.GetUri("esDomainRegistrar/GetAgreements"),
 				new { packageId, domain, privacy, forTransfer },
 				true));
@@ -657,9 +657,9 @@ namespace TalleRex.EnterpriseServer.Client
 			return apiResponse.Data;
 		}
 
-		public async System.Threading.Tasks.Task<TalleRex.Providers.Base.DomainRegistrar.DomainAgreement[]> GetAgreementsAsync(int packageId, string domain, bool privacy, bool forTransfer)
+		public async System.Threading.Tasks.Task<TalleRex.Providers.Base.DomainRegistrar.Godaddy.DomainAgreement[]> GetAgreementsAsync(int packageId, string domain, bool privacy, bool forTransfer)
 		{
-			var apiResponse = await SendPostRequestAsync<TalleRex.Providers.Base.DomainRegistrar.DomainAgreement[], object>(
+			var apiResponse = await SendPostRequestAsync<TalleRex.Providers.Base.DomainRegistrar.Godaddy.DomainAgreement[], object>(
 				EnviromentHelper.GetUri("esDomainRegistrar/GetAgreements"),
 				new { packageId, domain, privacy, forTransfer },
 				true);
@@ -941,7 +941,7 @@ namespace TalleRex.EnterpriseServer.Client
 		/// All four contacts travel in a single request. A null contact is sent as null, and this
 		/// proxy does not replace it.
 		/// </summary>
-		public void UpdateDomainContacts(int cynedexDomainId, TalleRex.Providers.Base.DomainRegistrar.Contact contactRegistrant, TalleRex.Providers.Base.DomainRegistrar.Contact contactAdmin, TalleRex.Providers.Base.DomainRegistrar.Contact contactTech, TalleRex.Providers.Base.DomainRegistrar.Contact contactBilling)
+		public void UpdateDomainContacts(int cynedexDomainId, TalleRex.Providers.Base.DomainRegistrar.Godaddy.Contact contactRegistrant, TalleRex.Providers.Base.DomainRegistrar.Godaddy.Contact contactAdmin, TalleRex.Providers.Base.DomainRegistrar.Godaddy.Contact contactTech, TalleRex.Providers.Base.DomainRegistrar.Godaddy.Contact contactBilling)
 		{
 			var apiResponse = TalleRex.Base.BaseProxy.Helpers.AsyncHelpers.RunSync(() => SendPostRequestAsync(
 				EnviromentHelper.GetUri("esDomainRegistrar/UpdateDomainContacts"),
@@ -954,7 +954,7 @@ namespace TalleRex.EnterpriseServer.Client
 			}
 		}
 
-		public async System.Threading.Tasks.Task UpdateDomainContactsAsync(int cynedexDomainId, TalleRex.Providers.Base.DomainRegistrar.Contact contactRegistrant, TalleRex.Providers.Base.DomainRegistrar.Contact contactAdmin, TalleRex.Providers.Base.DomainRegistrar.Contact contactTech, TalleRex.Providers.Base.DomainRegistrar.Contact contactBilling)
+		public async System.Threading.Tasks.Task UpdateDomainContactsAsync(int cynedexDomainId, TalleRex.Providers.Base.DomainRegistrar.Godaddy.Contact contactRegistrant, TalleRex.Providers.Base.DomainRegistrar.Godaddy.Contact contactAdmin, TalleRex.Providers.Base.DomainRegistrar.Godaddy.Contact contactTech, TalleRex.Providers.Base.DomainRegistrar.Godaddy.Contact contactBilling)
 		{
 			var apiResponse = await SendPostRequestAsync(
 				EnviromentHelper.GetUri("esDomainRegistrar/UpdateDomainContacts"),
@@ -971,9 +971,9 @@ namespace TalleRex.EnterpriseServer.Client
 		/// Keyed by cynedexDomainId, and it returns the registrar-side type RegistredDomain rather
 		/// than DomainRegistrarDomain.
 		/// </summary>
-		public TalleRex.Providers.Base.DomainRegistrar.RegistredDomain GetRegistredDomainDirectly(int cynedexDomainId)
+		public TalleRex.Providers.Base.DomainRegistrar.Godaddy.RegistredDomain GetRegistredDomainDirectly(int cynedexDomainId)
 		{
-			var apiResponse = TalleRex.Base.BaseProxy.Helpers.AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.Providers.Base.DomainRegistrar.RegistredDomain, object>(
+			var apiResponse = TalleRex.Base.BaseProxy.Helpers.AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.Providers.Base.DomainRegistrar.Godaddy.RegistredDomain, object>(
 				EnviromentHelper.GetUri("esDomainRegistrar/GetRegistredDomainDirectly"),
 				cynedexDomainId,
 				true));
@@ -985,9 +985,9 @@ namespace TalleRex.EnterpriseServer.Client
 			return apiResponse.Data;
 		}
 
-		public async System.Threading.Tasks.Task<TalleRex.Providers.Base.DomainRegistrar.RegistredDomain> GetRegistredDomainDirectlyAsync(int cynedexDomainId)
+		public async System.Threading.Tasks.Task<TalleRex.Providers.Base.DomainRegistrar.Godaddy.RegistredDomain> GetRegistredDomainDirectlyAsync(int cynedexDomainId)
 		{
-			var apiResponse = await SendPostRequestAsync<TalleRex.Providers.Base.DomainRegistrar.RegistredDomain, object>(
+			var apiResponse = await SendPostRequestAsync<TalleRex.Providers.Base.DomainRegistrar.Godaddy.RegistredDomain, object>(
 				EnviromentHelper.GetUri("esDomainRegistrar/GetRegistredDomainDirectly"),
 				cynedexDomainId,
 				true);

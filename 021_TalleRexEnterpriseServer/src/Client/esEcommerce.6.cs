@@ -7,7 +7,6 @@ using TalleRex.Base.BaseProxy.Helpers;
 
 using TalleRex.Base.BaseProxy.Base;
 using TalleRex.Base.BaseProxy.Base.Models;
-using TalleRex.Base.BaseProxy.Base.Attributes;
 
 namespace TalleRex.EnterpriseServer.Client
 {

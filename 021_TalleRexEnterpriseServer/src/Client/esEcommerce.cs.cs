@@ -6,12 +6,8 @@ using TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients;
 using System.Threading.Tasks;
 using TalleRex.Base.BaseProxy;
 using TalleRex.Base.BaseProxy.Base;
-using TalleRex.Base.BaseProxy.Base.Interfaces;
 using TalleRex.Base.BaseProxy.Base.Models;
-using TalleRex.Base.BaseProxy.Base.Services;
 using TalleRex.Base.BaseProxy.Helpers;
-using TalleRex.Base.BaseProxy.Authorization;
-using TalleRex.Base.BaseProxy.Converters;
 
 namespace TalleRex.EnterpriseServer.Client
 {

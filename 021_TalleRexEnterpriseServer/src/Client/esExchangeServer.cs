@@ -435,5 +435,22 @@ namespace TalleRex.EnterpriseServer.Client
                 throw response.GetException();
             return response.Data;
         }
+        public ExchangeAccountsPaged GetAccountsPaged(int itemId, string accountTypes, string filterColumn, string filterValue,
+            string sortColumn, int startRow, int maximumRows, bool archiving, int organizationLocationId, bool populateEmailSecurity = false)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeAccountsPaged, object>(EnviromentHelper.GetUri("esExchangeServer/GetAccountsPaged"),
+                new { itemId, accountTypes, filterColumn, filterValue, sortColumn, startRow, maximumRows, archiving, organizationLocationId, populateEmailSecurity }));
+            if (!response.IsSuccess)
+                throw response.GetException();
+            return response.Data;
+        }
+
+        public TalleRex.Providers.HostedSolution.MailboxrRuleMessageClassification[] GetMessageClassification(int itemId)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.Providers.HostedSolution.MailboxrRuleMessageClassification[], object>(EnviromentHelper.GetUri("esExchangeServer/GetMessageClassification"), new { itemId }));
+            if (!response.IsSuccess)
+                throw response.GetException();
+            return response.Data;
+        }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using TalleRex.Base.BaseProxy.Base.Helpers;
 using TalleRex.Base.BaseProxy.Base.Models;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;

@@ -3,7 +3,6 @@ using TalleRex.Base.BaseProxy.Base;
 using TalleRex.EnterpriseServer.Base.Azure;
 using TalleRex.EnterpriseServer.Base.o365;
 using TalleRex.EnterpriseServer.Base.Packages;
-using TalleRex.EnterpriseServer.Base.Quotas;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;

@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using TalleRex.Base.BaseProxy.Base;
-using TalleRex.Base.BaseProxy.Generators;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.ResultObjects;

@@ -2,7 +2,6 @@ using TalleRex.Base.BaseProxy.Base;
 using TalleRex.Base.BaseProxy.Base.Models;
 using TalleRex.Base.BaseProxy.Helpers;
 using TalleRex.EnterpriseServer.Base.Common;
-using TalleRex.EnterpriseServer.Base.Organizations;
 using TalleRex.Providers.Base.HostedSolution;
 
 namespace TalleRex.EnterpriseServer.Client;

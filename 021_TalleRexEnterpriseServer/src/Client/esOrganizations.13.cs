@@ -4,7 +4,6 @@ namespace TalleRex.EnterpriseServer.Client
     using TalleRex.EnterpriseServer.Base.HostedSolution;
     using TalleRex.EnterpriseServer.Base.Users;
     using TalleRex.Providers.Base.HostedSolution;
-    using TalleRex.EnterpriseServer.Base.OS;
     using TalleRex.Base.BaseProxy.Base;
     using System;
     using TalleRex.Base.BaseProxy.Helpers;

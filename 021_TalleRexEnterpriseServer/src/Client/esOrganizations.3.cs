@@ -5,7 +5,6 @@ using System.Data;
 using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.ObjectAuditLog;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
-using TalleRex.EnterpriseServer.Base.Models;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.System;
 

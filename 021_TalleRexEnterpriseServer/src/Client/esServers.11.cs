@@ -4,8 +4,6 @@ using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.Base.BaseProxy.Base;
-using TalleRex.Base.BaseProxy.Services;
-using TalleRex.Base.BaseProxy.Extensions;
 
 namespace TalleRex.EnterpriseServer.Client
 {

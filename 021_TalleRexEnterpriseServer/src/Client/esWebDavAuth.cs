@@ -1,9 +1,6 @@
 using System;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
-using TalleRex.EnterpriseServer.Base.Drives;
-using TalleRex.EnterpriseServer.Base.Permissions;
-using TalleRex.EnterpriseServer.Base.OS;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.Base.Common;
 using TalleRex.Base.BaseProxy.Base;

@@ -1,7 +1,5 @@
 using TalleRex.Base.BaseProxy.Base;
-using TalleRex.Base.BaseProxy.Base.Extentions;
 using TalleRex.Base.BaseProxy.Base.Models;
-using TalleRex.EnterpriseServer.Base.PackageItem;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.Providers.Base.DNS;
 using System;

@@ -1,7 +1,6 @@
 using System;
 using TalleRex.Base.BaseProxy.Base;
 using TalleRex.Base.BaseProxy.Base.Models;
-using TalleRex.EnterpriseServer.Base.Database;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth;
 using TalleRex.EnterpriseServer.Base.Users;

@@ -2,7 +2,6 @@ namespace TalleRex.EnterpriseServer.Client
 {
     using global::System;
     using System.Threading.Tasks;
-    using TalleRex.Base.BaseProxy.Attributes;
     using TalleRex.Base.BaseProxy.Base;
     using TalleRex.Base.BaseProxy.Base.Models;
     using TalleRex.Base.BaseProxy.Helpers;

@@ -1,5 +1,4 @@
 using System;
-using TalleRex.EnterpriseServer.Client.Base;
 using TalleRex.Base.BaseProxy.Base;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.Base.BaseProxy.Helpers;

@@ -147,8 +147,8 @@ namespace TalleRex.EnterpriseServer.BaseApiService
         return;
 
       // The structured object output, if the method returned the envelope.
-      if (result.StructuredContent is JsonObject structuredObject)
-        StampObject(structuredObject, request, decision);
+      if (result.StructuredContent is { } structuredContent && JsonNode.Parse(structuredContent.GetRawText()) is JsonObject structuredObject && StampObject(structuredObject, request, decision))
+        result.StructuredContent = System.Text.Json.JsonSerializer.SerializeToElement(structuredObject);
 
       // The serialized content blocks get the envelope fields patched into their JSON too.
       foreach (var block in (result.Content ?? new List<ContentBlock>()).OfType<TextContentBlock>())

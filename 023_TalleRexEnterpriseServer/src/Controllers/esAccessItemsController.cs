@@ -15,7 +15,6 @@ using TalleRex.EnterpriseServer.Code.Documentation.Access;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Base.Access;
 using TalleRex.Base.MvcWebApi.Attributes;
-using PeerRolesSecurity = TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
 
 namespace TalleRex.EnterpriseServer.Controllers;
 

@@ -10,7 +10,7 @@ using TalleRex.EnterpriseServer.Base.PendingActiveUserRequests;
 using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
-using static TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttributes;
+using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttributes;
 
 namespace TalleRex.EnterpriseServer.Controllers;
 

@@ -6,7 +6,7 @@ using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
 using TalleRex.EnterpriseServer.Code.Provisioning;
-using static TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttributes;
+using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttributes;
 
 namespace TalleRex.EnterpriseServer.Controllers;
 

@@ -26,8 +26,8 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using static TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
-using static TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttributes;
+using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
+using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttributes;
 using ApiException = Microsoft.Kiota.Abstractions.ApiException;
 using EscrowTicketIndex = TalleRex.EnterpriseServer.Code.ConnectWise.Models.Ticket.TicketIndex;
 

@@ -12,7 +12,6 @@ using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.DNS;
 using TalleRex.Providers.Base.DomainRegistrar;
 using TalleRex.Providers.Base.DomainRegistrar.Godaddy;
-using PeerRoles = TalleRex.EnterpriseServer.Base.Users.PeerRoles;
 
 namespace TalleRex.EnterpriseServer.Controllers;
 

@@ -1,3 +1,4 @@
+using TalleRex.Base.Access;
 using TalleRex.Base.MvcWebApi.Attributes;
 using TalleRex.EnterpriseServer.Base.Bot.Policy;
 using TalleRex.EnterpriseServer.Base.Users.PeerRoles;

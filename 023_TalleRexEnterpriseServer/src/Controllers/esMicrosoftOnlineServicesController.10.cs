@@ -18,7 +18,7 @@ using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.MDMMicrosoft.T200;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.MDMMicrosoft.T300;
 using TalleRex.EnterpriseServer.Code.Common;
-using static TalleRex.EnterpriseServer.Base.Users.PeerRoles;
+using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
 
 namespace TalleRex.EnterpriseServer.Controllers;
 

@@ -11,7 +11,7 @@ using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
-using static TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttributes;
+using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttributes;
 
 namespace TalleRex.EnterpriseServer.Controllers
 {

@@ -34,7 +34,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.WebUtilities;
 using Microsoft.Extensions.Options;
 using TalleRex.EnterpriseServer.Models;
-using PeerRolesSecurity = TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
 using PeerPerm = TalleRex.Base.Access.PeerPerm;
 using PeerPermContext = TalleRex.Base.Access.PeerPermContext;
 using RoleAccessType = TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType;

@@ -14,7 +14,6 @@ using TalleRex.Base.MvcWebApi.Attributes;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.Providers.Base.OS;
 using ESBHS = TalleRex.EnterpriseServer.Base.HostedSolution;
-using PeerRolesSecurity = TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
 
 namespace TalleRex.EnterpriseServer.Controllers
 {

@@ -7,7 +7,6 @@ using TalleRex.Base.Access;
 using TalleRex.EnterpriseServer.Base.ExchangeServer;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
-using PeerRolesSecurity = TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttributes;
 using TalleRex.EnterpriseServer.Code.Common.SecurityZones;
 using TalleRex.EnterpriseServer.Code.HostedSolution;

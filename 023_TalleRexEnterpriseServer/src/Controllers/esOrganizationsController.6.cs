@@ -34,9 +34,7 @@ namespace TalleRex.EnterpriseServer.Controllers;
 /// parameter markers (OrgItemId, ExchangeAccountId, UserId) decide which caller may touch which
 /// organization or account.
 /// </summary>
-[Authorize]
-[Route("[controller]/[action]")]
-public class esOrganizationsController(
+public partial class esOrganizationsController(
     Defer<IBackgroundController> backgroundController,
     IOrganizationController organizationController,
     SecurityContext securityContext,

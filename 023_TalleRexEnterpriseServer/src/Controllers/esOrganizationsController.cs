@@ -30,6 +30,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         private readonly TalleRex.EnterpriseServer.Code.HostedSolution.IOrgUsersAuthOtpService _authOtpService;
         private readonly TalleRex.EnterpriseServer.Code.System.ISystemController _systemController;
         public esOrganizationsController(TalleRex.EnterpriseServer.Code.Common.SecurityContext securityContext, TalleRex.EnterpriseServer.Code.HostedSolution.IOrganizationController organizationController, TalleRex.Base.Defer.Defer<TalleRex.EnterpriseServer.Code.Background.IBackgroundController> backgroundController, TalleRex.EnterpriseServer.Code.Google.IGoogleController googleController, TalleRex.EnterpriseServer.Code.HostedSolution.Managers.ILocationsReportService locationsReportService, TalleRex.EnterpriseServer.Code.HostedSolution.IOrgUsersAuthOtpService authOtpService, TalleRex.EnterpriseServer.Code.System.ISystemController systemController, TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles.IUserRolesController userRolesController)
+            : this(backgroundController, organizationController, securityContext, googleController, locationsReportService)
         {
             _securityContext = securityContext;
             _organizationController = organizationController;

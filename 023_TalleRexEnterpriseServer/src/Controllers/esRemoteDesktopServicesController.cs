@@ -18,7 +18,6 @@ using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.ResultObjects;
 using PeerPerm = TalleRex.Base.Access.PeerPerm;
-using PeerRolesSecurity = TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
 using RoleAccessType = TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType;
 
 

@@ -9,7 +9,7 @@ using TalleRex.EnterpriseServer.Code.PBX;
 
 using System.Collections.Generic;
 
-using static TalleRex.EnterpriseServer.Base.Users.PeerRoles;
+using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
 using TalleRex.Providers.Base.PBX;
 
 namespace TalleRex.EnterpriseServer.Controllers;

@@ -1,9 +1,7 @@
 using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
-using TalleRex.EnterpriseServer.Code.Web;
 using TalleRex.EnterpriseServer.Models;
 using TalleRex.Base.Access;
-using TalleRex.Base.Core.Utility;
 using TalleRex.Base.Core.Web;
 using TalleRex.Base.MvcWebApi.Attributes;
 using TalleRex.Providers.Base.Core;

@@ -26,7 +26,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.Users.Security;
 using TalleRex.Providers.Base.Users;
-using ParameterAttributes = TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttributes;
 
 namespace TalleRex.EnterpriseServer.Controllers
 {

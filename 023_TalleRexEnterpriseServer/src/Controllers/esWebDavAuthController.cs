@@ -4,8 +4,6 @@ using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Code.Auth;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
-using TalleRex.EnterpriseServer.Code.Controllers;
-using TalleRex.EnterpriseServer.Code.Controllers.Auth;
 using TalleRex.Providers.Base.Common;
 using TalleRex.EnterpriseServer.Base.Users;
 using Microsoft.AspNetCore.Mvc;

@@ -25,9 +25,7 @@ namespace TalleRex.EnterpriseServer.Controllers
     /// checked against. When adding an action, mark its device argument the same way, or the check
     /// has nothing to scope.
     /// </summary>
-    [Authorize]
-    [Route("[controller]/[action]")]
-    public class esWindowsAgentController(
+    public partial class esWindowsAgentController(
         IAzureIoTController azureIoTController,
         IRemoteAdController remoteAdController,
         IWindowsAgentController windowsAgentController) : ControllerBase

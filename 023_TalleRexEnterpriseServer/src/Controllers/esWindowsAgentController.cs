@@ -31,15 +31,12 @@ namespace TalleRex.EnterpriseServer.Controllers
     /// </summary>
     [Authorize]
     [Route("[controller]/[action]")]
-    public class esWindowsAgentController : ControllerBase
+    public partial class esWindowsAgentController : ControllerBase
     {
         /// <summary>
         /// Each action forwards to the windows agent controller. The other injected services are
         /// kept here but not used by any action shown.
         /// </summary>
-        private readonly IWindowsAgentController _windowsAgentController;
-        private readonly IAzureIoTController _azureIoTController;
-        private readonly IRemoteAdController _remoteAdController;
         private readonly SecurityContext _securityContext;
         private readonly ISystemController _systemController;
         private readonly ITelemetryHubTokenService _telemetryHubTokenService;
@@ -55,11 +52,9 @@ namespace TalleRex.EnterpriseServer.Controllers
             ITelemetryHubTokenService telemetryHubTokenService,
             ITelemetryRelay telemetryRelay,
             IDeviceProblemReportService deviceProblemReports)
+            : this(azureIoTController, remoteAdController, windowsAgentController)
         {
             _deviceProblemReports = deviceProblemReports;
-            _windowsAgentController = windowsAgentController;
-            _azureIoTController = azureIoTController;
-            _remoteAdController = remoteAdController;
             _securityContext = securityContext;
             _systemController = systemController;
             _telemetryHubTokenService = telemetryHubTokenService;

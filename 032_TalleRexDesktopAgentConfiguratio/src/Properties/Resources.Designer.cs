@@ -340,6 +340,12 @@ namespace TalleRex.Desktop.Agent.Configuration.Properties {
             }
         }
         
+        public static string MaxUploadSize {
+            get {
+                return ResourceManager.GetString("MaxUploadSize", resourceCulture);
+            }
+        }
+        
         public static string NotConnected {
             get {
                 return ResourceManager.GetString("NotConnected", resourceCulture);

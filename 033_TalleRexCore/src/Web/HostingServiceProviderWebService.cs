@@ -51,7 +51,7 @@ namespace TalleRex.Providers
             }
         }
 
-        protected ServiceProviderSettings ProviderSettings
+        public ServiceProviderSettings ProviderSettings
         {
             get
             {

@@ -22,7 +22,7 @@ namespace TalleRex.Core.Web {
 				// Walks each single flag from the lowest bit up to WCF, giving a "/Name" path per
 				// server role; ToString on a combined value can include "None, ", which is
 				// removed.
-				for (var type = ServerTypes.None + 1; type <= ServerTypes.WCF; type <<= 1) {
+				for (var type = ServerTypes.None + 1; type <= ServerTypes.WCF; type = (ServerTypes)((int)type << 1)) {
 					var appType = type.ToString().Replace("None, ", "");
 					var r = new Redirection {
 						Path = "/" + appType,

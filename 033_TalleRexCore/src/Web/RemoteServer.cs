@@ -6,6 +6,7 @@ using System.ServiceModel.Channels;
 using System.ServiceModel.Security;
 using System.Net.Security;
 using TalleRex.Providers;
+using TalleRex.Providers.OS;
 using TalleRex.Extensions;
 using Microsoft.Web.Services3;
 

@@ -35,6 +35,34 @@ namespace TalleRex.Core.Web
             current = null;
         }
 
+        /// <summary>
+        /// The proxy configurations that assemblies of service proxies register (ServiceProxy.Configure takes the
+        /// one of its proxy's assembly when it is given none).
+        /// </summary>
+        public static readonly ProxyConfigurations For = new ProxyConfigurations();
+
+        public class ProxyConfigurations
+        {
+            readonly System.Collections.Generic.Dictionary<System.Reflection.Assembly, ProxyConfiguration> byAssembly =
+                new System.Collections.Generic.Dictionary<System.Reflection.Assembly, ProxyConfiguration>();
+
+            public bool Contains(System.Reflection.Assembly assembly)
+            {
+                lock (byAssembly) return byAssembly.ContainsKey(assembly);
+            }
+
+            /// <summary>The configuration of a proxy type's assembly.</summary>
+            public ProxyConfiguration this[Type proxyType]
+            {
+                get { lock (byAssembly) return byAssembly[proxyType.Assembly]; }
+            }
+        }
+
+        public class ProxyConfiguration
+        {
+            public IServiceProxyConfiguration DefaultProxyConfiguration { get; set; }
+        }
+
         /// <summary>The realm of the Basic challenge; none when not set.</summary>
         public static string Realm { get; set; }
 

@@ -4,7 +4,6 @@ using TalleRex.Providers;
 using System.IO;
 using TalleRex.Extensions;
 using Microsoft.Web.Services3;
-using Microsoft.Web.Services3.Security;
 
 namespace TalleRex.Core.Web
 {

@@ -78,7 +78,7 @@ namespace TalleRex.Core.Web {
 		
 		[System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://smbsaas/TalleRex/server/SetServerBindings", RequestNamespace="http://smbsaas/TalleRex/server/", ResponseNamespace="http://smbsaas/TalleRex/server/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
 		[Authenticated]
-		public void SetServerBindings(Core.Bindings? bindings, [System.Runtime.InteropServices.OptionalAttribute()] int? HttpPort, [System.Runtime.InteropServices.OptionalAttribute()] int? HttpsPort, [System.Runtime.InteropServices.OptionalAttribute()] int? NetTcpPort, [System.Runtime.InteropServices.OptionalAttribute()] System.Security.Cryptography.X509Certificates.X509Certificate httpsCertificate, [System.Runtime.InteropServices.OptionalAttribute()] System.Security.Cryptography.X509Certificates.X509Certificate tcpCertificate, [System.Runtime.InteropServices.OptionalAttribute()] bool? allowUnsafeCertificates) {
+		public void SetServerBindings(Bindings? bindings, [System.Runtime.InteropServices.OptionalAttribute()] int? HttpPort, [System.Runtime.InteropServices.OptionalAttribute()] int? HttpsPort, [System.Runtime.InteropServices.OptionalAttribute()] int? NetTcpPort, [System.Runtime.InteropServices.OptionalAttribute()] System.Security.Cryptography.X509Certificates.X509Certificate httpsCertificate, [System.Runtime.InteropServices.OptionalAttribute()] System.Security.Cryptography.X509Certificates.X509Certificate tcpCertificate, [System.Runtime.InteropServices.OptionalAttribute()] bool? allowUnsafeCertificates) {
 			this.Invoke("SetServerBindings", new object[] {
 						bindings,
 						HttpPort,

@@ -1,14 +1,8 @@
 using TalleRex.Core;
-using TalleRex.Core.Cryptography;
 using TalleRex.Core.Web;
 using TalleRex.Core.Web.WCF;
-using TalleRex.Exceptions;
 using TalleRex.Extensions;
 using TalleRex.Providers;
-using TalleRex.Providers.Cryptography;
-using TalleRex.Providers.Policies;
-using TalleRex.Reflection;
-using TalleRex.Utils;
 using Microsoft.Web.Services3;
 using System;
 using System.Collections.Generic;
@@ -24,11 +18,13 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Web.Services;
 using System.Web.Services.Protocols;
+using SoapHeaderAttribute = System.Web.Services.Protocols.SoapHeaderAttribute;
+using SoapHeaderDirection = System.Web.Services.Protocols.SoapHeaderDirection;
 
 namespace TalleRex.Core.Web
 {
     [DesignerCategory("")]
-    public class ServiceProxy : SoapHttpClientProtocol, IServiceProxy, IBeginEndServiceProxy, IOldAsyncServiceProxy, IServiceProxyConfiguration
+    public partial class ServiceProxy : SoapHttpClientProtocol, IServiceProxy, IBeginEndServiceProxy, IOldAsyncServiceProxy, IServiceProxyConfiguration
     {
         private const bool AlwaysRefreshCache = false;
 
@@ -55,7 +51,7 @@ namespace TalleRex.Core.Web
         /// list is the order of preference used by the Binding getter.
         /// </summary>
         static Bindings[] SecureBindingsPriority =
-            (from s in (TalleRex.Core.Settings.Server.ProtectedBindingPriority ?? "NetTcpBindingT,NetPipeBindingT,HttpsBinding").Split(',') select (Bindings)Enum.Parse(typeof(Bindings), s)).ToArray();
+            (from s in (TalleRex.Core.Settings.Server.BindingPriority ?? "NetTcpBindingT,NetPipeBindingT,HttpsBinding").Split(',') select (Bindings)Enum.Parse(typeof(Bindings), s)).ToArray();
         /// <summary>
         /// Public binding preference. When encryption is not required, the Binding getter tries
         /// this list first and then falls back to SecureBindingsPriority.

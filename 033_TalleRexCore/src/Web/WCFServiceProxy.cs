@@ -4,6 +4,7 @@ using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web.Services.Protocols;
+using SoapHeaderAttribute = System.Web.Services.Protocols.SoapHeaderAttribute;
 using TalleRex.Core.Web.WCF;
 
 namespace TalleRex.Core.Web

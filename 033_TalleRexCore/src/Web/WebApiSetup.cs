@@ -22,7 +22,19 @@ namespace TalleRex.Core.Web
             config.MessageHandlers.Add(new ServiceProviderSettingsHeader());
             // The enterprise server's client (001) reads answers by property name; Web API's own resolver would write
             // a [Serializable] data class (DnsRecord, ...) by its fields ("<RecordData>k__BackingField").
-            config.Formatters.JsonFormatter.SerializerSettings.ContractResolver = new Newtonsoft.Json.Serialization.DefaultContractResolver();
+            config.Formatters.JsonFormatter.SerializerSettings.ContractResolver = new ContractResolver();
+        }
+
+        /// <summary>Data by property name, without the members marked [IgnoreMember] (keys and local state).</summary>
+        class ContractResolver : Newtonsoft.Json.Serialization.DefaultContractResolver
+        {
+            protected override Newtonsoft.Json.Serialization.JsonProperty CreateProperty(System.Reflection.MemberInfo member, Newtonsoft.Json.MemberSerialization memberSerialization)
+            {
+                var property = base.CreateProperty(member, memberSerialization);
+                if (System.Attribute.IsDefined(member, typeof(TalleRex.Providers.IgnoreMemberAttribute), true))
+                    property.Ignored = true;
+                return property;
+            }
         }
     }
 }

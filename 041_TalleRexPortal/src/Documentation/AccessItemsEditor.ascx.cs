@@ -21,7 +21,7 @@ namespace TalleRex.Portal.Documentation
         protected void Page_Load(object sender, EventArgs e)
         {
             // Administrators load the full set of selectable users into the tag selector.
-            peerWithAccess.IsLoadForAdmin = PanelSecurity.LoggedUser.Role == TalleRex.EnterpriseServer.UserRole.Administrator;
+            peerWithAccess.IsLoadForAdmin = PanelSecurity.LoggedUser.Role == UserRole.Administrator;
         }
 
         public bool ReadOnly

@@ -39,7 +39,10 @@ namespace TalleRex.Portal
 
             PortalPage = PortalConfiguration.Site.Pages[PortalUtils.GetCurrentPageId()];
             if (PortalPage == null || !PortalPage.Enabled)
-                throw new HttpException(404, "Page not found");
+            {
+                EndWithStatus(404, "Page not found");
+                return;
+            }
 
             if (!IsAccessible(PortalPage))
             {
@@ -48,7 +51,8 @@ namespace TalleRex.Portal
                     Response.Redirect(PortalUtils.LoginRedirectUrl + "&ReturnUrl=" + HttpUtility.UrlEncode(Request.RawUrl), true);
                     return;
                 }
-                throw new HttpException(403, "Access denied");
+                EndWithStatus(403, "Access denied");
+                return;
             }
 
             Title = PortalUtils.GetLocalizedPageName(PortalPage.Name);
@@ -65,9 +69,33 @@ namespace TalleRex.Portal
                 return;
             }
 
+            // A control key without mid (a link made on a page opened without one) belongs to the page's first
+            // module whose definition holds that key.
+            var ctl = PanelRequest.Ctl;
+            if (!string.IsNullOrEmpty(ctl))
+            {
+                var owner = PortalPage.ContentPanes.Values.SelectMany(p => p.Modules).FirstOrDefault(m =>
+                    PortalConfiguration.ModuleDefinitions.TryGetValue(m.ModuleDefinitionID, out var d) && d.Controls.ContainsKey(ctl));
+                if (owner != null)
+                {
+                    LoadModule(skin ?? host, ContentPaneId, owner, ctl);
+                    return;
+                }
+            }
+
             foreach (var pane in PortalPage.ContentPanes.Values)
                 foreach (var paneModule in pane.Modules)
                     LoadModule(skin ?? host, pane.Id, paneModule, null);
+        }
+
+        /// <summary>Answers the request with the status alone (an exception thrown here would reach the client as a 500).</summary>
+        private void EndWithStatus(int status, string description)
+        {
+            Response.Clear();
+            Response.StatusCode = status;
+            Response.StatusDescription = description;
+            Response.Write(description);
+            Response.End();
         }
 
         /// <summary>"*" (or "?") lets anyone in; else the signed-in user's role must be listed.</summary>

@@ -67,5 +67,27 @@ namespace TalleRex.Portal
         public esRegionalData RegionalDataNoSecure => Get<esRegionalData>(false);
         public esAuthentication Authentication => Get<esAuthentication>();
         public esSystem System => Get<esSystem>();
+        public esServers Servers => Get<esServers>();
+        public esCynedexStorageSpaces StorageSpaces => Get<esCynedexStorageSpaces>();
+        public esTasks Tasks => Get<esTasks>();
+        public esAccessItems AccessItems => Get<esAccessItems>();
+        public esDomainRegistrar DomainRegistrar => Get<esDomainRegistrar>();
+        public esSharePointOnline SharePointOnline => Get<esSharePointOnline>();
+    }
+}
+
+namespace TalleRex.WebPortal
+{
+    /// <summary>The facade under the name some data-table builders import it by ("using ES = TalleRex.WebPortal.ES").</summary>
+    public class ES : TalleRex.Portal.ES
+    {
+    }
+}
+
+namespace TalleRex.Portal.Code
+{
+    /// <summary>The facade under the name two billing forms import it by ("using ES = TalleRex.Portal.Code.ES").</summary>
+    public class ES : TalleRex.Portal.ES
+    {
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Web;
 using System.Web.UI;
 using TalleRex.Providers.Common;
 using TalleRex.WebPortal;
@@ -74,6 +75,9 @@ namespace TalleRex.Portal
     /// <summary>Base of the controls placed inside a module; HostModule is the module around it.</summary>
     public class TalleRexControlBase : PortalControlBase
     {
+        /// <summary>The portal's own address without the trailing slash ("" at the site's root, "/p" under /p): the start of its /api/ links.</summary>
+        public string BaseUrl => (HttpRuntime.AppDomainAppVirtualPath ?? "").TrimEnd('/');
+
         public virtual TalleRexModuleBase HostModule
         {
             get
@@ -82,6 +86,17 @@ namespace TalleRex.Portal
                     if (parent is TalleRexModuleBase module) return module;
                 return null;
             }
+        }
+
+        /// <summary>
+        /// Titles the module that hosts this editor: the page's "lblModuleTitle" label (as MailTemplateEditor finds
+        /// it) shows the shared "ModuleTitle.KEY" text.
+        /// </summary>
+        protected void ModuleTitleName(string moduleKey)
+        {
+            var label = Page == null ? null : Utils.FindControlRecursive(Page, "lblModuleTitle") as System.Web.UI.WebControls.Label;
+            if (label != null)
+                label.Text = DefaultPage.GetLocalizedModuleTitle(moduleKey);
         }
     }
 }

@@ -48,6 +48,22 @@ namespace TalleRex.Portal
         }
 
         /// <summary>The organization the page is about (ItemID of the request), also handed out.</summary>
+        /// <summary>
+        /// The choices of a list parameter as the schedule task editors keep them in its default value:
+        /// "text=value" pairs separated by ';' (a choice without '=' is its own value).
+        /// </summary>
+        public static List<KeyValuePair<string, string>> ParseGroup(string value)
+        {
+            var result = new List<KeyValuePair<string, string>>();
+            foreach (var item in ParseDelimitedString(value, ';'))
+            {
+                var i = item.IndexOf('=');
+                result.Add(i < 0 ? new KeyValuePair<string, string>(item.Trim(), item.Trim())
+                    : new KeyValuePair<string, string>(item.Substring(0, i).Trim(), item.Substring(i + 1).Trim()));
+            }
+            return result;
+        }
+
         public static int GetCurrentOrgId(out int itemId)
         {
             itemId = PanelRequest.ItemID;
@@ -85,14 +101,15 @@ namespace TalleRex.Portal
             return Enum.TryParse(list.SelectedValue, true, out result) ? result : default(T);
         }
 
-        /// <summary>Selects the item whose value is the value's text; nothing is selected when none is.</summary>
-        public static void SelectListItem(ListControl list, object value, bool ignoreCase = true)
+        /// <summary>Selects the item whose value is the value's text, and tells whether one was; nothing is selected when none is.</summary>
+        public static bool SelectListItem(ListControl list, object value, bool ignoreCase = true)
         {
             list.ClearSelection();
-            if (value == null) return;
+            if (value == null) return false;
             var text = value.ToString();
             var item = list.Items.Cast<ListItem>().FirstOrDefault(i => string.Equals(i.Value, text, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal));
             if (item != null) item.Selected = true;
+            return item != null;
         }
 
         /// <summary>

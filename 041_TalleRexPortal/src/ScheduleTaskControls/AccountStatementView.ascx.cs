@@ -15,14 +15,14 @@ namespace TalleRex.Portal.ScheduleTaskControls
         /// These parameter ids are the same ones EcommerceCreditLimitExceedView uses. The checkbox
         /// maps to NOTIFY_ON_ADMIN and the text box to the address list.
         /// </summary>
-        public override void SetParameters(TalleRex.EnterpriseServer.ScheduleTaskParameterInfo[] parameters)
+        public override void SetParameters(ScheduleTaskParameterInfo[] parameters)
         {
             base.SetParameters(parameters);
             this.SetParameter(chkSendToAdmin, NOTIFY_ON_ADMIN);
             this.SetParameter(txtEmails, ADMIN_EMAIL_ADDRESSES_TO_NOTIFY);
         }
 
-        public override TalleRex.EnterpriseServer.ScheduleTaskParameterInfo[] GetParameters()
+        public override ScheduleTaskParameterInfo[] GetParameters()
         {
             var param1 = GetParameter(chkSendToAdmin, NOTIFY_ON_ADMIN);
             var param2 = GetParameter(txtEmails, ADMIN_EMAIL_ADDRESSES_TO_NOTIFY);

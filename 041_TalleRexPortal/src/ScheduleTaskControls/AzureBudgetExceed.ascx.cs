@@ -37,7 +37,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
             ddlCustomerItemId.SelectedValue = txtCustomerItemId.Text;
         }
 
-        public override EnterpriseServer.ScheduleTaskParameterInfo[] GetParameters()
+        public override ScheduleTaskParameterInfo[] GetParameters()
         {
             var parentOnAdmin = this.GetParameter(chkSendToAdmin, NOTIFY_ON_ADMIN);
             // The customer id is read from the dropdown, not from the text box that SetParameters

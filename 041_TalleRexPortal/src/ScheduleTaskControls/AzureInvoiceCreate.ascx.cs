@@ -21,7 +21,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
             this.SetParameter(txtEmails, ADMIN_EMAIL_ADDRESSES_TO_NOTIFY);
         }
 
-        public override EnterpriseServer.ScheduleTaskParameterInfo[] GetParameters()
+        public override ScheduleTaskParameterInfo[] GetParameters()
         {
             var parentOnAdmin = this.GetParameter(chkSendToAdmin, NOTIFY_ON_ADMIN);
             var parentUser = this.GetParameter(txtEmails, ADMIN_EMAIL_ADDRESSES_TO_NOTIFY);

@@ -29,7 +29,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
         {
         }
 
-        public override void SetParameters(EnterpriseServer.ScheduleTaskParameterInfo[] parameters)
+        public override void SetParameters(ScheduleTaskParameterInfo[] parameters)
         {
             base.SetParameters(parameters);
             SetParameter(chkNotifyOnFail, NOTIFY_ON_FAIL);
@@ -38,7 +38,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
             SetParameter(txtEmail, EMAIL_ADDRESSES_TO_NOTIFY);
         }
 
-        public override EnterpriseServer.ScheduleTaskParameterInfo[] GetParameters()
+        public override ScheduleTaskParameterInfo[] GetParameters()
         {
             var sendOnFail = GetParameter(chkNotifyOnFail, NOTIFY_ON_FAIL);
             var sendOnSuccess = GetParameter(chkNotifyOnSuccess, NOTIFY_ON_SUCCESS);

@@ -20,7 +20,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
         {
         }
 
-        public override void SetParameters(EnterpriseServer.ScheduleTaskParameterInfo[] parameters)
+        public override void SetParameters(ScheduleTaskParameterInfo[] parameters)
         {
             base.SetParameters(parameters);
 
@@ -29,7 +29,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
             SetParameter(txtEmail, "EMAIL_ADDRESS_TO_NOTIFY");
         }
 
-        public override EnterpriseServer.ScheduleTaskParameterInfo[] GetParameters()
+        public override ScheduleTaskParameterInfo[] GetParameters()
         {
             var beforeDeleteEmail = GetParameter(txtEmail, "EMAIL_ADDRESS_TO_NOTIFY");
             return new[] { beforeDeleteEmail };

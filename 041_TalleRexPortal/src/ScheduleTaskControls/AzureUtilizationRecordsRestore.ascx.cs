@@ -22,7 +22,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
 		/// The text box carries the stored month; the drop-down is then selected from it because
 		/// GetParameters reads the drop-down, not the text box.
 		/// </summary>
-		public override void SetParameters(EnterpriseServer.ScheduleTaskParameterInfo[] parameters)
+		public override void SetParameters(ScheduleTaskParameterInfo[] parameters)
 		{
 			base.SetParameters(parameters);
 			SetParameter(txtMonthForRestore, "MONTH_FROM_CURRENT");
@@ -34,7 +34,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
 			ddlMonthForRestore.SelectedValue = txtMonthForRestore.Text;
 		}
 
-		public override EnterpriseServer.ScheduleTaskParameterInfo[] GetParameters()
+		public override ScheduleTaskParameterInfo[] GetParameters()
 		{
 			var monthFromCurrent = GetParameter(ddlMonthForRestore, "MONTH_FROM_CURRENT");
 			var notifyOnFail = GetParameter(chkNotifyOnFail, "NOTIFY_ON_FAIL");

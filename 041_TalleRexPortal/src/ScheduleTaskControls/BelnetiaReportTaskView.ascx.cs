@@ -17,14 +17,14 @@ namespace TalleRex.Portal.ScheduleTaskControls
         /// <summary>
         /// Base handling runs first, then only the EMAIL value is shown in the text box.
         /// </summary>
-        public override void SetParameters(TalleRex.EnterpriseServer.ScheduleTaskParameterInfo[] parameters)
+        public override void SetParameters(ScheduleTaskParameterInfo[] parameters)
         {
             base.SetParameters(parameters);
 
             this.SetParameter(txtEmail, EMAIL);
         }
 
-        public override TalleRex.EnterpriseServer.ScheduleTaskParameterInfo[] GetParameters()
+        public override ScheduleTaskParameterInfo[] GetParameters()
         {
             var emailParameter = GetParameter(txtEmail, EMAIL);
 

@@ -34,7 +34,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
             ddlCustomerItemId.DataBind();
         }
 
-        public override void SetParameters(EnterpriseServer.ScheduleTaskParameterInfo[] parameters)
+        public override void SetParameters(ScheduleTaskParameterInfo[] parameters)
         {
             base.SetParameters(parameters);
 
@@ -47,7 +47,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
             ddlCustomerItemId.SelectedValue = txtCustomerItemId.Text;
         }
 
-        public override EnterpriseServer.ScheduleTaskParameterInfo[] GetParameters()
+        public override ScheduleTaskParameterInfo[] GetParameters()
         {
             var email = GetParameter(txtEmail, EMAIL);
 

@@ -18,7 +18,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
             txtOrganizationId.Text = "";
         }
 
-        public override void SetParameters(TalleRex.EnterpriseServer.ScheduleTaskParameterInfo[] parameters)
+        public override void SetParameters(ScheduleTaskParameterInfo[] parameters)
         {
             base.SetParameters(parameters);
 

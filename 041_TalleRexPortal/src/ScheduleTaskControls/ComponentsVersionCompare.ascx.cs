@@ -29,7 +29,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
         {
         }
 
-        public override void SetParameters(EnterpriseServer.ScheduleTaskParameterInfo[] parameters)
+        public override void SetParameters(ScheduleTaskParameterInfo[] parameters)
         {
             base.SetParameters(parameters);
             SetParameter(txtMailFrom, MailFromParameter);
@@ -37,7 +37,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
             SetParameter(txtMailBody, MailBodyParameter);
         }
 
-        public override EnterpriseServer.ScheduleTaskParameterInfo[] GetParameters()
+        public override ScheduleTaskParameterInfo[] GetParameters()
         {
             var paramMailFrom = GetParameter(txtMailFrom, MailFromParameter);
             var paramMailSubject = GetParameter(txtMailSubject, MailSubjectParameter);

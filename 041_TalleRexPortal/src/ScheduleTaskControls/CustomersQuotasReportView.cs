@@ -26,7 +26,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
 
         }
 
-        public override void SetParameters(EnterpriseServer.ScheduleTaskParameterInfo[] parameters)
+        public override void SetParameters(ScheduleTaskParameterInfo[] parameters)
         {
             // The base call runs first, so the inherited state is set up before the two fields are
             // filled from the stored values.
@@ -37,17 +37,17 @@ namespace TalleRex.Portal.ScheduleTaskControls
             SetParameter((CheckBox)cbRemoveScheduleAfterExecution, "REMOVE_SCHEDULE_AFTER_EXECUTION");
         }
 
-        public override EnterpriseServer.ScheduleTaskParameterInfo[] GetParameters()
+        public override ScheduleTaskParameterInfo[] GetParameters()
         {
-            EnterpriseServer.ScheduleTaskParameterInfo grp =
+            ScheduleTaskParameterInfo grp =
                 GetParameter(txtMailTo, "EMAIL_ADDRESSES_TO_NOTIFY");
 
-            EnterpriseServer.ScheduleTaskParameterInfo rem =
+            ScheduleTaskParameterInfo rem =
                 GetParameter((CheckBox)cbRemoveScheduleAfterExecution, "REMOVE_SCHEDULE_AFTER_EXECUTION");
 
             // The order is mail addresses, then the remove flag, the same order in which
             // SetParameters reads them.
-            return new EnterpriseServer.ScheduleTaskParameterInfo[]
+            return new ScheduleTaskParameterInfo[]
 			    {
                     grp,rem
                 };

@@ -27,7 +27,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
         }
 
         public override void SetParameters(
-            EnterpriseServer.ScheduleTaskParameterInfo[] parameters)
+            ScheduleTaskParameterInfo[] parameters)
         {
             base.SetParameters(parameters);
 

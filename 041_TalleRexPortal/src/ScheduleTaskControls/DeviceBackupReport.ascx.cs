@@ -32,7 +32,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
             this.SetParameter(txtDaysCount, DaysCount);
         }
 
-        public override TalleRex.EnterpriseServer.ScheduleTaskParameterInfo[] GetParameters()
+        public override ScheduleTaskParameterInfo[] GetParameters()
         {
             return new ScheduleTaskParameterInfo[] { 
                 new ScheduleTaskParameterInfo()

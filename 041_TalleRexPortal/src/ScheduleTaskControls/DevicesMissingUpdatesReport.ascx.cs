@@ -27,7 +27,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
 			ddlOrganizationId.DataBind();
 		}
 
-		public override void SetParameters(EnterpriseServer.ScheduleTaskParameterInfo[] parameters)
+		public override void SetParameters(ScheduleTaskParameterInfo[] parameters)
 		{
 			base.SetParameters(parameters);
 			SetParameter(txtEmail, EMAIL);
@@ -37,7 +37,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
 			ddlOrganizationId.SelectedValue = txtOrganizationId.Text;
 		}
 
-		public override EnterpriseServer.ScheduleTaskParameterInfo[] GetParameters()
+		public override ScheduleTaskParameterInfo[] GetParameters()
 		{
 
 			var email = GetParameter(txtEmail,  EMAIL);

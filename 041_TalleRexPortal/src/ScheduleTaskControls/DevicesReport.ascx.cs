@@ -40,7 +40,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
 		/// Each control is filled from the stored parameter with the same key that GetParameters
 		/// writes, so a key renamed in one place must be renamed in the other.
 		/// </summary>
-		public override void SetParameters(EnterpriseServer.ScheduleTaskParameterInfo[] parameters)
+		public override void SetParameters(ScheduleTaskParameterInfo[] parameters)
 		{
 			base.SetParameters(parameters);
 			SetParameter(txtEmail, EMAIL);
@@ -71,7 +71,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
 		/// Every filter is saved on each call, including unchecked ones, so the job always receives
 		/// the full set of keys.
 		/// </summary>
-		public override EnterpriseServer.ScheduleTaskParameterInfo[] GetParameters()
+		public override ScheduleTaskParameterInfo[] GetParameters()
 		{
 
 			var email = GetParameter(txtEmail,  EMAIL);

@@ -32,7 +32,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
             ddlOrganizationId.DataBind();
         }
 
-        public override void SetParameters(EnterpriseServer.ScheduleTaskParameterInfo[] parameters)
+        public override void SetParameters(ScheduleTaskParameterInfo[] parameters)
         {
             base.SetParameters(parameters);
 
@@ -42,7 +42,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
             ddlOrganizationId.SelectedValue = txtOrganizationId.Text;
         }
 
-        public override EnterpriseServer.ScheduleTaskParameterInfo[] GetParameters()
+        public override ScheduleTaskParameterInfo[] GetParameters()
         {
             var emailParam = GetParameter(txtEmail, EMAIL);
             var orgIdParam = GetParameter(ddlOrganizationId, ORGANIZATION_ID);

@@ -28,14 +28,14 @@ namespace TalleRex.Portal.ScheduleTaskControls
         /// <summary>
         /// Same parameter ids as AccountStatementView, with txtEmail holding the address list.
         /// </summary>
-        public override void SetParameters(TalleRex.EnterpriseServer.ScheduleTaskParameterInfo[] parameters)
+        public override void SetParameters(ScheduleTaskParameterInfo[] parameters)
         {
             base.SetParameters(parameters);
             this.SetParameter(chkSendToAdmin, NOTIFY_ON_ADMIN);
             this.SetParameter(txtEmail, ADMIN_EMAIL_ADDRESSES_TO_NOTIFY);
         }
 
-        public override TalleRex.EnterpriseServer.ScheduleTaskParameterInfo[] GetParameters()
+        public override ScheduleTaskParameterInfo[] GetParameters()
         {
             var param1 = GetParameter(chkSendToAdmin, NOTIFY_ON_ADMIN);
             var param2 = GetParameter(txtEmail, ADMIN_EMAIL_ADDRESSES_TO_NOTIFY);

@@ -19,7 +19,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
         {
         }
 
-        public override void SetParameters(EnterpriseServer.ScheduleTaskParameterInfo[] parameters)
+        public override void SetParameters(ScheduleTaskParameterInfo[] parameters)
         {
             base.SetParameters(parameters);
 
@@ -27,7 +27,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
             SetParameter(txtDaysBefore, DaysBeforeParameter);
         }
 
-        public override EnterpriseServer.ScheduleTaskParameterInfo[] GetParameters()
+        public override ScheduleTaskParameterInfo[] GetParameters()
         {
             var param = GetParameter(txtDaysBefore, DaysBeforeParameter);
 

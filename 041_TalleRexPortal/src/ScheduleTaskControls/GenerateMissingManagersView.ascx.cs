@@ -17,16 +17,16 @@ namespace TalleRex.Portal.ScheduleTaskControls
         {
         }
 
-        public override void SetParameters(EnterpriseServer.ScheduleTaskParameterInfo[] parameters)
+        public override void SetParameters(ScheduleTaskParameterInfo[] parameters)
         {
             base.SetParameters(parameters);
             // SetParameters and GetParameters must use the same key for the value to round-trip.
             SetParameter(txtEmailToNotify, "EMAIL_ADDRESS_TO_NOTIFY");
         }
 
-        public override EnterpriseServer.ScheduleTaskParameterInfo[] GetParameters()
+        public override ScheduleTaskParameterInfo[] GetParameters()
         {
-            EnterpriseServer.ScheduleTaskParameterInfo param =
+            ScheduleTaskParameterInfo param =
                 GetParameter(txtEmailToNotify, "EMAIL_ADDRESS_TO_NOTIFY");
 
             return new[]

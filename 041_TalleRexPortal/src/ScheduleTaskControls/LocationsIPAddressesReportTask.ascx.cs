@@ -23,11 +23,11 @@ namespace TalleRex.Portal.ScheduleTaskControls
         /// The parameters are read in a different order than SetParameters writes them. Only the
         /// matching keys matter.
         /// </summary>
-        public override EnterpriseServer.ScheduleTaskParameterInfo[] GetParameters()
+        public override ScheduleTaskParameterInfo[] GetParameters()
         {
-            EnterpriseServer.ScheduleTaskParameterInfo param =
+            ScheduleTaskParameterInfo param =
                 GetParameter(txtEmailToNotify, "EMAIL_ADDRESS_TO_NOTIFY");
-            EnterpriseServer.ScheduleTaskParameterInfo paramIncludeAllIPAddresses =
+            ScheduleTaskParameterInfo paramIncludeAllIPAddresses =
                 GetParameter(cbIncludeAllIPAddresses, "INCLUDE_ALL_IP_ADDRESSES");
 
             return new[]
@@ -36,7 +36,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
             };
         }
 
-        public override void SetParameters(EnterpriseServer.ScheduleTaskParameterInfo[] parameters)
+        public override void SetParameters(ScheduleTaskParameterInfo[] parameters)
         {
             base.SetParameters(parameters);
             SetParameter(txtEmailToNotify, "EMAIL_ADDRESS_TO_NOTIFY");

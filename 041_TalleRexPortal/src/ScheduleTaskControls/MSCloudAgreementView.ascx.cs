@@ -10,13 +10,13 @@ namespace TalleRex.Portal.ScheduleTaskControls
 			txtPortalUrl.Text = currentUrl.Substring(0, currentUrl.IndexOf("default.aspx", StringComparison.OrdinalIgnoreCase) - 1) ?? "";
 		}
 
-		public override void SetParameters(EnterpriseServer.ScheduleTaskParameterInfo[] parameters)
+		public override void SetParameters(ScheduleTaskParameterInfo[] parameters)
 		{
 			base.SetParameters(parameters);
 			SetParameter(txtPortalUrl, "WEB_PORTAL_URL");
 		}
 
-		public override EnterpriseServer.ScheduleTaskParameterInfo[] GetParameters()
+		public override ScheduleTaskParameterInfo[] GetParameters()
 		{
 			var portalUrl = GetParameter(txtPortalUrl, "WEB_PORTAL_URL");
 			return new[] { portalUrl };

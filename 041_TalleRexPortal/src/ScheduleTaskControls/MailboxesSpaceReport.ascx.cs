@@ -26,17 +26,17 @@ namespace TalleRex.Portal.ScheduleTaskControls
         {
         }
 
-        public override EnterpriseServer.ScheduleTaskParameterInfo[] GetParameters()
+        public override ScheduleTaskParameterInfo[] GetParameters()
         {
-            EnterpriseServer.ScheduleTaskParameterInfo paramEmailParameter =
+            ScheduleTaskParameterInfo paramEmailParameter =
                 GetParameter(txtEmailToNotify, "EMAIL_ADDRESS_TO_NOTIFY");
 
             // The threshold is saved as the text box's string under "USAGE_THRESHOLD".
             // SetParameters reads the same key.
-            EnterpriseServer.ScheduleTaskParameterInfo paramUsageTreshold =
+            ScheduleTaskParameterInfo paramUsageTreshold =
                 GetParameter(txtUsageTreshold, "USAGE_THRESHOLD");
 
-            EnterpriseServer.ScheduleTaskParameterInfo paramIncludeAllMailboxes =
+            ScheduleTaskParameterInfo paramIncludeAllMailboxes =
                 GetParameter(cbIncludeAllMailboxes, "INCLUDE_ALL_MAILBOXES");
 
             return new[]
@@ -46,7 +46,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
             };
         }
 
-        public override void SetParameters(EnterpriseServer.ScheduleTaskParameterInfo[] parameters)
+        public override void SetParameters(ScheduleTaskParameterInfo[] parameters)
         {
             base.SetParameters(parameters);
 

@@ -21,7 +21,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
 		/// <summary>
 		/// Falls back to the second command entry when no command type is stored or it is empty.
 		/// </summary>
-		public override void SetParameters(EnterpriseServer.ScheduleTaskParameterInfo[] parameters)
+		public override void SetParameters(ScheduleTaskParameterInfo[] parameters)
 		{
 			base.SetParameters(parameters);
 
@@ -48,21 +48,21 @@ namespace TalleRex.Portal.ScheduleTaskControls
 		/// parameterless constructor, and its JSON becomes SERIALIZED_CONTENT; a name Type.GetType
 		/// cannot resolve makes this throw.
 		/// </summary>
-		public override EnterpriseServer.ScheduleTaskParameterInfo[] GetParameters()
+		public override ScheduleTaskParameterInfo[] GetParameters()
 		{
 			return new[]
 			{
-				new EnterpriseServer.ScheduleTaskParameterInfo()
+				new ScheduleTaskParameterInfo()
 				{
 					ParameterId = COMMAND_TYPE,
 					ParameterValue = ddlCommand.SelectedValue
 				},
-				new EnterpriseServer.ScheduleTaskParameterInfo()
+				new ScheduleTaskParameterInfo()
 				{
 					ParameterId = SERIALIZED_CONTENT,
 					ParameterValue = JsonConvert.SerializeObject(Activator.CreateInstance(Type.GetType(ddlCommand.SelectedValue)))
 				},
-				new EnterpriseServer.ScheduleTaskParameterInfo()
+				new ScheduleTaskParameterInfo()
 				{
 					ParameterId = DEVICES_COUNT,
 					ParameterValue = txtDevicesCount.Text

@@ -435,7 +435,7 @@ namespace TalleRex.Portal.SkinControls
                 && IsSelectedUserInRole(allowedRolesForSelectedUser) 
                 && IsLoggedUserInRole(allowedRolesForLoggedUser) 
                 && ES.Services.Ecommerce.AllowUpdateCustomerProfile(PanelSecurity.SelectedUserId) 
-                && TalleRex.Portal.Code.Helpers.PeerRoleHelper.GetRoleAccess(pageId) != TalleRex.EnterpriseServer.RoleAccessType.None) 
+                && TalleRex.Portal.Code.Helpers.PeerRoleHelper.GetRoleAccess(pageId) != RoleAccessType.None) 
             {
                 var marketplaceLinkMenu = new MenuItem(GetLocalizedString("MarketplaceLinkMenu"));
                 marketplaceLinkMenu.Selectable = true;

@@ -39,9 +39,11 @@ namespace TalleRex.Portal.SkinControls
 		public override void RenderEndTag()
 		{
 
+			// The tag being closed (Mono's writer has no current tag once the last one is closed).
+			var closingTag = this.TagKey;
 			base.RenderEndTag();
 			// After each input closes, an empty i element follows for the styled checkbox.
-			if (this.TagKey == HtmlTextWriterTag.Input)
+			if (closingTag == HtmlTextWriterTag.Input)
 			{
 				RenderBeginTag(HtmlTextWriterTag.I);
 				RenderEndTag();

@@ -312,7 +312,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
         public bool IsUpdatesAvailable()
         {
             Log.Info($"Checking available updates...");
-            var session = (UpdateSession)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("4CB43D7F-7EEE-4906-8698-60DA1C38F2FE")));
+            var session = new UpdateSession();
 
             Log.Info($"Create update searcher.");
             var updateSearcher = session.CreateUpdateSearcher();
@@ -330,7 +330,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
         public void HideUpdate(string updateTitle)
         {
             Log.Info($"HideUpdate: searching for '{updateTitle}'...");
-            var session = (UpdateSession)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("4CB43D7F-7EEE-4906-8698-60DA1C38F2FE")));
+            var session = new UpdateSession();
             var updateSearcher = session.CreateUpdateSearcher();
 
             // Already hidden updates are excluded, so hiding the same title twice logs "not
@@ -352,7 +352,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
         public void EnableUpdateServices()
         {
             Log.Info($"Enabling update services...");
-            var updateServices = (AutomaticUpdates)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("BFE18E9C-6D87-4450-B37C-E02F0B373803")));
+            var updateServices = new AutomaticUpdates();
 
             // EnableService is called only when the service is reported disabled.
             if (updateServices.ServiceEnabled == false)
@@ -398,7 +398,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
         {
             Log.Info($"DownloadUpdates method started...");
 
-            var session = (UpdateSession)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("4CB43D7F-7EEE-4906-8698-60DA1C38F2FE")));
+            var session = new UpdateSession();
 
             Log.Info($"Create update searcher.");
             var updateSearcher = session.CreateUpdateSearcher();
@@ -406,7 +406,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
             Log.Info($"Searching...");
             var searchResult = updateSearcher.Search("IsInstalled=0 AND IsPresent=0 AND IsHidden=0");
 
-            var searchResultUpdates = (UpdateCollection)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("13639463-00DB-4646-803D-528026140D88")));
+            var searchResultUpdates = new UpdateCollection();
 
             Log.Info($"Available updates count {searchResult.Updates.Count}");
 
@@ -429,7 +429,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
 
             if (searchResult.Updates.Count > 0)
             {
-                var updatesToDownload = (UpdateCollection)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("13639463-00DB-4646-803D-528026140D88")));
+                var updatesToDownload = new UpdateCollection();
                 var updateDownloader = session.CreateUpdateDownloader();
 
                 for (int i = 0; i < searchResultUpdates.Count; i++)
@@ -442,7 +442,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
                 updateDownloader.Download();
 
                 // Only include updates that were actually downloaded
-                var downloadedUpdates = (UpdateCollection)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("13639463-00DB-4646-803D-528026140D88")));
+                var downloadedUpdates = new UpdateCollection();
                 for (int i = 0; i < searchResultUpdates.Count; i++)
                 {
                     // searchResultUpdates and updatesToDownload hold the same updates in the same
@@ -474,7 +474,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
 
             var result = new UpdateInstallationResult();
 
-            var session = (UpdateSession)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("4CB43D7F-7EEE-4906-8698-60DA1C38F2FE")));
+            var session = new UpdateSession();
 
             // The as cast gives null instead of throwing. That case is reported through LastError.
             var updateInstaller = session.CreateUpdateInstaller() as IUpdateInstaller;
@@ -1123,7 +1123,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
         {
             try
             {
-                var session = (UpdateSession)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("4CB43D7F-7EEE-4906-8698-60DA1C38F2FE")));
+                var session = new UpdateSession();
                 var updateInstaller = session.CreateUpdateInstaller();
                 // Only IsBusy is checked. Any failure is reported as "not installing".
                 if (updateInstaller != null && updateInstaller.IsBusy)
@@ -1178,7 +1178,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
             {
                 var task = Task.Run(() =>
                 {
-                    var session = (UpdateSession)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("4CB43D7F-7EEE-4906-8698-60DA1C38F2FE")));
+                    var session = new UpdateSession();
                     var searcher = session.CreateUpdateSearcher();
                     searcher.GetTotalHistoryCount();
                     return true;

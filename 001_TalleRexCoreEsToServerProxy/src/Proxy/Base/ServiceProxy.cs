@@ -1,4 +1,6 @@
 using System;
+using System.Threading.Tasks;
+using TalleRex.Base.BaseProxy.Base.Models;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy.Base
 {
@@ -25,5 +27,19 @@ namespace TalleRex.CoreEsToServerProxy.Proxy.Base
                 return _enviromentHelper;
             }
         }
+
+        // The call forms with appendApiKey that the proxies use for GET, DELETE and PATCH, as the base takes it for POST:
+        // the configured credentials go with every request, so the flag changes nothing.
+        protected Task<ApiResponse> SendGetRequestAsync(Uri uri, bool appendApiKey)
+            => SendGetRequestAsync(uri);
+
+        protected Task<ApiResponse<T>> SendGetRequestAsync<T>(Uri uri, bool appendApiKey)
+            => SendGetRequestAsync<T>(uri);
+
+        protected Task<ApiResponse> SendDeleteRequestAsync(Uri uri, bool appendApiKey)
+            => SendDeleteRequestAsync(uri);
+
+        protected Task<ApiResponse> SendPatchRequestAsync(Uri uri, object body, bool appendApiKey)
+            => SendPatchRequestAsync(uri, body);
     }
 }

@@ -11,5 +11,8 @@ namespace TalleRex.EnterpriseServer.Base.ConnectWise.Api
         public int Id { get; set; }
         public string Identifier { get; set; }
         public string Name { get; set; }
+        public string PhoneNumber { get; set; }
+        public ConnectWiseApiCompanyContact DefaultContact { get; set; }
+        public string TimeZone { get; set; }
     }
 }

@@ -18,6 +18,7 @@ namespace TalleRex.EnterpriseServer.Base.ConnectWise.Api
         HomeEmail = 7,
         Pager = 8,
         [Description("Private Email")]
-        PrivateEmail = 9
+        PrivateEmail = 9,
+        Mobile = 10
     }
 }

@@ -16,5 +16,13 @@ namespace TalleRex.EnterpriseServer.Base.ConnectWise.Api
         public DateTimeOffset ClosedDate { get; set; }
         public string StageDefaultName { get; set; }
         public string StatusDefaultName { get; set; }
+        public string Source { get; set; }
+        public string Type { get; set; }
+
+        /// <summary>The same date as ClosedDate, under the name the opportunity request reads.</summary>
+        public DateTimeOffset CloseDate { get => ClosedDate; set => ClosedDate = value; }
+
+        /// <summary>The same stage as StageDefaultName, under the name the opportunity request reads.</summary>
+        public string Stage { get => StageDefaultName; set => StageDefaultName = value; }
     }
 }

@@ -8,6 +8,10 @@ namespace TalleRex.EnterpriseServer.Base.ConnectWise.Api
     /// </summary>
     public class TicketEmailHeaderFacts
     {
+        public int DocumentId { get; set; }
+        public string FileName { get; set; }
+        public string Format { get; set; }
+        public int NestingLevel { get; set; }
         public string HeaderFrom { get; set; }
         public string MailFrom { get; set; }
         public List<string> To { get; set; }

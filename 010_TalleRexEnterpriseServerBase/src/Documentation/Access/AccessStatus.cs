@@ -7,6 +7,8 @@ namespace TalleRex.EnterpriseServer.Base.Documentation.Access
     {
         NotSet = 0,
         Pending = 1,
-        Open = 2
+        Open = 2,
+        // A status 015's access code names that the list above lacks.
+        ViewAndChange = 3
     }
 }

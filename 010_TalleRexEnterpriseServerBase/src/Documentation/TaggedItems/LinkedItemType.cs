@@ -17,6 +17,9 @@ namespace TalleRex.EnterpriseServer.Base.Documentation.TaggedItems
         GalleryAlbum = 9,
         // SecurityContext: a tenant's knowledge base article is authorized in DocumentAuthorizer as a Customer document.
         Customer = 10,
-        KnowledgeBaseArticle = 11
+        KnowledgeBaseArticle = 11,
+        // Kinds 015's documentation code names that the list above lacks.
+        Runbook = 12,
+        WindowsServer = 13
     }
 }

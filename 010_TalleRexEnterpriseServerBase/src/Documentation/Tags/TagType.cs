@@ -15,6 +15,18 @@ namespace TalleRex.EnterpriseServer.Base.Documentation.Tags
         Note = 6,
         Password = 7,
         Assets = 8,
-        Documents = 9
+        Documents = 9,
+        // Kinds 015's documentation code names that the list above lacks.
+        Account = 10,
+        Business = 11,
+        Client = 12,
+        Generic = 13,
+        Machine = 14,
+        NotesPassword = 15,
+        OperatingSystem = 16,
+        OrgUser = 17,
+        Software = 18,
+        TagsPassword = 19,
+        Web = 20
     }
 }

@@ -5,17 +5,6 @@ using Newtonsoft.Json;
 
 namespace TalleRex.EnterpriseServer
 {
-	/// <summary>
-	/// Numbering starts at 1, so the default value 0 is no defined status.
-	/// </summary>
-	public enum BackgroundTaskStatus
-	{
-		Run = 1,
-		Abort = 2,
-		Starting = 3,
-		Stopping = 4,
-    }
-
 	#region Enums
 	public enum UserRole
 	{
@@ -26,14 +15,6 @@ namespace TalleRex.EnterpriseServer
         PlatformCSR = 5,
 		ResellerHelpdesk = 6,
 		PlatformHelpdesk = 7
-	}
-
-	public enum UserStatus
-	{
-		Active = 1,
-		Suspended = 2,
-		Cancelled = 3,
-		Pending = 4
 	}
 
 	public enum PackageStatus
@@ -133,14 +114,9 @@ namespace TalleRex.EnterpriseServer
     public enum UserRestoreTypes
 	{
 		Email = 0,
-		Sms = 1
-    }
-
-    public enum UserLoginStatus
-    {
-        Enabled = 0,
-        Disabled = 1,
-        LockedOut = 2
+		Sms = 1,
+		// The portal's name of Sms (the code goes by text message or call).
+		SmsOrCall = Sms
     }
 
     /// <summary>
@@ -164,19 +140,6 @@ namespace TalleRex.EnterpriseServer
 	{
 		IsActive = 1
 	}
-
-	/// <summary>
-	/// Not flags: Add 22 and Delete 50 are plain values, and AllowAll is -1.
-	/// </summary>
-	public enum RoleAccessType
-	{
-		AllowAll = -1,
-		DeniedAll = 0,
-		View = 1,
-		Edit = 2,
-		Add = 22,
-		Delete = 50
-    }
 
     public enum IntuneCompliantStatus
     {

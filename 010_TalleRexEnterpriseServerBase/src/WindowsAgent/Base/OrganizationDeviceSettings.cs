@@ -57,6 +57,10 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Base
         /// <summary>
         /// Low disk space alert threshold. The unit is not defined here.
         /// </summary>
+        public bool FederatedSearchEnabled { get; set; }
+
+        public string FederatedSearchFolderName { get; set; }
+
         public int LowSpaceAlert { get; set; }
 
         public int NumberOfDaysBeforeOrphaned { get; set; }

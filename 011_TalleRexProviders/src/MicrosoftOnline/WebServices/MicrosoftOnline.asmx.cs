@@ -7,23 +7,17 @@ using System.ServiceModel.Web;
 using Microsoft.Web.Services3;
 using TalleRex.Core;
 using TalleRex.Core.Web.WCF;
-using TalleRex.Core.Web.UI;
 using TalleRex.Providers;
 using TalleRex.Providers.Base;
 using TalleRex.Providers.OS; 
 using TalleRex.Providers.MicrosoftOnlineServices.SharePointOnline;
 using TalleRex.Providers.MicrosoftOnlineServices;
 using TalleRex.Providers.ExchangeOnlineServices;
-using TalleRex.Providers.ExchangeOnlineServices.DistributionGroups;
+using TalleRex.Providers.Base.ExchangeOnlineServices.DistributionGroups;
 using TalleRex.Providers.MicrosoftOnlineServices.AzureAD;
 using System.Collections.Generic;
 using TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline;
 using TalleRex.Providers.MicrosoftOnlineServices.AzureInformationProtection;
-using TalleRex.Core.Web.Security;
-using TalleRex.Core.Web.Security.AD;
-using TalleRex.Core.Web.Security.AAD;
-using TalleRex.Core.Web.Security.Exceptions;
-using TalleRex.Core.Web.Users;
 
 namespace TalleRex.Providers.MicrosoftOnline.WebServices
 {

@@ -5,7 +5,6 @@ using System.ServiceModel.Web;
 using System.Web;
 using System.Web.Services;
 using Microsoft.Web.Services3;
-using WebActivatorEx;
 using TalleRex.Core;
 using TalleRex.Core.Web.WCF;
 using TalleRex.Providers.MicrosoftOnlineServices;

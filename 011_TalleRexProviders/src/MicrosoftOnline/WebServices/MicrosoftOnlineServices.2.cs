@@ -21,7 +21,7 @@ using TalleRex.Providers;
 namespace TalleRex.Providers.MicrosoftOnline.WebServices
 {
 	public partial class MicrosoftOnlineServices : HostingServiceProviderWebService, TalleRex.Providers.MicrosoftOnlineServices.IMicrosoftOnlineServices,
-        TalleRex.Providers.MicrosoftOnlineServices.SharePointOnline.ISharePointOnlineService,
+        TalleRex.Providers.Base.SharePointOnlineServices.ISharePointOnlineService,
 		ExchangeOnlineServices.IExchangeOnlineServer,
         TalleRex.Providers.MicrosoftOnlineServices.AzureAD.IAzureService,
         TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline.ISkypeOnlineService,
@@ -37,7 +37,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 		/// </summary>
 		[WebInvoke(Method = "PATCH")]
 		[WebMethod, System.Web.Services.Protocols.SoapHeader("Settings"), OperationContract, TalleRex.Core.Web.WCF.SoapHeaderAttribute("Settings")]
-		public void SetMailboxMailFlow(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string identity, ExchangeOnlineServices.ExchangeOnlineMailboxMailFlow mailFlow)
+		public void SetMailboxMailFlow(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string identity, Base.ExchangeOnlineServices.ExchangeOnlineMailboxMailFlow mailFlow)
 		{
 			// GetCurrentMethod resolves to this method, so the log label always matches the web
 			// method name, and renaming the method renames its log entries.
@@ -73,7 +73,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         /// provider settings.
         /// </summary>
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings"), OperationContract, WebGet, TalleRex.Core.Web.WCF.SoapHeaderAttribute("Settings")]
-        public List<ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag> GetRetentionPolicyTags(ExchangeOnlineServices.ExchangeOnlineCredentials credentials)
+        public List<Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag> GetRetentionPolicyTags(ExchangeOnlineServices.ExchangeOnlineCredentials credentials)
         {
             string methodName = System.Reflection.MethodInfo.GetCurrentMethod().Name;
             string logStart = "'" + ProviderSettings.ProviderName + "' " + methodName;
@@ -82,7 +82,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 Log.WriteStart(logStart);
                 // The list is passed through unchanged. Whether an empty tenant yields an empty
                 // list or null depends on the provider.
-                List<ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag> ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetRetentionPolicyTags(credentials);
+                List<Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag> ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetRetentionPolicyTags(credentials);
                 // The result is held in ret so that the end is logged only after the provider has
                 // returned it.
                 Log.WriteEnd(logStart);
@@ -96,14 +96,14 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         }
 
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings"), OperationContract, WebGet, TalleRex.Core.Web.WCF.SoapHeaderAttribute("Settings")]
-        public ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag GetRetentionPolicyTag(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string identity)
+        public Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag GetRetentionPolicyTag(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string identity)
         {
             string methodName = System.Reflection.MethodInfo.GetCurrentMethod().Name;
             string logStart = "'" + ProviderSettings.ProviderName + "' " + methodName;
             try
             {
                 Log.WriteStart(logStart);
-                ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetRetentionPolicyTag(credentials, identity);
+                Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetRetentionPolicyTag(credentials, identity);
                 Log.WriteEnd(logStart);
                 return ret;
             }
@@ -120,7 +120,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         /// </summary>
         [WebInvoke(Method = "POST")]
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings"), OperationContract, TalleRex.Core.Web.WCF.SoapHeaderAttribute("Settings")]
-        public ResultObject CreateRetentionPolicyTag(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag tag)
+        public ResultObject CreateRetentionPolicyTag(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag tag)
         {
             string methodName = System.Reflection.MethodInfo.GetCurrentMethod().Name;
             string logStart = "'" + ProviderSettings.ProviderName + "' " + methodName;
@@ -143,7 +143,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 
         [WebInvoke(Method = "PATCH")]
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings"), OperationContract, TalleRex.Core.Web.WCF.SoapHeaderAttribute("Settings")]
-        public ResultObject UpdateRetentionPolicyTag(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag tag)
+        public ResultObject UpdateRetentionPolicyTag(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag tag)
         {
             string methodName = System.Reflection.MethodInfo.GetCurrentMethod().Name;
             string logStart = "'" + ProviderSettings.ProviderName + "' " + methodName;
@@ -183,14 +183,14 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         }
 
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings"), OperationContract, WebGet, TalleRex.Core.Web.WCF.SoapHeaderAttribute("Settings")]
-        public List<ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy> GetRetentionPolicies(ExchangeOnlineServices.ExchangeOnlineCredentials credentials)
+        public List<Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy> GetRetentionPolicies(ExchangeOnlineServices.ExchangeOnlineCredentials credentials)
         {
             string methodName = System.Reflection.MethodInfo.GetCurrentMethod().Name;
             string logStart = "'" + ProviderSettings.ProviderName + "' " + methodName;
             try
             {
                 Log.WriteStart(logStart);
-                List<ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy> ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetRetentionPolicies(credentials);
+                List<Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy> ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetRetentionPolicies(credentials);
                 Log.WriteEnd(logStart);
                 return ret;
             }
@@ -202,14 +202,14 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         }
 
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings"), OperationContract, WebGet, TalleRex.Core.Web.WCF.SoapHeaderAttribute("Settings")]
-        public ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy GetRetentionPolicy(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string identity)
+        public Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy GetRetentionPolicy(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string identity)
         {
             string methodName = System.Reflection.MethodInfo.GetCurrentMethod().Name;
             string logStart = "'" + ProviderSettings.ProviderName + "' " + methodName;
             try
             {
                 Log.WriteStart(logStart);
-                ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetRetentionPolicy(credentials, identity);
+                Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetRetentionPolicy(credentials, identity);
                 Log.WriteEnd(logStart);
                 return ret;
             }
@@ -222,7 +222,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 
         [WebInvoke(Method = "POST")]
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings"), OperationContract, TalleRex.Core.Web.WCF.SoapHeaderAttribute("Settings")]
-        public void CreateRetentionPolicy(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy policy)
+        public void CreateRetentionPolicy(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy policy)
         {
             string methodName = System.Reflection.MethodInfo.GetCurrentMethod().Name;
             string logStart = "'" + ProviderSettings.ProviderName + "' " + methodName;
@@ -241,7 +241,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 
         [WebInvoke(Method = "PATCH")]
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings"), OperationContract, TalleRex.Core.Web.WCF.SoapHeaderAttribute("Settings")]
-        public void UpdateRetentionPolicy(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy policy)
+        public void UpdateRetentionPolicy(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy policy)
         {
             string methodName = System.Reflection.MethodInfo.GetCurrentMethod().Name;
             string logStart = "'" + ProviderSettings.ProviderName + "' " + methodName;
@@ -278,7 +278,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         }
 
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings"), OperationContract, WebGet, TalleRex.Core.Web.WCF.SoapHeaderAttribute("Settings")]
-        public ExchangeOnlineServices.Journaling.ExchangeOnlineTransportConfig GetTransportConfig(ExchangeOnlineServices.ExchangeOnlineCredentials credentials)
+        public Base.ExchangeOnlineServices.Journaling.ExchangeOnlineTransportConfig GetTransportConfig(ExchangeOnlineServices.ExchangeOnlineCredentials credentials)
         {
             string methodName = System.Reflection.MethodInfo.GetCurrentMethod().Name;
             string logStart = "'" + ProviderSettings.ProviderName + "' " + methodName;
@@ -287,7 +287,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 Log.WriteStart(logStart);
                 // The transport config is read as a single object for the tenant. Only credentials
                 // select which tenant is read.
-                ExchangeOnlineServices.Journaling.ExchangeOnlineTransportConfig ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetTransportConfig(credentials);
+                Base.ExchangeOnlineServices.Journaling.ExchangeOnlineTransportConfig ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetTransportConfig(credentials);
                 Log.WriteEnd(logStart);
                 return ret;
             }
@@ -304,7 +304,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         /// </summary>
         [WebInvoke(Method = "PATCH")]
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings"), OperationContract, TalleRex.Core.Web.WCF.SoapHeaderAttribute("Settings")]
-        public void SetAlternateJournalingAddress(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, ExchangeOnlineServices.ExchangeOnlineAccount account)
+        public void SetAlternateJournalingAddress(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, Base.ExchangeOnlineServices.ExchangeOnlineAccount account)
         {
             string methodName = System.Reflection.MethodInfo.GetCurrentMethod().Name;
             string logStart = "'" + ProviderSettings.ProviderName + "' " + methodName;
@@ -322,14 +322,14 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         }
 
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings"), OperationContract, WebGet, TalleRex.Core.Web.WCF.SoapHeaderAttribute("Settings")]
-        public List<ExchangeOnlineServices.Journaling.ExchangeOnlineJournalingRule> GetJournalingRules(ExchangeOnlineServices.ExchangeOnlineCredentials credentials)
+        public List<Base.ExchangeOnlineServices.Journaling.ExchangeOnlineJournalingRule> GetJournalingRules(ExchangeOnlineServices.ExchangeOnlineCredentials credentials)
         {
             string methodName = System.Reflection.MethodInfo.GetCurrentMethod().Name;
             string logStart = "'" + ProviderSettings.ProviderName + "' " + methodName;
             try
             {
                 Log.WriteStart(logStart);
-                List<ExchangeOnlineServices.Journaling.ExchangeOnlineJournalingRule> ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetJournalingRules(credentials);
+                List<Base.ExchangeOnlineServices.Journaling.ExchangeOnlineJournalingRule> ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetJournalingRules(credentials);
                 Log.WriteEnd(logStart);
                 return ret;
             }
@@ -341,14 +341,14 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         }
 
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings"), OperationContract, WebGet, TalleRex.Core.Web.WCF.SoapHeaderAttribute("Settings")]
-        public ExchangeOnlineServices.Journaling.ExchangeOnlineJournalingRule GetJournalingRule(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string identity)
+        public Base.ExchangeOnlineServices.Journaling.ExchangeOnlineJournalingRule GetJournalingRule(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string identity)
         {
             string methodName = System.Reflection.MethodInfo.GetCurrentMethod().Name;
             string logStart = "'" + ProviderSettings.ProviderName + "' " + methodName;
             try
             {
                 Log.WriteStart(logStart);
-                ExchangeOnlineServices.Journaling.ExchangeOnlineJournalingRule ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetJournalingRule(credentials, identity);
+                Base.ExchangeOnlineServices.Journaling.ExchangeOnlineJournalingRule ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetJournalingRule(credentials, identity);
                 Log.WriteEnd(logStart);
                 return ret;
             }
@@ -361,7 +361,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 
         [WebInvoke(Method = "POST")]
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings"), OperationContract, TalleRex.Core.Web.WCF.SoapHeaderAttribute("Settings")]
-        public void CreateJournalingRule(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, ExchangeOnlineServices.Journaling.ExchangeOnlineJournalingRule rule)
+        public void CreateJournalingRule(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, Base.ExchangeOnlineServices.Journaling.ExchangeOnlineJournalingRule rule)
         {
             string methodName = System.Reflection.MethodInfo.GetCurrentMethod().Name;
             string logStart = "'" + ProviderSettings.ProviderName + "' " + methodName;
@@ -380,7 +380,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 
         [WebInvoke(Method = "PATCH")]
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings"), OperationContract, TalleRex.Core.Web.WCF.SoapHeaderAttribute("Settings")]
-        public void UpdateJournalingRule(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string identity, ExchangeOnlineServices.Journaling.ExchangeOnlineJournalingRule rule)
+        public void UpdateJournalingRule(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string identity, Base.ExchangeOnlineServices.Journaling.ExchangeOnlineJournalingRule rule)
         {
             string methodName = System.Reflection.MethodInfo.GetCurrentMethod().Name;
             string logStart = "'" + ProviderSettings.ProviderName + "' " + methodName;
@@ -417,7 +417,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         }
 
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings"), OperationContract, WebGet, TalleRex.Core.Web.WCF.SoapHeaderAttribute("Settings")]
-        public ExchangeOnlineServices.ExchangeOnlineMailboxStatistics GetMailboxStatistics(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string identity)
+        public Base.ExchangeOnlineServices.ExchangeOnlineMailboxStatistics GetMailboxStatistics(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string identity)
         {
             string methodName = System.Reflection.MethodInfo.GetCurrentMethod().Name;
             string logStart = "'" + ProviderSettings.ProviderName + "' " + methodName;
@@ -426,7 +426,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 Log.WriteStart(logStart);
                 // Statistics come for a single mailbox. Use GetMailboxesStatistics when several
                 // mailboxes are needed in one call.
-                ExchangeOnlineServices.ExchangeOnlineMailboxStatistics ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetMailboxStatistics(credentials, identity);
+                Base.ExchangeOnlineServices.ExchangeOnlineMailboxStatistics ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetMailboxStatistics(credentials, identity);
                 Log.WriteEnd(logStart);
                 return ret;
             }
@@ -438,7 +438,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         }
 
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings"), OperationContract, WebGet, TalleRex.Core.Web.WCF.SoapHeaderAttribute("Settings")]
-        public ExchangeOnlineServices.ExchangeOnlineMailboxStatistics[] GetMailboxesStatistics(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string[] identities)
+        public Base.ExchangeOnlineServices.ExchangeOnlineMailboxStatistics[] GetMailboxesStatistics(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string[] identities)
         {
             string methodName = System.Reflection.MethodInfo.GetCurrentMethod().Name;
             string logStart = "'" + ProviderSettings.ProviderName + "' " + methodName;
@@ -447,7 +447,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 Log.WriteStart(logStart);
                 // The identities array is forwarded as given, including null, empty or duplicate
                 // entries. How many results come back, and in what order, is left to the provider.
-                ExchangeOnlineServices.ExchangeOnlineMailboxStatistics[] ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetMailboxesStatistics(credentials, identities);
+                Base.ExchangeOnlineServices.ExchangeOnlineMailboxStatistics[] ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetMailboxesStatistics(credentials, identities);
                 Log.WriteEnd(logStart);
                 return ret;
             }
@@ -459,7 +459,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         }
 
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings"), OperationContract, WebGet, TalleRex.Core.Web.WCF.SoapHeaderAttribute("Settings")]
-        public List<ExchangeOnlineServices.Journaling.ExchangeOnlineOutboundConnector> GetOutboundConnectorList(ExchangeOnlineServices.ExchangeOnlineCredentials credentials)
+        public List<Base.ExchangeOnlineServices.Journaling.ExchangeOnlineOutboundConnector> GetOutboundConnectorList(ExchangeOnlineServices.ExchangeOnlineCredentials credentials)
         {
             string methodName = System.Reflection.MethodInfo.GetCurrentMethod().Name;
             string logStart = "'" + ProviderSettings.ProviderName + "' " + methodName;
@@ -468,7 +468,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 Log.WriteStart(logStart);
                 // Outbound connectors are exposed from the Journaling namespace types, so they
                 // share the journaling model rather than a separate connector model.
-                List<ExchangeOnlineServices.Journaling.ExchangeOnlineOutboundConnector> ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetOutboundConnectorList(credentials);
+                List<Base.ExchangeOnlineServices.Journaling.ExchangeOnlineOutboundConnector> ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetOutboundConnectorList(credentials);
                 Log.WriteEnd(logStart);
                 return ret;
             }
@@ -480,14 +480,14 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         }
 
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings"), OperationContract, WebGet, TalleRex.Core.Web.WCF.SoapHeaderAttribute("Settings")]
-        public ExchangeOnlineServices.Journaling.ExchangeOnlineOutboundConnector GetOutboundConnector(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string identity)
+        public Base.ExchangeOnlineServices.Journaling.ExchangeOnlineOutboundConnector GetOutboundConnector(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string identity)
         {
             string methodName = System.Reflection.MethodInfo.GetCurrentMethod().Name;
             string logStart = "'" + ProviderSettings.ProviderName + "' " + methodName;
             try
             {
                 Log.WriteStart(logStart);
-                ExchangeOnlineServices.Journaling.ExchangeOnlineOutboundConnector ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetOutboundConnector(credentials, identity);
+                Base.ExchangeOnlineServices.Journaling.ExchangeOnlineOutboundConnector ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetOutboundConnector(credentials, identity);
                 Log.WriteEnd(logStart);
                 return ret;
             }
@@ -500,7 +500,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 
         [WebInvoke(Method = "PATCH")]
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings"), OperationContract, TalleRex.Core.Web.WCF.SoapHeaderAttribute("Settings")]
-        public void SetOutboundConnector(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, ExchangeOnlineServices.Journaling.ExchangeOnlineOutboundConnector connector)
+        public void SetOutboundConnector(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, Base.ExchangeOnlineServices.Journaling.ExchangeOnlineOutboundConnector connector)
         {
             string methodName = System.Reflection.MethodInfo.GetCurrentMethod().Name;
             string logStart = "'" + ProviderSettings.ProviderName + "' " + methodName;
@@ -537,7 +537,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         }
 
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings"), OperationContract, WebGet, TalleRex.Core.Web.WCF.SoapHeaderAttribute("Settings")]
-        public ExchangeOnlineServices.ExchangeOnlineMobileDevice[] GetMobileDevices(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string accountName)
+        public Base.ExchangeOnlineServices.ExchangeOnlineMobileDevice[] GetMobileDevices(ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string accountName)
         {
             string methodName = System.Reflection.MethodInfo.GetCurrentMethod().Name;
             string logStart = "'" + ProviderSettings.ProviderName + "' " + methodName;
@@ -546,7 +546,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 Log.WriteStart(logStart);
                 // The device lookup is keyed by accountName rather than identity. The value is
                 // passed to the provider without change.
-                ExchangeOnlineServices.ExchangeOnlineMobileDevice[] ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetMobileDevices(credentials, accountName);
+                Base.ExchangeOnlineServices.ExchangeOnlineMobileDevice[] ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetMobileDevices(credentials, accountName);
                 Log.WriteEnd(logStart);
                 return ret;
             }

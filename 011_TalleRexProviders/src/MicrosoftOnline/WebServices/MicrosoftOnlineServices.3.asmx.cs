@@ -8,15 +8,12 @@ using System.Web;
 using System.Web.Services;
 using System.Web.Services.Protocols;
 using TalleRex.Core;
-using TalleRex.Core.Configuration;
-using TalleRex.Core.ObjectModel;
 using TalleRex.Providers.MicrosoftOnlineServices;
 using TalleRex.Providers.MicrosoftOnlineServices.SharePointOnline;
 using TalleRex.Providers.ExchangeOnlineServices;
 using TalleRex.Providers.ExchangeOnlineServices.Contacts;
-using TalleRex.Providers.ExchangeOnlineServices.DistributionGroups;
+using TalleRex.Providers.Base.ExchangeOnlineServices.DistributionGroups;
 using TalleRex.Providers.MicrosoftOnlineServices.AzureAD;
-using ApplicationUser = TalleRex.Providers.MicrosoftOnlineServices.AzureAD.ApplicationUser;
 using TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline;
 using TalleRex.Providers.MicrosoftOnlineServices.AzureInformationProtection;
 

@@ -3,7 +3,6 @@ using Microsoft.Web.Services3;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Web.Services;
-using SoapHeader = TalleRex.Core.Web.WCF.SoapHeaderAttribute;
 
 using TalleRex.Core;
 using TalleRex.Core.Web.WCF;
@@ -13,7 +12,7 @@ using System.ServiceModel.Activation;
 
 namespace TalleRex.Providers.MicrosoftOnline.WebServices
 {
-    public partial class MicrosoftOnlineServices : HostingServiceProviderWebService, Providers.MicrosoftOnlineServices.IMicrosoftOnlineServices, Providers.MicrosoftOnlineServices.SharePointOnline.ISharePointOnlineService, Providers.ExchangeOnlineServices.IExchangeOnlineServer, Providers.MicrosoftOnlineServices.AzureAD.IAzureService, Providers.MicrosoftOnlineServices.Skype4BOnline.ISkypeOnlineService, Providers.MicrosoftOnlineServices.AzureInformationProtection.IAzureInformationProtectionService
+    public partial class MicrosoftOnlineServices : HostingServiceProviderWebService, Providers.MicrosoftOnlineServices.IMicrosoftOnlineServices, Providers.Base.SharePointOnlineServices.ISharePointOnlineService, Providers.ExchangeOnlineServices.IExchangeOnlineServer, Providers.MicrosoftOnlineServices.AzureAD.IAzureService, Providers.MicrosoftOnlineServices.Skype4BOnline.ISkypeOnlineService, Providers.MicrosoftOnlineServices.AzureInformationProtection.IAzureInformationProtectionService
     {
         #region ExchangeOnlineServices.IExchangeOnlineServer
 
@@ -21,7 +20,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [OperationContract]
         [WebGet]
         [SoapHeader("Settings")]
-        public Providers.ExchangeOnlineServices.ExchangeOnlineMobileDevice GetMobileDevice(Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string id)
+        public Providers.Base.ExchangeOnlineServices.ExchangeOnlineMobileDevice GetMobileDevice(Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string id)
         {
             string logModeName = MethodBase.GetCurrentMethod().Name;
             string logFormatName =
@@ -30,7 +29,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logFormatName);
-                Providers.ExchangeOnlineServices.ExchangeOnlineMobileDevice value = ((Providers.ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetMobileDevice(credentials, id);
+                Providers.Base.ExchangeOnlineServices.ExchangeOnlineMobileDevice value = ((Providers.ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetMobileDevice(credentials, id);
                 Log.WriteEnd(logFormatName);
                 return value;
             }
@@ -113,7 +112,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [OperationContract]
         [WebGet]
         [SoapHeader("Settings")]
-        public Providers.ExchangeOnlineServices.ExchangeOnlineMailboxStorageUsageDetailed GetMailboxStorageUsageDetailed(Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string mailboxName, string archiveDatabase, bool litigationHoldEnabled)
+        public Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxStorageUsageDetailed GetMailboxStorageUsageDetailed(Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string mailboxName, string archiveDatabase, bool litigationHoldEnabled)
         {
             string logModeName = MethodBase.GetCurrentMethod().Name;
             string logFormatName =
@@ -122,7 +121,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logFormatName);
-                Providers.ExchangeOnlineServices.ExchangeOnlineMailboxStorageUsageDetailed usage = ((Providers.ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetMailboxStorageUsageDetailed(credentials, mailboxName, archiveDatabase, litigationHoldEnabled);
+                Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxStorageUsageDetailed usage = ((Providers.ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetMailboxStorageUsageDetailed(credentials, mailboxName, archiveDatabase, litigationHoldEnabled);
                 Log.WriteEnd(logFormatName);
                 return usage;
             }
@@ -311,7 +310,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [OperationContract]
         [WebGet]
         [SoapHeader("Settings")]
-        public Providers.MicrosoftOnlineServices.AzureBilling.UtilizationRecordAzurePlan[] GetAzurePlanUtilizationRecords(string customerId, string currency, Providers.MicrosoftOnlineServices.AzureBilling.AzurePlanInvoicePeriod period)
+        public Providers.MicrosoftOnlineServices.AzureBilling.UtilizationRecordAzurePlan[] GetAzurePlanUtilizationRecords(string customerId, string currency, Providers.Base.MicrosoftOnlineServices.AzureBilling.AzurePlanInvoicePeriod period)
         {
             return MicrosoftOnlineProvider.GetAzurePlanUtilizationRecords(customerId, currency, period);
         }

@@ -6,19 +6,13 @@ using System.ServiceModel.Web;
 using System.Web.Services.Protocols;
 using TalleRex.Core;
 using TalleRex.Core.Web.WCF;
-using TalleRex.Core.Web.UI;
 using TalleRex.Providers.MicrosoftOnlineServices;
 using TalleRex.Providers.MicrosoftOnlineServices.SharePointOnline;
 using TalleRex.Providers.ExchangeOnlineServices;
-using TalleRex.Providers.OS.Windows.PowerShell;
-using TalleRex.Providers.WinRmClient;
 using TalleRex.Providers.MicrosoftOnlineServices.AzureAD;
-using TalleRex.Providers.MicrosoftOnlineServices.ActiveDirectory;
 using TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline;
 using TalleRex.Providers.MicrosoftOnlineServices.AzureInformationProtection;
-using TalleRex.Providers.OS.Windows.ActiveDirectory;
 using Microsoft.Web.Services3;
-using TalleRex.Core.Database.DB;
 
 namespace TalleRex.Providers.MicrosoftOnline.WebServices {
     public partial class MicrosoftOnlineServices : HostingServiceProviderWebService, IMicrosoftOnlineServices, ISharePointOnlineService, IExchangeOnlineServer, IAzureService, ISkypeOnlineService, IAzureInformationProtectionService {

@@ -155,7 +155,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             ExchangeOnlineCredentials credentials,
             string identity,
             ExchangeOnlineAccount[] members,
-            Common.Enums.UpdateType updateType)
+            Base.Common.Enums.UpdateType updateType)
         {
             ((IExchangeOnlineServer)MicrosoftOnlineProvider).UpdateDistributionGroupMembers(credentials, identity, members, updateType);
         }

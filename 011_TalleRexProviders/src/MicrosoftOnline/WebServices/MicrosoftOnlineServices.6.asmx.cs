@@ -21,7 +21,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
     using Skype4BOnline = TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline;
     using AzureInformationProtection = TalleRex.Providers.MicrosoftOnlineServices.AzureInformationProtection;
 
-    public partial class MicrosoftOnlineServices : HostingServiceProviderWebService, IMicrosoftOnlineServices, SharePointOnline.ISharePointOnlineService, IExchangeOnlineServer,
+    public partial class MicrosoftOnlineServices : HostingServiceProviderWebService, IMicrosoftOnlineServices, Base.SharePointOnlineServices.ISharePointOnlineService, IExchangeOnlineServer,
         AzureAD.IAzureService, Skype4BOnline.ISkypeOnlineService, AzureInformationProtection.IAzureInformationProtectionService
     
     {

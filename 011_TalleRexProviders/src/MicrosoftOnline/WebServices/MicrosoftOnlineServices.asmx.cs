@@ -5,11 +5,8 @@ using System.Security.Policy;
 using System.Xml.Serialization;
 using System.Web.Services;
 using TalleRex.Core;
-using TalleRex.Core.Web.UI;
-using TalleRex.Core.Xsl;
 using TalleRex.Providers.Common;
 using TalleRex.Providers;
-using TalleRex.Providers.Core;
 using TalleRex.Providers.HostedSolution;
 using TalleRex.Providers.OS;
 using Microsoft.Web.Services3;
@@ -37,7 +34,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 	[ServiceContract(Namespace = "http://elvilio/TalleRex/server/")]
 	[AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Required)]
 
-	public partial class MicrosoftOnlineServices : HostingServiceProviderWebService, IMicrosoftOnlineServices, TalleRex.Providers.MicrosoftOnlineServices.SharePointOnline.ISharePointOnlineService, TalleRex.Providers.ExchangeOnlineServices.IExchangeOnlineServer, TalleRex.Providers.MicrosoftOnlineServices.AzureAD.IAzureService, TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline.ISkypeOnlineService, TalleRex.Providers.MicrosoftOnlineServices.AzureInformationProtection.IAzureInformationProtectionService
+	public partial class MicrosoftOnlineServices : HostingServiceProviderWebService, IMicrosoftOnlineServices, TalleRex.Providers.Base.SharePointOnlineServices.ISharePointOnlineService, TalleRex.Providers.ExchangeOnlineServices.IExchangeOnlineServer, TalleRex.Providers.MicrosoftOnlineServices.AzureAD.IAzureService, TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline.ISkypeOnlineService, TalleRex.Providers.MicrosoftOnlineServices.AzureInformationProtection.IAzureInformationProtectionService
 	{
 		/// <summary>
 		/// Every call goes through this cast, so the configured provider must implement

@@ -15,7 +15,7 @@ using TalleRex.Providers.ResultObjects;
 namespace TalleRex.Providers.MicrosoftOnline.WebServices
 {
     public partial class MicrosoftOnlineServices : HostingServiceProviderWebService, TalleRex.Providers.MicrosoftOnlineServices.IMicrosoftOnlineServices,
-        TalleRex.Providers.MicrosoftOnlineServices.SharePointOnline.ISharePointOnlineService,
+        TalleRex.Providers.Base.SharePointOnlineServices.ISharePointOnlineService,
         TalleRex.Providers.ExchangeOnlineServices.IExchangeOnlineServer,
         TalleRex.Providers.MicrosoftOnlineServices.AzureAD.IAzureService,
         TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline.ISkypeOnlineService,
@@ -295,7 +295,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [SoapHeader("Settings")]
         [OperationContract]
         [WebGet]
-        public TalleRex.Providers.MicrosoftOnlineServices.BulkAssignResult AssignLicenseToUsers(List<OrganizationUser> users,
+        public TalleRex.Providers.Base.MicrosoftOnlineServices.BulkAssignResult AssignLicenseToUsers(List<OrganizationUser> users,
                                          OrganizationO365Settings settings,
                                          O365Offer offer)
         {

@@ -3,6 +3,7 @@ using TalleRex.WebPortal.Models;
 using TalleRex.WebPortal.Models.Filters;
 using System;
 using System.Linq;
+using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Web.Http;
 

@@ -16,7 +16,7 @@ namespace TalleRex.WebPortal.Controllers.Office365
             var twoFactorAuthManager = new TwoFactorAuthManager();
             if (twoFactorAuthManager.IsAuthenticated())
             {
-                var service = new TalleRex.EnterpriseServer.esMicrosoftOnlineServices();
+                var service = new esMicrosoftOnlineServices();
                 PortalUtils.ConfigureEnterpriseServerProxy((TalleRex.Core.Web.ServiceProxy)service);
                 return service.GetOneDriveInfo(id, userPrincipalName);
             }

@@ -17,7 +17,7 @@ namespace TalleRex.WebPortal.Controllers.SubscriptionsReport
             var twoFactorAuthManager = new TwoFactorAuthManager();
             if (twoFactorAuthManager.IsAuthenticated())
             {
-                var service = new TalleRex.EnterpriseServer.esMicrosoftOnlineServices();
+                var service = new esMicrosoftOnlineServices();
                 TalleRex.Portal.PortalUtils.ConfigureEnterpriseServerProxy(service);
                 var response = new HttpResponseMessage(HttpStatusCode.OK);
                 var demoPdfPdfDocumentBytes = service.GetDemoPdfDocument();

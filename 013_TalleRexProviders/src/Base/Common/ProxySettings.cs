@@ -1,3 +1,5 @@
+using System.Net;
+
 namespace TalleRex.Providers.Base.Common
 {
     /// <summary>
@@ -11,5 +13,16 @@ namespace TalleRex.Providers.Base.Common
         public bool UseCredentials { get; set; }
         public string UserName { get; set; }
         public string Password { get; set; }
+
+        /// <summary>The proxy at Address (with the credentials when UseCredentials is set); null when disabled or unset.</summary>
+        public IWebProxy GetWebProxy()
+        {
+            if (!Enabled || string.IsNullOrWhiteSpace(Address))
+                return null;
+            var proxy = new WebProxy(Address);
+            if (UseCredentials)
+                proxy.Credentials = new NetworkCredential(UserName, Password);
+            return proxy;
+        }
     }
 }

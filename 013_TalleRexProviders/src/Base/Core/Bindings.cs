@@ -112,6 +112,12 @@ namespace TalleRex.Providers.Base.Core
         WebSSLJsonBinding = WCFRESTHttps,
         WebJsonBinding = WCFRESTHttp,
         AssemblyProxyBinding = Assembly,
+        // The names of ServiceProxy's default binding priorities.
+        NetTcpBindingT = NetTcp,
+        NetPipeBindingT = NetPipe,
+        HttpBinding = AspNetHttp,
+        HttpsBinding = AspNetHttps,
+        HttpsWSE3Binding = WSE3Https,
 
         Default = AllEnabled,
         StandardBindings = AllEnabled,

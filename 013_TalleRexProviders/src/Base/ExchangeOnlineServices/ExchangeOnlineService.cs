@@ -61,9 +61,9 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter
         /// <summary>
         /// Active is first, so default(SubscriptionStatus) is Active, not None, and an unset field
         /// reads as an active subscription. Disabled and Expired, which the Partner Center client
-        /// reads, follow None so the earlier numbers stay.
+        /// reads, follow None so the earlier numbers stay; so do Deactivated, Cancelled and Terminated, which the enterprise server names.
         /// </summary>
-        Active, Suspended, Deleted, None, Disabled, Expired
+        Active, Suspended, Deleted, None, Disabled, Expired, Deactivated, Cancelled, Terminated
     }
 
     public enum BillingType

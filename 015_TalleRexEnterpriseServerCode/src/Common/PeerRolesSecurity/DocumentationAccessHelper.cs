@@ -1,6 +1,5 @@
 using Microsoft.EntityFrameworkCore;
 using TalleRex.Base.Defer;
-using TalleRex.Core.Server.Client.Extensions;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
 using TalleRex.EnterpriseServer.Code.Common;

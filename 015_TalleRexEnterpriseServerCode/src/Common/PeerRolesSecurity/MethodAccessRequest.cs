@@ -1,5 +1,4 @@
 using System.Web;
-using TalleRex.Extensions;
 
 namespace TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity
 {

@@ -1,6 +1,4 @@
 using System.Collections.Concurrent;
-using ConnectWise.Schema;
-using ConnectWise.Schema.Service;
 using ConnectWiseProxy;
 using ConnectWiseProxy.GeneratedProxy;
 using TalleRex.Base.Extensions;
@@ -17,8 +15,6 @@ using System.Web;
 using Newtonsoft.Json;
 using Microsoft.Extensions.Configuration;
 using TalleRex.Base.Defer;
-using ConnectWise.Schema.Common;
-using ConnectWise.Schema.Extensions;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api
 {
@@ -42,7 +38,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api
                 var member = GetSystemMemberByIdentifier(user);
                 var timeZone = member.TimeZone.Name;
 
-                var localCalendar = await GetUserBusinessHoursCalendarAsync(user);
+                var localCalendar = await GetBusinessHoursCalendarForMemberAsync(user);
 
                 int intervalMinutes = sizeOfAppointmentSlots;
                 if (intervalMinutes <= 0)
@@ -303,12 +299,12 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api
                 new PatchOperation{
                     Op = "replace",
                     Path = "dateStart",
-                    Value = start.UtcDateTime.ToString(DateTimeFormat, System.Globalization.CultureInfo.InvariantCulture)
+                    Value = start.UtcDateTime.ToString(DateTimeFormat, global::System.Globalization.CultureInfo.InvariantCulture)
                 },
                 new PatchOperation{
                     Op = "replace",
                     Path = "dateEnd",
-                    Value = end.UtcDateTime.ToString(DateTimeFormat, System.Globalization.CultureInfo.InvariantCulture)
+                    Value = end.UtcDateTime.ToString(DateTimeFormat, global::System.Globalization.CultureInfo.InvariantCulture)
                 }
             };
 

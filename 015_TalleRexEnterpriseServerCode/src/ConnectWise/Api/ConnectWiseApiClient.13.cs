@@ -1,10 +1,8 @@
 using ConnectWiseProxy.GeneratedProxy;
-using ConnectWiseProxy.Models.CreatingManagingTickets;
 using TalleRex.Base;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Helpers;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.CompanyTeamReport;
-using CynedexConnectWiseApi = ConnectWiseProxy.GeneratedProxy.ConnectwiseManagePublicEndpointsClient;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api;
 
@@ -154,12 +152,12 @@ public partial class ConnectWiseApiClient
     public async Task<ConnectWiseApiTicket?> GetTicketById(int ticketId, bool includeInfoProperties = false)
     {
         var ticket = await _connectwiseApi.GetServiceTicketsByIdAsync(ticketId, null, null, null, null, null);
-        var result = new ConnectWiseApiTicket(ticket);
+        var result = ConvertTicket(ticket);
 
         // Info properties are filled only on request, since finding them is extra work.
         if (result is not null && includeInfoProperties)
         {
-            result.FindInformationOnRelatedTicketProperties();
+            result.Severity = ticket.Severity is null ? null : (ConnectWiseApiTicketSeverity)ticket.Severity.Value;
         }
         return result;
     }

@@ -7,7 +7,6 @@ using TalleRex.EnterpriseServer.Base.ConnectWise.Exceptions;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Helpers;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.CompanyTeamReport;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.OpportunitiesReport;
-using TalleRex.EnterpriseServer.Code.Helpers;
 using TalleRex.EnterpriseServer.Code.Tasks;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api;

@@ -1,5 +1,4 @@
 using ConnectWiseProxy.GeneratedProxy;
-using TalleRex.EnterpriseServer.Code.ConnectWise.Exceptions;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Helpers;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.CompanyTeamReport;
@@ -241,7 +240,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api
                         // members than either list.
                         if (companyTeam.Count <= 1 && reportMembers.Count <= 1)
                         {
-                            await SetRoleMember(companyTeam.SingleOrDefault(), reportMembers.SingleOrDefault(), Department: null, company, teamRole);
+                            await SetRoleMember(companyTeam.SingleOrDefault(), reportMembers.SingleOrDefault(), department: null, company, teamRole);
                         }
                         else
                         { 
@@ -257,7 +256,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api
                                 // member takes the next department in list order, which is why the
                                 // count check above uses departments.Count + 1.
                                 var department = i == 0 ? null : departments[i - 1];
-                                await SetRoleMember(Team: null, reportMembers[i], department, company, teamRole);
+                                await SetRoleMember(companyRoleMember: null, reportMembers[i], department, company, teamRole);
                             }
                         }
                     }

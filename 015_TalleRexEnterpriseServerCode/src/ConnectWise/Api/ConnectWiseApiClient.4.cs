@@ -46,7 +46,7 @@ public partial class ConnectWiseApiClient
 
         if (ticketData.Severity.HasValue)
         {
-            ticket.Severity = ticketData.Severity.Value;
+            ticket.Severity = (TicketSeverity)ticketData.Severity.Value;
         }
 
         if (!string.IsNullOrWhiteSpace(ticketData.BoardName))

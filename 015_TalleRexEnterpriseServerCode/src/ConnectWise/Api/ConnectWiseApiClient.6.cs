@@ -1,5 +1,4 @@
 using ConnectWiseProxy;
-using ConnectWiseProxy.Factories;
 using ConnectWiseProxy.GeneratedProxy;
 using TalleRex.Base.Defer;
 using TalleRex.Base.Extensions;
@@ -8,7 +7,6 @@ using TalleRex.EnterpriseServer.Base.ConnectWise;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.Common.Extensions;
-using TalleRex.EnterpriseServer.Code.ConnectWise.Exceptions;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Helpers;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Services.Models;

@@ -3,7 +3,6 @@ using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Helpers;
-using TalleRex.EnterpriseServer.Code.Helpers;
 using TalleRex.Providers.Base;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api
@@ -298,7 +297,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api
                     string.Empty, page, pageSize, null, _clientId));
         }
 
-        private async Task<IList<ScheduleType>> GetScheduleTypesAsync(string conditions)
+        private async Task<IList<ConnectWiseProxy.GeneratedProxy.ScheduleType>> GetScheduleTypesAsync(string conditions)
         {
             return await RequestHelper.GetAllPagesAsync((page, pageSize) =>
                 _connectwiseApi.GetScheduleTypesAsync(conditions, string.Empty, string.Empty, string.Empty,

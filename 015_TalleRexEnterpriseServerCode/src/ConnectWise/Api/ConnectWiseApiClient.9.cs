@@ -65,7 +65,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api
             // Throws FormatException when a non-blank value does not match DateTimeFormat. Blank
             // input gives null.
             return DateTimeOffset.ParseExact(dateTime, DateTimeFormat, null,
-                System.Globalization.DateTimeStyles.AdjustToUniversal);
+                global::System.Globalization.DateTimeStyles.AdjustToUniversal);
         }
 
         /// <summary>
@@ -125,7 +125,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api
             // Unlike dateEntered, there is no fallback format here. A value in any other layout
             // throws.
             return DateTimeOffset.ParseExact(lastUpdated, DateTimeFormat, null,
-                System.Globalization.DateTimeStyles.AdjustToUniversal);
+                global::System.Globalization.DateTimeStyles.AdjustToUniversal);
         }
 
         public ConnectWiseCustomerSnapshotReportInfo GetCustomerSnapshotReportInfo(string companyId, DateTimeOffset startDate, DateTimeOffset endDate)
@@ -348,7 +348,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api
             }
         }
 
-        public async Task<IList<ScheduleType>> GetScheduleTypes()
+        public async Task<IList<ConnectWiseProxy.GeneratedProxy.ScheduleType>> GetScheduleTypes()
         {
             try
             {

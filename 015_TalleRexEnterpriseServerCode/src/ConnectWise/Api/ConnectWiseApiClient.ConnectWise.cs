@@ -235,7 +235,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api
             // The lower bound is converted to UTC and formatted with the invariant culture, so the
             // condition text does not depend on the server's locale. The comparison is strict, so
             // an entry that starts exactly at "after" is left out.
-            var afterUtc = after.UtcDateTime.ToString(DateTimeFormat, System.Globalization.CultureInfo.InvariantCulture);
+            var afterUtc = after.UtcDateTime.ToString(DateTimeFormat, global::System.Globalization.CultureInfo.InvariantCulture);
             var conditions = $"objectId in ({idsCsv}) and dateStart > [{afterUtc}]";
 
             // Only the first page is fetched, with pageSize equal to take. Sorting by dateStart

@@ -3,6 +3,7 @@ using ConnectWiseProxy;
 using ConnectWiseProxy.GeneratedProxy;
 using ConnectWiseProxy.Model;
 using TalleRex.Base.Defer;
+using TalleRex.Base.Extensions;
 using TalleRex.EnterpriseServer.Base.Common.Extensions;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Code.Tasks;
@@ -10,7 +11,6 @@ using TalleRex.EnterpriseServer.Code.Users;
 using Newtonsoft.Json;
 using System.Collections.Concurrent;
 using System.Text;
-using ApiCompanyInfo = TalleRex.EnterpriseServer.Base.ConnectWise.Api.CompanyInfo;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api
 {
@@ -148,7 +148,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api
 			if (!string.IsNullOrWhiteSpace(ticketData.StatusName))
 				ticket.Status = new ServiceStatusReference { Name = ticketData.StatusName };
 			if (ticketData.Severity.HasValue)
-				ticket.Severity = ticketData.Severity.Value;
+				ticket.Severity = (TicketSeverity)ticketData.Severity.Value;
 			if (!string.IsNullOrWhiteSpace(ticketData.ItemName))
 				ticket.Item = new ServiceItemReference { Name = ticketData.ItemName };
 			if (ticketData.DueDate.HasValue)

@@ -76,7 +76,7 @@ public interface IAzureIndexConnector
     /// </summary>
     /// <param name="cancellationToken">Cancellation token.</param>
     /// <returns>The date of the last ticket from the index.</returns>
-    Task<DateTime> GetAzureIndexTicketsLastDate(CancellationToken cancellationToken);
+    Task<DateTime> TryGetLastIndexedTicketLastUpdatedUtcAsync(CancellationToken cancellationToken);
 
     /// <summary>
     /// Retrieves ticket counts per company from the Azure index.

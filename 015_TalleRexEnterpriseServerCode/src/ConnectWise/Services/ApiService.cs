@@ -3,8 +3,6 @@ using System.Web;
 using TalleRex.EnterpriseServer.Code.Auth;
 using TalleRex.EnterpriseServer.Code.Tasks;
 
-using TalleRex.EnterpriseServer.Base.Access;
-using TalleRex.EnterpriseServer.Base.Scheduler;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Api;

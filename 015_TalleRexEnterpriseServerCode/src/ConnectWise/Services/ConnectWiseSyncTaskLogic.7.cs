@@ -11,6 +11,7 @@ using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.HostedSolution;
+using Country = TalleRex.EnterpriseServer.Base.RegionalData.Country;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services;
 

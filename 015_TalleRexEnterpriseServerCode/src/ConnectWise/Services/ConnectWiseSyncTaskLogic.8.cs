@@ -16,6 +16,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ConnectWiseProxy.GeneratedProxy;
 using ApiException = ConnectWiseProxy.GeneratedProxy.ApiException;
+using Country = TalleRex.EnterpriseServer.Base.RegionalData.Country;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
 {

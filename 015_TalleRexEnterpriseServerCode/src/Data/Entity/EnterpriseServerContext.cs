@@ -33,6 +33,37 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<DeviceLogMailRequestsEntity> DeviceLogMailRequests { get; set; }
         public DbSet<CloudAgreementAcceptancesEntity> CloudAgreementAcceptances { get; set; }
         public DbSet<PtoRequestsEntity> PtoRequests { get; set; }
+        public DbSet<WebDavPortalInstancesEntity> WebDavPortalInstances { get; set; }
+        public DbSet<AssetManagerArchivedAssetLogsEntity> AssetManagerArchivedAssetLogs { get; set; }
+        public DbSet<AssetManagerArchivedAssetsEntity> AssetManagerArchivedAssets { get; set; }
+        public DbSet<AssetManagerAssetPredecessorsEntity> AssetManagerAssetPredecessors { get; set; }
+        public DbSet<AssetManagerAssetPredecessorPropertiesEntity> AssetManagerAssetPredecessorProperties { get; set; }
+        public DbSet<AssetManagerAssetPropertiesEntity> AssetManagerAssetProperties { get; set; }
+        public DbSet<AssetManagerAssetTypePropertiesEntity> AssetManagerAssetTypeProperties { get; set; }
+        public DbSet<AssetManagerAssetTypesEntity> AssetManagerAssetTypes { get; set; }
+        public DbSet<AssetManagerAssetsEntity> AssetManagerAssets { get; set; }
+        public DbSet<AssetManagerCategoriesEntity> AssetManagerCategories { get; set; }
+        public DbSet<AssetManagerDeviceMappingEntity> AssetManagerDeviceMapping { get; set; }
+        public DbSet<AssetManagerSectionsEntity> AssetManagerSections { get; set; }
+        public DbSet<AssetsLogEntity> AssetsLog { get; set; }
+        public DbSet<CertificatesEntity> Certificates { get; set; }
+        public DbSet<DocumentIndexStateEntity> DocumentIndexState { get; set; }
+        public DbSet<DocumentationAccessRequestsEntity> DocumentationAccessRequests { get; set; }
+        public DbSet<DocumentsEntity> Documents { get; set; }
+        public DbSet<DocumentsLogEntity> DocumentsLog { get; set; }
+        public DbSet<NotesEntity> Notes { get; set; }
+        public DbSet<NotesLogEntity> NotesLog { get; set; }
+        public DbSet<PasswordsHistoryEntity> PasswordsHistory { get; set; }
+        public DbSet<PasswordsLogEntity> PasswordsLog { get; set; }
+        public DbSet<PasswordsShareHistoryEntity> PasswordsShareHistory { get; set; }
+        public DbSet<PublicLinksHistoryEntity> PublicLinksHistory { get; set; }
+        public DbSet<TaggedItemsEntity> TaggedItems { get; set; }
+        public DbSet<AssetManagerArchivedAssetTagsEntity> AssetManagerArchivedAssetTags { get; set; }
+        public DbSet<AssetManagerArchivedAssetPropertiesEntity> AssetManagerArchivedAssetProperties { get; set; }
+        public DbSet<AssetManagerDeviceMappingPropertyEntity> AssetManagerDeviceMappingProperty { get; set; }
+        public DbSet<GalleryAlbumEntity> GalleryAlbum { get; set; }
+        public DbSet<GalleryImageInfoEntity> GalleryImageInfo { get; set; }
+        public DbSet<UserSettingsEntity> UserSettings { get; set; }
 
         /// <summary>
         /// Connects to the enterprise server database: the connection string comes from
@@ -87,5 +118,18 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         }
 
         public T OpenCryptoKey<T>(Func<T> func) => OpenCryptoKey(_ => func());
+
+        /// <summary>
+        /// The database's dbo.CYNEDEXDecryptString, for queries: a column's plain text while the
+        /// symmetric key is open (OpenCryptoKey), else null. Not callable outside a query.
+        /// </summary>
+        [DbFunction("CYNEDEXDecryptString", "dbo")]
+        public static string CYNEDEXDecryptString(string value) => throw new NotSupportedException();
+
+        /// <summary>
+        /// The database's dbo.NewFieldDecrypt, for queries, as CYNEDEXDecryptString.
+        /// </summary>
+        [DbFunction("NewFieldDecrypt", "dbo")]
+        public static string NewFieldDecrypt(string value) => throw new NotSupportedException();
     }
 }

@@ -345,7 +345,7 @@ public sealed class LookalikeDomainService : ILookalikeDomainService
 		{
 			// A new mapping is created on each call, keeping this static helper free of shared
 			// state.
-			return new System.Globalization.IdnMapping().GetAscii(name);
+			return new global::System.Globalization.IdnMapping().GetAscii(name);
 		}
 		catch (ArgumentException)
 		{

@@ -664,7 +664,7 @@ namespace TalleRex.EnterpriseServer.Code.DnsServers.External
             if (spec.Length > 0)
             {
                 // The CIDR length, when present, comes after the whole domain-spec – RFC 7208 5.6.
-                System.Text.RegularExpressions.Match split = DualCidr.Match(spec);
+                global::System.Text.RegularExpressions.Match split = DualCidr.Match(spec);
                 spec = split.Groups["spec"].Value;
                 cidr = (split.Groups["v4"].Success ? "/" + split.Groups["v4"].Value : string.Empty)
                      + (split.Groups["v6"].Success ? "//" + split.Groups["v6"].Value : string.Empty);
@@ -689,7 +689,7 @@ namespace TalleRex.EnterpriseServer.Code.DnsServers.External
 
             if (cidr.Length > 0)
             {
-                System.Text.RegularExpressions.Match split = DualCidr.Match(cidr);
+                global::System.Text.RegularExpressions.Match split = DualCidr.Match(cidr);
                 // A non-empty spec group here means text stood before the first '/', so the
                 // argument was not purely CIDR lengths.
                 if (!split.Success || split.Groups["spec"].Value.Length > 0)

@@ -394,7 +394,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Access
                 {
                     var now = DateTime.UtcNow;
                     _dataProvider.AddAccessItem(
-                        (int)AccessStatus.Confirmed,
+                        (int)AccessStatus.Open,
                         XmlHelper.Serialize(new AccessItemModel[] { new AccessItemModel { AccessUserId = context.UserId, AccessUserName = peer.UserName } }),
                         (int)linkedItemType,
                         linkedItemId,
@@ -614,7 +614,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Access
                     {
                         try
                         {
-                            if (!SendAlbumRequestEmailToAuthorizePeer(album, requestAccessUser, ownerUser, authorizeUser, confirmPageUrl, LinkedItemType.Photo))
+                            if (!SendAlbumRequestEmailToAuthorizePeer(album, requestAccessUser, ownerUser, authorizeUser, confirmPageUrl, LinkedItemType.Gallery))
                                 _taskManager.WriteParameter("AUTHORIZE_USER_NOTIFICATION_NOT_SEND", $"Notification for Authorizer User with id {authorizeUser.Id} not send.");
                         }
                         catch (Exception ex)
@@ -623,13 +623,13 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Access
                         }
                     }
 
-                    var accessRequestId = GetAccessItemsByLinkedItemIdAndLinkedItemType(albumId, (int)LinkedItemType.Photo)
+                    var accessRequestId = GetAccessItemsByLinkedItemIdAndLinkedItemType(albumId, (int)LinkedItemType.Gallery)
                     .Where(ai => ai.AccessUserId == requestAccessUserId && ai.AccessStatus == AccessStatus.Pending).Select(x => x.Id).FirstOrDefault();
 
                     if (accessRequestId == 0)
                     {
                         var now = _clock.Value.GetCurrentInstant().ToDateTimeUtc();
-                        accessRequestId = AddAccessItem(AccessStatus.Pending, accessItemModel, LinkedItemType.Photo, albumId, now, string.Empty, now, null, null, false);
+                        accessRequestId = AddAccessItem(AccessStatus.Pending, accessItemModel, LinkedItemType.Gallery, albumId, now, string.Empty, now, null, null, false);
                     }
 
                     ResetAccessItemRequestData(accessRequestId, reason: null, album.UserId);
@@ -677,7 +677,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Access
         private static DocAccessRequestState EvaluateAccessRequestState(AccessItemsEntity accessItem)
         {
             if (accessItem == null)
-                return DocAccessRequestState.NoRequest;
+                return DocAccessRequestState.NotFound;
 
             if (accessItem.RequestExpirationDateUtc <= DateTime.UtcNow)
                 return DocAccessRequestState.Expired;
@@ -707,10 +707,10 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Access
                         case LinkedItemType.Password:
                             confirmModel = GetPasswordConfirmModel(linkedItemId, requestAccessUserId);
                             break;
-                        case LinkedItemType.Certificates:
+                        case LinkedItemType.Certificate:
                             confirmModel = GetCertificateConfirmModel(linkedItemId, requestAccessUserId);
                             break;
-                        case LinkedItemType.Photo:
+                        case LinkedItemType.Gallery:
                             confirmModel = GetAlbumConfirmModel(linkedItemId, requestAccessUserId);
                             break;
                         case LinkedItemType.Asset:
@@ -781,7 +781,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Access
 
                     switch (EvaluateAccessRequestState(accessItem))
                     {
-                        case DocAccessRequestState.NoRequest:
+                        case DocAccessRequestState.NotFound:
                             throw new AccessItemException($"No access request with pending status for user id = {requestAccessUserId}");
                         case DocAccessRequestState.Expired:
                             throw new AccessItemException($"Request {accessItem.ID} is expired");
@@ -792,20 +792,20 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Access
                     if (await SendApprovedRequestEmailToRequestedUser(requestAccessUser, approvedUser, viewItemUrl, comment, confirmAccessRequestItem, linkedItemType, linkedItemId))
                     {
                         //only update permission status if item was approved
-                        if (confirmAccessRequestItem == ConfirmAccessRequestItem.APPROVED)
+                        if (confirmAccessRequestItem == ConfirmAccessRequestItem.Approve)
                         {
                             UpdateAccessItem(accessItem.ID, (LinkedItemType)accessItem.LinkedItemType, accessItem.LinkedItemId, accessItem.CreatedDate,
-                                AccessStatus.Confirmed, accessItem.AccessUserId, comment, updatedDate, setAccessAvailable, viewAvailableHours);
+                                AccessStatus.Open, accessItem.AccessUserId, comment, updatedDate, setAccessAvailable, viewAvailableHours);
 
                             AddToLogIfNeed(requestAccessUser.UserId, linkedItemId, string.Format(REQUEST_ACCESS_APPROVED, requestAccessUser.UserName, approvedUser.UserName, accessItem.ViewAvaialbleHours), addToLog, linkedItemType, updatedDate);
                         }
-                        if (confirmAccessRequestItem == ConfirmAccessRequestItem.DECLINED)
+                        if (confirmAccessRequestItem == ConfirmAccessRequestItem.Decline)
                         {
                             AddToLogIfNeed(requestAccessUser.UserId, linkedItemId, string.Format(REQUEST_ACCESS_DECLINED, requestAccessUser.UserName, approvedUser.UserName, accessItem.ViewAvaialbleHours), addToLog, linkedItemType, updatedDate);
                         }
 
                         var entity = dbContext.AccessItems.Where(x => x.ID == accessItem.ID).First();
-                        entity.RequestReviewedResult = confirmAccessRequestItem != ConfirmAccessRequestItem.DECLINED;
+                        entity.RequestReviewedResult = confirmAccessRequestItem != ConfirmAccessRequestItem.Decline;
                         entity.RequestReviewedDateUtc = DateTime.UtcNow;
                         entity.RequestReviewedBy = _securityContext.User.UserId;
                         dbContext.AccessItems.Update(entity);
@@ -813,7 +813,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Access
 
                         try
                         {
-                            var wasApproved = confirmAccessRequestItem != ConfirmAccessRequestItem.DECLINED;
+                            var wasApproved = confirmAccessRequestItem != ConfirmAccessRequestItem.Decline;
                             DocumentationAccessRequestHistory.RecordReview(dbContext, entity, wasApproved, currentUserId, comment, viewAvailableHours, entity.RequestReviewedDateUtc.Value);
                         }
                         catch (Exception ex)
@@ -881,7 +881,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Access
 
                         isPrivate = password.IsPrivate;
                     }
-                    else if (linkedItemType == LinkedItemType.Certificates)
+                    else if (linkedItemType == LinkedItemType.Certificate)
                     {
                         var certificate = _certificatesController.Value.GetCertificateById(linkedItemId);
 
@@ -934,7 +934,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Access
                         return false;
                     }
 
-                    if (existDataItem.AccessStatus != AccessStatus.Confirmed)
+                    if (existDataItem.AccessStatus != AccessStatus.Open)
                     {
                         _taskManager.WriteParameter("ACCESS_STATUS_IS_NOT_OPEN", DateTime.UtcNow);
                         AddToLogIfNeed(currentUserId, linkedItemId, string.Format(TRY_VIEW_NOTE1, currentUser.UserName, false, "ACCESS_STATUS_IS_NOT_OPEN", linkedItemType.ToString().ToLower()), addToLog, linkedItemType);
@@ -1006,7 +1006,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Access
 
                         var logComment = "Expired access was removed for following users: " + names;
 
-                        if (list.Key.LinkedItemType == LinkedItemType.Certificates)
+                        if (list.Key.LinkedItemType == LinkedItemType.Certificate)
                         {
                             _certificatesLogController.Value.AddCertificateLog(1, list.Key.LinkedItemId, DateTime.UtcNow, logComment);
                         }
@@ -1052,7 +1052,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Access
             {
                 _notesLogController.Value.AddNoteLog(currentUserId, linkedItemId, date ?? DateTime.UtcNow, comment);
             }
-            else if (itemType == LinkedItemType.Certificates)
+            else if (itemType == LinkedItemType.Certificate)
             {
                 _certificatesLogController.Value.AddCertificateLog(currentUserId, linkedItemId, date ?? DateTime.UtcNow, comment);
             }
@@ -1173,7 +1173,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Access
             result.ItemId = certificate.Id;
             result.RequestAccesUserId = requestAccessUser.Id;
             result.AccessRequestUser = requestAccessUser.UserName;
-            result.TypeOfViewItem = LinkedItemType.Certificates.ToString();
+            result.TypeOfViewItem = LinkedItemType.Certificate.ToString();
             result.Comment = string.Empty;
             result.ItemOwner = certificateOwner.UserName;
             result.ItemValue = certificate.Description;
@@ -1288,7 +1288,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Access
 
                 switch (linkedItemType)
                 {
-                    case LinkedItemType.Certificates:
+                    case LinkedItemType.Certificate:
                         var certificate = _certificatesController.Value.GetCertificateByIdAndActorId(id, ownerUser.UserId);
                         tags = certificate.TagItemModels;
                         itemValue = certificate.Description;
@@ -1416,7 +1416,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Access
 
                 switch (linkedItemType)
                 {
-                    case LinkedItemType.Certificates:
+                    case LinkedItemType.Certificate:
                         itemValue = _certificatesController.Value.GetCertificateById(id).Description;
                         break;
                     case LinkedItemType.Password:
@@ -1435,7 +1435,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Access
                     approvedUser,
                     viewItemUrl,
                     comment,
-                    confirmAccessRequestItem == ConfirmAccessRequestItem.APPROVED,
+                    confirmAccessRequestItem == ConfirmAccessRequestItem.Approve,
                     itemValue,
                     _userController);
 
@@ -1494,7 +1494,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Access
                         case LinkedItemType.Password:
                             ownerUserId = _dataProvider.GetUserIdByPasswordId(requestData.ItemId);
                             break;
-                        case LinkedItemType.Certificates:
+                        case LinkedItemType.Certificate:
                             ownerUserId = _dataProvider.GetUserIdByCertificateId(requestData.ItemId);
                             break;
                         case LinkedItemType.Asset:

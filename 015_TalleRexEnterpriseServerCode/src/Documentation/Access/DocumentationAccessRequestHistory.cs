@@ -4,6 +4,7 @@ using System.Linq;
 using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using DocumentationAccess = TalleRex.EnterpriseServer.Base.Documentation.Access.AccessStatus;
 
 namespace TalleRex.EnterpriseServer.Code.Documentation.Access
 {
@@ -166,7 +167,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Access
                 LinkedItemType.Note => db.Notes.Where(x => x.ID == id)
                     .Select(x => new { x.UserId }).FirstOrDefault() is var n && n != null
                     ? ((Int32?)n.UserId, $"Note #{id}") : (null, null),
-                LinkedItemType.AssetManager => db.AssetManagerAssets.Where(x => x.Id == id)
+                LinkedItemType.Asset => db.AssetManagerAssets.Where(x => x.Id == id)
                     .Select(x => new { x.UserId, x.Name }).FirstOrDefault() is var a && a != null
                     ? ((Int32?)a.UserId, a.Name) : (null, null),
                 LinkedItemType.GalleryAlbum => db.GalleryAlbum.Where(x => x.Id == id)

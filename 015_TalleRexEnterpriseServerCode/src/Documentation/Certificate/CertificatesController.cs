@@ -9,6 +9,7 @@ using Azure.Identity;
 using Azure.Security.KeyVault.Certificates;
 using Azure.Security.KeyVault.Secrets;
 using Microsoft.EntityFrameworkCore;
+using TalleRex.Base.Extensions;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Common.Extensions;
@@ -19,6 +20,7 @@ using TalleRex.EnterpriseServer.Base.Documentation.Tags;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Common.Managers;
+using ObjectNotFoundException = TalleRex.EnterpriseServer.Code.Common.Managers.ObjectNotFoundException;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
@@ -481,7 +483,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Certificate
             var cert = GetCertificateById(id);
             var description = passwordRequestType switch
             {
-                PasswordRequestType.Show => $"The password was shown (version: {cert.Version})",
+                PasswordRequestType.View => $"The password was shown (version: {cert.Version})",
                 PasswordRequestType.Copy => $"The password was copied to clipboard (version: {cert.Version})",
                 _ => $"Current password value (version: {cert.Version}) requested from Vault",
             };

@@ -11,7 +11,6 @@ using TalleRex.EnterpriseServer.Base.Documentation.Certificates;
 using TalleRex.EnterpriseServer.Base.Documentation.Tags;
 using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
 using TalleRex.EnterpriseServer.Code.Documentation.TaggedItems;
-using TalleRex.EnterpriseServer.Code.Helpers;
 
 namespace TalleRex.EnterpriseServer.Code.Documentation.Certificates
 {
@@ -418,7 +417,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Certificates
 
                 // The description arrives HTML-encoded and is decoded before storage; owner and
                 // creation date are taken from the stored certificate, not the caller.
-                UpdateCertificate(certificate.Id, System.Web.HttpUtility.HtmlDecode(description), isPrivate, certificate.UserId, certificate.CreatedDate, utcNow,
+                UpdateCertificate(certificate.Id, global::System.Web.HttpUtility.HtmlDecode(description), isPrivate, certificate.UserId, certificate.CreatedDate, utcNow,
                     updatedBy, cert, password);
 
                 // Tags are replaced wholesale: all existing links are removed and the selected set

@@ -1359,7 +1359,7 @@ WHERE s.SettingsName = {0} AND s.PropertyName = {1} AND dbo.CheckUserParent({2},
                 // Check user rights to access this Item Id
                 var userId = OwnerOrDeny(ownerUserId);
 
-                return await this.GetDocumentsByTag(TalleRex.EnterpriseServer.Base.Documentation.Tags.TagType.Asset, assetId, userId, db);
+                return await this.GetDocumentsByTag(TalleRex.EnterpriseServer.Base.Documentation.Tags.TagType.Assets, assetId, userId, db);
             }
             finally
             {

@@ -102,7 +102,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Gallery;
                     if (fillUserAccess && _securityContext != null)
                     {
                         // Fill access before any tag-based filtering
-                        _securityContext.FillUserAccessStatus(userId, netAlbums.ToArray(), LinkedItemType.Album);
+                        _securityContext.FillUserAccessStatus(userId, netAlbums.ToArray(), LinkedItemType.GalleryAlbum);
                     }
 
                     var parsedTagTypeSucceeded = TryParseGalleryTagType(tagType, out parsedTagType);
@@ -187,7 +187,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Gallery;
                                 Id = -1,
                                 AvailablePeersIds = new List<AccessPeerViewModel>(),
                                 IsPrivate = false,
-                                Access = AccessStatus.Allow,
+                                Access = AccessStatus.Open,
                                 Photos = 0,
                                 UserId = userId
                             });
@@ -290,8 +290,8 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Gallery;
 
                         var availableHours = GetAvailableHours(newAlbum.UserId);
 
-                        _accessItemsController.Value.AddAccessItem(AccessStatus.Allow, peers.ToArray(),
-                            LinkedItemType.Album,
+                        _accessItemsController.Value.AddAccessItem(AccessStatus.Open, peers.ToArray(),
+                            LinkedItemType.GalleryAlbum,
                             (int)albumCreated, DateTime.UtcNow, "", DateTime.UtcNow, DateTime.UtcNow, availableHours,
                             false);
                         LogWrite("ACCESS_PEERS_ADDED");
@@ -347,7 +347,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Gallery;
                     foreach (var image in images)
                     {
                         _taggedItemsController.Value.DeleteTaggedItemsByLinkedItemIdAndLinkedItemType((int)image.Id,
-                            (int)LinkedItemType.Photo);
+                            (int)LinkedItemType.Gallery);
                         _blobService =
                             new BlobService(settings["DocumentationAzureBlobConnection"], _taskManager);
 
@@ -356,10 +356,10 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Gallery;
                     }
 
                     _accessItemsController.Value.DeleteAccessItemsByLinkedItemIdAndLinkedItemType((int)id,
-                        LinkedItemType.Album, false);
+                        LinkedItemType.GalleryAlbum, false);
 
                     _taggedItemsController.Value.DeleteTaggedItemsByLinkedItemIdAndLinkedItemType((int)id,
-                        (int)LinkedItemType.DocumentationAlbum);
+                        (int)LinkedItemType.GalleryAlbum);
 
 
                     _documentationDataProvider.DeleteGalleryAlbum(id);
@@ -442,7 +442,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Gallery;
 
                     LogWriteParameter("DELETE_CURRENT_AVAILABLE_PEERS", updateAlbum.Id);
                     _accessItemsController.Value.DeleteAccessItemsByLinkedItemIdAndLinkedItemType(
-                        (int)updateAlbum.Id, LinkedItemType.Album, false);
+                        (int)updateAlbum.Id, LinkedItemType.GalleryAlbum, false);
                     LogWriteParameter("DELETED_CURRENT_AVAILABLE_PEERS", updateAlbum.Id);
                     if (updateAlbum.IsPrivate)
                     {
@@ -459,8 +459,8 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Gallery;
 
                         var availableHours = GetAvailableHours(updateAlbum.UserId);
                         LogWriteParameter("CREATE_AVAILABLE_PEERS", updateAlbum.Id);
-                        _accessItemsController.Value.AddAccessItem(AccessStatus.Allow, peers.ToArray(),
-                            LinkedItemType.Album, (int)updateAlbum.Id, DateTime.UtcNow, "", DateTime.UtcNow,
+                        _accessItemsController.Value.AddAccessItem(AccessStatus.Open, peers.ToArray(),
+                            LinkedItemType.GalleryAlbum, (int)updateAlbum.Id, DateTime.UtcNow, "", DateTime.UtcNow,
                             DateTime.UtcNow, availableHours, false);
                         LogWriteParameter("CREATED_AVAILABLE_PEERS", updateAlbum.Id);
                         LogWrite("ALBUM_UPDATED");
@@ -591,7 +591,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Gallery;
                             TagType.TryParse(tgInfo[0], out TagType tagType);
                             var ltId = Convert.ToInt32(tgInfo[1]);
                             _taggedItemsController.Value.AddTaggedItem(userId, (int) tagType, ltId,
-                                (int) LinkedItemType.Photo, (int) imageId, DateTime.Now, tgInfo[2]);
+                                (int) LinkedItemType.Gallery, (int) imageId, DateTime.Now, tgInfo[2]);
                         }
 
                         var gridView = new GalleryAlbumImageViewModel
@@ -645,7 +645,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Gallery;
                         }
 
                         _taggedItemsController.Value.DeleteTaggedItemsByLinkedItemIdAndLinkedItemType((int)image.Id,
-                            (int)LinkedItemType.Photo);
+                            (int)LinkedItemType.Gallery);
 
                         var album = GetAlbumById(image.AlbumId);
                         if (album == null)
@@ -849,7 +849,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Gallery;
                         LogWriteParameter("START_DELETE_IMAGE_EXIST_TAGS", imageId);
 
                         _taggedItemsController.Value.DeleteTaggedItemsByLinkedItemIdAndLinkedItemType((int)imageId,
-                            (int)LinkedItemType.Photo);
+                            (int)LinkedItemType.Gallery);
 
                         //Write log
                         LogWriteParameter("FINISHED_DELETE_IMAGE_EXIST_TAGS", imageId);
@@ -874,7 +874,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Gallery;
 
                         LogWrite("START_ADD_SELECTED_ASSETS_TAGS");
 
-                        AddImageTags(userId, imageId, TagType.Asset, imagesTagsViewModel.SelectedAssetsTags);
+                        AddImageTags(userId, imageId, TagType.Assets, imagesTagsViewModel.SelectedAssetsTags);
 
                         LogWrite("FINISHED_ADD_SELECTED_ASSETS_TAGS");
                     }
@@ -913,7 +913,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Gallery;
                     {
                         var taggedItem =
                             _taggedItemsController.Value.GetTaggedItemsByLinkedItemIdAndLinkedItemType((int)imageId,
-                                LinkedItemType.Photo);
+                                LinkedItemType.Gallery);
                         foreach (var item in taggedItem)
                         {
                             var selectedTag = new ImageTagViewModel
@@ -924,7 +924,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Gallery;
                             switch (item.TagType)
                             {
                                 case TagType.OrgUser:
-                                case TagType.Peer:
+                                case TagType.PeerAccess:
                                     selectedTag.TagType = item.TagType.ToString();
                                     tagsViewModel.SelectedUsersTags.Add(selectedTag);
                                     break;
@@ -936,8 +936,8 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Gallery;
                                     selectedTag.TagType = TagType.Device.ToString();
                                     tagsViewModel.SelectedDevicesTags.Add(selectedTag);
                                     break;
-                                case TagType.Asset:
-                                    selectedTag.TagType = TagType.Asset.ToString();
+                                case TagType.Assets:
+                                    selectedTag.TagType = TagType.Assets.ToString();
                                     tagsViewModel.SelectedAssetsTags.Add(selectedTag);
                                     break;
                             }
@@ -1217,7 +1217,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Gallery;
 
         private bool AlbumMatchesTagFilter(long albumId, TagType tagType, int tagTypeId)
         {
-            var albumTags = _taggedItemsController.Value.GetTaggedItemsByLinkedItemIdAndLinkedItemType((int)albumId, LinkedItemType.DocumentationAlbum);
+            var albumTags = _taggedItemsController.Value.GetTaggedItemsByLinkedItemIdAndLinkedItemType((int)albumId, LinkedItemType.GalleryAlbum);
             return albumTags.Any(tag => tag.TagType == tagType && tag.TagTypeId == tagTypeId);
         }
 
@@ -1241,7 +1241,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Gallery;
                     parsedTagType = TagType.OrgUser;
                     return true;
                 case "Peer":
-                    parsedTagType = TagType.Peer;
+                    parsedTagType = TagType.PeerAccess;
                     return true;
                 default:
                     return false;
@@ -1253,7 +1253,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Gallery;
             foreach (var tag in selectedTags)
             {
                 _taggedItemsController.Value.AddTaggedItem(userId, (int)tagType, (int)tag.ItemId,
-                    (int)LinkedItemType.Photo, (int)imageId, DateTime.Now, tag.ItemName);
+                    (int)LinkedItemType.Gallery, (int)imageId, DateTime.Now, tag.ItemName);
             }
         }
 
@@ -1304,7 +1304,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Gallery;
         {
             var albumAccessItems =
                 _accessItemsController.Value.GetAccessItemsByLinkedItemIdAndLinkedItemType((int)albumId,
-                    (int)LinkedItemType.Album);
+                    (int)LinkedItemType.GalleryAlbum);
 
             var availablePeers = new List<AccessPeerViewModel>();
             foreach (var accessItem in albumAccessItems)
@@ -1323,7 +1323,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Gallery;
 
         private bool GetHaveAccess(AccessItem item, int availableHours)
         {
-            if (item.AccessStatus != AccessStatus.Allow) return false;
+            if (item.AccessStatus != AccessStatus.Open) return false;
             if (item.SettedAccessAvailable.HasValue)
             {
                 if (item.ViewAvaialbleHours.HasValue)

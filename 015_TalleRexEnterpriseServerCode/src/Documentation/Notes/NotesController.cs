@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Web;
+using TalleRex.Base.Extensions;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Documentation.Access;
@@ -21,7 +22,6 @@ using TalleRex.EnterpriseServer.Code.Documentation.Passwords;
 using TalleRex.EnterpriseServer.Code.Documentation.TaggedItems;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
-using Microsoft.Azure.Devices.Common;
 using Microsoft.EntityFrameworkCore;
 
 namespace TalleRex.EnterpriseServer.Code.Documentation.Notes
@@ -230,13 +230,13 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Notes
                         var taggedItems = normalizedTags.Select(tag => new
                             {
                                 tag,
-                                resolvedTagType = tag.TagType > TagType.None
+                                resolvedTagType = tag.TagType > TagType.NotSet
                                     ? tag.TagType
                                     : tag.TagTypeInt > 0
                                         ? (TagType)tag.TagTypeInt
-                                        : TagType.None
+                                        : TagType.NotSet
                             })
-                            .Where(x => x.tag.Id > 0 && x.resolvedTagType > TagType.None)
+                            .Where(x => x.tag.Id > 0 && x.resolvedTagType > TagType.NotSet)
                             .Select(x => new TaggedItemsEntity
                             {
                                 LinkedItemId = entity.ID,
@@ -340,7 +340,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Notes
 
         /// <summary>
         /// Password and document links are stored in both directions, so both rows are removed.
-        /// Plain tags (Client, Machine, Software, Generic) need LinkedItemType.None and have only
+        /// Plain tags (Client, Machine, Software, Generic) need LinkedItemType.NotSet and have only
         /// the note-side row. Any other pairing throws before anything is touched.
         /// </summary>
         public void UnlinkNoteFromItem(int noteId, int itemId, TagType itemTagType, LinkedItemType itemLinkedType)
@@ -354,8 +354,8 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Notes
                     var isPasswordNoteLink = (itemLinkedType == LinkedItemType.Password &&
                                               itemTagType == TagType.Password) ||
                                              (itemLinkedType == LinkedItemType.Document &&
-                                              itemTagType == TagType.Document);
-                    var isNormalTagLink = itemLinkedType == LinkedItemType.None &&
+                                              itemTagType == TagType.Documents);
+                    var isNormalTagLink = itemLinkedType == LinkedItemType.NotSet &&
                                           (itemTagType == TagType.Client || itemTagType == TagType.Machine ||
                                            itemTagType == TagType.Software || itemTagType == TagType.Generic);
 

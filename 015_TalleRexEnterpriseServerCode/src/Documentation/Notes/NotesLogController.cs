@@ -70,7 +70,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Notes
                     // Access is checked before any data is read, so a caller without rights to the
                     // note gets no count and no items.
                     DocumentationAccessHelper.EnsureAccessToExistingItem(_securityContext,
-                                                                         Base.Documentation.TaggedItems.LinkedItemType.Notes,
+                                                                         Base.Documentation.TaggedItems.LinkedItemType.Note,
                                                                          noteId);
 
                     NotesLogPaged result = new NotesLogPaged();

@@ -23,9 +23,9 @@ using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
-using TalleRex.EnterpriseServer.Client;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Common.Managers;
+using ObjectNotFoundException = TalleRex.EnterpriseServer.Code.Common.Managers.ObjectNotFoundException;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
@@ -419,7 +419,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Passwords
 						string.Format(CultureInfo.InvariantCulture, PASSWORD_CREATED, id, tagsDescription));
 
 					var notesToUpdate = selectedTags
-						.Where(t => t.TagType == TagType.Notes
+						.Where(t => t.TagType == TagType.Note
 							&& t.Id > 0)
 						.ToList();
 
@@ -488,7 +488,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Passwords
 					// Two logical link types are supported:
 					//   Notes ↔ Password and Web ↔ Password: the link is stored in both directions
 					//   Software, Device, Account or OS ↔ Password: only the item's tag on the password is stored
-					bool linkingDeviceOrWeb = itemLinkedType == LinkedItemType.Documents && itemTagType == TagType.Notes ||
+					bool linkingDeviceOrWeb = itemLinkedType == LinkedItemType.Documents && itemTagType == TagType.Note ||
 											  itemLinkedType == LinkedItemType.WindowsServer && itemTagType == TagType.Web;
 					// For Software, Device, Account and OperatingSystem the caller must pass the
 					// default LinkedItemType. Any other combination is rejected below.
@@ -2002,8 +2002,8 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Passwords
 		{
 			var message = passwordRequestType switch
 			{
-				PasswordRequestType.SHOW => passwordTypeName + " was shown (version: " + pwdVersion + ")",
-				PasswordRequestType.COPY => passwordTypeName + " was copied to clipboard (version: " + pwdVersion + ")",
+				PasswordRequestType.View => passwordTypeName + " was shown (version: " + pwdVersion + ")",
+				PasswordRequestType.Copy => passwordTypeName + " was copied to clipboard (version: " + pwdVersion + ")",
 				_ => $"Current {passwordTypeName} for password value (version: {pwdVersion}) requested from Vault",
 			};
 

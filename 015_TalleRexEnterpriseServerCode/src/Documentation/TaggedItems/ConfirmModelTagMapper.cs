@@ -10,17 +10,17 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.TaggedItems
 		{
 			// A null item and an unknown tag type both map to an empty Unknown tag, not to an
 			// exception.
-			if (item == null || item.TagType == TagType.Unknown)
+			if (item == null || item.TagType == TagType.NotSet)
 			{
 				return new ConfirmModelTag
 				{
-					Label = TagType.Unknown,
+					Label = TagType.NotSet,
 					Value = string.Empty,
 				};
 			}
 
 			// Peer and Business tags are shown under the User label.
-			if (item.TagType == TagType.Peer || item.TagType == TagType.Business)
+			if (item.TagType == TagType.PeerAccess || item.TagType == TagType.Business)
 			{
 				return new ConfirmModelTag
 				{

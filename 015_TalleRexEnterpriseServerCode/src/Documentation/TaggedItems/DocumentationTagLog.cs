@@ -135,8 +135,8 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.TaggedItems
 				case TagType.User: return "User";
 				case TagType.Device: return "Device";
 				case TagType.Location: return "Location";
-				case TagType.Asset: return "Asset";
-				case TagType.Peer: return "Peer";
+				case TagType.Assets: return "Asset";
+				case TagType.PeerAccess: return "Peer";
 				default: return null;
 			}
 		}

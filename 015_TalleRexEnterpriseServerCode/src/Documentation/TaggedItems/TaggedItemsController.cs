@@ -231,4 +231,26 @@ public class TaggedItemsController : ITaggedItemsController
             }
         }
     }
+
+    /// <summary>
+    /// The peers of each of the user's ancestors, as peer-access tags: each tag names the peer
+    /// (Id, Text) and the ancestor it belongs to (ItemId, OwnerName).
+    /// </summary>
+    public Task<TagItemModel[]> GetAncestorsPeersTags(int userId)
+    {
+        var tags = new List<TagItemModel>();
+        foreach (var ancestor in _userController.Value.GetUserAllParentsInternal(userId))
+            foreach (var peer in _userController.Value.GetUserPeers(ancestor.UserId))
+                tags.Add(new TagItemModel
+                {
+                    Id = peer.UserId,
+                    Text = peer.Username,
+                    TagType = TagType.PeerAccess,
+                    TagTypeInt = (int)TagType.PeerAccess,
+                    OwnerName = ancestor.Username,
+                    ItemId = ancestor.UserId
+                });
+
+        return Task.FromResult(tags.ToArray());
+    }
 }

@@ -36,7 +36,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport.AiSecurityAnalysis
 				model = await ResolveClaudeModelAsync(userId)
 					?? (userId == PlatformAdminUserId ? null : await ResolveClaudeModelAsync(PlatformAdminUserId));
 			}
-			catch (System.Exception ex)
+			catch (global::System.Exception ex)
 			{
 				return DiagnosisModelAnswer.Failure("The AI model configuration could not be read: " + ex.Message);
 			}

@@ -175,7 +175,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport.AiSecurityAnalysis
 			if (request.IsCustomerLevel)
 			{
 				var names = request.CustomerIdentifiers;
-				includes = (string value) => names.Contains(value, System.StringComparer.OrdinalIgnoreCase);
+				includes = (string value) => names.Contains(value, global::System.StringComparer.OrdinalIgnoreCase);
 			}
 			else
 			{
@@ -186,8 +186,8 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport.AiSecurityAnalysis
 				// A value such as "x 'Contoso' y" is excluded when "Contoso" is on the excluded
 				// list, as is an exact match, ignoring case.
 				includes = (string value) => !excluded.Any(e =>
-					string.Equals(value, e, System.StringComparison.OrdinalIgnoreCase) ||
-					value.IndexOf("'" + e + "'", System.StringComparison.OrdinalIgnoreCase) >= 0);
+					string.Equals(value, e, global::System.StringComparison.OrdinalIgnoreCase) ||
+					value.IndexOf("'" + e + "'", global::System.StringComparison.OrdinalIgnoreCase) >= 0);
 			}
 
 			bool filterNeeded = request.IsCustomerLevel || request.ExcludedIdentifiers.Count > 0;

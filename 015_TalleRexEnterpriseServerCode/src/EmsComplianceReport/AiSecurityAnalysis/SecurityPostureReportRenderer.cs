@@ -146,7 +146,7 @@ public static class SecurityPostureReportRenderer
         return text.Substring(firstNewline + 1, lastFence - firstNewline - 1).Trim();
     }
 
-    private static string Encode(string value) => System.Net.WebUtility.HtmlEncode(value ?? string.Empty);
+    private static string Encode(string value) => global::System.Net.WebUtility.HtmlEncode(value ?? string.Empty);
 
     /// <summary>
     /// "CRITICAL" becomes "Critical", so badge text is the same whatever case the model wrote.

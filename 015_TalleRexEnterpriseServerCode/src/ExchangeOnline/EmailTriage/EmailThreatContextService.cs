@@ -366,7 +366,7 @@ public sealed class EmailThreatContextService : IEmailThreatContextService
       }
       // The token text is parsed with invariant culture, so a decimal such as "3.5" or an
       // out-of-range value gives null, not an exception.
-      return long.TryParse(token.ToString(), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out var value) ? value : (long?)null;
+      return long.TryParse(token.ToString(), global::System.Globalization.NumberStyles.Integer, global::System.Globalization.CultureInfo.InvariantCulture, out var value) ? value : (long?)null;
    }
 
    static bool Bool(JObject row, string name)
@@ -381,7 +381,7 @@ public sealed class EmailThreatContextService : IEmailThreatContextService
       var value = Str(row, name);
       // Times without a zone are taken as UTC and all results are turned to UTC. Unparsable text
       // gives null.
-      return value != null && DateTime.TryParse(value, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AdjustToUniversal | System.Globalization.DateTimeStyles.AssumeUniversal, out var value2) ? value2 : (DateTime?)null;
+      return value != null && DateTime.TryParse(value, global::System.Globalization.CultureInfo.InvariantCulture, global::System.Globalization.DateTimeStyles.AdjustToUniversal | global::System.Globalization.DateTimeStyles.AssumeUniversal, out var value2) ? value2 : (DateTime?)null;
    }
 
    /// <summary>The domain of an email address, from the last @, lower-cased.</summary>

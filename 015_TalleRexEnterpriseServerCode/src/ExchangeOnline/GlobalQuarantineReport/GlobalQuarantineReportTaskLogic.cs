@@ -224,7 +224,7 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline.GlobalQuarantineReport
 
                 var templateHashtable = model.GetTemplateHashtable(_userController.Value, _organizationController.Value);
 
-                var attachments = new List<System.Net.Mail.Attachment>();
+                var attachments = new List<global::System.Net.Mail.Attachment>();
 
                 _mailHelper.Value.AddExcelAttachment(attachments, ReportName, report);
 
@@ -290,7 +290,7 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline.GlobalQuarantineReport
 
                         var templateHashtable = model.GetTemplateHashtable(_userController.Value, _organizationController.Value);
 
-                        var attachments = new List<System.Net.Mail.Attachment>();
+                        var attachments = new List<global::System.Net.Mail.Attachment>();
 
                         _mailHelper.Value.AddExcelAttachment(attachments, ReportName, report);
 

@@ -106,7 +106,7 @@ public class CloudServicePool
 
                 // Calls the proxy method with the same name as the pool method, so each public
                 // wrapper must keep the proxy's name and argument order.
-                var ret = service.GetType().InvokeMember(method, System.Reflection.BindingFlags.InvokeMethod | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance, null, service, args);
+                var ret = service.GetType().InvokeMember(method, global::System.Reflection.BindingFlags.InvokeMethod | global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.Instance, null, service, args);
                 // Services that failed before this success are marked down only here; if every
                 // service fails, none get marked and the next call tries them all again.
                 AddFailedServices(errServiceIds, errorMessage);

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using TalleRex.Base.Defer;
-using TalleRex.Base.Exceptions;
 using TalleRex.EnterpriseServer.Base.HostedSolution.ExchangeUsersReport;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Users;

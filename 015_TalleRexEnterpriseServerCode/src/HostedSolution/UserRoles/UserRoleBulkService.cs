@@ -88,11 +88,11 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
                         // Each account runs through RunBulkStepAsync so that one account's failure
                         // becomes a failed result instead of ending the loop. All accounts share a
                         // single context built once above.
-                        results.Add(await this.RunBulkStepAsync(accountId, "assigning User Role " + userRoleId.ToString(System.Globalization.CultureInfo.InvariantCulture),
+                        results.Add(await this.RunBulkStepAsync(accountId, "assigning User Role " + userRoleId.ToString(global::System.Globalization.CultureInfo.InvariantCulture),
                             () => this.apply.AssignUserRoleCoreAsync(itemId, accountId, userRoleId, null, excluded, context, "BulkAssign")));
                     }
 
-                    this.LogBulkSummary(itemId, "assign User Role " + userRoleId.ToString(System.Globalization.CultureInfo.InvariantCulture), results);
+                    this.LogBulkSummary(itemId, "assign User Role " + userRoleId.ToString(global::System.Globalization.CultureInfo.InvariantCulture), results);
 
                     return results;
                 }
@@ -101,7 +101,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
                     // Only errors from outside the per-account steps reach here (an unknown role,
                     // a read-only organization, a cancellation); they are written to the task log
                     // and rethrown, and no summary is logged.
-                    throw this.tasks.WriteError(exception, "Bulk assign of User Role " + userRoleId.ToString(System.Globalization.CultureInfo.InvariantCulture) + " in organization " + itemId.ToString(System.Globalization.CultureInfo.InvariantCulture) + " failed");
+                    throw this.tasks.WriteError(exception, "Bulk assign of User Role " + userRoleId.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + " in organization " + itemId.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + " failed");
                 }
             }
         }
@@ -135,17 +135,17 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
                     {
                         this.tasks.InterruptionPoint();
 
-                        results.Add(await this.RunBulkStepAsync(accountId, "removing User Role " + userRoleId.ToString(System.Globalization.CultureInfo.InvariantCulture),
+                        results.Add(await this.RunBulkStepAsync(accountId, "removing User Role " + userRoleId.ToString(global::System.Globalization.CultureInfo.InvariantCulture),
                             () => this.apply.UnassignUserRoleCoreAsync(itemId, accountId, userRoleId, null, context, "BulkAssign")));
                     }
 
-                    this.LogBulkSummary(itemId, "remove User Role " + userRoleId.ToString(System.Globalization.CultureInfo.InvariantCulture), results);
+                    this.LogBulkSummary(itemId, "remove User Role " + userRoleId.ToString(global::System.Globalization.CultureInfo.InvariantCulture), results);
 
                     return results;
                 }
                 catch (Exception exception)
                 {
-                    throw this.tasks.WriteError(exception, "Bulk removal of User Role " + userRoleId.ToString(System.Globalization.CultureInfo.InvariantCulture) + " in organization " + itemId.ToString(System.Globalization.CultureInfo.InvariantCulture) + " failed");
+                    throw this.tasks.WriteError(exception, "Bulk removal of User Role " + userRoleId.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + " in organization " + itemId.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + " failed");
                 }
             }
         }
@@ -198,7 +198,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
                 }
                 catch (Exception exception)
                 {
-                    throw this.tasks.WriteError(exception, "Bulk fix of User Roles issues in organization " + itemId.ToString(System.Globalization.CultureInfo.InvariantCulture) + " failed");
+                    throw this.tasks.WriteError(exception, "Bulk fix of User Roles issues in organization " + itemId.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + " failed");
                 }
             }
         }
@@ -232,7 +232,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
                     {
                         this.tasks.InterruptionPoint();
 
-                        results.Add(await this.RunBulkStepAsync(accountId, "recording User Role " + userRoleId.ToString(System.Globalization.CultureInfo.InvariantCulture),
+                        results.Add(await this.RunBulkStepAsync(accountId, "recording User Role " + userRoleId.ToString(global::System.Globalization.CultureInfo.InvariantCulture),
                             async () =>
                             {
                                 this.store.EnsureAccountInOrganization(itemId, accountId);
@@ -247,7 +247,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
 
                                 if (applied)
                                 {
-                                    this.tasks.Write("User Role '" + role.Name + "' recorded for account " + accountId.ToString(System.Globalization.CultureInfo.InvariantCulture) + " without applying its settings");
+                                    this.tasks.Write("User Role '" + role.Name + "' recorded for account " + accountId.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + " without applying its settings");
 
                                     await this.store.LogUserAsync(accountId, ObjectAuditLogActionType.Update, "User Role '" + role.Name + "' assigned without applying its settings (recorded only)", new AuditPropertyChange<string, bool>(role.Name, true));
                                 }
@@ -264,13 +264,13 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
                             }));
                     }
 
-                    this.LogBulkSummary(itemId, "record User Role " + userRoleId.ToString(System.Globalization.CultureInfo.InvariantCulture), results);
+                    this.LogBulkSummary(itemId, "record User Role " + userRoleId.ToString(global::System.Globalization.CultureInfo.InvariantCulture), results);
 
                     return results;
                 }
                 catch (Exception exception)
                 {
-                    throw this.tasks.WriteError(exception, "Recording User Role " + userRoleId.ToString(System.Globalization.CultureInfo.InvariantCulture) + " in organization " + itemId.ToString(System.Globalization.CultureInfo.InvariantCulture) + " failed");
+                    throw this.tasks.WriteError(exception, "Recording User Role " + userRoleId.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + " in organization " + itemId.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + " failed");
                 }
             }
         }
@@ -290,7 +290,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
             // (accounts 7,9)".
             var failed = results.Where(r => !r.Success).Select(r => r.AccountId).ToList();
 
-            var message = "User Roles bulk " + what + " in organization " + itemId.ToString(System.Globalization.CultureInfo.InvariantCulture) + ": " + (results.Count - failed.Count).ToString(System.Globalization.CultureInfo.InvariantCulture) + " succeeded, " + failed.Count.ToString(System.Globalization.CultureInfo.InvariantCulture) + " failed" + (failed.Count > 0 ? " (accounts " + string.Join(",", failed) + ")" : string.Empty);
+            var message = "User Roles bulk " + what + " in organization " + itemId.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + ": " + (results.Count - failed.Count).ToString(global::System.Globalization.CultureInfo.InvariantCulture) + " succeeded, " + failed.Count.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + " failed" + (failed.Count > 0 ? " (accounts " + string.Join(",", failed) + ")" : string.Empty);
 
             if (failed.Count > 0)
             {

@@ -267,7 +267,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
         /// Invariant culture keeps the digit text the same on every server, so the set comparison
         /// on strings stays stable.
         /// </summary>
-        private static string[] Ids(int[] ids) { return (ids ?? Array.Empty<int>()).Select(i => i.ToString(System.Globalization.CultureInfo.InvariantCulture)).ToArray(); }
+        private static string[] Ids(int[] ids) { return (ids ?? Array.Empty<int>()).Select(i => i.ToString(global::System.Globalization.CultureInfo.InvariantCulture)).ToArray(); }
 
         /// <summary>Trimmed, empty rather than null, so comparisons and display share one rule.</summary>
         private static string Clean(string value) { return (value ?? string.Empty).Trim(); }
@@ -308,7 +308,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
 
         private static void Value(List<string> lines, string label, int? before, int? after)
         {
-            string Display(int? value) => value.HasValue ? value.Value.ToString(System.Globalization.CultureInfo.InvariantCulture) : "(not set)";
+            string Display(int? value) => value.HasValue ? value.Value.ToString(global::System.Globalization.CultureInfo.InvariantCulture) : "(not set)";
 
             // Nullable comparison treats null and a value as different. Callers pass ids through
             // Positive first so that non-positive values count as unset.

@@ -82,12 +82,12 @@ internal static class UserRoleRequirements
             foreach (var s in r.DistributionLists ?? Array.Empty<string>()) Set(r, UserRoleSettingKind.DistributionList, null, s);
             foreach (var s in r.Microsoft365Groups ?? Array.Empty<string>()) Set(r, UserRoleSettingKind.Microsoft365Group, null, s);
             // Invariant culture keeps the numeric key identical regardless of server locale.
-            foreach (var s in r.RdsCollectionIds ?? Array.Empty<int>()) Set(r, UserRoleSettingKind.RdsCollection, null, s.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            foreach (var s in r.RdsCollectionIds ?? Array.Empty<int>()) Set(r, UserRoleSettingKind.RdsCollection, null, s.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
             foreach (var s in r.SharedFolders ?? Array.Empty<string>()) Set(r, UserRoleSettingKind.SharedFolderAcl, null, s, UserRoleMerger.FolderPermission(merge, s));
             // Target is the offer base, so "Business:a" and "Business:b" share one entry, and
             // Expected keeps the full id of whichever role came first.
             foreach (var s in r.LicensesOffers ?? Array.Empty<string>()) Set(r, UserRoleSettingKind.LicensesOffer, null, OfferBase(s), s);
-            foreach (var s in r.IntuneOrgApps ?? Array.Empty<int>()) Set(r, UserRoleSettingKind.IntuneOrgApp, null, s.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            foreach (var s in r.IntuneOrgApps ?? Array.Empty<int>()) Set(r, UserRoleSettingKind.IntuneOrgApp, null, s.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
             foreach (var s in r.FullAccessUsers ?? Array.Empty<string>()) Set(r, UserRoleSettingKind.MailboxFullAccess, null, s);
             foreach (var s in r.SendAsUsers ?? Array.Empty<string>()) Set(r, UserRoleSettingKind.SendAs, null, s);
             foreach (var s in r.SendOnBehalfUsers ?? Array.Empty<string>()) Set(r, UserRoleSettingKind.SendOnBehalf, null, s);
@@ -116,7 +116,7 @@ internal static class UserRoleRequirements
                 // sets the field records the same expectation. A field present in a conflict never
                 // enters the baseline; the conflict entry appended later stands for it.
                 if (mergedValue == null || conflictKeys.Contains(field)) continue;
-                Set(r, UserRoleSettingKind.UserOption, field, field, mergedValue.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                Set(r, UserRoleSettingKind.UserOption, field, field, mergedValue.Value.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
             }
         }
 

@@ -14,16 +14,16 @@ namespace TalleRex.EnterpriseServer.Code.MailTemplate.Extensions
                 OrganizationName = report.OrganizationName,
                 CompanyName = report.CompanyName,
                 SubscriptionName = report.AzurePlanFriendlyName,
-                Budget = report.Budget.ToString("C", System.Globalization.CultureInfo.CurrentCulture),
-                CurrentSpend = report.ConsumedCost.ToString("C", System.Globalization.CultureInfo.CurrentCulture),
-                Forecast = report.Forecast.ToString("C", System.Globalization.CultureInfo.CurrentCulture)
+                Budget = report.Budget.ToString("C", global::System.Globalization.CultureInfo.CurrentCulture),
+                CurrentSpend = report.ConsumedCost.ToString("C", global::System.Globalization.CultureInfo.CurrentCulture),
+                Forecast = report.Forecast.ToString("C", global::System.Globalization.CultureInfo.CurrentCulture)
             };
             switch(name)
             {
                 case "AzureBudgetWarningLetter":
                     // Only the warning letter gets a percent; for other names Percent stays unset.
                     // The invariant culture keeps the decimal point stable.
-                    result.Percent = report.WarningPercentage.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                    result.Percent = report.WarningPercentage.ToString(global::System.Globalization.CultureInfo.InvariantCulture);
                     break;
             }
             return result;

@@ -180,7 +180,7 @@ namespace TalleRex.EnterpriseServer.Code.ManageEngine.Api
             };
 
             // keyIsLower is false here, while the other payloads use the default.
-            var encodedContent = BuildEncodedRequestContent(requestApi, keyIsLower: false);
+            var encodedContent = BuildEncodedRequestContent(requestApi, nullValueIgnore: false);
             // The response is read into a type and then discarded; the method returns nothing.
             Task.Run(async () => await PutAsync<ManageEngineSdpApiGetRequestResponse>(string.Format(CultureInfo.InvariantCulture, UpdateRequestApiPath, requestApi.Request.Id.ToString(CultureInfo.InvariantCulture)), encodedContent)).GetAwaiter().GetResult();
         }

@@ -296,7 +296,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureServices
                 return string.Empty;
             }
 
-            var sanitized = new System.Text.StringBuilder(key.Length);
+            var sanitized = new global::System.Text.StringBuilder(key.Length);
             foreach (var character in key)
             {
                 // Keeps ASCII letters, digits and underscore only; "1-x" becomes "1x" and then
@@ -324,7 +324,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureServices
                 return string.Empty;
             }
 
-            var sanitized = new System.Text.StringBuilder(value.Length);
+            var sanitized = new global::System.Text.StringBuilder(value.Length);
             foreach (var character in value)
             {
                 // Keeps printable ASCII only, from space to tilde; other characters are removed,

@@ -15,7 +15,6 @@ using Microsoft.Exchange.WebServices.Data;
 using Microsoft.Identity.Client;
 using TalleRex.Base.Common;
 using TalleRex.Base.Defer;
-using TalleRex.Base.Logging;
 using TalleRex.Base.Pdf;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.o365;

@@ -861,14 +861,14 @@ public partial class MailboxArchiveServiceGraph
 	{
 		return day switch
 		{
-			DayOfWeekObject.Sunday => System.DayOfWeek.Sunday,
-			DayOfWeekObject.Monday => System.DayOfWeek.Monday,
-			DayOfWeekObject.Tuesday => System.DayOfWeek.Tuesday,
-			DayOfWeekObject.Wednesday => System.DayOfWeek.Wednesday,
-			DayOfWeekObject.Thursday => System.DayOfWeek.Thursday,
-			DayOfWeekObject.Friday => System.DayOfWeek.Friday,
-			DayOfWeekObject.Saturday => System.DayOfWeek.Saturday,
-			_ => System.DayOfWeek.Sunday,
+			DayOfWeekObject.Sunday => global::System.DayOfWeek.Sunday,
+			DayOfWeekObject.Monday => global::System.DayOfWeek.Monday,
+			DayOfWeekObject.Tuesday => global::System.DayOfWeek.Tuesday,
+			DayOfWeekObject.Wednesday => global::System.DayOfWeek.Wednesday,
+			DayOfWeekObject.Thursday => global::System.DayOfWeek.Thursday,
+			DayOfWeekObject.Friday => global::System.DayOfWeek.Friday,
+			DayOfWeekObject.Saturday => global::System.DayOfWeek.Saturday,
+			_ => global::System.DayOfWeek.Sunday,
 		};
 	}
 

@@ -12,7 +12,6 @@ using Aspose.Email.Recurrences;
 using Ionic.Zip;
 using Microsoft.Exchange.WebServices.Data;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
-using TalleRex.Extensions;
 using TalleRex.Providers.Common;
 using TalleRex.Providers.MicrosoftOnline;
 using TalleRex.Providers.MicrosoftOnlineServices;
@@ -76,8 +75,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
                     // not inherit. It is read here and set again inside the writer thread.
                     var taskGuid =
                         (Guid?)
-                        System.Threading.Thread.GetData(
-                            System.Threading.Thread.GetNamedDataSlot("BackgroundTaskGuid"));
+                        global::System.Threading.Thread.GetData(
+                            global::System.Threading.Thread.GetNamedDataSlot("BackgroundTaskGuid"));
                     // The batch is copied into a field before the marked messages leave the queue.
                     // From this point the writer thread owns these messages and the callers no
                     // longer see them.
@@ -90,8 +89,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
                                 try
                                 {
                                     if (taskGuid != null)
-                                        System.Threading.Thread.SetData(
-                                            System.Threading.Thread.GetNamedDataSlot("BackgroundTaskGuid"), taskGuid.Value);
+                                        global::System.Threading.Thread.SetData(
+                                            global::System.Threading.Thread.GetNamedDataSlot("BackgroundTaskGuid"), taskGuid.Value);
 
                                     logAction?.Invoke($"{DateTime.Now:O}; Write To PST, batch size {batchSize / 1024 / 1024:N2}Mb.");
                                     // All writes to the data file take this shared lock, so a
@@ -379,7 +378,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
                     notEmptyFolders = notEmptyFolders.OrderByDescending(f => f.Item2).ToList();
 
                     var threadsCounter = new ThreadsCounter();
-                    var taskGuid = (Guid?)System.Threading.Thread.GetData(System.Threading.Thread.GetNamedDataSlot("BackgroundTaskGuid"));
+                    var taskGuid = (Guid?)global::System.Threading.Thread.GetData(global::System.Threading.Thread.GetNamedDataSlot("BackgroundTaskGuid"));
                     foreach (var folder in notEmptyFolders.Take(parallelFoldersToRead).Select(f => f.Item1))
                     {
                         var getFoldersDataThread =
@@ -388,8 +387,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
                                 try
                                 {
                                     if (taskGuid != null)
-                                        System.Threading.Thread.SetData(
-                                            System.Threading.Thread.GetNamedDataSlot("BackgroundTaskGuid"),
+                                        global::System.Threading.Thread.SetData(
+                                            global::System.Threading.Thread.GetNamedDataSlot("BackgroundTaskGuid"),
                                             taskGuid.Value);
                                     // Several threads add to this local counter and write
                                     // exceptionInProcess without any lock.
@@ -417,8 +416,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
                                 try
                                 {
                                     if (taskGuid != null)
-                                        System.Threading.Thread.SetData(
-                                            System.Threading.Thread.GetNamedDataSlot("BackgroundTaskGuid"),
+                                        global::System.Threading.Thread.SetData(
+                                            global::System.Threading.Thread.GetNamedDataSlot("BackgroundTaskGuid"),
                                             taskGuid.Value);
                                     badItemsNumber += ProcessFoldersCollection(service, logAction, sizeAction, timeAction, otherFolders, threadsCounter);
                                 }

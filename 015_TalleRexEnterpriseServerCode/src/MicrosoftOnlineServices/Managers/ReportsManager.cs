@@ -381,8 +381,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
                         {
                             // The "s" format gives a sortable timestamp that does not depend on
                             // culture.
-                            colStartTime.Values.Add(item.StartDateTime.ToString("s", System.Globalization.CultureInfo.CurrentCulture));
-                            colEndTime.Values.Add(item.EndDateTime.ToString("s", System.Globalization.CultureInfo.CurrentCulture));
+                            colStartTime.Values.Add(item.StartDateTime.ToString("s", global::System.Globalization.CultureInfo.CurrentCulture));
+                            colEndTime.Values.Add(item.EndDateTime.ToString("s", global::System.Globalization.CultureInfo.CurrentCulture));
                             colResourceId.Values.Add(item.ResourceId);
                             colSubscriptionName.Values.Add(subscription?.FriendlyName ?? "Reservations, etc.");
                             colCategory.Values.Add(item.ResourceCategory);
@@ -392,18 +392,18 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
                             colResource.Values.Add(item.Resource);
                             // Numbers are written with the invariant culture so the decimal
                             // separator is always a dot, whatever the server locale.
-                            colConsumed.Values.Add(item.Consumed.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                            colConsumed.Values.Add(item.Consumed.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
                             colUnit.Values.Add(item.Unit);
-                            colBillable.Values.Add(item.Billable.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                            colBillable.Values.Add(item.Billable.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
                             // Admins see the raw price, while the customer format shows the price
                             // with margin added in.
                             colPrice.Values.Add(isAdminFormat
-                                ? ExcelReportGenerator.Number4 + item.BillableItem.Price.ToString(System.Globalization.CultureInfo.InvariantCulture)
-                                : ExcelReportGenerator.Number4 + item.BillableItem.PriceWithMargin.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                                ? ExcelReportGenerator.Number4 + item.BillableItem.Price.ToString(global::System.Globalization.CultureInfo.InvariantCulture)
+                                : ExcelReportGenerator.Number4 + item.BillableItem.PriceWithMargin.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
                             colCurrency.Values.Add(item.Currency);
-                            colExternalCost.Values.Add(ExcelReportGenerator.Number4 + item.ExternalCost.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                            colMargin.Values.Add(ExcelReportGenerator.Number4 + item.Margin.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                            colExternalPrice.Values.Add(ExcelReportGenerator.Number4 + item.ExternalPrice.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                            colExternalCost.Values.Add(ExcelReportGenerator.Number4 + item.ExternalCost.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
+                            colMargin.Values.Add(ExcelReportGenerator.Number4 + item.Margin.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
+                            colExternalPrice.Values.Add(ExcelReportGenerator.Number4 + item.ExternalPrice.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
                             // The Billed column shows whether the row has already been counted on
                             // a bill.
                             colBilled.Values.Add(ExcelReportGenerator.CenterAlign + (item.IsAccounted ? "Yes" : "No"));
@@ -450,10 +450,10 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
             SetColumnLastValue(columns, _resourceTitle, title);
             if (isAdminFormat)
             {
-                SetColumnLastValue(columns, _extCostTitle, ExcelReportGenerator.Number4 + totalExternalCost.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                SetColumnLastValue(columns, _marginTitle, ExcelReportGenerator.Number4 + totalMargin.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                SetColumnLastValue(columns, _extCostTitle, ExcelReportGenerator.Number4 + totalExternalCost.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
+                SetColumnLastValue(columns, _marginTitle, ExcelReportGenerator.Number4 + totalMargin.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
             }
-            SetColumnLastValue(columns, _extPriceTitle, ExcelReportGenerator.Number4 + totalExternalPrice.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            SetColumnLastValue(columns, _extPriceTitle, ExcelReportGenerator.Number4 + totalExternalPrice.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
         }
 
         private static void AddSubscriptionSubTotal(
@@ -478,10 +478,10 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
                 var subExternalPrice = reportSubscriptionItems.Sum(i => i.ExternalPrice);
                 if (isAdminFormat)
                 {
-                    SetColumnLastValue(columns, _extCostTitle, ExcelReportGenerator.Number4 + subExternalCost.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                    SetColumnLastValue(columns, _marginTitle, ExcelReportGenerator.Number4 + subMargin.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                    SetColumnLastValue(columns, _extCostTitle, ExcelReportGenerator.Number4 + subExternalCost.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
+                    SetColumnLastValue(columns, _marginTitle, ExcelReportGenerator.Number4 + subMargin.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
                 }
-                SetColumnLastValue(columns, _extPriceTitle, ExcelReportGenerator.Number4 + subExternalPrice.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                SetColumnLastValue(columns, _extPriceTitle, ExcelReportGenerator.Number4 + subExternalPrice.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
 
                 // Each subscription's sums are added both to the running organization total and to
                 // the grand total, so both are built in one pass.
@@ -595,9 +595,9 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
                 }
 
                 customerReport.Values.Add((nothingToBill ? ExcelReportGenerator.Red : string.Empty) + consumedReport.OrganizationName);
-                billedAmount.Values.Add(ExcelReportGenerator.Number4 + consumedValue.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                price.Values.Add(ExcelReportGenerator.Number4 + priceValue.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                startBillingTime.Values.Add(enabledMosForAzureSubscription ? consumedReport.BillingPeriodStartDate.ToString("s", System.Globalization.CultureInfo.CurrentCulture) : string.Empty);
+                billedAmount.Values.Add(ExcelReportGenerator.Number4 + consumedValue.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
+                price.Values.Add(ExcelReportGenerator.Number4 + priceValue.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
+                startBillingTime.Values.Add(enabledMosForAzureSubscription ? consumedReport.BillingPeriodStartDate.ToString("s", global::System.Globalization.CultureInfo.CurrentCulture) : string.Empty);
                 enabledForAzure.Values.Add(ExcelReportGenerator.CenterAlign + (enabledMosForAzureSubscription ? "Yes" : "No"));
                 azureQuotaEnabled.Values.Add(ExcelReportGenerator.CenterAlign + (enabledAzureQuota ? "Yes" : "No"));
 
@@ -610,8 +610,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
             // lists end up with different lengths.
             AddColumnsEmptyValues(excelSheetColumns);
             customerReport.Values.Add("Total:");
-            billedAmount.Values.Add(ExcelReportGenerator.Number4 + reportsConsumedAmount.ToString(System.Globalization.CultureInfo.InvariantCulture));
-            price.Values.Add(ExcelReportGenerator.Number4 + reportsPrice.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            billedAmount.Values.Add(ExcelReportGenerator.Number4 + reportsConsumedAmount.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
+            price.Values.Add(ExcelReportGenerator.Number4 + reportsPrice.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
 
             AddUnbillableConsumptionSection(excelSheetColumns, unbillableConsumptions);
 
@@ -641,7 +641,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
             {
                 AddColumnsEmptyValues(columns);
                 SetColumnLastValue(columns, customerHeader, ExcelReportGenerator.Red + u.OrganizationName);
-                SetColumnLastValue(columns, costHeader, ExcelReportGenerator.Number4 + u.Cost.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                SetColumnLastValue(columns, costHeader, ExcelReportGenerator.Number4 + u.Cost.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
                 SetColumnLastValue(columns, ecommerceHeader, ExcelReportGenerator.CenterAlign + (u.EcommerceEnabled ? "Yes" : "No"));
                 SetColumnLastValue(columns, quotaHeader, ExcelReportGenerator.CenterAlign + (u.QuotaEnabled ? "Yes" : "No"));
             }

@@ -177,7 +177,7 @@ namespace TalleRex.EnterpriseServer.Code.Packages.Reports
         private bool IsAddonDataAndHistoryEqual(Base.Packages.PackageAddonInfo addon, Base.Packages.PackageAddonHistory addonHistory)
         {
             // SQLServer has issues handling Date that is older than 1/1/1753. An example wold be 01/01/0001 which is the default value for .Net but not acceptable by SQLServer.
-            var importDate = addon.PurchaseDate == default ? System.Data.SqlTypes.SqlDateTime.MinValue.Value : addon.PurchaseDate;
+            var importDate = addon.PurchaseDate == default ? global::System.Data.SqlTypes.SqlDateTime.MinValue.Value : addon.PurchaseDate;
 
             return
                 (
@@ -290,7 +290,7 @@ namespace TalleRex.EnterpriseServer.Code.Packages.Reports
             {
                 AddonName        = addonHistory.AddonName ?? string.Empty,
                 Comments         = addonHistory.Comments ?? string.Empty,
-                CreatedDate      = addonHistory.PurchaseDate != System.Data.SqlTypes.SqlDateTime.MinValue.Value ? addonHistory.PurchaseDate.ToShortDateString() : string.Empty,
+                CreatedDate      = addonHistory.PurchaseDate != global::System.Data.SqlTypes.SqlDateTime.MinValue.Value ? addonHistory.PurchaseDate.ToShortDateString() : string.Empty,
                 EcommerceManaged = addonHistory.EcommerceManaged ? "Yes" : "No",
                 Quantity         = addonHistory.Quantity.ToString(),
                 Status           = addonHistory.Status.ToString(),

@@ -137,7 +137,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks.OrganizationTasks
             string from = template.From;
             string cc = template.CC;
             string subject = template.Subject;
-            System.Net.Mail.MailPriority priority = template.Priority;
+            global::System.Net.Mail.MailPriority priority = template.Priority;
             string body = isHtml ? template.HtmlBody : template.TextBody;
 
             // Unset options are treated as false, so the letter lists only actions that were

@@ -53,19 +53,19 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks.OrganizationTasks
 
                 // The IDs are parsed with the invariant culture; a missing or non-numeric value
                 // throws and is only logged.
-                int accountId = Convert.ToInt32(oneTimeExecutionContext.GetParamValue(AccountIdParam), System.Globalization.CultureInfo.InvariantCulture);
+                int accountId = Convert.ToInt32(oneTimeExecutionContext.GetParamValue(AccountIdParam), global::System.Globalization.CultureInfo.InvariantCulture);
 
-                int itemId = Convert.ToInt32(oneTimeExecutionContext.GetParamValue(ItemIdParam), System.Globalization.CultureInfo.InvariantCulture);
+                int itemId = Convert.ToInt32(oneTimeExecutionContext.GetParamValue(ItemIdParam), global::System.Globalization.CultureInfo.InvariantCulture);
 
-                int restoredById = Convert.ToInt32(oneTimeExecutionContext.GetParamValue(RestoredByIdParam), System.Globalization.CultureInfo.InvariantCulture);
+                int restoredById = Convert.ToInt32(oneTimeExecutionContext.GetParamValue(RestoredByIdParam), global::System.Globalization.CultureInfo.InvariantCulture);
 
-                string selectedLicenseOfferIds = Convert.ToString(oneTimeExecutionContext.GetParamValue(SelectedLicenseOfferIdsParam), System.Globalization.CultureInfo.InvariantCulture);
+                string selectedLicenseOfferIds = Convert.ToString(oneTimeExecutionContext.GetParamValue(SelectedLicenseOfferIdsParam), global::System.Globalization.CultureInfo.InvariantCulture);
 
-                string confirmBillableSeats = Convert.ToString(oneTimeExecutionContext.GetParamValue(ConfirmBillableSeatsParam), System.Globalization.CultureInfo.InvariantCulture);
+                string confirmBillableSeats = Convert.ToString(oneTimeExecutionContext.GetParamValue(ConfirmBillableSeatsParam), global::System.Globalization.CultureInfo.InvariantCulture);
                 // An empty or missing flag means false; any other value that is not "true" or
                 // "false" throws.
-                bool confirmBillableSeatsValue = !string.IsNullOrEmpty(confirmBillableSeats) && Convert.ToBoolean(confirmBillableSeats, System.Globalization.CultureInfo.InvariantCulture);
-                string restoredAccountLink = Convert.ToString(oneTimeExecutionContext.GetParamValue(RestoredAccountLinkParam), System.Globalization.CultureInfo.InvariantCulture);
+                bool confirmBillableSeatsValue = !string.IsNullOrEmpty(confirmBillableSeats) && Convert.ToBoolean(confirmBillableSeats, global::System.Globalization.CultureInfo.InvariantCulture);
+                string restoredAccountLink = Convert.ToString(oneTimeExecutionContext.GetParamValue(RestoredAccountLinkParam), global::System.Globalization.CultureInfo.InvariantCulture);
 
                 var inputData = new RestoreUserTaskExecuteDataModel
                 {

@@ -64,7 +64,7 @@ namespace TalleRex.EnterpriseServer.Code.SharePointOnline.StorageMonitor
 
         public static string GetDescription(SharePointOnlineStorageItem item, DateTime checkedAt)
         {
-            System.Text.StringBuilder description = new();
+            global::System.Text.StringBuilder description = new();
             description.AppendLine("SharePoint Online Storage Information:");
             // Hours and minutes use a dash, as in "03.07.2025 14-05"; MM is the month and mm the
             // minutes.

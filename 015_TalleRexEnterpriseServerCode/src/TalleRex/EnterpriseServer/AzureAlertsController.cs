@@ -11,7 +11,6 @@ using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Common;
 using TalleRex.Providers.MicrosoftOnline;
 using System.Text.RegularExpressions;
-using TalleRex.Extensions;
 
 namespace TalleRex.EnterpriseServer
 {

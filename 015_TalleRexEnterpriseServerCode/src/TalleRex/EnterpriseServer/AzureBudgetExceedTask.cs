@@ -1,7 +1,6 @@
 using TalleRex.Providers.HostedSolution;
 using System;
 using System.Linq;
-using TalleRex.EnterpriseServer.Base.AccessControl;
 using TalleRex.EnterpriseServer.Base.Security;
 using TalleRex.EnterpriseServer.Code.MailTemplate;
 using TalleRex.EnterpriseServer.Code.MailTemplate.Extensions;

@@ -1,4 +1,3 @@
-using TalleRex.EnterpriseServer.Base.AccessControl;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Security;
 using TalleRex.EnterpriseServer.Code.MailTemplate;

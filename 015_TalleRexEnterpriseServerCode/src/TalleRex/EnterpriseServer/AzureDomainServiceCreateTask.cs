@@ -1,6 +1,5 @@
 using System;
 using System.Net.Mail;
-using TalleRex.EnterpriseServer.Base.AccessControl;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.MailTemplate;

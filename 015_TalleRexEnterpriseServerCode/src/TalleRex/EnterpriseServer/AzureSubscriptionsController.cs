@@ -28,7 +28,6 @@ using TalleRex.EnterpriseServer.Code.Reports;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.Scheduling.Helper;
 using TalleRex.EnterpriseServer.Data.Common;
-using TalleRex.Extensions;
 using TalleRex.Providers.OS;
 
 

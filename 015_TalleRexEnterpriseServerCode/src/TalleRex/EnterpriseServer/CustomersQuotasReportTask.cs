@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using TalleRex.EnterpriseServer.Base.AccessControl;
 using TalleRex.EnterpriseServer.Base.Security;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.MailTemplate;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.Caching;
 using TalleRex.EnterpriseServer.Base.DomainRegistrar;
 using TalleRex.EnterpriseServer.Base.Ecommerce;
-using TalleRex.Extensions;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.Providers.DNS;
 using TalleRex.Providers.DomainRegistrar;

@@ -7,7 +7,6 @@ using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.VersionProvider;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.o365.MSCloudAgreement;
-using TalleRex.Extensions;
 using TalleRex.Providers;
 using TalleRex.Providers.HostedSolution;
 using TalleRex.Providers.MicrosoftOnline;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Common;
-using TalleRex.EnterpriseServer.Code.DataProviders;
 using TalleRex.Providers;
 using TalleRex.Providers.Common;
 using TalleRex.Providers.DNS;

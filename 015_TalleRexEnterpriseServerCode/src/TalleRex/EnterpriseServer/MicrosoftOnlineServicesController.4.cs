@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TalleRex.Extensions;
 using TalleRex.Providers;
 using TalleRex.Providers.Common;
 using TalleRex.Providers.HostedSolution;

@@ -8,7 +8,6 @@ using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.AzureServices;
-using TalleRex.EnterpriseServer.Code.Helpers;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureServices;
@@ -28,7 +27,6 @@ using TalleRex.Providers.MicrosoftOnlineServices.PartnerCenter;
 using TalleRex.Providers.ResultObjects;
 using TalleRex.Providers.StorageSpaces;
 using Aspose.Email;
-using TalleRex.Extensions;
 
 namespace TalleRex.EnterpriseServer
 {

@@ -10,7 +10,6 @@ using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Common.Policies;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.HostedSolution.Managers;
-using TalleRex.Extensions;
 using TalleRex.Providers;
 using TalleRex.Providers.HostedSolution;
 using TalleRex.Providers.MicrosoftOnlineServices.Office365;

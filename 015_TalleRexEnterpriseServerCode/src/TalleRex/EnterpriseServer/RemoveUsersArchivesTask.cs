@@ -1,7 +1,6 @@
 using TalleRex.EnterpriseServer.MailTemplate;
 using TalleRex.EnterpriseServer.MailTemplate.Models;
 using TalleRex.EnterpriseServer.Code.MailTemplate.Extensions;
-using TalleRex.Extensions;
 using System;
 using System.Collections.Generic;
 

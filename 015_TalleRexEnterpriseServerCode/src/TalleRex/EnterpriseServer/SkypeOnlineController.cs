@@ -5,7 +5,6 @@ namespace TalleRex.EnterpriseServer
 	using System.Data;
 	using System.Linq;
 
-	using TalleRex.EnterpriseServer.Base.OCS;
 	using TalleRex.EnterpriseServer.Code.HostedSolution;
 	using TalleRex.Providers;
 	using TalleRex.Providers.Common;

@@ -8,7 +8,6 @@ using TalleRex.EnterpriseServer.Code.MailTemplate.Extensions;
 using TalleRex.EnterpriseServer.Common.MailTemplate;
 using TalleRex.EnterpriseServer.MailTemplate;
 using TalleRex.EnterpriseServer.MailTemplate.Models;
-using TalleRex.Extensions;
 using TalleRex.Providers.HostedSolution;
 using Newtonsoft.Json;
 

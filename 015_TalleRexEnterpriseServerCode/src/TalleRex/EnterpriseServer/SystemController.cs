@@ -25,7 +25,6 @@ using ScheduleState = TalleRex.EnterpriseServer.Base.HostedSolution.ScheduleStat
 using ScheduleType = TalleRex.EnterpriseServer.Base.HostedSolution.ScheduleType;
 using TalleRex.Core;
 using TalleRex.EnterpriseServer.Base.Reports;
-using TalleRex.Extensions;
 using TalleRex.Core.Settings;
 
 namespace TalleRex.EnterpriseServer

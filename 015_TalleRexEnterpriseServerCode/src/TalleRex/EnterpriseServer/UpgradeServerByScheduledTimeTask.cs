@@ -7,7 +7,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Common.Controllers;
-using TalleRex.EnterpriseServer.Code.Helpers;
 using TalleRex.EnterpriseServer.Code.Common.Managers;
 
 namespace TalleRex.EnterpriseServer

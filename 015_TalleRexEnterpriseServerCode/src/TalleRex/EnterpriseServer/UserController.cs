@@ -37,7 +37,6 @@ using TalleRex.EnterpriseServer.Base.Ecommerce;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
 using TalleRex.Core.Extensions;
-using TalleRex.Extensions;
 using TalleRex.Templates;
 using System.Net.Mail;
 using TalleRex.EnterpriseServer.Code.HostedSolution.Log;

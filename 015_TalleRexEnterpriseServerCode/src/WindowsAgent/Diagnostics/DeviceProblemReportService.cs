@@ -184,7 +184,7 @@ public class DeviceProblemReportService : IDeviceProblemReportService
 
     internal static string TicketDescription(string deviceName, string? reporter, string description)
     {
-        var sb = new System.Text.StringBuilder();
+        var sb = new global::System.Text.StringBuilder();
         sb.AppendLine($"Reported from the Autopilot agent on {deviceName}" + (reporter == null ? "." : $" by {reporter}."));
         sb.AppendLine();
         sb.AppendLine("What the user says:");
@@ -197,7 +197,7 @@ public class DeviceProblemReportService : IDeviceProblemReportService
     // The internal note on an already-open ticket reads as a repeat report, not as a new ticket's description.
     internal static string RepeatNote(string deviceName, string? reporter, string description)
     {
-        var sb = new System.Text.StringBuilder();
+        var sb = new global::System.Text.StringBuilder();
         sb.AppendLine($"Reported again from the Autopilot agent on {deviceName}" + (reporter == null ? "." : $" by {reporter}."));
         sb.AppendLine();
         sb.AppendLine("What the user says:");

@@ -153,14 +153,14 @@ public static class TicketDeviceDiagnosticsDecider
             // Lookarounds rather than \b: a hyphen counts as part of the name, so "LAB-PC01" does
             // not match inside "LAB-PC01-B", and names starting or ending in a non-word character
             // still anchor correctly.
-            string pattern = @"(?<![\w-])" + System.Text.RegularExpressions.Regex.Escape(name.Trim()) + @"(?![\w-])";
+            string pattern = @"(?<![\w-])" + global::System.Text.RegularExpressions.Regex.Escape(name.Trim()) + @"(?![\w-])";
             // The one-second timeout makes a pathological match throw RegexMatchTimeoutException
             // instead of hanging; nothing here catches it, so it reaches the caller.
-            if (System.Text.RegularExpressions.Regex.IsMatch(
+            if (global::System.Text.RegularExpressions.Regex.IsMatch(
                     ticketText,
                     pattern,
-                    System.Text.RegularExpressions.RegexOptions.IgnoreCase |
-                    System.Text.RegularExpressions.RegexOptions.CultureInvariant,
+                    global::System.Text.RegularExpressions.RegexOptions.IgnoreCase |
+                    global::System.Text.RegularExpressions.RegexOptions.CultureInvariant,
                     TimeSpan.FromSeconds(1)))
             {
                 return true;
@@ -189,7 +189,7 @@ public static class TicketDeviceDiagnosticsDecider
         // Floor counts whole days, so a check-in 30 hours ago shows "(1 days ago)" and one under
         // 24 hours ago shows only the date.
         int days = (int)Math.Floor((nowUtc - whenUtc).TotalDays);
-        return whenUtc.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) +
+        return whenUtc.ToString("yyyy-MM-dd", global::System.Globalization.CultureInfo.InvariantCulture) +
                (days > 0 ? $" ({days} days ago)" : "");
     }
 }

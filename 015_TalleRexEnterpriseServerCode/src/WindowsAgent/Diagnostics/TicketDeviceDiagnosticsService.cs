@@ -12,7 +12,6 @@ using TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport.SocIntake;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Tasks;
-using TalleRex.EnterpriseServer.Code.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;

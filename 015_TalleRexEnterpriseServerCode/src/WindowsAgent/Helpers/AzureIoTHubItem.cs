@@ -373,7 +373,7 @@ public class AzureIoTHubItem
                     // The partition is read from startDate onwards, converted to UTC, because the
                     // enqueue position is a UTC instant.
                     var position = EventPosition.FromEnqueuedTime(startDate.ToUniversalTime());
-                    var partitionStopwatch = System.Diagnostics.Stopwatch.StartNew();
+                    var partitionStopwatch = global::System.Diagnostics.Stopwatch.StartNew();
                     var readBeforePartition = totalRead;
 
                     try
@@ -632,8 +632,8 @@ public class AzureIoTHubItem
         {
             SymmetricKey =
             {
-                PrimaryKey = Convert.ToBase64String(System.Security.Cryptography.RandomNumberGenerator.GetBytes(32)),
-                SecondaryKey = Convert.ToBase64String(System.Security.Cryptography.RandomNumberGenerator.GetBytes(32))
+                PrimaryKey = Convert.ToBase64String(global::System.Security.Cryptography.RandomNumberGenerator.GetBytes(32)),
+                SecondaryKey = Convert.ToBase64String(global::System.Security.Cryptography.RandomNumberGenerator.GetBytes(32))
             }
         };
 

@@ -163,7 +163,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Reports
                 var templateHashTable = new DevicesLocalUsersLetter()
                     .GetTemplateHashtable(_userController.Value, _organizationController.Value);
                 // create email message
-                var attachments = new List<System.Net.Mail.Attachment>();
+                var attachments = new List<global::System.Net.Mail.Attachment>();
                 _mailHelper.Value.AddExcelAttachment(attachments, ReportName, report);
                 _mailHelper.Value.SendMessageWithAttachedReport(user,"DevicesLocalUsersLetter",emailToNotify,attachments,templateHashTable);
                
@@ -332,7 +332,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Reports
             const string sheetName = "Devices Local Users";
 
             // create excel file
-            var graphicsSimple = _exchangeServerController.Value.GetSimpleGraphics(System.Drawing.GraphicsUnit.Pixel);
+            var graphicsSimple = _exchangeServerController.Value.GetSimpleGraphics(global::System.Drawing.GraphicsUnit.Pixel);
             var boldFont = _exchangeServerController.Value.GetSimpleFont();
 
             var adminCols = new List<string>();

@@ -10,5 +10,6 @@ namespace System.IO
     {
         Read,
         Write,
+        WriteOnly,
     }
 }

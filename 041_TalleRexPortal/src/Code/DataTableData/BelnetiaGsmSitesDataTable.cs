@@ -42,7 +42,7 @@ namespace TalleRex.Portal.Code.DataTableData
             return model;
         }
 
-        private PageDataTableRowModel Map(TalleRex.Providers.Belnetia.GsmSite site, SortedPageDataTableFilter filter)
+        private PageDataTableRowModel Map(global::TalleRex.Providers.Belnetia.GsmSite site, SortedPageDataTableFilter filter)
         {
             var row = new PageDataTableRowModel()
             {
@@ -115,7 +115,7 @@ namespace TalleRex.Portal.Code.DataTableData
             DataTableHelper delteCell = new DataTableHelper();
             // Only administrators get the detach command. Other roles get a blank image so the
             // column stays in place.
-            if (PanelSecurity.LoggedUser.Role == EnterpriseServer.UserRole.Administrator)
+            if (PanelSecurity.LoggedUser.Role == UserRole.Administrator)
             {
                 delteCell.AddRowCommand(DetachCommandName, site.SiteId, x => x.WithConfirmation("Are you sure you want to Detach selected site?").WithText(detachText));
             }

@@ -5,12 +5,12 @@ namespace TalleRex.Portal.Code.DataTableData
     using System.Linq;
     using EnterpriseServer;
     using Helpers;
-    using TalleRex.Portal.Code.Helpers;
-    using TalleRex.Portal.HostedSolution;
-    using TalleRex.WebPortal.Code;
-    using TalleRex.Providers.WinAgent;
-    using TalleRex.WebPortal.Models;
-    using TalleRex.WebPortal.Models.Filters;
+    using global::TalleRex.Portal.Code.Helpers;
+    using global::TalleRex.Portal.HostedSolution;
+    using global::TalleRex.WebPortal.Code;
+    using global::TalleRex.Providers.WinAgent;
+    using global::TalleRex.WebPortal.Models;
+    using global::TalleRex.WebPortal.Models.Filters;
 
     /// <summary>
     /// Builds one page of the managed-devices table. Each device becomes a row whose cells are

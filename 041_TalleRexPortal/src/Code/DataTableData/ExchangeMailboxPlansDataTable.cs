@@ -16,7 +16,7 @@ namespace TalleRex.Portal.Code.DataTableData
     /// </summary>
     public class ExchangeMailboxPlansDataTable
     {
-        public TalleRex.WebPortal.Models.PageDataTableModel GetExchangeMailboxPlans()
+        public global::TalleRex.WebPortal.Models.PageDataTableModel GetExchangeMailboxPlans()
         {
             var data = ES.Services.ExchangeServer.GetExchangeMailboxPlans(PanelRequest.ItemID, RetentionPolicy);
 
@@ -44,7 +44,7 @@ namespace TalleRex.Portal.Code.DataTableData
             get { return PanelRequest.Ctl.ToLower().Contains("retentionpolicy"); }
         }
 
-        private IEnumerable<WebPortal.Models.PageDataTableRowModel> Map(TalleRex.Providers.HostedSolution.ExchangeMailboxPlan[] table)
+        private IEnumerable<WebPortal.Models.PageDataTableRowModel> Map(global::TalleRex.Providers.HostedSolution.ExchangeMailboxPlan[] table)
         {
             var list = new List<WebPortal.Models.PageDataTableRowModel>();
 

@@ -15,7 +15,7 @@ namespace TalleRex.Portal.Code.DataTableData
     /// </summary>
     public class LocationsDataTable : PageControlDataTable
     {
-        public TalleRex.WebPortal.Models.PageDataTableModel GetOrganizationLocations(LocationsFilter filter)
+        public global::TalleRex.WebPortal.Models.PageDataTableModel GetOrganizationLocations(LocationsFilter filter)
         {
             var data = ES.Services.Organizations.GetOrganizationLocations(PanelRequest.ItemID);
 
@@ -34,7 +34,7 @@ namespace TalleRex.Portal.Code.DataTableData
             rows);
         }
 
-        private IEnumerable<PageDataTableRowModel> Map(TalleRex.Providers.HostedSolution.OrganizationLocation[] table, LocationsFilter filter)
+        private IEnumerable<PageDataTableRowModel> Map(global::TalleRex.Providers.HostedSolution.OrganizationLocation[] table, LocationsFilter filter)
         {
             var list = new List<PageDataTableRowModel>();
 

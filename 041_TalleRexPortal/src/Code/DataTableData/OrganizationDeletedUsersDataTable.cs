@@ -16,7 +16,7 @@ namespace TalleRex.Portal.Code.DataTableData
     public class OrganizationDeletedUsersDataTable : PageControlDataTable
     {
         public readonly OrganizationsHelper _helper;
-        private TalleRex.EnterpriseServer.PackageContext cntx;
+        private PackageContext cntx;
 
         public OrganizationDeletedUsersDataTable()
         {
@@ -26,7 +26,7 @@ namespace TalleRex.Portal.Code.DataTableData
             cntx = PackagesHelper.GetCachedPackageContext(PanelSecurity.PackageId);
         }
 
-        public TalleRex.WebPortal.Models.PageDataTableModel GetOrganizationDeletedUsersPaged(OrganizationDeletedUsersFilter filter)
+        public global::TalleRex.WebPortal.Models.PageDataTableModel GetOrganizationDeletedUsersPaged(OrganizationDeletedUsersFilter filter)
         {
             // The page size is normalised before both service calls, so the fetched rows and the
             // reported page size agree.
@@ -48,7 +48,7 @@ namespace TalleRex.Portal.Code.DataTableData
             rows);
         }
 
-        private IEnumerable<PageDataTableRowModel> Map(TalleRex.Providers.HostedSolution.OrganizationDeletedUser[] table, OrganizationDeletedUsersFilter filter)
+        private IEnumerable<PageDataTableRowModel> Map(global::TalleRex.Providers.HostedSolution.OrganizationDeletedUser[] table, OrganizationDeletedUsersFilter filter)
         {
             var list = new List<PageDataTableRowModel>();
 

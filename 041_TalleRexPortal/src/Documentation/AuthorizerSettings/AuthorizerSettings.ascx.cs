@@ -29,7 +29,7 @@ namespace TalleRex.Portal.Documentation.AuthorizerSettings
 
                     // The selected user's AuthorizerPolicy is used when present; otherwise the
                     // effective user's is read.
-                    EnterpriseServer.UserSettings docSettings = ES.Services.Users.GetUserSettings(PanelSecurity.SelectedUserId, "AuthorizerPolicy") ??
+                    UserSettings docSettings = ES.Services.Users.GetUserSettings(PanelSecurity.SelectedUserId, "AuthorizerPolicy") ??
                         ES.Services.Users.GetUserSettings(PanelSecurity.EffectiveUserId, "AuthorizerPolicy");
                     
                     // The disable-message checkbox is only restored when an authorizer peer list
@@ -109,7 +109,7 @@ namespace TalleRex.Portal.Documentation.AuthorizerSettings
                 }
             }
 
-            if (PanelSecurity.LoggedUser.Role == EnterpriseServer.UserRole.Administrator)
+            if (PanelSecurity.LoggedUser.Role == UserRole.Administrator)
             {
                 Settings.Enabled = true;
                 authorizerPeer.EnableDdl(true);
@@ -134,7 +134,7 @@ namespace TalleRex.Portal.Documentation.AuthorizerSettings
             {
                 // A new settings object is written for the selected user, replacing both keys with
                 // the current form values.
-                EnterpriseServer.UserSettings docSettings = new EnterpriseServer.UserSettings();
+                UserSettings docSettings = new UserSettings();
                 docSettings.UserId = PanelSecurity.SelectedUserId;
                 docSettings.SettingsName = "AuthorizerPolicy";
 

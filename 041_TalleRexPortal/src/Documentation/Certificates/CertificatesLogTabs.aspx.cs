@@ -72,7 +72,7 @@ namespace TalleRex.Portal.Documentation.Certificates
                 new Tab("linked_item_view", "General", DocumentationHelper.GetLinkedItemViewWithReturnUrl(DocumentationHelper.Page.DocumentationCertificates, TagType, TagTypeId, LinkedItemId, PanelSecurity.SelectedUserId))
             };
             var accessType = PeerRoleHelper.GetRoleAccess("DocumentationCertificates", ViewAccessPermissions.linked_item_log.ToString());
-            if (accessType == EnterpriseServer.RoleAccessType.NONE || accessType == EnterpriseServer.RoleAccessType.ReadOnly)
+            if (accessType == RoleAccessType.NONE || accessType == RoleAccessType.ReadOnly)
             {
                 newTabs.Add(new Tab("linked_item_history", "Certificate History", DocumentationHelper.GetHistoryUrl(DocumentationHelper.Page.DocumentationCertificates, LinkedItemId, PanelSecurity.SelectedUserId)));
                 newTabs.Add(new Tab("linked_item_log", "Logs", DocumentationHelper.GetLogUrl(DocumentationHelper.Page.DocumentationCertificates, LinkedItemId, PanelSecurity.SelectedUserId)));

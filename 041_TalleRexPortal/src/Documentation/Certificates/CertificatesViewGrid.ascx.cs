@@ -46,7 +46,7 @@ namespace TalleRex.Portal.Documentation.Certificates
 
                 hdnReturnViewUrl.Value = HttpUtility.UrlEncode(CurrentUrl);
 
-                bool isManager = PanelSecurity.LoggedUser.Role == EnterpriseServer.UserRole.Administrator || PanelSecurity.LoggedUser.Role == EnterpriseServer.UserRole.User || PanelSecurity.LoggedUser.Role == EnterpriseServer.UserRole.Maintainer;
+                bool isManager = PanelSecurity.LoggedUser.Role == UserRole.Administrator || PanelSecurity.LoggedUser.Role == UserRole.User || PanelSecurity.LoggedUser.Role == UserRole.Maintainer;
                 if (!IsPostBack)
                 {
                     var actions = CertificatesDataTable.Template.Actions.First(x=> x.ID == "btnAddCertificateAction");

@@ -77,7 +77,7 @@ namespace TalleRex.Portal.Documentation.Certificates
                     if (TagType == TagType.User)
                         usersTag.SelectedTagItemModels = new List<string>() { TagTypeId.ToString() };
 
-                    peerWithAccess.IsLoadForAdmin = PanelSecurity.LoggedUser.Role == EnterpriseServer.UserRole.Administrator;
+                    peerWithAccess.IsLoadForAdmin = PanelSecurity.LoggedUser.Role == UserRole.Administrator;
 
                     // A nonzero ItemId marks the selectors as organization-scoped on that item;
                     // otherwise they are scoped to the current organization id.

@@ -174,7 +174,7 @@ namespace TalleRex.Portal.Documentation.Confirmation
         {
 
             var loggedUser = PanelSecurity.LoggedUser;
-            if (loggedUser.Role == EnterpriseServer.UserRole.Administrator && !loggedUser.IsPeer)
+            if (loggedUser.Role == UserRole.Administrator && !loggedUser.IsPeer)
             {
                 return true;
             }

@@ -103,7 +103,7 @@ namespace TalleRex.Portal.Documentation.Notes
             // allowed.
             var roleAccess = PeerRoleHelper.GetRoleAccess("DocumentationNotes", "linked_item_log");
 
-            if (roleAccess == EnterpriseServer.RoleAccessType.Allow || roleAccess == EnterpriseServer.RoleAccessType.Undefined)
+            if (roleAccess == RoleAccessType.Allow || roleAccess == RoleAccessType.Undefined)
             {
                 tabsList.Add(new Tab("linked_item_log", "Logs", DocumentationHelper.GetLogUrl(Code.Helpers.DocumentationHelper.Page.DocumentationNotes, LinkedItemId, PanelSecurity.SelectedUserId)));
             }

@@ -52,9 +52,9 @@ namespace TalleRex.Portal.Documentation.Notes
                 }
 
                 hdnReturnViewUrl.Value = HttpUtility.UrlEncode(CurrentUrl);
-                var allowedRoles = (PanelSecurity.LoggedUser.Role == EnterpriseServer.UserRole.Administrator ||
-                                    PanelSecurity.LoggedUser.Role == EnterpriseServer.UserRole.Reseller ||
-                                    PanelSecurity.LoggedUser.Role == EnterpriseServer.UserRole.User);
+                var allowedRoles = (PanelSecurity.LoggedUser.Role == UserRole.Administrator ||
+                                    PanelSecurity.LoggedUser.Role == UserRole.Reseller ||
+                                    PanelSecurity.LoggedUser.Role == UserRole.User);
 
                 if (!IsPostBack)
                 {

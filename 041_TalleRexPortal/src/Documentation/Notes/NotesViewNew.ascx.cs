@@ -67,7 +67,7 @@ namespace TalleRex.Portal.Documentation.Notes
                     {
                         usersTag.SelectedTagItemModels = new List<string> { TagTypeId.ToString() };
                     }
-                    peerWithAccess.IsLoadForAdmin = PanelSecurity.LoggedUser.Role == EnterpriseServer.UserRole.Administrator;
+                    peerWithAccess.IsLoadForAdmin = PanelSecurity.LoggedUser.Role == UserRole.Administrator;
 
 
                     if (ItemId != 0)

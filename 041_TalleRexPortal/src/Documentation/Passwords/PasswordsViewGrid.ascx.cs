@@ -52,9 +52,9 @@ namespace TalleRex.Portal.Documentation.Passwords
 
                 hdnReturnViewUrl.Value = HttpUtility.UrlEncode(CurrentUrl);
 
-                bool isSupportManagerOrAdmin = PanelSecurity.LoggedUser.Role == EnterpriseServer.UserRole.Administrator ||
-                    PanelSecurity.LoggedUser.Role == EnterpriseServer.UserRole.SupportManager ||
-                    PanelSecurity.LoggedUser.Role == EnterpriseServer.UserRole.Sales;
+                bool isSupportManagerOrAdmin = PanelSecurity.LoggedUser.Role == UserRole.Administrator ||
+                    PanelSecurity.LoggedUser.Role == UserRole.SupportManager ||
+                    PanelSecurity.LoggedUser.Role == UserRole.Sales;
 
                 if (!IsPostBack)
                 {

@@ -34,7 +34,7 @@ namespace TalleRex.Portal.NotificationSystem.Notifications
 
         NotificationResult GetInternal()
         {
-            if (PanelSecurity.EffectiveUser.Role != EnterpriseServer.UserRole.Administrator)
+            if (PanelSecurity.EffectiveUser.Role != UserRole.Administrator)
                 return null;
 
             var currentLicenseString = GetCurrentLicenseCached();

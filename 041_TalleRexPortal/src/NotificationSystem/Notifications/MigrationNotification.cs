@@ -20,7 +20,7 @@ namespace TalleRex.Portal.NotificationSystem.Notifications
         {
             try
             {
-                if (PanelSecurity.EffectiveUser.Role != EnterpriseServer.UserRole.Administrator)
+                if (PanelSecurity.EffectiveUser.Role != UserRole.Administrator)
                     return;
 
                 CacheHelper.Clear(CacheData);
@@ -30,7 +30,7 @@ namespace TalleRex.Portal.NotificationSystem.Notifications
 
         private NotificationResult GetInternal()
         {
-            if (PanelSecurity.EffectiveUser.Role != EnterpriseServer.UserRole.Administrator)
+            if (PanelSecurity.EffectiveUser.Role != UserRole.Administrator)
                 return null;
 
             // Migration errors are read from the settings of user 1.

@@ -25,7 +25,7 @@ namespace TalleRex.Portal.NotificationSystem.Notifications
             {
                 // Only administrators may change the cached value; errors are ignored so the
                 // calling page keeps working.
-                if (PanelSecurity.EffectiveUser.Role != EnterpriseServer.UserRole.Administrator)
+                if (PanelSecurity.EffectiveUser.Role != UserRole.Administrator)
                     return;
 
                 // Caches null under the key, so the warning stays hidden until the cache entry
@@ -37,7 +37,7 @@ namespace TalleRex.Portal.NotificationSystem.Notifications
 
         private NotificationResult GetInternal()
         {
-            if (PanelSecurity.EffectiveUser.Role != EnterpriseServer.UserRole.Administrator)
+            if (PanelSecurity.EffectiveUser.Role != UserRole.Administrator)
                 return null;
 
             try

@@ -13,24 +13,24 @@ namespace TalleRex.Portal.UserControls.ScheduleTaskView
     /// </summary>
     public class EmptyView : System.Web.UI.UserControl, ISchedulerTaskView
     {
-        List<TalleRex.EnterpriseServer.ScheduleTaskParameterInfo> input;
+        List<ScheduleTaskParameterInfo> input;
 
         protected System.Web.UI.WebControls.Label lblNoConfiguration;
 
         #region ISchedulerTaskView members
 
-        public virtual void SetParameters(TalleRex.EnterpriseServer.ScheduleTaskParameterInfo[] parameters)
+        public virtual void SetParameters(ScheduleTaskParameterInfo[] parameters)
         {
             // Copies the array into a list so FindParameterById can search it; a null array throws
             // here, and until this runs every lookup fails because input is null.
-            input = new List<TalleRex.EnterpriseServer.ScheduleTaskParameterInfo>(parameters);
+            input = new List<ScheduleTaskParameterInfo>(parameters);
         }
 
-        public virtual TalleRex.EnterpriseServer.ScheduleTaskParameterInfo[] GetParameters()
+        public virtual ScheduleTaskParameterInfo[] GetParameters()
         {
             // Always returns an empty array, so saving this view stores no parameters whatever
             // SetParameters received.
-            return new List<TalleRex.EnterpriseServer.ScheduleTaskParameterInfo>().ToArray();
+            return new List<ScheduleTaskParameterInfo>().ToArray();
         }
 
         public virtual bool AllowSetParrametersForNewSchedule
@@ -43,7 +43,7 @@ namespace TalleRex.Portal.UserControls.ScheduleTaskView
 
         #region Protected members
 
-        protected TalleRex.EnterpriseServer.ScheduleTaskParameterInfo FindParameterById(string id)
+        protected ScheduleTaskParameterInfo FindParameterById(string id)
         {
             // Returns null when no parameter has this id, and every SetParameter overload then
             // throws on the member access.
@@ -92,25 +92,25 @@ namespace TalleRex.Portal.UserControls.ScheduleTaskView
             controlNo.Checked = !controlYes.Checked;
         }
 
-        protected TalleRex.EnterpriseServer.ScheduleTaskParameterInfo GetParameter(System.Web.UI.WebControls.TextBox control, string parameterName)
+        protected ScheduleTaskParameterInfo GetParameter(System.Web.UI.WebControls.TextBox control, string parameterName)
         {
-            return new TalleRex.EnterpriseServer.ScheduleTaskParameterInfo() { ParameterId = parameterName, ParameterValue = control.Text };
+            return new ScheduleTaskParameterInfo() { ParameterId = parameterName, ParameterValue = control.Text };
         }
 
-        protected TalleRex.EnterpriseServer.ScheduleTaskParameterInfo GetParameter(System.Web.UI.WebControls.DropDownList control, string parameterName)
+        protected ScheduleTaskParameterInfo GetParameter(System.Web.UI.WebControls.DropDownList control, string parameterName)
         {
-            return new TalleRex.EnterpriseServer.ScheduleTaskParameterInfo() { ParameterId = parameterName, ParameterValue = control.SelectedValue };
+            return new ScheduleTaskParameterInfo() { ParameterId = parameterName, ParameterValue = control.SelectedValue };
         }
 
-        protected TalleRex.EnterpriseServer.ScheduleTaskParameterInfo GetParameter(TalleRex.Portal.SkinControls.BootstrapDropDownList control, string parameterName)
+        protected ScheduleTaskParameterInfo GetParameter(TalleRex.Portal.SkinControls.BootstrapDropDownList control, string parameterName)
         {
-            return new TalleRex.EnterpriseServer.ScheduleTaskParameterInfo() { ParameterId = parameterName, ParameterValue = control.SelectedValue };
+            return new ScheduleTaskParameterInfo() { ParameterId = parameterName, ParameterValue = control.SelectedValue };
         }
 
-        protected TalleRex.EnterpriseServer.ScheduleTaskParameterInfo GetParameter(System.Web.UI.WebControls.CheckBox control, string parameterName)
+        protected ScheduleTaskParameterInfo GetParameter(System.Web.UI.WebControls.CheckBox control, string parameterName)
         {
             // Writes "True" or "False", which the boolean SetParameter overloads read back.
-            return new TalleRex.EnterpriseServer.ScheduleTaskParameterInfo() { ParameterId = parameterName, ParameterValue = control.Checked.ToString() };
+            return new ScheduleTaskParameterInfo() { ParameterId = parameterName, ParameterValue = control.Checked.ToString() };
         }
 
         #endregion

@@ -49,6 +49,28 @@ namespace TalleRex.Core
                 .ToArray();
         }
 
+        /// <summary>Writes a stream to a file of the application (an application path), making its folder.</summary>
+        public static void SaveWithPath(string path, Stream content)
+        {
+            var file = Paths.Map(path);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            using (var output = File.Create(file))
+                content.CopyTo(output);
+        }
+
+#if NETFRAMEWORK
+        /// <summary>Answers the current request with the application's file at an application-relative path.</summary>
+        public static void Serve(string path)
+        {
+            var context = System.Web.HttpContext.Current;
+            var file = Paths.Map(path.StartsWith("~") ? path : "~/" + path);
+            if (!File.Exists(file))
+                throw new System.Web.HttpException(404, "Not found");
+            context.Response.ContentType = System.Web.MimeMapping.GetMimeMapping(file);
+            context.Response.TransmitFile(file);
+        }
+#endif
+
         /// <summary>
         /// Requests a url and drops the answer, so that the site or service behind it starts (or
         /// stays) running.

@@ -30,6 +30,16 @@ namespace TalleRex.Core
             TalleRex.Base.Log.Log.WriteInfo(Format(format, args));
         }
 
+        /// <summary>A web method call starts or ends: its name, the provider it reaches, and the error it ended with.</summary>
+        public static void WriteMethod(string method, string provider, Exception error, bool start)
+        {
+            var text = (start ? "START " : "END ") + method + (provider != null ? " (" + provider + ")" : "");
+            if (error != null)
+                TalleRex.Base.Log.Log.WriteError(text, error);
+            else
+                TalleRex.Base.Log.Log.WriteInfo(text);
+        }
+
         public static void WriteWarning(string format, params object[] args)
         {
             TalleRex.Base.Log.Log.WriteWarning(Format(format, args));

@@ -40,6 +40,27 @@ namespace TalleRex.Core
             return Path.Combine(root, relative);
         }
 
+        /// <summary>The folder part of a virtual or physical path: "/app/x/a.asmx" gives "/app/x".</summary>
+        public static string Directory(string path)
+        {
+            var slash = path.LastIndexOfAny(new[] { '/', '\\' });
+            return slash <= 0 ? (slash == 0 ? "/" : "") : path.Substring(0, slash);
+        }
+
+#if NETFRAMEWORK
+        /// <summary>The application-relative form ("~/a/b") of an absolute virtual path ("/app/a/b").</summary>
+        public static string AppRelative(string path)
+        {
+            return System.Web.VirtualPathUtility.ToAppRelative(path);
+        }
+
+        /// <summary>The absolute virtual path ("/app/a/b") of an application-relative or absolute one.</summary>
+        public static string Absolute(string path)
+        {
+            return System.Web.VirtualPathUtility.ToAbsolute(path);
+        }
+#endif
+
         /// <summary>
         /// The scheme and authority of a url, without a trailing slash: "https://srv:9003/x/y"
         /// gives "https://srv:9003". Text that is no absolute url comes back as it is.

@@ -19,6 +19,9 @@ namespace TalleRex.Core
 
         public static bool IsNet => !IsNetFX;
 
+        /// <summary>True under the .NET Framework 4.0 itself, which lacks the 4.5 types (ReflectionContext) that Web API 2 needs.</summary>
+        public static bool IsNet40 => IsNetFX && Type.GetType("System.Reflection.ReflectionContext", false) == null;
+
         public static TalleRex.Base.OS.Contracts.IOperatingSystem OS => TalleRex.Base.OS.Runtime.OS;
     }
 }

@@ -17,6 +17,10 @@ namespace TalleRex.Core
         public static bool IsServer => (Type & ServerTypes.Server) != 0;
         public static bool IsTests => (Type & ServerTypes.Tests) != 0;
         public static bool IsCombined => (Type & ServerTypes.Combined) != 0;
+        public static bool IsWebDav => (Type & ServerTypes.WebDav) != 0;
+
+        /// <summary>The bindings the Server section of the configuration allows; all when it names none.</summary>
+        public static Bindings AvailableBindings => Settings.Server.AvailableBindings == Bindings.None ? Bindings.All : Settings.Server.AvailableBindings;
 
         /// <summary>The program's name as titles show it: the name of its type, e.g. "Server".</summary>
         public static string DisplayName => Type.ToString();

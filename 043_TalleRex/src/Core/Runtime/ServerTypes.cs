@@ -19,6 +19,14 @@ namespace TalleRex.Core.Common.Providers.Base.OS
         Combined = 32,
         Tests = 64,
         Installer = 128,
-        Other = 256
+        Other = 256,
+        // The server agent's web plumbing (033) names these: Unknown is a caller not yet known, WCF the folder of the
+        // WCF services, DesktopClient the desktop agent, RemoteROK/RemoteSOK the remote server roles whose root must
+        // answer with the server info page.
+        Unknown = None,
+        WCF = 512,
+        DesktopClient = 1024,
+        RemoteROK = 2048,
+        RemoteSOK = 4096
     }
 }

@@ -7,6 +7,11 @@ namespace TalleRex.Extensions
     /// </summary>
     public static class TimeExtensions
     {
+        public static TimeSpan Seconds(this int seconds)
+        {
+            return TimeSpan.FromSeconds(seconds);
+        }
+
         public static TimeSpan Minutes(this int minutes)
         {
             return TimeSpan.FromMinutes(minutes);

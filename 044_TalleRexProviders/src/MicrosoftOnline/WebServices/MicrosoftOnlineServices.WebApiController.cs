@@ -7,16 +7,10 @@ using TalleRex.Providers.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.MicrosoftOnlineServices.AzureInformationProtection;
 using TalleRex.Providers.ExchangeOnlineServices;
 using TalleRex.Providers.ExchangeOnlineServices.Contacts;
-using TalleRex.Providers.ExchangeOnlineServices.Retentions;
+using TalleRex.Providers.Base.ExchangeOnlineServices.Retentions;
 
 namespace TalleRex.Providers.MicrosoftOnline.WebServices
 {
-	[TalleRex.Core.Web.SecurityPolicy("ServerPolicy")]
-	[RoutePrefix("MicrosoftOnlineServices")]	
-	[System.Diagnostics.DebuggerStepThrough()]
-	[System.ComponentModel.DesignerCategoryAttribute("")]
-	[System.CodeDom.Compiler.GeneratedCodeAttribute("TalleRex", "2.0.0.2586")]
-	[System.ComponentModel.ToolboxItem(false)]
 	public partial class MicrosoftOnlineServicesController : ApiController
 	{
                 [Route("PersonalStorageTryOpen")]
@@ -24,18 +18,6 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 		public  void PersonalStorageTryOpen([FromBody] FileNameContainer pstFile) {
 		    	_service.PersonalStorageTryOpen(pstFile);
 		        	}
-
-                [Route("GetExportMailboxProcessStateHash")]
-		[HttpPost()]
-		public  System.Collections.Generic.HashSet<string>  GetExportMailboxProcessStateHash([FromBody] GetExportMailboxProcessStateHashArgs body) {
-			    		string processInfoFilePath = body.processInfoFilePath;
-			string processState = body.processState;
-		    		return _service.GetExportMailboxProcessStateHash(processInfoFilePath, processState);
-		        	}
-	public class GetExportMailboxProcessStateHashArgs {
-		public string processInfoFilePath { get; set; }
-		public string processState { get; set; }
-	}
 
 
                 [Route("PersonalStorageCreate")]
@@ -56,38 +38,6 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 		public string folder { get; set; }
 	}
 
-		[Route("CreateFoldersInPst")]
-		[HttpPost()]
-		public  void CreateFoldersInPst([FromBody] CreateFoldersInPstArgs body) {
-			    		string pstFileName = body.pstFileName;
-			string[] folders = body.folders;
-			System.Data.DataTable foldersChanges = body.foldersChanges;
-			string primaryPstMailboxFolder = body.primaryPstMailboxFolder;
-		    	_service.CreateFoldersInPst(pstFileName, folders, foldersChanges, primaryPstMailboxFolder);
-		        	}
-	public class CreateFoldersInPstArgs {
-		public string pstFileName { get; set; }
-		public string[] folders { get; set; }
-		public System.Data.DataTable foldersChanges { get; set; }
-		public string primaryPstMailboxFolder { get; set; }
-	}
-
-
-		[Route("GetFolderIdFromPst")]
-		[HttpPost()]
-		public  string GetFolderIdFromPst([FromBody] GetFolderIdFromPstArgs body) {
-			    		string pstFileName = body.pstFileName;
-			string primaryPstMailboxFolder = body.primaryPstMailboxFolder;
-			System.Data.DataTable foldersChanges = body.foldersChanges;
-			string fcFolder = body.fcFolder;
-		    		return _service.GetFolderIdFromPst(pstFileName, primaryPstMailboxFolder, foldersChanges, fcFolder);
-		        	}
-	public class GetFolderIdFromPstArgs {
-		public string pstFileName { get; set; }
-		public string primaryPstMailboxFolder { get; set; }
-		public System.Data.DataTable foldersChanges { get; set; }
-		public string fcFolder { get; set; }
-	}
 
 
                 [Route("AddMessageToPstFolder")]
@@ -106,78 +56,6 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 		public byte[] mapiMessage { get; set; }
 	}
 
-                [Route("AddCalendarToPstFolder")]
-		[HttpPost()]
-		public  void AddCalendarToPstFolder([FromBody] AddCalendarToPstFolderArgs body) {
-			    		string pstFileName = body.pstFileName;
-			string folderIdFromPst = body.folderIdFromPst;
-			string folderClass = body.folderClass;
-			TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCalendarItem calendar = body.calendar;
-		    	_service.AddCalendarToPstFolder(pstFileName, folderIdFromPst, folderClass, calendar);
-		        	}
-	public class AddCalendarToPstFolderArgs {
-		public string pstFileName { get; set; }
-		public string folderIdFromPst { get; set; }
-		public string folderClass { get; set; }
-		public TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCalendarItem calendar { get; set; }
-	}
-
-		[Route("AddContactToPstFolder")]
-		[HttpPost()]
-		public  void AddContactToPstFolder([FromBody] AddContactToPstFolderArgs body) {
-			    		string pstFileName = body.pstFileName;
-			string folderIdFromPst = body.folderIdFromPst;
-			string folderClass = body.folderClass;
-			TalleRex.Providers.ExchangeOnlineServices.Contacts.ExchangeOnlineContactItem contact = body.contact;
-		    	_service.AddContactToPstFolder(pstFileName, folderIdFromPst, folderClass, contact);
-		        	}
-	public class AddContactToPstFolderArgs {
-		public string pstFileName { get; set; }
-		public string folderIdFromPst { get; set; }
-		public string folderClass { get; set; }
-		public TalleRex.Providers.ExchangeOnlineServices.Contacts.ExchangeOnlineContactItem contact { get; set; }
-	}
-
-
-		[Route("AddTaskToPstFolder")]
-		[HttpPost()]
-		public  void AddTaskToPstFolder([FromBody] AddTaskToPstFolderArgs body) {
-			    		string pstFileName = body.pstFileName;
-			string folderIdFromPst = body.folderIdFromPst;
-			string folderClass = body.folderClass;
-			TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineTaskItem task = body.task;
-		    	_service.AddTaskToPstFolder(pstFileName, folderIdFromPst, folderClass, task);
-		        	}
-	public class AddTaskToPstFolderArgs {
-		public string pstFileName { get; set; }
-		public string folderIdFromPst { get; set; }
-		public string folderClass { get; set; }
-		public TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineTaskItem task { get; set; }
-	}
-
-                [Route("AddItemsToPst")]
-		[HttpPost()]
-		public  void AddItemsToPst([FromBody] AddItemsToPstArgs body) {
-			    		string pstFileName = body.pstFileName;
-			byte[][] mapiMessages = body.mapiMessages;
-		    	_service.AddItemsToPst(pstFileName, mapiMessages);
-		        	}
-	public class AddItemsToPstArgs {
-		public string pstFileName { get; set; }
-		public byte[][] mapiMessages { get; set; }
-	}
-
-                [Route("WriteExportMailboxProcessItem")]
-		[HttpPost()]
-		public  void WriteExportMailboxProcessItem([FromBody] WriteExportMailboxProcessItemArgs body) {
-			    		string processInfoFile = body.processInfoFile;
-			string uidOfItem = body.uidOfItem;
-		    	_service.WriteExportMailboxProcessItem(processInfoFile, uidOfItem);
-		        	}
-	public class WriteExportMailboxProcessItemArgs {
-		public string processInfoFile { get; set; }
-		public string uidOfItem { get; set; }
-	}
 
                 [Route("ChangePstFolderClass")]
 		[HttpPost()]
@@ -657,34 +535,6 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 		public string accessByIdentity { get; set; }
 	}
 
-		[Route("GetExchangeOnlineMailboxUsageAndLimitOnly")]
-		[HttpPost()]
-		public  TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineMailboxUsageLimitOnly  GetExchangeOnlineMailboxUsageAndLimitOnly([FromBody] GetExchangeOnlineMailboxUsageAndLimitOnlyArgs body) {
-			    		TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials = body.credentials;
-			string mailboxName = body.mailboxName;
-		    		return _service.GetExchangeOnlineMailboxUsageAndLimitOnly(credentials, mailboxName);
-		        	}
-	public class GetExchangeOnlineMailboxUsageAndLimitOnlyArgs {
-		public TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials { get; set; }
-		public string mailboxName { get; set; }
-	}
-
-                [Route("AddAipLabelAndProtectDocument")]
-		[HttpPost()]
-		public  byte[]  AddAipLabelAndProtectDocument([FromBody] AddAipLabelAndProtectDocumentArgs body) {
-			    		byte[] document = body.document;
-			System.Guid labelId = body.labelId;
-			string customPermissions = body.customPermissions;
-			string fileExtension = body.fileExtension;
-		    		return _service.AddAipLabelAndProtectDocument(document, labelId, customPermissions, fileExtension);
-		        	}
-	public class AddAipLabelAndProtectDocumentArgs {
-		public byte[] document { get; set; }
-		public System.Guid labelId { get; set; }
-		public string customPermissions { get; set; }
-		public string fileExtension { get; set; }
-	}
-
 		[HttpGet()]
 		[Route("GetAipLabels")]
 		public  TalleRex.Providers.MicrosoftOnlineServices.AzureInformationProtection.Label[]  GetAipLabels() {
@@ -693,13 +543,13 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 
 		[Route("GetRMSTemplate")]
 		[HttpPost()]
-		public  System.Collections.Generic.List<TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineRMSTemplate>  GetRMSTemplate([FromBody] TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials) {
+		public  System.Collections.Generic.List<TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineRMSTemplate>  GetRMSTemplate([FromBody] TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials) {
 		    		return _service.GetRMSTemplate(credentials);
 		        	}
 
 		[Route("GetOMEConfiguration")]
 		[HttpPost()]
-		public  System.Collections.Generic.List<TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineOMEConfiguration>  GetOMEConfiguration([FromBody] TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials) {
+		public  System.Collections.Generic.List<TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineOMEConfiguration>  GetOMEConfiguration([FromBody] TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials) {
 		    		return _service.GetOMEConfiguration(credentials);
 		        	}
 
@@ -721,18 +571,6 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 		public string email { get; set; }
 	}
 
-		[Route("GetMailContacts")]
-		[HttpPost()]
-		public  System.Collections.Generic.List<TalleRex.Providers.ExchangeOnlineServices.Contacts.ExchangeOnlineContactsTableItem>  GetMailContacts([FromBody] GetMailContactsArgs body) {
-			    		TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials = body.credentials;
-			TalleRex.Providers.ExchangeOnlineServices.Contacts.ExchangeOnlineContactsSearchFilter filter = body.filter;
-		    		return _service.GetMailContacts(credentials, filter);
-		        	}
-	public class GetMailContactsArgs {
-		public TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials { get; set; }
-		public TalleRex.Providers.ExchangeOnlineServices.Contacts.ExchangeOnlineContactsSearchFilter filter { get; set; }
-	}
-
 		[Route("RemoveContact")]
 		[HttpPost()]
 		public  void RemoveContact([FromBody] RemoveContactArgs body) {
@@ -743,18 +581,6 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 	public class RemoveContactArgs {
 		public TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials { get; set; }
 		public string identity { get; set; }
-	}
-
-		[Route("CreateContact")]
-		[HttpPost()]
-		public  void CreateContact([FromBody] CreateContactArgs body) {
-			    		TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials = body.credentials;
-			TalleRex.Providers.ExchangeOnlineServices.Contacts.ExchangeOnlineNewContact newContact = body.newContact;
-		    	_service.CreateContact(credentials, newContact);
-		        	}
-	public class CreateContactArgs {
-		public TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials { get; set; }
-		public TalleRex.Providers.ExchangeOnlineServices.Contacts.ExchangeOnlineNewContact newContact { get; set; }
 	}
 
                 [Route("GetContact")]
@@ -795,55 +621,15 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 		public string identity { get; set; }
 	}
 
-		[Route("SetContactMailFlow")]
-		[HttpPost()]
-		public  void SetContactMailFlow([FromBody] SetContactMailFlowArgs body) {
-			    		TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials = body.credentials;
-			string identity = body.identity;
-			TalleRex.Providers.ExchangeOnlineServices.Contacts.ExchangeOnlineContactMailFlowSettings contactFlow = body.contactFlow;
-		    	_service.SetContactMailFlow(credentials, identity, contactFlow);
-		        	}
-	public class SetContactMailFlowArgs {
-		public TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials { get; set; }
-		public string identity { get; set; }
-		public TalleRex.Providers.ExchangeOnlineServices.Contacts.ExchangeOnlineContactMailFlowSettings contactFlow { get; set; }
-	}
-
-		[Route("GetMailboxMailFlow")]
-		[HttpPost()]
-		public  TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineMailboxMailFlow  GetMailboxMailFlow([FromBody] GetMailboxMailFlowArgs body) {
-			    		TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials = body.credentials;
-			string identity = body.identity;
-		    		return _service.GetMailboxMailFlow(credentials, identity);
-		        	}
-	public class GetMailboxMailFlowArgs {
-		public TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials { get; set; }
-		public string identity { get; set; }
-	}
-
-		[Route("SetMailboxMailFlow")]
-		[HttpPost()]
-		public  void SetMailboxMailFlow([FromBody] SetMailboxMailFlowArgs body) {
-			    		TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials = body.credentials;
-			string identity = body.identity;
-			TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineMailboxMailFlow mailFlow = body.mailFlow;
-		    	_service.SetMailboxMailFlow(credentials, identity, mailFlow);
-		        	}
-	public class SetMailboxMailFlowArgs {
-		public TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials { get; set; }
-		public string identity { get; set; }
-		public TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineMailboxMailFlow mailFlow { get; set; }
-	}
-
 		[Route("GetRetentionPolicyTags")]
 		[HttpPost()]
-		public  System.Collections.Generic.List<TalleRex.Providers.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag>  GetRetentionPolicyTags([FromBody] TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials) {
+		public  System.Collections.Generic.List<TalleRex.Providers.Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag>  GetRetentionPolicyTags([FromBody] TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials) {
 		    		return _service.GetRetentionPolicyTags(credentials);
 		        	}
 
 		[Route("GetRetentionPolicyTag")]
 		[HttpPost()]
-		public  TalleRex.Providers.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag  GetRetentionPolicyTag([FromBody] GetRetentionPolicyTagArgs body) {
+		public  TalleRex.Providers.Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag  GetRetentionPolicyTag([FromBody] GetRetentionPolicyTagArgs body) {
 			    		TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials = body.credentials;
 			string identity = body.identity;
 		    		return _service.GetRetentionPolicyTag(credentials, identity);
@@ -857,24 +643,24 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 		[HttpPost()]
 		public  TalleRex.Providers.Common.ResultObject  CreateRetentionPolicyTag([FromBody] CreateRetentionPolicyTagArgs body) {
 			    		TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials = body.credentials;
-			TalleRex.Providers.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag tag = body.tag;
+			TalleRex.Providers.Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag tag = body.tag;
 		    		return _service.CreateRetentionPolicyTag(credentials, tag);
 		        	}
 	public class CreateRetentionPolicyTagArgs {
 		public TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials { get; set; }
-		public TalleRex.Providers.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag tag { get; set; }
+		public TalleRex.Providers.Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag tag { get; set; }
 	}
 
 		[Route("UpdateRetentionPolicyTag")]
 		[HttpPost()]
 		public  TalleRex.Providers.Common.ResultObject  UpdateRetentionPolicyTag([FromBody] UpdateRetentionPolicyTagArgs body) {
 			    		TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials = body.credentials;
-			TalleRex.Providers.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag tag = body.tag;
+			TalleRex.Providers.Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag tag = body.tag;
 		    		return _service.UpdateRetentionPolicyTag(credentials, tag);
 		        	}
 	public class UpdateRetentionPolicyTagArgs {
 		public TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials { get; set; }
-		public TalleRex.Providers.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag tag { get; set; }
+		public TalleRex.Providers.Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag tag { get; set; }
 	}
 
 		[Route("RemoveRetentionPolicyTag")]
@@ -891,13 +677,13 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 
 		[Route("GetRetentionPolicies")]
 		[HttpPost()]
-		public  System.Collections.Generic.List<TalleRex.Providers.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy>  GetRetentionPolicies([FromBody] TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials) {
+		public  System.Collections.Generic.List<TalleRex.Providers.Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy>  GetRetentionPolicies([FromBody] TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials) {
 		    		return _service.GetRetentionPolicies(credentials);
 		        	}
 
 		[Route("GetRetentionPolicy")]
 		[HttpPost()]
-		public  TalleRex.Providers.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy  GetRetentionPolicy([FromBody] GetRetentionPolicyArgs body) {
+		public  TalleRex.Providers.Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy  GetRetentionPolicy([FromBody] GetRetentionPolicyArgs body) {
 			    		TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials = body.credentials;
 			string identity = body.identity;
 		    		return _service.GetRetentionPolicy(credentials, identity);
@@ -911,12 +697,12 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 		[HttpPost()]
 		public  void CreateRetentionPolicy([FromBody] CreateRetentionPolicyArgs body) {
 			    		TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials = body.credentials;
-			TalleRex.Providers.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy policy = body.policy;
+			TalleRex.Providers.Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy policy = body.policy;
 		    	_service.CreateRetentionPolicy(credentials, policy);
 		        	}
 	public class CreateRetentionPolicyArgs {
 		public TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials { get; set; }
-		public TalleRex.Providers.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy policy { get; set; }
+		public TalleRex.Providers.Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy policy { get; set; }
 	}
 
     }

@@ -77,7 +77,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         public class AssignAzureRoleToUserArgs {
             public OrganizationO365Settings o365Settings;
             public String userPrincipalName;
-            public Guid objectId;
+            public String objectId;
             public String roleName;
         }
 
@@ -91,7 +91,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         public class DeleteAzureRoleFromUserArgs {
             public OrganizationO365Settings o365Settings;
             public String userPrincipalName;
-            public Guid objectId;
+            public String objectId;
             public String roleName;
         }
 
@@ -119,7 +119,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 
         public class CreateOrUpdateAzureEmailActionGroupArgs {
             public OrganizationO365Settings o365Settings;
-            public ResourceGroup resourceGroup;
+            public string resourceGroup;
             public String locationForNewResourceGroup;
             public ActionGroupEntity actionGroup;
         }
@@ -139,17 +139,17 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         /// </summary>
         public class CreateOrUpdateAzureActivityLogAlertArgs {
             public OrganizationO365Settings o365Settings;
-            public ResourceGroup resourceGroup;
+            public string resourceGroup;
             public String locationForNewResourceGroup;
             public String name;
             public String description;
             public String resourceId;
-            public String category;
+            public AlertCategory category;
             public String operationName;
-            public String eventLevel;
-            public String status;
+            public AlertEventLevel eventLevel;
+            public AlertStatus status;
             public String caller;
-            public Guid actionGroupId;
+            public String actionGroupId;
             public Boolean enabled;
         }
 
@@ -162,7 +162,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 
         public class DeleteAzureActivityLogAlertArgs {
             public OrganizationO365Settings o365Settings;
-            public ResourceGroup resourceGroup;
+            public string resourceGroup;
             public String templateName;
             public String resourceType;
         }
@@ -182,20 +182,16 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         /// </summary>
         public class CreateOrUpdateAzureMetricAlertArgs {
             public OrganizationO365Settings o365Settings;
-            public ResourceGroup resourceGroup;
+            public string resourceGroup;
             public String locationForNewResourceGroup;
             public String name;
             public String description;
             public String resourceId;
-            public Guid actionGroupId;
+            public String actionGroupId;
             public Boolean enabled;
-            /// <summary>
-            /// severity is unsigned, so a negative JSON value fails to bind instead of reaching
-            /// _service.
-            /// </summary>
-            public UInt32 severity;
-            public TimeSpan evaluationFrequency;
-            public TimeSpan windowSize;
+            public Int32 severity;
+            public String evaluationFrequency;
+            public String windowSize;
             /// <summary>
             /// metricCriterias is null when absent, not an empty array.
             /// </summary>
@@ -214,7 +210,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 
         public class DeleteAzureMetrisAlertArgs {
             public OrganizationO365Settings o365Settings;
-            public ResourceGroup resourceGroup;
+            public string resourceGroup;
             public String templateName;
             public String resourceType;
         }
@@ -228,7 +224,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 
         public class GetAzureActivityLogAlertArgs {
             public OrganizationO365Settings o365Settings;
-            public ResourceGroup resourceGroup;
+            public string resourceGroup;
             public String name;
         }
 
@@ -302,13 +298,13 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             public String description;
             public String thresholdOperator;
             public Int32 thresholdValue;
-            public Guid actionGroupId;
+            public String actionGroupId;
             public String customEmailSubject;
-            public Int32 severity;
+            public String severity;
             public String savedSearchName;
             public String savedSearchQuery;
-            public TimeSpan scheduleInterval;
-            public TimeSpan scheduleQueryTimeSpan;
+            public Int32 scheduleInterval;
+            public Int32 scheduleQueryTimeSpan;
             public Boolean enabled;
         }
 
@@ -361,7 +357,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         }
 
         public class CreateSharePointOnlineSiteCollectionArgs {
-            public Office365SiteProps siteProps;
+            public SharePointOnlineSiteCollection siteProps;
             public OrganizationO365Settings settings;
         }
 
@@ -373,7 +369,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         }
 
         public class DeleteSharePointOnlineSiteCollectionArgs {
-            public Office365SiteProps siteProps;
+            public SharePointOnlineSiteCollection siteProps;
             public OrganizationO365Settings settings;
         }
 
@@ -385,7 +381,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         }
 
         public class UpdateSharePointOnlineStorageQuotasArgs {
-            public Office365SiteProps siteProps;
+            public SharePointOnlineSiteCollection siteProps;
             public OrganizationO365Settings settings;
         }
 
@@ -408,7 +404,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         }
 
         public class GetSiteCollecionArgs {
-            public Guid siteId;
+            public Int32 siteId;
             public OrganizationO365Settings settings;
         }
 

@@ -1,34 +1,28 @@
 namespace TalleRex.Providers.MicrosoftOnline.WebServices
 {
 	using System;
-	using TalleRex.Server.WebApi;
 	using System.Net.Http;
 	using System.Net.Http.Headers;
 	using System.Web.Http;
 	using System.Xml.Serialization;
-	using Resources;
 	using Common;
 	using HostedSolution;
 	using Providers.Common;
 	using ExchangeOnlineServices;
-	using MicrosoftOnlineServices;
-	using Core;/*TalleRex.Server.Core*/
-	using TalleRex.Providers.Common.Enums;
+	using TalleRex.Providers.MicrosoftOnlineServices;
+	using TalleRex.Providers.Base.Common.Enums;
 	using TalleRex.Providers.MicrosoftOnlineServices;
 	using TalleRex.Providers.HostedSolution;
-	using TalleRex.Providers.HostedSolution.Security;
 	using TalleRex.Providers.ExchangeOnlineServices;
-	using TalleRex.Providers.ExchangeOnlineServices.Journaling;
-	using MicrosoftOnlineServices.Utils;
-	using MicrosoftOnlineServices.AzureBilling;
-	using MicrosoftOnlineServices.Skype4BOnline;
-	using MicrosoftOnlineServices.AzureMonitor;
-	using MicrosoftOnlineServices.Office365;
-	using MicrosoftOnlineServices.SharePointOnline;
-	using MicrosoftOnlineServices.SecurityCenter;
-	using MicrosoftOnlineServices.CommunicationService;
-	using MicrosoftOnlineServices.AzureRM;
-	using MicrosoftOnlineServices.Resources;
+	using TalleRex.Providers.Base.ExchangeOnlineServices.Journaling;
+	using TalleRex.Providers.MicrosoftOnlineServices.AzureBilling;
+	using TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline;
+	using TalleRex.Providers.MicrosoftOnlineServices.AzureMonitor;
+	using TalleRex.Providers.MicrosoftOnlineServices.Office365;
+	using TalleRex.Providers.MicrosoftOnlineServices.SharePointOnline;
+	using TalleRex.Providers.MicrosoftOnlineServices.SecurityCenter;
+	using TalleRex.Providers.MicrosoftOnlineServices.CommunicationService;
+	using TalleRex.Providers.MicrosoftOnlineServices.AzureRM;
 
 	public partial class MicrosoftOnlineServicesController : ApiController
 	{
@@ -561,328 +555,14 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 			public string workspaceName { get; set; }
 		}
 		
-		[FromBody]
-		public class QueryAzureActivityAlertsArgs
-		{
-			public OrganizationO365Settings o365Settings;
-
-			public string resourceGroupName { get; set; }
-
-			public string workspaceName { get; set; }
-		}
-
-        [FromBody]
-		public class AssignAzureRoleToUserArgs
-		{
-			public OrganizationO365Settings o365Settings;
-
-			public string userPrincipalName { get; set; }
-
-			public string objectId { get; set; }
-
-			public string roleName { get; set; }
-		}
-
-		[FromBody]
-		public class DeleteAzureRoleFromUserArgs
-		{
-			public OrganizationO365Settings o365Settings;
-
-			public string userPrincipalName { get; set; }
-
-			public string objectId { get; set; }
-
-			public string roleName { get; set; }
-		}
 		#endregion
 		#region Azure Monitor
-		[FromBody]
-		public class CreateOrUpdateAzureEmailActionGroupArgs
-		{
-			public OrganizationO365Settings o365Settings;
-
-			public ActionGroupEntity actionGroup;
-
-			public string resourceGroup { get; set; }
-
-			public string locationForNewResourceGroup { get; set; }
-		}
-		
-		[FromBody]
-		public class CreateOrUpdateAzureActivityLogAlertArgs
-		{
-			public OrganizationO365Settings o365Settings;
-
-			/// <summary>
-			/// Shown alerts use a bool field for enabled. Leaving it out of the body gives false,
-			/// so the alert is sent as disabled.
-			/// </summary>
-			public bool enabled;
-
-			public string resourceGroup { get; set; }
-
-			public string locationForNewResourceGroup { get; set; }
-
-			public string name { get; set; }
-
-			public string description { get; set; }
-
-			public string resourceId { get; set; }
-
-			public AlertCategory category { get; set; }
-
-			public string operationName { get; set; }
-
-			public AlertEventLevel eventLevel { get; set; }
-
-			public AlertStatus status { get; set; }
-
-			public string caller { get; set; }
-
-			public string actionGroupId { get; set; }
-		}
-
-		[FromBody]
-		public class DeleteAzureActivityLogAlertArgs
-		{
-			public OrganizationO365Settings o365Settings;
-
-			public string resourceGroup { get; set; }
-
-			public string templateName { get; set; }
-
-			public string resourceType { get; set; }
-		}
-
-		[FromBody]
-		public class CreateOrUpdateAzureMetricAlertArgs
-		{
-			public OrganizationO365Settings o365Settings;
-
-			/// <summary>
-			/// This also defaults to false when omitted.
-			/// </summary>
-			public bool enabled;
-
-			/// <summary>
-			/// This is a plain int with no range check here, so an omitted severity is sent as 0.
-			/// </summary>
-			public int severity;
-
-			public string resourceGroup { get; set; }
-
-			public string locationForNewResourceGroup { get; set; }
-
-			public string name { get; set; }
-
-			public string description { get; set; }
-
-			public string resourceId { get; set; }
-
-			public string actionGroupId { get; set; }
-
-			/// <summary>
-			/// The frequency and window are passed as strings. Their format is not checked by this
-			/// class.
-			/// </summary>
-			public string evaluationFrequency { get; set; }
-
-			public string windowSize { get; set; }
-
-			public MetricCriteria[] metricCriterias { get; set; }
-		}
-
-		[FromBody]
-		public class DeleteAzureMetrisAlertArgs
-		{
-			public OrganizationO365Settings o365Settings;
-
-			public string resourceGroup { get; set; }
-
-			public string templateName { get; set; }
-
-			public string resourceType { get; set; }
-		}
-
-		[FromBody]
-		public class GetAzureActivityLogAlertArgs
-		{
-			public OrganizationO365Settings o365Settings;
-
-			public string resourceGroup { get; set; }
-
-			public string name { get; set; }
-		}
-
-		[FromBody]
-		public class GetAzureActivityLogOperationsArgs
-		{
-			public OrganizationO365Settings o365Settings;
-
-			public string resourceType { get; set; }
-		}
-
-		[FromBody]
-		public class GetAzureMetricDefinitionsArgs
-		{
-			public OrganizationO365Settings o365Settings;
-
-			public string resourceType { get; set; }
-		}
-
-		[FromBody]
-		public class GetAzureSavedSearchesArgs
-		{
-			public OrganizationO365Settings o365Settings;
-
-			public string workspaceResourceId { get; set; }
-		}
-
-		[FromBody]
-		public class CreateOrUpdateAzureLogAlertActionArgs
-		{
-			public OrganizationO365Settings o365Settings;
-
-			public string workspaceResourceId { get; set; }
-
-			public string name { get; set; }
-
-			public string description { get; set; }
-
-			public string thresholdOperator { get; set; }
-
-			/// <summary>
-			/// This is an int field, so an omitted threshold is 0 and is not treated as absent.
-			/// </summary>
-			public int thresholdValue;
-
-			public string actionGroupId { get; set; }
-
-			public string customEmailSubject { get; set; }
-
-			public string severity { get; set; }
-
-			public string savedSearchName { get; set; }
-
-			public string savedSearchQuery { get; set; }
-
-			/// <summary>
-			/// The schedule interval and time span are ints that default to 0 when omitted.
-			/// </summary>
-			public int scheduleInterval;
-
-			public int scheduleQueryTimeSpan;
-
-			/// <summary>
-			/// An omitted value gives false, so the alert action is sent as disabled.
-			/// </summary>
-			public bool enabled;
-		}
-
-		[FromBody]
-		public class DeleteAzureAzureLogAlertActionArgs
-		{
-			public OrganizationO365Settings o365Settings;
-
-			public string templateName { get; set; }
-		}
 		#endregion
 		#region SharePoint
-		[FromBody]
-		public class GetAllSharePointOnlineSiteCollectionsArgs
-		{
-			public OrganizationO365Settings o365Settings;
-
-			/// <summary>
-			/// When omitted this is false, so the site collections are listed without details.
-			/// </summary>
-			public bool withDetails;
-		}
-
-		[FromBody]
-		public class CreateSharePointOnlineSiteCollectionArgs
-		{
-			public SharePointOnlineSiteCollection siteProps;
-
-			public OrganizationO365Settings settings;
-		}
-
-		[FromBody]
-		public class DeleteSharePointOnlineSiteCollectionArgs
-		{
-			public SharePointOnlineSiteCollection siteProps;
-
-			public OrganizationO365Settings settings;
-		}
-
-		[FromBody]
-		public class UpdateSharePointOnlineStorageQuotasArgs
-		{
-			public SharePointOnlineSiteCollection siteProps;
-
-			public OrganizationO365Settings settings;
-		}
-
-		[FromBody]
-		public class GetSiteCollecionArgs
-		{
-			/// <summary>
-			/// An omitted site id arrives as 0.
-			/// </summary>
-			public int siteId;
-			
-			public OrganizationO365Settings settings;
-		}
 		#endregion
 		#region Resources
-		[FromBody]
-		public class CreateCustomerAgreementArgs
-		{
-			public string customerId { get; set; }
-
-			/// <summary>
-			/// The Utc name is not enforced by DateTime. An omitted date arrives as
-			/// DateTime.MinValue.
-			/// </summary>
-			public DateTime dateAgreedUtc;
-
-			public string firstName { get; set; }
-
-			public string lastName { get; set; }
-
-			public string email { get; set; }
-
-			public string phoneNumber { get; set; }
-		}
-
-		[FromBody]
-		public class FilesExistsArgs
-		{
-			public string folderName { get; set; }
-
-			public string pattern { get; set; }
-		}
-
-		[FromBody]
-		public class GetFilesArgs
-		{
-			public string folderName { get; set; }
-
-			public string pattern { get; set; }
-		}
 		#endregion
 		#region Office 365
-		[FromBody]
-		public class UpdateProfileArgs
-		{			
-			/// <summary>
-			/// An omitted or unparsable tenant arrives as Guid.Empty rather than null.
-			/// </summary>
-			public Guid tenantId;
-			
-			public O365Profile profile;
-		}
-
 		[FromBody]
 		public class AddO365DomainArgs
 		{

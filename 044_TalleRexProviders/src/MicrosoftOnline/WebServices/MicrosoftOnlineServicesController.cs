@@ -12,32 +12,13 @@ using TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline;
 using TalleRex.Providers.MicrosoftOnlineServices.AzureRM;
 using TalleRex.Providers.Common;
 using TalleRex.Providers.ExchangeOnlineServices;
-using TalleRex.Providers.ExchangeOnlineServices.Journaling;
+using TalleRex.Providers.Base.ExchangeOnlineServices.Journaling;
 
 namespace TalleRex.Providers.MicrosoftOnline.WebServices
 {
 	public partial class MicrosoftOnlineServicesController : global::System.Web.Http.ApiController
 	{
 		// generated methods
-		[Route("UpdateRetentionPolicy")]
-		[HttpPost()]
-		public void UpdateRetentionPolicy([global::System.Web.Http.FromBody()] UpdateRetentionPolicyArgs body)
-		{
-			// Web API 2 binds at most one parameter from the request body, so every action needing
-			// more than one value takes a single Args wrapper and unpacks its fields here. A
-			// missing or unparseable body leaves body null, and this dereference then fails with a
-			// server error rather than a validation response.
-			_service.UpdateRetentionPolicy(body.credentials, body.policy);
-		}
-		[HttpPost()]
-		[Route("RemoveRetentionPolicy")]
-		public void RemoveRetentionPolicy([global::System.Web.Http.FromBody()] RemoveRetentionPolicyArgs body)
-		{
-			// Void actions like this one answer with 204 No Content when the call returns
-			// normally, so callers cannot tell whether anything matched the identity. Exceptions
-			// from the service surface as error responses.
-			_service.RemoveRetentionPolicy(body.credentials, body.identity);
-		}
 		[HttpPost()]
 		[Route("GetTransportConfig")]
 		public ExchangeOnlineTransportConfig GetTransportConfig([global::System.Web.Http.FromBody()] ExchangeOnlineCredentials credentials)

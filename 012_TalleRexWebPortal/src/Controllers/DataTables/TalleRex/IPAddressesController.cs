@@ -1,7 +1,6 @@
 using System;
 using System.Web.Http;
 using TalleRex.EnterpriseServer;
-using TalleRex.WebPortal.Code.Attributes;
 using TalleRex.WebPortal.Code.PortalModules.TalleRex;
 using TalleRex.WebPortal.Models;
 using TalleRex.WebPortal.Models.Filters;

@@ -35,8 +35,8 @@ namespace TalleRex.WebPortal.Controllers.Documentation.PhotoGallery
                 int page = (galleryProperty.Page ?? 1) - 1;
                 int itemsPerPage = galleryProperty.ItemsPerPage ?? 15;
 
-                var proxy = new TalleRex.EnterpriseServer.esGallery();
-                Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
+                var proxy = new esGallery();
+                global::TalleRex.Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
 
                 var albums = proxy
                     .GetAlbumsByUserId(galleryProperty.UserId, galleryProperty.TagType)
@@ -69,8 +69,8 @@ namespace TalleRex.WebPortal.Controllers.Documentation.PhotoGallery
                 int page = (album.Page ?? 1) - 1;
                 int itemsPerPage = album.ItemsPerPage ?? 15;
 
-                var proxy = new TalleRex.EnterpriseServer.esGallery();
-                Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
+                var proxy = new esGallery();
+                global::TalleRex.Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
 
                 var images = proxy
                     .GetAlbumImages(album.AlbumId)
@@ -103,8 +103,8 @@ namespace TalleRex.WebPortal.Controllers.Documentation.PhotoGallery
         {
             try
             {
-                var proxy = new TalleRex.EnterpriseServer.esGallery();
-                Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
+                var proxy = new esGallery();
+                global::TalleRex.Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
 
                 var newAlbumId = proxy.AddAlbum(newGalleryAlbum);
 
@@ -122,8 +122,8 @@ namespace TalleRex.WebPortal.Controllers.Documentation.PhotoGallery
         {
             try
             {
-                var proxy = new TalleRex.EnterpriseServer.esGallery();
-                Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
+                var proxy = new esGallery();
+                global::TalleRex.Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
 
                 proxy.DeleteAlbum(album.AlbumId, album.UserId, album.ItemId);
 
@@ -141,8 +141,8 @@ namespace TalleRex.WebPortal.Controllers.Documentation.PhotoGallery
         {
             try
             {
-                var proxy = new TalleRex.EnterpriseServer.esGallery();
-                Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
+                var proxy = new esGallery();
+                global::TalleRex.Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
 
                 proxy.UpdateAlbum(album);
                 
@@ -179,8 +179,8 @@ namespace TalleRex.WebPortal.Controllers.Documentation.PhotoGallery
                 var base64Image = new ImageHandler().PostedFileToBase64(file);
                 var imageTag = tagType != "Default" ? $"{tagType}:{tagTypeId}:{tagTypeName}" : null;
 
-                var proxy = new TalleRex.EnterpriseServer.esGallery();
-                Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
+                var proxy = new esGallery();
+                global::TalleRex.Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
 
                 long currentAlbumId = albumId;
                 if (currentAlbumId == -1)
@@ -204,8 +204,8 @@ namespace TalleRex.WebPortal.Controllers.Documentation.PhotoGallery
         {
             try
             {
-                var proxy = new TalleRex.EnterpriseServer.esGallery();
-                Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
+                var proxy = new esGallery();
+                global::TalleRex.Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
 
                 proxy.DeleteImages(galleryImage.ImageIds.ToArray(), galleryImage.UserId, galleryImage.ItemId);
 
@@ -223,8 +223,8 @@ namespace TalleRex.WebPortal.Controllers.Documentation.PhotoGallery
         {
             try
             {
-                var proxy = new TalleRex.EnterpriseServer.esGallery();
-                Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
+                var proxy = new esGallery();
+                global::TalleRex.Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
 
                 proxy.UpdateImageTitle(image.ImageId, image.UserId, image.Title);
                 if (!string.IsNullOrEmpty(image.Description))
@@ -246,8 +246,8 @@ namespace TalleRex.WebPortal.Controllers.Documentation.PhotoGallery
         {
             try
             {
-                var proxy = new TalleRex.EnterpriseServer.esGallery();
-                Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
+                var proxy = new esGallery();
+                global::TalleRex.Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
 
                 var albumImages = proxy.GetAlbumImages(album.AlbumId);
 
@@ -272,8 +272,8 @@ namespace TalleRex.WebPortal.Controllers.Documentation.PhotoGallery
         {
             try
             {
-                var proxy = new TalleRex.EnterpriseServer.esGallery();
-                Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
+                var proxy = new esGallery();
+                global::TalleRex.Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
 
                 proxy.UpdateImageIsMainFlag(info.ImageId, info.UserId, info.AlbumId, true);
 
@@ -314,8 +314,8 @@ namespace TalleRex.WebPortal.Controllers.Documentation.PhotoGallery
                     }).ToList()
                 };
 
-                var proxy = new TalleRex.EnterpriseServer.esGallery();
-                Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
+                var proxy = new esGallery();
+                global::TalleRex.Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
 
                 proxy.UpdateImagesTags(imagesTags.UserId, imagesTagsViewModel, imagesTags.ItemId);
 
@@ -333,8 +333,8 @@ namespace TalleRex.WebPortal.Controllers.Documentation.PhotoGallery
         {
             try
             {
-                var proxy = new TalleRex.EnterpriseServer.esGallery();
-                Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
+                var proxy = new esGallery();
+                global::TalleRex.Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
 
                 var imagesTagsViewModel = proxy.GetImagesTags(image.UserId, new long[] { image.ImageId });
 
@@ -380,8 +380,8 @@ namespace TalleRex.WebPortal.Controllers.Documentation.PhotoGallery
                     return Request.CreateResponse(HttpStatusCode.OK, new { success = true, data = true });
                 }
 
-                var proxy = new TalleRex.EnterpriseServer.esGallery();
-                Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
+                var proxy = new esGallery();
+                global::TalleRex.Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
 
                 var selectedTags = galleryAlbumTags.SelectedTags.Select(t => new ImageTagViewModel
                 {
@@ -411,8 +411,8 @@ namespace TalleRex.WebPortal.Controllers.Documentation.PhotoGallery
         {
             try
             {
-                 var proxy = new TalleRex.EnterpriseServer.esAccessItems();
-                Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
+                 var proxy = new esAccessItems();
+                global::TalleRex.Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
 
                 var confirmationPageUrl = AccessItemsHelper.GetConfirmationPageUrl((int)accessAlbum.AlbumId, 
                     accessAlbum.LoggedUserId, LinkedItemType.Album, default(TagType), 0, accessAlbum.UserId);
@@ -438,8 +438,8 @@ namespace TalleRex.WebPortal.Controllers.Documentation.PhotoGallery
         {
             try
             {
-                var proxy = new TalleRex.EnterpriseServer.esGallery();
-                Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
+                var proxy = new esGallery();
+                global::TalleRex.Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
 
                 var albumWithAccess = proxy.GetAlbumWithAvailablePeersById(album.AlbumId, album.UserId);
 
@@ -484,8 +484,8 @@ namespace TalleRex.WebPortal.Controllers.Documentation.PhotoGallery
                 var newAlbumsIds = new List<long>();
                 var foundAlbum = new GalleryAlbumViewModel();
 
-                var proxy = new TalleRex.EnterpriseServer.esGallery();
-                Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
+                var proxy = new esGallery();
+                global::TalleRex.Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
 
                 var imageGalleryAlbums = proxy.GetAlbumsByUserId(imagesAlbums.UserId, null);
                 

@@ -119,7 +119,7 @@ namespace TalleRex.WebPortal.Controllers.Portal.Modules
         {
             try
             {
-                var service = new TalleRex.EnterpriseServer.esOrganizations();
+                var service = new esOrganizations();
                 PortalUtils.ConfigureEnterpriseServerProxy(service);
 
                 var locations = service.GetOrganizationLocations(itemId).Select(location => new { id = location.Id.ToString(), text = location.LocationName }).ToList();
@@ -155,7 +155,7 @@ namespace TalleRex.WebPortal.Controllers.Portal.Modules
         {
             get
             {
-                var service = new TalleRex.EnterpriseServer.esOrganizations();
+                var service = new esOrganizations();
                 PortalUtils.ConfigureEnterpriseServerProxy(service);
                 return service;
             }
@@ -165,7 +165,7 @@ namespace TalleRex.WebPortal.Controllers.Portal.Modules
 		{
 			get
 			{
-				var service = new TalleRex.EnterpriseServer.esExchangeOnline();
+				var service = new esExchangeOnline();
 				PortalUtils.ConfigureEnterpriseServerProxy(service);
 				return service;
 			}
@@ -175,7 +175,7 @@ namespace TalleRex.WebPortal.Controllers.Portal.Modules
 		{
 			get
 			{
-				var service = new TalleRex.EnterpriseServer.esExchangeServer();
+				var service = new esExchangeServer();
 				PortalUtils.ConfigureEnterpriseServerProxy(service);
 				return service;
 			}
@@ -185,7 +185,7 @@ namespace TalleRex.WebPortal.Controllers.Portal.Modules
 		{
 			get
 			{
-				var service = new TalleRex.EnterpriseServer.esMicrosoftOnlineServices();
+				var service = new esMicrosoftOnlineServices();
 				PortalUtils.ConfigureEnterpriseServerProxy(service);
 				return service;
 			}
@@ -195,7 +195,7 @@ namespace TalleRex.WebPortal.Controllers.Portal.Modules
 		{
 			get
 			{
-				var service = new TalleRex.EnterpriseServer.esPackages();
+				var service = new esPackages();
 				PortalUtils.ConfigureEnterpriseServerProxy(service);
 				return service;
 			}
@@ -205,7 +205,7 @@ namespace TalleRex.WebPortal.Controllers.Portal.Modules
 		{
 			get
 			{
-				var service = new TalleRex.EnterpriseServer.esUsers();
+				var service = new esUsers();
 				PortalUtils.ConfigureEnterpriseServerProxy(service);
 				return service;
 			}
@@ -215,7 +215,7 @@ namespace TalleRex.WebPortal.Controllers.Portal.Modules
 		{
 			get
 			{
-				var service = new TalleRex.EnterpriseServer.esTasks();
+				var service = new esTasks();
 				PortalUtils.ConfigureEnterpriseServerProxy(service);
 				return service;
 			}

@@ -4,7 +4,6 @@ using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
 using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
 using TalleRex.EnterpriseServer.Code.Data;
-using TalleRex.EnterpriseServer.Code.Helpers;
 using Microsoft.AspNetCore.Mvc.Filters;
 using System.Reflection;
 

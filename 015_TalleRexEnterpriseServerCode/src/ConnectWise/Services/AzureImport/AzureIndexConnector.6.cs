@@ -47,7 +47,7 @@ public partial class AzureIndexConnector : IAzureIndexConnector
 	{
 		// Sorting by LastUpdated descending with size one returns only the newest ticket's
 		// timestamp field.
-		var results = await _searchIndexClientProvider.GetClient()
+		var results = await _index.GetClient()
 			.SearchAsync<TicketIndex>(
 				"*",
 				new SearchOptions

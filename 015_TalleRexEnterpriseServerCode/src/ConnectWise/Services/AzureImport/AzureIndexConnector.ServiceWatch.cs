@@ -151,7 +151,7 @@ public partial class AzureIndexConnector
     /// Candidates are the full eligible window set (no row cap); pagination is applied locally
     /// in C# (order by azure dateEntered desc, then local skip/take) before fetching the page.
     /// </summary>
-    public async Task<(IReadOnlyList<TicketIndex> Tickets, int TotalCount)> GetServiceWatchTicketDetailsAsync(
+    public async Task<(IReadOnlyList<TicketIndex> tickets, int totalCount)> GetServiceWatchTicketDetailsAsync(
         ServiceWatchDetailMetric metric,
         int page,
         int pageSize,

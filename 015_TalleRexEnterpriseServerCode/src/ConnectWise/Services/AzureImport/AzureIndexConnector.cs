@@ -432,7 +432,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
         /// <summary>
         /// Gets paginated SLA ticket data from the Azure Search index.
         /// </summary>
-        public async Task<(IEnumerable<TicketIndex> Data, long? AzureIndexTotalCount)> GetSlaTicketDetailsAsync(
+        public async Task<(IEnumerable<TicketIndex> tickets, long? totalCount)> GetSlaTicketDetailsAsync(
             int page,
             int pageSize,
             string owner,

@@ -363,7 +363,7 @@ public class AzureIndexTicketImporter : IAzureIndexTicketImporter
         return new ImportTicketProgress
         {
             AzureIndexCount = await _azureIndexConnector.GetAzureIndexTicketsCount(cancellationToken),
-            AzureIndexLastUpdateDate = await _azureIndexConnector.GetAzureIndexTicketsLastDate(cancellationToken),
+            AzureIndexLastUpdateDate = await _azureIndexConnector.TryGetLastIndexedTicketLastUpdatedUtcAsync(cancellationToken),
             ConnectWiseCount = await GetConnectWiseTicketsCount(cancellationToken)
         };
     }

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using MimeKit;
-using MsgReader.Outlook.Storage;
+using static MsgReader.Outlook.Storage;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Base.DnsServers;
 
@@ -28,20 +28,20 @@ public static class TicketEmailHeaderParser
 
     private static readonly global::System.Text.RegularExpressions.Regex UrlRegex = new(
         @"https?://[^\s<>""'\)\]\}]+",
-        System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Compiled,
+        global::System.Text.RegularExpressions.RegexOptions.IgnoreCase | global::System.Text.RegularExpressions.RegexOptions.Compiled,
         TimeSpan.FromSeconds(2));
 
     private static readonly global::System.Text.RegularExpressions.Regex HrefRegex = new(
         @"href\s*=\s*[""']\s*(https?://[^""'\s>]+)",
-        System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Compiled,
+        global::System.Text.RegularExpressions.RegexOptions.IgnoreCase | global::System.Text.RegularExpressions.RegexOptions.Compiled,
         TimeSpan.FromSeconds(2));
 
     private static readonly global::System.Text.RegularExpressions.Regex Ipv4Regex = new(
-        @"(?<![\d.])(?:\d{1,3}\.){3}\d{1,3}(?![\d.])", System.Text.RegularExpressions.RegexOptions.Compiled,
+        @"(?<![\d.])(?:\d{1,3}\.){3}\d{1,3}(?![\d.])", global::System.Text.RegularExpressions.RegexOptions.Compiled,
         TimeSpan.FromSeconds(2));
 
     private static readonly global::System.Text.RegularExpressions.Regex Ipv6Regex = new(
-        @"\[(?:IPv6:)?([0-9a-fA-F:]{3,45})\]", System.Text.RegularExpressions.RegexOptions.Compiled,
+        @"\[(?:IPv6:)?([0-9a-fA-F:]{3,45})\]", global::System.Text.RegularExpressions.RegexOptions.Compiled,
         TimeSpan.FromSeconds(2));
 
     /// <returns>False when the file is not mail at all, out the format otherwise.</returns>
@@ -336,7 +336,7 @@ public static class TicketEmailHeaderParser
 
     private static IEnumerable<string> ExtractPublicIps(string receivedValue)
     {
-        foreach (System.Text.RegularExpressions.Match match in Ipv4Regex.Matches(receivedValue))
+        foreach (global::System.Text.RegularExpressions.Match match in Ipv4Regex.Matches(receivedValue))
         {
             if (IPAddress.TryParse(match.Value, out var ip) && IsPublic(ip))
             {
@@ -344,7 +344,7 @@ public static class TicketEmailHeaderParser
             }
         }
         // IPv6 is only recognised inside square brackets, with or without the "IPv6:" prefix.
-        foreach (System.Text.RegularExpressions.Match match in Ipv6Regex.Matches(receivedValue))
+        foreach (global::System.Text.RegularExpressions.Match match in Ipv6Regex.Matches(receivedValue))
         {
             if (IPAddress.TryParse(match.Groups[1].Value, out var ip) && IsPublic(ip))
             {
@@ -373,7 +373,7 @@ public static class TicketEmailHeaderParser
             matches.AddRange(HrefRegex.Matches(text).Select(m => m.Groups[1].Value));
             matches.AddRange(UrlRegex.Matches(text).Select(m => m.Value));
         }
-        catch (System.Text.RegularExpressions.RegexMatchTimeoutException)
+        catch (global::System.Text.RegularExpressions.RegexMatchTimeoutException)
         {
             // A pathological URL string must not stall the run - keep whatever was found.
             facts.Notes.Add("Link extraction timed out; the link list may be incomplete.");
@@ -422,8 +422,8 @@ public static class TicketEmailHeaderParser
 
     /// <summary>A transport header rarely fits on one line; flatten the folding whitespace for a readable note.</summary>
     private static string Collapse(string value)
-        => System.Text.RegularExpressions.Regex.Replace(value ?? string.Empty, @"\s+", " ",
-            System.Text.RegularExpressions.RegexOptions.None, TimeSpan.FromSeconds(1)).Trim();
+        => global::System.Text.RegularExpressions.Regex.Replace(value ?? string.Empty, @"\s+", " ",
+            global::System.Text.RegularExpressions.RegexOptions.None, TimeSpan.FromSeconds(1)).Trim();
 
     /// <summary>
     /// Cuts any value to 1000 characters; the argument must not be null.

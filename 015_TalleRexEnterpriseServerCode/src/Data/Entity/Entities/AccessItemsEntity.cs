@@ -15,8 +15,14 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public int AccessStatus { get; set; }
         public DateTime? SettedAccessAvailable { get; set; }
         public int? ViewAvaialbleHours { get; set; }
-        public DateTime? CreatedDate { get; set; }
+        public DateTime CreatedDate { get; set; }
         public DateTime? UpdatedDate { get; set; }
         public int? UpdatedBy { get; set; }
+        public string RequestReason { get; set; }
+        public string IPAddress { get; set; }
+        public DateTime? RequestExpirationDateUtc { get; set; }
+        public bool? RequestReviewedResult { get; set; }
+        public DateTime? RequestReviewedDateUtc { get; set; }
+        public int? RequestReviewedBy { get; set; }
     }
 }

@@ -12,5 +12,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public Guid Guid { get; set; }
         public int? ItemID { get; set; }
         public bool Deleted { get; set; }
+        public string Name { get; set; }
+        public int? AssetId { get; set; }
     }
 }

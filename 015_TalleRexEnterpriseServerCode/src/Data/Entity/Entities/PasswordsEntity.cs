@@ -11,5 +11,15 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public int ID { get; set; }
         public int UserId { get; set; }
         public bool IsPrivate { get; set; }
+        public string Description { get; set; }
+        public string ObjectName { get; set; }
+        public string Version { get; set; }
+        public DateTime CreatedDate { get; set; }
+        public DateTime UpdatedDate { get; set; }
+        public int CreatedBy { get; set; }
+        public int UpdatedBy { get; set; }
+        public DateTime? DeletedAt { get; set; }
+        public bool? NotifyOnAccess { get; set; }
+        public bool? ContainsMfaSecretKey { get; set; }
     }
 }

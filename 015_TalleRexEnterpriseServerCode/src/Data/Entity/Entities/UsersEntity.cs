@@ -11,5 +11,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public int UserID { get; set; }
         public int RoleID { get; set; }
         public int? OwnerID { get; set; }
+        public string Username { get; set; }
+        public bool IsPeer { get; set; }
     }
 }

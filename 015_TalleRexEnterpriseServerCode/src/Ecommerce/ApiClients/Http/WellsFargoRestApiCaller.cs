@@ -23,14 +23,14 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce.ApiClients.Http
 			_httpClient = new HttpClient();
 			// Basic authentication: Base64 of "key:secret" in UTF-8, sent with every request
 			// through the default headers.
-			var authValue = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(consumerKey + ":" + consumerSecret));
+			var authValue = Convert.ToBase64String(global::System.Text.Encoding.UTF8.GetBytes(consumerKey + ":" + consumerSecret));
 			_httpClient.DefaultRequestHeaders.Add("Authorization", "Basic " + authValue);
 		}
 
 		public WellsFargoRestApiCaller(string authToken, byte[] certificate)
 		{
 			// The PKCS#12 bytes are loaded with no password, so the blob must be unprotected.
-			var clientCertificate = System.Security.Cryptography.X509Certificates.X509CertificateLoader.LoadPkcs12(certificate, null, System.Security.Cryptography.X509Certificates.X509KeyStorageFlags.DefaultKeySet);
+			var clientCertificate = global::System.Security.Cryptography.X509Certificates.X509CertificateLoader.LoadPkcs12(certificate, null, global::System.Security.Cryptography.X509Certificates.X509KeyStorageFlags.DefaultKeySet);
 			HttpClientHandler httpClientHandler = new HttpClientHandler();
 			httpClientHandler.ClientCertificates.Add(clientCertificate);
 			_httpClient = new HttpClient(httpClientHandler);
@@ -85,7 +85,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce.ApiClients.Http
 			// A null body is sent as an empty string, not serialized to the JSON text "null".
 			var contentStr = GetContentStr(content ?? "");
 
-			var responseMessage = await _httpClient.PostAsync(url, new StringContent(contentStr, System.Text.Encoding.UTF8, mediaType)).ConfigureAwait(false);
+			var responseMessage = await _httpClient.PostAsync(url, new StringContent(contentStr, global::System.Text.Encoding.UTF8, mediaType)).ConfigureAwait(false);
 
 			return await ProcessResultAsync<T>(url, responseMessage, Post).ConfigureAwait(false);
 		}
@@ -95,7 +95,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce.ApiClients.Http
 			// Unlike the generic overload, a null body here goes to the serializer.
 			var contentStr = GetContentStr(content);
 
-			var responseMessage = await _httpClient.PostAsync(url, new StringContent(contentStr, System.Text.Encoding.UTF8, "application/json")).ConfigureAwait(false);
+			var responseMessage = await _httpClient.PostAsync(url, new StringContent(contentStr, global::System.Text.Encoding.UTF8, "application/json")).ConfigureAwait(false);
 			await ProcessResultAsync<JObject>(url, responseMessage, Post).ConfigureAwait(false);
 		}
 
@@ -116,9 +116,9 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce.ApiClients.Http
 		{
 			if (operation == Post)
 			{
-				if (response.StatusCode != System.Net.HttpStatusCode.OK &&
-					response.StatusCode != System.Net.HttpStatusCode.NoContent &&
-					response.StatusCode != System.Net.HttpStatusCode.Created)
+				if (response.StatusCode != global::System.Net.HttpStatusCode.OK &&
+					response.StatusCode != global::System.Net.HttpStatusCode.NoContent &&
+					response.StatusCode != global::System.Net.HttpStatusCode.Created)
 				{
 					// A structured gateway error throws here first. Only bodies without an
 					// "errors" array reach the generic exception below.
@@ -131,7 +131,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce.ApiClients.Http
 			}
 			else
 			{
-				if (response.StatusCode != System.Net.HttpStatusCode.OK)
+				if (response.StatusCode != global::System.Net.HttpStatusCode.OK)
 				{
 					await ProcessWellsFargoErrorResponseAsync(url, response).ConfigureAwait(false);
 

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base.Common;
-using TalleRex.EnterpriseServer.Base.Scheduler;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Base.StorageSpaces;
 using TalleRex.EnterpriseServer.Code.Common;

@@ -184,7 +184,7 @@ public sealed class FtsToMapi
         }
 
         if (isString)
-            return (0x1F, System.Text.Encoding.Unicode.GetBytes(p.Value as string ?? ""), null);
+            return (0x1F, global::System.Text.Encoding.Unicode.GetBytes(p.Value as string ?? ""), null);
 
         // A property with a raw byte body keeps its base type and bytes unchanged.
         if (p.Raw != null)

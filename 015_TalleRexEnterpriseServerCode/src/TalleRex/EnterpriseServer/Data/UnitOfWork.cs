@@ -15,6 +15,16 @@ namespace TalleRex.EnterpriseServer.Data
 
         public SqlTransaction Transaction { get { return _transaction; } }
 
+        public SqlConnection Connection { get { return _connection; } }
+
+        /// <summary>On the given database; the new layer's data providers pass their own connection string.</summary>
+        public UnitOfWork(string connectionString, IsolationLevel isolationLevel = IsolationLevel.ReadCommitted)
+        {
+            _connection = new SqlConnection(connectionString);
+            _connection.Open();
+            _transaction = _connection.BeginTransaction(isolationLevel);
+        }
+
         public UnitOfWork(IsolationLevel isolationLevel)
         {
             _connection = new SqlConnection(DataProviderBase<DataProviderBase>.ConnectionString);

@@ -22,7 +22,7 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
     /// </summary>
     public class ExchangeOnlineMailBoxesDataTable : PageControlDataTable
     {
-        private TalleRex.EnterpriseServer.PackageContext _cntx;
+        private PackageContext _cntx;
         public ServiceLevel[] ServiceLevels { get; private set; }
         private readonly ExchangeOnlineHelper _helper;
         private IconsHelper _iconsHelper;

@@ -2,11 +2,11 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
 {
     using System.Collections.Generic;
     using System.Linq;
-    using TalleRex.Portal.Code.DataTableData.Helpers;
-    using TalleRex.Providers.ExchangeOnlineServices;
-    using TalleRex.WebPortal.Code;
-    using TalleRex.WebPortal.Models;
-    using TalleRex.WebPortal.Models.Filters.ExchangeOnline;
+    using global::TalleRex.Portal.Code.DataTableData.Helpers;
+    using global::TalleRex.Providers.ExchangeOnlineServices;
+    using global::TalleRex.WebPortal.Code;
+    using global::TalleRex.WebPortal.Models;
+    using global::TalleRex.WebPortal.Models.Filters.ExchangeOnline;
 
     public class ExchangeOnlineTransportRulesDataTable : PageControlDataTable
     {

@@ -43,7 +43,7 @@ namespace TalleRex.Portal.Code.DataTableData.StorageSpaces
             return model;
         }
 
-        private PageDataTableRowModel Map(TalleRex.Providers.StorageSpaces.S2D.StorageVolume data, StorageSpacesListFilter filter)
+        private PageDataTableRowModel Map(global::TalleRex.Providers.StorageSpaces.S2D.StorageVolume data, StorageSpacesListFilter filter)
         {
             var item = new PageDataTableRowModel { Cells = new List<PageDataTableCellModel>() };
 

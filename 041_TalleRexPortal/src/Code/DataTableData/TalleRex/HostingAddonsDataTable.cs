@@ -107,7 +107,7 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
             res.Cells.Add(PackagesNumberField);
             // The reseller column exists only for administrators, and the header must follow the
             // same rule.
-            if (PanelSecurity.EffectiveUser.Role == global::TalleRex.EnterpriseServer.UserRole.Administrator)
+            if (PanelSecurity.EffectiveUser.Role == UserRole.Administrator)
             {
                 PageDataTableCellModel InheritableByResellerField = new DataTableHelper()
                     .AddText((InheritableByReseller) ? "Yes" : "No", null, true).Build();

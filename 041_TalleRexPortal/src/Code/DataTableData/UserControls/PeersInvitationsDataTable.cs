@@ -55,7 +55,7 @@ namespace TalleRex.Portal.Code.DataTableData.UserControls
             result.ColumnConfigurations.Add(new PageDataTableColumnConfiguration()
             {
                 ColumnName = nameof(TalleRex.WebPortal.Models.KoModels.PeerInvitation.CustomerName),
-                Visible = PanelSecurity.SelectedUser.Role == TalleRex.EnterpriseServer.UserRole.Administrator || (PanelSecurity.SelectedUser.Role == TalleRex.EnterpriseServer.UserRole.Reseller && !PanelSecurity.SelectedUser.IsPeer)
+                Visible = PanelSecurity.SelectedUser.Role == UserRole.Administrator || (PanelSecurity.SelectedUser.Role == UserRole.Reseller && !PanelSecurity.SelectedUser.IsPeer)
             });
 
             // The CustomerName column is shown only to administrators and to resellers who are not
@@ -63,7 +63,7 @@ namespace TalleRex.Portal.Code.DataTableData.UserControls
             return result;
         }
 
-        private PageDataTableRowModel Map(TalleRex.EnterpriseServer.Base.Users.PeerInvitation peerInvitation, PeerInvitationFilter filter)
+        private PageDataTableRowModel Map(global::TalleRex.EnterpriseServer.Base.Users.PeerInvitation peerInvitation, PeerInvitationFilter filter)
         {
             var result = new PageDataTableRowModel();
 

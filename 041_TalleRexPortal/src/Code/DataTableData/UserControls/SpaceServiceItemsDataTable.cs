@@ -121,20 +121,20 @@ namespace TalleRex.Portal.Code.DataTableData.UserControls
             model.ColumnConfigurations.Add(new PageDataTableColumnConfiguration()
             {
                 ColumnName = "PackageName",
-                Visible = PanelSecurity.SelectedUser.Role != TalleRex.EnterpriseServer.UserRole.User
+                Visible = PanelSecurity.SelectedUser.Role != UserRole.User
                 && filter.Recursive
             });
             model.ColumnConfigurations.Add(new PageDataTableColumnConfiguration()
             {
                 ColumnName = "Username",
-                Visible = PanelSecurity.SelectedUser.Role != TalleRex.EnterpriseServer.UserRole.User
+                Visible = PanelSecurity.SelectedUser.Role != UserRole.User
                 && filter.Recursive
             });
             // The server column is shown to administrators only.
             model.ColumnConfigurations.Add(new PageDataTableColumnConfiguration()
             {
                 ColumnName = "ServerName",
-                Visible = PanelSecurity.SelectedUser.Role == TalleRex.EnterpriseServer.UserRole.Administrator
+                Visible = PanelSecurity.SelectedUser.Role == UserRole.Administrator
             });
 
             return model;
@@ -286,7 +286,7 @@ namespace TalleRex.Portal.Code.DataTableData.UserControls
 
             // Row commands depend on the effective user's role, not the selected user's role.
             // Other roles get only the empty text.
-            if (PanelSecurity.EffectiveUser.Role == TalleRex.EnterpriseServer.UserRole.Administrator)
+            if (PanelSecurity.EffectiveUser.Role == UserRole.Administrator)
             {
                 // When security is not shown, the command argument is "not-enabled" instead of the
                 // item name.

@@ -56,7 +56,7 @@ namespace TalleRex.Portal.Code.DataTableData.UserControls
         /// Builds five cells whose order must match the grid's columns. A null or empty name, email
         /// or phone becomes an empty string.
         /// </summary>
-        private PageDataTableRowModel Map(TalleRex.EnterpriseServer.Base.Users.UserInfoForApproving userInfoForApproving, UserInvitationFilter filter)
+        private PageDataTableRowModel Map(global::TalleRex.EnterpriseServer.Base.Users.UserInfoForApproving userInfoForApproving, UserInvitationFilter filter)
         {
             var result = new PageDataTableRowModel();
 

@@ -1,9 +1,7 @@
 using System.Web.Http;
 using TalleRex.Portal;
-using TalleRex.WebPortal.Code.NetIdentity.Extensions;
 using TalleRex.WebPortal.Models;
 using TalleRex.WebPortal.Models.Filters.Documentation.Certificates;
-using TalleRex.EnterpriseServer.Base.Exchange;
 using TalleRex.WebPortal.Code.NetIdentity.TwoFactor;
 using TalleRex.WebPortal.Code.PortalModules.Documentation.Certificates;
 

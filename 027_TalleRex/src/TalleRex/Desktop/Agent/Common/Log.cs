@@ -11,6 +11,15 @@ namespace TalleRex.Desktop.Agent.Common
     /// </summary>
     public class Log : Logger
     {
+        /// <summary>
+        /// The logger named after the class that calls it.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public static Log For()
+        {
+            return ForType(new System.Diagnostics.StackFrame(1, false).GetMethod()?.DeclaringType);
+        }
+
         public static Log For(object loggedObject)
         {
             return loggedObject is string name ? For(name) : ForType(loggedObject?.GetType());

@@ -152,7 +152,7 @@ namespace TalleRex.Portal.Code.Models.Documentation.Certificates
             if (this.UserId != PanelSecurity.SelectedUserId
                 || PanelSecurity.LoggedUserId != PanelSecurity.SelectedUserId)
             {
-                if (PanelSecurity.LoggedUser.Role != EnterpriseServer.UserRole.Administrator)
+                if (PanelSecurity.LoggedUser.Role != UserRole.Administrator)
                 {
                     result = this.CreatedBy == PanelSecurity.LoggedUserId;
                 }

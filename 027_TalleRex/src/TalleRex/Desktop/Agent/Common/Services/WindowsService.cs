@@ -18,10 +18,10 @@ namespace TalleRex.Desktop.Agent.Common.Services
         {
             try
             {
-                if (WindowsUpdateHelper.IsUpdatesAvailable())
+                if (Service.Services.WindowsUpdateService.Inst.IsUpdatesAvailable())
                 {
-                    WindowsUpdateHelper.EnableUpdateServices();
-                    WindowsUpdateHelper.InstallUpdates(WindowsUpdateHelper.DownloadUpdates());
+                    Service.Services.WindowsUpdateService.Inst.EnableUpdateServices();
+                    Service.Services.WindowsUpdateService.Inst.InstallUpdates(Service.Services.WindowsUpdateService.Inst.DownloadUpdates());
                 }
             }
             catch (Exception ex)

@@ -3,7 +3,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
     /// <summary>
     /// Puts the user's session back to the organization's configuration, in the order of the
     /// older generation's repair: the service repairs the settings key, then the API key, trusted
-    /// sites, RemoteApps and the e-mail signature are set again. A failing step stops the rest and
+    /// sites, RemoteApps, the federated search connector and the e-mail signature are set again. A failing step stops the rest and
     /// is thrown to the caller.
     /// </summary>
     public class RepairService : Singleton<RepairService>
@@ -12,7 +12,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
         {
         }
 
-        /// <param name="forced">Provisions every RemoteApp again instead of only what changed.</param>
+        /// <param name="forced">Provisions every RemoteApp and the search connector again instead of only what changed.</param>
         public void Run(bool forced)
         {
             Log.Info($"Repair settings (forced: {forced})...");
@@ -20,6 +20,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
             Singleton<UserApiService>.Inst.SetUpApiKey();
             Singleton<TrustedSitesService>.Inst.SetTrustedSites();
             Singleton<RemoteAppService>.Inst.SetUpConnection(forced);
+            Singleton<FederatedSearchService>.Inst.AddCustomSearchConnector(forced);
             Singleton<OutlookSignatureService>.Inst.SetEmailSignature();
             Log.Info("Repair settings complete.");
         }

@@ -1,0 +1,10 @@
+namespace TalleRex.EnterpriseServer.Base.DatabaseServers
+{
+    /// <summary>
+    /// The configuration (or logon script) of a package's database browser (the enterprise server fills it; no line of
+    /// the tree reads a member).
+    /// </summary>
+    public class DatabaseBrowserConfiguration
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace TalleRex.EnterpriseServer.Base.DatabaseServers
+{
+    /// <summary>
+    /// The MySQL service host of a package's database resource group (the enterprise server fills it; no line of the
+    /// tree reads a member).
+    /// </summary>
+    public class MySqlServiceHostConfig
+    {
+    }
+}

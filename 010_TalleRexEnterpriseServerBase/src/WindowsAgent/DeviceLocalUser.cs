@@ -1,0 +1,39 @@
+using System;
+
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent
+{
+    /// <summary>
+    /// A user account of a device's Windows (as its agent reports LocalUsersInfo_User), with the panel's own fields.
+    /// </summary>
+    public class DeviceLocalUser
+    {
+        public Guid Id { get; set; }
+        public int DeviceId { get; set; }
+        public DateTime LastUpdate { get; set; }
+        public int AccountType { get; set; }
+
+        /// <summary>
+        /// The type of the organization account the local account matches; 0 when none.
+        /// </summary>
+        public int OrgAccountType { get; set; }
+
+        public string Caption { get; set; }
+        public string Description { get; set; }
+        public bool Disabled { get; set; }
+        public string Domain { get; set; }
+        public string FullName { get; set; }
+        public DateTime? InstallDate { get; set; }
+        public bool LocalAccount { get; set; }
+        public bool Loaded { get; set; }
+        public bool Lockout { get; set; }
+        public string Name { get; set; }
+        public bool PasswordChangeable { get; set; }
+        public bool PasswordExpires { get; set; }
+        public bool PasswordRequired { get; set; }
+        public bool PasswordExpired { get; set; }
+        public DateTime? LastLogin { get; set; }
+        public DateTime? LastPasswordSet { get; set; }
+        public string SID { get; set; }
+        public string Status { get; set; }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent
+{
+    /// <summary>
+    /// A user of a device (a DeviceUsers row with the organization account it belongs to).
+    /// </summary>
+    public class DeviceUserInfo
+    {
+        public int ID { get; set; }
+
+        public Guid Guid { get; set; }
+
+        public int AccountID { get; set; }
+
+        public int ItemID { get; set; }
+
+        public string UserPrincipalName { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace TalleRex.Providers.Base.HostedSolution
+{
+    /// <summary>
+    /// One page of Exchange accounts (mailboxes, lists, groups).
+    /// </summary>
+    public class ExchangeAccountsPaged
+    {
+        public ExchangeAccount[] PageItems { get; set; }
+    }
+}

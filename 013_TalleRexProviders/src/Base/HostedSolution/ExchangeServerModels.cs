@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
+
+// Models that the enterprise server's Exchange controller takes and returns: declared by no folder,
+// written with the members that its callers read and set (none, for those handed through by the
+// web API only).
+namespace TalleRex.Providers.Base.HostedSolution
+{
+    [Serializable]
+    public class ExchangeOrganizationExt
+    {
+    }
+
+    [Serializable]
+    public class ExchangeMailboxCalendarSettings
+    {
+    }
+
+    [Serializable]
+    public class ExchangeAccountSignatureIds
+    {
+    }
+
+    /// <summary>A distribution list with no members, as the empty distribution lists report finds it.</summary>
+    [Serializable]
+    public class ExchangeEmptyDistributionListModel
+    {
+        public string DisplayName { get; set; }
+
+        public string PrimarySMTPAddress { get; set; }
+
+        public List<ExchangeOnlineAccount> ManagedBy { get; set; }
+
+        public bool ManagerAddedAsMember { get; set; }
+
+        public bool RequireSenderAuthenticationEnabled { get; set; }
+    }
+}
+
+namespace TalleRex.Providers.Base.ResultObjects
+{
+    [Serializable]
+    public class ExchangeDistributionListResult
+    {
+    }
+}

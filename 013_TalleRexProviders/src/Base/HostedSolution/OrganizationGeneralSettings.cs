@@ -1,0 +1,106 @@
+using System.Collections.Generic;
+using TalleRex.Providers.Base.EmailSecurity;
+
+namespace TalleRex.Providers.Base.HostedSolution
+{
+    /// <summary>
+    /// The general settings of an organization: notifications, Active Directory sync, the HR (UKG/UltiPro),
+    /// ManageEngine ServiceDesk Plus and Google shared-contacts integrations, and the tenant-migration mode.
+    /// </summary>
+    public class OrganizationGeneralSettings
+    {
+        public string OrganizationLogoUrl { get; set; }
+
+        // Notifications
+        public bool EnableInactiveUsersNotifications { get; set; }
+        public string EnableInactiveUsersEmail { get; set; }
+        public string EmailAddressesToNotify { get; set; }
+        public bool RequireManager { get; set; }
+        public bool NotifyMissingManager { get; set; }
+        public string NotifyMissingManagerEmail { get; set; }
+        public bool NotifyInvalidFileNames { get; set; }
+        public string NotifyInvalidFileNamesEmail { get; set; }
+        public bool EnablePasswordChangesPendingNotifications { get; set; }
+        public string PasswordChangesPendingEmail { get; set; }
+        public bool NotifyOversizedMailboxes { get; set; }
+        public string NotifyOversizedMailboxesEmail { get; set; }
+        public EmailSecurityRecipientProtectionReportFrequencyEnum EmailProtectionReportFrequency { get; set; }
+
+        // Users
+        public bool AllowUserAlternativeEmails { get; set; }
+
+        /// <summary>
+        /// Null: archives are kept without an age limit.
+        /// </summary>
+        public int? MaxUsersArchivesAge { get; set; }
+
+        /// <summary>
+        /// Null: the caller's default direction applies.
+        /// </summary>
+        public ADSyncDirection? AdSyncDirection { get; set; }
+
+        /// <summary>
+        /// Null: the reseller's Exchange policy decides.
+        /// </summary>
+        public bool? ScreenConnectAllowed { get; set; }
+
+        public bool RequireAllUsersEnableMFA { get; set; }
+
+        // UKG (UltiPro) sync
+        public bool UltimateSyncEnabled { get; set; }
+        public string UltimateApiKey { get; set; }
+        public bool SyncAlternateEmailWithUltimate { get; set; }
+        public bool SyncWorkPhoneWithUltimate { get; set; }
+        public bool SyncMobilePhoneWithUltimate { get; set; }
+        public bool SyncHireDateWithUltimate { get; set; }
+        public bool SyncBirthDateWithUltimate { get; set; }
+        public bool SyncManagerWithUltimate { get; set; }
+        public bool SyncLocationWithUltimate { get; set; }
+        public bool SyncDepartmentWithUltimate { get; set; }
+        public bool SyncJobTitleWithUltimate { get; set; }
+        public bool SyncEmployeeNumber { get; set; }
+        public bool SyncEmployeeStatus { get; set; }
+        public bool SyncLocationCode { get; set; }
+        public bool AllowDisableUkgTerminatedUser { get; set; }
+        public bool AllowDisableUkgLeaveUser { get; set; }
+        public bool CreateUkgTicketForTerminatedUser { get; set; }
+        public bool CreateUkgTicketForLeaveUser { get; set; }
+
+        // ManageEngine ServiceDesk Plus sync to ConnectWise
+        public bool ManageEngineSdpSyncEnabled { get; set; }
+        public string ManageEngineSdpEmailAddressToNotify { get; set; }
+        public string ManageEngineSdpClientId { get; set; }
+        public string ManageEngineSdpClientSecret { get; set; }
+        public string ManageEngineSdpClientRefreshToken { get; set; }
+        public string ManageEngineSdpPortalUrlName { get; set; }
+        public string ManageEngineSdpSyncConnectWiseBoardName { get; set; }
+        public string ManageEngineSdpSyncConnectWiseCompanyId { get; set; }
+        public string ManageEngineSdpSyncTechnicianEmailId { get; set; }
+        public string ManageEngineSdpSyncCwUnassignedRequestAutoCloseStatusName { get; set; }
+
+        // Tenant-to-tenant migration
+        public bool? OrgMigrationModeEnabled { get; set; }
+        public int? OrgMigrationModeDestinationOrgItemId { get; set; }
+        public string OrgMigrationT2TExcludedAntiviruses { get; set; }
+
+        // Google domain shared contacts sync
+        public bool GoogleDomainSharedContactsSyncEnabled { get; set; }
+        public string GoogleDomainSharedContactsSyncEmailAddressToNotify { get; set; }
+        public string GoogleDomainSharedContactsSyncClientId { get; set; }
+        public string GoogleDomainSharedContactsSyncClientSecret { get; set; }
+        public string GoogleDomainSharedContactsSyncClientRefreshToken { get; set; }
+        public string GoogleDomainSharedContactsSyncClientDirectoryName { get; set; }
+
+        /// <summary>
+        /// Domains separated by commas or new lines.
+        /// </summary>
+        public string GoogleDomainSharedContactsSyncDomains { get; set; }
+
+        /// <summary>
+        /// Null: all locations.
+        /// </summary>
+        public bool? GoogleDomainSharedContactsSyncAllLocations { get; set; }
+
+        public List<int> GoogleDomainSharedContactsSyncSelectedLocations { get; set; }
+    }
+}

@@ -1,0 +1,161 @@
+using System;
+
+// Pages, summaries and search criteria of an organization's users and accounts, as the
+// enterprise server's organization controller hands them out: declared by no folder, written with
+// the members that its callers read and set.
+namespace TalleRex.Providers.Base.HostedSolution
+{
+    [Serializable]
+    public class OrganizationUsersPaged
+    {
+        public int RecordsCount { get; set; }
+
+        public OrganizationUser[] PageUsers { get; set; }
+    }
+
+    /// <summary>A user removed from an organization, kept with who removed it and when.</summary>
+    [Serializable]
+    public class OrganizationDeletedUser
+    {
+        public int AccountId { get; set; }
+
+        public ExchangeAccountType OriginAT { get; set; }
+
+        public OrganizationUser User { get; set; }
+
+        public string DeletedByDisplayName { get; set; }
+
+        public DateTime DeletedOn { get; set; }
+    }
+
+    [Serializable]
+    public class OrganizationDeletedUsersPaged
+    {
+        public int RecordsCount { get; set; }
+
+        public OrganizationDeletedUser[] PageDeletedUsers { get; set; }
+    }
+
+    // The summary, facet, projection and include pages of the user search: handed through by the
+    // enterprise server's web API; no line reads a member.
+    [Serializable]
+    public class OrganizationUserSummary
+    {
+    }
+
+    [Serializable]
+    public class OrganizationUserSummariesPaged
+    {
+    }
+
+    [Serializable]
+    public class OrganizationUserFacets
+    {
+    }
+
+    [Serializable]
+    public class OrganizationUserProjectionsPaged
+    {
+    }
+
+    [Serializable]
+    public class OrganizationUserIncludesPaged
+    {
+    }
+
+    /// <summary>
+    /// The advanced filters of the user search; a null or empty criterion does not filter.
+    /// </summary>
+    [Serializable]
+    public class UserAdvancedCriteria
+    {
+        public string[] Departments { get; set; }
+
+        public string[] JobTitles { get; set; }
+
+        public string DisplayNameLike { get; set; }
+
+        public string AccountType { get; set; }
+
+        public bool? Disabled { get; set; }
+
+        public bool? IsVip { get; set; }
+
+        public bool? IsO365 { get; set; }
+
+        public bool? MfaExcluded { get; set; }
+
+        public DateTime? PasswordExpiresBefore { get; set; }
+
+        public DateTime? LastSignInBefore { get; set; }
+
+        public DateTime? LastSignInAfter { get; set; }
+
+        public string[] LicenseSkuIds { get; set; }
+    }
+
+    /// <summary>An archive (PST) of an account's mailbox, stored in the organization's space.</summary>
+    [Serializable]
+    public class ExchangeAccountArchive
+    {
+        public int AccountId { get; set; }
+
+        public string Name { get; set; }
+
+        public string ArchivePath { get; set; }
+
+        public DateTime Date { get; set; }
+
+        public ExchangeAccountArchiveTypes Type { get; set; }
+
+        public long Size { get; set; }
+    }
+
+    /// <summary>A pending password change of an account (table Exchange_AccountsPasswordChangeRequests).</summary>
+    [Serializable]
+    public class ExchangeAccountsPasswordChangeRequest
+    {
+        public int Id { get; set; }
+
+        public int ItemId { get; set; }
+
+        public int AccountId { get; set; }
+
+        public string Password { get; set; }
+    }
+
+    /// <summary>An e-mail signature of an organization, with its optional QR code.</summary>
+    [Serializable]
+    public class EmailSignature
+    {
+        public int ID { get; set; }
+
+        public int ItemID { get; set; }
+
+        public string Name { get; set; }
+
+        public string Html { get; set; }
+
+        public string Text { get; set; }
+
+        /// <summary>Comma-separated names of the fields the QR code holds.</summary>
+        public string QrCodeFields { get; set; }
+
+        /// <summary>Hex colour without '#'.</summary>
+        public string QrCodeColor { get; set; }
+
+        public string QrCodeSecondaryColor { get; set; }
+
+        public bool QrCodeTransparent { get; set; }
+    }
+
+    [Serializable]
+    public class EmailSignatureSettings
+    {
+        public int? SignatureId { get; set; }
+
+        public bool AllowUserControl { get; set; }
+
+        public bool BlockLocalSignatures { get; set; }
+    }
+}

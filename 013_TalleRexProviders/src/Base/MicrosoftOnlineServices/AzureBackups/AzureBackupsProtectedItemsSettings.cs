@@ -1,0 +1,17 @@
+using System;
+
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups
+{
+    /// <summary>
+    /// The settings of one protected item of an organization's Azure backups (a row of the
+    /// AzureBackupsProtectedItemsSettings table, keyed on ItemId and AzureId together; 018's
+    /// Migration4438 adds Archived).
+    /// </summary>
+    [Serializable]
+    public class AzureBackupsProtectedItemsSettings
+    {
+        public int ItemId { get; set; }
+        public string AzureId { get; set; }
+        public bool Archived { get; set; }
+    }
+}

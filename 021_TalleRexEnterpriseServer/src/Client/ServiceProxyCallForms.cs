@@ -1,0 +1,36 @@
+using System;
+using System.Threading.Tasks;
+using TalleRex.Base.BaseProxy.Base;
+using TalleRex.Base.BaseProxy.Base.Models;
+
+namespace TalleRex.EnterpriseServer.Client
+{
+    // The call forms of the post that esOrganizations and esMicrosoftOnlineServices use: the body named args and the
+    // flags withCredentials and RunTransaction, which change nothing (the configured credentials go with every request
+    // and no server reads RunTransaction); the non-generic post has no text form, so its body is always JSON.
+
+    public partial class esOrganizations
+    {
+        protected Task<ApiResponse> SendPostRequestAsync(Uri uri, object args, bool withCredentials = false,
+            bool useJsonSerialization = true, bool RunTransaction = false)
+            => base.SendPostRequestAsync(uri, args);
+    }
+
+    public partial class esMicrosoftOnlineServices
+    {
+        protected Task<ApiResponse> SendPostRequestAsync(Uri uri, object args, bool withCredentials = false,
+            bool useJsonSerialization = true, bool RunTransaction = false)
+            => base.SendPostRequestAsync(uri, args);
+
+        protected Task<ApiResponse<TResult>> SendPostRequestAsync<TResult, TBody>(Uri uri, TBody args, bool withCredentials = false,
+            bool useJsonSerialization = true, bool RunTransaction = false)
+            => base.SendPostRequestAsync<TResult, TBody>(uri, args, useJsonSerialization: useJsonSerialization);
+    }
+
+    // esEcommerce's form: the flag needAuthentication, which changes nothing either (see the base's generic post).
+    public partial class esEcommerce
+    {
+        protected Task<ApiResponse> SendPostRequestAsync(Uri uri, object data, bool needAuthentication)
+            => base.SendPostRequestAsync(uri, data);
+    }
+}

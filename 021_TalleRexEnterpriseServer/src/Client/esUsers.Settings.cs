@@ -1,0 +1,50 @@
+using System.Threading.Tasks;
+using TalleRex.Base.BaseProxy.Base;
+using TalleRex.Base.BaseProxy.Helpers;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
+
+namespace TalleRex.EnterpriseServer.Client
+{
+    // Two esUsers operations that the portal calls (settings of another user; a module added to a peer role), in the
+    // pair form of the other esUsers files. The enterprise server's older generations serve them (023's esUsers.asmx,
+    // 036's esUsersController, whose AddPeerRoleModule takes the module as the whole body).
+    public partial class esUsers
+    {
+        public UserSettings GetSettingsFromOtherUser(int userId, string settingsName)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<UserSettings, object>(EnviromentHelper.GetUri("esUsers/GetSettingsFromOtherUser"), new { userId, settingsName }));
+            if (!response.IsSuccess)
+                throw response.GetException();
+            return response.Data;
+        }
+
+        public async Task<UserSettings> GetSettingsFromOtherUserAsync(int userId, string settingsName)
+        {
+            var response = await SendPostRequestAsync<UserSettings, object>(EnviromentHelper.GetUri("esUsers/GetSettingsFromOtherUser"), new { userId, settingsName }, true);
+            if (!response.IsSuccess)
+                throw response.GetException();
+            return response.Data;
+        }
+
+        public int AddPeerRoleModule(PeerRoleModule peerRoleModule)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esUsers/AddPeerRoleModule"), peerRoleModule));
+            if (!response.IsSuccess)
+                throw response.GetException();
+            return response.Data;
+        }
+
+        public async Task<int> AddPeerRoleModuleAsync(PeerRoleModule peerRoleModule)
+        {
+            var response = await SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esUsers/AddPeerRoleModule"), peerRoleModule, true);
+            if (!response.IsSuccess)
+                throw response.GetException();
+            return response.Data;
+        }
+
+        // The portal's form (its modules pass only the settings): the settings carry the user they belong to.
+        public int UpdateUserSettings(UserSettings settings)
+            => UpdateUserSettings(settings.UserId, settings);
+    }
+}

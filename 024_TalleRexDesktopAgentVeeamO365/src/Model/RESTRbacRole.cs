@@ -1,0 +1,12 @@
+using System.Runtime.Serialization;
+
+namespace TalleRex.Desktop.Agent.VeeamO365.Model
+{
+    /// <summary>
+    /// What IRbacRoleApi.RbacRoleAdd answers with. No line of the code reads or sets its members, so it declares none.
+    /// </summary>
+    [DataContract]
+    public class RESTRbacRole
+    {
+    }
+}

@@ -1,0 +1,9 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ChocoSources" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<asp:UpdatePanel ID="messageBoxPanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<uc:CynedexDataTable ID="TableChocoSources" runat="server" />
+<asp:Localize ID="Localize1" runat="server" />
+<tr:SimpleButton ID="btnAddChocoSource" runat="server" OnClick="btnAddChocoSource_Click" />

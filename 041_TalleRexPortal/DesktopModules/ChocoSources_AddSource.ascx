@@ -1,0 +1,16 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ChocoSourcesAddSource" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<asp:Localize ID="locName" runat="server" Text="Name" />
+<asp:TextBox ID="txtName" runat="server" />
+<asp:RequiredFieldValidator ID="valReqName" runat="server" ControlToValidate="txtName" />
+<asp:Localize ID="locUrl" runat="server" Text="Url" />
+<asp:TextBox ID="txtUrl" runat="server" />
+<asp:RequiredFieldValidator ID="valReqdUrl" runat="server" ControlToValidate="txtName" />
+<asp:RegularExpressionValidator ID="valRegexUrl" runat="server" ControlToValidate="txtName" ValidationExpression=".*" />
+<tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<asp:ValidationSummary ID="valSummary" runat="server" />

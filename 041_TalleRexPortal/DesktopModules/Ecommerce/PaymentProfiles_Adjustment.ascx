@@ -1,0 +1,26 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Ecommerce.PaymentProfiles_Adjustment" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<asp:Label ID="lblCaption" runat="server" Text="Caption" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<tr:CollapsiblePanel ID="secGeneral" runat="server" />
+<asp:Panel ID="pnlGeneral" runat="server" />
+<table><tr id="Tr2" runat="server"><td></td></tr></table>
+<asp:Label ID="lblCurrentBalance" runat="server" Text="Current Balance" />
+<asp:Label ID="lblCurrentBalanceValue" runat="server" Text="Current Balance Value" />
+<asp:Label ID="lblAdjustmenType" runat="server" Text="Adjustmen Type" />
+<tr:BootstrapDropDownList ID="ddlAdjustmenType" runat="server" />
+<asp:RequiredFieldValidator ID="valRequriredCustomerType" runat="server" ControlToValidate="txtAmount" />
+<table><tr id="rowNextBillingAt" runat="server"><td></td></tr></table>
+<asp:Label ID="lblAmount" runat="server" Text="Amount" />
+<asp:TextBox ID="txtAmount" runat="server" />
+<asp:RequiredFieldValidator ID="valRequiredAmount" runat="server" ControlToValidate="txtAmount" />
+<asp:RegularExpressionValidator ID="valRegexAmount" runat="server" ControlToValidate="txtAmount" ValidationExpression=".*" />
+<asp:Label ID="lblComment" runat="server" Text="Comment" />
+<asp:TextBox ID="txtComment" runat="server" />
+<asp:Label ID="lblAttachment" runat="server" Text="Attachment" />
+<tr:FileUpload ID="fileAttachment" runat="server" />
+<asp:Button ID="btnSave" runat="server" OnClick="btnSave_Click" />
+<asp:Button ID="btnCancel" runat="server" OnClick="btnCancel_Click" />

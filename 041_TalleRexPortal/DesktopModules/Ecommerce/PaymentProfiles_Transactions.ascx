@@ -1,0 +1,13 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Ecommerce.PaymentProfiles_Transactions" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="PaymentProfileTab" Src="~/DesktopModules/Ecommerce/UserControls/PaymentProfileTab.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<uc:PaymentProfileTab ID="paymentProfileTab" runat="server" />
+<asp:Label ID="lblCaption" runat="server" Text="Caption" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<tr:BootstrapDropDownList ID="ddlItemsPerPage" runat="server" OnSelectedIndexChanged="ddlItemsPerPage_SelectedIndexChanged" AutoPostBack="true" />
+<asp:GridView ID="gvItems" runat="server" />
+<asp:ObjectDataSource ID="odsItems" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" runat="server" />

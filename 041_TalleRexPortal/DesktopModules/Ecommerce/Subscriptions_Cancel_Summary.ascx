@@ -1,0 +1,17 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Ecommerce.Subscriptions_Cancel_Summary" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:CollapsiblePanel ID="secGeneral" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<asp:Panel ID="pnlGeneral" runat="server" />
+<asp:Label ID="lblCancelAtValue" runat="server" Text="Cancel At Value" />
+<div id="divCancelItems" runat="server"></div>
+<table><tr id="rowSubscription" runat="server"><td></td></tr></table>
+<asp:Label ID="lblPlan" runat="server" Text="Plan" />
+<asp:Label ID="lblPlanName" runat="server" Text="Plan Name" />
+<table><tr id="rowAddons" runat="server"><td></td></tr></table>
+<asp:Label ID="lblAddons" runat="server" Text="Addons" />
+<asp:Label ID="lblAddonsName" runat="server" Text="Addons Name" />
+<tr:SimpleButton ID="btnConfirm" runat="server" OnClick="btnConfirm_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />

@@ -1,0 +1,16 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Ecommerce.UserControls.Customer" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<asp:CheckBox ID="chkEnabled" runat="server" OnCheckedChanged="chkEnabled_CheckedChanged" AutoPostBack="true" />
+<asp:Panel ID="pnlCustomer" runat="server" />
+<asp:CheckBox ID="chkAttachExisting" runat="server" OnCheckedChanged="chkAttachExisting_CheckedChanged" AutoPostBack="true" />
+<div id="divAttachExisting" runat="server"></div>
+<asp:Label ID="lblExistingId" runat="server" Text="Existing Id" />
+<tr:BootstrapDropDownList ID="ddlExistingId" runat="server" />
+<asp:RequiredFieldValidator ID="valRequierdExistingId" runat="server" ControlToValidate="txtEmail" />
+<table id="tblDetails" runat="server"></table>
+<asp:Label ID="lblEmail" runat="server" Text="Email" />
+<asp:TextBox ID="txtEmail" runat="server" />
+<asp:RequiredFieldValidator ID="valRequiredEmail" runat="server" ControlToValidate="txtEmail" />
+<asp:RegularExpressionValidator ID="valRegexEmail" runat="server" ControlToValidate="txtEmail" ValidationExpression=".*" />
+<asp:Label ID="lblDescription" runat="server" Text="Description" />
+<asp:TextBox ID="txtDescription" runat="server" />

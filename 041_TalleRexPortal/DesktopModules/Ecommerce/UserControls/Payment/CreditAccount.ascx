@@ -1,0 +1,7 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Ecommerce.UserControls.Payment.CreditAccount" %>
+<asp:Label ID="lblCreditAccountName" runat="server" Text="Credit Account Name" />
+<asp:TextBox ID="txtCreditAccountName" runat="server" />
+<asp:RequiredFieldValidator ID="valRequiredCreditAccountName" runat="server" ControlToValidate="txtCreditAccountName" />
+<div id="rowBalance" runat="server"></div>
+<asp:Label ID="lblBalance" runat="server" Text="Balance" />
+<asp:Label ID="lblBalanceValue" runat="server" Text="Balance Value" />

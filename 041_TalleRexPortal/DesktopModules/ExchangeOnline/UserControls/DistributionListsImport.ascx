@@ -1,0 +1,8 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeOnline.UserControls.DistributionListsImport" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:SimpleButton ID="updateModal" runat="server" />
+<tr:SimpleButton ID="btImportFromExchange" runat="server" />
+<asp:Localize ID="headerImportDistributionLists" runat="server" />
+<asp:GridView ID="gvDistributionListsImport" runat="server" />
+<tr:SimpleButton ID="btnModalImportGroups" runat="server" OnClick="btnModalImportGroups_Click" />
+<tr:SimpleButton ID="btnModalCancel" runat="server" />

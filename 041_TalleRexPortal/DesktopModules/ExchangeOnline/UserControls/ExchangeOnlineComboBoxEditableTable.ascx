@@ -1,0 +1,7 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeOnline.UserControls.ExchangeOnlineComboBoxEditableTable" %>
+<%@ Register TagPrefix="uc" TagName="ExchangeOnlineModelComboBox" Src="~/DesktopModules/ExchangeOnline/UserControls/ExchangeOnlineModelComboBox.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<asp:Panel ID="MainPanel" runat="server" />
+<uc:ExchangeOnlineModelComboBox ID="ComboBox" runat="server" />
+<tr:SimpleButton ID="AddEmailButton" runat="server" />
+<asp:Repeater ID="Rep" runat="server" />

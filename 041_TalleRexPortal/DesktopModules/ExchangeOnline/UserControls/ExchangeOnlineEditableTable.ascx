@@ -1,0 +1,6 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeOnline.UserControls.ExchangeOnlineEditableTable" %>
+<asp:Panel ID="MainPanel" runat="server" />
+<asp:Label ID="HeadText" runat="server" />
+<asp:TextBox ID="AddEmailTextBox" runat="server" />
+<asp:Button ID="AddEmailButton" runat="server" />
+<asp:Repeater ID="Rep" runat="server" />

@@ -1,0 +1,21 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeOnline.UserControls.ExchangeOnlineTransportRuleSensitiveInfo" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<asp:UpdatePanel ID="SIParameterUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<asp:Label ID="lblDataClassification" runat="server" Text="Data Classification" />
+<tr:BootstrapDropDownList ID="ddlDataClassification" runat="server" />
+<asp:Label ID="lblMinCount" runat="server" Text="Min Count" />
+<asp:TextBox ID="txtMinCount" runat="server" />
+<asp:RangeValidator ID="valMinCount" runat="server" ControlToValidate="txtMinCount" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:Label ID="lblMaxCount" runat="server" Text="Max Count" />
+<asp:TextBox ID="txtMaxCount" runat="server" />
+<asp:RangeValidator ID="ravMaxCount" runat="server" ControlToValidate="txtMinCount" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:Label ID="lblMinConfidence" runat="server" Text="Min Confidence" />
+<asp:TextBox ID="txtMinConfidence" runat="server" />
+<asp:RangeValidator ID="ravMinConfidence" runat="server" ControlToValidate="txtMinCount" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:Label ID="lblMaxConfidence" runat="server" Text="Max Confidence" />
+<asp:TextBox ID="txtMaxConfidence" runat="server" />
+<asp:RangeValidator ID="ravMaxConfidence" runat="server" ControlToValidate="txtMinCount" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
+<asp:Panel ID="panelSensitiveInfoParameters" runat="server" />
+<asp:GridView ID="gvSensitiveInfoParameters" runat="server" />
+<tr:SimpleButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />

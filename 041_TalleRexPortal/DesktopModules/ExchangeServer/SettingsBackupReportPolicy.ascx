@@ -1,0 +1,18 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.SettingsBackupReportPolicy" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:CollapsiblePanel ID="secPanelSettings" runat="server" />
+<asp:Panel ID="PanelSettingsPanel" runat="server" />
+<tr:SimpleMessageBox ID="wspMessageBox" runat="server" />
+<asp:Localize ID="locMaxLastSeenDaysCount" runat="server" Text="Max Last Seen Days Count" />
+<asp:TextBox ID="txtMaxLastSeenDaysCount" runat="server" />
+<asp:RequiredFieldValidator ID="valRequiredMaxLastSeenDaysCount" runat="server" ControlToValidate="txtMaxLastSeenDaysCount" />
+<asp:RegularExpressionValidator ID="valRegexMaxLastSeenDaysCount" runat="server" ControlToValidate="txtMaxLastSeenDaysCount" ValidationExpression=".*" />
+<asp:Localize ID="locMinRestorePointsCount" runat="server" Text="Min Restore Points Count" />
+<asp:TextBox ID="txtMinRestorePointsCount" runat="server" />
+<asp:RequiredFieldValidator ID="valRequiredMinRestorePointsCount" runat="server" ControlToValidate="txtMaxLastSeenDaysCount" />
+<asp:RegularExpressionValidator ID="valRegexMinRestorePointsCount" runat="server" ControlToValidate="txtMaxLastSeenDaysCount" ValidationExpression=".*" />
+<asp:Localize ID="locMinCopiesCount" runat="server" Text="Min Copies Count" />
+<asp:TextBox ID="txtMinCopiesCount" runat="server" />
+<asp:RequiredFieldValidator ID="valRequiredMinCopiesCount" runat="server" ControlToValidate="txtMaxLastSeenDaysCount" />
+<asp:RegularExpressionValidator ID="valRegexMinCopiesCount" runat="server" ControlToValidate="txtMaxLastSeenDaysCount" ValidationExpression=".*" />

@@ -1,0 +1,15 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.UserControls.TransportRuleManageProperties" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<asp:UpdatePanel ID="PropertiesUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<asp:Label ID="lblProperties" runat="server" Text="Properties" />
+<tr:BootstrapDropDownList ID="ddlProperties" runat="server" />
+<table><tr id="customPropertyRow" runat="server"><td></td></tr></table>
+<asp:Label ID="lblCustomProperty" runat="server" Text="Custom Property" />
+<asp:TextBox ID="txtCustomProperty" runat="server" />
+<asp:Label ID="lblPropertyValue" runat="server" Text="Property Value" />
+<asp:TextBox ID="txtPropertyValue" runat="server" />
+<asp:RequiredFieldValidator ID="valPropertyValue" runat="server" ControlToValidate="txtPropertyValue" />
+<tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
+<asp:Panel ID="panelProperties" runat="server" />
+<asp:GridView ID="gvProperties" runat="server" />
+<tr:SimpleButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />

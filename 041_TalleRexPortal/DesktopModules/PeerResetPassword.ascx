@@ -1,0 +1,21 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.PeerResetPassword" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<asp:UpdatePanel ID="PasswrodResetUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<asp:Localize ID="locSendTo" runat="server" Text="Send To" />
+<asp:RadioButton ID="rbtnEmail" runat="server" />
+<asp:RadioButton ID="rbtnMobile" runat="server" />
+<div id="EmailRow" runat="server"></div>
+<asp:Localize ID="locEmailAddress" runat="server" Text="Email Address" />
+<asp:TextBox ID="txtEmailAddress" runat="server" />
+<asp:RequiredFieldValidator ID="valEmailAddress" runat="server" ControlToValidate="txtEmailAddress" />
+<asp:RegularExpressionValidator ID="regexEmailValid" runat="server" ControlToValidate="txtEmailAddress" ValidationExpression=".*" />
+<div id="MobileRow" runat="server"></div>
+<asp:Localize ID="locMobile" runat="server" Text="Mobile" />
+<asp:TextBox ID="txtMobile" runat="server" />
+<tr:SimpleCheckBox ID="chkSaveAsMobile" runat="server" />
+<asp:RequiredFieldValidator ID="valMobile" runat="server" ControlToValidate="txtMobile" />
+<asp:RegularExpressionValidator ID="regexMobileValid" runat="server" ControlToValidate="txtEmailAddress" ValidationExpression=".*" />
+<asp:Localize ID="locReason" runat="server" Text="Reason" />
+<asp:TextBox ID="txtReason" runat="server" />
+<asp:RequiredFieldValidator ID="valReason" runat="server" ControlToValidate="txtReason" />
+<tr:SimpleButton ID="btnResetPassoword" runat="server" OnClick="btnResetPassoword_Click" />

@@ -1,0 +1,11 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.SettingsAzureKeyVaultPolicy" %>
+<div id="Settings" runat="server"></div>
+<asp:Label ID="lblEnablePasswordManager" runat="server" Text="Enable Password Manager" />
+<asp:Label ID="lblEnableCertificateManager" runat="server" Text="Enable Certificate Manager" />
+<div id="rowClientId" runat="server"></div>
+<asp:Label ID="lblClientId" runat="server" Text="Client Id" />
+<div id="rowClientSecret" runat="server"></div>
+<asp:Label ID="lblClientSecret" runat="server" Text="Client Secret" />
+<div id="rowVaultBaseUrl" runat="server"></div>
+<asp:Label ID="lblVaultBaseUrl" runat="server" Text="Vault Base Url" />
+<asp:TextBox ID="txtVaultBaseUrl" runat="server" />

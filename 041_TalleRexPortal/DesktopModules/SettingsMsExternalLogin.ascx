@@ -1,0 +1,17 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.SettingsMsExternalLogin" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<asp:Label ID="lblMsAccountLoginEnabled" runat="server" Text="Ms Account Login Enabled" />
+<tr:SimpleCheckBox ID="chkMsAccountLoginEnabled" runat="server" />
+<div id="rowMsAccountLoginClientId" runat="server"></div>
+<asp:Label ID="lblMsAccountLoginClientId" runat="server" Text="Ms Account Login Client Id" />
+<asp:TextBox ID="txtMsAccountLoginClientId" runat="server" />
+<asp:RequiredFieldValidator ID="valRequiredMsAccountLoginClientId" runat="server" ControlToValidate="txtMsAccountLoginClientId" />
+<div id="rowMsAccountLoginPortalRedirectUri" runat="server"></div>
+<asp:Label ID="lblMsAccountLoginRedirectUri" runat="server" Text="Ms Account Login Redirect Uri" />
+<asp:TextBox ID="txtMsAccountLoginRedirectUri" runat="server" />
+<asp:RequiredFieldValidator ID="valRequiredMsAccountLoginRedirectUri" runat="server" ControlToValidate="txtMsAccountLoginClientId" />
+<div id="rowMsAccountLoginClientSecret" runat="server"></div>
+<asp:Label ID="lblMsAccountLoginClientSecret" runat="server" Text="Ms Account Login Client Secret" />
+<tr:PasswordControl ID="txtMsAccountLoginClientSecret" runat="server" />
+<asp:RequiredFieldValidator ID="valRequiredMsAccountLoginClientSecret" runat="server" ControlToValidate="txtMsAccountLoginClientId" />

@@ -1,0 +1,11 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.SharePointOnlineSiteCollections" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<asp:Localize ID="Localize1" runat="server" />
+<tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
+<tr:SimpleButton ID="btnCreateSiteCollection" runat="server" OnClick="btnCreateSiteCollection_Click" />
+<asp:Localize ID="locQuota" runat="server" Text="Quota" />
+<tr:QuotaViewer ID="siteCollectionsQuota" runat="server" />

@@ -1,0 +1,10 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.SkinControls.Chart" %>
+<div id="chartTitle" runat="server"></div>
+<asp:Label ID="lblExternalText" runat="server" Text="External Text" />
+<div id="chartIsEmpty" runat="server"></div>
+<div id="warningMessage" runat="server"></div>
+<div id="loading" runat="server"></div>
+<div id="divLegend" runat="server"></div>
+<div id="chartLegend" runat="server"></div>
+<div id="divChart" runat="server"></div>
+<div id="chart" runat="server"></div>

@@ -1,0 +1,53 @@
+using System;
+using System.Web.UI.WebControls;
+using TalleRex.Portal.Code.Framework;
+using TalleRex.Portal.UserControls;
+
+namespace TalleRex.Portal
+{
+    /// <summary>
+    /// The sign-in form of the Login page (pid=Login). The first commit holds its base, TalleRexLoginModule (the
+    /// enterprise server's sign-in, the result codes and where each one leads) and the steps after it (two_factor,
+    /// restore_type, ...), but not the form itself: user name, password, "remember me", and a link to restore the
+    /// password.
+    /// </summary>
+    public class Login : TalleRexLoginModule
+    {
+        protected SimpleMessageBox messageBox;
+        protected TextBox txtUsername;
+        protected TextBox txtPassword;
+        protected CheckBox chkRemember;
+        protected Button btnLogin;
+        protected HyperLink lnkForgotPassword;
+
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            lnkForgotPassword.NavigateUrl = EditUrl("restore_type");
+            if (!IsPostBack && Request.IsAuthenticated && PanelSecurity.LoggedUser != null)
+                Response.Redirect(PortalUtils.DefaultPageUrl);
+        }
+
+        protected void btnLogin_Click(object sender, EventArgs e)
+        {
+            if (string.IsNullOrWhiteSpace(txtUsername.Text) || string.IsNullOrEmpty(txtPassword.Text))
+            {
+                ShowErrorMessage("LOGIN_EMPTY");
+                return;
+            }
+
+            try
+            {
+                AuthenticateUser(txtUsername.Text.Trim(), txtPassword.Text, chkRemember.Checked, null, null, null,
+                    PanelSecurity.ClientIp, null);
+            }
+            catch (System.Threading.ThreadAbortException)
+            {
+                throw;
+            }
+            catch (Exception ex)
+            {
+                ShowErrorMessage("LOGIN", ex);
+            }
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace TalleRex.Base.BaseProxy.Base.Models
+{
+    /// <summary>
+    /// A caller presented a token the server will not honour. The enterprise server's error policy
+    /// counts it as an expected failure (no audit reference), not a fault. Written from that caller.
+    /// </summary>
+    public class InvalidTokenException : Exception
+    {
+        public InvalidTokenException(string message)
+            : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using ConnectWiseProxy.GeneratedProxy;
+using Microsoft.Extensions.Logging.Abstractions;
+using TalleRex.EnterpriseServer.Code.ConnectWise.Helpers;
+using TalleRex.EnterpriseServer.Code.Telemetry;
+using Xunit;
+
+namespace TalleRex.EnterpriseServer.Code.Tests
+{
+    public class ConnectWiseTests
+    {
+        [Fact]
+        public void PagedRequestsStopAtTheFirstShortPage()
+        {
+            var pagesAsked = new List<(int Page, int Size)>();
+            var sizes = new[] { 1000, 1000, 3, 1000 };
+
+            var all = RequestHelper.GetAllPages<int>((page, size) =>
+            {
+                pagesAsked.Add((page, size));
+                return Enumerable.Range(0, sizes[page - 1]).ToList();
+            });
+
+            Assert.Equal(2003, all.Count);
+            Assert.Equal(new[] { (1, 1000), (2, 1000), (3, 1000) }, pagesAsked);
+        }
+
+        [Fact]
+        public async Task AnOverlongRequestUrlIsNotRetried()
+        {
+            var calls = 0;
+
+            var error = await Assert.ThrowsAsync<ApiException>(() => RequestHelper.GetAllPagesAsync<int>((page, size) =>
+            {
+                calls++;
+                throw new ApiException("URI too long", 414, null, null, null);
+            }));
+
+            Assert.Equal(414, error.StatusCode);
+            Assert.Equal(1, calls);
+        }
+
+        [Fact]
+        public async Task TelemetryEndpointFromAnEventHubsConnectionStringGetsTheDefaultEntityPath()
+        {
+            var resolver = new IotHubEventHubResolver(NullLogger<IotHubEventHubResolver>.Instance);
+            const string endpoint = "Endpoint=sb://ihsu-hub.servicebus.windows.net/;SharedAccessKeyName=service;SharedAccessKey=a2V5";
+
+            Assert.Equal(endpoint + ";EntityPath=messages/events", await resolver.ResolveAsync(endpoint + ";"));
+            Assert.Equal(endpoint + ";EntityPath=hub-1", await resolver.ResolveAsync(endpoint + ";EntityPath=hub-1"));
+            await Assert.ThrowsAsync<ArgumentException>(() => resolver.ResolveAsync("SharedAccessKeyName=service;SharedAccessKey=a2V5"));
+        }
+
+        [Fact]
+        public void TelemetryGoesOnlyToAMappedDeviceThatIsWatchedAndOnlyAsJsonObjects()
+        {
+            var relay = new TelemetryRelay();
+            var router = new TelemetryEventRouter(relay, NullLogger<TelemetryEventRouter>.Instance);
+            router.SetMap(new Dictionary<string, int> { ["iot-7"] = 7 });
+            var when = new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Utc);
+            ReadOnlyMemory<byte> Body(string json) => Encoding.UTF8.GetBytes(json);
+
+            Assert.Equal(TelemetryRouteResult.NoSubscribers, router.Route("iot-7", true, Body("{\"cpu\":1}"), when));
+
+            using var subscription = relay.TrySubscribe(7);
+            Assert.True(subscription.Reader.TryRead(out var status));
+            Assert.Equal(TelemetryRelayMessage.StatusType, status.Type);
+
+            Assert.Equal(TelemetryRouteResult.NotTelemetry, router.Route("iot-7", false, Body("{\"cpu\":1}"), when));
+            Assert.Equal(TelemetryRouteResult.UnknownDevice, router.Route("iot-8", true, Body("{\"cpu\":1}"), when));
+            Assert.Equal(TelemetryRouteResult.InvalidJson, router.Route("iot-7", true, Body("[1, 2]"), when));
+            Assert.Equal(TelemetryRouteResult.Delivered, router.Route("iot-7", true, Body("[{\"cpu\":1}, 3, {\"cpu\":2}]"), when));
+
+            var lines = new List<string>();
+            while (subscription.Reader.TryRead(out var message))
+                lines.Add(message.Line);
+            Assert.Equal(2, lines.Count);
+            Assert.All(lines, l => Assert.Contains("\"deviceId\":7", l));
+
+            var counters = router.TakeCounters();
+            Assert.Equal((5, 1, 1, 1), (counters.Received, counters.Delivered, counters.Unmapped, counters.Invalid));
+            Assert.Equal(new[] { "iot-8" }, counters.UnmappedNames);
+        }
+    }
+}

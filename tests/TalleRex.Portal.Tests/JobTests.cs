@@ -1,0 +1,228 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Web;
+using System.Web.UI.WebControls;
+using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.Portal.ScheduleTaskControls;
+using TalleRex.WebPortal;
+using Xunit;
+
+namespace TalleRex.Portal.Tests
+{
+    /// <summary>
+    /// The portal's jobs through its own classes, with the enterprise server's address (SiteSettings
+    /// "EnterpriseServerUrl") pointed at a stand-in on 127.0.0.1 that records each esX/Method call.
+    /// </summary>
+    [Collection("HttpContext")]
+    public class JobTests : IDisposable
+    {
+        private readonly EnterpriseServerStandIn _server = new EnterpriseServerStandIn();
+
+        private static readonly string Data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TestData");
+        private readonly string _settings = Path.GetTempFileName();
+
+        public JobTests()
+        {
+            File.WriteAllText(_settings, File.ReadAllText(Path.Combine(Data, "SiteSettings.config"))
+                .Replace("</SiteSettings>", "  <add key=\"EnterpriseServerUrl\" value=\"" + _server.Url + "\" />\n</SiteSettings>"));
+            Load(_settings);
+        }
+
+        private static void Load(string siteSettings)
+        {
+            PortalConfiguration.Load(siteSettings, Path.Combine(Data, "ModulesDefinitions.config"), Path.Combine(Data, "Pages.config"));
+        }
+
+        public void Dispose()
+        {
+            _server.Dispose();
+            Load(Path.Combine(Data, "SiteSettings.config"));
+            File.Delete(_settings);
+            HttpContext.Current = null;
+        }
+
+        private static void Request(string query)
+        {
+            HttpContext.Current = new HttpContext(new HttpRequest("Default.aspx", "http://localhost/Default.aspx?" + query, query), new HttpResponse(new StringWriter()));
+        }
+
+        private class LoginForm : Login
+        {
+            public LoginForm(string username, string password)
+            {
+                txtUsername = new TextBox { Text = username };
+                txtPassword = new TextBox { Text = password };
+                chkRemember = new CheckBox();
+            }
+
+            public void SignIn() => btnLogin_Click(this, EventArgs.Empty);
+        }
+
+        [Fact]
+        public void SignInWithAWrongPasswordIsReportedToTheServerAndStaysOnTheForm()
+        {
+            _server.Answers["/esAuthentication/AuthenticateUser"] = "-129";
+            Request("pid=Login");
+
+            new LoginForm("ann", "wrong").SignIn();
+
+            Assert.Equal(new[] { "/esAuthentication/AuthenticateUser", "/esAuthentication/SendLoginFailEmailNotification" }, _server.Paths);
+            Assert.Contains("\"password\":\"wrong\"", _server.Bodies[0]);
+            Assert.Null(HttpContext.Current.Response.RedirectLocation);
+        }
+
+        [Fact]
+        public void SpaceQuotaIsEnabledOnlyWhenThePlanHoldsItWithAValueAndTheContextIsAskedOnceARequest()
+        {
+            _server.Answers["/esPackages/GetPackageContext"] =
+                "{\"GroupsArray\":[{\"GroupName\":\"Exchange\",\"Enabled\":true}]," +
+                "\"QuotasArray\":[{\"QuotaName\":\"Exchange2013.Mailboxes\",\"QuotaAllocatedValue\":-1}," +
+                "{\"QuotaName\":\"Exchange2013.JournalRules\",\"QuotaAllocatedValue\":0}]}";
+            Request("pid=SpaceHome&SpaceID=3");
+
+            Assert.True(PackagesHelper.IsQuotaEnabled(3, "Exchange2013.Mailboxes"));
+            Assert.False(PackagesHelper.IsQuotaEnabled(3, "Exchange2013.JournalRules"));
+            Assert.False(PackagesHelper.IsQuotaEnabled(3, "Exchange2013.Archiving"));
+            Assert.True(PackagesHelper.CheckGroupQuotaEnabled(3, "Exchange", "Exchange2013.Mailboxes"));
+            Assert.False(PackagesHelper.CheckGroupQuotaEnabled(3, "Lync", "Exchange2013.Mailboxes"));
+            Assert.Equal(new[] { "/esPackages/GetPackageContext" }, _server.Paths);
+            Assert.Contains("\"packageId\":3", _server.Bodies[0]);
+        }
+
+        [Fact]
+        public void WebApiAsksTheOrganizationForAServiceLevelOnlyWhenItsSpaceHoldsTheServiceLevelsGroup()
+        {
+            var controller = new TalleRex.WebPortal.Controllers.Portal.Modules.BaseController { Request = new System.Net.Http.HttpRequestMessage() };
+            controller.Request.SetConfiguration(new System.Web.Http.HttpConfiguration());
+            Func<string> ask = () => controller.IsServiceLevelRequired(5, 3).ExecuteAsync(CancellationToken.None).Result.Content.ReadAsStringAsync().Result.Trim('\uFEFF');
+
+            _server.Answers["/esPackages/GetPackageContext"] = "{\"GroupsArray\":[]}";
+            Assert.Equal("false", ask());
+            Assert.Equal(new[] { "/esPackages/GetPackageContext" }, _server.Paths);
+
+            _server.Answers["/esPackages/GetPackageContext"] = "{\"GroupsArray\":[{\"GroupName\":\"Service Levels\"}]}";
+            _server.Answers["/esOrganizations/CheckIsServiceLevelRequired"] = "true";
+            Assert.Equal("true", ask());
+            Assert.Equal("/esOrganizations/CheckIsServiceLevelRequired", _server.Paths[_server.Paths.Count - 1]);
+        }
+
+        [Fact]
+        public void SignInIdentityCarriesTheAccountsNameByWhichLaterRequestsFindIt()
+        {
+            var identity = new TalleRex.WebPortal.Code.NetIdentity.UserManagerCynedex(new TalleRex.WebPortal.Code.NetIdentity.UserStoreCynedex())
+                .CreateIdentity(new UserInfo { UserId = 7, Username = "ann", Role = UserRole.User }, "ApplicationCookie");
+
+            Assert.Equal("ann", identity.Name);
+            Assert.Equal("7", identity.FindFirst(System.Security.Claims.ClaimTypes.NameIdentifier).Value);
+            Assert.True(identity.HasClaim(System.Security.Claims.ClaimTypes.Role, "User"));
+        }
+
+        private class MasterKeyBackup : SystemSettingsBackupKey
+        {
+            public MasterKeyBackup(string fileName, string password)
+            {
+                txtBackupFileName = new TextBox { Text = fileName };
+                txtBackupPassword = new TalleRex.Portal.UserControls.PasswordControl { Text = password };
+            }
+
+            public void Backup() => btnBackup_OnClick(this, EventArgs.Empty);
+        }
+
+        [Fact]
+        public void MasterKeyBackupHandsTheServerTheFileNameAndPasswordAsTyped()
+        {
+            Request("pid=SystemSettings&ctl=backup_key");
+
+            new MasterKeyBackup("key.bak", "s3cret ").Backup();
+
+            Assert.Equal(new[] { "/esSystem/BackupMasterKey" }, _server.Paths);
+            Assert.Contains("\"fileName\":\"key.bak\"", _server.Bodies[0]);
+            Assert.Contains("\"password\":\"s3cret \"", _server.Bodies[0]);
+        }
+
+        private class AuditLogCleanup : CleanAuditLog
+        {
+            public AuditLogCleanup() { txtNumberOfDays = new TextBox(); }
+            public TextBox Days => txtNumberOfDays;
+        }
+
+        [Fact]
+        public void ScheduleTaskEditorShowsTheStoredValueElseTheDefaultAndHandsBackWhatIsTyped()
+        {
+            var editor = new AuditLogCleanup();
+
+            editor.SetParameters(new[] { new ScheduleTaskParameterInfo { ParameterId = CleanAuditLog.NumberOfDaysParam, DefaultValue = "30" } });
+            Assert.Equal("30", editor.Days.Text);
+
+            editor.SetParameters(new[] { new ScheduleTaskParameterInfo { ParameterId = CleanAuditLog.NumberOfDaysParam, DefaultValue = "30", ParameterValue = "7" } });
+            Assert.Equal("7", editor.Days.Text);
+
+            editor.Days.Text = "90";
+            var saved = Assert.Single(editor.GetParameters());
+            Assert.Equal(CleanAuditLog.NumberOfDaysParam, saved.ParameterId);
+            Assert.Equal("90", saved.ParameterValue);
+        }
+    }
+
+    /// <summary>
+    /// A stand-in for the enterprise server on 127.0.0.1: answers POST /esX/Method with the JSON set in Answers
+    /// (an empty 204 otherwise) and records the paths and bodies it was sent.
+    /// </summary>
+    internal sealed class EnterpriseServerStandIn : IDisposable
+    {
+        private readonly HttpListener _listener = new HttpListener();
+        private readonly Thread _thread;
+
+        public EnterpriseServerStandIn()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Url = "http://127.0.0.1:" + port + "/";
+            _listener.Prefixes.Add(Url);
+            _listener.Start();
+            _thread = new Thread(Serve) { IsBackground = true };
+            _thread.Start();
+        }
+
+        public string Url { get; }
+        public Dictionary<string, string> Answers { get; } = new Dictionary<string, string>();
+        public List<string> Paths { get; } = new List<string>();
+        public List<string> Bodies { get; } = new List<string>();
+
+        private void Serve()
+        {
+            while (_listener.IsListening)
+            {
+                HttpListenerContext context;
+                try { context = _listener.GetContext(); }
+                catch (Exception) { return; }
+                var path = context.Request.Url.AbsolutePath;
+                using (var reader = new StreamReader(context.Request.InputStream))
+                {
+                    var body = reader.ReadToEnd();
+                    lock (Paths) { Paths.Add(path); Bodies.Add(body); }
+                }
+                string answer;
+                var data = Answers.TryGetValue(path, out answer) ? Encoding.UTF8.GetBytes(answer) : new byte[0];
+                context.Response.StatusCode = data.Length > 0 ? 200 : 204;
+                context.Response.ContentType = "application/json";
+                context.Response.OutputStream.Write(data, 0, data.Length);
+                context.Response.Close();
+            }
+        }
+
+        public void Dispose()
+        {
+            _listener.Close();
+        }
+    }
+}

@@ -1,0 +1,129 @@
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Web;
+using System.Web.Http;
+using TalleRex.Base.BaseProxy.Base;
+using TalleRex.Base.BaseProxy.Configuration;
+using TalleRex.Core;
+using TalleRex.Core.Web;
+using TalleRex.Providers;
+using Xunit;
+using IRemoteServerProxyConfiguration = TalleRex.Base.BaseProxy.Configuration.IRemoteServerProxyConfiguration;
+using ServiceProxy = TalleRex.Base.BaseProxy.Base.ServiceProxy;
+using AutoDiscoveryProxy = global::TalleRex.CoreEsToServerProxy.Proxy.AutoDiscovery;
+using ServerInfoAnswer = TalleRex.Base.Core.Web.ServerConnectionInfoInstance;
+
+namespace TalleRex.ServerAgent.Tests
+{
+    /// <summary>
+    /// What the enterprise server learns of a server before it manages it (AutoDiscovery, whose GetServerInfo answers
+    /// as ServerInfo's does), and the record the agent keeps of a server.
+    /// </summary>
+    [Collection("TalleRex.Core.Settings")]
+    public class ServerInfoTests : IDisposable
+    {
+        private class Configuration : IRemoteServerProxyConfiguration
+        {
+            public string Username => null;
+            public string Password => "agent-password";
+            public TimeSpan Timeout => TimeSpan.FromSeconds(30);
+            public string ServerUrl => "http://agent.test:9003/";
+            public RemoteServerSettings ServerSettings { get; } = new RemoteServerSettings();
+            public ServiceProviderSettings ProviderSettings { get; } = new ServiceProviderSettings();
+            public ServiceProviderSettingsSoapHeader Settings => ServerProxyConfigurator.Settings(this);
+            public void Configure(ServiceProxy proxy) { ServerProxyConfigurator.Configure(proxy); }
+        }
+
+        private readonly HttpServer server;
+
+        public ServerInfoTests()
+        {
+            Settings.Current = new TalleRexSection();
+            Settings.Security.Password = "agent-password";
+            Assert.NotNull(typeof(TalleRex.Providers.AutoDiscovery.WebServices.AutoDiscoveryController).Assembly);
+            var config = new HttpConfiguration();
+            WebApiSetup.Register(config);
+            config.EnsureInitialized();
+            server = new HttpServer(config);
+            // Under ASP.NET the request's own context names the url the server was called by.
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://agent.test:9003/AutoDiscovery/GetServerInfo", ""), new HttpResponse(new StringWriter()));
+        }
+
+        public void Dispose()
+        {
+            HttpContext.Current = null;
+            server.Dispose();
+        }
+
+        private AutoDiscoveryProxy Proxy()
+        {
+            var proxy = ServiceProxy.New<AutoDiscoveryProxy>(new Configuration());
+            proxy.ExternalHttpClient = new HttpClient(server);
+            return proxy;
+        }
+
+        [Fact]
+        public void ServerDescribesItselfAtTheUrlItWasCalledBy()
+        {
+            // Read as the enterprise server's client reads it (001's proxy does this on a thread of its own, where no
+            // request context of this in-memory host is).
+            var answer = new HttpClient(server).GetAsync("http://agent.test:9003/AutoDiscovery/GetServerInfo").Result;
+            var info = Newtonsoft.Json.JsonConvert.DeserializeObject<ServerInfoAnswer>(answer.Content.ReadAsStringAsync().Result);
+
+            Assert.Equal("http://agent.test:9003", info.Url);
+            Assert.Equal(Environment.MachineName, info.ServerName);
+            Assert.Equal(typeof(ServerConnectionInfo).Assembly.GetName().Version.ToString(), info.Version);
+            Assert.False(string.IsNullOrEmpty(info.CLRName));
+            Assert.DoesNotContain("\"SymmetricKey\"", answer.Content.ReadAsStringAsync().Result);
+        }
+
+        [Fact]
+        public void IsInstalledAnswersWhatTheNamedProviderSaysAndAnUnknownOneFails()
+        {
+            var installed = Proxy().IsInstalled(typeof(RecordingEdgeProvider).FullName + ", TalleRex.ServerAgent.Tests");
+            Assert.True(installed.IsSuccess);
+            Assert.True(installed.Value);
+
+            var unknown = Proxy().IsInstalled("TalleRex.Providers.NoSuchProvider, TalleRex.Providers");
+            Assert.False(unknown.IsSuccess);
+            Assert.False(unknown.Value);
+        }
+
+        [Fact]
+        public void SavedRecordReadsBackWithoutAnExpiredKey()
+        {
+            var record = new ServerConnectionInfoInstance("http://agent.test:9003/")
+            {
+                ServerName = "agent1",
+                Version = new Version(2, 3),
+                SymmetricKey = new byte[] { 1, 2, 3 },
+                SymmetricKeyHash = "h1",
+                SymmetricKeyExpires = DateTime.Now.AddMinutes(-1)
+            };
+            var stream = new MemoryStream();
+            record.Save(new BinaryWriter(stream));
+            stream.Position = 0;
+
+            var read = ServerConnectionInfoInstance.Load(new BinaryReader(stream));
+
+            Assert.Equal("http://agent.test:9003", read.Url);
+            Assert.Equal("http://agent.test:9003", read.HttpUrl);
+            Assert.Equal("agent1", read.ServerName);
+            Assert.Equal("2.3", read.Version.ToString());
+            Assert.Null(read.SymmetricKey);
+            Assert.Null(read.SymmetricKeyHash);
+        }
+
+        [Fact]
+        public void HashDependsOnTheServerAndNotOnItsAddressOrKey()
+        {
+            var a = new ServerConnectionInfoInstance("http://agent.test:9003/") { ServerName = "agent1", SymmetricKey = new byte[] { 1 } };
+            var b = new ServerConnectionInfoInstance("http://agent.test:9003/") { ServerName = "agent1", Url = "http://alias.test:9003" };
+            var c = new ServerConnectionInfoInstance("http://agent.test:9003/") { ServerName = "agent2" };
+
+            Assert.Equal(a.Hash, b.Hash);
+            Assert.NotEqual(a.Hash, c.Hash);
+        }
+    }
+}
