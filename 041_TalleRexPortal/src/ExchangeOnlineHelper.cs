@@ -261,7 +261,7 @@ namespace TalleRex.Portal
 
         public void SaveMailboxFeatures(int itemId, string mailboxName, ExchangeOnlineMailoboxFeatures features)
         {
-            ES.Services.ExchangeOnline.SaveMailboxFeatures(itemId, mailboxName, features);
+            ES.Services.ExchangeOnline.SaveMailboxFeatures(itemId, mailboxName, features, PanelRequest.AccountID);
         }
 
         public bool CheckIfDomainIsAccepted(int itemId, string domain)

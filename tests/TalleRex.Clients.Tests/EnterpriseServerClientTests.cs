@@ -20,7 +20,7 @@ namespace TalleRex.Clients.Tests
         [Fact]
         public void Notes_page_is_posted_with_the_parameter_names_and_read_back()
         {
-            using var es = new StandInServer(r => r.Path == "/esNotes/GetNotesPaged"
+            using var es = new HttpStandIn(r => r.Path == "/esNotes/GetNotesPaged"
                 ? (200, "{\"Items\":[],\"Count\":42}")
                 : (404, null));
             var notes = ServiceProxy.New<esNotes>(new ServerConfiguration(es.Url, "es-secret"));
@@ -44,7 +44,7 @@ namespace TalleRex.Clients.Tests
         [Fact]
         public void Server_failure_is_thrown_as_the_service_exception()
         {
-            using var es = new StandInServer(r => (403, "{\"Message\":\"Access denied\",\"ExceptionType\":\"System.UnauthorizedAccessException\"}"));
+            using var es = new HttpStandIn(r => (403, "{\"Message\":\"Access denied\",\"ExceptionType\":\"System.UnauthorizedAccessException\"}"));
             var notes = ServiceProxy.New<esNotes>(new ServerConfiguration(es.Url, "es-secret"));
 
             var failure = Assert.Throws<GeneralServiceException>(() => notes.GetActiveNotesCountByUserId(3));
@@ -58,7 +58,7 @@ namespace TalleRex.Clients.Tests
         [Fact]
         public void Two_factor_code_is_checked_under_the_servers_body_names()
         {
-            using var es = new StandInServer(r => r.Path == "/esAuthentication/ValidTwoFactorToken" ? (200, "true") : (404, null));
+            using var es = new HttpStandIn(r => r.Path == "/esAuthentication/ValidTwoFactorToken" ? (200, "true") : (404, null));
             var auth = ServiceProxy.New<esAuthentication>(new ServerConfiguration(es.Url, "es-secret"));
 
             Assert.True(auth.ValidTwoFactorToken("ann", "pw", "10.0.0.5", "123456"));
@@ -72,7 +72,7 @@ namespace TalleRex.Clients.Tests
         [Fact]
         public void Password_reminder_names_user_and_type_in_the_route_and_posts_the_ip()
         {
-            using var es = new StandInServer(r => r.Path == "/esAuthentication/SendPasswordReminder/ann%20b/Sms" ? (200, "0") : (404, null));
+            using var es = new HttpStandIn(r => r.Path == "/esAuthentication/SendPasswordReminder/ann%20b/Sms" ? (200, "0") : (404, null));
             var auth = ServiceProxy.New<esAuthentication>(new ServerConfiguration(es.Url, "es-secret"));
 
             Assert.Equal(0, auth.SendPasswordReminder("ann b", "10.0.0.5", TalleRex.EnterpriseServer.UserRestoreTypes.Sms));
@@ -82,7 +82,7 @@ namespace TalleRex.Clients.Tests
         [Fact]
         public void WebDav_sign_in_posts_the_login_as_the_body_and_reads_the_two_factor_answer()
         {
-            using var es = new StandInServer(r => r.Path == "/esWebDavAuth/Login"
+            using var es = new HttpStandIn(r => r.Path == "/esWebDavAuth/Login"
                 ? (200, "{\"Result\":1,\"TwoFactorProviders\":[1,3],\"CurrentTwoFactorProvider\":3}")
                 : (404, null));
             var webDav = ServiceProxy.New<esWebDavAuth>(new ServerConfiguration(es.Url, "es-secret"));
@@ -100,7 +100,7 @@ namespace TalleRex.Clients.Tests
         [Fact]
         public void Background_domain_provisioning_nests_its_options_under_addDomain()
         {
-            using var es = new StandInServer(r => r.Path == "/esServers/AddDomainWithBackgroundProvisioning" ? (200, "77") : (404, null));
+            using var es = new HttpStandIn(r => r.Path == "/esServers/AddDomainWithBackgroundProvisioning" ? (200, "77") : (404, null));
             var servers = ServiceProxy.New<esServers>(new ServerConfiguration(es.Url, "es-secret"));
 
             var id = servers.AddDomainWithBackgroundProvisioning(12, new AddDomainWithProvisioningModel { DomainName = "contoso.com", CreateDnsZone = true });
@@ -115,7 +115,7 @@ namespace TalleRex.Clients.Tests
         [Fact]
         public void User_note_logging_posts_its_values_and_throws_when_the_server_refuses()
         {
-            using var es = new StandInServer(r => r.Path == "/esOrganizations/SetUserNoteLogging"
+            using var es = new HttpStandIn(r => r.Path == "/esOrganizations/SetUserNoteLogging"
                 ? (JObject.Parse(r.Body)["noteId"].Value<int>() == 9 ? (204, null) : (500, "{\"Message\":\"Note not found\"}"))
                 : (404, null));
             var organizations = ServiceProxy.New<esOrganizations>(new ServerConfiguration(es.Url, "es-secret"));

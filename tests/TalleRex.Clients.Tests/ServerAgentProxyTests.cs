@@ -16,7 +16,7 @@ namespace TalleRex.Clients.Tests
         [Fact]
         public void DnsServer_sends_zone_calls_on_the_agent_routes_and_reads_the_answers()
         {
-            using var agent = new StandInServer(r => r.Path switch
+            using var agent = new HttpStandIn(r => r.Path switch
             {
                 "/DNSServer/AddPrimaryZone" => (204, null),
                 "/DNSServer/ZoneExists/my%20zone.com/" => (200, "true"),
@@ -45,7 +45,7 @@ namespace TalleRex.Clients.Tests
         [Fact]
         public void Agent_failure_and_a_slash_in_a_route_value_become_exceptions()
         {
-            using var agent = new StandInServer(r => (500, "{\"Message\":\"Zone store is locked\"}"));
+            using var agent = new HttpStandIn(r => (500, "{\"Message\":\"Zone store is locked\"}"));
             var dns = ServiceProxy.New<DNSServer>(new ServerConfiguration(agent.Url, "agent-secret"));
 
             var failure = Assert.Throws<Exception>(() => dns.ZoneExists("example.com"));
@@ -59,7 +59,7 @@ namespace TalleRex.Clients.Tests
         [Fact]
         public void Operating_system_reads_log_pages_by_GET_and_patches_file_times()
         {
-            using var agent = new StandInServer(r => r.Path switch
+            using var agent = new HttpStandIn(r => r.Path switch
             {
                 "/OperatingSystem/GetLogEntriesPaged/Application/40/20/" => (200, "{}"),
                 "/OperatingSystem/ChangeFileAttributes" => (204, null),
@@ -81,7 +81,7 @@ namespace TalleRex.Clients.Tests
             [Fact]
         public void Service_provider_reads_install_state_installed_providers_and_the_latest_version()
         {
-            using var agent = new StandInServer(r => r.Path switch
+            using var agent = new HttpStandIn(r => r.Path switch
             {
                 "/ServiceProvider/IsInstalled" => (200, "\" True \""),
                 "/ServiceProvider/AllInstalled" => (200, "[{\"Name\":\"TalleRex.Providers.DNS\",\"Version\":\"2.0.1\"}]"),

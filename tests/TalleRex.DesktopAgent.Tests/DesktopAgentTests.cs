@@ -42,12 +42,12 @@ namespace TalleRex.DesktopAgent.Tests
         [Fact]
         public void ServerCallCarriesTheTokenIssuedForTheStoredApiKey()
         {
-            using (var server = new ServerStandIn(r =>
+            using (var server = new HttpStandIn(r =>
                 r.Path == "/api/v2/authentication/RequestUserToken" ? Tuple.Create(200, TokenJson("jwt-1"))
                 : r.Authorization == "Bearer jwt-1" ? Tuple.Create(200, "{\"Answer\":42}")
                 : Tuple.Create(401, "")))
             {
-                SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.Url, Key = "key-1" });
+                SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.BaseUrl, Key = "key-1" });
 
                 var access = SystemApiService.Inst.GetAgentAccessModel();
                 var result = SystemApiService.Inst.GetFromApi(access, "/api/v2/setting/GetOrgDeviceSettings", true);
@@ -64,15 +64,15 @@ namespace TalleRex.DesktopAgent.Tests
         public void RejectedTokenIsReplacedAndTheCallRetriedOnce()
         {
             int issued = 0;
-            using (var server = new ServerStandIn(r =>
+            using (var server = new HttpStandIn(r =>
                 r.Path == "/api/v2/authentication/RequestUserToken" ? Tuple.Create(200, TokenJson("jwt-" + ++issued))
                 : r.Authorization == "Bearer jwt-2" ? Tuple.Create(200, "\"ok\"")
                 : Tuple.Create(401, "")))
             {
-                SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.Url, Key = "key-2" });
+                SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.BaseUrl, Key = "key-2" });
                 var access = SystemApiService.Inst.GetAgentAccessModel();
 
-                var result = SystemApiService.Inst.UploadString(access, server.Url + "/api/v2/heartbeats/CommandExecuted?commandId=7", "");
+                var result = SystemApiService.Inst.UploadString(access, server.BaseUrl + "/api/v2/heartbeats/CommandExecuted?commandId=7", "");
 
                 Assert.Equal("\"ok\"", result);
                 Assert.Equal(2, issued);
@@ -83,11 +83,11 @@ namespace TalleRex.DesktopAgent.Tests
         [Fact]
         public void FailedCallGivesNullUnlessAskedToThrow()
         {
-            using (var server = new ServerStandIn(r =>
+            using (var server = new HttpStandIn(r =>
                 r.Path == "/api/v2/authentication/RequestUserToken" ? Tuple.Create(200, TokenJson("jwt-x"))
                 : Tuple.Create(404, "")))
             {
-                SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.Url, Key = "key-3" });
+                SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.BaseUrl, Key = "key-3" });
                 var access = SystemApiService.Inst.GetAgentAccessModel();
 
                 Assert.Null(SystemApiService.Inst.GetFromApi(access, "/api/v2/device/GetIp"));

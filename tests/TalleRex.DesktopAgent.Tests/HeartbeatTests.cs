@@ -44,13 +44,13 @@ namespace TalleRex.DesktopAgent.Tests
         public void HeartbeatIsSentAndReturnedCommandsAreRunAndReportedBack()
         {
             var answer = JsonConvert.SerializeObject(new AgentResult { CommandsToExecute = new[] { WriteLog(11, "first"), WriteLog(12, "second") } });
-            using (var server = new ServerStandIn(r =>
+            using (var server = new HttpStandIn(r =>
                 r.Path == "/api/v2/authentication/RequestUserToken" ? Tuple.Create(200, Token())
                 : r.Path == "/api/v2/heartbeats/Heartbeat" ? Tuple.Create(200, answer)
                 : r.Path == "/api/v2/heartbeats/CommandExecuted" ? Tuple.Create(200, "")
                 : Tuple.Create(404, "")))
             {
-                SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.Url, Key = "key-hb" });
+                SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.BaseUrl, Key = "key-hb" });
                 var userGuid = Guid.NewGuid();
 
                 var result = HeartbeatService.Inst.Heartbeat(true, userGuid, "anna", null);
@@ -70,12 +70,12 @@ namespace TalleRex.DesktopAgent.Tests
         [Fact]
         public void RejectedHeartbeatIsUnauthorizedAndRunsNoCommand()
         {
-            using (var server = new ServerStandIn(r =>
+            using (var server = new HttpStandIn(r =>
                 r.Path == "/api/v2/authentication/RequestUserToken" ? Tuple.Create(200, Token())
                 : r.Path == "/api/v2/heartbeats/Heartbeat" ? Tuple.Create(403, "")
                 : Tuple.Create(404, "")))
             {
-                SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.Url, Key = "key-hb2" });
+                SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.BaseUrl, Key = "key-hb2" });
 
                 var result = HeartbeatService.Inst.Heartbeat(false, Guid.NewGuid(), "anna", null);
 
@@ -94,13 +94,13 @@ namespace TalleRex.DesktopAgent.Tests
         public void StartedServiceSendsTheDeviceHeartbeatAndRelaysTheUserHeartbeat()
         {
             var answer = JsonConvert.SerializeObject(new AgentResult { CommandsToExecute = new[] { WriteLog(21, "from service") } });
-            using (var server = new ServerStandIn(r =>
+            using (var server = new HttpStandIn(r =>
                 r.Path == "/api/v2/authentication/RequestUserToken" ? Tuple.Create(200, Token())
                 : r.Path == "/api/v2/heartbeats/Heartbeat" ? Tuple.Create(200, answer)
                 : r.Path == "/api/v2/heartbeats/CommandExecuted" ? Tuple.Create(200, "")
                 : Tuple.Create(404, "")))
             {
-                SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.Url, Key = "key-svc" });
+                SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.BaseUrl, Key = "key-svc" });
                 var service = new TalleRex.Desktop.Agent.Service.AgentService();
                 service.StartAgent();
                 try

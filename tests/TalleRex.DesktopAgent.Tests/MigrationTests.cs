@@ -27,7 +27,7 @@ namespace TalleRex.DesktopAgent.Tests
             AuthenticationService.Inst.ResetToken();
         }
 
-        private static ServerStandIn Server(Func<ServerStandIn.Request, Tuple<int, string>> rest) => new ServerStandIn(r =>
+        private static HttpStandIn Server(Func<HttpStandIn.Request, Tuple<int, string>> rest) => new HttpStandIn(r =>
             r.Path == "/api/v2/authentication/RequestUserToken"
                 ? Tuple.Create(200, JsonConvert.SerializeObject(new { Token = "jwt-m", ValidFrom = DateTime.UtcNow, Expiration = DateTime.UtcNow.AddHours(1) }))
                 : rest(r));
@@ -38,7 +38,7 @@ namespace TalleRex.DesktopAgent.Tests
             int status = 500;
             using (var server = Server(r => Tuple.Create(r.Path == "/api/v2/device/SetAzureAdMigrationStatus" ? status : 404, "")))
             {
-                SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.Url, Key = "key-m" });
+                SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.BaseUrl, Key = "key-m" });
 
                 AzureAdMigrationService.TryReportCircuitBreakerFailure(Sid, "CircuitBreaker: BitLocker is active on C:");
 
@@ -65,7 +65,7 @@ namespace TalleRex.DesktopAgent.Tests
                 : r.Path == "/api/v2/device/SetAzureAdMigrationStatus" ? Tuple.Create(200, "")
                 : Tuple.Create(404, "")))
             {
-                SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.Url, Key = "key-m2" });
+                SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.BaseUrl, Key = "key-m2" });
 
                 SystemSettingsService.Inst.ResetOrgAndDeviceSettings();
 

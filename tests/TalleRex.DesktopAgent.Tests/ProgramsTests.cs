@@ -58,13 +58,13 @@ namespace TalleRex.DesktopAgent.Tests
         public void ConfigurationFormShowsWhatTheRunningServiceReports()
         {
             var token = JsonConvert.SerializeObject(new { Token = "jwt-cf", ValidFrom = DateTime.UtcNow, Expiration = DateTime.UtcNow.AddHours(1) });
-            using (var server = new ServerStandIn(r =>
+            using (var server = new HttpStandIn(r =>
                 r.Path == "/api/v2/authentication/RequestUserToken" ? Tuple.Create(200, token)
                 : r.Path == "/api/v2/setting/GetOrgDeviceSettings" ? Tuple.Create(200, "{\"DriveMappingEnabled\":true}")
                 : r.Path == "/api/v2/heartbeats/Heartbeat" ? Tuple.Create(200, "{}")
                 : Tuple.Create(404, "")))
             {
-                SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.Url, Key = "key-cf" });
+                SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.BaseUrl, Key = "key-cf" });
                 EnsureDisplay();
                 var service = new TalleRex.Desktop.Agent.Service.AgentService();
                 service.StartAgent();
@@ -142,13 +142,13 @@ namespace TalleRex.DesktopAgent.Tests
         [Fact]
         public void WindowsUpdateProgramReportsTheCommandToItsCallback()
         {
-            using (var server = new ServerStandIn(r => Tuple.Create(200, "")))
+            using (var server = new HttpStandIn(r => Tuple.Create(200, "")))
             {
-                SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.Url, Key = "key-wu" });
+                SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.BaseUrl, Key = "key-wu" });
                 var main = Type.GetType("TalleRex.Desktop.Agent.WindowsUpdate.Program, TalleRex.Desktop.Agent.WindowsUpdate")
                     .GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
 
-                main.Invoke(null, new object[] { new[] { "42", "anna@example.com", "pw", server.Url + "/api/device/commandexecuted" } });
+                main.Invoke(null, new object[] { new[] { "42", "anna@example.com", "pw", server.BaseUrl + "/api/device/commandexecuted" } });
 
                 var report = JObject.Parse(server.Requests.Single(r => r.Path == "/api/device/commandexecuted").Body);
                 Assert.Equal(42, (int)report["CommandId"]);

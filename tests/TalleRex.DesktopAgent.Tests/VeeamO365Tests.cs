@@ -30,7 +30,7 @@ namespace TalleRex.DesktopAgent.Tests
         public void SignsInListsEveryPageWithTheBearerTokenAndLogsOut()
         {
             int tokens = 0;
-            using (var server = new ServerStandIn(r =>
+            using (var server = new HttpStandIn(r =>
                 r.Path == "/v6/Token" ? Token(Interlocked.Increment(ref tokens))
                 : r.Path == "/v6/Token/Logout" ? Tuple.Create(200, "")
                 : r.Path == "/v6/JobSessions" && r.Query.Contains("offset=0") ? Tuple.Create(200, Page(2, "/v6/JobSessions?offset=2&limit=2", Ids[0], Ids[1]))
@@ -38,7 +38,7 @@ namespace TalleRex.DesktopAgent.Tests
                 : Tuple.Create(404, "")))
             {
                 RESTJobSession[] sessions;
-                using (var client = new VeeamO365HttpClient(server.Url, "backup-admin", "s3cret"))
+                using (var client = new VeeamO365HttpClient(server.BaseUrl, "backup-admin", "s3cret"))
                 {
                     sessions = client.GetAll(offset => client.JobSession.JobSessionGet(limit: 2, offset: offset)).ToArray();
                 }
@@ -57,7 +57,7 @@ namespace TalleRex.DesktopAgent.Tests
             // Page two answers 401 to the first token: the client signs in again and asks for page
             // two again, not for the listing from offset zero.
             int tokens = 0;
-            using (var server = new ServerStandIn(r =>
+            using (var server = new HttpStandIn(r =>
                 r.Path == "/v6/Token" ? Token(Interlocked.Increment(ref tokens))
                 : r.Path == "/v6/Token/Logout" ? Tuple.Create(200, "")
                 : r.Path == "/v6/JobSessions" && r.Query.Contains("offset=0") ? Tuple.Create(200, Page(2, "/v6/JobSessions?offset=2&limit=2", Ids[0], Ids[1]))
@@ -66,7 +66,7 @@ namespace TalleRex.DesktopAgent.Tests
                 : r.Path == "/v6/Jobs" ? Tuple.Create(401, "{\"message\":\"token expired\"}")
                 : Tuple.Create(404, "")))
             {
-                using (var client = new VeeamO365HttpClient(server.Url, "backup-admin", "s3cret"))
+                using (var client = new VeeamO365HttpClient(server.BaseUrl, "backup-admin", "s3cret"))
                 {
                     var sessions = client.GetAll(offset => client.JobSession.JobSessionGet(limit: 2, offset: offset)).ToArray();
 

@@ -147,6 +147,42 @@ namespace TalleRex.Portal.Tests
             Assert.Contains("\"password\":\"s3cret \"", _server.Bodies[0]);
         }
 
+        private class FirstSetupForm : TalleRex.Portal.FirstLogin.FirstSetup
+        {
+            public FirstSetupForm(string username, string password)
+            {
+                txtUsername = new TextBox { Text = username };
+                userPassword = new TalleRex.Portal.UserControls.PasswordControlTable { Password = password };
+                // A page outside a hosted application: its constructor reads the site's configuration, so it is made
+                // without it; with no validators on it, Validate leaves it valid.
+                Page = (System.Web.UI.Page)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(System.Web.UI.Page));
+                Page.Validate();
+                foreach (var field in typeof(System.Web.UI.Page).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic))
+                {
+                    if (field.FieldType == typeof(HttpContext)) field.SetValue(Page, HttpContext.Current);
+                    if (field.FieldType == typeof(HttpRequest)) field.SetValue(Page, HttpContext.Current.Request);
+                    if (field.FieldType == typeof(HttpResponse)) field.SetValue(Page, HttpContext.Current.Response);
+                }
+            }
+
+            public void Save() => btnChangeLoginAndPassword_Click(this, EventArgs.Empty);
+        }
+
+        [Fact]
+        public void FirstSetupRenamesTheFirstAccountAndSignsInOnlyWhenTheServerTakesTheChange()
+        {
+            _server.Answers["/esAuthentication/ChangeUserFirstUsernameAndPassword"] = "-100";
+            Request("pid=FirstSetup");
+
+            new FirstSetupForm(" admin2 ", "Secret#123").Save();
+
+            Assert.Equal(new[] { "/esAuthentication/ChangeUserFirstUsernameAndPassword" }, _server.Paths);
+            Assert.Contains("\"userId\":1", _server.Bodies[0]);
+            Assert.Contains("\"username\":\"admin2\"", _server.Bodies[0]);
+            Assert.Contains("\"password\":\"Secret#123\"", _server.Bodies[0]);
+            Assert.Null(HttpContext.Current.Response.RedirectLocation);
+        }
+
         private class AuditLogCleanup : CleanAuditLog
         {
             public AuditLogCleanup() { txtNumberOfDays = new TextBox(); }

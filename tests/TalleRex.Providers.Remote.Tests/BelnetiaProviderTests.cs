@@ -9,7 +9,7 @@ namespace TalleRex.Providers.Remote.Tests
     {
         private const string TokenJson = "{\"access_token\":\"tok-5\",\"expires_in\":3600,\"refresh_token\":\"ref-5\",\"token_type\":\"bearer\"}";
 
-        private static TalleRex.Providers.Belnetia.Belnetia Provider(StandInServer api, string clientId)
+        private static TalleRex.Providers.Belnetia.Belnetia Provider(HttpStandIn api, string clientId)
         {
             // The provider keeps one signed-in SDK client per client id for the process, so each test has its own.
             return new TalleRex.Providers.Belnetia.Belnetia
@@ -25,9 +25,9 @@ namespace TalleRex.Providers.Remote.Tests
         [Fact]
         public void ListsTheGsmSitesOfTheConsole()
         {
-            using (var api = new StandInServer(r => r.PathAndQuery == "/AUTH/token"
-                ? StandInServer.Json(200, TokenJson)
-                : StandInServer.Json(200, "{\"TotalCount\":1,\"Sites\":[{\"SiteId\":\"S-1\",\"SiteName\":\"Acme\",\"AccountKeyCode\":\"KC-1\","
+            using (var api = new HttpStandIn(r => r.PathAndQuery == "/AUTH/token"
+                ? (200, TokenJson)
+                : (200, "{\"TotalCount\":1,\"Sites\":[{\"SiteId\":\"S-1\",\"SiteName\":\"Acme\",\"AccountKeyCode\":\"KC-1\","
                     + "\"DevicesAllowed\":25,\"TotalEndpoints\":7,\"Suspended\":true,\"EndDate\":\"2027-01-31T00:00:00\","
                     + "\"Modules\":[{\"Type\":\"DNS\",\"LicenseType\":\"Full\",\"EndDate\":\"2027-01-31T00:00:00\"}]}]}")))
             {
@@ -57,9 +57,9 @@ namespace TalleRex.Providers.Remote.Tests
         [Fact]
         public void WrapsAnApiErrorWithTheApiAnswerInside()
         {
-            using (var api = new StandInServer(r => r.PathAndQuery == "/AUTH/token"
-                ? StandInServer.Json(200, TokenJson)
-                : StandInServer.Json(404, "{\"Error\":\"not_found\",\"Error_Description\":\"no such GSM key\"}")))
+            using (var api = new HttpStandIn(r => r.PathAndQuery == "/AUTH/token"
+                ? (200, TokenJson)
+                : (404, "{\"Error\":\"not_found\",\"Error_Description\":\"no such GSM key\"}")))
             {
                 var error = Assert.Throws<TalleRex.Providers.Belnetia.BelnetiaClientAPIException>(() => Provider(api, "client-error").GetGSMSites());
 

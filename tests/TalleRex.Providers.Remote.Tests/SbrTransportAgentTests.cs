@@ -14,7 +14,7 @@ namespace TalleRex.Providers.Remote.Tests
     /// </summary>
     public class SbrTransportAgentTests
     {
-        private static TransportHost LoadAgent(StandInServer enterpriseServer)
+        private static TransportHost LoadAgent(HttpStandIn enterpriseServer)
         {
             // The agent reads its settings from TalleRex.SbrAgent.dll.config beside its assembly.
             var agentPath = typeof(TalleRex.SbrAgent.SbrRoutingAgentFactory).Assembly.Location;
@@ -40,7 +40,7 @@ namespace TalleRex.Providers.Remote.Tests
         [Fact]
         public void RoutesOutsideRecipientsOfARoutedSenderDomain()
         {
-            using (var es = new StandInServer(r => StandInServer.Json(200, "[\"contoso.test.sbr\",\"fabrikam.test.sbr\"]")))
+            using (var es = new HttpStandIn(r => (200, "[\"contoso.test.sbr\",\"fabrikam.test.sbr\"]")))
             {
                 var host = LoadAgent(es);
                 var mail = Mail("Anna@Contoso.test", "Internal", "bob@outside.test", "carl@corp.test", "dora@elsewhere.test");
@@ -64,7 +64,7 @@ namespace TalleRex.Providers.Remote.Tests
         [Fact]
         public void LeavesAnonymousMailAndUnroutedSendersAlone()
         {
-            using (var es = new StandInServer(r => StandInServer.Json(200, "[\"contoso.test.sbr\"]")))
+            using (var es = new HttpStandIn(r => (200, "[\"contoso.test.sbr\"]")))
             {
                 var host = LoadAgent(es);
                 var anonymous = Mail("anna@contoso.test", "Anonymous", "bob@outside.test");

@@ -7,11 +7,16 @@ namespace TalleRex.Providers.Remote.Tests
     /// <summary>The wsdl-generated SOAP clients (004 statistics, 028 mail server) against a SOAP stand-in.</summary>
     public class SoapClientTests
     {
+        /// <summary>A SOAP 1.1 answer: the given body element inside an envelope.</summary>
+        private static (int, string, string) Soap(string bodyXml) => (200, "text/xml; charset=utf-8",
+            "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
+            + bodyXml + "</soap:Body></soap:Envelope>");
+
         [Fact]
         public void StatisticsSiteAdminAddsASite()
         {
             const string ns = "http://www.smartertools.com/smarterstats/SiteAdmin.asmx";
-            using (var server = new StandInServer(r => StandInServer.Soap(
+            using (var server = new HttpStandIn(r => Soap(
                 "<AddSiteResponse xmlns=\"" + ns + "\"><AddSiteResult><Result>true</Result></AddSiteResult></AddSiteResponse>")))
             {
                 var client = new TalleRex.Providers.Statistics.SiteAdmin { Url = server.BaseUrl + "/services/siteadmin.asmx" };
@@ -33,7 +38,7 @@ namespace TalleRex.Providers.Remote.Tests
         [Fact]
         public void MailServerDomainAdminAddsADomain()
         {
-            using (var server = new StandInServer(r => StandInServer.Soap(
+            using (var server = new HttpStandIn(r => Soap(
                 "<AddDomainResponse xmlns=\"http://tempuri.org/\"><AddDomainResult><Result>true</Result></AddDomainResult></AddDomainResponse>")))
             {
                 var client = new TalleRex.Mail.SM15.DomainAdmin.svcDomainAdmin { Url = server.BaseUrl + "/Services/svcDomainAdmin.asmx" };
@@ -56,7 +61,7 @@ namespace TalleRex.Providers.Remote.Tests
         {
             // svcServerAdmin.2.cs ends after the two-argument ListSystemAdminsAsync; the call runs through the
             // overload and completion handler that finish it.
-            using (var server = new StandInServer(r => StandInServer.Soap(
+            using (var server = new HttpStandIn(r => Soap(
                 "<ListSystemAdminsResponse xmlns=\"http://tempuri.org/\"><ListSystemAdminsResult /></ListSystemAdminsResponse>")))
             {
                 var client = new TalleRex.Mail.SM15.ServerAdmin.svcServerAdmin { Url = server.BaseUrl + "/Services/svcServerAdmin.asmx" };

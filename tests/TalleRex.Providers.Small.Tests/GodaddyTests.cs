@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using TalleRex.Providers;
 using TalleRex.Providers.DomainRegistrar.Godaddy;
@@ -9,11 +10,14 @@ namespace TalleRex.Providers.Small.Tests
 {
     public class GodaddyTests : IDisposable
     {
-        private readonly RegistrarStandIn registrar = new RegistrarStandIn();
+        // The registrar's REST API: each request gets the next reply the test queued.
+        private readonly Queue<(int, string)> replies = new Queue<(int, string)>();
+        private readonly HttpStandIn registrar;
         private readonly Godaddy provider;
 
         public GodaddyTests()
         {
+            registrar = new HttpStandIn(r => replies.Count > 0 ? replies.Dequeue() : (500, ""));
             // As the server agent creates a provider: the settings header's lines in, then the call.
             provider = new Godaddy
             {
@@ -26,7 +30,7 @@ namespace TalleRex.Providers.Small.Tests
         [Fact]
         public void CheckDomainAsksTheRegistrarWithTheKeyAndSecret()
         {
-            registrar.Reply(200, "{\"available\":true,\"domain\":\"example.com\",\"definitive\":true}");
+            replies.Enqueue((200, "{\"available\":true,\"domain\":\"example.com\",\"definitive\":true}"));
 
             var result = provider.CheckDomain("example.com", false);
 
@@ -41,7 +45,7 @@ namespace TalleRex.Providers.Small.Tests
         [Fact]
         public void RegistrarErrorsReachTheCallerAsTheirFieldMessages()
         {
-            registrar.Reply(422, "{\"code\":\"INVALID_BODY\",\"message\":\"Request body doesn't fulfill schema\",\"fields\":[{\"code\":\"MISMATCH_FORMAT\",\"path\":\"email\"}]}");
+            replies.Enqueue((422, "{\"code\":\"INVALID_BODY\",\"message\":\"Request body doesn't fulfill schema\",\"fields\":[{\"code\":\"MISMATCH_FORMAT\",\"path\":\"email\"}]}"));
 
             var ex = Assert.ThrowsAny<Exception>(() => provider.UpdateShopper("s1", new Shopper { Email = "bad" }));
 
@@ -51,16 +55,16 @@ namespace TalleRex.Providers.Small.Tests
         [Fact]
         public void AMissingDomainReadsAsNull()
         {
-            registrar.Reply(404, "");
+            replies.Enqueue((404, ""));
 
             Assert.Null(provider.GetRegistredDomain("s1", "nowhere.example"));
-            Assert.Equal("s1", registrar.Requests.Single().ShopperId);
+            Assert.Equal("s1", registrar.Requests.Single().Headers["X-Shopper-Id"]);
         }
 
         [Fact]
         public void RecordsOfOneTypeReplaceOnlyThatTypeAndDropTheOthers()
         {
-            registrar.Reply(200, "");
+            replies.Enqueue((200, ""));
 
             provider.UpdateDnsRecordsByType("s1", "example.com", DnsRecordType.MX, new[]
             {

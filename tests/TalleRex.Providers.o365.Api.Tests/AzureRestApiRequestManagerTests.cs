@@ -17,10 +17,10 @@ namespace TalleRex.Providers.o365.Api.Tests
         [Fact]
         public async Task Get_ReadsTheResourceList()
         {
-            using (var service = new HttpStandIn((path, body) =>
+            using (var service = new HttpStandIn(r =>
                 (200, "{\"value\":[{\"id\":\"/subscriptions/s1/resourceGroups/rg1/providers/Microsoft.Network/virtualNetworks/vn1\",\"name\":\"vn1\",\"type\":\"Microsoft.Network/virtualNetworks\",\"location\":\"westeurope\"}]}")))
             {
-                var manager = new AzureRestApiRequestManager(new Uri(service.BaseUrl));
+                var manager = new AzureRestApiRequestManager(new Uri(service.Url));
 
                 var result = await manager.Get<ResourceListResult>("subscriptions/s1/resources?api-version=2018-02-01", "application/json", new HeaderParameters { { "Authorization", "Bearer t" } });
 
@@ -33,10 +33,10 @@ namespace TalleRex.Providers.o365.Api.Tests
         [Fact]
         public async Task FailedReply_BecomesAzureRestApiException()
         {
-            using (var service = new HttpStandIn((path, body) =>
+            using (var service = new HttpStandIn(r =>
                 (404, "{\"error\":{\"code\":\"ResourceGroupNotFound\",\"message\":\"Resource group 'rg1' could not be found.\"}}")))
             {
-                var manager = new AzureRestApiRequestManager(new Uri(service.BaseUrl));
+                var manager = new AzureRestApiRequestManager(new Uri(service.Url));
 
                 var error = await Assert.ThrowsAsync<AzureRestApiException>(() =>
                     manager.Get<ResourceListResult>("subscriptions/s1/resourceGroups/rg1/resources", "application/json", new HeaderParameters()));
@@ -49,9 +49,9 @@ namespace TalleRex.Providers.o365.Api.Tests
         [Fact]
         public async Task GetStatusCode_ReportsAMissingResourceWithoutThrowing()
         {
-            using (var service = new HttpStandIn((path, body) => (404, "")))
+            using (var service = new HttpStandIn(r => (404, "")))
             {
-                var manager = new AzureRestApiRequestManager(new Uri(service.BaseUrl));
+                var manager = new AzureRestApiRequestManager(new Uri(service.Url));
 
                 var status = await manager.GetStatusCode("subscriptions/s1/resourceGroups/rg1", new HeaderParameters());
 

@@ -16,17 +16,17 @@ namespace TalleRex.Providers.o365.Api.Tests
         [Fact]
         public void GetServiceInformationForDomains_RegistersOnceAndKeepsDomainsWithServices()
         {
-            using (var service = new HttpStandIn((path, body) =>
+            using (var service = new HttpStandIn(r =>
             {
-                if (path.EndsWith("/Register"))
+                if (r.Path.EndsWith("/Register"))
                     return (200, "{\"RegistrationCookie\":\"cookie-1\"}");
-                var domain = (string)JObject.Parse(body)["tenantDomains"][0];
+                var domain = (string)JObject.Parse(r.Body)["tenantDomains"][0];
                 return domain == "contoso.com"
                     ? (200, "[{\"Key\":\"contoso.com\",\"Value\":[{\"ServiceName\":\"Exchange\",\"DisplayName\":\"Exchange Online\"}]}]")
                     : (200, "[]");
             }))
             {
-                var client = new CommunicationApiClient(service.BaseUrl, "admin@contoso.com", "secret");
+                var client = new CommunicationApiClient(service.Url, "admin@contoso.com", "secret");
 
                 var result = client.GetServiceInformationForDomains(new[] { "contoso.com", "fabrikam.com" }, "en-US");
 
@@ -45,16 +45,16 @@ namespace TalleRex.Providers.o365.Api.Tests
         [Fact]
         public void GetEventsForDomains_ReadsIncidentsThatTheEventListSortsOut()
         {
-            using (var service = new HttpStandIn((path, body) =>
+            using (var service = new HttpStandIn(r =>
             {
-                if (path.EndsWith("/Register"))
+                if (r.Path.EndsWith("/Register"))
                     return (200, "{\"RegistrationCookie\":\"cookie-1\"}");
                 return (200, "{\"EventsByTenantDomain\":[{\"Key\":\"contoso.com\",\"Value\":[" +
                     "{\"__type\":\"Incident:#Microsoft.Exchange.ServiceStatus.TenantCommunications.Data\",\"Id\":\"EX1\",\"Title\":\"Mail delay\",\"Status\":\"Service degradation\"}," +
                     "{\"__type\":\"PlannedMaintenance:#Microsoft.Exchange.ServiceStatus.TenantCommunications.Data\",\"Id\":\"PM1\"}]}]}");
             }))
             {
-                var client = new CommunicationApiClient(service.BaseUrl, "admin@contoso.com", "secret");
+                var client = new CommunicationApiClient(service.Url, "admin@contoso.com", "secret");
 
                 var info = client.GetEventsForDomains(new[] { "contoso.com" }, new[] { EventType.Incident }, 7, "en-US");
                 var item = Assert.Single(new TenantDomainEventList(info).Events);
@@ -73,10 +73,10 @@ namespace TalleRex.Providers.o365.Api.Tests
         [Fact]
         public void FailedReply_BecomesCrestApiExceptionWithTheServiceCode()
         {
-            using (var service = new HttpStandIn((path, body) =>
+            using (var service = new HttpStandIn(r =>
                 (403, "{\"code\":\"42\",\"error_code\":\"0x800ccc00\",\"message\":\"Access denied\"}")))
             {
-                var client = new CommunicationApiClient(service.BaseUrl, "admin@contoso.com", "wrong");
+                var client = new CommunicationApiClient(service.Url, "admin@contoso.com", "wrong");
 
                 var error = Assert.Throws<AggregateException>(() => client.GetRegistrationCookie());
 

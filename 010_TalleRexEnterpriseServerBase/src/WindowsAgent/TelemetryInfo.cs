@@ -48,10 +48,43 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
 
         public MemoryInfo Memory { get; set; }
 
-        public MemoryInfo PagingFile { get; set; }
+        public PagingFileInfo PagingFile { get; set; }
 
         public DriveInfo[] Drive { get; set; }
 
         public string Location { get; set; }
+
+        // Read by the server's device health roll-up (015 DeviceEndpointRollup); an agent that does not measure
+        // them leaves them null or zero.
+        /// <summary>The paging file's size and use; UsagePercent is the share of it in use (0 when its size is unknown).</summary>
+        public class PagingFileInfo : MemoryInfo
+        {
+            public decimal UsagePercent => TotalMb > 0 ? InUseMb * 100 / TotalMb : 0;
+        }
+
+        public class GpuInfo
+        {
+            public decimal UsagePercent { get; set; }
+        }
+
+        public class WifiSignalInfo
+        {
+            public int SignalQuality { get; set; }
+        }
+
+        public class DiskQueueInfo
+        {
+            public decimal AvgQueueLength { get; set; }
+        }
+
+        public GpuInfo[] Gpu { get; set; }
+
+        public WifiSignalInfo WifiSignal { get; set; }
+
+        public DiskQueueInfo[] DiskQueue { get; set; }
+
+        public int TelemetrySendAttempts { get; set; }
+
+        public int TelemetrySendFailures { get; set; }
     }
 }

@@ -15,3 +15,14 @@ global using AlertType = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMo
 global using UserRole = TalleRex.EnterpriseServer.Base.Users.UserRole;
 global using BackgroundTaskLogRecord = TalleRex.EnterpriseServer.Base.Tasks.BackgroundTaskLogRecord;
 global using BackgroundTask = TalleRex.EnterpriseServer.Base.Tasks.BackgroundTask;
+// 013 holds a second copy of the Azure resource models and Office 365 licence under TalleRex.Providers.* (OltpAzureRM.cs,
+// the provider's own), and server-side subclasses of the account types (Common/LayerJoins.cs); the proxies hand back the
+// Base classes.
+global using AzureResourceGroup = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM.AzureResourceGroup;
+global using AzureActivityItem = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM.AzureActivityItem;
+global using AzureVirtualNetwork = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM.AzureVirtualNetwork;
+global using AzureSubnet = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM.AzureSubnet;
+global using AzureUserRoleAssignment = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM.AzureUserRoleAssignment;
+global using AzureRoleDefinition = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM.AzureRoleDefinition;
+global using O365UserLicense = TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365UserLicense;
+global using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser;

@@ -59,6 +59,22 @@ namespace TalleRex.Portal
             return result;
         }
 
+        /// <summary>Whether the panel still waits for its first setup (asked of the enterprise server for this client address).</summary>
+        public static bool IsFirstInstall(string ipAddress)
+        {
+            var auth = new esAuthentication();
+            ConfigureEnterpriseServerProxy(auth, false);
+            return auth.IsFirstInstall(ipAddress);
+        }
+
+        /// <summary>The first setup: renames the account and sets its password; a negative result is the failure code.</summary>
+        public static int ChangeUserFirstUsernameAndPassword(int userId, string username, string password, string ipAddress)
+        {
+            var auth = new esAuthentication();
+            ConfigureEnterpriseServerProxy(auth, false);
+            return auth.ChangeUserFirstUsernameAndPassword(userId, username, password, ipAddress);
+        }
+
         /// <summary>Whether sign-in asks for a second factor: SiteSettings "TwoFactorAuthentication" = "true".</summary>
         public static bool GetTwoFactorAuthenticationCheckbox()
         {

@@ -86,6 +86,83 @@ namespace TalleRex.EnterpriseServer.Client;
 			}
 		}
 
+		public bool IsFirstInstall(string ip)
+		{
+			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(
+				EnviromentHelper.GetUri("esAuthentication/IsFirstInstall"), ip,
+				true, CancellationToken.None));
+
+			if (!result.IsSuccess)
+			{
+				throw result.GetException();
+			}
+			return result.Data;
+		}
+
+		public UserSettings GetControlPolicy(int userId)
+		{
+			var result = AsyncHelpers.RunSync(() => SendGetRequestAsync<UserSettings>(
+				EnviromentHelper.GetUri("esAuthentication/GetControlPolicy/" + userId)));
+
+			if (!result.IsSuccess)
+			{
+				throw result.GetException();
+			}
+			return result.Data;
+		}
+
+		public int ChangeUserFirstUsernameAndPassword(int userId, string username, string password, string ip)
+		{
+			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(
+				EnviromentHelper.GetUri("esAuthentication/ChangeUserFirstUsernameAndPassword"), new { userId, username, password, ip },
+				true, CancellationToken.None));
+
+			if (!result.IsSuccess)
+			{
+				throw result.GetException();
+			}
+			return result.Data;
+		}
+
+		public UserInfo GetUserByUsernamePassword(string username, string password, string ip)
+		{
+			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<UserInfo, object>(
+				EnviromentHelper.GetUri("esAuthentication/GetUserByUsernamePassword"), new { username, password, ip },
+				true, CancellationToken.None));
+
+			if (!result.IsSuccess)
+			{
+				throw result.GetException();
+			}
+			return result.Data;
+		}
+
+		public string GetPasswordPolicy(string username, string code, string ip)
+		{
+			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(
+				EnviromentHelper.GetUri("esAuthentication/GetPasswordPolicy"), new { username, code, ip },
+				true, CancellationToken.None));
+
+			if (!result.IsSuccess)
+			{
+				throw result.GetException();
+			}
+			return result.Data;
+		}
+
+		public int RestorePasswordChange(string username, string code, string newPassword, string ip)
+		{
+			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(
+				EnviromentHelper.GetUri("esAuthentication/RestorePasswordChange"), new { username, code, newPassword, ip },
+				true, CancellationToken.None));
+
+			if (!result.IsSuccess)
+			{
+				throw result.GetException();
+			}
+			return result.Data;
+		}
+
 		public int GetUserIdByUsername(string username, string ip)
 		{
 			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(

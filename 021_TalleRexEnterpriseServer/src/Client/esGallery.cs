@@ -143,6 +143,16 @@ public class esGallery : ServiceProxy
             });
         if (!response.IsSuccess) throw response.GetException();
     }
+
+    // The portal's gallery controller passes the album's organization item as well.
+    public void DeleteAlbum(long id, int userId, int itemId)
+    {
+        ApiResponse response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esGallery/DeleteAlbum"),
+            new {
+                id, userId, itemId
+            }));
+        if (!response.IsSuccess) throw response.GetException();
+    }
     
     public void UpdateAlbumName(long id, int userId, string newName)
     {
@@ -224,6 +234,16 @@ public class esGallery : ServiceProxy
             new {
                 ids, userId
             });
+        if (!response.IsSuccess) throw response.GetException();
+    }
+
+    // The portal's gallery controller passes the images' organization item as well.
+    public void DeleteImages(long[] ids, int userId, int itemId)
+    {
+        ApiResponse response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esGallery/DeleteImages"),
+            new {
+                ids, userId, itemId
+            }));
         if (!response.IsSuccess) throw response.GetException();
     }
 

@@ -75,6 +75,15 @@ namespace TalleRex.EnterpriseServer.Client
             return response.Data;
         }
 
+        // The portal's password control reads a package's password policy (VdcCreateServerByTemplate).
+        public PackageSettings GetPackageSettings(int packageId, string settingsName)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<PackageSettings, object>(EnviromentHelper.GetUri("esPackages/GetPackageSettings"), new { packageId, settingsName }));
+            if (!response.IsSuccess)
+                throw response.GetException();
+            return response.Data;
+        }
+
         public DataSet GetPackageQuotas(int packageId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<DataSet, object>(EnviromentHelper.GetUri("esPackages/GetPackageQuotas"), new { packageId }));

@@ -73,6 +73,20 @@ global using OrganizationDomainName = TalleRex.Providers.Base.HostedSolution.Org
 global using OrganizationGeneralSettings = TalleRex.Providers.Base.HostedSolution.OrganizationGeneralSettings;
 global using EmailSignature = TalleRex.Providers.Base.HostedSolution.EmailSignature;
 global using EmailSignatureSettings = TalleRex.Providers.Base.HostedSolution.EmailSignatureSettings;
+// 013 also holds server-side subclasses of these under the TalleRex.Providers.* names (Common/LayerJoins.cs, ADModels.cs);
+// the proxies hand back the Base classes.
+global using ExchangeOnlineCredentials = TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials;
+global using OrganizationO365Settings = TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings;
+global using ExchangeAccount = TalleRex.Providers.Base.HostedSolution.ExchangeAccount;
+global using ExchangeAccountType = TalleRex.Providers.Base.HostedSolution.ExchangeAccountType;
+global using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser;
+global using OrganizationSecurityGroup = TalleRex.Providers.Base.HostedSolution.OrganizationSecurityGroup;
+global using ExchangeOnlineContact = TalleRex.Providers.Base.ExchangeOnlineServices.Contacts.ExchangeOnlineContact;
+global using ExchangeOnlineContactMailFlow = TalleRex.Providers.Base.ExchangeOnlineServices.Contacts.ExchangeOnlineContactMailFlow;
+global using ExchangeOnlineContactsTableItem = TalleRex.Providers.Base.ExchangeOnlineServices.Contacts.ExchangeOnlineContactsTableItem;
+global using ExchangeOnlineCreateContact = TalleRex.Providers.Base.ExchangeOnlineServices.Contacts.ExchangeOnlineCreateContact;
+global using WebSite = TalleRex.Providers.Base.Web.WebSite;
+global using SSLCertificate = TalleRex.Providers.Base.Web.SSLCertificate;
 global using DevicesPaged = TalleRex.EnterpriseServer.Base.WindowsAgent.DevicesPaged;
 global using RecaptchaSettings = TalleRex.EnterpriseServer.Base.System.RecaptchaSettings;
 global using State = TalleRex.EnterpriseServer.Base.RegionalData.State;

@@ -34,6 +34,12 @@ namespace TalleRex.Portal
             MessageBox?.RenderMessage(MessageBoxType.Information, GetMessage("Success", messageKey), null, null);
         }
 
+        /// <summary>A success message of the given resource source; the parameters fill its placeholders.</summary>
+        public void ShowSuccessMessage(string sourceName, string messageKey, params string[] additionalParameters)
+        {
+            MessageBox?.RenderMessage(MessageBoxType.Information, GetMessage("Success", messageKey), null, null, additionalParameters);
+        }
+
         public void ShowWarningMessage(string messageKey)
         {
             MessageBox?.RenderMessage(MessageBoxType.Warning, GetMessage("Warning", messageKey), null, null);

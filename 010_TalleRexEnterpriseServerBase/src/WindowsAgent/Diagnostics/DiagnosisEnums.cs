@@ -66,6 +66,8 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics
         Completed = 1,
         Failed = 2,
         Rejected = 3,
+        /// <summary>DiagnosisValidation's name for Rejected: an answer that failed validation and is stored without a result.</summary>
+        Partial = Rejected,
         InsufficientEvidence = 4,
         Healthy = 5
     }
@@ -112,7 +114,9 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics
         /// </summary>
         AgentLogs = 0,
         Standard = 1,
-        Full = 2
+        Full = 2,
+        /// <summary>The profile that the server's SendLogs uses by default.</summary>
+        Screenshot = 3
     }
 
     /// <summary>

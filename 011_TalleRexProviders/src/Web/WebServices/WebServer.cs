@@ -35,7 +35,7 @@ namespace TalleRex.Providers.Web.WebServices
             }
         }
 
-        public void ChangeSiteState(string siteId, TalleRex.Providers.ServerState state)
+        public void ChangeSiteState(string siteId, TalleRex.Providers.Base.FTP.ServerState state)
         {
             try
             {
@@ -50,7 +50,7 @@ namespace TalleRex.Providers.Web.WebServices
             }
         }
 
-        public TalleRex.Providers.ServerState GetSiteState(string siteId)
+        public TalleRex.Providers.Base.FTP.ServerState GetSiteState(string siteId)
         {
             try
             {
@@ -517,7 +517,7 @@ namespace TalleRex.Providers.Web.WebServices
             }
         }
 
-        public void GrantWebSiteAccessNTFS(string path, string siteId, TalleRex.Providers.NTFSPermission permission)
+        public void GrantWebSiteAccessNTFS(string path, string siteId, TalleRex.Providers.Base.Common.NTFSPermission permission)
         {
             try
             {

@@ -16,6 +16,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<AccessItemsEntity> AccessItems { get; set; }
         public DbSet<CommentsEntity> Comments { get; set; }
         public DbSet<DeviceEntity> Device { get; set; }
+        public DbSet<DeviceInfoEntity> DeviceInfo { get; set; }
         public DbSet<DomainsEntity> Domains { get; set; }
         public DbSet<EcSubscriptionsEntity> EcSubscriptions { get; set; }
         public DbSet<EcSubscriptionBillingAddressesEntity> EcSubscriptionBillingAddresses { get; set; }

@@ -95,10 +95,10 @@ public static class HealthScoreCalculator
         var noData = DexReason.None;
         if (!cpu.Available) { noData |= DexReason.Cpu; }
         if (!memory.Available) { noData |= DexReason.Memory; }
-        if (!diskCapacity.Available) { noData |= DexReason.Disk; }
+        if (!diskCapacity.Available) { noData |= DexReason.DiskCapacity; }
         if (!diskPerformance.Available) { noData |= DexReason.DiskPerformance; }
-        if (!events.Available) { noData |= DexReason.Dex; }
-        if (!connectivity.Available) { noData |= DexReason.Network; }
+        if (!events.Available) { noData |= DexReason.DexEvents; }
+        if (!connectivity.Available) { noData |= DexReason.Connectivity; }
         if (!gpu.Available) { noData |= DexReason.Gpu; }
         if (!hardwareHealth.Available) { noData |= DexReason.Hardware; }
         if (!wifi.Available) { noData |= DexReason.Wifi; }
@@ -128,10 +128,10 @@ public static class HealthScoreCalculator
         // 1.0.
         Evaluate(ref reasons, issues, DexReason.Cpu, cpu, 14, $"High sustained CPU (p95 {telemetry.Cpu?.P95Percent ?? 0:0}%)");
         Evaluate(ref reasons, issues, DexReason.Memory, memory, 12, $"Memory pressure (p95 {telemetry.Memory?.P95UsedPercent ?? 0:0}% used)");
-        Evaluate(ref reasons, issues, DexReason.Disk, diskCapacity, 12, $"Low disk space ({WorstDriveFreePercent(telemetry.Drives):0}% free on worst drive)");
+        Evaluate(ref reasons, issues, DexReason.DiskCapacity, diskCapacity, 12, $"Low disk space ({WorstDriveFreePercent(telemetry.Drives):0}% free on worst drive)");
         Evaluate(ref reasons, issues, DexReason.DiskPerformance, diskPerformance, 8, $"Disk/paging pressure (queue p95 {telemetry.DiskQueue?.P95Length ?? 0:0.0})");
-        Evaluate(ref reasons, issues, DexReason.Dex, events, 12, $"Negative experiences ({dex.CriticalCount} critical, {dex.HighCount} high)");
-        Evaluate(ref reasons, issues, DexReason.Network, connectivity, 8, $"Unreliable telemetry delivery ({telemetry.Samples?.TelemetrySendFailures ?? 0} of {telemetry.Samples?.TelemetrySendAttempts ?? 0} send attempts failed)");
+        Evaluate(ref reasons, issues, DexReason.DexEvents, events, 12, $"Negative experiences ({dex.CriticalCount} critical, {dex.HighCount} high)");
+        Evaluate(ref reasons, issues, DexReason.Connectivity, connectivity, 8, $"Unreliable telemetry delivery ({telemetry.Samples?.TelemetrySendFailures ?? 0} of {telemetry.Samples?.TelemetrySendAttempts ?? 0} send attempts failed)");
         Evaluate(ref reasons, issues, DexReason.Gpu, gpu, 4, $"GPU saturation (p95 {telemetry.Gpu?.P95Percent ?? 0:0}%)");
         Evaluate(ref reasons, issues, DexReason.Hardware, hardwareHealth, 12, HardwareIssueText(hardware));
         Evaluate(ref reasons, issues, DexReason.Wifi, wifi, 9, $"Weak Wifi signal (avg {telemetry.Wifi?.AvgSignalQuality ?? 0:0}%, min {telemetry.Wifi?.MinSignalQuality ?? 0}%)");
@@ -384,7 +384,7 @@ public static class HealthScoreCalculator
         if (hw.TpmPresent == false) { parts.Add("no TPM 2.0"); }
         if (hw.Win11CompatibleCpu == false) { parts.Add("not Windows 11 compatible"); }
         if (hw.IsSsd == false) { parts.Add("no SSD"); }
-        if (hw.TotalRamGb is > 0 and < RamTierGb) { parts.Add($"low RAM ({hw.TotalRamGb.Value.ToString("0.#", System.Globalization.CultureInfo.InvariantCulture)} GB)"); }
+        if (hw.TotalRamGb is > 0 and < RamTierGb) { parts.Add($"low RAM ({hw.TotalRamGb.Value.ToString("0.#", global::System.Globalization.CultureInfo.InvariantCulture)} GB)"); }
         // The fallback covers penalties that name no part here, such as Secure Boot off or age
         // alone.
         return parts.Count > 0 ? "End-of-life hardware: " + string.Join(", ", parts) : "Aging hardware";

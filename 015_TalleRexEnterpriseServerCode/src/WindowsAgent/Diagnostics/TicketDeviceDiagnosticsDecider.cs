@@ -64,12 +64,12 @@ public static class TicketDeviceDiagnosticsDecider
         string? ticketText,
         DateTime nowUtc)
     {
-        // With no candidates, the refusal is NoResolvedDevice; the stale-device paths below return
-        // NoDeviceOnline.
+        // With no candidates, the refusal is NoManagedDevice; the stale-device paths below return
+        // AgentNotActive.
         if (candidates.Count == 0)
         {
             return Refuse(
-                TicketDeviceDiagnosticsOutcome.NoResolvedDevice,
+                TicketDeviceDiagnosticsOutcome.NoManagedDevice,
                 $"No device with the TalleRex agent is linked to the ticket contact {contactEmail}: the contact's " +
                 "computer is not managed by TalleRex, or the contact has no device. Diagnostics need the agent.");
         }
@@ -95,7 +95,7 @@ public static class TicketDeviceDiagnosticsDecider
             // refusal quotes the freshest one.
             Candidate mostRecent = named.OrderByDescending(c => c.AgentLastSeenUtc).First();
             return Refuse(
-                TicketDeviceDiagnosticsOutcome.NoDeviceOnline,
+                TicketDeviceDiagnosticsOutcome.AgentNotActive,
                 $"The ticket names {mostRecent.DisplayName}, but its TalleRex agent last checked in " +
                 $"{Ago(mostRecent.AgentLastSeenUtc, nowUtc)}. Diagnostics need an agent that is running and " +
                 "online; check that the device is on and the agent is installed.");
@@ -119,7 +119,7 @@ public static class TicketDeviceDiagnosticsDecider
             .OrderByDescending(c => c.AgentLastSeenUtc)
             .Select(c => $"{c.DisplayName} (agent last checked in {Ago(c.AgentLastSeenUtc, nowUtc)})"));
         return Refuse(
-            TicketDeviceDiagnosticsOutcome.NoDeviceOnline,
+            TicketDeviceDiagnosticsOutcome.AgentNotActive,
             $"None of the ticket contact's devices has an active TalleRex agent: {summary}. Diagnostics need an " +
             $"agent that checked in within the last {ActiveAgentWindow.TotalDays:0} days.");
     }

@@ -20,7 +20,7 @@ public class WordpressReportManager : ReportManager
 
     private List<Dictionary<string, PropertyValue>> WordpressProperiesDictionaries { get; }
 
-    public override IEnumerable<Reports.ExcelSheetColumn> GenerateReportExcelData()
+    public override IEnumerable<global::TalleRex.EnterpriseServer.Code.Reports.ExcelSheetColumn> GenerateReportExcelData()
     {
         if (!_wordpressInfos.Any())
         {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using TalleRex.Portal.UserControls;
-using ExchangeAccount = TalleRex.Providers.HostedSolution.ExchangeAccount;
 
 namespace TalleRex.Portal.ExchangeServer.UserControls
 {

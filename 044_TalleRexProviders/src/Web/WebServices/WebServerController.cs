@@ -110,7 +110,7 @@ namespace TalleRex.Providers.Web.WebServices
 			
 			public string siteId { get; set; }
 			
-			public TalleRex.Providers.NTFSPermission permission { get; set; }
+			public TalleRex.Providers.Base.Common.NTFSPermission permission { get; set; }
 		}
 		
 		[FromBody()]
@@ -321,14 +321,14 @@ namespace TalleRex.Providers.Web.WebServices
 		
 		[HttpPatch()]
 		[Route("ChangeSiteState/{siteId}/{state}")]
-		public void ChangeSiteState(string siteId, TalleRex.Providers.ServerState state)
+		public void ChangeSiteState(string siteId, TalleRex.Providers.Base.FTP.ServerState state)
 		{
 			_service.ChangeSiteState(siteId, state);
 		}
 		
 		[HttpGet()]
 		[Route("GetSiteState/{siteId}")]
-		public TalleRex.Providers.ServerState GetSiteState(string siteId)
+		public TalleRex.Providers.Base.FTP.ServerState GetSiteState(string siteId)
 		{
 			return _service.GetSiteState(siteId);
 		}

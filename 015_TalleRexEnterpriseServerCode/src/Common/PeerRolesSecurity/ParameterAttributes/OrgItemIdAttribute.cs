@@ -58,7 +58,7 @@ namespace TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttri
                         return false;
                     }
                     // NullRequiresAdmin is checked after the permission rule, so both must hold.
-                    if (NullRequiresAdmin && !securityContext.AccountType.HasFlag(UserType.Root))
+                    if (NullRequiresAdmin && !securityContext.AccountType.HasFlag(PeerPermContext.Administrator))
                     {
                         error = "An organization is required.";
                         return false;

@@ -145,7 +145,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Analysis
             catch (Exception ex)
             {
                 // A stale id must not silence analysis - fall through to the Completion default.
-                Log.WriteWarning($"Could not read the diagnostics agent model override for user {userId}: {ex.Message}. Falling back to the default Completion model.");
+                global::TalleRex.Base.Log.Log.WriteWarning($"Could not read the diagnostics agent model override for user {userId}: {ex.Message}. Falling back to the default Completion model.");
                 return null;
             }
         }

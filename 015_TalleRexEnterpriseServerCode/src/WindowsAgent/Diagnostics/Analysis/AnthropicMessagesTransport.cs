@@ -254,7 +254,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Analysis
                 ? outcome.Exception.Message
                 : ((int)outcome.Result.StatusCode).ToString(CultureInfo.InvariantCulture);
 
-            Log.WriteWarning(string.Format(
+            global::TalleRex.Base.Log.Log.WriteWarning(string.Format(
                 CultureInfo.InvariantCulture,
                 "Diagnostic analysis: retrying the model call in {0:N0} s (attempt {1}, cause {2}).",
                 wait.TotalSeconds, attempt, cause));

@@ -98,8 +98,8 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Analysis
                 return DiagnosisModelAnswer.Success(
                     text,
                     modelName,
-                    promptTokens: usage?.InputTokenCount,
-                    completionTokens: usage?.OutputTokenCount);
+                    inputTokens: usage?.InputTokenCount,
+                    outputTokens: usage?.OutputTokenCount);
             }
             catch (OperationCanceledException)
             {

@@ -92,7 +92,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Analysis
             }
             catch (Exception ex)
             {
-                Log.WriteWarning($"Could not read the diagnostics aggregation policy for user {userId}: " +
+                global::TalleRex.Base.Log.Log.WriteWarning($"Could not read the diagnostics aggregation policy for user {userId}: " +
                                  $"{ex.Message}. Falling back to the default.");
                 // A failed read is treated like an unset value, so the next policy level or the
                 // default still applies.

@@ -134,7 +134,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Analysis
             }
             catch (Exception ex)
             {
-                Log.WriteWarning($"Could not read the diagnosis context for user {userId}: {ex.Message}. " +
+                global::TalleRex.Base.Log.Log.WriteWarning($"Could not read the diagnosis context for user {userId}: {ex.Message}. " +
                                  "Using neutral wording.");
                 return DiagnosisContext.Unknown;
             }

@@ -1,0 +1,59 @@
+// Copied from 026_TalleRexCoreCommonProvidersBase/src/Virtualization/ConcreteJob.cs under the namespace of the server agent's
+// VirtualizationServer2016 service and controller (011, 044); JobState and TargetState left out: their types (ConcreteJobState,
+// VMComputerSystemStateInfo) are declared nowhere and no caller reads them.
+using System;
+
+namespace TalleRex.Providers.Virtualization
+{
+    /// <summary>
+    /// Represents a storage job.
+    /// </summary>
+    [AutoDataContract]
+    public class ConcreteJob
+    {
+        /// <summary>
+        /// ID of job.
+        /// </summary>
+        public string Id { get; set; }
+
+        /// <summary>
+        /// Whether could be cancelled.
+        /// </summary>
+        public bool Cancellable { get; set; }
+
+        /// <summary>
+        /// Title of job.
+        /// </summary>
+        public string Caption { get; set; }
+
+        /// <summary>
+        /// Description string.
+        /// </summary>
+        public string Description { get; set; }
+
+        /// <summary>
+        /// Elapsed time.
+        /// </summary>
+        public DateTime ElapsedTime { get; set; }
+
+        /// <summary>
+        /// When job was started.
+        /// </summary>
+        public DateTime StartTime { get; set; }
+
+        /// <summary>
+        /// Error code, if any.
+        /// </summary>
+        public int ErrorCode { get; set; }
+
+        /// <summary>
+        /// Description, if available.
+        /// </summary>
+        public string ErrorDescription { get; set; }
+
+        /// <summary>
+        /// Percentage completed.
+        /// </summary>
+        public int PercentComplete { get; set; }
+    }
+}

@@ -1,0 +1,22 @@
+// Copied from 026_TalleRexCoreCommonProvidersBase/src/Virtualization/PerformanceMetric.cs under the namespace of the server agent's
+// VirtualizationServer2016 service and controller (011, 044).
+using System;
+
+namespace TalleRex.Providers.Virtualization
+{
+    /// <summary>
+    /// Represents a performance metric.
+    /// </summary>
+    public class PerformanceMetric
+    {
+        /// <summary>
+        /// Date of measurement, UTC.
+        /// </summary>
+        public System.DateTime Date { get; set; }
+
+        /// <summary>
+        /// Value of metric.
+        /// </summary>
+        public decimal Value { get; set; }
+    }
+}

@@ -1,0 +1,20 @@
+// Copied from 026_TalleRexCoreCommonProvidersBase/src/Virtualization/ScvmmVmTemplate.cs under the namespace of the server agent's
+// VirtualizationServer2016 service and controller (011, 044).
+namespace TalleRex.Providers.Virtualization
+{
+    /// <summary>
+    /// A VM template reference. Unlike its neighbours, it carries no AutoDataContract attribute.
+    /// </summary>
+    public class ScvmmVmTemplate
+    {
+        /// <summary>
+        /// VM template ID
+        /// </summary>
+        public string Id { get; set; }
+
+        /// <summary>
+        /// VM template name
+        /// </summary>
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,139 @@
+using System;
+using System.Runtime.Serialization;
+using TalleRex.Providers.Common;
+
+// Declared by no folder: the data that the server agent's "WebServer" service (011) and its controller (044) pass
+// between the enterprise server (001's WebServer proxy) and the web server provider, under the names those callers
+// use. No caller reads their members, so the classes carry none; ClamAVSettings and GalleryWebAppStatus are 026's.
+namespace TalleRex.Providers.Web
+{
+    [Serializable]
+    public class WebVirtualDirectory
+    {
+    }
+
+    [Serializable]
+    public class WebFolder
+    {
+    }
+
+    [Serializable]
+    public class WebUser
+    {
+    }
+
+    [Serializable]
+    public class WebGroup
+    {
+    }
+
+    [Serializable]
+    public class HtaccessFolder
+    {
+    }
+
+    [Serializable]
+    public class HtaccessUser
+    {
+    }
+
+    [Serializable]
+    public class HeliconApeStatus
+    {
+    }
+
+    // Copied from 026_TalleRexCoreCommonProvidersBase/src/Web/ClamAVSettings.cs.
+    [Serializable]
+    public class ClamAVSettings
+    {
+
+        /// <summary>
+        /// The port is kept as a string, so no numeric range check happens here.
+        /// </summary>
+        public string ServerAddress { get; set; }
+
+        public string ServerPort { get; set; }
+
+        public string DBMirror { get; set; }
+
+        public string DatabaseCustomURLs { get; set; }
+
+        /// <summary>
+        /// A single string. Any list format is decided by whatever reads it.
+        /// </summary>
+        public string ExcludePaths { get; set; }
+
+        public string Path { get; set; }
+
+        public bool Enabled { get; set; }
+    }
+}
+
+namespace TalleRex.Providers
+{
+    [Serializable]
+    public class ServerBinding
+    {
+    }
+}
+
+namespace TalleRex.Providers.ResultObjects
+{
+    [DataContract]
+    [Serializable]
+    public class GalleryApplicationsResult : ResultObject
+    {
+    }
+
+    [DataContract]
+    [Serializable]
+    public class GalleryApplicationResult : ResultObject
+    {
+    }
+
+    [DataContract]
+    [Serializable]
+    public class GalleryCategoriesResult : ResultObject
+    {
+    }
+
+    [DataContract]
+    [Serializable]
+    public class GalleryLanguagesResult : ResultObject
+    {
+    }
+
+    [DataContract]
+    [Serializable]
+    public class DeploymentParametersResult : ResultObject
+    {
+    }
+
+    [DataContract]
+    [Serializable]
+    public class LetsEncryptResult : ResultObject
+    {
+    }
+}
+
+namespace TalleRex.Providers.WebAppGallery
+{
+    // Copied from 026_TalleRexCoreCommonProvidersBase/src/TalleRex/Core/Common/ResultObjects/GalleryWebAppStatus.cs.
+    /// <summary>
+    /// Members carry implicit values from zero upward, so inserting or reordering a member shifts
+    /// every later stored or serialized value.
+    /// </summary>
+    public enum GalleryWebAppStatus
+    {
+        NotDownloaded,
+        Downloaded,
+        Downloading,
+        UnauthorizedAccessException,
+        Failed
+    }
+
+    [Serializable]
+    public class DeploymentParameter
+    {
+    }
+}

@@ -1,0 +1,28 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.DomainRegistrar.Domains_Transfer" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<asp:Label ID="lblCaption" runat="server" Text="Caption" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<tr:CollapsiblePanel ID="secShopper" runat="server" />
+<asp:Panel ID="pnlShopper" runat="server" />
+<tr:PasswordControlTable ID="password" runat="server" />
+<tr:CollapsiblePanel ID="secGeneral" runat="server" />
+<asp:Panel ID="pnlGeneral" runat="server" />
+<asp:Label ID="lblDomain" runat="server" Text="Domain" />
+<asp:TextBox ID="txtDomain" runat="server" />
+<asp:RequiredFieldValidator ID="valRequiredDomain" runat="server" ControlToValidate="txtDomain" />
+<asp:Label ID="lblAutoRenew" runat="server" Text="Auto Renew" />
+<asp:CheckBox ID="chkAutoRenew" runat="server" />
+<asp:Label ID="lblPrivate" runat="server" Text="Private" />
+<asp:CheckBox ID="chkPrivate" runat="server" />
+<asp:Label ID="lblPeriod" runat="server" Text="Period" />
+<asp:DropDownList ID="ddlPeriod" runat="server" />
+<asp:RequiredFieldValidator ID="valRequiredPeriod" runat="server" ControlToValidate="txtDomain" />
+<asp:Label ID="lblAuthCode" runat="server" Text="Auth Code" />
+<asp:TextBox ID="txtAuthCode" runat="server" />
+<asp:RequiredFieldValidator ID="valRequiredAuthCode" runat="server" ControlToValidate="txtDomain" />
+<table><tr><td id="cellAvailability" runat="server"></td></tr></table>
+<tr:SimpleButton ID="btnCheck" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" runat="server" />

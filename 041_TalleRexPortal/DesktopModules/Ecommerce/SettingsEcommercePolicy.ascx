@@ -1,0 +1,70 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Ecommerce.SettingsEcommercePolicy" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls.Locations" Assembly="TalleRex.Portal.Modules" %>
+<tr:SimpleMessageBox ID="wspMessageBox" runat="server" />
+<tr:CollapsiblePanel ID="secSubscriptionsSettings" runat="server" />
+<asp:Panel ID="panelSubscriptionsSettings" runat="server" />
+<asp:Label ID="lblCancellationNote" runat="server" Text="Cancellation Note" />
+<asp:TextBox ID="txtCancellationNote" runat="server" />
+<asp:Label ID="lblInvoiceMessage" runat="server" Text="Invoice Message" />
+<asp:TextBox ID="txtInvoiceMessage" runat="server" />
+<asp:Label ID="lblDefaultHostingPlan" runat="server" Text="Default Hosting Plan" />
+<tr:BootstrapDropDownList ID="ddlDefaultHostingPlan" runat="server" />
+<tr:CollapsiblePanel ID="secPanelSettings" runat="server" />
+<asp:Panel ID="PanelSettingsPanel" runat="server" />
+<tr:SimpleCheckBox ID="chkEnabled" runat="server" OnCheckedChanged="chkEnabled_CheckedChanged" AutoPostBack="true" />
+<div id="divEnvironment" runat="server"></div>
+<tr:BootstrapDropDownList ID="ddlEnvironment" runat="server" />
+<asp:RequiredFieldValidator ID="valRequiredEnvirenment" runat="server" ControlToValidate="txtCancellationNote" />
+<div id="tblSettings" runat="server"></div>
+<asp:Label ID="lblEnvironment" runat="server" Text="Environment" />
+<asp:Localize ID="locApiLoginId" runat="server" Text="Api Login Id" />
+<asp:TextBox ID="txtApiLoginId" runat="server" />
+<asp:RequiredFieldValidator ID="valRequiredApiLoginId" runat="server" ControlToValidate="txtCancellationNote" />
+<asp:Localize ID="locApiTransactionKey" runat="server" Text="Api Transaction Key" />
+<tr:PasswordControl ID="txtApiTransactionKey" runat="server" />
+<asp:RequiredFieldValidator ID="reqApiUserName" runat="server" ControlToValidate="txtCancellationNote" />
+<asp:Panel ID="pnlTestSettings" runat="server" />
+<tr:SimpleButton ID="btnTestSettings" runat="server" />
+<asp:Label ID="lblSandboxEnvironment" runat="server" Text="Sandbox Environment" />
+<asp:Localize ID="locApiLoginIdTest" runat="server" Text="Api Login Id Test" />
+<asp:TextBox ID="txtApiLoginIdTest" runat="server" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="txtCancellationNote" />
+<asp:Localize ID="locApiTransactionKeyTest" runat="server" Text="Api Transaction Key Test" />
+<tr:PasswordControl ID="txtApiTransactionKeyTest" runat="server" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator3" runat="server" ControlToValidate="txtCancellationNote" />
+<asp:Panel ID="pnlTestSettingsTest" runat="server" />
+<tr:SimpleButton ID="btnTestSettingsTest" runat="server" />
+<asp:Localize ID="locNumberOfOverduePaymentDays" runat="server" Text="Number Of Overdue Payment Days" />
+<asp:TextBox ID="txtNumberOfOverduePaymentDays" runat="server" />
+<asp:RequiredFieldValidator ID="reqNumberOfOverduePaymentDays" runat="server" ControlToValidate="txtNumberOfOverduePaymentDays" />
+<asp:RegularExpressionValidator ID="regexNumberOfOverduePaymentDays" runat="server" ControlToValidate="txtNumberOfOverduePaymentDays" ValidationExpression=".*" />
+<asp:Localize ID="locNumberOfDaysExceedingCreditLimit" runat="server" Text="Number Of Days Exceeding Credit Limit" />
+<asp:TextBox ID="txtNumberOfDaysExceedingCreditLimit" runat="server" />
+<asp:RequiredFieldValidator ID="ReqNumberOfDaysOverdueCreditLimit" runat="server" ControlToValidate="txtCancellationNote" />
+<asp:RegularExpressionValidator ID="regexNumberOfDaysOverdueCreditLimit" runat="server" ControlToValidate="txtCancellationNote" ValidationExpression=".*" />
+<asp:Localize ID="locCreditCardEnabled" runat="server" Text="Credit Card Enabled" />
+<tr:SimpleCheckBox ID="chkCreditCardEnabled" runat="server" />
+<asp:Localize ID="locBancAccountEnable" runat="server" Text="Banc Account Enable" />
+<tr:SimpleCheckBox ID="chkBancAccountEnable" runat="server" />
+<tr:CollapsiblePanel ID="secPanelTaxJar" runat="server" />
+<asp:Panel ID="PanelTaxJarPanel" runat="server" />
+<tr:SimpleCheckBox ID="chkTaxJarEnabled" runat="server" />
+<div id="tblTaxJarSettings" runat="server"></div>
+<asp:Localize ID="locTaxJarApiToken" runat="server" Text="Tax Jar Api Token" />
+<tr:PasswordControl ID="txtTaxJarApiToken" runat="server" />
+<asp:RequiredFieldValidator ID="varRequiredTaxJarApiToken" runat="server" ControlToValidate="txtCancellationNote" />
+<tr:LocationAddress ID="locationAddress" runat="server" />
+<asp:Panel ID="pnlTestTaxJarSettings" runat="server" />
+<tr:SimpleButton ID="btnTestTaxJarSettings" runat="server" />
+<div id="divNexusAddresses" runat="server"></div>
+<asp:UpdatePanel ID="updPanelNexus" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<asp:GridView ID="gvItems" runat="server" OnRowCommand="gvItems_RowCommand" />
+<tr:CollapsiblePanel ID="secNexusAddress" runat="server" />
+<asp:Panel ID="pnlNexusAddress" runat="server" />
+<tr:LocationAddress ID="nexusAddress" runat="server" />
+<tr:SimpleButton ID="btnAddNexusAddress" runat="server" OnClick="btnAddNexusAddress_Click" />
+<tr:SimpleButton ID="btnUpdateNexusAddress" runat="server" OnClick="btnUpdateNexusAddress_Click" />

@@ -1,0 +1,18 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeOnline.EoContactCreate" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<asp:Image ID="Image1" runat="server" />
+<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<asp:Localize ID="locDisplayName" runat="server" Text="Display Name" />
+<asp:TextBox ID="txtDisplayName" runat="server" />
+<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" />
+<asp:Localize ID="locEmail" runat="server" Text="Email" />
+<asp:TextBox ID="txtEmail" runat="server" />
+<asp:RequiredFieldValidator ID="valRequireAccount" runat="server" ControlToValidate="txtDisplayName" />
+<asp:RegularExpressionValidator ID="valCorrectEmail" runat="server" ControlToValidate="txtDisplayName" ValidationExpression=".*" />
+<asp:Label ID="lblEmailValidMsg" runat="server" Text="Email Valid Msg" />
+<tr:SimpleButton ID="btnCreate" runat="server" OnClick="btnCreate_Click" />
+<asp:ValidationSummary ID="ValidationSummary1" runat="server" />

@@ -1,0 +1,14 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeOnline.EoRetentionPolicies" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<uc:CynedexDataTable ID="Table" runat="server" />
+<asp:Localize ID="Localize1" runat="server" />
+<tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
+<tr:SimpleButton ID="Button1" runat="server" />
+<asp:HiddenField ID="EditUrlValue" runat="server" />
+<asp:Localize ID="locTotal" runat="server" Text="Total" />
+<asp:Label ID="lblTotal" runat="server" Text="Total" />
