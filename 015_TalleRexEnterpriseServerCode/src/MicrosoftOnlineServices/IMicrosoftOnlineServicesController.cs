@@ -59,6 +59,7 @@ using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.SecurityCenter;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.CustomerSnapshotReport;
 using TalleRex.Providers.Base.ResultObjects;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
@@ -79,7 +80,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
 		Providers.Base.MicrosoftOnlineServices.Office365.ProfileResult O365GetProfileByTenantId(int itemId, Guid tenantId);
 
-		Office365.O365CustomerCreateResult O365CreateCustomer(int itemId, Office365.O365CreateCustomer profile);
+		Office365.O365CustomerCreateResult O365CreateCustomer(int itemId, TalleRex.Providers.MicrosoftOnlineServices.Office365.O365CreateCustomer profile);
 
 		void CreateCustomerPostProcessing(string emailForSendCustomerAgreement, int orgItemId, string portalAddress, int userId);
 
@@ -113,7 +114,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
 		void RemoveOneDriveOwner(int itemId, string userPrincipalName, string ownerIdentity);
 
-		SharePointOnline.SiteUser[] GetOneDriveOwners(int itemId, string userPrincipalName);
+		global::TalleRex.Providers.Base.MicrosoftOnlineServices.SharePointOnline.SiteUser[] GetOneDriveOwners(int itemId, string userPrincipalName);
 
 		void RemoveOneDriveSharedLinks(int itemId, string userPrincipalName);
 
@@ -1038,7 +1039,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
 		string GetTenantSharePointSiteUsageDetail(int itemId, string period);
 
-		SharePointOnline.SharePointTenantSettingsModel GetTenantSharePointTenantSettings(int itemId);
+		global::TalleRex.Providers.Base.MicrosoftOnlineServices.SharePointOnline.SharePointTenantSettingsModel GetTenantSharePointTenantSettings(int itemId);
 
 		KeyVault.AzureKeyVaultItem[] GetTenantKeyVaults(int itemId);
 
@@ -1178,35 +1179,35 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 		/// <summary>
 		/// cursor and top are the paging arguments, and top is nullable. Every filter may be null.
 		/// </summary>
-		DefenderTriage.DefenderIncidentPage ListMicrosoftDefenderIncidents(int itemId, string status, string severity, string assignedTo, string classification, DateTime? createdAfter, DateTime? createdBefore, DateTime? updatedAfter, string cursor, int? top);
+		global::TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.DefenderTriage.DefenderIncidentPage ListMicrosoftDefenderIncidents(int itemId, string status, string severity, string assignedTo, string classification, DateTime? createdAfter, DateTime? createdBefore, DateTime? updatedAfter, string cursor, int? top);
 
-		DefenderTriage.DefenderIncident GetDefenderIncident(int itemId, string incidentId);
+		global::TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.DefenderTriage.DefenderIncident GetDefenderIncident(int itemId, string incidentId);
 
-		DefenderTriage.DefenderAlertPage ListMicrosoftDefenderAlerts(int itemId, string incidentId, string status, string severity, string serviceSource, string classification, DateTime? createdAfter, DateTime? createdBefore, string cursor, int? top);
+		global::TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.DefenderTriage.DefenderAlertPage ListMicrosoftDefenderAlerts(int itemId, string incidentId, string status, string severity, string serviceSource, string classification, DateTime? createdAfter, DateTime? createdBefore, string cursor, int? top);
 
-		DefenderTriage.DefenderAlert GetMicrosoftDefenderAlert(int itemId, string alertId);
+		global::TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.DefenderTriage.DefenderAlert GetMicrosoftDefenderAlert(int itemId, string alertId);
 
-		DefenderTriage.DefenderHuntingSchema GetDefenderHuntingSchema(int itemId, string table);
+		global::TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.DefenderTriage.DefenderHuntingSchema GetDefenderHuntingSchema(int itemId, string table);
 
-		DefenderTriage.DefenderInvestigationPage ListDefenderInvestigations(int itemId, string state, string machineId, string triggeringAlertId, DateTime? startedAfter, DateTime? startedBefore, string cursor, int? top);
+		global::TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.DefenderTriage.DefenderInvestigationPage ListDefenderInvestigations(int itemId, string state, string machineId, string triggeringAlertId, DateTime? startedAfter, DateTime? startedBefore, string cursor, int? top);
 
-		DefenderTriage.DefenderInvestigation GetDefenderInvestigation(int itemId, string investigationId);
+		global::TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.DefenderTriage.DefenderInvestigation GetDefenderInvestigation(int itemId, string investigationId);
 
-		DefenderTriage.DefenderRemediationActivityPage ListDefenderRemediationActivities(int itemId, string status, DateTime? createdAfter, DateTime? createdBefore, string cursor, int? top);
+		global::TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.DefenderTriage.DefenderRemediationActivityPage ListDefenderRemediationActivities(int itemId, string status, DateTime? createdAfter, DateTime? createdBefore, string cursor, int? top);
 
-		DefenderTriage.DefenderIndicatorPage ListDefenderIndicators(int itemId, string indicatorType, string indicatorValue, string action, string severity, string title, DateTime? createdAfter, DateTime? createdBefore, string cursor, int? top);
+		global::TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.DefenderTriage.DefenderIndicatorPage ListDefenderIndicators(int itemId, string indicatorType, string indicatorValue, string action, string severity, string title, DateTime? createdAfter, DateTime? createdBefore, string cursor, int? top);
 
-		DefenderTriage.DefenderFileInfo GetDefenderFileInfo(int itemId, string hash, int? lookBackHours);
+		global::TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.DefenderTriage.DefenderFileInfo GetDefenderFileInfo(int itemId, string hash, int? lookBackHours);
 
-		DefenderTriage.DefenderIpStatistics GetDefenderIpStatistics(int itemId, string ipAddress, int? lookBackHours);
+		global::TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.DefenderTriage.DefenderIpStatistics GetDefenderIpStatistics(int itemId, string ipAddress, int? lookBackHours);
 
 		/// <summary>
 		/// timestampUtc is a non-nullable DateTime named as UTC. Callers must convert local times
 		/// before passing them.
 		/// </summary>
-		DefenderTriage.DefenderMachinesByIp FindDefenderMachinesByIp(int itemId, string ipAddress, DateTime timestampUtc);
+		global::TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.DefenderTriage.DefenderMachinesByIp FindDefenderMachinesByIp(int itemId, string ipAddress, DateTime timestampUtc);
 
-		List<DefenderTriage.DefenderMachine> FindDefenderMachines(int itemId, string machine);
+		List<global::TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.DefenderTriage.DefenderMachine> FindDefenderMachines(int itemId, string machine);
 
 		string[] GetMissingEmailRemediationPermissions(int itemId, bool write);
 
@@ -1511,7 +1512,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 		/// </summary>
 		byte[] GetEDiscoverySearchResultChunk(string linkCode, string ipAddress, long offset, int length);
 
-		(Connectors.EntraAccessGroupAvailability availability, string errorMessage) CheckEntraAccessGroupAvailability(int itemId, bool verifyPermissions);
+		(global::TalleRex.EnterpriseServer.Base.Connectors.EntraAccessGroupAvailability availability, string errorMessage) CheckEntraAccessGroupAvailability(int itemId, bool verifyPermissions);
 
 		Providers.Base.MicrosoftOnlineServices.EntraAccessGroups.EntraGroupInfo[] GetEntraSecurityGroupsForAccess(int itemId);
 

@@ -7,59 +7,6 @@ using Newtonsoft.Json;
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices
 {
     [Serializable]
-    public class AzureDefenderSecureScore
-    {
-        [JsonProperty("id")]
-        public string Id { get; set; }
-
-        [JsonProperty("name")]
-        public string Name { get; set; }
-
-        [JsonProperty("type")]
-        public string Type { get; set; }
-
-        [JsonProperty("location")]
-        public string Location { get; set; }
-
-        [JsonProperty("properties")]
-        public TalleRex.Providers.Base.MicrosoftOnlineServices.DefenderForCloud.AzureDefenderSecureScoreProperties Properties { get; set; }
-    }
-
-    [Serializable]
-    public class AzureMetricQueryResult
-    {
-    }
-
-    [Serializable]
-    public class AzureNetworkInterfaceItem
-    {
-        [JsonProperty("id")]
-        public string Id { get; set; }
-
-        [JsonProperty("name")]
-        public string Name { get; set; }
-
-        [JsonProperty("type")]
-        public string Type { get; set; }
-
-        [JsonProperty("location")]
-        public string Location { get; set; }
-
-        [JsonProperty("properties")]
-        public TalleRex.Providers.Base.MicrosoftOnlineServices.Network.AzureNetworkInterfaceProperties Properties { get; set; }
-    }
-
-    [Serializable]
-    public class AzureReservationUtilizationItem
-    {
-    }
-
-    [Serializable]
-    public class AzureStorageTierUsage
-    {
-    }
-
-    [Serializable]
     public class BprtTokenResult
     {
     }
@@ -70,22 +17,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices
     }
 
     [Serializable]
-    public class EntraRoleAssignment
-    {
-    }
-
-    [Serializable]
     public class M365AppUsagePeriod
-    {
-    }
-
-    [Serializable]
-    public class M365AppUserDetail
-    {
-    }
-
-    [Serializable]
-    public class SentinelWatchlist
     {
     }
 
@@ -104,13 +36,109 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices
     }
 
     [Serializable]
-    public class SiteUser
-    {
-    }
-
-    [Serializable]
     public class VerifiedIdIssuanceResult
     {
     }
 
+}
+
+// Named by its callers in this namespace.
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.DefenderForCloud
+{
+    [Serializable]
+    public class AzureDefenderSecureScore
+    {
+        [JsonProperty("id")]
+        public string Id { get; set; }
+
+        [JsonProperty("name")]
+        public string Name { get; set; }
+
+        [JsonProperty("type")]
+        public string Type { get; set; }
+
+        [JsonProperty("location")]
+        public string Location { get; set; }
+
+        [JsonProperty("properties")]
+        public TalleRex.Providers.Base.MicrosoftOnlineServices.DefenderForCloud.AzureDefenderSecureScoreProperties Properties { get; set; }
+    }
+}
+
+// Named by its callers in this namespace.
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureCost
+{
+    [Serializable]
+    public class AzureMetricQueryResult
+    {
+    }
+
+    [Serializable]
+    public class AzureReservationUtilizationItem
+    {
+    }
+
+    [Serializable]
+    public class AzureStorageTierUsage
+    {
+    }
+}
+
+// Named by its callers in this namespace.
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Network
+{
+    [Serializable]
+    public class AzureNetworkInterfaceItem
+    {
+        [JsonProperty("id")]
+        public string Id { get; set; }
+
+        [JsonProperty("name")]
+        public string Name { get; set; }
+
+        [JsonProperty("type")]
+        public string Type { get; set; }
+
+        [JsonProperty("location")]
+        public string Location { get; set; }
+
+        [JsonProperty("properties")]
+        public TalleRex.Providers.Base.MicrosoftOnlineServices.Network.AzureNetworkInterfaceProperties Properties { get; set; }
+    }
+}
+
+// Named by its callers in this namespace.
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.EntraRolesPim
+{
+    [Serializable]
+    public class EntraRoleAssignment
+    {
+    }
+}
+
+// Named by its callers in this namespace.
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Office365
+{
+    [Serializable]
+    public class M365AppUserDetail
+    {
+    }
+}
+
+// Named by its callers in this namespace.
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD
+{
+    [Serializable]
+    public class SentinelWatchlist
+    {
+    }
+}
+
+// Named by its callers in this namespace.
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.SharePointOnline
+{
+    [Serializable]
+    public class SiteUser
+    {
+    }
 }

@@ -25,10 +25,6 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices
         Warning
     }
 
-    public enum RiskySignInRiskState
-    {
-    }
-
     public enum SubscriptionStateAction
     {
         SetQuantity,
@@ -61,6 +57,14 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices
         DisableAutoRenew,
         Nothing
     }
+}
+
+// Named by its callers in this namespace.
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD
+{
+    public enum RiskySignInRiskState
+    {
+    }
 
     public enum UserMfaStateEnum
     {
@@ -68,7 +72,11 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices
         Disabled,
         Enabled
     }
+}
 
+// Named by its callers in this namespace.
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP
+{
     public enum WindowsDefenderRecommendationStatusEnum
     {
         Active

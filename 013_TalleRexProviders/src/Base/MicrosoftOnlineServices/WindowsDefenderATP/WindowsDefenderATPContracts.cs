@@ -14,4 +14,36 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP
     public class WindowsDefenderRecommendations
     {
     }
+
+    /// <summary>
+    /// A Defender for Endpoint security recommendation; 015 copies every field into EMSSecurityRecommendation,
+    /// writes them into ConnectWise tickets and maps Id to AzureDefenderMachineRecommendationEntity.RecommendationId.
+    /// Status is compared with WindowsDefenderRecommendationStatusEnum's names as text.
+    /// </summary>
+    [Serializable]
+    public class WindowsDefenderRecommendation
+    {
+        public string Id { get; set; }
+        public string ProductName { get; set; }
+        public string RecommendationName { get; set; }
+        public string Weaknesses { get; set; }
+        public string Vendor { get; set; }
+        public string RecommendedVersion { get; set; }
+        public string RecommendedProgram { get; set; }
+        public string RecommendedVendor { get; set; }
+        public string RecommendationCategory { get; set; }
+        public string SubCategory { get; set; }
+        public double SeverityScore { get; set; }
+        public bool PublicExploit { get; set; }
+        public bool ActiveAlert { get; set; }
+        public string[] AssociatedThreats { get; set; }
+        public string RemediationType { get; set; }
+        public string Status { get; set; }
+        public double ConfigScoreImpact { get; set; }
+        public double ExposureImpact { get; set; }
+        public int TotalMachineCount { get; set; }
+        public int ExposedMachinesCount { get; set; }
+        public int NonProductivityImpactedAssets { get; set; }
+        public string RelatedComponent { get; set; }
+    }
 }
