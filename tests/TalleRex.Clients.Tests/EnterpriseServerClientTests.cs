@@ -75,7 +75,7 @@ namespace TalleRex.Clients.Tests
             using var es = new HttpStandIn(r => r.Path == "/esAuthentication/SendPasswordReminder/ann%20b/Sms" ? (200, "0") : (404, null));
             var auth = ServiceProxy.New<esAuthentication>(new ServerConfiguration(es.Url, "es-secret"));
 
-            Assert.Equal(0, auth.SendPasswordReminder("ann b", "10.0.0.5", TalleRex.EnterpriseServer.UserRestoreTypes.Sms));
+            Assert.Equal(0, auth.SendPasswordReminder("ann b", "10.0.0.5", TalleRex.EnterpriseServer.Base.Users.UserRestoreTypes.Sms));
 
             Assert.Equal("\"10.0.0.5\"", Assert.Single(es.Requests).Body);
         }

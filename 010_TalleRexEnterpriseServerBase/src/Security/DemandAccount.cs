@@ -18,6 +18,10 @@ namespace TalleRex.EnterpriseServer.Base.Security
         NotDemoAdmin = NotDemo | IsAdmin,
         IsStandAlone = 0x100,
         IsPrivilegedRoleAdministrator = 0x200,
-        SysAdmins = 0x400
+        SysAdmins = 0x400,
+        IsPlatformCSR = 0x10,
+        IsPlatformHelpdesk = 0x20,
+        IsResellerCSR = 0x40,
+        IsResellerHelpdesk = 0x80
     }
 }

@@ -1,12 +1,14 @@
 namespace TalleRex.EnterpriseServer.Base.System
 {
     /// <summary>
-    /// Off = 0 is the default, and Starting sits between Off and On.
+    /// Off = 0 is the default, and Starting sits between Off and On. Idle follows On once no task
+    /// runs any more (015's Scheduler), and from Idle the scheduler switches it Off.
     /// </summary>
     public enum MaintenanceMode
     {
         Off = 0,
         Starting,
-        On
+        On,
+        Idle
     }
 }

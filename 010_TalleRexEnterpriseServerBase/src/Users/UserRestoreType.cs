@@ -7,7 +7,9 @@ namespace TalleRex.EnterpriseServer.Base.Users
     public enum UserRestoreTypes
     {
         Email = 0,
-        Sms = 1
+        Sms = 1,
+        // The portal's name of Sms (the code goes by text message or call).
+        SmsOrCall = Sms
     }
 
     public class UserRestoreType

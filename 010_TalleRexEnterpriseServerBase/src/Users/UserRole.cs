@@ -8,6 +8,10 @@ namespace TalleRex.EnterpriseServer.Base.Users
     {
         Administrator = 1,
         Reseller = 2,
-        User = 3
+        User = 3,
+        ResellerCSR = 4,
+        PlatformCSR = 5,
+        ResellerHelpdesk = 6,
+        PlatformHelpdesk = 7
     }
 }

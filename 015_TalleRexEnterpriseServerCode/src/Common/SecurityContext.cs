@@ -19,10 +19,6 @@ using TalleRex.Providers.Base.ResultObjects;
 using NodaTime;
 
 namespace TalleRex.EnterpriseServer.Code.Common;
-// The old layer's enums of the same names in TalleRex.EnterpriseServer would win over the usings above.
-using UserRole = TalleRex.EnterpriseServer.Base.Users.UserRole;
-using UserStatus = TalleRex.EnterpriseServer.Base.Users.UserStatus;
-using DemandAccount = TalleRex.EnterpriseServer.Base.Security.DemandAccount;
 
 public class SecurityContext
 {

@@ -3,7 +3,6 @@ using TalleRex.Portal;
 using System;
 using System.Net.Http;
 using System.Web;
-using UserRestoreTypes = TalleRex.EnterpriseServer.UserRestoreTypes;
 
 namespace TalleRex.WebPortal.Code.Urls
 {

@@ -8,7 +8,6 @@ using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttribute
 using TalleRex.EnterpriseServer.Code.Data;
 
 namespace TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
-using DemandAccount = TalleRex.EnterpriseServer.Base.Security.DemandAccount;
 
 /// <summary>
 /// The base of the attributes that secure an endpoint; an action with none of them is reported as

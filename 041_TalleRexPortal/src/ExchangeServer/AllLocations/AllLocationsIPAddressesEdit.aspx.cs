@@ -8,7 +8,6 @@ using TalleRex.Portal.SkinControls;
 using TalleRex.Portal.UserControls;
 using TalleRex.Providers.HostedSolution;
 using TalleRex.WebPortal;
-using IPAddressPool = TalleRex.EnterpriseServer.IPAddressPool;
 
 namespace TalleRex.Portal.ExchangeServer.AllLocations
 {
