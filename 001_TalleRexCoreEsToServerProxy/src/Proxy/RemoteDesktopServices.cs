@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using TalleRex.Core.Common.Extensions;
-using TalleRex.Core.Common.Providers.Base.RemoteDesktopServices;
-using TalleRex.Core.Common.Providers.Base.RemoteDesktopServices.Chocolatey;
+using TalleRex.Providers.Base.RemoteDesktopServices;
+using TalleRex.EnterpriseServer.Base.RDS.Chocolatey;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
 using RdsCollection = TalleRex.Providers.Base.RemoteDesktopServices.RdsCollection;
 

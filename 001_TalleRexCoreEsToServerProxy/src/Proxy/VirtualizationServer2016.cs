@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using TalleRex.Core.Common.Providers.Base.Virtualization;
+using TalleRex.Providers.Virtualization;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
 using Newtonsoft.Json.Serialization;
 using StringExtensions = TalleRex.Core.Common.Extensions.StringExtensions;

@@ -1,14 +1,14 @@
 using TalleRex.Core.Common;
 using TalleRex.Core.Common.Providers.Base;
 using TalleRex.Core.Common.Providers.Base.OS;
-using TalleRex.Core.Common.Providers.Base.Web;
-using TalleRex.Core.Common.ResultObjects;
+using TalleRex.Providers.Web;
+using TalleRex.Providers.ResultObjects;
 using TalleRex.CoreBase;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
 using System.Collections.Generic;
 using System;
 using TalleRex.Core.Common.Extensions;
-using TalleRex.Core.Common.OS;
+using TalleRex.Providers.WebAppGallery;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {

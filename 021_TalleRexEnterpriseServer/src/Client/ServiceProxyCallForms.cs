@@ -33,4 +33,11 @@ namespace TalleRex.EnterpriseServer.Client
         protected Task<ApiResponse> SendPostRequestAsync(Uri uri, object data, bool needAuthentication)
             => base.SendPostRequestAsync(uri, data);
     }
+
+    // esWindowsAgent's form: the generic post on a Uri with the body named data (the base's Uri form names it body).
+    public partial class esWindowsAgent
+    {
+        protected Task<ApiResponse<TResult>> SendPostRequestAsync<TResult>(Uri uri, object data)
+            => base.SendPostRequestAsync<TResult>(uri, data);
+    }
 }
