@@ -103,5 +103,55 @@ namespace TalleRex.Clients.Tests
             Assert.Equal("Feed unreachable", failure.Message);
             Assert.All(agent.Requests, r => Assert.Equal("GET", r.Method));
         }
+    
+        [Fact]
+        public void Remote_desktop_reads_sessions_posts_servers_as_a_bare_array_and_choco_packages_by_hostname()
+        {
+            using var agent = new HttpStandIn(r => r.Path switch
+            {
+                "/RemoteDesktopServices/GetRdsUserSessions/Sales%20apps/" => (200, "[{\"UserName\":\"ann\",\"HostServer\":\"rdsh1\",\"IsVip\":true}]"),
+                "/RemoteDesktopServices/AddRdsServersToDeployment" => (200, "\"True\""),
+                "/RemoteDesktopServices/InstallChocoPackageOnServer" => (500, "{\"Message\":\"choco not found\"}"),
+                _ => (404, null)
+            });
+            var rds = ServiceProxy.New<RemoteDesktopServices>(new ServerConfiguration(agent.Url, "agent-secret"));
+
+            var session = Assert.Single(rds.GetRdsUserSessions("Sales apps"));
+            Assert.True(rds.AddRdsServersToDeployment(new[] { new TalleRex.Providers.Base.RemoteDesktopServices.RdsServer { FqdName = "rdsh1.corp.local" } }));
+            var failure = Assert.Throws<Exception>(() => rds.InstallChocoPackageOnServer("rdsh1",
+                new TalleRex.EnterpriseServer.Base.RDS.Chocolatey.ChocoPackage { Name = "7zip", Version = "24.8" }));
+
+            Assert.Equal("ann", session.UserName);
+            Assert.True(session.IsVip);
+            Assert.Equal("rdsh1.corp.local", (string)JArray.Parse(agent.Requests[1].Body)[0]["FqdName"]);
+            var choco = JObject.Parse(agent.Requests[2].Body);
+            Assert.Equal("rdsh1", (string)choco["hostname"]);
+            Assert.Equal("7zip", (string)choco["package"]["Name"]);
+            Assert.Equal("choco not found", failure.Message);
+        }
+
+        [Fact]
+        public void HyperV_changes_state_on_the_route_and_body_and_reads_the_shutdown_code()
+        {
+            using var agent = new HttpStandIn(r => r.Path switch
+            {
+                "/VirtualizationServer2016/ChangeVirtualMachineState/vm-1/Start/" => (200, "{\"Job\":{\"Id\":\"job-7\"},\"ReturnValue\":4096}"),
+                "/VirtualizationServer2016/ShutDownVirtualMachine" => (200, "\"32775\""),
+                _ => (404, null)
+            });
+            var hyperV = ServiceProxy.New<VirtualizationServer2016>(new ServerConfiguration(agent.Url, "agent-secret"));
+
+            var job = hyperV.ChangeVirtualMachineState("vm-1", TalleRex.Providers.Virtualization.VirtualMachineRequestedState.Start);
+            var code = hyperV.ShutDownVirtualMachine("vm-1", true, "maintenance");
+
+            Assert.Equal(new[] { "PATCH", "POST" }, agent.Requests.Select(r => r.Method));
+            Assert.Equal("vm-1", (string)JObject.Parse(agent.Requests[0].Body)["vmId"]);
+            Assert.Equal("job-7", job.Job.Id);
+            Assert.Equal(4096, (int)job.ReturnValue);
+            var shutdown = JObject.Parse(agent.Requests[1].Body);
+            Assert.True((bool)shutdown["force"]);
+            Assert.Equal("maintenance", (string)shutdown["reason"]);
+            Assert.Equal(32775, (int)code);
+        }
     }
 }
