@@ -24,7 +24,7 @@ public class CheckInHoursCalculationService : ICheckInHoursCalculationService
     /// <param name="db">Database context.</param>
     /// <param name="headRequest">Head request entity to calculate hours for.</param>
     /// <returns>Tuple containing the hours to and the overtime hours (null if not applicable).</returns>
-    public (double? hoursTo, double? overtimeHours) CalculateHoursRange(EnterpriseServerContext db, CheckInApprovalRequestsEntity headRequest)
+    public (double? hoursFrom, double? hoursTo) CalculateHoursRange(EnterpriseServerContext db, CheckInApprovalRequestsEntity headRequest)
     {
         // Get all child requests
         List<CheckInApprovalRequestsEntity> childRequests = GetChildRequests(db, headRequest);

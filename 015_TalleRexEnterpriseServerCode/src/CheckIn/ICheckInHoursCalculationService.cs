@@ -11,13 +11,13 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
     /// </summary>
     public interface ICheckInHoursCalculationService
     {
-        (double? HoursFrom, double? HoursTo) CalculateHoursRange(
+        (double? hoursFrom, double? hoursTo) CalculateHoursRange(
             EnterpriseServerContext db,
             CheckInApprovalRequestsEntity headRequest);
 
         TimeSpan CalculateDuration(List<TimeEntryPointsEntity> points);
 
-        (double WeeklyTotalHours, bool HasApprovedAbsence) CalculateOvertimeHours(
+        (double overtimeHours, bool hasOpenCheckIn) CalculateOvertimeHours(
             EnterpriseServerContext db,
             int accountId,
             DateTime weekStart,

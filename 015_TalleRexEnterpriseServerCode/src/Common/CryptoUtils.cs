@@ -30,7 +30,7 @@ public class CryptoUtils
                     Encoding.ASCII.GetString(saltBytes),
                     PasswordHash.StrengthArgon.Medium,
                     hashLength,
-                    PasswordHash.ArgonAlgorithm.Argon_2i);
+                    PasswordHash.ArgonAlgorithm.Argon_2I13);
 
             return new UserPassword
             {
@@ -127,7 +127,7 @@ public class CryptoUtils
                 Encoding.ASCII.GetString(saltBytes),
                 PasswordHash.StrengthArgon.Medium,
                 dbPasswordBytes.Length,
-                PasswordHash.ArgonAlgorithm.Argon_2i);
+                PasswordHash.ArgonAlgorithm.Argon_2I13);
 
             var ok = CryptographicOperations.FixedTimeEquals(passwordBytes, dbPasswordBytes);
 

@@ -1,0 +1,15 @@
+using System;
+
+namespace TalleRex.EnterpriseServer.Base.CheckIn
+{
+    /// <summary>
+    /// A lunch period taken or asked for, checked against a scheduling group's cap of lunches at one time.
+    /// Written from its callers.
+    /// </summary>
+    public class LunchReserve
+    {
+        public DateTimeOffset StartDate { get; set; }
+        public DateTimeOffset EndDate { get; set; }
+        public bool IsAvailable { get; set; }
+    }
+}

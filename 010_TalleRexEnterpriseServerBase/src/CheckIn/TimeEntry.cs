@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace TalleRex.EnterpriseServer.Base.CheckIn
+{
+    /// <summary>
+    /// One check-in day of an account with its points, as the callers see it. Written from its callers.
+    /// </summary>
+    public class TimeEntry
+    {
+        public List<TimeEntryPoint> TimeEntryPoints { get; set; }
+    }
+}

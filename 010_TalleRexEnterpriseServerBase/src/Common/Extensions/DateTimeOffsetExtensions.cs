@@ -1,0 +1,28 @@
+using System;
+using System.Globalization;
+
+namespace TalleRex.EnterpriseServer.Base.Common.Extensions
+{
+    /// <summary>
+    /// Period arithmetic on DateTimeOffset. Written from its callers.
+    /// </summary>
+    public static class DateTimeOffsetExtensions
+    {
+        /// <summary>
+        /// True when the period start..end and the period otherStart..otherEnd share some time; periods that only
+        /// touch at one end do not overlap.
+        /// </summary>
+        public static bool Overlaps(this DateTimeOffset start, DateTimeOffset end, DateTimeOffset otherStart, DateTimeOffset otherEnd)
+        {
+            return start < otherEnd && otherStart < end;
+        }
+
+        /// <summary>
+        /// The date in this machine's time zone, written in the current culture.
+        /// </summary>
+        public static string ToLocalString(this DateTimeOffset date)
+        {
+            return date.ToLocalTime().ToString(CultureInfo.CurrentCulture);
+        }
+    }
+}
