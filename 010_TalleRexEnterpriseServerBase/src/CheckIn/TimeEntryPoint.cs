@@ -8,6 +8,6 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
     public class TimeEntryPoint
     {
         public DateTimeOffset Date { get; set; }
-        public bool? HasDeclinedApprovalRequest { get; set; }
+        public bool HasDeclinedApprovalRequest { get; set; }
     }
 }
