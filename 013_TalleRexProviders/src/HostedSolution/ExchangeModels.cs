@@ -31,7 +31,9 @@ namespace TalleRex.Providers.HostedSolution
     {
         User = 0,
         Reseller = 1,
-        Administrator = 2
+        Administrator = 2,
+        RegularUserMailbox = 3,
+        SharedUserMailbox = 4
     }
 
     /// <summary>

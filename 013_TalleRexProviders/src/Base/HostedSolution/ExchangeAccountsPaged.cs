@@ -5,6 +5,7 @@ namespace TalleRex.Providers.Base.HostedSolution
     /// </summary>
     public class ExchangeAccountsPaged
     {
+        public int RecordsCount { get; set; }
         public ExchangeAccount[] PageItems { get; set; }
     }
 }
