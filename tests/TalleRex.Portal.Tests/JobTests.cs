@@ -114,6 +114,24 @@ namespace TalleRex.Portal.Tests
         }
 
         [Fact]
+        public void JournalRulesGridAsksForThePageOfType12WithTheSearchAsAPrefixAndTakesTheTotalFromTheCount()
+        {
+            Request("pid=SpaceExchangeServer&ItemID=4");
+            _server.Answers["/esExchangeServer/GetAccountsPaged"] = "{\"RecordsCount\":23,\"PageItems\":[]}";
+            var filter = new TalleRex.WebPortal.Models.Filters.ExchangeJournalRulesFilter { ItemID = 4, AccountType = "12", FilterColumn = "DisplayName", Query = "abc", Page = 3 };
+
+            var page = new TalleRex.WebPortal.Code.PortalModules.ExchangeJournalRulesPortalModulesData().GetExchangeAccountsPage(filter);
+
+            Assert.Equal(23, page.Paging.TotalItems);
+            Assert.Equal(new[] { "/esExchangeServer/GetAccountsPaged", "/esExchangeServer/GetAccountsPaged" }, _server.Paths);
+            Assert.Contains("\"accountTypes\":\"12\"", _server.Bodies[0]);
+            Assert.Contains("\"filterValue\":\"abc%\"", _server.Bodies[0]);
+            Assert.Contains("\"startRow\":20", _server.Bodies[0]);
+            Assert.Contains("\"maximumRows\":10", _server.Bodies[0]);
+            Assert.Contains("\"filterValue\":\"abc%\"", _server.Bodies[1]);
+        }
+
+        [Fact]
         public void SignInIdentityCarriesTheAccountsNameByWhichLaterRequestsFindIt()
         {
             var identity = new TalleRex.WebPortal.Code.NetIdentity.UserManagerCynedex(new TalleRex.WebPortal.Code.NetIdentity.UserStoreCynedex())
