@@ -50,6 +50,35 @@ namespace TalleRex.Providers.Base.HostedSolution
         public int MailboxPlanId { get; set; }
 
         public string SubscriberNumber { get; set; }
+
+        // Read by the portal's account grids and delete pages.
+        public ExchangeAccountStatus AccountStatus { get; set; }
+
+        public string MailboxPlan { get; set; }
+
+        public int LevelId { get; set; }
+
+        public int OrganizationLocationId { get; set; }
+
+        public bool IsVIP { get; set; }
+
+        public bool Locked { get; set; }
+
+        public bool Disabled { get; set; }
+
+        public bool MailboxDeleted { get; set; }
+
+        public bool Security { get; set; }
+
+        public bool DailyJournalEmailEnabled { get; set; }
+
+        public bool AllowLitigationHold { get; set; }
+
+        public string Notes { get; set; }
+
+        public string Color { get; set; }
+
+        public bool O365WrongAccount { get; set; }
     }
 
     /// <summary>
