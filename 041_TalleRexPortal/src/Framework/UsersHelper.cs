@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Web;
 using System.Web.Caching;
 using TalleRex.EnterpriseServer.Base.Users;
@@ -8,9 +9,9 @@ namespace TalleRex.Portal
     /// <summary>
     /// Accounts and their settings as the pages read them: kept for a short while in the application cache
     /// (many controls of one page ask for the same account), and the rows-per-page choice of the signed-in user
-    /// (a cookie; 10 where none is set).
+    /// (a cookie; 10 where none is set). An instance is the paging source of the user, peer and peer-role grids.
     /// </summary>
-    public static class UsersHelper
+    public class UsersHelper
     {
         public const int DefaultItemsPerPage = 10;
         public const string ItemsPerPageCookie = "TalleRexItemsPerPage";
@@ -62,6 +63,29 @@ namespace TalleRex.Portal
         private static string CacheKey(string kind, int id, string name)
         {
             return "TalleRex.Portal." + kind + ":" + PanelSecurity.LoggedUserId + ":" + id + ":" + name;
+        }
+        /// <summary>The peers of the selected user (the first table of the server's answer).</summary>
+        public DataSet GetUserPeers()
+        {
+            return ES.Services.Users.GetRawUserPeers(PanelSecurity.SelectedUserId);
+        }
+
+        public PeerRole[] GetPeerRoles()
+        {
+            return ES.Services.Users.GetPeerRoles(PanelSecurity.SelectedUserId);
+        }
+
+        /// <summary>The rows of one page of the user's customers (the second table of the server's answer).</summary>
+        public DataTable GetUsersPaged(int maximumRows, int startRowIndex, string sortColumn, int userId, string filterColumn,
+            string filterValue, int statusId, int roleId)
+        {
+            return ES.Services.Users.GetUsersPaged(userId, filterColumn, filterValue, statusId, roleId, sortColumn, startRowIndex, maximumRows).Tables[1];
+        }
+
+        /// <summary>The number of customers that the same filter finds (the first table's one value).</summary>
+        public int GetUsersPagedCount(int userId, string filterColumn, string filterValue, int statusId, int roleId)
+        {
+            return (int)ES.Services.Users.GetUsersPaged(userId, filterColumn, filterValue, statusId, roleId, null, 0, 0).Tables[0].Rows[0][0];
         }
     }
 }
