@@ -21,7 +21,7 @@ namespace TalleRex.EnterpriseServer.Client
         public ServerConnectionInfoInstance GetServerInfo()
         {
             // Send the request and get the response
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ServerConnectionInfoInstance, object>(EnviromentHelper.GetUri("esServerInfo/GetServerInfo"), new {  } , true));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ServerConnectionInfoInstance, object>(EnviromentHelper.GetUri("ServerInfo/GetServerInfo"), new {  } , true));
 
             // Process the response and return the requested data (if any)
             if (!response.IsSuccess)
@@ -38,7 +38,7 @@ namespace TalleRex.EnterpriseServer.Client
         public async Task<ServerConnectionInfoInstance> GetServerInfoAsync()
         {
             // Send the request and get the response
-            var response = await SendPostRequestAsync<ServerConnectionInfoInstance, object>(EnviromentHelper.GetUri("esServerInfo/GetServerInfo"), new {  } , true);
+            var response = await SendPostRequestAsync<ServerConnectionInfoInstance, object>(EnviromentHelper.GetUri("ServerInfo/GetServerInfo"), new {  } , true);
             
             // Process the response and return the requested data (if any)
             if (!response.IsSuccess)
@@ -53,7 +53,7 @@ namespace TalleRex.EnterpriseServer.Client
         public string Echo(string message)
         {
             // Send the request and get the response
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.GetUri("esServerInfo/Echo"), message , true));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.GetUri("ServerInfo/Echo"), message , true));
 
             // Process the response and return the requested data (if any)
             if (!response.IsSuccess)
@@ -69,7 +69,7 @@ namespace TalleRex.EnterpriseServer.Client
         public async Task<string> EchoAsync(string message)
         {
             // Send the request and get the response
-            var response = await SendPostRequestAsync<string, object>(EnviromentHelper.GetUri("esServerInfo/Echo"), message , true);
+            var response = await SendPostRequestAsync<string, object>(EnviromentHelper.GetUri("ServerInfo/Echo"), message , true);
             
             // Process the response and return the requested data (if any)
             if (!response.IsSuccess)
@@ -83,7 +83,7 @@ namespace TalleRex.EnterpriseServer.Client
         public byte[] EchoBytes(byte[] message)
         {
             // Send the request and get the response
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<byte[], object>(EnviromentHelper.GetUri("esServerInfo/EchoBytes"), message , true));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<byte[], object>(EnviromentHelper.GetUri("ServerInfo/EchoBytes"), message , true));
 
             // Process the response and return the requested data (if any)
             if (!response.IsSuccess)
@@ -98,7 +98,7 @@ namespace TalleRex.EnterpriseServer.Client
         public async Task<byte[]> EchoBytesAsync(byte[] message)
         {
             // Send the request and get the response
-            var response = await SendPostRequestAsync<byte[], object>(EnviromentHelper.GetUri("esServerInfo/EchoBytes"), message , true);
+            var response = await SendPostRequestAsync<byte[], object>(EnviromentHelper.GetUri("ServerInfo/EchoBytes"), message , true);
             
             // Process the response and return the requested data (if any)
             if (!response.IsSuccess)
@@ -112,7 +112,7 @@ namespace TalleRex.EnterpriseServer.Client
         public string SecureEcho(string message)
         {
             // Send the request and get the response
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.GetUri("esServerInfo/SecureEcho"), message , true));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.GetUri("ServerInfo/SecureEcho"), message , true));
 
             // Process the response and return the requested data (if any)
             if (!response.IsSuccess)
@@ -128,7 +128,7 @@ namespace TalleRex.EnterpriseServer.Client
         public async Task<string> SecureEchoAsync(string message)
         {
             // Send the request and get the response
-            var response = await SendPostRequestAsync<string, object>(EnviromentHelper.GetUri("esServerInfo/SecureEcho"), message , true);
+            var response = await SendPostRequestAsync<string, object>(EnviromentHelper.GetUri("ServerInfo/SecureEcho"), message , true);
             
             // Process the response and return the requested data (if any)
             if (!response.IsSuccess)
@@ -141,7 +141,7 @@ namespace TalleRex.EnterpriseServer.Client
         public ServerHealth GetHealth()
         {
             // Send the request and get the response
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ServerHealth, object>(EnviromentHelper.GetUri("esServerInfo/GetHealth"), new {  } , true));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ServerHealth, object>(EnviromentHelper.GetUri("ServerInfo/GetHealth"), new {  } , true));
 
             // Process the response and return the requested data (if any)
             if (!response.IsSuccess)
@@ -156,7 +156,7 @@ namespace TalleRex.EnterpriseServer.Client
         public async Task<ServerHealth> GetHealthAsync()
         {
             // Send the request and get the response
-            var response = await SendPostRequestAsync<ServerHealth, object>(EnviromentHelper.GetUri("esServerInfo/GetHealth"), new {  } , true);
+            var response = await SendPostRequestAsync<ServerHealth, object>(EnviromentHelper.GetUri("ServerInfo/GetHealth"), new {  } , true);
             
             // Process the response and return the requested data (if any)
             if (!response.IsSuccess)
@@ -169,7 +169,7 @@ namespace TalleRex.EnterpriseServer.Client
         public void ResetEncryptionKey()
         {
             // Send the request and get the response
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esServerInfo/ResetEncryptionKey"), new {  } , true));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("ServerInfo/ResetEncryptionKey"), new {  } , true));
 
             // Process the response
             if (!response.IsSuccess)
@@ -180,7 +180,7 @@ namespace TalleRex.EnterpriseServer.Client
         public async Task ResetEncryptionKeyAsync()
         {
             // Send the request and get the response
-            var response = await SendPostRequestAsync(EnviromentHelper.GetUri("esServerInfo/ResetEncryptionKey"), new {  } , true);
+            var response = await SendPostRequestAsync(EnviromentHelper.GetUri("ServerInfo/ResetEncryptionKey"), new {  } , true);
             
             // Process the response
             if (!response.IsSuccess)
@@ -190,7 +190,7 @@ namespace TalleRex.EnterpriseServer.Client
         public void ResetServerConnectionInfos(bool force = false)
         {
             // Send the request and get the response
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esServerInfo/ResetServerConnectionInfos"), force , true));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("ServerInfo/ResetServerConnectionInfos"), force , true));
 
             // Process the response
             if (!response.IsSuccess)
@@ -201,7 +201,7 @@ namespace TalleRex.EnterpriseServer.Client
         public async Task ResetServerConnectionInfosAsync(bool force = false)
         {
             // Send the request and get the response
-            var response = await SendPostRequestAsync(EnviromentHelper.GetUri("esServerInfo/ResetServerConnectionInfos"), force , true);
+            var response = await SendPostRequestAsync(EnviromentHelper.GetUri("ServerInfo/ResetServerConnectionInfos"), force , true);
             
             // Process the response
             if (!response.IsSuccess)
@@ -211,7 +211,7 @@ namespace TalleRex.EnterpriseServer.Client
         public void Touch()
         {
             // Send the request and get the response
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esServerInfo/Touch"), new {  } , true));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("ServerInfo/Touch"), new {  } , true));
 
             // Process the response
             if (!response.IsSuccess)
@@ -222,7 +222,7 @@ namespace TalleRex.EnterpriseServer.Client
         public async Task TouchAsync()
         {
             // Send the request and get the response
-            var response = await SendPostRequestAsync(EnviromentHelper.GetUri("esServerInfo/Touch"), new {  } , true);
+            var response = await SendPostRequestAsync(EnviromentHelper.GetUri("ServerInfo/Touch"), new {  } , true);
             
             // Process the response
             if (!response.IsSuccess)
@@ -232,7 +232,7 @@ namespace TalleRex.EnterpriseServer.Client
         public void KeepAlive(TimeSpan keepAlive)
         {
             // Send the request and get the response
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esServerInfo/KeepAlive"), keepAlive , true));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("ServerInfo/KeepAlive"), keepAlive , true));
 
             // Process the response
             if (!response.IsSuccess)
@@ -243,7 +243,7 @@ namespace TalleRex.EnterpriseServer.Client
         public async Task KeepAliveAsync(TimeSpan keepAlive)
         {
             // Send the request and get the response
-            var response = await SendPostRequestAsync(EnviromentHelper.GetUri("esServerInfo/KeepAlive"), keepAlive , true);
+            var response = await SendPostRequestAsync(EnviromentHelper.GetUri("ServerInfo/KeepAlive"), keepAlive , true);
             
             // Process the response
             if (!response.IsSuccess)
