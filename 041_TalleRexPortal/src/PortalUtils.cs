@@ -168,7 +168,8 @@ namespace TalleRex.Portal
     {
         Information,
         Warning,
-        Error
+        Error,
+        Success
     }
 
     public enum VirtualMachineSettingsMode

@@ -153,5 +153,27 @@ namespace TalleRex.Clients.Tests
             Assert.Equal("maintenance", (string)shutdown["reason"]);
             Assert.Equal(32775, (int)code);
         }
+
+        [Fact]
+        public void Web_server_reads_the_host_platform_and_server_as_numbers_and_posts_directory_copies()
+        {
+            using var agent = new HttpStandIn(r => r.Path switch
+            {
+                "/WebServer/HostPlatform" => (200, "\"2\""),
+                "/WebServer/HostServer" => (200, "\"7\""),
+                "/WebServer/CopySiteDirectory" => (500, "{\"Message\":\"Source folder missing\"}"),
+                _ => (404, null)
+            });
+            var web = ServiceProxy.New<WebServer>(new ServerConfiguration(agent.Url, "agent-secret"));
+
+            Assert.Equal(TalleRex.Core.Platforms.Unix, web.HostPlatform());
+            Assert.Equal(TalleRex.Core.HttpServers.Nginx, web.HostServer());
+            var failure = Assert.Throws<Exception>(() => web.CopySiteDirectory("/var/www/a", "/var/www/b"));
+
+            var copy = JObject.Parse(agent.Requests[2].Body);
+            Assert.Equal("/var/www/a", (string)copy["source"]);
+            Assert.Equal("/var/www/b", (string)copy["dest"]);
+            Assert.Equal("Source folder missing", failure.Message);
+        }
     }
 }

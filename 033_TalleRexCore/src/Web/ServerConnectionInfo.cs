@@ -11,15 +11,6 @@ using TalleRex.Providers;
 
 namespace TalleRex.Core
 {
-    /// <summary>The operating system family a server runs on.</summary>
-    public enum Platforms : ushort
-    {
-        Unknown = 0,
-        Windows = 1,
-        Unix = 2,
-        Mac = 3
-    }
-
     /// <summary>A version that travels as text ("2.3.0.0") and converts to and from System.Version.</summary>
     [Serializable]
     [Newtonsoft.Json.JsonConverter(typeof(SerializableVersionConverter))]

@@ -349,6 +349,8 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices
         DynamicDistributionGroup,
 
         [System.ComponentModel.Description("Mail-Enabled Security Group")]
-        MailEnabledSecurityGroup
+        MailEnabledSecurityGroup,
+
+        ExtraAccount
     }
 }

@@ -5,7 +5,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 
 using TalleRex.Portal.Common.UserControls;
-using TalleRex.Portal.ExchangeOnline.UserControls.EventArgs;
 using TalleRex.Portal.ExchangeOnline.UserControls.Tools.Filters;
 using TalleRex.Providers.ExchangeOnlineServices;
 using TalleRex.Providers.HostedSolution;
@@ -394,7 +393,7 @@ namespace TalleRex.Portal.ExchangeOnline.UserControls
 			{
 				if (CacheItems != null)
 				{
-					accounts.AddRange(CacheItems.Where(a => a.SelectorGroupType == ExchangeOnlineAccountSelectorGroupType.DistributionGroup));
+					accounts.AddRange(CacheItems.Where(a => a.SelectorGroupType == ExchangeOnlineAccountSelectorGroupType.DistributionList));
 				}
 				else
 				{
@@ -404,7 +403,7 @@ namespace TalleRex.Portal.ExchangeOnline.UserControls
 						Id = x.Name,
 						PrimaryEmailAddress = x.EmailAddress,
 						DisplayName = x.DisplayName,
-						SelectorGroupType = ExchangeOnlineAccountSelectorGroupType.DistributionGroup
+						SelectorGroupType = ExchangeOnlineAccountSelectorGroupType.DistributionList
 					}));
 				}
 			}

@@ -18,5 +18,8 @@ namespace TalleRex.Portal.Code.UserControls
         public string Name { get; set; }
 
         public string Url { get; set; }
+
+        /// <summary>Inline style of the tab's item, when a tabs control sets one.</summary>
+        public string Style { get; set; }
     }
 }

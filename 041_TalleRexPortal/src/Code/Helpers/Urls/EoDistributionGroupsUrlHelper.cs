@@ -8,7 +8,16 @@ namespace TalleRex.Portal.Code.Helpers.Urls
     /// </summary>
     public class EoDistributionGroupsUrlHelper : UrlHelper
     {
+        public const string ActionDistributionListCreate = "eo_dlist_create";
+        public const string ActionDistributionListReport = "eo_dlist_report";
+
         public EoDistributionGroupsUrlHelper(PortalControlBase controlBase) : base(controlBase) { }
+
+        /// <summary>Control key of the general settings page.</summary>
+        public string GeneralSettings
+        {
+            get { return "eo_dlists_general_settings"; }
+        }
 
         public string GetGeneralSettingsUrl(string name)
         {

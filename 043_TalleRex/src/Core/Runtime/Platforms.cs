@@ -1,0 +1,13 @@
+// Declared by no folder of the first commit: the platform that 033's ServerConnectionInfo, 011's WebServer service
+// and 001's WebServer proxy name as TalleRex.Core.Platforms.
+namespace TalleRex.Core
+{
+    /// <summary>The operating system family a server runs on.</summary>
+    public enum Platforms : ushort
+    {
+        Unknown = 0,
+        Windows = 1,
+        Unix = 2,
+        Mac = 3
+    }
+}
