@@ -8,7 +8,7 @@ using TalleRex.Core.Web;
 using TalleRex.EnterpriseServer.Base.RDS;
 using TalleRex.Providers.HostedSolution;
 using TalleRex.Providers.RemoteDesktopServices;
-using TalleRex.Providers.RemoteDesktopServices.Chocolatey;
+using ChocoPackage = TalleRex.EnterpriseServer.Base.RDS.Chocolatey.ChocoPackage;
 
 namespace TalleRex.Providers.RemoteDesktopServices.WebServices
 {
