@@ -4,13 +4,14 @@ using System.Collections.ObjectModel;
 using System.Management.Automation;
 using System.Management.Automation.Runspaces;
 using System.Security;
+using TalleRex.Providers.RemoteDesktopServices;
 
 namespace TalleRex.Providers.MicrosoftOnline
 {
     /// <summary>
     /// Base of the local Windows PowerShell helpers (O365RunspaceHelper, AipRunspaceHelper,
     /// AzureRunspaceHelper): opens a runspace with the given modules imported and runs commands
-    /// and script lines in it, handing back the error stream's records.
+    /// and script lines in it (through RdsRunspaceExtensions), handing back the error stream's records.
     /// </summary>
     public class RunspaceHelper
     {
@@ -37,17 +38,7 @@ namespace TalleRex.Providers.MicrosoftOnline
         /// </summary>
         public void CloseRunspace(Runspace runspace)
         {
-            if (runspace == null)
-            {
-                return;
-            }
-
-            if (runspace.RunspaceStateInfo.State == RunspaceState.Opened)
-            {
-                runspace.Close();
-            }
-
-            runspace.Dispose();
+            runspace.CloseRunspace();
         }
 
         public Collection<PSObject> ExecuteShellCommand(Runspace runspace, Command cmd, out object[] errors)
@@ -62,16 +53,7 @@ namespace TalleRex.Providers.MicrosoftOnline
         /// </summary>
         public Collection<PSObject> ExecuteShellCommand(Runspace runspace, Command cmd, bool useDomainController, out object[] errors)
         {
-            using (var powerShell = PowerShell.Create())
-            {
-                powerShell.Runspace = runspace;
-                powerShell.Commands.AddCommand(cmd);
-
-                var result = powerShell.Invoke();
-                errors = ReadErrors(powerShell);
-
-                return result;
-            }
+            return runspace.ExecuteShellCommand(cmd, false, null, out errors);
         }
 
         /// <summary>
@@ -81,28 +63,7 @@ namespace TalleRex.Providers.MicrosoftOnline
         /// </summary>
         public Collection<PSObject> ExecuteLocalScript(Runspace runspace, List<string> scripts, out object[] errors)
         {
-            var result = new Collection<PSObject>();
-            var errorList = new List<object>();
-
-            foreach (var script in scripts)
-            {
-                using (var powerShell = PowerShell.Create())
-                {
-                    powerShell.Runspace = runspace;
-                    powerShell.AddScript(script);
-
-                    foreach (var item in powerShell.Invoke())
-                    {
-                        result.Add(item);
-                    }
-
-                    errorList.AddRange(ReadErrors(powerShell));
-                }
-            }
-
-            errors = errorList.ToArray();
-
-            return result;
+            return runspace.ExecuteShellCommand(scripts, out errors);
         }
 
         public object GetPSObjectProperty(PSObject obj, string name)
@@ -118,16 +79,6 @@ namespace TalleRex.Providers.MicrosoftOnline
                 secured.AppendChar(ch);
             }
             return secured;
-        }
-
-        private static object[] ReadErrors(PowerShell powerShell)
-        {
-            var errors = new List<object>();
-            foreach (var error in powerShell.Streams.Error.ReadAll())
-            {
-                errors.Add(error);
-            }
-            return errors.ToArray();
         }
     }
 }
