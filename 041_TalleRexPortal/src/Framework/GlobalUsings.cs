@@ -7,6 +7,7 @@ global using TalleRex.EnterpriseServer.Base.Users;
 global using LicenseFile = TalleRex.EnterpriseServer.Base.Licensing.LicenseFile;
 global using PackageContext = TalleRex.EnterpriseServer.Base.Packages.PackageContext;
 global using PackageInfo = TalleRex.EnterpriseServer.Base.Packages.PackageInfo;
+global using PackageSettings = TalleRex.EnterpriseServer.Base.Packages.PackageSettings;
 global using HostingPlanQuotaInfo = TalleRex.EnterpriseServer.Base.Packages.HostingPlanQuotaInfo;
 global using HostingPlanInfo = TalleRex.EnterpriseServer.Base.Packages.HostingPlanInfo;
 global using QuotaValueInfo = TalleRex.EnterpriseServer.Base.Packages.QuotaValueInfo;
