@@ -27,430 +27,326 @@ namespace TalleRex.EnterpriseServer.Client
         public OrganizationStatistics GetOrganizationStatistics(int itemId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<OrganizationStatistics, object>(EnviromentHelper.GetUri("esExchangeServer/GetOrganizationStatistics"), new { itemId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public OrganizationStatistics GetOrganizationStatisticsByOrganization(int itemId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<OrganizationStatistics, object>(EnviromentHelper.GetUri("esExchangeServer/GetOrganizationStatisticsByOrganization"), new { itemId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public ExchangeAccount[] GetAccounts(int itemId, ExchangeAccountType accountType)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeAccount[], object>(EnviromentHelper.GetUri("esExchangeServer/GetAccounts"), new { itemId, accountType }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public ExchangeAccount[] SearchAccounts(int itemId, int userId, bool includeMailboxes, bool includeSharedMailboxes, bool includeContacts, bool includeDistributionLists, bool includeRooms, bool includeEquipment, bool includeSecurityGroups, string filterColumn, string filterValue, string sortColumn)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeAccount[], object>(EnviromentHelper.GetUri("esExchangeServer/SearchAccounts"), new { itemId, userId, includeMailboxes, includeSharedMailboxes, includeContacts, includeDistributionLists, includeRooms, includeEquipment, includeSecurityGroups, filterColumn, filterValue, sortColumn }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public ExchangeAccount[] SearchAccountsByTypes(int itemId, ExchangeAccountType types, string filterColumn, string filterValue, string sortColumn)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeAccount[], object>(EnviromentHelper.GetUri("esExchangeServer/SearchAccountsByTypes"), new { itemId, types, filterColumn, filterValue, sortColumn }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public ExchangeAccount GetAccount(int itemId, int accountId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeAccount, object>(EnviromentHelper.GetUri("esExchangeServer/GetAccount"), new { itemId, accountId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public void UpdateAccountStatus(string userPrincipalName, ExchangeAccountStatus status)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esExchangeServer/UpdateAccountStatus"), new { userPrincipalName, status }));
-            if (!response.IsSuccess)
-                throw response.GetException();
+            response.EnsureSuccess();
         }
 
         public int DisableMailbox(int itemId, int accountId, ExchangeMailForwarding[] forwardings, bool export)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/DisableMailbox"), new { itemId, accountId, forwardings, export }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public ExchangeEmailAddress[] GetMailboxEmailAddresses(int itemId, int accountId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeEmailAddress[], object>(EnviromentHelper.GetUri("esExchangeServer/GetMailboxEmailAddresses"), new { itemId, accountId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int SetExchangeMailboxPlan(int itemId, int accountId, int mailboxPlanId, int archivePlanId, bool EnableArchiving)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/SetExchangeMailboxPlan"), new { itemId, accountId, mailboxPlanId, archivePlanId, EnableArchiving }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int SendMailboxSetupInstructions(int itemId, int accountId, bool signup, string to, string cc)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/SendMailboxSetupInstructions"), new { itemId, accountId, signup, to, cc }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int SetMailboxType(int itemId, int accountId, int accountTypeId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/SetMailboxType"), new { itemId, accountId, accountTypeId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int CreateJournalingContact(int itemId, string displayName)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/CreateJournalingContact"), new { itemId, displayName }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int DeleteJournalingContact(int itemId, int accountId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/DeleteJournalingContact"), new { itemId, accountId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public ExchangeSendConnector GetSendConnector(int itemId, int accountId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeSendConnector, object>(EnviromentHelper.GetUri("esExchangeServer/GetSendConnector"), new { itemId, accountId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int SetSendConnector(int itemId, int accountId, string smartHosts, long maxMessageSize)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/SetSendConnector"), new { itemId, accountId, smartHosts, maxMessageSize }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int SetExchangeAccountJournalingRuleId(int itemId, int accountId, int newExchangeJournalingRuleId, JournalingRuleScope scope)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/SetExchangeAccountJournalingRuleId"), new { itemId, accountId, newExchangeJournalingRuleId, scope }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int GetExchangeAccountJournalingRuleId(int itemId, int accountId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/GetExchangeAccountJournalingRuleId"), new { itemId, accountId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public JournalingEmailRule GetExchangeAccountJournalingRule(int itemId, int accountId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<JournalingEmailRule, object>(EnviromentHelper.GetUri("esExchangeServer/GetExchangeAccountJournalingRule"), new { itemId, accountId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public ExchangeMailboxRule[] GetExchangeMailboxRules(int? itemId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeMailboxRule[], object>(EnviromentHelper.GetUri("esExchangeServer/GetExchangeMailboxRules"), new { itemId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int GetExchangeMailboxGlobalRulesCount()
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/GetExchangeMailboxGlobalRulesCount"), new { }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int GetExchangeMailboxOrgRulesCount(int? itemId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/GetExchangeMailboxOrgRulesCount"), new { itemId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int AssociateExchangeMailboxRules(int accountId, int ruleIds)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/AssociateExchangeMailboxRules"), new { accountId, ruleIds }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int DissociateExchangeMailboxRules(int accountId, string ruleIdenities)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/DissociateExchangeMailboxRules"), new { accountId, ruleIdenities }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public ExchangeMailboxRule GetExchangeMailboxRule(int? itemId, int mailboxRuleId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeMailboxRule, object>(EnviromentHelper.GetUri("esExchangeServer/GetExchangeMailboxRule"), new { itemId, mailboxRuleId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public ExchangeMailboxRule GetExchangeMailboxRuleInstance(int accountId, string identity)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeMailboxRule, object>(EnviromentHelper.GetUri("esExchangeServer/GetExchangeMailboxRuleInstance"), new { accountId, identity }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int CreateExchangeMailboxRuleInstance(ExchangeMailboxRule mailboxRule, int accountId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/CreateExchangeMailboxRuleInstance"), new { mailboxRule, accountId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int UpdateExchangeMailboxRuleInstance(ExchangeMailboxRule mailboxRule, int accountId, string identity)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/UpdateExchangeMailboxRuleInstance"), new { mailboxRule, accountId, identity }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int AddExchangeMailboxRule(ExchangeMailboxRule mailboxRule)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/AddExchangeMailboxRule"), new { mailboxRule }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int UpdateExchangeMailboxRule(ExchangeMailboxRule mailboxRule)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/UpdateExchangeMailboxRule"), new { mailboxRule }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int DeleteExchangeMailboxRule(int mailboxRuleId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/DeleteExchangeMailboxRule"), new { mailboxRuleId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int MoveExchangeMailboxRule(int accountId, string identity, bool moveUp)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/MoveExchangeMailboxRule"), new { accountId, identity, moveUp }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public void SetIsMailboxRuleAutomatic(int itemId, int mailboxRuleId, bool value)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esExchangeServer/SetIsMailboxRuleAutomatic"), new { itemId, mailboxRuleId, value }));
-            if (!response.IsSuccess)
-                throw response.GetException();
+            response.EnsureSuccess();
         }
 
         public void MailboxRuleApplyToAll(int ruleId, int? itemId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esExchangeServer/MailboxRuleApplyToAll"), new { ruleId, itemId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
+            response.EnsureSuccess();
         }
 
         public void MailboxRuleRemoveFromAll(int ruleId, int? itemId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esExchangeServer/MailboxRuleRemoveFromAll"), new { ruleId, itemId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
+            response.EnsureSuccess();
         }
 
         public bool EnableMailboxRule(int accountId, string identity)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(EnviromentHelper.GetUri("esExchangeServer/EnableMailboxRule"), new { accountId, identity }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public bool DisableMailboxRule(int accountId, string identity)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(EnviromentHelper.GetUri("esExchangeServer/DisableMailboxRule"), new { accountId, identity }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public ExchangeDisclaimer[] GetExchangeDisclaimers(int itemId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeDisclaimer[], object>(EnviromentHelper.GetUri("esExchangeServer/GetExchangeDisclaimers"), new { itemId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int SetExchangeAccountDisclaimerId(int itemId, int AccountID, int ExchangeDisclaimerId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/SetExchangeAccountDisclaimerId"), new { itemId, AccountID, ExchangeDisclaimerId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public bool CheckRecipientExist(int itemId, string identity)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(EnviromentHelper.GetUri("esExchangeServer/CheckRecipientExist"), new { itemId, identity }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public bool RemoveDynamicDistributionGroup(int itemId, string identity)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(EnviromentHelper.GetUri("esExchangeServer/RemoveDynamicDistributionGroup"), new { itemId, identity }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public ExchangeTransportRuleMinMaxPriorityModel GetTransportRulesMinMaxPriority(int itemId, bool isO365)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeTransportRuleMinMaxPriorityModel, object>(EnviromentHelper.GetUri("esExchangeServer/GetTransportRulesMinMaxPriority"), new { itemId, isO365 }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public ExchangeTransportRule[] GetTransportRules(int itemId, bool getOnlyBasicInfo = true)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeTransportRule[], object>(EnviromentHelper.GetUri("esExchangeServer/GetTransportRules"), new { itemId, getOnlyBasicInfo }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public ExchangeTransportRule GetTransportRule(int itemId, string identity, bool getOnlyBasicInfo = false)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeTransportRule, object>(EnviromentHelper.GetUri("esExchangeServer/GetTransportRule"), new { itemId, identity, getOnlyBasicInfo }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public string CreateTransportRule(int itemId, ExchangeTransportRule rule)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.GetUri("esExchangeServer/CreateTransportRule"), new { itemId, rule }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public bool UpdateTransportRule(int itemId, ExchangeTransportRule rule)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(EnviromentHelper.GetUri("esExchangeServer/UpdateTransportRule"), new { itemId, rule }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public bool RemoveTransportRule(int itemId, string identity)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(EnviromentHelper.GetUri("esExchangeServer/RemoveTransportRule"), new { itemId, identity }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public bool MoveTransportRule(int itemId, string identity, bool moveDown)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(EnviromentHelper.GetUri("esExchangeServer/MoveTransportRule"), new { itemId, identity, moveDown }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int SetEmailSecurity(int itemId, int accountId, bool security, bool restoreDailyJournalEmailState = false)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/SetEmailSecurity"), new { itemId, accountId, security, restoreDailyJournalEmailState }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int EnableDailyJournalEmail(int itemId, int accountId, EmailSecurityRecipientProtectionReportFrequencyEnum frequency)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/EnableDailyJournalEmail"), new { itemId, accountId, frequency }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int DisableDailyJournalEmail(int itemId, int accountId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/DisableDailyJournalEmail"), new { itemId, accountId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public bool IsDailyJournalEmailEnabled(int itemId, int accountId, bool dbCheckOnly = false)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(EnviromentHelper.GetUri("esExchangeServer/IsDailyJournalEmailEnabled"), new { itemId, accountId, dbCheckOnly }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
         public ExchangeAccountsPaged GetAccountsPaged(int itemId, string accountTypes, string filterColumn, string filterValue,
             string sortColumn, int startRow, int maximumRows, bool archiving, int organizationLocationId, bool populateEmailSecurity = false)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeAccountsPaged, object>(EnviromentHelper.GetUri("esExchangeServer/GetAccountsPaged"),
                 new { itemId, accountTypes, filterColumn, filterValue, sortColumn, startRow, maximumRows, archiving, organizationLocationId, populateEmailSecurity }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public TalleRex.Providers.HostedSolution.MailboxrRuleMessageClassification[] GetMessageClassification(int itemId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.Providers.HostedSolution.MailboxrRuleMessageClassification[], object>(EnviromentHelper.GetUri("esExchangeServer/GetMessageClassification"), new { itemId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
     }
 }

@@ -17,25 +17,19 @@ namespace TalleRex.EnterpriseServer.Client
         public SystemSettings GetFileManagerSettings()
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<SystemSettings, object>(EnviromentHelper.GetUri("esFiles/GetFileManagerSettings"), new { }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public SystemFile[] GetFiles(int packageId, string path, bool includeFiles)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<SystemFile[], object>(EnviromentHelper.GetUri("esFiles/GetFiles"), new { packageId, path, includeFiles }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public byte[] GetFileBinaryChunk(int packageId, string path, int offset, int length)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<byte[], object>(EnviromentHelper.GetUri("esFiles/GetFileBinaryChunk"), new { packageId, path, offset, length }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
     }
 }

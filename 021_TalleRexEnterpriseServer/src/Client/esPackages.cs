@@ -22,98 +22,74 @@ namespace TalleRex.EnterpriseServer.Client
         public DataSet GetHostingPlans(int userId, bool? inheritableByReseller, bool importAll)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<DataSet, object>(EnviromentHelper.GetUri("esPackages/GetHostingPlans"), new { userId, inheritableByReseller, importAll }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public DataSet GetHostingAddons(int userId, bool? inheritableByReseller, bool importAll)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<DataSet, object>(EnviromentHelper.GetUri("esPackages/GetHostingAddons"), new { userId, inheritableByReseller, importAll }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public DataSet GetHostingPlanQuotas(int packageId, int planId, int serverId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<DataSet, object>(EnviromentHelper.GetUri("esPackages/GetHostingPlanQuotas"), new { packageId, planId, serverId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public PackageInfo[] GetPackages(int userId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<PackageInfo[], object>(EnviromentHelper.GetUri("esPackages/GetPackages"), new { userId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public PackageInfo[] GetMyPackages(int userId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<PackageInfo[], object>(EnviromentHelper.GetUri("esPackages/GetMyPackages"), new { userId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public PackageInfo GetPackage(int packageId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<PackageInfo, object>(EnviromentHelper.GetUri("esPackages/GetPackage"), new { packageId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public PackageContext GetPackageContext(int packageId, bool excludeMSOQuotas = false)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<PackageContext, object>(EnviromentHelper.GetUri("esPackages/GetPackageContext"), new { packageId, excludeMSOQuotas }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         // The portal's password control reads a package's password policy (VdcCreateServerByTemplate).
         public PackageSettings GetPackageSettings(int packageId, string settingsName)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<PackageSettings, object>(EnviromentHelper.GetUri("esPackages/GetPackageSettings"), new { packageId, settingsName }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public DataSet GetPackageQuotas(int packageId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<DataSet, object>(EnviromentHelper.GetUri("esPackages/GetPackageQuotas"), new { packageId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public DataSet GetPackageAddons(int packageId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<DataSet, object>(EnviromentHelper.GetUri("esPackages/GetPackageAddons"), new { packageId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public PackageAddonInfo GetPackageAddon(int packageAddonId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<PackageAddonInfo, object>(EnviromentHelper.GetUri("esPackages/GetPackageAddon"), new { packageAddonId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int DetachPackageItem(int itemId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esPackages/DetachPackageItem"), new { itemId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
     }
 }

@@ -21,40 +21,31 @@ namespace TalleRex.EnterpriseServer.Client
         public ResultObject SetUsersToRdsCollection(int itemId, int collectionId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ResultObject, object>(EnviromentHelper.GetUri("esRemoteDesktopServices/SetUsersToRdsCollection"), new { itemId, collectionId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public ResultObject AddNewRdsCollectionUsers(int packageId, int collectionId, OrganizationUser[] users)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ResultObject, object>(EnviromentHelper.GetUri("esRemoteDesktopServices/AddNewRdsCollectionUsers"), new { packageId, collectionId, users }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public ChocoSource[] GetChocoSources()
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ChocoSource[], object>(EnviromentHelper.GetUri("esRemoteDesktopServices/GetChocoSources"), new { }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int AddChocoSource(ChocoSource chocoSource)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esRemoteDesktopServices/AddChocoSource"), new { chocoSource }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public void RemoveChocoSource(int id)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esRemoteDesktopServices/RemoveChocoSource"), new { id }));
-            if (!response.IsSuccess)
-                throw response.GetException();
+            response.EnsureSuccess();
         }
     }
 }

@@ -20,73 +20,55 @@ namespace TalleRex.EnterpriseServer.Client
         public ScheduleInfo GetScheduleByTask(string taskId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ScheduleInfo, object>(EnviromentHelper.GetUri("esScheduler/GetScheduleByTask"), new { taskId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public DataSet GetSchedules(int packageId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<DataSet, object>(EnviromentHelper.GetUri("esScheduler/GetSchedules"), new { packageId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public ScheduleTaskParameterInfo[] GetScheduleParameters(string taskId, int scheduleId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ScheduleTaskParameterInfo[], object>(EnviromentHelper.GetUri("esScheduler/GetScheduleParameters"), new { taskId, scheduleId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int AddSchedule(ScheduleInfo schedule)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esScheduler/AddSchedule"), new { schedule }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int AddScheduleWithNoRestrictions(ScheduleInfo schedule)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esScheduler/AddScheduleWithNoRestrictions"), new { schedule }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int UpdateScheduleWithNoRestrictions(ScheduleInfo schedule)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esScheduler/UpdateScheduleWithNoRestrictions"), new { schedule }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int DeleteSchedule(int scheduleId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esScheduler/DeleteSchedule"), new { scheduleId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int DeleteScheduleWithNoRestrictions(int scheduleId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esScheduler/DeleteScheduleWithNoRestrictions"), new { scheduleId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public ScheduleInfo[] GetSchedulesByTask(int packageId, string taskId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ScheduleInfo[], object>(EnviromentHelper.GetUri("esScheduler/GetSchedulesByTask"), new { packageId, taskId }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
     }
 }

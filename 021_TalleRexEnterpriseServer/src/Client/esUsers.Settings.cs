@@ -14,33 +14,25 @@ namespace TalleRex.EnterpriseServer.Client
         public UserSettings GetSettingsFromOtherUser(int userId, string settingsName)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<UserSettings, object>(EnviromentHelper.GetUri("esUsers/GetSettingsFromOtherUser"), new { userId, settingsName }));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public async Task<UserSettings> GetSettingsFromOtherUserAsync(int userId, string settingsName)
         {
             var response = await SendPostRequestAsync<UserSettings, object>(EnviromentHelper.GetUri("esUsers/GetSettingsFromOtherUser"), new { userId, settingsName }, true);
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public int AddPeerRoleModule(PeerRoleModule peerRoleModule)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esUsers/AddPeerRoleModule"), peerRoleModule));
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         public async Task<int> AddPeerRoleModuleAsync(PeerRoleModule peerRoleModule)
         {
             var response = await SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esUsers/AddPeerRoleModule"), peerRoleModule, true);
-            if (!response.IsSuccess)
-                throw response.GetException();
-            return response.Data;
+            return response.EnsureSuccessWithData();
         }
 
         // The portal's form (its modules pass only the settings): the settings carry the user they belong to.
