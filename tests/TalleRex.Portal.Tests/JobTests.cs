@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
+using System.Linq;
 using System.Net.Http;
-using System.Net.Sockets;
-using System.Text;
 using System.Threading;
 using System.Web;
 using System.Web.UI.WebControls;
@@ -231,52 +229,21 @@ namespace TalleRex.Portal.Tests
     /// </summary>
     internal sealed class EnterpriseServerStandIn : IDisposable
     {
-        private readonly HttpListener _listener = new HttpListener();
-        private readonly Thread _thread;
+        private readonly HttpStandIn _http;
 
         public EnterpriseServerStandIn()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Url = "http://127.0.0.1:" + port + "/";
-            _listener.Prefixes.Add(Url);
-            _listener.Start();
-            _thread = new Thread(Serve) { IsBackground = true };
-            _thread.Start();
+            _http = new HttpStandIn(r => Answers.TryGetValue(r.Path, out var answer) ? (200, answer) : (204, (string)null));
         }
 
-        public string Url { get; }
+        public string Url => _http.Url;
         public Dictionary<string, string> Answers { get; } = new Dictionary<string, string>();
-        public List<string> Paths { get; } = new List<string>();
-        public List<string> Bodies { get; } = new List<string>();
-
-        private void Serve()
-        {
-            while (_listener.IsListening)
-            {
-                HttpListenerContext context;
-                try { context = _listener.GetContext(); }
-                catch (Exception) { return; }
-                var path = context.Request.Url.AbsolutePath;
-                using (var reader = new StreamReader(context.Request.InputStream))
-                {
-                    var body = reader.ReadToEnd();
-                    lock (Paths) { Paths.Add(path); Bodies.Add(body); }
-                }
-                string answer;
-                var data = Answers.TryGetValue(path, out answer) ? Encoding.UTF8.GetBytes(answer) : new byte[0];
-                context.Response.StatusCode = data.Length > 0 ? 200 : 204;
-                context.Response.ContentType = "application/json";
-                context.Response.OutputStream.Write(data, 0, data.Length);
-                context.Response.Close();
-            }
-        }
+        public List<string> Paths => _http.Requests.Select(r => r.Path).ToList();
+        public List<string> Bodies => _http.Requests.Select(r => r.Body).ToList();
 
         public void Dispose()
         {
-            _listener.Close();
+            _http.Dispose();
         }
     }
 }
