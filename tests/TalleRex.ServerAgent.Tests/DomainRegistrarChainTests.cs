@@ -1,9 +1,5 @@
 using System;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading.Tasks;
 using System.Web.Http;
 using TalleRex.Base.BaseProxy.Base;
 using TalleRex.Base.BaseProxy.Configuration;
@@ -38,8 +34,9 @@ namespace TalleRex.ServerAgent.Tests
         }
 
         private readonly HttpServer server;
-        private readonly HttpListener registrar = new HttpListener();
+        private readonly HttpStandIn registrar;
         private readonly string registrarUrl;
+        private (int Status, string Body) answer;
 
         public DomainRegistrarChainTests()
         {
@@ -51,35 +48,21 @@ namespace TalleRex.ServerAgent.Tests
             config.EnsureInitialized();
             server = new HttpServer(config);
 
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            registrarUrl = "http://127.0.0.1:" + port + "/";
-            registrar.Prefixes.Add(registrarUrl);
-            registrar.Start();
+            registrar = new HttpStandIn(r => answer);
+            registrarUrl = registrar.Url;
         }
 
         public void Dispose()
         {
-            registrar.Close();
+            registrar.Dispose();
             server.Dispose();
         }
 
-        /// <summary>Answers one registrar request with the given status and body; gives back "METHOD path|Authorization".</summary>
-        private Task<string> AnswerOnce(int status, string json)
+        /// <summary>The first request the registrar saw, as "METHOD path|Authorization".</summary>
+        private string FirstRequest()
         {
-            return Task.Run(() =>
-            {
-                var context = registrar.GetContext();
-                string seen = context.Request.HttpMethod + " " + context.Request.Url.PathAndQuery + "|" + context.Request.Headers["Authorization"];
-                var body = Encoding.UTF8.GetBytes(json);
-                context.Response.StatusCode = status;
-                context.Response.ContentType = "application/json";
-                context.Response.OutputStream.Write(body, 0, body.Length);
-                context.Response.Close();
-                return seen;
-            });
+            var request = registrar.Requests[0];
+            return request.Method + " " + request.PathAndQuery + "|" + request.Authorization;
         }
 
         private RegistrarProxy Proxy()
@@ -98,11 +81,11 @@ namespace TalleRex.ServerAgent.Tests
         [Fact]
         public void DnsRecordsOfADomainComeFromTheRegistrarNamedInTheProviderSettings()
         {
-            var request = AnswerOnce(200, "[{\"type\":\"MX\",\"name\":\"@\",\"data\":\"mail.contoso.test\",\"ttl\":3600,\"priority\":10}]");
+            answer = (200, "[{\"type\":\"MX\",\"name\":\"@\",\"data\":\"mail.contoso.test\",\"ttl\":3600,\"priority\":10}]");
 
             var records = Proxy().GetDnsRecords("shopper1", "contoso.test", TalleRex.Providers.Base.DNS.DnsRecordType.MX, null, null, 5);
 
-            Assert.Equal("GET /v1/domains/contoso.test/records/MX?limit=5|sso-key key1:secret1", request.Result);
+            Assert.Equal("GET /v1/domains/contoso.test/records/MX?limit=5|sso-key key1:secret1", FirstRequest());
             var record = Assert.Single(records);
             Assert.Equal("mail.contoso.test", record.RecordData);
             Assert.Equal(10, record.MxPriority);
@@ -111,11 +94,11 @@ namespace TalleRex.ServerAgent.Tests
         [Fact]
         public void ARegistrarErrorReachesTheEnterpriseServerAsAFailedCall()
         {
-            var request = AnswerOnce(422, "{\"code\":\"INVALID_BODY\",\"message\":\"domain is not valid\"}");
+            answer = (422, "{\"code\":\"INVALID_BODY\",\"message\":\"domain is not valid\"}");
 
             Assert.ThrowsAny<Exception>(() => Proxy().GetDnsRecords("shopper1", "bad..test", null, null, null, null));
 
-            Assert.StartsWith("GET /v1/domains/bad..test/records|", request.Result);
+            Assert.StartsWith("GET /v1/domains/bad..test/records|", FirstRequest());
         }
     }
 }
