@@ -6,6 +6,8 @@ namespace TalleRex.EnterpriseServer.Base.Common
     public enum ServiceItemSuspendOrigin : byte
     {
         Manual = 1,
-        CustomerSuspend = 2
+        CustomerSuspend = 2,
+        // Suspended by the platform itself (a scheduled task, an expiry): SuspendZone's default origin.
+        System = 3
     }
 }

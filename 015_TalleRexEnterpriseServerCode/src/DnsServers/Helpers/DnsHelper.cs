@@ -3,6 +3,7 @@ using System.Linq;
 using ARSoft.Tools.Net;
 using ARSoft.Tools.Net.Dns;
 using TalleRex.Providers.DNS;
+using DnsRecordType = TalleRex.Providers.Base.DNS.DnsRecordType;
 
 namespace TalleRex.EnterpriseServer.Code.DnsServers.Helpers
 {
