@@ -12,6 +12,12 @@ namespace TalleRex.EnterpriseServer.Base.DnsServers
         GatewayIpsMissingFromConnector = 4,
         ConnectorNotRestrictedToGatewayIps = 5,
         EnhancedFilteringMismatch = 6,
-        DirectSendEnabled = 7
+        DirectSendEnabled = 7,
+        // The names the routing bypass analyzer gives the same findings.
+        GatewayConnectorMissing = NoGatewayConnector,
+        GatewayConnectorIpsMissing = GatewayIpsMissingFromConnector,
+        GatewayConnectorNotRestricted = ConnectorNotRestrictedToGatewayIps,
+        GatewayEnhancedFilteringGap = EnhancedFilteringMismatch,
+        DirectSendNotRestricted = DirectSendEnabled
     }
 }

@@ -8,6 +8,10 @@ namespace TalleRex.EnterpriseServer.Base.DnsServers
         None = 0,
         Low = 1,
         Medium = 2,
-        High = 3
+        High = 3,
+        // The names the look-alike check gives the levels it reports.
+        Caution = Low,
+        Warning = Medium,
+        Critical = High
     }
 }

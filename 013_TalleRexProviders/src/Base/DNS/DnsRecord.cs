@@ -25,6 +25,18 @@ namespace TalleRex.Providers.Base.DNS
         {
             get { return RecordType + "_" + RecordName; }
         }
+
+        /// <summary>The TTL a resolver answered with (external lookups).</summary>
+        public uint TimeToLive { get; set; }
+
+        public byte CaaFlags { get; set; }
+
+        public string CaaTag { get; set; }
+
+        public string CaaValue { get; set; }
+
+        /// <summary>For a type with no DnsRecordType value (stored as None): "TYPE&lt;number&gt;".</summary>
+        public string RecordText { get; set; }
     }
 
     /// <summary>The start-of-authority record of a zone.</summary>

@@ -33,6 +33,9 @@ namespace TalleRex.Providers.Base.DNS
         CDS,
         CDNSKEY,
         DNAME,
-        HINFO
+        HINFO,
+        // A resolver's answer of a type that has no value above (external lookups), and the query for every type.
+        None,
+        Any
     }
 }

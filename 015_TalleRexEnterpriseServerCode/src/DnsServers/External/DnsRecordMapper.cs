@@ -57,18 +57,18 @@ public static class DnsRecordMapper
                 break;
 
             case AaaaRecord v6:
-                result.RecordType = DnsRecordType.Aaaa;
+                result.RecordType = DnsRecordType.AAAA;
                 result.RecordData = v6.Address.ToString();
                 break;
 
             case MxRecord mx:
-                result.RecordType = DnsRecordType.Mx;
+                result.RecordType = DnsRecordType.MX;
                 result.RecordData = TrimDot(mx.ExchangeDomainName?.ToString());
                 result.MxPriority = mx.Preference;
                 break;
 
             case TxtRecord txt:
-                result.RecordType = DnsRecordType.Txt;
+                result.RecordType = DnsRecordType.TXT;
 
                 // TXT data longer than 255 octets is carried as several strings that belong together; a receiver joins them
                 // without a separator - joining them with one would split an SPF or DKIM record for no reason
@@ -76,22 +76,22 @@ public static class DnsRecordMapper
                 break;
 
             case NsRecord ns:
-                result.RecordType = DnsRecordType.Ns;
+                result.RecordType = DnsRecordType.NS;
                 result.RecordData = TrimDot(ns.NameServer?.ToString());
                 break;
 
             case CNameRecord cname:
-                result.RecordType = DnsRecordType.CName;
+                result.RecordType = DnsRecordType.CNAME;
                 result.RecordData = TrimDot(cname.CanonicalName?.ToString());
                 break;
 
             case PtrRecord ptr:
-                result.RecordType = DnsRecordType.Ptr;
+                result.RecordType = DnsRecordType.PTR;
                 result.RecordData = TrimDot(ptr.PointerDomainName?.ToString());
                 break;
 
             case SrvRecord srv:
-                result.RecordType = DnsRecordType.Srv;
+                result.RecordType = DnsRecordType.SRV;
                 result.RecordData = TrimDot(srv.Target?.ToString());
                 result.SrvPriority = srv.Priority;
                 result.SrvWeight = srv.Weight;
@@ -99,7 +99,7 @@ public static class DnsRecordMapper
                 break;
 
             case CAARecord caa:
-                result.RecordType = DnsRecordType.Caa;
+                result.RecordType = DnsRecordType.CAA;
                 result.CaaFlags = caa.Flags;
                 result.CaaTag = caa.Tag;
                 result.CaaValue = caa.Value;
@@ -109,7 +109,7 @@ public static class DnsRecordMapper
                 break;
 
             case DNameRecord dname:
-                result.RecordType = DnsRecordType.DName;
+                result.RecordType = DnsRecordType.DNAME;
                 result.RecordData = TrimDot(dname.Target?.ToString());
                 break;
 
