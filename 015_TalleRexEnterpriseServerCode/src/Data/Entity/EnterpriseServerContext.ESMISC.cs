@@ -6,5 +6,8 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
     public partial class EnterpriseServerContext
     {
         public DbSet<PublicSuffixListEntity> PublicSuffixList { get; set; }
+        public DbSet<EmailActionApprovalRequestEntity> EmailActionApprovalRequest { get; set; }
+        public DbSet<GuardedActionExecutionEntity> GuardedActionExecution { get; set; }
+        public DbSet<SocIncidentInvestigationEntity> SocIncidentInvestigation { get; set; }
     }
 }
