@@ -28,5 +28,15 @@ namespace TalleRex.EnterpriseServer.Base.Azure
         /// This is only a warning for a CP user to update the alert rule name locally.
         /// </summary>
         Skipped,
+
+        /// <summary>
+        /// The name 015's alert rule sync gives an imported rule.
+        /// </summary>
+        Added = Imported,
+
+        /// <summary>
+        /// The name 015's alert rule sync gives a rule gone from the Azure portal.
+        /// </summary>
+        RemovedInAzure = NoLongerInAzure,
     }
 }

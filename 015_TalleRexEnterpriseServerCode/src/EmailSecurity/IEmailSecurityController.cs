@@ -8,6 +8,7 @@ using System.Data;
 using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.Providers.Base.HostedSolution;
 using hz::TalleRex.Providers.HostedSolution;
+using ExchangeAccount = TalleRex.Providers.Base.HostedSolution.ExchangeAccount;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.Mail;
 

@@ -19,9 +19,6 @@ using TalleRex.Core.Server.Client;
 using Newtonsoft.Json;
 using TalleRex.EnterpriseServer.Code.Common.OfflineDocuments.Models;
 using TalleRex.EnterpriseServer.Code.Common.OfflineDocuments;
-using OdataErrorBody = TalleRex.Core.Server.Client.Models.OdataErrors.MainError;
-using SpaEntity = TalleRex.Providers.Base.MicrosoftOnlineServices.MicrosoftGraph.Models.ServicePrincipal.Response.ServicePrincipal;
-using AppsAccess = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.ApplicationsAccessPermissions;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 

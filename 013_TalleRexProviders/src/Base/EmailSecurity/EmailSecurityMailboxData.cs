@@ -1,0 +1,14 @@
+// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/EmailSecurity/EmailSecurityMailboxData.cs), the older copy of these contracts, under the namespace its callers here use.
+namespace TalleRex.Providers.Base.EmailSecurity
+{
+    public class EmailSecurityMailboxData
+    {
+        /// <summary>
+        /// Mailbox flags used for email security.
+        /// </summary>
+        public int AccountId { get; set; }
+        public string PrimaryEmailAddress { get; set; }
+        public bool EmailSecurityEnabled { get; set; }
+        public bool DailyJournalEmailEnabled { get; set; }
+    }
+}
