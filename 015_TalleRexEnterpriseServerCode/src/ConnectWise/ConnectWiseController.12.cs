@@ -55,7 +55,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
             return accountId != 0 ? accountId : null;
         }
 
-        public async Task<CustomerCwCompanyRef?> GetCustomerCompanyForOrg(int orgItemId)
+        public async Task<CustomerCwCompanyRef?> GetCustomerCompanyForOrgAsync(int orgItemId)
         {
             using RunningBackgroundTask task = _taskManager.StartTask("CONNECT_WISE", "GetCustomerCompanyForOrg", orgItemId.ToString());
             try

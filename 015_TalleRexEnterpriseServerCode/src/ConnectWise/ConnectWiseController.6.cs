@@ -14,7 +14,6 @@ using TalleRex.EnterpriseServer.Code.Users;
 using System.Data;
 using System.Data.SqlTypes;
 using System.Globalization;
-using contact = TalleRex.EnterpriseServer.Base.ConnectWise.Models.contact;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.Base.Defer;
 

@@ -13,11 +13,9 @@ using TalleRex.EnterpriseServer.Code.Common.OfflineDocuments;
 using TalleRex.EnterpriseServer.Code.Common.OfflineDocuments.Models;
 using TalleRex.EnterpriseServer.Code.Cryptography;
 using TalleRex.EnterpriseServer.Code.Data;
-using TalleRex.EnterpriseServer.Code.Data.Entity.Ecommerce;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.Servers;
-using TalleRex.EnterpriseServer.Code.SharePoint;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.Common;
@@ -27,7 +25,6 @@ using NodaTime;
 using NodaTime.Extensions;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Code.ConnectWise;
-using TalleRex.EnterpriseServer.Code.Data.Entity.Security.HostAccounts;
 
 namespace TalleRex.EnterpriseServer.Code.Ecommerce
 {

@@ -25,7 +25,6 @@ using TalleRex.Providers.Base.HostedSolution;
 using Newtonsoft.Json;
 using NodaTime;
 
-using HttpClient = TalleRex.Core.Server.Client.MCHttpClient;
 
 
 namespace TalleRex.EnterpriseServer.Code.Ecommerce;

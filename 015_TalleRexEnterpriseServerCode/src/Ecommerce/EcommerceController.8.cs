@@ -28,7 +28,6 @@ using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
 using Microsoft.Data.SqlClient;
-using MsPackage = TalleRex.EnterpriseServer.Base.Ecommerce.Package;
 
 namespace TalleRex.EnterpriseServer.Code.Ecommerce
 {

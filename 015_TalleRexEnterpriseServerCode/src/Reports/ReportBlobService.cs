@@ -303,7 +303,7 @@ namespace TalleRex.EnterpriseServer.Code.Reports
 				DateTime latestTimestamp = DateTime.MinValue;
 				// Only names and timestamps are kept while listing, so at most one blob's content
 				// is ever downloaded.
-				await foreach (BlobItem item in containerClient.GetBlobsAsync(prefix: prefix))
+				await foreach (BlobItem item in containerClient.GetBlobsAsync(BlobTraits.None, BlobStates.None, prefix, default))
 				{
 					// A strict greater-than keeps the first blob listed when two share the same
 					// second.
@@ -320,7 +320,7 @@ namespace TalleRex.EnterpriseServer.Code.Reports
 					return null;
 				}
 
-				Azure.Response<BlobDownloadResult> download = await containerClient.GetBlobClient(latestName).DownloadContentAsync();
+				global::Azure.Response<BlobDownloadResult> download = await containerClient.GetBlobClient(latestName).DownloadContentAsync();
 				_taskManager.Write("Latest report read from blob storage: " + latestName);
 				return new ReportBlobFile(latestName, download.Value.Content.ToArray(), latestTimestamp);
 			}

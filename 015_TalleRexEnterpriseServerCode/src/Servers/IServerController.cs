@@ -365,5 +365,6 @@ namespace TalleRex.EnterpriseServer.Code.Servers
         /// </summary>
         void UpdateUnallocatedIPAddressComment(int itemId, int id, string comments, DateTime? lastSeen);
         void UpdateUnallocatedIPAddressCommentLastSeen(int itemId, int id, DateTime? lastSeen);
+        DomainTxtRecords GetDomainTxtRecords(int packageId, int domainId, string domainName);
     }
 }

@@ -13,7 +13,6 @@ using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models;
-using TalleRex.EnterpriseServer.Code.Helpers;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Intune;
 using TalleRex.EnterpriseServer.Code.Tasks;

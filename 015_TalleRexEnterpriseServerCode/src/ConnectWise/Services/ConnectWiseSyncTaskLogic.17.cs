@@ -108,7 +108,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
         /// </summary>
         internal static bool NeedsTicket(MailAuthRecordState state)
         {
-            return state == MailAuthRecordState.NotInRecords || state == MailAuthRecordState.NotResolving;
+            return state == MailAuthRecordState.Missing || state == MailAuthRecordState.PublishedNotResolving;
         }
 
         /// <summary>
@@ -119,14 +119,14 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
         {
             if (records == null)
             {
-                return MailAuthRecordState.NotInRecords;
+                return MailAuthRecordState.Missing;
             }
             return type switch
             {
                 ConnectWiseDomainRecordsDoesNotExistType.Dkim => records.DkimState,
                 ConnectWiseDomainRecordsDoesNotExistType.Spf => records.SpfState,
                 ConnectWiseDomainRecordsDoesNotExistType.Dmarc => records.DmarcState,
-                _ => MailAuthRecordState.NotInRecords,
+                _ => MailAuthRecordState.Missing,
             };
         }
 
@@ -347,7 +347,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
             }
             // NotResolving gets its own wording. Every other state, including the null-records
             // fallback, reads as "does not exist".
-            if (state == MailAuthRecordState.NotResolving)
+            if (state == MailAuthRecordState.PublishedNotResolving)
             {
                 return "Domain " + type.GetDescription() + " DNS does not resolve - " + domain.DomainName;
             }
@@ -363,7 +363,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
             sb.AppendLine($"Domain Name: {domain.DomainName}");
             // The two texts separate a record that is known but not visible in public DNS from one
             // that is absent everywhere.
-            sb.AppendLine(state == MailAuthRecordState.NotResolving
+            sb.AppendLine(state == MailAuthRecordState.PublishedNotResolving
                 ? "Domain " + type.GetDescription() + " DNS is published in our records but does not resolve on the internet (checked through the external DNS resolvers in the Domain Policy). Check the zone delegation and the record name."
                 : "Domain " + type.GetDescription() + " DNS does not exist: it is not in our records and does not resolve on the internet.");
             return sb.ToString();

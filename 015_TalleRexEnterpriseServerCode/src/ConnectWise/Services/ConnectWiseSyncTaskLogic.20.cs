@@ -6,7 +6,6 @@ using System.Linq;
 using System.Net.Mail;
 using System.Threading.Tasks;
 using TalleRex.Base.Core;
-using TalleRex.Base.Exceptions;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.MailTemplate.Models;
 using TalleRex.EnterpriseServer.Base.Users;
@@ -14,9 +13,6 @@ using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models;
 using TalleRex.EnterpriseServer.Code.MailTemplate.Extensions;
 using Microsoft.Graph.Models;
-using ConnectWiseProxy.Api;
-using ConnectWiseProxy.Modules.Service.Exceptions;
-using ConnectWiseProxy.Modules.ServiceTicket.Models;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
 {

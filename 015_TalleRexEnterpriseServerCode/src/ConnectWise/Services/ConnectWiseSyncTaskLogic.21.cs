@@ -7,17 +7,12 @@ using TalleRex.EnterpriseServer.Base.ConnectWise;
 using TalleRex.EnterpriseServer.Base.ExchangeServer;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models;
-using TalleRex.EnterpriseServer.Code.Data.Entity.Providers;
-using TalleRex.EnterpriseServer.Code.Data.Entity.ServicesUsage;
-using TalleRex.EnterpriseServer.Code.Data.Entity.System;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
-using TalleRex.EnterpriseServer.Code.Helpers;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.Providers.Base;
 using Exception = System.Exception;
 using TalleRex.EnterpriseServer.Base.Common.Extensions;
-using Constants = TalleRex.EnterpriseServer.Code.Common.Constants;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services;
 

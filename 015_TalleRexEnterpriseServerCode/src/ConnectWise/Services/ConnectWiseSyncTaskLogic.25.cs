@@ -225,9 +225,9 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                     RiskyId = riskEventId,
                     RiskyType = riskDetectionType switch
                     {
-                        RiskDetectionType.SignIn => RiskyType.riskySignIn,
-                        RiskDetectionType.User => RiskyType.riskyUser,
-                        RiskDetectionType.Detection => RiskyType.riskyDetection,
+                        RiskDetectionType.SignIn => RiskyType.SignIn,
+                        RiskDetectionType.User => RiskyType.User,
+                        RiskDetectionType.Detection => RiskyType.Detection,
                         RiskDetectionType.None => throw new InvalidCastException($"Invalid risk detection type: {riskDetectionType}"),
                         _ => throw new ArgumentOutOfRangeException(nameof(riskDetectionType), riskDetectionType, null)
                     },

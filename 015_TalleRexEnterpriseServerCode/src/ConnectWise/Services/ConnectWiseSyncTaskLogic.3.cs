@@ -18,7 +18,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TalleRex.EnterpriseServer.Base.Common;
-using TalleRex.EnterpriseServer.Base.Exchange;
 using TalleRex.Base.Extensions;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.MicrosoftThreatProtectionApi;
 using Task = System.Threading.Tasks.Task;
@@ -438,7 +437,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                         {
                             TicketId = ticketId.ToString(),
                             RiskyId = incident.IncidentId.ToString(),
-                            RiskyType = Base.Bot.RiskyType.Unknown,
+                            RiskyType = Base.Bot.RiskyType.Incident,
                             OrgItemId = orgId.ToString(),
                         });
                     }

@@ -18,7 +18,6 @@ using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.MicrosoftThreatProtectionApi;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP;
 using ConnectWiseApiSettingsHelper = TalleRex.EnterpriseServer.Base.Common.ConnectWiseSettingsHelper;
-using ConnectWiseApiContactModel = TalleRex.EnterpriseServer.Base.ConnectWise.Api.ConnectWiseApiContactModel;
 using ConnectWiseApiTicket = TalleRex.EnterpriseServer.Base.ConnectWise.Api.ConnectWiseApiTicket;
 using ConnectWiseIncident = TalleRex.EnterpriseServer.Base.ConnectWise.ConnectWiseIncident;
 

@@ -10,6 +10,7 @@ using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models;
 using TalleRex.Providers.Base.HostedSolution;
 using ConnectWiseProxy.GeneratedProxy;
+using OrganizationLocation = TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationLocation;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
 {

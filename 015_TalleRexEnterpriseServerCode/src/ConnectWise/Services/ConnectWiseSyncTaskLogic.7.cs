@@ -12,6 +12,7 @@ using TalleRex.EnterpriseServer.Code.ConnectWise.Models;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.HostedSolution;
 using Country = TalleRex.EnterpriseServer.Base.RegionalData.Country;
+using OrganizationLocation = TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationLocation;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services;
 

@@ -9,7 +9,6 @@ using TalleRex.Base.Core;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Base.Users;
-using TalleRex.EnterpriseServer.Code.ConnectWise.Exceptions;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Helpers;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models;

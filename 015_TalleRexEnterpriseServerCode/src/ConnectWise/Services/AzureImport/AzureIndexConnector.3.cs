@@ -11,7 +11,6 @@ using TalleRex.EnterpriseServer.Code.ConnectWise.Models.Ticket.AlternativeIndex;
 using Newtonsoft.Json;
 using NodaTime;
 using NodaTime.Extensions;
-using DateTimeConverter = TalleRex.EnterpriseServer.Base.Common.Extensions.DateTimeConverter;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
 {

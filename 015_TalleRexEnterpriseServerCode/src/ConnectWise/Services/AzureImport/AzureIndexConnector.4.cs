@@ -3,7 +3,6 @@ using Azure.Core;
 using Azure.Search.Documents;
 
 using Azure.Search.Documents.Models;
-using TalleRex.Core.Server.Client.Models;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.Ticket;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.Ticket.AlternativeIndex;

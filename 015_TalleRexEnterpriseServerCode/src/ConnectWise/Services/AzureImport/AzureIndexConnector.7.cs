@@ -1,4 +1,3 @@
-using ConnectWiseProxy.Api.Ticket.Responses.TicketSearch;
 
 using Azure;
 using Azure.Search.Documents;

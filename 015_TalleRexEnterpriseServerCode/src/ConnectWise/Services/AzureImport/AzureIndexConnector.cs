@@ -12,7 +12,6 @@ using TalleRex.EnterpriseServer.Code.ConnectWise.Services.Models;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.EnterpriseServer.Code.CheckIn;
-using TalleRex.EnterpriseServer.Base.Exceptions;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport

@@ -235,7 +235,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport.SocInt
 			{
 				TicketId = ticket.Id,
 				RiskyId = ticket.Id,
-				RiskyType = RiskyType.Ticket,
+				RiskyType = RiskyType.EmailTicket,
 				OrgItemId = orgItemId.ToString()
 			};
 
