@@ -31,7 +31,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         /// Either or both resource group and subscription filters can be given. With
         /// recalculatingReportsRequired true, the reports are rebuilt before the figures are read.
         /// </summary>
-        BurnRateData GetAzureBurnRateData(int organizationItemId, int billingYear, int billingMonth, int currentDay, bool isSystemLevelMode, string[] resourceGroups, bool recalculatingReportsRequired, string[] subscriptions);
+        BurnRateData GetAzureBurnRateData(int organizationItemId, int billingYear, int billingMonth, int currentDay, bool isSystemLevelMode, string[] resourceGroups = null, bool recalculatingReportsRequired = false, string[] subscriptions = null);
         AzureResourcesDataChart GetAzureCostByResourcesData(int organizationItemId, int billingYear, int billingMonth, int currentDay, string resourceCategory, string resourceGroup, bool isSystemLevelMode, string[] resourceGroups, string[] subscriptions);
         /// <summary>
         /// onCollecting marks a call made during data collection rather than one made for display.

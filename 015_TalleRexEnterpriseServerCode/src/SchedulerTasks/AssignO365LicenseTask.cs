@@ -91,7 +91,7 @@ public class AssignO365LicenseTask : SchedulerTask
 			text = task.GetParamValue("INITIATOR_EMAIL").ToString();
 			_taskManager.WriteParameter("licenseSerialized", text2);
 			license = JsonConvert.DeserializeObject<O365UserLicense>(text2);
-			OrganizationStatistics organizationStat = _organizationController.Value.GetOrganizationStatistics(itemId, writeLog: false);
+			OrganizationStatistics organizationStat = _organizationController.Value.GetOrganizationStatistics(itemId, withLog: false);
 			// The offer is looked up by id, with the predicate accepting only offers whose quota
 			// name "Mos.O." plus the offer id matches one of the organization's offers, ignoring
 			// case. The resolved display name replaces whatever name came in the serialized

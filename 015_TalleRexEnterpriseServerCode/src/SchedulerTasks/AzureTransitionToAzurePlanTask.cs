@@ -109,7 +109,7 @@ public class AzureTransitionToAzurePlanTask : SchedulerTask
 			{
 				upgradeResult = false;
 				errorMessage = "The customer is not eligible for a transition to Azure plan. " + eligibility.Reason;
-				_taskManager.WriteError(null, errorMessage);
+				_taskManager.WriteError((Exception)null, errorMessage);
 			}
 
 			var orgName = _organizationController.Value.GetOrganizationDisplayNameForReports(org.Id);

@@ -112,7 +112,7 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices
 
         public bool EnableFileFilter { get; set; }
 
-        public ExchangeOnlineMalwareFilterPolicyFileTypeActionEnum FileTypeAction { get; set; }
+        public ExchangeOnlineMalwareFilterPolicyFileTypeActionEnum? FileTypeAction { get; set; }
 
         public string[] FileTypes { get; set; }
 
@@ -280,7 +280,7 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices.EmailTriage
 
         public bool Reported { get; set; }
 
-        public long Size { get; set; }
+        public int Size { get; set; }
     }
 }
 

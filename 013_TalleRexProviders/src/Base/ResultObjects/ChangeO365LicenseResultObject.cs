@@ -26,5 +26,10 @@ namespace TalleRex.Providers.Base.ResultObjects
         public string NewLicenseName { get; set; }
 
         public DateTime DateTime { get; set; }
+
+        /// <summary>
+        /// Why the change failed; null on success.
+        /// </summary>
+        public string ErrorMessage { get; set; }
     }
 }
