@@ -131,6 +131,10 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD
     [Serializable]
     public class SentinelWatchlist
     {
+        /// <summary>
+        /// The watchlist's alias in the Sentinel workspace, by which it is updated and deleted.
+        /// </summary>
+        public string Name { get; set; }
     }
 }
 

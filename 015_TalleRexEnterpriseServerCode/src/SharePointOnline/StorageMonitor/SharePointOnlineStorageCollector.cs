@@ -153,7 +153,7 @@ namespace TalleRex.EnterpriseServer.Code.SharePointOnline.StorageMonitor
             {
                 // A null site list is treated as empty, so IsDataReceived reports no data instead
                 // of Length throwing.
-                var sites = mos.GetSharePointOnlineSitesDiskSpaces(o365Settings) ?? Array.Empty<Providers.Base.SharePointOnlineServices.SharePointOnlineSiteDiskSpace>();
+                var sites = mos.GetSharePointOnlineSitesDiskSpaces(o365Settings) ?? Array.Empty<Providers.MicrosoftOnlineServices.SharePointOnline.SharePointOnlineSiteDiskSpace>();
                 double limitSizeGb = mos.GetTenantStorageQuota(o365Settings);
 
                 // Limit and usage are set only when data is valid; otherwise both stay 0 and

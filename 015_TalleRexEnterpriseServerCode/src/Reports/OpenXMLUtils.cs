@@ -1,0 +1,51 @@
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Spreadsheet;
+
+namespace TalleRex.EnterpriseServer.Code
+{
+    /// <summary>
+    /// Spreadsheet helpers shared by the Excel reports.
+    /// </summary>
+    public static class OpenXMLUtils
+    {
+        /// <summary>
+        /// Freezes the top rows (rows, e.g. 1 for a header row) of the worksheet so they stay in
+        /// view while scrolling. The sheet view goes first in the worksheet, ahead of the columns
+        /// and sheet data, as the worksheet schema orders them.
+        /// </summary>
+        public static void AddFrozenHeaderRow(ref WorksheetPart worksheetPart, double rows)
+        {
+            Worksheet worksheet = worksheetPart.Worksheet;
+            SheetViews sheetViews = worksheet.GetFirstChild<SheetViews>();
+            if (sheetViews == null)
+            {
+                sheetViews = new SheetViews();
+                worksheet.InsertAt(sheetViews, 0);
+            }
+
+            SheetView sheetView = sheetViews.GetFirstChild<SheetView>();
+            if (sheetView == null)
+            {
+                sheetView = new SheetView { WorkbookViewId = 0U };
+                sheetViews.AppendChild(sheetView);
+            }
+
+            string topLeftCell = "A" + ((int)rows + 1);
+            sheetView.RemoveAllChildren<Pane>();
+            sheetView.RemoveAllChildren<Selection>();
+            sheetView.AppendChild(new Pane
+            {
+                VerticalSplit = rows,
+                TopLeftCell = topLeftCell,
+                ActivePane = PaneValues.BottomLeft,
+                State = PaneStateValues.Frozen
+            });
+            sheetView.AppendChild(new Selection
+            {
+                Pane = PaneValues.BottomLeft,
+                ActiveCell = topLeftCell,
+                SequenceOfReferences = new DocumentFormat.OpenXml.ListValue<DocumentFormat.OpenXml.StringValue> { InnerText = topLeftCell }
+            });
+        }
+    }
+}
