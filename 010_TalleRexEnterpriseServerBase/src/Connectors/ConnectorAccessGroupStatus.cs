@@ -10,6 +10,12 @@ namespace TalleRex.EnterpriseServer.Base.Connectors
         GroupUnusable,
         TenantNotConnected,
         InsufficientPermissions,
-        ReadFailed
+        ReadFailed,
+        Ok = Healthy,
+        NotFound = GroupNotFound,
+        Unusable = GroupUnusable,
+        NoPermission = InsufficientPermissions,
+        ConsentMissing = TenantNotConnected,
+        Error = ReadFailed
     }
 }

@@ -27,5 +27,6 @@ namespace TalleRex.EnterpriseServer.Base.Connectors
         /// The panel account matched to the external user, if any.
         /// </summary>
         public int? CynedexAccountId { get; set; }
+        public string Name { get; set; }
     }
 }

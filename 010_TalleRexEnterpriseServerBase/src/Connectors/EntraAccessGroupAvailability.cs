@@ -8,7 +8,11 @@ namespace TalleRex.EnterpriseServer.Base.Connectors
         Available,
         TenantNotConnected,
         AppReadOnly,
-        InsufficientPermissions
+        InsufficientPermissions,
+        TenantMissing = TenantNotConnected,
+        ReadOnlyTenant = AppReadOnly,
+        WrongPermissionScope = InsufficientPermissions,
+        NoPermission = InsufficientPermissions
     }
 
     /// <summary>
@@ -20,6 +24,7 @@ namespace TalleRex.EnterpriseServer.Base.Connectors
         DynamicMembership,
         OnPremisesSynced,
         MailEnabledSecurity,
-        RoleAssignable
+        RoleAssignable,
+        MailEnabled = MailEnabledSecurity
     }
 }

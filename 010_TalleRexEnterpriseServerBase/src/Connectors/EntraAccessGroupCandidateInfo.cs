@@ -10,6 +10,6 @@ namespace TalleRex.EnterpriseServer.Base.Connectors
     {
         public string GroupId { get; set; }
         public string DisplayName { get; set; }
-        public string UnusableReason { get; set; }
+        public EntraAccessGroupUnusableReason UnusableReason { get; set; }
     }
 }

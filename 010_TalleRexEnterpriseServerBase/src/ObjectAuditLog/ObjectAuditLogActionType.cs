@@ -9,5 +9,9 @@ namespace TalleRex.EnterpriseServer.Base.ObjectAuditLog
         Create = 1,
         Update = 2,
         Delete = 3,
+        ADD = Create,
+        MODIFY = Update,
+        DELETE = Delete,
+        Read = 4
     }
 }

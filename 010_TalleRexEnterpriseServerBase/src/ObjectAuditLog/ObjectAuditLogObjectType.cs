@@ -6,5 +6,7 @@ namespace TalleRex.EnterpriseServer.Base.ObjectAuditLog
     public enum ObjectAuditLogObjectType
     {
         OrganizationUser = 1,
+        User = OrganizationUser,
+        USER = OrganizationUser
     }
 }

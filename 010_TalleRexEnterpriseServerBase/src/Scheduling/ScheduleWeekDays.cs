@@ -16,5 +16,6 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling
         Friday = 16,
         Saturday = 32,
         Sunday = 64,
+        None = 0
     }
 }

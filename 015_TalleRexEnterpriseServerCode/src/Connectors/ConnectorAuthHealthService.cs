@@ -1,5 +1,7 @@
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base.Connectors;
+using TalleRex.Connectors.Base;
+using TalleRex.Connectors.Base.Models;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Tasks;
 

@@ -416,7 +416,7 @@ public sealed partial class ConnectorRecommendationService : IConnectorRecommend
 
             // An unhealthy group yields one recommendation and no member or seat comparison, since
             // its member list cannot be relied on.
-            if (state.Status != CapabilityStatus.Healthy)
+            if (state.Status != (int)TalleRex.EnterpriseServer.Base.Connectors.ConnectorAccessGroupStatus.Healthy)
             {
                 results.Add(new ConnectorRecommendation
                 {

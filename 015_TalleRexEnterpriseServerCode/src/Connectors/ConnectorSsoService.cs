@@ -146,7 +146,7 @@ namespace TalleRex.EnterpriseServer.Code.Connectors
 
 			try
 			{
-				var started = System.Diagnostics.Stopwatch.StartNew();
+				var started = global::System.Diagnostics.Stopwatch.StartNew();
 				ConnectorSsoStatus status = await connector.GetSsoStatusAsync(connection, ct);
 				started.Stop();
 

@@ -546,7 +546,7 @@ public sealed class ConnectorsController : IConnectorsController
                 FromTime = new DateTime(2000, 1, 1, 0, 0, 0),
                 ToTime = new DateTime(2000, 1, 1, 23, 59, 59),
                 Interval = 3600,
-                StartTime = DateTimeOffset.Now.AddMinutes(1),
+                StartTime = DateTimeOffset.Now.AddMinutes(1).DateTime,
                 MaxExecutionTime = 3600,
                 PriorityId = "Normal",
                 Enabled = true,
@@ -585,8 +585,8 @@ public sealed class ConnectorsController : IConnectorsController
             }
 
             schedule.ScheduleName = scheduleName;
-            // executeNextTaskNow: false keeps a rename from triggering an immediate sync run.
-            _schedulerController.Value.UpdateSchedule(schedule, executeNextTaskNow: false);
+            // calculateNextStartTime: false keeps a rename from triggering an immediate sync run.
+            _schedulerController.Value.UpdateSchedule(schedule, calculateNextStartTime: false);
         }
     }
 

@@ -6,7 +6,7 @@ using TalleRex.Providers.Base.Common;
 namespace TalleRex.Providers.Base.HostedSolution
 {
     [Serializable]
-    public class Organization : ServiceProviderItem
+    public class Organization : TalleRex.Providers.Base.Common.ServiceProviderItem
     {
         [Persistent]
         public string OrganizationId { get; set; }

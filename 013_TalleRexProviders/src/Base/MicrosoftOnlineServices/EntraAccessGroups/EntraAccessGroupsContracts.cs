@@ -1,10 +1,17 @@
 using System;
 
-// Named by the provider contract; no line of the first commit fills or reads its members.
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAccessGroups
 {
+    /// <summary>
+    /// What adding a member to, or removing one from, an Entra group did: Changed (added), AlreadyMember,
+    /// Removed, or NotAMember (nothing to remove).
+    /// </summary>
     [Serializable]
-    public class EntraGroupMembershipChange
+    public enum EntraGroupMembershipChange
     {
+        Changed,
+        AlreadyMember,
+        Removed,
+        NotAMember
     }
 }
