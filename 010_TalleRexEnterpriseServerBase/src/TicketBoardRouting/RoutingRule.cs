@@ -14,7 +14,7 @@ namespace TalleRex.EnterpriseServer.Base.TicketBoardRouting
 
         public string CompanyIdentifier { get; set; }
 
-        public int DestinationBoardId { get; set; }
+        public int? DestinationBoardId { get; set; }
 
         public int[] SourceBoardIds { get; set; }
 

@@ -44,7 +44,7 @@ namespace TalleRex.EnterpriseServer.Code.Cloudflare
         /// The first matching zone, or <c>null</c> when Cloudflare returns no
         /// zone for <paramref name="zoneName"/>.
         /// </returns>
-        public async Task<CloudflareZoneLite> GetZoneAsync(string zoneName, CancellationToken cancellationToken)
+        public async Task<CloudflareZoneLite> GetZoneAsync(string zoneName, CancellationToken cancellationToken = default)
         {
             // The zone name is escaped so characters like '&' or '=' stay inside the name
             // parameter instead of splitting the query.

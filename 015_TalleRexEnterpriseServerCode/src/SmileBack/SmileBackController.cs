@@ -21,7 +21,7 @@ public class SmileBackController : ISmileBackController
     private readonly ITaskManager _taskManager;
     private readonly Defer<IPasswordsController> _passwordsController;
     private readonly Defer<IUserController> _userController;
-    private readonly Defer<global::System.ISystemController> _systemController;
+    private readonly Defer<System.ISystemController> _systemController;
     private readonly IDbContextFactory _dbContextFactory;
     private const string SmileBackTaskName = "SMILE_BACK";
 
@@ -37,7 +37,7 @@ public class SmileBackController : ISmileBackController
     private static readonly ConcurrentDictionary<string, Task<SmileBackReportData>> _activeDataFetchTasks = new ConcurrentDictionary<string, Task<SmileBackReportData>>();
 
     public SmileBackController(ITaskManager taskManager, Defer<IPasswordsController> passwordsController, Defer<IUserController> userController, 
-        Defer<global::System.ISystemController> systemController, IDbContextFactory dbContextFactory)
+        Defer<System.ISystemController> systemController, IDbContextFactory dbContextFactory)
     {
         _taskManager = taskManager;
         _passwordsController = passwordsController;

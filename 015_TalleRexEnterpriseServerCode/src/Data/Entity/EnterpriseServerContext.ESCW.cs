@@ -21,5 +21,9 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<ConnectorSuspendedAccessGroupEntity> ConnectorSuspendedAccessGroups { get; set; }
         public DbSet<ConnectorSuspendedLicenseEntity> ConnectorSuspendedLicenses { get; set; }
         public DbSet<ExchangeAccountConnectorSettingsEntity> ExchangeAccountConnectorSettings { get; set; }
+        public DbSet<AutomationConnectorsEntity> AutomationConnectors { get; set; }
+        public DbSet<AutomationConnectorRedirectUrisEntity> AutomationConnectorRedirectUris { get; set; }
+        public DbSet<TicketBoardRoutingEntity> TicketBoardRouting { get; set; }
+        public DbSet<SmileBackDataHistoryEntity> SmileBackDataHistory { get; set; }
     }
 }
