@@ -10,7 +10,6 @@ using ConnectWiseProxy;
 using Providers.Base.HostedSolution;
 using Riok.Mapperly.Abstractions;
 
-[Mapper]
 public static partial class EsMapper
 {
 	/// <summary>

@@ -6,7 +6,6 @@ using Riok.Mapperly.Abstractions;
 
 namespace TalleRex.EnterpriseServer.Code.Mapper;
 
-[Mapper(PropertyNameMappingStrategy = PropertyNameMappingStrategy.CaseSensitive, IgnoreObsoleteMembersStrategy = IgnoreObsoleteMembersStrategy.Both)]
 public static partial class EsMapper
 {
 	/// <summary>

@@ -7,7 +7,6 @@ using Riok.Mapperly.Abstractions;
 
 namespace TalleRex.EnterpriseServer.Code.Mapper;
 
-[Mapper]
 public static partial class EsMapper
 {
     /// <summary>

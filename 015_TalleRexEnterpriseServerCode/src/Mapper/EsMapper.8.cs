@@ -6,7 +6,6 @@ using App = TalleRex.EnterpriseServer.Base.HostedSolution.App;
 
 namespace TalleRex.EnterpriseServer.Code.Mapper
 {
-    [Mapper]
     public static partial class EsMapper
     {
         /// <summary>

@@ -25,10 +25,6 @@ using AzureDefenderRecommendationEntry = TalleRex.Providers.Base.MicrosoftOnline
 
 namespace TalleRex.EnterpriseServer.Code.Mapper
 {
-    [Mapper(
-        PropertyNameMappingStrategy = PropertyNameMappingStrategy.CaseInsensitive,
-        UseDeepCloning = true
-    )]
     public static partial class EsMapper
     {
         /// <summary>

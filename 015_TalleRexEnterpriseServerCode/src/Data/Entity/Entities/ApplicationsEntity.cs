@@ -1,0 +1,17 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    /// <summary>
+    /// A row of Applications (columns as 018's migrations create them).
+    /// </summary>
+    public partial class ApplicationsEntity
+    {
+        [Key]
+        public int Id { get; set; }
+        public string Name { get; set; }
+        public string Version { get; set; }
+        public string Vendor { get; set; }
+        public int? WinAgentSettingsKeyId { get; set; }
+    }
+}

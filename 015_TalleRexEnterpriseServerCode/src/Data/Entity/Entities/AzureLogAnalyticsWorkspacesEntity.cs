@@ -1,0 +1,17 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    /// <summary>
+    /// A row of AzureLogAnalyticsWorkspaces (columns as 018's migrations create them).
+    /// </summary>
+    public partial class AzureLogAnalyticsWorkspacesEntity
+    {
+        [Key]
+        public int Id { get; set; }
+        public int ItemId { get; set; }
+        public string Name { get; set; }
+        public string WorkspaceId { get; set; }
+        public string PrimaryKey { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    /// <summary>
+    /// A row of ConnectWiseSecurityComplianceBaselinePolicyTicket (columns as 018's migrations create them).
+    /// </summary>
+    public partial class ConnectWiseSecurityComplianceBaselinePolicyTicketEntity
+    {
+        [Key]
+        public int Id { get; set; }
+        public int ItemId { get; set; }
+        public int TicketId { get; set; }
+        public byte SettingId { get; set; }
+        public bool IsTicketClosed { get; set; }
+        public DateTime CreatedDate { get; set; }
+        public DateTime UpdatedDate { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    /// <summary>
+    /// A row of SecurityComplianceBaselinePolicySettingState (columns as 018's migrations create them).
+    /// </summary>
+    public partial class SecurityComplianceBaselinePolicySettingStateEntity
+    {
+        [Key]
+        public int Id { get; set; }
+        public int ItemId { get; set; }
+        public byte SettingId { get; set; }
+        public bool IsMatch { get; set; }
+        public bool IsAutoRemediation { get; set; }
+        public DateTime? LastResolveDate { get; set; }
+        public DateTime UpdatedDate { get; set; }
+        public string CurrentValue { get; set; }
+        public string ExpectedValue { get; set; }
+    }
+}

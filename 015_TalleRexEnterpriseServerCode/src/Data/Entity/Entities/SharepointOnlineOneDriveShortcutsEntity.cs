@@ -1,0 +1,19 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    /// <summary>
+    /// A row of SharepointOnlineOneDriveShortcuts (columns as 018's migrations create them).
+    /// </summary>
+    public partial class SharepointOnlineOneDriveShortcutsEntity
+    {
+        [Key]
+        public int Id { get; set; }
+        public int OrgItemId { get; set; }
+        public string SiteUrl { get; set; }
+        public Guid? ListId { get; set; }
+        public string ListName { get; set; }
+        public string Name { get; set; }
+        public DateTime? DeletedAt { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    /// <summary>
+    /// A row of TeamsDialPlans (columns as 018's migrations create them).
+    /// </summary>
+    public partial class TeamsDialPlansEntity
+    {
+        [Key]
+        public int Id { get; set; }
+        public string Description { get; set; }
+        public string ExternalAccessPrefix { get; set; }
+        public bool OptimizeDeviceDialing { get; set; }
+        public int TeamsUserPlanId { get; set; }
+        public bool UseDefault { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    /// <summary>
+    /// A row of TeamsEmergencyCallingPolicies (columns as 018's migrations create them).
+    /// </summary>
+    public partial class TeamsEmergencyCallingPoliciesEntity
+    {
+        [Key]
+        public int Id { get; set; }
+        public string NotificationGroup { get; set; }
+        public string NotificationDialOutNumber { get; set; }
+        public string NotificationMode { get; set; }
+        public int TeamsUserPlanId { get; set; }
+        public bool UseDefault { get; set; }
+    }
+}

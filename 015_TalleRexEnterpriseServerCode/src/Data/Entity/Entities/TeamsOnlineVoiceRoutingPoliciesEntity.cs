@@ -1,0 +1,16 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    /// <summary>
+    /// A row of TeamsOnlineVoiceRoutingPolicies (columns as 018's migrations create them).
+    /// </summary>
+    public partial class TeamsOnlineVoiceRoutingPoliciesEntity
+    {
+        [Key]
+        public int Id { get; set; }
+        public string Description { get; set; }
+        public int TeamsUserPlanId { get; set; }
+        public bool UseDefault { get; set; }
+    }
+}

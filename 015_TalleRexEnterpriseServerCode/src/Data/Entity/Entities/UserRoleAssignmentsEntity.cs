@@ -1,0 +1,20 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    /// <summary>
+    /// A row of UserRoleAssignments (columns as 018's migrations create them).
+    /// </summary>
+    public partial class UserRoleAssignmentsEntity
+    {
+        [Key]
+        public int Id { get; set; }
+        public int UserRoleId { get; set; }
+        public int AccountId { get; set; }
+        public DateTime? AssignedDate { get; set; }
+        public int? AssignedByUserId { get; set; }
+        public string AssignedByName { get; set; }
+        public string Source { get; set; }
+        public string SourceDetail { get; set; }
+    }
+}

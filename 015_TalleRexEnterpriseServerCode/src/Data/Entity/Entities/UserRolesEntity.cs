@@ -1,0 +1,45 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    /// <summary>
+    /// A row of UserRoles (the columns EsMapper copies to and from UserRoleDefinition).
+    /// </summary>
+    public partial class UserRolesEntity
+    {
+        [Key]
+        public int Id { get; set; }
+        public string Name { get; set; }
+        public string JobTitle { get; set; }
+        public string Department { get; set; }
+        public int? LocationId { get; set; }
+        public int? ServiceLevelId { get; set; }
+        public bool IsVip { get; set; }
+        public bool SendPasswordRequestToEmail { get; set; }
+        public bool SendPasswordRequestToMobile { get; set; }
+        public bool PasswordNeverExpired { get; set; }
+        public bool UserMustChangePassword { get; set; }
+        public bool AutoRenewPassword { get; set; }
+        public bool SavePassword { get; set; }
+        public bool ExcludeFromInactivityReport { get; set; }
+        public bool ExcludeFromMailchimpSyncing { get; set; }
+        public bool NewAzureAdUser { get; set; }
+        public bool ExcludeFromMfaCompliance { get; set; }
+        public bool ExcludeFromMailboxLogonBlocking { get; set; }
+        public int? MailboxType { get; set; }
+        public int? DeclaimerId { get; set; }
+        public int? EmailSignatureId { get; set; }
+        public int? ReplySignatureId { get; set; }
+        public bool BlockLocalSignatures { get; set; }
+        public int? DeviceProfileOverride { get; set; }
+        public string SharedFoldersPermission { get; set; }
+        public int AssignedUsersCount { get; set; }
+        public int? TemplateId { get; set; }
+        public string TemplateName { get; set; }
+        public DateTime? TemplateAppliedDate { get; set; }
+        public bool? MatchesTemplate { get; set; }
+        public bool AllowOrgSelfService { get; set; }
+        public int? OwnerUserId { get; set; }
+        public string TemplateAppliedHash { get; set; }
+    }
+}

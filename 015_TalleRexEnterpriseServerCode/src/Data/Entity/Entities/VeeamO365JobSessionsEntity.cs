@@ -1,0 +1,18 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    /// <summary>
+    /// A row of VeeamO365JobSessions (columns as 018's migrations create them).
+    /// </summary>
+    public partial class VeeamO365JobSessionsEntity
+    {
+        [Key]
+        public int Id { get; set; }
+        public Guid VeeamId { get; set; }
+        public DateTime? StartDateUtc { get; set; }
+        public DateTime? EndDateUtc { get; set; }
+        public int Status { get; set; }
+        public int JobId { get; set; }
+    }
+}
