@@ -36,6 +36,9 @@ public class AssetManagerAssetProperty
     public int PropertyId { get; set; }
 
     public string Value { get; set; }
+
+    /// <summary>The data type of the property (its type property's Type), set when the value is read.</summary>
+    public AssetManagerDataType ValueType { get; set; }
 }
 
 /// <summary>

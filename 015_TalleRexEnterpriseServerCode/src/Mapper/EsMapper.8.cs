@@ -2,7 +2,6 @@ using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using Riok.Mapperly.Abstractions;
 using System.Data;
-using App = TalleRex.EnterpriseServer.Base.HostedSolution.App;
 
 namespace TalleRex.EnterpriseServer.Code.Mapper
 {

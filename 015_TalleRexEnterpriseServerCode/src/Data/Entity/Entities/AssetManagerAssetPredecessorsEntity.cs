@@ -18,5 +18,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public bool IsPrivate { get; set; }
 
         public ICollection<AssetManagerAssetPredecessorPropertiesEntity> AssetManagerAssetPredecessorProperties { get; set; } = new List<AssetManagerAssetPredecessorPropertiesEntity>();
+        /// <summary>The devices linked to the predecessor; EsMapper leaves them out of a snapshot, and no table of this layer holds them.</summary>
+        [global::System.ComponentModel.DataAnnotations.Schema.NotMapped] public ICollection<DeviceEntity> AssetManagerAssetPredecessorDevices { get; set; }
     }
 }

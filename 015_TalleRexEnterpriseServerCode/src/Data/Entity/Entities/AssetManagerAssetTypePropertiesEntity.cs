@@ -13,5 +13,10 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public string Name { get; set; }
 
         public AssetManagerAssetTypesEntity AssetType { get; set; }
+        public int Type { get; set; }
+        public string MetaData { get; set; }
+        public int Order { get; set; }
+        public bool IsRequired { get; set; }
+        public string Tooltip { get; set; }
     }
 }

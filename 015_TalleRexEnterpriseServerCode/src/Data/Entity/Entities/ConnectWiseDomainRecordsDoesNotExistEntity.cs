@@ -10,7 +10,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         [Key]
         public int Id { get; set; }
         public int PackageId { get; set; }
-        public int Type { get; set; }
+        public byte TypeId { get; set; }
         public int? TicketId { get; set; }
         public int DomainId { get; set; }
         public bool IsTicketClosed { get; set; }

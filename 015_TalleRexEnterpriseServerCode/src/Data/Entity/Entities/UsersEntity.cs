@@ -13,5 +13,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public int? OwnerID { get; set; }
         public string Username { get; set; }
         public bool IsPeer { get; set; }
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
     }
 }
