@@ -25,5 +25,8 @@ namespace TalleRex.EnterpriseServer.Base.Azure
 
         [DataMember]
         public double ExternalPrice => ExternalCost + Margin;
+
+        // The billed quantity of a partner invoice line (EsMapper.ToConsumedReportItem).
+        public double Quantity { get; set; }
     }
 }

@@ -156,5 +156,12 @@ namespace TalleRex.EnterpriseServer.Base.Azure
         }
 
         #endregion
+
+        // Set by EsMapper.ToConsumedReportItem for a line read from a partner invoice.
+        public string ConsumedUnit { get; set; }
+        public bool IsAccounted { get; set; }
+        public bool IsFromPartnerInvoice { get; set; }
+        public bool PartnerInvoiceNotBilled { get; set; }
+        public BillableItem BillableItem { get; set; }
     }
 }

@@ -8,5 +8,7 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
         String = 1,
         Int = 2,
         Date = 3,
+        // The name 015's OrganizationUserProperty gives Date.
+        DateTime = Date,
     }
 }

@@ -7,6 +7,7 @@ using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using Riok.Mapperly.Abstractions;
+using PrivilegedAccessManagementRequest = TalleRex.EnterpriseServer.Base.HostedSolution.PrivilegedAccessManagementRequest;
 
 namespace TalleRex.EnterpriseServer.Code.Mapper;
 

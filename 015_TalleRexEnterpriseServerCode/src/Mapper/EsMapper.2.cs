@@ -4,7 +4,6 @@ using global::System.Linq;
 using global::TalleRex.EnterpriseServer.Base.AssetManager;
 using global::TalleRex.EnterpriseServer.Base.Common.Extensions;
 using global::TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using global::TalleRex.EnterpriseServer.Code.Business.Data;
 using global::TalleRex.EnterpriseServer.Base.PendingActiveUserRequests;
 
 

@@ -167,10 +167,10 @@ public static partial class EsMapper
         var t = ToConnectWiseApiTemplateCore(source);
         // The keys are the lower camel case names found in _info. A key that is absent yields the
         // lookup default instead of throwing, so each audit field can be empty on its own.
-        t.LastUpdated = Extensions.GetValueOrDefault<string, string>(source._info, "lastUpdated");
-        t.UpdatedBy = Extensions.GetValueOrDefault<string, string>(source._info, "updatedBy");
-        t.DateEntered = Extensions.GetValueOrDefault<string, string>(source._info, "dateEntered");
-        t.EnteredBy = Extensions.GetValueOrDefault<string, string>(source._info, "enteredBy");
+        t.LastUpdated = Base.Extensions.GetValueOrDefault<string, string>(source._info, "lastUpdated");
+        t.UpdatedBy = Base.Extensions.GetValueOrDefault<string, string>(source._info, "updatedBy");
+        t.DateEntered = Base.Extensions.GetValueOrDefault<string, string>(source._info, "dateEntered");
+        t.EnteredBy = Base.Extensions.GetValueOrDefault<string, string>(source._info, "enteredBy");
         return t;
     }
     

@@ -5,7 +5,7 @@ using TalleRex.EnterpriseServer.Code.HostedSolution.Models;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.o365.MSCloudAgreement;
-using OrganizationLocationData = TalleRex.Providers.Base.HostedSolution.OrganizationLocation;
+using OrganizationLocationData = TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationLocation;
 using OrganizationLocationEntityRecord = TalleRex.EnterpriseServer.Code.Data.Entity.Entities.OrganizationLocationsEntity;
 using MicrosoftAppServicePlan = TalleRex.EnterpriseServer.Base.Azure.MicrosoftServicePlan;
 using MicrosoftAppServicePlanRecord = TalleRex.EnterpriseServer.Code.Data.Entity.Entities.MicrosoftServicePlanEntity;

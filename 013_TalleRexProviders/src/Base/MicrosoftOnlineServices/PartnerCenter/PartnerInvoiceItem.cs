@@ -98,7 +98,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter
 
         public string ReferenceId { get; set; }
 
-        public string ProductQualifiers { get; set; }
+        public string[] ProductQualifiers { get; set; }
 
         public string PromotionId { get; set; }
 

@@ -10,5 +10,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public int ItemId { get; set; }
         public string AzureId { get; set; }
         public bool Archived { get; set; }
+        [Timestamp] public byte[] RowTimestamp { get; set; }
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(ItemId))] public ServiceItemsEntity Item { get; set; }
     }
 }

@@ -13,5 +13,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public string Name { get; set; }
         public string WorkspaceId { get; set; }
         public string PrimaryKey { get; set; }
+        [Timestamp] public byte[] RowTimestamp { get; set; }
     }
 }

@@ -14,5 +14,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public string AppleVppTokenId { get; set; }
         public bool IsTicketClosed { get; set; }
         public DateTime CreatedDate { get; set; }
+        [Timestamp] public byte[] RowTimestamp { get; set; }
     }
 }

@@ -16,5 +16,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public DateTime CreatedDate { get; set; }
         public DateTime? ResolvedDate { get; set; }
         public bool IsTicketClosed { get; set; }
+        [Timestamp] public byte[] RowTimestamp { get; set; }
     }
 }

@@ -13,5 +13,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public int TicketId { get; set; }
         public string RiskySignInId { get; set; }
         public DateTime CreatedDate { get; set; }
+        [Timestamp] public byte[] RowTimestamp { get; set; }
     }
 }

@@ -14,5 +14,30 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public bool Deleted { get; set; }
         public string Name { get; set; }
         public int? AssetId { get; set; }
+        public string Settings { get; set; }
+        public string FriendlyName { get; set; }
+        public DateTime LastHeartbeat { get; set; }
+        public bool IsRemoteAd { get; set; }
+        public string IoTName { get; set; }
+        public int? OrganizationLocationId { get; set; }
+        public int DeviceType { get; set; }
+        public int? SettingId { get; set; }
+        public int IntuneCompliantStatus { get; set; }
+        public int? IpGeolocationDataId { get; set; }
+        public bool UpdateInProcess { get; set; }
+        public bool DisableIpBasedLocation { get; set; }
+        public bool ExcludeFromIntuneCompliance { get; set; }
+        public string ExclusionReason { get; set; }
+        public string ExclusionReasonUpdatedBy { get; set; }
+        public DateTime? ExclusionReasonUpdatedOn { get; set; }
+        public int AzureAdMigrationStatus { get; set; }
+        public string AzureAdMigrationStatusDescription { get; set; }
+        public string PrimaryUserPrincipalName { get; set; }
+        public int CloudUpdateReadiness { get; set; }
+        public int CloudUpdateReadinessReasons { get; set; }
+        public DateTime? CloudUpdateReadinessEvaluatedUtc { get; set; }
+        public DateTime? IntuneLastSyncUtc { get; set; }
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(AssetId))] public AssetManagerAssetsEntity Asset { get; set; }
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(SettingId))] public WinAgentSettingsEntity Setting { get; set; }
     }
 }

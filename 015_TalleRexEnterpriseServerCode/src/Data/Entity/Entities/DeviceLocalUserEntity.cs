@@ -31,5 +31,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public string Status { get; set; }
         public DateTime LastUpdate { get; set; }
         public bool Loaded { get; set; }
+        public int OrgAccountType { get; set; }
     }
 }

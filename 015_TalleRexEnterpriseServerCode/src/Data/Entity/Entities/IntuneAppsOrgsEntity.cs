@@ -8,5 +8,11 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
     public partial class IntuneAppsOrgsEntity
     {
         public Guid CompanyPortalGroupId { get; set; }
+        public int Id { get; set; }
+        public int OrgItemId { get; set; }
+        public int IntuneAppId { get; set; }
+        public Guid AppId { get; set; }
+        public Guid AssignedGroupId { get; set; }
+        public DateTimeOffset LastUpdated { get; set; }
     }
 }

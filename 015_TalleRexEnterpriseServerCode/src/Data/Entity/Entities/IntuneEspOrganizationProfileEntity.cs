@@ -12,5 +12,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public int EspProfileId { get; set; }
         public string GraphId { get; set; }
         public int? OrgItemId { get; set; }
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(IntuneEspProfileAssignmentEntity.EspOrganizationProfileId))] public List<IntuneEspProfileAssignmentEntity> IntuneEspProfileAssignment { get; set; }
     }
 }

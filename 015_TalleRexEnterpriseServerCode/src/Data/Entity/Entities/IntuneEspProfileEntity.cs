@@ -28,5 +28,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public string CreatedBy { get; set; }
         public DateTime CreatedDate { get; set; }
         public DateTime? ModifiedDate { get; set; }
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(IntuneEspOrganizationProfileEntity.EspProfileId))] public List<IntuneEspOrganizationProfileEntity> IntuneEspOrganizationProfile { get; set; }
     }
 }

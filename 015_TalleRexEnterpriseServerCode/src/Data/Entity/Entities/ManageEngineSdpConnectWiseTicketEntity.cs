@@ -16,5 +16,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public DateTime UpdatedDate { get; set; }
         public int? ItemId { get; set; }
         public bool IsTicketClosed { get; set; }
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(ManageEngineSdpConnectWiseTicketNoteEntity.ManageEngineSdpConnectWiseTicketId))] public List<ManageEngineSdpConnectWiseTicketNoteEntity> ManageEngineSdpConnectWiseTicketNotes { get; set; }
     }
 }

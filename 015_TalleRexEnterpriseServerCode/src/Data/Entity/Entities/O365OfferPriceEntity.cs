@@ -8,10 +8,11 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
     public partial class O365OfferPriceEntity
     {
         [Key]
-        public int Id { get; set; }
+        public int ID { get; set; }
         public string OfferId { get; set; }
         public string Currency { get; set; }
         public double ListPrice { get; set; }
         public double ErpPrice { get; set; }
+        [Timestamp] public byte[] RowTimestamp { get; set; }
     }
 }

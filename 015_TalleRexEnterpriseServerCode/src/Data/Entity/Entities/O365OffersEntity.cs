@@ -11,8 +11,9 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public string DisplayName { get; set; }
         public string OfferUrl { get; set; }
         public int LicenseAgreementType { get; set; }
-        public bool IsAddOn { get; set; }
+        public bool IsAddon { get; set; }
         public string UnitType { get; set; }
         public bool IsNotAvailableForPurchase { get; set; }
+        [Timestamp] public byte[] RowTimestamp { get; set; }
     }
 }

@@ -59,5 +59,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public string PromotionId { get; set; }
         public string ProductCategory { get; set; }
         public int? AzureEcInvoiceId { get; set; }
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(InvoiceNumber))] public PartnerInvoicesEntity InvoiceNumberNavigation { get; set; }
     }
 }

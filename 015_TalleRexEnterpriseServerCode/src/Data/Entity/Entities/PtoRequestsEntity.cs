@@ -29,5 +29,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 
         [ForeignKey(nameof(ApprovedBy))]
         public virtual UsersEntity ApprovedByNavigation { get; set; }
+        [Timestamp] public byte[] RowTimestamp { get; set; }
     }
 }

@@ -58,5 +58,17 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public string ReschedulingMessage { get; set; }
         public bool RunDeviceDiagnostics { get; set; }
         public int DeviceDiagnosticsLevel { get; set; }
+        public bool SendToSocProcessor { get; set; }
+        public int? BufferTimeBetweenAppointmentsInMinutes { get; set; }
+        public int? AppointmentSlotSizeInMinutes { get; set; }
+        public int? MaxDaysToSchedule { get; set; }
+        public int? MinimumSkillMatchScore { get; set; }
+        public bool SkillBasedScheduling { get; set; }
+        public bool AssignOwnerMustCheckIn { get; set; }
+        public int? AssignOwnerSubgroup { get; set; }
+        public int? SubgroupForNoSkillMatch { get; set; }
+        public int? SkillsetFallbackSubgroupId { get; set; }
+        public string NotificationPeerIds { get; set; }
+        public string ConnectWiseMembersData { get; set; }
     }
 }

@@ -15,5 +15,8 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public string ListName { get; set; }
         public string Name { get; set; }
         public DateTime? DeletedAt { get; set; }
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(OrgItemId))] public ServiceItemsEntity Item { get; set; }
+        /// <summary>The user the shortcut was made for; the row holds no user column, so it stays unmapped.</summary>
+        [global::System.ComponentModel.DataAnnotations.Schema.NotMapped] public UsersEntity EsUser { get; set; }
     }
 }

@@ -14,5 +14,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public bool OptimizeDeviceDialing { get; set; }
         public int TeamsUserPlanId { get; set; }
         public bool UseDefault { get; set; }
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(TeamsNormalizationRulesEntity.DialPlanId))] public List<TeamsNormalizationRulesEntity> TeamsNormalizationRules { get; set; }
     }
 }

@@ -13,5 +13,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public bool AllowEnhancedEmergencyServices { get; set; }
         public int TeamsUserPlanId { get; set; }
         public bool UseDefault { get; set; }
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(TeamsEmergencyNumbersEntity.EmergencyCallRoutingPolicyId))] public List<TeamsEmergencyNumbersEntity> TeamsEmergencyNumbers { get; set; }
     }
 }

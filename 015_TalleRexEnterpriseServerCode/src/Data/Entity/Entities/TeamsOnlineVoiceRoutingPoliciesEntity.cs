@@ -12,5 +12,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public string Description { get; set; }
         public int TeamsUserPlanId { get; set; }
         public bool UseDefault { get; set; }
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(TeamsOnlinePstnUsagesEntity.OnlineVoiceRoutingPolicyId))] public List<TeamsOnlinePstnUsagesEntity> TeamsOnlinePstnUsages { get; set; }
     }
 }

@@ -16,5 +16,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public string AssignedByName { get; set; }
         public string Source { get; set; }
         public string SourceDetail { get; set; }
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(UserRoleId))] public UserRolesEntity UserRole { get; set; }
     }
 }

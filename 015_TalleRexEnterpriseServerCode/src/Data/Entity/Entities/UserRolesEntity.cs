@@ -41,5 +41,17 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public bool AllowOrgSelfService { get; set; }
         public int? OwnerUserId { get; set; }
         public string TemplateAppliedHash { get; set; }
+        /// <summary>The role's settings, each a row pointing back at the role.</summary>
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(UserRoleGroupsEntity.UserRoleId))] public ICollection<UserRoleGroupsEntity> UserRoleGroups { get; set; } = new List<UserRoleGroupsEntity>();
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(UserRoleMicrosoft365GroupsEntity.UserRoleId))] public ICollection<UserRoleMicrosoft365GroupsEntity> UserRoleMicrosoft365Groups { get; set; } = new List<UserRoleMicrosoft365GroupsEntity>();
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(UserRoleDListsEntity.UserRoleId))] public ICollection<UserRoleDListsEntity> UserRoleDLists { get; set; } = new List<UserRoleDListsEntity>();
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(UserRoleRdsCollectionsEntity.UserRoleId))] public ICollection<UserRoleRdsCollectionsEntity> UserRoleRdsCollections { get; set; } = new List<UserRoleRdsCollectionsEntity>();
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(UserRoleShareFoldersEntity.UserRoleId))] public ICollection<UserRoleShareFoldersEntity> UserRoleShareFolders { get; set; } = new List<UserRoleShareFoldersEntity>();
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(UserRoleLicensesEntity.UserRoleId))] public ICollection<UserRoleLicensesEntity> UserRoleLicenses { get; set; } = new List<UserRoleLicensesEntity>();
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(UserRoleSharePointPermissionsEntity.UserRoleId))] public ICollection<UserRoleSharePointPermissionsEntity> UserRoleSharePointPermissions { get; set; } = new List<UserRoleSharePointPermissionsEntity>();
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(UserRoleIntuneAppsOrgsEntity.UserRoleId))] public ICollection<UserRoleIntuneAppsOrgsEntity> UserRoleIntuneAppsOrgs { get; set; } = new List<UserRoleIntuneAppsOrgsEntity>();
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(UserRoleFullAccessUsersEntity.UserRoleId))] public ICollection<UserRoleFullAccessUsersEntity> UserRoleFullAccessUsers { get; set; } = new List<UserRoleFullAccessUsersEntity>();
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(UserRoleSendAsUsersEntity.UserRoleId))] public ICollection<UserRoleSendAsUsersEntity> UserRoleSendAsUsers { get; set; } = new List<UserRoleSendAsUsersEntity>();
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(UserRoleSendOnBehalfUsersEntity.UserRoleId))] public ICollection<UserRoleSendOnBehalfUsersEntity> UserRoleSendOnBehalfUsers { get; set; } = new List<UserRoleSendOnBehalfUsersEntity>();
     }
 }

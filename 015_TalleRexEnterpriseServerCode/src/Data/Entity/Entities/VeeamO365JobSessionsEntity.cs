@@ -14,5 +14,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public DateTime? EndDateUtc { get; set; }
         public int Status { get; set; }
         public int JobId { get; set; }
+        /// <summary>The session's log lines; their rows hold no session column here, so the list stays unmapped.</summary>
+        [global::System.ComponentModel.DataAnnotations.Schema.NotMapped] public List<VeeamO365JobSessionLogsEntity> VeeamO365JobSessionLogs { get; set; }
     }
 }

@@ -1,0 +1,15 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    /// <summary>
+    /// A row of UserRoleGroups: one setting of a user role (UserRoleId), as EsMapper writes and reads it.
+    /// </summary>
+    public partial class UserRoleGroupsEntity
+    {
+        [Key]
+        public int Id { get; set; }
+        public int UserRoleId { get; set; }
+        public string Name { get; set; }
+    }
+}

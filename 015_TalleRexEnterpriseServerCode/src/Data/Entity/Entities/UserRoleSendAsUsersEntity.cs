@@ -1,0 +1,15 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    /// <summary>
+    /// A row of UserRoleSendAsUsers: one setting of a user role (UserRoleId), as EsMapper writes and reads it.
+    /// </summary>
+    public partial class UserRoleSendAsUsersEntity
+    {
+        [Key]
+        public int Id { get; set; }
+        public int UserRoleId { get; set; }
+        public string AccountName { get; set; }
+    }
+}

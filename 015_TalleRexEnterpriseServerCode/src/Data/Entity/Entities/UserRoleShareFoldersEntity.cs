@@ -1,0 +1,16 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    /// <summary>
+    /// A row of UserRoleShareFolders: one setting of a user role (UserRoleId), as EsMapper writes and reads it.
+    /// </summary>
+    public partial class UserRoleShareFoldersEntity
+    {
+        [Key]
+        public int Id { get; set; }
+        public int UserRoleId { get; set; }
+        public string ShareFolder { get; set; }
+        public string AccessType { get; set; }
+    }
+}
