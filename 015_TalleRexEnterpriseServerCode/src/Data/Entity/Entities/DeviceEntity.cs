@@ -37,7 +37,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public int CloudUpdateReadinessReasons { get; set; }
         public DateTime? CloudUpdateReadinessEvaluatedUtc { get; set; }
         public DateTime? IntuneLastSyncUtc { get; set; }
-        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(AssetId))] public AssetManagerAssetsEntity Asset { get; set; }
+        [global::System.ComponentModel.DataAnnotations.Schema.InverseProperty(nameof(AssetManagerAssetsEntity.Device))] public AssetManagerAssetsEntity Asset { get; set; }
         [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(SettingId))] public WinAgentSettingsEntity Setting { get; set; }
     }
 }
