@@ -28,5 +28,17 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public bool ConvertAllTargetedDevicesToAutopilot { get; set; }
         public bool IsDefaultForNewDeviceSettings { get; set; }
         public int ReferencedInSettingsProfilesCount { get; set; }
+        // Columns the template's mapping leaves to the sync and export jobs.
+        public string AzurePowerShellScript { get; set; }
+        public string PowerShellExecutionException { get; set; }
+        public DateTime? PsLastScriptExportTime { get; set; }
+        public bool EnableWhiteGlove { get; set; }
+        public string SyncJobId { get; set; }
+        public bool NeedsRebootAfterWindowsAutoPilotConfigApply { get; set; }
+        public int? PackageIdForCustomerGroup { get; set; }
+        public Guid? PackageGuidForCustomerGroup { get; set; }
+        /// <summary>The template's subscriptions and Intune settings profiles; no table of this layer holds them yet, so they stay unmapped.</summary>
+        [global::System.ComponentModel.DataAnnotations.Schema.NotMapped] public ICollection<object> Subscriptions { get; set; }
+        [global::System.ComponentModel.DataAnnotations.Schema.NotMapped] public ICollection<object> WindowsAutopilotIntuneSettingsProfiles { get; set; }
     }
 }

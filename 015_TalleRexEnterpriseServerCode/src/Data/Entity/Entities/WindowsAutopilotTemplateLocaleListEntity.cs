@@ -9,5 +9,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
     {
         public string Locale { get; set; }
         public string Name { get; set; }
+        public DateTime? CheckedFilesystemTimestamp { get; set; }
+        public DateTime? CheckedDbTimestamp { get; set; }
     }
 }
