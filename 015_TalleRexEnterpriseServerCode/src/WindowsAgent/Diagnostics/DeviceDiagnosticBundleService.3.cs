@@ -19,9 +19,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
     {
         Task<DiagnosticBundleUploadTicket> BeginUploadAsync(Guid deviceGuid, DiagnosticBundleUploadBeginRequest request, int? orgItemId);
 
-        Task<DiagnosticBundleDownloadLink> RequestDownloadAsync(int bundleId, int? orgItemId, DiagnosticBundleLinkPurpose purpose, string sendTo, CancellationToken cancellationToken = default);
-
-        Task<int> DeliverPendingSupportTicketsAsync(CancellationToken cancellationToken = default);
+        Task<DiagnosticBundleDownloadLink> CreateDownloadLinkAsync(int bundleId, string sendTo, int? orgItemId, DiagnosticBundleLinkPurpose purpose);
     }
 
     public partial class DeviceDiagnosticBundleService : IDeviceDiagnosticBundleService

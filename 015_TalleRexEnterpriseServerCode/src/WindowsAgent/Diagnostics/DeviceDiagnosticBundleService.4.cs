@@ -130,7 +130,7 @@ public partial class DeviceDiagnosticBundleService : IDeviceDiagnosticBundleServ
     /// <param name="sendTo">The email address the link is sent to.</param>
     /// <returns>The task result contains the link result.</returns>
     public async Task<DiagnosticBundleDownloadLink> CreateDownloadLinkAsync(int bundleId,
-        int? orgItemId, DiagnosticBundleLinkPurpose purpose, string sendTo)
+        string sendTo, int? orgItemId, DiagnosticBundleLinkPurpose purpose)
     {
         await using var context = _dbContextFactory.Create();
 
