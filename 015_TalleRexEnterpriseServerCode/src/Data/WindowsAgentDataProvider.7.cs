@@ -15,7 +15,7 @@ using TalleRex.EnterpriseServer.Base.Common;
 using System.Collections.Concurrent;
 using System.Transactions;
 using System.Data.SqlTypes;
-using SqlCommandBuilder = TalleRex.EnterpriseServer.Code.Data.Commands.SqlCommandBuilder;
+using SqlCommandBuilder = TalleRex.EnterpriseServer.Code.Data.SqlCommandBuilder;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Mapper;

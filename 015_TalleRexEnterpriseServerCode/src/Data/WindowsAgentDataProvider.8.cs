@@ -8,8 +8,6 @@ using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Data.Entity.Entities.SearchOptions;
-using TalleRex.EnterpriseServer.Code.Data.Entity.Entities.SearchResults;
 using TalleRex.EnterpriseServer.Code.Data.Helpers;
 using TalleRex.EnterpriseServer.Base.Common;
 

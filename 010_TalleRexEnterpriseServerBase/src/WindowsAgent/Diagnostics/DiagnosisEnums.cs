@@ -46,7 +46,9 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics
         Unknown = 0,
         StillPresent = 1,
         Resolved = 2,
-        Changed = 3
+        Changed = 3,
+        // "Could not tell": a prior cause the model answers without a claim, so without a citation.
+        Uncertain = 4
     }
 
     public enum DiagnosisUrgency

@@ -11,5 +11,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<DeviceDiagnosticFindingSignaturesEntity> DeviceDiagnosticFindingSignatures { get; set; }
         public DbSet<DeviceDiagnosticAnalysisFeedbackEntity> DeviceDiagnosticAnalysisFeedback { get; set; }
         public DbSet<DeviceAutoDeepDiveStateEntity> DeviceAutoDeepDiveState { get; set; }
+        public DbSet<DeviceLocalUserMemberOfEntity> DeviceLocalUserMemberOf { get; set; }
     }
 }

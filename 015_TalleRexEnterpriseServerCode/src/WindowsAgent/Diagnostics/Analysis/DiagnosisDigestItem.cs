@@ -38,6 +38,9 @@ public sealed class DiagnosisDigestItem
     /// <summary>The finding's fleet-wide signature (DiagnosisFindingSignature), for findings only.</summary>
     public string Signature { get; set; }
 
+    /// <summary>For gaps: the evidence is missing because it does not apply to this machine (DiagnosisGapClassifier).</summary>
+    public bool NotApplicable { get; set; }
+
     // "- [F1] [High] [housekeeping] label (2024-03-01 10:00 UTC) - detail. Source: collector, artifact"
     public string Render()
     {
@@ -97,4 +100,12 @@ public enum FindingsAttachOutcome
     OverSizeLimit,
     Unreadable,
     UnsupportedVersion
+}
+
+/// <summary>A stored digest that cannot be read: unreadable JSON or a schema version this server does not know.</summary>
+public sealed class DiagnosisDigestException : Exception
+{
+    public DiagnosisDigestException(string message) : base(message)
+    {
+    }
 }

@@ -137,7 +137,7 @@ public static class DiagnosisValidator
                 Component = Clean((string?)c["component"]),
                 ComponentKind = ParseKind((string?)c["componentKind"]),
                 Remediation = Clean((string?)c["remediation"]),
-                Impact = ParseEnum((string?)c["impact"], DiagnosisImpact.Degraded),
+                Impact = ParseEnum((string?)c["impact"], DiagnosisImpact.AffectsUser),
                 Urgency = ParseEnum((string?)c["urgency"], DiagnosisUrgency.Unknown),
                 // Capped to a sentence, because the first prompt asked for one and the model kept
                 // writing three. A cause list is scanned, and three sentences per cause is what it
@@ -271,8 +271,8 @@ public static class DiagnosisValidator
 
             DemoteHousekeeping(result, digest);
 
-            // A healthy answer keeps no cause that says something is degraded or broken.
-            result.Causes.RemoveAll(c => c.Impact is DiagnosisImpact.Degraded or DiagnosisImpact.Broken);
+            // A healthy answer keeps no cause that says the user is affected (risk and hygiene may stay).
+            result.Causes.RemoveAll(c => c.Impact is DiagnosisImpact.AffectsUser);
 
             // Nothing left to explain on a healthy machine.
             result.Explanation = null;
@@ -497,10 +497,10 @@ public static class DiagnosisValidator
     private static bool IsCritical(DiagnosisDigestItem item) =>
         string.Equals(item.Severity, "Critical", StringComparison.OrdinalIgnoreCase);
 
-    // A housekeeping cause carrying a rank note is ordered with the broken ones.
+    // A risk carrying a rank note is ordered with the causes that affect the user.
     private static int ImpactTier(DiagnosisCause cause) =>
-        cause.Impact == DiagnosisImpact.Housekeeping && cause.RankNote != null
-            ? ImpactOrder(DiagnosisImpact.Broken)
+        cause.Impact == DiagnosisImpact.Risk && cause.RankNote != null
+            ? ImpactOrder(DiagnosisImpact.AffectsUser)
             : ImpactOrder(cause.Impact);
 
     /// <summary>A list of causes that each tell the technician to do exactly what another one did first.</summary>
@@ -671,13 +671,13 @@ public static class DiagnosisValidator
     }
 
     /// <summary>
-    /// Lower sorts first. Any impact not listed sorts after housekeeping.
+    /// Lower sorts first. Any impact not listed sorts after hygiene.
     /// </summary>
     private static int ImpactOrder(DiagnosisImpact impact) => impact switch
     {
-        DiagnosisImpact.Broken => 0,
-        DiagnosisImpact.Degraded => 1,
-        DiagnosisImpact.Housekeeping => 2,
+        DiagnosisImpact.AffectsUser => 0,
+        DiagnosisImpact.Risk => 1,
+        DiagnosisImpact.Hygiene => 2,
         _ => 3,
     };
 
