@@ -24,5 +24,10 @@ namespace TalleRex.EnterpriseServer.Base.ScreenConnectHelper
         /// The verification token has expired.
         /// </summary>
         Expired       = 3,
+        // The names ScreenConnectHelperController gives the same results.
+        Sent = Success,
+        NoActiveCode = MfaWasNotSent,
+        CodeExpired = Expired,
+        ProvisionProblem = MfaDisabled,
     }
 }

@@ -29,5 +29,10 @@ namespace TalleRex.EnterpriseServer.Base.ScreenConnectHelper
         /// The two-factor challenge has expired; a new code must be requested.
         /// </summary>
         Expired          = 4,
+        // The names ScreenConnectHelperController gives the same results.
+        Match = Success,
+        MisMatch = Invalid,
+        CodeExpired = Expired,
+        ProvisionProblem = MfaDisabled,
     }
 }

@@ -14,5 +14,8 @@ namespace TalleRex.EnterpriseServer.Base.ScreenConnectHelper
         /// The two-factor code was sent successfully.
         /// </summary>
         Success     = 2,
+        // The names ScreenConnectHelperController gives the same results.
+        Sent = Success,
+        ProvisionProblem = MfaDisabled,
     }
 }

@@ -10,6 +10,9 @@ namespace TalleRex.EnterpriseServer.Base.Users
         None = 0,
         EmailCode = 1,
         OneTimePassword = 2,
-        SmsCode = 3
+        SmsCode = 3,
+        // The names ScreenConnectHelperController gives the same providers.
+        Email = EmailCode,
+        Sms = SmsCode
     }
 }

@@ -27,6 +27,8 @@ namespace TalleRex.EnterpriseServer.Base.Documentation.Tags
         OrgUser = 17,
         Software = 18,
         TagsPassword = 19,
-        Web = 20
+        Web = 20,
+        // The organization's own documentation (ScreenConnectHelperController's password access check).
+        Company = 21
     }
 }

@@ -12,5 +12,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<DeviceDiagnosticAnalysisFeedbackEntity> DeviceDiagnosticAnalysisFeedback { get; set; }
         public DbSet<DeviceAutoDeepDiveStateEntity> DeviceAutoDeepDiveState { get; set; }
         public DbSet<DeviceLocalUserMemberOfEntity> DeviceLocalUserMemberOf { get; set; }
+        public DbSet<AgentModelsEntity> AgentModels { get; set; }
     }
 }

@@ -22,7 +22,7 @@ public class OrganizationMissingUpdatesInfoManager : ReportManager
 
     private List<Dictionary<string, PropertyValue>> OrganizationMissingUpdatesInfoReportDictionaries { get; }
 
-    public override IEnumerable<Reports.ExcelSheetColumn> GenerateReportExcelData()
+    public override IEnumerable<Code.Reports.ExcelSheetColumn> GenerateReportExcelData()
     {
         // An empty input gives a single column holding only the notice as its header.
         if (!_deviceReports.Any())
