@@ -9,6 +9,8 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling
         Interval,
         Daily,
         Weekly,
-        Monthly
+        Monthly,
+        // The name the scheduler tasks give a one-time run.
+        Once = OneTime
     }
 }

@@ -9,7 +9,7 @@ public static class ScheduleTaskParametersHelper
     /// Only a case-insensitive "true" gives true; any other value gives false without the default.
     /// The default is used only when reading throws.
     /// </summary>
-    public static bool GetBoolParameter(BackgroundTask topTask, string parameterName, ITaskManager taskManager,
+    public static bool GetBoolParameter(this BackgroundTask topTask, string parameterName, ITaskManager taskManager,
         bool defaultValueIfError = false)
     {
         try
@@ -28,7 +28,7 @@ public static class ScheduleTaskParametersHelper
     /// The default is 80 unless the caller passes one. A missing value converts to 0, not the
     /// default.
     /// </summary>
-    public static int GetIntParameter(BackgroundTask topTask, string parameterName, ITaskManager taskManager,
+    public static int GetIntParameter(this BackgroundTask topTask, string parameterName, ITaskManager taskManager,
         int defaultValueIfError = 80)
     {
         try
@@ -43,7 +43,7 @@ public static class ScheduleTaskParametersHelper
         }
     }
 
-    public static string GetStringParameter(BackgroundTask topTask, string parameterName, ITaskManager taskManager,
+    public static string GetStringParameter(this BackgroundTask topTask, string parameterName, ITaskManager taskManager,
         string defaultValueIfError = "")
     {
         try
