@@ -102,7 +102,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
             {
                 // One-time schedules delete themselves whether the work succeeded or threw, so
                 // they never fire again.
-                if (schedule.ScheduleType == ScheduleType.OneTime)
+                if (schedule.ScheduleType == ScheduleType.Once)
                 {
                     _schedulerController.Value.DeleteSchedule(schedule.ScheduleId);
                 }

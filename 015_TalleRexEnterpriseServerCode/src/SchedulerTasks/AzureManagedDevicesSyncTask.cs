@@ -92,7 +92,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 			finally
 			{
 				// remove schedule if it's single run
-				if (schedule.ScheduleType == ScheduleType.OneTime)
+				if (schedule.ScheduleType == ScheduleType.Once)
 				{
 					_schedulerController.Value.DeleteSchedule(schedule.ScheduleId);
 				}
