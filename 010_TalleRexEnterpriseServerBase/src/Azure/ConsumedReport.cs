@@ -58,5 +58,21 @@ namespace TalleRex.EnterpriseServer.Base.Azure
         public MosSubscriptionState SubscriptionState { get; set; }
         public bool NeedSendReportToCustomer { get; set; }
         public string CustomerEmail { get; set; }
+
+        /// <summary>
+        /// The Azure plan's friendly name, which the budget letters show as the subscription.
+        /// </summary>
+        public string AzurePlanFriendlyName { get; set; }
+
+        /// <summary>
+        /// The period's forecast cost, from the burn rate's last forecast value.
+        /// </summary>
+        public double Forecast { get; set; }
+
+        /// <summary>
+        /// The organization's budget alert address; when set, the budget letters go there
+        /// instead of EmailForNotifications.
+        /// </summary>
+        public string BudgetAlertEmail { get; set; }
     }
 }

@@ -163,5 +163,11 @@ namespace TalleRex.EnterpriseServer.Base.Azure
         public bool IsFromPartnerInvoice { get; set; }
         public bool PartnerInvoiceNotBilled { get; set; }
         public BillableItem BillableItem { get; set; }
+    
+
+        /// <summary>
+        /// The Azure subscription the usage was recorded under; the consumption report groups its items by it.
+        /// </summary>
+        public string SubscriptionId { get; set; }
     }
 }
