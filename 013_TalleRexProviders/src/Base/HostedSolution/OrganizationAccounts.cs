@@ -158,6 +158,13 @@ namespace TalleRex.Providers.Base.HostedSolution
         public bool UserMustChangePassword { get; set; }
 
         public string SubscriberNumber { get; set; }
+
+        /// <summary>
+        /// The user's service level, as ExchangeAccount.LevelId holds it.
+        /// </summary>
+        public int LevelId { get; set; }
+
+        public bool IsVIP { get; set; }
     }
 
     /// <summary>

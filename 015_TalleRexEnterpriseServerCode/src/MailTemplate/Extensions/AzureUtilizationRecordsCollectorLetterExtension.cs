@@ -13,7 +13,7 @@ namespace TalleRex.EnterpriseServer.Code.MailTemplate.Extensions
         /// logRecords must not be empty: First() throws. Each entry's offset is measured from the
         /// first record, not from the earliest one.
         /// </summary>
-        public static AzureUtilizationRecordsCollectorLetter GetModel(List<BackgroundTaskLogRecord> logRecords, UserInfoInternal user, bool isHtml)
+        public static AzureUtilizationRecordsCollectorLetter GetModel(this List<BackgroundTaskLogRecord> logRecords, UserInfoInternal user, bool isHtml)
         {
             var startLogTime = logRecords.First().Date;
 
