@@ -17,5 +17,10 @@ namespace TalleRex.EnterpriseServer.Base.ExchangeServer
         public bool ContainsSpecialChars { get; set; }
         public bool? ExceedMaximumLength { get; set; }
         public string Reason { get; set; }
+
+        /// <summary>
+        /// The special characters found in the name, as the checkup report lists them.
+        /// </summary>
+        public string SpecialChars { get; set; }
     }
 }

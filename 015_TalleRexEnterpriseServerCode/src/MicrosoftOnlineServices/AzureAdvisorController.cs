@@ -55,7 +55,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     // The outer retry wraps the whole organization step, including the
                     // subscription lookup. A BusinessErrorException that gets through the retries
                     // only logs a warning, so one failing organization does not stop the rest.
-                    Utils.RepeatingRunAttempts(5, 30000, new[] { "The gateway did not receive a response from 'Microsoft.Advisor'" }, () => GetAdvisorRecommendationsForOrganization(adminModeOn, settings, org, mos, result));
+                    TalleRex.Base.Common.Utils.RepeatingRunAttempts(5, 30000, new[] { "The gateway did not receive a response from 'Microsoft.Advisor'" }, () => GetAdvisorRecommendationsForOrganization(adminModeOn, settings, org, mos, result));
                 }
                 catch (BusinessErrorException e)
                 {
@@ -91,7 +91,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     // This retry only matches the shorter gateway message, so it catches more
                     // provider variants than the outer retry, which matches just the
                     // 'Microsoft.Advisor' wording.
-                    Utils.RepeatingRunAttempts(5, 30000, new[] { "The gateway did not receive a response" },
+                    TalleRex.Base.Common.Utils.RepeatingRunAttempts(5, 30000, new[] { "The gateway did not receive a response" },
                         () => recommendations = mos.GetAdvisorRecommendations(tenantId, subscriptionId));
                     // An organization whose call succeeds with no recommendations is still added.
                     // The report then shows its heading row with nothing under it.
@@ -177,7 +177,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             _taskManager.WriteParameter("subject", subject);
 
             _mailHelper.Value.SendMessage(mailTemplate.From, adminMailTo, mailTemplate.CC, subject, body,
-                _userController.Value.GetUserGlobalMailCSSSettings(_taskManager.TopTask.EffectiveUserId), mailTemplate.Priority, isHtml, attachments: attachments, aipLabelId: mailTemplate.AipLabelId);
+                _userController.Value.GetUserGlobalMailCSSSettings(_taskManager.TopTask.EffectiveUserId), mailTemplate.Priority, isHtml, attachments: attachments, aipProtect: mailTemplate.AipLabelId);
         }
 
         private static Attachment[] PrepareAttachments(Stream stream, string fileNameSuffix)
