@@ -1,10 +1,7 @@
 using TalleRex.EnterpriseServer.Code.Users;
-using ServicePlan = TalleRex.EnterpriseServer.Base.Azure.ServicePlan;
 using AzurePolicy = TalleRex.EnterpriseServer.Base.Azure.AzurePolicy;
 using CloudSolutionPartnerType = TalleRex.EnterpriseServer.Base.Azure.CloudSolutionPartnerType;
 using SubscriptionType = TalleRex.EnterpriseServer.Base.Azure.SubscriptionType;
-using UsageFormulaType = TalleRex.EnterpriseServer.Base.Azure.UsageFormulaType;
-using SpecificAzureDetailImportType = TalleRex.EnterpriseServer.Base.Azure.SpecificAzureDetailImportType;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.Base;
 
