@@ -4,6 +4,7 @@ using System.Security.Cryptography.X509Certificates;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Code.Users;
+using TalleRex.EnterpriseServer.Code.Documentation.Passwords;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureServices
 {

@@ -12,6 +12,7 @@ using Azure.Security.KeyVault.Certificates;
 using Azure.Security.KeyVault.Secrets;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Code.Users;
+using TalleRex.EnterpriseServer.Code.Documentation.Passwords;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureServices
 {
