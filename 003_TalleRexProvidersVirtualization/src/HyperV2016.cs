@@ -1,6 +1,6 @@
 using TalleRex.Core;
 
-namespace TalleRex.Providers.Virtualization
+namespace TalleRex.Providers.Virtualization.HyperV
 {
 	/// <summary>
 	/// Provider for Windows Server 2016 hosts, including Core installs; all other behaviour comes

@@ -6,7 +6,7 @@ using System.Management.Automation.Runspaces;
 using TalleRex.Core;
 using TalleRex.Providers.Common;
 
-namespace TalleRex.Providers.Virtualization
+namespace TalleRex.Providers.Virtualization.HyperV
 {
     /// <summary>
     /// Hyper-V provider for Windows Server 2019 hosts; adds availability sets and cluster high

@@ -6,7 +6,7 @@ using System.Management.Automation.Runspaces;
 using TalleRex.Core;
 using TalleRex.Providers.Common;
 
-namespace TalleRex.Providers.Virtualization
+namespace TalleRex.Providers.Virtualization.HyperV
 {
 	/// <summary>
 	/// Provider that works through a central virtual machine manager instead of individual Hyper-V

@@ -5,7 +5,7 @@ using System.Management.Automation;
 using System.Management.Automation.Runspaces;
 using TalleRex.Providers.Common;
 
-namespace TalleRex.Providers.Virtualization
+namespace TalleRex.Providers.Virtualization.HyperV
 {
 	/// <summary>
 	/// Thin wrappers over manager cmdlets in one session; single-object getters return the first

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Management.Automation;
 using TalleRex.Providers.Common;
 
-namespace TalleRex.Providers.Virtualization
+namespace TalleRex.Providers.Virtualization.HyperV
 {
     public class ScvmmkManager
     {

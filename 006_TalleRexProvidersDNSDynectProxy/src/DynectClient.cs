@@ -6,6 +6,7 @@ namespace TalleRex.Providers.DNS.DynectProxy {
         public DynectClient() {
         }
         
+#if NETFRAMEWORK
         public DynectClient(string endpointConfigurationName) : 
                 base(endpointConfigurationName) {
         }
@@ -18,6 +19,7 @@ namespace TalleRex.Providers.DNS.DynectProxy {
                 base(endpointConfigurationName, remoteAddress) {
         }
         
+#endif
         public DynectClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 
                 base(binding, remoteAddress) {
         }

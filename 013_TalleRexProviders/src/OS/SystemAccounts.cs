@@ -34,5 +34,8 @@ namespace TalleRex.Providers.OS
     [Serializable]
     public class FileCheckResult
     {
+        // What the Unix OS provider (025) lists of each entry.
+        public string FullName { get; set; }
+        public bool IsDirectory { get; set; }
     }
 }

@@ -8,34 +8,75 @@ namespace TalleRex.Providers.Virtualization
     [Serializable]
     public class VirtualMachine
     {
+        // What the Hyper-V providers (003) read and set, and the portal's VM grid (041) reads.
+        public string VirtualMachineId { get; set; }
+        public string Name { get; set; }
+        public VirtualMachineState State { get; set; }
+        public ReplicationState ReplicationState { get; set; }
+        public int CpuUsage { get; set; }
+        public int RamUsage { get; set; }
+        public int RamSize { get; set; }
+        public int ProcessorCount { get; set; }
+        public int Generation { get; set; }
+        public DateTime CreatedDate { get; set; }
+        public long Uptime { get; set; }
+        public string Heartbeat { get; set; }
+        public string[] VirtualHardDrivePath { get; set; }
+        public string[] AvailabilitySets { get; set; }
+        public string ScvmmTemplateId { get; set; }
     }
 
     [Serializable]
     public class KvpExchangeDataItem
     {
+        public string Name { get; set; }
+        public string Data { get; set; }
     }
 
     [Serializable]
     public class VmReplication
     {
+        public string Thumbprint { get; set; }
+        public string[] VhdToReplicate { get; set; }
+        public ReplicaFrequency ReplicaFrequency { get; set; }
+        public int AdditionalRecoveryPoints { get; set; }
+        public int VSSSnapshotFrequencyHours { get; set; }
     }
 
     [Serializable]
     public class ReplicationDetailInfo
     {
+        public VmReplicationMode Mode { get; set; }
+        public ReplicationState State { get; set; }
+        public ReplicationHealth Health { get; set; }
+        public string HealthDetails { get; set; }
+        public string PrimaryServerName { get; set; }
+        public string ReplicaServerName { get; set; }
+        public DateTime? LastSynchronizedAt { get; set; }
     }
 
     [Serializable]
     public class VirtualHardDiskInfo
     {
+        public string Path { get; set; }
+        public string ParentPath { get; set; }
+        public VirtualHardDiskFormat DiskFormat { get; set; }
+        public VirtualHardDiskType DiskType { get; set; }
+        public long FileSize { get; set; }
+        public long MaxInternalSize { get; set; }
+        public bool Attached { get; set; }
     }
 
     public enum ReturnCode
     {
+        // The return values of Hyper-V's management methods.
+        OK = 0, JobStarted = 4096, Failed = 32768
     }
 
     public enum ChangeJobStateReturnCode
     {
+        // The return values of CIM_ConcreteJob.RequestStateChange.
+        OK = 0, Failed = 4, TransitionStarted = 4096, InvalidStateTransition = 4097
     }
 
     public enum VirtualHardDiskType

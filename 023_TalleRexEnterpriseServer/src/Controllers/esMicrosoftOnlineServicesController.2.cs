@@ -33,7 +33,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         {
             return _azureApplicationsController.DeleteApplicationGroup(id);
         }
-        [Base.MvcWebApi.Attributes.AiExposed("Application Registration Management — Returns a paged list of the Azure application catalog, optionally narrowed to one security finding. Use this to find an application available for assignment, or to list the applications behind a dashboard count (filter: Orphaned, InsecureRedirect, LongLivedSecret, ImplicitGrant, PublicClient, ConsentRiskHigh/Medium/Low, OrgWideConsent, ThirdPartyConsented, DormantHighRisk, Stale, NeverSignedIn, Verified/UnverifiedPublisher, Risk*, Approved/Review/Blocked, NewlyDiscovered, Consent*).")]
+        [TalleRex.Base.MvcWebApi.Attributes.AiExposed("Application Registration Management — Returns a paged list of the Azure application catalog, optionally narrowed to one security finding. Use this to find an application available for assignment, or to list the applications behind a dashboard count (filter: Orphaned, InsecureRedirect, LongLivedSecret, ImplicitGrant, PublicClient, ConsentRiskHigh/Medium/Low, OrgWideConsent, ThirdPartyConsented, DormantHighRisk, Stale, NeverSignedIn, Verified/UnverifiedPublisher, Risk*, Approved/Review/Blocked, NewlyDiscovered, Consent*).")]
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.ManageAzureApps, RoleAccessType.View)]
         public Task<PagedData<AzureApplicationCatalogInfo>> GetApplicationCatalogPaged(int? excludeGroupId, int pageSize, int pageIndex, string searchColumn, string searchInput, string orderBy, string filter, int[] excludeApplicationIds = null)
@@ -53,13 +53,13 @@ namespace TalleRex.EnterpriseServer.Controllers
 
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.ManageAzureApps, RoleAccessType.View)]
-        [Base.MvcWebApi.Attributes.AiExposed]
+        [TalleRex.Base.MvcWebApi.Attributes.AiExposed]
         public Task<AzureApplicationCustomerInfo[]> GetApplicationCustomers(int applicationId)
         {
             return _azureApplicationsController.GetApplicationCustomers(applicationId);
         }
 
-        [Base.MvcWebApi.Attributes.AiExposed("Application Registration Management — Lists all global Azure application groups. Use this to populate group selectors or summarise the catalog structure.")]
+        [TalleRex.Base.MvcWebApi.Attributes.AiExposed("Application Registration Management — Lists all global Azure application groups. Use this to populate group selectors or summarise the catalog structure.")]
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.ManageAzureApps, RoleAccessType.View)]
         public Task<AzureApplicationGroupInfo[]> GetAllApplicationGroups()
@@ -78,7 +78,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.ManageCustomersApps, RoleAccessType.View)]
-        [Base.MvcWebApi.Attributes.AiExposed]
+        [TalleRex.Base.MvcWebApi.Attributes.AiExposed]
         public Task<PagedData<AzureApplicationTenantLinkInfo>> GetOrganizationApplicationsPaged([OrgItemId] int orgItemId, int pageSize, int pageIndex, string searchColumn, string searchInput, string orderBy)
         {
             // The OrgItemId attribute is what limits this listing to organizations the caller can
@@ -124,7 +124,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         }
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.ManageAzureApps, RoleAccessType.View)]
-        [Base.MvcWebApi.Attributes.AiExposed]
+        [TalleRex.Base.MvcWebApi.Attributes.AiExposed]
         public Task<AzureAppDashboardInfo> GetAppDashboard()
         {
             return _azureApplicationsController.GetAppDashboard();
@@ -160,7 +160,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.ManageAzureAlerts, RoleAccessType.View)]
-        [Base.MvcWebApi.Attributes.AiExposed]
+        [TalleRex.Base.MvcWebApi.Attributes.AiExposed]
         public List<AlertTemplate> GetAzureAlertTemplates([UserId] int userId)
         {
             return _azureAlertsController.GetAzureAlertTemplates(userId);
@@ -168,7 +168,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.ManageAzureAlerts, RoleAccessType.View)]
-        [Base.MvcWebApi.Attributes.AiExposed]
+        [TalleRex.Base.MvcWebApi.Attributes.AiExposed]
         public AlertTemplate GetAzureAlertTemplate(int id)
         {
             var template = _azureAlertsController.GetAzureAlertTemplate(id);
@@ -188,7 +188,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.ManageAzureAlerts, RoleAccessType.View)]
-        [Base.MvcWebApi.Attributes.AiExposed]
+        [TalleRex.Base.MvcWebApi.Attributes.AiExposed]
         public AlertTemplate GetAzureAlertTemplateByName([UserId] int userId, string name)
         {
             // Looks up by name inside the given user's scope, so the same name may exist under
@@ -198,7 +198,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.ManageAzureAlerts, RoleAccessType.View)]
-        [Base.MvcWebApi.Attributes.AiExposed]
+        [TalleRex.Base.MvcWebApi.Attributes.AiExposed]
         public ActivityLogAlertTemplate GetAzureActivityLogAlertTemplate(int id)
         {
             var template = _azureAlertsController.GetAzureActivityLogAlertTemplate(id);
@@ -209,7 +209,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.ManageAzureAlerts, RoleAccessType.View)]
-        [Base.MvcWebApi.Attributes.AiExposed]
+        [TalleRex.Base.MvcWebApi.Attributes.AiExposed]
         public MetricAlertTemplate GetAzureMetricAlertTemplate(int id)
         {
             var template = _azureAlertsController.GetAzureMetricAlertTemplate(id);
@@ -220,7 +220,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.ManageAzureAlerts, RoleAccessType.View)]
-        [Base.MvcWebApi.Attributes.AiExposed]
+        [TalleRex.Base.MvcWebApi.Attributes.AiExposed]
         public LogAlertActionTemplate GetAzureLogAlertActionTemplate(int id)
         {
             var template = _azureAlertsController.GetAzureLogAlertActionTemplate(id);
@@ -231,7 +231,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.ManageAzureAlerts, RoleAccessType.View)]
-        [Base.MvcWebApi.Attributes.AiExposed]
+        [TalleRex.Base.MvcWebApi.Attributes.AiExposed]
         public Base.Azure.AzureAlertTemplatesPaged GetAzureAlertTemplatesPaged([UserId] int userId, [OrgItemId] int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows)
         {
             // Scoped by both the UserId and OrgItemId attributes. Paging uses a start row and a
@@ -241,7 +241,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.ManageAzureAlerts, RoleAccessType.View)]
-        [Base.MvcWebApi.Attributes.AiExposed]
+        [TalleRex.Base.MvcWebApi.Attributes.AiExposed]
         public PublishingResult CheckPublishingOfAzureAlertTemplate([UserId] int userId, [OrgItemId] int itemId, int templateId, bool onlyActiveUsers)
         {
             return _azureAlertsController.CheckPublishingOfAzureAlertTemplate(userId, itemId, templateId, onlyActiveUsers);
@@ -249,7 +249,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.ManageAzureAlerts, RoleAccessType.View)]
-        [Base.MvcWebApi.Attributes.AiExposed]
+        [TalleRex.Base.MvcWebApi.Attributes.AiExposed]
         public string[] GetAllAzureResourcesTypesOfTenants([UserId] int userId, [OrgItemId] int itemId)
         {
             return _azureAlertsController.GetAllAzureResourcesTypesOfTenants(userId, itemId);
@@ -257,7 +257,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.ManageAzureAlerts, RoleAccessType.View)]
-        [Base.MvcWebApi.Attributes.AiExposed]
+        [TalleRex.Base.MvcWebApi.Attributes.AiExposed]
         public string[] GetAzureTenants([UserId] int userId)
         {
             return _azureAlertsController.GetAzureTenants(userId);
@@ -295,7 +295,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.ManageAzureAlerts, RoleAccessType.View)]
-        [Base.MvcWebApi.Attributes.AiExposed]
+        [TalleRex.Base.MvcWebApi.Attributes.AiExposed]
         public ActivityLogOperation[] GetAzureActivityLogOperations([UserId] int userId, string resourceType)
         {
             return _azureAlertsController.GetAzureActivityLogOperations(userId, resourceType);
@@ -303,7 +303,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.ManageAzureAlerts, RoleAccessType.View)]
-        [Base.MvcWebApi.Attributes.AiExposed]
+        [TalleRex.Base.MvcWebApi.Attributes.AiExposed]
         public MetricDefinition[] GetAzureMetricDefinitions([UserId] int userId, [OrgItemId] int itemId, string resourceType)
         {
             return _azureAlertsController.GetAzureMetricDefinitions(userId, itemId, resourceType);
@@ -311,7 +311,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.ManageAzureAlerts, RoleAccessType.View)]
-        [Base.MvcWebApi.Attributes.AiExposed]
+        [TalleRex.Base.MvcWebApi.Attributes.AiExposed]
         public SavedSearch[] GetAzureSavedSearches([UserId] int userId)
         {
             return _azureAlertsController.GetAzureSavedSearches(userId);
@@ -343,7 +343,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.ViewBackupUsageReport, RoleAccessType.View)]
-        [Base.MvcWebApi.Attributes.AiExposed]
+        [TalleRex.Base.MvcWebApi.Attributes.AiExposed]
         public List<EnterpriseServer.Base.Users.UserInfo> GetAzureBackupUsers()
         {
             // Passes BackupReportActorId along with the request.
@@ -352,7 +352,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.ViewBackupReports, RoleAccessType.View)]
-        [Base.MvcWebApi.Attributes.AiExposed("Microsoft 365 (Azure) backup — Returns backup report events within the specified date range for the given view type and optional user. Use this to display backup history or generate backup status reports.")]
+        [TalleRex.Base.MvcWebApi.Attributes.AiExposed("Microsoft 365 (Azure) backup — Returns backup report events within the specified date range for the given view type and optional user. Use this to display backup history or generate backup status reports.")]
         public WindowsAgent.BackupReportEvent[] GetBackupReportEvents(WindowsAgent.BackupReportViewType viewType, [UserId(AllowZero = true)] int? userId, DateTime start, DateTime end)
         {
             // A userId of 0 or null passes the attribute check because AllowZero is set. The actor
@@ -370,7 +370,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.ViewBackupUsageReport, RoleAccessType.View)]
-        [Base.MvcWebApi.Attributes.AiExposed]
+        [TalleRex.Base.MvcWebApi.Attributes.AiExposed]
         public WindowsAgent.BackupReportNotificationSettings GetBackupNotificationSettings([UserId] int userId)
         {
             // Reading notification settings sits under the usage-report permission, not the
@@ -380,7 +380,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.ViewBackupUsageReport, RoleAccessType.View)]
-        [Base.MvcWebApi.Attributes.AiExposed]
+        [TalleRex.Base.MvcWebApi.Attributes.AiExposed]
         public DataTable GetAzureBackupMetrics([UserId(AllowZero = true)] int? userId)
         {
             // AllowZero on the UserId attribute lets a 0 or null user id through here. No actor id

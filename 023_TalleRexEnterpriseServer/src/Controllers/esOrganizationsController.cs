@@ -10,13 +10,15 @@ using TalleRex.EnterpriseServer.Base.Azure;
 using TalleRex.EnterpriseServer.Code.Background;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
-using Core = TalleRex.Base.MvcWebApi.Attributes;
 using WindowsAgentRemoteAd = TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteAd;
 using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
 using TalleRex.Base.Access;
 
 namespace TalleRex.EnterpriseServer.Controllers
 {
+    // Inside the namespace: at the top of the file the namespace TalleRex.Core (001, 043) hides the alias.
+    using Core = TalleRex.Base.MvcWebApi.Attributes;
+
     [Authorize]
     [Route("[controller]/[action]")]
     public partial class esOrganizationsController : ControllerBase

@@ -19,17 +19,17 @@ namespace TalleRex.EnterpriseServer.Controllers
       /// TalleRexViewAllOrganizations rather than TalleRexView, so the filter is checked against a
       /// different permission than the one the second attribute names.
       /// </summary>
-      [PeerRolesSecurity.Access(Base.Access.PeerPerm.TalleRexViewAllOrganizations, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
-		[PeerRolesSecurity.Access(Base.Access.PeerPerm.TalleRexView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
+      [PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.TalleRexViewAllOrganizations, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
+		[PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.TalleRexView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
 		[HttpPost]
       [AiExposed]
       public TalleRex.Providers.Base.HostedSolution.OrganizationLocation[] GetDevicesOrgLocations(
-            [PeerRolesSecurity.ParameterAttributes.OrgItemId(Base.Access.PeerPerm.TalleRexViewAllOrganizations)]TalleRex.EnterpriseServer.Base.WindowsAgent.DevicesFilter filter)
+            [PeerRolesSecurity.ParameterAttributes.OrgItemId(TalleRex.Base.Access.PeerPerm.TalleRexViewAllOrganizations)]TalleRex.EnterpriseServer.Base.WindowsAgent.DevicesFilter filter)
       {
          return _windowsAgentController.GetDevicesOrgLocations(filter);
       }
       
-      [PeerRolesSecurity.Access(Base.Access.PeerPerm.TalleRexView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
+      [PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.TalleRexView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
       [HttpPost]
       [AiExposed]
       public  TalleRex.Providers.Base.HostedSolution.OrganizationUser[] GetDeviceRemoteAccessUsers(
@@ -43,7 +43,7 @@ namespace TalleRex.EnterpriseServer.Controllers
       /// Unlike GetDeviceRemoteAccessUsers, this requires change access on TalleRexView. deviceId
       /// is checked through its DeviceId attribute, while accountIds is forwarded as received.
       /// </summary>
-      [PeerRolesSecurity.Access(Base.Access.PeerPerm.TalleRexView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.change)]
+      [PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.TalleRexView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.change)]
       [HttpPost]
       public  void SetDeviceRemoteAccessUsers(
                 [PeerRolesSecurity.ParameterAttributes.DeviceId]int deviceId, int[] accountIds)
@@ -56,7 +56,7 @@ namespace TalleRex.EnterpriseServer.Controllers
       /// arrays without parameter attributes, so only the method-level Access attribute applies to
       /// them.
       /// </summary>
-      [PeerRolesSecurity.Access(Base.Access.PeerPerm.ServerChangeOptions, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
+      [PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.ServerChangeOptions, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
       [HttpPost]
       public  void AddDeviceRemoteAccessUsers(int[] deviceIds, int[] accountIds)
       {
@@ -67,14 +67,14 @@ namespace TalleRex.EnterpriseServer.Controllers
       /// This mirrors AddDeviceRemoteAccessUsers but requires ServerChangeOptionsDelete. Keep the
       /// two permissions distinct if either endpoint is edited.
       /// </summary>
-      [PeerRolesSecurity.Access(Base.Access.PeerPerm.ServerChangeOptionsDelete, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
+      [PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.ServerChangeOptionsDelete, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
       [HttpPost]
       public  void RemoveDeviceRemoteAccessUsers(int[] deviceIds, int[] accountIds)
       {
          this._windowsAgentController.RemoveDeviceRemoteAccessUsers(deviceIds, accountIds);
       }
 
-      [PeerRolesSecurity.Access(Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
+      [PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
       [HttpPost]
       [AiExposed]
       public TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceInfoLiteExt[] GetDevicesByRemoteAccessAccountId(int accountId)
@@ -88,23 +88,23 @@ namespace TalleRex.EnterpriseServer.Controllers
 		/// passed to _windowsAgentController unchanged, and the OrgItemId attribute ties the check
 		/// to AllApplicationsView.
 		/// </summary>
-		[PeerRolesSecurity.Access(Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),
-		 PeerRolesSecurity.Access(Base.Access.PeerPerm.SoftwareInventory, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
+		[PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),
+		 PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.SoftwareInventory, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
 		[HttpPost]
 		[AiExposed]
 		public async Task<TalleRex.EnterpriseServer.Base.WindowsAgent.ApplicationInfo> GetApplicationById(
-            [PeerRolesSecurity.ParameterAttributes.OrgItemId(Base.Access.PeerPerm.AllApplicationsView)]int? orgItemId,
+            [PeerRolesSecurity.ParameterAttributes.OrgItemId(TalleRex.Base.Access.PeerPerm.AllApplicationsView)]int? orgItemId,
             int id)
 		{
 			return await _windowsAgentController.GetApplicationById(orgItemId, id);
 		}
 
-		[PeerRolesSecurity.Access(Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),
-		 PeerRolesSecurity.Access(Base.Access.PeerPerm.SoftwareInventory, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
+		[PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),
+		 PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.SoftwareInventory, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
 		[HttpPost]
 		[AiExposed]
 		public async Task<TalleRex.EnterpriseServer.Base.Common.PagedData<TalleRex.EnterpriseServer.Base.WindowsAgent.ApplicationInfo>> GetApplicationsPaged(
-			[PeerRolesSecurity.ParameterAttributes.OrgItemId(Base.Access.PeerPerm.AllApplicationsView)]int? orgItemId,
+			[PeerRolesSecurity.ParameterAttributes.OrgItemId(TalleRex.Base.Access.PeerPerm.AllApplicationsView)]int? orgItemId,
 			bool isIntuneAppsOnly,
 			int pageSize, int pageIndex, string searchColumn, string searchInput, string orderBy)
 		{
@@ -115,42 +115,42 @@ namespace TalleRex.EnterpriseServer.Controllers
 		/// The trailing comma inside the attribute list is valid C# and does not add a third
 		/// attribute.
 		/// </summary>
-		[PeerRolesSecurity.Access(Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),
-		 PeerRolesSecurity.Access(Base.Access.PeerPerm.SoftwareInventory, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),]
+		[PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),
+		 PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.SoftwareInventory, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),]
 		[HttpPost]
 		[AiExposed]
 		public async Task<Dictionary<int, int>> GetApplicationIdsByIntuneAppIds(
-			[PeerRolesSecurity.ParameterAttributes.OrgItemId(Base.Access.PeerPerm.AllApplicationsView)]int? orgItemId,
+			[PeerRolesSecurity.ParameterAttributes.OrgItemId(TalleRex.Base.Access.PeerPerm.AllApplicationsView)]int? orgItemId,
 			int[] intuneAppIds)
 		{
 			return await _windowsAgentController.GetApplicationIdsByIntuneAppIds(orgItemId, intuneAppIds);
 		}
 
-		[PeerRolesSecurity.Access(Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),
-		 PeerRolesSecurity.Access(Base.Access.PeerPerm.SoftwareInventory, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show), ]
+		[PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),
+		 PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.SoftwareInventory, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show), ]
 		[HttpPost]
 		[AiExposed]
 		public async Task<TalleRex.EnterpriseServer.Base.Common.PagedData<TalleRex.EnterpriseServer.Base.WindowsAgent.ApplicationDeviceInfo>> GetApplicationDevicesPaged(
-            [PeerRolesSecurity.ParameterAttributes.OrgItemId(Base.Access.PeerPerm.AllApplicationsView)]int? orgItemId,
+            [PeerRolesSecurity.ParameterAttributes.OrgItemId(TalleRex.Base.Access.PeerPerm.AllApplicationsView)]int? orgItemId,
             int applicationId, int pageSize, int pageIndex, string searchColumn, string searchInput, string orderBy)
 		{
 			return await _windowsAgentController.GetApplicationDevicesPaged(orgItemId, applicationId, pageSize, pageIndex, searchColumn, searchInput, orderBy);
 		}
 
-		[PeerRolesSecurity.Access(Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),
-		 PeerRolesSecurity.Access(Base.Access.PeerPerm.SoftwareInventory, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
+		[PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),
+		 PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.SoftwareInventory, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
         [HttpPost]
 		public async Task<byte[]> ExportApplications(
-			[PeerRolesSecurity.ParameterAttributes.OrgItemId(Base.Access.PeerPerm.AllApplicationsView)]int? orgItemId)
+			[PeerRolesSecurity.ParameterAttributes.OrgItemId(TalleRex.Base.Access.PeerPerm.AllApplicationsView)]int? orgItemId)
 		{
 			return await _windowsAgentController.ExportApplications(orgItemId);
 		}
 
-		[PeerRolesSecurity.Access(Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),
-		 PeerRolesSecurity.Access(Base.Access.PeerPerm.SoftwareInventory, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
+		[PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),
+		 PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.SoftwareInventory, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
         [HttpPost]
 		public async Task<byte[]> ExportApplicationDevices(
-			[PeerRolesSecurity.ParameterAttributes.OrgItemId(Base.Access.PeerPerm.AllApplicationsView)]int? orgItemId,
+			[PeerRolesSecurity.ParameterAttributes.OrgItemId(TalleRex.Base.Access.PeerPerm.AllApplicationsView)]int? orgItemId,
 			int applicationId)
 		{
 			return await _windowsAgentController.ExportApplicationDevices(orgItemId, applicationId);
@@ -161,7 +161,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		/// <summary>
 		/// Group listing takes no orgItemId, so only the method-level permission applies.
 		/// </summary>
-		[PeerRolesSecurity.Access(Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),]
+		[PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),]
 		[HttpPost]
 		[AiExposed]
 		public async Task<List<DeviceAppGroupInfo>> GetDeviceAppGroups()
@@ -169,7 +169,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 			return await _windowsAgentController.GetDeviceAppGroups();
 		}
 
-		[PeerRolesSecurity.Access(Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),]
+		[PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),]
 		[HttpPost]
 		[AiExposed]
 		public async Task<DeviceAppGroupInfo> GetDeviceAppGroup(int id)
@@ -181,21 +181,21 @@ namespace TalleRex.EnterpriseServer.Controllers
 		/// The app group endpoints use add, change, delete or show access on AllApplicationsView to
 		/// match the operation. A new group endpoint should follow the same pairing.
 		/// </summary>
-		[PeerRolesSecurity.Access(Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.add),]
+		[PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.add),]
 		[HttpPost]
 		public async Task<int> CreateDeviceAppGroup(Base.WindowsAgent.DeviceAppGroupInfo info)
 		{
 			return await _windowsAgentController.CreateDeviceAppGroup(info);
 		}
 
-		[PeerRolesSecurity.Access(Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.change),]
+		[PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.change),]
 		[HttpPost]
 		public async Task UpdateDeviceAppGroup(Base.WindowsAgent.DeviceAppGroupInfo info)
 		{
 			await _windowsAgentController.UpdateDeviceAppGroup(info);
 		}
 
-		[PeerRolesSecurity.Access(Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.delete),]
+		[PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.delete),]
 		[HttpPost]
 		public async Task DeleteDeviceAppGroup(int id)
 		{
@@ -206,14 +206,14 @@ namespace TalleRex.EnterpriseServer.Controllers
 		/// appNames are names, not ids. The same string array shape is used by
 		/// RemoveAppsFromDeviceAppGroup and GetDeviceAppGroupMembershipByAppNames.
 		/// </summary>
-		[PeerRolesSecurity.Access(Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.change),]
+		[PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.change),]
 		[HttpPost]
 		public async Task AddAppsToDeviceAppGroup(int groupId, string[] appNames)
 		{
 			await _windowsAgentController.AddAppsToDeviceAppGroup(groupId, appNames);
 		}
 
-		[PeerRolesSecurity.Access(Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.change),]
+		[PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.change),]
 		[HttpPost]
 		public async Task RemoveAppsFromDeviceAppGroup(int groupId, string[] appNames)
 		{
@@ -223,8 +223,8 @@ namespace TalleRex.EnterpriseServer.Controllers
 		/// <summary>
 		/// The returned dictionary is keyed by application name, matching the appNames passed in.
 		/// </summary>
-		[PeerRolesSecurity.Access(Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),
-		 PeerRolesSecurity.Access(Base.Access.PeerPerm.SoftwareInventory, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
+		[PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),
+		 PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.SoftwareInventory, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
 		[HttpPost]
 		[AiExposed]
 		public async Task<Dictionary<string, DeviceAppGroupAppInfo>> GetDeviceAppGroupMembershipByAppNames(string[] appNames)
@@ -237,8 +237,8 @@ namespace TalleRex.EnterpriseServer.Controllers
       /// orgItemId is a non-nullable int here, unlike the application endpoints, so a value is
       /// always bound and checked.
       /// </summary>
-      [PeerRolesSecurity.Access(Base.Access.PeerPerm.TalleRexView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),
-       PeerRolesSecurity.Access(Base.Access.PeerPerm.WorkstationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),]
+      [PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.TalleRexView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),
+       PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.WorkstationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),]
       [HttpPost]
       public bool AnyRemoteAdDevice(
                   [PeerRolesSecurity.ParameterAttributes.OrgItemId] int orgItemId)
@@ -246,7 +246,7 @@ namespace TalleRex.EnterpriseServer.Controllers
           return _windowsAgentController.AnyRemoteAdDevice(orgItemId);
       }
       
-      [PeerRolesSecurity.Access(Base.Access.PeerPerm.TalleRexView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),]
+      [PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.TalleRexView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),]
       [HttpPost]
       [AiExposed]
       public bool CheckDevicesAccess(
@@ -255,7 +255,7 @@ namespace TalleRex.EnterpriseServer.Controllers
          return _windowsAgentController.CheckDevicesAccess(orgItemId);
       }
 
-      [PeerRolesSecurity.Access(Base.Access.PeerPerm.TalleRexView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),]
+      [PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.TalleRexView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),]
       [HttpPost]
       [AiExposed]
       public DeviceActiveUsersHistoryItem[] GetLoginHistoryByLocalUserId(Guid localUserId)
@@ -267,7 +267,7 @@ namespace TalleRex.EnterpriseServer.Controllers
       /// The filter object carries its own paging. No separate pageSize or pageIndex arguments
       /// exist here.
       /// </summary>
-      [PeerRolesSecurity.Access(Base.Access.PeerPerm.ActiveDirectoryDevices, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),]
+      [PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.ActiveDirectoryDevices, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),]
 		[HttpPost]
 		[AiExposed]
 		public async Task<UnmanagedDevicesPaged> GetUnmanagedDevices(UnmanagedDevicesFilterPaged filter)
@@ -280,7 +280,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		/// - `orgItemId` organization item id
 		/// - `devicesIds` array of devices ids
 		/// </summary>
-		[PeerRolesSecurity.Access(Base.Access.PeerPerm.ActiveDirectoryDevices, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.delete),]
+		[PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.ActiveDirectoryDevices, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.delete),]
 		[HttpPost]
 		public async Task DeleteUnmanagedDevices([PeerRolesSecurity.ParameterAttributes.OrgItemId] int orgItemId, string[] devicesIds)
 		{
@@ -292,7 +292,7 @@ namespace TalleRex.EnterpriseServer.Controllers
       /// This triggers an action on the device, yet the permission level is show on
       /// WindowsDiskCleanup. The permission itself, not the access type, scopes this endpoint.
       /// </summary>
-      [PeerRolesSecurity.Access(Base.Access.PeerPerm.WindowsDiskCleanup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),]
+      [PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.WindowsDiskCleanup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),]
 		[HttpPost]
 		public void RunWindowsDiskCleanup(
                 [PeerRolesSecurity.ParameterAttributes.DeviceId]int deviceId)
@@ -303,7 +303,7 @@ namespace TalleRex.EnterpriseServer.Controllers
       /// <summary>
       /// Package updates are gated by ApplicationClearDevicesCache with show access.
       /// </summary>
-      [PeerRolesSecurity.Access(Base.Access.PeerPerm.ApplicationClearDevicesCache, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),]
+      [PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.ApplicationClearDevicesCache, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show),]
 		[HttpPost]
 		public async Task RunWingetUpdates(
                 [PeerRolesSecurity.ParameterAttributes.DeviceId]int deviceId)
@@ -317,21 +317,21 @@ namespace TalleRex.EnterpriseServer.Controllers
 		/// Blocking requires add on both listed permissions, and unblocking requires delete. Keep
 		/// the access types paired with the direction of the change.
 		/// </summary>
-		[PeerRolesSecurity.Access(Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.add),
-		 PeerRolesSecurity.Access(Base.Access.PeerPerm.SoftwareInventory, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.add), ]
+		[PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.add),
+		 PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.SoftwareInventory, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.add), ]
 		[HttpPost]
 		public async Task AddApplicationsToBlockList(
-			[PeerRolesSecurity.ParameterAttributes.OrgItemId(Base.Access.PeerPerm.AllApplicationsView)]int? orgItemId,
+			[PeerRolesSecurity.ParameterAttributes.OrgItemId(TalleRex.Base.Access.PeerPerm.AllApplicationsView)]int? orgItemId,
 			int[] applicationIds)
 		{
 			await _windowsAgentController.AddApplicationsToBlockList(orgItemId, applicationIds);
 		}
 
-		[PeerRolesSecurity.Access(Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.delete),
-		 PeerRolesSecurity.Access(Base.Access.PeerPerm.SoftwareInventory, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.delete),]
+		[PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.AllApplicationsView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.delete),
+		 PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.SoftwareInventory, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.delete),]
 		[HttpPost]
 		public async Task RemoveApplicationsFromBlockList(
-			[PeerRolesSecurity.ParameterAttributes.OrgItemId(Base.Access.PeerPerm.AllApplicationsView)]int? orgItemId,
+			[PeerRolesSecurity.ParameterAttributes.OrgItemId(TalleRex.Base.Access.PeerPerm.AllApplicationsView)]int? orgItemId,
 			int[] applicationIds)
 		{
 			await _windowsAgentController.RemoveApplicationsFromBlockList(orgItemId, applicationIds);
@@ -343,7 +343,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		///  - `guid` guid of device
 		///  - `deleted` filter by deleted
 		/// </summary>
-      [PeerRolesSecurity.Access(Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
+      [PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
 		[HttpPost]
 		[AiExposed]
 		public TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceInfoLite GetDeviceLite(
@@ -357,7 +357,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		/// Arguments: 
 		///  - `guid` guid of device
 		/// </summary>
-      [PeerRolesSecurity.Access(Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
+      [PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
 		[HttpPost]
 		[AiExposed]
 		public TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceInfoLite GetDeviceLiteForOrg(
@@ -371,7 +371,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		/// Only orgItemId carries a parameter attribute here. guid is bound and forwarded as it
 		/// stands.
 		/// </summary>
-		[PeerRolesSecurity.Access(Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
+		[PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
 		[HttpPost]
 		public bool IsDeviceDeletedInOrg(Guid guid,
                      [PeerRolesSecurity.ParameterAttributes.OrgItemId]int orgItemId)
@@ -383,7 +383,7 @@ namespace TalleRex.EnterpriseServer.Controllers
       /// deviceGuid defaults to null, so callers may leave it out. Neither serviceItemId nor
       /// deviceGuid carries a parameter attribute, and all three values are forwarded as received.
       /// </summary>
-      [PeerRolesSecurity.Access(Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
+      [PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
 		[HttpPost]
 		public bool IsOrganizationItem(
                   int serviceItemId, string entryPoint, Guid? deviceGuid = null)
@@ -391,7 +391,7 @@ namespace TalleRex.EnterpriseServer.Controllers
          return _windowsAgentController.IsOrganizationItem(serviceItemId, entryPoint, deviceGuid);
       }
       
-      [PeerRolesSecurity.Access(Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
+      [PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
 		[HttpPost]
 		public void EnsureDeviceForOrg(Guid guid,
                      [PeerRolesSecurity.ParameterAttributes.OrgItemId]int orgItemId)
@@ -403,7 +403,7 @@ namespace TalleRex.EnterpriseServer.Controllers
       /// A deleted device is addressed by its int id, not its guid, and is checked through the
       /// DeviceId attribute.
       /// </summary>
-      [PeerRolesSecurity.Access(Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
+      [PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
 		[HttpPost]
 		public void RecoverDeletedDevice(
             [PeerRolesSecurity.ParameterAttributes.DeviceId] int deviceId)
@@ -415,7 +415,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		/// Arguments: 
 		///  - `guid` guid of device
 		/// </summary>
-      [PeerRolesSecurity.Access(Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
+      [PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
 		[HttpPost]
 		public TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceInfoLiteApiKey GetDeviceLiteWithApiKey(
                     [PeerRolesSecurity.ParameterAttributes.DeviceGuid]Guid guid)
@@ -427,7 +427,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		/// Arguments: 
 		///  - `guid` guid of device
 		/// </summary>
-      [PeerRolesSecurity.Access(Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
+      [PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
 		[HttpPost]
 		public TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceInfoLiteApiKey GetDeviceLiteWithApiKeyForOrg(
                      [PeerRolesSecurity.ParameterAttributes.DeviceGuid]Guid guid,
@@ -436,7 +436,7 @@ namespace TalleRex.EnterpriseServer.Controllers
          return _windowsAgentController.GetDeviceLiteWithApiKeyForOrg(guid, orgItemId);
       }
 
-      [PeerRolesSecurity.Access(Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
+      [PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
 		[HttpPost]
 		public  Task SetDeviceApplications(
                 [PeerRolesSecurity.ParameterAttributes.DeviceId]int deviceId,
@@ -449,7 +449,7 @@ namespace TalleRex.EnterpriseServer.Controllers
       /// guid is unmarked and only orgItemId is checked. The int returned comes straight from
       /// _windowsAgentController.
       /// </summary>
-      [PeerRolesSecurity.Access(Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
+      [PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
 		[HttpPost]
 		public int CreateDeviceForApiKey(Guid guid,
                     [PeerRolesSecurity.ParameterAttributes.OrgItemId]int orgItemId)
@@ -457,7 +457,7 @@ namespace TalleRex.EnterpriseServer.Controllers
          return _windowsAgentController.CreateDeviceForApiKey(guid, orgItemId);
       }
 
-		[PeerRolesSecurity.Access(Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
+		[PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
 		[HttpPost]
 		public void UpdateScreenConnectId(
                [PeerRolesSecurity.ParameterAttributes.DeviceGuid(AllOrganizations = true)]Guid guid,
@@ -470,7 +470,7 @@ namespace TalleRex.EnterpriseServer.Controllers
       /// The certificate is returned as a string, and guid is checked through the DeviceGuid
       /// attribute without AllOrganizations.
       /// </summary>
-      [PeerRolesSecurity.Access(Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
+      [PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.WindowsAgentSetup, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
       [HttpPost]
       public string GetWsusCertificate(
                [PeerRolesSecurity.ParameterAttributes.DeviceGuid]Guid guid)

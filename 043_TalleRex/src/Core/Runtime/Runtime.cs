@@ -4,8 +4,7 @@ using System.Runtime.InteropServices;
 namespace TalleRex.Core
 {
     /// <summary>
-    /// What the process runs on. The operating system object is the one TalleRex.Base.OS.Runtime
-    /// keeps.
+    /// What the process runs on.
     /// </summary>
     public static class Runtime
     {
@@ -22,6 +21,20 @@ namespace TalleRex.Core
         /// <summary>True under the .NET Framework 4.0 itself, which lacks the 4.5 types (ReflectionContext) that Web API 2 needs.</summary>
         public static bool IsNet40 => IsNetFX && Type.GetType("System.Reflection.ReflectionContext", false) == null;
 
-        public static TalleRex.Base.OS.Contracts.IOperatingSystem OS => TalleRex.Base.OS.Runtime.OS;
+        private static readonly Lazy<TalleRex.Base.OS.Contracts.IOperatingSystem> os = new Lazy<TalleRex.Base.OS.Contracts.IOperatingSystem>(() =>
+            IsWindows ? new LocalWindowsOperatingSystem() : UnixProvider() ?? TalleRex.Base.OS.Runtime.OS);
+
+        /// <summary>
+        /// The local system: on Windows, with what the Unix providers' WSL and Cygwin variants ask of it; elsewhere the
+        /// Unix OS provider (025) when the process holds it, as 033's RemoteServer.TraceRoute asks of it, else
+        /// TalleRex.Base's.
+        /// </summary>
+        public static TalleRex.Base.OS.Contracts.IOperatingSystem OS => os.Value;
+
+        private static TalleRex.Base.OS.Contracts.IOperatingSystem UnixProvider()
+        {
+            var type = Type.GetType("TalleRex.Providers.OS.Unix, TalleRex.Core.Unix", false);
+            return type == null ? null : Activator.CreateInstance(type) as TalleRex.Base.OS.Contracts.IOperatingSystem;
+        }
     }
 }

@@ -3,8 +3,12 @@ using TalleRex.EnterpriseServer.Code.Common.Extensions;
 
 namespace TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttributes;
 
+/// <remarks>
+/// Fill and ignoreDemo are the names two controllers (PBX, Remote Desktop) give their arguments; they always pass
+/// false, which is the check below as it stands.
+/// </remarks>
 [AttributeUsage(AttributeTargets.Parameter)]
-public sealed class PackageIdAttribute(bool forceAllowDefault = false) : Attribute, IParameterAccessAttribute
+public sealed class PackageIdAttribute(bool forceAllowDefault = false, bool Fill = false, bool ignoreDemo = false) : Attribute, IParameterAccessAttribute
 {
     /// <summary>
     /// When true, a package id of 0 passes without any ownership check.
