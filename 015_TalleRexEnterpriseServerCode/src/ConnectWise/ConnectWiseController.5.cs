@@ -336,7 +336,7 @@ public partial class ConnectWiseController : IConnectWiseController
 
     public Task<ConnectWiseApiTicket?> TryGetTicketAsync(int ticketId)
     {
-        return GetConnectWiseApiClient().TryGetTicketAsync(ticketId, false);
+        return GetConnectWiseApiClient().GetTicketAsync(ticketId, false);
     }
 
     public ConnectWiseApiBoardStatusInfo GetTicketStatus(int ticketId)

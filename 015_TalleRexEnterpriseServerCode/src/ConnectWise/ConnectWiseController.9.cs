@@ -260,7 +260,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
             }
 
             var client = GetConnectWiseApiClient();
-            var ticket = await client.TryGetTicketAsync(ticketId, false);
+            var ticket = await client.GetTicketAsync(ticketId, false);
             if (ticket == null)
             {
                 result.Unavailable = "the ticket was not found";

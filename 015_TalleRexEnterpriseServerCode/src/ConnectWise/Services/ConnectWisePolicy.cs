@@ -106,7 +106,7 @@ public class ConnectWisePolicy : IConnectWisePolicy
                 TicketTypeName = policy[UserSettings.CONNECT_WISE_POLICY_TICKET_TYPE_NAME],
                 TicketSubTypeName = policy[UserSettings.CONNECT_WISE_POLICY_TICKET_SUBTYPE_NAME],
                 TicketBudgetHours = GetConnectWisePolicyDoubleValue(UserSettings.CONNECT_WISE_POLICY_TICKET_BUDGET_HOURS, policy[UserSettings.CONNECT_WISE_POLICY_TICKET_BUDGET_HOURS]),
-                TicketIncidentPriorityInformational = ticketPriorities[TicketPriority.Informational],
+                TicketIncidentPriorityInformational = ticketPriorities[TicketPriority.Info],
                 TicketIncidentPriorityLow = ticketPriorities[TicketPriority.Low],
                 TicketIncidentPriorityMedium = ticketPriorities[TicketPriority.Medium],
                 TicketIncidentPriorityHigh = ticketPriorities[TicketPriority.High],

@@ -25,5 +25,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<AutomationConnectorRedirectUrisEntity> AutomationConnectorRedirectUris { get; set; }
         public DbSet<TicketBoardRoutingEntity> TicketBoardRouting { get; set; }
         public DbSet<SmileBackDataHistoryEntity> SmileBackDataHistory { get; set; }
+        public DbSet<DeviceDiagnosisTicketsEntity> DeviceDiagnosisTickets { get; set; }
     }
 }

@@ -33,7 +33,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.TicketEmail
 			// instead of an exception.
 			var ticket = await connectWiseController
 				.GetConnectWiseApiClient()
-				.TryGetTicketAsync(ticketId, false);
+				.GetTicketAsync(ticketId, false);
 			return ticket?.CompanyIdentifier;
 		}
 
