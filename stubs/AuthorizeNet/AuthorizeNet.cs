@@ -256,7 +256,7 @@ namespace AuthorizeNet.Api.Contracts.V1
     }
 }
 
-namespace AuthorizeNet.Api.Controllers
+namespace AuthorizeNet.Api.Controllers.Bases
 {
     using AuthorizeNet.Api.Contracts.V1;
 
@@ -296,6 +296,12 @@ namespace AuthorizeNet.Api.Controllers
         /// <summary>Only for answers that are not of the call's response type; the stand-in gives none.</summary>
         public ANetApiResponse GetErrorResponse() => null;
     }
+}
+
+namespace AuthorizeNet.Api.Controllers
+{
+    using AuthorizeNet.Api.Contracts.V1;
+    using AuthorizeNet.Api.Controllers.Bases;
 
     public class authenticateTestController : ApiOperationBase<authenticateTestRequest, authenticateTestResponse>
     {

@@ -1,6 +1,7 @@
 using AuthorizeNet.Api.Contracts.V1;
 using AuthorizeNet.Api.Controllers;
 using AuthorizeNet.Api.Controllers.Bases;
+using Transaction = TalleRex.Providers.Ecommerce.Transaction;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients;
 using TalleRex.EnterpriseServer.Code.Common;

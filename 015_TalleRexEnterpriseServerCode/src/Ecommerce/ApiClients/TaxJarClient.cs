@@ -43,7 +43,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce.ApiClients
 			}
 			catch (Exception exception)
 			{
-				Log.WriteError(exception);
+				TalleRex.Base.Log.Log.WriteError(exception);
 
 				return false;
 			}
@@ -78,7 +78,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce.ApiClients
 			}
 			catch (Exception exception)
 			{
-				Log.WriteError(exception);
+				TalleRex.Base.Log.Log.WriteError(exception);
 
 				throw;
 			}
@@ -135,7 +135,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce.ApiClients
 			}
 			catch (Exception exception)
 			{
-				Log.WriteError(exception);
+				TalleRex.Base.Log.Log.WriteError(exception);
 
 				return new TaxJarOrderPrice
 				{
@@ -197,7 +197,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce.ApiClients
 			}
 			catch (Exception ex)
 			{
-				Log.WriteError(ex);
+				TalleRex.Base.Log.Log.WriteError(ex);
 			}
 		}
 
