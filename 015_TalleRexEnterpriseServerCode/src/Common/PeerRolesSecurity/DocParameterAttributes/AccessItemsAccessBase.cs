@@ -10,7 +10,7 @@ namespace TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.DocParameterAt
     /// </summary>
     public class AccessItemsAccessBase : LinkedItemAccessBase
     {
-        protected override (int OwnerUserId, bool IsPrivate) FetchUserIdAndIsPrivate(Defer<IDbContextFactory> dbContextFactory, LinkedItemType linkedItemType, int linkedItemId)
+        protected override (int UserId, bool IsPrivate) FetchUserIdAndIsPrivate(Defer<IDbContextFactory> dbContextFactory, LinkedItemType linkedItemType, int linkedItemId)
         {
             if (linkedItemType != LinkedItemType.GalleryAlbum)
             {
