@@ -188,5 +188,8 @@ ORDER BY ServiceID")
                 : Microsoft.Extensions.Configuration.ConfigurationExtensions.GetConnectionString(_configuration, "AzureConnection")
                   ?? Microsoft.Extensions.Configuration.ConfigurationExtensions.GetConnectionString(_configuration, "EnterpriseServer"))
             ?? DataProviderBase<DataProviderBase>.ConnectionString;
+
+        // The qualifier the data providers put before a procedure name, read through the instance (this.ObjectQualifier).
+        public new string ObjectQualifier => DataProviderBase<DataProviderBase>.ObjectQualifier;
     }
 }
