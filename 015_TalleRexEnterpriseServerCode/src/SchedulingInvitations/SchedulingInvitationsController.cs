@@ -603,7 +603,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulingInvitations
 
 			try
 			{
-				var ticket = await _connectWiseController.GetTicketAsync(publicLink.Data.TicketId);
+				var ticket = await _connectWiseController.TryGetTicketAsync(publicLink.Data.TicketId);
 				// A ticket with no positive budget keeps the recorded length without reading the
 				// group.
 				if (ticket?.BudgetHours is not > 0)
@@ -952,7 +952,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulingInvitations
             {
                 // A ticket that cannot be read gives an empty summary, not an error, on the
                 // booking page.
-                return (await _connectWiseController.GetTicketAsync(ticketId))?.Summary ?? string.Empty;
+                return (await _connectWiseController.TryGetTicketAsync(ticketId))?.Summary ?? string.Empty;
             }
             catch (Exception ex)
             {
@@ -1433,7 +1433,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulingInvitations
 		{
 			try
 			{
-				return await _connectWiseController.GetTicketAsync(ticketId);
+				return await _connectWiseController.TryGetTicketAsync(ticketId);
 			}
 			catch (Exception ex)
 			{
@@ -1614,7 +1614,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulingInvitations
 		{
 			try
 			{
-				return (await _connectWiseController.GetTicketAsync(ticketId))?.IsClosed == true;
+				return (await _connectWiseController.TryGetTicketAsync(ticketId))?.IsClosed == true;
 			}
 			catch (Exception ex)
 			{
