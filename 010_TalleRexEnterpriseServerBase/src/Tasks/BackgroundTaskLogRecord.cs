@@ -16,5 +16,9 @@ namespace TalleRex.EnterpriseServer.Base.Tasks
         public string ExceptionStackTrace { get; set; }
         public int InnerTaskStart { get; set; }
         public string XmlParameters { get; set; }
+        /// <summary>The nesting depth of the task that wrote the line (the audit log's indent).</summary>
+        public int TextIdent { get; set; }
+        /// <summary>The values that fill the placeholders of Text.</summary>
+        public string[] TextParameters { get; set; }
     }
 }

@@ -7,6 +7,7 @@ using Microsoft.Extensions.DependencyInjection;
 using TalleRex.EnterpriseServer.Base.Log;
 using TalleRex.EnterpriseServer.Base.Tasks;
 using TalleRex.Providers.Base;
+using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.ResultObjects;
 
 namespace TalleRex.EnterpriseServer.Code.Tasks
@@ -80,6 +81,10 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
         void WriteParameter(string parameterName, object parameterValue);
         void Write(string text, params string[] textParameters);
         void Write(Guid guid, string text, params string[] textParameters);
+        /// <summary>
+        /// A provider's log written into a task: a null guid means the current one.
+        /// </summary>
+        void Write(ExternalLog log, Guid? guid, bool useRecordDates = false, string prefix = null);
         void WriteWarning(string text, params string[] textParameters);
         void WriteWarning(Guid guid, string text, params string[] textParameters);
         void WriteWarning(Exception ex, string text, params string[] textParameters);
@@ -89,6 +94,7 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
         /// </summary>
         Exception WriteError(Exception ex);
         Exception WriteError(Exception ex, string text, params string[] textParameters);
+        Exception WriteError(Exception ex, string methodName);
         Exception WriteError(Guid guid, Exception ex, string text, params string[] textParameters);
         /// <summary>
         /// This overload has no exception and returns nothing, unlike the other WriteError forms.
