@@ -2,11 +2,9 @@ using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using Riok.Mapperly.Abstractions;
 using System.Data;
-using App = TalleRex.EnterpriseServer.Base.HostedSolution.App;
 
 namespace TalleRex.EnterpriseServer.Code.Mapper
 {
-    [Mapper]
     public static partial class EsMapper
     {
         /// <summary>
