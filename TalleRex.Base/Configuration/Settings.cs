@@ -62,5 +62,8 @@ namespace TalleRex.Base.Configuration
     public class EnterpriseServerSettings
     {
         public string AgentChocoPackage => Settings.Get("EnterpriseServer:AgentChocoPackage");
+
+        /// <summary>The package feed (NuGet v2 / Chocolatey) that the upgrade checks ask for the latest versions.</summary>
+        public string UpdateFeedUrl => Settings.Get("EnterpriseServer:UpdateFeedUrl");
     }
 }

@@ -59,6 +59,8 @@ namespace TalleRex.EnterpriseServer.Base.Tasks
         {
             return Params?.FirstOrDefault(p => p.Name == name)?.Value;
         }
+        /// <summary>The task's row id in BackgroundTasks (ID), as the task storage gives it.</summary>
+        public int Id { get; set; }
     }
 
     /// <summary>

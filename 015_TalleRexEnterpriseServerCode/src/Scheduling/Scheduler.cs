@@ -674,7 +674,7 @@ public sealed class Scheduler
                 objTask.DoWorkAsync().GetAwaiter().GetResult();
             },
                 maxAttempts: 10,
-                logRetry: (ex, attempt) =>
+                onRetry: (ex, attempt) =>
                 {
                     _taskManager.WriteWarning(
                         $"Background task '{backgroundTask.ItemName}' infrastructure failure " +
