@@ -10,6 +10,10 @@ namespace TalleRex.EnterpriseServer.Code.GuardedActions
         ReadOnlyTenant,
         MissingTarget,
         ApprovalRequired,
-        ApprovalInvalid
+        ApprovalInvalid,
+        // As 023's guarded-action filter and MCP pipeline refuse: no caller identity to check the
+        // action against, and a tool that is not there or switched off.
+        UnresolvableIdentity,
+        ToolMissingOrDisabled
     }
 }

@@ -148,7 +148,7 @@ namespace TalleRex.EnterpriseServer.Telemetry
                         _logger.LogError(ex, "Telemetry relay: the Event Hub reader failed unexpectedly, restarting it in 5s");
                         // The status is cleared first so open streams do not keep showing a
                         // connection that no longer exists.
-                        _relay.SetStatus(connected: false, reason: "The Enterprise Server's live telemetry reader failed unexpectedly and is restarting. See the Enterprise Server log.");
+                        _relay.SetStatus(connected: false, message: "The Enterprise Server's live telemetry reader failed unexpectedly and is restarting. See the Enterprise Server log.");
                         await Task.Delay(TimeSpan.FromSeconds(5), stoppingToken);
                     }
                 }
@@ -252,7 +252,7 @@ namespace TalleRex.EnterpriseServer.Telemetry
                 // Readers are dropped when the run ends, so the next run reconnects from the
                 // latest position rather than resuming.
                 await DisposeReadersAsync();
-                _relay.SetStatus(connected: false, reason: null);
+                _relay.SetStatus(connected: false, message: null);
                 _logger.LogInformation("Telemetry relay: no stream is open any more, the Event Hub reader stopped");
             }
         }

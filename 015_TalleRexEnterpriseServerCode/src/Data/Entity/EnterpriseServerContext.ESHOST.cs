@@ -8,5 +8,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         // The scheduler's tables (SchedulerHeartbeat: instance heartbeats, master lease, schedule claims).
         public DbSet<ScheduleEntity> Schedule { get; set; }
         public DbSet<SchedulerInstancesEntity> SchedulerInstances { get; set; }
+        // SystemPeerRolesSync (023 SystemPeerRolesStartupService): the permission rows of the peer roles.
+        public DbSet<PeerRoleModulesEntity> PeerRoleModules { get; set; }
     }
 }
