@@ -54,6 +54,7 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
         private sealed class TaskState
         {
             public BackgroundTask Task;
+            public bool IsRoot;
             public int IndicatorCurrent;
             public int IndicatorMaximum;
             public bool NotifyOnComplete;
@@ -233,14 +234,16 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
             };
 
             List<BackgroundTask> stack = Stack(true);
+            bool isRoot;
             lock (stack)
             {
-                if (stack.Count > 0)
+                isRoot = stack.Count == 0;
+                if (!isRoot)
                     AddRecord(stack, SeverityInformation, source + "_" + taskName, [itemNameText], null, innerTaskStart: 1);
                 stack.Add(task);
             }
 
-            RunningTasks[task.TaskId] = new TaskState { Task = task };
+            RunningTasks[task.TaskId] = new TaskState { Task = task, IsRoot = isRoot };
             if (!_interruption.TaskThreadExists(task.Guid))
                 _interruption.AddTaskThread(task.Guid, Thread.CurrentThread);
 
@@ -569,6 +572,7 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
 
         public void WriteError(string text, params string[] textParameters)
         {
+            InterruptionPoint();
             WriteRecord(CurrentGuid.Value, SeverityError, text, textParameters, null);
         }
 
@@ -724,7 +728,7 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
             var result = new Dictionary<int, BackgroundTask>();
             foreach (TaskState state in RunningTasks.Values)
             {
-                if (state.Task.ScheduleId > 0 && !state.Task.Completed)
+                if (state.IsRoot && state.Task.ScheduleId > 0 && !state.Task.Completed)
                     result[state.Task.ScheduleId] = state.Task;
             }
             return result;
@@ -736,9 +740,12 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
                 state.NotifyOnComplete = true;
         }
 
+        /// <summary>
+        /// The user's running tasks; a nested task counts as part of its root.
+        /// </summary>
         public List<BackgroundTask> GetUserTasks(int userId)
         {
-            return RunningTasks.Values.Select(s => s.Task).Where(t => t.UserId == userId).OrderBy(t => t.StartDate).ToList();
+            return RunningTasks.Values.Where(s => s.IsRoot).Select(s => s.Task).Where(t => t.UserId == userId).OrderBy(t => t.StartDate).ToList();
         }
 
         /// <summary>
@@ -752,7 +759,7 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
 
         public int GetTasksNumber()
         {
-            return RunningTasks.Count;
+            return RunningTasks.Values.Count(s => s.IsRoot);
         }
 
         #endregion
