@@ -6,6 +6,7 @@ using System.Threading;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.EnterpriseServer.Base.Log;
 using TalleRex.EnterpriseServer.Base.Tasks;
+using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Log;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.Common;
@@ -37,22 +38,36 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             public int DeleteAuditLogRecordsComplete() => throw new NotSupportedException();
         }
 
-        private static (ITaskManager, AuditLogRecorder) Create()
+        // Takes the background-task procedure calls (name and arguments); AddBackgroundTask answers 7.
+        public class DataProviderRecorder : global::System.Reflection.DispatchProxy
+        {
+            public readonly List<(string Name, object[] Args)> Calls = new List<(string, object[])>();
+
+            protected override object Invoke(global::System.Reflection.MethodInfo method, object[] args)
+            {
+                lock (Calls) Calls.Add((method.Name, args));
+                return method.ReturnType == typeof(int) ? 7 : null;
+            }
+        }
+
+        private static (ITaskManager, AuditLogRecorder, DataProviderRecorder) Create()
         {
             var auditLog = new AuditLogRecorder();
+            var storage = global::System.Reflection.DispatchProxy.Create<IDataProvider, DataProviderRecorder>();
             var services = new ServiceCollection();
             services.AddSingleton<ITaskInterruptionSingleton, TaskInterruptionSingleton>();
             services.AddScoped<ITaskManager, TaskManager>();
             services.AddSingleton<IAuditLogController>(auditLog);
+            services.AddSingleton(storage);
             var taskManager = services.BuildServiceProvider().CreateScope().ServiceProvider.GetRequiredService<ITaskManager>();
             taskManager.InitAsyncLocalGuid(true);
-            return (taskManager, auditLog);
+            return (taskManager, auditLog, (DataProviderRecorder)(object)storage);
         }
 
         [Fact]
         public void A_task_started_written_and_completed_goes_to_the_audit_log_with_its_nested_task()
         {
-            var (taskManager, auditLog) = Create();
+            var (taskManager, auditLog, storage) = Create();
             var log = new ExternalLog();
             log.Info("mailbox found");
             log.Error("quota not set");
@@ -83,12 +98,20 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.Equal(new[] { 0, 0, 1, 1 }, entry.Logs.Select(l => l.TextIdent));
             Assert.True(taskManager.HasErrors(entry));
             Assert.Same(task, taskManager.GetTask(task.TaskId));
+
+            // Stored as it ran: both task rows under the thread's Guid, the parameter, every line
+            // against the root's row (7), and the rows dropped once the root completed.
+            Assert.Equal(new[] { "AddBackgroundTask", "AddBackgroundTaskParam", "AddBackgroundTaskLog",
+                    "AddBackgroundTask", "AddBackgroundTaskLog", "AddBackgroundTaskLog", "AddBackgroundTaskLog", "DeleteBackgroundTask", "DeleteBackgroundTasks" },
+                storage.Calls.Select(c => c.Name));
+            Assert.All(storage.Calls.Where(c => c.Name == "AddBackgroundTaskLog"), c => Assert.Equal(7, c.Args[0]));
+            Assert.Equal(task.Guid, storage.Calls.Last().Args[0]);
         }
 
         [Fact]
         public void A_stopped_task_ends_at_its_next_interruption_point_with_a_warning()
         {
-            var (taskManager, auditLog) = Create();
+            var (taskManager, auditLog, _) = Create();
             var started = new ManualResetEventSlim();
             var stop = new ManualResetEventSlim();
             string taskId = null;

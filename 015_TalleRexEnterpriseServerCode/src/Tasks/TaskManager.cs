@@ -13,6 +13,7 @@ using Microsoft.Extensions.DependencyInjection;
 using TalleRex.EnterpriseServer.Base.Log;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.Tasks;
+using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Log;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.Providers.Base;
@@ -27,7 +28,10 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
     /// is the root. Log lines of nested tasks go into the root's log, indented by depth, with a
     /// start line in their parent; when the root completes, its run goes to the audit log
     /// (IAuditLogController.CreateAuditLogEntry) and stays among the completed tasks until purged.
-    /// The running tasks are kept by this process, so every scope's manager sees the same tasks.
+    /// The running tasks are kept by this process, so every scope's manager sees the same tasks, and
+    /// stored through IDataProvider's background-task procedures (a row per task sharing the Guid,
+    /// its parameters and log lines) for the scheduler and the task views; the rows go once the
+    /// root completes.
     /// </summary>
     public class TaskManager : ITaskManager
     {
@@ -131,13 +135,13 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
         public int IndicatorMaximum
         {
             get => TopState?.IndicatorMaximum ?? 0;
-            set { if (TopState is { } state) state.IndicatorMaximum = value; }
+            set { if (TopState is { } state) { state.IndicatorMaximum = value; StoreState(state); } }
         }
 
         public int IndicatorCurrent
         {
             get => TopState?.IndicatorCurrent ?? 0;
-            set { if (TopState is { } state) state.IndicatorCurrent = value; }
+            set { if (TopState is { } state) { state.IndicatorCurrent = value; StoreState(state); } }
         }
 
         public int MaximumExecutionTime
@@ -235,15 +239,27 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
 
             List<BackgroundTask> stack = Stack(true);
             bool isRoot;
+            BackgroundTaskLogRecord startRecord = null;
             lock (stack)
             {
                 isRoot = stack.Count == 0;
                 if (!isRoot)
-                    AddRecord(stack, SeverityInformation, source + "_" + taskName, [itemNameText], null, innerTaskStart: 1);
+                    startRecord = AddRecord(stack, SeverityInformation, source + "_" + taskName, [itemNameText], null, innerTaskStart: 1);
                 stack.Add(task);
             }
 
-            RunningTasks[task.TaskId] = new TaskState { Task = task, IsRoot = isRoot };
+            var state = new TaskState { Task = task, IsRoot = isRoot };
+            RunningTasks[task.TaskId] = state;
+            Store(data =>
+            {
+                task.Id = data.AddBackgroundTask(task.Guid, task.TaskId, task.ScheduleId, task.PackageId, task.UserId, task.EffectiveUserId,
+                    task.TaskName, task.ItemId, task.ItemName, task.StartDate, 0, 0, task.MaximumExecutionTime, task.Source, task.Severity,
+                    false, false, task.Status, task.MinimumRecordSeverityForSave);
+                foreach (BackgroundTaskParameter parameter in task.Params)
+                    StoreParam(data, task, parameter);
+            });
+            if (!isRoot)
+                StoreLog(RootOf(task.Guid), startRecord);
             if (!_interruption.TaskThreadExists(task.Guid))
                 _interruption.AddTaskThread(task.Guid, Thread.CurrentThread);
 
@@ -271,7 +287,12 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
                         for (int i = stack.Count - 1; i >= index; i--)
                         {
                             Finish(stack[i]);
-                            if (i > 0) RunningTasks.TryRemove(stack[i].TaskId, out _);
+                            if (i > 0)
+                            {
+                                RunningTasks.TryRemove(stack[i].TaskId, out _);
+                                int nestedId = stack[i].Id;
+                                Store(data => data.DeleteBackgroundTask(nestedId));
+                            }
                         }
                         stack.RemoveRange(index, stack.Count - index);
                     }
@@ -293,7 +314,61 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
             _interruption.ClearThread(task.Guid, null);
             DeleteSubThreads(task.Guid);
 
+            Store(data => data.DeleteBackgroundTasks(task.Guid));
             WriteAuditLog(task);
+        }
+
+        private BackgroundTask RootOf(Guid guid)
+        {
+            if (!TaskStacks.TryGetValue(guid, out var stack)) return null;
+            lock (stack) return stack.Count > 0 ? stack[0] : null;
+        }
+
+        /// <summary>
+        /// A storage failure is traced and the task goes on: the task's run does not hang on its record.
+        /// </summary>
+        private void Store(Action<IDataProvider> action)
+        {
+            var dataProvider = _serviceProvider?.GetService<IDataProvider>();
+            if (dataProvider == null) return;
+            try
+            {
+                action(dataProvider);
+            }
+            catch (Exception ex)
+            {
+                global::System.Diagnostics.Trace.TraceError("Background task storage failed: " + ex);
+            }
+        }
+
+        private void StoreState(TaskState state)
+        {
+            BackgroundTask task = state.Task;
+            Store(data => data.UpdateBackgroundTask(task.Guid, task.Id, task.ScheduleId, task.PackageId, task.TaskName, task.ItemId,
+                task.ItemName, task.Completed ? task.FinishDate : DateTime.Now, state.IndicatorCurrent, state.IndicatorMaximum,
+                task.MaximumExecutionTime, task.Source, task.Severity, task.Completed, state.NotifyOnComplete, task.Status,
+                task.MinimumRecordSeverityForSave));
+        }
+
+        private static void StoreParam(IDataProvider data, BackgroundTask task, BackgroundTaskParameter parameter)
+        {
+            data.AddBackgroundTaskParam(task.Id, parameter.Name,
+                Convert.ToString(parameter.Value, global::System.Globalization.CultureInfo.InvariantCulture),
+                parameter.Value?.GetType().FullName);
+        }
+
+        private void StoreLog(BackgroundTask root, BackgroundTaskLogRecord record)
+        {
+            if (root == null || record == null) return;
+            string xmlParameters = null;
+            if (record.TextParameters != null)
+            {
+                using var writer = new StringWriter();
+                new global::System.Xml.Serialization.XmlSerializer(typeof(string[])).Serialize(writer, record.TextParameters);
+                xmlParameters = writer.ToString();
+            }
+            Store(data => data.AddBackgroundTaskLog(root.Id, record.Date, record.ExceptionStackTrace, record.InnerTaskStart == 1,
+                record.Severity, record.Text, record.TextIdent, xmlParameters));
         }
 
         private static void Finish(BackgroundTask task)
@@ -474,15 +549,27 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
 
         public void WriteParameter(string parameterName, object parameterValue)
         {
-            TopTask?.Params.Add(new BackgroundTaskParameter(parameterName, parameterValue));
+            if (TopTask is not { } task) return;
+            var parameter = new BackgroundTaskParameter(parameterName, parameterValue);
+            task.Params.Add(parameter);
+            Store(data => StoreParam(data, task, parameter));
         }
 
+        /// <summary>
+        /// Sets the parameter of that name, or adds it; the stored parameters are written anew.
+        /// </summary>
         public void UpdateParam(string name, object value)
         {
             if (TopTask is not { } task) return;
             var parameter = task.Params.FirstOrDefault(p => p.Name == name);
             if (parameter != null) parameter.Value = value;
             else task.Params.Add(new BackgroundTaskParameter(name, value));
+            Store(data =>
+            {
+                data.DeleteBackgroundTaskParams(task.Id);
+                foreach (BackgroundTaskParameter p in task.Params.ToList())
+                    StoreParam(data, task, p);
+            });
         }
 
         public void UpdateParams(Hashtable parameters)
@@ -602,18 +689,22 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
         private void WriteRecord(Guid guid, int severity, string text, string[] textParameters, Exception ex, DateTime? date = null)
         {
             if (guid == Guid.Empty || !TaskStacks.TryGetValue(guid, out var stack)) return;
+            BackgroundTaskLogRecord record;
+            BackgroundTask root;
             lock (stack)
             {
                 if (stack.Count == 0) return;
-                AddRecord(stack, severity, text, textParameters, ex, innerTaskStart: 0, date);
+                root = stack[0];
+                record = AddRecord(stack, severity, text, textParameters, ex, innerTaskStart: 0, date);
             }
+            StoreLog(root, record);
         }
 
         // Called with the stack locked. Lines go to the root; an error marks every task of the stack.
-        private static void AddRecord(List<BackgroundTask> stack, int severity, string text, string[] textParameters, Exception ex, int innerTaskStart, DateTime? date = null)
+        private static BackgroundTaskLogRecord AddRecord(List<BackgroundTask> stack, int severity, string text, string[] textParameters, Exception ex, int innerTaskStart, DateTime? date = null)
         {
             BackgroundTask root = stack[0];
-            root.Logs.Add(new BackgroundTaskLogRecord
+            var record = new BackgroundTaskLogRecord
             {
                 Date = date ?? DateTime.Now,
                 Severity = severity,
@@ -622,10 +713,13 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
                 TextIdent = stack.Count - 1,
                 ExceptionStackTrace = ex?.ToString(),
                 InnerTaskStart = innerTaskStart,
-            });
+                TaskId = root.Id,
+            };
+            root.Logs.Add(record);
 
             foreach (BackgroundTask task in stack)
                 task.Severity = Math.Max(task.Severity, severity);
+            return record;
         }
 
         #endregion
@@ -737,7 +831,10 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
         public void SetTaskNotifyOnComplete(string taskId)
         {
             if (!string.IsNullOrEmpty(taskId) && RunningTasks.TryGetValue(taskId, out TaskState state))
+            {
                 state.NotifyOnComplete = true;
+                StoreState(state);
+            }
         }
 
         /// <summary>
@@ -780,6 +877,7 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
                 ? () => WriteWarning(task.Guid, isStopping ? "Task interrupted: the scheduler is stopping" : "Task stopped by user")
                 : null);
             state.Resumed.Set();
+            StoreState(state);
         }
 
         public void PauseTask(string taskId)
@@ -787,6 +885,7 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
             if (string.IsNullOrEmpty(taskId) || !RunningTasks.TryGetValue(taskId, out TaskState state)) return;
             state.Task.Status = BackgroundTaskStatus.Pausing;
             state.Resumed.Reset();
+            StoreState(state);
         }
 
         public void ResumeTask(string taskId)
@@ -794,6 +893,7 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
             if (string.IsNullOrEmpty(taskId) || !RunningTasks.TryGetValue(taskId, out TaskState state)) return;
             state.Task.Status = BackgroundTaskStatus.Run;
             state.Resumed.Set();
+            StoreState(state);
         }
 
         public bool IsTopTaskPausing()
@@ -826,6 +926,7 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
                 if (root != null && RunningTasks.TryGetValue(root.TaskId, out TaskState state) && !state.Resumed.IsSet)
                 {
                     root.Status = BackgroundTaskStatus.Paused;
+                    StoreState(state);
                     state.Resumed.Wait(_interruption.GetCancellationToken(taskId));
                 }
             }
