@@ -22,7 +22,7 @@ namespace TalleRex.EnterpriseServer.Client
     /// The portal's proxy of the enterprise server's esExchangeServer service: each method posts its
     /// arguments, by name, to "esExchangeServer/&lt;method&gt;" and throws the server's error when the call fails.
     /// </summary>
-    public class esExchangeServer : ServiceProxy
+    public partial class esExchangeServer : ServiceProxy
     {
         public OrganizationStatistics GetOrganizationStatistics(int itemId)
         {

@@ -58,7 +58,7 @@ namespace TalleRex.Portal.ExchangeOnline
             try
             {
                 // Forwarding is not part of this object; it is set by the separate call below.
-                var mailFlow = new TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineMailboxMailFlow
+                var mailFlow = new TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxMailFlow
                 {
                     RequireSenderAuthenticationEnabled = eoMailFlow.RequireSenderAuthenticationEnabled,
 

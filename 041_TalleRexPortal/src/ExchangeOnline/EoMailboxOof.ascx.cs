@@ -74,7 +74,7 @@ namespace TalleRex.Portal.ExchangeOnline
                 // start and end window.
                 var config = new ExchangeOnlineOutOfOffice
                 {
-                    AutoReplyState = chkOooEnabled.Checked ? Providers.HostedSolution.ExchangeOOFState.Scheduled : Providers.HostedSolution.ExchangeOOFState.Disabled,
+                    AutoReplyState = chkOooEnabled.Checked ? Providers.Base.HostedSolution.ExchangeOOFState.Scheduled : Providers.Base.HostedSolution.ExchangeOOFState.Disabled,
                     ExternalMessage = txtExternalMessage.Text,
                     InternalMessage = txtInternalMessage.Text,
                     StartTime = startDate,

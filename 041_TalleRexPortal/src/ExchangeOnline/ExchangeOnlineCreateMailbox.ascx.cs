@@ -24,7 +24,7 @@ namespace TalleRex.Portal.ExchangeOnline
 			if (IsPostBack) return;
 
 			BindPasswordSettings();
-			userDetail.BindUser(new TalleRex.Providers.HostedSolution.OrganizationUser(), false);
+			userDetail.BindUser(new TalleRex.Providers.Base.HostedSolution.OrganizationUser(), false);
 
 			var packageContext = PackagesHelper.GetCachedPackageContext(PanelSecurity.PackageId);
 
@@ -338,7 +338,7 @@ namespace TalleRex.Portal.ExchangeOnline
 			userDetail.SaveRemoteAdMapping(accountId);
 
 			// City, State, Country and Fax are coalesced to empty strings before the update.
-			var user = new TalleRex.Providers.HostedSolution.OrganizationUser
+			var user = new TalleRex.Providers.Base.HostedSolution.OrganizationUser
 			{
 				ItemId = PanelRequest.ItemID,
 				AccountId = accountId,

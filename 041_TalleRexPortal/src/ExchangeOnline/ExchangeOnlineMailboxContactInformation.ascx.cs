@@ -80,7 +80,7 @@ namespace TalleRex.Portal.ExchangeOnline
                 var helper = new ExchangeOnlineHelper(this);
                 // The name is fully qualified because, inside this namespace, the short name
                 // resolves to this page class, not the provider model.
-                var model = new TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineMailboxContactInformation()
+                var model = new TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxContactInformation()
                 {
                     City = City.Text,
                     Country = Country.Text,

@@ -36,7 +36,7 @@ namespace TalleRex.Portal.ExchangeOnline
 			SendAsPermission.Items = Convert(resultData.Mailboxes);
 			SendAsPermission.SetItems(resultData.SendAsUsers.Select(x =>
 			{
-				return new Providers.ExchangeOnlineServices.ExchangeOnlineAccount
+				return new Providers.Base.ExchangeOnlineServices.ExchangeOnlineAccount
 				{
 					Id                   = x.Trustee,
 					DisplayName          = resultData.Mailboxes.FirstOrDefault(z => z.PrimaryEmailAddress == x.Trustee)?.DisplayName ?? x.Trustee,
@@ -47,7 +47,7 @@ namespace TalleRex.Portal.ExchangeOnline
 			SendOnBehalf.Items = Convert(resultData.Mailboxes);
 			SendOnBehalf.SetItems(resultData.SendOnBehalfUsers.Select(x =>
 			{
-				return new Providers.ExchangeOnlineServices.ExchangeOnlineAccount
+				return new Providers.Base.ExchangeOnlineServices.ExchangeOnlineAccount
 				{
 					Id                   = x.User,
 					DisplayName          = resultData.Mailboxes.FirstOrDefault(z => z.Name == x.User)?.DisplayName ?? x.User,
@@ -58,7 +58,7 @@ namespace TalleRex.Portal.ExchangeOnline
 			FullAccess.Items = Convert(resultData.Mailboxes);
 			FullAccess.SetItems(resultData.FullAccessUsers.Select(x =>
 			{
-				return new Providers.ExchangeOnlineServices.ExchangeOnlineAccount
+				return new Providers.Base.ExchangeOnlineServices.ExchangeOnlineAccount
 				{
 					Id                   = x.User,
 					DisplayName          = resultData.Mailboxes.FirstOrDefault(z => z.PrimaryEmailAddress == x.User)?.DisplayName ?? x.User,
@@ -69,7 +69,7 @@ namespace TalleRex.Portal.ExchangeOnline
 			CalendarAccess.Items = Convert(resultData.Mailboxes);
 			CalendarAccess.SetAccounts(resultData.CalendarAccessUsers.Select(x =>
 			{
-				return new Providers.ExchangeOnlineServices.ExchangeOnlineAccount
+				return new Providers.Base.ExchangeOnlineServices.ExchangeOnlineAccount
 				{
 					Id                   = x.User,
 					DisplayName          = resultData.Mailboxes.FirstOrDefault(z => z.DisplayName == x.User)?.DisplayName ?? x.User,
@@ -86,7 +86,7 @@ namespace TalleRex.Portal.ExchangeOnline
 			ContactsAccess.Items = Convert(resultData.Mailboxes);
 			ContactsAccess.SetAccounts(resultData.ContactsAccessUsers.Select(x =>
 			{
-				return new Providers.ExchangeOnlineServices.ExchangeOnlineAccount
+				return new Providers.Base.ExchangeOnlineServices.ExchangeOnlineAccount
 				{
 					Id                   = x.User,
 					DisplayName          = resultData.Mailboxes.FirstOrDefault(z => z.DisplayName == x.User)?.DisplayName ?? x.User,
@@ -115,18 +115,18 @@ namespace TalleRex.Portal.ExchangeOnline
 
 				var helper = new ExchangeOnlineHelper(this);
 
-				var request = new Providers.ExchangeOnlineServices.ExchangeOnlineMailboxDelegationUpdate
+				var request = new Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxDelegationUpdate
 				{
-					FullAccessUsers = ((List<string>)ViewState["FullAccessUsers"]).Select(item => new Providers.ExchangeOnlineServices.ExchangeOnlineMailboxFullAccessItem { User = item }).ToList(),
-					NewFullAccessUsers = FullAccess.GetItems(Portal.UserControls.SelectedState.All).Select(item => new Providers.ExchangeOnlineServices.ExchangeOnlineMailboxFullAccessItem { User = item.Id }).ToList(),
-					SendAsUsers = ((List<string>)ViewState["SendAsUsers"]).Select(item => new Providers.ExchangeOnlineServices.ExchangeOnlineMailboxSendAsItem { Trustee = item }).ToList(),
-					NewSendAsUsers = SendAsPermission.GetItems(Portal.UserControls.SelectedState.All).Select(item => new Providers.ExchangeOnlineServices.ExchangeOnlineMailboxSendAsItem { Trustee = item.Id }).ToList(),
-					SendOnBehalfUsers = ((List<string>)ViewState["SendOnBehalfUsers"]).Select(item => new Providers.ExchangeOnlineServices.ExchangeOnlineMailboxSendOnBehalfItem { User = item }).ToList(),
-					NewSendOnBehalfUsers = SendOnBehalf.GetItems(Portal.UserControls.SelectedState.All).Select(item => new Providers.ExchangeOnlineServices.ExchangeOnlineMailboxSendOnBehalfItem { User = item.Id }).ToList(),
-					CalendarAccessUsers = ((List<string>)ViewState["CalendarAccessUsers"]).Select(item => new Providers.ExchangeOnlineServices.ExchangeOnlineMailboxFolderAccessItem { User = item }).ToList(),
-					NewCalendarAccessUsers = CalendarAccess.GetAccounts().Select(item => new Providers.ExchangeOnlineServices.ExchangeOnlineMailboxFolderAccessItem { User = item.Id, AccessRights = item.PublicFolderPermission }).ToList(),
-					ContactsAccessUsers = ((List<string>)ViewState["ContactsAccessUsers"]).Select(item => new Providers.ExchangeOnlineServices.ExchangeOnlineMailboxFolderAccessItem { User = item }).ToList(),
-					NewContactsAccessUsers = ContactsAccess.GetAccounts().Select(item => new Providers.ExchangeOnlineServices.ExchangeOnlineMailboxFolderAccessItem { User = item.Id, AccessRights = item.PublicFolderPermission }).ToList()
+					FullAccessUsers = ((List<string>)ViewState["FullAccessUsers"]).Select(item => new Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxFullAccessItem { User = item }).ToList(),
+					NewFullAccessUsers = FullAccess.GetItems(Portal.UserControls.SelectedState.All).Select(item => new Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxFullAccessItem { User = item.Id }).ToList(),
+					SendAsUsers = ((List<string>)ViewState["SendAsUsers"]).Select(item => new Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxSendAsItem { Trustee = item }).ToList(),
+					NewSendAsUsers = SendAsPermission.GetItems(Portal.UserControls.SelectedState.All).Select(item => new Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxSendAsItem { Trustee = item.Id }).ToList(),
+					SendOnBehalfUsers = ((List<string>)ViewState["SendOnBehalfUsers"]).Select(item => new Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxSendOnBehalfItem { User = item }).ToList(),
+					NewSendOnBehalfUsers = SendOnBehalf.GetItems(Portal.UserControls.SelectedState.All).Select(item => new Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxSendOnBehalfItem { User = item.Id }).ToList(),
+					CalendarAccessUsers = ((List<string>)ViewState["CalendarAccessUsers"]).Select(item => new Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxFolderAccessItem { User = item }).ToList(),
+					NewCalendarAccessUsers = CalendarAccess.GetAccounts().Select(item => new Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxFolderAccessItem { User = item.Id, AccessRights = item.PublicFolderPermission }).ToList(),
+					ContactsAccessUsers = ((List<string>)ViewState["ContactsAccessUsers"]).Select(item => new Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxFolderAccessItem { User = item }).ToList(),
+					NewContactsAccessUsers = ContactsAccess.GetAccounts().Select(item => new Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxFolderAccessItem { User = item.Id, AccessRights = item.PublicFolderPermission }).ToList()
 				};
 
 				helper.SaveMailboxDelegation(itemId, accountName, request);
@@ -148,11 +148,11 @@ namespace TalleRex.Portal.ExchangeOnline
 		/// as the selectable pool for every list. It is materialized once per call, and an empty
 		/// input gives an empty pool.
 		/// </summary>
-		private IEnumerable<Providers.ExchangeOnlineServices.ExchangeOnlineAccount> Convert(IEnumerable<Providers.ExchangeOnlineServices.ExchangeOnlineMailboxTableItem> items)
+		private IEnumerable<Providers.Base.ExchangeOnlineServices.ExchangeOnlineAccount> Convert(IEnumerable<Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxTableItem> items)
 		{
 			return items.Select(x =>
 			{
-				return new Providers.ExchangeOnlineServices.ExchangeOnlineAccount
+				return new Providers.Base.ExchangeOnlineServices.ExchangeOnlineAccount
 				{
 					Id                   = x.PrimaryEmailAddress,
 					DisplayName          = x.DisplayName,

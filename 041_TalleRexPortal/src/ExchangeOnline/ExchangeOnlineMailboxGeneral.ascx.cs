@@ -92,7 +92,7 @@ namespace TalleRex.Portal.ExchangeOnline
 
                 var helper = new ExchangeOnlineHelper(this);
                 // Fully qualified because the short name would resolve to this page class.
-                var model = new TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineMailboxGeneral
+                var model = new TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxGeneral
                 {
                     FirstName = FirstNameFieldBox.Text,
                     Alias = AliasFieldBox.Text,

@@ -165,7 +165,7 @@ namespace TalleRex.Portal.ExchangeServer
             // Falls back to ToCRM when no general settings exist. The resource key is "Text." plus
             // the enum name, e.g. "Text.ToCRM".
             lnkSyncDirection.Text =
-                            GetSharedLocalizedString("Text." + (orgSettings?.AdSyncDirection ?? Providers.HostedSolution.ADSyncDirection.ToCRM).ToString());
+                            GetSharedLocalizedString("Text." + (orgSettings?.AdSyncDirection ?? Providers.Base.HostedSolution.ADSyncDirection.ToCRM).ToString());
 
             lnkSyncDirection.NavigateUrl = EditUrl("SpaceID", PanelSecurity.PackageId.ToString(),
                             "organization_settings_general_settings",

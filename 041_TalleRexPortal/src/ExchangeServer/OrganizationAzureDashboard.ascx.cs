@@ -42,7 +42,7 @@ namespace TalleRex.Portal.ExchangeServer
         {
             if (!IsPostBack)
             {
-                TalleRex.Providers.HostedSolution.Organization org = ES.Services.Organizations.GetOrganization(PanelRequest.ItemID);
+                TalleRex.Providers.Base.HostedSolution.Organization org = ES.Services.Organizations.GetOrganization(PanelRequest.ItemID);
 
                 litOrganizationName.Text = org.OrganizationId;
                 InitAzurePortalLink();
@@ -99,7 +99,7 @@ namespace TalleRex.Portal.ExchangeServer
         protected void btnDownloadReport_OnClick(object sender, EventArgs e)
         {
             DateTime workDate = GetWorkDate(ddlPeriods.SelectedValue);
-            TalleRex.Providers.HostedSolution.Organization org = ES.Services.Organizations.GetOrganization(PanelRequest.ItemID);
+            TalleRex.Providers.Base.HostedSolution.Organization org = ES.Services.Organizations.GetOrganization(PanelRequest.ItemID);
             string reportFolderName = "Reports";
             // The date in the name is the work date. For a past month that is its last day; for
             // the current month it is today.
@@ -128,7 +128,7 @@ namespace TalleRex.Portal.ExchangeServer
 
         private void InitAzurePortalLink()
         {
-            TalleRex.Providers.HostedSolution.OrganizationO365Settings settings = ES.Services.Organizations.GetOrganizationO365Settings(PanelRequest.ItemID);
+            TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings settings = ES.Services.Organizations.GetOrganizationO365Settings(PanelRequest.ItemID);
             // When the O365 username is empty, the portal link is left as it is.
             if (string.IsNullOrEmpty(settings.Username))
             {

@@ -31,7 +31,7 @@ namespace TalleRex.Portal.HostedSolution
                 BindPasswordSettings();
 
                 //bind screenConnectAllowed settings
-                Providers.HostedSolution.OrganizationGeneralSettings settings = ES.Services.Organizations.GetOrganizationGeneralSettings(this.PanelRequest.ItemID);
+                Providers.Base.HostedSolution.OrganizationGeneralSettings settings = ES.Services.Organizations.GetOrganizationGeneralSettings(this.PanelRequest.ItemID);
                 if (settings?.ScreenConnectAllowed == true)
                 {
                     this.rowScreenConnectAllowed.Visible = false;
@@ -65,7 +65,7 @@ namespace TalleRex.Portal.HostedSolution
                 chkSendWelcomeUserLetter.Checked = Utils.CheckQouta(Quotas.HOSTEDSOLUTION_SENDNEWUSERWELCOMELETTER, cntx);
                 chkSendEmailSetupInstrustions.Checked = Utils.CheckQouta("Exchange2013.SendMailboxSetupLetter", cntx);
 
-                userDetail.BindUser(new Providers.HostedSolution.OrganizationUser(), false);
+                userDetail.BindUser(new Providers.Base.HostedSolution.OrganizationUser(), false);
 
                 //bind office 365 licenses
                 bool isOffice365 = cntx.Groups.ContainsKey("MicrosoftOnlineServices");
@@ -222,7 +222,7 @@ namespace TalleRex.Portal.HostedSolution
 
         private void BindPasswordSettings()
         {
-            Providers.HostedSolution.OrganizationPasswordSettings settings = ES.Services.Organizations.GetOrganizationPasswordSettings(this.PanelRequest.ItemID);
+            Providers.Base.HostedSolution.OrganizationPasswordSettings settings = ES.Services.Organizations.GetOrganizationPasswordSettings(this.PanelRequest.ItemID);
             if (settings != null)
             {
                 this.password.SetUserPolicy(settings);
@@ -464,7 +464,7 @@ namespace TalleRex.Portal.HostedSolution
         {
             List<CreateUserTaskGroupsDataModel> result = new List<CreateUserTaskGroupsDataModel>();
 
-            foreach (Providers.HostedSolution.ExchangeAccount item in this.groups.SelectedItems)
+            foreach (Providers.Base.HostedSolution.ExchangeAccount item in this.groups.SelectedItems)
             {
                 result.Add(new CreateUserTaskGroupsDataModel
                 {
@@ -479,7 +479,7 @@ namespace TalleRex.Portal.HostedSolution
         private List<CreateUserTaskGroupsDataModel> PrepareOnlineGroupsForAdding()
         {
             List<CreateUserTaskGroupsDataModel> result = new List<CreateUserTaskGroupsDataModel>();
-            foreach (Providers.HostedSolution.ExchangeAccount item in this.groups.SelectedItems)
+            foreach (Providers.Base.HostedSolution.ExchangeAccount item in this.groups.SelectedItems)
             {
                 result.Add(new CreateUserTaskGroupsDataModel
                 {

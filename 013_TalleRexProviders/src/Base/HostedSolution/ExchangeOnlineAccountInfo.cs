@@ -59,6 +59,13 @@ namespace TalleRex.Providers.Base.HostedSolution
         [Description("Mail Enabled Security Group")] MailEnabledSecurityGroup = 19,
         [Description("Online Dynamic Distribution List")] OnlineDynamicDistributionList = 20,
         [Description("Online Mailboxes")] OnlineMailbox = 21,
+        // Names the portal's account lists use: the room, equipment and online distribution list types above, any
+        // Microsoft 365 group, and the journaling mailboxes a journaling rule delivers to (a type of its own).
+        RoomMailbox = Room,
+        EquipmentMailbox = Equipment,
+        DistributionListOnline = OnlineDistributionList,
+        Group = Microsoft365Group,
+        JournalingMailbox = 22,
     }
 
     #endregion

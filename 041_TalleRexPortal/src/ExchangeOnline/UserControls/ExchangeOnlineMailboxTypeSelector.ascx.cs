@@ -27,8 +27,8 @@ namespace TalleRex.Portal.ExchangeOnline.UserControls
             }
         }
 
-        public TalleRex.Providers.HostedSolution.ExchangeAccountType ExcludeType { get; set; }
-        public TalleRex.Providers.HostedSolution.ExchangeAccountType StartSelectedType { get; set; }
+        public TalleRex.Providers.Base.HostedSolution.ExchangeAccountType ExcludeType { get; set; }
+        public TalleRex.Providers.Base.HostedSolution.ExchangeAccountType StartSelectedType { get; set; }
 
         /// <summary>
         /// The plain mailbox type is offered whenever it is not excluded. The other types also need
@@ -39,8 +39,8 @@ namespace TalleRex.Portal.ExchangeOnline.UserControls
             ES.PackageContext cntx = PackagesHelper.GetCachedPackageContext(PanelSecurity.PackageId);
             rbMailboxType.Items.Clear();
 
-            if (ExcludeType != TalleRex.Providers.HostedSolution.ExchangeAccountType.Mailbox)
-                rbMailboxType.Items.Add(new ListItem(GetMailboxTypeTitle((int)TalleRex.Providers.HostedSolution.ExchangeAccountType.Mailbox), ((int)TalleRex.Providers.HostedSolution.ExchangeAccountType.Mailbox).ToString()));
+            if (ExcludeType != TalleRex.Providers.Base.HostedSolution.ExchangeAccountType.Mailbox)
+                rbMailboxType.Items.Add(new ListItem(GetMailboxTypeTitle((int)TalleRex.Providers.Base.HostedSolution.ExchangeAccountType.Mailbox), ((int)TalleRex.Providers.Base.HostedSolution.ExchangeAccountType.Mailbox).ToString()));
 
 
             // Room and Equipment share one quota. A missing quota or an allocation of zero hides
@@ -49,18 +49,18 @@ namespace TalleRex.Portal.ExchangeOnline.UserControls
             if (cntx.Quotas.ContainsKey("Mos.Office365ResourceMailboxes") &&
                 cntx.Quotas["Mos.Office365ResourceMailboxes"].QuotaAllocatedValue != 0)
             {
-                if (ExcludeType != TalleRex.Providers.HostedSolution.ExchangeAccountType.Room)
-                    rbMailboxType.Items.Add(new ListItem(GetMailboxTypeTitle((int)TalleRex.Providers.HostedSolution.ExchangeAccountType.Room), ((int)TalleRex.Providers.HostedSolution.ExchangeAccountType.Room).ToString()));
+                if (ExcludeType != TalleRex.Providers.Base.HostedSolution.ExchangeAccountType.Room)
+                    rbMailboxType.Items.Add(new ListItem(GetMailboxTypeTitle((int)TalleRex.Providers.Base.HostedSolution.ExchangeAccountType.Room), ((int)TalleRex.Providers.Base.HostedSolution.ExchangeAccountType.Room).ToString()));
 
-                if (ExcludeType != TalleRex.Providers.HostedSolution.ExchangeAccountType.Equipment)
-                    rbMailboxType.Items.Add(new ListItem(GetMailboxTypeTitle((int)TalleRex.Providers.HostedSolution.ExchangeAccountType.Equipment), ((int)TalleRex.Providers.HostedSolution.ExchangeAccountType.Equipment).ToString()));
+                if (ExcludeType != TalleRex.Providers.Base.HostedSolution.ExchangeAccountType.Equipment)
+                    rbMailboxType.Items.Add(new ListItem(GetMailboxTypeTitle((int)TalleRex.Providers.Base.HostedSolution.ExchangeAccountType.Equipment), ((int)TalleRex.Providers.Base.HostedSolution.ExchangeAccountType.Equipment).ToString()));
             }
 
             if (cntx.Quotas.ContainsKey("Mos.Office365SharedMailboxes") &&
-                ExcludeType != TalleRex.Providers.HostedSolution.ExchangeAccountType.SharedMailbox &&
+                ExcludeType != TalleRex.Providers.Base.HostedSolution.ExchangeAccountType.SharedMailbox &&
                 cntx.Quotas["Mos.Office365SharedMailboxes"].QuotaAllocatedValue != 0)
             {
-                rbMailboxType.Items.Add(new ListItem(GetMailboxTypeTitle((int)TalleRex.Providers.HostedSolution.ExchangeAccountType.SharedMailbox), ((int)TalleRex.Providers.HostedSolution.ExchangeAccountType.SharedMailbox).ToString()));
+                rbMailboxType.Items.Add(new ListItem(GetMailboxTypeTitle((int)TalleRex.Providers.Base.HostedSolution.ExchangeAccountType.SharedMailbox), ((int)TalleRex.Providers.Base.HostedSolution.ExchangeAccountType.SharedMailbox).ToString()));
             }
 
             try

@@ -70,7 +70,7 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
             var dbVolumes = ES.Services.StorageSpaces.GetStorageVolumesPaged(null, null, null, 0, int.MaxValue, false).Volumes;
             // Volumes already stored are hidden. The match is on name against FriendlyName,
             // ignoring case, and two null names count as a match. Only CSV drive types are listed.
-            var volumes = result.Where(v => dbVolumes.All(dbv => dbv.Name?.ToLower() != v.FriendlyName?.ToLower()) && v.DriveType == TalleRex.Providers.StorageSpaces.S2D.VolumeDriveType.CSV).OrderBy(v => v.FriendlyName).ToArray();
+            var volumes = result.Where(v => dbVolumes.All(dbv => dbv.Name?.ToLower() != v.FriendlyName?.ToLower()) && v.DriveType == TalleRex.Providers.Base.StorageSpaces.S2D.VolumeDriveType.CSV).OrderBy(v => v.FriendlyName).ToArray();
             gvVolumes.DataSource = volumes;
             gvVolumes.DataBind();
         }

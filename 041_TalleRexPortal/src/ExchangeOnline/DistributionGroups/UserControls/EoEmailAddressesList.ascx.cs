@@ -9,7 +9,7 @@ using TalleRex.Providers.HostedSolution;
 
 namespace TalleRex.Portal.ExchangeOnline.DistributionGroups.UserControls
 {
-	public partial class EoEmailAddressesList : Portal.UserControls.ItemsGridBase<Providers.ExchangeOnlineServices.ExchangeOnlineEmailAddress>
+	public partial class EoEmailAddressesList : Portal.UserControls.ItemsGridBase<Providers.Base.ExchangeOnlineServices.ExchangeOnlineEmailAddress>
 	{
 		#region private members
 
@@ -47,13 +47,13 @@ namespace TalleRex.Portal.ExchangeOnline.DistributionGroups.UserControls
 			_helper = new ExchangeOnlineHelper(this);
 		}
 
-		protected override bool Compare(Providers.ExchangeOnlineServices.ExchangeOnlineEmailAddress first, Providers.ExchangeOnlineServices.ExchangeOnlineEmailAddress second)
+		protected override bool Compare(Providers.Base.ExchangeOnlineServices.ExchangeOnlineEmailAddress first, Providers.Base.ExchangeOnlineServices.ExchangeOnlineEmailAddress second)
 		{
 			// Matching ignores case, so "A@x" and "a@x" count as the same address.
 			return string.Compare(first.EmailAddress, second.EmailAddress, ignoreCase: true) == 0;
 		}
 
-		protected override Providers.ExchangeOnlineServices.ExchangeOnlineEmailAddress GetGridItem(GridViewRow row, Portal.UserControls.SelectedState state)
+		protected override Providers.Base.ExchangeOnlineServices.ExchangeOnlineEmailAddress GetGridItem(GridViewRow row, Portal.UserControls.SelectedState state)
 		{
 			var chkSelect = (CheckBox) row.FindControl("chkSelect");
 
@@ -68,7 +68,7 @@ namespace TalleRex.Portal.ExchangeOnline.DistributionGroups.UserControls
 			// The hidden field must hold "True" or "False". Any other text makes bool.Parse throw.
 			var isPrimary = bool.Parse(((HiddenField) row.FindControl("hdnIsPrimary")).Value);
 
-		    return new Providers.ExchangeOnlineServices.ExchangeOnlineEmailAddress()
+		    return new Providers.Base.ExchangeOnlineServices.ExchangeOnlineEmailAddress()
 		        {
 		            EmailAddress = emailAddress,
 		            IsPrimary = isPrimary
@@ -76,7 +76,7 @@ namespace TalleRex.Portal.ExchangeOnline.DistributionGroups.UserControls
 		}
 
 
-        public override void SetItems(IEnumerable<Providers.ExchangeOnlineServices.ExchangeOnlineEmailAddress> items)
+        public override void SetItems(IEnumerable<Providers.Base.ExchangeOnlineServices.ExchangeOnlineEmailAddress> items)
         {
             base.SetItems(items);
             lblTotal.Text = items.Count().ToString();
@@ -124,7 +124,7 @@ namespace TalleRex.Portal.ExchangeOnline.DistributionGroups.UserControls
 			var emailAddress = email.Email;
 			var emails = GetItems(SelectedState.All);
 
-            emails.Add(new Providers.ExchangeOnlineServices.ExchangeOnlineEmailAddress()
+            emails.Add(new Providers.Base.ExchangeOnlineServices.ExchangeOnlineEmailAddress()
                 {
                     EmailAddress = emailAddress,
                     IsPrimary = false
@@ -147,7 +147,7 @@ namespace TalleRex.Portal.ExchangeOnline.DistributionGroups.UserControls
 					return;
 				}
 
-				args.IsValid = _helper.CheckEmailAdressesAvailability(PanelRequest.ItemID, new Providers.ExchangeOnlineServices.ExchangeOnlineEmailAddress()
+				args.IsValid = _helper.CheckEmailAdressesAvailability(PanelRequest.ItemID, new Providers.Base.ExchangeOnlineServices.ExchangeOnlineEmailAddress()
 					{
 					    EmailAddress = email.Email
 					});

@@ -1,0 +1,153 @@
+using System;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
+using TalleRex.Providers.Base.ResultObjects;
+using TalleRex.Base.BaseProxy.Base;
+using TalleRex.Base.BaseProxy.Helpers;
+using MsolUserPasswordExpiryInfo = TalleRex.Providers.MicrosoftOnlineServices.MsolUserPasswordExpiryInfo;
+
+namespace TalleRex.EnterpriseServer.Client
+{
+    /// <summary>
+    /// The esMicrosoftOnlineServices calls of the portal's Azure, Office 365 and organization settings modules: each
+    /// posts its arguments, by name, to "esMicrosoftOnlineServices/&lt;method&gt;". The first group is declared by the
+    /// enterprise server's controller; the second only by the older web-service generation (036), whose argument
+    /// names the bodies keep.
+    /// </summary>
+    public partial class esMicrosoftOnlineServices
+    {
+        public void DeleteAzureAlertTemplate(int userId, int id)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esMicrosoftOnlineServices/DeleteAzureAlertTemplate"), new { userId, id }));
+            response.EnsureSuccess();
+        }
+
+        public string[] GetAllAzureResourcesTypesOfTenants(int userId, int itemId)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string[], object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetAllAzureResourcesTypesOfTenants"), new { userId, itemId }));
+            return response.EnsureSuccessWithData();
+        }
+
+        public ActivityLogAlertTemplate GetAzureActivityLogAlertTemplate(int id)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ActivityLogAlertTemplate, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetAzureActivityLogAlertTemplate"), new { id }));
+            return response.EnsureSuccessWithData();
+        }
+
+        public AlertTemplate GetAzureAlertTemplate(int id)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<AlertTemplate, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetAzureAlertTemplate"), new { id }));
+            return response.EnsureSuccessWithData();
+        }
+
+        public AlertTemplate GetAzureAlertTemplateByName(int userId, string name)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<AlertTemplate, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetAzureAlertTemplateByName"), new { userId, name }));
+            return response.EnsureSuccessWithData();
+        }
+
+        public LogAlertActionTemplate GetAzureLogAlertActionTemplate(int id)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<LogAlertActionTemplate, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetAzureLogAlertActionTemplate"), new { id }));
+            return response.EnsureSuccessWithData();
+        }
+
+        public MetricAlertTemplate GetAzureMetricAlertTemplate(int id)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<MetricAlertTemplate, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetAzureMetricAlertTemplate"), new { id }));
+            return response.EnsureSuccessWithData();
+        }
+
+        public GuestUser GetGuestUser(Int32 itemId, String objectId)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<GuestUser, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetGuestUser"), new { itemId, objectId }));
+            return response.EnsureSuccessWithData();
+        }
+
+        public void InviteGuestUser(Int32 itemId, String emailAddress, String inviteMessage, Int32 expirationTimeInDays, String redirectUrl, String displayName)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esMicrosoftOnlineServices/InviteGuestUser"), new { itemId, emailAddress, inviteMessage, expirationTimeInDays, redirectUrl, displayName }));
+            response.EnsureSuccess();
+        }
+
+        public void RemoveGuestUser(Int32 itemId, String userPrincipalName, String objectId)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esMicrosoftOnlineServices/RemoveGuestUser"), new { itemId, userPrincipalName, objectId }));
+            response.EnsureSuccess();
+        }
+
+        public void UpdateGuestUserExpirationTime(Int32 itemId, String objectId, Int32 expirationTimeInDays)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esMicrosoftOnlineServices/UpdateGuestUserExpirationTime"), new { itemId, objectId, expirationTimeInDays }));
+            response.EnsureSuccess();
+        }
+
+        public bool AssignSkypeOnlineUserPlanIfNeed(string offerId, int itemId, int accountId, UserInfo selectedUser)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/AssignSkypeOnlineUserPlanIfNeed"), new { itemId, accountId, selectedUser, offerId }));
+            return response.EnsureSuccessWithData();
+        }
+
+        public ResultObject ChangeTenantAzureAdmin(int itemId, string upn, string password)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ResultObject, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/ChangeTenantAzureAdmin"), new { itemId, upn, password }));
+            return response.EnsureSuccessWithData();
+        }
+
+        public void DeleteMsolServicesProperties()
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esMicrosoftOnlineServices/DeleteMsolServicesProperties"), new { }));
+            response.EnsureSuccess();
+        }
+
+        public string GetAzurePlanSubscription(int itemId)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetAzurePlanSubscription"), new { itemId }));
+            return response.EnsureSuccessWithData();
+        }
+
+        public O365Offer[] GetO365OfferAddons(string offerId)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<O365Offer[], object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetO365OfferAddons"), new { offerId }));
+            return response.EnsureSuccessWithData();
+        }
+
+        public MsolUserPasswordExpiryInfo GetPartnerPasswordExpiryInfo(int serviceId)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<MsolUserPasswordExpiryInfo, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetPartnerPasswordExpiryInfo"), new { serviceId }));
+            return response.EnsureSuccessWithData();
+        }
+
+        public bool IsExistsMsolServicesProperties()
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/IsExistsMsolServicesProperties"), new { }));
+            return response.EnsureSuccessWithData();
+        }
+
+        public ResultObject SetO365CustomerPassword(int itemId, string upn, string password, bool isNewCustomer)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ResultObject, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/SetO365CustomerPassword"), new { itemId, isNewCustomer, upn, password }));
+            return response.EnsureSuccessWithData();
+        }
+
+        public bool SubscriptionIsAzurePlan(int itemId, string subscriptionId)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/SubscriptionIsAzurePlan"), new { itemId, subscriptionId }));
+            return response.EnsureSuccessWithData();
+        }
+
+        public ResultObject SuspendAzureSubscription(int itemId)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ResultObject, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/SuspendAzureSubscription"), new { itemId }));
+            return response.EnsureSuccessWithData();
+        }
+
+        public ResultObject SyncDomainsWithAAD(int itemId, string[] domainsForImportOrNull)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ResultObject, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/SyncDomainsWithAAD"), new { itemId, domainsForImportOrNull }));
+            return response.EnsureSuccessWithData();
+        }
+    }
+}
