@@ -1,6 +1,6 @@
 namespace TalleRex.Portal
 {
-    using TalleRex.Providers.MicrosoftOnlineServices.Office365;
+    using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
     using System;
 
     public partial class SettingsAzureOffer : TalleRexControlBase, IUserSettingsEditorControl

@@ -6,6 +6,7 @@ namespace TalleRex.EnterpriseServer.Base.Azure
     public enum CloudSolutionPartnerType
     {
         Direct = 0,
-        InDirect = 1
+        InDirect = 1,
+        CSP = 2
     }
 }

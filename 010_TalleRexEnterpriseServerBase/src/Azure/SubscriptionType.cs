@@ -6,6 +6,8 @@ namespace TalleRex.EnterpriseServer.Base.Azure
     public enum SubscriptionType
     {
         CSPSubscription = 0,
-        AzurePlan = 1
+        AzurePlan = 1,
+        IaaS = 2,
+        Paas = 3
     }
 }

@@ -765,7 +765,8 @@ namespace TalleRex.Providers.HostedSolution
         MailContacts = 3,
         MailGroups = 4,
         MailUsers = 5,
-        AllRecipients = 6
+        AllRecipients = 6,
+        All = AllRecipients
     }
 
     #endregion

@@ -77,7 +77,7 @@ namespace TalleRex.Portal.Azure
             try
             {
                 hdObjectId.Value = objectId;
-                Providers.MicrosoftOnlineServices.AzureAD.GuestUser user = ES.Services.MicrosoftOnline.GetGuestUser(PanelRequest.ItemID, objectId);
+                Providers.Base.MicrosoftOnlineServices.AzureAD.GuestUser user = ES.Services.MicrosoftOnline.GetGuestUser(PanelRequest.ItemID, objectId);
                 txtDisplayName.Text = user.DisplayName;
                 txtUserName.Text = user.EmailAddress;
                 if (user.ExpirationTime == null)

@@ -205,7 +205,7 @@ namespace TalleRex.Portal.ExchangeOnline
 					CountryOrRegion = country.Country,
 
 					Notes = txtNotes.Text,
-					UseMapiRichTextFormat = (Providers.ExchangeOnlineServices.Enums.UseMapiRichTextFormats)Enum.Parse(typeof(Providers.ExchangeOnlineServices.Enums.UseMapiRichTextFormats), ddlMAPIRichTextFormat.SelectedValue)
+					UseMapiRichTextFormat = (Providers.Base.ExchangeOnlineServices.Enums.UseMapiRichTextFormats)Enum.Parse(typeof(Providers.Base.ExchangeOnlineServices.Enums.UseMapiRichTextFormats), ddlMAPIRichTextFormat.SelectedValue)
 				};
 
 				ES.Services.ExchangeOnline.SetContact(PanelRequest.ItemID, PanelRequest.Name, contact);

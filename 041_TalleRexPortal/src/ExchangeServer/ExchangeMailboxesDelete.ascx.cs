@@ -204,7 +204,7 @@ namespace TalleRex.Portal.ExchangeServer
 
         private void BindOneDriveInfo()
         {
-            var oneDriveInfo = new Providers.MicrosoftOnlineServices.Office365.O365OneDriveInfo();
+            var oneDriveInfo = new Providers.Base.MicrosoftOnlineServices.Office365.O365OneDriveInfo();
 
             // Non-O365 accounts keep an empty info object and make no OneDrive service call.
             if (_currentAccount.IsO365Account)
@@ -212,7 +212,7 @@ namespace TalleRex.Portal.ExchangeServer
                 // get OneDrive info by users principal name
                 oneDriveInfo = ES.Services.MicrosoftOnline.GetO365OneDrivesInfo(PanelRequest.ItemID, new[] { _currentAccount.UserPrincipalName })
                     .FirstOrDefault(d => d.Owner == _currentAccount.UserPrincipalName) 
-                    ?? new Providers.MicrosoftOnlineServices.Office365.O365OneDriveInfo();
+                    ?? new Providers.Base.MicrosoftOnlineServices.Office365.O365OneDriveInfo();
             }
 
             OneDriveStorageQuota = oneDriveInfo.StorageQuotaMB;

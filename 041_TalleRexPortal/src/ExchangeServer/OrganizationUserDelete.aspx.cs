@@ -366,14 +366,14 @@ namespace TalleRex.Portal.ExchangeServer
 
         private void BindOneDriveInfo()
         {
-            Providers.MicrosoftOnlineServices.Office365.O365OneDriveInfo info = new Providers.MicrosoftOnlineServices.Office365.O365OneDriveInfo();
+            Providers.Base.MicrosoftOnlineServices.Office365.O365OneDriveInfo info = new Providers.Base.MicrosoftOnlineServices.Office365.O365OneDriveInfo();
 
             if (CurrentAccount.IsO365Account)
             {
                 // When no returned entry matches the owner UPN, an empty info object is used,
                 // whose quota of 0 hides the usage panel.
                 info = ES.Services.MicrosoftOnline.GetO365OneDrivesInfo(PanelRequest.ItemID, new string[] { CurrentAccount.UserPrincipalName })
-                .FirstOrDefault(d => d.Owner == CurrentAccount.UserPrincipalName) ?? new Providers.MicrosoftOnlineServices.Office365.O365OneDriveInfo();
+                .FirstOrDefault(d => d.Owner == CurrentAccount.UserPrincipalName) ?? new Providers.Base.MicrosoftOnlineServices.Office365.O365OneDriveInfo();
             }
 
             OneDriveStorageQuota = info.StorageQuotaMB;

@@ -76,7 +76,9 @@ namespace TalleRex.Providers.Base.EmailSecurity
         /// </summary>
         Disabled = 0,
         Daily = 1,
-        Weekly = 7
+        Weekly = 7,
+        // No frequency set: the organization takes the default.
+        NA = -1
     }
 
     /// <summary>
@@ -113,7 +115,8 @@ namespace TalleRex.Providers.Base.EmailSecurity
         /// renaming them changes that text.
         /// </summary>
         domain = 0,
-        email = 1
+        email = 1,
+        UserDomain = domain
     }
 
     /// <summary>

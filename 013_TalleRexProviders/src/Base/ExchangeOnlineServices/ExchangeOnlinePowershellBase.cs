@@ -26,7 +26,10 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices
         /// Undefined is the last member, not 0, so a default value of this enum is
         /// DynamicDistributionGroup rather than Undefined.
         /// </summary>
-        Undefined
+        Undefined,
+        // The portal's names for a mail contact and a distribution group.
+        Contact = MailContact,
+        Group = MailUniversalDistributionGroup
     }
 
     //https://learn.microsoft.com/en-us/powershell/module/exchange/get-recipient?view=exchange-ps
@@ -74,7 +77,8 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices
         /// <summary>
         /// None is 0, so an unset value means no recipient type is chosen.
         /// </summary>
-        None, MailboxUsers, Resources, MailContacts, MailGroups, MailUsers, AllRecipients
+        None, MailboxUsers, Resources, MailContacts, MailGroups, MailUsers, AllRecipients,
+        All = AllRecipients
     }
 
     public enum ExchangeOnlineDynamicDistributionGroupTransportModerationNotificationFlags : int {

@@ -6,7 +6,9 @@ namespace TalleRex.Providers.Base.StorageSpaces.S2D
 {
     public enum VolumeDriveType
     {
-        Unknown, InvalidRootPath, Removable, Fixed, Remote, CDROM, RAMDisk
+        Unknown, InvalidRootPath, Removable, Fixed, Remote, CDROM, RAMDisk,
+        // A cluster shared volume (the volumes a storage space import offers).
+        CSV = 7
     }
 }
 

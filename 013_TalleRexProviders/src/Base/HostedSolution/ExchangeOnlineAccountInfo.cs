@@ -20,7 +20,12 @@ namespace TalleRex.Providers.Base.HostedSolution
         PendingOnpremiseMailboxArchiving = 5,
         PendingOnlineMailboxArchiving = 6,
         PendingUserCreation = 7,
-        PendingOnlineArchiveMailboxArchiving = 8
+        PendingOnlineArchiveMailboxArchiving = 8,
+        // Mailbox export states the delete pages and user list check.
+        Exporting = 9,
+        Exported = 10,
+        ExportingDelete = 11,
+        ExportingMailbox = 12
     }
 
     #endregion

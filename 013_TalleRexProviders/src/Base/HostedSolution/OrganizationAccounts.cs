@@ -158,6 +158,21 @@ namespace TalleRex.Providers.Base.HostedSolution
         public bool UserMustChangePassword { get; set; }
 
         public string SubscriberNumber { get; set; }
+
+        // What the portal's user lists and Office 365 pages read: the services the account is enabled for (selectors
+        // leave those users out), the marker color of the account, an account whose Office 365 sign-in no longer
+        // matches, and its OneDrive usage.
+        public bool IsBlackBerryUser { get; set; }
+
+        public bool IsLyncUser { get; set; }
+
+        public bool IsOCSUser { get; set; }
+
+        public string Color { get; set; }
+
+        public bool O365WrongAccount { get; set; }
+
+        public TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365OneDriveInfo O365OneDriveInfo { get; set; }
     }
 
     /// <summary>

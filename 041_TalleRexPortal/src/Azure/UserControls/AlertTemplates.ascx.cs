@@ -12,8 +12,8 @@ using TalleRex.EnterpriseServer;
 using TalleRex.Providers.OS;
 using TalleRex.Providers.HostedSolution;
 using TalleRex.Providers.MicrosoftOnlineServices;
-using nsc = TalleRex.Providers.MicrosoftOnlineServices.AzureMonitor;
-using AzureRM = TalleRex.Providers.MicrosoftOnlineServices.AzureRM;
+using nsc = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor;
+using AzureRM = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM;
 using TalleRex.Portal.SkinControls;
 using TalleRex.Extensions;
 

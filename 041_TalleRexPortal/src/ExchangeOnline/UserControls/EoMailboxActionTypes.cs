@@ -17,6 +17,7 @@ namespace TalleRex.Portal.ExchangeOnline.UserControls
         SetEmailSecurity = 2,
         UnsetEmailSecurity = 3,
         EnableDailyJournalEmail = 4,
-        DisableDailyJournalEmail = 5
+        DisableDailyJournalEmail = 5,
+        Undefined = None
     }
 }

@@ -9,8 +9,8 @@ namespace TalleRex.Portal.ExchangeOnline.UserControls
     using TalleRex.EnterpriseServer;
     using TalleRex.Portal.UserControls;
     using TalleRex.Providers.ControlPanel;
-    using TalleRex.Providers.HostedSolution;
-    using TalleRex.Providers.EmailSecurity;
+    using TalleRex.Providers.Base.HostedSolution;
+    using TalleRex.Providers.Base.EmailSecurity;
     #endregion
 
     #region class EoMailboxListActions

@@ -10,9 +10,9 @@ namespace TalleRex.Portal.ExchangeOnline.UserControls
     using TalleRex.Portal.Code.UserControls;
     using TalleRex.Portal.UserControls;
     using TalleRex.EnterpriseServer;
-    using TalleRex.Providers.ExchangeOnlineServices;
-    using TalleRex.Providers.ExchangeOnlineServices.Retentions;
-    using TalleRex.Providers.HostedSolution;
+    using TalleRex.Providers.Base.ExchangeOnlineServices;
+    using TalleRex.Providers.Base.ExchangeOnlineServices.Retentions;
+    using TalleRex.Providers.Base.HostedSolution;
     #endregion
 
     #region class EoRetentionPolicyTagEdit

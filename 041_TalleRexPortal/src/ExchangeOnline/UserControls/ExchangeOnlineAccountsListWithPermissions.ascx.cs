@@ -10,7 +10,7 @@ namespace TalleRex.Portal.ExchangeOnline.UserControls {
 
     using TalleRex.Portal.SkinControls;
     using TalleRex.Portal.UserControls;
-    using TalleRex.Providers.ExchangeOnlineServices;
+    using TalleRex.Providers.Base.ExchangeOnlineServices;
 
     public partial class ExchangeOnlineAccountsListWithPermissions : Portal.UserControls.ItemsGridBase<ExchangeOnlineAccount> {
 

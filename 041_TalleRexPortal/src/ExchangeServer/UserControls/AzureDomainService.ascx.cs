@@ -125,7 +125,7 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
                     var resourceGroups = ES.Services.MicrosoftOnline.GetAzureResourceGroups(PanelRequest.ItemID).ToList();
                     // The "Create New" entry has no location, so its value is empty. The create
                     // handler relies on that empty value to use the typed name.
-                    resourceGroups.Add(new TalleRex.Providers.MicrosoftOnlineServices.AzureRM.AzureResourceGroup { Name = CreateNewResourceGroup });
+                    resourceGroups.Add(new TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM.AzureResourceGroup { Name = CreateNewResourceGroup });
                     dlResourceGroup.DataSource = resourceGroups.Select(rg => new ListItem { Value = string.IsNullOrEmpty(rg.LocationName) ? "" : (rg.LocationName + ":" + rg.Name), Text = rg.Name });
                     dlResourceGroup.DataBind();
 

@@ -5,7 +5,7 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
     using System.		Linq;
     using System.Web.UI;
     using System.Web.UI.WebControls;
-    using TalleRex.Providers.HostedSolution;
+    using TalleRex.Providers.Base.HostedSolution;
     using TalleRex.Providers;
 
     /// <summary>

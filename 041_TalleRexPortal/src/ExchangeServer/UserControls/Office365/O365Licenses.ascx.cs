@@ -9,9 +9,9 @@ namespace TalleRex.Portal.ExchangeServer.UserControls.Office365
 	using Portal;
 	using TalleRex.EnterpriseServer;
 	using TalleRex.Providers.Common;
-	using TalleRex.Providers.HostedSolution;
+	using TalleRex.Providers.Base.HostedSolution;
 	using TalleRex.Portal.UserControls;
-	using TalleRex.Providers.MicrosoftOnlineServices.Office365;
+	using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
     using System.Text.RegularExpressions;
 
 	public partial class O365Licenses : TalleRexControlBase
