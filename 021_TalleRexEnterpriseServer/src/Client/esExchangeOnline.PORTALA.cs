@@ -33,5 +33,11 @@ namespace TalleRex.EnterpriseServer.Client
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeOnline/GetExchangeOnlineMailboxOrgRulesCount"), new { itemId, includeExchangeGlobalRules }));
             return response.EnsureSuccessWithData();
         }
+
+        // The rule editor opens a rule by its id alone (no organization: the server checks the rule's own).
+        public ExchangeOnlineMailboxRule GetExchangeOnlineMailboxRule(int mailboxRuleId, bool isGlobalRule)
+        {
+            return GetExchangeOnlineMailboxRule(null, mailboxRuleId, isGlobalRule);
+        }
     }
 }

@@ -4,6 +4,8 @@ using TalleRex.Providers.HostedSolution;
 using TalleRex.Base.BaseProxy.Base;
 using TalleRex.Base.BaseProxy.Helpers;
 using EmailSignatureSettings = TalleRex.Providers.Base.HostedSolution.EmailSignatureSettings;
+using ExchangeAccount = TalleRex.Providers.Base.HostedSolution.ExchangeAccount;
+using ExchangeAccountType = TalleRex.Providers.Base.HostedSolution.ExchangeAccountType;
 
 namespace TalleRex.EnterpriseServer.Client
 {
@@ -139,6 +141,19 @@ namespace TalleRex.EnterpriseServer.Client
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(EnviromentHelper.GetUri("esExchangeServer/UpdateDynamicDistributionGroupMessageApproval"), new { itemId, group }));
             return response.EnsureSuccessWithData();
+        }
+
+        // The account lists ask for several account types at once, as the enterprise server's action takes them.
+        public ExchangeAccount[] SearchAccountsByTypes(int itemId, ExchangeAccountType[] types, string filterColumn, string filterValue, string sortColumn)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeAccount[], object>(EnviromentHelper.GetUri("esExchangeServer/SearchAccountsByTypes"), new { itemId, types, filterColumn, filterValue, sortColumn }));
+            return response.EnsureSuccessWithData();
+        }
+
+        // The rule editor opens a rule by its id alone (no organization: the server checks the rule's own).
+        public ExchangeMailboxRule GetExchangeMailboxRule(int mailboxRuleId)
+        {
+            return GetExchangeMailboxRule(null, mailboxRuleId);
         }
     }
 }

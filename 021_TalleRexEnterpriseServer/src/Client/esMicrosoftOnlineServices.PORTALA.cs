@@ -66,7 +66,7 @@ namespace TalleRex.EnterpriseServer.Client
             return response.EnsureSuccessWithData();
         }
 
-        public void InviteGuestUser(Int32 itemId, String emailAddress, String inviteMessage, Int32 expirationTimeInDays, String redirectUrl, String displayName)
+        public void InviteGuestUser(Int32 itemId, String emailAddress, String inviteMessage, Int32 expirationTimeInDays, String redirectUrl, String displayName = null)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esMicrosoftOnlineServices/InviteGuestUser"), new { itemId, emailAddress, inviteMessage, expirationTimeInDays, redirectUrl, displayName }));
             response.EnsureSuccess();

@@ -36,7 +36,7 @@ namespace TalleRex.Portal.ExchangeOnline.UserControls
         /// </summary>
         public void BindMailboxTypes(string selectedValue = null)
         {
-            ES.PackageContext cntx = PackagesHelper.GetCachedPackageContext(PanelSecurity.PackageId);
+            ES.Base.Packages.PackageContext cntx = PackagesHelper.GetCachedPackageContext(PanelSecurity.PackageId);
             rbMailboxType.Items.Clear();
 
             if (ExcludeType != TalleRex.Providers.Base.HostedSolution.ExchangeAccountType.Mailbox)

@@ -11,6 +11,8 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices.Enums
         /// </summary>
         TelExtn,
         E164,
-        SipName
+        SipName,
+        // The portal's name for a SIP dial plan.
+        Sip = SipName
     }
 }
