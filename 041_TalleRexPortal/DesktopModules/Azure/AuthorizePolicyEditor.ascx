@@ -1,0 +1,28 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Azure.AuthorizePolicyEditor" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<asp:UpdatePanel ID="AzureAuthorizePropertiesPanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<asp:Label ID="lblTenantId" runat="server" Text="Tenant Id" />
+<asp:TextBox ID="txtTenantId" runat="server" />
+<asp:RequiredFieldValidator ID="reqAppClientId" runat="server" ControlToValidate="txtAppClientId" />
+<asp:Label ID="lblAppClientId" runat="server" Text="App Client Id" />
+<asp:TextBox ID="txtAppClientId" runat="server" />
+<asp:RequiredFieldValidator ID="reqTenantId" runat="server" ControlToValidate="txtTenantId" />
+<asp:Label ID="lblApplicationClientSecret" runat="server" Text="Application Client Secret" />
+<asp:TextBox ID="txtAppClientSecret" runat="server" />
+<asp:RequiredFieldValidator ID="reqAppClientSecret" runat="server" ControlToValidate="txtAppClientSecret" />
+<tr:SimpleCheckBox ID="chkAppClientSecretUseExisting" runat="server" />
+<asp:Label ID="lblApplicationDisplayName" runat="server" Text="Application Display Name" />
+<asp:TextBox ID="txtApplicationDisplayName" runat="server" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txtTenantId" />
+<asp:Label ID="lblReplyUrl" runat="server" Text="Reply Url" />
+<asp:TextBox ID="txtReplyUrl" runat="server" />
+<asp:Label ID="lblPartnerCenterApiRefreshTokenTitle" runat="server" Text="Partner Center Api Refresh Token Title" />
+<asp:TextBox ID="txtPartnerCenterApiRefreshToken" runat="server" />
+<asp:Literal ID="litRefreshTokenIsCorrect" runat="server" Text="Refresh Token Is Correct" />
+<asp:Literal ID="litRefreshTokenIsFailed" runat="server" Text="Refresh Token Is Failed" />
+<asp:Literal ID="litRefreshTokenNotExists" runat="server" Text="Refresh Token Not Exists" />
+<div id="divRequestPartnerCenterRefreshToken" runat="server"></div>
+<asp:LinkButton ID="lnkRequestPartnerCenterRefreshToken" runat="server" />
+<div id="divUseRefreshToken" runat="server"></div>
+<asp:Label ID="lblUseRefreshToken" runat="server" Text="Use Refresh Token" />
+<tr:SimpleCheckBox ID="chkUseRefreshToken" runat="server" />

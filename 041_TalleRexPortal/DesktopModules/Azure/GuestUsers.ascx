@@ -1,0 +1,43 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Azure.GuestUsers" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="JQueryLockScreenMessage" Src="~/DesktopModules/UserControls/JQueryLockScreenMessage.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<uc:JQueryLockScreenMessage ID="lockScreenMessage" runat="server" />
+<asp:UpdateProgress ID="updateProgress1" runat="server" />
+<asp:UpdatePanel ID="GuestUserPanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<asp:HiddenField ID="hdObjectId" runat="server" />
+<div id="errorMessagePanel" runat="server"></div>
+<div id="errorMessage" runat="server"></div>
+<asp:Panel ID="panelGuestUserDetails" runat="server" />
+<asp:Label ID="lblUserName" runat="server" Text="User Name" />
+<asp:TextBox ID="txtUserName" runat="server" />
+<asp:Label ID="lblDisplayName" runat="server" Text="Display Name" />
+<asp:TextBox ID="txtDisplayName" runat="server" />
+<asp:Label ID="lblGuestExpirationEdit" runat="server" Text="Guest Expiration Edit" />
+<tr:SimpleCheckBox ID="chbGuestExpirationEdit" runat="server" />
+<div id="divGuestExpirationEdit" runat="server"></div>
+<asp:TextBox ID="txtGuestExpirationEdit" runat="server" />
+<tr:SimpleButton ID="btnEditOk" runat="server" />
+<tr:SimpleButton ID="btnEditCancel" runat="server" />
+<asp:UpdateProgress ID="updateProgress2" runat="server" />
+<asp:UpdatePanel ID="CreateGuestUserPanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<asp:HiddenField ID="hdTemplateName" runat="server" />
+<asp:HiddenField ID="hdTemplateIdForCreate" runat="server" />
+<asp:Label ID="lblEmailAddress" runat="server" Text="Email Address" />
+<asp:TextBox ID="txtEmailAddress" runat="server" />
+<asp:RegularExpressionValidator ID="valRegEmail" runat="server" ControlToValidate="txtUserName" ValidationExpression=".*" />
+<asp:Label ID="lblPersonalMessage" runat="server" Text="Personal Message" />
+<asp:TextBox ID="txtPersonalMessage" runat="server" />
+<asp:Label ID="lblGuestExpiration" runat="server" Text="Guest Expiration" />
+<tr:SimpleCheckBox ID="chbNoExpiration" runat="server" />
+<div id="divExpirationDays" runat="server"></div>
+<asp:TextBox ID="txtGuestExpirationDays" runat="server" />
+<tr:SimpleButton ID="btCreateGuestUser" runat="server" />
+<tr:SimpleButton ID="btCancelCreating" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<uc:CynedexDataTable ID="GuestUsersTable" runat="server" />
+<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<tr:BootstrapDropDownList ID="FilterColumn" runat="server" />

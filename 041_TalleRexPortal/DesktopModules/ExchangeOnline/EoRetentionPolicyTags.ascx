@@ -1,0 +1,13 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeOnline.EoRetentionPolicyTags" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
+<%@ Register TagPrefix="uc" TagName="EoRetentionPolicyTagEdit" Src="~/DesktopModules/ExchangeOnline/UserControls/EoRetentionPolicyTagEdit.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<asp:HiddenField ID="scroll" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<uc:CynedexDataTable ID="Table" runat="server" />
+<asp:Localize ID="Localize1" runat="server" />
+<uc:EoRetentionPolicyTagEdit ID="editTag" runat="server" />
+<tr:SimpleButton ID="btnAddPolicy" runat="server" OnClick="btnAddPolicy_Click" />
+<tr:SimpleButton ID="btnUpdatePolicy" runat="server" OnClick="btnUpdatePolicy_Click" />
+<tr:SimpleButton ID="btnCancelPolicy" runat="server" OnClick="btnCancelPolicy_Click" />

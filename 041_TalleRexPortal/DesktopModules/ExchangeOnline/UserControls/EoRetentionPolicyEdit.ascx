@@ -1,0 +1,15 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeOnline.UserControls.EoRetentionPolicyEdit" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<asp:HiddenField ID="hdnId" runat="server" />
+<tr:CollapsiblePanel ID="secRetentionPlan" runat="server" />
+<asp:Panel ID="RetentionPolicyPanel" runat="server" />
+<asp:Label ID="lblRetentionPolicyName" runat="server" Text="Retention Policy Name" />
+<asp:TextBox ID="txtRetentionPolicyName" runat="server" />
+<asp:RequiredFieldValidator ID="valRequireRetentionPlan" runat="server" ControlToValidate="txtRetentionPolicyName" />
+<tr:CollapsiblePanel ID="secRetentionPolicyTags" runat="server" />
+<asp:Panel ID="RetentionPolicyTags" runat="server" />
+<asp:UpdatePanel ID="GeneralUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<asp:GridView ID="gvTags" runat="server" OnRowCommand="gvTags_RowCommand" />
+<tr:BootstrapDropDownList ID="ddTags" runat="server" />
+<tr:SimpleButton ID="bntAddTag" runat="server" OnClick="bntAddTag_Click" />

@@ -1,0 +1,9 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeOnline.UserControls.ExchangeOnlineAccountList" %>
+<%@ Register TagPrefix="uc" TagName="ExchangeOnlineAccountSelector" Src="~/DesktopModules/ExchangeOnline/UserControls/ExchangeOnlineAccountSelector.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<asp:UpdatePanel ID="AccountsUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<uc:ExchangeOnlineAccountSelector ID="accounts" runat="server" />
+<tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
+<asp:Panel ID="accountsGridPanel" runat="server" />
+<asp:GridView ID="gvAccounts" runat="server" />
+<tr:SimpleButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />

@@ -1,0 +1,16 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeOnline.UserControls.ExchangeOnlineUm" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<asp:ScriptManagerProxy ID="scriptManagerProxy" runat="server" />
+<asp:Panel ID="MainPanel" runat="server" />
+<asp:Label ID="ModelLabelText" runat="server" />
+<tr:BootstrapDropDownList ID="ddlUmPolicies" runat="server" />
+<div id="rowExtensionNumber" runat="server"></div>
+<asp:Label ID="lblExtensionNumber" runat="server" Text="Extension Number" />
+<asp:TextBox ID="txtExtensionNumber" runat="server" />
+<asp:RequiredFieldValidator ID="valExtensionNumber" runat="server" ControlToValidate="txtExtensionNumber" />
+<asp:RegularExpressionValidator ID="valRegExtensionNumber" runat="server" ControlToValidate="txtExtensionNumber" ValidationExpression=".*" />
+<div id="rowResourceIdentifier" runat="server"></div>
+<asp:Label ID="lblResourceIdentifier" runat="server" Text="Resource Identifier" />
+<asp:TextBox ID="txtResourceIdentifier" runat="server" />
+<asp:RequiredFieldValidator ID="valReqResourceIdentifier" runat="server" ControlToValidate="txtExtensionNumber" />
+<asp:RegularExpressionValidator ID="valRegResourceIdentifier" runat="server" ControlToValidate="txtExtensionNumber" ValidationExpression=".*" />

@@ -1,0 +1,17 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.SettingsAzureOffer" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<asp:GridView ID="gvAzureOffers" runat="server" OnRowCommand="gvAzureOffers_RowCommand" />
+<tr:CollapsiblePanel ID="secOffer" runat="server" />
+<asp:Panel ID="OfferPanel" runat="server" />
+<asp:HiddenField ID="hdOfferIdBefore" runat="server" />
+<asp:Label ID="lblOfferId" runat="server" Text="Offer Id" />
+<asp:TextBox ID="txtOfferId" runat="server" />
+<asp:RequiredFieldValidator ID="valRequireOfferId" runat="server" ControlToValidate="txtOfferId" />
+<asp:Label ID="lblDisplayName" runat="server" Text="Display Name" />
+<asp:TextBox ID="txtDisplayName" runat="server" />
+<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtOfferId" />
+<asp:Label ID="lblOfferUrl" runat="server" Text="Offer Url" />
+<asp:TextBox ID="txtOfferUrl" runat="server" />
+<asp:RequiredFieldValidator ID="valRequiredOfferUrl" runat="server" ControlToValidate="txtOfferId" />
+<tr:SimpleButton ID="btnUpdateOffer" runat="server" OnClick="btnUpdateOffer_Click" />
