@@ -37,5 +37,15 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
         public int UsedEnterpriseStorageSpace { get; set; }
         public List<QuotaValueInfo> ServiceLevels { get; set; } = new List<QuotaValueInfo>();
         public List<QuotaValueInfo> O365Offers { get; set; } = new List<QuotaValueInfo>();
+        // The quotas of the dynamic distribution list, transport rule and Office 365 domain pages (allocated -1 is
+        // unlimited; "CurrentOrganization" counts this organization's own, the others the whole space's).
+        public int AllocatedDynamicDistributionLists { get; set; }
+        public int CreatedDynamicDistributionLists { get; set; }
+        public int CreatedDynamicDistributionListsCurrentOrganization { get; set; }
+        public int AllocatedTransportRules { get; set; }
+        public int CreatedTransportRules { get; set; }
+        public int CreatedTransportRulesCurrentOrganization { get; set; }
+        public int AllocatedO365Domains { get; set; }
+        public int O365Domains { get; set; }
     }
 }

@@ -200,6 +200,8 @@ namespace TalleRex.Providers.HostedSolution
         public DateTime EndTime { get; set; }
         public string ExternalMessage { get; set; }
         public string InternalMessage { get; set; }
+        // The out-of-office page's "enabled" box: any state but Disabled.
+        public bool IsEnabled => State != ExchangeOOFState.Disabled;
     }
 
     [Serializable]

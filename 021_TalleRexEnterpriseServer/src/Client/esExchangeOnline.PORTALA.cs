@@ -39,5 +39,11 @@ namespace TalleRex.EnterpriseServer.Client
         {
             return GetExchangeOnlineMailboxRule(null, mailboxRuleId, isGlobalRule);
         }
+        // The mail flow page's form (the older server's five arguments): the forwarding address is an account of the
+        // organization, no outside SMTP address.
+        public void SetForwardingAddress(int itemId, string accountName, bool enableForwarding, string forwardingAccountName, bool forwardToBoth)
+        {
+            SetForwardingAddress(itemId, accountName, enableForwarding, forwardingAccountName, null, forwardToBoth);
+        }
     }
 }

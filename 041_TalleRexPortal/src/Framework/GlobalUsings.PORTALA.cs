@@ -43,7 +43,6 @@ global using ExchangeOnlineUmDialPlanUriTypes = TalleRex.Providers.Base.Exchange
 global using UseMapiRichTextFormats = TalleRex.Providers.Base.ExchangeOnlineServices.Enums.UseMapiRichTextFormats;
 global using ADSyncDirection = TalleRex.Providers.Base.HostedSolution.ADSyncDirection;
 global using ExchangeAccountStatus = TalleRex.Providers.Base.HostedSolution.ExchangeAccountStatus;
-global using ExchangeOOFState = TalleRex.Providers.Base.HostedSolution.ExchangeOOFState;
 global using ExchangeRetentionPolicyTagAction = TalleRex.Providers.Base.HostedSolution.ExchangeRetentionPolicyTagAction;
 global using ExchangeRetentionPolicyTagType = TalleRex.Providers.Base.HostedSolution.ExchangeRetentionPolicyTagType;
 global using ExchangeTransportRule = TalleRex.Providers.Base.HostedSolution.ExchangeTransportRule;
