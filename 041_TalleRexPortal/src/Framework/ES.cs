@@ -11,7 +11,7 @@ namespace TalleRex.Portal
     /// PortalUtils.ConfigureEnterpriseServerProxy with the signed-in user's credentials (the *NoSecure ones
     /// without them, for pages before sign-in). One set of proxies per request.
     /// </summary>
-    public class ES
+    public partial class ES
     {
         private const string ItemKey = "TalleRex.Portal.ES";
 

@@ -102,3 +102,6 @@ global using MailboxrRuleSensitivity = TalleRex.Providers.Base.HostedSolution.Ma
 global using ExchangeSendConnector = TalleRex.Providers.Base.HostedSolution.Journaling.ExchangeSendConnector;
 global using JournalingRuleScope = TalleRex.Providers.Base.HostedSolution.Journaling.JournalingRuleScope;
 global using ExchangeMailForwarding = TalleRex.EnterpriseServer.Base.HostedSolution.ExchangeMailForwarding;
+global using RgsHolidaySet = TalleRex.Providers.Base.HostedSolution.Skype.RgsHolidaySet;
+global using RgsHoursOfBusiness = TalleRex.Providers.Base.HostedSolution.Skype.RgsHoursOfBusiness;
+global using RgsCallAction = TalleRex.Providers.Base.HostedSolution.Skype.RgsCallAction;
