@@ -98,5 +98,12 @@ namespace TalleRex.Portal
                 GridView?.DataBind();
             }
         }
+
+        /// <summary>Takes an action out of the drop-down (its value is the action's name or number).</summary>
+        protected void RemoveActionItem(TAction action)
+        {
+            var item = Items?.FindByValue(action.ToString()) ?? Items?.FindByValue(Convert.ToInt32(action).ToString());
+            if (item != null) Items.Remove(item);
+        }
     }
 }

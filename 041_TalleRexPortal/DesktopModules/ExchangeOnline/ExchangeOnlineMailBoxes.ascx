@@ -1,0 +1,17 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeOnline.ExchangeOnlineMailBoxes" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="EoMailboxListActions" Src="~/DesktopModules/ExchangeOnline/UserControls/EoMailboxListActions.ascx" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<asp:Localize ID="Localize1" runat="server" />
+<tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
+<tr:SimpleButton ID="btnCreateMailbox" runat="server" OnClick="btnCreateMailbox_Click" />
+<uc:EoMailboxListActions ID="eoMailboxListActions" runat="server" />
+<asp:CheckBox ID="chkMailboxes" runat="server" />
+<asp:CheckBox ID="chkResourceMailboxes" runat="server" />
+<asp:CheckBox ID="chkSharedMailboxes" runat="server" />
+<asp:HiddenField ID="AccountTypes" runat="server" />
+<asp:Localize ID="locTotal" runat="server" Text="Total" />
+<asp:Label ID="lblTotal" runat="server" Text="Total" />
