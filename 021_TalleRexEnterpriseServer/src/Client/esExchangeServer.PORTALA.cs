@@ -155,5 +155,11 @@ namespace TalleRex.EnterpriseServer.Client
         {
             return GetExchangeMailboxRule(null, mailboxRuleId);
         }
+        // The journal settings page sends the smart hosts as a list, as the enterprise server's action takes them.
+        public int SetSendConnector(int itemId, int accountId, string[] smartHosts, long maxMessageSize)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/SetSendConnector"), new { itemId, accountId, smartHosts, maxMessageSize }));
+            return response.EnsureSuccessWithData();
+        }
     }
 }
