@@ -9,7 +9,8 @@ namespace TalleRex.Portal.ExchangeOnline.UserControls.Tools
     /// </summary>
     public abstract class ExchangeOnlineModuleBase: TalleRexModuleBase
     {
-        protected abstract bool Save();
+        // Read-only pages (the mailbox usage tab) have nothing to save: save-and-exit just leaves.
+        protected virtual bool Save() => true;
 
         /// <summary>
         /// Defaults to the mailboxes page; subclasses point it at their own listing.
