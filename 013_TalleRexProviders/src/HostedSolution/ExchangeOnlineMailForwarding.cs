@@ -1,4 +1,4 @@
-using TalleRex.Providers.ExchangeOnlineServices;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
 using System.Runtime.Serialization;
 
 namespace TalleRex.Providers.HostedSolution

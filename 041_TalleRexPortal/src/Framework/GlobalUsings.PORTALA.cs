@@ -105,3 +105,6 @@ global using ExchangeMailForwarding = TalleRex.EnterpriseServer.Base.HostedSolut
 global using RgsHolidaySet = TalleRex.Providers.Base.HostedSolution.Skype.RgsHolidaySet;
 global using RgsHoursOfBusiness = TalleRex.Providers.Base.HostedSolution.Skype.RgsHoursOfBusiness;
 global using RgsCallAction = TalleRex.Providers.Base.HostedSolution.Skype.RgsCallAction;
+// The e-mail addresses of a mailbox: 013's TalleRex.Providers.HostedSolution copy is an empty shell; the proxies hand
+// back 010's.
+global using ExchangeEmailAddress = TalleRex.EnterpriseServer.Base.ExchangeServer.ExchangeEmailAddress;

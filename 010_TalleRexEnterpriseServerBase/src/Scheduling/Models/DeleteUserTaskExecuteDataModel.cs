@@ -41,5 +41,12 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling.Models
         public bool DeleteBoundPeerUser { get; set; }
         public bool ReleaseThirdPartyLicenses { get; set; }
         public bool DeleteThirdPartyAccounts { get; set; }
+        // The older name of EnableExchangeOnpremiseMailboxArchive, under which the portal's delete pages and the older
+        // delete task set it.
+        public bool EnableForceArchive
+        {
+            get => EnableExchangeOnpremiseMailboxArchive;
+            set => EnableExchangeOnpremiseMailboxArchive = value;
+        }
     }
 }

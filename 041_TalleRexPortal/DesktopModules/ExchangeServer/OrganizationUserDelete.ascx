@@ -1,0 +1,42 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.OrganizationUserDelete" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="JQueryLockScreenMessage" Src="~/DesktopModules/UserControls/JQueryLockScreenMessage.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<uc:JQueryLockScreenMessage ID="lockScreenMessage" runat="server" />
+<asp:Image ID="Image1" runat="server" />
+<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<asp:Localize ID="locDeleteWarningUser" runat="server" Text="Delete Warning User" />
+<asp:UpdatePanel ID="updDeleteOptions" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<tr:CollapsiblePanel ID="secDeleteOptions" runat="server" />
+<asp:Panel ID="panelDeleteOptions" runat="server" />
+<tr:SimpleCheckBox ID="cbArchiveUser" runat="server" />
+<div id="rowDeleteFromRemoteAd" runat="server"></div>
+<tr:SimpleCheckBox ID="cbDeleteFromRemoteAd" runat="server" />
+<tr:SimpleCheckBox ID="cbArchiveMailbox" runat="server" />
+<tr:SimpleCheckBox ID="cbEmailForwarding" runat="server" OnCheckedChanged="cbEmailForwarding_CheckedChanged" AutoPostBack="true" />
+<tr:SimpleCheckBox ID="cbDeletePersonalFolder" runat="server" OnCheckedChanged="cbDeletePersonalFolder_CheckedChanged" AutoPostBack="true" />
+<div id="divDdl" runat="server"></div>
+<asp:Localize ID="lblUsersPermissions" runat="server" Text="Users Permissions" />
+<tr:BootstrapDropDownList ID="ddlUsersPermissions" runat="server" />
+<asp:Localize ID="locDriveLetter" runat="server" Text="Drive Letter" />
+<tr:DriveLetterSelector ID="driveLetter" runat="server" />
+<tr:CollapsiblePanel ID="secEmailAliases" runat="server" />
+<asp:Panel ID="panelEmailAliases" runat="server" />
+<asp:Repeater ID="repAliases" runat="server" />
+<asp:Repeater ID="repExchangeOnlineEmailAddresses" runat="server" />
+<tr:CollapsiblePanel ID="secOffice365Info" runat="server" />
+<asp:Panel ID="panelO356Info" runat="server" />
+<tr:SimpleCheckBox ID="cbLeaveO365User" runat="server" />
+<div id="OneDrivaUsagePanel" runat="server"></div>
+<tr:Gauge ID="OneDriveGauge" runat="server" />
+<asp:Label ID="OneDriveUsageText" runat="server" />
+<tr:SimpleCheckBox ID="cbArchiveExchangeOnlineMailbox" runat="server" />
+<asp:Label ID="lblMailboxNotExists" runat="server" Text="Mailbox Not Exists" />
+<asp:Localize ID="locDeletedUsersQuota" runat="server" Text="Deleted Users Quota" />
+<tr:QuotaViewer ID="deletedUsersQuota" runat="server" />
+<tr:SimpleButton ID="btnDeleteUser" runat="server" OnClick="btnDeleteUser_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />

@@ -1,0 +1,22 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.OrganizationUserEmailAddresses" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<asp:Image ID="Image1" runat="server" />
+<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Literal ID="litDisplayName" runat="server" Text="Display Name" />
+<tr:UserTabs ID="tabs" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<asp:Label ID="lblAddEmail" runat="server" Text="Add Email" />
+<asp:Localize ID="locAccount" runat="server" Text="Account" />
+<tr:EmailAddress ID="email" runat="server" />
+<tr:SimpleButton ID="btnAddEmail" runat="server" OnClick="btnAddEmail_Click" />
+<tr:CollapsiblePanel ID="secExistingAddresses" runat="server" />
+<asp:Panel ID="ExistingAddresses" runat="server" />
+<asp:GridView ID="gvEmails" runat="server" />
+<asp:Localize ID="locTotal" runat="server" Text="Total" />
+<asp:Label ID="lblTotal" runat="server" Text="Total" />
+<tr:SimpleButton ID="btnSetAsPrimary" runat="server" OnClick="btnSetAsPrimary_Click" />
+<tr:SimpleButton ID="btnDeleteAddresses" runat="server" OnClick="btnDeleteAddresses_Click" />
+<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
