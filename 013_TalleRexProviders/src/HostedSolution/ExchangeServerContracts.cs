@@ -210,6 +210,8 @@ namespace TalleRex.Providers.HostedSolution
         public string AccountName { get; set; }
         public string Identity { get; set; }
         public int Priority { get; set; }
+        // A rule instance made from one of the organization's rule templates (the mailbox rules tab marks those).
+        public bool IsFromTemplate { get; set; }
     }
 
     [Serializable]

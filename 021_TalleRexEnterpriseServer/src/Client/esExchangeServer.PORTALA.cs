@@ -69,9 +69,9 @@ namespace TalleRex.EnterpriseServer.Client
             return response.EnsureSuccessWithData();
         }
 
-        public List<ExchangeMailboxRuleInstance> GetExchangeMailboxAssociatedRules(int accountId)
+        public ExchangeMailboxRuleInstance[] GetExchangeMailboxAssociatedRules(int accountId)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<List<ExchangeMailboxRuleInstance>, object>(EnviromentHelper.GetUri("esExchangeServer/GetExchangeMailboxAssociatedRules"), new { accountId }));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeMailboxRuleInstance[], object>(EnviromentHelper.GetUri("esExchangeServer/GetExchangeMailboxAssociatedRules"), new { accountId }));
             return response.EnsureSuccessWithData();
         }
 
@@ -159,6 +159,19 @@ namespace TalleRex.EnterpriseServer.Client
         public int SetSendConnector(int itemId, int accountId, string[] smartHosts, long maxMessageSize)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/SetSendConnector"), new { itemId, accountId, smartHosts, maxMessageSize }));
+            return response.EnsureSuccessWithData();
+        }
+        // The mailbox rules tab associates and dissociates several rules at once, as the enterprise server's actions
+        // take them.
+        public int AssociateExchangeMailboxRules(int accountId, int[] ruleIds)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/AssociateExchangeMailboxRules"), new { accountId, ruleIds }));
+            return response.EnsureSuccessWithData();
+        }
+
+        public int DissociateExchangeMailboxRules(int accountId, string[] ruleIdenities)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esExchangeServer/DissociateExchangeMailboxRules"), new { accountId, ruleIdenities }));
             return response.EnsureSuccessWithData();
         }
     }

@@ -156,6 +156,25 @@ namespace TalleRex.Providers.Base.HostedSolution
         public bool ValidateOnly { get; set; }
 
         public bool Enabled { get; set; }
+
+        // What the rule editor checks (as ExchangeOnlineMailboxRule, whose members these are): a rule of no
+        // organization is a global one; a rule needs an action and a condition, exceptions are optional.
+        public bool IsGlobal => !ItemId.HasValue;
+
+        public bool AnyAction()
+        {
+            return !(string.IsNullOrEmpty(ApplyCategory) && string.IsNullOrEmpty(ApplySystemCategory) && string.IsNullOrEmpty(CopyToFolder) && !DeleteMessage && string.IsNullOrEmpty(DeleteSystemCategory) && string.IsNullOrEmpty(ForwardTo) && string.IsNullOrEmpty(ForwardAsAttachmentTo) && !MarkAsRead && !MarkImportance.HasValue && string.IsNullOrEmpty(MoveToFolder) && !PinMessage && string.IsNullOrEmpty(RedirectTo) && string.IsNullOrEmpty(SendTextMessageNotificationTo) && !StopProcessingRules);
+        }
+
+        public bool AnyCondition()
+        {
+            return !(string.IsNullOrEmpty(BodyContainsWords) && !FlaggedForAction.HasValue && string.IsNullOrEmpty(From) && string.IsNullOrEmpty(FromAddressContainsWords) && string.IsNullOrEmpty(FromSubscription) && !HasAttachment && string.IsNullOrEmpty(HasClassification) && string.IsNullOrEmpty(HeaderContainsWords) && !MessageTypeMatches.HasValue && !MyNameInCcBox && !MyNameInToBox && !MyNameInToOrCcBox && !MyNameNotInToBox && !ReceivedAfterDate.HasValue && !ReceivedBeforeDate.HasValue && string.IsNullOrEmpty(RecipientAddressContainsWords) && !SentOnlyToMe && string.IsNullOrEmpty(SentTo) && string.IsNullOrEmpty(SubjectContainsWords) && string.IsNullOrEmpty(SubjectOrBodyContainsWords) && !WithImportance.HasValue && !WithinSizeRangeMaximum.HasValue && !WithinSizeRangeMinimum.HasValue && !WithSensitivity.HasValue);
+        }
+
+        public bool AnyExceptCondition()
+        {
+            return !(string.IsNullOrEmpty(ExceptIfBodyContainsWords) && !ExceptIfFlaggedForAction.HasValue && string.IsNullOrEmpty(ExceptIfFrom) && string.IsNullOrEmpty(ExceptIfFromAddressContainsWords) && string.IsNullOrEmpty(ExceptIfFromSubscription) && !ExceptIfHasAttachment && string.IsNullOrEmpty(ExceptIfHasClassification) && string.IsNullOrEmpty(ExceptIfHeaderContainsWords) && !ExceptIfMessageTypeMatches.HasValue && !ExceptIfMyNameInCcBox && !ExceptIfMyNameInToBox && !ExceptIfMyNameInToOrCcBox && !ExceptIfMyNameNotInToBox && !ExceptIfReceivedAfterDate.HasValue && !ExceptIfReceivedBeforeDate.HasValue && string.IsNullOrEmpty(ExceptIfRecipientAddressContainsWords) && !ExceptIfSentOnlyToMe && string.IsNullOrEmpty(ExceptIfSentTo) && string.IsNullOrEmpty(ExceptIfSubjectContainsWords) && string.IsNullOrEmpty(ExceptIfSubjectOrBodyContainsWords) && !ExceptIfWithImportance.HasValue && !ExceptIfWithinSizeRangeMaximum.HasValue && !ExceptIfWithinSizeRangeMinimum.HasValue && !ExceptIfWithSensitivity.HasValue);
+        }
     }
 
     public enum MailboxrRuleFlaggedForAction : int

@@ -1,0 +1,29 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.ExchangeMailboxRulesTab" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="ExchangeMailboxRuleControl" Src="~/DesktopModules/ExchangeServer/UserControls/ExchangeMailboxRuleControl.ascx" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<tr:MailboxTitle ID="MailboxTitle" runat="server" />
+<tr:MailboxTabs ID="tabs" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<asp:Label ID="lblAddRule" runat="server" Text="Add Rule" />
+<div id="pnlAdd" runat="server"></div>
+<asp:Localize ID="locAccount" runat="server" Text="Account" />
+<tr:BootstrapDropDownList ID="ddlRules" runat="server" />
+<tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
+<tr:SimpleButton ID="btnCreate" runat="server" OnClick="btnCreate_Click" />
+<tr:CollapsiblePanel ID="secExistinRules" runat="server" />
+<asp:Panel ID="ExistingRules" runat="server" />
+<asp:Panel ID="divGrid" runat="server" />
+<asp:GridView ID="gvRules" runat="server" OnRowCommand="gvRules_RowCommand" />
+<asp:Localize ID="locTotal" runat="server" Text="Total" />
+<asp:Label ID="lblTotal" runat="server" Text="Total" />
+<tr:SimpleButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />
+<tr:SimpleButton ID="btnMoveUp" runat="server" OnClick="btnMoveUp_Click" />
+<tr:SimpleButton ID="btnMoveDown" runat="server" OnClick="btnMoveDown_Click" />
+<tr:SimpleButton ID="btnEnable" runat="server" OnClick="btnEnable_Click" />
+<tr:SimpleButton ID="btnDisable" runat="server" OnClick="btnDisable_Click" />
+<uc:ExchangeMailboxRuleControl ID="ctrlRule" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
