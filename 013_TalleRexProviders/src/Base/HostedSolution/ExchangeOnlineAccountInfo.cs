@@ -20,7 +20,12 @@ namespace TalleRex.Providers.Base.HostedSolution
         PendingOnpremiseMailboxArchiving = 5,
         PendingOnlineMailboxArchiving = 6,
         PendingUserCreation = 7,
-        PendingOnlineArchiveMailboxArchiving = 8
+        PendingOnlineArchiveMailboxArchiving = 8,
+        // Mailbox export states the delete pages and user list check.
+        Exporting = 9,
+        Exported = 10,
+        ExportingDelete = 11,
+        ExportingMailbox = 12
     }
 
     #endregion
@@ -59,6 +64,13 @@ namespace TalleRex.Providers.Base.HostedSolution
         [Description("Mail Enabled Security Group")] MailEnabledSecurityGroup = 19,
         [Description("Online Dynamic Distribution List")] OnlineDynamicDistributionList = 20,
         [Description("Online Mailboxes")] OnlineMailbox = 21,
+        // Names the portal's account lists use: the room, equipment and online distribution list types above, any
+        // Microsoft 365 group, and the journaling mailboxes a journaling rule delivers to (a type of its own).
+        RoomMailbox = Room,
+        EquipmentMailbox = Equipment,
+        DistributionListOnline = OnlineDistributionList,
+        Group = Microsoft365Group,
+        JournalingMailbox = 22,
     }
 
     #endregion
