@@ -12,7 +12,7 @@ namespace TalleRex.Portal
     /// (the first IMessageBoxControl in it, else the page's); keys are looked up in the shared resources as
     /// "Error.KEY", "Success.KEY" or "Warning.KEY", and shown as given where no resource holds them.
     /// </summary>
-    public class TalleRexModuleBase : TalleRexControlBase
+    public partial class TalleRexModuleBase : TalleRexControlBase
     {
         public override TalleRexModuleBase HostModule => this;
 

@@ -9,6 +9,11 @@ namespace TalleRex.EnterpriseServer.Base.Documentation.Access
         Pending = 1,
         Open = 2,
         // A status 015's access code names that the list above lacks.
-        ViewAndChange = 3
+        ViewAndChange = 3,
+        // Statuses the portal's documentation screens name (041).
+        Requested = 4,
+        Approved = 5,
+        Accepted = 6,
+        Accessed = 7
     }
 }

@@ -27,6 +27,13 @@ namespace TalleRex.EnterpriseServer.Base.Documentation.Tags
         OrgUser = 17,
         Software = 18,
         TagsPassword = 19,
-        Web = 20
+        Web = 20,
+        // Kinds the portal's documentation screens name (041): All and Unknown as filters, the tagged organization and its users and peers.
+        All = 21,
+        Unknown = 22,
+        Organization = 23,
+        OrganizationUser = 24,
+        ExchangeUser = 25,
+        Peer = 26
     }
 }
