@@ -22,6 +22,6 @@ namespace TalleRex.EnterpriseServer.Base.Packages
 		public int RecurrenceLength { get; set; }
 		public int RecurrenceUnit { get; set; }
 		public HostingPlanGroupInfo[] Groups { get; set; }
-		public QuotaValueInfo[] Quotas { get; set; }
+		public HostingPlanQuotaInfo[] Quotas { get; set; }
 	}
 }

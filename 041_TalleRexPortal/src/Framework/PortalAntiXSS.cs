@@ -27,7 +27,7 @@ namespace TalleRex.Portal
             return result.ToString();
         }
 
-        public static string EncodeOld(string value)
+        public static string EncodeOld(this string value)
         {
             return HttpUtility.HtmlEncode(value);
         }

@@ -81,7 +81,7 @@ namespace TalleRex.Portal.Code.DataTableData
         }
 
         public static string EditUrlStat(string pageId, string moduleName, string keyName, string keyValue, string controlKey,
-                               string[] additionalParams)
+                               params string[] additionalParams)
         {
             // The module definition id is matched ignoring case. First throws
             // InvalidOperationException when no module matches.
@@ -91,7 +91,7 @@ namespace TalleRex.Portal.Code.DataTableData
         }
 
         public static string EditUrlStat(string pageId, int ModuleID, string keyName, string keyValue, string controlKey,
-                               string[] additionalParams)
+                               params string[] additionalParams)
         {
             // With pid "home", mid 5, ctl "edit" and key ItemID = "3", the result is
             // "~/Default.aspx?pid=home&mid=5&ctl=edit&ItemID=3". Values are joined as given.

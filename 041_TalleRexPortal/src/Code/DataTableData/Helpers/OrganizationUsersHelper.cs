@@ -55,7 +55,7 @@ namespace TalleRex.Portal.Code.DataTableData.Helpers
         /// the control has no source. For example, a source of "Exchange/Mailboxes.ascx" is read as
         /// "~/DesktopModules/Exchange/Mailboxes.ascx".
         /// </summary>
-        public static string GetLocalizedString(string resourceKey, string moduleName, string controllKey)
+        public static string GetLocalizedString(string resourceKey, string moduleName, string controllKey = null)
         {
             var moduleDefinition = PortalConfiguration.ModuleDefinitions[moduleName];
             ModuleControl controlDefinition = null;

@@ -1,0 +1,3 @@
+// The models PORTALB's modules name through "using TalleRex.EnterpriseServer;", where an older copy of each stood;
+// the one copy is in TalleRex.EnterpriseServer.Base.* (as in GlobalUsings.cs).
+global using HostingPlanGroupInfo = TalleRex.EnterpriseServer.Base.Packages.HostingPlanGroupInfo;
