@@ -108,6 +108,8 @@ namespace TalleRex.WebPortal
                         };
                         foreach (var s in m.Elements("ModuleData").Attributes())
                             module.Settings[s.Name.LocalName] = s.Value;
+                        var data = m.Element("ModuleData");
+                        if (data != null) module.Data = (System.Xml.XmlElement)new System.Xml.XmlDocument().ReadNode(data.CreateReader());
                         contentPane.Modules.Add(module);
                         site.Modules[module.ModuleId] = module;
                     }
@@ -184,6 +186,14 @@ namespace TalleRex.WebPortal
         public string IconFile { get; set; }
         public PortalPage Page { get; set; }
         public Dictionary<string, string> Settings { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        /// <summary>The module's ModuleData element (its menu items, icon groups, ...); null where it has none.</summary>
+        public System.Xml.XmlElement Data { get; set; }
+
+        /// <summary>The nodes of the module's data that the XPath selects (empty where it has no data).</summary>
+        public System.Xml.XmlNodeList SelectNodes(string xpath)
+        {
+            return (Data ?? new System.Xml.XmlDocument().CreateElement("ModuleData")).SelectNodes(xpath);
+        }
     }
 
     public class ModuleDefinition

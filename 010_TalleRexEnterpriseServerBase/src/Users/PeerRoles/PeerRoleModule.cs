@@ -13,5 +13,7 @@ namespace TalleRex.EnterpriseServer.Base.Users.PeerRoles
         public string Page { get; set; }
         public string Control { get; set; }
         public int AccessType { get; set; }
+        /// <summary>The key the portal's peer-role rules match by: "Page", or "Page.Control" for a control of it.</summary>
+        public string PageControlName => string.IsNullOrEmpty(Control) ? Page : Page + "." + Control;
     }
 }

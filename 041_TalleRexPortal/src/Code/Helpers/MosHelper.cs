@@ -11,7 +11,7 @@ namespace TalleRex.Portal.Code.Helpers
         {
             var organizationO365Settings = ES.Services.Organizations.GetOrganizationO365Settings(itemId);
             if (organizationO365Settings.TenantId == null) return false;
-            return organizationO365Settings.ClientId != null;
+            return organizationO365Settings.TenantApplicationClientId != null;
         }
 
         /// <summary>
@@ -21,7 +21,7 @@ namespace TalleRex.Portal.Code.Helpers
         public static int IsO365Domain(int itemId, int domainId)
         {
             var organizationDomainName = ES.Services.Organizations.GetOrganizationDomain(itemId, domainId);
-            if (organizationDomainName.MosDomainType == MosDomainTypes.NotFound)
+            if (organizationDomainName.MosDomainType == MosDomainTypes.None)
                 return -3110;
             if (!organizationDomainName.MosIsVerified)
                 return -3111;
