@@ -24,6 +24,7 @@ namespace TalleRex.EnterpriseServer.Base.Packages
     /// <summary>A plan with its resource groups and quotas.</summary>
     public class HostingPlanContext
     {
+        public QuotaValueInfo[] QuotasArray { get; set; }
     }
 
     /// <summary>Usage of one quota of a plan.</summary>

@@ -17,7 +17,7 @@ namespace TalleRex.EnterpriseServer.Client
     /// The portal's proxy of the enterprise server's esPackages service: each method posts its
     /// arguments, by name, to "esPackages/&lt;method&gt;" and throws the server's error when the call fails.
     /// </summary>
-    public class esPackages : ServiceProxy
+    public partial class esPackages : ServiceProxy
     {
         public DataSet GetHostingPlans(int userId, bool? inheritableByReseller, bool importAll)
         {

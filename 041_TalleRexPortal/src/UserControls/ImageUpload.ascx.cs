@@ -21,7 +21,7 @@ namespace TalleRex.Portal.UserControls
         protected Repeater repeater;
         protected HiddenField fileId;
         protected HiddenField thumbnailFileId;
-        protected FileUpload uploadImage;
+        protected System.Web.UI.WebControls.FileUpload uploadImage;
 
         public bool UseStyle { get; set; }
         public Unit Width { get; set; }
@@ -149,7 +149,7 @@ namespace TalleRex.Portal.UserControls
                     ms.Write(buffer, 0, read);
                 }
 
-                var fileId = ES.Services.Ecommerce.AddFile(new BrilalinFileInfo
+                var fileId = ES.Services.Ecommerce.AddFile(new TalleRex.EnterpriseServer.BrilalinFileInfo
                 {
                     Name = filename,
                     Base64 = Convert.ToBase64String(ms.ToArray())
@@ -170,7 +170,7 @@ namespace TalleRex.Portal.UserControls
                     using (var thumbnailMs = new MemoryStream())
                     {
                         image.Save(thumbnailMs, ImageFormat.Jpeg);
-                        thumbnailFileId2 = ES.Services.Ecommerce.AddFile(new BrilalinFileInfo
+                        thumbnailFileId2 = ES.Services.Ecommerce.AddFile(new TalleRex.EnterpriseServer.BrilalinFileInfo
                         {
                             Name = filename,
                             Base64 = Convert.ToBase64String(thumbnailMs.ToArray())
