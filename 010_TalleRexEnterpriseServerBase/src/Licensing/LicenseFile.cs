@@ -193,5 +193,16 @@ namespace TalleRex.EnterpriseServer.Base.Licensing
         {
             return (license.ComputerSID ?? "").Split(';').Select(s => s.Trim()).Contains(GetComputerSid());
         }
+        /// <summary>
+        /// The form that also has the local quota's name: a licence quota matches by its id or by its name;
+        /// quotas in the service-level groups never match.
+        /// </summary>
+        public static bool IsQuotasEquals(LicenseFileQuota q, int quotaId, string quotaName, int quotaGroupId)
+        {
+            if (IsServiceLevelQuota(quotaGroupId))
+                return false;
+
+            return q.QuotaId == quotaId || (!string.IsNullOrEmpty(q.QuotaName) && q.QuotaName == quotaName);
+        }
     }
 }
