@@ -8,7 +8,7 @@ namespace TalleRex.Portal.Ecommerce
 
 		protected global::TalleRex.Portal.Ecommerce.UserControls.PaymentProfileTab paymentProfileTab;
 
-		protected global::TalleRex.Portal.SkinControls.Bootstrap.BootstrapMenu menu;
+		protected global::TalleRex.Portal.SkinControls.Bootstrap.SmartAdminMenu menu;
 
 		protected global::TalleRex.Portal.UserControls.SimpleMessageBox messageBox;
 
