@@ -15,8 +15,8 @@ namespace TalleRex.WebPortal.Controllers.Azure
                 var es = new esMicrosoftOnlineServices();
                 PortalUtils.ConfigureEnterpriseServerProxy(es);
                 var retVal = es.GetAzureResourceGroups(itemId).ToList();
-                retVal.Insert(0, new Providers.MicrosoftOnlineServices.AzureRM.AzureResourceGroup { Name = "Create New Resource Group" }); // @Localize Do not localize
-                return JsonResultData<Providers.MicrosoftOnlineServices.AzureRM.AzureResourceGroup[]>.Build(retVal.ToArray(), Request);
+                retVal.Insert(0, new Providers.Base.MicrosoftOnlineServices.AzureRM.AzureResourceGroup { Name = "Create New Resource Group" }); // @Localize Do not localize
+                return JsonResultData<Providers.Base.MicrosoftOnlineServices.AzureRM.AzureResourceGroup[]>.Build(retVal.ToArray(), Request);
             }
             catch (Exception e) {
                 return JsonResultData<object>.Build(new { Error = e.Message }, Request);
@@ -31,14 +31,14 @@ namespace TalleRex.WebPortal.Controllers.Azure
                 var es = new esMicrosoftOnlineServices();
                 PortalUtils.ConfigureEnterpriseServerProxy(es);
                 var retVal = es.GetAzureVirtualNetworks(itemId, resourceGroupName).ToList();
-                retVal.Insert(0, new Providers.MicrosoftOnlineServices.AzureRM.AzureVirtualNetwork { Name = "Create New Virtual Network" }); // @Localize Do not localize
+                retVal.Insert(0, new Providers.Base.MicrosoftOnlineServices.AzureRM.AzureVirtualNetwork { Name = "Create New Virtual Network" }); // @Localize Do not localize
                 foreach (var vNet in retVal)
                 {
                     var subnets = vNet.Subnets.ToList();
-                    subnets.Add(new Providers.MicrosoftOnlineServices.AzureRM.AzureSubnet { Name = "Create New Subnet" });
+                    subnets.Add(new Providers.Base.MicrosoftOnlineServices.AzureRM.AzureSubnet { Name = "Create New Subnet" });
                     vNet.Subnets = subnets.ToArray();
                 }
-                return JsonResultData<Providers.MicrosoftOnlineServices.AzureRM.AzureVirtualNetwork[]>.Build(retVal.ToArray(), Request);
+                return JsonResultData<Providers.Base.MicrosoftOnlineServices.AzureRM.AzureVirtualNetwork[]>.Build(retVal.ToArray(), Request);
             }
             catch (Exception e)
             {

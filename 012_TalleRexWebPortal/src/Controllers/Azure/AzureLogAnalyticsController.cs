@@ -21,7 +21,7 @@ namespace TalleRex.WebPortal.Controllers.Azure
                 }
                 var es = new esMicrosoftOnlineServices();
                 PortalUtils.ConfigureEnterpriseServerProxy(es);
-                return JsonResultData<TalleRex.Providers.MicrosoftOnlineServices.AzureRM.AzureActivityItem[]>.Build(es.QueryAzureActivityAlerts(itemId, resourceGroup, workspace).ToList().ToArray(), Request);
+                return JsonResultData<TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM.AzureActivityItem[]>.Build(es.QueryAzureActivityAlerts(itemId, resourceGroup, workspace).ToList().ToArray(), Request);
             }
             catch (Exception e)
             {

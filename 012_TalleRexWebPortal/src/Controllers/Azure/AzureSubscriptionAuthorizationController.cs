@@ -66,7 +66,7 @@ namespace TalleRex.WebPortal.Controllers.Azure
                 PortalUtils.ConfigureEnterpriseServerProxy(service);
                 var usersResult = service.GetOrganizationUsersPaged(itemId, null, null, null, 0, int.MaxValue, -1, 0, null, "");
                 var azureUsers = usersResult.PageUsers.Where(user => user.IsO365Account).ToArray();
-                return JsonResultData<Providers.HostedSolution.OrganizationUser[]>.Build(azureUsers, Request);
+                return JsonResultData<Providers.Base.HostedSolution.OrganizationUser[]>.Build(azureUsers, Request);
             } catch (Exception exception) {
                 return JsonResultData<object>.Build(new { Error = exception.Message }, Request);
             }
