@@ -1,0 +1,32 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.DomainRegistrar.Domains_Add" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="ShoppingCartIcon" Src="~/DesktopModules/Ecommerce/UserControls/ShoppingCartIcon.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<uc:ShoppingCartIcon ID="ShoppingCartIcon" runat="server" />
+<div id="rowDomain" runat="server"></div>
+<asp:Label ID="lblDomain" runat="server" Text="Domain" />
+<asp:TextBox ID="txtDomain" runat="server" />
+<tr:BootstrapDropDownList ID="ddlTopLevelDomain" runat="server" />
+<asp:RequiredFieldValidator ID="valRequiredTopLevelDomain" runat="server" ControlToValidate="txtDomain" />
+<asp:RequiredFieldValidator ID="valRequiredDomain" runat="server" ControlToValidate="txtDomain" />
+<div id="rowExistingDomain" runat="server"></div>
+<asp:Label ID="lblExistingDomain" runat="server" Text="Existing Domain" />
+<asp:Label ID="lblExistingDomainValue" runat="server" Text="Existing Domain Value" />
+<div id="rowAuthCode" runat="server"></div>
+<asp:Label ID="lblAuthCode" runat="server" Text="Auth Code" />
+<asp:TextBox ID="txtAuthCode" runat="server" />
+<asp:RequiredFieldValidator ID="valRequiredAuthCode" runat="server" ControlToValidate="txtDomain" />
+<div id="Div1" runat="server"></div>
+<tr:SimpleButton ID="btnCheck" runat="server" />
+<div id="divAavailable" runat="server"></div>
+<div id="spanDomainName" runat="server"></div>
+<div id="spanPrice" runat="server"></div>
+<asp:CheckBox ID="chkPrivate" runat="server" />
+<tr:SimpleButton ID="btnAddToCart" runat="server" OnClick="btnAddToCart_Click" />
+<div id="divSuggestions" runat="server"></div>
+<asp:Repeater ID="repeaterSuggestions" runat="server" />
+<tr:SimpleButton ID="btnGoToCart" runat="server" OnClick="btnGoToCart_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />

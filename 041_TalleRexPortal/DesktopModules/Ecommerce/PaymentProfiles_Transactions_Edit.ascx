@@ -1,0 +1,31 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Ecommerce.PaymentProfiles_Transactions_Edit" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="ImageUpload" Src="~/DesktopModules/UserControls/ImageUpload.ascx" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<asp:Label ID="lblCaption" runat="server" Text="Caption" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<tr:CollapsiblePanel ID="secGeneral" runat="server" />
+<asp:Panel ID="pnlGeneral" runat="server" />
+<uc:ImageUpload ID="imageAttachment" runat="server" />
+<asp:Label ID="lblId" runat="server" Text="Id" />
+<asp:Label ID="lblIdValue" runat="server" Text="Id Value" />
+<asp:Label ID="lblTransactionId" runat="server" Text="Transaction Id" />
+<asp:Label ID="lblTransactionIdValue" runat="server" Text="Transaction Id Value" />
+<asp:Label ID="lblTransactionTypeName" runat="server" Text="Transaction Type Name" />
+<asp:Label ID="lblTransactionTypeNameValue" runat="server" Text="Transaction Type Name Value" />
+<asp:Label ID="lblPaymentProfileName" runat="server" Text="Payment Profile Name" />
+<asp:Label ID="lblPaymentProfileNameValue" runat="server" Text="Payment Profile Name Value" />
+<asp:Label ID="lblStartBalance" runat="server" Text="Start Balance" />
+<asp:Label ID="lblStartBalanceValue" runat="server" Text="Start Balance Value" />
+<asp:Label ID="lblEndBalance" runat="server" Text="End Balance" />
+<asp:Label ID="lblEndBalanceValue" runat="server" Text="End Balance Value" />
+<asp:Label ID="lblAmount" runat="server" Text="Amount" />
+<asp:Label ID="lblAmountValue" runat="server" Text="Amount Value" />
+<asp:Label ID="lblComment" runat="server" Text="Comment" />
+<asp:Label ID="lblCommentValue" runat="server" Text="Comment Value" />
+<asp:Label ID="lblCreatedAt" runat="server" Text="Created At" />
+<asp:Label ID="lblCreatedAtValue" runat="server" Text="Created At Value" />
+<asp:Label ID="lblAttachment" runat="server" Text="Attachment" />
+<tr:FileUpload ID="fileAttachment" runat="server" />
+<asp:Button ID="btnCancel" runat="server" OnClick="btnCancel_Click" />

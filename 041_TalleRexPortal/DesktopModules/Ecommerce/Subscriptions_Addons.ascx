@@ -1,0 +1,17 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Ecommerce.Subscriptions_Addons" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="ShoppingCartIcon" Src="~/DesktopModules/Ecommerce/UserControls/ShoppingCartIcon.ascx" %>
+<%@ Register TagPrefix="uc" TagName="SubscriptionsBriefInfo" Src="~/DesktopModules/Ecommerce/UserControls/SubscriptionsBriefInfo.ascx" %>
+<%@ Register TagPrefix="uc" TagName="SubscriptionTab" Src="~/DesktopModules/Ecommerce/UserControls/SubscriptionTab.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<uc:ShoppingCartIcon ID="ShoppingCartIcon" runat="server" />
+<uc:SubscriptionsBriefInfo ID="briefInfo" runat="server" />
+<uc:SubscriptionTab ID="subscripitonTab" runat="server" />
+<asp:Label ID="lblCaption" runat="server" Text="Caption" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
+<tr:BootstrapDropDownList ID="ddlStatus" runat="server" OnSelectedIndexChanged="ddlStatus_SelectedIndexChanged" AutoPostBack="true" />
+<asp:GridView ID="gvItems" runat="server" OnRowCommand="gvItems_RowCommand" />
+<tr:ItemButtonPanel ID="buttonPanel" runat="server" />

@@ -1,0 +1,14 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Ecommerce.Transactions" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="SubscriptionsBriefInfo" Src="~/DesktopModules/Ecommerce/UserControls/SubscriptionsBriefInfo.ascx" %>
+<%@ Register TagPrefix="uc" TagName="GeneralTab" Src="~/DesktopModules/Ecommerce/UserControls/GeneralTab.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<uc:SubscriptionsBriefInfo ID="briefInfo" runat="server" />
+<uc:GeneralTab ID="tabs" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<tr:BootstrapDropDownList ID="ddlTransactionsFilter" runat="server" OnSelectedIndexChanged="ddlTransactionsFilter_SelectedIndexChanged" AutoPostBack="true" />
+<tr:BootstrapDropDownList ID="ddlItemsPerPage" runat="server" OnSelectedIndexChanged="ddlItemsPerPage_SelectedIndexChanged" AutoPostBack="true" />
+<asp:GridView ID="gvItems" runat="server" />
+<asp:ObjectDataSource ID="odsItems" runat="server" />
