@@ -199,6 +199,34 @@ namespace TalleRex.Portal.Tests
             Assert.Null(HttpContext.Current.Response.RedirectLocation);
         }
 
+        private class EcommerceTabs : TalleRex.Portal.Ecommerce.UserControls.GeneralTab
+        {
+            public EcommerceTabs() { dlTabs = new Repeater(); }
+
+            public List<string> Load()
+            {
+                Page_Load(this, EventArgs.Empty);
+                return ((List<TalleRex.Portal.Code.UserControls.Tab>)dlTabs.DataSource).Select(t => t.Id).ToList();
+            }
+        }
+
+        [Fact]
+        public void EcommerceTabsOfferTheCreditLimitToAnAdministratorOnlyWhenTheSystemSpacesPlanAllowsIt()
+        {
+            Request("pid=Ecommerce&ctl=transactions&UserID=7");
+            HttpContext.Current.User = new System.Security.Principal.GenericPrincipal(new System.Security.Principal.GenericIdentity("ann"), new string[0]);
+            _server.Answers["/esUsers/GetUserByUsername"] = "{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}";
+            _server.Answers["/esPackages/GetPackage"] = "{\"PackageId\":1,\"PlanId\":5}";
+            _server.Answers["/esPackages/GetHostingPlanContext"] = "{\"QuotasArray\":[{\"QuotaName\":\"Ec.SubscriptionsCreditLimitEnable\",\"QuotaAllocatedValue\":1}]}";
+
+            Assert.Equal(new[] { "subscriptions", "payment_profiles", "transactions", "credit_limit" }, new EcommerceTabs().Load());
+            Assert.Contains("\"packageId\":1", _server.Bodies[_server.Paths.IndexOf("/esPackages/GetPackage")]);
+            Assert.Contains("\"planId\":5", _server.Bodies[_server.Paths.IndexOf("/esPackages/GetHostingPlanContext")]);
+
+            _server.Answers["/esPackages/GetHostingPlanContext"] = "{\"QuotasArray\":[{\"QuotaName\":\"Ec.SubscriptionsCreditLimitEnable\",\"QuotaAllocatedValue\":0}]}";
+            Assert.Equal(new[] { "subscriptions", "payment_profiles", "transactions" }, new EcommerceTabs().Load());
+        }
+
         private class AuditLogCleanup : CleanAuditLog
         {
             public AuditLogCleanup() { txtNumberOfDays = new TextBox(); }
