@@ -9,5 +9,7 @@ namespace TalleRex.Portal
         protected global::System.Web.UI.WebControls.RequiredFieldValidator RequiredEmailValidator;
 
         protected global::TalleRex.Portal.SkinControls.SimpleButton btnSendNow;
+
+        protected global::TalleRex.Portal.UserControls.SimpleMessageBox messageText;
     }
 }

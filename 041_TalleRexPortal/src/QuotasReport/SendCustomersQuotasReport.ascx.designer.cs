@@ -72,5 +72,6 @@ namespace TalleRex.Portal.QuotasReport {
         /// To modify move field declaration from designer file to code-behind file.
         /// </remarks>
         protected global::TalleRex.Portal.SkinControls.SimpleButton btnSendNow;
+        protected global::TalleRex.Portal.UserControls.SimpleMessageBox PortalMessages;
     }
 }

@@ -28,7 +28,7 @@ namespace TalleRex.Portal.UserControls
             RenderMessage(messageType, message, null, null);
         }
 
-        public void RenderMessage(MessageBoxType messageType, string message, string description, Exception ex, params string[] additionalParameters)
+        public void RenderMessage(MessageBoxType messageType, string message, string description, Exception ex = null, params string[] additionalParameters)
         {
             if (additionalParameters != null && additionalParameters.Length > 0 && message != null)
             {
