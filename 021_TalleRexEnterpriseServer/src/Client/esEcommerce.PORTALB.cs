@@ -10,28 +10,64 @@ namespace TalleRex.EnterpriseServer.Client
     /// </summary>
     public partial class esEcommerce
     {
-        public ProductCategory GetEcProductCategory(int id)
+        public TalleRex.EnterpriseServer.Base.Ecommerce.ProductCategory GetEcProductCategory(int id)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ProductCategory, object>(EnviromentHelper.GetUri("esEcommerce/GetEcProductCategory"), new { id }));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.EnterpriseServer.Base.Ecommerce.ProductCategory, object>(EnviromentHelper.GetUri("esEcommerce/GetEcProductCategory"), new { id }));
             return response.EnsureSuccessWithData();
         }
 
-        public ProductCategory[] GetEcProductCategories(int userId)
+        public TalleRex.EnterpriseServer.Base.Ecommerce.ProductCategory[] GetEcProductCategories(int userId)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ProductCategory[], object>(EnviromentHelper.GetUri("esEcommerce/GetEcProductCategories"), new { userId }));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.EnterpriseServer.Base.Ecommerce.ProductCategory[], object>(EnviromentHelper.GetUri("esEcommerce/GetEcProductCategories"), new { userId }));
             return response.EnsureSuccessWithData();
         }
 
-        public InvoiceTerm[] GetEcInvoiceTerms()
+        public TalleRex.EnterpriseServer.Base.Ecommerce.InvoiceTerm[] GetEcInvoiceTerms()
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<InvoiceTerm[], object>(EnviromentHelper.GetUri("esEcommerce/GetEcInvoiceTerms"), new { }));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.EnterpriseServer.Base.Ecommerce.InvoiceTerm[], object>(EnviromentHelper.GetUri("esEcommerce/GetEcInvoiceTerms"), new { }));
             return response.EnsureSuccessWithData();
         }
 
-        public InvoiceTerm GetEcUserInvoiceTerm(int userId)
+        public TalleRex.EnterpriseServer.Base.Ecommerce.InvoiceTerm GetEcUserInvoiceTerm(int userId)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<InvoiceTerm, object>(EnviromentHelper.GetUri("esEcommerce/GetEcUserInvoiceTerm"), new { userId }));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.EnterpriseServer.Base.Ecommerce.InvoiceTerm, object>(EnviromentHelper.GetUri("esEcommerce/GetEcUserInvoiceTerm"), new { userId }));
             return response.EnsureSuccessWithData();
+        }
+
+        public void DeleteEcProductCategory(int id)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esEcommerce/DeleteEcProductCategory"), new { id }));
+            response.EnsureSuccess();
+        }
+
+        public TalleRex.EnterpriseServer.Base.Ecommerce.InvoiceTerm GetEcInvoiceTerm(int id)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.EnterpriseServer.Base.Ecommerce.InvoiceTerm, object>(EnviromentHelper.GetUri("esEcommerce/GetEcInvoiceTerm"), new { id }));
+            return response.EnsureSuccessWithData();
+        }
+
+        public void CreateEcInvoiceTerm(TalleRex.EnterpriseServer.Base.Ecommerce.InvoiceTerm term)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esEcommerce/CreateEcInvoiceTerm"), new { term }));
+            response.EnsureSuccess();
+        }
+
+        public void UpdateEcInvoiceTerm(TalleRex.EnterpriseServer.Base.Ecommerce.InvoiceTerm term)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esEcommerce/UpdateEcInvoiceTerm"), new { term }));
+            response.EnsureSuccess();
+        }
+
+        public void SetEcDefaultInvoiceTerm(int id)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esEcommerce/SetEcDefaultInvoiceTerm"), new { id }));
+            response.EnsureSuccess();
+        }
+
+        public void DeleteEcInvoiceTerm(int id)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esEcommerce/DeleteEcInvoiceTerm"), new { id }));
+            response.EnsureSuccess();
         }
     }
 }

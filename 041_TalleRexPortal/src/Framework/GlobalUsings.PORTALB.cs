@@ -2,3 +2,4 @@
 // the one copy is in TalleRex.EnterpriseServer.Base.* (as in GlobalUsings.cs).
 global using HostingPlanGroupInfo = TalleRex.EnterpriseServer.Base.Packages.HostingPlanGroupInfo;
 global using LicenseManager = TalleRex.EnterpriseServer.Base.Licensing.LicenseManager;
+global using ProductCategory = TalleRex.EnterpriseServer.Base.Ecommerce.ProductCategory;

@@ -1,0 +1,10 @@
+// The controls of the product categories screen (ProductCategories.cs), which the first commit holds without its
+// designer file: one field a control the code-behind names, of the type its use needs;
+// DesktopModules/Ecommerce/ProductCategories.ascx places them.
+namespace TalleRex.Portal.Ecommerce
+{
+    public partial class ProductCategories
+    {
+        protected global::System.Web.UI.WebControls.GridView gvItems;
+    }
+}
