@@ -11,7 +11,7 @@ namespace TalleRex.Portal
     /// (many controls of one page ask for the same account), and the rows-per-page choice of the signed-in user
     /// (a cookie; 10 where none is set). An instance is the paging source of the user, peer and peer-role grids.
     /// </summary>
-    public class UsersHelper
+    public partial class UsersHelper
     {
         public const int DefaultItemsPerPage = 10;
         public const string ItemsPerPageCookie = "TalleRexItemsPerPage";

@@ -34,7 +34,7 @@ namespace TalleRex.Portal.Code.DataTableData.UserControls
             int startRow = filter.StartRowIndex;
 
             // get items
-            TalleRex.EnterpriseServer.Base.Users.UserInfoForApproving[] items = _helper.GetUsersInvitationsPaged(filter.ItemID, filter.UserInvitationFilterColumn,
+            global::TalleRex.EnterpriseServer.Base.Users.UserInfoForApproving[] items = _helper.GetUsersInvitationsPaged(filter.ItemID, filter.UserInvitationFilterColumn,
                 filter.Query,
                 filter.UserInvitationSortColumnWay, maximumRows, startRow).Where(approving => approving.UserInvitation == null).ToArray();
 
