@@ -1,3 +1,4 @@
+using System.Data;
 using TalleRex.Base.BaseProxy.Base;
 using TalleRex.Base.BaseProxy.Helpers;
 using TalleRex.EnterpriseServer.Base.Packages;
@@ -13,6 +14,12 @@ namespace TalleRex.EnterpriseServer.Client
         public HostingPlanContext GetHostingPlanContext(int planId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<HostingPlanContext, object>(EnviromentHelper.GetUri("esPackages/GetHostingPlanContext"), new { planId }));
+            return response.EnsureSuccessWithData();
+        }
+
+        public DataSet GetRawMyPackages(int userId)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<DataSet, object>(EnviromentHelper.GetUri("esPackages/GetRawMyPackages"), new { userId }));
             return response.EnsureSuccessWithData();
         }
     }

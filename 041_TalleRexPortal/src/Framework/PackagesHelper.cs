@@ -12,7 +12,7 @@ namespace TalleRex.Portal
     /// of the enterprise server once a request (the "Long" context for some minutes, for pages that read it on
     /// every postback). The instance form serves the spaces table with the selected user's own spaces.
     /// </summary>
-    public class PackagesHelper
+    public partial class PackagesHelper
     {
         private const string ItemKey = "TalleRex.Portal.PackagesHelper:";
         private static readonly TimeSpan LongCacheTime = TimeSpan.FromMinutes(5);
