@@ -135,7 +135,8 @@ namespace TalleRex.Portal.Code.Helpers
                     || value is short
                     || value is ushort
                     || value is int
-                    || value is uint;
+                    || value is uint
+                    || value is long;
         }
     }
 }
