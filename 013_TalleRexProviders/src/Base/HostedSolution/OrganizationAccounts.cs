@@ -19,6 +19,13 @@ namespace TalleRex.Providers.Base.HostedSolution
 
         [Persistent]
         public string HomeFolder { get; set; }
+
+        // The SharePoint Online storage limit and warning level (MB, -1 unlimited) that the portal's storage settings show.
+        [Persistent]
+        public int MaxSharePointOnlineStorage { get; set; }
+
+        [Persistent]
+        public int WarningSharePointOnlineStorage { get; set; }
     }
 
     /// <summary>
