@@ -11,6 +11,9 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         OperatingSystem = 3,
         ExternalIPv6 = 4,
         TemplateType = 5,
-        AzureAdMigrationStatus = 6
+        AzureAdMigrationStatus = 6,
+        // The names ESDeviceInfoHelper gives the two address filters.
+        FilterIpvV4 = ExternalIPv4,
+        FilterIpvV6 = ExternalIPv6
     }
 }
