@@ -35,5 +35,11 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public DateTime? LastPasswordSet { get; set; }
         public string SID { get; set; }
         public string Status { get; set; }
+
+        /// <summary>LastLogin (stored in UTC) in the server's local time, as the local users report shows it.</summary>
+        public DateTime? LastLoginLocalTime => LastLogin?.ToLocalTime();
+
+        /// <summary>LastPasswordSet (stored in UTC) in the server's local time, as the local users report shows it.</summary>
+        public DateTime? LastPasswordSetLocalTime => LastPasswordSet?.ToLocalTime();
     }
 }

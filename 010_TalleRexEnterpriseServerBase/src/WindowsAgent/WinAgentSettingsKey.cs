@@ -120,6 +120,96 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public static readonly WinAgentSettingsKey PowerManagementDisplayTimeout = new WinAgentSettingsKey("PowerManagementDisplayTimeout", false, false, "0");
         public static readonly WinAgentSettingsKey PowerManagementDisplayTimeoutDCPower = new WinAgentSettingsKey("PowerManagementDisplayTimeoutDCPower", false, false, "0");
 
+        // The keys 015 names that 042's copy lacks. Stored under their field names, as the newer keys are (018's
+        // migrations insert such names into WinAgentSettingsKeys); a switch inherits and toggles, its details do not.
+        public static readonly WinAgentSettingsKey AgentPackage = new WinAgentSettingsKey("AgentPackage", false, false, null);
+        public static readonly WinAgentSettingsKey AutoRotateLocalAdminPassword = new WinAgentSettingsKey("AutoRotateLocalAdminPassword", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey AutoRotateLocalAdminPasswordInterval = new WinAgentSettingsKey("AutoRotateLocalAdminPasswordInterval", false, false, null);
+        public static readonly WinAgentSettingsKey AutopatchDevicesGroupId = new WinAgentSettingsKey("AutopatchDevicesGroupId", false, false, null);
+        public static readonly WinAgentSettingsKey AzureDevicesGroupEnabled = new WinAgentSettingsKey("AzureDevicesGroupEnabled", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey AzureDevicesGroupId = new WinAgentSettingsKey("AzureDevicesGroupId", false, false, null);
+        public static readonly WinAgentSettingsKey AzureEspProfileObjectId = new WinAgentSettingsKey("AzureEspProfileObjectId", false, false, null);
+        public static readonly WinAgentSettingsKey AzureMonitorUrl = new WinAgentSettingsKey("AzureMonitorUrl", false, false, null);
+        public static readonly WinAgentSettingsKey AzureWindowsAutopilotProfileObjectId = new WinAgentSettingsKey("AzureWindowsAutopilotProfileObjectId", false, false, null);
+        public static readonly WinAgentSettingsKey AzureWindowsUpdateRingObjectId = new WinAgentSettingsKey("AzureWindowsUpdateRingObjectId", false, false, null);
+        public static readonly WinAgentSettingsKey BlockOutdatedActivexForIe = new WinAgentSettingsKey("BlockOutdatedActivexForIe", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey CleanupSettings = new WinAgentSettingsKey("CleanupSettings", false, false, null);
+        public static readonly WinAgentSettingsKey CloudUpdateMode = new WinAgentSettingsKey("CloudUpdateMode", false, false, null);
+        public static readonly WinAgentSettingsKey CloudUpdateSettings = new WinAgentSettingsKey("CloudUpdateSettings", false, false, null);
+        public static readonly WinAgentSettingsKey CollectBitlockerKeys = new WinAgentSettingsKey("CollectBitlockerKeys", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey ConnectionAlertsMins = new WinAgentSettingsKey("ConnectionAlertsMins", false, false, null);
+        public static readonly WinAgentSettingsKey DeviceLocalAdmin = new WinAgentSettingsKey("DeviceLocalAdmin", false, false, null);
+        public static readonly WinAgentSettingsKey DeviceLocalAdminEnabled = new WinAgentSettingsKey("DeviceLocalAdminEnabled", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey DexEventSettings = new WinAgentSettingsKey("DexEventSettings", false, false, null);
+        public static readonly WinAgentSettingsKey DiagnosticsSettings = new WinAgentSettingsKey("DiagnosticsSettings", false, false, null);
+        public static readonly WinAgentSettingsKey DisableAutoplayForAllVolumeDevices = new WinAgentSettingsKey("DisableAutoplayForAllVolumeDevices", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey DisableAutoplayForNonVolumeDevices = new WinAgentSettingsKey("DisableAutoplayForNonVolumeDevices", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey DisableBasicAuthForWinRmClient = new WinAgentSettingsKey("DisableBasicAuthForWinRmClient", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey DisableBasicAuthForWinRmService = new WinAgentSettingsKey("DisableBasicAuthForWinRmService", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey DisableDeviceInstallSoftwareRequestErrorReport = new WinAgentSettingsKey("DisableDeviceInstallSoftwareRequestErrorReport", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey DisableEnumerateAdministratorOnElevation = new WinAgentSettingsKey("DisableEnumerateAdministratorOnElevation", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey DisableIpSourceRouting = new WinAgentSettingsKey("DisableIpSourceRouting", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey DisableMergeMsDefenderConnection = new WinAgentSettingsKey("DisableMergeMsDefenderConnection", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey DisableMergeMsDefenderRules = new WinAgentSettingsKey("DisableMergeMsDefenderRules", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey DisableSmbV1ClientDriver = new WinAgentSettingsKey("DisableSmbV1ClientDriver", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey DisableSolicitedRemoteAssistance = new WinAgentSettingsKey("DisableSolicitedRemoteAssistance", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey EnrollMicrosoftAutopilot = new WinAgentSettingsKey("EnrollMicrosoftAutopilot", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey EspProfileId = new WinAgentSettingsKey("EspProfileId", false, false, null);
+        public static readonly WinAgentSettingsKey FirewallSettings = new WinAgentSettingsKey("FirewallSettings", false, false, null);
+        public static readonly WinAgentSettingsKey HideOptionChangeUpdates = new WinAgentSettingsKey("HideOptionChangeUpdates", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey IntuneAutoEnrollDevice = new WinAgentSettingsKey("IntuneAutoEnrollDevice", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey IntuneAutoEnrollDeviceLocations = new WinAgentSettingsKey("IntuneAutoEnrollDeviceLocations", false, false, null);
+        public static readonly WinAgentSettingsKey IntuneCompliance = new WinAgentSettingsKey("IntuneCompliance", false, false, null);
+        public static readonly WinAgentSettingsKey IntuneDeviceOwnership = new WinAgentSettingsKey("IntuneDeviceOwnership", false, false, null);
+        public static readonly WinAgentSettingsKey IntuneDeviceOwnershipEnabled = new WinAgentSettingsKey("IntuneDeviceOwnershipEnabled", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey IntuneSettings = new WinAgentSettingsKey("IntuneSettings", false, false, null);
+        public static readonly WinAgentSettingsKey MicrosoftDefenderAllowSampleCollections = new WinAgentSettingsKey("MicrosoftDefenderAllowSampleCollections", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey MicrosoftDefenderDeployEnabled = new WinAgentSettingsKey("MicrosoftDefenderDeployEnabled", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey MicrosoftDefenderDeployKey = new WinAgentSettingsKey("MicrosoftDefenderDeployKey", false, false, null);
+        public static readonly WinAgentSettingsKey MicrosoftDefenderEnabled = new WinAgentSettingsKey("MicrosoftDefenderEnabled", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey MicrosoftTeamsNewUrl = new WinAgentSettingsKey("MicrosoftTeamsNewUrl", false, false, null);
+        public static readonly WinAgentSettingsKey MsOfficeEnableAutoUpdates = new WinAgentSettingsKey("MsOfficeEnableAutoUpdates", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey PhishAlertOutlookPluginLicenseKey = new WinAgentSettingsKey("PhishAlertOutlookPluginLicenseKey", false, false, null);
+        public static readonly WinAgentSettingsKey PhishAlertOutlookPluginUrl = new WinAgentSettingsKey("PhishAlertOutlookPluginUrl", false, false, null);
+        public static readonly WinAgentSettingsKey PowerManagementEnabled = new WinAgentSettingsKey("PowerManagementEnabled", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey PreventIcmpRedirectsFromOerriding = new WinAgentSettingsKey("PreventIcmpRedirectsFromOerriding", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey PurviewInfoProtectionUrl = new WinAgentSettingsKey("PurviewInfoProtectionUrl", false, false, null);
+        public static readonly WinAgentSettingsKey SecurityAdditionalAuth = new WinAgentSettingsKey("SecurityAdditionalAuth", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SecurityBlankPasswordsToConsoleLogon = new WinAgentSettingsKey("SecurityBlankPasswordsToConsoleLogon", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SecurityBlockChromeThirdPartyCookies = new WinAgentSettingsKey("SecurityBlockChromeThirdPartyCookies", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SecurityControlledFolderAccess = new WinAgentSettingsKey("SecurityControlledFolderAccess", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SecurityDisableAnonymousShares = new WinAgentSettingsKey("SecurityDisableAnonymousShares", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SecurityDisableChromePasswordManager = new WinAgentSettingsKey("SecurityDisableChromePasswordManager", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SecurityDisableContinueRunningOnChromeClosed = new WinAgentSettingsKey("SecurityDisableContinueRunningOnChromeClosed", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SecurityDisableFlashAdobeReaderDc = new WinAgentSettingsKey("SecurityDisableFlashAdobeReaderDc", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SecurityDisableInstallElevanted = new WinAgentSettingsKey("SecurityDisableInstallElevanted", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SecurityDisableInvalidSignatureInstallations = new WinAgentSettingsKey("SecurityDisableInvalidSignatureInstallations", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SecurityDisableJsAdobeDc = new WinAgentSettingsKey("SecurityDisableJsAdobeDc", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SecurityDisableJsAdobeReaderDc = new WinAgentSettingsKey("SecurityDisableJsAdobeReaderDc", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SecurityDisableLocalPasswordStorage = new WinAgentSettingsKey("SecurityDisableLocalPasswordStorage", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SecurityDisableNetworkBridge = new WinAgentSettingsKey("SecurityDisableNetworkBridge", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SecurityDomainUserElevateNetworkLocation = new WinAgentSettingsKey("SecurityDomainUserElevateNetworkLocation", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SecurityDontExecuteAutorun = new WinAgentSettingsKey("SecurityDontExecuteAutorun", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SecurityEnableAdminPassManagement = new WinAgentSettingsKey("SecurityEnableAdminPassManagement", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SecurityInteractiveLogonFirst = new WinAgentSettingsKey("SecurityInteractiveLogonFirst", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SecurityLsaProtection = new WinAgentSettingsKey("SecurityLsaProtection", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SecurityMdmWinsOverGp = new WinAgentSettingsKey("SecurityMdmWinsOverGp", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SecurityMsNetworkClientSignCommunications = new WinAgentSettingsKey("SecurityMsNetworkClientSignCommunications", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SecurityProhibitInternetConnectionSharing = new WinAgentSettingsKey("SecurityProhibitInternetConnectionSharing", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SecurityRemoteDesktopSecurityTls = new WinAgentSettingsKey("SecurityRemoteDesktopSecurityTls", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SecuritySetLanNtlmV2 = new WinAgentSettingsKey("SecuritySetLanNtlmV2", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SecurityUacAutomaticDeny = new WinAgentSettingsKey("SecurityUacAutomaticDeny", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SecurityUacLocalAccountRestrictions = new WinAgentSettingsKey("SecurityUacLocalAccountRestrictions", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SetIpV6SourceRoutingHighestProtection = new WinAgentSettingsKey("SetIpV6SourceRoutingHighestProtection", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey SetupO365Url = new WinAgentSettingsKey("SetupO365Url", false, false, null);
+        public static readonly WinAgentSettingsKey WarrantyInfoHpApiUrl = new WinAgentSettingsKey("WarrantyInfoHpApiUrl", false, false, null);
+        public static readonly WinAgentSettingsKey WindowsAutopilotProfileId = new WinAgentSettingsKey("WindowsAutopilotProfileId", false, false, null);
+        public static readonly WinAgentSettingsKey WindowsPatchManagement = new WinAgentSettingsKey("WindowsPatchManagement", false, false, null);
+        public static readonly WinAgentSettingsKey WingetSettings = new WinAgentSettingsKey("WingetSettings", false, false, null);
+        public static readonly WinAgentSettingsKey WsusOsForFeatureUpdateGroup = new WinAgentSettingsKey("WsusOsForFeatureUpdateGroup", false, false, null);
+        public static readonly WinAgentSettingsKey WsusServerTargetGroupEnabled = new WinAgentSettingsKey("WsusServerTargetGroupEnabled", true, true, bool.FalseString);
+        public static readonly WinAgentSettingsKey WufbDevicesGroupId = new WinAgentSettingsKey("WufbDevicesGroupId", false, false, null);
+
         /// <summary>
         /// Built once when the type is first used. ToDictionary throws if two fields share a Name,
         /// which would make the type fail to initialise, so every name must be unique. Lookups are
@@ -167,5 +257,32 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
             ConrolBoolValue = conrolBoolValue;
             DefaultValue = defaultValue;
         }
+
+        /// <summary>The name 015 gives ConrolInheritance.</summary>
+        public bool IsInheritable => ConrolInheritance;
+
+        /// <summary>How the portal groups the key: a switch is Bool, a hardening switch Security, an Intune key Intune.</summary>
+        public WinAgentSettingsKeyType Type =>
+            Name != null && Name.StartsWith("Intune", StringComparison.Ordinal) ? WinAgentSettingsKeyType.Intune
+            : Name != null && Name.StartsWith("Security", StringComparison.Ordinal) ? WinAgentSettingsKeyType.Security
+            : ConrolBoolValue ? WinAgentSettingsKeyType.Bool : WinAgentSettingsKeyType.Other;
+
+        // The keys that hold a secret, each with the keys naming where that secret is used.
+        private static readonly Dictionary<string, string[]> Secrets = new Dictionary<string, string[]>(StringComparer.Ordinal)
+        {
+            [ScreenConnectPassword.Name] = new[] { ScreenConnectUrl.Name, ScreenConnectUserName.Name },
+            [LogAnalyticsPrimaryKey.Name] = new[] { LogAnalyticsWorkspaceId.Name },
+            [WarrantyInfoHpApiKey.Name] = new[] { WarrantyInfoHpApiUrl.Name },
+            [SetupBelnetiaKey.Name] = new[] { SetupBelnetiaSiteId.Name },
+            [MicrosoftDefenderDeployKey.Name] = new string[0],
+            [PhishAlertOutlookPluginLicenseKey.Name] = new[] { PhishAlertOutlookPluginUrl.Name },
+        };
+
+        /// <summary>Whether the key's value is a secret, which is never shown or handed out again.</summary>
+        public static bool IsSecret(string name) => name != null && Secrets.ContainsKey(name);
+
+        /// <summary>The keys a secret is sent to (its address and account); none for any other key.</summary>
+        public static string[] SecretTargets(string name) =>
+            name != null && Secrets.TryGetValue(name, out var targets) ? targets : new string[0];
     }
 }

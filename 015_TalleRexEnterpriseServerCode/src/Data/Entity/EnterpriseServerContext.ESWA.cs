@@ -13,5 +13,8 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<DeviceAutoDeepDiveStateEntity> DeviceAutoDeepDiveState { get; set; }
         public DbSet<DeviceLocalUserMemberOfEntity> DeviceLocalUserMemberOf { get; set; }
         public DbSet<AgentModelsEntity> AgentModels { get; set; }
+        public DbSet<IntuneDeviceTemplateEntity> IntuneDeviceTemplate { get; set; }
+        public DbSet<IntuneDeviceTemplateSettingEntity> IntuneDeviceTemplateSetting { get; set; }
+        public DbSet<IntuneSettingsCatalogEntity> IntuneSettingsCatalog { get; set; }
     }
 }

@@ -56,7 +56,7 @@ public class WindowsAgentPolicyReportManager(
         // are included, and each setting's catalog entry is loaded so its SettingId can be used
         // for matching.
         var baselinePolicies = db.IntuneDeviceTemplate
-            .Where(t => t.BaselinePolicy && t.PlatformType == PlatformType.Windows && t.IntuneDeviceTemplateSetting.Any())
+            .Where(t => t.BaselinePolicy && t.PlatformType == (int)IntuneSettingsPlatformType.Windows && t.IntuneDeviceTemplateSetting.Any())
             .Include(t => t.IntuneDeviceTemplateSetting)
             .ThenInclude(s => s.SettingsCatalog)
             .AsNoTracking()
