@@ -68,6 +68,27 @@ namespace Microsoft.ApplicationBlocks.Data
             return command.ExecuteReader();
         }
 
+        // The forms with a command timeout (seconds) after the command text, as WindowsAgentDataProvider calls them.
+
+        public static int ExecuteNonQuery(string connectionString, CommandType commandType, string commandText, int commandTimeout, params SqlParameter[] commandParameters)
+            => ExecuteNonQuery(connectionString, (int?)commandTimeout, commandType, commandText, commandParameters);
+
+        public static SqlDataReader ExecuteReader(string connectionString, CommandType commandType, string commandText, int commandTimeout, params SqlParameter[] commandParameters)
+        {
+            var connection = new SqlConnection(connectionString);
+            try
+            {
+                connection.Open();
+                using var command = CreateCommand(connection, null, commandType, commandText, commandTimeout, commandParameters);
+                return command.ExecuteReader(CommandBehavior.CloseConnection);
+            }
+            catch
+            {
+                connection.Dispose();
+                throw;
+            }
+        }
+
         // ExecuteDataset
 
         public static DataSet ExecuteDataset(string connectionString, CommandType commandType, string commandText, params SqlParameter[] commandParameters)

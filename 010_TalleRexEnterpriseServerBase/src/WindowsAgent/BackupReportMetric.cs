@@ -10,6 +10,11 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         ConnectError,
         LicenseError,
         LowSpace,
-        NotSeen
+        NotSeen,
+        // The names WindowsAgentDataProvider gives the same metrics.
+        Nothing = None,
+        Online = Offline,
+        DbConnection = ConnectError,
+        License = LicenseError
     }
 }

@@ -16,5 +16,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         CopyCountError = 8,
         NotSeen = 16,
         RpoError = 32,
+        // The name WindowsAgentDataProvider gives the empty mask.
+        Unknown = None,
     }
 }

@@ -6,6 +6,8 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         /// Optimal = 0, and Failed is 1.
         /// </summary>
         Optimal = 0,
-        Failed
+        Failed,
+        // The name WindowsAgentDataProvider gives the optimal status.
+        Success = Optimal
     }
 }

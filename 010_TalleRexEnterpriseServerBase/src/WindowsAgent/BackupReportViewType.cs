@@ -8,5 +8,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         VM = 0,
         Category = 1,
         Job = 2,
+        // The name WindowsAgentDataProvider gives the per-VM view.
+        Vm = VM,
     }
 }

@@ -70,5 +70,9 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public string VeeamO365ApiUrl { get; set; }
         public string VeeamO365ApiLogin { get; set; }
         public string VeeamO365ApiPass { get; set; }
+
+        /// <summary>The last connection test of the device's Veeam for Microsoft 365 server (as for VeeamLastConnectResult).</summary>
+        public bool? VeeamO365LastConnectResult { get; set; }
+        public string VeeamO365LastConnectMessage { get; set; }
     }
 }

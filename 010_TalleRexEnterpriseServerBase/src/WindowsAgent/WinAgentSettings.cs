@@ -791,5 +791,20 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
 
             return this;
         }
+
+        /// <summary>When the profile's row was last changed (WinAgentSettings.UpdatedAt); a cached copy older than this is read again.</summary>
+        public DateTime? UpdatedAt { get; set; }
+
+        /// <summary>The keys whose stored secret could not be decrypted when the profile was read.</summary>
+        public List<string> UnreadableKeys { get; set; } = new List<string>();
+
+        /// <summary>A copy with its own value list and unreadable keys, so changing it leaves this one as it was.</summary>
+        public WinAgentSettings Clone()
+        {
+            var clone = (WinAgentSettings)MemberwiseClone();
+            clone.Settings = Settings?.Select(o => new WinAgentSettingsValue { Key = o.Key, Value = o.Value, AllowUserControl = o.AllowUserControl }).ToList();
+            clone.UnreadableKeys = UnreadableKeys == null ? new List<string>() : new List<string>(UnreadableKeys);
+            return clone;
+        }
     }
 }

@@ -9,6 +9,9 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         /// Default is set apart at 99, so new types can go after Custom at 3 and onward without
         /// reaching it.
         /// </summary>
-        Default = 99
+        Default = 99,
+        // The names WindowsAgentDataProvider gives the global default profile and an item's own (custom) profile.
+        Global = Default,
+        Item = Custom
     }
 }

@@ -245,7 +245,7 @@ ORDER BY d1.ID
         SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "DeleteDevice", GetSqlTimeoutFromSystemSettings(),
             new SqlParameter("@Id", id));
 
-    private int GetSqlTimeoutFromSystemSettings() => _dataProvider.GetSqlTimeoutFromSystemSettings();
+    private int GetSqlTimeoutFromSystemSettings() => _dataProvider.GetSqlTimeout();
 
     public void MarkDeviceAsDeleted(int id, bool deleted) =>
         SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "MarkDeviceAsDeleted",

@@ -72,7 +72,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 			return ids.FirstOrDefault();
 		}
 		public void SetDeviceIoTName(int id, string iotName)
-			=> SqlHelper.ExecuteNonQuery(this.ConnectionString, CommandType.StoredProcedure, $@"{this.ObjectQualifier}SetDeviceIoTName",
+			=> SqlHelper.ExecuteNonQuery(this.ConnectionString, CommandType.StoredProcedure, $@"{ObjectQualifier}SetDeviceIoTName",
 				new SqlParameter("@Id", id),
 				new SqlParameter("@IoTName", iotName));
 

@@ -141,7 +141,7 @@ WHERE
             // example, reports 40 and 52 on one day with new id 57 leave only 57.
             DeleteDuplicateBackupReports(deviceId, objectId, date, id, transaction);
 
-            var lastHistoryItem = GetLastBackupReportObjectHistoryItem(deviceId, objectId, transaction: transaction);
+            var lastHistoryItem = GetLastBackupReportObjectHistoryItem(deviceId, objectId, null, transaction);
             // Any result other than Success counts as Failed for the history.
             var newStatus = report.Result == BackupReportObjectResult.Success ? BackupReportObjectStatusCode.Success : BackupReportObjectStatusCode.Failed;
             // A history item is written only when there is no history yet or the status flips
@@ -267,7 +267,7 @@ WHERE
                 .AddObject(new
                 {
                     userId,
-                    adminId = (int)UserRole.Administrator
+                    adminId = (int)Base.Users.UserRole.Administrator
                 })
                 .GetCommand(@"
 exec dbo.OpenCYNEDEXKey;

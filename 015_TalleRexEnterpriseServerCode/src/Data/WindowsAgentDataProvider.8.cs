@@ -19,7 +19,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		/// Per-organization settings snapshot with its read time, so callers can treat entries
 		/// older than WinAgentSettingsShortCacheTtl as stale.
 		/// </summary>
-		private static readonly ConcurrentDictionary<int, (Base.WindowsAgent.WinAgentSettings, DateTime)> _winAgentSettingsShortCache = new ConcurrentDictionary<int, (Base.WindowsAgent.WinAgentSettings, DateTime)>();
+		private static readonly ConcurrentDictionary<int, (Base.WindowsAgent.WinAgentSettings Settings, DateTime Expiry)> _winAgentSettingsShortCache = new ConcurrentDictionary<int, (Base.WindowsAgent.WinAgentSettings Settings, DateTime Expiry)>();
 		/// <summary>
 		/// Entries read more than 30 seconds ago count as expired against the short cache.
 		/// </summary>

@@ -12,9 +12,26 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<DeviceDiagnosticAnalysisFeedbackEntity> DeviceDiagnosticAnalysisFeedback { get; set; }
         public DbSet<DeviceAutoDeepDiveStateEntity> DeviceAutoDeepDiveState { get; set; }
         public DbSet<DeviceLocalUserMemberOfEntity> DeviceLocalUserMemberOf { get; set; }
+        public DbSet<DeviceLocalUserEntity> DeviceLocalUser { get; set; }
+        public DbSet<DeviceLocalGroupEntity> DeviceLocalGroup { get; set; }
         public DbSet<AgentModelsEntity> AgentModels { get; set; }
         public DbSet<IntuneDeviceTemplateEntity> IntuneDeviceTemplate { get; set; }
         public DbSet<IntuneDeviceTemplateSettingEntity> IntuneDeviceTemplateSetting { get; set; }
         public DbSet<IntuneSettingsCatalogEntity> IntuneSettingsCatalog { get; set; }
+
+        // The relationships no key column states: a group membership names its user and group by the device and
+        // their SIDs. (The one OnModelCreating of the context: other parts' configuration goes here too.)
+        protected override void OnModelCreating(ModelBuilder modelBuilder)
+        {
+            base.OnModelCreating(modelBuilder);
+            modelBuilder.Entity<DeviceLocalUserMemberOfEntity>()
+                .HasOne(m => m.DeviceLocalUser).WithMany()
+                .HasForeignKey(m => new { m.DeviceId, m.UserSID })
+                .HasPrincipalKey(u => new { u.DeviceId, u.SID });
+            modelBuilder.Entity<DeviceLocalUserMemberOfEntity>()
+                .HasOne(m => m.DeviceLocalGroup).WithMany()
+                .HasForeignKey(m => new { m.DeviceId, m.GroupSID })
+                .HasPrincipalKey(g => new { g.DeviceId, g.SID });
+        }
     }
 }

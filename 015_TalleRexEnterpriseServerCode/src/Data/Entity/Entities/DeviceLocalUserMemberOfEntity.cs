@@ -16,5 +16,9 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public string GroupSID { get; set; }
         public string GroupName { get; set; }
         public DateTime LastUpdate { get; set; }
+
+        // The member and the group, matched on the device and their SIDs (EnterpriseServerContext.OnModelCreating).
+        public DeviceLocalUserEntity DeviceLocalUser { get; set; }
+        public DeviceLocalGroupEntity DeviceLocalGroup { get; set; }
     }
 }
