@@ -9,7 +9,6 @@ using TalleRex.EnterpriseServer.Base.Ecommerce;
 using TalleRex.EnterpriseServer.Code.Data.Helpers;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using SimpleContactInfo = TalleRex.EnterpriseServer.Base.Ecommerce.SimpleContactInfo;
 using NodaTime;
 using System.Collections.Concurrent;
 using TalleRex.EnterpriseServer.Code.Common.OfflineDocuments.Models;

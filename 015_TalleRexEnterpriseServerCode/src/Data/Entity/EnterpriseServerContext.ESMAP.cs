@@ -6,5 +6,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
     public partial class EnterpriseServerContext
     {
         public DbSet<SystemSettingsEntity> SystemSettings { get; set; }
+        public DbSet<ObjectAuditLogEntity> ObjectAuditLog { get; set; }
     }
 }
