@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using TalleRex.EnterpriseServer.Code.Users.QmthProgramReport;
+using static TalleRex.EnterpriseServer.Code.Users.QmthProgramReport;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 

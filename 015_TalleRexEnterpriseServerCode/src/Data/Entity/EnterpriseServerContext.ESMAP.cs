@@ -7,5 +7,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
     {
         public DbSet<SystemSettingsEntity> SystemSettings { get; set; }
         public DbSet<ObjectAuditLogEntity> ObjectAuditLog { get; set; }
+        public DbSet<AuditLogDecryptedEntity> AuditLogDecrypted { get; set; }
     }
 }

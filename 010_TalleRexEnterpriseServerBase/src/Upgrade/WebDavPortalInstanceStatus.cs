@@ -1,0 +1,11 @@
+namespace TalleRex.EnterpriseServer.Base.Upgrade
+{
+    /// <summary>
+    /// What a WebDAV portal instance answers on its "status" endpoint (015's WebDavPortalInstanceClient.GetStatus):
+    /// the version it runs, which the upgrade compares before and after.
+    /// </summary>
+    public class WebDavPortalInstanceStatus
+    {
+        public string Version { get; set; }
+    }
+}
