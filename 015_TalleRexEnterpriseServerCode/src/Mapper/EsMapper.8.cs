@@ -58,7 +58,7 @@ namespace TalleRex.EnterpriseServer.Code.Mapper
         /// Example: null gives a list of count 0, and three entities give a list of three mapped
         /// objects in the same order.
         /// </summary>
-        public static List<TDest> ToList<TSource, TDest>(IEnumerable<TSource>? source, Func<TSource, TDest> map)
+        public static List<TDest> ToList<TSource, TDest>(this IEnumerable<TSource>? source, Func<TSource, TDest> map)
             => source is null ? [] : source.Select(map).ToList();
 
         /// <summary>
@@ -66,7 +66,7 @@ namespace TalleRex.EnterpriseServer.Code.Mapper
         /// array of length 0. The Select runs eagerly through ToArray, so map has already been
         /// called on every element when this returns, and an exception from map surfaces here.
         /// </summary>
-        public static TDest[] ToArray<TSource, TDest>(IEnumerable<TSource>? source, Func<TSource, TDest> map)
+        public static TDest[] ToArray<TSource, TDest>(this IEnumerable<TSource>? source, Func<TSource, TDest> map)
             => source is null ? Array.Empty<TDest>() : source.Select(map).ToArray();
 
         // DataCollectionRuleModel

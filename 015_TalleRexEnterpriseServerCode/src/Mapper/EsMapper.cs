@@ -9,7 +9,8 @@ namespace TalleRex.EnterpriseServer.Code.Mapper;
 
 [Mapper(
     UseDeepCloning = true,
-    IgnoreObsoleteMembersStrategy = IgnoreObsoleteMembersStrategy.Both
+    IgnoreObsoleteMembersStrategy = IgnoreObsoleteMembersStrategy.Both,
+    PropertyNameMappingStrategy = PropertyNameMappingStrategy.CaseInsensitive
 )]
 public static partial class EsMapper
 {

@@ -8,5 +8,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<SystemSettingsEntity> SystemSettings { get; set; }
         public DbSet<ObjectAuditLogEntity> ObjectAuditLog { get; set; }
         public DbSet<AuditLogDecryptedEntity> AuditLogDecrypted { get; set; }
+        public DbSet<ExchangeAccountsDecryptedEntity> ExchangeAccountsDecrypted { get; set; }
     }
 }

@@ -3,12 +3,13 @@ using System.ComponentModel.DataAnnotations;
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
-    /// A row of ExchangeAccountsDecrypted (the columns EsMapper copies to and from ExchangeAccount).
+    /// A row of ExchangeAccountsDecrypted (its columns as 018's Migration4093 selects them, those the code reads).
     /// </summary>
     public partial class ExchangeAccountsDecryptedEntity
     {
-        public int AccountId { get; set; }
-        public int ItemId { get; set; }
+        [Key]
+        public int AccountID { get; set; }
+        public int ItemID { get; set; }
         public int AccountType { get; set; }
         public string AccountName { get; set; }
         public string DisplayName { get; set; }
@@ -20,18 +21,11 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public int MailboxPlanId { get; set; }
         public string SubscriberNumber { get; set; }
         public int AccountStatus { get; set; }
-        public string MailboxPlan { get; set; }
-        public int LevelId { get; set; }
+        public int LevelID { get; set; }
         public int OrganizationLocationId { get; set; }
         public bool IsVIP { get; set; }
-        public bool Locked { get; set; }
-        public bool Disabled { get; set; }
         public bool MailboxDeleted { get; set; }
-        public bool Security { get; set; }
-        public bool DailyJournalEmailEnabled { get; set; }
-        public bool AllowLitigationHold { get; set; }
-        public string Notes { get; set; }
-        public string Color { get; set; }
         public bool O365WrongAccount { get; set; }
+        public int? PeerId { get; set; }
     }
 }
