@@ -11,7 +11,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.DeviceHealth
     public interface IDeviceStatsService
     {
         Task<int> AggregateFleetAsync(IReadOnlyCollection<int> orgItemIds, DateTime windowStartUtc, DateTime windowEndUtc,
-            ITaskManager taskManager, CancellationToken cancellationToken);
+            ITaskManager taskManager, CancellationToken cancellationToken = default);
         Task<DeviceStatsRollup> GetLatestAsync(Guid deviceGuid);
         Task<DeviceStatsYearlySummary> GetYearlyAsync(Guid deviceGuid);
         Task<int> DeleteAllForDeviceAsync(Guid deviceGuid);
