@@ -24,5 +24,13 @@ namespace TalleRex.EnterpriseServer.Base.Common.Extensions
         {
             return date.ToLocalTime().ToString(CultureInfo.CurrentCulture);
         }
+
+        /// <summary>
+        /// As above; an empty string for no date (CheckInSecurity's messages name an open period's end so).
+        /// </summary>
+        public static string ToLocalString(this DateTimeOffset? date)
+        {
+            return date.HasValue ? date.Value.ToLocalString() : string.Empty;
+        }
     }
 }
