@@ -6,6 +6,8 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         /// AzureBackup is 0 implicitly, and Veeam is 1.
         /// </summary>
         AzureBackup,
-        Veeam
+        Veeam,
+        // The name BackupReportAiSummaryService gives Azure Backup.
+        Azure = AzureBackup
     }
 }

@@ -11,4 +11,8 @@ public enum ProcessRingMode
     /// Process by health band.
     /// </summary>
     ByHealthBand = 2,
+    // The names DiagnosticsProcessRingResolver gives the same modes.
+    Enabled = On,
+    Disabled = Off,
+    EnabledFromBand = ByHealthBand,
 }

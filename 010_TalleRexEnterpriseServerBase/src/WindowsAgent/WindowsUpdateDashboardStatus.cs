@@ -8,6 +8,9 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         Critical = 0,
         Exposed,
         Current,
-        Unknown
+        Unknown,
+        // The names WindowsUpdateDashboardRules gives the same states.
+        NotCompliant = Critical,
+        Compliant = Current
     }
 }

@@ -77,7 +77,7 @@ public class BackupReportAiSummaryService : IBackupReportAiSummaryService
                """);
         // The settings are read on behalf of the report's user; the controller is only resolved
         // here, on first use.
-        UserSettingsCollection? settings = _userController.Value.GetUserSettingsBehalfOfUser(userId, settingName);
+        UserSettings? settings = _userController.Value.GetUserSettingsBehalfOfUser(userId, settingName);
         return settings[valueKey] ?? defaultHint;
     }
 

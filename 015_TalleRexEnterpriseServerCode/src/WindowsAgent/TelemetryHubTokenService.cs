@@ -187,14 +187,14 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
         {
             // Looks at the stored value first, without unprotecting anything secret, so
             // the common path does not touch the encryption key at all.
-            string storedValue = _systemController.GetSystemSettingsInternal("TelemetryTokenSigning", includeSecrets: false)?.GetValueOrDefault("SigningPrivateKey", string.Empty);
+            string storedValue = _systemController.GetSystemSettingsInternal("TelemetryTokenSigning", decryptPassword: false)?.GetValueOrDefault("SigningPrivateKey", string.Empty);
             // The cheap read skips decryption. It only reuses the cache while the stored value is
             // non-empty and unchanged since the key was cached.
             if (_cachedKey != null && !string.IsNullOrEmpty(storedValue) && storedValue == _cachedStoredValue)
                 return _cachedKey;
 
             // Now look again, unprotecting the private key.
-            SystemSettings settings = _systemController.GetSystemSettingsInternal("TelemetryTokenSigning", includeSecrets: true);
+            SystemSettings settings = _systemController.GetSystemSettingsInternal("TelemetryTokenSigning", decryptPassword: true);
             string privateKey = settings?.GetValueOrDefault("SigningPrivateKey", string.Empty);
 
             // A key that exists but cannot be decrypted returns null rather than being replaced.
