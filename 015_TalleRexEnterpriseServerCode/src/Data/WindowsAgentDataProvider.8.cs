@@ -8,8 +8,6 @@ using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Data.Entity.Entities.SearchOptions;
-using TalleRex.EnterpriseServer.Code.Data.Entity.Entities.SearchResults;
 using TalleRex.EnterpriseServer.Code.Data.Helpers;
 using TalleRex.EnterpriseServer.Base.Common;
 
@@ -21,7 +19,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		/// Per-organization settings snapshot with its read time, so callers can treat entries
 		/// older than WinAgentSettingsShortCacheTtl as stale.
 		/// </summary>
-		private static readonly ConcurrentDictionary<int, (Base.WindowsAgent.WinAgentSettings, DateTime)> _winAgentSettingsShortCache = new ConcurrentDictionary<int, (Base.WindowsAgent.WinAgentSettings, DateTime)>();
+		private static readonly ConcurrentDictionary<int, (Base.WindowsAgent.WinAgentSettings Settings, DateTime Expiry)> _winAgentSettingsShortCache = new ConcurrentDictionary<int, (Base.WindowsAgent.WinAgentSettings Settings, DateTime Expiry)>();
 		/// <summary>
 		/// Entries read more than 30 seconds ago count as expired against the short cache.
 		/// </summary>

@@ -28,12 +28,16 @@ namespace TalleRex.EnterpriseServer.Base.Documentation.Tags
         Software = 18,
         TagsPassword = 19,
         Web = 20,
-        // Kinds the portal's documentation screens name (041): All and Unknown as filters, the tagged organization and its users and peers.
-        All = 21,
-        Unknown = 22,
-        Organization = 23,
-        OrganizationUser = 24,
-        ExchangeUser = 25,
-        Peer = 26
+        // The organization's own documentation (ScreenConnectHelperController's password access check).
+        Company = 21,
+        // Kinds the portal's documentation screens name (041): All and Unknown as filters, the tagged Exchange users and
+        // peers; its Organization is the organization's own documentation (Company) and its OrganizationUser the tagged
+        // organization user (OrgUser).
+        All = 22,
+        Unknown = 23,
+        ExchangeUser = 24,
+        Peer = 25,
+        Organization = Company,
+        OrganizationUser = OrgUser
     }
 }
