@@ -21,5 +21,11 @@ namespace TalleRex.Portal.Code.Helpers
             if (name.StartsWith("SkypeForBusiness", StringComparison.OrdinalIgnoreCase)) return 6;
             return 0;
         }
+
+        /// <summary>Whether the space runs Skype for Business (version 6 on) rather than Lync.</summary>
+        public static bool isSkype(int packageId)
+        {
+            return GetSkypeVersion(packageId) >= 6;
+        }
     }
 }

@@ -136,7 +136,7 @@ namespace TalleRex.Portal.UserControls
 			Grid.DataBind();
 	    }
 
-		protected List<T> GetGridViewItems(SelectedState state)
+		protected List<T> GetGridViewItems(SelectedState state = SelectedState.All)
 		{
 			var items = new List<T>();
 
