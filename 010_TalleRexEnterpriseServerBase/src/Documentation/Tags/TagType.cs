@@ -29,6 +29,15 @@ namespace TalleRex.EnterpriseServer.Base.Documentation.Tags
         TagsPassword = 19,
         Web = 20,
         // The organization's own documentation (ScreenConnectHelperController's password access check).
-        Company = 21
+        Company = 21,
+        // Kinds the portal's documentation screens name (041): All and Unknown as filters, the tagged Exchange users and
+        // peers; its Organization is the organization's own documentation (Company) and its OrganizationUser the tagged
+        // organization user (OrgUser).
+        All = 22,
+        Unknown = 23,
+        ExchangeUser = 24,
+        Peer = 25,
+        Organization = Company,
+        OrganizationUser = OrgUser
     }
 }
