@@ -60,28 +60,10 @@ namespace TalleRex.EnterpriseServer.Client
             return response.EnsureSuccessWithData();
         }
 
-        public GuestUser GetGuestUser(Int32 itemId, String objectId)
+        // The portal's guest-user screen invites without a display name.
+        public void InviteGuestUser(Int32 itemId, String emailAddress, String inviteMessage, Int32 expirationTimeInDays, String redirectUrl)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<GuestUser, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetGuestUser"), new { itemId, objectId }));
-            return response.EnsureSuccessWithData();
-        }
-
-        public void InviteGuestUser(Int32 itemId, String emailAddress, String inviteMessage, Int32 expirationTimeInDays, String redirectUrl, String displayName = null)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esMicrosoftOnlineServices/InviteGuestUser"), new { itemId, emailAddress, inviteMessage, expirationTimeInDays, redirectUrl, displayName }));
-            response.EnsureSuccess();
-        }
-
-        public void RemoveGuestUser(Int32 itemId, String userPrincipalName, String objectId)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esMicrosoftOnlineServices/RemoveGuestUser"), new { itemId, userPrincipalName, objectId }));
-            response.EnsureSuccess();
-        }
-
-        public void UpdateGuestUserExpirationTime(Int32 itemId, String objectId, Int32 expirationTimeInDays)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esMicrosoftOnlineServices/UpdateGuestUserExpirationTime"), new { itemId, objectId, expirationTimeInDays }));
-            response.EnsureSuccess();
+            InviteGuestUser(itemId, emailAddress, inviteMessage, expirationTimeInDays, redirectUrl, null);
         }
 
         public bool AssignSkypeOnlineUserPlanIfNeed(string offerId, int itemId, int accountId, UserInfo selectedUser)
