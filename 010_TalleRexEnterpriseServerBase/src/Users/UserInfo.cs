@@ -153,5 +153,9 @@ namespace TalleRex.EnterpriseServer.Base.Users
 
             return Users.TwoFactorProvider.None;
         }
+
+        // Users.PAMIdentity and Users.RequireAuthorizationForSendingPasswords (015's UserUpdatePolicy compares them).
+        public string PAMIdentity { get; set; }
+        public bool RequireAuthorizationForSendingPasswords { get; set; }
     }
 }

@@ -9,5 +9,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<ObjectAuditLogEntity> ObjectAuditLog { get; set; }
         public DbSet<AuditLogDecryptedEntity> AuditLogDecrypted { get; set; }
         public DbSet<ExchangeAccountsDecryptedEntity> ExchangeAccountsDecrypted { get; set; }
+        public DbSet<SchedulingGroupsEntity> SchedulingGroups { get; set; }
+        public DbSet<DeletedPeersEntity> DeletedPeers { get; set; }
     }
 }
