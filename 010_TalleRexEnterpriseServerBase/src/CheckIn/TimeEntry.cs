@@ -8,5 +8,8 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
     public class TimeEntry
     {
         public List<TimeEntryPoint> TimeEntryPoints { get; set; }
+        // The account the entry belongs to (EsMapper copies them from and to the entry's Account).
+        public int AccountId { get; set; }
+        public string UserPrincipalName { get; set; }
     }
 }

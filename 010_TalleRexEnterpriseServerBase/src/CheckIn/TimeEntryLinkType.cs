@@ -7,5 +7,8 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
     {
         Ticket = 0,
         Customer = 1,
+        // The names EsMapper gives the same two link kinds.
+        AutoTaskTicket = Ticket,
+        AutoTaskCustomer = Customer,
     }
 }

@@ -9,5 +9,8 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
     {
         public DateTimeOffset Date { get; set; }
         public bool HasDeclinedApprovalRequest { get; set; }
+        // The point's links, split by kind (EsMapper.ToTimeEntryPoint).
+        public List<CheckInTicket> Tickets { get; set; }
+        public List<CheckInCustomer> Customers { get; set; }
     }
 }

@@ -16,5 +16,7 @@ namespace TalleRex.EnterpriseServer.Base.ManageEngine
         /// </summary>
         public DateTime MostRecentUpdateDateUtc { get; set; }
         public bool IsTimeEntryNote { get; set; }
+        // The ticket link that owns the note (ManageEngineSdpConnectWiseTicketId); EsMapper leaves it out both ways.
+        public ManageEngineSdpConnectWiseTicket ManageEngineSdpConnectWiseTicket { get; set; }
     }
 }

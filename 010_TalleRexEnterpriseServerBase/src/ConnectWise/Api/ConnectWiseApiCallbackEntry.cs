@@ -14,5 +14,8 @@ namespace TalleRex.EnterpriseServer.Base.ConnectWise.Api
         public int ObjectId { get; set; }
         public string Type { get; set; }
         public string Level { get; set; }
+
+        // The ticket the callback reports on, attached by the caller (EsMapper.ToConnectWiseApiCallbackEntry leaves it unset).
+        public ConnectWiseApiTicket ConnectWiseTicket { get; set; }
     }
 }

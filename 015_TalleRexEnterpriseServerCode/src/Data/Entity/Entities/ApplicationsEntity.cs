@@ -13,5 +13,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public string Version { get; set; }
         public string Vendor { get; set; }
         public int? WinAgentSettingsKeyId { get; set; }
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(WinAgentSettingsKeyId))] public WinAgentSettingsKeysEntity WinAgentSettingsKey { get; set; }
     }
 }
