@@ -1,13 +1,16 @@
 using System;
 using System.Linq;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics;
+using TalleRex.EnterpriseServer.Code.WindowsAgent;
 using TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Analysis;
 using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    // The device diagnosis digest as DeviceDiagnosticAnalysisService reads it: the fleet view of a
-    // finding, and the validation of the model's answer against the digest.
+    // The Windows agent area's rules that run without SQL Server: the device diagnosis digest as
+    // DeviceDiagnosticAnalysisService reads it (the fleet view of a
+    // finding, the validation of the model's answer against the digest) and the update dashboard's status.
     public class DeviceDiagnosisTests
     {
         private static readonly DateTime Collected = new DateTime(2026, 3, 2, 10, 0, 0, DateTimeKind.Utc);
@@ -63,6 +66,19 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             var cause = Assert.Single(validation.Result.Causes);
             Assert.Equal("Expired machine certificate", cause.Title);
             Assert.Equal(DiagnosisImpact.Hygiene, cause.Impact);
+        }
+
+        [Fact]
+        public void The_update_dashboard_rates_a_device_by_its_worse_dimension_with_inclusive_day_limits()
+        {
+            Assert.Equal(WindowsUpdateDashboardStatus.Compliant, WindowsUpdateDashboardRules.GetQualityStatus(30, 30, 60));
+            Assert.Equal(WindowsUpdateDashboardStatus.Exposed, WindowsUpdateDashboardRules.GetQualityStatus(60, 30, 60));
+            var quality = WindowsUpdateDashboardRules.GetQualityStatus(61, 30, 60);
+
+            Assert.Equal(WindowsUpdateDashboardStatus.NotCompliant,
+                WindowsUpdateDashboardRules.GetOverallStatus(WindowsUpdateDashboardStatus.Compliant, quality));
+            Assert.Equal(WindowsUpdateDashboardStatus.Unknown,
+                WindowsUpdateDashboardRules.GetOverallStatus(WindowsUpdateDashboardStatus.Compliant, WindowsUpdateDashboardRules.GetQualityStatus(null, 30, 60)));
         }
     }
 }
