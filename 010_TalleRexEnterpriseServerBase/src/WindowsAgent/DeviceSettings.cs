@@ -74,5 +74,14 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         /// <summary>The last connection test of the device's Veeam for Microsoft 365 server (as for VeeamLastConnectResult).</summary>
         public bool? VeeamO365LastConnectResult { get; set; }
         public string VeeamO365LastConnectMessage { get; set; }
+
+        // Device settings the AI edits and the automatic diagnosis read (DeviceSettingsAiEdits, DeviceAutoDeepDiveService).
+        public string AdDomainSuffixForNewUsers { get; set; }
+        public int? VeeamMinRpoDaysAllowed { get; set; }
+        public bool? AutoDeepDiveEnabled { get; set; }
+        public ProcessRingMode? DiagnosticsProcessRing { get; set; }
+        public Base.DeviceOwnerTypeEnum IntuneDeviceOwnership { get; set; }
+        public bool AutoDiagnosisExcluded { get; set; }
+        public string AutoDiagnosisExclusionReason { get; set; }
     }
 }
