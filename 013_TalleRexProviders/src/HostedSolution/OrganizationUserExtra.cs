@@ -35,5 +35,8 @@ namespace TalleRex.Providers.HostedSolution
         public bool IsHasSharedFolders { get; set; }
 
         public bool LocationExcludeFromManagerRequirement { get; set; }
+
+        /// <summary>Left out of the inactive users report.</summary>
+        public bool ExcludedFromIUReport { get; set; }
     }
 }

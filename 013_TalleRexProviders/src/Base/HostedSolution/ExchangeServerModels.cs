@@ -10,6 +10,8 @@ namespace TalleRex.Providers.Base.HostedSolution
     [Serializable]
     public class ExchangeOrganizationExt
     {
+        /// <summary>The organization's service item (what the mailbox rule tasks look the organization up by).</summary>
+        public int ItemId { get; set; }
     }
 
     [Serializable]
