@@ -35,3 +35,16 @@ namespace TalleRex.EnterpriseServer.Base.RDS.Chocolatey
         public ChocoPackageStatus Status { get; set; }
     }
 }
+
+namespace TalleRex.EnterpriseServer.Base.RDS.Chocolatey
+{
+    /// <summary>One page of the Chocolatey applications of an RDS server or collection (handed through by the web API).</summary>
+    public class ChocoApplicationsPaged
+    {
+    }
+
+    /// <summary>One page of the packages of a Chocolatey source (handed through by the web API).</summary>
+    public class ChocoPackagesPaged
+    {
+    }
+}

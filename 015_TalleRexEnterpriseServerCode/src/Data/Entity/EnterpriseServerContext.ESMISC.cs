@@ -9,5 +9,9 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<EmailActionApprovalRequestEntity> EmailActionApprovalRequest { get; set; }
         public DbSet<GuardedActionExecutionEntity> GuardedActionExecution { get; set; }
         public DbSet<SocIncidentInvestigationEntity> SocIncidentInvestigation { get; set; }
+        public DbSet<UserRolesEntity> UserRoles { get; set; }
+        public DbSet<UserRoleAssignmentsEntity> UserRoleAssignments { get; set; }
+        public DbSet<UserRoleAssignmentHistoryEntity> UserRoleAssignmentHistory { get; set; }
+        public DbSet<UserRoleComplianceStatusEntity> UserRoleComplianceStatus { get; set; }
     }
 }
