@@ -29,7 +29,7 @@ namespace TalleRex.EnterpriseServer.Base.Servers
         public string RegistrarName { get; set; }
         public bool IsDisableExpirationNotifications { get; set; }
         public bool EmailSecurity { get; set; }
-        public int? EmailSecurityRouteId { get; set; }
+        public int EmailSecurityRouteId { get; set; }
         public string EmailSecurityRouteName { get; set; }
         public string EmailSecurityEmail { get; set; }
         public string EmailSecurityPassword { get; set; }
