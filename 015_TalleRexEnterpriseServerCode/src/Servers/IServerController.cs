@@ -366,5 +366,14 @@ namespace TalleRex.EnterpriseServer.Code.Servers
         void UpdateUnallocatedIPAddressComment(int itemId, int id, string comments, DateTime? lastSeen);
         void UpdateUnallocatedIPAddressCommentLastSeen(int itemId, int id, DateTime? lastSeen);
         DomainTxtRecords GetDomainTxtRecords(int packageId, int domainId, string domainName);
+        /// <summary>Where the IP address is, for the location line of the login and password letters.</summary>
+        IPGeolocationData GetIPGelocationDataForMailTemplate(string ip);
+        /// <summary>Whether the IP geolocation service is set up (the IP address maintenance task refreshes locations only then).</summary>
+        bool CheckIfIpGeolocationAPIEnabled();
+        int GetNumberOfDaysBetweenIpGeolocationDataRefresh();
+        /// <summary>Whether domain lookups go through the WhoisXmlApi service instead of plain WHOIS.</summary>
+        bool GetUseWhoisXmlApiSettingValue();
+        /// <summary>The records of one name and type in a hosted DNS zone, shaped as an external lookup's answer.</summary>
+        global::TalleRex.EnterpriseServer.Base.DnsServers.ExternalDnsLookupResult GetDomainDnsRecordSet(int domainId, string recordName, DnsRecordType recordType);
     }
 }
