@@ -4,6 +4,7 @@ using System.Linq;
 using Nager.PublicSuffix;
 using TalleRex.EnterpriseServer.Base.DnsServers;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.DnsServers;
 using TalleRex.EnterpriseServer.Code.DnsServers.External;
 using TalleRex.EnterpriseServer.Code.GuardedActions;
 using Xunit;
@@ -70,6 +71,23 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.True(pass.DmarcPass);
             Assert.False(fail.DmarcPass);
             Assert.Equal("reject", fail.Disposition);
+        }
+
+        // Domain age against the newly-registered threshold: strictly younger is new, a date in the future counts as
+        // zero days, and no registration date leaves both unknown.
+        [Fact]
+        public void RegistrationAgeIsJudgedAgainstTheThreshold()
+        {
+            DateTime now = new DateTime(2026, 12, 1, 12, 0, 0, DateTimeKind.Utc);
+            DomainRegistrationResult Age(DateTime? created) =>
+                DomainRegistrationService.Finish(new DomainRegistrationResult { CreatedDate = created }, 30, now);
+
+            Assert.True(Age(now.AddDays(-29.9)).IsNewlyRegistered);
+            Assert.Equal(30, Age(now.AddDays(-30)).AgeDays);
+            Assert.False(Age(now.AddDays(-30)).IsNewlyRegistered);
+            Assert.Equal(0, Age(now.AddDays(2)).AgeDays);
+            Assert.Null(Age(null).IsNewlyRegistered);
+            Assert.Null(Age(null).AgeDays);
         }
 
         // Retention of approval requests: a resolved request past the window goes, a pending one only once its TTL has
