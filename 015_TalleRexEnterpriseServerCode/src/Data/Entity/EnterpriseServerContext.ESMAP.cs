@@ -6,5 +6,8 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
     public partial class EnterpriseServerContext
     {
         public DbSet<SystemSettingsEntity> SystemSettings { get; set; }
+        public DbSet<ObjectAuditLogEntity> ObjectAuditLog { get; set; }
+        public DbSet<AuditLogDecryptedEntity> AuditLogDecrypted { get; set; }
+        public DbSet<ExchangeAccountsDecryptedEntity> ExchangeAccountsDecrypted { get; set; }
     }
 }
