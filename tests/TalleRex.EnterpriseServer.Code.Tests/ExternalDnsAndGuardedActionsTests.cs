@@ -14,8 +14,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
     public class ExternalDnsAndGuardedActionsTests
     {
         // The shipped Public Suffix List, read as the service builds its parser: a name under a multi-label suffix
-        // keeps one label above it, and a suffix itself has no
-        // registrable domain.
+        // keeps one label above it, and a suffix itself has no registrable domain.
         [Fact]
         public void ShippedPublicSuffixListFindsTheRegistrableDomain()
         {
