@@ -18,6 +18,40 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling
     {
         public ScheduleInfo ScheduleInfo { get; set; }
         public ScheduleTaskInfo Task { get; set; }
+
+        /// <summary>The semaphore every run waits on; the scheduler shares one among all jobs.</summary>
+        public global::System.Threading.SemaphoreSlim GlobalTaskSemaphore { get; set; }
+
+        /// <summary>
+        /// What a run does: set by the scheduler controller that builds the job (it runs the
+        /// schedule's task); it gets the stop check the scheduler hands to Run.
+        /// </summary>
+        public global::System.Action<SchedulerJob, global::System.Func<bool>> Runner { get; set; }
+
+        /// <summary>
+        /// Starts the run on a new thread and returns it. The thread waits for a slot of
+        /// GlobalTaskSemaphore and gives up when the scheduler is stopping by then.
+        /// </summary>
+        public global::System.Threading.Thread Run(global::System.Func<bool> isStopping)
+        {
+            var thread = new global::System.Threading.Thread(() =>
+            {
+                GlobalTaskSemaphore?.Wait();
+                try
+                {
+                    if (!isStopping())
+                    {
+                        Runner?.Invoke(this, isStopping);
+                    }
+                }
+                finally
+                {
+                    GlobalTaskSemaphore?.Release();
+                }
+            }) { IsBackground = true };
+            thread.Start();
+            return thread;
+        }
     }
 
     /// <summary>
