@@ -48,7 +48,7 @@ public class SchedulerController : ISchedulerController
         _serviceScopeFactory = serviceScopeFactory;
     }
 
-    private int ActorId => _securityContext.User?.UserId ?? SecurityContext.AdminId;
+    private int ActorId => _securityContext.User.UserId;
 
     #region Tasks and schedules
 
@@ -471,22 +471,36 @@ public class SchedulerController : ISchedulerController
         int maxExecutionTime = 0, int startTimeDelayInSeconds = 60) =>
         CreateOneTimeTaskAtTime(packageId, taskId, scheduleName, taskParams, DateTime.Now.AddSeconds(startTimeDelayInSeconds), maxExecutionTime);
 
+    /// <summary>
+    /// As the older SchedulerTaskHelper.CreateOneTimeTask builds it: every parameter gets the task id,
+    /// a maxExecutionTime of 0 becomes 28800 seconds (eight hours), priority Normal.
+    /// </summary>
     public int CreateOneTimeTaskAtTime(int packageId, string taskId, string scheduleName, ScheduleTaskParameterInfo[] taskParams,
-        DateTime startTime, int maxExecutionTime = 0) =>
-        AddScheduleInternal(new ScheduleInfo
+        DateTime startTime, int maxExecutionTime = 0)
+    {
+        foreach (ScheduleTaskParameterInfo param in taskParams ?? [])
         {
-            TaskId = taskId,
+            param.TaskId = taskId;
+        }
+
+        return AddScheduleInternal(new ScheduleInfo
+        {
             PackageId = packageId,
+            TaskId = taskId,
             ScheduleName = scheduleName,
-            ScheduleType = ScheduleType.OneTime,
+            ScheduleTypeId = "OneTime",
+            FromTime = new DateTime(2000, 1, 1, 0, 0, 0),
+            ToTime = new DateTime(2000, 1, 1, 23, 59, 59),
+            Interval = 3600,
             StartTime = startTime,
-            FromTime = startTime,
-            ToTime = startTime,
+            MaxExecutionTime = maxExecutionTime == 0 ? 28800 : maxExecutionTime,
+            PriorityId = "Normal",
             Enabled = true,
-            Priority = SchedulePriority.Normal,
-            MaxExecutionTime = maxExecutionTime,
+            WeekMonthDay = 1,
+            HistoriesNumber = 0,
             Parameters = taskParams,
         });
+    }
 
     /// <summary>Every schedule of the package (and its sub-packages) is disabled; the count disabled.</summary>
     public int DisableScheduledTasksForPackages(List<int> packageIds, string reason)

@@ -88,7 +88,7 @@ public class TaskController : ITaskController
             $"UPDATE dbo.ScheduleTasks SET MaxNumberOfSimultaneousTasks = {maxNumberOfSimultaneousTasks} WHERE TaskID = {taskId}");
     }
 
-    public List<BackgroundTask> GetTasks() => GetTasks(_securityContext.User?.UserId ?? SecurityContext.AdminId);
+    public List<BackgroundTask> GetTasks() => GetTasks(_securityContext.User.UserId);
 
     public List<BackgroundTask> GetTasks(int actorId) => ReadTasks(_dataProvider.GetBackgroundTasks(actorId));
 
