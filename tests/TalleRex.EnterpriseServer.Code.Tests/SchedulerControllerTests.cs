@@ -1,8 +1,14 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Threading;
+using Microsoft.Extensions.DependencyInjection;
+using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Base.Tasks;
+using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Scheduling;
+using TalleRex.EnterpriseServer.Code.Tasks;
 using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
@@ -77,6 +83,35 @@ namespace TalleRex.EnterpriseServer.Code.Tests
 
             schedule.Rows.Clear();
             Assert.Null(Controller().CreateCompleteScheduleFromDataSet(ds));
+        }
+
+        [Fact]
+        public void AManualRunThatTheSchedulerMarksRunningBecomesTheTaskManagersCurrentTask()
+        {
+            var storage = global::System.Reflection.DispatchProxy.Create<IDataProvider, TaskManagerTests.DataProviderRecorder>();
+            var services = new ServiceCollection();
+            services.AddSingleton<ITaskInterruptionSingleton, TaskInterruptionSingleton>();
+            services.AddScoped<ITaskManager, TaskManager>();
+            services.AddSingleton(storage);
+            var taskManager = services.BuildServiceProvider().CreateScope().ServiceProvider.GetRequiredService<ITaskManager>();
+            var controller = new TaskController(storage, null, null, new Defer<ITaskManager>(() => taskManager));
+            var calls = ((TaskManagerTests.DataProviderRecorder)(object)storage).Calls;
+
+            // As the Scheduler's RunBackgroundTask does with a Starting task it picked up.
+            taskManager.InitAsyncLocalGuid(true);
+            var task = new BackgroundTask { Id = 5, TaskId = "manual-5", ScheduleId = 3, Guid = taskManager.AsyncLocalGuid, Status = BackgroundTaskStatus.Running };
+            Assert.False(controller.UpdateTaskAndRemoveIfNeed(task, true));
+            Assert.Same(task, taskManager.TopTask);
+            Assert.Equal(BackgroundTaskStatus.Running, calls.Single(c => c.Name == "UpdateBackgroundTask").Args[15]);
+
+            taskManager.CompleteTask(task);
+            Assert.Null(taskManager.TopTask);
+            Assert.True(task.Completed);
+
+            // A completed task is removed from storage instead of written.
+            calls.Clear();
+            Assert.True(controller.UpdateTaskAndRemoveIfNeed(task, true));
+            Assert.Equal(("DeleteBackgroundTask", 5), (calls.Single().Name, (int)calls.Single().Args[0]));
         }
     }
 }

@@ -28,12 +28,15 @@ public class TaskController : ITaskController
     private readonly IDataProvider _dataProvider;
     private readonly Defer<IDbContextFactory> _dbContextFactory;
     private readonly SecurityContext _securityContext;
+    private readonly Defer<ITaskManager> _taskManager;
 
-    public TaskController(IDataProvider dataProvider, Defer<IDbContextFactory> dbContextFactory, SecurityContext securityContext)
+    public TaskController(IDataProvider dataProvider, Defer<IDbContextFactory> dbContextFactory, SecurityContext securityContext,
+        Defer<ITaskManager> taskManager)
     {
         _dataProvider = dataProvider;
         _dbContextFactory = dbContextFactory;
         _securityContext = securityContext;
+        _taskManager = taskManager;
     }
 
     #region Readers
@@ -158,7 +161,11 @@ public class TaskController : ITaskController
         UpdateBackgroundTaskParams(task);
     }
 
-    /// <summary>A completed task is removed, any other written; true when it was removed.</summary>
+    /// <summary>
+    /// A completed task is removed, any other written; true when it was removed. A running task of
+    /// this thread of work (the Scheduler's RunBackgroundTask) becomes the task manager's current task,
+    /// so the scheduler task it runs writes into it.
+    /// </summary>
     public bool UpdateTaskAndRemoveIfNeed(BackgroundTask task, bool stateChangedAlso = false)
     {
         if (task.Completed)
@@ -167,6 +174,10 @@ public class TaskController : ITaskController
             return true;
         }
         UpdateTask(task, stateChangedAlso);
+        if (task.Status == BackgroundTaskStatus.Running && _taskManager.Value is TaskManager taskManager)
+        {
+            taskManager.Adopt(task);
+        }
         return false;
     }
 

@@ -543,6 +543,24 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
             _interruption.AddTaskThread(AsyncLocalGuid, Thread.CurrentThread);
         }
 
+        /// <summary>
+        /// A stored task that this thread of work now runs (a manual run the scheduler picked up,
+        /// TaskController.UpdateTaskAndRemoveIfNeed) becomes its root task, when it has none yet.
+        /// </summary>
+        internal void Adopt(BackgroundTask task)
+        {
+            if (task.Guid != AsyncLocalGuid) return;
+            List<BackgroundTask> stack = Stack(true);
+            lock (stack)
+            {
+                if (stack.Count > 0) return;
+                stack.Add(task);
+            }
+            RunningTasks[task.TaskId] = new TaskState { Task = task, IsRoot = true };
+            if (!_interruption.TaskThreadExists(task.Guid))
+                _interruption.AddTaskThread(task.Guid, Thread.CurrentThread);
+        }
+
         #endregion
 
         #region Writing
