@@ -101,27 +101,30 @@ public class TaskController : ITaskController
 
     public int GetRunningTasksCount(int userId) => GetTasks(userId).Count(t => !t.Completed);
 
+    // A root task's row is dropped when it completes (TaskManager.CompleteTask); the audit log keeps
+    // the finished tasks, with their severity (2: error).
+
     public async Task<int> GetFailedTasksCount(int packageId)
     {
         using var db = _dbContextFactory.Value.Create();
-        return await db.BackgroundTasks.CountAsync(t => t.PackageId == packageId && t.Completed == true && t.Severity >= SeverityError);
+        return await db.AuditLogDecrypted.CountAsync(l => l.PackageId == packageId && l.SeverityId >= SeverityError);
     }
 
     public async Task<int> GetCompletedTasksCount(int packageId)
     {
         using var db = _dbContextFactory.Value.Create();
-        return await db.BackgroundTasks.CountAsync(t => t.PackageId == packageId && t.Completed == true);
+        return await db.AuditLogDecrypted.CountAsync(l => l.PackageId == packageId);
     }
 
     /// <summary>The tasks finished today and in the six days before, counted by weekday.</summary>
     public async Task<IDictionary<DayOfWeek, int>> GetCompletedTasksCountForLastWeek(int packageId)
     {
-        DateTime from = DateTime.Today.AddDays(-6);
+        DateTimeOffset from = new DateTimeOffset(DateTime.Today.AddDays(-6));
         using var db = _dbContextFactory.Value.Create();
-        List<DateTime?> finished = await db.BackgroundTasks
-            .Where(t => t.PackageId == packageId && t.Completed == true && t.FinishDate >= from)
-            .Select(t => t.FinishDate).ToListAsync();
-        return finished.GroupBy(d => d.Value.DayOfWeek).ToDictionary(g => g.Key, g => g.Count());
+        List<DateTimeOffset> finished = await db.AuditLogDecrypted
+            .Where(l => l.PackageId == packageId && l.FinishDate >= from)
+            .Select(l => l.FinishDate).ToListAsync();
+        return finished.GroupBy(d => d.LocalDateTime.DayOfWeek).ToDictionary(g => g.Key, g => g.Count());
     }
 
     public BackgroundTask GetTopTask(Guid guid) => WithParams(ObjectUtils.FillObjectFromDataReader<BackgroundTask>(_dataProvider.GetBackgroundTopTask(guid)));
