@@ -435,7 +435,7 @@ public class SchedulerController : ISchedulerController
         CalculateNextStartTime(schedule);
         return _dataProvider.AddSchedule(ActorId, schedule.TaskId, schedule.PackageId, schedule.ScheduleName, schedule.ScheduleTypeId,
             schedule.Interval, schedule.FromTime, schedule.ToTime, schedule.StartTime, schedule.NextRun, schedule.Enabled,
-            schedule.PriorityId, schedule.HistoriesNumber, schedule.MaxExecutionTime, schedule.WeekMonthDay,
+            schedule.PriorityId, schedule.HistoriesNumber, schedule.MaxExecutionTime, MonthDayOf(schedule),
             BuildParametersXml(schedule.Parameters), schedule.MinimumRecordSeverityForSave);
     }
 
@@ -449,10 +449,16 @@ public class SchedulerController : ISchedulerController
         }
         _dataProvider.UpdateSchedule(ActorId, schedule.ScheduleId, schedule.TaskId, schedule.ScheduleName, schedule.ScheduleTypeId,
             schedule.Interval, schedule.FromTime, schedule.ToTime, schedule.StartTime, schedule.LastRun, schedule.NextRun,
-            schedule.Enabled, schedule.PriorityId, schedule.HistoriesNumber, schedule.MaxExecutionTime, schedule.WeekMonthDay,
+            schedule.Enabled, schedule.PriorityId, schedule.HistoriesNumber, schedule.MaxExecutionTime, MonthDayOf(schedule),
             BuildParametersXml(schedule.Parameters), schedule.MinimumRecordSeverityForSave);
         return 0;
     }
+
+    /// <summary>
+    /// The procedures store one day (@MonthDay): a schedule read back holds it in MonthDay, a new
+    /// one (SchedulerTaskHelper's form) may set only WeekMonthDay.
+    /// </summary>
+    private static int MonthDayOf(ScheduleInfo schedule) => schedule.MonthDay > 0 ? schedule.MonthDay : schedule.WeekMonthDay;
 
     /// <summary>The form the schedule procedures read: /parameters/parameter with @id and @value.</summary>
     private static string BuildParametersXml(IEnumerable<ScheduleTaskParameterInfo> parameters) =>
