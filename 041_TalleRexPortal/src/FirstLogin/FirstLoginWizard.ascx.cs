@@ -14,7 +14,7 @@ using TalleRex.Providers.Common;
 using TalleRex.WebPortal;
 using TalleRex.WebPortal.Code.NetIdentity;
 using TalleRex.WebPortal.Code.NetIdentity.TwoFactor;
-using TalleRex.Core.Runtime;
+using static TalleRex.Core.Runtime;
 using TalleRex.Core;
 
 namespace TalleRex.Portal.FirstLogin

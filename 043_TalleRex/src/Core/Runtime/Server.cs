@@ -29,6 +29,9 @@ namespace TalleRex.Core
         public static string Name => Environment.MachineName;
 
         public static string ShortVersion => TalleRex.Base.OS.Server.ShortVersion;
+
+        /// <summary>The running program's version (major.minor.build), as its installer reports it.</summary>
+        public static Version Version => Version.Parse(ShortVersion);
     }
 }
 
@@ -39,5 +42,6 @@ namespace TalleRex.CoreBase.OS
     {
         public static bool IsPortal => TalleRex.Core.Server.IsPortal;
         public static bool IsEnterpriseServer => TalleRex.Core.Server.IsEnterpriseServer;
+        public static Version Version => TalleRex.Core.Server.Version;
     }
 }
