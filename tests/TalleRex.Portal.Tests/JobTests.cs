@@ -227,6 +227,25 @@ namespace TalleRex.Portal.Tests
             Assert.Equal(new[] { "subscriptions", "payment_profiles", "transactions" }, new EcommerceTabs().Load());
         }
 
+        [Fact]
+        public void UpdateNoticeOffersTheUpdateToAnAdministratorOnlyWhenTheServersLatestVersionIsNewerThanTheRunningOne()
+        {
+            Request("pid=Home");
+            System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new System.Web.SessionState.HttpSessionStateContainer("update-notice",
+                new System.Web.SessionState.SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false));
+            HttpContext.Current.User = new System.Security.Principal.GenericPrincipal(new System.Security.Principal.GenericIdentity("ann"), new string[0]);
+            _server.Answers["/esUsers/GetUserByUsername"] = "{\"UserId\":1,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}";
+
+            TalleRex.Portal.NotificationSystem.Notifications.UpdateNotification.LastVersion = "999.0";
+            var notice = new TalleRex.Portal.NotificationSystem.Notifications.UpdateNotification().Get();
+            Assert.Equal(TalleRex.Portal.NotificationSystem.NotificationType.Info, notice.Type);
+            Assert.Contains("pid=UpdateDashboard", notice.Url);
+
+            // The same version as the one running: nothing to offer.
+            TalleRex.Portal.NotificationSystem.Notifications.UpdateNotification.LastVersion = TalleRex.Core.Server.Version.ToString();
+            Assert.Null(new TalleRex.Portal.NotificationSystem.Notifications.UpdateNotification().Get());
+        }
+
         private class AuditLogCleanup : CleanAuditLog
         {
             public AuditLogCleanup() { txtNumberOfDays = new TextBox(); }
