@@ -18,48 +18,6 @@ namespace TalleRex.EnterpriseServer.Client
     /// </summary>
     public partial class esMicrosoftOnlineServices
     {
-        public void DeleteAzureAlertTemplate(int userId, int id)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esMicrosoftOnlineServices/DeleteAzureAlertTemplate"), new { userId, id }));
-            response.EnsureSuccess();
-        }
-
-        public string[] GetAllAzureResourcesTypesOfTenants(int userId, int itemId)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string[], object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetAllAzureResourcesTypesOfTenants"), new { userId, itemId }));
-            return response.EnsureSuccessWithData();
-        }
-
-        public ActivityLogAlertTemplate GetAzureActivityLogAlertTemplate(int id)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ActivityLogAlertTemplate, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetAzureActivityLogAlertTemplate"), new { id }));
-            return response.EnsureSuccessWithData();
-        }
-
-        public AlertTemplate GetAzureAlertTemplate(int id)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<AlertTemplate, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetAzureAlertTemplate"), new { id }));
-            return response.EnsureSuccessWithData();
-        }
-
-        public AlertTemplate GetAzureAlertTemplateByName(int userId, string name)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<AlertTemplate, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetAzureAlertTemplateByName"), new { userId, name }));
-            return response.EnsureSuccessWithData();
-        }
-
-        public LogAlertActionTemplate GetAzureLogAlertActionTemplate(int id)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<LogAlertActionTemplate, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetAzureLogAlertActionTemplate"), new { id }));
-            return response.EnsureSuccessWithData();
-        }
-
-        public MetricAlertTemplate GetAzureMetricAlertTemplate(int id)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<MetricAlertTemplate, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetAzureMetricAlertTemplate"), new { id }));
-            return response.EnsureSuccessWithData();
-        }
-
         // The portal's guest-user screen invites without a display name.
         public void InviteGuestUser(Int32 itemId, String emailAddress, String inviteMessage, Int32 expirationTimeInDays, String redirectUrl)
         {
