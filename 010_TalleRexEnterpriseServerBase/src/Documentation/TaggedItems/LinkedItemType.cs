@@ -20,6 +20,17 @@ namespace TalleRex.EnterpriseServer.Base.Documentation.TaggedItems
         KnowledgeBaseArticle = 11,
         // Kinds 015's documentation code names that the list above lacks.
         Runbook = 12,
-        WindowsServer = 13
+        WindowsServer = 13,
+        // Kinds 015's PeerRolesSecurity checks name: None is NotSet; the asset manager's assets are Asset (AssetManagerAssets).
+        None = NotSet,
+        AssetManagerAsset = Asset,
+        AssetManagerItem = Asset,
+        LicensingModuleAsset = 14,
+        NetworkDevice = 15,
+        NetworkDiagram = 16,
+        BackupItem = 17,
+        GalleryAlbumCover = 18,
+        GalleryImage = 19,
+        GalleryAudioOrVideo = 20
     }
 }

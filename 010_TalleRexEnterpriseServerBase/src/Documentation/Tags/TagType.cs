@@ -38,6 +38,15 @@ namespace TalleRex.EnterpriseServer.Base.Documentation.Tags
         ExchangeUser = 24,
         Peer = 25,
         Organization = Company,
-        OrganizationUser = OrgUser
+        OrganizationUser = OrgUser,
+        // Kinds 015's DocumentationAccessHelper names: None is NotSet; Asset and Document the Assets and Documents tags;
+        // HardwareInformation a device (looked up in the Device table).
+        None = NotSet,
+        Asset = Assets,
+        Document = Documents,
+        HardwareInformation = Device,
+        PurchasedServices = 26,
+        AccountingRate = 27,
+        Task = 28
     }
 }

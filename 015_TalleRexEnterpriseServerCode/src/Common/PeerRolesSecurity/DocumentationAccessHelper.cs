@@ -155,8 +155,8 @@ namespace TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity
                     case Base.Documentation.Tags.TagType.Location:
                     {
                         var itemId = db.OrganizationLocations
-                            .Where(l => l.ID == tagTypeId)
-                            .Select(l => l.ItemID)
+                            .Where(l => l.Id == tagTypeId)
+                            .Select(l => (int?)l.ItemId)
                             .FirstOrDefault();
                         // A missing row or a null ItemID both give null here, so the tag owner
                         // check in ValidateTagWrite is skipped.
@@ -178,7 +178,7 @@ namespace TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity
                         // ID.
                         var itemId = db.ExchangeAccounts
                             .Where(e => e.AccountID == tagTypeId)
-                            .Select(e => e.ItemID)
+                            .Select(e => (int?)e.ItemID)
                             .FirstOrDefault();
                         return itemId is null ? null : ResolveOwnerByItemId(db, itemId.Value);
                     }

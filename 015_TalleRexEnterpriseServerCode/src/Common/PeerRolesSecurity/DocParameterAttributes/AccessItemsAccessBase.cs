@@ -14,7 +14,7 @@ namespace TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.DocParameterAt
         {
             if (linkedItemType != LinkedItemType.GalleryAlbum)
             {
-                return Helpers.DocumentationAccessHelper.GetOwnerAndPrivacy(dbContextFactory, linkedItemType, linkedItemId);
+                return DocumentationAccessHelper.GetOwnerAndPrivacy(dbContextFactory, linkedItemType, linkedItemId);
             }
             
             // Album lookup projects only the owner and the privacy flag, so no full entity is
