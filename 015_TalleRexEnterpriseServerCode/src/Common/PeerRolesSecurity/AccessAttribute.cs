@@ -48,15 +48,15 @@ public sealed record AccessDenial(AccessDenialReason Reason, int AccountErrorCod
 [AttributeUsage(AttributeTargets.Method, AllowMultiple = true, Inherited = true)]
 public class AccessAttribute : AccessBaseAttribute
 {
-    public AccessAttribute(PeerPerm perm, RoleAccessType accessType = RoleAccessType.View, Type parametersAccessType = null)
+    public AccessAttribute(PeerPerm perm, RoleAccessType accessType = RoleAccessType.View, Type checkAccess = null)
     {
         Perm = perm;
         AccessType = accessType;
-        ParametersAccessType = parametersAccessType;
+        ParametersAccessType = checkAccess;
     }
 
-    public AccessAttribute(int perm, RoleAccessType accessType = RoleAccessType.View, Type parametersAccessType = null)
-        : this((PeerPerm)perm, accessType, parametersAccessType)
+    public AccessAttribute(int perm, RoleAccessType accessType = RoleAccessType.View, Type checkAccess = null)
+        : this((PeerPerm)perm, accessType, checkAccess)
     {
     }
 
@@ -74,8 +74,14 @@ public class AccessAttribute : AccessBaseAttribute
     /// </summary>
     public PeerPermContext AccountTypes { get; set; }
 
+    /// <summary>
+    /// Further peer permissions the caller must hold as well, at the same access level (e.g. the password items
+    /// beside Passwords); empty by default.
+    /// </summary>
+    public PeerPerm[] AlsoRequires { get; set; } = [];
+
     public bool HasRequiredPeerPerms(SecurityContext securityContext)
-        => securityContext.HasPeerPerm(Perm, AccessType);
+        => securityContext.HasPeerPerm(Perm, AccessType) && AlsoRequires.All(p => securityContext.HasPeerPerm(p, AccessType));
 
     /// <summary>
     /// Only the account-type bits (Admin, Reseller, Customer) of AccountTypes narrow the callers.
@@ -86,7 +92,8 @@ public class AccessAttribute : AccessBaseAttribute
         return allowed == PeerPermContext.None || (allowed & accountType) != PeerPermContext.None;
     }
 
-    public string DescribeRequiredPeerPerms() => $"{Perm}:{AccessType}";
+    public string DescribeRequiredPeerPerms()
+        => String.Join(",", new[] { Perm }.Concat(AlsoRequires).Select(p => $"{p}:{AccessType}"));
 
     public override bool CheckAccess(SecurityContext securityContext, ActionExecutingContext context, MethodInfo methodInfo,
         Defer<IDbContextFactory> dbContextFactory)
