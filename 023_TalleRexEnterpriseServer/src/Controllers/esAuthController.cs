@@ -6,6 +6,7 @@ using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Auth;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
+using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttributes;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.EnterpriseServer.Base.ExternalLogin;

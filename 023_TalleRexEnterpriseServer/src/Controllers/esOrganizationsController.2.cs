@@ -14,7 +14,6 @@ using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.ResultObjects;
 using System.Data;
-using DefaultValueAttribute = TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.DefaultValueAttribute;
 
 namespace TalleRex.EnterpriseServer.Controllers;
 
