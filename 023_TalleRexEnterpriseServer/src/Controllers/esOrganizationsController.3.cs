@@ -13,6 +13,7 @@ using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttributes;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
+using LicenseRestoreMatch = TalleRex.EnterpriseServer.Base.HostedSolution.LicenseRestoreMatch;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;
 using NodaTime;

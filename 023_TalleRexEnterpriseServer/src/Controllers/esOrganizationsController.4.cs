@@ -7,6 +7,7 @@ using Microsoft.AspNetCore.Authorization;
 using TalleRex.EnterpriseServer.BaseApiService;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.ResultObjects;
+using PasswordPolicyResult = TalleRex.Providers.ResultObjects.PasswordPolicyResult;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttributes;
 using TalleRex.Base.Access;

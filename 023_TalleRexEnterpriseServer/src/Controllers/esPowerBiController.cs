@@ -13,7 +13,7 @@ using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.PowerBi;
 using TalleRex.Providers.Base.HostedSolution;
 using System.Threading.Tasks;
-using OrganizationUserExtra = TalleRex.Providers.Base.HostedSolution.OrganizationUserExtra;
+using OrganizationUserExtra = TalleRex.Providers.HostedSolution.OrganizationUserExtra;
 using PackageAddon = TalleRex.EnterpriseServer.Base.PowerBi.PackageAddon;
 
 namespace TalleRex.EnterpriseServer.Controllers

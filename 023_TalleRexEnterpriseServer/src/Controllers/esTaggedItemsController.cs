@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Authorization;
 using TalleRex.EnterpriseServer.Base;
-using TalleRex.EnterpriseServer.Base.Documentation.Folders;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
 using TalleRex.EnterpriseServer.Base.Documentation.Tags;
