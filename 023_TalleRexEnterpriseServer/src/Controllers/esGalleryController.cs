@@ -91,7 +91,7 @@ public class esGalleryController(IGalleryService galleryService, IDbContextFacto
         var ids = imageIds?.ToList() ?? [];
         using var context = _dbContextFactory.Create();
         return context.GalleryImageInfo.Where(i => ids.Contains(i.Id))
-            .Select(i => i.GalleryAlbumId).Distinct().ToArray();
+            .Select(i => (long)i.GalleryAlbumId).Distinct().ToArray();
     }
 
     private void DemandImagesView(IEnumerable<long> imageIds)

@@ -46,7 +46,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [Access(PeerPerm.MsPro, RoleAccessType.Edit)]
         public bool VerifyManageEngineSdpClientRefreshToken([OrgItemId]int itemId)
         {
-            return this._manageEngineSdpController.VerifyManageEngineSdpClientRefreshToken(itemId, force: false);
+            return this._manageEngineSdpController.VerifyManageEngineSdpClientRefreshToken(itemId, logAsWarning: false);
         }
 
         [HttpPost]

@@ -19,7 +19,6 @@ using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
 using TalleRex.EnterpriseServer.Code.Google;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.HostedSolution.Managers;
-using TalleRex.EnterpriseServer.Base.Crm;
 using TalleRex.EnterpriseServer.Base.CustomFields;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 
