@@ -38,5 +38,13 @@ namespace TalleRex.Providers.HostedSolution
 
         /// <summary>Left out of the inactive users report.</summary>
         public bool ExcludedFromIUReport { get; set; }
+
+        public string Extension1 { get; set; }
+        public string Extension2 { get; set; }
+        /// <summary>Password expiry as the directory computes it; DateTime.MinValue when unknown.</summary>
+        public DateTime RealPasswordExpirationDateTime { get; set; }
+        public bool RealPasswordNeverExpires { get; set; }
+        /// <summary>Names of the locations this user manages.</summary>
+        public System.Collections.Generic.List<string> Locations { get; set; }
     }
 }

@@ -96,6 +96,11 @@ namespace TalleRex.Providers.MicrosoftOnlineServices.SharePointOnline
 		/// </summary>
 		[Persistent]
 		public long Diskspace { get; set; }
+
+		/// <summary>
+		/// The Id a site collection of this URL gets from the provider (the hash of its URL).
+		/// </summary>
+		public static int GetId(string url) => url.GetHashCode();
 	}
 
 	/// <summary>

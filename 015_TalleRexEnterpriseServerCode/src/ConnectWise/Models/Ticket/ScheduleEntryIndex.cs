@@ -63,6 +63,13 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Models.Ticket
         public string CloseDate { get; set; }
         [SimpleField(IsFilterable = true, IsFacetable = true)]
         public double? Hours { get; set; }
+        // Members of the API's schedule entry that the index does not fill (EsMapper leaves them unset).
+        public int? Occurrences { get; set; }
+        public ConnectWiseRef Parent { get; set; }
+        public ConnectWiseRef Activity { get; set; }
+        public ConnectWiseRef CompletedBy { get; set; }
+        public ConnectWiseRef Ticket { get; set; }
+        public bool? EmailReminderFlag { get; set; }
     }
 
     /// <summary>

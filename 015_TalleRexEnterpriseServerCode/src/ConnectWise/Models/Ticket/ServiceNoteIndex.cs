@@ -47,5 +47,6 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Models.Ticket
         public bool? InternalFlag { get; set; }
         [SimpleField(IsFilterable = true, IsFacetable = true)]
         public bool? ExternalFlag { get; set; }
+        public string NoteType { get; set; }
     }
 }

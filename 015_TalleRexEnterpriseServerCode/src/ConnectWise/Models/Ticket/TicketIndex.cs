@@ -474,6 +474,9 @@ public class TicketIndex
 	public List<float> CoreInfoEmbedding { get; set; } = [];
 
 	public SkillScoreIndex[] SkillScores { get; set; } = Array.Empty<SkillScoreIndex>();
+
+	/// <summary>Not copied to TicketIndexWithHistory (EsMapper ignores it).</summary>
+	public bool? Locked { get; set; }
 }
 
 /// <summary>
