@@ -52,7 +52,7 @@ public static partial class EsMapper
         [MapperIgnoreTarget(nameof(Ticket.AttachmentFilename))]
         [MapperIgnoreTarget(nameof(Ticket.RecurringTicketOption))]
         [MapperIgnoreTarget(nameof(Ticket.LimitedResourceOptions))]
-        public static partial Ticket ToTicket(ProjectTicket source);
+        public static partial Ticket ToTicket(this ProjectTicket source);
         
         /// <summary>
         /// The linked ConnectWiseTicket navigation is left unset and has to be attached separately
