@@ -7,6 +7,10 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
 {
     public class EmailSignatureGroup
     {
+        public int Id { get; set; }
+        public string Name { get; set; }
+        public string Description { get; set; }
+        public int OrgItemId { get; set; }
     }
 
     public class LicenseRestoreMatch

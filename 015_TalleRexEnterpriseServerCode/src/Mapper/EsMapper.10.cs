@@ -33,10 +33,10 @@ public static partial class EsMapper
     public static partial Base.Tasks.BackgroundTaskParameter? ToBackgroundTaskParameter(Data.Entity.Entities.BackgroundTaskParametersEntity? source);
 
     // EmailSignatureGroup
-    public static partial Providers.Base.HostedSolution.EmailSignatureGroup? ToEmailSignatureGroup(Data.Entity.Entities.EmailSignatureGroupsEntity? source);
+    public static partial Base.HostedSolution.EmailSignatureGroup? ToEmailSignatureGroup(Data.Entity.Entities.EmailSignatureGroupsEntity? source);
 
     // EmailSignatureGroupsEntity
-    public static partial Data.Entity.Entities.EmailSignatureGroupsEntity? ToEmailSignatureGroupsEntity(Providers.Base.HostedSolution.EmailSignatureGroup? source);
+    public static partial Data.Entity.Entities.EmailSignatureGroupsEntity? ToEmailSignatureGroupsEntity(Base.HostedSolution.EmailSignatureGroup? source);
 
     // EmailSignature
     public static partial Providers.Base.HostedSolution.EmailSignature? ToEmailSignature(Data.Entity.Entities.EmailSignaturesEntity? source);

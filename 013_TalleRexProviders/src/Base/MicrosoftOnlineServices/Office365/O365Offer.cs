@@ -371,6 +371,9 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Office365 {
 
             return false;
         }
+
+        /// <summary>Whether the offer can be bought now (not set from a price-list row).</summary>
+        public bool IsAvailable { get; set; }
     }
 
     /// <summary>
