@@ -47,5 +47,15 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
         public int CreatedTransportRulesCurrentOrganization { get; set; }
         public int AllocatedO365Domains { get; set; }
         public int O365Domains { get; set; }
+        // Cloud folders (enterprise storage) and personal folders: counts, and space in MB (allocated -1 is unlimited).
+        public int AllocatedEnterpriseStorageFolders { get; set; }
+        public int CreatedEnterpriseStorageFolders { get; set; }
+        public int CreatedEnterpriseStorageFoldersCurrentOrganization { get; set; }
+        public int UsedEnterpriseStorageSpaceCurrentOrganization { get; set; }
+        public int AllocatedEnterpriseStoragePersonalFolders { get; set; }
+        public int CreatedEnterpriseStoragePersonalFolders { get; set; }
+        public int CreatedEnterpriseStoragePersonalFoldersCurrentOrganization { get; set; }
+        public int AllocatedEnterpriseStoragePersonalFoldersSpaces { get; set; }
+        public int UsedEnterpriseStoragePersonalFoldersSpaces { get; set; }
     }
 }

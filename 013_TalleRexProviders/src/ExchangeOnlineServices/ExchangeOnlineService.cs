@@ -71,7 +71,10 @@ namespace TalleRex.Providers.MicrosoftOnlineServices
 {
     public enum MosDomainTypes
     {
-        None, Managed, Federated
+        None, Managed, Federated,
+        // A verified domain of the customer's own (not the tenant's onmicrosoft.com one); the Azure domain
+        // service offers these as its managed domain.
+        Custom
     }
 }
 

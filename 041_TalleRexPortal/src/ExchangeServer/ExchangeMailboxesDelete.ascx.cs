@@ -22,6 +22,7 @@ namespace TalleRex.Portal.ExchangeServer
         private const string IgnoreItem = "Ignore";
         private ExchangeAccount _currentAccount;
         private bool _bForceUserDelete;
+        private bool _isOnLitigationHold;
         protected EnableAsyncTasksSupport asyncTasks;
         protected JQueryLockScreenMessage lockScreenMessage;
         private List<ExchangeAccount> _exchangeAccounts = new List<ExchangeAccount>();
