@@ -6,7 +6,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using TalleRex.EnterpriseServer;
 using TalleRex.EnterpriseServer.Base.Common.Filtering;
-using TalleRex.Portal.ExchangeOnline.Code;
 using TalleRex.Portal.SkinControls;
 using TalleRex.Portal.UserControls;
 using TalleRex.Providers.ExchangeOnlineServices;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web.UI.WebControls;
-using TalleRex.Portal.ExchangeServer.Code.Helpers;
 using TalleRex.Portal.SkinControls;
 using TalleRex.Portal.UserControls;
 using TalleRex.Providers.HostedSolution;

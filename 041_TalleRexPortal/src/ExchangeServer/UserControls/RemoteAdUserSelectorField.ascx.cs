@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web.UI.WebControls;
-using TalleRex.Portal.RDS.Code;
 using TalleRex.EnterpriseServer;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteAd;
 

@@ -3,7 +3,6 @@ using System.Web;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using TalleRex.Providers.WinAgent;
-using TalleRex.Portal.ExchangeServer.Code;
 using TalleRex.Portal.SkinControls;
 using Newtonsoft.Json;
 using BootstrapDropDownList = TalleRex.Portal.SkinControls.BootstrapDropDownList;
