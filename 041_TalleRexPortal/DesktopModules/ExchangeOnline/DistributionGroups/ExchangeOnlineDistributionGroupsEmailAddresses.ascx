@@ -1,0 +1,13 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeOnline.DistributionGroups.ExchangeOnlineDistributionGroupsEmailAddresses" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="EoDistributionListTabs" Src="~/DesktopModules/ExchangeOnline/DistributionGroups/UserControls/EoDistributionListTabs.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="EoEmailAddressesList" Src="~/DesktopModules/ExchangeOnline/DistributionGroups/UserControls/EoEmailAddressesList.ascx" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<asp:Image ID="Image1" runat="server" />
+<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Literal ID="litDisplayName" runat="server" Text="Display Name" />
+<uc:EoDistributionListTabs ID="tabs" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<uc:EoEmailAddressesList ID="eoAddresses" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" runat="server" />

@@ -1,0 +1,16 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeOnline.DistributionGroups.UserControls.EoEmailAddressesList" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<asp:Label ID="lblAddEmail" runat="server" Text="Add Email" />
+<asp:Localize ID="locAccount" runat="server" Text="Account" />
+<tr:EmailAddress ID="email" runat="server" />
+<asp:CustomValidator ID="valEmailAddress" runat="server" OnServerValidate="valEmailAddress_ServerValidate" />
+<tr:SimpleButton ID="btnAddEmail" runat="server" OnClick="btnAddEmail_Click" />
+<tr:CollapsiblePanel ID="secExistingAddresses" runat="server" />
+<asp:Panel ID="ExistingAddresses" runat="server" />
+<tr:SimpleButton ID="btnSetAsPrimary" runat="server" OnClick="btnSetAsPrimary_Click" />
+<tr:SimpleButton ID="btnDeleteAddresses" runat="server" OnClick="btnDeleteAddresses_Click" />
+<asp:GridView ID="gvEmails" runat="server" />
+<asp:Localize ID="locTotal" runat="server" Text="Total" />
+<asp:Label ID="lblTotal" runat="server" Text="Total" />

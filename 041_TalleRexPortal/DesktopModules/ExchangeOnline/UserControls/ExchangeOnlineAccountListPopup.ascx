@@ -1,0 +1,15 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeOnline.UserControls.ExchangeOnlineAccountListPopup" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="ajax" Namespace="AjaxControlToolkit" Assembly="AjaxControlToolkit" %>
+<asp:Panel ID="AddAccountsPanel" runat="server" />
+<asp:Localize ID="headerAddAccounts" runat="server" />
+<asp:UpdatePanel ID="AddAccountsUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<asp:Panel ID="SearchPanel" runat="server" />
+<tr:BootstrapDropDownList ID="ddlSearchColumn" runat="server" />
+<asp:TextBox ID="txtSearchValue" runat="server" />
+<asp:ImageButton ID="cmdSearch" runat="server" OnClick="cmdSearch_Click" />
+<asp:GridView ID="gvPopupAccounts" runat="server" />
+<asp:Button ID="btnAddSelected" runat="server" OnClick="btnAddSelected_Click" />
+<asp:Button ID="btnCancelAdd" runat="server" />
+<asp:Button ID="btnAddAccountsFake" runat="server" />
+<ajax:ModalPopupExtender ID="AddAccountsModal" runat="server" />

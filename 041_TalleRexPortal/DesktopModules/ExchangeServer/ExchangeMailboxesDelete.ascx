@@ -1,0 +1,23 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.ExchangeMailboxesDelete" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="JQueryLockScreenMessage" Src="~/DesktopModules/UserControls/JQueryLockScreenMessage.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<uc:JQueryLockScreenMessage ID="lockScreenMessage" runat="server" />
+<asp:Image ID="Image1" runat="server" />
+<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:UpdatePanel ID="updPanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<asp:Localize ID="locDeleteWarningMailBox" runat="server" Text="Delete Warning Mail Box" />
+<tr:CollapsiblePanel ID="secDeleteOptions" runat="server" />
+<asp:Panel ID="panelDeleteOptions" runat="server" />
+<div id="rowDeleteFromRemoteAd" runat="server"></div>
+<tr:CollapsiblePanel ID="secEmailAliases" runat="server" />
+<asp:Panel ID="panelEmailAliases" runat="server" />
+<asp:Repeater ID="repAliases" runat="server" />
+<tr:CollapsiblePanel ID="secOffice365Info" runat="server" />
+<asp:Panel ID="panelO356Info" runat="server" />
+<div id="OneDrivaUsagePanel" runat="server"></div>
+<tr:Gauge ID="OneDriveGauge" runat="server" />
+<asp:Label ID="OneDriveUsageText" runat="server" />
+<asp:Label ID="lblMailboxNotExists" runat="server" Text="Mailbox Not Exists" />

@@ -1,0 +1,62 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.OrganizationSettingsGeneralSettings" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<asp:Image ID="Image1" runat="server" />
+<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Literal ID="litOrganizationName" runat="server" Text="Organization Name" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<tr:CollapsiblePanel ID="colGeneralSettings" runat="server" />
+<asp:Panel ID="panelGeneralSettings" runat="server" />
+<div id="GenerralSettignsTable" runat="server"></div>
+<asp:Label ID="lblOrganizationLogoUrl" runat="server" Text="Organization Logo Url" />
+<asp:TextBox ID="txtOrganizationLogoUrl" runat="server" />
+<tr:SimpleCheckBox ID="chbAllowUsersEmails" runat="server" />
+<asp:Label ID="lblMaxAgeOfArchives" runat="server" Text="Max Age Of Archives" />
+<asp:TextBox ID="txtMaxAgeOfArchives" runat="server" />
+<asp:RegularExpressionValidator ID="valMaxAgeOfArchives" runat="server" ControlToValidate="txtMaxAgeOfArchives" ValidationExpression=".*" />
+<asp:UpdatePanel ID="updPanelSettings" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<tr:SimpleCheckBox ID="chbRequireManager" runat="server" />
+<div id="panNotifyMissingManager" runat="server"></div>
+<tr:SimpleCheckBox ID="chbNotifyMissingManager" runat="server" />
+<div id="panNotifyMissingManagerEmail" runat="server"></div>
+<asp:Label ID="lblNotifyMissingManagerEmail" runat="server" Text="Notify Missing Manager Email" />
+<asp:TextBox ID="txtNotifyMissingManagerEmail" runat="server" />
+<tr:SimpleCheckBox ID="cbEnableNotification" runat="server" />
+<div id="panEnableInactiveUsersEmail" runat="server"></div>
+<asp:Label ID="lblAddressesToNotify" runat="server" Text="Addresses To Notify" />
+<asp:TextBox ID="txtEnableInactiveUsersEmail" runat="server" />
+<tr:SimpleCheckBox ID="chbNotifyInvalidFileNames" runat="server" />
+<div id="panNotifyInvalidFileNamesEmail" runat="server"></div>
+<asp:Label ID="lblNotifyInvalidFileNamesEmail" runat="server" Text="Notify Invalid File Names Email" />
+<asp:TextBox ID="txtNotifyInvalidFileNamesEmail" runat="server" />
+<tr:SimpleCheckBox ID="chbEnablePasswordChangesPendingNotifications" runat="server" />
+<div id="panEnablePasswordChangesPendingNotifications" runat="server"></div>
+<asp:Label ID="lblEnablePasswordChangesPendingNotificationsEmail" runat="server" Text="Enable Password Changes Pending Notifications Email" />
+<asp:TextBox ID="txtPasswordChangesEmail" runat="server" />
+<tr:SimpleCheckBox ID="chkScreenConnectAllowed" runat="server" />
+<div id="divRequireAllUsersEnableMFA" runat="server"></div>
+<tr:SimpleCheckBox ID="chkRequireAllUsersEnableMFA" runat="server" />
+<tr:CollapsiblePanel ID="colADSyncSettings" runat="server" />
+<asp:Panel ID="panelADSyncSettings" runat="server" />
+<asp:Label ID="Label1" runat="server" />
+<tr:BootstrapDropDownList ID="ddlDirections" runat="server" />
+<tr:CollapsiblePanel ID="colEmailProtectionReportSettings" runat="server" />
+<asp:Panel ID="panelEmailProtectionReportSettings" runat="server" />
+<asp:Label ID="lblEmailProtectionReportFrequency" runat="server" Text="Email Protection Report Frequency" />
+<tr:BootstrapDropDownList ID="ddlEmailProtectionReportFrequency" runat="server" />
+<tr:CollapsiblePanel ID="colUltimateSyncSettings" runat="server" />
+<asp:Panel ID="panelUltimateSyncSettings" runat="server" />
+<tr:SimpleCheckBox ID="chkUltimateSyncEnabled" runat="server" />
+<div id="divUltimateSyncParameters" runat="server"></div>
+<div id="Div1" runat="server"></div>
+<asp:Label ID="lblUltimateApiKey" runat="server" Text="Ultimate Api Key" />
+<asp:TextBox ID="txtUltimateApiKey" runat="server" />
+<tr:SimpleCheckBox ID="chkSyncAlternateEmail" runat="server" />
+<tr:SimpleCheckBox ID="chkSyncWorkPhone" runat="server" />
+<tr:SimpleCheckBox ID="chkSyncMobilePhone" runat="server" />
+<tr:SimpleCheckBox ID="chkSyncHireDate" runat="server" />
+<tr:SimpleCheckBox ID="chkSyncBirthDate" runat="server" />
+<tr:SimpleCheckBox ID="chkSyncManager" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" runat="server" />

@@ -1,0 +1,42 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.UserControls.AzureDomainService" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<asp:HiddenField ID="hdSelectedLocation" runat="server" />
+<asp:HiddenField ID="hdSelectedVirtualNetwork" runat="server" />
+<asp:HiddenField ID="hdSelectedSubnet" runat="server" />
+<asp:HiddenField ID="hdNetworkAddressSpace" runat="server" />
+<asp:HiddenField ID="hdDomainServicesSubnetAddressRange" runat="server" />
+<asp:HiddenField ID="hdWorkloadsSubnetAddressRange" runat="server" />
+<div id="divDomainServiceControls" runat="server"></div>
+<asp:Label ID="lblResourceGroup" runat="server" Text="Resource Group" />
+<asp:DropDownList ID="dlResourceGroup" runat="server" />
+<asp:Label ID="lblResourceGroupName" runat="server" Text="Resource Group Name" />
+<asp:TextBox ID="txtResourceGroupName" runat="server" />
+<asp:Label ID="lblManagedDomain" runat="server" Text="Managed Domain" />
+<asp:DropDownList ID="dlManagedDomain" runat="server" />
+<asp:Label ID="lblLocation" runat="server" Text="Location" />
+<asp:DropDownList ID="dlAzureLocation" runat="server" />
+<div id="fgVirtualNetwork" runat="server"></div>
+<asp:Label ID="lblVirtualNetwork" runat="server" Text="Virtual Network" />
+<tr:CollapsiblePanel ID="colVirtualNetwork" runat="server" />
+<asp:Panel ID="panelVirtualNetwork" runat="server" />
+<asp:Label ID="lblVirtualNetworkName" runat="server" Text="Virtual Network Name" />
+<asp:TextBox ID="txtVirtualNetworkName" runat="server" />
+<asp:Label ID="lblVirtualNetworkAddressSpace" runat="server" Text="Virtual Network Address Space" />
+<asp:TextBox ID="txtVirtualNetworkAddressSpace" runat="server" />
+<asp:Label ID="lblDomainServiceSubnet" runat="server" Text="Domain Service Subnet" />
+<asp:Label ID="lblDomainServiceSubnetName" runat="server" Text="Domain Service Subnet Name" />
+<asp:TextBox ID="txtDomainServiceSubnetName" runat="server" />
+<asp:Label ID="lblDomainServiceSubnetAddressRange" runat="server" Text="Domain Service Subnet Address Range" />
+<asp:TextBox ID="txtDomainServiceSubnetAddressRange" runat="server" />
+<asp:RequiredFieldValidator ID="validatorDomainServiceSubnetAddressRange" runat="server" ControlToValidate="txtResourceGroupName" />
+<asp:Label ID="lblWorkloadSubnetAddressRange" runat="server" Text="Workload Subnet Address Range" />
+<asp:TextBox ID="txtWorkloadSubnetAddressRange" runat="server" />
+<asp:RequiredFieldValidator ID="validatorWorkloadSubnetAddressRange" runat="server" ControlToValidate="txtResourceGroupName" />
+<div id="rowRemoveVirtualNetworkAndResourceGroup" runat="server"></div>
+<asp:Label ID="lblRemoveVirtualNetworkAndResourceGroup" runat="server" Text="Remove Virtual Network And Resource Group" />
+<tr:SimpleCheckBox ID="chkRemoveVirtualNetworkAndResourceGroup" runat="server" />
+<tr:SimpleButton ID="btCreateDomainService" runat="server" />
+<div id="divDomainServicePending" runat="server"></div>
+<div id="divDomainServiceRemovePending" runat="server"></div>
+<tr:SimpleButton ID="btCancelDomainServiceRemovePending" runat="server" />

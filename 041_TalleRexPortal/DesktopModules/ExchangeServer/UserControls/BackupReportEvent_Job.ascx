@@ -1,0 +1,16 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.UserControls.BackupReportEvent_Job" %>
+<%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
+<asp:TextBox ID="txtJobName" runat="server" />
+<asp:TextBox ID="txtCreationTime" runat="server" />
+<asp:TextBox ID="txtEndTime" runat="server" />
+<asp:TextBox ID="txtResult" runat="server" />
+<asp:TextBox ID="txtProgress" runat="server" />
+<asp:TextBox ID="txtReason" runat="server" />
+<asp:TextBox ID="txtFilePath" runat="server" />
+<asp:TextBox ID="txtDataSize" runat="server" />
+<asp:TextBox ID="txtBackupSize" runat="server" />
+<asp:TextBox ID="txtDedupRatio" runat="server" />
+<asp:TextBox ID="txtCompressRatio" runat="server" />
+<asp:TextBox ID="txtBackupCreationTime" runat="server" />
+<uc:CynedexDataTable ID="tableRestorePoints" runat="server" />
+<asp:Localize ID="Localize1" runat="server" />
