@@ -5,7 +5,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using TalleRex.Portal.UserControls;
 
-namespace TalleRex.Portal
+namespace TalleRex.Portal.UserControls
 {
     /// <summary>
     /// The "Actions" drop-down over a list: the user checks rows (the check boxes named CheckboxesName in
@@ -99,8 +99,8 @@ namespace TalleRex.Portal
             }
         }
 
-        /// <summary>Takes an action out of the drop-down (its value is the action's name or number).</summary>
-        protected void RemoveActionItem(TAction action)
+        /// <summary>Takes an action out of the drop-down (its value is the action's name or number); the list of another action type may name it.</summary>
+        protected void RemoveActionItem(Enum action)
         {
             var item = Items?.FindByValue(action.ToString()) ?? Items?.FindByValue(Convert.ToInt32(action).ToString());
             if (item != null) Items.Remove(item);
