@@ -13,6 +13,9 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling
         Boolean,
         DateTime,
         MultiString,
-        List
+        List,
+        // The names some callers give the boolean and integer types.
+        Bool = Boolean,
+        Number = Integer
     }
 }

@@ -1,0 +1,35 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ScheduleTaskControls.RunSendReportTask" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<asp:UpdatePanel ID="updPanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<asp:HiddenField ID="itemIdOfOrg" runat="server" />
+<asp:HiddenField ID="organizationId" runat="server" />
+<asp:HiddenField ID="organizationPackageId" runat="server" />
+<asp:HiddenField ID="scheduleId" runat="server" />
+<asp:Panel ID="panelSendNow" runat="server" />
+<asp:Label ID="lblMail" runat="server" Text="Mail" />
+<asp:TextBox ID="txtMail" runat="server" />
+<asp:RequiredFieldValidator ID="RequiredEmailValidator" runat="server" ControlToValidate="txtMail" />
+<tr:SimpleButton ID="btnSendNow" runat="server" OnClick="btnSendNow_Click" />
+<tr:SimpleCheckBox ID="cbEnableSchedule" runat="server" />
+<asp:Panel ID="panelSchedule" runat="server" />
+<asp:Label ID="lblMailForSchedule" runat="server" Text="Mail For Schedule" />
+<asp:TextBox ID="txtMailForSchedule" runat="server" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txtMail" />
+<asp:Label ID="lblSchedule" runat="server" Text="Schedule" />
+<tr:BootstrapDropDownList ID="ddlSchedule" runat="server" OnSelectedIndexChanged="ddlSchedule_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Label ID="lblStartTime" runat="server" Text="Start Time" />
+<tr:ScheduleTime ID="timeStartTime" runat="server" />
+<div id="tblWeekly" runat="server"></div>
+<asp:Label ID="lblWeekDay" runat="server" Text="Week Day" />
+<asp:TextBox ID="txtWeekDay" runat="server" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator3" runat="server" ControlToValidate="txtMail" />
+<asp:RangeValidator ID="RangeValidatorWeekDay" runat="server" ControlToValidate="txtMail" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<div id="tblMonthly" runat="server"></div>
+<asp:Label ID="lblMonthDay" runat="server" Text="Month Day" />
+<asp:TextBox ID="txtMonthDay" runat="server" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator4" runat="server" ControlToValidate="txtMail" />
+<asp:Label ID="lblMaxExecutionTime" runat="server" Text="Max Execution Time" />
+<tr:ScheduleInterval ID="intMaxExecutionTime" runat="server" />
+<tr:SimpleButton ID="btnSaveSchedule" runat="server" OnClick="btnSaveSchedule_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
