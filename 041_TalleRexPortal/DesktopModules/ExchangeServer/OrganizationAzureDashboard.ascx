@@ -1,0 +1,22 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.OrganizationAzureDashboard" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="Chosen" Src="~/DesktopModules/SkinControls/Chosen.ascx" %>
+<%@ Register TagPrefix="uc" TagName="Chart" Src="~/DesktopModules/SkinControls/Chart.ascx" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<asp:Image ID="Image1" runat="server" />
+<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Literal ID="litOrganizationName" runat="server" Text="Organization Name" />
+<tr:BootstrapDropDownList ID="ddlPeriods" runat="server" />
+<uc:Chosen ID="chResourceGroups" runat="server" />
+<tr:SimpleButton ID="btnSetGroups" runat="server" />
+<a id="anchorAzurePortal" runat="server"></a>
+<a id="anchorConsumptionReport" runat="server"></a>
+<tr:SimpleButton ID="btnDownloadReport" runat="server" />
+<asp:Localize ID="locCostByResourcesTitle" runat="server" Text="Cost By Resources Title" />
+<uc:Chart ID="chartCostByResources" runat="server" />
+<div id="chartPerResourcesTitle" runat="server"></div>
+<asp:Localize ID="locPerDaysPerResources" runat="server" Text="Per Days Per Resources" />
+<uc:Chart ID="chartPerDaysPerResources" runat="server" />
+<asp:Localize ID="locBurnRateTitle" runat="server" Text="Burn Rate Title" />
+<uc:Chart ID="chartBurnRate" runat="server" />
