@@ -74,7 +74,9 @@ namespace TalleRex.Providers.MicrosoftOnlineServices
         None, Managed, Federated,
         // A verified domain of the customer's own (not the tenant's onmicrosoft.com one); the Azure domain
         // service offers these as its managed domain.
-        Custom
+        Custom,
+        // A domain the organization uses with Office 365 (the domain settings page's choice besides None).
+        O365
     }
 }
 

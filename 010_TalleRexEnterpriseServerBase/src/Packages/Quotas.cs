@@ -1,0 +1,8 @@
+namespace TalleRex.EnterpriseServer
+{
+    /// <summary>Names of the hosting plans' quotas (the Quotas table's QuotaName) that callers check by constant.</summary>
+    public static class Quotas
+    {
+        public const string EXCHANGE2007_MAILBOXES = "Exchange2007.Mailboxes";
+    }
+}
