@@ -16,7 +16,7 @@ namespace TalleRex.EnterpriseServer.Client
     /// The portal's proxy of the enterprise server's esRemoteDesktopServices service: each method posts its
     /// arguments, by name, to "esRemoteDesktopServices/&lt;method&gt;" and throws the server's error when the call fails.
     /// </summary>
-    public class esRemoteDesktopServices : ServiceProxy
+    public partial class esRemoteDesktopServices : ServiceProxy
     {
         public ResultObject SetUsersToRdsCollection(int itemId, int collectionId)
         {

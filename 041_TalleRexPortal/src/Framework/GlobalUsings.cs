@@ -71,6 +71,7 @@ global using RgsTimeRange = TalleRex.Providers.Base.HostedSolution.Skype.RgsTime
 global using SystemFile = TalleRex.Providers.Base.OS.SystemFile;
 global using RdsServer = TalleRex.Providers.Base.RemoteDesktopServices.RdsServer;
 global using RdsCollection = TalleRex.Providers.Base.RemoteDesktopServices.RdsCollection;
+global using RdsUserSession = TalleRex.Providers.Base.RemoteDesktopServices.RdsUserSession;
 global using MappedDrive = TalleRex.Providers.HostedSolution.MappedDrive;
 global using OrganizationDomainName = TalleRex.Providers.Base.HostedSolution.OrganizationDomainName;
 global using OrganizationGeneralSettings = TalleRex.Providers.Base.HostedSolution.OrganizationGeneralSettings;
