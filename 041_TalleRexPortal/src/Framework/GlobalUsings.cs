@@ -102,3 +102,6 @@ global using ExternalLoginType = TalleRex.EnterpriseServer.Base.Users.ExternalLo
 global using Tab = TalleRex.Portal.Code.UserControls.Tab;
 // The string and collection extensions (IsNullOrEmpty(), ...) the modules call through "using TalleRex.Extensions;".
 global using TalleRex.Base.Extensions;
+// The proxy classes some helpers name as parameter types (the old proxies' namespace was TalleRex.EnterpriseServer).
+global using esWindowsAgent = TalleRex.EnterpriseServer.Client.esWindowsAgent;
+global using esOrganizations = TalleRex.EnterpriseServer.Client.esOrganizations;
