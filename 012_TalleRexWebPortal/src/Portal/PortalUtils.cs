@@ -107,6 +107,12 @@ namespace TalleRex.Portal
             return BuildUrl(pageId, null, null, parameters.ToArray());
         }
 
+        /// <summary>The current page with KEY=VALUE and the extra parameters (no module or control).</summary>
+        public static string NavigateURL(string keyName, string keyValue, params string[] additionalParams)
+        {
+            return BuildUrl(GetCurrentPageId(), keyName, keyValue, additionalParams);
+        }
+
         /// <summary>A control of the current page and module (pid, mid from the request).</summary>
         public static string EditUrl(string keyName, string keyValue, string controlKey, params string[] additionalParams)
         {
