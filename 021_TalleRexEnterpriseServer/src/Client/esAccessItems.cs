@@ -13,7 +13,7 @@ namespace TalleRex.EnterpriseServer.Client
     /// <summary>
     /// Represents esAccessItems Service and their methods.
     /// </summary>
-    public class esAccessItems : ServiceProxy
+    public partial class esAccessItems : ServiceProxy
     {
         /// <summary>
         /// Sends a request to get the AccessItems of a linked item.

@@ -12,7 +12,7 @@ namespace TalleRex.EnterpriseServer.Client
     /// same route with the same field names; change them together or the two forms will drift
     /// apart.
     /// </summary>
-    public class esTaggedItems : ServiceProxy
+    public partial class esTaggedItems : ServiceProxy
     {
         public void DeleteTaggedItemsByLinkedItemIdAndLinkedItemType(int linkedItemId, int linkedItemType)
         {

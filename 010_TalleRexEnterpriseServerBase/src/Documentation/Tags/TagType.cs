@@ -38,6 +38,8 @@ namespace TalleRex.EnterpriseServer.Base.Documentation.Tags
         ExchangeUser = 24,
         Peer = 25,
         Organization = Company,
-        OrganizationUser = OrgUser
+        OrganizationUser = OrgUser,
+        // The peers list of the portal's TagSelector.
+        Peers = Peer
     }
 }
