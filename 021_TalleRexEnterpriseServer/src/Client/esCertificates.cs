@@ -13,7 +13,7 @@ namespace TalleRex.EnterpriseServer.Client;
 /// Async method that post the same route and body, so a change to one must be mirrored in the other
 /// or the two forms will reach the server with different payloads.
 /// </summary>
-public class esCertificates : ServiceProxy
+public partial class esCertificates : ServiceProxy
 {
       /// <summary>
       /// startRow and maximumRows are passed through unchecked, so paging bounds, empty pages and

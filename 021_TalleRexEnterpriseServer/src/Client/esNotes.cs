@@ -12,7 +12,7 @@ namespace TalleRex.EnterpriseServer.Client
     /// controller and action exactly; the blocking and asynchronous forms of a call must use the
     /// same route.
     /// </summary>
-    public class esNotes : ServiceProxy
+    public partial class esNotes : ServiceProxy
     {
         #region Methods
 

@@ -24,7 +24,7 @@ namespace TalleRex.EnterpriseServer.Client
 	/// failure every method throws the exception from result.GetException(), so callers never get a
 	/// default value back.
 	/// </summary>
-	public class esPasswords : ServiceProxy
+	public partial class esPasswords : ServiceProxy
 	{
 		#region Methods
 		public PasswordsPaged GetPasswordsPaged(int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, TaggedItem[] tags, bool showDeleted, bool fillUserAccess = false)

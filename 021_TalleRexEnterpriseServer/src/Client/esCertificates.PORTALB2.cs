@@ -1,0 +1,20 @@
+using TalleRex.Base.BaseProxy.Base;
+using TalleRex.EnterpriseServer.Base.Documentation.Certificates;
+using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
+using TalleRex.EnterpriseServer.Base.Documentation.Tags;
+
+namespace TalleRex.EnterpriseServer.Client
+{
+    /// <summary>
+    /// The form in which the portal's DocumentationHelper pages certificates: by one tag (its type and id), sent as
+    /// the tag list of esCertificates/GetCertificatesPaged.
+    /// </summary>
+    public partial class esCertificates : ServiceProxy
+    {
+        public CertificatesPaged GetCertificatesPaged(int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int tagType, int tagTypeId, bool showDeleted)
+        {
+            return GetCertificatesPaged(userId, filterColumn, filterValue, sortColumn, startRow, maximumRows,
+                new[] { new TaggedItem { TagType = (TagType)tagType, TagTypeId = tagTypeId } }, showDeleted);
+        }
+    }
+}
