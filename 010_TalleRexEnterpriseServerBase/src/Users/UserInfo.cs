@@ -157,5 +157,11 @@ namespace TalleRex.EnterpriseServer.Base.Users
         // Users.PAMIdentity and Users.RequireAuthorizationForSendingPasswords (015's UserUpdatePolicy compares them).
         public string PAMIdentity { get; set; }
         public bool RequireAuthorizationForSendingPasswords { get; set; }
+
+        // The display name the portal's access lists show (041 AccessItemsEditor): first and last name.
+        public string GetFullName()
+        {
+            return (FirstName + " " + LastName).Trim();
+        }
     }
 }

@@ -19,6 +19,11 @@ namespace TalleRex.EnterpriseServer.Client
             return CanViewItem(tagType, tagTypeId, linkedItemId, viewAvailableHours, linkedItemType, addToLog);
         }
 
+        public AccessItem[] GetAccessItemsByLinkedItemIdAndLinkedItemType(int linkedItemId, LinkedItemType linkedItemType)
+        {
+            return GetAccessItemsByLinkedItemIdAndLinkedItemType(linkedItemId, (int)linkedItemType);
+        }
+
         public int RequestAccess(int itemId, LinkedItemType linkedItemType, int requestAccessUserId, int selectedUserId, int loggedUserId,
             AccessStatus accessStatus, string confirmPageUrl, DateTime updatedDate)
         {

@@ -20,6 +20,8 @@ namespace TalleRex.EnterpriseServer.Base.Documentation.TaggedItems
         KnowledgeBaseArticle = 11,
         // Kinds 015's documentation code names that the list above lacks.
         Runbook = 12,
-        WindowsServer = 13
+        WindowsServer = 13,
+        // The name the portal's notes screens use for Note.
+        Notes = Note
     }
 }
