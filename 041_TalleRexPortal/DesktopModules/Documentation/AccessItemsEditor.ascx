@@ -1,0 +1,14 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Documentation.AccessItemsEditor" %>
+<%@ Register TagPrefix="uc" TagName="TagSelector" Src="~/DesktopModules/Documentation/Tags/TagSelector.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<div id="pnlTagSelector" runat="server"></div>
+<uc:TagSelector ID="peerWithAccess" runat="server" />
+<tr:BootstrapDropDownList ID="ddlPeriod" runat="server" />
+<div id="pnlButtons" runat="server"></div>
+<tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
+<tr:SimpleButton ID="bntDeleteSelected" runat="server" OnClick="bntDeleteSelected_Click" />
+<tr:SimpleButton ID="btnUpdateSelected" runat="server" OnClick="btnUpdateSelected_Click" />
+<table><tr><td id="cellSelectAll" runat="server"></td></tr></table>
+<asp:CheckBox ID="chkSelectAll" runat="server" OnCheckedChanged="chkSelectAll_CheckedChanged" AutoPostBack="true" />
+<table><tr><td id="cellActions" runat="server"></td></tr></table>
+<asp:ListView ID="lvItems" runat="server" OnItemCommand="lvItems_ItemCommand" />

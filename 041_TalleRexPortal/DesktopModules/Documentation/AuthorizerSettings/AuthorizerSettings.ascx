@@ -1,0 +1,16 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Documentation.AuthorizerSettings.AuthorizerSettings" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="TagSelector" Src="~/DesktopModules/Documentation/Tags/TagSelector.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<asp:Panel ID="Settings" runat="server" />
+<asp:Label ID="lblAuthorizerPeer" runat="server" Text="Authorizer Peer" />
+<uc:TagSelector ID="authorizerPeer" runat="server" />
+<div id="divAuthMess" runat="server"></div>
+<asp:Label ID="lblDisableAuthorizationMessage" runat="server" Text="Disable Authorization Message" />
+<tr:SimpleCheckBox ID="chkDisableAuthorizationMessage" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<asp:ValidationSummary ID="valSummary" runat="server" />

@@ -1,0 +1,21 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.SettingsAzureBlobConnectionPolicy" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<div id="Settings" runat="server"></div>
+<asp:Label ID="lblEnablePhotos" runat="server" Text="Enable Photos" />
+<tr:SimpleCheckBox ID="chkEnablePhotos" runat="server" />
+<asp:Label ID="lblAzureBlobConnection" runat="server" Text="Azure Blob Connection" />
+<tr:PasswordControl ID="txtAzureBlobConnection" runat="server" />
+<asp:Label ID="lblAvailableHours" runat="server" Text="Available Hours" />
+<asp:HiddenField ID="SelectedHours" runat="server" />
+<tr:BootstrapDropDownList ID="ddlAvailableHours" runat="server" />
+<tr:CollapsiblePanel ID="secSystemAlbums" runat="server" />
+<asp:Panel ID="SystemAlbums" runat="server" />
+<asp:GridView ID="gvServiceLevels" runat="server" OnRowCommand="gvServiceLevels_RowCommand" />
+<asp:Label ID="lblsystemAlbumName" runat="server" Text="system Album Name" />
+<asp:TextBox ID="txtSystemAlbumName" runat="server" />
+<asp:RequiredFieldValidator ID="valRequireSystemAlbumName" runat="server" ControlToValidate="txtSystemAlbumName" />
+<tr:SimpleButton ID="btnAddSystemAlbum" runat="server" />
+<tr:SimpleButton ID="btnUpdateSystemAlbum" runat="server" />
