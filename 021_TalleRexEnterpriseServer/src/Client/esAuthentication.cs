@@ -11,7 +11,7 @@ namespace TalleRex.EnterpriseServer.Client;
 	/// and body names are those of 036's esAuthenticationController. Each method throws the server's
 	/// error when the result is not successful. The three that read by user id are GETs there, the rest POSTs.
 	/// </summary>
-	public class esAuthentication : TalleRex.Base.BaseProxy.Base.ServiceProxy
+	public partial class esAuthentication : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	{
 		public void SetTwoFactorToken(string username, string password, string ip, string token)
 		{
