@@ -71,6 +71,7 @@ global using RgsTimeRange = TalleRex.Providers.Base.HostedSolution.Skype.RgsTime
 global using SystemFile = TalleRex.Providers.Base.OS.SystemFile;
 global using RdsServer = TalleRex.Providers.Base.RemoteDesktopServices.RdsServer;
 global using RdsCollection = TalleRex.Providers.Base.RemoteDesktopServices.RdsCollection;
+global using RdsUserSession = TalleRex.Providers.Base.RemoteDesktopServices.RdsUserSession;
 global using MappedDrive = TalleRex.Providers.HostedSolution.MappedDrive;
 global using OrganizationDomainName = TalleRex.Providers.Base.HostedSolution.OrganizationDomainName;
 global using OrganizationGeneralSettings = TalleRex.Providers.Base.HostedSolution.OrganizationGeneralSettings;
@@ -101,3 +102,6 @@ global using ExternalLoginType = TalleRex.EnterpriseServer.Base.Users.ExternalLo
 global using Tab = TalleRex.Portal.Code.UserControls.Tab;
 // The string and collection extensions (IsNullOrEmpty(), ...) the modules call through "using TalleRex.Extensions;".
 global using TalleRex.Base.Extensions;
+// The proxy classes some helpers name as parameter types (the old proxies' namespace was TalleRex.EnterpriseServer).
+global using esWindowsAgent = TalleRex.EnterpriseServer.Client.esWindowsAgent;
+global using esOrganizations = TalleRex.EnterpriseServer.Client.esOrganizations;

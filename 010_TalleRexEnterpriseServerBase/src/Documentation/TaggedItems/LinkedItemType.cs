@@ -31,6 +31,8 @@ namespace TalleRex.EnterpriseServer.Base.Documentation.TaggedItems
         BackupItem = 17,
         GalleryAlbumCover = 18,
         GalleryImage = 19,
-        GalleryAudioOrVideo = 20
+        GalleryAudioOrVideo = 20,
+        // The name the portal's notes screens use for Note.
+        Notes = Note
     }
 }

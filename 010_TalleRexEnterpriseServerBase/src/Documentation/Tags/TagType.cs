@@ -47,6 +47,8 @@ namespace TalleRex.EnterpriseServer.Base.Documentation.Tags
         HardwareInformation = Device,
         PurchasedServices = 26,
         AccountingRate = 27,
-        Task = 28
+        Task = 28,
+        // The peers list of the portal's TagSelector.
+        Peers = Peer
     }
 }
