@@ -22,7 +22,7 @@ using TalleRex.EnterpriseServer.Code.Users;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn
 {
-    public class CheckInService : ICheckInService
+    public partial class CheckInService : ICheckInService
     {
         private IDbContextFactory _dbContextFactory;
         private IAzureIndexConnector _azureIndexConnector;

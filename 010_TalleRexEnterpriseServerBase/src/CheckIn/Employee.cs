@@ -1,0 +1,15 @@
+namespace TalleRex.EnterpriseServer.Base.CheckIn
+{
+    /// <summary>
+    /// A ConnectWise member with the panel user it is linked to, if any (CheckInService.GetEmployees).
+    /// Written from its callers.
+    /// </summary>
+    public class Employee
+    {
+        public string Identifier { get; set; }
+        public string Email { get; set; }
+        public int? UserId { get; set; }
+        public string AccountName { get; set; }
+        public string DisplayName { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace TalleRex.EnterpriseServer.Base.CheckIn
+{
+    /// <summary>
+    /// The PTO hours of one calendar day of an approved PTO request. Written from its callers.
+    /// </summary>
+    public class PtoDayHours
+    {
+        public DateTime Date { get; set; }
+        public TimeSpan Hours { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace TalleRex.EnterpriseServer.Base.CheckIn
+{
+    /// <summary>
+    /// Who locked (approved) an employee's week and when (CheckInService.GetWeekApprovalInfoForEmployees).
+    /// Written from its callers.
+    /// </summary>
+    public class WeekApprovalInfo
+    {
+        public int AccountId { get; set; }
+        public int? LockedByUserId { get; set; }
+        public DateTimeOffset? LockedDateTime { get; set; }
+    }
+}
