@@ -8,6 +8,9 @@ namespace TalleRex.EnterpriseServer.Base.Bot
         General = 0,
         CheckOutReminder = 1,
         MissedCheckInReminder = 2,
-        TicketDashboard = 3
+        TicketDashboard = 3,
+        DirectMessage = 4,
+        // No particular type: IBotController's default for the send methods.
+        None = -1
     }
 }
