@@ -518,7 +518,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [McpServerTool(Name = "cynedex_get_member_ticket_counts_by_contact")]
         public async Task<IDictionary<string, int>> GetTicketCountsForMembersByContactEmail([Description("List of member IDs")] List<string> memberIds, [Description("Contact email address")] string contactEmail)
         {
-            return await this.connectWiseController.GetTicketCountsForMembersByContactEmail(memberIds: memberIds, contactEmail: contactEmail);
+            return await this.connectWiseController.GetTicketCountsForMembersByContactEmail(memberIds, contactEmail);
         }
 
         /// <summary>
@@ -2155,7 +2155,7 @@ namespace TalleRex.EnterpriseServer.Controllers
             using var task = this.taskManager.StartTask("BOT", "SEND_TICKET_TO_SOC_PROCESSOR", ticketId);
             // The ticket is read from the search index, not from ConnectWise, so a ticket that has
             // not been indexed yet is not found.
-            var index = await this.azureIndexConnector.GetTicket<TicketIndex>(ticketId.ToString());
+            var index = await this.azureIndexConnector.GetTicket<TicketIndex>(ticketId.ToString(), default);
 
             if (index == null)
             {
@@ -2165,7 +2165,7 @@ namespace TalleRex.EnterpriseServer.Controllers
                 return "NotFound";
             }
 
-            var decision = await this.socEmailTicketIntake.SendTicketAsync(index);
+            var decision = await this.socEmailTicketIntake.SendTicketAsync(index, default);
             this.taskManager.Write("Ticket {0}: {1}", ticketId.ToString(), decision.ToString());
             // The decision is returned by name through ToString. Renaming a decision value changes
             // what callers receive.
