@@ -12,6 +12,11 @@ namespace TalleRex.EnterpriseServer.Base.SchedulingInvitations
         Rescheduled  = 3,
         Cancelled    = 4,
         Completed    = 5,
-        Expired      = 6
+        Expired      = 6,
+        // Named by the scheduling run guard and the invitation pages; no BookMeetingStatus counterpart.
+        InProgress   = 7,
+        Confirmed    = 8,
+        PendingApproval = 9,
+        Accessed     = 10
     }
 }
