@@ -1,5 +1,7 @@
 namespace TalleRex.EnterpriseServer.Base.Bot.CynedexAuth
 {
+    using TalleRex.EnterpriseServer.Base.Bot;
+
     /// <summary>
     /// The caller a bot token is issued for: whether it comes from the partner's own organization,
     /// which permissions it has and which customers it may reach (BotController.BuildBotAdminPeer).
@@ -9,20 +11,5 @@ namespace TalleRex.EnterpriseServer.Base.Bot.CynedexAuth
         public bool FromPartnerOrg { get; set; }
         public PermissionsAllowed PermissionsAllowed { get; set; }
         public CustomersAllowed CustomersAllowed { get; set; }
-    }
-
-    public class PermissionsAllowed
-    {
-        public bool AllPermissionsAllowed { get; set; }
-    }
-
-    /// <summary>
-    /// Either all customers, or only those linked to the listed ConnectWise companies (none when
-    /// the list is empty or null).
-    /// </summary>
-    public class CustomersAllowed
-    {
-        public bool AllCustomersAllowed { get; set; }
-        public string[] ConnectWiseCompanies { get; set; }
     }
 }
