@@ -50,7 +50,7 @@ public static partial class EsMapper
     /// Null-safe wrapper that converts a model ticket into an entity ready to be stored.
     /// </summary>
     public static ConnectWiseSecurityComplianceBaselinePolicyTicketEntity ToConnectWiseSecurityComplianceBaselinePolicyTicketEntity(
-        ConnectWiseSecurityComplianceBaselinePolicyTicket source)
+        this ConnectWiseSecurityComplianceBaselinePolicyTicket source)
     {
         if (source == null) return null;
 
