@@ -50,5 +50,11 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
 
         /// <summary>URL to open the ticket (portal when remote access configured).</summary>
         public string TicketUrl { get; set; }
+
+        // Live ConnectWise state ConnectWiseController.GetTicketStatusAndPriority (another version) fills.
+        public string TicketState { get; set; }
+        public string TicketPriority { get; set; }
+        public DateTimeOffset? LastModificationDate { get; set; }
+        public bool ModificationRequired { get; set; }
     }
 }

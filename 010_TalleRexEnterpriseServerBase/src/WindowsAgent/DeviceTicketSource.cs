@@ -9,5 +9,9 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         WindowsUpdateSla = 1,
         WindowsNotActivated = 2,
         EndOfServicing = 3,
+        // ConnectWiseController.GetAllDiagnosisTicketsAsync (another version) shows device ticket records as these.
+        Alert = 4,
+        Security = 5,
+        General = 6,
     }
 }

@@ -236,7 +236,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
         {
             // The ticket id is formatted with the current culture; an int has no group separators
             // by default, so the key is normally just the digits.
-            using var task = _taskManager.StartTask("CONNECT_WISE", "UPDATE_TICKET_OWNER", ticketId.ToString(System.Globalization.CultureInfo.CurrentCulture));
+            using var task = _taskManager.StartTask("CONNECT_WISE", "UPDATE_TICKET_OWNER", ticketId.ToString(global::System.Globalization.CultureInfo.CurrentCulture));
             try
             {
                 _taskManager.Write($"Updating Ticket {ticketId} with new Owner '{ownerIdentifier}'");
@@ -259,7 +259,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
 
         public async Task UpdateTicketBoard(int ticketId, int boardId)
         {
-            using var task = _taskManager.StartTask("CONNECT_WISE", "UPDATE_TICKET_BOARD", ticketId.ToString(System.Globalization.CultureInfo.CurrentCulture));
+            using var task = _taskManager.StartTask("CONNECT_WISE", "UPDATE_TICKET_BOARD", ticketId.ToString(global::System.Globalization.CultureInfo.CurrentCulture));
             try
             {
                 _taskManager.Write($"Updating Ticket {ticketId} with new Board '{boardId}'");
@@ -282,7 +282,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
         public async Task<List<ConnectWiseScheduleEntry>> RemoveUpcomingTicketScheduleEntries(int ticketId)
         {
             using var task =
-                _taskManager.StartTask("CONNECT_WISE", "DELETE_TICKET_SCHEDULE_ENTRIES", ticketId.ToString(System.Globalization.CultureInfo.CurrentCulture));
+                _taskManager.StartTask("CONNECT_WISE", "DELETE_TICKET_SCHEDULE_ENTRIES", ticketId.ToString(global::System.Globalization.CultureInfo.CurrentCulture));
             try
             {
                 _taskManager.Write($"Ticket {ticketId} Deleting Schedule entities");
@@ -304,7 +304,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
         public async Task UpdateTicketBudget(int ticketId, double budgetHours)
         {
             using var task =
-                _taskManager.StartTask("CONNECT_WISE", "UPDATE_TICKET_BUDGET", ticketId.ToString(System.Globalization.CultureInfo.CurrentCulture));
+                _taskManager.StartTask("CONNECT_WISE", "UPDATE_TICKET_BUDGET", ticketId.ToString(global::System.Globalization.CultureInfo.CurrentCulture));
             try
             {
                 _taskManager.Write($"Updating Ticket {ticketId} with budgetHours '{budgetHours}'");
@@ -327,7 +327,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
         public void AddInternalNote(int ticketId, string internalNote)
         {
             using var task =
-                _taskManager.StartTask("CONNECT_WISE", "ADD_INTERNAL_NOTE", ticketId.ToString(System.Globalization.CultureInfo.CurrentCulture));
+                _taskManager.StartTask("CONNECT_WISE", "ADD_INTERNAL_NOTE", ticketId.ToString(global::System.Globalization.CultureInfo.CurrentCulture));
             try
             {
                 _taskManager.Write($"Adding new Internal Note for Ticket {ticketId}. Note: '{internalNote}'");
@@ -352,7 +352,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
 
         public async Task AddInternalNoteAsync(int ticketId, string internalNote)
         {
-            using var task = _taskManager.StartTask("CONNECT_WISE", "ADD_INTERNAL_NOTE", ticketId.ToString(System.Globalization.CultureInfo.CurrentCulture));
+            using var task = _taskManager.StartTask("CONNECT_WISE", "ADD_INTERNAL_NOTE", ticketId.ToString(global::System.Globalization.CultureInfo.CurrentCulture));
             try
             {
                 _taskManager.Write($"Adding new Internal Note for Ticket {ticketId}. Note: '{internalNote}'");
@@ -374,7 +374,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
         public void AddDiscussionNote(int ticketId, string discussionNote, bool emailContact = false)
         {
             using var task =
-                _taskManager.StartTask("CONNECT_WISE", "AddDiscussionNote", ticketId.ToString(System.Globalization.CultureInfo.CurrentCulture));
+                _taskManager.StartTask("CONNECT_WISE", "AddDiscussionNote", ticketId.ToString(global::System.Globalization.CultureInfo.CurrentCulture));
             try
             {
                 _taskManager.Write($"Adding new Discussion Note for Ticket {ticketId} (email contact: {emailContact}). Note: '{discussionNote}'");
@@ -399,7 +399,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
 
         public async Task AddDiscussionNoteAsync(int ticketId, string discussionNote, int? contactId = null)
         {
-            using var task = _taskManager.StartTask("CONNECT_WISE", "AddDiscussionNote", ticketId.ToString(System.Globalization.CultureInfo.CurrentCulture));
+            using var task = _taskManager.StartTask("CONNECT_WISE", "AddDiscussionNote", ticketId.ToString(global::System.Globalization.CultureInfo.CurrentCulture));
             try
             {
                 _taskManager.Write($"Adding new Discussion Note for Ticket {ticketId}. Note: '{discussionNote}'");
@@ -422,7 +422,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
         public void AddResolutionNote(int ticketId, string noteText)
         {
             using var task =
-                _taskManager.StartTask("CONNECT_WISE", "ADD_RESOLUTION_NOTE", ticketId.ToString(System.Globalization.CultureInfo.CurrentCulture));
+                _taskManager.StartTask("CONNECT_WISE", "ADD_RESOLUTION_NOTE", ticketId.ToString(global::System.Globalization.CultureInfo.CurrentCulture));
             try
             {
                 _taskManager.Write($"Adding new Resolution Note for Ticket {ticketId}. Note: '{noteText}'");

@@ -178,7 +178,7 @@ public partial class ConnectWiseController : IConnectWiseController
     public int AddTask(int ticketId, string text)
     {
         using var logtask =
-            _taskManager.StartTask(area: "CONNECT_WISE", action: "ADD_INTERNAL_NOTE", value: ticketId.ToString());
+            _taskManager.StartTask(source: "CONNECT_WISE", taskName: "ADD_INTERNAL_NOTE", itemName: ticketId.ToString());
         try
         {
             _taskManager.Write($"Adding new Internal Note for  Ticket {ticketId}. Note: '{text}'");
@@ -200,7 +200,7 @@ public partial class ConnectWiseController : IConnectWiseController
     public async Task<int> UploadDocument(int ticketId, byte[] document, string fileName, string contentType,
         ConnectWiseApiClient client = null)
     {
-        using var logtask = _taskManager.StartTask(area: "CONNECT_WISE", action: "UploadDocument", value: ticketId.ToString());
+        using var logtask = _taskManager.StartTask(source: "CONNECT_WISE", taskName: "UploadDocument", itemName: ticketId.ToString());
         try
         {
             // A caller-supplied client is used as is; otherwise the shared client is used.
@@ -234,8 +234,8 @@ public partial class ConnectWiseController : IConnectWiseController
     public async Task MergeTickets(int primaryTicketId, int secondaryTicketId)
     {
         using var logtask =
-                    _taskManager.StartTask(area: "CONNECT_WISE", action: "MEREGE_TICKETS",
-                        value: secondaryTicketId.ToString());
+                    _taskManager.StartTask(source: "CONNECT_WISE", taskName: "MEREGE_TICKETS",
+                        itemName: secondaryTicketId.ToString());
         try
         {
             _taskManager.Write($"Merging Ticket {secondaryTicketId} with Ticket {primaryTicketId}.");
@@ -251,8 +251,8 @@ public partial class ConnectWiseController : IConnectWiseController
     public async Task CreateParentChildRelationship(int parentTicketId, int childTicketId)
     {
         using var logtask =
-                    _taskManager.StartTask(area: "CONNECT_WISE", action: "CREATE_PARENT_CHILD_RELATIONSHIP",
-                        value: childTicketId.ToString());
+                    _taskManager.StartTask(source: "CONNECT_WISE", taskName: "CREATE_PARENT_CHILD_RELATIONSHIP",
+                        itemName: childTicketId.ToString());
         try
         {
             _taskManager.Write($"Making Ticket {childTicketId} as child of Ticket {parentTicketId}.");
@@ -342,7 +342,7 @@ public partial class ConnectWiseController : IConnectWiseController
     public ConnectWiseApiBoardStatusInfo GetTicketStatus(int ticketId)
     {
         using var logtask =
-                    _taskManager.StartTask(area: "CONNECT_WISE", action: "GET_TICKET_STATUS_ESCALATION");
+                    _taskManager.StartTask(source: "CONNECT_WISE", taskName: "GET_TICKET_STATUS_ESCALATION");
         try
         {
             var ticket = GetConnectWiseApiClient().GetTicket(ticketId);
@@ -358,7 +358,7 @@ public partial class ConnectWiseController : IConnectWiseController
 
     public ConnectWiseApiBoardStatusInfo GetStatus(int statusId, int boardId)
     {
-        using (_taskManager.StartTask(area: "CONNECT_WISE", action: "GET_STATUS_ESCALATION"))
+        using (_taskManager.StartTask(source: "CONNECT_WISE", taskName: "GET_STATUS_ESCALATION"))
         {
             try
             {
@@ -405,7 +405,7 @@ public partial class ConnectWiseController : IConnectWiseController
     
     public async Task<Code.ConnectWise.Models.CompanyTeamReport.CompanyTeamsReport> GetCompanyTeamsReport()
     {
-        using var task = _taskManager.StartTask(area: "CONNECT_WISE", action: "GET_COMPANY_TEAMS_REPORT");
+        using var task = _taskManager.StartTask(source: "CONNECT_WISE", taskName: "GET_COMPANY_TEAMS_REPORT");
         try
         {
             var report = await GetConnectWiseApiClient()
@@ -465,8 +465,8 @@ public partial class ConnectWiseController : IConnectWiseController
 
     public async Task<IEnumerable<ConnectWiseApiTicketAuditEntry>> GetTicketAuditTrail(int ticketId)
     {
-        using var logtask = _taskManager.StartTask(area: "CONNECT_WISE", action: "GET_TICKET_AUDIT_TRAIL",
-            value: ticketId.ToString());
+        using var logtask = _taskManager.StartTask(source: "CONNECT_WISE", taskName: "GET_TICKET_AUDIT_TRAIL",
+            itemName: ticketId.ToString());
         try
         {
             // The list is materialised once so that the count in the log and the returned entries
@@ -484,7 +484,7 @@ public partial class ConnectWiseController : IConnectWiseController
 
     public async Task<bool> SetCompanyTeamsReport(List<List<string>> rows)
     {
-        using var logtask = _taskManager.StartTask(area: "CONNECT_WISE", action: "SET_COMPANY_TEAMS_REPORT");
+        using var logtask = _taskManager.StartTask(source: "CONNECT_WISE", taskName: "SET_COMPANY_TEAMS_REPORT");
         try
         {
             var report = GetReportFromRows(rows);

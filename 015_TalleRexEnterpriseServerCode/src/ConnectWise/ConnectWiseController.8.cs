@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using ConnectWiseProxy.GeneratedProxy;
 using TalleRex.Base;
 using TalleRex.Base.Defer;
+using TalleRex.Base.Extensions;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Common.Extensions;
@@ -156,7 +157,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
                    "?service_recid={0}&companyName=" + Uri.EscapeDataString(policy.CompanyId!);
         }
 
-        private record EvidenceOutcome(int? ReportFileId, int? BundleFileId, string Summary);
+        private record EvidenceOutcome(int? ReportDocumentId, int? BundleDocumentId, string Outcome);
 
         private async Task<EvidenceOutcome> AttachEvidenceAsync(
             ConnectWiseApiClient api, int ticketId,

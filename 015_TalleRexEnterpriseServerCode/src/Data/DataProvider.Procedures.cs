@@ -5518,5 +5518,33 @@ namespace TalleRex.EnterpriseServer.Code.Data
                 parameters.Add(new SqlParameter("@" + name, prop.GetValue(obj) ?? DBNull.Value));
             }
         }
-    }
+            // ConnectWise tickets opened for Defender security recommendations (ConnectWiseController; CW3).
+        public int AddConnectWiseSecurityRecommendation(global::TalleRex.EnterpriseServer.Base.ConnectWise.ConnectWiseSecurityRecommendation recommendation)
+        {
+            var returnValue = new SqlParameter("@RETURN_VALUE", SqlDbType.Int) { Direction = ParameterDirection.ReturnValue };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ItemId", recommendation.ItemId), new SqlParameter("@TicketId", recommendation.TicketId), new SqlParameter("@WindowsDefenderRecommendationId", (object)recommendation.WindowsDefenderRecommendationId ?? DBNull.Value), returnValue };
+            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddConnectWiseSecurityRecommendation", parameters.ToArray());
+            return ToValue<int>(returnValue.Value);
+        }
+
+        public List<global::TalleRex.EnterpriseServer.Base.ConnectWise.ConnectWiseSecurityRecommendation> GetConnectWiseSecurityRecommendations(int itemId, List<string> windowsDefenderRecommendationIds)
+        {
+            var parameters = new List<SqlParameter> { new SqlParameter("@ItemId", itemId), new SqlParameter("@WindowsDefenderRecommendationIds", windowsDefenderRecommendationIds == null ? DBNull.Value : string.Join(",", windowsDefenderRecommendationIds)) };
+            var ds = SqlHelper.ExecuteDataset(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetConnectWiseSecurityRecommendations", parameters.ToArray());
+            var result = new List<global::TalleRex.EnterpriseServer.Base.ConnectWise.ConnectWiseSecurityRecommendation>();
+            if (ds.Tables.Count == 0) return result;
+            foreach (DataRow row in ds.Tables[0].Rows)
+            {
+                result.Add(new global::TalleRex.EnterpriseServer.Base.ConnectWise.ConnectWiseSecurityRecommendation
+                {
+                    Id = ToValue<int>(row["Id"]),
+                    ItemId = ToValue<int>(row["ItemId"]),
+                    TicketId = ToValue<int>(row["TicketId"]),
+                    WindowsDefenderRecommendationId = row["WindowsDefenderRecommendationId"] as string,
+                    CreatedDate = ToValue<DateTime>(row["CreatedDate"]),
+                });
+            }
+            return result;
+        }
+}
 }

@@ -1729,5 +1729,9 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		void UpdateUnallocatedIPAddressComment(int id, string comments, DateTime? lastSeen);
 		void UpdateUnallocatedIPAddressCommentLastSeen(int id, DateTime? lastSeen);
 		#endregion
+
+		// ConnectWise tickets opened for Defender security recommendations (CW3).
+		int AddConnectWiseSecurityRecommendation(global::TalleRex.EnterpriseServer.Base.ConnectWise.ConnectWiseSecurityRecommendation recommendation);
+		List<global::TalleRex.EnterpriseServer.Base.ConnectWise.ConnectWiseSecurityRecommendation> GetConnectWiseSecurityRecommendations(int itemId, List<string> windowsDefenderRecommendationIds);
 	}
 }

@@ -72,7 +72,7 @@ public static partial class EsMapper
         ConnectWiseSecurityComplianceBaselinePolicyTicketEntity source);
 
     public static ConnectWiseSecurityComplianceBaselinePolicyTicket ToConnectWiseSecurityComplianceBaselinePolicyTicket(
-        ConnectWiseSecurityComplianceBaselinePolicyTicketEntity source)
+        this ConnectWiseSecurityComplianceBaselinePolicyTicketEntity source)
     {
         if (source == null) return null;
 

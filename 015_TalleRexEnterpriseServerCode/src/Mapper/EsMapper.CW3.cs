@@ -19,5 +19,8 @@ public static partial class EsMapper
     public static partial ConnectWiseGlobalAdminWithoutMfaEntity? ToConnectWiseGlobalAdminWithoutMfaEntity(this ConnectWiseGlobalAdminWithoutMfa? source);
     public static partial ConnectWiseGlobalAdminWithoutMfa? ToConnectWiseGlobalAdminWithoutMfa(this ConnectWiseGlobalAdminWithoutMfaEntity? source);
     public static partial ConnectWiseIncidentEntity? ToConnectWiseIncidentEntity(this ConnectWiseIncident? source);
+    // EsMapper.5 (pending) declares these two without `this`; drop them there when it is taken in.
+    public static partial ConnectWiseIncident? ToConnectWiseIncident(this ConnectWiseIncidentEntity? source);
+    public static partial ConnectWiseMissingO365UserTicket? ToConnectWiseMissingO365UserTicket(this ConnectWiseMissingO365UserTicketEntity? source);
     public static partial ConnectWiseMissingO365UserTicketEntity? ToConnectWiseMissingO365UserTicketEntity(this ConnectWiseMissingO365UserTicket? source);
 }

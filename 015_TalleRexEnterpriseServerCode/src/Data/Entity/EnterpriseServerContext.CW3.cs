@@ -21,6 +21,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<ConnectWiseRiskySignInEntity> ConnectWiseRiskySignIn { get; set; }
         public DbSet<ConnectWiseRiskyUserEntity> ConnectWiseRiskyUser { get; set; }
         public DbSet<ConnectWiseSecurityComplianceBaselinePolicyTicketEntity> ConnectWiseSecurityComplianceBaselinePolicyTicket { get; set; }
+        public DbSet<UsersDecryptedEntity> UsersDecrypted { get; set; }
         public DbSet<ConnectWiseMissingO365UserTicketEntity> ConnectWiseMissingO365UserTicket { get; set; }
     }
 }
