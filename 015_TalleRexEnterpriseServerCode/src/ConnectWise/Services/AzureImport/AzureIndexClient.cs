@@ -156,7 +156,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
 
             searchFields.Add(vectorField);
             index.IndexStructure = new SearchIndex(index.IndexName, searchFields);
-            index.IndexStructure.VectorSearch = new Azure.Search.Documents.Indexes.Models.VectorSearch
+            index.IndexStructure.VectorSearch = new global::Azure.Search.Documents.Indexes.Models.VectorSearch
             {
                 Profiles = { new VectorSearchProfile("telrivan-vector-profile", "telrivan-hnsw-vector-config") },
                 Algorithms = { new HnswAlgorithmConfiguration("telrivan-hnsw-vector-config") },
@@ -190,7 +190,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
                 var vectorField = BuildVectorField("telrivan-vector-profile");
                 index.IndexStructure.Fields.Add(vectorField);
 
-                index.IndexStructure.VectorSearch = new Azure.Search.Documents.Indexes.Models.VectorSearch
+                index.IndexStructure.VectorSearch = new global::Azure.Search.Documents.Indexes.Models.VectorSearch
                 {
                     Profiles = { new VectorSearchProfile("telrivan-vector-profile", "telrivan-hnsw-vector-config") },
                     Algorithms = { new HnswAlgorithmConfiguration("telrivan-hnsw-vector-config") },
