@@ -5546,5 +5546,5 @@ namespace TalleRex.EnterpriseServer.Code.Data
             }
             return result;
         }
-}
+    }
 }
