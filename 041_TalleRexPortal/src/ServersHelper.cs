@@ -1,5 +1,4 @@
 using System.Data;
-using System.Web;
 using TalleRex.EnterpriseServer;
 
 namespace TalleRex.Portal
@@ -15,7 +14,7 @@ namespace TalleRex.Portal
 		/// </summary>
 		public static bool CheckRequiredServiceCached(string groupName)
 		{
-			return Cached("RequiredService." + groupName, () => ES.Services.Servers.CheckServiceExists(groupName));
+			return PortalUtils.GetPerRequest("RequiredService." + groupName, () => ES.Services.Servers.CheckServiceExists(groupName));
 		}
 
 		/// <summary>
@@ -24,21 +23,11 @@ namespace TalleRex.Portal
 		/// </summary>
 		public static bool CheckRequiredPolicyCached(string policyName, string propertyName)
 		{
-			return Cached("RequiredPolicy." + policyName + "." + propertyName, () =>
+			return PortalUtils.GetPerRequest("RequiredPolicy." + policyName + "." + propertyName, () =>
 			{
 				var settings = ES.Services.Users.GetUserSettings(PanelSecurity.SelectedUserId, policyName);
 				return settings != null && Utils.ParseBool(settings[propertyName], false);
 			});
-		}
-
-		private static bool Cached(string key, System.Func<bool> check)
-		{
-			var items = HttpContext.Current?.Items;
-			if (items == null)
-				return check();
-			if (items[key] == null)
-				items[key] = check();
-			return (bool)items[key];
 		}
 
 		/// <summary>

@@ -17,15 +17,26 @@ namespace TalleRex.Portal
             var context = HttpContext.Current;
             if (context?.User?.Identity == null || !context.User.Identity.IsAuthenticated)
                 return null;
-            var user = context.Items[CurrentUserItemKey] as UserInfo;
-            if (user == null)
+            return GetPerRequest(CurrentUserItemKey, () =>
             {
                 var users = new esUsers();
                 ConfigureEnterpriseServerProxy(users);
-                user = users.GetUserByUsername(context.User.Identity.Name);
-                context.Items[CurrentUserItemKey] = user;
-            }
-            return user;
+                return users.GetUserByUsername(context.User.Identity.Name);
+            });
+        }
+
+        /// <summary>
+        /// A value kept for the rest of the request under its key (in HttpContext.Items); loaded again while it is
+        /// missing or null. Outside a request it is loaded on every call.
+        /// </summary>
+        public static T GetPerRequest<T>(string key, System.Func<T> load)
+        {
+            var items = HttpContext.Current?.Items;
+            if (items == null)
+                return load();
+            if (!(items[key] is T value))
+                items[key] = value = load();
+            return value;
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Web;
 using TalleRex.EnterpriseServer.Client;
 using ServiceProxy = TalleRex.Base.BaseProxy.Base.ServiceProxy;
 
@@ -17,17 +16,7 @@ namespace TalleRex.Portal
 
         private readonly Dictionary<string, ServiceProxy> _proxies = new Dictionary<string, ServiceProxy>();
 
-        public static ES Services
-        {
-            get
-            {
-                var context = HttpContext.Current;
-                if (context == null) return new ES();
-                var services = context.Items[ItemKey] as ES;
-                if (services == null) context.Items[ItemKey] = services = new ES();
-                return services;
-            }
-        }
+        public static ES Services => PortalUtils.GetPerRequest(ItemKey, () => new ES());
 
         private T Get<T>(bool secure = true) where T : ServiceProxy, new()
         {

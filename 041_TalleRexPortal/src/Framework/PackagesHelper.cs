@@ -92,11 +92,7 @@ namespace TalleRex.Portal
 
         private static T GetPerRequest<T>(string key, Func<T> load) where T : class
         {
-            var items = HttpContext.Current?.Items;
-            if (items == null) return load();
-            var value = items[ItemKey + key] as T;
-            if (value == null) items[ItemKey + key] = value = load();
-            return value;
+            return PortalUtils.GetPerRequest(ItemKey + key, load);
         }
     }
 }
