@@ -1,4 +1,5 @@
 using Microsoft.EntityFrameworkCore;
+using TalleRex.Base.Extensions;
 using TalleRex.EnterpriseServer.Base.Common.Extensions;
 using TalleRex.EnterpriseServer.Base.IpBan;
 using TalleRex.EnterpriseServer.Base.Users;

@@ -10,7 +10,7 @@ namespace TalleRex.EnterpriseServer.Code.Common.Managers;
 /// <summary>
 /// Base for spreadsheet reports; subclasses override the empty steps and fill Columns.
 /// </summary>
-public abstract class ReportManager
+public abstract partial class ReportManager
 {
     #region Properties
 

@@ -23,6 +23,7 @@ using Microsoft.EntityFrameworkCore;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent.DeviceHealth
 {
+    using Log = TalleRex.Base.Log.Log;
     public class DeviceAutoDeepDiveService : IDeviceAutoDeepDiveService
     {
         private readonly IDbContextFactory _dbContextFactory;

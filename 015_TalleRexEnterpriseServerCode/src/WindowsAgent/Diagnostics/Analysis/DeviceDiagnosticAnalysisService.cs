@@ -14,6 +14,7 @@ using Microsoft.EntityFrameworkCore;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Analysis
 {
+    using Log = TalleRex.Base.Log.Log;
     /// <summary>
     /// Reasons over the stored summary digest of a device diagnostic bundle with the tenant's AI
     /// model and keeps the verdict as an analysis row, either automatically after a full

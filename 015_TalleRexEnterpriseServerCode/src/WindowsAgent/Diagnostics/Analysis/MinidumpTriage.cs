@@ -15,6 +15,7 @@ using TalleRex.EnterpriseServer.Code.Users;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Analysis
 {
+    using Log = TalleRex.Base.Log.Log;
     /// <summary>
     /// Runs the real Windows debugger over the recent crash dumps that Windows Error Reporting
     /// already wrote, when a device has one to read. Nothing on the server re-parses a minidump
