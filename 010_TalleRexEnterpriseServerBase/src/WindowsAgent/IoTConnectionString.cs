@@ -36,5 +36,13 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         {
             return JsonConvert.SerializeObject(this);
         }
+
+        /// <summary>The blob container of the storage account that holds the devices' diagnostic bundles.</summary>
+        public string GetDiagnosticBundlesContainer()
+        {
+            return DiagnosticBundlesContainer;
+        }
+
+        public const string DiagnosticBundlesContainer = "diagnostic-bundles";
     }
 }

@@ -26,7 +26,10 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics
         Agree = 0,
         Disagree = 1,
         PartlyRight = 2,
-        Undecided = 3
+        Undecided = 3,
+        // The names another generation of the analysis service reads.
+        Confirmed = Agree,
+        Wrong = Disagree
     }
 
     public enum DiagnosisImpact
@@ -77,7 +80,9 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics
     public enum DiagnosticAnalysisTrigger
     {
         Manual = 0,
-        Automatic = 1
+        Automatic = 1,
+        /// <summary>The ticket service's name for an analysis the scheduler started.</summary>
+        Scheduled = Automatic
     }
 
     public enum DiagnosticBundleRedemptionStatus
@@ -89,7 +94,16 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics
         Invalid = 1,
         Expired = 2,
         PincodeRequired = 3,
-        BundleUnavailable = 4
+        BundleUnavailable = 4,
+        // The names the bundle service's parts use: a granted download, an unknown token or bundle, a wrong or
+        // missing pincode, a bundle not (or no longer) downloadable.
+        Ok = Granted,
+        AVAILABLE = Granted,
+        NotFound = Invalid,
+        WrongPassword = PincodeRequired,
+        NotReady = BundleUnavailable,
+        UNAVAILABLE = BundleUnavailable,
+        FileRemoved = BundleUnavailable
     }
 
     public enum DiagnosticBundleStatus
@@ -100,13 +114,26 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics
         Pending = 0,
         Available = 1,
         Failed = 2,
-        Expired = 3
+        Expired = 3,
+        // The names the bundle service's parts and its callers use: a bundle requested and not yet stored, and one
+        // stored and complete (the parts that compare numbers check "1" for it).
+        Requested = Pending,
+        PENDING = Pending,
+        Stored = Available,
+        Ready = Available,
+        Done = Available,
+        Success = Available,
+        Complete = Available,
+        COMPLETE = Available,
+        Completed = Available
     }
 
     public enum DiagnosticBundleTriggerSource
     {
         Manual = 0,
-        Automatic = 1
+        Automatic = 1,
+        /// <summary>A bundle a person asked for (from a ticket or the panel).</summary>
+        UserRequest = Manual
     }
 
     public enum DiagnosticCollectionProfile
@@ -143,6 +170,12 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics
         AgentNotActive = 9,
         DeviceBusy = 10,
         NoDiagnosticsStorage = 11,
-        Failed = 12
+        Failed = 12,
+        // The names the ticket-diagnostics service uses.
+        QueueingFailed = Failed,
+        TicketUnavailable = TicketNotFound,
+        NoContactEmail = NoContact,
+        NoStorage = NoDiagnosticsStorage,
+        OrganizationUnusable = AmbiguousOrganization
     }
 }

@@ -19,6 +19,7 @@ using TalleRex.Base.Log;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 {
+    using Log = TalleRex.Base.Log.Log;
     /// <summary>
     /// Portal side of device diagnostics. Serves single files out of a stored bundle and
     /// redeems the download link for a bundle.

@@ -17,6 +17,7 @@ using TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Analysis;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 {
+    using Log = TalleRex.Base.Log.Log;
     public partial class DeviceDiagnosticBundleService : IDeviceDiagnosticBundleService
     {
 

@@ -15,7 +15,8 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 {
-    public interface IDeviceDiagnosticBundleService
+    using Log = TalleRex.Base.Log.Log;
+    public partial interface IDeviceDiagnosticBundleService
     {
         Task<DiagnosticBundleUploadTicket> BeginUploadAsync(Guid deviceGuid, DiagnosticBundleUploadBeginRequest request, int? orgItemId);
 

@@ -11,11 +11,14 @@ using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Common.Extensions;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics;
+using TalleRex.EnterpriseServer.Extensions;
 using Microsoft.EntityFrameworkCore;
 using File = System.IO.File;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics;
+using Log = TalleRex.Base.Log.Log;
 
 /// <summary>
 /// <para>Default <see cref="IDeviceDiagnosticBundleService"/> implementation.</para>
@@ -148,7 +151,7 @@ public partial class DeviceDiagnosticBundleService : IDeviceDiagnosticBundleServ
             return LinkRejected("Bundle is not available for download.");
 
         SystemSettings settings = _systemController.Value.GetSystemSettingsInternal(
-            "WebdavPortalSettings", throwWhenValueIsNull: false);
+            "WebdavPortalSettings", false);
 
         // These checks run before the token fields are touched, so a rejection leaves the stored
         // record unchanged.

@@ -17,6 +17,7 @@ using System.Threading.Tasks;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 {
+    using Log = TalleRex.Base.Log.Log;
 	public partial class DeviceDiagnosticBundleService : IDeviceDiagnosticBundleService
 	{
 		/// <summary>
@@ -67,7 +68,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 
 			try
 			{
-				BlobContainerClient container = new BlobContainerClient(storage.Value.ConnectionString, bundle.BlobContainer);
+				BlobContainerClient container = new BlobContainerClient(storage.ConnectionString, bundle.BlobContainer);
 
 				BlobClient blob = container.GetBlobClient(bundle.BlobName);
 

@@ -18,6 +18,7 @@ using TalleRex.EnterpriseServer.Code.Tasks;
 using Microsoft.EntityFrameworkCore;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics {
+    using Log = TalleRex.Base.Log.Log;
     
     
     public partial class DeviceDiagnosticBundleService : IDeviceDiagnosticBundleService {
@@ -109,12 +110,12 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics {
                 // collection time. The delivery rules decide whether to give up on them; they are
                 // marked failed rather than deleted, so they still appear in the second query only
                 // once past retention.
-                global::System.Collections.Generic.List<DeviceDiagnosticBundlesEntity> stalePending = await db.DeviceDiagnosticBundles.Where((b => ((b.Status == DiagnosticBundleStatus.PENDING) 
+                global::System.Collections.Generic.List<DeviceDiagnosticBundlesEntity> stalePending = await db.DeviceDiagnosticBundles.Where((b => ((b.Status == (byte)DiagnosticBundleStatus.PENDING) 
                             && ((b.ProgressAtUtc == null) 
                             && (b.CollectedAtUtc == null)))))
                             .ToListAsync();
                 foreach (DeviceDiagnosticBundlesEntity abandoned in stalePending) {
-                    string giveUpReason = DiagnosticDelivery.GiveUpReason(this.DeliveryState(abandoned), now);
+                    string giveUpReason = DiagnosticDelivery.GiveUpReason(DeliveryState(abandoned), now);
                     if ((giveUpReason != null)) {
                         await this.FailAsync(db, abandoned, giveUpReason);
                         result.Undelivered++;
@@ -125,7 +126,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics {
                 // abandoned-upload cutoff. Ordering by Id keeps the pass deterministic across
                 // runs.
                 global::System.Collections.Generic.List<DeviceDiagnosticBundlesEntity> expired = await db.DeviceDiagnosticBundles.Where((b => ((b.RequestedAtUtc < retentionCutoff) 
-                            || ((b.Status == DiagnosticBundleStatus.PENDING) 
+                            || ((b.Status == (byte)DiagnosticBundleStatus.PENDING) 
                             && (((b.ProgressAtUtc != null) 
                             || (b.CollectedAtUtc != null)) 
                             && (b.RequestedAtUtc < abandonedCutoff))))))
@@ -135,7 +136,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics {
                 foreach (DeviceDiagnosticBundlesEntity entity in expired) {
                     // Captured before deletion, because the entity's status is what splits the
                     // count between AbandonedRemoved and Deleted.
-                    bool wasPending = (entity.Status == DiagnosticBundleStatus.PENDING);
+                    bool wasPending = (entity.Status == (byte)DiagnosticBundleStatus.PENDING);
                     if ((await this.TryDeleteBlobAsync(entity) == false)) {
                         // The DB row stays until its blob is gone, so the next pass retries rather than leaking the object.
                         result.Failed++;
@@ -375,7 +376,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics {
                 try {
                     DeviceDiagnosticBundlesEntity entity = await db.DeviceDiagnosticBundles.AsNoTracking().FirstOrDefaultAsync((b => (b.Id == bundleId)));
                     if (((entity == null) 
-                                || ((entity.Status != DiagnosticBundleStatus.COMPLETE) 
+                                || ((entity.Status != (byte)DiagnosticBundleStatus.COMPLETE) 
                                 || string.IsNullOrEmpty(entity.BlobName)))) {
                         return null;
                     }

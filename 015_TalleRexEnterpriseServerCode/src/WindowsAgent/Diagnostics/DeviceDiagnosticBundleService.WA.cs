@@ -1,0 +1,143 @@
+// The bundle service's parts name its status under the names of earlier generations as types of their own.
+global using DeviceDiagnosticBundleStatus = TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics.DiagnosticBundleStatus;
+global using WindowsAgentDiagnosticBundleStatus = TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics.DiagnosticBundleStatus;
+global using DiagnosticBundleStatuses = TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics.DiagnosticBundleStatus;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.EntityFrameworkCore;
+using TalleRex.Base.Defer;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics;
+using TalleRex.EnterpriseServer.Code.Data;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.System;
+using TalleRex.EnterpriseServer.Code.Tasks;
+
+namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
+{
+    using Log = TalleRex.Base.Log.Log;
+
+    // The members of the bundle service that its callers use and that no part declares, and the
+    // service's fields, constructor and limits (helper WA). The limits follow the columns of
+    // DeviceDiagnosticBundles (018's migrations 4912, 4914, 4947).
+    public partial interface IDeviceDiagnosticBundleService
+    {
+        Task<DiagnosticBundleRawArtifacts> GetBundleRawArtifactsAsync(int bundleId, int? orgItemId, IReadOnlySet<string> rawArtifactLeafNames);
+
+        Task<InFlightDiagnosticBundle> FindInFlightAsync(int deviceId);
+
+        Task<Guid?> CreateRequestedAsync(int deviceId, int? orgItemId, DiagnosticCollectionProfile profile,
+            int? requestedByUserId = null, DiagnosticBundleTriggerSource triggerSource = DiagnosticBundleTriggerSource.Manual,
+            string reason = null, string requestedByEmail = null, bool generateDiagnosis = false, string complaint = null,
+            int? ticketId = null);
+
+        Task<DiagnosticBundleRedemption> GetDirectDownloadAsync(int bundleId, int? orgItemId);
+
+        Task<DiagnosticBundleRedemption> GetDirectDownloadAsync(int bundleId, int? orgItemId, string via, string sentTo);
+
+        Task<string> GetDiagnosticsPageUrlAsync(int bundleId);
+
+        Task<byte[]> ReadBundleBytesAsync(int bundleId, long maxBytes);
+
+        Task<DiagnosticBundleDelivery> GetDeliveryAsync(int bundleId);
+
+        Task<DiagnosticBundlePurgeResult> PurgeExpiredAsync(int retentionDays, int abandonedUploadHours);
+    }
+
+    public partial class DeviceDiagnosticBundleService
+    {
+        /// <summary>RequestedByEmail is NVARCHAR(320).</summary>
+        private const int MaxEmailChars = 320;
+
+        /// <summary>Complaint is NVARCHAR(1000).</summary>
+        private const int MaxComplaintChars = 1000;
+
+        /// <summary>ProgressStage is NVARCHAR(200).</summary>
+        private const int MaxProgressStageChars = 200;
+
+        /// <summary>The one content-hash algorithm the agent declares and the server checks.</summary>
+        private const string Sha256AlgorithmName = "SHA256";
+
+        /// <summary>Link lifetime when the WebDav portal settings name none.</summary>
+        private const int DefaultLinkLifetimeHours = 72;
+
+        /// <summary>The WebDav portal's route that redeems a bundle download token (beside the public link's route).</summary>
+        private const string DownloadRoute = "api/Shared/DiagnosticBundle/GetDownload";
+
+        /// <summary>The largest digest stored on the row; a bundle still carries its own copy.</summary>
+        private const int MaxDigestJsonChars = 1024 * 1024;
+
+        /// <summary>Caps on what is read out of a bundle's archive into memory.</summary>
+        private const int MaxFindingsJsonBytes = 4 * 1024 * 1024;
+        private const int MaxRawTimelineArtifactBytes = 4 * 1024 * 1024;
+        private const int MaxArtifactChars = 256 * 1024;
+
+        private readonly IDbContextFactory _dbContextFactory;
+        private readonly ITaskManager _taskManager;
+        private readonly Defer<ISystemController> _systemController;
+        private readonly WindowsAgentDataProvider _windowsAgentDataProvider;
+
+        public DeviceDiagnosticBundleService(IDbContextFactory dbContextFactory, ITaskManager taskManager,
+            Defer<ISystemController> systemController, WindowsAgentDataProvider windowsAgentDataProvider)
+        {
+            _dbContextFactory = dbContextFactory;
+            _taskManager = taskManager;
+            _systemController = systemController;
+            _windowsAgentDataProvider = windowsAgentDataProvider;
+        }
+
+        /// <summary>The bundle the device is collecting now, or null (GetInFlightBundleAsync's answer).</summary>
+        public Task<InFlightDiagnosticBundle> FindInFlightAsync(int deviceId) => GetInFlightBundleAsync(deviceId);
+
+        /// <summary>
+        /// A new Pending bundle record for the device (CreateBundleRecordAsync); null when the device has no
+        /// diagnostics storage.
+        /// </summary>
+        public Task<Guid?> CreateRequestedAsync(int deviceId, int? orgItemId, DiagnosticCollectionProfile profile,
+            int? requestedByUserId = null, DiagnosticBundleTriggerSource triggerSource = DiagnosticBundleTriggerSource.Manual,
+            string reason = null, string requestedByEmail = null, bool generateDiagnosis = false, string complaint = null,
+            int? ticketId = null)
+        {
+            return CreateBundleRecordAsync(deviceId, orgItemId, profile, triggerSource, reason, requestedByUserId,
+                requestedByEmail, generateDiagnosis, complaint, ticketId);
+        }
+
+        /// <summary>
+        /// A short-lived download of a stored bundle for a caller who may see it: counts the download and audits it
+        /// with the way it was reached. Another organization's bundle reads as not found.
+        /// </summary>
+        public async Task<DiagnosticBundleRedemption> GetDirectDownloadAsync(int bundleId, int? orgItemId, string via, string sentTo)
+        {
+            await using EnterpriseServerContext db = _dbContextFactory.Create();
+            DeviceDiagnosticBundlesEntity entity = await db.DeviceDiagnosticBundles.FirstOrDefaultAsync(b => b.Id == bundleId);
+            if (entity == null || (orgItemId.HasValue && entity.OrgItemId != orgItemId))
+                return new DiagnosticBundleRedemption { Status = DiagnosticBundleRedemptionStatus.NotFound };
+            if (entity.Status != (byte)DiagnosticBundleStatus.Available)
+                return new DiagnosticBundleRedemption { Status = DiagnosticBundleRedemptionStatus.NotReady };
+
+            DiagnosticBundleRedemption redemption = await BuildDownloadAsync(entity);
+            if (redemption.Status != DiagnosticBundleRedemptionStatus.Ok)
+                return redemption;
+
+            entity.DownloadCount += 1;
+            entity.LastDownloadedAtUtc = DateTime.UtcNow;
+            await db.SaveChangesAsync();
+            WriteDownloadAudit(entity, via, sentTo);
+            return redemption;
+        }
+
+        /// <summary>
+        /// Marks a bundle failed and saves it; the table has no column for the reason, so it goes to the log.
+        /// </summary>
+        private async Task FailAsync(EnterpriseServerContext db, DeviceDiagnosticBundlesEntity entity, string reason)
+        {
+            entity.Status = (byte)DiagnosticBundleStatus.Failed;
+            entity.CompletedAtUtc = DateTime.UtcNow;
+            await db.SaveChangesAsync();
+            Log.WriteWarning($"Diagnostic bundle {entity.BundleGuid} of device {entity.DeviceId} failed: {reason}");
+        }
+    }
+}
