@@ -59,7 +59,9 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics
         Unknown = 0,
         Now = 1,
         Soon = 2,
-        Monitor = 3
+        Monitor = 3,
+        /// <summary>The ticket text's name for the mildest urgency, given when no cause names one.</summary>
+        Routine = Monitor
     }
 
     public enum DiagnosticAnalysisStatus

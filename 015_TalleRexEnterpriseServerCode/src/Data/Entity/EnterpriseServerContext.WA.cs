@@ -9,5 +9,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<PackageIPAddressesEntity> PackageIPAddresses { get; set; }
         public DbSet<IPAddressesEntity> IPAddresses { get; set; }
         public DbSet<UnallocatedIPAddressCommentEntity> UnallocatedIPAddressComment { get; set; }
+        public DbSet<DeviceUsersEntity> DeviceUsers { get; set; }
     }
 }
