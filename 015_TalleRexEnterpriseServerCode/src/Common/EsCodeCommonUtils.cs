@@ -6,7 +6,7 @@ namespace TalleRex.EnterpriseServer.Code.Common;
 /// Shortens text for logs and messages: text longer than maxLength keeps its first maxLength
 /// characters and gets "..." at the end. Null and text no longer than that come back as they are.
 /// </summary>
-public static class EsCodeCommonUtils
+public static partial class EsCodeCommonUtils
 {
     public static string AutoEllipses(this string text, int maxLength)
     {

@@ -48,7 +48,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
     /// Optional parameter defaults declared here are the ones applied when a call goes through
     /// IDataProvider, whatever defaults an implementation declares.
     /// </summary>
-    public interface IDataProvider
+    public partial interface IDataProvider
     {
         #region Utils
         /// <summary>The connection string of the enterprise server's database (from the configuration).</summary>
@@ -562,7 +562,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
         int AddSchedule(int actorId, string taskId, int packageId, string scheduleName, string scheduleTypeId,
             int interval, DateTime fromTime, DateTime toTime, DateTime startTime,
             DateTime nextRun, bool enabled, string priorityId, int historiesNumber, int maxExecutionTime,
-            int weekMonthDay, string xmlParameters, int minimumRecordSeverityForSave);
+            int weekMonthDay, string xmlParameters, int minimumRecordSeverityForSave, int weekDays);
         /// <summary>
         /// Takes the schedule type as a string, like AddSchedule. lastRun is only a parameter here
         /// and not on AddSchedule.
@@ -570,7 +570,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
         void UpdateSchedule(int actorId, int scheduleId, string taskId, string scheduleName,
             string scheduleTypeId, int interval, DateTime fromTime, DateTime toTime,
             DateTime startTime, DateTime lastRun, DateTime nextRun, bool enabled, string priorityId,
-            int historiesNumber, int maxExecutionTime, int weekMonthDay, string xmlParameters, int minimumRecordSeverityForSave);
+            int historiesNumber, int maxExecutionTime, int weekMonthDay, string xmlParameters, int minimumRecordSeverityForSave, int weekDays);
 
         void DeleteSchedule(int actorId, int scheduleId);
         void DeleteSchedules(int actorId, string taskId);

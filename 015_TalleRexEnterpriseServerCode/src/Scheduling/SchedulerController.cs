@@ -436,7 +436,7 @@ public class SchedulerController : ISchedulerController
         return _dataProvider.AddSchedule(ActorId, schedule.TaskId, schedule.PackageId, schedule.ScheduleName, schedule.ScheduleTypeId,
             schedule.Interval, schedule.FromTime, schedule.ToTime, schedule.StartTime, schedule.NextRun, schedule.Enabled,
             schedule.PriorityId, schedule.HistoriesNumber, schedule.MaxExecutionTime, MonthDayOf(schedule),
-            BuildParametersXml(schedule.Parameters), schedule.MinimumRecordSeverityForSave);
+            BuildParametersXml(schedule.Parameters), schedule.MinimumRecordSeverityForSave, (int)schedule.WeekDays);
     }
 
     public int AddSchedule(ScheduleInfo schedule) => AddScheduleInternal(schedule);
@@ -450,7 +450,7 @@ public class SchedulerController : ISchedulerController
         _dataProvider.UpdateSchedule(ActorId, schedule.ScheduleId, schedule.TaskId, schedule.ScheduleName, schedule.ScheduleTypeId,
             schedule.Interval, schedule.FromTime, schedule.ToTime, schedule.StartTime, schedule.LastRun, schedule.NextRun,
             schedule.Enabled, schedule.PriorityId, schedule.HistoriesNumber, schedule.MaxExecutionTime, MonthDayOf(schedule),
-            BuildParametersXml(schedule.Parameters), schedule.MinimumRecordSeverityForSave);
+            BuildParametersXml(schedule.Parameters), schedule.MinimumRecordSeverityForSave, (int)schedule.WeekDays);
         return 0;
     }
 

@@ -60,7 +60,7 @@ public static class ScheduleTaskParametersHelper
         }
     }
 
-    public static decimal GetDecimalParameter(BackgroundTask topTask, string parameterName, decimal defaultValueIfError,
+    public static decimal GetDecimalParameter(this BackgroundTask topTask, string parameterName, decimal defaultValueIfError,
         ITaskManager taskManager)
     {
         try
