@@ -113,7 +113,7 @@ namespace TalleRex.EnterpriseServer.Code.MailTemplate
         /// Applies the same logo priority as the constructor; it overwrites "logoUrl" only when a
         /// source is non-empty, so an existing value stays if all sources are empty.
         /// </summary>
-        public void AddLogoUrl(int userId, int? orgId)
+        public void AddLogoUrl(int userId, int? orgId = null)
         {
             var userSettings = _userController.GetUserSettings(userId, UserSettings.BRANDING_POLICY);
             var url = userSettings[UserSettings.BRANDING_POLICY_LOGO_IMAGEDATA];

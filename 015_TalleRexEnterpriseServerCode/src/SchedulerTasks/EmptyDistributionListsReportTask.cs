@@ -2,6 +2,7 @@ using System;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Code.Common.Extensions;
 using TalleRex.EnterpriseServer.Code.EmptyDistributionListsReport;
+using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.SchedulerTasks.Helpers;
 using TalleRex.EnterpriseServer.Code.Tasks;
