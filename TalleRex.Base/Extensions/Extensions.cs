@@ -98,6 +98,13 @@ namespace TalleRex.Base.Extensions
             foreach (var item in items)
                 collection.Add(item);
         }
+
+        // 015's AssetManagerController sets a flag on each row of an EF query this way (the rows are tracked).
+        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
+        {
+            foreach (var item in items)
+                action(item);
+        }
     }
 
     public static class EnumExtensions

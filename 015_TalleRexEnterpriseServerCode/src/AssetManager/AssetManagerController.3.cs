@@ -75,7 +75,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
             var assets = _dbContext.AssetManagerAssets
                 .Where(x => x.UserId == userId && x.AssetType.Category.SectionId == sectionId)
                 .ToArray()
-                .Select(ToAssetManagerAsset)
+                .Select(EsMapper.ToAssetManagerAsset)
                 .ToArray();
 
             return assets;
@@ -88,7 +88,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
             var assets = _dbContext.AssetManagerAssets
                 .Where(x => x.UserId == userId && x.AssetType.CategoryId == categoryId)
                 .ToArray()
-                .Select(ToAssetManagerAsset)
+                .Select(EsMapper.ToAssetManagerAsset)
                 .ToArray();
 
             return assets;
@@ -101,7 +101,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
             var assets = _dbContext.AssetManagerAssets
                 .Where(x => x.UserId == userId && x.AssetTypeId == typeId)
                 .ToArray()
-                .Select(ToAssetManagerAsset)
+                .Select(EsMapper.ToAssetManagerAsset)
                 .ToArray();
 
             return assets;

@@ -20,7 +20,7 @@ using NodaTime;
 
 namespace TalleRex.EnterpriseServer.Code.Common;
 
-public class SecurityContext
+public partial class SecurityContext
 {
 	private readonly IHttpContextAccessor _httpContextAccessor;
 

@@ -13,7 +13,7 @@ public static partial class EsMapper
 {
     public static partial AssetManagerArchivedAssetLogsEntity? ToAssetManagerArchivedAssetLogsEntity(ArchivedAssetLogs? source);
     [MapProperty(nameof(AssetManagerArchivedAssetsEntity.AssetManagerArchivedAssetTags), nameof(ArchivedAssetShortInfo.Tags))]
-    public static partial ArchivedAssetShortInfo? ToArchivedAssetShortInfo(AssetManagerArchivedAssetsEntity? source);
+    public static partial ArchivedAssetShortInfo? ToArchivedAssetShortInfo(this AssetManagerArchivedAssetsEntity? source);
     [MapProperty(nameof(ArchivedAssetShortInfo.Tags), nameof(AssetManagerArchivedAssetsEntity.AssetManagerArchivedAssetTags))]
     public static partial AssetManagerArchivedAssetsEntity? ToAssetManagerArchivedAssetsEntity(ArchivedAssetShortInfo? source);
     public static partial ArchivedAssetTags? ToArchivedAssetTags(AssetManagerArchivedAssetTagsEntity? source);
@@ -24,7 +24,7 @@ public static partial class EsMapper
     /// Wrapper around the generated core mapping, so that AssetTypeName can be set from the
     /// navigation property. When AssetType is not loaded or is null, AssetTypeName is null.
     /// </summary>
-    public static AssetManagerArchivedAssetsEntity? ToAssetManagerArchivedAssetsEntity(AssetManagerAssetsEntity? source)
+    public static AssetManagerArchivedAssetsEntity? ToAssetManagerArchivedAssetsEntity(this AssetManagerAssetsEntity? source)
     {
         if (source == null) return null;
 
@@ -78,7 +78,7 @@ public static partial class EsMapper
     /// </summary>
     [MapProperty(nameof(TaggedItemsEntity.TagTypeName), nameof(AssetManagerArchivedAssetTagsEntity.Name))]
     [MapProperty(nameof(TaggedItemsEntity.TagType), nameof(AssetManagerArchivedAssetTagsEntity.Type))]
-    public static partial AssetManagerArchivedAssetTagsEntity? ToAssetManagerArchivedAssetTagsEntity(TaggedItemsEntity? source);
+    public static partial AssetManagerArchivedAssetTagsEntity? ToAssetManagerArchivedAssetTagsEntity(this TaggedItemsEntity? source);
 
     /// <summary>
     /// Restoring maps the archive tag's Id back onto the ID key, so a restored tag keeps its
@@ -93,9 +93,9 @@ public static partial class EsMapper
 
     public static partial AssetManagerTinySection? ToAssetManagerTinySection(AssetManagerSectionsEntity? source);
 
-    public static partial AssetManagerDeviceMapping? ToAssetManagerDeviceMapping(AssetManagerDeviceMappingEntity? source);
+    public static partial AssetManagerDeviceMapping? ToAssetManagerDeviceMapping(this AssetManagerDeviceMappingEntity? source);
 
-    public static partial AssetManagerDeviceMappingEntity? ToAssetManagerDeviceMappingEntity(AssetManagerDeviceMapping? source);
+    public static partial AssetManagerDeviceMappingEntity? ToAssetManagerDeviceMappingEntity(this AssetManagerDeviceMapping? source);
 
     public static partial AssetManagerDeviceMappingProperty? ToAssetManagerDeviceMappingProperty(AssetManagerDeviceMappingPropertyEntity? source);
     

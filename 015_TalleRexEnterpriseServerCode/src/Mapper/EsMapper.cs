@@ -30,11 +30,11 @@ public static partial class EsMapper
     [MapProperty(nameof(AssetManagerAsset.Device), nameof(AssetManagerAssetsEntity.Device))]
     [MapProperty(nameof(AssetManagerAsset.Properties), nameof(AssetManagerAssetsEntity.AssetManagerAssetProperties))]
     [return: NotNullIfNotNull("source")]
-    public static partial AssetManagerAssetsEntity? ToAssetManagerAssetsEntity(AssetManagerAsset? source);
+    public static partial AssetManagerAssetsEntity? ToAssetManagerAssetsEntity(this AssetManagerAsset? source);
     [MapProperty(nameof(AssetManagerAssetsEntity.Device), nameof(AssetManagerAsset.Device))]
     [MapProperty(nameof(AssetManagerAssetsEntity.AssetManagerAssetProperties), nameof(AssetManagerAsset.Properties))]
     [return: NotNullIfNotNull("source")]
-    public static partial AssetManagerAsset? ToAssetManagerAsset(AssetManagerAssetsEntity? source);
+    public static partial AssetManagerAsset? ToAssetManagerAsset(this AssetManagerAssetsEntity? source);
     /// <summary>
     /// Id and AssetId are not copied from the business model; the owning asset supplies AssetId,
     /// and the key stays default so a new row is inserted.
@@ -42,7 +42,7 @@ public static partial class EsMapper
     [MapperIgnoreTarget(nameof(AssetManagerAssetPropertiesEntity.Id))]
     [MapperIgnoreTarget(nameof(AssetManagerAssetPropertiesEntity.AssetId))]
     [return: NotNullIfNotNull("source")]
-    public static partial AssetManagerAssetPropertiesEntity? ToAssetManagerAssetPropertiesEntity(AssetManagerAssetProperty? source);
+    public static partial AssetManagerAssetPropertiesEntity? ToAssetManagerAssetPropertiesEntity(this AssetManagerAssetProperty? source);
     [return: NotNullIfNotNull("source")]
     private static partial AssetManagerAssetProperty? ToAssetManagerAssetPropertyCore(AssetManagerAssetPropertiesEntity? source);
     public static AssetManagerAssetProperty? ToAssetManagerAssetProperty(AssetManagerAssetPropertiesEntity? source)
@@ -60,14 +60,14 @@ public static partial class EsMapper
     }
     [MapProperty(nameof(AssetManagerAssetType.Properties), nameof(AssetManagerAssetTypesEntity.AssetManagerAssetTypeProperties))]
     [return: NotNullIfNotNull("source")]
-    public static partial AssetManagerAssetTypesEntity? ToAssetManagerAssetTypesEntity(AssetManagerAssetType? source);
+    public static partial AssetManagerAssetTypesEntity? ToAssetManagerAssetTypesEntity(this AssetManagerAssetType? source);
     [MapProperty(nameof(AssetManagerAssetTypesEntity.AssetManagerAssetTypeProperties), nameof(AssetManagerAssetType.Properties))]
     [return: NotNullIfNotNull("source")]
-    public static partial AssetManagerAssetType? ToAssetManagerAssetType(AssetManagerAssetTypesEntity? source);
+    public static partial AssetManagerAssetType? ToAssetManagerAssetType(this AssetManagerAssetTypesEntity? source);
     [return: NotNullIfNotNull("source")]
     public static partial AssetManagerAssetTypePropertiesEntity? ToAssetManagerAssetTypePropertiesEntity(AssetManagerAssetTypeProperty? source);
     [return: NotNullIfNotNull("source")]
-    public static partial AssetManagerAssetTypeProperty? ToAssetManagerAssetTypeProperty(AssetManagerAssetTypePropertiesEntity? source);
+    public static partial AssetManagerAssetTypeProperty? ToAssetManagerAssetTypeProperty(this AssetManagerAssetTypePropertiesEntity? source);
     [return: NotNullIfNotNull("source")]
     private static partial AssetsLog? ToAssetsLogCore(AssetsLogEntity? source);
     public static AssetsLog? ToAssetsLog(AssetsLogEntity? source)
@@ -102,7 +102,7 @@ public static partial class EsMapper
     [MapProperty(nameof(AssetManagerAsset.IsActive), nameof(AssetManagerAssetPredecessorsEntity.IsActive), Use = nameof(ToBool))]
     [MapProperty(nameof(AssetManagerAsset.Id), nameof(AssetManagerAssetPredecessorsEntity.AssetId))]
     [return: NotNullIfNotNull("source")]
-    public static partial AssetManagerAssetPredecessorsEntity? ToAssetManagerAssetPredecessorsEntity(AssetManagerAsset? source);
+    public static partial AssetManagerAssetPredecessorsEntity? ToAssetManagerAssetPredecessorsEntity(this AssetManagerAsset? source);
     /// <summary>
     /// AssetId fills both Id and ReplaceId, so a restored predecessor points at the asset it
     /// belongs to; Device is ignored because predecessors keep no device link.
@@ -112,7 +112,7 @@ public static partial class EsMapper
     [MapperIgnoreTarget(nameof(AssetManagerAsset.Device))]
     [MapProperty(nameof(AssetManagerAssetPredecessorsEntity.AssetManagerAssetPredecessorProperties), nameof(AssetManagerAsset.Properties))]
     [return: NotNullIfNotNull("source")]
-    public static partial AssetManagerAsset? ToAssetManagerAsset(AssetManagerAssetPredecessorsEntity? source);
+    public static partial AssetManagerAsset? ToAssetManagerAsset(this AssetManagerAssetPredecessorsEntity? source);
     [return: NotNullIfNotNull("source")]
     public static partial AssetManagerAssetPredecessorPropertiesEntity? ToAssetManagerAssetPredecessorPropertiesEntity(AssetManagerAssetProperty? source);
     /// <summary>
@@ -130,7 +130,7 @@ public static partial class EsMapper
     [MapProperty(nameof(AssetManagerArchivedAssetsEntity.AssetManagerArchivedAssetProperties), nameof(ArchivedAssetInfo.ArchivedAssetProperties))]
     [MapProperty(nameof(AssetManagerArchivedAssetsEntity.AssetManagerArchivedAssetTags), nameof(ArchivedAssetInfo.Tags))]
     [return: NotNullIfNotNull("source")]
-    public static partial ArchivedAssetInfo? ToArchivedAssetInfo(AssetManagerArchivedAssetsEntity? source);
+    public static partial ArchivedAssetInfo? ToArchivedAssetInfo(this AssetManagerArchivedAssetsEntity? source);
     [MapProperty(nameof(ArchivedAssetInfo.ArchivedAssetLogs), nameof(AssetManagerArchivedAssetsEntity.AssetManagerArchivedAssetLogs))]
     [MapProperty(nameof(ArchivedAssetInfo.ArchivedAssetProperties), nameof(AssetManagerArchivedAssetsEntity.AssetManagerArchivedAssetProperties))]
     [MapProperty(nameof(ArchivedAssetInfo.Tags), nameof(AssetManagerArchivedAssetsEntity.AssetManagerArchivedAssetTags))]

@@ -231,7 +231,7 @@ namespace TalleRex.EnterpriseServer.Code.Mapper
 
         [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull("source")]
-        public static global::TalleRex.EnterpriseServer.Base.Documentation.TaggedItems.TaggedItem? ToTaggedItem(global::TalleRex.EnterpriseServer.Code.Data.Entity.Entities.TaggedItemsEntity? source)
+        public static global::TalleRex.EnterpriseServer.Base.Documentation.TaggedItems.TaggedItem? ToTaggedItem(this global::TalleRex.EnterpriseServer.Code.Data.Entity.Entities.TaggedItemsEntity? source)
         {
             if (source == null)
             {
