@@ -661,6 +661,7 @@ namespace ConnectWiseProxy.GeneratedProxy
 
     public partial class SLA
     {
+        public int Id { get; set; }
         public string Name { get; set; }
         public int? PlanWithinPercent { get; set; }
         public int? ResolutionPercent { get; set; }

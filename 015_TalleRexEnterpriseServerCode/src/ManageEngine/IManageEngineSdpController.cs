@@ -44,7 +44,7 @@ namespace TalleRex.EnterpriseServer.Code.ManageEngine
         /// <summary>
         /// Each filter is optional; a null argument leaves that filter out of the query.
         /// </summary>
-        IEnumerable<ManageEngineSdpConnectWiseTicket> GetManageEngineSdpConnectWiseTickets(int? itemId, long? requestId, bool? isTicketClosed);
+        IEnumerable<ManageEngineSdpConnectWiseTicket> GetManageEngineSdpConnectWiseTickets(int? itemId, long? requestId = null, bool? isTicketClosed = null);
         Task<IEnumerable<ManageEngineSdpConnectWiseMapping>> GetManageEngineSdpConnectWiseMapping(int itemId);
         Task<int> AddManageEngineSdpConnectWiseMapping(ManageEngineSdpConnectWiseMapping manageEngineSdpConnectWiseMapping);
         Task UpdateManageEngineSdpConnectWiseMapping(ManageEngineSdpConnectWiseMapping manageEngineSdpConnectWiseMapping);

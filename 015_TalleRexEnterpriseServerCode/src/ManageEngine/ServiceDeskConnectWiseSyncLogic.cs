@@ -1529,7 +1529,7 @@ namespace TalleRex.EnterpriseServer.Code.ManageEngine
         {
             // 1. Prefer a bidirectional mapping.
             var mapping = manageEngineSdpConnectWiseMapping.FirstOrDefault(x =>
-                x.MappingType == ManageEngineSdpMappingType.Bidirectional &&
+                x.MappingType == ManageEngineSdpMappingType.BiDirectional &&
                 x.FieldType == fieldType &&
                 string.Equals(x.FromValue.Trim(), fromValue.Trim(), StringComparison.InvariantCultureIgnoreCase));
 
@@ -1540,7 +1540,7 @@ namespace TalleRex.EnterpriseServer.Code.ManageEngine
 
             // 2. Fall back to a one-way SD -> CW mapping.
             mapping = manageEngineSdpConnectWiseMapping.FirstOrDefault(x =>
-                x.MappingType == ManageEngineSdpMappingType.SdToCw &&
+                x.MappingType == ManageEngineSdpMappingType.ManageEngineSdpToConnectWise &&
                 x.FieldType == fieldType &&
                 string.Equals(x.FromValue.Trim(), fromValue.Trim(), StringComparison.InvariantCultureIgnoreCase));
 
@@ -1565,7 +1565,7 @@ namespace TalleRex.EnterpriseServer.Code.ManageEngine
                 return null;
             }
 
-            var ticketSeverity = GetConnectWiseMappingValue(manageEngineSdpConnectWiseMapping, ManageEngineSdpMappingFieldType.SeverityPriority, requestUrgency);
+            var ticketSeverity = GetConnectWiseMappingValue(manageEngineSdpConnectWiseMapping, ManageEngineSdpMappingFieldType.Severity, requestUrgency);
             if (ticketSeverity == null)
             {
                 _taskManager.WriteWarning($"Cannot find Connect Wise Severity mapping for Request Urgency:'{requestUrgency}'.");
@@ -1787,7 +1787,7 @@ namespace TalleRex.EnterpriseServer.Code.ManageEngine
         {
             // 1. Prefer a bidirectional mapping, read in reverse.
             var mapping = manageEngineSdpConnectWiseMapping.FirstOrDefault(x =>
-                x.MappingType == ManageEngineSdpMappingType.Bidirectional &&
+                x.MappingType == ManageEngineSdpMappingType.BiDirectional &&
                 x.FieldType == fieldType &&
                 string.Equals(x.ToValue.Trim(), fromValue.Trim(), StringComparison.InvariantCultureIgnoreCase));
 
@@ -1798,7 +1798,7 @@ namespace TalleRex.EnterpriseServer.Code.ManageEngine
 
             // 2. Fall back to a one-way CW -> SD mapping.
             mapping = manageEngineSdpConnectWiseMapping.FirstOrDefault(x =>
-                x.MappingType == ManageEngineSdpMappingType.CwToSd &&
+                x.MappingType == ManageEngineSdpMappingType.ConnectWiseToManageEngineSdp &&
                 x.FieldType == fieldType &&
                 string.Equals(x.FromValue.Trim(), fromValue.Trim(), StringComparison.InvariantCultureIgnoreCase));
 
@@ -1823,7 +1823,7 @@ namespace TalleRex.EnterpriseServer.Code.ManageEngine
                 return null;
             }
 
-            var requestUrgency = GetManageEngineMappingValue(manageEngineSdpConnectWiseMapping, ManageEngineSdpMappingFieldType.SeverityPriority, ticketSeverity.Value.ToString());
+            var requestUrgency = GetManageEngineMappingValue(manageEngineSdpConnectWiseMapping, ManageEngineSdpMappingFieldType.Severity, ticketSeverity.Value.ToString());
             if (requestUrgency == null)
             {
                 _taskManager.WriteWarning($"Cannot find Request Urgency mapping for Connect Wise Severity:'{ticketSeverity.Value}'.");
@@ -2040,7 +2040,7 @@ namespace TalleRex.EnterpriseServer.Code.ManageEngine
                 .ThenBy(c => c.OrganizationName)
                 .ThenBy(r => r.RequestId);
 
-            var graphics = _exchangeServerController.Value.GetSimpleGraphics(System.Drawing.GraphicsUnit.Pixel);
+            var graphics = _exchangeServerController.Value.GetSimpleGraphics(global::System.Drawing.GraphicsUnit.Pixel);
             var boldFont = _exchangeServerController.Value.GetSimpleFont();
 
             var fieldNames = new List<string>() {

@@ -26,6 +26,9 @@ namespace TalleRex.Providers.Base.HostedSolution
 
         [Persistent]
         public int WarningSharePointOnlineStorage { get; set; }
+
+        // The user who owns the organization's hosting space (015's ConnectWise, UltiPro and documentation code read the owner's settings by it).
+        public int UserId { get; set; }
     }
 
     /// <summary>

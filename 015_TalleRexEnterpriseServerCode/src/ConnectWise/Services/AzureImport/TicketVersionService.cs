@@ -5,6 +5,7 @@ using Json.Pointer;
 
 using TalleRex.Base.Extensions;
 using TalleRex.EnterpriseServer.Base.Common.Extensions;
+using TalleRex.EnterpriseServer.Code.ConnectWise.Extensions.AzureImport;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.Ticket;
 using TalleRex.EnterpriseServer.Code.Mapper;
@@ -140,7 +141,7 @@ public class TicketVersionService : ITicketVersionService
         // Operations are filtered by their first path segment, so any change under the aggregated
         // Text fields is left out.
         return [.. ticketPatch.Operations
-            .Where(o => !excludes.Contains(o.Path.Segments.FirstOrDefault()?.Value))
+            .Where(o => !excludes.Contains(o.Path.FirstOrDefault()))
             .Select(o => JsonSerializer.Serialize(o).RemoveImages())];
     }
 

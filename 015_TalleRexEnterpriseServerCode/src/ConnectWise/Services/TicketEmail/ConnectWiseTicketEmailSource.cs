@@ -70,7 +70,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.TicketEmail
 				.GetDocumentDownloadAsync(documentId);
 			// A download with no bytes becomes an empty array, so callers can read Length without
 			// a null check.
-			return download.Bytes ?? System.Array.Empty<byte>();
+			return download.Bytes ?? global::System.Array.Empty<byte>();
 		}
 	}
 }

@@ -99,7 +99,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport.SocInt
 								policyEnabled: policyEnabled,
 								closed: IsClosed(t),
 								boardName: t.Board?.Name,
-								socBoardNames: socBoards) == null)
+								socBoards: socBoards) == null)
 				.ToList();
 			if (candidates.Count == 0)
 			{
@@ -126,13 +126,13 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport.SocInt
 					policyEnabled: policyEnabled,
 					closed: IsClosed(ticket),
 					boardName: ticket.Board?.Name,
-					socBoardNames: socBoards,
-					hasAssociatedIncidentOrRisk: () => linkedTicketIds.Contains(ticketId),
+					socBoards: socBoards,
+					hasIncidentOrRiskLink: () => linkedTicketIds.Contains(ticketId),
 					resolveOrganization: () => ResolveOrganization(ticket),
 					out var orgItemId);
 				// Every non-eligible ticket is skipped, but LogSkippedOnce only logs organization
 				// failures.
-				if (decision != SocEmailTicketIntakeDecision.Eligible)
+				if (decision != SocEmailTicketIntakeDecision.Send)
 				{
 					LogSkippedOnce(ticket, decision);
 
@@ -197,12 +197,12 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport.SocInt
 			var decision = SocEmailTicketIntakeDecider.DecideForHandoff(
 				policyEnabled: _lookups.IsSocPipelineEnabled(),
 				closed: IsClosed(ticket),
-				hasAssociatedIncidentOrRisk: () => _lookups
+				hasIncidentOrRiskLink: () => _lookups
 											.GetIncidentOrRiskLinkedTicketIds(new[] { ticketId })
 											.Contains(ticketId),
 				resolveOrganization: () => ResolveOrganization(ticket),
 				out var orgItemId);
-			if (decision != SocEmailTicketIntakeDecision.Eligible)
+			if (decision != SocEmailTicketIntakeDecision.Send)
 			{
 				LogSkippedOnce(ticket, decision);
 
