@@ -8,7 +8,7 @@ namespace TalleRex.EnterpriseServer.Base.ConnectWise
     /// </summary>
     public class ServiceWatchTicket
     {
-        public int TicketId { get; set; }
+        public string TicketId { get; set; }
         public string Summary { get; set; }
         public string Priority { get; set; }
         public string Status { get; set; }

@@ -8,7 +8,6 @@ using TalleRex.EnterpriseServer.Base.ConnectWise;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
 using TalleRex.EnterpriseServer.Code.Common;
-using TalleRex.EnterpriseServer.Code.Common.NewPeerRolesSecurity;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.Ticket;
@@ -17,8 +16,6 @@ using TalleRex.EnterpriseServer.Code.CheckIn;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Users;
-using TalleRex.Providers.Base.ConnectWise.Api;
-using TalleRex.Providers.Base.ConnectWise.Models.Users;
 using System;
 using System.Collections.Generic;
 using System.Drawing.Imaging;
@@ -213,7 +210,7 @@ namespace TalleRex.EnterpriseServer.Controllers
             int followUpThreshold = 3,
             int oldTicketAgeDays = 14)
         {
-            var result = await GetServiceWatchDetails(ServiceWatchDetailMetric.Breaches, from, to, page, pageSize, owner, followUpThreshold, oldTicketAgeDays);
+            var result = await GetServiceWatchDetails(ServiceWatchDetailMetric.Missed, from, to, page, pageSize, owner, followUpThreshold, oldTicketAgeDays);
             return result;
         }
 
@@ -229,7 +226,7 @@ namespace TalleRex.EnterpriseServer.Controllers
             int followUpThreshold = 3,
             int oldTicketAgeDays = 14)
         {
-            var result = await GetServiceWatchDetails(ServiceWatchDetailMetric.Followups, from, to, page, pageSize, owner, followUpThreshold, oldTicketAgeDays);
+            var result = await GetServiceWatchDetails(ServiceWatchDetailMetric.FollowUps, from, to, page, pageSize, owner, followUpThreshold, oldTicketAgeDays);
             return result;
         }
 
@@ -536,7 +533,7 @@ namespace TalleRex.EnterpriseServer.Controllers
             uint row = 1;
             var headerRow = _exchangeServerController.SingleRow(
                 workSheetGraphics, font,
-                out var sizes, pRow: row++, columns: addColumns.ToArray());
+                out var sizes, id: row++, rowData: addColumns.ToArray());
 
             var rowsWoOrg = new List<Row>();
             List<double> multiLineSizes = null;
@@ -565,7 +562,7 @@ namespace TalleRex.EnterpriseServer.Controllers
                 };
 
                 var rowWoOrg = _exchangeServerController.SingleRowMultiLineCellValues(
-                    workSheetGraphics, font, ref multiLineSizes, pRow: row++, currentAddColumns.ToArray());
+                    workSheetGraphics, font, out multiLineSizes, id: row++, currentAddColumns.ToArray());
 
                 _exchangeServerController.MergeColumnInfo(sizes, multiLineSizes);
                 rowsWoOrg.Add(rowWoOrg);
@@ -809,7 +806,7 @@ namespace TalleRex.EnterpriseServer.Controllers
             uint row = 1;
             Row headerRow = _exchangeServerController.SingleRow(
                  workSheetGraphics, font,
-                 out List<double> sizes, pRow: row++, columns: addColumns.ToArray());
+                 out List<double> sizes, id: row++, rowData: addColumns.ToArray());
             List<Row> rowsWoOrg = new List<Row>();
 
             var excelReport = _exchangeServerController.GenerateExcelReportGeneral(
