@@ -292,14 +292,16 @@ namespace TalleRex.WebPortal.Code
     }
     /// <summary>
     /// Text is HTML-encoded by default; pass encodeText false only for text that must be rendered
-    /// as markup.
+    /// as markup. bold shows the text in bold.
     /// </summary>
-    public DataTableHelper AddText(string text, Action<DataTableTooltipConfigurationBulder> configuration = null, bool encodeText = true)
+    public DataTableHelper AddText(string text, Action<DataTableTooltipConfigurationBulder> configuration = null, bool encodeText = true, bool bold = false)
     {
       var item = new PageDataTableTextCellItem
       {
         Text = encodeText ? HttpUtility.HtmlEncode(text) : text
       };
+      if (bold)
+        item.Text = "<b>" + item.Text + "</b>";
 
       if (configuration != null)
       {

@@ -81,9 +81,16 @@ namespace TalleRex.Providers.HostedSolution
     {
     }
 
+    /// <summary>
+    /// A drive letter mapped (with its label) to a cloud folder's path; Folder is the folder, when it still exists.
+    /// </summary>
     [Serializable]
     public class MappedDrive
     {
+        public string Path { get; set; }
+        public string DriveLetter { get; set; }
+        public string LabelAs { get; set; }
+        public TalleRex.Providers.Base.OS.SystemFile Folder { get; set; }
     }
 
     // Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/TalleRex/Core/Common/HostedSolution/OrganizationUsersReport.cs).

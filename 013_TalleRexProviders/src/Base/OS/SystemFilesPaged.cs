@@ -1,10 +1,11 @@
 namespace TalleRex.Providers.Base.OS
 {
     /// <summary>
-    /// One page of folders (enterprise or personal cloud folders).
+    /// One page (RecordsCount is the overall count) of folders (enterprise or personal cloud folders).
     /// </summary>
     public class SystemFilesPaged
     {
         public SystemFile[] PageItems { get; set; }
+        public int RecordsCount { get; set; }
     }
 }
