@@ -7,9 +7,9 @@ namespace TalleRex.WebPortal.Models
 {
     public class PageDataTableModel
     {
-        public PageDataTableModel(PageDataTabelPagingModel paging, IEnumerable<PageDataTableRowModel> rows)
+        public PageDataTableModel(PageDataTabelPagingModel pagin, IEnumerable<PageDataTableRowModel> rows)
         {
-            Paging = paging;
+            Paging = pagin;
             Rows = rows;
             ColumnConfigurations = new List<PageDataTableColumnConfiguration>();
         }

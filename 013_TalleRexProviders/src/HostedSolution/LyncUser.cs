@@ -21,6 +21,6 @@ namespace TalleRex.Providers.HostedSolution
 
         public string LyncUserPlanName { get; set; }
 
-        public int? OrganizationLocationId { get; set; }
+        public int OrganizationLocationId { get; set; }
     }
 }

@@ -51,5 +51,6 @@ namespace TalleRex.Providers.HostedSolution
     [Serializable]
     public class LyncFederationDomain
     {
+        public string DomainName { get; set; }
     }
 }

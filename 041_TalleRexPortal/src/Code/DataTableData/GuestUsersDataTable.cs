@@ -36,7 +36,7 @@ namespace TalleRex.Portal.Code.DataTableData
             }, pageCollection);
         }
 
-        private PageDataTableRowModel Map(Providers.MicrosoftOnlineServices.AzureAD.GuestUser guestUser)
+        private PageDataTableRowModel Map(GuestUser guestUser)
         {
             var result = new PageDataTableRowModel();
             
