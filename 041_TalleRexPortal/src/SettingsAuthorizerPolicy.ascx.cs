@@ -42,7 +42,7 @@ namespace TalleRex.Portal
             authorizerPeer.SelectedTagItemModels = authorizerPeerArray.ToList<string>();
             // Only a primary user sees the override and message options; for other roles they are
             // hidden.
-            if (PanelSecurity.SelectedUser.Role == UserRole.PrimaryUser)
+            if (PanelSecurity.SelectedUser.Role == UserRole.User)
             {
                 Settings.Visible = true;
                 var isEnabled = Convert.ToBoolean(settings["DocumentationEnableOverrideAuthorizerPeer"]);
@@ -87,7 +87,7 @@ namespace TalleRex.Portal
             settings["DocumentationAuthorizerPeer"] = String.Join(",", authorizerPeerModels.Select(p => p.Id).ToArray());
             // The primary-user flags are written only for a primary user, so other roles never
             // change them.
-            if (PanelSecurity.SelectedUser.Role == UserRole.PrimaryUser)
+            if (PanelSecurity.SelectedUser.Role == UserRole.User)
             {
                 settings["DocumentationEnableOverrideAuthorizerPeer"] = this.chkEnableAuthorizePeer.Checked.ToString();
                 settings["DocumentationAllowToDisableSendingAuthorizationMes"] = this.chkAuthorizationMessage.Checked.ToString();

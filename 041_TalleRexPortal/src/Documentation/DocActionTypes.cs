@@ -18,6 +18,7 @@ namespace TalleRex.Portal.Documentation
         AddLocationsTag = 6,
         DeleteLocationsTag = 7,
         AddDevicesTag = 8,
-        DeleteDevicesTag = 9
+        DeleteDevicesTag = 9,
+        None = 0
     }
 }

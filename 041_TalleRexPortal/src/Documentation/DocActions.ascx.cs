@@ -223,7 +223,7 @@ namespace TalleRex.Portal.Documentation
             // The period is parsed from the dropdown on each pass; a non-numeric value throws and
             // the caller reports it as an error.
             foreach (var noteId in identities)
-                ES.Services.AccessItems.AddAccessItemIfNotExists(AccessStatus.Active,
+                ES.Services.AccessItems.AddAccessItemIfNotExists(AccessStatus.Approved,
                     accessItemModels,
                     LinkedItemType,
                     noteId,

@@ -2,7 +2,7 @@ namespace TalleRex.Portal.Documentation.Certificates
 {
     public partial class CertificatesHistory
     {
-        protected global::EnableAsyncTasksSupport asyncTasks;
+        protected EnableAsyncTasksSupport asyncTasks;
 
         protected global::TalleRex.Portal.Documentation.Certificates.CertificatesLogTabs tabs;
 

@@ -38,7 +38,7 @@ namespace TalleRex.Portal.Documentation.Certificates
 
         private void CheckParams()
         {
-            if (TagType == TagType.NONE || TagType == 0)
+            if (TagType == TagType.NotSet || TagType == 0)
             {
                 Enum.TryParse(Request.QueryString["tagType"], out TagType tagType);
                 this.TagType = tagType;

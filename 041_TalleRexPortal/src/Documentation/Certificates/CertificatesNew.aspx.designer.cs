@@ -2,7 +2,7 @@ namespace TalleRex.Portal.Documentation.Certificates
 {
     public partial class CertificatesNew
     {
-        protected global::EnableAsyncTasksSupport asyncTasks;
+        protected EnableAsyncTasksSupport asyncTasks;
 
         protected global::TalleRex.Portal.UserControls.PageTitleControl certificatesPageTitle;
 

@@ -102,9 +102,9 @@ namespace TalleRex.Portal.Documentation.Notes
 
                     // Which tag type counts as a peer depends on the same admin switch, so this
                     // filter must stay in step with the one in Update.
-                    IEnumerable<TaggedItem> listPeers = IsSelectedUserServerAdmin ? note.TagItemModels.Where(ti => ti.TagType == TagType.TaggedUser).ToList() : note.TagItemModels.Where(ti => ti.TagType == TagType.User).ToList();
-                    var listLocations = note.TagItemModels.Where(ti => ti.TagType == TagType.Group).ToList();
-                    var listDevices = note.TagItemModels.Where(ti => ti.TagType == TagType.Item).ToList();
+                    IEnumerable<TaggedItem> listPeers = IsSelectedUserServerAdmin ? note.TagItemModels.Where(ti => ti.TagType == TagType.Peer).ToList() : note.TagItemModels.Where(ti => ti.TagType == TagType.User).ToList();
+                    var listLocations = note.TagItemModels.Where(ti => ti.TagType == TagType.Location).ToList();
+                    var listDevices = note.TagItemModels.Where(ti => ti.TagType == TagType.Device).ToList();
 
                     // Both peer selectors get the same list, but only the visible one is read back
                     // on save.

@@ -62,7 +62,7 @@ namespace TalleRex.Portal.Documentation.Notes
         {
             // Undefined and Folder are both treated as unset. A missing or bad query value leaves
             // the enum at its default.
-            if (TagType == TagType.Undefined || TagType == TagType.Folder)
+            if (TagType == TagType.NotSet || TagType == TagType.Default)
             {
                 TagType tagType;
                 Enum.TryParse(Request.QueryString["tagType"], out tagType);

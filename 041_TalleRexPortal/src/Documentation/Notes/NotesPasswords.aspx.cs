@@ -28,9 +28,9 @@ namespace TalleRex.Portal.Documentation.Notes
                 }
                 if (!IsPostBack)
                 {
-                    // The grid is filtered by the TaggedLog tag type and the note's linkedItemId.
+                    // The grid is filtered by the Note tag type and the note's linkedItemId.
                     // A missing query value converts to 0.
-                    passwordsViewGrid.ViewTagType = (int)EnterpriseServer.Base.Documentation.Tags.TagType.TaggedLog;
+                    passwordsViewGrid.ViewTagType = (int)EnterpriseServer.Base.Documentation.Tags.TagType.Note;
                     passwordsViewGrid.ViewTagTypeId = Convert.ToInt32(Request.QueryString["linkedItemId"]);
                 }
             }

@@ -131,7 +131,7 @@ namespace TalleRex.Portal.Documentation.Notes
                 var uri = HttpContext.Current.Request.Url;
                 var url = AccessItemsHelper.CreateFullUrl(uri, confirUrl);
                 ES.Services.AccessItems.RequestAccess(noteId, LinkedItemType.Notes, PanelSecurity.LoggedUserId,
-                    PanelSecurity.SelectedUserId, PanelSecurity.LoggedUserId, AccessStatus.AccessGranted,
+                    PanelSecurity.SelectedUserId, PanelSecurity.LoggedUserId, AccessStatus.Approved,
                     url, DateTime.UtcNow);
                 Response.Redirect(CurrentUrl);
             }

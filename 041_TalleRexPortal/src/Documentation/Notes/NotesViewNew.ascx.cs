@@ -53,17 +53,17 @@ namespace TalleRex.Portal.Documentation.Notes
                         return;
                     }
 
-                    if (TagType == TagType.Locations)
+                    if (TagType == TagType.Location)
                     {
                         locationsTag.SelectedTagItemModels = new List<string> { TagTypeId.ToString() };
                     }
 
-                    if (TagType == TagType.Devices)
+                    if (TagType == TagType.Device)
                     {
                         devicesTag.SelectedTagItemModels = new List<string> { TagTypeId.ToString() };
                     }
 
-                    if (TagType == TagType.Users)
+                    if (TagType == TagType.User)
                     {
                         usersTag.SelectedTagItemModels = new List<string> { TagTypeId.ToString() };
                     }

@@ -98,9 +98,9 @@ namespace TalleRex.Portal.Documentation.Passwords
 
                     var password = ES.Services.Passwords.GetPasswordById(PasswordId);
 
-                    var peersTag = IsSelectedUserServerAdmin ? password.TagItemModels.Where(ti => ti.TagType == TagType.LoggedUser).ToList() : password.TagItemModels.Where(ti => ti.TagType == TagType.User).ToList();
+                    var peersTag = IsSelectedUserServerAdmin ? password.TagItemModels.Where(ti => ti.TagType == TagType.Peer).ToList() : password.TagItemModels.Where(ti => ti.TagType == TagType.User).ToList();
                     var locationTags = password.TagItemModels.Where(ti => ti.TagType == TagType.Organization).ToList();
-                    var deviceTags = password.TagItemModels.Where(ti => ti.TagType == TagType.Server).ToList();
+                    var deviceTags = password.TagItemModels.Where(ti => ti.TagType == TagType.Device).ToList();
                     var notesTag = password.TagItemModels.Where(ti => ti.TagType == TagType.Note).ToList();
 
                     peerAccessMain.SelectedTagItemModels = peersTag.Select(u => u.TagTypeId.ToString()).ToList();

@@ -65,7 +65,7 @@ namespace TalleRex.Portal.Documentation.Passwords
                     var userTags = IsSelectedUserServerAdmin ? password.TagItemModels.Where(ti => ti.TagType == TagType.Peer).ToList() : password.TagItemModels.Where(ti => ti.TagType == TagType.User).ToList();
                     var locationsTags = password.TagItemModels.Where(ti => ti.TagType == TagType.Location).ToList();
                     var deviceTags = password.TagItemModels.Where(ti => ti.TagType == TagType.Device).ToList();
-                    var notesTags = password.TagItemModels.Where(ti => ti.TagType == TagType.Passw).ToList();
+                    var notesTags = password.TagItemModels.Where(ti => ti.TagType == TagType.Note).ToList();
 
                     usersTag.SelectedTagItemModels = userTags.Select(u => u.TagTypeId.ToString()).ToList();
                     locationsTag.SelectedTagItemModels = locationsTags.Select(u => u.TagTypeId.ToString()).ToList();

@@ -66,20 +66,20 @@ namespace TalleRex.Portal.Documentation.Passwords
                     // When the page is opened from a tag's view, that tag is preselected in the
                     // matching selector. For example, TagType OrganizationLocation with TagTypeId
                     // 12 preselects "12" in locationsTag.
-                    if (TagType == TagType.OrganizationLocation)
+                    if (TagType == TagType.Location)
                         locationsTag.SelectedTagItemModels = new List<string> { TagTypeId.ToString() };
 
-                    if (TagType == TagType.OrganizationDeviceGroup)
+                    if (TagType == TagType.Device)
                         devicesTag.SelectedTagItemModels = new List<string> { TagTypeId.ToString() };
 
-                    if (TagType == TagType.OrganizationNoteCategory)
+                    if (TagType == TagType.Note)
                         notesTag.SelectedTagItemModels = new List<string> { TagTypeId.ToString() };
 
-                    if (TagType == TagType.OrganizationUserGroup)
+                    if (TagType == TagType.User)
                         usersTag.SelectedTagItemModels = new List<string> { TagTypeId.ToString() };
 
                     // Only the logged-in user's role matters here, not the selected user's.
-                    peerWithAccess.IsLoadForAdmin = (PanelSecurity.LoggedUser.Role == UserRole.Admin);
+                    peerWithAccess.IsLoadForAdmin = (PanelSecurity.LoggedUser.Role == UserRole.Administrator);
                     // A non-zero ItemId means the page was opened under an organization, so the
                     // selectors are scoped to that item. Otherwise they fall back to the current
                     // organization id.
@@ -228,7 +228,7 @@ namespace TalleRex.Portal.Documentation.Passwords
                     // request step follows.
                     var availableHours = TalleRex.Portal.Code.Helpers.DocumentationHelper.GetAvailableHours();
 
-                    ES.Services.AccessItems.AddAccessItem(AccessStatus.Confirmed,
+                    ES.Services.AccessItems.AddAccessItem(AccessStatus.Approved,
                         accessItems, LinkedItemType.Password, noteId,
                         DateTime.UtcNow, string.Empty, PanelSecurity.LoggedUserId, DateTime.UtcNow, DateTime.UtcNow, availableHours);
                 }

@@ -108,7 +108,7 @@ namespace TalleRex.Portal.Documentation.TaggedItems
                 // and then encoded once, so an item with no matching tags gives an empty label.
                 this.lblUsersTagValue.Text = HttpUtility.HtmlEncode(
                     string.Join(", ", note.TagItemModels
-                        .Where(o => o.TagType == EnterpriseServer.Base.Documentation.Tags.TagType.Society || o.TagType == EnterpriseServer.Base.Documentation.Tags.TagType.Client)
+                        .Where(o => o.TagType == EnterpriseServer.Base.Documentation.Tags.TagType.User || o.TagType == EnterpriseServer.Base.Documentation.Tags.TagType.Client)
                         .Select(o => o.TagTypeName)));
 
 
@@ -160,7 +160,7 @@ namespace TalleRex.Portal.Documentation.TaggedItems
                 lblReqAuthorizationValue.Text = note.IsPrivate ? "Yes" : "No";
                 this.lblUsersTagValue.Text = HttpUtility.HtmlEncode(
                     string.Join(", ", note.TagItemModels
-                        .Where(o => o.TagType == EnterpriseServer.Base.Documentation.Tags.TagType.Society || o.TagType == EnterpriseServer.Base.Documentation.Tags.TagType.Client)
+                        .Where(o => o.TagType == EnterpriseServer.Base.Documentation.Tags.TagType.User || o.TagType == EnterpriseServer.Base.Documentation.Tags.TagType.Client)
                         .Select(o => o.TagTypeName)));
 
 
@@ -201,7 +201,7 @@ namespace TalleRex.Portal.Documentation.TaggedItems
                 lblReqAuthorizationValue.Text = note.IsPrivate ? "Yes" : "No";
                 this.lblUsersTagValue.Text = HttpUtility.HtmlEncode(
                     string.Join(", ", note.TagItemModels
-                        .Where(o => o.TagType == EnterpriseServer.Base.Documentation.Tags.TagType.Society || o.TagType == EnterpriseServer.Base.Documentation.Tags.TagType.Client)
+                        .Where(o => o.TagType == EnterpriseServer.Base.Documentation.Tags.TagType.User || o.TagType == EnterpriseServer.Base.Documentation.Tags.TagType.Client)
                         .Select(o => o.TagTypeName)));
 
 

@@ -1,0 +1,26 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Documentation.DocActions" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="TagSelector" Src="~/DesktopModules/Documentation/Tags/TagSelector.ascx" %>
+<tr:BootstrapDropDownList ID="ddlActions" runat="server" />
+<tr:SimpleButton ID="btnApply" runat="server" OnClick="btnApply_Click" />
+<asp:Localize ID="locSetRequiresAuthorization" runat="server" Text="Set Requires Authorization" />
+<asp:Literal ID="litSetRequiresAuthorization" runat="server" Text="Set Requires Authorization" />
+<tr:SimpleCheckBox ID="chkSetRequiresAuthorization" runat="server" />
+<asp:Localize ID="locAddPeersWithAccess" runat="server" Text="Add Peers With Access" />
+<asp:Localize ID="locDeletePeersWithAccess" runat="server" Text="Delete Peers With Access" />
+<asp:Literal ID="lblPeersWithAccess" runat="server" Text="Peers With Access" />
+<uc:TagSelector ID="tagPeersWithAccess" runat="server" />
+<asp:Literal ID="lblPeriod" runat="server" Text="Period" />
+<tr:BootstrapDropDownList ID="ddlPeriod" runat="server" />
+<asp:Localize ID="locAddUsersTags" runat="server" Text="Add Users Tags" />
+<asp:Localize ID="locDeleteUsersTags" runat="server" Text="Delete Users Tags" />
+<asp:Literal ID="lblUserTags" runat="server" Text="User Tags" />
+<uc:TagSelector ID="tagUsersTags" runat="server" />
+<asp:Localize ID="locAddDevicesTags" runat="server" Text="Add Devices Tags" />
+<asp:Localize ID="locDeleteDevicesTags" runat="server" Text="Delete Devices Tags" />
+<asp:Literal ID="lblDevicesTags" runat="server" Text="Devices Tags" />
+<uc:TagSelector ID="tagDevicesTag" runat="server" />
+<asp:Localize ID="locAddLocationsTags" runat="server" Text="Add Locations Tags" />
+<asp:Localize ID="locDeleteLocationsTags" runat="server" Text="Delete Locations Tags" />
+<asp:Literal ID="lblLocationsTags" runat="server" Text="Locations Tags" />
+<uc:TagSelector ID="tagLocationsTag" runat="server" />

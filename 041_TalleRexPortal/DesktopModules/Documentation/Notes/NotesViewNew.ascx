@@ -1,0 +1,29 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Documentation.Notes.NotesViewNew" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="CynedexCKEditor" Src="~/DesktopModules/SkinControls/CynedexCKEditor.ascx" %>
+<%@ Register TagPrefix="uc" TagName="TagSelector" Src="~/DesktopModules/Documentation/Tags/TagSelector.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<tr:PageTitleControl ID="notesPageTitle" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<asp:Label ID="lblNoteText" runat="server" Text="Note Text" />
+<uc:CynedexCKEditor ID="txtNoteText" runat="server" />
+<div id="peerAccessMainBlock" runat="server"></div>
+<asp:Label ID="lblNotePeersTag" runat="server" Text="Note Peers Tag" />
+<uc:TagSelector ID="peerAccessMain" runat="server" />
+<div id="usersTagBlock" runat="server"></div>
+<asp:Label ID="lblNoteUsersTag" runat="server" Text="Note Users Tag" />
+<uc:TagSelector ID="usersTag" runat="server" />
+<div id="locationsTagBlock" runat="server"></div>
+<asp:Label ID="lblNoteLocationsTag" runat="server" Text="Note Locations Tag" />
+<uc:TagSelector ID="locationsTag" runat="server" />
+<div id="devicesTagBlock" runat="server"></div>
+<asp:Label ID="lblNoteDevicesTag" runat="server" Text="Note Devices Tag" />
+<uc:TagSelector ID="devicesTag" runat="server" />
+<asp:Label ID="lblNoteIsPrivate" runat="server" Text="Note Is Private" />
+<tr:SimpleCheckBox ID="chkIsPrivate" runat="server" />
+<asp:Label ID="lblPeersWithAccess" runat="server" Text="Peers With Access" />
+<uc:TagSelector ID="peerWithAccess" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<asp:ValidationSummary ID="valSummary" runat="server" />
