@@ -36,5 +36,15 @@ namespace TalleRex.EnterpriseServer.Client
         {
             AddOrUpdateAccessItem(accessStatus, accessUsers, linkedItemType, linkedItemId, createdDate, comment, updatedDate, setAccessAvailable, viewAvailableHours);
         }
+
+        /// <summary>
+        /// The portal's GalleryController form: the requesting, selected and signed-in users and the request's status and
+        /// time are the enterprise server's to set (esAccessItems/AlbumRequestAccess takes the album and the confirm page).
+        /// </summary>
+        public void AlbumRequestAccess(int albumId, int requestAccessUserId, int selectedUserId, int loggedUserId,
+            AccessStatus accessStatus, string confirmPageUrl, DateTime updatedDate)
+        {
+            AlbumRequestAccess(albumId, confirmPageUrl);
+        }
     }
 }

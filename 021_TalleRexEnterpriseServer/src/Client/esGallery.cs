@@ -13,7 +13,7 @@ namespace TalleRex.EnterpriseServer.Client;
 /// Async twin must post the same route with the same payload shape, or the two forms will drift
 /// apart.
 /// </summary>
-public class esGallery : ServiceProxy
+public partial class esGallery : ServiceProxy
 {
     #region Albums
 

@@ -16,7 +16,7 @@ namespace TalleRex.WebPortal.Controllers.Azure
             {
                 var es = new esMicrosoftOnlineServices();
                 PortalUtils.ConfigureEnterpriseServerProxy(es);
-                return JsonResultData<TalleRex.Providers.MicrosoftOnlineServices.AzureMonitor.AlertTemplate[]>.Build(es.GetAzureAlertTemplates(itemId), Request);
+                return JsonResultData<TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.AlertTemplate[]>.Build(es.GetAzureAlertTemplates(itemId), Request);
             }
             catch (Exception e)
             {
@@ -31,7 +31,7 @@ namespace TalleRex.WebPortal.Controllers.Azure
             {
                 var es = new esMicrosoftOnlineServices();
                 PortalUtils.ConfigureEnterpriseServerProxy(es);
-                return JsonResultData<TalleRex.Providers.MicrosoftOnlineServices.AzureMonitor.PublishingResult>.Build(es.CheckPublishingOfAzureAlertTemplate(userId, itemId, templateId, true), Request);
+                return JsonResultData<TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.PublishingResult>.Build(es.CheckPublishingOfAzureAlertTemplate(userId, itemId, templateId, true), Request);
             }
             catch (Exception e)
             {

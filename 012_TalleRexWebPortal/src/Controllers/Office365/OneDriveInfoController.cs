@@ -17,7 +17,7 @@ namespace TalleRex.WebPortal.Controllers.Office365
             if (twoFactorAuthManager.IsAuthenticated())
             {
                 var service = new esMicrosoftOnlineServices();
-                PortalUtils.ConfigureEnterpriseServerProxy((TalleRex.Core.Web.ServiceProxy)service);
+                PortalUtils.ConfigureEnterpriseServerProxy(service);
                 return service.GetOneDriveInfo(id, userPrincipalName);
             }
             // Rejected callers get an empty OneDriveInfo rather than an error status.

@@ -139,7 +139,7 @@ namespace TalleRex.Portal.Documentation.Certificates
                 linkedTags.AddRange(locationTags);
                 linkedTags.AddRange(devicesTags);
 
-                var newCertificateId = ES.Services.Certificates.AddCertificate(noteText, chkIsPrivate.Checked, PanelRequest.UserID, linkedTags.ToArray(), LinkedItemType.LinkedItemCertificates, DateTime.UtcNow, DateTime.UtcNow, PanelSecurity.LoggedUserId, PanelSecurity.LoggedUserId, uploadCert.FileBytes, txtPassword.Text);
+                var newCertificateId = ES.Services.Certificates.AddCertificate(noteText, chkIsPrivate.Checked, PanelRequest.UserID, linkedTags.ToArray(), LinkedItemType.Certificate, DateTime.UtcNow, DateTime.UtcNow, PanelSecurity.LoggedUserId, PanelSecurity.LoggedUserId, uploadCert.FileBytes, txtPassword.Text);
 
 
                 if (chkIsPrivate.Checked)
@@ -152,7 +152,7 @@ namespace TalleRex.Portal.Documentation.Certificates
                             {
                                    new AccessItemModel { AccessUserId = accessItem.AccessUserId }
                            };
-                            ES.Services.AccessItems.AddAccessItem(accessItem.AccessStatus, accesses, LinkedItemType.LinkedItemCertificates, newCertificateId, accessItem.CreatedDate, accessItem.Comment, accessItem.UpdatedBy, accessItem.UpdatedDate, accessItem.SettedAccessAvailable, accessItem.ViewAvaialbleHours);
+                            ES.Services.AccessItems.AddAccessItem(accessItem.AccessStatus, accesses, LinkedItemType.Certificate, newCertificateId, accessItem.CreatedDate, accessItem.Comment, accessItem.UpdatedBy, accessItem.UpdatedDate, accessItem.SettedAccessAvailable, accessItem.ViewAvaialbleHours);
                         }
                     }
                 }

@@ -53,8 +53,8 @@ namespace TalleRex.Portal.Documentation.Passwords
                 hdnReturnViewUrl.Value = HttpUtility.UrlEncode(CurrentUrl);
 
                 bool isSupportManagerOrAdmin = PanelSecurity.LoggedUser.Role == UserRole.Administrator ||
-                    PanelSecurity.LoggedUser.Role == UserRole.SupportManager ||
-                    PanelSecurity.LoggedUser.Role == UserRole.Sales;
+                    PanelSecurity.LoggedUser.Role == UserRole.PlatformHelpdesk ||
+                    PanelSecurity.LoggedUser.Role == UserRole.PlatformCSR;
 
                 if (!IsPostBack)
                 {

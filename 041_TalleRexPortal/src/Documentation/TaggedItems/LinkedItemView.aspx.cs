@@ -291,7 +291,7 @@ namespace TalleRex.Portal.Documentation.TaggedItems
         {
             // The edit page is chosen with the same password, certificate, otherwise note order as
             // LinkedItemType.
-            Response.Redirect(DocumentationHelper.GetEditItemPageUrl(LinkedItemType == EnterpriseServer.Base.Documentation.TaggedItems.LinkedItemType.Password ? DocumentationHelper.Page.Password : (LinkedItemType == EnterpriseServer.Base.Documentation.TaggedItems.LinkedItemType.Certificate ? DocumentationHelper.Page.Certificate : DocumentationHelper.Page.Note), LinkedItemId, PanelSecurity.SelectedUserId), true);
+            Response.Redirect(DocumentationHelper.GetEditItemPageUrl(LinkedItemType == EnterpriseServer.Base.Documentation.TaggedItems.LinkedItemType.Password ? DocumentationHelper.Page.DocumentationPasswords : (LinkedItemType == EnterpriseServer.Base.Documentation.TaggedItems.LinkedItemType.Certificate ? DocumentationHelper.Page.DocumentationCertificates : DocumentationHelper.Page.DocumentationNotes), LinkedItemId, PanelSecurity.SelectedUserId), true);
         }
 
         protected void lbShowCertificate_Click(object sender, EventArgs e)

@@ -415,7 +415,7 @@ namespace TalleRex.WebPortal.Controllers.Documentation.PhotoGallery
                 global::TalleRex.Portal.PortalUtils.ConfigureEnterpriseServerProxy(proxy);
 
                 var confirmationPageUrl = AccessItemsHelper.GetConfirmationPageUrl((int)accessAlbum.AlbumId, 
-                    accessAlbum.LoggedUserId, LinkedItemType.Album, default(TagType), 0, accessAlbum.UserId);
+                    accessAlbum.LoggedUserId, LinkedItemType.GalleryAlbum, default(TagType), 0, accessAlbum.UserId);
 
                 var currentPageUrl = HttpContext.Current.Request.Url;
 
