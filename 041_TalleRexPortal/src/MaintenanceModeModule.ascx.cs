@@ -45,7 +45,7 @@ namespace TalleRex.Portal
 
                 var mode = ES.Services.System.GetMaintenanceMode();
 
-                if(mode != EnterpriseServer.MaintenanceMode.Off)
+                if(mode != MaintenanceMode.Off)
                 {
                     if (isAdmin)
                     {

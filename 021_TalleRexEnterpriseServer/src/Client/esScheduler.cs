@@ -15,7 +15,7 @@ namespace TalleRex.EnterpriseServer.Client
     /// The portal's proxy of the enterprise server's esScheduler service: each method posts its
     /// arguments, by name, to "esScheduler/&lt;method&gt;" and throws the server's error when the call fails.
     /// </summary>
-    public class esScheduler : ServiceProxy
+    public partial class esScheduler : ServiceProxy
     {
         public ScheduleInfo GetScheduleByTask(string taskId)
         {

@@ -38,7 +38,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
         }
 
         public override EnterpriseServer
-            .ScheduleTaskParameterInfo[]
+            .Base.Scheduling.ScheduleTaskParameterInfo[]
             GetParameters()
         {
             // Saves the drop-down's selected value, which is "0" when all customers are chosen.

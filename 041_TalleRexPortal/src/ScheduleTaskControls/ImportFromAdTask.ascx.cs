@@ -4,7 +4,6 @@ using TalleRex.Portal.UserControls.ScheduleTaskView;
 using TalleRex.Portal.ExchangeServer.UserControls;
 using TalleRex.EnterpriseServer;
 using TalleRex.Providers.HostedSolution;
-using TalleRex.Portal.ExchangeServer.Code;
 using TalleRex.Portal.SkinControls;
 using System.Web.UI.WebControls;
 

@@ -231,7 +231,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
                 }
 
                 var maintenanceMode = ES.Services.System.GetMaintenanceMode();
-                if (maintenanceMode != MaintenanceMode.None)
+                if (maintenanceMode != MaintenanceMode.Off)
                 {
                     return;
                 }

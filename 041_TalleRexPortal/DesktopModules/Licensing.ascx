@@ -1,0 +1,42 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Licensing" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<tr:CollapsiblePanel ID="secGetLicense" runat="server" />
+<asp:Panel ID="panGetLicense" runat="server" />
+<asp:Localize ID="locMachineSID" runat="server" Text="Machine SID" />
+<tr:SimpleButton ID="btnGetLicense" runat="server" OnClick="btnGetLicense_Click" />
+<tr:CollapsiblePanel ID="secBuyLicense" runat="server" />
+<asp:Panel ID="panBuyLicense" runat="server" />
+<tr:SimpleButton ID="btnUpdateLicense" runat="server" OnClick="btnUpdateLicense_Click" />
+<tr:SimpleCheckBox ID="chkAutoRenewLicense" runat="server" />
+<asp:Localize ID="locBuyMachineSID" runat="server" Text="Buy Machine SID" />
+<tr:SimpleButton ID="btnBuyLicense" runat="server" OnClick="btnBuyLicense_Click" />
+<asp:Localize ID="lblBuyLicense" runat="server" Text="Buy License" />
+<tr:SimpleButton ID="btnUpgradeLicense" runat="server" OnClick="btnUpgradeLicense_Click" />
+<asp:Localize ID="lblUpgradeLicense" runat="server" Text="Upgrade License" />
+<asp:LinkButton ID="lnkUpgradeLicense" runat="server" OnClick="lnkUpgradeLicense_Click" />
+<tr:CollapsiblePanel ID="secUploadLicense" runat="server" />
+<asp:Panel ID="panUploadLicense" runat="server" />
+<asp:FileUpload ID="LicenseFileUpload" runat="server" />
+<tr:SimpleButton ID="LicenseFileUpload_fake" runat="server" />
+<tr:SimpleButton ID="btnUploadLicense" runat="server" OnClick="btnUploadLicense_Click" />
+<tr:CollapsiblePanel ID="secLicenseQuotas" runat="server" />
+<asp:Panel ID="panLicenseQuotas" runat="server" />
+<asp:Localize ID="txtName" runat="server" />
+<asp:Localize ID="txtCountry" runat="server" />
+<asp:Localize ID="txtCompanyName" runat="server" />
+<asp:Localize ID="txtCity" runat="server" />
+<asp:Localize ID="txtLicenseType" runat="server" />
+<asp:Localize ID="txtState" runat="server" />
+<asp:Localize ID="txtCreatedDate" runat="server" />
+<asp:Localize ID="txtPhone" runat="server" />
+<asp:Localize ID="txtExpirationDate" runat="server" />
+<asp:Localize ID="txtFax" runat="server" />
+<asp:Localize ID="txtEmail" runat="server" />
+<asp:Localize ID="txtWebSite" runat="server" />
+<asp:Localize ID="txtAddress" runat="server" />
+<asp:Repeater ID="dlGroups" runat="server" />
+<tr:CollapsiblePanel ID="secClearLicense" runat="server" />
+<asp:Panel ID="panClearLicense" runat="server" />
+<tr:SimpleButton ID="btnClearLicense" runat="server" OnClick="btnClearLicense_Click" />

@@ -1,0 +1,10 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ScheduleTaskControls.ImportFromAdTask" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="LocationSelector" Src="~/DesktopModules/ExchangeServer/UserControls/LocationSelector.ascx" %>
+<asp:Label ID="lblOrganizationId" runat="server" Text="Organization Id" />
+<asp:TextBox ID="txtOrganizationId" runat="server" />
+<tr:BootstrapDropDownList ID="ddlOrganizationId" runat="server" />
+<table><tr id="LocationRow" runat="server"><td></td></tr></table>
+<asp:TextBox ID="txtLocationId" runat="server" />
+<asp:Label ID="lblLocationId" runat="server" Text="Location Id" />
+<uc:LocationSelector ID="locationSelector" runat="server" />
