@@ -19,7 +19,7 @@ public static partial class EsMapper
     /// Builds the service-layer app record from the stored row; Os and Type are cast from their
     /// stored integers without range checks, so an unknown number becomes an unnamed enum value.
     /// </summary>
-    public static IntuneAppInfo? ToIntuneAppInfo(IntuneAppsEntity? source)
+    public static IntuneAppInfo? ToIntuneAppInfo(this IntuneAppsEntity? source)
     {
         if (source == null)
         {

@@ -10,5 +10,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         [Key]
         public int Id { get; set; }
         public string Name { get; set; }
+        public int? ItemId { get; set; }
     }
 }

@@ -1,0 +1,19 @@
+using Microsoft.EntityFrameworkCore;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity
+{
+    // The Microsoft 365 / Azure area's tables (session 12).
+    public partial class EnterpriseServerContext
+    {
+        public DbSet<AzureAppConsentApprovalRequestEntity> AzureAppConsentApprovalRequest { get; set; }
+        public DbSet<AzureApplicationCatalogEntity> AzureApplicationCatalog { get; set; }
+        public DbSet<AzureApplicationTenantLinkEntity> AzureApplicationTenantLink { get; set; }
+        public DbSet<AzureApplicationGroupEntity> AzureApplicationGroup { get; set; }
+        public DbSet<AzureApplicationGroupMemberEntity> AzureApplicationGroupMember { get; set; }
+        public DbSet<AzureApplicationActiveTicketsEntity> AzureApplicationActiveTickets { get; set; }
+        public DbSet<WinAgentSettingsEntity> WinAgentSettings { get; set; }
+        public DbSet<WinAgentSettingsKeysEntity> WinAgentSettingsKeys { get; set; }
+        public DbSet<WinAgentSettingsValuesEntity> WinAgentSettingsValues { get; set; }
+    }
+}
