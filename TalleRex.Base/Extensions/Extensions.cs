@@ -98,6 +98,12 @@ namespace TalleRex.Base.Extensions
             foreach (var item in items)
                 collection.Add(item);
         }
+
+        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
+        {
+            foreach (var item in items)
+                action(item);
+        }
     }
 
     public static class EnumExtensions

@@ -11,5 +11,8 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
         public DateTimeOffset StartDate { get; set; }
         public DateTimeOffset EndDate { get; set; }
         public bool IsAvailable { get; set; }
+        // The ticketing system's schedule entry the reserve is (LunchService deletes it by this id).
+        public int Id { get; set; }
+        public string Name { get; set; }
     }
 }

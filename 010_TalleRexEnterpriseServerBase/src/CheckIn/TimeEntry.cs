@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace TalleRex.EnterpriseServer.Base.CheckIn
@@ -11,5 +12,10 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
         // The account the entry belongs to (EsMapper copies them from and to the entry's Account).
         public int AccountId { get; set; }
         public string UserPrincipalName { get; set; }
+        // The TimeEntries row (CheckInService): the entry runs from StartDate to EndDate, open while
+        // EndDate is null.
+        public int Id { get; set; }
+        public DateTimeOffset StartDate { get; set; }
+        public DateTimeOffset? EndDate { get; set; }
     }
 }

@@ -13,12 +13,7 @@ using Newtonsoft.Json;
 
 namespace TalleRex.EnterpriseServer.Code.Bot;
 public partial class BotController
-    (
-    IExchangeServerController exchangeServerController,
-    IMicrosoftOnlineServicesController mosController,
-    IExchangeOnlineController exchangeOnlineController,
-    ITaskManager taskManager
-    ) : IBotController
+    : IBotController
 {
     /// <summary>
     /// Returns the last 7 days of unified audit records for the user, newest first, matching on

@@ -93,14 +93,6 @@ namespace TalleRex.EnterpriseServer.Code.Bot
             }
         }
 
-        private sealed class UserReportBundle
-        {
-            public string[] HeaderData;
-            public string[] UserData;
-            public int ItemId;
-            public OrganizationUser User;
-        }
-
         // Returns the (HeaderData, UserData, ItemId, User) bundle for <paramref name="email" />, sharing a
         // single 30-minute memory-cached, per-email-deduplicated warm slot so both
         // get_user_detailed_data_by_email and get_user_by_email reuse the same in-flight or completed

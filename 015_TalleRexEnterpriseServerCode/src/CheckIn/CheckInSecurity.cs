@@ -202,7 +202,7 @@ public class CheckInSecurity(IDbContextFactory dbContext,
 		// Finds the nearest Check In strictly before this Check Out; every Check Out must close
 		// one.
 		var checkInBefore = allPoints
-			.Where(p => p.Type == TimeEntryPointType.CheckIn && p.Date < point.Date)
+			.Where(p => p.Type == (int)TimeEntryPointType.CheckIn && p.Date < point.Date)
 			.OrderByDescending(p => p.Date)
 			.FirstOrDefault();
 
@@ -214,7 +214,7 @@ public class CheckInSecurity(IDbContextFactory dbContext,
 		// A Check Out already sitting between that Check In and this one means the Check In is
 		// closed, so a second Check Out would leave nothing to close.
 		var checkOutBetween = allPoints
-			.Where(p => p.Type == TimeEntryPointType.CheckOut && p.Date > checkInBefore.Date && p.Date < point.Date)
+			.Where(p => p.Type == (int)TimeEntryPointType.CheckOut && p.Date > checkInBefore.Date && p.Date < point.Date)
 			.OrderByDescending(p => p.Date)
 			.FirstOrDefault();
 
@@ -224,7 +224,7 @@ public class CheckInSecurity(IDbContextFactory dbContext,
 		}
 
 		var checkOutAfter = allPoints
-			.Where(p => p.Type == TimeEntryPointType.CheckOut && p.Date > point.Date)
+			.Where(p => p.Type == (int)TimeEntryPointType.CheckOut && p.Date > point.Date)
 			.OrderBy(p => p.Date)
 			.FirstOrDefault();
 
@@ -233,7 +233,7 @@ public class CheckInSecurity(IDbContextFactory dbContext,
 		if (checkOutAfter != null)
 		{
 			var checkInAfter = allPoints
-				.Where(p => p.Type == TimeEntryPointType.CheckIn && p.Date > point.Date)
+				.Where(p => p.Type == (int)TimeEntryPointType.CheckIn && p.Date > point.Date)
 				.OrderBy(p => p.Date)
 				.FirstOrDefault();
 
@@ -274,7 +274,7 @@ public class CheckInSecurity(IDbContextFactory dbContext,
 
 	private int? GetCurrentAccountId()
 	{
-		if (_securityContext.User.Status != UserStatus.Peer)
+		if (!_securityContext.User.IsPeer)
 		{
 			return null;
 		}

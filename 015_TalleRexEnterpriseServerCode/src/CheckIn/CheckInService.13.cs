@@ -24,16 +24,6 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 {
     public partial class CheckInService : ICheckInService
     {
-        private IDbContextFactory _dbContextFactory;
-        private IAzureIndexConnector _azureIndexConnector;
-        private ISystemController _systemController;
-        private IConnectWiseController _connectWiseController;
-        private SecurityContext _securityContext;
-        private ITaskManager _taskManager;
-        private IMailHelper _mailHelper;
-        private IUserController _userController;
-        private IPackageController _packageController;
-        private IOrganizationController _organizationController;
 
         /// <summary>
         /// Each field is changed and logged only when it differs, so repeating the call with the

@@ -18,7 +18,6 @@ using TalleRex.EnterpriseServer.Code.ConnectWise;
 using TalleRex.EnterpriseServer.Code.Mapper;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.HostedSolution;
-using Microsoft.Graph.Invitations.Item.InvitedUser;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.Common;
 using DocumentFormat.OpenXml.Wordprocessing;

@@ -15,7 +15,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 
 		private ConnectWise.Interfaces.IAzureIndexConnector _azureIndexConnector;
 
-		private global::System.ISystemController _systemController;
+		private System.ISystemController _systemController;
 
 		private ConnectWise.Interfaces.IConnectWiseController _connectWiseController;
 
@@ -39,7 +39,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 
 		private ICheckInOvertimeService _checkInOvertimeService;
 
-		public CheckInService(Data.IDbContextFactory dbContext, ICheckInSecurity checkInSecurity, ILunchService lunchService, ConnectWise.Interfaces.IAzureIndexConnector azureIndex, global::System.ISystemController systemController, ConnectWise.Interfaces.IConnectWiseController connectWiseController, Common.SecurityContext securityContext, Tasks.ITaskManager taskManager, Common.IMailHelper mailHelper, Users.IUserController userController, Packages.IPackageController packageController, HostedSolution.IOrganizationController organizationController, ExchangeServer.IExchangeServerController exchangeServerController, Servers.IServerController serverController, ITimeEntryService timeEntryService, ICheckInOvertimeService checkInOvertimeService)
+		public CheckInService(Data.IDbContextFactory dbContext, ICheckInSecurity checkInSecurity, ILunchService lunchService, ConnectWise.Interfaces.IAzureIndexConnector azureIndex, System.ISystemController systemController, ConnectWise.Interfaces.IConnectWiseController connectWiseController, Common.SecurityContext securityContext, Tasks.ITaskManager taskManager, Common.IMailHelper mailHelper, Users.IUserController userController, Packages.IPackageController packageController, HostedSolution.IOrganizationController organizationController, ExchangeServer.IExchangeServerController exchangeServerController, Servers.IServerController serverController, ITimeEntryService timeEntryService, ICheckInOvertimeService checkInOvertimeService)
         {
             _dbContextFactory = dbContext;
 			_checkInSecurity = checkInSecurity;

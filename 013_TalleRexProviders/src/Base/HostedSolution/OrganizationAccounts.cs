@@ -187,6 +187,8 @@ namespace TalleRex.Providers.Base.HostedSolution
         public bool O365WrongAccount { get; set; }
 
         public TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365OneDriveInfo O365OneDriveInfo { get; set; }
+        // The peer (panel user) linked to the account, where the caller looks it up (TimesheetLockReminderService).
+        public int? PeerId { get; set; }
     }
 
     /// <summary>
