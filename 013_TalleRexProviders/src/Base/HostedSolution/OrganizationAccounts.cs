@@ -192,6 +192,9 @@ namespace TalleRex.Providers.Base.HostedSolution
         public TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365OneDriveInfo O365OneDriveInfo { get; set; }
 
         public bool IsO365PasswordSynced { get; set; }
+
+        // The peer (panel user) linked to the account, where the caller looks it up (TimesheetLockReminderService).
+        public int? PeerId { get; set; }
     }
 
     /// <summary>
