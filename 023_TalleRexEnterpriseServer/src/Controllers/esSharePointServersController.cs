@@ -4,7 +4,7 @@ namespace TalleRex.EnterpriseServer.Controllers
     using System.Collections.Generic;
     using Microsoft.AspNetCore.Authorization;
     using Microsoft.AspNetCore.Mvc;
-    using TalleRex.Providers.Base.SharePoint;
+    using TalleRex.Providers.SharePoint;
     using TalleRex.EnterpriseServer.Code.SharePoint;
     using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
     using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttributes;

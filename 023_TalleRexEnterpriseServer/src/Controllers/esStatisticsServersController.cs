@@ -7,7 +7,7 @@ using TalleRex.EnterpriseServer.BaseApiService;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttributes;
 using TalleRex.EnterpriseServer.Code.StatisticsServers;
-using TalleRex.Providers.Base.Statistics;
+using TalleRex.Providers.Statistics;
 using System.Collections.Generic;
 using System.Data;
 
