@@ -41,7 +41,7 @@ namespace TalleRex.Portal
         /// <summary>
         /// One row per external address that the organization's devices report outside its locations (also those
         /// no device reports any more, which keep their comment); the comment, its id and last-seen date come from
-        /// the stored comment of that address, when there is one.
+        /// the stored comment of that address, when there is one (else no comment: empty text).
         /// </summary>
         public UnallocatedIPAddressCommentModel[] GetUnallocatedIPAddressComments(int packageId, int itemId)
         {
@@ -54,7 +54,7 @@ namespace TalleRex.Portal
                 {
                     ID = comment != null ? comment.ID : 0,
                     ExternalIP = address.ExternalIP,
-                    Comments = comment != null ? comment.Comments : null,
+                    Comments = comment != null ? comment.Comments : string.Empty,
                     LastSeen = comment != null ? comment.LastSeen : null,
                     AssociatedDevices = address.AssociatedDevices ?? new List<string>()
                 };

@@ -1,0 +1,90 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Web;
+using Newtonsoft.Json;
+using TalleRex.WebPortal;
+using Xunit;
+
+namespace TalleRex.Portal.Tests
+{
+    /// <summary>
+    /// The unallocated IP address and drive map grids through their own classes, with the enterprise server's address
+    /// pointed at the stand-in on 127.0.0.1.
+    /// </summary>
+    [Collection("HttpContext")]
+    public class GridJobTests : IDisposable
+    {
+        private readonly EnterpriseServerStandIn _server = new EnterpriseServerStandIn();
+
+        private static readonly string Data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TestData");
+        private readonly string _settings = Path.GetTempFileName();
+
+        public GridJobTests()
+        {
+            File.WriteAllText(_settings, File.ReadAllText(Path.Combine(Data, "SiteSettings.config"))
+                .Replace("</SiteSettings>", "  <add key=\"EnterpriseServerUrl\" value=\"" + _server.Url + "\" />\n</SiteSettings>"));
+            Load(_settings);
+        }
+
+        private static void Load(string siteSettings)
+        {
+            PortalConfiguration.Load(siteSettings, Path.Combine(Data, "ModulesDefinitions.config"), Path.Combine(Data, "Pages.config"));
+        }
+
+        public void Dispose()
+        {
+            _server.Dispose();
+            Load(Path.Combine(Data, "SiteSettings.config"));
+            File.Delete(_settings);
+            HttpContext.Current = null;
+        }
+
+        private static void Request(string query)
+        {
+            // The application's virtual root, as the host sets it, for the grids' "~/" links.
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            HttpContext.Current = new HttpContext(new HttpRequest("Default.aspx", "http://localhost/Default.aspx?" + query, query), new HttpResponse(new StringWriter()));
+        }
+
+        [Fact]
+        public void UnallocatedAddressesGridJoinsEachReportedAddressWithItsStoredCommentAndCountsBeforeTheSearch()
+        {
+            Request("pid=SpaceExchangeServer&SpaceID=5&ItemID=4");
+            _server.Answers["/esServers/GetUnallocatedIPAddressesComments"] = "[{\"ID\":9,\"ExternalIP\":\"1.2.3.4\",\"Comments\":\"Office uplink\"}]";
+            _server.Answers["/esServers/GetUnallocatedIPAddressesCommentsWithDevicesInfo"] =
+                "[{\"ExternalIP\":\"1.2.3.4\",\"AssociatedDevices\":[\"pc1\"]},{\"ExternalIP\":\"5.6.7.8\",\"AssociatedDevices\":[\"pc2\",\"pc3\"]}]";
+            var filter = new TalleRex.WebPortal.Models.Filters.ExchangeServer.UnallocatedIPAddressesCommentsDataTableFilter { SpaceID = 5, ItemID = 4, FilterColumn = "comments", Query = "office" };
+
+            var grid = new TalleRex.WebPortal.Code.PortalModules.ExchangeServer.UnallocatedIPAddressesCommentsModuleData().GetUnallocatedIPAddresses(filter);
+
+            Assert.Equal(2, grid.Paging.TotalItems);
+            var row = Assert.Single(grid.Rows);
+            var json = JsonConvert.SerializeObject(row);
+            Assert.Contains("AddressID=9", json);
+            Assert.Contains("pc1", json);
+            Assert.Contains("\"includeNotAssociatedDeviceIps\":true", _server.Bodies[_server.Paths.IndexOf("/esServers/GetUnallocatedIPAddressesCommentsWithDevicesInfo")]);
+        }
+
+        [Fact]
+        public void DriveMapsGridShowsTheServersPageInBoldAndTakesTheTotalFromTheCountCall()
+        {
+            Request("pid=SpaceExchangeServer&SpaceID=5&ItemID=4");
+            _server.Answers["/esCynedexCloudFolders/GetDriveMapsPaged"] =
+                "{\"RecordsCount\":14,\"PageItems\":[{\"DriveLetter\":\"Z\",\"LabelAs\":\"Docs\",\"Folder\":{\"Name\":\"Docs\",\"UncPath\":\"//fs/Docs\"}}]}";
+            var filter = new TalleRex.WebPortal.Models.Filters.EnterpriseStorageDriveMapsFilter { ItemID = 4, Query = "do", Page = 2 };
+
+            var grid = new TalleRex.WebPortal.Code.PortalModules.EnterpriseStorageDriveMapsPortalModulesData().GetEnterpriseDriveMapsPaged(filter);
+
+            Assert.Equal(14, grid.Paging.TotalItems);
+            var json = JsonConvert.SerializeObject(Assert.Single(grid.Rows));
+            Assert.Contains("<b>Z:</b>", json);
+            Assert.Contains("<b>//fs/Docs</b>", json);
+            Assert.Equal(new[] { "/esCynedexCloudFolders/GetDriveMapsPaged", "/esCynedexCloudFolders/GetDriveMapsPaged" }, _server.Paths.Where(p => p.Contains("DriveMaps")));
+            var page = _server.Bodies[_server.Paths.IndexOf("/esCynedexCloudFolders/GetDriveMapsPaged")];
+            Assert.Contains("\"filterValue\":\"do\"", page);
+            Assert.Contains("\"startRow\":10", page);
+            Assert.Contains("\"maximumRows\":10", page);
+        }
+    }
+}
