@@ -1,0 +1,12 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.UserControls.Office365.O365GroupsImport" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="LocationSelector" Src="~/DesktopModules/ExchangeServer/UserControls/LocationSelector.ascx" %>
+<tr:SimpleButton ID="updateModal" runat="server" />
+<tr:SimpleButton ID="btImportFromAAD" runat="server" />
+<asp:Localize ID="headerImportO365Groups" runat="server" />
+<div id="locationPanel" runat="server"></div>
+<asp:Localize ID="locLocation" runat="server" Text="Location" />
+<uc:LocationSelector ID="locationSelector" runat="server" />
+<asp:GridView ID="gvO365GroupsImport" runat="server" />
+<tr:SimpleButton ID="btnModalImportGroups" runat="server" OnClick="btnModalImportGroups_Click" />
+<tr:SimpleButton ID="btnModalCancel" runat="server" />
