@@ -13,6 +13,16 @@ namespace TalleRex.Portal
     /// </summary>
     public class EnterpriseStorageHelper
     {
+        /// <summary>
+        /// Storage Spaces Direct volumes are on offer when some service of the enterprise server supports them (asked
+        /// once a request).
+        /// </summary>
+        public static bool S2DEnabled()
+        {
+            return PortalUtils.GetPerRequest("EnterpriseStorageHelper.S2DEnabled",
+                () => (ES.Services.StorageSpaces.GetStorageVolumesSupportedServices() ?? new EnterpriseServer.Base.Servers.ServiceInfo[0]).Any());
+        }
+
         public MappedDrive[] GetEnterpriseDriveMapsPaged(int itemId, string filterValue, int maximumRows, int startRowIndex, string sortColumn)
         {
             return ES.Services.CloudFolders.GetDriveMapsPaged(itemId, filterValue, sortColumn, startRowIndex, maximumRows).PageItems
