@@ -47,10 +47,7 @@ namespace TalleRex.Providers.HostedSolution
         [System.ComponentModel.Description("Online Shared Mailboxes")]
         OnlineSharedMailbox = 15,
         [System.ComponentModel.Description("Online Distribution List")]
-        OnlineDistributionList = 16,
-        // The names the portal's account icons use for the room and equipment types above (as the Base copy has them).
-        RoomMailbox = Room,
-        EquipmentMailbox = Equipment
+        OnlineDistributionList = 16
     }
 
     /// <summary>

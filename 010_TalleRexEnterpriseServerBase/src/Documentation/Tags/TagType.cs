@@ -49,8 +49,6 @@ namespace TalleRex.EnterpriseServer.Base.Documentation.Tags
         AccountingRate = 27,
         Task = 28,
         // The peers list of the portal's TagSelector.
-        Peers = Peer,
-        // An organization location's tags (the location IP addresses grid's tag link).
-        Org_Location = Location
+        Peers = Peer
     }
 }

@@ -54,7 +54,7 @@ namespace TalleRex.Portal.Code.DataTableData
             // location, so the editor opens in that context.
             var url= EditUrlStat(filter.Pid, filter.Mid, "AddressID",  address.AddressID.ToString(),  "location_edit_ip",
                 new []
-                {"tagType=" + TagType.Org_Location,
+                {"tagType=" + TagType.Location,
                 "tagTypeId=" + filter.LocationId,
                 "ItemId=" + PanelRequest.ItemID,
                 "SpaceID=" + filter.SpaceID });

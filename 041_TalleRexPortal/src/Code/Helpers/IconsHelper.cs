@@ -141,10 +141,10 @@ namespace TalleRex.Portal.Code.Helpers
                 case Providers.HostedSolution.ExchangeAccountType.SharedMailbox:
                     url = "shared_16.gif";
                     break;
-                case Providers.HostedSolution.ExchangeAccountType.RoomMailbox:
+                case Providers.HostedSolution.ExchangeAccountType.Room:
                     url = "room_16.gif";
                     break;
-                case Providers.HostedSolution.ExchangeAccountType.EquipmentMailbox:
+                case Providers.HostedSolution.ExchangeAccountType.Equipment:
                     url = "equipment_16.gif";
                     break;
                 default:
