@@ -26,6 +26,10 @@ namespace TalleRex.EnterpriseServer.Base.Servers
         public string DatabaseVersion { get; set; }
         public DateTime DatabaseDate { get; set; }
         public string DatabaseError { get; set; }
+        // The Servers columns of Migrations 2224 and 2230, which Proxy.ForServer hands to the server agent.
+        public string ADDomainControllers { get; set; }
+        public string ADPrimaryDomainController { get; set; }
+        public bool ADSslEnabled { get; set; }
     }
 
     public class ServiceInfo

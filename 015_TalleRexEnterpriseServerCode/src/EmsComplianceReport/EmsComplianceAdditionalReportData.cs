@@ -1,4 +1,5 @@
 using TalleRex.EnterpriseServer.Base.Azure;
+using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.HostedSolution;
