@@ -3,6 +3,7 @@ using System.Linq;
 using System.Web;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.o365;
+using MSCloudAgreement = TalleRex.EnterpriseServer.Base.o365.MSCloudAgreement;
 
 namespace TalleRex.EnterpriseServer.Code.Common.OfflineDocuments.Models;
 
