@@ -6,7 +6,10 @@ using Microsoft.Extensions.DependencyInjection;
 using NodaTime;
 using TalleRex.EnterpriseServer.Base.Log;
 using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.Base.Defer;
+using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Log;
 using TalleRex.EnterpriseServer.Code.SchedulerTasks;
@@ -100,6 +103,44 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             int weekDays = (int)(ScheduleWeekDays.Monday | ScheduleWeekDays.Friday);
             Assert.Equal(weekDays, calls.Single(c => c.Name == nameof(IDataProvider.AddSchedule)).Args.Last());
             Assert.Equal(weekDays, calls.Single(c => c.Name == nameof(IDataProvider.UpdateSchedule)).Args.Last());
+        }
+        // Answers the server controller's look-ups for one service (id 9) on one server (id 3).
+        public class ServerControllerStandIn : global::System.Reflection.DispatchProxy
+        {
+            protected override object Invoke(global::System.Reflection.MethodInfo method, object[] args) => method.Name switch
+            {
+                nameof(IServerController.GetServiceInfo) => new ServiceInfo { ServiceId = 9, ServerId = 3, ProviderId = 5 },
+                nameof(IServerController.GetServerByIdInternal) => new ServerInfo
+                {
+                    ServerId = 3, ServerUrl = "http://127.0.0.1:9003", Password = "agent", ADEnabled = true, ADRootDomain = "corp.test",
+                    ADDomainControllers = "dc1.corp.test;dc2.corp.test", ADPrimaryDomainController = "dc1.corp.test", ADSslEnabled = true,
+                    ADAuthenticationType = "Secure, Sealing", ADUsername = "svc", ADPassword = "pw",
+                },
+                nameof(IServerController.GetServiceSettings) => new global::System.Collections.Specialized.StringDictionary { { "UsersHome", @"C:\Home" }, { "Quota", "10" } },
+                nameof(IServerController.GetProvider) => new ProviderInfo { GroupId = 2, ProviderName = "Windows2022", DisplayName = "Windows Server 2022", ProviderType = "Os.Windows2022, Providers" },
+                _ => throw new NotSupportedException(method.Name),
+            };
+        }
+
+        [Fact]
+        public void A_service_proxy_carries_its_servers_directory_settings_and_the_service_settings()
+        {
+            var servers = global::System.Reflection.DispatchProxy.Create<IServerController, ServerControllerStandIn>();
+            var extra = new global::System.Collections.Specialized.StringDictionary { { "Quota", "20" } };
+
+            var proxy = Proxy.ForService(new Defer<IServerController>(() => servers), 9, extra);
+
+            Assert.Equal("http://127.0.0.1:9003", proxy.ServerUrl);
+            Assert.Equal(3, proxy.ServerSettings.ServerId);
+            Assert.Equal("dc1.corp.test;dc2.corp.test", proxy.ServerSettings.ADDomainControllers);
+            Assert.Equal("dc1.corp.test", proxy.ServerSettings.ADPrimaryDomainController);
+            Assert.True(proxy.ServerSettings.ADSslEnabled);
+            Assert.Equal(global::System.DirectoryServices.AuthenticationTypes.Secure | global::System.DirectoryServices.AuthenticationTypes.Sealing,
+                proxy.ServerSettings.ADAuthenticationType);
+            // The caller's settings win over the stored ones.
+            Assert.Equal(@"C:\Home", proxy.ProviderSettings.Settings["UsersHome"]);
+            Assert.Equal("20", proxy.ProviderSettings.Settings["Quota"]);
+            Assert.Equal(("Windows2022", "Os.Windows2022, Providers"), (proxy.ProviderSettings.ProviderCode, proxy.ProviderSettings.ProviderType));
         }
     }
 }
