@@ -45,5 +45,26 @@ namespace TalleRex.EnterpriseServer.Code.Data
                 new SqlParameter("@LastErrorUtc", (object)state.LastErrorUtc ?? DBNull.Value),
                 new SqlParameter("@LastErrorMessage", (object)state.LastErrorMessage ?? DBNull.Value));
         }
+
+        public string GetServerAdminEmail()
+        {
+            using (IDataReader reader = GetUserByIdInternally(1))
+            {
+                return reader.Read() ? reader["Email"] as string : null;
+            }
+        }
+
+        public string GetUpdateDashboardNotificationEmails()
+        {
+            using (IDataReader reader = GetUserSettings(1, 1, "UpdateDashboard"))
+            {
+                while (reader.Read())
+                {
+                    if (string.Equals(reader["PropertyName"] as string, "EmailsNotification", StringComparison.OrdinalIgnoreCase))
+                        return reader["PropertyValue"] as string;
+                }
+            }
+            return null;
+        }
     }
 }

@@ -10,5 +10,16 @@ namespace TalleRex.EnterpriseServer.Code.Data
         AuditLogMigrationState GetAuditLogMigrationState();
 
         void UpdateAuditLogMigrationState(AuditLogMigrationState state);
+
+        /// <summary>
+        /// The e-mail address of the server administrator (user 1).
+        /// </summary>
+        string GetServerAdminEmail();
+
+        /// <summary>
+        /// The comma-separated addresses the Update Dashboard notifies: user 1's "UpdateDashboard" setting
+        /// EmailsNotification, where the portal's Update Dashboard stores them.
+        /// </summary>
+        string GetUpdateDashboardNotificationEmails();
     }
 }
