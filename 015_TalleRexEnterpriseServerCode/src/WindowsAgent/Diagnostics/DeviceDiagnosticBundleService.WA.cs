@@ -45,6 +45,8 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
         Task<DiagnosticBundleDelivery> GetDeliveryAsync(int bundleId);
 
         Task<DiagnosticBundlePurgeResult> PurgeExpiredAsync(int retentionDays, int abandonedUploadHours);
+
+        Task<FindingSignatureBackfillResult> BackfillFindingSignaturesAsync(int maxBundles);
     }
 
     public partial class DeviceDiagnosticBundleService
@@ -127,6 +129,39 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
             await db.SaveChangesAsync();
             WriteDownloadAudit(entity, via, sentTo);
             return redemption;
+        }
+
+        /// <summary>
+        /// Mirrors the finding signatures of up to maxBundles stored bundles that never had them written, oldest
+        /// first (WriteFindingSignaturesAsync for each). A bundle whose write fails stays unmarked, so the next run
+        /// retries it.
+        /// </summary>
+        public async Task<FindingSignatureBackfillResult> BackfillFindingSignaturesAsync(int maxBundles)
+        {
+            List<int> bundleIds;
+            await using (EnterpriseServerContext db = _dbContextFactory.Create())
+            {
+                bundleIds = await db.DeviceDiagnosticBundles.AsNoTracking()
+                    .Where(b => b.Status == (byte)DiagnosticBundleStatus.Available && b.FindingSignaturesWrittenAtUtc == null)
+                    .OrderBy(b => b.Id)
+                    .Select(b => b.Id)
+                    .Take(maxBundles)
+                    .ToListAsync();
+            }
+
+            int written = 0, rows = 0, failed = 0;
+            foreach (int bundleId in bundleIds)
+            {
+                int? count = await WriteFindingSignaturesAsync(bundleId);
+                if (count == null)
+                {
+                    failed++;
+                    continue;
+                }
+                written++;
+                rows += count.Value;
+            }
+            return new FindingSignatureBackfillResult(bundleIds.Count, written, rows, failed);
         }
 
         /// <summary>
