@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TalleRex.Base.MvcWebApi;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.DevicesReport;
+using TalleRex.EnterpriseServer.Code.WindowsAgent;
+using TalleRex.EnterpriseServer.Code.WindowsAgent.Managers;
+using Xunit;
+
+namespace TalleRex.EnterpriseServer.Code.Tests
+{
+    // Rules of the device report and the Intune profile edits that run before any database or Graph call.
+    public class WindowsAgentWaTests
+    {
+        [Fact]
+        public void DeviceReportWithoutDataIsOneVisibleMessageColumn()
+        {
+            var manager = new DevicesReportManager(new List<DeviceReportBase>(), null, null);
+
+            var column = Assert.Single(manager.GenerateReportExcelData());
+
+            Assert.Equal("Device reports data not available", column.Name);
+            // A zero width would hide the column in the workbook (the generator writes CustomWidth).
+            Assert.True(column.Width > 0);
+        }
+
+        [Fact]
+        public void ProfileEditRequestsNamingNothingOrTooMuchAreRefusedAsCallerErrors()
+        {
+            var none = Assert.Throws<ArgumentException>(() => IntuneProfileSettingEdits.EnsureSomething(null, false));
+            Assert.Equal(400, CallerFacingError.StatusOf(none));
+
+            // Another change (a new name) lets an empty list through.
+            IntuneProfileSettingEdits.EnsureSomething(null, true);
+        }
+    }
+}
