@@ -11,6 +11,7 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling
         Weekly,
         Monthly,
         // The name the scheduler tasks give a one-time run.
-        Once = OneTime
+        Once = OneTime,
+        ONCE = OneTime
     }
 }
