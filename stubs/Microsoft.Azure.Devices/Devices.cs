@@ -67,6 +67,7 @@ namespace Microsoft.Azure.Devices
         public Task RemoveDeviceAsync(string deviceId) => Task.FromException(Hub.Unreachable(_hub));
         public Task<Twin> GetTwinAsync(string deviceId) => Task.FromException<Twin>(Hub.Unreachable(_hub));
         public Task<Twin> UpdateTwinAsync(string deviceId, Twin twinPatch, string etag) => Task.FromException<Twin>(Hub.Unreachable(_hub));
+        public Task<Twin> ReplaceTwinAsync(string deviceId, Twin newTwin, string etag) => Task.FromException<Twin>(Hub.Unreachable(_hub));
         public IQuery CreateQuery(string sqlQueryString, int? pageSize) => new HubQuery(_hub);
         public void Dispose() { }
 
@@ -221,5 +222,11 @@ namespace Microsoft.Azure.Devices.Shared
         }
 
         public bool Contains(string propertyName) => _values.ContainsKey(propertyName);
+
+        /// <summary>The properties as name/value pairs.</summary>
+        public IEnumerator<KeyValuePair<string, object>> GetEnumerator() => _values.GetEnumerator();
+
+        /// <summary>The properties as one JSON object.</summary>
+        public string ToJson() => Newtonsoft.Json.JsonConvert.SerializeObject(_values);
     }
 }

@@ -44,5 +44,12 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         }
 
         public const string DiagnosticBundlesContainer = "diagnostic-bundles";
+
+        /// <summary>The partitions of the hub's built-in endpoint, when the setting names them (read before the
+        /// endpoint itself has been reached).</summary>
+        public int? PartitionCount { get; set; }
+
+        /// <summary>The container the hub routes DEX events to, when not the StorageContainer.</summary>
+        public string DexEventsContainer { get; set; }
     }
 }

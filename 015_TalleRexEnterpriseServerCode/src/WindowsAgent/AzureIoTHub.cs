@@ -4,6 +4,7 @@ using Microsoft.Azure.Devices.Common;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
+using TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent;
 

@@ -548,7 +548,7 @@ public class AzureIoTHubItem
 
     // Dump the shape of the first connection-state message of this scan: which properties
     // it carries and where the payload fields actually live.
-    private static void WriteMessageSample(ITaskManager taskManager, Azure.Messaging.EventHubs.EventData data, string body)
+    private static void WriteMessageSample(ITaskManager taskManager, global::Azure.Messaging.EventHubs.EventData data, string body)
     {
         var systemProperties = FormatProperties(data.SystemProperties);
         var applicationProperties = FormatProperties(data.Properties);
@@ -566,7 +566,7 @@ public class AzureIoTHubItem
 
     // Some hub versions publish deviceConnectionStateEvents fields as application properties instead of the
     // body, so we have to look in both places before giving up on a message.
-    private static string ReadProperty(Azure.Messaging.EventHubs.EventData data, params string[] names)
+    private static string ReadProperty(global::Azure.Messaging.EventHubs.EventData data, params string[] names)
     {
         foreach (var name in names)
         {
@@ -1284,7 +1284,7 @@ public class AzureIoTHubItem
                 ETag = response.Headers.ETag
             };
         }
-        catch (Azure.RequestFailedException ex) when (ex.Status == 404)
+        catch (global::Azure.RequestFailedException ex) when (ex.Status == 404)
         {
             // A missing blob gives a null Json and a null ETag. Passing that null ETag back makes
             // the conditional upload create-only.
@@ -1299,20 +1299,20 @@ public class AzureIoTHubItem
         // With an ETag the write succeeds only if the blob is unchanged since it was read. Without
         // one, IfNoneMatch '*' lets the write succeed only if no blob exists yet.
         var conditions = expectedETag.HasValue
-            ? new Azure.Storage.Blobs.Models.BlobRequestConditions { IfMatch = expectedETag.Value }
-            : new Azure.Storage.Blobs.Models.BlobRequestConditions { IfNoneMatch = Azure.ETag.All };
+            ? new global::Azure.Storage.Blobs.Models.BlobRequestConditions { IfMatch = expectedETag.Value }
+            : new global::Azure.Storage.Blobs.Models.BlobRequestConditions { IfNoneMatch = global::Azure.ETag.All };
 
         try
         {
             using var stream = new MemoryStream(Encoding.UTF8.GetBytes(json));
             await blob.UploadAsync(
                 stream,
-                new Azure.Storage.Blobs.Models.BlobUploadOptions { Conditions = conditions });
+                new global::Azure.Storage.Blobs.Models.BlobUploadOptions { Conditions = conditions });
             // True means this write landed; false, from the handler below, means the blob changed
             // and nothing was written.
             return true;
         }
-        catch (Azure.RequestFailedException ex) when (ex.Status == 412 || ex.Status == 409 || ex.Status == 404)
+        catch (global::Azure.RequestFailedException ex) when (ex.Status == 412 || ex.Status == 409 || ex.Status == 404)
         {
             // 412 PreconditionFailed = ETag mismatch / blob just appeared
             // 409 Conflict = concurrent write
