@@ -11,7 +11,6 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling
         Weekly,
         Monthly,
         // The name the scheduler tasks give a one-time run.
-        Once = OneTime,
-        ONCE = OneTime
+        Once = OneTime
     }
 }

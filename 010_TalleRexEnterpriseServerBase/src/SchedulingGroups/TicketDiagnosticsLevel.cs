@@ -8,8 +8,5 @@ namespace TalleRex.EnterpriseServer.Base.SchedulingGroups
         Automatic = 0,
         Standard,
         Full,
-        // The ticket-diagnostics service's names for the two fixed profiles.
-        Normal = Standard,
-        Verbose = Full,
     }
 }

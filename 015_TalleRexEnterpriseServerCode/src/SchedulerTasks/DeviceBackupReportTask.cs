@@ -105,7 +105,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 				_taskManager.Write("End DeviceBackupReportTask");
 
 				//Removing single execute schedule
-				if (schedule.ScheduleType== ScheduleType.ONCE)
+				if (schedule.ScheduleType== ScheduleType.OneTime)
 					_schedulerController.Value.DeleteSchedule(schedule.ScheduleId);
 			}
 		}

@@ -26,10 +26,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics
         Agree = 0,
         Disagree = 1,
         PartlyRight = 2,
-        Undecided = 3,
-        // The names another generation of the analysis service reads.
-        Confirmed = Agree,
-        Wrong = Disagree
+        Undecided = 3
     }
 
     public enum DiagnosisImpact
@@ -59,9 +56,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics
         Unknown = 0,
         Now = 1,
         Soon = 2,
-        Monitor = 3,
-        /// <summary>The ticket text's name for the mildest urgency, given when no cause names one.</summary>
-        Routine = Monitor
+        Monitor = 3
     }
 
     public enum DiagnosticAnalysisStatus
@@ -82,9 +77,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics
     public enum DiagnosticAnalysisTrigger
     {
         Manual = 0,
-        Automatic = 1,
-        /// <summary>The ticket service's name for an analysis the scheduler started.</summary>
-        Scheduled = Automatic
+        Automatic = 1
     }
 
     public enum DiagnosticBundleRedemptionStatus
@@ -96,16 +89,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics
         Invalid = 1,
         Expired = 2,
         PincodeRequired = 3,
-        BundleUnavailable = 4,
-        // The names the bundle service's parts use: a granted download, an unknown token or bundle, a wrong or
-        // missing pincode, a bundle not (or no longer) downloadable.
-        Ok = Granted,
-        AVAILABLE = Granted,
-        NotFound = Invalid,
-        WrongPassword = PincodeRequired,
-        NotReady = BundleUnavailable,
-        UNAVAILABLE = BundleUnavailable,
-        FileRemoved = BundleUnavailable
+        BundleUnavailable = 4
     }
 
     public enum DiagnosticBundleStatus
@@ -116,26 +100,13 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics
         Pending = 0,
         Available = 1,
         Failed = 2,
-        Expired = 3,
-        // The names the bundle service's parts and its callers use: a bundle requested and not yet stored, and one
-        // stored and complete (the parts that compare numbers check "1" for it).
-        Requested = Pending,
-        PENDING = Pending,
-        Stored = Available,
-        Ready = Available,
-        Done = Available,
-        Success = Available,
-        Complete = Available,
-        COMPLETE = Available,
-        Completed = Available
+        Expired = 3
     }
 
     public enum DiagnosticBundleTriggerSource
     {
         Manual = 0,
-        Automatic = 1,
-        /// <summary>A bundle a person asked for (from a ticket or the panel).</summary>
-        UserRequest = Manual
+        Automatic = 1
     }
 
     public enum DiagnosticCollectionProfile
@@ -172,12 +143,6 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics
         AgentNotActive = 9,
         DeviceBusy = 10,
         NoDiagnosticsStorage = 11,
-        Failed = 12,
-        // The names the ticket-diagnostics service uses.
-        QueueingFailed = Failed,
-        TicketUnavailable = TicketNotFound,
-        NoContactEmail = NoContact,
-        NoStorage = NoDiagnosticsStorage,
-        OrganizationUnusable = AmbiguousOrganization
+        Failed = 12
     }
 }

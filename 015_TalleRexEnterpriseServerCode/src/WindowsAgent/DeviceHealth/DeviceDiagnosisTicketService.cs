@@ -113,7 +113,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.DeviceHealth
                         Summary = DiagnosisTicketText.Summary(deviceName, result),
                         Description = DiagnosisTicketText.Description(
                             deviceName, result, bundle?.TriggerReason, deepLink, analysis.BundleId, analysis.Id),
-                        Urgency = DiagnosisTicketText.TopCause(result)?.Urgency ?? DiagnosisUrgency.Routine,
+                        Urgency = DiagnosisTicketText.TopCause(result)?.Urgency ?? DiagnosisUrgency.Monitor,
                         DeepLink = deepLink,
 
                         BuildAppendNoteAsync = async (lastAnalysisId, lastAtUtc) =>
@@ -246,7 +246,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.DeviceHealth
         private string? WhyNoTicket(DeviceDiagnosticAnalysisInfo analysis)
         {
             // The technician is at the screen, looking at the finished diagnosis.
-            if (analysis.TriggerSource != DiagnosticAnalysisTrigger.Scheduled)
+            if (analysis.TriggerSource != DiagnosticAnalysisTrigger.Automatic)
                 return "a technician ran this diagnosis";
 
             // The checks run in order, and the first refusal that applies is the one reported.

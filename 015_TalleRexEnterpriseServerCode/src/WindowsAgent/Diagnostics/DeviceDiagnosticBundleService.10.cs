@@ -134,7 +134,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
                     .FirstOrDefaultAsync(b => b.DownloadTokenGuid == tokenGuid);
                 if (bundle == null)
                 {
-                    return new DiagnosticBundleRedemption { Status = DiagnosticBundleRedemptionStatus.NotFound };
+                    return new DiagnosticBundleRedemption { Status = DiagnosticBundleRedemptionStatus.Invalid };
                 }
                 // A token with no expiry counts as expired, not as open-ended.
                 if (bundle.DownloadTokenExpiresAtUtc == null || bundle.DownloadTokenExpiresAtUtc < DateTime.UtcNow)
@@ -159,7 +159,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
                         {
                             DownloadPincodeAttempts.RecordFailure(tokenGuid);
                         }
-                        return new DiagnosticBundleRedemption { Status = DiagnosticBundleRedemptionStatus.WrongPassword };
+                        return new DiagnosticBundleRedemption { Status = DiagnosticBundleRedemptionStatus.PincodeRequired };
                     }
                 }
                 // Any successful pass resets the counter. This includes tokens with no code set.
@@ -169,11 +169,11 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
                 // cannot learn whether the bundle is ready.
                 if (bundle.Status != 1)
                 {
-                    return new DiagnosticBundleRedemption { Status = DiagnosticBundleRedemptionStatus.NotReady };
+                    return new DiagnosticBundleRedemption { Status = DiagnosticBundleRedemptionStatus.BundleUnavailable };
                 }
 
                 var redemption = await BuildDownloadAsync(bundle);
-                if (redemption.Status != DiagnosticBundleRedemptionStatus.Ok)
+                if (redemption.Status != DiagnosticBundleRedemptionStatus.Granted)
                 {
                     return redemption;
                 }

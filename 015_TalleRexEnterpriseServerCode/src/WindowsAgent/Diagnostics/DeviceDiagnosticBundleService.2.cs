@@ -58,7 +58,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
                 .FirstOrDefaultAsync(b => b.BundleGuid == bundleGuid);
             if (entity == null) return false;
             // Too late once uploading has started: the device's gzip of a bundle this request does not describe.
-            if (entity.Status != (int)DiagnosticBundleStatus.Requested) return false;
+            if (entity.Status != (int)DiagnosticBundleStatus.Pending) return false;
 
             // OR-ed so a joining request can turn diagnosis on but never turn off one already
             // asked for.
@@ -98,7 +98,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
             // returns null and the claim is not recorded.
             var delivery = await db.DeviceDiagnosticBundles
                 .Where(b => b.BundleGuid == bundleGuid
-                        && b.Status == (int)DiagnosticBundleStatus.Stored)
+                        && b.Status == (int)DiagnosticBundleStatus.Available)
                 .Select(b => new DiagnosticBundleDelivery
                 {
                     BundleId = b.Id,
@@ -152,7 +152,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
         {
             await using var db = _dbContextFactory.Create();
             return await db.DeviceDiagnosticBundles
-                .Where(b => b.Id == bundleId && b.Status == (int)DiagnosticBundleStatus.Stored)
+                .Where(b => b.Id == bundleId && b.Status == (int)DiagnosticBundleStatus.Available)
                 .Select(b => new DiagnosticBundleDelivery
                 {
                     BundleId = b.Id,
@@ -181,7 +181,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
             if (!deviceOwnsIt) return;
 
             // A device can attempt to report progress after the bundle it belonged to has already landed, and a status that said "gathering" over a bundle that arrived would be worse than none. Newest call wins, so a late report of an earlier stage can overwrite a later one, which costs a wider bar for a moment and is corrected by the next report.
-            if (entity.Status != (int)DiagnosticBundleStatus.Requested) return;
+            if (entity.Status != (int)DiagnosticBundleStatus.Pending) return;
 
             // Clamped to 0..100 before the byte cast, so -5 stores 0 and 250 stores 100 instead of
             // wrapping.
@@ -212,7 +212,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
             return await db.DeviceDiagnosticBundles
                 .Where(b => b.Id == bundleId
                     && (orgItemId == null || b.OrgItemId == orgItemId)
-                    && b.Status == (int)DiagnosticBundleStatus.Stored)
+                    && b.Status == (int)DiagnosticBundleStatus.Available)
                 .Select(b => b.DigestJson)
                 .FirstOrDefaultAsync();
         }

@@ -147,7 +147,7 @@ public partial class DeviceDiagnosticBundleService : IDeviceDiagnosticBundleServ
 
         // Links are issued only for Ready bundles. Pending or other states are rejected before
         // anything is written.
-        if (entity.Status != (byte)DeviceDiagnosticBundleStatus.Ready)
+        if (entity.Status != (byte)DeviceDiagnosticBundleStatus.Available)
             return LinkRejected("Bundle is not available for download.");
 
         SystemSettings settings = _systemController.Value.GetSystemSettingsInternal(

@@ -22,7 +22,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 
             // Only a successful bundle with a requester address gets a notice; a missing,
             // unfinished or failed bundle yields null.
-            if (entity == null || entity.Status != (int)DiagnosticBundleStatus.Success ||
+            if (entity == null || entity.Status != (int)DiagnosticBundleStatus.Available ||
                 string.IsNullOrWhiteSpace(entity.RequestedByEmail))
             {
                 return null;

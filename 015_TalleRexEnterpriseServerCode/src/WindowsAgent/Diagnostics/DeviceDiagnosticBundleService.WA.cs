@@ -116,12 +116,12 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
             await using EnterpriseServerContext db = _dbContextFactory.Create();
             DeviceDiagnosticBundlesEntity entity = await db.DeviceDiagnosticBundles.FirstOrDefaultAsync(b => b.Id == bundleId);
             if (entity == null || (orgItemId.HasValue && entity.OrgItemId != orgItemId))
-                return new DiagnosticBundleRedemption { Status = DiagnosticBundleRedemptionStatus.NotFound };
+                return new DiagnosticBundleRedemption { Status = DiagnosticBundleRedemptionStatus.Invalid };
             if (entity.Status != (byte)DiagnosticBundleStatus.Available)
-                return new DiagnosticBundleRedemption { Status = DiagnosticBundleRedemptionStatus.NotReady };
+                return new DiagnosticBundleRedemption { Status = DiagnosticBundleRedemptionStatus.BundleUnavailable };
 
             DiagnosticBundleRedemption redemption = await BuildDownloadAsync(entity);
-            if (redemption.Status != DiagnosticBundleRedemptionStatus.Ok)
+            if (redemption.Status != DiagnosticBundleRedemptionStatus.Granted)
                 return redemption;
 
             entity.DownloadCount += 1;

@@ -110,7 +110,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics {
                 // collection time. The delivery rules decide whether to give up on them; they are
                 // marked failed rather than deleted, so they still appear in the second query only
                 // once past retention.
-                global::System.Collections.Generic.List<DeviceDiagnosticBundlesEntity> stalePending = await db.DeviceDiagnosticBundles.Where((b => ((b.Status == (byte)DiagnosticBundleStatus.PENDING) 
+                global::System.Collections.Generic.List<DeviceDiagnosticBundlesEntity> stalePending = await db.DeviceDiagnosticBundles.Where((b => ((b.Status == (byte)DiagnosticBundleStatus.Pending) 
                             && ((b.ProgressAtUtc == null) 
                             && (b.CollectedAtUtc == null)))))
                             .ToListAsync();
@@ -126,7 +126,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics {
                 // abandoned-upload cutoff. Ordering by Id keeps the pass deterministic across
                 // runs.
                 global::System.Collections.Generic.List<DeviceDiagnosticBundlesEntity> expired = await db.DeviceDiagnosticBundles.Where((b => ((b.RequestedAtUtc < retentionCutoff) 
-                            || ((b.Status == (byte)DiagnosticBundleStatus.PENDING) 
+                            || ((b.Status == (byte)DiagnosticBundleStatus.Pending) 
                             && (((b.ProgressAtUtc != null) 
                             || (b.CollectedAtUtc != null)) 
                             && (b.RequestedAtUtc < abandonedCutoff))))))
@@ -136,7 +136,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics {
                 foreach (DeviceDiagnosticBundlesEntity entity in expired) {
                     // Captured before deletion, because the entity's status is what splits the
                     // count between AbandonedRemoved and Deleted.
-                    bool wasPending = (entity.Status == (byte)DiagnosticBundleStatus.PENDING);
+                    bool wasPending = (entity.Status == (byte)DiagnosticBundleStatus.Pending);
                     if ((await this.TryDeleteBlobAsync(entity) == false)) {
                         // The DB row stays until its blob is gone, so the next pass retries rather than leaking the object.
                         result.Failed++;
@@ -206,7 +206,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics {
             if (((storage == null) 
                         || string.IsNullOrEmpty(entity.BlobName))) {
                 return new DiagnosticBundleRedemption {
-                            Status = DiagnosticBundleRedemptionStatus.UNAVAILABLE};
+                            Status = DiagnosticBundleRedemptionStatus.BundleUnavailable};
             }
             try {
                 BlobServiceClient service = new BlobServiceClient(storage.ConnectionString);
@@ -217,7 +217,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics {
                 // unavailable.
                 if ((((await blobClient.ExistsAsync(global::System.Threading.CancellationToken.None)).Value && blobClient.CanGenerateSasUri) == false)) {
                     return new DiagnosticBundleRedemption {
-                                Status = DiagnosticBundleRedemptionStatus.UNAVAILABLE};
+                                Status = DiagnosticBundleRedemptionStatus.BundleUnavailable};
                 }
                 string fileName = DeviceDiagnosticBundleService.BuildDownloadFileName(entity);
                 
@@ -234,14 +234,14 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics {
                 // Read only: the link cannot be used to overwrite or delete the bundle.
                 sasBuilder.SetPermissions(BlobSasPermissions.Read);
                 return new DiagnosticBundleRedemption {
-                            Status = DiagnosticBundleRedemptionStatus.AVAILABLE, 
+                            Status = DiagnosticBundleRedemptionStatus.Granted, 
                             DownloadUri = blobClient.GenerateSasUri(sasBuilder).ToString(), 
                             FileName = fileName, 
                             SizeBytes = entity.SizeBytes};
             } catch (global::System.Exception exception) {
                 Log.WriteError($"Failed to prepare a download for diagnostic bundle {entity.BundleGuid}", exception);
                 return new DiagnosticBundleRedemption {
-                            Status = DiagnosticBundleRedemptionStatus.UNAVAILABLE};
+                            Status = DiagnosticBundleRedemptionStatus.BundleUnavailable};
             }
         }
         
@@ -376,7 +376,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics {
                 try {
                     DeviceDiagnosticBundlesEntity entity = await db.DeviceDiagnosticBundles.AsNoTracking().FirstOrDefaultAsync((b => (b.Id == bundleId)));
                     if (((entity == null) 
-                                || ((entity.Status != (byte)DiagnosticBundleStatus.COMPLETE) 
+                                || ((entity.Status != (byte)DiagnosticBundleStatus.Available) 
                                 || string.IsNullOrEmpty(entity.BlobName)))) {
                         return null;
                     }

@@ -135,7 +135,7 @@ public class DiagnosticBundlePublicLinkService : IDiagnosticBundlePublicLinkServ
             // code.
             if (link?.Data == null || link.LinkType != PublicLinkType.DiagnosticBundleDownload)
             {
-                return new DiagnosticBundleRedemption { Status = DiagnosticBundleRedemptionStatus.NotFound };
+                return new DiagnosticBundleRedemption { Status = DiagnosticBundleRedemptionStatus.Invalid };
             }
             // Expiry is checked here as well, using the stored expiration date.
             if (link.ExpirationDate < DateTimeOffset.UtcNow)
@@ -153,7 +153,7 @@ public class DiagnosticBundlePublicLinkService : IDiagnosticBundlePublicLinkServ
         catch (Exception e)
         {
             _taskManager.WriteError(e, "Failed to redeem a diagnostic bundle public link");
-            return new DiagnosticBundleRedemption { Status = DiagnosticBundleRedemptionStatus.NotFound };
+            return new DiagnosticBundleRedemption { Status = DiagnosticBundleRedemptionStatus.Invalid };
         }
     }
 

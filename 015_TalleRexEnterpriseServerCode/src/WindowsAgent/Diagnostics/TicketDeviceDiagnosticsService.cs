@@ -106,7 +106,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
                 _taskManager.WriteError(e, $"Device diagnostics for ticket {ticketId} could not be requested.");
 
                 return Result(
-                    TicketDeviceDiagnosticsOutcome.QueueingFailed,
+                    TicketDeviceDiagnosticsOutcome.Failed,
                     $"Device diagnostics ({requestedBy}) could not be requested: {e.Message}");
             }
         }
@@ -117,7 +117,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
             var ticket = await _ticketIndex.GetTicket<TicketIndex>(ticketId.ToString(), CancellationToken.None);
 
             if (ticket == null)
-                return Result(TicketDeviceDiagnosticsOutcome.TicketUnavailable,
+                return Result(TicketDeviceDiagnosticsOutcome.TicketNotFound,
                     $"Device diagnostics ({requestedBy}) were not requested: the ticket is not in the ticket index yet.");
 
             // Only an explicit true counts as closed; a null flag lets the request go ahead.
@@ -139,7 +139,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 
             // The email address is what ties the ticket to a person, so there is nothing to search for without it.
             if (string.IsNullOrEmpty(email))
-                return Result(TicketDeviceDiagnosticsOutcome.NoContactEmail,
+                return Result(TicketDeviceDiagnosticsOutcome.NoContact,
                     $"Device diagnostics ({requestedBy}) were not requested: the ticket has no contact email address, so " +
                     "there is no user to find devices for.");
 
@@ -153,7 +153,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
             // Ambiguous is checked before the general not-resolved case so the two get different
             // outcomes and messages.
             if (resolution.Status == OrganizationResolutionStatus.Ambiguous)
-                return Result(TicketDeviceDiagnosticsOutcome.OrganizationUnusable,
+                return Result(TicketDeviceDiagnosticsOutcome.AmbiguousOrganization,
                     $"Device diagnostics ({requestedBy}) were not requested: the ticket's company has several TalleRex organizations and " +
                     "the contact's email domain does not identify one.");
 
@@ -233,7 +233,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
                 _taskManager.WriteError(e, $"Device diagnostics for ticket {ticketId} could not be requested.");
 
                 return Result(
-                    TicketDeviceDiagnosticsOutcome.QueueingFailed,
+                    TicketDeviceDiagnosticsOutcome.Failed,
                     $"Device diagnostics ({requestedBy}) could not be requested: {e.Message}");
             }
         }
@@ -282,7 +282,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
                 orgItemId,
                 profile,
                 null,
-                DiagnosticBundleTriggerSource.UserRequest,
+                DiagnosticBundleTriggerSource.Manual,
                 triggerReason,
                 ticketId: ticketId,
                 complaint: complaint);
@@ -291,7 +291,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
             // is dispatched and the device is never asked to upload.
             if (bundleGuid == null)
                 return Result(
-                    TicketDeviceDiagnosticsOutcome.NoStorage,
+                    TicketDeviceDiagnosticsOutcome.NoDiagnosticsStorage,
                     $"Device diagnostics ({requestedBy}) were not requested: the customer's organization has no diagnostics storage configured, " +
                     $"so {device.DisplayName} has nowhere to upload them.",
                     device,
@@ -389,13 +389,13 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 
             switch (level)
             {
-                case TicketDiagnosticsLevel.Normal:
+                case TicketDiagnosticsLevel.Standard:
                     return (DiagnosticCollectionProfile.Standard, "");
                 // Verbose is honoured only with the Full permission; otherwise the next case
                 // downgrades it to Standard with a note.
-                case TicketDiagnosticsLevel.Verbose when allowsFull:
+                case TicketDiagnosticsLevel.Full when allowsFull:
                     return (DiagnosticCollectionProfile.Full, "");
-                case TicketDiagnosticsLevel.Verbose:
+                case TicketDiagnosticsLevel.Full:
                     return (DiagnosticCollectionProfile.Standard,
                         " (Full was set, but the Telrivan account lacks the \"Send Logs (Full profile)\" permission, so Standard was collected)");
                 // Every level other than Normal and Verbose takes a recommendation.
