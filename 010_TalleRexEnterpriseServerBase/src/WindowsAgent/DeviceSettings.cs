@@ -83,5 +83,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public Base.DeviceOwnerTypeEnum IntuneDeviceOwnership { get; set; }
         public bool AutoDiagnosisExcluded { get; set; }
         public string AutoDiagnosisExclusionReason { get; set; }
+        public string AutoDiagnosisExclusionUpdatedBy { get; set; }
+        public DateTime? AutoDiagnosisExclusionUpdatedOnUtc { get; set; }
     }
 }

@@ -452,7 +452,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.DeviceHealth
         private static string DescribeReasons(DexScoreResult score)
         {
             // Null rather than "None" when the score gives no reasons, so the summary stays empty.
-            return score.Reasons != DexScoreReasons.None ? score.Reasons.ToString() : null;
+            return score.Reasons != DexReason.None ? score.Reasons.ToString() : null;
         }
 
         private static double? NewestBundleAgeHours(EnterpriseServerContext db, int deviceId)
@@ -488,7 +488,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.DeviceHealth
 
             return db.DeviceDiagnosticBundles
                 .Count(b => b.TriggerSource == (byte)DiagnosticBundleTriggerSource.Automatic
-                         && b.Status == (byte)DiagnosticBundleStatus.Requested
+                         && b.Status == (byte)DiagnosticBundleStatus.Pending
                          && b.RequestedAtUtc >= since
                          && (orgItemId == null || b.OrgItemId == orgItemId));
         }
@@ -586,7 +586,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.DeviceHealth
                     return DiagnosticCollectionProfile.Standard;
 
                 reason = $"{reason} Full profile: the device had a blue screen on" +
-                    $" {lastBugcheck.Value.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture)}" +
+                    $" {lastBugcheck.Value.ToString("yyyy-MM-dd", global::System.Globalization.CultureInfo.InvariantCulture)}" +
                     " and the organization escalates automatic collections after one.";
                 _taskManager.WriteParameter("Profile", "Full");
 
@@ -622,7 +622,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.DeviceHealth
                     _taskManager.WriteParameter("BundleId", bundleId.Value);
 
                     var analysis = _analysis.Value
-                        .AnalyseAsync(bundleId.Value, orgItemId, reason: reason)
+                        .AnalyseAsync(bundleId.Value, orgItemId, null, reason, default)
                         .GetAwaiter()
                         .GetResult();
 

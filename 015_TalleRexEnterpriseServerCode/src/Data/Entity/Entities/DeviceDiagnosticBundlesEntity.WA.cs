@@ -6,4 +6,10 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public bool GenerateDiagnosis { get; set; }
         public int DispatchCount { get; set; }
     }
+
+    // Migration 4975's column: the band a held (hysteresis) episode started from.
+    public partial class DeviceAutoDeepDiveStateEntity
+    {
+        public byte? PendingFromBand { get; set; }
+    }
 }
