@@ -4,7 +4,10 @@ global using WindowsAgentDiagnosticBundleStatus = TalleRex.EnterpriseServer.Base
 global using DiagnosticBundleStatuses = TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics.DiagnosticBundleStatus;
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.Base.Defer;
@@ -47,6 +50,9 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
         Task<DiagnosticBundlePurgeResult> PurgeExpiredAsync(int retentionDays, int abandonedUploadHours);
 
         Task<FindingSignatureBackfillResult> BackfillFindingSignaturesAsync(int maxBundles);
+
+        Task<IReadOnlyList<string>> ExtractMinidumpsAsync(int bundleId, int? orgItemId, IReadOnlySet<string> skipFileNames,
+            string targetDirectory, int max, long maxBytesEach, CancellationToken cancellationToken);
     }
 
     public partial class DeviceDiagnosticBundleService
@@ -162,6 +168,48 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
                 rows += count.Value;
             }
             return new FindingSignatureBackfillResult(bundleIds.Count, written, rows, failed);
+        }
+
+        /// <summary>
+        /// Copies the bundle's crash dumps (*.dmp) into targetDirectory, newest first, at most max of them and none
+        /// over maxBytesEach, leaving out the names in skipFileNames (dumps WER already analysed). The paths written;
+        /// empty when the bundle is missing, another organization's, not stored or has no dump.
+        /// </summary>
+        public async Task<IReadOnlyList<string>> ExtractMinidumpsAsync(int bundleId, int? orgItemId, IReadOnlySet<string> skipFileNames,
+            string targetDirectory, int max, long maxBytesEach, CancellationToken cancellationToken)
+        {
+            var written = new List<string>();
+            await using EnterpriseServerContext db = _dbContextFactory.Create();
+            DeviceDiagnosticBundlesEntity bundle = await db.DeviceDiagnosticBundles.AsNoTracking()
+                .FirstOrDefaultAsync(b => b.Id == bundleId, cancellationToken);
+            if (bundle == null || (orgItemId.HasValue && bundle.OrgItemId != orgItemId.Value)
+                || bundle.Status != (byte)DiagnosticBundleStatus.Available || string.IsNullOrEmpty(bundle.BlobName))
+                return written;
+            BundleStorage storage = ResolveStorage(bundle.DeviceId);
+            if (storage == null)
+                return written;
+
+            var blob = new global::Azure.Storage.Blobs.BlobContainerClient(storage.ConnectionString, bundle.BlobContainer).GetBlobClient(bundle.BlobName);
+            await using var remote = await blob.OpenReadAsync(cancellationToken: cancellationToken);
+            using var archive = new ZipArchive(remote, ZipArchiveMode.Read);
+            var dumps = archive.Entries
+                .Where(e => e.Name.EndsWith(".dmp", StringComparison.OrdinalIgnoreCase)
+                    && (skipFileNames == null || !skipFileNames.Contains(e.Name))
+                    && e.Length <= maxBytesEach)
+                .OrderByDescending(e => e.LastWriteTime)
+                .Take(max);
+            foreach (var entry in dumps)
+            {
+                cancellationToken.ThrowIfCancellationRequested();
+                string path = Path.Combine(targetDirectory, Path.GetFileName(entry.Name));
+                await using (var source = entry.Open())
+                await using (var target = File.Create(path))
+                {
+                    await source.CopyToAsync(target, cancellationToken);
+                }
+                written.Add(path);
+            }
+            return written;
         }
 
         /// <summary>
