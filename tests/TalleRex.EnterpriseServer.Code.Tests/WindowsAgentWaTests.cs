@@ -4,6 +4,7 @@ using System.Linq;
 using TalleRex.Base.MvcWebApi;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.DevicesReport;
 using TalleRex.EnterpriseServer.Code.WindowsAgent;
+using TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers;
 using TalleRex.EnterpriseServer.Code.WindowsAgent.Managers;
 using Xunit;
 
@@ -32,6 +33,24 @@ namespace TalleRex.EnterpriseServer.Code.Tests
 
             // Another change (a new name) lets an empty list through.
             IntuneProfileSettingEdits.EnsureSomething(null, true);
+        }
+
+        [Fact]
+        public async global::System.Threading.Tasks.Task HubRedirectIsFollowedByLaterClients()
+        {
+            var consumer = new IoTHubEventHubConsumer("hub-wa-test.azure-devices.net", "service", "a2V5", null);
+            Assert.False(consumer.HasCachedNamespace);
+            Assert.Equal(new[] { "0", "1", "2", "3" }, consumer.GetFallbackPartitionIds());
+
+            var redirect = new InvalidOperationException("Link redirected",
+                new Exception("amqp:link:redirect: amqps://ihsuprodamres01dednamespace.servicebus.windows.net:5671/iothub-ehub-hub-wa-12-abc/$management"));
+            Assert.True(IoTHubEventHubConsumer.IsRedirectException(redirect));
+            Assert.Equal("ihsuprodamres01dednamespace.servicebus.windows.net", consumer.TryCacheRedirect(redirect));
+
+            Assert.True(consumer.HasCachedNamespace);
+            await using var client = consumer.CreateClient();
+            Assert.Equal("ihsuprodamres01dednamespace.servicebus.windows.net", client.FullyQualifiedNamespace);
+            Assert.Equal("iothub-ehub-hub-wa-12-abc", client.EventHubName);
         }
     }
 }
