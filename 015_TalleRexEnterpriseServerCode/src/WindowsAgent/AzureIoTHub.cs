@@ -4,9 +4,8 @@ using Microsoft.Azure.Devices.Common;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
-using TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers;
 
-namespace TalleRex.EnterpriseServer.Code.WindowsAgent;
+namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers;
 
 public class AzureIoTHub : IDisposable
 {
