@@ -5,7 +5,7 @@ using Microsoft.Extensions.DependencyInjection;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
 
-namespace TalleRex.EnterpriseServer.Code.WindowsAgent;
+namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers;
 
 public class AzureIoTHub : IDisposable
 {
