@@ -12,7 +12,7 @@ namespace TalleRex.EnterpriseServer.Code.Common;
 /// </summary>
 public static class ObjectUtils
 {
-    public static T FillObjectFromDataReader<T>(IDataReader reader) where T : new()
+    public static T FillObjectFromDataReader<T>(this IDataReader reader) where T : new()
     {
         try
         {
@@ -24,7 +24,7 @@ public static class ObjectUtils
         }
     }
 
-    public static List<T> CreateListFromDataReader<T>(IDataReader reader) where T : new()
+    public static List<T> CreateListFromDataReader<T>(this IDataReader reader) where T : new()
     {
         var list = new List<T>();
         FillCollectionFromDataReader(list, reader);
