@@ -1,0 +1,11 @@
+namespace TalleRex.EnterpriseServer.Base.PBX
+{
+    /// <summary>
+    /// One problem found on an extension's caller id or DID routing. Written from its callers (015's RenvedorPbxServerController, 023's esRenvedorPbx).
+    /// </summary>
+    public class PbxMisconfigurationIssue
+    {
+        public PbxMisconfigurationIssueType IssueType { get; set; }
+        public string Description { get; set; }
+    }
+}

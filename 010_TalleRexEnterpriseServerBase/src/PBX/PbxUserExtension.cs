@@ -1,0 +1,19 @@
+using System;
+
+namespace TalleRex.EnterpriseServer.Base.PBX
+{
+    /// <summary>
+    /// A Renvedor extension linked to an organization user. Written from its callers (015's RenvedorPbxServerController, 023's esRenvedorPbx).
+    /// </summary>
+    public class PbxUserExtension
+    {
+        public int Id { get; set; }
+        public int PbxTenantId { get; set; }
+        public int AccountId { get; set; }
+        public int RenvedorExtensionId { get; set; }
+        public string ExtensionNumber { get; set; }
+        public string ExtensionName { get; set; }
+        public bool IsTeamsAuth { get; set; }
+        public DateTime CreatedDateUtc { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+
+namespace TalleRex.EnterpriseServer.Base.PBX
+{
+    /// <summary>
+    /// A Teams voice object (PSTN gateway, usage, route or routing policy) compared with what the tenant expects. Written from its callers (015's RenvedorPbxServerController, 023's esRenvedorPbx).
+    /// </summary>
+    public class PbxVoicePolicyCheck
+    {
+        public string ExpectedIdentity { get; set; }
+        public string ActualIdentity { get; set; }
+        public PbxVoicePolicyStatus Status { get; set; }
+        public bool IsLinked { get; set; }
+        public List<string> Issues { get; set; } = new List<string>();
+        public List<PbxVoicePolicyDetail> Details { get; set; } = new List<PbxVoicePolicyDetail>();
+    }
+}

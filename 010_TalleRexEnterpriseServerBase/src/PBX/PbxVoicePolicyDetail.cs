@@ -1,0 +1,11 @@
+namespace TalleRex.EnterpriseServer.Base.PBX
+{
+    /// <summary>
+    /// One configured value of a Teams voice object, shown as label and text. Written from its callers (015's RenvedorPbxServerController, 023's esRenvedorPbx).
+    /// </summary>
+    public class PbxVoicePolicyDetail
+    {
+        public string Label { get; set; }
+        public string Value { get; set; }
+    }
+}
