@@ -311,7 +311,7 @@ namespace ConnectWiseProxy.GeneratedProxy
     public partial class Count
     {
         [JsonProperty("count")]
-        public int? Count1 { get; set; }
+        public int Count1 { get; set; }
     }
 
     public partial class Country

@@ -58,7 +58,7 @@ public static partial class EsMapper
 	/// Builds the full index model from a ticket. A null ticket gives null. The audit fields and
 	/// the tag default are set after the generated mapping has run.
 	/// </summary>
-	public static TicketIndex? ToTicketIndex(Ticket? source)
+	public static TicketIndex? ToTicketIndex(this Ticket? source)
 	{
 		if (source == null)
 			return null;

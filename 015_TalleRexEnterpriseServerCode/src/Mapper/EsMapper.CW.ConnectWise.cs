@@ -1,11 +1,14 @@
 using ConnectWiseProxy.GeneratedProxy;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models;
+using TalleRex.EnterpriseServer.Code.ConnectWise.Models.Ticket.AlternativeIndex;
 
 namespace TalleRex.EnterpriseServer.Code.Mapper;
 
-// ConnectWise API model -> 015 model maps SlaService calls and no EsMapper part declares (Mapperly writes the bodies).
+// ConnectWise maps SlaService and AzureIndexTicketImporter call and no built EsMapper part declares (Mapperly writes the bodies).
+// EsMapper.5.cs (pending) declares ToTicketAltInfo too: drop its line when that file is taken in.
 public static partial class EsMapper
 {
     public static partial SlaType? ToSlaType(SLA? source);
     public static partial SlaTypePriority? ToSlaTypePriority(SLAPriority? source);
+    public static partial TicketAltInfo? ToTicketAltInfo(TicketIndexWithAltInfo? source);
 }
