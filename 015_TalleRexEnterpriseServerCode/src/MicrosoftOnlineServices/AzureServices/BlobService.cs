@@ -180,7 +180,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureServices
         /// Only the container and blob names are taken from the path; the blob is then read through
         /// the configured storage account. Errors are not caught here.
         /// </summary>
-        public (byte[] data, string contentType) DownloadByExternalPath(string externalPath)
+        public (byte[] Bytes, string MimeType) DownloadByExternalPath(string externalPath)
         {
             using var cts = new CancellationTokenSource(OperationTimeout);
 
