@@ -9,6 +9,7 @@ using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.AzureImport;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.Ticket;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.Ticket.Base;
+using TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport.SocIntake;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Tasks;
@@ -16,9 +17,10 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    // The SOC e-mail ticket intake (ConnectWise): which polled tickets go to the security queue, with
-    // which organization. The lookups and the bus are the two seams the service is built on.
-    public class CwSocIntakeTests
+    // ConnectWise jobs that run without the ConnectWise API, Azure or SQL Server: the SOC e-mail ticket
+    // intake (which polled tickets go to the security queue, with which organization; the lookups and
+    // the bus are the seams the service is built on) and the ticket history kept in the Azure index.
+    public class CwConnectWiseTests
     {
         private sealed class Lookups : ISocEmailTicketIntakeLookups
         {
@@ -59,14 +61,19 @@ namespace TalleRex.EnterpriseServer.Code.Tests
                 ClosedFlag = closed
             };
 
-        [Fact]
-        public async Task OnlyOpenUnlinkedSocBoardTicketsOfOneOrganizationReachTheSecurityQueue()
+        private static ITaskManager TaskManager()
         {
             var services = new ServiceCollection();
             services.AddSingleton<ITaskInterruptionSingleton, TaskInterruptionSingleton>();
             services.AddScoped<ITaskManager, TaskManager>();
             services.AddSingleton(global::System.Reflection.DispatchProxy.Create<IDataProvider, TaskManagerTests.DataProviderRecorder>());
-            var taskManager = services.BuildServiceProvider().CreateScope().ServiceProvider.GetRequiredService<ITaskManager>();
+            return services.BuildServiceProvider().CreateScope().ServiceProvider.GetRequiredService<ITaskManager>();
+        }
+
+        [Fact]
+        public async Task OnlyOpenUnlinkedSocBoardTicketsOfOneOrganizationReachTheSecurityQueue()
+        {
+            var taskManager = TaskManager();
             var bus = new Bus();
             var service = new SocEmailTicketIntakeService(new Lookups(), bus, taskManager);
 
@@ -89,6 +96,31 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.Equal("11", byTicket["1"].OrgItemId);
             Assert.Equal("22", byTicket["5"].OrgItemId);
             Assert.Equal(RiskyType.EmailTicket, byTicket["1"].RiskyType);
+        }
+
+        // The ticket history the Azure index keeps: each change adds a revision whose patch turns the
+        // new ticket back into the old one, leaving out the aggregated Text fields.
+        [Fact]
+        public void AChangedTicketGetsARevisionThatRevertsItsFieldsButNotItsTextAggregates()
+        {
+            var service = new TicketVersionService(null, TaskManager());
+            var stored = new TicketIndexWithHistory { Id = "9", Summary = "Printer down", PublicNotesText = "old notes" };
+            stored.History.Add(new HistoryItemField { Revision = 1, RevertPatch = new string[0] });
+            var current = new TicketIndex { Id = "9", Summary = "Printer down on floor 2", PublicNotesText = "new notes" };
+
+            var result = service.AddHistoryToTickets(new List<TicketIndex> { current, new TicketIndex { Id = "10", Summary = "New" } },
+                new List<TicketIndexWithHistory> { stored });
+
+            var changed = result.Single(t => t.Id == "9");
+            Assert.Equal(new[] { 1, 2 }, changed.History.Select(h => h.Revision));
+            var patch = changed.History[1].RevertPatch;
+            Assert.Contains("{\"op\":\"replace\",\"path\":\"/Summary\",\"value\":\"Printer down\"}", patch);
+            Assert.DoesNotContain(patch, op => op.Contains("PublicNotesText"));
+
+            // A ticket the index does not hold yet starts at revision 1 with nothing to revert.
+            var added = Assert.Single(result.Single(t => t.Id == "10").History);
+            Assert.Equal(1, added.Revision);
+            Assert.Empty(added.RevertPatch);
         }
     }
 }
