@@ -28,7 +28,7 @@ namespace TalleRex.EnterpriseServer.Client
     /// never returned to the caller: it is turned into an exception, so callers only ever see data
     /// from a successful request.
     /// </summary>
-    public class esSharePointOnline : ServiceProxy
+    public partial class esSharePointOnline : ServiceProxy
     {
 
         public bool CheckAccessToDefaultSite(int itemId)
