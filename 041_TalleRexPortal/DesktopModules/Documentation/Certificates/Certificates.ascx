@@ -1,4 +1,5 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Documentation.Certificates.Certificates" %>
+<%@ Register TagPrefix="cdt" Namespace="TalleRex.Portal.SkinControls.CynedexDataTableElements" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
@@ -7,7 +8,12 @@
 <%@ Register TagPrefix="uc" TagName="DocActions" Src="~/DesktopModules/Documentation/DocActions.ascx" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:CynedexDataTable ID="CertificatesDataTable" runat="server" />
+<uc:CynedexDataTable ID="CertificatesDataTable" runat="server">
+  <cdt:Actions ID="peerAccessMainFilterAction" />
+  <cdt:Actions ID="usersPeersFilterAction" />
+  <cdt:Actions ID="locationsFilterAction" />
+  <cdt:Actions ID="devicesFilterAction" />
+</uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:SimpleButton ID="btnAddCertificate" runat="server" />
