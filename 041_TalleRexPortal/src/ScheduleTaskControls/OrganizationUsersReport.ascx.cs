@@ -2,7 +2,6 @@ using System;
 using System.Web.UI.WebControls;
 using TalleRex.Portal.UserControls.ScheduleTaskView;
 using TalleRex.EnterpriseServer;
-using Microsoft.Reporting.WebForms;
 using TalleRex.Portal.UserControls;
 using TalleRex.Providers.HostedSolution;
 using TalleRex.Portal.SkinControls;

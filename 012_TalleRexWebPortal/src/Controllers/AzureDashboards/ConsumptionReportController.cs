@@ -7,7 +7,7 @@ using System.Net.Http;
 using System.Net.Http.Formatting;
 using System.Net.Http.Headers;
 using System.Web.Http;
-using WebActivatorEx;
+using TalleRex.WebPortal.Models;
 using System.Linq;
 using TalleRex.EnterpriseServer.Base.Azure;
 using TalleRex.Providers.MicrosoftOnlineServices;
