@@ -177,7 +177,7 @@ namespace TalleRex.Portal.Ecommerce
         {
             get
             {
-                return _isSameBillingDates ?? (bool)(_isSameBillingDates = ES.Services.Ecommerce.IsSameBillingDates(this.PanelSecurity.SelectedUserId));
+                return _isSameBillingDates ?? (bool)(_isSameBillingDates = ES.Services.Ecommerce.IsSameBillingDates(PanelSecurity.SelectedUserId));
             }
         }
 
