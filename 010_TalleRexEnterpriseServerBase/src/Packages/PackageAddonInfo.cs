@@ -17,5 +17,8 @@ namespace TalleRex.EnterpriseServer.Base.Packages
 		public int StatusId { get; set; }
 		public string Comments { get; set; }
 		public int ModifiedByUserId { get; set; }
+		// The add-on's hosting plan name (the HostingPlans.PlanName column 015's addon queries select; the portal's
+		// add-on lists show it).
+		public string PlanName { get; set; }
 	}
 }

@@ -107,7 +107,7 @@ namespace TalleRex.Portal.Ecommerce
         /// </summary>
         private int[][] Addons => Request["Addons"].Split(',').Where(o => !string.IsNullOrEmpty(o)).Select(o => o.Split('|').Select(int.Parse).ToArray()).ToArray();
 
-        private CartData CartData => CartData.Get(IsChangingQuantity ? CartDataType.Qty : CartDataType.New);
+        private CartData CartData => CartData.Get(IsChangingQuantity ? CartDataType.ChangeQty : CartDataType.General);
 
         /// <summary>
         /// Each entry is plan id, quantity and an optional existing package addon id (0 when

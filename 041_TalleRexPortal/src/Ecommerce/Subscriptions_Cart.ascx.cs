@@ -17,7 +17,7 @@ namespace TalleRex.Portal.Ecommerce
 		/// The cart used depends on the mode, so quantity-change and new-subscription carts are
 		/// kept apart.
 		/// </summary>
-		private CartData CartData => CartData.Get(IsChangingQuantity ? CartDataType.ChangeAddonQuantity : CartDataType.NewSubscription);
+		private CartData CartData => CartData.Get(IsChangingQuantity ? CartDataType.ChangeQty : CartDataType.General);
 		private ProductPrice CartHostingPlanPrice => CartData.HostingPlanPriceId != null ? ES.Services.Ecommerce.GetProductPrice(CartData.HostingPlanPriceId.Value) : null;
 		private Subscription _parentSubscription;
 		/// <summary>
