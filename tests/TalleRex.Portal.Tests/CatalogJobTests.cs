@@ -8,8 +8,8 @@ using Xunit;
 namespace TalleRex.Portal.Tests
 {
     /// <summary>
-    /// The product category editor and the SharePoint Online site-collection pages through the modules' own classes,
-    /// with the enterprise server's address pointed at the stand-in on 127.0.0.1.
+    /// The product category editor, the SharePoint Online site-collection pages and the cloud-folders chart endpoint
+    /// through the portal's own classes, with the enterprise server's address pointed at the stand-in on 127.0.0.1.
     /// </summary>
     [Collection("HttpContext")]
     public class CatalogJobTests : IDisposable
@@ -109,6 +109,28 @@ namespace TalleRex.Portal.Tests
             Assert.Contains("\"PageSize\":20", body);
             Assert.Contains("\"organizationId\":5", body);
             Assert.Equal(57, helper.GetSharePointSiteCollectionPagedCount(1, 5, "Url", "team"));
+        }
+
+        [Fact]
+        public void CloudFoldersChartTotalsTheReportedItemsByCategoryAndSaysSoWhenNothingWasReported()
+        {
+            SignedInRequest("pid=SpaceExchangeServer&ItemID=5");
+            _server.Answers["/esCynedexCloudFolders/GetResourcesData"] =
+                "{\"Dimension\":\"GB\",\"Items\":[{\"ResourceCategory\":\"Folders\",\"Value\":12.5},{\"ResourceCategory\":\"Folders\",\"Value\":7.5},{\"ResourceCategory\":\"Personal\",\"Value\":5}]}";
+            var chart = new TalleRex.WebPortal.Controllers.CloudFolders.CloudFoldersChartController();
+
+            var answer = Newtonsoft.Json.JsonConvert.SerializeObject(chart.Post(5));
+
+            Assert.Contains("\"itemId\":5", _server.Bodies[_server.Paths.IndexOf("/esCynedexCloudFolders/GetResourcesData")]);
+            Assert.Contains("Total: 25 GB", answer);
+            Assert.Contains("\"serviceMessage\":\"\"", answer);
+            Assert.Contains("Personal", answer);
+
+            _server.Answers["/esCynedexCloudFolders/GetResourcesData"] = "{\"Dimension\":\"GB\",\"Items\":[]}";
+            answer = Newtonsoft.Json.JsonConvert.SerializeObject(chart.Post(5));
+
+            Assert.Contains("No Consumption Reported during period", answer);
+            Assert.Contains("\"config\":null", answer);
         }
     }
 }
