@@ -66,7 +66,7 @@ namespace TalleRex.Portal.Bot
 
         private bool SaveSettings()
         {
-            return ES.Services.Bot.UpdateBotUserAdminRole(PanelRequest.ItemID, PanelRequest.AccountID, chkBotAdmin.Checked);
+            return ES.Services.Bot.UpdateBotUserAdminRole(PanelRequest.ItemID, PanelRequest.AccountID, chkBotAdmin.Checked, User.IsBotDebugEnabled);
         }
     }
 

@@ -187,6 +187,12 @@ namespace TalleRex.Providers.Base.HostedSolution
         public bool O365WrongAccount { get; set; }
 
         public TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365OneDriveInfo O365OneDriveInfo { get; set; }
+
+        // The account's AI bot flags (ExchangeAccounts' IsBotAdmin and IsBotDebugEnabled columns, Migration 4093): the
+        // portal's bot settings show the first and keep the second when they save the first.
+        public bool IsBotAdmin { get; set; }
+
+        public bool IsBotDebugEnabled { get; set; }
     }
 
     /// <summary>
