@@ -195,6 +195,12 @@ namespace TalleRex.Providers.Base.HostedSolution
 
         // The peer (panel user) linked to the account, where the caller looks it up (TimesheetLockReminderService).
         public int? PeerId { get; set; }
+
+        // The account's AI bot flags (ExchangeAccounts' IsBotAdmin and IsBotDebugEnabled columns, Migration 4093): the
+        // portal's bot settings show the first and keep the second when they save the first.
+        public bool IsBotAdmin { get; set; }
+
+        public bool IsBotDebugEnabled { get; set; }
     }
 
     /// <summary>
