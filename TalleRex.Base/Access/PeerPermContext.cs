@@ -42,7 +42,9 @@ namespace TalleRex.Base.Access
         Space = 1 << 22,
         Standalone = 1 << 23,
         Tenant = 1 << 24,
-        User = 1 << 25
+        User = 1 << 25,
+        // esOrganizations: only a System account may change the protected Azure security report flags.
+        System = 1 << 26
     }
 
     /// <summary>

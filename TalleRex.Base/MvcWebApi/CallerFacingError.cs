@@ -11,7 +11,7 @@ namespace TalleRex.Base.MvcWebApi
         private const string StatusKey = "CallerFacingError.Status";
         private const string RetryAfterKey = "CallerFacingError.RetryAfterSeconds";
 
-        public static T Mark<T>(T exception, int status, int? retryAfterSeconds = null) where T : Exception
+        public static T Mark<T>(this T exception, int status, int? retryAfterSeconds = null) where T : Exception
         {
             exception.Data[StatusKey] = status;
             if (retryAfterSeconds.HasValue)

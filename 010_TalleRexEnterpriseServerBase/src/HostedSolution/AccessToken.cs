@@ -14,5 +14,7 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
         public int ItemId { get; set; }
         public AccessTokenTypes TokenType { get; set; }
         public string SmsResponse { get; set; }
+        /// <summary>Where the verification code was sent (esOrganizations clears it before returning a token).</summary>
+        public string SendTo { get; set; }
     }
 }

@@ -7,6 +7,7 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
     {
         PasswordReset = 1,
         UserVerification = 2,
-        UserVerificationAuthenticator = 3
+        UserVerificationAuthenticator = 3,
+        UserVerificationWithoutHelpDesk = 4
     }
 }

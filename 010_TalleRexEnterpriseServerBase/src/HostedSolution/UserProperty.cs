@@ -6,6 +6,7 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
     public enum UserProperty
     {
         HireDate = 1,
-        BirthDate = 2
+        BirthDate = 2,
+        AgentPassword = 3
     }
 }

@@ -8,5 +8,6 @@ namespace TalleRex.EnterpriseServer.Base.PendingActiveUserRequests
         PowerAutomate,
         Zapier,
         Telrivan,
+        ActiveUserRequestsPortal,
     }
 }

@@ -421,6 +421,11 @@ OrganizationGeneralSettings GetOrganizationGeneralSettings(int itemId);
 /// single-argument overload above gives no such choice.
 /// </summary>
 OrganizationGeneralSettings GetOrganizationGeneralSettings(int itemId, bool includeAzureKeyVaultParameters);
+/// <summary>
+/// withLicensesOverride: the settings with the organization's license overrides applied (esOrganizations'
+/// GetOrganizationGeneralSettingsExtended).
+/// </summary>
+OrganizationGeneralSettings GetOrganizationGeneralSettings(int itemId, bool includeAzureKeyVaultParameters = false, bool withLicensesOverride = false);
 string GetMigrationSourceOrganizationName(int destinationOrgItemId);
 string GetOrganizationDisplayNameForReports(int itemId);
 void UpdateOrganizationO365Settings(int itemId, OrganizationO365Settings settings);

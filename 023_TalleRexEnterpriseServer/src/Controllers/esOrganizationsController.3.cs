@@ -107,14 +107,14 @@ namespace TalleRex.EnterpriseServer.Controllers
             string alternateEmail, string subscriberNumber,
             bool enabled, bool sendNotification, string to, bool isO365Account, string twoFactorProvider, int? deviceProfileOverride)
         {
-            // Initialized only because it is passed as out. The callee's value replaces it.
+            // Initialized because it is passed by ref. The callee's value replaces it.
             string userUpn = String.Empty;
             // Arguments are positional and do not follow the endpoint's parameter order.
             // subscriberNumber comes before enabled, and alternateEmail moves after
             // deviceProfileOverride. The resulting UPN written to userUpn is discarded, and only
             // the int result reaches the caller.
             return _organizationController.CreateUser(itemId, displayName, name, domain, password, subscriberNumber,
-                enabled, sendNotification, to, out userUpn, isO365Account, twoFactorProvider, deviceProfileOverride,alternateEmail, null, true,false);
+                enabled, sendNotification, to, ref userUpn, isO365Account, twoFactorProvider, deviceProfileOverride,alternateEmail, null, true,false);
         }
 
         [HttpPost]

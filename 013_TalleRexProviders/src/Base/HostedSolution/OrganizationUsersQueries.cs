@@ -41,6 +41,8 @@ namespace TalleRex.Providers.Base.HostedSolution
     [Serializable]
     public class OrganizationUserSummary
     {
+        /// <summary>The organization the user belongs to (esOrganizations filters a cross-organization lookup by it).</summary>
+        public int ItemId { get; set; }
     }
 
     [Serializable]
