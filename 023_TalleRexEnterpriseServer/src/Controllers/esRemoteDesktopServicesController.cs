@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using TalleRex.Providers.Base.RemoteDesktopServices;
-using TalleRex.Providers.Base.RemoteDesktopServices.Chocolatey;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using TalleRex.Base.Access;

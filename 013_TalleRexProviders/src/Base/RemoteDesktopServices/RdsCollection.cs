@@ -19,5 +19,8 @@ namespace TalleRex.Providers.Base.RemoteDesktopServices
         public string Description { get; set; }
 
         public string DisplayName { get; set; }
+        /// <summary>The session hosts of the collection (esRemoteDesktopServices checks each is assignable).</summary>
+        public System.Collections.Generic.List<RdsServer> Servers { get; set; }
+        public System.Collections.Generic.List<RdsCollectionCustomSetting> CustomSettings { get; set; }
     }
 }
