@@ -14,7 +14,6 @@ using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
-using TalleRex.EnterpriseServer.Code.Exchange;
 using TalleRex.EnterpriseServer.Code.ExchangeOnline;
 using System;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
