@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using TalleRex.EnterpriseServer.Code.Packages;
-using TalleRex.EnterpriseServer.Code.Virtualization;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.RemoteDesktopServices;
 
