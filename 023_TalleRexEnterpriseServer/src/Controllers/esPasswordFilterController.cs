@@ -40,7 +40,7 @@ namespace TalleRex.EnterpriseServer.Controllers
             try
             {
                 return _securityContext.ExecuteBehalf(
-                    securityUserId: 1,
+                    userid: 1,
                     () =>
                     {
                         if (!string.IsNullOrEmpty(request.Key) && request.Key.StartsWith("DesktopAgent."))
@@ -74,7 +74,7 @@ namespace TalleRex.EnterpriseServer.Controllers
             try
             {
                 return _securityContext.ExecuteBehalf(
-                    securityUserId: 1,
+                    userid: 1,
                     () =>
                     {
                         return string.IsNullOrEmpty(request.Key) || !request.Key.StartsWith("DesktopAgent.")
