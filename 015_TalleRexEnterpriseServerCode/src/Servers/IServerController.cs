@@ -354,6 +354,10 @@ namespace TalleRex.EnterpriseServer.Code.Servers
         string GenerateDomainAccessTokenLink(string webPortalUrl, int ownerUserId,
             int customerId, int domainId, DomainAccessTokenTypeEnum tokenType);
         byte[] PressDomainAccessTokenLink(Guid accessTokenGuid);
+        /// <summary>
+        /// The anonymous form esOrganizationsOpen serves: the public link as the portal shows it and the caller's address.
+        /// </summary>
+        string PressDomainAccessLink(string publicLink, string ipAddress);
 
 
         List<LocationsIPAddressesDeviceInfo> GetUnallocatedIPAddressesCommentsWithDevicesInfo(int itemId, bool includeNotAssociatedDeviceIps);
