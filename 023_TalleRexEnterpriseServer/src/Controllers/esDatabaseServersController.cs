@@ -108,7 +108,7 @@ public class esDatabaseServersController : ControllerBase
     [Access(PeerPerm.DatabaseServerController_Mldp, PeerRoles.RoleAccessType.Access)]
     [Access(PeerPerm.DatabaseServerController_Nds, PeerRoles.RoleAccessType.Access)]
     [AiExposed]
-    public List<Providers.Base.Database.SqlDatabase> GetSqlDatabases([PackageId(false)] int packageId, string? groupName, bool recursive)
+    public List<Providers.Database.SqlDatabase> GetSqlDatabases([PackageId(false)] int packageId, string? groupName, bool recursive)
         => _databaseServerController.GetSqlDatabases(packageId, groupName, recursive);
 
     /// <summary>
@@ -135,7 +135,7 @@ public class esDatabaseServersController : ControllerBase
     [Access(PeerPerm.DatabaseServerController_Mldp, PeerRoles.RoleAccessType.Access)]
     [Access(PeerPerm.DatabaseServerController_Nds, PeerRoles.RoleAccessType.Access)]
     [AiExposed]
-    public List<Providers.Base.Database.SqlDatabase> GetSqlDatabasesByServiceId([PackageId(false)] int packageId, int serviceId, string? groupName, bool recursive)
+    public List<Providers.Database.SqlDatabase> GetSqlDatabasesByServiceId([PackageId(false)] int packageId, int serviceId, string? groupName, bool recursive)
         => _databaseServerController.GetSqlDatabasesByServiceId(packageId, serviceId, groupName, recursive);
 
     /// <summary>
@@ -149,7 +149,7 @@ public class esDatabaseServersController : ControllerBase
     [Access(PeerPerm.DatabaseServerController_Mldp, PeerRoles.RoleAccessType.Access)]
     [Access(PeerPerm.DatabaseServerController_Nds, PeerRoles.RoleAccessType.Access)]
     [AiExposed]
-    public Providers.Base.Database.SqlDatabase? GetSqlDatabase([OrgItemId] int itemId)
+    public Providers.Database.SqlDatabase? GetSqlDatabase([OrgItemId] int itemId)
         => _databaseServerController.GetSqlDatabase(itemId);
 
     /// <summary>
@@ -162,7 +162,7 @@ public class esDatabaseServersController : ControllerBase
     [Access(PeerPerm.DatabaseServerController_Mds, PeerRoles.RoleAccessType.PackageAdmin)]
     [Access(PeerPerm.DatabaseServerController_Mldp, PeerRoles.RoleAccessType.PackageAdmin)]
     [Access(PeerPerm.DatabaseServerController_Nds, PeerRoles.RoleAccessType.PackageAdmin)]
-    public int AddSqlDatabase([PackageId(false)] int packageId, Providers.Base.Database.SqlDatabase item, string? groupName)
+    public int AddSqlDatabase([PackageId(false)] int packageId, Providers.Database.SqlDatabase item, string? groupName)
     {
         // The package id from the parameter replaces any PackageId sent in the body. The parameter
         // is the value marked for the access check, so the new database is always created under
@@ -180,7 +180,7 @@ public class esDatabaseServersController : ControllerBase
     [Access(PeerPerm.DatabaseServerController_Mds, PeerRoles.RoleAccessType.User)]
     [Access(PeerPerm.DatabaseServerController_Mldp, PeerRoles.RoleAccessType.User)]
     [Access(PeerPerm.DatabaseServerController_Nds, PeerRoles.RoleAccessType.User)]
-    public int UpdateSqlDatabase([OrgItemId] int itemId, Providers.Base.Database.SqlDatabase item)
+    public int UpdateSqlDatabase([OrgItemId] int itemId, Providers.Database.SqlDatabase item)
     {
         // The id in the body is replaced with the checked itemId for the same reason. Only the
         // item whose access was verified can be updated, whatever Id the client put in the
@@ -312,7 +312,7 @@ public class esDatabaseServersController : ControllerBase
     [Access(PeerPerm.DatabaseServerController_Mldp, PeerRoles.RoleAccessType.Access)]
     [Access(PeerPerm.DatabaseServerController_Nds, PeerRoles.RoleAccessType.Access)]
     [AiExposed]
-    public List<Providers.Base.Database.SqlUser> GetSqlUsers([PackageId(false)] int packageId, string? groupName, bool recursive)
+    public List<Providers.Database.SqlUser> GetSqlUsers([PackageId(false)] int packageId, string? groupName, bool recursive)
         => _databaseServerController.GetSqlUsers(packageId, groupName, recursive);
 
     /// <summary>
@@ -338,7 +338,7 @@ public class esDatabaseServersController : ControllerBase
     [Access(PeerPerm.DatabaseServerController_Mldp, PeerRoles.RoleAccessType.Access)]
     [Access(PeerPerm.DatabaseServerController_Nds, PeerRoles.RoleAccessType.Access)]
     [AiExposed]
-    public Providers.Base.Database.SqlUser? GetSqlUser([OrgItemId] int itemId)
+    public Providers.Database.SqlUser? GetSqlUser([OrgItemId] int itemId)
         => _databaseServerController.GetSqlUser(itemId);
 
     /// <summary>
@@ -350,7 +350,7 @@ public class esDatabaseServersController : ControllerBase
     [Access(PeerPerm.DatabaseServerController_Mds, PeerRoles.RoleAccessType.PackageAdmin)]
     [Access(PeerPerm.DatabaseServerController_Mldp, PeerRoles.RoleAccessType.PackageAdmin)]
     [Access(PeerPerm.DatabaseServerController_Nds, PeerRoles.RoleAccessType.PackageAdmin)]
-    public int AddSqlUser([PackageId(false)] int packageId, Providers.Base.Database.SqlUser item, string? groupName)
+    public int AddSqlUser([PackageId(false)] int packageId, Providers.Database.SqlUser item, string? groupName)
     {
         // As in AddSqlDatabase, the checked package id takes priority over the PackageId in the
         // body. This keeps the new login inside the package the permission check was run for.
@@ -364,7 +364,7 @@ public class esDatabaseServersController : ControllerBase
     [Access(PeerPerm.DatabaseServerController_Mds, PeerRoles.RoleAccessType.User)]
     [Access(PeerPerm.DatabaseServerController_Mldp, PeerRoles.RoleAccessType.User)]
     [Access(PeerPerm.DatabaseServerController_Nds, PeerRoles.RoleAccessType.User)]
-    public int UpdateSqlUser([OrgItemId] int itemId, Providers.Base.Database.SqlUser item)
+    public int UpdateSqlUser([OrgItemId] int itemId, Providers.Database.SqlUser item)
     {
         // The body Id is overwritten with the checked itemId so that the update always targets the
         // verified login.
