@@ -262,5 +262,8 @@ namespace TalleRex.Base.BaseProxy.Base
                 return null;
             }
         }
+
+        /// <summary>The server the proxy is configured for (as its configuration gives it); null before Configure.</summary>
+        public string ServerUrl => Configuration?.ServerUrl;
     }
 }
