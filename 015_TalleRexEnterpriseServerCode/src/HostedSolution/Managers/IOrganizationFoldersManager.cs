@@ -5,7 +5,7 @@ using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
 using TalleRex.Providers.Base.Web;
 using TalleRex.Providers.Base.OS;
 using TalleRex.Providers.Base.ResultObjects;
-using Quota = TalleRex.Providers.Base.OS.Quota;
+using Quota = TalleRex.Providers.OS.Quota;
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution.Managers
 {
