@@ -45,7 +45,7 @@ namespace TalleRex.Portal.Code.DataTableData
         /// </summary>
         public int? ItemId => IsGlobal ? null : new int?(PanelRequest.ItemID);
 
-        private IEnumerable<WebPortal.Models.PageDataTableRowModel> Map(global::TalleRex.Providers.HostedSolution.ExchangeMailboxRule[] table)
+        private IEnumerable<WebPortal.Models.PageDataTableRowModel> Map(global::TalleRex.Providers.Base.HostedSolution.ExchangeMailboxRule[] table)
         {
             var list = new List<WebPortal.Models.PageDataTableRowModel>();
             if (table == null) return list;

@@ -81,9 +81,9 @@ namespace TalleRex.Portal.UserControls
             RenderMessage(MessageBoxType.Warning, Localize("Warning", messageKey), errorCodes == null ? null : string.Join(Environment.NewLine, errorCodes.Select(c => Localize("Error", c))), null);
         }
 
-        public void ShowErrorMessage(string messageKey, params string[] additionalParameters)
+        public void ShowErrorMessage(string messageKey, params object[] additionalParameters)
         {
-            RenderMessage(MessageBoxType.Error, Localize("Error", messageKey), null, null, additionalParameters);
+            RenderMessage(MessageBoxType.Error, Localize("Error", messageKey), null, null, ToStrings(additionalParameters));
         }
 
         public void ShowErrorMessage(string messageKey, Exception ex, params string[] additionalParameters)

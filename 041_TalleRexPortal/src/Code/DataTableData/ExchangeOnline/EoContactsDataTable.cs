@@ -4,7 +4,7 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
     using System.Linq;
     using System.Web;
     using global::TalleRex.Portal.Code.DataTableData.Helpers;
-    using global::TalleRex.Providers.ExchangeOnlineServices.Contacts;
+    using ExchangeOnlineContactsTableItem = global::TalleRex.Providers.Base.ExchangeOnlineServices.Contacts.ExchangeOnlineContactsTableItem;
     using global::TalleRex.WebPortal.Code;
     using global::TalleRex.WebPortal.Models;
     using global::TalleRex.WebPortal.Models.Filters.ExchangeOnline;

@@ -3,7 +3,7 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
     using System.Collections.Generic;
     using System.Linq;
     using global::TalleRex.Portal.Code.DataTableData.Helpers;
-    using global::TalleRex.Providers.ExchangeOnlineServices;
+    using ExchangeOnlineTransportRule = global::TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineTransportRule;
     using global::TalleRex.WebPortal.Code;
     using global::TalleRex.WebPortal.Models;
     using global::TalleRex.WebPortal.Models.Filters.ExchangeOnline;
