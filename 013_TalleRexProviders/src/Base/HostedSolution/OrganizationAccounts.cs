@@ -89,6 +89,9 @@ namespace TalleRex.Providers.Base.HostedSolution
         public string Color { get; set; }
 
         public bool O365WrongAccount { get; set; }
+
+        // The Azure AD users import fills it from the listed user; the server reads only the name fields.
+        public string Country { get; set; }
     }
 
     /// <summary>

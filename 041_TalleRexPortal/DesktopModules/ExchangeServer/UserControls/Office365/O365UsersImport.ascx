@@ -1,0 +1,18 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.UserControls.Office365.O365UsersImport" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="LocationSelector" Src="~/DesktopModules/ExchangeServer/UserControls/LocationSelector.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:SimpleButton ID="updateModal" runat="server" />
+<tr:SimpleButton ID="btImportFromAAD" runat="server" />
+<tr:SimpleButton ID="btCancelImportFromAADPending" runat="server" />
+<asp:HiddenField ID="hdUpdateError" runat="server" />
+<asp:Localize ID="headerImportO365Users" runat="server" />
+<div id="locationPanel" runat="server"></div>
+<asp:Localize ID="locLocation" runat="server" Text="Location" />
+<uc:LocationSelector ID="locationSelector" runat="server" />
+<div id="ServiceLevelo365Row" runat="server"></div>
+<asp:Localize ID="locServiceLevel" runat="server" Text="Service Level" />
+<tr:ServiceLevelSelector ID="serviceLevelSelector" runat="server" />
+<asp:GridView ID="gvO365UsersImport" runat="server" />
+<tr:SimpleButton ID="btnModalImportUsers" runat="server" OnClick="btnModalImportUsers_Click" />
+<tr:SimpleButton ID="btnModalCancel" runat="server" />
