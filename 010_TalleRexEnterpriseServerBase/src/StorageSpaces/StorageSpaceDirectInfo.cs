@@ -24,5 +24,10 @@ namespace TalleRex.EnterpriseServer.Base.StorageSpaces
         /// Gets or sets the volume free size.
         /// </summary>
         public long VolumeFreeSize { get; set; }
+
+        /// <summary>
+        /// Gets the used volumes size.
+        /// </summary>
+        public long VolumesUsedSize => this.VolumesTotalSize - this.VolumeFreeSize;
     }
 }

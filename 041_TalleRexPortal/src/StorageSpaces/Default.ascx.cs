@@ -82,7 +82,7 @@ namespace TalleRex.Portal.StorageSpaces
             // Path setting
             lblPath.Text = storageVolume.Path;
             lblFileSystem.Text = storageVolume.FileSystem;
-            lblCSV.Text = storageVolume.IsCSV ? GetLocalizedString("ClusterSharedVolume") : storageVolume.FileServer;
+            lblCSV.Text = storageVolume.IsCsv ? GetLocalizedString("ClusterSharedVolume") : storageVolume.FileServer;
             lblDriveLetter.Text = storageVolume.DriveLetter;
 
             // Type
