@@ -50,7 +50,7 @@ namespace TalleRex.Portal.Tests
                 "{\"Id\":\"22222222-2222-2222-2222-222222222222\",\"Name\":\"Disclaimer\",\"Priority\":0,\"Enabled\":false}," +
                 "{\"Id\":\"33333333-3333-3333-3333-333333333333\",\"Name\":\"Block zip\",\"Priority\":2,\"Enabled\":true}]";
             var filter = new TalleRex.WebPortal.Models.Filters.ExchangeOnline.ExchangeOnlineTransportRulesFilter
-                { ItemID = 4, FilterColumn = "name", Query = "BLOCK", SortColumn = "priority", SortWay = "desc", PageSize = 10 };
+                { ItemID = 4, FilterColumn = "name", Query = "BLOCK", SortColumn = "priority", SortWay = "desc" };
 
             var grid = new TalleRex.WebPortal.Code.PortalModules.ExchangeOnline.ExchangeOnlineTransportRulesPortalModulesData().GetExchangeOnlineTransportRules(filter);
 
