@@ -12,12 +12,12 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
         public string CheckInUser { get; set; }
         public CheckInType? Type { get; set; }
         public DateTimeOffset? CheckInDate { get; set; }
-        public TimeSpan DurationBefore { get; set; }
-        public TimeSpan DurationAfter { get; set; }
+        public TimeSpan? DurationBefore { get; set; }
+        public TimeSpan? DurationAfter { get; set; }
         public List<string> CustomersBefore { get; set; }
         public List<string> CustomersAfter { get; set; }
-        public List<string> TicketsBefore { get; set; }
-        public List<string> TicketsAfter { get; set; }
+        public List<int> TicketsBefore { get; set; }
+        public List<int> TicketsAfter { get; set; }
         public TimeEntrySite? SiteBefore { get; set; }
         public TimeEntrySite? SiteAfter { get; set; }
         public DateTimeOffset Date { get; set; }

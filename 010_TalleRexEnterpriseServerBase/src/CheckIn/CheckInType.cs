@@ -11,6 +11,13 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
         LunchWasChanged,
         LunchWasDeleted,
         LunchWasAdded,
-        CheckOut
+        CheckOut,
+        // The names CheckInService.15 filters the history by.
+        AdminCheckInChange = CheckInWasChanged,
+        AdminCheckInDelete = CheckInWasDeleted,
+        AdminCheckInAdd = CheckInWasAdded,
+        AdminLunchInChange = LunchWasChanged,
+        AdminLunchInDelete = LunchWasDeleted,
+        AdminLunchInAdd = LunchWasAdded
     }
 }

@@ -8,12 +8,12 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
     /// </summary>
     public class CheckedInModel
     {
-        public DateTime Time { get; set; }
+        public DateTimeOffset Time { get; set; }
         public string Type { get; set; }
         public string Reason { get; set; }
         public string Comment { get; set; }
         public string SinceTime { get; set; }
-        public DateTime LastTime { get; set; }
+        public DateTimeOffset LastTime { get; set; }
         public string LastReason { get; set; }
         public string Location { get; set; }
         public string ByUser { get; set; }

@@ -8,7 +8,7 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
     /// </summary>
     public class CheckedOutModel
     {
-        public DateTime Time { get; set; }
+        public DateTimeOffset Time { get; set; }
         public string SinceTime { get; set; }
         public string ByUser { get; set; }
     }

@@ -17,5 +17,7 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
         public int Id { get; set; }
         public DateTimeOffset StartDate { get; set; }
         public DateTimeOffset? EndDate { get; set; }
+        public TimeEntryType Type { get; set; }
+        public string EditorName { get; set; }
     }
 }

@@ -7,6 +7,8 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
     {
         CheckIn = 0,
         CheckOut = 1,
-        Lunch = 2
+        Lunch = 2,
+        // The name CheckInService.7 and CheckInOvertimeService give the meal break.
+        LunchBreak = Lunch
     }
 }

@@ -11,5 +11,10 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
         public int AccountId { get; set; }
         public int? LockedByUserId { get; set; }
         public DateTimeOffset? LockedDateTime { get; set; }
+        // The weekly total report (CheckInService.8) reads the lock as the week's approval.
+        [Newtonsoft.Json.JsonIgnore]
+        public int? ApprovedBy => LockedByUserId;
+        [Newtonsoft.Json.JsonIgnore]
+        public DateTimeOffset? ApprovedDate => LockedDateTime;
     }
 }

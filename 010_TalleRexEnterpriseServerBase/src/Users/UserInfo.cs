@@ -69,10 +69,10 @@ namespace TalleRex.EnterpriseServer.Base.Users
 
         // The portal's names of UserId and Username.
         [Newtonsoft.Json.JsonIgnore, global::System.Xml.Serialization.XmlIgnore]
-        public int Id => UserId;
+        public int Id { get => UserId; set => UserId = value; }
 
         [Newtonsoft.Json.JsonIgnore, global::System.Xml.Serialization.XmlIgnore]
-        public string UserName => Username;
+        public string UserName { get => Username; set => Username = value; }
         public int RoleId { get; set; }
         public int StatusId { get; set; }
         public int LoginStatusId { get; set; }

@@ -17,7 +17,7 @@ using TalleRex.EnterpriseServer.Code.System;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn
 {
-    public static class CheckInExtensions
+    public static partial class CheckInExtensions
     {
         /// <summary>
         /// Filters the TimeEntries query to exclude declined time entry points.

@@ -53,7 +53,7 @@ public partial class CheckInService : ICheckInService
         var filterColumnValues = new Dictionary<string, Func<string, global::System.Linq.Expressions.Expression<Func<CheckInHistoryEntity, bool>>>>() 
         {
             {"CheckInUser", filterValue => (x => x.CheckInAccount.DisplayName.ToLower().Contains(filterValue.ToLower()))},
-            {"Type", filterValue => (z => enumMappings.Any(m => m.Key.Contains(filterValue.ToLower()) && m.Value == z.ChangeType))}
+            {"Type", filterValue => (z => enumMappings.Any(m => m.Key.Contains(filterValue.ToLower()) && (int)m.Value == z.ChangeType))}
         };
         if (!string.IsNullOrEmpty(queryOptions.FilterValue))
         {

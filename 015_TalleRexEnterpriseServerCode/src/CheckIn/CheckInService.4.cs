@@ -4,6 +4,7 @@ using CM = TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Common.Extensions;
 using TalleRex.EnterpriseServer.Code.Users;
+using TalleRex.EnterpriseServer.Base.CheckIn;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -75,7 +75,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                     // which is why the context is created here rather than reused.
                     var additionalEmployees = context.OpenCryptoKey(k =>
                         k.ExchangeAccountsDecrypted
-                         .Where(a => missingAccountIds.Contains(a.Id))
+                         .Where(a => missingAccountIds.Contains(a.AccountID))
                          .ToList());
 
                     foreach (var acc in additionalEmployees)

@@ -12,6 +12,6 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
         /// <summary>
         /// editMode marks a change to an existing check-in rather than a new one.
         /// </summary>
-        Task HandleOvertimeCheckOnCheckIn(int checkInPointId, DateTimeOffset checkInDate, bool editMode);
+        Task HandleOvertimeCheckOnCheckIn(int checkInPointId, DateTimeOffset checkInDate, bool calledFromEditMode);
     }
 }

@@ -16,12 +16,12 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
         /// <summary>
         /// Resolves the account to act on; a null account id means the caller's own account.
         /// </summary>
-        Task<int> GetAccountIdSecurely(int? accountId);
+        Task<int> GetAccountIdSecurely(int? accountId = null);
         void MakeSureIsAdmin();
         /// <summary>
         /// maxDays caps how long the range may be.
         /// </summary>
-        void MakeSureDateRangeCorrect(DateTimeOffset startDate, DateTimeOffset endDate, int maxDays);
+        void MakeSureDateRangeCorrect(DateTimeOffset startDate, DateTimeOffset endDate, int maxDaysTotal);
         Task MakeSureCustomersOrTicketsExist(List<int> customers, List<int> tickets);
         /// <summary>
         /// excludeId skips the entry being edited so it does not conflict with itself.

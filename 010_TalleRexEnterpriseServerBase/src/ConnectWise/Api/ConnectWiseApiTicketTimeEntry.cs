@@ -30,5 +30,11 @@ namespace TalleRex.EnterpriseServer.Base.ConnectWise.Api
         /// </summary>
         public double? HoursDeduct { get; set; }
         public DateTimeOffset? LastUpdated { get; set; }
+        // The check-in reports' names: the member the entry is for, and the time it counts (its span
+        // less the deducted hours).
+        [Newtonsoft.Json.JsonIgnore]
+        public ConnectWiseMemberReference Member => new ConnectWiseMemberReference { Identifier = Identifier, Name = MemberName };
+        [Newtonsoft.Json.JsonIgnore]
+        public TimeSpan ActionTime => TimeEnd - TimeStart - TimeSpan.FromHours(HoursDeduct ?? 0);
     }
 }

@@ -86,6 +86,10 @@ namespace TalleRex.Providers.Base.HostedSolution
         public string Color { get; set; }
 
         public bool O365WrongAccount { get; set; }
+        // The linked peer and the person's names, where the caller fills them (CheckInService's weekly total report).
+        public int? PeerId { get; set; }
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
     }
 
     /// <summary>

@@ -6,5 +6,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
     public partial class EnterpriseServerContext
     {
         public DbSet<EmployeeLockedWeeksEntity> EmployeeLockedWeeks { get; set; }
+        public DbSet<CheckInHistoryEntity> CheckInHistory { get; set; }
     }
 }

@@ -1,0 +1,32 @@
+using TalleRex.EnterpriseServer.Base.CheckIn;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    public partial class TimeEntriesEntity
+    {
+        /// <summary>
+        /// The Type values CheckInService.11 names: the part split off at a Check Out ends there
+        /// (UpdateTimeEntryTypeAndDates sets the type again right after the split).
+        /// </summary>
+        public static class TimeEntryType
+        {
+            public const int CheckIn = (int)global::TalleRex.EnterpriseServer.Base.CheckIn.TimeEntryType.CheckIn;
+            public const int Course = (int)global::TalleRex.EnterpriseServer.Base.CheckIn.TimeEntryType.CheckOut;
+        }
+    }
+
+    public partial class TimeEntryPointsEntity
+    {
+        /// <summary>
+        /// The Type values CheckInService.11 names; the rows hold 0 (check-in), 1 (check-out) and 2 (meal
+        /// break), and no line gives the notes' numbers, so they take the next free ones.
+        /// </summary>
+        public static class TimeEntryPointType
+        {
+            public const int CheckIn = (int)global::TalleRex.EnterpriseServer.Base.CheckIn.TimeEntryPointType.CheckIn;
+            public const int CheckOut = (int)global::TalleRex.EnterpriseServer.Base.CheckIn.TimeEntryPointType.CheckOut;
+            public const int Note = 3;
+            public const int ManageNote = 4;
+        }
+    }
+}
