@@ -9,6 +9,8 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
         CheckOut = 1,
         Lunch = 2,
         // The name CheckInService.7 and CheckInOvertimeService give the meal break.
-        LunchBreak = Lunch
+        LunchBreak = Lunch,
+        // The name esCheckInController gives it.
+        LunchIn = Lunch
     }
 }

@@ -62,11 +62,11 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
         Task UnlockWeekForEmployees(int[] employeeIds, DateTime weekDate);
         Task LockMyWeekAsync(LockWeekRequest request);
         Task UnlockMyWeekAsync(DateTime weekDate);
-        Task<bool> CheckIfWeekIsUnlocked(int? accountId, DateTime weekDate);
+        Task<bool> CheckIfWeekIsUnlocked(int? accountId = null, DateTime weekDate = default);
         /// <summary>
         /// excludeWeekStart keeps the week starting on that date out of the count.
         /// </summary>
-        Task<int> GetPastDueUnlockedWeeksCountAsync(int? accountId, DateTime excludeWeekStart);
+        Task<int> GetPastDueUnlockedWeeksCountAsync(int? accountId = null, DateTime excludeWeekStart = default);
         Task<PagedData<CheckInTrackingHistory>> GetCheckInTrackingHistory(DataQueryOptions queryOptions);
         Task<byte[]> GetCheckInTrackingHistoryExcelReport();
         Task<byte[]> GetTotalModelExcelReport(DateTimeOffset startDate, DateTimeOffset endDate);
@@ -78,6 +78,6 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
         Task UpdateUR(IEnumerable<TalleRex.EnterpriseServer.Base.ConnectWise.ConnectWiseSystemMember> members, DateTimeOffset dateFrom, DateTimeOffset dateTo);
         Task<List<TalleRex.EnterpriseServer.Base.MailTemplate.Models.UsersNotCheckedInReportLetter>> GetUsersNotCheckedIn(DateTimeOffset checkDateTime);
         Task<TimeEntry> GetEffectiveCheckIn(int accountId);
-        Task<List<DateTimeOffset>> GetMissedCheckoutDates(int? accountId);
+        Task<List<DateTimeOffset>> GetMissedCheckoutDates(int? accountId = null);
     }
 }
