@@ -44,4 +44,29 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             security.MakeSureCheckOutCorrect(Entry(Point(1, TimeEntryPointType.CheckIn, 0), Point(3, TimeEntryPointType.CheckIn, 5), Point(2, TimeEntryPointType.CheckOut, 6)), CheckOut(9, 4));
         }
     }
+
+    // What the bot and the status line show of a day's entries (CheckInService.GetTickets / GetLunchTime).
+    public class CheckInStatusTextTests
+    {
+        [Fact]
+        public void TheLastEntrysTicketsAreShownUnlessItEndsInAMealBreakWhoseTimeIsShownInstead()
+        {
+            var service = new CheckInService(null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null);
+            var day = new DateTimeOffset(2026, 12, 7, 0, 0, 0, TimeSpan.Zero);
+            var working = new TimeEntry
+            {
+                TimeEntryPoints = new List<TimeEntryPoint>
+                {
+                    new TimeEntryPoint { Type = TimeEntryPointType.CheckIn, Date = day.AddHours(8), Tickets = new List<CheckInTicket> { new CheckInTicket { Id = "12" } } },
+                    new TimeEntryPoint { Type = TimeEntryPointType.CheckIn, Date = day.AddHours(10), Tickets = new List<CheckInTicket> { new CheckInTicket { Id = "34" } } }
+                }
+            };
+            Assert.Equal(new[] { "12", "34" }, service.GetTickets(new List<TimeEntry> { working }));
+            Assert.Equal(string.Empty, service.GetLunchTime(new List<TimeEntry> { working }));
+
+            working.TimeEntryPoints.Add(new TimeEntryPoint { Type = TimeEntryPointType.Lunch, Date = day.AddHours(12).AddMinutes(30), Tickets = new List<CheckInTicket>() });
+            Assert.Empty(service.GetTickets(new List<TimeEntry> { working }));
+            Assert.Equal("12:30 PM", service.GetLunchTime(new List<TimeEntry> { working }));
+        }
+    }
 }
