@@ -12,6 +12,10 @@ namespace TalleRex.EnterpriseServer.Base.SkillsetDefinitions
         Beginner     = 25,
         Intermediate = 50,
         Advanced     = 75,
-        Expert       = 100
+        Expert       = 100,
+        // SkillsetDefinitionsController's names: no experience is the zero level; NotDefined marks
+        // a requested level to leave as it is, off the 0-100 scale.
+        NoExperience = None,
+        NotDefined   = -1
     }
 }

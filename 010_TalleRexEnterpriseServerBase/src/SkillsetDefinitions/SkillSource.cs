@@ -8,6 +8,8 @@ namespace TalleRex.EnterpriseServer.Base.SkillsetDefinitions
         /// Manual = 0, so a row with no source set counts as manual.
         /// </summary>
         Manual        = 0,
-        Certification = 1
+        Certification = 1,
+        // The name SkillsetDefinitionsController gives it (as SkillAssignmentSource).
+        Certificate   = Certification
     }
 }

@@ -41,4 +41,8 @@ public partial class BotController
     private ExchangeServer.IExchangeServerController exchangeServerController => _exchangeServerController;
     private IExchangeOnlineController exchangeOnlineController => _exchangeOnlineController;
     private ITaskManager taskManager => _taskManager;
+    private HostedSolution.IOrganizationController _orgController => _organizationController;
+    private ExchangeServer.IExchangeServerController _exchServerController => _exchangeServerController;
+    private IDbContextFactory _db => _dbContextFactory;
+    private Auth.IAuthController _auth => _authController;
 }

@@ -188,7 +188,7 @@ namespace TalleRex.EnterpriseServer.Code.SkillsetDefinitions
             await dbContext.SaveChangesAsync();
             // Notification and skill application run after the status change is committed, so an
             // exception further down does not roll the request back to Pending.
-            SendDecisionNotifications(userId, MapToModel(entity), approved: true, decidedByPeerId, decidedByName);
+            SendDecisionNotifications(userId, MapToModel(entity), isApproved: true, decidedByPeerId, decidedByName);
 
             // Apply Skills Update
             var request = MapToModel(entity);
@@ -313,7 +313,7 @@ namespace TalleRex.EnterpriseServer.Code.SkillsetDefinitions
             entity.UpdatedDateUtc = DateTime.UtcNow;
 
             await dbContext.SaveChangesAsync();
-            SendDecisionNotifications(userId, MapToModel(entity), approved: false, decidedByPeerId, decidedByName);
+            SendDecisionNotifications(userId, MapToModel(entity), isApproved: false, decidedByPeerId, decidedByName);
         }
 
         // =========================== Deleted-person fallbacks ==========================

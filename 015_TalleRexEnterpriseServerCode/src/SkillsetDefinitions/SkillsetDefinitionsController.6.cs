@@ -17,13 +17,8 @@ using Microsoft.EntityFrameworkCore;
 
 namespace TalleRex.EnterpriseServer.Code.SkillsetDefinitions
 {
-    public class SkillsetDefinitionsController : ISkillsetDefinitionsController
+    public partial class SkillsetDefinitionsController : ISkillsetDefinitionsController
     {
-        private readonly IUserController _userController;
-        private readonly IConnectWiseController _connectWiseController;
-        private readonly SecurityContext _securityContext;
-        private readonly ITaskManager _taskManager;
-        private readonly Defer<IDocumentsController> _documentsController;
 
         // Resolves the user's proof-storage folder from the team and folder document settings.
         // Returns null unless both are configured.
