@@ -118,14 +118,14 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             // context.
             var existingCheckInPoints = db.CheckInApprovalRequests
                 .Include(x => x.TimeEntryPoint)
-                .Where(x => x.Status == CheckInRequestStatus.Pending)
+                .Where(x => x.Status == nameof(CheckInRequestStatus.Pending))
                 .Where(x => x.TimeEntryPoint.TimeEntryId == timeEntryId)
                 .ToList();
 
             // A pending change request on a check-in point of this entry is treated as a pending
             // overtime check-in. The check-out follows it as a whole overtime check-out, and the
             // session is not split.
-            if (existingCheckInPoints.Any(x => x.RequestType == CheckInRequestType.ChangeRequest && x.TimeEntryPoint.Type == TimeEntryPointType.CheckIn))
+            if (existingCheckInPoints.Any(x => x.RequestType == (int)CheckInApprovalRequestType.ChangeRequest && x.TimeEntryPoint.Type == (int)TimeEntryPointType.CheckIn))
             {
                 _taskManager.Write("Found pending overtime check-in - creating overtime check-out without splitting session");
 
@@ -226,7 +226,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 // rather than starting new work. Such a point gets an ordinary change request only
                 // in edit mode and is never checked for overtime.
                 if (checkInPoint.TimeEntry?.TimeEntryPoints?.Any(p => p.Date > checkInDate &&
-                    (p.CheckInApprovalRequests == null || p.CheckInApprovalRequests.Status == CheckInRequestStatus.Approved)) == true)
+                    (p.CheckInApprovalRequests == null || p.CheckInApprovalRequests.Status == nameof(CheckInRequestStatus.Approved))) == true)
                 {
                     _taskManager.Write("Found points after this check-in (approved or regular) - this is splitting existing session, not overtime. Creating regular ChangeRequest.");
 
@@ -447,7 +447,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                     {
                         TimeEntryId = timeEntryId,
                         Date = normalHoursEndTime,
-                        Type = TimeEntryPointType.CheckOut,
+                        Type = (int)TimeEntryPointType.CheckOut,
                         Site = originalCheckOut.Site
                     };
 
@@ -465,7 +465,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                     // The first CheckIn in collection order is taken as the session's original
                     // check-in. Its overtime label is cleared because the overtime part now starts
                     // at the new check-in point.
-                    var originalCheckInPoint = timeEntry!.TimeEntryPoints.FirstOrDefault(x => x.Type == TimeEntryPointType.CheckIn);
+                    var originalCheckInPoint = timeEntry!.TimeEntryPoints.FirstOrDefault(x => x.Type == (int)TimeEntryPointType.CheckIn);
 
                     if (originalCheckInPoint?.Comment?.Contains("Overtime check-in") == true)
                     {
@@ -476,7 +476,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                     {
                         TimeEntryId = timeEntryId,
                         Date = normalHoursEndTime,
-                        Type = TimeEntryPointType.CheckIn,
+                        Type = (int)TimeEntryPointType.CheckIn,
                         Site = originalCheckOut.Site,
                         Comment = "Overtime check-in",
                         EditorId = originalCheckInPoint?.EditorId,
@@ -490,7 +490,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                     {
                         TimeEntryId = timeEntryId,
                         Date = date,
-                        Type = TimeEntryPointType.CheckOut,
+                        Type = (int)TimeEntryPointType.CheckOut,
                         Site = originalCheckOut.Site,
                         Comment = "Overtime check-out",
                     };
@@ -588,7 +588,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 {
                     TimeEntryId = timeEntryId,
                     Date = normalHoursEndTime,
-                    Type = TimeEntryPointType.CheckOut,
+                    Type = (int)TimeEntryPointType.CheckOut,
                     Site = originalCheckOutPoint.Site
                 };
 
@@ -601,7 +601,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                     .FilterDeclinedTimeEntryPointsQuery()
                     .FirstOrDefaultAsync(x => x.Id == timeEntryId);
 
-                var originalCheckInPoint = timeEntry!.TimeEntryPoints.FirstOrDefault(x => x.Type == TimeEntryPointType.CheckIn);
+                var originalCheckInPoint = timeEntry!.TimeEntryPoints.FirstOrDefault(x => x.Type == (int)TimeEntryPointType.CheckIn);
 
                 if (originalCheckInPoint?.Comment?.Contains("Overtime check-in") == true)
                 {
@@ -612,7 +612,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 {
                     TimeEntryId = timeEntryId,
                     Date = normalHoursEndTime,
-                    Type = TimeEntryPointType.CheckIn,
+                    Type = (int)TimeEntryPointType.CheckIn,
                     Site = originalCheckOutPoint.Site,
                     Comment = "Overtime check-in",
                     EditorId = originalCheckInPoint?.EditorId,
@@ -641,7 +641,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 {
                     TimeEntryId = timeEntryId,
                     Date = date,
-                    Type = TimeEntryPointType.CheckOut,
+                    Type = (int)TimeEntryPointType.CheckOut,
                     Site = originalCheckOutPoint.Site,
                     Comment = "Overtime check-out"
                 };
@@ -895,8 +895,8 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 // Lunch breaks and declined points are left out, so a lunch break does not end the
                 // session measured here.
                 var orderedPoints = checkOutPoint.TimeEntry.TimeEntryPoints
-                    .Where(p => p.Type != TimeEntryPointType.LunchBreak)
-                    .Where(p => p.CheckInApprovalRequests == null || p.CheckInApprovalRequests.Status != CheckInRequestStatus.Declined)
+                    .Where(p => p.Type != (int)TimeEntryPointType.LunchBreak)
+                    .Where(p => p.CheckInApprovalRequests == null || p.CheckInApprovalRequests.Status != nameof(CheckInRequestStatus.Declined))
                     .OrderBy(p => p.Date)
                     .ToList();
 
@@ -905,7 +905,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 // This uses the latest check-out at or before the given point's date, which may be
                 // a different point if dates coincide.
                 var lastCheckOut = orderedPoints
-                    .Where(p => p.Type == TimeEntryPointType.CheckOut && p.Date <= checkOutDate)
+                    .Where(p => p.Type == (int)TimeEntryPointType.CheckOut && p.Date <= checkOutDate)
                     .OrderByDescending(p => p.Date)
                     .FirstOrDefault();
 
@@ -918,7 +918,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 _taskManager.Write($"Last checkout point: {lastCheckOut.Id} at {lastCheckOut.Date}");
 
                 var checkInsBeforeCheckOut = orderedPoints
-                    .Where(p => p.Type == TimeEntryPointType.CheckIn && p.Date <= lastCheckOut.Date)
+                    .Where(p => p.Type == (int)TimeEntryPointType.CheckIn && p.Date <= lastCheckOut.Date)
                     .OrderBy(p => p.Date)
                     .ToList();
 
@@ -946,11 +946,11 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 // and 08:00 In lowers it, so the session runs 13:00–17:00, which is 4h.
                 foreach (var point in orderedDescending)
                 {
-                    if (point.Type == TimeEntryPointType.CheckOut)
+                    if (point.Type == (int)TimeEntryPointType.CheckOut)
                     {
                         overtimeOffset++;
                     }
-                    else if (point.Type == TimeEntryPointType.CheckIn)
+                    else if (point.Type == (int)TimeEntryPointType.CheckIn)
                     {
                         if (overtimeOffset > 0)
                         {
@@ -1019,7 +1019,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             }
 
             var nextPoint = timeEntry.TimeEntryPoints
-                .Where(p => p.CheckInApprovalRequests == null || p.CheckInApprovalRequests.Status != CheckInRequestStatus.Declined)
+                .Where(p => p.CheckInApprovalRequests == null || p.CheckInApprovalRequests.Status != nameof(CheckInRequestStatus.Declined))
                 .Where(p => p.Date > checkPointDate)
                 .FirstOrDefault();
 
@@ -1047,7 +1047,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             }
 
             var points = timeEntry.TimeEntryPoints
-                .Where(p => p.CheckInApprovalRequests == null || p.CheckInApprovalRequests.Status != CheckInRequestStatus.Declined)
+                .Where(p => p.CheckInApprovalRequests == null || p.CheckInApprovalRequests.Status != nameof(CheckInRequestStatus.Declined))
                 .OrderBy(p => p.Date)
                 .ToList();
 
@@ -1056,7 +1056,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 
             foreach (var point in points)
             {
-                if (point.Type == TimeEntryPointType.LunchBreak)
+                if (point.Type == (int)TimeEntryPointType.LunchBreak)
                 {
                     if (sessionStart.HasValue)
                     {
@@ -1064,7 +1064,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                         sessionStart = null;
                     }
                 }
-                else if (point.Type == TimeEntryPointType.CheckIn)
+                else if (point.Type == (int)TimeEntryPointType.CheckIn)
                 {
                     if (sessionStart.HasValue)
                     {
@@ -1072,7 +1072,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                     }
                     sessionStart = point.Date;
                 }
-                else if (point.Type == TimeEntryPointType.CheckOut)
+                else if (point.Type == (int)TimeEntryPointType.CheckOut)
                 {
                     if (sessionStart.HasValue)
                     {
@@ -1119,7 +1119,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 var allPoints = await db.TimeEntryPoints
                     .Include(x => x.CheckInApprovalRequests)
                     .Where(x => x.TimeEntryId == timeEntryId)
-                    .Where(x => x.CheckInApprovalRequests == null || x.CheckInApprovalRequests.Status != CheckInRequestStatus.Declined)
+                    .Where(x => x.CheckInApprovalRequests == null || x.CheckInApprovalRequests.Status != nameof(CheckInRequestStatus.Declined))
                     .OrderBy(x => x.Date)
                     .ToListAsync(cancellationToken: cts.Token);
 
@@ -1143,7 +1143,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 var secondToLastPoint = allPoints[allPoints.Count - 2];
                 _taskManager.Write($"Checking second-to-last point: {secondToLastPoint.Id} (type: {secondToLastPoint.Type}, date: {secondToLastPoint.Date})");
 
-                if (secondToLastPoint.Type == TimeEntryPointType.CheckIn)
+                if (secondToLastPoint.Type == (int)TimeEntryPointType.CheckIn)
                 {
                     if (secondToLastPoint.Comment?.Contains("Overtime check-in") == true)
                     {
@@ -1154,7 +1154,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                             return false;
                         }
 
-                        if (approvalRequest.Status == CheckInRequestStatus.Approved)
+                        if (approvalRequest.Status == nameof(CheckInRequestStatus.Approved))
                         {
                             _taskManager.Write($"Found active approved overtime check-in: point {secondToLastPoint.Id}");
                             return true;
