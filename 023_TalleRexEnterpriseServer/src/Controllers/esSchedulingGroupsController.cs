@@ -2,7 +2,6 @@ using TalleRex.EnterpriseServer.Base.SchedulingGroups;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttributes;
 using TalleRex.EnterpriseServer.Code.SchedulingGroups;
-using TalleRex.EnterpriseServer.Code.Team.Skills;
 using TalleRex.Base.Access;
 using TalleRex.Base.MvcWebApi.Attributes;
 using Microsoft.AspNetCore.Authorization;

@@ -4,7 +4,6 @@ using TalleRex.EnterpriseServer.Code.Bot;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttributes;
 using TalleRex.EnterpriseServer.Code.SchedulingInvitations;
-using TalleRex.EnterpriseServer.Code.Team.Skills;
 using TalleRex.Base.Access;
 using TalleRex.Base.MvcWebApi.Attributes;
 using Microsoft.AspNetCore.Authorization;
