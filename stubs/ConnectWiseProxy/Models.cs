@@ -311,7 +311,7 @@ namespace ConnectWiseProxy.GeneratedProxy
     public partial class Count
     {
         [JsonProperty("count")]
-        public int? Count1 { get; set; }
+        public int Count1 { get; set; }
     }
 
     public partial class Country
@@ -661,6 +661,7 @@ namespace ConnectWiseProxy.GeneratedProxy
 
     public partial class SLA
     {
+        public int Id { get; set; }
         public string Name { get; set; }
         public int? PlanWithinPercent { get; set; }
         public int? ResolutionPercent { get; set; }

@@ -26,6 +26,9 @@ namespace TalleRex.Providers.Base.HostedSolution
 
         [Persistent]
         public int WarningSharePointOnlineStorage { get; set; }
+
+        // The user who owns the organization's hosting space (015's ConnectWise, UltiPro and documentation code read the owner's settings by it).
+        public int UserId { get; set; }
     }
 
     /// <summary>
@@ -191,8 +194,17 @@ namespace TalleRex.Providers.Base.HostedSolution
         public bool O365WrongAccount { get; set; }
 
         public TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365OneDriveInfo O365OneDriveInfo { get; set; }
+
+        public bool IsO365PasswordSynced { get; set; }
+
         // The peer (panel user) linked to the account, where the caller looks it up (TimesheetLockReminderService).
         public int? PeerId { get; set; }
+
+        // The account's AI bot flags (ExchangeAccounts' IsBotAdmin and IsBotDebugEnabled columns, Migration 4093): the
+        // portal's bot settings show the first and keep the second when they save the first.
+        public bool IsBotAdmin { get; set; }
+
+        public bool IsBotDebugEnabled { get; set; }
     }
 
     /// <summary>

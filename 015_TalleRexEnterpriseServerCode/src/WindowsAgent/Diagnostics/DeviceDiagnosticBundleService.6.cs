@@ -17,6 +17,7 @@ using System.Threading.Tasks;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 {
+    using Log = TalleRex.Base.Log.Log;
 	public partial class DeviceDiagnosticBundleService : IDeviceDiagnosticBundleService
 	{
 		/// <summary>
@@ -57,7 +58,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 			// A bundle from another org yields the same empty result as a missing one when
 			// orgItemId is given; a null orgItemId skips the org check.
 			if (bundle == null || (orgItemId.HasValue && bundle.OrgItemId != orgItemId.Value)
-				|| bundle.Status != (int)WindowsAgentDiagnosticBundleStatus.Done)
+				|| bundle.Status != (int)WindowsAgentDiagnosticBundleStatus.Available)
 				return empty;
 
 			BundleStorage? storage = ResolveStorage(bundle.DeviceId);
@@ -67,7 +68,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 
 			try
 			{
-				BlobContainerClient container = new BlobContainerClient(storage.Value.ConnectionString, bundle.BlobContainer);
+				BlobContainerClient container = new BlobContainerClient(storage.ConnectionString, bundle.BlobContainer);
 
 				BlobClient blob = container.GetBlobClient(bundle.BlobName);
 

@@ -108,7 +108,7 @@ namespace TalleRex.Portal.Documentation.TaggedItems
                 // and then encoded once, so an item with no matching tags gives an empty label.
                 this.lblUsersTagValue.Text = HttpUtility.HtmlEncode(
                     string.Join(", ", note.TagItemModels
-                        .Where(o => o.TagType == EnterpriseServer.Base.Documentation.Tags.TagType.Society || o.TagType == EnterpriseServer.Base.Documentation.Tags.TagType.Client)
+                        .Where(o => o.TagType == EnterpriseServer.Base.Documentation.Tags.TagType.User || o.TagType == EnterpriseServer.Base.Documentation.Tags.TagType.Client)
                         .Select(o => o.TagTypeName)));
 
 
@@ -160,7 +160,7 @@ namespace TalleRex.Portal.Documentation.TaggedItems
                 lblReqAuthorizationValue.Text = note.IsPrivate ? "Yes" : "No";
                 this.lblUsersTagValue.Text = HttpUtility.HtmlEncode(
                     string.Join(", ", note.TagItemModels
-                        .Where(o => o.TagType == EnterpriseServer.Base.Documentation.Tags.TagType.Society || o.TagType == EnterpriseServer.Base.Documentation.Tags.TagType.Client)
+                        .Where(o => o.TagType == EnterpriseServer.Base.Documentation.Tags.TagType.User || o.TagType == EnterpriseServer.Base.Documentation.Tags.TagType.Client)
                         .Select(o => o.TagTypeName)));
 
 
@@ -201,7 +201,7 @@ namespace TalleRex.Portal.Documentation.TaggedItems
                 lblReqAuthorizationValue.Text = note.IsPrivate ? "Yes" : "No";
                 this.lblUsersTagValue.Text = HttpUtility.HtmlEncode(
                     string.Join(", ", note.TagItemModels
-                        .Where(o => o.TagType == EnterpriseServer.Base.Documentation.Tags.TagType.Society || o.TagType == EnterpriseServer.Base.Documentation.Tags.TagType.Client)
+                        .Where(o => o.TagType == EnterpriseServer.Base.Documentation.Tags.TagType.User || o.TagType == EnterpriseServer.Base.Documentation.Tags.TagType.Client)
                         .Select(o => o.TagTypeName)));
 
 
@@ -291,7 +291,7 @@ namespace TalleRex.Portal.Documentation.TaggedItems
         {
             // The edit page is chosen with the same password, certificate, otherwise note order as
             // LinkedItemType.
-            Response.Redirect(DocumentationHelper.GetEditItemPageUrl(LinkedItemType == EnterpriseServer.Base.Documentation.TaggedItems.LinkedItemType.Password ? DocumentationHelper.Page.Password : (LinkedItemType == EnterpriseServer.Base.Documentation.TaggedItems.LinkedItemType.Certificate ? DocumentationHelper.Page.Certificate : DocumentationHelper.Page.Note), LinkedItemId, PanelSecurity.SelectedUserId), true);
+            Response.Redirect(DocumentationHelper.GetEditItemPageUrl(LinkedItemType == EnterpriseServer.Base.Documentation.TaggedItems.LinkedItemType.Password ? DocumentationHelper.Page.DocumentationPasswords : (LinkedItemType == EnterpriseServer.Base.Documentation.TaggedItems.LinkedItemType.Certificate ? DocumentationHelper.Page.DocumentationCertificates : DocumentationHelper.Page.DocumentationNotes), LinkedItemId, PanelSecurity.SelectedUserId), true);
         }
 
         protected void lbShowCertificate_Click(object sender, EventArgs e)
