@@ -92,6 +92,11 @@ namespace TalleRex.Providers.Base.HostedSolution
 
         // The Azure AD users import fills it from the listed user; the server reads only the name fields.
         public string Country { get; set; }
+
+        // The linked peer and the person's names, where the caller fills them (CheckInService's weekly total report).
+        public int? PeerId { get; set; }
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
     }
 
     /// <summary>
