@@ -12,5 +12,20 @@ namespace TalleRex.CoreEsToServerProxy {
         public Uri UpdateIntuneMicrosoft365App => new Uri(_baseUri, "MicrosoftOnlineServices/UpdateIntuneMicrosoft365App");
         public Uri AddMemberToGroup => new Uri(_baseUri, "MicrosoftOnlineServices/AddMemberToGroup");
         public Uri RemoveMemberFromGroup => new Uri(_baseUri, "MicrosoftOnlineServices/RemoveMemberFromGroup");
+        public Uri GetUserAuthMethods => new Uri(_baseUri, "MicrosoftOnlineServices/GetUserAuthMethodsAsync");
+        public Uri CreateEmailAuthMethod => new Uri(_baseUri, "MicrosoftOnlineServices/CreateEmailAuthMethodAsync");
+        public Uri DeleteEmailAuthMethod => new Uri(_baseUri, "MicrosoftOnlineServices/DeleteEmailAuthMethodAsync");
+        public Uri CreatePhoneAuthMethod => new Uri(_baseUri, "MicrosoftOnlineServices/CreatePhoneAuthMethodAsync");
+        public Uri DeletePhoneAuthMethod => new Uri(_baseUri, "MicrosoftOnlineServices/DeletePhoneAuthMethodAsync");
+        public Uri PhoneAuthMethodEnableSmsSignIn => new Uri(_baseUri, "MicrosoftOnlineServices/PhoneAuthMethodEnableSmsSignInAsync");
+        public Uri PhoneAuthMethodDisableSmsSignIn => new Uri(_baseUri, "MicrosoftOnlineServices/PhoneAuthMethodDisableSmsSignInAsync");
+        public Uri CreateTemporaryAccessPassAuthMethod => new Uri(_baseUri, "MicrosoftOnlineServices/CreateTemporaryAccessPassAuthMethodAsync");
+        public Uri DeleteTemporaryAccessPassAuthMethod => new Uri(_baseUri, "MicrosoftOnlineServices/DeleteTemporaryAccessPassAuthMethodAsync");
+        public Uri DeleteFido2AuthMethod => new Uri(_baseUri, "MicrosoftOnlineServices/DeleteFido2AuthMethodAsync");
+        public Uri DeleteMicrosoftAuthenticatorMethod => new Uri(_baseUri, "MicrosoftOnlineServices/DeleteMicrosoftAuthenticatorMethodAsync");
+        public Uri DeleteSoftwareOathMethod => new Uri(_baseUri, "MicrosoftOnlineServices/DeleteSoftwareOathMethodAsync");
+        public Uri DeleteWindowsHelloForBusinessMethod => new Uri(_baseUri, "MicrosoftOnlineServices/DeleteWindowsHelloForBusinessMethodAsync");
+        public Uri AddOrUpdateMfaClientPassword => new Uri(_baseUri, "MicrosoftOnlineServices/AddOrUpdateMfaClientPassword");
+        public Uri BeginTwoWayAuthentication => new Uri(_baseUri, "MicrosoftOnlineServices/BeginTwoWayAuthentication");
     }
 }

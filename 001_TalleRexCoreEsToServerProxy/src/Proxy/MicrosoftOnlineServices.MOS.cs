@@ -6,6 +6,7 @@ using TalleRex.Providers.Base.Intune;
 using TalleRex.Providers.Base.Intune.Configs;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAdvisor;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzurePlanSubscriptions;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAuthMethods;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {
@@ -72,6 +73,102 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         {
             var response = await SendPostRequestAsync(EnviromentHelper.RemoveMemberFromGroup, new { settings, groupId, memberId });
             if (!response.IsSuccess) throw new Exception(response.Error);
+        }
+
+        public async Task<AuthMethod[]> GetUserAuthMethodsAsync(OrganizationO365Settings settings, string userPrincipalName)
+        {
+            var response = await SendPostRequestAsync<AuthMethod[], object>(EnviromentHelper.GetUserAuthMethods, new { settings, userPrincipalName });
+            if (!response.IsSuccess) throw new Exception(response.Error);
+            return response.Data;
+        }
+
+        public async Task<EmailAuthMethod> CreateEmailAuthMethodAsync(OrganizationO365Settings settings, string userPrincipalName, string emailAddress)
+        {
+            var response = await SendPostRequestAsync<EmailAuthMethod, object>(EnviromentHelper.CreateEmailAuthMethod, new { settings, userPrincipalName, emailAddress });
+            if (!response.IsSuccess) throw new Exception(response.Error);
+            return response.Data;
+        }
+
+        public async Task DeleteEmailAuthMethodAsync(OrganizationO365Settings settings, string userPrincipalName, string emailMethodId)
+        {
+            var response = await SendPostRequestAsync(EnviromentHelper.DeleteEmailAuthMethod, new { settings, userPrincipalName, emailMethodId });
+            if (!response.IsSuccess) throw new Exception(response.Error);
+        }
+
+        public async Task<PhoneAuthMethod> CreatePhoneAuthMethodAsync(OrganizationO365Settings settings, string userPrincipalName, string phoneNumber, AuthPhoneType phoneType)
+        {
+            var response = await SendPostRequestAsync<PhoneAuthMethod, object>(EnviromentHelper.CreatePhoneAuthMethod, new { settings, userPrincipalName, phoneNumber, phoneType });
+            if (!response.IsSuccess) throw new Exception(response.Error);
+            return response.Data;
+        }
+
+        public async Task DeletePhoneAuthMethodAsync(OrganizationO365Settings settings, string userPrincipalName, string phoneMethodId)
+        {
+            var response = await SendPostRequestAsync(EnviromentHelper.DeletePhoneAuthMethod, new { settings, userPrincipalName, phoneMethodId });
+            if (!response.IsSuccess) throw new Exception(response.Error);
+        }
+
+        public async Task PhoneAuthMethodEnableSmsSignInAsync(OrganizationO365Settings settings, string userPrincipalName, string phoneMethodId)
+        {
+            var response = await SendPostRequestAsync(EnviromentHelper.PhoneAuthMethodEnableSmsSignIn, new { settings, userPrincipalName, phoneMethodId });
+            if (!response.IsSuccess) throw new Exception(response.Error);
+        }
+
+        public async Task PhoneAuthMethodDisableSmsSignInAsync(OrganizationO365Settings settings, string userPrincipalName, string phoneMethodId)
+        {
+            var response = await SendPostRequestAsync(EnviromentHelper.PhoneAuthMethodDisableSmsSignIn, new { settings, userPrincipalName, phoneMethodId });
+            if (!response.IsSuccess) throw new Exception(response.Error);
+        }
+
+        public async Task<TemporaryAccessPassAuthMethod> CreateTemporaryAccessPassAuthMethodAsync(OrganizationO365Settings settings, string userPrincipalName, int? lifeTimeMinutes, bool? isUsableOnce, DateTimeOffset? startDateTime)
+        {
+            var response = await SendPostRequestAsync<TemporaryAccessPassAuthMethod, object>(EnviromentHelper.CreateTemporaryAccessPassAuthMethod, new { settings, userPrincipalName, lifeTimeMinutes, isUsableOnce, startDateTime });
+            if (!response.IsSuccess) throw new Exception(response.Error);
+            return response.Data;
+        }
+
+        public async Task DeleteTemporaryAccessPassAuthMethodAsync(OrganizationO365Settings settings, string userPrincipalName, string temporaryAccessPassMethodId)
+        {
+            var response = await SendPostRequestAsync(EnviromentHelper.DeleteTemporaryAccessPassAuthMethod, new { settings, userPrincipalName, temporaryAccessPassMethodId });
+            if (!response.IsSuccess) throw new Exception(response.Error);
+        }
+
+        public async Task DeleteFido2AuthMethodAsync(OrganizationO365Settings settings, string userPrincipalName, string methodId)
+        {
+            var response = await SendPostRequestAsync(EnviromentHelper.DeleteFido2AuthMethod, new { settings, userPrincipalName, methodId });
+            if (!response.IsSuccess) throw new Exception(response.Error);
+        }
+
+        public async Task DeleteMicrosoftAuthenticatorMethodAsync(OrganizationO365Settings settings, string userPrincipalName, string methodId)
+        {
+            var response = await SendPostRequestAsync(EnviromentHelper.DeleteMicrosoftAuthenticatorMethod, new { settings, userPrincipalName, methodId });
+            if (!response.IsSuccess) throw new Exception(response.Error);
+        }
+
+        public async Task DeleteSoftwareOathMethodAsync(OrganizationO365Settings settings, string userPrincipalName, string methodId)
+        {
+            var response = await SendPostRequestAsync(EnviromentHelper.DeleteSoftwareOathMethod, new { settings, userPrincipalName, methodId });
+            if (!response.IsSuccess) throw new Exception(response.Error);
+        }
+
+        public async Task DeleteWindowsHelloForBusinessMethodAsync(OrganizationO365Settings settings, string userPrincipalName, string methodId)
+        {
+            var response = await SendPostRequestAsync(EnviromentHelper.DeleteWindowsHelloForBusinessMethod, new { settings, userPrincipalName, methodId });
+            if (!response.IsSuccess) throw new Exception(response.Error);
+        }
+
+        public async Task<string> AddOrUpdateMfaClientPasswordAsync(string tenantId, string secret)
+        {
+            var response = await SendPostRequestAsync<string, object>(EnviromentHelper.AddOrUpdateMfaClientPassword, new { tenantId, secret });
+            if (!response.IsSuccess) throw new Exception(response.Error);
+            return response.Data;
+        }
+
+        public async Task<string> BeginTwoWayAuthenticationAsync(string tenantId, string azureMfaClientSecret, string userPrincipalName)
+        {
+            var response = await SendPostRequestAsync<string, object>(EnviromentHelper.BeginTwoWayAuthentication, new { tenantId, azureMfaClientSecret, userPrincipalName });
+            if (!response.IsSuccess) throw new Exception(response.Error);
+            return response.Data;
         }
     }
 }

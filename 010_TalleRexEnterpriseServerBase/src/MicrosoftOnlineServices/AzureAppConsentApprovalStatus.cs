@@ -10,5 +10,8 @@ namespace TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices
         Approved = 2,
         Declined = 3,
         Expired  = 4,
+        // AzureAppConsentApprovalController's names: a denial is the declined state; an app gone from the tenant closes its request.
+        Denied = Declined,
+        NoLongerPresent = 5,
     }
 }

@@ -8,5 +8,10 @@ namespace TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices
         Pending  = 0,
         Accepted = 1,
         Rejected = 2,
+        // The names EntraAuthenticationController and VerifiedIdService give the two outcomes.
+        Succeeded = Accepted,
+        Failed = Rejected,
+        Allow = Accepted,
+        Deny = Rejected,
     }
 }

@@ -13,6 +13,8 @@ namespace TalleRex.EnterpriseServer.Base.PublicLinks
         PeerPasswordChange = 4,
         ConsentApproval = 5,
         EDiscoveryDownload = 6,
-        DiagnosticBundleDownload = 7
+        DiagnosticBundleDownload = 7,
+        // The name AzureAppConsentApprovalController gives the consent-approval link.
+        ConsentApprovalLink = ConsentApproval
     }
 }

@@ -12,6 +12,7 @@ using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAuthMethods;
+using Utils = TalleRex.Base.Common.Utils;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 

@@ -15,5 +15,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<WinAgentSettingsEntity> WinAgentSettings { get; set; }
         public DbSet<WinAgentSettingsKeysEntity> WinAgentSettingsKeys { get; set; }
         public DbSet<WinAgentSettingsValuesEntity> WinAgentSettingsValues { get; set; }
+        public DbSet<UserVerificationsEntity> UserVerifications { get; set; }
     }
 }

@@ -4,7 +4,7 @@ using System.ComponentModel.DataAnnotations;
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
-    /// A row of AzureAppConsentApprovalRequest (Migration 4815): a customer's pending or decided admin-consent request for an application.
+    /// A row of AzureAppConsentApprovalRequest (Migrations 4815, 5040): a customer's pending or decided admin-consent request for an application.
     /// </summary>
     public partial class AzureAppConsentApprovalRequestEntity
     {
@@ -24,5 +24,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public int? DecidedByUserId { get; set; }
         public DateTime? DecidedDateUtc { get; set; }
         public string DecisionComment { get; set; }
+        public int? CwTicketId { get; set; }
+        public DateTime? CwTicketCreatedUtc { get; set; }
     }
 }
