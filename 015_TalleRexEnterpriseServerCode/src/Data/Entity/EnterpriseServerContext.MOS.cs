@@ -16,5 +16,8 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<WinAgentSettingsKeysEntity> WinAgentSettingsKeys { get; set; }
         public DbSet<WinAgentSettingsValuesEntity> WinAgentSettingsValues { get; set; }
         public DbSet<UserVerificationsEntity> UserVerifications { get; set; }
+        public DbSet<AzureDefenderVulnerabilityEntity> AzureDefenderVulnerability { get; set; }
+        public DbSet<AzureDefenderRecommendationEntity> AzureDefenderRecommendation { get; set; }
+        public DbSet<AzureDefenderRecommendationThreatsEntity> AzureDefenderRecommendationThreats { get; set; }
     }
 }

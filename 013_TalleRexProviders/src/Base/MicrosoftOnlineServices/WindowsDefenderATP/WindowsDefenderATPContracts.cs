@@ -8,6 +8,17 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP
     public class WindowsDefenderVulnerability
     {
         public string Id { get; set; }
+        // The columns of AzureDefenderVulnerability that EsMapper copies by name; AzureDefenderCatalog compares UpdatedOn.
+        public string Name { get; set; }
+        public string Description { get; set; }
+        public int Severity { get; set; }
+        public string CvssV3 { get; set; }
+        public long ExposedMachines { get; set; }
+        public DateTime? PublishedOn { get; set; }
+        public DateTime? UpdatedOn { get; set; }
+        public bool PublicExploit { get; set; }
+        public bool ExploitVerified { get; set; }
+        public bool ExploitInKit { get; set; }
     }
 
     [Serializable]

@@ -21,5 +21,8 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public double ConfigScoreImpact { get; set; }
         public double ExposureImpact { get; set; }
         public long NonProductivityImpactedAssets { get; set; }
+
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(AzureDefenderRecommendationThreatsEntity.RecommendationId))]
+        public virtual global::System.Collections.Generic.ICollection<AzureDefenderRecommendationThreatsEntity> AzureDefenderRecommendationThreats { get; set; } = new global::System.Collections.Generic.List<AzureDefenderRecommendationThreatsEntity>();
     }
 }
