@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.EntityFrameworkCore;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
+using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Intune;
+using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Intune.Executors;
+using TalleRex.Providers.Base.Intune.Base;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP;
+using Xunit;
+
+namespace TalleRex.EnterpriseServer.Code.Tests
+{
+    public class MicrosoftOnlineMosTests
+    {
+        [Fact]
+        public void DefenderCatalogWritesOnlyNewIdsAndCopiesNewerBySecond()
+        {
+            var stored = new DateTime(2026, 3, 1, 10, 0, 0);
+            var catalog = new AzureDefenderCatalog(
+                new[] { new KeyValuePair<string, DateTime?>("CVE-1", stored) }, new[] { "rec-1" });
+
+            var pending = catalog.PendingVulnerabilities(new[]
+            {
+                new WindowsDefenderVulnerability { Id = "cve-1", UpdatedOn = stored.AddMilliseconds(900) }, // same second: skipped
+                new WindowsDefenderVulnerability { Id = "CVE-2" },
+                new WindowsDefenderVulnerability { Id = "cve-2" },                                       // duplicate id
+                new WindowsDefenderVulnerability { Id = null },
+            });
+            Assert.Equal(new[] { "CVE-2" }, pending.Select(v => v.Id));
+
+            var newer = catalog.PendingVulnerabilities(new[] { new WindowsDefenderVulnerability { Id = "CVE-1", UpdatedOn = stored.AddSeconds(1) } });
+            Assert.Single(newer);
+            Assert.Empty(catalog.PendingRecommendations(new[] { new WindowsDefenderRecommendation { Id = "REC-1" } }));
+        }
+
+        [Fact]
+        public void IntuneAppExecutorFollowsTheStoredAppType()
+        {
+            var factory = new IntuneAppExecutorFactory();
+            var win32 = factory.Create(new IntuneAppsEntity { Name = "Agent", Type = (int)IntuneAppType.Win32Based, Publisher = "TalleRex" });
+
+            Assert.IsType<IntuneWinAppExecutor>(win32);
+            Assert.Equal("Agent", win32.AppInfo.Name);
+            Assert.IsType<Win365AppExecutor>(factory.Create(new IntuneAppsEntity { Type = (int)IntuneAppType.Win365Based }));
+            Assert.Null(factory.Create(new IntuneAppsEntity { Type = (int)IntuneAppType.OSDBased }));
+        }
+
+        [Fact]
+        public void ConsentApprovalQueriesTranslateToTheMigrationsTables()
+        {
+            using var ctx = new EnterpriseServerContext(databaseServerFetcher: () => "Server=localhost;Database=EnterpriseServer;User ID=es;Password=es;TrustServerCertificate=true");
+
+            // The pending-consent sweep: the organization's tenant links joined with the catalog.
+            var links = ctx.AzureApplicationTenantLink.Where(l => l.ItemId == 5)
+                .Join(ctx.AzureApplicationCatalog, l => l.ApplicationId, c => c.Id, (l, c) => new { c.AppId, l.Status, l.RequiresAdminConsent })
+                .ToQueryString();
+            Assert.Contains("FROM [AzureApplicationTenantLink]", links);
+            Assert.Contains("[AzureApplicationCatalog]", links);
+
+            var requests = ctx.AzureAppConsentApprovalRequest.Where(r => r.ItemId == 5 && r.CwTicketId != null).Select(r => r.AppId).ToQueryString();
+            Assert.Contains("FROM [AzureAppConsentApprovalRequest]", requests);
+
+            var members = ctx.AzureApplicationGroupMember.Where(m => m.Application.AppId == "app").Select(m => m.Group.Name).ToQueryString();
+            Assert.Contains("[AzureApplicationGroup]", members);
+        }
+    }
+}
