@@ -27,5 +27,7 @@ namespace TalleRex.CoreEsToServerProxy {
         public Uri DeleteWindowsHelloForBusinessMethod => new Uri(_baseUri, "MicrosoftOnlineServices/DeleteWindowsHelloForBusinessMethodAsync");
         public Uri AddOrUpdateMfaClientPassword => new Uri(_baseUri, "MicrosoftOnlineServices/AddOrUpdateMfaClientPassword");
         public Uri BeginTwoWayAuthentication => new Uri(_baseUri, "MicrosoftOnlineServices/BeginTwoWayAuthentication");
+        public Uri SetGuestUserDisplayName => new Uri(_baseUri, "MicrosoftOnlineServices/SetGuestUserDisplayName");
+        public Uri GetGuestUsersExt => new Uri(_baseUri, "MicrosoftOnlineServices/GetGuestUsersExt");
     }
 }

@@ -7,6 +7,7 @@ using TalleRex.Providers.Base.Intune.Configs;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAdvisor;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzurePlanSubscriptions;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAuthMethods;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {
@@ -167,6 +168,26 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         public async Task<string> BeginTwoWayAuthenticationAsync(string tenantId, string azureMfaClientSecret, string userPrincipalName)
         {
             var response = await SendPostRequestAsync<string, object>(EnviromentHelper.BeginTwoWayAuthentication, new { tenantId, azureMfaClientSecret, userPrincipalName });
+            if (!response.IsSuccess) throw new Exception(response.Error);
+            return response.Data;
+        }
+
+        public string InviteGuestUser(OrganizationO365Settings o365Settings, string email, string inviteMessage, string redirectUrl, string displayName)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.InviteGuestUser, new { o365Settings, email, inviteMessage, redirectUrl, displayName }));
+            if (!response.IsSuccess) throw new Exception(response.Error);
+            return response.Data;
+        }
+
+        public async Task SetGuestUserDisplayNameAsync(OrganizationO365Settings o365Settings, string objectId, string displayName)
+        {
+            var response = await SendPostRequestAsync(EnviromentHelper.SetGuestUserDisplayName, new { o365Settings, objectId, displayName });
+            if (!response.IsSuccess) throw new Exception(response.Error);
+        }
+
+        public GuestUser[] GetGuestUsersExt(OrganizationO365Settings o365Settings)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<GuestUser[], OrganizationO365Settings>(EnviromentHelper.GetGuestUsersExt, o365Settings));
             if (!response.IsSuccess) throw new Exception(response.Error);
             return response.Data;
         }

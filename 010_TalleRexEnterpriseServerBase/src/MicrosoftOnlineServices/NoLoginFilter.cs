@@ -10,5 +10,11 @@ namespace TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices
         NoLogin90,
         NoLogin180,
         NoLogin365,
+        // GuestUsersController's names of the same periods (45, 90, 180 and 365 days without a sign-in; None: no filter).
+        None = All,
+        Month = NoLogin45,
+        Quarter = NoLogin90,
+        HalfYear = NoLogin180,
+        Yearly = NoLogin365,
     }
 }

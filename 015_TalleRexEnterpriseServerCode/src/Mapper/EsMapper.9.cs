@@ -57,13 +57,13 @@ namespace TalleRex.EnterpriseServer.Code.Mapper
         public static partial MicrosoftAppServicePlanRecord? ToMicrosoftServicePlanEntity(MicrosoftAppServicePlan? source);
 
         [return: NotNullIfNotNull(nameof(source))]
-        public static partial MicrosoftAppProduct? ToMicrosoftProduct(MicrosoftAppProductRecord? source);
+        public static partial MicrosoftAppProduct? ToMicrosoftProduct(this MicrosoftAppProductRecord? source);
 
         [return: NotNullIfNotNull(nameof(source))]
-        public static partial MicrosoftAppProductRecord? ToMicrosoftProductsEntity(MicrosoftAppProduct? source);
+        public static partial MicrosoftAppProductRecord? ToMicrosoftProductsEntity(this MicrosoftAppProduct? source);
 
         [return: NotNullIfNotNull(nameof(source))]
-        public static partial MicrosoftAppProductServicePlan? ToMicrosoftProductServicePlan(MicrosoftAppProductServicePlanRecord? source);
+        public static partial MicrosoftAppProductServicePlan? ToMicrosoftProductServicePlan(this MicrosoftAppProductServicePlanRecord? source);
 
         [return: NotNullIfNotNull(nameof(source))]
         public static partial MicrosoftAppProductServicePlanRecord? ToMicrosoftProductsServicePlansEntity(MicrosoftAppProductServicePlan? source);

@@ -5,6 +5,7 @@ using TalleRex.EnterpriseServer.Base.MailTemplate.Models;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.Base;
 using TalleRex.Base.Defer;
+using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;

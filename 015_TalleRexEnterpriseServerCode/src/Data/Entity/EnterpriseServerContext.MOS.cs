@@ -19,5 +19,9 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<AzureDefenderVulnerabilityEntity> AzureDefenderVulnerability { get; set; }
         public DbSet<AzureDefenderRecommendationEntity> AzureDefenderRecommendation { get; set; }
         public DbSet<AzureDefenderRecommendationThreatsEntity> AzureDefenderRecommendationThreats { get; set; }
+        public DbSet<MicrosoftProductsEntity> MicrosoftProducts { get; set; }
+        public DbSet<MicrosoftProductsServicePlansEntity> MicrosoftProductsServicePlans { get; set; }
+        public DbSet<MicrosoftServicePlanEntity> MicrosoftServicePlan { get; set; }
+        public DbSet<AzureGuestUsersExpirationEntity> AzureGuestUsersExpiration { get; set; }
     }
 }

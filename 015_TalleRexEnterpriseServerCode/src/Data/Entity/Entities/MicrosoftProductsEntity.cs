@@ -12,5 +12,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public string Name { get; set; }
         public string StringId { get; set; }
         public string NameCapitalized { get; set; }
+
+        public virtual global::System.Collections.Generic.ICollection<MicrosoftProductsServicePlansEntity> MicrosoftProductServicePlans { get; set; }
     }
 }
