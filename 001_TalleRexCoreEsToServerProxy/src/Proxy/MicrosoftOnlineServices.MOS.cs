@@ -8,6 +8,8 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAdvisor;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzurePlanSubscriptions;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAuthMethods;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using TalleRex.Providers.Base.MicrosoftOnlineServices;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {
@@ -190,6 +192,20 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<GuestUser[], OrganizationO365Settings>(EnviromentHelper.GetGuestUsersExt, o365Settings));
             if (!response.IsSuccess) throw new Exception(response.Error);
             return response.Data;
+        }
+
+        public void UpdateSubscriptionQuantity(OrganizationO365Settings orgSettings, string subscriptionId, int quantity,
+            SubscriptionStateAction subscriptionAction, int maxAllowedValue)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.UpdateSubscriptionQuantity,
+                new { orgSettings, subscriptionId, quantity, subscriptionAction, maxAllowedValue }));
+            if (!response.IsSuccess) throw new Exception(response.Error);
+        }
+
+        public void CreatMosOrder(OrganizationO365Settings orgSettings, O365Offer offer, int quantity)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.CreatMosOrder, new { orgSettings, offer, quantity }));
+            if (!response.IsSuccess) throw new Exception(response.Error);
         }
     }
 }

@@ -55,7 +55,10 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices
         Update,
         EnableAutoRenew,
         DisableAutoRenew,
-        Nothing
+        Nothing,
+        // SubscriptionQuantityService's names: cancel the subscription; resume (enable) its auto-renewal.
+        Cancel,
+        ResumeAutoRenew = EnableAutoRenew
     }
 }
 

@@ -23,5 +23,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<MicrosoftProductsServicePlansEntity> MicrosoftProductsServicePlans { get; set; }
         public DbSet<MicrosoftServicePlanEntity> MicrosoftServicePlan { get; set; }
         public DbSet<AzureGuestUsersExpirationEntity> AzureGuestUsersExpiration { get; set; }
+        public DbSet<PendingSubscriptionQuantityEntity> PendingSubscriptionQuantities { get; set; }
     }
 }
