@@ -29,5 +29,7 @@ namespace TalleRex.CoreEsToServerProxy {
         public Uri BeginTwoWayAuthentication => new Uri(_baseUri, "MicrosoftOnlineServices/BeginTwoWayAuthentication");
         public Uri SetGuestUserDisplayName => new Uri(_baseUri, "MicrosoftOnlineServices/SetGuestUserDisplayName");
         public Uri GetGuestUsersExt => new Uri(_baseUri, "MicrosoftOnlineServices/GetGuestUsersExt");
+        public Uri CreateVerifiedIdIssuanceRequest => new Uri(_baseUri, "MicrosoftOnlineServices/CreateVerifiedIdIssuanceRequest");
+        public Uri CreateVerifiedIdPresentationRequest => new Uri(_baseUri, "MicrosoftOnlineServices/CreateVerifiedIdPresentationRequest");
     }
 }

@@ -10,6 +10,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAuthMethods;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.VerifiedId;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {
@@ -206,6 +207,20 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.CreatMosOrder, new { orgSettings, offer, quantity }));
             if (!response.IsSuccess) throw new Exception(response.Error);
+        }
+
+        public VerifiedIdIssuanceResult CreateVerifiedIdIssuanceRequest(VerifiedIdIssuerConfig cfg, VerifiedIdClaims claims, string state, string callbackApiKey, string pinCode)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<VerifiedIdIssuanceResult, object>(EnviromentHelper.CreateVerifiedIdIssuanceRequest, new { cfg, claims, state, callbackApiKey, pinCode }));
+            if (!response.IsSuccess) throw new Exception(response.Error);
+            return response.Data;
+        }
+
+        public VerifiedIdPresentationResult CreateVerifiedIdPresentationRequest(VerifiedIdIssuerConfig cfg, string state, string callbackApiKey, int matchConfidenceThreshold = 70)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<VerifiedIdPresentationResult, object>(EnviromentHelper.CreateVerifiedIdPresentationRequest, new { cfg, state, callbackApiKey, matchConfidenceThreshold }));
+            if (!response.IsSuccess) throw new Exception(response.Error);
+            return response.Data;
         }
     }
 }

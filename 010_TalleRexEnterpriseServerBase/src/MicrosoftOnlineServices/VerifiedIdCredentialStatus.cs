@@ -11,5 +11,10 @@ namespace TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices
         Retrieved = 2,
         Issued    = 3,
         Error     = 4,
+        // VerifiedIdService's names of the same states.
+        None = NotIssued,
+        RequestRetrieved = Retrieved,
+        IssuanceSuccessful = Issued,
+        IssuanceError = Error,
     }
 }

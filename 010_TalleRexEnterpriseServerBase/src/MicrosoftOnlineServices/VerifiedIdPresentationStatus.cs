@@ -10,5 +10,10 @@ namespace TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices
         Verified  = 2,
         Error     = 3,
         Expired   = 4,
+        // VerifiedIdService's names of the same states.
+        Pending = Created,
+        RequestRetrieved = Retrieved,
+        VerificationSuccessful = Verified,
+        VerificationFailed = Error,
     }
 }

@@ -14,6 +14,7 @@ using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Base.Defer;
+using TalleRex.Core.Server.Client;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.VerifiedId;

@@ -38,6 +38,11 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices
     [Serializable]
     public class VerifiedIdIssuanceResult
     {
+        // What VerifiedIdService reads of an issuance request (the same as of a presentation request).
+        public string RequestId { get; set; }
+        public string Url { get; set; }
+        public string QrCodeDataUri { get; set; }
+        public long Expiry { get; set; }
     }
 
 }

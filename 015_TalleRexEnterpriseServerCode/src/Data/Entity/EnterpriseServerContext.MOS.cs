@@ -24,5 +24,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<MicrosoftServicePlanEntity> MicrosoftServicePlan { get; set; }
         public DbSet<AzureGuestUsersExpirationEntity> AzureGuestUsersExpiration { get; set; }
         public DbSet<PendingSubscriptionQuantityEntity> PendingSubscriptionQuantities { get; set; }
+        public DbSet<VerifiedIdCredentialsEntity> VerifiedIdCredentials { get; set; }
+        public DbSet<VerifiedIdPresentationsEntity> VerifiedIdPresentations { get; set; }
     }
 }
