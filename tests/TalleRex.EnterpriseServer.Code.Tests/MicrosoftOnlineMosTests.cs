@@ -49,7 +49,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
         }
 
         [Fact]
-        public void ConsentApprovalQueriesTranslateToTheMigrationsTables()
+        public void ApplicationConsentAndProductQueriesTranslateToTheirTables()
         {
             using var ctx = new EnterpriseServerContext(databaseServerFetcher: () => "Server=localhost;Database=EnterpriseServer;User ID=es;Password=es;TrustServerCertificate=true");
 
@@ -65,6 +65,12 @@ namespace TalleRex.EnterpriseServer.Code.Tests
 
             var members = ctx.AzureApplicationGroupMember.Where(m => m.Application.AppId == "app").Select(m => m.Group.Name).ToQueryString();
             Assert.Contains("[AzureApplicationGroup]", members);
+
+            // MicrosoftProductsController: a product's service plans through the join rows.
+            var plans = ctx.MicrosoftProducts.Include(p => p.MicrosoftProductServicePlans).ThenInclude(p => p.MicrosoftServicePlan)
+                .Where(p => p.Id == "SPE_E3").ToQueryString();
+            Assert.Contains("[MicrosoftProductsServicePlans]", plans);
+            Assert.Contains("[MicrosoftServicePlan]", plans);
         }
     }
 }
