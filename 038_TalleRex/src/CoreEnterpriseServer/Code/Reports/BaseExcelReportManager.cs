@@ -19,6 +19,7 @@ namespace TalleRex.CoreEnterpriseServer.Code.Reports
         protected readonly OpenXml.UInt32Value StyleIndexBorderedCell;
         protected readonly OpenXml.UInt32Value StyleCentered;
         protected readonly OpenXml.UInt32Value StyleFontBold;
+        protected readonly OpenXml.UInt32Value StyleCenteredWithOrangeBackground;
 
         public BaseExcelReportManager()
         {
@@ -84,6 +85,15 @@ namespace TalleRex.CoreEnterpriseServer.Code.Reports
 
             // Uses font 1 like the bordered cell, but without a border or alignment.
             StyleFontBold = ExcelReportGenerator.AddCellFormat(new Spreadsheet.CellFormat { FontId = 1, FillId = 0, ApplyFont = true });
+
+            // Centered like StyleCentered, on the generator's orange fill (fill 3): the Global Admin rows of the MFA report.
+            StyleCenteredWithOrangeBackground = ExcelReportGenerator.AddCellFormat(new Spreadsheet.CellFormat
+            {
+                FontId = 0,
+                FillId = 3,
+                ApplyFill = true,
+                Alignment = new Spreadsheet.Alignment { Horizontal = Spreadsheet.HorizontalAlignmentValues.Center, Vertical = Spreadsheet.VerticalAlignmentValues.Center }
+            });
         }
     }
 }
