@@ -72,5 +72,33 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.Contains("[MicrosoftProductsServicePlans]", plans);
             Assert.Contains("[MicrosoftServicePlan]", plans);
         }
+
+        [Fact]
+        public void MfaReportMarksGlobalAdminsOnTheOrangeFill()
+        {
+            var org = new TalleRex.Providers.Base.HostedSolution.Organization { Name = "Contoso" };
+            var data = new Dictionary<TalleRex.Providers.Base.HostedSolution.Organization, List<TalleRex.EnterpriseServer.Code.EmsComplianceReport.EMSReportUserMFAData>>
+            {
+                [org] = new()
+                {
+                    new() { UserPrincipalName = "ann@contoso.com", AzureRoles = new List<string> { "Global Admin" } },
+                    new() { UserPrincipalName = "bob@contoso.com", AzureRoles = new List<string> { "Helpdesk Admin" } },
+                }
+            };
+
+            var bytes = new TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers.UsersStrongAuthenticationReportManager().GetReportExcelData(data, false);
+
+            using var doc = DocumentFormat.OpenXml.Packaging.SpreadsheetDocument.Open(new global::System.IO.MemoryStream(bytes), false);
+            var wb = doc.WorkbookPart;
+            var shared = wb.SharedStringTablePart?.SharedStringTable.Elements<DocumentFormat.OpenXml.Spreadsheet.SharedStringItem>().Select(i => i.InnerText).ToArray();
+            var formats = wb.WorkbookStylesPart.Stylesheet.CellFormats.Elements<DocumentFormat.OpenXml.Spreadsheet.CellFormat>().ToArray();
+            string Text(DocumentFormat.OpenXml.Spreadsheet.Cell c) =>
+                c.DataType?.Value == DocumentFormat.OpenXml.Spreadsheet.CellValues.SharedString ? shared[int.Parse(c.CellValue.Text)] : c.InnerText;
+            uint Fill(string text) => formats[(int)wb.WorksheetParts.SelectMany(w => w.Worksheet.Descendants<DocumentFormat.OpenXml.Spreadsheet.Cell>())
+                .First(c => Text(c) == text).StyleIndex.Value].FillId.Value;
+
+            Assert.Equal(3u, Fill("Global Admin"));
+            Assert.Equal(0u, Fill("Helpdesk Admin"));
+        }
     }
 }
