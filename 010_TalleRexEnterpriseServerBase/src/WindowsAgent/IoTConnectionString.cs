@@ -36,5 +36,20 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         {
             return JsonConvert.SerializeObject(this);
         }
+
+        /// <summary>The blob container of the storage account that holds the devices' diagnostic bundles.</summary>
+        public string GetDiagnosticBundlesContainer()
+        {
+            return DiagnosticBundlesContainer;
+        }
+
+        public const string DiagnosticBundlesContainer = "diagnostic-bundles";
+
+        /// <summary>The partitions of the hub's built-in endpoint, when the setting names them (read before the
+        /// endpoint itself has been reached).</summary>
+        public int? PartitionCount { get; set; }
+
+        /// <summary>The container the hub routes DEX events to, when not the StorageContainer.</summary>
+        public string DexEventsContainer { get; set; }
     }
 }
