@@ -15,5 +15,16 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<WinAgentSettingsEntity> WinAgentSettings { get; set; }
         public DbSet<WinAgentSettingsKeysEntity> WinAgentSettingsKeys { get; set; }
         public DbSet<WinAgentSettingsValuesEntity> WinAgentSettingsValues { get; set; }
+        public DbSet<UserVerificationsEntity> UserVerifications { get; set; }
+        public DbSet<AzureDefenderVulnerabilityEntity> AzureDefenderVulnerability { get; set; }
+        public DbSet<AzureDefenderRecommendationEntity> AzureDefenderRecommendation { get; set; }
+        public DbSet<AzureDefenderRecommendationThreatsEntity> AzureDefenderRecommendationThreats { get; set; }
+        public DbSet<MicrosoftProductsEntity> MicrosoftProducts { get; set; }
+        public DbSet<MicrosoftProductsServicePlansEntity> MicrosoftProductsServicePlans { get; set; }
+        public DbSet<MicrosoftServicePlanEntity> MicrosoftServicePlan { get; set; }
+        public DbSet<AzureGuestUsersExpirationEntity> AzureGuestUsersExpiration { get; set; }
+        public DbSet<PendingSubscriptionQuantityEntity> PendingSubscriptionQuantities { get; set; }
+        public DbSet<VerifiedIdCredentialsEntity> VerifiedIdCredentials { get; set; }
+        public DbSet<VerifiedIdPresentationsEntity> VerifiedIdPresentations { get; set; }
     }
 }

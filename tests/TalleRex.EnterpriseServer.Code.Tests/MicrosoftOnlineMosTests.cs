@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.EntityFrameworkCore;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
+using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Intune;
+using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Intune.Executors;
+using TalleRex.Providers.Base.Intune.Base;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP;
+using Xunit;
+
+namespace TalleRex.EnterpriseServer.Code.Tests
+{
+    public class MicrosoftOnlineMosTests
+    {
+        [Fact]
+        public void DefenderCatalogWritesOnlyNewIdsAndCopiesNewerBySecond()
+        {
+            var stored = new DateTime(2026, 3, 1, 10, 0, 0);
+            var catalog = new AzureDefenderCatalog(
+                new[] { new KeyValuePair<string, DateTime?>("CVE-1", stored) }, new[] { "rec-1" });
+
+            var pending = catalog.PendingVulnerabilities(new[]
+            {
+                new WindowsDefenderVulnerability { Id = "cve-1", UpdatedOn = stored.AddMilliseconds(900) }, // same second: skipped
+                new WindowsDefenderVulnerability { Id = "CVE-2" },
+                new WindowsDefenderVulnerability { Id = "cve-2" },                                       // duplicate id
+                new WindowsDefenderVulnerability { Id = null },
+            });
+            Assert.Equal(new[] { "CVE-2" }, pending.Select(v => v.Id));
+
+            var newer = catalog.PendingVulnerabilities(new[] { new WindowsDefenderVulnerability { Id = "CVE-1", UpdatedOn = stored.AddSeconds(1) } });
+            Assert.Single(newer);
+            Assert.Empty(catalog.PendingRecommendations(new[] { new WindowsDefenderRecommendation { Id = "REC-1" } }));
+        }
+
+        [Fact]
+        public void IntuneAppExecutorFollowsTheStoredAppType()
+        {
+            var factory = new IntuneAppExecutorFactory();
+            var win32 = factory.Create(new IntuneAppsEntity { Name = "Agent", Type = (int)IntuneAppType.Win32Based, Publisher = "TalleRex" });
+
+            Assert.IsType<IntuneWinAppExecutor>(win32);
+            Assert.Equal("Agent", win32.AppInfo.Name);
+            Assert.IsType<Win365AppExecutor>(factory.Create(new IntuneAppsEntity { Type = (int)IntuneAppType.Win365Based }));
+            Assert.Null(factory.Create(new IntuneAppsEntity { Type = (int)IntuneAppType.OSDBased }));
+        }
+
+        [Fact]
+        public void ApplicationConsentAndProductQueriesTranslateToTheirTables()
+        {
+            using var ctx = new EnterpriseServerContext(databaseServerFetcher: () => "Server=localhost;Database=EnterpriseServer;User ID=es;Password=es;TrustServerCertificate=true");
+
+            // The pending-consent sweep: the organization's tenant links joined with the catalog.
+            var links = ctx.AzureApplicationTenantLink.Where(l => l.ItemId == 5)
+                .Join(ctx.AzureApplicationCatalog, l => l.ApplicationId, c => c.Id, (l, c) => new { c.AppId, l.Status, l.RequiresAdminConsent })
+                .ToQueryString();
+            Assert.Contains("FROM [AzureApplicationTenantLink]", links);
+            Assert.Contains("[AzureApplicationCatalog]", links);
+
+            var requests = ctx.AzureAppConsentApprovalRequest.Where(r => r.ItemId == 5 && r.CwTicketId != null).Select(r => r.AppId).ToQueryString();
+            Assert.Contains("FROM [AzureAppConsentApprovalRequest]", requests);
+
+            var members = ctx.AzureApplicationGroupMember.Where(m => m.Application.AppId == "app").Select(m => m.Group.Name).ToQueryString();
+            Assert.Contains("[AzureApplicationGroup]", members);
+
+            // MicrosoftProductsController: a product's service plans through the join rows.
+            var plans = ctx.MicrosoftProducts.Include(p => p.MicrosoftProductServicePlans).ThenInclude(p => p.MicrosoftServicePlan)
+                .Where(p => p.Id == "SPE_E3").ToQueryString();
+            Assert.Contains("[MicrosoftProductsServicePlans]", plans);
+            Assert.Contains("[MicrosoftServicePlan]", plans);
+        }
+
+        [Fact]
+        public void MfaReportMarksGlobalAdminsOnTheOrangeFill()
+        {
+            var org = new TalleRex.Providers.Base.HostedSolution.Organization { Name = "Contoso" };
+            var data = new Dictionary<TalleRex.Providers.Base.HostedSolution.Organization, List<TalleRex.EnterpriseServer.Code.EmsComplianceReport.EMSReportUserMFAData>>
+            {
+                [org] = new()
+                {
+                    new() { UserPrincipalName = "ann@contoso.com", AzureRoles = new List<string> { "Global Admin" } },
+                    new() { UserPrincipalName = "bob@contoso.com", AzureRoles = new List<string> { "Helpdesk Admin" } },
+                }
+            };
+
+            var bytes = new TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers.UsersStrongAuthenticationReportManager().GetReportExcelData(data, false);
+
+            using var doc = DocumentFormat.OpenXml.Packaging.SpreadsheetDocument.Open(new global::System.IO.MemoryStream(bytes), false);
+            var wb = doc.WorkbookPart;
+            var shared = wb.SharedStringTablePart?.SharedStringTable.Elements<DocumentFormat.OpenXml.Spreadsheet.SharedStringItem>().Select(i => i.InnerText).ToArray();
+            var formats = wb.WorkbookStylesPart.Stylesheet.CellFormats.Elements<DocumentFormat.OpenXml.Spreadsheet.CellFormat>().ToArray();
+            string Text(DocumentFormat.OpenXml.Spreadsheet.Cell c) =>
+                c.DataType?.Value == DocumentFormat.OpenXml.Spreadsheet.CellValues.SharedString ? shared[int.Parse(c.CellValue.Text)] : c.InnerText;
+            uint Fill(string text) => formats[(int)wb.WorksheetParts.SelectMany(w => w.Worksheet.Descendants<DocumentFormat.OpenXml.Spreadsheet.Cell>())
+                .First(c => Text(c) == text).StyleIndex.Value].FillId.Value;
+
+            Assert.Equal(3u, Fill("Global Admin"));
+            Assert.Equal(0u, Fill("Helpdesk Admin"));
+        }
+    }
+}
