@@ -225,7 +225,7 @@ namespace TalleRex.EnterpriseServer.Code.Cryptography
 
         private int ConvertServiceProperties()
         {
-            var names = ServiceSettingSecretNames.SecretOnlyNames();
+            var names = ServiceSettingSecretNames.EncryptedSince18056Names;
             using EnterpriseServerContext dbContext = _dbContextFactory.Create();
             IEnumerable<ServicePropertiesEntity> rows = dbContext.ServiceProperties.Where(row => row.PropertyValue != null && names.Contains(row.PropertyName)).AsEnumerable().Where(row => ServiceSettingSecretNames.IsEncryptedSince18056(row.PropertyName));
             return ConvertRows(dbContext, rows, row => row.PropertyValue, (row, value) => row.PropertyValue = value, (_, stored) => EncryptedOrNull(stored));

@@ -104,7 +104,7 @@ namespace TalleRex.EnterpriseServer.Code.Log;
             IQueryable<AuditLogDecryptedEntity> logFiltered,
             AuditLogTablePagedFilter filter)
         {
-            var isAscending = filter.SortDirection != OrderDirection.Descending;
+            var isAscending = filter.SortDirection != OrderDirection.Desc;
 
             switch (filter.SortColumn)
             {

@@ -8,7 +8,7 @@ namespace TalleRex.EnterpriseServer.Code.Notifications
         /// <summary>
         /// alreadySentEmails holds addresses to skip, so a retry does not send the same mail twice.
         /// </summary>
-        Task SendMessage(int scheduleId, string from, string cc, string bcc, string subject, string body, string css, global::System.Net.Mail.MailPriority priority, bool isHtml, global::System.Net.Mail.Attachment[] attachments, string aipProtect, string[] alreadySentEmails = null, string htmlFooter = null, string textFooter = null);
+        Task SendMessage(int scheduleId, string from, string cc, string bcc, string subject, string body, string css, global::System.Net.Mail.MailPriority priority, bool isHtml, global::System.Net.Mail.Attachment[] attachments, string aipProtect, string[] alreadySentEmails = null, string htmlFooter = null, string textFooter = null, string[] additionalManualEmails = null);
 
         /// <summary>
         /// The same as the overload above, but the addresses to skip arrive as a single string.

@@ -50,7 +50,7 @@ public class NotificationGroupProcessor : INotificationGroupProcessor
     }
 
     public async Task SendMessage(int scheduleId, string from, string cc, string bcc, string subject, string body, string css,
-        MailPriority priority, bool isHtml, Attachment[] attachments, string aipProtect, string[]? alreadySentEmails = null, string? htmlFooter = null, string? textFooter = null)
+        MailPriority priority, bool isHtml, Attachment[] attachments, string aipProtect, string[]? alreadySentEmails = null, string? htmlFooter = null, string? textFooter = null, string[]? additionalManualEmails = null)
     {
         _taskManager.Write($"Sending email to schedule ID: {scheduleId} notification groups");
 
@@ -67,6 +67,11 @@ public class NotificationGroupProcessor : INotificationGroupProcessor
             _taskManager.WriteWarning($"Error retrieving recipients for schedule ID: {scheduleId}: {e.Message}");
             return;
         }
+
+        // The caller's own addresses go along with the groups' recipients, each address once.
+        if (additionalManualEmails is { Length: > 0 })
+            recipients = string.Join(",", (recipients ?? "").Split(',').Concat(additionalManualEmails)
+                .Where(e => !string.IsNullOrWhiteSpace(e)).Distinct(StringComparer.OrdinalIgnoreCase));
 
         if (string.IsNullOrWhiteSpace(recipients))
         {

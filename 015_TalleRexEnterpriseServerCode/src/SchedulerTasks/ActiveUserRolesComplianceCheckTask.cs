@@ -258,9 +258,9 @@ public class ActiveUserRolesComplianceCheckTask : SchedulerTask
 				return;
 			}
 
-			var letter = ActiveUserRolesComplianceReportBuilder.BuildLetter(orgName, analysis, now);
+			var letter = ActiveUserRolesComplianceReportBuilder.BuildLetter(orgName, analysis, now, encodeForHtml: false);
 			// the simple form of the letter goes along for the case the Mail Template is disabled
-			var htmlLetter = ActiveUserRolesComplianceReportBuilder.BuildLetter(orgName, analysis, now, simpleTemplate: true);
+			var htmlLetter = ActiveUserRolesComplianceReportBuilder.BuildLetter(orgName, analysis, now, encodeForHtml: true);
 			_taskManager.Write(
 				$"Organization {organization}: sending the report: {letter.AffectedUsersCount} users ({letter.Users.Count} listed, " +
 				$"{letter.MoreUsersCount} more, {letter.UnchangedUsersCount} unchanged not listed), {letter.NewIssuesCount} new issues, " +

@@ -199,7 +199,7 @@ public class AzureBudgetWarningTask(
         }
     }
 
-    protected (ConsumedReport, byte[])[] GenerateReports(int azureBillingPeriodStartDay, int packageId, int customerItemId)
+    protected (ConsumedReport Report, byte[] Stream)[] GenerateReports(int azureBillingPeriodStartDay, int packageId, int customerItemId)
     {
         List<(ConsumedReport, byte[])> result = [];
         var today = DateTime.Today;

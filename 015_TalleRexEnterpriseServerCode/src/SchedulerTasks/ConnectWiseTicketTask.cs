@@ -12,6 +12,7 @@ using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.Tasks;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Common.Extensions;
+using TalleRex.EnterpriseServer.Code.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.AzureImport;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.Ticket;
@@ -328,7 +329,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
         {
             var startDate = endDate.AddDays(-2);
             _taskManager.Write("---------------------------------------------------------------");
-            _taskManager.Write($"Find And Sync Missed Tickets from {startDate.ToLocalString()} to {endDate.ToLocalString()}");
+            _taskManager.Write($"Find And Sync Missed Tickets from {DateTimeOffsetExtensions.ToLocalString(startDate)} to {DateTimeOffsetExtensions.ToLocalString(endDate)}");
             _taskManager.Write("Waiting 10 seconds for updating Azure Index");
 
             // The pause gives the index time to show the writes made during paging, so fresh
@@ -365,7 +366,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
             // the import.
             var missedTicketsAll = missedInAzure.Union(missedInCwOpenedTickets).Where(t => t.LastUpdated.IsGreaterOrEqual(startDate.ToCwDate()) && t.LastUpdated.IsLessOrEqual(endDate.ToCwDate())).ToList();
             var missedTicketsAllStr = string.Join(", ", missedTicketsAll.Select(t => t.Id).Take(20));
-            _taskManager.WriteWarning($"Missed tickets from {startDate.ToLocalString()} to {endDate.ToLocalString()} ({missedTicketsAll.Count}): {missedTicketsAllStr}{(missedTicketsAll.Count > 20 ? "..." : "")}");
+            _taskManager.WriteWarning($"Missed tickets from {DateTimeOffsetExtensions.ToLocalString(startDate)} to {DateTimeOffsetExtensions.ToLocalString(endDate)} ({missedTicketsAll.Count}): {missedTicketsAllStr}{(missedTicketsAll.Count > 20 ? "..." : "")}");
 
             var allMissedTicketIds = missedTicketsAll.Select(t => t.Id).Distinct().Order().ToList();
             var missedTicketIds = string.Join(", ", allMissedTicketIds.Take(20));

@@ -140,7 +140,7 @@ public class DevicesUnsignedDriversTask: TalleRex.EnterpriseServer.Base.Scheduli
         _taskManager.Write("SendMessage");
 
         // load system message
-        MailTemplateItem message = _userController.Value.GetMailTemplate(user.UserId);
+        MailTemplateItem message = _userController.Value.GetMailTemplate(user.UserId, null);
 
         if (message == null)
         {

@@ -131,7 +131,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                                     // settings with a tenant id.
                                     if (orgSettings != null && orgSettings.TenantId.HasValue)
                                     {
-                                        foreach (var mailbox in _exchangeOnlineController.Value.GetExchangeOnlineMailboxes(org.ItemId).Items)
+                                        foreach (var mailbox in _exchangeOnlineController.Value.GetExchangeOnlineMailboxes(org.ItemId))
                                         {
                                             _taskManager.Write($"Account ID to update: {mailbox.AccountId}");
                                             var associatedRuleO365 = _exchangeOnlineController.Value.GetExchangeOnlineMailboxAssociatedRules(mailbox.AccountId).ToArray();

@@ -108,7 +108,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 
             // --- Find all StatsSite items belonging to this Matomo service ---
             var allItems = _packageController.Value.GetPackageItemsByType(
-                task.PackageId, typeof(StatsSite), deep: true)
+                task.PackageId, typeof(StatsSite), recursive: true)
                 .OfType<StatsSite>()
                 .Where(s => s.ServiceId == serviceId)
                 .ToList();

@@ -173,9 +173,7 @@ public class TicketDashboardTask : SchedulerTask
                             recipient.AzureTenantId,
                             recipient.AzureObjectId,
                             string.Empty,
-                            addButton: false,
-                            addAutoResolutionButton: false,
-                            botMessageType: TalleRex.EnterpriseServer.Base.Bot.TelriVanMessageType.SendTicketDashboard);
+                            messageType: TalleRex.EnterpriseServer.Base.Bot.TelriVanMessageType.SendTicketDashboard);
 
                         // A false result and a thrown exception are both logged as warnings only.
                         // The loop keeps going, and the final count covers attempts, not

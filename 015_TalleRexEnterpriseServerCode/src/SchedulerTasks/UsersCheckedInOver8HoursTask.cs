@@ -68,9 +68,9 @@ public class UsersCheckedInOver8HoursTask : SchedulerTask
             var rawWorkModeValue = taskManager.TopTask.GetParamValue("WORK_MODE");
             taskManager.Write($"Raw WORK_MODE parameter value: '{rawWorkModeValue}' (type: {rawWorkModeValue?.GetType().Name ?? "null"})");
 
-            var summaryEmailList = ScheduleTaskParametersHelper.GetStringParameter(taskManager.TopTask, "SUMMARY_EMAIL_LIST", taskManager, defaultValue: "");
-            var hoursThreshold = ScheduleTaskParametersHelper.GetIntParameter(taskManager.TopTask, "HOURS_THRESHOLD", taskManager, defaultValue: 8);
-            var workMode = ScheduleTaskParametersHelper.GetEnumParameter(taskManager.TopTask, "WORK_MODE", RateType.ALL_HOURS, taskManager);
+            var summaryEmailList = ScheduleTaskParametersHelper.GetStringParameter(taskManager.TopTask, "SUMMARY_EMAIL_LIST", taskManager, defaultValueIfError: "");
+            var hoursThreshold = ScheduleTaskParametersHelper.GetIntParameter(taskManager.TopTask, "HOURS_THRESHOLD", taskManager, defaultValueIfError: 8);
+            var workMode = ScheduleTaskParametersHelper.GetEnumParameter(taskManager.TopTask, "WORK_MODE", RateType.All, taskManager);
             var hasNotificationGroups = await notificationGroupProcessor.Value.HasNotificationGroups(scheduleId);
 
             taskManager.Write($"Task parameters - ScheduleId: {scheduleId}, HOURS_THRESHOLD: {hoursThreshold}, WORK_MODE: {workMode}, SUMMARY_EMAIL_LIST: '{summaryEmailList}', HAS_NOTIFICATION_GROUPS: {hasNotificationGroups}");
@@ -478,7 +478,7 @@ public class UsersCheckedInOver8HoursTask : SchedulerTask
         {
             try
             {
-                if (workMode == RateType.ALL_HOURS)
+                if (workMode == RateType.All)
                 {
                     taskManager.Write($"Work mode filter is 'All', processing user {userId}");
                     return true;
@@ -496,8 +496,8 @@ public class UsersCheckedInOver8HoursTask : SchedulerTask
                 // neither filter and is processed only under ALL_HOURS.
                 var shouldProcess = workMode switch
                 {
-                    RateType.HOURLY => rateType.Equals("Hourly", StringComparison.OrdinalIgnoreCase),
-                    RateType.SALARY => rateType.Equals("Salary", StringComparison.OrdinalIgnoreCase),
+                    RateType.Hourly => rateType.Equals("Hourly", StringComparison.OrdinalIgnoreCase),
+                    RateType.Salary => rateType.Equals("Salary", StringComparison.OrdinalIgnoreCase),
                     _ => true // RateType.ALL_HOURS or any other value
                 };
 

@@ -195,6 +195,9 @@ namespace TalleRex.Providers.Base.HostedSolution
 
         // The peer (panel user) linked to the account, where the caller looks it up (TimesheetLockReminderService).
         public int? PeerId { get; set; }
+
+        // The directory's last sign-in, where GetAadUsersWithLastSignInData fills it (InactiveUserNotificationTask).
+        public DateTimeOffset? LastSignInDateTime { get; set; }
     }
 
     /// <summary>

@@ -3,9 +3,9 @@ using TalleRex.EnterpriseServer.Base.MailTemplate.Models;
 
 namespace TalleRex.EnterpriseServer.Code.MailTemplate.Extensions
 {
-    public class AzureBudgetLetterExtension
+    public static class AzureBudgetLetterExtension
     {
-        public static AzureBudgetLetter GetModel(ConsumedReport report, string name)
+        public static AzureBudgetLetter GetModel(this ConsumedReport report, string name)
         {
             var result = new AzureBudgetLetter
             {

@@ -100,7 +100,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks.Helpers
             scheduleInfo.ScheduleType = source.ScheduleType;
             // The offset depends only on the organization id, so rebuilding the schedule yields
             // the same start time, and IsAutoCreated can compare against it.
-            scheduleInfo.StartTime = ApplyStartOffset(source.StartTime, orgItemId);
+            scheduleInfo.StartTime = ApplyStartOffset(source.StartTime, orgItemId).DateTime;
             scheduleInfo.Interval = source.Interval;
             scheduleInfo.Enabled = source.Enabled;
             scheduleInfo.Priority = source.Priority;

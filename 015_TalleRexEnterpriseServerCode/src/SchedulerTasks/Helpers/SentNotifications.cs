@@ -56,6 +56,6 @@ public class SentNotifications
 
         string css = userController.Value.GetUserGlobalMailCSSSettings(obj.UserId);
 
-        mailHelper.Value.SendMessage(from, email, cc, subj, body, css, priority, isHtml, attachments);
+        mailHelper.Value.SendMessage(from, email, cc, subj, body, css, priority, isHtml, attachments, settings.AipLabelId);
     }
 }

@@ -174,8 +174,8 @@ public class DeleteUserTask : global::TalleRex.EnterpriseServer.Base.Scheduling.
             var enableOnlineArchiveMailboxArchive = Convert.ToBoolean(backgroundTask.GetParamValue(ArchiveOnlineArchiveMailboxParam), CultureInfo.InvariantCulture);
             // The forwarding lists are XML-serialized. These two parameters must be present,
             // because ToString on a missing value throws before the delete starts.
-            var forwardList = ObjectUtils.Deserialize<List<Providers.Base.HostedSolution.ExchangeMailForwarding>>(backgroundTask.GetParamValue(EmailForwardsXmlParam).ToString());
-            var forwardListOnline = ObjectUtils.Deserialize<List<Providers.Base.HostedSolution.ExchangeOnlineMailForwarding>>(_taskManager.TopTask.GetParamValue(OnlineEmailForwardsXmlParam).ToString());
+            var forwardList = ObjectUtils.Deserialize<List<TalleRex.EnterpriseServer.Base.HostedSolution.ExchangeMailForwarding>>(backgroundTask.GetParamValue(EmailForwardsXmlParam).ToString());
+            var forwardListOnline = ObjectUtils.Deserialize<List<TalleRex.Providers.HostedSolution.ExchangeOnlineMailForwarding>>(_taskManager.TopTask.GetParamValue(OnlineEmailForwardsXmlParam).ToString());
             var deletedBy = Convert.ToInt32(backgroundTask.GetParamValue(DeletedByIdParam), CultureInfo.InvariantCulture);
             var deletedAccountLink = Convert.ToString(backgroundTask.GetParamValue(DeletedAccountLinkParam), CultureInfo.InvariantCulture);
             var onedriveNewOwner = Convert.ToString(backgroundTask.GetParamValue(OneDriveNewOwner), CultureInfo.InvariantCulture);
