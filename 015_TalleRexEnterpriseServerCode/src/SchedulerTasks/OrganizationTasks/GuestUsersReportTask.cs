@@ -13,6 +13,7 @@ using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Files;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.MailTemplate;
+using TalleRex.EnterpriseServer.Code.MailTemplate.Extensions;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.Notifications;
 using TalleRex.EnterpriseServer.Code.Packages;

@@ -71,9 +71,8 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks.OrganizationTasks
                     .SecurityGroupsReportTask.EmailParameter).ToString();
                 var organizationId = topTask.GetParamValue(ScheduleTaskParamters
                     .SecurityGroupsReportTask.OrganizationIdParameter).ToString();
-                removeScheduleAfterExecution = topTask.GetParamValue(ScheduleTaskParamters
-                        .SecurityGroupsReportTask.RemoveScheduleAfterExecutionParameter)
-                    .ParseBool(false);
+                removeScheduleAfterExecution = TalleRex.Providers.Base.Common.Utils.ParseBool(Convert.ToString(topTask.GetParamValue(ScheduleTaskParamters
+                        .SecurityGroupsReportTask.RemoveScheduleAfterExecutionParameter)), false);
 
                 _taskManager.WriteParameter("email", email);
                 _taskManager.WriteParameter("organizationId", organizationId);
