@@ -60,9 +60,9 @@ namespace TalleRex.EnterpriseServer.Code.MailTemplate.Extensions
             {
                 case CloudUpdateReadiness.NotEvaluated:
                     return "Not Evaluated";
-                case CloudUpdateReadiness.ReadyWufbAutopatch:
+                case CloudUpdateReadiness.ReadyForWufbAndAutopatch:
                     return "Ready for WUfB and Autopatch";
-                case CloudUpdateReadiness.ReadyWufB:
+                case CloudUpdateReadiness.ReadyForWufb:
                     return "Ready for WUfB";
                 default:
                     return "Not Ready";
