@@ -10,6 +10,7 @@ using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
+using TalleRex.Providers.Base.HostedSolution;
 
 namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 {

@@ -98,17 +98,11 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
         }
 
         /// <summary>
-        /// The innermost running task of this thread of work, or null.
+        /// The outermost running task of this thread of work (the one a schedule run starts with the schedule's
+        /// parameters), or null: tasks read their parameters and schedule from it inside their own nested tasks,
+        /// as IsTopTaskPausing asks the same task.
         /// </summary>
-        public BackgroundTask TopTask
-        {
-            get
-            {
-                List<BackgroundTask> stack = Stack(false);
-                if (stack == null) return null;
-                lock (stack) return stack.Count > 0 ? stack[stack.Count - 1] : null;
-            }
-        }
+        public BackgroundTask TopTask => RootTask;
 
         private BackgroundTask RootTask
         {
