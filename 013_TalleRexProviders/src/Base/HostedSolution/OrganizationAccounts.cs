@@ -209,6 +209,9 @@ namespace TalleRex.Providers.Base.HostedSolution
         public bool IsBotAdmin { get; set; }
 
         public bool IsBotDebugEnabled { get; set; }
+
+        // The directory's last sign-in, where GetAadUsersWithLastSignInData fills it (InactiveUserNotificationTask).
+        public DateTimeOffset? LastSignInDateTime { get; set; }
     }
 
     /// <summary>
