@@ -1,4 +1,3 @@
-extern alias Client;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -30,12 +29,11 @@ using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.IpBanApi.Policies;
-using Client::TalleRex.Core.Cryptography;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.ResultObjects;
-using Client::TalleRex.Core.Server.Client;
+using TalleRex.Core.Server.Client;
 using Microsoft.Extensions.Caching.Memory;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent

@@ -41,7 +41,6 @@ using System.Xml.Serialization;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Azure.Devices;
 using Microsoft.Azure.Devices.Shared;
-using Microsoft.Azure.Devices.Transport.Amqp;
 using Microsoft.Graph.Models;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.DevicesReport;
 using Newtonsoft.Json;
@@ -54,14 +53,6 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 {
 	public partial class WindowsAgentController : IWindowsAgentController
 	{
-		private readonly Defer<IExchangeServerController> _exchangeServerController;
-		private readonly Defer<IMailHelper> _mailHelper;
-		private readonly Defer<IMicrosoftOnlineServicesController> _microsoftOnlineServicesController;
-		private readonly Defer<IPackageController> _packageController;
-		private readonly ITaskManager _taskManager;
-		private readonly Defer<IUserController> _userController;
-		private readonly Defer<Services.IWindowsAgentService> _windowsAgentService;
-		private readonly WindowsAgentDataProvider _windowsAgentDataProvider;
 
 		private Attachment GenerateBackupReportNotificationsLetterAttachment(BackupReportNotificationsLetter model)
 		{

@@ -6,7 +6,6 @@ using System.Security.Cryptography;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.Base;
-using TalleRex.Base.Messaging;
 using TalleRex.Base.MvcWebApi;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
@@ -14,9 +13,6 @@ using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
-using TalleRex.EnterpriseServer.Code.Data.Entity.Common;
-using TalleRex.EnterpriseServer.Code.Data.Entity.Common.Extensions;
-using TalleRex.EnterpriseServer.Code.Data.Entity.Entities.AgentPolicies;
 using Newtonsoft.Json;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent

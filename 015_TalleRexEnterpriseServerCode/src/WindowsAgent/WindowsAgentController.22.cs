@@ -12,7 +12,6 @@ using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Data.Entity.Services;
 using TalleRex.EnterpriseServer.Code.Data.Helpers;
 using TalleRex.EnterpriseServer.Code.WindowsAgent.Services;
 using TalleRex.Base.Log;

@@ -14,7 +14,6 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 {
     public partial class WindowsAgentController : IWindowsAgentController
     {
-        private readonly IDbContextFactory _dbContextFactory;
 
         /// <summary>
         /// Returns one page of non-deleted devices with their experience scores, organisation name

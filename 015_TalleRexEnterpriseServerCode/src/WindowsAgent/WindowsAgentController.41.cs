@@ -20,13 +20,8 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
     /// Reads and writes compliance settings and profiles. Errors in most paths are logged and
     /// turned into empty, null or zero results rather than rethrown.
     /// </summary>
-    public class WindowsAgentController : IWindowsAgentController
+    public partial class WindowsAgentController : IWindowsAgentController
     {
-        private readonly IDbContextFactory _dbContextFactory;
-        private readonly Defer<IMicrosoftOnlineServicesController> _microsoftOnlineServicesController;
-        private readonly Defer<IOrganizationController> _organizationController;
-        private readonly SecurityContext _securityContext;
-        private readonly ITaskManager _taskManager;
 
         /// <summary>
         /// Returns every compliance setting mapped to the shared model. If anything fails, the

@@ -19,7 +19,7 @@ using System.Threading.Tasks;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 {
-    public class WindowsAgentController : IWindowsAgentController
+    public partial class WindowsAgentController : IWindowsAgentController
     {
         /// <summary>
         /// Lists directory devices for one organization that are not yet covered by an agent
