@@ -6,7 +6,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
-    /// A row of DeviceConnectionAlertState (columns as 018's Migration4818 create them).
+    /// A row of DeviceConnectionAlertState (columns as 018's Migration4818, TalleRex.Migration4955 create them).
     /// </summary>
     public partial class DeviceConnectionAlertStateEntity
     {
@@ -15,5 +15,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public int DeviceId { get; set; }
         public DateTime DisconnectedAt { get; set; }
         public DateTime? AlertSentAt { get; set; }
+        public DateTime? ConnectedAt { get; set; }
     }
 }

@@ -22,5 +22,8 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public DateTime? LastSeenDate { get; set; }
         public int DeviceId { get; set; }
         public int? LastSeenDaysCount { get; set; }
+        public int? MinRpoDaysAllowed { get; set; }
+        public DateTime? LastBackupDate { get; set; }
+        public int? LastBackupDaysCount { get; set; }
     }
 }

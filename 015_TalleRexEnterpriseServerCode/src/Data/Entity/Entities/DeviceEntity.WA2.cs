@@ -1,0 +1,13 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    // Columns of Device that 018's migrations add and WindowsAgentController reads (helper WA2).
+    public partial class DeviceEntity
+    {
+        public int HeartbeatCommandFlag { get; set; }
+        public Guid? PrimaryUserObjectId { get; set; }
+        public DateTime? PrimaryUserSyncedUtc { get; set; }
+    }
+}

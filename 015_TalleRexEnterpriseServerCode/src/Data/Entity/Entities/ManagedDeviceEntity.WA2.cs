@@ -1,0 +1,13 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    // Columns of ManagedDevice that 018's migrations add and WindowsAgentController reads (helper WA2).
+    public partial class ManagedDeviceEntity
+    {
+        [Key]
+        public int Id { get; set; }
+        public int OrgItemId { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    // Columns of VeeamO365JobSessionLogs that 018's migrations add and WindowsAgentController reads (helper WA2).
+    public partial class VeeamO365JobSessionLogsEntity
+    {
+        [Key]
+        public int Id { get; set; }
+        public int SessionId { get; set; }
+    }
+}
