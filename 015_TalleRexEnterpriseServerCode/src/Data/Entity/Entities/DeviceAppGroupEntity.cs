@@ -18,6 +18,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public int RiskLevel { get; set; }
         public DateTimeOffset LastUpdated { get; set; }
 
-        [ForeignKey(nameof(DeviceAppGroupMemberEntity.DeviceAppGroupId))] public ICollection<DeviceAppGroupMemberEntity> Members { get; set; } = new List<DeviceAppGroupMemberEntity>();
+        [InverseProperty(nameof(DeviceAppGroupMemberEntity.DeviceAppGroup))] public ICollection<DeviceAppGroupMemberEntity> Members { get; set; } = new List<DeviceAppGroupMemberEntity>();
     }
 }
