@@ -32,6 +32,11 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
                 .HasOne(m => m.DeviceLocalGroup).WithMany()
                 .HasForeignKey(m => new { m.DeviceId, m.GroupSID })
                 .HasPrincipalKey(g => new { g.DeviceId, g.SID });
+            modelBuilder.Entity<DeviceEntity>()
+                .HasMany(d => d.NotificationGroup).WithMany(g => g.Device)
+                .UsingEntity("NotificationGroupDevices",
+                    r => r.HasOne(typeof(NotificationGroupsEntity)).WithMany().HasForeignKey("NotificationGroupId"),
+                    l => l.HasOne(typeof(DeviceEntity)).WithMany().HasForeignKey("DeviceId"));
         }
     }
 }

@@ -11,6 +11,10 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<DeviceFullEntity> DeviceFull { get; set; }
         public DbSet<WinAgentSettingsValuesExpandedDecryptedEntity> WinAgentSettingsValuesExpandedDecrypted { get; set; }
         public DbSet<DeviceSettingsMappingEntity> DeviceSettingsMapping { get; set; }
+        public DbSet<WindowsAutopilotTemplateEntity> WindowsAutopilotTemplate { get; set; }
+        public DbSet<WindowsAutopilotTemplateLocaleListEntity> WindowsAutopilotTemplateLocaleList { get; set; }
+        public DbSet<AzureDefenderMachineDeviceLastSeenEntity> AzureDefenderMachineDeviceLastSeen { get; set; }
+        public DbSet<NotificationGroupsEntity> NotificationGroups { get; set; }
         public DbSet<DeviceActiveUsersHistoryEntity> DeviceActiveUsersHistory { get; set; }
         public DbSet<DeviceAppGroupEntity> DeviceAppGroups { get; set; }
         public DbSet<DeviceAppGroupMemberEntity> DeviceAppGroupMembers { get; set; }

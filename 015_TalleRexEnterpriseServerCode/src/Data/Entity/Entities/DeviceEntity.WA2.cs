@@ -11,3 +11,12 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public DateTime? PrimaryUserSyncedUtc { get; set; }
     }
 }
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    // The notification groups a device is linked to (NotificationGroupDevices; EnterpriseServerContext.OnModelCreating).
+    public partial class DeviceEntity
+    {
+        public global::System.Collections.Generic.ICollection<NotificationGroupsEntity> NotificationGroup { get; set; } = new global::System.Collections.Generic.List<NotificationGroupsEntity>();
+    }
+}
