@@ -20,3 +20,12 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public global::System.Collections.Generic.ICollection<NotificationGroupsEntity> NotificationGroup { get; set; } = new global::System.Collections.Generic.List<NotificationGroupsEntity>();
     }
 }
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    // The service item (organization) a device belongs to, by Device.ItemID.
+    public partial class DeviceEntity
+    {
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(ItemID))] public ServiceItemsEntity ServiceItem { get; set; }
+    }
+}

@@ -13,5 +13,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         [Key]
         public int Id { get; set; }
         public string Name { get; set; }
+
+        [InverseProperty(nameof(OperationSystemFamiliesEntity.OperationSystem))] public ICollection<OperationSystemFamiliesEntity> Families { get; set; } = new List<OperationSystemFamiliesEntity>();
     }
 }

@@ -25,5 +25,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public int? MinRpoDaysAllowed { get; set; }
         public DateTime? LastBackupDate { get; set; }
         public int? LastBackupDaysCount { get; set; }
+
+        [ForeignKey(nameof(DeviceId))] public DeviceEntity Device { get; set; }
     }
 }
