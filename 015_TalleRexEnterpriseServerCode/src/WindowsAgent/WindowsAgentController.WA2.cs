@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.EntityFrameworkCore;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
+
+namespace TalleRex.EnterpriseServer.Code.WindowsAgent
+{
+    // IWindowsAgentController members no part implements, written from their callers (023's esWindowsAgentController,
+    // DeviceConnectionAlertsTask) and the parts beside them (helper WA2). Access is checked by the 023 actions.
+    public partial class WindowsAgentController
+    {
+        // The outages whose offline alert is due (.62 collects them: no alert sent, not reconnected, threshold reached).
+        public Task<IReadOnlyList<DeviceConnectionAlertPending>> GetDevicesPendingOfflineAlert()
+        {
+            return GetPendingDeviceConnectionAlertsAsync();
+        }
+
+        // The organization item of the device with this Guid, or null when there is none.
+        public int? GetDeviceOrgItemId(Guid deviceGuid)
+        {
+            using var db = _dbContextFactory.Create();
+            return db.Device
+                .Where(d => d.Guid == deviceGuid && !d.Deleted)
+                .Select(d => d.ItemID)
+                .FirstOrDefault();
+        }
+
+        // The device linked to an asset-manager asset, or null when no device is.
+        public async Task<int?> GetDeviceIdByAssetId(int assetId)
+        {
+            await using var db = _dbContextFactory.Create();
+            return await db.Device
+                .Where(d => d.AssetId == assetId && !d.Deleted)
+                .Select(d => (int?)d.ID)
+                .FirstOrDefaultAsync();
+        }
+
+        // Links a device to an asset-manager asset (null unlinks it).
+        public async Task UpdateDeviceAssetId(int deviceId, int? assetId)
+        {
+            await using var db = _dbContextFactory.Create();
+            var device = await db.Device.FirstAsync(d => d.ID == deviceId);
+            device.AssetId = assetId;
+            await db.SaveChangesAsync();
+        }
+
+        // The device's Azure AD migration status changes as SetAzureAdMigrationStatus logs them, oldest first.
+        public DeviceAzureAdMigrationLogInfo[] GetDeviceAzureAdMigrationLog(int deviceId)
+        {
+            using var db = _dbContextFactory.Create();
+            return db.DeviceAzureAdMigrationLog
+                .Where(l => l.DeviceId == deviceId)
+                .OrderBy(l => l.Date).ThenBy(l => l.Id)
+                .AsEnumerable()
+                .Select(l => new DeviceAzureAdMigrationLogInfo
+                {
+                    OldStatus = (AzureAdMigrationStatus)l.OldStatus,
+                    NewStatus = (AzureAdMigrationStatus)l.NewStatus,
+                    Source = (AzureAdMigrationStatusSource)l.Source,
+                    Description = l.Description,
+                    Date = l.Date
+                })
+                .ToArray();
+        }
+    }
+}
