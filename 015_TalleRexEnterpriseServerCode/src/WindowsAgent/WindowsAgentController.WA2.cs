@@ -64,5 +64,18 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                 })
                 .ToArray();
         }
+
+        // The devices of a notification group, one page: .66 holds it as GetDeviceList.
+        public Task<Base.Common.PagedData<DeviceInfo>> GetNotificationGroupDevices(int notificationGroupId, string filterValue, string orderBy, int pageSize, int pageIndex)
+        {
+            return GetDeviceList(notificationGroupId, filterValue, orderBy, pageSize, pageIndex);
+        }
+
+        // The Intune device templates of the given platforms, one page: .65 holds it with a leading system-user
+        // parameter it does not read.
+        public Task<Base.Common.PagedData<IntuneDeviceTemplate>> GetIntuneDeviceTemplates(string filterValue, string orderBy, int pageSize, int pageIndex, IntuneSettingsPlatformType[] platforms)
+        {
+            return GetIntuneDeviceTemplates(null, platforms, filterValue, orderBy, pageSize, pageIndex);
+        }
     }
 }
