@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 {
@@ -76,6 +77,12 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
         public Task<Base.Common.PagedData<IntuneDeviceTemplate>> GetIntuneDeviceTemplates(string filterValue, string orderBy, int pageSize, int pageIndex, IntuneSettingsPlatformType[] platforms)
         {
             return GetIntuneDeviceTemplates(null, platforms, filterValue, orderBy, pageSize, pageIndex);
+        }
+
+        // The user's devices, optionally of one type: .62 holds it as GetDevices.
+        public Task<DeviceInfo[]> GetDevicesByUserId(int userId, DeviceType? deviceType)
+        {
+            return GetDevices(userId, deviceType);
         }
     }
 }
