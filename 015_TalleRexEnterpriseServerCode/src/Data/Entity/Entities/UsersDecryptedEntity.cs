@@ -1,4 +1,5 @@
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
@@ -9,5 +10,20 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         [Key]
         public int UserID { get; set; }
         public string ConnectWiseCompanyId { get; set; }
+
+        // Columns of the view (018 Migration4704) that CheckInApprovalService (.2/.3/.12) reads.
+        public string Username { get; set; }
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
+        public string Email { get; set; }
+        public string CompanyName { get; set; }
+        public string FullName { get; set; }
+
+        [NotMapped]
+        public int UserId { get => UserID; set => UserID = value; }
+
+        /// <summary>The mail language of a recipient built in memory; the view has no such column.</summary>
+        [NotMapped]
+        public string Language { get; set; }
     }
 }
