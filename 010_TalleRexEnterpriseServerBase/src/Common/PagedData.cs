@@ -8,4 +8,8 @@ namespace TalleRex.EnterpriseServer.Base.Common;
         public int Total { get; set; }
 
         public T[] Data { get; set; }
+
+        /// <summary>The page number and size the caller asked for (set by CheckInApprovalService).</summary>
+        public int Page { get; set; }
+        public int PageSize { get; set; }
     }

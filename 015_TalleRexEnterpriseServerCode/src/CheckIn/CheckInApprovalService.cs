@@ -116,7 +116,7 @@ public partial class CheckInApprovalService : ICheckInApprovalService
                     x.TimeEntryPoint?.Date),
                 Date = x.CreatedAt
             }).ToArray(),
-            TotalCount = totalCount,
+            Total = totalCount,
             Page = page,
             PageSize = pageSize
         };
