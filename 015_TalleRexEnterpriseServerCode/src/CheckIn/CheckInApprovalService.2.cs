@@ -208,7 +208,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                     var overtimeHours = CalculateOvertimeHours(db, headRequest);
                     var approvedOvertime = CalculateApprovedOvertimeHours(db, headRequest);
                     hoursFrom = approvedOvertime;
-                    hoursTo = overtimeHours.Total;
+                    hoursTo = overtimeHours.overtimeHours;
                 }
                 else
                 {
