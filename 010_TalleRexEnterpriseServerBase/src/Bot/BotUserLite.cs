@@ -8,5 +8,8 @@ namespace TalleRex.EnterpriseServer.Base.Bot
     {
         public string TenantId { get; set; }
         public string AadUserId { get; set; }
+        public string ManagerEmail { get; set; }
+        public string ManagerAzureObjectId { get; set; }
+        public string Email { get; set; }
     }
 }

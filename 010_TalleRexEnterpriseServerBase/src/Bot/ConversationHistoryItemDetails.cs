@@ -17,5 +17,6 @@ namespace TalleRex.EnterpriseServer.Base.Bot
         public int TotalPromptTokens { get; set; }
         public int TotalCompletionTokens { get; set; }
         public DateTime? DateTime { get; set; }
+        public List<PromptUsageInfo> PromptUsageInfos { get; set; }
     }
 }

@@ -6,6 +6,7 @@ namespace TalleRex.EnterpriseServer.Base.Bot
     public class PermissionsAllowed
     {
         public bool AllPermissionsAllowed { get; set; }
+        public global::System.Collections.Generic.List<Users.PeerRoles.PeerRoleModule> Permissions { get; set; }
     }
 
     /// <summary>

@@ -11,6 +11,7 @@ namespace TalleRex.EnterpriseServer.Base.Bot
         public bool Success { get; set; }
         public string Message { get; set; }
         public SchedulingResultInfo SchedulingInfo { get; set; }
+        public SchedulingDetails SchedulingDetails { get; set; }
     }
 
     /// <summary>
@@ -22,5 +23,20 @@ namespace TalleRex.EnterpriseServer.Base.Bot
         public DateTime? StartTime { get; set; }
         public DateTime? EndTime { get; set; }
         public string UserIdentifier { get; set; }
+    }
+
+    /// <summary>
+    /// How the slot was chosen: the chosen start (preferred over SchedulingInfo.StartTime) and the candidates
+    /// weighed, which BotController stores as they came (SchedulingInvitation.MembersAndScoresJson).
+    /// </summary>
+    public class SchedulingDetails
+    {
+        public DateTimeOffset? ScheduledStartTime { get; set; }
+        public AdvancedSchedulingDetails AdvancedSchedulingDetails { get; set; }
+    }
+
+    public class AdvancedSchedulingDetails
+    {
+        public global::System.Text.Json.JsonElement? AllCandidates { get; set; }
     }
 }

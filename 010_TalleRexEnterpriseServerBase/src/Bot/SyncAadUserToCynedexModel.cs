@@ -9,5 +9,6 @@ namespace TalleRex.EnterpriseServer.Base.Bot
         public bool UserFoundInAad { get; set; }
         public bool DisabledInAad { get; set; }
         public bool DisabledInCynedex { get; set; }
+        public bool ForceDisabledInCynedex { get; set; }
     }
 }

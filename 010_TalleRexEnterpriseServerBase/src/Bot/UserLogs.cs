@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AuditLog;
@@ -17,5 +18,10 @@ namespace TalleRex.EnterpriseServer.Base.Bot
         public int TotalSignInLogCount { get; set; }
         public List<AuditLogRecord> AuditLogRecords { get; set; }
         public List<ExchangeOnlineMailboxRuleInstance> MailboxRules { get; set; }
+        public List<SignInLogModel[]> SignInLogChunks { get; set; }
+        public List<List<AuditLogRecord>> AuditLogRecordChunks { get; set; }
+        public int TotalAuditLogRecordCount { get; set; }
+        public bool IsCompleted { get; set; }
+        public Exception Error { get; set; }
     }
 }

@@ -6,6 +6,7 @@ namespace TalleRex.EnterpriseServer.Base.Bot
     public class UserPermissions
     {
         public OrgUser OrgUser { get; set; }
+        public CynedexAuth.PeerUser Peer { get; set; }
     }
 
     /// <summary>

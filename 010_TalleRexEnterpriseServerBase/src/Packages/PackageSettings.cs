@@ -45,5 +45,10 @@ namespace TalleRex.EnterpriseServer.Base.Packages
                 }
             }
         }
+
+        // As UserSettings.GetBool: an empty or missing setting reads false.
+        public bool GetBool(string settingName) {
+            return !string.IsNullOrEmpty(Settings[settingName]) && bool.Parse(Settings[settingName]);
+        }
     }
 }

@@ -20,13 +20,15 @@ namespace TalleRex.EnterpriseServer.Base.Servers
         public double? LocationLatitude { get; set; }
         public double? LocationLongitude { get; set; }
         public string LocationTimezone { get; set; }
-        public long? LocationGeonameId { get; set; }
-        public long? AsAsn { get; set; }
+        public string LocationGeonameId { get; set; }
+        public string AsAsn { get; set; }
         public string AsName { get; set; }
         public string AsRoute { get; set; }
         public string AsDomain { get; set; }
         public string AsType { get; set; }
         public string Isp { get; set; }
         public string ConnectionType { get; set; }
+        public string ExternalIp { get; set; }
+        public string FullJson { get; set; }
     }
 }

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
+using TalleRex.EnterpriseServer.Base.ConnectWise;
 
 namespace TalleRex.EnterpriseServer.Base.TicketBoardRouting
 {
@@ -13,8 +13,8 @@ namespace TalleRex.EnterpriseServer.Base.TicketBoardRouting
         public string Request { get; set; }
         public string Validation { get; set; }
         public string CompanyIdentifier { get; set; }
-        public ConnectWiseApiBoardInfo DestinationBoard { get; set; }
-        public List<ConnectWiseApiBoardInfo> SourceBoards { get; set; }
+        public ConnectWiseBoard DestinationBoard { get; set; }
+        public List<ConnectWiseBoard> SourceBoards { get; set; }
         public bool SendToSocProcessor { get; set; }
     }
 }

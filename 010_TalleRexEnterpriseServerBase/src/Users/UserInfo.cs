@@ -163,5 +163,6 @@ namespace TalleRex.EnterpriseServer.Base.Users
         {
             return (FirstName + " " + LastName).Trim();
         }
+        public bool UseDocNotesInAI { get; set; }
     }
 }

@@ -24,5 +24,16 @@ namespace TalleRex.Providers.HostedSolution
         public Dictionary<string, O365OneDriveInfo> OneDrivesInfo { get; set; }
 
         public UserStrongAuthentication[] UserStrongAuthentications { get; set; }
+
+        public OrganizationUserExtra[] UsersWithLastPassworChangeDateAad { get; set; }
+
+        public List<TalleRex.Providers.Base.EmailSecurity.EmailSecurityMailboxData> EmailSecurityData { get; set; }
+
+        public List<M365AppUserDetail> M365AppUsage { get; set; }
+
+        // Device name -> the account ids of its users.
+        public KeyValuePair<string, int[]>[] DevicesUsers { get; set; }
+
+        public bool ExtraOnlinePropertiesExists { get; set; }
     }
 }

@@ -40,7 +40,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
             var task = _taskManager.StartTask("BOT", "GetBotHistory", aadObjectId);
             try
             {
-            var org = _orgController.GetOrganization(itemId, includeDeleted: false);
+            var org = _orgController.GetOrganization(itemId);
 
             // The AAD object must belong to the organization before the policy is read
             // or the history service is called.
@@ -151,7 +151,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
             var task = _taskManager.StartTask("BOT", "GetBotHistory", logId);
             try
             {
-            var org = _orgController.GetOrganization(itemId, includeDeleted: false);
+            var org = _orgController.GetOrganization(itemId);
             var userSettings
                 = _userController.GetUserSettings(org.UserId, UserSettings.BOT_POLICY);
 
@@ -287,11 +287,11 @@ namespace TalleRex.EnterpriseServer.Code.Bot
 
                 values.Add(item.TotalPromptTokens.ToString());
 
-                values.Add(GetDictReport(item.PromptUsageInfos, true));
+                values.Add(FormatUsageInfo(item.PromptUsageInfos, true));
 
                 values.Add(item.TotalCompletionTokens.ToString());
 
-                values.Add(GetDictReport(item.PromptUsageInfos, false));
+                values.Add(FormatUsageInfo(item.PromptUsageInfos, false));
 
                 values.Add(item.DateTime?.ToString("G") ?? "No Date Provided");
 
@@ -349,7 +349,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
 
             var servers = await _mcpServersController.GetEffectiveMcpServers(
                 isOrganizationScoped ? organizationUserId : 0,
-                publicOnly: true);
+                includeSecret: false);
 
             return new McpServerPolicyOptions
             {
@@ -399,7 +399,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         // absent from the desired list, update existing ones and add the rest.
         private async Task ReconcileGlobalCatalog(List<McpServerPolicyItem> desired)
         {
-            var existing = await _mcpServersController.GetMcpServers(1, publicOnly: false);
+            var existing = await _mcpServersController.GetMcpServers(1);
             var currentIds = existing.Select(s => s.Id).ToHashSet();
             var desiredIds = desired.Where(s => s.Id > 0).Select(s => s.Id).ToHashSet();
 
@@ -434,7 +434,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         // when servers already exist.
         private async Task EnsureMcpServersBackfilledFromLegacyBlob()
         {
-            var existing = await _mcpServersController.GetMcpServers(1, publicOnly: false);
+            var existing = await _mcpServersController.GetMcpServers(1);
             if (existing.Count > 0)
             {
                 return;

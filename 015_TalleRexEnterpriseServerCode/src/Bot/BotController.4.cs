@@ -62,7 +62,7 @@ public partial class BotController : IBotController
         // The agent model list is fetched once and shared by every GetValidAgentModelId call in
         // the initializer, so all feature model ids are checked against the same snapshot. This
         // await is the only asynchronous step in the method.
-        List<AgentModelSettingsExt> agentModels = await pmb.GetAgentModels(1, AgentModelType.Agent);
+        List<AgentModelSettingsExt> agentModels = await pmb.GetAgentModels(1, AgentModelType.Completion);
 
         var botPolicyOptions = new BotPolicyOptions()
         {

@@ -5,6 +5,7 @@ using System.Security.Cryptography;
 using System.Threading;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Bot;
+using TalleRex.EnterpriseServer.Base.Bot.CynedexAuth;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Users;

@@ -282,7 +282,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
             // case-insensitively. Both flags change which columns the header and data contain.
             bool isO365Org = context.Groups.ContainsKey("MicrosoftOnlineServices")
                 && plr.GetOrgUsersO365ResourceGroups(org.Id).ToList()
-                .Exists(r => r.Name.EqualsCI(O365ResourceGroups.Core.ToString()));
+                .Exists(r => r.Name.EqualsCI("Core"));
 
             plz.Write("Generating report header");
             // Header and data are generated with the same flags, which keeps their columns aligned
@@ -290,7 +290,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
             var columns = plp.GenerateUserReportHeaderData(org.Id, false, isExchangeOrg, isO365Org, report.ExtraOnlinePropertiesExists);
 
             plz.Write("Generating report data");
-            var data = plp.GenerateUserReportData(orgUserExtra, report, o365Licenses, groupedIntegrationLicenses: null, isExchangeOrg, isO365Org, report.ExtraOnlinePropertiesExists, integrationLicenses);
+            var data = plp.GenerateUserReportData(orgUserExtra, report, o365Licenses, baseReportStatistics: null, isExchangeOrg, isO365Org, report.ExtraOnlinePropertiesExists, integrationLicenses);
 
             return new UserReportBundle { ItemId = dbAccount.ItemId, User = user, HeaderData = columns, UserData = data };
         }
@@ -306,10 +306,8 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                 case TalleRex.Providers.Base.HostedSolution.ExchangeAccountType.Group:
                 case TalleRex.Providers.Base.HostedSolution.ExchangeAccountType.SecurityGroup:
                 case TalleRex.Providers.Base.HostedSolution.ExchangeAccountType.SharedMailbox:
-                case TalleRex.Providers.Base.HostedSolution.ExchangeAccountType.Team:
-                case TalleRex.Providers.Base.HostedSolution.ExchangeAccountType.GuestSharePointVisitorGroup:
                 case TalleRex.Providers.Base.HostedSolution.ExchangeAccountType.Contact:
-                case TalleRex.Providers.Base.HostedSolution.ExchangeAccountType.DynamicDistributionGroup:
+                case TalleRex.Providers.Base.HostedSolution.ExchangeAccountType.OnlineDynamicDistributionList:
                 case TalleRex.Providers.Base.HostedSolution.ExchangeAccountType.PublicFolder:
                     return true;
                 default:

@@ -46,3 +46,10 @@ public partial class BotController
     private IDbContextFactory _db => _dbContextFactory;
     private Auth.IAuthController _auth => _authController;
 }
+
+public partial class BotController
+{
+    // The history report's cell text, cut to maxLength characters (an Excel cell holds at most 32,767).
+    private static string SplitInto(string value, int maxLength)
+        => value == null || value.Length <= maxLength ? value : value.Substring(0, maxLength);
+}

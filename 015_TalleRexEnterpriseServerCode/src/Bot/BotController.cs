@@ -296,10 +296,10 @@ public partial class BotController(
         }
 
         var byteArray = _exchangeServerController.GenerateExcelReportGeneral(
-            reportTitle: "Ticket Templates",
-            oneTitleRow: titleRow,
-            baseCellsWidth: baseCellsWidth,
-            rows: [.. rows]);
+            sheetName: "Ticket Templates",
+            headerRow: titleRow,
+            columnInfo: baseCellsWidth,
+            dataRows: [.. rows]);
 
         return byteArray;
     }
@@ -361,10 +361,10 @@ public partial class BotController(
         }
 
         var byteArray = _exchangeServerController.GenerateExcelReportGeneral(
-            reportTitle: "Company Team",
-            oneTitleRow: titleRow,
-            baseCellsWidth: baseCellsWidth,
-            rows: [.. rows]);
+            sheetName: "Company Team",
+            headerRow: titleRow,
+            columnInfo: baseCellsWidth,
+            dataRows: [.. rows]);
 
         return byteArray;
     }

@@ -379,5 +379,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
         bool GetUseWhoisXmlApiSettingValue();
         /// <summary>The records of one name and type in a hosted DNS zone, shaped as an external lookup's answer.</summary>
         global::TalleRex.EnterpriseServer.Base.DnsServers.ExternalDnsLookupResult GetDomainDnsRecordSet(int domainId, string recordName, DnsRecordType recordType);
+        /// <summary>The stored geolocation record of an external IP address, or null when none is stored.</summary>
+        IpGeolocationDataDbModel GetIpGeolocationDataFromDb(string externalIp);
     }
 }

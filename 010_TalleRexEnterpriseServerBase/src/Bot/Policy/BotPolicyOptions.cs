@@ -205,5 +205,6 @@ namespace TalleRex.EnterpriseServer.Base.Bot.Policy
         public bool NewHireListenerEnabled { get; set; }
         public string NewHireListenerChatMappings { get; set; }
         public int NewHireListenerAgentModelId { get; set; }
+        public BusinessHours TicketAfterHoursBusinessHours { get; set; }
     }
 }

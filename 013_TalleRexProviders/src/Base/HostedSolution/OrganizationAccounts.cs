@@ -212,6 +212,11 @@ namespace TalleRex.Providers.Base.HostedSolution
 
         // The directory's last sign-in, where GetAadUsersWithLastSignInData fills it (InactiveUserNotificationTask).
         public DateTimeOffset? LastSignInDateTime { get; set; }
+
+        // Password expiry as the directory computes it (BotController's user report); DateTime.MinValue when unknown.
+        public DateTime RealPasswordExpirationDateTime { get; set; }
+
+        public bool RealPasswordNeverExpires { get; set; }
     }
 
     /// <summary>

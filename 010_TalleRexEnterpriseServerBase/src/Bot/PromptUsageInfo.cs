@@ -1,4 +1,4 @@
-namespace TalleRex.EnterpriseServer.Code.Bot;
+namespace TalleRex.EnterpriseServer.Base.Bot;
 
 /// <summary>
 /// The tokens one bot function used for a prompt (BotController.FormatUsageInfo prints one line per entry).
