@@ -206,8 +206,7 @@ public class UsersCheckedInOver8HoursTask : SchedulerTask
                                     tenantId,
                                     organizationUser.AzureObjectId,
                                     "You've been checked in for more than your allowed hours today. Are you still working or would you like me to check you out?",
-                                    sendBeforePreviousCheckout: true,
-                                    allowEmojiReactionAsResponse: allowEmojiReaction,
+                                    allowEmojiReaction: allowEmojiReaction,
                                     messageType: TelriVanMessageType.Checkout);
 
                                 if (sent)
