@@ -97,4 +97,7 @@ public class EmailSecurityRoute
 
         return destinationHosts.All(s1 => normalizedDestinations.Any(s2 => s1 == s2));
     }
+
+    // The name the portal's routes grid shows (the stored DisplayName column).
+    public string? DisplayName { get; set; }
 }

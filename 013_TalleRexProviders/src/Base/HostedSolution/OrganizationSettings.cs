@@ -110,6 +110,11 @@ namespace TalleRex.Providers.Base.HostedSolution
         public OrganizationO365Settings()
         {
         }
+
+        // The API client the portal's O365 settings page registers (O365RegisterNewApiClient) and the licenses control checks.
+        public Guid? ClientId { get; set; }
+        [Common.SecretField]
+        public string ClientSecret { get; set; }
     }
 
 

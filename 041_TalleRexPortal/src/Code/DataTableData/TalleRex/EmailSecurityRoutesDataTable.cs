@@ -118,12 +118,12 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
             // Routes with UserID 0 are checked against the "EmailSecurityRoutes" permission and
             // customer routes against "CustomerEmailSecurityRoutes", so each kind needs its own
             // right to be deleted.
-            if ((data.UserID == 0 && PeerRoleHelper.IsDeletableOrAdmin("EmailSecurityRoutes", "")) ||
-                ((data.UserID > 0 && PeerRoleHelper.IsDeletableOrAdmin("CustomerEmailSecurityRoutes", ""))))
+            if ((data.UserId == 0 && PeerRoleHelper.IsDeletableOrAdmin("EmailSecurityRoutes", "")) ||
+                ((data.UserId > 0 && PeerRoleHelper.IsDeletableOrAdmin("CustomerEmailSecurityRoutes", ""))))
             {
                 // Beyond the permission, the delete command only appears when no user is selected
                 // in the request or the route belongs to the resolved owner.
-                if (PanelRequest.UserID == 0 || data.UserID == UserID)
+                if (PanelRequest.UserID == 0 || data.UserId == UserID)
                 {
                     commands
                         .AddRowCommand("DeleteItem", data.ID.ToString(), x => x

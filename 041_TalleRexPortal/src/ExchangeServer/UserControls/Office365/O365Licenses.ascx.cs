@@ -128,8 +128,8 @@ namespace TalleRex.Portal.ExchangeServer.UserControls.Office365
 				// The hidden fields hold values written during binding. A blank or altered value
 				// makes Guid or bool parsing throw.
 				l.SkuId = new Guid(((HiddenField)licence.FindControl("hdnSkuId")).Value);
-				l.ItemId = this.PanelRequest.ItemID;
-				l.AccountId = this.PanelRequest.AccountID;
+				l.ItemId = PanelRequest.ItemID;
+				l.AccountId = PanelRequest.AccountID;
 				l.Name = ((Literal)licence.FindControl("litName")).Text;
 				l.IsAddon = bool.Parse(((HiddenField)licence.FindControl("hdnIsAddon")).Value);
 

@@ -1,0 +1,41 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.UserControls.Office365.O365Licenses" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="JQueryLockScreenMessage" Src="~/DesktopModules/UserControls/JQueryLockScreenMessage.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="ajax" Namespace="AjaxControlToolkit" Assembly="AjaxControlToolkit" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<uc:JQueryLockScreenMessage ID="lockScreenMessage" runat="server" />
+<asp:UpdatePanel ID="O365LicensesUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<asp:Panel ID="SyncAzureAD" runat="server" />
+<asp:Label ID="lblO365User" runat="server" Text="O365User" />
+<tr:SimpleCheckBox ID="chkO365User" runat="server" OnCheckedChanged="chkO365User_CheckedChanged" AutoPostBack="true" />
+<asp:Literal ID="litRecreateO365User" runat="server" Text="Recreate O365User" />
+<asp:LinkButton ID="lnkRecreateO365User" runat="server" OnClick="lnkRecreateO365User_Click" />
+<asp:Panel ID="panelO365EnabledUser" runat="server" />
+<asp:Label ID="lblAzureObjectIdTitle" runat="server" Text="Azure Object Id Title" />
+<asp:Label ID="lblAzureObjectId" runat="server" Text="Azure Object Id" />
+<asp:TextBox ID="txtAzureObjectId" runat="server" />
+<tr:SimpleButton ID="btnAttachAzureObjectId" runat="server" />
+<a id="anchorAzurePortal" runat="server"></a>
+<asp:Label ID="lblLicenses" runat="server" Text="Licenses" />
+<tr:BootstrapDropDownList ID="ddlLiceneses" runat="server" />
+<tr:SimpleButton ID="btnAddLicense" runat="server" />
+<div id="divAddons" runat="server"></div>
+<asp:Label ID="lblAddons" runat="server" Text="Addons" />
+<asp:DataList ID="dlAddons" runat="server" />
+<tr:SimpleButton ID="btnAddLicenseWithAddons" runat="server" />
+<tr:CollapsiblePanel ID="colLicensesPanel" runat="server" />
+<asp:Panel ID="LicensesPanel" runat="server" />
+<asp:Repeater ID="repLicenses" runat="server" />
+<asp:Panel ID="SelectLicensePanelControl" runat="server" />
+<asp:Localize ID="headerMessage" runat="server" />
+<asp:Label ID="lblNewLicense" runat="server" Text="New License" />
+<tr:BootstrapDropDownList ID="ddNewLicense" runat="server" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txtAzureObjectId" />
+<tr:SimpleButton ID="btnChange" runat="server" OnClick="btnChange_Click" />
+<tr:SimpleButton ID="btnCancelNewLicenseControl" runat="server" />
+<tr:SimpleButton ID="btnEnterFakeMessage" runat="server" />
+<ajax:ModalPopupExtender ID="NewLicenseModalWindow" runat="server" />
