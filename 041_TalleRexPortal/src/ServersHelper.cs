@@ -49,5 +49,15 @@ namespace TalleRex.Portal
 			return (int)ES.Services.Servers.GetDomainsPaged(packageId, serverId, recursive, filterColumn, filterValue,
 				null, 0, 0).Tables[0].Rows[0][0];
 		}
+
+		/// <summary>
+		/// The records of a domain's DNS zone as the server reads them (its first table); cached for the request when asked.
+		/// </summary>
+		public DataSet GetRawDnsZoneRecords(int domainId, bool cached)
+		{
+			return cached
+				? PortalUtils.GetPerRequest("RawDnsZoneRecords." + domainId, () => ES.Services.Servers.GetRawDnsZoneRecords(domainId))
+				: ES.Services.Servers.GetRawDnsZoneRecords(domainId);
+		}
 	}
 }

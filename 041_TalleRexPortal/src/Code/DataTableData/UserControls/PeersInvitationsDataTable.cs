@@ -34,7 +34,7 @@ namespace TalleRex.Portal.Code.DataTableData.UserControls
             int startRow = filter.StartRowIndex;
 
             // get items
-            TalleRex.EnterpriseServer.Base.Users.PeerInvitation[] items = _helper.GetPeersInvitationsPaged(filter.ItemID, filter.PeerInvitationFilterColumn,
+            global::TalleRex.EnterpriseServer.Base.Users.PeerInvitation[] items = _helper.GetPeersInvitationsPaged(filter.ItemID, filter.PeerInvitationFilterColumn,
                 filter.Query,
                 filter.PeerInvitationSortColumnWay, maximumRows, startRow);
 
@@ -54,7 +54,7 @@ namespace TalleRex.Portal.Code.DataTableData.UserControls
             // set columns visible
             result.ColumnConfigurations.Add(new PageDataTableColumnConfiguration()
             {
-                ColumnName = nameof(TalleRex.WebPortal.Models.KoModels.PeerInvitation.CustomerName),
+                ColumnName = nameof(global::TalleRex.WebPortal.Models.KoModels.PeerInvitation.CustomerName),
                 Visible = PanelSecurity.SelectedUser.Role == UserRole.Administrator || (PanelSecurity.SelectedUser.Role == UserRole.Reseller && !PanelSecurity.SelectedUser.IsPeer)
             });
 
