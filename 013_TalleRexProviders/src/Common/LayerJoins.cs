@@ -14,14 +14,9 @@ namespace TalleRex.Providers.HostedSolution
     public class OrganizationO365Settings : TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings
     {
         // 019 signs Username in with Password (MSOnline, OneDrive) and its Graph and Partner Center
-        // clients with the tenant application ClientId/ClientSecret.
+        // clients with the tenant application ClientId/ClientSecret (on the base class, which the portal reads too).
         [TalleRex.Providers.Base.Common.SecretField]
         public string Password { get; set; }
-
-        public System.Guid? ClientId { get; set; }
-
-        [TalleRex.Providers.Base.Common.SecretField]
-        public string ClientSecret { get; set; }
     }
 }
 

@@ -111,7 +111,8 @@ namespace TalleRex.Providers.Base.HostedSolution
         {
         }
 
-        // The API client the portal's O365 settings page registers (O365RegisterNewApiClient) and the licenses control checks.
+        // The tenant application (API client) that 019's Graph and Partner Center clients sign in with, that the portal's
+        // O365 settings page registers (O365RegisterNewApiClient) and the licenses control checks.
         public Guid? ClientId { get; set; }
         [Common.SecretField]
         public string ClientSecret { get; set; }
