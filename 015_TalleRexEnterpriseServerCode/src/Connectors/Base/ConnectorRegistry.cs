@@ -32,5 +32,5 @@ public class ConnectorRegistry
     public IEnumerable<ConnectorDescriptor> Describe() =>
         _connectors.Values
             .OrderBy(c => c.DisplayName, StringComparer.OrdinalIgnoreCase)
-            .Select(c => new ConnectorDescriptor { Key = c.Key, DisplayName = c.DisplayName, Capabilities = c.Capabilities });
+            .Select(c => new ConnectorDescriptor { ConnectorKey = c.Key, DisplayName = c.DisplayName, Capabilities = c.Capabilities });
 }
