@@ -9,6 +9,7 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce
         CreditCard = 1,
         CreditAccount = 2,
         ACHBankAccount = 3,
-        ConnectWise = 4
+        ConnectWise = 4,
+        VISACheckout = 5
     }
 }

@@ -1209,7 +1209,9 @@ THEN 1 ELSE 0 END AS bit) AS Value").AsEnumerable().First();
 	{
 		None,
 		Provider,
-		Owner
+		Owner,
+		// The level esEcommerce keeps a product's cost at: the caller reaches the plan's owner.
+		CostAndAvailablePrice = Owner
 	}
 
 	public Dictionary<int, ProductReadAccess> GetProductReadAccess(IEnumerable<int> planIds)

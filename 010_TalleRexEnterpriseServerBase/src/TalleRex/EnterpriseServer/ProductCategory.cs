@@ -9,5 +9,6 @@ namespace TalleRex.EnterpriseServer
         public string Name { get; set; }
         public int? ParentId { get; set; }
         public string ParentName { get; set; }
+        public int UserId { get; set; }
     }
 }

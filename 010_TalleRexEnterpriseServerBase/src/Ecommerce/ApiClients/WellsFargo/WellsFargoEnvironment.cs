@@ -7,6 +7,7 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients.WellsFargo
     {
         Sandbox,
         Validation,
-        Production
+        Production,
+        Qwinsndbx
     }
 }
