@@ -39,5 +39,8 @@ namespace TalleRex.Providers.HostedSolution
         public int MailboxPlanId { get; set; }
 
         public int TagID { get; set; }
+
+        /// <summary>The row's own id, which DeleteExchangeMailboxPlanRetentionPolicyTag takes.</summary>
+        public int PlanTagID { get; set; }
     }
 }

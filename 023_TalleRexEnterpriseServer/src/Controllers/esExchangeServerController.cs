@@ -19,8 +19,6 @@ using TalleRex.Base.Access;
 using TalleRex.EnterpriseServer.Base.ExchangeServer;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Scheduling.Models;
-using TalleRex.EnterpriseServer.Code.Helpers;
-using TalleRex.EnterpriseServer.Base.Exchange;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.EmailSecurity;
