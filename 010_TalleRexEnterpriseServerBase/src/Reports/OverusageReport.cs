@@ -2,9 +2,9 @@ namespace TalleRex.EnterpriseServer.Base.Reports
 {
     /// <summary>
     /// Disk space and bandwidth overusage of a space (IPackageController.GetOverusageSummaryReport and the
-    /// details reports); no line of the tree reads a member of it.
+    /// details reports); esPackagesController hands it on as the DataSet its report actions return.
     /// </summary>
-    public class OverusageReport
+    public class OverusageReport : global::System.Data.DataSet
     {
     }
 }

@@ -370,6 +370,13 @@ namespace TalleRex.EnterpriseServer.Code.Packages
         PackageResult AddPackage(int userId, int planId, string packageName, string packageComments,
             int statusId, DateTime purchaseDate, bool sendLetter, bool signup);
 
+        /// <summary>
+        /// The form esPackagesController calls: checkMaxSpacesOverload asks for the max-spaces check.
+        /// </summary>
+        [Logic(LogicLevel.Controller)]
+        PackageResult AddPackage(int userId, int planId, string packageName, string packageComments,
+            int statusId, DateTime purchaseDate, bool sendLetter = false, bool signup = false, bool checkMaxSpacesOverload = false);
+
         // UpdatePackage
         [GeneratedFacadeMethod(MemberKeys.Packages.UpdatePackage, GenerateFacadeMethod.AuditLog | GenerateFacadeMethod.SecurityCheck | GenerateFacadeMethod.Profiling)]
         [Logic(LogicLevel.Controller)]

@@ -21,6 +21,7 @@ using TalleRex.EnterpriseServer.Code.Wiazards;
 
 namespace TalleRex.EnterpriseServer.Controllers
 {
+    using Extensions = TalleRex.EnterpriseServer.Base.Extensions;
     /// <summary>
     /// This is the HTTP surface for hosting plans, add-ons, spaces, quotas, search and usage
     /// reports. Every action is a POST under the controller/action route. Each action declares
@@ -456,7 +457,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         {
             // Asks for default-only quotas with overridden values hidden. GetPackageQuotas returns
             // the quotas without these options.
-            return _packageController.GetPackageQuotas(packageId, displayOverriden: false, defaultOnlyQuotas: true);
+            return _packageController.GetPackageQuotas(packageId, false, true);
         }
 
         [HttpPost]
@@ -875,7 +876,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         {
             // The reply-to flag is on only when cc holds non-whitespace text. A null, empty or
             // blank cc sends the letter without it. The letter is always plain text here.
-            return _packageController.SendPackageSummaryLetter(packageId, to, cc, htmlFormat: false, replyTo: !string.IsNullOrWhiteSpace(cc));
+            return _packageController.SendPackageSummaryLetter(packageId, to, cc, false, !string.IsNullOrWhiteSpace(cc));
         }
 
         [HttpPost]
