@@ -13,7 +13,7 @@ using TalleRex.Providers.Base.EmailSecurity;
 using TalleRex.Providers.Base.OS;
 using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.Providers.DomainLookup;
-using BoolResult = TalleRex.Providers.Common.BoolResult;
+using BoolResult = TalleRex.Providers.Base.ResultObjects.BoolResult;
 using QuotaInfo = TalleRex.EnterpriseServer.Base.Packages.QuotaInfo;
 namespace TalleRex.EnterpriseServer.Code.Servers
 {
@@ -22,7 +22,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
     /// signatures are fixed here, so implementations and callers must agree on what each argument
     /// means.
     /// </summary>
-    public interface IServerController
+    public partial interface IServerController
     {
         List<ServerInfo> GetAllServers();
         /// <summary>

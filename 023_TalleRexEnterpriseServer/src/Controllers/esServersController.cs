@@ -1245,7 +1245,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         public int SuspendDomainDns(int domainId)
         {
             // A suspension requested here is always recorded as manual.
-            return _serverController.SuspendDomainDns(domainId, ServiceItemSuspendOrigin.Manually);
+            return _serverController.SuspendDomainDns(domainId, ServiceItemSuspendOrigin.Manual);
         }
 
         [HttpPost]
