@@ -25,5 +25,9 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         /// <summary>The mail language of a recipient built in memory; the view has no such column.</summary>
         [NotMapped]
         public string Language { get; set; }
+
+        // The view's IsPeer and OwnerID columns, read by PeerUsernameMigrationService.
+        public bool IsPeer { get; set; }
+        public int? OwnerID { get; set; }
     }
 }
