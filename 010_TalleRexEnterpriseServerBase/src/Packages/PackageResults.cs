@@ -50,6 +50,9 @@ namespace TalleRex.EnterpriseServer.Base.Packages
         public string Comments { get; set; }
         public bool EcommerceManaged { get; set; }
         public string Ticket { get; set; }
+        // The entry's ActionId column and the name of the user who made the change (Migration 3037).
+        public PackageAddonHistoryActionEnum Action { get; set; }
+        public string ModifiedByFullName { get; set; }
     }
 
     /// <summary>A hosting add-on plan.</summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using TalleRex.EnterpriseServer.Base.Azure;
+using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;

@@ -570,7 +570,7 @@ namespace TalleRex.EnterpriseServer.Code.Packages
         /// </summary>
         [GeneratedFacadeMethod(MemberKeys.Packages.GetPackageAddonHistorySingleLatest, GenerateFacadeMethod.AuditLog | GenerateFacadeMethod.SecurityCheck | GenerateFacadeMethod.Profiling, false)]
         [Logic(LogicLevel.Controller)]
-        PackageAddonHistory GetPackageAddonHistorySingleLatest(int packageId, int packageAddonID, bool? isNotificationProcessed);
+        PackageAddonHistory GetPackageAddonHistorySingleLatest(int packageId, int packageAddonID, bool? isNotificationProcessed = null);
 
 
         /// <summary>

@@ -91,7 +91,7 @@ namespace TalleRex.EnterpriseServer.Code.Packages.Reports
                                 if (addonOldData == null)
                                 {
                                     // It seems the 'Add-On' was never properly recorded in 'Add-On History' Table. We will create from now on for future data points.
-                                    _packageController.Value.StorePackageAddonHistory(addon, Base.Packages.PackageAddonHistoryActionEnum.AddNew, true);
+                                    _packageController.Value.StorePackageAddonHistory(addon, Base.Packages.PackageAddonHistoryActionEnum.Added, true);
                                 }
                                 else
                                 {
@@ -101,7 +101,7 @@ namespace TalleRex.EnterpriseServer.Code.Packages.Reports
                                     {
                                         // Data changed since last update so create a new record with updated data.
                                         addon.ModifiedByUserId = parentUser.Id;
-                                        _packageController.Value.StorePackageAddonHistory(addon, Base.Packages.PackageAddonHistoryActionEnum.Update, false);
+                                        _packageController.Value.StorePackageAddonHistory(addon, Base.Packages.PackageAddonHistoryActionEnum.Updated, false);
                                     }
                                 }
                             }
@@ -219,7 +219,7 @@ namespace TalleRex.EnterpriseServer.Code.Packages.Reports
                                     // A Delete entry has no "after" state. Its own data is shown
                                     // as the "before" value and the "after" value is left blank,
                                     // so the letter reads as the add-on being removed.
-                                    if (changes[i].Action == Base.Packages.PackageAddonHistoryActionEnum.Delete)
+                                    if (changes[i].Action == Base.Packages.PackageAddonHistoryActionEnum.Removed)
                                     {
                                         old = cur;
                                         cur = FormatAddonHistoryInfo(null);
