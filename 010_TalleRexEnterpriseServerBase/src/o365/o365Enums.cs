@@ -60,6 +60,14 @@ namespace TalleRex.EnterpriseServer.Base.o365
         MailboxStorageLimit50GB = 24,
         MailboxStorageLimit100GB = 25,
         MailboxStorageLimit2GB = 26,
-        BusinessPremium = 27
+        BusinessPremium = 27,
+        EXCHANGE = 28,
+        PREMIUM = 29,
+        STANDARDWITHARCHIVED = 30,
+        ExchangeOnlineSecurityStandardProtectionE1 = 31,
+        ExchangeOnlineSecurityStandardProtectionE5 = 32,
+        Microsoft365SecuritySafeAttachments = 33,
+        Microsoft365SecuritySafeLinks = 34,
+        Microsoft365SecuritySpamFiltering = 35
     }
 }

@@ -50,13 +50,13 @@ namespace TalleRex.EnterpriseServer.Code.Azure
 
 				// P2 is tested before P1, so a user holding both resource groups reports the
 				// higher level.
-				if (resourceGroups.Any(name => name.EqualsCI(O365ResourceGroups.EntraAdP2.ToString())))
-					return SecurityComplianceUserEntraAdLevel.EntraAdP2;
+				if (resourceGroups.Any(name => name.EqualsCI(O365ResourceGroups.MicrosoftEntraIDP2.ToString())))
+					return SecurityComplianceUserEntraAdLevel.EntraIDP2;
 
-				if (resourceGroups.Any(name => name.EqualsCI(O365ResourceGroups.EntraAdP1.ToString())))
-					return SecurityComplianceUserEntraAdLevel.EntraAdP1;
+				if (resourceGroups.Any(name => name.EqualsCI(O365ResourceGroups.MicrosoftEntraIDP1.ToString())))
+					return SecurityComplianceUserEntraAdLevel.EntraIDP1;
 
-				return SecurityComplianceUserEntraAdLevel.None;
+				return SecurityComplianceUserEntraAdLevel.EntraIDFree;
 			}
 			catch (Exception ex)
 			{
@@ -89,12 +89,12 @@ namespace TalleRex.EnterpriseServer.Code.Azure
 
 					// Same precedence as the single-user lookup: P2 wins over P1, and anything
 					// else maps to None.
-					if (resourceGroups.Any(name => name.EqualsCI(O365ResourceGroups.EntraAdP2.ToString())))
-						result[group.Key] = SecurityComplianceUserEntraAdLevel.EntraAdP2;
-					else if (resourceGroups.Any(name => name.EqualsCI(O365ResourceGroups.EntraAdP1.ToString())))
-						result[group.Key] = SecurityComplianceUserEntraAdLevel.EntraAdP1;
+					if (resourceGroups.Any(name => name.EqualsCI(O365ResourceGroups.MicrosoftEntraIDP2.ToString())))
+						result[group.Key] = SecurityComplianceUserEntraAdLevel.EntraIDP2;
+					else if (resourceGroups.Any(name => name.EqualsCI(O365ResourceGroups.MicrosoftEntraIDP1.ToString())))
+						result[group.Key] = SecurityComplianceUserEntraAdLevel.EntraIDP1;
 					else
-						result[group.Key] = SecurityComplianceUserEntraAdLevel.None;
+						result[group.Key] = SecurityComplianceUserEntraAdLevel.EntraIDFree;
 				}
 			}
 			catch (Exception ex)
