@@ -236,7 +236,7 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices
     }
 }
 
-namespace TalleRex.Providers.Base.ExchangeOnlineServices.EmailTriage
+namespace TalleRex.Providers.Base.ExchangeOnlineServices
 {
     /// <summary>A quarantined message as Get-QuarantineMessage lists it.</summary>
     [Serializable]
@@ -281,6 +281,10 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices.EmailTriage
         public bool Reported { get; set; }
 
         public int Size { get; set; }
+
+        public bool SystemReleased { get; set; }
+
+        public List<string> QuarantinedUser { get; set; }
     }
 }
 
