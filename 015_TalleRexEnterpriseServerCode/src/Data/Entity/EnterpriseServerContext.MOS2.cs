@@ -1,0 +1,11 @@
+using Microsoft.EntityFrameworkCore;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity
+{
+    // Exchange Online error translation's lookup table (MOS2, session 12).
+    public partial class EnterpriseServerContext
+    {
+        public DbSet<ExchangeAccountEmailAddressesEntity> ExchangeAccountEmailAddresses { get; set; }
+    }
+}
