@@ -94,5 +94,8 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices
 
         /// <summary>Set once the item has been handed over for writing.</summary>
         public bool SendingState { get; set; }
+
+        /// <summary>Bytes of the item's content, what the PST write batches are sized by.</summary>
+        public long Length => Message?.Length ?? 0;
     }
 }

@@ -1,4 +1,5 @@
 using TalleRex.Base.Common;
+using Utils = TalleRex.Base.Common.Utils;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.Common;
