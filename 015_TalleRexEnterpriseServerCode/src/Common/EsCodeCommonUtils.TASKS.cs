@@ -18,6 +18,6 @@ public static partial class EsCodeCommonUtils
     /// </summary>
     public static int ToInt32(string value)
     {
-        return int.TryParse(value?.Trim(), out var result) ? result : 0;
+        return ParseInt(value);
     }
 }
