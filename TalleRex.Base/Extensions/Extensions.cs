@@ -145,11 +145,6 @@ namespace TalleRex.Base.Extensions
         {
             return date.ResetTimeToEndOfDay();
         }
-
-        public static string ToLocalString(this DateTimeOffset date)
-        {
-            return date.ToLocalTime().ToString(CultureInfo.CurrentCulture);
-        }
     }
 
     public static class VersionExtensions
