@@ -156,5 +156,11 @@ namespace TalleRex.Base.Extensions
         {
             return version?.ToString(version.Build < 0 ? 2 : 3);
         }
+
+        /// <summary>A version written as text, major.minor.build (SystemController reads a WebDAV portal's answer so).</summary>
+        public static string ToShortVersion(this string version)
+        {
+            return TalleRex.Base.OS.Server.ToShortVersion(version);
+        }
     }
 }

@@ -15,6 +15,8 @@ namespace TalleRex.EnterpriseServer.Base.PublicLinks
         EDiscoveryDownload = 6,
         DiagnosticBundleDownload = 7,
         // The name AzureAppConsentApprovalController gives the consent-approval link.
-        ConsentApprovalLink = ConsentApproval
+        ConsentApprovalLink = ConsentApproval,
+        // The name SystemController gives the passwords-list link.
+        Password = PasswordView
     }
 }

@@ -16,6 +16,7 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling
         List,
         // The names some callers give the boolean and integer types.
         Bool = Boolean,
-        Number = Integer
+        Number = Integer,
+        Int = Integer
     }
 }

@@ -7,6 +7,9 @@ namespace TalleRex.EnterpriseServer.Base.System
     {
         None = 0,
         AccessTokenExpired,
-        AccessDenied
+        AccessDenied,
+        // The names 015's SystemController gives them.
+        Expired = AccessTokenExpired,
+        Permission = AccessDenied
     }
 }

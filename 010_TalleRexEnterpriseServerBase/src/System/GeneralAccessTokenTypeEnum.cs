@@ -8,4 +8,8 @@ public enum GeneralAccessTokenTypeEnum
     AccessForPasswordsList = 1,
     PrivilegedAccessCreationConfirm = 2,
     DocRequestItemAccessCreationConfirm = 3,
+    // The names 015's SystemController gives the public passwords-list link and the privileged-access confirmation
+    // (its life span is the TokenPAMCreationConfirmLifeSpan setting).
+    PasswordsListViewPublic = AccessForPasswordsList,
+    UserPrivateData = PrivilegedAccessCreationConfirm,
 }

@@ -9,6 +9,11 @@ namespace TalleRex.EnterpriseServer.Base.System
         Off = 0,
         Starting,
         On,
-        Idle
+        Idle,
+        // The names 015's SystemController gives the same states: maintenance off, switched on while tasks still stop,
+        // and fully active.
+        Disabled = Off,
+        MaintenancePartial = On,
+        MaintenanceReady = Idle
     }
 }

@@ -32,5 +32,8 @@ namespace TalleRex.EnterpriseServer.Base.Upgrade
         public Guid? Guid { get; set; }
 		
 		public bool IsAzure { get; set; }
+
+        /// <summary>Free disk space of the machine in percent, as the update dashboard shows it; null when unknown.</summary>
+        public int? ServerFreeSpacePercents { get; set; }
     }
 }

@@ -7,5 +7,8 @@ namespace TalleRex.EnterpriseServer.Base.Upgrade
     public class WebDavPortalInstanceStatus
     {
         public string Version { get; set; }
+
+        /// <summary>Free space left on the instance's disk, in percent; null when it does not tell.</summary>
+        public int? FreeSpacePercents { get; set; }
     }
 }

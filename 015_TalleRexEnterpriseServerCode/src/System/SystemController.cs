@@ -1482,12 +1482,12 @@ namespace TalleRex.EnterpriseServer.Code.System
             if (mode != MaintenanceMode.Disabled || (successServers == null && failedServers == null))
             {
                 EmailManager.SendMessageByEmails(
-                    userInfo: owner,
+                    user: owner,
                     emails: toEmails,
-                    templateName: templateName,
+                    mailTemplate: templateName,
                     taskManager: _taskManager,
                     userController: _userController,
-                    defMailHelper: _mailHelper);
+                    mailHelper: _mailHelper);
                 return;
             }
 
@@ -1524,8 +1524,8 @@ namespace TalleRex.EnterpriseServer.Code.System
                     isHtml,
                     null,
                     null,
-                    footerSettings.PlainTextFooter,
-                    footerSettings.HtmlFooter);
+                    footerSettings.MailFooter,
+                    footerSettings.MailFooterHtml);
 
                 if (result == 0)
                 {
@@ -2627,7 +2627,6 @@ namespace TalleRex.EnterpriseServer.Code.System
                 AuditLogMigrationTaskId,
                 AuditLogMigrationScheduleName,
                 parameters,
-                actorId: 0,
                 maxExecutionTime: 5);
         }
 

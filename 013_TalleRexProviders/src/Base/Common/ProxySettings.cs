@@ -24,5 +24,8 @@ namespace TalleRex.Providers.Base.Common
                 proxy.Credentials = new NetworkCredential(UserName, Password);
             return proxy;
         }
+
+        /// <summary>Set by the settings screen when the password was left blank: keep the stored one (SystemController.SetProxySettings).</summary>
+        public bool UseExistingPassword { get; set; }
     }
 }
