@@ -1,0 +1,8 @@
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    // ExchangeAccounts.MfaPassed, which UserController sets after an external sign-in (helper USER).
+    public partial class ExchangeAccountsEntity
+    {
+        public bool? MfaPassed { get; set; }
+    }
+}
