@@ -6,7 +6,9 @@ using System.Threading.Tasks;
 using System.Xml;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Caching.Memory;
+using TalleRex.EnterpriseServer.Base.Azure;
 using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 
@@ -265,6 +267,65 @@ public partial class UserController
         return Task.FromResult(GetResellerPolicyFlag(UserSettings.TALLEREX_RESELLER_POLICY_LIST_CHILD_CUSTOMERS_IN_PARENT_CUSTOMER_LISTS));
     }
 
+    public Task<bool> IsMsSqlWebsiteApplicationPoolUsersEnabledAsync()
+    {
+        // The administrator's database policy (018 Migration4516 seeds it switched on).
+        return Task.FromResult(GetUserSettingsBehalfOfUser(SecurityContext.AdminId, UserSettings.MSSQL_POLICY)
+            .GetBoolOrDefault(UserSettings.DB_POLICY_ALLOW_WEBSITE_APP_POOL_USERS_AS_DATABASE_USERS, false));
+    }
+
+    public bool GetIsCustomerAllowedUnlockFtpUser(int userId)
+    {
+        return IsPolicyEnabled(userId, UserSettings.FTP_POLICY, UserSettings.FTP_POLICY_IS_CUSTOMER_ALLOWED_TO_UNLOCK_FTP_USER);
+    }
+
+    public SecurityCompliancePolicySettingsModel GetSecurityCompliancePolicySettingsInternal()
+    {
+        UserSettings s = GetUserSettingsBehalfOfUser(SecurityContext.AdminId, UserSettings.SECURITY_COMPLIANCE_POLICY);
+
+        // No stored policy: callers go on with their own defaults.
+        if (s?.SettingsArray == null || s.SettingsArray.Length == 0)
+            return null;
+
+        return new SecurityCompliancePolicySettingsModel
+        {
+            SendReportToCustomerAtDayOfWeek = int.TryParse(s[UserSettings.SECURITY_COMPLIANCE_POLICY_SEND_REPORT_TO_CUSTOMER_AT_DAY_OF_WEEK_KEY], out int day)
+                ? day
+                : UserSettings.SecurityCompliancePolicy_SendReportToCustomerAtDayOfWeek_DefaultValue,
+            RecommendationsSeverityHighThreshold = ParseNullableDouble(s[UserSettings.SECURITY_COMPLIANCE_POLICY_RECOMMENDATIONS_SEVERITY_HIGH_THRESHOLD]),
+            RecommendationsSeverityMediumThreshold = ParseNullableDouble(s[UserSettings.SECURITY_COMPLIANCE_POLICY_RECOMMENDATIONS_SEVERITY_MEDIUM_THRESHOLD]),
+            RecommendationsSeverityLowThreshold = ParseNullableDouble(s[UserSettings.SECURITY_COMPLIANCE_POLICY_RECOMMENDATIONS_SEVERITY_LOW_THRESHOLD]),
+            BaselineAutoRemediateEnabled = s.GetBoolOrDefault(UserSettings.SECURITY_COMPLIANCE_POLICY_BASELINE_AUTO_REMEDIATE_ENABLED, false),
+            BaselineSafeLinksEnabled = s.GetBoolOrDefault(UserSettings.SECURITY_COMPLIANCE_POLICY_BASELINE_SAFE_LINKS_ENABLED, false),
+            BaselineMfaEnforcedByConditionalAccess = s.GetBoolOrDefault(UserSettings.SECURITY_COMPLIANCE_POLICY_BASELINE_MFA_ENFORCED_BY_CONDITIONAL_ACCESS, false),
+            BaselineDiagnosticSettingsEnabled = s.GetBoolOrDefault(UserSettings.SECURITY_COMPLIANCE_POLICY_BASELINE_DIAGNOSTIC_SETTINGS_ENABLED, false),
+            BaselineUsersCanRegisterApplications = s.GetBoolOrDefault(UserSettings.SECURITY_COMPLIANCE_POLICY_BASELINE_USERS_CAN_REGISTER_APPLICATIONS, false),
+            BaselineRestrictAccessToAzureADPortal = s.GetBoolOrDefault(UserSettings.SECURITY_COMPLIANCE_POLICY_BASELINE_RESTRICT_ACCESS_TO_AZURE_AD_PORTAL, false),
+            BaselineRequireMfaAuthToJoinDevices = s.GetBoolOrDefault(UserSettings.SECURITY_COMPLIANCE_POLICY_BASELINE_REQUIRE_MFA_AUTH_TO_JOIN_DEVICES, false),
+            BaselineAzureAdLicense = s[UserSettings.SECURITY_COMPLIANCE_POLICY_BASELINE_AZURE_AD_LICENSE],
+            BaselineBlockLegacyAuthenticationEnabled = s.GetBoolOrDefault(UserSettings.SECURITY_COMPLIANCE_POLICY_BASELINE_BLOCK_LEGACY_AUTHENTICATION_ENABLED, false),
+            BaselineSpamFilteringEnabled = s.GetBoolOrDefault(UserSettings.SECURITY_COMPLIANCE_POLICY_BASELINE_SPAM_FILTERING_ENABLED, false),
+            BaselineIntuneMdmUserScope = s[nameof(SecurityCompliancePolicySettingsModel.BaselineIntuneMdmUserScope)],
+            BaselineUnifiedAuditLogEnabled = s.GetBoolOrDefault(UserSettings.SECURITY_COMPLIANCE_POLICY_BASELINE_UNIFIED_AUDIT_LOG_ENABLED, UserSettings.SecurityCompliancePolicy_BaselineUnifiedAuditLogEnabled_DefaultValue),
+            BaselineUnifiedAuditLogMinimumDays = int.TryParse(s[UserSettings.SECURITY_COMPLIANCE_POLICY_BASELINE_UNIFIED_AUDIT_LOG_MINIMUM_DAYS], out int days)
+                ? days
+                : UserSettings.SecurityCompliancePolicy_BaselineUnifiedAuditLogMinimumDays_DefaultValue,
+            BaselineUserConsentSettings = Enum.TryParse(s[UserSettings.SECURITY_COMPLIANCE_POLICY_BASELINE_USER_CONSENT_SETTINGS], true, out AuthorizationPolicyUserConsent consent)
+                ? consent
+                : UserSettings.SecurityCompliancePolicy_BaselineUserConsentSettings_DefaultValue,
+            BaselineStandardProtectionEnabled = s.GetBoolOrDefault(UserSettings.SECURITY_COMPLIANCE_POLICY_BASELINE_STANDARD_PROTECTION_ENABLED, UserSettings.SecurityCompliancePolicy_BaselineStandardProtectionEnabled_DefaultValue),
+            EnforceMfaForEntraIdFreeUsers = s.GetBoolOrDefault(UserSettings.SECURITY_COMPLIANCE_POLICY_ENFORCE_MFA_FOR_ENTRA_ID_FREE_USERS, false),
+            IncludeEntraIdFreeUsersInMfaConditionalAccess = bool.TryParse(s[UserSettings.SECURITY_COMPLIANCE_POLICY_INCLUDE_ENTRA_ID_FREE_USERS_IN_MFA_CONDITIONAL_ACCESS], out bool include) ? include : null,
+            EnforceMfaForEntraIdGuestUsers = s.GetBoolOrDefault(UserSettings.SECURITY_COMPLIANCE_POLICY_ENFORCE_MFA_FOR_ENTRA_ID_GUEST_USERS, false),
+            AiCustomerPostureAnalysisPrompt = string.IsNullOrWhiteSpace(s[UserSettings.SECURITY_COMPLIANCE_POLICY_AI_CUSTOMER_POSTURE_ANALYSIS_PROMPT])
+                ? UserSettings.SecurityCompliancePolicy_AiCustomerPostureAnalysisPrompt_DefaultValue
+                : s[UserSettings.SECURITY_COMPLIANCE_POLICY_AI_CUSTOMER_POSTURE_ANALYSIS_PROMPT],
+            AiGlobalPortfolioSummaryPrompt = string.IsNullOrWhiteSpace(s[UserSettings.SECURITY_COMPLIANCE_POLICY_AI_GLOBAL_PORTFOLIO_SUMMARY_PROMPT])
+                ? UserSettings.SecurityCompliancePolicy_AiGlobalPortfolioSummaryPrompt_DefaultValue
+                : s[UserSettings.SECURITY_COMPLIANCE_POLICY_AI_GLOBAL_PORTFOLIO_SUMMARY_PROMPT]
+        };
+    }
+
     public bool GetIsUserEnforcedAuthorizationForSendingPasswords(int userId)
     {
         // Enforced by the password manager policy the account inherits (its own flag is read by
@@ -312,6 +373,11 @@ public partial class UserController
         // The reseller policy of the administrator; an unset flag hides nothing.
         return GetUserSettingsBehalfOfUser(SecurityContext.AdminId, UserSettings.TALLEREX_RESELLER_ACCOUNT_PROFILE_POLICY)
             .GetBoolOrDefault(flagName, defaultValue: false);
+    }
+
+    private static double? ParseNullableDouble(string value)
+    {
+        return double.TryParse(value, global::System.Globalization.NumberStyles.Float, global::System.Globalization.CultureInfo.InvariantCulture, out double d) ? d : null;
     }
 
     private static string UserSettingsCacheKey(int userId, string settingsName) => $"UserSettings_{userId}_{settingsName}";
