@@ -76,10 +76,10 @@ public partial class UserController
                 }
 
                 // A link-code sign-in has been matched against the stored hash already; an
-                // external sign-in brings no password of this panel.
-                if (!byInviteCode && !isExternalLogin && !string.IsNullOrEmpty(user.Password))
+                // external sign-in brings the token issued for it instead of the password.
+                if (!byInviteCode && (isExternalLogin || !string.IsNullOrEmpty(user.Password)))
                 {
-                    if (twoFactorWasCorrect == false || !CryptoUtils.VerifyPassword(password, user, _memoryCache))
+                    if (twoFactorWasCorrect == false || !IsPasswordValid(user, password, isExternalLogin))
                     {
                         if (lockoutFailure >= 0 && user.HasEnforcedPolicy)
                         {
@@ -755,6 +755,15 @@ public partial class UserController
             _taskManager.WriteWarning(ex, "Can't connect to DB to understand the tables are created.");
             return false;
         }
+    }
+
+    private bool IsPasswordValid(UserInfoInternal user, string password, bool isExternalLogin)
+    {
+        if (!isExternalLogin)
+            return CryptoUtils.VerifyPassword(password, user, _memoryCache);
+
+        using EnterpriseServerContext db = _dbContextFactory.Create();
+        return CryptoUtils.VerifyExternalToken(password, db.Users.Find(user.UserId), _memoryCache);
     }
 
     private string GetPasswordPolicyText(string taskName, string username, string ip)
