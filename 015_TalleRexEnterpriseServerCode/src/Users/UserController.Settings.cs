@@ -112,7 +112,7 @@ public partial class UserController
 
     public UserSettings GetUserSettingsBehalfOfUserWithCache(int userId, string settingsName)
     {
-        return _memoryCache.GetOrCreate(UserSettingsCacheKey(userId, settingsName), entry =>
+        return _memoryCache.GetOrCreate(CacheKeys.GetUserSettingsKey(userId, settingsName), entry =>
         {
             entry.AbsoluteExpirationRelativeToNow = UserSettingsCacheLifetime;
             return GetUserSettingsBehalfOfUser(userId, settingsName);
@@ -121,7 +121,7 @@ public partial class UserController
 
     public void ClearUserSettingsCache(int userId, string settingsName)
     {
-        _memoryCache.Remove(UserSettingsCacheKey(userId, settingsName));
+        _memoryCache.Remove(CacheKeys.GetUserSettingsKey(userId, settingsName));
     }
 
     public int UpdateUserSettings(UserSettings settings)
@@ -379,8 +379,6 @@ public partial class UserController
     {
         return double.TryParse(value, global::System.Globalization.NumberStyles.Float, global::System.Globalization.CultureInfo.InvariantCulture, out double d) ? d : null;
     }
-
-    private static string UserSettingsCacheKey(int userId, string settingsName) => $"UserSettings_{userId}_{settingsName}";
 
     private bool IsSetTempPasswordForPeer(int peerId)
     {
