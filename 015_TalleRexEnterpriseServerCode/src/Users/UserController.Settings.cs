@@ -1,12 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Xml;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Caching.Memory;
 using TalleRex.EnterpriseServer.Base.Azure;
+using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.EnterpriseServer.Code.Common;
@@ -158,6 +160,27 @@ public partial class UserController
                     nodeProperties.AppendChild(nodeProperty);
                 }
 
+                int taskId = 0;
+
+                // A changed organization password policy is carried to the Microsoft 365 tenants
+                // by a one-off task of the system space (MosO365PasswordPolicySyncTask).
+                string mailboxPasswordPolicy = settings[UserSettings.HOSTED_ORGANIZATION_PASSWORD_POLICY];
+                if (settings.SettingsName == UserSettings.EXCHANGE_POLICY && !string.IsNullOrEmpty(mailboxPasswordPolicy))
+                {
+                    var passwordSettings = Helpers.OrganizationPasswordSettingsHelper.ParseFromString(mailboxPasswordPolicy);
+                    taskId = _schedulerController.Value.CreateOneTimeTask(SystemPackageId, "SCHEDULE_TASK_MOS_O365_PASSWORD_POLICY_SYNC", "Mos O365 password policy sync", new[]
+                    {
+                        new ScheduleTaskParameterInfo { DataType = ScheduleTaskParameterType.Integer, ParameterId = "ITEM_ID", ParameterValue = "-1" },
+                        new ScheduleTaskParameterInfo { DataType = ScheduleTaskParameterType.Integer, ParameterId = "NOTIFICATION_DAYS", ParameterValue = passwordSettings.NotificationDays.ToString(CultureInfo.InvariantCulture) },
+                        new ScheduleTaskParameterInfo { DataType = ScheduleTaskParameterType.Integer, ParameterId = "VALIDITY_PERIOD", ParameterValue = passwordSettings.MaxPasswordAge.ToString(CultureInfo.InvariantCulture) }
+                    });
+
+                    if (taskId < 0)
+                    {
+                        _taskManager.WriteError($"Error code: {taskId}");
+                    }
+                }
+
                 if (settings.SettingsName == UserSettings.ECOMMERCE_POLICY)
                 {
                     _ecommerceController.Value.UpdateTasks();
@@ -166,7 +189,7 @@ public partial class UserController
                 _dataProvider.UpdateUserSettings(_securityContext.User.UserId, settings.UserId, settings.SettingsName, nodeProperties.OuterXml);
                 ClearUserSettingsCache(settings.UserId, settings.SettingsName);
 
-                return 0;
+                return taskId;
             }
             catch (Exception ex)
             {

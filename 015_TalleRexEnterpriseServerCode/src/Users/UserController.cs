@@ -190,7 +190,7 @@ public partial class UserController : IUserController
         return _securityContext.ExecuteBehalf(SecurityContext.AdminId, () =>
         {
             UserSettings settings = GetUserSettings(SecurityContext.AdminId, SecurityContext.AdminId, UserSettings.BOT_POLICY);
-            if (settings == null || settings["ApiKey"] != apiKey)
+            if (settings == null || settings[UserSettings.BOT_POLICY_API_KEY] != apiKey)
             {
                 throw new Exception("There is no settings with the specified Api Key");
             }
