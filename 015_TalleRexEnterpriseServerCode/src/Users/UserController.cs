@@ -293,7 +293,8 @@ public partial class UserController : IUserController
         {
             // Customers of the owner's customers join the direct ones (one level below each).
             DataTable table = ds.Tables[0];
-            foreach (DataRow row in table.Select().Where(r => !Convert.ToBoolean(r["IsPeer"])).ToArray())
+            bool hasPeerColumn = table.Columns.Contains("IsPeer");
+            foreach (DataRow row in table.Select().Where(r => !hasPeerColumn || !Convert.ToBoolean(r["IsPeer"])).ToArray())
             {
                 DataSet children = _dataProvider.GetUsers(_securityContext.User.UserId, Convert.ToInt32(row["UserID"]), false, includePeers);
                 if (children.Tables.Count > 0)
