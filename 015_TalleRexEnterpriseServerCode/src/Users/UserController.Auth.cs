@@ -251,7 +251,9 @@ public partial class UserController
 
     public bool IsMfaPassed(int userId)
     {
-        return GetUserInternally(userId)?.MfaPassed == true;
+        // The user procedures do not return the flag; it is read from the row itself.
+        using EnterpriseServerContext db = _dbContextFactory.Create();
+        return db.Users.Where(u => u.UserID == userId).Select(u => u.MfaPassed).FirstOrDefault() == true;
     }
 
     public bool IsExchangeAccountMfaPassed(int accountId)
