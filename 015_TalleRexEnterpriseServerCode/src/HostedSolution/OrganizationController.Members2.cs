@@ -1,0 +1,326 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Data;
+using System.Threading.Tasks;
+using TalleRex.Core.Server.Client;
+using TalleRex.EnterpriseServer.Base.AutomationIntegration;
+using TalleRex.EnterpriseServer.Base.Azure;
+using TalleRex.EnterpriseServer.Base.Common;
+using TalleRex.EnterpriseServer.Base.CustomFields;
+using TalleRex.EnterpriseServer.Base.EmailTriage;
+using TalleRex.EnterpriseServer.Base.ExchangeServer;
+using TalleRex.EnterpriseServer.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.HostedSolution.ExchangeUsersReport;
+using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
+using TalleRex.EnterpriseServer.Base.o365;
+using TalleRex.EnterpriseServer.Base.ObjectAuditLog;
+using TalleRex.EnterpriseServer.Base.Packages;
+using TalleRex.EnterpriseServer.Base.PendingActiveUserRequests;
+using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Base.Scheduling.Models;
+using TalleRex.EnterpriseServer.Base.Servers;
+using TalleRex.EnterpriseServer.Base.System;
+using TalleRex.EnterpriseServer.Base.Tasks;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteAd;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteApps;
+using TalleRex.Providers.Base.Common;
+using TalleRex.Providers.Base.FTP;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.HostedSolution.ACL;
+using TalleRex.Providers.Base.HostedSolution.AutomationIntegration;
+using TalleRex.Providers.Base.HostedSolution.Import;
+using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using TalleRex.Providers.Base.OS;
+using TalleRex.Providers.Base.ResultObjects;
+using TalleRex.Providers.Base.Web;
+using Twilio.Rest.Api.V2010.Account;
+using Organization = TalleRex.Providers.Base.HostedSolution.Organization;
+using OrphanedAdUser = TalleRex.EnterpriseServer.Base.HostedSolution.OrphanedAdUser;
+using OrganizationAzureSecuritySettings = TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationAzureSecuritySettings;
+using OrganizationO365Settings = TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings;
+using OrganizationO365TenantInfo = TalleRex.Providers.Base.HostedSolution.OrganizationO365TenantInfo;
+using OrganizationDomainName = TalleRex.Providers.Base.HostedSolution.OrganizationDomainName;
+using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser;
+using OrganizationUsersPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUsersPaged;
+using OrganizationUserWhenChanged = TalleRex.Providers.HostedSolution.OrganizationUserWhenChanged;
+using OrganizationUserProjectionsPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserProjectionsPaged;
+using OrganizationUserIncludesPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserIncludesPaged;
+using OrganizationUserSummariesPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserSummariesPaged;
+using UserAdvancedCriteria = TalleRex.Providers.Base.HostedSolution.UserAdvancedCriteria;
+using UserSearchResult = TalleRex.Providers.Base.HostedSolution.UserSearchResult;
+using UserFieldInfo = TalleRex.Providers.Base.HostedSolution.UserFieldInfo;
+using OrganizationUserSummary = TalleRex.Providers.Base.HostedSolution.OrganizationUserSummary;
+using OrganizationUserFacets = TalleRex.Providers.Base.HostedSolution.OrganizationUserFacets;
+using ExchangeAccount = TalleRex.Providers.Base.HostedSolution.ExchangeAccount;
+using ExchangeAccountType = TalleRex.Providers.Base.HostedSolution.ExchangeAccountType;
+using ExchangeAccountArchive = TalleRex.Providers.Base.HostedSolution.ExchangeAccountArchive;
+using ExchangeAccountsPaged = TalleRex.Providers.Base.HostedSolution.ExchangeAccountsPaged;
+using ExchangeAccountsPasswordChangeRequest = TalleRex.Providers.Base.HostedSolution.ExchangeAccountsPasswordChangeRequest;
+using StorageSpaceFileItem = TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFileItem;
+using OrganizationDeletedUser = TalleRex.Providers.Base.HostedSolution.OrganizationDeletedUser;
+using OrganizationDeletedUsersPaged = TalleRex.Providers.Base.HostedSolution.OrganizationDeletedUsersPaged;
+using PasswordPolicyResult = TalleRex.Providers.ResultObjects.PasswordPolicyResult;
+using DirectoryEntryForImportFilter = TalleRex.Providers.HostedSolution.DirectoryEntryForImportFilter;
+using SyncGroupWithO365Result = TalleRex.Providers.Base.MicrosoftOnlineServices.SyncGroupWithO365Result;
+using PasswordResetState = TalleRex.EnterpriseServer.Base.Users.PasswordResetState;
+using System.Linq;
+using TalleRex.EnterpriseServer.Base.Security;
+using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Data;
+using TalleRex.EnterpriseServer.Code.Tasks;
+using OrganizationLocation = TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationLocation;
+using ServiceLevel = TalleRex.EnterpriseServer.Base.HostedSolution.ServiceLevel;
+
+namespace TalleRex.EnterpriseServer.Code.HostedSolution;
+
+/// <summary>
+/// The second half of the organization members: security groups, service levels, locations, e-mail signatures,
+/// archives, organization settings and the account lookups that the data provider answers.
+/// </summary>
+public partial class OrganizationController
+{
+    private const string OrganizationTaskSource = "ORGANIZATION";
+
+    #region Support service levels
+
+    public int AddSupportServiceLevel(ServiceLevel serviceLevel)
+    {
+        int accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo | DemandAccount.IsActive);
+        if (accountCheck < 0)
+            return accountCheck;
+
+        return _dataProvider.AddSupportServiceLevel(serviceLevel.LevelName, serviceLevel.LevelDescription, serviceLevel.Color ?? "FFFFFF");
+    }
+
+    public ResultObject DeleteSupportServiceLevel(int levelId)
+    {
+        var result = new ResultObject { IsSuccess = true };
+        // A level still assigned to accounts stays: the data provider reports its usage first.
+        if (_dataProvider.CheckServiceLevelUsage(levelId))
+        {
+            result.AddError("SERVICE_LEVEL_IN_USE");
+            return result;
+        }
+
+        try
+        {
+            _dataProvider.DeleteSupportServiceLevel(levelId);
+        }
+        catch (Exception ex)
+        {
+            result.AddError("DELETE_SERVICE_LEVEL", ex);
+        }
+        return result;
+    }
+
+    public void UpdateSupportServiceLevel(ServiceLevel serviceLevel)
+    {
+        if (_securityContext.CheckAccount(DemandAccount.NotDemo | DemandAccount.IsActive) < 0)
+            return;
+
+        _dataProvider.UpdateSupportServiceLevel(serviceLevel.LevelId, serviceLevel.LevelName, serviceLevel.LevelDescription, serviceLevel.Color ?? "FFFFFF");
+    }
+
+    public ServiceLevel[] GetSupportServiceLevels()
+    {
+        return ObjectUtils.CreateListFromDataReader<ServiceLevel>(_dataProvider.GetSupportServiceLevels()).ToArray();
+    }
+
+    public ServiceLevel GetSupportServiceLevel(int levelID)
+    {
+        return ObjectUtils.FillObjectFromDataReader<ServiceLevel>(_dataProvider.GetSupportServiceLevel(levelID));
+    }
+
+    /// <summary>
+    /// The level of the user's LevelId among the given levels; with a package context, only when the package holds
+    /// the "ServiceLevel.&lt;name&gt;" quota with a non-zero value (as the portal shows it).
+    /// </summary>
+    public ServiceLevel GetUserServiceLevel(OrganizationUser user, ServiceLevel[] serviceLevels, PackageContext cntx)
+    {
+        var serviceLevel = serviceLevels?.FirstOrDefault(l => l.LevelId == user.LevelId);
+        if (serviceLevel == null || string.IsNullOrEmpty(serviceLevel.LevelName))
+            return null;
+
+        if (cntx != null)
+        {
+            var quotaName = "ServiceLevel." + serviceLevel.LevelName;
+            if (!cntx.Quotas.ContainsKey(quotaName) || cntx.Quotas[quotaName].QuotaAllocatedValue == 0)
+                return null;
+        }
+        return serviceLevel;
+    }
+
+    #endregion
+
+    #region Organization settings kept as XML
+
+    public OrganizationAzureSecuritySettings GetOrganizationAzureSecuritySettings(int itemId)
+    {
+        return GetOrganizationSettings<OrganizationAzureSecuritySettings>(itemId, OrganizationSettings.AzureSecuritySettings);
+    }
+
+    public int UpdateOrganizationAzureSecuritySettings(int itemId, OrganizationAzureSecuritySettings settings)
+    {
+        int accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo | DemandAccount.IsActive);
+        if (accountCheck < 0)
+            return accountCheck;
+
+        _dataProvider.UpdateOrganizationSettings(itemId, OrganizationSettings.AzureSecuritySettings, ObjectUtils.Serialize(settings));
+        return 0;
+    }
+
+    /// <summary>
+    /// The stored settings with the global do-not-rewrite URLs of the system-wide Exchange Online security policy
+    /// first (IsGlobal), then the organization's own.
+    /// </summary>
+    public EsOrganizationMicrosoft365SecuritySettingsModel GetOrganizationMicrosoft365SecuritySettings(int itemId)
+    {
+        var settings = GetOrganizationSettings<OrganizationMicrosoft365SecuritySettings>(itemId, OrganizationSettings.Microsoft365SecuritySettings)
+            ?? new OrganizationMicrosoft365SecuritySettings();
+        var globalUrls = _userController.Value.GetGlobalExchangeOnlineSecurityPolicyInternal()?.SafeLinksDoNotRewriteUrls ?? new List<string>();
+
+        return new EsOrganizationMicrosoft365SecuritySettingsModel
+        {
+            SendUnifiedAuditLogReportEnabled = settings.SendUnifiedAuditLogReportEnabled,
+            SendUnifiedAuditLogReportEmailAddressToNotify = settings.SendUnifiedAuditLogReportEmailAddressToNotify,
+            SafeLinksEnabled = settings.SafeLinksEnabled,
+            SafeLinksDomains = settings.SafeLinksDomains,
+            SafeLinksDoNotRewriteUrls = globalUrls.Select(u => new EsSafeLinksDoNotRewriteUrlsModel { Url = u, IsGlobal = true })
+                .Concat((settings.SafeLinksDoNotRewriteUrls ?? new List<string>()).Select(u => new EsSafeLinksDoNotRewriteUrlsModel { Url = u, IsGlobal = false }))
+                .ToList(),
+            SpamFilteringEnabled = settings.SpamFilteringEnabled,
+            SpamFilteringOverrideGlobalPolicy = settings.SpamFilteringOverrideGlobalPolicy,
+            SpamFilteringAntiMalwarePolicy = settings.SpamFilteringAntiMalwarePolicy,
+            SpamFilteringAntiPhishPolicy = settings.SpamFilteringAntiPhishPolicy,
+            SpamFilteringAntiSpamPolicy = settings.SpamFilteringAntiSpamPolicy,
+            SendGlobalQuarantineReportEnabled = settings.SendGlobalQuarantineReportEnabled,
+            SendGlobalQuarantineReportEmailAddressToNotify = settings.SendGlobalQuarantineReportEmailAddressToNotify,
+            StandardProtectionEnabled = settings.StandardProtectionEnabled,
+            StandardProtectionTargetedUsersToProtect = settings.StandardProtectionTargetedUsersToProtect,
+            StandardProtectionTargetedDomainsToProtect = settings.StandardProtectionTargetedDomainsToProtect,
+            StandardProtectionExcludedSenders = settings.StandardProtectionExcludedSenders,
+            StandardProtectionExcludedDomains = settings.StandardProtectionExcludedDomains
+        };
+    }
+
+    /// <summary>Stores the settings; only the organization's own do-not-rewrite URLs are kept (the global ones stay global).</summary>
+    public int UpdateOrganizationMicrosoft365SecuritySettings(int itemId, EsOrganizationMicrosoft365SecuritySettingsModel settings)
+    {
+        int accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo | DemandAccount.IsActive);
+        if (accountCheck < 0)
+            return accountCheck;
+
+        var stored = new OrganizationMicrosoft365SecuritySettings
+        {
+            SendUnifiedAuditLogReportEnabled = settings.SendUnifiedAuditLogReportEnabled,
+            SendUnifiedAuditLogReportEmailAddressToNotify = settings.SendUnifiedAuditLogReportEmailAddressToNotify,
+            SafeLinksEnabled = settings.SafeLinksEnabled,
+            SafeLinksDomains = settings.SafeLinksDomains,
+            SafeLinksDoNotRewriteUrls = settings.SafeLinksDoNotRewriteUrls?.Where(u => !u.IsGlobal).Select(u => u.Url).ToList(),
+            SpamFilteringEnabled = settings.SpamFilteringEnabled,
+            SpamFilteringOverrideGlobalPolicy = settings.SpamFilteringOverrideGlobalPolicy,
+            SpamFilteringAntiMalwarePolicy = settings.SpamFilteringAntiMalwarePolicy,
+            SpamFilteringAntiPhishPolicy = settings.SpamFilteringAntiPhishPolicy,
+            SpamFilteringAntiSpamPolicy = settings.SpamFilteringAntiSpamPolicy,
+            SendGlobalQuarantineReportEnabled = settings.SendGlobalQuarantineReportEnabled,
+            SendGlobalQuarantineReportEmailAddressToNotify = settings.SendGlobalQuarantineReportEmailAddressToNotify,
+            StandardProtectionEnabled = settings.StandardProtectionEnabled,
+            StandardProtectionTargetedUsersToProtect = settings.StandardProtectionTargetedUsersToProtect,
+            StandardProtectionTargetedDomainsToProtect = settings.StandardProtectionTargetedDomainsToProtect,
+            StandardProtectionExcludedSenders = settings.StandardProtectionExcludedSenders,
+            StandardProtectionExcludedDomains = settings.StandardProtectionExcludedDomains
+        };
+        _dataProvider.UpdateOrganizationSettings(itemId, OrganizationSettings.Microsoft365SecuritySettings, ObjectUtils.Serialize(stored));
+        return 0;
+    }
+
+    public UserlessKeySetting GetWindowsAgentUserlessKey(int itemId)
+    {
+        return GetOrganizationSettings<UserlessKeySetting>(itemId, OrganizationSettings.WindowsAgentUserlessKey);
+    }
+
+    public void SetWindowsAgentUserlessKey(int itemId, UserlessKeySetting settings)
+    {
+        _dataProvider.UpdateOrganizationSettings(itemId, OrganizationSettings.WindowsAgentUserlessKey, ObjectUtils.Serialize(settings));
+    }
+
+    public WindowsAgentIntuneDeploySettings GetWindowsAgentIntuneDeploySettings(int orgItemId)
+    {
+        return GetOrganizationSettings<WindowsAgentIntuneDeploySettings>(orgItemId, OrganizationSettings.WindowsAgentIntuneDeploySettings);
+    }
+
+    public void SetWindowsAgentIntuneDeploySettings(int orgItemId, WindowsAgentIntuneDeploySettings settings)
+    {
+        _dataProvider.UpdateOrganizationSettings(orgItemId, OrganizationSettings.WindowsAgentIntuneDeploySettings, ObjectUtils.Serialize(settings));
+    }
+
+    public void UpdateOrganizationEmailDisclaimerSettings(int itemId, ExchangeDisclaimerSettings settings)
+    {
+        _dataProvider.UpdateOrganizationSettings(itemId, OrganizationSettings.EmailDisclaimerSettings, ObjectUtils.Serialize(settings));
+    }
+
+    public ExchangeDisclaimerSettings GetOrganizationEmailDisclaimerSettings(int itemId)
+    {
+        return GetOrganizationSettings<ExchangeDisclaimerSettings>(itemId, OrganizationSettings.EmailDisclaimerSettings) ?? new ExchangeDisclaimerSettings();
+    }
+
+    #endregion
+
+    #region Password reset states and password change requests
+
+    public void AddAccountPasswordResetState(PasswordResetState passwordResetState)
+    {
+        _dataProvider.AddOrUpdateAccountPasswordResetState(passwordResetState);
+    }
+
+    public void RemoveAccountPasswordResetState(int accountId, bool isPasswordReseted)
+    {
+        _dataProvider.RemoveAccountPasswordResetState(accountId, isPasswordReseted);
+    }
+
+    public bool IsExistsAccountPasswordResetState(int accountId)
+    {
+        return _dataProvider.IsExistsAccountPasswordResetState(accountId);
+    }
+
+    public List<ExchangeAccountsPasswordChangeRequest> GetAllExchangeAccountsPasswordChangeRequests()
+    {
+        return ObjectUtils.CreateListFromDataSet<ExchangeAccountsPasswordChangeRequest>(_dataProvider.GetExchangeAccountsPasswordChangeRequests());
+    }
+
+    public void AddExchangeAccountPasswordChangeRequest(int itemId, int accountId, string password)
+    {
+        _dataProvider.AddExchangeAccountsPasswordChangeRequest(itemId, accountId, password);
+    }
+
+    public void DeleteExchangeAccountPasswordChangeRequest(int itemId, int accountId)
+    {
+        _dataProvider.DeleteExchangeAccountsPasswordChangeRequest(itemId, accountId);
+    }
+
+    #endregion
+
+    #region Organizations
+
+    public Organization[] GetAllOrganizations()
+    {
+        return ObjectUtils.CreateListFromDataSet<Organization>(_dataProvider.GetAllOrganizations()).ToArray();
+    }
+
+    public Organization[] GetAllOrganizationsByUserId(int userId)
+    {
+        return ObjectUtils.CreateListFromDataSet<Organization>(_dataProvider.GetAllOrganizationsByUserId(userId)).ToArray();
+    }
+
+    public DataSet GetOrganizationObjectsByDomain(int itemId, string domainName)
+    {
+        return _dataProvider.GetOrganizationObjectsByDomain(itemId, domainName);
+    }
+
+    #endregion
+}
