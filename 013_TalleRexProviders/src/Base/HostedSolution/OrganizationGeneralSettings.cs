@@ -102,5 +102,10 @@ namespace TalleRex.Providers.Base.HostedSolution
         public bool? GoogleDomainSharedContactsSyncAllLocations { get; set; }
 
         public List<int> GoogleDomainSharedContactsSyncSelectedLocations { get; set; }
+
+        /// <summary>
+        /// The organization's service level (OrganizationServiceLevels.Id); null: the default level.
+        /// </summary>
+        public int? OrganizationServiceLevelId { get; set; }
     }
 }

@@ -1,0 +1,11 @@
+using Microsoft.EntityFrameworkCore;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity
+{
+    /// <summary>The organization service levels (OrganizationController).</summary>
+    public partial class EnterpriseServerContext
+    {
+        public DbSet<OrganizationServiceLevelsEntity> OrganizationServiceLevels { get; set; }
+    }
+}
