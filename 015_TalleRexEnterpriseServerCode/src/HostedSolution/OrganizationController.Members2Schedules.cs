@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Data;
+using System.Threading.Tasks;
+using TalleRex.Core.Server.Client;
+using TalleRex.EnterpriseServer.Base.AutomationIntegration;
+using TalleRex.EnterpriseServer.Base.Azure;
+using TalleRex.EnterpriseServer.Base.Common;
+using TalleRex.EnterpriseServer.Base.CustomFields;
+using TalleRex.EnterpriseServer.Base.EmailTriage;
+using TalleRex.EnterpriseServer.Base.ExchangeServer;
+using TalleRex.EnterpriseServer.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.HostedSolution.ExchangeUsersReport;
+using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
+using TalleRex.EnterpriseServer.Base.o365;
+using TalleRex.EnterpriseServer.Base.ObjectAuditLog;
+using TalleRex.EnterpriseServer.Base.Packages;
+using TalleRex.EnterpriseServer.Base.PendingActiveUserRequests;
+using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Base.Scheduling.Models;
+using TalleRex.EnterpriseServer.Base.Servers;
+using TalleRex.EnterpriseServer.Base.System;
+using TalleRex.EnterpriseServer.Base.Tasks;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteAd;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteApps;
+using TalleRex.Providers.Base.Common;
+using TalleRex.Providers.Base.FTP;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.HostedSolution.ACL;
+using TalleRex.Providers.Base.HostedSolution.AutomationIntegration;
+using TalleRex.Providers.Base.HostedSolution.Import;
+using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using TalleRex.Providers.Base.OS;
+using TalleRex.Providers.Base.ResultObjects;
+using TalleRex.Providers.Base.Web;
+using Twilio.Rest.Api.V2010.Account;
+using Organization = TalleRex.Providers.Base.HostedSolution.Organization;
+using OrphanedAdUser = TalleRex.EnterpriseServer.Base.HostedSolution.OrphanedAdUser;
+using OrganizationAzureSecuritySettings = TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationAzureSecuritySettings;
+using OrganizationO365Settings = TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings;
+using OrganizationO365TenantInfo = TalleRex.Providers.Base.HostedSolution.OrganizationO365TenantInfo;
+using OrganizationDomainName = TalleRex.Providers.Base.HostedSolution.OrganizationDomainName;
+using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser;
+using OrganizationUsersPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUsersPaged;
+using OrganizationUserWhenChanged = TalleRex.Providers.HostedSolution.OrganizationUserWhenChanged;
+using OrganizationUserProjectionsPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserProjectionsPaged;
+using OrganizationUserIncludesPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserIncludesPaged;
+using OrganizationUserSummariesPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserSummariesPaged;
+using UserAdvancedCriteria = TalleRex.Providers.Base.HostedSolution.UserAdvancedCriteria;
+using UserSearchResult = TalleRex.Providers.Base.HostedSolution.UserSearchResult;
+using UserFieldInfo = TalleRex.Providers.Base.HostedSolution.UserFieldInfo;
+using OrganizationUserSummary = TalleRex.Providers.Base.HostedSolution.OrganizationUserSummary;
+using OrganizationUserFacets = TalleRex.Providers.Base.HostedSolution.OrganizationUserFacets;
+using ExchangeAccount = TalleRex.Providers.Base.HostedSolution.ExchangeAccount;
+using ExchangeAccountType = TalleRex.Providers.Base.HostedSolution.ExchangeAccountType;
+using ExchangeAccountArchive = TalleRex.Providers.Base.HostedSolution.ExchangeAccountArchive;
+using ExchangeAccountsPaged = TalleRex.Providers.Base.HostedSolution.ExchangeAccountsPaged;
+using ExchangeAccountsPasswordChangeRequest = TalleRex.Providers.Base.HostedSolution.ExchangeAccountsPasswordChangeRequest;
+using StorageSpaceFileItem = TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFileItem;
+using OrganizationDeletedUser = TalleRex.Providers.Base.HostedSolution.OrganizationDeletedUser;
+using OrganizationDeletedUsersPaged = TalleRex.Providers.Base.HostedSolution.OrganizationDeletedUsersPaged;
+using PasswordPolicyResult = TalleRex.Providers.ResultObjects.PasswordPolicyResult;
+using DirectoryEntryForImportFilter = TalleRex.Providers.HostedSolution.DirectoryEntryForImportFilter;
+using SyncGroupWithO365Result = TalleRex.Providers.Base.MicrosoftOnlineServices.SyncGroupWithO365Result;
+using PasswordResetState = TalleRex.EnterpriseServer.Base.Users.PasswordResetState;
+using System.Linq;
+using TalleRex.EnterpriseServer.Base.Security;
+using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Data;
+using TalleRex.EnterpriseServer.Code.Tasks;
+using OrganizationLocation = TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationLocation;
+using ServiceLevel = TalleRex.EnterpriseServer.Base.HostedSolution.ServiceLevel;
+using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json;
+using TalleRex.EnterpriseServer.Base.RegionalData;
+using TalleRex.EnterpriseServer.Code.Cryptography;
+
+namespace TalleRex.EnterpriseServer.Code.HostedSolution;
+
+/// <summary>
+/// Deferred switching on or off of an account (one-time schedules of SCHEDULE_TASK_ORG_USER_DEFERRED_ON_OFF, Migration
+/// 4647, which OrgUserDeferredOnOffTask runs), the Intune offer check and the states lookup.
+/// </summary>
+public partial class OrganizationController
+{
+    private const string OrgUserDeferredOnOffTaskId = "SCHEDULE_TASK_ORG_USER_DEFERRED_ON_OFF";
+
+    private ICryptoController CryptoController => _serviceProvider.GetRequiredService<ICryptoController>();
+
+    /// <summary>
+    /// Schedules the account's switch on (activate) or off at scheduleDate, replacing a schedule it already has; the
+    /// create-user data goes with it as JSON, its password encrypted (the task decrypts it). Returns the schedule id.
+    /// </summary>
+    public int ScheduleOrgUserDeferredOnOff(int orgItemId, int accountId, DateTime scheduleDate, bool activate, CreateUserTaskExecuteDataModel data)
+    {
+        var org = GetOrganization(orgItemId);
+        if (org == null)
+            return -1;
+
+        CancelScheduledOrgUserDeferredOnOff(accountId);
+
+        string dataJson = string.Empty;
+        if (data != null)
+        {
+            var stored = JsonConvert.DeserializeObject<CreateUserTaskExecuteDataModel>(JsonConvert.SerializeObject(data));
+            if (!string.IsNullOrEmpty(stored.PasswordString))
+                stored.PasswordString = CryptoUtils.Encrypt(stored.PasswordString, CryptoController);
+            dataJson = JsonConvert.SerializeObject(stored);
+        }
+
+        var parameters = new[]
+        {
+            new ScheduleTaskParameterInfo { ParameterId = "ACCOUNT_ID", DataType = ScheduleTaskParameterType.String, ParameterValue = accountId.ToString(global::System.Globalization.CultureInfo.InvariantCulture) },
+            new ScheduleTaskParameterInfo { ParameterId = "ACTIVATE", DataType = ScheduleTaskParameterType.Boolean, ParameterValue = activate.ToString() },
+            new ScheduleTaskParameterInfo { ParameterId = "DATA", DataType = ScheduleTaskParameterType.String, ParameterValue = dataJson }
+        };
+        var name = $"{(activate ? "Activate" : "Deactivate")} account {accountId}";
+        return _schedulerController.Value.CreateOneTimeTaskAtTime(org.PackageId, OrgUserDeferredOnOffTaskId, name, parameters, scheduleDate);
+    }
+
+    /// <summary>Deletes the account's deferred switch schedule; returns it, or null when there was none.</summary>
+    public ScheduleInfo CancelScheduledOrgUserDeferredOnOff(int accountId)
+    {
+        var schedule = GetScheduledOrgUserDeferredOnOff(accountId);
+        if (schedule != null)
+            _schedulerController.Value.DeleteSchedule(schedule.ScheduleId);
+        return schedule;
+    }
+
+    public ScheduleInfo GetScheduledOrgUserDeferredOnOff(int accountId)
+    {
+        return _schedulerController.Value.GetSchedulersByTask(OrgUserDeferredOnOffTaskId, "ACCOUNT_ID", accountId.ToString(global::System.Globalization.CultureInfo.InvariantCulture))
+            .FirstOrDefault();
+    }
+
+    public List<ScheduleInfo> GetAllOrgUserDeferredOnOffSchedules(int orgItemId)
+    {
+        var org = GetOrganization(orgItemId);
+        if (org == null)
+            return new List<ScheduleInfo>();
+
+        return _schedulerController.Value.GetSchedulesByTask(org.PackageId, OrgUserDeferredOnOffTaskId);
+    }
+
+    /// <summary>Whether the licences of the organization's users include the Intune resource group.</summary>
+    public bool OrgHasOfferWithIntuneResourceGroup(int orgItemId)
+    {
+        return (_microsoftOnlineServicesController.Value.GetOrgUsersO365ResourceGroups(orgItemId) ?? Array.Empty<Providers.Base.MicrosoftOnlineServices.Office365.O365ResourceGroup>())
+            .Any(g => string.Equals(g.Name, nameof(O365ResourceGroups.Intune), StringComparison.OrdinalIgnoreCase));
+    }
+
+    public Task<List<LookupItem<string>>> GetStatesLookup(int countryId)
+    {
+        return Task.FromResult(ObjectUtils.CreateListFromDataReader<State>(_dataProvider.GetStatesByCountryId(countryId))
+            .Select(s => new LookupItem<string> { Id = s.Code, Name = s.Name })
+            .ToList());
+    }
+}
