@@ -299,6 +299,48 @@ public partial class OrganizationController
 
     #endregion
 
+    #region Directory users
+
+    /// <summary>The users with their last directory logon and password change (matched by account name, else user principal name).</summary>
+    public OrganizationUserExtra[] PopulateOrganizationUsersByLastLoginDate(Organization organization, List<OrganizationUser> organizationUsers)
+    {
+        var lastLogons = GetOrganizationProxy(organization.ServiceId).GetOrganizationUserLastLogons(organization.OrganizationId) ?? new List<UserWithLastLogonDate>();
+
+        return (organizationUsers ?? new List<OrganizationUser>()).Select(user =>
+        {
+            var extra = ToOrganizationUserExtra(user);
+            var logon = lastLogons.FirstOrDefault(l => string.Equals(l.AccountName, user.AccountName, StringComparison.OrdinalIgnoreCase))
+                ?? lastLogons.FirstOrDefault(l => !string.IsNullOrEmpty(user.UserPrincipalName) && string.Equals(l.UserPrincipalName, user.UserPrincipalName, StringComparison.OrdinalIgnoreCase));
+            if (logon != null)
+            {
+                extra.LastLoginTime = logon.LastLogon;
+                extra.PasswordLastSet = logon.PasswordLastSet;
+            }
+            return extra;
+        }).ToArray();
+    }
+
+    /// <summary>Deletes the account from the directory container (organizational unit) given, on that organization service.</summary>
+    public void DeleteUserInOU(int orgServiceId, string accountName, string ou)
+    {
+        GetOrganizationProxy(orgServiceId).DeleteUser(accountName, ou);
+    }
+
+    /// <summary>The user's values under the same names on the report's extended user.</summary>
+    private static OrganizationUserExtra ToOrganizationUserExtra(OrganizationUser user)
+    {
+        var extra = new OrganizationUserExtra();
+        var targetProperties = typeof(OrganizationUserExtra).GetProperties().Where(p => p.CanWrite).ToDictionary(p => p.Name);
+        foreach (var source in typeof(OrganizationUser).GetProperties().Where(p => p.CanRead && p.GetIndexParameters().Length == 0))
+        {
+            if (targetProperties.TryGetValue(source.Name, out var target) && target.PropertyType.IsAssignableFrom(source.PropertyType))
+                target.SetValue(extra, source.GetValue(user));
+        }
+        return extra;
+    }
+
+    #endregion
+
     #region Lookups
 
     public List<LookupItem<int>> GetOrgUsersLookup(int orgId)
