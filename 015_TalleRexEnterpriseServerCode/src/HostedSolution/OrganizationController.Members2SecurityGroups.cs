@@ -413,4 +413,47 @@ public partial class OrganizationController
     {
         return GetSecurityGroupsByMember(itemId, accountId, false, onlyO365Groups);
     }
+
+    /// <summary>
+    /// The organization's security groups and their members as an Excel workbook, one row per member (a group without
+    /// members has one row of its own); null when the report could not be made.
+    /// </summary>
+    public byte[] GenerateSecurityGroupReport(int itemId)
+    {
+        using (_taskManager.StartTask(OrganizationTaskSource, "GENERATE_SECURITY_GROUP_REPORT", itemId))
+        {
+            try
+            {
+                var organizationAccounts = GetOrganizationAccounts(itemId);
+                var columnNames = new[] { "Security Group", "Member", "Member Account", "Member E-mail" };
+                var columns = columnNames.Select(n => new Reports.ExcelSheetColumn { Name = n, Width = 40 }).ToList();
+
+                foreach (var group in GetOrganizationSecurityGroupsPaged(itemId, null, null, nameof(ExchangeAccount.DisplayName), 0, int.MaxValue, -1).PageItems)
+                {
+                    var members = GetSecurityGroupGeneralSettings(itemId, group.AccountId, false, false, organizationAccounts)?.MembersAccounts;
+                    if (members == null || members.Length == 0)
+                    {
+                        AddReportRow(columns, group.DisplayName, null, null, null);
+                        continue;
+                    }
+                    foreach (var member in members)
+                        AddReportRow(columns, group.DisplayName, member.DisplayName, member.AccountName, member.PrimaryEmailAddress);
+                }
+
+                var generator = new Reports.ExcelReportGenerator(new[] { new Reports.ExcelSheetReportData { Name = "Security Groups", Columns = columns } });
+                return generator.Generate().ToArray();
+            }
+            catch (Exception ex)
+            {
+                _taskManager.WriteError(ex);
+                return null;
+            }
+        }
+    }
+
+    private static void AddReportRow(List<Reports.ExcelSheetColumn> columns, params string[] values)
+    {
+        for (int i = 0; i < columns.Count; i++)
+            columns[i].Values.Add(values[i]);
+    }
 }
