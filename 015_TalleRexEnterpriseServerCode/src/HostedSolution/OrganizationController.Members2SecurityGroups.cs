@@ -456,4 +456,32 @@ public partial class OrganizationController
         for (int i = 0; i < columns.Count; i++)
             columns[i].Values.Add(values[i]);
     }
+
+    /// <summary>
+    /// Makes the directory group's Microsoft 365 members those of its Entra ID group: Entra ID members it lacks are added,
+    /// its Microsoft 365 members the Entra ID group lacks are removed (members matched by account id).
+    /// </summary>
+    public SyncGroupWithO365Result SyncEntraIdGroupWithAdGroupMembers(int itemId, OrganizationSecurityGroup groupAccount, ExchangeAccount[] entraIdGroupMembers, ExchangeAccount[] adGroupO365Members)
+    {
+        var result = new SyncGroupWithO365Result { AzureObjectId = groupAccount.AzureObjectId };
+        var entraIds = (entraIdGroupMembers ?? Array.Empty<ExchangeAccount>()).Where(m => m.AccountId > 0).ToList();
+        var adIds = (adGroupO365Members ?? Array.Empty<ExchangeAccount>()).Where(m => m.AccountId > 0).ToList();
+
+        foreach (var member in entraIds.Where(e => adIds.All(a => a.AccountId != e.AccountId)))
+        {
+            var code = AddObjectToSecurityGroup(itemId, member.AccountId, groupAccount.AccountName);
+            result.ResultMessages.Add(code < 0
+                ? $"'{member.UserPrincipalName}' was not added to '{groupAccount.DisplayName}' (error {code})."
+                : $"'{member.UserPrincipalName}' was added to '{groupAccount.DisplayName}'.");
+        }
+
+        foreach (var member in adIds.Where(a => entraIds.All(e => e.AccountId != a.AccountId)))
+        {
+            var code = DeleteObjectFromSecurityGroup(itemId, member.AccountId, groupAccount.AccountName);
+            result.ResultMessages.Add(code < 0
+                ? $"'{member.UserPrincipalName}' was not removed from '{groupAccount.DisplayName}' (error {code})."
+                : $"'{member.UserPrincipalName}' was removed from '{groupAccount.DisplayName}'.");
+        }
+        return result;
+    }
 }
