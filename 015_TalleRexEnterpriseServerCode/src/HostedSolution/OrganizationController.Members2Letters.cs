@@ -81,7 +81,7 @@ using TalleRex.EnterpriseServer.Code.MailTemplate.Extensions;
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
-/// <summary>The letters that tell whoever created an organization user how the creation ended.</summary>
+/// <summary>The letters of organization users: how a user's creation ended, a password reset PIN.</summary>
 public partial class OrganizationController
 {
     public void SendCreateNewUserSuccessMessage(int itemId, int userId, int createdBy, string organizationName, string createdUserDisplayName)
@@ -118,5 +118,32 @@ public partial class OrganizationController
         };
         var table = letter.GetTemplateHashtable(_userController.Value, (IOrganizationController)this);
         _mailHelper.Value.SendMessageBasedOnTemplate(owner, template, emailTo, table);
+    }
+
+    /// <summary>
+    /// Sends the password reset PIN to the user's external e-mail address with the location of the asking address,
+    /// in the letter template of the organization's owner; without an external address nothing is sent.
+    /// </summary>
+    public void SendResetUserPasswordPincodeEmail(OrganizationUser user, string pincode, string ip)
+    {
+        if (string.IsNullOrEmpty(user?.ExternalEmail))
+        {
+            _taskManager.WriteWarning("The password reset PIN was not sent: the user has no external e-mail address.");
+            return;
+        }
+
+        var org = GetOrganization(user.ItemId);
+        var package = org == null ? null : _packageController.Value.GetPackage(org.PackageId);
+        var owner = package == null ? null : _userController.Value.GetUser(package.UserId);
+        if (owner == null)
+            return;
+
+        var letter = new UserPasswordResetPincodeLetter
+        {
+            PasswordResetPincode = pincode,
+            Location = _serverController.Value.GetIPGelocationDataForMailTemplate(ip)
+        };
+        var table = letter.GetTemplateHashtable(_userController.Value, (IOrganizationController)this);
+        _mailHelper.Value.SendMessageBasedOnTemplate(owner, MailTemplates.USER_PASSWORD_RESET_PINCODE_LETTER, user.ExternalEmail, table);
     }
 }
