@@ -160,4 +160,13 @@ public partial class OrganizationController
             .Select(s => new LookupItem<string> { Id = s.Code, Name = s.Name })
             .ToList());
     }
+
+    /// <summary>Deletes the space's Microsoft 365 user sync schedules of the organization (their ORGANIZATION_ITEM_ID).</summary>
+    public void RemoveUserSyncTaskSchedulesForOrg(int orgItemId, int packageId)
+    {
+        var schedules = _schedulerController.Value.GetSchedulersByTask("SCHEDULE_TASK_MOS_O365_USER_SYNC", "ORGANIZATION_ITEM_ID",
+            orgItemId.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
+        foreach (var schedule in schedules.Where(s => s.PackageId == packageId))
+            _schedulerController.Value.DeleteSchedule(schedule.ScheduleId);
+    }
 }
