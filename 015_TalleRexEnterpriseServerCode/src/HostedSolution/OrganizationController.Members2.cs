@@ -307,14 +307,17 @@ public partial class OrganizationController
 
     #region Organizations
 
+    // Organizations are service items: the package controller makes them from the items (and their properties) the
+    // data set holds, as for GetAllOrganizationsForActor.
+
     public Organization[] GetAllOrganizations()
     {
-        return ObjectUtils.CreateListFromDataSet<Organization>(_dataProvider.GetAllOrganizations()).ToArray();
+        return _packageController.Value.CreateServiceItemsList(_dataProvider.GetAllOrganizations(), 0).OfType<Organization>().ToArray();
     }
 
     public Organization[] GetAllOrganizationsByUserId(int userId)
     {
-        return ObjectUtils.CreateListFromDataSet<Organization>(_dataProvider.GetAllOrganizationsByUserId(userId)).ToArray();
+        return _packageController.Value.CreateServiceItemsList(_dataProvider.GetAllOrganizationsByUserId(userId), 0).OfType<Organization>().ToArray();
     }
 
     public DataSet GetOrganizationObjectsByDomain(int itemId, string domainName)
