@@ -84,8 +84,6 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 /// </summary>
 public partial class OrganizationController
 {
-    private const string OrganizationTaskSource = "ORGANIZATION";
-
     #region Support service levels
 
     public int AddSupportServiceLevel(ServiceLevel serviceLevel)
