@@ -18,7 +18,7 @@ namespace TalleRex.Providers.Statistics
 
     /// <summary>A statistics site, kept as a service item; SiteId is the statistics server's own id of it.</summary>
     [Serializable]
-    public class StatsSite : ServiceProviderItem
+    public class StatsSite : TalleRex.Providers.Base.Common.ServiceProviderItem
     {
         public string SiteId { get; set; }
 
