@@ -33,12 +33,12 @@ namespace TalleRex.Providers.Database
     }
 
     [Serializable]
-    public class SqlDatabase : ServiceProviderItem
+    public class SqlDatabase : TalleRex.Providers.Base.Common.ServiceProviderItem
     {
     }
 
     [Serializable]
-    public class SqlUser : ServiceProviderItem
+    public class SqlUser : TalleRex.Providers.Base.Common.ServiceProviderItem
     {
     }
 }

@@ -64,12 +64,12 @@ namespace TalleRex.Providers.Mail
     }
 
     [Serializable]
-    public class MailDomain : ServiceProviderItem
+    public class MailDomain : TalleRex.Providers.Base.Common.ServiceProviderItem
     {
     }
 
     [Serializable]
-    public class MailList : ServiceProviderItem
+    public class MailList : TalleRex.Providers.Base.Common.ServiceProviderItem
     {
     }
 }

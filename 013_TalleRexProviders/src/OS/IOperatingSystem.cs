@@ -99,7 +99,7 @@ namespace TalleRex.Providers.OS
     }
 
     [Serializable]
-    public class SystemDSN
+    public class SystemDSN : TalleRex.Providers.Base.Common.ServiceProviderItem
     {
     }
 

@@ -6,12 +6,12 @@ using System;
 namespace TalleRex.Providers.OS
 {
     [Serializable]
-    public class SystemUser : ServiceProviderItem
+    public class SystemUser : TalleRex.Providers.Base.Common.ServiceProviderItem
     {
     }
 
     [Serializable]
-    public class SystemGroup : ServiceProviderItem
+    public class SystemGroup : TalleRex.Providers.Base.Common.ServiceProviderItem
     {
     }
 }

@@ -67,18 +67,18 @@ namespace TalleRex.Providers.SharePoint
     }
 
     [Serializable]
-    public class SharePointSite : ServiceProviderItem
+    public class SharePointSite : TalleRex.Providers.Base.Common.ServiceProviderItem
     {
     }
 
     [Serializable]
-    public class SharePointSiteCollection : ServiceProviderItem
+    public class SharePointSiteCollection : TalleRex.Providers.Base.Common.ServiceProviderItem
     {
         public long SiteCollectionSize { get; set; }
     }
 
     [Serializable]
-    public class SharePointEnterpriseSiteCollection : ServiceProviderItem
+    public class SharePointEnterpriseSiteCollection : TalleRex.Providers.Base.Common.ServiceProviderItem
     {
     }
 
