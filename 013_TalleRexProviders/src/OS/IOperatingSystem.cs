@@ -136,11 +136,18 @@ namespace TalleRex.Providers.OS
     [Serializable]
     public class SystemLogEntry
     {
+        /// <summary>The kind of the entry, by which the enterprise server filters a log's page.</summary>
+        public TalleRex.Providers.Base.Common.SystemLogEntryType EntryType { get; set; }
     }
 
     [Serializable]
     public class SystemLogEntriesPaged
     {
+        /// <summary>The number of entries the whole (filtered) log holds.</summary>
+        public int Count { get; set; }
+
+        /// <summary>The entries of the page.</summary>
+        public SystemLogEntry[] Entries { get; set; }
     }
 }
 
