@@ -7,6 +7,6 @@ namespace TalleRex.Providers.Base.Mail;
 /// A mail account of a hosting space; its Name is the address. Base of MailAlias.
 /// </summary>
 [Serializable]
-public class MailAccount : ServiceProviderItem
+public class MailAccount : TalleRex.Providers.Base.Common.ServiceProviderItem
 {
 }

@@ -4,7 +4,7 @@ using System;
 namespace TalleRex.Providers.Base.Mail;
 
 [Serializable]
-public class MailGroup : ServiceProviderItem
+public class MailGroup : TalleRex.Providers.Base.Common.ServiceProviderItem
 {
 	private bool enabled;
 
