@@ -56,6 +56,8 @@ namespace TalleRex.EnterpriseServer.Base.Servers
 
     public class ResourceGroupInfo
     {
+        /// <summary>The group's name (the ResourceGroups table's GroupName), by which the import and backup steps find the space's service of the group.</summary>
+        public string GroupName { get; set; }
     }
 
     public class IPAddressInfo

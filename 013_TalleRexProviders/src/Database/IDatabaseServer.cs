@@ -40,5 +40,7 @@ namespace TalleRex.Providers.Database
     [Serializable]
     public class SqlUser : TalleRex.Providers.Base.Common.ServiceProviderItem
     {
+        /// <summary>The password the enterprise server hands to the agent's CreateUser and ChangeUserPassword.</summary>
+        public string Password { get; set; }
     }
 }

@@ -55,7 +55,7 @@ namespace TalleRex.Providers.Base.RemoteDesktopServices
         public int StorageFolderId { get; set; }
         public int StorageSpaceId { get; set; }
         public string DiskPath { get; set; }
-        public int? MaxUserProfileDiskSizeGb { get; set; }
+        public int? MaxUserProfileDiskSizeGB { get; set; }
         public string IncludeFilePath { get; set; }
         public string IncludeFolderPath { get; set; }
         public string ExcludeFilePath { get; set; }
