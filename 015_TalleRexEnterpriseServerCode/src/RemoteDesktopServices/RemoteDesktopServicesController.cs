@@ -158,6 +158,14 @@ public class RemoteDesktopServicesController : IRemoteDesktopServicesController
 		return new OrganizationUsersPaged { RecordsCount = count, PageUsers = rows.ToArray() };
 	}
 
+	/// <summary>
+	/// The page of the collection's local administrators as stored (GetRdsLocalAdminsPaged's rows).
+	/// </summary>
+	public List<OrganizationUser> GetRdsCollectionLocalAdminsPages(int collectionId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows)
+	{
+		return ReadPaged<OrganizationUser>(_dataProvider.GetRDSLocalAdminsPaged(collectionId, filterColumn, filterValue, sortColumn, startRow, maximumRows)).Rows;
+	}
+
 	public int GetOrganizationRdsUsersCount(int itemId)
 	{
 		return _dataProvider.GetOrganizationRdsUsersCount(itemId);
@@ -301,6 +309,14 @@ public class RemoteDesktopServicesController : IRemoteDesktopServicesController
 		}
 
 		return result;
+	}
+
+	/// <summary>
+	/// The stored settings of the name for the server, one row a setting.
+	/// </summary>
+	public RdsServerSettings GetRdsServerSettings(int serverId, string settingsName)
+	{
+		return new RdsServerSettings { Settings = _dataProvider.GetRdsServerSettings(serverId, settingsName).CreateListFromDataReader<RdsServerSetting>() };
 	}
 
 	public int UpdateRdsServerSettings(int serverId, string settingsName, RdsServerSettings settings)
