@@ -189,6 +189,14 @@ public class RemoteDesktopServicesController : IRemoteDesktopServicesController
 		}
 	}
 
+	public void AddNewRdsLocalAdmins(int collectionId, List<OrganizationUser> users)
+	{
+		foreach (var user in users ?? [])
+		{
+			_dataProvider.AddLocalAdminToRDSCollection(collectionId, user.AccountId);
+		}
+	}
+
 	public void RDSLocalAdminsMarkForDeletion(int collectionId, List<OrganizationUser> users)
 	{
 		foreach (var user in users ?? [])
@@ -317,6 +325,103 @@ public class RemoteDesktopServicesController : IRemoteDesktopServicesController
 	public RdsServerSettings GetRdsServerSettings(int serverId, string settingsName)
 	{
 		return new RdsServerSettings { Settings = _dataProvider.GetRdsServerSettings(serverId, settingsName).CreateListFromDataReader<RdsServerSetting>() };
+	}
+
+	// Runs an RDS change as a task; a failure is written to the task and returned as the result's error.
+	private TalleRex.Providers.Base.ResultObjects.ResultObject RunRdsAction(string taskName, object itemName, int itemId, string errorCode, Func<bool> action)
+	{
+		var result = new TalleRex.Providers.Base.ResultObjects.ResultObject { IsSuccess = true };
+
+		using (_taskManager.StartTask("REMOTE_DESKTOP_SERVICES", taskName, itemName, itemId))
+		{
+			try
+			{
+				if (!action())
+				{
+					result.AddError(errorCode);
+				}
+			}
+			catch (Exception ex)
+			{
+				result.AddError(errorCode, ex);
+				_taskManager.WriteError(ex);
+			}
+		}
+
+		return result;
+	}
+
+	public List<StartMenuApp> GetAvailableRemoteApplications(int itemId, string collectionName, int collectionId)
+	{
+		return GetRds(itemId).GetAvailableRemoteApplications(collectionName);
+	}
+
+	/// <summary>
+	/// Programs installed on the collection's session hosts.
+	/// </summary>
+	public List<string> GetRemoteInstalledApplications(int itemId, string collectionName, int collectionId)
+	{
+		var servers = GetCollectionRdsServers(collectionId).Select(s => s.FqdName).ToArray();
+		return GetRds(itemId).GetRemoteInstalledPrograms(collectionName, servers);
+	}
+
+	public TalleRex.Providers.Base.ResultObjects.ResultObject AddRemoteApplicationToCollection(int itemId, RdsCollection collection, RemoteApplication application)
+	{
+		return RunRdsAction("ADD_REMOTE_APP_TO_COLLECTION", collection.Name, itemId, "REMOTE_DESKTOP_SERVICES_ADD_REMOTE_APP_TO_COLLECTION",
+			() => GetRds(itemId).AddRemoteApplication(collection.Name, application));
+	}
+
+	public TalleRex.Providers.Base.ResultObjects.ResultObject RemoveRemoteApplicationFromCollection(int itemId, RdsCollection collection, RemoteApplication application)
+	{
+		return RunRdsAction("REMOVE_REMOTE_APP_FROM_COLLECTION", collection.Name, itemId, "REMOTE_DESKTOP_SERVICES_REMOVE_REMOTE_APP_FROM_COLLECTION",
+			() => GetRds(itemId).RemoveRemoteApplication(collection.Name, application));
+	}
+
+	public TalleRex.Providers.Base.ResultObjects.ResultObject SetApplicationUserGroups(int itemId, int collectionId, RemoteApplication remoteApp, List<string> userGroups)
+	{
+		var collection = GetRdsCollection(collectionId);
+
+		return RunRdsAction("SET_REMOTE_APP_USERS", collection?.Name, itemId, "REMOTE_DESKTOP_SERVICES_SET_REMOTE_APP_USERS",
+			() => collection != null && GetRds(itemId).SetApplicationUsers(collection.Name, remoteApp, (userGroups ?? new List<string>()).ToArray()));
+	}
+
+	public TalleRex.Providers.Base.ResultObjects.ResultObject LogOffRdsUser(int itemId, string unifiedSessionId, string hostServer, int? serverId, int? azureServiceId)
+	{
+		return RunRdsAction("LOG_OFF_RDS_USER", hostServer, itemId, "REMOTE_DESKTOP_SERVICES_LOG_OFF_USER", () =>
+		{
+			GetRds(itemId).LogOffRdsUser(unifiedSessionId, hostServer);
+			return true;
+		});
+	}
+
+	/// <summary>
+	/// Allows or refuses new connections on the session host, and keeps the choice with the server.
+	/// </summary>
+	public TalleRex.Providers.Base.ResultObjects.ResultObject SetRDServerNewConnectionAllowed(int itemId, bool newConnectionAllowed, int rdsSeverId)
+	{
+		var server = GetRdsServer(rdsSeverId);
+
+		return RunRdsAction("SET_RDS_SERVER_NEW_CONNECTIONS_ALLOWED", server?.Name, itemId, "REMOTE_DESKTOP_SERVICES_SET_RDS_SERVER_NEW_CONNECTIONS_ALLOWED", () =>
+		{
+			if (server == null)
+			{
+				return false;
+			}
+
+			GetRds(itemId).SetRDServerNewConnectionAllowed(newConnectionAllowed, server);
+			server.ConnectionEnabled = newConnectionAllowed;
+			_dataProvider.UpdateRDSServer(server);
+			return true;
+		});
+	}
+
+	public TalleRex.Providers.Base.ResultObjects.ResultObject UpdateRdsServer(RdsServer rdsServer)
+	{
+		return RunRdsAction("UPDATE_RDS_SERVER", rdsServer.Name, rdsServer.ItemId ?? 0, "REMOTE_DESKTOP_SERVICES_UPDATE_RDS_SERVER", () =>
+		{
+			_dataProvider.UpdateRDSServer(rdsServer);
+			return true;
+		});
 	}
 
 	public int UpdateRdsServerSettings(int serverId, string settingsName, RdsServerSettings settings)
