@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using TalleRex.Base.BaseProxy.Helpers;
 using TalleRex.Base.Defer;
+using TalleRex.EnterpriseServer.Base.RDS;
 using TalleRex.EnterpriseServer.Base.RDS.Chocolatey;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
@@ -164,6 +165,47 @@ public class RemoteDesktopServicesController : IRemoteDesktopServicesController
 	public List<OrganizationUser> GetRdsCollectionLocalAdminsPages(int collectionId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows)
 	{
 		return ReadPaged<OrganizationUser>(_dataProvider.GetRDSLocalAdminsPaged(collectionId, filterColumn, filterValue, sortColumn, startRow, maximumRows)).Rows;
+	}
+
+	/// <summary>
+	/// One row per stored local administrator of each collection of each organization in the space and the spaces
+	/// below it.
+	/// </summary>
+	public List<RDSUsersReport> GenerateRdsCollectionLocalAdminsReport(int packageId)
+	{
+		var report = new List<RDSUsersReport>();
+
+		foreach (var org in _packageController.Value.GetPackageItemsByType(packageId, typeof(Organization), true).OfType<Organization>())
+		{
+			foreach (var collection in GetOrganizationRdsCollections(org.Id))
+			{
+				foreach (var admin in GetRdsCollectionLocalAdminsPages(collection.Id, null, null, null, 0, int.MaxValue))
+				{
+					report.Add(new RDSUsersReport
+					{
+						OrganizationName = org.Name,
+						CollectionName = string.IsNullOrEmpty(collection.DisplayName) ? collection.Name : collection.DisplayName,
+						UserName = admin.DisplayName,
+						SamAccountName = admin.SamAccountName,
+						FirstName = admin.FirstName,
+						LastName = admin.LastName
+					});
+				}
+			}
+		}
+
+		return report;
+	}
+
+	/// <summary>
+	/// The workbook of the report: its rows grouped by organization and collection with their counts
+	/// (RemoteDesktopServicesHelpers.GetRdsUsersReport), on one sheet.
+	/// </summary>
+	public global::System.IO.MemoryStream GeneratRdsCollectionLocalAdminsReportExcelData(List<RDSUsersReport> users)
+	{
+		var rows = _helpers.GetRdsUsersReport((users ?? new List<RDSUsersReport>()).ToArray()).ToList();
+		var columns = new RDSUsersReportManager(rows, _taskManager).GenerateReportExcelData();
+		return SchedulerTasks.Helpers.ExcelAttachmentsHelper.GenerateExcelFileData(columns, "RDSLocalAdminsReport");
 	}
 
 	public int GetOrganizationRdsUsersCount(int itemId)
