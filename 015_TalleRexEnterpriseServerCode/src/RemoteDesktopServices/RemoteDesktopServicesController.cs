@@ -427,15 +427,6 @@ public class RemoteDesktopServicesController : IRemoteDesktopServicesController
 			() => collection != null && GetRds(itemId).SetApplicationUsers(collection.Name, remoteApp, (userGroups ?? new List<string>()).ToArray()));
 	}
 
-	public TalleRex.Providers.Base.ResultObjects.ResultObject LogOffRdsUser(int itemId, string unifiedSessionId, string hostServer, int? serverId, int? azureServiceId)
-	{
-		return RunRdsAction("LOG_OFF_RDS_USER", hostServer, itemId, "REMOTE_DESKTOP_SERVICES_LOG_OFF_USER", () =>
-		{
-			GetRds(itemId).LogOffRdsUser(unifiedSessionId, hostServer);
-			return true;
-		});
-	}
-
 	/// <summary>
 	/// Allows or refuses new connections on the session host, and keeps the choice with the server.
 	/// </summary>
