@@ -75,15 +75,44 @@ namespace TalleRex.Providers.SharePoint
     public class SharePointSiteCollection : TalleRex.Providers.Base.Common.ServiceProviderItem
     {
         public long SiteCollectionSize { get; set; }
+
+        /// <summary>The organization item the site collection belongs to (the item's persisted OrganizationId, which 018's search reads).</summary>
+        public int OrganizationId { get; set; }
+
+        /// <summary>The site collection's URL on the SharePoint server (018's search and 015's ReportController read it).</summary>
+        public string PhysicalAddress { get; set; }
+
+        public string OwnerName { get; set; }
+
+        /// <summary>Storage quota and warning level (MB) the server applies to the site collection.</summary>
+        public long MaxSiteStorage { get; set; }
+
+        public long WarningStorage { get; set; }
     }
 
     [Serializable]
     public class SharePointEnterpriseSiteCollection : TalleRex.Providers.Base.Common.ServiceProviderItem
     {
+        /// <summary>The organization item the site collection belongs to (the item's persisted OrganizationId, which 018's search reads).</summary>
+        public int OrganizationId { get; set; }
+
+        /// <summary>The site collection's URL on the SharePoint server (018's search and 015's ReportController read it).</summary>
+        public string PhysicalAddress { get; set; }
+
+        public string OwnerName { get; set; }
+
+        /// <summary>Storage quota and warning level (MB) the server applies to the site collection.</summary>
+        public long MaxSiteStorage { get; set; }
+
+        public long WarningStorage { get; set; }
     }
 
     [Serializable]
     public class SharePointSiteDiskSpace
     {
+        /// <summary>The site collection's URL and its used disk space, as the portal's storage usage grid shows them.</summary>
+        public string Url { get; set; }
+
+        public long DiskSpace { get; set; }
     }
 }
