@@ -33,12 +33,14 @@ namespace TalleRex.Providers.Database
     }
 
     [Serializable]
-    public class SqlDatabase : ServiceProviderItem
+    public class SqlDatabase : TalleRex.Providers.Base.Common.ServiceProviderItem
     {
     }
 
     [Serializable]
-    public class SqlUser : ServiceProviderItem
+    public class SqlUser : TalleRex.Providers.Base.Common.ServiceProviderItem
     {
+        /// <summary>The password the enterprise server hands to the agent's CreateUser and ChangeUserPassword.</summary>
+        public string Password { get; set; }
     }
 }
