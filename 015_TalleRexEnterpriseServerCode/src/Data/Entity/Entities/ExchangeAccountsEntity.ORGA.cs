@@ -1,0 +1,8 @@
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    public partial class ExchangeAccountsEntity
+    {
+        // The account that a tenant-to-tenant migration moves this one to (018 Migration 4692; NULL: none).
+        public int? MigrationDestinationAccountId { get; set; }
+    }
+}
