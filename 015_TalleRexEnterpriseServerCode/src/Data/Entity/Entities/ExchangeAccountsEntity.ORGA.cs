@@ -4,5 +4,8 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
     {
         // The account that a tenant-to-tenant migration moves this one to (018 Migration 4692; NULL: none).
         public int? MigrationDestinationAccountId { get; set; }
+
+        // The account's e-mail signature (SetExchangeAccountEmailSignatureId; NULL: none).
+        public int? EmailSignatureId { get; set; }
     }
 }
