@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Threading.Tasks;
+using TalleRex.EnterpriseServer.Code.Common;
+using ExchangeAccountType = TalleRex.Providers.Base.HostedSolution.ExchangeAccountType;
+using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser;
+
+namespace TalleRex.EnterpriseServer.Code.HostedSolution;
+
+// IOrganizationController, first half: the stored user lists of an organization.
+public partial class OrganizationController
+{
+    // The account types the data layer counts as an organization's users (SearchOrganizationAccounts
+    // with its mailboxes): users, online mailboxes and every kind of mailbox.
+    private static readonly ExchangeAccountType[] OrganizationUserAccountTypes =
+    {
+        ExchangeAccountType.User, ExchangeAccountType.OnlineMailbox, ExchangeAccountType.Mailbox, ExchangeAccountType.Room,
+        ExchangeAccountType.Equipment, ExchangeAccountType.SharedMailbox, ExchangeAccountType.OnlineRoomMailbox,
+        ExchangeAccountType.OnlineEquipmentMailbox, ExchangeAccountType.OnlineSharedMailbox
+    };
+
+    public List<OrganizationUser> GetOrganizationAllUsersOptimized(int itemId, string accountTypes = null, int organizationLocationId = -1)
+    {
+        var table = new DataTable();
+        using (var reader = _dataProvider.SearchExchangeAccountsByTypes(_securityContext.User.UserId, itemId,
+            accountTypes ?? ToAccountTypesParameter(OrganizationUserAccountTypes), null, null, null))
+        {
+            table.Load(reader);
+        }
+        // As the data layer's paged lists read the location: -1 any, 0 none, otherwise that location.
+        if (organizationLocationId >= 0)
+        {
+            foreach (DataRow row in table.Select())
+            {
+                var location = row["OrganizationLocationId"] is int value ? value : 0;
+                if (location != organizationLocationId)
+                    table.Rows.Remove(row);
+            }
+        }
+        var users = new List<OrganizationUser>();
+        ObjectUtils.FillCollectionFromDataView(users, table.DefaultView);
+        return users;
+    }
+
+    public Task<OrganizationUser[]> GetOrganizationAllUsers(int itemId)
+    {
+        return Task.Run(() => GetOrganizationAllUsersOptimized(itemId).ToArray());
+    }
+
+    public List<OrganizationUser> GetOrganizationO365Users(int itemId)
+    {
+        return GetOrganizationAllUsersOptimized(itemId).Where(u => u.IsO365Account).ToList();
+    }
+}
