@@ -453,6 +453,22 @@ public partial class OrganizationController
         }).ToArray();
     }
 
+    public OrganizationUser[] GetUsersGeneralSettingsWithExtraData(int organizationServiceId, List<InitialUserData> initialUserDatas)
+    {
+        // One directory call for users of several organizations on the same service; each answer
+        // is joined to its stored account by organization and account name.
+        var datas = (initialUserDatas ?? new List<InitialUserData>()).Where(d => d?.User != null).ToList();
+        if (datas.Count == 0)
+            return Array.Empty<OrganizationUser>();
+        var users = GetOrganizationProxy(organizationServiceId).GetOrganizationUsersWithExtraData(datas.Select(d => new UserWithOrganizationId { AccountName = d.User.AccountName, OrganizationId = d.OrganizationId }).ToArray()) ?? Array.Empty<OrganizationUser>();
+        return datas.Select(d =>
+        {
+            var user = users.FirstOrDefault(u => u != null && u.ItemId == d.User.ItemId && string.Equals(u.AccountName, d.User.AccountName, StringComparison.OrdinalIgnoreCase))
+                ?? users.FirstOrDefault(u => u != null && string.Equals(u.AccountName, d.User.AccountName, StringComparison.OrdinalIgnoreCase));
+            return user == null ? d.User : FillFromDbAccount(user, d.User);
+        }).ToArray();
+    }
+
     public OrganizationUserWhenChanged[] GetOrganizationUsersWhenChanged(int itemId)
     {
         var org = GetOrganization(itemId);
