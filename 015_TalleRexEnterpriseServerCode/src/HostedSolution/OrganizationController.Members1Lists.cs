@@ -1,9 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Code.Common;
 using ExchangeAccountType = TalleRex.Providers.Base.HostedSolution.ExchangeAccountType;
+using TalleRex.Providers.Base.HostedSolution;
 using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser;
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
@@ -22,6 +24,11 @@ public partial class OrganizationController
 
     public List<OrganizationUser> GetOrganizationAllUsersOptimized(int itemId, string accountTypes = null, int organizationLocationId = -1)
     {
+        return ReadOrganizationUsers<OrganizationUser>(itemId, accountTypes, organizationLocationId);
+    }
+
+    private List<T> ReadOrganizationUsers<T>(int itemId, string accountTypes, int organizationLocationId) where T : OrganizationUser, new()
+    {
         var table = new DataTable();
         using (var reader = _dataProvider.SearchExchangeAccountsByTypes(_securityContext.User.UserId, itemId,
             accountTypes ?? ToAccountTypesParameter(OrganizationUserAccountTypes), null, null, null))
@@ -38,9 +45,29 @@ public partial class OrganizationController
                     table.Rows.Remove(row);
             }
         }
-        var users = new List<OrganizationUser>();
+        var users = new List<T>();
         ObjectUtils.FillCollectionFromDataView(users, table.DefaultView);
         return users;
+    }
+
+    public OrganizationUserExtra[] GetOrganizationUsersWithLastLoginDate(int itemId)
+    {
+        // The organization's users with the directory's last logon and password-set times
+        // (DateTime.MinValue where the directory has none).
+        var org = GetOrganization(itemId);
+        if (org == null)
+            return Array.Empty<OrganizationUserExtra>();
+        var logons = GetOrganizationProxy(org.ServiceId).GetOrganizationUserLastLogons(org.OrganizationId) ?? new List<UserWithLastLogonDate>();
+        var users = ReadOrganizationUsers<OrganizationUserExtra>(itemId, null, -1);
+        foreach (var user in users)
+        {
+            var logon = logons.FirstOrDefault(l => string.Equals(l.AccountName, user.AccountName, StringComparison.OrdinalIgnoreCase));
+            if (logon == null)
+                continue;
+            user.LastLoginTime = logon.LastLogon;
+            user.PasswordLastSet = logon.PasswordLastSet;
+        }
+        return users.ToArray();
     }
 
     public Task<OrganizationUser[]> GetOrganizationAllUsers(int itemId)
