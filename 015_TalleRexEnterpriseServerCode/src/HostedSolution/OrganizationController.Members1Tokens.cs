@@ -68,7 +68,7 @@ public partial class OrganizationController
 
     #endregion
 
-    #region E-mail signatures
+    #region E-mail signatures and disclaimers
 
     public void UpdateOrganizationEmailSignatureSettings(int itemId, EmailSignatureSettings settings, bool updateAccountsWithoutSignatures)
     {
@@ -104,6 +104,18 @@ public partial class OrganizationController
         }
         db.SaveChanges();
         return Task.CompletedTask;
+    }
+
+    public Task<int[]> GetOrganizationAccountsByDisclaimerId(int orgItemId, int disclaimerId)
+    {
+        using var db = _dbContextFactory.Value.Create();
+        return Task.FromResult(db.ExchangeAccounts.Where(a => a.ItemID == orgItemId && a.ExchangeDisclaimerId == disclaimerId).Select(a => a.AccountID).ToArray());
+    }
+
+    public Task<int[]> GetOrganizationAccountsWithDisclaimer(int orgItemId)
+    {
+        using var db = _dbContextFactory.Value.Create();
+        return Task.FromResult(db.ExchangeAccounts.Where(a => a.ItemID == orgItemId && a.ExchangeDisclaimerId > 0).Select(a => a.AccountID).ToArray());
     }
 
     #endregion

@@ -7,5 +7,8 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 
         // The account's e-mail signature (SetExchangeAccountEmailSignatureId; NULL: none).
         public int? EmailSignatureId { get; set; }
+
+        // The account's Exchange disclaimer (SetExchangeAccountDisclaimerId; NULL or 0: none).
+        public int? ExchangeDisclaimerId { get; set; }
     }
 }
