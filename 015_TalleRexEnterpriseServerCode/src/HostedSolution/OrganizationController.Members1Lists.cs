@@ -79,4 +79,22 @@ public partial class OrganizationController
     {
         return GetOrganizationAllUsersOptimized(itemId).Where(u => u.IsO365Account).ToList();
     }
+
+    public string[] GetOrganizationPasswordNeverExpiresAccounts(int itemId)
+    {
+        // The bare logon names (no DOMAIN\ part) of the users whose password never expires, as
+        // the directory reports them.
+        var org = GetOrganization(itemId);
+        if (org == null)
+            return Array.Empty<string>();
+        var logins = GetOrganizationAllUsersOptimized(itemId).Select(u => new UserWithOrganizationId { AccountName = u.AccountName, OrganizationId = org.OrganizationId }).ToArray();
+        if (logins.Length == 0)
+            return Array.Empty<string>();
+        var users = GetOrganizationProxy(org.ServiceId).GetOrganizationUsersPasswordNeverExpires(logins) ?? Array.Empty<OrganizationUser>();
+        return users.Where(u => u != null && u.PasswordNeverExpires)
+            .Select(u => GetAccountName(string.IsNullOrEmpty(u.SamAccountName) ? u.AccountName : u.SamAccountName))
+            .Where(name => !string.IsNullOrEmpty(name))
+            .Distinct(StringComparer.OrdinalIgnoreCase)
+            .ToArray();
+    }
 }
