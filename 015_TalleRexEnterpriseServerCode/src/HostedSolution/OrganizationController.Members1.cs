@@ -581,11 +581,6 @@ public partial class OrganizationController
         return ObjectUtils.FillObjectFromDataReader<OrganizationDeletedUser>(_dataProvider.GetOrganizationDeletedUser(accountId));
     }
 
-    public int AddDeletedUser(OrganizationDeletedUser deletedUser, bool archivingRequired, int? deletedById = null)
-    {
-        return _dataProvider.AddOrganizationDeletedUser(deletedUser.AccountId, (int)deletedUser.OriginAT, deletedUser.DeletedOn, deletedById ?? _securityContext.User.UserId);
-    }
-
     public void RemoveDeletedUser(int accountId)
     {
         _dataProvider.DeleteOrganizationDeletedUser(accountId);
