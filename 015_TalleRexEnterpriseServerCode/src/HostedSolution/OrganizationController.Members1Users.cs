@@ -148,6 +148,14 @@ public partial class OrganizationController
         return _packageController.Value.GetRawPackageItemsPaged(packageId, typeof(Organization), recursive, filterColumn, filterValue, sortColumn, startRow, maximumRows);
     }
 
+    public List<Organization> GetOrganizationsDevices()
+    {
+        // The organizations that devices are registered to (Device.ItemID).
+        using var db = _dbContextFactory.Value.Create();
+        var itemIds = db.Device.Where(d => d.ItemID != null).Select(d => d.ItemID.Value).Distinct().ToList();
+        return itemIds.Select(GetOrganization).Where(org => org != null).ToList();
+    }
+
     public List<Organization> GetOrganizationsByServiceId(int serviceId)
     {
         return _packageController.Value.GetServiceItems(serviceId).OfType<Organization>().ToList();
