@@ -5,12 +5,12 @@ using System;
 // they carry none; VirtualHardDiskType and PortProfile are 026's (ExchangeOnlineService.cs, VirtualNetworkSubnets.cs).
 namespace TalleRex.Providers.Virtualization
 {
+    /// <summary>A service item: the enterprise server keeps each machine of a space (its Name, ServiceId, CreatedDate ...).</summary>
     [Serializable]
-    public class VirtualMachine
+    public class VirtualMachine : ServiceProviderItem
     {
         // What the Hyper-V providers (003) read and set, and the portal's VM grid (041) reads.
         public string VirtualMachineId { get; set; }
-        public string Name { get; set; }
         public VirtualMachineState State { get; set; }
         public ReplicationState ReplicationState { get; set; }
         public int CpuUsage { get; set; }
@@ -18,7 +18,6 @@ namespace TalleRex.Providers.Virtualization
         public int RamSize { get; set; }
         public int ProcessorCount { get; set; }
         public int Generation { get; set; }
-        public DateTime CreatedDate { get; set; }
         public long Uptime { get; set; }
         public string Heartbeat { get; set; }
         public string[] VirtualHardDrivePath { get; set; }

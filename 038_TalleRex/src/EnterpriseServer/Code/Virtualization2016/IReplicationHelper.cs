@@ -1,5 +1,5 @@
-using TalleRex.Core.Common.Providers.Base.Virtualization;
-using TalleRex.Core.Common.ResultObjects;
+using TalleRex.Providers.Virtualization;
+using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.CoreEsToServerProxy.Proxy;
 
 namespace TalleRex.EnterpriseServer.Code.Virtualization2016
