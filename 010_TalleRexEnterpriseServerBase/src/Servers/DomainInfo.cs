@@ -41,5 +41,9 @@ namespace TalleRex.EnterpriseServer.Base.Servers
         public bool CwDisableTicketCreationDkimSignatureNotConfigured { get; set; }
         public bool CwDisableTicketCreationDmarcDnsMissing { get; set; }
         public bool CwDisableTicketCreationDmarcRecordIsNonCompliant { get; set; }
+        // SRV s13: the Domains columns 018's AddDomain/UpdateDomain take (Migration4608).
+        public bool IsUseForInstanceAliasHostnames { get; set; }
+        public bool AllowHypervHostnames { get; set; }
+        public bool AllowHypervForAllCustomers { get; set; }
     }
 }

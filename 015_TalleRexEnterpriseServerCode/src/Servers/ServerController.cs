@@ -11,8 +11,10 @@ using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Cryptography;
 using TalleRex.EnterpriseServer.Code.Data;
+using TalleRex.EnterpriseServer.Code.DnsServers;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.System;
+using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.ResultObjects;
 using BoolResult = TalleRex.Providers.Base.ResultObjects.BoolResult;
@@ -39,6 +41,8 @@ public partial class ServerController : IServerController
 
     private readonly IDbContextFactory _dbContextFactory;
 
+    private readonly Defer<IDnsServerController> _dnsServerController;
+
     private readonly IMemoryCache _memoryCache;
 
     private readonly Defer<IPackageController> _packageController;
@@ -47,20 +51,25 @@ public partial class ServerController : IServerController
 
     private readonly Defer<ISystemController> _systemController;
 
+    private readonly ITaskManager _taskManager;
+
     private readonly Defer<IUserController> _userController;
 
     public ServerController(ApiEnviromentHelper apiEnviromentHelper, ICryptoController cryptoController, IDataProvider dataProvider,
-        IDbContextFactory dbContextFactory, IMemoryCache memoryCache, Defer<IPackageController> packageController,
-        SecurityContext securityContext, Defer<ISystemController> systemController, Defer<IUserController> userController)
+        IDbContextFactory dbContextFactory, Defer<IDnsServerController> dnsServerController, IMemoryCache memoryCache,
+        Defer<IPackageController> packageController, SecurityContext securityContext, Defer<ISystemController> systemController,
+        ITaskManager taskManager, Defer<IUserController> userController)
     {
         _apiEnviromentHelper = apiEnviromentHelper;
         _cryptoController = cryptoController;
         _dataProvider = dataProvider;
         _dbContextFactory = dbContextFactory;
+        _dnsServerController = dnsServerController;
         _memoryCache = memoryCache;
         _packageController = packageController;
         _securityContext = securityContext;
         _systemController = systemController;
+        _taskManager = taskManager;
         _userController = userController;
     }
 
