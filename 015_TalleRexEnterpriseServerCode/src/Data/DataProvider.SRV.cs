@@ -23,6 +23,39 @@ namespace TalleRex.EnterpriseServer.Code.Data
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateDomain", parameters.ToArray());
         }
 
+        public IDataReader GetIpGeolocationDataByExternalIp(string externalIp, int? itemId)
+        {
+            var parameters = new List<SqlParameter> { new SqlParameter("@ExternalIp", (object)externalIp ?? DBNull.Value), new SqlParameter("@ItemId", (object)itemId ?? DBNull.Value) };
+            return SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetIpGeolocationDataByExternalIp", parameters.ToArray());
+        }
+
+        public IDataReader GetIpGeolocationDataByIds(string ids)
+        {
+            var parameters = new List<SqlParameter> { new SqlParameter("@Ids", (object)ids ?? DBNull.Value) };
+            return SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetIpGeolocationDataByIds", parameters.ToArray());
+        }
+
+        public int UpdateIpGeolocationData(IpGeolocationDataDbModel data)
+        {
+            var outId = new SqlParameter("@Id", SqlDbType.Int) { Direction = ParameterDirection.Output };
+            var parameters = new List<SqlParameter>
+            {
+                new SqlParameter("@ItemId", data.ItemId), new SqlParameter("@ExternalIp", (object)data.ExternalIp ?? DBNull.Value),
+                new SqlParameter("@LocationCountry", (object)data.LocationCountry ?? DBNull.Value), new SqlParameter("@LocationRegion", (object)data.LocationRegion ?? DBNull.Value),
+                new SqlParameter("@LocationCity", (object)data.LocationCity ?? DBNull.Value), new SqlParameter("@LocationLatitude", (object)data.LocationLatitude ?? DBNull.Value),
+                new SqlParameter("@LocationLongitude", (object)data.LocationLongitude ?? DBNull.Value), new SqlParameter("@LocationPostalCode", (object)data.LocationPostalCode ?? DBNull.Value),
+                new SqlParameter("@LocationTimezone", (object)data.LocationTimezone ?? DBNull.Value), new SqlParameter("@LocationGeonameId", (object)data.LocationGeonameId ?? DBNull.Value),
+                new SqlParameter("@Domains", (object)data.Domains ?? DBNull.Value), new SqlParameter("@AsAsn", (object)data.AsAsn ?? DBNull.Value),
+                new SqlParameter("@AsName", (object)data.AsName ?? DBNull.Value), new SqlParameter("@AsRoute", (object)data.AsRoute ?? DBNull.Value),
+                new SqlParameter("@AsDomain", (object)data.AsDomain ?? DBNull.Value), new SqlParameter("@AsType", (object)data.AsType ?? DBNull.Value),
+                new SqlParameter("@Isp", (object)data.Isp ?? DBNull.Value), new SqlParameter("@ConnectionType", (object)data.ConnectionType ?? DBNull.Value),
+                new SqlParameter("@FullJson", (object)data.FullJson ?? DBNull.Value), new SqlParameter("@WhoisLastRefreshedDate", (object)data.WhoisLastRefreshedDate ?? DBNull.Value),
+                outId
+            };
+            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateIpGeolocationData", parameters.ToArray());
+            return ToValue<int>(outId.Value);
+        }
+
         private static SqlParameter[] DomainSettingParameters(DomainInfo domain) => new[]
         {
             new SqlParameter("@IsDisableExpirationNotifications", domain.IsDisableExpirationNotifications),

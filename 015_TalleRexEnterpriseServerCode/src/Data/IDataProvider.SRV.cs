@@ -1,3 +1,4 @@
+using System.Data;
 using TalleRex.EnterpriseServer.Base.Servers;
 
 namespace TalleRex.EnterpriseServer.Code.Data
@@ -9,5 +10,14 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
         /// <summary>018's UpdateDomain with every column of its latest form (Migration4608).</summary>
         void UpdateDomain(int actorId, DomainInfo domain);
+
+        /// <summary>018's GetIpGeolocationDataByExternalIp: the latest stored record of the address (of the item, when given).</summary>
+        IDataReader GetIpGeolocationDataByExternalIp(string externalIp, int? itemId);
+
+        /// <summary>018's GetIpGeolocationDataByIds: the records of the comma-separated ids.</summary>
+        IDataReader GetIpGeolocationDataByIds(string ids);
+
+        /// <summary>018's UpdateIpGeolocationData: inserts or updates the address's record; its id.</summary>
+        int UpdateIpGeolocationData(IpGeolocationDataDbModel data);
     }
 }

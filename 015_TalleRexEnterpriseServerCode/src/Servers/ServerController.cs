@@ -8,10 +8,12 @@ using TalleRex.Base.Defer;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Servers;
+using TalleRex.EnterpriseServer.Code.AzureMapsApi;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Cryptography;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.DnsServers;
+using TalleRex.EnterpriseServer.Code.IPGeolocationApi;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
@@ -35,6 +37,10 @@ public partial class ServerController : IServerController
 
     private readonly ApiEnviromentHelper _apiEnviromentHelper;
 
+    private readonly Defer<IAzureMapsApiClient> _azureMapsApiClient;
+
+    private readonly Defer<IAzureMapsSasTokenProvider> _azureMapsSasTokenProvider;
+
     private readonly ICryptoController _cryptoController;
 
     private readonly IDataProvider _dataProvider;
@@ -42,6 +48,10 @@ public partial class ServerController : IServerController
     private readonly IDbContextFactory _dbContextFactory;
 
     private readonly Defer<IDnsServerController> _dnsServerController;
+
+    private readonly Defer<IIPAddressesReportLogic> _ipAddressesReportLogic;
+
+    private readonly Defer<IIPGeolocationApiClient> _ipGeolocationApiClient;
 
     private readonly IMemoryCache _memoryCache;
 
@@ -55,16 +65,22 @@ public partial class ServerController : IServerController
 
     private readonly Defer<IUserController> _userController;
 
-    public ServerController(ApiEnviromentHelper apiEnviromentHelper, ICryptoController cryptoController, IDataProvider dataProvider,
-        IDbContextFactory dbContextFactory, Defer<IDnsServerController> dnsServerController, IMemoryCache memoryCache,
+    public ServerController(ApiEnviromentHelper apiEnviromentHelper, Defer<IAzureMapsApiClient> azureMapsApiClient,
+        Defer<IAzureMapsSasTokenProvider> azureMapsSasTokenProvider, ICryptoController cryptoController, IDataProvider dataProvider,
+        IDbContextFactory dbContextFactory, Defer<IDnsServerController> dnsServerController,
+        Defer<IIPAddressesReportLogic> ipAddressesReportLogic, Defer<IIPGeolocationApiClient> ipGeolocationApiClient, IMemoryCache memoryCache,
         Defer<IPackageController> packageController, SecurityContext securityContext, Defer<ISystemController> systemController,
         ITaskManager taskManager, Defer<IUserController> userController)
     {
         _apiEnviromentHelper = apiEnviromentHelper;
+        _azureMapsApiClient = azureMapsApiClient;
+        _azureMapsSasTokenProvider = azureMapsSasTokenProvider;
         _cryptoController = cryptoController;
         _dataProvider = dataProvider;
         _dbContextFactory = dbContextFactory;
         _dnsServerController = dnsServerController;
+        _ipAddressesReportLogic = ipAddressesReportLogic;
+        _ipGeolocationApiClient = ipGeolocationApiClient;
         _memoryCache = memoryCache;
         _packageController = packageController;
         _securityContext = securityContext;
