@@ -13,6 +13,7 @@ using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Cryptography;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.DnsServers;
+using TalleRex.EnterpriseServer.Code.EmailSecurity;
 using TalleRex.EnterpriseServer.Code.IPGeolocationApi;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.System;
@@ -49,6 +50,8 @@ public partial class ServerController : IServerController
 
     private readonly Defer<IDnsServerController> _dnsServerController;
 
+    private readonly Defer<IEmailSecurityController> _emailSecurityController;
+
     private readonly Defer<IIPAddressesReportLogic> _ipAddressesReportLogic;
 
     private readonly Defer<IIPGeolocationApiClient> _ipGeolocationApiClient;
@@ -67,7 +70,7 @@ public partial class ServerController : IServerController
 
     public ServerController(ApiEnviromentHelper apiEnviromentHelper, Defer<IAzureMapsApiClient> azureMapsApiClient,
         Defer<IAzureMapsSasTokenProvider> azureMapsSasTokenProvider, ICryptoController cryptoController, IDataProvider dataProvider,
-        IDbContextFactory dbContextFactory, Defer<IDnsServerController> dnsServerController,
+        IDbContextFactory dbContextFactory, Defer<IDnsServerController> dnsServerController, Defer<IEmailSecurityController> emailSecurityController,
         Defer<IIPAddressesReportLogic> ipAddressesReportLogic, Defer<IIPGeolocationApiClient> ipGeolocationApiClient, IMemoryCache memoryCache,
         Defer<IPackageController> packageController, SecurityContext securityContext, Defer<ISystemController> systemController,
         ITaskManager taskManager, Defer<IUserController> userController)
@@ -79,6 +82,7 @@ public partial class ServerController : IServerController
         _dataProvider = dataProvider;
         _dbContextFactory = dbContextFactory;
         _dnsServerController = dnsServerController;
+        _emailSecurityController = emailSecurityController;
         _ipAddressesReportLogic = ipAddressesReportLogic;
         _ipGeolocationApiClient = ipGeolocationApiClient;
         _memoryCache = memoryCache;
