@@ -377,13 +377,71 @@ public partial class ServerController
         return 0;
     }
 
+    /// <summary>The zone's records for a file: each record as the DNS service holds it.</summary>
+    public ExportDnsRecord[] ExportDnsRecords(int domainId)
+    {
+        return GetDnsZoneRecords(domainId).Select(r => new ExportDnsRecord
+        {
+            RecordType = r.RecordType,
+            RecordName = r.RecordName,
+            RecordData = r.RecordData,
+            MxPriority = r.MxPriority,
+            SrvPriority = r.SrvPriority,
+            SrvWeight = r.SrvWeight,
+            SrvPort = r.SrvPort,
+            TimeToLive = r.TimeToLive,
+            CaaFlags = r.CaaFlags,
+            CaaTag = r.CaaTag,
+            CaaValue = r.CaaValue,
+            RecordText = r.RecordText
+        }).ToArray();
+    }
+
+    public void AddServiceDNSRecords(int packageId, string groupName, DomainInfo domain, string serviceIP)
+        => AddServiceDNSRecords(packageId, groupName, domain, serviceIP, false);
+
+    /// <summary>
+    /// Adds to the domain's zone the global DNS records of the space's service of the group, filled in for the
+    /// domain and the service's address; wildcardOnly takes only the "*" records.
+    /// </summary>
+    public void AddServiceDNSRecords(int packageId, string groupName, DomainInfo domain, string serviceIP, bool wildcardOnly)
+    {
+        List<DnsRecord> records = BuildServiceDnsRecords(packageId, groupName, domain, serviceIP, wildcardOnly);
+        DNSServerProxy dns = GetZoneProxy(domain, out string zoneName);
+        if (dns != null && records.Count > 0)
+            dns.AddZoneRecords(zoneName, records.ToArray());
+    }
+
+    /// <summary>Takes the records AddServiceDNSRecords adds out of the domain's zone again.</summary>
+    public void RemoveServiceDNSRecords(int packageId, string groupName, DomainInfo domain, string serviceIP, bool wildcardOnly)
+    {
+        List<DnsRecord> records = BuildServiceDnsRecords(packageId, groupName, domain, serviceIP, wildcardOnly);
+        DNSServerProxy dns = GetZoneProxy(domain, out string zoneName);
+        if (dns != null && records.Count > 0)
+            dns.DeleteZoneRecords(zoneName, records.ToArray());
+    }
+
+    private List<DnsRecord> BuildServiceDnsRecords(int packageId, string groupName, DomainInfo domain, string serviceIP, bool wildcardOnly)
+    {
+        int serviceId = _dataProvider.GetPackageServiceId(ActorId, packageId, groupName);
+        if (serviceId <= 0 || domain == null)
+            return new List<DnsRecord>();
+
+        List<GlobalDnsRecord> globalRecords = GetDnsRecordsByService(serviceId);
+        if (wildcardOnly)
+            globalRecords = globalRecords.Where(r => r.RecordName == "*").ToList();
+
+        return _dnsServerController.Value.BuildDnsResourceRecords(globalRecords, string.Empty, domain.DomainName, serviceIP);
+    }
+
     #endregion
 
     /// <summary>The agent proxy of the DNS service holding the domain's zone, and the zone's name; null without a zone.</summary>
-    private DNSServerProxy GetZoneProxy(int domainId, out string zoneName)
+    private DNSServerProxy GetZoneProxy(int domainId, out string zoneName) => GetZoneProxy(GetDomainItem(domainId), out zoneName);
+
+    private DNSServerProxy GetZoneProxy(DomainInfo domain, out string zoneName)
     {
         zoneName = null;
-        DomainInfo domain = GetDomainItem(domainId);
         if (domain == null || domain.ZoneItemId <= 0)
             return null;
 

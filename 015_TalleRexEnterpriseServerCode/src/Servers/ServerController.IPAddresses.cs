@@ -341,6 +341,76 @@ public partial class ServerController
         return result;
     }
 
+    /// <summary>Adds the range to the location pool (no server) and allocates it to the space's organization and location.</summary>
+    public int[] AddLocationIPAddresses(int packageId, int orgId, int locationId, string startIP, string endIP, string natIP,
+        string subnetMask, string defaultGateway, string comments)
+    {
+        if (_securityContext.CheckPackage(packageId, DemandPackage.IsActive) < 0)
+            return Array.Empty<int>();
+
+        int[] ids = AddRange(IPAddressPool.LocationIPAddresses, 0, startIP, endIP, natIP, subnetMask, defaultGateway, comments);
+        if (ids.Length > 0)
+            _dataProvider.AllocatePackageIPAddresses(packageId, orgId, PrepareIPsXML(ids), locationId);
+
+        return ids;
+    }
+
+    /// <summary>Changes a location address of the space's organization.</summary>
+    public ResultObject UpdateLocationIPAddress(int packageId, int orgId, int addressId, string externalIP, string natIP, string subnetMask,
+        string defaultGateway, string comments)
+    {
+        var result = new ResultObject { IsSuccess = true };
+        if (!_securityContext.CheckPackage(result, packageId, DemandPackage.IsActive))
+            return result;
+
+        if (!GetLocationAddresses(packageId, orgId).Any(a => a.AddressID == addressId))
+        {
+            result.AddError("IP_ADDRESS_NOT_FOUND");
+            return result;
+        }
+
+        try
+        {
+            _dataProvider.UpdateIPAddress(addressId, (int)IPAddressPool.LocationIPAddresses, 0, externalIP, natIP, subnetMask, defaultGateway, comments);
+        }
+        catch (Exception ex)
+        {
+            result.AddError("IP_ADDRESS_UPDATE_IP", ex);
+        }
+
+        return result;
+    }
+
+    /// <summary>Takes the organization's location addresses (address ids) back and removes them.</summary>
+    public ResultObject DeleteLocationIPAddresses(int packageId, int orgId, int[] addressIds)
+    {
+        var result = new ResultObject { IsSuccess = true };
+        if (!_securityContext.CheckPackage(result, packageId, DemandPackage.IsActive))
+            return result;
+
+        var wanted = new HashSet<int>(addressIds ?? Array.Empty<int>());
+        try
+        {
+            foreach (PackageIPAddress address in GetLocationAddresses(packageId, orgId).Where(a => wanted.Contains(a.AddressID)))
+                _dataProvider.DeallocateLocationPackageIPAddresses(address.PackageAddressID, true);
+        }
+        catch (Exception ex)
+        {
+            result.AddError("IP_ADDRESS_DELETE_IP", ex);
+        }
+
+        return result;
+    }
+
+    /// <summary>Hands the addresses to the IP ban service.</summary>
+    public void SyncIpAddresses(int[] addressIds)
+    {
+        _ipBanService.Value.SyncIpAddresses(addressIds).GetAwaiter().GetResult();
+    }
+
+    private PackageIPAddress[] GetLocationAddresses(int packageId, int orgId)
+        => GetAllLocationsIPAddresses(packageId, orgId, IPAddressPool.LocationIPAddresses, null, null, null, 0, int.MaxValue, false).Items;
+
     #endregion
 
     /// <summary>The paged procedures' two result sets: the total count, then the page's rows.</summary>

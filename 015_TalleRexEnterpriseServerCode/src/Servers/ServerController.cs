@@ -15,6 +15,7 @@ using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.DnsServers;
 using TalleRex.EnterpriseServer.Code.EmailSecurity;
 using TalleRex.EnterpriseServer.Code.IPGeolocationApi;
+using TalleRex.EnterpriseServer.Code.IpBanApi;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
@@ -56,6 +57,8 @@ public partial class ServerController : IServerController
 
     private readonly Defer<IIPGeolocationApiClient> _ipGeolocationApiClient;
 
+    private readonly Defer<IIpBanService> _ipBanService;
+
     private readonly IMemoryCache _memoryCache;
 
     private readonly Defer<IPackageController> _packageController;
@@ -71,7 +74,8 @@ public partial class ServerController : IServerController
     public ServerController(ApiEnviromentHelper apiEnviromentHelper, Defer<IAzureMapsApiClient> azureMapsApiClient,
         Defer<IAzureMapsSasTokenProvider> azureMapsSasTokenProvider, ICryptoController cryptoController, IDataProvider dataProvider,
         IDbContextFactory dbContextFactory, Defer<IDnsServerController> dnsServerController, Defer<IEmailSecurityController> emailSecurityController,
-        Defer<IIPAddressesReportLogic> ipAddressesReportLogic, Defer<IIPGeolocationApiClient> ipGeolocationApiClient, IMemoryCache memoryCache,
+        Defer<IIPAddressesReportLogic> ipAddressesReportLogic, Defer<IIPGeolocationApiClient> ipGeolocationApiClient,
+        Defer<IIpBanService> ipBanService, IMemoryCache memoryCache,
         Defer<IPackageController> packageController, SecurityContext securityContext, Defer<ISystemController> systemController,
         ITaskManager taskManager, Defer<IUserController> userController)
     {
@@ -85,6 +89,7 @@ public partial class ServerController : IServerController
         _emailSecurityController = emailSecurityController;
         _ipAddressesReportLogic = ipAddressesReportLogic;
         _ipGeolocationApiClient = ipGeolocationApiClient;
+        _ipBanService = ipBanService;
         _memoryCache = memoryCache;
         _packageController = packageController;
         _securityContext = securityContext;
