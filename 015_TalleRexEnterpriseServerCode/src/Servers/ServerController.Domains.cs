@@ -235,6 +235,38 @@ public partial class ServerController
 
     public DnsRecord GetDomainDnsRecord(int domainId, string recordName, DnsRecordType recordType) => GetDnsZoneRecord(domainId, recordName, recordType);
 
+    /// <summary>
+    /// The hosted zone's records of the name (given in full, or relative to the domain) and type, shaped as an
+    /// external lookup's answer; null for a domain without a zone.
+    /// </summary>
+    public global::TalleRex.EnterpriseServer.Base.DnsServers.ExternalDnsLookupResult GetDomainDnsRecordSet(int domainId, string recordName, DnsRecordType recordType)
+    {
+        var watch = global::System.Diagnostics.Stopwatch.StartNew();
+        DomainInfo domain = GetDomainItem(domainId);
+        DNSServerProxy dns = GetZoneProxy(domain, out string zoneName);
+        if (dns == null)
+            return null;
+
+        string name = (recordName ?? string.Empty).Trim().TrimEnd('.');
+        string relative = name.Equals(domain.DomainName, StringComparison.OrdinalIgnoreCase) ? string.Empty
+            : name.EndsWith("." + domain.DomainName, StringComparison.OrdinalIgnoreCase) ? name.Substring(0, name.Length - domain.DomainName.Length - 1)
+            : name;
+        // the name's records of any type: a name that has some but none of the type answers NoError with no records
+        List<DnsRecord> named = dns.GetZoneRecords(zoneName)
+            .Where(r => IsRecord(r, relative, r.RecordType, null) || IsRecord(r, name, r.RecordType, null))
+            .ToList();
+        List<DnsRecord> records = named.Where(r => r.RecordType == recordType).ToList();
+
+        return new global::TalleRex.EnterpriseServer.Base.DnsServers.ExternalDnsLookupResult
+        {
+            Success = true,
+            ReturnCode = named.Count > 0 ? "NoError" : "NxDomain",
+            Records = records,
+            Resolver = zoneName,
+            ElapsedMs = watch.ElapsedMilliseconds
+        };
+    }
+
     #endregion
 
     #region Zone records
