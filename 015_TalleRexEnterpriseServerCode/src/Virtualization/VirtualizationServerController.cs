@@ -118,6 +118,32 @@ public partial class VirtualizationServerController : IVirtualizationServerContr
     /// <summary>The machine as the space keeps it (its service item); null for another kind of item.</summary>
     public VirtualMachine GetVirtualMachineByItemId(int itemId) => _packageController.Value.GetPackageItem(itemId) as VirtualMachine;
 
+    /// <summary>The machine as its host reports it now (state, usage, uptime ...), under the item's id, name, space and service.</summary>
+    public VirtualMachine GetVirtualMachineGeneralDetails(int itemId)
+    {
+        VirtualMachine vm = GetVirtualMachineByItemId(itemId);
+        if (vm == null)
+            return null;
+
+        VirtualMachine live = GetProxy(vm.ServiceId).GetVirtualMachine(vm.VirtualMachineId);
+        if (live == null)
+            return null;
+
+        live.Id = vm.Id;
+        live.Name = vm.Name;
+        live.PackageId = vm.PackageId;
+        live.ServiceId = vm.ServiceId;
+        return live;
+    }
+
+    /// <summary>The machine's configuration as the space keeps it (its service item).</summary>
+    public VirtualMachine GetVirtualMachineConfigurationDetails(int itemId) => GetVirtualMachineByItemId(itemId);
+
+    /// <summary>Whether the space's VPS2016 service is an SCVMM one.</summary>
+    public bool IsScVmmEnabled(int packageId)
+        => string.Equals(_serverController.Value.GetPackageServiceProvider(packageId, VpsGroupName)?.ProviderName, UserSettings.SCVMM,
+            StringComparison.OrdinalIgnoreCase);
+
     /// <summary>Asks the machine's host for the requested state; the machine's space must be active.</summary>
     public ResultObject ChangeVirtualMachineStateExternal(int itemId, VirtualMachineRequestedState state)
     {
