@@ -56,6 +56,32 @@ namespace TalleRex.EnterpriseServer.Code.Data
             return ToValue<int>(outId.Value);
         }
 
+        public IDataReader GetServicePAMShadowGroup(int serviceId)
+        {
+            var parameters = new List<SqlParameter> { new SqlParameter("@ServiceId", serviceId) };
+            return SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetServicePAMShadowGroup", parameters.ToArray());
+        }
+
+        public int AddServicePAMShadowGroup(ServicePAMShadowGroup group)
+        {
+            var outId = new SqlParameter("@Id", SqlDbType.Int) { Direction = ParameterDirection.Output };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ServiceId", group.ServiceId), new SqlParameter("@DisplayName", (object)group.DisplayName ?? DBNull.Value), new SqlParameter("@ShadowGroup", (object)group.ShadowGroup ?? DBNull.Value), new SqlParameter("@RequiredAuthentication", group.RequiredAuthentication), outId };
+            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddServicePAMShadowGroup", parameters.ToArray());
+            return ToValue<int>(outId.Value);
+        }
+
+        public void UpdateServicePAMShadowGroup(ServicePAMShadowGroup group)
+        {
+            var parameters = new List<SqlParameter> { new SqlParameter("@Id", group.Id), new SqlParameter("@ServiceId", group.ServiceId), new SqlParameter("@DisplayName", (object)group.DisplayName ?? DBNull.Value), new SqlParameter("@ShadowGroup", (object)group.ShadowGroup ?? DBNull.Value), new SqlParameter("@RequiredAuthentication", group.RequiredAuthentication) };
+            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateServicePAMShadowGroup", parameters.ToArray());
+        }
+
+        public void DeleteServicePAMShadowGroup(int id)
+        {
+            var parameters = new List<SqlParameter> { new SqlParameter("@Id", id) };
+            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "DeleteServicePAMShadowGroup", parameters.ToArray());
+        }
+
         private static SqlParameter[] DomainSettingParameters(DomainInfo domain) => new[]
         {
             new SqlParameter("@IsDisableExpirationNotifications", domain.IsDisableExpirationNotifications),

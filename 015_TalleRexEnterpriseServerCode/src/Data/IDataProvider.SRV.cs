@@ -19,5 +19,17 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
         /// <summary>018's UpdateIpGeolocationData: inserts or updates the address's record; its id.</summary>
         int UpdateIpGeolocationData(IpGeolocationDataDbModel data);
+
+        /// <summary>018's GetServicePAMShadowGroup: the service's shadow groups (the group decrypted).</summary>
+        IDataReader GetServicePAMShadowGroup(int serviceId);
+
+        /// <summary>018's AddServicePAMShadowGroup; the new id.</summary>
+        int AddServicePAMShadowGroup(ServicePAMShadowGroup group);
+
+        /// <summary>018's UpdateServicePAMShadowGroup.</summary>
+        void UpdateServicePAMShadowGroup(ServicePAMShadowGroup group);
+
+        /// <summary>018's DeleteServicePAMShadowGroup.</summary>
+        void DeleteServicePAMShadowGroup(int id);
     }
 }

@@ -126,6 +126,31 @@ public partial class ServerController
     public EmailSecurityRecipientProtectionReportFrequencyEnum GetDailyJournalEmailsSettingsFrequency(int packageId)
         => _emailSecurityController.Value.GetDailyJournalEmailsSettingsFrequency(packageId);
 
+    /// <summary>The shadow groups of the service's privileged access management.</summary>
+    public List<ServicePAMShadowGroup> GetServicePAMShadowGroups(int serviceId)
+        => _dataProvider.GetServicePAMShadowGroup(serviceId).CreateListFromDataReader<ServicePAMShadowGroup>();
+
+    /// <summary>Makes the service's shadow groups the given ones: new ones (id 0) are added, known ones updated, the rest removed.</summary>
+    public void UpdateServicePAMShadowGroups(int serviceId, List<ServicePAMShadowGroup> shadowGroups)
+    {
+        if (_securityContext.CheckAccount(DemandAccount.NotDemo | DemandAccount.IsAdmin) < 0)
+            return;
+
+        shadowGroups ??= new List<ServicePAMShadowGroup>();
+        var kept = new HashSet<int>(shadowGroups.Where(g => g.Id > 0).Select(g => g.Id));
+        foreach (ServicePAMShadowGroup stored in GetServicePAMShadowGroups(serviceId).Where(g => !kept.Contains(g.Id)))
+            _dataProvider.DeleteServicePAMShadowGroup(stored.Id);
+
+        foreach (ServicePAMShadowGroup group in shadowGroups)
+        {
+            group.ServiceId = serviceId;
+            if (group.Id > 0)
+                _dataProvider.UpdateServicePAMShadowGroup(group);
+            else
+                group.Id = _dataProvider.AddServicePAMShadowGroup(group);
+        }
+    }
+
     /// <summary>Has the server agent upgrade itself (the agent restarts); 0 when the request was handed over.</summary>
     public int UpgradeServer(int serverId)
     {
