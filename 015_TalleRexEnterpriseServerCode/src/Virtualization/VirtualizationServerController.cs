@@ -364,6 +364,17 @@ public partial class VirtualizationServerController : IVirtualizationServerContr
 
     public bool AnyVmTemplate() => _virtualizationDataProvider.AnyVmTemplate();
 
+    /// <summary>The template for an administrator; for anyone else only when one of the caller's spaces has the template's service.</summary>
+    public VmTemplate GetVmTemplateByIdForCaller(int id)
+    {
+        if (_securityContext.CheckAccount(DemandAccount.IsAdmin) >= 0)
+            return _virtualizationDataProvider.GetVmTemplateById(id);
+
+        bool available = _packageController.Value.GetMyPackages(_securityContext.User.EffectiveUserId)
+            .Any(package => GetVmTemplatesByPackageId(package.PackageId).Any(template => template.Id == id));
+        return available ? _virtualizationDataProvider.GetVmTemplateById(id) : null;
+    }
+
     public int SetVmTemplate(VmTemplate template) => _virtualizationDataProvider.SetVmTemplate(template);
 
     public void DeleteVmTemplate(int id) => _virtualizationDataProvider.DeleteVmTemplate(id);
