@@ -170,6 +170,8 @@ public partial class ServerController : IServerController
         try
         {
             var proxy = Proxy.ForUrl<AutoDiscoveryProxy>(serverUrl, password);
+            if (_apiEnviromentHelper != null)
+                proxy.EnviromentHelper = _apiEnviromentHelper;
             proxy.GetServerVersion();
             return 0;
         }
@@ -179,10 +181,7 @@ public partial class ServerController : IServerController
         }
     }
 
-    /// <summary>
-    /// Stores the server (passwords encrypted); with autoDiscovery the agent must answer first, and the server's
-    /// services are then installed by the data provider's service distribution.
-    /// </summary>
+    /// <summary>Stores the server (passwords encrypted); with autoDiscovery its agent must answer first.</summary>
     public int AddServer(ServerInfo server, bool autoDiscovery)
     {
         int accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo | DemandAccount.IsAdmin);
@@ -200,9 +199,6 @@ public partial class ServerController : IServerController
             CryptoUtils.Encrypt(server.Password, _cryptoController), server.Comments, server.VirtualServer, server.InstantDomainAlias,
             server.PrimaryGroupId, server.ADEnabled, server.ADRootDomain, server.ADDomainControllers, server.ADPrimaryDomainController,
             server.ADSslEnabled, server.ADUsername, CryptoUtils.Encrypt(server.ADPassword, _cryptoController), server.ADAuthenticationType);
-
-        if (serverId > 0 && autoDiscovery)
-            _dataProvider.UpdateServerPackageServices(serverId);
 
         return serverId;
     }
