@@ -59,11 +59,6 @@ namespace TalleRex.EnterpriseServer.Base.Servers
 
     public class ResourceGroupInfo
     {
-        // SRV s13: the ResourceGroups columns (038's GetResourceGroupReturnModel).
-        public int GroupId { get; set; }
-        public string GroupName { get; set; }
-        public int GroupOrder { get; set; }
-        public string GroupController { get; set; }
     }
 
     public class IPAddressInfo
