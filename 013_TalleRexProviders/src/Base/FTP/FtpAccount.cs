@@ -9,7 +9,7 @@ namespace TalleRex.Providers.Base.FTP
     /// Folder, Password and IsStorageSpace.
     /// </summary>
     [Serializable]
-    public class FtpAccount : ServiceProviderItem
+    public class FtpAccount : TalleRex.Providers.Base.Common.ServiceProviderItem
     {
         private bool canRead;
         private bool canWrite;
