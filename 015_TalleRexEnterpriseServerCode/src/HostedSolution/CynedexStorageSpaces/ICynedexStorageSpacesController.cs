@@ -8,6 +8,7 @@ using TalleRex.Providers.Base.FTP;
 using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
 using TalleRex.Providers.Base.OS;
 using TalleRex.Providers.Base.ResultObjects;
+using Quota = TalleRex.Providers.OS.Quota;
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces
 {
