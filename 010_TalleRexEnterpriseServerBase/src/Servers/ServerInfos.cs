@@ -56,6 +56,9 @@ namespace TalleRex.EnterpriseServer.Base.Servers
 
     public class ResourceGroupInfo
     {
+        // The ResourceGroups row a storage-space level serves (GetStorageSpaceLevelResourceGroups).
+        public int GroupId { get; set; }
+        public string GroupName { get; set; }
     }
 
     public class IPAddressInfo

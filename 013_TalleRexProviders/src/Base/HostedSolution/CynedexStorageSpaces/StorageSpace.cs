@@ -13,5 +13,10 @@ namespace TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces
         public long ActuallyUsedInBytes { get; set; }
 
         public long DiskFreeSpaceInBytes { get; set; }
+
+        // The space's root folder and its share, as the storage-space procedures read and write them.
+        public string Path { get; set; }
+
+        public string UncPath { get; set; }
     }
 }
