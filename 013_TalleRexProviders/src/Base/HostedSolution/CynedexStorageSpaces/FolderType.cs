@@ -13,6 +13,8 @@ namespace TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces
         MappedDocument,
         Profile,
         PstLibrary,
-        RedirectedFolder
+        RedirectedFolder,
+        // A hosting space's own folder (ItemID is the space's id), as the older generation's FolderType names it.
+        Package
     }
 }
