@@ -16,14 +16,14 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces.S2D
 {
     public class StorageSpaceDirectController : IStorageSpaceDirectController, IController
     {
-        private readonly Base.BaseProxy.Helpers.ApiEnviromentHelper _apiEnviromentHelper;
+        private readonly TalleRex.Base.BaseProxy.Helpers.ApiEnviromentHelper _apiEnviromentHelper;
         private readonly SecurityContext _securityContext;
         private readonly Defer<Servers.IServerController> _serverController;
         private readonly Tasks.ITaskManager _taskManager;
         private readonly Data.StorageSpaceDirectDataProvider _storageSpaceDirectDataProvider;
 
         public StorageSpaceDirectController(
-            Base.BaseProxy.Helpers.ApiEnviromentHelper apiEnviromentHelper,
+            TalleRex.Base.BaseProxy.Helpers.ApiEnviromentHelper apiEnviromentHelper,
             SecurityContext securityContext,
             Defer<Servers.IServerController> serverController,
             Tasks.ITaskManager taskManager,
