@@ -33,13 +33,15 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces
         private readonly ApiEnviromentHelper _apiEnviromentHelper;
         private readonly IDataProvider _dataProvider;
         private readonly Defer<IServerController> _serverController;
+        private readonly StorageSpaceDirectDataProvider _storageSpaceDirectDataProvider;
         private readonly IStorageSpaceSelector _storageSpaceSelector;
         private readonly ITaskManager _taskManager;
 
         public CynedexStorageSpacesController(IDataProvider dataProvider, ITaskManager taskManager,
             Defer<IServerController> serverController, ApiEnviromentHelper apiEnviromentHelper,
-            IStorageSpaceSelector storageSpaceSelector)
+            IStorageSpaceSelector storageSpaceSelector, StorageSpaceDirectDataProvider storageSpaceDirectDataProvider)
         {
+            _storageSpaceDirectDataProvider = storageSpaceDirectDataProvider;
             _dataProvider = dataProvider;
             _taskManager = taskManager;
             _serverController = serverController;
@@ -685,8 +687,8 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces
             if (volumeId <= 0)
                 return null;
 
-            return StorageSpaceDirectDataProvider.GetStorageVolumeById(volumeId)
-                .FillObjectFromDataReader<TalleRex.Providers.StorageSpaces.S2D.StorageVolume>()?.FileServer;
+            return _storageSpaceDirectDataProvider.GetStorageVolumeById(volumeId)
+                .FillObjectFromDataReader<TalleRex.EnterpriseServer.Base.StorageSpaces.StorageVolume>()?.FileServer;
         }
 
         private SystemFile[] GetFilesRecursive(string fullPath, int storageSpaceId)
