@@ -9,7 +9,7 @@ namespace TalleRex.Providers.Base.Web
     /// A web site of a hosting space; Id, Name, PackageId and ServiceId come from the service item.
     /// </summary>
     [Serializable]
-    public class WebSite : ServiceProviderItem
+    public class WebSite : TalleRex.Providers.Base.Common.ServiceProviderItem
     {
         [Persistent]
         public int StorageSpaceId { get; set; }

@@ -33,13 +33,13 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces
         private readonly ApiEnviromentHelper _apiEnviromentHelper;
         private readonly IDataProvider _dataProvider;
         private readonly Defer<IServerController> _serverController;
-        private readonly StorageSpaceDirectDataProvider _storageSpaceDirectDataProvider;
+        private readonly Data.StorageSpaceDirectDataProvider _storageSpaceDirectDataProvider;
         private readonly IStorageSpaceSelector _storageSpaceSelector;
         private readonly ITaskManager _taskManager;
 
         public CynedexStorageSpacesController(IDataProvider dataProvider, ITaskManager taskManager,
             Defer<IServerController> serverController, ApiEnviromentHelper apiEnviromentHelper,
-            IStorageSpaceSelector storageSpaceSelector, StorageSpaceDirectDataProvider storageSpaceDirectDataProvider)
+            IStorageSpaceSelector storageSpaceSelector, Data.StorageSpaceDirectDataProvider storageSpaceDirectDataProvider)
         {
             _storageSpaceDirectDataProvider = storageSpaceDirectDataProvider;
             _dataProvider = dataProvider;
@@ -153,7 +153,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces
                 {
                     try
                     {
-                        var usage = GetStorageSpaceUssage(space.Id);
+                        var usage = ((ICynedexStorageSpacesController)this).GetStorageSpaceUssage(space.Id);
                         space.ActuallyUsedInBytes = usage.ActuallyUsedInBytes;
                         space.DiskFreeSpaceInBytes = usage.DiskFreeSpaceInBytes;
                     }

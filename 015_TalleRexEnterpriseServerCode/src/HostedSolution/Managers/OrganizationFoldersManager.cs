@@ -11,6 +11,7 @@ using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
 using TalleRex.Providers.Base.OS;
 using TalleRex.Providers.Base.ResultObjects;
+using TalleRex.Providers.Base.Web;
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution.Managers
 {
@@ -72,6 +73,49 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.Managers
             ThrowOnError(result);
 
             return _storageSpacesController.Value.GetStorageSpaceFolderById(result.Value);
+        }
+
+        /// <summary>
+        /// The site's folder inside the space's folder (named by the domain) on the space's file
+        /// server, with the site given modify rights on it through its web server. It is no folder
+        /// row of its own: it lies in the space's folder and counts against that folder's quota.
+        /// </summary>
+        public StorageSpaceFolder CreateWebsiteFolder(StorageSpaceFolder packageFolder, string domainName, WebSite site,
+            Core.Server.Client.WebServerProxy webServer)
+        {
+            var space = _storageSpacesController.Value.GetStorageSpaceById(packageFolder.StorageSpaceId);
+            var path = global::System.IO.Path.Combine(packageFolder.Path, domainName);
+            _storageSpacesController.Value.GetStorageSpaceService(space.ServiceId)
+                .CreateFolder(_storageSpacesController.Value.GetFileServer(space.VolumeId), path);
+
+            var folder = new StorageSpaceFolder
+            {
+                Name = domainName,
+                StorageSpaceId = packageFolder.StorageSpaceId,
+                Path = path,
+                UncPath = string.IsNullOrEmpty(packageFolder.UncPath) ? null : packageFolder.UncPath.TrimEnd('\\') + "\\" + domainName,
+                Domain = domainName,
+                ItemID = site.Id,
+                FolderType = packageFolder.FolderType,
+                FsrmQuotaType = packageFolder.FsrmQuotaType,
+                FsrmQuotaSizeBytes = packageFolder.FsrmQuotaSizeBytes
+            };
+
+            webServer.GrantWebSiteAccessNTFS(folder.UncPath ?? folder.Path, webServer.GetSiteId(site.Name), TalleRex.Providers.Base.Common.NTFSPermission.Modify);
+            return folder;
+        }
+
+        /// <summary>
+        /// The accounts the site runs under (as its web server lists them), each with change rights:
+        /// the share entries a space folder needs so the site can read and write its content.
+        /// </summary>
+        public SharePermission[] GetWebSitePermissions(Core.Server.Client.WebServerProxy webServer, WebSite site)
+        {
+            return (webServer.GetSitesAccounts(new[] { webServer.GetSiteId(site.Name) }) ?? new string[0])
+                .Where(account => !string.IsNullOrEmpty(account))
+                .Distinct(StringComparer.OrdinalIgnoreCase)
+                .Select(account => new SharePermission { Name = account, Change = true })
+                .ToArray();
         }
 
         /// <summary>Sets the space folder's quota to the space's disk-space quota; false when the space has no folder.</summary>

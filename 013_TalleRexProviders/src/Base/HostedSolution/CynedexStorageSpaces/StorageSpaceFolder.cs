@@ -20,5 +20,10 @@ namespace TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces
         public int? AccountID { get; set; }
         public FolderType FolderType { get; set; }
         public DateTime UpdatedAt { get; set; }
+
+        // The share and the FSRM quota the storage-space folder procedures read and write with the folder.
+        public string UncPath { get; set; }
+        public TalleRex.Providers.Base.OS.QuotaType FsrmQuotaType { get; set; }
+        public long FsrmQuotaSizeBytes { get; set; }
     }
 }
