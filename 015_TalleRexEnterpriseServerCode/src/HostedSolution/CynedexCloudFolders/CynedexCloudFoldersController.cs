@@ -7,10 +7,12 @@ using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
+using TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces;
 using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
+using TalleRex.Providers.Base.OS;
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
 {
@@ -24,11 +26,14 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
         private readonly ApiEnviromentHelper _apiEnviromentHelper;
         private readonly IDataProvider _dataProvider;
         private readonly Defer<IServerController> _serverController;
+        private readonly Defer<ICynedexStorageSpacesController> _storageSpacesController;
         private readonly ITaskManager _taskManager;
 
         public CynedexCloudFoldersController(IDataProvider dataProvider, ITaskManager taskManager,
-            Defer<IServerController> serverController, ApiEnviromentHelper apiEnviromentHelper)
+            Defer<IServerController> serverController, ApiEnviromentHelper apiEnviromentHelper,
+            Defer<ICynedexStorageSpacesController> storageSpacesController)
         {
+            _storageSpacesController = storageSpacesController;
             _dataProvider = dataProvider;
             _taskManager = taskManager;
             _serverController = serverController;
@@ -124,6 +129,122 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
         public int ConvertBytesToMB(long bytes)
         {
             return (int)(bytes / (1024 * 1024));
+        }
+
+        /// <summary>The folder's OWA editors (empty for an unknown folder).</summary>
+        public OrganizationUser[] GetFolderOwaAccounts(int itemId, string folderName)
+        {
+            var folder = _dataProvider.GetEnterpriseFolder(itemId, folderName);
+            if (folder == null)
+                return new OrganizationUser[0];
+
+            return _dataProvider.GetEnterpriseFolderOwaUsers(folder.Id).CreateListFromDataReader<OrganizationUser>().ToArray();
+        }
+
+        /// <summary>The organization's archive folders.</summary>
+        public SystemFile[] GetArchiveFolders(int itemId)
+        {
+            return GetEnterpriseFoldersFast(itemId, FolderType.Archive).Select(ToSystemFile).ToArray();
+        }
+
+        /// <summary>The organization's personal folders, with their size when usage is asked for.</summary>
+        public SystemFile[] GetPersonalFolders(int itemId, bool loadUsagesData = false)
+        {
+            return GetEnterpriseFoldersFast(itemId, FolderType.HomeFolder)
+                .Select(folder => loadUsagesData ? WithUsage(folder) : ToSystemFile(folder))
+                .ToArray();
+        }
+
+        /// <summary>The account's personal folder in the organization; null when it has none.</summary>
+        public SystemFile GetPersonalFolder(int itemId, int accountId, bool loadUsage)
+        {
+            var folder = GetAccountPersonalFolder(itemId, accountId);
+            if (folder == null)
+                return null;
+
+            return loadUsage ? WithUsage(folder) : ToSystemFile(folder);
+        }
+
+        public FolderStats GetPersonalFolderStats(int itemId, int accountId)
+        {
+            var folder = GetAccountPersonalFolder(itemId, accountId);
+            return folder == null ? new FolderStats() : _storageSpacesController.Value.GetFolderStats(folder.Path, folder.StorageSpaceId);
+        }
+
+        public FolderStats GetFolderStats(int itemId, string folderName)
+        {
+            var folder = _dataProvider.GetEnterpriseFolder(itemId, folderName);
+            return folder == null ? new FolderStats() : _storageSpacesController.Value.GetFolderStats(folder.Path, folder.StorageSpaceId);
+        }
+
+        /// <summary>
+        /// The files in the folder; 0 when it is unknown or cannot be read (the failure is written
+        /// as a warning when asked, else as an error).
+        /// </summary>
+        public int GetFolderFilesCount(int itemId, string folderName, bool likeWarning = false)
+        {
+            try
+            {
+                var folder = _dataProvider.GetEnterpriseFolder(itemId, folderName);
+                return folder == null ? 0 : _storageSpacesController.Value.GetFolderFilesCount(folder.Path, folder.StorageSpaceId);
+            }
+            catch (Exception ex)
+            {
+                if (likeWarning)
+                    _taskManager.WriteWarning(ex, "Files of folder {0} not counted", folderName);
+                else
+                    _taskManager.WriteError(ex, "Files of folder {0} not counted", folderName);
+                return 0;
+            }
+        }
+
+        /// <summary>True when the account has a personal folder that its file server no longer holds.</summary>
+        public bool IsPersonalFolderMissingInFileSystem(int accountId)
+        {
+            var folder = _dataProvider.GetStorageSpaceFoldersByAccountId(accountId).CreateListFromDataReader<StorageSpaceFolder>()
+                .FirstOrDefault(f => f.FolderType == FolderType.HomeFolder);
+            if (folder == null)
+                return false;
+
+            var exists = _storageSpacesController.Value.StorageSpaceFileOrFolderExist(folder.StorageSpaceId, folder.Path);
+            return exists.IsSuccess && !exists.Value;
+        }
+
+        /// <summary>The bytes the organization's folders (of every type) hold on their file servers.</summary>
+        public long CalculateEnterpriseStorageDiskSpace(int itemId)
+        {
+            return GetEnterpriseFoldersFast(itemId, null)
+                .Sum(folder => _storageSpacesController.Value.GetFolderStats(folder.Path, folder.StorageSpaceId).SizeInBytes);
+        }
+
+        private StorageSpaceFolder GetAccountPersonalFolder(int itemId, int accountId)
+        {
+            return _dataProvider.GetStorageSpaceFoldersByAccountId(accountId).CreateListFromDataReader<StorageSpaceFolder>()
+                .FirstOrDefault(f => f.ItemID == itemId && f.FolderType == FolderType.HomeFolder);
+        }
+
+        private SystemFile WithUsage(StorageSpaceFolder folder)
+        {
+            var file = ToSystemFile(folder);
+            file.Size = _storageSpacesController.Value.GetFolderStats(folder.Path, folder.StorageSpaceId).SizeInBytes;
+            return file;
+        }
+
+        /// <summary>A folder row as the folder listings give it: its path, share, space, domain and quota in MB.</summary>
+        private static SystemFile ToSystemFile(StorageSpaceFolder folder)
+        {
+            return new SystemFile
+            {
+                Id = folder.Id,
+                Name = folder.Name,
+                FullName = folder.Path,
+                UncPath = folder.UncPath,
+                IsDirectory = true,
+                StorageSpaceId = folder.StorageSpaceId,
+                Domain = folder.Domain,
+                FsrmQuotaType = folder.FsrmQuotaType,
+                FRSMQuotaMB = (int)(folder.FsrmQuotaSizeBytes / (1024 * 1024))
+            };
         }
     }
 }
