@@ -217,6 +217,28 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
                 .Sum(folder => _storageSpacesController.Value.GetFolderStats(folder.Path, folder.StorageSpaceId).SizeInBytes);
         }
 
+        /// <summary>Turns access-based enumeration and encrypted data access of the folder's share on or off.</summary>
+        public void SetEsFolderShareSettings(int itemId, string folderName, bool abeIsEnabled, bool edaIsEnabled)
+        {
+            var folder = _dataProvider.GetEnterpriseFolder(itemId, folderName);
+            if (folder == null)
+                return;
+
+            _storageSpacesController.Value.SetStorageSpaceFolderAbeStatus(folder.Id, abeIsEnabled);
+            _storageSpacesController.Value.SetStorageSpaceFolderEncryptDataAccessStatus(folder.Id, edaIsEnabled);
+        }
+
+        /// <summary>The names of the organization's folders that any of the accounts may edit in OWA.</summary>
+        public List<string> GetUserEnterpriseFolderWithOwaEditPermission(int itemId, List<int> accountIds)
+        {
+            return (accountIds ?? new List<int>())
+                .SelectMany(accountId => _dataProvider.GetUserEnterpriseFolderWithOwaEditPermission(accountId).CreateListFromDataReader<StorageSpaceFolder>())
+                .Where(folder => folder.ItemID == 0 || folder.ItemID == itemId)
+                .Select(folder => folder.Name)
+                .Distinct(StringComparer.OrdinalIgnoreCase)
+                .ToList();
+        }
+
         private StorageSpaceFolder GetAccountPersonalFolder(int itemId, int accountId)
         {
             return _dataProvider.GetStorageSpaceFoldersByAccountId(accountId).CreateListFromDataReader<StorageSpaceFolder>()
