@@ -4,7 +4,12 @@ using System.Linq;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.DnsServers;
+using TalleRex.Base.Defer;
+using TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces;
 using TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces.StorageSpaceSelectors;
+using TalleRex.EnterpriseServer.Code.HostedSolution.Managers;
+using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
+using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.Providers.Base.DNS;
 using TalleRex.Providers.Base.OS;
 using Xunit;
@@ -60,6 +65,40 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.Equal("OS", askedGroup);
             Assert.Null(selector.FindBest(1, "OS", 901, QuotaType.Hard));
             Assert.Equal(new[] { 3 }, selector.GetAvailableStorageSpaces("OS", 11).Select(s => s.Id).ToArray());
+        }
+
+        [Fact]
+        public void Deleting_an_items_folders_tries_each_one_and_gathers_the_failures()
+        {
+            var rows = new DataTable();
+            rows.Columns.Add("ID", typeof(int));
+            rows.Columns.Add("StorageSpaceId", typeof(int));
+            rows.Columns.Add("ItemID", typeof(int));
+            rows.Rows.Add(11, 1, 5);
+            rows.Rows.Add(12, 2, 5);
+            var folders = new DataSet();
+            folders.Tables.Add(new DataTable());
+            folders.Tables.Add(rows);
+
+            var data = global::System.Reflection.DispatchProxy.Create<IDataProvider, SchedulerTasks2Tests.Answering>();
+            ((SchedulerTasks2Tests.Answering)(object)data).Answer = (name, args) =>
+                name == nameof(IDataProvider.GetEnterpriseFoldersFast) ? folders : null;
+            var storage = global::System.Reflection.DispatchProxy.Create<ICynedexStorageSpacesController, SchedulerTasks2Tests.Answering>();
+            var storageCalls = (SchedulerTasks2Tests.Answering)(object)storage;
+            storageCalls.Answer = (name, args) =>
+            {
+                var result = new ResultObject { IsSuccess = true };
+                if ((int)args[1] == 11)
+                    result.AddError("share in use");
+                return result;
+            };
+            var manager = new OrganizationFoldersManager(data, null, new Defer<ICynedexStorageSpacesController>(() => storage), null);
+
+            var deleted = manager.DeleteFolders(5);
+
+            Assert.Equal(new[] { (1, 11), (2, 12) }, storageCalls.Calls.Select(c => ((int)c.Args[0], (int)c.Args[1])).ToArray());
+            Assert.False(deleted.IsSuccess);
+            Assert.Equal(new[] { "share in use" }, deleted.ErrorCodes);
         }
     }
 }
