@@ -25,14 +25,16 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
     {
         private readonly ApiEnviromentHelper _apiEnviromentHelper;
         private readonly IDataProvider _dataProvider;
+        private readonly Defer<IOrganizationController> _organizationController;
         private readonly Defer<IServerController> _serverController;
         private readonly Defer<ICynedexStorageSpacesController> _storageSpacesController;
         private readonly ITaskManager _taskManager;
 
         public CynedexCloudFoldersController(IDataProvider dataProvider, ITaskManager taskManager,
             Defer<IServerController> serverController, ApiEnviromentHelper apiEnviromentHelper,
-            Defer<ICynedexStorageSpacesController> storageSpacesController)
+            Defer<ICynedexStorageSpacesController> storageSpacesController, Defer<IOrganizationController> organizationController)
         {
+            _organizationController = organizationController;
             _storageSpacesController = storageSpacesController;
             _dataProvider = dataProvider;
             _taskManager = taskManager;
@@ -237,6 +239,18 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
                 .Select(folder => folder.Name)
                 .Distinct(StringComparer.OrdinalIgnoreCase)
                 .ToList();
+        }
+
+        /// <summary>The organization's users and groups that folder permissions can name.</summary>
+        public List<ExchangeAccount> SearchESAccounts(int itemId, string filterColumn, string filterValue, string sortColumn)
+        {
+            return _organizationController.Value.SearchOrganizationAccounts(itemId, filterColumn, filterValue, sortColumn, false);
+        }
+
+        /// <summary>As SearchESAccounts, with the folder permissions each account holds.</summary>
+        public List<ExchangeAccount> SearchESAccountsWithPermissions(int itemId, string filterColumn, string filterValue, string sortColumn)
+        {
+            return _organizationController.Value.SearchOrganizationAccountsWithFoldersPermissions(itemId, filterColumn, filterValue, sortColumn, false);
         }
 
         private StorageSpaceFolder GetAccountPersonalFolder(int itemId, int accountId)
