@@ -59,6 +59,8 @@ namespace TalleRex.EnterpriseServer.Base.Servers
 
     public class ResourceGroupInfo
     {
+        // The ResourceGroups row a storage-space level serves (GetStorageSpaceLevelResourceGroups).
+        public int GroupId { get; set; }
         /// <summary>The group's name (the ResourceGroups table's GroupName), by which the import and backup steps find the space's service of the group.</summary>
         public string GroupName { get; set; }
     }
