@@ -1,0 +1,319 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using TalleRex.EnterpriseServer.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Code.Data;
+using TalleRex.EnterpriseServer.Code.ExchangeOnline.Managers;
+using TalleRex.EnterpriseServer.Code.Reports;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
+using TalleRex.Providers.Base.OS;
+using TalleRex.Providers.Base.ResultObjects;
+using MappedDrive = TalleRex.Providers.HostedSolution.MappedDrive;
+using CloudFoldersReport = TalleRex.EnterpriseServer.Base.ExchangeServer.CloudFoldersReport;
+
+namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
+{
+    /// <summary>
+    /// Folder reads, deletes and renames, shares, drive maps (the organization's drive-map policy on
+    /// its directory service, a map's path being the folder's UNC path) and the report workbook.
+    /// </summary>
+    public partial class CynedexCloudFoldersController
+    {
+        public SystemFile GetFolder(int itemId, string folderName, bool loadMappedDriveInfo = false, bool loadUsages = true)
+        {
+            return GetFolder(itemId, folderName, loadMappedDriveInfo, loadUsages, false, false);
+        }
+
+        /// <summary>
+        /// The folder as the listings give it; null for an unknown folder. Usage and size both read
+        /// the folder's size on its file server; SystemFile carries no WebDAV rules, so loadRules adds nothing.
+        /// </summary>
+        public SystemFile GetFolder(int itemId, string folderName, bool loadMappedDriveInfo, bool loadUsages, bool loadRules, bool loadSizeInBytes)
+        {
+            var folder = _dataProvider.GetEnterpriseFolder(itemId, folderName);
+            if (folder == null)
+                return null;
+
+            var file = loadUsages || loadSizeInBytes ? WithUsage(folder) : ToSystemFile(folder);
+            if (loadMappedDriveInfo)
+                FillDriveLetters(itemId, new[] { file });
+            return file;
+        }
+
+        /// <summary>The organization's shared folders, with their size and drive letters when asked for.</summary>
+        public SystemFile[] GetEnterpriseFolders(int itemId, bool loadUsagesData = false, bool loadMappedDrives = false)
+        {
+            var files = GetEnterpriseFoldersFast(itemId, FolderType.System)
+                .Select(folder => loadUsagesData ? WithUsage(folder) : ToSystemFile(folder))
+                .ToArray();
+            if (loadMappedDrives)
+                FillDriveLetters(itemId, files);
+            return files;
+        }
+
+        /// <summary>One page of the organization's personal folders, filtered by name.</summary>
+        public SystemFilesPaged GetPersonalFoldersPaged(int itemId, string filterValue, string sortColumn, int startRow, int maximumRows, bool loadUsages)
+        {
+            var ds = _dataProvider.GetEnterpriseFoldersPaged(itemId, FolderType.HomeFolder, "Name", filterValue, sortColumn, startRow, maximumRows);
+            var folders = new List<StorageSpaceFolder>();
+            var result = new SystemFilesPaged();
+            if (ds != null && ds.Tables.Count > 1)
+            {
+                result.RecordsCount = Convert.ToInt32(ds.Tables[0].Rows[0][0]);
+                ObjectUtils.FillCollectionFromDataView(folders, ds.Tables[1].DefaultView);
+            }
+
+            result.PageItems = folders.Select(folder => loadUsages ? WithUsage(folder) : ToSystemFile(folder)).ToArray();
+            return result;
+        }
+
+        /// <summary>Removes the shared folder (share, files and row) and its drive map; an error for an unknown folder.</summary>
+        public ResultObject DeleteFolder(int itemId, string folderName)
+        {
+            var folder = _dataProvider.GetEnterpriseFolder(itemId, folderName);
+            if (folder == null)
+                return Error("Folder not found");
+
+            return DeleteFolderWithDriveMap(itemId, folder);
+        }
+
+        /// <summary>Removes the account's personal folder (share, files and row) and its drive map; an error when it has none of that name.</summary>
+        public ResultObject DeletePersonalFolder(int itemId, int accountId, string folderName)
+        {
+            var folder = GetAccountPersonalFolder(itemId, accountId);
+            if (folder == null || !string.Equals(folder.Name, folderName, StringComparison.OrdinalIgnoreCase))
+                return Error("Personal folder not found");
+
+            return DeleteFolderWithDriveMap(itemId, folder);
+        }
+
+        /// <summary>
+        /// Renames the folder on its file server and in its row, and moves its drive map to the new
+        /// name; the renamed folder, or null when the folder is unknown or was not renamed.
+        /// </summary>
+        public SystemFile RenameFolder(int itemId, string oldFolder, string newFolder)
+        {
+            var folder = _dataProvider.GetEnterpriseFolder(itemId, oldFolder);
+            var org = _organizationController.Value.GetOrganization(itemId);
+            if (folder == null || org == null)
+                return null;
+
+            var renamed = _storageSpacesController.Value.RenameStorageSpaceFolder(folder.StorageSpaceId, folder.Id, org.OrganizationId, folder.Path, newFolder);
+            if (!renamed.IsSuccess)
+                return null;
+
+            _organizationController.Value.GetOrganizationProxy(org.ServiceId).ChangeDriveMapFolderPath(org.OrganizationId, oldFolder, newFolder);
+            return GetFolder(itemId, newFolder);
+        }
+
+        /// <summary>Removes every folder of the organization and its drive-map policy.</summary>
+        public ResultObject DeleteEnterpriseStorage(int packageId, int itemId)
+        {
+            var result = new ResultObject { IsSuccess = true };
+            foreach (var folder in GetEnterpriseFoldersFast(itemId, null))
+            {
+                var deleted = _storageSpacesController.Value.DeleteStorageSpaceFolder(folder.StorageSpaceId, folder.Id);
+                if (!deleted.IsSuccess)
+                    result.ErrorCodes.AddRange(deleted.ErrorCodes);
+            }
+
+            var org = _organizationController.Value.GetOrganization(itemId);
+            if (org != null)
+            {
+                try
+                {
+                    _organizationController.Value.GetOrganizationProxy(org.ServiceId).DeleteMappedDrivesGPO(org.OrganizationId);
+                }
+                catch (Exception ex)
+                {
+                    result.AddError("Drive maps not deleted", ex);
+                }
+            }
+
+            result.IsSuccess = result.ErrorCodes.Count == 0;
+            return result;
+        }
+
+        /// <summary>"Read-Write" gives change rights, "Read-Only" read rights, to the permission's account.</summary>
+        public SharePermission ConvertToSharePermission(ESPermission esPermission)
+        {
+            return new SharePermission
+            {
+                Name = esPermission.Account,
+                Change = string.Equals(esPermission.Access, "Read-Write", StringComparison.OrdinalIgnoreCase),
+                Read = string.Equals(esPermission.Access, "Read-Only", StringComparison.OrdinalIgnoreCase)
+            };
+        }
+
+        /// <summary>Shares the folder of the space under the organization's share name for the permissions' accounts.</summary>
+        public StorageSpaceFolderShare SetCloudFolderShare(string orgId, string folderName, string path, int storageSpaceId, ESPermission[] permissions, StringDictionary providerSettings)
+        {
+            var storageSpaces = _storageSpacesController.Value;
+            return storageSpaces.ShareStorageSpaceFolderInternal(storageSpaceId, path, storageSpaces.GenerateShareName(orgId, folderName),
+                (permissions ?? new ESPermission[0]).Select(ConvertToSharePermission).ToArray());
+        }
+
+        /// <summary>Maps the letter (labelled as given) to the folder's share for the organization.</summary>
+        public ResultObject CreateMappedDrive(int itemId, string driveLetter, string labelAs, string folderName)
+        {
+            var folder = _dataProvider.GetEnterpriseFolder(itemId, folderName);
+            var org = _organizationController.Value.GetOrganization(itemId);
+            if (folder == null || org == null)
+                return Error("Folder not found");
+
+            try
+            {
+                _organizationController.Value.GetOrganizationProxy(org.ServiceId).CreateMappedDrive(org.OrganizationId, driveLetter, labelAs, folder.UncPath);
+                return new ResultObject { IsSuccess = true };
+            }
+            catch (Exception ex)
+            {
+                var result = new ResultObject();
+                result.AddError("Drive map not created", ex);
+                return result;
+            }
+        }
+
+        /// <summary>Removes the drive map of the folder's share.</summary>
+        public ResultObject DeleteMappedDrive(int itemId, string folderName)
+        {
+            var folder = _dataProvider.GetEnterpriseFolder(itemId, folderName);
+            if (folder == null)
+                return Error("Folder not found");
+
+            return DeleteDriveMapsByPath(itemId, new[] { folder.UncPath });
+        }
+
+        /// <summary>One page of the organization's drive maps, each with its folder.</summary>
+        public MappedDrivesPaged GetDriveMapsPaged(int itemId, string filterValue, string sortColumn, int startRow, int maximumRows)
+        {
+            var folders = GetEnterpriseFoldersFast(itemId, null);
+            var drives = GetDriveMaps(itemId);
+            foreach (var drive in drives)
+            {
+                var folder = folders.FirstOrDefault(f => string.Equals(f.UncPath, drive.Path, StringComparison.OrdinalIgnoreCase));
+                drive.Folder = folder == null ? null : ToSystemFile(folder);
+            }
+
+            return PageDriveMaps(drives, filterValue, sortColumn, startRow, maximumRows);
+        }
+
+        /// <summary>One page of the organization's drive maps whose path is no folder's share any more.</summary>
+        public MappedDrivesPaged GetEnterpriseAbandonedDriveMapsPaged(int itemId, string filterValue, string sortColumn, int startRow, int maximumRows)
+        {
+            var uncPaths = new HashSet<string>(GetEnterpriseFoldersFast(itemId, null).Select(f => f.UncPath).Where(p => p != null), StringComparer.OrdinalIgnoreCase);
+            var drives = GetDriveMaps(itemId).Where(d => d.Path == null || !uncPaths.Contains(d.Path)).ToArray();
+            return PageDriveMaps(drives, filterValue, sortColumn, startRow, maximumRows);
+        }
+
+        /// <summary>Removes the drive maps of the given paths.</summary>
+        public ResultObject DeleteAbandonedDrives(int itemId, string[] foldersPath)
+        {
+            return DeleteDriveMapsByPath(itemId, foldersPath ?? new string[0]);
+        }
+
+        /// <summary>The letters the organization's drive maps use.</summary>
+        public string[] GetUsedDriveLetters(int itemId)
+        {
+            return GetDriveMaps(itemId).Select(d => d.DriveLetter).Where(l => !string.IsNullOrEmpty(l))
+                .Distinct(StringComparer.OrdinalIgnoreCase).ToArray();
+        }
+
+        /// <summary>The organization's shared folders that no drive map points at.</summary>
+        public SystemFile[] GetNotMappedEnterpriseFolders(int itemId)
+        {
+            var paths = new HashSet<string>(GetDriveMaps(itemId).Select(d => d.Path).Where(p => p != null), StringComparer.OrdinalIgnoreCase);
+            return GetEnterpriseFoldersFast(itemId, FolderType.System)
+                .Where(f => f.UncPath == null || !paths.Contains(f.UncPath))
+                .Select(ToSystemFile).ToArray();
+        }
+
+        /// <summary>The report as one sheet, "CloudFoldersReport".</summary>
+        public MemoryStream GenerateCloudFoldersReportExcelData(List<CloudFoldersReport> deviceReports)
+        {
+            var columns = new CloudFoldersReportManager(deviceReports, _taskManager).GenerateReportExcelData();
+            var sheets = new List<ExcelSheetReportData> { new ExcelSheetReportData { Name = "CloudFoldersReport", Columns = columns } };
+            return new ExcelReportGenerator(sheets).Generate();
+        }
+
+        private ResultObject DeleteFolderWithDriveMap(int itemId, StorageSpaceFolder folder)
+        {
+            var result = _storageSpacesController.Value.DeleteStorageSpaceFolder(folder.StorageSpaceId, folder.Id);
+            if (result.IsSuccess && !string.IsNullOrEmpty(folder.UncPath) && GetDriveMaps(itemId).Any(d => string.Equals(d.Path, folder.UncPath, StringComparison.OrdinalIgnoreCase)))
+                return DeleteDriveMapsByPath(itemId, new[] { folder.UncPath });
+            return result;
+        }
+
+        private ResultObject DeleteDriveMapsByPath(int itemId, IEnumerable<string> paths)
+        {
+            var org = _organizationController.Value.GetOrganization(itemId);
+            if (org == null)
+                return Error("Organization not found");
+
+            var result = new ResultObject { IsSuccess = true };
+            var proxy = _organizationController.Value.GetOrganizationProxy(org.ServiceId);
+            foreach (var path in paths.Where(p => !string.IsNullOrEmpty(p)))
+            {
+                try
+                {
+                    proxy.DeleteMappedDriveByPath(org.OrganizationId, path);
+                }
+                catch (Exception ex)
+                {
+                    result.AddError("Drive map not deleted: " + path, ex);
+                }
+            }
+
+            return result;
+        }
+
+        /// <summary>The organization's drive maps; none for an unknown organization.</summary>
+        private MappedDrive[] GetDriveMaps(int itemId)
+        {
+            var org = _organizationController.Value.GetOrganization(itemId);
+            if (org == null)
+                return new MappedDrive[0];
+            return _organizationController.Value.GetOrganizationProxy(org.ServiceId).GetDriveMaps(org.OrganizationId) ?? new MappedDrive[0];
+        }
+
+        private void FillDriveLetters(int itemId, IEnumerable<SystemFile> files)
+        {
+            var drives = GetDriveMaps(itemId);
+            foreach (var file in files)
+                file.DriveLetter = drives.FirstOrDefault(d => file.UncPath != null && string.Equals(d.Path, file.UncPath, StringComparison.OrdinalIgnoreCase))?.DriveLetter;
+        }
+
+        /// <summary>Drive maps whose letter, label or path holds the filter (its % wildcards dropped), sorted by the named column, one page.</summary>
+        private static MappedDrivesPaged PageDriveMaps(IEnumerable<MappedDrive> drives, string filterValue, string sortColumn, int startRow, int maximumRows)
+        {
+            var filter = (filterValue ?? string.Empty).Replace("%", string.Empty);
+            var list = drives.Where(d => filter.Length == 0
+                || (d.DriveLetter ?? string.Empty).Contains(filter, StringComparison.OrdinalIgnoreCase)
+                || (d.LabelAs ?? string.Empty).Contains(filter, StringComparison.OrdinalIgnoreCase)
+                || (d.Path ?? string.Empty).Contains(filter, StringComparison.OrdinalIgnoreCase)).ToList();
+
+            var sort = (sortColumn ?? string.Empty).Trim();
+            var descending = sort.EndsWith(" DESC", StringComparison.OrdinalIgnoreCase);
+            Func<MappedDrive, string> key = sort.StartsWith("LabelAs", StringComparison.OrdinalIgnoreCase) ? d => d.LabelAs
+                : sort.StartsWith("Path", StringComparison.OrdinalIgnoreCase) ? d => d.Path
+                : d => d.DriveLetter;
+            list = (descending ? list.OrderByDescending(key, StringComparer.OrdinalIgnoreCase) : list.OrderBy(key, StringComparer.OrdinalIgnoreCase)).ToList();
+
+            return new MappedDrivesPaged
+            {
+                RecordsCount = list.Count,
+                PageItems = list.Skip(Math.Max(startRow, 0)).Take(maximumRows > 0 ? maximumRows : list.Count).ToArray()
+            };
+        }
+
+        private static ResultObject Error(string errorCode)
+        {
+            var result = new ResultObject();
+            result.AddError(errorCode);
+            return result;
+        }
+    }
+}
