@@ -4,6 +4,7 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.ExchangeOnline.Managers;
 using TalleRex.EnterpriseServer.Code.Reports;
@@ -237,6 +238,138 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
             var columns = new CloudFoldersReportManager(deviceReports, _taskManager).GenerateReportExcelData();
             var sheets = new List<ExcelSheetReportData> { new ExcelSheetReportData { Name = "CloudFoldersReport", Columns = columns } };
             return new ExcelReportGenerator(sheets).Generate();
+        }
+
+        /// <summary>
+        /// One page of the organization's shared folders, filtered by name; the account's personal
+        /// folder (when an account is given and has one) comes after the page. A failure reading
+        /// sizes or drive maps is written to the log and leaves them out, unless throwOnError.
+        /// SystemFile carries no WebDAV rules, so getWebDavRules adds nothing.
+        /// </summary>
+        public SystemFilesPaged GetEnterpriseFoldersPaged(int itemId, bool loadUsagesData, bool loadMappedDrives, int personalFolderAccountId,
+            string filterValue, string sortColumn, int startRow, int maximumRows, bool throwOnError = false, bool getWebDavRules = false)
+        {
+            var ds = _dataProvider.GetEnterpriseFoldersPaged(itemId, FolderType.System, "Name", filterValue, sortColumn, startRow, maximumRows);
+            var folders = new List<StorageSpaceFolder>();
+            var result = new SystemFilesPaged();
+            if (ds != null && ds.Tables.Count > 1)
+            {
+                result.RecordsCount = Convert.ToInt32(ds.Tables[0].Rows[0][0]);
+                ObjectUtils.FillCollectionFromDataView(folders, ds.Tables[1].DefaultView);
+            }
+
+            if (personalFolderAccountId > 0)
+            {
+                var personal = GetAccountPersonalFolder(itemId, personalFolderAccountId);
+                if (personal != null)
+                    folders.Add(personal);
+            }
+
+            var files = folders.Select(ToSystemFile).ToArray();
+            try
+            {
+                if (loadUsagesData)
+                    foreach (var (file, folder) in files.Zip(folders))
+                        file.Size = _storageSpacesController.Value.GetFolderStats(folder.Path, folder.StorageSpaceId).SizeInBytes;
+                if (loadMappedDrives)
+                    FillDriveLetters(itemId, files);
+            }
+            catch (Exception ex)
+            {
+                if (throwOnError)
+                    throw;
+                _taskManager.WriteError(ex, "Folder sizes or drive maps of organization {0} not read", itemId);
+            }
+
+            result.PageItems = files;
+            return result;
+        }
+
+        /// <summary>The organization's shared folders from their rows alone (SystemFile carries no WebDAV rules).</summary>
+        public List<SystemFile> GetEnterpriseSharedFoldersFast(int itemId, bool getWebDavRules = false)
+        {
+            return GetEnterpriseFoldersFast(itemId, FolderType.System).Select(ToSystemFile).ToList();
+        }
+
+        /// <summary>
+        /// Sets the folder's quota (MB) and maps it to the given letter (an empty letter leaves its
+        /// drive map as it is).
+        /// </summary>
+        public void SetESGeneralSettings(int itemId, SystemFile folder, bool directoyBrowsingEnabled, int quota, QuotaType quotaType, string driveLetter)
+        {
+            var quotaResult = _storageSpacesController.Value.SetStorageSpaceFolderQuota(folder.StorageSpaceId, folder.Id, (long)quota * 1024 * 1024, quotaType);
+            if (!quotaResult.IsSuccess)
+                throw new InvalidOperationException("The quota of folder " + folder.Name + " was not set: " + string.Join("; ", quotaResult.ErrorCodes));
+
+            if (string.IsNullOrEmpty(driveLetter) || string.IsNullOrEmpty(folder.UncPath))
+                return;
+
+            var current = GetDriveMaps(itemId).FirstOrDefault(d => string.Equals(d.Path, folder.UncPath, StringComparison.OrdinalIgnoreCase));
+            if (current != null && string.Equals(current.DriveLetter, driveLetter, StringComparison.OrdinalIgnoreCase))
+                return;
+
+            if (current != null)
+                ThrowIfError(DeleteDriveMapsByPath(itemId, new[] { folder.UncPath }));
+            ThrowIfError(CreateMappedDrive(itemId, driveLetter, folder.Name, folder.Name));
+        }
+
+        /// <summary>
+        /// Makes the account's personal folder (quota in MB) in the best space of the cloud-folders
+        /// group, shared read-write for the account, and maps it to the letter when one is given.
+        /// </summary>
+        public ResultObject CreatePersonalFolder(int itemId, int accountId, string folderName, int quota, QuotaType quotaType, string driveLetter = "")
+        {
+            var org = _organizationController.Value.GetOrganization(itemId);
+            var account = org == null ? null : _organizationController.Value.GetAccount(itemId, accountId);
+            if (account == null)
+                return Error("Account not found");
+            if (GetAccountPersonalFolder(itemId, accountId) != null)
+                return Error("The account has a personal folder already");
+
+            var quotaInBytes = (long)quota * 1024 * 1024;
+            var space = _storageSpacesController.Value.FindBestStorageSpaceService(org.PackageId, ResourceGroups.EnterpriseStorage, quotaInBytes, quotaType);
+            if (!space.IsSuccess)
+                return space;
+
+            var share = ConvertToSharePermission(new ESPermission { Account = account.AccountName, Access = "Read-Write" });
+            var created = _storageSpacesController.Value.CreateStorageSpaceFolder(space.Value, org.OrganizationId, folderName, quotaInBytes, quotaType,
+                new[] { share }, null, itemId, accountId, FolderType.HomeFolder);
+            if (!created.IsSuccess || string.IsNullOrEmpty(driveLetter))
+                return created;
+
+            return CreateMappedDrive(itemId, driveLetter, folderName, folderName);
+        }
+
+        /// <summary>
+        /// The organization's folder becomes the account's personal folder, renamed to the
+        /// personal name when that differs.
+        /// </summary>
+        public ResultObject SetFolderAsPersonal(int itemId, int accountId, string sourceFolderName, string personalFolderName)
+        {
+            var folder = _dataProvider.GetEnterpriseFolder(itemId, sourceFolderName);
+            if (folder == null)
+                return Error("Folder not found");
+            if (GetAccountPersonalFolder(itemId, accountId) != null)
+                return Error("The account has a personal folder already");
+
+            if (!string.IsNullOrEmpty(personalFolderName) && !string.Equals(personalFolderName, folder.Name, StringComparison.Ordinal)
+                && RenameFolder(itemId, folder.Name, personalFolderName) == null)
+                return Error("Folder was not renamed");
+
+            _dataProvider.SetAccountToStorageSpaceFolder(folder.Id, accountId, FolderType.HomeFolder);
+            return new ResultObject { IsSuccess = true };
+        }
+
+        /// <summary>The personal folder leaves its account and stays as a shared folder of the organization.</summary>
+        public void DetachFolder(int folderId)
+        {
+            _dataProvider.SetAccountToStorageSpaceFolder(folderId, null, FolderType.System);
+        }
+
+        private static void ThrowIfError(ResultObject result)
+        {
+            if (!result.IsSuccess)
+                throw new InvalidOperationException(string.Join("; ", result.ErrorCodes));
         }
 
         private ResultObject DeleteFolderWithDriveMap(int itemId, StorageSpaceFolder folder)
