@@ -372,6 +372,93 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
                 throw new InvalidOperationException(string.Join("; ", result.ErrorCodes));
         }
 
+        /// <summary>
+        /// The folders of the organization (or, for 0, of every cloud-folders organization of the
+        /// user), grouped by their customer: quota and size in Gb, usage, files and drive letter;
+        /// a folder whose size cannot be read carries the error as its message.
+        /// </summary>
+        public List<CloudFoldersReport> GetCloudFoldersReport(int userId, int organizationId, bool includeSharedFolders, bool includePersonalFolders)
+        {
+            var organizations = organizationId > 0
+                ? new[] { _organizationController.Value.GetOrganization(organizationId) }.Where(o => o != null).ToList()
+                : _organizationController.Value.GetCloudFoldersOrganizationsByUserId(userId) ?? new List<Organization>();
+
+            var reports = new List<CloudFoldersReport>();
+            foreach (var customer in organizations.GroupBy(o => o.UserId))
+            {
+                var user = _userController.Value.GetUserInternally(customer.Key);
+                var report = new CloudFoldersReport
+                {
+                    CustomerName = user?.Username,
+                    CustomerEmail = user?.Email,
+                    Organizations = new List<TalleRex.EnterpriseServer.Base.ExchangeServer.CloudFoldersReportItemOrganization>()
+                };
+
+                foreach (var org in customer)
+                {
+                    var folders = new List<StorageSpaceFolder>();
+                    if (includeSharedFolders)
+                        folders.AddRange(GetEnterpriseFoldersFast(org.Id, FolderType.System));
+                    if (includePersonalFolders)
+                        folders.AddRange(GetEnterpriseFoldersFast(org.Id, FolderType.HomeFolder));
+
+                    MappedDrive[] drives;
+                    try
+                    {
+                        drives = folders.Count == 0 ? new MappedDrive[0] : GetDriveMaps(org.Id);
+                    }
+                    catch (Exception ex)
+                    {
+                        _taskManager.WriteError(ex, "Drive maps of organization {0} not read", org.Name);
+                        drives = new MappedDrive[0];
+                    }
+
+                    report.Organizations.Add(new TalleRex.EnterpriseServer.Base.ExchangeServer.CloudFoldersReportItemOrganization
+                    {
+                        OrganizationName = org.Name,
+                        CloudFolders = folders.Select(folder => ToReportFolder(folder, drives)).ToList()
+                    });
+                }
+
+                reports.Add(report);
+            }
+
+            return reports;
+        }
+
+        private TalleRex.EnterpriseServer.Base.ExchangeServer.CloudFoldersReportItemFolder ToReportFolder(StorageSpaceFolder folder, MappedDrive[] drives)
+        {
+            const decimal bytesInGb = 1024m * 1024m * 1024m;
+            var quota = Math.Round(folder.FsrmQuotaSizeBytes / bytesInGb, 2);
+            var row = new TalleRex.EnterpriseServer.Base.ExchangeServer.CloudFoldersReportItemFolder
+            {
+                Type = folder.FolderType == FolderType.HomeFolder ? "Personal" : "Shared",
+                Name = folder.Name,
+                DriveLetter = drives.FirstOrDefault(d => folder.UncPath != null && string.Equals(d.Path, folder.UncPath, StringComparison.OrdinalIgnoreCase))?.DriveLetter,
+                Quota = quota,
+                QuotaType = folder.FsrmQuotaType.ToString(),
+                AdministratorEmail = folder.AdministratorEmail,
+                GenerateNotification = folder.LimitPercent?.ToString(),
+                SizeUnits = "Gb",
+                FilesCount = -1
+            };
+
+            try
+            {
+                var stats = _storageSpacesController.Value.GetFolderStats(folder.Path, folder.StorageSpaceId);
+                row.Size = Math.Round(stats.SizeInBytes / bytesInGb, 2);
+                row.FilesCount = stats.FilesCount;
+                row.UsagePercentage = folder.FsrmQuotaSizeBytes > 0 ? (int)(stats.SizeInBytes * 100 / folder.FsrmQuotaSizeBytes) : 0;
+                row.OverQuota = folder.FsrmQuotaSizeBytes > 0 && stats.SizeInBytes > folder.FsrmQuotaSizeBytes ? "Yes" : "No";
+            }
+            catch (Exception ex)
+            {
+                row.Message = ex.Message;
+            }
+
+            return row;
+        }
+
         private ResultObject DeleteFolderWithDriveMap(int itemId, StorageSpaceFolder folder)
         {
             var result = _storageSpacesController.Value.DeleteStorageSpaceFolder(folder.StorageSpaceId, folder.Id);

@@ -10,6 +10,7 @@ using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces;
 using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
 using TalleRex.Providers.Base.OS;
@@ -29,11 +30,14 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
         private readonly Defer<IServerController> _serverController;
         private readonly Defer<ICynedexStorageSpacesController> _storageSpacesController;
         private readonly ITaskManager _taskManager;
+        private readonly Defer<IUserController> _userController;
 
         public CynedexCloudFoldersController(IDataProvider dataProvider, ITaskManager taskManager,
             Defer<IServerController> serverController, ApiEnviromentHelper apiEnviromentHelper,
-            Defer<ICynedexStorageSpacesController> storageSpacesController, Defer<IOrganizationController> organizationController)
+            Defer<ICynedexStorageSpacesController> storageSpacesController, Defer<IOrganizationController> organizationController,
+            Defer<IUserController> userController)
         {
+            _userController = userController;
             _organizationController = organizationController;
             _storageSpacesController = storageSpacesController;
             _dataProvider = dataProvider;
