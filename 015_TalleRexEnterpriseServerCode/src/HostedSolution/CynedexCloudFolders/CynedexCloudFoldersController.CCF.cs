@@ -459,6 +459,22 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
             return row;
         }
 
+        /// <summary>True when the login names an organization account the caller may access.</summary>
+        public bool CallerCanAccessLogin(string login)
+        {
+            if (string.IsNullOrEmpty(login))
+                return false;
+
+            var account = _organizationController.Value.GetAccountByUserPrincipalName(login);
+            return account != null && _securityContext.HasAccessToExchangeAccount(account.AccountId);
+        }
+
+        /// <summary>Re-evaluates the account's user roles, which stores its compliance status.</summary>
+        public async global::System.Threading.Tasks.Task RefreshUserRolesStatusAsync(int itemId, int accountId)
+        {
+            await _userRoleComplianceService.Value.CheckUserCompliance(itemId, accountId);
+        }
+
         private ResultObject DeleteFolderWithDriveMap(int itemId, StorageSpaceFolder folder)
         {
             var result = _storageSpacesController.Value.DeleteStorageSpaceFolder(folder.StorageSpaceId, folder.Id);

@@ -8,6 +8,7 @@ using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces;
+using TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles;
 using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
@@ -31,13 +32,17 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
         private readonly Defer<ICynedexStorageSpacesController> _storageSpacesController;
         private readonly ITaskManager _taskManager;
         private readonly Defer<IUserController> _userController;
+        private readonly SecurityContext _securityContext;
+        private readonly Defer<IUserRoleComplianceService> _userRoleComplianceService;
 
         public CynedexCloudFoldersController(IDataProvider dataProvider, ITaskManager taskManager,
             Defer<IServerController> serverController, ApiEnviromentHelper apiEnviromentHelper,
             Defer<ICynedexStorageSpacesController> storageSpacesController, Defer<IOrganizationController> organizationController,
-            Defer<IUserController> userController)
+            Defer<IUserController> userController, SecurityContext securityContext, Defer<IUserRoleComplianceService> userRoleComplianceService)
         {
             _userController = userController;
+            _securityContext = securityContext;
+            _userRoleComplianceService = userRoleComplianceService;
             _organizationController = organizationController;
             _storageSpacesController = storageSpacesController;
             _dataProvider = dataProvider;
