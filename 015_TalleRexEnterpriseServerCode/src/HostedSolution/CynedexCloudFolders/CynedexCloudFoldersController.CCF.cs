@@ -475,6 +475,59 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
             await _userRoleComplianceService.Value.CheckUserCompliance(itemId, accountId);
         }
 
+        /// <summary>The cloud-folder figures of the organization's hosting space (all its organizations).</summary>
+        public OrganizationStatistics GetStatistics(int itemId)
+        {
+            var org = _organizationController.Value.GetOrganization(itemId);
+            return org == null ? new OrganizationStatistics() : GetSpaceStatistics(org.PackageId, 0);
+        }
+
+        /// <summary>As GetStatistics, with the organization's own share in the "current organization" figures.</summary>
+        public OrganizationStatistics GetStatisticsByOrganization(int itemId)
+        {
+            var org = _organizationController.Value.GetOrganization(itemId);
+            return org == null ? new OrganizationStatistics() : GetSpaceStatistics(org.PackageId, itemId);
+        }
+
+        public OrganizationStatistics GetStatisticsByPackage(int packageId)
+        {
+            return GetSpaceStatistics(packageId, 0);
+        }
+
+        /// <summary>
+        /// The space's cloud-folder quotas (folders, personal folders, disk space in MB) against
+        /// the folders its organizations hold and the MB their shared folders' quotas take; the
+        /// "current organization" figures count the given organization alone.
+        /// </summary>
+        private OrganizationStatistics GetSpaceStatistics(int packageId, int currentItemId)
+        {
+            var stats = new OrganizationStatistics
+            {
+                AllocatedEnterpriseStorageFolders = _packageController.Value.GetPackageQuota(packageId, "EnterpriseStorage.Folders")?.QuotaAllocatedValue ?? 0,
+                AllocatedEnterpriseStoragePersonalFolders = _packageController.Value.GetPackageQuota(packageId, "EnterpriseStorage.PersonalFolders")?.QuotaAllocatedValue ?? 0,
+                AllocatedEnterpriseStorageSpace = _packageController.Value.GetPackageQuota(packageId, "EnterpriseStorage.DiskStorageSpace")?.QuotaAllocatedValue ?? 0
+            };
+
+            foreach (var org in _organizationController.Value.GetOrganizations(packageId, false) ?? new List<Organization>())
+            {
+                var shared = GetEnterpriseFoldersFast(org.Id, FolderType.System);
+                var personal = GetEnterpriseFoldersFast(org.Id, FolderType.HomeFolder);
+                var usedMb = (int)(shared.Sum(f => f.FsrmQuotaSizeBytes) / (1024 * 1024));
+
+                stats.CreatedEnterpriseStorageFolders += shared.Count;
+                stats.CreatedEnterpriseStoragePersonalFolders += personal.Count;
+                stats.UsedEnterpriseStorageSpace += usedMb;
+                if (org.Id == currentItemId)
+                {
+                    stats.CreatedEnterpriseStorageFoldersCurrentOrganization = shared.Count;
+                    stats.CreatedEnterpriseStoragePersonalFoldersCurrentOrganization = personal.Count;
+                    stats.UsedEnterpriseStorageSpaceCurrentOrganization = usedMb;
+                }
+            }
+
+            return stats;
+        }
+
         private ResultObject DeleteFolderWithDriveMap(int itemId, StorageSpaceFolder folder)
         {
             var result = _storageSpacesController.Value.DeleteStorageSpaceFolder(folder.StorageSpaceId, folder.Id);

@@ -9,6 +9,7 @@ using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces;
 using TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles;
+using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
@@ -33,13 +34,16 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
         private readonly ITaskManager _taskManager;
         private readonly Defer<IUserController> _userController;
         private readonly SecurityContext _securityContext;
+        private readonly Defer<IPackageController> _packageController;
         private readonly Defer<IUserRoleComplianceService> _userRoleComplianceService;
 
         public CynedexCloudFoldersController(IDataProvider dataProvider, ITaskManager taskManager,
             Defer<IServerController> serverController, ApiEnviromentHelper apiEnviromentHelper,
             Defer<ICynedexStorageSpacesController> storageSpacesController, Defer<IOrganizationController> organizationController,
-            Defer<IUserController> userController, SecurityContext securityContext, Defer<IUserRoleComplianceService> userRoleComplianceService)
+            Defer<IUserController> userController, SecurityContext securityContext, Defer<IUserRoleComplianceService> userRoleComplianceService,
+            Defer<IPackageController> packageController)
         {
+            _packageController = packageController;
             _userController = userController;
             _securityContext = securityContext;
             _userRoleComplianceService = userRoleComplianceService;
