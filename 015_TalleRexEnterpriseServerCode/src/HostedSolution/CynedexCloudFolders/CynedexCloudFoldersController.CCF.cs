@@ -323,8 +323,6 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
             var account = org == null ? null : _organizationController.Value.GetAccount(itemId, accountId);
             if (account == null)
                 return Error("Account not found");
-            if (GetAccountPersonalFolder(itemId, accountId) != null)
-                return Error("The account has a personal folder already");
 
             var quotaInBytes = (long)quota * 1024 * 1024;
             var space = _storageSpacesController.Value.FindBestStorageSpaceService(org.PackageId, ResourceGroups.EnterpriseStorage, quotaInBytes, quotaType);
@@ -349,8 +347,6 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
             var folder = _dataProvider.GetEnterpriseFolder(itemId, sourceFolderName);
             if (folder == null)
                 return Error("Folder not found");
-            if (GetAccountPersonalFolder(itemId, accountId) != null)
-                return Error("The account has a personal folder already");
 
             if (!string.IsNullOrEmpty(personalFolderName) && !string.Equals(personalFolderName, folder.Name, StringComparison.Ordinal)
                 && RenameFolder(itemId, folder.Name, personalFolderName) == null)
@@ -526,6 +522,37 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
             }
 
             return stats;
+        }
+
+        /// <summary>
+        /// Makes the organization's shared folder (quota in MB) in the best space of the
+        /// cloud-folders group, shared read-write for the organization's default security groups
+        /// when asked, and maps it to the letter when one is given.
+        /// </summary>
+        public ResultObject CreateFolder(int itemId, string folderName, int quota, QuotaType quotaType, bool addDefaultGroup, string driveLetter)
+        {
+            var org = _organizationController.Value.GetOrganization(itemId);
+            if (org == null)
+                return Error("Organization not found");
+
+            var quotaInBytes = (long)quota * 1024 * 1024;
+            var space = _storageSpacesController.Value.FindBestStorageSpaceService(org.PackageId, ResourceGroups.EnterpriseStorage, quotaInBytes, quotaType);
+            if (!space.IsSuccess)
+                return space;
+
+            var shares = new SharePermission[0];
+            if (addDefaultGroup)
+                shares = (_organizationController.Value.GetOrganizationSecurityGroupsPaged(itemId, null, null, null, 0, int.MaxValue, 0)?.PageItems ?? new ExchangeAccount[0])
+                    .Where(group => group.AccountType == ExchangeAccountType.DefaultSecurityGroup)
+                    .Select(group => ConvertToSharePermission(new ESPermission { Account = group.AccountName, Access = "Read-Write", IsGroup = true }))
+                    .ToArray();
+
+            var created = _storageSpacesController.Value.CreateStorageSpaceFolder(space.Value, org.OrganizationId, folderName, quotaInBytes, quotaType,
+                shares, null, itemId, null, FolderType.System);
+            if (!created.IsSuccess || string.IsNullOrEmpty(driveLetter))
+                return created;
+
+            return CreateMappedDrive(itemId, driveLetter, folderName, folderName);
         }
 
         private ResultObject DeleteFolderWithDriveMap(int itemId, StorageSpaceFolder folder)
