@@ -5,6 +5,8 @@ using System.IO;
 using System.Linq;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Packages;
+using TalleRex.EnterpriseServer.Base.ResourcesChart;
+using TalleRex.EnterpriseServer.Base.StorageSpaces;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.ExchangeOnline.Managers;
 using TalleRex.EnterpriseServer.Code.Reports;
@@ -553,6 +555,74 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
                 return created;
 
             return CreateMappedDrive(itemId, driveLetter, folderName, folderName);
+        }
+
+        /// <summary>
+        /// The chart of allocated cloud-folder space in GB: one item per folder (category its kind,
+        /// group its name, value its quota), with the space the folders use in GB. The system-level
+        /// mode takes the folders of every organization.
+        /// </summary>
+        public CloudFoldersResourcesDataChart GetResourcesData(int itemId, string resourceCategory, string resourceGroup, bool isSystemLevelMode)
+        {
+            const decimal bytesInGb = 1024m * 1024m * 1024m;
+            var chart = new CloudFoldersResourcesDataChart
+            {
+                Dimension = "GB",
+                SelectedResourceCategory = resourceCategory,
+                SelectedResourceGroup = resourceGroup
+            };
+
+            int? item = isSystemLevelMode ? null : itemId;
+            var folders = GetEnterpriseFoldersFast(item, FolderType.System).Select(f => ("Shared folders", f))
+                .Concat(GetEnterpriseFoldersFast(item, FolderType.HomeFolder).Select(f => ("Personal folders", f)));
+            foreach (var (category, folder) in folders)
+            {
+                chart.Items.Add(new ResourcesItemChart(category, folder.Name, folder.Name, Math.Round(folder.FsrmQuotaSizeBytes / bytesInGb, 2)));
+                try
+                {
+                    chart.UsedSpaceGb += Math.Round(_storageSpacesController.Value.GetFolderStats(folder.Path, folder.StorageSpaceId).SizeInBytes / bytesInGb, 2);
+                }
+                catch (Exception ex)
+                {
+                    _taskManager.WriteWarning(ex, "Size of folder {0} not read", folder.Name);
+                }
+            }
+
+            return chart;
+        }
+
+        /// <summary>
+        /// The organization's folders (names holding the filter, sorted by name, "DESC" reversing)
+        /// with their space and the migration steps done towards the destination space: 2 when
+        /// the folder stands there, 1 when its file structure was copied there, else 0.
+        /// </summary>
+        public List<SpaceMigrationFolder> GetMigrationFolders(int orgId, int destinationCloudServiceId, int destinationSpaceId, string filter, string sort)
+        {
+            var org = _organizationController.Value.GetOrganization(orgId);
+            var spaceNames = new Dictionary<int, string>();
+            var folders = GetEnterpriseFoldersFast(orgId, null)
+                .Where(f => string.IsNullOrEmpty(filter) || (f.Name ?? string.Empty).Contains(filter, StringComparison.OrdinalIgnoreCase))
+                .Select(folder =>
+                {
+                    if (!spaceNames.TryGetValue(folder.StorageSpaceId, out var spaceName))
+                        spaceNames[folder.StorageSpaceId] = spaceName = _storageSpacesController.Value.GetStorageSpaceLiteById(folder.StorageSpaceId)?.Name;
+
+                    var stage = folder.StorageSpaceId == destinationSpaceId ? null : _dataProvider.GetStorageMigrationFolder(folder.Id);
+                    return new SpaceMigrationFolder
+                    {
+                        Id = folder.Id,
+                        PackageId = org?.PackageId ?? 0,
+                        Name = folder.Name,
+                        Domain = folder.Domain?.ToLower(),
+                        UncPath = folder.UncPath,
+                        StorageSpaceId = folder.StorageSpaceId,
+                        StorageSpaceName = spaceName,
+                        StepsDone = folder.StorageSpaceId == destinationSpaceId ? 2 : stage != null && stage.StorageSpaceId == destinationSpaceId ? 1 : 0
+                    };
+                });
+
+            var descending = (sort ?? string.Empty).TrimEnd().EndsWith(" DESC", StringComparison.OrdinalIgnoreCase);
+            return (descending ? folders.OrderByDescending(f => f.Name, StringComparer.OrdinalIgnoreCase) : folders.OrderBy(f => f.Name, StringComparer.OrdinalIgnoreCase)).ToList();
         }
 
         private ResultObject DeleteFolderWithDriveMap(int itemId, StorageSpaceFolder folder)
