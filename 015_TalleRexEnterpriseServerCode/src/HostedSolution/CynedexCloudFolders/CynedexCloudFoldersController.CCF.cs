@@ -15,6 +15,7 @@ using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
 using TalleRex.Providers.Base.OS;
 using TalleRex.Providers.Base.ResultObjects;
 using MappedDrive = TalleRex.Providers.HostedSolution.MappedDrive;
+using PackageServiceInfo = TalleRex.EnterpriseServer.Base.Servers.PackageServiceInfo;
 using CloudFoldersReport = TalleRex.EnterpriseServer.Base.ExchangeServer.CloudFoldersReport;
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
@@ -623,6 +624,20 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
 
             var descending = (sort ?? string.Empty).TrimEnd().EndsWith(" DESC", StringComparison.OrdinalIgnoreCase);
             return (descending ? folders.OrderByDescending(f => f.Name, StringComparer.OrdinalIgnoreCase) : folders.OrderBy(f => f.Name, StringComparer.OrdinalIgnoreCase)).ToList();
+        }
+
+        /// <summary>The web services of the caller's hosting spaces.</summary>
+        public List<PackageServiceInfo> GetWebServices()
+        {
+            return _dataProvider.GetUserWebServices(_securityContext.User.UserId);
+        }
+
+        /// <summary>The hosting space's web sites, each marked as on or off the destination space and service.</summary>
+        public List<SpaceMigrationWebsite> GetMigrationWebsites(int packageId, int destinationSpaceId, int destServiceId)
+        {
+            return (_webServerController.Value.GetWebSites(packageId, false) ?? new List<TalleRex.Providers.Base.Web.WebSite>())
+                .Select(site => new SpaceMigrationWebsite(site, destinationSpaceId, destServiceId))
+                .ToList();
         }
 
         private ResultObject DeleteFolderWithDriveMap(int itemId, StorageSpaceFolder folder)

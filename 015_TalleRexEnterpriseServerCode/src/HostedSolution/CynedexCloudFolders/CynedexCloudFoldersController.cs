@@ -13,6 +13,7 @@ using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
+using TalleRex.EnterpriseServer.Code.WebServers;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
 using TalleRex.Providers.Base.OS;
@@ -35,14 +36,16 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
         private readonly Defer<IUserController> _userController;
         private readonly SecurityContext _securityContext;
         private readonly Defer<IPackageController> _packageController;
+        private readonly Defer<IWebServerController> _webServerController;
         private readonly Defer<IUserRoleComplianceService> _userRoleComplianceService;
 
         public CynedexCloudFoldersController(IDataProvider dataProvider, ITaskManager taskManager,
             Defer<IServerController> serverController, ApiEnviromentHelper apiEnviromentHelper,
             Defer<ICynedexStorageSpacesController> storageSpacesController, Defer<IOrganizationController> organizationController,
             Defer<IUserController> userController, SecurityContext securityContext, Defer<IUserRoleComplianceService> userRoleComplianceService,
-            Defer<IPackageController> packageController)
+            Defer<IPackageController> packageController, Defer<IWebServerController> webServerController)
         {
+            _webServerController = webServerController;
             _packageController = packageController;
             _userController = userController;
             _securityContext = securityContext;
