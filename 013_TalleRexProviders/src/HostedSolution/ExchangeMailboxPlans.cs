@@ -20,6 +20,31 @@ namespace TalleRex.Providers.HostedSolution
         public bool AllowLitigationHold { get; set; }
 
         public bool EnableArchiving { get; set; }
+
+        // The plan's stored limits and protocols, as 018's AddExchangeMailboxPlan takes them (the
+        // enterprise server's ExchangeServerController keeps and applies them).
+        public bool EnableActiveSync { get; set; }
+        public bool EnableIMAP { get; set; }
+        public bool EnableMAPI { get; set; }
+        public bool EnableOWA { get; set; }
+        public bool EnablePOP { get; set; }
+        public int IssueWarningPct { get; set; }
+        public int KeepDeletedItemsDays { get; set; }
+        public int MailboxSizeMB { get; set; }
+        public int MaxReceiveMessageSizeKB { get; set; }
+        public int MaxRecipients { get; set; }
+        public int MaxSendMessageSizeKB { get; set; }
+        public int ProhibitSendPct { get; set; }
+        public int ProhibitSendReceivePct { get; set; }
+        public bool HideFromAddressBook { get; set; }
+        public long RecoverableItemsSpace { get; set; }
+        public long RecoverableItemsWarningPct { get; set; }
+        public string LitigationHoldUrl { get; set; }
+        public string LitigationHoldMsg { get; set; }
+        public bool Archiving { get; set; }
+        public int ArchiveSizeMB { get; set; }
+        public int ArchiveWarningPct { get; set; }
+        public int LitigationHoldDuration { get; set; }
     }
 
     [Serializable]
@@ -30,6 +55,11 @@ namespace TalleRex.Providers.HostedSolution
         public int ItemID { get; set; }
 
         public string TagName { get; set; }
+
+        // Stored with the tag (018's AddExchangeRetentionPolicyTag) and set at Exchange.
+        public int TagType { get; set; }
+        public int AgeLimitForRetention { get; set; }
+        public int RetentionAction { get; set; }
     }
 
     /// <summary>A retention policy tag assigned to a mailbox plan.</summary>

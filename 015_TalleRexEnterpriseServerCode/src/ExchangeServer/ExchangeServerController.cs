@@ -16,6 +16,22 @@ using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.HostedSolution;
 
+using System.Collections;
+using System.Drawing;
+using System.Threading.Tasks;
+using DocumentFormat.OpenXml.Spreadsheet;
+using TalleRex.EnterpriseServer.Base.ExchangeServer;
+using TalleRex.EnterpriseServer.Base.Packages;
+using TalleRex.EnterpriseServer.Base.Scheduling.Models;
+using TalleRex.EnterpriseServer.Base.Servers;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.ExchangeOnline.Managers;
+using TalleRex.Providers.Base.Common;
+using TalleRex.Providers.Base.EmailSecurity;
+using TalleRex.Providers.Base.HostedSolution.Journaling;
+using Font = System.Drawing.Font;
+using O365 = TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
+using ExchangeMailboxRuleInstance = TalleRex.Providers.HostedSolution.ExchangeMailboxRuleInstance;
 namespace TalleRex.EnterpriseServer.Code.ExchangeServer;
 
 /// <summary>
@@ -346,15 +362,16 @@ public partial class ExchangeServerController : IExchangeServerController
 
     /// <summary>
     /// Accounts of one type in the organization. Without loadAdData the stored rows are returned
-    /// as they are; with it each mailbox also gets its directory state (disabled, locked) from the
-    /// Exchange service.
+    /// as they are; with it each security group also gets its notes from the organization's
+    /// directory (the notes hold what the directory keeps for the group, e.g. its cloud object id).
     /// </summary>
     public List<ExchangeAccount> GetAccounts(int itemId, ExchangeAccountType accountType, bool loadAdData = true)
     {
         List<ExchangeAccount> accounts = ObjectUtils.CreateListFromDataReader<ExchangeAccount>(
             _dataProvider.GetExchangeAccounts(_securityContext.User.UserId, itemId, (int)accountType));
 
-        if (!loadAdData || accounts.Count == 0 || !IsMailboxType(accountType))
+        if (!loadAdData || accounts.Count == 0
+            || (accountType != ExchangeAccountType.SecurityGroup && accountType != ExchangeAccountType.DefaultSecurityGroup))
         {
             return accounts;
         }
@@ -365,26 +382,17 @@ public partial class ExchangeServerController : IExchangeServerController
             return accounts;
         }
 
-        ExchangeMailbox[] mailboxes = GetExchangeServerForOrganization(org)
-            .GetMailboxesGeneralSettings(accounts.Select(a => a.UserPrincipalName).ToArray());
+        OrganizationsProxy organizationProxy = _organizationController.Value.GetOrganizationProxy(org.ServiceId);
         foreach (ExchangeAccount account in accounts)
         {
-            ExchangeMailbox mailbox = mailboxes?.FirstOrDefault(m => m != null
-                && string.Equals(m.UserPrincipalName, account.UserPrincipalName, StringComparison.OrdinalIgnoreCase));
-            if (mailbox != null)
+            OrganizationSecurityGroup group = organizationProxy.GetSecurityGroupGeneralSettings(account.AccountName, org.OrganizationId, true);
+            if (group != null)
             {
-                account.Disabled = mailbox.Disabled;
-                account.Locked = mailbox.Locked;
+                account.Notes = group.Notes;
             }
         }
 
         return accounts;
-    }
-
-    private static bool IsMailboxType(ExchangeAccountType accountType)
-    {
-        return accountType == ExchangeAccountType.Mailbox || accountType == ExchangeAccountType.Room
-            || accountType == ExchangeAccountType.Equipment || accountType == ExchangeAccountType.SharedMailbox;
     }
 
     public int GetAccountsCount(int itemId, ExchangeAccountType? accountType = null)

@@ -301,5 +301,8 @@ namespace TalleRex.Providers.Base.HostedSolution
         public string DisclaimerName { get; set; }
 
         public string WSPUniqueName { get; set; }
+
+        // The disclaimer's text, stored by 018's AddExchangeDisclaimer and set at Exchange.
+        public string DisclaimerText { get; set; }
     }
 }

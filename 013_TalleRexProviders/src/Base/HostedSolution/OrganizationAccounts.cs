@@ -97,6 +97,22 @@ namespace TalleRex.Providers.Base.HostedSolution
         public int? PeerId { get; set; }
         public string FirstName { get; set; }
         public string LastName { get; set; }
+
+        // The stored fields the enterprise server's ExchangeServerController reads and writes back
+        // whole (018's UpdateExchangeAccount takes each).
+        public string AlternateEmailAddress { get; set; }
+        public bool MailEnabledPublicFolder { get; set; }
+        public MailboxManagerActions MailboxManagerActions { get; set; }
+        public int ArchivingMailboxPlanId { get; set; }
+        public bool EnableArchiving { get; set; }
+        public bool ExcludedFromIUReport { get; set; }
+        public string TwoFactorProvider { get; set; }
+        public bool? ExcludeFromMailchimpSync { get; set; }
+        public bool? ScreenConnectAllowed { get; set; }
+        public int? DeviceProfileOverride { get; set; }
+        public bool? AutoRenewPassword { get; set; }
+        public bool? SavePasswordToVault { get; set; }
+        public bool ExcludeFromUsersWithoutManagerReport { get; set; }
     }
 
     /// <summary>
