@@ -185,6 +185,13 @@ namespace TalleRex.Providers.HostedSolution
     [Serializable]
     public class ExchangeDistributionList
     {
+        // The general settings the enterprise server reads back before it changes one member
+        // (ExchangeServerController.AddDistributionListMember).
+        public string DisplayName { get; set; }
+        public bool HideFromAddressBook { get; set; }
+        public ExchangeAccount[] ManagerAccounts { get; set; }
+        public ExchangeAccount[] MembersAccounts { get; set; }
+        public string Notes { get; set; }
     }
 
     [Serializable]

@@ -43,7 +43,9 @@ namespace TalleRex.Providers.Base.HostedSolution
 namespace TalleRex.Providers.Base.ResultObjects
 {
     [Serializable]
-    public class ExchangeDistributionListResult
+    public class ExchangeDistributionListResult : ResultObject
     {
+        // The list's permissions (send as, send on behalf) as the Exchange service answers them.
+        public TalleRex.Providers.HostedSolution.ExchangeDistributionList Value { get; set; }
     }
 }

@@ -29,6 +29,27 @@ namespace TalleRex.Providers.Base.HostedSolution
 
         // The user who owns the organization's hosting space (015's ConnectWise, UltiPro and documentation code read the owner's settings by it).
         public int UserId { get; set; }
+
+        // The organization's Exchange objects, as the Exchange service's ExtendToExchangeOrganization
+        // and address book calls name them (the enterprise server's ExchangeServerController hands
+        // them back to its later calls).
+        [Persistent]
+        public string SecurityGroup { get; set; }
+
+        [Persistent]
+        public string GlobalAddressList { get; set; }
+
+        [Persistent]
+        public string AddressList { get; set; }
+
+        [Persistent]
+        public string RoomsAddressList { get; set; }
+
+        [Persistent]
+        public string OfflineAddressBook { get; set; }
+
+        [Persistent]
+        public string AddressBookPolicy { get; set; }
     }
 
     /// <summary>
