@@ -50,6 +50,20 @@ namespace TalleRex.Providers.Base.HostedSolution
 
         [Persistent]
         public string AddressBookPolicy { get; set; }
+
+        // The organization's mailbox storage limits (KB) and deleted-item retention (days), as the
+        // enterprise server's ExchangeServerController sets them.
+        [Persistent]
+        public int IssueWarningKB { get; set; }
+
+        [Persistent]
+        public int ProhibitSendKB { get; set; }
+
+        [Persistent]
+        public int ProhibitSendReceiveKB { get; set; }
+
+        [Persistent]
+        public int KeepDeletedItemsDays { get; set; }
     }
 
     /// <summary>
