@@ -420,12 +420,6 @@ public partial class ExchangeServerController
         return _dataProvider.GetExchangeAccountDisclaimerId(AccountID);
     }
 
-    public int SetExchangeAccountJournalingRuleId(int itemId, int accountId, int newExchangeJournalingRuleId, JournalingRuleScope scope)
-    {
-        _dataProvider.SetExchangeAccountJournalingRuleId(accountId, newExchangeJournalingRuleId);
-        return 0;
-    }
-
     public int GetExchangeAccountJournalingRuleId(int itemId, int accountId)
     {
         return _dataProvider.GetExchangeAccountJournalingRuleId(accountId);
