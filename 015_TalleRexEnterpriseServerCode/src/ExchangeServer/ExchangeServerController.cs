@@ -8,7 +8,9 @@ using TalleRex.Base.Defer;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Security;
+using TalleRex.EnterpriseServer.Code.Background;
 using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.EmailSecurity;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Packages;
@@ -54,8 +56,10 @@ public partial class ExchangeServerController : IExchangeServerController
     private readonly Defer<IPackageController> _packageController;
     private readonly Defer<IServerController> _serverController;
     private readonly Defer<IOrganizationController> _organizationController;
+    private readonly Defer<IEmailSecurityController> _emailSecurityController;
+    private readonly Defer<IBackgroundController> _backgroundController;
 
-    public ExchangeServerController(SecurityContext securityContext, IDataProvider dataProvider, ITaskManager taskManager, IDbContextFactory dbContextFactory, ApiEnviromentHelper apiEnviromentHelper, Defer<IPackageController> packageController, Defer<IServerController> serverController, Defer<IOrganizationController> organizationController)
+    public ExchangeServerController(SecurityContext securityContext, IDataProvider dataProvider, ITaskManager taskManager, IDbContextFactory dbContextFactory, ApiEnviromentHelper apiEnviromentHelper, Defer<IPackageController> packageController, Defer<IServerController> serverController, Defer<IOrganizationController> organizationController, Defer<IEmailSecurityController> emailSecurityController, Defer<IBackgroundController> backgroundController)
     {
         _securityContext = securityContext;
         _dataProvider = dataProvider;
@@ -65,6 +69,8 @@ public partial class ExchangeServerController : IExchangeServerController
         _packageController = packageController;
         _serverController = serverController;
         _organizationController = organizationController;
+        _emailSecurityController = emailSecurityController;
+        _backgroundController = backgroundController;
     }
 
     public IDataProvider GetDataProvider()
