@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using DocumentFormat.OpenXml.Spreadsheet;
+using TalleRex.EnterpriseServer.Base.Scheduling.Models;
+
+namespace TalleRex.EnterpriseServer.Code.ExchangeServer;
+
+/// <summary>
+/// The mailbox space report: its rows' display values and its spreadsheet.
+/// </summary>
+public partial class ExchangeServerController
+{
+    private const double BytesPerGB = 1024d * 1024d * 1024d;
+
+    /// <summary>
+    /// Each item with its display values: sizes in GB with two decimals, the usage as a percentage
+    /// of the limit (0 without a limit), the flags as Yes/No. The ticket values stay for the
+    /// ticket sync to fill.
+    /// </summary>
+    public List<MailboxesSpaceReportItemExcelModel> ConvertMailboxesSpaceItemsToExcelFormatted(
+        List<MailboxesSpaceReportItemModel> reportData)
+    {
+        return reportData.Select(item =>
+        {
+            decimal usagePercentage = item.LimitSizeInBytes > 0
+                ? decimal.Round((decimal)item.UsageSizeInBytes * 100 / item.LimitSizeInBytes, 2)
+                : 0;
+
+            return new MailboxesSpaceReportItemExcelModel
+            {
+                ExchangeAccountId = item.ExchangeAccountId,
+                OrganizationName = item.OrganizationName,
+                OrgItemId = item.OrgItemId,
+                DisplayName = item.DisplayName,
+                PrimaryEmailAddress = item.PrimaryEmailAddress,
+                IsO365Account = item.IsO365Account,
+                LimitSizeInBytes = item.LimitSizeInBytes,
+                UsageSizeInBytes = item.UsageSizeInBytes,
+                ArchiveDatabase = item.ArchiveDatabase,
+                EnableArchiving = item.EnableArchiving,
+                IgnoreOversizedMailboxCondition = item.IgnoreOversizedMailboxCondition,
+                ArchiveSizeInBytes = item.ArchiveSizeInBytes,
+                RetentionPolicy = item.RetentionPolicy,
+                AccountType = item.AccountType,
+                WhenCreated = item.WhenCreated,
+                MicrosoftLicense = item.MicrosoftLicense,
+                AccountCreatedAt = item.AccountCreatedAt,
+                IsOpenTicketExist = item.IsOpenTicketExist,
+                IsO365AccountFormatted = YesNo(item.IsO365Account),
+                LimitSizeInGBFormatted = FormatGB(item.LimitSizeInBytes),
+                UsageSizeInGBFormatted = FormatGB(item.UsageSizeInBytes),
+                UsageSizePercentage = usagePercentage,
+                UsageSizePercentageFormatted = usagePercentage.ToString("0.00", CultureInfo.InvariantCulture),
+                EnableArchivingFormatted = YesNo(item.EnableArchiving),
+                ArchiveSizeInBytesFormatted = FormatGB(item.ArchiveSizeInBytes),
+                IgnoreOversizedMailboxConditionFormatted = YesNo(item.IgnoreOversizedMailboxCondition),
+                AccountCreatedAtFormatted = item.AccountCreatedAt.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture)
+            };
+        }).ToList();
+    }
+
+    private static string YesNo(bool value)
+    {
+        return value ? "Yes" : "No";
+    }
+
+    private static string FormatGB(long bytes)
+    {
+        return (bytes / BytesPerGB).ToString("0.00", CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>
+    /// The report's spreadsheet: one row a mailbox with its display values.
+    /// </summary>
+    public byte[] GenerateMailboxesSpaceReportFile(List<MailboxesSpaceReportItemExcelModel> reportData)
+    {
+        var g = GetSimpleGraphics();
+        var f = GetSimpleFont();
+        uint rowIndex = 1;
+
+        Row headerRow = SingleRow(g, f, out List<double> columnInfo, rowIndex++,
+            "Organization", "Display Name", "Email", "Office 365", "Limit Size, GB", "Usage Size, GB", "Usage Size, %",
+            "Archive", "Archive Mailbox Size, GB", "Microsoft License", "Account Created", "CW Ticket",
+            "CW Ticket Created", "CW Ticket Resolved", "CW Ticket Status");
+
+        var rows = new List<Row>();
+        foreach (MailboxesSpaceReportItemExcelModel item in reportData)
+        {
+            rows.Add(SingleRow(g, f, out List<double> rowInfo, rowIndex++,
+                item.OrganizationName, item.DisplayName, item.PrimaryEmailAddress, item.IsO365AccountFormatted,
+                item.LimitSizeInGBFormatted, item.UsageSizeInGBFormatted, item.UsageSizePercentageFormatted,
+                item.EnableArchivingFormatted, item.ArchiveSizeInBytesFormatted, item.MicrosoftLicense,
+                item.AccountCreatedAtFormatted, item.CwTicketFormatted, item.CwTicketCreatedAtFormatted,
+                item.CwTicketResolvedAtFormatted, item.CwTicketStatusFormatted));
+            MergeColumnInfo(columnInfo, rowInfo);
+        }
+
+        return GenerateExcelReportGeneral("Mailboxes Space", headerRow, rows.ToArray(), columnInfo);
+    }
+}
