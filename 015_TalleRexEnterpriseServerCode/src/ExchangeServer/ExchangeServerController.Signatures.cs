@@ -1,5 +1,8 @@
 using System;
 using System.Collections;
+using System.Linq;
+using System.Threading.Tasks;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.Providers.Base.HostedSolution;
 
 namespace TalleRex.EnterpriseServer.Code.ExchangeServer;
@@ -139,5 +142,108 @@ public partial class ExchangeServerController
                 throw _taskManager.WriteError(ex);
             }
         }
+    }
+
+    /// <summary>
+    /// The account's stored reply signature and local-signature block, or null for an unknown
+    /// account.
+    /// </summary>
+    private ExchangeAccountsEntity GetAccountSignatureColumns(int accountId)
+    {
+        using var dbContext = _dbContextFactory.Create();
+        return dbContext.ExchangeAccounts.FirstOrDefault(a => a.AccountID == accountId);
+    }
+
+    private void UpdateAccountSignatureColumns(int accountId, Action<ExchangeAccountsEntity> update)
+    {
+        using var dbContext = _dbContextFactory.Create();
+        ExchangeAccountsEntity account = dbContext.ExchangeAccounts.FirstOrDefault(a => a.AccountID == accountId)
+            ?? throw new ArgumentException($"Account {accountId} was not found");
+        update(account);
+        dbContext.SaveChanges();
+    }
+
+    /// <summary>
+    /// The account's signatures (0 counts as none) and local-signature block; whether the user may
+    /// choose comes from the organization's settings. Null for an unknown account.
+    /// </summary>
+    public EmailSignatureSettings GetEmailSignatureSettings(int accountId)
+    {
+        ExchangeAccountsEntity columns = GetAccountSignatureColumns(accountId);
+        if (columns == null)
+        {
+            return null;
+        }
+
+        int signatureId = _dataProvider.GetExchangeAccountEmailSignatureId(accountId);
+        EmailSignatureSettings organizationSettings = _organizationController.Value.GetOrganizationEmailSignatureSettings(columns.ItemID);
+        return new EmailSignatureSettings
+        {
+            SignatureId = signatureId > 0 ? signatureId : null,
+            ReplySignatureId = columns.EmailReplySignatureId > 0 ? columns.EmailReplySignatureId : null,
+            BlockLocalSignatures = columns.BlockLocalSignatures ?? false,
+            AllowUserControl = organizationSettings?.AllowUserControl ?? false
+        };
+    }
+
+    /// <summary>
+    /// The account's settings, or the organization's own for accountId 0.
+    /// </summary>
+    public EmailSignatureSettings GetExchangeAccountEmailSignatureSettings(int accountId, int itemId)
+    {
+        return accountId > 0
+            ? GetEmailSignatureSettings(accountId)
+            : _organizationController.Value.GetOrganizationEmailSignatureSettings(itemId);
+    }
+
+    public ExchangeAccountSignatureIds GetExchangeAccountSignatureIds(int accountId, int itemId)
+    {
+        EmailSignatureSettings settings = GetEmailSignatureSettings(accountId);
+        return new ExchangeAccountSignatureIds
+        {
+            EmailSignatureId = settings?.SignatureId,
+            ReplySignatureId = settings?.ReplySignatureId
+        };
+    }
+
+    /// <summary>
+    /// Keeps the account's reply signature (null or 0: none).
+    /// </summary>
+    public void SetExchangeAccountReplySignature(int accountId, int? replySignatureId, int itemId)
+    {
+        UpdateAccountSignatureColumns(accountId, a => a.EmailReplySignatureId = replySignatureId > 0 ? replySignatureId : null);
+    }
+
+    public void UpdateReplySignature(int replySignatureId, int accountId, int orgItemId)
+    {
+        SetExchangeAccountReplySignature(accountId, replySignatureId, orgItemId);
+    }
+
+    /// <summary>
+    /// Sets the new-mail signature on the mailbox; null or 0 takes it away.
+    /// </summary>
+    public Task SetExchangeAccountDefaultSignature(int accountId, int? signatureId, int itemId)
+    {
+        if (signatureId > 0)
+        {
+            SetExchangeAccountEmailSignature(accountId, signatureId.Value, itemId);
+            return Task.CompletedTask;
+        }
+
+        var (_, account, exchange) = GetMailboxContext(itemId, accountId);
+        exchange.SetMailboxSignature(account.UserPrincipalName, null, null);
+        _dataProvider.SetExchangeAccountEmailSignatureId(accountId, 0);
+        return Task.CompletedTask;
+    }
+
+    public async Task SetExchangeAccountSignaturesAsync(int accountId, int? emailSignatureId, int? replySignatureId, int itemId)
+    {
+        await SetExchangeAccountDefaultSignature(accountId, emailSignatureId, itemId);
+        SetExchangeAccountReplySignature(accountId, replySignatureId, itemId);
+    }
+
+    public void SetSignatureBlockLocal(int itemId, int accountId, bool blockLocal)
+    {
+        UpdateAccountSignatureColumns(accountId, a => a.BlockLocalSignatures = blockLocal);
     }
 }

@@ -22,6 +22,10 @@ namespace TalleRex.Providers.Base.HostedSolution
     [Serializable]
     public class ExchangeAccountSignatureIds
     {
+        // The account's new-mail and reply signatures (ExchangeAccounts.EmailSignatureId and
+        // EmailReplySignatureId); null where none is set.
+        public int? EmailSignatureId { get; set; }
+        public int? ReplySignatureId { get; set; }
     }
 
     /// <summary>A distribution list with no members, as the empty distribution lists report finds it.</summary>

@@ -159,5 +159,8 @@ namespace TalleRex.Providers.Base.HostedSolution
         public bool AllowUserControl { get; set; }
 
         public bool BlockLocalSignatures { get; set; }
+
+        // The account's reply signature (ExchangeAccounts.EmailReplySignatureId), beside SignatureId.
+        public int? ReplySignatureId { get; set; }
     }
 }
