@@ -1,8 +1,11 @@
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using DocumentFormat.OpenXml.Spreadsheet;
 using TalleRex.EnterpriseServer.Base.Scheduling.Models;
+using TalleRex.Providers.Base.HostedSolution;
+using O365 = TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 
 namespace TalleRex.EnterpriseServer.Code.ExchangeServer;
 
@@ -97,5 +100,67 @@ public partial class ExchangeServerController
         }
 
         return GenerateExcelReportGeneral("Mailboxes Space", headerRow, rows.ToArray(), columnInfo);
+    }
+
+    /// <summary>
+    /// The organization's mailboxes with their sizes as stored, each with its Microsoft licences'
+    /// names; where Exchange Online is there, a cloud mailbox's archive state comes from it (the
+    /// time that read took is given back).
+    /// </summary>
+    public List<MailboxesSpaceReportItemModel> GetExchangeMailboxesSpaceReport(int organizationId, bool exchangeOnlineExists,
+        List<O365.O365UserLicense> licenses, out long getArchiveEnabledMailboxesTime)
+    {
+        getArchiveEnabledMailboxesTime = 0;
+        List<MailboxesSpaceReportItemModel> items = _dataProvider.GetExchangeMailboxesSpaceReport(organizationId);
+
+        Dictionary<int, string> licenseNames = (licenses ?? new List<O365.O365UserLicense>())
+            .GroupBy(l => l.AccountId)
+            .ToDictionary(g => g.Key, g => string.Join(", ", g.Select(l => l.Name).Distinct()));
+
+        HashSet<string> archiveEnabled = null;
+        if (exchangeOnlineExists && items.Any(i => i.IsO365Account))
+        {
+            Stopwatch stopwatch = Stopwatch.StartNew();
+            archiveEnabled = new HashSet<string>(_exchangeOnlineController.Value.GetArchiveEnabledMailboxes(organizationId) ?? new List<string>(),
+                global::System.StringComparer.OrdinalIgnoreCase);
+            getArchiveEnabledMailboxesTime = stopwatch.ElapsedMilliseconds;
+        }
+
+        foreach (MailboxesSpaceReportItemModel item in items)
+        {
+            if (licenseNames.TryGetValue(item.ExchangeAccountId, out string names))
+            {
+                item.MicrosoftLicense = names;
+            }
+
+            if (archiveEnabled != null && item.IsO365Account)
+            {
+                item.EnableArchiving = archiveEnabled.Contains(item.PrimaryEmailAddress);
+            }
+        }
+
+        return items;
+    }
+
+    /// <summary>
+    /// Each user's Microsoft licences' names, joined, by account id; users without a licence are
+    /// left out.
+    /// </summary>
+    public Dictionary<int, string> GetOffice365LicensesForUsers(OrganizationUserExtra[] users)
+    {
+        var result = new Dictionary<int, string>();
+        foreach (IGrouping<int, OrganizationUserExtra> organizationUsers in (users ?? new OrganizationUserExtra[0]).GroupBy(u => u.ItemId))
+        {
+            var accountIds = new HashSet<int>(organizationUsers.Select(u => u.AccountId));
+            foreach (IGrouping<int, O365.O365UserLicense> userLicenses in _microsoftOnlineServicesController.Value
+                         .GetUserO365LicensesWithoutOffers(organizationUsers.Key)
+                         .Where(l => accountIds.Contains(l.AccountId))
+                         .GroupBy(l => l.AccountId))
+            {
+                result[userLicenses.Key] = string.Join(", ", userLicenses.Select(l => l.Name).Distinct());
+            }
+        }
+
+        return result;
     }
 }

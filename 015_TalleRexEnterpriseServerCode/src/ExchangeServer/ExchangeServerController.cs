@@ -11,6 +11,8 @@ using TalleRex.EnterpriseServer.Base.Security;
 using TalleRex.EnterpriseServer.Code.Background;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.EmailSecurity;
+using TalleRex.EnterpriseServer.Code.ExchangeOnline;
+using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Packages;
@@ -58,8 +60,10 @@ public partial class ExchangeServerController : IExchangeServerController
     private readonly Defer<IOrganizationController> _organizationController;
     private readonly Defer<IEmailSecurityController> _emailSecurityController;
     private readonly Defer<IBackgroundController> _backgroundController;
+    private readonly Defer<IExchangeOnlineController> _exchangeOnlineController;
+    private readonly Defer<IMicrosoftOnlineServicesController> _microsoftOnlineServicesController;
 
-    public ExchangeServerController(SecurityContext securityContext, IDataProvider dataProvider, ITaskManager taskManager, IDbContextFactory dbContextFactory, ApiEnviromentHelper apiEnviromentHelper, Defer<IPackageController> packageController, Defer<IServerController> serverController, Defer<IOrganizationController> organizationController, Defer<IEmailSecurityController> emailSecurityController, Defer<IBackgroundController> backgroundController)
+    public ExchangeServerController(SecurityContext securityContext, IDataProvider dataProvider, ITaskManager taskManager, IDbContextFactory dbContextFactory, ApiEnviromentHelper apiEnviromentHelper, Defer<IPackageController> packageController, Defer<IServerController> serverController, Defer<IOrganizationController> organizationController, Defer<IEmailSecurityController> emailSecurityController, Defer<IBackgroundController> backgroundController, Defer<IExchangeOnlineController> exchangeOnlineController, Defer<IMicrosoftOnlineServicesController> microsoftOnlineServicesController)
     {
         _securityContext = securityContext;
         _dataProvider = dataProvider;
@@ -71,6 +75,8 @@ public partial class ExchangeServerController : IExchangeServerController
         _organizationController = organizationController;
         _emailSecurityController = emailSecurityController;
         _backgroundController = backgroundController;
+        _exchangeOnlineController = exchangeOnlineController;
+        _microsoftOnlineServicesController = microsoftOnlineServicesController;
     }
 
     public IDataProvider GetDataProvider()
