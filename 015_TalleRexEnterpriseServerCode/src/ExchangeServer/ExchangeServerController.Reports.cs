@@ -1,9 +1,14 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using DocumentFormat.OpenXml.Spreadsheet;
+using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Scheduling.Models;
+using TalleRex.EnterpriseServer.Code.ExchangeOnline.Managers;
+using TalleRex.EnterpriseServer.Code.Reports;
 using TalleRex.Providers.Base.HostedSolution;
 using O365 = TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 
@@ -162,5 +167,85 @@ public partial class ExchangeServerController
         }
 
         return result;
+    }
+
+    /// <summary>
+    /// The organization's lists of the given account types (ids, comma separated), each keyed by
+    /// "display name|address" with its members; a member that is a user of the organization also
+    /// gets its names, VIP mark and service level. A list that fails is logged and kept with the
+    /// members read so far.
+    /// </summary>
+    public List<KeyValuePair<string, List<DistributionListItem>>> GetDistributionListsReportData(int organizationItemId, string accountTypes)
+    {
+        var result = new List<KeyValuePair<string, List<DistributionListItem>>>();
+        ServiceLevel[] serviceLevels = _organizationController.Value.GetSupportServiceLevels() ?? new ServiceLevel[0];
+
+        foreach (ExchangeAccount list in SearchAccountsByTypes(organizationItemId, accountTypes, null, null, null))
+        {
+            _taskManager.InterruptionPoint();
+            var entry = new KeyValuePair<string, List<DistributionListItem>>(
+                (list.DisplayName ?? string.Empty).Trim() + "|" + list.PrimaryEmailAddress, new List<DistributionListItem>());
+            try
+            {
+                ExchangeDistributionList settings = GetDistributionListGeneralSettings(organizationItemId, list.AccountId);
+                foreach (ExchangeAccount member in settings?.MembersAccounts ?? new ExchangeAccount[0])
+                {
+                    var item = new DistributionListItem
+                    {
+                        RecipientType = member.AccountType.ToString(),
+                        DisplayName = member.DisplayName,
+                        AccountName = member.AccountName,
+                        PrimaryEmailAddress = member.PrimaryEmailAddress
+                    };
+
+                    ExchangeAccount stored = member.AccountId > 0
+                        ? GetAccount(organizationItemId, member.AccountId)
+                        : GetAccountByAccountNameInOrg(organizationItemId, member.AccountName);
+                    OrganizationUser user = stored == null ? null : _organizationController.Value.GetUserGeneralSettings(organizationItemId, stored.AccountId);
+                    if (user != null)
+                    {
+                        item.FirstName = user.FirstName;
+                        item.LastName = user.LastName;
+                        item.IsVip = stored.IsVIP;
+                        item.ServiceLevel = Array.Find(serviceLevels, l => l.LevelId == user.LevelId)?.LevelName;
+                    }
+
+                    entry.Value.Add(item);
+                }
+            }
+            catch (OperationCanceledException)
+            {
+                throw;
+            }
+            catch (Exception ex)
+            {
+                _taskManager.WriteError(ex, "distributionList.Name='" + list.AccountName + "'");
+            }
+
+            result.Add(entry);
+        }
+
+        return result;
+    }
+
+    /// <summary>
+    /// The distribution list report's workbook (the layout the distribution list report manager
+    /// gives it).
+    /// </summary>
+    public byte[] GenerateDistributionListReport(int itemId, string accountTypes)
+    {
+        var generator = new ExcelReportGenerator(_distributionListsExcelReportManager.Value.GenerateReport(
+            GetDistributionListsReportData(itemId, accountTypes)));
+        return generator.Generate().ToArray();
+    }
+
+    /// <summary>
+    /// Writes the report's workbook into the space's files as directory\file.
+    /// </summary>
+    public void GenerateDistributionListReport(int itemId, string accountTypes, int packageID, string directory, string file)
+    {
+        byte[] report = GenerateDistributionListReport(itemId, accountTypes);
+        string path = Path.Combine(directory ?? string.Empty, file);
+        _filesController.Value.UpdateFileBinaryContent(packageID, path, report);
     }
 }

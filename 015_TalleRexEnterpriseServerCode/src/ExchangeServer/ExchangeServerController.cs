@@ -12,6 +12,8 @@ using TalleRex.EnterpriseServer.Code.Background;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.EmailSecurity;
 using TalleRex.EnterpriseServer.Code.ExchangeOnline;
+using TalleRex.EnterpriseServer.Code.ExchangeOnline.Managers;
+using TalleRex.EnterpriseServer.Code.Files;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
@@ -62,8 +64,10 @@ public partial class ExchangeServerController : IExchangeServerController
     private readonly Defer<IBackgroundController> _backgroundController;
     private readonly Defer<IExchangeOnlineController> _exchangeOnlineController;
     private readonly Defer<IMicrosoftOnlineServicesController> _microsoftOnlineServicesController;
+    private readonly Defer<IDistributionListsExcelReportManager> _distributionListsExcelReportManager;
+    private readonly Defer<IFilesController> _filesController;
 
-    public ExchangeServerController(SecurityContext securityContext, IDataProvider dataProvider, ITaskManager taskManager, IDbContextFactory dbContextFactory, ApiEnviromentHelper apiEnviromentHelper, Defer<IPackageController> packageController, Defer<IServerController> serverController, Defer<IOrganizationController> organizationController, Defer<IEmailSecurityController> emailSecurityController, Defer<IBackgroundController> backgroundController, Defer<IExchangeOnlineController> exchangeOnlineController, Defer<IMicrosoftOnlineServicesController> microsoftOnlineServicesController)
+    public ExchangeServerController(SecurityContext securityContext, IDataProvider dataProvider, ITaskManager taskManager, IDbContextFactory dbContextFactory, ApiEnviromentHelper apiEnviromentHelper, Defer<IPackageController> packageController, Defer<IServerController> serverController, Defer<IOrganizationController> organizationController, Defer<IEmailSecurityController> emailSecurityController, Defer<IBackgroundController> backgroundController, Defer<IExchangeOnlineController> exchangeOnlineController, Defer<IMicrosoftOnlineServicesController> microsoftOnlineServicesController, Defer<IDistributionListsExcelReportManager> distributionListsExcelReportManager, Defer<IFilesController> filesController)
     {
         _securityContext = securityContext;
         _dataProvider = dataProvider;
@@ -77,6 +81,8 @@ public partial class ExchangeServerController : IExchangeServerController
         _backgroundController = backgroundController;
         _exchangeOnlineController = exchangeOnlineController;
         _microsoftOnlineServicesController = microsoftOnlineServicesController;
+        _distributionListsExcelReportManager = distributionListsExcelReportManager;
+        _filesController = filesController;
     }
 
     public IDataProvider GetDataProvider()
