@@ -192,6 +192,10 @@ namespace TalleRex.Providers.HostedSolution
         public ExchangeAccount[] ManagerAccounts { get; set; }
         public ExchangeAccount[] MembersAccounts { get; set; }
         public string Notes { get; set; }
+
+        // Of the list's mail flow settings: whether only authenticated senders may write to it
+        // (the empty distribution lists report reads it).
+        public bool RequireSenderAuthentication { get; set; }
     }
 
     [Serializable]

@@ -4,6 +4,7 @@ using System.Linq;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.ExchangeServer;
 using TalleRex.Providers.Base.Common;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.ResultObjects;
 
@@ -428,6 +429,37 @@ public partial class ExchangeServerController
             exchange.SetDistributionListGeneralSettings(account.AccountName, settings.DisplayName, settings.HideFromAddressBook,
                 settings.ManagerAccounts, members.ToArray(), settings.Notes, GetAddressLists(org));
         });
+    }
+
+    /// <summary>
+    /// The organization's distribution lists without members, each with its managers and whether
+    /// only authenticated senders may write to it.
+    /// </summary>
+    public List<ExchangeEmptyDistributionListModel> GetEmptyDistributionLists(int itemId)
+    {
+        var result = new List<ExchangeEmptyDistributionListModel>();
+        foreach (ExchangeAccount list in GetAccounts(itemId, ExchangeAccountType.DistributionList, false))
+        {
+            ExchangeDistributionList settings = GetDistributionListGeneralSettings(itemId, list.AccountId);
+            if (settings == null || (settings.MembersAccounts?.Length ?? 0) > 0)
+            {
+                continue;
+            }
+
+            ExchangeDistributionList mailFlow = GetDistributionListMailFlowSettings(itemId, list.AccountId);
+            result.Add(new ExchangeEmptyDistributionListModel
+            {
+                DisplayName = list.DisplayName,
+                PrimarySMTPAddress = list.PrimaryEmailAddress,
+                ManagedBy = (settings.ManagerAccounts ?? new ExchangeAccount[0])
+                    .Select(m => new ExchangeOnlineAccount { Id = m.AccountName, DisplayName = m.DisplayName, PrimaryEmailAddress = m.PrimaryEmailAddress })
+                    .ToList(),
+                ManagerAddedAsMember = false,
+                RequireSenderAuthenticationEnabled = mailFlow?.RequireSenderAuthentication ?? false
+            });
+        }
+
+        return result;
     }
 
     #endregion
