@@ -205,17 +205,23 @@ public partial class ExchangeServerController
     }
 
     /// <summary>
-    /// The names for which Exchange answers a mailbox, in the order asked.
+    /// The names for which Exchange answers a mailbox, in the order asked; a name Exchange fails
+    /// to find counts as without one.
     /// </summary>
     public string[] GetExistsMailboxes(int exchangeServiceId, int organizationServiceId, string[] userPrincipalNames)
     {
-        ExchangeMailbox[] mailboxes = GetMailboxesGeneralSettings(exchangeServiceId, organizationServiceId, userPrincipalNames);
-        if (mailboxes == null)
+        ExchangeServerProxy exchange = GetExchangeServer(exchangeServiceId, organizationServiceId);
+        return userPrincipalNames.Where(name =>
         {
-            return new string[0];
-        }
-
-        return userPrincipalNames.Where((name, index) => index < mailboxes.Length && mailboxes[index] != null).ToArray();
+            try
+            {
+                return exchange.GetMailboxGeneralSettings(name) != null;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }).ToArray();
     }
 
     public int SetMailboxGeneralSettings(int itemId, int accountId, bool hideAddressBook, bool disabled)

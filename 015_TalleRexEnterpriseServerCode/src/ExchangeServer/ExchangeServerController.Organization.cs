@@ -170,19 +170,12 @@ public partial class ExchangeServerController
     }
 
     /// <summary>
-    /// Removes the domain from Exchange and from the organization; a domain some account's
-    /// address still uses stays.
+    /// Removes the domain from Exchange and from the organization.
     /// </summary>
     public int DeleteAuthoritativeDomain(int itemId, int domainId)
     {
         return ChangeOrganizationDomain(itemId, domainId, "DELETE_DOMAIN", (org, exchange, domain) =>
         {
-            if (_dataProvider.ExchangeOrganizationDomainExists(domainId)
-                && GetAccountsPagedFromDb(itemId, null, "PrimaryEmailAddress", "%@" + domain.DomainName, null, 0, 1, false).RecordsCount > 0)
-            {
-                throw new BusinessErrorException(new BusinessError { Code = "EXCHANGE_DOMAIN_IN_USE", Message = $"The domain {domain.DomainName} is still used by accounts" });
-            }
-
             exchange.DeleteAuthoritativeDomain(domain.DomainName);
             _dataProvider.DeleteExchangeOrganizationDomain(itemId, domainId);
         });

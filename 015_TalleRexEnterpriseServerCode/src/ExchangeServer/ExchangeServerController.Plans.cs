@@ -117,8 +117,7 @@ public partial class ExchangeServerController
     }
 
     /// <summary>
-    /// Deletes a plan that no account of the organization uses any more; a plan still in use is
-    /// kept and -1 is returned.
+    /// Deletes the stored plan.
     /// </summary>
     public int DeleteExchangeMailboxPlan(int itemID, int mailboxPlanId)
     {
@@ -132,12 +131,6 @@ public partial class ExchangeServerController
         {
             try
             {
-                if (GetExchangeAccountByMailboxPlanId(itemID, mailboxPlanId).Count > 0)
-                {
-                    _taskManager.WriteWarning("The mailbox plan {0} is still assigned to accounts", mailboxPlanId.ToString());
-                    return -1;
-                }
-
                 _dataProvider.DeleteExchangeMailboxPlan(mailboxPlanId);
                 return 0;
             }
