@@ -29,6 +29,41 @@ namespace TalleRex.Providers.Base.HostedSolution
 
         // The user who owns the organization's hosting space (015's ConnectWise, UltiPro and documentation code read the owner's settings by it).
         public int UserId { get; set; }
+
+        // The organization's Exchange objects, as the Exchange service's ExtendToExchangeOrganization
+        // and address book calls name them (the enterprise server's ExchangeServerController hands
+        // them back to its later calls).
+        [Persistent]
+        public string SecurityGroup { get; set; }
+
+        [Persistent]
+        public string GlobalAddressList { get; set; }
+
+        [Persistent]
+        public string AddressList { get; set; }
+
+        [Persistent]
+        public string RoomsAddressList { get; set; }
+
+        [Persistent]
+        public string OfflineAddressBook { get; set; }
+
+        [Persistent]
+        public string AddressBookPolicy { get; set; }
+
+        // The organization's mailbox storage limits (KB) and deleted-item retention (days), as the
+        // enterprise server's ExchangeServerController sets them.
+        [Persistent]
+        public int IssueWarningKB { get; set; }
+
+        [Persistent]
+        public int ProhibitSendKB { get; set; }
+
+        [Persistent]
+        public int ProhibitSendReceiveKB { get; set; }
+
+        [Persistent]
+        public int KeepDeletedItemsDays { get; set; }
     }
 
     /// <summary>
@@ -97,6 +132,22 @@ namespace TalleRex.Providers.Base.HostedSolution
         public int? PeerId { get; set; }
         public string FirstName { get; set; }
         public string LastName { get; set; }
+
+        // The stored fields the enterprise server's ExchangeServerController reads and writes back
+        // whole (018's UpdateExchangeAccount takes each).
+        public string AlternateEmailAddress { get; set; }
+        public bool MailEnabledPublicFolder { get; set; }
+        public MailboxManagerActions MailboxManagerActions { get; set; }
+        public int ArchivingMailboxPlanId { get; set; }
+        public bool EnableArchiving { get; set; }
+        public bool ExcludedFromIUReport { get; set; }
+        public string TwoFactorProvider { get; set; }
+        public bool? ExcludeFromMailchimpSync { get; set; }
+        public bool? ScreenConnectAllowed { get; set; }
+        public int? DeviceProfileOverride { get; set; }
+        public bool? AutoRenewPassword { get; set; }
+        public bool? SavePasswordToVault { get; set; }
+        public bool ExcludeFromUsersWithoutManagerReport { get; set; }
     }
 
     /// <summary>
