@@ -10,6 +10,8 @@ namespace TalleRex.Providers.Web
     [Serializable]
     public class WebVirtualDirectory
     {
+        public string Name { get; set; }
+        public string ContentPath { get; set; }
     }
 
     [Serializable]

@@ -1,0 +1,1098 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using TalleRex.Base.BaseProxy.Helpers;
+using TalleRex.Base.Defer;
+using TalleRex.Core.Server.Client;
+using TalleRex.EnterpriseServer.Base.Security;
+using TalleRex.EnterpriseServer.Base.Servers;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Data;
+using TalleRex.EnterpriseServer.Code.Files;
+using TalleRex.EnterpriseServer.Code.Packages;
+using TalleRex.EnterpriseServer.Code.Provisioning;
+using TalleRex.EnterpriseServer.Code.Servers;
+using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.EnterpriseServer.Code.Users;
+using TalleRex.Providers.Base.Common;
+using TalleRex.Providers.Base.DNS;
+using TalleRex.Providers.Base.ResultObjects;
+using TalleRex.Providers.Base.Web;
+using AgentSSLCertificate = TalleRex.Providers.Web.SSLCertificate;
+using AgentWebSite = TalleRex.Providers.Web.WebSite;
+
+namespace TalleRex.EnterpriseServer.Code.WebServers
+{
+    /// <summary>
+    /// Web sites of hosting spaces: each site is a WebSite service item of the space's "Web" service, kept on the web
+    /// server through the server agent's WebServer service, which knows a site by its name. The space's domains point
+    /// at a site through their WebSiteId (the site's pointers); shared SSL folders are SharedSSLFolder items of the
+    /// space, a virtual directory of a shared SSL site. The ResourceGroups table names this class as the Web group's
+    /// import and backup controller.
+    /// </summary>
+    public class WebServerController : IWebServerController, IImportController, IBackupController
+    {
+        private const string GroupName = "Web";
+        private const string TaskSource = "WEB_SITE";
+        // The folder token of the web policy's folder patterns (018 stores patterns such as "awstats.[DOMAIN_NAME].conf").
+        private const string DomainNameToken = "[DOMAIN_NAME]";
+
+        private readonly ApiEnviromentHelper _apiEnviromentHelper;
+        private readonly IDataProvider _dataProvider;
+        private readonly Defer<IFilesController> _filesController;
+        private readonly Defer<IPackageController> _packageController;
+        private readonly SecurityContext _securityContext;
+        private readonly Defer<IServerController> _serverController;
+        private readonly ITaskManager _taskManager;
+        private readonly Defer<IUserController> _userController;
+
+        public WebServerController(SecurityContext securityContext, ITaskManager taskManager, IDataProvider dataProvider,
+            ApiEnviromentHelper apiEnviromentHelper, Defer<IPackageController> packageController,
+            Defer<IServerController> serverController, Defer<IFilesController> filesController,
+            Defer<IUserController> userController)
+        {
+            _securityContext = securityContext;
+            _taskManager = taskManager;
+            _dataProvider = dataProvider;
+            _apiEnviromentHelper = apiEnviromentHelper;
+            _packageController = packageController;
+            _serverController = serverController;
+            _filesController = filesController;
+            _userController = userController;
+        }
+
+        private int ActorId => _securityContext.User.UserId;
+
+        public WebServerProxy GetWebServer(int serviceId)
+        {
+            return ServiceProviderHelper.Setup(new WebServerProxy(), _apiEnviromentHelper, _serverController.Value, serviceId);
+        }
+
+        #region Web sites
+
+        public DataSet GetRawWebSitesPaged(int packageId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows)
+        {
+            return _packageController.Value.GetRawPackageItemsPaged(packageId, GroupName, typeof(AgentWebSite), true,
+                filterColumn, filterValue, sortColumn, startRow, maximumRows);
+        }
+
+        public List<WebSite> GetWebSites(int packageId, bool recursive)
+        {
+            return _packageController.Value.GetPackageItemsByType(packageId, GroupName, typeof(AgentWebSite), recursive)
+                .OfType<WebSite>()
+                .ToList();
+        }
+
+        /// <summary>The sites of the space itself (not of its sub-spaces).</summary>
+        public int GetWebSitesCount(int packageId)
+        {
+            return GetWebSites(packageId, false).Count;
+        }
+
+        public WebSite GetWebSite(int packageId, string siteName)
+        {
+            var item = _packageController.Value.GetPackageItemByName(packageId, siteName, typeof(AgentWebSite));
+            return item == null ? null : GetWebSite(item.Id);
+        }
+
+        /// <summary>
+        /// The site as its web server holds it, with the item's id, name, space, service and stored folders; the stored
+        /// item alone when the server no longer holds it; null when the item is no web site.
+        /// </summary>
+        public WebSite GetWebSite(int siteItemId)
+        {
+            if (GetSiteItem(siteItemId) is not { } item)
+                return null;
+
+            var web = GetWebServer(item.ServiceId);
+            if (!web.SiteExists(item.Name))
+                return item;
+
+            var site = web.GetSite(item.Name);
+            if (site == null)
+                return item;
+
+            site.Id = item.Id;
+            site.Name = item.Name;
+            site.PackageId = item.PackageId;
+            site.ServiceId = item.ServiceId;
+            site.CreatedDate = item.CreatedDate;
+            site.StorageSpaceId = item.StorageSpaceId;
+            site.ContentPath ??= item.ContentPath;
+            site.LogsPath ??= item.LogsPath;
+            site.DataPath ??= item.DataPath;
+            return site;
+        }
+
+        public int AddWebSite(int packageId, string hostName, int domainId, int ipAddressId)
+        {
+            return AddWebSite(packageId, hostName, domainId, ipAddressId, true, false);
+        }
+
+        /// <summary>
+        /// Creates the site "hostName.domain" (the domain itself without a host name) on the space's web service, its
+        /// content, logs and data folders laid out by the owner's web policy in the space's home folder, records it as
+        /// an item of the space bound to the space's IP address (packageAddressId; 0 for the service's shared one),
+        /// points the domain at it and adds its DNS records: the given ones, or else the service's global records
+        /// unless ignoreGlobalDNSRecords; addInstantAlias points the domain's instant alias at the site too. Returns the
+        /// new item's id or the negative code of a failed check.
+        /// </summary>
+        public int AddWebSite(int packageId, string hostName, int domainId, int packageAddressId, bool addInstantAlias, bool ignoreGlobalDNSRecords, List<DnsRecord> websiteDnsRecords = null)
+        {
+            var check = CheckAccountAndPackage(packageId);
+            if (check < 0) return check;
+
+            var domain = _serverController.Value.GetDomain(domainId);
+            if (domain == null)
+                throw new InvalidOperationException($"Domain {domainId} does not exist.");
+
+            var siteName = string.IsNullOrEmpty(hostName) ? domain.DomainName : hostName + "." + domain.DomainName;
+            if (_packageController.Value.CheckServiceItemExists(siteName, GroupName, typeof(AgentWebSite)))
+                throw new InvalidOperationException($"Web site {siteName} already exists.");
+
+            var serviceId = _packageController.Value.GetPackageServiceId(packageId, GroupName);
+            if (serviceId == 0)
+                throw new InvalidOperationException($"Hosting space {packageId} has no web service.");
+
+            using (_taskManager.StartTask(TaskSource, "ADD", siteName))
+            {
+                try
+                {
+                    var package = _packageController.Value.GetPackage(packageId);
+                    var webPolicy = _userController.Value.GetUserSettings(package.UserId, UserSettings.WEB_POLICY);
+
+                    var site = new AgentWebSite
+                    {
+                        Name = siteName,
+                        PackageId = packageId,
+                        ServiceId = serviceId,
+                        ContentPath = GetPolicyFolder(packageId, webPolicy, UserSettings.WEB_POLICY_FOLDERS_ROOT, siteName),
+                        LogsPath = GetPolicyFolder(packageId, webPolicy, UserSettings.WEB_POLICY_FOLDERS_LOGS, siteName),
+                        DataPath = GetPolicyFolder(packageId, webPolicy, UserSettings.WEB_POLICY_FOLDERS_DATA, siteName)
+                    };
+
+                    var web = GetWebServer(serviceId);
+                    web.CreateSiteDirectories(site);
+                    web.CreateSite(site);
+
+                    var itemId = _packageController.Value.AddPackageItem(site);
+                    _taskManager.ItemId = itemId;
+
+                    string siteIp = null;
+                    if (packageAddressId > 0)
+                    {
+                        _serverController.Value.AddItemIPAddress(itemId, packageAddressId);
+                        siteIp = _serverController.Value.GetPackageIPAddress(packageAddressId)?.ExternalIP;
+                    }
+
+                    PointDomain(domain, itemId, packageId, siteIp, ignoreGlobalDNSRecords, true, websiteDnsRecords);
+
+                    if (addInstantAlias)
+                    {
+                        var alias = _serverController.Value.GetDomainAlias(packageId, domain.DomainName);
+                        var aliasDomain = string.IsNullOrEmpty(alias) ? null : _serverController.Value.GetDomain(alias);
+                        if (aliasDomain != null && aliasDomain.DomainId != domain.DomainId)
+                            PointDomain(aliasDomain, itemId, packageId, siteIp, ignoreGlobalDNSRecords, true, null);
+                    }
+
+                    return itemId;
+                }
+                catch (Exception ex)
+                {
+                    throw _taskManager.WriteError(ex);
+                }
+            }
+        }
+
+        public string RestoreSiteContentFolder(int siteItemId)
+        {
+            if (GetSiteItem(siteItemId) is not { } item)
+                return null;
+
+            return GetWebServer(item.ServiceId).RestoreSiteContentFolder(item.Name);
+        }
+
+        /// <summary>
+        /// Updates the site on its web server and its stored folders; the site keeps its name, space and service.
+        /// Returns 0, a negative check code, or -1 when the item is no web site.
+        /// </summary>
+        public int UpdateWebSite(WebSite site)
+        {
+            if (GetSiteItem(site.Id) is not { } origItem)
+                return -1;
+
+            var check = CheckAccountAndPackage(origItem.PackageId);
+            if (check < 0) return check;
+
+            using (_taskManager.StartTask(TaskSource, "UPDATE", origItem.Name, site.Id))
+            {
+                try
+                {
+                    site.Name = origItem.Name;
+                    site.PackageId = origItem.PackageId;
+                    site.ServiceId = origItem.ServiceId;
+
+                    GetWebServer(origItem.ServiceId).UpdateSite(ToAgent(site));
+
+                    origItem.ContentPath = site.ContentPath ?? origItem.ContentPath;
+                    origItem.LogsPath = site.LogsPath ?? origItem.LogsPath;
+                    origItem.DataPath = site.DataPath ?? origItem.DataPath;
+                    _packageController.Value.UpdatePackageItem(origItem);
+                    return 0;
+                }
+                catch (Exception ex)
+                {
+                    throw _taskManager.WriteError(ex);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Creates the site again, with its folders, on its web server when the server no longer holds it. Returns 0,
+        /// a negative check code, or -1 when the item is no web site.
+        /// </summary>
+        public int RepairWebSite(int siteItemId)
+        {
+            if (GetSiteItem(siteItemId) is not { } item)
+                return -1;
+
+            var check = CheckAccountAndPackage(item.PackageId);
+            if (check < 0) return check;
+
+            using (_taskManager.StartTask(TaskSource, "REPAIR", item.Name, siteItemId))
+            {
+                try
+                {
+                    var web = GetWebServer(item.ServiceId);
+                    if (!web.SiteExists(item.Name))
+                    {
+                        var site = ToAgent(item);
+                        web.CreateSiteDirectories(site);
+                        web.CreateSite(site);
+                    }
+
+                    return 0;
+                }
+                catch (Exception ex)
+                {
+                    throw _taskManager.WriteError(ex);
+                }
+            }
+        }
+
+        public ServerState GetSiteState(int siteItemId)
+        {
+            if (GetSiteItem(siteItemId) is not { } item)
+                return default;
+
+            return GetWebServer(item.ServiceId).GetSiteState(item.Name);
+        }
+
+        public int ChangeSiteState(int siteItemId, ServerState state)
+        {
+            var accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo);
+            if (accountCheck < 0) return accountCheck;
+
+            return ChangeSiteStateChecked(siteItemId, state, false);
+        }
+
+        /// <summary>ChangeSiteState for the site owner's own call: the site's space must be active too.</summary>
+        public int ChangeSiteStateByUser(int siteItemId, ServerState state)
+        {
+            var accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo | DemandAccount.IsActive);
+            if (accountCheck < 0) return accountCheck;
+
+            return ChangeSiteStateChecked(siteItemId, state, true);
+        }
+
+        public int ChangeAppPoolState(int siteItemId, AppPoolState state)
+        {
+            var accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo);
+            if (accountCheck < 0) return accountCheck;
+
+            if (GetSiteItem(siteItemId) is not { } item)
+                return -1;
+
+            using (_taskManager.StartTask(TaskSource, "CHANGE_APP_POOL_STATE", item.Name, siteItemId))
+            {
+                try
+                {
+                    GetWebServer(item.ServiceId).ChangeAppPoolState(item.Name, state);
+                    return 0;
+                }
+                catch (Exception ex)
+                {
+                    throw _taskManager.WriteError(ex);
+                }
+            }
+        }
+
+        public AppPoolState GetAppPoolState(int siteItemId)
+        {
+            if (GetSiteItem(siteItemId) is not { } item)
+                return AppPoolState.Unknown;
+
+            return GetWebServer(item.ServiceId).GetAppPoolState(item.Name);
+        }
+
+        /// <summary>
+        /// Deletes the site from its web server, frees the domains pointing at it and its IP addresses, and deletes
+        /// the item. Returns 0, a negative check code, or -1 when the item is no web site.
+        /// </summary>
+        public int DeleteWebSite(int siteItemId)
+        {
+            var accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo);
+            if (accountCheck < 0) return accountCheck;
+
+            if (GetSiteItem(siteItemId) is not { } item)
+                return -1;
+
+            using (_taskManager.StartTask(TaskSource, "DELETE", item.Name, siteItemId))
+            {
+                try
+                {
+                    var siteIp = GetSiteIP(siteItemId);
+                    foreach (var pointer in GetWebSitePointers(siteItemId))
+                        UnpointDomain(pointer, item.PackageId, siteIp, false, true);
+
+                    var web = GetWebServer(item.ServiceId);
+                    if (web.SiteExists(item.Name))
+                        web.DeleteSite(item.Name);
+
+                    _serverController.Value.DeleteItemIPAddresses(siteItemId);
+                    _packageController.Value.DeletePackageItem(siteItemId);
+                    return 0;
+                }
+                catch (Exception ex)
+                {
+                    throw _taskManager.WriteError(ex);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The folder the pattern names for the domain in the space's home folder (web site, storage space or, when
+        /// isStorageSpace is null, as the space decides); a pattern's [DOMAIN_NAME] token takes the domain name.
+        /// </summary>
+        public string GetWebFolder(int packageId, string pattern, string domainName, bool? isStorageSpace)
+        {
+            return _filesController.Value.GetFullPackagePath(packageId, isStorageSpace, FillPattern(pattern, domainName));
+        }
+
+        /// <summary>The pattern's folder for the domain under the given UNC (or local) web root.</summary>
+        public string GetWebFolder(string webUncPath, string pattern, string domainName)
+        {
+            return Path.Combine(webUncPath ?? string.Empty, FillPattern(pattern, domainName).TrimStart('\\', '/'));
+        }
+
+        public bool WebsiteExists(int packageId, string websiteName)
+        {
+            return _packageController.Value.GetPackageItemByName(packageId, websiteName, typeof(AgentWebSite)) != null;
+        }
+
+        #endregion
+
+        #region Pointers
+
+        /// <summary>The domains of the site's space that point at the site.</summary>
+        public List<DomainInfo> GetWebSitePointers(int siteItemId)
+        {
+            if (GetSiteItem(siteItemId) is not { } item)
+                return new List<DomainInfo>();
+
+            return (_serverController.Value.GetDomains(item.PackageId) ?? new List<DomainInfo>())
+                .Where(d => d.WebSiteId == siteItemId)
+                .ToList();
+        }
+
+        public int AddWebSitePointer(int siteItemId, string hostName, int domainId)
+        {
+            return AddWebSitePointer(siteItemId, hostName, domainId, true);
+        }
+
+        public int AddWebSitePointer(int siteItemId, string hostName, int domainId, bool updateWebSite)
+        {
+            return AddWebSitePointer(siteItemId, hostName, domainId, updateWebSite, false, false, true);
+        }
+
+        /// <summary>
+        /// Points the domain at the site. A host name stands for the sub-domain "hostName.domain" of the space, added
+        /// when the space lacks it. With changeDns the domain's zone gets the site's records: the given ones, or else
+        /// the web service's global records unless ignoreGlobalDNSRecords; rebuild first takes out the records the
+        /// service's global records would add. updateWebSite re-saves the site on its web server. Returns 0, a
+        /// negative check code, or -1 when the item is no web site.
+        /// </summary>
+        public int AddWebSitePointer(int siteItemId, string hostName, int domainId, bool updateWebSite, bool ignoreGlobalDNSRecords, bool rebuild, bool changeDns, List<DnsRecord> websiteDnsRecords = null)
+        {
+            var accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo);
+            if (accountCheck < 0) return accountCheck;
+
+            if (GetSiteItem(siteItemId) is not { } item)
+                return -1;
+
+            var domain = _serverController.Value.GetDomain(domainId);
+            if (domain == null)
+                return -1;
+
+            using (_taskManager.StartTask(TaskSource, "ADD_POINTER", item.Name, siteItemId))
+            {
+                try
+                {
+                    if (!string.IsNullOrEmpty(hostName))
+                    {
+                        var subDomainName = hostName + "." + domain.DomainName;
+                        var subDomain = _serverController.Value.GetDomain(subDomainName);
+                        if (subDomain == null)
+                        {
+                            var subDomainId = _serverController.Value.AddDomain(new DomainInfo
+                            {
+                                PackageId = item.PackageId,
+                                DomainName = subDomainName,
+                                ZoneItemId = domain.ZoneItemId,
+                                HostingAllowed = false,
+                                IsSubDomain = true,
+                                IsDomainPointer = true
+                            });
+                            if (subDomainId < 0) return subDomainId;
+                            subDomain = _serverController.Value.GetDomain(subDomainId);
+                        }
+
+                        domain = subDomain;
+                    }
+
+                    var siteIp = GetSiteIP(siteItemId);
+                    if (changeDns && rebuild)
+                        _serverController.Value.RemoveServiceDNSRecords(item.PackageId, GroupName, domain, siteIp, false);
+
+                    PointDomain(domain, siteItemId, item.PackageId, siteIp, ignoreGlobalDNSRecords, changeDns, websiteDnsRecords);
+
+                    if (updateWebSite)
+                    {
+                        var web = GetWebServer(item.ServiceId);
+                        if (web.SiteExists(item.Name))
+                            web.UpdateSite(web.GetSite(item.Name));
+                    }
+
+                    return 0;
+                }
+                catch (Exception ex)
+                {
+                    throw _taskManager.WriteError(ex);
+                }
+            }
+        }
+
+        public int DeleteWebSitePointer(int siteItemId, int domainId)
+        {
+            return DeleteWebSitePointer(siteItemId, domainId, true, false, true, true);
+        }
+
+        /// <summary>
+        /// Takes the domain off the site: with changeDns its zone loses the web service's records, with
+        /// deleteDomainsRecord a sub-domain pointer's domain record goes too; updateWebSite re-saves the site on its
+        /// web server. Returns 0, a negative check code, or -1 when the item is no web site or the domain does not
+        /// point at it.
+        /// </summary>
+        public int DeleteWebSitePointer(int siteItemId, int domainId, bool updateWebSite, bool ignoreGlobalDNSRecords, bool deleteDomainsRecord, bool changeDns)
+        {
+            var accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo);
+            if (accountCheck < 0) return accountCheck;
+
+            if (GetSiteItem(siteItemId) is not { } item)
+                return -1;
+
+            var domain = _serverController.Value.GetDomain(domainId);
+            if (domain == null || domain.WebSiteId != siteItemId)
+                return -1;
+
+            using (_taskManager.StartTask(TaskSource, "DELETE_POINTER", item.Name, siteItemId))
+            {
+                try
+                {
+                    UnpointDomain(domain, item.PackageId, GetSiteIP(siteItemId), !ignoreGlobalDNSRecords && changeDns, deleteDomainsRecord);
+
+                    if (updateWebSite)
+                    {
+                        var web = GetWebServer(item.ServiceId);
+                        if (web.SiteExists(item.Name))
+                            web.UpdateSite(web.GetSite(item.Name));
+                    }
+
+                    return 0;
+                }
+                catch (Exception ex)
+                {
+                    throw _taskManager.WriteError(ex);
+                }
+            }
+        }
+
+        #endregion
+
+        #region Virtual directories
+
+        public List<WebVirtualDirectory> GetVirtualDirectories(int siteItemId)
+        {
+            if (GetSiteItem(siteItemId) is not { } item)
+                return new List<WebVirtualDirectory>();
+
+            return (GetWebServer(item.ServiceId).GetVirtualDirectories(item.Name) ?? new WebVirtualDirectory[0]).ToList();
+        }
+
+        public WebVirtualDirectory GetVirtualDirectory(int siteItemId, string vdirName)
+        {
+            if (GetSiteItem(siteItemId) is not { } item)
+                return null;
+
+            return GetWebServer(item.ServiceId).GetVirtualDirectory(item.Name, vdirName);
+        }
+
+        /// <summary>
+        /// Creates the virtual directory on the site, its content folder (vdirPath) taken in the space's home folder.
+        /// Returns 0, a negative check code, or -1 when the item is no web site or the site already has the directory.
+        /// </summary>
+        public int AddVirtualDirectory(int siteItemId, string vdirName, string vdirPath)
+        {
+            if (GetSiteItem(siteItemId) is not { } item)
+                return -1;
+
+            var check = CheckAccountAndPackage(item.PackageId);
+            if (check < 0) return check;
+
+            var web = GetWebServer(item.ServiceId);
+            if (web.VirtualDirectoryExists(item.Name, vdirName))
+                return -1;
+
+            using (_taskManager.StartTask(TaskSource, "ADD_VDIR", vdirName, siteItemId))
+            {
+                try
+                {
+                    web.CreateVirtualDirectory(item.Name, new WebVirtualDirectory
+                    {
+                        Name = vdirName,
+                        ContentPath = _filesController.Value.GetFullPackagePath(item.PackageId, vdirPath ?? string.Empty)
+                    });
+                    return 0;
+                }
+                catch (Exception ex)
+                {
+                    throw _taskManager.WriteError(ex);
+                }
+            }
+        }
+
+        public int UpdateVirtualDirectory(int siteItemId, WebVirtualDirectory vdir)
+        {
+            return SiteCall(siteItemId, "UPDATE_VDIR", vdir?.Name, (web, siteId) => web.UpdateVirtualDirectory(siteId, vdir));
+        }
+
+        public int DeleteVirtualDirectory(int siteItemId, string vdirName)
+        {
+            return SiteCall(siteItemId, "DELETE_VDIR", vdirName, (web, siteId) => web.DeleteVirtualDirectory(siteId, vdirName));
+        }
+
+        #endregion
+
+        #region Secured folders
+
+        public int InstallSecuredFolders(int siteItemId)
+        {
+            return SiteCall(siteItemId, "INSTALL_SECURED_FOLDERS", null, (web, siteId) => web.InstallSecuredFolders(siteId));
+        }
+
+        public int UninstallSecuredFolders(int siteItemId)
+        {
+            return SiteCall(siteItemId, "UNINSTALL_SECURED_FOLDERS", null, (web, siteId) => web.UninstallSecuredFolders(siteId));
+        }
+
+        public WebFolder[] GetFolders(int siteItemId)
+        {
+            return SiteRead(siteItemId, (web, siteId) => web.GetFolders(siteId)) ?? new WebFolder[0];
+        }
+
+        public WebFolder GetFolder(int siteItemId, string folderPath)
+        {
+            return SiteRead(siteItemId, (web, siteId) => web.GetFolder(siteId, folderPath));
+        }
+
+        public int UpdateFolder(int siteItemId, WebFolder folder)
+        {
+            return SiteCall(siteItemId, "UPDATE_SECURED_FOLDER", null, (web, siteId) => web.UpdateFolder(siteId, folder));
+        }
+
+        public int DeleteFolder(int siteItemId, string folderPath)
+        {
+            return SiteCall(siteItemId, "DELETE_SECURED_FOLDER", folderPath, (web, siteId) => web.DeleteFolder(siteId, folderPath));
+        }
+
+        public WebUser[] GetUsers(int siteItemId)
+        {
+            return SiteRead(siteItemId, (web, siteId) => web.GetUsers(siteId)) ?? new WebUser[0];
+        }
+
+        public WebUser GetUser(int siteItemId, string userName)
+        {
+            return SiteRead(siteItemId, (web, siteId) => web.GetUser(siteId, userName));
+        }
+
+        public int UpdateUser(int siteItemId, WebUser user)
+        {
+            return SiteCall(siteItemId, "UPDATE_SECURED_USER", null, (web, siteId) => web.UpdateUser(siteId, user));
+        }
+
+        public int DeleteUser(int siteItemId, string userName)
+        {
+            return SiteCall(siteItemId, "DELETE_SECURED_USER", userName, (web, siteId) => web.DeleteUser(siteId, userName));
+        }
+
+        public WebGroup[] GetGroups(int siteItemId)
+        {
+            return SiteRead(siteItemId, (web, siteId) => web.GetGroups(siteId)) ?? new WebGroup[0];
+        }
+
+        public WebGroup GetGroup(int siteItemId, string groupName)
+        {
+            return SiteRead(siteItemId, (web, siteId) => web.GetGroup(siteId, groupName));
+        }
+
+        public int UpdateGroup(int siteItemId, WebGroup group)
+        {
+            return SiteCall(siteItemId, "UPDATE_SECURED_GROUP", null, (web, siteId) => web.UpdateGroup(siteId, group));
+        }
+
+        public int DeleteGroup(int siteItemId, string groupName)
+        {
+            return SiteCall(siteItemId, "DELETE_SECURED_GROUP", groupName, (web, siteId) => web.DeleteGroup(siteId, groupName));
+        }
+
+        #endregion
+
+        #region Shared SSL folders
+
+        public DataSet GetRawSSLFoldersPaged(int packageId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows)
+        {
+            return _packageController.Value.GetRawPackageItemsPaged(packageId, GroupName, typeof(SharedSSLFolder), true,
+                filterColumn, filterValue, sortColumn, startRow, maximumRows);
+        }
+
+        public List<SharedSSLFolder> GetSharedSSLFolders(int packageId, bool recursive)
+        {
+            return _packageController.Value.GetPackageItemsByType(packageId, GroupName, typeof(SharedSSLFolder), recursive)
+                .OfType<SharedSSLFolder>()
+                .ToList();
+        }
+
+        public SharedSSLFolder GetSharedSSLFolder(int itemId)
+        {
+            return _packageController.Value.GetPackageItem(itemId) as SharedSSLFolder;
+        }
+
+        /// <summary>
+        /// Creates the virtual directory vdirName on the shared SSL site sslDomain of the space's web service, its
+        /// content folder (vdirPath) in the space's home folder, and records it as the space's item
+        /// "sslDomain/vdirName". Returns the new item's id or the negative code of a failed check.
+        /// </summary>
+        public int AddSharedSSLFolder(int packageId, string sslDomain, int webSiteId, string vdirName, string vdirPath)
+        {
+            var check = CheckAccountAndPackage(packageId);
+            if (check < 0) return check;
+
+            var serviceId = _packageController.Value.GetPackageServiceId(packageId, GroupName);
+            if (serviceId == 0)
+                throw new InvalidOperationException($"Hosting space {packageId} has no web service.");
+
+            var itemName = sslDomain + "/" + vdirName;
+            using (_taskManager.StartTask(TaskSource, "ADD_SSL_FOLDER", itemName))
+            {
+                try
+                {
+                    var web = GetWebServer(serviceId);
+                    var sslSiteId = web.GetSiteId(sslDomain);
+                    web.CreateVirtualDirectory(sslSiteId, new WebVirtualDirectory
+                    {
+                        Name = vdirName,
+                        ContentPath = _filesController.Value.GetFullPackagePath(packageId, vdirPath ?? string.Empty)
+                    });
+
+                    var itemId = _packageController.Value.AddPackageItem(new SharedSSLFolder
+                    {
+                        Name = itemName,
+                        PackageId = packageId,
+                        ServiceId = serviceId
+                    });
+                    _taskManager.ItemId = itemId;
+                    return itemId;
+                }
+                catch (Exception ex)
+                {
+                    throw _taskManager.WriteError(ex);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Deletes the folder's virtual directory from its shared SSL site and the item. Returns 0, a negative check
+        /// code, or -1 when the item is no shared SSL folder.
+        /// </summary>
+        public int DeleteSharedSSLFolder(int itemId)
+        {
+            var accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo);
+            if (accountCheck < 0) return accountCheck;
+
+            if (GetSharedSSLFolder(itemId) is not { } item)
+                return -1;
+
+            using (_taskManager.StartTask(TaskSource, "DELETE_SSL_FOLDER", item.Name, itemId))
+            {
+                try
+                {
+                    var separator = item.Name.IndexOf('/');
+                    if (separator > 0)
+                    {
+                        var web = GetWebServer(item.ServiceId);
+                        var sslSiteId = web.GetSiteId(item.Name.Substring(0, separator));
+                        var vdirName = item.Name.Substring(separator + 1);
+                        if (web.VirtualDirectoryExists(sslSiteId, vdirName))
+                            web.DeleteVirtualDirectory(sslSiteId, vdirName);
+                    }
+
+                    _packageController.Value.DeletePackageItem(itemId);
+                    return 0;
+                }
+                catch (Exception ex)
+                {
+                    throw _taskManager.WriteError(ex);
+                }
+            }
+        }
+
+        #endregion
+
+        #region Import/backup
+
+        /// <summary>Sites on the space's web service that no web site item of that service holds.</summary>
+        public List<string> GetImportableItems(int packageId, int itemTypeId, Type itemType, ResourceGroupInfo group)
+        {
+            var serviceId = _packageController.Value.GetPackageServiceId(packageId, GroupName);
+            if (serviceId == 0 || itemType != typeof(AgentWebSite))
+                return new List<string>();
+
+            return (GetWebServer(serviceId).GetSites() ?? new string[0])
+                .Where(name => !_packageController.Value.CheckServiceItemExists(serviceId, name, typeof(AgentWebSite)))
+                .ToList();
+        }
+
+        /// <summary>Records a site that the space's web service already holds as an item of the space.</summary>
+        public void ImportItem(int packageId, int itemTypeId, Type itemType, ResourceGroupInfo group, string itemName)
+        {
+            var serviceId = _packageController.Value.GetPackageServiceId(packageId, GroupName);
+            if (serviceId == 0 || itemType != typeof(AgentWebSite))
+                return;
+
+            var web = GetWebServer(serviceId);
+            if (!web.SiteExists(itemName))
+                return;
+
+            var site = web.GetSite(itemName) ?? new AgentWebSite();
+            site.Name = itemName;
+            site.PackageId = packageId;
+            site.ServiceId = serviceId;
+            _packageController.Value.AddPackageItem(site);
+        }
+
+        /// <summary>Writes the site as its web server holds it (the stored item when it does not) into the backup.</summary>
+        public int BackupItem(string tempFolder, XmlWriter writer, ServiceProviderItem item, ResourceGroupInfo group)
+        {
+            if (item is WebSite site)
+            {
+                var web = GetWebServer(item.ServiceId);
+                var serverSite = web.SiteExists(item.Name) ? web.GetSite(item.Name) : null;
+                ServiceItemBackup.Write(writer, serverSite ?? ToAgent(site));
+            }
+            else if (item is SharedSSLFolder)
+            {
+                ServiceItemBackup.Write(writer, item);
+            }
+
+            return 0;
+        }
+
+        /// <summary>
+        /// Creates a site from its backup on the web service when the service lacks it, and the space's item when the
+        /// space has none of that name.
+        /// </summary>
+        public int RestoreItem(string tempFolder, XmlNode itemNode, int itemId, Type itemType, string itemName, int packageId, int serviceId, ResourceGroupInfo group)
+        {
+            if (itemType == typeof(AgentWebSite) && ServiceItemBackup.Read<AgentWebSite>(itemNode) is { } site)
+            {
+                site.Name = itemName;
+                site.PackageId = packageId;
+                site.ServiceId = serviceId;
+
+                var web = GetWebServer(serviceId);
+                if (!web.SiteExists(itemName))
+                {
+                    web.CreateSiteDirectories(site);
+                    web.CreateSite(site);
+                }
+
+                if (_packageController.Value.GetPackageItemByName(packageId, itemName, typeof(AgentWebSite)) == null)
+                    _packageController.Value.AddPackageItem(site);
+            }
+            else if (itemType == typeof(SharedSSLFolder) && ServiceItemBackup.Read<SharedSSLFolder>(itemNode) is { } folder
+                && _packageController.Value.GetPackageItemByName(packageId, itemName, typeof(SharedSSLFolder)) == null)
+            {
+                folder.Name = itemName;
+                folder.PackageId = packageId;
+                folder.ServiceId = serviceId;
+                _packageController.Value.AddPackageItem(folder);
+            }
+
+            return 0;
+        }
+
+        #endregion
+
+        #region SSL certificates
+
+        public List<SSLCertificate> GetPendingCertificates(int siteItemId)
+        {
+            if (GetSiteItem(siteItemId) is not { } item)
+                return new List<SSLCertificate>();
+
+            return ObjectUtils.CreateListFromDataSet<SSLCertificate>(_dataProvider.GetPendingCertificates(ActorId, item.PackageId, siteItemId, false));
+        }
+
+        public SSLCertificate GetSslCertificateById(int iD)
+        {
+            using var reader = _dataProvider.GetSSLCertificateByID(ActorId, iD);
+            return reader.FillObjectFromDataReader<SSLCertificate>();
+        }
+
+        public int CheckSSL(int siteID, bool renewal)
+        {
+            return _dataProvider.CheckSSL(siteID, renewal);
+        }
+
+        public SSLCertificate GetSiteCert(int siteid)
+        {
+            using var reader = _dataProvider.GetSiteCert(ActorId, siteid);
+            return reader.FillObjectFromDataReader<SSLCertificate>();
+        }
+
+        public List<SSLCertificate> GetCertificatesForSite(int siteId)
+        {
+            if (GetSiteItem(siteId) is not { } item)
+                return new List<SSLCertificate>();
+
+            return ObjectUtils.CreateListFromDataSet<SSLCertificate>(_dataProvider.GetCertificatesForSite(ActorId, item.PackageId, siteId));
+        }
+
+        /// <summary>The certificate of the site's web server with that serial number, as a password-protected pfx.</summary>
+        public byte[] ExportCertificate(int siteId, string serialNumber, string password)
+        {
+            if (GetSiteItem(siteId) is not { } item)
+                return null;
+
+            return GetWebServer(item.ServiceId).ExportCertificate(serialNumber, password);
+        }
+
+        /// <summary>Success when the site's web server has a certificate bound to the site.</summary>
+        public ResultObject CheckCertificate(int siteId)
+        {
+            var result = new ResultObject { IsSuccess = false };
+            if (GetSiteItem(siteId) is not { } item)
+                return result;
+
+            result.IsSuccess = GetWebServer(item.ServiceId).CheckCertificate(ToAgent(item));
+            return result;
+        }
+
+        /// <summary>Deletes the site's pending certificate request (csrID) from the space's certificates.</summary>
+        public ResultObject DeleteCertificateRequest(int siteId, int csrID)
+        {
+            var result = new ResultObject { IsSuccess = false };
+            if (GetSiteItem(siteId) is not { } item)
+                return result;
+
+            _dataProvider.DeleteCertificate(ActorId, item.PackageId, csrID);
+            result.IsSuccess = true;
+            return result;
+        }
+
+        #endregion
+
+        #region Policies
+
+        public UserSettings GetFtpPolicy(int userId)
+        {
+            return _userController.Value.GetUserSettings(userId, UserSettings.FTP_POLICY);
+        }
+
+        public UserSettings GetWebPolicy(int userId)
+        {
+            return _userController.Value.GetUserSettings(userId, UserSettings.WEB_POLICY);
+        }
+
+        /// <summary>The major version of the web server (IIS) the service runs on.</summary>
+        public int GetInstalledIisVersion(int serviceId)
+        {
+            return GetWebServer(serviceId).HostVersion()?.Major ?? 0;
+        }
+
+        #endregion
+
+        #region Helpers
+
+        private WebSite GetSiteItem(int siteItemId)
+        {
+            return _packageController.Value.GetPackageItem(siteItemId) as WebSite;
+        }
+
+        private int CheckAccountAndPackage(int packageId)
+        {
+            var accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo | DemandAccount.IsActive);
+            if (accountCheck < 0) return accountCheck;
+
+            return _securityContext.CheckPackage(packageId, DemandPackage.IsActive);
+        }
+
+        // The site under the agent's type, which the web server's calls take.
+        private static AgentWebSite ToAgent(WebSite site)
+        {
+            if (site is AgentWebSite agentSite)
+                return agentSite;
+
+            return new AgentWebSite
+            {
+                Id = site.Id,
+                Name = site.Name,
+                PackageId = site.PackageId,
+                ServiceId = site.ServiceId,
+                CreatedDate = site.CreatedDate,
+                StorageSpaceId = site.StorageSpaceId,
+                ContentPath = site.ContentPath,
+                LogsPath = site.LogsPath,
+                DataPath = site.DataPath
+            };
+        }
+
+        private static string FillPattern(string pattern, string domainName)
+        {
+            return (pattern ?? string.Empty).Replace(DomainNameToken, domainName ?? string.Empty, StringComparison.OrdinalIgnoreCase);
+        }
+
+        // The folder a web policy setting names for the site in the space's home folder; null when the policy holds none.
+        private string GetPolicyFolder(int packageId, UserSettings webPolicy, string settingName, string siteName)
+        {
+            var pattern = webPolicy?[settingName];
+            return string.IsNullOrEmpty(pattern) ? null : GetWebFolder(packageId, pattern, siteName, null);
+        }
+
+        // The external address of the site's primary (else first) IP address; null on the service's shared address.
+        private string GetSiteIP(int siteItemId)
+        {
+            var addresses = _serverController.Value.GetItemIPAddresses(siteItemId, IPAddressPool.WebSites) ?? new List<PackageIPAddress>();
+            return (addresses.FirstOrDefault(a => a.IsPrimary) ?? addresses.FirstOrDefault())?.ExternalIP;
+        }
+
+        private void PointDomain(DomainInfo domain, int siteItemId, int packageId, string siteIp, bool ignoreGlobalDNSRecords, bool changeDns, List<DnsRecord> websiteDnsRecords)
+        {
+            domain.WebSiteId = siteItemId;
+            _serverController.Value.UpdateDomain(domain);
+
+            if (!changeDns)
+                return;
+
+            if (websiteDnsRecords != null && websiteDnsRecords.Count > 0)
+            {
+                foreach (var record in websiteDnsRecords)
+                    _serverController.Value.AddDnsZoneRecord(domain.DomainId, record.RecordName, record.RecordType, record.RecordData,
+                        record.MxPriority, record.SrvPriority, record.SrvWeight, record.SrvPort, record.CaaFlags, record.CaaTag);
+            }
+            else if (!ignoreGlobalDNSRecords)
+            {
+                _serverController.Value.AddServiceDNSRecords(packageId, GroupName, domain, siteIp);
+            }
+        }
+
+        private void UnpointDomain(DomainInfo domain, int packageId, string siteIp, bool changeDns, bool deleteDomainsRecord)
+        {
+            if (changeDns)
+                _serverController.Value.RemoveServiceDNSRecords(packageId, GroupName, domain, siteIp, false);
+
+            if (deleteDomainsRecord && domain.IsSubDomain && domain.IsDomainPointer)
+            {
+                _serverController.Value.DeleteDomain(domain.DomainId);
+                return;
+            }
+
+            domain.WebSiteId = 0;
+            _serverController.Value.UpdateDomain(domain);
+        }
+
+        private int ChangeSiteStateChecked(int siteItemId, ServerState state, bool checkPackage)
+        {
+            if (GetSiteItem(siteItemId) is not { } item)
+                return -1;
+
+            if (checkPackage)
+            {
+                var packageCheck = _securityContext.CheckPackage(item.PackageId, DemandPackage.IsActive);
+                if (packageCheck < 0) return packageCheck;
+            }
+
+            using (_taskManager.StartTask(TaskSource, "CHANGE_STATE", item.Name, siteItemId))
+            {
+                try
+                {
+                    GetWebServer(item.ServiceId).ChangeSiteState(item.Name, state);
+                    return 0;
+                }
+                catch (Exception ex)
+                {
+                    throw _taskManager.WriteError(ex);
+                }
+            }
+        }
+
+        // A read of the site's web server; the type's default when the item is no web site.
+        private T SiteRead<T>(int siteItemId, Func<WebServerProxy, string, T> read)
+        {
+            if (GetSiteItem(siteItemId) is not { } item)
+                return default;
+
+            return read(GetWebServer(item.ServiceId), item.Name);
+        }
+
+        // A change on the site's web server under the account and space checks, as a task of the site. Returns 0, a
+        // negative check code, or -1 when the item is no web site.
+        private int SiteCall(int siteItemId, string taskName, string itemName, Action<WebServerProxy, string> call)
+        {
+            if (GetSiteItem(siteItemId) is not { } item)
+                return -1;
+
+            var check = CheckAccountAndPackage(item.PackageId);
+            if (check < 0) return check;
+
+            using (_taskManager.StartTask(TaskSource, taskName, itemName ?? item.Name, siteItemId))
+            {
+                try
+                {
+                    call(GetWebServer(item.ServiceId), item.Name);
+                    return 0;
+                }
+                catch (Exception ex)
+                {
+                    throw _taskManager.WriteError(ex);
+                }
+            }
+        }
+
+        #endregion
+    }
+}
