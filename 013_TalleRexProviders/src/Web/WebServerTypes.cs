@@ -76,6 +76,9 @@ namespace TalleRex.Providers
     [Serializable]
     public class ServerBinding
     {
+        public string IP { get; set; }
+        public string Port { get; set; }
+        public string Host { get; set; }
     }
 }
 

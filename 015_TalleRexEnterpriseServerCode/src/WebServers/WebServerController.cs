@@ -22,6 +22,7 @@ using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.DNS;
 using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.Providers.Base.Web;
+using ServerBinding = TalleRex.Providers.ServerBinding;
 using AgentSSLCertificate = TalleRex.Providers.Web.SSLCertificate;
 using AgentWebSite = TalleRex.Providers.Web.WebSite;
 
@@ -199,6 +200,8 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
                             PointDomain(aliasDomain, itemId, packageId, siteIp, ignoreGlobalDNSRecords, true, null);
                     }
 
+                    UpdateSiteBindings(site);
+
                     return itemId;
                 }
                 catch (Exception ex)
@@ -375,6 +378,22 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
         }
 
         /// <summary>
+        /// Moves the site onto the space's dedicated IP address ipAddressId (a package address id): the site's
+        /// addresses and bindings change and, with changeDns, the web records of the domains pointing at it follow.
+        /// Returns 0, a negative check code, or -1 when the item is no web site.
+        /// </summary>
+        public int SwitchWebSiteToDedicatedIP(int siteItemId, int ipAddressId, bool changeDns = true)
+        {
+            return SwitchWebSiteIP(siteItemId, ipAddressId, changeDns);
+        }
+
+        /// <summary>SwitchWebSiteToDedicatedIP onto the web service's shared address (the site keeps no address of its own).</summary>
+        public int SwitchWebSiteToSharedIP(int siteItemId, bool changeDns = true)
+        {
+            return SwitchWebSiteIP(siteItemId, 0, changeDns);
+        }
+
+        /// <summary>
         /// The folder the pattern names for the domain in the space's home folder (web site, storage space or, when
         /// isStorageSpace is null, as the space decides); a pattern's [DOMAIN_NAME] token takes the domain name.
         /// </summary>
@@ -423,7 +442,7 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
         /// Points the domain at the site. A host name stands for the sub-domain "hostName.domain" of the space, added
         /// when the space lacks it. With changeDns the domain's zone gets the site's records: the given ones, or else
         /// the web service's global records unless ignoreGlobalDNSRecords; rebuild first takes out the records the
-        /// service's global records would add. updateWebSite re-saves the site on its web server. Returns 0, a
+        /// service's global records would add. updateWebSite sets the site's bindings on its web server anew. Returns 0, a
         /// negative check code, or -1 when the item is no web site.
         /// </summary>
         public int AddWebSitePointer(int siteItemId, string hostName, int domainId, bool updateWebSite, bool ignoreGlobalDNSRecords, bool rebuild, bool changeDns, List<DnsRecord> websiteDnsRecords = null)
@@ -471,11 +490,7 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
                     PointDomain(domain, siteItemId, item.PackageId, siteIp, ignoreGlobalDNSRecords, changeDns, websiteDnsRecords);
 
                     if (updateWebSite)
-                    {
-                        var web = GetWebServer(item.ServiceId);
-                        if (web.SiteExists(item.Name))
-                            web.UpdateSite(web.GetSite(item.Name));
-                    }
+                        UpdateSiteBindings(item);
 
                     return 0;
                 }
@@ -493,8 +508,8 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
 
         /// <summary>
         /// Takes the domain off the site: with changeDns its zone loses the web service's records, with
-        /// deleteDomainsRecord a sub-domain pointer's domain record goes too; updateWebSite re-saves the site on its
-        /// web server. Returns 0, a negative check code, or -1 when the item is no web site or the domain does not
+        /// deleteDomainsRecord a sub-domain pointer's domain record goes too; updateWebSite sets the site's bindings on
+        /// its web server anew. Returns 0, a negative check code, or -1 when the item is no web site or the domain does not
         /// point at it.
         /// </summary>
         public int DeleteWebSitePointer(int siteItemId, int domainId, bool updateWebSite, bool ignoreGlobalDNSRecords, bool deleteDomainsRecord, bool changeDns)
@@ -516,11 +531,7 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
                     UnpointDomain(domain, item.PackageId, GetSiteIP(siteItemId), !ignoreGlobalDNSRecords && changeDns, deleteDomainsRecord);
 
                     if (updateWebSite)
-                    {
-                        var web = GetWebServer(item.ServiceId);
-                        if (web.SiteExists(item.Name))
-                            web.UpdateSite(web.GetSite(item.Name));
-                    }
+                        UpdateSiteBindings(item);
 
                     return 0;
                 }
@@ -924,6 +935,108 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
             return result;
         }
 
+        /// <summary>
+        /// Has the site's web server make the certificate signing request (a renewal one for a renewal) and records
+        /// the pending request for the site; the certificate comes back with its CSR and the request's id.
+        /// </summary>
+        public SSLCertificate CertificateRequest(SSLCertificate certificate, int siteItemId)
+        {
+            if (GetSiteItem(siteItemId) is not { } item)
+                return null;
+
+            var web = GetWebServer(item.ServiceId);
+            var agentCertificate = ToAgent(certificate);
+            agentCertificate.SiteID = siteItemId;
+            var request = certificate.IsRenewal ? web.GenerateRenewalCSR(agentCertificate) : web.GenerateCSR(agentCertificate);
+
+            request.Id = _dataProvider.AddSSLRequest(ActorId, item.PackageId, siteItemId, GetOwnerId(item), request.FriendlyName,
+                request.Hostname, request.CSR, request.CSRLength, request.DistinguishedName, request.IsRenewal, request.PreviousId);
+            return request;
+        }
+
+        /// <summary>
+        /// Installs the issued certificate of a pending request on the site and completes the request with the
+        /// installed certificate's fields.
+        /// </summary>
+        public ResultObject InstallCertificate(SSLCertificate certificate, int siteItemId)
+        {
+            var result = new ResultObject { IsSuccess = false };
+            if (GetSiteItem(siteItemId) is not { } item)
+                return result;
+
+            var installed = GetWebServer(item.ServiceId).InstallCertificate(ToAgent(certificate), ToAgent(item));
+            if (installed == null)
+                return result;
+
+            _dataProvider.CompleteSSLRequest(ActorId, item.PackageId, certificate.Id, installed.Certificate, installed.DistinguishedName,
+                installed.SerialNumber, installed.Hash, installed.ValidFrom, installed.ExpiryDate);
+            result.IsSuccess = true;
+            return result;
+        }
+
+        /// <summary>Installs the pfx on the site and records its certificate for the site.</summary>
+        public ResultObject InstallPfx(byte[] pfx, int siteItemId, string password, bool isLetsEncryptCertificate = false)
+        {
+            var result = new ResultObject { IsSuccess = false };
+            if (GetSiteItem(siteItemId) is not { } item)
+                return result;
+
+            var installed = GetWebServer(item.ServiceId).InstallPFX(pfx, password, ToAgent(item));
+            if (installed == null)
+                return result;
+
+            AddInstalledCertificate(item, installed, isLetsEncryptCertificate);
+            result.IsSuccess = true;
+            return result;
+        }
+
+        /// <summary>Records for the site the certificate its web server has bound to it.</summary>
+        public ResultObject ImportCertificate(int siteId)
+        {
+            var result = new ResultObject { IsSuccess = false };
+            if (GetSiteItem(siteId) is not { } item)
+                return result;
+
+            var imported = GetWebServer(item.ServiceId).ImportCertificate(ToAgent(item));
+            if (imported == null)
+                return result;
+
+            AddInstalledCertificate(item, imported, false);
+            result.IsSuccess = true;
+            return result;
+        }
+
+        /// <summary>Removes the certificate from the site's web server and, when that succeeds, from the site's certificates.</summary>
+        public ResultObject DeleteCertificate(int siteId, SSLCertificate certificate)
+        {
+            var result = new ResultObject { IsSuccess = false };
+            if (GetSiteItem(siteId) is not { } item)
+                return result;
+
+            var serverResult = GetWebServer(item.ServiceId).DeleteCertificate(ToAgent(certificate), ToAgent(item));
+            result.IsSuccess = serverResult != null && serverResult.IsSuccess;
+            if (serverResult?.ErrorCodes != null)
+                result.ErrorCodes.AddRange(serverResult.ErrorCodes);
+
+            if (result.IsSuccess)
+                _dataProvider.DeleteCertificate(ActorId, item.PackageId, certificate.Id);
+            return result;
+        }
+
+        /// <summary>True when the virus scan of the site's content folder finds a virus.</summary>
+        public bool IsSiteInfected(int siteId)
+        {
+            if (GetSiteItem(siteId) is not { } item)
+                return false;
+
+            var web = GetWebServer(item.ServiceId);
+            var contentPath = item.ContentPath ?? web.GetSite(item.Name)?.ContentPath;
+            if (string.IsNullOrEmpty(contentPath))
+                return false;
+
+            return web.ScanSite(contentPath)?.Result == ClamScanResults.VirusDetected;
+        }
+
         #endregion
 
         #region Policies
@@ -979,6 +1092,81 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
                 LogsPath = site.LogsPath,
                 DataPath = site.DataPath
             };
+        }
+
+        // The certificate under the agent's type, which the web server's certificate calls take.
+        private static AgentSSLCertificate ToAgent(SSLCertificate certificate)
+        {
+            if (certificate is AgentSSLCertificate agentCertificate)
+                return agentCertificate;
+
+            var copy = new AgentSSLCertificate();
+            foreach (var property in typeof(SSLCertificate).GetProperties().Where(p => p.CanRead && p.CanWrite))
+                property.SetValue(copy, property.GetValue(certificate));
+            return copy;
+        }
+
+        private int GetOwnerId(WebSite item)
+        {
+            return _packageController.Value.GetPackage(item.PackageId)?.UserId ?? 0;
+        }
+
+        private void AddInstalledCertificate(WebSite item, SSLCertificate certificate, bool isLetsEncryptCertificate)
+        {
+            _dataProvider.AddPFX(ActorId, item.PackageId, item.Id, GetOwnerId(item), certificate.Hostname, certificate.FriendlyName,
+                certificate.DistinguishedName, certificate.CSRLength, certificate.SerialNumber, certificate.ValidFrom, certificate.ExpiryDate,
+                isLetsEncryptCertificate, certificate.SAN, certificate.Hash);
+        }
+
+        // The site's bindings on its web server: one per domain pointing at it, on the site's address (all unassigned
+        // addresses on the shared one), port 80.
+        private void UpdateSiteBindings(WebSite item)
+        {
+            var siteIp = GetSiteIP(item.Id);
+            var bindings = GetWebSitePointers(item.Id)
+                .Select(d => new ServerBinding { IP = siteIp ?? string.Empty, Port = "80", Host = d.DomainName })
+                .ToArray();
+            GetWebServer(item.ServiceId).UpdateSiteBindings(item.Name, bindings, false);
+        }
+
+        private int SwitchWebSiteIP(int siteItemId, int packageAddressId, bool changeDns)
+        {
+            if (GetSiteItem(siteItemId) is not { } item)
+                return -1;
+
+            var check = CheckAccountAndPackage(item.PackageId);
+            if (check < 0) return check;
+
+            using (_taskManager.StartTask(TaskSource, packageAddressId > 0 ? "SWITCH_TO_DEDICATED_IP" : "SWITCH_TO_SHARED_IP", item.Name, siteItemId))
+            {
+                try
+                {
+                    var pointers = GetWebSitePointers(siteItemId);
+                    var oldIp = GetSiteIP(siteItemId);
+                    if (changeDns)
+                        foreach (var pointer in pointers)
+                            _serverController.Value.RemoveServiceDNSRecords(item.PackageId, GroupName, pointer, oldIp, false);
+
+                    _serverController.Value.DeleteItemIPAddresses(siteItemId);
+                    if (packageAddressId > 0)
+                    {
+                        _serverController.Value.AddItemIPAddress(siteItemId, packageAddressId);
+                        _serverController.Value.SetItemPrimaryIPAddress(siteItemId, packageAddressId);
+                    }
+
+                    UpdateSiteBindings(item);
+
+                    var newIp = GetSiteIP(siteItemId);
+                    if (changeDns)
+                        foreach (var pointer in pointers)
+                            _serverController.Value.AddServiceDNSRecords(item.PackageId, GroupName, pointer, newIp);
+                    return 0;
+                }
+                catch (Exception ex)
+                {
+                    throw _taskManager.WriteError(ex);
+                }
+            }
         }
 
         private static string FillPattern(string pattern, string domainName)

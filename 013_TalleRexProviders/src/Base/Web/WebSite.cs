@@ -31,5 +31,25 @@ namespace TalleRex.Providers.Base.Web
     [Serializable]
     public class SSLCertificate
     {
+        // The columns of 018's SSLCertificates rows (GetAllSslCertificatesToRenew, GetSSLCertificateByID ...), which
+        // 015's WebServerController maps onto this class and hands to the web server's certificate calls.
+        public int Id { get; set; }
+        public int UserID { get; set; }
+        public int SiteID { get; set; }
+        public string FriendlyName { get; set; }
+        public string Hostname { get; set; }
+        public string DistinguishedName { get; set; }
+        public string CSR { get; set; }
+        public int CSRLength { get; set; }
+        public string Certificate { get; set; }
+        public byte[] Hash { get; set; }
+        public bool Installed { get; set; }
+        public bool IsRenewal { get; set; }
+        public DateTime ValidFrom { get; set; }
+        public DateTime ExpiryDate { get; set; }
+        public string SerialNumber { get; set; }
+        public int PreviousId { get; set; }
+        public bool IsLetsEncryptCertificate { get; set; }
+        public string SAN { get; set; }
     }
 }
