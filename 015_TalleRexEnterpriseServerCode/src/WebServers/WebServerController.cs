@@ -7,12 +7,15 @@ using System.Xml;
 using TalleRex.Base.BaseProxy.Helpers;
 using TalleRex.Base.Defer;
 using TalleRex.Core.Server.Client;
+using TalleRex.EnterpriseServer.Base.MailTemplate.Models;
 using TalleRex.EnterpriseServer.Base.Security;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Files;
+using TalleRex.EnterpriseServer.Code.HostedSolution;
+using TalleRex.EnterpriseServer.Code.MailTemplate.Extensions;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.Provisioning;
 using TalleRex.EnterpriseServer.Code.Servers;
@@ -45,6 +48,8 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
         private readonly ApiEnviromentHelper _apiEnviromentHelper;
         private readonly IDataProvider _dataProvider;
         private readonly Defer<IFilesController> _filesController;
+        private readonly Defer<IMailHelper> _mailHelper;
+        private readonly Defer<IOrganizationController> _organizationController;
         private readonly Defer<IPackageController> _packageController;
         private readonly SecurityContext _securityContext;
         private readonly Defer<IServerController> _serverController;
@@ -54,7 +59,8 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
         public WebServerController(SecurityContext securityContext, ITaskManager taskManager, IDataProvider dataProvider,
             ApiEnviromentHelper apiEnviromentHelper, Defer<IPackageController> packageController,
             Defer<IServerController> serverController, Defer<IFilesController> filesController,
-            Defer<IUserController> userController)
+            Defer<IUserController> userController, Defer<IOrganizationController> organizationController,
+            Defer<IMailHelper> mailHelper)
         {
             _securityContext = securityContext;
             _taskManager = taskManager;
@@ -64,6 +70,8 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
             _serverController = serverController;
             _filesController = filesController;
             _userController = userController;
+            _organizationController = organizationController;
+            _mailHelper = mailHelper;
         }
 
         private int ActorId => _securityContext.User.UserId;
@@ -783,6 +791,147 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
 
         #endregion
 
+        #region Web Management and Web Deploy access
+
+        /// <summary>
+        /// Gives the account Web Management (remote IIS Manager) access to the site, the password first checked against
+        /// the web server's complexity rules, and keeps the account on the site.
+        /// </summary>
+        public ResultObject GrantWebManagementAccess(int siteItemId, string accountName, string accountPassword)
+        {
+            return AccountCall(siteItemId, "GRANT_WEB_MANAGEMENT_ACCESS", accountPassword, (web, item) =>
+            {
+                web.GrantWebManagementAccess(item.Name, accountName, accountPassword);
+                item.WebManagementAccessAccount = accountName;
+                _packageController.Value.UpdatePackageItem(item);
+            });
+        }
+
+        public void RevokeWebManagementAccess(int siteItemId)
+        {
+            AccountCall(siteItemId, "REVOKE_WEB_MANAGEMENT_ACCESS", null, (web, item) =>
+            {
+                if (string.IsNullOrEmpty(item.WebManagementAccessAccount))
+                    return;
+
+                web.RevokeWebManagementAccess(item.Name, item.WebManagementAccessAccount);
+                item.WebManagementAccessAccount = null;
+                _packageController.Value.UpdatePackageItem(item);
+            });
+        }
+
+        public ResultObject ChangeWebManagementAccessPassword(int siteItemId, string accountPassword)
+        {
+            return AccountCall(siteItemId, "CHANGE_WEB_MANAGEMENT_ACCESS_PASSWORD", accountPassword, (web, item) =>
+            {
+                if (string.IsNullOrEmpty(item.WebManagementAccessAccount))
+                    throw new InvalidOperationException($"Web site {item.Name} has no Web Management account.");
+
+                web.ChangeWebManagementAccessPassword(item.WebManagementAccessAccount, accountPassword);
+            });
+        }
+
+        /// <summary>
+        /// Gives the account Web Deploy publishing access to the site, the password first checked against the web
+        /// server's complexity rules, and keeps the account on the site.
+        /// </summary>
+        public ResultObject GrantWebDeployPublishingAccess(int siteItemId, string accountName, string accountPassword)
+        {
+            return AccountCall(siteItemId, "GRANT_WEB_DEPLOY_PUBLISHING_ACCESS", accountPassword, (web, item) =>
+            {
+                web.GrantWebDeployPublishingAccess(item.Name, accountName, accountPassword);
+                item.WebDeployPublishingAccount = accountName;
+                _packageController.Value.UpdatePackageItem(item);
+            });
+        }
+
+        public void RevokeWebDeployPublishingAccess(int siteItemId)
+        {
+            AccountCall(siteItemId, "REVOKE_WEB_DEPLOY_PUBLISHING_ACCESS", null, (web, item) =>
+            {
+                if (string.IsNullOrEmpty(item.WebDeployPublishingAccount))
+                    return;
+
+                web.RevokeWebDeployPublishingAccess(item.Name, item.WebDeployPublishingAccount);
+                item.WebDeployPublishingAccount = null;
+                _packageController.Value.UpdatePackageItem(item);
+            });
+        }
+
+        /// <summary>The publishing account is a Web Management user of the web server; its password changes there.</summary>
+        public ResultObject ChangeWebDeployPublishingPassword(int siteItemId, string newAccountPassword)
+        {
+            return AccountCall(siteItemId, "CHANGE_WEB_DEPLOY_PUBLISHING_PASSWORD", newAccountPassword, (web, item) =>
+            {
+                if (string.IsNullOrEmpty(item.WebDeployPublishingAccount))
+                    throw new InvalidOperationException($"Web site {item.Name} has no Web Deploy publishing account.");
+
+                web.ChangeWebManagementAccessPassword(item.WebDeployPublishingAccount, newAccountPassword);
+            });
+        }
+
+        #endregion
+
+        #region Notifications
+
+        /// <summary>The site's letter (templateName) to the calling user.</summary>
+        public void SendCustomerNotification(string siteName, List<string> errorMessages, List<string> infoMessages, string taskName, string templateName)
+        {
+            SendNotification(_securityContext.User.UserId, siteName, errorMessages, infoMessages, taskName, templateName);
+        }
+
+        /// <summary>The site's letter (templateName) to the platform administrator.</summary>
+        public void SendAdminNotification(string siteName, List<string> errorMessages, List<string> infoMessages, string taskName, string templateName)
+        {
+            SendNotification(SecurityContext.AdminId, siteName, errorMessages, infoMessages, taskName, templateName);
+        }
+
+        /// <summary>
+        /// Sends the user's mail template templateName, when enabled, filled with the site's name, errors and
+        /// information lines, to each of the user's addresses, as the user's task taskName.
+        /// </summary>
+        public void SendNotification(int userId, string siteName, List<string> errorMessages, List<string> infoMessages, string taskName, string templateName)
+        {
+            using (_taskManager.StartTask(TaskSource, taskName, siteName))
+            {
+                try
+                {
+                    var user = _userController.Value.GetUserInternally(userId);
+                    if (user == null || string.IsNullOrEmpty(user.Email))
+                        return;
+
+                    var template = _userController.Value.GetMailTemplate(userId, templateName);
+                    if (template == null || !template.Enable)
+                        return;
+
+                    var separator = user.HtmlMail ? "<br/>" : Environment.NewLine;
+                    var letter = new WebSiteNotificationLetter
+                    {
+                        SiteName = siteName,
+                        ErrorResult = string.Join(separator, errorMessages ?? new List<string>()),
+                        Info = string.Join(separator, infoMessages ?? new List<string>())
+                    };
+                    var items = letter.GetTemplateHashtable(_userController.Value, _organizationController.Value);
+
+                    var subject = _packageController.Value.EvaluateTemplate(template.Subject, items);
+                    var body = _packageController.Value.EvaluateTemplate(user.HtmlMail ? template.HtmlBody : template.TextBody, items);
+                    var css = _userController.Value.GetUserGlobalMailCSSSettings(userId);
+
+                    foreach (var to in user.Email.Split(';').Select(m => m.Trim()).Where(m => m.Length > 0))
+                    {
+                        _taskManager.WriteParameter("to", to);
+                        _mailHelper.Value.SendMessage(template.From, to, template.CC, subject, body, css, template.Priority, user.HtmlMail);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    _taskManager.WriteError(ex);
+                }
+            }
+        }
+
+        #endregion
+
         #region Import/backup
 
         /// <summary>Sites on the space's web service that no web site item of that service holds.</summary>
@@ -1161,6 +1310,47 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
                         foreach (var pointer in pointers)
                             _serverController.Value.AddServiceDNSRecords(item.PackageId, GroupName, pointer, newIp);
                     return 0;
+                }
+                catch (Exception ex)
+                {
+                    throw _taskManager.WriteError(ex);
+                }
+            }
+        }
+
+        // A change of the site's access accounts on its web server under the account and space checks, a new password
+        // (when given) first checked against the web server's complexity rules.
+        private ResultObject AccountCall(int siteItemId, string taskName, string password, Action<WebServerProxy, WebSite> call)
+        {
+            var result = new ResultObject { IsSuccess = false };
+            if (GetSiteItem(siteItemId) is not { } item)
+                return result;
+
+            var check = CheckAccountAndPackage(item.PackageId);
+            if (check < 0)
+            {
+                result.AddError(check.ToString());
+                return result;
+            }
+
+            var web = GetWebServer(item.ServiceId);
+            if (password != null)
+            {
+                var complexity = web.CheckWebManagementPasswordComplexity(password);
+                if (complexity != null && !complexity.IsSuccess)
+                {
+                    result.ErrorCodes.AddRange(complexity.ErrorCodes ?? new List<string>());
+                    return result;
+                }
+            }
+
+            using (_taskManager.StartTask(TaskSource, taskName, item.Name, siteItemId))
+            {
+                try
+                {
+                    call(web, item);
+                    result.IsSuccess = true;
+                    return result;
                 }
                 catch (Exception ex)
                 {

@@ -22,6 +22,14 @@ namespace TalleRex.Providers.Base.Web
 
         [Persistent]
         public string DataPath { get; set; }
+
+        // The accounts 015's WebServerController granted Web Management and Web Deploy publishing access to the site,
+        // kept so that it can revoke them and change their passwords.
+        [Persistent]
+        public string WebManagementAccessAccount { get; set; }
+
+        [Persistent]
+        public string WebDeployPublishingAccount { get; set; }
     }
 
     /// <summary>
