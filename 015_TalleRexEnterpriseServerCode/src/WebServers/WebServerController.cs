@@ -11,6 +11,7 @@ using TalleRex.EnterpriseServer.Base.MailTemplate.Models;
 using TalleRex.EnterpriseServer.Base.Security;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Background;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Files;
@@ -23,6 +24,7 @@ using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.DNS;
+using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
 using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.Providers.Base.Web;
 using ServerBinding = TalleRex.Providers.ServerBinding;
@@ -46,6 +48,7 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
         private const string DomainNameToken = "[DOMAIN_NAME]";
 
         private readonly ApiEnviromentHelper _apiEnviromentHelper;
+        private readonly Defer<IBackgroundController> _backgroundController;
         private readonly IDataProvider _dataProvider;
         private readonly Defer<IFilesController> _filesController;
         private readonly Defer<IMailHelper> _mailHelper;
@@ -60,7 +63,7 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
             ApiEnviromentHelper apiEnviromentHelper, Defer<IPackageController> packageController,
             Defer<IServerController> serverController, Defer<IFilesController> filesController,
             Defer<IUserController> userController, Defer<IOrganizationController> organizationController,
-            Defer<IMailHelper> mailHelper)
+            Defer<IMailHelper> mailHelper, Defer<IBackgroundController> backgroundController)
         {
             _securityContext = securityContext;
             _taskManager = taskManager;
@@ -72,6 +75,7 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
             _userController = userController;
             _organizationController = organizationController;
             _mailHelper = mailHelper;
+            _backgroundController = backgroundController;
         }
 
         private int ActorId => _securityContext.User.UserId;
@@ -216,6 +220,52 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
                 {
                     throw _taskManager.WriteError(ex);
                 }
+            }
+        }
+
+        /// <summary>
+        /// AddWebSite with the settings' arguments; success with no error codes, or the failed check's code (or the
+        /// exception) as an error.
+        /// </summary>
+        public ResultObject AddWebSite(WebSiteAddSettings settings)
+        {
+            var result = new ResultObject { IsSuccess = false };
+            try
+            {
+                var itemId = AddWebSite(settings.PackageId, settings.HostName, settings.DomainId, settings.PackageAddressId,
+                    settings.AddInstantAlias, settings.IgnoreGlobalDNSRecords, settings.WebsiteDnsRecords);
+                if (itemId < 0)
+                    result.AddError(itemId.ToString());
+                else
+                    result.IsSuccess = true;
+            }
+            catch (Exception ex)
+            {
+                result.AddError("WEB_SITE_ADD", ex);
+            }
+
+            return result;
+        }
+
+        /// <summary>AddWebSite(settings) run off the request; the site's task records its outcome.</summary>
+        public void AddWebSiteBackground(WebSiteAddSettings settings)
+        {
+            _backgroundController.Value.Start<IWebServerController>(controller => controller.AddWebSite(settings));
+        }
+
+        /// <summary>
+        /// Grants the site's identity modify access to its storage space folder and records the folder's storage space
+        /// on the site.
+        /// </summary>
+        public void UpdateSitePermissions(StorageSpaceFolder webSpaceFolder, WebServerProxy web, string siteId, int siteItemId)
+        {
+            web.GrantWebSiteAccessNTFS(string.IsNullOrEmpty(webSpaceFolder.UncPath) ? webSpaceFolder.Path : webSpaceFolder.UncPath,
+                siteId, NTFSPermission.Modify);
+
+            if (GetSiteItem(siteItemId) is { } item && item.StorageSpaceId != webSpaceFolder.StorageSpaceId)
+            {
+                item.StorageSpaceId = webSpaceFolder.StorageSpaceId;
+                _packageController.Value.UpdatePackageItem(item);
             }
         }
 
@@ -741,10 +791,49 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
                     {
                         Name = itemName,
                         PackageId = packageId,
-                        ServiceId = serviceId
+                        ServiceId = serviceId,
+                        ContentPath = vdirPath
                     });
                     _taskManager.ItemId = itemId;
                     return itemId;
+                }
+                catch (Exception ex)
+                {
+                    throw _taskManager.WriteError(ex);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Points the folder's virtual directory on its shared SSL site at the given folder of the space. Returns 0, a
+        /// negative check code, or -1 when the item is no shared SSL folder.
+        /// </summary>
+        public int UpdateSharedSSLFolder(SharedSSLFolder vdir)
+        {
+            if (GetSharedSSLFolder(vdir.Id) is not { } item)
+                return -1;
+
+            var check = CheckAccountAndPackage(item.PackageId);
+            if (check < 0) return check;
+
+            using (_taskManager.StartTask(TaskSource, "UPDATE_SSL_FOLDER", item.Name, item.Id))
+            {
+                try
+                {
+                    var separator = item.Name.IndexOf('/');
+                    if (separator > 0)
+                    {
+                        var web = GetWebServer(item.ServiceId);
+                        web.UpdateVirtualDirectory(web.GetSiteId(item.Name.Substring(0, separator)), new WebVirtualDirectory
+                        {
+                            Name = item.Name.Substring(separator + 1),
+                            ContentPath = _filesController.Value.GetFullPackagePath(item.PackageId, vdir.ContentPath ?? string.Empty)
+                        });
+                    }
+
+                    item.ContentPath = vdir.ContentPath;
+                    _packageController.Value.UpdatePackageItem(item);
+                    return 0;
                 }
                 catch (Exception ex)
                 {

@@ -1,6 +1,6 @@
 // Models the enterprise server's web server controller (015 IWebServerController) takes and returns, declared by no
-// folder; 021's esWebServers client and 023's esWebServersController hand them through. No line of the first commit
-// reads a member of their own yet, so they carry none; SharedSSLFolder is a service item of a space like the web site.
+// folder; 021's esWebServers client and 023's esWebServersController hand them through. They carry the members that
+// 015's WebServerController reads; SharedSSLFolder is a service item of a space like the web site.
 using System;
 
 namespace TalleRex.Providers.Base.Web
@@ -8,11 +8,22 @@ namespace TalleRex.Providers.Base.Web
     [Serializable]
     public class SharedSSLFolder : TalleRex.Providers.Base.Common.ServiceProviderItem
     {
+        // The folder of the space (relative to its home folder) that the shared SSL site's virtual directory serves.
+        [Persistent]
+        public string ContentPath { get; set; }
     }
 
+    /// <summary>The arguments of the enterprise server's widest AddWebSite call, in one object.</summary>
     [Serializable]
     public class WebSiteAddSettings
     {
+        public int PackageId { get; set; }
+        public string HostName { get; set; }
+        public int DomainId { get; set; }
+        public int PackageAddressId { get; set; }
+        public bool AddInstantAlias { get; set; }
+        public bool IgnoreGlobalDNSRecords { get; set; }
+        public System.Collections.Generic.List<TalleRex.Providers.Base.DNS.DnsRecord> WebsiteDnsRecords { get; set; }
     }
 
     [Serializable]
