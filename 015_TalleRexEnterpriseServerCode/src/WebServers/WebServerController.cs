@@ -193,6 +193,7 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
                     web.CreateSite(site);
 
                     var itemId = _packageController.Value.AddPackageItem(site);
+                    site.Id = itemId;
                     _taskManager.ItemId = itemId;
 
                     string siteIp = null;
@@ -401,7 +402,8 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
         }
 
         /// <summary>
-        /// Deletes the site from its web server, frees the domains pointing at it and its IP addresses, and deletes
+        /// Deletes the site from its web server, frees the domains pointing at it (their web DNS records go, sub-domain
+        /// pointers are deleted) and its IP addresses, and deletes
         /// the item. Returns 0, a negative check code, or -1 when the item is no web site.
         /// </summary>
         public int DeleteWebSite(int siteItemId)
@@ -418,7 +420,7 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
                 {
                     var siteIp = GetSiteIP(siteItemId);
                     foreach (var pointer in GetWebSitePointers(siteItemId))
-                        UnpointDomain(pointer, item.PackageId, siteIp, false, true);
+                        UnpointDomain(pointer, item.PackageId, siteIp, true, true);
 
                     var web = GetWebServer(item.ServiceId);
                     if (web.SiteExists(item.Name))
@@ -1328,7 +1330,9 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
                 StorageSpaceId = site.StorageSpaceId,
                 ContentPath = site.ContentPath,
                 LogsPath = site.LogsPath,
-                DataPath = site.DataPath
+                DataPath = site.DataPath,
+                WebManagementAccessAccount = site.WebManagementAccessAccount,
+                WebDeployPublishingAccount = site.WebDeployPublishingAccount
             };
         }
 
