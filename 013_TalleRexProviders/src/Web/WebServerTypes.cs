@@ -10,6 +10,8 @@ namespace TalleRex.Providers.Web
     [Serializable]
     public class WebVirtualDirectory
     {
+        public string Name { get; set; }
+        public string ContentPath { get; set; }
     }
 
     [Serializable]
@@ -74,6 +76,9 @@ namespace TalleRex.Providers
     [Serializable]
     public class ServerBinding
     {
+        public string IP { get; set; }
+        public string Port { get; set; }
+        public string Host { get; set; }
     }
 }
 
