@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.Json;
-using System.Text.Json.Serialization;
 using TalleRex.EnterpriseServer.Base.CheckIn;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
@@ -96,14 +94,6 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 
         public static TimeSpan Sum<T>(this IEnumerable<T> source, Func<T, TimeSpan> selector) =>
             source.Aggregate(TimeSpan.Zero, (sum, item) => sum + selector(item));
-
-        private static readonly JsonSerializerOptions WriteObjectOptions = new JsonSerializerOptions { ReferenceHandler = ReferenceHandler.IgnoreCycles };
-
-        /// <summary>
-        /// Writes the value's type and fields to the current task's log before the value is saved.
-        /// </summary>
-        public static void WriteObject(this object value, Tasks.ITaskManager taskManager) =>
-            taskManager.Write($"{value?.GetType().Name}: {JsonSerializer.Serialize(value, value?.GetType() ?? typeof(object), WriteObjectOptions)}");
     }
 
     internal static class CheckInDateExtensions

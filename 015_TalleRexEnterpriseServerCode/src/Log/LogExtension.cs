@@ -1,3 +1,5 @@
+using System.Text.Json;
+using System.Text.Json.Serialization;
 using TalleRex.EnterpriseServer.Code.Tasks;
 
 namespace TalleRex.EnterpriseServer.Code
@@ -30,5 +32,13 @@ namespace TalleRex.EnterpriseServer.Code
                 taskManager.WriteParameter((prefix ?? string.Empty) + property.Name, property.GetValue(variables));
             }
         }
+
+        private static readonly JsonSerializerOptions WriteObjectOptions = new JsonSerializerOptions { ReferenceHandler = ReferenceHandler.IgnoreCycles };
+
+        /// <summary>
+        /// Writes the value's type and fields to the current task's log before the value is saved or sent.
+        /// </summary>
+        public static void WriteObject(this object value, ITaskManager taskManager) =>
+            taskManager.Write($"{value?.GetType().Name}: {JsonSerializer.Serialize(value, value?.GetType() ?? typeof(object), WriteObjectOptions)}");
     }
 }

@@ -27,6 +27,8 @@ namespace TalleRex.Providers.Base.OS
         Combined = 32,
         Tests = 64,
         Installer = 128,
-        Other = 256
+        Other = 256,
+        /// <summary>The enterprise server updating itself (SystemController.Upgrade): the same bit as EnterpriseServer.</summary>
+        ApplicationController = EnterpriseServer
     }
 }
