@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    public partial class ScheduleEntity
+    {
+        /// <summary>The schedule's parameter values (ScheduleParameters.ScheduleID).</summary>
+        public ICollection<ScheduleParametersEntity> ScheduleParameters { get; set; }
+    }
+}
