@@ -7,6 +7,8 @@ namespace TalleRex.EnterpriseServer.Base.Tasks
     {
         Info = 0,
         Warning = 1,
-        Error = 2
+        Error = 2,
+        /// <summary>The name the audit-log screens and reports give Info.</summary>
+        Information = Info
     }
 }
