@@ -12,4 +12,7 @@ namespace TalleRex.EnterpriseServer.Base.Common;
         /// <summary>The page number and size the caller asked for (set by CheckInApprovalService).</summary>
         public int Page { get; set; }
         public int PageSize { get; set; }
+
+        /// <summary>The name ObjectAuditLogController gives Total.</summary>
+        public int TotalRowCount { get => Total; set => Total = value; }
     }

@@ -12,6 +12,8 @@ namespace TalleRex.EnterpriseServer.Base.ObjectAuditLog
         ADD = Create,
         MODIFY = Update,
         DELETE = Delete,
-        Read = 4
+        Read = 4,
+        /// <summary>The name ObjectAuditLogController gives Update.</summary>
+        Change = Update
     }
 }

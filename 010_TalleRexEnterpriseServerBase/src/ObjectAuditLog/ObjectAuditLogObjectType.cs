@@ -7,6 +7,8 @@ namespace TalleRex.EnterpriseServer.Base.ObjectAuditLog
     {
         OrganizationUser = 1,
         User = OrganizationUser,
-        USER = OrganizationUser
+        USER = OrganizationUser,
+        /// <summary>An organization user's account (ExchangeAccounts.AccountID), as ObjectAuditLogController names it.</summary>
+        Account = OrganizationUser
     }
 }

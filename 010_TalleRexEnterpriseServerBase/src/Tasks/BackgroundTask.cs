@@ -61,6 +61,9 @@ namespace TalleRex.EnterpriseServer.Base.Tasks
         }
         /// <summary>The task's row id in BackgroundTasks (ID), as the task storage gives it.</summary>
         public int Id { get; set; }
+
+        /// <summary>True for a run of a schedule: the scheduler's root task carries the schedule's id.</summary>
+        public bool IsScheduler => ScheduleId > 0;
     }
 
     /// <summary>

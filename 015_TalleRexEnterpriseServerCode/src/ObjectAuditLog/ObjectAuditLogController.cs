@@ -131,7 +131,7 @@ namespace TalleRex.EnterpriseServer.Code.ObjectAuditLog
 			// is used only when no owner is found.
 			itemId = CheckAccessToObject(db, (int)objectType, objectId) ?? itemId;
 
-			var log = db.ObjectAuditLog
+			var log = db.ObjectAuditLog.Include(row => row.Actor)
 				.Where(row => row.ObjectTypeId == (int)objectType && row.ObjectId == objectId && row.ActionTypeId != (int)ObjectAuditLogActionType.None);
 
 			var serviceItem = db.ServiceItems
@@ -139,8 +139,7 @@ namespace TalleRex.EnterpriseServer.Code.ObjectAuditLog
 				.FirstOrDefault(x => x.ItemType.DisplayName == "Organization" && x.ItemID == itemId);
 
 			// Rows are materialised with ToArray inside OpenCryptoKey so content is decrypted
-			// while the key is open; the AsQueryable wrapper only adapts the in-memory result to
-			// PagedData.
+			// while the key is open; PagedData holds the page as an array.
 			return db.OpenCryptoKey(() => new PagedData<ObjectAuditLogGridRow>
 			{
 				TotalRowCount = log.SafeCount(),
@@ -165,7 +164,7 @@ namespace TalleRex.EnterpriseServer.Code.ObjectAuditLog
 								IsScheduler = row.IsScheduler,
 								Source = row.Source
 							};
-					}).AsQueryable()
+					}).ToArray()
 			});
 		}
 

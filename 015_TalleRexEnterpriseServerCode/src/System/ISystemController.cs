@@ -16,7 +16,7 @@ namespace TalleRex.EnterpriseServer.Code.System;
 /// <summary>
 /// Controller interface for system-level operations including settings, licensing, upgrades, encryption, and audit log migration.
 /// </summary>
-public interface ISystemController : TalleRex.EnterpriseServer.Code.Cryptography.ICryptoController
+public partial interface ISystemController : TalleRex.EnterpriseServer.Code.Cryptography.ICryptoController
     {
         #region System Settings
 

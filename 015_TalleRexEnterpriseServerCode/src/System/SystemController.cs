@@ -62,7 +62,7 @@ using Utils = TalleRex.Providers.Base.Common.Utils;
 
 namespace TalleRex.EnterpriseServer.Code.System
 {
-    public class SystemController : ISystemController, ICryptoController
+    public partial class SystemController : ISystemController, ICryptoController
     {
         private readonly ApiEnviromentHelper _apiEnviromentHelper;
         private readonly IDataProvider _dataProvider;

@@ -15,6 +15,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<ScheduleParametersEntity> ScheduleParameters { get; set; }
         public DbSet<PeerInvitationsEntity> PeerInvitations { get; set; }
         public DbSet<DomainRegistrarDomainsEntity> DomainRegistrarDomains { get; set; }
+        public DbSet<ServiceItemTypesEntity> ServiceItemTypes { get; set; }
 
         /// <summary>
         /// The database function dbo.UsersTree, for queries: the owner and, when recursive, every user below it
