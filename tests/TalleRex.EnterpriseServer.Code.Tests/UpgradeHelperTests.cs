@@ -6,6 +6,8 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
+    // Settings is static: the tests that set the update feed run one after the other.
+    [Collection("Update feed setting")]
     public class UpgradeHelperTests
     {
         private static string Entry(string version) =>

@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Configuration;
+using TalleRex.Base.Configuration;
+using TalleRex.Base.Upgrade;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using Xunit;
+
+namespace TalleRex.EnterpriseServer.Code.Tests
+{
+    [Collection("Update feed setting")]
+    public class SystemAndAuditLogTests
+    {
+        [Fact]
+        public void The_build_date_of_a_version_is_the_Created_date_of_its_feed_entry()
+        {
+            static string Entry(string version, string created) =>
+                "<entry><m:properties><d:Id>tallerex20</d:Id><d:Version>" + version + "</d:Version>" +
+                "<d:Created m:type=\"Edm.DateTime\">" + created + "</d:Created></m:properties></entry>";
+            string atom = "<feed xmlns=\"http://www.w3.org/2005/Atom\" xmlns:d=\"http://schemas.microsoft.com/ado/2007/08/dataservices\" " +
+                          "xmlns:m=\"http://schemas.microsoft.com/ado/2007/08/dataservices/metadata\">" +
+                          Entry("2.9.7", "2026-03-01T10:00:00") + Entry("2.10.1", "2026-05-20T08:30:00") + "</feed>";
+            using var feed = new HttpStandIn(_ => (200, "application/atom+xml", atom));
+            Settings.Initialize(new ConfigurationBuilder()
+                .AddInMemoryCollection(new Dictionary<string, string> { ["TalleRex:EnterpriseServer:UpdateFeedUrl"] = feed.BaseUrl + "/api/v2" })
+                .Build());
+
+            DateTime? date = UpgradeHelper.GetBuildDate("2.10.1.0", null).GetAwaiter().GetResult();
+            DateTime? unknown = UpgradeHelper.GetBuildDate("3.0.0", null).GetAwaiter().GetResult();
+
+            Assert.Equal(new DateTime(2026, 5, 20, 8, 30, 0), date);
+            Assert.Null(unknown);
+        }
+
+        // The model is built and the SQL generated without a connection (as EnterpriseServerContextTests do).
+        [Fact]
+        public void Audit_log_access_filter_and_object_history_queries_translate_to_the_databases_objects()
+        {
+            using var ctx = new EnterpriseServerContext(databaseServerFetcher: () => "Server=localhost;Database=EnterpriseServer;User ID=es;Password=es;TrustServerCertificate=true");
+
+            // A non-administrator sees the records of the users at and below the filter's user (dbo.UsersTree).
+            string visible = ctx.AuditLogDecrypted
+                .Where(l => ctx.UsersTree(7, true).Select(o => o.UserID).Contains(l.UserId))
+                .Select(l => l.Id).ToQueryString();
+            Assert.Contains("[dbo].[UsersTree](", visible);
+
+            // The object history's organization and actor.
+            string organization = ctx.ServiceItems.Include(x => x.ItemType)
+                .Where(x => x.ItemType.DisplayName == "Organization" && x.ItemID == 3).ToQueryString();
+            Assert.Contains("[ServiceItemTypes]", organization);
+            string actors = ctx.ObjectAuditLog.Include(r => r.Actor).Where(r => r.ObjectId == "5").ToQueryString();
+            Assert.Contains("[Users]", actors);
+            Assert.Contains("[ActorId]", actors);
+
+            // The secrets converter's schedule parameters, keyed by schedule and parameter.
+            string parameters = ctx.ScheduleParameters.Where(p => p.ParameterValue.StartsWith("enc1:")).ToQueryString();
+            Assert.Contains("FROM [ScheduleParameters]", parameters);
+            Assert.Equal(2, ctx.Model.FindEntityType(typeof(Code.Data.Entity.Entities.ScheduleParametersEntity)).FindPrimaryKey().Properties.Count);
+        }
+    }
+}
