@@ -36,7 +36,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
 
         // The model is built and the SQL generated without a connection (as EnterpriseServerContextTests do).
         [Fact]
-        public void Audit_log_access_filter_and_object_history_queries_translate_to_the_databases_objects()
+        public void Audit_log_access_filter_object_history_and_schedule_report_queries_translate_to_the_databases_objects()
         {
             using var ctx = new EnterpriseServerContext(databaseServerFetcher: () => "Server=localhost;Database=EnterpriseServer;User ID=es;Password=es;TrustServerCertificate=true");
 
@@ -53,6 +53,10 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             string actors = ctx.ObjectAuditLog.Include(r => r.Actor).Where(r => r.ObjectId == "5").ToQueryString();
             Assert.Contains("[Users]", actors);
             Assert.Contains("[ActorId]", actors);
+
+            // The scheduled-tasks report's notification groups of a schedule.
+            string groups = ctx.Schedule.Where(s => s.ScheduleID == 4).SelectMany(s => s.NotificationGroup).Select(n => n.Name).ToQueryString();
+            Assert.Contains("[NotificationGroupSchedules]", groups);
 
             // The secrets converter's schedule parameters, keyed by schedule and parameter.
             string parameters = ctx.ScheduleParameters.Where(p => p.ParameterValue.StartsWith("enc1:")).ToQueryString();

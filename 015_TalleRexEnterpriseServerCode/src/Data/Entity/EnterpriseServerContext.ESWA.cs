@@ -37,6 +37,11 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
                 .UsingEntity("NotificationGroupDevices",
                     r => r.HasOne(typeof(NotificationGroupsEntity)).WithMany().HasForeignKey("NotificationGroupId"),
                     l => l.HasOne(typeof(DeviceEntity)).WithMany().HasForeignKey("DeviceId"));
+            modelBuilder.Entity<ScheduleEntity>()
+                .HasMany(s => s.NotificationGroup).WithMany()
+                .UsingEntity("NotificationGroupSchedules",
+                    r => r.HasOne(typeof(NotificationGroupsEntity)).WithMany().HasForeignKey("NotificationGroupId"),
+                    l => l.HasOne(typeof(ScheduleEntity)).WithMany().HasForeignKey("ScheduleId"));
         }
     }
 }

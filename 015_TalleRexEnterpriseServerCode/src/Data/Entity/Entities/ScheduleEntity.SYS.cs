@@ -6,5 +6,8 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
     {
         /// <summary>The schedule's parameter values (ScheduleParameters.ScheduleID).</summary>
         public ICollection<ScheduleParametersEntity> ScheduleParameters { get; set; }
+
+        /// <summary>The notification groups the schedule reports to (NotificationGroupSchedules; EnterpriseServerContext.OnModelCreating).</summary>
+        public ICollection<NotificationGroupsEntity> NotificationGroup { get; set; } = new List<NotificationGroupsEntity>();
     }
 }
