@@ -1,11 +1,18 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
+using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using TalleRex.Base.Configuration;
+using TalleRex.Base.Defer;
 using TalleRex.Base.Upgrade;
+using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Cryptography;
+using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Scheduling;
 using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
@@ -62,6 +69,44 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             string parameters = ctx.ScheduleParameters.Where(p => p.ParameterValue.StartsWith("enc1:")).ToQueryString();
             Assert.Contains("FROM [ScheduleParameters]", parameters);
             Assert.Equal(2, ctx.Model.FindEntityType(typeof(Code.Data.Entity.Entities.ScheduleParametersEntity)).FindPrimaryKey().Properties.Count);
+        }
+
+        // The schedule's parameter rows as GetScheduleParameters reads them: a secret the converter stored encrypted, and a plain one.
+        public class ScheduleParameterRows : global::System.Reflection.DispatchProxy
+        {
+            protected override object Invoke(global::System.Reflection.MethodInfo method, object[] args)
+            {
+                var table = new DataTable();
+                table.Columns.Add("TaskID"); table.Columns.Add("ParameterID"); table.Columns.Add("ParameterValue"); table.Columns.Add("DataTypeID");
+                table.Rows.Add("SCHEDULE_TASK_AZURE_BACKUPS_IMPORT", "APP_SECRET", "enc1:terces-ppa", "String");
+                table.Rows.Add("SCHEDULE_TASK_AZURE_BACKUPS_IMPORT", "ORG_ID", "12", "String");
+                return method.Name == nameof(IDataProvider.GetScheduleParameters) ? table.CreateDataReader() : null;
+            }
+        }
+
+        // The database's encryption, as a reversible stand-in: the text backwards.
+        private sealed class ReversingCrypto : ICryptoController
+        {
+            public bool IsSQLEncryptionConverted() => true;
+            public string Encrypt(string str) => new string(str.Reverse().ToArray());
+            public string Decrypt(string str) => new string(str.Reverse().ToArray());
+            public string EncryptBigData(string str) => throw new NotSupportedException();
+            public string DecryptBigData(string str) => throw new NotSupportedException();
+            public string DecryptBigBinary(byte[] binary) => throw new NotSupportedException();
+        }
+
+        [Fact]
+        public void A_schedule_parameter_stored_encrypted_reaches_the_task_decrypted()
+        {
+            var data = global::System.Reflection.DispatchProxy.Create<IDataProvider, ScheduleParameterRows>();
+            var security = new SecurityContext(new HttpContextAccessor(), data, null, null, null, null);
+            security.Initialize(userId: 1);
+            var controller = new SchedulerController(data, null, null, security, null, null, new Defer<ICryptoController>(() => new ReversingCrypto()));
+
+            var parameters = controller.GetScheduleParameters("SCHEDULE_TASK_AZURE_BACKUPS_IMPORT", 5);
+
+            Assert.Equal("app-secret", parameters.Single(p => p.ParameterId == "APP_SECRET").ParameterValue);
+            Assert.Equal("12", parameters.Single(p => p.ParameterId == "ORG_ID").ParameterValue);
         }
     }
 }

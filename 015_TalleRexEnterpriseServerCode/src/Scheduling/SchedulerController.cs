@@ -12,6 +12,7 @@ using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.Tasks;
 using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Cryptography;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Packages;
@@ -35,10 +36,11 @@ public class SchedulerController : ISchedulerController
     private readonly SecurityContext _securityContext;
     private readonly Defer<ITaskController> _taskController;
     private readonly Defer<IServiceScopeFactory> _serviceScopeFactory;
+    private readonly Defer<ICryptoController> _cryptoController;
 
     public SchedulerController(IDataProvider dataProvider, ScheduleDataProvider scheduleDataProvider,
         Defer<IDbContextFactory> dbContextFactory, SecurityContext securityContext, Defer<ITaskController> taskController,
-        Defer<IServiceScopeFactory> serviceScopeFactory)
+        Defer<IServiceScopeFactory> serviceScopeFactory, Defer<ICryptoController> cryptoController = null)
     {
         _dataProvider = dataProvider;
         _scheduleDataProvider = scheduleDataProvider;
@@ -46,6 +48,7 @@ public class SchedulerController : ISchedulerController
         _securityContext = securityContext;
         _taskController = taskController;
         _serviceScopeFactory = serviceScopeFactory;
+        _cryptoController = cryptoController;
     }
 
     private int ActorId => _securityContext.User.UserId;
@@ -109,7 +112,7 @@ public class SchedulerController : ISchedulerController
         {
             table.Load(reader);
         }
-        return table.Rows.Cast<DataRow>().Select(row => CreateParameter(row, taskId)).ToList();
+        return table.Rows.Cast<DataRow>().Select(row => CreateReadableParameter(row, taskId)).ToList();
     }
 
     #endregion
@@ -175,7 +178,7 @@ public class SchedulerController : ISchedulerController
 
         if (ds.Tables.Count > 2)
         {
-            schedule.Parameters = ds.Tables[2].Rows.Cast<DataRow>().Select(row => CreateParameter(row, schedule.TaskId)).ToArray();
+            schedule.Parameters = ds.Tables[2].Rows.Cast<DataRow>().Select(row => CreateReadableParameter(row, schedule.TaskId)).ToArray();
         }
 
         if (ds.Tables.Count > 3)
@@ -225,6 +228,21 @@ public class SchedulerController : ISchedulerController
         {
             taskManager.CompleteTask(task);
         }
+    }
+
+    /// <summary>
+    /// A parameter as the task and the schedule editor read it: SecretsAtRestConverter stores a secret parameter as
+    /// "enc1:" and its encrypted value (ScheduleSecretParameters), which is decrypted here.
+    /// </summary>
+    private ScheduleTaskParameterInfo CreateReadableParameter(DataRow row, string taskId)
+    {
+        ScheduleTaskParameterInfo parameter = CreateParameter(row, taskId);
+        if (_cryptoController != null && ScheduleSecretParameters.IsStoredEncrypted(parameter.ParameterValue))
+        {
+            parameter.ParameterValue = CryptoUtils.DecryptOrPlain(
+                parameter.ParameterValue.Substring(ScheduleSecretParameters.EncryptedPrefix.Length), _cryptoController.Value);
+        }
+        return parameter;
     }
 
     private static ScheduleTaskParameterInfo CreateParameter(DataRow row, string taskId)
