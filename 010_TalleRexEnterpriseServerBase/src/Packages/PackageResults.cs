@@ -9,6 +9,8 @@ namespace TalleRex.EnterpriseServer.Base.Packages
     /// <summary>Outcome of adding or updating a hosting space, plan or add-on.</summary>
     public class PackageResult
     {
+        // The new space's id (or the plan's, add-on's), or a negative BusinessErrorCodes value.
+        public int Result { get; set; }
     }
 
     /// <summary>A quota with its value in a plan or space (an offer line).</summary>

@@ -9,4 +9,7 @@ namespace TalleRex.Providers.Base.Mail;
 [Serializable]
 public class MailAccount : ServiceProviderItem
 {
+    [Persistent]
+    [SecretField]
+    public string Password { get; set; }
 }
