@@ -70,6 +70,19 @@ namespace TalleRex.EnterpriseServer.Base.Packages
     /// <summary>A type of service item (ServiceItemTypes table).</summary>
     public class ServiceProviderItemType
     {
+        // The ServiceItemTypes columns (GetServiceItemType); TypeName is the item class's type name.
+        public int ItemTypeId { get; set; }
+        public int GroupId { get; set; }
+        public string DisplayName { get; set; }
+        public string TypeName { get; set; }
+        public int TypeOrder { get; set; }
+        public bool CalculateDiskspace { get; set; }
+        public bool CalculateBandwidth { get; set; }
+        public bool Suspendable { get; set; }
+        public bool Disposable { get; set; }
+        public bool Searchable { get; set; }
+        public bool Importable { get; set; }
+        public bool Backupable { get; set; }
     }
 
     /// <summary>A resource group (ResourceGroups table).</summary>

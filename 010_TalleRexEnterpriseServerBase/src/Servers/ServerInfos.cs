@@ -56,6 +56,11 @@ namespace TalleRex.EnterpriseServer.Base.Servers
 
     public class ResourceGroupInfo
     {
+        // The ResourceGroups columns (GetResourceGroup): GroupController names the class that backs up and imports the group's items.
+        public int GroupId { get; set; }
+        public int GroupOrder { get; set; }
+        public string GroupName { get; set; }
+        public string GroupController { get; set; }
     }
 
     public class IPAddressInfo
