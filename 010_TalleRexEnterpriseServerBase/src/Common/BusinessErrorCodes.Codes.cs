@@ -120,5 +120,8 @@ namespace TalleRex.EnterpriseServer.Base.Common
         public const int ERROR_ECOMMERCE_USER_HASNT_PERMISSION = -1025;
         public const int ERROR_INVOICE_TERM_LINK_SERTTINGS = -1026;
         public const int ERROR_INVOICE_TERM_WAS_DEFAULT = -1027;
+
+        // backup and restore
+        public const int ERROR_BACKUP_SIGNATURE_INVALID = -1101;
     }
 }
