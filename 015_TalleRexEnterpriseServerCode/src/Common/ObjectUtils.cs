@@ -93,7 +93,7 @@ public static class ObjectUtils
         property.SetValue(item, ChangeType(value, property.PropertyType));
     }
 
-    private static object ChangeType(object value, Type type)
+    internal static object ChangeType(object value, Type type)
     {
         type = Nullable.GetUnderlyingType(type) ?? type;
         if (type.IsInstanceOfType(value))
