@@ -19,5 +19,7 @@ namespace TalleRex.EnterpriseServer.Base.Packages
 		public int PlanId { get; set; }
 		public DateTime PurchaseDate { get; set; }
 		public bool OverrideQuotas { get; set; }
+		// The space its user opens first (Packages.DefaultTopPackage).
+		public bool DefaultTopPackage { get; set; }
 	}
 }
