@@ -1309,7 +1309,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
         public DataSet AddPackageAddon(int actorId, out int addonId, int packageId, int planId, int quantity, int statusId, DateTime purchaseDate, string comments)
         {
             var pAddonId = new SqlParameter("@PackageAddonID", SqlDbType.Int) { Direction = ParameterDirection.Output };
-            var parameters = new List<SqlParameter> { new SqlParameter("@ActorID", actorId), pAddonId, new SqlParameter("@PackageID", packageId), new SqlParameter("@PlanID", planId), new SqlParameter("@Quantity", quantity), new SqlParameter("@StatusID", statusId), new SqlParameter("@PurchaseDate", purchaseDate), new SqlParameter("@Comments", (object)comments ?? DBNull.Value) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ActorID", actorId), pAddonId, new SqlParameter("@PackageID", packageId), new SqlParameter("@PlanID", planId), new SqlParameter("@Quantity", quantity), new SqlParameter("@StatusID", statusId), new SqlParameter("@PurchaseDate", purchaseDate), new SqlParameter("@Comments", (object)comments ?? DBNull.Value), new SqlParameter("@Ticket", DBNull.Value) };
             var result = SqlHelper.ExecuteDataset(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddPackageAddon", parameters.ToArray());
             addonId = ToValue<int>(pAddonId.Value);
             return result;
@@ -1317,7 +1317,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
         public DataSet UpdatePackageAddon(int actorId, int packageAddonId, int planId, int quantity, int statusId, DateTime purchaseDate, string comments)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@ActorID", actorId), new SqlParameter("@PackageAddonID", packageAddonId), new SqlParameter("@PlanID", planId), new SqlParameter("@Quantity", quantity), new SqlParameter("@StatusID", statusId), new SqlParameter("@PurchaseDate", purchaseDate), new SqlParameter("@Comments", (object)comments ?? DBNull.Value) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ActorID", actorId), new SqlParameter("@PackageAddonID", packageAddonId), new SqlParameter("@PlanID", planId), new SqlParameter("@Quantity", quantity), new SqlParameter("@StatusID", statusId), new SqlParameter("@PurchaseDate", purchaseDate), new SqlParameter("@Comments", (object)comments ?? DBNull.Value), new SqlParameter("@Ticket", DBNull.Value) };
             var result = SqlHelper.ExecuteDataset(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdatePackageAddon", parameters.ToArray());
             return result;
         }

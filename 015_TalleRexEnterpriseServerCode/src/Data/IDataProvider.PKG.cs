@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 
 namespace TalleRex.EnterpriseServer.Code.Data
@@ -14,5 +15,22 @@ namespace TalleRex.EnterpriseServer.Code.Data
         /// Sets the stored class name of a service item type.
         /// </summary>
         void UpdateServiceItemTypeName(int itemTypeId, string typeName);
+        /// <summary>
+        /// A stored state of a space's add-on (Migrations 3037, 4278: AddPackageAddonHistory).
+        /// </summary>
+        void AddPackageAddonHistory(int packageId, int packageAddonId, int planId, string addonName, int quantity, DateTime purchaseDate,
+            string comments, int statusId, bool ecommerceManaged, int actionId, bool isNotificationProcessed, int modifiedBy,
+            string modifiedByFullName, string ticket);
+
+        DataSet GetPackageAddonsHistory(int packageId, bool? isNotificationProcessed);
+
+        void UpdatePackageAddonHistorySetNotificationProcessed(int packageId, int packageAddonId);
+
+        DataSet GetPackageAddonHistorySingleLatest(int packageId, int packageAddonId, bool? isNotificationProcessed);
+
+        /// <summary>
+        /// Whether an add-on change was recorded for the ticket (since startDateTime when given).
+        /// </summary>
+        bool GetPackageAddonsHistoryExistsForTicket(string ticket, DateTime? startDateTime);
     }
 }
