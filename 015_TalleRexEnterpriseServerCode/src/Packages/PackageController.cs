@@ -11,6 +11,7 @@ using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.MailServers;
 using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.EnterpriseServer.Code.System;
+using TalleRex.EnterpriseServer.Code.System.Helpers;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.EnterpriseServer.Code.FtpServers;
@@ -55,11 +56,14 @@ namespace TalleRex.EnterpriseServer.Code.Packages
 
         private readonly Defer<IFilesController> _filesController;
 
+        private readonly Defer<ILicensingHelper> _licensingHelper;
+
         public PackageController(SecurityContext securityContext, IDataProvider dataProvider, ITaskManager taskManager, IDbContextFactory dbContextFactory,
             Defer<IUserController> userController, Defer<IServerController> serverController, Defer<ISystemController> systemController,
             Defer<IBackgroundController> backgroundController, Defer<IMailHelper> mailHelper, Defer<IOrganizationController> organizationController,
             Defer<IFtpServerController> ftpServerController, Defer<IMailServerController> mailServerController,
-            Defer<IExchangeServerController> exchangeServerController, Defer<IFilesController> filesController)
+            Defer<IExchangeServerController> exchangeServerController, Defer<IFilesController> filesController,
+            Defer<ILicensingHelper> licensingHelper)
         {
             _securityContext = securityContext;
             _dataProvider = dataProvider;
@@ -75,6 +79,7 @@ namespace TalleRex.EnterpriseServer.Code.Packages
             _mailServerController = mailServerController;
             _exchangeServerController = exchangeServerController;
             _filesController = filesController;
+            _licensingHelper = licensingHelper;
         }
 
         private int ActorId => _securityContext.User.UserId;
