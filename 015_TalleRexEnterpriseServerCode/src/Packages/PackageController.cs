@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using TalleRex.Base.BaseProxy.Helpers;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Code.Background;
 using TalleRex.EnterpriseServer.Code.Common;
@@ -58,12 +59,14 @@ namespace TalleRex.EnterpriseServer.Code.Packages
 
         private readonly Defer<ILicensingHelper> _licensingHelper;
 
+        private readonly ApiEnviromentHelper _apiEnviromentHelper;
+
         public PackageController(SecurityContext securityContext, IDataProvider dataProvider, ITaskManager taskManager, IDbContextFactory dbContextFactory,
             Defer<IUserController> userController, Defer<IServerController> serverController, Defer<ISystemController> systemController,
             Defer<IBackgroundController> backgroundController, Defer<IMailHelper> mailHelper, Defer<IOrganizationController> organizationController,
             Defer<IFtpServerController> ftpServerController, Defer<IMailServerController> mailServerController,
             Defer<IExchangeServerController> exchangeServerController, Defer<IFilesController> filesController,
-            Defer<ILicensingHelper> licensingHelper)
+            Defer<ILicensingHelper> licensingHelper, ApiEnviromentHelper apiEnviromentHelper)
         {
             _securityContext = securityContext;
             _dataProvider = dataProvider;
@@ -80,6 +83,7 @@ namespace TalleRex.EnterpriseServer.Code.Packages
             _exchangeServerController = exchangeServerController;
             _filesController = filesController;
             _licensingHelper = licensingHelper;
+            _apiEnviromentHelper = apiEnviromentHelper;
         }
 
         private int ActorId => _securityContext.User.UserId;
