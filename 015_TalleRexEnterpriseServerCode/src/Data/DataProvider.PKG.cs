@@ -57,5 +57,14 @@ namespace TalleRex.EnterpriseServer.Code.Data
                 parameters.ToArray());
             return Convert.ToInt32(found) == 1;
         }
+
+        // No procedure switches one service of a space for another: a parameterized statement does.
+        public void SwitchPackageServiceId(int packageId, int oldServiceId, int newServiceId)
+        {
+            var parameters = new List<SqlParameter> { new SqlParameter("@PackageID", packageId), new SqlParameter("@OldServiceID", oldServiceId), new SqlParameter("@NewServiceID", newServiceId) };
+            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.Text,
+                "UPDATE dbo.PackageServices SET ServiceID = @NewServiceID WHERE PackageID = @PackageID AND ServiceID = @OldServiceID; IF @@ROWCOUNT = 0 INSERT INTO dbo.PackageServices (PackageID, ServiceID) VALUES (@PackageID, @NewServiceID)",
+                parameters.ToArray());
+        }
     }
 }

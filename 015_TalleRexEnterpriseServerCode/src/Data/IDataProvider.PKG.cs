@@ -32,5 +32,11 @@ namespace TalleRex.EnterpriseServer.Code.Data
         /// Whether an add-on change was recorded for the ticket (since startDateTime when given).
         /// </summary>
         bool GetPackageAddonsHistoryExistsForTicket(string ticket, DateTime? startDateTime);
+
+        /// <summary>
+        /// Puts newServiceId in place of oldServiceId among the space's services (PackageServices), or adds it when the
+        /// space had none there.
+        /// </summary>
+        void SwitchPackageServiceId(int packageId, int oldServiceId, int newServiceId);
     }
 }

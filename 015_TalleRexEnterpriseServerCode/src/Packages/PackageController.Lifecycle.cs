@@ -75,6 +75,37 @@ namespace TalleRex.EnterpriseServer.Code.Packages
             return GetPackageQuotaWithoutRefreshLicense(packageId, quotaName);
         }
 
+        public int SwitchPackageService(int packageId, int serviceId, string resourceGroupName)
+        {
+            int accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo | DemandAccount.IsActive);
+            if (accountCheck < 0)
+            {
+                return accountCheck;
+            }
+
+            int packageCheck = _securityContext.CheckPackage(packageId, 0);
+            if (packageCheck < 0)
+            {
+                return packageCheck;
+            }
+
+            // the space's items of the group follow it onto the new service
+            int oldServiceId = GetPackageServiceId(packageId, resourceGroupName);
+            if (oldServiceId == serviceId)
+            {
+                return 0;
+            }
+
+            foreach (var item in CreateServiceItemsList(_dataProvider.GetServiceItems(ActorId, packageId, resourceGroupName, null, false), 0)
+                .Where(item => item.ServiceId == oldServiceId))
+            {
+                _dataProvider.UpdateServiceItemServiceId(item.Id, packageId, serviceId);
+            }
+
+            _dataProvider.SwitchPackageServiceId(packageId, oldServiceId, serviceId);
+            return 0;
+        }
+
         private PackageResult AddPackageCore(int userId, int planId, string packageName, string packageComments, int statusId, DateTime purchaseDate,
             bool sendLetter, bool signup)
         {
