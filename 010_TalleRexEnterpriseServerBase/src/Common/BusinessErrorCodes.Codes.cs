@@ -123,5 +123,8 @@ namespace TalleRex.EnterpriseServer.Base.Common
 
         // backup and restore
         public const int ERROR_BACKUP_SIGNATURE_INVALID = -1101;
+
+        // spaces and add-ons
+        public const int ERROR_PACKAGE_ADDON_EXCEEDS_QUOTA = -1201;
     }
 }

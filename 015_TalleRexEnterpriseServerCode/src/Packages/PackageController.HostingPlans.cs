@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Xml;
+using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Security;
 using TalleRex.EnterpriseServer.Base.Users;
@@ -45,37 +46,61 @@ namespace TalleRex.EnterpriseServer.Code.Packages
 
         public Task<bool> AddonExceedsQuota(int packageId, int addonId, int quantity)
         {
-            return Task.Run(() =>
+            return Task.Run(() => AddonChangeExceedsQuota(packageId, addonId, quantity, 0, 0));
+        }
+
+        public int CheckAbilityOfPackageAddonChange(int packageAddonId, int packageId, int newAddonPlanId, int newQuantity, PackageStatus newStatus)
+        {
+            // only an active add-on raises the space's quotas; the add-on's present share comes off first
+            if (newStatus != PackageStatus.Active)
             {
-                // an add-on raises the space's quotas by its own values times the quantity; it exceeds when a raised
-                // quota then goes beyond what the parent space itself has
-                PackageInfo package = GetPackage(packageId);
-                if (package == null || package.ParentPackageId <= 0)
-                {
-                    return false;
-                }
+                return 0;
+            }
 
-                PackageContext parent = GetPackageContext(package.ParentPackageId);
-                PackageContext space = GetPackageContext(packageId);
+            PackageAddonInfo current = packageAddonId > 0 ? GetPackageAddon(packageAddonId) : null;
+            bool currentActive = current != null && current.StatusId == (int)PackageStatus.Active;
 
-                foreach (HostingPlanQuotaInfo addonQuota in _dataProvider.GetHostingPlanQuotasInfo(addonId).Where(q => q.QuotaValue > 0))
-                {
-                    QuotaValueInfo parentQuota = parent.QuotasArray.FirstOrDefault(q => q.QuotaId == addonQuota.QuotaId);
-                    QuotaValueInfo spaceQuota = space.QuotasArray.FirstOrDefault(q => q.QuotaId == addonQuota.QuotaId);
-                    if (parentQuota == null || parentQuota.QuotaAllocatedValue == -1 || parentQuota.QuotaTypeId == 1)
-                    {
-                        continue;
-                    }
+            return AddonChangeExceedsQuota(packageId, newAddonPlanId, newQuantity, currentActive ? current.PlanId : 0, currentActive ? current.Quantity : 0)
+                ? BusinessErrorCodes.ERROR_PACKAGE_ADDON_EXCEEDS_QUOTA
+                : 0;
+        }
 
-                    int current = spaceQuota == null || spaceQuota.QuotaAllocatedValue == -1 ? 0 : spaceQuota.QuotaAllocatedValue;
-                    if (current + addonQuota.QuotaValue * quantity > parentQuota.QuotaAllocatedValue)
-                    {
-                        return true;
-                    }
-                }
-
+        /// <summary>
+        /// An add-on raises the space's quotas by its own values times the quantity (less what a replaced add-on gave);
+        /// it exceeds when a raised quota then goes beyond what the parent space itself has.
+        /// </summary>
+        private bool AddonChangeExceedsQuota(int packageId, int addonPlanId, int quantity, int replacedPlanId, int replacedQuantity)
+        {
+            PackageInfo package = GetPackage(packageId);
+            if (package == null || package.ParentPackageId <= 0)
+            {
                 return false;
-            });
+            }
+
+            PackageContext parent = GetPackageContext(package.ParentPackageId);
+            PackageContext space = GetPackageContext(packageId);
+            Dictionary<int, int> replaced = replacedPlanId > 0
+                ? _dataProvider.GetHostingPlanQuotasInfo(replacedPlanId).ToDictionary(q => q.QuotaId, q => q.QuotaValue)
+                : new Dictionary<int, int>();
+
+            foreach (HostingPlanQuotaInfo addonQuota in _dataProvider.GetHostingPlanQuotasInfo(addonPlanId).Where(q => q.QuotaValue > 0))
+            {
+                QuotaValueInfo parentQuota = parent.QuotasArray.FirstOrDefault(q => q.QuotaId == addonQuota.QuotaId);
+                QuotaValueInfo spaceQuota = space.QuotasArray.FirstOrDefault(q => q.QuotaId == addonQuota.QuotaId);
+                if (parentQuota == null || parentQuota.QuotaAllocatedValue == -1 || parentQuota.QuotaTypeId == 1)
+                {
+                    continue;
+                }
+
+                int current = spaceQuota == null || spaceQuota.QuotaAllocatedValue == -1 ? 0 : spaceQuota.QuotaAllocatedValue;
+                replaced.TryGetValue(addonQuota.QuotaId, out int replacedValue);
+                if (current - replacedValue * replacedQuantity + addonQuota.QuotaValue * quantity > parentQuota.QuotaAllocatedValue)
+                {
+                    return true;
+                }
+            }
+
+            return false;
         }
 
         public HostingPlanInfo GetHostingPlan(int planId)
