@@ -20,6 +20,7 @@ using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.EnterpriseServer.Code.Wiazards;
+using TalleRex.Templates;
 using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
@@ -173,6 +174,24 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             var unsigned = new XmlDocument();
             unsigned.LoadXml("<backup><items /></backup>");
             Assert.False(controller.ValidateXmlDocument(unsigned));
+        }
+
+        [Fact]
+        public void A_letter_template_fills_values_branches_and_repeats_and_leaves_its_css_alone()
+        {
+            var items = new global::System.Collections.Hashtable
+            {
+                ["user"] = new UserInfo { FirstName = "Ann" },
+                ["IsApproved"] = false,
+                ["Users"] = new List<UserInfo> { new UserInfo { Username = "bob" }, new UserInfo { Username = "cy" } }
+            };
+            const string text = "<p style=\"color: #E5F2FF; border: solid 1px #ccc\">Hello #User.FirstName#,</p>"
+                + "<ad:if test=\"#IsApproved#\">approved<ad:else>declined</ad:if>"
+                + "<ad:foreach collection=\"#Users#\" var=\"u\" index=\"i\">[#i#:#u.Username#<ad:if test=\"#i#\">!</ad:if>]</ad:foreach>#Missing#";
+
+            string result = new Template(text).Evaluate(items);
+
+            Assert.Equal("<p style=\"color: #E5F2FF; border: solid 1px #ccc\">Hello Ann,</p>declined[0:bob][1:cy!]#Missing#", result);
         }
     }
 }
