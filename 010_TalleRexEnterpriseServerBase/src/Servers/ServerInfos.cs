@@ -59,10 +59,11 @@ namespace TalleRex.EnterpriseServer.Base.Servers
 
     public class ResourceGroupInfo
     {
-        // The ResourceGroups row a storage-space level serves (GetStorageSpaceLevelResourceGroups).
+        // The ResourceGroups columns (GetResourceGroup): GroupController names the class that backs up and imports the group's items.
         public int GroupId { get; set; }
-        /// <summary>The group's name (the ResourceGroups table's GroupName), by which the import and backup steps find the space's service of the group.</summary>
+        public int GroupOrder { get; set; }
         public string GroupName { get; set; }
+        public string GroupController { get; set; }
     }
 
     public class IPAddressInfo
