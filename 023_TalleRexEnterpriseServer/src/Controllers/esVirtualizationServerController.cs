@@ -8,15 +8,13 @@ using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.Virtualization;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttributes;
-using TalleRex.EnterpriseServer.Code.Metadata;
 using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.EnterpriseServer.Code.Virtualization;
 using TalleRex.EnterpriseServer.DataBase;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.Providers.Base.Virtualization;
-using TalleRex.Providers.Base.Virtualization.Config;
-using TalleRex.Providers.Base.Virtualization.Replication;
+using TalleRex.Providers.Virtualization;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -102,7 +100,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		[Access(PeerPerm.StorageModule, RoleAccessType.AccountAdmin)]
         public ResultObject UpdateVirtualMachineConfiguration([OrgItemId] int itemId, int cpuCores,
             int ramMB, int hddGB, int hddIOPSmin, int hddIOPSmax, int snapshots, bool dvdInstalled,
-            bool bootFromCD, bool numLock, Providers.Base.Virtualization.VirtualMachine otherSettings)
+            bool bootFromCD, bool numLock, VirtualMachine otherSettings)
         {
             // The same positional risk applies here. hddIOPSmin and hddIOPSmax sit among six ints
             // in a row, and three bools follow, so a swap compiles without warning.
@@ -522,7 +520,7 @@ namespace TalleRex.EnterpriseServer.Controllers
             int hddIOPSmin, int hddIOPSmax, int snapshots, bool dvdInstalled, bool bootFromCD, bool numLock,
             int externalAddressesNumber, bool randomExternalAddresses, int[] externalAddresses,
             int privateAddressesNumber, bool randomPrivateAddresses, string[] privateAddresses,
-            bool skipAddManagementNetwork, Providers.Base.Virtualization.VirtualMachine otherSettings,
+            bool skipAddManagementNetwork, VirtualMachine otherSettings,
             string[] availabilitySets, string scvmmTemplateId)
         {
             // Twenty-five arguments are passed on by position, and neighbours often share a type:

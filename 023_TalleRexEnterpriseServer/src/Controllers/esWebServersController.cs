@@ -6,7 +6,6 @@ using TalleRex.EnterpriseServer.Code.WebServers;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
 using TalleRex.EnterpriseServer.Base.Common;
-using TalleRex.EnterpriseServer.Base.Accounts;
 using TalleRex.Base.Access;
 using TalleRex.Base.MvcWebApi.Attributes;
 using TalleRex.Providers.Base.Common;
