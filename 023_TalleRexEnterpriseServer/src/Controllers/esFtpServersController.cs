@@ -25,9 +25,11 @@ namespace TalleRex.EnterpriseServer.Controllers
         /// Each action forwards directly to this controller with no extra logic.
         /// </summary>
         private readonly IFtpServerController _ftpServerController;
-        public esFtpServersController(IFtpServerController ftpServerController)
+        private readonly TalleRex.EnterpriseServer.Code.Packages.IPackageController _packageController;
+        public esFtpServersController(IFtpServerController ftpServerController, TalleRex.EnterpriseServer.Code.Packages.IPackageController packageController)
         {
             _ftpServerController = ftpServerController;
+            _packageController = packageController;
         }
         /// <summary>
         /// Looks sites up by service id rather than package id and is limited to ServiceOnly
@@ -73,7 +75,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.HostingSpace, RoleAccessType.Read)]
         [AiExposed]
-        public Task<bool[]> GetFtpAccountsIsEnabledList(string[] accountNames, [PackageId(false)] int packageId) => _ftpServerController.GetFtpAccountsIsEnabledList(accountNames,packageId);
+        public Task<bool[]> GetFtpAccountsIsEnabledList(string[] accountNames, [PackageId(false)] int packageId) => _ftpServerController.GetFtpAccountsIsEnabledList(accountNames, _packageController.GetPackageServiceId(packageId, "FTP"));
 
         /// <summary>
         /// The item's package is not marked with a parameter attribute. Only the Create permission
