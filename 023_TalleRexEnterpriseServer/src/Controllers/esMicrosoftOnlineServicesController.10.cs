@@ -6,17 +6,13 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using TalleRex.Base.Access;
 using TalleRex.EnterpriseServer.Base.Intune;
-using TalleRex.EnterpriseServer.Base.Organizations;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttributes;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.Base.MvcWebApi.Attributes;
-using TalleRex.EnterpriseServer.Base.PanelUpdate;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.MDMMicrosoft.T200;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.MDMMicrosoft.T300;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
 

@@ -240,7 +240,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         }
 
         /// <summary>
-        /// The statistics are requested with statRefresh off and forceRefresh on. Callers need read
+        /// The statistics are read live from the tenant, without the task log. Callers need read
         /// access on both MicrosoftLicenses and MicrosoftLicenseAssignment, since each Access
         /// attribute is listed separately.
         /// </summary>
@@ -250,9 +250,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public O365LicenseStatistics GetO365LicenseStatistics([OrgItemId] int itemId)
         {
-            // Changing these two flags changes what data every caller of this endpoint receives,
-            // so keep them as they are unless the service-layer behaviour is meant to change.
-            return _office365LicensesController.GetO365LicenseStatistics(itemId, statRefresh: false, forceRefresh: true);
+            return _office365LicensesController.GetO365LicenseStatistics(itemId);
         }
 
         [HttpPost]

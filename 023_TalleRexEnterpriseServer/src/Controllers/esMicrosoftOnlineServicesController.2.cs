@@ -1,13 +1,9 @@
-using TalleRex.Data;
-using TalleRex.Providers.Base.Exchange;
-using TalleRex.Providers.Base.Exchange.ActiveDirectory;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
-using TalleRex.EnterpriseServer.AppCode;
 using TalleRex.Base;
 using TalleRex.Base.Access;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;

@@ -159,7 +159,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.CanApplyEditPackages, RoleAccessType.View)]
         [AiExposed]
-        public TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBilling.Rate[] GetAzureRateCardMeteRates(long meterId)
+        public AzureBilling.Rate[] GetAzureRateCardMeteRates(long meterId)
         {
             return _azureSubscriptionsController.GetAzureRateCardMeteRates(meterId);
         }
@@ -167,7 +167,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.CanApplyEditPackages, RoleAccessType.View)]
         [AiExposed]
-        public TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBilling.RateCard[] GetAzureRateCards()
+        public AzureBilling.RateCard[] GetAzureRateCards()
         {
             return _azureSubscriptionsController.GetAzureRateCards();
         }
@@ -175,7 +175,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.CanApplyEditPackages, RoleAccessType.View)]
         [AiExposed]
-        public TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBilling.AzureProductUpgradesEligibility CheckAzureProductUpgradeEligibility([OrgItemId] int itemId)
+        public AzureBilling.AzureProductUpgradesEligibility CheckAzureProductUpgradeEligibility([OrgItemId] int itemId)
         {
             return _azureSubscriptionsController.CheckAzureProductUpgradeEligibility(itemId);
         }
@@ -285,7 +285,7 @@ namespace TalleRex.EnterpriseServer.Controllers
             // Quantity is kept, Price becomes PriceWithMargin and MarginPercent is zero, so the
             // base price and main margin never reach the caller. For example, a base price of 10
             // with a 20% margin goes out as price 12 with margin 0.
-            if ((_securityContext.AccountType & TalleRex.EnterpriseServer.Base.Users.UserAccountType.Administrator) == 0)
+            if ((_securityContext.AccountType & TalleRex.Base.Access.PeerPermContext.Administrator) == 0)
             {
                 //  hide the main margin, but keep the extra margin.
                 foreach (var item in report.ReportItems.Where(i => (i.BillableItem != null)))

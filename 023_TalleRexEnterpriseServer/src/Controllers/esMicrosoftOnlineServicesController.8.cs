@@ -10,7 +10,6 @@ using TalleRex.Providers.Base.DNS;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EDiscovery;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Exchange;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.SensitivityLabels;
 using TalleRex.Providers.Base.ResultObjects;
