@@ -4,6 +4,7 @@ using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
+using WindowsAgent = TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.Base;
 using TalleRex.Base.Access;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
