@@ -1309,7 +1309,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
         public DataSet AddPackageAddon(int actorId, out int addonId, int packageId, int planId, int quantity, int statusId, DateTime purchaseDate, string comments)
         {
             var pAddonId = new SqlParameter("@PackageAddonID", SqlDbType.Int) { Direction = ParameterDirection.Output };
-            var parameters = new List<SqlParameter> { new SqlParameter("@ActorID", actorId), pAddonId, new SqlParameter("@PackageID", packageId), new SqlParameter("@PlanID", planId), new SqlParameter("@Quantity", quantity), new SqlParameter("@StatusID", statusId), new SqlParameter("@PurchaseDate", purchaseDate), new SqlParameter("@Comments", (object)comments ?? DBNull.Value) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ActorID", actorId), pAddonId, new SqlParameter("@PackageID", packageId), new SqlParameter("@PlanID", planId), new SqlParameter("@Quantity", quantity), new SqlParameter("@StatusID", statusId), new SqlParameter("@PurchaseDate", purchaseDate), new SqlParameter("@Comments", (object)comments ?? DBNull.Value), new SqlParameter("@Ticket", DBNull.Value) };
             var result = SqlHelper.ExecuteDataset(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddPackageAddon", parameters.ToArray());
             addonId = ToValue<int>(pAddonId.Value);
             return result;
@@ -1317,7 +1317,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
         public DataSet UpdatePackageAddon(int actorId, int packageAddonId, int planId, int quantity, int statusId, DateTime purchaseDate, string comments)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@ActorID", actorId), new SqlParameter("@PackageAddonID", packageAddonId), new SqlParameter("@PlanID", planId), new SqlParameter("@Quantity", quantity), new SqlParameter("@StatusID", statusId), new SqlParameter("@PurchaseDate", purchaseDate), new SqlParameter("@Comments", (object)comments ?? DBNull.Value) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ActorID", actorId), new SqlParameter("@PackageAddonID", packageAddonId), new SqlParameter("@PlanID", planId), new SqlParameter("@Quantity", quantity), new SqlParameter("@StatusID", statusId), new SqlParameter("@PurchaseDate", purchaseDate), new SqlParameter("@Comments", (object)comments ?? DBNull.Value), new SqlParameter("@Ticket", DBNull.Value) };
             var result = SqlHelper.ExecuteDataset(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdatePackageAddon", parameters.ToArray());
             return result;
         }
@@ -1871,7 +1871,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
         public void UpdateExchangeAccount(int AccountID, string accountName, ExchangeAccountType accountType, string displayName, string primaryEmailAddress, string alternateEmailAddress, bool mailEnabledPublicFolder, string mailboxManagerActions, string samAccountName, int mailboxPlanId, int archivePlanId, string subscriberNumber, bool EnableArchiving, ExchangeAccountStatus status, bool excludedFromIUReport, string twoFactorProvider, bool? excludeFromMailchimpSync, bool? screenConnectAllowed, int? deviceProfileOverride, bool? autoRenewPassword, bool? savePasswordToVault, bool excludeFromUsersWithoutManagerReport)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@AccountID", AccountID), new SqlParameter("@AccountName", (object)accountName ?? DBNull.Value), new SqlParameter("@AccountType", accountType), new SqlParameter("@DisplayName", (object)displayName ?? DBNull.Value), new SqlParameter("@PrimaryEmailAddress", (object)primaryEmailAddress ?? DBNull.Value), new SqlParameter("@AlternateEmailAddress", (object)alternateEmailAddress ?? DBNull.Value), new SqlParameter("@MailEnabledPublicFolder", mailEnabledPublicFolder), new SqlParameter("@MailboxManagerActions", (object)mailboxManagerActions ?? DBNull.Value), new SqlParameter("@SamAccountName", (object)samAccountName ?? DBNull.Value), new SqlParameter("@MailboxPlanId", mailboxPlanId), new SqlParameter("@SubscriberNumber", (object)subscriberNumber ?? DBNull.Value), new SqlParameter("@EnableArchiving", EnableArchiving), new SqlParameter("@AccountStatus", status), new SqlParameter("@ExcludedFromIUReport", excludedFromIUReport), new SqlParameter("@TwoFactorProvider", (object)twoFactorProvider ?? DBNull.Value), new SqlParameter("@ExcludeFromMailchimpSync", (object)excludeFromMailchimpSync ?? DBNull.Value), new SqlParameter("@DeviceProfileOverride", (object)deviceProfileOverride ?? DBNull.Value), new SqlParameter("@AutoRenewPassword", (object)autoRenewPassword ?? DBNull.Value), new SqlParameter("@SavePasswordToVault", (object)savePasswordToVault ?? DBNull.Value), new SqlParameter("@ExcludeFromUsersWithoutManagerReport", excludeFromUsersWithoutManagerReport) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@AccountID", AccountID), new SqlParameter("@AccountName", (object)accountName ?? DBNull.Value), new SqlParameter("@AccountType", accountType), new SqlParameter("@DisplayName", (object)displayName ?? DBNull.Value), new SqlParameter("@PrimaryEmailAddress", (object)primaryEmailAddress ?? DBNull.Value), new SqlParameter("@AlternateEmailAddress", (object)alternateEmailAddress ?? DBNull.Value), new SqlParameter("@MailEnabledPublicFolder", mailEnabledPublicFolder), new SqlParameter("@MailboxManagerActions", (object)mailboxManagerActions ?? DBNull.Value), new SqlParameter("@SamAccountName", (object)samAccountName ?? DBNull.Value), new SqlParameter("@MailboxPlanId", mailboxPlanId), new SqlParameter("@ArchivingMailboxPlanId", archivePlanId), new SqlParameter("@SubscriberNumber", (object)subscriberNumber ?? DBNull.Value), new SqlParameter("@EnableArchiving", EnableArchiving), new SqlParameter("@AccountStatus", status), new SqlParameter("@ExcludedFromIUReport", excludedFromIUReport), new SqlParameter("@TwoFactorProvider", (object)twoFactorProvider ?? DBNull.Value), new SqlParameter("@ExcludeFromMailchimpSync", (object)excludeFromMailchimpSync ?? DBNull.Value), new SqlParameter("@DeviceProfileOverride", (object)deviceProfileOverride ?? DBNull.Value), new SqlParameter("@AutoRenewPassword", (object)autoRenewPassword ?? DBNull.Value), new SqlParameter("@SavePasswordToVault", (object)savePasswordToVault ?? DBNull.Value), new SqlParameter("@ExcludeFromUsersWithoutManagerReport", excludeFromUsersWithoutManagerReport) };
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateExchangeAccount", parameters.ToArray());
         }
 
@@ -2118,9 +2118,9 @@ namespace TalleRex.EnterpriseServer.Code.Data
             return result;
         }
 
-        public DataSet GetExchangeAccountsPaged(int actorId, int ItemID, string accountTypes, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, bool archiving, int organizationLocationId)
+        public DataSet GetExchangeAccountsPaged(int actorId, int ItemID, string accountTypes, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, bool archiving, int organizationLocationId, int userStatus = 0)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@ActorID", actorId), new SqlParameter("@ItemID", ItemID), new SqlParameter("@AccountTypes", (object)accountTypes ?? DBNull.Value), new SqlParameter("@FilterColumn", (object)filterColumn ?? DBNull.Value), new SqlParameter("@FilterValue", (object)filterValue ?? DBNull.Value), new SqlParameter("@SortColumn", (object)sortColumn ?? DBNull.Value), new SqlParameter("@StartRow", startRow), new SqlParameter("@MaximumRows", maximumRows), new SqlParameter("@Archiving", archiving), new SqlParameter("@OrganizationLocationId", organizationLocationId) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ActorID", actorId), new SqlParameter("@ItemID", ItemID), new SqlParameter("@AccountTypes", (object)accountTypes ?? DBNull.Value), new SqlParameter("@FilterColumn", (object)filterColumn ?? DBNull.Value), new SqlParameter("@FilterValue", (object)filterValue ?? DBNull.Value), new SqlParameter("@SortColumn", (object)sortColumn ?? DBNull.Value), new SqlParameter("@StartRow", startRow), new SqlParameter("@MaximumRows", maximumRows), new SqlParameter("@Archiving", archiving), new SqlParameter("@OrganizationLocationId", organizationLocationId), new SqlParameter("@UserStatus", userStatus) };
             var result = SqlHelper.ExecuteDataset(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetExchangeAccountsPaged", parameters.ToArray());
             return result;
         }
@@ -4902,9 +4902,9 @@ namespace TalleRex.EnterpriseServer.Code.Data
             return result;
         }
 
-        public IDataReader GetNotesPaged(int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int tagType, int tagTypeId)
+        public IDataReader GetNotesPaged(int actorId, int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, TaggedItem[] tags)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@UserId", userId), new SqlParameter("@FilterColumn", (object)filterColumn ?? DBNull.Value), new SqlParameter("@FilterValue", (object)filterValue ?? DBNull.Value), new SqlParameter("@SortColumn", (object)sortColumn ?? DBNull.Value), new SqlParameter("@StartRow", startRow), new SqlParameter("@MaximumRows", maximumRows), new SqlParameter("@Tags", tagTypeId) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ActorId", actorId), new SqlParameter("@FilterColumn", (object)filterColumn ?? DBNull.Value), new SqlParameter("@FilterValue", (object)filterValue ?? DBNull.Value), new SqlParameter("@SortColumn", (object)sortColumn ?? DBNull.Value), new SqlParameter("@StartRow", startRow), new SqlParameter("@MaximumRows", maximumRows), new SqlParameter("@UserId", userId), DocumentationTagsParameter(tags) };
             var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetNotesPaged", parameters.ToArray());
             return result;
         }
@@ -4922,9 +4922,9 @@ namespace TalleRex.EnterpriseServer.Code.Data
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "DeleteNote", parameters.ToArray());
         }
 
-        public IDataReader GetNoteById(int id)
+        public IDataReader GetNoteById(int actorId, int id)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@Id", id) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ActorId", actorId), new SqlParameter("@Id", id) };
             var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetNoteById", parameters.ToArray());
             return result;
         }
@@ -4935,16 +4935,17 @@ namespace TalleRex.EnterpriseServer.Code.Data
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateNote", parameters.ToArray());
         }
 
-        public IDataReader GetPasswordsPaged(int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int tagType, int tagTypeId, bool showDeleted)
+        public IDataReader GetPasswordsPaged(int actorId, int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, TaggedItem[] tags, bool showDeleted)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@UserId", userId), new SqlParameter("@FilterColumn", (object)filterColumn ?? DBNull.Value), new SqlParameter("@FilterValue", (object)filterValue ?? DBNull.Value), new SqlParameter("@SortColumn", (object)sortColumn ?? DBNull.Value), new SqlParameter("@StartRow", startRow), new SqlParameter("@MaximumRows", maximumRows), new SqlParameter("@Tags", tagTypeId), new SqlParameter("@ShowDeleted", showDeleted) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ActorId", actorId), new SqlParameter("@FilterColumn", (object)filterColumn ?? DBNull.Value), new SqlParameter("@FilterValue", (object)filterValue ?? DBNull.Value), new SqlParameter("@SortColumn", (object)sortColumn ?? DBNull.Value), new SqlParameter("@StartRow", startRow), new SqlParameter("@MaximumRows", maximumRows), new SqlParameter("@UserId", userId), DocumentationTagsParameter(tags), new SqlParameter("@ShowDeleted", showDeleted) };
             var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetPasswordsPaged", parameters.ToArray());
             return result;
         }
 
-        public IDataReader AddPassword(string description, bool isPrivate, int userId, string linkedTypesXmlIds, int linkedItemType, DateTime createdDate, DateTime updatedDate, int createdBy, int updatedBy)
+        public IDataReader AddPassword(string description, bool isPrivate, int userId, string linkedTypesXmlIds, int linkedItemType, DateTime createdDate, DateTime updatedDate, int createdBy, int updatedBy, bool notifyOnAccess)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@Description", (object)description ?? DBNull.Value), new SqlParameter("@IsPrivate", isPrivate), new SqlParameter("@UserId", userId), new SqlParameter("@LinkedTypesXml", (object)linkedTypesXmlIds ?? DBNull.Value), new SqlParameter("@LinkedItemType", linkedItemType), new SqlParameter("@CreatedDate", createdDate), new SqlParameter("@UpdatedDate", updatedDate), new SqlParameter("@CreatedBy", createdBy), new SqlParameter("@UpdatedBy", updatedBy) };
+            // A new password holds no fields yet, so no MFA secret key either (its fields are added afterwards).
+            var parameters = new List<SqlParameter> { new SqlParameter("@Description", (object)description ?? DBNull.Value), new SqlParameter("@IsPrivate", isPrivate), new SqlParameter("@UserId", userId), new SqlParameter("@LinkedTypesXml", (object)linkedTypesXmlIds ?? DBNull.Value), new SqlParameter("@LinkedItemType", linkedItemType), new SqlParameter("@CreatedDate", createdDate), new SqlParameter("@UpdatedDate", updatedDate), new SqlParameter("@CreatedBy", createdBy), new SqlParameter("@UpdatedBy", updatedBy), new SqlParameter("@NotifyOnAccess", notifyOnAccess), new SqlParameter("@ContainsMfaSecretKey", false) };
             var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddPassword", parameters.ToArray());
             return result;
         }
@@ -4973,9 +4974,9 @@ namespace TalleRex.EnterpriseServer.Code.Data
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "DeletePassword", parameters.ToArray());
         }
 
-        public IDataReader GetPasswordById(int id)
+        public IDataReader GetPasswordById(int actorId, int id)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@Id", id) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ActorId", actorId), new SqlParameter("@Id", id) };
             var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetPasswordById", parameters.ToArray());
             return result;
         }
@@ -5000,16 +5001,16 @@ namespace TalleRex.EnterpriseServer.Code.Data
             return table.Rows.Cast<DataRow>().Select(r => GetInstanceByRow<PasswordHistory>(r)).ToArray();
         }
 
-        public void UpdatePassword(int passwordId, string description, bool isPrivate, int userId, DateTime createdDate, DateTime updatedDate, int updatedBy, string version)
+        public void UpdatePassword(int passwordId, string description, bool isPrivate, int userId, DateTime createdDate, DateTime updatedDate, int updatedBy, string version, bool notifyOnAccess, bool containsMfaSecretKey)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@Id", passwordId), new SqlParameter("@Description", (object)description ?? DBNull.Value), new SqlParameter("@IsPrivate", isPrivate), new SqlParameter("@UserId", userId), new SqlParameter("@CreatedDate", createdDate), new SqlParameter("@UpdatedDate", updatedDate), new SqlParameter("@UpdatedBy", updatedBy), new SqlParameter("@Version", (object)version ?? DBNull.Value) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@Id", passwordId), new SqlParameter("@Description", (object)description ?? DBNull.Value), new SqlParameter("@IsPrivate", isPrivate), new SqlParameter("@UserId", userId), new SqlParameter("@CreatedDate", createdDate), new SqlParameter("@UpdatedDate", updatedDate), new SqlParameter("@UpdatedBy", updatedBy), new SqlParameter("@Version", (object)version ?? DBNull.Value), new SqlParameter("@NotifyOnAccess", notifyOnAccess), new SqlParameter("@ContainsMfaSecretKey", containsMfaSecretKey) };
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdatePassword", parameters.ToArray());
         }
 
-        public void AddAccessItem(int accessStatusInt, string accessUserIdsXml, int linkedItemTypeInt, int linkedItemId, DateTime createdDate, string comment, int updatedBy, DateTime updatedDate, DateTime? settedAccessAvailable, int? viewAvaialbleHours)
+        public int AddAccessItem(int accessStatusInt, string accessUserIdsXml, int linkedItemTypeInt, int linkedItemId, DateTime createdDate, string comment, int updatedBy, DateTime updatedDate, DateTime? settedAccessAvailable, int? viewAvaialbleHours, string ipAddress = null, DateTime? expirationDate = null)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@AccessStatus", accessStatusInt), new SqlParameter("@AccessUserIdsXml", (object)accessUserIdsXml ?? DBNull.Value), new SqlParameter("@LinkedItemType", linkedItemTypeInt), new SqlParameter("@LinkedItemId", linkedItemId), new SqlParameter("@CreatedDate", createdDate), new SqlParameter("@Comment", (object)comment ?? DBNull.Value), new SqlParameter("@UpdatedBy", updatedBy), new SqlParameter("@UpdatedDate", updatedDate), new SqlParameter("@SettedAccessAvailable", (object)settedAccessAvailable ?? DBNull.Value), new SqlParameter("@ViewAvaialbleHours", (object)viewAvaialbleHours ?? DBNull.Value) };
-            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddAccessItem", parameters.ToArray());
+            var parameters = new List<SqlParameter> { new SqlParameter("@AccessStatus", accessStatusInt), new SqlParameter("@AccessUserIdsXml", (object)accessUserIdsXml ?? DBNull.Value), new SqlParameter("@LinkedItemType", linkedItemTypeInt), new SqlParameter("@LinkedItemId", linkedItemId), new SqlParameter("@CreatedDate", createdDate), new SqlParameter("@Comment", (object)comment ?? DBNull.Value), new SqlParameter("@UpdatedBy", updatedBy), new SqlParameter("@UpdatedDate", updatedDate), new SqlParameter("@SettedAccessAvailable", (object)settedAccessAvailable ?? DBNull.Value), new SqlParameter("@ViewAvaialbleHours", (object)viewAvaialbleHours ?? DBNull.Value), new SqlParameter("@IPAddress", (object)ipAddress ?? DBNull.Value), new SqlParameter("@ExpirationDate", (object)expirationDate ?? DBNull.Value) };
+            return ToValue<int>(SqlHelper.ExecuteScalar(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddAccessItem", parameters.ToArray()));
         }
 
         public void AddAccessItemIfNotExists(AccessStatus accessStatus, AccessItemModel[] accessUsers, LinkedItemType linkedItemType, int linkedItemId, DateTime createdDate, string comment, int updatedBy, DateTime updatedDate, DateTime? settedAccessAvailable, int? viewAvaialbleHours, bool addToLog =true)
@@ -5049,7 +5050,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
         public IDataReader GetAccessItemsByLinkedItemIdAndLinkedItemType(int linkedItemId, int linkedItemTypeInt)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@LinkedItemId", linkedItemId) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@LinkedItemType", linkedItemTypeInt), new SqlParameter("@LinkedItemId", linkedItemId) };
             var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetAccessItemsByLinkedItemIdAndLinkedItemType", parameters.ToArray());
             return result;
         }
@@ -5298,9 +5299,9 @@ namespace TalleRex.EnterpriseServer.Code.Data
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "RemoveExchangeTransportRule", parameters.ToArray());
         }
 
-        public IDataReader GetCertificatesPaged(int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int tagType, int tagTypeId, bool showDeleted)
+        public IDataReader GetCertificatesPaged(int actorId, int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, TaggedItem[] tags, bool showDeleted)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@UserId", userId), new SqlParameter("@FilterColumn", (object)filterColumn ?? DBNull.Value), new SqlParameter("@FilterValue", (object)filterValue ?? DBNull.Value), new SqlParameter("@SortColumn", (object)sortColumn ?? DBNull.Value), new SqlParameter("@StartRow", startRow), new SqlParameter("@MaximumRows", maximumRows), new SqlParameter("@Tags", tagTypeId), new SqlParameter("@ShowDeleted", showDeleted) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ActorId", actorId), new SqlParameter("@FilterColumn", (object)filterColumn ?? DBNull.Value), new SqlParameter("@FilterValue", (object)filterValue ?? DBNull.Value), new SqlParameter("@SortColumn", (object)sortColumn ?? DBNull.Value), new SqlParameter("@StartRow", startRow), new SqlParameter("@MaximumRows", maximumRows), new SqlParameter("@UserId", userId), DocumentationTagsParameter(tags), new SqlParameter("@ShowDeleted", showDeleted) };
             var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetCertificatesPaged", parameters.ToArray());
             return result;
         }
@@ -5336,9 +5337,9 @@ namespace TalleRex.EnterpriseServer.Code.Data
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "DeleteDocCertificate", parameters.ToArray());
         }
 
-        public IDataReader GetCertificateById(int id)
+        public IDataReader GetCertificateById(int actorId, int id)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@Id", id) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ActorId", actorId), new SqlParameter("@Id", id) };
             var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetCertificateById", parameters.ToArray());
             return result;
         }
@@ -5472,6 +5473,19 @@ namespace TalleRex.EnterpriseServer.Code.Data
         static DataTable FirstTable(DataSet ds)
         {
             return ds.Tables.Count > 0 ? ds.Tables[0] : new DataTable();
+        }
+
+        // The documentation paged procedures take their tag filter as a DocumentationTagsFilter table (TagType, TagTypeId).
+        static SqlParameter DocumentationTagsParameter(TaggedItem[] tags)
+        {
+            var table = new DataTable();
+            table.Columns.Add("TagType", typeof(int));
+            table.Columns.Add("TagTypeId", typeof(int));
+            foreach (var tag in tags ?? Array.Empty<TaggedItem>())
+            {
+                table.Rows.Add((int)tag.TagType, tag.TagTypeId);
+            }
+            return new SqlParameter("@Tags", SqlDbType.Structured) { TypeName = "dbo.DocumentationTagsFilter", Value = table };
         }
 
         static T ToValue<T>(object value)

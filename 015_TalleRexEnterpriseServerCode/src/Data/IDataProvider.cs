@@ -705,7 +705,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 			string filterColumn, string filterValue, string sortColumn);
         DataSet GetExchangeAccountsPaged(int actorId, int ItemID, string accountTypes,
             string filterColumn, string filterValue, string sortColumn,
-            int startRow, int maximumRows, bool archiving, int organizationLocationId);
+            int startRow, int maximumRows, bool archiving, int organizationLocationId, int userStatus = 0);
         IDataReader SearchExchangeAccounts(int actorId, int ItemID, int userId, bool includeMailboxes,
             bool includeSharedMailboxes, bool includeContacts, bool includeDistributionLists,
 			bool includeRooms, bool includeEquipment, bool includeSecurityGroups, 
@@ -1499,14 +1499,14 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		#endregion
 
 		#region DocumentationNote
-		IDataReader GetNotesPaged(int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int tagType, int tagTypeId);
+		IDataReader GetNotesPaged(int actorId, int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, TaggedItem[] tags);
 		/// <summary>
 		/// Creating a note returns an IDataReader rather than an id, so the caller reads any result
 		/// from it and then disposes it.
 		/// </summary>
 		IDataReader AddNote(string note, bool isPrivate, int userId, string linkedTypesXmlIds, int linkedItemType, DateTime createdDate, DateTime updatedDate, int createdBy, int updatedBy);
 		void DeleteNote(int id);
-		IDataReader GetNoteById(int id);
+		IDataReader GetNoteById(int actorId, int id);
 		/// <summary>
 		/// Takes createdDate alongside updatedDate, so callers must pass the stored creation date
 		/// to avoid replacing it.
@@ -1514,12 +1514,12 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		void UpdateNote(int noteId, string note, bool isPrivate, int userId, DateTime createdDate, DateTime updatedDate, int updatedBy);
 		#endregion
 		#region DocumentationPassword
-		IDataReader GetPasswordsPaged(int userId, string filterColumn, string filterValue, string sortColumn,
-			int startRow, int maximumRows, int tagType, int tagTypeId, bool showDeleted);
+		IDataReader GetPasswordsPaged(int actorId, int userId, string filterColumn, string filterValue, string sortColumn,
+			int startRow, int maximumRows, TaggedItem[] tags, bool showDeleted);
 		/// <summary>
 		/// Like AddNote, this returns an open IDataReader that the caller must dispose.
 		/// </summary>
-		IDataReader AddPassword(string description, bool isPrivate, int userId, string linkedTypesXmlIds, int linkedItemType, DateTime createdDate, DateTime updatedDate, int createdBy, int updatedBy);
+		IDataReader AddPassword(string description, bool isPrivate, int userId, string linkedTypesXmlIds, int linkedItemType, DateTime createdDate, DateTime updatedDate, int createdBy, int updatedBy, bool notifyOnAccess);
 		void SetPasswordObjectNameAndVersion(int id, string objectName, string version);
 		void SetPasswordVersion(int id, string version);
 		void UndeletePassword(int id);
@@ -1528,7 +1528,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		/// UndeletePassword exists alongside it.
 		/// </summary>
 		void DeletePassword(int id, bool physical);
-		IDataReader GetPasswordById(int id);
+		IDataReader GetPasswordById(int actorId, int id);
 		/// <summary>
 		/// Takes a list of ids and one flag, so a single call sets the same value on every listed
 		/// password.
@@ -1539,15 +1539,15 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		/// <summary>
 		/// Takes createdDate like UpdateNote, and adds version.
 		/// </summary>
-		void UpdatePassword(int passwordId, string description, bool isPrivate, int userId, DateTime createdDate, DateTime updatedDate, int updatedBy, string version);
+		void UpdatePassword(int passwordId, string description, bool isPrivate, int userId, DateTime createdDate, DateTime updatedDate, int updatedBy, string version, bool notifyOnAccess, bool containsMfaSecretKey);
 		#endregion
 		#region DocumentationAccessItem
 		/// <summary>
 		/// The untyped counterpart of AddAccessItemIfNotExists. Access status and linked item type
 		/// are ints, users are an XML string, and viewAvaialbleHours is int?.
 		/// </summary>
-		void AddAccessItem(int accessStatusInt, string accessUserIdsXml, int linkedItemTypeInt, int linkedItemId,
-			DateTime createdDate, string comment, int updatedBy, DateTime updatedDate, DateTime? settedAccessAvailable, int? viewAvaialbleHours);
+		int AddAccessItem(int accessStatusInt, string accessUserIdsXml, int linkedItemTypeInt, int linkedItemId,
+			DateTime createdDate, string comment, int updatedBy, DateTime updatedDate, DateTime? settedAccessAvailable, int? viewAvaialbleHours, string ipAddress = null, DateTime? expirationDate = null);
 
 		/// <summary>
 		/// addToLog defaults to true, so a caller must pass false explicitly to get the other path.
@@ -1663,7 +1663,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		#endregion
 
 		#region DocumentationCertificates
-		IDataReader GetCertificatesPaged(int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int tagType, int tagTypeId, bool showDeleted);
+		IDataReader GetCertificatesPaged(int actorId, int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, TaggedItem[] tags, bool showDeleted);
 
 		/// <summary>
 		/// Like AddNote and AddPassword, this returns an open IDataReader that the caller must
@@ -1680,7 +1680,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		/// physical is required, as in DeletePassword, and UndeleteCertificate exists alongside it.
 		/// </summary>
 		void DeleteDocCertificate(int id, bool physical);
-		IDataReader GetCertificateById(int id);
+		IDataReader GetCertificateById(int actorId, int id);
 		string GetCertificateVersion(int id);
 		CertificateHistory[] GetCertificatesHistory(int id);
 		/// <summary>
