@@ -4811,12 +4811,19 @@ namespace TalleRex.EnterpriseServer.Code.Data
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "DeleteOldRec", parameters.ToArray());
         }
 
-        public int AddEmailSecurityRoute(int UserID, string Name, string diplayName, string Route, EmailSecurityType routeType, AuthMechanisms smartHostAuthMechanism, bool requireTls, string authUsername, string authPassword, int port, int maxMessageSize)
+        public int AddEmailSecurityRoute(EmailSecurityRoute route)
         {
             var outID = new SqlParameter("@ID", SqlDbType.Int) { Direction = ParameterDirection.Output };
-            var parameters = new List<SqlParameter> { new SqlParameter("@UserID", UserID), new SqlParameter("@Name", (object)Name ?? DBNull.Value), new SqlParameter("@Route", (object)Route ?? DBNull.Value), new SqlParameter("@RouteType", routeType), new SqlParameter("@SmartHostAuthMechanism", smartHostAuthMechanism), new SqlParameter("@RequireTls", requireTls), new SqlParameter("@AuthUsername", (object)authUsername ?? DBNull.Value), new SqlParameter("@AuthPassword", (object)authPassword ?? DBNull.Value), new SqlParameter("@Port", port), new SqlParameter("@MaxMessageSize", maxMessageSize), outID };
+            var parameters = new List<SqlParameter> { outID };
+            parameters.AddRange(EmailSecurityRouteParameters(route));
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddEmailSecurityRoute", parameters.ToArray());
             return ToValue<int>(outID.Value);
+        }
+
+        // The route's fields as AddEmailSecurityRoute and UpdateEmailSecurityRoute (Migration 4629) take them.
+        static SqlParameter[] EmailSecurityRouteParameters(EmailSecurityRoute route)
+        {
+            return new[] { new SqlParameter("@UserID", route.UserId), new SqlParameter("@Name", (object)route.Name ?? DBNull.Value), new SqlParameter("@Type", (object)route.Type ?? DBNull.Value), new SqlParameter("@Route", (object)route.Route ?? DBNull.Value), new SqlParameter("@RouteType", route.RouteType), new SqlParameter("@SmartHostAuthMechanism", route.SmartHostAuthMechanism), new SqlParameter("@RequireTls", route.RequireTls), new SqlParameter("@AuthUsername", (object)route.AuthUsername ?? DBNull.Value), new SqlParameter("@AuthPassword", (object)route.AuthPassword ?? DBNull.Value), new SqlParameter("@Port", route.Port), new SqlParameter("@MaxMessageSize", route.MaxMessageSize), new SqlParameter("@MxHosts", (object)route.MxHosts ?? DBNull.Value), new SqlParameter("@EnableSpamExperts", route.EnableSpamExperts) };
         }
 
         public int DeleteEmailSecurityRoute(int id)
@@ -4827,10 +4834,11 @@ namespace TalleRex.EnterpriseServer.Code.Data
             return ToValue<int>(returnValue.Value);
         }
 
-        public int UpdateEmailSecurityRoute(int id, int UserID, string Name, string displayName, string Route, EmailSecurityType routeType, AuthMechanisms smartHostAuthMechanism, bool requireTls, string authUsername, string authPassword, int port, int maxMessageSize)
+        public int UpdateEmailSecurityRoute(EmailSecurityRoute route)
         {
             var returnValue = new SqlParameter("@RETURN_VALUE", SqlDbType.Int) { Direction = ParameterDirection.ReturnValue };
-            var parameters = new List<SqlParameter> { new SqlParameter("@ID", id), new SqlParameter("@UserID", UserID), new SqlParameter("@Name", (object)Name ?? DBNull.Value), new SqlParameter("@Type", (object)displayName ?? DBNull.Value), new SqlParameter("@Route", (object)Route ?? DBNull.Value), new SqlParameter("@RouteType", routeType), new SqlParameter("@SmartHostAuthMechanism", smartHostAuthMechanism), new SqlParameter("@RequireTls", requireTls), new SqlParameter("@AuthUsername", (object)authUsername ?? DBNull.Value), new SqlParameter("@AuthPassword", (object)authPassword ?? DBNull.Value), new SqlParameter("@Port", port), new SqlParameter("@MaxMessageSize", maxMessageSize), returnValue };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ID", route.ID), returnValue };
+            parameters.AddRange(EmailSecurityRouteParameters(route));
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateEmailSecurityRoute", parameters.ToArray());
             return ToValue<int>(returnValue.Value);
         }

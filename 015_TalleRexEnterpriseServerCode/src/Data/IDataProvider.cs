@@ -1454,24 +1454,9 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		#endregion
 
         #region Email Security Systems
-        /// <summary>
-        /// port and maxMessageSize are ints, and requireTls is the only bool, so a positional call
-        /// can swap port and maxMessageSize unnoticed.
-        /// </summary>
-        int AddEmailSecurityRoute(int UserID,
-            string Name, string diplayName, string Route,
-            EmailSecurityType routeType,
-            AuthMechanisms smartHostAuthMechanism,
-            bool requireTls, string authUsername, string authPassword, int port, int maxMessageSize);
+        int AddEmailSecurityRoute(EmailSecurityRoute route);
         int DeleteEmailSecurityRoute(int id);
-        /// <summary>
-        /// The parameters follow AddEmailSecurityRoute with id first. The display-name parameter is
-        /// spelled displayName here and diplayName on the add.
-        /// </summary>
-        int UpdateEmailSecurityRoute(int id, int UserID, string Name,
-            string displayName, string Route, EmailSecurityType routeType,
-            AuthMechanisms smartHostAuthMechanism,
-            bool requireTls, string authUsername, string authPassword, int port, int maxMessageSize);
+        int UpdateEmailSecurityRoute(EmailSecurityRoute route);
         IDataReader GetEmailSecurityRoute(int id);
         IDataReader GetEmailSecurityRoutes(int UserID, bool includeSystemLevel);
         IDataReader GetSenderBasedRoutingForDomain(int domainId);
