@@ -51,7 +51,7 @@ ORDER BY d1.ID
     public void UpdateDeviceIpGeolocationDataId(int deviceId, int? ipGeolocationDataId) =>
         SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateDeviceIpGeolocationDataId",
             new SqlParameter("@DeviceId", deviceId),
-            new SqlParameter("@IpGeolocationDataId ", ipGeolocationDataId));
+            new SqlParameter("@IpGeolocationDataId", (object)ipGeolocationDataId ?? DBNull.Value));
 
     public void UpdateHeartbeatCommandFlag(int deviceId, HeartbeatCommandFlag heartbeatCommandFlag) =>
             new SqlCommandBuilder()
