@@ -4912,13 +4912,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
             return result;
         }
 
-        public IDataReader GetNotesPaged(int actorId, int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, TaggedItem[] tags)
-        {
-            var parameters = new List<SqlParameter> { new SqlParameter("@ActorId", actorId), new SqlParameter("@FilterColumn", (object)filterColumn ?? DBNull.Value), new SqlParameter("@FilterValue", (object)filterValue ?? DBNull.Value), new SqlParameter("@SortColumn", (object)sortColumn ?? DBNull.Value), new SqlParameter("@StartRow", startRow), new SqlParameter("@MaximumRows", maximumRows), new SqlParameter("@UserId", userId), DocumentationTagsParameter(tags) };
-            var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetNotesPaged", parameters.ToArray());
-            return result;
-        }
-
         public IDataReader AddNote(string note, bool isPrivate, int userId, string linkedTypesXmlIds, int linkedItemType, DateTime createdDate, DateTime updatedDate, int createdBy, int updatedBy)
         {
             var parameters = new List<SqlParameter> { new SqlParameter("@Note", (object)note ?? DBNull.Value), new SqlParameter("@IsPrivate", isPrivate), new SqlParameter("@UserId", userId), new SqlParameter("@LinkedTypesXml", (object)linkedTypesXmlIds ?? DBNull.Value), new SqlParameter("@LinkedItemType", linkedItemType), new SqlParameter("@CreatedDate", createdDate), new SqlParameter("@UpdatedDate", updatedDate), new SqlParameter("@CreatedBy", createdBy), new SqlParameter("@UpdatedBy", updatedBy) };
@@ -4930,13 +4923,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
         {
             var parameters = new List<SqlParameter> { new SqlParameter("@Id", id) };
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "DeleteNote", parameters.ToArray());
-        }
-
-        public IDataReader GetNoteById(int actorId, int id)
-        {
-            var parameters = new List<SqlParameter> { new SqlParameter("@ActorId", actorId), new SqlParameter("@Id", id) };
-            var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetNoteById", parameters.ToArray());
-            return result;
         }
 
         public void UpdateNote(int noteId, string note, bool isPrivate, int userId, DateTime createdDate, DateTime updatedDate, int updatedBy)
@@ -5309,13 +5295,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "RemoveExchangeTransportRule", parameters.ToArray());
         }
 
-        public IDataReader GetCertificatesPaged(int actorId, int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, TaggedItem[] tags, bool showDeleted)
-        {
-            var parameters = new List<SqlParameter> { new SqlParameter("@ActorId", actorId), new SqlParameter("@FilterColumn", (object)filterColumn ?? DBNull.Value), new SqlParameter("@FilterValue", (object)filterValue ?? DBNull.Value), new SqlParameter("@SortColumn", (object)sortColumn ?? DBNull.Value), new SqlParameter("@StartRow", startRow), new SqlParameter("@MaximumRows", maximumRows), new SqlParameter("@UserId", userId), DocumentationTagsParameter(tags), new SqlParameter("@ShowDeleted", showDeleted) };
-            var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetCertificatesPaged", parameters.ToArray());
-            return result;
-        }
-
         public IDataReader AddCertificate(string description, bool isPrivate, int userId, string linkedTypesXmlIds, int linkedItemType, DateTime createdDate, DateTime updatedDate, int createdBy, int updatedBy)
         {
             var parameters = new List<SqlParameter> { new SqlParameter("@Description", (object)description ?? DBNull.Value), new SqlParameter("@IsPrivate", isPrivate), new SqlParameter("@UserId", userId), new SqlParameter("@LinkedTypesXml", (object)linkedTypesXmlIds ?? DBNull.Value), new SqlParameter("@LinkedItemType", linkedItemType), new SqlParameter("@CreatedDate", createdDate), new SqlParameter("@UpdatedDate", updatedDate), new SqlParameter("@CreatedBy", createdBy), new SqlParameter("@UpdatedBy", updatedBy) };
@@ -5345,13 +5324,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
         {
             var parameters = new List<SqlParameter> { new SqlParameter("@Id", id) };
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "DeleteDocCertificate", parameters.ToArray());
-        }
-
-        public IDataReader GetCertificateById(int actorId, int id)
-        {
-            var parameters = new List<SqlParameter> { new SqlParameter("@ActorId", actorId), new SqlParameter("@Id", id) };
-            var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetCertificateById", parameters.ToArray());
-            return result;
         }
 
         public string GetCertificateVersion(int id)

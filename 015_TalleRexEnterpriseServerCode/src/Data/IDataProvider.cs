@@ -1484,14 +1484,12 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		#endregion
 
 		#region DocumentationNote
-		IDataReader GetNotesPaged(int actorId, int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, TaggedItem[] tags);
 		/// <summary>
 		/// Creating a note returns an IDataReader rather than an id, so the caller reads any result
 		/// from it and then disposes it.
 		/// </summary>
 		IDataReader AddNote(string note, bool isPrivate, int userId, string linkedTypesXmlIds, int linkedItemType, DateTime createdDate, DateTime updatedDate, int createdBy, int updatedBy);
 		void DeleteNote(int id);
-		IDataReader GetNoteById(int actorId, int id);
 		/// <summary>
 		/// Takes createdDate alongside updatedDate, so callers must pass the stored creation date
 		/// to avoid replacing it.
@@ -1648,7 +1646,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		#endregion
 
 		#region DocumentationCertificates
-		IDataReader GetCertificatesPaged(int actorId, int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, TaggedItem[] tags, bool showDeleted);
 
 		/// <summary>
 		/// Like AddNote and AddPassword, this returns an open IDataReader that the caller must
@@ -1665,7 +1662,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		/// physical is required, as in DeletePassword, and UndeleteCertificate exists alongside it.
 		/// </summary>
 		void DeleteDocCertificate(int id, bool physical);
-		IDataReader GetCertificateById(int actorId, int id);
 		string GetCertificateVersion(int id);
 		CertificateHistory[] GetCertificatesHistory(int id);
 		/// <summary>
