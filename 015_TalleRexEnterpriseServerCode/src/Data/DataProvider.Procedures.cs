@@ -257,8 +257,10 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
         public int AddUser(int actorId, int ownerId, int roleId, int statusId, string subscriberNumber, int loginStatusId, bool isPeer, int peerRoleId, string comments, string Username, string password, string salt, string firstName, string lastName, string email, string secondaryEmail, string address, string city, string country, string state, string zip, string primaryPhone, string secondaryPhone, string fax, bool htmlMail, string companyName, bool ecommerceEnabled, string screenConnectUserName, string screenConnectPassword, int? photoFileId, int? thumbnailFileId, bool requireExternalLogin, bool isSelfCreatedUser = false)
         {
+            // A self-created user waits for approval; a new user has no two-factor, PAM or ConnectWise values yet
+            // (UserController writes a self-created user's two-factor provider by an update afterwards).
             var outUserID = new SqlParameter("@UserID", SqlDbType.Int) { Direction = ParameterDirection.Output };
-            var parameters = new List<SqlParameter> { new SqlParameter("@ActorID", actorId), new SqlParameter("@OwnerID", ownerId), new SqlParameter("@RoleID", roleId), new SqlParameter("@StatusID", statusId), new SqlParameter("@SubscriberNumber", (object)subscriberNumber ?? DBNull.Value), new SqlParameter("@LoginStatusID", loginStatusId), new SqlParameter("@IsPeer", isPeer), new SqlParameter("@PeerRoleID", peerRoleId), new SqlParameter("@Comments", (object)comments ?? DBNull.Value), new SqlParameter("@Username", (object)Username ?? DBNull.Value), new SqlParameter("@Password", (object)password ?? DBNull.Value), new SqlParameter("@Salt", (object)salt ?? DBNull.Value), new SqlParameter("@FirstName", (object)firstName ?? DBNull.Value), new SqlParameter("@LastName", (object)lastName ?? DBNull.Value), new SqlParameter("@Email", (object)email ?? DBNull.Value), new SqlParameter("@SecondaryEmail", (object)secondaryEmail ?? DBNull.Value), new SqlParameter("@Address", (object)address ?? DBNull.Value), new SqlParameter("@City", (object)city ?? DBNull.Value), new SqlParameter("@Country", (object)country ?? DBNull.Value), new SqlParameter("@State", (object)state ?? DBNull.Value), new SqlParameter("@Zip", (object)zip ?? DBNull.Value), new SqlParameter("@PrimaryPhone", (object)primaryPhone ?? DBNull.Value), new SqlParameter("@SecondaryPhone", (object)secondaryPhone ?? DBNull.Value), new SqlParameter("@Fax", (object)fax ?? DBNull.Value), new SqlParameter("@HtmlMail", htmlMail), new SqlParameter("@CompanyName", (object)companyName ?? DBNull.Value), new SqlParameter("@EcommerceEnabled", ecommerceEnabled), new SqlParameter("@ScreenConnectUserName", (object)screenConnectUserName ?? DBNull.Value), new SqlParameter("@ScreenConnectPassword", (object)screenConnectPassword ?? DBNull.Value), new SqlParameter("@PhotoFileId", (object)photoFileId ?? DBNull.Value), new SqlParameter("@ThumbnailFileId", (object)thumbnailFileId ?? DBNull.Value), new SqlParameter("@RequireExternalLogin", requireExternalLogin), outUserID };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ActorID", actorId), new SqlParameter("@OwnerID", ownerId), new SqlParameter("@RoleID", roleId), new SqlParameter("@StatusID", statusId), new SqlParameter("@SubscriberNumber", (object)subscriberNumber ?? DBNull.Value), new SqlParameter("@LoginStatusID", loginStatusId), new SqlParameter("@IsPeer", isPeer), new SqlParameter("@PeerRoleID", peerRoleId), new SqlParameter("@Comments", (object)comments ?? DBNull.Value), new SqlParameter("@Username", (object)Username ?? DBNull.Value), new SqlParameter("@Password", (object)password ?? DBNull.Value), new SqlParameter("@Salt", (object)salt ?? DBNull.Value), new SqlParameter("@FirstName", (object)firstName ?? DBNull.Value), new SqlParameter("@LastName", (object)lastName ?? DBNull.Value), new SqlParameter("@Email", (object)email ?? DBNull.Value), new SqlParameter("@SecondaryEmail", (object)secondaryEmail ?? DBNull.Value), new SqlParameter("@Address", (object)address ?? DBNull.Value), new SqlParameter("@City", (object)city ?? DBNull.Value), new SqlParameter("@Country", (object)country ?? DBNull.Value), new SqlParameter("@State", (object)state ?? DBNull.Value), new SqlParameter("@Zip", (object)zip ?? DBNull.Value), new SqlParameter("@PrimaryPhone", (object)primaryPhone ?? DBNull.Value), new SqlParameter("@SecondaryPhone", (object)secondaryPhone ?? DBNull.Value), new SqlParameter("@Fax", (object)fax ?? DBNull.Value), new SqlParameter("@HtmlMail", htmlMail), new SqlParameter("@CompanyName", (object)companyName ?? DBNull.Value), new SqlParameter("@EcommerceEnabled", ecommerceEnabled), new SqlParameter("@ScreenConnectUserName", (object)screenConnectUserName ?? DBNull.Value), new SqlParameter("@ScreenConnectPassword", (object)screenConnectPassword ?? DBNull.Value), new SqlParameter("@PhotoFileId", (object)photoFileId ?? DBNull.Value), new SqlParameter("@ThumbnailFileId", (object)thumbnailFileId ?? DBNull.Value), new SqlParameter("@RequireExternalLogin", requireExternalLogin), new SqlParameter("@NeedApproving", isSelfCreatedUser), new SqlParameter("@TwoFactorToken", DBNull.Value), new SqlParameter("@TwoFactorProvider", DBNull.Value), new SqlParameter("@PAMIdentity", DBNull.Value), new SqlParameter("@ConnectWiseCompanyId", DBNull.Value), outUserID };
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddUser", parameters.ToArray());
             return ToValue<int>(outUserID.Value);
         }
@@ -1871,7 +1873,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
         public void UpdateExchangeAccount(int AccountID, string accountName, ExchangeAccountType accountType, string displayName, string primaryEmailAddress, string alternateEmailAddress, bool mailEnabledPublicFolder, string mailboxManagerActions, string samAccountName, int mailboxPlanId, int archivePlanId, string subscriberNumber, bool EnableArchiving, ExchangeAccountStatus status, bool excludedFromIUReport, string twoFactorProvider, bool? excludeFromMailchimpSync, bool? screenConnectAllowed, int? deviceProfileOverride, bool? autoRenewPassword, bool? savePasswordToVault, bool excludeFromUsersWithoutManagerReport)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@AccountID", AccountID), new SqlParameter("@AccountName", (object)accountName ?? DBNull.Value), new SqlParameter("@AccountType", accountType), new SqlParameter("@DisplayName", (object)displayName ?? DBNull.Value), new SqlParameter("@PrimaryEmailAddress", (object)primaryEmailAddress ?? DBNull.Value), new SqlParameter("@AlternateEmailAddress", (object)alternateEmailAddress ?? DBNull.Value), new SqlParameter("@MailEnabledPublicFolder", mailEnabledPublicFolder), new SqlParameter("@MailboxManagerActions", (object)mailboxManagerActions ?? DBNull.Value), new SqlParameter("@SamAccountName", (object)samAccountName ?? DBNull.Value), new SqlParameter("@MailboxPlanId", mailboxPlanId), new SqlParameter("@SubscriberNumber", (object)subscriberNumber ?? DBNull.Value), new SqlParameter("@EnableArchiving", EnableArchiving), new SqlParameter("@AccountStatus", status), new SqlParameter("@ExcludedFromIUReport", excludedFromIUReport), new SqlParameter("@TwoFactorProvider", (object)twoFactorProvider ?? DBNull.Value), new SqlParameter("@ExcludeFromMailchimpSync", (object)excludeFromMailchimpSync ?? DBNull.Value), new SqlParameter("@DeviceProfileOverride", (object)deviceProfileOverride ?? DBNull.Value), new SqlParameter("@AutoRenewPassword", (object)autoRenewPassword ?? DBNull.Value), new SqlParameter("@SavePasswordToVault", (object)savePasswordToVault ?? DBNull.Value), new SqlParameter("@ExcludeFromUsersWithoutManagerReport", excludeFromUsersWithoutManagerReport) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@AccountID", AccountID), new SqlParameter("@AccountName", (object)accountName ?? DBNull.Value), new SqlParameter("@AccountType", accountType), new SqlParameter("@DisplayName", (object)displayName ?? DBNull.Value), new SqlParameter("@PrimaryEmailAddress", (object)primaryEmailAddress ?? DBNull.Value), new SqlParameter("@AlternateEmailAddress", (object)alternateEmailAddress ?? DBNull.Value), new SqlParameter("@MailEnabledPublicFolder", mailEnabledPublicFolder), new SqlParameter("@MailboxManagerActions", (object)mailboxManagerActions ?? DBNull.Value), new SqlParameter("@SamAccountName", (object)samAccountName ?? DBNull.Value), new SqlParameter("@MailboxPlanId", mailboxPlanId), new SqlParameter("@ArchivingMailboxPlanId", archivePlanId), new SqlParameter("@SubscriberNumber", (object)subscriberNumber ?? DBNull.Value), new SqlParameter("@EnableArchiving", EnableArchiving), new SqlParameter("@AccountStatus", status), new SqlParameter("@ExcludedFromIUReport", excludedFromIUReport), new SqlParameter("@TwoFactorProvider", (object)twoFactorProvider ?? DBNull.Value), new SqlParameter("@ExcludeFromMailchimpSync", (object)excludeFromMailchimpSync ?? DBNull.Value), new SqlParameter("@DeviceProfileOverride", (object)deviceProfileOverride ?? DBNull.Value), new SqlParameter("@AutoRenewPassword", (object)autoRenewPassword ?? DBNull.Value), new SqlParameter("@SavePasswordToVault", (object)savePasswordToVault ?? DBNull.Value), new SqlParameter("@ExcludeFromUsersWithoutManagerReport", excludeFromUsersWithoutManagerReport) };
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateExchangeAccount", parameters.ToArray());
         }
 
@@ -2118,9 +2120,9 @@ namespace TalleRex.EnterpriseServer.Code.Data
             return result;
         }
 
-        public DataSet GetExchangeAccountsPaged(int actorId, int ItemID, string accountTypes, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, bool archiving, int organizationLocationId)
+        public DataSet GetExchangeAccountsPaged(int actorId, int ItemID, string accountTypes, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, bool archiving, int organizationLocationId, int userStatus = 0)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@ActorID", actorId), new SqlParameter("@ItemID", ItemID), new SqlParameter("@AccountTypes", (object)accountTypes ?? DBNull.Value), new SqlParameter("@FilterColumn", (object)filterColumn ?? DBNull.Value), new SqlParameter("@FilterValue", (object)filterValue ?? DBNull.Value), new SqlParameter("@SortColumn", (object)sortColumn ?? DBNull.Value), new SqlParameter("@StartRow", startRow), new SqlParameter("@MaximumRows", maximumRows), new SqlParameter("@Archiving", archiving), new SqlParameter("@OrganizationLocationId", organizationLocationId) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ActorID", actorId), new SqlParameter("@ItemID", ItemID), new SqlParameter("@AccountTypes", (object)accountTypes ?? DBNull.Value), new SqlParameter("@FilterColumn", (object)filterColumn ?? DBNull.Value), new SqlParameter("@FilterValue", (object)filterValue ?? DBNull.Value), new SqlParameter("@SortColumn", (object)sortColumn ?? DBNull.Value), new SqlParameter("@StartRow", startRow), new SqlParameter("@MaximumRows", maximumRows), new SqlParameter("@Archiving", archiving), new SqlParameter("@OrganizationLocationId", organizationLocationId), new SqlParameter("@UserStatus", userStatus) };
             var result = SqlHelper.ExecuteDataset(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetExchangeAccountsPaged", parameters.ToArray());
             return result;
         }
@@ -4811,12 +4813,19 @@ namespace TalleRex.EnterpriseServer.Code.Data
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "DeleteOldRec", parameters.ToArray());
         }
 
-        public int AddEmailSecurityRoute(int UserID, string Name, string diplayName, string Route, EmailSecurityType routeType, AuthMechanisms smartHostAuthMechanism, bool requireTls, string authUsername, string authPassword, int port, int maxMessageSize)
+        public int AddEmailSecurityRoute(EmailSecurityRoute route)
         {
             var outID = new SqlParameter("@ID", SqlDbType.Int) { Direction = ParameterDirection.Output };
-            var parameters = new List<SqlParameter> { new SqlParameter("@UserID", UserID), new SqlParameter("@Name", (object)Name ?? DBNull.Value), new SqlParameter("@Route", (object)Route ?? DBNull.Value), new SqlParameter("@RouteType", routeType), new SqlParameter("@SmartHostAuthMechanism", smartHostAuthMechanism), new SqlParameter("@RequireTls", requireTls), new SqlParameter("@AuthUsername", (object)authUsername ?? DBNull.Value), new SqlParameter("@AuthPassword", (object)authPassword ?? DBNull.Value), new SqlParameter("@Port", port), new SqlParameter("@MaxMessageSize", maxMessageSize), outID };
+            var parameters = new List<SqlParameter> { outID };
+            parameters.AddRange(EmailSecurityRouteParameters(route));
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddEmailSecurityRoute", parameters.ToArray());
             return ToValue<int>(outID.Value);
+        }
+
+        // The route's fields as AddEmailSecurityRoute and UpdateEmailSecurityRoute (Migration 4629) take them.
+        static SqlParameter[] EmailSecurityRouteParameters(EmailSecurityRoute route)
+        {
+            return new[] { new SqlParameter("@UserID", route.UserId), new SqlParameter("@Name", (object)route.Name ?? DBNull.Value), new SqlParameter("@Type", (object)route.Type ?? DBNull.Value), new SqlParameter("@Route", (object)route.Route ?? DBNull.Value), new SqlParameter("@RouteType", route.RouteType), new SqlParameter("@SmartHostAuthMechanism", route.SmartHostAuthMechanism), new SqlParameter("@RequireTls", route.RequireTls), new SqlParameter("@AuthUsername", (object)route.AuthUsername ?? DBNull.Value), new SqlParameter("@AuthPassword", (object)route.AuthPassword ?? DBNull.Value), new SqlParameter("@Port", route.Port), new SqlParameter("@MaxMessageSize", route.MaxMessageSize), new SqlParameter("@MxHosts", (object)route.MxHosts ?? DBNull.Value), new SqlParameter("@EnableSpamExperts", route.EnableSpamExperts) };
         }
 
         public int DeleteEmailSecurityRoute(int id)
@@ -4827,10 +4836,11 @@ namespace TalleRex.EnterpriseServer.Code.Data
             return ToValue<int>(returnValue.Value);
         }
 
-        public int UpdateEmailSecurityRoute(int id, int UserID, string Name, string displayName, string Route, EmailSecurityType routeType, AuthMechanisms smartHostAuthMechanism, bool requireTls, string authUsername, string authPassword, int port, int maxMessageSize)
+        public int UpdateEmailSecurityRoute(EmailSecurityRoute route)
         {
             var returnValue = new SqlParameter("@RETURN_VALUE", SqlDbType.Int) { Direction = ParameterDirection.ReturnValue };
-            var parameters = new List<SqlParameter> { new SqlParameter("@ID", id), new SqlParameter("@UserID", UserID), new SqlParameter("@Name", (object)Name ?? DBNull.Value), new SqlParameter("@Type", (object)displayName ?? DBNull.Value), new SqlParameter("@Route", (object)Route ?? DBNull.Value), new SqlParameter("@RouteType", routeType), new SqlParameter("@SmartHostAuthMechanism", smartHostAuthMechanism), new SqlParameter("@RequireTls", requireTls), new SqlParameter("@AuthUsername", (object)authUsername ?? DBNull.Value), new SqlParameter("@AuthPassword", (object)authPassword ?? DBNull.Value), new SqlParameter("@Port", port), new SqlParameter("@MaxMessageSize", maxMessageSize), returnValue };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ID", route.ID), returnValue };
+            parameters.AddRange(EmailSecurityRouteParameters(route));
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateEmailSecurityRoute", parameters.ToArray());
             return ToValue<int>(returnValue.Value);
         }
@@ -4902,13 +4912,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
             return result;
         }
 
-        public IDataReader GetNotesPaged(int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int tagType, int tagTypeId)
-        {
-            var parameters = new List<SqlParameter> { new SqlParameter("@UserId", userId), new SqlParameter("@FilterColumn", (object)filterColumn ?? DBNull.Value), new SqlParameter("@FilterValue", (object)filterValue ?? DBNull.Value), new SqlParameter("@SortColumn", (object)sortColumn ?? DBNull.Value), new SqlParameter("@StartRow", startRow), new SqlParameter("@MaximumRows", maximumRows), new SqlParameter("@Tags", tagTypeId) };
-            var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetNotesPaged", parameters.ToArray());
-            return result;
-        }
-
         public IDataReader AddNote(string note, bool isPrivate, int userId, string linkedTypesXmlIds, int linkedItemType, DateTime createdDate, DateTime updatedDate, int createdBy, int updatedBy)
         {
             var parameters = new List<SqlParameter> { new SqlParameter("@Note", (object)note ?? DBNull.Value), new SqlParameter("@IsPrivate", isPrivate), new SqlParameter("@UserId", userId), new SqlParameter("@LinkedTypesXml", (object)linkedTypesXmlIds ?? DBNull.Value), new SqlParameter("@LinkedItemType", linkedItemType), new SqlParameter("@CreatedDate", createdDate), new SqlParameter("@UpdatedDate", updatedDate), new SqlParameter("@CreatedBy", createdBy), new SqlParameter("@UpdatedBy", updatedBy) };
@@ -4922,29 +4925,23 @@ namespace TalleRex.EnterpriseServer.Code.Data
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "DeleteNote", parameters.ToArray());
         }
 
-        public IDataReader GetNoteById(int id)
-        {
-            var parameters = new List<SqlParameter> { new SqlParameter("@Id", id) };
-            var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetNoteById", parameters.ToArray());
-            return result;
-        }
-
         public void UpdateNote(int noteId, string note, bool isPrivate, int userId, DateTime createdDate, DateTime updatedDate, int updatedBy)
         {
             var parameters = new List<SqlParameter> { new SqlParameter("@Id", noteId), new SqlParameter("@NoteText", (object)note ?? DBNull.Value), new SqlParameter("@IsPrivate", isPrivate), new SqlParameter("@UserId", userId), new SqlParameter("@CreatedDate", createdDate), new SqlParameter("@UpdatedDate", updatedDate), new SqlParameter("@UpdatedBy", updatedBy) };
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateNote", parameters.ToArray());
         }
 
-        public IDataReader GetPasswordsPaged(int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int tagType, int tagTypeId, bool showDeleted)
+        public IDataReader GetPasswordsPaged(int actorId, int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, TaggedItem[] tags, bool showDeleted)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@UserId", userId), new SqlParameter("@FilterColumn", (object)filterColumn ?? DBNull.Value), new SqlParameter("@FilterValue", (object)filterValue ?? DBNull.Value), new SqlParameter("@SortColumn", (object)sortColumn ?? DBNull.Value), new SqlParameter("@StartRow", startRow), new SqlParameter("@MaximumRows", maximumRows), new SqlParameter("@Tags", tagTypeId), new SqlParameter("@ShowDeleted", showDeleted) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ActorId", actorId), new SqlParameter("@FilterColumn", (object)filterColumn ?? DBNull.Value), new SqlParameter("@FilterValue", (object)filterValue ?? DBNull.Value), new SqlParameter("@SortColumn", (object)sortColumn ?? DBNull.Value), new SqlParameter("@StartRow", startRow), new SqlParameter("@MaximumRows", maximumRows), new SqlParameter("@UserId", userId), DocumentationTagsParameter(tags), new SqlParameter("@ShowDeleted", showDeleted) };
             var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetPasswordsPaged", parameters.ToArray());
             return result;
         }
 
-        public IDataReader AddPassword(string description, bool isPrivate, int userId, string linkedTypesXmlIds, int linkedItemType, DateTime createdDate, DateTime updatedDate, int createdBy, int updatedBy)
+        public IDataReader AddPassword(string description, bool isPrivate, int userId, string linkedTypesXmlIds, int linkedItemType, DateTime createdDate, DateTime updatedDate, int createdBy, int updatedBy, bool notifyOnAccess)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@Description", (object)description ?? DBNull.Value), new SqlParameter("@IsPrivate", isPrivate), new SqlParameter("@UserId", userId), new SqlParameter("@LinkedTypesXml", (object)linkedTypesXmlIds ?? DBNull.Value), new SqlParameter("@LinkedItemType", linkedItemType), new SqlParameter("@CreatedDate", createdDate), new SqlParameter("@UpdatedDate", updatedDate), new SqlParameter("@CreatedBy", createdBy), new SqlParameter("@UpdatedBy", updatedBy) };
+            // A new password holds no fields yet, so no MFA secret key either (its fields are added afterwards).
+            var parameters = new List<SqlParameter> { new SqlParameter("@Description", (object)description ?? DBNull.Value), new SqlParameter("@IsPrivate", isPrivate), new SqlParameter("@UserId", userId), new SqlParameter("@LinkedTypesXml", (object)linkedTypesXmlIds ?? DBNull.Value), new SqlParameter("@LinkedItemType", linkedItemType), new SqlParameter("@CreatedDate", createdDate), new SqlParameter("@UpdatedDate", updatedDate), new SqlParameter("@CreatedBy", createdBy), new SqlParameter("@UpdatedBy", updatedBy), new SqlParameter("@NotifyOnAccess", notifyOnAccess), new SqlParameter("@ContainsMfaSecretKey", false) };
             var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddPassword", parameters.ToArray());
             return result;
         }
@@ -4973,9 +4970,9 @@ namespace TalleRex.EnterpriseServer.Code.Data
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "DeletePassword", parameters.ToArray());
         }
 
-        public IDataReader GetPasswordById(int id)
+        public IDataReader GetPasswordById(int actorId, int id)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@Id", id) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ActorId", actorId), new SqlParameter("@Id", id) };
             var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetPasswordById", parameters.ToArray());
             return result;
         }
@@ -5000,16 +4997,16 @@ namespace TalleRex.EnterpriseServer.Code.Data
             return table.Rows.Cast<DataRow>().Select(r => GetInstanceByRow<PasswordHistory>(r)).ToArray();
         }
 
-        public void UpdatePassword(int passwordId, string description, bool isPrivate, int userId, DateTime createdDate, DateTime updatedDate, int updatedBy, string version)
+        public void UpdatePassword(int passwordId, string description, bool isPrivate, int userId, DateTime createdDate, DateTime updatedDate, int updatedBy, string version, bool notifyOnAccess, bool containsMfaSecretKey)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@Id", passwordId), new SqlParameter("@Description", (object)description ?? DBNull.Value), new SqlParameter("@IsPrivate", isPrivate), new SqlParameter("@UserId", userId), new SqlParameter("@CreatedDate", createdDate), new SqlParameter("@UpdatedDate", updatedDate), new SqlParameter("@UpdatedBy", updatedBy), new SqlParameter("@Version", (object)version ?? DBNull.Value) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@Id", passwordId), new SqlParameter("@Description", (object)description ?? DBNull.Value), new SqlParameter("@IsPrivate", isPrivate), new SqlParameter("@UserId", userId), new SqlParameter("@CreatedDate", createdDate), new SqlParameter("@UpdatedDate", updatedDate), new SqlParameter("@UpdatedBy", updatedBy), new SqlParameter("@Version", (object)version ?? DBNull.Value), new SqlParameter("@NotifyOnAccess", notifyOnAccess), new SqlParameter("@ContainsMfaSecretKey", containsMfaSecretKey) };
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdatePassword", parameters.ToArray());
         }
 
-        public void AddAccessItem(int accessStatusInt, string accessUserIdsXml, int linkedItemTypeInt, int linkedItemId, DateTime createdDate, string comment, int updatedBy, DateTime updatedDate, DateTime? settedAccessAvailable, int? viewAvaialbleHours)
+        public int AddAccessItem(int accessStatusInt, string accessUserIdsXml, int linkedItemTypeInt, int linkedItemId, DateTime createdDate, string comment, int updatedBy, DateTime updatedDate, DateTime? settedAccessAvailable, int? viewAvaialbleHours, string ipAddress = null, DateTime? expirationDate = null)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@AccessStatus", accessStatusInt), new SqlParameter("@AccessUserIdsXml", (object)accessUserIdsXml ?? DBNull.Value), new SqlParameter("@LinkedItemType", linkedItemTypeInt), new SqlParameter("@LinkedItemId", linkedItemId), new SqlParameter("@CreatedDate", createdDate), new SqlParameter("@Comment", (object)comment ?? DBNull.Value), new SqlParameter("@UpdatedBy", updatedBy), new SqlParameter("@UpdatedDate", updatedDate), new SqlParameter("@SettedAccessAvailable", (object)settedAccessAvailable ?? DBNull.Value), new SqlParameter("@ViewAvaialbleHours", (object)viewAvaialbleHours ?? DBNull.Value) };
-            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddAccessItem", parameters.ToArray());
+            var parameters = new List<SqlParameter> { new SqlParameter("@AccessStatus", accessStatusInt), new SqlParameter("@AccessUserIdsXml", (object)accessUserIdsXml ?? DBNull.Value), new SqlParameter("@LinkedItemType", linkedItemTypeInt), new SqlParameter("@LinkedItemId", linkedItemId), new SqlParameter("@CreatedDate", createdDate), new SqlParameter("@Comment", (object)comment ?? DBNull.Value), new SqlParameter("@UpdatedBy", updatedBy), new SqlParameter("@UpdatedDate", updatedDate), new SqlParameter("@SettedAccessAvailable", (object)settedAccessAvailable ?? DBNull.Value), new SqlParameter("@ViewAvaialbleHours", (object)viewAvaialbleHours ?? DBNull.Value), new SqlParameter("@IPAddress", (object)ipAddress ?? DBNull.Value), new SqlParameter("@ExpirationDate", (object)expirationDate ?? DBNull.Value) };
+            return ToValue<int>(SqlHelper.ExecuteScalar(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddAccessItem", parameters.ToArray()));
         }
 
         public void AddAccessItemIfNotExists(AccessStatus accessStatus, AccessItemModel[] accessUsers, LinkedItemType linkedItemType, int linkedItemId, DateTime createdDate, string comment, int updatedBy, DateTime updatedDate, DateTime? settedAccessAvailable, int? viewAvaialbleHours, bool addToLog =true)
@@ -5049,7 +5046,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
         public IDataReader GetAccessItemsByLinkedItemIdAndLinkedItemType(int linkedItemId, int linkedItemTypeInt)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@LinkedItemId", linkedItemId) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@LinkedItemType", linkedItemTypeInt), new SqlParameter("@LinkedItemId", linkedItemId) };
             var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetAccessItemsByLinkedItemIdAndLinkedItemType", parameters.ToArray());
             return result;
         }
@@ -5298,13 +5295,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "RemoveExchangeTransportRule", parameters.ToArray());
         }
 
-        public IDataReader GetCertificatesPaged(int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int tagType, int tagTypeId, bool showDeleted)
-        {
-            var parameters = new List<SqlParameter> { new SqlParameter("@UserId", userId), new SqlParameter("@FilterColumn", (object)filterColumn ?? DBNull.Value), new SqlParameter("@FilterValue", (object)filterValue ?? DBNull.Value), new SqlParameter("@SortColumn", (object)sortColumn ?? DBNull.Value), new SqlParameter("@StartRow", startRow), new SqlParameter("@MaximumRows", maximumRows), new SqlParameter("@Tags", tagTypeId), new SqlParameter("@ShowDeleted", showDeleted) };
-            var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetCertificatesPaged", parameters.ToArray());
-            return result;
-        }
-
         public IDataReader AddCertificate(string description, bool isPrivate, int userId, string linkedTypesXmlIds, int linkedItemType, DateTime createdDate, DateTime updatedDate, int createdBy, int updatedBy)
         {
             var parameters = new List<SqlParameter> { new SqlParameter("@Description", (object)description ?? DBNull.Value), new SqlParameter("@IsPrivate", isPrivate), new SqlParameter("@UserId", userId), new SqlParameter("@LinkedTypesXml", (object)linkedTypesXmlIds ?? DBNull.Value), new SqlParameter("@LinkedItemType", linkedItemType), new SqlParameter("@CreatedDate", createdDate), new SqlParameter("@UpdatedDate", updatedDate), new SqlParameter("@CreatedBy", createdBy), new SqlParameter("@UpdatedBy", updatedBy) };
@@ -5334,13 +5324,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
         {
             var parameters = new List<SqlParameter> { new SqlParameter("@Id", id) };
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "DeleteDocCertificate", parameters.ToArray());
-        }
-
-        public IDataReader GetCertificateById(int id)
-        {
-            var parameters = new List<SqlParameter> { new SqlParameter("@Id", id) };
-            var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetCertificateById", parameters.ToArray());
-            return result;
         }
 
         public string GetCertificateVersion(int id)
@@ -5420,7 +5403,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
         public void AddDomainAccessToken(DomainAccessToken data)
         {
             var parameters = new List<SqlParameter>();
-            AddObjectParameters(parameters, data, null);
+            AddObjectParameters(parameters, data, new[] { "OwnerUserID", "CustomerID", "DomainID", "AccessTokenGuid", "ExpirationDate", "TokenType" });
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddDomainAccessToken", parameters.ToArray());
         }
 
@@ -5472,6 +5455,19 @@ namespace TalleRex.EnterpriseServer.Code.Data
         static DataTable FirstTable(DataSet ds)
         {
             return ds.Tables.Count > 0 ? ds.Tables[0] : new DataTable();
+        }
+
+        // The documentation paged procedures take their tag filter as a DocumentationTagsFilter table (TagType, TagTypeId).
+        static SqlParameter DocumentationTagsParameter(TaggedItem[] tags)
+        {
+            var table = new DataTable();
+            table.Columns.Add("TagType", typeof(int));
+            table.Columns.Add("TagTypeId", typeof(int));
+            foreach (var tag in tags ?? Array.Empty<TaggedItem>())
+            {
+                table.Rows.Add((int)tag.TagType, tag.TagTypeId);
+            }
+            return new SqlParameter("@Tags", SqlDbType.Structured) { TypeName = "dbo.DocumentationTagsFilter", Value = table };
         }
 
         static T ToValue<T>(object value)
