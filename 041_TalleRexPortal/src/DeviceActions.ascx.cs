@@ -17,6 +17,7 @@ namespace TalleRex.Portal
     using TalleRex.WebPortal;
 
     using System.Web.Services.Protocols;
+    using TalleRex.EnterpriseServer.Base.Common;
 
 
     public partial class DeviceActions : ActionListControlBase<DeviceActionTypes, int>
