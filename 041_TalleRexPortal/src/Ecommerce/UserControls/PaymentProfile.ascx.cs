@@ -12,7 +12,7 @@ using System.Web.UI.WebControls;
 
 namespace TalleRex.Portal.Ecommerce.UserControls
 {
-    public class PaymentProfile : TalleRexControlBase
+    public partial class PaymentProfile : TalleRexControlBase
     {
         #region Protected & Private Members
         protected Label lblCustomerType;

@@ -1,0 +1,16 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.UserControls.PaymentProfilePopup" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="PaymentProfile" Src="~/DesktopModules/Ecommerce/UserControls/PaymentProfile.ascx" %>
+<tr:SimpleButton ID="updateModal" runat="server" />
+<tr:SimpleButton ID="btnEditProfile" runat="server" />
+<tr:SimpleButton ID="btnCreateProfile" runat="server" />
+<asp:HiddenField ID="hdPaymentProfileId" runat="server" />
+<asp:HiddenField ID="hdMode" runat="server" />
+<asp:HiddenField ID="hdProfileUpdateError" runat="server" />
+<asp:UpdatePanel ID="panelProfile" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<asp:Localize ID="headerEditPaymentProfile" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<uc:PaymentProfile ID="paymentProfile" runat="server" />
+<tr:SimpleButton ID="btnModalUpdate" runat="server" OnClick="btnModalUpdate_Click" />
+<tr:SimpleButton ID="btnModalCancel" runat="server" />
