@@ -6,7 +6,7 @@
 <%@ Register TagPrefix="uc" TagName="BankAccount" Src="~/DesktopModules/Ecommerce/UserControls/Payment/BankAccount.ascx" %>
 <%@ Register TagPrefix="uc" TagName="CreditAccount" Src="~/DesktopModules/Ecommerce/UserControls/Payment/CreditAccount.ascx" %>
 <asp:Label ID="lblCustomerType" runat="server" Text="Customer Type" />
-<tr:BootstrapDropDownList ID="ddlCustomerType" runat="server" />
+<tr:BootstrapDropDownList ID="ddlCustomerType" runat="server"><asp:ListItem Value="0" Text="Individual" /><asp:ListItem Value="1" Text="Business" /></tr:BootstrapDropDownList>
 <asp:RequiredFieldValidator ID="valRequiredCustomerType" runat="server" ControlToValidate="ddlCustomerType" />
 <asp:Label ID="lblFirstName" runat="server" Text="First Name" />
 <asp:TextBox ID="txtFirstName" runat="server" />
@@ -34,7 +34,7 @@
 <asp:Label ID="lblFaxValidMsg" runat="server" Text="Fax Valid Msg" />
 <asp:Label ID="lblFaxNoValidMsg" runat="server" Text="Fax No Valid Msg" />
 <asp:Label ID="lblPaymentType" runat="server" Text="Payment Type" />
-<tr:BootstrapDropDownList ID="ddlPaymentType" runat="server" OnSelectedIndexChanged="ddlPaymentType_SelectedIndexChanged" AutoPostBack="true" />
+<tr:BootstrapDropDownList ID="ddlPaymentType" runat="server" DataTextField="DisplayTitle" DataValueField="ValueField" OnSelectedIndexChanged="ddlPaymentType_SelectedIndexChanged" AutoPostBack="true" />
 <asp:RequiredFieldValidator ID="valRequiredPaymentType" runat="server" ControlToValidate="ddlPaymentType" />
 <uc:CreditCard ID="creditCard" runat="server" />
 <uc:BankAccount ID="bankAccount" runat="server" />

@@ -5,7 +5,7 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
 {
     /// <summary>
     /// What the address forms (PaymentProfile) ask of the country picker: a callback run when another country is
-    /// chosen (the list then posts back at once), the chosen country's state and postal-code rules from the
+    /// chosen (the list then posts back at once) and for the country first shown, the chosen country's state and postal-code rules from the
     /// enterprise server's country list, the value shown on the first load (EditModeValue, as StateSelector) and the
     /// validation group of the postback.
     /// </summary>
@@ -61,8 +61,13 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            if (!IsPostBack && !string.IsNullOrEmpty(EditModeValue))
+            if (IsPostBack)
+                return;
+            if (!string.IsNullOrEmpty(EditModeValue))
                 Country = EditModeValue;
+            // The first shown country counts as chosen: the form fits its state list and rules to it.
+            if (!string.IsNullOrEmpty(Country))
+                _selectedIndexChangedCallback?.Invoke();
         }
     }
 }
