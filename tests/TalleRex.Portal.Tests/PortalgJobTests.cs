@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Web;
-using System.Web.UI;
 using System.Web.UI.WebControls;
 using TalleRex.Portal.Ecommerce.UserControls;
 using TalleRex.Portal.ExchangeServer.UserControls;
@@ -59,7 +58,7 @@ namespace TalleRex.Portal.Tests
                 "{\"Name\":\"United States\",\"Code\":\"US\",\"IsStateRequired\":true,\"PostalCodePattern\":\"^\\\\d{5}(-\\\\d{4})?$\"}]";
             _server.Answers["/esRegionalData/GetStatesByCountryCode"] = "[]";
 
-            var profile = new PaymentProfile { Page = new Page() };
+            var profile = new PaymentProfile();
             var country = Field(profile, "country", new CountrySelector());
             var state = Field(profile, "state", new StateSelector());
             var zip = Field(profile, "valRegexZipCode", new RegularExpressionValidator());
