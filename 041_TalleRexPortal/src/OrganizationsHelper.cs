@@ -46,6 +46,20 @@ namespace TalleRex.Portal
         }
 
         /// <summary>
+        /// All organizations of a hosting space (and its sub-spaces when recursive) as rows of ItemID and ItemName,
+        /// for the drop-downs that bind a DataTable (the move-user screen's target organizations).
+        /// </summary>
+        public DataTable GetOrganizations(int packageId, bool recursive)
+        {
+            var table = new DataTable();
+            table.Columns.Add("ItemID", typeof(int));
+            table.Columns.Add("ItemName", typeof(string));
+            foreach (var org in ES.Services.Organizations.GetOrganizations(packageId, recursive) ?? new Organization[0])
+                table.Rows.Add(org.Id, org.Name);
+            return table;
+        }
+
+        /// <summary>
         /// The total row count that the server returns in the first table.
         /// </summary>
         public int GetOrganizationsPagedCount(int packageId, bool recursive, string filterColumn, string filterValue)

@@ -63,6 +63,23 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
             }
         }
 
+        /// <summary>
+        /// The domains to choose from when they are not the selected organization's (another organization's, on the
+        /// move-user screen); an empty list falls back to the organization's own domains when a domain is read or set.
+        /// </summary>
+        public OrganizationDomainName[] DomainList
+        {
+            set
+            {
+                EnsureChildControls();
+                var selected = _domains.SelectedValue;
+                _domains.Items.Clear();
+                foreach (var domain in value ?? new OrganizationDomainName[0])
+                    _domains.Items.Add(new ListItem(domain.DomainName, domain.DomainName));
+                Utils.SelectListItem(_domains, selected);
+            }
+        }
+
         public string Email => AccountName + "@" + DomainName;
     }
 
