@@ -12,6 +12,8 @@ namespace TalleRex.EnterpriseServer.Base.ExternalLogin
     {
         WebDav = 1,
         CorePortal = 2,
+        Portal = CorePortal,
+        Exchange = WebDav,
     }
 
     /// <summary>

@@ -9,6 +9,10 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution.UserRoles
 
         Changed,
 
-        Unknown
+        Unknown,
+
+        UpToDate = Matches,
+
+        Modified = Changed
     }
 }

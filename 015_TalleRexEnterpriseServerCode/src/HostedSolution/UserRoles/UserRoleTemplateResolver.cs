@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.HostedSolution.UserRoles;
 using TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using Microsoft.Extensions.Caching.Memory;
