@@ -12,6 +12,13 @@ namespace TalleRex.EnterpriseServer.Base.Auth
         /// <summary>
         /// Returned when more than one peer could take the sign-in and the user has to choose one.
         /// </summary>
-        SelectPeer
+        SelectPeer,
+        // The names AuthController and WebDavAuthController give the same outcomes.
+        Successful = Success,
+        NotRegistered = NotAssociated,
+        AccountNotFound = NotAssociated,
+        NeedRedirection = Redirect,
+        RedirectionRequired = Redirect,
+        PeerSelectionRequired = SelectPeer
     }
 }

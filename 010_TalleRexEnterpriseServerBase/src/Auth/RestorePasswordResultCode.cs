@@ -9,6 +9,12 @@ namespace TalleRex.EnterpriseServer.Base.Auth
         Used,
         Error,
         CodeExpired,
-        InvalidRecaptcha
+        InvalidRecaptcha,
+        InvalidRestoreCode,
+        CurrentPassword,
+        DontMatchConstraints,
+        NewPasswordPolicyError,
+        NewPasswordPolicyHistoryError,
+        NoPasswordPolicyToUse
     }
 }

@@ -15,6 +15,13 @@ namespace TalleRex.EnterpriseServer.Base.Auth
         /// </summary>
         InvalidRecaprcha = 5,
         AuthenticatorOtpNotSetup,
-        TwoFactorResendTooSoon
+        TwoFactorResendTooSoon,
+        // The names WebDavAuthController gives the same codes.
+        Successful = Success,
+        InvalidPassword = InvalidLoginPassword,
+        InvalidTwoFactorCode = InvalidTwoFactor,
+        InvalidRecaptcha = InvalidRecaprcha,
+        AuthenticatorUnavailable = AuthenticatorOtpNotSetup,
+        TwoFactorCodeAlreadySent = TwoFactorResendTooSoon
     }
 }

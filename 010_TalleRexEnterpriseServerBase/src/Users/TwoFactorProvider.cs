@@ -13,6 +13,10 @@ namespace TalleRex.EnterpriseServer.Base.Users
         SmsCode = 3,
         // The names ScreenConnectHelperController gives the same providers.
         Email = EmailCode,
-        Sms = SmsCode
+        Sms = SmsCode,
+        // The names the sign-in controllers give.
+        Unknown = Undefined,
+        AuthenticatorOtp = OneTimePassword,
+        Authenticator = OneTimePassword
     }
 }

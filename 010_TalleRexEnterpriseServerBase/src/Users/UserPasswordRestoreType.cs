@@ -7,6 +7,7 @@ namespace TalleRex.EnterpriseServer.Base.Users
     {
         Email = 0,
         Sms = 1,
-        OneTimePassword = 2
+        OneTimePassword = 2,
+        AuthenticatorOtp = OneTimePassword
     }
 }

@@ -46,7 +46,7 @@ namespace TalleRex.EnterpriseServer.Code.Users
         /// <summary>
         /// Same as the user variant but keyed by an Exchange account id, not a user id.
         /// </summary>
-        void UpdateExchangeAccountMfaPassed(ExternalLoginType externalType, int accountId, bool? value);
+        void UpdateExchangeAccountMfaPassed(ExternalLoginType externalType, int accountId, bool? value = null);
         UserInfo GetUserByUsername(string username, string ip);
         bool IsFirstInstall(string ip);
         void ChangeUserTwoFactorToken(int userId, string twoFactorToken);

@@ -268,6 +268,9 @@ namespace TalleRex.Providers.Base.HostedSolution
         public DateTime RealPasswordExpirationDateTime { get; set; }
 
         public bool RealPasswordNeverExpires { get; set; }
+
+        // The preferred second factor's name (WebDavAuthController); empty for the system default.
+        public string TwoFactorProvider { get; set; }
     }
 
     /// <summary>

@@ -1,0 +1,11 @@
+using Microsoft.EntityFrameworkCore;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity
+{
+    // Tables the sign-in controllers read and write (helper AUTH).
+    public partial class EnterpriseServerContext
+    {
+        public DbSet<ExchangeAccountsExternalLoginsEntity> ExchangeAccountsExternalLogins { get; set; }
+    }
+}
