@@ -27,6 +27,19 @@ namespace TalleRex.EnterpriseServer.Base.Auth
         /// <summary>
         /// Kept as the last member so that adding it did not shift any earlier implicit number.
         /// </summary>
-        SuccessExternalLoginRequired
+        SuccessExternalLoginRequired,
+        // The names AuthController gives the same codes.
+        InvalidPassword = InvalidLoginPassword,
+        AccountLocked = AccountIsBlocked,
+        InvalidRecaptcha = InvalidRecaprcha,
+        PasswordChangeRequired = PasswordExpired,
+        NewPasswordPolicyError = NewPasswordInvalid,
+        NewPasswordPolicyHistoryError = NewPasswordUsed,
+        PasswordChangeFailure = NewPasswordErrorSaving,
+        PasswordChangedFailure = PasswordChanged,
+        EmptyPwdFirstUse = FirstInstall,
+        ExternalLoginRequired = ExternalLoginRequire,
+        NoAuthenticatorOtpId = AuthenticatorOtpNotSetup,
+        ExternalLoginSetupRequired = SuccessExternalLoginRequired
     }
 }

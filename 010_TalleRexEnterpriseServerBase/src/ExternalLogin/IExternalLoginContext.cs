@@ -14,6 +14,7 @@ namespace TalleRex.EnterpriseServer.Base.ExternalLogin
         CorePortal = 2,
         Portal = CorePortal,
         Exchange = WebDav,
+        User = CorePortal,
     }
 
     /// <summary>

@@ -7,6 +7,7 @@ namespace TalleRex.EnterpriseServer.Base.Tasks
     {
         Info = 0,
         Warning = 1,
-        Error = 2
+        Error = 2,
+        Information = Info
     }
 }

@@ -20,5 +20,8 @@ namespace TalleRex.EnterpriseServer.Base.Tasks
         WebDavServerApi = 10,
         WebDavServerAuth = 11,
         WebDavLegacy = 12,
+        // The client sources AuthController names (desktop agent and browser).
+        Desktop = 13,
+        Browser = 14,
     }
 }

@@ -6,5 +6,6 @@ namespace TalleRex.EnterpriseServer.Base.Users
     public enum ExternalLoginType
     {
         Microsoft = 1,
+        AzureAD = Microsoft,
     }
 }

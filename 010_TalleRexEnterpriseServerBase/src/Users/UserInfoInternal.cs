@@ -20,5 +20,8 @@ namespace TalleRex.EnterpriseServer.Base.Users
         /// Nullable, so three states are stored: unset, true and false.
         /// </summary>
         public bool? MfaPassed { get ; set; }
+
+        // The GetUser*Internally procedures return it (Migration 4548).
+        public bool HasAuthenticatorOtpSecret { get; set; }
     }
 }

@@ -271,6 +271,9 @@ namespace TalleRex.Providers.Base.HostedSolution
 
         // The preferred second factor's name (WebDavAuthController); empty for the system default.
         public string TwoFactorProvider { get; set; }
+
+        // The package of the user's organization (AuthController's token for an org user).
+        public int PackageId { get; set; }
     }
 
     /// <summary>

@@ -7,5 +7,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
     public partial class EnterpriseServerContext
     {
         public DbSet<ExchangeAccountsExternalLoginsEntity> ExchangeAccountsExternalLogins { get; set; }
+        public DbSet<UsersExternalLoginsEntity> UsersExternalLogins { get; set; }
+        public DbSet<UserJwtRefreshTokensEntity> UserJwtRefreshTokens { get; set; }
     }
 }
