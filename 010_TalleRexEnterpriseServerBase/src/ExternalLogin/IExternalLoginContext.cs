@@ -12,6 +12,9 @@ namespace TalleRex.EnterpriseServer.Base.ExternalLogin
     {
         WebDav = 1,
         CorePortal = 2,
+        Portal = CorePortal,
+        Exchange = WebDav,
+        User = CorePortal,
     }
 
     /// <summary>

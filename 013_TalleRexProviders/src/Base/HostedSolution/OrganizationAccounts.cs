@@ -268,6 +268,12 @@ namespace TalleRex.Providers.Base.HostedSolution
         public DateTime RealPasswordExpirationDateTime { get; set; }
 
         public bool RealPasswordNeverExpires { get; set; }
+
+        // The preferred second factor's name (WebDavAuthController); empty for the system default.
+        public string TwoFactorProvider { get; set; }
+
+        // The package of the user's organization (AuthController's token for an org user).
+        public int PackageId { get; set; }
     }
 
     /// <summary>
