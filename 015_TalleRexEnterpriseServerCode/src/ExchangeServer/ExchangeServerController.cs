@@ -66,8 +66,10 @@ public partial class ExchangeServerController : IExchangeServerController
     private readonly Defer<IMicrosoftOnlineServicesController> _microsoftOnlineServicesController;
     private readonly Defer<IDistributionListsExcelReportManager> _distributionListsExcelReportManager;
     private readonly Defer<IFilesController> _filesController;
+    private readonly Defer<TalleRex.EnterpriseServer.Code.Users.IUserController> _userController;
+    private readonly Defer<IMailHelper> _mailHelper;
 
-    public ExchangeServerController(SecurityContext securityContext, IDataProvider dataProvider, ITaskManager taskManager, IDbContextFactory dbContextFactory, ApiEnviromentHelper apiEnviromentHelper, Defer<IPackageController> packageController, Defer<IServerController> serverController, Defer<IOrganizationController> organizationController, Defer<IEmailSecurityController> emailSecurityController, Defer<IBackgroundController> backgroundController, Defer<IExchangeOnlineController> exchangeOnlineController, Defer<IMicrosoftOnlineServicesController> microsoftOnlineServicesController, Defer<IDistributionListsExcelReportManager> distributionListsExcelReportManager, Defer<IFilesController> filesController)
+    public ExchangeServerController(SecurityContext securityContext, IDataProvider dataProvider, ITaskManager taskManager, IDbContextFactory dbContextFactory, ApiEnviromentHelper apiEnviromentHelper, Defer<IPackageController> packageController, Defer<IServerController> serverController, Defer<IOrganizationController> organizationController, Defer<IEmailSecurityController> emailSecurityController, Defer<IBackgroundController> backgroundController, Defer<IExchangeOnlineController> exchangeOnlineController, Defer<IMicrosoftOnlineServicesController> microsoftOnlineServicesController, Defer<IDistributionListsExcelReportManager> distributionListsExcelReportManager, Defer<IFilesController> filesController, Defer<TalleRex.EnterpriseServer.Code.Users.IUserController> userController, Defer<IMailHelper> mailHelper)
     {
         _securityContext = securityContext;
         _dataProvider = dataProvider;
@@ -83,6 +85,8 @@ public partial class ExchangeServerController : IExchangeServerController
         _microsoftOnlineServicesController = microsoftOnlineServicesController;
         _distributionListsExcelReportManager = distributionListsExcelReportManager;
         _filesController = filesController;
+        _userController = userController;
+        _mailHelper = mailHelper;
     }
 
     public IDataProvider GetDataProvider()
