@@ -194,10 +194,10 @@ public partial class ExchangeServerController
     }
 
     /// <summary>
-    /// Hands the addresses on by the forwardings, then takes the mailbox away. archive keeps the
-    /// archive mailbox: it is exported to the organization's home folder first.
+    /// As the old layer's DisableMailboxTask: archive exports the mailbox first (through
+    /// OrganizationController.ExportMailbox; no export, no disabling), then the mailbox is taken away
+    /// and its addresses are handed on by the forwardings.
     /// </summary>
-    // Rests on: ExportMailBox (built) and Organization.HomeFolder as the export target.
     public int DisableMailbox(int itemId, int accountId, List<ExchangeMailForwarding> forwardings, bool archive)
     {
         int check = CheckOrganizationChange(itemId, out Organization org);
@@ -212,21 +212,17 @@ public partial class ExchangeServerController
             return -1;
         }
 
-        if (archive && !string.IsNullOrEmpty(org.HomeFolder))
-        {
-            int exported = ExportMailBox(itemId, accountId, org.HomeFolder, false);
-            if (exported < 0)
-            {
-                return exported;
-            }
-        }
-
         using (_taskManager.StartTask(TaskSource, "DISABLE_MAILBOX", account.UserPrincipalName, itemId))
         {
             try
             {
-                SetEmailForwardings(itemId, forwardings, account, org);
+                if (archive && _organizationController.Value.ExportMailbox(org, account, itemId) == null)
+                {
+                    throw new Exception("Error acquired on mailbox archiving");
+                }
+
                 DisableMailbox(org, account);
+                SetEmailForwardings(itemId, forwardings, account, org);
                 return 0;
             }
             catch (Exception ex)
