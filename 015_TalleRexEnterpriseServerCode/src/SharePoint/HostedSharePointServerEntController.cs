@@ -497,6 +497,61 @@ public class HostedSharePointServerEntController : IHostedSharePointServerEntCon
 	}
 
 	/// <summary>
+	/// Keeps the limits in the organization item's storage pair (the one storage pair Organization holds, as
+	/// SharePointOnlineController does: -1 unlimited, else warning capped at max); with applyToSiteCollections each of
+	/// the organization's site collections gets them on the farm through UpdateQuota. -2009 when a site fails, as there.
+	/// </summary>
+	// Rests on SharePointOnlineController.SetStorageSettings (same name, signature and return codes); no line names an
+	// on-premises storage pair of Organization.
+	public int SetStorageSettings(int itemId, int maxStorage, int warningStorage, bool applyToSiteCollections)
+	{
+		var accountCheck = _securityContext.CheckAccount(DemandAccount.IsActive);
+		if (accountCheck < 0)
+		{
+			return accountCheck;
+		}
+
+		using (_taskManager.StartTask(TaskSource, "SET_STORAGE_LIMITS", itemId))
+		{
+			try
+			{
+				if (_packageController.Value.GetPackageItem(itemId) is not Organization org)
+				{
+					return 0;
+				}
+
+				org.MaxSharePointOnlineStorage = maxStorage;
+				org.WarningSharePointOnlineStorage = maxStorage == -1 ? -1 : Math.Min(warningStorage, maxStorage);
+				_packageController.Value.UpdatePackageItem(org);
+
+				if (!applyToSiteCollections)
+				{
+					return 0;
+				}
+
+				foreach (var siteCollection in GetSiteCollections(itemId))
+				{
+					try
+					{
+						UpdateQuota(itemId, siteCollection.Id, maxStorage, maxStorage == -1 ? -1 : warningStorage);
+					}
+					catch (Exception ex)
+					{
+						_taskManager.WriteError(ex);
+						return -2009;
+					}
+				}
+
+				return 0;
+			}
+			catch (Exception ex)
+			{
+				throw _taskManager.WriteError(ex);
+			}
+		}
+	}
+
+	/// <summary>
 	/// The used disk space of each site collection of the organization item, as the farm measures it.
 	/// </summary>
 	public SharePointSiteDiskSpacesResultObject CalculateSharePointSitesDiskSpace(int itemId)
