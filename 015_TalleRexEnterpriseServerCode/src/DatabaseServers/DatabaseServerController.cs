@@ -7,15 +7,21 @@ using System.Xml;
 using TalleRex.Base.BaseProxy.Helpers;
 using TalleRex.Base.Defer;
 using TalleRex.Core.Server.Client;
+using TalleRex.EnterpriseServer.Base.ApplicationPool;
+using TalleRex.EnterpriseServer.Base.Common;
+using TalleRex.EnterpriseServer.Base.DatabaseServers;
 using TalleRex.EnterpriseServer.Base.Security;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Data;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Files;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
+using TalleRex.Providers.Base.Database;
 
 namespace TalleRex.EnterpriseServer.Code.DatabaseServers;
 
@@ -38,8 +44,9 @@ public class DatabaseServerController : IDatabaseServerController
 	private readonly Defer<IServerController> _serverController;
 	private readonly Defer<IFilesController> _filesController;
 	private readonly Defer<IUserController> _userController;
+	private readonly IDbContextFactory _dbContextFactory;
 
-	public DatabaseServerController(SecurityContext securityContext, ITaskManager taskManager, ApiEnviromentHelper apiEnviromentHelper, Defer<IPackageController> packageController, Defer<IServerController> serverController, Defer<IFilesController> filesController, Defer<IUserController> userController)
+	public DatabaseServerController(SecurityContext securityContext, ITaskManager taskManager, ApiEnviromentHelper apiEnviromentHelper, Defer<IPackageController> packageController, Defer<IServerController> serverController, Defer<IFilesController> filesController, Defer<IUserController> userController, IDbContextFactory dbContextFactory)
 	{
 		_securityContext = securityContext;
 		_taskManager = taskManager;
@@ -48,6 +55,7 @@ public class DatabaseServerController : IDatabaseServerController
 		_serverController = serverController;
 		_filesController = filesController;
 		_userController = userController;
+		_dbContextFactory = dbContextFactory;
 	}
 
 	public DatabaseServerProxy GetDatabaseServer(int serviceId)
@@ -77,10 +85,40 @@ public class DatabaseServerController : IDatabaseServerController
 	}
 
 	// Names of the space's databases on the same service: the databases a user of that service may be mapped to.
+	// A suspended database (SuspendDatabase) is left out, so that no user is mapped to it until it is resumed.
 	private string[] GetServiceDatabaseNames(int packageId, int serviceId)
 	{
-		return _packageController.Value.GetPackageItemsByType(packageId, typeof(SqlDatabase)).Where(d => d.ServiceId == serviceId).Select(d => d.Name).ToArray();
+		var databases = _packageController.Value.GetPackageItemsByType(packageId, typeof(SqlDatabase)).Where(d => d.ServiceId == serviceId).ToList();
+		var suspended = GetSuspendedItemIds(databases.Select(d => d.Id).ToList());
+		return databases.Where(d => !suspended.Contains(d.Id)).Select(d => d.Name).ToArray();
 	}
+
+	private HashSet<int> GetSuspendedItemIds(List<int> itemIds)
+	{
+		if (itemIds.Count == 0)
+		{
+			return new HashSet<int>();
+		}
+
+		using var db = _dbContextFactory.Create();
+		return db.SuspendedServiceItems.Where(s => itemIds.Contains(s.ItemId)).Select(s => s.ItemId).ToHashSet();
+	}
+
+	// Maps each SQL user of the space's service to the service's databases that are not suspended.
+	private void RemapServiceUsers(int packageId, int serviceId)
+	{
+		var databaseServer = GetDatabaseServer(serviceId);
+		var databases = GetServiceDatabaseNames(packageId, serviceId);
+
+		foreach (var user in _packageController.Value.GetPackageItemsByType(packageId, typeof(SqlUser)).OfType<SqlUser>().Where(u => u.ServiceId == serviceId))
+		{
+			databaseServer.UpdateUser(user, databases);
+		}
+	}
+
+	// The one service of the group in the space, 0 when the space has none (the same lookup AddSqlDatabase makes).
+	private int GetGroupServiceId(int packageId, string groupName) =>
+		string.IsNullOrEmpty(groupName) ? 0 : _packageController.Value.GetPackageServiceId(packageId, groupName);
 
 	#region Databases
 
@@ -628,6 +666,292 @@ public class DatabaseServerController : IDatabaseServerController
 		}
 
 		return 0;
+	}
+
+	#endregion
+
+	#region Backup, browser, hosts and suspension
+
+	/// <summary>
+	/// Backs the database up on the database server. With download the backup's path there is returned (read it with
+	/// GetSqlBackupBinaryChunk); otherwise the file is copied into folderName of the space and its path there returned.
+	/// A bacpac export is refused: the agent's DatabaseServer service has BackupDatabase only.
+	/// </summary>
+	public string BackupSqlDatabase(int itemId, string backupName, bool zipBackup, bool download, string folderName, bool isBacpac)
+	{
+		if (_packageController.Value.GetPackageItem(itemId) is not SqlDatabase item)
+		{
+			return null;
+		}
+
+		using (_taskManager.StartTask(DatabaseTaskSource, "BACKUP", item.Name, itemId))
+		{
+			try
+			{
+				// Rests on the agent's proxy: it has no export call, so a bacpac is refused rather than faked.
+				if (isBacpac)
+				{
+					throw new NotSupportedException("The server agent's DatabaseServer service has no bacpac export.");
+				}
+
+				var databaseServer = GetDatabaseServer(item.ServiceId);
+				var backupFile = databaseServer.BackupDatabase(item.Name, backupName, zipBackup);
+
+				if (download)
+				{
+					return backupFile;
+				}
+
+				var packageFile = Path.Combine(folderName ?? string.Empty, Path.GetFileName(backupFile));
+				_filesController.Value.CreateFile(item.PackageId, packageFile);
+
+				for (var offset = 0; ; )
+				{
+					var chunk = databaseServer.GetTempFileBinaryChunk(backupFile, offset, ChunkSize);
+
+					if (chunk == null || chunk.Length == 0)
+					{
+						break;
+					}
+
+					_filesController.Value.AppendFileBinaryChunk(item.PackageId, packageFile, chunk);
+					offset += chunk.Length;
+
+					if (chunk.Length < ChunkSize)
+					{
+						break;
+					}
+				}
+
+				return packageFile;
+			}
+			catch (Exception ex)
+			{
+				throw _taskManager.WriteError(ex);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The browser configuration of the space's service of the group; null when the space has no such service.
+	/// </summary>
+	// Rests on the name and signature only: DatabaseBrowserConfiguration holds no members, so the answer says no more
+	// than that the space has a database service of the group.
+	public DatabaseBrowserConfiguration GetDatabaseBrowserConfiguration(int packageId, string groupName)
+	{
+		return GetGroupServiceId(packageId, groupName) > 0 ? new DatabaseBrowserConfiguration() : null;
+	}
+
+	/// <summary>
+	/// The browser configuration built for username: null unless username is one of the space's SQL users of the group.
+	/// </summary>
+	// Rests on the name, signature and 023's comment ("built for the given username"); the model holds no members.
+	public DatabaseBrowserConfiguration GetDatabaseBrowserLogonScript(int packageId, string groupName, string username)
+	{
+		if (string.IsNullOrEmpty(username) || !GetSqlUsers(packageId, groupName, false).Any(u => string.Equals(u.Name, username, StringComparison.OrdinalIgnoreCase)))
+		{
+			return null;
+		}
+
+		return GetDatabaseBrowserConfiguration(packageId, groupName);
+	}
+
+	// The agent's DatabaseServer service (001 proxy, 044 service) has no call that reads or sets a user's hosts, so the
+	// host members refuse once the item is found.
+	private static NotSupportedException NoUserHostCall() =>
+		new NotSupportedException("The server agent's DatabaseServer service has no user host call.");
+
+	public int UpdateSqlUserHosts(int itemId, List<string> hostNames)
+	{
+		if (_packageController.Value.GetPackageItem(itemId) is not SqlUser)
+		{
+			return 0;
+		}
+
+		throw NoUserHostCall();
+	}
+
+	public int DeleteSqlUserHost(int itemId, string hostName)
+	{
+		if (_packageController.Value.GetPackageItem(itemId) is not SqlUser)
+		{
+			return 0;
+		}
+
+		throw NoUserHostCall();
+	}
+
+	public string[] GetSqlUserHosts(int itemId)
+	{
+		if (_packageController.Value.GetPackageItem(itemId) is not SqlUser)
+		{
+			return null;
+		}
+
+		throw NoUserHostCall();
+	}
+
+	public void SyncServiceUserHosts(int serviceId)
+	{
+		throw NoUserHostCall();
+	}
+
+	// Neither the agent's DatabaseServer service nor any data-provider method lists application pool users, and 010's
+	// ApplicationPoolUserInfo holds no members: refused like the host members.
+	public List<ApplicationPoolUserInfo> GetApplicationPoolUsers(int packageId, string groupName)
+	{
+		throw new NotSupportedException("The server agent's DatabaseServer service has no application pool user call.");
+	}
+
+	/// <summary>
+	/// The host configuration of the space's MySQL service of the group; null when the space has no such service.
+	/// </summary>
+	// Rests on the name and doc comment only: MySqlServiceHostConfig holds no members to fill.
+	public MySqlServiceHostConfig GetMySqlServiceHostConfig(int packageId, string groupName)
+	{
+		return GetGroupServiceId(packageId, groupName) > 0 ? new MySqlServiceHostConfig() : null;
+	}
+
+	/// <summary>
+	/// Takes the database out of every mapping of its service's users (the agent's UpdateUser with the service's
+	/// databases that are not suspended) and records the suspension, with its origin, in the item's
+	/// SuspendedServiceItems row, as DnsServerController.SuspendZone does for zones. A suspended database stays as it
+	/// is. Returns 0, a negative check code, or -1 when the item is no SQL database.
+	/// </summary>
+	// Rests on SuspendZone's pattern and the agent's UpdateUser: the agent has no suspend call of its own.
+	public int SuspendDatabase(int itemId, ServiceItemSuspendOrigin origin = ServiceItemSuspendOrigin.System)
+	{
+		var accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo);
+		if (accountCheck < 0)
+		{
+			return accountCheck;
+		}
+
+		if (_packageController.Value.GetPackageItem(itemId) is not SqlDatabase item)
+		{
+			return -1;
+		}
+
+		using (_taskManager.StartTask(DatabaseTaskSource, "SUSPEND", item.Name, itemId))
+		{
+			try
+			{
+				using (var db = _dbContextFactory.Create())
+				{
+					if (db.SuspendedServiceItems.Any(s => s.ItemId == itemId))
+					{
+						return 0;
+					}
+
+					db.SuspendedServiceItems.Add(new SuspendedServiceItemsEntity
+					{
+						ItemId = itemId,
+						SuspendOrigin = (byte)origin,
+						SuspendedDate = DateTime.UtcNow,
+						SuspendedByUserId = _securityContext.User?.UserId
+					});
+					db.SaveChanges();
+				}
+
+				RemapServiceUsers(item.PackageId, item.ServiceId);
+				return 0;
+			}
+			catch (Exception ex)
+			{
+				throw _taskManager.WriteError(ex);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Removes the suspension row and maps the service's users to the database again. A database that is not
+	/// suspended stays as it is.
+	/// </summary>
+	public int ResumeDatabase(int itemId)
+	{
+		var accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo);
+		if (accountCheck < 0)
+		{
+			return accountCheck;
+		}
+
+		if (_packageController.Value.GetPackageItem(itemId) is not SqlDatabase item)
+		{
+			return -1;
+		}
+
+		using (_taskManager.StartTask(DatabaseTaskSource, "RESUME", item.Name, itemId))
+		{
+			try
+			{
+				using (var db = _dbContextFactory.Create())
+				{
+					var suspended = db.SuspendedServiceItems.FirstOrDefault(s => s.ItemId == itemId);
+					if (suspended == null)
+					{
+						return 0;
+					}
+
+					db.SuspendedServiceItems.Remove(suspended);
+					db.SaveChanges();
+				}
+
+				RemapServiceUsers(item.PackageId, item.ServiceId);
+				return 0;
+			}
+			catch (Exception ex)
+			{
+				throw _taskManager.WriteError(ex);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Suspended while the database has a suspension row, Online when its database server holds it, Unknown when the
+	/// item is no SQL database or the server does not hold it.
+	/// </summary>
+	public DatabaseState GetDatabaseState(int itemId)
+	{
+		if (_packageController.Value.GetPackageItem(itemId) is not SqlDatabase item)
+		{
+			return DatabaseState.Unknown;
+		}
+
+		if (GetSuspendedItemIds([itemId]).Count > 0)
+		{
+			return DatabaseState.Suspended;
+		}
+
+		return GetDatabaseServer(item.ServiceId).DatabaseExists(item.Name) ? DatabaseState.Online : DatabaseState.Unknown;
+	}
+
+	/// <summary>
+	/// The states of the space's databases of the group among itemIds; ids that are not such items are left out.
+	/// </summary>
+	public Dictionary<int, DatabaseState> GetDatabaseStates(int packageId, string groupName, int[] itemIds)
+	{
+		var result = new Dictionary<int, DatabaseState>();
+		if (itemIds == null || itemIds.Length == 0)
+		{
+			return result;
+		}
+
+		var databases = GetSqlDatabases(packageId, groupName, false).Where(d => itemIds.Contains(d.Id)).ToList();
+		var suspended = GetSuspendedItemIds(databases.Select(d => d.Id).ToList());
+
+		foreach (var byService in databases.GroupBy(d => d.ServiceId))
+		{
+			var serverDatabases = new HashSet<string>(GetDatabaseServer(byService.Key).GetDatabases() ?? [], StringComparer.OrdinalIgnoreCase);
+
+			foreach (var database in byService)
+			{
+				result[database.Id] = suspended.Contains(database.Id)
+					? DatabaseState.Suspended
+					: serverDatabases.Contains(database.Name) ? DatabaseState.Online : DatabaseState.Unknown;
+			}
+		}
+
+		return result;
 	}
 
 	#endregion
