@@ -1,5 +1,6 @@
 using System.Data;
 using TalleRex.EnterpriseServer.Base.Common;
+using TalleRex.EnterpriseServer.Base.Security;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Code.Common;
 

@@ -1,6 +1,7 @@
 using System.Data;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.Common;
+using TalleRex.EnterpriseServer.Base.Security;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.Providers.Base.Common;

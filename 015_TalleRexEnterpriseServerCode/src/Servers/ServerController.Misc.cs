@@ -4,7 +4,9 @@ using System.Text;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.Common;
+using TalleRex.EnterpriseServer.Base.Security;
 using TalleRex.EnterpriseServer.Base.Servers;
+using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.Providers.Base.EmailSecurity;
 

@@ -7,12 +7,14 @@ using TalleRex.Base.Core.Web;
 using TalleRex.Base.Defer;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.Common;
+using TalleRex.EnterpriseServer.Base.Security;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Code.AzureMapsApi;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Cryptography;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.DnsServers;
+using TalleRex.EnterpriseServer.Code.DnsServers.External;
 using TalleRex.EnterpriseServer.Code.EmailSecurity;
 using TalleRex.EnterpriseServer.Code.IPGeolocationApi;
 using TalleRex.EnterpriseServer.Code.IpBanApi;
@@ -71,13 +73,15 @@ public partial class ServerController : IServerController
 
     private readonly Defer<IUserController> _userController;
 
+    private readonly Defer<IExternalDnsResolver> _externalDnsResolver;
+
     public ServerController(ApiEnviromentHelper apiEnviromentHelper, Defer<IAzureMapsApiClient> azureMapsApiClient,
         Defer<IAzureMapsSasTokenProvider> azureMapsSasTokenProvider, ICryptoController cryptoController, IDataProvider dataProvider,
         IDbContextFactory dbContextFactory, Defer<IDnsServerController> dnsServerController, Defer<IEmailSecurityController> emailSecurityController,
         Defer<IIPAddressesReportLogic> ipAddressesReportLogic, Defer<IIPGeolocationApiClient> ipGeolocationApiClient,
         Defer<IIpBanService> ipBanService, IMemoryCache memoryCache,
         Defer<IPackageController> packageController, SecurityContext securityContext, Defer<ISystemController> systemController,
-        ITaskManager taskManager, Defer<IUserController> userController)
+        ITaskManager taskManager, Defer<IUserController> userController, Defer<IExternalDnsResolver> externalDnsResolver)
     {
         _apiEnviromentHelper = apiEnviromentHelper;
         _azureMapsApiClient = azureMapsApiClient;
@@ -96,6 +100,7 @@ public partial class ServerController : IServerController
         _systemController = systemController;
         _taskManager = taskManager;
         _userController = userController;
+        _externalDnsResolver = externalDnsResolver;
     }
 
     private int ActorId => _securityContext.User.UserId;
@@ -171,7 +176,7 @@ public partial class ServerController : IServerController
         {
             var proxy = Proxy.ForUrl<AutoDiscoveryProxy>(serverUrl, password);
             if (_apiEnviromentHelper != null)
-                proxy.EnviromentHelper = _apiEnviromentHelper;
+                ((TalleRex.Base.BaseProxy.Base.ServiceProxy)proxy).EnviromentHelper = _apiEnviromentHelper;
             proxy.GetServerVersion();
             return 0;
         }

@@ -1,0 +1,480 @@
+using System.Collections.Specialized;
+using System.Security.Cryptography.X509Certificates;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using TalleRex.Base.BaseProxy.Helpers;
+using TalleRex.EnterpriseServer.Base.Common;
+using TalleRex.EnterpriseServer.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.Security;
+using TalleRex.EnterpriseServer.Base.Servers;
+using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Base.System;
+using TalleRex.EnterpriseServer.Base.Virtualization;
+using TalleRex.EnterpriseServer.Code.Cloudflare;
+using TalleRex.Providers.Base.Core;
+using TalleRex.Providers.Base.DNS;
+using TalleRex.Providers.Base.OS;
+using TalleRex.Providers.Base.ResultObjects;
+using ServerInfoProxy = TalleRex.CoreEsToServerProxy.Proxy.ServerInfo;
+
+namespace TalleRex.EnterpriseServer.Code.Servers;
+
+/// <summary>
+/// The rest of ServerController: domains with their instant aliases and provisioning, the domain's zone, mail
+/// authentication and Cloudflare state, location addresses, server bindings, and the members whose models or agent
+/// calls do not exist yet (they refuse).
+/// </summary>
+public partial class ServerController
+{
+    private const string DomainTaskSource = "DOMAIN";
+
+    // Members that need what exists nowhere yet (a model without members, an agent endpoint no proxy has) refuse with this.
+    private static NotSupportedException NotAvailable(string what) => new NotSupportedException(what);
+
+    #region Servers
+
+    // Rests on IServerController.SYS's doc comment (null when unknown): no server agent call reports free disk space.
+    public int? GetServerFreeSpacePercents(int serverId) => null;
+
+    /// <summary>
+    /// Sends the bindings to the agent of every server (ServerInfo.SetServerBindings) when types names agent servers
+    /// (ServerTypes.Server); the enterprise server knows no other kind of server to reach.
+    /// </summary>
+    // Rests on the agent proxy's SetServerBindings (the same parameters); runtime is not stored per server, so it
+    // selects nothing.
+    public void SetServerBindings(ServerTypes types, Runtimes? runtime, Bindings? bindings = null, int? HttpPort = null,
+        int? HttpsPort = null, int? NetTcpPort = null, X509Certificate httpsCertificate = null, X509Certificate tcpCertificate = null,
+        bool? allowUnsafeCertificates = null)
+    {
+        if ((types & ServerTypes.Server) == 0)
+            return;
+
+        foreach (ServerInfo server in GetAllServers())
+        {
+            var proxy = new ServerInfoProxy();
+            ServiceProviderHelper.ServerInit(_apiEnviromentHelper, this, proxy, server.ServerId);
+            proxy.SetServerBindings(bindings, HttpPort, HttpsPort, NetTcpPort, httpsCertificate, tcpCertificate, allowUnsafeCertificates);
+            RefreshServerInfoCache(server.ServerId);
+        }
+    }
+
+    /// <summary>The service's settings whose names speak of its application pool.</summary>
+    // Rests on the name only: which settings form the pool settings is named nowhere; those with "AppPool" in the name.
+    public StringDictionary GetAppPoolSettings(int serviceId)
+    {
+        var result = new StringDictionary();
+        StringDictionary settings = GetServiceSettings(serviceId);
+        if (settings == null)
+            return result;
+
+        foreach (string key in settings.Keys)
+        {
+            if (key.Contains("AppPool", StringComparison.OrdinalIgnoreCase))
+                result[key] = settings[key];
+        }
+
+        return result;
+    }
+
+    #endregion
+
+    #region IP addresses
+
+    // Rests on the other overload: PackageIPAddress has no geolocation members, so includeGeolocationData adds nothing.
+    public PackageIPAddressesPaged GetAllLocationsIPAddresses(int packageId, int orgId, IPAddressPool pool, string filterColumn,
+        string filterValue, string sortColumn, int startRow, int maximumRows, bool recursive, int locationId, bool includeGeolocationData)
+        => GetAllLocationsIPAddresses(packageId, orgId, pool, filterColumn, filterValue, sortColumn, startRow, maximumRows, recursive, locationId);
+
+    /// <summary>
+    /// Allocates to the space as many of the group's unallotted addresses as its quota "&lt;group&gt;.ExternalIPAddressesNumber"
+    /// still allows (all of them when the space has no such quota or it is unlimited).
+    /// </summary>
+    // Rests on AllocatePackageIPAddresses(allocateRandom) and 018's VPS2016.ExternalIPAddressesNumber quota name pattern.
+    public ResultObject AllocateMaximumPackageIPAddresses(int packageId, string groupName, IPAddressPool pool)
+    {
+        List<IPAddressInfo> free = GetUnallottedIPAddresses(packageId, groupName, pool, 0);
+        int number = free.Count;
+
+        var quota = _packageController.Value.GetPackageQuota(packageId, groupName + ".ExternalIPAddressesNumber");
+        if (quota != null && quota.QuotaAllocatedValue >= 0)
+            number = Math.Min(number, Math.Max(0, quota.QuotaAllocatedValue - quota.QuotaUsedValue));
+
+        if (number == 0)
+            return new ResultObject { IsSuccess = true };
+
+        return AllocatePackageIPAddresses(packageId, 0, groupName, pool, true, number, null, null);
+    }
+
+    #endregion
+
+    #region Domains
+
+    /// <summary>Adds the domain, then with createZone its DNS zone and with createInstantAlias its instant alias.</summary>
+    public int AddDomain(DomainInfo domain, bool createInstantAlias, bool createZone)
+    {
+        int domainId = AddDomain(domain);
+        if (domainId < 0)
+            return domainId;
+
+        if (createZone)
+        {
+            int result = EnableDomainDns(domainId);
+            if (result < 0)
+                return result;
+        }
+
+        if (createInstantAlias)
+        {
+            int result = CreateDomainInstantAlias(string.Empty, domainId);
+            if (result < 0)
+                return result;
+        }
+
+        return domainId;
+    }
+
+    // Web sites and mail domains are provisioned by controllers that are not in the build (IWebServerController is
+    // pending, and no IMailServerController member points a domain): a call that asks for them is refused.
+    private static void CheckNoSiteOrMailProvisioning(bool createWebSite, int pointWebSiteId, int pointMailDomainId)
+    {
+        if (createWebSite || pointWebSiteId > 0 || pointMailDomainId > 0)
+            throw NotAvailable("Web site and mail domain provisioning of a new domain is not available.");
+    }
+
+    public int AddDomainWithProvisioning(int packageId, string domainName, DomainType domainType, bool createWebSite,
+        int pointWebSiteId, int pointMailDomainId, bool createDnsZone, bool createInstantAlias, bool allowSubDomains, string hostName, bool isAutoRenew = false)
+    {
+        CheckNoSiteOrMailProvisioning(createWebSite, pointWebSiteId, pointMailDomainId);
+
+        var domain = NewDomain(packageId, domainName, domainType, allowSubDomains);
+        int domainId = AddDomain(domain, false, createDnsZone);
+        if (domainId < 0 || !createInstantAlias)
+            return domainId;
+
+        int result = CreateDomainInstantAlias(hostName, domainId);
+        return result < 0 ? result : domainId;
+    }
+
+    public int AddDomainWithProvisioning(int packageId, string domainName, DomainType domainType, bool createWebSite, bool enableSSLForWebSite,
+        int pointWebSiteId, int pointMailDomainId, bool createDnsZone, bool allowSubDomains, string hostName,
+        bool isAutoRenew, bool isUseForInstanceAliasHostnames, bool allowHypervHostnames, bool allowHypervForAllCustomers,
+        bool excludeDomainFromDmarcAutoCorrection, bool cwDisableTicketCreationDkimDnsMissing, bool cwDisableTicketCreationSpfDnsMissing,
+        bool cwDisableTicketCreationDmarcDnsMissing, bool cwDisableTicketCreationDkimSignatureNotConfigured, bool cwDisableTicketCreationDmarcRecordIsNonCompliant)
+    {
+        CheckNoSiteOrMailProvisioning(createWebSite, pointWebSiteId, pointMailDomainId);
+
+        var domain = NewDomain(packageId, domainName, domainType, allowSubDomains);
+        domain.IsUseForInstanceAliasHostnames = isUseForInstanceAliasHostnames;
+        domain.AllowHypervHostnames = allowHypervHostnames;
+        domain.AllowHypervForAllCustomers = allowHypervForAllCustomers;
+        domain.ExcludeDomainFromDmarcAutoCorrection = excludeDomainFromDmarcAutoCorrection;
+        domain.CwDisableTicketCreationDkimDnsMissing = cwDisableTicketCreationDkimDnsMissing;
+        domain.CwDisableTicketCreationSpfDnsMissing = cwDisableTicketCreationSpfDnsMissing;
+        domain.CwDisableTicketCreationDmarcDnsMissing = cwDisableTicketCreationDmarcDnsMissing;
+        domain.CwDisableTicketCreationDkimSignatureNotConfigured = cwDisableTicketCreationDkimSignatureNotConfigured;
+        domain.CwDisableTicketCreationDmarcRecordIsNonCompliant = cwDisableTicketCreationDmarcRecordIsNonCompliant;
+
+        return AddDomain(domain, false, createDnsZone);
+    }
+
+    // Rests on the name: the model carries the same values as the long overload, which runs here inside a task.
+    public int AddDomainWithBackgroundProvisioning(int packageId, AddDomainWithProvisioningModel addDomain)
+    {
+        using (_taskManager.StartTask(DomainTaskSource, "ADD", addDomain.DomainName))
+        {
+            try
+            {
+                return AddDomainWithProvisioning(packageId, addDomain.DomainName, addDomain.DomainType, addDomain.CreateWebSite,
+                    addDomain.EnableSSLForWebSite, addDomain.PointWebSiteId, addDomain.PointMailDomainId, addDomain.CreateDnsZone,
+                    addDomain.AllowSubDomains, addDomain.HostName, addDomain.IsAutoRenew, addDomain.IsUseForInstanceAliasHostnames,
+                    addDomain.AllowHypervHostnames, addDomain.AllowHypervForAllCustomers, addDomain.ExcludeDomainFromDmarcAutoCorrection,
+                    addDomain.CwDisableTicketCreationDkimDnsMissing, addDomain.CwDisableTicketCreationSpfDnsMissing,
+                    addDomain.CwDisableTicketCreationDmarcDnsMissing, addDomain.CwDisableTicketCreationDkimSignatureNotConfigured,
+                    addDomain.CwDisableTicketCreationDmarcRecordIsNonCompliant);
+            }
+            catch (Exception ex)
+            {
+                throw _taskManager.WriteError(ex);
+            }
+        }
+    }
+
+    private static DomainInfo NewDomain(int packageId, string domainName, DomainType domainType, bool allowSubDomains)
+    {
+        return new DomainInfo
+        {
+            PackageId = packageId,
+            DomainName = domainName?.Trim().ToLowerInvariant(),
+            HostingAllowed = allowSubDomains,
+            IsSubDomain = domainType == DomainType.SubDomain,
+            IsDomainPointer = domainType == DomainType.DomainPointer
+        };
+    }
+
+    /// <summary>
+    /// The instant alias of domainName in the space: "&lt;domainName&gt;.&lt;alias domain&gt;" with the space's first
+    /// domain marked for instant-alias host names; null when the space has none.
+    /// </summary>
+    // Rests on GetDomainsForInstantAlias (IsUseForInstanceAliasHostnames); the alias form is named nowhere.
+    public string GetDomainAlias(int packageId, string domainName)
+    {
+        DomainInfo aliasDomain = GetDomainsForInstantAlias(packageId).FirstOrDefault();
+        return aliasDomain == null || string.IsNullOrEmpty(domainName) ? null : domainName + "." + aliasDomain.DomainName;
+    }
+
+    /// <summary>
+    /// Adds the instant alias "&lt;hostName or the domain's name&gt;.&lt;alias domain&gt;" of the domain with the space's
+    /// first instant-alias domain; -1 when the domain or an alias domain is missing.
+    /// </summary>
+    public int CreateDomainInstantAlias(string hostName, int domainId)
+    {
+        DomainInfo domain = GetDomainItem(domainId);
+        if (domain == null)
+            return -1;
+
+        DomainInfo aliasDomain = GetDomainsForInstantAlias(domain.PackageId).FirstOrDefault();
+        return aliasDomain == null ? -1 : AddInstantAlias(domain, string.IsNullOrEmpty(hostName) ? domain.DomainName : hostName, aliasDomain);
+    }
+
+    /// <summary>As CreateDomainInstantAlias(hostName, domainId), with the alias domain chosen by the caller.</summary>
+    public int CreateDomainInstantAlias(int domainIdForInstantAlias, int domainId)
+    {
+        DomainInfo domain = GetDomainItem(domainId);
+        DomainInfo aliasDomain = GetDomainItem(domainIdForInstantAlias);
+        if (domain == null || aliasDomain == null)
+            return -1;
+
+        return AddInstantAlias(domain, domain.DomainName, aliasDomain);
+    }
+
+    private int AddInstantAlias(DomainInfo domain, string hostName, DomainInfo aliasDomain)
+    {
+        return AddDomain(new DomainInfo
+        {
+            PackageId = domain.PackageId,
+            DomainName = hostName.Trim().ToLowerInvariant() + "." + aliasDomain.DomainName,
+            IsInstantAlias = true,
+            IsDomainPointer = true,
+            WebSiteId = domain.WebSiteId,
+            MailDomainId = domain.MailDomainId
+        });
+    }
+
+    /// <summary>Deletes the domain's instant aliases: the space's instant-alias domains named "&lt;domain&gt;.…".</summary>
+    public int DeleteDomainInstantAlias(int domainId)
+    {
+        DomainInfo domain = GetDomainItem(domainId);
+        if (domain == null)
+            return 0;
+
+        foreach (DomainInfo alias in GetDomains(domain.PackageId, false)
+            .Where(d => d.IsInstantAlias && d.DomainName.StartsWith(domain.DomainName + ".", StringComparison.OrdinalIgnoreCase)))
+        {
+            int result = DeleteDomain(alias.DomainId);
+            if (result < 0)
+                return result;
+        }
+
+        return 0;
+    }
+
+    /// <summary>Removes the domain's record but, unlike DeleteDomain, leaves its DNS zone where it is.</summary>
+    // Rests on the name against DeleteDomain (which disables the domain's DNS first).
+    public int DetachDomain(int domainId)
+    {
+        int accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo);
+        if (accountCheck < 0)
+            return accountCheck;
+
+        if (GetDomainItem(domainId) == null)
+            return 0;
+
+        _dataProvider.DeleteDomain(ActorId, domainId);
+        return 0;
+    }
+
+    /// <summary>Active while the domain has its DNS zone, Pending without one; null for an unknown domain.</summary>
+    // Rests on the names only (DomainStatus None/Active/Pending); the zone is what the panel activates for a domain.
+    public Task<DomainStatus?> GetDomainStatus(int domainId)
+    {
+        DomainInfo domain = GetDomainItem(domainId);
+        DomainStatus? status = domain == null ? null : domain.ZoneItemId > 0 ? DomainStatus.Active : DomainStatus.Pending;
+        return Task.FromResult(status);
+    }
+
+    /// <summary>The number of the user's own spaces' domains that are active (GetDomainStatus).</summary>
+    public Task<int> GetActiveDomainsCountByUserId(int userId)
+    {
+        int count = _packageController.Value.GetMyPackages(userId)
+            .Sum(p => GetDomains(p.PackageId, false).Count(d => d.ZoneItemId > 0));
+        return Task.FromResult(count);
+    }
+
+    // Rests on the name only: DomainsWidgetInfo holds no members to fill.
+    public DomainsWidgetInfo GetDomainsWidgetInfo(int packageId) => new DomainsWidgetInfo();
+
+    /// <summary>The space's domains that allow Hyper-V host names (AllowHypervHostnames or AllowHypervForAllCustomers).</summary>
+    // Rests on the DomainInfo flags; which other customers' spaces hold AllowHypervForAllCustomers domains is named nowhere.
+    public List<DomainInfo> GetDomainsForHyperV(int packageId)
+        => GetDomains(packageId).Where(d => d.AllowHypervHostnames || d.AllowHypervForAllCustomers).ToList();
+
+    /// <summary>Stores the expiration date, keeping the stored creation date and registrar.</summary>
+    // Rests on the other overload; DomainInfo holds no auto-renew flag, so ignoreResetAutoRenew has nothing to reset.
+    public DomainInfo UpdateDomainWhoisData(DomainInfo domain, DateTime? expires, bool ignoreResetAutoRenew = false)
+        => UpdateDomainWhoisData(domain, domain.CreationDate, expires, domain.RegistrarName);
+
+    #endregion
+
+    #region Domain DNS
+
+    /// <summary>Deletes every record of the domain's zone but its SOA and NS records, which keep the zone working.</summary>
+    public int DeleteAllDomainDnsZoneRecords(int domainId)
+    {
+        List<DnsRecord> records = GetDnsZoneRecords(domainId)
+            .Where(r => r.RecordType != DnsRecordType.SOA && r.RecordType != DnsRecordType.NS)
+            .ToList();
+        return records.Count == 0 ? 0 : DeleteDnsZoneRecords(domainId, records);
+    }
+
+    /// <summary>The records of a file that ExportDnsRecords' answer was saved to (the JSON array of records).</summary>
+    // Rests on ExportDnsRecords, the one record file format the code produces.
+    public List<DnsRecord> GetDnsRecordsFromFile(byte[] fileData)
+    {
+        if (fileData == null || fileData.Length == 0)
+            return new List<DnsRecord>();
+
+        var options = new JsonSerializerOptions { PropertyNameCaseInsensitive = true };
+        options.Converters.Add(new JsonStringEnumConverter());
+        return (JsonSerializer.Deserialize<List<ExportDnsRecord>>(fileData, options) ?? new List<ExportDnsRecord>())
+            .Cast<DnsRecord>().ToList();
+    }
+
+    /// <summary>
+    /// How the DNS provider's API sees the domain's zone: Cloudflare when the zone's DNS service has an API token
+    /// (as CloudflareZoneActivationCheckTask reads it), accessible when that token sees the zone.
+    /// </summary>
+    public CloudflareZoneInfo GetCloudflareZoneInfo(int domainId)
+    {
+        var info = new CloudflareZoneInfo();
+        DomainInfo domain = GetDomainItem(domainId);
+        if (domain == null || domain.ZoneItemId <= 0)
+            return info;
+
+        var zoneItem = _packageController.Value.GetPackageItem(domain.ZoneItemId);
+        string apiToken = zoneItem == null ? null : GetServiceSettings(zoneItem.ServiceId)?["ApiToken"];
+        if (string.IsNullOrWhiteSpace(apiToken))
+            return info;
+
+        info.IsCloudflare = true;
+        try
+        {
+            CloudflareZoneLite zone = new CloudflareApiClientLite(apiToken).GetZoneAsync(domain.DomainName).GetAwaiter().GetResult();
+            if (zone != null)
+            {
+                info.IsAccessible = true;
+                info.Status = zone.Status;
+                info.NameServers = zone.NameServers?.ToArray();
+            }
+        }
+        catch (Exception)
+        {
+            info.IsAccessible = false;
+        }
+
+        return info;
+    }
+
+    /// <summary>
+    /// The domain's SPF (v=spf1 at the apex), DMARC (v=DMARC1 at _dmarc) and DKIM (TXT or CNAME under _domainkey)
+    /// records: published means the hosted zone holds one, resolving means the external resolvers answer one.
+    /// </summary>
+    // Rests on MailAuthRecordState's own comments; PublishedNotVerified needs an ownership rule named nowhere.
+    public DomainTxtRecords GetDomainTxtRecords(int packageId, int domainId, string domainName)
+    {
+        DomainInfo domain = domainId > 0 ? GetDomainItem(domainId) : null;
+        string name = domain?.DomainName ?? domainName;
+        var result = new DomainTxtRecords();
+        if (string.IsNullOrEmpty(name))
+            return result;
+
+        DnsRecord[] zone = domain == null ? Array.Empty<DnsRecord>() : GetDnsZoneRecords(domain.DomainId);
+        string Relative(string recordName) => (recordName ?? string.Empty).TrimEnd('.').Equals(name, StringComparison.OrdinalIgnoreCase)
+            ? string.Empty : (recordName ?? string.Empty).TrimEnd('.').Replace("." + name, string.Empty, StringComparison.OrdinalIgnoreCase);
+
+        List<string> Resolve(string host, DnsRecordType type)
+        {
+            try
+            {
+                var answer = _externalDnsResolver.Value.Resolve(host, type);
+                return answer?.Success == true ? answer.Records.Select(r => r.RecordData).Where(d => d != null).ToList() : new List<string>();
+            }
+            catch (Exception)
+            {
+                return new List<string>();
+            }
+        }
+
+        List<string> spfZone = zone.Where(r => r.RecordType == DnsRecordType.TXT && Relative(r.RecordName) == string.Empty && IsTag(r.RecordData, "v=spf1")).Select(r => r.RecordData).ToList();
+        List<string> spfLive = Resolve(name, DnsRecordType.TXT).Where(d => IsTag(d, "v=spf1")).ToList();
+        result.SpfRecords = spfLive.Union(spfZone).ToList();
+        result.SpfState = StateOf(spfZone.Count > 0, spfLive.Count > 0);
+
+        List<string> dmarcZone = zone.Where(r => r.RecordType == DnsRecordType.TXT && Relative(r.RecordName).Equals("_dmarc", StringComparison.OrdinalIgnoreCase) && IsTag(r.RecordData, "v=DMARC1")).Select(r => r.RecordData).ToList();
+        List<string> dmarcLive = Resolve("_dmarc." + name, DnsRecordType.TXT).Where(d => IsTag(d, "v=DMARC1")).ToList();
+        result.DmarcRecords = dmarcLive.Union(dmarcZone).ToList();
+        result.DmarcState = StateOf(dmarcZone.Count > 0, dmarcLive.Count > 0);
+
+        List<DnsRecord> dkimZone = zone.Where(r => Relative(r.RecordName).EndsWith("._domainkey", StringComparison.OrdinalIgnoreCase)
+            && (r.RecordType == DnsRecordType.TXT || r.RecordType == DnsRecordType.CNAME)).ToList();
+        bool dkimLive = false;
+        foreach (DnsRecord record in dkimZone)
+        {
+            string host = Relative(record.RecordName) + "." + name;
+            List<string> live = Resolve(host, record.RecordType);
+            dkimLive |= live.Count > 0;
+            (record.RecordType == DnsRecordType.CNAME ? result.CnameDkimRecords : result.DkimRecords).Add(record.RecordData);
+        }
+
+        result.DkimState = StateOf(dkimZone.Count > 0, dkimLive);
+        return result;
+    }
+
+    private static bool IsTag(string data, string tag) => data != null && data.Trim('"', ' ').StartsWith(tag, StringComparison.OrdinalIgnoreCase);
+
+    private static MailAuthRecordState StateOf(bool published, bool resolving) =>
+        published ? (resolving ? MailAuthRecordState.Resolving : MailAuthRecordState.PublishedNotResolving)
+            : (resolving ? MailAuthRecordState.ResolvingNotPublished : MailAuthRecordState.Missing);
+
+    #endregion
+
+    #region Refused: models or endpoints that exist nowhere yet
+
+    // 018 has the procedures, but 010's paged models (and their row types) hold no members to fill.
+    public PAMRequestsPaged GetPAMRequestsPaged(string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows,
+        int userId, int accessStatusId, int currentAccessStatusId, DateTime? dateFrom, DateTime? dateTo, int customerId)
+        => throw NotAvailable("PAM requests are not available: their page model holds no members.");
+
+    public AccessRequestsPaged GetAccessRequestsPaged(string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows,
+        int userId, int accessStatusId, int currentAccessStatusId, DateTime? dateFrom, DateTime? dateTo, int customerId, int requestType)
+        => throw NotAvailable("Access requests are not available: their page model holds no members.");
+
+    public PAMUserActionsHistoryPaged GetPAMAccessUserActionsHistoryPaged(string filterColumn, string filterValue, string sortColumn,
+        int startRow, int maximumRows, int userId, int actionId)
+        => throw NotAvailable("The PAM user action history is not available: its page model holds no members.");
+
+    // No line says how a domain leads to a hosted organization's PAM service.
+    public PAMServiceModel FindHostedOrgPAMServiceWithGroups(string domainName)
+        => throw NotAvailable("Finding a hosted organization's PAM service by domain is not available.");
+
+    // The link format, its lifetime and its store are named nowhere (no table, setting or endpoint).
+    public string GenerateDomainAccessTokenLink(string webPortalUrl, int ownerUserId, int customerId, int domainId, DomainAccessTokenTypeEnum tokenType)
+        => throw NotAvailable("Domain access token links are not available.");
+
+    public byte[] PressDomainAccessTokenLink(Guid accessTokenGuid)
+        => throw NotAvailable("Domain access token links are not available.");
+
+    public string PressDomainAccessLink(string publicLink, string ipAddress)
+        => throw NotAvailable("Domain access links are not available.");
+
+    #endregion
+}
