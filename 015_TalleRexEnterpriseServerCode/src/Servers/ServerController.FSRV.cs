@@ -49,7 +49,8 @@ public partial class ServerController
         if ((types & ServerTypes.Server) == 0)
             return;
 
-        foreach (ServerInfo server in GetAllServers())
+        // A virtual server has no agent of its own.
+        foreach (ServerInfo server in GetAllServers().Where(s => !s.VirtualServer))
         {
             var proxy = new ServerInfoProxy();
             ServiceProviderHelper.ServerInit(_apiEnviromentHelper, this, proxy, server.ServerId);
