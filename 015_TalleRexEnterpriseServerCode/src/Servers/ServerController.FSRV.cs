@@ -124,7 +124,8 @@ public partial class ServerController
                 return result;
         }
 
-        if (createInstantAlias)
+        // Without an instant-alias domain in the space there is nothing to form the alias with; the domain stands.
+        if (createInstantAlias && GetDomainsForInstantAlias(domain.PackageId).Count > 0)
         {
             int result = CreateDomainInstantAlias(string.Empty, domainId);
             if (result < 0)
@@ -149,7 +150,7 @@ public partial class ServerController
 
         var domain = NewDomain(packageId, domainName, domainType, allowSubDomains);
         int domainId = AddDomain(domain, false, createDnsZone);
-        if (domainId < 0 || !createInstantAlias)
+        if (domainId < 0 || !createInstantAlias || GetDomainsForInstantAlias(packageId).Count == 0)
             return domainId;
 
         int result = CreateDomainInstantAlias(hostName, domainId);
