@@ -10,6 +10,7 @@ using TalleRex.EnterpriseServer.Base.Files;
 using TalleRex.EnterpriseServer.Base.Security;
 using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.HostedSolution.Managers;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.EnterpriseServer.Code.System;
@@ -30,6 +31,7 @@ namespace TalleRex.EnterpriseServer.Code.Files
         private const string TaskSource = "FILES";
 
         private readonly ApiEnviromentHelper _apiEnviromentHelper;
+        private readonly Defer<IOrganizationFoldersManager> _organizationFoldersManager;
         private readonly Defer<IPackageController> _packageController;
         private readonly SecurityContext _securityContext;
         private readonly Defer<IServerController> _serverController;
@@ -37,8 +39,10 @@ namespace TalleRex.EnterpriseServer.Code.Files
         private readonly ITaskManager _taskManager;
 
         public FilesController(SecurityContext securityContext, ITaskManager taskManager, Defer<IPackageController> packageController,
-            Defer<IServerController> serverController, Defer<ISystemController> systemController, ApiEnviromentHelper apiEnviromentHelper)
+            Defer<IServerController> serverController, Defer<ISystemController> systemController, ApiEnviromentHelper apiEnviromentHelper,
+            Defer<IOrganizationFoldersManager> organizationFoldersManager)
         {
+            _organizationFoldersManager = organizationFoldersManager;
             _securityContext = securityContext;
             _taskManager = taskManager;
             _packageController = packageController;
@@ -339,6 +343,117 @@ namespace TalleRex.EnterpriseServer.Code.Files
             }, ignoreSuspendStatus);
         }
 
+        /// <summary>
+        /// The space's home folder. A storage-space folder (isStorageSpace true, or not said and the
+        /// space has one) is the space's FolderType.Package folder; else the folder named by the
+        /// space's id under its OS service's UsersHome setting (rests on that setting, 018
+        /// Migration4728, and on package folders being named by the space's id as
+        /// OrganizationFoldersManager.CreatePackageFolder names them).
+        /// </summary>
+        public PackageFolder GetPackageFolder(int packageId, bool? isStorageSpace)
+        {
+            if (isStorageSpace != false)
+            {
+                var folder = _organizationFoldersManager.Value.GetPackageFolder(packageId);
+                if (folder != null)
+                    return new PackageFolder { PackageId = packageId, Path = folder.Path, UncPath = folder.UncPath, StorageSpaceId = folder.StorageSpaceId };
+                if (isStorageSpace == true)
+                    return null;
+            }
+
+            var serviceId = _packageController.Value.GetPackageServiceId(packageId, OsGroup);
+            var usersHome = serviceId > 0 ? _serverController.Value.GetServiceSettings(serviceId)?["UsersHome"] : null;
+            if (string.IsNullOrEmpty(usersHome))
+                return null;
+
+            return new PackageFolder { PackageId = packageId, Path = Path.Combine(usersHome, packageId.ToString()) };
+        }
+
+        // Refused: SystemFileData (013) has no member a file's data could be put in.
+        public List<SystemFileData> GetFilesByPaths(int packageId, string[] paths)
+        {
+            throw new NotSupportedException("SystemFileData holds no file data to return.");
+        }
+
+        /// <summary>
+        /// The folder's permission entries as the OS service reads them. Rests on the agent's
+        /// GetGroupPermissions: no users are named by the caller and a hosting space has no OU, so
+        /// none are sent.
+        /// </summary>
+        public UserPermission[] GetFilePermissions(int packageId, bool? isStorageSpace, string path)
+        {
+            return GetOS(packageId).GetGroupPermissions(GetFullPackagePath(packageId, isStorageSpace, path), new UserPermission[0], null) ?? new UserPermission[0];
+        }
+
+        /// <summary>
+        /// Grants the users' entries on the folder through the agent's GrantGroupPermissions (a
+        /// hosting space has no OU, so none is sent).
+        /// </summary>
+        public int SetFilePermissions(int packageId, bool? isStorageSpace, string path, UserPermission[] users, bool resetChildPermissions)
+        {
+            return Change(packageId, "SET_PERMISSIONS", path, os =>
+                os.GrantGroupPermissions(GetFullPackagePath(packageId, isStorageSpace, path), users ?? new UserPermission[0], null, resetChildPermissions));
+        }
+
+        // Refused: FileSyncAction (013) is empty, so its paths cannot be kept inside the space's home folder before the agent runs them.
+        public void ExecuteSyncActions(int packageId, bool? isStorageSpace, FileSyncAction[] actions)
+        {
+            throw new NotSupportedException("File sync actions hold no paths that can be kept inside the space.");
+        }
+
+        /// <summary>
+        /// Sets a hard quota of "quotas" megabytes (the agent's quota limit) on the folder, in update
+        /// mode with the agent's own credentials. Rests on SetQuotaLimitOnFolder's parameter notes.
+        /// </summary>
+        public int SetFolderQuota(int packageId, bool? isStorageSpace, string path, string quotas)
+        {
+            return Change(packageId, "SET_QUOTA", path, os =>
+                os.SetQuotaLimitOnFolder(GetFullPackagePath(packageId, isStorageSpace, path), QuotaType.Hard, quotas, 1, null, null));
+        }
+
+        /// <summary>
+        /// Puts the space's OS.Diskspace quota as a hard quota on its home folder (an unlimited quota
+        /// sets none). Rests on the name and the space's disk-space quota.
+        /// </summary>
+        public int ApplyEnableHardQuotaFeature(int packageId)
+        {
+            var quota = _packageController.Value.GetPackageQuota(packageId, "OS.Diskspace");
+            if (quota == null || quota.QuotaAllocatedValue < 0)
+                return 0;
+
+            return SetFolderQuota(packageId, null, @"\", quota.QuotaAllocatedValue.ToString());
+        }
+
+        /// <summary>
+        /// The size of the files below the space's home folder, stored as the space's OS disk space.
+        /// Rests on InsertPackageDiskSpace (the row of the OS group): UpdatePackageDiskSpace's XML
+        /// form is given by no line.
+        /// </summary>
+        public int CalculatePackageDiskspace(int packageId)
+        {
+            var home = GetHomeFolder(packageId, null);
+            var size = (GetOS(packageId).GetFilesRecursive(home, string.Empty) ?? new SystemFile[0]).Where(f => !f.IsDirectory).Sum(f => f.Size);
+            var group = _serverController.Value.GetResourceGroupByName(OsGroup);
+            return _packageController.Value.InsertPackageDiskSpace(packageId, group.GroupId, size);
+        }
+
+        // Rests on the name and the doc comment: the single object is taken as the space's id.
+        public void CalculatePackageDiskspaceAsync(object objPrms)
+        {
+            var packageId = Convert.ToInt32(objPrms);
+            using (_taskManager.StartTask(TaskSource, "CALCULATE_DISKSPACE", packageId.ToString()))
+            {
+                try
+                {
+                    CalculatePackageDiskspace(packageId);
+                }
+                catch (Exception ex)
+                {
+                    _taskManager.WriteError(ex);
+                }
+            }
+        }
+
         #region Public functions without isStorageSpace parametr
 
         public string GetFullPackagePath(int packageId, string path) => GetFullPackagePath(packageId, null, path);
@@ -384,6 +499,12 @@ namespace TalleRex.EnterpriseServer.Code.Files
         public int CreateAccessDatabase(int packageId, string dbPath) => CreateAccessDatabase(packageId, null, dbPath);
 
         public FolderGraph GetFolderGraph(int packageId, string path) => GetFolderGraph(packageId, null, path);
+
+        public UserPermission[] GetFilePermissions(int packageId, string path) => GetFilePermissions(packageId, null, path);
+
+        public int SetFilePermissions(int packageId, string path, UserPermission[] users, bool resetChildPermissions) => SetFilePermissions(packageId, null, path, users, resetChildPermissions);
+
+        public void ExecuteSyncActions(int packageId, FileSyncAction[] actions) => ExecuteSyncActions(packageId, null, actions);
 
         /// <summary>ZipFiles run as its own task; a failure is written to the task's log.</summary>
         public void ZipFilesTask(int packageId, string[] files, string archivePath)

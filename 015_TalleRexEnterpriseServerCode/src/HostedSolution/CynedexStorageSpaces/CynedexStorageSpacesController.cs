@@ -466,6 +466,38 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces
             return result;
         }
 
+        // Refused: the server agent's storage-space service has no call that removes NTFS entries (only Get/Set).
+        public ResultObject RemoveFolderNtfsPermissions(int storageSpaceId, string fullPath, UserPermission[] permissions, bool isProtected, bool preserveInheritance)
+        {
+            var result = new ResultObject { IsSuccess = true };
+            result.AddError("The server agent has no call that removes folder permissions");
+            return result;
+        }
+
+        // Refused: UserPermission carries no account name, so no entry can be built from the names for SetFolderNtfsPermissions.
+        public void RevokeFolderNtfsPermissions(int storageSpaceId, string fullPath, string[] accountNames)
+        {
+            throw new NotSupportedException("The server agent has no call that revokes folder permissions by account name.");
+        }
+
+        // Refused: the server agent's storage-space service has no call that adds share entries (ShareFolder replaces the share).
+        public void GrantFolderSharedPermissions(int storageSpaceId, string fullPath, ShareAccessPermission[] permissions)
+        {
+            throw new NotSupportedException("The server agent has no call that grants share permissions.");
+        }
+
+        // Refused: the server agent's storage-space service has no call that removes share entries by account name.
+        public void RevokeFolderSharedPermissions(int storageSpaceId, string fullPath, string[] accountNames)
+        {
+            throw new NotSupportedException("The server agent has no call that revokes share permissions.");
+        }
+
+        // Refused: the server agent's storage-space service has no call that reads a share's permissions.
+        public ShareAccessPermission[] GetSharedPermissions(int storageSpaceId, string fullPath)
+        {
+            throw new NotSupportedException("The server agent has no call that reads share permissions.");
+        }
+
         /// <summary>Sets the given entries on the folder and keeps the inherited ones.</summary>
         public void GrantFolderNtfsPermissions(int storageSpaceId, string fullPath, UserPermission[] permissions)
         {
@@ -668,6 +700,74 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces
         }
 
         #endregion
+
+        /// <summary>
+        /// Copies the folder's structure to the destination space: the folder
+        /// (destination root\organizationId\folder name) and every directory below it, with the
+        /// folder's quota and the given NTFS entries. Rests on the name and the agent's CreateFolder;
+        /// the agent has no call that writes a file's content, so files are not carried over.
+        /// </summary>
+        public void CreateFileStructure(int destinationSpaceId, string organizationId, StorageSpaceFolder dbFolder, UserPermission[] permissions)
+        {
+            var source = GetStorageSpaceById(dbFolder.StorageSpaceId);
+            var destination = GetStorageSpaceById(destinationSpaceId);
+            var sourceService = GetStorageSpaceService(source.ServiceId);
+            var destinationService = GetStorageSpaceService(destination.ServiceId);
+            var destinationServer = GetFileServer(destination.VolumeId);
+            var destinationPath = Path.Combine(destination.Path ?? string.Empty, organizationId ?? string.Empty, dbFolder.Name);
+
+            destinationService.CreateFolder(destinationServer, destinationPath);
+            var sourceRoot = dbFolder.Path.TrimEnd('\\');
+            foreach (var directory in (sourceService.Search(GetFileServer(source.VolumeId), "*", new[] { dbFolder.Path }, true) ?? new SystemFile[0])
+                .Where(f => f.IsDirectory && f.FullName != null && f.FullName.StartsWith(sourceRoot, StringComparison.OrdinalIgnoreCase))
+                .OrderBy(f => f.FullName.Length))
+            {
+                destinationService.CreateFolder(destinationServer, destinationPath + directory.FullName.Substring(sourceRoot.Length));
+            }
+
+            destinationService.UpdateFolderQuota(destinationServer, destinationPath, dbFolder.FsrmQuotaSizeBytes, dbFolder.FsrmQuotaType, dbFolder.AdministratorEmail, dbFolder.LimitPercent);
+            if (permissions != null && permissions.Length > 0)
+                destinationService.SetFolderNtfsPermissions(destinationServer, destinationPath, permissions, false, true);
+        }
+
+        /// <summary>
+        /// Shares the folder's copy in the destination space (destination root\organizationId\folder
+        /// name) for the permissions' accounts, under GenerateShareName's name. Rests on the name, the
+        /// agent's ShareFolderForAccounts and ESPermission.Account; the cloud service's settings are
+        /// not read by any step of it.
+        /// </summary>
+        public StorageSpaceFolderShare RecreateShare(global::System.Collections.Specialized.StringDictionary destinationCloudServiceId, int destinationSpaceId,
+            string organizationId, StorageSpaceFolder dbFolder, TalleRex.EnterpriseServer.Base.HostedSolution.ESPermission[] permissions)
+        {
+            var destination = GetStorageSpaceById(destinationSpaceId);
+            var destinationPath = Path.Combine(destination.Path ?? string.Empty, organizationId ?? string.Empty, dbFolder.Name);
+            var accounts = (permissions ?? new TalleRex.EnterpriseServer.Base.HostedSolution.ESPermission[0])
+                .Select(p => p.Account).Where(a => !string.IsNullOrEmpty(a)).ToArray();
+
+            return GetStorageSpaceService(destination.ServiceId)
+                .ShareFolderForAccounts(GetFileServer(destination.VolumeId), destinationPath, GenerateShareName(organizationId, dbFolder.Name), accounts);
+        }
+
+        /// <summary>
+        /// Used: the size of the files below the space's root; free: what its FSRM quota leaves.
+        /// Rests on the name and the space's quota; the agent has no call that reads a disk's free space.
+        /// </summary>
+        public StorageSpaceUssage GetStorageSpaceUssage(int storageSpaceId)
+        {
+            var space = GetStorageSpaceById(storageSpaceId);
+            var used = GetFilesRecursive(space.Path, storageSpaceId).Sum(f => f.Size);
+            return new StorageSpaceUssage
+            {
+                ActuallyUsedInBytes = used,
+                DiskFreeSpaceInBytes = Math.Max(0, space.FsrmQuotaSizeBytes - used)
+            };
+        }
+
+        // Refused: no caller says which storage space holds an FTP account's folder or what ftpSettings holds.
+        public void CreateOrUpdateFtpFolder(TalleRex.Providers.Base.FTP.FtpAccount account, string oldPath, global::System.Collections.Specialized.StringDictionary ftpSettings)
+        {
+            throw new NotSupportedException("No storage space is named for an FTP account's folder.");
+        }
 
         /// <summary>Files and total size below the folder, from a recursive listing of its file server.</summary>
         public FolderStats GetFolderStats(string fullPath, int storageSpaceid)
