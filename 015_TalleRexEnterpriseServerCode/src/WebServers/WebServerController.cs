@@ -1274,7 +1274,7 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
             if (string.IsNullOrEmpty(contentPath))
                 return false;
 
-            return web.ScanSite(contentPath)?.Result == ClamScanResults.VirusDetected;
+            return web.ScanSite(contentPath)?.Result == TalleRex.Providers.Web.ClamScanResults.VirusDetected;
         }
 
         #endregion
@@ -1295,6 +1295,226 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
         public int GetInstalledIisVersion(int serviceId)
         {
             return GetWebServer(serviceId).HostVersion()?.Major ?? 0;
+        }
+
+        #endregion
+
+        #region Members the server agent or the models give nothing for
+
+        // Refused below: the server agent's WebServer service (001 proxy, 011/044) has no call for IP security, WordPress,
+        // PHP versions/handlers, HSTS, certificate revocation, portal (IIS site) discovery or provider migration, and
+        // their models (WebIpSecurityAddress, IpSecureFolder, WordpressInstallSettings, PhpVersion, WebSiteHSTSSetting,
+        // PortalLetsEncryptInstallStatus) hold no members; no line names the settings the others would read.
+        private static NotSupportedException NoAgentCall(string what)
+        {
+            return new NotSupportedException($"The web server's agent service has no {what} call.");
+        }
+
+        private static ResultObject NoAgentCallResult(string what)
+        {
+            var result = new ResultObject { IsSuccess = false };
+            result.AddError($"The web server's agent service has no {what} call.");
+            return result;
+        }
+
+        public global::System.Threading.Tasks.Task<WebIpSecurityAddress[]> GetIpSecurityForWordPress(int websiteId) => throw NoAgentCall("IP security");
+
+        public global::System.Threading.Tasks.Task AddIpSecurityForWordPress(int websiteId, WebIpSecurityAddress ipSecurityAddress) => throw NoAgentCall("IP security");
+
+        public global::System.Threading.Tasks.Task RemoveIpSecurityForWordPress(int websiteId, WebIpSecurityAddress ipSecurityAddress) => throw NoAgentCall("IP security");
+
+        public global::System.Threading.Tasks.Task<IpSecureFolder[]> GetAllIpSecureFolders(int siteItemId) => throw NoAgentCall("IP security");
+
+        public global::System.Threading.Tasks.Task<WebIpSecurityAddress[]> GetIpSecurityForLocation(int websiteId, string location) => throw NoAgentCall("IP security");
+
+        public global::System.Threading.Tasks.Task AddIpSecurityForLocation(int websiteId, string location, WebIpSecurityAddress ipSecurityAddress) => throw NoAgentCall("IP security");
+
+        public global::System.Threading.Tasks.Task AddIpSecurityRangeForLocation(int websiteId, string location, WebIpSecurityAddress[] ipSecurityAddresses) => throw NoAgentCall("IP security");
+
+        public global::System.Threading.Tasks.Task RemoveIpSecurityForLocation(int websiteId, string location, WebIpSecurityAddress ipSecurityAddress) => throw NoAgentCall("IP security");
+
+        public global::System.Threading.Tasks.Task RemoveAllIpSecurityFromLocation(int websiteId, string location) => throw NoAgentCall("IP security");
+
+        public ResultObject InstallWordpress(int siteItemId, WordpressInstallSettings settings) => NoAgentCallResult("WordPress");
+
+        public void InstallWordpressBackground(int siteItemId, WordpressInstallSettings settings) => throw NoAgentCall("WordPress");
+
+        public WordpressInfo GetWordpressInfo(int siteItemId) => throw NoAgentCall("WordPress");
+
+        public WordpressUpdatePluginResult[] UpdateWordpressPlugin(int siteItemId, string pluginName) => throw NoAgentCall("WordPress");
+
+        public string[] GetWordpressInstallFolders(int siteItemId) => throw NoAgentCall("WordPress");
+
+        public PhpVersion[] GetAllPhpVersions() => throw NoAgentCall("PHP version");
+
+        public PhpVersion[] GetPhpExe(int siteItemId) => throw NoAgentCall("PHP version");
+
+        public PhpVersion[] GetAllPhpExe(int serverId) => throw NoAgentCall("PHP version");
+
+        public void SetActivePhpHandler(int siteItemId, string phpPath) => throw NoAgentCall("PHP handler");
+
+        public WebSiteHSTSSetting GetHSTSSettings(int siteItemId) => throw NoAgentCall("HSTS");
+
+        public void SetHSTSSettings(int siteItemId, WebSiteHSTSSetting settings) => throw NoAgentCall("HSTS");
+
+        public void SetDestinationServiceHSTSSettings(int siteId, int destinationServiceId) => throw NoAgentCall("HSTS");
+
+        public ResultObject RevokeLetsEncryptCertificate(SSLCertificate certificate) => NoAgentCallResult("certificate revocation");
+
+        public ResultObject MigrateWebServerProvider(int serviceId) => NoAgentCallResult("provider migration");
+
+        public List<TalleRex.EnterpriseServer.Base.Common.PortalDiscoveryResult> DiscoverPortalInstances(string iisSiteName) => throw NoAgentCall("portal discovery");
+
+        public LetsEncryptResult InstallPortalLetsEncrypt(int serviceId, string iisSiteName, string primaryHost, string[] sans, string email, int httpsPort) => throw NoAgentCall("portal certificate");
+
+        public void StartPortalLetsEncryptBackground(int serviceId, string iisSiteName, string primaryHost, string[] sans, string email, int httpsPort) => throw NoAgentCall("portal certificate");
+
+        public PortalLetsEncryptInstallStatus GetPortalLetsEncryptInstallStatus(int serviceId, string iisSiteName) => throw NoAgentCall("portal certificate");
+
+        public ResultObject SaveWebDeployPublishingProfile(int siteItemId, int[] serviceItemIds) => NoAgentCallResult("publishing profile");
+
+        public BytesResult GetWebDeployPublishingProfile(int siteItemId)
+        {
+            var result = new BytesResult { IsSuccess = false };
+            result.AddError("The web server's agent service has no publishing profile call.");
+            return result;
+        }
+
+        public KeyValue[] GetWebAppPoolSettings(int packageId) => throw NoAgentCall("application pool settings");
+
+        public KeyValue[] GetWebAppPoolSettingsBySite(int siteItemId) => throw NoAgentCall("application pool settings");
+
+        public string GetAppPoolUsername(string appPoolName) => throw NoAgentCall("application pool account");
+
+        public void ResetAppPoolCpuLimits(int userId) => throw NoAgentCall("CPU limit reset");
+
+        public List<string> GetSharedSSLDomains(int packageId) => throw new NotSupportedException("No setting names the shared SSL domains.");
+
+        public string GetWebUsersOU(int packageId) => throw new NotSupportedException("No setting names the web users' OU.");
+
+        public UserSettings CorrectWebPathPolicy(UserSettings webPolicy) => throw new NotSupportedException("No rule says how the web folder policy is corrected.");
+
+        #endregion
+
+        #region Let's Encrypt, host names
+
+        /// <summary>
+        /// Installs a Let's Encrypt certificate for the host name (and SANs) on the site through its web server, with the
+        /// space owner's e-mail and no vault profile (nothing names one), then records the certificate the server has
+        /// bound to the site as a Let's Encrypt one. The value lists the names certified.
+        /// </summary>
+        public StringArrayResultObject InstallLetsEncryptCertificate(int siteId, string hostName, string[] SANs)
+        {
+            var result = new StringArrayResultObject { IsSuccess = false };
+            if (GetSiteItem(siteId) is not { } item)
+                return result;
+
+            var web = GetWebServer(item.ServiceId);
+            var email = _userController.Value.GetUser(GetOwnerId(item))?.Email;
+            var serverResult = web.InstallLetsEncryptCertificate(ToAgent(item), hostName, SANs ?? new string[0], null, email);
+            if (serverResult?.ErrorCodes != null)
+                result.ErrorCodes.AddRange(serverResult.ErrorCodes);
+            if (serverResult == null || !serverResult.IsSuccess)
+                return result;
+
+            if (web.ImportCertificate(ToAgent(item)) is { } installed)
+                AddInstalledCertificate(item, installed, true);
+
+            result.IsSuccess = true;
+            result.Value = new[] { hostName }.Concat(SANs ?? new string[0]).ToArray();
+            return result;
+        }
+
+        /// <summary>A new Let's Encrypt certificate for the certificate's site, host name and SANs (its SAN, comma separated).</summary>
+        public StringArrayResultObject RenewLetsEncryptCertificate(SSLCertificate certificate)
+        {
+            var sans = (certificate.SAN ?? string.Empty).Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(n => n.Trim())
+                .Where(n => n.Length > 0 && !string.Equals(n, certificate.Hostname, StringComparison.OrdinalIgnoreCase))
+                .ToArray();
+            return InstallLetsEncryptCertificate(certificate.SiteID, certificate.Hostname, sans);
+        }
+
+        /// <summary>As above, unless the site's application pool is not started (then nothing is renewed).</summary>
+        public StringArrayResultObject RenewLetsEncryptCertificate(SSLCertificate certificate, out bool siteNotStarted)
+        {
+            siteNotStarted = GetAppPoolState(certificate.SiteID) != AppPoolState.Started;
+            if (siteNotStarted)
+                return new StringArrayResultObject { IsSuccess = false };
+
+            return RenewLetsEncryptCertificate(certificate);
+        }
+
+        /// <summary>
+        /// Success when one of the site's certificates is for the domain (its host name or a SAN) and the site's web
+        /// server has a certificate bound to the site.
+        /// </summary>
+        public ResultObject CheckSSLForDomain(string domain, int siteID)
+        {
+            var hasCertificate = GetCertificatesForSite(siteID).Any(c => string.Equals(c.Hostname, domain, StringComparison.OrdinalIgnoreCase)
+                || (c.SAN ?? string.Empty).Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries)
+                    .Any(n => string.Equals(n.Trim(), domain, StringComparison.OrdinalIgnoreCase)));
+            if (!hasCertificate)
+                return new ResultObject { IsSuccess = false };
+
+            return CheckCertificate(siteID);
+        }
+
+        /// <summary>The site's public host name: the domain it is named by.</summary>
+        public string GetPublicHostname(int siteId)
+        {
+            return GetSiteItem(siteId)?.Name;
+        }
+
+        /// <summary>
+        /// The site name, followed (when the web policy's AddRandomDomainString is set) by a random string of eight
+        /// lower-case letters and digits, so the name stays a valid host label.
+        /// </summary>
+        public string GetRandDomainName(string siteName, UserSettings webPolicy)
+        {
+            if (!bool.TryParse(webPolicy?["AddRandomDomainString"], out var addRandom) || !addRandom)
+                return siteName;
+
+            const string chars = "abcdefghijklmnopqrstuvwxyz0123456789";
+            var random = new string(Enumerable.Range(0, 8).Select(_ => chars[Random.Shared.Next(chars.Length)]).ToArray());
+            return siteName + "-" + random;
+        }
+
+        /// <summary>
+        /// Makes the host names the site's web server binds, and that are no pointer of the site yet, pointers of the
+        /// site: a domain of the space by that name, else a host of a domain of the space (the sub-domain is added).
+        /// DNS is left as it is (the names already resolve). Returns 0, or the first failing code.
+        /// </summary>
+        public int ImporHostHeader(int userId, int packageId, int siteId)
+        {
+            if (GetSiteItem(siteId) is not { } item)
+                return -1;
+
+            var pointers = new HashSet<string>(GetWebSitePointers(siteId).Select(d => d.DomainName), StringComparer.OrdinalIgnoreCase);
+            var domains = _serverController.Value.GetDomains(packageId) ?? new List<DomainInfo>();
+            var hosts = (GetWebServer(item.ServiceId).GetSiteBindings(item.Name) ?? new ServerBinding[0])
+                .Select(b => b.Host)
+                .Where(h => !string.IsNullOrEmpty(h) && !pointers.Contains(h))
+                .Distinct(StringComparer.OrdinalIgnoreCase);
+
+            foreach (var host in hosts)
+            {
+                var result = 0;
+                if (domains.FirstOrDefault(d => string.Equals(d.DomainName, host, StringComparison.OrdinalIgnoreCase)) is { } domain)
+                {
+                    result = AddWebSitePointer(siteId, null, domain.DomainId, false, true, false, false);
+                }
+                else if (domains.Where(d => host.EndsWith("." + d.DomainName, StringComparison.OrdinalIgnoreCase))
+                    .OrderByDescending(d => d.DomainName.Length).FirstOrDefault() is { } parent)
+                {
+                    result = AddWebSitePointer(siteId, host.Substring(0, host.Length - parent.DomainName.Length - 1), parent.DomainId, false, true, false, false);
+                }
+
+                if (result < 0)
+                    return result;
+            }
+
+            return 0;
         }
 
         #endregion
@@ -1467,7 +1687,7 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
         // The external address of the site's primary (else first) IP address; null on the service's shared address.
         private string GetSiteIP(int siteItemId)
         {
-            var addresses = _serverController.Value.GetItemIPAddresses(siteItemId, IPAddressPool.WebSites) ?? new List<PackageIPAddress>();
+            var addresses = _serverController.Value.GetItemIPAddresses(siteItemId, IPAddressPool.WebSites) ?? new List<TalleRex.EnterpriseServer.Base.Virtualization.PackageIPAddress>();
             return (addresses.FirstOrDefault(a => a.IsPrimary) ?? addresses.FirstOrDefault())?.ExternalIP;
         }
 
