@@ -366,7 +366,7 @@ namespace TalleRex.EnterpriseServer.Code.Files
             if (string.IsNullOrEmpty(usersHome))
                 return null;
 
-            return new PackageFolder { PackageId = packageId, Path = Path.Combine(usersHome, packageId.ToString()) };
+            return new PackageFolder { PackageId = packageId, Path = usersHome.TrimEnd('\\') + "\\" + packageId };
         }
 
         // Refused: SystemFileData (013) has no member a file's data could be put in.
