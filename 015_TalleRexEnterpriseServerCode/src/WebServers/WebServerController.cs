@@ -1343,7 +1343,33 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
 
         public WordpressUpdatePluginResult[] UpdateWordpressPlugin(int siteItemId, string pluginName) => throw NoAgentCall("WordPress");
 
-        public string[] GetWordpressInstallFolders(int siteItemId) => throw NoAgentCall("WordPress");
+        /// <summary>
+        /// The folders below the site's content folder that hold a wp-config.php (a WordPress install), relative to the
+        /// content folder ("" for the content folder itself), found through the space's OS service. Rests on the name
+        /// and on WordPress keeping its configuration in wp-config.php at its install folder.
+        /// </summary>
+        public string[] GetWordpressInstallFolders(int siteItemId)
+        {
+            if (GetSiteItem(siteItemId) is not { } item)
+                return new string[0];
+
+            var contentPath = item.ContentPath ?? GetWebServer(item.ServiceId).GetSite(item.Name)?.ContentPath;
+            if (string.IsNullOrEmpty(contentPath))
+                return new string[0];
+
+            var os = ServiceProviderHelper.Setup(new OperatingSystemProxy(), _apiEnviromentHelper, _serverController.Value,
+                _packageController.Value.GetPackageServiceId(item.PackageId, "OS"));
+            return (os.GetFilesRecursiveByPattern(contentPath, string.Empty, "wp-config.php") ?? new TalleRex.Providers.Base.OS.SystemFile[0])
+                .Where(f => !f.IsDirectory && !string.IsNullOrEmpty(f.Name))
+                .Select(f =>
+                {
+                    var name = f.Name.Replace('/', '\\');
+                    var index = name.LastIndexOf('\\');
+                    return index < 0 ? string.Empty : name.Substring(0, index);
+                })
+                .Distinct(StringComparer.OrdinalIgnoreCase)
+                .ToArray();
+        }
 
         public PhpVersion[] GetAllPhpVersions() => throw NoAgentCall("PHP version");
 
