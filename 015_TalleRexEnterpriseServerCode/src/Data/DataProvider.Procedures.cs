@@ -5073,16 +5073,18 @@ namespace TalleRex.EnterpriseServer.Code.Data
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateAccessItem", parameters.ToArray());
         }
 
-        public void AddTaggedItemIfNotExists(int userId, TagType tagType, int tagTypeId, LinkedItemType linkedItemType, int linkedItemId, DateTime createdDate, string tagTypeName)
+        public bool AddTaggedItemIfNotExists(int userId, TagType tagType, int tagTypeId, LinkedItemType linkedItemType, int linkedItemId, DateTime createdDate, string tagTypeName)
         {
             var parameters = new List<SqlParameter> { new SqlParameter("@UserId", userId), new SqlParameter("@TagType", tagType), new SqlParameter("@TagTypeId", tagTypeId), new SqlParameter("@LinkedItemType", linkedItemType), new SqlParameter("@LinkedItemId", linkedItemId), new SqlParameter("@CreatedDate", createdDate), new SqlParameter("@TagTypeName", (object)tagTypeName ?? DBNull.Value) };
-            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddTaggedItemIfNotExists", parameters.ToArray());
+            // rows affected: 0 when the tag was already there
+            return SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddTaggedItemIfNotExists", parameters.ToArray()) > 0;
         }
 
-        public void DeleteTaggedItems(TagType tagType, int tagTypeId, LinkedItemType linkedItemType, int linkedItemId)
+        public string DeleteTaggedItems(TagType tagType, int tagTypeId, LinkedItemType linkedItemType, int linkedItemId)
         {
             var parameters = new List<SqlParameter> { new SqlParameter("@TagType", tagType), new SqlParameter("@TagTypeId", tagTypeId), new SqlParameter("@LinkedItemType", linkedItemType), new SqlParameter("@LinkedItemId", linkedItemId) };
-            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "DeleteTaggedItems", parameters.ToArray());
+            // the deleted row's tag name; null when nothing was deleted
+            return SqlHelper.ExecuteScalar(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "DeleteTaggedItems", parameters.ToArray()) as string;
         }
 
         public IDataReader GetTaggedItemByLinkedItemIdAndTagTypeAndTagTypeId(int linkedItemId, int tagType, int tagTypeId)

@@ -1571,10 +1571,10 @@ namespace TalleRex.EnterpriseServer.Code.Data
 			DateTime updatedDate, DateTime? settedAccessAvailable, int? viewAvaialbleHours);
 		#endregion
 		#region DocumentationTaggedItems
-		void AddTaggedItemIfNotExists(int userId, TagType tagType, int tagTypeId,
+		bool AddTaggedItemIfNotExists(int userId, TagType tagType, int tagTypeId,
 			LinkedItemType linkedItemType, int linkedItemId,
 			DateTime createdDate, string tagTypeName);
-		void DeleteTaggedItems(TagType tagType, int tagTypeId,
+		string DeleteTaggedItems(TagType tagType, int tagTypeId,
 			LinkedItemType linkedItemType, int linkedItemId);
 		IDataReader GetTaggedItemByLinkedItemIdAndTagTypeAndTagTypeId(int linkedItemId, int tagType, int tagTypeId);
 

@@ -225,7 +225,7 @@ namespace TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity
         /// Guards tag writes: the item owning the tag and the linked item must both belong to the user.
         /// User tags must name a peer of the user; task tags skip the tag owner check.
         /// </summary>
-        public static void ValidateTagWrite(Defer<IDbContextFactory> dbContextFactory, int userId, Base.Documentation.Tags.TagType tagType, int tagTypeId, LinkedItemType linkedItemType, int linkedItemId)
+        public static void ValidateTagWrite(Defer<IDbContextFactory> dbContextFactory, int userId, Base.Documentation.Tags.TagType tagType, int tagTypeId, LinkedItemType linkedItemType, int linkedItemId = 0)
         {
             // Tag owner checking is on by default; an unlisted tag type falls through the switch
             // with it still on, and GetTagOwner then throws NotSupportedException for it.

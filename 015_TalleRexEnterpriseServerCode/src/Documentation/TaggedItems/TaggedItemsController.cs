@@ -81,7 +81,7 @@ public class TaggedItemsController : ITaggedItemsController
                 // the failure is recorded as a task error.
                 DocumentationAccessHelper.ValidateTagWrite(
                     dbContextFactory: _dbContextFactory,
-                    performerUserId: userId,
+                    userId: userId,
                     tagType: (TagType)tagType,
                     tagTypeId: tagTypeId,
                     linkedItemType: (LinkedItemType)linkedItemType,
@@ -113,7 +113,7 @@ public class TaggedItemsController : ITaggedItemsController
             {
                 DocumentationAccessHelper.ValidateTagWrite(
                     dbContextFactory: _dbContextFactory,
-                    performerUserId: userId,
+                    userId: userId,
                     tagType: tagType,
                     tagTypeId: tagTypeId,
                     linkedItemType: linkedItemType,
