@@ -55,6 +55,57 @@ namespace TalleRex.EnterpriseServer.Code.Data
             return SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetCertificateById", parameters.ToArray());
         }
 
+        public IDataReader GetPasswordsPaged(int actorId, int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, TaggedItem[] tags, bool showDeleted)
+        {
+            var parameters = PagedParameters(actorId, userId, filterColumn, filterValue, sortColumn, startRow, maximumRows);
+            parameters.Add(TagsFilterParameter(tags));
+            parameters.Add(new SqlParameter("@ShowDeleted", showDeleted));
+            return SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetPasswordsPaged", parameters.ToArray());
+        }
+
+        public IDataReader GetRelatedPasswordsByTagsPaged(int actorId, int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int tagType, int tagTypeId, int linkedItemId, int linkedItemType, bool showDeleted)
+        {
+            var parameters = PagedParameters(actorId, userId, filterColumn, filterValue, sortColumn, startRow, maximumRows);
+            parameters.AddRange(new[] { new SqlParameter("@TagType", tagType), new SqlParameter("@TagTypeId", tagTypeId), new SqlParameter("@LinkedItemId", linkedItemId), new SqlParameter("@LinkedItemType", linkedItemType), new SqlParameter("@ShowDeleted", showDeleted) });
+            return SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetRelatedPasswordsByTagsPaged", parameters.ToArray());
+        }
+
+        public IDataReader GetPasswordById(int actorId, int id)
+        {
+            var parameters = new List<SqlParameter> { new SqlParameter("@ActorId", actorId), new SqlParameter("@Id", id) };
+            return SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetPasswordById", parameters.ToArray());
+        }
+
+        public void UpdatePassword(int passwordId, string description, bool isPrivate, int userId, DateTime createdDate, DateTime updatedDate, int updatedBy, string version, bool notifyOnAccess, bool? containsMfaSecretKey)
+        {
+            var parameters = new List<SqlParameter> { new SqlParameter("@Id", passwordId), new SqlParameter("@IsPrivate", isPrivate), new SqlParameter("@UserId", userId), new SqlParameter("@Description", (object)description ?? DBNull.Value), new SqlParameter("@CreatedDate", createdDate), new SqlParameter("@UpdatedDate", updatedDate), new SqlParameter("@UpdatedBy", updatedBy), new SqlParameter("@Version", (object)version ?? DBNull.Value), new SqlParameter("@NotifyOnAccess", notifyOnAccess), new SqlParameter("@ContainsMfaSecretKey", (object)containsMfaSecretKey ?? DBNull.Value) };
+            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdatePassword", parameters.ToArray());
+        }
+
+        // No procedure in 018 looks a password up by name: the description is stored encrypted (UpdatePassword), so the
+        // lookup opens the key the way 018's procedures do.
+        public int GetPasswordByName(int userId, string name)
+        {
+            var result = SqlHelper.ExecuteScalar(ConnectionString, CommandType.Text,
+                "EXEC OpenCYNEDEXKey; " +
+                "SELECT TOP 1 ID FROM dbo.Passwords WHERE UserId = @UserId AND ISNULL(dbo.CYNEDEXDecryptString(Description), Description) = @Name ORDER BY ID; " +
+                "EXEC CloseCYNEDEXKey;",
+                new SqlParameter("@UserId", userId), new SqlParameter("@Name", (object)name ?? DBNull.Value));
+            return result == null || result == DBNull.Value ? 0 : Convert.ToInt32(result);
+        }
+
+        public IDataReader AddPassword(string description, bool isPrivate, int userId, string linkedTypesXmlIds, int linkedItemType, DateTime createdDate, DateTime updatedDate, int createdBy, int updatedBy, bool notifyOnAccess)
+        {
+            var parameters = new List<SqlParameter> { new SqlParameter("@Description", (object)description ?? DBNull.Value), new SqlParameter("@IsPrivate", isPrivate), new SqlParameter("@UserId", userId), new SqlParameter("@LinkedTypesXml", (object)linkedTypesXmlIds ?? DBNull.Value), new SqlParameter("@LinkedItemType", linkedItemType), new SqlParameter("@CreatedDate", createdDate), new SqlParameter("@UpdatedDate", updatedDate), new SqlParameter("@CreatedBy", createdBy), new SqlParameter("@UpdatedBy", updatedBy), new SqlParameter("@NotifyOnAccess", notifyOnAccess), new SqlParameter("@ContainsMfaSecretKey", DBNull.Value) };
+            return SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddPassword", parameters.ToArray());
+        }
+
+        public IDataReader GetPackage(int actorId, int? packageId)
+        {
+            var parameters = new List<SqlParameter> { new SqlParameter("@ActorId", actorId), new SqlParameter("@PackageId", (object)packageId ?? DBNull.Value) };
+            return SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetPackage", parameters.ToArray());
+        }
+
         private static List<SqlParameter> PagedParameters(int actorId, int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows)
         {
             return new List<SqlParameter> { new SqlParameter("@ActorId", actorId), new SqlParameter("@FilterColumn", (object)filterColumn ?? ""), new SqlParameter("@FilterValue", (object)filterValue ?? ""), new SqlParameter("@SortColumn", (object)sortColumn ?? DBNull.Value), new SqlParameter("@StartRow", startRow), new SqlParameter("@MaximumRows", maximumRows), new SqlParameter("@UserId", userId) };

@@ -23,5 +23,21 @@ namespace TalleRex.EnterpriseServer.Code.Data
         IDataReader GetCertificatesPaged(int actorId, int userId, string filterColumn, string filterValue, string sortColumn,
             int startRow, int maximumRows, TaggedItem[] tags, bool showDeleted);
         IDataReader GetCertificateById(int actorId, int id);
+
+        IDataReader GetPasswordsPaged(int actorId, int userId, string filterColumn, string filterValue, string sortColumn,
+            int startRow, int maximumRows, TaggedItem[] tags, bool showDeleted);
+        IDataReader GetRelatedPasswordsByTagsPaged(int actorId, int userId, string filterColumn, string filterValue, string sortColumn,
+            int startRow, int maximumRows, int tagType, int tagTypeId, int linkedItemId, int linkedItemType, bool showDeleted);
+        IDataReader GetPasswordById(int actorId, int id);
+        /// <summary>UpdatePassword as Migration 4555 defines it (NotifyOnAccess, ContainsMfaSecretKey).</summary>
+        void UpdatePassword(int passwordId, string description, bool isPrivate, int userId, DateTime createdDate, DateTime updatedDate,
+            int updatedBy, string version, bool notifyOnAccess, bool? containsMfaSecretKey);
+        /// <summary>The id of the user's password whose (decrypted) description is name; 0 when there is none.</summary>
+        int GetPasswordByName(int userId, string name);
+        /// <summary>AddPassword as Migration 4555 defines it; ContainsMfaSecretKey stays unknown (NULL) until it is synced from the vault.</summary>
+        IDataReader AddPassword(string description, bool isPrivate, int userId, string linkedTypesXmlIds, int linkedItemType,
+            DateTime createdDate, DateTime updatedDate, int createdBy, int updatedBy, bool notifyOnAccess);
+        /// <summary>GetPackage for a package id that may be missing (a device without a space): NULL finds no package.</summary>
+        IDataReader GetPackage(int actorId, int? packageId);
     }
 }

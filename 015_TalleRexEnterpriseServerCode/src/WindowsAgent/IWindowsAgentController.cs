@@ -39,7 +39,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
         /// returns DeviceInfo. A caller that switches to the Guid key needs a cast or must accept
         /// the narrower type.
         /// </summary>
-        DeviceInfoBase GetDevice(Guid guid, bool withInfo, int? orgItemId = null);
+        DeviceInfoBase GetDevice(Guid guid, bool withInfo = false, int? orgItemId = null);
         /// <summary>
         /// clearPasswords defaults to false, so callers get the unmodified DeviceInfo unless they
         /// opt in.

@@ -380,7 +380,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Passwords
 						DocumentationAccessHelper.ValidateTagWrite(defDbContext, userId, tagType.TagType, tagType.Id,
 							linkedItemType);
 
-					var tagsXml = selectedTags.Serialize();
+					var tagsXml = XmlHelper.Serialize(selectedTags);
 
 					int id;
 
@@ -1543,7 +1543,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Passwords
 			{
 				return client.GetSecret(key, version).Value.Value;
 			}
-			catch (Azure.RequestFailedException ex) when (ex.Message?.Contains("disabled secret") ?? false)
+			catch (global::Azure.RequestFailedException ex) when (ex.Message?.Contains("disabled secret") ?? false)
 			{
 				var activeVersion = !string.IsNullOrEmpty(version)
 					? version
@@ -1606,7 +1606,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Passwords
 						ExpiresOn = DateTime.UtcNow
 					});
 				}
-				catch (Azure.RequestFailedException ex) when (ex.Status == 404)
+				catch (global::Azure.RequestFailedException ex) when (ex.Status == 404)
 				{
 					// Old version no longer exists in Key Vault (e.g. already permanently deleted),
 					// there is nothing to disable - the password itself was saved as a new version.

@@ -167,7 +167,7 @@ ORDER BY ServiceID")
     /// <summary>
     /// Non-generic form that uses itself as the singleton type.
     /// </summary>
-    public abstract class DataProviderBase : DataProviderBase<DataProviderBase>
+    public abstract partial class DataProviderBase : DataProviderBase<DataProviderBase>
     {
         private readonly Microsoft.Extensions.Configuration.IConfiguration _configuration;
 
