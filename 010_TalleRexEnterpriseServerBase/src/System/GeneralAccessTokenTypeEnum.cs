@@ -12,4 +12,6 @@ public enum GeneralAccessTokenTypeEnum
     // (its life span is the TokenPAMCreationConfirmLifeSpan setting).
     PasswordsListViewPublic = AccessForPasswordsList,
     UserPrivateData = PrivilegedAccessCreationConfirm,
+    // The name 015's AccessItemsController gives the confirmation of a documentation item access request.
+    ProtectedItemAccessRequestConfirm = DocRequestItemAccessCreationConfirm,
 }

@@ -164,5 +164,8 @@ namespace TalleRex.EnterpriseServer.Base.Users
             return (FirstName + " " + LastName).Trim();
         }
         public bool UseDocNotesInAI { get; set; }
+
+        // "First Last (email)", how 015's access requests name their reviewer.
+        public string GetFullNameWithEmail() => $"{GetFullName()} ({Email})";
     }
 }

@@ -2,7 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Microsoft.Data.SqlClient;
+using System.Linq;
+using TalleRex.EnterpriseServer.Base.Documentation;
+using TalleRex.EnterpriseServer.Base.Documentation.Access;
 using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
+using TalleRex.EnterpriseServer.Base.System;
+using TalleRex.EnterpriseServer.Code.Common;
 
 namespace TalleRex.EnterpriseServer.Code.Data
 {
@@ -104,6 +109,85 @@ namespace TalleRex.EnterpriseServer.Code.Data
         {
             var parameters = new List<SqlParameter> { new SqlParameter("@ActorId", actorId), new SqlParameter("@PackageId", (object)packageId ?? DBNull.Value) };
             return SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetPackage", parameters.ToArray());
+        }
+
+        public IDataReader GetAccessItemsByLinkedItemIdAndLinkedItemTypeAndAccessUserId(int linkedItemId, int linkedItemType, int accessUserId)
+        {
+            var parameters = new List<SqlParameter> { new SqlParameter("@LinkedItemType", linkedItemType), new SqlParameter("@LinkedItemId", linkedItemId), new SqlParameter("@AccessUserId", accessUserId) };
+            return SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetAccessItemsByLinkedItemIdAndLinkedItemTypeAndAccessUserId", parameters.ToArray());
+        }
+
+        public int AddAccessItem(int accessStatus, string accessUserIdsXml, int linkedItemType, int linkedItemId, DateTime createdDate, string comment, int updatedBy, DateTime updatedDate, DateTime? settedAccessAvailable, int? viewAvaialbleHours, string ipAddress, DateTime? expirationDate)
+        {
+            var parameters = new List<SqlParameter> { new SqlParameter("@AccessStatus", accessStatus), new SqlParameter("@AccessUserIdsXml", (object)accessUserIdsXml ?? DBNull.Value), new SqlParameter("@LinkedItemType", linkedItemType), new SqlParameter("@LinkedItemId", linkedItemId), new SqlParameter("@CreatedDate", createdDate), new SqlParameter("@Comment", (object)comment ?? DBNull.Value), new SqlParameter("@UpdatedBy", updatedBy), new SqlParameter("@UpdatedDate", updatedDate), new SqlParameter("@SettedAccessAvailable", (object)settedAccessAvailable ?? DBNull.Value), new SqlParameter("@ViewAvaialbleHours", (object)viewAvaialbleHours ?? DBNull.Value), new SqlParameter("@IPAddress", (object)ipAddress ?? DBNull.Value), new SqlParameter("@ExpirationDate", (object)expirationDate ?? DBNull.Value) };
+            // the procedure ends with SELECT SCOPE_IDENTITY()
+            var result = SqlHelper.ExecuteScalar(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddAccessItem", parameters.ToArray());
+            return result == null || result == DBNull.Value ? 0 : Convert.ToInt32(result);
+        }
+
+        // No procedure in 018 for this: parameterized statements on AccessItems, one user at a time.
+        public AccessItemModel[] AddOrUpdateAccessItem(AccessStatus accessStatus, AccessItemModel[] accessUsers, LinkedItemType linkedItemType, int linkedItemId, DateTime createdDate, string comment, int updatedBy, DateTime updatedDate, DateTime? settedAccessAvailable, int? viewAvaialbleHours)
+        {
+            var added = new List<AccessItemModel>();
+            foreach (var user in accessUsers ?? Array.Empty<AccessItemModel>())
+            {
+                var updated = SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.Text,
+                    "UPDATE dbo.AccessItems SET AccessStatus = @AccessStatus, Comment = @Comment, UpdatedBy = @UpdatedBy, UpdatedDate = @UpdatedDate, " +
+                    "SettedAccessAvailable = @SettedAccessAvailable, ViewAvaialbleHours = @ViewAvaialbleHours " +
+                    "WHERE LinkedItemType = @LinkedItemType AND LinkedItemId = @LinkedItemId AND AccessUserId = @AccessUserId",
+                    AccessItemParameters(accessStatus, user, linkedItemType, linkedItemId, createdDate, comment, updatedBy, updatedDate, settedAccessAvailable, viewAvaialbleHours));
+                if (updated > 0)
+                    continue;
+                SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.Text,
+                    "INSERT INTO dbo.AccessItems (LinkedItemType, LinkedItemId, CreatedDate, AccessStatus, AccessUserId, Comment, UpdatedBy, UpdatedDate, SettedAccessAvailable, ViewAvaialbleHours) " +
+                    "VALUES (@LinkedItemType, @LinkedItemId, @CreatedDate, @AccessStatus, @AccessUserId, @Comment, @UpdatedBy, @UpdatedDate, @SettedAccessAvailable, @ViewAvaialbleHours)",
+                    AccessItemParameters(accessStatus, user, linkedItemType, linkedItemId, createdDate, comment, updatedBy, updatedDate, settedAccessAvailable, viewAvaialbleHours));
+                added.Add(user);
+            }
+            return added.ToArray();
+        }
+
+        private static SqlParameter[] AccessItemParameters(AccessStatus accessStatus, AccessItemModel user, LinkedItemType linkedItemType, int linkedItemId, DateTime createdDate, string comment, int updatedBy, DateTime updatedDate, DateTime? settedAccessAvailable, int? viewAvaialbleHours)
+        {
+            return new[] { new SqlParameter("@AccessStatus", (int)accessStatus), new SqlParameter("@AccessUserId", user.AccessUserId), new SqlParameter("@LinkedItemType", (int)linkedItemType), new SqlParameter("@LinkedItemId", linkedItemId), new SqlParameter("@CreatedDate", createdDate), new SqlParameter("@Comment", (object)comment ?? DBNull.Value), new SqlParameter("@UpdatedBy", updatedBy), new SqlParameter("@UpdatedDate", updatedDate), new SqlParameter("@SettedAccessAvailable", (object)settedAccessAvailable ?? DBNull.Value), new SqlParameter("@ViewAvaialbleHours", (object)viewAvaialbleHours ?? DBNull.Value) };
+        }
+
+        // The rule AccessItemsController applies to one row (hours since SettedAccessAvailable beyond ViewAvaialbleHours,
+        // -1 never expires), for all rows, with the deletion delay.
+        public List<AccessItem> GetAccessItemsExpiredAccess(int deletionDelayDays)
+        {
+            var reader = SqlHelper.ExecuteReader(ConnectionString, CommandType.Text,
+                "SELECT * FROM dbo.AccessItems WHERE SettedAccessAvailable IS NOT NULL AND ViewAvaialbleHours IS NOT NULL AND ViewAvaialbleHours <> -1 " +
+                "AND DATEADD(hour, ViewAvaialbleHours, SettedAccessAvailable) < DATEADD(day, -@DeletionDelayDays, GETUTCDATE())",
+                new SqlParameter("@DeletionDelayDays", deletionDelayDays));
+            return ObjectUtils.CreateListFromDataReader<AccessItem>(reader);
+        }
+
+        public GeneralAccessToken GetGeneralAccessTokenByGuid(string accessTokenGuid)
+        {
+            if (!Guid.TryParse(accessTokenGuid, out var guid))
+                return null;
+            var parameters = new List<SqlParameter> { new SqlParameter("@AccessTokenGuid", guid) };
+            return SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetGeneralAccessTokenByGuid", parameters.ToArray())
+                .FillObjectFromDataReader<GeneralAccessToken>();
+        }
+
+        // Owners of documentation items (no procedure in 018 reads them alone); 0 when there is no such item.
+        public int GetUserIdByPasswordId(int passwordId) => OwnerOf("SELECT UserId FROM dbo.Passwords WHERE ID = @Id", passwordId);
+        public int GetUserIdByCertificateId(int certificateId) => OwnerOf("SELECT UserId FROM dbo.Certificates WHERE ID = @Id", certificateId);
+        public int GetUserIdByNoteId(int noteId) => OwnerOf("SELECT UserId FROM dbo.Notes WHERE ID = @Id", noteId);
+
+        private int OwnerOf(string sql, int id)
+        {
+            var result = SqlHelper.ExecuteScalar(ConnectionString, CommandType.Text, sql, new SqlParameter("@Id", id));
+            return result == null || result == DBNull.Value ? 0 : Convert.ToInt32(result);
+        }
+
+        // Migration 3173's procedure also sets ExpirationDate; a pending request repeated from another address has none.
+        public void UpdateAccessItemExtraData(int id, string ipAddress)
+        {
+            var parameters = new List<SqlParameter> { new SqlParameter("@Id", id), new SqlParameter("@IPAddress", (object)ipAddress ?? DBNull.Value), new SqlParameter("@ExpirationDate", DBNull.Value) };
+            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateAccessItemExtraData", parameters.ToArray());
         }
 
         private static List<SqlParameter> PagedParameters(int actorId, int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows)

@@ -5023,15 +5023,20 @@ namespace TalleRex.EnterpriseServer.Code.Data
             }
         }
 
-        public void DeleteAccessItemByUserId(AccessItemModel[] accessUsers, LinkedItemType linkedItemType, int linkedItemId)
+        // No procedure in 018 deletes one user's access rows: a parameterized statement on AccessItems. Returns the users
+        // that had a row.
+        public AccessItemModel[] DeleteAccessItemByUserId(AccessItemModel[] accessUsers, LinkedItemType linkedItemType, int linkedItemId)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@LinkedItemType", linkedItemType), new SqlParameter("@LinkedItemId", linkedItemId) };
+            var deleted = new List<AccessItemModel>();
             foreach (var item in accessUsers ?? Enumerable.Empty<AccessItemModel>())
             {
-                var itemParameters = new List<SqlParameter>(parameters.Select(p => (SqlParameter)((ICloneable)p).Clone()));
-                AddObjectParameters(itemParameters, item, null);
-                SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "DeleteAccessItemByUserId", itemParameters.ToArray());
+                var rows = SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.Text,
+                    "DELETE FROM dbo.AccessItems WHERE LinkedItemType = @LinkedItemType AND LinkedItemId = @LinkedItemId AND AccessUserId = @AccessUserId",
+                    new SqlParameter("@LinkedItemType", (int)linkedItemType), new SqlParameter("@LinkedItemId", linkedItemId), new SqlParameter("@AccessUserId", item.AccessUserId));
+                if (rows > 0)
+                    deleted.Add(item);
             }
+            return deleted.ToArray();
         }
 
         public void DeleteAccessItem(int id)

@@ -1,6 +1,10 @@
 using System;
 using System.Data;
+using System.Collections.Generic;
+using TalleRex.EnterpriseServer.Base.Documentation;
+using TalleRex.EnterpriseServer.Base.Documentation.Access;
 using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
+using TalleRex.EnterpriseServer.Base.System;
 
 namespace TalleRex.EnterpriseServer.Code.Data
 {
@@ -39,5 +43,23 @@ namespace TalleRex.EnterpriseServer.Code.Data
             DateTime createdDate, DateTime updatedDate, int createdBy, int updatedBy, bool notifyOnAccess);
         /// <summary>GetPackage for a package id that may be missing (a device without a space): NULL finds no package.</summary>
         IDataReader GetPackage(int actorId, int? packageId);
+
+        IDataReader GetAccessItemsByLinkedItemIdAndLinkedItemTypeAndAccessUserId(int linkedItemId, int linkedItemType, int accessUserId);
+        /// <summary>AddAccessItem as Migration 4200 defines it (IP address, expiration date); the new row's id.</summary>
+        int AddAccessItem(int accessStatus, string accessUserIdsXml, int linkedItemType, int linkedItemId, DateTime createdDate,
+            string comment, int updatedBy, DateTime updatedDate, DateTime? settedAccessAvailable, int? viewAvaialbleHours,
+            string ipAddress, DateTime? expirationDate);
+        /// <summary>Updates the users' rows of the item, adds rows for the others; returns the users that had no row.</summary>
+        AccessItemModel[] AddOrUpdateAccessItem(AccessStatus accessStatus, AccessItemModel[] accessUsers, LinkedItemType linkedItemType,
+            int linkedItemId, DateTime createdDate, string comment, int updatedBy, DateTime updatedDate, DateTime? settedAccessAvailable,
+            int? viewAvaialbleHours);
+        /// <summary>Timed access rows whose hours ran out more than deletionDelayDays ago (never-expiring rows, -1 hours, excluded).</summary>
+        List<AccessItem> GetAccessItemsExpiredAccess(int deletionDelayDays);
+        /// <summary>The token with this guid (its data decrypted), or null.</summary>
+        GeneralAccessToken GetGeneralAccessTokenByGuid(string accessTokenGuid);
+        int GetUserIdByPasswordId(int passwordId);
+        int GetUserIdByCertificateId(int certificateId);
+        int GetUserIdByNoteId(int noteId);
+        void UpdateAccessItemExtraData(int id, string ipAddress);
     }
 }

@@ -1556,7 +1556,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		/// </summary>
 		void AddAccessItemIfNotExists(AccessStatus accessStatus, AccessItemModel[] accessUsers,
 			LinkedItemType linkedItemType, int linkedItemId, DateTime createdDate, string comment, int updatedBy, DateTime updatedDate, DateTime? settedAccessAvailable, int? viewAvaialbleHours, bool addToLog =true);
-		void DeleteAccessItemByUserId(AccessItemModel[] accessUsers,
+		AccessItemModel[] DeleteAccessItemByUserId(AccessItemModel[] accessUsers,
 			LinkedItemType linkedItemType, int linkedItemId);
 
 		void DeleteAccessItem(int id);

@@ -632,7 +632,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Access
                         accessRequestId = AddAccessItem(AccessStatus.Pending, accessItemModel, LinkedItemType.Gallery, albumId, now, string.Empty, now, null, null, false);
                     }
 
-                    ResetAccessItemRequestData(accessRequestId, reason: null, album.UserId);
+                    ResetAccessItemRequestData(accessRequestId, comment: null, album.UserId);
                     RecordRequestHistory(accessRequestId);
                 }
                 catch (AccessItemException ex)
@@ -860,7 +860,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Access
 
                         userId = note.UserId;
 
-                        if ((currentUser.IsPeer) && (currentUser.Role == UserRole.Admin))
+                        if ((currentUser.IsPeer) && (currentUser.Role == UserRole.Administrator))
                         {
                             _userController.Value.GetUserSettingsBehalfOfUser(note.UserId, "AuthorizerPolicy");
                         }
@@ -904,7 +904,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Access
                     _taskManager.WriteParameter("CURRENT_USER_ROLE", currentUser.Role);
 
                     //admin can view the item
-                    if ((currentUser.Role == UserRole.Admin) && !currentUser.IsPeer)
+                    if ((currentUser.Role == UserRole.Administrator) && !currentUser.IsPeer)
                     {
                         AddToLogIfNeed(currentUserId, linkedItemId, string.Format(TRY_VIEW_NOTE1, currentUser.UserName, true, "Admin", linkedItemType.ToString().ToLower()), addToLog, linkedItemType);
                         return true;
@@ -1540,7 +1540,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Access
 
                     if (accessRequestId == 0)
                     {
-                        accessRequestId = AddAccessItem(AccessStatus.Pending, accessItemModel, requestData.LinkedItemType, requestData.ItemId, DateTime.UtcNow, null, requestData.UpdatedDate, null, null, true, requestData.UserIPAddress);
+                        accessRequestId = AddAccessItem(AccessStatus.Pending, accessItemModel, requestData.LinkedItemType, requestData.ItemId, DateTime.UtcNow, null, requestData.UpdatedDate ?? DateTime.UtcNow, null, null, true, requestData.UserIPAddress);
                     }
                     else
                     {
