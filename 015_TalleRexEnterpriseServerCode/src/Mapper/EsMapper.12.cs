@@ -542,7 +542,7 @@ public static partial class EsMapper
     /// Converts a stored schedule row to the service-layer ScheduleInfo, returning null for a null
     /// row.
     /// </summary>
-    public static ScheduleInfo? ToScheduleInfo(ScheduleEntity? source)
+    public static ScheduleInfo? ToScheduleInfo(this ScheduleEntity? source)
     {
         if (source == null)
         {
