@@ -5020,15 +5020,20 @@ namespace TalleRex.EnterpriseServer.Code.Data
             }
         }
 
-        public void DeleteAccessItemByUserId(AccessItemModel[] accessUsers, LinkedItemType linkedItemType, int linkedItemId)
+        // No procedure in 018 deletes one user's access rows: a parameterized statement on AccessItems. Returns the users
+        // that had a row.
+        public AccessItemModel[] DeleteAccessItemByUserId(AccessItemModel[] accessUsers, LinkedItemType linkedItemType, int linkedItemId)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@LinkedItemType", linkedItemType), new SqlParameter("@LinkedItemId", linkedItemId) };
+            var deleted = new List<AccessItemModel>();
             foreach (var item in accessUsers ?? Enumerable.Empty<AccessItemModel>())
             {
-                var itemParameters = new List<SqlParameter>(parameters.Select(p => (SqlParameter)((ICloneable)p).Clone()));
-                AddObjectParameters(itemParameters, item, null);
-                SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "DeleteAccessItemByUserId", itemParameters.ToArray());
+                var rows = SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.Text,
+                    "DELETE FROM dbo.AccessItems WHERE LinkedItemType = @LinkedItemType AND LinkedItemId = @LinkedItemId AND AccessUserId = @AccessUserId",
+                    new SqlParameter("@LinkedItemType", (int)linkedItemType), new SqlParameter("@LinkedItemId", linkedItemId), new SqlParameter("@AccessUserId", item.AccessUserId));
+                if (rows > 0)
+                    deleted.Add(item);
             }
+            return deleted.ToArray();
         }
 
         public void DeleteAccessItem(int id)
@@ -5070,16 +5075,18 @@ namespace TalleRex.EnterpriseServer.Code.Data
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateAccessItem", parameters.ToArray());
         }
 
-        public void AddTaggedItemIfNotExists(int userId, TagType tagType, int tagTypeId, LinkedItemType linkedItemType, int linkedItemId, DateTime createdDate, string tagTypeName)
+        public bool AddTaggedItemIfNotExists(int userId, TagType tagType, int tagTypeId, LinkedItemType linkedItemType, int linkedItemId, DateTime createdDate, string tagTypeName)
         {
             var parameters = new List<SqlParameter> { new SqlParameter("@UserId", userId), new SqlParameter("@TagType", tagType), new SqlParameter("@TagTypeId", tagTypeId), new SqlParameter("@LinkedItemType", linkedItemType), new SqlParameter("@LinkedItemId", linkedItemId), new SqlParameter("@CreatedDate", createdDate), new SqlParameter("@TagTypeName", (object)tagTypeName ?? DBNull.Value) };
-            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddTaggedItemIfNotExists", parameters.ToArray());
+            // rows affected: 0 when the tag was already there
+            return SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddTaggedItemIfNotExists", parameters.ToArray()) > 0;
         }
 
-        public void DeleteTaggedItems(TagType tagType, int tagTypeId, LinkedItemType linkedItemType, int linkedItemId)
+        public string DeleteTaggedItems(TagType tagType, int tagTypeId, LinkedItemType linkedItemType, int linkedItemId)
         {
             var parameters = new List<SqlParameter> { new SqlParameter("@TagType", tagType), new SqlParameter("@TagTypeId", tagTypeId), new SqlParameter("@LinkedItemType", linkedItemType), new SqlParameter("@LinkedItemId", linkedItemId) };
-            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "DeleteTaggedItems", parameters.ToArray());
+            // the deleted row's tag name; null when nothing was deleted
+            return SqlHelper.ExecuteScalar(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "DeleteTaggedItems", parameters.ToArray()) as string;
         }
 
         public IDataReader GetTaggedItemByLinkedItemIdAndTagTypeAndTagTypeId(int linkedItemId, int tagType, int tagTypeId)

@@ -1539,7 +1539,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		/// </summary>
 		void AddAccessItemIfNotExists(AccessStatus accessStatus, AccessItemModel[] accessUsers,
 			LinkedItemType linkedItemType, int linkedItemId, DateTime createdDate, string comment, int updatedBy, DateTime updatedDate, DateTime? settedAccessAvailable, int? viewAvaialbleHours, bool addToLog =true);
-		void DeleteAccessItemByUserId(AccessItemModel[] accessUsers,
+		AccessItemModel[] DeleteAccessItemByUserId(AccessItemModel[] accessUsers,
 			LinkedItemType linkedItemType, int linkedItemId);
 
 		void DeleteAccessItem(int id);
@@ -1554,10 +1554,10 @@ namespace TalleRex.EnterpriseServer.Code.Data
 			DateTime updatedDate, DateTime? settedAccessAvailable, int? viewAvaialbleHours);
 		#endregion
 		#region DocumentationTaggedItems
-		void AddTaggedItemIfNotExists(int userId, TagType tagType, int tagTypeId,
+		bool AddTaggedItemIfNotExists(int userId, TagType tagType, int tagTypeId,
 			LinkedItemType linkedItemType, int linkedItemId,
 			DateTime createdDate, string tagTypeName);
-		void DeleteTaggedItems(TagType tagType, int tagTypeId,
+		string DeleteTaggedItems(TagType tagType, int tagTypeId,
 			LinkedItemType linkedItemType, int linkedItemId);
 		IDataReader GetTaggedItemByLinkedItemIdAndTagTypeAndTagTypeId(int linkedItemId, int tagType, int tagTypeId);
 
