@@ -23,7 +23,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
         public IDataReader GetNotesPaged(int actorId, int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, TaggedItem[] tags)
         {
             var parameters = PagedParameters(actorId, userId, filterColumn, filterValue, sortColumn, startRow, maximumRows);
-            parameters.Add(TagsFilterParameter(tags));
+            parameters.Add(DocumentationTagsParameter(tags));
             return SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetNotesPaged", parameters.ToArray());
         }
 
@@ -49,7 +49,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
         public IDataReader GetCertificatesPaged(int actorId, int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, TaggedItem[] tags, bool showDeleted)
         {
             var parameters = PagedParameters(actorId, userId, filterColumn, filterValue, sortColumn, startRow, maximumRows);
-            parameters.Add(TagsFilterParameter(tags));
+            parameters.Add(DocumentationTagsParameter(tags));
             parameters.Add(new SqlParameter("@ShowDeleted", showDeleted));
             return SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetCertificatesPaged", parameters.ToArray());
         }
@@ -60,25 +60,11 @@ namespace TalleRex.EnterpriseServer.Code.Data
             return SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetCertificateById", parameters.ToArray());
         }
 
-        public IDataReader GetPasswordsPaged(int actorId, int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, TaggedItem[] tags, bool showDeleted)
-        {
-            var parameters = PagedParameters(actorId, userId, filterColumn, filterValue, sortColumn, startRow, maximumRows);
-            parameters.Add(TagsFilterParameter(tags));
-            parameters.Add(new SqlParameter("@ShowDeleted", showDeleted));
-            return SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetPasswordsPaged", parameters.ToArray());
-        }
-
         public IDataReader GetRelatedPasswordsByTagsPaged(int actorId, int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int tagType, int tagTypeId, int linkedItemId, int linkedItemType, bool showDeleted)
         {
             var parameters = PagedParameters(actorId, userId, filterColumn, filterValue, sortColumn, startRow, maximumRows);
             parameters.AddRange(new[] { new SqlParameter("@TagType", tagType), new SqlParameter("@TagTypeId", tagTypeId), new SqlParameter("@LinkedItemId", linkedItemId), new SqlParameter("@LinkedItemType", linkedItemType), new SqlParameter("@ShowDeleted", showDeleted) });
             return SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetRelatedPasswordsByTagsPaged", parameters.ToArray());
-        }
-
-        public IDataReader GetPasswordById(int actorId, int id)
-        {
-            var parameters = new List<SqlParameter> { new SqlParameter("@ActorId", actorId), new SqlParameter("@Id", id) };
-            return SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetPasswordById", parameters.ToArray());
         }
 
         public void UpdatePassword(int passwordId, string description, bool isPrivate, int userId, DateTime createdDate, DateTime updatedDate, int updatedBy, string version, bool notifyOnAccess, bool? containsMfaSecretKey)
@@ -99,12 +85,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
             return result == null || result == DBNull.Value ? 0 : Convert.ToInt32(result);
         }
 
-        public IDataReader AddPassword(string description, bool isPrivate, int userId, string linkedTypesXmlIds, int linkedItemType, DateTime createdDate, DateTime updatedDate, int createdBy, int updatedBy, bool notifyOnAccess)
-        {
-            var parameters = new List<SqlParameter> { new SqlParameter("@Description", (object)description ?? DBNull.Value), new SqlParameter("@IsPrivate", isPrivate), new SqlParameter("@UserId", userId), new SqlParameter("@LinkedTypesXml", (object)linkedTypesXmlIds ?? DBNull.Value), new SqlParameter("@LinkedItemType", linkedItemType), new SqlParameter("@CreatedDate", createdDate), new SqlParameter("@UpdatedDate", updatedDate), new SqlParameter("@CreatedBy", createdBy), new SqlParameter("@UpdatedBy", updatedBy), new SqlParameter("@NotifyOnAccess", notifyOnAccess), new SqlParameter("@ContainsMfaSecretKey", DBNull.Value) };
-            return SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddPassword", parameters.ToArray());
-        }
-
         public IDataReader GetPackage(int actorId, int? packageId)
         {
             var parameters = new List<SqlParameter> { new SqlParameter("@ActorId", actorId), new SqlParameter("@PackageId", (object)packageId ?? DBNull.Value) };
@@ -115,14 +95,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
         {
             var parameters = new List<SqlParameter> { new SqlParameter("@LinkedItemType", linkedItemType), new SqlParameter("@LinkedItemId", linkedItemId), new SqlParameter("@AccessUserId", accessUserId) };
             return SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetAccessItemsByLinkedItemIdAndLinkedItemTypeAndAccessUserId", parameters.ToArray());
-        }
-
-        public int AddAccessItem(int accessStatus, string accessUserIdsXml, int linkedItemType, int linkedItemId, DateTime createdDate, string comment, int updatedBy, DateTime updatedDate, DateTime? settedAccessAvailable, int? viewAvaialbleHours, string ipAddress, DateTime? expirationDate)
-        {
-            var parameters = new List<SqlParameter> { new SqlParameter("@AccessStatus", accessStatus), new SqlParameter("@AccessUserIdsXml", (object)accessUserIdsXml ?? DBNull.Value), new SqlParameter("@LinkedItemType", linkedItemType), new SqlParameter("@LinkedItemId", linkedItemId), new SqlParameter("@CreatedDate", createdDate), new SqlParameter("@Comment", (object)comment ?? DBNull.Value), new SqlParameter("@UpdatedBy", updatedBy), new SqlParameter("@UpdatedDate", updatedDate), new SqlParameter("@SettedAccessAvailable", (object)settedAccessAvailable ?? DBNull.Value), new SqlParameter("@ViewAvaialbleHours", (object)viewAvaialbleHours ?? DBNull.Value), new SqlParameter("@IPAddress", (object)ipAddress ?? DBNull.Value), new SqlParameter("@ExpirationDate", (object)expirationDate ?? DBNull.Value) };
-            // the procedure ends with SELECT SCOPE_IDENTITY()
-            var result = SqlHelper.ExecuteScalar(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddAccessItem", parameters.ToArray());
-            return result == null || result == DBNull.Value ? 0 : Convert.ToInt32(result);
         }
 
         // No procedure in 018 for this: parameterized statements on AccessItems, one user at a time.
@@ -193,17 +165,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
         private static List<SqlParameter> PagedParameters(int actorId, int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows)
         {
             return new List<SqlParameter> { new SqlParameter("@ActorId", actorId), new SqlParameter("@FilterColumn", (object)filterColumn ?? ""), new SqlParameter("@FilterValue", (object)filterValue ?? ""), new SqlParameter("@SortColumn", (object)sortColumn ?? DBNull.Value), new SqlParameter("@StartRow", startRow), new SqlParameter("@MaximumRows", maximumRows), new SqlParameter("@UserId", userId) };
-        }
-
-        // The DocumentationTagsFilter table type (TagType int, TagTypeId int); no tags gives an empty table.
-        private static SqlParameter TagsFilterParameter(TaggedItem[] tags)
-        {
-            var table = new DataTable();
-            table.Columns.Add("TagType", typeof(int));
-            table.Columns.Add("TagTypeId", typeof(int));
-            foreach (var tag in tags ?? Array.Empty<TaggedItem>())
-                table.Rows.Add((int)tag.TagType, tag.TagTypeId);
-            return new SqlParameter("@Tags", table) { SqlDbType = SqlDbType.Structured, TypeName = "DocumentationTagsFilter" };
         }
     }
 }

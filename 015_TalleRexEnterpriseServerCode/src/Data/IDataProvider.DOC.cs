@@ -28,27 +28,17 @@ namespace TalleRex.EnterpriseServer.Code.Data
             int startRow, int maximumRows, TaggedItem[] tags, bool showDeleted);
         IDataReader GetCertificateById(int actorId, int id);
 
-        IDataReader GetPasswordsPaged(int actorId, int userId, string filterColumn, string filterValue, string sortColumn,
-            int startRow, int maximumRows, TaggedItem[] tags, bool showDeleted);
         IDataReader GetRelatedPasswordsByTagsPaged(int actorId, int userId, string filterColumn, string filterValue, string sortColumn,
             int startRow, int maximumRows, int tagType, int tagTypeId, int linkedItemId, int linkedItemType, bool showDeleted);
-        IDataReader GetPasswordById(int actorId, int id);
         /// <summary>UpdatePassword as Migration 4555 defines it (NotifyOnAccess, ContainsMfaSecretKey).</summary>
         void UpdatePassword(int passwordId, string description, bool isPrivate, int userId, DateTime createdDate, DateTime updatedDate,
             int updatedBy, string version, bool notifyOnAccess, bool? containsMfaSecretKey);
         /// <summary>The id of the user's password whose (decrypted) description is name; 0 when there is none.</summary>
         int GetPasswordByName(int userId, string name);
-        /// <summary>AddPassword as Migration 4555 defines it; ContainsMfaSecretKey stays unknown (NULL) until it is synced from the vault.</summary>
-        IDataReader AddPassword(string description, bool isPrivate, int userId, string linkedTypesXmlIds, int linkedItemType,
-            DateTime createdDate, DateTime updatedDate, int createdBy, int updatedBy, bool notifyOnAccess);
         /// <summary>GetPackage for a package id that may be missing (a device without a space): NULL finds no package.</summary>
         IDataReader GetPackage(int actorId, int? packageId);
 
         IDataReader GetAccessItemsByLinkedItemIdAndLinkedItemTypeAndAccessUserId(int linkedItemId, int linkedItemType, int accessUserId);
-        /// <summary>AddAccessItem as Migration 4200 defines it (IP address, expiration date); the new row's id.</summary>
-        int AddAccessItem(int accessStatus, string accessUserIdsXml, int linkedItemType, int linkedItemId, DateTime createdDate,
-            string comment, int updatedBy, DateTime updatedDate, DateTime? settedAccessAvailable, int? viewAvaialbleHours,
-            string ipAddress, DateTime? expirationDate);
         /// <summary>Updates the users' rows of the item, adds rows for the others; returns the users that had no row.</summary>
         AccessItemModel[] AddOrUpdateAccessItem(AccessStatus accessStatus, AccessItemModel[] accessUsers, LinkedItemType linkedItemType,
             int linkedItemId, DateTime createdDate, string comment, int updatedBy, DateTime updatedDate, DateTime? settedAccessAvailable,
