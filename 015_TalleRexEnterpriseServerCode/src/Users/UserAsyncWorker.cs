@@ -136,7 +136,7 @@ public class UserAsyncWorker
                     {
                         // Any failure along the way leaves the user in Deleting status; steps that
                         // already ran are not undone.
-                        _userController.ChangeUserStatus(UserId, UserStatus.Deleting);
+                        _userController.ChangeUserStatus(UserId, UserStatus.DeleteError);
                         _taskManager.WriteError(ex);
                     }
                 }
