@@ -17,6 +17,7 @@ using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.EnterpriseServer.Code.FtpServers;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
+using TalleRex.EnterpriseServer.Code.WebServers;
 
 namespace TalleRex.EnterpriseServer.Code.Packages
 {
@@ -60,14 +61,16 @@ namespace TalleRex.EnterpriseServer.Code.Packages
         private readonly Defer<ILicensingHelper> _licensingHelper;
 
         private readonly ApiEnviromentHelper _apiEnviromentHelper;
+        private readonly Defer<IWebServerController> _webServerController;
 
         public PackageController(SecurityContext securityContext, IDataProvider dataProvider, ITaskManager taskManager, IDbContextFactory dbContextFactory,
             Defer<IUserController> userController, Defer<IServerController> serverController, Defer<ISystemController> systemController,
             Defer<IBackgroundController> backgroundController, Defer<IMailHelper> mailHelper, Defer<IOrganizationController> organizationController,
             Defer<IFtpServerController> ftpServerController, Defer<IMailServerController> mailServerController,
             Defer<IExchangeServerController> exchangeServerController, Defer<IFilesController> filesController,
-            Defer<ILicensingHelper> licensingHelper, ApiEnviromentHelper apiEnviromentHelper)
+            Defer<ILicensingHelper> licensingHelper, ApiEnviromentHelper apiEnviromentHelper, Defer<IWebServerController> webServerController)
         {
+            _webServerController = webServerController;
             _securityContext = securityContext;
             _dataProvider = dataProvider;
             _taskManager = taskManager;

@@ -16,6 +16,7 @@ using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.EnterpriseServer.Code.WebServers;
 using TalleRex.EnterpriseServer.Code.Files;
+using TalleRex.EnterpriseServer.Code.Servers;
 
 namespace TalleRex.EnterpriseServer.Code.MailTemplate.Extensions;
 
@@ -161,7 +162,7 @@ public static class PackageSummaryLetterExtension
         }
 
         // files
-        letter.PackageRootFolder = filesController.Value.GetHomeFolder(packageId);
+        letter.PackageRootFolder = filesController.Value.GetHomeFolder(packageId, null);
 
         // reseller
         var reseller = userController.Value.GetUser(user.OwnerId);
