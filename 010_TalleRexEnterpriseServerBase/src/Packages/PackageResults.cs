@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace TalleRex.EnterpriseServer.Base.Packages
 {
@@ -16,11 +17,27 @@ namespace TalleRex.EnterpriseServer.Base.Packages
     /// <summary>A quota with its value in a plan or space (an offer line).</summary>
     public class DataSetQuotaValue
     {
+        // A quota row of the GetHostingPlanQuotas / GetPackageQuotas results (Offers: the Mos.O.<OfferId> quotas, 60000-69999).
+        public int QuotaId { get; set; }
+        public int GroupId { get; set; }
+        public string QuotaName { get; set; }
+        public string QuotaDescription { get; set; }
+        public int QuotaTypeId { get; set; }
+        public int QuotaValue { get; set; }
+        public int ParentQuotaValue { get; set; }
+        public string OfferId { get; set; }
+        public string DisplayName { get; set; }
+        public bool IsO365Addon { get; set; }
+        public string O365UnitType { get; set; }
     }
 
     /// <summary>A resource group with its quotas.</summary>
     public class DataSetQuotaGroup
     {
+        // A resource-group row of the same results with its quota rows.
+        public int GroupId { get; set; }
+        public string GroupName { get; set; }
+        public List<DataSetQuotaValue> Quotas { get; set; } = new List<DataSetQuotaValue>();
     }
 
     /// <summary>A plan with its resource groups and quotas.</summary>
@@ -32,6 +49,11 @@ namespace TalleRex.EnterpriseServer.Base.Packages
     /// <summary>Usage of one quota of a plan.</summary>
     public class HostingPlanQuotaUsage
     {
+        // One space created from the plan and its usage of the quota (IPackageController.GetPlanQuotaUsage).
+        public int PackageId { get; set; }
+        public string PackageName { get; set; }
+        public int UserId { get; set; }
+        public int QuotaUsage { get; set; }
     }
 
     /// <summary>
@@ -65,6 +87,12 @@ namespace TalleRex.EnterpriseServer.Base.Packages
     /// <summary>The plan of a space and its add-ons, in short.</summary>
     public class PackagePlanSummary
     {
+        // The space, its plan and its add-ons (IPackageController.GetPackagePlanSummary).
+        public int PackageId { get; set; }
+        public string PackageName { get; set; }
+        public int PlanId { get; set; }
+        public string PlanName { get; set; }
+        public PackageAddonInfo[] Addons { get; set; }
     }
 
     /// <summary>A type of service item (ServiceItemTypes table).</summary>

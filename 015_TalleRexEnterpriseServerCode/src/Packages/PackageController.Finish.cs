@@ -41,7 +41,7 @@ namespace TalleRex.EnterpriseServer.Code.Packages
                 return null;
             }
 
-            UserInfo user = _userController.Value.GetUser(userId);
+            UserInfoInternal user = _userController.Value.GetUser(userId);
             if (user != null)
             {
                 letter.User = user;
@@ -74,7 +74,8 @@ namespace TalleRex.EnterpriseServer.Code.Packages
             PackageInfo package = GetPackage(packageId);
             if (package == null)
             {
-                return BusinessErrorCodes.ERROR_PACKAGE_NOT_FOUND;
+                // the missing space answered as the other space members do
+                return _securityContext.CheckPackage(packageId, 0);
             }
 
             UserInfo user = _userController.Value.GetUser(package.UserId);
