@@ -70,8 +70,8 @@ namespace TalleRex.Portal.ExchangeServer
             {
                 // Both lists are read before anything is sent, so a conflict stops the save with
                 // no partial update.
-                List<ExchangeAccount> acceptList = acceptAccounts.GetItems(SelectedState.All);
-                List<ExchangeAccount> rejectList = rejectAccounts.GetItems(SelectedState.All);
+                var acceptList = acceptAccounts.GetItems(SelectedState.All);
+                var rejectList = rejectAccounts.GetItems(SelectedState.All);
                 // Accounts are matched by AccountName only, so two entries with the same name
                 // count as a duplicate even if their other fields differ.
                 if (acceptList.Intersect(rejectList, new EqualityComparer<ExchangeAccount, string>(x => x.AccountName)).Any())

@@ -7,6 +7,9 @@ using TalleRex.Portal.UserControls;
 
 namespace TalleRex.Portal.ExchangeServer.UserControls
 {
+    // The accounts of the dynamic distribution group models (TalleRex.Providers.HostedSolution) that the screens hand in and read back.
+    using ExchangeAccount = TalleRex.Providers.HostedSolution.ExchangeAccount;
+
     /// <summary>
     /// An e-mail address of the organization in PanelRequest.ItemID: the account name and one of the
     /// organization's domains; Email is "account@domain".

@@ -1,0 +1,31 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.ExchangeDynamicDistributionGroupEditDeliveryManagement" %>
+<%@ Register TagPrefix="uc" TagName="JQueryLockScreenMessage" Src="~/DesktopModules/UserControls/JQueryLockScreenMessage.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="ExchangeDynamicDistributionGroupEditTabs" Src="~/DesktopModules/ExchangeServer/UserControls/ExchangeDynamicDistributionGroupEditTabs.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<uc:JQueryLockScreenMessage ID="lockScreenMessage" runat="server" />
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<asp:Image ID="Image1" runat="server" />
+<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<div id="editTabsSection" runat="server"></div>
+<uc:ExchangeDynamicDistributionGroupEditTabs ID="editTabs" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<tr:CollapsiblePanel ID="sectionSenders" runat="server" />
+<asp:Panel ID="SendersPanel" runat="server" />
+<asp:Localize ID="locOrgInfo" runat="server" Text="Org Info" />
+<asp:RadioButton ID="rbOrgTypeInside" runat="server" />
+<asp:RadioButton ID="rbOrgTypeInsideOutside" runat="server" />
+<tr:CollapsiblePanel ID="sectionAcceptMessagesFrom" runat="server" />
+<asp:Panel ID="AcceptMessagesFromPanel" runat="server" />
+<asp:Localize ID="locAcceptInfo" runat="server" Text="Accept Info" />
+<tr:AccountsList ID="acceptAccounts" runat="server" />
+<tr:CollapsiblePanel ID="sectionRejectMessagesFrom" runat="server" />
+<asp:Panel ID="RejectMessagesFromPanel" runat="server" />
+<asp:Localize ID="locRejectInfo" runat="server" Text="Reject Info" />
+<tr:AccountsList ID="rejectAccounts" runat="server" />
+<tr:SimpleButton ID="btnUpdate" runat="server" OnClick="btnUpdate_Click" />
+<tr:SimpleButton ID="btnUpdateAndExit" runat="server" OnClick="btnUpdateAndExit_Click" />
+<tr:SimpleButton ID="btnClose" runat="server" OnClick="btnClose_Click" />
+<asp:ValidationSummary ID="ValSummary" runat="server" />

@@ -1,0 +1,26 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.ExchangeDynamicDistributionGroupEditGroupDelegation" %>
+<%@ Register TagPrefix="uc" TagName="JQueryLockScreenMessage" Src="~/DesktopModules/UserControls/JQueryLockScreenMessage.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="ExchangeDynamicDistributionGroupEditTabs" Src="~/DesktopModules/ExchangeServer/UserControls/ExchangeDynamicDistributionGroupEditTabs.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<uc:JQueryLockScreenMessage ID="lockScreenMessage" runat="server" />
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<asp:Image ID="Image1" runat="server" />
+<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<div id="editTabsSection" runat="server"></div>
+<uc:ExchangeDynamicDistributionGroupEditTabs ID="editTabs" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<tr:CollapsiblePanel ID="sectionSendAsAccounts" runat="server" />
+<asp:Panel ID="SendAsAccountsPanel" runat="server" />
+<asp:Localize ID="locSendAsAccounts" runat="server" Text="Send As Accounts" />
+<tr:AccountsList ID="sendAsAccounts" runat="server" />
+<tr:CollapsiblePanel ID="sectionSendOnBehalfAccounts" runat="server" />
+<asp:Panel ID="SendOnBehalfAccountsPanel" runat="server" />
+<asp:Localize ID="locSendOnBehalfAccounts" runat="server" Text="Send On Behalf Accounts" />
+<tr:AccountsList ID="sendOnBehalfAccounts" runat="server" />
+<tr:SimpleButton ID="btnUpdate" runat="server" OnClick="btnUpdate_Click" />
+<tr:SimpleButton ID="btnUpdateAndExit" runat="server" OnClick="btnUpdateAndExit_Click" />
+<tr:SimpleButton ID="btnClose" runat="server" OnClick="btnClose_Click" />
+<asp:ValidationSummary ID="ValSummary" runat="server" />

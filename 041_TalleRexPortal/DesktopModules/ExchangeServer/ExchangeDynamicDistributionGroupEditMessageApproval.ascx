@@ -1,0 +1,37 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.ExchangeDynamicDistributionGroupEditMessageApproval" %>
+<%@ Register TagPrefix="uc" TagName="JQueryLockScreenMessage" Src="~/DesktopModules/UserControls/JQueryLockScreenMessage.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="ExchangeDynamicDistributionGroupEditTabs" Src="~/DesktopModules/ExchangeServer/UserControls/ExchangeDynamicDistributionGroupEditTabs.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<uc:JQueryLockScreenMessage ID="lockScreenMessage" runat="server" />
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<asp:Image ID="Image1" runat="server" />
+<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<div id="editTabsSection" runat="server"></div>
+<uc:ExchangeDynamicDistributionGroupEditTabs ID="editTabs" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<asp:UpdatePanel ID="GeneralUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<tr:CollapsiblePanel ID="sectionModerationEnabled" runat="server" />
+<asp:Panel ID="ModerationEnabledPanel" runat="server" />
+<asp:Localize ID="locModerationInfo" runat="server" Text="Moderation Info" />
+<tr:SimpleCheckBox ID="scbModerationEnabled" runat="server" OnCheckedChanged="scbModerationEnabled_CheckedChanged" AutoPostBack="true" />
+<div id="moderationBlock" runat="server"></div>
+<tr:CollapsiblePanel ID="sectionGroupModerators" runat="server" />
+<asp:Panel ID="GroupModeratorsPanel" runat="server" />
+<asp:Localize ID="locGroupModerators" runat="server" Text="Group Moderators" />
+<tr:AccountsList ID="groupModeratorsAccounts" runat="server" />
+<tr:CollapsiblePanel ID="sectionSendersWithoutApproval" runat="server" />
+<asp:Panel ID="SendersWithoutApprovalPanel" runat="server" />
+<asp:Localize ID="locSendersWithoutApproval" runat="server" Text="Senders Without Approval" />
+<tr:AccountsList ID="sendersAccountsWithoutApproval" runat="server" />
+<tr:CollapsiblePanel ID="sectionModerationNotifications" runat="server" />
+<asp:Panel ID="ModerationNotificationsPanel" runat="server" />
+<asp:RadioButton ID="rbModerationNotificationsAlways" runat="server" />
+<asp:RadioButton ID="rbModerationNotificationsInternal" runat="server" />
+<asp:RadioButton ID="rbModerationNotificationsNever" runat="server" />
+<tr:SimpleButton ID="btnUpdate" runat="server" OnClick="btnUpdate_Click" />
+<tr:SimpleButton ID="btnUpdateAndExit" runat="server" OnClick="btnUpdateAndExit_Click" />
+<tr:SimpleButton ID="btnClose" runat="server" OnClick="btnClose_Click" />
+<asp:ValidationSummary ID="ValSummary" runat="server" />
