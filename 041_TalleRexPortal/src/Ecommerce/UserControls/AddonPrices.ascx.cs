@@ -6,10 +6,11 @@ using TalleRex.Portal.UserControls;
 using TalleRex.EnterpriseServer.Base.Ecommerce;
 using TalleRex.Providers.Ecommerce;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
+using EcProduct = TalleRex.EnterpriseServer.Base.Ecommerce.Product;
 
 namespace TalleRex.Portal.Ecommerce.UserControls
 {
-    public partial class AddonPrices : TalleRex.Portal.UserControls.ItemsGridBase<Product>
+    public partial class AddonPrices : TalleRex.Portal.UserControls.ItemsGridBase<EcProduct>
     {
         /// <summary>
         /// Defaults to false when nothing has been stored in view state yet; the value then
@@ -30,7 +31,7 @@ namespace TalleRex.Portal.Ecommerce.UserControls
             }
         }
 
-        public List<Product> AllGridItems
+        public List<EcProduct> AllGridItems
         {
             get
             {
@@ -46,7 +47,7 @@ namespace TalleRex.Portal.Ecommerce.UserControls
             }
         }
 
-        public List<Product> SelectedGridItems
+        public List<EcProduct> SelectedGridItems
         {
             get
             {
@@ -54,7 +55,7 @@ namespace TalleRex.Portal.Ecommerce.UserControls
             }
         }
 
-        public List<Product> UnselectedGridItems
+        public List<EcProduct> UnselectedGridItems
         {
             get
             {
@@ -68,7 +69,7 @@ namespace TalleRex.Portal.Ecommerce.UserControls
         /// Returns null for rows that do not match the requested state or have no selection
         /// checkbox, so callers see only matching rows.
         /// </summary>
-        protected override Product GetGridItem(GridViewRow row, SelectedState state)
+        protected override EcProduct GetGridItem(GridViewRow row, SelectedState state)
         {
             CheckBox chkSelect = row.FindControl("chkSelect") as CheckBox;
 
@@ -78,7 +79,7 @@ namespace TalleRex.Portal.Ecommerce.UserControls
                 return null;
 
             // create new item
-            Product item = new Product();
+            EcProduct item = new EcProduct();
             // The plan id comes from the grid's first data key, so gvProducts must declare it as
             // the first DataKeyNames entry.
             item.PlanId = Convert.ToInt32(gvProducts.DataKeys[row.RowIndex][0]);
@@ -90,7 +91,7 @@ namespace TalleRex.Portal.Ecommerce.UserControls
         /// After every change to the grid, products already listed are disabled in the selector and
         /// the delete button shows only while the grid has rows.
         /// </summary>
-        public void SetProducts(Product[] accounts)
+        public void SetProducts(EcProduct[] accounts)
         {
             BindItems(accounts, false);
             productSelectorField.SetDisabledProducts(this.GetItems(SelectedState.All).ToArray());
@@ -101,7 +102,7 @@ namespace TalleRex.Portal.Ecommerce.UserControls
     /// Items count as the same when their plan ids match; the ids are compared as text, ignoring
     /// case.
     /// </summary>
-    protected override bool Compare(Product first, Product second)
+    protected override bool Compare(EcProduct first, EcProduct second)
         {
             return String.Compare(first.PlanId.ToString(), second.PlanId.ToString(), true) == 0;
         }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Web.UI.WebControls;
 using TalleRex.EnterpriseServer.Base.Ecommerce;
 using TalleRex.EnterpriseServer.Base;
+using EcProduct = TalleRex.EnterpriseServer.Base.Ecommerce.Product;
 
 namespace TalleRex.Portal.Ecommerce.UserControls
 {
@@ -13,10 +14,10 @@ namespace TalleRex.Portal.Ecommerce.UserControls
 
 		#region Public properties
 
-		public Product SelectedItem => GetProducts().FirstOrDefault();
+		public EcProduct SelectedItem => GetProducts().FirstOrDefault();
 
 
-		public List<Product> SelectedItems => GetProducts();
+		public List<EcProduct> SelectedItems => GetProducts();
 
 		public ListSelectionMode SelectionMode
 		{
@@ -84,9 +85,9 @@ namespace TalleRex.Portal.Ecommerce.UserControls
 					SetSelectedItem(item);
 		}
 
-		public List<Product> GetProducts(bool isOnlySelected = true)
+		public List<EcProduct> GetProducts(bool isOnlySelected = true)
 		{
-			var products = new List<Product>();
+			var products = new List<EcProduct>();
 			foreach (var item in GetDDListCollection())
 			{
 				if (item.Selected || !isOnlySelected)
@@ -94,7 +95,7 @@ namespace TalleRex.Portal.Ecommerce.UserControls
 					if (!string.IsNullOrEmpty(item.Value))
 					{
 						var productId = Convert.ToInt32(item.Value);
-						products.Add(new Product
+						products.Add(new EcProduct
 						{
 							PlanId = productId,
 							Name = item.Text,
@@ -115,7 +116,7 @@ namespace TalleRex.Portal.Ecommerce.UserControls
 				item.Selected = false;
 		}
 
-		public void SetDisabledProducts(Product[] products)
+		public void SetDisabledProducts(EcProduct[] products)
 		{
 			ViewState["DisabledProducts"] = (from a in products select a.PlanId).ToArray();
 			BindDisabledProducts(products);
@@ -145,7 +146,7 @@ namespace TalleRex.Portal.Ecommerce.UserControls
 			SetDDListCollection(items);
 		}
 
-		protected static int CompareProduct(Product product1, Product product2)
+		protected static int CompareProduct(EcProduct product1, EcProduct product2)
 		{
 			return string.Compare(product1.PlanId.ToString(), product2.PlanId.ToString());
 		}
@@ -164,7 +165,7 @@ namespace TalleRex.Portal.Ecommerce.UserControls
 			return ddlProduct.Items.Cast<ListItem>().ToArray();
 		}
 
-		private void BindDisabledProducts(Product[] products)
+		private void BindDisabledProducts(EcProduct[] products)
 		{
 			if (products == null)
 				return;
@@ -182,7 +183,7 @@ namespace TalleRex.Portal.Ecommerce.UserControls
 			SetDDListCollection(items);
 		}
 
-		private ListItem[] GetDDListItems(Product[] products)
+		private ListItem[] GetDDListItems(EcProduct[] products)
 		{
 			var items = new List<ListItem>();
 

@@ -1,0 +1,8 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Ecommerce.UserControls.AddonPrices" %>
+<%@ Register TagPrefix="uc" TagName="ProductSelectorField" Src="~/DesktopModules/Ecommerce/UserControls/ProductSelectorField.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<asp:UpdatePanel ID="updPanelAddonPrices" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<uc:ProductSelectorField ID="productSelectorField" runat="server" />
+<tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
+<asp:GridView ID="gvProducts" runat="server" />
+<tr:SimpleButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />

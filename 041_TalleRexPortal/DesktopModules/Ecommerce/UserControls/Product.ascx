@@ -1,0 +1,45 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Ecommerce.UserControls.Product" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="CynedexCKEditor" Src="~/DesktopModules/SkinControls/CynedexCKEditor.ascx" %>
+<%@ Register TagPrefix="uc" TagName="ImageUpload" Src="~/DesktopModules/UserControls/ImageUpload.ascx" %>
+<%@ Register TagPrefix="uc" TagName="AddonPrices" Src="~/DesktopModules/Ecommerce/UserControls/AddonPrices.ascx" %>
+<asp:UpdatePanel ID="updPanelProduct" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<tr:SimpleCheckBox ID="chkEnabled" runat="server" OnCheckedChanged="chkEnabled_CheckedChanged" AutoPostBack="true" />
+<asp:Panel ID="pnlProduct" runat="server" />
+<asp:Label ID="lblName" runat="server" Text="Name" />
+<asp:TextBox ID="txtName" runat="server" />
+<asp:RequiredFieldValidator ID="valRequiredName" runat="server" ControlToValidate="txtName" />
+<asp:Label ID="lblDescription" runat="server" Text="Description" />
+<uc:CynedexCKEditor ID="ckeDetails" runat="server" />
+<asp:Label ID="lblProductInfo" runat="server" Text="Product Info" />
+<uc:CynedexCKEditor ID="ckeFeatures" runat="server" />
+<asp:Label ID="lblPopular" runat="server" Text="Popular" />
+<tr:SimpleCheckBox ID="chbPopular" runat="server" />
+<asp:Label ID="lblImageUrl" runat="server" Text="Image Url" />
+<uc:ImageUpload ID="imageUpload" runat="server" />
+<tr:SimpleButton ID="imageUpload1" runat="server" />
+<asp:Label ID="lblCost" runat="server" Text="Cost" />
+<asp:TextBox ID="txtCost" runat="server" />
+<asp:RegularExpressionValidator ID="valRegexCost" runat="server" ControlToValidate="txtName" ValidationExpression=".*" />
+<asp:Label ID="lblSetupFee" runat="server" Text="Setup Fee" />
+<asp:TextBox ID="txtSetupFee" runat="server" />
+<asp:RegularExpressionValidator ID="valRegexSetupFee" runat="server" ControlToValidate="txtName" ValidationExpression=".*" />
+<table><tr id="rowDomainTransferFee" runat="server"><td></td></tr></table>
+<asp:Label ID="lblDomainTransferFee" runat="server" Text="Domain Transfer Fee" />
+<asp:TextBox ID="txtDomainTransferFee" runat="server" />
+<asp:RegularExpressionValidator ID="valRegexDomainTransferFee" runat="server" ControlToValidate="txtName" ValidationExpression=".*" />
+<asp:Label ID="lblCategory" runat="server" Text="Category" />
+<tr:BootstrapDropDownList ID="ddlCategory" runat="server" />
+<asp:Label ID="lblTaxJarCategory" runat="server" Text="Tax Jar Category" />
+<tr:BootstrapDropDownList ID="ddlTaxJarCategory" runat="server" />
+<asp:Label ID="lblTaxJarCategorySetup" runat="server" Text="Tax Jar Category Setup" />
+<tr:BootstrapDropDownList ID="ddlTaxJarCategorySetup" runat="server" />
+<table><tr id="rowAddonPlans" runat="server"><td></td></tr></table>
+<asp:Label ID="lblPlans" runat="server" Text="Plans" />
+<uc:AddonPrices ID="addonPrices" runat="server" />
+<asp:Label ID="lblPrices" runat="server" Text="Prices" />
+<asp:HiddenField ID="hdnProductPrices" runat="server" />
+<asp:HiddenField ID="hdnProductPricesReadonly" runat="server" />
+<asp:HiddenField ID="hdnIsAddon" runat="server" />
+<asp:HiddenField ID="hdnSelectedPlans" runat="server" />
+<asp:HiddenField ID="hdnIsDomain" runat="server" />
