@@ -87,7 +87,7 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
 
 				FillCpu(snapshot?.ToDictionary(o => o.Date, o => o.Cpu));
 				FillMemory(snapshot?.ToDictionary(o => o.Date, o => o.Memory));
-				FillPagingFile(snapshot?.ToDictionary(o => o.Date, o => o.PagingFile));
+				FillPagingFile(snapshot?.ToDictionary(o => o.Date, o => (TelemetryInfo.MemoryInfo)o.PagingFile));
 				FillDrives(snapshot?.ToDictionary(o => o.Date, o => o.Drive));
 				FillNetwork(snapshot?.ToDictionary(o => o.Date, o => o.Network));
 				FillLocation(orgSettings, snapshot?.ToDictionary(o => o.Date, o => o.Location));
@@ -140,7 +140,7 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
 					ES.Services.WindowsAgent.GetTelemetry(deviceId, DateTime.UtcNow - period, DateTime.UtcNow)));
 		}
 
-		private void FillLocation(WinAgentSettings orgSettings, Dictionary<DateTime, string> data)
+		private void FillLocation(TalleRex.EnterpriseServer.Base.WindowsAgent.WinAgentSettings orgSettings, Dictionary<DateTime, string> data)
 		{
 			// Location shows only if requested, at least one sample has a location, geolocation is
 			// enabled and an API key is set.
