@@ -75,5 +75,8 @@ namespace TalleRex.Portal.ProviderControls
 
 			return dictionary;
 		}
+
+		// The enterprise server answers the service settings as key/value pairs (esServers/GetServiceSettings).
+		public StringDictionary ConvertArrayToDictionary(TalleRex.Providers.Base.Common.KeyValue[] settings) => ConvertArrayToDictionary(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(settings, s => s.Key + "=" + s.Value)));
 	}
 }
