@@ -22,6 +22,8 @@ namespace TalleRex.Providers.HostedSolution
 
 namespace TalleRex.Providers.HostedSolution
 {
+    // The portal's account grids keep these in the page's view state.
+    [System.Serializable]
     public class ExchangeAccount : TalleRex.Providers.Base.HostedSolution.ExchangeAccount
     {
         // 019 fills these from the Azure AD user (UsageLocation, AccountEnabled).
