@@ -142,8 +142,9 @@ namespace TalleRex.EnterpriseServer.Code.Wsus
         }
 
         /// <summary>
-        /// Replaces the value for one key in every root settings row (no item) that is not of the
-        /// Managed type, and stores it encrypted. The change is only staged here; the caller's
+        /// Replaces the value for one key in every root settings row (no item), and stores it
+        /// encrypted. (WinAgentSettingsType, 010 and 042, and 018's migrations name no Managed
+        /// settings type, so no root row is passed over.) The change is only staged here; the caller's
         /// SaveChanges writes it. First() throws if the key row is absent, which lands in the
         /// per-service catch and skips that service.
         /// </summary>
@@ -151,7 +152,7 @@ namespace TalleRex.EnterpriseServer.Code.Wsus
         {
             int keyId = dbContext.WinAgentSettingsKeys.Where(x => x.Name == key.Name).Select(x => x.Id).First();
 
-            int[] settIds = dbContext.WinAgentSettings.Where(x => x.ItemId == null && x.Type != (sbyte)WindowsAgentSettingsType.Managed).Select(x => x.Id).ToArray();
+            int[] settIds = dbContext.WinAgentSettings.Where(x => x.ItemId == null).Select(x => x.Id).ToArray();
 
             foreach (int settId in settIds)
             {
