@@ -7,6 +7,7 @@ using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.ResourcesChart;
 using TalleRex.EnterpriseServer.Base.StorageSpaces;
+using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.ExchangeOnline.Managers;
 using TalleRex.EnterpriseServer.Code.Reports;
@@ -281,7 +282,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
             {
                 if (throwOnError)
                     throw;
-                _taskManager.WriteError(ex, "Folder sizes or drive maps of organization {0} not read", itemId);
+                _taskManager.WriteError(ex, "Folder sizes or drive maps of organization {0} not read", itemId.ToString());
             }
 
             result.PageItems = files;
