@@ -1,0 +1,184 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Data;
+using System.Threading.Tasks;
+using TalleRex.Core.Server.Client;
+using TalleRex.EnterpriseServer.Base.AutomationIntegration;
+using TalleRex.EnterpriseServer.Base.Azure;
+using TalleRex.EnterpriseServer.Base.Common;
+using TalleRex.EnterpriseServer.Base.CustomFields;
+using TalleRex.EnterpriseServer.Base.EmailTriage;
+using TalleRex.EnterpriseServer.Base.ExchangeServer;
+using TalleRex.EnterpriseServer.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.HostedSolution.ExchangeUsersReport;
+using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
+using TalleRex.EnterpriseServer.Base.o365;
+using TalleRex.EnterpriseServer.Base.ObjectAuditLog;
+using TalleRex.EnterpriseServer.Base.Packages;
+using TalleRex.EnterpriseServer.Base.PendingActiveUserRequests;
+using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Base.Scheduling.Models;
+using TalleRex.EnterpriseServer.Base.Servers;
+using TalleRex.EnterpriseServer.Base.System;
+using TalleRex.EnterpriseServer.Base.Tasks;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteAd;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteApps;
+using TalleRex.Providers.Base.Common;
+using TalleRex.Providers.Base.FTP;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.HostedSolution.ACL;
+using TalleRex.Providers.Base.HostedSolution.AutomationIntegration;
+using TalleRex.Providers.Base.HostedSolution.Import;
+using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using TalleRex.Providers.Base.OS;
+using TalleRex.Providers.Base.ResultObjects;
+using TalleRex.Providers.Base.Web;
+using Twilio.Rest.Api.V2010.Account;
+using Organization = TalleRex.Providers.Base.HostedSolution.Organization;
+using OrphanedAdUser = TalleRex.EnterpriseServer.Base.HostedSolution.OrphanedAdUser;
+using OrganizationAzureSecuritySettings = TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationAzureSecuritySettings;
+using OrganizationO365Settings = TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings;
+using OrganizationO365TenantInfo = TalleRex.Providers.Base.HostedSolution.OrganizationO365TenantInfo;
+using OrganizationDomainName = TalleRex.Providers.Base.HostedSolution.OrganizationDomainName;
+using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser;
+using OrganizationUsersPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUsersPaged;
+using OrganizationUserWhenChanged = TalleRex.Providers.HostedSolution.OrganizationUserWhenChanged;
+using OrganizationUserProjectionsPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserProjectionsPaged;
+using OrganizationUserIncludesPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserIncludesPaged;
+using OrganizationUserSummariesPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserSummariesPaged;
+using UserAdvancedCriteria = TalleRex.Providers.Base.HostedSolution.UserAdvancedCriteria;
+using UserSearchResult = TalleRex.Providers.Base.HostedSolution.UserSearchResult;
+using UserFieldInfo = TalleRex.Providers.Base.HostedSolution.UserFieldInfo;
+using OrganizationUserSummary = TalleRex.Providers.Base.HostedSolution.OrganizationUserSummary;
+using OrganizationUserFacets = TalleRex.Providers.Base.HostedSolution.OrganizationUserFacets;
+using ExchangeAccount = TalleRex.Providers.Base.HostedSolution.ExchangeAccount;
+using ExchangeAccountType = TalleRex.Providers.Base.HostedSolution.ExchangeAccountType;
+using ExchangeAccountArchive = TalleRex.Providers.Base.HostedSolution.ExchangeAccountArchive;
+using ExchangeAccountsPaged = TalleRex.Providers.Base.HostedSolution.ExchangeAccountsPaged;
+using ExchangeAccountsPasswordChangeRequest = TalleRex.Providers.Base.HostedSolution.ExchangeAccountsPasswordChangeRequest;
+using StorageSpaceFileItem = TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFileItem;
+using OrganizationDeletedUser = TalleRex.Providers.Base.HostedSolution.OrganizationDeletedUser;
+using OrganizationDeletedUsersPaged = TalleRex.Providers.Base.HostedSolution.OrganizationDeletedUsersPaged;
+using PasswordPolicyResult = TalleRex.Providers.ResultObjects.PasswordPolicyResult;
+using DirectoryEntryForImportFilter = TalleRex.Providers.HostedSolution.DirectoryEntryForImportFilter;
+using SyncGroupWithO365Result = TalleRex.Providers.Base.MicrosoftOnlineServices.SyncGroupWithO365Result;
+using PasswordResetState = TalleRex.EnterpriseServer.Base.Users.PasswordResetState;
+using System.Linq;
+using TalleRex.EnterpriseServer.Base.Security;
+using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Data;
+using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.EnterpriseServer.Code.Users;
+using OrganizationLocation = TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationLocation;
+using ServiceLevel = TalleRex.EnterpriseServer.Base.HostedSolution.ServiceLevel;
+using Microsoft.Extensions.DependencyInjection;
+using TalleRex.EnterpriseServer.Code.FtpServers;
+using TalleRex.EnterpriseServer.Code.SchedulerTasks.OrganizationTasks;
+
+namespace TalleRex.EnterpriseServer.Code.HostedSolution;
+
+/// <summary>
+/// Deleting a user in the background (one-time schedules of SCHEDULE_TASK_DELETE_USER, which DeleteUserTask runs)
+/// and an FTP account's last logon.
+/// </summary>
+public partial class OrganizationController
+{
+    #region Deleting a user in the background
+
+    /// <summary>
+    /// Schedules the account's deletion: a one-time DeleteUserTask schedule in the organization's space whose
+    /// parameters carry the delete options as DeleteUserTask reads them back. Returns the schedule id, -1 when the
+    /// organization or the account is not found. DeletedBy defaults to the signed-in user (the portal pages leave it unset).
+    /// </summary>
+    public int SetDeletedUser(DeleteUserTaskExecuteDataModel data)
+    {
+        var org = GetOrganization(data.ItemId);
+        if (org == null)
+            return -1;
+
+        var account = GetAccount(data.ItemId, data.AccountId);
+        if (account == null)
+            return -1;
+
+        var deletedBy = data.DeletedBy != 0 ? data.DeletedBy : _securityContext.User.UserId;
+        var parameters = new[]
+        {
+            DeleteUserTaskParameter(DeleteUserTask.ItemIdParam, data.ItemId),
+            DeleteUserTaskParameter(DeleteUserTask.AccountIdParam, data.AccountId),
+            DeleteUserTaskParameter(DeleteUserTask.ArchiveParam, data.EnableExchangeOnpremiseMailboxArchive),
+            DeleteUserTaskParameter(DeleteUserTask.ArchiveOnlineMailboxParam, data.EnableExchangeOnlineMailboxArchive),
+            DeleteUserTaskParameter(DeleteUserTask.ArchiveOnlineArchiveMailboxParam, data.EnableExchangeOnlineArchiveMailboxArchive),
+            DeleteUserTaskParameter(DeleteUserTask.EmailForwardsXmlParam, ObjectUtils.Serialize(data.Forwards ?? new List<TalleRex.EnterpriseServer.Base.HostedSolution.ExchangeMailForwarding>())),
+            DeleteUserTaskParameter(DeleteUserTask.OnlineEmailForwardsXmlParam, ObjectUtils.Serialize(data.ForwardsOnline ?? new List<TalleRex.Providers.HostedSolution.ExchangeOnlineMailForwarding>())),
+            DeleteUserTaskParameter(DeleteUserTask.DeletedByIdParam, deletedBy),
+            DeleteUserTaskParameter(DeleteUserTask.DeletedAccountLinkParam, data.DeletedAccountLink),
+            DeleteUserTaskParameter(DeleteUserTask.OneDriveNewOwner, data.OneDriveNewOwner),
+            DeleteUserTaskParameter(DeleteUserTask.OneDriveRetentionDays, data.OneDriveRetentionDays),
+            DeleteUserTaskParameter(DeleteUserTask.LeaveO365Param, data.LeaveO365User),
+            DeleteUserTaskParameter(DeleteUserTask.DeleteFromRemoteAdParam, data.DeleteFromRemoteAd),
+            DeleteUserTaskParameter(DeleteUserTask.DeleteUserPasswords, data.DeleteUserPasswords),
+            DeleteUserTaskParameter(DeleteUserTask.IgnoreDeletePersonalFolderSettingsParam, data.IgnoreDeletePersonalFolderSettings),
+            DeleteUserTaskParameter(DeleteUserTask.IsDeletePersonalFolderParam, data.IsDeletePersonalFolder),
+            DeleteUserTaskParameter(DeleteUserTask.PFDriveLetterParam, data.PFDriveLetter),
+            DeleteUserTaskParameter(DeleteUserTask.PFReassignToNewAccountIdParam, data.PFReassignToNewAccountId),
+            DeleteUserTaskParameter(DeleteUserTask.IsArchiveUserParam, data.IsArchiveUser),
+            DeleteUserTaskParameter(DeleteUserTask.MailboxArchivingFromScratchParam, data.MailboxArchivingFromScratch),
+            DeleteUserTaskParameter(DeleteUserTask.ArchiveMailboxArchivingFromScratchParam, data.ArchiveMailboxArchivingFromScratch),
+            DeleteUserTaskParameter(DeleteUserTask.DeleteBoundPeerUserParam, data.DeleteBoundPeerUser),
+            DeleteUserTaskParameter(DeleteUserTask.ReleaseThirdPartyLicensesParam, data.ReleaseThirdPartyLicenses),
+            DeleteUserTaskParameter(DeleteUserTask.DeleteThirdPartyAccountsParam, data.DeleteThirdPartyAccounts)
+        };
+
+        var name = $"{(data.IsArchiveUser ? "Archive" : "Delete")} user {account.DisplayName ?? account.AccountName}";
+        return _schedulerController.Value.CreateOneTimeTask(org.PackageId, DeleteUserTask.TaskId, name, parameters);
+    }
+
+    /// <summary>
+    /// The running DeleteUserTask of the account (its one-time schedule's task, the account in its ACCOUNT_ID
+    /// parameter); null when the account's deletion or archiving is not running.
+    /// </summary>
+    public BackgroundTask GetDeletedOrArchivedUserTask(int accountId)
+    {
+        var scheduleIds = _schedulerController.Value.GetSchedulersByTask(DeleteUserTask.TaskId, DeleteUserTask.AccountIdParam,
+                accountId.ToString(global::System.Globalization.CultureInfo.InvariantCulture))
+            .Select(s => s.ScheduleId)
+            .ToHashSet();
+        if (scheduleIds.Count == 0)
+            return null;
+
+        return _taskManager.GetActiveScheduledTasks()
+            .Where(t => scheduleIds.Contains(t.Key))
+            .Select(t => t.Value)
+            .FirstOrDefault();
+    }
+
+    private static ScheduleTaskParameterInfo DeleteUserTaskParameter(string parameterId, object value)
+    {
+        return new ScheduleTaskParameterInfo
+        {
+            ParameterId = parameterId,
+            DataType = value is bool ? ScheduleTaskParameterType.Boolean : ScheduleTaskParameterType.String,
+            ParameterValue = Convert.ToString(value, global::System.Globalization.CultureInfo.InvariantCulture) ?? string.Empty
+        };
+    }
+
+    #endregion
+
+    #region FTP accounts
+
+    /// <summary>
+    /// The FTP account's last logon as its space's organization directory records it: the FTP controller's
+    /// GetUserLastLogonDate (FTP accounts are organization users); ftpSettings is not needed for that lookup.
+    /// </summary>
+    public Task<DateTimeOffset?> GetUserLastLogonDate(FtpAccount ftpAccount, StringDictionary ftpSettings)
+    {
+        return _serviceProvider.GetRequiredService<IFtpServerController>().GetUserLastLogonDate(ftpAccount);
+    }
+
+    #endregion
+}
