@@ -77,6 +77,8 @@ using TalleRex.EnterpriseServer.Code.Users;
 using OrganizationLocation = TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationLocation;
 using ServiceLevel = TalleRex.EnterpriseServer.Base.HostedSolution.ServiceLevel;
 using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json;
+using ItemNotFoundException = System.Management.Automation.ItemNotFoundException;
 using TalleRex.EnterpriseServer.Code.FtpServers;
 using TalleRex.EnterpriseServer.Code.SchedulerTasks.OrganizationTasks;
 
@@ -88,6 +90,8 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 /// </summary>
 public partial class OrganizationController
 {
+    private const string CreateOrganizationUserTaskId = "SCHEDULE_TASK_CREATE_ORGANIZATION_USER";
+
     #region Deleting a user in the background
 
     /// <summary>
@@ -108,30 +112,30 @@ public partial class OrganizationController
         var deletedBy = data.DeletedBy != 0 ? data.DeletedBy : _securityContext.User.UserId;
         var parameters = new[]
         {
-            DeleteUserTaskParameter(DeleteUserTask.ItemIdParam, data.ItemId),
-            DeleteUserTaskParameter(DeleteUserTask.AccountIdParam, data.AccountId),
-            DeleteUserTaskParameter(DeleteUserTask.ArchiveParam, data.EnableExchangeOnpremiseMailboxArchive),
-            DeleteUserTaskParameter(DeleteUserTask.ArchiveOnlineMailboxParam, data.EnableExchangeOnlineMailboxArchive),
-            DeleteUserTaskParameter(DeleteUserTask.ArchiveOnlineArchiveMailboxParam, data.EnableExchangeOnlineArchiveMailboxArchive),
-            DeleteUserTaskParameter(DeleteUserTask.EmailForwardsXmlParam, ObjectUtils.Serialize(data.Forwards ?? new List<TalleRex.EnterpriseServer.Base.HostedSolution.ExchangeMailForwarding>())),
-            DeleteUserTaskParameter(DeleteUserTask.OnlineEmailForwardsXmlParam, ObjectUtils.Serialize(data.ForwardsOnline ?? new List<TalleRex.Providers.HostedSolution.ExchangeOnlineMailForwarding>())),
-            DeleteUserTaskParameter(DeleteUserTask.DeletedByIdParam, deletedBy),
-            DeleteUserTaskParameter(DeleteUserTask.DeletedAccountLinkParam, data.DeletedAccountLink),
-            DeleteUserTaskParameter(DeleteUserTask.OneDriveNewOwner, data.OneDriveNewOwner),
-            DeleteUserTaskParameter(DeleteUserTask.OneDriveRetentionDays, data.OneDriveRetentionDays),
-            DeleteUserTaskParameter(DeleteUserTask.LeaveO365Param, data.LeaveO365User),
-            DeleteUserTaskParameter(DeleteUserTask.DeleteFromRemoteAdParam, data.DeleteFromRemoteAd),
-            DeleteUserTaskParameter(DeleteUserTask.DeleteUserPasswords, data.DeleteUserPasswords),
-            DeleteUserTaskParameter(DeleteUserTask.IgnoreDeletePersonalFolderSettingsParam, data.IgnoreDeletePersonalFolderSettings),
-            DeleteUserTaskParameter(DeleteUserTask.IsDeletePersonalFolderParam, data.IsDeletePersonalFolder),
-            DeleteUserTaskParameter(DeleteUserTask.PFDriveLetterParam, data.PFDriveLetter),
-            DeleteUserTaskParameter(DeleteUserTask.PFReassignToNewAccountIdParam, data.PFReassignToNewAccountId),
-            DeleteUserTaskParameter(DeleteUserTask.IsArchiveUserParam, data.IsArchiveUser),
-            DeleteUserTaskParameter(DeleteUserTask.MailboxArchivingFromScratchParam, data.MailboxArchivingFromScratch),
-            DeleteUserTaskParameter(DeleteUserTask.ArchiveMailboxArchivingFromScratchParam, data.ArchiveMailboxArchivingFromScratch),
-            DeleteUserTaskParameter(DeleteUserTask.DeleteBoundPeerUserParam, data.DeleteBoundPeerUser),
-            DeleteUserTaskParameter(DeleteUserTask.ReleaseThirdPartyLicensesParam, data.ReleaseThirdPartyLicenses),
-            DeleteUserTaskParameter(DeleteUserTask.DeleteThirdPartyAccountsParam, data.DeleteThirdPartyAccounts)
+            ScheduleParameter(DeleteUserTask.ItemIdParam, data.ItemId),
+            ScheduleParameter(DeleteUserTask.AccountIdParam, data.AccountId),
+            ScheduleParameter(DeleteUserTask.ArchiveParam, data.EnableExchangeOnpremiseMailboxArchive),
+            ScheduleParameter(DeleteUserTask.ArchiveOnlineMailboxParam, data.EnableExchangeOnlineMailboxArchive),
+            ScheduleParameter(DeleteUserTask.ArchiveOnlineArchiveMailboxParam, data.EnableExchangeOnlineArchiveMailboxArchive),
+            ScheduleParameter(DeleteUserTask.EmailForwardsXmlParam, ObjectUtils.Serialize(data.Forwards ?? new List<TalleRex.EnterpriseServer.Base.HostedSolution.ExchangeMailForwarding>())),
+            ScheduleParameter(DeleteUserTask.OnlineEmailForwardsXmlParam, ObjectUtils.Serialize(data.ForwardsOnline ?? new List<TalleRex.Providers.HostedSolution.ExchangeOnlineMailForwarding>())),
+            ScheduleParameter(DeleteUserTask.DeletedByIdParam, deletedBy),
+            ScheduleParameter(DeleteUserTask.DeletedAccountLinkParam, data.DeletedAccountLink),
+            ScheduleParameter(DeleteUserTask.OneDriveNewOwner, data.OneDriveNewOwner),
+            ScheduleParameter(DeleteUserTask.OneDriveRetentionDays, data.OneDriveRetentionDays),
+            ScheduleParameter(DeleteUserTask.LeaveO365Param, data.LeaveO365User),
+            ScheduleParameter(DeleteUserTask.DeleteFromRemoteAdParam, data.DeleteFromRemoteAd),
+            ScheduleParameter(DeleteUserTask.DeleteUserPasswords, data.DeleteUserPasswords),
+            ScheduleParameter(DeleteUserTask.IgnoreDeletePersonalFolderSettingsParam, data.IgnoreDeletePersonalFolderSettings),
+            ScheduleParameter(DeleteUserTask.IsDeletePersonalFolderParam, data.IsDeletePersonalFolder),
+            ScheduleParameter(DeleteUserTask.PFDriveLetterParam, data.PFDriveLetter),
+            ScheduleParameter(DeleteUserTask.PFReassignToNewAccountIdParam, data.PFReassignToNewAccountId),
+            ScheduleParameter(DeleteUserTask.IsArchiveUserParam, data.IsArchiveUser),
+            ScheduleParameter(DeleteUserTask.MailboxArchivingFromScratchParam, data.MailboxArchivingFromScratch),
+            ScheduleParameter(DeleteUserTask.ArchiveMailboxArchivingFromScratchParam, data.ArchiveMailboxArchivingFromScratch),
+            ScheduleParameter(DeleteUserTask.DeleteBoundPeerUserParam, data.DeleteBoundPeerUser),
+            ScheduleParameter(DeleteUserTask.ReleaseThirdPartyLicensesParam, data.ReleaseThirdPartyLicenses),
+            ScheduleParameter(DeleteUserTask.DeleteThirdPartyAccountsParam, data.DeleteThirdPartyAccounts)
         };
 
         var name = $"{(data.IsArchiveUser ? "Archive" : "Delete")} user {account.DisplayName ?? account.AccountName}";
@@ -139,32 +143,60 @@ public partial class OrganizationController
     }
 
     /// <summary>
-    /// The running DeleteUserTask of the account (its one-time schedule's task, the account in its ACCOUNT_ID
-    /// parameter); null when the account's deletion or archiving is not running.
+    /// The running DeleteUserTask of the account (task id SCHEDULE_TASK_DELETE_USER, the account in its ACCOUNT_ID
+    /// parameter, found as OrgUserDeferredOnOffTask finds a running create-user task); null when none runs.
     /// </summary>
     public BackgroundTask GetDeletedOrArchivedUserTask(int accountId)
     {
-        var scheduleIds = _schedulerController.Value.GetSchedulersByTask(DeleteUserTask.TaskId, DeleteUserTask.AccountIdParam,
-                accountId.ToString(global::System.Globalization.CultureInfo.InvariantCulture))
-            .Select(s => s.ScheduleId)
-            .ToHashSet();
-        if (scheduleIds.Count == 0)
-            return null;
-
-        return _taskManager.GetActiveScheduledTasks()
-            .Where(t => scheduleIds.Contains(t.Key))
-            .Select(t => t.Value)
-            .FirstOrDefault();
+        return RunningOrganizationUserTask(DeleteUserTask.TaskId, accountId);
     }
 
-    private static ScheduleTaskParameterInfo DeleteUserTaskParameter(string parameterId, object value)
+    private BackgroundTask RunningOrganizationUserTask(string taskId, int accountId)
     {
-        return new ScheduleTaskParameterInfo
+        var id = accountId.ToString(global::System.Globalization.CultureInfo.InvariantCulture);
+        return _serviceProvider.GetRequiredService<ITaskController>().GetProcessTasks(BackgroundTaskStatus.Running)
+            .FirstOrDefault(t => t.TaskId == taskId && t.Params.Any(p => p.Name == DeleteUserTask.AccountIdParam && p.Value?.ToString() == id));
+    }
+
+    #endregion
+
+    #region Creating a user in the background
+
+    /// <summary>
+    /// Schedules the rest of a new user's creation (mailbox, licences, groups ...): a one-time
+    /// SCHEDULE_TASK_CREATE_ORGANIZATION_USER schedule whose DATA parameter holds the model as JSON and ACCOUNT_ID the
+    /// account (CreateOrganizationUserTask reads both back and runs CreateUserTaskExecute). Returns the schedule id,
+    /// -1 when the organization is not found.
+    /// </summary>
+    public int SetCreateNewUserTask(CreateUserTaskExecuteDataModel data)
+    {
+        var org = GetOrganization(data.ItemId);
+        if (org == null)
+            return -1;
+
+        var parameters = new[]
         {
-            ParameterId = parameterId,
-            DataType = value is bool ? ScheduleTaskParameterType.Boolean : ScheduleTaskParameterType.String,
-            ParameterValue = Convert.ToString(value, global::System.Globalization.CultureInfo.InvariantCulture) ?? string.Empty
+            ScheduleParameter("ACCOUNT_ID", data.AccountId),
+            ScheduleParameter("DATA", JsonConvert.SerializeObject(data))
         };
+        var packageId = data.PackageId > 0 ? data.PackageId : org.PackageId;
+        return _schedulerController.Value.CreateOneTimeTask(packageId, CreateOrganizationUserTaskId, $"Create user {data.DisplayName ?? data.AccountName}", parameters);
+    }
+
+    /// <summary>
+    /// Carries out a deferred switch (OrgUserDeferredOnOffTask): switching on with creation data runs the deferred
+    /// creation (CreateUserTaskExecute), without it enables the account in the directory; switching off disables it.
+    /// </summary>
+    public async Task ExecuteOrgUserDeferredOnOff(int accountId, bool activate, CreateUserTaskExecuteDataModel data)
+    {
+        var account = GetAccountById(accountId) ?? throw new ItemNotFoundException("Account not found");
+
+        if (activate && data != null)
+            await CreateUserTaskExecute(data);
+        else if (activate)
+            EnableUser(account.ItemId, account.AccountName);
+        else
+            DisableUser(account.ItemId, account.AccountName);
     }
 
     #endregion
@@ -181,4 +213,14 @@ public partial class OrganizationController
     }
 
     #endregion
+
+    private static ScheduleTaskParameterInfo ScheduleParameter(string parameterId, object value)
+    {
+        return new ScheduleTaskParameterInfo
+        {
+            ParameterId = parameterId,
+            DataType = value is bool ? ScheduleTaskParameterType.Boolean : ScheduleTaskParameterType.String,
+            ParameterValue = Convert.ToString(value, global::System.Globalization.CultureInfo.InvariantCulture) ?? string.Empty
+        };
+    }
 }
