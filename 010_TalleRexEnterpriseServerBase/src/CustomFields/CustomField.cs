@@ -5,5 +5,10 @@ namespace TalleRex.EnterpriseServer.Base.CustomFields
     /// </summary>
     public class CustomField
     {
+        // The columns of the CustomFields table (Migration 3374), which EsMapper.ToCustomField maps.
+        public int Id { get; set; }
+        public int CustomFieldId { get; set; }
+        public string DisplayName { get; set; }
+        public int? ItemId { get; set; }
     }
 }
