@@ -81,7 +81,7 @@ using TalleRex.EnterpriseServer.Code.MailTemplate.Extensions;
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
-/// <summary>The password reset PIN by text message.</summary>
+/// <summary>The password reset PIN by text message, and the tenant's Global Administrators.</summary>
 public partial class OrganizationController
 {
     /// <summary>
@@ -114,5 +114,27 @@ public partial class OrganizationController
         var message = SendSms(user.MobilePhone, body, user.Country);
         if (message.Status == MessageResource.StatusEnum.Failed || message.Status == MessageResource.StatusEnum.Undelivered)
             _taskManager.WriteWarning($"The password reset PIN SMS was not delivered. Status - {message.Status}. ErrorCode - {message.ErrorCode}.");
+    }
+
+    /// <summary>
+    /// The organization's accounts that hold the tenant's Global Administrator role: the role found among the directory
+    /// role templates by its display name (as MicrosoftOnlineServicesController finds it), its members matched to the
+    /// accounts by Azure object id; none when the organization has no Microsoft Online service.
+    /// </summary>
+    public List<ExchangeAccount> GetOrganizationGlobalAdministratorUsers(int itemId)
+    {
+        var role = (_microsoftOnlineServicesController.Value.GetDirectoryRoleTemplates(itemId) ?? Array.Empty<DirectoryRole>())
+            .FirstOrDefault(r => r.DisplayName == "Global Administrator");
+        if (role == null || !Guid.TryParse(role.RoleTemplateId, out var roleTemplateId))
+            return new List<ExchangeAccount>();
+
+        var memberIds = (_microsoftOnlineServicesController.Value.GetAADRoleMembersById(itemId, roleTemplateId) ?? new List<MsolRoleMember>())
+            .Where(m => !string.IsNullOrEmpty(m.ObjectId))
+            .Select(m => m.ObjectId)
+            .ToHashSet(StringComparer.OrdinalIgnoreCase);
+
+        return GetAllOrganizationAccounts(itemId)
+            .Where(a => !string.IsNullOrEmpty(a.AzureObjectId) && memberIds.Contains(a.AzureObjectId))
+            .ToList();
     }
 }
