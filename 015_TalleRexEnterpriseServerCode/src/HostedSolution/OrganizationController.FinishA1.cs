@@ -1,0 +1,40 @@
+using TalleRex.EnterpriseServer.Base.HostedSolution;
+using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser;
+using Organization = TalleRex.Providers.Base.HostedSolution.Organization;
+
+namespace TalleRex.EnterpriseServer.Code.HostedSolution;
+
+// IOrganizationController, first half (FINISH round): account directory changes through the server agent.
+public partial class OrganizationController
+{
+    private OrganizationUser LoadOrgAndAccount(int itemId, int accountId, out Organization org)
+    {
+        org = GetOrganization(itemId);
+        return org == null ? null : GetAccount(itemId, accountId);
+    }
+
+    public void RemoveFromAllGroups(int orgItemId, int accountId)
+    {
+        // The disable option "remove from all groups": every directory group the account belongs to drops it.
+        var account = LoadOrgAndAccount(orgItemId, accountId, out _);
+        if (account == null)
+            return;
+        foreach (var group in GetSecurityGroupsByMember(orgItemId, accountId, false))
+            DeleteObjectFromSecurityGroup(orgItemId, accountId, group.AccountName);
+    }
+
+    public int SetUserPrincipalName(int itemId, int accountId, string userPrincipalName, InheritUPN inherit)
+    {
+        // Rests on the proxy's SetUserPrincipalName and the data provider's UpdateExchangeAccountUserPrincipalName;
+        // InheritUPN.PrimaryEmail makes the primary address follow the new name (the flag's comment: PrimaryEmailAddress => UserName).
+        var account = LoadOrgAndAccount(itemId, accountId, out var org);
+        if (account == null)
+            return -1;
+        var upn = userPrincipalName.ToLowerInvariant();
+        GetOrganizationProxy(org.ServiceId).SetUserPrincipalName(org.OrganizationId, account.AccountName, upn);
+        _dataProvider.UpdateExchangeAccountUserPrincipalName(accountId, upn);
+        if (inherit.HasFlag(InheritUPN.PrimaryEmail))
+            _dataProvider.UpdateExchangeAccountPrimaryEmailAddress(accountId, upn);
+        return 0;
+    }
+}

@@ -1,0 +1,75 @@
+using System;
+using TalleRex.EnterpriseServer.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.Azure;
+using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
+using TalleRex.Providers.Base.Common;
+using TalleRex.Providers.Base.ResultObjects;
+using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser;
+
+namespace TalleRex.EnterpriseServer.Code.HostedSolution;
+
+// IOrganizationController, first half (FINISH round): members whose store or service call exists nowhere in this
+// repository (no 018 table/procedure, no server-agent or Microsoft Online proxy call). They refuse, as
+// ExchangeServerController.Finish.cs does for the same reason, rather than answer something made up.
+public partial class OrganizationController
+{
+    // Rests on: no model, column or procedure holds a default organization.
+    public void SetDefaultOrganization(int newDefaultOrganizationId, int currentDefaultOrganizationId)
+        => throw new NotSupportedException("The default organization cannot be set: no stored procedure or column holds it.");
+
+    // Rests on: ExchangeAccountUkgSettings is created by no 018 migration and has no entity or procedure.
+    public bool DoNotDisableUserOnUkgStatus(int accountId)
+        => throw new NotSupportedException("The UKG status setting of an account cannot be read: no stored procedure or table holds it.");
+
+    // Rests on: as DoNotDisableUserOnUkgStatus.
+    public void SetDoNotDisableUserOnUkgStatus(int accountId, bool doNotDisableUserOnUkgStatus)
+        => throw new NotSupportedException("The UKG status setting of an account cannot be set: no stored procedure or table holds it.");
+
+    // Rests on: the Microsoft Online proxy has no call that revokes a user's sign-in sessions.
+    public void RevokeSignInSessions(int orgItemId, int accountId)
+        => throw new NotSupportedException("Sign-in sessions cannot be revoked: the Microsoft Online proxy has no call for it.");
+
+    // Rests on: as RevokeSignInSessions.
+    public void RevokeAllUserSessions(int orgItemId, int accountId)
+        => throw new NotSupportedException("User sessions cannot be revoked: the Microsoft Online proxy has no call for it.");
+
+    // Rests on: the Microsoft Online proxy has no call that disables a user's registered devices.
+    public void DisableUserDevices(int orgItemId, int accountId)
+        => throw new NotSupportedException("User devices cannot be disabled: the Microsoft Online proxy has no call for it.");
+
+    // Rests on: no Entra sign-in-activity call in the Microsoft Online proxy.
+    public OrganizationUser[] GetAadUsersWithLastSignInData(int itemId, out AzureADLicenseEnum? orgAadLicense)
+        => throw new NotSupportedException("Last sign-in data cannot be read: the Microsoft Online proxy has no sign-in-activity call.");
+
+    // Rests on: no Entra Verified ID client or settings in this repository.
+    public VerifiedIdPresentationInfo CreateVerifiedIdPresentationRequest(Guid token)
+        => throw new NotSupportedException("A Verified ID presentation request cannot be created: no Verified ID client exists.");
+
+    // Rests on: as CreateVerifiedIdPresentationRequest.
+    public VerifiedIdPresentationInfo GetVerifiedIdPresentationStatus(Guid token)
+        => throw new NotSupportedException("A Verified ID presentation status cannot be read: no Verified ID client exists.");
+
+    // Rests on: as CreateVerifiedIdPresentationRequest.
+    public bool IsVerifiedIdAllowedForToken(Guid token)
+        => throw new NotSupportedException("Verified ID cannot be checked: no Verified ID client exists.");
+
+    // Rests on: no table, column or procedure for the blocking exclusion exists in 018 or the EF model.
+    public void SetAccountBlockingExcluding(int accountId, bool exclude)
+        => throw new NotSupportedException("The blocking exclusion of an account cannot be set: no stored procedure or table holds it.");
+
+    // Rests on: as SetAccountBlockingExcluding.
+    public bool GetAccountBlockingExcluding(int accountId)
+        => throw new NotSupportedException("The blocking exclusion of an account cannot be read: no stored procedure or table holds it.");
+
+    // Rests on: the server agent's Organizations proxy has no thumbnail call.
+    public byte[] GetUserThumbnailPhoto(int itemId, int accountId)
+        => throw new NotSupportedException("The thumbnail photo cannot be read: the server agent has no call for it.");
+
+    // Rests on: as GetUserThumbnailPhoto.
+    public ResultObject SetUserThumbnailPhoto(int itemId, int accountId, byte[] photo)
+        => throw new NotSupportedException("The thumbnail photo cannot be set: the server agent has no call for it.");
+
+    // Rests on: no procedure returns a group's owner and no migration names the AdditionalGroups table's owner.
+    public int? GetAdditionalGroupOwnerId(int groupId)
+        => throw new NotSupportedException("The owner of an additional group cannot be read: no stored procedure returns it.");
+}
