@@ -38,3 +38,25 @@ public partial class OrganizationController
         return 0;
     }
 }
+
+public partial class OrganizationController
+{
+    // Null while the remote AD service is not registered (RemoteAdController.cs is out of the build).
+    private TalleRex.EnterpriseServer.Code.WindowsAgent.IRemoteAdController RemoteAdController => Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetService<TalleRex.EnterpriseServer.Code.WindowsAgent.IRemoteAdController>(_serviceProvider);
+
+    // Rests on: the proxy's SetUserPassword (directory), IRemoteAdController?.SyncPasswordFromPanelToRemoteAd for
+    // syncWithRemoteAd, and, for mailboxExists, the password-changed letter to the account's mailbox (the letter
+    // UserPasswordExpirationNotificationTask sends only when a mailbox exists). 0 done, -1 no organization or account.
+    public int SetUserPassword(int itemId, int accountId, string password, bool syncWithRemoteAd = true, bool mailboxExists = true)
+    {
+        var account = LoadOrgAndAccount(itemId, accountId, out var org);
+        if (account == null)
+            return -1;
+        GetOrganizationProxy(org.ServiceId).SetUserPassword(org.OrganizationId, account.AccountName, password);
+        if (syncWithRemoteAd)
+            RemoteAdController?.SyncPasswordFromPanelToRemoteAd(itemId, accountId, password);
+        if (mailboxExists && !string.IsNullOrEmpty(account.PrimaryEmailAddress))
+            SendPasswordChangedEmailNotification(itemId, accountId, account.PrimaryEmailAddress, null);
+        return 0;
+    }
+}
