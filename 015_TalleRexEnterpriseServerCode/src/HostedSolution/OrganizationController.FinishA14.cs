@@ -1,0 +1,42 @@
+using System;
+using TalleRex.EnterpriseServer.Code.Common;
+using Organization = TalleRex.Providers.Base.HostedSolution.Organization;
+using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser;
+using OrganizationO365Settings = TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings;
+using OrganizationPasswordSettings = TalleRex.Providers.Base.HostedSolution.OrganizationPasswordSettings;
+using ItemNotFoundException = System.Management.Automation.ItemNotFoundException;
+
+namespace TalleRex.EnterpriseServer.Code.HostedSolution;
+
+// IOrganizationController, first half (FINISH round): password renewal: a new random password that meets the
+// organization's policy (DisableUserOptionsPolicy.GeneratePassword, else IUserController.GeneratePassword), set in the
+// directory and synced to remote AD. The changed-password letter is the caller's (UserPasswordExpirationNotificationTask).
+public partial class OrganizationController
+{
+    // Rests on: CompromisedUserContainmentService ("reset the password to a new random password").
+    public void RenewPasswordForUser(int accountId, int itemId)
+    {
+        var account = LoadOrgAndAccount(itemId, accountId, out var org) ?? throw new ItemNotFoundException("Account not found");
+        SetDirectoryPassword(org, account, NewPolicyPassword(GetOrganizationPasswordSettings(itemId)));
+    }
+
+    // Rests on: as above with the caller's pre-loaded settings. o365Settings, customerId and mailboxExists steer nothing
+    // here: no Microsoft 365 password call exists in the proxy, and the caller sends the letter itself.
+    public void RenewPasswordForUser(OrganizationUser user, int itemId, OrganizationPasswordSettings organizationPasswordSettings, OrganizationO365Settings o365Settings, int customerId, bool mailboxExists)
+    {
+        var org = GetOrganization(itemId) ?? throw new ItemNotFoundException("Organization not found");
+        SetDirectoryPassword(org, user, NewPolicyPassword(organizationPasswordSettings));
+    }
+
+    private string NewPolicyPassword(OrganizationPasswordSettings settings)
+    {
+        var random = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<RandomPassword>(_serviceProvider);
+        return DisableUserOptionsPolicy.GeneratePassword(settings, random) ?? _userController.Value.GeneratePassword();
+    }
+
+    private void SetDirectoryPassword(Organization org, OrganizationUser account, string password)
+    {
+        GetOrganizationProxy(org.ServiceId).SetUserPassword(org.OrganizationId, account.AccountName, password);
+        RemoteAdController?.SyncPasswordFromPanelToRemoteAd(org.Id, account.AccountId, password);
+    }
+}
