@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using ExchangeAccountType = TalleRex.Providers.Base.HostedSolution.ExchangeAccountType;
 using Organization = TalleRex.Providers.Base.HostedSolution.Organization;
 using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser;
@@ -18,5 +20,23 @@ public partial class OrganizationController
             a.AccountType != ExchangeAccountType.User
             && OrganizationUserAccountTypes.Contains(a.AccountType)
             && string.Equals(a.PrimaryEmailAddress, email, StringComparison.OrdinalIgnoreCase));
+    }
+}
+
+public partial class OrganizationController
+{
+    // Rests on: the stored password reset states (GetAccountsPasswordResetStates) of the organization whose NotifyAfter
+    // has passed: the users the reminder pass (UserPasswordExpirationNotificationTask) walks.
+    public Task<List<OrganizationUser>> GetOrganizationUsersWithPasswordResetStateAsync(int itemId)
+    {
+        return Task.Run(() =>
+        {
+            var now = DateTime.Now;
+            var due = _dataProvider.GetAccountsPasswordResetStates()
+                .Where(s => s.OrganizationItemId == itemId && s.NotifyAfter <= now)
+                .Select(s => s.AccountId)
+                .ToHashSet();
+            return GetOrganizationUsers(itemId).Where(u => due.Contains(u.AccountId)).ToList();
+        });
     }
 }
