@@ -72,4 +72,8 @@ public partial class OrganizationController
     // Rests on: no procedure returns a group's owner and no migration names the AdditionalGroups table's owner.
     public int? GetAdditionalGroupOwnerId(int groupId)
         => throw new NotSupportedException("The owner of an additional group cannot be read: no stored procedure returns it.");
+
+    // Rests on: ExchangeOrganizationDomains' default flag is set by no stored procedure (018) and has no EF set.
+    public int SetOrganizationDefaultDomain(int itemId, int domainId)
+        => throw new NotSupportedException("The default domain of an organization cannot be set: no stored procedure sets it.");
 }
