@@ -41,17 +41,28 @@ public partial class OrganizationController
     public OrganizationUser[] GetAadUsersWithLastSignInData(int itemId, out AzureADLicenseEnum? orgAadLicense)
         => throw new NotSupportedException("Last sign-in data cannot be read: the Microsoft Online proxy has no sign-in-activity call.");
 
-    // Rests on: no Entra Verified ID client or settings in this repository.
+    private TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.IVerifiedIdService VerifiedIdService => Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.IVerifiedIdService>(_serviceProvider);
+
+    // The verification token's account, presented through IVerifiedIdService (whose callback sends the notification).
     public VerifiedIdPresentationInfo CreateVerifiedIdPresentationRequest(Guid token)
-        => throw new NotSupportedException("A Verified ID presentation request cannot be created: no Verified ID client exists.");
+    {
+        var accessToken = GetVerificationAccessToken(token) ?? throw new ArgumentException("Invalid or expired verification token.", nameof(token));
+        return VerifiedIdService.CreatePresentationRequest(accessToken.ItemId, accessToken.AccountId, token);
+    }
 
-    // Rests on: as CreateVerifiedIdPresentationRequest.
     public VerifiedIdPresentationInfo GetVerifiedIdPresentationStatus(Guid token)
-        => throw new NotSupportedException("A Verified ID presentation status cannot be read: no Verified ID client exists.");
+    {
+        var accessToken = GetVerificationAccessToken(token) ?? throw new ArgumentException("Invalid or expired verification token.", nameof(token));
+        return VerifiedIdService.GetPresentationStatus(accessToken.ItemId, accessToken.AccountId);
+    }
 
-    // Rests on: as CreateVerifiedIdPresentationRequest.
+    // Rests on: a valid verification token whose organization has Verified ID configured (IVerifiedIdService.IsConfigured);
+    // no store keeps a per-token allowance.
     public bool IsVerifiedIdAllowedForToken(Guid token)
-        => throw new NotSupportedException("Verified ID cannot be checked: no Verified ID client exists.");
+    {
+        var accessToken = GetVerificationAccessToken(token);
+        return accessToken != null && VerifiedIdService.IsConfigured(accessToken.ItemId);
+    }
 
     // Rests on: no table, column or procedure for the blocking exclusion exists in 018 or the EF model.
     public void SetAccountBlockingExcluding(int accountId, bool exclude)
