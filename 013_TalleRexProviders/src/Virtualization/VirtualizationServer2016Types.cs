@@ -7,7 +7,7 @@ namespace TalleRex.Providers.Virtualization
 {
     /// <summary>A service item: the enterprise server keeps each machine of a space (its Name, ServiceId, CreatedDate ...).</summary>
     [Serializable]
-    public class VirtualMachine : ServiceProviderItem
+    public class VirtualMachine : TalleRex.Providers.Base.Common.ServiceProviderItem
     {
         // What the Hyper-V providers (003) read and set, and the portal's VM grid (041) reads.
         public string VirtualMachineId { get; set; }

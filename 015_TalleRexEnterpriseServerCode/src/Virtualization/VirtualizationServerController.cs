@@ -4,11 +4,13 @@ using TalleRex.Base.Defer;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Packages;
+using TalleRex.EnterpriseServer.Base.Security;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.Virtualization;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
+using TalleRex.EnterpriseServer.Code.Log;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.EnterpriseServer.Code.Users;
@@ -44,13 +46,20 @@ public partial class VirtualizationServerController : IVirtualizationServerContr
 
     private readonly Defer<IUserController> _userController;
 
+    private readonly Defer<IAuditLogController> _auditLogController;
+
+    private readonly Defer<IMailHelper> _mailHelper;
+
     private readonly VirtualizationServerDataProvider _virtualizationDataProvider;
 
     public VirtualizationServerController(ApiEnviromentHelper apiEnviromentHelper, IDataProvider dataProvider,
         Defer<IPackageController> packageController, IReplicationHelper replicationHelper, SecurityContext securityContext,
         Defer<IServerController> serverController, Defer<IUserController> userController,
-        VirtualizationServerDataProvider virtualizationDataProvider)
+        VirtualizationServerDataProvider virtualizationDataProvider, Defer<IAuditLogController> auditLogController,
+        Defer<IMailHelper> mailHelper)
     {
+        _auditLogController = auditLogController;
+        _mailHelper = mailHelper;
         _apiEnviromentHelper = apiEnviromentHelper;
         _dataProvider = dataProvider;
         _packageController = packageController;
