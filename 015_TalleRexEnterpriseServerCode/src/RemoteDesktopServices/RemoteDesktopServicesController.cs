@@ -22,7 +22,7 @@ namespace TalleRex.EnterpriseServer.Code.RemoteDesktopServices;
 /// RDS servers through the server agent's RemoteDesktopServices service (RemoteDesktopServicesHelpers creates its
 /// proxy).
 /// </summary>
-public class RemoteDesktopServicesController : IRemoteDesktopServicesController
+public partial class RemoteDesktopServicesController : IRemoteDesktopServicesController
 {
 	private const string GroupName = "RDS";
 
@@ -33,9 +33,15 @@ public class RemoteDesktopServicesController : IRemoteDesktopServicesController
 	private readonly Defer<IPackageController> _packageController;
 	private readonly Defer<IServerController> _serverController;
 	private readonly IRemoteDesktopServicesHelpers _helpers;
+	private readonly Defer<HostedSolution.IOrganizationController> _organizationController;
+	private readonly Defer<Users.IUserController> _userController;
+	private readonly Defer<IMailHelper> _mailHelper;
 
-	public RemoteDesktopServicesController(IDataProvider dataProvider, SecurityContext securityContext, ITaskManager taskManager, ApiEnviromentHelper apiEnviromentHelper, Defer<IPackageController> packageController, Defer<IServerController> serverController, IRemoteDesktopServicesHelpers helpers)
+	public RemoteDesktopServicesController(IDataProvider dataProvider, SecurityContext securityContext, ITaskManager taskManager, ApiEnviromentHelper apiEnviromentHelper, Defer<IPackageController> packageController, Defer<IServerController> serverController, IRemoteDesktopServicesHelpers helpers, Defer<HostedSolution.IOrganizationController> organizationController, Defer<Users.IUserController> userController, Defer<IMailHelper> mailHelper)
 	{
+		_organizationController = organizationController;
+		_userController = userController;
+		_mailHelper = mailHelper;
 		_dataProvider = dataProvider;
 		_securityContext = securityContext;
 		_taskManager = taskManager;

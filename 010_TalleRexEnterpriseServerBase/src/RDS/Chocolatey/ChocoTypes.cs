@@ -41,10 +41,14 @@ namespace TalleRex.EnterpriseServer.Base.RDS.Chocolatey
     /// <summary>One page of the Chocolatey applications of an RDS server or collection (handed through by the web API).</summary>
     public class ChocoApplicationsPaged
     {
+        public int RecordsCount { get; set; }
+        public ChocoPackage[] Packages { get; set; }
     }
 
     /// <summary>One page of the packages of a Chocolatey source (handed through by the web API).</summary>
     public class ChocoPackagesPaged
     {
+        public int RecordsCount { get; set; }
+        public ChocoPackage[] Packages { get; set; }
     }
 }

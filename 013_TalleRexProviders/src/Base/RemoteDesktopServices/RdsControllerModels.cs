@@ -74,6 +74,7 @@ namespace TalleRex.Providers.Base.RemoteDesktopServices
     [Serializable]
     public class RdsServerStatusInfo
     {
+        public string Status { get; set; }
     }
 
     /// <summary>The full-desktop settings of an RDS collection.</summary>
