@@ -100,6 +100,8 @@ using TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Analysis;
 using TalleRex.EnterpriseServer.Code.WindowsAgent.Reports;
 using TalleRex.EnterpriseServer.Code.WindowsAgent.Services;
 using TalleRex.EnterpriseServer.Code.Wsus;
+using TalleRex.EnterpriseServer.Code.ExternalLogin;
+using TalleRex.EnterpriseServer.Code.Wiazards;
 using NodaTime;
 
 namespace TalleRex.EnterpriseServer.Code.Common;
