@@ -7,6 +7,7 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using TalleRex.Providers.Base.DomainRegistrar;
 using TalleRex.EnterpriseServer.Base.DomainRegistrar;
+using TalleRex.Providers.Base.DomainRegistrar.Godaddy;
 
 namespace TalleRex.EnterpriseServer.Code.Data
 {

@@ -10,8 +10,7 @@ using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common.OfflineDocuments.Models;
 using TalleRex.EnterpriseServer.Code.DomainRegistrar;
 using TalleRex.EnterpriseServer.Code.Ecommerce;
-using SqlCommandBuilder;
-using SqlCommandBuilder.Extension;
+using SqlCommandBuilder = TalleRex.EnterpriseServer.Code.Data.SqlCommandBuilder;
 
 namespace TalleRex.EnterpriseServer.Code.Data
 {
@@ -43,14 +42,14 @@ WHERE
     EcInvoices.IsAzure = 1
     AND EcInvoiceItems.Id IS NULL";
 
-            var cmd = new SqlCommandBuilder.SqlCommandBuilder();
+            var cmd = new SqlCommandBuilder();
             return cmd.GetCommand(sql).All<EcInvoice>(ConnectionString).ToArray();
         }
 
         public SubscriptionExt[] GetNeedInvoiceSubscriptions(double preBillDays)
         {
             var transactionType = (int)EsTransactionType.Charge;
-            var builder = new SqlCommandBuilder.SqlCommandBuilder();
+            var builder = new SqlCommandBuilder();
            // Lists charge transactions not yet placed on an invoice, grouped under the parent
            // subscription (ParentId, else own Id), so add-on charges land on the parent's invoice.
            // InvoiceDate is the latest pre-bill date in each group.
@@ -85,7 +84,7 @@ WHERE
 
         public SubscriptionExt[] GetNeedChargeSubscriptions(double preBillDays, int billThruDays)
         {
-            var builder = new SqlCommandBuilder.SqlCommandBuilder();
+            var builder = new SqlCommandBuilder();
            var items = builder.GetCommand(
                 @"
 SELECT s.*, 
@@ -109,7 +108,7 @@ WHERE s.ArchivedAt IS NULL AND s.CanceledAt IS NULL
 
         public Subscription[] GetNeedPaymentSubscriptions()
         {
-            var builder = new SqlCommandBuilder.SqlCommandBuilder();
+            var builder = new SqlCommandBuilder();
            // Sums every transaction not in state 2 across a parent and its add-ons; only parents
            // with a positive balance are returned.
            return builder.GetCommand(
@@ -128,7 +127,7 @@ WHERE EcSubscriptions.ParentId IS NULL
 
         public EcInvoice[] GetConnectWiseFailedInvoices()
         {
-            var builder = new SqlCommandBuilder.SqlCommandBuilder();
+            var builder = new SqlCommandBuilder();
            return builder.GetCommand(
                 @"
                     select * 
@@ -161,7 +160,7 @@ WHERE EcSubscriptions.ParentId IS NULL
                         // it, inside the same transaction.
                         if (!subscription.ParentId.HasValue)
                         {
-                            var tmp = new SqlCommandBuilder.SqlCommandBuilder().AddObject(new
+                            var tmp = new SqlCommandBuilder().AddObject(new
                             {
                                 ParentId = subscription.Id, UserId = DBNull.Value, PackageId = DBNull.Value
                             }).GetSelectCommand("EcSubscriptions").All<Subscription>(ConnectionString, transaction);
@@ -185,7 +184,7 @@ WHERE EcSubscriptions.ParentId IS NULL
             // The current balance is carried unchanged onto a zero-amount Cancellation
             // transaction, so the ledger shows when the cancellation happened.
             var balance = GetTransactionsSum(userid, item.Id, true, transaction);
-            new SqlCommandBuilder.SqlCommandBuilder().AddObject(new
+            new SqlCommandBuilder().AddObject(new
             {
                 UserId = userid, Id = item.Id, CanceledAt = DateTime.Now
             }).GetUpdateCommand("EcSubscriptions", "Id", "UserId").ExecuteNonQuery(transaction);
@@ -203,13 +202,13 @@ WHERE EcSubscriptions.ParentId IS NULL
         }
 
         private void UpdatePackageStatus(int? packageId, int? packageAddonId, int status, SqlTransaction transaction)
-            => new SqlCommandBuilder.SqlCommandBuilder().AddObject(new
+            => new SqlCommandBuilder().AddObject(new
             {
                 PackageId = packageId, StatusId = status, PackageAddonId = packageAddonId
             }, packageAddonId.HasValue ? "PackageId" : "PackageAddonId").GetUpdateCommand((packageAddonId.HasValue ? "PackageAddons" : "Packages"), packageAddonId.HasValue ? "PackageAddonId" : "PackageId").ExecuteNonQuery(ConnectionString, transaction);
 
         private int GetPackageStatus(int? packageId, int? packageAddonId, SqlTransaction transaction)
-            => new SqlCommandBuilder.SqlCommandBuilder().AddObject(new
+            => new SqlCommandBuilder().AddObject(new
             {
                 Id = packageAddonId ?? packageId
             }).GetCommand($"SELECT TOP 1 StatusID FROM {(packageAddonId.HasValue ? "PackageAddons" : "Packages")} WHERE {(packageAddonId.HasValue ? "PackageAddonId" : "PackageId")}=@id").ExecuteScalar<int>(ConnectionString, transaction);
@@ -227,7 +226,7 @@ WHERE EcSubscriptions.ParentId IS NULL
 
         public IEnumerable<EcInvoice> GetPaymentInvoices(int userId, int subscriptionId, int? paymentTransactionId)
         {
-            var builder = new SqlCommandBuilder.SqlCommandBuilder();
+            var builder = new SqlCommandBuilder();
             // Returns invoices holding charge lines that come after the last transaction that
             // brought the subscription group's balance to zero or below. When paymentTransactionId
             // is given, both that zero point and the lines must come before that transaction, so
@@ -263,7 +262,7 @@ AND ISNULL(S.ParentId, S.Id)=@subscriptionId) T ON T.InvoiceId = EcInvoices.Id")
 
         public IEnumerable<TaxJarLineItem> GetInvoiceTaxItems(int userId, int invoiceId)
         {
-            var builder = new SqlCommandBuilder.SqlCommandBuilder();
+            var builder = new SqlCommandBuilder();
             return builder.AddObject(new {UserId = userId, InvoiceId = invoiceId}).GetProcedureCommand("GetEcInvoiceTaxItems").All<TaxJarLineItem>(ConnectionString);
         }
 
@@ -276,7 +275,7 @@ AND ISNULL(S.ParentId, S.Id)=@subscriptionId) T ON T.InvoiceId = EcInvoices.Id")
                 // The invoice is read outside the transaction. Amount and UnpaidAmount are raised
                 // by the tax, while TaxAmount is set to it rather than added.
                 var invoice = GetEcInvoice(userId, invoiceId);
-                new SqlCommandBuilder.SqlCommandBuilder().AddObject(new { Id = invoiceId, UserId = userId, Amount = invoice.Amount + taxesAmount , UnpaidAmount = invoice.UnpaidAmount + taxesAmount, TaxAmount = taxesAmount }).GetUpdateCommand("EcInvoices", "Id", "UserId").ExecuteNonQuery(transaction);
+                new SqlCommandBuilder().AddObject(new { Id = invoiceId, UserId = userId, Amount = invoice.Amount + taxesAmount , UnpaidAmount = invoice.UnpaidAmount + taxesAmount, TaxAmount = taxesAmount }).GetUpdateCommand("EcInvoices", "Id", "UserId").ExecuteNonQuery(transaction);
                 var subs = GetEcSubscription(userId, subscriptionId, transaction);
                 // The same tax amount is also booked as a charge on the subscription, so the
                 // subscription balance matches the raised invoice total.
@@ -289,7 +288,7 @@ AND ISNULL(S.ParentId, S.Id)=@subscriptionId) T ON T.InvoiceId = EcInvoices.Id")
 
         public EcInvoice GetEcInvoice(int userId, int invoiceId, SqlTransaction transaction)
         {
-            var builder = new SqlCommandBuilder.SqlCommandBuilder();
+            var builder = new SqlCommandBuilder();
             var cmd = builder.AddObject(new
             {
                 UserId = userId, Id = invoiceId
@@ -305,7 +304,7 @@ AND ISNULL(S.ParentId, S.Id)=@subscriptionId) T ON T.InvoiceId = EcInvoices.Id")
 
         public IEnumerable<InvoiceItem> GetInvoiceItems(int userId, int invoiceId, SqlTransaction transaction)
         {
-            var builder = new SqlCommandBuilder.SqlCommandBuilder();
+            var builder = new SqlCommandBuilder();
             return builder.AddObject(new {UserId = userId, InvoiceId = invoiceId}).GetProcedureCommand("GetEcInvoiceItems").All<InvoiceItem>(ConnectionString, transaction);
         }
 
@@ -314,7 +313,7 @@ AND ISNULL(S.ParentId, S.Id)=@subscriptionId) T ON T.InvoiceId = EcInvoices.Id")
         
         public IEnumerable<InvoicePaymentItem> GetInvoicePaymentItems(int userId, int invoiceId, SqlTransaction sqlTransaction)
         {
-            var builder = new SqlCommandBuilder.SqlCommandBuilder();
+            var builder = new SqlCommandBuilder();
             return builder.AddObject(new
             {
                 UserId = userId, InvoiceId = invoiceId
@@ -336,7 +335,7 @@ AND ISNULL(S.ParentId, S.Id)=@subscriptionId) T ON T.InvoiceId = EcInvoices.Id")
 
         public IEnumerable<ReceiptPaymentItem> GetReceiptPaymentItems(int userId, int transactionId)
         {
-            var builder = new SqlCommandBuilder.SqlCommandBuilder();
+            var builder = new SqlCommandBuilder();
             // Lists every invoice a single payment transaction was applied to, with the share of
             // that payment put toward each invoice.
             return builder.AddObject(new { UserId = userId, TransactionId = transactionId }).GetCommand(@"

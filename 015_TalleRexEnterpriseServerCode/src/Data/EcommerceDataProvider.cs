@@ -28,7 +28,6 @@ using TalleRex.Templates;
 using Microsoft.Azure.Amqp.Framing;
 using System.Xml.Linq;
 using System.Net.Http.Json;
-using TalleRex.EnterpriseServer.Code.Data.Entity.Models.HyperV;
 using TalleRex.EnterpriseServer.Base.Azure;
 using NodaTime;
 using ConnectWiseProxy;
