@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Data;
+using System.Threading.Tasks;
+using TalleRex.Core.Server.Client;
+using TalleRex.EnterpriseServer.Base.AutomationIntegration;
+using TalleRex.EnterpriseServer.Base.Azure;
+using TalleRex.EnterpriseServer.Base.Common;
+using TalleRex.EnterpriseServer.Base.CustomFields;
+using TalleRex.EnterpriseServer.Base.EmailTriage;
+using TalleRex.EnterpriseServer.Base.ExchangeServer;
+using TalleRex.EnterpriseServer.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.HostedSolution.ExchangeUsersReport;
+using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
+using TalleRex.EnterpriseServer.Base.o365;
+using TalleRex.EnterpriseServer.Base.ObjectAuditLog;
+using TalleRex.EnterpriseServer.Base.Packages;
+using TalleRex.EnterpriseServer.Base.PendingActiveUserRequests;
+using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Base.Scheduling.Models;
+using TalleRex.EnterpriseServer.Base.Servers;
+using TalleRex.EnterpriseServer.Base.System;
+using TalleRex.EnterpriseServer.Base.Tasks;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteAd;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteApps;
+using TalleRex.Providers.Base.Common;
+using TalleRex.Providers.Base.FTP;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.HostedSolution.ACL;
+using TalleRex.Providers.Base.HostedSolution.AutomationIntegration;
+using TalleRex.Providers.Base.HostedSolution.Import;
+using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using TalleRex.Providers.Base.OS;
+using TalleRex.Providers.Base.ResultObjects;
+using TalleRex.Providers.Base.Web;
+using Twilio.Rest.Api.V2010.Account;
+using Organization = TalleRex.Providers.Base.HostedSolution.Organization;
+using OrphanedAdUser = TalleRex.EnterpriseServer.Base.HostedSolution.OrphanedAdUser;
+using OrganizationAzureSecuritySettings = TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationAzureSecuritySettings;
+using OrganizationO365Settings = TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings;
+using OrganizationO365TenantInfo = TalleRex.Providers.Base.HostedSolution.OrganizationO365TenantInfo;
+using OrganizationDomainName = TalleRex.Providers.Base.HostedSolution.OrganizationDomainName;
+using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser;
+using OrganizationUsersPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUsersPaged;
+using OrganizationUserWhenChanged = TalleRex.Providers.HostedSolution.OrganizationUserWhenChanged;
+using OrganizationUserProjectionsPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserProjectionsPaged;
+using OrganizationUserIncludesPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserIncludesPaged;
+using OrganizationUserSummariesPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserSummariesPaged;
+using UserAdvancedCriteria = TalleRex.Providers.Base.HostedSolution.UserAdvancedCriteria;
+using UserSearchResult = TalleRex.Providers.Base.HostedSolution.UserSearchResult;
+using UserFieldInfo = TalleRex.Providers.Base.HostedSolution.UserFieldInfo;
+using OrganizationUserSummary = TalleRex.Providers.Base.HostedSolution.OrganizationUserSummary;
+using OrganizationUserFacets = TalleRex.Providers.Base.HostedSolution.OrganizationUserFacets;
+using ExchangeAccount = TalleRex.Providers.Base.HostedSolution.ExchangeAccount;
+using ExchangeAccountType = TalleRex.Providers.Base.HostedSolution.ExchangeAccountType;
+using ExchangeAccountArchive = TalleRex.Providers.Base.HostedSolution.ExchangeAccountArchive;
+using ExchangeAccountsPaged = TalleRex.Providers.Base.HostedSolution.ExchangeAccountsPaged;
+using ExchangeAccountsPasswordChangeRequest = TalleRex.Providers.Base.HostedSolution.ExchangeAccountsPasswordChangeRequest;
+using StorageSpaceFileItem = TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFileItem;
+using OrganizationDeletedUser = TalleRex.Providers.Base.HostedSolution.OrganizationDeletedUser;
+using OrganizationDeletedUsersPaged = TalleRex.Providers.Base.HostedSolution.OrganizationDeletedUsersPaged;
+using PasswordPolicyResult = TalleRex.Providers.ResultObjects.PasswordPolicyResult;
+using DirectoryEntryForImportFilter = TalleRex.Providers.HostedSolution.DirectoryEntryForImportFilter;
+using SyncGroupWithO365Result = TalleRex.Providers.Base.MicrosoftOnlineServices.SyncGroupWithO365Result;
+using PasswordResetState = TalleRex.EnterpriseServer.Base.Users.PasswordResetState;
+using System.Linq;
+using TalleRex.EnterpriseServer.Base.Security;
+using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Data;
+using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.EnterpriseServer.Code.Users;
+using OrganizationLocation = TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationLocation;
+using ServiceLevel = TalleRex.EnterpriseServer.Base.HostedSolution.ServiceLevel;
+using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json;
+using ItemNotFoundException = System.Management.Automation.ItemNotFoundException;
+using TalleRex.EnterpriseServer.Code.FtpServers;
+using TalleRex.EnterpriseServer.Code.SchedulerTasks.OrganizationTasks;
+
+namespace TalleRex.EnterpriseServer.Code.HostedSolution;
+
+/// <summary>
+/// FORGC: restoring a deleted user in the background (one-time schedules of SCHEDULE_TASK_RESTORE_USER, which
+/// RestoreUserTask runs) and the user's country.
+/// </summary>
+public partial class OrganizationController
+{
+    /// <summary>
+    /// Schedules the account's restore: a one-time RestoreUserTask schedule in the organization's space whose
+    /// parameters are the ones RestoreUserTask reads back (offer ids comma-joined, as it splits them). Returns the
+    /// schedule id, -1 when the organization or the deleted-user record is not found. RestoredBy defaults to the
+    /// signed-in user, as SetDeletedUser's DeletedBy does.
+    /// </summary>
+    public int SetRestoredUser(RestoreUserTaskExecuteDataModel data)
+    {
+        var org = GetOrganization(data.ItemId);
+        if (org == null)
+            return -1;
+
+        var deletedUser = GetOrganizationDeletedUser(data.ItemId, data.AccountId);
+        if (deletedUser == null)
+            return -1;
+
+        var restoredBy = data.RestoredBy != 0 ? data.RestoredBy : _securityContext.User.UserId;
+        var parameters = new[]
+        {
+            ScheduleParameter(RestoreUserTask.ItemIdParam, data.ItemId),
+            ScheduleParameter(RestoreUserTask.AccountIdParam, data.AccountId),
+            ScheduleParameter(RestoreUserTask.RestoredByIdParam, restoredBy),
+            ScheduleParameter(RestoreUserTask.SelectedLicenseOfferIdsParam, string.Join(",", data.SelectedLicenseOfferIds ?? Array.Empty<string>())),
+            ScheduleParameter(RestoreUserTask.ConfirmBillableSeatsParam, data.ConfirmBillableSeats),
+            ScheduleParameter(RestoreUserTask.RestoredAccountLinkParam, data.RestoredAccountLink)
+        };
+
+        var user = deletedUser.User;
+        var name = $"Restore user {user?.DisplayName ?? user?.AccountName ?? data.AccountId.ToString(global::System.Globalization.CultureInfo.InvariantCulture)}";
+        return _schedulerController.Value.CreateOneTimeTask(org.PackageId, RestoreUserTask.TaskId, name, parameters);
+    }
+
+    /// <summary>
+    /// The running RestoreUserTask of the account (task id SCHEDULE_TASK_RESTORE_USER, the account in its ACCOUNT_ID
+    /// parameter); null when none runs. The twin of GetDeletedOrArchivedUserTask.
+    /// </summary>
+    public BackgroundTask GetRestoreUserTask(int accountId)
+    {
+        return RunningOrganizationUserTask(RestoreUserTask.TaskId, accountId);
+    }
+
+    /// <summary>
+    /// Sets only the user's country in the directory: the agent's SetUserGeneralSettings is called with the
+    /// directory's current values and the new country; the empty password leaves the password unchanged (as
+    /// RemoteAdController's directory sync relies on). Returns -1 when the organization or the account is not found.
+    /// </summary>
+    // Rests on: the Organizations proxy's one write call for user attributes (no country-only call exists); the
+    // address-book flag is not modelled on OrganizationUser, so false is passed as the panel's own syncs
+    // (MicrosoftOnlineServicesController, RemoteAdController) do. Whether Microsoft 365 follows is not shown: not done.
+    public int SetUserCountry(int itemId, int accountId, string country)
+    {
+        var org = GetOrganization(itemId);
+        var account = org == null ? null : GetAccount(itemId, accountId);
+        if (account == null)
+            return -1;
+
+        var proxy = GetOrganizationProxy(org.ServiceId);
+        var user = proxy.GetUserGeneralSettings(account.AccountName, org.OrganizationId);
+        if (user == null)
+            return -1;
+
+        proxy.SetUserGeneralSettings(org.OrganizationId, account.AccountName, user.DisplayName, string.Empty, false,
+            user.Disabled, user.Locked, user.FirstName, user.Initials, user.LastName, user.Address, user.City,
+            user.State, user.Zip, country, user.JobTitle, user.Company, user.Department, user.Office,
+            user.Manager?.AccountName ?? string.Empty, user.BusinessPhone, user.Fax, user.HomePhone, user.MobilePhone,
+            user.Pager, user.WebPage, user.Notes, user.ExternalEmail, user.UserMustChangePassword,
+            user.PasswordNeverExpires);
+        return 0;
+    }
+}
