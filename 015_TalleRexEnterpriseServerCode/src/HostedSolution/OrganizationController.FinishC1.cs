@@ -159,4 +159,23 @@ public partial class OrganizationController
             user.PasswordNeverExpires);
         return 0;
     }
+    /// <summary>
+    /// Stores the account's panel fields (name, addresses, plans, status, flags) from the given model: the same write
+    /// as IExchangeServerController.UpdateAccount (IDataProvider.UpdateExchangeAccount), whose caller
+    /// CreateOrganizationUserTask passes the account it read with GetAccount after setting its status.
+    /// </summary>
+    public void UpdateAccount(ExchangeAccount account)
+    {
+        _exchangeServerController.Value.UpdateAccount(account);
+    }
+
+    /// <summary>
+    /// The user's general settings as GetUserGeneralSettings reads them, but a missing organization or account is an
+    /// error (ItemNotFoundException "Account not found", as GetUserGeneralSettingsWithExtraDataOrThrow) instead of null.
+    /// </summary>
+    // Rests on: its name and its sibling GetUserGeneralSettingsWithExtraDataOrThrow; it has no caller besides 023's pass-through.
+    public OrganizationUser GetUserGeneralSettingsWithErrors(int itemId, int accountId)
+    {
+        return GetUserGeneralSettings(itemId, accountId) ?? throw new ItemNotFoundException("Account not found");
+    }
 }
