@@ -146,19 +146,15 @@ public partial class OrganizationController
         if (account == null)
             return -1;
 
-        var proxy = GetOrganizationProxy(org.ServiceId);
-        var user = proxy.GetUserGeneralSettings(account.AccountName, org.OrganizationId);
+        var user = GetOrganizationProxy(org.ServiceId).GetUserGeneralSettings(account.AccountName, org.OrganizationId);
         if (user == null)
             return -1;
 
-        proxy.SetUserGeneralSettings(org.OrganizationId, account.AccountName, user.DisplayName, string.Empty, false,
-            user.Disabled, user.Locked, user.FirstName, user.Initials, user.LastName, user.Address, user.City,
-            user.State, user.Zip, country, user.JobTitle, user.Company, user.Department, user.Office,
-            user.Manager?.AccountName ?? string.Empty, user.BusinessPhone, user.Fax, user.HomePhone, user.MobilePhone,
-            user.Pager, user.WebPage, user.Notes, user.ExternalEmail, user.UserMustChangePassword,
-            user.PasswordNeverExpires);
+        user.Country = country;
+        WriteDirectoryUser(org, account.AccountName, user);
         return 0;
     }
+
     /// <summary>
     /// Stores the account's panel fields (name, addresses, plans, status, flags) from the given model: the same write
     /// as IExchangeServerController.UpdateAccount (IDataProvider.UpdateExchangeAccount), whose caller
@@ -177,5 +173,53 @@ public partial class OrganizationController
     public OrganizationUser GetUserGeneralSettingsWithErrors(int itemId, int accountId)
     {
         return GetUserGeneralSettings(itemId, accountId) ?? throw new ItemNotFoundException("Account not found");
+    }
+    /// <summary>
+    /// Sets the manager of each account in the directory (the attribute the agent's SetUserGeneralSettings takes as
+    /// managerAccountName), keeping the directory's other values as SetUserCountry does. Returns -1 when the
+    /// organization or the manager is not found, or when any of the accounts could not be found/read (the others are
+    /// still set); 0 otherwise.
+    /// </summary>
+    // Rests on: the one directory write call for user attributes (no manager-only call in the Organizations proxy);
+    // the batch's single int result (023's doc) gives no per-account codes.
+    public Task<int> SetUsersManager(int itemId, int[] accountIds, int managerAccountId)
+    {
+        var org = GetOrganization(itemId);
+        var manager = org == null ? null : GetAccount(itemId, managerAccountId);
+        if (manager == null)
+            return Task.FromResult(-1);
+
+        var proxy = GetOrganizationProxy(org.ServiceId);
+        var result = 0;
+        foreach (var accountId in accountIds ?? Array.Empty<int>())
+        {
+            var account = GetAccount(itemId, accountId);
+            var user = account == null ? null : proxy.GetUserGeneralSettings(account.AccountName, org.OrganizationId);
+            if (user == null)
+            {
+                result = -1;
+                continue;
+            }
+
+            user.Manager = new OrganizationUser { AccountName = manager.AccountName };
+            WriteDirectoryUser(org, account.AccountName, user);
+        }
+
+        return Task.FromResult(result);
+    }
+
+    /// <summary>
+    /// Writes a directory user's attributes back through the agent's SetUserGeneralSettings; the empty password leaves
+    /// the password unchanged (as RemoteAdController's directory sync relies on) and the address-book flag, which
+    /// OrganizationUser does not model, is passed false as the panel's own syncs pass it.
+    /// </summary>
+    private void WriteDirectoryUser(Organization org, string accountName, OrganizationUser user)
+    {
+        GetOrganizationProxy(org.ServiceId).SetUserGeneralSettings(org.OrganizationId, accountName, user.DisplayName,
+            string.Empty, false, user.Disabled, user.Locked, user.FirstName, user.Initials, user.LastName, user.Address,
+            user.City, user.State, user.Zip, user.Country, user.JobTitle, user.Company, user.Department, user.Office,
+            user.Manager?.AccountName ?? string.Empty, user.BusinessPhone, user.Fax, user.HomePhone, user.MobilePhone,
+            user.Pager, user.WebPage, user.Notes, user.ExternalEmail, user.UserMustChangePassword,
+            user.PasswordNeverExpires);
     }
 }
