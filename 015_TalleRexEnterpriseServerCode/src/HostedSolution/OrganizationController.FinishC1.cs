@@ -222,4 +222,13 @@ public partial class OrganizationController
             user.Pager, user.WebPage, user.Notes, user.ExternalEmail, user.UserMustChangePassword,
             user.PasswordNeverExpires);
     }
+    /// <summary>
+    /// Stores whether the customer disabled the account (ExchangeAccounts.DisabledByCustomer, procedure
+    /// UpdateExchangeAccountDisabledByCustomer) from the account's Disabled flag.
+    /// </summary>
+    // Rests on: the 018 procedure's two parameters and the one matching field of ExchangeAccount (Disabled); no caller.
+    public void UpdateAccountDisabledByCustomer(ExchangeAccount account)
+    {
+        _dataProvider.UpdateExchangeAccountDisabledByCustomer(account.AccountId, account.Disabled);
+    }
 }
