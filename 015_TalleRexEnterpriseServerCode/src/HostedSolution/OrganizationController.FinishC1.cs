@@ -231,4 +231,24 @@ public partial class OrganizationController
     {
         _dataProvider.UpdateExchangeAccountDisabledByCustomer(account.AccountId, account.Disabled);
     }
+    /// <summary>
+    /// The general settings with the Azure Key Vault parameters included or not: the three-argument overload without
+    /// licence overrides.
+    /// </summary>
+    public OrganizationGeneralSettings GetOrganizationGeneralSettings(int itemId, bool includeAzureKeyVaultParameters)
+    {
+        return GetOrganizationGeneralSettings(itemId, includeAzureKeyVaultParameters, false);
+    }
+
+    /// <summary>
+    /// The organization's stored general settings (the one-argument read).
+    /// </summary>
+    // Rests on: what the layer already has. UpdateOrganizationGeneralSettings keeps every field (the secrets
+    // GoogleController/ManageEngineSdpController read with includeAzureKeyVaultParameters = true included) in the one
+    // settings XML, so there is no separate Key Vault part to add or leave out; OrganizationGeneralSettings has no
+    // licence-override field and no store holds overrides, so withLicensesOverride applies none.
+    public OrganizationGeneralSettings GetOrganizationGeneralSettings(int itemId, bool includeAzureKeyVaultParameters = false, bool withLicensesOverride = false)
+    {
+        return GetOrganizationGeneralSettings(itemId);
+    }
 }
