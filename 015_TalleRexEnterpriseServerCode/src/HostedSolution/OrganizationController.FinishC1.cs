@@ -1,0 +1,254 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Data;
+using System.Threading.Tasks;
+using TalleRex.Core.Server.Client;
+using TalleRex.EnterpriseServer.Base.AutomationIntegration;
+using TalleRex.EnterpriseServer.Base.Azure;
+using TalleRex.EnterpriseServer.Base.Common;
+using TalleRex.EnterpriseServer.Base.CustomFields;
+using TalleRex.EnterpriseServer.Base.EmailTriage;
+using TalleRex.EnterpriseServer.Base.ExchangeServer;
+using TalleRex.EnterpriseServer.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.HostedSolution.ExchangeUsersReport;
+using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
+using TalleRex.EnterpriseServer.Base.o365;
+using TalleRex.EnterpriseServer.Base.ObjectAuditLog;
+using TalleRex.EnterpriseServer.Base.Packages;
+using TalleRex.EnterpriseServer.Base.PendingActiveUserRequests;
+using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Base.Scheduling.Models;
+using TalleRex.EnterpriseServer.Base.Servers;
+using TalleRex.EnterpriseServer.Base.System;
+using TalleRex.EnterpriseServer.Base.Tasks;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteAd;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteApps;
+using TalleRex.Providers.Base.Common;
+using TalleRex.Providers.Base.FTP;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.HostedSolution.ACL;
+using TalleRex.Providers.Base.HostedSolution.AutomationIntegration;
+using TalleRex.Providers.Base.HostedSolution.Import;
+using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using TalleRex.Providers.Base.OS;
+using TalleRex.Providers.Base.ResultObjects;
+using TalleRex.Providers.Base.Web;
+using Twilio.Rest.Api.V2010.Account;
+using Organization = TalleRex.Providers.Base.HostedSolution.Organization;
+using OrphanedAdUser = TalleRex.EnterpriseServer.Base.HostedSolution.OrphanedAdUser;
+using OrganizationAzureSecuritySettings = TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationAzureSecuritySettings;
+using OrganizationO365Settings = TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings;
+using OrganizationO365TenantInfo = TalleRex.Providers.Base.HostedSolution.OrganizationO365TenantInfo;
+using OrganizationDomainName = TalleRex.Providers.Base.HostedSolution.OrganizationDomainName;
+using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser;
+using OrganizationUsersPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUsersPaged;
+using OrganizationUserWhenChanged = TalleRex.Providers.HostedSolution.OrganizationUserWhenChanged;
+using OrganizationUserProjectionsPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserProjectionsPaged;
+using OrganizationUserIncludesPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserIncludesPaged;
+using OrganizationUserSummariesPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserSummariesPaged;
+using UserAdvancedCriteria = TalleRex.Providers.Base.HostedSolution.UserAdvancedCriteria;
+using UserSearchResult = TalleRex.Providers.Base.HostedSolution.UserSearchResult;
+using UserFieldInfo = TalleRex.Providers.Base.HostedSolution.UserFieldInfo;
+using OrganizationUserSummary = TalleRex.Providers.Base.HostedSolution.OrganizationUserSummary;
+using OrganizationUserFacets = TalleRex.Providers.Base.HostedSolution.OrganizationUserFacets;
+using ExchangeAccount = TalleRex.Providers.Base.HostedSolution.ExchangeAccount;
+using ExchangeAccountType = TalleRex.Providers.Base.HostedSolution.ExchangeAccountType;
+using ExchangeAccountArchive = TalleRex.Providers.Base.HostedSolution.ExchangeAccountArchive;
+using ExchangeAccountsPaged = TalleRex.Providers.Base.HostedSolution.ExchangeAccountsPaged;
+using ExchangeAccountsPasswordChangeRequest = TalleRex.Providers.Base.HostedSolution.ExchangeAccountsPasswordChangeRequest;
+using StorageSpaceFileItem = TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFileItem;
+using OrganizationDeletedUser = TalleRex.Providers.Base.HostedSolution.OrganizationDeletedUser;
+using OrganizationDeletedUsersPaged = TalleRex.Providers.Base.HostedSolution.OrganizationDeletedUsersPaged;
+using PasswordPolicyResult = TalleRex.Providers.ResultObjects.PasswordPolicyResult;
+using DirectoryEntryForImportFilter = TalleRex.Providers.HostedSolution.DirectoryEntryForImportFilter;
+using SyncGroupWithO365Result = TalleRex.Providers.Base.MicrosoftOnlineServices.SyncGroupWithO365Result;
+using PasswordResetState = TalleRex.EnterpriseServer.Base.Users.PasswordResetState;
+using System.Linq;
+using TalleRex.EnterpriseServer.Base.Security;
+using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Data;
+using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.EnterpriseServer.Code.Users;
+using OrganizationLocation = TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationLocation;
+using ServiceLevel = TalleRex.EnterpriseServer.Base.HostedSolution.ServiceLevel;
+using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json;
+using ItemNotFoundException = System.Management.Automation.ItemNotFoundException;
+using TalleRex.EnterpriseServer.Code.FtpServers;
+using TalleRex.EnterpriseServer.Code.SchedulerTasks.OrganizationTasks;
+
+namespace TalleRex.EnterpriseServer.Code.HostedSolution;
+
+/// <summary>
+/// FORGC: restoring a deleted user in the background (one-time schedules of SCHEDULE_TASK_RESTORE_USER, which
+/// RestoreUserTask runs) and the user's country.
+/// </summary>
+public partial class OrganizationController
+{
+    /// <summary>
+    /// Schedules the account's restore: a one-time RestoreUserTask schedule in the organization's space whose
+    /// parameters are the ones RestoreUserTask reads back (offer ids comma-joined, as it splits them). Returns the
+    /// schedule id, -1 when the organization or the deleted-user record is not found. RestoredBy defaults to the
+    /// signed-in user, as SetDeletedUser's DeletedBy does.
+    /// </summary>
+    public int SetRestoredUser(RestoreUserTaskExecuteDataModel data)
+    {
+        var org = GetOrganization(data.ItemId);
+        if (org == null)
+            return -1;
+
+        var deletedUser = GetOrganizationDeletedUser(data.ItemId, data.AccountId);
+        if (deletedUser == null)
+            return -1;
+
+        var restoredBy = data.RestoredBy != 0 ? data.RestoredBy : _securityContext.User.UserId;
+        var parameters = new[]
+        {
+            ScheduleParameter(RestoreUserTask.ItemIdParam, data.ItemId),
+            ScheduleParameter(RestoreUserTask.AccountIdParam, data.AccountId),
+            ScheduleParameter(RestoreUserTask.RestoredByIdParam, restoredBy),
+            ScheduleParameter(RestoreUserTask.SelectedLicenseOfferIdsParam, string.Join(",", data.SelectedLicenseOfferIds ?? Array.Empty<string>())),
+            ScheduleParameter(RestoreUserTask.ConfirmBillableSeatsParam, data.ConfirmBillableSeats),
+            ScheduleParameter(RestoreUserTask.RestoredAccountLinkParam, data.RestoredAccountLink)
+        };
+
+        var user = deletedUser.User;
+        var name = $"Restore user {user?.DisplayName ?? user?.AccountName ?? data.AccountId.ToString(global::System.Globalization.CultureInfo.InvariantCulture)}";
+        return _schedulerController.Value.CreateOneTimeTask(org.PackageId, RestoreUserTask.TaskId, name, parameters);
+    }
+
+    /// <summary>
+    /// The running RestoreUserTask of the account (task id SCHEDULE_TASK_RESTORE_USER, the account in its ACCOUNT_ID
+    /// parameter); null when none runs. The twin of GetDeletedOrArchivedUserTask.
+    /// </summary>
+    public BackgroundTask GetRestoreUserTask(int accountId)
+    {
+        return RunningOrganizationUserTask(RestoreUserTask.TaskId, accountId);
+    }
+
+    /// <summary>
+    /// Sets only the user's country in the directory: the agent's SetUserGeneralSettings is called with the
+    /// directory's current values and the new country; the empty password leaves the password unchanged (as
+    /// RemoteAdController's directory sync relies on). Returns -1 when the organization or the account is not found.
+    /// </summary>
+    // Rests on: the Organizations proxy's one write call for user attributes (no country-only call exists); the
+    // address-book flag is not modelled on OrganizationUser, so false is passed as the panel's own syncs
+    // (MicrosoftOnlineServicesController, RemoteAdController) do. Whether Microsoft 365 follows is not shown: not done.
+    public int SetUserCountry(int itemId, int accountId, string country)
+    {
+        var org = GetOrganization(itemId);
+        var account = org == null ? null : GetAccount(itemId, accountId);
+        if (account == null)
+            return -1;
+
+        var user = GetOrganizationProxy(org.ServiceId).GetUserGeneralSettings(account.AccountName, org.OrganizationId);
+        if (user == null)
+            return -1;
+
+        user.Country = country;
+        WriteDirectoryUser(org, account.AccountName, user);
+        return 0;
+    }
+
+    /// <summary>
+    /// Stores the account's panel fields (name, addresses, plans, status, flags) from the given model: the same write
+    /// as IExchangeServerController.UpdateAccount (IDataProvider.UpdateExchangeAccount), whose caller
+    /// CreateOrganizationUserTask passes the account it read with GetAccount after setting its status.
+    /// </summary>
+    public void UpdateAccount(ExchangeAccount account)
+    {
+        _exchangeServerController.Value.UpdateAccount(account);
+    }
+
+    /// <summary>
+    /// The user's general settings as GetUserGeneralSettings reads them, but a missing organization or account is an
+    /// error (ItemNotFoundException "Account not found", as GetUserGeneralSettingsWithExtraDataOrThrow) instead of null.
+    /// </summary>
+    // Rests on: its name and its sibling GetUserGeneralSettingsWithExtraDataOrThrow; it has no caller besides 023's pass-through.
+    public OrganizationUser GetUserGeneralSettingsWithErrors(int itemId, int accountId)
+    {
+        return GetUserGeneralSettings(itemId, accountId) ?? throw new ItemNotFoundException("Account not found");
+    }
+    /// <summary>
+    /// Sets the manager of each account in the directory (the attribute the agent's SetUserGeneralSettings takes as
+    /// managerAccountName), keeping the directory's other values as SetUserCountry does. Returns -1 when the
+    /// organization or the manager is not found, or when any of the accounts could not be found/read (the others are
+    /// still set); 0 otherwise.
+    /// </summary>
+    // Rests on: the one directory write call for user attributes (no manager-only call in the Organizations proxy);
+    // the batch's single int result (023's doc) gives no per-account codes.
+    public Task<int> SetUsersManager(int itemId, int[] accountIds, int managerAccountId)
+    {
+        var org = GetOrganization(itemId);
+        var manager = org == null ? null : GetAccount(itemId, managerAccountId);
+        if (manager == null)
+            return Task.FromResult(-1);
+
+        var proxy = GetOrganizationProxy(org.ServiceId);
+        var result = 0;
+        foreach (var accountId in accountIds ?? Array.Empty<int>())
+        {
+            var account = GetAccount(itemId, accountId);
+            var user = account == null ? null : proxy.GetUserGeneralSettings(account.AccountName, org.OrganizationId);
+            if (user == null)
+            {
+                result = -1;
+                continue;
+            }
+
+            user.Manager = new OrganizationUser { AccountName = manager.AccountName };
+            WriteDirectoryUser(org, account.AccountName, user);
+        }
+
+        return Task.FromResult(result);
+    }
+
+    /// <summary>
+    /// Writes a directory user's attributes back through the agent's SetUserGeneralSettings; the empty password leaves
+    /// the password unchanged (as RemoteAdController's directory sync relies on) and the address-book flag, which
+    /// OrganizationUser does not model, is passed false as the panel's own syncs pass it.
+    /// </summary>
+    private void WriteDirectoryUser(Organization org, string accountName, OrganizationUser user)
+    {
+        GetOrganizationProxy(org.ServiceId).SetUserGeneralSettings(org.OrganizationId, accountName, user.DisplayName,
+            string.Empty, false, user.Disabled, user.Locked, user.FirstName, user.Initials, user.LastName, user.Address,
+            user.City, user.State, user.Zip, user.Country, user.JobTitle, user.Company, user.Department, user.Office,
+            user.Manager?.AccountName ?? string.Empty, user.BusinessPhone, user.Fax, user.HomePhone, user.MobilePhone,
+            user.Pager, user.WebPage, user.Notes, user.ExternalEmail, user.UserMustChangePassword,
+            user.PasswordNeverExpires);
+    }
+    /// <summary>
+    /// Stores whether the customer disabled the account (ExchangeAccounts.DisabledByCustomer, procedure
+    /// UpdateExchangeAccountDisabledByCustomer) from the account's Disabled flag.
+    /// </summary>
+    // Rests on: the 018 procedure's two parameters and the one matching field of ExchangeAccount (Disabled); no caller.
+    public void UpdateAccountDisabledByCustomer(ExchangeAccount account)
+    {
+        _dataProvider.UpdateExchangeAccountDisabledByCustomer(account.AccountId, account.Disabled);
+    }
+    /// <summary>
+    /// The general settings with the Azure Key Vault parameters included or not: the three-argument overload without
+    /// licence overrides.
+    /// </summary>
+    public OrganizationGeneralSettings GetOrganizationGeneralSettings(int itemId, bool includeAzureKeyVaultParameters)
+    {
+        return GetOrganizationGeneralSettings(itemId, includeAzureKeyVaultParameters, false);
+    }
+
+    /// <summary>
+    /// The organization's stored general settings (the one-argument read).
+    /// </summary>
+    // Rests on: what the layer already has. UpdateOrganizationGeneralSettings keeps every field (the secrets
+    // GoogleController/ManageEngineSdpController read with includeAzureKeyVaultParameters = true included) in the one
+    // settings XML, so there is no separate Key Vault part to add or leave out; OrganizationGeneralSettings has no
+    // licence-override field and no store holds overrides, so withLicensesOverride applies none.
+    public OrganizationGeneralSettings GetOrganizationGeneralSettings(int itemId, bool includeAzureKeyVaultParameters = false, bool withLicensesOverride = false)
+    {
+        return GetOrganizationGeneralSettings(itemId);
+    }
+}
