@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Data;
+using System.Threading.Tasks;
+using TalleRex.Core.Server.Client;
+using TalleRex.EnterpriseServer.Base.AutomationIntegration;
+using TalleRex.EnterpriseServer.Base.Azure;
+using TalleRex.EnterpriseServer.Base.Common;
+using TalleRex.EnterpriseServer.Base.CustomFields;
+using TalleRex.EnterpriseServer.Base.EmailTriage;
+using TalleRex.EnterpriseServer.Base.ExchangeServer;
+using TalleRex.EnterpriseServer.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.HostedSolution.ExchangeUsersReport;
+using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
+using TalleRex.EnterpriseServer.Base.o365;
+using TalleRex.EnterpriseServer.Base.ObjectAuditLog;
+using TalleRex.EnterpriseServer.Base.Packages;
+using TalleRex.EnterpriseServer.Base.PendingActiveUserRequests;
+using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Base.Scheduling.Models;
+using TalleRex.EnterpriseServer.Base.Servers;
+using TalleRex.EnterpriseServer.Base.System;
+using TalleRex.EnterpriseServer.Base.Tasks;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteAd;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteApps;
+using TalleRex.Providers.Base.Common;
+using TalleRex.Providers.Base.FTP;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.HostedSolution.ACL;
+using TalleRex.Providers.Base.HostedSolution.AutomationIntegration;
+using TalleRex.Providers.Base.HostedSolution.Import;
+using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using TalleRex.Providers.Base.OS;
+using TalleRex.Providers.Base.ResultObjects;
+using TalleRex.Providers.Base.Web;
+using Twilio.Rest.Api.V2010.Account;
+using Organization = TalleRex.Providers.Base.HostedSolution.Organization;
+using OrphanedAdUser = TalleRex.EnterpriseServer.Base.HostedSolution.OrphanedAdUser;
+using OrganizationAzureSecuritySettings = TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationAzureSecuritySettings;
+using OrganizationO365Settings = TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings;
+using OrganizationO365TenantInfo = TalleRex.Providers.Base.HostedSolution.OrganizationO365TenantInfo;
+using OrganizationDomainName = TalleRex.Providers.Base.HostedSolution.OrganizationDomainName;
+using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser;
+using OrganizationUsersPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUsersPaged;
+using OrganizationUserWhenChanged = TalleRex.Providers.HostedSolution.OrganizationUserWhenChanged;
+using OrganizationUserProjectionsPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserProjectionsPaged;
+using OrganizationUserIncludesPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserIncludesPaged;
+using OrganizationUserSummariesPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserSummariesPaged;
+using UserAdvancedCriteria = TalleRex.Providers.Base.HostedSolution.UserAdvancedCriteria;
+using UserSearchResult = TalleRex.Providers.Base.HostedSolution.UserSearchResult;
+using UserFieldInfo = TalleRex.Providers.Base.HostedSolution.UserFieldInfo;
+using OrganizationUserSummary = TalleRex.Providers.Base.HostedSolution.OrganizationUserSummary;
+using OrganizationUserFacets = TalleRex.Providers.Base.HostedSolution.OrganizationUserFacets;
+using ExchangeAccount = TalleRex.Providers.Base.HostedSolution.ExchangeAccount;
+using ExchangeAccountType = TalleRex.Providers.Base.HostedSolution.ExchangeAccountType;
+using ExchangeAccountArchive = TalleRex.Providers.Base.HostedSolution.ExchangeAccountArchive;
+using ExchangeAccountsPaged = TalleRex.Providers.Base.HostedSolution.ExchangeAccountsPaged;
+using ExchangeAccountsPasswordChangeRequest = TalleRex.Providers.Base.HostedSolution.ExchangeAccountsPasswordChangeRequest;
+using StorageSpaceFileItem = TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFileItem;
+using OrganizationDeletedUser = TalleRex.Providers.Base.HostedSolution.OrganizationDeletedUser;
+using OrganizationDeletedUsersPaged = TalleRex.Providers.Base.HostedSolution.OrganizationDeletedUsersPaged;
+using PasswordPolicyResult = TalleRex.Providers.ResultObjects.PasswordPolicyResult;
+using DirectoryEntryForImportFilter = TalleRex.Providers.HostedSolution.DirectoryEntryForImportFilter;
+using SyncGroupWithO365Result = TalleRex.Providers.Base.MicrosoftOnlineServices.SyncGroupWithO365Result;
+using PasswordResetState = TalleRex.EnterpriseServer.Base.Users.PasswordResetState;
+
+namespace TalleRex.EnterpriseServer.Code.HostedSolution;
+
+// FORGD: members whose data model or agent call exists nowhere in the repo; each refuses the way FinishA2's siblings do.
+public partial class OrganizationController
+{
+    private const string PamModelsMissing = "Privileged access management cannot be served: its request and user models (CreatePAMRequestData, PrivilegedAccessManagementRequest(Data), PrivilegedAccessManagementUserData) hold no fields.";
+    private const string ArchiveIdMissing = "The mailbox archive cannot be reached by id: ExchangeAccountArchive holds no archive id or file location.";
+    private const string PersonalSignaturesMissing = "Personal e-mail signatures cannot be read: EmailSignature holds no account id.";
+
+    // Refusal: the PAM models are empty stand-ins (010 OrganizationRequestModels.cs).
+    public bool CheckIfUserIsPAMAuthorizer(int customerId, int userId)
+        => throw new NotSupportedException(PamModelsMissing);
+
+    // Refusal: the PAM models are empty stand-ins.
+    public CreatePamRequestResult CreatePrivilegedAccessManagementRequest(CreatePAMRequestData requestData)
+        => throw new NotSupportedException(PamModelsMissing);
+
+    // Refusal: the PAM models are empty stand-ins.
+    public PrivilegedAccessManagementRequestData GetPrivilegedAccessManagementRequestData(Guid accessToken)
+        => throw new NotSupportedException(PamModelsMissing);
+
+    // Refusal: the PAM models are empty stand-ins.
+    public PrivilegedAccessManagementUserData GetPrivilegedAccessManagementUserData(int accessUserId)
+        => throw new NotSupportedException(PamModelsMissing);
+
+    // Refusal: the PAM models are empty stand-ins (no request to answer for).
+    public PamResponseData GetPamResponseData()
+        => throw new NotSupportedException(PamModelsMissing);
+
+    // Refusal: the PAM models are empty stand-ins.
+    public int EvaluateUserPermissionsToPAM(Guid accessToken, bool isApproved, string comment, int updatedBy, int timeToLeave, string ipAddress)
+        => throw new NotSupportedException(PamModelsMissing);
+
+    // Refusal: the PAM models are empty stand-ins.
+    public int RemoveUserPermissionsToPAM(int accessUserId, int groupId, int updatedBy)
+        => throw new NotSupportedException(PamModelsMissing);
+
+    // Refusal: the PAM models are empty stand-ins.
+    public int RevokePamAccess(Guid accessToken, int revokedBy)
+        => throw new NotSupportedException(PamModelsMissing);
+
+    // Refusal: the PAM models are empty stand-ins.
+    public void SetPamCurrentAccessStatusRevoked(int requestId, int updatedBy)
+        => throw new NotSupportedException(PamModelsMissing);
+
+    // Refusal: the PAM models are empty stand-ins.
+    public EntraAccessAssignmentRemovingType RemoveUserEntraAccessAssignment(int accessUserId, string accessItemId, int pamRequestId, int updatedBy, PimAccessItemType accessItemType)
+        => throw new NotSupportedException(PamModelsMissing);
+
+    // Refusal: the PAM models are empty stand-ins (no letter model or recipients).
+    public int SendPrivilegedAccessCreationConfirmEmail(Guid accessTokenGuid, int userId)
+        => throw new NotSupportedException(PamModelsMissing);
+
+    // Refusal: the PAM models are empty stand-ins (no SMS text).
+    public int SendPrivilegedAccessCreationConfirmSms(Guid accessTokenGuid, int userId)
+        => throw new NotSupportedException(PamModelsMissing);
+
+    // Refusal: the PAM models are empty stand-ins.
+    public void PAMRequestReviewedSendNotificationsBackgroundTask(PrivilegedAccessManagementRequest request, string ipAddress)
+        => throw new NotSupportedException(PamModelsMissing);
+
+    // Refusal: the PAM models are empty stand-ins.
+    public void PAMRequestCreatedSendNotificationsBackgroundTask(CreatePAMRequestData requestData, Guid accessTokenGuid, int[] pamAuthorizersIds, IList<ServicePAMShadowGroup> shadowGroups, DirectoryRole[] pimRoles, PimEligibleEntraGroup[] pimGroups)
+        => throw new NotSupportedException(PamModelsMissing);
+
+    // Refusal: ExchangeAccountArchive (013 stand-in) has no archive id to match.
+    public ExchangeAccountArchive GetExchangeAccountArchivesById(int accountId, int archiveId)
+        => throw new NotSupportedException(ArchiveIdMissing);
+
+    // Refusal: ExchangeAccountArchive has no archive id or file location.
+    public byte[] GetArchiveFileBinaryChunkById(int packageId, int itemId, int deleteAccountId, int archiveId, long offset, int length)
+        => throw new NotSupportedException(ArchiveIdMissing);
+
+    // Refusal: ExchangeAccountArchive has no archive id or Azure blob location.
+    public Uri GetArchiveFileSasUri(int itemId, int deleteAccountId, int archiveId)
+        => throw new NotSupportedException(ArchiveIdMissing);
+
+    // Refusal: ExchangeAccountArchive has no archive id or file location.
+    public void RemoveExchangeAccountArchive(int packageId, int itemId, int deleteAccountId, int archiveId)
+        => throw new NotSupportedException(ArchiveIdMissing);
+
+    // Refusal: ExchangeAccountArchive has no archive id or file location.
+    public SystemFile GetMailboxArchiveFileInfo(int packageId, int itemId, int deleteAccountId, int archiveId)
+        => throw new NotSupportedException(ArchiveIdMissing);
+
+    // Refusal: no archive id in the model and no stored procedure updates an archive's size.
+    public void UpdateExchangeAccountArchiveSizeIfNeed(int archiveId, long size)
+        => throw new NotSupportedException("The archive size cannot be updated: no stored procedure updates an archive row and ExchangeAccountArchive holds no archive id.");
+
+    // Refusal: no archive id in the model and no stored procedure updates an archive's path.
+    public void UpdateExchangeAccountArchivePath(int archiveId, string newArchivePath, long size)
+        => throw new NotSupportedException("The archive path cannot be updated: no stored procedure updates an archive row and ExchangeAccountArchive holds no archive id.");
+
+    // Refusal: no stored procedure updates an archive's size.
+    public void UpdateExchangeAccountArchiveSize(int itemId, string userPrincipalName, string storePath)
+        => throw new NotSupportedException("The archive size cannot be updated: no stored procedure updates an archive row.");
+
+    // Refusal: EmailSignature (013) has no account id.
+    public Task<EmailSignature[]> GetPersonalEmailSignatures(int itemId, int accountId)
+        => throw new NotSupportedException(PersonalSignaturesMissing);
+
+    // Refusal: EmailSignature (013) has no account id (accountId/includeOrganization select personal signatures).
+    public Task<PagedData<EmailSignature>> GetEmailSignaturesPaged(int orgItemId, int? accountId, bool includeOrganization, int pageSize, int pageIndex, string searchInput, string searchField, string orderBy)
+        => throw new NotSupportedException(PersonalSignaturesMissing);
+
+    // Refusal: EmailSignature (013) has no account id.
+    public Task<EmailSignature[]> GetEmailSignaturesByAccountId(int orgItemId, int accountId, bool personal)
+        => throw new NotSupportedException(PersonalSignaturesMissing);
+
+    // Refusal: EmailSignature (013) has no account id.
+    public Task<EmailSignature[]> GetAllEmailSignaturesByAccountId(int orgItemId, int accountId)
+        => throw new NotSupportedException(PersonalSignaturesMissing);
+
+    // Refusal: DisableActiveUserRequestData (010) is an empty stand-in (no organization, account or user to queue).
+    public Task<Result<int>> AddDisableUserRequestAsync(DisableActiveUserRequestData data)
+        => throw new NotSupportedException("A disable-user request cannot be queued: DisableActiveUserRequestData holds no fields.");
+
+    // Refusal: as the source-less overload.
+    public Task<Result<int>> AddDisableUserRequestAsync(DisableActiveUserRequestData data, ActiveUserRequestSource source)
+        => throw new NotSupportedException("A disable-user request cannot be queued: DisableActiveUserRequestData holds no fields.");
+
+    // Refusal: Country (010) has no id for LookupItem<int> and no migration creates a countries table.
+    public Task<List<LookupItem<int>>> GetCountriesLookup()
+        => throw new NotSupportedException("The countries lookup cannot be served: Country holds no id and no table stores countries.");
+}
