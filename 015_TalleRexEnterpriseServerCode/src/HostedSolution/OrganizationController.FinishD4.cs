@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using System.Linq;
+using TalleRex.EnterpriseServer.Base.AutomationIntegration;
+
+namespace TalleRex.EnterpriseServer.Code.HostedSolution;
+
+public partial class OrganizationController
+{
+    // Rests on UserRolesShared's rule for DeviceProfileOverride: a device profile is a WinAgentSettings row of the organization.
+    public List<LookupItem<int>> GetDeviceProfilesLookup(int orgId)
+    {
+        using var db = _dbContextFactory.Value.Create();
+        return db.WinAgentSettings
+            .Where(s => s.ItemId == orgId)
+            .OrderBy(s => s.Name)
+            .Select(s => new LookupItem<int> { Id = s.Id, Name = s.Name })
+            .ToList();
+    }
+}
