@@ -154,7 +154,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution
             if (!model.IsO365User)
             {
                 // Office 365 only settings do not apply to other users.
-                keys.Add(Key(UserRoleSettingKind.SiteListPermission, string.Empty));
+                keys.Add(Key(UserRoleSettingKind.SharePointPermission, string.Empty));
                 keys.Add(Key(UserRoleSettingKind.License, string.Empty));
                 keys.Add(Key(UserRoleSettingKind.Password, nameof(UserRoleDefinition.ExcludeFromMfaCompliance)));
                 keys.Add(Key(UserRoleSettingKind.Password, nameof(UserRoleDefinition.ExcludeFromMailboxLogonBlocking)));

@@ -160,8 +160,8 @@ internal sealed class UserRoleApplyService : IUserRoleApplyService
                 Field = requirement.Field,
                 Target = requirement.Target,
                 DisplayName = describer.DisplayValue(context, requirement.Kind, requirement.Field, requirement.Target, requirement.SiteList),
-                Action = requirement.Kind is UserRoleSettingKind.MailboxFolderPermission
-                    or UserRoleSettingKind.SharePointDocumentLibrary
+                Action = requirement.Kind is UserRoleSettingKind.SharedFolder
+                    or UserRoleSettingKind.SharePointPermission
                     ? UserRoleChangeAction.RemoveOthers // brings the Exchange folder / document library to exactly this permission
                     : UserRoleChangeAction.Set,
                 Value = describer.DisplayExpected(context, requirement),

@@ -169,7 +169,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
                     // includeLicenses false the set is never empty.
                     if (!includeLicenses)
                     {
-                        excluded.Add(UserRoleSettingKind.Licenses);
+                        excluded.Add(UserRoleSettingKind.License);
                     }
 
                     var ids = UserRolesShared.NormalizeBulkAccountIds(accountIds);

@@ -134,7 +134,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
                     Label = flag.Label,
                     TemplateValue = t.ToString(),
                     OrganizationValue = o.ToString(),
-                    Status = t == o ? UserRoleComparisonStatus.Same : UserRoleComparisonStatus.Differs
+                    Status = t == o ? UserRoleComparisonStatus.Same : UserRoleComparisonStatus.Different
                 });
             }
 
@@ -169,7 +169,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
             // Same is never a difference. MissingInTemplate is only a difference when the copy has
             // a non-empty value, and every other status always counts.
             return row.Status != UserRoleComparisonStatus.Same
-                && (row.Status != UserRoleComparisonStatus.MissingInTemplate || !string.IsNullOrEmpty(row.OrganizationValue));
+                && (row.Status != UserRoleComparisonStatus.OnlyInOrganization || !string.IsNullOrEmpty(row.OrganizationValue));
         }
 
         private static string MailboxTypeName(int? value)
@@ -194,14 +194,14 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
             // Blank only in the template gives ExtraInOrganization. Blank only in the copy gives
             // MissingInOrganization. Both non-blank and unequal gives Differs.
             var status = same ? UserRoleComparisonStatus.Same
-                : template.Length == 0 ? UserRoleComparisonStatus.ExtraInOrganization
-                : copyText.Length == 0 ? UserRoleComparisonStatus.MissingInOrganization
-                : UserRoleComparisonStatus.Differs;
+                : template.Length == 0 ? UserRoleComparisonStatus.OnlyInOrganization
+                : copyText.Length == 0 ? UserRoleComparisonStatus.OnlyInTemplate
+                : UserRoleComparisonStatus.Different;
 
             rows.Add(new UserRoleComparisonRow
             {
                 Field = field,
-                Kind = UserRoleSettingKind.Text,
+                Kind = UserRoleSettingKind.Value,
                 Label = label,
                 TemplateValue = template.Length == 0 ? null : template,
                 OrganizationValue = copyText.Length == 0 ? null : copyText,
@@ -243,14 +243,14 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
                 // organization, and IsDifference only counts it when the copy still holds a value.
                 if (inTemplate && !inEffective)
                 {
-                    row.Status = UserRoleComparisonStatus.MissingInTemplate;
+                    row.Status = UserRoleComparisonStatus.OnlyInOrganization;
                     row.Reason = kindLabel + " '" + key + "' does not exist in this organization, so a push leaves it out.";
                 }
                 else
                 {
                     // With the MissingInTemplate case handled above, an item in the template is
                     // Same or MissingInOrganization, and anything else comes only from the copy.
-                    row.Status = inTemplate ? (inCopy ? UserRoleComparisonStatus.Same : UserRoleComparisonStatus.MissingInOrganization) : UserRoleComparisonStatus.ExtraInOrganization;
+                    row.Status = inTemplate ? (inCopy ? UserRoleComparisonStatus.Same : UserRoleComparisonStatus.OnlyInTemplate) : UserRoleComparisonStatus.OnlyInOrganization;
                 }
 
                 rows.Add(row);

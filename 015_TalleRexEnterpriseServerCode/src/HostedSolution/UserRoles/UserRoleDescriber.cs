@@ -23,12 +23,12 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
         {
             switch (kind)
             {
-                case UserRoleSettingKind.SkuEnabled:
+                case UserRoleSettingKind.License:
                     // Offers are looked up by OfferBase of the value. The raw value is kept when
                     // no name is found.
                     return reads.GetNames(context).Offers.GetValueOrDefault(UserRoleRequirements.OfferBase(value)) ?? value;
 
-                case UserRoleSettingKind.RdsGroup:
+                case UserRoleSettingKind.RdsCollection:
                     // A non-numeric group id cannot be looked up and is shown raw.
                     return int.TryParse(value, out int group)
                         ? reads.GetNames(context).RdsCollections.GetValueOrDefault(group) ?? value
@@ -39,7 +39,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
                         ? reads.GetNames(context).IntuneApps.GetValueOrDefault(app) ?? value
                         : value;
 
-                case UserRoleSettingKind.SharePointLibraryPermission:
+                case UserRoleSettingKind.SharePointPermission:
                     // The site list's name is used when present, otherwise the raw value.
                     return siteList?.SiteList?.Name ?? value;
 
@@ -47,7 +47,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
                     // A flag shows its field's title, not its value.
                     return UserRolesShared.FieldTitle(field);
 
-                case UserRoleSettingKind.Field:
+                case UserRoleSettingKind.Value:
                     // Shared folder permissions and any non-numeric value are shown as they are.
                     // Only numeric ids go on to a name lookup.
                     if (field == "SharedFoldersPermission" || !int.TryParse(value, out int id))
@@ -76,9 +76,9 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
             return requirement.Kind switch
             {
                 UserRoleSettingKind.Flag => bool.TrueString,
-                UserRoleSettingKind.SharedFolder or UserRoleSettingKind.SharePointLibraryPermission =>
+                UserRoleSettingKind.SharedFolder or UserRoleSettingKind.SharePointPermission =>
                     requirement.Expected ?? string.Empty,
-                UserRoleSettingKind.Field => DisplayValue(context, requirement.Kind, requirement.Field, requirement.Expected ?? string.Empty, null),
+                UserRoleSettingKind.Value => DisplayValue(context, requirement.Kind, requirement.Field, requirement.Expected ?? string.Empty, null),
                 _ => string.Empty,
             };
         }
@@ -111,7 +111,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
             // and the joined role names.
             if (requirement.IsConflict)
             {
-                var wants = requirement.Kind == UserRoleSettingKind.SharePointLibraryPermission
+                var wants = requirement.Kind == UserRoleSettingKind.SharePointPermission
                     ? UserRolesTexts.Get("Conflict.TitleSharePoint", DisplayValue(context, requirement.Kind,
                         requirement.Field, requirement.Target, requirement.SiteList))
                     : requirement.Field == "SharedFoldersPermission"
@@ -133,7 +133,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
                 case UserRoleSettingKind.Flag:
                     return UserRolesTexts.Get(family + ".Flag", UserRolesShared.FieldTitle(requirement.Field));
 
-                case UserRoleSettingKind.Field:
+                case UserRoleSettingKind.Value:
                     return UserRolesTexts.Get(family + ".Value",
                         UserRolesShared.FieldTitle(requirement.Field), DisplayExpected(context, requirement));
             }

@@ -438,7 +438,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
                     return evaluation;
                 }
 
-                case UserRoleSettingKind.SharePointList:
+                case UserRoleSettingKind.SharePointPermission:
                 {
                     if (!account.IsO365Account || string.IsNullOrEmpty(account.UserPrincipalName))
                     {
@@ -501,9 +501,9 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
                     return UserRolesShared.Result(state.IntuneAppIds.Contains(appId));
                 }
 
-                case UserRoleSettingKind.FullAccess:
-                case UserRoleSettingKind.SendAs:
-                case UserRoleSettingKind.SendOnBehalf:
+                case UserRoleSettingKind.FullAccessDelegate:
+                case UserRoleSettingKind.SendAsDelegate:
+                case UserRoleSettingKind.SendOnBehalfDelegate:
                 {
                     // Delegate checks need an Exchange Online mailbox. A synced account without
                     // one may still be in the pending window.
@@ -609,7 +609,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
                 .Select(v => v.Value)
                 .ToHashSet(StringComparer.OrdinalIgnoreCase);
 
-            if (requirement.Kind == UserRoleSettingKind.SharePointList)
+            if (requirement.Kind == UserRoleSettingKind.SharePointPermission)
             {
                 if (requirement.SiteList == null || !state.Account.IsO365Account)
                 {
@@ -681,7 +681,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
 
             switch (requirement.Kind)
             {
-                case UserRoleSettingKind.FullAccess:
+                case UserRoleSettingKind.FullAccessDelegate:
                     if (state.FullAccessUsers == null)
                     {
                         ExchangeOnlineMailboxFullAccessItem[] fullAccess = await _exchangeOnlineController.Value.GetMailboxFullAccessUsers(itemId, email);
@@ -692,7 +692,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
                     }
                     return _reads.IsDelegatePresent(context, state.FullAccessUsers, requirement.Target, false);
 
-                case UserRoleSettingKind.SendAs:
+                case UserRoleSettingKind.SendAsDelegate:
                     if (state.SendAsUsers == null)
                     {
                         ExchangeOnlineMailboxSendAsItem[] sendAs = await _exchangeOnlineController.Value.GetMailboxSendAsUsers(itemId, email);

@@ -150,7 +150,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
             }
             result.Conflicts.Add(new UserRoleConflict
             {
-                Kind = UserRoleSettingKind.MergedScalar,
+                Kind = UserRoleSettingKind.Value,
                 Field = field,
                 Key = field,
                 DisplayName = string.Empty,
@@ -193,7 +193,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
                 _anyConflict = true;
                 result.Conflicts.Add(new UserRoleConflict
                 {
-                    Kind = UserRoleSettingKind.MergedScalar,
+                    Kind = UserRoleSettingKind.Value,
                     Field = nameof(UserRoleDefinition.SharedFoldersPermission),
                     Key = nameof(UserRoleDefinition.SharedFoldersPermission),
                     DisplayName = _group.Key,
@@ -224,7 +224,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
                 }
                 result.Conflicts.Add(new UserRoleConflict
                 {
-                    Kind = UserRoleSettingKind.SiteListPermission,
+                    Kind = UserRoleSettingKind.SharePointPermission,
                     Field = nameof(UserRoleDefinition.SiteListPermissions),
                     Key = _group.Key,
                     DisplayName = _values[0].Permission.SiteList.Name ?? _values[0].Permission.SiteList.SiteUrl,

@@ -11,7 +11,7 @@ internal static class UserRoleRequirements
     /// </summary>
     internal static string MakeKey(UserRoleSettingKind kind, string target) => kind switch
     {
-        UserRoleSettingKind.UserFlag or UserRoleSettingKind.UserOption => $"{kind}|{target}",
+        UserRoleSettingKind.Flag or UserRoleSettingKind.Value => $"{kind}|{target}",
         _ => $"{kind}|{target.Trim().ToLowerInvariant()}"
     };
 
@@ -83,14 +83,14 @@ internal static class UserRoleRequirements
             foreach (var s in r.Microsoft365Groups ?? Array.Empty<string>()) Set(r, UserRoleSettingKind.Microsoft365Group, null, s);
             // Invariant culture keeps the numeric key identical regardless of server locale.
             foreach (var s in r.RdsCollectionIds ?? Array.Empty<int>()) Set(r, UserRoleSettingKind.RdsCollection, null, s.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
-            foreach (var s in r.SharedFolders ?? Array.Empty<string>()) Set(r, UserRoleSettingKind.SharedFolderAcl, null, s, UserRoleMerger.FolderPermission(merge, s));
+            foreach (var s in r.SharedFolders ?? Array.Empty<string>()) Set(r, UserRoleSettingKind.SharedFolder, null, s, UserRoleMerger.FolderPermission(merge, s));
             // Target is the offer base, so "Business:a" and "Business:b" share one entry, and
             // Expected keeps the full id of whichever role came first.
-            foreach (var s in r.LicensesOffers ?? Array.Empty<string>()) Set(r, UserRoleSettingKind.LicensesOffer, null, OfferBase(s), s);
-            foreach (var s in r.IntuneOrgApps ?? Array.Empty<int>()) Set(r, UserRoleSettingKind.IntuneOrgApp, null, s.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
-            foreach (var s in r.FullAccessUsers ?? Array.Empty<string>()) Set(r, UserRoleSettingKind.MailboxFullAccess, null, s);
-            foreach (var s in r.SendAsUsers ?? Array.Empty<string>()) Set(r, UserRoleSettingKind.SendAs, null, s);
-            foreach (var s in r.SendOnBehalfUsers ?? Array.Empty<string>()) Set(r, UserRoleSettingKind.SendOnBehalf, null, s);
+            foreach (var s in r.LicensesOffers ?? Array.Empty<string>()) Set(r, UserRoleSettingKind.License, null, OfferBase(s), s);
+            foreach (var s in r.IntuneOrgApps ?? Array.Empty<int>()) Set(r, UserRoleSettingKind.IntuneApp, null, s.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
+            foreach (var s in r.FullAccessUsers ?? Array.Empty<string>()) Set(r, UserRoleSettingKind.FullAccessDelegate, null, s);
+            foreach (var s in r.SendAsUsers ?? Array.Empty<string>()) Set(r, UserRoleSettingKind.SendAsDelegate, null, s);
+            foreach (var s in r.SendOnBehalfUsers ?? Array.Empty<string>()) Set(r, UserRoleSettingKind.SendOnBehalfDelegate, null, s);
             // 合并有冲突的站点列表权限不进基线，冲突条目在下方单独追加。
             foreach (var p in r.SiteListPermissions ?? new List<SiteListPermission>())
             {
@@ -98,12 +98,12 @@ internal static class UserRoleRequirements
                 // Permissions with no site list, or whose key has a merge conflict, are left out;
                 // the conflict entry covers the latter.
                 if (p?.SiteList != null && !conflictKeys.Contains(key))
-                    Set(r, UserRoleSettingKind.SiteListPermission, null, key, p.Permission.ToString(), p);
+                    Set(r, UserRoleSettingKind.SharePointPermission, null, key, p.Permission.ToString(), p);
             }
             for (var i = 0; i < ComparedFlags.Length; i++)
             {
                 var flag = ComparedFlags[i];
-                if (GetFlag(r, flag)) Set(r, UserRoleSettingKind.UserFlag, flag, flag, bool.TrueString);
+                if (GetFlag(r, flag)) Set(r, UserRoleSettingKind.Flag, flag, flag, bool.TrueString);
             }
             for (var i = 0; i < ComparedValues.Length; i++)
             {
@@ -116,7 +116,7 @@ internal static class UserRoleRequirements
                 // sets the field records the same expectation. A field present in a conflict never
                 // enters the baseline; the conflict entry appended later stands for it.
                 if (mergedValue == null || conflictKeys.Contains(field)) continue;
-                Set(r, UserRoleSettingKind.UserOption, field, field, mergedValue.Value.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
+                Set(r, UserRoleSettingKind.Value, field, field, mergedValue.Value.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
             }
         }
 
@@ -138,7 +138,7 @@ internal static class UserRoleRequirements
                 Target = foldersConflict ? folder : conflict.Key,
                 IsConflict = true,
                 ConflictValues = conflict.Values,
-                SiteList = conflict.Kind == UserRoleSettingKind.SiteListPermission
+                SiteList = conflict.Kind == UserRoleSettingKind.SharePointPermission
                     ? effective.SelectMany(r => r.SiteListPermissions ?? new List<SiteListPermission>())
                         .FirstOrDefault(p => string.Equals(UserRoleMerger.SiteListKey(p), conflict.Key, StringComparison.OrdinalIgnoreCase))
                     : null,

@@ -101,7 +101,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
 						$"with template '{template.Role.Name}' (Id={templateId}): " +
 						$"{(comparison.MatchesTemplate ? "matches" : "differs")}, " +
 						$"{comparison.DifferencesCount} difference(s) in {rows.Count} line(s), " +
-						$"{rows.Count(r => r.Status == UserRoleComparisonStatus.Missing)} item(s) not found in the tenant, " +
+						$"{rows.Count(r => r.Status == UserRoleComparisonStatus.NotFoundInTenant)} item(s) not found in the tenant, " +
 						$"local changes {comparison.HasLocalChanges}");
 					return comparison;
 				}

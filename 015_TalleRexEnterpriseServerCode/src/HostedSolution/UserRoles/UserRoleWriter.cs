@@ -111,7 +111,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
 			int itemId = context.ItemId;
 			var account = state.Account;
 
-			var rds = granting.Where(r => r.Kind == UserRoleSettingKind.RdsCollectionMember).ToList();
+			var rds = granting.Where(r => r.Kind == UserRoleSettingKind.RdsCollection).ToList();
 			var intune = granting.Where(r => r.Kind == UserRoleSettingKind.IntuneApp).ToList();
 			// Mailbox delegates are only ever added. On revoke the list is emptied, so delegate
 			// requirements that pass the permission check are neither applied nor reported.
@@ -215,7 +215,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
 						?? throw new InvalidOperationException("Microsoft 365 group not found");
 					_microsoftOnlineServicesController.Value.AddUserToMicrosoft365Group(itemId, microsoft365Group.ObjectId, account.UserPrincipalName);
 					break;
-				case UserRoleSettingKind.FolderPermission:
+				case UserRoleSettingKind.SharedFolder:
 					UpdateFolderPermissions(itemId, requirement.Target, permissions =>
 					{
 						var existing = UserRolesShared.FindFolderEntry(permissions, accountId);
@@ -239,7 +239,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
 						}).ToArray();
 					});
 					break;
-				case UserRoleSettingKind.SiteListPermission:
+				case UserRoleSettingKind.SharePointPermission:
 					var siteListPermission = requirement.SiteList;
 					_sharePointOnlineController.Value.AddListUserPermissionLevel(itemId, siteListPermission.SiteList.SiteUrl, account.UserPrincipalName, siteListPermission.SiteList.Id, siteListPermission.Permission);
 					break;
@@ -249,7 +249,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
 				case UserRoleSettingKind.Flag:
 					await SetFlagAsync(context, state, requirement);
 					break;
-				case UserRoleSettingKind.ValueReference:
+				case UserRoleSettingKind.Value:
 					await SetValueAsync(context, state, requirement);
 					break;
 				// Kinds that are grouped apart (RDS, Intune, delegates) never reach this switch
@@ -271,11 +271,11 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
 						?? throw new InvalidOperationException("Security group not found");
 					UserRolesShared.ThrowIfError(_organizationController.Value.DeleteObjectFromSecurityGroup(itemId, accountId, securityGroup.AccountName));
 					break;
-				case UserRoleSettingKind.SiteListPermission:
+				case UserRoleSettingKind.SharePointPermission:
 					var siteListPermission = requirement.SiteList;
 					_sharePointOnlineController.Value.RemoveListUserPermissionLevel(itemId, siteListPermission.SiteList.SiteUrl, state.Account.UserPrincipalName, siteListPermission.SiteList.Id, siteListPermission.Permission);
 					break;
-				case UserRoleSettingKind.FolderPermission:
+				case UserRoleSettingKind.SharedFolder:
 					UpdateFolderPermissions(itemId, requirement.Target, permissions =>
 					{
 						if (UserRolesShared.FindFolderEntry(permissions, accountId) == null)
@@ -341,10 +341,10 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
 			{
 				switch (requirement.Kind)
 				{
-					case UserRoleSettingKind.MailboxFullControl:
+					case UserRoleSettingKind.FullAccessDelegate:
 						update.NewFullAccessUsers.Add(new ExchangeOnlineMailboxFullAccessItem { User = requirement.Target, MailboxIdentity = mailbox });
 						break;
-					case UserRoleSettingKind.MailboxSendAs:
+					case UserRoleSettingKind.SendAsDelegate:
 						update.NewSendAsUsers.Add(new ExchangeOnlineMailboxSendAsItem { Trustee = requirement.Target, MailboxIdentity = mailbox });
 						break;
 					default:

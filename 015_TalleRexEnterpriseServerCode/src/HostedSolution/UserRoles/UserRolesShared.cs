@@ -44,10 +44,9 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
 		/// <summary>The setting kinds that can be revoked.</summary>
 		internal static readonly HashSet<UserRoleSettingKind> RevocableKinds = new()
 		{
-			UserRoleSettingKind.GroupMembership,
-			UserRoleSettingKind.SearchFoldersPermission,
-			UserRoleSettingKind.SharedFoldersPermission,
-			UserRoleSettingKind.DListMembership,
+			UserRoleSettingKind.SecurityGroup,
+			UserRoleSettingKind.SharedFolder,
+			UserRoleSettingKind.DistributionList,
 			UserRoleSettingKind.SharePointPermission
 		};
 
@@ -386,9 +385,9 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
 		}
 
 		internal static Boolean IsDelegateKind(UserRoleSettingKind kind) =>
-			kind == UserRoleSettingKind.FullAccessUser
-			|| kind == UserRoleSettingKind.SendAsUser
-			|| kind == UserRoleSettingKind.SendOnBehalfUser;
+			kind == UserRoleSettingKind.FullAccessDelegate
+			|| kind == UserRoleSettingKind.SendAsDelegate
+			|| kind == UserRoleSettingKind.SendOnBehalfDelegate;
 
 		/// <summary>
 		/// Why the administrator may not change this setting - null when they may.
@@ -419,7 +418,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
 			// permission. Unlisted kinds need nothing.
 			return requirement.Kind switch
 			{
-				UserRoleSettingKind.GroupMembership => new()
+				UserRoleSettingKind.SecurityGroup => new()
 				{ ((PeerPerm)154, revoke ? (RoleAccessType)50 : (RoleAccessType)22) },
 				(UserRoleSettingKind)1 => new()
 				{
@@ -428,24 +427,25 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
 				},
 				(UserRoleSettingKind)2 => new()
 					{ ((PeerPerm)169, RoleAccessType.Write) },
-				UserRoleSettingKind.SearchFoldersPermission => new()
+				UserRoleSettingKind.SharedFolder => new()
 					{ ((PeerPerm)219, RoleAccessType.Write) },
-				UserRoleSettingKind.DListMembership => new()
+				UserRoleSettingKind.DistributionList => new()
 					{ ((PeerPerm)215, RoleAccessType.Write) },
 				UserRoleSettingKind.SharePointPermission => new()
 					{ ((PeerPerm)211, RoleAccessType.Write) },
-				UserRoleSettingKind.SharedFoldersPermission => new()
+				// The merged shared-folders permission level is a Value requirement on that field.
+				UserRoleSettingKind.Value when requirement.Field == "SharedFoldersPermission" => new()
 				{
 					((PeerPerm)228, RoleAccessType.Write),
 					((PeerPerm)58, RoleAccessType.Write)
 				},
-				UserRoleSettingKind.FullAccessUser
-				or UserRoleSettingKind.SendAsUser
-				or UserRoleSettingKind.SendOnBehalfUser => new()
+				UserRoleSettingKind.FullAccessDelegate
+				or UserRoleSettingKind.SendAsDelegate
+				or UserRoleSettingKind.SendOnBehalfDelegate => new()
 					{ ((PeerPerm)191, RoleAccessType.Write) },
 				(UserRoleSettingKind)20 when requirement.Field == "BlockLocalSignatures" => new()
 					{ ((PeerPerm)176, RoleAccessType.Write) },
-				UserRoleSettingKind.UserProperty => requirement.Field switch
+				UserRoleSettingKind.Value => requirement.Field switch
 				{
 					"MailboxType" => new()
 					{ ((PeerPerm)191, RoleAccessType.Write) },
