@@ -649,10 +649,10 @@ internal sealed class UserRoleHistoryService : IUserRoleHistoryService
 		{
 			using EnterpriseServerContext db = DbContextFactory.Create();
 			locationNames = db.OrganizationLocations.AsNoTracking()
-				.Where(l => l.ItemID == itemId && locationIds.Contains(l.ID))
-				.Select(l => new { l.ID, l.LocationName })
+				.Where(l => l.ItemId == itemId && locationIds.Contains(l.Id))
+				.Select(l => new { l.Id, l.LocationName })
 				.ToList()
-				.ToDictionary(l => l.ID, l => l.LocationName);
+				.ToDictionary(l => l.Id, l => l.LocationName);
 		}
 		// A location missing from this organization's list is passed to the explainer as a null
 		// name.

@@ -723,7 +723,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
 				d => d.ExchangeDisclaimerId == role.DeclaimerId && d.ItemID == itemId), "disclaimer");
 
 			Demand(role.LocationId is not > 0 || db.OrganizationLocations.Any(
-				l => l.ItemID == itemId && l.ID == role.LocationId), "location");
+				l => l.ItemId == itemId && l.Id == role.LocationId), "location");
 
 			// The device profile uses its own error code, separate from the other organization
 			// items.
