@@ -429,8 +429,6 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
 					{ ((PeerPerm)169, RoleAccessType.Write) },
 				UserRoleSettingKind.SharedFolder => new()
 					{ ((PeerPerm)219, RoleAccessType.Write) },
-				UserRoleSettingKind.DistributionList => new()
-					{ ((PeerPerm)215, RoleAccessType.Write) },
 				UserRoleSettingKind.SharePointPermission => new()
 					{ ((PeerPerm)211, RoleAccessType.Write) },
 				// The merged shared-folders permission level is a Value requirement on that field.
