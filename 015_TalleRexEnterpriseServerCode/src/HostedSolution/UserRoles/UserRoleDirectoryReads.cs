@@ -86,7 +86,7 @@ internal sealed class UserRoleDirectoryReads(
     /// </summary>
     internal ExchangeAccount FindSecurityGroup(ComplianceContext context, string name)
     {
-        return UserRolesShared.Remember(context, "security-groups", () => _exchangeServerController.Value.GetAccounts(context.ItemId, ExchangeAccountType.SecurityGroup, false).Concat(_exchangeServerController.Value.GetAccounts(context.ItemId, ExchangeAccountType.ExchangeSecurityGroup, false)).GroupBy(a => a.AccountName, StringComparer.OrdinalIgnoreCase).ToDictionary(g => g.Key, g => g.First(), StringComparer.OrdinalIgnoreCase)).GetValueOrDefault(name.Trim());
+        return UserRolesShared.Remember(context, "security-groups", () => _exchangeServerController.Value.GetAccounts(context.ItemId, ExchangeAccountType.SecurityGroup, false).Concat(_exchangeServerController.Value.GetAccounts(context.ItemId, ExchangeAccountType.MailEnabledSecurityGroup, false)).GroupBy(a => a.AccountName, StringComparer.OrdinalIgnoreCase).ToDictionary(g => g.Key, g => g.First(), StringComparer.OrdinalIgnoreCase)).GetValueOrDefault(name.Trim());
     }
 
     /// <summary>

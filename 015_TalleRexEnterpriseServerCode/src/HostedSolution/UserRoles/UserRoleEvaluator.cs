@@ -330,7 +330,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
 
                     // On-premises lists are checked only through the user's memberships. Only
                     // Microsoft 365 lists get the two-sided check.
-                    if (list.AccountType != ExchangeAccountType.O365DistributionList)
+                    if (list.AccountType != ExchangeAccountType.OnlineDistributionList)
                     {
                         if (state.OnPremDistributionListNames == null)
                         {

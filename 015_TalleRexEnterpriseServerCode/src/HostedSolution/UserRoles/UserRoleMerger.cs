@@ -244,9 +244,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
                     Name = source.SiteList.Name,
                     SiteUrl = source.SiteList.SiteUrl,
                     SiteTitle = source.SiteList.SiteTitle,
-                    Type = source.SiteList.Type,
-                    ItemCount = source.SiteList.ItemCount,
-                    Modified = source.SiteList.Modified
+                    Type = source.SiteList.Type
                 }
             };
 
