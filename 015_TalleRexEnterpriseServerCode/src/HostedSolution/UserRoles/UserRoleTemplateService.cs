@@ -96,7 +96,7 @@ internal sealed class UserRoleTemplateService : IUserRoleTemplateService
 
 		return entities.Select(e => new UserRoleTemplate
 		{
-			Role = e.ToUserRoleDefinition(),
+			Role = EsMapper.ToUserRoleDefinition(e),
 			OwnerUserId = e.OwnerUserId!.Value,
 			OwnerUsername = owners[e.OwnerUserId!.Value],
 			IsEditable = e.OwnerUserId == userId,
@@ -200,7 +200,7 @@ internal sealed class UserRoleTemplateService : IUserRoleTemplateService
 
 			// Names are unique per provider only; the template's own Id is excluded so an update
 			// may keep its name.
-			UserRolesShared.EnsureUniqueName(db, orgItemId: null, ownerUserId: userId, excludeId: template.Id, name: template.Name);
+			UserRolesShared.EnsureUniqueName(db, itemId: null, ownerUserId: userId, roleId: template.Id, name: template.Name);
 
 			// Before the update, for the change summary: after it the old definition is gone.
 			var existing = template.Id > 0
@@ -487,7 +487,7 @@ internal sealed class UserRoleTemplateService : IUserRoleTemplateService
 		var templates = UserRolesShared.WithSettings(db.UserRoles.AsNoTracking())
 			.Where(r => templateIds.Contains(r.Id) && r.OrgItemId == null && r.OwnerUserId != null && ownerIds.Contains(r.OwnerUserId.Value))
 			.ToList()
-			.Select(e => e.ToUserRoleDefinition())
+			.Select(e => EsMapper.ToUserRoleDefinition(e))
 			.ToDictionary(t => t.Id);
 
 		// One context for all roles.
@@ -504,12 +504,12 @@ internal sealed class UserRoleTemplateService : IUserRoleTemplateService
 
 			role.TemplateName = template.Name;
 
-			// Only Matches and AccessChanged give a definite answer; any other state leaves the
+			// Only Matches and Changed give a definite answer; any other state leaves the
 			// result unknown.
 			role.MatchesTemplate = resolver.GetCopyState(template, role, itemId, context) switch
 			{
 				UserRoleTemplateCopyState.Matches => true,
-				UserRoleTemplateCopyState.AccessChanged => false,
+				UserRoleTemplateCopyState.Changed => false,
 				_ => null
 			};
 		}

@@ -91,7 +91,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
 						TemplateId = templateId,
 						TemplateName = template.Role.Name,
 						TemplateAppliedDate = userRole.TemplateAppliedDate,
-						MatchesTemplate = resolver.GetCopyState(template.Role, existing, itemId, null, view) == UserRoleTemplateCopyState.NoChanges,
+						MatchesTemplate = resolver.GetCopyState(template.Role, existing, itemId, null, view) == UserRoleTemplateCopyState.Matches,
 						HasLocalChanges = UserRoleTemplateRules.HasLocalChanges(existing, userRole.TemplateAppliedHash),
 						DifferencesCount = rows.Count(UserRoleDefinitionDiff.IsDifference),
 						Rows = rows
@@ -324,8 +324,8 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
 					result = result.OrderBy(o => o.OrganizationName, StringComparer.OrdinalIgnoreCase).ThenBy(o => o.OrgItemId).ToList();
 
 					taskManager.Write($"Template '{template.Role.Name}' (Id={templateId}) is held by {result.Count} of " +
-						$"{visibleIds.Count} organization(s) of provider {userId}: {result.Count(o => o.State == UserRoleTemplateCopyState.NoChanges)} match, " +
-						$"{result.Count(o => o.State == UserRoleTemplateCopyState.Changes)} changed, " +
+						$"{visibleIds.Count} organization(s) of provider {userId}: {result.Count(o => o.State == UserRoleTemplateCopyState.Matches)} match, " +
+						$"{result.Count(o => o.State == UserRoleTemplateCopyState.Changed)} changed, " +
 						$"{result.Count(o => o.State == UserRoleTemplateCopyState.Unknown)} unknown, " +
 						$"{result.Count(o => o.HasLocalChanges)} with local changes");
 					return result.ToArray();
