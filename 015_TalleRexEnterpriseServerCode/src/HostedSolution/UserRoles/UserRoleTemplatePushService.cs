@@ -74,7 +74,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
                 preview ? "PREVIEW_USER_ROLE_TEMPLATE_PUSH" : "APPLY_USER_ROLE_TEMPLATE");
             try
             {
-                var template = _templates.LoadTemplates(userId, resolveInheritance: false, templateId: templateId)
+                var template = _templates.LoadTemplates(userId, includeCounts: false, onlyTemplateId: templateId)
                     .FirstOrDefault()
                                ?? throw BusinessErrorCodes.Exception(-5317);
                 _taskManager.ItemName = template.Role.Name;
@@ -265,7 +265,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
         {
             // Resolve against the target organization. Problems come back in the resolver's messages.
             UserRoleDefinition resolved = _resolver.ResolveForOrganization(template, itemId, orgResult.Messages);
-            UserRoleDefinitionRules.NormalizeAndValidate(resolved, allowInheritanceValueCopy: false);
+            UserRoleDefinitionRules.NormalizeAndValidate(resolved, isTemplate: false);
 
             using var context = _dbContextFactory.Create();
 
@@ -301,7 +301,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
             }
             else
             {
-                var existing = _store.LoadRoles(itemId, existingCopy.Id).Single();
+                var existing = _store.LoadRoles(itemId, new[] { existingCopy.Id }).Single();
                 orgResult.UserRoleId = existing.Id;
 
                 var existingSnapshot = UserRoleTemplateRules.ToTravelSafe(existing);
@@ -460,7 +460,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
         {
             // The template and the selection are checked here so that a bad request fails at once,
             // not later inside the background push.
-            if (_templates.LoadTemplates(userId, resolveInheritance: false, templateId: templateId).FirstOrDefault() == null)
+            if (_templates.LoadTemplates(userId, includeCounts: false, onlyTemplateId: templateId).FirstOrDefault() == null)
                 throw BusinessErrorCodes.Exception(-5317);
             if ((orgItemIds ?? Array.Empty<int>()).Length == 0 &&
                 (serviceLevelIds ?? Array.Empty<int>()).Length == 0 && !allOrganizations)
