@@ -96,7 +96,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
 				if (role == null)
 					return null;
 
-				var roleDefinition = role.ToUserRoleDefinition();
+				var roleDefinition = EsMapper.ToUserRoleDefinition(role);
 				UserRolesShared.FillAssignedUsersCount(db, new[] { roleDefinition });
 				this.templates.FillTemplateInfo(db, itemId, new[] { roleDefinition });
 				return roleDefinition;
@@ -512,6 +512,53 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
 					.OrderBy(a => a.UserRole.Name)
 					.Select(a => new UserRoleReference { Id = a.UserRoleId, Name = a.UserRole.Name })
 					.ToArray();
+			}
+		}
+
+		/// <summary>
+		/// Records the assignments made when a user is created; source and sourceDetail say where
+		/// they came from.
+		/// </summary>
+		// Rests on the interface comment and on esOrganizations.AssignUserRolesOnCreate ("Create User screen"):
+		// the assignment rows and their history are written as UserRoleHistoryService.RecordAssignment writes them
+		// for an apply; ids of roles not in the organization are skipped the way RemoveUserRole skips them.
+		public Task AssignUserRolesOnCreate(int itemId, int accountId, int[] userRoleIds, string source, string sourceDetail = null)
+		{
+			using (var task = this.taskManager.StartTask("USER_ROLES", "ASSIGN_USER_ROLES_ON_CREATE", itemId))
+			{
+				try
+				{
+					var ids = (userRoleIds ?? Array.Empty<int>()).Distinct().ToList();
+					if (ids.Count == 0)
+						return Task.CompletedTask;
+
+					Dictionary<int, string> names;
+					using (var db = this.dbContextFactory.Create())
+					{
+						this.store.EnsureAccountInOrganization(db, itemId, accountId);
+						names = db.UserRoles.AsNoTracking()
+							.Where(r => ids.Contains(r.Id) && r.OrgItemId == itemId)
+							.ToDictionary(r => r.Id, r => r.Name);
+					}
+
+					foreach (var id in ids)
+					{
+						if (!names.TryGetValue(id, out var name))
+						{
+							this.taskManager.Write($"User Role {id} was not found in organization {itemId} - not assigned");
+							continue;
+						}
+						if (!this.history.RecordAssignment(itemId, accountId, id, name, source, sourceDetail))
+							this.taskManager.Write($"User Role '{name}' is already assigned to account {accountId}");
+					}
+					return Task.CompletedTask;
+				}
+				catch (Exception exception)
+				{
+					throw this.taskManager.WriteError(
+						exception,
+						$"Assigning User Roles to new account {accountId} of organization {itemId} failed");
+				}
 			}
 		}
 
