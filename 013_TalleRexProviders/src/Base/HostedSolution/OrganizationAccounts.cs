@@ -274,6 +274,9 @@ namespace TalleRex.Providers.Base.HostedSolution
 
         // The package of the user's organization (AuthController's token for an org user).
         public int PackageId { get; set; }
+
+        // The user's User Roles grid status (a UserRolesGridStatus value); UserRolesGridFilter sorts by it.
+        public string UserRolesStatus { get; set; }
     }
 
     /// <summary>
