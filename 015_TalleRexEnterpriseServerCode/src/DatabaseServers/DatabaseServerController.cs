@@ -65,17 +65,6 @@ public class DatabaseServerController : IDatabaseServerController
 		return proxy;
 	}
 
-	private int CheckAccountAndPackage(int packageId)
-	{
-		var accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo | DemandAccount.IsActive);
-		if (accountCheck < 0)
-		{
-			return accountCheck;
-		}
-
-		return _securityContext.CheckPackage(packageId, DemandPackage.IsActive);
-	}
-
 	private static void CopyItemFields(Providers.Base.Common.ServiceProviderItem from, Providers.Base.Common.ServiceProviderItem to)
 	{
 		to.Id = from.Id;
@@ -160,7 +149,7 @@ public class DatabaseServerController : IDatabaseServerController
 
 	public int AddSqlDatabase(SqlDatabase item, string groupName)
 	{
-		var check = CheckAccountAndPackage(item.PackageId);
+		var check = _securityContext.CheckAccountAndPackage(item.PackageId);
 		if (check < 0)
 		{
 			return check;
@@ -193,7 +182,7 @@ public class DatabaseServerController : IDatabaseServerController
 			return 0;
 		}
 
-		var check = CheckAccountAndPackage(origItem.PackageId);
+		var check = _securityContext.CheckAccountAndPackage(origItem.PackageId);
 		if (check < 0)
 		{
 			return check;
@@ -272,7 +261,7 @@ public class DatabaseServerController : IDatabaseServerController
 			return 0;
 		}
 
-		var check = CheckAccountAndPackage(item.PackageId);
+		var check = _securityContext.CheckAccountAndPackage(item.PackageId);
 		if (check < 0)
 		{
 			return check;
@@ -330,7 +319,7 @@ public class DatabaseServerController : IDatabaseServerController
 			return 0;
 		}
 
-		var check = CheckAccountAndPackage(item.PackageId);
+		var check = _securityContext.CheckAccountAndPackage(item.PackageId);
 		if (check < 0)
 		{
 			return check;
@@ -393,7 +382,7 @@ public class DatabaseServerController : IDatabaseServerController
 
 	public int AddSqlUser(SqlUser item, string groupName)
 	{
-		var check = CheckAccountAndPackage(item.PackageId);
+		var check = _securityContext.CheckAccountAndPackage(item.PackageId);
 		if (check < 0)
 		{
 			return check;
@@ -429,7 +418,7 @@ public class DatabaseServerController : IDatabaseServerController
 			return 0;
 		}
 
-		var check = CheckAccountAndPackage(origItem.PackageId);
+		var check = _securityContext.CheckAccountAndPackage(origItem.PackageId);
 		if (check < 0)
 		{
 			return check;

@@ -114,20 +114,9 @@ public class MailServerController : IMailServerController
 		return target;
 	}
 
-	private int CheckAccountAndPackage(int packageId)
-	{
-		var accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo | DemandAccount.IsActive);
-		if (accountCheck < 0)
-		{
-			return accountCheck;
-		}
-
-		return _securityContext.CheckPackage(packageId, DemandPackage.IsActive);
-	}
-
 	private int AddItem<T>(T item, string taskSource, Action<MailServerProxy, T> create) where T : ServiceProviderItem
 	{
-		var check = CheckAccountAndPackage(item.PackageId);
+		var check = _securityContext.CheckAccountAndPackage(item.PackageId);
 		if (check < 0)
 		{
 			return check;
@@ -160,7 +149,7 @@ public class MailServerController : IMailServerController
 			return 0;
 		}
 
-		var check = CheckAccountAndPackage(origItem.PackageId);
+		var check = _securityContext.CheckAccountAndPackage(origItem.PackageId);
 		if (check < 0)
 		{
 			return check;
@@ -531,7 +520,7 @@ public class MailServerController : IMailServerController
 			return 0;
 		}
 
-		var check = CheckAccountAndPackage(mailDomain.PackageId);
+		var check = _securityContext.CheckAccountAndPackage(mailDomain.PackageId);
 		if (check < 0)
 		{
 			return check;

@@ -59,17 +59,6 @@ public class OperatingSystemController : IOperatingSystemController
 		return proxy;
 	}
 
-	private int CheckAccountAndPackage(int packageId)
-	{
-		var accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo | DemandAccount.IsActive);
-		if (accountCheck < 0)
-		{
-			return accountCheck;
-		}
-
-		return _securityContext.CheckPackage(packageId, DemandPackage.IsActive);
-	}
-
 	// Runs a change on a server as an administrator's task; 0 on success, the account check's code when refused.
 	private int RunServerAction(int serverId, string taskName, object itemName, Action<OperatingSystemProxy> action)
 	{
@@ -136,7 +125,7 @@ public class OperatingSystemController : IOperatingSystemController
 
 	public int AddOdbcSource(SystemDSN item)
 	{
-		var check = CheckAccountAndPackage(item.PackageId);
+		var check = _securityContext.CheckAccountAndPackage(item.PackageId);
 		if (check < 0)
 		{
 			return check;
@@ -169,7 +158,7 @@ public class OperatingSystemController : IOperatingSystemController
 			return 0;
 		}
 
-		var check = CheckAccountAndPackage(origItem.PackageId);
+		var check = _securityContext.CheckAccountAndPackage(origItem.PackageId);
 		if (check < 0)
 		{
 			return check;

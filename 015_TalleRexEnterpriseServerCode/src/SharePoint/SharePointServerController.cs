@@ -53,17 +53,6 @@ public class SharePointServerController : ISharePointServerController
 		return proxy;
 	}
 
-	private int CheckAccountAndPackage(int packageId)
-	{
-		var accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo | DemandAccount.IsActive);
-		if (accountCheck < 0)
-		{
-			return accountCheck;
-		}
-
-		return _securityContext.CheckPackage(packageId, DemandPackage.IsActive);
-	}
-
 	#region Sites
 
 	public DataSet GetRawSharePointSitesPaged(int packageId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows)
@@ -83,7 +72,7 @@ public class SharePointServerController : ISharePointServerController
 
 	public int AddSite(SharePointSite item)
 	{
-		var check = CheckAccountAndPackage(item.PackageId);
+		var check = _securityContext.CheckAccountAndPackage(item.PackageId);
 		if (check < 0)
 		{
 			return check;
@@ -220,7 +209,7 @@ public class SharePointServerController : ISharePointServerController
 			return 0;
 		}
 
-		var check = CheckAccountAndPackage(site.PackageId);
+		var check = _securityContext.CheckAccountAndPackage(site.PackageId);
 		if (check < 0)
 		{
 			return check;
@@ -258,7 +247,7 @@ public class SharePointServerController : ISharePointServerController
 			return 0;
 		}
 
-		var check = CheckAccountAndPackage(site.PackageId);
+		var check = _securityContext.CheckAccountAndPackage(site.PackageId);
 		if (check < 0)
 		{
 			return check;
@@ -286,7 +275,7 @@ public class SharePointServerController : ISharePointServerController
 			return 0;
 		}
 
-		var check = CheckAccountAndPackage(site.PackageId);
+		var check = _securityContext.CheckAccountAndPackage(site.PackageId);
 		if (check < 0)
 		{
 			return check;
@@ -445,7 +434,7 @@ public class SharePointServerController : ISharePointServerController
 
 	private int AddAccount<T>(T item, string taskName, Action<SharePointServer, T> create) where T : ServiceProviderItem
 	{
-		var check = CheckAccountAndPackage(item.PackageId);
+		var check = _securityContext.CheckAccountAndPackage(item.PackageId);
 		if (check < 0)
 		{
 			return check;
@@ -478,7 +467,7 @@ public class SharePointServerController : ISharePointServerController
 			return 0;
 		}
 
-		var check = CheckAccountAndPackage(origItem.PackageId);
+		var check = _securityContext.CheckAccountAndPackage(origItem.PackageId);
 		if (check < 0)
 		{
 			return check;

@@ -156,7 +156,7 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
         /// </summary>
         public int AddWebSite(int packageId, string hostName, int domainId, int packageAddressId, bool addInstantAlias, bool ignoreGlobalDNSRecords, List<DnsRecord> websiteDnsRecords = null)
         {
-            var check = CheckAccountAndPackage(packageId);
+            var check = _securityContext.CheckAccountAndPackage(packageId);
             if (check < 0) return check;
 
             var domain = _serverController.Value.GetDomain(domainId);
@@ -287,7 +287,7 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
             if (GetSiteItem(site.Id) is not { } origItem)
                 return -1;
 
-            var check = CheckAccountAndPackage(origItem.PackageId);
+            var check = _securityContext.CheckAccountAndPackage(origItem.PackageId);
             if (check < 0) return check;
 
             using (_taskManager.StartTask(TaskSource, "UPDATE", origItem.Name, site.Id))
@@ -322,7 +322,7 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
             if (GetSiteItem(siteItemId) is not { } item)
                 return -1;
 
-            var check = CheckAccountAndPackage(item.PackageId);
+            var check = _securityContext.CheckAccountAndPackage(item.PackageId);
             if (check < 0) return check;
 
             using (_taskManager.StartTask(TaskSource, "REPAIR", item.Name, siteItemId))
@@ -631,7 +631,7 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
             if (GetSiteItem(siteItemId) is not { } item)
                 return -1;
 
-            var check = CheckAccountAndPackage(item.PackageId);
+            var check = _securityContext.CheckAccountAndPackage(item.PackageId);
             if (check < 0) return check;
 
             var web = GetWebServer(item.ServiceId);
@@ -769,7 +769,7 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
         /// </summary>
         public int AddSharedSSLFolder(int packageId, string sslDomain, int webSiteId, string vdirName, string vdirPath)
         {
-            var check = CheckAccountAndPackage(packageId);
+            var check = _securityContext.CheckAccountAndPackage(packageId);
             if (check < 0) return check;
 
             var serviceId = _packageController.Value.GetPackageServiceId(packageId, GroupName);
@@ -815,7 +815,7 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
             if (GetSharedSSLFolder(vdir.Id) is not { } item)
                 return -1;
 
-            var check = CheckAccountAndPackage(item.PackageId);
+            var check = _securityContext.CheckAccountAndPackage(item.PackageId);
             if (check < 0) return check;
 
             using (_taskManager.StartTask(TaskSource, "UPDATE_SSL_FOLDER", item.Name, item.Id))
@@ -1552,14 +1552,6 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
             return _packageController.Value.GetPackageItem(siteItemId) as WebSite;
         }
 
-        private int CheckAccountAndPackage(int packageId)
-        {
-            var accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo | DemandAccount.IsActive);
-            if (accountCheck < 0) return accountCheck;
-
-            return _securityContext.CheckPackage(packageId, DemandPackage.IsActive);
-        }
-
         // The site under the agent's type, which the web server's calls take.
         private static AgentWebSite ToAgent(WebSite site)
         {
@@ -1622,7 +1614,7 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
             if (GetSiteItem(siteItemId) is not { } item)
                 return -1;
 
-            var check = CheckAccountAndPackage(item.PackageId);
+            var check = _securityContext.CheckAccountAndPackage(item.PackageId);
             if (check < 0) return check;
 
             using (_taskManager.StartTask(TaskSource, packageAddressId > 0 ? "SWITCH_TO_DEDICATED_IP" : "SWITCH_TO_SHARED_IP", item.Name, siteItemId))
@@ -1665,7 +1657,7 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
             if (GetSiteItem(siteItemId) is not { } item)
                 return result;
 
-            var check = CheckAccountAndPackage(item.PackageId);
+            var check = _securityContext.CheckAccountAndPackage(item.PackageId);
             if (check < 0)
             {
                 result.AddError(check.ToString());
@@ -1793,7 +1785,7 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
             if (GetSiteItem(siteItemId) is not { } item)
                 return -1;
 
-            var check = CheckAccountAndPackage(item.PackageId);
+            var check = _securityContext.CheckAccountAndPackage(item.PackageId);
             if (check < 0) return check;
 
             using (_taskManager.StartTask(TaskSource, taskName, itemName ?? item.Name, siteItemId))
