@@ -7,6 +7,8 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution.UserRoles
     {
         Add,
         Remove,
-        Set
+        Set,
+        // Sets the permission and removes the user's other levels on the folder or list (the role's change preview).
+        RemoveOthers
     }
 }

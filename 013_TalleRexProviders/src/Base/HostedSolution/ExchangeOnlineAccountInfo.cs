@@ -25,7 +25,9 @@ namespace TalleRex.Providers.Base.HostedSolution
         Exporting = 9,
         Exported = 10,
         ExportingDelete = 11,
-        ExportingMailbox = 12
+        ExportingMailbox = 12,
+        // A synced account whose mailbox is still being provisioned (the User Roles evaluator treats it as pending).
+        MailboxPending = 13
     }
 
     #endregion

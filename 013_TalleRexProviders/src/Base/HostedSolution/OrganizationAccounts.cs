@@ -277,6 +277,15 @@ namespace TalleRex.Providers.Base.HostedSolution
 
         // The user's User Roles grid status (a UserRolesGridStatus value); UserRolesGridFilter sorts by it.
         public string UserRolesStatus { get; set; }
+
+        // ExchangeAccounts columns 018's GetExchangeAccount returns, which GetAccount fills by name and the User Roles
+        // evaluator reads (types as ExchangeAccount holds them).
+        public ExchangeAccountStatus AccountStatus { get; set; }
+        public bool ExcludedFromIUReport { get; set; }
+        public bool? ExcludeFromMailchimpSync { get; set; }
+        public int? DeviceProfileOverride { get; set; }
+        public bool? AutoRenewPassword { get; set; }
+        public bool ExcludeFromMFACompliance { get; set; }
     }
 
     /// <summary>

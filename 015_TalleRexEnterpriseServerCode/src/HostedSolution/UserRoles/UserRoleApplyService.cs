@@ -1,5 +1,4 @@
 using TalleRex.Base.Defer;
-using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.HostedSolution.UserRoles;
@@ -147,7 +146,7 @@ internal sealed class UserRoleApplyService : IUserRoleApplyService
             // changes listed in this preview.
             wantedByKey[requirement.Key] = requirement;
 
-            var missing = writer.MissingPermissionReason(requirement, revocation: false);
+            var missing = writer.MissingPermissionReason(requirement, revoke: false);
             // A change is preselected and applicable only when its state could be read, it is
             // fixable, the tenant is writable and no permission is missing. The warning chain
             // below reports the first of those that fails, in the same order; for a preselected
@@ -252,7 +251,7 @@ internal sealed class UserRoleApplyService : IUserRoleApplyService
                 Value = describer.DisplayExpected(context, requirement)
             };
 
-            var missing = writer.MissingPermissionReason(requirement, revocation: true);
+            var missing = writer.MissingPermissionReason(requirement, revoke: true);
             // The reason to keep a setting is decided in this order: an unread state, then a kind
             // that cannot be revoked, then a value held through a group. Evaluation is only
             // dereferenced after failure was ruled out.
@@ -343,7 +342,7 @@ internal sealed class UserRoleApplyService : IUserRoleApplyService
             UserRoleApplyResult result;
             try
             {
-                result = await writer.ApplyAsync(context, accountId, changes, remove: false, enforcePermissions: true);
+                result = await writer.ApplyAsync(context, accountId, changes, revoke: false, enforcePermissions: true);
             }
             catch (Exception exception)
             {
@@ -428,7 +427,7 @@ internal sealed class UserRoleApplyService : IUserRoleApplyService
             UserRoleApplyResult result;
             try
             {
-                result = await writer.ApplyAsync(context, accountId, changes, remove: true, enforcePermissions: true);
+                result = await writer.ApplyAsync(context, accountId, changes, revoke: true, enforcePermissions: true);
             }
             catch (Exception exception)
             {
@@ -670,7 +669,7 @@ internal sealed class UserRoleApplyService : IUserRoleApplyService
     private async Task<UserRoleApplyResult> FixAsync(ComplianceContext context, int accountId, string[] issueKeys, bool enforcePermissions, string[] excludedIssueKeys = null, IReadOnlySet<UserRoleSettingKind> excludedKinds = null)
     {
         var selection = await SelectFixesAsync(context, accountId, issueKeys, excludedIssueKeys, excludedKinds);
-        var result = await writer.ApplyAsync(context, accountId, selection.ToFix, remove: false, enforcePermissions: enforcePermissions);
+        var result = await writer.ApplyAsync(context, accountId, selection.ToFix, revoke: false, enforcePermissions: enforcePermissions);
         // Unfixable selections are added to Failed, so they also cause the fix to be audited, even
         // when nothing was applied.
         result.Failed.AddRange(selection.NotFixed);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.HostedSolution.UserRoles;
 using TalleRex.EnterpriseServer.Base.ObjectAuditLog;

@@ -346,7 +346,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
         /// <summary>
         /// Roles are keyed by ID. Duplicate IDs from the store would make ToDictionary throw.
         /// </summary>
-        internal ComplianceContext CreateContext(int itemId, bool organizationMode, CancellationToken cancellationToken = default) => new ComplianceContext
+        internal ComplianceContext CreateContext(int itemId, bool organizationMode = false, CancellationToken cancellationToken = default) => new ComplianceContext
         {
             ItemId = itemId,
             OrganizationMode = organizationMode,
@@ -355,5 +355,42 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
             Roles = store.LoadRoles(itemId).ToDictionary(r => r.Id)
         };
 
+        // CheckUserCompliance for each of the selected users (at most MaxBulkAccounts, one context shared), the statuses
+        // saved in one batch (none for a deleted account); a user that cannot be checked is counted as failed with the
+        // reason, and the others still run. Drifted/unverified count as the organization sweep's summary counts them.
+        public async Task<UserRoleBulkCheckSummary> CheckUserRolesComplianceBulk(int itemId, IReadOnlyList<int> accountIds)
+        {
+            var ids = UserRolesShared.NormalizeBulkAccountIds(accountIds);
+            var summary = new UserRoleBulkCheckSummary();
+            if (ids.Count == 0)
+                return summary;
+            var context = CreateContext(itemId);
+            var results = new List<UserRoleComplianceResult>();
+            foreach (var accountId in ids)
+            {
+                try
+                {
+                    store.EnsureAccountInOrganization(itemId, accountId);
+                    var result = await evaluator.EvaluateUserAsync(context, accountId);
+                    if (!IsDeletedAccount(itemId, accountId))
+                        results.Add(result);
+                    summary.Checked++;
+                    if (result.IssueCount > 0)
+                        summary.Drifted++;
+                    if (result.Warnings.Count > 0)
+                        summary.Unverified++;
+                    summary.Users.Add(new UserRoleBulkCheckUser { AccountId = accountId, DisplayName = result.DisplayName,
+                        UserPrincipalName = result.UserPrincipalName, IssueCount = result.IssueCount, WarningCount = result.Warnings.Count });
+                }
+                catch (Exception ex) when (!UserRolesShared.IsTaskCancel(ex))
+                {
+                    summary.Failed++;
+                    summary.Users.Add(new UserRoleBulkCheckUser { AccountId = accountId, Error = UserRolesShared.FailureText(ex) });
+                    taskManager.WriteWarning(ex, $"User Roles compliance check failed for account {accountId} of organization {itemId}");
+                }
+            }
+            SaveComplianceStatuses(results);
+            return summary;
+        }
     }
 }
