@@ -7,6 +7,7 @@ using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.o365;
+using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
@@ -32,7 +33,8 @@ namespace TalleRex.EnterpriseServer.Code.Users
         #region Constructor
 
         public CustomersQuotasReport(Defer<IUserController> userController, Defer<IPackageController> packageController,
-            Defer<IOrganizationController> organizationController, Defer<IOffice365LicensesController> office365LicensesController, IDataProvider dataProvider, ITaskManager taskManager)
+            Defer<IOrganizationController> organizationController, Defer<IOffice365LicensesController> office365LicensesController, IDataProvider dataProvider, ITaskManager taskManager,
+            SecurityContext securityContext)
         {
             _dataProvider = dataProvider;
             _taskManager = taskManager;
@@ -40,6 +42,7 @@ namespace TalleRex.EnterpriseServer.Code.Users
             _packageController = packageController;
             _organizationController = organizationController;
             _office365LicensesController = office365LicensesController;
+            _securityContext = securityContext;
         }
 
         #endregion
@@ -52,6 +55,7 @@ namespace TalleRex.EnterpriseServer.Code.Users
         private readonly Defer<IPackageController> _packageController;
         private readonly Defer<IUserController> _userController;
         private readonly ITaskManager _taskManager;
+        private readonly SecurityContext _securityContext;
 
         #endregion
         
@@ -62,7 +66,7 @@ namespace TalleRex.EnterpriseServer.Code.Users
         /// </summary>
         public List<CustomersQuotasReportItem> ReportGenerate()
         {
-            return ReportGenerate(SecurityContext.User.UserId);
+            return ReportGenerate(_securityContext.User.UserId);
         }
 
         /// <summary>
@@ -148,7 +152,7 @@ namespace TalleRex.EnterpriseServer.Code.Users
                             // data.
                             if (o365Settings?.TenantId != null)
                             {
-                                O365LicenseStatisticsItem[] o365LicenseStatisticsItem =
+                                IEnumerable<O365LicenseStatisticsItem> o365LicenseStatisticsItem =
                                     _office365LicensesController.Value.GetO365LicenseStatistics(org.Id, false, false).Items;
                                 // Only enabled licenses whose whole total is partner-supplied are
                                 // counted; any other license row is ignored.

@@ -197,7 +197,7 @@ namespace TalleRex.EnterpriseServer.Code.Users
 								// One offer can hold Office, Visio and Project groups together, so
 								// these checks are independent, and a single licence can raise
 								// several counters.
-								if (offer.ResourceGroups.Any(g => g.Name.EqualsCI(O365ResourceGroups.Visio.ToString())))
+								if (offer.ResourceGroups.Any(g => g.Name.EqualsCI(O365ResourceGroups.VisioPro.ToString())))
 								{
 									if (userRdsApps.Any(a => Regex.IsMatch(a, visioAppRegex)))
 									{
@@ -207,7 +207,7 @@ namespace TalleRex.EnterpriseServer.Code.Users
 										result[domain].VisioProForOffice365Number++;
 									}
 								}
-								if (offer.ResourceGroups.Any(g => g.Name.EqualsCI(O365ResourceGroups.Project.ToString())))
+								if (offer.ResourceGroups.Any(g => g.Name.EqualsCI(O365ResourceGroups.ProjectOnlineProf.ToString())))
 								{
 									if (userRdsApps.Any(a => Regex.IsMatch(a, projectAppRegex)))
 									{
@@ -300,7 +300,7 @@ namespace TalleRex.EnterpriseServer.Code.Users
 		/// </summary>
 		internal static bool QualifiesForOffice(O365Offer offer)
 		{
-			return (offer.ResourceGroups?.Any(g => g.Name.EqualsCI(O365ResourceGroups.Office.ToString()) || g.Name.EqualsCI(O365ResourceGroups.SharePoint.ToString()))).GetValueOrDefault();
+			return (offer.ResourceGroups?.Any(g => g.Name.EqualsCI(O365ResourceGroups.Office365ProfessionalPlus.ToString()) || g.Name.EqualsCI(O365ResourceGroups.SharePointOnline.ToString()))).GetValueOrDefault();
 		}
 
 		/// <summary>

@@ -286,6 +286,11 @@ namespace TalleRex.Providers.Base.HostedSolution
         public int? DeviceProfileOverride { get; set; }
         public bool? AutoRenewPassword { get; set; }
         public bool ExcludeFromMFACompliance { get; set; }
+
+        // Whether the user has Remote Desktop access, and the name of its organization location (GetExchangeAccount's and
+        // GetExchangeAccountsPaged's IsRDSUser and OrganizationLocationName columns; QmthProgramReport reads them).
+        public bool IsRDSUser { get; set; }
+        public string OrganizationLocationName { get; set; }
     }
 
     /// <summary>
