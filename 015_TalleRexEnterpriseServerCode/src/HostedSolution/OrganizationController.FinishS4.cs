@@ -1,0 +1,402 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Data;
+using System.Threading.Tasks;
+using TalleRex.Core.Server.Client;
+using TalleRex.EnterpriseServer.Base.AutomationIntegration;
+using TalleRex.EnterpriseServer.Base.Azure;
+using TalleRex.EnterpriseServer.Base.Common;
+using TalleRex.EnterpriseServer.Base.CustomFields;
+using TalleRex.EnterpriseServer.Base.EmailTriage;
+using TalleRex.EnterpriseServer.Base.ExchangeServer;
+using TalleRex.EnterpriseServer.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.HostedSolution.ExchangeUsersReport;
+using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
+using TalleRex.EnterpriseServer.Base.o365;
+using TalleRex.EnterpriseServer.Base.ObjectAuditLog;
+using TalleRex.EnterpriseServer.Base.Packages;
+using TalleRex.EnterpriseServer.Base.PendingActiveUserRequests;
+using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Base.Scheduling.Models;
+using TalleRex.EnterpriseServer.Base.Servers;
+using TalleRex.EnterpriseServer.Base.System;
+using TalleRex.EnterpriseServer.Base.Tasks;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteAd;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteApps;
+using TalleRex.Providers.Base.Common;
+using TalleRex.Providers.Base.FTP;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.HostedSolution.ACL;
+using TalleRex.Providers.Base.HostedSolution.AutomationIntegration;
+using TalleRex.Providers.Base.HostedSolution.Import;
+using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using TalleRex.Providers.Base.OS;
+using TalleRex.Providers.Base.ResultObjects;
+using TalleRex.Providers.Base.Web;
+using Twilio.Rest.Api.V2010.Account;
+using Organization = TalleRex.Providers.Base.HostedSolution.Organization;
+using OrphanedAdUser = TalleRex.EnterpriseServer.Base.HostedSolution.OrphanedAdUser;
+using OrganizationAzureSecuritySettings = TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationAzureSecuritySettings;
+using OrganizationO365Settings = TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings;
+using OrganizationO365TenantInfo = TalleRex.Providers.Base.HostedSolution.OrganizationO365TenantInfo;
+using OrganizationDomainName = TalleRex.Providers.Base.HostedSolution.OrganizationDomainName;
+using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser;
+using OrganizationUsersPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUsersPaged;
+using OrganizationUserWhenChanged = TalleRex.Providers.HostedSolution.OrganizationUserWhenChanged;
+using OrganizationUserProjectionsPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserProjectionsPaged;
+using OrganizationUserIncludesPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserIncludesPaged;
+using OrganizationUserSummariesPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserSummariesPaged;
+using UserAdvancedCriteria = TalleRex.Providers.Base.HostedSolution.UserAdvancedCriteria;
+using UserSearchResult = TalleRex.Providers.Base.HostedSolution.UserSearchResult;
+using UserFieldInfo = TalleRex.Providers.Base.HostedSolution.UserFieldInfo;
+using OrganizationUserSummary = TalleRex.Providers.Base.HostedSolution.OrganizationUserSummary;
+using OrganizationUserFacets = TalleRex.Providers.Base.HostedSolution.OrganizationUserFacets;
+using ExchangeAccount = TalleRex.Providers.Base.HostedSolution.ExchangeAccount;
+using ExchangeAccountType = TalleRex.Providers.Base.HostedSolution.ExchangeAccountType;
+using ExchangeAccountArchive = TalleRex.Providers.Base.HostedSolution.ExchangeAccountArchive;
+using ExchangeAccountsPaged = TalleRex.Providers.Base.HostedSolution.ExchangeAccountsPaged;
+using ExchangeAccountsPasswordChangeRequest = TalleRex.Providers.Base.HostedSolution.ExchangeAccountsPasswordChangeRequest;
+using StorageSpaceFileItem = TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFileItem;
+using OrganizationDeletedUser = TalleRex.Providers.Base.HostedSolution.OrganizationDeletedUser;
+using OrganizationDeletedUsersPaged = TalleRex.Providers.Base.HostedSolution.OrganizationDeletedUsersPaged;
+using PasswordPolicyResult = TalleRex.Providers.ResultObjects.PasswordPolicyResult;
+using DirectoryEntryForImportFilter = TalleRex.Providers.HostedSolution.DirectoryEntryForImportFilter;
+using SyncGroupWithO365Result = TalleRex.Providers.Base.MicrosoftOnlineServices.SyncGroupWithO365Result;
+using PasswordResetState = TalleRex.EnterpriseServer.Base.Users.PasswordResetState;
+using System.Linq;
+using TalleRex.EnterpriseServer.Base.Security;
+using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Data;
+using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.EnterpriseServer.Code.Users;
+using OrganizationLocation = TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationLocation;
+using ServiceLevel = TalleRex.EnterpriseServer.Base.HostedSolution.ServiceLevel;
+using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json;
+using ItemNotFoundException = System.Management.Automation.ItemNotFoundException;
+using TalleRex.EnterpriseServer.Code.FtpServers;
+using TalleRex.EnterpriseServer.Code.SchedulerTasks.OrganizationTasks;
+
+namespace TalleRex.EnterpriseServer.Code.HostedSolution;
+
+// IOrganizationController (session 15): the paged user lists, searches and reports on the stored accounts, the
+// create/delete user tasks, and the members whose store or service call exists nowhere (they refuse, as FinishA2 does).
+public partial class OrganizationController
+{
+    // Rests on: IDataProvider.GetExchangeAccountsPaged (018 procedure: userStatus as @UserStatus) over the user account
+    // types; organizationUserIds narrows the page to those account ids; the OneDrive flags and userStatusParam have no
+    // store or call to reach.
+    public Task<OrganizationUsersPaged> GetOrganizationUsersPaged(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int organizationLocationId = -1, bool isNeedGetOneDriveInfo = false, bool isNeedOneDriveItemsNumber = false, int userStatus = 0, string[] organizationUserIds = null, string userStatusParam = "")
+    {
+        var ds = _dataProvider.GetExchangeAccountsPaged(_securityContext.User.UserId, itemId, ToAccountTypesParameter(OrganizationUserAccountTypes),
+            filterColumn, filterValue, sortColumn, startRow, maximumRows, false, organizationLocationId, userStatus);
+        var users = new List<OrganizationUser>();
+        ObjectUtils.FillCollectionFromDataView(users, ds.Tables[1].DefaultView);
+        if (organizationUserIds != null && organizationUserIds.Length > 0)
+            users = users.Where(u => organizationUserIds.Contains(u.AccountId.ToString(global::System.Globalization.CultureInfo.InvariantCulture))).ToList();
+        return Task.FromResult(new OrganizationUsersPaged { RecordsCount = (int)ds.Tables[0].Rows[0][0], PageUsers = users.ToArray() });
+    }
+
+    // Rests on: GetOrganizationUsersPaged; jobTitle and department (when given) keep the page's users whose directory
+    // values match.
+    public async Task<OrganizationUsersPaged> GetOrganizationUsersPagedSimple(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, string jobTitle, string department, int organizationLocationId = -1, bool isNeedGetOneDriveInfo = false, bool isNeedOneDriveItemsNumber = false, int userStatus = 0, string[] organizationUserIds = null, string userStatusParam = "")
+    {
+        var page = await GetOrganizationUsersPaged(itemId, filterColumn, filterValue, sortColumn, startRow, maximumRows, organizationLocationId, isNeedGetOneDriveInfo, isNeedOneDriveItemsNumber, userStatus, organizationUserIds, userStatusParam);
+        if (string.IsNullOrEmpty(jobTitle) && string.IsNullOrEmpty(department))
+            return page;
+        var org = GetOrganization(itemId);
+        if (org == null || page.PageUsers.Length == 0)
+            return page;
+        var directory = (GetOrganizationProxy(org.ServiceId).GetUsersGeneralSettings(page.PageUsers.Select(u => u.AccountName).ToArray(), org.OrganizationId) ?? Array.Empty<OrganizationUser>())
+            .Where(u => u != null && (string.IsNullOrEmpty(jobTitle) || string.Equals(u.JobTitle, jobTitle, StringComparison.OrdinalIgnoreCase))
+                && (string.IsNullOrEmpty(department) || string.Equals(u.Department, department, StringComparison.OrdinalIgnoreCase)))
+            .Select(u => u.AccountName).ToHashSet(StringComparer.OrdinalIgnoreCase);
+        page.PageUsers = page.PageUsers.Where(u => directory.Contains(u.AccountName)).ToArray();
+        return page;
+    }
+
+    // Rests on: GetOrganizationUsersPagedSimple; include names parts no model member carries.
+    public Task<OrganizationUsersPaged> GetOrganizationUsersPagedUnified(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int organizationLocationId, int userStatus, string[] organizationUserIds, string userStatusParam, string jobTitle, string department, string[] include)
+    {
+        return GetOrganizationUsersPagedSimple(itemId, filterColumn, filterValue, sortColumn, startRow, maximumRows, jobTitle, department, organizationLocationId, false, false, userStatus, organizationUserIds, userStatusParam);
+    }
+
+    // The summary, facet, projection and include models (013) hold no members any caller reads, so these members answer
+    // the model itself once the organization is found; unknown organizations throw as GetUserGeneralSettingsWithErrors.
+    private Organization OrganizationOrThrow(int itemId) => GetOrganization(itemId) ?? throw new ItemNotFoundException("Organization not found");
+
+    public Task<OrganizationUserSummariesPaged> GetOrganizationUserSummariesPaged(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int organizationLocationId = -1, int userStatus = 0, string[] organizationUserIds = null, string userStatusParam = "")
+    {
+        OrganizationOrThrow(itemId);
+        return Task.FromResult(new OrganizationUserSummariesPaged());
+    }
+
+    public Task<OrganizationUserFacets> GetUserFacets(int itemId, int organizationLocationId, string[] facets)
+    {
+        OrganizationOrThrow(itemId);
+        return Task.FromResult(new OrganizationUserFacets());
+    }
+
+    public Task<OrganizationUserSummariesPaged> GetOrganizationUserSummariesByIds(int itemId, int[] accountIds)
+    {
+        OrganizationOrThrow(itemId);
+        return Task.FromResult(new OrganizationUserSummariesPaged());
+    }
+
+    // Rests on: OrganizationUserSummary's one member (ItemId): one summary per stored account of those names.
+    public OrganizationUserSummary[] GetOrganizationUserSummariesByUpns(string[] userPrincipalNames)
+    {
+        return (userPrincipalNames ?? Array.Empty<string>())
+            .Select(GetAccountByUserPrincipalName)
+            .Where(a => a != null)
+            .Select(a => new OrganizationUserSummary { ItemId = a.ItemId })
+            .ToArray();
+    }
+
+    public Task<OrganizationUserProjectionsPaged> GetOrganizationUserProjectionsPaged(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int organizationLocationId, string[] fields, bool expandManager)
+    {
+        OrganizationOrThrow(itemId);
+        return Task.FromResult(new OrganizationUserProjectionsPaged());
+    }
+
+    public Task<OrganizationUserSummariesPaged> GetOrganizationUserSummariesByCriteria(int itemId, int organizationLocationId, UserAdvancedCriteria criteria, int startRow, int maximumRows)
+    {
+        OrganizationOrThrow(itemId);
+        return Task.FromResult(new OrganizationUserSummariesPaged());
+    }
+
+    public Task<OrganizationUserSummariesPaged> GetOrganizationUserSummariesAcrossOrgs(int[] orgItemIds, UserAdvancedCriteria criteria, int startRow, int maximumRows)
+    {
+        foreach (var id in orgItemIds ?? Array.Empty<int>())
+            OrganizationOrThrow(id);
+        return Task.FromResult(new OrganizationUserSummariesPaged());
+    }
+
+    public Task<OrganizationUserIncludesPaged> GetOrganizationUserSummariesWithIncludes(int itemId, int organizationLocationId, string[] include, int startRow, int maximumRows)
+    {
+        OrganizationOrThrow(itemId);
+        return Task.FromResult(new OrganizationUserIncludesPaged());
+    }
+
+    // The fields SearchUsers filters, sorts and returns: the stored user's own properties of these names.
+    private static readonly UserFieldInfo[] UserSearchFields =
+    {
+        new UserFieldInfo { Name = "AccountId", Type = "int", Source = "panel", Filterable = false, Sortable = true, Description = "Panel account id" },
+        new UserFieldInfo { Name = "ItemId", Type = "int", Source = "panel", Filterable = false, Sortable = true, Description = "Organization item id" },
+        new UserFieldInfo { Name = "DisplayName", Type = "string", Source = "panel", Filterable = true, Sortable = true, Description = "Display name" },
+        new UserFieldInfo { Name = "AccountName", Type = "string", Source = "panel", Filterable = false, Sortable = true, Description = "Account name" },
+        new UserFieldInfo { Name = "UserPrincipalName", Type = "string", Source = "panel", Filterable = false, Sortable = true, Description = "User principal name" },
+        new UserFieldInfo { Name = "PrimaryEmailAddress", Type = "string", Source = "panel", Filterable = false, Sortable = true, Description = "Primary e-mail address" },
+        new UserFieldInfo { Name = "AccountType", Type = "string", Source = "panel", Filterable = true, Sortable = true, Description = "Account type" },
+        new UserFieldInfo { Name = "Disabled", Type = "bool", Source = "panel", Filterable = true, Sortable = true, Description = "Disabled" },
+        new UserFieldInfo { Name = "IsVIP", Type = "bool", Source = "panel", Filterable = true, Sortable = true, Description = "VIP" },
+        new UserFieldInfo { Name = "IsO365Account", Type = "bool", Source = "panel", Filterable = true, Sortable = true, Description = "Microsoft 365 account" },
+    };
+
+    public UserFieldInfo[] GetUserFieldCatalog() => UserSearchFields;
+
+    /// <summary>
+    /// The stored users of the organizations that match the criteria the panel's accounts carry (display name part,
+    /// account type, disabled, VIP, Microsoft 365), sorted by a catalog field ("-" first for descending), a page of
+    /// pageSize from the cursor (the offset as text), each row holding the asked fields (all catalog fields by default).
+    /// </summary>
+    // Rests on: UserAdvancedCriteria's members that OrganizationUser holds; departments, job titles, MFA, password,
+    // sign-in and licence criteria have no stored column and are named in Meta.Notes when given.
+    public Task<UserSearchResult> SearchUsers(int[] orgItemIds, UserAdvancedCriteria criteria, string[] fields, string[] include, string sort, string cursor, int pageSize)
+    {
+        criteria ??= new UserAdvancedCriteria();
+        var users = (orgItemIds ?? Array.Empty<int>()).SelectMany(id => ReadOrganizationUsers<OrganizationUser>(id, null, -1))
+            .Where(u => string.IsNullOrEmpty(criteria.DisplayNameLike) || (u.DisplayName ?? string.Empty).IndexOf(criteria.DisplayNameLike, StringComparison.OrdinalIgnoreCase) >= 0)
+            .Where(u => string.IsNullOrEmpty(criteria.AccountType) || string.Equals(u.AccountType.ToString(), criteria.AccountType, StringComparison.OrdinalIgnoreCase))
+            .Where(u => criteria.Disabled == null || u.Disabled == criteria.Disabled)
+            .Where(u => criteria.IsVip == null || u.IsVIP == criteria.IsVip)
+            .Where(u => criteria.IsO365 == null || u.IsO365Account == criteria.IsO365)
+            .ToList();
+
+        var notes = new List<string>();
+        if (criteria.Departments?.Length > 0 || criteria.JobTitles?.Length > 0 || criteria.MfaExcluded != null || criteria.PasswordExpiresBefore != null
+            || criteria.LastSignInBefore != null || criteria.LastSignInAfter != null || criteria.LicenseSkuIds?.Length > 0)
+            notes.Add("Only the panel's stored account fields are searched; directory, sign-in and licence criteria were not applied.");
+
+        var sortName = (sort ?? "DisplayName").TrimStart('-');
+        var sortProperty = typeof(OrganizationUser).GetProperty(sortName, global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.IgnoreCase)
+            ?? typeof(OrganizationUser).GetProperty(nameof(OrganizationUser.DisplayName));
+        var ordered = (sort ?? string.Empty).StartsWith("-", StringComparison.Ordinal)
+            ? users.OrderByDescending(u => sortProperty.GetValue(u)?.ToString(), StringComparer.OrdinalIgnoreCase)
+            : users.OrderBy(u => sortProperty.GetValue(u)?.ToString(), StringComparer.OrdinalIgnoreCase);
+
+        int offset = int.TryParse(cursor, out var parsed) && parsed > 0 ? parsed : 0;
+        int size = pageSize > 0 ? pageSize : 50;
+        var wanted = UserSearchFields.Where(f => fields == null || fields.Length == 0 || fields.Contains(f.Name, StringComparer.OrdinalIgnoreCase)).ToArray();
+        var rows = ordered.Skip(offset).Take(size).Select(u =>
+        {
+            var row = new UserSearchRowValues();
+            foreach (var field in wanted)
+            {
+                var value = typeof(OrganizationUser).GetProperty(field.Name)?.GetValue(u);
+                row[field.Name] = value is Enum ? value.ToString() : value;
+            }
+            return row;
+        }).ToArray();
+
+        return Task.FromResult(new UserSearchResult
+        {
+            TotalCount = users.Count,
+            Rows = rows,
+            NextCursor = offset + rows.Length < users.Count ? (offset + rows.Length).ToString(global::System.Globalization.CultureInfo.InvariantCulture) : null,
+            Meta = new UserQueryMeta { DataSource = "panel", Notes = notes.ToArray() },
+        });
+    }
+
+    // Rests on: ToOrganizationUserExtra over the stored users (ReadOrganizationUsers).
+    public OrganizationUserExtra[] GetOrganizationUsersExtra(int itemId)
+    {
+        return ReadOrganizationUsers<OrganizationUser>(itemId, null, -1).Select(ToOrganizationUserExtra).ToArray();
+    }
+
+    // Rests on: GetOrganizationUsersExtra; the Microsoft 365 parts (mailbox statistics/usage, OneDrive, strong
+    // authentication, e-mail security, app usage, devices) are read by no call the layer has, so they stay empty.
+    public Task<OrganizationUsersReportData> GetUsersListReportData(int itemId, List<InitialUserData> initialUsersData = null, ConcurrentDictionary<int, InitialOrganizationData> initialOrganizationsData = null, OrganizationUserExtra[] users = null, bool skipFolderStats = false, bool bypassFolderStatsCache = false)
+    {
+        return Task.FromResult(new OrganizationUsersReportData { Users = users ?? GetOrganizationUsersExtra(itemId) });
+    }
+
+    // Rests on: GetUsersListFile and IFilesController.UpdateFileBinaryContent (the file in the space's folder).
+    public async Task GenerateUsersListReport(int itemId, int packageId, string directory, string file)
+    {
+        var content = await GetUsersListFile(itemId) ?? throw new InvalidOperationException("The users list could not be built.");
+        var path = string.IsNullOrEmpty(directory) ? file : directory.TrimEnd('\\', '/') + "\\" + file;
+        _filesController.Value.CreateFile(packageId, false, path);
+        _filesController.Value.UpdateFileBinaryContent(packageId, false, path, content);
+    }
+
+    // Rests on: the one-sheet layout UsersListFile gives the other user lists (here name, account, path, last logon, created).
+    public byte[] GenerateOrphanedAdUsersExcelReport(IEnumerable<OrphanedAdUser> orphanedAdUsers)
+    {
+        var columns = new[] { "Display Name", "Account", "User Principal Name", "Path", "Last Logon", "Created" }
+            .Select(n => new Reports.ExcelSheetColumn { Name = n, Width = 40 }).ToList();
+        foreach (var user in (orphanedAdUsers ?? Enumerable.Empty<OrphanedAdUser>()).OrderBy(u => u.DisplayName, StringComparer.OrdinalIgnoreCase))
+            AddReportRow(columns, user.DisplayName, user.AccountName, user.UserPrincipalName, user.Path, user.LastLogonStr, user.CreatedDateTimeStr);
+        var generator = new Reports.ExcelReportGenerator(new[] { new Reports.ExcelSheetReportData { Name = "Orphaned AD users", Columns = columns } });
+        return generator.Generate().ToArray();
+    }
+
+    /// <summary>Runs the create-user task's mailbox part (IExchangeServerController.CreateMailboxTask) and sends the welcome letter.</summary>
+    // Rests on: the portal's CreateUserTaskExecuteDataModel (IsMailboxUser, IsSendWelcomeUserLetter, SendWelcomeUserEmail)
+    // and SendSummaryLetter; the other parts of the model have no member here to carry them out.
+    public Task CreateUserTaskExecute(CreateUserTaskExecuteDataModel data)
+    {
+        if (data.IsMailboxUser)
+        {
+            int result = _exchangeServerController.Value.CreateMailboxTask(data);
+            if (result < 0)
+                throw new InvalidOperationException("The mailbox was not created: " + result);
+        }
+        if (data.IsSendWelcomeUserLetter && !string.IsNullOrEmpty(data.SendWelcomeUserEmail))
+            SendSummaryLetter(data.ItemId, data.AccountId, false, data.SendWelcomeUserEmail, null);
+        return Task.CompletedTask;
+    }
+
+    // Rests on: DeleteUser with the model's LeaveO365User and DeleteFromRemoteAd; archives, forwards, personal folder and
+    // OneDrive options have no member here to carry them out.
+    public Task DeleteUserTaskExecute(DeleteUserTaskExecuteDataModel data)
+    {
+        int result = DeleteUser(data.ItemId, data.AccountId, data.LeaveO365User, data.DeleteFromRemoteAd);
+        if (result < 0)
+            throw new InvalidOperationException("The user was not deleted: " + result);
+        return Task.CompletedTask;
+    }
+
+    // Rests on: GetExchangeAccountArchives; no line gives the "additional checking".
+    public List<ExchangeAccountArchive> GetExchangeAccountArchivesWithAdditionalChecking(int itemId, int accountId)
+    {
+        return GetExchangeAccountArchives(itemId, accountId);
+    }
+
+    // Rests on: as GetExchangeAccountDisplayName, UpdateSecurityComplianceMfaStateForUserInternal with the caller's checks.
+    public void UpdateSecurityComplianceMfaStateForUser(int itemId, int accountId)
+    {
+        if (CheckOrganizationDomainChange(itemId, out _) < 0)
+            throw new UnauthorizedAccessException("Access denied");
+        UpdateSecurityComplianceMfaStateForUserInternal(itemId, accountId);
+    }
+
+    /// <summary>The two-factor code delivered by the chosen (else the account's own) provider: by e-mail or by SMS.</summary>
+    // Rests on: TwoFactorProvider's EmailCode/SmsCode, the account found by user principal name, SendSms and the mail
+    // helper (the owner's PeerTwoFactorCodeLetter template is for panel users; a plain message carries the code).
+    public TwoFactorSendingResult SendTwoFactorCode(string login, string code, TwoFactorProvider selectedProvider = TwoFactorProvider.Undefined)
+    {
+        var account = GetAccountByUserPrincipalName(login) ?? throw new ItemNotFoundException("Account not found");
+        var provider = selectedProvider != TwoFactorProvider.Undefined ? selectedProvider
+            : Enum.TryParse<TwoFactorProvider>(account.TwoFactorProvider, true, out var own) ? own : TwoFactorProvider.EmailCode;
+        var user = GetUserGeneralSettings(account.ItemId, account.AccountId) ?? account;
+        switch (provider)
+        {
+            case TwoFactorProvider.SmsCode:
+                if (string.IsNullOrEmpty(user.MobilePhone))
+                    throw new ArgumentException("The account has no mobile phone number.", nameof(login));
+                SendSms(user.MobilePhone, code, user.Country);
+                break;
+            case TwoFactorProvider.EmailCode:
+                var to = !string.IsNullOrEmpty(user.ExternalEmail) ? user.ExternalEmail : account.PrimaryEmailAddress;
+                var owner = GetOrganizationOwner(account.ItemId) ?? throw new ItemNotFoundException("Organization not found");
+                _mailHelper.Value.SendMessage(owner.Email, to, null, "Verification code", code, null, global::System.Net.Mail.MailPriority.Normal, false);
+                break;
+            default:
+                throw new NotSupportedException("The two-factor provider " + provider + " receives no code.");
+        }
+        return new TwoFactorSendingResult { OrgItemId = account.ItemId, AccountId = account.AccountId, Provider = provider, Code = code };
+    }
+
+    #region Refusals: no store, model field, agent or Microsoft Online call serves these
+
+    private const string RestoreStepsMissing = "The deleted user cannot be restored step by step: OrganizationDeletedUser models none of ExchangeDeletedAccounts' saved state, and no Azure recycle-bin, OneDrive or licence-restore call exists.";
+    private const string SpaceFoldersMissing = "Storage-space folders cannot be created or moved for archives: no storage-space agent call or selection rule for them exists.";
+    private const string SchedulePolicyMissing = "No schedule policy (which tasks, intervals and parameters per organization) is stored anywhere to create or reconcile the task from.";
+
+    public bool IsUserRestorableFromAzureRecycleBin(int itemId, int accountId) => throw new NotSupportedException(RestoreStepsMissing);
+    public List<string> RestoreAccountRecord(int itemId, int accountId, int restoredBy) => throw new NotSupportedException(RestoreStepsMissing);
+    public List<string> RestoreAdLogin(int itemId, int accountId, int restoredBy) => throw new NotSupportedException(RestoreStepsMissing);
+    public List<string> RestoreGroupsRolesRdsAndFolderAccess(int itemId, int accountId, int restoredBy) => throw new NotSupportedException(RestoreStepsMissing);
+    public List<string> RestoreSettingsFlagsAndOneDriveOwnership(int itemId, int accountId, int restoredBy) => throw new NotSupportedException(RestoreStepsMissing);
+    public List<LicenseRestoreMatch> MatchLicensesForRestore(int itemId, int accountId) => throw new NotSupportedException(RestoreStepsMissing);
+    public List<string> RestoreLicenses(int itemId, int accountId, int restoredBy, string[] selectedOfferIds, bool confirmBillableSeats) => throw new NotSupportedException(RestoreStepsMissing);
+    public void RestoreUserTaskExecute(RestoreUserTaskExecuteDataModel data) => throw new NotSupportedException(RestoreStepsMissing);
+    public void RestoreUserStateAfterCancelDeleting(int itemId, int accountId) => throw new NotSupportedException("No state saved before a deletion is stored to restore from.");
+
+    public StorageSpaceFileItem ExportMailbox(Organization organization, ExchangeAccount account, int itemId) => throw new NotSupportedException(SpaceFoldersMissing);
+    public StorageSpaceFileItem ExportMailboxAsync(int itemId, string batchName, Organization org, ExchangeAccount account) => throw new NotSupportedException(SpaceFoldersMissing);
+    public Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFolder GetOrCreateSpaceFolder(Organization org, int? spaceId, Providers.Base.HostedSolution.CynedexStorageSpaces.FolderType spaceFolderType, Providers.Base.HostedSolution.CynedexStorageSpaces.SharePermission[] grantAdditionalAccounts) => throw new NotSupportedException(SpaceFoldersMissing);
+    public void CreateNewArchiveFolders(int spaceId, int[] orgIds) => throw new NotSupportedException(SpaceFoldersMissing);
+    public void RewriteArchiveFolderPaths(int spaceId, int[] orgIds) => throw new NotSupportedException(SpaceFoldersMissing);
+    public void ArchiveMaintenance(ArchiveMaintenanceOptions archiveMaintenanceOptions, bool isTestMode, int organizationId) => throw new NotSupportedException(ArchiveIdMissing);
+    public long? GetLocalArchiveFileSize(int itemId, string archivePath) => throw new NotSupportedException("An archive file's size cannot be read: no agent call reads files on the storage-space server.");
+    public void CleanupExpiredEDiscoverySearchResults() => throw new NotSupportedException("eDiscovery search results cannot be cleaned up: no store keeps their location or expiry.");
+
+    public void CreateScheduledTaskByPolicyForOrg(int userId, Organization org, ResultObject result, int packageId, List<ScheduleInfo> allschedules) => result?.AddError(SchedulePolicyMissing);
+    public void CreateUserSyncTaskByPolicyForOrg(int userId, Organization org, ResultObject result, int packageId, List<ScheduleInfo> allschedules) => result?.AddError(SchedulePolicyMissing);
+    public void UpdateIntuneScheduleForAllOrgs(int userId) => throw new NotSupportedException(SchedulePolicyMissing);
+    public void ReconcileRepairOneDriveShortcutsTaskForOrg(int orgItemId) => throw new NotSupportedException(SchedulePolicyMissing);
+    public void ReconcileActiveUserRolesComplianceCheckTaskForOrg(int orgItemId) => throw new NotSupportedException(SchedulePolicyMissing);
+
+    public void UpdateSecurityComplianceMfaStateForUserInternal(int itemId, int accountId) => throw new NotSupportedException("The MFA compliance state of a user cannot be recomputed: no Microsoft Online call reads the user's MFA registration.");
+    public void DeleteTenantAdmin(int itemId, string adminPrincipalName) => throw new NotSupportedException("A tenant admin cannot be deleted: the Microsoft Online proxy has no call that deletes a user by principal name.");
+    public void SetupRemoteAdMapping(int? createInRemoteAdDeviceId, int itemId, int accountId, string passwordString, List<RemoteAdUser> newRemoteAdMappedUsers, bool isRemoteAdAllowed) => throw new NotSupportedException("Remote AD mapping cannot be set up: no Windows-agent call creates or maps a remote AD user.");
+    public Task<MailboxAccountsMaintenanceResult> MailboxAccountsMaintenanceAsync(DisableMailboxesOptions options) => throw new NotSupportedException("Mailbox maintenance cannot run: DisableMailboxesOptions and its report item hold no fields.");
+    public OrphanedAdUser[] GetOrphanedAdUsers(int itemId, int userId) => throw new NotSupportedException("Orphaned directory users cannot be found: no agent call lists directory users outside the panel's organizations.");
+    public Task SendOrphanedUsersReport(IEnumerable<OrphanedAdUser> orphanedAdUsers, byte[] reportData, string email) => throw new NotSupportedException("The orphaned users report cannot be sent: no letter template or attachment-sending call names it.");
+    public OrganizationUserExtra[] GetOrganizationUsersExtraOptimized(int exchangeServiceId, int organizationServiceId, List<InitialUserData> initialUsersData, ConcurrentDictionary<int, InitialOrganizationData> initialOrganizationsData, LockingOperations lockingOperations, bool addFolderStatsInfo = true) => throw new NotSupportedException("The batched users report cannot be built: InitialUserData/InitialOrganizationData carry no rule for it; GetOrganizationUsersExtra serves one organization.");
+    public byte[] GetOrganizationsListFile(int minimumlength, int maximumlength, int enforcePasswordHistory, int notificationDays, int maxPasswordAge, int minPasswordAge, bool sendPasswordChangeNotification, bool enableLockoutSettings, int accountLockoutDuration, int accountLockoutThresholdParameter, int resetAccountLockoutCounterAfter, bool enablePasswordComplexity, int uppercaseLetters, int numbers, int nonAlphanumericSymbols, string minimumlengthIsMore, string maximumlengthIsMore, string enforcePasswordHistoryIsMore, string notificationDaysIsMore, string maxPasswordAgeIsMore, string minPasswordAgeIsMore, string accountLockoutDurationIsMore, string accountLockoutThresholdIsMore, string resetAccountLockoutCounterAfterIsMore, string uppercaseLettersIsMore, string numbersIsMore, string nonAlphanumericSymbolsIsMore) => throw new NotSupportedException("The organizations list by password policy cannot be built: no line gives the \"IsMore\" comparison values.");
+    public List<ExchangeAccount> GetAccountsWithPermissions(List<ExchangeAccount> tmpAccounts, int itemId) => throw new NotSupportedException("Accounts with folder permissions cannot be read: no cloud-folder call lists an account's permissions.");
+    public List<ExchangeAccount> SearchOrganizationAccountsWithFoldersPermissions(int itemId, string filterColumn, string filterValue, string sortColumn, bool includeOnlySecurityGroups) => throw new NotSupportedException("Accounts with folder permissions cannot be read: no cloud-folder call lists an account's permissions.");
+    public ServiceLevelMissingLicense[] GetUserServiceLevelMissingLicenses(int itemId, int accountId, int levelId) => throw new NotSupportedException("A service level's missing licences cannot be found: no file maps service levels to Microsoft 365 offers.");
+    public bool IsPendingActiveUserRequestsEnabled() => throw new NotSupportedException("No setting names whether pending active user requests are on.");
+    public Task ProcessActiveUserRequest(int requestId, bool isApproved, string rejectionReason) => throw new NotSupportedException("An active user request cannot be processed: no line maps its stored payload to the create, update or disable flows.");
+
+    #endregion
+}
