@@ -357,7 +357,7 @@ public partial class OrganizationController
 
     private const string RestoreStepsMissing = "The deleted user cannot be restored step by step: OrganizationDeletedUser models none of ExchangeDeletedAccounts' saved state, and no Azure recycle-bin, OneDrive or licence-restore call exists.";
     private const string SpaceFoldersMissing = "Storage-space folders cannot be created or moved for archives: no storage-space agent call or selection rule for them exists.";
-    private const string SchedulePolicyMissing = "No schedule policy (which tasks, intervals and parameters per organization) is stored anywhere to create or reconcile the task from.";
+    private const string SchedulePolicyMissing = "The Intune sync schedule cannot be updated: no line names the task that IntuneSyncTaskParameters schedules.";
 
     public bool IsUserRestorableFromAzureRecycleBin(int itemId, int accountId) => throw new NotSupportedException(RestoreStepsMissing);
     public List<string> RestoreAccountRecord(int itemId, int accountId, int restoredBy) => throw new NotSupportedException(RestoreStepsMissing);
@@ -378,11 +378,7 @@ public partial class OrganizationController
     public long? GetLocalArchiveFileSize(int itemId, string archivePath) => throw new NotSupportedException("An archive file's size cannot be read: no agent call reads files on the storage-space server.");
     public void CleanupExpiredEDiscoverySearchResults() => throw new NotSupportedException("eDiscovery search results cannot be cleaned up: no store keeps their location or expiry.");
 
-    public void CreateScheduledTaskByPolicyForOrg(int userId, Organization org, ResultObject result, int packageId, List<ScheduleInfo> allschedules) => result?.AddError(SchedulePolicyMissing);
-    public void CreateUserSyncTaskByPolicyForOrg(int userId, Organization org, ResultObject result, int packageId, List<ScheduleInfo> allschedules) => result?.AddError(SchedulePolicyMissing);
     public void UpdateIntuneScheduleForAllOrgs(int userId) => throw new NotSupportedException(SchedulePolicyMissing);
-    public void ReconcileRepairOneDriveShortcutsTaskForOrg(int orgItemId) => throw new NotSupportedException(SchedulePolicyMissing);
-    public void ReconcileActiveUserRolesComplianceCheckTaskForOrg(int orgItemId) => throw new NotSupportedException(SchedulePolicyMissing);
 
     public void UpdateSecurityComplianceMfaStateForUserInternal(int itemId, int accountId) => throw new NotSupportedException("The MFA compliance state of a user cannot be recomputed: no Microsoft Online call reads the user's MFA registration.");
     public void DeleteTenantAdmin(int itemId, string adminPrincipalName) => throw new NotSupportedException("A tenant admin cannot be deleted: the Microsoft Online proxy has no call that deletes a user by principal name.");
