@@ -367,7 +367,6 @@ public partial class OrganizationController
     public List<LicenseRestoreMatch> MatchLicensesForRestore(int itemId, int accountId) => throw new NotSupportedException(RestoreStepsMissing);
     public List<string> RestoreLicenses(int itemId, int accountId, int restoredBy, string[] selectedOfferIds, bool confirmBillableSeats) => throw new NotSupportedException(RestoreStepsMissing);
     public void RestoreUserTaskExecute(RestoreUserTaskExecuteDataModel data) => throw new NotSupportedException(RestoreStepsMissing);
-    public void RestoreUserStateAfterCancelDeleting(int itemId, int accountId) => throw new NotSupportedException("No state saved before a deletion is stored to restore from.");
 
     public StorageSpaceFileItem ExportMailbox(Organization organization, ExchangeAccount account, int itemId) => throw new NotSupportedException(SpaceFoldersMissing);
     public StorageSpaceFileItem ExportMailboxAsync(int itemId, string batchName, Organization org, ExchangeAccount account) => throw new NotSupportedException(SpaceFoldersMissing);
@@ -392,7 +391,6 @@ public partial class OrganizationController
     public List<ExchangeAccount> SearchOrganizationAccountsWithFoldersPermissions(int itemId, string filterColumn, string filterValue, string sortColumn, bool includeOnlySecurityGroups) => throw new NotSupportedException("Accounts with folder permissions cannot be read: no cloud-folder call lists an account's permissions.");
     public ServiceLevelMissingLicense[] GetUserServiceLevelMissingLicenses(int itemId, int accountId, int levelId) => throw new NotSupportedException("A service level's missing licences cannot be found: no file maps service levels to Microsoft 365 offers.");
     public bool IsPendingActiveUserRequestsEnabled() => throw new NotSupportedException("No setting names whether pending active user requests are on.");
-    public Task ProcessActiveUserRequest(int requestId, bool isApproved, string rejectionReason) => throw new NotSupportedException("An active user request cannot be processed: no line maps its stored payload to the create, update or disable flows.");
 
     #endregion
 }
