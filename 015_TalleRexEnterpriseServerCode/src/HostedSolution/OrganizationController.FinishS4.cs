@@ -183,73 +183,72 @@ public partial class OrganizationController
         return Task.FromResult(new OrganizationUserIncludesPaged());
     }
 
-    // The fields SearchUsers filters, sorts and returns: the stored user's own properties of these names.
-    private static readonly UserFieldInfo[] UserSearchFields =
-    {
-        new UserFieldInfo { Name = "AccountId", Type = "int", Source = "panel", Filterable = false, Sortable = true, Description = "Panel account id" },
-        new UserFieldInfo { Name = "ItemId", Type = "int", Source = "panel", Filterable = false, Sortable = true, Description = "Organization item id" },
-        new UserFieldInfo { Name = "DisplayName", Type = "string", Source = "panel", Filterable = true, Sortable = true, Description = "Display name" },
-        new UserFieldInfo { Name = "AccountName", Type = "string", Source = "panel", Filterable = false, Sortable = true, Description = "Account name" },
-        new UserFieldInfo { Name = "UserPrincipalName", Type = "string", Source = "panel", Filterable = false, Sortable = true, Description = "User principal name" },
-        new UserFieldInfo { Name = "PrimaryEmailAddress", Type = "string", Source = "panel", Filterable = false, Sortable = true, Description = "Primary e-mail address" },
-        new UserFieldInfo { Name = "AccountType", Type = "string", Source = "panel", Filterable = true, Sortable = true, Description = "Account type" },
-        new UserFieldInfo { Name = "Disabled", Type = "bool", Source = "panel", Filterable = true, Sortable = true, Description = "Disabled" },
-        new UserFieldInfo { Name = "IsVIP", Type = "bool", Source = "panel", Filterable = true, Sortable = true, Description = "VIP" },
-        new UserFieldInfo { Name = "IsO365Account", Type = "bool", Source = "panel", Filterable = true, Sortable = true, Description = "Microsoft 365 account" },
-    };
-
-    public UserFieldInfo[] GetUserFieldCatalog() => UserSearchFields;
+    public UserFieldInfo[] GetUserFieldCatalog() => UserSearch.UserFieldCatalog.Describe();
 
     /// <summary>
-    /// The stored users of the organizations that match the criteria the panel's accounts carry (display name part,
-    /// account type, disabled, VIP, Microsoft 365), sorted by a catalog field ("-" first for descending), a page of
-    /// pageSize from the cursor (the offset as text), each row holding the asked fields (all catalog fields by default).
+    /// The stored users of the organizations as UserSearchEngine reports them: the directory's snapshot is read (agent
+    /// GetUsersGeneralSettings) only when a field, criterion or the sort needs it, then filtered, sorted and paged by the
+    /// opaque cursor, each row projected to the asked fields (UserFieldCatalog's defaults when none).
     /// </summary>
-    // Rests on: UserAdvancedCriteria's members that OrganizationUser holds; departments, job titles, MFA, password,
-    // sign-in and licence criteria have no stored column and are named in Meta.Notes when given.
+    // Rests on: the first-commit UserSearch engine and catalog; licence assignments are read by no call the layer has, so
+    // rows carry none (a licence criterion then matches no row, as the engine says for rows without a licence set).
     public Task<UserSearchResult> SearchUsers(int[] orgItemIds, UserAdvancedCriteria criteria, string[] fields, string[] include, string sort, string cursor, int pageSize)
     {
-        criteria ??= new UserAdvancedCriteria();
-        var users = (orgItemIds ?? Array.Empty<int>()).SelectMany(id => ReadOrganizationUsers<OrganizationUser>(id, null, -1))
-            .Where(u => string.IsNullOrEmpty(criteria.DisplayNameLike) || (u.DisplayName ?? string.Empty).IndexOf(criteria.DisplayNameLike, StringComparison.OrdinalIgnoreCase) >= 0)
-            .Where(u => string.IsNullOrEmpty(criteria.AccountType) || string.Equals(u.AccountType.ToString(), criteria.AccountType, StringComparison.OrdinalIgnoreCase))
-            .Where(u => criteria.Disabled == null || u.Disabled == criteria.Disabled)
-            .Where(u => criteria.IsVip == null || u.IsVIP == criteria.IsVip)
-            .Where(u => criteria.IsO365 == null || u.IsO365Account == criteria.IsO365)
-            .ToList();
-
-        var notes = new List<string>();
-        if (criteria.Departments?.Length > 0 || criteria.JobTitles?.Length > 0 || criteria.MfaExcluded != null || criteria.PasswordExpiresBefore != null
-            || criteria.LastSignInBefore != null || criteria.LastSignInAfter != null || criteria.LicenseSkuIds?.Length > 0)
-            notes.Add("Only the panel's stored account fields are searched; directory, sign-in and licence criteria were not applied.");
-
-        var sortName = (sort ?? "DisplayName").TrimStart('-');
-        var sortProperty = typeof(OrganizationUser).GetProperty(sortName, global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.IgnoreCase)
-            ?? typeof(OrganizationUser).GetProperty(nameof(OrganizationUser.DisplayName));
-        var ordered = (sort ?? string.Empty).StartsWith("-", StringComparison.Ordinal)
-            ? users.OrderByDescending(u => sortProperty.GetValue(u)?.ToString(), StringComparer.OrdinalIgnoreCase)
-            : users.OrderBy(u => sortProperty.GetValue(u)?.ToString(), StringComparer.OrdinalIgnoreCase);
-
-        int offset = int.TryParse(cursor, out var parsed) && parsed > 0 ? parsed : 0;
-        int size = pageSize > 0 ? pageSize : 50;
-        var wanted = UserSearchFields.Where(f => fields == null || fields.Length == 0 || fields.Contains(f.Name, StringComparer.OrdinalIgnoreCase)).ToArray();
-        var rows = ordered.Skip(offset).Take(size).Select(u =>
+        var watch = global::System.Diagnostics.Stopwatch.StartNew();
+        var definitions = UserSearch.UserFieldCatalog.Resolve(fields, out var unknown);
+        bool needDirectory = UserSearch.UserFieldCatalog.NeedsDirectory(definitions, criteria, sort);
+        var readAt = DateTime.UtcNow;
+        var rows = new List<UserSearch.UserSearchRow>();
+        int withDirectory = 0;
+        foreach (var itemId in (orgItemIds ?? Array.Empty<int>()).Distinct())
         {
-            var row = new UserSearchRowValues();
-            foreach (var field in wanted)
+            var org = GetOrganization(itemId);
+            if (org == null)
+                continue;
+            var users = ReadOrganizationUsers<OrganizationUser>(itemId, null, -1);
+            var byName = users.Where(u => !string.IsNullOrEmpty(u.AccountName)).GroupBy(u => u.AccountName, StringComparer.OrdinalIgnoreCase).ToDictionary(g => g.Key, g => g.First(), StringComparer.OrdinalIgnoreCase);
+            var directory = new Dictionary<string, OrganizationUser>(StringComparer.OrdinalIgnoreCase);
+            if (needDirectory && byName.Count > 0)
             {
-                var value = typeof(OrganizationUser).GetProperty(field.Name)?.GetValue(u);
-                row[field.Name] = value is Enum ? value.ToString() : value;
+                foreach (var d in GetOrganizationProxy(org.ServiceId).GetUsersGeneralSettings(byName.Keys.ToArray(), org.OrganizationId) ?? Array.Empty<OrganizationUser>())
+                    if (d?.AccountName != null)
+                        directory[d.AccountName] = d;
             }
-            return row;
-        }).ToArray();
+            foreach (var user in users)
+            {
+                var row = new UserSearch.UserSearchRow { User = user };
+                if (user.AccountName != null && directory.TryGetValue(user.AccountName, out var d))
+                {
+                    if (d.Manager?.AccountName != null && byName.TryGetValue(d.Manager.AccountName, out var manager))
+                    {
+                        d.Manager = manager;
+                        row.Manager = manager;
+                    }
+                    row.Directory = UserSearch.UserDirectoryData.FromUser(itemId, d, readAt);
+                    withDirectory++;
+                }
+                rows.Add(row);
+            }
+        }
 
+        var filtered = UserSearch.UserSearchEngine.Filter(rows, criteria).ToList();
+        var page = UserSearch.UserSearchEngine.Page(filtered, sort, cursor, pageSize, out var nextCursor, out var error);
+        if (error != null)
+            throw new ArgumentException(error, nameof(cursor));
         return Task.FromResult(new UserSearchResult
         {
-            TotalCount = users.Count,
-            Rows = rows,
-            NextCursor = offset + rows.Length < users.Count ? (offset + rows.Length).ToString(global::System.Globalization.CultureInfo.InvariantCulture) : null,
-            Meta = new UserQueryMeta { DataSource = "panel", Notes = notes.ToArray() },
+            TotalCount = filtered.Count,
+            Rows = page.Select(r => UserSearch.UserSearchEngine.Project(r, definitions)).ToArray(),
+            NextCursor = nextCursor,
+            Meta = new UserQueryMeta
+            {
+                DataSource = needDirectory ? "directory" : "database",
+                DirectoryDataAsOf = needDirectory ? readAt : null,
+                UsersWithDirectoryData = withDirectory,
+                UsersWithoutDirectoryData = needDirectory ? rows.Count - withDirectory : 0,
+                ElapsedMs = watch.ElapsedMilliseconds,
+                NotFound = unknown,
+            },
         });
     }
 

@@ -277,6 +277,14 @@ namespace TalleRex.Providers.Base.HostedSolution
 
         // The user's User Roles grid status (a UserRolesGridStatus value); UserRolesGridFilter sorts by it.
         public string UserRolesStatus { get; set; }
+
+        // The stored account's columns and the directory's password expiry as the user search reads them (UserSearch).
+        public DateTime PasswordExpirationDateTime { get; set; }
+        public ExchangeAccountStatus AccountStatus { get; set; }
+        public string OrganizationLocationName { get; set; }
+        public bool ExcludeFromMFACompliance { get; set; }
+        public bool ExcludeFromMFAEnforcement { get; set; }
+        public string MailboxPlan { get; set; }
     }
 
     /// <summary>
