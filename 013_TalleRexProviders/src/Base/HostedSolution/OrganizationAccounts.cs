@@ -291,6 +291,10 @@ namespace TalleRex.Providers.Base.HostedSolution
         // GetExchangeAccountsPaged's IsRDSUser and OrganizationLocationName columns; QmthProgramReport reads them).
         public bool IsRDSUser { get; set; }
         public string OrganizationLocationName { get; set; }
+        // The stored account's columns and the directory's password expiry as the user search reads them (UserSearch).
+        public DateTime PasswordExpirationDateTime { get; set; }
+        public bool ExcludeFromMFAEnforcement { get; set; }
+        public string MailboxPlan { get; set; }
     }
 
     /// <summary>
