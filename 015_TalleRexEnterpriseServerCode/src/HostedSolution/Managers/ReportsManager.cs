@@ -156,7 +156,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.Managers
                         if (orgUser != null)
                         {
                             pwdState.PasswordNeverExpires = orgUser.PasswordNeverExpires;
-                            pwdState.PasswordExpirationDateTime = orgUser.PasswordExpirationDateTime;
+                            pwdState.PasswordExpirationDateTime = orgUser.RealPasswordExpirationDateTime;
                         }
 
                         // Matches on UPN ignoring case, unlike the match above, which uses
