@@ -83,6 +83,8 @@ namespace TalleRex.EnterpriseServer.Base.Servers
         public int ItemId { get; set; }
         public string ItemName { get; set; }
         public string LocationName { get; set; }
+        // The IPAddresses.PoolID column GetIPAddressesPaged returns (Pool is not filled from it).
+        public int PoolId { get; set; }
     }
 
     public class IPAddressesPaged

@@ -22,4 +22,8 @@ public class PackageIPAddress
     public string DefaultGateway { get; set; }
     public string Comments { get; set; }
     public bool IsPrimary { get; set; }
+    // PackageIPAddresses.LocationID (GetLocationsIPAddresses); 0 when the address has no location.
+    public int LocationId { get; set; }
+    // The stored geolocation of ExternalIP, where the caller asks for it (IPAddressesReportLogic).
+    public TalleRex.EnterpriseServer.Base.Servers.IpGeolocationDataDbModel GeolocationData { get; set; }
 }

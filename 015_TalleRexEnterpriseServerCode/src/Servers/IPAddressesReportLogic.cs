@@ -64,7 +64,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 
 				global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.LocationsIPAddressesDeviceInfo> allDevices = new global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.LocationsIPAddressesDeviceInfo>();
 				// Page size int.MaxValue loads every device of the org in one call.
-				TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceInfo[] liveDevices = _windowsAgentController.Value.GetDevicesPaged(orgId, "", "", "", 0, int.MaxValue).Items;
+				TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceInfo[] liveDevices = _windowsAgentController.Value.GetDevicesPaged(orgId, "", "", "", 0, int.MaxValue, false).Items;
 				_taskManager.Write($"Devices Count: {liveDevices.Length}.");
 				// The caller can use this flag to tell "no devices at all" apart from "no matches"
 				// before running cleanup with AssociatedExternalIPs.
@@ -74,7 +74,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 					_taskManager.InterruptionPoint();
 					try
 					{
-						TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers.ESDeviceInfoHelper deviceHelper = new TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers.ESDeviceInfoHelper(device.Info);
+						TalleRex.EnterpriseServer.Code.WindowsAgent.Helper.ESDeviceInfoHelper deviceHelper = new TalleRex.EnterpriseServer.Code.WindowsAgent.Helper.ESDeviceInfoHelper(device.Info);
 						string externalIP = deviceHelper.GetExternalIpAddress();
 
 						allDevices.Add(new TalleRex.EnterpriseServer.Base.Servers.LocationsIPAddressesDeviceInfo()
@@ -207,7 +207,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 				if (!systemIPAddressesOnly)
 				{
 					// Add All Locations IP Addresses
-					TalleRex.EnterpriseServer.Base.Servers.IPAddressesPaged locationsIps = _serverController.Value.GetAllLocationsIPAddressesFormattedToGeneral(0, 0, TalleRex.EnterpriseServer.Base.Servers.IPAddressPool.LocationIPs, string.Empty, string.Empty, string.Empty, 0, int.MaxValue, false, 0);
+					TalleRex.EnterpriseServer.Base.Servers.IPAddressesPaged locationsIps = _serverController.Value.GetAllLocationsIPAddressesFormattedToGeneral(0, 0, TalleRex.EnterpriseServer.Base.Servers.IPAddressPool.LocationIPAddresses, string.Empty, string.Empty, string.Empty, 0, int.MaxValue, false, 0);
 					systemIPs.AddRange(locationsIps.Items.ToList());
 				}
 
@@ -241,11 +241,11 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 					return "Web Sites";
 				case TalleRex.EnterpriseServer.Base.Servers.IPAddressPool.VpsExternalNetwork:
 					return "VPS External Network";
-				case TalleRex.EnterpriseServer.Base.Servers.IPAddressPool.VpsManagmentNetwork:
+				case TalleRex.EnterpriseServer.Base.Servers.IPAddressPool.VpsManagementNetwork:
 					return "VPS Management Network";
-				case TalleRex.EnterpriseServer.Base.Servers.IPAddressPool.PhoneNumber:
+				case TalleRex.EnterpriseServer.Base.Servers.IPAddressPool.PhoneNumbers:
 					return "Phone Numbers";
-				case TalleRex.EnterpriseServer.Base.Servers.IPAddressPool.LocationIPs:
+				case TalleRex.EnterpriseServer.Base.Servers.IPAddressPool.LocationIPAddresses:
 					return "Customer Location IP Addresses";
 				default:
 					return "Unknown";
@@ -314,11 +314,11 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 		{
 			global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.LocationsIPAddressesDeviceInfo> result = new global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.LocationsIPAddressesDeviceInfo>();
 
-			foreach (TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceInfo device in _windowsAgentController.Value.GetDevicesPaged(orgId, "", "", "", 0, int.MaxValue).Items)
+			foreach (TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceInfo device in _windowsAgentController.Value.GetDevicesPaged(orgId, "", "", "", 0, int.MaxValue, false).Items)
 			{
 				try
 				{
-					TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers.ESDeviceInfoHelper deviceHelper = new TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers.ESDeviceInfoHelper(device.Info);
+					TalleRex.EnterpriseServer.Code.WindowsAgent.Helper.ESDeviceInfoHelper deviceHelper = new TalleRex.EnterpriseServer.Code.WindowsAgent.Helper.ESDeviceInfoHelper(device.Info);
 					string externalIP = deviceHelper.GetExternalIpAddress();
 					string internalIP = deviceHelper.GetInternalIpAddress();
 
@@ -403,7 +403,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 
 			try
 			{
-				global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Virtualization.PackageIPAddress> ips = _serverController.Value.GetAllLocationsIPAddresses(org.PackageId, org.Id, TalleRex.EnterpriseServer.Base.Servers.IPAddressPool.LocationIPs, string.Empty, string.Empty, string.Empty, 0, int.MaxValue, false, 0, geolocationApiEnabled).Items.ToList();
+				global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Virtualization.PackageIPAddress> ips = _serverController.Value.GetAllLocationsIPAddresses(org.PackageId, org.Id, TalleRex.EnterpriseServer.Base.Servers.IPAddressPool.LocationIPAddresses, string.Empty, string.Empty, string.Empty, 0, int.MaxValue, false, 0, geolocationApiEnabled).Items.ToList();
 				global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Servers.LocationsIPAddressesDeviceInfo> devices = GetDevicesReportItemInfo(org.Id);
 
 				foreach (TalleRex.EnterpriseServer.Base.Virtualization.PackageIPAddress ip in ips)
@@ -731,7 +731,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 						// If the device geolocation settings are disabled, remove id
 						if (_windowsAgentController.Value.GetWinAgentSettingsByDevice(device)[TalleRex.EnterpriseServer.Base.WindowsAgent.WinAgentSettingsKey.GeolocationEnabled].BoolValue == true)
 						{
-							TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers.ESDeviceInfoHelper deviceHelper = new TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers.ESDeviceInfoHelper(device.Info);
+							TalleRex.EnterpriseServer.Code.WindowsAgent.Helper.ESDeviceInfoHelper deviceHelper = new TalleRex.EnterpriseServer.Code.WindowsAgent.Helper.ESDeviceInfoHelper(device.Info);
 							string externalIP = deviceHelper.GetExternalIpAddress();
 
 							if (!string.IsNullOrWhiteSpace(externalIP))
@@ -781,7 +781,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 				// Other IPs
 				try
 				{
-					global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Virtualization.PackageIPAddress> ips = _serverController.Value.GetAllLocationsIPAddresses(org.PackageId, org.Id, TalleRex.EnterpriseServer.Base.Servers.IPAddressPool.LocationIPs, string.Empty, string.Empty, string.Empty, 0, int.MaxValue, false, 0, false).Items.ToList();
+					global::System.Collections.Generic.List<TalleRex.EnterpriseServer.Base.Virtualization.PackageIPAddress> ips = _serverController.Value.GetAllLocationsIPAddresses(org.PackageId, org.Id, TalleRex.EnterpriseServer.Base.Servers.IPAddressPool.LocationIPAddresses, string.Empty, string.Empty, string.Empty, 0, int.MaxValue, false, 0, false).Items.ToList();
 					// Distinct compares PackageIPAddress instances, not IP strings, so the same IP
 					// can appear twice here. Only the second query below removes entries already
 					// in the list.
@@ -940,7 +940,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 		// non-deleted devices report.
 		private global::System.Collections.Generic.ISet<string> GetLiveDeviceExternalIPs(int orgId)
 		{
-			TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceInfo[] devices = _windowsAgentController.Value.GetDevicesPaged(orgId, "", "", "", 0, int.MaxValue).Items;
+			TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceInfo[] devices = _windowsAgentController.Value.GetDevicesPaged(orgId, "", "", "", 0, int.MaxValue, false).Items;
 			if (devices.Length == 0)
 			{
 				return null;
@@ -960,7 +960,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 
 				try
 				{
-					TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers.ESDeviceInfoHelper helper = new TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers.ESDeviceInfoHelper(device.Info);
+					TalleRex.EnterpriseServer.Code.WindowsAgent.Helper.ESDeviceInfoHelper helper = new TalleRex.EnterpriseServer.Code.WindowsAgent.Helper.ESDeviceInfoHelper(device.Info);
 					string externalIp = helper.GetExternalIpAddress()?.Trim();
 					if (!string.IsNullOrEmpty(externalIp))
 					{

@@ -81,10 +81,20 @@ public partial class ServerController
 
     #region IP addresses
 
-    // Rests on the other overload: PackageIPAddress has no geolocation members, so includeGeolocationData adds nothing.
+    // Rests on the other overload; includeGeolocationData adds each address's stored geolocation (GetIpGeolocationDataFromDb).
     public PackageIPAddressesPaged GetAllLocationsIPAddresses(int packageId, int orgId, IPAddressPool pool, string filterColumn,
         string filterValue, string sortColumn, int startRow, int maximumRows, bool recursive, int locationId, bool includeGeolocationData)
-        => GetAllLocationsIPAddresses(packageId, orgId, pool, filterColumn, filterValue, sortColumn, startRow, maximumRows, recursive, locationId);
+    {
+        var result = GetAllLocationsIPAddresses(packageId, orgId, pool, filterColumn, filterValue, sortColumn, startRow, maximumRows, recursive, locationId);
+        if (includeGeolocationData)
+        {
+            foreach (var ip in result.Items.Where(i => !string.IsNullOrWhiteSpace(i.ExternalIP)))
+            {
+                ip.GeolocationData = GetIpGeolocationDataFromDb(ip.ExternalIP);
+            }
+        }
+        return result;
+    }
 
     /// <summary>
     /// Allocates to the space as many of the group's unallotted addresses as its quota "&lt;group&gt;.ExternalIPAddressesNumber"
