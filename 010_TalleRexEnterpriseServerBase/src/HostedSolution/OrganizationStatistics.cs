@@ -57,5 +57,17 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
         public int CreatedEnterpriseStoragePersonalFoldersCurrentOrganization { get; set; }
         public int AllocatedEnterpriseStoragePersonalFoldersSpaces { get; set; }
         public int UsedEnterpriseStoragePersonalFoldersSpaces { get; set; }
+        // The counters ReportController's organization report reads (domains, RDS, SharePoint, Exchange allocations).
+        public int O365DomainsCurrentOrganization { get; set; }
+        public int AllocatedRdsServers { get; set; }
+        public int CreatedRdsServersCurrentOrganization { get; set; }
+        public int CreatedRdsUsersCurrentOrganization { get; set; }
+        public int AllocatedRdsCollections { get; set; }
+        public int CreatedRdsCollectionsCurrentOrganization { get; set; }
+        public int AllocatedSharePointSiteCollections { get; set; }
+        public double AllocatedSharePointSiteCollectionsSize { get; set; }
+        public int AllocatedMailboxes { get; set; }
+        public int AllocatedDiskSpace { get; set; }
+        public int AllocatedPublicFolders { get; set; }
     }
 }

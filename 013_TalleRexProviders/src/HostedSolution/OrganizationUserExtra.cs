@@ -46,5 +46,7 @@ namespace TalleRex.Providers.HostedSolution
         public bool RealPasswordNeverExpires { get; set; }
         /// <summary>Names of the locations this user manages.</summary>
         public System.Collections.Generic.List<string> Locations { get; set; }
+        /// <summary>Left out of the users-without-manager report (ExchangeAccounts column, Migration 4093).</summary>
+        public bool ExcludeFromUsersWithoutManagerReport { get; set; }
     }
 }

@@ -1,3 +1,5 @@
+using TalleRex.Providers.Base.HostedSolution;
+
 namespace TalleRex.Providers.HostedSolution
 {
     /// <summary>

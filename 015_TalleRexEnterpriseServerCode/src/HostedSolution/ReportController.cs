@@ -126,12 +126,9 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution
                 0);
 
             var users = new List<OrganizationUser>();
-            // The second table of the result holds the accounts. AzureObjectId is passed as an
-            // extra column to map.
-            ObjectUtils.FillCollectionFromDataView(_systemController, users,
-                dtOrganizationUsers.Tables[1].DefaultView,
-                "AzureObjectId"
-            );
+            // The second table of the result holds the accounts; every column, AzureObjectId among
+            // them, is mapped by name.
+            ObjectUtils.FillCollectionFromDataView(users, dtOrganizationUsers.Tables[1].DefaultView);
 
 
             var initialUsersData = users.Select(u => new ExchangeUsersReport.InitialUserData

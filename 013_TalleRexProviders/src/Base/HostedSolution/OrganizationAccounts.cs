@@ -64,6 +64,10 @@ namespace TalleRex.Providers.Base.HostedSolution
 
         [Persistent]
         public int KeepDeletedItemsDays { get; set; }
+
+        // The organization's disk space in MB (mailboxes plus public folders), as ReportController stores it.
+        [Persistent]
+        public int DiskSpace { get; set; }
     }
 
     /// <summary>

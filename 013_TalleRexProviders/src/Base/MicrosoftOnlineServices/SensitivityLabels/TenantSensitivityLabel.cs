@@ -6,5 +6,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.SensitivityLabels
     [Serializable]
     public class TenantSensitivityLabel
     {
+        // The label's name as the tenant shows it (ReportController lists them).
+        public string DisplayName { get; set; }
     }
 }
