@@ -77,6 +77,10 @@ namespace TalleRex.Providers.Base.HostedSolution
         RemoteSharedMailbox = OnlineSharedMailbox,
         RemoteRoomMailbox = OnlineRoomMailbox,
         RemoteEquipmentMailbox = OnlineEquipmentMailbox,
+        // The Mailchimp sync's names for the same online types.
+        RemoteMailbox = OnlineMailbox,
+        O365SharedMailbox = OnlineSharedMailbox,
+        ConferenceRoom = OnlineRoomMailbox,
     }
 
     #endregion

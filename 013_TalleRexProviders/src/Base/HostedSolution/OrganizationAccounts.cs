@@ -281,6 +281,9 @@ namespace TalleRex.Providers.Base.HostedSolution
 
         // The user's User Roles grid status (a UserRolesGridStatus value); UserRolesGridFilter sorts by it.
         public string UserRolesStatus { get; set; }
+
+        // The account has remote desktop access (ExchangeAccountsDecryptedFull's IsRDSUser column, Migration 4093).
+        public bool IsRDSUser { get; set; }
     }
 
     /// <summary>
