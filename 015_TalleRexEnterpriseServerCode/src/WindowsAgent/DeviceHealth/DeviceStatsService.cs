@@ -341,9 +341,9 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.DeviceHealth
 					noScoreableDayDevices, isWarning: false);
 
 			// Records each group's issue on the devices' info rows.
-			SetRollupIssues(orphanedDevices, DexRollupIssue.OrphanedDevice);
+			SetRollupIssues(orphanedDevices, DexRollupIssue.DeviceOrphaned);
 			SetRollupIssues(noIoTIdentityDevices, DexRollupIssue.NoIoTIdentity);
-			SetRollupIssues(noConnectionStringDevices, DexRollupIssue.NoIoTConnection);
+			SetRollupIssues(noConnectionStringDevices, DexRollupIssue.NoConnectionString);
 			SetRollupIssues(hubNotConfiguredDevices, DexRollupIssue.HubNotConfigured);
 			SetRollupIssues(failedDevices, DexRollupIssue.RollupFailed);
 
@@ -559,7 +559,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.DeviceHealth
 								rollup.Dex,
 								hardware,
 								updateHealth,
-								minimumSamplesCoverageFraction: 0.0);
+								minScoringCoverage: 0.0);
 					}
 				}
 
@@ -588,7 +588,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.DeviceHealth
 			}
 			else
 			{
-				SetRollupIssue(device.Id, device.Guid, DexRollupIssue.NoScoreableDay);
+				SetRollupIssue(device.Id, device.Guid, DexRollupIssue.InsufficientCoverage);
 			}
 
 			return currentSnapshot != null;
@@ -902,7 +902,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.DeviceHealth
 			var rows = db.OpenCryptoKey(() =>
 			{
 				return db.Device
-						.Where(d => ids.Contains(d.OrganizationItemId))
+						.Where(d => ids.Contains(d.ItemID))
 						.Select(d => new
 						{
 							Target = new DeviceRollupTarget
@@ -911,14 +911,14 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.DeviceHealth
 								Guid = d.Guid,
 								Name = d.Name,
 								IoTName = d.IoTName,
-								Info = d.InfoJson,
-								OsCaption = d.OSCaption,
-								IsOperationSystemMeetSla = d.IsOperationSystemMeetSla,
-								HasFailedUpdates = d.HasFailedUpdates,
-								HasWuHealthError = d.HasWuHealthError,
-								RebootPending = d.RebootPending,
-								CriticalUpdatesEarliestDate = d.CriticalUpdatesEarliestDate,
-								WuPolicyGpoManaged = d.WuPolicyGpoManaged,
+								Info = EnterpriseServerContext.CYNEDEXDecryptBigString(d.DeviceInfo.Info),
+								OsCaption = d.DeviceInfo.OsCaption,
+								IsOperationSystemMeetSla = d.DeviceInfo.IsOperationSystemMeetSla,
+								HasFailedUpdates = d.DeviceInfo.HasFailedUpdates,
+								HasWuHealthError = d.DeviceInfo.HasWuHealthError,
+								RebootPending = d.DeviceInfo.RebootPending,
+								CriticalUpdatesEarliestDate = d.DeviceInfo.CriticalUpdatesEarliestDate,
+								WuPolicyGpoManaged = d.DeviceInfo.WuPolicyGpoManaged,
 								HasPriorScore = db.DeviceInfo.Any(i => i.Id == d.ID && i.DexScoreOverall != null)
 							},
 							d.LastHeartbeat
