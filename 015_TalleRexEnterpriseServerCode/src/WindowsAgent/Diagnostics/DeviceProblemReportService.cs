@@ -101,7 +101,7 @@ public class DeviceProblemReportService : IDeviceProblemReportService
                 TicketSummary(deviceName, description),
                 TicketDescription(deviceName, trimmedReporterEmail, description),
                 RepeatNote(deviceName, trimmedReporterEmail, description),
-                reporterNote: trimmedReporterEmail);
+                contactEmail: trimmedReporterEmail);
 
             // No ticket id means the helpdesk declined or failed; the report is refused and not
             // recorded for the repeat window.
@@ -121,8 +121,8 @@ public class DeviceProblemReportService : IDeviceProblemReportService
                 device.Id,
                 orgItemId,
                 deviceName,
-                TicketDiagnosticsLevel.QuickCheck,
-                triggerSource: "the user's report from the Autopilot agent",
+                TicketDiagnosticsLevel.Standard,
+                requestedBy: "the user's report from the Autopilot agent",
                 complaint: description);
 
             if (!string.IsNullOrWhiteSpace(startResult.Message))
