@@ -89,7 +89,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Analysis
                 var earliest = collectedAt - PreviousCollectionWindow;
                 var previous = await db.DeviceDiagnosticBundles
                     .Where(b => b.DeviceId == bundle.DeviceId && b.Id != bundle.Id
-                        && b.Status == (byte)DiagnosticBundleStatus.Completed && b.DigestJson != null
+                        && b.Status == (byte)DiagnosticBundleStatus.Available && b.DigestJson != null
                         && (b.CollectedAtUtc ?? b.RequestedAtUtc) < collectedAt
                         && (b.CollectedAtUtc ?? b.RequestedAtUtc) > earliest)
                     .OrderByDescending(b => b.CollectedAtUtc ?? b.RequestedAtUtc)
@@ -210,7 +210,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Analysis
                     .Join(db.DeviceDiagnosticBundles, a => a.BundleId, b => b.Id, (a, b) => new { a, b })
                     .Where(x => x.a.DeviceId == bundle.DeviceId && x.a.BundleId != bundle.Id
                         && (x.a.Status == (byte)DiagnosticAnalysisStatus.Completed
-                            || x.a.Status == (byte)DiagnosticAnalysisStatus.CompletedWithWarnings)
+                            || x.a.Status == (byte)DiagnosticAnalysisStatus.Partial)
                         && x.a.ResultJson != null
                         && x.a.CompletedAtUtc != null
                         && (x.b.CollectedAtUtc ?? x.b.RequestedAtUtc) < collectedAt
@@ -249,8 +249,8 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Analysis
                 // newest such feedback wins.
                 var judgedTitle = await db.DeviceDiagnosticAnalysisFeedback
                     .Where(f => f.AnalysisId == prior.Id
-                        && (f.Verdict == (byte)DiagnosisFeedbackVerdict.Confirmed
-                            || f.Verdict == (byte)DiagnosisFeedbackVerdict.Wrong)
+                        && (f.Verdict == (byte)DiagnosisFeedbackVerdict.Agree
+                            || f.Verdict == (byte)DiagnosisFeedbackVerdict.Disagree)
                         && f.ActualCause != null)
                     .OrderByDescending(f => f.CreatedAtUtc)
                     .Select(f => f.ActualCause)
@@ -354,7 +354,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Analysis
                 await db.SaveChangesAsync(cancellationToken);
 
                 // Only a completed bundle has a digest; any other state ends the row as Failed.
-                if (bundle.Status != (byte)DiagnosticBundleStatus.Completed)
+                if (bundle.Status != (byte)DiagnosticBundleStatus.Available)
                 {
                     return await FailAsync(db, analysis,
                         "This bundle is not available, so there is no digest to analyse.", cancellationToken);
@@ -379,7 +379,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Analysis
                 // digest trimmed. A crash bundle additionally gets the triage of its kept minidumps.
                 var stopwatch = Stopwatch.StartNew();
                 await AttachFullFindingSetAsync(digest, bundle.Id, bundle.OrgItemId, cancellationToken);
-                if (bundle.Profile == (byte)DiagnosticBundleProfile.FullWithDrive)
+                if (bundle.Profile == (byte)DiagnosticCollectionProfile.Full)
                 {
                     var triage = await _minidumpTriage.TriageAsync(bundle.Id, bundle.OrgItemId, cancellationToken);
                     IReadOnlyList<string> nonWindowsFilters = null;
@@ -391,7 +391,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Analysis
                     }
                     digest.AttachMinidumpTriage(triage, nonWindowsFilters);
                 }
-                else if (bundle.Profile == (byte)DiagnosticBundleProfile.Full)
+                else if (bundle.Profile == (byte)DiagnosticCollectionProfile.Standard)
                 {
                     await AttachFullCollectionHintAsync(digest, bundle.Id, bundle.OrgItemId);
                 }
