@@ -39,5 +39,16 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public DateTime? CloudUpdateReadinessEvaluatedUtc { get; set; }
         public DateTime? IntuneLastSyncUtc { get; set; }
         public string Info { get; set; }
+        // GetDevicesGridPaged returns SI.ItemName as OrganizationName; the location name is filled in by the reports.
+        public string OrganizationName { get; set; }
+        public string OrganizationLocationName { get; set; }
+        // Columns of the device lists (U.Username, DeviceUser, DeviceInfo's transition and Defender columns) and the
+        // uptime the IoT hub reports, as the device reports read them.
+        public string UserName { get; set; }
+        public string DeviceUser { get; set; }
+        public TimeSpan? UpTime { get; set; }
+        public CloudUpdateTransitionStatus? CloudUpdateTransitionStatus { get; set; }
+        public string CloudUpdateTransitionError { get; set; }
+        public Guid? MsDefenderId { get; set; }
     }
 }

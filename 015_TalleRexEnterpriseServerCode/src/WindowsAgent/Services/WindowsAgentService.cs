@@ -13,6 +13,7 @@ using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers;
+using TalleRex.EnterpriseServer.Code.WindowsAgent.Helper;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.DevicesReport;
@@ -21,6 +22,7 @@ using TalleRex.EnterpriseServer.Code.Reports;
 using TalleRex.Providers.Base.HostedSolution;
 using NodaTime;
 using Microsoft.EntityFrameworkCore;
+using OrganizationLocation = TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationLocation;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Services
@@ -231,8 +233,8 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Services
 						UnsignedDrivers = (deviceReportInfo?.SystemInfo?.Drivers?.Drivers?.Any(o => !o.IsSigned) ?? false)
 							? string.Join(", ", deviceReportInfo?.SystemInfo?.Drivers?.Drivers?.Where(o => !o.IsSigned).Select(o => o.DeviceName) ?? Array.Empty<string>())
 							: "Ok",
-						IntuneMembership = (d.IntuneCompliantStatus != IntuneCompliantStatus.Null).ToString(),
-						IntuneComplainceStatus = d.IntuneCompliantStatus == IntuneCompliantStatus.Null ? null : d.IntuneCompliantStatus == IntuneCompliantStatus.Compliant ? "Compliant" : "Not Compliant",
+						IntuneMembership = (d.IntuneCompliantStatus != IntuneCompliantStatus.NotAvailable).ToString(),
+						IntuneComplainceStatus = d.IntuneCompliantStatus == IntuneCompliantStatus.NotAvailable ? null : d.IntuneCompliantStatus == IntuneCompliantStatus.Compliant ? "Compliant" : "Not Compliant",
 						ExcludeFromIntuneCompliance = d.ExcludeFromIntuneCompliance ? "Yes" : "No",
 						ExclusionReason = d.ExclusionReason ?? string.Empty,
 						IoTName = d.IoTName,
@@ -261,7 +263,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Services
 					// The mode used for drift and SLA checks can differ from the template's mode,
 					// depending on the device's readiness and the fallback; without a fallback the
 					// device stays on WSUS. The report column still shows the raw template mode.
-					var effectiveTemplateMode = CloudUpdateModeResolver.GetEffectiveMode(templateMode, d.CloudUpdateReadiness, settings[WinAgentSettingsKey.CloudUpdateSettings].Get<CloudUpdateSettings>()?.FallbackMode ?? CloudUpdateFallbackModeEnum.StayOnWsus);
+					var effectiveTemplateMode = CloudUpdateModeResolver.GetEffectiveMode(templateMode, d.CloudUpdateReadiness, settings[WinAgentSettingsKey.CloudUpdateSettings].Get<CloudUpdateSettings>()?.FallbackMode ?? CloudUpdateFallbackModeEnum.Wsus);
 					var updateRingAssigned = effectiveTemplateMode == CloudUpdateModeEnum.Wufb && !string.IsNullOrEmpty(settings[WinAgentSettingsKey.AzureWindowsUpdateRingObjectId].StringValue);
 					deviceInfoRow.CloudUpdateMode = templateMode.ToString();
 					deviceInfoRow.UpdateRingAssigned = updateRingAssigned ? "Yes" : "No";
@@ -475,7 +477,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Services
 
 		public DeviceMissingUpdatesStatus? GetUpdatesStatus(DeviceReportSystemInfo? info, int? criticalUpdateSlaDays)
 		{
-			var result = DeviceMissingUpdatesStatus.Ok;
+			var result = DeviceMissingUpdatesStatus.None;
 
 			try
 			{
@@ -494,7 +496,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Services
 				// 30-day SLA, an update changed 31 days ago breaches it.
 				if (criticalUpdateSlaDays != null && Array.Exists(updates, x => x.LastDeploymentChangeTime.AddDays(criticalUpdateSlaDays.Value) < _clock.GetCurrentInstant().ToDateTimeOffset().LocalDateTime)) // Change time is UTC
 				{
-					result |= DeviceMissingUpdatesStatus.NoMeetSla;
+					result |= DeviceMissingUpdatesStatus.MissingCriticalUpdates;
 				}
 
 				if (info.OperatingSystem != null)
@@ -513,7 +515,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Services
 				// EndOfServicing is also set, so the result can combine several flags.
 				if (updates.Any()) // In any case
 				{
-					result |= DeviceMissingUpdatesStatus.HasUpdates;
+					result |= DeviceMissingUpdatesStatus.MissingOptionalUpdates;
 				}
 			}
 			catch (Exception e)
@@ -665,17 +667,17 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Services
 				return DeviceMissingUpdatesStatus.EndOfServicing;
 			}
 
-			if (status.Value.HasFlag(DeviceMissingUpdatesStatus.NoMeetSla))
+			if (status.Value.HasFlag(DeviceMissingUpdatesStatus.MissingCriticalUpdates))
 			{
-				return DeviceMissingUpdatesStatus.NoMeetSla;
+				return DeviceMissingUpdatesStatus.MissingCriticalUpdates;
 			}
 
-			if (status.Value.HasFlag(DeviceMissingUpdatesStatus.HasUpdates))
+			if (status.Value.HasFlag(DeviceMissingUpdatesStatus.MissingOptionalUpdates))
 			{
-				return DeviceMissingUpdatesStatus.HasUpdates;
+				return DeviceMissingUpdatesStatus.MissingOptionalUpdates;
 			}
 
-			return DeviceMissingUpdatesStatus.Ok;
+			return DeviceMissingUpdatesStatus.None;
 		}
 
 		/// <summary>
@@ -694,12 +696,12 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Services
 				return "End of Servicing";
 			}
 
-			if (status.Value.HasFlag(DeviceMissingUpdatesStatus.NoMeetSla))
+			if (status.Value.HasFlag(DeviceMissingUpdatesStatus.MissingCriticalUpdates))
 			{
 				return "SLA Not Met";
 			}
 
-			if (status.Value.HasFlag(DeviceMissingUpdatesStatus.HasUpdates))
+			if (status.Value.HasFlag(DeviceMissingUpdatesStatus.MissingOptionalUpdates))
 			{
 				return "Missing Updates";
 			}
@@ -733,8 +735,8 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Services
 					return string.Empty;
 
 				case CloudUpdateModeEnum.Wufb:
-				case CloudUpdateModeEnum.WuAsgCoexistWuami:
-					if (transitionStatus == CloudUpdateTransitionStatus.Failed)
+				case CloudUpdateModeEnum.Autopatch:
+					if (transitionStatus == CloudUpdateTransitionStatus.Error)
 					{
 						return "Switch to cloud-managed updates failed: " + transitionError;
 					}
@@ -767,7 +769,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Services
 
 					return string.Empty;
 
-				case CloudUpdateModeEnum.MicrosoftUpdate:
+				case CloudUpdateModeEnum.WindowsUpdate:
 					if (isWsusServerUsed ?? false)
 					{
 						return "Intended plain Windows Update, but the device is still WSUS-managed.";
