@@ -1,4 +1,5 @@
-using Microsoft.Graph.Users.Item.Authentication.Methods.Item.UserRegistrationDetails;
+using TalleRex.Base.Common;
+using TalleRex.Base.Extensions;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base.Azure;
 using TalleRex.EnterpriseServer.Base.Common;
@@ -88,7 +89,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                         EmsSettingsHelper.IdentityProtectionMedHighRiskySignInBlockEnabled(azureSecuritySettings) ||
                         EmsSettingsHelper.IdentityProtectionMedHighRiskyUserBlockEnabled(azureSecuritySettings))
                     {
-                        accountIdsWithP2 = _organizationController.Value.GetAccountIdsWithResourceGroup(organization.Id, O365ResourceGroups.AzureAD_P2);
+                        accountIdsWithP2 = _organizationController.Value.GetAccountIdsWithResourceGroup(organization.Id, O365ResourceGroups.MicrosoftEntraIDP2);
                     }
 
 
@@ -196,7 +197,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                     // If even one matching policy passes validation against the current group,
                     // everything is left alone, duplicates included. Otherwise every matching
                     // policy is deleted first, so the new one never sits beside a stale one.
-                    if (!mfaPolicyList.Exists(x => EmsSettingsHelper.ValidateMfaEnforceConditionalAccessPolicy(x, mfaGroupId)))
+                    if (!mfaPolicyList.Exists(x => EmsSettingsHelper.ValidateMfaEnforceConditionalAccessPolicy(x, mfaGroupId, new string[0])))
                     {
                         foreach (var policy in mfaPolicyList)
                         {
@@ -601,7 +602,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                             continue;
                         }
 
-                        if (userEntraLevel != SecurityComplianceUserEntraAdLevel.Free)
+                        if (userEntraLevel != SecurityComplianceUserEntraAdLevel.EntraIDFree)
                         {
                             continue;
                         }

@@ -277,6 +277,9 @@ namespace TalleRex.Providers.Base.HostedSolution
 
         // The user's User Roles grid status (a UserRolesGridStatus value); UserRolesGridFilter sorts by it.
         public string UserRolesStatus { get; set; }
+
+        // 018's ExchangeAccounts.ExcludeFromMFACompliance: the user is left out of MFA compliance (MaintenanceMFATaskLogic).
+        public bool ExcludeFromMFACompliance { get; set; }
     }
 
     /// <summary>
