@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 // Models that the enterprise server's organization controller takes and returns: declared by no
@@ -19,6 +20,35 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
 
     public class WindowsAgentIntuneDeploySettings
     {
+        // The userless key the Intune-deployed agent installs with (OrgContextFactory, WindowsAgentController, EMS report).
+        public string UserlessDomain { get; set; }
+        public string UserlessKey { get; set; }
+        public DateTime? UserlessCreatedUtc { get; set; }
+        public DateTime? UserlessExpirationUtc { get; set; }
+
+        // Intune assignment of the agent app (OrgContext).
+        public bool AssignRequiredAllDevices { get; set; }
+        public bool AssignRequiredAllUsers { get; set; }
+        public bool LinkToEsp { get; set; }
+
+        // No expiry set counts as expired, as UserlessKeySetting.IsUserlessExpired rules.
+        public bool IsUserlessExpired => !UserlessExpirationUtc.HasValue || DateTime.UtcNow > UserlessExpirationUtc.Value;
+
+        // Guess (no line gives the margin): renewed when no key is set or less than 30 days are left.
+        public bool IsUserlessAlmostExpired => string.IsNullOrEmpty(UserlessKey) || !UserlessExpirationUtc.HasValue
+            || DateTime.UtcNow.AddDays(30) > UserlessExpirationUtc.Value;
+
+        // A new random key for the domain, as DeviceUserlessCredentials makes it; guess: it lives one year,
+        // the longest UserlessKeyLifetime (the "long expiration" key).
+        public void GenerateNewUserlessKey(string domain)
+        {
+            var credentials = new TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceUserlessCredentials { DomainName = domain };
+            credentials.GenerateNewKey(DateTime.UtcNow.AddYears(1));
+            UserlessDomain = domain;
+            UserlessKey = credentials.Key;
+            UserlessCreatedUtc = DateTime.UtcNow;
+            UserlessExpirationUtc = credentials.ExpirationUtcTime;
+        }
     }
 
     public class CreatePAMRequestData

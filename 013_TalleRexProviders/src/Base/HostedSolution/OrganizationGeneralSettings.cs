@@ -107,5 +107,10 @@ namespace TalleRex.Providers.Base.HostedSolution
         /// The organization's service level (OrganizationServiceLevels.Id); null: the default level.
         /// </summary>
         public int? OrganizationServiceLevelId { get; set; }
+
+        // The organization's Huntress keys the Intune-deployed Huntress agent installs with (OrgContextFactory).
+        public string HuntressAccountKey { get; set; }
+        public string HuntressOrganizationKey { get; set; }
+        public System.DateTime? HuntressKeysUpdatedUtc { get; set; }
     }
 }

@@ -1,0 +1,11 @@
+using Microsoft.EntityFrameworkCore;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity
+{
+    public partial class EnterpriseServerContext
+    {
+        // The organizations the Intune sync services and OrgContextFactory read the organization id of.
+        public DbSet<ExchangeOrganizationsEntity> ExchangeOrganizations { get; set; }
+    }
+}
