@@ -7,5 +7,8 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
     {
         // The organizations the Intune sync services and OrgContextFactory read the organization id of.
         public DbSet<ExchangeOrganizationsEntity> ExchangeOrganizations { get; set; }
+
+        // The Enrollment Status Page profiles the Intune app sync adds the Autopilot app to.
+        public DbSet<IntuneEspProfileEntity> IntuneEspProfile { get; set; }
     }
 }

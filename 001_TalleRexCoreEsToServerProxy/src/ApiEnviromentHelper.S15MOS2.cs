@@ -1,0 +1,18 @@
+using System;
+
+namespace TalleRex.CoreEsToServerProxy {
+    // The server agent's MicrosoftOnlineServices routes of the calls in Proxy/MicrosoftOnlineServices.S15MOS2.cs.
+    public partial class ApiEnviromentHelper {
+        public Uri GetIntuneApps => new Uri(_baseUri, "MicrosoftOnlineServices/GetIntuneApps");
+        public Uri DeleteIntuneApp => new Uri(_baseUri, "MicrosoftOnlineServices/DeleteIntuneApp");
+        public Uri SetIntuneAppLogo => new Uri(_baseUri, "MicrosoftOnlineServices/SetIntuneAppLogo");
+        public Uri GetAppAssignments => new Uri(_baseUri, "MicrosoftOnlineServices/GetAppAssignments");
+        public Uri SetAppAssignments => new Uri(_baseUri, "MicrosoftOnlineServices/SetAppAssignments");
+        public Uri UpdateEnrollmentStatusPage => new Uri(_baseUri, "MicrosoftOnlineServices/UpdateEnrollmentStatusPage");
+        public Uri GetMicrosoft365Group => new Uri(_baseUri, "MicrosoftOnlineServices/GetMicrosoft365Group");
+        public Uri UpdateMicrosoft365Group => new Uri(_baseUri, "MicrosoftOnlineServices/UpdateMicrosoft365Group");
+        public Uri DeleteMicrosoft365Group => new Uri(_baseUri, "MicrosoftOnlineServices/DeleteMicrosoft365Group");
+        public Uri CreateO365SecurityGroupIfNotExists => new Uri(_baseUri, "MicrosoftOnlineServices/CreateO365SecurityGroupIfNotExists");
+        public Uri GetO365GroupTransitiveMemberIds => new Uri(_baseUri, "MicrosoftOnlineServices/GetO365GroupTransitiveMemberIds");
+    }
+}
