@@ -14,5 +14,14 @@ namespace TalleRex.CoreEsToServerProxy {
         public Uri DeleteMicrosoft365Group => new Uri(_baseUri, "MicrosoftOnlineServices/DeleteMicrosoft365Group");
         public Uri CreateO365SecurityGroupIfNotExists => new Uri(_baseUri, "MicrosoftOnlineServices/CreateO365SecurityGroupIfNotExists");
         public Uri GetO365GroupTransitiveMemberIds => new Uri(_baseUri, "MicrosoftOnlineServices/GetO365GroupTransitiveMemberIds");
+        public Uri GetAllAdministrativeUnits => new Uri(_baseUri, "MicrosoftOnlineServices/GetAllAdministrativeUnits");
+        public Uri CreateAdministrativeUnit => new Uri(_baseUri, "MicrosoftOnlineServices/CreateAdministrativeUnit");
+        public Uri UpdateAdministrativeUnit => new Uri(_baseUri, "MicrosoftOnlineServices/UpdateAdministrativeUnit");
+        public Uri DeleteAdministrativeUnit => new Uri(_baseUri, "MicrosoftOnlineServices/DeleteAdministrativeUnit");
+        public Uri GetAdministrativeUnitUsers => new Uri(_baseUri, "MicrosoftOnlineServices/GetAdministrativeUnitUsers");
+        public Uri AddAdministrativeUnitMember => new Uri(_baseUri, "MicrosoftOnlineServices/AddAdministrativeUnitMember");
+        public Uri RemoveMemberFromAdministrativeUnit => new Uri(_baseUri, "MicrosoftOnlineServices/RemoveMemberFromAdministrativeUnit");
+        public Uri GetMosSubscriptionsSimplify => new Uri(_baseUri, "MicrosoftOnlineServices/GetMosSubscriptionsSimplify");
+        public Uri RestoreO365UserFromRecycleBin => new Uri(_baseUri, "MicrosoftOnlineServices/RestoreO365UserFromRecycleBin");
     }
 }

@@ -24,6 +24,9 @@ namespace TalleRex.Providers.Base.ResultObjects
     [Serializable]
     public class IntResult : ValueResultObject<int>
     {
+        // The TalleRex.Providers layer's IntResult (e.g. CreateO365UserResult.Result) read as this one: the same fields.
+        public static implicit operator IntResult(TalleRex.Providers.ResultObjects.IntResult result) =>
+            result == null ? null : new IntResult { IsSuccess = result.IsSuccess, ErrorCodes = result.ErrorCodes, InfoMessages = result.InfoMessages, Value = result.Value };
     }
 
     [DataContract]

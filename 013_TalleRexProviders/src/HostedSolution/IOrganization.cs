@@ -79,6 +79,10 @@ namespace TalleRex.Providers.HostedSolution
     [Serializable]
     public class OrganizationLocation
     {
+        // The location as the directory holds it (GetLocationSettings; the Office 365 sync describes administrative units by it).
+        public string LocationId { get; set; }
+        public string Address { get; set; }
+        public string City { get; set; }
     }
 
     /// <summary>

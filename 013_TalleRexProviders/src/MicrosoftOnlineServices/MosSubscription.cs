@@ -48,5 +48,15 @@ namespace TalleRex.Providers.MicrosoftOnlineServices
 		[DataMember]
 		public string FriendlyName { get; set; }
 
+		// The offer, renewal flag and ordered quantity the Office 365 sync's renewal and license statistics read.
+		[DataMember]
+		public string OfferId { get; set; }
+
+		[DataMember]
+		public bool AutoRenewEnabled { get; set; }
+
+		[DataMember]
+		public int QuantityOrigin { get; set; }
+
 	}
 }

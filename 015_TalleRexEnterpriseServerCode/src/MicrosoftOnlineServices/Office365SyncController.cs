@@ -43,6 +43,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.Base.ResultObjects;
 using Newtonsoft.Json;
 using ExchangeAccountTypeExtensions = TalleRex.Providers.Base.HostedSolution.ExchangeAccountTypeExtensions;
+using OrganizationLocation = TalleRex.Providers.HostedSolution.OrganizationLocation;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
@@ -132,7 +133,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         var organizationProxy = _organizationController.Value.GetOrganizationProxy(org.ServiceId);
 
                         var organizationLocations = db.OrganizationLocations
-                            .Where(l => l.ItemID == itemId).ToList();
+                            .Where(l => l.ItemId == itemId).ToList();
 
                         var tenantId = o365.TenantId.Value.ToString("D");
                         var allAdministrativeUnits = mos.GetAllAdministrativeUnits(tenantId);
@@ -666,7 +667,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             using var db = _dbContextFactory.Create();
 
             var locationAzureObjectId = db.OrganizationLocations
-                .FirstOrDefault(l => l.ID == user.OrganizationLocationId)?.AzureObjectId;
+                .FirstOrDefault(l => l.Id == user.OrganizationLocationId)?.AzureObjectId;
 
             var locationIdUserBelong = string.Empty;
 
@@ -919,7 +920,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     }
 
                     var dbAccounts = GetDbAccounts(organization);
-                    $"accountId {accountId}".Write(_taskManager);
+                    _taskManager.Write($"accountId {accountId}");
                     var mailboxAccounts = dbAccounts
                         .Where(a => a.IsO365Account && !a.O365WrongAccount);
                     foreach (var account in mailboxAccounts)
@@ -2347,7 +2348,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     var upn = _organizationController.Value.BuildAccountNameEx(org, d.Name, null);
 
                     dlId = _exchangeOnlineController.Value.AddAccountToDB(itemId, ExchangeAccountType.DistributionList, upn, d.DisplayName,
-                        d.EmailAddress, false, MailboxManagerActions.None, upn, null, 0);
+                        d.EmailAddress, false, MailboxManagerActions.None, upn, null, 0, null, null, null);
 
                     _exchangeOnlineController.Value.SaveAccountEmailAddressesToDB(dlId, remoteDlAddresses);
                 }
@@ -2438,7 +2439,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 var organization = _organizationController.Value.GetOrganization(itemId);
                 var name = _organizationController.Value.BuildAccountNameEx(organization, group.Name, null);
                 var accountId = _exchangeOnlineController.Value.AddAccountToDB(itemId, ExchangeAccountType.DynamicDistributionList,
-                    name, group.DisplayName, group.PrimaryEmailAddress, false, MailboxManagerActions.None, name, null, 0);
+                    name, group.DisplayName, group.PrimaryEmailAddress, false, MailboxManagerActions.None, name, null, 0, null, null, null);
 
                 _dataProvider.UpdateExchangeAccountAzureObjectId(accountId, groupObjectId);
             }
@@ -2503,7 +2504,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 }
 
                 var accountId = _exchangeOnlineController.Value.AddAccountToDB(itemId, ExchangeAccountType.Microsoft365Group,
-                    group.MailNickname, group.DisplayName, group.Mail, false, MailboxManagerActions.None, group.MailNickname, null, 0);
+                    group.MailNickname, group.DisplayName, group.Mail, false, MailboxManagerActions.None, group.MailNickname, null, 0, null, null, null);
 
                 _dataProvider.UpdateExchangeAccountAzureObjectId(accountId, group.ObjectId);
             }

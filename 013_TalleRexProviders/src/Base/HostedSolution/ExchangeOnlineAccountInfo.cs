@@ -71,6 +71,10 @@ namespace TalleRex.Providers.Base.HostedSolution
         DistributionListOnline = OnlineDistributionList,
         Group = Microsoft365Group,
         JournalingMailbox = 22,
+        // Names the Office 365 sync uses: the online dynamic distribution list above, and a distribution list whose
+        // Exchange Online original is gone (nothing stores it yet; the sync only compares against it).
+        DynamicDistributionList = OnlineDynamicDistributionList,
+        OrphanedDistributionList = 23,
     }
 
     #endregion

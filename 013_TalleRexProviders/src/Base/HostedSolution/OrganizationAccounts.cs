@@ -280,6 +280,10 @@ namespace TalleRex.Providers.Base.HostedSolution
 
         // 018's ExchangeAccounts.ExcludeFromMFACompliance: the user is left out of MFA compliance (MaintenanceMFATaskLogic).
         public bool ExcludeFromMFACompliance { get; set; }
+
+        // 018's OrganizationLocationId and OrganizationLocationName: the user's location (the Office 365 sync's administrative units).
+        public int? OrganizationLocationId { get; set; }
+        public string OrganizationLocationName { get; set; }
     }
 
     /// <summary>
