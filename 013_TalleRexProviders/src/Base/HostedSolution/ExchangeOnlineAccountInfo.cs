@@ -83,6 +83,10 @@ namespace TalleRex.Providers.Base.HostedSolution
         RemoteMailbox = OnlineMailbox,
         O365SharedMailbox = OnlineSharedMailbox,
         ConferenceRoom = OnlineRoomMailbox,
+        // Names the Office 365 sync uses: the online dynamic distribution list above, and a distribution list whose
+        // Exchange Online original is gone (nothing stores it yet; the sync only compares against it).
+        DynamicDistributionList = OnlineDynamicDistributionList,
+        OrphanedDistributionList = 23,
     }
 
     #endregion

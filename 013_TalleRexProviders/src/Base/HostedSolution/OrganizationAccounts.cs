@@ -299,6 +299,9 @@ namespace TalleRex.Providers.Base.HostedSolution
         public DateTime PasswordExpirationDateTime { get; set; }
         public bool ExcludeFromMFAEnforcement { get; set; }
         public string MailboxPlan { get; set; }
+
+        // 018's OrganizationLocationId and OrganizationLocationName: the user's location (the Office 365 sync's administrative units).
+        public int? OrganizationLocationId { get; set; }
     }
 
     /// <summary>
