@@ -200,7 +200,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             _taskManager.RunActionInsideTask("MICROSOFT_ONLINE_SERVICES", nameof(SaveAipClientSecret), () =>
             {
                 _passwordsController.Value.SaveApplicationSecret(0, clientId, secret);
-            },isolated: false);
+            });
         }
 
         public string GetAipClientSecret()

@@ -24,7 +24,9 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureInformationProtec
 {
     public enum Permission
     {
-        Viewer, Reviewer, CoAuthor, CoOwner
+        Viewer, Reviewer, CoAuthor, CoOwner,
+        // The names AzureInformationProtectionController maps onto the protection service's rights (same levels, in order).
+        View = Viewer, Comment = Reviewer, Edit = CoAuthor, Owner = CoOwner
     }
 }
 
