@@ -36,6 +36,14 @@ namespace TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices
         Stale                 = 25,
         NeverSignedIn         = 26,
         VerifiedPublisher     = 27,
-        UnverifiedPublisher   = 28
+        UnverifiedPublisher   = 28,
+        // AzureApplicationsController.Search's names of the same filters (same values); Connected (an active tenant
+        // link) and Uncategorized (a request needing no approval) have no counterpart above.
+        All = None, NewlyAdded = NewlyDiscovered, PendingApproval = ConsentPending, Denied = ConsentDeclined,
+        AdminConsentPending = Review, Disconnected = Blocked, RiskUnknown = RiskNone, FallbackPublicClient = PublicClient,
+        OverRiskConsented = ConsentRiskHigh, HighRiskConsented = ConsentRiskMedium, AnyPermissionConsented = ConsentRiskLow,
+        HasTenantWideGrant = OrgWideConsent, ThirdPartyAdminConsented = ThirdPartyConsented,
+        DormantWithPrivileges = DormantHighRisk, DormantAny = Stale, MultiTenantNonVerified = UnverifiedPublisher,
+        Connected = 29, Uncategorized = 30
     }
 }

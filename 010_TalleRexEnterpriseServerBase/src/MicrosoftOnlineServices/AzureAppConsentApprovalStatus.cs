@@ -13,5 +13,7 @@ namespace TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices
         // AzureAppConsentApprovalController's names: a denial is the declined state; an app gone from the tenant closes its request.
         Denied = Declined,
         NoLongerPresent = 5,
+        // AzureApplicationsController.Search's names (as AzureAppConsentApprovalRequestStatus); a request needing no approval has no value above.
+        New = Pending, Rejected = Declined, NoApprovalRequired = 6,
     }
 }

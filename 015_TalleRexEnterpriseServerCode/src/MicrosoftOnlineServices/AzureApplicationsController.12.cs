@@ -20,7 +20,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         /// </summary>
         public async Task<AzureAppDashboardInfo> GetDashboardAsync()
         {
-            await using Data.Entity.ApplicationDbContext dbContext = _dbContextFactory.Create();
+            await using Data.Entity.EnterpriseServerContext dbContext = _dbContextFactory.Create();
             // A single instant anchors both cutoffs, so every dormancy and "newly discovered" test
             // in this build compares against the same moment.
             var now = _clock.GetCurrentInstant().ToDateTimeUtc();

@@ -107,5 +107,10 @@ namespace TalleRex.Providers.Base.HostedSolution
         /// The organization's service level (OrganizationServiceLevels.Id); null: the default level.
         /// </summary>
         public int? OrganizationServiceLevelId { get; set; }
+
+        /// <summary>
+        /// The expired-application check (AzureApplicationsController) gathers the organization's applications but opens no tickets for them.
+        /// </summary>
+        public bool ExcludeCheckingAzureExpiredApplications { get; set; }
     }
 }
