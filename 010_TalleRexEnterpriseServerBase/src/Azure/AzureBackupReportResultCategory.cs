@@ -33,6 +33,12 @@ namespace TalleRex.EnterpriseServer.Base.Azure
         SqlEarliestRestoreDateIsTooLate = 0b_10000000000,
         StorageRestorableDaysCount = 0b_100000000000,
         SqlSecondaryReplica = 0b_1000000000000,
-        StorageNoRecentRestorableRange = 0b_10000000000000
+        StorageNoRecentRestorableRange = 0b_10000000000000,
+        // AzureDataProvider's rating names for the same findings (same bits).
+        Unknown = None, Compliant = Success, NotSeenInXDays = LastSeenDaysCountError, Misconfiguration = LastStatusError,
+        Warning = LastStatusWarning, MinRestorePointsP = RestorePointCountNotEnough, DpmNotSeenInXDays = DiskLastSeenDaysCountError,
+        DpmMisconfiguration = DiskLastStatusError, MinOnPremiseRestorePointsP = DiskRestorePointCountNotEnough,
+        SqlRetentionDays = SqlRetentionDaysCountError, MinSqlRetentionDays7 = SqlEarliestRestoreDateIsTooLate,
+        SqlIsReplica = SqlSecondaryReplica, NoRecentRestorablePoint = StorageNoRecentRestorableRange
     }
 }

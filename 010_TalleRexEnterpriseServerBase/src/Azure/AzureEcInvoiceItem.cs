@@ -65,5 +65,9 @@ namespace TalleRex.EnterpriseServer.Base.Azure
         /// Joins ResourceName and Resource with "/ ", matching the separator ResourceHelper uses.
         /// </summary>
         public string Description => ResourceName + "/ " + Resource;
+        /// <summary>
+        /// The Partner Center invoice line (PartnerInvoiceItems.Id) the item was billed from; 0 for an item from utilization data.
+        /// </summary>
+        public int PartnerInvoiceItemId { get; set; }
     }
 }

@@ -108,7 +108,7 @@ public class AzureDataProvider : DataProviderBase{
         // The timeout comes from the ReportsSettings system setting. A missing or empty value
         // becomes "0". A non-numeric value makes int.Parse throw FormatException before any query
         // runs.
-        var sqlCommandTimeoutSettingStr = systemController.GetSystemSettingsActive("ReportsSettings")
+        var sqlCommandTimeoutSettingStr = systemController.GetSystemSettingsActive("ReportsSettings", false)
             .GetValueOrDefault("ReportsSqlTimeout", "0");
 
         if (string.IsNullOrEmpty(sqlCommandTimeoutSettingStr))

@@ -17,5 +17,8 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
 		public static SqlCommandBuilder.Command GetSelectCommand<T>(this T obj, string table, params string[] keys) where T : class =>
 			new SqlCommandBuilder().AddObject(obj).GetSelectCommand(table, keys);
+
+		/// <summary>AzureDataProvider's name for AddObject: one parameter per property of the (anonymous) object.</summary>
+		public static SqlCommandBuilder AddParameters<T>(this SqlCommandBuilder builder, T obj) => builder.AddObject(obj);
 	}
 }

@@ -13,5 +13,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups
         public int ItemId { get; set; }
         public string AzureId { get; set; }
         public bool Archived { get; set; }
+        /// <summary>Null: the backup policy's MinSqlRetentionDaysCount applies (AzureDataProvider.SaveBackupPackage).</summary>
+        public int? MinSqlRetentionDaysCount { get; set; }
     }
 }

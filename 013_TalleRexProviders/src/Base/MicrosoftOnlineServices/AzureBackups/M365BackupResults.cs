@@ -74,9 +74,10 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups
         public string PolicyId { get; set; }
     }
 
-    /// <summary>The backup (protected items) a vault holds for a tenant; no line reads its members.</summary>
+    /// <summary>The backup (protected items) a vault holds for a tenant; AzureDataProvider.SaveBackupPackage rates and stores each item.</summary>
     [Serializable]
     public class AzureBackupPackage
     {
+        public AzureProtectedItem[] ProtectedItems { get; set; }
     }
 }
