@@ -19,6 +19,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBilling;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter;
 using TalleRex.EnterpriseServer.Base.Azure;
+using Rate = TalleRex.Providers.MicrosoftOnlineServices.AzureBilling.Rate;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {

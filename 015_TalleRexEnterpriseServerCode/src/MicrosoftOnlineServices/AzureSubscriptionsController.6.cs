@@ -16,6 +16,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBilling;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter;
 using TalleRex.Providers.Base.ResultObjects;
+using UtilizationRecord = TalleRex.Providers.MicrosoftOnlineServices.AzureBilling.UtilizationRecord;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {

@@ -27,10 +27,6 @@ using NodaTime;
 using System;
 using System.Globalization;
 using System.Linq;
-using ApiAppRole = TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureServices.ApiAppRole;
-using AzureApplicationRoleDefinition = TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureServices.AzureApplicationRoleDefinition;
-using AzureApplicationRoleDefinitionIds = TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureServices.AzureApplicationRoleDefinitionIds;
-using AzureFrontDoorType = TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.DevelopmentEnvironment.AzureFrontDoorType;
 using AzurePolicyParameters = TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureServices.AzurePolicyParameters;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
