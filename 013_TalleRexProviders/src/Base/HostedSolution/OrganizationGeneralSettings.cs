@@ -112,5 +112,9 @@ namespace TalleRex.Providers.Base.HostedSolution
         public string HuntressAccountKey { get; set; }
         public string HuntressOrganizationKey { get; set; }
         public System.DateTime? HuntressKeysUpdatedUtc { get; set; }
+        /// <summary>
+        /// The expired-application check (AzureApplicationsController) gathers the organization's applications but opens no tickets for them.
+        /// </summary>
+        public bool ExcludeCheckingAzureExpiredApplications { get; set; }
     }
 }
