@@ -9,7 +9,7 @@ namespace TalleRex.EnterpriseServer.Base.DnsServers
     public class EmailRoutingBypassFinding
     {
         public EmailRoutingBypassFindingCode Code { get; set; }
-        public ConnectWiseDomainEmailSecurityConfigType IssueType { get; set; }
+        public ConnectWiseDomainEmailSecurityConfigType? IssueType { get; set; }
         public string Message { get; set; }
         public string Remediation { get; set; }
     }

@@ -12,6 +12,7 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling
         Monthly,
         // The name the scheduler tasks give a one-time run.
         Once = OneTime,
-        ONCE = OneTime
+        ONCE = OneTime,
+        BiWeekly = 5
     }
 }

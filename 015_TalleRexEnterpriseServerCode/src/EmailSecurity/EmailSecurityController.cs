@@ -8,7 +8,6 @@ using TalleRex.Base;
 using TalleRex.Base.BaseProxy.Base;
 using TalleRex.Base.BaseProxy.Helpers;
 using TalleRex.Base.Defer;
-using TalleRex.Base.Reflection;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.EmailSecurity;

@@ -451,9 +451,7 @@ public partial class ExchangeServerController
             {
                 DisplayName = list.DisplayName,
                 PrimarySMTPAddress = list.PrimaryEmailAddress,
-                ManagedBy = (settings.ManagerAccounts ?? new ExchangeAccount[0])
-                    .Select(m => new ExchangeOnlineAccount { Id = m.AccountName, DisplayName = m.DisplayName, PrimaryEmailAddress = m.PrimaryEmailAddress })
-                    .ToList(),
+                ManagedBy = (settings.ManagerAccounts ?? new ExchangeAccount[0]).ToList(),
                 ManagerAddedAsMember = false,
                 RequireSenderAuthenticationEnabled = mailFlow?.RequireSenderAuthentication ?? false
             });

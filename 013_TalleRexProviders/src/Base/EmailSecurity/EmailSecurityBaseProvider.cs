@@ -102,7 +102,8 @@ namespace TalleRex.Providers.Base.EmailSecurity
         None = 4,
         PermissionsError = 5,
         Warning = 6,
-        Unauthorized = 7
+        Unauthorized = 7,
+        PartialSuccess = 8
     }
 
     /// <summary>

@@ -71,8 +71,17 @@ namespace TalleRex.Providers.Base.EmailSecurity
 
         public string Message { get; set; }
 
-        public string[] Lines { get; set; }
+        public EmailSecurityMailLogLine[] Lines { get; set; }
 
         public bool Partial { get; set; }
+    }
+
+    /// <summary>One raw line of the gateway's mail log, with the time the log store gave it.</summary>
+    [Serializable]
+    public class EmailSecurityMailLogLine
+    {
+        public string Text { get; set; }
+
+        public DateTime TimeUtc { get; set; }
     }
 }

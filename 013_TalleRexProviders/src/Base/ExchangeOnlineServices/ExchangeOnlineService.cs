@@ -24,7 +24,9 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureInformationProtec
 {
     public enum Permission
     {
-        Viewer, Reviewer, CoAuthor, CoOwner
+        Viewer, Reviewer, CoAuthor, CoOwner,
+        // Rights that MailHelper.Protect combines into one value, so each is its own bit.
+        Copy = 4, Print = 8, Edit = 16
     }
 }
 

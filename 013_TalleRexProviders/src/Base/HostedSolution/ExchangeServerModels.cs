@@ -36,7 +36,7 @@ namespace TalleRex.Providers.Base.HostedSolution
 
         public string PrimarySMTPAddress { get; set; }
 
-        public List<ExchangeOnlineAccount> ManagedBy { get; set; }
+        public List<ExchangeAccount> ManagedBy { get; set; }
 
         public bool ManagerAddedAsMember { get; set; }
 

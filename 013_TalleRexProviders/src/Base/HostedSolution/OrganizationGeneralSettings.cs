@@ -107,5 +107,14 @@ namespace TalleRex.Providers.Base.HostedSolution
         /// The organization's service level (OrganizationServiceLevels.Id); null: the default level.
         /// </summary>
         public int? OrganizationServiceLevelId { get; set; }
+
+        // Empty distribution lists: null values fall back to the owner's Exchange policy; the days are DayOfWeek numbers.
+        public bool? AddManagerAsMember { get; set; }
+        public int? DefaultDistributionListManagerAccountId { get; set; }
+        public bool NotifyAboutEmptyDistributionListsEnabled { get; set; }
+        public string NotifyAboutEmptyDistributionListsEmailAddressToNotify { get; set; }
+        public int? NotifyAboutEmptyDistributionListsAtDayOfWeek { get; set; }
+        public bool SendEmptyDistributionListsNotificationToGroupManager { get; set; }
+        public int? SendEmptyDistributionListsNotificationToGroupManagerAtDayOfWeek { get; set; }
     }
 }

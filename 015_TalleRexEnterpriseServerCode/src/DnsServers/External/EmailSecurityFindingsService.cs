@@ -190,7 +190,7 @@ namespace TalleRex.EnterpriseServer.Code.DnsServers.External
                         return new DomainEmailSecurityTicket
                         {
                             IssueType = r.IssueType,
-                            TicketId = r.TicketId,
+                            TicketId = r.TicketId ?? 0,
                             CreatedDate = r.CreatedDate,
                         };
                     })

@@ -147,7 +147,7 @@ namespace TalleRex.EnterpriseServer.Code.DnsServers.External
 
                         // Both the external and internal address of each pool entry are added,
                         // since a resolver could be set to either.
-                        foreach (var ip in serverController.GetIPAddresses(Base.Servers.IPAddressPool.FQDN, serviceId))
+                        foreach (var ip in serverController.GetIPAddresses(Base.Servers.IPAddressPool.None, serviceId))
                         {
                             if (IPAddress.TryParse(ip.ExternalIP, out var external))
                             {
