@@ -45,5 +45,11 @@ namespace TalleRex.EnterpriseServer.Base.Servers
         public bool IsUseForInstanceAliasHostnames { get; set; }
         public bool AllowHypervHostnames { get; set; }
         public bool AllowHypervForAllCustomers { get; set; }
+        // s15exo: GetDomains' ServerId/ServerName (the zone's DNS server) and the Domains columns the domains report reads.
+        public string ServerId { get; set; }
+        public string ServerName { get; set; }
+        public int? InstantAliasId { get; set; }
+        public DateTime? LastUpdateDate { get; set; }
+        public DomainStatus Status { get; set; }
     }
 }

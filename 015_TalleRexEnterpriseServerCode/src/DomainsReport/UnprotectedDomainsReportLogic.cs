@@ -144,7 +144,7 @@ namespace TalleRex.EnterpriseServer.Code.DomainsReport
                                     WebSiteName = x.WebSite != null ? x.WebSite.ItemName : null,
                                     MailDomainName = x.MailDomain != null ? x.MailDomain.ItemName : null,
                                     ZoneName = x.ZoneItem != null ? x.ZoneItem.ItemName : null,
-                                    RouteId = x.SenderBasedRoutingDomains.Select(s => s.RouteId).FirstOrDefault(),
+                                    EmailSecurityRouteId = x.SenderBasedRoutingDomains.Select(s => s.RouteId).FirstOrDefault(),
                                     ServerId = x.ZoneItem != null && x.ZoneItem.Service != null ? (x.ZoneItem.Service.ServerID.ToString()) : "0",
                                     ServerName = x.ZoneItem != null && x.ZoneItem.Service != null && x.ZoneItem.Service.Server != null
                                                 ? x.ZoneItem.Service.Server.ServerName
@@ -382,9 +382,9 @@ namespace TalleRex.EnterpriseServer.Code.DomainsReport
                                 // The gateway columns are judged against all inbound connectors,
                                 // not only the route-recorded ones counted above.
                                 var evaluation = GatewayConnectorRules.EvaluateGatewayColumns(connectors, expectedGatewayIps);
-                                reportItem.MXHostIPsInRejectList = evaluation.RejectList;
-                                reportItem.MXHostIPsInEnhancedFilters = evaluation.EnhancedFiltering;
-                                reportItem.EnhancedFilterMatch = evaluation.EnhancedFilterMatch;
+                                reportItem.MXHostIPsInRejectList = evaluation.GatewayIpAllowed;
+                                reportItem.MXHostIPsInEnhancedFilters = evaluation.MxRecordAllowed;
+                                reportItem.EnhancedFilterMatch = evaluation.EnhancedFilermatch;
 
                                 var cwDomainToSyncConnectWiseTicket = new List<ConnectWiseUnprotectDomainInfo>();
                                 var cwDomainEmailSecurityIssueTypes =
@@ -401,12 +401,12 @@ namespace TalleRex.EnterpriseServer.Code.DomainsReport
                                     cwDomainEmailSecurityIssueTypes.Add(
                                         ConnectWiseDomainEmailSecurityConfigType.MX_RECORDS_MISMATCH);
 
-                                    if (!mismatch.Matches)
+                                    if (!mismatch.Exists)
                                         cwDomainToSyncConnectWiseTicket.Add(
                                             new ConnectWiseUnprotectDomainInfo(
                                                 domain.DomainId, packageId,
                                                 ConnectWiseDomainEmailSecurityConfigType.MX_RECORDS_MISMATCH,
-                                                reportItem.DomainName, customerName, $"MX records: {mismatch.Details}"));
+                                                reportItem.DomainName, customerName, $"MX records: {mismatch.Status}"));
                                 }
 
                                 if (enableRejectListMisconfigurationTicketCreation || enableNoConnectorExistsTicketCreation)
@@ -431,7 +431,7 @@ namespace TalleRex.EnterpriseServer.Code.DomainsReport
 
                                         if (reportItem.EnhancedFilterMatch == false)
                                         {
-                                            var evaluatedConnector = evaluation.EvaluatedConnector;
+                                            var evaluatedConnector = evaluation.Connector;
                                             cwDomainToSyncConnectWiseTicket.Add(
                                                 new ConnectWiseUnprotectDomainInfo(
                                                     domain.DomainId, packageId,
@@ -652,19 +652,19 @@ namespace TalleRex.EnterpriseServer.Code.DomainsReport
         internal static DomainDmarcRecordPolicyCompliance ClassifyDmarc(IList<string> dmarcRecords, string dmarcBaseline)
         {
             if (dmarcRecords == null || dmarcRecords.Count == 0)
-                return DomainDmarcRecordPolicyCompliance.DmarcRecordMissing;
+                return DomainDmarcRecordPolicyCompliance.Missing;
 
             // Two or more records are always a mismatch, even when one of them equals the
             // baseline.
             if (dmarcRecords.Count == 1 && DmarcMatchesBaseline(dmarcRecords[0], dmarcBaseline))
-                return DomainDmarcRecordPolicyCompliance.DmarcPolicyMatchesBaseline;
+                return DomainDmarcRecordPolicyCompliance.Compliant;
 
-            return DomainDmarcRecordPolicyCompliance.DmarcPolicyMismatchBaseline;
+            return DomainDmarcRecordPolicyCompliance.NonCompliant;
         }
 
         internal static string DmarcComplianceText(DomainDmarcRecordPolicyCompliance compliance)
         {
-            return compliance == DomainDmarcRecordPolicyCompliance.DmarcPolicyMismatchBaseline
+            return compliance == DomainDmarcRecordPolicyCompliance.NonCompliant
                 ? "Non-Compliant"
                 : compliance.ToString();
         }
@@ -803,7 +803,7 @@ namespace TalleRex.EnterpriseServer.Code.DomainsReport
             // not disabled. A compliant domain shows no ticket even if one is still open.
             if (!_connectWisePolicy.Value.IsConnectWiseIntegrationEnabled()
                 || dmarcTicketCreationDisabled
-                || reportItem.DomainDmarcRecordPolicyCompliance != DomainDmarcRecordPolicyCompliance.DmarcPolicyMismatchBaseline)
+                || reportItem.DomainDmarcRecordPolicyCompliance != DomainDmarcRecordPolicyCompliance.NonCompliant)
             {
                 return;
             }
@@ -815,7 +815,7 @@ namespace TalleRex.EnterpriseServer.Code.DomainsReport
 
             try
             {
-                var boardStatusInfo = _connectWiseController.Value.GetTicketStatus(ticket.TicketId);
+                var boardStatusInfo = _connectWiseController.Value.GetTicketStatus(ticket.TicketId ?? 0);
                 reportItem.ConnectWiseTicketStatus = boardStatusInfo?.Name;
             }
             catch (Exception ex)
@@ -841,7 +841,7 @@ namespace TalleRex.EnterpriseServer.Code.DomainsReport
                 // record was fixed.
                 if (!connectWisePolicySettings.AutoCloseNonCompliantDmarcTicket) return;
 
-                var cwTicket = _connectWiseApiClient.Value.GetTicket(ticket.TicketId);
+                var cwTicket = _connectWiseApiClient.Value.GetTicket(ticket.TicketId ?? 0);
                 if (cwTicket == null)
                 {
                     _taskManager.WriteWarning($"Cannot find ticket by ConnectWise ticketId: {ticket.TicketId}. Ticket probably fully removed.");
@@ -873,14 +873,14 @@ namespace TalleRex.EnterpriseServer.Code.DomainsReport
                     if (cwClosedStatus != null)
                     {
                         statusId = cwClosedStatus.Id;
-                        _connectWiseApiClient.Value.UpdateTicketStatus(ticket.TicketId, statusId);
+                        _connectWiseApiClient.Value.UpdateTicketStatus(ticket.TicketId ?? 0, statusId);
                         ticket.IsTicketClosed = true;
 
                         Task.Run(async () => await _connectWiseController.Value.UpdateConnectWiseDomainNonCompliantDmarcRecord(ticket)).Wait();
 
                         _connectWiseApiClient.Value.AddTicketNote(new ConnectWiseApiAddTicketNoteModel
                         {
-                            TicketId = ticket.TicketId,
+                            TicketId = ticket.TicketId ?? 0,
                             Text = NonCompliantDmarcDnsRecord_AutoClosedByCYNEDEX,
                             MarkAsDiscussion = true
                         });
@@ -1150,7 +1150,7 @@ namespace TalleRex.EnterpriseServer.Code.DomainsReport
                 // All ticket rows are read, closed ones included. PlanTicketActions then plans
                 // over the whole set, and the verify step handles rows that are already closed.
                 var cwDomainsIncorrectEmailSecurityConfigList = await _connectWiseController.Value
-                    .GetConnectWiseDomainsEmailSecurityConfig(packageId, openTicketsOnly: false);
+                    .GetConnectWiseDomainsEmailSecurityConfig(packageId, isTicketClosed: null);
 
                 var plan = PlanTicketActions(cwDomainsIncorrectEmailSecurityConfigList,
                     invalidDomains.Select(x => x.Key),
@@ -1210,7 +1210,7 @@ namespace TalleRex.EnterpriseServer.Code.DomainsReport
                 {
                     try
                     {
-                        var cwTicket = CwGetTicketWithHandleExceptions(connectWiseApiClient, connectWiseDomainIncorrectEmailSecurityConfiguration.TicketId);
+                        var cwTicket = CwGetTicketWithHandleExceptions(connectWiseApiClient, connectWiseDomainIncorrectEmailSecurityConfiguration.TicketId ?? 0);
                         if (cwTicket == null)
                         {
                             _taskManager.WriteWarning($"Cannot find ticket by ConnectWise ticketId: {connectWiseDomainIncorrectEmailSecurityConfiguration.TicketId}. Ticket probably fully removed.");
@@ -1266,13 +1266,13 @@ namespace TalleRex.EnterpriseServer.Code.DomainsReport
                         // The status change comes before the row update and the note. If the
                         // status call throws, the row stays open and the ticket is tried again on
                         // the next run.
-                        connectWiseApiClient.UpdateTicketStatus(connectWiseDomainIncorrectEmailSecurityConfiguration.TicketId, statusId);
+                        connectWiseApiClient.UpdateTicketStatus(connectWiseDomainIncorrectEmailSecurityConfiguration.TicketId ?? 0, statusId);
                         connectWiseDomainIncorrectEmailSecurityConfiguration.IsTicketClosed = true;
                         await _connectWiseController.Value.UpdateConnectWiseDomainEmailSecurityConfig(connectWiseDomainIncorrectEmailSecurityConfiguration);
 
                         connectWiseApiClient.AddTicketNote(new ConnectWiseApiAddTicketNoteModel
                         {
-                            TicketId = connectWiseDomainIncorrectEmailSecurityConfiguration.TicketId,
+                            TicketId = connectWiseDomainIncorrectEmailSecurityConfiguration.TicketId ?? 0,
                             Text = CwDomainWithIncorrectEmailSecurityConfigurationTicket_AutoClosedByCYNEDEX,
                             MarkAsDiscussion = true
                         });
@@ -1325,7 +1325,7 @@ namespace TalleRex.EnterpriseServer.Code.DomainsReport
                     try
                     {
                         var cwTicket = CwGetTicketWithHandleExceptions(connectWiseApiClient,
-                            cwDomainIncorrectEmailSecurityConfig.TicketId);
+                            cwDomainIncorrectEmailSecurityConfig.TicketId ?? 0);
 
                         // A ticket that returns null because it was removed or forbidden is
                         // treated like a closed one, and its row is marked closed.
@@ -1585,14 +1585,14 @@ namespace TalleRex.EnterpriseServer.Code.DomainsReport
             if (enableRejectListMisconfigurationTicketCreation && found != null)
             {
                 domainChecks.Add(ConnectWiseDomainEmailSecurityConfigType.REJECT_LIST_MISCONFIGURATION);
-                if (found.Value.MissingReject.Count > 0)
+                if (found.Value.MissingIps.Count > 0)
                 {
                     domainIssues.Add(new ConnectWiseUnprotectDomainInfo(
                         domain.DomainId, packageId,
                         ConnectWiseDomainEmailSecurityConfigType.REJECT_LIST_MISCONFIGURATION,
                         domain.DomainName, customerName,
                         $"Connector '{found.Value.Connector.Name}' is missing the gateway IPs " +
-                        $"{string.Join(", ", found.Value.MissingReject)} (expected {gatewayDetails})."));
+                        $"{string.Join(", ", found.Value.MissingIps)} (expected {gatewayDetails})."));
                 }
             }
         }

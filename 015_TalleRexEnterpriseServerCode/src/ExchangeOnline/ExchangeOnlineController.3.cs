@@ -14,7 +14,6 @@ using TalleRex.Providers.Base.Common.Enums;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.ExchangeOnlineServices.DistributionGroups;
 using TalleRex.Providers.Base.HostedSolution;
-using PublicFolder = TalleRex.Providers.Base.ExchangeOnlineServices.PublicFolders.Folder.PublicFolder;
 
 namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
 {

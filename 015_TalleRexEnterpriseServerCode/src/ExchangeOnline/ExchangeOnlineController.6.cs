@@ -23,7 +23,6 @@ using TalleRex.EnterpriseServer.Base.Tasks;
 using TalleRex.EnterpriseServer.Base.ObjectAuditLog;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
-using Address = TalleRex.Providers.Base.Common.Address;
 
 namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
 {

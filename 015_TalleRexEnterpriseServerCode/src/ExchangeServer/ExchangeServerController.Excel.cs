@@ -165,7 +165,7 @@ public partial class ExchangeServerController
 
     /// <summary>
     /// The reports' styles: format 0 plain, 1 bold with a border on every side (headers), 2 and 3
-    /// the same on a green and a red background, 4 a date and time, 5 wrapped text.
+    /// the same on a green and a red background, 4 a date and time, 5 wrapped text, 6 wrapped text on the red background.
     /// </summary>
     public Stylesheet GenerateStylesheet()
     {
@@ -194,7 +194,8 @@ public partial class ExchangeServerController
             new CellFormat { FontId = 1, FillId = 2, BorderId = 1, ApplyFont = true, ApplyFill = true, ApplyBorder = true },
             new CellFormat { FontId = 1, FillId = 3, BorderId = 1, ApplyFont = true, ApplyFill = true, ApplyBorder = true },
             new CellFormat { FontId = 0, FillId = 0, BorderId = 0, NumberFormatId = 22, ApplyNumberFormat = true },
-            new CellFormat(new Alignment { WrapText = true, Vertical = VerticalAlignmentValues.Top }) { FontId = 0, FillId = 0, BorderId = 0, ApplyAlignment = true });
+            new CellFormat(new Alignment { WrapText = true, Vertical = VerticalAlignmentValues.Top }) { FontId = 0, FillId = 0, BorderId = 0, ApplyAlignment = true },
+            new CellFormat(new Alignment { WrapText = true, Vertical = VerticalAlignmentValues.Top }) { FontId = 0, FillId = 3, BorderId = 0, ApplyFill = true, ApplyAlignment = true });
 
         return new Stylesheet(fonts, fills, borders, cellFormats);
     }

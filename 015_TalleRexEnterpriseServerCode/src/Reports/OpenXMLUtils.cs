@@ -54,5 +54,9 @@ namespace TalleRex.EnterpriseServer.Code
         public const uint CELL_STYLE_BOLD_BORDER_ALL = 1;
         public const uint CELL_STYLE_BOLD_BORDER_ALL_WITH_GREEN_BACKGROUND = 2;
         public const uint CELL_STYLE_BOLD_BORDER_ALL_WITH_RED_BACKGROUND = 3;
+
+        // Cell formats of ExchangeServerController.GenerateStylesheet's default-font rows (the domain reports).
+        public const uint CELL_STYLE_DEFAULT_WITH_WRAP_TEXT = 5;
+        public const uint CELL_STYLE_DEFAULT_WITH_RED_BACKGROUND = 6;
     }
 }

@@ -381,5 +381,11 @@ namespace TalleRex.EnterpriseServer.Code.Servers
         global::TalleRex.EnterpriseServer.Base.DnsServers.ExternalDnsLookupResult GetDomainDnsRecordSet(int domainId, string recordName, DnsRecordType recordType);
         /// <summary>The stored geolocation record of an external IP address, or null when none is stored.</summary>
         IpGeolocationDataDbModel GetIpGeolocationDataFromDb(string externalIp);
+        /// <summary>The space's domains (with its sub-spaces' when recursive), each with its MX and NS as GetDomains returns them.</summary>
+        List<DomainInfo> GetDomainsWithMx(int packageId, bool recursive);
+        /// <summary>Adds a record that needs no MX, SRV or CAA values (e.g. a TXT record).</summary>
+        int AddDnsZoneRecord(int domainId, string recordName, DnsRecordType recordType, string recordData);
+        /// <summary>Changes a record that needs no MX, SRV or CAA values.</summary>
+        int UpdateDnsZoneRecord(int domainId, string originalRecordName, string originalRecordData, string recordName, DnsRecordType recordType, string recordData);
     }
 }
