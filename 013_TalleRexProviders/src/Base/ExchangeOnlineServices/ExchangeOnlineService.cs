@@ -26,7 +26,9 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureInformationProtec
     {
         Viewer, Reviewer, CoAuthor, CoOwner,
         // The names AzureInformationProtectionController maps onto the protection service's rights (same levels, in order).
-        View = Viewer, Comment = Reviewer, Edit = CoAuthor, Owner = CoOwner
+        View = Viewer, Comment = Reviewer, Edit = CoAuthor, Owner = CoOwner,
+        // Rights that MailHelper.Protect combines with Edit into one value, so each is a bit of its own.
+        Copy = 4, Print = 8
     }
 }
 

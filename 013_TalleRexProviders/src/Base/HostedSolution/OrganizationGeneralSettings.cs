@@ -116,5 +116,13 @@ namespace TalleRex.Providers.Base.HostedSolution
         /// The expired-application check (AzureApplicationsController) gathers the organization's applications but opens no tickets for them.
         /// </summary>
         public bool ExcludeCheckingAzureExpiredApplications { get; set; }
+        // Empty distribution lists: null values fall back to the owner's Exchange policy; the days are DayOfWeek numbers.
+        public bool? AddManagerAsMember { get; set; }
+        public int? DefaultDistributionListManagerAccountId { get; set; }
+        public bool NotifyAboutEmptyDistributionListsEnabled { get; set; }
+        public string NotifyAboutEmptyDistributionListsEmailAddressToNotify { get; set; }
+        public int? NotifyAboutEmptyDistributionListsAtDayOfWeek { get; set; }
+        public bool SendEmptyDistributionListsNotificationToGroupManager { get; set; }
+        public int? SendEmptyDistributionListsNotificationToGroupManagerAtDayOfWeek { get; set; }
     }
 }
