@@ -56,6 +56,10 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce
             return CreditAccount != null;
         }
 
+        // 018 Migration3065 ("Payment Profile for ACH Payments"): EcPaymentProfiles.ProfileType int; ACH profiles
+        // are the WellsFargo gateway's, their account kept in ACHBankAccount (stored through the BankAccount columns).
+        public ApiClients.ProfileType ProfileType { get; set; }
+        public ApiClients.WellsFargo.BankInformation ACHBankAccount { get; set; }
     }
 
     public class CustomerPaymentProfileCeditAccount

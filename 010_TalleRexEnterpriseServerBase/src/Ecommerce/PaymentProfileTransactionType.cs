@@ -9,6 +9,8 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce
         Payment = 1,
         OfflinePayment = 2,
         AdjustmentDebit = 3,
-        AdjustmentCredit = 4
+        AdjustmentCredit = 4,
+        // A credit-account charge for a transaction (038 named it Manual); next free number.
+        NotSet = 5
     }
 }

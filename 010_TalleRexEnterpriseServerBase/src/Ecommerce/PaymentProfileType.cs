@@ -10,6 +10,8 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce
         CreditAccount = 2,
         ACHBankAccount = 3,
         ConnectWise = 4,
-        VISACheckout = 5
+        VISACheckout = 5,
+        // Read by EcommerceDataProvider (subscriptions billed by a manual invoice ahead of the period); next free number.
+        ManualInvoice = 6
     }
 }

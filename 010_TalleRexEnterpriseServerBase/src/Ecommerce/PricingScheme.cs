@@ -8,6 +8,8 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce
         PerUnit = 0,
         Volume = 1,
         Tiered = 2,
-        Stairstep = 3
+        Stairstep = 3,
+        // Read by EcommerceDataProvider (a price with no quantity intervals); no number in 010/042/038/018: next free one.
+        NoPricing = 4
     }
 }

@@ -51,7 +51,7 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce
         /// <summary>
         ///     Returns price based on provided quantity and quantity intervals for tiered, stairstep and volume pricing scheme.
         /// </summary>
-        public decimal GetPrice(int quantity, ProductOverriddenPrice overriddenPrice, int privateDomainsQuantity)
+        public decimal GetPrice(int quantity, ProductOverriddenPrice overriddenPrice, int privateDomainsQuantity = 0)
         {
             if (PricingScheme == PricingScheme.PerUnit)
             {

@@ -34,5 +34,7 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce
         {
             IsNew = true;
         }
+        // 018 Migration4884: EcSubscriptions.MinBillingAt datetime NULL (per-add-on start billing date).
+        public DateTime? MinBillingAt { get; set; }
     }
 }

@@ -86,6 +86,18 @@ namespace TalleRex.Providers.Ecommerce
         public string NameOnAccount { get; set; }
 
         public string BankName { get; set; }
+
+        public CustomerPaymentProfileBankAccount() { }
+
+        /// <summary>A copy; EcommerceDataProvider stores an ACH account (010's BankInformation converts to this type) through it.</summary>
+        public CustomerPaymentProfileBankAccount(CustomerPaymentProfileBankAccount account)
+        {
+            AccountType = account?.AccountType ?? default;
+            AbaRoutingNumber = account?.AbaRoutingNumber;
+            AccountNumber = account?.AccountNumber;
+            NameOnAccount = account?.NameOnAccount;
+            BankName = account?.BankName;
+        }
     }
 
     [AutoDataContract]

@@ -86,7 +86,7 @@ WHERE t.UserId = @userId AND t.PaymentProfileId=@paymentProfileId {filter}").Exe
             PaymentProfileId = id,
             SubscriptionId = null,
             TransactionId = null,
-            TransactionType = amount <= 0 ? PaymentProfileTransactionType.Withdraw : PaymentProfileTransactionType.Credit,
+            TransactionType = amount <= 0 ? PaymentProfileTransactionType.AdjustmentDebit : PaymentProfileTransactionType.Credit,
             TransactionPaymentProfileId = null
         };
         CratePaymentProfileTransaction(item, trans);
@@ -159,7 +159,7 @@ WHERE t.UserId = @userId AND t.PaymentProfileId=@paymentProfileId {filter}").Exe
             PaymentProfileId = id,
             SubscriptionId = null,
             TransactionId = null,
-            TransactionType = PaymentProfileTransactionType.Debit,
+            TransactionType = PaymentProfileTransactionType.Payment,
             TransactionPaymentProfileId = paymentProfileId
         };
         var newId = CratePaymentProfileTransaction(item, trans);

@@ -679,7 +679,7 @@ SELECT * FROM  (SELECT ROW_NUMBER() OVER (ORDER BY  {sortColumn}) as RowN, T.*  
             return cmd.FillDataTable(ConnectionString);
         }
 
-        public List<AccountStatementItem> GetTransactionsDataSourceFromDate(int userId, int? subscriptionId,bool openInvoices, DateTime? fromDate)
+        public List<AccountStatementItem> GetTransactionsDataSourceFromDate(int userId, int? subscriptionId = null, bool openInvoices = false, DateTime? fromDate = null)
         {
             var cmd = GetTransactionsCommand(userId, subscriptionId, openInvoices, fromDate);
 

@@ -93,7 +93,7 @@ SELECT
         WHEN EcTransactions.TransactionType ={((int)EsTransactionType.Payment)} THEN 'Payment' 
         WHEN EcTransactions.TransactionType ={((int)EsTransactionType.Refund)} THEN 'Refund'
         WHEN EcTransactions.TransactionType ={((int)EsTransactionType.Charge)} THEN 'Charge'     
-        WHEN EcTransactions.TransactionType ={((int)EsTransactionType.Adjustment)} THEN 'Adjustment (debit)'
+        WHEN EcTransactions.TransactionType ={((int)EsTransactionType.AdjustmentDebit)} THEN 'Adjustment (debit)'
         WHEN EcTransactions.TransactionType ={((int)EsTransactionType.OfflinePayment)} THEN 'Offline Payment' 
         WHEN EcTransactions.TransactionType ={((int)EsTransactionType.Cancellation) } THEN 'Cancellation' 
         WHEN EcTransactions.TransactionType ={((int)EsTransactionType.Reactivation)} THEN 'Reactivation' 
@@ -511,7 +511,7 @@ WHERE
                                         err = true;
                                         packageId = subscription.PackageId.Value;
                                     }
-                                    ecommerceController.AddTaskSendEmailPaymentNotification(userId, id, PaymentNotificationType.Error, summa, null);
+                                    ecommerceController.AddTaskSendEmailPaymentNotification(userId, id, PaymentNotificationType.PackageSuspended, summa, null, null);
                                 }
                             }
                             exception = e;
@@ -539,7 +539,7 @@ WHERE
                 // delegate.
                 if (err)
                 {
-                    changePackageStatus(packageId, _Packages.PackageStatus.Error);
+                    changePackageStatus(packageId, _Packages.PackageStatus.Suspended);
                 }
 
                 if (packageStatusChangedAction)

@@ -27,7 +27,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
                     {GetPaymentProfileExpression("EcPaymentProfiles")} as PaymentProfileName,
                     pa.Quantity AS Quantity,
                     ISNULL(balance.Amount, 0.0) as Balance,
-                    ISNULL((SELECT TOP 1 Price FROM EcSubscriptionOverriddenPrice WHERE SubscriptionId=subscriptions.Id AND UserId=subscriptions.UserId AND ValueType={(int)PriceValueType.Price} ORDER BY Id DESC), sprd.Price) 
+                    ISNULL((SELECT TOP 1 Price FROM EcSubscriptionOverriddenPrice WHERE SubscriptionId=subscriptions.Id AND UserId=subscriptions.UserId AND ValueType={(int)ProductPriceValueType.Price} ORDER BY Id DESC), sprd.Price) 
                         as Price,
                     spd.PackagePlanName AS PackageName
                 FROM EcSubscriptions subscriptions
@@ -37,7 +37,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
                     LEFT JOIN (
                             SELECT SUM(Amount) as Amount, ISNULL(s.ParentId, s.Id) as SubscriptionId 
                             FROM EcTransactions t JOIN EcSubscriptions s ON s.Id = t.SubscriptionId 
-                            WHERE t.TransactionState <> {(int)TransactionState.Failed} 
+                            WHERE t.TransactionState <> {(int)EsTransactionState.Failed} 
                             GROUP BY ISNULL(s.ParentId, s.Id)
                         ) balance ON balance.SubscriptionId=subscriptions.Id
                     LEFT JOIN PackageAddons pa on subscriptions.PackageAddonId = pa.PackageAddonId

@@ -7,6 +7,7 @@ using TalleRex.EnterpriseServer.Code.Data.Helpers;
 using TalleRex.EnterpriseServer.Code.Ecommerce;
 using Newtonsoft.Json;
 using TalleRex.Core.Server.Client;
+using static TalleRex.EnterpriseServer.Base.Common.BusinessErrorCodes;
 
 namespace TalleRex.EnterpriseServer.Code.Data
 {
@@ -277,7 +278,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
                 Amount = 0,
                 StartBalance = balance,
                 EndBalance = balance,
-                TransactionType = EsTransactionType.DeleteSubscription,
+                TransactionType = EsTransactionType.Removal,
                 Comment = null
             }, transaction);
 

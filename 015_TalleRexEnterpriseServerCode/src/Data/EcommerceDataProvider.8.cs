@@ -120,7 +120,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
                         Amount = 0,
                         StartBalance = transactionSum,
                         EndBalance = transactionSum,
-                        TransactionType = EsTransactionType.SubscriptionReactivated,
+                        TransactionType = EsTransactionType.Reactivation,
                         Comment = null,
                     }, transaction);
 
@@ -179,7 +179,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
                     subscriptionId,
                     periodStart,
                     nextBillingAt,
-                    chargeType = (int)EsTransactionType.SubscriptionCharge,
+                    chargeType = (int)EsTransactionType.Charge,
                 })
                 .GetCommand(@"
                     SELECT COUNT(1)
@@ -264,7 +264,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
                     Amount = 0,
                     StartBalance = childTransactionSum,
                     EndBalance = childTransactionSum,
-                    TransactionType = EsTransactionType.SubscriptionReactivated,
+                    TransactionType = EsTransactionType.Reactivation,
                     Comment = null,
                 }, transaction);
 
@@ -394,7 +394,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
                         Amount = amount,
                         StartBalance = transactionSum,
                         EndBalance = transactionSum + amount,
-                        TransactionType = amount < 0 ? EsTransactionType.SubscriptionChargeCredit : EsTransactionType.SubscriptionDebitCorrection,
+                        TransactionType = amount < 0 ? EsTransactionType.AdjustmentCredit : EsTransactionType.AdjustmentDebit,
                         Comment = comment,
                         AttachmentId = attachmentId,
                     };

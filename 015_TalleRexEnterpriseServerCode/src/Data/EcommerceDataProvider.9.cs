@@ -38,14 +38,14 @@ namespace TalleRex.EnterpriseServer.Code.Data
                     {
                         Id = planId,
                         Quantity = 1,
-                        ProductTaxCode = GetProduct(price.PlanId, trans: trans)!.TaxCategory,
+                        ProductTaxCode = GetProduct(price.PlanId, transaction: trans)!.TaxCategory,
                         UnitPrice = amountExact
                     });
             }
 
             foreach (var addon in addons)
             {
-                var addonPlan = GetProduct(addon.PlanId, trans: trans);
+                var addonPlan = GetProduct(addon.PlanId, transaction: trans);
                 // Throws when the add-on's price id is not among the product's prices.
                 var tprice = addonPlan.Prices.First(o => o.PriceId == addon.PriceId);
                 // The private-domain count is passed to the price so private domains can change
@@ -109,7 +109,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
                 //planId
                 var price = GetProductPrice(priceId, trans);
                 var wholeMinutes = GetWholePricePeriodInMinutes(billingAt, price);
-                var product = GetProduct(price.PlanId, trans: trans);
+                var product = GetProduct(price.PlanId, transaction: trans);
 
                 var priceAmount = (double)price.GetPrice(1, overridenPrice);
                 // Monthly prices charged for one or more missed periods bill whole periods
@@ -141,7 +141,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
             foreach (var addon in addons.Where(a => a != null))
             {
-                var product = GetProduct(addon.PlanId, trans: trans);
+                var product = GetProduct(addon.PlanId, transaction: trans);
                 var tprice = product.Prices.First(o => o.PriceId == addon.PriceId);
 
                 var wholeMinutes = GetWholePricePeriodInMinutes(billingAt, tprice);

@@ -18,6 +18,8 @@ using TalleRex.Providers.Web;
 using Microsoft.AspNetCore.Mvc.ApplicationModels;
 using TalleRex.EnterpriseServer.Code.Data.Helpers;
 using TalleRex.Providers.Base;
+using CustomerPaymentProfileCreditCard = TalleRex.Providers.Ecommerce.CustomerPaymentProfileCreditCard;
+using CustomerPaymentProfileBankAccount = TalleRex.Providers.Ecommerce.CustomerPaymentProfileBankAccount;
 using TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients.WellsFargo;
 using System.Linq;
 using System;
@@ -256,7 +258,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
             // ACH profiles are read back through the BankAccount columns and moved into
             // ACHBankAccount, so callers see them only there.
-            if (res.ProfileType == ProfileType.ACH)
+            if (res.ProfileType == ProfileType.WellsFargo)
             {
                 res.ACHBankAccount = new BankInformation(res.BankAccount);
                 res.BankAccount = null;
@@ -317,7 +319,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
             foreach (var item in items)
             {
-                if (item.ProfileType == ProfileType.ACH)
+                if (item.ProfileType == ProfileType.WellsFargo)
                 {
                     item.ACHBankAccount = new BankInformation(item.BankAccount);
                     item.BankAccount = null;
@@ -340,7 +342,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
                 {
                     // ACH details arrive in ACHBankAccount but are stored through the BankAccount
                     // columns, so they are copied across before the parameters are built.
-                    if (customerPaymentProfile.ProfileType == ProfileType.ACH)
+                    if (customerPaymentProfile.ProfileType == ProfileType.WellsFargo)
                         customerPaymentProfile.BankAccount = new CustomerPaymentProfileBankAccount(customerPaymentProfile.ACHBankAccount);
 
                     // The full card number, card code and account number are left out of the
@@ -355,7 +357,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
                         {
                             cardLastFour = GetMaskedNumValue(customerPaymentProfile.CreditCard?.CardNumber, 4),
                             cvv = GetMaskedNumValue(customerPaymentProfile.CreditCard?.CardCode, 0),
-                            accountLastFour = customerPaymentProfile.ProfileType == ProfileType.ACH ? customerPaymentProfile.BankAccount?.AccountNumber : GetMaskedNumValue(customerPaymentProfile.BankAccount?.AccountNumber, 4),
+                            accountLastFour = customerPaymentProfile.ProfileType == ProfileType.WellsFargo ? customerPaymentProfile.BankAccount?.AccountNumber : GetMaskedNumValue(customerPaymentProfile.BankAccount?.AccountNumber, 4),
                         })
                         .AddObject(new
                         {
@@ -407,7 +409,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
                 {
                     // ACHBankAccount is cleared after the copy so only BankAccount holds the ACH
                     // data while parameters are built.
-                    if (customerPaymentProfile.ProfileType == ProfileType.ACH)
+                    if (customerPaymentProfile.ProfileType == ProfileType.WellsFargo)
                     {
                         customerPaymentProfile.BankAccount = new CustomerPaymentProfileBankAccount(customerPaymentProfile.ACHBankAccount);
                         customerPaymentProfile.ACHBankAccount = null;
@@ -422,7 +424,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
                         {
                             cardLastFour = GetMaskedNumValue(customerPaymentProfile.CreditCard?.CardNumber, 4),
                             cvv = GetMaskedNumValue(customerPaymentProfile.CreditCard?.CardCode, 0),
-                            accountLastFour = customerPaymentProfile.ProfileType == ProfileType.ACH ? customerPaymentProfile.BankAccount?.AccountNumber : GetMaskedNumValue(customerPaymentProfile.BankAccount?.AccountNumber, 4),
+                            accountLastFour = customerPaymentProfile.ProfileType == ProfileType.WellsFargo ? customerPaymentProfile.BankAccount?.AccountNumber : GetMaskedNumValue(customerPaymentProfile.BankAccount?.AccountNumber, 4),
                         })
                         .AddObject(new
                         {

@@ -51,7 +51,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		/// </summary>
 		public SqlCommandBuilder AddObjectIf<T>(T obj, Func<bool> @if, params string[] exclude) => @if() ? AddObject(obj, exclude) : this;
 
-		public SqlCommandBuilder AddObject<T>(T obj, params string[] exclude) => AddObject(null, obj, exclude);
+		public SqlCommandBuilder AddObject<T>(T obj, params string[] ignoreProps) => AddObject(null, obj, ignoreProps);
 
 		public SqlCommandBuilder AddObjectIf<T>(T obj, bool @if, params string[] exclude) => @if ? AddObject(null, obj, exclude) : this;
 
@@ -315,7 +315,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 				return typeof(T).GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.SetProperty).Where(o => rows.Any(o1 => o1[0].ToString().Equals(o.Name, StringComparison.InvariantCultureIgnoreCase))).ToArray();
 			}
 
-			public T GetInstanceFromReader<T>(SqlDataReader rdr, ref PropertyInfo[] properties, Action<Command, SqlDataReader, T> act)
+			public T GetInstanceFromReader<T>(SqlDataReader rdr, ref PropertyInfo[] properties, Action<Command, SqlDataReader, T> act = null)
 			{
 				T obj;
 				// Value types, strings and nullables are read from the first column only, with no

@@ -5,6 +5,7 @@ namespace TalleRex.EnterpriseServer
         public int FileId { get; set; }
         public string Base64 { get; set; }
         public string Name { get; set; }
+        public int Size { get; set; }
 
     }
 }

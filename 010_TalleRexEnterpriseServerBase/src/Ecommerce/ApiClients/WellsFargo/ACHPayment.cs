@@ -34,6 +34,26 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients.WellsFargo
         public string BankId { get; set; }
         public string BankAccountNumber { get; set; }
         public BankAccountType BankAccountType { get; set; }
+
+        public BankInformation() { }
+
+        /// <summary>An ACH profile's account as EcommerceDataProvider reads it from the EcPaymentProfiles bank-account columns.</summary>
+        public BankInformation(TalleRex.Providers.Ecommerce.CustomerPaymentProfileBankAccount account)
+        {
+            Name = account?.NameOnAccount;
+            BankId = account?.AbaRoutingNumber;
+            BankAccountNumber = account?.AccountNumber;
+            BankAccountType = account?.AccountType == TalleRex.Providers.Ecommerce.CustomerPaymentProfileBankAccountType.Savings ? BankAccountType.S : BankAccountType.D;
+        }
+
+        /// <summary>The reverse of the constructor above, for storing an ACH account through the bank-account columns.</summary>
+        public static implicit operator TalleRex.Providers.Ecommerce.CustomerPaymentProfileBankAccount(BankInformation bank) => bank == null ? null : new()
+        {
+            NameOnAccount = bank.Name,
+            AbaRoutingNumber = bank.BankId,
+            AccountNumber = bank.BankAccountNumber,
+            AccountType = bank.BankAccountType == BankAccountType.S ? TalleRex.Providers.Ecommerce.CustomerPaymentProfileBankAccountType.Savings : TalleRex.Providers.Ecommerce.CustomerPaymentProfileBankAccountType.Checking
+        };
     }
 
     /// <summary>The postal address of a payer, payee or bank.</summary>

@@ -169,5 +169,7 @@ namespace TalleRex.Providers.Base.DomainRegistrar.Godaddy
         public Contact ContactAdmin { get; set; }
 
         public Contact ContactTech { get; set; }
+
+        public bool Active { get; set; }
     }
 }

@@ -14,5 +14,10 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public int Id { get; set; }
         [Column("user_id")]
         public int UserId { get; set; }
+        // EcSubscriptions columns EcommerceDataProvider.8 reads (018: PriceId int, ParentId int NULL, CanceledAt/ArchivedAt datetime NULL).
+        public int PriceId { get; set; }
+        public global::System.DateTime? CanceledAt { get; set; }
+        public global::System.DateTime? ArchivedAt { get; set; }
+        public int? ParentId { get; set; }
     }
 }
