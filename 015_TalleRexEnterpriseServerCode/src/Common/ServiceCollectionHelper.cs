@@ -56,6 +56,8 @@ using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureServices;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Intune;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers;
+// The instance class behind IReportsManager (MicrosoftOnlineServices.Managers holds a static one of the same name).
+using ReportsManager = TalleRex.EnterpriseServer.Code.HostedSolution.Managers.ReportsManager;
 using TalleRex.EnterpriseServer.Code.Notifications;
 using TalleRex.EnterpriseServer.Code.ObjectAuditLog;
 using TalleRex.EnterpriseServer.Code.OperatingSystems;
@@ -65,6 +67,7 @@ using TalleRex.EnterpriseServer.Code.Packages.Reports;
 using TalleRex.EnterpriseServer.Code.PowerBi;
 using TalleRex.EnterpriseServer.Code.Provisioning;
 using TalleRex.EnterpriseServer.Code.PublicLinks;
+using TalleRex.EnterpriseServer.Code.QrCode;
 using TalleRex.EnterpriseServer.Code.RegionalData;
 using TalleRex.EnterpriseServer.Code.RemoteDesktopServices;
 using TalleRex.EnterpriseServer.Code.Reports;
