@@ -270,7 +270,7 @@ public class RemoteAdDataProvider : DataProviderBase
         SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "DeleteRemoteAdUser", param);
     }
 
-    public void ImportRemoteAdUser(int id, bool isImported)
+    public void ImportRemoteAdUser(int id, bool isImported = true)
     {
         SqlParameter[] param = [
             new SqlParameter("@Id", id),

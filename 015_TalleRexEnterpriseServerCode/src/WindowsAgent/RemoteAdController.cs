@@ -180,18 +180,18 @@ public class RemoteAdController : IRemoteAdController
         try
         {
             var user = _organizationController.Value.GetUserGeneralSettings(itemId, accountId);
-            var device = _windowsAgentController.Value.GetDevice(deviceId);
+            var deviceSettings = _windowsAgentController.Value.GetDeviceSettings(deviceId);
 
             var login = !user.UserPrincipalName.Contains("@")
                 ? user.UserPrincipalName.Split('\\').Last()
                 : user.UserPrincipalName.Split('@').First();
 
             var newFullUpn = login + "@" +
-                             (!string.IsNullOrEmpty(device.DeviceSettings.AdDomainSuffixForNewUsers)
-                                 ? device.DeviceSettings.AdDomainSuffixForNewUsers
-                                 : device.DeviceSettings.AdLogin.Contains("@")
-                                     ? device.DeviceSettings.AdLogin.Split('@').Last()
-                                     : device.DeviceSettings.AdLogin.Split('\\').First());
+                             (!string.IsNullOrEmpty(deviceSettings.AdDomainSuffixForNewUsers)
+                                 ? deviceSettings.AdDomainSuffixForNewUsers
+                                 : deviceSettings.AdLogin.Contains("@")
+                                     ? deviceSettings.AdLogin.Split('@').Last()
+                                     : deviceSettings.AdLogin.Split('\\').First());
 
             // The panel user object is changed in memory only, so the stored JSON and the command
             // carry the new UPN.
@@ -215,7 +215,7 @@ public class RemoteAdController : IRemoteAdController
             };
 
             _taskManager.Write("Sending CreateAdUserCommand command (" + user.UserPrincipalName + ");");
-            _windowsAgentController.Value.AddDeviceCommand(deviceId, command);
+            _windowsAgentController.Value.AddDeviceCommand(deviceId, command, true);
         }
         catch (Exception ex)
         {
@@ -251,7 +251,7 @@ public class RemoteAdController : IRemoteAdController
                     UserPrincipalName = user.UserPrincipalName,
                     UserData = null
                 };
-                _windowsAgentController.Value.AddDeviceCommand(user.DeviceId, command);
+                _windowsAgentController.Value.AddDeviceCommand(user.DeviceId, command, true);
             }
         }
         catch (OperationCanceledException)
@@ -283,7 +283,7 @@ public class RemoteAdController : IRemoteAdController
             var syncDirection = GetAdSyncDirection(itemId);
             // When the organization has no general settings, the direction defaults to Both, so
             // the password is still sent.
-            if (syncDirection is not ADSyncDirection.PanelToRemote and not ADSyncDirection.Both)
+            if (syncDirection is not ADSyncDirection.PanelIsMaster and not ADSyncDirection.Bidirectional)
             {
                 _taskManager.Write(
                     $"Sync direction is {syncDirection}. SyncPasswordFromPanelToRemoteAd isn't needed.");
@@ -305,7 +305,7 @@ public class RemoteAdController : IRemoteAdController
                     UserPrincipalName = mra.UserPrincipalName,
                     NewPassword = newPassword
                 };
-                _windowsAgentController.Value.AddDeviceCommand(mra.DeviceId, command);
+                _windowsAgentController.Value.AddDeviceCommand(mra.DeviceId, command, true);
             }
         }
         catch (Exception ex)
@@ -831,7 +831,7 @@ public class RemoteAdController : IRemoteAdController
         int remoteUserId)
     {
         var syncDirection = GetAdSyncDirection(device.ItemId);
-        if (syncDirection is not ADSyncDirection.PanelToRemote and not ADSyncDirection.Both)
+        if (syncDirection is not ADSyncDirection.PanelIsMaster and not ADSyncDirection.Bidirectional)
         {
             _taskManager.Write($"Sync direction is {syncDirection}. SyncFromPanelToRemoteAd isn't needed.");
             return;
@@ -852,7 +852,7 @@ public class RemoteAdController : IRemoteAdController
             UserPrincipalName = remoteUserDb.UserPrincipalName,
             UserData = MapOrgToAdSyncUser(localUser)
         };
-        _windowsAgentController.Value.AddDeviceCommand(device.Id, command);
+        _windowsAgentController.Value.AddDeviceCommand(device.Id, command, true);
     }
 
     /// <summary>
@@ -905,7 +905,7 @@ public class RemoteAdController : IRemoteAdController
     private void SyncFromRemoteAdToPanel(DeviceInfoLite device)
     {
         var syncDirection = GetAdSyncDirection(device.ItemId);
-        if (syncDirection is not ADSyncDirection.RemoteToPanel and not ADSyncDirection.Both)
+        if (syncDirection is not ADSyncDirection.RemoteADIsMaster and not ADSyncDirection.Bidirectional)
         {
             _taskManager.Write($"Sync direction is {syncDirection}. SyncFromRemoteAdToPanel isn't needed.");
             return;
@@ -1074,7 +1074,7 @@ public class RemoteAdController : IRemoteAdController
     private ADSyncDirection GetAdSyncDirection(int itemId)
     {
         var organizationGeneralSettings = _organizationController.Value.GetOrganizationGeneralSettings(itemId);
-        return organizationGeneralSettings?.AdSyncDirection ?? ADSyncDirection.Both;
+        return organizationGeneralSettings?.AdSyncDirection ?? ADSyncDirection.Bidirectional;
     }
 
     /// <summary>

@@ -277,6 +277,28 @@ namespace TalleRex.Providers.Base.HostedSolution
 
         // The user's User Roles grid status (a UserRolesGridStatus value); UserRolesGridFilter sorts by it.
         public string UserRolesStatus { get; set; }
+
+        // The account's general settings that IOrganizationController.SetUserGeneralSettings takes (same names and
+        // types), as RemoteAdController hands them back unchanged; DistinguishedName is the directory's, as the agent
+        // reports it.
+        public string AlternateEmailAddress { get; set; }
+        public bool ExcludedFromIUReport { get; set; }
+        public string Extension1 { get; set; }
+        public string DirectPhone { get; set; }
+        public string Extension2 { get; set; }
+        public int OrganizationLocationId { get; set; }
+        public bool ExcludeFromMailchimpSync { get; set; }
+        public int? DeviceProfileOverride { get; set; }
+        public bool AutoRenewPassword { get; set; }
+        public bool SavePasswordToVault { get; set; }
+        public bool ExcludeFromUsersWithoutManagerReport { get; set; }
+        public bool ExcludeFromMFACompliance { get; set; }
+        public string ExclusionReasonMFACompliance { get; set; }
+        public int? ExclusionReasonMFAComplianceUpdatedBy { get; set; }
+        public bool ExcludeFromMFAEnforcement { get; set; }
+        public bool ExcludeFromBlockLegacyAuthentication { get; set; }
+        public bool IgnoreOversizedMailboxCondition { get; set; }
+        public string DistinguishedName { get; set; }
     }
 
     /// <summary>
