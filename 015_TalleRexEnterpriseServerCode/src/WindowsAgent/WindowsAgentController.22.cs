@@ -7,7 +7,6 @@ using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Commands;
-using SchedulerTaskType = TalleRex.EnterpriseServer.Code.Scheduling.SchedulerTaskType;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
