@@ -300,7 +300,7 @@ public partial class OrganizationController
             excludedFromIuReport, firstName, initials, lastName, address, city, state, zip, country, jobTitle, company, department, office,
             managerAccountName, businessPhone, fax, homePhone, mobilePhone, extension1, directPhone, extension2, pager, webPage, notes,
             externalEmail, subscriberNumber, levelId, isVip, userMustChangePassword, passwordNeverExpires, null, stored.TwoFactorProvider,
-            stored.ExcludeFromMailchimpSync ?? false, stored.DeviceProfileOverride, stored.AutoRenewPassword ?? false,
+            stored.ExcludeFromMailchimpSync, stored.DeviceProfileOverride, stored.AutoRenewPassword,
             stored.SavePasswordToVault ?? false, stored.ExcludeFromUsersWithoutManagerReport, false, null, null, false, false, false);
     }
 

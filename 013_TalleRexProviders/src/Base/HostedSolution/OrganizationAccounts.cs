@@ -146,10 +146,10 @@ namespace TalleRex.Providers.Base.HostedSolution
         public bool EnableArchiving { get; set; }
         public bool ExcludedFromIUReport { get; set; }
         public string TwoFactorProvider { get; set; }
-        public bool? ExcludeFromMailchimpSync { get; set; }
+        public bool ExcludeFromMailchimpSync { get; set; }
         public bool? ScreenConnectAllowed { get; set; }
         public int? DeviceProfileOverride { get; set; }
-        public bool? AutoRenewPassword { get; set; }
+        public bool AutoRenewPassword { get; set; }
         public bool? SavePasswordToVault { get; set; }
         public bool ExcludeFromUsersWithoutManagerReport { get; set; }
     }
@@ -283,12 +283,12 @@ namespace TalleRex.Providers.Base.HostedSolution
         public string UserRolesStatus { get; set; }
 
         // ExchangeAccounts columns 018's GetExchangeAccount returns, which GetAccount fills by name and the User Roles
-        // evaluator reads (types as ExchangeAccount holds them).
+        // evaluator reads (types as SetUserGeneralSettings takes them).
         public ExchangeAccountStatus AccountStatus { get; set; }
         public bool ExcludedFromIUReport { get; set; }
-        public bool? ExcludeFromMailchimpSync { get; set; }
+        public bool ExcludeFromMailchimpSync { get; set; }
         public int? DeviceProfileOverride { get; set; }
-        public bool? AutoRenewPassword { get; set; }
+        public bool AutoRenewPassword { get; set; }
         public bool ExcludeFromMFACompliance { get; set; }
 
         // Whether the user has Remote Desktop access, and the name of its organization location (GetExchangeAccount's and
@@ -302,6 +302,20 @@ namespace TalleRex.Providers.Base.HostedSolution
 
         // 018's OrganizationLocationId and OrganizationLocationName: the user's location (the Office 365 sync's administrative units).
         public int? OrganizationLocationId { get; set; }
+        // The account's general settings that IOrganizationController.SetUserGeneralSettings takes (same names and
+        // types), as RemoteAdController hands them back unchanged; DistinguishedName is the directory's, as the agent
+        // reports it.
+        public string AlternateEmailAddress { get; set; }
+        public string Extension1 { get; set; }
+        public string DirectPhone { get; set; }
+        public string Extension2 { get; set; }
+        public bool SavePasswordToVault { get; set; }
+        public bool ExcludeFromUsersWithoutManagerReport { get; set; }
+        public string ExclusionReasonMFACompliance { get; set; }
+        public int? ExclusionReasonMFAComplianceUpdatedBy { get; set; }
+        public bool ExcludeFromBlockLegacyAuthentication { get; set; }
+        public bool IgnoreOversizedMailboxCondition { get; set; }
+        public string DistinguishedName { get; set; }
     }
 
     /// <summary>
