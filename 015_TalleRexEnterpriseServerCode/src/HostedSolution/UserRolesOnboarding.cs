@@ -147,8 +147,8 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution
             // block above.
             if (model.IsSendPassword)
             {
-                keys.Add(Key(UserRoleSettingKind.Password, nameof(UserRoleDefinition.PasswordNeverExpired)));
-                keys.Add(Key(UserRoleSettingKind.Password, nameof(UserRoleDefinition.AutoRenewPassword)));
+                keys.Add(Key(UserRoleSettingKind.Flag, nameof(UserRoleDefinition.PasswordNeverExpired)));
+                keys.Add(Key(UserRoleSettingKind.Flag, nameof(UserRoleDefinition.AutoRenewPassword)));
             }
 
             if (!model.IsO365User)
@@ -156,13 +156,13 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution
                 // Office 365 only settings do not apply to other users.
                 keys.Add(Key(UserRoleSettingKind.SharePointPermission, string.Empty));
                 keys.Add(Key(UserRoleSettingKind.License, string.Empty));
-                keys.Add(Key(UserRoleSettingKind.Password, nameof(UserRoleDefinition.ExcludeFromMfaCompliance)));
-                keys.Add(Key(UserRoleSettingKind.Password, nameof(UserRoleDefinition.ExcludeFromMailboxLogonBlocking)));
-                keys.Add(Key(UserRoleSettingKind.Password, nameof(UserRoleDefinition.BlockLocalSignatures)));
-                keys.Add(Key(UserRoleSettingKind.Exchange, nameof(UserRoleDefinition.MailboxType)));
-                keys.Add(Key(UserRoleSettingKind.Exchange, nameof(UserRoleDefinition.DeclaimerId)));
-                keys.Add(Key(UserRoleSettingKind.Exchange, nameof(UserRoleDefinition.EmailSignatureId)));
-                keys.Add(Key(UserRoleSettingKind.Exchange, nameof(UserRoleDefinition.ReplySignatureId)));
+                keys.Add(Key(UserRoleSettingKind.Flag, nameof(UserRoleDefinition.ExcludeFromMfaCompliance)));
+                keys.Add(Key(UserRoleSettingKind.Flag, nameof(UserRoleDefinition.ExcludeFromMailboxLogonBlocking)));
+                keys.Add(Key(UserRoleSettingKind.Flag, nameof(UserRoleDefinition.BlockLocalSignatures)));
+                keys.Add(Key(UserRoleSettingKind.Value, nameof(UserRoleDefinition.MailboxType)));
+                keys.Add(Key(UserRoleSettingKind.Value, nameof(UserRoleDefinition.DeclaimerId)));
+                keys.Add(Key(UserRoleSettingKind.Value, nameof(UserRoleDefinition.EmailSignatureId)));
+                keys.Add(Key(UserRoleSettingKind.Value, nameof(UserRoleDefinition.ReplySignatureId)));
             }
 
             return keys.ToArray();

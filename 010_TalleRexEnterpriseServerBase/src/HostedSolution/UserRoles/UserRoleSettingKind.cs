@@ -36,6 +36,12 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution.UserRoles
         /// </summary>
         Flag = 20,
 
-        Value = 21
+        Value = 21,
+
+        /// <summary>
+        /// The outbound-delivery settings of another generation, which PendingMailboxAutoFix never applies; no requirement
+        /// of 010's kinds carries it.
+        /// </summary>
+        OutboundDelivery = 22
     }
 }
