@@ -53,7 +53,8 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
 			// the user's licenses are read again by the next check of this account
 			state.LicenseOffers = null;
 			string line = AddDescription(context, requirement);
-			return Task.FromResult(string.IsNullOrEmpty(license.Name) ? line : line + " (" + license.Name + ")");
+			return Task.FromResult(string.IsNullOrEmpty(license.Name) || line.Contains(license.Name, StringComparison.OrdinalIgnoreCase)
+				? line : line + " (" + license.Name + ")");
 		}
 	}
 }
