@@ -170,6 +170,8 @@ namespace TalleRex.Providers.HostedSolution
     [Serializable]
     public class ExchangeMailbox
     {
+        // Whether the mailbox is an email security (gateway) user: EmailSecurityController.GetMailboxInfo sets it.
+        public bool Security { get; set; }
     }
 
     [Serializable]

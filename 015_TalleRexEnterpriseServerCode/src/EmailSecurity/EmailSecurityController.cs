@@ -725,7 +725,8 @@ public class EmailSecurityController : IEmailSecurityController
             return true;
         }
 
-        return _dataProvider.GetExchangeAccountsByUserPrincipalName(emailAddress, itemId).Count > 0;
+        using var accounts = _dataProvider.GetExchangeAccountByUserPrincipalName(emailAddress, itemId);
+        return accounts.Read();
     }
 
     public bool MailboxEmailSecurityEnabled(int itemId, int packageId, string emailAddress)
@@ -1141,7 +1142,7 @@ public class EmailSecurityController : IEmailSecurityController
                     }
 
                     foreach (var domain in domainsPackage
-                                 .Where(d => d.RouteId == id)
+                                 .Where(d => d.EmailSecurityRouteId == id)
                                  .Select(d => d.DomainName))
                     {
                         affectedDomains.Add(domain);
@@ -1217,7 +1218,7 @@ public class EmailSecurityController : IEmailSecurityController
                 if (domainsSystem != null)
                 {
                     affectedDomains.AddRange(domainsSystem
-                        .Where(d => d.RouteId == id)
+                        .Where(d => d.EmailSecurityRouteId == id)
                         .Select(d => d.DomainName));
                 }
             }

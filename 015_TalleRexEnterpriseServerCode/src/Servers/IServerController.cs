@@ -387,5 +387,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
         int AddDnsZoneRecord(int domainId, string recordName, DnsRecordType recordType, string recordData);
         /// <summary>Changes a record that needs no MX, SRV or CAA values.</summary>
         int UpdateDnsZoneRecord(int domainId, string originalRecordName, string originalRecordData, string recordName, DnsRecordType recordType, string recordData);
+        /// <summary>The service's own stored properties, secrets decrypted (a connection test with the stored password reads them).</summary>
+        StringDictionary GetServiceSettingsNoOverlay(int serviceId);
     }
 }

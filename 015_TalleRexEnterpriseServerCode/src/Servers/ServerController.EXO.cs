@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.Providers.Base.DNS;
 
@@ -17,6 +18,9 @@ public partial class ServerController
     public int UpdateDnsZoneRecord(int domainId, string originalRecordName, string originalRecordData, string recordName,
         DnsRecordType recordType, string recordData)
         => UpdateDnsZoneRecord(domainId, originalRecordName, originalRecordData, recordName, recordType, recordData, 0, 0, 0, 0, 0, null);
+
+    /// <summary>No settings are laid over a service's own here, so its stored properties are GetServiceSettings'.</summary>
+    public StringDictionary GetServiceSettingsNoOverlay(int serviceId) => GetServiceSettings(serviceId, true);
 
     /// <summary>
     /// Whether a zone record name is the domain's DMARC name: "_dmarc" relative to the zone, or "_dmarc.&lt;domain&gt;"

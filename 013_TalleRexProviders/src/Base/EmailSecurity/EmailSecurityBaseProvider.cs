@@ -103,7 +103,14 @@ namespace TalleRex.Providers.Base.EmailSecurity
         PermissionsError = 5,
         Warning = 6,
         Unauthorized = 7,
-        PartialSuccess = 8
+        PartialSuccess = 8,
+        // Names EmailSecurityController gives: a benign add (the entry is there), a missing entry, no change needed,
+        // and too few journal-recipient licences.
+        OK = Success,
+        NotAdded = AlreadyExists,
+        NonExistent = NotFound,
+        NotChanged = 9,
+        NotEnoughJournalRecipientLicense = 10
     }
 
     /// <summary>
@@ -117,7 +124,11 @@ namespace TalleRex.Providers.Base.EmailSecurity
         /// </summary>
         domain = 0,
         email = 1,
-        UserDomain = domain
+        UserDomain = domain,
+        // Names EmailSecurityController gives the two roles; a mailbox is an email user.
+        Domain = domain,
+        Email = email,
+        Mailbox = email
     }
 
     /// <summary>

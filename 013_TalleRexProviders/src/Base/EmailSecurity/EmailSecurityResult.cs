@@ -29,5 +29,9 @@ namespace TalleRex.Providers.Base.EmailSecurity
         /// </summary>
         public static EmailSecurityResult None => new EmailSecurityResult(EmailSecurityStatus.None, null);
 
+        public EmailSecurityResult(EmailSecurityStatus status) : this(status, null)
+        {
+        }
+
     }
 }

@@ -12,4 +12,7 @@ public class MailAccount : TalleRex.Providers.Base.Common.ServiceProviderItem
     [Persistent]
     [SecretField]
     public string Password { get; set; }
+
+    // Whether the account is an email security (gateway) user: EmailSecurityController.GetMailboxInfo sets it.
+    public bool Security { get; set; }
 }

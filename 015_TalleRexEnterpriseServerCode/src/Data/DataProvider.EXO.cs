@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using System.Data;
+using Microsoft.Data.SqlClient;
+
+namespace TalleRex.EnterpriseServer.Code.Data
+{
+    public partial class DataProvider
+    {
+        public int GetExchangeAccountIdByEmailAddress(string emailAddress)
+        {
+            var outAccountID = new SqlParameter("@AccountID", SqlDbType.Int) { Direction = ParameterDirection.Output };
+            var parameters = new List<SqlParameter> { new SqlParameter("@EmailAddress", (object)emailAddress ?? global::System.DBNull.Value), outAccountID };
+            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetExchangeAccountIdByEmailAddress", parameters.ToArray());
+            return ToValue<int>(outAccountID.Value);
+        }
+    }
+}

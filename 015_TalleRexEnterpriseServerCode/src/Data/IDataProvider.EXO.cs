@@ -1,0 +1,8 @@
+namespace TalleRex.EnterpriseServer.Code.Data
+{
+    public partial interface IDataProvider
+    {
+        /// <summary>The account holding the e-mail address, 0 when none does (procedure GetExchangeAccountIdByEmailAddress, Migration 3088).</summary>
+        int GetExchangeAccountIdByEmailAddress(string emailAddress);
+    }
+}
