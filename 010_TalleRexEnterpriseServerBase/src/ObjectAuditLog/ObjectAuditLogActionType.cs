@@ -14,6 +14,8 @@ namespace TalleRex.EnterpriseServer.Base.ObjectAuditLog
         DELETE = Delete,
         Read = 4,
         /// <summary>The name ObjectAuditLogController gives Update.</summary>
-        Change = Update
+        Change = Update,
+        /// <summary>The name ExchangeOnlineController gives Update.</summary>
+        UPDATE = Update
     }
 }

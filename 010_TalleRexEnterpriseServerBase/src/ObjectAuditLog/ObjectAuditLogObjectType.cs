@@ -9,6 +9,8 @@ namespace TalleRex.EnterpriseServer.Base.ObjectAuditLog
         User = OrganizationUser,
         USER = OrganizationUser,
         /// <summary>An organization user's account (ExchangeAccounts.AccountID), as ObjectAuditLogController names it.</summary>
-        Account = OrganizationUser
+        Account = OrganizationUser,
+        /// <summary>A mailbox is an organization user's account, as ExchangeOnlineController names it.</summary>
+        Mailbox = OrganizationUser
     }
 }

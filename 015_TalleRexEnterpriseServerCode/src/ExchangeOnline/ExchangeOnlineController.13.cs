@@ -24,6 +24,7 @@ using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Servers;
 using Newtonsoft.Json;
+using TalleRex.EnterpriseServer.Base.Azure;
 using MicrosoftOnlineServicesController = TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.MicrosoftOnlineServicesController;
 
 namespace TalleRex.EnterpriseServer.Code.ExchangeOnline

@@ -16,6 +16,7 @@ using TalleRex.Providers.Base;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.HostedSolution;
 using System.Linq;
+using TalleRex.EnterpriseServer.Base.Azure;
 using EsEoSpamFilteringConfigs = TalleRex.EnterpriseServer.Base.HostedSolution.EsEoSpamFilteringConfigs;
 
 namespace TalleRex.EnterpriseServer.Code.ExchangeOnline

@@ -14,6 +14,7 @@ using TalleRex.Providers.Base.Common.Enums;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.ExchangeOnlineServices.DistributionGroups;
 using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.Common.Filtering;
 
 namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
 {

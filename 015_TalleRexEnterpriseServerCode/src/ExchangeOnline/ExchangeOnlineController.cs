@@ -26,6 +26,7 @@ using TalleRex.EnterpriseServer.Base.ObjectAuditLog;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.Common.Filtering;
 
 namespace TalleRex.EnterpriseServer.Code.ExchangeOnline;
 

@@ -13,6 +13,7 @@ using TalleRex.Providers.Base.ExchangeOnlineServices.Journaling;
 using TalleRex.Providers.Base.ExchangeOnlineServices.Retentions;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.Common.Filtering;
 
 namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
 {
