@@ -119,6 +119,9 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices
         public string QuarantineTag { get; set; }
 
         public bool ZapEnabled { get; set; }
+
+        // The identity ExchangeOnlineController passes back when it updates the policy or rule it found.
+        public string Id { get; set; }
     }
 
     [Serializable]
@@ -151,6 +154,9 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices
         public string CustomNotificationText { get; set; }
 
         public string[] DoNotRewriteUrls { get; set; }
+
+        // The identity ExchangeOnlineController passes back when it updates the policy or rule it found.
+        public string Id { get; set; }
     }
 
     [Serializable]
@@ -177,6 +183,9 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices
         public string[] ExceptIfSentToMemberOf { get; set; }
 
         public string[] ExceptIfRecipientDomainIs { get; set; }
+
+        // The identity ExchangeOnlineController passes back when it updates the policy or rule it found.
+        public string Id { get; set; }
     }
 
     /// <summary>

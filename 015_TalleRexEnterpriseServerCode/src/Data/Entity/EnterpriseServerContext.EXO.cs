@@ -6,5 +6,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
     public partial class EnterpriseServerContext
     {
         public DbSet<ExchangeOrganizationDomainsEntity> ExchangeOrganizationDomains { get; set; }
+        public DbSet<ArchiveEnabledMailboxesEntity> ArchiveEnabledMailboxes { get; set; }
     }
 }
