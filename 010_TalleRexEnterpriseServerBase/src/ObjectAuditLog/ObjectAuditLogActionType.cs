@@ -16,6 +16,8 @@ namespace TalleRex.EnterpriseServer.Base.ObjectAuditLog
         /// <summary>The name ObjectAuditLogController gives Update.</summary>
         Change = Update,
         /// <summary>The name the User Roles services give Update (a hosted-solution account changed).</summary>
-        HSUPDATE = Update
+        HSUPDATE = Update,
+        /// <summary>The name ExchangeOnlineController gives Update.</summary>
+        UPDATE = Update
     }
 }
