@@ -23,5 +23,12 @@ namespace TalleRex.CoreEsToServerProxy {
         public Uri RemoveMemberFromAdministrativeUnit => new Uri(_baseUri, "MicrosoftOnlineServices/RemoveMemberFromAdministrativeUnit");
         public Uri GetMosSubscriptionsSimplify => new Uri(_baseUri, "MicrosoftOnlineServices/GetMosSubscriptionsSimplify");
         public Uri RestoreO365UserFromRecycleBin => new Uri(_baseUri, "MicrosoftOnlineServices/RestoreO365UserFromRecycleBin");
+        public Uri SetTeamsUserPlan => new Uri(_baseUri, "MicrosoftOnlineServices/SetTeamsUserPlan");
+        public Uri SetTeamsUserPlanForUsers => new Uri(_baseUri, "MicrosoftOnlineServices/SetTeamsUserPlanForUsers");
+        public Uri GetTeamsUsers => new Uri(_baseUri, "MicrosoftOnlineServices/GetTeamsUsers");
+        public Uri GetTeamsUser => new Uri(_baseUri, "MicrosoftOnlineServices/GetTeamsUser");
+        public Uri GetTeamsUserGeneralSettings => new Uri(_baseUri, "MicrosoftOnlineServices/GetTeamsUserGeneralSettings");
+        public Uri GeTeamsUserPlanWithGlobalSettings => new Uri(_baseUri, "MicrosoftOnlineServices/GeTeamsUserPlanWithGlobalSettings");
+        public Uri CreateOrUpdateTeamsPolicies => new Uri(_baseUri, "MicrosoftOnlineServices/CreateOrUpdateTeamsPolicies");
     }
 }

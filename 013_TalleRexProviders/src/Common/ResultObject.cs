@@ -49,6 +49,12 @@ namespace TalleRex.Providers.Common
             if (ex != null && !string.IsNullOrEmpty(ex.Message) && ex.Message != errorCode)
                 ErrorCodes.Add(ex.Message);
         }
+
+        // The name the Teams controller gives AddError: marks the result failed with the code.
+        public void SetError(string errorCode)
+        {
+            AddError(errorCode);
+        }
     }
 
     [DataContract]

@@ -13,5 +13,12 @@ namespace TalleRex.EnterpriseServer.Code.Data
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetExchangeAccountIdByEmailAddress", parameters.ToArray());
             return ToValue<int>(outAccountID.Value);
         }
+
+        public void SetOrganizationDefaultTeamsUserPlan(int itemId, int planId)
+        {
+            // No procedure of 018 sets the column GetExchangeOrganization returns, so this is parameterized SQL.
+            var parameters = new List<SqlParameter> { new SqlParameter("@ItemID", itemId), new SqlParameter("@TeamsUserPlanId", planId) };
+            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.Text, "UPDATE ExchangeOrganizations SET TeamsUserPlanId = @TeamsUserPlanId WHERE ItemID = @ItemID", parameters.ToArray());
+        }
     }
 }

@@ -62,7 +62,7 @@ public static partial class EsMapper
     [MapProperty(nameof(source.TeamsOnlineVoiceRoutingPolicies), nameof(TalleRex.Providers.Base.MicrosoftOnlineServices.Teams.TeamsUserPlan.OnlineVoiceRoutingPolicy))]
     [MapProperty(nameof(source.TeamsEmergencyCallRoutingPolicies), nameof(TalleRex.Providers.Base.MicrosoftOnlineServices.Teams.TeamsUserPlan.EmergencyCallRoutingPolicy))]
     [return: NotNullIfNotNull(nameof(source))]
-    public static partial TalleRex.Providers.Base.MicrosoftOnlineServices.Teams.TeamsUserPlan? ToTeamsUserPlan(TeamsUserPlansEntity? source);
+    public static partial TalleRex.Providers.Base.MicrosoftOnlineServices.Teams.TeamsUserPlan? ToTeamsUserPlan(this TeamsUserPlansEntity? source);
 
     /// <summary>
     /// This is the mirror of the mapping on ToTeamsUserPlan. A policy added to the plan needs an
@@ -81,7 +81,7 @@ public static partial class EsMapper
     [MapProperty(nameof(source.OnlineVoiceRoutingPolicy), nameof(TeamsUserPlansEntity.TeamsOnlineVoiceRoutingPolicies))]
     [MapProperty(nameof(source.UpdateManagementPolicy), nameof(TeamsUserPlansEntity.TeamsUpdateManagementPolicies))]
     [return: NotNullIfNotNull(nameof(source))]
-    public static partial TeamsUserPlansEntity? ToTeamsUserPlansEntity(TalleRex.Providers.Base.MicrosoftOnlineServices.Teams.TeamsUserPlan? source);
+    public static partial TeamsUserPlansEntity? ToTeamsUserPlansEntity(this TalleRex.Providers.Base.MicrosoftOnlineServices.Teams.TeamsUserPlan? source);
 
     [return: NotNullIfNotNull(nameof(source))]
     public static partial TalleRex.Providers.Base.MicrosoftOnlineServices.Teams.UpdateManagementPolicy? ToUpdateManagementPolicy(TeamsUpdateManagementPoliciesEntity? source);

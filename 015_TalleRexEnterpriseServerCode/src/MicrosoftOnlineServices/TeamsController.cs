@@ -434,7 +434,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         // for accounts with no ExchangeAccounts row are not counted.
                         var assignedUsersCount = db.TeamsUsers
                             .Count(u => u.TeamsUserPlanId == planId &&
-                                        db.ExchangeAccounts.Any(a => a.AccountID == u.AccountId && a.AccountType != (int)ExchangeAccountType.Sharedmailbox));
+                                        db.ExchangeAccounts.Any(a => a.AccountID == u.AccountId && a.AccountType != (int)ExchangeAccountType.SharedMailbox));
                         if (assignedUsersCount > 0)
                         {
                             _taskManager.Write($"Teams user plan '{teamsUserPlan.PlanName}' (Id={planId}) is assigned to {assignedUsersCount} user(s) - not deleted");

@@ -10,5 +10,10 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
 
         // The Enrollment Status Page profiles the Intune app sync adds the Autopilot app to.
         public DbSet<IntuneEspProfileEntity> IntuneEspProfile { get; set; }
+
+        // The Teams user plans, their users and the PSTN usages TeamsController keeps.
+        public DbSet<TeamsUserPlansEntity> TeamsUserPlans { get; set; }
+        public DbSet<TeamsUsersEntity> TeamsUsers { get; set; }
+        public DbSet<TeamsOnlinePstnUsagesEntity> TeamsOnlinePstnUsages { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         [Key]
         public int ItemID { get; set; }
         public string OrganizationID { get; set; }
+        // The organization's default Teams user plan (GetExchangeOrganization returns it; TeamsController reads it).
+        public int? TeamsUserPlanId { get; set; }
     }
 }
