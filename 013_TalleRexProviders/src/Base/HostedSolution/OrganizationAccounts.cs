@@ -282,8 +282,10 @@ namespace TalleRex.Providers.Base.HostedSolution
         // The user's User Roles grid status (a UserRolesGridStatus value); UserRolesGridFilter sorts by it.
         public string UserRolesStatus { get; set; }
 
-        // The account has remote desktop access (ExchangeAccountsDecryptedFull's IsRDSUser column, Migration 4093).
+        // The account has remote desktop access and its location's name (ExchangeAccountsDecryptedFull's IsRDSUser and
+        // OrganizationLocationName columns, Migration 4093).
         public bool IsRDSUser { get; set; }
+        public string OrganizationLocationName { get; set; }
     }
 
     /// <summary>
