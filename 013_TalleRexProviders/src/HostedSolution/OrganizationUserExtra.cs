@@ -46,11 +46,5 @@ namespace TalleRex.Providers.HostedSolution
         public bool RealPasswordNeverExpires { get; set; }
         /// <summary>Names of the locations this user manages.</summary>
         public System.Collections.Generic.List<string> Locations { get; set; }
-        /// <summary>Left out of the users-without-manager report (ExchangeAccounts column, Migration 4093).</summary>
-        public bool ExcludeFromUsersWithoutManagerReport { get; set; }
-        // ExchangeAccountsDecryptedFull's AlternateEmailAddress and ExcludeFromMailchimpSync (Migration 4093), which the
-        // Mailchimp sync reads; a NULL exclusion reads as not excluded.
-        public string AlternateEmailAddress { get; set; }
-        public bool ExcludeFromMailchimpSync { get; set; }
     }
 }

@@ -282,10 +282,13 @@ namespace TalleRex.Providers.Base.HostedSolution
         // The user's User Roles grid status (a UserRolesGridStatus value); UserRolesGridFilter sorts by it.
         public string UserRolesStatus { get; set; }
 
-        // The account has remote desktop access and its location's name (ExchangeAccountsDecryptedFull's IsRDSUser and
-        // OrganizationLocationName columns, Migration 4093).
+        // ExchangeAccountsDecryptedFull's columns (Migration 4093) the reports and the Mailchimp sync read: remote desktop
+        // access, the location's name, the alternate address, and the two report/sync exclusions (NULL reads as false).
         public bool IsRDSUser { get; set; }
         public string OrganizationLocationName { get; set; }
+        public string AlternateEmailAddress { get; set; }
+        public bool ExcludeFromMailchimpSync { get; set; }
+        public bool ExcludeFromUsersWithoutManagerReport { get; set; }
     }
 
     /// <summary>
