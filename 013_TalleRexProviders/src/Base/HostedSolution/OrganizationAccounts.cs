@@ -289,6 +289,9 @@ namespace TalleRex.Providers.Base.HostedSolution
         public string AlternateEmailAddress { get; set; }
         public bool ExcludeFromMailchimpSync { get; set; }
         public bool ExcludeFromUsersWithoutManagerReport { get; set; }
+        // The account's location (ExchangeAccounts.OrganizationLocationId; NULL when it has none), as the Google
+        // contacts sync filters by it.
+        public int? OrganizationLocationId { get; set; }
     }
 
     /// <summary>
