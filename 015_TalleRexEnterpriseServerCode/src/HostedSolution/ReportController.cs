@@ -39,14 +39,14 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution
         internal static readonly ExchangeAccountType[] InitialUsersDataAccountTypes =
         [
             ExchangeAccountType.User,
-            ExchangeAccountType.RemoteSharedMailbox,
+            ExchangeAccountType.OnlineSharedMailbox,
             ExchangeAccountType.Mailbox,
             ExchangeAccountType.RoomMailbox,
             ExchangeAccountType.EquipmentMailbox,
             ExchangeAccountType.SharedMailbox,
-            ExchangeAccountType.RemoteEquipmentMailbox,
-            ExchangeAccountType.RemoteUserMailbox,
-            ExchangeAccountType.RemoteRoomMailbox
+            ExchangeAccountType.OnlineEquipmentMailbox,
+            ExchangeAccountType.OnlineMailbox,
+            ExchangeAccountType.OnlineRoomMailbox
         ];
         private const string _assignedSuffix = " (Assigned)";
         private const string _usedSuffix = " (Used)";
@@ -1307,10 +1307,10 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution
                 // Accounts with a remote mailbox type are always counted as Exchange Online
                 // mailboxes.
                 var exchangeMailboxes = allUsers.Where(u =>
-                        u.AccountType == ExchangeAccountType.RemoteSharedMailbox
-                        || u.AccountType == ExchangeAccountType.RemoteEquipmentMailbox
-                        || u.AccountType == ExchangeAccountType.RemoteUserMailbox
-                        || u.AccountType == ExchangeAccountType.RemoteRoomMailbox
+                        u.AccountType == ExchangeAccountType.OnlineSharedMailbox
+                        || u.AccountType == ExchangeAccountType.OnlineEquipmentMailbox
+                        || u.AccountType == ExchangeAccountType.OnlineMailbox
+                        || u.AccountType == ExchangeAccountType.OnlineRoomMailbox
                     )
                     .ToList();
                 // Plain user accounts count as Exchange Online mailboxes only when one of their

@@ -384,7 +384,7 @@ namespace TalleRex.EnterpriseServer.Code.Mailchimp
                 return false;
             // An O365 shared mailbox is included only for an O365 account in a pure read-only
             // organization.
-            return accountType != ExchangeAccountType.O365SharedMailbox
+            return accountType != ExchangeAccountType.OnlineSharedMailbox
                 || (isO365Account && isPureReadOnlyOrganization);
         }
 
@@ -394,7 +394,7 @@ namespace TalleRex.EnterpriseServer.Code.Mailchimp
             ExchangeAccountType.SharedMailbox or
             ExchangeAccountType.Contact or
             ExchangeAccountType.DistributionList or
-            ExchangeAccountType.ConferenceRoom;
+            ExchangeAccountType.OnlineRoomMailbox;
 
         private List<int> CollectOrganizations(List<PackageInfo> packages)
         {

@@ -166,7 +166,7 @@ namespace TalleRex.EnterpriseServer.Code.Mailchimp
             {
                 ret.Add(TagTypes.Vip.ToString());
             }
-            if (user.AccountType is ExchangeAccountType.User or ExchangeAccountType.RemoteMailbox)
+            if (user.AccountType is ExchangeAccountType.User or ExchangeAccountType.OnlineMailbox)
             {
                 ret.Add(TagTypes.MailService.ToString());
             }

@@ -71,16 +71,6 @@ namespace TalleRex.Providers.Base.HostedSolution
         DistributionListOnline = OnlineDistributionList,
         Group = Microsoft365Group,
         JournalingMailbox = 22,
-        // Names ReportController and LocationsReportService give the mailboxes kept online for an on-premises
-        // account (hybrid "remote" mailboxes): the online mailbox types above.
-        RemoteUserMailbox = OnlineMailbox,
-        RemoteSharedMailbox = OnlineSharedMailbox,
-        RemoteRoomMailbox = OnlineRoomMailbox,
-        RemoteEquipmentMailbox = OnlineEquipmentMailbox,
-        // The Mailchimp sync's names for the same online types.
-        RemoteMailbox = OnlineMailbox,
-        O365SharedMailbox = OnlineSharedMailbox,
-        ConferenceRoom = OnlineRoomMailbox,
     }
 
     #endregion
