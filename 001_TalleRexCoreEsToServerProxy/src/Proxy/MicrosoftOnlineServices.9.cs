@@ -67,12 +67,12 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             return response.Data;
         }
 
-        public Subscriptionn GetCustomerSubscription(string customerId, string subscriptionId)
+        public PartnerSubscription GetCustomerSubscription(string customerId, string subscriptionId)
         {
-            var response = AsyncHelpers.RunSync<ApiResponse<Subscriptionn>>(() =>
+            var response = AsyncHelpers.RunSync<ApiResponse<PartnerSubscription>>(() =>
             {
                 // Identifiers go into the route, not a body, because this is a GET request.
-                return SendGetRequestAsync<Subscriptionn>(EnviromentHelper.GetCustomerSubscription(customerId, subscriptionId));
+                return SendGetRequestAsync<PartnerSubscription>(EnviromentHelper.GetCustomerSubscription(customerId, subscriptionId));
             });
 
             if (!response.IsSuccess)

@@ -7,6 +7,8 @@ namespace TalleRex.EnterpriseServer.Base.Azure
     {
         Direct = 0,
         InDirect = 1,
-        CSP = 2
+        CSP = 2,
+        // AzureSubscriptionsController's spelling.
+        Indirect = InDirect
     }
 }

@@ -74,5 +74,8 @@ namespace TalleRex.EnterpriseServer.Base.Azure
         /// instead of EmailForNotifications.
         /// </summary>
         public string BudgetAlertEmail { get; set; }
+
+        /// <summary>The Azure plan subscription the report covers (AzureSubscriptionsController sets it with AzurePlanFriendlyName).</summary>
+        public string AzurePlanId { get; set; }
     }
 }

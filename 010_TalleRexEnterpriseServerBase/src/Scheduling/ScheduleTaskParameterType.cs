@@ -17,6 +17,7 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling
         // The names some callers give the boolean and integer types.
         Bool = Boolean,
         Number = Integer,
-        Int = Integer
+        Int = Integer,
+        Int32 = Integer
     }
 }

@@ -20,6 +20,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBilling;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter;
 using TalleRex.EnterpriseServer.Base.Azure;
 using Rate = TalleRex.Providers.MicrosoftOnlineServices.AzureBilling.Rate;
+using Meter = TalleRex.Providers.MicrosoftOnlineServices.AzureBilling.Meter;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
@@ -93,7 +94,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 					subscription.Status != SubscriptionStatus.Terminated);
 			}
 
-			var legacySubscriptions = GetExistingAzureSubscriptions(organizationItemId, includeCancelled: false);
+			var legacySubscriptions = GetExistingAzureSubscriptions(organizationItemId);
 			return legacySubscriptions.Any(subscription =>
 				subscription.State == MosSubscriptionState.Active ||
 				subscription.State == MosSubscriptionState.Pending);
@@ -240,7 +241,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			}
 
 			// No stored plan: take a live one, preferring an Active one over a Pending one.
-			var live = (GetExistingAzureSubscriptions(itemId, includeCancelled: false)
+			var live = (GetExistingAzureSubscriptions(itemId)
 					?? throw new InvalidOperationException("The Azure plan of the organization could not be read from Partner Center."))
 				.Where(p => p.State == MosSubscriptionState.Active || p.State == MosSubscriptionState.Pending);
 			// Sorting on the bool descending puts Active (true) before Pending (false); with

@@ -44,7 +44,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         {
             ConsumedReport consumptionReport = _azureDataProvider.GetOrganizationAzureConsumedReport(_systemController,
                 dataForCalc.OrganizationItemId, dataForCalc.RateCardId, period.Year, period.Month, billingPeriodStartDay,
-                PartnerConsumptionReportMode.RateAndConsumption, (double) dataForCalc.MarginPercent, unitOfWork, minUsageStartTimeUtc,
+                0, (double) dataForCalc.MarginPercent, unitOfWork, minUsageStartTimeUtc,
                 _organizationController.Value.GetOrganizationO365Settings(dataForCalc.OrganizationItemId));
 
             List<AzureEcInvoiceItem> existingInvoiceItemsForPeriod = _azureDataProvider.GetInvoiceItemsForPeriod(dataForCalc.OrganizationItemId,
@@ -182,7 +182,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     Description = $"{i.ResourceName}/{i.ResourceCategory}/{i.ResourceSubcategory}/{i.Resource}",
                     Quantity = (decimal) i.ConsumedBillable,
                     Amount = i.CostRounded,
-                    Price = i.Rate
+                    Price = (decimal) i.Rate
                 }).ToList()
             };
         }

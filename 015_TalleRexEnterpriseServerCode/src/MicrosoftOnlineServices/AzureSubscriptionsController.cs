@@ -16,6 +16,7 @@ using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.Common;
+using Utils = TalleRex.Base.Common.Utils;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
@@ -118,7 +119,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             {
                 try
                 {
-                    _dataProvider.UpdateAzureOffer(offer, offerIdBefore);
+                    _dataProvider.UpdateAzureOffer(new TalleRex.Providers.MicrosoftOnlineServices.Office365.AzureOffer { OfferId = offer.OfferId, DisplayName = offer.DisplayName, OfferUrl = offer.OfferUrl }, offerIdBefore);
                 }
                 catch (Exception ex)
                 {
@@ -416,7 +417,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             // The order is retried up to 10 times with a 5000 ms timeout per attempt.
             Utils.RepeatingRunAttempts(retryCount: 10, timeoutMs: 5000,
                 action: () => _subscriptionQuantityService.CreateSubscription(
-                    mos, o365Settings, itemId, o365Offer.OfferId, o365Offer));
+                    mos, o365Settings, itemId, o365Offer.OfferId, o365Offer, 1, -1));
 
             _taskManager.Write($"Azure Subscription order created");
 
@@ -490,9 +491,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                                                                               ParameterId = "RUN_USER_ID",
                                                                               ParameterValue = _securityContext.User.UserId.ToString()
                                                                           }
-                                                                      },
-                                                                      repeatMaximumTimes: int.MaxValue,
-                                                                      timeZoneOffset: 60);
+                                                                      });
 
             return taskId;
         }

@@ -24,5 +24,9 @@ namespace TalleRex.Providers.MicrosoftOnlineServices.AzureBilling
 
         [DataMember]
         public decimal RateOfPartnerEarnedCredit { get; set; }
+
+        /// <summary>The customer (tenant) the record belongs to, when one call returns the records of all customers (V2).</summary>
+        [DataMember]
+        public string CustomerId { get; set; }
     }
 }
