@@ -284,5 +284,7 @@ namespace TalleRex.EnterpriseServer.Base.Users
 		/// </summary>
 		[JsonIgnore] [XmlIgnore]
 		public HashSet<string> UnreadableKeys { get; } = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+		// The package setting the old layer's DomainRegistrarController reads by this name (';'-separated name servers).
+		public const string NAME_SERVERS = "NameServers";
 	}
 }

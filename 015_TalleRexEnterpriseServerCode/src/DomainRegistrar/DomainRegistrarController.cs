@@ -211,7 +211,7 @@ namespace TalleRex.EnterpriseServer.Code.DomainRegistrar
 			var cynedexDomainId = _serverController.Value.AddDomainWithProvisioning(
 				packageId,
 				domain,
-				DomainType.DomainParked);
+				DomainType.Domain, false, 0, 0, false, false, false, null);
 
 			// A negative id from AddDomainWithProvisioning is a business error code, not an id.
 			if (cynedexDomainId < 0) throw BusinessErrorCodes.Exception(cynedexDomainId);
@@ -287,7 +287,7 @@ namespace TalleRex.EnterpriseServer.Code.DomainRegistrar
 				var cynedexDomainId = existingCynedexDomainId ?? _serverController.Value.AddDomainWithProvisioning(
 					packageId,
 					domain,
-					DomainType.DomainParked
+					DomainType.Domain, false, 0, 0, false, false, false, null
 				);
 				if (cynedexDomainId < 0) throw BusinessErrorCodes.Exception(cynedexDomainId);
 
@@ -550,7 +550,7 @@ namespace TalleRex.EnterpriseServer.Code.DomainRegistrar
 					StartTime = DateTime.Now.AddMinutes(5),
 					NextRun = DateTime.Now.AddMinutes(5),
 					MaxExecutionTime = 3600,
-					Priority = SchedulePriority.Immediate,
+					Priority = SchedulePriority.Highest,
 					Enabled = true,
 					MonthDay = 1,
 					WeekDays = ScheduleWeekDays.Sunday,
@@ -1042,7 +1042,7 @@ namespace TalleRex.EnterpriseServer.Code.DomainRegistrar
 				UserSettings.EC_CREDIT_LIMIT_POLICY,
 				UserSettings.EC_CREDIT_LIMIT_POLICY_DomainRegistrarInTestMode) == bool.TrueString;
 
-			return isTestModeEnabled ? DomainRegistrarEnv.OT_TEST : DomainRegistrarEnv.OT_LIVE;
+			return isTestModeEnabled ? DomainRegistrarEnv.Test : DomainRegistrarEnv.Prod;
 		}
 
 		private void GetService(int packageId, Action<IDomainRegistrar> act)

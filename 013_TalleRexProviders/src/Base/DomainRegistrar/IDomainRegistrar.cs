@@ -175,7 +175,7 @@ namespace TalleRex.Providers.Base.DomainRegistrar
         /// <param name="offset"></param>
         /// <param name="limit"></param>
         /// <returns></returns>
-        DnsRecord[] GetDnsRecords(string shopperId, string domain, DnsRecordType? type, string name, int? offset, int? limit);
+        DnsRecord[] GetDnsRecords(string shopperId, string domain, DnsRecordType? type = null, string name = null, int? offset = null, int? limit = null);
 
         /// <summary>
         /// UpdateDnsRecords

@@ -1,6 +1,7 @@
 using TalleRex.Providers.Base.DNS;
 using TalleRex.Providers.Base.DomainRegistrar;
 using TalleRex.Providers.Base.DomainRegistrar.Godaddy;
+using TalleRex.Providers.DomainRegistrar.Godaddy.Responses;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
