@@ -73,7 +73,7 @@ public class MicrosoftCloudAgreementController : IMicrosoftCloudAgreementControl
         Defer<IMicrosoftOnlineServiceUtils> microsoftOnlineServicesUtils,
         IClock clock,
         Defer<PublicLinks.IPublicLinksController> publicLinksController,
-        Defer<global::System.ISystemController> systemController)
+        Defer<System.ISystemController> systemController)
     {
         this._mailHelper = mailHelper;
         this._hostingEnvironment = hostingEnvironment;
