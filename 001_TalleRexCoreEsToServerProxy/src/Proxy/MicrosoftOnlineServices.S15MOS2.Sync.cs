@@ -70,12 +70,6 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             return response.Data;
         }
 
-        // The provider's two-argument form: the subscriptions of one offer, without parent offers.
-        public MosSubscription[] GetMosSubscriptions(OrganizationO365Settings orgSettings, O365Offer offer)
-        {
-            return GetMosSubscriptions(orgSettings, offer, null);
-        }
-
         public CreateO365UserResult RestoreO365UserFromRecycleBin(OrganizationO365Settings settings, string userPrincipalName, string azureObjectId)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<CreateO365UserResult, object>(EnviromentHelper.RestoreO365UserFromRecycleBin, new { settings, userPrincipalName, azureObjectId }));
