@@ -71,7 +71,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution
                     // Configured organizations are skipped so unchanged tenants get no writes. The
                     // override check is off here, since eligibility already needed the override to
                     // be inactive.
-                    if (_exchangeOnlineController.Value.Microsoft365SecuritySpamFilteringSettingsIsConfigured(org.Id, eoSettings, checkOverrideEnabled: false))
+                    if (_exchangeOnlineController.Value.Microsoft365SecuritySpamFilteringSettingsIsConfigured(org.Id, eoSettings))
                     {
                         _taskManager.Write($"Spam filtering policy is already correctly configured for Organization Id: '{org.Id}'. Skipping.");
                         continue;
