@@ -352,6 +352,40 @@ public partial class OrganizationController
         return new TwoFactorSendingResult { OrgItemId = account.ItemId, AccountId = account.AccountId, Provider = provider, Code = code };
     }
 
+    /// <summary>
+    /// The accounts among tmpAccounts that a permission of one of the organization's cloud folders names (by account
+    /// name, user principal name or account id; a group counts as itself).
+    /// </summary>
+    // Rests on: ICynedexCloudFoldersController.GetEnterpriseFolders/GetFolderPermissions; ExchangeAccount carries no
+    // permission field, so "with permissions" narrows the list (the portal's user selector in permission mode).
+    public List<ExchangeAccount> GetAccountsWithPermissions(List<ExchangeAccount> tmpAccounts, int itemId)
+    {
+        var names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        var ids = new HashSet<int>();
+        foreach (var folder in _cynedexCloudFoldersController.Value.GetEnterpriseFolders(itemId) ?? Array.Empty<TalleRex.Providers.Base.OS.SystemFile>())
+        {
+            foreach (var permission in _cynedexCloudFoldersController.Value.GetFolderPermissions(itemId, folder.Name, true)?.Permissions ?? Array.Empty<ESPermission>())
+            {
+                if (!string.IsNullOrEmpty(permission.Account))
+                    names.Add(GetAccountName(permission.Account));
+                if (!string.IsNullOrEmpty(permission.UserPrincipalName))
+                    names.Add(permission.UserPrincipalName);
+                if (permission.UserAccointId.HasValue)
+                    ids.Add(permission.UserAccointId.Value);
+                if (permission.GroupAccountId.HasValue)
+                    ids.Add(permission.GroupAccountId.Value);
+            }
+        }
+        return (tmpAccounts ?? new List<ExchangeAccount>())
+            .Where(a => ids.Contains(a.AccountId) || (a.AccountName != null && names.Contains(a.AccountName)) || (a.UserPrincipalName != null && names.Contains(a.UserPrincipalName)))
+            .ToList();
+    }
+
+    public List<ExchangeAccount> SearchOrganizationAccountsWithFoldersPermissions(int itemId, string filterColumn, string filterValue, string sortColumn, bool includeOnlySecurityGroups)
+    {
+        return GetAccountsWithPermissions(SearchOrganizationAccounts(itemId, filterColumn, filterValue, sortColumn, includeOnlySecurityGroups), itemId);
+    }
+
     #region Refusals: no store, model field, agent or Microsoft Online call serves these
 
     private const string RestoreStepsMissing = "The deleted user cannot be restored step by step: OrganizationDeletedUser models none of ExchangeDeletedAccounts' saved state, and no Azure recycle-bin, OneDrive or licence-restore call exists.";
@@ -386,8 +420,6 @@ public partial class OrganizationController
     public Task SendOrphanedUsersReport(IEnumerable<OrphanedAdUser> orphanedAdUsers, byte[] reportData, string email) => throw new NotSupportedException("The orphaned users report cannot be sent: no letter template or attachment-sending call names it.");
     public OrganizationUserExtra[] GetOrganizationUsersExtraOptimized(int exchangeServiceId, int organizationServiceId, List<InitialUserData> initialUsersData, ConcurrentDictionary<int, InitialOrganizationData> initialOrganizationsData, LockingOperations lockingOperations, bool addFolderStatsInfo = true) => throw new NotSupportedException("The batched users report cannot be built: InitialUserData/InitialOrganizationData carry no rule for it; GetOrganizationUsersExtra serves one organization.");
     public byte[] GetOrganizationsListFile(int minimumlength, int maximumlength, int enforcePasswordHistory, int notificationDays, int maxPasswordAge, int minPasswordAge, bool sendPasswordChangeNotification, bool enableLockoutSettings, int accountLockoutDuration, int accountLockoutThresholdParameter, int resetAccountLockoutCounterAfter, bool enablePasswordComplexity, int uppercaseLetters, int numbers, int nonAlphanumericSymbols, string minimumlengthIsMore, string maximumlengthIsMore, string enforcePasswordHistoryIsMore, string notificationDaysIsMore, string maxPasswordAgeIsMore, string minPasswordAgeIsMore, string accountLockoutDurationIsMore, string accountLockoutThresholdIsMore, string resetAccountLockoutCounterAfterIsMore, string uppercaseLettersIsMore, string numbersIsMore, string nonAlphanumericSymbolsIsMore) => throw new NotSupportedException("The organizations list by password policy cannot be built: no line gives the \"IsMore\" comparison values.");
-    public List<ExchangeAccount> GetAccountsWithPermissions(List<ExchangeAccount> tmpAccounts, int itemId) => throw new NotSupportedException("Accounts with folder permissions cannot be read: no cloud-folder call lists an account's permissions.");
-    public List<ExchangeAccount> SearchOrganizationAccountsWithFoldersPermissions(int itemId, string filterColumn, string filterValue, string sortColumn, bool includeOnlySecurityGroups) => throw new NotSupportedException("Accounts with folder permissions cannot be read: no cloud-folder call lists an account's permissions.");
     public ServiceLevelMissingLicense[] GetUserServiceLevelMissingLicenses(int itemId, int accountId, int levelId) => throw new NotSupportedException("A service level's missing licences cannot be found: no file maps service levels to Microsoft 365 offers.");
     public bool IsPendingActiveUserRequestsEnabled() => throw new NotSupportedException("No setting names whether pending active user requests are on.");
 
