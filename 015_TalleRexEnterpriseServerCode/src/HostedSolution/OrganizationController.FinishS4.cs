@@ -386,6 +386,31 @@ public partial class OrganizationController
         return GetAccountsWithPermissions(SearchOrganizationAccounts(itemId, filterColumn, filterValue, sortColumn, includeOnlySecurityGroups), itemId);
     }
 
+    /// <summary>
+    /// The given users with the directory's extra data (one batch call per organization service: the agent's
+    /// GetOrganizationUsersWithExtraData), their stored panel fields kept (FillFromDbAccount).
+    /// </summary>
+    // Rests on: InitialUserData (user, organization id, service ids) as BotController.9 builds it; organizationServiceId,
+    // when given, limits the batch to that service. The folder statistics have no call to read them, so
+    // addFolderStatsInfo adds nothing; no shared state is written, so lockingOperations is not needed.
+    public OrganizationUserExtra[] GetOrganizationUsersExtraOptimized(int exchangeServiceId, int organizationServiceId, List<InitialUserData> initialUsersData, ConcurrentDictionary<int, InitialOrganizationData> initialOrganizationsData, LockingOperations lockingOperations, bool addFolderStatsInfo = true)
+    {
+        var result = new List<OrganizationUserExtra>();
+        var users = (initialUsersData ?? new List<InitialUserData>())
+            .Where(u => u?.User != null && (organizationServiceId <= 0 || u.OrganizationServiceId == organizationServiceId));
+        foreach (var service in users.GroupBy(u => u.OrganizationServiceId))
+        {
+            var request = service.Select(u => new UserWithOrganizationId { AccountName = u.User.AccountName, OrganizationId = u.OrganizationId }).ToArray();
+            var directory = (GetOrganizationProxy(service.Key).GetOrganizationUsersWithExtraData(request) ?? Array.Empty<OrganizationUser>())
+                .Where(d => d?.AccountName != null)
+                .GroupBy(d => d.AccountName, StringComparer.OrdinalIgnoreCase)
+                .ToDictionary(g => g.Key, g => g.First(), StringComparer.OrdinalIgnoreCase);
+            foreach (var u in service)
+                result.Add(ToOrganizationUserExtra(u.User.AccountName != null && directory.TryGetValue(u.User.AccountName, out var d) ? FillFromDbAccount(d, u.User) : u.User));
+        }
+        return result.ToArray();
+    }
+
     #region Refusals: no store, model field, agent or Microsoft Online call serves these
 
     private const string RestoreStepsMissing = "The deleted user cannot be restored step by step: OrganizationDeletedUser models none of ExchangeDeletedAccounts' saved state, and no Azure recycle-bin, OneDrive or licence-restore call exists.";
@@ -418,7 +443,6 @@ public partial class OrganizationController
     public Task<MailboxAccountsMaintenanceResult> MailboxAccountsMaintenanceAsync(DisableMailboxesOptions options) => throw new NotSupportedException("Mailbox maintenance cannot run: DisableMailboxesOptions and its report item hold no fields.");
     public OrphanedAdUser[] GetOrphanedAdUsers(int itemId, int userId) => throw new NotSupportedException("Orphaned directory users cannot be found: no agent call lists directory users outside the panel's organizations.");
     public Task SendOrphanedUsersReport(IEnumerable<OrphanedAdUser> orphanedAdUsers, byte[] reportData, string email) => throw new NotSupportedException("The orphaned users report cannot be sent: no letter template or attachment-sending call names it.");
-    public OrganizationUserExtra[] GetOrganizationUsersExtraOptimized(int exchangeServiceId, int organizationServiceId, List<InitialUserData> initialUsersData, ConcurrentDictionary<int, InitialOrganizationData> initialOrganizationsData, LockingOperations lockingOperations, bool addFolderStatsInfo = true) => throw new NotSupportedException("The batched users report cannot be built: InitialUserData/InitialOrganizationData carry no rule for it; GetOrganizationUsersExtra serves one organization.");
     public byte[] GetOrganizationsListFile(int minimumlength, int maximumlength, int enforcePasswordHistory, int notificationDays, int maxPasswordAge, int minPasswordAge, bool sendPasswordChangeNotification, bool enableLockoutSettings, int accountLockoutDuration, int accountLockoutThresholdParameter, int resetAccountLockoutCounterAfter, bool enablePasswordComplexity, int uppercaseLetters, int numbers, int nonAlphanumericSymbols, string minimumlengthIsMore, string maximumlengthIsMore, string enforcePasswordHistoryIsMore, string notificationDaysIsMore, string maxPasswordAgeIsMore, string minPasswordAgeIsMore, string accountLockoutDurationIsMore, string accountLockoutThresholdIsMore, string resetAccountLockoutCounterAfterIsMore, string uppercaseLettersIsMore, string numbersIsMore, string nonAlphanumericSymbolsIsMore) => throw new NotSupportedException("The organizations list by password policy cannot be built: no line gives the \"IsMore\" comparison values.");
     public ServiceLevelMissingLicense[] GetUserServiceLevelMissingLicenses(int itemId, int accountId, int levelId) => throw new NotSupportedException("A service level's missing licences cannot be found: no file maps service levels to Microsoft 365 offers.");
     public bool IsPendingActiveUserRequestsEnabled() => throw new NotSupportedException("No setting names whether pending active user requests are on.");
