@@ -411,6 +411,57 @@ public partial class OrganizationController
         return result.ToArray();
     }
 
+    /// <summary>
+    /// The directory users of the organization (every organization of the user's spaces when itemId is 0) that no panel
+    /// account holds, with their last logon and creation time where the directory gives them.
+    /// </summary>
+    // Rests on: the agent's FindOrgEntriesForImport (entries not among the excluded panel account names, as the import
+    // screens use it) of type User, and GetOrganizationUserLastLogons for the times.
+    public OrphanedAdUser[] GetOrphanedAdUsers(int itemId, int userId)
+    {
+        var orgs = itemId > 0
+            ? new[] { GetOrganization(itemId) }.Where(o => o != null).ToList()
+            : (_packageController.Value.GetPackages(userId) ?? new List<PackageInfo>()).SelectMany(p => GetOrganizations(p.PackageId, false) ?? new List<Organization>()).ToList();
+        var result = new List<OrphanedAdUser>();
+        foreach (var org in orgs.GroupBy(o => o.Id).Select(g => g.First()))
+        {
+            var proxy = GetOrganizationProxy(org.ServiceId);
+            var logons = (proxy.GetOrganizationUserLastLogons(org.OrganizationId) ?? new List<UserWithLastLogonDate>())
+                .Where(l => l?.AccountName != null).GroupBy(l => l.AccountName, StringComparer.OrdinalIgnoreCase)
+                .ToDictionary(g => g.Key, g => g.First(), StringComparer.OrdinalIgnoreCase);
+            foreach (var entry in proxy.FindOrgEntriesForImport(org.OrganizationId, null, GetOrganizationAccountNames(org.Id)) ?? new List<DirectoryEntryForImport>())
+            {
+                if (entry == null || entry.Type != ExchangeAccountType.User)
+                    continue;
+                logons.TryGetValue(entry.AccountName ?? string.Empty, out var logon);
+                result.Add(new OrphanedAdUser
+                {
+                    DisplayName = entry.DisplayName,
+                    AccountName = entry.AccountName,
+                    UserPrincipalName = entry.UserPrincipalName,
+                    Path = entry.Path,
+                    PathOrigin = entry.Path,
+                    LastLogon = logon == null || logon.LastLogon == default ? null : new DateTimeOffset(DateTime.SpecifyKind(logon.LastLogon, DateTimeKind.Utc)),
+                    CreatedDateTime = logon == null || logon.WhenCreated == default ? null : new DateTimeOffset(DateTime.SpecifyKind(logon.WhenCreated, DateTimeKind.Utc)),
+                });
+            }
+        }
+        return result.ToArray();
+    }
+
+    /// <summary>The OrphanedAdUsersLetter (the signed-in user's template) with the Excel report attached, to email.</summary>
+    public Task SendOrphanedUsersReport(IEnumerable<OrphanedAdUser> orphanedAdUsers, byte[] reportData, string email)
+    {
+        var owner = _userController.Value.GetUserInternally(_securityContext.User.UserId) ?? throw new ItemNotFoundException("User not found");
+        var attachments = new List<global::System.Net.Mail.Attachment>();
+        if (reportData != null)
+            _mailHelper.Value.AddExcelAttachment(attachments, "OrphanedAdUsers.xlsx", reportData);
+        var letter = new TalleRex.EnterpriseServer.Base.MailTemplate.Models.OrphanedAdUsersLetter { OrphanedAdUsers = (orphanedAdUsers ?? Enumerable.Empty<OrphanedAdUser>()).ToList() };
+        var table = TalleRex.EnterpriseServer.Code.MailTemplate.Extensions.StatementModelExtension.GetTemplateHashtable(letter, _userController.Value, (IOrganizationController)this);
+        _mailHelper.Value.SendMessageWithAttachedReport(owner, TalleRex.EnterpriseServer.Base.MailTemplate.MailTemplates.ORPHANED_AD_USERS_LETTER, email, attachments, table);
+        return Task.CompletedTask;
+    }
+
     #region Refusals: no store, model field, agent or Microsoft Online call serves these
 
     private const string RestoreStepsMissing = "The deleted user cannot be restored step by step: OrganizationDeletedUser models none of ExchangeDeletedAccounts' saved state, and no Azure recycle-bin, OneDrive or licence-restore call exists.";
@@ -441,8 +492,6 @@ public partial class OrganizationController
     public void DeleteTenantAdmin(int itemId, string adminPrincipalName) => throw new NotSupportedException("A tenant admin cannot be deleted: the Microsoft Online proxy has no call that deletes a user by principal name.");
     public void SetupRemoteAdMapping(int? createInRemoteAdDeviceId, int itemId, int accountId, string passwordString, List<RemoteAdUser> newRemoteAdMappedUsers, bool isRemoteAdAllowed) => throw new NotSupportedException("Remote AD mapping cannot be set up: no Windows-agent call creates or maps a remote AD user.");
     public Task<MailboxAccountsMaintenanceResult> MailboxAccountsMaintenanceAsync(DisableMailboxesOptions options) => throw new NotSupportedException("Mailbox maintenance cannot run: DisableMailboxesOptions and its report item hold no fields.");
-    public OrphanedAdUser[] GetOrphanedAdUsers(int itemId, int userId) => throw new NotSupportedException("Orphaned directory users cannot be found: no agent call lists directory users outside the panel's organizations.");
-    public Task SendOrphanedUsersReport(IEnumerable<OrphanedAdUser> orphanedAdUsers, byte[] reportData, string email) => throw new NotSupportedException("The orphaned users report cannot be sent: no letter template or attachment-sending call names it.");
     public byte[] GetOrganizationsListFile(int minimumlength, int maximumlength, int enforcePasswordHistory, int notificationDays, int maxPasswordAge, int minPasswordAge, bool sendPasswordChangeNotification, bool enableLockoutSettings, int accountLockoutDuration, int accountLockoutThresholdParameter, int resetAccountLockoutCounterAfter, bool enablePasswordComplexity, int uppercaseLetters, int numbers, int nonAlphanumericSymbols, string minimumlengthIsMore, string maximumlengthIsMore, string enforcePasswordHistoryIsMore, string notificationDaysIsMore, string maxPasswordAgeIsMore, string minPasswordAgeIsMore, string accountLockoutDurationIsMore, string accountLockoutThresholdIsMore, string resetAccountLockoutCounterAfterIsMore, string uppercaseLettersIsMore, string numbersIsMore, string nonAlphanumericSymbolsIsMore) => throw new NotSupportedException("The organizations list by password policy cannot be built: no line gives the \"IsMore\" comparison values.");
     public ServiceLevelMissingLicense[] GetUserServiceLevelMissingLicenses(int itemId, int accountId, int levelId) => throw new NotSupportedException("A service level's missing licences cannot be found: no file maps service levels to Microsoft 365 offers.");
     public bool IsPendingActiveUserRequestsEnabled() => throw new NotSupportedException("No setting names whether pending active user requests are on.");
