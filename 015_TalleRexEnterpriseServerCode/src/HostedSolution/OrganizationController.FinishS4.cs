@@ -462,6 +462,46 @@ public partial class OrganizationController
         return Task.CompletedTask;
     }
 
+    /// <summary>
+    /// An Excel list of the signed-in user's organizations whose password settings pass every given condition: a number
+    /// above 0 is compared by its "IsMore" operator ("&gt;" more, "&lt;" less, as the task's options '&lt;=&lt;;&gt;=&gt;' offer
+    /// them; anything else equal), a switch set to true needs the organization's switch on.
+    /// </summary>
+    // Rests on: 018 Migration 2132's parameter options and GetOrganizationPasswordSettings; no line says whether the
+    // conditions combine, so all must hold (a filter, as the report's thresholds read).
+    public byte[] GetOrganizationsListFile(int minimumlength, int maximumlength, int enforcePasswordHistory, int notificationDays, int maxPasswordAge, int minPasswordAge, bool sendPasswordChangeNotification, bool enableLockoutSettings, int accountLockoutDuration, int accountLockoutThresholdParameter, int resetAccountLockoutCounterAfter, bool enablePasswordComplexity, int uppercaseLetters, int numbers, int nonAlphanumericSymbols, string minimumlengthIsMore, string maximumlengthIsMore, string enforcePasswordHistoryIsMore, string notificationDaysIsMore, string maxPasswordAgeIsMore, string minPasswordAgeIsMore, string accountLockoutDurationIsMore, string accountLockoutThresholdIsMore, string resetAccountLockoutCounterAfterIsMore, string uppercaseLettersIsMore, string numbersIsMore, string nonAlphanumericSymbolsIsMore)
+    {
+        static bool Passes(int value, int threshold, string op) => threshold <= 0
+            || ((op ?? string.Empty).Trim() switch { ">" => value > threshold, "<" => value < threshold, _ => value == threshold });
+
+        var orgs = (_packageController.Value.GetPackages(_securityContext.User.UserId) ?? new List<PackageInfo>())
+            .SelectMany(p => GetOrganizations(p.PackageId, false) ?? new List<Organization>())
+            .GroupBy(o => o.Id).Select(g => g.First());
+        var columns = new[] { "Organization", "Min length", "Max length", "History", "Max age", "Min age", "Notification days", "Lockout", "Lockout duration", "Lockout threshold", "Reset lockout after", "Complexity", "Uppercase", "Numbers", "Symbols" }
+            .Select(n => new Reports.ExcelSheetColumn { Name = n, Width = 20 }).ToList();
+        foreach (var org in orgs.OrderBy(o => o.Name, StringComparer.OrdinalIgnoreCase))
+        {
+            var s = GetOrganizationPasswordSettings(org.Id);
+            if (s == null
+                || !Passes(s.MinimumLength, minimumlength, minimumlengthIsMore) || !Passes(s.MaximumLength, maximumlength, maximumlengthIsMore)
+                || !Passes(s.EnforcePasswordHistory, enforcePasswordHistory, enforcePasswordHistoryIsMore) || !Passes(s.NotificationDays, notificationDays, notificationDaysIsMore)
+                || !Passes(s.MaxPasswordAge, maxPasswordAge, maxPasswordAgeIsMore) || !Passes(s.MinPasswordAge, minPasswordAge, minPasswordAgeIsMore)
+                || !Passes(s.AccountLockoutDuration, accountLockoutDuration, accountLockoutDurationIsMore) || !Passes(s.AccountLockoutThreshold, accountLockoutThresholdParameter, accountLockoutThresholdIsMore)
+                || !Passes(s.ResetAccountLockoutCounterAfter, resetAccountLockoutCounterAfter, resetAccountLockoutCounterAfterIsMore)
+                || !Passes(s.UppercaseLettersCount, uppercaseLetters, uppercaseLettersIsMore) || !Passes(s.NumbersCount, numbers, numbersIsMore)
+                || !Passes(s.SymbolsCount, nonAlphanumericSymbols, nonAlphanumericSymbolsIsMore)
+                || (sendPasswordChangeNotification && !s.SendPasswordChangeNotification) || (enableLockoutSettings && !s.LockoutSettingsEnabled)
+                || (enablePasswordComplexity && !s.PasswordComplexityEnabled))
+                continue;
+            string N(int v) => v.ToString(global::System.Globalization.CultureInfo.InvariantCulture);
+            AddReportRow(columns, org.Name, N(s.MinimumLength), N(s.MaximumLength), N(s.EnforcePasswordHistory), N(s.MaxPasswordAge), N(s.MinPasswordAge),
+                N(s.NotificationDays), s.LockoutSettingsEnabled ? "Yes" : "No", N(s.AccountLockoutDuration), N(s.AccountLockoutThreshold),
+                N(s.ResetAccountLockoutCounterAfter), s.PasswordComplexityEnabled ? "Yes" : "No", N(s.UppercaseLettersCount), N(s.NumbersCount), N(s.SymbolsCount));
+        }
+        var generator = new Reports.ExcelReportGenerator(new[] { new Reports.ExcelSheetReportData { Name = "Organizations", Columns = columns } });
+        return generator.Generate().ToArray();
+    }
+
     #region Refusals: no store, model field, agent or Microsoft Online call serves these
 
     private const string RestoreStepsMissing = "The deleted user cannot be restored step by step: OrganizationDeletedUser models none of ExchangeDeletedAccounts' saved state, and no Azure recycle-bin, OneDrive or licence-restore call exists.";
@@ -492,7 +532,6 @@ public partial class OrganizationController
     public void DeleteTenantAdmin(int itemId, string adminPrincipalName) => throw new NotSupportedException("A tenant admin cannot be deleted: the Microsoft Online proxy has no call that deletes a user by principal name.");
     public void SetupRemoteAdMapping(int? createInRemoteAdDeviceId, int itemId, int accountId, string passwordString, List<RemoteAdUser> newRemoteAdMappedUsers, bool isRemoteAdAllowed) => throw new NotSupportedException("Remote AD mapping cannot be set up: no Windows-agent call creates or maps a remote AD user.");
     public Task<MailboxAccountsMaintenanceResult> MailboxAccountsMaintenanceAsync(DisableMailboxesOptions options) => throw new NotSupportedException("Mailbox maintenance cannot run: DisableMailboxesOptions and its report item hold no fields.");
-    public byte[] GetOrganizationsListFile(int minimumlength, int maximumlength, int enforcePasswordHistory, int notificationDays, int maxPasswordAge, int minPasswordAge, bool sendPasswordChangeNotification, bool enableLockoutSettings, int accountLockoutDuration, int accountLockoutThresholdParameter, int resetAccountLockoutCounterAfter, bool enablePasswordComplexity, int uppercaseLetters, int numbers, int nonAlphanumericSymbols, string minimumlengthIsMore, string maximumlengthIsMore, string enforcePasswordHistoryIsMore, string notificationDaysIsMore, string maxPasswordAgeIsMore, string minPasswordAgeIsMore, string accountLockoutDurationIsMore, string accountLockoutThresholdIsMore, string resetAccountLockoutCounterAfterIsMore, string uppercaseLettersIsMore, string numbersIsMore, string nonAlphanumericSymbolsIsMore) => throw new NotSupportedException("The organizations list by password policy cannot be built: no line gives the \"IsMore\" comparison values.");
     public ServiceLevelMissingLicense[] GetUserServiceLevelMissingLicenses(int itemId, int accountId, int levelId) => throw new NotSupportedException("A service level's missing licences cannot be found: no file maps service levels to Microsoft 365 offers.");
     public bool IsPendingActiveUserRequestsEnabled() => throw new NotSupportedException("No setting names whether pending active user requests are on.");
 
