@@ -502,10 +502,49 @@ public partial class OrganizationController
         return generator.Generate().ToArray();
     }
 
+    /// <summary>
+    /// The organization's storage-space folder of that type (in the given space, when one is given); when it has none, one
+    /// is created (named after the type, no quota) in the given space or the best space of the cloud-folders group, shared
+    /// with the additional accounts.
+    /// </summary>
+    // Rests on: CynedexCloudFoldersController.GetEnterpriseFoldersFast and ICynedexStorageSpacesController's
+    // FindBestStorageSpaceService/CreateStorageSpaceFolder as CreateFolder uses them; no line names the folder or its quota.
+    public Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFolder GetOrCreateSpaceFolder(Organization org, int? spaceId, Providers.Base.HostedSolution.CynedexStorageSpaces.FolderType spaceFolderType, Providers.Base.HostedSolution.CynedexStorageSpaces.SharePermission[] grantAdditionalAccounts)
+    {
+        var existing = (_cynedexCloudFoldersController.Value.GetEnterpriseFoldersFast(org.Id, spaceFolderType) ?? new List<Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFolder>())
+            .FirstOrDefault(f => spaceId == null || f.StorageSpaceId == spaceId.Value);
+        if (existing != null)
+            return existing;
+
+        var spaces = _serviceProvider.GetRequiredService<CynedexStorageSpaces.ICynedexStorageSpacesController>();
+        int storageSpaceId;
+        if (spaceId.HasValue)
+            storageSpaceId = spaceId.Value;
+        else
+        {
+            var best = spaces.FindBestStorageSpaceService(org.PackageId, ResourceGroups.EnterpriseStorage, 0, QuotaType.Soft);
+            if (!best.IsSuccess)
+                throw new InvalidOperationException("No storage space can hold the organization's " + spaceFolderType + " folder: " + string.Join("; ", best.ErrorCodes ?? new List<string>()));
+            storageSpaceId = best.Value;
+        }
+        var created = spaces.CreateStorageSpaceFolder(storageSpaceId, org.OrganizationId, spaceFolderType.ToString(), 0, QuotaType.Soft,
+            grantAdditionalAccounts ?? Array.Empty<Providers.Base.HostedSolution.CynedexStorageSpaces.SharePermission>(), null, org.Id, null, spaceFolderType);
+        if (!created.IsSuccess)
+            throw new InvalidOperationException("The organization's " + spaceFolderType + " folder was not created: " + string.Join("; ", created.ErrorCodes ?? new List<string>()));
+        return spaces.GetStorageSpaceFolderById(created.Value);
+    }
+
+    /// <summary>Each organization gets its archive folder in the storage space (GetOrCreateSpaceFolder).</summary>
+    public void CreateNewArchiveFolders(int spaceId, int[] orgIds)
+    {
+        foreach (var org in (orgIds ?? Array.Empty<int>()).Select(GetOrganization).Where(o => o != null))
+            GetOrCreateSpaceFolder(org, spaceId, Providers.Base.HostedSolution.CynedexStorageSpaces.FolderType.Archive, null);
+    }
+
     #region Refusals: no store, model field, agent or Microsoft Online call serves these
 
     private const string RestoreStepsMissing = "The deleted user cannot be restored step by step: OrganizationDeletedUser models none of ExchangeDeletedAccounts' saved state, and no Azure recycle-bin, OneDrive or licence-restore call exists.";
-    private const string SpaceFoldersMissing = "Storage-space folders cannot be created or moved for archives: no storage-space agent call or selection rule for them exists.";
+    private const string SpaceFoldersMissing = "Mailboxes cannot be exported and archive paths cannot be rewritten: no agent call exports a mailbox to a PST and no stored procedure updates an archive row.";
     private const string SchedulePolicyMissing = "The Intune sync schedule cannot be updated: no line names the task that IntuneSyncTaskParameters schedules.";
 
     public bool IsUserRestorableFromAzureRecycleBin(int itemId, int accountId) => throw new NotSupportedException(RestoreStepsMissing);
@@ -519,8 +558,6 @@ public partial class OrganizationController
 
     public StorageSpaceFileItem ExportMailbox(Organization organization, ExchangeAccount account, int itemId) => throw new NotSupportedException(SpaceFoldersMissing);
     public StorageSpaceFileItem ExportMailboxAsync(int itemId, string batchName, Organization org, ExchangeAccount account) => throw new NotSupportedException(SpaceFoldersMissing);
-    public Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFolder GetOrCreateSpaceFolder(Organization org, int? spaceId, Providers.Base.HostedSolution.CynedexStorageSpaces.FolderType spaceFolderType, Providers.Base.HostedSolution.CynedexStorageSpaces.SharePermission[] grantAdditionalAccounts) => throw new NotSupportedException(SpaceFoldersMissing);
-    public void CreateNewArchiveFolders(int spaceId, int[] orgIds) => throw new NotSupportedException(SpaceFoldersMissing);
     public void RewriteArchiveFolderPaths(int spaceId, int[] orgIds) => throw new NotSupportedException(SpaceFoldersMissing);
     public void ArchiveMaintenance(ArchiveMaintenanceOptions archiveMaintenanceOptions, bool isTestMode, int organizationId) => throw new NotSupportedException(ArchiveIdMissing);
     public long? GetLocalArchiveFileSize(int itemId, string archivePath) => throw new NotSupportedException("An archive file's size cannot be read: no agent call reads files on the storage-space server.");
