@@ -352,10 +352,199 @@ public partial class OrganizationController
         return new TwoFactorSendingResult { OrgItemId = account.ItemId, AccountId = account.AccountId, Provider = provider, Code = code };
     }
 
+    /// <summary>
+    /// The accounts among tmpAccounts that a permission of one of the organization's cloud folders names (by account
+    /// name, user principal name or account id; a group counts as itself).
+    /// </summary>
+    // Rests on: ICynedexCloudFoldersController.GetEnterpriseFolders/GetFolderPermissions; ExchangeAccount carries no
+    // permission field, so "with permissions" narrows the list (the portal's user selector in permission mode).
+    public List<ExchangeAccount> GetAccountsWithPermissions(List<ExchangeAccount> tmpAccounts, int itemId)
+    {
+        var names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        var ids = new HashSet<int>();
+        foreach (var folder in _cynedexCloudFoldersController.Value.GetEnterpriseFolders(itemId) ?? Array.Empty<TalleRex.Providers.Base.OS.SystemFile>())
+        {
+            foreach (var permission in _cynedexCloudFoldersController.Value.GetFolderPermissions(itemId, folder.Name, true)?.Permissions ?? Array.Empty<ESPermission>())
+            {
+                if (!string.IsNullOrEmpty(permission.Account))
+                    names.Add(GetAccountName(permission.Account));
+                if (!string.IsNullOrEmpty(permission.UserPrincipalName))
+                    names.Add(permission.UserPrincipalName);
+                if (permission.UserAccointId.HasValue)
+                    ids.Add(permission.UserAccointId.Value);
+                if (permission.GroupAccountId.HasValue)
+                    ids.Add(permission.GroupAccountId.Value);
+            }
+        }
+        return (tmpAccounts ?? new List<ExchangeAccount>())
+            .Where(a => ids.Contains(a.AccountId) || (a.AccountName != null && names.Contains(a.AccountName)) || (a.UserPrincipalName != null && names.Contains(a.UserPrincipalName)))
+            .ToList();
+    }
+
+    public List<ExchangeAccount> SearchOrganizationAccountsWithFoldersPermissions(int itemId, string filterColumn, string filterValue, string sortColumn, bool includeOnlySecurityGroups)
+    {
+        return GetAccountsWithPermissions(SearchOrganizationAccounts(itemId, filterColumn, filterValue, sortColumn, includeOnlySecurityGroups), itemId);
+    }
+
+    /// <summary>
+    /// The given users with the directory's extra data (one batch call per organization service: the agent's
+    /// GetOrganizationUsersWithExtraData), their stored panel fields kept (FillFromDbAccount).
+    /// </summary>
+    // Rests on: InitialUserData (user, organization id, service ids) as BotController.9 builds it; organizationServiceId,
+    // when given, limits the batch to that service. The folder statistics have no call to read them, so
+    // addFolderStatsInfo adds nothing; no shared state is written, so lockingOperations is not needed.
+    public OrganizationUserExtra[] GetOrganizationUsersExtraOptimized(int exchangeServiceId, int organizationServiceId, List<InitialUserData> initialUsersData, ConcurrentDictionary<int, InitialOrganizationData> initialOrganizationsData, LockingOperations lockingOperations, bool addFolderStatsInfo = true)
+    {
+        var result = new List<OrganizationUserExtra>();
+        var users = (initialUsersData ?? new List<InitialUserData>())
+            .Where(u => u?.User != null && (organizationServiceId <= 0 || u.OrganizationServiceId == organizationServiceId));
+        foreach (var service in users.GroupBy(u => u.OrganizationServiceId))
+        {
+            var request = service.Select(u => new UserWithOrganizationId { AccountName = u.User.AccountName, OrganizationId = u.OrganizationId }).ToArray();
+            var directory = (GetOrganizationProxy(service.Key).GetOrganizationUsersWithExtraData(request) ?? Array.Empty<OrganizationUser>())
+                .Where(d => d?.AccountName != null)
+                .GroupBy(d => d.AccountName, StringComparer.OrdinalIgnoreCase)
+                .ToDictionary(g => g.Key, g => g.First(), StringComparer.OrdinalIgnoreCase);
+            foreach (var u in service)
+                result.Add(ToOrganizationUserExtra(u.User.AccountName != null && directory.TryGetValue(u.User.AccountName, out var d) ? FillFromDbAccount(d, u.User) : u.User));
+        }
+        return result.ToArray();
+    }
+
+    /// <summary>
+    /// The directory users of the organization (every organization of the user's spaces when itemId is 0) that no panel
+    /// account holds, with their last logon and creation time where the directory gives them.
+    /// </summary>
+    // Rests on: the agent's FindOrgEntriesForImport (entries not among the excluded panel account names, as the import
+    // screens use it) of type User, and GetOrganizationUserLastLogons for the times.
+    public OrphanedAdUser[] GetOrphanedAdUsers(int itemId, int userId)
+    {
+        var orgs = itemId > 0
+            ? new[] { GetOrganization(itemId) }.Where(o => o != null).ToList()
+            : (_packageController.Value.GetPackages(userId) ?? new List<PackageInfo>()).SelectMany(p => GetOrganizations(p.PackageId, false) ?? new List<Organization>()).ToList();
+        var result = new List<OrphanedAdUser>();
+        foreach (var org in orgs.GroupBy(o => o.Id).Select(g => g.First()))
+        {
+            var proxy = GetOrganizationProxy(org.ServiceId);
+            var logons = (proxy.GetOrganizationUserLastLogons(org.OrganizationId) ?? new List<UserWithLastLogonDate>())
+                .Where(l => l?.AccountName != null).GroupBy(l => l.AccountName, StringComparer.OrdinalIgnoreCase)
+                .ToDictionary(g => g.Key, g => g.First(), StringComparer.OrdinalIgnoreCase);
+            foreach (var entry in proxy.FindOrgEntriesForImport(org.OrganizationId, null, GetOrganizationAccountNames(org.Id)) ?? new List<DirectoryEntryForImport>())
+            {
+                if (entry == null || entry.Type != ExchangeAccountType.User)
+                    continue;
+                logons.TryGetValue(entry.AccountName ?? string.Empty, out var logon);
+                result.Add(new OrphanedAdUser
+                {
+                    DisplayName = entry.DisplayName,
+                    AccountName = entry.AccountName,
+                    UserPrincipalName = entry.UserPrincipalName,
+                    Path = entry.Path,
+                    PathOrigin = entry.Path,
+                    LastLogon = logon == null || logon.LastLogon == default ? null : new DateTimeOffset(DateTime.SpecifyKind(logon.LastLogon, DateTimeKind.Utc)),
+                    CreatedDateTime = logon == null || logon.WhenCreated == default ? null : new DateTimeOffset(DateTime.SpecifyKind(logon.WhenCreated, DateTimeKind.Utc)),
+                });
+            }
+        }
+        return result.ToArray();
+    }
+
+    /// <summary>The OrphanedAdUsersLetter (the signed-in user's template) with the Excel report attached, to email.</summary>
+    public Task SendOrphanedUsersReport(IEnumerable<OrphanedAdUser> orphanedAdUsers, byte[] reportData, string email)
+    {
+        var owner = _userController.Value.GetUserInternally(_securityContext.User.UserId) ?? throw new ItemNotFoundException("User not found");
+        var attachments = new List<global::System.Net.Mail.Attachment>();
+        if (reportData != null)
+            _mailHelper.Value.AddExcelAttachment(attachments, "OrphanedAdUsers.xlsx", reportData);
+        var letter = new TalleRex.EnterpriseServer.Base.MailTemplate.Models.OrphanedAdUsersLetter { OrphanedAdUsers = (orphanedAdUsers ?? Enumerable.Empty<OrphanedAdUser>()).ToList() };
+        var table = TalleRex.EnterpriseServer.Code.MailTemplate.Extensions.StatementModelExtension.GetTemplateHashtable(letter, _userController.Value, (IOrganizationController)this);
+        _mailHelper.Value.SendMessageWithAttachedReport(owner, TalleRex.EnterpriseServer.Base.MailTemplate.MailTemplates.ORPHANED_AD_USERS_LETTER, email, attachments, table);
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// An Excel list of the signed-in user's organizations whose password settings pass every given condition: a number
+    /// above 0 is compared by its "IsMore" operator ("&gt;" more, "&lt;" less, as the task's options '&lt;=&lt;;&gt;=&gt;' offer
+    /// them; anything else equal), a switch set to true needs the organization's switch on.
+    /// </summary>
+    // Rests on: 018 Migration 2132's parameter options and GetOrganizationPasswordSettings; no line says whether the
+    // conditions combine, so all must hold (a filter, as the report's thresholds read).
+    public byte[] GetOrganizationsListFile(int minimumlength, int maximumlength, int enforcePasswordHistory, int notificationDays, int maxPasswordAge, int minPasswordAge, bool sendPasswordChangeNotification, bool enableLockoutSettings, int accountLockoutDuration, int accountLockoutThresholdParameter, int resetAccountLockoutCounterAfter, bool enablePasswordComplexity, int uppercaseLetters, int numbers, int nonAlphanumericSymbols, string minimumlengthIsMore, string maximumlengthIsMore, string enforcePasswordHistoryIsMore, string notificationDaysIsMore, string maxPasswordAgeIsMore, string minPasswordAgeIsMore, string accountLockoutDurationIsMore, string accountLockoutThresholdIsMore, string resetAccountLockoutCounterAfterIsMore, string uppercaseLettersIsMore, string numbersIsMore, string nonAlphanumericSymbolsIsMore)
+    {
+        static bool Passes(int value, int threshold, string op) => threshold <= 0
+            || ((op ?? string.Empty).Trim() switch { ">" => value > threshold, "<" => value < threshold, _ => value == threshold });
+
+        var orgs = (_packageController.Value.GetPackages(_securityContext.User.UserId) ?? new List<PackageInfo>())
+            .SelectMany(p => GetOrganizations(p.PackageId, false) ?? new List<Organization>())
+            .GroupBy(o => o.Id).Select(g => g.First());
+        var columns = new[] { "Organization", "Min length", "Max length", "History", "Max age", "Min age", "Notification days", "Lockout", "Lockout duration", "Lockout threshold", "Reset lockout after", "Complexity", "Uppercase", "Numbers", "Symbols" }
+            .Select(n => new Reports.ExcelSheetColumn { Name = n, Width = 20 }).ToList();
+        foreach (var org in orgs.OrderBy(o => o.Name, StringComparer.OrdinalIgnoreCase))
+        {
+            var s = GetOrganizationPasswordSettings(org.Id);
+            if (s == null
+                || !Passes(s.MinimumLength, minimumlength, minimumlengthIsMore) || !Passes(s.MaximumLength, maximumlength, maximumlengthIsMore)
+                || !Passes(s.EnforcePasswordHistory, enforcePasswordHistory, enforcePasswordHistoryIsMore) || !Passes(s.NotificationDays, notificationDays, notificationDaysIsMore)
+                || !Passes(s.MaxPasswordAge, maxPasswordAge, maxPasswordAgeIsMore) || !Passes(s.MinPasswordAge, minPasswordAge, minPasswordAgeIsMore)
+                || !Passes(s.AccountLockoutDuration, accountLockoutDuration, accountLockoutDurationIsMore) || !Passes(s.AccountLockoutThreshold, accountLockoutThresholdParameter, accountLockoutThresholdIsMore)
+                || !Passes(s.ResetAccountLockoutCounterAfter, resetAccountLockoutCounterAfter, resetAccountLockoutCounterAfterIsMore)
+                || !Passes(s.UppercaseLettersCount, uppercaseLetters, uppercaseLettersIsMore) || !Passes(s.NumbersCount, numbers, numbersIsMore)
+                || !Passes(s.SymbolsCount, nonAlphanumericSymbols, nonAlphanumericSymbolsIsMore)
+                || (sendPasswordChangeNotification && !s.SendPasswordChangeNotification) || (enableLockoutSettings && !s.LockoutSettingsEnabled)
+                || (enablePasswordComplexity && !s.PasswordComplexityEnabled))
+                continue;
+            string N(int v) => v.ToString(global::System.Globalization.CultureInfo.InvariantCulture);
+            AddReportRow(columns, org.Name, N(s.MinimumLength), N(s.MaximumLength), N(s.EnforcePasswordHistory), N(s.MaxPasswordAge), N(s.MinPasswordAge),
+                N(s.NotificationDays), s.LockoutSettingsEnabled ? "Yes" : "No", N(s.AccountLockoutDuration), N(s.AccountLockoutThreshold),
+                N(s.ResetAccountLockoutCounterAfter), s.PasswordComplexityEnabled ? "Yes" : "No", N(s.UppercaseLettersCount), N(s.NumbersCount), N(s.SymbolsCount));
+        }
+        var generator = new Reports.ExcelReportGenerator(new[] { new Reports.ExcelSheetReportData { Name = "Organizations", Columns = columns } });
+        return generator.Generate().ToArray();
+    }
+
+    /// <summary>
+    /// The organization's storage-space folder of that type (in the given space, when one is given); when it has none, one
+    /// is created (named after the type, no quota) in the given space or the best space of the cloud-folders group, shared
+    /// with the additional accounts.
+    /// </summary>
+    // Rests on: CynedexCloudFoldersController.GetEnterpriseFoldersFast and ICynedexStorageSpacesController's
+    // FindBestStorageSpaceService/CreateStorageSpaceFolder as CreateFolder uses them; no line names the folder or its quota.
+    public Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFolder GetOrCreateSpaceFolder(Organization org, int? spaceId, Providers.Base.HostedSolution.CynedexStorageSpaces.FolderType spaceFolderType, Providers.Base.HostedSolution.CynedexStorageSpaces.SharePermission[] grantAdditionalAccounts)
+    {
+        var existing = (_cynedexCloudFoldersController.Value.GetEnterpriseFoldersFast(org.Id, spaceFolderType) ?? new List<Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFolder>())
+            .FirstOrDefault(f => spaceId == null || f.StorageSpaceId == spaceId.Value);
+        if (existing != null)
+            return existing;
+
+        var spaces = _serviceProvider.GetRequiredService<CynedexStorageSpaces.ICynedexStorageSpacesController>();
+        int storageSpaceId;
+        if (spaceId.HasValue)
+            storageSpaceId = spaceId.Value;
+        else
+        {
+            var best = spaces.FindBestStorageSpaceService(org.PackageId, ResourceGroups.EnterpriseStorage, 0, QuotaType.Soft);
+            if (!best.IsSuccess)
+                throw new InvalidOperationException("No storage space can hold the organization's " + spaceFolderType + " folder: " + string.Join("; ", best.ErrorCodes ?? new List<string>()));
+            storageSpaceId = best.Value;
+        }
+        var created = spaces.CreateStorageSpaceFolder(storageSpaceId, org.OrganizationId, spaceFolderType.ToString(), 0, QuotaType.Soft,
+            grantAdditionalAccounts ?? Array.Empty<Providers.Base.HostedSolution.CynedexStorageSpaces.SharePermission>(), null, org.Id, null, spaceFolderType);
+        if (!created.IsSuccess)
+            throw new InvalidOperationException("The organization's " + spaceFolderType + " folder was not created: " + string.Join("; ", created.ErrorCodes ?? new List<string>()));
+        return spaces.GetStorageSpaceFolderById(created.Value);
+    }
+
+    /// <summary>Each organization gets its archive folder in the storage space (GetOrCreateSpaceFolder).</summary>
+    public void CreateNewArchiveFolders(int spaceId, int[] orgIds)
+    {
+        foreach (var org in (orgIds ?? Array.Empty<int>()).Select(GetOrganization).Where(o => o != null))
+            GetOrCreateSpaceFolder(org, spaceId, Providers.Base.HostedSolution.CynedexStorageSpaces.FolderType.Archive, null);
+    }
+
     #region Refusals: no store, model field, agent or Microsoft Online call serves these
 
     private const string RestoreStepsMissing = "The deleted user cannot be restored step by step: OrganizationDeletedUser models none of ExchangeDeletedAccounts' saved state, and no Azure recycle-bin, OneDrive or licence-restore call exists.";
-    private const string SpaceFoldersMissing = "Storage-space folders cannot be created or moved for archives: no storage-space agent call or selection rule for them exists.";
+    private const string SpaceFoldersMissing = "Mailboxes cannot be exported and archive paths cannot be rewritten: no agent call exports a mailbox to a PST and no stored procedure updates an archive row.";
     private const string SchedulePolicyMissing = "The Intune sync schedule cannot be updated: no line names the task that IntuneSyncTaskParameters schedules.";
 
     public bool IsUserRestorableFromAzureRecycleBin(int itemId, int accountId) => throw new NotSupportedException(RestoreStepsMissing);
@@ -369,8 +558,6 @@ public partial class OrganizationController
 
     public StorageSpaceFileItem ExportMailbox(Organization organization, ExchangeAccount account, int itemId) => throw new NotSupportedException(SpaceFoldersMissing);
     public StorageSpaceFileItem ExportMailboxAsync(int itemId, string batchName, Organization org, ExchangeAccount account) => throw new NotSupportedException(SpaceFoldersMissing);
-    public Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFolder GetOrCreateSpaceFolder(Organization org, int? spaceId, Providers.Base.HostedSolution.CynedexStorageSpaces.FolderType spaceFolderType, Providers.Base.HostedSolution.CynedexStorageSpaces.SharePermission[] grantAdditionalAccounts) => throw new NotSupportedException(SpaceFoldersMissing);
-    public void CreateNewArchiveFolders(int spaceId, int[] orgIds) => throw new NotSupportedException(SpaceFoldersMissing);
     public void RewriteArchiveFolderPaths(int spaceId, int[] orgIds) => throw new NotSupportedException(SpaceFoldersMissing);
     public void ArchiveMaintenance(ArchiveMaintenanceOptions archiveMaintenanceOptions, bool isTestMode, int organizationId) => throw new NotSupportedException(ArchiveIdMissing);
     public long? GetLocalArchiveFileSize(int itemId, string archivePath) => throw new NotSupportedException("An archive file's size cannot be read: no agent call reads files on the storage-space server.");
@@ -382,12 +569,6 @@ public partial class OrganizationController
     public void DeleteTenantAdmin(int itemId, string adminPrincipalName) => throw new NotSupportedException("A tenant admin cannot be deleted: the Microsoft Online proxy has no call that deletes a user by principal name.");
     public void SetupRemoteAdMapping(int? createInRemoteAdDeviceId, int itemId, int accountId, string passwordString, List<RemoteAdUser> newRemoteAdMappedUsers, bool isRemoteAdAllowed) => throw new NotSupportedException("Remote AD mapping cannot be set up: no Windows-agent call creates or maps a remote AD user.");
     public Task<MailboxAccountsMaintenanceResult> MailboxAccountsMaintenanceAsync(DisableMailboxesOptions options) => throw new NotSupportedException("Mailbox maintenance cannot run: DisableMailboxesOptions and its report item hold no fields.");
-    public OrphanedAdUser[] GetOrphanedAdUsers(int itemId, int userId) => throw new NotSupportedException("Orphaned directory users cannot be found: no agent call lists directory users outside the panel's organizations.");
-    public Task SendOrphanedUsersReport(IEnumerable<OrphanedAdUser> orphanedAdUsers, byte[] reportData, string email) => throw new NotSupportedException("The orphaned users report cannot be sent: no letter template or attachment-sending call names it.");
-    public OrganizationUserExtra[] GetOrganizationUsersExtraOptimized(int exchangeServiceId, int organizationServiceId, List<InitialUserData> initialUsersData, ConcurrentDictionary<int, InitialOrganizationData> initialOrganizationsData, LockingOperations lockingOperations, bool addFolderStatsInfo = true) => throw new NotSupportedException("The batched users report cannot be built: InitialUserData/InitialOrganizationData carry no rule for it; GetOrganizationUsersExtra serves one organization.");
-    public byte[] GetOrganizationsListFile(int minimumlength, int maximumlength, int enforcePasswordHistory, int notificationDays, int maxPasswordAge, int minPasswordAge, bool sendPasswordChangeNotification, bool enableLockoutSettings, int accountLockoutDuration, int accountLockoutThresholdParameter, int resetAccountLockoutCounterAfter, bool enablePasswordComplexity, int uppercaseLetters, int numbers, int nonAlphanumericSymbols, string minimumlengthIsMore, string maximumlengthIsMore, string enforcePasswordHistoryIsMore, string notificationDaysIsMore, string maxPasswordAgeIsMore, string minPasswordAgeIsMore, string accountLockoutDurationIsMore, string accountLockoutThresholdIsMore, string resetAccountLockoutCounterAfterIsMore, string uppercaseLettersIsMore, string numbersIsMore, string nonAlphanumericSymbolsIsMore) => throw new NotSupportedException("The organizations list by password policy cannot be built: no line gives the \"IsMore\" comparison values.");
-    public List<ExchangeAccount> GetAccountsWithPermissions(List<ExchangeAccount> tmpAccounts, int itemId) => throw new NotSupportedException("Accounts with folder permissions cannot be read: no cloud-folder call lists an account's permissions.");
-    public List<ExchangeAccount> SearchOrganizationAccountsWithFoldersPermissions(int itemId, string filterColumn, string filterValue, string sortColumn, bool includeOnlySecurityGroups) => throw new NotSupportedException("Accounts with folder permissions cannot be read: no cloud-folder call lists an account's permissions.");
     public ServiceLevelMissingLicense[] GetUserServiceLevelMissingLicenses(int itemId, int accountId, int levelId) => throw new NotSupportedException("A service level's missing licences cannot be found: no file maps service levels to Microsoft 365 offers.");
     public bool IsPendingActiveUserRequestsEnabled() => throw new NotSupportedException("No setting names whether pending active user requests are on.");
 
