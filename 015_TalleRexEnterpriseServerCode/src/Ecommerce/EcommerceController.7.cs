@@ -20,6 +20,7 @@ using TalleRex.EnterpriseServer.Code.SchedulerTasks.Ecommerce;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.ResultObjects;
+using Transaction = TalleRex.Providers.Ecommerce.Transaction;
 
 namespace TalleRex.EnterpriseServer.Code.Ecommerce
 {

@@ -90,7 +90,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
                 // ToList loads the whole set before looping so the query is not still open while
                 // other contexts write.
                 foreach (var esTransactionsEntity in context.EcTransactions.Where(
-                    t => t.TransactionState == (int)EsTransactionState.IN_PROGRESS).ToList())
+                    t => t.TransactionState == (int)EsTransactionState.Pending).ToList())
                 {
                     // string that indicates payment id. The ACH payments are statuses are simulated in the staged environment. Wells Fargo give us an id that will simulate a payment return or complete, but you have to use specific payment ids.
                     var ecommercePolicy = new ECommercePolicy(esTransactionsEntity.UserId, _userController);
@@ -106,10 +106,10 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
                             result.WellsFargoErrors.ToArray());
                     // Pending leaves the transaction untouched; any other status is final here and
                     // either completes or cancels it.
-                    if (result.PaymentStatus != PaymentStatus.Pending)
+                    if (result.PaymentStatus != PaymentStatus.PENDING)
                     {
                         ChangeEcTransactionStatus(esTransactionsEntity.Id, result.PaymentStatus);
-                        if (result.PaymentStatus == PaymentStatus.Completed)
+                        if (result.PaymentStatus == PaymentStatus.PROCESSED)
                         {
                             _ecommerceController.Value.AddTaskSendEmailPaymentNotification(esTransactionsEntity.UserId,
                                 esTransactionsEntity.SubscriptionId, PaymentNotificationType.Success, -esTransactionsEntity.Amount,
@@ -132,7 +132,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
                 PaymentId = esTransaction.Id.ToString(),
                 PaymentAmount = Math.Abs(esTransaction.Amount),
                 PaymentDateValue = esTransaction.CreatedAt,
-                DebitCreditIndicator = esTransaction.TransactionType == (int)EsTransactionType.CHARGE ? DebitCreditIndicator.Debit : DebitCreditIndicator.Credit,
+                DebitCreditIndicator = esTransaction.TransactionType == EsTransactionType.Charge ? DebitCreditIndicator.D : DebitCreditIndicator.C,
                 PaymentFormat = (PaymentFormat)Enum.Parse(typeof(PaymentFormat), ecommercePolicy.WellsFargoPaymentFormat),
                 PaymentDescription = esTransaction.Comment,
                 Payer = new PaymentAccount
@@ -211,9 +211,9 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
                 var payment = context.EcTransactions.Find(paymentId);
                 try
                 {
-                    if (paymentStatus == PaymentStatus.Completed)
+                    if (paymentStatus == PaymentStatus.PROCESSED)
                     {
-                        payment.TransactionState = (int)EsTransactionState.COMPLETE;
+                        payment.TransactionState = (int)EsTransactionState.Success;
                     }
                     else
                     {
@@ -227,7 +227,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
                             // unpaid.
                             invoice.UnpaidAmount = invoice.Amount;
                         }
-                        payment.TransactionState = (int)EsTransactionState.CANCEL;
+                        payment.TransactionState = (int)EsTransactionState.Failed;
                     }
                     context.SaveChanges();
                     transaction.Commit();

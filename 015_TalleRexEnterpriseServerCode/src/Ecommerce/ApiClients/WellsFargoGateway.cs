@@ -19,14 +19,14 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce.ApiClients
 		private readonly Dictionary<WellsFargoEnvironment, string> _wellsFargoGatewayApiUrl = new Dictionary<WellsFargoEnvironment, string>
 		{
 			{ WellsFargoEnvironment.Sandbox, "https://api-sandbox.wellsfargo.com" },
-			{ WellsFargoEnvironment.Test, "https://api-certification.wellsfargo.com" },
+			{ WellsFargoEnvironment.Validation, "https://api-certification.wellsfargo.com" },
 			{ WellsFargoEnvironment.Production, "https://api.wellsfargo.com" }
 		};
 
 		private readonly Dictionary<WellsFargoEnvironment, string> _wellsFargoOAuthApiUrl = new Dictionary<WellsFargoEnvironment, string>
 		{
 			{ WellsFargoEnvironment.Sandbox ,"https://api-sandbox.wellsfargo.com/oauth2/v1/token"},
-			{ WellsFargoEnvironment.Test ,"https://api-certification.wellsfargo.com/oauth2/v1/token"},
+			{ WellsFargoEnvironment.Validation ,"https://api-certification.wellsfargo.com/oauth2/v1/token"},
 			{ WellsFargoEnvironment.Production ,"https://api.wellsfargo.com/oauth2/v1/token"}
 		};
 
@@ -105,7 +105,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce.ApiClients
 
 				if (UseValidationEnvironment)
 				{
-					return WellsFargoEnvironment.Test;
+					return WellsFargoEnvironment.Validation;
 				}
 
 				return WellsFargoEnvironment.Sandbox;

@@ -16,5 +16,10 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public string TransactionId { get; set; }
         [Column("user_id")]
         public int UserId { get; set; }
+        // EcTransactions columns WellsFargoController reads and sets (TransactionState: 018 Migration3065, int NOT NULL).
+        public int SubscriptionId { get; set; }
+        public decimal Amount { get; set; }
+        public string Comment { get; set; }
+        public int TransactionState { get; set; }
     }
 }
