@@ -33,7 +33,7 @@ namespace TalleRex.EnterpriseServer.Code.Mapper
         /// record and business object.
         /// </summary>
         [return: NotNullIfNotNull(nameof(source))]
-        public static partial CloudAgreementAcceptance? ToCloudAgreementAcceptance(CloudAgreementAcceptanceRecord? source);
+        public static partial CloudAgreementAcceptance? ToCloudAgreementAcceptance(this CloudAgreementAcceptanceRecord? source);
 
         [return: NotNullIfNotNull(nameof(source))]
         public static partial CloudAgreementAcceptanceRecord? ToCloudAgreementAcceptancesEntity(CloudAgreementAcceptance? source);

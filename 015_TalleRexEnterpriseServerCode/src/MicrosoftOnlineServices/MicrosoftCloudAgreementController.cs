@@ -42,6 +42,7 @@ using TalleRex.Providers.Base.Exceptions;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using NodaTime;
+using TalleRex.Providers.MicrosoftOnline;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 
@@ -153,7 +154,7 @@ public class MicrosoftCloudAgreementController : IMicrosoftCloudAgreementControl
 
     public CloudAgreementModel? GetMSCloudAgreementModelByCode(string linkCode)
     {
-        var link = _publicLinksController.Value.GetPublicLinkDataByLink<CloudAgreementData>(linkCode);
+        var link = _publicLinksController.Value.GetPublicLinkDataByLink<CloudAgreementData>(linkCode, null);
 
         if (link == null)
         {
@@ -564,7 +565,7 @@ public class MicrosoftCloudAgreementController : IMicrosoftCloudAgreementControl
                     LinkType = PublicLinkType.CloudAgreement,
                     CreatedDate = DateTimeOffset.UtcNow,
                     ExpirationDate = expirationHours == null ?
-                        GetGeneralAccessTokenExpiration(GeneralAccessTokenTypeEnum.PublicLink)
+                        GetGeneralAccessTokenExpiration(GeneralAccessTokenTypeEnum.AccessForPasswordsList)
                         : DateTimeOffset.UtcNow.AddHours(expirationHours.Value),
                     Data = new CloudAgreementData()
                     {
@@ -593,7 +594,7 @@ public class MicrosoftCloudAgreementController : IMicrosoftCloudAgreementControl
         {
             switch (tokenType)
             {
-                case GeneralAccessTokenTypeEnum.PublicLink:
+                case GeneralAccessTokenTypeEnum.AccessForPasswordsList:
                     var userSettings = _userController.Value.GetUserSettings(_securityContext.User.UserId, UserSettings.AZURE_KEY_VAULT_POLICY);
 
                     // A missing, empty or non-numeric setting falls back to the default from
@@ -605,7 +606,7 @@ public class MicrosoftCloudAgreementController : IMicrosoftCloudAgreementControl
                         : UserSettings.AzureKeyVaultPolicy_ExpirationOfPasswordsListViewLinkInHours;
 
                     break;
-                case GeneralAccessTokenTypeEnum.PamCreation:
+                case GeneralAccessTokenTypeEnum.PrivilegedAccessCreationConfirm:
                     expirationHours = _systemController.Value.GetSystemSettingsInternal("GeneralAccessTokensSettings", false)
                         .GetValueOrDefault("TokenPAMCreationConfirmLifeSpan", 1);
 
@@ -640,7 +641,7 @@ public class MicrosoftCloudAgreementController : IMicrosoftCloudAgreementControl
                 // created only when none is open.
                 var acceptance = this.GetOrCreateCloudAgreementAcceptance(organization.Id);
 
-                var template = _userController.Value.GetMailTemplate(customer.UserId, MailTemplateType.MSCloudAgreementLetter);
+                var template = _userController.Value.GetMailTemplate(customer.UserId, MailTemplates.MS_CLOUD_AGREEMENT_LETTER);
                 var sender = template.From;
                 var cc = template.CC;
                 var subject = template.Subject;
@@ -698,7 +699,7 @@ public class MicrosoftCloudAgreementController : IMicrosoftCloudAgreementControl
         ArgumentNullException.ThrowIfNull(orgItemIdsWithoutCloudAgreement);
         ArgumentNullException.ThrowIfNull(orgItemIdsWithOverdueCloudAgreement);
 
-        var template = _userController.Value.GetMailTemplate(user.UserId, MailTemplateType.MSCloudAgreementReportLetter);
+        var template = _userController.Value.GetMailTemplate(user.UserId, MailTemplates.MS_CLOUD_AGREEMENT_REPORT_LETTER);
         var sender = template.From;
         var cc = template.CC;
         var subject = template.Subject;
@@ -1108,7 +1109,7 @@ public class MicrosoftCloudAgreementController : IMicrosoftCloudAgreementControl
         // user's partner type.
         var parameters = AzurePolicyParameters.Inst(_securityContext.User.EffectiveUserId, this._userController.Value);
 
-        return parameters.PartnerType == CloudSolutionPartnerType.IndirectCloudSolutionPartner;
+        return parameters.PartnerType == CloudSolutionPartnerType.InDirect;
     }
 
     private void SendMSCloudAgreementAcceptanceMessages(UserInfo customer, Organization organization,
@@ -1124,7 +1125,7 @@ public class MicrosoftCloudAgreementController : IMicrosoftCloudAgreementControl
         // limit.
         var cloudAgreementPdfFile = GetCloudAgreementPdf(customer.UserId);
 
-        var template = _userController.Value.GetMailTemplate(customer.UserId, MailTemplateType.MSCloudAgreementAcceptedLetter);
+        var template = _userController.Value.GetMailTemplate(customer.UserId, MailTemplates.MS_CLOUD_AGREEMENT_ACCEPTED_LETTER);
         var sender = template.From;
         var cc = template.CC;
         var subject = template.Subject;

@@ -23,5 +23,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public DateTime LastDispayTime { get; set; }
         public int PeriodOfDisplayingInSec { get; set; }
         public DateTime? DateAgreedUtc { get; set; }
+        // 018 Migration4682: the enhanced attestation's id (UNIQUEIDENTIFIER NULL).
+        public Guid? AttestationId { get; set; }
     }
 }
