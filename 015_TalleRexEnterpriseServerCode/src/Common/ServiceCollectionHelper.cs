@@ -24,6 +24,7 @@ using TalleRex.EnterpriseServer.Code.Documentation.Notes;
 using TalleRex.EnterpriseServer.Code.Documentation.Passwords;
 using TalleRex.EnterpriseServer.Code.Documentation.TaggedItems;
 using TalleRex.EnterpriseServer.Code.DomainsReport;
+using TalleRex.EnterpriseServer.Code.DomainRegistrar;
 using TalleRex.EnterpriseServer.Code.Ecommerce;
 using TalleRex.EnterpriseServer.Code.EmailSecurity;
 using TalleRex.EnterpriseServer.Code.EmptyDistributionListsReport;
