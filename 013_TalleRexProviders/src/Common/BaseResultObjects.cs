@@ -10,6 +10,9 @@ namespace TalleRex.Providers.Base.ResultObjects
     [Serializable]
     public class ResultObject : TalleRex.Providers.Common.ResultObject
     {
+        /// <summary>The message of the exception that failed the call, beside its error code (PtoService).</summary>
+        [DataMember]
+        public string ExceptionMessage { get; set; }
     }
 
     [DataContract]

@@ -247,11 +247,11 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                         try
                         {
                             // Get user's email
-                            var exchangeId = _userController.GetUserPrincipalName(request.UserId);
+                            var exchangeId = _userController.GetLinkedOrgUserByPeerId(request.UserId)?.UserPrincipalName;
                             var account = new ExchangeAccount { UserPrincipalName = exchangeId };
 
 
-                            var systemMember = await _connectWiseController.GetSystemMemberByEmail(account.UserPrincipalName);
+                            var systemMember = _connectWiseController.GetSystemMemberByEmail(account.UserPrincipalName);
                             if (systemMember == null || string.IsNullOrEmpty(systemMember.Identifier))
                             {
                                 _taskManager.WriteWarning($"Could not find CW member for email: {account.UserPrincipalName}");
@@ -287,10 +287,10 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 
                                     _taskManager.WriteParameter("CreateCwScheduleEntry start", start.ToString("yyyy-MM-dd HH:mm:ss zzz"));
                                     _taskManager.WriteParameter("CreateCwScheduleEntry end", end.ToString("yyyy-MM-dd HH:mm:ss zzz"));
-                                    _taskManager.WriteParameter("CreateCwScheduleEntry user", $"{systemMember.Name} {systemMember.FirstName}");
+                                    _taskManager.WriteParameter("CreateCwScheduleEntry user", $"{systemMember.Identifier} {systemMember.FirstName}");
 
                                     var entry = await _connectWiseController.CreateCwScheduleEntry(
-                                        systemMember.Name,
+                                        systemMember.Identifier,
                                         registerOn: start,
                                         seconds: (int)(end - start).TotalSeconds,
                                         note: request.Reason
@@ -405,7 +405,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 
                     foreach (var request in requests)
                     {
-                        request.Status = (int)PtoRequestStatus.Declined;
+                        request.Status = (int)PtoRequestStatus.Rejected;
                         request.ApprovedBy = securityContext.User.UserId; // Store who declined (updated regardless of original status)
                         request.UpdatedDate = DateTime.UtcNow;
                     }
@@ -632,12 +632,12 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                         var requests = context.OpenCryptoKey(() =>
                         {
                             var query = from request in context.PtoRequests
-                                        join user in context.Users on request.UserId equals user.Id
+                                        join user in context.Users on request.UserId equals user.UserID
                                         where ids.Contains(request.Id)
                                         select new
                                         {
                                             Request = request,
-                                            UserEmail = user.Email
+                                            UserEmail = EnterpriseServerContext.CYNEDEXDecryptString(user.Email)
                                         };
 
                             return query.ToList();
@@ -729,12 +729,12 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                         var requests = context.OpenCryptoKey(() =>
                         {
                             var query = from request in context.PtoRequests
-                                        join user in context.Users on request.UserId equals user.Id
+                                        join user in context.Users on request.UserId equals user.UserID
                                         where ids.Contains(request.Id)
                                         select new
                                         {
                                             Request = request,
-                                            UserEmail = user.Email,
+                                            UserEmail = EnterpriseServerContext.CYNEDEXDecryptString(user.Email),
                                             UserFirstName = EnterpriseServerContext.CYNEDEXDecryptString(user.FirstName)
                                         };
 

@@ -15,5 +15,14 @@ namespace TalleRex.EnterpriseServer.Code.Common
         {
             return dateTime.Kind == DateTimeKind.Utc ? dateTime : TimeZoneInfo.ConvertTimeToUtc(DateTime.SpecifyKind(dateTime, DateTimeKind.Local));
         }
+
+        /// <summary>
+        /// The server's local time of a stored UTC time (PtoService's letters; the tables hold DateTime.UtcNow); a value
+        /// already local is returned as it is.
+        /// </summary>
+        public static DateTime ConvertToLocal(this DateTime dateTime)
+        {
+            return dateTime.Kind == DateTimeKind.Local ? dateTime : TimeZoneInfo.ConvertTimeFromUtc(DateTime.SpecifyKind(dateTime, DateTimeKind.Utc), TimeZoneInfo.Local);
+        }
     }
 }

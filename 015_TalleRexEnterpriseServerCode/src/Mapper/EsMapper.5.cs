@@ -91,7 +91,7 @@ public static partial class EsMapper
     /// skips.
     /// </summary>
     [UserMapping(Default = true)]
-    public static PtoRequestsEntity? ToPtoRequestsEntity(PtoRequest? source)
+    public static PtoRequestsEntity? ToPtoRequestsEntity(this PtoRequest? source)
     {
         if (source == null) return null;
 
@@ -123,16 +123,16 @@ public static partial class EsMapper
     /// No source value maps to __Unspecified, and it is excluded from the target checks. Adding a
     /// member to either enum needs a matching MapValue line here and in the reverse mapping.
     /// </summary>
-    [MapValue(AadManagedDeviceOwnerType.Company, DeviceOwnerTypeEnum.Company)]
-    [MapValue(AadManagedDeviceOwnerType.Personal, DeviceOwnerTypeEnum.Personal)]
-    [MapValue(AadManagedDeviceOwnerType.Unknown, DeviceOwnerTypeEnum.Unknown)]
-    [MapperIgnoreTarget(nameof(DeviceOwnerTypeEnum.__Unspecified))]
+    [MapEnumValue(AadManagedDeviceOwnerType.Company, DeviceOwnerTypeEnum.Company)]
+    [MapEnumValue(AadManagedDeviceOwnerType.Personal, DeviceOwnerTypeEnum.Personal)]
+    [MapEnumValue(AadManagedDeviceOwnerType.Unknown, DeviceOwnerTypeEnum.Unknown)]
+    [MapperIgnoreSourceValue(AadManagedDeviceOwnerType.__Unspecified)]
     public static partial DeviceOwnerTypeEnum ToDeviceOwnerTypeEnum(AadManagedDeviceOwnerType source);
 
-    [MapValue(DeviceOwnerTypeEnum.Company, AadManagedDeviceOwnerType.Company)]
-    [MapValue(DeviceOwnerTypeEnum.Personal, AadManagedDeviceOwnerType.Personal)]
-    [MapValue(DeviceOwnerTypeEnum.Unknown, AadManagedDeviceOwnerType.Unknown)]
-    [MapperIgnoreTarget(nameof(AadManagedDeviceOwnerType.__Unspecified))]
+    [MapEnumValue(DeviceOwnerTypeEnum.Company, AadManagedDeviceOwnerType.Company)]
+    [MapEnumValue(DeviceOwnerTypeEnum.Personal, AadManagedDeviceOwnerType.Personal)]
+    [MapEnumValue(DeviceOwnerTypeEnum.Unknown, AadManagedDeviceOwnerType.Unknown)]
+    [MapperIgnoreTargetValue(AadManagedDeviceOwnerType.__Unspecified)]
     public static partial AadManagedDeviceOwnerType ToAadManagedDeviceOwnerType(DeviceOwnerTypeEnum source);
 
     [UserMapping(Default = false)]
@@ -184,10 +184,10 @@ public static partial class EsMapper
     [MapProperty(nameof(ConnectWiseIncident.CreatedDate), nameof(ConnectWiseIncidentEntity.CreatedDate))]
     [MapProperty(nameof(ConnectWiseIncident.IsTicketClosed), nameof(ConnectWiseIncidentEntity.IsTicketClosed))]
     [MapperIgnoreTarget(nameof(ConnectWiseIncidentEntity.RowTimestamp))]
-    public static partial ConnectWiseIncidentEntity? ToConnectWiseIncidentEntity(ConnectWiseIncident? source);
+    public static partial ConnectWiseIncidentEntity? ToConnectWiseIncidentEntity(this ConnectWiseIncident? source);
 
     [UserMapping(Default = false)]
-    public static partial ConnectWiseIncident? ToConnectWiseIncident(ConnectWiseIncidentEntity? source);
+    public static partial ConnectWiseIncident? ToConnectWiseIncident(this ConnectWiseIncidentEntity? source);
 
     [UserMapping(Default = false)]
     [MapProperty(nameof(ConnectWiseRiskyUser.Id), nameof(ConnectWiseRiskyUserEntity.Id))]
@@ -196,45 +196,45 @@ public static partial class EsMapper
     [MapProperty(nameof(ConnectWiseRiskyUser.RiskyUserId), nameof(ConnectWiseRiskyUserEntity.RiskyUserId))]
     [MapProperty(nameof(ConnectWiseRiskyUser.CreatedDate), nameof(ConnectWiseRiskyUserEntity.CreatedDate))]
     [MapperIgnoreTarget(nameof(ConnectWiseRiskyUserEntity.RowTimestamp))]
-    public static partial ConnectWiseRiskyUserEntity? ToConnectWiseRiskyUserEntity(ConnectWiseRiskyUser? source);
+    public static partial ConnectWiseRiskyUserEntity? ToConnectWiseRiskyUserEntity(this ConnectWiseRiskyUser? source);
 
     [UserMapping(Default = false)]
-    public static partial ConnectWiseRiskyUser? ToConnectWiseRiskyUser(ConnectWiseRiskyUserEntity? source);
+    public static partial ConnectWiseRiskyUser? ToConnectWiseRiskyUser(this ConnectWiseRiskyUserEntity? source);
 
     [UserMapping(Default = false)]
     [MapperIgnoreTarget(nameof(ConnectWiseRiskySignInEntity.RowTimestamp))]
-    public static partial ConnectWiseRiskySignInEntity? ToConnectWiseRiskySignInEntity(ConnectWiseRiskySignIn? source);
+    public static partial ConnectWiseRiskySignInEntity? ToConnectWiseRiskySignInEntity(this ConnectWiseRiskySignIn? source);
 
     [UserMapping(Default = false)]
-    public static partial ConnectWiseRiskySignIn? ToConnectWiseRiskySignIn(ConnectWiseRiskySignInEntity? source);
+    public static partial ConnectWiseRiskySignIn? ToConnectWiseRiskySignIn(this ConnectWiseRiskySignInEntity? source);
 
     [UserMapping(Default = false)]
     [MapperIgnoreTarget(nameof(ConnectWiseExpiringAppleCertificateEntity.RowTimestamp))]
-    public static partial ConnectWiseExpiringAppleCertificateEntity? ToConnectWiseExpiringAppleCertificateEntity(ConnectWiseExpiringAppleCertificate? source);
+    public static partial ConnectWiseExpiringAppleCertificateEntity? ToConnectWiseExpiringAppleCertificateEntity(this ConnectWiseExpiringAppleCertificate? source);
 
     [UserMapping(Default = false)]
-    public static partial ConnectWiseExpiringAppleCertificate? ToConnectWiseExpiringAppleCertificate(ConnectWiseExpiringAppleCertificateEntity? source);
+    public static partial ConnectWiseExpiringAppleCertificate? ToConnectWiseExpiringAppleCertificate(this ConnectWiseExpiringAppleCertificateEntity? source);
 
     [UserMapping(Default = false)]
     [MapperIgnoreTarget(nameof(ConnectWiseExpiringAppleVppTokenEntity.RowTimestamp))]
-    public static partial ConnectWiseExpiringAppleVppTokenEntity? ToConnectWiseExpiringAppleVppTokenEntity(ConnectWiseExpiringAppleVppToken? source);
+    public static partial ConnectWiseExpiringAppleVppTokenEntity? ToConnectWiseExpiringAppleVppTokenEntity(this ConnectWiseExpiringAppleVppToken? source);
 
     [UserMapping(Default = false)]
-    public static partial ConnectWiseExpiringAppleVppToken? ToConnectWiseExpiringAppleVppToken(ConnectWiseExpiringAppleVppTokenEntity? source);
+    public static partial ConnectWiseExpiringAppleVppToken? ToConnectWiseExpiringAppleVppToken(this ConnectWiseExpiringAppleVppTokenEntity? source);
 
     [UserMapping(Default = false)]
     [MapperIgnoreTarget(nameof(ConnectWiseGlobalAdminWithoutMfaEntity.RowTimestamp))]
-    public static partial ConnectWiseGlobalAdminWithoutMfaEntity? ToConnectWiseGlobalAdminWithoutMfaEntity(ConnectWiseGlobalAdminWithoutMfa? source);
+    public static partial ConnectWiseGlobalAdminWithoutMfaEntity? ToConnectWiseGlobalAdminWithoutMfaEntity(this ConnectWiseGlobalAdminWithoutMfa? source);
 
     [UserMapping(Default = false)]
-    public static partial ConnectWiseGlobalAdminWithoutMfa? ToConnectWiseGlobalAdminWithoutMfa(ConnectWiseGlobalAdminWithoutMfaEntity? source);
+    public static partial ConnectWiseGlobalAdminWithoutMfa? ToConnectWiseGlobalAdminWithoutMfa(this ConnectWiseGlobalAdminWithoutMfaEntity? source);
 
     [UserMapping(Default = false)]
     [MapperIgnoreTarget(nameof(ConnectWiseMissingO365UserTicketEntity.RowTimestamp))]
-    public static partial ConnectWiseMissingO365UserTicketEntity? ToConnectWiseMissingO365UserTicketEntity(ConnectWiseMissingO365UserTicket? source);
+    public static partial ConnectWiseMissingO365UserTicketEntity? ToConnectWiseMissingO365UserTicketEntity(this ConnectWiseMissingO365UserTicket? source);
 
     [UserMapping(Default = false)]
-    public static partial ConnectWiseMissingO365UserTicket? ToConnectWiseMissingO365UserTicket(ConnectWiseMissingO365UserTicketEntity? source);
+    public static partial ConnectWiseMissingO365UserTicket? ToConnectWiseMissingO365UserTicket(this ConnectWiseMissingO365UserTicketEntity? source);
 
     /// <summary>
     /// SettingId is set by the wrapper below. The Item navigation and RowTimestamp are left

@@ -29,4 +29,13 @@ public sealed class RunningBackgroundTask : IDisposable
         _task = null;
         if (taskManager != null && task != null) taskManager.CompleteTask(task);
     }
+
+    /// <summary>
+    /// One line of this task's log under a category and a title (PtoService); nothing is written once the task
+    /// is disposed.
+    /// </summary>
+    public void WriteToLogFile(string category, string title, string text)
+    {
+        if (_taskManager != null && _task != null) _taskManager.Write(_task.Guid, $"[{category}] {title}: {text}");
+    }
 }

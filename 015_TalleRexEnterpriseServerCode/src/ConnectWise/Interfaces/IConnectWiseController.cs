@@ -559,5 +559,8 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces
 
         Task EnsureM365BackupProtectionTicketAsync(
             int orgItemId, M365BackupRegressionReport report);
+
+        /// <summary>A timed schedule entry on a member's calendar (PtoService).</summary>
+        Task<CwScheduleEntry> CreateCwScheduleEntry(string member, DateTimeOffset registerOn, int seconds, string note = null);
     }
 }
