@@ -30,7 +30,7 @@ namespace TalleRex.Portal.ExchangeServer
                 litDisplayName.Text = General?.DisplayName;
                 // The grid is scoped to the Mailboxes tag and this account id. Both are set only
                 // on first load.
-                notesViewGrid.ViewTagType = TalleRex.EnterpriseServer.Base.Documentation.Tags.TagType.Mailboxes;
+                notesViewGrid.ViewTagType = (int)TalleRex.EnterpriseServer.Base.Documentation.Tags.TagType.Mailboxes;
                 notesViewGrid.ViewTagTypeId = PanelRequest.AccountID;
             }
         }

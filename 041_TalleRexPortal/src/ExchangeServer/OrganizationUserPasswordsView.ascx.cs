@@ -33,7 +33,7 @@ namespace TalleRex.Portal.ExchangeServer
 				litDisplayName.Text = General?.DisplayName;
 				// The grid is scoped to the Mailboxes tag and this account id. Both are set only
 				// on first load.
-				passwordsViewGrid.ViewTagType = TalleRex.EnterpriseServer.Base.Documentation.Tags.TagType.Mailboxes;
+				passwordsViewGrid.ViewTagType = (int)TalleRex.EnterpriseServer.Base.Documentation.Tags.TagType.Mailboxes;
 				passwordsViewGrid.ViewTagTypeId = PanelRequest.AccountID;
 			}
 		}

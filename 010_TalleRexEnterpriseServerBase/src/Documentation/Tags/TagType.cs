@@ -49,6 +49,8 @@ namespace TalleRex.EnterpriseServer.Base.Documentation.Tags
         AccountingRate = 27,
         Task = 28,
         // The peers list of the portal's TagSelector.
-        Peers = Peer
+        Peers = Peer,
+        // The tagged mailboxes (Exchange accounts) of the organization user screens.
+        Mailboxes = ExchangeUser
     }
 }
