@@ -24,6 +24,20 @@ namespace TalleRex.EnterpriseServer.Base.Virtualization
         DynamicMemoryMin = 13,
         DynamicMemoryMax = 14,
         DynamicMemoryBuffer = 15,
-        DynamicMemoryWeight = 16
+        DynamicMemoryWeight = 16,
+        // The names the portal's VPS 2016 template and server screens use for the keys above.
+        CpuCores = Cpu,
+        HddSize = Hdd,
+        RamSize = Ram,
+        HddIopsMin = HddIoPsMin,
+        HddIopsMax = HddIoPsMax,
+        IopsMin = HddIoPsMin,
+        IopsMax = HddIoPsMax,
+        NumLockEnabled = NumLock,
+        SecureBootDisabled = DisableSecureBoot,
+        DynamicMemoryEnabled = DynamicMemory,
+        DynamicMemoryMinimumBytes = DynamicMemoryMin,
+        DynamicMemoryMaximumBytes = DynamicMemoryMax,
+        DynamicMemoryPercentBuffer = DynamicMemoryBuffer
     }
 }

@@ -381,6 +381,19 @@ namespace TalleRex.WebPortal.Code
     }
 
     public bool IsEmpty => this._items == null || this._items.Count == 0;
+
+    /// <summary>
+    /// The isEncoded form that some data tables call: isEncoded is encodeText.
+    /// </summary>
+    public DataTableHelper AddText(string text, bool isEncoded)
+    {
+      return AddText(text, null, encodeText: isEncoded);
+    }
+
+    public DataTableHelper AddText(string text, Action<DataTableTooltipConfigurationBulder> configuration, bool isEncoded)
+    {
+      return AddText(text, configuration, encodeText: isEncoded);
+    }
   }
 
   /// <summary>

@@ -21,5 +21,22 @@ namespace TalleRex.Portal
         {
             return ES.Services.Servers.GetPackageIPAddresses(packageId, 0, pool, filterColumn, filterValue, null, 0, 0, true).Count;
         }
+
+        /// <summary>
+        /// The space's private network addresses (VdcPrivateNetworkDataTable), paged by the enterprise server; the count is
+        /// the server's total for the same filter.
+        /// </summary>
+        public PrivateIPAddress[] GetPackagePrivateIPAddresses(int packageId, string filterColumn, string filterValue,
+            string sortColumn, int maximumRows, int startRowIndex)
+        {
+            var addresses = ES.Services.VPS2016.GetPackagePrivateIPAddressesPaged(packageId, filterColumn, filterValue, sortColumn,
+                startRowIndex, maximumRows);
+            return addresses != null && addresses.Items != null ? addresses.Items : new PrivateIPAddress[0];
+        }
+
+        public int GetPackagePrivateIPAddressesCount(int packageId, string filterColumn, string filterValue)
+        {
+            return ES.Services.VPS2016.GetPackagePrivateIPAddressesPaged(packageId, filterColumn, filterValue, null, 0, 0).Count;
+        }
     }
 }

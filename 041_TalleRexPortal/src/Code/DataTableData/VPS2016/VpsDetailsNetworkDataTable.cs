@@ -1,4 +1,5 @@
 using TalleRex.EnterpriseServer;
+using TalleRex.Providers.Virtualization;
 using TalleRex.Portal.Code.DataTableData.Helpers;
 using TalleRex.WebPortal.Code;
 using TalleRex.WebPortal.Models;

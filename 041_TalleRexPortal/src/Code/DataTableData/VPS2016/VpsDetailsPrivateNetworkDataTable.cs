@@ -1,5 +1,6 @@
 using TalleRex.Portal.Code.DataTableData.Interfaces.VPS2016;
 using TalleRex.EnterpriseServer;
+using TalleRex.Providers.Virtualization;
 using TalleRex.WebPortal;
 using TalleRex.WebPortal.Code;
 using TalleRex.WebPortal.Models;
