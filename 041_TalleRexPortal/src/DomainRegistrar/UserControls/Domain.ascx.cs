@@ -141,14 +141,14 @@ namespace TalleRex.Portal.DomainRegistrar.UserControls
             valRegexPostalCode.ValidationExpression = country.PostalCodePattern;
         }
 
-        public TalleRex.Providers.DomainRegistrar.Contact Contact
+        public TalleRex.Providers.Base.DomainRegistrar.Godaddy.Contact Contact
         {
             get
             {
                 // Phone and fax are sent only when both the code and the number are non-blank,
                 // formatted as "+code.number", for example "+44.2071234567"; otherwise they are
                 // empty strings.
-                return new TalleRex.Providers.DomainRegistrar.Contact
+                return new TalleRex.Providers.Base.DomainRegistrar.Godaddy.Contact
                 {
                     Email = txtEmail.Text,
                     Address1 = txtAddress1.Text,
