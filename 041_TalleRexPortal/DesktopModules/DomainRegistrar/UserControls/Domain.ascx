@@ -35,12 +35,12 @@
 <asp:RequiredFieldValidator ID="valReqCity" runat="server" ControlToValidate="txtCity" />
 <asp:Label ID="lblAddress1" runat="server" Text="Address1" />
 <asp:TextBox ID="txtAddress1" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredAddress1" runat="server" ControlToValidate="txtFirstName" />
+<asp:RequiredFieldValidator ID="valRequiredAddress1" runat="server" ControlToValidate="txtAddress1" />
 <asp:Label ID="lblAddress2" runat="server" Text="Address2" />
 <asp:TextBox ID="txtAddress2" runat="server" />
 <asp:Label ID="lblPhone" runat="server" Text="Phone" />
 <asp:TextBox ID="txtPhoneCountryCode" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredPhoneCountryCode" runat="server" ControlToValidate="txtFirstName" />
+<asp:RequiredFieldValidator ID="valRequiredPhoneCountryCode" runat="server" ControlToValidate="txtPhoneCountryCode" />
 <asp:RegularExpressionValidator ID="valRegexPhoneCountryCode" runat="server" ControlToValidate="txtPhoneCountryCode" ValidationExpression=".*" />
 <asp:TextBox ID="txtPhone" runat="server" />
 <asp:RequiredFieldValidator ID="valReqPhone" runat="server" ControlToValidate="txtPhone" />
@@ -49,20 +49,20 @@
 <asp:TextBox ID="txtFaxCountryCode" runat="server" />
 <asp:RegularExpressionValidator ID="valRegexFaxCountryCode" runat="server" ControlToValidate="txtFaxCountryCode" ValidationExpression=".*" />
 <asp:TextBox ID="txtFax" runat="server" />
-<asp:RequiredFieldValidator ID="valFaxRequired" runat="server" ControlToValidate="txtFirstName" />
+<asp:RequiredFieldValidator ID="valFaxRequired" runat="server" ControlToValidate="txtFax" />
 <asp:RegularExpressionValidator ID="valRegexFax" runat="server" ControlToValidate="txtFax" ValidationExpression=".*" />
 <tr:CollapsiblePanel ID="secGeneral" runat="server" />
 <asp:Panel ID="pnlGeneral" runat="server" />
 <asp:Label ID="lblDomain" runat="server" Text="Domain" />
 <asp:TextBox ID="txtDomain" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredDomain" runat="server" ControlToValidate="txtFirstName" />
+<asp:RequiredFieldValidator ID="valRequiredDomain" runat="server" ControlToValidate="txtDomain" />
 <asp:Label ID="lblAutoRenew" runat="server" Text="Auto Renew" />
 <asp:CheckBox ID="chkAutoRenew" runat="server" />
 <asp:Label ID="lblPrivate" runat="server" Text="Private" />
 <asp:CheckBox ID="chkPrivate" runat="server" />
 <asp:Label ID="lblPeriod" runat="server" Text="Period" />
 <asp:DropDownList ID="ddlPeriod" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredPeriod" runat="server" ControlToValidate="txtFirstName" />
+<asp:RequiredFieldValidator ID="valRequiredPeriod" runat="server" ControlToValidate="ddlPeriod" />
 <table><tr id="rowEnableLocalDns" runat="server"><td></td></tr></table>
 <asp:Label ID="lblEnableDns" runat="server" Text="Enable Dns" />
 <asp:CheckBox ID="chkEnableDns" runat="server" />
