@@ -149,6 +149,14 @@ namespace TalleRex.EnterpriseServer.Code.SharePointOnline
                                 x.ShortcutId == shoutcut.Id)
                             .ToArray()
                             .ToDictionary(x => x.UserPrincipalName.ToLower(), x => x);
+                    // The last sync result of the entry's user, when the shortcut sync stored one.
+                    void CheckUserPermissionSyncStatus(LibraryUserPermission p)
+                    {
+                        if (p.UserPrincipalName == null || !syncStatuses.TryGetValue(p.UserPrincipalName.ToLower(), out var st)) return;
+                        p.ShortcutSyncStatus = st.Status;
+                        p.ShortcutSyncMessage = st.Message;
+                        p.ShortcutSyncDate = st.LastSyncDate;
+                    }
                     _taskManager.Write($"DB shortcuts/overrides: {sw.Elapsed}");
                     sw.Restart();
 

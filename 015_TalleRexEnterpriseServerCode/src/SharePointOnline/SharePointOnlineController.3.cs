@@ -163,6 +163,7 @@ namespace TalleRex.EnterpriseServer.Code.SharePointOnline
             }
         }
 
+#if SPO_REPAIR_OLD // a second copy of RepairSharepointOnlineOneDriveShortcuts; .6 holds the one built
         /// <summary>
         /// Checks every saved OneDrive shortcut of the organisation and returns the problems as a
         /// log instead of throwing them one by one; findErrorsOnly keeps missing or failing lists
@@ -303,6 +304,7 @@ namespace TalleRex.EnterpriseServer.Code.SharePointOnline
             return log;
         }
 
+#endif
         public void UpdateSharepointOnlineOneDriveShortcuts(int orgItemId, string siteUrl, Guid listId)
         {
             // Runs the full overload with a fresh case-insensitive dictionary, so no licensed-user

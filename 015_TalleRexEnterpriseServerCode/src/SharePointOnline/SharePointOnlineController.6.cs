@@ -235,6 +235,18 @@ namespace TalleRex.EnterpriseServer.Code.SharePointOnline
 
                         SemaphoreSlim semaphore = new SemaphoreSlim(5, 5);
 
+                        // Repairs each configured library of one site (repair mode: missing shortcuts are created, none
+                        // renamed or deleted) and adds each library's log records to the shared result.
+                        ExternalLog OneSiteProcessing(IGrouping<string, dynamic> siteLists, ExternalLog log, bool errorsOnly, ConcurrentDictionary<string, string> locked)
+                        {
+                            foreach (var list in siteLists)
+                            {
+                                var listLog = UpdateSharepointOnlineOneDriveShortcuts(orgItemId, siteLists.Key, (Guid)list.ListId, (string)list.ListName, true, errorsOnly, false, locked);
+                                lock (log) log.Records.AddRange(listLog.Records);
+                            }
+                            return log;
+                        }
+
                         foreach (var site in collection)
                         {
                             _taskManager.Write($"Waiting for semaphore for {site.Key}");

@@ -87,6 +87,8 @@ namespace TalleRex.Providers.Base.HostedSolution
         // Exchange Online original is gone (nothing stores it yet; the sync only compares against it).
         DynamicDistributionList = OnlineDynamicDistributionList,
         OrphanedDistributionList = 23,
+        // SharePointOnlineController's name for a team: its Microsoft 365 group (matched by the group's claim prefix).
+        Team = Microsoft365Group,
     }
 
     #endregion

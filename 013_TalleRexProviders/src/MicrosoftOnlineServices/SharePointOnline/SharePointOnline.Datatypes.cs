@@ -6,7 +6,7 @@ namespace TalleRex.Providers.MicrosoftOnlineServices.SharePointOnline
 	/// Information about O365 SharePoint Online site collection.
 	/// </summary>
 	[System.Serializable]
-	public class SharePointOnlineSiteCollection : ServiceProviderItem
+	public class SharePointOnlineSiteCollection : TalleRex.Providers.Base.Common.ServiceProviderItem
 	{
 		/// <summary>
 		/// Maximum storage space in the site collection.

@@ -42,5 +42,8 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.SharePointOnline
 		public int? ShortcutSyncStatus { get; set; }
 		public string ShortcutSyncMessage { get; set; }
 		public DateTime? ShortcutSyncDate { get; set; }
+
+		/// <summary>The shortcut sync's name for the group's members.</summary>
+		public LibraryUserPermission[] Users => Members;
 	}
 }
