@@ -14,7 +14,6 @@ using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using Newtonsoft.Json;
-using Whitelabel.Data.Entity;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {

@@ -13,7 +13,6 @@ using TalleRex.EnterpriseServer.Base.o365;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
-using TalleRex.EnterpriseServer.Code.Data.Entity.AzurePlans;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureServices;
 using TalleRex.EnterpriseServer.Code.Tasks;
