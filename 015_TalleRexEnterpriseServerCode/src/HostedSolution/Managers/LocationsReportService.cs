@@ -7,6 +7,7 @@ using TalleRex.EnterpriseServer.Code.HostedSolution.Models;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using ExchangeAccountType = TalleRex.Providers.Base.HostedSolution.ExchangeAccountType;
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution.Managers
 {
@@ -31,31 +32,35 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.Managers
             // This is only a query at this point; nothing runs against the database until ToList
             // inside OpenCryptoKey below.
             var locationsEntity = context.OrganizationLocations
-                .Include(x => x.ManagerAccount)
-                .Include(x => x.OrganizationUsers)
-                .Where(x => x.ItemID == itemId)
+                .Where(x => x.ItemId == itemId)
                 .Select(l => new OrganizationLocationExt()
                 {
-                    DefaultManager = EnterpriseServerContext.CYNEDEXDecryptString(l.ManagerAccount.DisplayName),
+                    // The manager is the ExchangeAccounts row ManagerAccountId names; accounts belong to the
+                    // location through ExchangeAccounts.OrganizationLocationId (018 columns; no navigations).
+                    DefaultManager = context.ExchangeAccounts.Where(a => a.AccountID == l.ManagerAccountId)
+                        .Select(a => EnterpriseServerContext.CYNEDEXDecryptString(a.DisplayName)).FirstOrDefault(),
                     LocationName = l.LocationName,
-                    OrganizationUsersCount = l.OrganizationUsers.Count(u => u.AccountType != ExchangeAccountType.NotExchangeAccountEnum),
-                    Id = l.ID,
-                    ItemId = l.ItemID,
+                    OrganizationUsersCount = context.ExchangeAccounts.Count(u => u.OrganizationLocationId == l.Id),
+                    Id = l.Id,
+                    ItemId = l.ItemId,
+                    LocationId = l.LocationId,
                     LocationCode = l.LocationCode,
                     WebsiteUrl = l.WebsiteUrl,
                 });
             // The query decrypts the manager name in SQL, so it must run while OpenCryptoKey holds
             // the key open; materializing it outside that call would not have the key.
-            var locations = context.OpenCryptoKey(() => locationsEntity.ToList())
-                .Select(l =>
+            var rows = context.OpenCryptoKey(() => locationsEntity.ToList());
+            // Address and city come from the provider (IOrganization.GetLocationSettings, as the Office 365 sync
+            // reads them), one call per location; the provider's location has no state or phone, so those stay null.
+            var org = rows.Count > 0 ? _organizationController.GetOrganization(itemId, false) : null;
+            var proxy = org != null ? _organizationController.GetOrganizationProxy(org.ServiceId) : null;
+            var locations = rows.Select(l =>
                 {
-                    // Address, city, state and phone come from the provider per location, one call
-                    // each; when it returns null those fields stay null and export as empty cells.
-                    var providerLocation = _organizationController.GetOrganizationLocation(l.ItemId, l.Id);
+                    var providerLocation = proxy != null && !string.IsNullOrEmpty(l.LocationId)
+                        ? proxy.GetLocationSettings(org.OrganizationId, l.LocationId)
+                        : null;
                     l.Address = providerLocation?.Address;
                     l.City = providerLocation?.City;
-                    l.State = providerLocation?.State;
-                    l.PhoneNumber = providerLocation?.PhoneNumber;
                     return l;
                 }).ToList();
             // Id 0 means this row does not refer to a stored location.
@@ -65,15 +70,17 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.Managers
                 LocationName = "No Location",
                 OrganizationUsersCount = context.ExchangeAccounts
                     .Count(u => u.ItemID == itemId 
-                                && (u.AccountType == ExchangeAccountType.User 
-                                    || u.AccountType == ExchangeAccountType.Room 
-                                    || u.AccountType == ExchangeAccountType.Equipment 
-                                    || u.AccountType == ExchangeAccountType.SharedMailbox 
-                                    || u.AccountType == ExchangeAccountType.RemoteUserMailbox 
-                                    || u.AccountType == ExchangeAccountType.DistributionList 
-                                    || u.AccountType == ExchangeAccountType.ExternalContact 
-                                    || u.AccountType == ExchangeAccountType.Contact 
-                                    || u.AccountType == ExchangeAccountType.Group)
+                                // The account types of another generation, by 013 number: User, Room, Equipment,
+                                // SharedMailbox, RemoteUserMailbox (OnlineMailbox), DistributionList, Contact
+                                // (ExternalContact has none of its own), Group (Microsoft365Group).
+                                && (u.AccountType == (int)ExchangeAccountType.User
+                                    || u.AccountType == (int)ExchangeAccountType.Room
+                                    || u.AccountType == (int)ExchangeAccountType.Equipment
+                                    || u.AccountType == (int)ExchangeAccountType.SharedMailbox
+                                    || u.AccountType == (int)ExchangeAccountType.OnlineMailbox
+                                    || u.AccountType == (int)ExchangeAccountType.DistributionList
+                                    || u.AccountType == (int)ExchangeAccountType.Contact
+                                    || u.AccountType == (int)ExchangeAccountType.Group)
                                 && (u.OrganizationLocationId == 0 || u.OrganizationLocationId == null)),
                 Id = 0,
                 ItemId = itemId,
