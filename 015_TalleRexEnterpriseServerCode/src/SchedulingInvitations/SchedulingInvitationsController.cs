@@ -317,7 +317,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulingInvitations
 
             await RemoveTeamsMeeting(publicLink.Data);
 
-            publicLink.Data.Status = BookMeetingStatus.Closed;
+            publicLink.Data.Status = BookMeetingStatus.Cancelled;
             publicLink.Data.LastInteractionTimestamp = DateTime.UtcNow;
             _publicLinksController.UpdatePublicLink(publicLink);
         }
@@ -456,7 +456,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulingInvitations
                 // Time entries cost a request; skip them when an appointment already answers the question
                 var timeEntries = schedules.Any(s => IsLineOf(s, previousOwnerId) && s.DateStart is not null)
                     ? Enumerable.Empty<ConnectWiseApiTicketTimeEntry>()
-                    : await _connectWiseController.GetConnectWiseApiClient().GetTimeEntries(ticketId);
+                    : await _connectWiseController.GetConnectWiseApiClient().GetTimeEntries(ticketId, null);
 
                 // A skip reason means nothing is deleted. Both a dated appointment and logged time
                 // keep the member on the ticket.
@@ -536,7 +536,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulingInvitations
                         reschedulePolicy.IncludeReschedulingLink ? publicLink.Link : null,
                         InvitationLinkBase(),
                         TeamsMeetingStatus.IsComing(publicLink.Data.TeamsMeetingStatus));
-                    _connectWiseController.AddDiscussionNote(ticketId, note, customerVisible: true);
+                    _connectWiseController.AddDiscussionNote(ticketId, note); // a discussion note is the customer-visible one
                 }
                 catch (Exception ex)
                 {
@@ -723,7 +723,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulingInvitations
                     IsAvailable = true,
                     IsBooked = false,
                     TechnicianId = null,
-                    BookingType = BookingType.PublicLink
+                    BookingType = BookingType.Available
                 }).ToArray()
             };
 
@@ -784,7 +784,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulingInvitations
                         IsAvailable = true,
                         IsBooked = false,
                         TechnicianId = null,
-                        BookingType = BookingType.PublicLink
+                        BookingType = BookingType.Available
                     }).ToArray()
                 };
             }
@@ -888,7 +888,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulingInvitations
                 publicLink.Data.ScheduleId = scheduleId;
                 publicLink.Data.ScheduledTime = newScheduledUtc;
                 publicLink.Data.ScheduleDurationInMinutes = durationInMinutes;
-                publicLink.Data.Status = BookMeetingStatus.Booked;
+                publicLink.Data.Status = BookMeetingStatus.Scheduled;
                 publicLink.Data.LastInteractionTimestamp = DateTime.UtcNow;
                 publicLink.Data.AssignedTechnicianMemberId = bookingRequest.TechnicianId;
                 // The link stays usable after a booking, for a later reschedule
@@ -995,7 +995,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulingInvitations
             foreach (var link in ActiveLinksForTicket(ticketId))
             {
                 await RemoveTeamsMeeting(link.Data);
-                link.Data.Status = BookMeetingStatus.Closed;
+                link.Data.Status = BookMeetingStatus.Cancelled;
                 link.Data.LastInteractionTimestamp = DateTime.UtcNow;
                 _publicLinksController.UpdatePublicLink(link);
                 _taskManager.Write($"Ticket {ticketId}: booking link (invitation {link.Id}) closed because the customer cancelled the appointment in the Access Portal.");
@@ -1005,7 +1005,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulingInvitations
         private List<PublicLink<BookMeetingData>> ActiveLinksForTicket(int ticketId) =>
             _publicLinksController.GetActivePublicLinksDataByType<BookMeetingData>(
                 PublicLinkType.BookMeeting,
-                data => data.TicketId == ticketId && data.Status != BookMeetingStatus.Closed);
+                data => data.TicketId == ticketId && data.Status != BookMeetingStatus.Cancelled);
 
 		#region Teams Meetings On Appointments
 
@@ -1117,7 +1117,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulingInvitations
 			var publicLink = _publicLinksController.GetPublicLinkDataById<BookMeetingData>(invitationId);
 			// A closed link, or one with no appointment, ends the chain quietly, with no status
 			// change and no retry.
-			if (publicLink?.Data is null || publicLink.Data.Status == BookMeetingStatus.Closed || publicLink.Data.ScheduleId is null)
+			if (publicLink?.Data is null || publicLink.Data.Status == BookMeetingStatus.Cancelled || publicLink.Data.ScheduleId is null)
 				return; // Link or appointment is gone; nothing to attach to
 
 			var data = publicLink.Data;
@@ -1449,7 +1449,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulingInvitations
 			var publicLink = _publicLinksController.GetPublicLinkDataById<BookMeetingData>(invitationId);
 			// Both a different schedule id and a closed link mean this task no longer owns the
 			// appointment. The stored link is then left exactly as the newer action wrote it.
-			if (publicLink?.Data is null || publicLink.Data.ScheduleId != scheduleId || publicLink.Data.Status == BookMeetingStatus.Closed)
+			if (publicLink?.Data is null || publicLink.Data.ScheduleId != scheduleId || publicLink.Data.Status == BookMeetingStatus.Cancelled)
 			{
 				// This warns only when this run produced a meeting the stored link does not
 				// already hold. A run that attached nothing stays silent.
@@ -1591,14 +1591,14 @@ namespace TalleRex.EnterpriseServer.Code.SchedulingInvitations
 		internal async Task<SchedulingInvitationLinkState> ResolveLinkState(PublicLink<BookMeetingData>? publicLink)
 		{
 			if (publicLink?.Data is null)
-				return SchedulingInvitationLinkState.NotFound;
+				return SchedulingInvitationLinkState.Invalid;
 
 			// The checks run from cheapest to dearest. Expiry and a closed status decide without a
 			// request, and only an otherwise live link costs a ticket read.
 			if (publicLink.ExpirationDate < DateTimeOffset.UtcNow)
 				return SchedulingInvitationLinkState.Expired;
 
-			if (publicLink.Data.Status == BookMeetingStatus.Closed)
+			if (publicLink.Data.Status == BookMeetingStatus.Cancelled)
 				return SchedulingInvitationLinkState.Cancelled;
 
 			// A closed/resolved ticket means anyone holding the link could move or re-point the
@@ -1650,7 +1650,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulingInvitations
 			// The first visit always moves Pending to Accessed and saves. Later visits save at
 			// most once a minute, which limits writes when a page is reloaded repeatedly.
 			if (publicLink.Data.Status == BookMeetingStatus.Pending)
-				publicLink.Data.Status = BookMeetingStatus.Accessed;
+				publicLink.Data.Status = BookMeetingStatus.Opened;
 			else if (publicLink.Data.LastInteractionTimestamp >= DateTime.UtcNow.AddMinutes(-1))
 				return;
 
@@ -1688,8 +1688,9 @@ namespace TalleRex.EnterpriseServer.Code.SchedulingInvitations
         {
             // Status is recorded on actions, not expiration; an untouched or only visited link past
             // its expiry shows as Expired
-            SchedulingInvitationStatus status = publicLink.Data.Status;
-            if ((status == SchedulingInvitationStatus.Pending || status == SchedulingInvitationStatus.Accessed) && publicLink.ExpirationDate < DateTimeOffset.UtcNow)
+            // BookMeetingStatus and SchedulingInvitationStatus share their numbers (Pending 0 ... Completed 5).
+            SchedulingInvitationStatus status = (SchedulingInvitationStatus)publicLink.Data.Status;
+            if ((status == SchedulingInvitationStatus.Pending || status == SchedulingInvitationStatus.Opened) && publicLink.ExpirationDate < DateTimeOffset.UtcNow)
                 return SchedulingInvitationStatus.Expired;
 
             return status;
