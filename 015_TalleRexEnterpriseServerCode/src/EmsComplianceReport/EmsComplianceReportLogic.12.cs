@@ -15,7 +15,6 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.MicrosoftThreatProtectionApi;
 using TalleRex.Providers.HostedSolution;
 using TalleRex.Templates;
-using IntuneWindowsAutopilotDeploymentProfile = TalleRex.Providers.Base.MicrosoftOnlineServices.MicrosoftGraphApi.IntuneWindowsAutopilotDeploymentProfile;
 using DocumentFormat.OpenXml;
 
 namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport

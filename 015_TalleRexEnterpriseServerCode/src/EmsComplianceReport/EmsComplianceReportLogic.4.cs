@@ -12,7 +12,6 @@ using Microsoft.Azure.Devices.Shared;
 using Microsoft.Graph;
 using Newtonsoft.Json;
 using Twilio;
-using SiteSettings = TalleRex.EnterpriseServer.Code.Software.Sql.SiteSettings;
 using Row = DocumentFormat.OpenXml.Spreadsheet.Row;
 using CellValues = DocumentFormat.OpenXml.Spreadsheet.CellValues;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
-using TalleRex.Core.Server.Client.Polly;
 using TalleRex.EnterpriseServer.Base.ExchangeServer;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Base.Packages;

@@ -17,7 +17,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using Task = System.Threading.Tasks.Task;
-using D365.Providers.Base.Metrics.DTO;
+using DocumentFormat.OpenXml;
 using TalleRex.Base.Defer;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;

@@ -19,9 +19,7 @@ using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.EnterpriseServer.Code.WindowsAgent;
 using TalleRex.EnterpriseServer.Data;
-using TalleRex.EnterpriseServer.Extensions;
 using Microsoft.EntityFrameworkCore;
-using Exceptions = TalleRex.EnterpriseServer.Code.HostedSolution.Exceptions;
 
 namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
 {
