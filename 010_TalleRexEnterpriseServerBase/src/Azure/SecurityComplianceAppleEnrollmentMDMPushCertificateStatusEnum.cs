@@ -8,6 +8,7 @@ namespace TalleRex.EnterpriseServer.Base.Azure
         NotSetup,
         Active,
         ExpiringSoon,
-        Expired
+        Expired,
+        Unknown
     }
 }

@@ -51,7 +51,7 @@ namespace TalleRex.EnterpriseServer.Base.Common
         }
 
         public static bool EmsSettingsEnforceMfaWithConditionalAccessRuleEnabled(
-            OrganizationAzureSecuritySettings settings)
+            this OrganizationAzureSecuritySettings settings)
         {
             // Null settings or a null flag both read as disabled. Only an explicit true enables
             // it.
@@ -60,7 +60,7 @@ namespace TalleRex.EnterpriseServer.Base.Common
 
         #region Block Legacy Authentication
 
-        public static bool EmsSettingsBlockLegacyAuthenticationEnabled(OrganizationAzureSecuritySettings settings)
+        public static bool EmsSettingsBlockLegacyAuthenticationEnabled(this OrganizationAzureSecuritySettings settings)
         {
             return settings is { EmsSettingsBlockLegacyAuthentication: true };
         }
@@ -999,7 +999,7 @@ namespace TalleRex.EnterpriseServer.Base.Common
 
         #region Entra ID Free Users
 
-        public static bool IsEnforceMfaForEntraIdFreeUsersEnabled(OrganizationAzureSecuritySettings settings,
+        public static bool IsEnforceMfaForEntraIdFreeUsersEnabled(this OrganizationAzureSecuritySettings settings,
             SecurityCompliancePolicySettingsModel policy)
         {
             // A stored setting value takes priority. The policy model is used only when settings
@@ -1018,7 +1018,7 @@ namespace TalleRex.EnterpriseServer.Base.Common
         }
 
         public static bool IsIncludeEntraIdFreeUsersInMfaConditionalAccessEnabled(
-            OrganizationAzureSecuritySettings settings, SecurityCompliancePolicySettingsModel policy)
+            this OrganizationAzureSecuritySettings settings, SecurityCompliancePolicySettingsModel policy)
         {
             if (settings == null || !settings.EmsSettingsIncludeEntraIdFreeUsersInMfaConditionalAccess.HasValue)
             {
@@ -1034,7 +1034,7 @@ namespace TalleRex.EnterpriseServer.Base.Common
 
         #region Entra ID Guest Users
 
-        public static bool IsEnforceMfaForEntraIdGuestUsersEnabled(OrganizationAzureSecuritySettings settings,
+        public static bool IsEnforceMfaForEntraIdGuestUsersEnabled(this OrganizationAzureSecuritySettings settings,
             SecurityCompliancePolicySettingsModel policy)
         {
             // Same priority as the free-user check: the stored value first, then the policy model,

@@ -21,7 +21,7 @@ namespace TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices
     /// If the enum parsed, the friendly text is used. Otherwise the raw API string is shown as it
     /// came, and "None" is shown when that string is null too.
     /// </summary>
-    public static string FormatRiskyUserRiskLevelEnum(EnumParsedValueModel<RiskyUserRiskLevelEnum> data)
+    public static string FormatRiskyUserRiskLevelEnum(this EnumParsedValueModel<RiskyUserRiskLevelEnum> data)
     {
 			if (data == null)
 			{
@@ -37,7 +37,7 @@ namespace TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices
 			return data.Value ?? RiskDetail_None;
     }
 
-    public static string FormatRiskyUserRiskStateEnum(EnumParsedValueModel<RiskyUserRiskStateEnum> data)
+    public static string FormatRiskyUserRiskStateEnum(this EnumParsedValueModel<RiskyUserRiskStateEnum> data)
     {
 			if (data == null)
 			{
@@ -51,7 +51,7 @@ namespace TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices
 			return data.Value ?? RiskDetail_None;
     }
 
-    public static string FormatRiskyUserRiskDetailEnum(EnumParsedValueModel<RiskyUserRiskDetailEnum> data)
+    public static string FormatRiskyUserRiskDetailEnum(this EnumParsedValueModel<RiskyUserRiskDetailEnum> data)
     {
 			if (data == null)
 			{
@@ -93,7 +93,7 @@ namespace TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices
 			return data.Value ?? RiskDetail_None;
     }
 
-    public static string FormatRiskyUserStatus(RiskyUserModel riskyUser)
+    public static string FormatRiskyUserStatus(this RiskyUserModel riskyUser)
     {
 			if (riskyUser == null)
 			{
@@ -103,7 +103,7 @@ namespace TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices
 			return riskyUser.IsDeleted ? "Deleted" : "Active";
     }
 
-    public static string FormatRiskySignInType(RiskySignIn riskySignIn)
+    public static string FormatRiskySignInType(this RiskySignIn riskySignIn)
     {
 			if (riskySignIn == null)
 			{
@@ -117,7 +117,7 @@ namespace TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices
     /// A missing status counts as a failure, so only an explicit error code of zero reads as
     /// "Success".
     /// </summary>
-    public static string FormatRiskySignInStatus(RiskySignIn riskySignIn)
+    public static string FormatRiskySignInStatus(this RiskySignIn riskySignIn)
     {
 			if (riskySignIn == null)
 			{
@@ -136,7 +136,7 @@ namespace TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices
     /// Joins the city, state and country, leaving out blank parts. For example, a null state gives
     /// "Seattle, United States". If all three parts are blank, the result is an empty string.
     /// </summary>
-    public static string FormatRiskySignInLocation(RiskySignIn riskySignIn)
+    public static string FormatRiskySignInLocation(this RiskySignIn riskySignIn)
     {
 			if (riskySignIn == null)
 			{
@@ -157,7 +157,7 @@ namespace TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices
 			return string.Join(", ", locationParts.Where(x => !string.IsNullOrWhiteSpace(x)).ToArray());
     }
 
-    public static string FormatRiskySignInConditionalAccessStatusEnum(EnumParsedValueModel<RiskySignInConditionalAccessStatusEnum> data)
+    public static string FormatRiskySignInConditionalAccessStatusEnum(this EnumParsedValueModel<RiskySignInConditionalAccessStatusEnum> data)
     {
 			if (data == null)
 			{

@@ -126,6 +126,13 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         [Exclude(true)]
         [Display(Name = "All")]
         ALL_DEVICES = 35,
+        // The EMS compliance report's further device checks (EmsComplianceReportLogic.2).
+        [Exclude(true)]
+        INTUNE_APP_NOT_INSTALLED = 36,
+        [Exclude(true)]
+        INTUNE_NOT_SYNCED_FOR_AT_LEAST_5_DAYS = 37,
+        [Exclude(true)]
+        CONDITIONAL_ACCESS_FAIL_DEVICE = 38,
 
     }
 }

@@ -293,7 +293,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
             {
                 // Sorting newest first makes FirstOrDefault below pick the most recently created
                 // ticket when several are linked to the same Defender incident.
-                var cwIncidents = _connectWiseController.Value.GetConnectWiseIncidents(orgId).OrderByDescending(x => x.CreatedDate).AsEnumerable();
+                var cwIncidents = _connectWiseController.Value.GetConnectWiseIncidents(orgId, null).OrderByDescending(x => x.CreatedDate).AsEnumerable();
                 foreach (var incident in incidents)
                 {
                     try
@@ -507,7 +507,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                             new DirectoriesPropertiesUpdateModel
                             {
                                 UsersCanRegisterApps = baselinePolicySettings.BaselineUsersCanRegisterApplications
-                            }, forceUpdate: true);
+                            });
                         // A false return leaves the setting recorded as not matching and not
                         // remediated. Only a true return counts as success.
                         if (success)

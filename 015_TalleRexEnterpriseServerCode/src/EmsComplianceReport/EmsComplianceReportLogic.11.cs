@@ -36,7 +36,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                 var settingsMdmApp = reportData.EmsComplianceReportAdditionalData?.UserSettings;
                 if (settingsMdmApp == null)
                 {
-                    _taskManager.Write($"No data for setting:'{SecurityComplianceBaselinePolicySetting.UserSettingsRestrictNonAdminUsers.GetDescription()}'.");
+                    _taskManager.Write($"No data for setting:'{SecurityComplianceBaselinePolicySetting.RestrictAccessToAzureADPortal.GetDescription()}'.");
                     return;
                 }
 
@@ -63,17 +63,17 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                         }
                         else
                         {
-                            _taskManager.WriteWarning($"Warning: Auto-Remediation setting:'{SecurityComplianceBaselinePolicySetting.UserSettingsRestrictNonAdminUsers.GetDescription()}' returned false for org id:{reportData.Organization.Id}. Update may have failed silently or policy is not applicable.");
+                            _taskManager.WriteWarning($"Warning: Auto-Remediation setting:'{SecurityComplianceBaselinePolicySetting.RestrictAccessToAzureADPortal.GetDescription()}' returned false for org id:{reportData.Organization.Id}. Update may have failed silently or policy is not applicable.");
                         }
                     }
                     catch (Exception exAuto)
                     {
-                        _taskManager.WriteWarning($"Warning: Auto-Remediation setting:'{SecurityComplianceBaselinePolicySetting.UserSettingsRestrictNonAdminUsers.GetDescription()}' for org id:{reportData.Organization.Id}. Details: {exAuto}");
+                        _taskManager.WriteWarning($"Warning: Auto-Remediation setting:'{SecurityComplianceBaselinePolicySetting.RestrictAccessToAzureADPortal.GetDescription()}' for org id:{reportData.Organization.Id}. Details: {exAuto}");
                     }
                 }
 
                 StoreBaselinePolicySettingState(reportData.Organization.Id
-                    , SecurityComplianceBaselinePolicySetting.UserSettingsRestrictNonAdminUsers
+                    , SecurityComplianceBaselinePolicySetting.RestrictAccessToAzureADPortal
                     , existingSettings
                     , isMatch: isMatch
                     , isAutoRemediation: isAutoRemed
@@ -92,7 +92,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                 var settingsMdmApp = reportData.EmsComplianceReportAdditionalData?.DeviceRegistrationServicePolicy;
                 if (settingsMdmApp == null)
                 {
-                    _taskManager.Write($"No data for setting:'{SecurityComplianceBaselinePolicySetting.DeviceJoin_MultiFactorAuthConfiguration.GetDescription()}'.");
+                    _taskManager.Write($"No data for setting:'{SecurityComplianceBaselinePolicySetting.RequireMfaAuthToJoinDevices.GetDescription()}'.");
                     return;
                 }
 
@@ -101,7 +101,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                 var isMatch = currentValue == expectedVal;
 
                 StoreBaselinePolicySettingState(reportData.Organization.Id
-                    , SecurityComplianceBaselinePolicySetting.DeviceJoin_MultiFactorAuthConfiguration
+                    , SecurityComplianceBaselinePolicySetting.RequireMfaAuthToJoinDevices
                     , existingSettings
                     , isMatch: isMatch
                     , isAutoRemediation: false
@@ -161,7 +161,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                 var isMatch = currentValue == expectedVal;
 
                 StoreBaselinePolicySettingState(reportData.Organization.Id
-                    , SecurityComplianceBaselinePolicySetting.EmsSettingsBlockLegacyAuthenticationEnabled
+                    , SecurityComplianceBaselinePolicySetting.BlockLegacyAuthenticationEnabled
                     , existingSettings
                     , isMatch: isMatch
                     , isAutoRemediation: false
@@ -184,7 +184,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                 var isMatch = currentValue == expectedVal;
 
                 StoreBaselinePolicySettingState(reportData.Organization.Id
-                    , SecurityComplianceBaselinePolicySetting.Microsoft365SecuritySettingsSpamFilteringEnabled
+                    , SecurityComplianceBaselinePolicySetting.SpamFilteringEnabled
                     , existingSettings
                     , isMatch: isMatch
                     , isAutoRemediation: false
@@ -223,7 +223,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                 var isMatch = currentValue == expectedVal;
 
                 StoreBaselinePolicySettingState(reportData.Organization.Id
-                    , SecurityComplianceBaselinePolicySetting.IntuneMdmUserScope
+                    , SecurityComplianceBaselinePolicySetting.MicrosoftIntuneMdmUserScope
                     , existingSettings
                     , isMatch: isMatch
                     , isAutoRemediation: false
@@ -245,7 +245,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
 
                 if (settingsMdmApp == null)
                 {
-                    _taskManager.Write($"No data for setting:'{SecurityComplianceBaselinePolicySetting.ExchangeOnlineAdminAuditLogConfig_UnifiedAuditLogIngestionEnabled.GetDescription()}'.");
+                    _taskManager.Write($"No data for setting:'{SecurityComplianceBaselinePolicySetting.UnifiedAuditLogEnabled.GetDescription()}'.");
                     return;
                 }
 
@@ -285,7 +285,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                         var verifiedSettings = _exchangeOnlineController.Value.GetAdminAuditLogConfig(reportData.Organization.Id, true);
                         if (verifiedSettings != null && verifiedSettings.UnifiedAuditLogIngestionEnabled != expectedVal)
                         {
-                            _taskManager.WriteWarning($"Auto-remediation is not working for the setting: '{SecurityComplianceBaselinePolicySetting.ExchangeOnlineAdminAuditLogConfig_UnifiedAuditLogIngestionEnabled.GetDescription()}' and org id: {reportData.Organization.Id}. You probably don't have the required permissions to do that.");
+                            _taskManager.WriteWarning($"Auto-remediation is not working for the setting: '{SecurityComplianceBaselinePolicySetting.UnifiedAuditLogEnabled.GetDescription()}' and org id: {reportData.Organization.Id}. You probably don't have the required permissions to do that.");
                         }
 
                         if (verifiedSettings != null)
@@ -303,12 +303,12 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                     }
                     catch (Exception exAuto)
                     {
-                        _taskManager.WriteWarning($"Warning: Auto-Remediation setting:'{SecurityComplianceBaselinePolicySetting.ExchangeOnlineAdminAuditLogConfig_UnifiedAuditLogIngestionEnabled.GetDescription()}' for org id:{reportData.Organization.Id}. Details: {exAuto}");
+                        _taskManager.WriteWarning($"Warning: Auto-Remediation setting:'{SecurityComplianceBaselinePolicySetting.UnifiedAuditLogEnabled.GetDescription()}' for org id:{reportData.Organization.Id}. Details: {exAuto}");
                     }
                 }
 
                 StoreBaselinePolicySettingState(reportData.Organization.Id
-                    , SecurityComplianceBaselinePolicySetting.ExchangeOnlineAdminAuditLogConfig_UnifiedAuditLogIngestionEnabled
+                    , SecurityComplianceBaselinePolicySetting.UnifiedAuditLogEnabled
                     , existingSettings
                     , isMatch: isMatch
                     , isAutoRemediation: isAutoRemed
@@ -332,7 +332,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
 
                 if (authPolicy == null)
                 {
-                    _taskManager.Write($"No data for setting:'{SecurityComplianceBaselinePolicySetting.UserSettingsUserConsentSettings.GetDescription()}'.");
+                    _taskManager.Write($"No data for setting:'{SecurityComplianceBaselinePolicySetting.UserConsentSettings.GetDescription()}'.");
                     return;
                 }
 
@@ -360,7 +360,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                         var verifiedPolicy = _microsoftOnlineServiceController.Value.GetAuthorizationPolicy(reportData.Organization.Id, true);
                         if (verifiedPolicy == null)
                         {
-                            _taskManager.WriteWarning($"Auto-remediation could not verify update for setting: '{SecurityComplianceBaselinePolicySetting.UserSettingsUserConsentSettings.GetDescription()}' and org id: {reportData.Organization.Id}. Failed to retrieve updated policy.");
+                            _taskManager.WriteWarning($"Auto-remediation could not verify update for setting: '{SecurityComplianceBaselinePolicySetting.UserConsentSettings.GetDescription()}' and org id: {reportData.Organization.Id}. Failed to retrieve updated policy.");
                             return;
                         }
 
@@ -373,17 +373,17 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                         }
                         else
                         {
-                            _taskManager.WriteWarning($"Auto-remediation is not working for the setting: '{SecurityComplianceBaselinePolicySetting.UserSettingsUserConsentSettings.GetDescription()}' and org id: {reportData.Organization.Id}. You probably don't have the required permissions to update that.");
+                            _taskManager.WriteWarning($"Auto-remediation is not working for the setting: '{SecurityComplianceBaselinePolicySetting.UserConsentSettings.GetDescription()}' and org id: {reportData.Organization.Id}. You probably don't have the required permissions to update that.");
                         }
                     }
                     catch (Exception exAuto)
                     {
-                        _taskManager.WriteWarning($"Warning: Auto-Remediation setting:'{SecurityComplianceBaselinePolicySetting.UserSettingsUserConsentSettings.GetDescription()}' for org id:{reportData.Organization.Id}. Details: {exAuto}");
+                        _taskManager.WriteWarning($"Warning: Auto-Remediation setting:'{SecurityComplianceBaselinePolicySetting.UserConsentSettings.GetDescription()}' for org id:{reportData.Organization.Id}. Details: {exAuto}");
                     }
                 }
 
                 StoreBaselinePolicySettingState(reportData.Organization.Id
-                    , SecurityComplianceBaselinePolicySetting.UserSettingsUserConsentSettings
+                    , SecurityComplianceBaselinePolicySetting.UserConsentSettings
                     , existingSettings
                     , isMatch: isMatch
                     , isAutoRemediation: isAutoRemed
@@ -407,7 +407,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                 if (!hasLicense)
                 {
                     StoreBaselinePolicySettingState(reportData.Organization.Id
-                        , SecurityComplianceBaselinePolicySetting.Microsoft365SecuritySettingsStandardProtectionEnabled
+                        , SecurityComplianceBaselinePolicySetting.StandardProtectionEnabled
                         , existingSettings
                         , isMatch: true
                         , isAutoRemediation: false
@@ -426,7 +426,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                 if (!expectedValBool)
                 {
                     StoreBaselinePolicySettingState(reportData.Organization.Id,
-                        SecurityComplianceBaselinePolicySetting.Microsoft365SecuritySettingsStandardProtectionEnabled,
+                        SecurityComplianceBaselinePolicySetting.StandardProtectionEnabled,
                         existingSettings,
                         isMatch: true,
                         isAutoRemediation: false,
@@ -441,7 +441,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                 if (!currentValueBool)
                 {
                     StoreBaselinePolicySettingState(reportData.Organization.Id,
-                        SecurityComplianceBaselinePolicySetting.Microsoft365SecuritySettingsStandardProtectionEnabled,
+                        SecurityComplianceBaselinePolicySetting.StandardProtectionEnabled,
                         existingSettings,
                         isMatch: false,
                         isAutoRemediation: false,
@@ -464,7 +464,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                 var isConfiguredCorrectly = stpData.IsConfigured;
 
                 StoreBaselinePolicySettingState(reportData.Organization.Id
-                    , SecurityComplianceBaselinePolicySetting.Microsoft365SecuritySettingsStandardProtectionEnabled
+                    , SecurityComplianceBaselinePolicySetting.StandardProtectionEnabled
                     , existingSettings
                     , isMatch: isConfiguredCorrectly
                     , isAutoRemediation: false

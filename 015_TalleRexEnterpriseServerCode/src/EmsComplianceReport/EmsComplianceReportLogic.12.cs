@@ -152,7 +152,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
             {
                 // Headers and data values are both built with isMainHeaders true. The loop pairs
                 // them purely by position, so the two lists must stay in the same order.
-                var headers = GetEmsComplianceReportHeaders(isMainHeaders: true);
+                var headers = GetEmsComplianceReportHeaders(isAdminReport: true);
                 _taskManager.Write($"Total columns count: {headers.Count}");
                 
                 var allSecurityComplianceDataColumnAdditions = await _userController.Value.GetAllSecurityComplianceDataColumns().ConfigureAwait(false);
@@ -186,7 +186,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                     {
                         _taskManager.Write($"Processing organization: {r.OrganizationName} (ID: {r.OrganizationId})");
 
-                        var dataValues = GetEmsComplianceReportDataValues(r, isMainHeaders: true);
+                        var dataValues = GetEmsComplianceReportDataValues(r, isAdminReport: true);
 
                         // Process each header-value pair
                         for (int i = 0; i < headers.Count && i < dataValues.Count; i++)

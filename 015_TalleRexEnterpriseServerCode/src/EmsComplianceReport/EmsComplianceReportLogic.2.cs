@@ -189,24 +189,24 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                             var reportDataTasks = new List<DevicesReportParametersTask>();
                             if (inputData.IncludeIntuneNotJoinedReport || inputData.IncludeEmsComplianceReport)
                             {
-                                reportDataTasks.Add(DevicesReportParametersTask.IntuneNotEnrolled);
+                                reportDataTasks.Add(DevicesReportParametersTask.NOT_JOINED_TO_INTUNE);
                             }
 
                             if (inputData.IncludeIntuneNotCompliantReport || inputData.IncludeEmsComplianceReport)
                             {
-                                reportDataTasks.Add(DevicesReportParametersTask.IntuneNotCompliant);
+                                reportDataTasks.Add(DevicesReportParametersTask.NOT_COMPLIANT_IN_INTUNE);
                             }
 
                             if (inputData.IncludeNotJoinedOfAzureAdReport || inputData.IncludeEmsComplianceReport)
                             {
-                                reportDataTasks.Add(DevicesReportParametersTask.NotJoinedOfAzureAd);
+                                reportDataTasks.Add(DevicesReportParametersTask.NOT_JOINED_TO_AAD);
                             }
 
                             if (inputData.IncludeEmsComplianceReport)
                             {
-                                reportDataTasks.Add(DevicesReportParametersTask.IntuneAppNotInstalled);
-                                reportDataTasks.Add(DevicesReportParametersTask.IntuneNotSyncedForAtLeast5Days);
-                                reportDataTasks.Add(DevicesReportParametersTask.ConditionalAccessFailDevice);
+                                reportDataTasks.Add(DevicesReportParametersTask.INTUNE_APP_NOT_INSTALLED);
+                                reportDataTasks.Add(DevicesReportParametersTask.INTUNE_NOT_SYNCED_FOR_AT_LEAST_5_DAYS);
+                                reportDataTasks.Add(DevicesReportParametersTask.CONDITIONAL_ACCESS_FAIL_DEVICE);
                             }
 
                             if (reportDataTasks.Count > 0)

@@ -6,7 +6,6 @@ using TalleRex.Base.Extensions;
 using TalleRex.EnterpriseServer.Base.Azure;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
-using TalleRex.EnterpriseServer.Base.Common.Extensions;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.Packages;
@@ -113,12 +112,12 @@ public partial class EmsComplianceReportLogic : IEmsComplianceReportLogic
                       && mfaEnforcementEntraConditionalAccessRuleMembers
                           .Any(x => x.UserPrincipalName.EqualsCI(user.UserPrincipalName))
                       && emsEntraAdLevel.HasValue
-                        ? (emsEntraAdLevel == SecurityComplianceUserEntraAdLevel.P1
-                           || emsEntraAdLevel == SecurityComplianceUserEntraAdLevel.P2)
-                            ? SecurityComplianceUserMfaState.EnforcedConditionalAccess
+                        ? (emsEntraAdLevel == SecurityComplianceUserEntraAdLevel.EntraIDP1
+                           || emsEntraAdLevel == SecurityComplianceUserEntraAdLevel.EntraIDP2)
+                            ? SecurityComplianceUserMfaState.EnforcedContionalAccessPolicy
                             : includeEntraIdFreeUsersInMfaConditionalAccessEnabled
-                              && emsEntraAdLevel == SecurityComplianceUserEntraAdLevel.Free
-                                ? SecurityComplianceUserMfaState.Indeterminable
+                              && emsEntraAdLevel == SecurityComplianceUserEntraAdLevel.EntraIDFree
+                                ? SecurityComplianceUserMfaState.EnforcedContionalAccessPolicyAzureFreeLicenseNotCompliant
                                 : _securityComplianceService.Value.GetUserMfaState(orgId, user) ??
                                   SecurityComplianceUserMfaState.Disabled
                         : _securityComplianceService.Value.GetUserMfaState(orgId, user) ??
@@ -227,7 +226,7 @@ public partial class EmsComplianceReportLogic : IEmsComplianceReportLogic
         }
 
         //Non-Compliant Entra Id Free users in conditional mfa
-        if (emsMfaState == SecurityComplianceUserMfaState.Indeterminable)
+        if (emsMfaState == SecurityComplianceUserMfaState.EnforcedContionalAccessPolicyAzureFreeLicenseNotCompliant)
         {
             return true;
         }
@@ -253,12 +252,12 @@ public partial class EmsComplianceReportLogic : IEmsComplianceReportLogic
         }
 
         //It is included unconditionally if "Include MFA Capable users" box is checked and user is MFA Compliant.
-        if (azureSecuritySettings.EmsSettingsIncludeMfaCapableUsersInReport && emsMfaCapable == SecurityComplianceUserMfaCapable.Yes)
+        if (azureSecuritySettings.EmsSettingsIncludeMfaCapableUsersInReport && emsMfaCapable == SecurityComplianceUserMfaCapable.Capable)
         {
             return true;
         }
         //It is included unconditionally if "Include non-MFA capable" box is checked.
-        if (azureSecuritySettings.EmsSettingsIncludeMfaNotCapableUsersInReport && emsMfaCapable == SecurityComplianceUserMfaCapable.No)
+        if (azureSecuritySettings.EmsSettingsIncludeMfaNotCapableUsersInReport && emsMfaCapable == SecurityComplianceUserMfaCapable.NotCapable)
         {
             return true;
         }
@@ -300,13 +299,13 @@ public partial class EmsComplianceReportLogic : IEmsComplianceReportLogic
             {
                 switch (deviceFilter)
                 {
-                    case DevicesReportParametersTask.DevicesIntuneNotJoined:
+                    case DevicesReportParametersTask.NOT_JOINED_TO_INTUNE:
                         devicesForAdmin.AddRange(data.DevicesReportData.DevicesIntuneNotJoined);
                         break;
-                    case DevicesReportParametersTask.DevicesIntuneNotCompliant:
+                    case DevicesReportParametersTask.NOT_COMPLIANT_IN_INTUNE:
                         devicesForAdmin.AddRange(data.DevicesReportData.DevicesIntuneNotCompliant);
                         break;
-                    case DevicesReportParametersTask.DevicesNotJoinedOfAzureAd:
+                    case DevicesReportParametersTask.NOT_JOINED_TO_AAD:
                         devicesForAdmin.AddRange(data.DevicesReportData.DevicesNotJoinedOfAzureAd);
                         break;
                 }
@@ -377,7 +376,7 @@ public partial class EmsComplianceReportLogic : IEmsComplianceReportLogic
             // The device fetch runs up to 3 times, and the second argument is the delay between
             // tries. With 3 attempts and 60000, a run that fails twice waits about two minutes
             // before it succeeds.
-            Utils.RepeatingRunAttempts(maxAttempts, 60000, () =>
+            global::TalleRex.Providers.Base.Common.Utils.RepeatingRunAttempts(maxAttempts, 60000, () =>
             {
                 // The counter is incremented inside the retried action, so only the retries are
                 // logged and the first attempt stays silent.
@@ -415,29 +414,29 @@ public partial class EmsComplianceReportLogic : IEmsComplianceReportLogic
             // whatever EMSReportDevicesData sets them to by default.
             if (devicesStatusFiltered != null)
             {
-                if (devicesStatusFiltered.Devices.ContainsKey(DevicesReportParametersTask.DevicesIntuneNotJoined))
+                if (devicesStatusFiltered.Devices.ContainsKey(DevicesReportParametersTask.NOT_JOINED_TO_INTUNE))
                 {
-                    result.DevicesIntuneNotJoined = devicesStatusFiltered.Devices[DevicesReportParametersTask.DevicesIntuneNotJoined];
+                    result.DevicesIntuneNotJoined = devicesStatusFiltered.Devices[DevicesReportParametersTask.NOT_JOINED_TO_INTUNE];
                 }
-                if (devicesStatusFiltered.Devices.ContainsKey(DevicesReportParametersTask.DevicesIntuneNotCompliant))
+                if (devicesStatusFiltered.Devices.ContainsKey(DevicesReportParametersTask.NOT_COMPLIANT_IN_INTUNE))
                 {
-                    result.DevicesIntuneNotCompliant = devicesStatusFiltered.Devices[DevicesReportParametersTask.DevicesIntuneNotCompliant];
+                    result.DevicesIntuneNotCompliant = devicesStatusFiltered.Devices[DevicesReportParametersTask.NOT_COMPLIANT_IN_INTUNE];
                 }
-                if (devicesStatusFiltered.Devices.ContainsKey(DevicesReportParametersTask.DevicesNotJoinedOfAzureAd))
+                if (devicesStatusFiltered.Devices.ContainsKey(DevicesReportParametersTask.NOT_JOINED_TO_AAD))
                 {
-                    result.DevicesNotJoinedOfAzureAd = devicesStatusFiltered.Devices[DevicesReportParametersTask.DevicesNotJoinedOfAzureAd];
+                    result.DevicesNotJoinedOfAzureAd = devicesStatusFiltered.Devices[DevicesReportParametersTask.NOT_JOINED_TO_AAD];
                 }
-                if (devicesStatusFiltered.Devices.ContainsKey(DevicesReportParametersTask.DevicesJoinedToAzureAD))
+                if (devicesStatusFiltered.Devices.ContainsKey(DevicesReportParametersTask.JOINED_TO_AAD))
                 {
-                    result.DevicesJoinedToAzureAD = devicesStatusFiltered.Devices[DevicesReportParametersTask.DevicesJoinedToAzureAD];
+                    result.DevicesJoinedToAzureAD = devicesStatusFiltered.Devices[DevicesReportParametersTask.JOINED_TO_AAD];
                 }
-                if (devicesStatusFiltered.Devices.ContainsKey(DevicesReportParametersTask.DevicesJoinedToIntune))
+                if (devicesStatusFiltered.Devices.ContainsKey(DevicesReportParametersTask.JOINED_TO_INTUNE))
                 {
-                    result.DevicesJoinedToIntune = devicesStatusFiltered.Devices[DevicesReportParametersTask.DevicesJoinedToIntune];
+                    result.DevicesJoinedToIntune = devicesStatusFiltered.Devices[DevicesReportParametersTask.JOINED_TO_INTUNE];
                 }
-                if (devicesStatusFiltered.Devices.ContainsKey(DevicesReportParametersTask.DevicesCompliantInIntune))
+                if (devicesStatusFiltered.Devices.ContainsKey(DevicesReportParametersTask.COMPLIANT_IN_INTUNE))
                 {
-                    result.DevicesCompliantInIntune = devicesStatusFiltered.Devices[DevicesReportParametersTask.DevicesCompliantInIntune];
+                    result.DevicesCompliantInIntune = devicesStatusFiltered.Devices[DevicesReportParametersTask.COMPLIANT_IN_INTUNE];
                 }
             }
         }

@@ -216,7 +216,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                             excelDataItem.AppleEnrollmentMDMPushCertificateAppleID = "Not set up";
                             excelDataItem.AppleEnrollmentMDMPushCertificateExpirationDate = "Not Available";
                             excelDataItem.AppleEnrollmentMDMPushCertificateLastUpdatedDate = "Not Available";
-                            excelDataItem.AppleEnrollmentMDMPushCertificateEmsComplianceStatus = SecurityComplianceAppleEnrollmentMDMPushCertificateStatusEnum.NotSetUp;
+                            excelDataItem.AppleEnrollmentMDMPushCertificateEmsComplianceStatus = SecurityComplianceAppleEnrollmentMDMPushCertificateStatusEnum.NotSetup;
                         }
                         else
                         {
@@ -499,14 +499,14 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                     // CalculateIdentityProtectionPoliciesConfigured.
                     excelDataItem.RiskyUserPoliciesConfigured = CalculateIdentityProtectionPoliciesConfigured(new bool[]
                     {
-                        reportItem.AzureSecuritySettings.IdentityProtectionLowRiskyUserRequirePwChangeEnabled(),
-                        reportItem.AzureSecuritySettings.IdentityProtectionMedHighRiskyUserBlockEnabled()
+                        EmsSettingsHelper.IdentityProtectionLowRiskyUserRequirePwChangeEnabled(reportItem.AzureSecuritySettings),
+                        EmsSettingsHelper.IdentityProtectionMedHighRiskyUserBlockEnabled(reportItem.AzureSecuritySettings)
                     });
 
                     excelDataItem.RiskySignInPoliciesConfigured = CalculateIdentityProtectionPoliciesConfigured(new bool[]
                     {
-                        reportItem.AzureSecuritySettings.IdentityProtectionLowRiskySignInRequireMfaEnabled(),
-                        reportItem.AzureSecuritySettings.IdentityProtectionMedHighRiskySignInBlockEnabled()
+                        EmsSettingsHelper.IdentityProtectionLowRiskySignInRequireMfaEnabled(reportItem.AzureSecuritySettings),
+                        EmsSettingsHelper.IdentityProtectionMedHighRiskySignInBlockEnabled(reportItem.AzureSecuritySettings)
                     });
 
                     var mmpData = reportItem.EmsComplianceReportAdditionalData?.MicrosoftManagedPoliciesState;

@@ -49,7 +49,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
             cell.StyleIndex = emsComplianceAppleEnrollmentMDMPushCertificateStatus switch
             {
                 SecurityComplianceAppleEnrollmentMDMPushCertificateStatusEnum.Unknown => OpenXMLUtils.CELL_STYLE_DEFAULT_WITH_GOOD_STATUS_BACKGROUND,
-                SecurityComplianceAppleEnrollmentMDMPushCertificateStatusEnum.Warning => OpenXMLUtils.CELL_STYLE_DEFAULT_WITH_NEUTRAL_STATUS_BACKGROUND,
+                SecurityComplianceAppleEnrollmentMDMPushCertificateStatusEnum.ExpiringSoon => OpenXMLUtils.CELL_STYLE_DEFAULT_WITH_NEUTRAL_STATUS_BACKGROUND,
                 SecurityComplianceAppleEnrollmentMDMPushCertificateStatusEnum.Expired => OpenXMLUtils.CELL_STYLE_DEFAULT_WITH_BAD_STATUS_BACKGROUND,
                 _ => OpenXMLUtils.CELL_STYLE_DEFAULT_WITH_GOOD_STATUS_BACKGROUND,
             };
@@ -420,7 +420,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
 
             try
             {
-                azureADLicense = _microsoftOnlineServiceController.Value.GetAzureADLicense(orgId, initializeServices: true);
+                azureADLicense = _microsoftOnlineServiceController.Value.GetAzureADLicense(orgId);
             }
             catch (Exception ex)
             {
@@ -436,7 +436,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
 
             try
             {
-                deviceRegistrationServicePolicy = _microsoftOnlineServiceController.Value.GetADDDeviceRegistrationServicePolicy(orgId, initializeServices: true);
+                deviceRegistrationServicePolicy = _microsoftOnlineServiceController.Value.GetADDDeviceRegistrationServicePolicy(orgId);
             }
             catch (Exception ex)
             {
@@ -456,7 +456,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
             {
                 // A malformed role id constant makes Guid.Parse throw FormatException. That
                 // exception is caught below like a service failure.
-                additionalAdminsDevices = _microsoftOnlineServiceController.Value.GetAADRoleMembersById(orgId, Guid.Parse(ADDRole_DeviceAdministratorsGuid), initializeServices: true);
+                additionalAdminsDevices = _microsoftOnlineServiceController.Value.GetAADRoleMembersById(orgId, Guid.Parse(ADDRole_DeviceAdministratorsGuid));
             }
             catch (Exception ex)
             {
@@ -472,7 +472,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
 
             try
             {
-                enterpriseStateRoaming = _microsoftOnlineServiceController.Value.GetEnterpriseStateRoamingModel(orgId, initializeServices: true);
+                enterpriseStateRoaming = _microsoftOnlineServiceController.Value.GetEnterpriseStateRoamingModel(orgId);
             }
             catch (Exception ex)
             {
@@ -488,7 +488,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
 
             try
             {
-                intuneAndroidManagedStoreSettings = _microsoftOnlineServiceController.Value.GetIntuneAndroidManagedStoreSettings(orgId, initializeServices: true);
+                intuneAndroidManagedStoreSettings = _microsoftOnlineServiceController.Value.GetIntuneAndroidManagedStoreSettings(orgId);
             }
             catch (Exception ex)
             {
@@ -504,7 +504,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
 
             try
             {
-                var intuneApplePushNotificationCertificateSetting = _microsoftOnlineServiceController.Value.GetIntuneApplePushNotificationCertificate(orgId, initializeServices: true);
+                var intuneApplePushNotificationCertificateSetting = _microsoftOnlineServiceController.Value.GetIntuneApplePushNotificationCertificate(orgId);
 
                 // A null setting from the service is returned as null without calling the
                 // converter.
@@ -527,7 +527,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
 
             try
             {
-                passwordResetPolicies = _microsoftOnlineServiceController.Value.GetPasswordResetPoliciesModel(orgId, initializeServices: true);
+                passwordResetPolicies = _microsoftOnlineServiceController.Value.GetPasswordResetPoliciesModel(orgId);
             }
             catch (Exception ex)
             {
@@ -543,7 +543,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
 
             try
             {
-                userSettingsModel = _microsoftOnlineServiceController.Value.GetUserSettingsModel(orgId, initializeServices: true);
+                userSettingsModel = _microsoftOnlineServiceController.Value.GetUserSettingsModel(orgId);
             }
             catch (Exception ex)
             {
@@ -559,7 +559,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
 
             try
             {
-                authorizationPolicySetting = _microsoftOnlineServiceController.Value.GetAuthorizationPolicy(orgId, initializeServices: true);
+                authorizationPolicySetting = _microsoftOnlineServiceController.Value.GetAuthorizationPolicy(orgId);
             }
             catch (Exception ex)
             {
@@ -621,7 +621,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
 
             try
             {
-                loginTenantBrandingsDefault = _microsoftOnlineServiceController.Value.GetLoginTenantBrandingsDefault(orgId, initializeServices: true);
+                loginTenantBrandingsDefault = _microsoftOnlineServiceController.Value.GetLoginTenantBrandingsDefault(orgId);
             }
             catch (Exception ex)
             {
@@ -637,7 +637,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
 
             try
             {
-                mfaExpandedTenantModel = _microsoftOnlineServiceController.Value.GetMfaExpandedTenantModel(orgId, initializeServices: true);
+                mfaExpandedTenantModel = _microsoftOnlineServiceController.Value.GetMfaExpandedTenantModel(orgId);
             }
             catch (Exception ex)
             {
@@ -653,7 +653,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
 
             try
             {
-                securityDefaultsPolicy = _microsoftOnlineServiceController.Value.GetSecurityDefaultsPolicy(orgId, initializeServices: true);
+                securityDefaultsPolicy = _microsoftOnlineServiceController.Value.GetSecurityDefaultsPolicy(orgId);
             }
             catch (Exception ex)
             {

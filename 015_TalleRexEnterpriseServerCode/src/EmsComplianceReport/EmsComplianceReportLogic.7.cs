@@ -588,7 +588,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                 result = new EmsCompliancetIntuneAppleVppTokensState
                 {
                     TotalTokens = tokenList.Count,
-                    AllActive = tokenList.All(t => t.IsExpired == false),
+                    AllActive = tokenList.All(t => t.State?.EnumValue != IntuneAppleVppTokenState.Expired),
                     EarliestExpiration = tokenList.Min(t => t.ExpirationDateTime),
                     LastUpdated = tokenList.Max(t => t.LastModifiedDateTime),
                 };

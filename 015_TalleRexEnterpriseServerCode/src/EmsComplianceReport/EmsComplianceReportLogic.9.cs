@@ -306,9 +306,9 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
             // yellow. Any other value returns null, and the row is left uncoloured.
             return severity switch
             {
-                EMSSecurityRecommendationSeverityEnum.High => Common.OpenXMLUtils.CELL_STYLE_DEFAULT_WITH_RED_BACKGROUND,
-                EMSSecurityRecommendationSeverityEnum.Medium => Common.OpenXMLUtils.CELL_STYLE_DEFAULT_WITH_ORANGE_BACKGROUND,
-                EMSSecurityRecommendationSeverityEnum.Low => Common.OpenXMLUtils.CELL_STYLE_DEFAULT_WITH_YELLOW_BACKGROUND,
+                EMSSecurityRecommendationSeverityEnum.High => OpenXMLUtils.CELL_STYLE_DEFAULT_WITH_RED_BACKGROUND,
+                EMSSecurityRecommendationSeverityEnum.Medium => OpenXMLUtils.CELL_STYLE_DEFAULT_WITH_ORANGE_BACKGROUND,
+                EMSSecurityRecommendationSeverityEnum.Low => OpenXMLUtils.CELL_STYLE_DEFAULT_WITH_YELLOW_BACKGROUND,
                 _ => null
             };
         }

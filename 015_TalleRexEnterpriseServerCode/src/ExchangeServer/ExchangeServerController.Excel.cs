@@ -177,7 +177,10 @@ public partial class ExchangeServerController
             new Fill(new PatternFill { PatternType = PatternValues.None }),
             new Fill(new PatternFill { PatternType = PatternValues.Gray125 }),
             new Fill(new PatternFill(new ForegroundColor { Rgb = "FFC6EFCE" }) { PatternType = PatternValues.Solid }),
-            new Fill(new PatternFill(new ForegroundColor { Rgb = "FFFFC7CE" }) { PatternType = PatternValues.Solid }));
+            new Fill(new PatternFill(new ForegroundColor { Rgb = "FFFFC7CE" }) { PatternType = PatternValues.Solid }),
+            new Fill(new PatternFill(new ForegroundColor { Rgb = "FFFFEB9C" }) { PatternType = PatternValues.Solid }),
+            new Fill(new PatternFill(new ForegroundColor { Rgb = "FFFFC000" }) { PatternType = PatternValues.Solid }),
+            new Fill(new PatternFill(new ForegroundColor { Rgb = "FFFFFF00" }) { PatternType = PatternValues.Solid }));
 
         var borders = new Borders(
             new Border(),
@@ -195,7 +198,13 @@ public partial class ExchangeServerController
             new CellFormat { FontId = 1, FillId = 3, BorderId = 1, ApplyFont = true, ApplyFill = true, ApplyBorder = true },
             new CellFormat { FontId = 0, FillId = 0, BorderId = 0, NumberFormatId = 22, ApplyNumberFormat = true },
             new CellFormat(new Alignment { WrapText = true, Vertical = VerticalAlignmentValues.Top }) { FontId = 0, FillId = 0, BorderId = 0, ApplyAlignment = true },
-            new CellFormat(new Alignment { WrapText = true, Vertical = VerticalAlignmentValues.Top }) { FontId = 0, FillId = 3, BorderId = 0, ApplyFill = true, ApplyAlignment = true });
+            new CellFormat(new Alignment { WrapText = true, Vertical = VerticalAlignmentValues.Top }) { FontId = 0, FillId = 3, BorderId = 0, ApplyFill = true, ApplyAlignment = true },
+            // The EMS compliance report's status cells (OpenXMLUtils 7-11): good, neutral, bad, orange, yellow.
+            new CellFormat { FontId = 0, FillId = 2, BorderId = 0, ApplyFill = true },
+            new CellFormat { FontId = 0, FillId = 4, BorderId = 0, ApplyFill = true },
+            new CellFormat { FontId = 0, FillId = 3, BorderId = 0, ApplyFill = true },
+            new CellFormat { FontId = 0, FillId = 5, BorderId = 0, ApplyFill = true },
+            new CellFormat { FontId = 0, FillId = 6, BorderId = 0, ApplyFill = true });
 
         return new Stylesheet(fonts, fills, borders, cellFormats);
     }

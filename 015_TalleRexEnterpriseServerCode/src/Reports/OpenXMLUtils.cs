@@ -58,5 +58,12 @@ namespace TalleRex.EnterpriseServer.Code
         // Cell formats of ExchangeServerController.GenerateStylesheet's default-font rows (the domain reports).
         public const uint CELL_STYLE_DEFAULT_WITH_WRAP_TEXT = 5;
         public const uint CELL_STYLE_DEFAULT_WITH_RED_BACKGROUND = 6;
+
+        // The EMS compliance report's status and severity cells (same stylesheet).
+        public const uint CELL_STYLE_DEFAULT_WITH_GOOD_STATUS_BACKGROUND = 7;
+        public const uint CELL_STYLE_DEFAULT_WITH_NEUTRAL_STATUS_BACKGROUND = 8;
+        public const uint CELL_STYLE_DEFAULT_WITH_BAD_STATUS_BACKGROUND = 9;
+        public const uint CELL_STYLE_DEFAULT_WITH_ORANGE_BACKGROUND = 10;
+        public const uint CELL_STYLE_DEFAULT_WITH_YELLOW_BACKGROUND = 11;
     }
 }
