@@ -282,7 +282,7 @@ public class EmsComplianceReportTask : SchedulerTask
                         {
                             var devicesIntuneNotJoinedReportData =
                                 _emsComplianceReportLogic.Value.GenerateDevicesReportForAdmin(
-                                    emsComplianceReportData, DevicesReportParametersTask.Intune_Not_Joined);
+                                    emsComplianceReportData, DevicesReportParametersTask.NOT_JOINED_TO_INTUNE);
                             if (devicesIntuneNotJoinedReportData != null)
                             {
                                 await Reports.ReportBlobUploadHelper.TryUploadAsync(
@@ -307,7 +307,7 @@ public class EmsComplianceReportTask : SchedulerTask
                         {
                             var devicesIntuneNotCompliantReportData =
                                 _emsComplianceReportLogic.Value.GenerateDevicesReportForAdmin(
-                                    emsComplianceReportData, DevicesReportParametersTask.Intune_Not_Compliant);
+                                    emsComplianceReportData, DevicesReportParametersTask.NOT_COMPLIANT_IN_INTUNE);
                             if (devicesIntuneNotCompliantReportData != null)
                             {
                                 await Reports.ReportBlobUploadHelper.TryUploadAsync(
@@ -331,7 +331,7 @@ public class EmsComplianceReportTask : SchedulerTask
                             var devicesNotJoinedOfAzureAdReportData =
                                 _emsComplianceReportLogic.Value.GenerateDevicesReportForAdmin(
                                     emsComplianceReportData, DevicesReportParametersTask
-                                        .All_AzureAdRegistered_And_AzureAdNonJoined_Devices);
+                                        .NOT_JOINED_TO_AAD);
                             if (devicesNotJoinedOfAzureAdReportData != null)
                             {
                                 await Reports.ReportBlobUploadHelper.TryUploadAsync(
@@ -638,7 +638,7 @@ public class EmsComplianceReportTask : SchedulerTask
                             byte[] devicesIntuneNotJoinedReportData =
                                 _emsComplianceReportLogic.Value.GenerateDevicesReportForCustomer(
                                     reportData.DevicesReportData.DevicesIntuneNotJoined, DevicesReportParametersTask
-                                        .Intune_Not_Joined);
+                                        .NOT_JOINED_TO_INTUNE);
                             if (devicesIntuneNotJoinedReportData != null)
                             {
                                 _mailHelper.Value.AddExcelAttachment(customerAttachments, DevicesIntuneNotJoinedReportName,
@@ -657,7 +657,7 @@ public class EmsComplianceReportTask : SchedulerTask
                             byte[] devicesIntuneNotCompliantReportData =
                                 _emsComplianceReportLogic.Value.GenerateDevicesReportForCustomer(
                                     reportData.DevicesReportData.DevicesIntuneNotCompliant, DevicesReportParametersTask
-                                        .Intune_Not_Compliant);
+                                        .NOT_COMPLIANT_IN_INTUNE);
                             if (devicesIntuneNotCompliantReportData != null)
                             {
                                 _mailHelper.Value.AddExcelAttachment(customerAttachments,
@@ -676,7 +676,7 @@ public class EmsComplianceReportTask : SchedulerTask
                             byte[] devicesNotJoinedOfAzureAdReportData =
                                 _emsComplianceReportLogic.Value.GenerateDevicesReportForCustomer(
                                     reportData.DevicesReportData.DevicesNotJoinedOfAzureAd, DevicesReportParametersTask
-                                        .All_AzureAdRegistered_And_AzureAdNonJoined_Devices);
+                                        .NOT_JOINED_TO_AAD);
                             if (devicesNotJoinedOfAzureAdReportData != null)
                             {
                                 _mailHelper.Value.AddExcelAttachment(customerAttachments,
@@ -1101,26 +1101,26 @@ public class EmsComplianceReportTask : SchedulerTask
         if (includeIntuneNotJoinedReport)
         {
             Add(DevicesIntuneNotJoinedReportName, forAdmin
-                ? logic.GenerateDevicesReportForAdmin(data, DevicesReportParametersTask.Intune_Not_Joined)
+                ? logic.GenerateDevicesReportForAdmin(data, DevicesReportParametersTask.NOT_JOINED_TO_INTUNE)
                 : logic.GenerateDevicesReportForCustomer(single.DevicesReportData.DevicesIntuneNotJoined,
-                    DevicesReportParametersTask.Intune_Not_Joined));
+                    DevicesReportParametersTask.NOT_JOINED_TO_INTUNE));
         }
 
         if (includeIntuneNotCompliantReport)
         {
             Add(DevicesIntuneNotCompliantReportName, forAdmin
-                ? logic.GenerateDevicesReportForAdmin(data, DevicesReportParametersTask.Intune_Not_Compliant)
+                ? logic.GenerateDevicesReportForAdmin(data, DevicesReportParametersTask.NOT_COMPLIANT_IN_INTUNE)
                 : logic.GenerateDevicesReportForCustomer(single.DevicesReportData.DevicesIntuneNotCompliant,
-                    DevicesReportParametersTask.Intune_Not_Compliant));
+                    DevicesReportParametersTask.NOT_COMPLIANT_IN_INTUNE));
         }
 
         if (includeNotJoinedOfAzureAdReport)
         {
             Add(DevicesNotJoinedOfAzureAdReportName, forAdmin
                 ? logic.GenerateDevicesReportForAdmin(data,
-                    DevicesReportParametersTask.All_AzureAdRegistered_And_AzureAdNonJoined_Devices)
+                    DevicesReportParametersTask.NOT_JOINED_TO_AAD)
                 : logic.GenerateDevicesReportForCustomer(single.DevicesReportData.DevicesNotJoinedOfAzureAd,
-                    DevicesReportParametersTask.All_AzureAdRegistered_And_AzureAdNonJoined_Devices));
+                    DevicesReportParametersTask.NOT_JOINED_TO_AAD));
         }
 
         if (includeEmsComplianceReport)
