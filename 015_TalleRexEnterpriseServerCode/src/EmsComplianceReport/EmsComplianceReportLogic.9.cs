@@ -17,7 +17,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using Task = System.Threading.Tasks.Task;
-using D365.Providers.Base.Metrics.DTO;
+using DocumentFormat.OpenXml;
 using TalleRex.Base.Defer;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
@@ -306,9 +306,9 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
             // yellow. Any other value returns null, and the row is left uncoloured.
             return severity switch
             {
-                EMSSecurityRecommendationSeverityEnum.High => Common.OpenXMLUtils.CELL_STYLE_DEFAULT_WITH_RED_BACKGROUND,
-                EMSSecurityRecommendationSeverityEnum.Medium => Common.OpenXMLUtils.CELL_STYLE_DEFAULT_WITH_ORANGE_BACKGROUND,
-                EMSSecurityRecommendationSeverityEnum.Low => Common.OpenXMLUtils.CELL_STYLE_DEFAULT_WITH_YELLOW_BACKGROUND,
+                EMSSecurityRecommendationSeverityEnum.High => OpenXMLUtils.CELL_STYLE_DEFAULT_WITH_RED_BACKGROUND,
+                EMSSecurityRecommendationSeverityEnum.Medium => OpenXMLUtils.CELL_STYLE_DEFAULT_WITH_ORANGE_BACKGROUND,
+                EMSSecurityRecommendationSeverityEnum.Low => OpenXMLUtils.CELL_STYLE_DEFAULT_WITH_YELLOW_BACKGROUND,
                 _ => null
             };
         }
