@@ -13,6 +13,7 @@ using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.EnterpriseServer.Code.CheckIn;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
+using TicketIndexBase = TalleRex.EnterpriseServer.Code.ConnectWise.Models.Ticket.TicketIndex;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
 {
