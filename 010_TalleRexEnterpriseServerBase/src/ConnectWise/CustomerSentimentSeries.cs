@@ -11,5 +11,6 @@ namespace TalleRex.EnterpriseServer.Base.ConnectWise
         public string CustomerId { get; set; }
         public string CustomerName { get; set; }
         public double OverallAverageScore { get; set; }
+        public Dictionary<string, double> DailyScores { get; set; } = new Dictionary<string, double>();
     }
 }

@@ -477,6 +477,10 @@ public class TicketIndex
 
 	/// <summary>Not copied to TicketIndexWithHistory (EsMapper ignores it).</summary>
 	public bool? Locked { get; set; }
+
+	public string CoreInfo { get; set; }
+
+	public string SlaScoreKey { get; set; }
 }
 
 /// <summary>

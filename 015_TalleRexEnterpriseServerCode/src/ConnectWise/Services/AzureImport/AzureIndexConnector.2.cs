@@ -314,7 +314,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
 
             // "*" matches all documents, so the filter alone decides the result set. All pages of
             // SlaQueryPageSize are fetched.
-            return await GetTickets("*", pen.GetClient(), options, cancellationToken);
+            return await GetTickets<TicketIndex>("*", pen.GetClient(), options, cancellationToken);
         }
 
         /// <summary>
@@ -393,7 +393,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
                 options.Select.Add(nameof(TicketIndex.ClosedDate));
                 options.Select.Add(nameof(TicketIndex.Company));
 
-                var selectedTickets = await GetTickets("*", pen.GetClient(), options, cancellationToken);
+                var selectedTickets = await GetTickets<TicketIndex>("*", pen.GetClient(), options, cancellationToken);
                 // Here the count is the number of tickets returned, not the index TotalCount used
                 // in the other branch.
                 return (selectedTickets, selectedTickets.Count);
@@ -418,7 +418,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
                     options.Select.Add(nameof(TicketIndex.DateEntered));
                     options.Select.Add(nameof(TicketIndex.Summary));
                     options.Select.Add(nameof(TicketIndex.InitialDescription));
-                    options.Select.Add(nameof(TicketIndex.ResolvedDate));
+                    options.Select.Add(nameof(TicketIndex.DateResolved));
                     options.Select.Add(nameof(TicketIndex.ResolveMinutes));
                     options.Select.Add(nameof(TicketIndex.ClosedDate));
                     options.Select.Add(nameof(TicketIndex.Board));
@@ -458,7 +458,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
         /// Builds the display strings: the compliance percentage rounded to one decimal, the three
         /// total scores, the utilization rate, and the average span across all Times entries.
         /// </summary>
-        private async Task<IDictionary<ConnectWiseApiSlaScores, string>> BuildSlaResultAsync(List<TicketIndex> tickets, DateTimeOffset dateFrom, DateTimeOffset? dateTo, string? owner = null)
+        private async Task<IDictionary<ConnectWiseApiSlaScores, string>> BuildSlaResultAsync(List<TicketIndex> tickets, DateTimeOffset dateFrom, DateTimeOffset? dateTo = null, string? owner = null)
         {
             // A fixed "en" culture keeps the decimal separator in the scores and percentage
             // independent of the server culture.
@@ -467,12 +467,12 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
 
             var result = new Dictionary<ConnectWiseApiSlaScores, string>
             {
-                { ConnectWiseApiSlaScores.AverageResolutionTime, "0h 0m" },
-                { ConnectWiseApiSlaScores.AverageSedBackRate, averageSedBackRate },
-                { ConnectWiseApiSlaScores.SlaRespondScore, Math.Round(CalculationHelper.CalculateSlaCompliancePercentage(tickets), 1).ToString(culture) + "%" },
-                { ConnectWiseApiSlaScores.SlaRespondTotalScore, CalculationHelper.CalculateSlaScore(tickets, x => x.SlaScoreRespond).ToString(culture) ?? "" },
-                { ConnectWiseApiSlaScores.SlaPlanTotalScore, CalculationHelper.CalculateSlaScore(tickets, x => x.SlaScorePlan).ToString(culture) ?? "" },
-                { ConnectWiseApiSlaScores.SlaResolveTotalScore, CalculationHelper.CalculateSlaScore(tickets, x => x.SlaScoreResolved).ToString(culture) ?? "" },
+                { ConnectWiseApiSlaScores.Lag, "0h 0m" },
+                { ConnectWiseApiSlaScores.UtilizationRate, averageSedBackRate },
+                { ConnectWiseApiSlaScores.Compliance, Math.Round(CalculationHelper.CalculateSlaCompliancePercentage(tickets), 1).ToString(culture) + "%" },
+                { ConnectWiseApiSlaScores.Responded, CalculationHelper.CalculateSlaScore(tickets, x => x.SlaScoreRespond).ToString(culture) ?? "" },
+                { ConnectWiseApiSlaScores.RespPlan, CalculationHelper.CalculateSlaScore(tickets, x => x.SlaScorePlan).ToString(culture) ?? "" },
+                { ConnectWiseApiSlaScores.Resolved, CalculationHelper.CalculateSlaScore(tickets, x => x.SlaScoreResolved).ToString(culture) ?? "" },
             };
 
             var slaDifferences = tickets.SelectMany(x => x.Times)
@@ -487,7 +487,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
                 var ts = new TimeSpan(average);
                 // TotalHours is truncated rather than split into days, so 26.5 hours shows as "26h
                 // 30m".
-                result[ConnectWiseApiSlaScores.AverageResolutionTime] = $"{(int)ts.TotalHours}h {ts.Minutes}m";
+                result[ConnectWiseApiSlaScores.Lag] = $"{(int)ts.TotalHours}h {ts.Minutes}m";
             }
 
             return result;

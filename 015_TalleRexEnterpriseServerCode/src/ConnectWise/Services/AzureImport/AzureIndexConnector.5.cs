@@ -32,7 +32,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
 
             IReadOnlyList<TicketIndex> tickets = await GetAllTickets<TicketIndex>(
                 filter,
-                select: new[] { nameof(TicketIndex.Id), nameof(TicketIndex.Times) },
+                selectFields: new[] { nameof(TicketIndex.Id), nameof(TicketIndex.Times) },
                 orderBy: "DateEntered asc",
                 cancellationToken,
                 pageSize: SlaQueryPageSize);
@@ -180,7 +180,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
 
             IReadOnlyList<TicketIndexWithHistory> tickets = await GetAllTickets<TicketIndexWithHistory>(
                 filter,
-                select: new[] { nameof(TicketIndexWithHistory.Id),
+                selectFields: new[] { nameof(TicketIndexWithHistory.Id),
                     nameof(TicketIndexWithHistory.Resources),
                     nameof(TicketIndexWithHistory.Status),
                     nameof(TicketIndexWithHistory.UpdatedBy),

@@ -187,7 +187,7 @@ public partial class AzureIndexConnector
             IReadOnlyList<TicketIndex> candidates;
             switch (metric)
             {
-                case ServiceWatchDetailMetric.MissedAppointments:
+                case ServiceWatchDetailMetric.Missed:
                 case ServiceWatchDetailMetric.FollowUps:
                 {
                     var policy = peo.GetUserSettings(1, 1, UserSettings.CONNECT_WISE_POLICY);
@@ -200,7 +200,7 @@ public partial class AzureIndexConnector
                     // Missed appointments need only one in-range transition into a missed status.
                     // Follow-ups must strictly exceed the threshold: with a threshold of 2, a
                     // ticket needs 3 follow-up transitions.
-                    candidates = metric == ServiceWatchDetailMetric.MissedAppointments
+                    candidates = metric == ServiceWatchDetailMetric.Missed
                         ? inRange
                             .Where(x => x.Item2.Any(t => statusConfig.IsMissedStatus(t.ToStatus)))
                             .Select(x => x.Item1)
@@ -211,7 +211,7 @@ public partial class AzureIndexConnector
                             .ToList();
                     break;
                 }
-                case ServiceWatchDetailMetric.OldCurrent:
+                case ServiceWatchDetailMetric.OldTickets:
                     candidates = (await GetOldTicketCandidatesAsync(from, to, thresholds.OldTicketAgeDays, owner, cancellationToken)).Current;
                     break;
                 default:
@@ -247,7 +247,7 @@ public partial class AzureIndexConnector
                 peo.GetUserSettings(1, 1, UserSettings.CONNECT_WISE_POLICY)?[UserSettings.CONNECT_WISE_POLICY_CURRENT_TICKET_COUNT_BOARD]?.Split(',') ?? [],
                 pageIds);
 
-            var options = new Azure.Search.Documents.SearchOptions
+            var options = new global::Azure.Search.Documents.SearchOptions
             {
                 Filter = filter,
                 Size = pageIds.Count

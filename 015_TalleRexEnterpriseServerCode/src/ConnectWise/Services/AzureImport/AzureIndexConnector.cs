@@ -178,7 +178,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
             }
             // The policy is read with fixed tenant and environment values of 1, not the requesting
             // user's settings, so every user gets the same status and board filter.
-            var userSettings = _userController.GetUserSettings(tenant: 1, localEnvironment: 1, UserSettings.CONNECT_WISE_POLICY);
+            var userSettings = _userController.GetUserSettings(1, 1, UserSettings.CONNECT_WISE_POLICY);
             // Apply ticket status policy: only include tickets whose status is not blacklisted
             var closedStatuses = userSettings[UserSettings.CONNECT_WISE_POLICY_CLOSED_TICKET_STATUSES];
             var monitoredBoards = userSettings[UserSettings.CONNECT_WISE_POLICY_CURRENT_TICKET_COUNT_BOARD];
@@ -244,7 +244,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
         /// <param name="cancellationToken">Cancellation token</param>
         public async Task<Dictionary<string, long>> GetAzureIndexTicketCountsByClients(int size, CancellationToken cancellationToken)
         {
-            var userSettings = _userController.GetUserSettings(tenant: 1, localEnvironment: 1, UserSettings.CONNECT_WISE_POLICY);
+            var userSettings = _userController.GetUserSettings(1, 1, UserSettings.CONNECT_WISE_POLICY);
             // Apply ticket status policy: only include tickets whose status is not blacklisted
             var closedStatuses = userSettings[UserSettings.CONNECT_WISE_POLICY_CLOSED_TICKET_STATUSES];
             var monitoredBoards = userSettings[UserSettings.CONNECT_WISE_POLICY_CURRENT_TICKET_COUNT_BOARD];
@@ -493,7 +493,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
             CancellationToken cancellationToken = default
         )
         {
-            var (tickets, _) = await GetSlaTicketsAsync(startDate, endDate, companyId: companyId, includeClosedTickets: includeClosedTickets, cancellationToken: cancellationToken);
+            var (tickets, _) = await GetSlaTicketsAsync(startDate, endDate, company: companyId, includeClosedTickets: includeClosedTickets, cancellationToken: cancellationToken);
             return await BuildSlaResultAsync(tickets, startDate, endDate);
         }
 
