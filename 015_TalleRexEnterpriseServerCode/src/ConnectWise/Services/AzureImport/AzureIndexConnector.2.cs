@@ -343,7 +343,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
 
             // Boards and closed statuses come from the logged-in user's policy settings, so
             // results differ per user.
-            var userSettings = peo.GetUserSettings(CurrentUserHelper.LoggedInUser.UserId, CurrentUserHelper.LoggedInUser.Company.CompanyId, UserSettings.CONNECT_WISE_POLICY);
+            var userSettings = peo.GetUserSettings(_securityContext.User.UserId, _securityContext.User.UserId, UserSettings.CONNECT_WISE_POLICY);
             var boards = userSettings[UserSettings.CONNECT_WISE_POLICY_CURRENT_TICKET_COUNT_BOARD] ?? string.Empty;
             var closedStatuses = userSettings[UserSettings.CONNECT_WISE_POLICY_CLOSED_TICKET_STATUSES] ?? string.Empty;
 

@@ -30,7 +30,7 @@ public partial class AzureIndexConnector : IAzureIndexConnector
 			var user = _userDataConnector.GetUser(userId.Value);
 			// Members whose linked user is missing, inactive or not locally signed in are left
 			// out, so their tickets are dropped.
-			if (user == null || user.Status != UserStatus.Active || user.LoginStatus != UserLoginStatus.Local)
+			if (user == null || user.Status != UserStatus.Active || user.LoginStatus != UserLoginStatus.Enabled)
 			{
 				continue;
 			}
@@ -59,7 +59,7 @@ public partial class AzureIndexConnector : IAzureIndexConnector
 				cancellationToken: cancellationToken);
 		var hit = results.Value.GetResults().FirstOrDefault();
 		// An empty index yields DateTime.MinValue instead of throwing.
-		var utc = hit == null ? DateTime.MinValue : DateTimeExtensions.ToDateTime(hit.Document.LastUpdated);
+		var utc = hit == null ? DateTime.MinValue : TalleRex.EnterpriseServer.Code.Mapper.MapperStringExtensions.ToDateTime(hit.Document.LastUpdated);
 		return utc.ToUniversalTime();
 	}
 }

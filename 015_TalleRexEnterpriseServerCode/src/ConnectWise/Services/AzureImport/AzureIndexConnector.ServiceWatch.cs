@@ -110,6 +110,23 @@ public partial class AzureIndexConnector
             var includedUserIdList = await peo.GetUserIdsIncludedInServiceWatch();
             var includedUserIds = includedUserIdList.ToHashSet();
 
+            ServiceWatchTechnicianMetrics GetOrCreateRow(string identifier)
+            {
+                if (!rows.TryGetValue(identifier ?? string.Empty, out var row))
+                {
+                    row = new ServiceWatchTechnicianMetrics { MemberIdentifier = identifier };
+                    rows[identifier ?? string.Empty] = row;
+                }
+                return row;
+            }
+
+            string ResolveMemberName(string identifier, string fallbackName) =>
+                identifier != null && systemMembers.TryGetValue(identifier, out var member) && !string.IsNullOrWhiteSpace($"{member.FirstName} {member.LastName}")
+                    ? $"{member.FirstName} {member.LastName}".Trim()
+                    : fallbackName;
+
+            bool IsIncludedTech(ServiceWatchTechnicianMetrics row) => row.UserId.HasValue && includedUserIds.Contains(row.UserId.Value);
+
             // Only rows that pass IsIncludedTech are returned, but the summary totals below are
             // not filtered.
             List<ServiceWatchTechnicianMetrics> technicianMetrics = rows

@@ -79,7 +79,8 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
             IEmbeddingService embeddingService,
             ITaskManager taskManager,
             ITimeEntryService timeEntryService,
-            IConnectWiseController connectWiseController
+            IConnectWiseController connectWiseController,
+            Common.SecurityContext securityContext
         ) {
             _index = index;
             _userController = userController;
@@ -87,6 +88,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
             _taskManager = taskManager;
             _timeEntryService = timeEntryService;
             _connectWiseController = connectWiseController;
+            _securityContext = securityContext;
         }
 
         /// <summary>
@@ -454,7 +456,6 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
                 pageSize: pageSize,
                 ticketIds: ticketIds,
                 includeClosedTickets: false,
-                applyOwnerFallback: true,
                 cancellationToken: cancellationToken
             );
             return (tickets, count);
