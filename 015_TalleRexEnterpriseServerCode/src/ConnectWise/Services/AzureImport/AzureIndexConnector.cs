@@ -13,6 +13,7 @@ using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.EnterpriseServer.Code.CheckIn;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
+using TicketIndexBase = TalleRex.EnterpriseServer.Code.ConnectWise.Models.Ticket.TicketIndex;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
 {
@@ -78,7 +79,8 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
             IEmbeddingService embeddingService,
             ITaskManager taskManager,
             ITimeEntryService timeEntryService,
-            IConnectWiseController connectWiseController
+            IConnectWiseController connectWiseController,
+            Common.SecurityContext securityContext
         ) {
             _index = index;
             _userController = userController;
@@ -86,6 +88,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
             _taskManager = taskManager;
             _timeEntryService = timeEntryService;
             _connectWiseController = connectWiseController;
+            _securityContext = securityContext;
         }
 
         /// <summary>
@@ -177,7 +180,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
             }
             // The policy is read with fixed tenant and environment values of 1, not the requesting
             // user's settings, so every user gets the same status and board filter.
-            var userSettings = _userController.GetUserSettings(tenant: 1, localEnvironment: 1, UserSettings.CONNECT_WISE_POLICY);
+            var userSettings = _userController.GetUserSettings(1, 1, UserSettings.CONNECT_WISE_POLICY);
             // Apply ticket status policy: only include tickets whose status is not blacklisted
             var closedStatuses = userSettings[UserSettings.CONNECT_WISE_POLICY_CLOSED_TICKET_STATUSES];
             var monitoredBoards = userSettings[UserSettings.CONNECT_WISE_POLICY_CURRENT_TICKET_COUNT_BOARD];
@@ -243,7 +246,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
         /// <param name="cancellationToken">Cancellation token</param>
         public async Task<Dictionary<string, long>> GetAzureIndexTicketCountsByClients(int size, CancellationToken cancellationToken)
         {
-            var userSettings = _userController.GetUserSettings(tenant: 1, localEnvironment: 1, UserSettings.CONNECT_WISE_POLICY);
+            var userSettings = _userController.GetUserSettings(1, 1, UserSettings.CONNECT_WISE_POLICY);
             // Apply ticket status policy: only include tickets whose status is not blacklisted
             var closedStatuses = userSettings[UserSettings.CONNECT_WISE_POLICY_CLOSED_TICKET_STATUSES];
             var monitoredBoards = userSettings[UserSettings.CONNECT_WISE_POLICY_CURRENT_TICKET_COUNT_BOARD];
@@ -453,7 +456,6 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
                 pageSize: pageSize,
                 ticketIds: ticketIds,
                 includeClosedTickets: false,
-                applyOwnerFallback: true,
                 cancellationToken: cancellationToken
             );
             return (tickets, count);
@@ -492,7 +494,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
             CancellationToken cancellationToken = default
         )
         {
-            var (tickets, _) = await GetSlaTicketsAsync(startDate, endDate, companyId: companyId, includeClosedTickets: includeClosedTickets, cancellationToken: cancellationToken);
+            var (tickets, _) = await GetSlaTicketsAsync(startDate, endDate, company: companyId, includeClosedTickets: includeClosedTickets, cancellationToken: cancellationToken);
             return await BuildSlaResultAsync(tickets, startDate, endDate);
         }
 
