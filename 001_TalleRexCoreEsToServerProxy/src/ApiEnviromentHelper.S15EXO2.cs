@@ -94,5 +94,7 @@ namespace TalleRex.CoreEsToServerProxy {
         public Uri RemoveDisclaimerMember => new Uri(_baseUri, "MicrosoftOnlineServices/RemoveDisclaimerMember");
         public Uri ExoRemoveDisclaimer => new Uri(_baseUri, "MicrosoftOnlineServices/RemoveDisclaimer");
         public Uri GetMailEnabledSecurityGroups => new Uri(_baseUri, "MicrosoftOnlineServices/GetMailEnabledSecurityGroups");
+        public Uri GetMailboxStorageUsageDetailedV2 => new Uri(_baseUri, "MicrosoftOnlineServices/GetMailboxStorageUsageDetailedV2");
+        public Uri GetExchangeOnlineMailBoxesOfUser => new Uri(_baseUri, "MicrosoftOnlineServices/GetExchangeOnlineMailBoxes");
     }
 }

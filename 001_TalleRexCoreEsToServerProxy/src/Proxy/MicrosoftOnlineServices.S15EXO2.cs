@@ -24,7 +24,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
     /// </summary>
     public partial class MicrosoftOnlineServices : ServiceProxy
     {
-        public bool AddMailboxPermissionFullAccess(ExchangeOnlineCredentials credentials, string accessForIdentity, string accessByIdentity, bool automapping)
+        public bool AddMailboxPermissionFullAccess(ExchangeOnlineCredentials credentials, string accessForIdentity, string accessByIdentity, bool automapping = false)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(EnviromentHelper.AddMailboxPermissionFullAccess, new { credentials, accessForIdentity, accessByIdentity, automapping }));
             if (!response.IsSuccess) throw new Exception(response.Error);
@@ -263,16 +263,16 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             return response.Data;
         }
 
-        public List<ExchangeOnlineMessageTrace> GetMessageTrace(ExchangeOnlineCredentials credentials, GetMessageTraceRequest request)
+        public ExchangeOnlineMessageTrace[] GetMessageTrace(ExchangeOnlineCredentials credentials, GetMessageTraceRequest request)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<List<ExchangeOnlineMessageTrace>, object>(EnviromentHelper.GetMessageTrace, new { credentials, request }));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineMessageTrace[], object>(EnviromentHelper.GetMessageTrace, new { credentials, request }));
             if (!response.IsSuccess) throw new Exception(response.Error);
             return response.Data;
         }
 
-        public List<ExchangeOnlineMessageTraceDetail> GetMessageTraceDetail(ExchangeOnlineCredentials credentials, GetMessageTraceDetailRequest request)
+        public ExchangeOnlineMessageTraceDetail[] GetMessageTraceDetail(ExchangeOnlineCredentials credentials, GetMessageTraceDetailRequest request)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<List<ExchangeOnlineMessageTraceDetail>, object>(EnviromentHelper.GetMessageTraceDetail, new { credentials, request }));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineMessageTraceDetail[], object>(EnviromentHelper.GetMessageTraceDetail, new { credentials, request }));
             if (!response.IsSuccess) throw new Exception(response.Error);
             return response.Data;
         }
@@ -291,16 +291,16 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             return response.Data;
         }
 
-        public List<ExchangeOnlineQuarantineMessage> GetQuarantineMessages(ExchangeOnlineCredentials credentials, GetQuarantineMessagesRequest request)
+        public ExchangeOnlineQuarantineMessage[] GetQuarantineMessages(ExchangeOnlineCredentials credentials, GetQuarantineMessagesRequest request)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<List<ExchangeOnlineQuarantineMessage>, object>(EnviromentHelper.GetQuarantineMessages, new { credentials, request }));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineQuarantineMessage[], object>(EnviromentHelper.GetQuarantineMessages, new { credentials, request }));
             if (!response.IsSuccess) throw new Exception(response.Error);
             return response.Data;
         }
 
-        public List<ExchangeOnlineQuarantinePolicy> GetQuarantinePolicies(ExchangeOnlineCredentials credentials)
+        public ExchangeOnlineQuarantinePolicy[] GetQuarantinePolicies(ExchangeOnlineCredentials credentials)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<List<ExchangeOnlineQuarantinePolicy>, object>(EnviromentHelper.GetQuarantinePolicies, new { credentials }));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineQuarantinePolicy[], object>(EnviromentHelper.GetQuarantinePolicies, new { credentials }));
             if (!response.IsSuccess) throw new Exception(response.Error);
             return response.Data;
         }
@@ -326,9 +326,9 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             return response.Data;
         }
 
-        public List<ExchangeOnlineTenantAllowBlockListItem> GetTenantAllowBlockListItems(ExchangeOnlineCredentials credentials, string listType, string entry)
+        public ExchangeOnlineTenantAllowBlockListItem[] GetTenantAllowBlockListItems(ExchangeOnlineCredentials credentials, string listType, string entry)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<List<ExchangeOnlineTenantAllowBlockListItem>, object>(EnviromentHelper.GetTenantAllowBlockListItems, new { credentials, listType, entry }));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineTenantAllowBlockListItem[], object>(EnviromentHelper.GetTenantAllowBlockListItems, new { credentials, listType, entry }));
             if (!response.IsSuccess) throw new Exception(response.Error);
             return response.Data;
         }
@@ -361,9 +361,9 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             return response.Data;
         }
 
-        public List<ExchangeOnlineTenantAllowBlockListItem> NewTenantAllowBlockListItems(ExchangeOnlineCredentials credentials, NewTenantAllowBlockListItemRequest request)
+        public ExchangeOnlineTenantAllowBlockListItem[] NewTenantAllowBlockListItems(ExchangeOnlineCredentials credentials, NewTenantAllowBlockListItemRequest request)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<List<ExchangeOnlineTenantAllowBlockListItem>, object>(EnviromentHelper.NewTenantAllowBlockListItems, new { credentials, request }));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineTenantAllowBlockListItem[], object>(EnviromentHelper.NewTenantAllowBlockListItems, new { credentials, request }));
             if (!response.IsSuccess) throw new Exception(response.Error);
             return response.Data;
         }
@@ -429,9 +429,9 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             if (!response.IsSuccess) throw new Exception(response.Error);
         }
 
-        public List<ExchangeOnlineQuarantineMessage> SearchQuarantineMessages(ExchangeOnlineCredentials credentials, SearchQuarantineMessagesRequest request)
+        public ExchangeOnlineQuarantineMessage[] SearchQuarantineMessages(ExchangeOnlineCredentials credentials, SearchQuarantineMessagesRequest request)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<List<ExchangeOnlineQuarantineMessage>, object>(EnviromentHelper.SearchQuarantineMessages, new { credentials, request }));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineQuarantineMessage[], object>(EnviromentHelper.SearchQuarantineMessages, new { credentials, request }));
             if (!response.IsSuccess) throw new Exception(response.Error);
             return response.Data;
         }
@@ -622,6 +622,36 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         public async Task RemoveDisclaimerAsync(ExchangeOnlineCredentials credentials, string identity, string name)
         {
             var response = await SendPostRequestAsync(EnviromentHelper.ExoRemoveDisclaimer, new { credentials, identity, name });
+            if (!response.IsSuccess) throw new Exception(response.Error);
+        }
+
+        public ExchangeOnlineMailboxStorageUsageDetailed GetMailboxStorageUsageDetailedV2(ExchangeOnlineCredentials credentials, ExchangeOnlineMailboxTableItem exchangeOnlineMailbox)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineMailboxStorageUsageDetailed, object>(EnviromentHelper.GetMailboxStorageUsageDetailedV2, new { credentials, exchangeOnlineMailbox }));
+            if (!response.IsSuccess) throw new Exception(response.Error);
+            return response.Data;
+        }
+
+        // The mailboxes of the tenant, or the one of userPrincipalName (IExchangeOnlineServer.GetExchangeOnlineMailBoxes).
+        public ExchangeOnlineMailboxTableItem[] GetExchangeOnlineMailBoxes(ExchangeOnlineCredentials credentials, string userPrincipalName)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineMailboxTableItem[], object>(EnviromentHelper.GetExchangeOnlineMailBoxesOfUser, new { credentials, userPrincipalName }));
+            if (!response.IsSuccess) throw new Exception(response.Error);
+            return response.Data;
+        }
+
+        // All rules of the account's mailbox (no single rule identity).
+        public ExchangeOnlineMailboxRuleInstance[] GetMailboxRules(ExchangeOnlineCredentials credentials, string organizationid, string accountName)
+            => GetMailboxRules(credentials, organizationid, accountName, null);
+
+        // The contacts screen's list: mail contacts, the journaling contacts left out (those the journaling screen lists).
+        public List<ExchangeOnlineContactsTableItem> GetMailContacts(ExchangeOnlineCredentials credentials)
+            => GetMailContacts(credentials, (long)ExchangeOnlineContactsFilter.MailContacts);
+
+        // IExchangeOnlineServer.SetForwardingAddress with the forwarding SMTP address (credentials last, as there).
+        public void SetForwardingAddress(string accountName, bool enableForwarding, string forwardingAccountName, string forwardingSmtpAddress, bool forwardToBoth, ExchangeOnlineCredentials credentials)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.SetForwardingAddress, new { accountName, enableForwarding, forwardingAccountName, forwardingSmtpAddress, forwardToBoth, credentials }));
             if (!response.IsSuccess) throw new Exception(response.Error);
         }
 
