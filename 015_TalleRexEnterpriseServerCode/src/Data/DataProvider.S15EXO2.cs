@@ -3,6 +3,7 @@ using System.Data;
 using Microsoft.Data.SqlClient;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.Providers.Base.HostedSolution;
 
 namespace TalleRex.EnterpriseServer.Code.Data
 {
@@ -48,6 +49,19 @@ namespace TalleRex.EnterpriseServer.Code.Data
         {
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.Text,
                 "DELETE FROM dbo.GlobalExchangeOnlineTransportRuleTemplates WHERE Id = @Id", new SqlParameter("@Id", id));
+        }
+
+        public ExchangeMailboxRule GetExchangeOnlineMailboxRuleAutomatic(int itemId, int mailboxRuleId)
+        {
+            var rule = GetExchangeMailboxRule(mailboxRuleId);
+            return rule != null && rule.ItemId == itemId ? rule : null;
+        }
+
+        public void UpdateExchangeAccountType(int accountId, int accountType, bool isO365Account)
+        {
+            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.Text,
+                "UPDATE dbo.ExchangeAccounts SET AccountType = @AccountType, IsO365Account = @IsO365Account WHERE AccountID = @AccountID",
+                new SqlParameter("@AccountType", accountType), new SqlParameter("@IsO365Account", isO365Account), new SqlParameter("@AccountID", accountId));
         }
 
         private static SqlParameter[] GlobalTransportRuleTemplateParameters(GlobalExchangeOnlineTransportRuleTemplateDbModel template)

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
+using TalleRex.Providers.Base.HostedSolution;
 
 namespace TalleRex.EnterpriseServer.Code.Data
 {
@@ -17,5 +18,11 @@ namespace TalleRex.EnterpriseServer.Code.Data
         void UpdateGlobalExchangeOnlineTransportRuleTemplate(GlobalExchangeOnlineTransportRuleTemplateDbModel template);
 
         void DeleteGlobalExchangeOnlineTransportRuleTemplate(int id);
+
+        /// <summary>The mailbox rule of the item (with its AddToNewMailboxesAutomatically flag), null when the item holds no such rule.</summary>
+        ExchangeMailboxRule GetExchangeOnlineMailboxRuleAutomatic(int itemId, int mailboxRuleId);
+
+        /// <summary>Sets an account's ExchangeAccounts.AccountType and IsO365Account (no 018 procedure sets the type alone).</summary>
+        void UpdateExchangeAccountType(int accountId, int accountType, bool isO365Account);
     }
 }
