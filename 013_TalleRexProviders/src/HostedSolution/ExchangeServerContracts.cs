@@ -198,6 +198,12 @@ namespace TalleRex.Providers.HostedSolution
         // Of the list's mail flow settings: whether only authenticated senders may write to it
         // (the empty distribution lists report reads it).
         public bool RequireSenderAuthentication { get; set; }
+
+        // ExchangeOnlineController's names: the managers under the single name it reads, and the senders the list
+        // accepts from or rejects (its mail flow settings).
+        public ExchangeAccount[] ManagerAccount { get => ManagerAccounts; set => ManagerAccounts = value; }
+        public ExchangeAccount[] AcceptAccounts { get; set; }
+        public ExchangeAccount[] RejectAccounts { get; set; }
     }
 
     [Serializable]

@@ -90,5 +90,19 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices
 		public bool EmailSecurityEnabled { get; set; }
 
 		public bool DailyJournalEmailEnabled { get; set; }
+
+		// The panel account's fields ExchangeOnlineController lays over the cloud listing (ExchangeAccount's of the same
+		// names), and the mailbox's creation time as the usage listing reports it.
+		public ExchangeAccountStatus AccountStatus { get; set; }
+
+		public bool IsO365Account { get; set; }
+
+		public bool IsO365PasswordSynced { get; set; }
+
+		public bool O365WrongAccount { get; set; }
+
+		public int LevelId { get; set; }
+
+		public string WhenCreated { get; set; }
 	}
 }

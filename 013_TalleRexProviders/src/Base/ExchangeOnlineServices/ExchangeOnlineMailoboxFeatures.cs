@@ -54,5 +54,8 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices
         /// </summary>
         [PsObjectProperty("HiddenFromAddressListsEnabled")]
         public bool HideFromAdressBook { get; set; }
+        // The retention policy before the caller's change (ExchangeOnlineController seeds it from CurrentRetentionPolicy
+        // and compares the two when saving).
+        public string PrevRetentionPolicy { get; set; }
     }
 }

@@ -60,7 +60,9 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices
         /// </summary>
         Undefined,
         GuestMailUser,
-        DynamicDistributionGroup
+        DynamicDistributionGroup,
+        // The name ExchangeOnlineController answers for an account type with no recipient type.
+        None = Undefined
     }
 
     public enum ExchangeOnlineMobileDeviceStatus : int {
@@ -355,6 +357,12 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices
         [System.ComponentModel.Description("Mail-Enabled Security Group")]
         MailEnabledSecurityGroup,
 
-        ExtraAccount
+        ExtraAccount,
+
+        // Names ExchangeOnlineController maps recipient types to (a shared mailbox is listed among the mailboxes).
+        Users = User,
+        SharedMailbox = Mailbox,
+        SecurityGroups = SecurityGroup,
+        DistributionLists = DistributionList
     }
 }

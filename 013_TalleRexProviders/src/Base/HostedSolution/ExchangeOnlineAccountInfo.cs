@@ -27,7 +27,9 @@ namespace TalleRex.Providers.Base.HostedSolution
         ExportingDelete = 11,
         ExportingMailbox = 12,
         // A synced account whose mailbox is still being provisioned (the User Roles evaluator treats it as pending).
-        MailboxPending = 13
+        MailboxPending = 13,
+        // ExchangeOnlineController's name of an account the panel created whose Exchange Online creation is pending.
+        CreatinginExchange = PendingUserCreation
     }
 
     #endregion
@@ -77,6 +79,13 @@ namespace TalleRex.Providers.Base.HostedSolution
         // Exchange Online original is gone (nothing stores it yet; the sync only compares against it).
         DynamicDistributionList = OnlineDynamicDistributionList,
         OrphanedDistributionList = 23,
+        // Names ExchangeOnlineController uses: the online dynamic distribution list and the guest user above, and two
+        // types its account lookups leave aside (a mailbox of another kind, and a cloud-only account whose on-premises
+        // original is gone); nothing stores the last two yet.
+        DynamicDistributionGroup = OnlineDynamicDistributionList,
+        Guest = GuestUser,
+        OtherMailbox = 24,
+        StrandedCloudOnly = 25,
     }
 
     #endregion

@@ -152,6 +152,9 @@ namespace TalleRex.Providers.Base.HostedSolution
         public bool AutoRenewPassword { get; set; }
         public bool? SavePasswordToVault { get; set; }
         public bool ExcludeFromUsersWithoutManagerReport { get; set; }
+        // Whether the account's password is kept in sync with its Microsoft 365 user (ExchangeOnlineController shows it
+        // with the mailbox; OrganizationUser.IsO365PasswordSynced is the same flag of the user).
+        public bool IsO365PasswordSynced { get; set; }
     }
 
     /// <summary>

@@ -6,6 +6,9 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices.DistributionGroups
 		/// The first member is zero and is what an unset field holds.
 		/// </summary>
 		MailUniversalDistributionGroup,
-        MailUniversalSecurityGroup
+        MailUniversalSecurityGroup,
+        // Names ExchangeOnlineController sets: a distribution group and a mail-enabled security group.
+        Group = MailUniversalDistributionGroup,
+        Security = MailUniversalSecurityGroup
     }
 }
