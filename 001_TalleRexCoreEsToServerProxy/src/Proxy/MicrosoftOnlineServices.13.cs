@@ -179,11 +179,11 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         /// Returns the server's ResultObject without inspecting it. Only the transport-level
         /// IsSuccess is checked here, so callers must check the inner result themselves.
         /// </summary>
-        public ResultObject RemoveMailboxRule(ExchangeOnlineCredentials credentials, string organizationId, string accountName, string identity)
+        public TalleRex.Providers.Base.ResultObjects.ResultObject RemoveMailboxRule(ExchangeOnlineCredentials credentials, string organizationId, string accountName, string identity)
         {
             // organizationId and accountName travel as separate fields beside the rule identity.
             // The field names follow the parameter names exactly.
-            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<ResultObject, object>(EnviromentHelper.MosRemoveMailboxRule, new { credentials, organizationId, accountName, identity }));
+            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.Providers.Base.ResultObjects.ResultObject, object>(EnviromentHelper.MosRemoveMailboxRule, new { credentials, organizationId, accountName, identity }));
             if (!result.IsSuccess)
             {
                 throw new Exception(result.Error);
@@ -193,9 +193,9 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
 
         }
 
-        public ResultObject UpdateMailboxRule(ExchangeOnlineCredentials credentials, string organizationId, string accountName, ExchangeOnlineMailboxRule rule, string identity)
+        public TalleRex.Providers.Base.ResultObjects.ResultObject UpdateMailboxRule(ExchangeOnlineCredentials credentials, string organizationId, string accountName, ExchangeOnlineMailboxRule rule, string identity)
         {
-            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<ResultObject, object>(EnviromentHelper.MosUpdateMailboxRule, new { credentials, organizationId, accountName, identity }));
+            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.Providers.Base.ResultObjects.ResultObject, object>(EnviromentHelper.MosUpdateMailboxRule, new { credentials, organizationId, accountName, identity }));
             if (!result.IsSuccess)
             {
                 throw new Exception(result.Error);

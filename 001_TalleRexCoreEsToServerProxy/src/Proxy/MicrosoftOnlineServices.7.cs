@@ -151,12 +151,12 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             return result.Data;
         }
 
-        public ResultObject CreateRetentionPolicyTag(ExchangeOnlineCredentials credentials, ExchangeOnlineRetentionPolicyTag tag)
+        public TalleRex.Providers.Base.ResultObjects.ResultObject CreateRetentionPolicyTag(ExchangeOnlineCredentials credentials, ExchangeOnlineRetentionPolicyTag tag)
         {
             // Two levels of result apply here: the outer result reports whether the request itself
             // succeeded, while the returned ResultObject is the server's own outcome and is passed
             // back to the caller unchecked.
-            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<ResultObject>(EnviromentHelper.CreateRetentionPolicyTag, new
+            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.Providers.Base.ResultObjects.ResultObject>(EnviromentHelper.CreateRetentionPolicyTag, new
             {
                 credentials = credentials,
                 tag = tag
@@ -168,11 +168,11 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             return result.Data;
         }
 
-        public ResultObject UpdateRetentionPolicyTag(ExchangeOnlineCredentials credentials, ExchangeOnlineRetentionPolicyTag tag)
+        public TalleRex.Providers.Base.ResultObjects.ResultObject UpdateRetentionPolicyTag(ExchangeOnlineCredentials credentials, ExchangeOnlineRetentionPolicyTag tag)
         {
             // As with creation, only transport failure throws; a ResultObject reporting failure is
             // returned to the caller, who must inspect it.
-            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<ResultObject>(EnviromentHelper.UpdateRetentionPolicyTag, new
+            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.Providers.Base.ResultObjects.ResultObject>(EnviromentHelper.UpdateRetentionPolicyTag, new
             {
                 credentials = credentials,
                 tag = tag

@@ -15,6 +15,7 @@ using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.ExchangeOnlineServices.DistributionGroups;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Common.Filtering;
+using Utils = TalleRex.Providers.Base.Common.Utils;
 
 namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
 {

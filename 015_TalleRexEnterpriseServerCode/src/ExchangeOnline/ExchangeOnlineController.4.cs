@@ -20,6 +20,7 @@ using System.Collections.ObjectModel;
 using System.Data;
 using System.Globalization;
 using System.Linq;
+using Utils = TalleRex.Base.Common.Utils;
 
 namespace TalleRex.EnterpriseServer.Code.ExchangeOnline;
 

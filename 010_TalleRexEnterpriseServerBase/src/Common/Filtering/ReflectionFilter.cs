@@ -27,5 +27,13 @@ namespace TalleRex.EnterpriseServer.Base.Common.Filtering
                 return text != null && text.IndexOf(value, StringComparison.OrdinalIgnoreCase) >= 0;
             });
         }
+
+        // The paged lists' form: the filter applies only when the search column is one of the columns named (ignoring
+        // case); any other column keeps every item.
+        public static IEnumerable<T> ApplyFilter<T>(this IEnumerable<T> items, string filterColumn, string filterValue, params string[] columns)
+        {
+            var column = columns?.FirstOrDefault(c => string.Equals(c, filterColumn, StringComparison.OrdinalIgnoreCase));
+            return column == null ? items : ApplyFilter(items, column, filterValue);
+        }
     }
 }

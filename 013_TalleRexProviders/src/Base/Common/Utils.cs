@@ -137,5 +137,23 @@ namespace TalleRex.Providers.Base.Common
 
             return result;
         }
+
+        // ExchangeOnlineController's form: retries only while the failure's message contains retryOn (a freshly created
+        // object not yet found online); any other failure, or the last attempt's, is rethrown.
+        public static void RepeatingRunAttempts(int maximumRetryCount, int timeoutInMilliseconds, string retryOn, Action action)
+        {
+            for (var attempt = 1; ; attempt++)
+            {
+                try
+                {
+                    action?.Invoke();
+                    return;
+                }
+                catch (Exception ex) when (attempt < maximumRetryCount && ex.Message.Contains(retryOn))
+                {
+                    System.Threading.Thread.Sleep(timeoutInMilliseconds);
+                }
+            }
+        }
     }
 }
