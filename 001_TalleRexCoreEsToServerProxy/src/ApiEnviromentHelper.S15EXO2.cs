@@ -96,5 +96,6 @@ namespace TalleRex.CoreEsToServerProxy {
         public Uri GetMailEnabledSecurityGroups => new Uri(_baseUri, "MicrosoftOnlineServices/GetMailEnabledSecurityGroups");
         public Uri GetMailboxStorageUsageDetailedV2 => new Uri(_baseUri, "MicrosoftOnlineServices/GetMailboxStorageUsageDetailedV2");
         public Uri GetExchangeOnlineMailBoxesOfUser => new Uri(_baseUri, "MicrosoftOnlineServices/GetExchangeOnlineMailBoxes");
+        public Uri GetExchangeOnlineDistributionGroupsByMember => new Uri(_baseUri, "MicrosoftOnlineServices/GetExchangeOnlineDistributionGroupsByMember");
     }
 }

@@ -655,6 +655,13 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             if (!response.IsSuccess) throw new Exception(response.Error);
         }
 
+        public Collection<ExchangeOnlineDistributionGroupTableItem> GetExchangeOnlineDistributionGroupsByMember(ExchangeOnlineCredentials credentials, string memberPrimaryEmailAddress)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<Collection<ExchangeOnlineDistributionGroupTableItem>, object>(EnviromentHelper.GetExchangeOnlineDistributionGroupsByMember, new { credentials, memberPrimaryEmailAddress }));
+            if (!response.IsSuccess) throw new Exception(response.Error);
+            return response.Data;
+        }
+
         // Mail-enabled security groups of the tenant (no IExchangeOnlineServer member names the call; posted like its siblings).
         public ExchangeOnlineDistributionGroupTableItem[] GetMailEnabledSecurityGroups(ExchangeOnlineCredentials credentials)
         {

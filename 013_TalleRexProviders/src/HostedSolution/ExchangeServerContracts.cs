@@ -201,9 +201,13 @@ namespace TalleRex.Providers.HostedSolution
 
         // ExchangeOnlineController's names: the managers under the single name it reads, and the senders the list
         // accepts from or rejects (its mail flow settings).
-        public ExchangeAccount[] ManagerAccount { get => ManagerAccounts; set => ManagerAccounts = value; }
-        public ExchangeAccount[] AcceptAccounts { get; set; }
-        public ExchangeAccount[] RejectAccounts { get; set; }
+        public TalleRex.Providers.Base.HostedSolution.ExchangeAccount[] ManagerAccount
+        {
+            get => ManagerAccounts;
+            set => ManagerAccounts = value == null ? null : global::System.Linq.Enumerable.ToArray(global::System.Linq.Enumerable.OfType<ExchangeAccount>(value));
+        }
+        public TalleRex.Providers.Base.HostedSolution.ExchangeAccount[] AcceptAccounts { get; set; }
+        public TalleRex.Providers.Base.HostedSolution.ExchangeAccount[] RejectAccounts { get; set; }
     }
 
     [Serializable]

@@ -104,7 +104,7 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
 		}
 
 		private void ApplyFilterAndOrder(string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows,
-			ExchangeOnlineDistributionGroupTableItem[] onlineGroups, IEnumerable<ExchangeOnlineDistributionGroupTableItem> groupsFromDb, ExchangeOnlineDistributionGroupsPaged result)
+			IEnumerable<ExchangeOnlineDistributionGroupTableItem> onlineGroups, IEnumerable<ExchangeOnlineDistributionGroupTableItem> groupsFromDb, ExchangeOnlineDistributionGroupsPaged result)
 		{
 			// Online groups come first, so when a database account shares an email address
 			// (case-insensitive) with an online group, the online entry is kept and the database

@@ -25,6 +25,7 @@ using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.ExchangeOnlineServices.Contacts;
 using TalleRex.Providers.Base.HostedSolution;
 using Newtonsoft.Json;
+using TalleRex.EnterpriseServer.Base.Common.Filtering;
 
 namespace TalleRex.EnterpriseServer.Code.ExchangeOnline;
 

@@ -154,7 +154,7 @@ public partial class ExchangeOnlineController : IExchangeOnlineController
         return _packageController.Value.GetPackageServiceId(packageId, "MicrosoftOnlineServices");
     }
 
-    public MicrosoftOnlineServicesProxy GetExchangeOnlineServer(int serviceId, int itemId, TimeSpan? timeout = null)
+    public MicrosoftOnlineServicesProxy GetExchangeOnlineServer(int serviceId, int itemId = 0, TimeSpan? timeout = null)
     {
         MicrosoftOnlineServicesProxy microsoftOnlineServicesProxy = new MicrosoftOnlineServicesProxy();
         var serviceSettingsSoapProxyParameters = _microsoftOnlineServiceUtils.Value.GetMsolServiceAdditionalSettings(serviceId, itemId);

@@ -44,5 +44,10 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices
 		public bool? IsO365Account { get; set; }
 
 		public string RetentionPolicy { get; set; }
+
+		// The mailbox's creation time and recipient type, copied from its listing by ExchangeOnlineController.
+		public string WhenCreated { get; set; }
+
+		public ExchangeOnlineRecipientTypeDetails TypeDetails { get; set; }
 	}
 }

@@ -313,5 +313,9 @@ namespace TalleRex.Providers.Base.HostedSolution
 
         // The disclaimer's text, stored by 018's AddExchangeDisclaimer and set at Exchange.
         public string DisclaimerText { get; set; }
+
+        // The name of the disclaimer's Exchange Online transport rule: the unique name itself, the identity the
+        // enterprise server removes the rule by (RemoveDisclaimer(credentials, WSPUniqueName, WSPUniqueName)).
+        public static string GetExchangeOnlineRuleName(string wspUniqueName) => wspUniqueName;
     }
 }
