@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
@@ -28,6 +29,102 @@ namespace TalleRex.EnterpriseServer.Code.Common
                 MaxPriority = rules.Max(r => r.Priority),
                 TransportRulesCount = rules.Count
             };
+        }
+
+        // The stored rules' association with the online ones (038's ExchangeCommonHelper): each failure is written to the
+        // task and the caller goes on, as the online change has already been made.
+
+        /// <summary>
+        /// Makes the stored rules of the item match the given list by identity GUID: stored rules not in it are removed,
+        /// new ones added, the rest updated (each taking the item's id). A null list leaves them unchanged.
+        /// </summary>
+        public static void AssociateTransportRules(int itemId, List<ExchangeTransportRuleDbModel> rules, bool isO365, ITaskManager taskManager, IDataProvider dataProvider)
+        {
+            try
+            {
+                if (rules == null)
+                    return;
+
+                var rulesIds = rules.Select(x => x.IdentityGuid).ToList();
+                var rulesInDbIds = dataProvider.GetExchangeTransportRule(itemId, isO365).Select(x => x.IdentityGuid).ToList();
+                var removeRulesIds = rulesInDbIds.Where(x => !rulesIds.Contains(x)).ToList();
+
+                foreach (var id in removeRulesIds)
+                    dataProvider.RemoveExchangeTransportRule(id);
+
+                foreach (var id in rulesIds.Where(x => !rulesInDbIds.Contains(x)))
+                {
+                    var rule = rules.First(x => x.IdentityGuid == id);
+                    rule.ItemID = itemId;
+                    dataProvider.AddExchangeTransportRule(rule);
+                }
+
+                foreach (var id in rulesInDbIds.Where(x => !removeRulesIds.Contains(x)))
+                {
+                    var rule = rules.First(x => x.IdentityGuid == id);
+                    rule.ItemID = itemId;
+                    dataProvider.UpdateExchangeTransportRule(rule);
+                }
+            }
+            catch (Exception exception)
+            {
+                taskManager.WriteError(exception, "Error on assocation of transport rules. ItemId:'" + itemId + "'. Message: '" + exception.Message + "'.");
+            }
+        }
+
+        /// <summary>Stores the rule under the online identity; an identity that is no GUID is skipped.</summary>
+        public static void AddAssociationTransportRule(string identity, ExchangeTransportRuleDbModel rule, ITaskManager taskManager, IDataProvider dataProvider)
+        {
+            try
+            {
+                if (Guid.TryParse(identity, out var identityGuid))
+                {
+                    rule.IdentityGuid = identityGuid;
+                    dataProvider.AddExchangeTransportRule(rule);
+                }
+            }
+            catch (Exception exception)
+            {
+                taskManager.WriteError(exception, "Error on adding assocation of transport rule. Identity:'" + identity + "'. Message: '" + exception.Message + "'.");
+            }
+        }
+
+        public static void UpdateAssociationTransportRule(ExchangeTransportRuleDbModel rule, ITaskManager taskManager, IDataProvider dataProvider)
+        {
+            try
+            {
+                dataProvider.UpdateExchangeTransportRule(rule);
+            }
+            catch (Exception exception)
+            {
+                taskManager.WriteError(exception, "Error on updating assocation of transport rule. Identity:'" + rule.Id + "'. Message: '" + exception.Message + "'.");
+            }
+        }
+
+        public static void UpdateAssociationTransportRuleEnabledFieldOnly(string identity, bool enabled, ITaskManager taskManager, IDataProvider dataProvider)
+        {
+            try
+            {
+                if (Guid.TryParse(identity, out var identityGuid))
+                    dataProvider.UpdateExchangeTransportRuleEnabledFieldOnly(identityGuid, enabled);
+            }
+            catch (Exception exception)
+            {
+                taskManager.WriteError(exception, "Error on updating assocation of transport rule enabled field only. Identity:'" + identity + "'. Message: '" + exception.Message + "'.");
+            }
+        }
+
+        public static void RemoveAssociationTransportRule(int itemId, string identity, ITaskManager taskManager, IDataProvider dataProvider)
+        {
+            try
+            {
+                if (Guid.TryParse(identity, out var identityGuid))
+                    dataProvider.RemoveExchangeTransportRule(identityGuid);
+            }
+            catch (Exception exception)
+            {
+                taskManager.WriteError(exception, "Error on removing assocation of transport rule. Identity:'" + identity + "'. Message: '" + exception.Message + "'.");
+            }
         }
     }
 }
