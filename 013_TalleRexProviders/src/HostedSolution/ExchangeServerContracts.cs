@@ -198,6 +198,16 @@ namespace TalleRex.Providers.HostedSolution
         // Of the list's mail flow settings: whether only authenticated senders may write to it
         // (the empty distribution lists report reads it).
         public bool RequireSenderAuthentication { get; set; }
+
+        // ExchangeOnlineController's names: the managers under the single name it reads, and the senders the list
+        // accepts from or rejects (its mail flow settings).
+        public TalleRex.Providers.Base.HostedSolution.ExchangeAccount[] ManagerAccount
+        {
+            get => ManagerAccounts;
+            set => ManagerAccounts = value == null ? null : global::System.Linq.Enumerable.ToArray(global::System.Linq.Enumerable.OfType<ExchangeAccount>(value));
+        }
+        public TalleRex.Providers.Base.HostedSolution.ExchangeAccount[] AcceptAccounts { get; set; }
+        public TalleRex.Providers.Base.HostedSolution.ExchangeAccount[] RejectAccounts { get; set; }
     }
 
     [Serializable]

@@ -15,6 +15,7 @@ using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.ExchangeOnlineServices.DistributionGroups;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Common.Filtering;
+using Utils = TalleRex.Providers.Base.Common.Utils;
 
 namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
 {
@@ -103,7 +104,7 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
 		}
 
 		private void ApplyFilterAndOrder(string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows,
-			ExchangeOnlineDistributionGroupTableItem[] onlineGroups, IEnumerable<ExchangeOnlineDistributionGroupTableItem> groupsFromDb, ExchangeOnlineDistributionGroupsPaged result)
+			IEnumerable<ExchangeOnlineDistributionGroupTableItem> onlineGroups, IEnumerable<ExchangeOnlineDistributionGroupTableItem> groupsFromDb, ExchangeOnlineDistributionGroupsPaged result)
 		{
 			// Online groups come first, so when a database account shares an email address
 			// (case-insensitive) with an online group, the online entry is kept and the database
