@@ -70,7 +70,7 @@ public partial class CheckInApprovalService : ICheckInApprovalService
 
         int parentUserId;
         if (filters.ParentId == null)
-            parentUserId = _securityContext.User.ParentId ?? _securityContext.User.UserId;
+            parentUserId = _securityContext.User.EffectiveUserId;
         else
             parentUserId = filters.ParentId.Value;
 
