@@ -24,5 +24,8 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
         /// Nullable; null means no Azure object id is recorded.
         /// </summary>
         public Guid? AzureObjectId { get; set; }
+
+        // The UKG (UltiPro) location code (018 Migration 4253's OrganizationLocations.LocationCode).
+        public string LocationCode { get; set; }
     }
 }

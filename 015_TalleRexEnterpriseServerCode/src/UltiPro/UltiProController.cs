@@ -151,7 +151,7 @@ namespace TalleRex.EnterpriseServer.Code.UltiPro
 					// the records that may be disabled or ticketed.
 					var usersFromUltiProDeleted = usersData.Where(e =>
 						e.EmployeeStatus == EmployeeStatus.Terminated ||
-						e.EmployeeStatus == EmployeeStatus.Leave);
+						e.EmployeeStatus == EmployeeStatus.LeaveOfAbsence);
 
 					ProcessUkgDeletedUsers(testMode, itemId, result, usersFromUltiProDeleted, users, organizationSettings, skipAfterHours);
 				}
@@ -204,7 +204,7 @@ namespace TalleRex.EnterpriseServer.Code.UltiPro
 					// The && binds tighter than the ||, so each status is checked against its own
 					// setting.
 					if (ultiProUserData.EmployeeStatus == EmployeeStatus.Terminated && organizationSettings.AllowDisableUkgTerminatedUser ||
-						ultiProUserData.EmployeeStatus == EmployeeStatus.Leave && organizationSettings.AllowDisableUkgLeaveUser)
+						ultiProUserData.EmployeeStatus == EmployeeStatus.LeaveOfAbsence && organizationSettings.AllowDisableUkgLeaveUser)
 					{
 						using (var db = _dbContextFactory.Create())
 						{
@@ -257,7 +257,7 @@ namespace TalleRex.EnterpriseServer.Code.UltiPro
 
 					// This block is not an else of the Terminated block. A record goes through
 					// only the block that matches its status.
-					if (ultiProUserData.EmployeeStatus == EmployeeStatus.Leave &&
+					if (ultiProUserData.EmployeeStatus == EmployeeStatus.LeaveOfAbsence &&
 					    organizationSettings.CreateUkgTicketForLeaveUser)
 					{
 						ticketCommentTemplate = $"Confirm Deletion: User ({{0}}) is in \"Leave of Absence\" state " +

@@ -15,5 +15,13 @@ namespace TalleRex.Providers.Base.HostedSolution
                 || accountType == ExchangeAccountType.OnlineRoomMailbox
                 || accountType == ExchangeAccountType.OnlineEquipmentMailbox;
         }
+
+        /// <summary>
+        /// True for the accounts that stand for a person: a directory user or its Exchange Online mailbox.
+        /// </summary>
+        public static bool IsUserOrOnlineMailbox(this ExchangeAccountType accountType)
+        {
+            return accountType == ExchangeAccountType.User || accountType == ExchangeAccountType.OnlineMailbox;
+        }
     }
 }

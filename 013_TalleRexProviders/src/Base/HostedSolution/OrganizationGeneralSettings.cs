@@ -124,5 +124,11 @@ namespace TalleRex.Providers.Base.HostedSolution
         public int? NotifyAboutEmptyDistributionListsAtDayOfWeek { get; set; }
         public bool SendEmptyDistributionListsNotificationToGroupManager { get; set; }
         public int? SendEmptyDistributionListsNotificationToGroupManagerAtDayOfWeek { get; set; }
+        // UKG (UltiPro) web API: its base URL and the user whose "user:password" UltiProApiClient sends; the HR
+        // manager's email address the UKG delete-user ticket is assigned to (its contact).
+        public string UltimateApiBaseUrl { get; set; }
+        public string UltimateApiUserName { get; set; }
+        public string UltimateApiPassword { get; set; }
+        public string AssignUkgTicketToHrManager { get; set; }
     }
 }
