@@ -379,7 +379,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
             // Only tickets for this object id whose UserIsRisky flag is true count. A user with no
             // such ticket is left out of all three sheets, even if the identity service reports
             // risk.
-            return db.ConnectWiseRiskDetectionTickets.Any(t => t.UserId == userId && t.UserIsRisky == true);
+            return db.ConnectWiseRiskDetectionTickets.Any(t => t.AzureObjectId == userId && t.UserIsRisky == true);
         }
         private List<RiskyUserModel> GetRiskyUsers(int orgId)
         {

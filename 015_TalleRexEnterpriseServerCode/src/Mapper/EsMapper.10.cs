@@ -24,6 +24,7 @@ public static partial class EsMapper
     public static partial Data.Entity.Entities.AzureDefenderMachineIpEntity? ToAzureDefenderMachineIpEntity(Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP.WindowsDefenderMachineIpAddress? source);
 
     // RiskyUser
+    [MapProperty(nameof(Data.Entity.Entities.ConnectWiseRiskDetectionTicketsEntity.AzureObjectId), nameof(Base.MicrosoftOnlineServices.RiskyUser.UserId))]
     public static partial Base.MicrosoftOnlineServices.RiskyUser? ToRiskyUser(Data.Entity.Entities.ConnectWiseRiskDetectionTicketsEntity? source);
 
     // BackgroundTask

@@ -124,5 +124,69 @@ namespace TalleRex.Providers.Base.HostedSolution
         public int? NotifyAboutEmptyDistributionListsAtDayOfWeek { get; set; }
         public bool SendEmptyDistributionListsNotificationToGroupManager { get; set; }
         public int? SendEmptyDistributionListsNotificationToGroupManagerAtDayOfWeek { get; set; }
+
+        // s15cw2: the organization's ConnectWise overrides ConnectWiseSyncTaskLogic reads (each group's *OverrideGlobalPolicy flag
+        // replaces the group's fields of ConnectWisePolicySettingsModel; each type is that model field's type).
+        public bool ConnectWiseContactOverrideGlobalPolicy { get; set; }
+        public string ConnectWiseContactPortalSecurityLevelName { get; set; }
+        public string ConnectWiseInactiveContactTicketStatusName { get; set; }
+        public string ConnectWiseTicketDomainRecordsDoesNotExistBoardName { get; set; }
+        public double? ConnectWiseTicketDomainRecordsDoesNotExistBudgetHours { get; set; }
+        public bool ConnectWiseTicketDomainRecordsDoesNotExistOverrideGlobalPolicy { get; set; }
+        public string ConnectWiseTicketDomainRecordsDoesNotExistPriorityName { get; set; }
+        public string ConnectWiseTicketDomainRecordsDoesNotExistSubTypeName { get; set; }
+        public string ConnectWiseTicketDomainRecordsDoesNotExistTypeName { get; set; }
+        public bool ConnectWiseTicketEmailSecurityAlertAutoCloseEnabled { get; set; }
+        public string ConnectWiseTicketEmailSecurityAlertAutoCloseStatusName { get; set; }
+        public string ConnectWiseTicketEmailSecurityAlertBoardName { get; set; }
+        public double? ConnectWiseTicketEmailSecurityAlertBudgetHours { get; set; }
+        public int? ConnectWiseTicketEmailSecurityAlertGetDataWithinLastXDays { get; set; }
+        public bool ConnectWiseTicketEmailSecurityAlertOverrideGlobalPolicy { get; set; }
+        public string ConnectWiseTicketEmailSecurityAlertSubTypeName { get; set; }
+        public string ConnectWiseTicketEmailSecurityAlertTypeName { get; set; }
+        public bool ConnectWiseTicketExpiringAppleCertificateAutoCloseEnabled { get; set; }
+        public string ConnectWiseTicketExpiringAppleCertificateAutoCloseStatusName { get; set; }
+        public string ConnectWiseTicketExpiringAppleCertificateBoardName { get; set; }
+        public double? ConnectWiseTicketExpiringAppleCertificateBudgetHours { get; set; }
+        public bool ConnectWiseTicketExpiringAppleCertificateOverrideGlobalPolicy { get; set; }
+        public string ConnectWiseTicketExpiringAppleCertificateSubTypeName { get; set; }
+        public string ConnectWiseTicketExpiringAppleCertificateTypeName { get; set; }
+        public bool ConnectWiseTicketIncidentAutoCloseEnabled { get; set; }
+        public string ConnectWiseTicketIncidentBoardName { get; set; }
+        public double? ConnectWiseTicketIncidentBudgetHours { get; set; }
+        public bool ConnectWiseTicketIncidentOverrideGlobalPolicy { get; set; }
+        public string ConnectWiseTicketIncidentPriorityEmergency { get; set; }
+        public string ConnectWiseTicketIncidentPriorityHigh { get; set; }
+        public string ConnectWiseTicketIncidentPriorityInformational { get; set; }
+        public string ConnectWiseTicketIncidentPriorityLow { get; set; }
+        public string ConnectWiseTicketIncidentPriorityMedium { get; set; }
+        public bool ConnectWiseTicketIncidentPriorityOverrideGlobalPolicy { get; set; }
+        public string ConnectWiseTicketIncidentSubTypeName { get; set; }
+        public string ConnectWiseTicketIncidentTypeName { get; set; }
+        public string ConnectWiseTicketRecommendationBoardName { get; set; }
+        public double? ConnectWiseTicketRecommendationBudgetHours { get; set; }
+        public bool ConnectWiseTicketRecommendationOverrideGlobalPolicy { get; set; }
+        public string ConnectWiseTicketRecommendationSubTypeName { get; set; }
+        public string ConnectWiseTicketRecommendationTypeName { get; set; }
+        public bool ConnectWiseTicketRiskDetectionAutoCloseEnabled { get; set; }
+        public string ConnectWiseTicketRiskDetectionBoardName { get; set; }
+        public double? ConnectWiseTicketRiskDetectionBudgetHours { get; set; }
+        public string ConnectWiseTicketRiskDetectionCloseStateName { get; set; }
+        public bool ConnectWiseTicketRiskDetectionOverrideGlobalPolicy { get; set; }
+        public string ConnectWiseTicketRiskDetectionSubTypeName { get; set; }
+        public string ConnectWiseTicketRiskDetectionTypeName { get; set; }
+        public string ConnectWiseTicketSecurityComplianceBaselinePolicyAutoCloseStatusName { get; set; }
+        public string ConnectWiseTicketSecurityComplianceBaselinePolicyBoardName { get; set; }
+        public double? ConnectWiseTicketSecurityComplianceBaselinePolicyBudgetHours { get; set; }
+        public bool ConnectWiseTicketSecurityComplianceBaselinePolicyOverrideGlobalPolicy { get; set; }
+        public string ConnectWiseTicketSecurityComplianceBaselinePolicySubTypeName { get; set; }
+        public string ConnectWiseTicketSecurityComplianceBaselinePolicyTypeName { get; set; }
+        public string ConnectWiseTicketSecurityComplianceIntuneMdmUserScopeBoardName { get; set; }
+        public string ConnectWiseTicketSecurityComplianceIntuneMdmUserScopeSubTypeName { get; set; }
+        public string ConnectWiseTicketSecurityComplianceIntuneMdmUserScopeTypeName { get; set; }
+        public bool DisableAutoCreationForOversizedMailbox { get; set; }
+        public bool DisableOpportunityAutoCreationForSharePointStorage { get; set; }
+        public bool DisableTicketAutoCreationForSharePointStorage { get; set; }
+        public bool IgnoreOversizedMailbox { get; set; }
     }
 }

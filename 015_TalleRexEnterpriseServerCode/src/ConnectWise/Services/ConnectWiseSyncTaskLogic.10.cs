@@ -356,7 +356,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                         // value checked for duplicates above.
                         var userExternalKey = riskySignIn.UserId;
                         var riskDetectionExternalKey = riskySignIn.RequestId;
-                        var riskDetectionType = RiskDetectionType.SignIn;
+                        var riskDetectionType = RiskDetectionType.RiskySignIn;
                         
                         CreateOrUpdateRiskyTicketWithTransaction(orgId, connectWiseApiClient, dbContext, userExternalKey,
                             ticketToCreate, riskDetectionType, riskDetectionExternalKey, createdTicketItem, connectWisePolicySettings, inputData);

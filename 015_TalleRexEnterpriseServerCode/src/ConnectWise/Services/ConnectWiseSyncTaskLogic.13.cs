@@ -319,7 +319,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
             {
                 sb.AppendLine($"Auto-Remediation: {(securityComplianceBaselinePolicySettingState.IsAutoRemediation ? "Yes" : "No")}");
             }
-            sb.AppendLine($"Date: {securityComplianceBaselinePolicySettingState.UpdatedDate.ToString("G", System.Globalization.CultureInfo.CurrentCulture)}");
+            sb.AppendLine($"Date: {securityComplianceBaselinePolicySettingState.UpdatedDate.ToString("G", global::System.Globalization.CultureInfo.CurrentCulture)}");
 
             return sb.ToString();
         }

@@ -237,7 +237,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
 
         private static string BuildEmailSecurityAlertInitialDescription(SecurityAlert emailSecurityAlert)
         {
-            var description = new System.Text.StringBuilder();
+            var description = new global::System.Text.StringBuilder();
             var comments = emailSecurityAlert.Comments != null && emailSecurityAlert.Comments.Any() ? string.Join(", ", emailSecurityAlert.Comments) : string.Empty;
             var sourceMaterials = emailSecurityAlert.SourceMaterials != null && emailSecurityAlert.SourceMaterials.Any() ? string.Join(", ", emailSecurityAlert.SourceMaterials) : string.Empty;
             // All users are listed in the description, unlike the summary, which names only the

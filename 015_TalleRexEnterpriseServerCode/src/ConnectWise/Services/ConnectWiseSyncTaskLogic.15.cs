@@ -98,8 +98,8 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                             // dismissed. The record is marked closed so it is not checked again,
                             // and no report item is added because nothing was changed.
                             if (securityAlert == null ||
-                                securityAlert.Status?.EnumValue == SecurityAlertStatus.resolved ||
-                                securityAlert.Status?.EnumValue == SecurityAlertStatus.dismissed)
+                                securityAlert.Status?.EnumValue == SecurityAlertStatus.Resolved ||
+                                securityAlert.Status?.EnumValue == SecurityAlertStatus.Dismissed)
                             {
                                 _taskManager.Write($"Email Security Alert id: '{connectWiseEmailSecurityAlert.EmailSecurityAlertId}' is " +
                                                       $"{(securityAlert != null ? $"already resolved (Status: '{securityAlert.Status?.EnumValue}')" : "not found")}.");
@@ -119,7 +119,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                                     new SecurityAlertUpdateStatusModel
                                     {
                                         Id = connectWiseEmailSecurityAlert.EmailSecurityAlertId,
-                                        Status = SecurityAlertStatus.resolved,
+                                        Status = SecurityAlertStatus.Resolved,
                                         Comments = new[] { EmailSecurityAlert_AutoClosed },
                                         VendorInformation = securityAlert.VendorInformation == null
                                             ? null
@@ -187,8 +187,8 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                             // resolved or dismissed. A missing alert also leaves it open, unlike
                             // in the closed-ticket branch.
                             if (securityAlert == null ||
-                                (securityAlert.Status?.EnumValue != SecurityAlertStatus.resolved &&
-                                 securityAlert.Status?.EnumValue != SecurityAlertStatus.dismissed))
+                                (securityAlert.Status?.EnumValue != SecurityAlertStatus.Resolved &&
+                                 securityAlert.Status?.EnumValue != SecurityAlertStatus.Dismissed))
                             {
                                 // We cannot auto-close the ticket because the alert on AzureAD has a different status
                                 // we don't change the ticket status

@@ -85,15 +85,15 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
         /// </summary>
         private List<(DomainInfo DomainInfo, DomainTxtRecords TxtRecordsInfo)> FilterDomainsWithTxtRecordsInfoByType(List<(DomainInfo DomainInfo, DomainTxtRecords TxtRecordsInfo)> domains, ConnectWiseDomainRecordsDoesNotExistType type)
         {
-            if (type == ConnectWiseDomainRecordsDoesNotExistType.Dkim)
+            if (type == ConnectWiseDomainRecordsDoesNotExistType.DKIM)
             {
                 return domains.Where(d => !d.DomainInfo.CwDisableTicketCreationDkimDnsMissing && NeedsTicket(d.TxtRecordsInfo.DkimState)).ToList();
             }
-            if (type == ConnectWiseDomainRecordsDoesNotExistType.Spf)
+            if (type == ConnectWiseDomainRecordsDoesNotExistType.SPF)
             {
                 return domains.Where(d => !d.DomainInfo.CwDisableTicketCreationSpfDnsMissing && NeedsTicket(d.TxtRecordsInfo.SpfState)).ToList();
             }
-            if (type == ConnectWiseDomainRecordsDoesNotExistType.Dmarc)
+            if (type == ConnectWiseDomainRecordsDoesNotExistType.DMARC)
             {
                 return domains.Where(d => !d.DomainInfo.CwDisableTicketCreationDmarcDnsMissing && NeedsTicket(d.TxtRecordsInfo.DmarcState)).ToList();
             }
@@ -123,9 +123,9 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
             }
             return type switch
             {
-                ConnectWiseDomainRecordsDoesNotExistType.Dkim => records.DkimState,
-                ConnectWiseDomainRecordsDoesNotExistType.Spf => records.SpfState,
-                ConnectWiseDomainRecordsDoesNotExistType.Dmarc => records.DmarcState,
+                ConnectWiseDomainRecordsDoesNotExistType.DKIM => records.DkimState,
+                ConnectWiseDomainRecordsDoesNotExistType.SPF => records.SpfState,
+                ConnectWiseDomainRecordsDoesNotExistType.DMARC => records.DmarcState,
                 _ => MailAuthRecordState.Missing,
             };
         }
@@ -269,7 +269,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                 {
                     // The description carries the domain name plus a fixed line. The summary
                     // repeats the domain name so tickets can be told apart in the board list.
-                    var sb = new System.Text.StringBuilder();
+                    var sb = new global::System.Text.StringBuilder();
                     sb.AppendLine($"Domain Name: {domainsRecordsDoesNotExist.DomainInfo.DomainName}");
                     sb.AppendLine($"Domain has Non-Compliant DMARC record");
 
@@ -359,7 +359,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
             ConnectWiseDomainRecordsDoesNotExistType type,
             MailAuthRecordState state)
         {
-            var sb = new System.Text.StringBuilder();
+            var sb = new global::System.Text.StringBuilder();
             sb.AppendLine($"Domain Name: {domain.DomainName}");
             // The two texts separate a record that is known but not visible in public DNS from one
             // that is absent everywhere.

@@ -29,11 +29,11 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
         {
             switch (type)
             {
-                case ConnectWiseDomainRecordsDoesNotExistType.Dkim:
+                case ConnectWiseDomainRecordsDoesNotExistType.DKIM:
                     return ConnectWiseSyncTicketsInfoReportDataItemType.DomainDkimRecordsDoesNotExist;
-                case ConnectWiseDomainRecordsDoesNotExistType.Spf:
+                case ConnectWiseDomainRecordsDoesNotExistType.SPF:
                     return ConnectWiseSyncTicketsInfoReportDataItemType.DomainSpfRecordsDoesNotExist;
-                case ConnectWiseDomainRecordsDoesNotExistType.Dmarc:
+                case ConnectWiseDomainRecordsDoesNotExistType.DMARC:
                     return ConnectWiseSyncTicketsInfoReportDataItemType.DomainDmarcRecordsDoesNotExist;
                 default:
                     throw new NotImplementedException(

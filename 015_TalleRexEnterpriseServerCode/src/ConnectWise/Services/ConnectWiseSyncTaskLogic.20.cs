@@ -57,7 +57,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                 // Attachments are collected here, and the empty-report check further down counts
                 // them. It counts only reports that were actually produced, not reports that were
                 // requested.
-                List<Attachment> attachments = [];
+                List<global::System.Net.Mail.Attachment> attachments = [];
 
                 //Generate sync contacts report
                 byte[] excelData;

@@ -57,7 +57,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                     "connectwise-sync-overused-mailboxes");
                 var fileName = $"MailboxesSpaceReport-{orgName}.xlsx";
 
-                var attachments = new List<System.Net.Mail.Attachment>();
+                var attachments = new List<global::System.Net.Mail.Attachment>();
                 _mailHelper.Value.AddExcelAttachment(attachments, fileName, reportFile);
 
                 var templateHashtable = MailboxesSpaceReportCustomerLetterExtension.GetModel(orgName)

@@ -146,7 +146,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                                 db,
                                 rd.UserId,
                                 newTicket,
-                                RiskDetectionType.Detection,
+                                RiskDetectionType.RiskDetection,
                                 rd.Id,
                                 reportItem,
                                 connectWisePolicySettings,
@@ -225,9 +225,9 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                     RiskyId = riskEventId,
                     RiskyType = riskDetectionType switch
                     {
-                        RiskDetectionType.SignIn => RiskyType.SignIn,
-                        RiskDetectionType.User => RiskyType.User,
-                        RiskDetectionType.Detection => RiskyType.Detection,
+                        RiskDetectionType.RiskySignIn => RiskyType.SignIn,
+                        RiskDetectionType.RiskyUser => RiskyType.User,
+                        RiskDetectionType.RiskDetection => RiskyType.Detection,
                         RiskDetectionType.None => throw new InvalidCastException($"Invalid risk detection type: {riskDetectionType}"),
                         _ => throw new ArgumentOutOfRangeException(nameof(riskDetectionType), riskDetectionType, null)
                     },
@@ -252,8 +252,8 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
             // detection ids when searched for in a description.
             var eventIdForTicket = riskDetectionType switch
             {
-                RiskDetectionType.SignIn => "RiskySignIn:" + riskEventId,
-                RiskDetectionType.User => "RiskyUser:" + riskEventId,
+                RiskDetectionType.RiskySignIn => "RiskySignIn:" + riskEventId,
+                RiskDetectionType.RiskyUser => "RiskyUser:" + riskEventId,
                 _ => riskEventId
             };
             // At most one open ticket per user is the rule: with an open row the detection is

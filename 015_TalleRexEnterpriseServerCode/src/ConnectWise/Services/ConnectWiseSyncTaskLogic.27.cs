@@ -532,7 +532,7 @@ public partial class ConnectWiseSyncTaskLogic : IConnectWiseSyncTaskLogic
         // AssumeUniversal with AdjustToUniversal reads a zone-less value as UTC and keeps it UTC,
         // e.g. "2024-05-01T10:00:00" gives 10:00 UTC with Kind Utc; null or unparsable text
         // returns false.
-        return DateTime.TryParse(value, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AdjustToUniversal | System.Globalization.DateTimeStyles.AssumeUniversal, out utc);
+        return DateTime.TryParse(value, global::System.Globalization.CultureInfo.InvariantCulture, global::System.Globalization.DateTimeStyles.AdjustToUniversal | global::System.Globalization.DateTimeStyles.AssumeUniversal, out utc);
     }
 
     internal static readonly ExchangeAccountType[] ContactSyncAccountTypes =

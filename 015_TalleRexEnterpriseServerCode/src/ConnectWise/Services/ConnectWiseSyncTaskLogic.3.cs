@@ -495,7 +495,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
         /// </summary>
         private string BuildIncidentInitialDescription(MicrosoftDefenderIncident incident)
         {
-            var sb = new System.Text.StringBuilder();
+            var sb = new global::System.Text.StringBuilder();
             var tags = incident.Tags != null && incident.Tags.Length > 0 ? string.Join(", ", incident.Tags) : string.Empty;
             sb.AppendLine($"Incident Id: {incident.IncidentId}");
             sb.AppendLine($"Incident Uri: {incident.IncidentUri}");
@@ -514,7 +514,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
             sb.AppendLine($"Assigned To: {incident.AssignedTo ?? string.Empty}");
             sb.AppendLine($"Classification: {incident.Classification ?? string.Empty}");
             sb.AppendLine($"Determination: {incident.Determination ?? string.Empty}");
-            sb.AppendLine($"Created Date: {(incident.CreatedTime.HasValue ? incident.CreatedTime.Value.ToString("G", System.Globalization.CultureInfo.CurrentCulture) : string.Empty)}");
+            sb.AppendLine($"Created Date: {(incident.CreatedTime.HasValue ? incident.CreatedTime.Value.ToString("G", global::System.Globalization.CultureInfo.CurrentCulture) : string.Empty)}");
 
             var alertEntitiesDescription = BuildIncidentAlertEntitiesDescription(incident);
             // The alert entities section is added only when it has visible text.
