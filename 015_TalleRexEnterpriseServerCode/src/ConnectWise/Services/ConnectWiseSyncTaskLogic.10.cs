@@ -220,8 +220,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                     riskySigninDays,
                     getRiskDetectionPolicySyncFromLastSuccessfulTask 
                         ? lastSuccessfulTaskRiskDetectionPolicySettings.RiskDetectionPolicy.RiskSigninStates.Select(x => (RiskySignInRiskState)x).ToArray()
-                        : azureRiskDetectionPolicy.RiskSigninStates.Select(x => (RiskySignInRiskState) x).ToArray(),
-                    returnOnlyActive: false);
+                        : azureRiskDetectionPolicy.RiskSigninStates.Select(x => (RiskySignInRiskState) x).ToArray());
 
 
                 // The count is logged before the null check, so a null list shows as an empty

@@ -140,7 +140,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                 IntuneApplePushNotificationCertificate appleCert =
                     _microsoftOnlineServicesController.Value.GetIntuneApplePushNotificationCertificate(
                         itemId: orgId,
-                        addLog: false
+                        suppressErrorLog: true
                     );
 
                 // A missing certificate, or one with Unknown status, is treated as not set up, and
@@ -158,7 +158,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                 // Expiring and Expired are read from the converted compliance status, while the
                 // Valid branch reads the raw Intune status; a certificate in neither state leaves
                 // both tickets and records untouched.
-                if (cert.SecurityComplianceStatus == SecurityComplianceAppleEnrollmentMDMPushCertificateStatusEnum.Expiring ||
+                if (cert.SecurityComplianceStatus == SecurityComplianceAppleEnrollmentMDMPushCertificateStatusEnum.ExpiringSoon ||
                     cert.SecurityComplianceStatus == SecurityComplianceAppleEnrollmentMDMPushCertificateStatusEnum.Expired)
                 {
                     // A ticket is created only when no record exists yet for this serial number,
@@ -238,7 +238,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                     ConnectWiseApiCreateTicketModel createTicketInfo =
                         new ConnectWiseApiCreateTicketModel()
                         {
-                            Summary = certToAdd.SecurityComplianceStatus == SecurityComplianceAppleEnrollmentMDMPushCertificateStatusEnum.Expiring ?
+                            Summary = certToAdd.SecurityComplianceStatus == SecurityComplianceAppleEnrollmentMDMPushCertificateStatusEnum.ExpiringSoon ?
                             TicketName_AppleCertificateExpiringSoon : TicketName_AppleCertificateExpired,
                             InitialDescription = BuildExpiringAppleCertificateInitialDescription(certToAdd),
                             CompanyIdentifier = customerConnectWiseCompanyId,
@@ -368,7 +368,8 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                 List<ConnectWiseExpiringAppleCertificate> existingConnectWiseCertificates =
                     _connectWiseController.Value.GetConnectWiseExpiringAppleCertificates(
                         itemId: orgId,
-                        nullableIsTicketClosed: false
+                        expiringAppleCertificateIds: null,
+                        isTicketClosed: false
                     );
 
                 foreach (ConnectWiseExpiringAppleCertificate existingConnectWiseCertificate in existingConnectWiseCertificates)
@@ -442,7 +443,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                             // the record stays open and the next run retries.
                             connectWiseApiClient.UpdateTicketStatus(
                                ticketId: existingConnectWiseCertificate.TicketId,
-                               ticketUpdateStatusId: ticketUpdateStatusId);
+                               statusId: ticketUpdateStatusId);
 
                             // The record is marked closed only outside test mode; in test mode the
                             // ticket is still reported as auto-closed while nothing is written.

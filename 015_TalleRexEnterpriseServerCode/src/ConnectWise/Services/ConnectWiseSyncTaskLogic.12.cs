@@ -422,7 +422,7 @@ public partial class ConnectWiseSyncTaskLogic : IConnectWiseSyncTaskLogic
                  {
                      _taskManager.Write($"Ticket with id:'{record.TicketId}' doesn't exist anymore or access is forbidden. " +
                                         $"The ticket will be marked as closed in the database. " +
-                                        $"ConnectWise Exception: {this.ParseConnectWiseApiException(e)}");
+                                        $"ConnectWise Exception: {ParseConnectWiseApiException(e)}");
 
                      record.IsTicketClosed = true;
                      _connectWiseController.Value.UpdateConnectWiseExpiringAppleVppToken(record);

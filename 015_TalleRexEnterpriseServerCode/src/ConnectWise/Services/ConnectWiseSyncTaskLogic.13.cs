@@ -58,14 +58,14 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                 // and filtered per setting below, so a ticket created during this loop is not seen
                 // again in the same run.
                 var connectWiseSecurityComplianceBaselinePolicyTickets =
-                    _connectWiseController.Value.GetConnectWiseSecurityComplianceBaselinePolicyTickets(orgId, false);
+                    _connectWiseController.Value.GetConnectWiseSecurityComplianceBaselinePolicyTickets(orgId, false, null, null);
 
                 foreach (var securityComplianceBaselinePolicySettingState in securityComplianceBaselinePolicySettingsState)
                 {
-                    if (isBaselineUserConsentSettingsDisabled && securityComplianceBaselinePolicySettingState.SettingId == SecurityComplianceBaselinePolicySetting.BaselineUserConsentSettings)
+                    if (isBaselineUserConsentSettingsDisabled && securityComplianceBaselinePolicySettingState.SettingId == SecurityComplianceBaselinePolicySetting.UserConsentSettings)
                         continue;
 
-                    if (isBaselineStandardProtectionDisabled && securityComplianceBaselinePolicySettingState.SettingId == SecurityComplianceBaselinePolicySetting.BaselineStandardProtection)
+                    if (isBaselineStandardProtectionDisabled && securityComplianceBaselinePolicySettingState.SettingId == SecurityComplianceBaselinePolicySetting.StandardProtectionEnabled)
                         continue;
 
                     // A setting can have several open tickets. All of them are closed once it
@@ -211,14 +211,14 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                     typeName = connectWisePolicySettings.TicketSecurityComplianceIntuneMdmUserScopeTypeName;
                     subTypeName = connectWisePolicySettings.TicketSecurityComplianceIntuneMdmUserScopeSubTypeName;
                 }
-                else if (securityComplianceBaselinePolicySettingState.SettingId == SecurityComplianceBaselinePolicySetting.BaselineUserConsentSettings)
+                else if (securityComplianceBaselinePolicySettingState.SettingId == SecurityComplianceBaselinePolicySetting.UserConsentSettings)
                 {
                     boardName = connectWisePolicySettings.TicketBaselineUserConsentSettingsBoardName;
                     typeName = connectWisePolicySettings.TicketBaselineUserConsentSettingsTypeName;
                     subTypeName = connectWisePolicySettings.TicketBaselineUserConsentSettingsSubTypeName;
                     budgetHours = connectWisePolicySettings.TicketBaselineUserConsentSettingsBudgetHours;
                 }
-                else if (securityComplianceBaselinePolicySettingState.SettingId == SecurityComplianceBaselinePolicySetting.BaselineStandardProtection)
+                else if (securityComplianceBaselinePolicySettingState.SettingId == SecurityComplianceBaselinePolicySetting.StandardProtectionEnabled)
                 {
                     boardName = connectWisePolicySettings.TicketBaselineStandardProtectionBoardName;
                     typeName = connectWisePolicySettings.TicketBaselineStandardProtectionTypeName;

@@ -129,7 +129,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
             if (connectWisePolicySettings.TicketEmailSecurityAlertGetDataWithinLastXDays > 0)
                 took = (int)connectWisePolicySettings.TicketEmailSecurityAlertGetDataWithinLastXDays;
 
-            var emailSecurityAlerts = _microsoftOnlineServicesController.Value.GetSecurityAlerts(orgId, took, source: source);
+            var emailSecurityAlerts = _microsoftOnlineServicesController.Value.GetSecurityAlerts(orgId, took, vendorProvider: source, status: null);
             _taskManager.Write($"Email Security Alerts count:{emailSecurityAlerts?.Count()}. Source: '{source}'. Start within last " + took + " days.");
 
             // Returning an empty sequence instead of null lets the caller concatenate both sources

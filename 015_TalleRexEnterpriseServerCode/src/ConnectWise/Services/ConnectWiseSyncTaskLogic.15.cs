@@ -208,14 +208,14 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                             {
                                 // The name match ignores surrounding whitespace and case. For
                                 // example, " Closed " matches "closed".
-                                var connectWiseApiBoardStatusInfo = connectWiseApiBoardStatuses.FirstOrDefault(x =>
+                                var autoCloseBoardStatusInfo = connectWiseApiBoardStatuses.FirstOrDefault(x =>
                                     string.Equals(x.Name.Trim(),
                                         connectWisePolicySettings.TicketEmailSecurityAlertAutoCloseStatusName
                                             .Trim(),
                                         StringComparison.InvariantCultureIgnoreCase));
-                                if (connectWiseApiBoardStatusInfo != null)
+                                if (autoCloseBoardStatusInfo != null)
                                 {
-                                    connectWiseApiBoardStatusId = connectWiseApiBoardStatusInfo.Id;
+                                    connectWiseApiBoardStatusId = autoCloseBoardStatusInfo.Id;
                                 }
                                 else
                                 {

@@ -134,7 +134,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                     // catch below and skips any types not yet run.
                     infoReportData.Items.AddRange(Task.Run(async () =>
                         await RunDomainsRecordsDoesNotExistSyncForPackageAndType(packageId,
-                        ConnectWiseDomainRecordsDoesNotExistType.DkimTxtRecordDoesNotExist,
+                        ConnectWiseDomainRecordsDoesNotExistType.DKIM,
                         domains,
                         customerConnectWiseCompanyId,
                         connectWiseApiClient,
@@ -147,7 +147,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                     _taskManager.Write($"Start sync of Domains SPF Records Does not Exist.");
                     infoReportData.Items.AddRange(Task.Run(async () =>
                         await RunDomainsRecordsDoesNotExistSyncForPackageAndType(packageId,
-                        ConnectWiseDomainRecordsDoesNotExistType.SpfTxtRecordDoesNotExist,
+                        ConnectWiseDomainRecordsDoesNotExistType.SPF,
                         domains,
                         customerConnectWiseCompanyId,
                         connectWiseApiClient,
@@ -160,7 +160,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                     _taskManager.Write($"Start sync of Domains DMARC Records Does not Exist.");
                     infoReportData.Items.AddRange(Task.Run(async () =>
                         await RunDomainsRecordsDoesNotExistSyncForPackageAndType(packageId,
-                        ConnectWiseDomainRecordsDoesNotExistType.DmarcTxtRecordDoesNotExist,
+                        ConnectWiseDomainRecordsDoesNotExistType.DMARC,
                         domains,
                         customerConnectWiseCompanyId,
                         connectWiseApiClient,

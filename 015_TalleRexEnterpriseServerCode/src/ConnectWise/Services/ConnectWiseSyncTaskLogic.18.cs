@@ -279,7 +279,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                 // This loads every open record for the organization (userId null), not only the
                 // current admins, so stale records can be found below.
                 var allOpenRecords = _connectWiseController.Value.GetConnectWiseGlobalAdminsWithoutMfa(
-                        orgId, userId: null, isTicketClosed: false);
+                        orgId, userIds: null, isTicketClosed: false);
 
                 var currentAdminObjectIdSet = globalAdminsWithAzureObjectId
                         .Select(a => a.AzureObjectId!)

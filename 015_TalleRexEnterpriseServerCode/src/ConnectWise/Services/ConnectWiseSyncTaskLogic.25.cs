@@ -334,7 +334,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
             // matched.
             var maxExistingRiskLevel = Regex.Matches(existingTicketInitialDescription, "Risk Level:\\s\\w+\\s")
                 .Select(x => x.Value.Trim().Split(':')[1].Trim())
-                .Select(s => Enum.TryParse(s, out RiskyUserRiskLevelEnum value) ? value : RiskyUserRiskLevelEnum.none)
+                .Select(s => Enum.TryParse(s, out RiskyUserRiskLevelEnum value) ? value : RiskyUserRiskLevelEnum.None)
                 .Max();
 
             var updatedTicketPriority = GetTicketPriorityName(connectWisePolicySettings, maxExistingRiskLevel);

@@ -58,7 +58,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
             // The relationship lookup is retried up to 3 times with a delay between tries. If
             // every try fails, the flag keeps its last value, which is false when no try
             // succeeded.
-            Utils.RepeatingRunAttempts(3, DelayBeforeLocationsReload, () =>
+            global::TalleRex.Providers.Base.Common.Utils.RepeatingRunAttempts(3, DelayBeforeLocationsReload, () =>
             {
                 policyMatchRelationshipExists = _microsoftOnlineServicesController.Value.PolicyMatchRelationshipExists(orgId, true);
             });
@@ -304,9 +304,9 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                 _taskManager.Write($"Incidents Count: {incidents.Count}.");
                 // The resolved and unresolved lists are only counted for the log; the sync below
                 // works from the full incident list.
-                var unresolvedIncidents = incidents.Where(x => x.Status != MicrosoftDefenderIncidentStatus.Resolved).ToList();
+                var unresolvedIncidents = incidents.Where(x => x.Status?.EnumValue != MicrosoftDefenderIncidentStatusEnum.Resolved).ToList();
                 _taskManager.Write($"Unresolved Incidents Count: {unresolvedIncidents.Count}.");
-                var resolvedIncidents = incidents.Where(x => x.Status == MicrosoftDefenderIncidentStatus.Resolved).ToList();
+                var resolvedIncidents = incidents.Where(x => x.Status?.EnumValue == MicrosoftDefenderIncidentStatusEnum.Resolved).ToList();
                 _taskManager.Write($"Resolved Incidents Count: {resolvedIncidents.Count}.");
                 // The recorded incidents are read before any new ones are added below. Auto-close
                 // therefore works only on incidents recorded by earlier runs, never on tickets
