@@ -316,6 +316,8 @@ namespace TalleRex.Providers.Base.HostedSolution
         public bool ExcludeFromBlockLegacyAuthentication { get; set; }
         public bool IgnoreOversizedMailboxCondition { get; set; }
         public string DistinguishedName { get; set; }
+        // s15cw2: ExchangeAccounts.ExclusionReasonMFAComplianceUpdatedOn (018 Migration4093/4919 select it with ...UpdatedBy).
+        public DateTime? ExclusionReasonMFAComplianceUpdatedOn { get; set; }
     }
 
     /// <summary>

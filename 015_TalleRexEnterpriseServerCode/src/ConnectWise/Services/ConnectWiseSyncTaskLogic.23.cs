@@ -152,7 +152,7 @@ public partial class ConnectWiseSyncTaskLogic : IConnectWiseSyncTaskLogic
 
                         // Deleted mailboxes are closed before any settings check, so ignore flags
                         // cannot keep their ticket open.
-                        if (item.AccountType == ExchangeAccountType.Deleted)
+                        if (item.AccountType == ExchangeAccountType.DeletedUser)
                         {
                             AutoCloseTicket($"User '{item.PrimaryEmailAddress}' was deleted", connectWiseSettings, connectWiseApiClient, cwExistingTicket, item, dbCwOversizedMailboxTickets);
                             continue;
@@ -206,7 +206,7 @@ public partial class ConnectWiseSyncTaskLogic : IConnectWiseSyncTaskLogic
                 }
 
                 // Check if all mailbox tickets were processed. If not we should close them
-                var customerOrganizationMailboxesToCheck = customerOrganizationMailboxes.Where(x => x.organizationMailbox.AccountType != ExchangeAccountType.Deleted).ToList();
+                var customerOrganizationMailboxesToCheck = customerOrganizationMailboxes.Where(x => x.organizationMailbox.AccountType != ExchangeAccountType.DeletedUser).ToList();
                 // A ticket is tied to this customer through its local record's ItemId. That stops
                 // one customer's run from closing another customer's tickets returned under the
                 // same filter.

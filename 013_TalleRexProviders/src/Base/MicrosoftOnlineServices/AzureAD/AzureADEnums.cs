@@ -211,7 +211,9 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD
         Low,
         Medium,
         None,
-        High
+        High,
+        // s15cw2: Graph's riskLevel "hidden" (ConnectWiseSyncTaskLogic reads it).
+        Hidden
     }
 
     public enum RiskyUserRiskStateEnum
