@@ -315,7 +315,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                 // Tickets are created only for domains that have no open ticket stored, so no
                 // duplicate tickets are raised.
                 var domainsRecordsDoesNotExistToAdd =
-                    domainsRecordsDoesNotExist.Where(x => !connectWiseDomainsRecordsDoesNotExistIds.Contains(x.Domain.DomainId)).ToList();
+                    domainsRecordsDoesNotExist.Where(x => !connectWiseDomainsRecordsDoesNotExistIds.Contains(x.DomainInfo.DomainId)).ToList();
 
                 _taskManager.Write($"Domains with dns records does not exist to Sync Count: {domainsRecordsDoesNotExistToAdd.Count}.");
 
@@ -333,7 +333,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                     domainsRecordsDoesNotExistToAdd.Select(x => x.Domain.DomainId).ToHashSet();
 
                 var domainsRecordsDoesNotExistIds =
-                    domainsRecordsDoesNotExist.Select(x => x.Domain.DomainId).ToHashSet();
+                    domainsRecordsDoesNotExist.Select(x => x.DomainInfo.DomainId).ToHashSet();
 
                 // Verification is limited to tickets for domains that still lack the record and
                 // were not just added in this run.
