@@ -220,8 +220,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                     riskySigninDays,
                     getRiskDetectionPolicySyncFromLastSuccessfulTask 
                         ? lastSuccessfulTaskRiskDetectionPolicySettings.RiskDetectionPolicy.RiskSigninStates.Select(x => (RiskySignInRiskState)x).ToArray()
-                        : azureRiskDetectionPolicy.RiskSigninStates.Select(x => (RiskySignInRiskState) x).ToArray(),
-                    returnOnlyActive: false);
+                        : azureRiskDetectionPolicy.RiskSigninStates.Select(x => (RiskySignInRiskState) x).ToArray());
 
 
                 // The count is logged before the null check, so a null list shows as an empty
@@ -356,7 +355,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                         // value checked for duplicates above.
                         var userExternalKey = riskySignIn.UserId;
                         var riskDetectionExternalKey = riskySignIn.RequestId;
-                        var riskDetectionType = RiskDetectionType.SignIn;
+                        var riskDetectionType = RiskDetectionType.RiskySignIn;
                         
                         CreateOrUpdateRiskyTicketWithTransaction(orgId, connectWiseApiClient, dbContext, userExternalKey,
                             ticketToCreate, riskDetectionType, riskDetectionExternalKey, createdTicketItem, connectWisePolicySettings, inputData);

@@ -129,7 +129,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
             if (connectWisePolicySettings.TicketEmailSecurityAlertGetDataWithinLastXDays > 0)
                 took = (int)connectWisePolicySettings.TicketEmailSecurityAlertGetDataWithinLastXDays;
 
-            var emailSecurityAlerts = _microsoftOnlineServicesController.Value.GetSecurityAlerts(orgId, took, source: source);
+            var emailSecurityAlerts = _microsoftOnlineServicesController.Value.GetSecurityAlerts(orgId, took, vendorProvider: source, status: null);
             _taskManager.Write($"Email Security Alerts count:{emailSecurityAlerts?.Count()}. Source: '{source}'. Start within last " + took + " days.");
 
             // Returning an empty sequence instead of null lets the caller concatenate both sources
@@ -237,7 +237,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
 
         private static string BuildEmailSecurityAlertInitialDescription(SecurityAlert emailSecurityAlert)
         {
-            var description = new System.Text.StringBuilder();
+            var description = new global::System.Text.StringBuilder();
             var comments = emailSecurityAlert.Comments != null && emailSecurityAlert.Comments.Any() ? string.Join(", ", emailSecurityAlert.Comments) : string.Empty;
             var sourceMaterials = emailSecurityAlert.SourceMaterials != null && emailSecurityAlert.SourceMaterials.Any() ? string.Join(", ", emailSecurityAlert.SourceMaterials) : string.Empty;
             // All users are listed in the description, unlike the summary, which names only the

@@ -58,7 +58,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
             // The relationship lookup is retried up to 3 times with a delay between tries. If
             // every try fails, the flag keeps its last value, which is false when no try
             // succeeded.
-            Utils.RepeatingRunAttempts(3, DelayBeforeLocationsReload, () =>
+            global::TalleRex.Providers.Base.Common.Utils.RepeatingRunAttempts(3, DelayBeforeLocationsReload, () =>
             {
                 policyMatchRelationshipExists = _microsoftOnlineServicesController.Value.PolicyMatchRelationshipExists(orgId, true);
             });
@@ -304,9 +304,9 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                 _taskManager.Write($"Incidents Count: {incidents.Count}.");
                 // The resolved and unresolved lists are only counted for the log; the sync below
                 // works from the full incident list.
-                var unresolvedIncidents = incidents.Where(x => x.Status != MicrosoftDefenderIncidentStatus.Resolved).ToList();
+                var unresolvedIncidents = incidents.Where(x => x.Status?.EnumValue != MicrosoftDefenderIncidentStatusEnum.Resolved).ToList();
                 _taskManager.Write($"Unresolved Incidents Count: {unresolvedIncidents.Count}.");
-                var resolvedIncidents = incidents.Where(x => x.Status == MicrosoftDefenderIncidentStatus.Resolved).ToList();
+                var resolvedIncidents = incidents.Where(x => x.Status?.EnumValue == MicrosoftDefenderIncidentStatusEnum.Resolved).ToList();
                 _taskManager.Write($"Resolved Incidents Count: {resolvedIncidents.Count}.");
                 // The recorded incidents are read before any new ones are added below. Auto-close
                 // therefore works only on incidents recorded by earlier runs, never on tickets
@@ -495,7 +495,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
         /// </summary>
         private string BuildIncidentInitialDescription(MicrosoftDefenderIncident incident)
         {
-            var sb = new System.Text.StringBuilder();
+            var sb = new global::System.Text.StringBuilder();
             var tags = incident.Tags != null && incident.Tags.Length > 0 ? string.Join(", ", incident.Tags) : string.Empty;
             sb.AppendLine($"Incident Id: {incident.IncidentId}");
             sb.AppendLine($"Incident Uri: {incident.IncidentUri}");
@@ -514,7 +514,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
             sb.AppendLine($"Assigned To: {incident.AssignedTo ?? string.Empty}");
             sb.AppendLine($"Classification: {incident.Classification ?? string.Empty}");
             sb.AppendLine($"Determination: {incident.Determination ?? string.Empty}");
-            sb.AppendLine($"Created Date: {(incident.CreatedTime.HasValue ? incident.CreatedTime.Value.ToString("G", System.Globalization.CultureInfo.CurrentCulture) : string.Empty)}");
+            sb.AppendLine($"Created Date: {(incident.CreatedTime.HasValue ? incident.CreatedTime.Value.ToString("G", global::System.Globalization.CultureInfo.CurrentCulture) : string.Empty)}");
 
             var alertEntitiesDescription = BuildIncidentAlertEntitiesDescription(incident);
             // The alert entities section is added only when it has visible text.
