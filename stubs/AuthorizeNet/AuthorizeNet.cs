@@ -1,7 +1,7 @@
 // Stand-in for the Authorize.Net SDK (package AuthorizeNet, which no registry here serves). The
 // payment gateway is a billing service and is not rebuilt: every controller answers with an error
 // response, so no payment, profile or credential check ever succeeds through it. Only the members
-// that 045 (TalleRex.Providers.Ecommerce.Authorize) calls are here.
+// that 045 (TalleRex.Providers.Ecommerce.Authorize) and 015's AuthorizeClient call are here.
 using System;
 
 namespace AuthorizeNet
@@ -79,7 +79,37 @@ namespace AuthorizeNet.Api.Contracts.V1
         public string customerProfileId;
     }
 
-    public class customerProfileMaskedType : customerProfileExType { }
+    public class customerProfileMaskedType : customerProfileExType
+    {
+        public customerPaymentProfileMaskedType[] paymentProfiles;
+    }
+
+    public enum customerTypeEnum
+    {
+        individual,
+        business
+    }
+
+    public class creditCardMaskedType
+    {
+        public string cardNumber;
+        public string expirationDate;
+    }
+
+    public class paymentMaskedType
+    {
+        /// <summary>A creditCardMaskedType or another masked payment.</summary>
+        public object Item;
+    }
+
+    public class customerPaymentProfileMaskedType
+    {
+        public string customerPaymentProfileId;
+        public bool defaultPaymentProfile;
+        public customerTypeEnum customerType;
+        public customerAddressType billTo;
+        public paymentMaskedType payment;
+    }
 
     public class getCustomerProfileIdsRequest : ANetApiRequest { }
     public class getCustomerProfileIdsResponse : ANetApiResponse
@@ -90,6 +120,8 @@ namespace AuthorizeNet.Api.Contracts.V1
     public class getCustomerProfileRequest : ANetApiRequest
     {
         public string customerProfileId;
+        public bool unmaskExpirationDate;
+        public bool unmaskExpirationDateSpecified;
     }
     public class getCustomerProfileResponse : ANetApiResponse
     {

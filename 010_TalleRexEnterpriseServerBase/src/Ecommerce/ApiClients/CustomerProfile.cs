@@ -6,5 +6,6 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients
     /// </summary>
     public class CustomerProfile : TalleRex.Providers.Ecommerce.CustomerProfile
     {
+        public TalleRex.Providers.Ecommerce.CustomerPaymentProfile[] PaymentProfiles { get; set; }
     }
 }

@@ -7,6 +7,11 @@ using TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.Common;
+using TalleRex.Providers.Common;
+using CustomerPaymentProfileCreditCard = TalleRex.Providers.Ecommerce.CustomerPaymentProfileCreditCard;
+using CustomerPaymentProfileType = TalleRex.Providers.Ecommerce.CustomerPaymentProfileType;
+using MonthCode = TalleRex.Providers.Ecommerce.MonthCode;
+using TransactionType = TalleRex.Providers.Ecommerce.TransactionType;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -36,9 +41,8 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce.ApiClients
 		/// request rereads the current policy values instead of keeping a cached copy.
 		/// </summary>
 		public merchantAuthenticationType Settings => _securityContext.ExecuteBehalf(
-			moduleId: SecurityModuleId.Service,
-			interactiveOnly: false,
-			action: () =>
+			1, // the service module's identity: ServerAdmin (user 1), as the other internal ExecuteBehalf calls
+			() =>
 				{
 					var policy = new EcCreditLimitPolicy(_userId, _userController);
 
@@ -65,9 +69,8 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce.ApiClients
 		/// such as CreateCustomerPaymentProfile, reads the policies each time.
 		/// </summary>
 		private AuthorizeNet.Environment Environment => _securityContext.ExecuteBehalf(
-			moduleId: SecurityModuleId.Service,
-			interactiveOnly: false,
-			action: () =>
+			1, // the service module's identity: ServerAdmin (user 1), as the other internal ExecuteBehalf calls
+			() =>
 				{
 
 					var policy = new EcCreditLimitPolicy(_userId, _userController);
@@ -230,7 +233,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce.ApiClients
 								},
 								CustomerType = pp.customerType == customerTypeEnum.individual
 									? CustomerPaymentProfileType.Individual
-									: CustomerPaymentProfileType.Company,
+									: CustomerPaymentProfileType.Business,
 								FirstName = pp.billTo.firstName,
 								LastName = pp.billTo.lastName,
 								Company = pp.billTo.company,
@@ -451,7 +454,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce.ApiClients
 				},
 				poNumber = transaction.PoNumber,
 				amount = transaction.Amount,
-				transactionType = transaction.TransactionType == TransactionType.Charge
+				transactionType = transaction.TransactionType == TransactionType.AuthCaptureTransaction
 					? "authCaptureTransaction"
 					: "refundTransaction"
 			};
