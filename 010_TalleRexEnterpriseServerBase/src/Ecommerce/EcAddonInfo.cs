@@ -18,6 +18,8 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce
         public int PriceId { get; set; }
         public ProductOverriddenPrice OverridenPrice { get; set; }
         public DateTime? MinBillingAt { get; set; }
+        // Read by EcommerceController (an existing add-on whose next billing date has passed is refused).
+        public DateTime? NextBillingDate { get; set; }
     }
 
     public class EcSavedSubscriptionInfo

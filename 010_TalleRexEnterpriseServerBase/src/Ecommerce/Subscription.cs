@@ -36,5 +36,7 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce
         }
         // 018 Migration4884: EcSubscriptions.MinBillingAt datetime NULL (per-add-on start billing date).
         public DateTime? MinBillingAt { get; set; }
+        // 018 Migration4110: EcSubscriptions.CustomerPo nvarchar(256) NULL; read by EcommerceController.
+        public string CustomerPo { get; set; }
     }
 }

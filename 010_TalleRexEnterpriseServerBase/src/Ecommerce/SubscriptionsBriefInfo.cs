@@ -15,5 +15,7 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce
         public DateTime NextBillingDateTime { get; set; }
         public decimal NextBillingAmount { get; set; }
         public decimal NotAppliedPaymentsAmount { get; set; }
+        // Set by EcommerceController from EcommerceDataProvider.HasActiveSubscriptions.
+        public bool HasActiveSubscriptions { get; set; }
     }
 }

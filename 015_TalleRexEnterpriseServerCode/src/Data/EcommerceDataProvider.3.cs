@@ -265,7 +265,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
             return product;
         }
 
-        public List<ProductPrice> GetProductPrices(int planId, bool includeArchivedPrices, SqlTransaction transaction)
+        public List<ProductPrice> GetProductPrices(int planId, bool includeArchivedPrices, SqlTransaction transaction = null)
         {
             const string sql =
                 """

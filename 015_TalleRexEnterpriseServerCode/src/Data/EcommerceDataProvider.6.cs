@@ -11,7 +11,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
     public partial class EcommerceDataProvider : DataProviderBase
     {
-        public DataTable GetSubscriptionsDataSource(int userId, int? parentId, bool canceled)
+        public DataTable GetSubscriptionsDataSource(int userId, int? parentId = null, bool canceled = false)
         {
             // Balance sums non-failed transactions of a subscription and its children under the
             // top-level Id. Child rows therefore match no balance row and show 0.0.
@@ -148,7 +148,7 @@ WHERE PackageID=@packageId AND PackageAddonId IS NULL AND ArchivedAt IS NULL AND
             return s;
         }
 
-        public Subscription[] GetEcSubscriptionsByUserId(int userId, int? parentId)
+        public Subscription[] GetEcSubscriptionsByUserId(int userId, int? parentId = null)
         {
             var s = new SqlCmd()
                 .AddObject(new { userId, parentId })
@@ -282,7 +282,7 @@ WHERE PackageAddons.PlanID = @planId AND PackageAddons.PackageId=@packageId AND 
             return addons;
         }
 
-        public decimal GetReactivationSurcharge(int userId, int subscriptionId, int priceId, DateTime nextBillingAt, int activeStatus, Microsoft.Data.SqlClient.SqlTransaction transaction)
+        public decimal GetReactivationSurcharge(int userId, int subscriptionId, int priceId, DateTime nextBillingAt, int activeStatus, Microsoft.Data.SqlClient.SqlTransaction transaction = null)
         {
             var subscription = GetEcSubscription(userId, subscriptionId, transaction);
             subscription.NextBillingAt = nextBillingAt;
@@ -297,7 +297,7 @@ WHERE PackageAddons.PlanID = @planId AND PackageAddons.PackageId=@packageId AND 
             return GetSubscriptionSurcharge(true, subscription, quantity, privateDomainsQuantity, activeStatus, GetOverriddenPrice(subscription.UserId, subscription.Id, transaction), transaction);
         }
 
-        public decimal GetSubscriptionSurcharge(bool isNew, Subscription subscription, int? quantity, int? privateDomainsQuantity, int activeStatus, ProductOverriddenPrice overriddenPrice, Microsoft.Data.SqlClient.SqlTransaction transaction)
+        public decimal GetSubscriptionSurcharge(bool isNew, Subscription subscription, int? quantity, int? privateDomainsQuantity, int activeStatus, ProductOverriddenPrice overriddenPrice, Microsoft.Data.SqlClient.SqlTransaction transaction = null)
         {
             decimal res = 0;
             if (isNew)

@@ -196,14 +196,14 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
                 {
                     // Every row the provider reports as changed is written to the task log with
                     // its old and new price.
-                    var (priceId, oldPrice, newPrice) = (change.priceId, change.oldPrice, change.newPrice);
+                    var (priceId, oldPrice, newPrice) = (change.PriceId, change.OldPrice, change.NewPrice);
                     _taskManager.Write($"SetEcProductPricing (planId: {planId}, priceId: {priceId}): {oldPrice} -> {newPrice}");
                 }
 
                 if (cost != null)
                     _taskManager.Write($"SetEcProductPricing (planId: {planId}): cost -> {cost}");
 
-                return changes.Select(o => new EcPriceChange { PriceId = o.priceId, OldPrice = o.oldPrice, NewPrice = o.newPrice }).ToList();
+                return changes.Select(o => new EcPriceChange { PriceId = o.PriceId, OldPrice = o.OldPrice, NewPrice = o.NewPrice }).ToList();
             }
         }
 

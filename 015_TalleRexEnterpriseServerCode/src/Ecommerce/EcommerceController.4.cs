@@ -234,7 +234,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
 
 				foreach (var change in changes)
 				{
-					_taskManager.Write($"SetEcPriceRowsEnabled (planId: {planId}, priceId: {change.PriceId}, {change.Name} @ {change.Price}): {(change.WasDisabled ? "disabled" : "enabled")} -> {(change.IsDisabled ? "disabled" : "enabled")}");
+					_taskManager.Write($"SetEcPriceRowsEnabled (planId: {planId}, priceId: {change.PriceId}, {change.Name} @ {change.Price}): {(change.OldDisabled ? "disabled" : "enabled")} -> {(change.NewDisabled ? "disabled" : "enabled")}");
 				}
 
 				return changes.Select(o => new EcPriceRowChange
@@ -242,8 +242,8 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
 					PriceId = o.PriceId,
 					Name = o.Name,
 					Price = o.Price,
-					WasDisabled = o.WasDisabled,
-					IsDisabled = o.IsDisabled,
+					WasDisabled = o.OldDisabled,
+					IsDisabled = o.NewDisabled,
 				}).ToList();
 			}
 			finally

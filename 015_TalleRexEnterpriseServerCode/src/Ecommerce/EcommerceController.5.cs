@@ -24,6 +24,7 @@ using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;
 using Newtonsoft.Json;
 using NodaTime;
+using ProductReadAccess = TalleRex.EnterpriseServer.Code.Common.SecurityContext.ProductReadAccess;
 
 
 

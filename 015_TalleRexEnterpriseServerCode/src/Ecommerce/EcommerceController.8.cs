@@ -28,6 +28,7 @@ using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
 using Microsoft.Data.SqlClient;
+using TalleRex.EnterpriseServer.Base.Packages;
 
 namespace TalleRex.EnterpriseServer.Code.Ecommerce
 {

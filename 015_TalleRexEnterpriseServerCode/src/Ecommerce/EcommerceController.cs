@@ -33,6 +33,7 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
+using PeerRoles = TalleRex.EnterpriseServer.Base.Users.PeerRoles;
 
 namespace TalleRex.EnterpriseServer.Code.Ecommerce
 {
