@@ -366,6 +366,7 @@ namespace ConnectWiseProxy.GeneratedProxy
         public DateTimeOffset? DueDate { get; set; }
         public int Id { get; set; }
         public string InternalNotes { get; set; }
+        public string InvoiceNumber { get; set; }
         public string Reference { get; set; }
         public BillingStatusReference Status { get; set; }
         public InvoiceType Type { get; set; }

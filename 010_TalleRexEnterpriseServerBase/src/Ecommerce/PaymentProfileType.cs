@@ -12,6 +12,8 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce
         ConnectWise = 4,
         VISACheckout = 5,
         // Read by EcommerceDataProvider (subscriptions billed by a manual invoice ahead of the period); next free number.
-        ManualInvoice = 6
+        ManualInvoice = 6,
+        // Read by EcommerceController (ProfileType.Service); next free number.
+        Service = 7
     }
 }

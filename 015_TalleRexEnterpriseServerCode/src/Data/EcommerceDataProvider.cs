@@ -330,7 +330,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
         }
 
 
-        public int CreateCustomerPaymentProfile(int userId, EsCustomerPaymentProfile customerPaymentProfile, Action action)
+        public int CreateCustomerPaymentProfile(int userId, EsCustomerPaymentProfile customerPaymentProfile, Action action = null)
         {
             ArgumentNullException.ThrowIfNull(customerPaymentProfile, nameof(customerPaymentProfile));
 

@@ -17,6 +17,8 @@ using EnterpriseServerBase = TalleRex.EnterpriseServer.Base;
 using ApiClients = TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.Base.Extensions;
+using Transaction = TalleRex.Providers.Ecommerce.Transaction;
+using TransactionType = TalleRex.Providers.Ecommerce.TransactionType;
 
 namespace TalleRex.EnterpriseServer.Code.Ecommerce;
 
@@ -84,7 +86,7 @@ public partial class EcommerceController : IEcommerceController
 		}
 		else
 		{
-			customerProfile.CustomerProfileId = profileType == PaymentProfileType.Credit || profileType == PaymentProfileType.Ach
+			customerProfile.CustomerProfileId = profileType == PaymentProfileType.CreditCard || profileType == PaymentProfileType.ACHBankAccount
 										? user.GetAuthorizeClient(service => service.CreateCustomerProfile(customerProfile))
 										: EmptyCustomerProfileId;
 		}
@@ -99,7 +101,7 @@ public partial class EcommerceController : IEcommerceController
 			throw BusinessErrorCodes.Exception(BusinessErrorCodes.E_EC_InsufficientPermissions);
 		}
 		customerProfile.CustomerProfileId = null;
-		customerProfile.CustomerProfileId = profileType == PaymentProfileType.Credit || profileType == PaymentProfileType.Ach
+		customerProfile.CustomerProfileId = profileType == PaymentProfileType.CreditCard || profileType == PaymentProfileType.ACHBankAccount
 									? user.GetAuthorizeClient(service => service.CreateCustomerProfile(customerProfile))
 									: EmptyCustomerProfileId;
 		_ecommerceDataProvider.UpdateCustomer(customerProfile);
@@ -112,7 +114,7 @@ public partial class EcommerceController : IEcommerceController
 		{
 			throw BusinessErrorCodes.Exception(BusinessErrorCodes.E_EC_InsufficientPermissions);
 		}
-		if (_ecommerceDataProvider.GetCustomerPaymentProfiles(customerProfile.MerchantCustomerId).Any(p => p.ProfileType == ApiClients.ProfileType.Service))
+		if (_ecommerceDataProvider.GetCustomerPaymentProfiles(customerProfile.MerchantCustomerId).Any(p => p.ProfileType == ProfileType.Service))
 		{
 			return;
 		}
@@ -142,7 +144,7 @@ public partial class EcommerceController : IEcommerceController
 
 	public PaymentProfileType GetDefaultPaymentProfileType(int userid)
 	{
-		return PaymentProfileType.Credit;
+		return PaymentProfileType.CreditCard;
 	}
 
 	public PaymentProfileType[] GetPaymentProfileTypes(int userid)
@@ -229,10 +231,10 @@ public partial class EcommerceController : IEcommerceController
 	{
 		var paymentProfileType = customerPaymentProfile.ProfileType switch
 		{
-			ApiClients.ProfileType.Credit => PaymentProfileType.Credit,
-			ApiClients.ProfileType.CreditBalance => PaymentProfileType.CreditBalance,
-			ApiClients.ProfileType.Service => PaymentProfileType.Service,
-			_ => PaymentProfileType.Credit
+			ProfileType.Authorize => PaymentProfileType.CreditCard,
+			ProfileType.CreditBalance => PaymentProfileType.CreditAccount,
+			ProfileType.Service => PaymentProfileType.Service,
+			_ => PaymentProfileType.CreditCard
 		};
 		CreateOrUpdateCustomerProfile(userId, attachedCustomerProfileId, paymentProfileType);
 
@@ -242,7 +244,7 @@ public partial class EcommerceController : IEcommerceController
 			throw BusinessErrorCodes.Exception(BusinessErrorCodes.E_EC_InsufficientPermissions);
 		}
 		var customer = _ecommerceDataProvider.GetCustomerProfile(userId);
-		if (customerPaymentProfile.CustomerPaymentProfileId.IsNullOrEmpty() && customerPaymentProfile.ProfileType != ApiClients.ProfileType.Service && customerPaymentProfile.ProfileType != ApiClients.ProfileType.CreditBalance)
+		if (customerPaymentProfile.CustomerPaymentProfileId.IsNullOrEmpty() && customerPaymentProfile.ProfileType != ProfileType.Service && customerPaymentProfile.ProfileType != ProfileType.CreditBalance)
 		{
 			customerPaymentProfile.CustomerPaymentProfileId = user.GetAuthorizeClient(service => service.CreateCustomerPaymentProfile(customer.CustomerProfileId, customerPaymentProfile));
 		}
@@ -259,7 +261,7 @@ public partial class EcommerceController : IEcommerceController
 		var customer = _ecommerceDataProvider.GetCustomerProfile(userId);
 		_ecommerceDataProvider.UpdateCustomerPaymentProfile(userId, customerPaymentProfile, () =>
 		{
-			if (customerPaymentProfile.ProfileType != ApiClients.ProfileType.CreditBalance)
+			if (customerPaymentProfile.ProfileType != ProfileType.CreditBalance)
 			{
 				user.GetAuthorizeClient(service => service.UpdateCustomerPaymentProfile(customer.CustomerProfileId, customerPaymentProfile));
 			}
@@ -281,7 +283,7 @@ public partial class EcommerceController : IEcommerceController
 				var customerPaymentProfile = _ecommerceDataProvider.GetCustomerPaymentProfile(userId, id);
 				_ecommerceDataProvider.DeleteCustomerPaymentProfile(userId, id, () =>
 				{
-					if (customerPaymentProfile.ProfileType != ApiClients.ProfileType.Credit)
+					if (customerPaymentProfile.ProfileType != ProfileType.Authorize)
 					{
 						return;
 					}
@@ -348,7 +350,7 @@ public partial class EcommerceController : IEcommerceController
 				PoNumber = tid.ToString(),
 				Amount = amount,
 				PaymentProfileId = paymentProfile.CustomerPaymentProfileId,
-				TransactionType = ApiClients.TransactionType.AuthorizeAndCapture
+				TransactionType = TransactionType.AuthCaptureTransaction
 			};
 			return user.GetAuthorizeClient(service => service.CreateTransaction(customer.CustomerProfileId, trans));
 		});

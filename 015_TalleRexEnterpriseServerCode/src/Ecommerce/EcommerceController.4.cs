@@ -274,7 +274,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
 
 			foreach (var price in product.Prices)
 			{
-				if (price.PricingScheme != PricingScheme.SingleFee)
+				if (price.PricingScheme != PricingScheme.NoPricing)
 				{
 					if (price.QuantityIntervals == null || price.QuantityIntervals.Count == 0)
 					{

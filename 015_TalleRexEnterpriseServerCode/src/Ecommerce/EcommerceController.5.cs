@@ -109,7 +109,7 @@ public partial class EcommerceController : IEcommerceController
             var price = _ecommerceDataProvider.GetProductPrice(subscription.PriceId);
             // The new price must exist and its plan must be readable by the caller. Otherwise a
             // price from a plan the caller cannot see could be assigned.
-            if (price == null || _securityContext.GetProductReadAccess(price.PlanId) == ProductReadAccess.Forbidden)
+            if (price == null || _securityContext.GetProductReadAccess(price.PlanId) == ProductReadAccess.None)
             {
                 throw BusinessErrorCodes.Exception(BusinessErrorCodes.ERROR_ECOMMERCE_USER_HASNT_PERMISSION);
             }
@@ -189,7 +189,7 @@ public partial class EcommerceController : IEcommerceController
         // Revenue counts only transactions of type New. The whole flag is passed through to the
         // sum.
         return _ecommerceDataProvider.GetTransactionsSum(userId, id, whole,
-            null, EsTransactionType.New);
+            null, EsTransactionType.Charge);
     }
 
     public void CancelEcSubscription(int userId, int id, bool atEndOfPeriod, bool immediatly)
@@ -554,7 +554,7 @@ public partial class EcommerceController : IEcommerceController
             }
 
             var price = _ecommerceDataProvider.GetProductPrice(priceId);
-            if (price == null || _securityContext.GetProductReadAccess(price.PlanId) == ProductReadAccess.Forbidden)
+            if (price == null || _securityContext.GetProductReadAccess(price.PlanId) == ProductReadAccess.None)
             {
                 throw BusinessErrorCodes.Exception(BusinessErrorCodes.ERROR_ECOMMERCE_USER_HASNT_PERMISSION);
             }
@@ -597,7 +597,7 @@ public partial class EcommerceController : IEcommerceController
         if (paymentProfileId == null)
         {
             _ecommerceDataProvider.ProcessEcSubscriptionOfflinePayment(this, userId, id, paymentProfileId, -amount,
-                new List<EcInvoicePayments>(), comment, null, EsTransactionType.CashPayment, null, false);
+                new List<EcInvoicePayments>(), comment, null, EsTransactionType.OfflinePayment, null, false);
             return;
         }
 
@@ -609,7 +609,7 @@ public partial class EcommerceController : IEcommerceController
             SubscriptionId = id,
             Amount = amount,
             PaymentProfileId = paymentProfileId,
-            TransactionType = EsTransactionType.CashPayment,
+            TransactionType = EsTransactionType.OfflinePayment,
             Comment = comment
         });
     }

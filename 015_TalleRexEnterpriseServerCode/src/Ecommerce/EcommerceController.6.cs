@@ -247,7 +247,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
 					domainPrices = savedList
 						.Where(o => (o.AddonInfo?.Domains?.Length ?? 0) > 0)
 						.Select(o => new {
-							Price = GetProductPrice(o.AddonInfo.PlanId, o.AddonInfo.PriceId, DateTime.UtcNow),
+							Price = GetProductPrice(o.AddonInfo.PriceId),
 							Subscript = o
 						})
 						.ToList();

@@ -21,6 +21,7 @@ using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.ResultObjects;
 using Transaction = TalleRex.Providers.Ecommerce.Transaction;
+using TransactionType = TalleRex.Providers.Ecommerce.TransactionType;
 
 namespace TalleRex.EnterpriseServer.Code.Ecommerce
 {
@@ -85,15 +86,15 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
 			var paymentProfile = _ecommerceDataProvider.GetCustomerPaymentProfile(esTransaction.UserId,
 				esTransaction.PaymentProfileId!.Value);
 			//
-			esTransaction.TransactionState = paymentProfile.ProfileType == ProfileType.ACHCheck
-				? EsTransactionState.Submitted
-				: EsTransactionState.Captured;
+			esTransaction.TransactionState = paymentProfile.ProfileType == ProfileType.WellsFargo
+				? EsTransactionState.Pending
+				: EsTransactionState.Success;
 			try
 			{
 				var transactionId = 0;
 				switch (paymentProfile.ProfileType)
 				{
-					case ProfileType.CreditCard:
+					case ProfileType.Authorize:
 						// The callback's return value is the gateway reference. Errors are wrapped
 						// as PaymentApiException so the outer catch does not log them again as
 						// unexpected errors.
@@ -136,7 +137,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
 							});
 
 						break;
-					case ProfileType.ACHCheck:
+					case ProfileType.WellsFargo:
 						_ecommerceDataProvider.CreateTransaction(esTransaction,
 							(id, _) =>
 							{
@@ -179,7 +180,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
 
 				// Only card payments send a success email here; ACH is still pending and
 				// ConnectWise closes an external invoice.
-				if (paymentProfile.ProfileType == ProfileType.CreditCard)
+				if (paymentProfile.ProfileType == ProfileType.Authorize)
 					AddTaskSendEmailPaymentNotification(esTransaction.UserId, esTransaction.SubscriptionId,
 						PaymentNotificationType.Success, -esTransaction.Amount, esTransaction.Comment,
 						transactionId);
@@ -190,7 +191,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
 			{
 				// Every failure, wrapped or not, sends a failure email before rethrowing.
 				AddTaskSendEmailPaymentNotification(esTransaction.UserId, esTransaction.SubscriptionId,
-					PaymentNotificationType.Falure, -esTransaction.Amount, esTransaction.Comment);
+					PaymentNotificationType.Falure, -esTransaction.Amount, esTransaction.Comment, null);
 				if (!(e is PaymentApiException))
 				{
 					_taskManager.WriteError(e);
@@ -214,8 +215,8 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
 					: -transaction.Amount,
 				PaymentProfileId = paymentProfile.CustomerPaymentProfileId,
 				TransactionType = transaction.TransactionType == EsTransactionType.Refund
-					? TransactionType.Refund
-					: TransactionType.AuthorizeAndCapture
+					? TransactionType.RefundTransaction
+					: TransactionType.AuthCaptureTransaction
 			};
 		}
 
@@ -387,7 +388,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
 										this,
 										_domainRegistrarController.Value,
 										subscription.UserId,
-										subscription.Id));
+										subscription.Id, true, GetInactivePackageStatus(subscription.UserId)));
 							}
 							else
 							{
@@ -482,7 +483,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
 								else if (successfulChargeInvoices.Any())
 								{
 									AddTaskSendEmailPaymentNotification(subscription.UserId,
-										subscription.Id, PaymentNotificationType.NonBilling, 0, "",
+										subscription.Id, PaymentNotificationType.InvoicesOnly, 0, "",
 										null, successfulChargeInvoices.Distinct().ToArray());
 									successfulChargeInvoices.Clear();
 								}
@@ -542,7 +543,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
 							TransactionType =
 								amount > 0
 									? EsTransactionType.Refund
-									: EsTransactionType.AuthorizeAndCapture,
+									: EsTransactionType.Payment,
 							Comment = comment
 						});
 					result = true;
@@ -558,7 +559,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
 					// on purchase.
 					if (subscriptionIdsForChargeOnBuyPayment == null) // Disable auto action payment.
 					{
-						_packageController.Value.ChangePackageStatus(packageId, status);
+						_packageController.Value.ChangePackageStatus(packageId, status, false);
 					}
 				});
 

@@ -16,7 +16,7 @@ namespace TalleRex.EnterpriseServer.Code.MailTemplate.Extensions
         /// Builds one row per failed subscription, ordered by user id; the row message is the
         /// exception message.
         /// </summary>
-        public static ChargesLetter GetModel(EcommerceDataProvider ecommerceDataProvider,
+        public static ChargesLetter GetModel(this EcommerceDataProvider ecommerceDataProvider,
             Dictionary<Subscription, Exception> failedList, Defer<IUserController> userController)
         {
             var chargesRecordItems = failedList.Keys

@@ -16,7 +16,7 @@ namespace TalleRex.EnterpriseServer.Code.MailTemplate.Extensions
         /// Returns null for an unknown user but an empty letter for an unknown subscription, so
         /// callers see two different failure results.
         /// </summary>
-        public static EcommercePaymentLetter GetModel(EcommerceDataProvider ecommerceDataProvider,  int userId, int subscriptionId, string suspended, string comment, decimal amount, int? transactionId,
+        public static EcommercePaymentLetter GetModel(this EcommerceDataProvider ecommerceDataProvider,  int userId, int subscriptionId, string suspended, string comment, decimal amount, int? transactionId,
             Defer<IUserController> userController, Defer<IPackageController> packageController)
         {
             var user = userController.Value.GetUser(userId);

@@ -14,7 +14,7 @@ namespace TalleRex.EnterpriseServer.Code.MailTemplate.Extensions
         /// The new term comes from the price passed in and the old term from oldPriceId, which must
         /// name an existing price or OldTerm will throw.
         /// </summary>
-        public static EcommerceSubscriptionChangeLetter GetModel(EcommerceDataProvider ecommerceDataProvider, IEcommerceController ecommerceController, int userId,
+        public static EcommerceSubscriptionChangeLetter GetModel(this EcommerceDataProvider ecommerceDataProvider, IEcommerceController ecommerceController, int userId,
             int subscriptionId, ProductPrice price, int oldPriceId, Defer<IUserController> userController)
         {
             var user = userController.Value.GetUser(userId);
