@@ -9,6 +9,8 @@ namespace TalleRex.EnterpriseServer.Base.Azure
         InDirect = 1,
         CSP = 2,
         // AzureSubscriptionsController's spelling.
-        Indirect = InDirect
+        Indirect = InDirect,
+        // Office365LicensesController leaves MPN partners out of the policy repair.
+        Mpn = 3
     }
 }

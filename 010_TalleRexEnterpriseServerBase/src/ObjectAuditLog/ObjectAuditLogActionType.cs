@@ -18,6 +18,7 @@ namespace TalleRex.EnterpriseServer.Base.ObjectAuditLog
         /// <summary>The name the User Roles services give Update (a hosted-solution account changed).</summary>
         HSUPDATE = Update,
         /// <summary>The name ExchangeOnlineController gives Update.</summary>
-        UPDATE = Update
+        UPDATE = Update,
+        Modify = Update
     }
 }

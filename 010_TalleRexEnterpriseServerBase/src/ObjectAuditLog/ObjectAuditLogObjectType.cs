@@ -11,6 +11,10 @@ namespace TalleRex.EnterpriseServer.Base.ObjectAuditLog
         /// <summary>An organization user's account (ExchangeAccounts.AccountID), as ObjectAuditLogController names it.</summary>
         Account = OrganizationUser,
         /// <summary>A mailbox is an organization user's account, as ExchangeOnlineController names it.</summary>
-        Mailbox = OrganizationUser
+        Mailbox = OrganizationUser,
+        // Office365LicensesController's names.
+        OrgUser = OrganizationUser,
+        MailboxUser = OrganizationUser,
+        O365License = 2
     }
 }

@@ -8,7 +8,15 @@ namespace TalleRex.EnterpriseServer.Base.o365
         Undefined = 0,
         Remove,
         Change,
-        Add
+        Add,
+        // Office365LicensesController's names (its other generations); Delete is the one distinct value.
+        AddLicense = Add,
+        RemoveLicense = Remove,
+        ChangeLicense = Change,
+        License = Add,
+        AddExternal = Add,
+        DELETE = Remove,
+        Delete = 4
     }
 
     public enum ExchangeOnlineMailboxType
@@ -68,6 +76,9 @@ namespace TalleRex.EnterpriseServer.Base.o365
         ExchangeOnlineSecurityStandardProtectionE5 = 32,
         Microsoft365SecuritySafeAttachments = 33,
         Microsoft365SecuritySafeLinks = 34,
-        Microsoft365SecuritySpamFiltering = 35
+        Microsoft365SecuritySpamFiltering = 35,
+        // Office365LicensesController compares these names with the licence's resource group names.
+        Exchange = 36,
+        OneDriveDesktopKiosk = 37
     }
 }

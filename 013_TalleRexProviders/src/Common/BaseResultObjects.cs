@@ -13,6 +13,10 @@ namespace TalleRex.Providers.Base.ResultObjects
         /// <summary>The message of the exception that failed the call, beside its error code (PtoService).</summary>
         [DataMember]
         public string ExceptionMessage { get; set; }
+
+        /// <summary>What the call adds beside its result (Office365LicensesController: "offerId;skuId").</summary>
+        [DataMember]
+        public string AdditionalInfo { get; set; }
     }
 
     [DataContract]

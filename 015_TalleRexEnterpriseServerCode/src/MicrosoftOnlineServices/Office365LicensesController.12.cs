@@ -199,11 +199,9 @@ public partial class Office365LicensesController : IOffice365LicensesController
 				where termAndBillingArray.Length == 0 || termAndBillingArray.Any(termAndBilling => (s.TermDuration == 12 && termAndBilling == "Annual") || (s.TermDuration == 1 && termAndBilling == "Monthly"))
 				select new MosSubscriptionForOrg
 				{
-					ExpireDate = s.EndDate,
-					License = licenses.FirstOrDefault((TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense l) => l.SkuIdString == s.SkuId),
-					Org = org.OrganizationId,
-					OrderId = s.OrderId,
-					MosSubscription = s
+					Organization = org,
+					AssignedLicenses = licenses.FirstOrDefault((TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense l) => l.SkuIdString == s.SkuId)?.ConsumedUnits ?? 0,
+					Subscription = s
 				}).ToArray();
 			_taskManager.Write($"Organization: '{org.Name}'. Subscriptions near expiration: {array.Length}");
 			result.AddRange(array);

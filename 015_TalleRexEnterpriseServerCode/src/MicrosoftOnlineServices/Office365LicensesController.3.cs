@@ -513,7 +513,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 // Retries up to attemptsNumber times, 10 seconds apart, but only when the message
                 // contains one of the listed texts. These cover a newly bought seat that the
                 // tenant does not show yet.
-                Utils.RepeatingRunAttempts(repeatDeterminativeAttempts,
+                TalleRex.Base.Common.Utils.RepeatingRunAttempts(repeatDeterminativeAttempts,
                     10 * 1000,
                     [ "does not have any available licenses", "does not correspond to a valid company License" ],
                     () =>

@@ -195,7 +195,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             try
             {
                 // Up to 10 attempts are made within LicenseQueryTimeBudgetMs.
-                Utils.RepeatingRunAttempts(10, LicenseQueryTimeBudgetMs, "Subscription is not ready to be updated", () =>
+                TalleRex.Base.Common.Utils.RepeatingRunAttempts(10, LicenseQueryTimeBudgetMs, "Subscription is not ready to be updated", () =>
                 {
                     // The read, compute and write run under a per-item, per-offer subscription
                     // lock. The subscription is read again inside the lock, so concurrent removals

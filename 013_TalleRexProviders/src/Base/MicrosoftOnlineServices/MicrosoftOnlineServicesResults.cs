@@ -29,6 +29,11 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices
         public string UserPrincipalName { get; set; }
 
         public string StatusCode { get; set; }
+
+        // Office365LicensesController's names: the account's display name and Entra object id.
+        public string UserName { get; set; }
+
+        public string ObjectId { get; set; }
     }
 
     /// <summary>The group's Entra object id and what the synchronization did.</summary>

@@ -15,5 +15,8 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices
         public string TermDuration { get; set; }
 
         public bool IsTrial { get; set; }
+
+        // Office365LicensesController copies it onto the licence statistics item.
+        public System.DateTime? CancellationAllowedUntilDate { get; set; }
     }
 }

@@ -8,5 +8,8 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Office365
         public string OfferId { get; set; }
 
         public string ParentOfferId { get; set; }
+
+        // Office365LicensesController's name for the referenced offer (GetOfferReferences selects by ParentOfferId).
+        public string BaseOfferId => OfferId;
     }
 }
