@@ -47,7 +47,7 @@ public partial class Office365LicensesController : IOffice365LicensesController
 				// When the customer denies GDAP, no licenses are fetched. The empty array then
 				// sends the method down the subscriptions-only branch below, not the early return
 				// for null.
-				var licenses = o365Settings.CustomerDeniesGdap ? Array.Empty<TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense>() : proxy.GetAllAssignedLicenses(o365Settings);
+				var licenses = o365Settings.CustomerDeniesGdap ? Array.Empty<TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense>() : proxy.GetAllAssignedLicenses(o365Settings)?.ToArray();
 				if (withLog)
 				{
 					_taskManager.Write("Licenses: " + JsonConvert.SerializeObject(licenses, Formatting.Indented));
@@ -188,7 +188,7 @@ public partial class Office365LicensesController : IOffice365LicensesController
 			_taskManager.Write("Organization: '" + org.Name + "'");
 			string[] termAndBillingArray = termsAndBillings?.Split(';', StringSplitOptions.RemoveEmptyEntries) ?? Array.Empty<string>();
 			TalleRex.Providers.Base.MicrosoftOnlineServices.MosSubscriptionExtra[] partnerSubscriptions = mos.GetMosSubscriptionsExtra(o365Settings);
-			TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense[] licenses = o365Settings.CustomerDeniesGdap ? Array.Empty<TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense>() : mos.GetAllAssignedLicenses(o365Settings);
+			TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense[] licenses = o365Settings.CustomerDeniesGdap ? Array.Empty<TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense>() : mos.GetAllAssignedLicenses(o365Settings)?.ToArray();
 			// Only active subscriptions are kept, and only those whose end date falls on or before
 			// today plus the given number of days. That includes ones already past their end date.
 			// For example, with 30 days and today 1 March, anything ending by 31 March is
@@ -196,7 +196,7 @@ public partial class Office365LicensesController : IOffice365LicensesController
 			MosSubscriptionForOrg[] array = (from s in partnerSubscriptions
 				where s.State == TalleRex.Providers.Base.MicrosoftOnlineServices.MosSubscriptionState.Active
 				where s.EndDate.Date <= DateTime.Today.AddDays(daysBeforeExpiration).Date
-				where termAndBillingArray.Length == 0 || termAndBillingArray.Any(termAndBilling => (s.TermDuration == 12 && termAndBilling == "Annual") || (s.TermDuration == 1 && termAndBilling == "Monthly"))
+				where termAndBillingArray.Length == 0 || termAndBillingArray.Any(termAndBilling => (s.TermDuration == "P1Y" && termAndBilling == "Annual") || (s.TermDuration == "P1M" && termAndBilling == "Monthly"))
 				select new MosSubscriptionForOrg
 				{
 					Organization = org,

@@ -278,7 +278,7 @@ public partial class Office365LicensesController : IOffice365LicensesController
                 return null;
             }
 
-            return proxy.GetAllAssignedLicenses(settings) ?? Array.Empty<MsolAccountLicense>();
+            return proxy.GetAllAssignedLicenses(settings)?.ToArray() ?? Array.Empty<MsolAccountLicense>();
         }
         catch (Exception ex)
         {

@@ -335,7 +335,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 maxThreadsNumber :
                 _systemController.Value.GetSystemSettings("MultithreadingSettings").GetInt("MaxThreadsNumber", 0);
 
-            return RunChangeLicenseActionsMultithreaded<ChangeO365LicenseResultObject>(lockingOperations, actionsData, DoChangeServicePlansAction);
+            return RunChangeLicenseActionsMultithreaded(lockingOperations, actionsData, DoChangeServicePlansAction);
         }
 
         #endregion

@@ -148,7 +148,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
                     // A null list is only logged. Assignment still goes ahead and relies on the
                     // retry in OnlyAssignLicenseToUser.
-                    Guid[] assignedLicensesOrgAfterChange = microsoftOnlineService.GetAllAssignedLicenses(organizationOfficeSync);
+                    var assignedLicensesOrgAfterChange = microsoftOnlineService.GetAllAssignedLicenses(organizationOfficeSync);
                     if (assignedLicensesOrgAfterChange == null)
                         _taskManager.WriteWarning("Licenses not found");
 
@@ -430,7 +430,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             return addLicenseTasks.Concat(deleteLicenseTasks).Concat(changeLicenseTasks).ToList();
         }
 
-        public bool CheckExistenceActiveScheduleTaskForProcessLicenses(int itemId, string offerIdRegex)
+        public bool CheckExistenceActiveScheduleTaskForProcessLicenses(int itemId, string offerIdRegex = null)
         {
             return GetActiveScheduleTasksForProcessLicenses(itemId, offerIdRegex).Count != 0;
         }
