@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Code.ConnectWise;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Models.OpportunitiesReport;
