@@ -11,5 +11,6 @@ namespace TalleRex.CoreEsToServerProxy {
         public Uri GetUserO365LicenseExtra => new Uri(_baseUri, "MicrosoftOnlineServices/GetUserO365LicenseExtra");
         public Uri GetNewCommerceOffers => new Uri(_baseUri, "MicrosoftOnlineServices/GetNewCommerceOffers");
         public Uri GetNewCommercePriceList => new Uri(_baseUri, "MicrosoftOnlineServices/GetNewCommercePriceList");
+        public Uri GetUsersO365LicensesExtra => new Uri(_baseUri, "MicrosoftOnlineServices/GetUsersO365LicensesExtra");
     }
 }

@@ -71,5 +71,19 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             if (!response.IsSuccess) throw new Exception(response.Error);
             return response.Data;
         }
+
+        public string SetAadUserLocationAttributes(string userPrincipalName, string azureObjectId, OrganizationO365Settings settings, OrganizationUser adUser)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.SetAadUserLocationAttributes, new { userPrincipalName, azureObjectId, o365Settings = settings, adUser }));
+            if (!response.IsSuccess) throw new Exception(response.Error);
+            return response.Data;
+        }
+
+        public O365UserLicense[] GetUsersO365LicensesExtra(OrganizationUser[] users, OrganizationO365Settings settings)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<O365UserLicense[], object>(EnviromentHelper.GetUsersO365LicensesExtra, new { users, settings }));
+            if (!response.IsSuccess) throw new Exception(response.Error);
+            return response.Data;
+        }
     }
 }

@@ -58,5 +58,9 @@ namespace TalleRex.Providers.MicrosoftOnlineServices
 		[DataMember]
 		public int QuantityOrigin { get; set; }
 
+		// Office365LicensesController leaves a renewing subscription's quantity alone; the expiration report shows it.
+		[DataMember]
+		public bool IsRenewing { get; set; }
+
 	}
 }

@@ -111,7 +111,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         _taskManager.Write($"Subscription Quantity Updating: {offer} + 1");
                         (string skipReason, result) = IncreaseSubscriptionQuantityWithLock(microsoftOnlineService,
                                                                                            quota,
-                                                                                           addedValue: 1,
+                                                                                           quantityDelta: 1,
                                                                                            partnerAccountId,
                                                                                            organizationOfficeSync,
                                                                                            offer,

@@ -80,7 +80,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         SkuId = skuGuid,
         OfferName = newLicenseOffer.DisplayName
     },
-    revertAction: () => new O365ChangeLicenseAuditContent
+    prevContent: () => new O365ChangeLicenseAuditContent
     {
         SkuId = skuIdForRemove,
         OfferName = oldLicenseOffer.DisplayName
