@@ -55,6 +55,20 @@ namespace TalleRex.Providers.Common
         {
             AddError(errorCode);
         }
+
+        // Office365LicensesController folds each user's sync result into the organization's: a failure
+        // fails the whole, and the codes and messages are kept in order.
+        public void Join(ResultObject other)
+        {
+            if (other == null)
+                return;
+            if (!other.IsSuccess)
+                IsSuccess = false;
+            if (other.ErrorCodes != null)
+                (ErrorCodes ??= new List<string>()).AddRange(other.ErrorCodes);
+            if (other.InfoMessages != null)
+                (InfoMessages ??= new List<string>()).AddRange(other.InfoMessages);
+        }
     }
 
     [DataContract]

@@ -374,6 +374,9 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Office365 {
 
         /// <summary>Whether the offer can be bought now (not set from a price-list row).</summary>
         public bool IsAvailable { get; set; }
+
+        // Office365LicensesController's name for an offer not marked unavailable for purchase.
+        public bool ValidForPurchase => !IsNotAvailableForPurchase;
     }
 
     /// <summary>
