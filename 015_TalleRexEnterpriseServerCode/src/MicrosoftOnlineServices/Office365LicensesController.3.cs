@@ -111,7 +111,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         _taskManager.Write($"Subscription Quantity Updating: {offer} + 1");
                         (string skipReason, result) = IncreaseSubscriptionQuantityWithLock(microsoftOnlineService,
                                                                                            quota,
-                                                                                           addedValue: 1,
+                                                                                           quantityDelta: 1,
                                                                                            partnerAccountId,
                                                                                            organizationOfficeSync,
                                                                                            offer,
@@ -148,7 +148,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
                     // A null list is only logged. Assignment still goes ahead and relies on the
                     // retry in OnlyAssignLicenseToUser.
-                    Guid[] assignedLicensesOrgAfterChange = microsoftOnlineService.GetAllAssignedLicenses(organizationOfficeSync);
+                    var assignedLicensesOrgAfterChange = microsoftOnlineService.GetAllAssignedLicenses(organizationOfficeSync);
                     if (assignedLicensesOrgAfterChange == null)
                         _taskManager.WriteWarning("Licenses not found");
 
@@ -430,7 +430,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             return addLicenseTasks.Concat(deleteLicenseTasks).Concat(changeLicenseTasks).ToList();
         }
 
-        public bool CheckExistenceActiveScheduleTaskForProcessLicenses(int itemId, string offerIdRegex)
+        public bool CheckExistenceActiveScheduleTaskForProcessLicenses(int itemId, string offerIdRegex = null)
         {
             return GetActiveScheduleTasksForProcessLicenses(itemId, offerIdRegex).Count != 0;
         }
@@ -513,7 +513,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 // Retries up to attemptsNumber times, 10 seconds apart, but only when the message
                 // contains one of the listed texts. These cover a newly bought seat that the
                 // tenant does not show yet.
-                Utils.RepeatingRunAttempts(repeatDeterminativeAttempts,
+                TalleRex.Base.Common.Utils.RepeatingRunAttempts(repeatDeterminativeAttempts,
                     10 * 1000,
                     [ "does not have any available licenses", "does not correspond to a valid company License" ],
                     () =>
