@@ -1,0 +1,1626 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Data;
+using System.Threading.Tasks;
+using TalleRex.Core.Server.Client;
+using TalleRex.EnterpriseServer.Base.AutomationIntegration;
+using TalleRex.EnterpriseServer.Base.Azure;
+using TalleRex.EnterpriseServer.Base.Common;
+using TalleRex.EnterpriseServer.Base.CustomFields;
+using TalleRex.EnterpriseServer.Base.EmailTriage;
+using TalleRex.EnterpriseServer.Base.ExchangeServer;
+using TalleRex.EnterpriseServer.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.HostedSolution.ExchangeUsersReport;
+using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
+using TalleRex.EnterpriseServer.Base.o365;
+using TalleRex.EnterpriseServer.Base.ObjectAuditLog;
+using TalleRex.EnterpriseServer.Base.Packages;
+using TalleRex.EnterpriseServer.Base.PendingActiveUserRequests;
+using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Base.Scheduling.Models;
+using TalleRex.EnterpriseServer.Base.Servers;
+using TalleRex.EnterpriseServer.Base.System;
+using TalleRex.EnterpriseServer.Base.Tasks;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteAd;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteApps;
+using TalleRex.Providers.Base.Common;
+using TalleRex.Providers.Base.FTP;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.HostedSolution.ACL;
+using TalleRex.Providers.Base.HostedSolution.AutomationIntegration;
+using TalleRex.Providers.Base.HostedSolution.Import;
+using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using TalleRex.Providers.Base.OS;
+using TalleRex.Providers.Base.ResultObjects;
+using TalleRex.Providers.Base.Web;
+using Twilio.Rest.Api.V2010.Account;
+using Organization = TalleRex.Providers.Base.HostedSolution.Organization;
+using OrphanedAdUser = TalleRex.EnterpriseServer.Base.HostedSolution.OrphanedAdUser;
+using OrganizationAzureSecuritySettings = TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationAzureSecuritySettings;
+using OrganizationO365Settings = TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings;
+using OrganizationO365TenantInfo = TalleRex.Providers.Base.HostedSolution.OrganizationO365TenantInfo;
+using OrganizationDomainName = TalleRex.Providers.Base.HostedSolution.OrganizationDomainName;
+using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser;
+using OrganizationUsersPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUsersPaged;
+using OrganizationUserWhenChanged = TalleRex.Providers.HostedSolution.OrganizationUserWhenChanged;
+using OrganizationUserProjectionsPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserProjectionsPaged;
+using OrganizationUserIncludesPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserIncludesPaged;
+using OrganizationUserSummariesPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserSummariesPaged;
+using UserAdvancedCriteria = TalleRex.Providers.Base.HostedSolution.UserAdvancedCriteria;
+using UserSearchResult = TalleRex.Providers.Base.HostedSolution.UserSearchResult;
+using UserFieldInfo = TalleRex.Providers.Base.HostedSolution.UserFieldInfo;
+using OrganizationUserSummary = TalleRex.Providers.Base.HostedSolution.OrganizationUserSummary;
+using OrganizationUserFacets = TalleRex.Providers.Base.HostedSolution.OrganizationUserFacets;
+using ExchangeAccount = TalleRex.Providers.Base.HostedSolution.ExchangeAccount;
+using ExchangeAccountType = TalleRex.Providers.Base.HostedSolution.ExchangeAccountType;
+using ExchangeAccountArchive = TalleRex.Providers.Base.HostedSolution.ExchangeAccountArchive;
+using ExchangeAccountsPaged = TalleRex.Providers.Base.HostedSolution.ExchangeAccountsPaged;
+using ExchangeAccountsPasswordChangeRequest = TalleRex.Providers.Base.HostedSolution.ExchangeAccountsPasswordChangeRequest;
+using StorageSpaceFileItem = TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFileItem;
+using OrganizationDeletedUser = TalleRex.Providers.Base.HostedSolution.OrganizationDeletedUser;
+using OrganizationDeletedUsersPaged = TalleRex.Providers.Base.HostedSolution.OrganizationDeletedUsersPaged;
+using PasswordPolicyResult = TalleRex.Providers.ResultObjects.PasswordPolicyResult;
+using DirectoryEntryForImportFilter = TalleRex.Providers.HostedSolution.DirectoryEntryForImportFilter;
+using SyncGroupWithO365Result = TalleRex.Providers.Base.MicrosoftOnlineServices.SyncGroupWithO365Result;
+using PasswordResetState = TalleRex.EnterpriseServer.Base.Users.PasswordResetState;
+using System.Linq;
+using TalleRex.EnterpriseServer.Base.Security;
+using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Data;
+using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.EnterpriseServer.Code.Users;
+using OrganizationLocation = TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationLocation;
+using ServiceLevel = TalleRex.EnterpriseServer.Base.HostedSolution.ServiceLevel;
+using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json;
+using ItemNotFoundException = System.Management.Automation.ItemNotFoundException;
+using TalleRex.EnterpriseServer.Code.FtpServers;
+using TalleRex.EnterpriseServer.Code.SchedulerTasks.OrganizationTasks;
+using TalleRex.EnterpriseServer.Base.MailTemplate.Models;
+using TalleRex.EnterpriseServer.Base.MailTemplate;
+using TalleRex.EnterpriseServer.Code.MailTemplate.Extensions;
+using TalleRex.EnterpriseServer.Code.SchedulerTasks.Helpers;
+using CultureInfo = global::System.Globalization.CultureInfo;
+using static TalleRex.EnterpriseServer.Base.Scheduling.ScheduleTaskParamters;
+using PendingActiveUserRequestsEntity = TalleRex.EnterpriseServer.Code.Data.Entity.Entities.PendingActiveUserRequestsEntity;
+
+namespace TalleRex.EnterpriseServer.Code.HostedSolution;
+
+// IOrganizationController (session 15): creating and deleting organizations, their statistics and domain checks.
+public partial class OrganizationController
+{
+    // The resource group whose service holds the organizations (the portal's IP allocation and BotController name it).
+    private const string HostedOrganizationsGroup = "Hosted Organizations";
+
+    /// <summary>
+    /// Creates the organization's unit through the space's Hosted Organizations service, records it as an item of the
+    /// space and as an Exchange organization, adds its first domain and keeps the chosen service level. Returns the new
+    /// item id or the negative code of a failed check.
+    /// </summary>
+    // Rests on: the agent's CreateOrganization (001), PackageController.AddPackageItem as FtpServerController adds its
+    // items, IDataProvider.AddExchangeOrganization, AddOrganizationDomain and OrganizationGeneralSettings.OrganizationServiceLevelId.
+    public int CreateOrganization(int packageId, string organizationId, string organizationName, string domainName, int? orgServiceLevelId)
+    {
+        int accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo | DemandAccount.IsActive);
+        if (accountCheck < 0)
+            return accountCheck;
+        int packageCheck = _securityContext.CheckPackage(packageId, DemandPackage.IsActive);
+        if (packageCheck < 0)
+            return packageCheck;
+        if (OrganizationIdentifierExists(organizationId))
+            return BusinessErrorCodes.ERROR_USER_ALREADY_EXISTS;
+
+        int serviceId = _packageController.Value.GetPackageServiceId(packageId, HostedOrganizationsGroup);
+        if (serviceId == 0)
+            throw new InvalidOperationException($"Hosting space {packageId} has no {HostedOrganizationsGroup} service.");
+
+        using (_taskManager.StartTask(OrganizationTaskSource, "CREATE_ORGANIZATION", organizationName))
+        {
+            try
+            {
+                var org = GetOrganizationProxy(serviceId).CreateOrganization(organizationId) ?? new Organization();
+                org.OrganizationId = organizationId;
+                org.Name = organizationName;
+                org.PackageId = packageId;
+                org.ServiceId = serviceId;
+                org.DefaultDomain = domainName;
+                int itemId = _packageController.Value.AddPackageItem(org);
+                _taskManager.ItemId = itemId;
+                _dataProvider.AddExchangeOrganization(itemId, organizationId);
+
+                if (!string.IsNullOrEmpty(domainName))
+                {
+                    int domainResult = AddOrganizationDomain(itemId, domainName);
+                    if (domainResult < 0)
+                        _taskManager.Write("Domain {0} not added: {1}", domainName, domainResult.ToString());
+                }
+                if (orgServiceLevelId.HasValue)
+                {
+                    var settings = GetOrganizationGeneralSettings(itemId) ?? new OrganizationGeneralSettings();
+                    settings.OrganizationServiceLevelId = orgServiceLevelId;
+                    UpdateOrganizationGeneralSettings(itemId, settings);
+                }
+                return itemId;
+            }
+            catch (Exception ex)
+            {
+                throw _taskManager.WriteError(ex);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Deletes the organization: its Microsoft 365 part (users left or removed, partner relationship as asked), its
+    /// Exchange organization where the space has Exchange, its stored accounts, its unit through the agent and its item.
+    /// </summary>
+    // Rests on: IMicrosoftOnlineServicesController.CleanUpO365 (whose doc names both flags), IExchangeServerController.
+    // DeleteOrganization, the agent's DeleteOrganization, IDataProvider.DeleteExchangeAccount, PackageController.DeletePackageItem.
+    public int DeleteOrganization(int itemId, bool leaveUsersInO365 = false, bool removePartnerRelationship = false)
+    {
+        int check = CheckOrganizationDomainChange(itemId, out var org);
+        if (check < 0)
+            return check;
+
+        using (_taskManager.StartTask(OrganizationTaskSource, "DELETE_ORGANIZATION", org.Name, itemId))
+        {
+            try
+            {
+                if (PackageHasGroup(org.PackageId, "MicrosoftOnlineServices"))
+                {
+                    var o365 = _microsoftOnlineServicesController.Value.CleanUpO365(itemId, leaveUsersInO365, removePartnerRelationship);
+                    if (o365 != null && !o365.IsSuccess)
+                        return -1;
+                }
+                if (PackageHasGroup(org.PackageId, ResourceGroups.Exchange))
+                {
+                    int exchangeResult = _exchangeServerController.Value.DeleteOrganization(itemId);
+                    if (exchangeResult < 0)
+                        return exchangeResult;
+                }
+                foreach (var account in GetAllOrganizationAccounts(itemId) ?? Array.Empty<ExchangeAccount>())
+                    _dataProvider.DeleteExchangeAccount(itemId, account.AccountId);
+
+                GetOrganizationProxy(org.ServiceId).DeleteOrganization(org.OrganizationId);
+                return _packageController.Value.DeletePackageItem(itemId);
+            }
+            catch (Exception ex)
+            {
+                throw _taskManager.WriteError(ex);
+            }
+        }
+    }
+
+    public int DeleteOrganizationInDeleteCustomerScope(int itemId, bool leaveUsersInO365, bool removePartnerRelationship)
+    {
+        return DeleteOrganization(itemId, leaveUsersInO365, removePartnerRelationship);
+    }
+
+    /// <summary>
+    /// The organization's counts (GetOrganizationStatistics procedure) and the whole space's, against the space's
+    /// HostedSolution.Users / DeletedUsers quotas and its service-level quotas.
+    /// </summary>
+    // Rests on: 018 Migration 3017's GetOrganizationStatistics columns, the quota names the portal checks
+    // ("HostedSolution.Users", "HostedSolution.DeletedUsers") and "ServiceLevel." + level name as Members2Locations reads
+    // them. Counters no procedure returns (O365, journaling, RDS, storage) stay 0.
+    public OrganizationStatistics GetOrganizationStatistics(int itemId, bool withLog = false)
+    {
+        var org = GetOrganization(itemId, withLog);
+        if (org == null)
+            return null;
+
+        var stats = new OrganizationStatistics();
+        var own = ReadOrganizationStatisticsRow(itemId);
+        stats.CreatedUsersCurrentOrganization = own.users;
+        stats.DeletedUsersCurrentOrganization = own.deleted;
+        foreach (var other in GetOrganizations(org.PackageId, true) ?? new List<Organization>())
+        {
+            var row = other.Id == itemId ? own : ReadOrganizationStatisticsRow(other.Id);
+            stats.CreatedUsers += row.users;
+            stats.DeletedUsers += row.deleted;
+        }
+
+        var cntx = _packageController.Value.GetPackageContext(org.PackageId);
+        stats.AllocatedUsers = QuotaAllocated(cntx, "HostedSolution.Users");
+        stats.AllocatedDeletedUsers = QuotaAllocated(cntx, "HostedSolution.DeletedUsers");
+        if (cntx?.Quotas != null)
+        {
+            foreach (var quota in cntx.Quotas.Where(q => q.Key.StartsWith("ServiceLevel.", StringComparison.Ordinal)))
+                stats.ServiceLevels.Add(quota.Value);
+        }
+        if (withLog)
+            _taskManager.Write("Organization {0}: {1} users", itemId.ToString(), stats.CreatedUsersCurrentOrganization.ToString());
+        return stats;
+    }
+
+    public OrganizationStatistics GetOrganizationStatisticsByOrganization(int itemId, bool withLog = false)
+    {
+        return GetOrganizationStatistics(itemId, withLog);
+    }
+
+    public OrganizationStatisticsByOrg[] GetOrganizationStatisticsByOrgs(int[] itemIds)
+    {
+        return (GetOrganizationsByIds(itemIds ?? Array.Empty<int>()) ?? Array.Empty<Organization>())
+            .Where(o => o != null)
+            .Select(o => new OrganizationStatisticsByOrg { ItemId = o.Id, OrganizationName = o.Name, Statistics = GetOrganizationStatistics(o.Id) })
+            .ToArray();
+    }
+
+    /// <summary>The basic counts of the organization only (users, deleted users, groups, devices); the O365 parts are
+    /// filled only from what GetOrganizationStatistics gives.</summary>
+    // Rests on: the GetOrganizationStatistics procedure's columns and the quota names above ("HostedSolution.SecurityGroups",
+    // "HostedSolution.Devices" as the portal names them).
+    public OrganizationStatisticsSelectively OrganizationStatisticsSelectively(int itemId, bool getO365BasicInfo = false, bool getO365OffersInfo = false, bool getBasicOrgStatistics = false)
+    {
+        var org = GetOrganization(itemId);
+        if (org == null)
+            return null;
+        var result = new OrganizationStatisticsSelectively { O365Offers = new List<QuotaValueInfo>() };
+        var cntx = _packageController.Value.GetPackageContext(org.PackageId);
+        if (getBasicOrgStatistics)
+        {
+            var table = new DataTable();
+            using (var reader = _dataProvider.GetOrganizationStatistics(itemId))
+                table.Load(reader);
+            if (table.Rows.Count > 0)
+            {
+                var row = table.Rows[0];
+                result.CreatedUsers = Convert.ToInt32(row["CreatedUsers"]);
+                result.DeletedUsers = Convert.ToInt32(row["DeletedUsers"]);
+                result.CreatedGroups = Convert.ToInt32(row["CreatedGroups"]);
+                result.CreatedDevices = Convert.ToInt32(row["CreatedDevices"]);
+            }
+            result.AllocatedUsers = QuotaAllocated(cntx, "HostedSolution.Users");
+            result.AllocatedDeletedUsers = QuotaAllocated(cntx, "HostedSolution.DeletedUsers");
+            result.AllocatedGroups = QuotaAllocated(cntx, "HostedSolution.SecurityGroups");
+            result.AllocatedDevices = QuotaAllocated(cntx, "HostedSolution.Devices");
+        }
+        if (getO365BasicInfo || getO365OffersInfo)
+        {
+            var stats = GetOrganizationStatistics(itemId);
+            result.AllocatedO365Users = stats.AllocatedO365Users;
+            result.O365Users = stats.O365UsersCurrentOrganization;
+            if (getO365OffersInfo)
+                result.O365Offers = stats.O365Offers;
+        }
+        return result;
+    }
+
+    private (int users, int deleted) ReadOrganizationStatisticsRow(int itemId)
+    {
+        var table = new DataTable();
+        using (var reader = _dataProvider.GetOrganizationStatistics(itemId))
+            table.Load(reader);
+        if (table.Rows.Count == 0)
+            return (0, 0);
+        return (Convert.ToInt32(table.Rows[0]["CreatedUsers"]), Convert.ToInt32(table.Rows[0]["DeletedUsers"]));
+    }
+
+    // The quota's allocated value; 0 when the space's plan has no such quota.
+    private static int QuotaAllocated(PackageContext cntx, string quotaName)
+    {
+        return cntx?.Quotas != null && cntx.Quotas.TryGetValue(quotaName, out var quota) ? quota.QuotaAllocatedValue : 0;
+    }
+
+    /// <summary>Puts the online domain type onto the stored domain where they differ.</summary>
+    // Rests on: its name and ChangeOrganizationDomainType; the only field both sides carry that a write exists for.
+    public void CompareWithOnlineValuesAndFix(int itemId, int domainId, OrganizationDomainName domain)
+    {
+        var stored = GetOrganizationDomain(itemId, domainId);
+        if (stored == null || domain == null || stored.DomainType == domain.DomainType)
+            return;
+        ChangeOrganizationDomainType(itemId, domainId, domain.DomainType);
+    }
+
+    /// <summary>An account name made unique with the organization's id: name_organizationId, as BuildAccountNameEx cuts it.</summary>
+    // Rests on: its name and BuildAccountNameEx; no caller shows where the id goes, the end is taken.
+    public string BuildAccountNameWithOrgId(Organization org, string name, string knownObject = null)
+    {
+        return BuildAccountNameEx(org, string.IsNullOrEmpty(org?.OrganizationId) ? name : name + "_" + org.OrganizationId, knownObject);
+    }
+}
+
+// IOrganizationController (session 15): creating, deleting, moving and writing back organization users.
+public partial class OrganizationController
+{
+    /// <summary>
+    /// Creates the user in the organization's directory and as a panel account (name@domain as e-mail address and
+    /// user principal name); returns the account id or the negative code of a failed check.
+    /// </summary>
+    // Rests on: the agent's CreateUser(organizationId, loginName, displayName, upn, password, enabled), BuildAccountNameEx,
+    // IDataProvider.AddExchangeAccount / UpdateExchangeAccountUserPrincipalName / UpdateMosExchangeAccountSettings, and
+    // SendSummaryLetter for sendNotification (the portal's welcome-letter address is "to"). importInfo is not read (no
+    // caller shows its use).
+    public int CreateUser(int itemId, string displayName, string name, string domain, string password, string subscriberNumber, bool enabled, bool sendNotification, string to, ref string accountName, bool isO365Account, string twoFactorProvider, int? deviceProfileOverride, string alternateEmailAddress = null, ImportInfo importInfo = null, bool withLog = true, bool skipEmailExistsCheck = false)
+    {
+        int check = CheckOrganizationDomainChange(itemId, out var org);
+        if (check < 0)
+            return check;
+        string upn = name + "@" + domain;
+        if (!skipEmailExistsCheck && _dataProvider.ExchangeAccountEmailAddressExists(upn))
+            return BusinessErrorCodes.ERROR_USER_ALREADY_EXISTS;
+
+        using (withLog ? _taskManager.StartTask(OrganizationTaskSource, "CREATE_USER", displayName, itemId) : null)
+        {
+            try
+            {
+                accountName = BuildAccountNameEx(org, name);
+                int created = GetOrganizationProxy(org.ServiceId).CreateUser(org.OrganizationId, accountName, displayName, upn, password, enabled);
+                if (created < 0)
+                    return created;
+
+                int accountId = _dataProvider.AddExchangeAccount(itemId, (int)ExchangeAccountType.User, accountName, displayName, upn,
+                    alternateEmailAddress, false, string.Empty, accountName, 0, subscriberNumber, twoFactorProvider, null, deviceProfileOverride);
+                _dataProvider.UpdateExchangeAccountUserPrincipalName(accountId, upn);
+                if (isO365Account)
+                    _dataProvider.UpdateMosExchangeAccountSettings(itemId, accountId, true);
+                if (sendNotification && !string.IsNullOrEmpty(to))
+                    SendSummaryLetter(itemId, accountId, false, to, null);
+                return accountId;
+            }
+            catch (Exception ex)
+            {
+                if (withLog)
+                    throw _taskManager.WriteError(ex);
+                throw;
+            }
+        }
+    }
+
+    // Rests on: no caller, no web-service setting name and no agent call for a site's directory user exist.
+    public string CreateUserForWebsite(WebSite site, StringDictionary webSettings)
+        => throw new NotSupportedException("A directory user for a web site cannot be created: no setting or agent call names it.");
+
+    // Rests on: as CreateUserForWebsite, for an FTP account.
+    public void CreateUserForFtp(FtpAccount ftpAccount, StringDictionary ftpSettings)
+        => throw new NotSupportedException("A directory user for an FTP account cannot be created: no setting or agent call names it.");
+
+    /// <summary>
+    /// Deletes the user from the organization's directory and its panel account (the mailbox first, where it has one).
+    /// </summary>
+    // Rests on: IExchangeServerController.DeleteMailbox, the agent's DeleteUser, IDataProvider.DeleteExchangeAccount.
+    // The Microsoft 365 user is left in place whatever leaveUserInO365 says (no Microsoft Online call deletes one), and
+    // deleteFromRemoteAd has no remote-AD delete call to reach.
+    public int DeleteUser(int itemId, int accountId, bool leaveUserInO365, bool deleteFromRemoteAd)
+    {
+        int check = CheckOrganizationDomainChange(itemId, out var org);
+        if (check < 0)
+            return check;
+        var account = GetAccount(itemId, accountId);
+        if (account == null)
+            return BusinessErrorCodes.ERROR_USER_NOT_FOUND;
+
+        using (_taskManager.StartTask(OrganizationTaskSource, "DELETE_USER", account.DisplayName, itemId))
+        {
+            try
+            {
+                if (account.AccountType != ExchangeAccountType.User && PackageHasGroup(org.PackageId, ResourceGroups.Exchange))
+                {
+                    int mailboxResult = _exchangeServerController.Value.DeleteMailbox(itemId, accountId);
+                    if (mailboxResult < 0)
+                        return mailboxResult;
+                }
+                GetOrganizationProxy(org.ServiceId).DeleteUser(account.AccountName, org.OrganizationId);
+                _dataProvider.DeleteExchangeAccount(itemId, accountId);
+                return 0;
+            }
+            catch (Exception ex)
+            {
+                throw _taskManager.WriteError(ex);
+            }
+        }
+    }
+
+    /// <summary>Records the deleted user (AddOrganizationDeletedUser); with archivingRequired the record is marked so.</summary>
+    // Rests on: the two procedures; no caller hands the archive's storage path, folder, file or expiry, so they stay empty
+    // and the expiry open (DateTime.MaxValue) until the archive is written.
+    public int AddDeletedUser(OrganizationDeletedUser deletedUser, bool archivingRequired, int? deletedById = null)
+    {
+        var deletedOn = deletedUser.DeletedOn == default ? DateTime.Now : deletedUser.DeletedOn;
+        int id = _dataProvider.AddOrganizationDeletedUser(deletedUser.AccountId, (int)deletedUser.OriginAT, deletedOn, deletedById ?? _securityContext.User.UserId);
+        if (archivingRequired)
+            _dataProvider.UpdateOrganizationDeletedUser(deletedUser.AccountId, (int)deletedUser.OriginAT, string.Empty, string.Empty, string.Empty, DateTime.MaxValue, true);
+        return id;
+    }
+
+    /// <summary>
+    /// Moves the account to another organization: a new directory user there (name@domain), the old one deleted, and the
+    /// stored account moved (MoveExchangeAccountAnotherOrganization) with its new name and user principal name.
+    /// </summary>
+    // Rests on: the agent's CreateUser/DeleteUser, IDataProvider.MoveExchangeAccountAnotherOrganization and
+    // UpdateExchangeAccountUserPrincipalName; the new account name is the one given (BuildAccountNameEx when taken).
+    public int MoveUserAnotherOrganization(int oldItemId, int destinationItemID, int accountId, string displayName, string accountName, string domainName, string password)
+    {
+        int check = CheckOrganizationDomainChange(oldItemId, out var oldOrg);
+        if (check < 0)
+            return check;
+        check = CheckOrganizationDomainChange(destinationItemID, out var newOrg);
+        if (check < 0)
+            return check;
+        var account = GetAccount(oldItemId, accountId);
+        if (account == null)
+            return BusinessErrorCodes.ERROR_USER_NOT_FOUND;
+
+        using (_taskManager.StartTask(OrganizationTaskSource, "MOVE_USER", displayName, destinationItemID))
+        {
+            try
+            {
+                string upn = accountName + "@" + domainName;
+                string newAccountName = BuildAccountNameEx(newOrg, accountName, account.AccountName);
+                int created = GetOrganizationProxy(newOrg.ServiceId).CreateUser(newOrg.OrganizationId, newAccountName, displayName, upn, password, !account.Disabled);
+                if (created < 0)
+                    return created;
+                GetOrganizationProxy(oldOrg.ServiceId).DeleteUser(account.AccountName, oldOrg.OrganizationId);
+                _dataProvider.MoveExchangeAccountAnotherOrganization(destinationItemID, accountId);
+                _dataProvider.UpdateExchangeAccountUserPrincipalName(accountId, upn);
+                return 0;
+            }
+            catch (Exception ex)
+            {
+                throw _taskManager.WriteError(ex);
+            }
+        }
+    }
+
+    /// <summary>The auto-renewed password of the account with that user principal name, set as SetUserPassword does.</summary>
+    public void SetUserPasswordAutorenewed(int itemId, string upn, string password)
+    {
+        int accountId = GetAccountIdByUserPrincipalName(itemId, upn);
+        if (accountId <= 0)
+            throw new ItemNotFoundException("Account not found");
+        SetUserPassword(itemId, accountId, password);
+    }
+
+    /// <summary>
+    /// Writes the user's directory attributes through the agent and the panel's own fields (name, level, VIP, flags,
+    /// location, sign-in options) to the stored account.
+    /// </summary>
+    // Rests on: the agent's SetUserGeneralSettings (the fields it takes), IExchangeServerController.GetAccount/UpdateAccount
+    // for the ExchangeAccount fields of the same names. extension1/directPhone/extension2 and the MFA compliance,
+    // enforcement, legacy-authentication and oversized-mailbox flags have no directory attribute or column to reach.
+    public int SetUserGeneralSettings(int itemId, int accountId, string displayName, string alternateEmailAddress, string password, bool hideAddressBook, bool disabled, bool locked, bool excludedFromIUReport, string firstName, string initials, string lastName, string address, string city, string state, string zip, string country, string jobTitle, string company, string department, string office, string managerAccountName, string businessPhone, string fax, string homePhone, string mobilePhone, string extension1, string directPhone, string extension2, string pager, string webPage, string notes, string externalEmail, string subscriberNumber, int levelId, bool isVIP, bool userMustChangePassword, bool passwordNeverExpires, int? locationId, string twoFactorProvider, bool excludeFromMailchimpSync, int? deviceProfileOverride, bool autoRenewPassword, bool savePasswordToVault, bool excludeFromUsersWithoutManagerReport, bool excludeFromMFACompliance, string exclusionReasonMFACompliance, int? exclusionReasonMFAComplianceUpdatedBy, bool excludeFromMFAEnforcement, bool excludeFromBlockLegacyAuthentication, bool ignoreOversizedMailboxCondition)
+    {
+        int check = CheckOrganizationDomainChange(itemId, out var org);
+        if (check < 0)
+            return check;
+        var account = _exchangeServerController.Value.GetAccount(itemId, accountId);
+        if (account == null)
+            return BusinessErrorCodes.ERROR_USER_NOT_FOUND;
+
+        using (_taskManager.StartTask(OrganizationTaskSource, "UPDATE_USER_GENERAL", account.DisplayName, itemId))
+        {
+            try
+            {
+                GetOrganizationProxy(org.ServiceId).SetUserGeneralSettings(org.OrganizationId, account.AccountName, displayName,
+                    password ?? string.Empty, hideAddressBook, disabled, locked, firstName, initials, lastName, address, city, state,
+                    zip, country, jobTitle, company, department, office, managerAccountName ?? string.Empty, businessPhone, fax,
+                    homePhone, mobilePhone, pager, webPage, notes, externalEmail, userMustChangePassword, passwordNeverExpires);
+
+                account.DisplayName = displayName;
+                account.AlternateEmailAddress = alternateEmailAddress;
+                account.Disabled = disabled;
+                account.Locked = locked;
+                account.ExcludedFromIUReport = excludedFromIUReport;
+                account.FirstName = firstName;
+                account.LastName = lastName;
+                account.Country = country;
+                account.Notes = notes;
+                account.SubscriberNumber = subscriberNumber;
+                account.LevelId = levelId;
+                account.IsVIP = isVIP;
+                if (locationId.HasValue)
+                    account.OrganizationLocationId = locationId.Value;
+                account.TwoFactorProvider = twoFactorProvider;
+                account.ExcludeFromMailchimpSync = excludeFromMailchimpSync;
+                account.DeviceProfileOverride = deviceProfileOverride;
+                account.AutoRenewPassword = autoRenewPassword;
+                account.SavePasswordToVault = savePasswordToVault;
+                account.ExcludeFromUsersWithoutManagerReport = excludeFromUsersWithoutManagerReport;
+                _exchangeServerController.Value.UpdateAccount(account);
+                return 0;
+            }
+            catch (Exception ex)
+            {
+                throw _taskManager.WriteError(ex);
+            }
+        }
+    }
+
+    /// <summary>SetUserGeneralSettings with the account's stored location, sign-in options and exclusions kept.</summary>
+    public int SetUserGeneralSettingsSimple(int itemId, int accountId, string displayName, string alternateEmailAddress, string password, bool hideAddressBook, bool disabled, bool locked, bool excludedFromIuReport, string firstName, string initials, string lastName, string address, string city, string state, string zip, string country, string jobTitle, string company, string department, string office, string managerAccountName, string businessPhone, string fax, string homePhone, string mobilePhone, string extension1, string directPhone, string extension2, string pager, string webPage, string notes, string externalEmail, string subscriberNumber, int levelId, bool isVip, bool userMustChangePassword, bool passwordNeverExpires)
+    {
+        var stored = _exchangeServerController.Value.GetAccount(itemId, accountId);
+        if (stored == null)
+            return BusinessErrorCodes.ERROR_USER_NOT_FOUND;
+        return SetUserGeneralSettings(itemId, accountId, displayName, alternateEmailAddress, password, hideAddressBook, disabled, locked,
+            excludedFromIuReport, firstName, initials, lastName, address, city, state, zip, country, jobTitle, company, department, office,
+            managerAccountName, businessPhone, fax, homePhone, mobilePhone, extension1, directPhone, extension2, pager, webPage, notes,
+            externalEmail, subscriberNumber, levelId, isVip, userMustChangePassword, passwordNeverExpires, null, stored.TwoFactorProvider,
+            stored.ExcludeFromMailchimpSync, stored.DeviceProfileOverride, stored.AutoRenewPassword,
+            stored.SavePasswordToVault ?? false, stored.ExcludeFromUsersWithoutManagerReport, false, null, null, false, false, false);
+    }
+
+    /// <summary>
+    /// Writes the user's Entra ID (Azure) attributes through the agent; in test mode nothing is written and the result
+    /// says what would be.
+    /// </summary>
+    // Rests on: the agent's SetUserAzureAttributesSettings (its fields; extension has no attribute there).
+    public int SetUserAzureSettings(int itemId, int accountId, string displayName, string firstName, string lastName, string address, string city, string state, string zip, string country, string jobTitle, string department, string office, string managerAccountName, string businessPhone, string extension, string fax, string mobilePhone, bool isTestMode, out ResultObject result)
+    {
+        result = new ResultObject { IsSuccess = true };
+        var account = LoadOrgAndAccount(itemId, accountId, out var org);
+        if (account == null)
+        {
+            result.AddError("Account not found");
+            result.IsSuccess = false;
+            return BusinessErrorCodes.ERROR_USER_NOT_FOUND;
+        }
+        if (isTestMode)
+        {
+            result.InfoMessages.Add("Test mode: the Azure attributes of " + account.AccountName + " are not written.");
+            return 0;
+        }
+        var written = GetOrganizationProxy(org.ServiceId).SetUserAzureAttributesSettings(org.OrganizationId, account.AccountName, displayName,
+            firstName, lastName, address, city, state, zip, country, jobTitle, department, office, managerAccountName, businessPhone,
+            fax, mobilePhone);
+        if (written != null)
+        {
+            result.IsSuccess = written.IsSuccess;
+            result.ErrorCodes.AddRange(written.ErrorCodes ?? new List<string>());
+            result.InfoMessages.AddRange(written.InfoMessages ?? new List<string>());
+        }
+        return result.IsSuccess ? 0 : -1;
+    }
+
+    /// <summary>The user's external e-mail attribute, written as SetUserCountry writes the country.</summary>
+    public int SetUserExternalEmail(int itemId, int accountId, string externalEmail)
+    {
+        var account = LoadOrgAndAccount(itemId, accountId, out var org);
+        if (account == null)
+            return -1;
+        var user = GetOrganizationProxy(org.ServiceId).GetUserGeneralSettings(account.AccountName, org.OrganizationId);
+        if (user == null)
+            return -1;
+        user.ExternalEmail = externalEmail;
+        WriteDirectoryUser(org, account.AccountName, user);
+        return 0;
+    }
+
+    /// <summary>Every user of the organization whose office is oldOffice gets office (a renamed office).</summary>
+    // Rests on: SetUserCountry's directory write, per user.
+    public void SetUsersOffice(int itemId, string office, string oldOffice)
+    {
+        var org = GetOrganization(itemId);
+        if (org == null)
+            return;
+        var proxy = GetOrganizationProxy(org.ServiceId);
+        var names = ReadOrganizationUsers<OrganizationUser>(itemId, null, -1).Select(u => u.AccountName).Where(n => !string.IsNullOrEmpty(n)).ToArray();
+        foreach (var user in proxy.GetUsersGeneralSettings(names, org.OrganizationId) ?? Array.Empty<OrganizationUser>())
+        {
+            if (user == null || !string.Equals(user.Office ?? string.Empty, oldOffice ?? string.Empty, StringComparison.OrdinalIgnoreCase))
+                continue;
+            user.Office = office;
+            WriteDirectoryUser(org, user.AccountName, user);
+        }
+    }
+
+    /// <summary>
+    /// When the location asks for it (UpdateAddressOfAllAssociatedLocationUsers), its users get the location's name as
+    /// their office (where it was the old location's name or empty) and its manager where the location names one.
+    /// </summary>
+    // Rests on: the fields OrganizationLocation carries (no address fields) and SetUserCountry's directory write.
+    public void UpdateActiveUsersOrgLocationInfo(int itemId, OrganizationLocation location, OrganizationLocation oldLocation, string taskName = null)
+    {
+        if (location == null || !location.UpdateAddressOfAllAssociatedLocationUsers)
+            return;
+        var org = GetOrganization(itemId);
+        if (org == null)
+            return;
+        var manager = location.ManagerAccountId > 0 && !location.ExcludeFromManagerRequirement ? GetAccount(itemId, location.ManagerAccountId) : null;
+        var proxy = GetOrganizationProxy(org.ServiceId);
+        var users = ReadOrganizationUsers<OrganizationUser>(itemId, null, location.Id).Where(u => !u.Disabled && !string.IsNullOrEmpty(u.AccountName)).ToArray();
+        using (taskName == null ? null : _taskManager.StartTask(OrganizationTaskSource, taskName, location.LocationName, itemId))
+        {
+            foreach (var user in proxy.GetUsersGeneralSettings(users.Select(u => u.AccountName).ToArray(), org.OrganizationId) ?? Array.Empty<OrganizationUser>())
+            {
+                if (user == null)
+                    continue;
+                if (string.IsNullOrEmpty(user.Office) || string.Equals(user.Office, oldLocation?.LocationName, StringComparison.OrdinalIgnoreCase))
+                    user.Office = location.LocationName;
+                if (manager != null && manager.AccountName != user.AccountName)
+                    user.Manager = new OrganizationUser { AccountName = manager.AccountName };
+                WriteDirectoryUser(org, user.AccountName, user);
+            }
+        }
+    }
+
+    /// <summary>Disables the account with that user principal name with the options' default (disable only).</summary>
+    public void DisableOrganizationUserAccount(int orgItemId, string userPrincipalName)
+    {
+        int accountId = GetAccountIdByUserPrincipalName(orgItemId, userPrincipalName);
+        if (accountId <= 0)
+            throw new ItemNotFoundException("Account not found");
+        DisableOrganizationUserAccountExt(orgItemId, accountId, new DisableUserOptions { DisableUser = true }).GetAwaiter().GetResult();
+    }
+
+    public Task DisableOrganizationUserAccountForCaller(int orgItemId, int accountId, DisableUserOptions options)
+    {
+        return DisableOrganizationUserAccountExt(orgItemId, accountId, options);
+    }
+
+    /// <summary>
+    /// Carries out the disable options for the account (ImplementAllDisableUserOptions); the errors collected are thrown
+    /// together at the end.
+    /// </summary>
+    // Rests on: ImplementAllDisableUserOptions; fireActivationNotifications has no notification member to reach.
+    public async Task DisableOrganizationUserAccountExt(int orgItemId, int accountId, DisableUserOptions options, bool fireActivationNotifications = true)
+    {
+        var account = GetAccount(orgItemId, accountId) ?? throw new ItemNotFoundException("Account not found");
+        var errors = new List<BusinessError>();
+        await ImplementAllDisableUserOptions(orgItemId, accountId, options ?? new DisableUserOptions { DisableUser = true }, errors, account);
+        if (errors.Count > 0)
+            throw new InvalidOperationException(string.Join("; ", errors.Select(e => e.Code + ": " + e.Message)));
+    }
+
+    /// <summary>
+    /// The disable options one by one, each failure added to errors: disable (directory and stored flag), new password,
+    /// removal from all groups, sign-in sessions; the options no agent or Microsoft Online call serves are reported.
+    /// </summary>
+    // Rests on: the agent's DisableUser, SetUserPassword, RemoveFromAllGroups and RevokeAllUserSessions (which refuses);
+    // mobile devices, mailbox rules, the address-list flag, OneDrive sharing and licences have no call to reach.
+    public Task ImplementAllDisableUserOptions(int orgItemId, int accountId, DisableUserOptions options, List<BusinessError> errors, OrganizationUser account)
+    {
+        var org = GetOrganization(orgItemId);
+        if (org == null || account == null)
+        {
+            errors.Add(new BusinessError { Code = "NotFound", Message = "Organization or account not found" });
+            return Task.CompletedTask;
+        }
+        void Run(string code, Action action)
+        {
+            try { action(); }
+            catch (Exception ex) { errors.Add(new BusinessError { Code = code, Message = ex.Message }); }
+        }
+        if (options.DisableUser)
+        {
+            Run("DisableUser", () =>
+            {
+                GetOrganizationProxy(org.ServiceId).DisableUser(account.AccountName, org.OrganizationId);
+                var stored = _exchangeServerController.Value.GetAccount(orgItemId, accountId);
+                if (stored != null)
+                {
+                    stored.Disabled = true;
+                    _exchangeServerController.Value.UpdateAccount(stored);
+                }
+            });
+        }
+        if (options.ResetPassword == true)
+            Run("ResetPassword", () => SetUserPassword(orgItemId, accountId, string.IsNullOrEmpty(options.Password) ? NewPolicyPassword(GetOrganizationPasswordSettings(orgItemId)) : options.Password));
+        if (options.RemoveFromAllGroups == true)
+            Run("RemoveFromAllGroups", () => RemoveFromAllGroups(orgItemId, accountId));
+        if (options.RevokeAllSessions == true)
+            Run("RevokeAllSessions", () => RevokeAllUserSessions(orgItemId, accountId));
+        foreach (var (requested, code) in new[]
+        {
+            (options.RemoveAllMobileDevices, "RemoveAllMobileDevices"), (options.RemoveAllRules, "RemoveAllRules"),
+            (options.HideFromGlobalAddressList, "HideFromGlobalAddressList"), (options.DisableOneDriveSharing, "DisableOneDriveSharing"),
+            (options.RemoveLicenses, "RemoveLicenses"), (options.SuspendThirdPartyLicenses, "SuspendThirdPartyLicenses"),
+        })
+        {
+            if (requested == true)
+                errors.Add(new BusinessError { Code = code, Message = "No server-agent or Microsoft Online call carries this option out." });
+        }
+        return Task.CompletedTask;
+    }
+}
+
+// IOrganizationController (session 15): the user summary and verification letters, and the user lists built on the
+// stored accounts.
+public partial class OrganizationController
+{
+    /// <summary>
+    /// The organization owner's OrganizationUserSummaryLetter template evaluated for the account: the HTML body in
+    /// e-mail mode, else the text body.
+    /// </summary>
+    // Rests on: MailTemplates.ORGANIZATION_USER_SUMMARY_LETTER and its model OrganizationUserSummaryLetter (Organization,
+    // user = owner, Account); pmm and signup change nothing that a template or caller shows.
+    public UserSummaryLetter GetOrganizationUserSummuryLetter(int itemId, int accountId, bool pmm, bool emailMode, bool signup)
+    {
+        var template = EvaluateUserSummaryLetter(itemId, accountId, out var table, out _);
+        if (template == null)
+            return null;
+        return new UserSummaryLetter { Letter = _packageController.Value.EvaluateTemplate(emailMode ? template.HtmlBody : template.TextBody ?? template.HtmlBody, table) };
+    }
+
+    /// <summary>Sends the account's summary letter (the owner's template) to "to"; returns the mail helper's code.</summary>
+    public int SendSummaryLetter(int itemId, int accountId, bool signup, string to, string cc)
+    {
+        var template = EvaluateUserSummaryLetter(itemId, accountId, out var table, out var owner);
+        if (template == null || string.IsNullOrEmpty(to))
+            return -1;
+        var body = _packageController.Value.EvaluateTemplate(template.HtmlBody, table);
+        var subject = _packageController.Value.EvaluateTemplate(template.Subject, table);
+        return _mailHelper.Value.SendMessage(template.From, to, cc ?? template.CC, subject, body, _userController.Value.GetUserGlobalMailCSSSettings(owner.UserId), template.Priority, true);
+    }
+
+    private TalleRex.EnterpriseServer.Base.MailTemplate.MailTemplateItem EvaluateUserSummaryLetter(int itemId, int accountId, out global::System.Collections.Hashtable table, out UserInfo owner)
+    {
+        table = null;
+        var org = GetOrganization(itemId);
+        owner = GetOrganizationOwner(itemId);
+        var account = GetAccount(itemId, accountId);
+        if (org == null || owner == null || account == null)
+            return null;
+        table = new OrganizationUserSummaryLetter { Organization = org, User = owner, Account = account }.GetTemplateHashtable(_userController.Value, (IOrganizationController)this);
+        return _userController.Value.GetMailTemplate(owner.UserId, MailTemplates.ORGANIZATION_USER_SUMMARY_LETTER);
+    }
+
+    // A user-verification token for the account and its link (WebDav portal URL + token, as GenerateUserPasswordResetLink).
+    // sendTo is where SendUserVerificationPinCodeSms later sends the PIN (a phone number) or the letter's address.
+    private string CreateUserVerificationLink(int itemId, int accountId, string sendTo)
+    {
+        int lifeSpanHours = GetWebDavSystemSettings()?.GetValueOrDefault(SystemSettings.WEBDAV_PASSWORD_RESET_LINK_LIFE_SPAN, 0) ?? 0;
+        var tokenGuid = Guid.NewGuid();
+        _dataProvider.AddAccessToken(tokenGuid, accountId, itemId, DateTime.Now.AddHours(lifeSpanHours > 0 ? lifeSpanHours : DefaultPasswordResetLinkLifeSpanHours), AccessTokenTypes.UserVerification, sendTo);
+        var baseUrl = GetWebDavSystemSettings()?.GetValueOrDefault(SystemSettings.WEBDAV_PORTAL_URL, string.Empty)?.Trim().TrimEnd('/') + "/";
+        return baseUrl + Uri.EscapeDataString(tokenGuid.ToString());
+    }
+
+    /// <summary>
+    /// Sends the user-verification letter (owner's UserVerificationLetter template) with a new verification link to
+    /// mailTo; with SMS verification the token keeps the account's mobile phone for the PIN.
+    /// </summary>
+    // Rests on: MailTemplates.USER_VERIFICATION_LETTER, the UserVerificationLetter model, AccessTokenTypes.UserVerification
+    // and SendUserVerificationPinCodeSms (which sends the PIN to the token's SendTo). allowVerifiedId needs nothing stored:
+    // IsVerifiedIdAllowedForToken decides from the organization's configuration.
+    public void SendUserVerificationEmail(int itemId, int accountId, string reason, string mailTo, bool enableSmsVerification, bool allowVerifiedId = false)
+    {
+        var owner = GetOrganizationOwner(itemId) ?? throw new ItemNotFoundException("Organization not found");
+        var account = GetAccount(itemId, accountId) ?? throw new ItemNotFoundException("Account not found");
+        using (_taskManager.StartTask(OrganizationTaskSource, "SEND_USER_VERIFICATION_EMAIL", account.DisplayName, itemId))
+        {
+            _taskManager.WriteParameter("Reason", reason);
+            var link = CreateUserVerificationLink(itemId, accountId, enableSmsVerification ? account.MobilePhone : mailTo);
+            var table = new UserVerificationLetter { User = account, Reason = reason, UserVerificationLink = link }.GetTemplateHashtable(_userController.Value, (IOrganizationController)this);
+            table["user"] = account;
+            _mailHelper.Value.SendMessageBasedOnTemplate(owner, MailTemplates.USER_VERIFICATION_LETTER, mailTo, table);
+        }
+    }
+
+    /// <summary>The verification link by SMS (the UserVerificationLetter template's SMS body) to phoneTo, else the account's mobile phone.</summary>
+    public ResultObject SendUserVerificationSms(int itemId, int accountId, string reason, string phoneTo, bool enableSmsVerification, bool allowVerifiedId = false)
+    {
+        var result = new ResultObject { IsSuccess = true };
+        try
+        {
+            var owner = GetOrganizationOwner(itemId) ?? throw new ItemNotFoundException("Organization not found");
+            var account = GetAccount(itemId, accountId) ?? throw new ItemNotFoundException("Account not found");
+            var to = !string.IsNullOrEmpty(phoneTo) ? phoneTo : account.MobilePhone;
+            if (string.IsNullOrEmpty(to))
+                throw new ArgumentException("The account has no mobile phone number.", nameof(phoneTo));
+            var link = CreateUserVerificationLink(itemId, accountId, to);
+            var table = new UserVerificationLetter { User = account, Reason = reason, UserVerificationLink = link }.GetTemplateHashtable(_userController.Value, (IOrganizationController)this);
+            table["user"] = account;
+            var template = _userController.Value.GetMailTemplate(owner.UserId, MailTemplates.USER_VERIFICATION_LETTER);
+            var message = SendSms(to, _packageController.Value.EvaluateTemplate(template.SmsBody, table), account.Country);
+            if (message.Status == MessageResource.StatusEnum.Failed || message.Status == MessageResource.StatusEnum.Undelivered)
+                result.AddError("", new Exception(string.IsNullOrEmpty(message.ErrorMessage) ? $"SMS not delivered. Status - {message.Status}." : message.ErrorMessage));
+        }
+        catch (Exception ex)
+        {
+            result.AddError("", ex);
+        }
+        return result;
+    }
+
+    /// <summary>Tells the organization owner whether the token's user passed the verification.</summary>
+    // Rests on: SendUserNotificationEmail
+    // to the owner's address with the USER_VERIFICATION_LETTER template; no line names another recipient.
+    public void SendUSerVerificationNotificationEmail(Guid accessTokenId, bool isSuccess)
+    {
+        var token = GetVerificationAccessToken(accessTokenId) ?? throw new ArgumentException("Invalid or expired verification token.", nameof(accessTokenId));
+        var owner = GetOrganizationOwner(token.ItemId);
+        var account = GetAccount(token.ItemId, token.AccountId);
+        SendUserNotificationEmail(owner, account, isSuccess ? "User verification succeeded" : "User verification failed", owner?.Email,
+            MailTemplates.USER_VERIFICATION_LETTER, "SEND_USER_VERIFICATION_NOTIFICATION", null, false);
+    }
+}
+
+// IOrganizationController (session 15): the paged user lists, searches and reports on the stored accounts, the
+// create/delete user tasks, and the members whose store or service call exists nowhere (they refuse, as FinishA2 does).
+public partial class OrganizationController
+{
+    // Rests on: IDataProvider.GetExchangeAccountsPaged (018 procedure: userStatus as @UserStatus) over the user account
+    // types; organizationUserIds narrows the page to those account ids; the OneDrive flags and userStatusParam have no
+    // store or call to reach.
+    public Task<OrganizationUsersPaged> GetOrganizationUsersPaged(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int organizationLocationId = -1, bool isNeedGetOneDriveInfo = false, bool isNeedOneDriveItemsNumber = false, int userStatus = 0, string[] organizationUserIds = null, string userStatusParam = "")
+    {
+        var ds = _dataProvider.GetExchangeAccountsPaged(_securityContext.User.UserId, itemId, ToAccountTypesParameter(OrganizationUserAccountTypes),
+            filterColumn, filterValue, sortColumn, startRow, maximumRows, false, organizationLocationId, userStatus);
+        var users = new List<OrganizationUser>();
+        ObjectUtils.FillCollectionFromDataView(users, ds.Tables[1].DefaultView);
+        if (organizationUserIds != null && organizationUserIds.Length > 0)
+            users = users.Where(u => organizationUserIds.Contains(u.AccountId.ToString(global::System.Globalization.CultureInfo.InvariantCulture))).ToList();
+        return Task.FromResult(new OrganizationUsersPaged { RecordsCount = (int)ds.Tables[0].Rows[0][0], PageUsers = users.ToArray() });
+    }
+
+    // Rests on: GetOrganizationUsersPaged; jobTitle and department (when given) keep the page's users whose directory
+    // values match.
+    public async Task<OrganizationUsersPaged> GetOrganizationUsersPagedSimple(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, string jobTitle, string department, int organizationLocationId = -1, bool isNeedGetOneDriveInfo = false, bool isNeedOneDriveItemsNumber = false, int userStatus = 0, string[] organizationUserIds = null, string userStatusParam = "")
+    {
+        var page = await GetOrganizationUsersPaged(itemId, filterColumn, filterValue, sortColumn, startRow, maximumRows, organizationLocationId, isNeedGetOneDriveInfo, isNeedOneDriveItemsNumber, userStatus, organizationUserIds, userStatusParam);
+        if (string.IsNullOrEmpty(jobTitle) && string.IsNullOrEmpty(department))
+            return page;
+        var org = GetOrganization(itemId);
+        if (org == null || page.PageUsers.Length == 0)
+            return page;
+        var directory = (GetOrganizationProxy(org.ServiceId).GetUsersGeneralSettings(page.PageUsers.Select(u => u.AccountName).ToArray(), org.OrganizationId) ?? Array.Empty<OrganizationUser>())
+            .Where(u => u != null && (string.IsNullOrEmpty(jobTitle) || string.Equals(u.JobTitle, jobTitle, StringComparison.OrdinalIgnoreCase))
+                && (string.IsNullOrEmpty(department) || string.Equals(u.Department, department, StringComparison.OrdinalIgnoreCase)))
+            .Select(u => u.AccountName).ToHashSet(StringComparer.OrdinalIgnoreCase);
+        page.PageUsers = page.PageUsers.Where(u => directory.Contains(u.AccountName)).ToArray();
+        return page;
+    }
+
+    // Rests on: GetOrganizationUsersPagedSimple; include names parts no model member carries.
+    public Task<OrganizationUsersPaged> GetOrganizationUsersPagedUnified(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int organizationLocationId, int userStatus, string[] organizationUserIds, string userStatusParam, string jobTitle, string department, string[] include)
+    {
+        return GetOrganizationUsersPagedSimple(itemId, filterColumn, filterValue, sortColumn, startRow, maximumRows, jobTitle, department, organizationLocationId, false, false, userStatus, organizationUserIds, userStatusParam);
+    }
+
+    // The summary, facet, projection and include models (013) hold no members any caller reads, so these members answer
+    // the model itself once the organization is found; unknown organizations throw as GetUserGeneralSettingsWithErrors.
+    private Organization OrganizationOrThrow(int itemId) => GetOrganization(itemId) ?? throw new ItemNotFoundException("Organization not found");
+
+    public Task<OrganizationUserSummariesPaged> GetOrganizationUserSummariesPaged(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int organizationLocationId = -1, int userStatus = 0, string[] organizationUserIds = null, string userStatusParam = "")
+    {
+        OrganizationOrThrow(itemId);
+        return Task.FromResult(new OrganizationUserSummariesPaged());
+    }
+
+    public Task<OrganizationUserFacets> GetUserFacets(int itemId, int organizationLocationId, string[] facets)
+    {
+        OrganizationOrThrow(itemId);
+        return Task.FromResult(new OrganizationUserFacets());
+    }
+
+    public Task<OrganizationUserSummariesPaged> GetOrganizationUserSummariesByIds(int itemId, int[] accountIds)
+    {
+        OrganizationOrThrow(itemId);
+        return Task.FromResult(new OrganizationUserSummariesPaged());
+    }
+
+    // Rests on: OrganizationUserSummary's one member (ItemId): one summary per stored account of those names.
+    public OrganizationUserSummary[] GetOrganizationUserSummariesByUpns(string[] userPrincipalNames)
+    {
+        return (userPrincipalNames ?? Array.Empty<string>())
+            .Select(GetAccountByUserPrincipalName)
+            .Where(a => a != null)
+            .Select(a => new OrganizationUserSummary { ItemId = a.ItemId })
+            .ToArray();
+    }
+
+    public Task<OrganizationUserProjectionsPaged> GetOrganizationUserProjectionsPaged(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int organizationLocationId, string[] fields, bool expandManager)
+    {
+        OrganizationOrThrow(itemId);
+        return Task.FromResult(new OrganizationUserProjectionsPaged());
+    }
+
+    public Task<OrganizationUserSummariesPaged> GetOrganizationUserSummariesByCriteria(int itemId, int organizationLocationId, UserAdvancedCriteria criteria, int startRow, int maximumRows)
+    {
+        OrganizationOrThrow(itemId);
+        return Task.FromResult(new OrganizationUserSummariesPaged());
+    }
+
+    public Task<OrganizationUserSummariesPaged> GetOrganizationUserSummariesAcrossOrgs(int[] orgItemIds, UserAdvancedCriteria criteria, int startRow, int maximumRows)
+    {
+        foreach (var id in orgItemIds ?? Array.Empty<int>())
+            OrganizationOrThrow(id);
+        return Task.FromResult(new OrganizationUserSummariesPaged());
+    }
+
+    public Task<OrganizationUserIncludesPaged> GetOrganizationUserSummariesWithIncludes(int itemId, int organizationLocationId, string[] include, int startRow, int maximumRows)
+    {
+        OrganizationOrThrow(itemId);
+        return Task.FromResult(new OrganizationUserIncludesPaged());
+    }
+
+    public UserFieldInfo[] GetUserFieldCatalog() => UserSearch.UserFieldCatalog.Describe();
+
+    /// <summary>
+    /// The stored users of the organizations as UserSearchEngine reports them: the directory's snapshot is read (agent
+    /// GetUsersGeneralSettings) only when a field, criterion or the sort needs it, then filtered, sorted and paged by the
+    /// opaque cursor, each row projected to the asked fields (UserFieldCatalog's defaults when none).
+    /// </summary>
+    // Rests on: the first-commit UserSearch engine and catalog; licence assignments are read by no call the layer has, so
+    // rows carry none (a licence criterion then matches no row, as the engine says for rows without a licence set).
+    public Task<UserSearchResult> SearchUsers(int[] orgItemIds, UserAdvancedCriteria criteria, string[] fields, string[] include, string sort, string cursor, int pageSize)
+    {
+        var watch = global::System.Diagnostics.Stopwatch.StartNew();
+        var definitions = UserSearch.UserFieldCatalog.Resolve(fields, out var unknown);
+        bool needDirectory = UserSearch.UserFieldCatalog.NeedsDirectory(definitions, criteria, sort);
+        var readAt = DateTime.UtcNow;
+        var rows = new List<UserSearch.UserSearchRow>();
+        int withDirectory = 0;
+        foreach (var itemId in (orgItemIds ?? Array.Empty<int>()).Distinct())
+        {
+            var org = GetOrganization(itemId);
+            if (org == null)
+                continue;
+            var users = ReadOrganizationUsers<OrganizationUser>(itemId, null, -1);
+            var byName = users.Where(u => !string.IsNullOrEmpty(u.AccountName)).GroupBy(u => u.AccountName, StringComparer.OrdinalIgnoreCase).ToDictionary(g => g.Key, g => g.First(), StringComparer.OrdinalIgnoreCase);
+            var directory = new Dictionary<string, OrganizationUser>(StringComparer.OrdinalIgnoreCase);
+            if (needDirectory && byName.Count > 0)
+            {
+                foreach (var d in GetOrganizationProxy(org.ServiceId).GetUsersGeneralSettings(byName.Keys.ToArray(), org.OrganizationId) ?? Array.Empty<OrganizationUser>())
+                    if (d?.AccountName != null)
+                        directory[d.AccountName] = d;
+            }
+            foreach (var user in users)
+            {
+                var row = new UserSearch.UserSearchRow { User = user };
+                if (user.AccountName != null && directory.TryGetValue(user.AccountName, out var d))
+                {
+                    if (d.Manager?.AccountName != null && byName.TryGetValue(d.Manager.AccountName, out var manager))
+                    {
+                        d.Manager = manager;
+                        row.Manager = manager;
+                    }
+                    row.Directory = UserSearch.UserDirectoryData.FromUser(itemId, d, readAt);
+                    withDirectory++;
+                }
+                rows.Add(row);
+            }
+        }
+
+        var filtered = UserSearch.UserSearchEngine.Filter(rows, criteria).ToList();
+        var page = UserSearch.UserSearchEngine.Page(filtered, sort, cursor, pageSize, out var nextCursor, out var error);
+        if (error != null)
+            throw new ArgumentException(error, nameof(cursor));
+        return Task.FromResult(new UserSearchResult
+        {
+            TotalCount = filtered.Count,
+            Rows = page.Select(r => UserSearch.UserSearchEngine.Project(r, definitions)).ToArray(),
+            NextCursor = nextCursor,
+            Meta = new UserQueryMeta
+            {
+                DataSource = needDirectory ? "directory" : "database",
+                DirectoryDataAsOf = needDirectory ? readAt : null,
+                UsersWithDirectoryData = withDirectory,
+                UsersWithoutDirectoryData = needDirectory ? rows.Count - withDirectory : 0,
+                ElapsedMs = watch.ElapsedMilliseconds,
+                NotFound = unknown,
+            },
+        });
+    }
+
+    // Rests on: ToOrganizationUserExtra over the stored users (ReadOrganizationUsers).
+    public OrganizationUserExtra[] GetOrganizationUsersExtra(int itemId)
+    {
+        return ReadOrganizationUsers<OrganizationUser>(itemId, null, -1).Select(ToOrganizationUserExtra).ToArray();
+    }
+
+    // Rests on: GetOrganizationUsersExtra; the Microsoft 365 parts (mailbox statistics/usage, OneDrive, strong
+    // authentication, e-mail security, app usage, devices) are read by no call the layer has, so they stay empty.
+    public Task<OrganizationUsersReportData> GetUsersListReportData(int itemId, List<InitialUserData> initialUsersData = null, ConcurrentDictionary<int, InitialOrganizationData> initialOrganizationsData = null, OrganizationUserExtra[] users = null, bool skipFolderStats = false, bool bypassFolderStatsCache = false)
+    {
+        return Task.FromResult(new OrganizationUsersReportData { Users = users ?? GetOrganizationUsersExtra(itemId) });
+    }
+
+    // Rests on: GetUsersListFile and IFilesController.UpdateFileBinaryContent (the file in the space's folder).
+    public async Task GenerateUsersListReport(int itemId, int packageId, string directory, string file)
+    {
+        var content = await GetUsersListFile(itemId) ?? throw new InvalidOperationException("The users list could not be built.");
+        var path = string.IsNullOrEmpty(directory) ? file : directory.TrimEnd('\\', '/') + "\\" + file;
+        _filesController.Value.CreateFile(packageId, false, path);
+        _filesController.Value.UpdateFileBinaryContent(packageId, false, path, content);
+    }
+
+    // Rests on: the one-sheet layout UsersListFile gives the other user lists (here name, account, path, last logon, created).
+    public byte[] GenerateOrphanedAdUsersExcelReport(IEnumerable<OrphanedAdUser> orphanedAdUsers)
+    {
+        var columns = new[] { "Display Name", "Account", "User Principal Name", "Path", "Last Logon", "Created" }
+            .Select(n => new Reports.ExcelSheetColumn { Name = n, Width = 40 }).ToList();
+        foreach (var user in (orphanedAdUsers ?? Enumerable.Empty<OrphanedAdUser>()).OrderBy(u => u.DisplayName, StringComparer.OrdinalIgnoreCase))
+            AddReportRow(columns, user.DisplayName, user.AccountName, user.UserPrincipalName, user.Path, user.LastLogonStr, user.CreatedDateTimeStr);
+        var generator = new Reports.ExcelReportGenerator(new[] { new Reports.ExcelSheetReportData { Name = "Orphaned AD users", Columns = columns } });
+        return generator.Generate().ToArray();
+    }
+
+    /// <summary>Runs the create-user task's mailbox part (IExchangeServerController.CreateMailboxTask) and sends the welcome letter.</summary>
+    // Rests on: the portal's CreateUserTaskExecuteDataModel (IsMailboxUser, IsSendWelcomeUserLetter, SendWelcomeUserEmail)
+    // and SendSummaryLetter; the other parts of the model have no member here to carry them out.
+    public Task CreateUserTaskExecute(CreateUserTaskExecuteDataModel data)
+    {
+        if (data.IsMailboxUser)
+        {
+            int result = _exchangeServerController.Value.CreateMailboxTask(data);
+            if (result < 0)
+                throw new InvalidOperationException("The mailbox was not created: " + result);
+        }
+        if (data.IsSendWelcomeUserLetter && !string.IsNullOrEmpty(data.SendWelcomeUserEmail))
+            SendSummaryLetter(data.ItemId, data.AccountId, false, data.SendWelcomeUserEmail, null);
+        return Task.CompletedTask;
+    }
+
+    // Rests on: DeleteUser with the model's LeaveO365User and DeleteFromRemoteAd; archives, forwards, personal folder and
+    // OneDrive options have no member here to carry them out.
+    public Task DeleteUserTaskExecute(DeleteUserTaskExecuteDataModel data)
+    {
+        int result = DeleteUser(data.ItemId, data.AccountId, data.LeaveO365User, data.DeleteFromRemoteAd);
+        if (result < 0)
+            throw new InvalidOperationException("The user was not deleted: " + result);
+        return Task.CompletedTask;
+    }
+
+    // Rests on: GetExchangeAccountArchives; no line gives the "additional checking".
+    public List<ExchangeAccountArchive> GetExchangeAccountArchivesWithAdditionalChecking(int itemId, int accountId)
+    {
+        return GetExchangeAccountArchives(itemId, accountId);
+    }
+
+    // Rests on: as GetExchangeAccountDisplayName, UpdateSecurityComplianceMfaStateForUserInternal with the caller's checks.
+    public void UpdateSecurityComplianceMfaStateForUser(int itemId, int accountId)
+    {
+        if (CheckOrganizationDomainChange(itemId, out _) < 0)
+            throw new UnauthorizedAccessException("Access denied");
+        UpdateSecurityComplianceMfaStateForUserInternal(itemId, accountId);
+    }
+
+    /// <summary>The two-factor code delivered by the chosen (else the account's own) provider: by e-mail or by SMS.</summary>
+    // Rests on: TwoFactorProvider's EmailCode/SmsCode, the account found by user principal name, SendSms and the mail
+    // helper (the owner's PeerTwoFactorCodeLetter template is for panel users; a plain message carries the code).
+    public TwoFactorSendingResult SendTwoFactorCode(string login, string code, TwoFactorProvider selectedProvider = TwoFactorProvider.Undefined)
+    {
+        var account = GetAccountByUserPrincipalName(login) ?? throw new ItemNotFoundException("Account not found");
+        var provider = selectedProvider != TwoFactorProvider.Undefined ? selectedProvider
+            : Enum.TryParse<TwoFactorProvider>(account.TwoFactorProvider, true, out var own) ? own : TwoFactorProvider.EmailCode;
+        var user = GetUserGeneralSettings(account.ItemId, account.AccountId) ?? account;
+        switch (provider)
+        {
+            case TwoFactorProvider.SmsCode:
+                if (string.IsNullOrEmpty(user.MobilePhone))
+                    throw new ArgumentException("The account has no mobile phone number.", nameof(login));
+                SendSms(user.MobilePhone, code, user.Country);
+                break;
+            case TwoFactorProvider.EmailCode:
+                var to = !string.IsNullOrEmpty(user.ExternalEmail) ? user.ExternalEmail : account.PrimaryEmailAddress;
+                var owner = GetOrganizationOwner(account.ItemId) ?? throw new ItemNotFoundException("Organization not found");
+                _mailHelper.Value.SendMessage(owner.Email, to, null, "Verification code", code, null, global::System.Net.Mail.MailPriority.Normal, false);
+                break;
+            default:
+                throw new NotSupportedException("The two-factor provider " + provider + " receives no code.");
+        }
+        return new TwoFactorSendingResult { OrgItemId = account.ItemId, AccountId = account.AccountId, Provider = provider, Code = code };
+    }
+
+    /// <summary>
+    /// The accounts among tmpAccounts that a permission of one of the organization's cloud folders names (by account
+    /// name, user principal name or account id; a group counts as itself).
+    /// </summary>
+    // Rests on: ICynedexCloudFoldersController.GetEnterpriseFolders/GetFolderPermissions; ExchangeAccount carries no
+    // permission field, so "with permissions" narrows the list (the portal's user selector in permission mode).
+    public List<ExchangeAccount> GetAccountsWithPermissions(List<ExchangeAccount> tmpAccounts, int itemId)
+    {
+        var names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        var ids = new HashSet<int>();
+        foreach (var folder in _cynedexCloudFoldersController.Value.GetEnterpriseFolders(itemId) ?? Array.Empty<TalleRex.Providers.Base.OS.SystemFile>())
+        {
+            foreach (var permission in _cynedexCloudFoldersController.Value.GetFolderPermissions(itemId, folder.Name, true)?.Permissions ?? Array.Empty<ESPermission>())
+            {
+                if (!string.IsNullOrEmpty(permission.Account))
+                    names.Add(GetAccountName(permission.Account));
+                if (!string.IsNullOrEmpty(permission.UserPrincipalName))
+                    names.Add(permission.UserPrincipalName);
+                if (permission.UserAccointId.HasValue)
+                    ids.Add(permission.UserAccointId.Value);
+                if (permission.GroupAccountId.HasValue)
+                    ids.Add(permission.GroupAccountId.Value);
+            }
+        }
+        return (tmpAccounts ?? new List<ExchangeAccount>())
+            .Where(a => ids.Contains(a.AccountId) || (a.AccountName != null && names.Contains(a.AccountName)) || (a.UserPrincipalName != null && names.Contains(a.UserPrincipalName)))
+            .ToList();
+    }
+
+    public List<ExchangeAccount> SearchOrganizationAccountsWithFoldersPermissions(int itemId, string filterColumn, string filterValue, string sortColumn, bool includeOnlySecurityGroups)
+    {
+        return GetAccountsWithPermissions(SearchOrganizationAccounts(itemId, filterColumn, filterValue, sortColumn, includeOnlySecurityGroups), itemId);
+    }
+
+    /// <summary>
+    /// The given users with the directory's extra data (one batch call per organization service: the agent's
+    /// GetOrganizationUsersWithExtraData), their stored panel fields kept (FillFromDbAccount).
+    /// </summary>
+    // Rests on: InitialUserData (user, organization id, service ids) as BotController.9 builds it; organizationServiceId,
+    // when given, limits the batch to that service. The folder statistics have no call to read them, so
+    // addFolderStatsInfo adds nothing; no shared state is written, so lockingOperations is not needed.
+    public OrganizationUserExtra[] GetOrganizationUsersExtraOptimized(int exchangeServiceId, int organizationServiceId, List<InitialUserData> initialUsersData, ConcurrentDictionary<int, InitialOrganizationData> initialOrganizationsData, LockingOperations lockingOperations, bool addFolderStatsInfo = true)
+    {
+        var result = new List<OrganizationUserExtra>();
+        var users = (initialUsersData ?? new List<InitialUserData>())
+            .Where(u => u?.User != null && (organizationServiceId <= 0 || u.OrganizationServiceId == organizationServiceId));
+        foreach (var service in users.GroupBy(u => u.OrganizationServiceId))
+        {
+            var request = service.Select(u => new UserWithOrganizationId { AccountName = u.User.AccountName, OrganizationId = u.OrganizationId }).ToArray();
+            var directory = (GetOrganizationProxy(service.Key).GetOrganizationUsersWithExtraData(request) ?? Array.Empty<OrganizationUser>())
+                .Where(d => d?.AccountName != null)
+                .GroupBy(d => d.AccountName, StringComparer.OrdinalIgnoreCase)
+                .ToDictionary(g => g.Key, g => g.First(), StringComparer.OrdinalIgnoreCase);
+            foreach (var u in service)
+                result.Add(ToOrganizationUserExtra(u.User.AccountName != null && directory.TryGetValue(u.User.AccountName, out var d) ? FillFromDbAccount(d, u.User) : u.User));
+        }
+        return result.ToArray();
+    }
+
+    /// <summary>
+    /// The directory users of the organization (every organization of the user's spaces when itemId is 0) that no panel
+    /// account holds, with their last logon and creation time where the directory gives them.
+    /// </summary>
+    // Rests on: the agent's FindOrgEntriesForImport (entries not among the excluded panel account names, as the import
+    // screens use it) of type User, and GetOrganizationUserLastLogons for the times.
+    public OrphanedAdUser[] GetOrphanedAdUsers(int itemId, int userId)
+    {
+        var orgs = itemId > 0
+            ? new[] { GetOrganization(itemId) }.Where(o => o != null).ToList()
+            : (_packageController.Value.GetPackages(userId) ?? new List<PackageInfo>()).SelectMany(p => GetOrganizations(p.PackageId, false) ?? new List<Organization>()).ToList();
+        var result = new List<OrphanedAdUser>();
+        foreach (var org in orgs.GroupBy(o => o.Id).Select(g => g.First()))
+        {
+            var proxy = GetOrganizationProxy(org.ServiceId);
+            var logons = (proxy.GetOrganizationUserLastLogons(org.OrganizationId) ?? new List<UserWithLastLogonDate>())
+                .Where(l => l?.AccountName != null).GroupBy(l => l.AccountName, StringComparer.OrdinalIgnoreCase)
+                .ToDictionary(g => g.Key, g => g.First(), StringComparer.OrdinalIgnoreCase);
+            foreach (var entry in proxy.FindOrgEntriesForImport(org.OrganizationId, null, GetOrganizationAccountNames(org.Id)) ?? new List<DirectoryEntryForImport>())
+            {
+                if (entry == null || entry.Type != ExchangeAccountType.User)
+                    continue;
+                logons.TryGetValue(entry.AccountName ?? string.Empty, out var logon);
+                result.Add(new OrphanedAdUser
+                {
+                    DisplayName = entry.DisplayName,
+                    AccountName = entry.AccountName,
+                    UserPrincipalName = entry.UserPrincipalName,
+                    Path = entry.Path,
+                    PathOrigin = entry.Path,
+                    LastLogon = logon == null || logon.LastLogon == default ? null : new DateTimeOffset(DateTime.SpecifyKind(logon.LastLogon, DateTimeKind.Utc)),
+                    CreatedDateTime = logon == null || logon.WhenCreated == default ? null : new DateTimeOffset(DateTime.SpecifyKind(logon.WhenCreated, DateTimeKind.Utc)),
+                });
+            }
+        }
+        return result.ToArray();
+    }
+
+    /// <summary>The OrphanedAdUsersLetter (the signed-in user's template) with the Excel report attached, to email.</summary>
+    public Task SendOrphanedUsersReport(IEnumerable<OrphanedAdUser> orphanedAdUsers, byte[] reportData, string email)
+    {
+        var owner = _userController.Value.GetUserInternally(_securityContext.User.UserId) ?? throw new ItemNotFoundException("User not found");
+        var attachments = new List<global::System.Net.Mail.Attachment>();
+        if (reportData != null)
+            _mailHelper.Value.AddExcelAttachment(attachments, "OrphanedAdUsers.xlsx", reportData);
+        var letter = new TalleRex.EnterpriseServer.Base.MailTemplate.Models.OrphanedAdUsersLetter { OrphanedAdUsers = (orphanedAdUsers ?? Enumerable.Empty<OrphanedAdUser>()).ToList() };
+        var table = TalleRex.EnterpriseServer.Code.MailTemplate.Extensions.StatementModelExtension.GetTemplateHashtable(letter, _userController.Value, (IOrganizationController)this);
+        _mailHelper.Value.SendMessageWithAttachedReport(owner, TalleRex.EnterpriseServer.Base.MailTemplate.MailTemplates.ORPHANED_AD_USERS_LETTER, email, attachments, table);
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// An Excel list of the signed-in user's organizations whose password settings pass every given condition: a number
+    /// above 0 is compared by its "IsMore" operator ("&gt;" more, "&lt;" less, as the task's options '&lt;=&lt;;&gt;=&gt;' offer
+    /// them; anything else equal), a switch set to true needs the organization's switch on.
+    /// </summary>
+    // Rests on: 018 Migration 2132's parameter options and GetOrganizationPasswordSettings; no line says whether the
+    // conditions combine, so all must hold (a filter, as the report's thresholds read).
+    public byte[] GetOrganizationsListFile(int minimumlength, int maximumlength, int enforcePasswordHistory, int notificationDays, int maxPasswordAge, int minPasswordAge, bool sendPasswordChangeNotification, bool enableLockoutSettings, int accountLockoutDuration, int accountLockoutThresholdParameter, int resetAccountLockoutCounterAfter, bool enablePasswordComplexity, int uppercaseLetters, int numbers, int nonAlphanumericSymbols, string minimumlengthIsMore, string maximumlengthIsMore, string enforcePasswordHistoryIsMore, string notificationDaysIsMore, string maxPasswordAgeIsMore, string minPasswordAgeIsMore, string accountLockoutDurationIsMore, string accountLockoutThresholdIsMore, string resetAccountLockoutCounterAfterIsMore, string uppercaseLettersIsMore, string numbersIsMore, string nonAlphanumericSymbolsIsMore)
+    {
+        static bool Passes(int value, int threshold, string op) => threshold <= 0
+            || ((op ?? string.Empty).Trim() switch { ">" => value > threshold, "<" => value < threshold, _ => value == threshold });
+
+        var orgs = (_packageController.Value.GetPackages(_securityContext.User.UserId) ?? new List<PackageInfo>())
+            .SelectMany(p => GetOrganizations(p.PackageId, false) ?? new List<Organization>())
+            .GroupBy(o => o.Id).Select(g => g.First());
+        var columns = new[] { "Organization", "Min length", "Max length", "History", "Max age", "Min age", "Notification days", "Lockout", "Lockout duration", "Lockout threshold", "Reset lockout after", "Complexity", "Uppercase", "Numbers", "Symbols" }
+            .Select(n => new Reports.ExcelSheetColumn { Name = n, Width = 20 }).ToList();
+        foreach (var org in orgs.OrderBy(o => o.Name, StringComparer.OrdinalIgnoreCase))
+        {
+            var s = GetOrganizationPasswordSettings(org.Id);
+            if (s == null
+                || !Passes(s.MinimumLength, minimumlength, minimumlengthIsMore) || !Passes(s.MaximumLength, maximumlength, maximumlengthIsMore)
+                || !Passes(s.EnforcePasswordHistory, enforcePasswordHistory, enforcePasswordHistoryIsMore) || !Passes(s.NotificationDays, notificationDays, notificationDaysIsMore)
+                || !Passes(s.MaxPasswordAge, maxPasswordAge, maxPasswordAgeIsMore) || !Passes(s.MinPasswordAge, minPasswordAge, minPasswordAgeIsMore)
+                || !Passes(s.AccountLockoutDuration, accountLockoutDuration, accountLockoutDurationIsMore) || !Passes(s.AccountLockoutThreshold, accountLockoutThresholdParameter, accountLockoutThresholdIsMore)
+                || !Passes(s.ResetAccountLockoutCounterAfter, resetAccountLockoutCounterAfter, resetAccountLockoutCounterAfterIsMore)
+                || !Passes(s.UppercaseLettersCount, uppercaseLetters, uppercaseLettersIsMore) || !Passes(s.NumbersCount, numbers, numbersIsMore)
+                || !Passes(s.SymbolsCount, nonAlphanumericSymbols, nonAlphanumericSymbolsIsMore)
+                || (sendPasswordChangeNotification && !s.SendPasswordChangeNotification) || (enableLockoutSettings && !s.LockoutSettingsEnabled)
+                || (enablePasswordComplexity && !s.PasswordComplexityEnabled))
+                continue;
+            string N(int v) => v.ToString(global::System.Globalization.CultureInfo.InvariantCulture);
+            AddReportRow(columns, org.Name, N(s.MinimumLength), N(s.MaximumLength), N(s.EnforcePasswordHistory), N(s.MaxPasswordAge), N(s.MinPasswordAge),
+                N(s.NotificationDays), s.LockoutSettingsEnabled ? "Yes" : "No", N(s.AccountLockoutDuration), N(s.AccountLockoutThreshold),
+                N(s.ResetAccountLockoutCounterAfter), s.PasswordComplexityEnabled ? "Yes" : "No", N(s.UppercaseLettersCount), N(s.NumbersCount), N(s.SymbolsCount));
+        }
+        var generator = new Reports.ExcelReportGenerator(new[] { new Reports.ExcelSheetReportData { Name = "Organizations", Columns = columns } });
+        return generator.Generate().ToArray();
+    }
+
+    /// <summary>
+    /// The organization's storage-space folder of that type (in the given space, when one is given); when it has none, one
+    /// is created (named after the type, no quota) in the given space or the best space of the cloud-folders group, shared
+    /// with the additional accounts.
+    /// </summary>
+    // Rests on: CynedexCloudFoldersController.GetEnterpriseFoldersFast and ICynedexStorageSpacesController's
+    // FindBestStorageSpaceService/CreateStorageSpaceFolder as CreateFolder uses them; no line names the folder or its quota.
+    public Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFolder GetOrCreateSpaceFolder(Organization org, int? spaceId, Providers.Base.HostedSolution.CynedexStorageSpaces.FolderType spaceFolderType, Providers.Base.HostedSolution.CynedexStorageSpaces.SharePermission[] grantAdditionalAccounts)
+    {
+        var existing = (_cynedexCloudFoldersController.Value.GetEnterpriseFoldersFast(org.Id, spaceFolderType) ?? new List<Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFolder>())
+            .FirstOrDefault(f => spaceId == null || f.StorageSpaceId == spaceId.Value);
+        if (existing != null)
+            return existing;
+
+        var spaces = _serviceProvider.GetRequiredService<CynedexStorageSpaces.ICynedexStorageSpacesController>();
+        int storageSpaceId;
+        if (spaceId.HasValue)
+            storageSpaceId = spaceId.Value;
+        else
+        {
+            var best = spaces.FindBestStorageSpaceService(org.PackageId, ResourceGroups.EnterpriseStorage, 0, QuotaType.Soft);
+            if (!best.IsSuccess)
+                throw new InvalidOperationException("No storage space can hold the organization's " + spaceFolderType + " folder: " + string.Join("; ", best.ErrorCodes ?? new List<string>()));
+            storageSpaceId = best.Value;
+        }
+        var created = spaces.CreateStorageSpaceFolder(storageSpaceId, org.OrganizationId, spaceFolderType.ToString(), 0, QuotaType.Soft,
+            grantAdditionalAccounts ?? Array.Empty<Providers.Base.HostedSolution.CynedexStorageSpaces.SharePermission>(), null, org.Id, null, spaceFolderType);
+        if (!created.IsSuccess)
+            throw new InvalidOperationException("The organization's " + spaceFolderType + " folder was not created: " + string.Join("; ", created.ErrorCodes ?? new List<string>()));
+        return spaces.GetStorageSpaceFolderById(created.Value);
+    }
+
+    /// <summary>Each organization gets its archive folder in the storage space (GetOrCreateSpaceFolder).</summary>
+    public void CreateNewArchiveFolders(int spaceId, int[] orgIds)
+    {
+        foreach (var org in (orgIds ?? Array.Empty<int>()).Select(GetOrganization).Where(o => o != null))
+            GetOrCreateSpaceFolder(org, spaceId, Providers.Base.HostedSolution.CynedexStorageSpaces.FolderType.Archive, null);
+    }
+
+    #region Refusals: no store, model field, agent or Microsoft Online call serves these
+
+    private const string RestoreStepsMissing = "The deleted user cannot be restored step by step: OrganizationDeletedUser models none of ExchangeDeletedAccounts' saved state, and no Azure recycle-bin, OneDrive or licence-restore call exists.";
+    private const string SpaceFoldersMissing = "Mailboxes cannot be exported and archive paths cannot be rewritten: no agent call exports a mailbox to a PST and no stored procedure updates an archive row.";
+    private const string SchedulePolicyMissing = "The Intune sync schedule cannot be updated: no line names the task that IntuneSyncTaskParameters schedules.";
+
+    public bool IsUserRestorableFromAzureRecycleBin(int itemId, int accountId) => throw new NotSupportedException(RestoreStepsMissing);
+    public List<string> RestoreAccountRecord(int itemId, int accountId, int restoredBy) => throw new NotSupportedException(RestoreStepsMissing);
+    public List<string> RestoreAdLogin(int itemId, int accountId, int restoredBy) => throw new NotSupportedException(RestoreStepsMissing);
+    public List<string> RestoreGroupsRolesRdsAndFolderAccess(int itemId, int accountId, int restoredBy) => throw new NotSupportedException(RestoreStepsMissing);
+    public List<string> RestoreSettingsFlagsAndOneDriveOwnership(int itemId, int accountId, int restoredBy) => throw new NotSupportedException(RestoreStepsMissing);
+    public List<LicenseRestoreMatch> MatchLicensesForRestore(int itemId, int accountId) => throw new NotSupportedException(RestoreStepsMissing);
+    public List<string> RestoreLicenses(int itemId, int accountId, int restoredBy, string[] selectedOfferIds, bool confirmBillableSeats) => throw new NotSupportedException(RestoreStepsMissing);
+    public void RestoreUserTaskExecute(RestoreUserTaskExecuteDataModel data) => throw new NotSupportedException(RestoreStepsMissing);
+
+    public StorageSpaceFileItem ExportMailbox(Organization organization, ExchangeAccount account, int itemId) => throw new NotSupportedException(SpaceFoldersMissing);
+    public StorageSpaceFileItem ExportMailboxAsync(int itemId, string batchName, Organization org, ExchangeAccount account) => throw new NotSupportedException(SpaceFoldersMissing);
+    public void RewriteArchiveFolderPaths(int spaceId, int[] orgIds) => throw new NotSupportedException(SpaceFoldersMissing);
+    public void ArchiveMaintenance(ArchiveMaintenanceOptions archiveMaintenanceOptions, bool isTestMode, int organizationId) => throw new NotSupportedException(ArchiveIdMissing);
+    public long? GetLocalArchiveFileSize(int itemId, string archivePath) => throw new NotSupportedException("An archive file's size cannot be read: no agent call reads files on the storage-space server.");
+    public void CleanupExpiredEDiscoverySearchResults() => throw new NotSupportedException("eDiscovery search results cannot be cleaned up: no store keeps their location or expiry.");
+
+    public void UpdateIntuneScheduleForAllOrgs(int userId) => throw new NotSupportedException(SchedulePolicyMissing);
+
+    public void UpdateSecurityComplianceMfaStateForUserInternal(int itemId, int accountId) => throw new NotSupportedException("The MFA compliance state of a user cannot be recomputed: no Microsoft Online call reads the user's MFA registration.");
+    public void DeleteTenantAdmin(int itemId, string adminPrincipalName) => throw new NotSupportedException("A tenant admin cannot be deleted: the Microsoft Online proxy has no call that deletes a user by principal name.");
+    public void SetupRemoteAdMapping(int? createInRemoteAdDeviceId, int itemId, int accountId, string passwordString, List<RemoteAdUser> newRemoteAdMappedUsers, bool isRemoteAdAllowed) => throw new NotSupportedException("Remote AD mapping cannot be set up: no Windows-agent call creates or maps a remote AD user.");
+    public Task<MailboxAccountsMaintenanceResult> MailboxAccountsMaintenanceAsync(DisableMailboxesOptions options) => throw new NotSupportedException("Mailbox maintenance cannot run: DisableMailboxesOptions and its report item hold no fields.");
+    public ServiceLevelMissingLicense[] GetUserServiceLevelMissingLicenses(int itemId, int accountId, int levelId) => throw new NotSupportedException("A service level's missing licences cannot be found: no file maps service levels to Microsoft 365 offers.");
+    public bool IsPendingActiveUserRequestsEnabled() => throw new NotSupportedException("No setting names whether pending active user requests are on.");
+
+    #endregion
+}
+
+// IOrganizationController (session 15): the per-organization schedules the scheduled-tasks policy asks for.
+// The policy is the space owner's ScheduledTasksParametersPolicy setting (UserSettings.SCHEDULED_TASKS_PARAMETERS_*),
+// one value per task holding that task's parameter model (010 Scheduling/Models) as JSON; where none is stored no
+// schedule is created or removed.
+public partial class OrganizationController
+{
+    private T ReadScheduledTaskPolicy<T>(int packageId, string taskKey) where T : class
+    {
+        var package = _packageController.Value.GetPackage(packageId);
+        if (package == null)
+            return null;
+        var value = _userController.Value.GetUserSettings(package.UserId, UserSettings.SCHEDULED_TASKS_PARAMETERS_POLICY)?[taskKey];
+        return string.IsNullOrWhiteSpace(value) ? null : JsonConvert.DeserializeObject<T>(value);
+    }
+
+    // The policy's ServiceLevelIds: null or empty covers every organization, else the organization's service level must
+    // be listed (RepairSharepointOnlineOneDriveShortcutsTaskParams' doc comment).
+    private bool IsServiceLevelEligible(int itemId, int[] serviceLevelIds)
+    {
+        if (serviceLevelIds == null || serviceLevelIds.Length == 0)
+            return true;
+        var levelId = GetOrganizationGeneralSettings(itemId)?.OrganizationServiceLevelId;
+        return levelId.HasValue && serviceLevelIds.Contains(levelId.Value);
+    }
+
+    private bool HasOrganizationSchedule(List<ScheduleInfo> known, string taskId, string organizationParameter, int itemId)
+    {
+        var id = itemId.ToString(CultureInfo.InvariantCulture);
+        if (known != null && known.Any(s => string.Equals(s.TaskId, taskId, StringComparison.OrdinalIgnoreCase)
+            && (s.Parameters ?? Array.Empty<ScheduleTaskParameterInfo>()).Any(p => p.ParameterId == organizationParameter && p.ParameterValue == id)))
+            return true;
+        return _schedulerController.Value.GetSchedulersByTask(taskId, organizationParameter, id).Any();
+    }
+
+    // A schedule of the policy's settings (the scheduler's defaults where the policy has none) named as
+    // ActiveUserRolesComplianceScheduleRules.GetScheduleName names its schedules; added and appended to known.
+    private void AddPolicySchedule(Organization org, int packageId, List<ScheduleInfo> known, ResultObject result, ScheduleInfo policySchedule, string title, string taskId, params ScheduleTaskParameterInfo[] parameters)
+    {
+        var source = ActiveUserRolesComplianceScheduleRules.NormalizePolicySchedule(policySchedule);
+        var schedule = new ScheduleInfo
+        {
+            ScheduleName = $"{title} for '{org.Name}'",
+            TaskId = taskId,
+            PackageId = packageId,
+            ScheduleTypeId = source.ScheduleTypeId,
+            PriorityId = source.PriorityId,
+            StartTime = source.StartTime,
+            FromTime = source.FromTime,
+            ToTime = source.ToTime,
+            Interval = source.Interval,
+            MonthDay = source.MonthDay,
+            WeekDays = source.WeekDays,
+            WeekMonthDay = source.WeekMonthDay,
+            MaxExecutionTime = source.MaxExecutionTime,
+            Enabled = source.Enabled,
+            Parameters = parameters,
+        };
+        foreach (var parameter in parameters)
+            parameter.TaskId = taskId;
+        schedule.ScheduleId = _schedulerController.Value.AddScheduleInternal(schedule);
+        known?.Add(schedule);
+        result?.InfoMessages.Add($"Schedule '{schedule.ScheduleName}' created.");
+    }
+
+    /// <summary>The organization's user-sync schedule (MosO365UserSyncTask) from the AadUsersSyncTask policy, unless it has one.</summary>
+    // Rests on: MosO365UsersSyncTaskParameters (no Enabled flag: a stored policy asks for the task) and the task's parameter names.
+    public void CreateUserSyncTaskByPolicyForOrg(int userId, Organization org, ResultObject result, int packageId, List<ScheduleInfo> allschedules)
+    {
+        var policy = ReadScheduledTaskPolicy<MosO365UsersSyncTaskParameters>(packageId, UserSettings.SCHEDULED_TASKS_PARAMETERS_AAD_USERS_SYNC_TASK);
+        if (policy == null || HasOrganizationSchedule(allschedules, MosO365UserSyncTask.TaskId, MosO365UserSyncTask.OrganizationItemId, org.Id))
+            return;
+        AddPolicySchedule(org, packageId, allschedules, result, policy.ScheduleInfo, policy.TaskNameTitle ?? MosO365UsersSyncTaskParameters.OfficeUserAccountSynchronization, MosO365UserSyncTask.TaskId,
+            ScheduleParameter(MosO365UserSyncTask.OrganizationItemId, org.Id.ToString(CultureInfo.InvariantCulture)),
+            ScheduleParameter(MosO365UserSyncTask.EmailAddressesParameter, policy.EmailAddressToNotify ?? string.Empty),
+            ScheduleParameter(MosO365UserSyncTask.SyncUsersParameter, policy.SyncUsers),
+            ScheduleParameter(MosO365UserSyncTask.SyncGroupsParameter, policy.SyncGroups),
+            ScheduleParameter(MosO365UserSyncTask.GroupAdMasterSyncModeParameter, policy.GroupAdMasterSyncMode),
+            ScheduleParameter(MosO365UserSyncTask.SyncLicensesParameter, policy.SyncLicenses),
+            ScheduleParameter(MosO365UserSyncTask.SyncAttributesAndRolesParameter, policy.SyncUsersAttributesAndRoles),
+            ScheduleParameter(MosO365UserSyncTask.IsAttributeSyncTestModeParameter, policy.IsSyncUsersAttributesTestMode),
+            ScheduleParameter(MosO365UserSyncTask.AadUserSyncPriorityParameter, policy.AadUserSyncPriority),
+            ScheduleParameter(MosO365UserSyncTask.SyncEmailAddressesParameter, policy.SyncEmailAddresses),
+            ScheduleParameter(MosO365UserSyncTask.SyncUnmatchedPrimaryEmailsParameter, policy.IsSyncUnmatchedPrimaryEmails),
+            ScheduleParameter(MosO365UserSyncTask.SyncDomainsParameter, policy.SyncDomains),
+            ScheduleParameter(MosO365UserSyncTask.FixSubscriptionsQuantityParameter, policy.FixSubscriptionsQuantity),
+            ScheduleParameter(MosO365UserSyncTask.SyncAzureBudgets, policy.SyncAzureBudgets),
+            ScheduleParameter(MosO365UserSyncTask.SyncAdministrativeUnits, policy.SyncAdministrativeUnits),
+            ScheduleParameter(MosO365UserSyncTask.RemoveOrphanedDListsParameter, policy.RemoveOrphanedDLists),
+            ScheduleParameter(MosO365UserSyncTask.DeleteUnmatchedUsersParameter, policy.DeleteUnmatchedUsers),
+            ScheduleParameter(MosO365UserSyncTask.DeleteUnmatchedGroupsParameter, policy.DeleteUnmatchedGroups));
+    }
+
+    /// <summary>
+    /// Every policy schedule the organization lacks: user sync, managed devices sync, OneDrive shortcut repair and the
+    /// active user roles compliance check. A failing one is added to result (when given) and the others still run.
+    /// </summary>
+    // Rests on: the scheduled-tasks policy keys whose task ids 010 names (the Intune sync key names no task, so it is left out).
+    public void CreateScheduledTaskByPolicyForOrg(int userId, Organization org, ResultObject result, int packageId, List<ScheduleInfo> allschedules)
+    {
+        void Run(string name, Action action)
+        {
+            try { action(); }
+            catch (Exception ex)
+            {
+                if (result == null)
+                    _taskManager.WriteError(ex, name);
+                else
+                    result.AddError(name, ex);
+            }
+        }
+        Run("User sync schedule", () => CreateUserSyncTaskByPolicyForOrg(userId, org, result, packageId, allschedules));
+        Run("Managed devices sync schedule", () =>
+        {
+            var policy = ReadScheduledTaskPolicy<ManagedDevicesSyncTaskParameters>(packageId, UserSettings.SCHEDULED_TASKS_PARAMETERS_MANAGED_DEVICES_SYNC_TASK);
+            if (policy == null || !policy.Enabled || !IsServiceLevelEligible(org.Id, policy.ServiceLevelIds)
+                || HasOrganizationSchedule(allschedules, AzureManagedDevicesSyncTask.ScheduleTaskId, AzureManagedDevicesSyncTask.OrganizationID, org.Id))
+                return;
+            AddPolicySchedule(org, packageId, allschedules, result, policy.ScheduleInfo, policy.TaskNameTitle ?? ManagedDevicesSyncTaskParameters.AzureManagedDevicesSync, AzureManagedDevicesSyncTask.ScheduleTaskId,
+                ScheduleParameter(AzureManagedDevicesSyncTask.OrganizationID, org.Id.ToString(CultureInfo.InvariantCulture)));
+        });
+        Run("OneDrive shortcuts repair schedule", () => ReconcileRepairOneDriveShortcutsTaskForOrg(org.Id));
+        Run("Active user roles compliance schedule", () => ReconcileActiveUserRolesComplianceCheckTaskForOrg(org.Id));
+    }
+
+    /// <summary>Creates the organization's OneDrive shortcut repair schedule when the enabled policy covers it and none exists.</summary>
+    // Rests on: RepairSharepointOnlineOneDriveShortcutsTaskParams and the task's parameter names; an existing schedule is
+    // left as it is (as ActiveUserRolesComplianceScheduleRules.Decide leaves one).
+    public void ReconcileRepairOneDriveShortcutsTaskForOrg(int orgItemId)
+    {
+        var org = GetOrganization(orgItemId);
+        if (org == null)
+            return;
+        var policy = ReadScheduledTaskPolicy<RepairSharepointOnlineOneDriveShortcutsTaskParams>(org.PackageId, UserSettings.SCHEDULED_TASKS_PARAMETERS_REPAIR_ONEDRIVE_SHORTCUTS_TASK);
+        if (policy == null || !policy.Enabled || !IsServiceLevelEligible(orgItemId, policy.ServiceLevelIds)
+            || HasOrganizationSchedule(null, RepairSharepointOnlineOneDriveShortcutsTask.ScheduleTaskId, RepairSharepointOnlineOneDriveShortcutsTask.OrganizationIdParameter, orgItemId))
+            return;
+        AddPolicySchedule(org, org.PackageId, null, null, policy.ScheduleInfo, string.IsNullOrEmpty(policy.TaskNameTitle) ? "Repair OneDrive Shortcuts" : policy.TaskNameTitle,
+            RepairSharepointOnlineOneDriveShortcutsTask.ScheduleTaskId,
+            ScheduleParameter(RepairSharepointOnlineOneDriveShortcutsTask.OrganizationIdParameter, orgItemId.ToString(CultureInfo.InvariantCulture)),
+            ScheduleParameter(RepairSharepointOnlineOneDriveShortcutsTask.EmailParameter, policy.Email ?? string.Empty),
+            ScheduleParameter(RepairSharepointOnlineOneDriveShortcutsTask.FindErrorsOnlyParameter, policy.FindErrorsOnly));
+    }
+
+    /// <summary>
+    /// Creates, removes or keeps the organization's active user roles compliance schedule as
+    /// ActiveUserRolesComplianceScheduleRules.Decide says for the policy, the organization's eligibility, its existing
+    /// schedule (removed only when it still looks auto-created) and any all-organizations schedule of its space chain.
+    /// </summary>
+    public void ReconcileActiveUserRolesComplianceCheckTaskForOrg(int orgItemId)
+    {
+        var org = GetOrganization(orgItemId);
+        if (org == null)
+            return;
+        var policy = ReadScheduledTaskPolicy<ActiveUserRolesComplianceCheckTaskParams>(org.PackageId, UserSettings.SCHEDULED_TASKS_PARAMETERS_ACTIVE_USER_ROLES_COMPLIANCE_CHECK_TASK)
+            ?? new ActiveUserRolesComplianceCheckTaskParams();
+        var taskId = ActiveUserRolesComplianceCheckTask.ScheduleTaskId;
+        var all = _schedulerController.Value.GetSchedulersByTask(taskId) ?? new List<ScheduleInfo>();
+        foreach (var schedule in all)
+            schedule.Parameters ??= _schedulerController.Value.GetScheduleParameters(taskId, schedule.ScheduleId)?.ToArray();
+        var id = orgItemId.ToString(CultureInfo.InvariantCulture);
+        var existing = all.FirstOrDefault(s => s.PackageId == org.PackageId && (s.Parameters ?? Array.Empty<ScheduleTaskParameterInfo>())
+            .Any(p => p.ParameterId == ActiveUserRolesComplianceCheckTask.OrganizationIdParameter && p.ParameterValue?.Trim() == id));
+        var expected = ActiveUserRolesComplianceScheduleRules.BuildSchedule(orgItemId, org.Name, org.PackageId, policy);
+
+        var action = ActiveUserRolesComplianceScheduleRules.Decide(policy.Enabled, IsServiceLevelEligible(orgItemId, policy.ServiceLevelIds), existing != null,
+            () => ActiveUserRolesComplianceScheduleRules.IsAutoCreated(existing, expected,
+                (_schedulerController.Value.GetScheduleNotificationGroups(existing.ScheduleId).GetAwaiter().GetResult() ?? Array.Empty<int>()).Length > 0),
+            () => ActiveUserRolesComplianceScheduleRules.FindCoveringAllOrganizationsSchedule(all, PackageChain(org.PackageId)) != null);
+
+        if (action == ActiveUserRolesComplianceScheduleAction.Create)
+            _schedulerController.Value.AddScheduleInternal(expected);
+        else if (action == ActiveUserRolesComplianceScheduleAction.Delete)
+            _schedulerController.Value.DeleteSchedule(existing.ScheduleId);
+    }
+
+    // The space and its parent spaces, nearest first.
+    private List<int> PackageChain(int packageId)
+    {
+        var chain = new List<int>();
+        for (var package = _packageController.Value.GetPackage(packageId); package != null && !chain.Contains(package.PackageId);
+             package = package.ParentPackageId > 0 ? _packageController.Value.GetPackage(package.ParentPackageId) : null)
+            chain.Add(package.PackageId);
+        return chain;
+    }
+}
+
+// IOrganizationController (session 15): approving or rejecting a pending active user request, and the account's state
+// after a cancelled deletion.
+public partial class OrganizationController
+{
+    /// <summary>
+    /// Rejects the pending request (with its reason) or approves it: a create request creates the user (a new policy
+    /// password) and writes its attributes, an update request writes the changed attributes, service level and device
+    /// profile, a disable request disables the account of the request's user name. The row is then marked processed.
+    /// </summary>
+    // Rests on: the payloads AddCreateUserRequestAsync/AddUpdateUserRequestAsync store (the request data as JSON; a
+    // disable request's data holds no fields, so its Username names the account), CreateUser, SetUserGeneralSettings,
+    // SetUserServiceLevel and DisableOrganizationUserAccount. The country is left empty (CountryId has no lookup: Country
+    // holds no id), and the activation date does not defer the approval (no task reads it).
+    public async Task ProcessActiveUserRequest(int requestId, bool isApproved, string rejectionReason)
+    {
+        PendingActiveUserRequestsEntity row;
+        using (var db = _dbContextFactory.Value.Create())
+            row = db.PendingActiveUserRequests.FirstOrDefault(r => r.Id == requestId);
+        if (row == null)
+            throw new ItemNotFoundException("Active user request not found");
+        if (row.Status != (int)ActiveUserRequestStatus.Pending)
+            throw new InvalidOperationException("The active user request was processed already.");
+
+        if (isApproved)
+        {
+            switch ((ActiveUserRequestType)row.Type)
+            {
+                case ActiveUserRequestType.CreateUser:
+                    ApproveCreateUserRequest(JsonConvert.DeserializeObject<CreateActiveUserRequestData>(row.Payload));
+                    break;
+                case ActiveUserRequestType.UpdateUser:
+                    ApproveUpdateUserRequest(JsonConvert.DeserializeObject<UpdateActiveUserRequestData>(row.Payload));
+                    break;
+                default:
+                    await DisableOrganizationUserAccountExt(row.OrganizationId, GetAccountIdByUserPrincipalName(row.OrganizationId, row.Username) is var id && id > 0 ? id : throw new ItemNotFoundException("Account not found"),
+                        new DisableUserOptions { DisableUser = true });
+                    break;
+            }
+        }
+
+        using (var db = _dbContextFactory.Value.Create())
+        {
+            var stored = db.PendingActiveUserRequests.First(r => r.Id == requestId);
+            stored.Status = (int)(isApproved ? ActiveUserRequestStatus.Approved : ActiveUserRequestStatus.Rejected);
+            stored.RejectionReason = isApproved ? null : rejectionReason;
+            stored.ProcessedDate = DateTimeOffset.UtcNow;
+            stored.ProcessedByUserId = _securityContext.User.UserId;
+            await db.SaveChangesAsync();
+        }
+    }
+
+    private void ApproveCreateUserRequest(CreateActiveUserRequestData data)
+    {
+        var itemId = data.OrganizationId;
+        var password = NewPolicyPassword(GetOrganizationPasswordSettings(itemId));
+        string accountName = null;
+        var twoFactor = data.TwoFactorProvider == TwoFactorProvider.None || data.TwoFactorProvider == TwoFactorProvider.Undefined ? null : data.TwoFactorProvider.ToString();
+        int accountId = CreateUser(itemId, data.DisplayName, data.AccountName, data.DomainName, password, null, true, false, null, ref accountName,
+            data.IsO365User, twoFactor, data.DeviceProfileOverride, data.AlternateEmail);
+        if (accountId < 0)
+            throw new InvalidOperationException("The user was not created: " + accountId);
+
+        var manager = data.ManagerAccountId.HasValue ? GetAccount(itemId, data.ManagerAccountId.Value) : null;
+        int result = SetUserGeneralSettings(itemId, accountId, data.DisplayName, data.AlternateEmail, null, false, false, false, false,
+            data.FirstName, data.Initials, data.LastName, data.Address, data.City, data.State, data.Zip, null, data.JobTitle, data.Company,
+            data.Department, data.Office, manager?.AccountName, data.BusinessPhone, data.FaxPhone, data.HomePhone, data.MobilePhone,
+            data.Extension1, data.DirectPhone, data.Extension2, data.Pager, data.WebPage, null, data.ExternalEmail, null, data.ServiceLevel,
+            data.Vip, false, false, data.Location > 0 ? data.Location : null, twoFactor, false, data.DeviceProfileOverride, false, false, false,
+            data.ExcludeFromMFACompliance, data.ExclusionReasonMFACompliance, null, false, false, false);
+        if (result < 0)
+            throw new InvalidOperationException("The new user's settings were not written: " + result);
+    }
+
+    private void ApproveUpdateUserRequest(UpdateActiveUserRequestData data)
+    {
+        var account = LoadOrgAndAccount(data.OrganizationId, data.AccountId, out var org) ?? throw new ItemNotFoundException("Account not found");
+        var user = GetOrganizationProxy(org.ServiceId).GetUserGeneralSettings(account.AccountName, org.OrganizationId) ?? throw new ItemNotFoundException("Account not found");
+        if (!string.IsNullOrEmpty(data.DisplayName))
+            user.DisplayName = data.DisplayName;
+        if (data.Initials != null)
+            user.Initials = data.Initials;
+        if (data.ExternalEmail != null)
+            user.ExternalEmail = data.ExternalEmail;
+        if (data.ManagerAccountId > 0 && GetAccount(data.OrganizationId, data.ManagerAccountId) is { } manager)
+            user.Manager = new OrganizationUser { AccountName = manager.AccountName };
+        WriteDirectoryUser(org, account.AccountName, user);
+
+        if (data.LevelId > 0)
+            SetUserServiceLevel(data.OrganizationId, data.AccountId, data.LevelId);
+        var stored = _exchangeServerController.Value.GetAccount(data.OrganizationId, data.AccountId);
+        if (stored != null)
+        {
+            if (!string.IsNullOrEmpty(data.DisplayName))
+                stored.DisplayName = data.DisplayName;
+            if (data.DeviceProfileOverride > 0)
+                stored.DeviceProfileOverride = data.DeviceProfileOverride;
+            _exchangeServerController.Value.UpdateAccount(stored);
+        }
+    }
+
+    /// <summary>
+    /// After a cancelled or failed background deletion: the stored account, where it still stands, is active again.
+    /// </summary>
+    // Rests on: SetDeletedUser changes nothing before the task runs, so what a partial deletion can leave behind is a
+    // status other than Active (IExchangeServerController.UpdateAccountStatus); a deleted directory user cannot be recreated.
+    public void RestoreUserStateAfterCancelDeleting(int itemId, int accountId)
+    {
+        var account = _exchangeServerController.Value.GetAccount(itemId, accountId);
+        if (account == null)
+        {
+            _taskManager.WriteWarning("Account " + accountId + " no longer exists; nothing to restore.");
+            return;
+        }
+        if (account.AccountStatus != ExchangeAccountStatus.Active)
+            _exchangeServerController.Value.UpdateAccountStatus(account, ExchangeAccountStatus.Active);
+    }
+}
