@@ -87,14 +87,14 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 {
                     // Hosting plans that are not reachable are dropped, so the column can be empty
                     // even when plans reference the offer.
-                    var availableHostingPlans = GetHostingPlansForO365Offer(offer.OfferId).Where(HelperFunctions.IsHostingPlanReachable);
+                    var availableHostingPlans = GetHostingPlansForO365Offer(offer.OfferId).Where(IsHostingPlanReachable);
                     // Upgrade offers come from the offer's references, resolved through their
                     // BaseOfferId. Only those still valid for purchase are listed.
                     var speedUpOffers = _microsoftOnlineServicesController.Value.GetOfferReferences(offer.OfferId).Select(of => _microsoftOnlineServicesController.Value.GetO365Offer(of.BaseOfferId))
                         .Where(of => of.ValidForPurchase).ToArray();
                     // Only the "WW" price row is used. If an offer has none, both price cells show
                     // 0 rather than being left empty.
-                    var offerPrice = _microsoftOnlineServicesController.Value.GetO365OfferPrices(offer.OfferId).FirstOrDefault(op => op.CountryOrRegion == "WW");
+                    var offerPrice = _microsoftOnlineServicesController.Value.GetO365OfferPrices(offer.OfferId).FirstOrDefault(op => op.Currency.EqualsCI("USD")); // s15o3652: O365OfferPrice has no market column (018 neither); the WW row is the USD one the "$" columns show
                     displayNameColumn.Values.Add(offer.DisplayName);
                     offerIdColumn.Values.Add(offer.OfferId);
                     // Every exported offer is marked "Yes" here, whatever its data says.
@@ -105,7 +105,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     addOnColumn.Values.Add(ExcelReportGenerator.CenterAlign + (offer.IsAddOn ? "Add-On" : ""));
                     availableColumn.Values.Add(ExcelReportGenerator.CenterAlign + (offer.IsNotAvailableForPurchase ? "No" : "Yes"));
                     resourceGroupItemsColumn.Values.Add(string.Join(", ", offer.ResourceGroups.Select(r => r.Name)));
-                    availableHostingPlansColumn.Values.Add(string.Join(", ", availableHostingPlans.Select(hp => $"{hp.PlanName} ({hp.ItemTypeName})")));
+                    // s15o3652: HostingPlanInfo has no ItemTypeName (nor 018 a column); the plan kind is its IsAddon flag.
+                    availableHostingPlansColumn.Values.Add(string.Join(", ", availableHostingPlans.Select(hp => $"{hp.PlanName} ({(hp.IsAddon ? "Add-on" : "Hosting Plan")})")));
                     speedUpOfferColumn.Values.Add(string.Join(", ", speedUpOffers.Select(so => so.DisplayName)));
                     // Number2 is a prefix the report generator reads as a two-decimal number
                     // format; CenterAlign works the same way for alignment.
