@@ -432,6 +432,9 @@ namespace TalleRex.EnterpriseServer.Base.Azure
                 .ToArray();
         }
 
+        // The anti-phish settings already hold their recipients as a list: the same trimming and null-for-empty rule.
+        private static string[]? SplitRecipients(string[]? values) => values == null ? null : SplitRecipients(string.Join(",", values));
+
         /// <summary>
         /// Null settings validate against the managed baseline, through the fallback in the
         /// builder.

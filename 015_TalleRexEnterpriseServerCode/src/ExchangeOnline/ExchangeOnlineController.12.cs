@@ -117,6 +117,7 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
                 mailboxPlanId,
                 string.IsNullOrEmpty(subscriberNumber) ? null : subscriberNumber.Trim(),
                 twoFactorProvider,
+                null,
                 deviceProfileOverride);
 
             // Mailbox settings are initialised only when the insert returned a positive id; a zero
@@ -149,12 +150,11 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
                 account.ExcludedFromIUReport,
                 account.TwoFactorProvider,
                 account.ExcludeFromMailchimpSync,
+                account.ScreenConnectAllowed,
                 account.DeviceProfileOverride,
                 account.AutoRenewPassword,
                 account.SavePasswordToVault,
-                account.ExcludeFromUsersWithoutManagerReport,
-                null,
-                null);
+                account.ExcludeFromUsersWithoutManagerReport);
         }
 
         /// <summary>
@@ -211,8 +211,7 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
                     {
                         _dataProvider.AddExchangeAccountEmailAddress(
                             accountId,
-                            emailAddress.EmailAddress,
-                            false);
+                            emailAddress.EmailAddress);
                     }
                     catch (InvalidOperationException ex)
                     {
@@ -228,12 +227,10 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
                 {
                     try
                     {
-                        // Only deletes take the caller's unit of work; inserts go through the data
-                        // provider without it, so the two halves are not committed together.
+                        // Inserts and deletes go through the data provider outside the caller's unit of work.
                         _dataProvider.DeleteExchangeAccountEmailAddress(
                             accountId,
-                            emailAddress.EmailAddress,
-                            unitOfWork);
+                            emailAddress.EmailAddress);
                     }
                     catch (Exception ex)
                     {
@@ -342,7 +339,7 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
                     }
                 }
 
-                _dataProvider.AddExchangeAccountEmailAddress(accountId, emailAddress, false);
+                _dataProvider.AddExchangeAccountEmailAddress(accountId, emailAddress);
             }
         }
 

@@ -297,7 +297,7 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
 				newGroup.Email,
 				false,
 				0,
-				accountName);
+				accountName, null, 0, null, null, null);
 
 			// The primary email is also stored as one of the account's addresses, keyed by the id
 			// just returned from the insert.

@@ -326,7 +326,7 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
                     var setting = _organizationController.Value.GetOrganizationEmailSignatureSettings(itemId);
                     // setting is not null-checked, so a missing settings record throws here and is
                     // rethrown as a task error.
-                    var signature = _organizationController.Value.GetEmailSignatureById(setting.SignatureId);
+                    var signature = _organizationController.Value.GetEmailSignatureById(setting.SignatureId ?? 0);
 
                     if (signature == null)
                         return;
@@ -596,7 +596,7 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
                                             }
                                         })
                                         .Where(m => m != null)
-                                        .ToList();
+                                        .ToList<ExchangeOnlineAccount>();
                                 }
                                 catch (Exception ex)
                                 {

@@ -129,7 +129,7 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices
     }
 
     public enum ExchangeOnlineHostedContentFilterTestModeActionEnum : int {
-        None, AddXHeader, BccMessage
+        None, AddXHeader, BccMessage, TestMode_None, TestMode_BCCToRecipients
     }
 
     /// <summary>
@@ -205,7 +205,7 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices
     }
 
     public enum ExchangeOnlineAntiPhishPolicyImpersonationProtectionStateEnum : int {
-        Automatic, Manual, Off
+        Automatic, Manual, Off, Disabled
     }
 
     public enum ExchangeOnlineAntiPhishPolicyDmarcQuarantineActionEnum : int {
@@ -217,7 +217,7 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices
         /// Quarantine is 0 here, but 1 in the DMARC quarantine action enum, so the shared name does
         /// not share a number.
         /// </summary>
-        Quarantine, Reject
+        Quarantine, Reject, MoveToJmf
     }
 
     public enum ExchangeOnlineAntiPhishPolicyAuthenticationFailActionEnum : int {
@@ -226,7 +226,7 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices
 
 
     public enum ExchangeOnlineMalwareFilterPolicyFileTypeActionEnum : int {
-        Quarantine, Reject
+        Quarantine, Reject, DeleteAttachment
     }
 
 
