@@ -14,107 +14,49 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
     /// </summary>
     public partial class MicrosoftOnlineServices : ServiceProxy
     {
-        public async Task<TeamChannelSettings> AttachTeamAsync(OrganizationO365Settings settings, string teamId, DocumentsPolicy documentsPolicy, string[] teamOwnerUserPrincipalNames)
-        {
-            var response = await SendPostRequestAsync<TeamChannelSettings, object>(EnviromentHelper.AttachTeam, new { settings, teamId, documentsPolicy, teamOwnerUserPrincipalNames });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public Task<TeamChannelSettings> AttachTeamAsync(OrganizationO365Settings settings, string teamId, DocumentsPolicy documentsPolicy, string[] teamOwnerUserPrincipalNames) =>
+            PostAsync<TeamChannelSettings>(EnviromentHelper.AttachTeam, new { settings, teamId, documentsPolicy, teamOwnerUserPrincipalNames });
 
-        public async Task<List<TeamOwnerActionResult>> SyncTeamOwnersAsync(OrganizationO365Settings settings, string teamId, string[] teamOwnerUserPrincipalNames)
-        {
-            var response = await SendPostRequestAsync<List<TeamOwnerActionResult>, object>(EnviromentHelper.SyncTeamOwners, new { settings, teamId, teamOwnerUserPrincipalNames });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public Task<List<TeamOwnerActionResult>> SyncTeamOwnersAsync(OrganizationO365Settings settings, string teamId, string[] teamOwnerUserPrincipalNames) =>
+            PostAsync<List<TeamOwnerActionResult>>(EnviromentHelper.SyncTeamOwners, new { settings, teamId, teamOwnerUserPrincipalNames });
 
-        public async Task<(string baseGroupId, List<TeamOwnerActionResult> ownerResults)> CreateTeamBaseGroupAsync(OrganizationO365Settings settings, string teamBaseName, DocumentsPolicy documentsPolicy, string[] teamOwnerUserPrincipalNames)
-        {
-            var response = await SendPostRequestAsync<(string baseGroupId, List<TeamOwnerActionResult> ownerResults), object>(EnviromentHelper.CreateTeamBaseGroup, new { settings, teamBaseName, documentsPolicy, teamOwnerUserPrincipalNames });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public Task<(string baseGroupId, List<TeamOwnerActionResult> ownerResults)> CreateTeamBaseGroupAsync(OrganizationO365Settings settings, string teamBaseName, DocumentsPolicy documentsPolicy, string[] teamOwnerUserPrincipalNames) =>
+            PostAsync<(string baseGroupId, List<TeamOwnerActionResult> ownerResults)>(EnviromentHelper.CreateTeamBaseGroup, new { settings, teamBaseName, documentsPolicy, teamOwnerUserPrincipalNames });
 
-        public async Task HideGroupFromAddressListsAsync(OrganizationO365Settings settings, string groupId)
-        {
-            var response = await SendPostRequestAsync(EnviromentHelper.HideGroupFromAddressLists, new { settings, groupId });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
+        public Task HideGroupFromAddressListsAsync(OrganizationO365Settings settings, string groupId) =>
+            PostAsync(EnviromentHelper.HideGroupFromAddressLists, new { settings, groupId });
 
-        public async Task<TeamChannelSettings> CreateTeamAndChannelAsync(OrganizationO365Settings settings, string baseGroupId, string channelDisplayName)
-        {
-            var response = await SendPostRequestAsync<TeamChannelSettings, object>(EnviromentHelper.CreateTeamAndChannel, new { settings, baseGroupId, channelDisplayName });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public Task<TeamChannelSettings> CreateTeamAndChannelAsync(OrganizationO365Settings settings, string baseGroupId, string channelDisplayName) =>
+            PostAsync<TeamChannelSettings>(EnviromentHelper.CreateTeamAndChannel, new { settings, baseGroupId, channelDisplayName });
 
-        public async Task<TeamChannelDocument[]> GetTeamsChannelDocumentsAsync(OrganizationO365Settings settings, string driveId, string folderId)
-        {
-            var response = await SendPostRequestAsync<TeamChannelDocument[], object>(EnviromentHelper.GetTeamsChannelDocuments, new { settings, driveId, folderId });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public Task<TeamChannelDocument[]> GetTeamsChannelDocumentsAsync(OrganizationO365Settings settings, string driveId, string folderId) =>
+            PostAsync<TeamChannelDocument[]>(EnviromentHelper.GetTeamsChannelDocuments, new { settings, driveId, folderId });
 
-        public async Task<TeamChannelDocument[]> GetTeamsChannelDocumentsByGroupedDriveItemIdsAsync(OrganizationO365Settings settings, string driveId, DriveItemParentGroup[] groupedDriveItemIds)
-        {
-            var response = await SendPostRequestAsync<TeamChannelDocument[], object>(EnviromentHelper.GetTeamsChannelDocumentsByGroupedDriveItemIds, new { settings, driveId, groupedDriveItemIds });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public Task<TeamChannelDocument[]> GetTeamsChannelDocumentsByGroupedDriveItemIdsAsync(OrganizationO365Settings settings, string driveId, DriveItemParentGroup[] groupedDriveItemIds) =>
+            PostAsync<TeamChannelDocument[]>(EnviromentHelper.GetTeamsChannelDocumentsByGroupedDriveItemIds, new { settings, driveId, groupedDriveItemIds });
 
-        public async Task<TeamChannelDocument[]> GetTeamsChannelDocumentsTreeAsync(OrganizationO365Settings settings, string driveId, string rootFolderId)
-        {
-            var response = await SendPostRequestAsync<TeamChannelDocument[], object>(EnviromentHelper.GetTeamsChannelDocumentsTree, new { settings, driveId, rootFolderId });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public Task<TeamChannelDocument[]> GetTeamsChannelDocumentsTreeAsync(OrganizationO365Settings settings, string driveId, string rootFolderId) =>
+            PostAsync<TeamChannelDocument[]>(EnviromentHelper.GetTeamsChannelDocumentsTree, new { settings, driveId, rootFolderId });
 
-        public async Task<TeamChannelDocumentsPaged> GetTeamsChannelDocumentsTablePagedAsync(OrganizationO365Settings settings, string driveId, string folderId, DocumentsTablePagedFilter filter)
-        {
-            var response = await SendPostRequestAsync<TeamChannelDocumentsPaged, object>(EnviromentHelper.GetTeamsChannelDocumentsTablePaged, new { settings, driveId, folderId, filter });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public Task<TeamChannelDocumentsPaged> GetTeamsChannelDocumentsTablePagedAsync(OrganizationO365Settings settings, string driveId, string folderId, DocumentsTablePagedFilter filter) =>
+            PostAsync<TeamChannelDocumentsPaged>(EnviromentHelper.GetTeamsChannelDocumentsTablePaged, new { settings, driveId, folderId, filter });
 
-        public async Task<TeamChannelDocument> UploadTeamsChannelDocumentAsync(OrganizationO365Settings settings, string driveId, string folderId, string fileName, byte[] buffer, DriveItemConflictBehavior conflictBehavior)
-        {
-            var response = await SendPostRequestAsync<TeamChannelDocument, object>(EnviromentHelper.UploadTeamsChannelDocument, new { settings, driveId, folderId, fileName, buffer, conflictBehavior });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public Task<TeamChannelDocument> UploadTeamsChannelDocumentAsync(OrganizationO365Settings settings, string driveId, string folderId, string fileName, byte[] buffer, DriveItemConflictBehavior conflictBehavior) =>
+            PostAsync<TeamChannelDocument>(EnviromentHelper.UploadTeamsChannelDocument, new { settings, driveId, folderId, fileName, buffer, conflictBehavior });
 
-        public async Task<byte[]> DownloadTeamsChannelDocumentAsync(OrganizationO365Settings settings, string driveId, string fileId)
-        {
-            var response = await SendPostRequestAsync<byte[], object>(EnviromentHelper.DownloadTeamsChannelDocument, new { settings, driveId, fileId });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public Task<byte[]> DownloadTeamsChannelDocumentAsync(OrganizationO365Settings settings, string driveId, string fileId) =>
+            PostAsync<byte[]>(EnviromentHelper.DownloadTeamsChannelDocument, new { settings, driveId, fileId });
 
-        public async Task DeleteTeamsChannelDocumentAsync(OrganizationO365Settings settings, string driveId, string fileId)
-        {
-            var response = await SendPostRequestAsync(EnviromentHelper.DeleteTeamsChannelDocument, new { settings, driveId, fileId });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
+        public Task DeleteTeamsChannelDocumentAsync(OrganizationO365Settings settings, string driveId, string fileId) =>
+            PostAsync(EnviromentHelper.DeleteTeamsChannelDocument, new { settings, driveId, fileId });
 
-        public async Task<TeamChannelDocument> RenameTeamsChannelDocumentAsync(OrganizationO365Settings settings, string parentFolderId, string driveId, string fileId, string newFileName)
-        {
-            var response = await SendPostRequestAsync<TeamChannelDocument, object>(EnviromentHelper.RenameTeamsChannelDocument, new { settings, driveId, parentFolderId, fileId, newFileName });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public Task<TeamChannelDocument> RenameTeamsChannelDocumentAsync(OrganizationO365Settings settings, string parentFolderId, string driveId, string fileId, string newFileName) =>
+            PostAsync<TeamChannelDocument>(EnviromentHelper.RenameTeamsChannelDocument, new { settings, driveId, parentFolderId, fileId, newFileName });
 
-        public async Task<TeamChannelDocument> CreateFolderAsync(OrganizationO365Settings settings, string driveId, string parentFolderId, string folderName)
-        {
-            var response = await SendPostRequestAsync<TeamChannelDocument, object>(EnviromentHelper.TeamsCreateFolder, new { settings, driveId, parentFolderId, folderName });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public Task<TeamChannelDocument> CreateFolderAsync(OrganizationO365Settings settings, string driveId, string parentFolderId, string folderName) =>
+            PostAsync<TeamChannelDocument>(EnviromentHelper.TeamsCreateFolder, new { settings, driveId, parentFolderId, folderName });
 
-        public async Task<TeamChannelDocument> GetFolderAsync(OrganizationO365Settings settings, string driveId, string parentFolderId, string folderName)
-        {
-            var response = await SendPostRequestAsync<TeamChannelDocument, object>(EnviromentHelper.TeamsGetFolder, new { settings, driveId, parentFolderId, folderName });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public Task<TeamChannelDocument> GetFolderAsync(OrganizationO365Settings settings, string driveId, string parentFolderId, string folderName) =>
+            PostAsync<TeamChannelDocument>(EnviromentHelper.TeamsGetFolder, new { settings, driveId, parentFolderId, folderName });
     }
 }

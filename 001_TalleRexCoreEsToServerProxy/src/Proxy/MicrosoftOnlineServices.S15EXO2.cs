@@ -24,621 +24,285 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
     /// </summary>
     public partial class MicrosoftOnlineServices : ServiceProxy
     {
-        public bool AddMailboxPermissionFullAccess(ExchangeOnlineCredentials credentials, string accessForIdentity, string accessByIdentity, bool automapping = false)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(EnviromentHelper.AddMailboxPermissionFullAccess, new { credentials, accessForIdentity, accessByIdentity, automapping }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public bool AddMailboxPermissionFullAccessWithAutomapping(ExchangeOnlineCredentials credentials, string accessForIdentity, string accessByIdentity)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(EnviromentHelper.AddMailboxPermissionFullAccessWithAutomapping, new { credentials, accessForIdentity, accessByIdentity }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public void ClearCache()
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.ClearCache, new { }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public void ClearExpiredItemsOfCache()
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.ClearExpiredItemsOfCache, new { }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public void ClearItemFromCache(ExchangeOnlineCredentials credentials)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.ClearItemFromCache, new { credentials }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public int CountOfCachedItems()
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.CountOfCachedItems, new { }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public string CreateAntiPhishPolicy(ExchangeOnlineCredentials credentials, ExchangeOnlineAntiPhishPolicy policy)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.CreateAntiPhishPolicy, new { credentials, policy }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public string CreateHostedContentFilterPolicy(ExchangeOnlineCredentials credentials, ExchangeOnlineHostedContentFilterPolicy policy)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.CreateHostedContentFilterPolicy, new { credentials, policy }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public string CreateMalwareFilterPolicy(ExchangeOnlineCredentials credentials, ExchangeOnlineMalwareFilterPolicy policy)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.CreateMalwareFilterPolicy, new { credentials, policy }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public string CreateSafeLinksPolicy(ExchangeOnlineCredentials credentials, ExchangeOnlineSafeLinksPolicy policy)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.CreateSafeLinksPolicy, new { credentials, policy }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public string CreateSafeLinksRule(ExchangeOnlineCredentials credentials, ExchangeOnlineSafeLinksRule rule)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.CreateSafeLinksRule, new { credentials, rule }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public void DeleteQuarantineMessage(ExchangeOnlineCredentials credentials, DeleteQuarantineMessageRequest request)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.DeleteQuarantineMessage, new { credentials, request }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public void DisableStandardProtectionPolicy(ExchangeOnlineCredentials credentials)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.DisableStandardProtectionPolicy, new { credentials }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public bool DistributionGroupWithEmailAddressExists(ExchangeOnlineCredentials credentials, string emailAddress)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(EnviromentHelper.DistributionGroupWithEmailAddressExists, new { credentials, emailAddress }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public ExchangeOnlineArchiveEnableResult EnableMailboxArchive(ExchangeOnlineCredentials credentials, string mailboxName, bool enableAutoExpandingArchive)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineArchiveEnableResult, object>(EnviromentHelper.EnableMailboxArchive, new { credentials, mailboxName, enableAutoExpandingArchive }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public void EnableOrganizationCustomizationIfNotYet(ExchangeOnlineCredentials credentials)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.EnableOrganizationCustomizationIfNotYet, new { credentials }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public ExchangeOnlineAdminAuditLogConfig GetAdminAuditLogConfig(ExchangeOnlineCredentials credentials)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineAdminAuditLogConfig, object>(EnviromentHelper.GetAdminAuditLogConfig, new { credentials }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public ExchangeOnlineAntiPhishPolicy[] GetAntiPhishPolicies(ExchangeOnlineCredentials credentials, string identity)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineAntiPhishPolicy[], object>(EnviromentHelper.GetAntiPhishPolicies, new { credentials, identity }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public List<string> GetArchiveEnabledMailboxes(ExchangeOnlineCredentials credentials)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<List<string>, object>(EnviromentHelper.GetArchiveEnabledMailboxes, new { credentials }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public bool GetDkimSigningConfigEnabled(ExchangeOnlineCredentials credentials, string identity)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(EnviromentHelper.GetDkimSigningConfigEnabled, new { credentials, identity }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public List<DynamicDistributionGroupRecipient> GetDynamicDistributionGroupRecipients(ExchangeOnlineCredentials credentials, string identity)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<List<DynamicDistributionGroupRecipient>, object>(EnviromentHelper.GetDynamicDistributionGroupRecipients, new { credentials, identity }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public List<ExchangeOnlineEmptyDistributionListModel> GetEmptyDistributionLists(ExchangeOnlineCredentials credentials)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<List<ExchangeOnlineEmptyDistributionListModel>, object>(EnviromentHelper.GetEmptyDistributionLists, new { credentials }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public ExchangeOnlineHostedContentFilterPolicy[] GetHostedContentFilterPolicies(ExchangeOnlineCredentials credentials, string identity)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineHostedContentFilterPolicy[], object>(EnviromentHelper.GetHostedContentFilterPolicies, new { credentials, identity }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public ExchangeOnlineInboundConnector GetInboundConnector(ExchangeOnlineCredentials credentials, string identity)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineInboundConnector, object>(EnviromentHelper.GetInboundConnector, new { credentials, identity }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public ExchangeOnlineInboundConnector[] GetInboundConnectorList(ExchangeOnlineCredentials credentials)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineInboundConnector[], object>(EnviromentHelper.GetInboundConnectorList, new { credentials }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public string GetMailboxTypeIfExists(string tenantId, string userPrincipalName)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.GetMailboxTypeIfExists, new { tenantId, userPrincipalName }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public Collection<ExchangeOnlineMailboxFolderAccessItem> GetMailboxesCalendarAccessUsers(ExchangeOnlineCredentials credentials, string userPrincipalName = null)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<Collection<ExchangeOnlineMailboxFolderAccessItem>, object>(EnviromentHelper.GetMailboxesCalendarAccessUsers, new { credentials, userPrincipalName }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public Collection<ExchangeOnlineMailboxFolderAccessItem> GetMailboxesContactsAccessUsers(ExchangeOnlineCredentials credentials, string userPrincipalName = null)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<Collection<ExchangeOnlineMailboxFolderAccessItem>, object>(EnviromentHelper.GetMailboxesContactsAccessUsers, new { credentials, userPrincipalName }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public ExchangeOnlineMailboxDelegation GetMailboxesDelegation(ExchangeOnlineCredentials credentials)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineMailboxDelegation, object>(EnviromentHelper.GetMailboxesDelegation, new { credentials }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public List<ExchangeOnlineEmailAddress> GetMailboxesEmailAddress(ExchangeOnlineCredentials credentials, string[] identities)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<List<ExchangeOnlineEmailAddress>, object>(EnviromentHelper.GetMailboxesEmailAddress, new { credentials, identities }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public Collection<ExchangeOnlineMailboxFullAccessItem> GetMailboxesFullAccessUsers(ExchangeOnlineCredentials credentials, string userPrincipalName = null)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<Collection<ExchangeOnlineMailboxFullAccessItem>, object>(EnviromentHelper.GetMailboxesFullAccessUsers, new { credentials, userPrincipalName }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public Collection<ExchangeOnlineMailboxSendOnBehalfItem> GetMailboxesSendOfBehalfUsers(ExchangeOnlineCredentials credentials, string userPrincipalName = null)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<Collection<ExchangeOnlineMailboxSendOnBehalfItem>, object>(EnviromentHelper.GetMailboxesSendOfBehalfUsers, new { credentials, userPrincipalName }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public Collection<ExchangeOnlineMailboxSendAsItem> GetMailboxesSensAsUsers(ExchangeOnlineCredentials credentials, string userPrincipalName = null)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<Collection<ExchangeOnlineMailboxSendAsItem>, object>(EnviromentHelper.GetMailboxesSensAsUsers, new { credentials, userPrincipalName }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public MailboxUsageDetail[] GetMailboxesUsageDetails(string tenantId)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<MailboxUsageDetail[], object>(EnviromentHelper.GetMailboxesUsageDetails, new { tenantId }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public ExchangeOnlineMalwareFilterPolicy[] GetMalwareFilterPolicies(ExchangeOnlineCredentials credentials, string identity)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineMalwareFilterPolicy[], object>(EnviromentHelper.GetMalwareFilterPolicies, new { credentials, identity }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public ExchangeOnlineMessageTrace[] GetMessageTrace(ExchangeOnlineCredentials credentials, GetMessageTraceRequest request)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineMessageTrace[], object>(EnviromentHelper.GetMessageTrace, new { credentials, request }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public ExchangeOnlineMessageTraceDetail[] GetMessageTraceDetail(ExchangeOnlineCredentials credentials, GetMessageTraceDetailRequest request)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineMessageTraceDetail[], object>(EnviromentHelper.GetMessageTraceDetail, new { credentials, request }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public ExchangeOnlineQuarantineMessage GetQuarantineMessageByIdentity(ExchangeOnlineCredentials credentials, string identity)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineQuarantineMessage, object>(EnviromentHelper.GetQuarantineMessageByIdentity, new { credentials, identity }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public string GetQuarantineMessageHeader(ExchangeOnlineCredentials credentials, string identity, string recipientAddress)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.GetQuarantineMessageHeader, new { credentials, identity, recipientAddress }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public ExchangeOnlineQuarantineMessage[] GetQuarantineMessages(ExchangeOnlineCredentials credentials, GetQuarantineMessagesRequest request)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineQuarantineMessage[], object>(EnviromentHelper.GetQuarantineMessages, new { credentials, request }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public ExchangeOnlineQuarantinePolicy[] GetQuarantinePolicies(ExchangeOnlineCredentials credentials)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineQuarantinePolicy[], object>(EnviromentHelper.GetQuarantinePolicies, new { credentials }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public ExchangeOnlineSafeLinksPolicy[] GetSafeLinksPolicies(ExchangeOnlineCredentials credentials, string identity)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineSafeLinksPolicy[], object>(EnviromentHelper.GetSafeLinksPolicies, new { credentials, identity }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public ExchangeOnlineSafeLinksRule[] GetSafeLinksRules(ExchangeOnlineCredentials credentials, string identity)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineSafeLinksRule[], object>(EnviromentHelper.GetSafeLinksRules, new { credentials, identity }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public ExchangeOnlineStandardProtectionPolicy GetStandardProtectionPolicy(ExchangeOnlineCredentials credentials)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineStandardProtectionPolicy, object>(EnviromentHelper.GetStandardProtectionPolicy, new { credentials }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public ExchangeOnlineTenantAllowBlockListItem[] GetTenantAllowBlockListItems(ExchangeOnlineCredentials credentials, string listType, string entry)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineTenantAllowBlockListItem[], object>(EnviromentHelper.GetTenantAllowBlockListItems, new { credentials, listType, entry }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public List<ExchangeOnlineUnifiedAuditLog> GetUnifiedAuditLogs(ExchangeOnlineCredentials credentials, GetUnifiedAuditLogsRequest request)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<List<ExchangeOnlineUnifiedAuditLog>, object>(EnviromentHelper.GetUnifiedAuditLogs, new { credentials, request }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public bool IsOrganizationDirectSendEnabled(ExchangeOnlineCredentials credentials)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(EnviromentHelper.IsOrganizationDirectSendEnabled, new { credentials }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public bool IsOrganizationModernAuthenticationEnabled(ExchangeOnlineCredentials credentials)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(EnviromentHelper.IsOrganizationModernAuthenticationEnabled, new { credentials }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public bool IsUnifiedAuditLogEnabled(ExchangeOnlineCredentials credentials)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(EnviromentHelper.IsUnifiedAuditLogEnabled, new { credentials }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public ExchangeOnlineTenantAllowBlockListItem[] NewTenantAllowBlockListItems(ExchangeOnlineCredentials credentials, NewTenantAllowBlockListItemRequest request)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineTenantAllowBlockListItem[], object>(EnviromentHelper.NewTenantAllowBlockListItems, new { credentials, request }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public ExchangeOnlineQuarantineMessagePreview PreviewQuarantineMessage(ExchangeOnlineCredentials credentials, string identity, string recipientAddress)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineQuarantineMessagePreview, object>(EnviromentHelper.PreviewQuarantineMessage, new { credentials, identity, recipientAddress }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public void ReleaseQuarantineMessage(ExchangeOnlineCredentials credentials, ReleaseQuarantineMessageRequest request)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.ReleaseQuarantineMessage, new { credentials, request }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public void RemoveAntiPhishPolicy(ExchangeOnlineCredentials credentials, string identity)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.RemoveAntiPhishPolicy, new { credentials, identity }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public void RemoveHostedContentFilterPolicy(ExchangeOnlineCredentials credentials, string identity)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.RemoveHostedContentFilterPolicy, new { credentials, identity }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public void RemoveInboundConnector(ExchangeOnlineCredentials credentials, string identity)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.RemoveInboundConnector, new { credentials, identity }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public void RemoveMailboxFromSendAsPermissions(ExchangeOnlineCredentials credentials, string mailboxName)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.RemoveMailboxFromSendAsPermissions, new { credentials, mailboxName }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public void RemoveMalwareFilterPolicy(ExchangeOnlineCredentials credentials, string identity)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.RemoveMalwareFilterPolicy, new { credentials, identity }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public void RemoveSafeLinksPolicy(ExchangeOnlineCredentials credentials, string identity)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.RemoveSafeLinksPolicy, new { credentials, identity }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public void RemoveSafeLinksRule(ExchangeOnlineCredentials credentials, string identity)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.RemoveSafeLinksRule, new { credentials, identity }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public void RemoveTenantAllowBlockListItems(ExchangeOnlineCredentials credentials, RemoveTenantAllowBlockListItemRequest request)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.RemoveTenantAllowBlockListItems, new { credentials, request }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public ExchangeOnlineQuarantineMessage[] SearchQuarantineMessages(ExchangeOnlineCredentials credentials, SearchQuarantineMessagesRequest request)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineQuarantineMessage[], object>(EnviromentHelper.SearchQuarantineMessages, new { credentials, request }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public void SetDistributionGroupManagers(ExchangeOnlineCredentials credentials, string identity, ExchangeOnlineAccount[] managedBy)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.SetDistributionGroupManagers, new { credentials, identity, managedBy }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public void SetEnabledInboundConnector(ExchangeOnlineCredentials credentials, string identity, bool enabled)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.SetEnabledInboundConnector, new { credentials, identity, enabled }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public void SetInboundConnector(ExchangeOnlineCredentials credentials, ExchangeOnlineInboundConnector connector)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.SetInboundConnector, new { credentials, connector }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public void SetMailboxMessageCopyForSendOnBehalfEnabled(ExchangeOnlineCredentials credentials, string identity, bool messageCopyForSendOnBehalfEnabled)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.SetMailboxMessageCopyForSendOnBehalfEnabled, new { credentials, identity, messageCopyForSendOnBehalfEnabled }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public void SetMailboxMessageCopyForSentAsEnabled(ExchangeOnlineCredentials credentials, string identity, bool messageCopyForSentAsEnabled)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.SetMailboxMessageCopyForSentAsEnabled, new { credentials, identity, messageCopyForSentAsEnabled }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public void SetOrganizationModernAuthentication(ExchangeOnlineCredentials credentials, bool modernAuthenticationEnabled)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.SetOrganizationModernAuthentication, new { credentials, modernAuthenticationEnabled }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public void SetStandardProtectionPolicy(ExchangeOnlineCredentials credentials, ExchangeOnlineStandardProtectionPolicy policy)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.SetStandardProtectionPolicy, new { credentials, policy }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public bool StandardProtectionPolicyInitialized(ExchangeOnlineCredentials credentials)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(EnviromentHelper.StandardProtectionPolicyInitialized, new { credentials }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public void StartManagedFolderAssistant(ExchangeOnlineCredentials credentials, string mailboxName)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.StartManagedFolderAssistant, new { credentials, mailboxName }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public void UpdateAdminAuditLogConfig(ExchangeOnlineCredentials credentials, ExchangeOnlineAdminAuditLogConfig config)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.UpdateAdminAuditLogConfig, new { credentials, config }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public void UpdateAntiPhishPolicy(ExchangeOnlineCredentials credentials, ExchangeOnlineAntiPhishPolicy policy)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.UpdateAntiPhishPolicy, new { credentials, policy }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public void UpdateEnhancedFiltersInboundConnector(ExchangeOnlineCredentials credentials, ExchangeOnlineInboundConnector connector)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.UpdateEnhancedFiltersInboundConnector, new { credentials, connector }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public void UpdateHostedContentFilterPolicy(ExchangeOnlineCredentials credentials, ExchangeOnlineHostedContentFilterPolicy policy)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.UpdateHostedContentFilterPolicy, new { credentials, policy }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public void UpdateMalwareFilterPolicy(ExchangeOnlineCredentials credentials, ExchangeOnlineMalwareFilterPolicy policy)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.UpdateMalwareFilterPolicy, new { credentials, policy }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public void UpdateSafeLinksPolicy(ExchangeOnlineCredentials credentials, ExchangeOnlineSafeLinksPolicy policy)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.UpdateSafeLinksPolicy, new { credentials, policy }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public void UpdateSafeLinksRule(ExchangeOnlineCredentials credentials, ExchangeOnlineSafeLinksRule rule)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.UpdateSafeLinksRule, new { credentials, rule }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public async Task<ExchangeOnlineMailboxTableItem[]> GetExchangeOnlineMailBoxesAsync(ExchangeOnlineCredentials credentials)
-        {
-            var response = await SendPostRequestAsync<ExchangeOnlineMailboxTableItem[], object>(EnviromentHelper.GetExchangeOnlineMailBoxes, new { credentials });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public async Task<ExchangeOnlineMailboxTableItem[]> GetExchangeOnlineMailBoxesFromGraphAsync(string tenantId)
-        {
-            var response = await SendPostRequestAsync<ExchangeOnlineMailboxTableItem[], object>(EnviromentHelper.GetExchangeOnlineMailBoxesFromGraph, new { tenantId });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public async Task HideFromAddressListsAsync(ExchangeOnlineCredentials credentials, string mailboxName, bool hide)
-        {
-            var response = await SendPostRequestAsync(EnviromentHelper.HideFromAddressLists, new { credentials, mailboxName, hide });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public async Task<ExchangeOnlineMailboxSendOnBehalfItem[]> GetMailboxSendOnBehalfUsersAsync(ExchangeOnlineCredentials credentials, string mailboxName)
-        {
-            var response = await SendPostRequestAsync<ExchangeOnlineMailboxSendOnBehalfItem[], object>(EnviromentHelper.GetMailboxSendOnBehalfUsers, new { credentials, mailboxName });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public async Task<ExchangeOnlineMailboxSendAsItem[]> GetMailboxSendAsUsersAsync(ExchangeOnlineCredentials credentials, string mailboxName)
-        {
-            var response = await SendPostRequestAsync<ExchangeOnlineMailboxSendAsItem[], object>(EnviromentHelper.GetMailboxSendAsUsers, new { credentials, mailboxName });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public async Task<ExchangeOnlineMailboxFullAccessItem[]> GetMailboxFullAccessUsersAsync(ExchangeOnlineCredentials credentials, string mailboxName)
-        {
-            var response = await SendPostRequestAsync<ExchangeOnlineMailboxFullAccessItem[], object>(EnviromentHelper.GetMailboxFullAccessUsers, new { credentials, mailboxName });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public async Task<ExchangeOnlineMailboxFolderAccessItem[]> GetMailboxCalendarAccessUsersAsync(ExchangeOnlineCredentials credentials, string mailboxName)
-        {
-            var response = await SendPostRequestAsync<ExchangeOnlineMailboxFolderAccessItem[], object>(EnviromentHelper.GetMailboxCalendarAccessUsers, new { credentials, mailboxName });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public async Task<ExchangeOnlineMailboxFolderAccessItem[]> GetMailboxContactsAccessUsersAsync(ExchangeOnlineCredentials credentials, string mailboxName)
-        {
-            var response = await SendPostRequestAsync<ExchangeOnlineMailboxFolderAccessItem[], object>(EnviromentHelper.GetMailboxContactsAccessUsers, new { credentials, mailboxName });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public async Task CreateDisclaimerAsync(ExchangeOnlineCredentials credentials, ExchangeDisclaimer disclaimer)
-        {
-            var response = await SendPostRequestAsync(EnviromentHelper.CreateDisclaimer, new { credentials, disclaimer });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public async Task UpdateDisclaimerAsync(ExchangeOnlineCredentials credentials, ExchangeDisclaimer disclaimer)
-        {
-            var response = await SendPostRequestAsync(EnviromentHelper.UpdateDisclaimer, new { credentials, disclaimer });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public async Task AddDisclaimerMemberAsync(ExchangeOnlineCredentials credentials, string memberEmail, string disclaimerName)
-        {
-            var response = await SendPostRequestAsync(EnviromentHelper.AddDisclaimerMember, new { credentials, memberEmail, disclaimerName });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public async Task<string[]> SyncDisclaimerMembersAsync(ExchangeOnlineCredentials credentials, string disclaimerName, string[] memberEmails)
-        {
-            var response = await SendPostRequestAsync<string[], object>(EnviromentHelper.SyncDisclaimerMembers, new { credentials, disclaimerName, memberEmails });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
-
-        public async Task RemoveDisclaimerMemberAsync(ExchangeOnlineCredentials credentials, string memberEmail, string disclaimerName)
-        {
-            var response = await SendPostRequestAsync(EnviromentHelper.RemoveDisclaimerMember, new { credentials, memberEmail, disclaimerName });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public async Task RemoveDisclaimerAsync(ExchangeOnlineCredentials credentials, string identity, string name)
-        {
-            var response = await SendPostRequestAsync(EnviromentHelper.ExoRemoveDisclaimer, new { credentials, identity, name });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
-
-        public ExchangeOnlineMailboxStorageUsageDetailed GetMailboxStorageUsageDetailedV2(ExchangeOnlineCredentials credentials, ExchangeOnlineMailboxTableItem exchangeOnlineMailbox)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineMailboxStorageUsageDetailed, object>(EnviromentHelper.GetMailboxStorageUsageDetailedV2, new { credentials, exchangeOnlineMailbox }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public bool AddMailboxPermissionFullAccess(ExchangeOnlineCredentials credentials, string accessForIdentity, string accessByIdentity, bool automapping = false) =>
+            Post<bool>(EnviromentHelper.AddMailboxPermissionFullAccess, new { credentials, accessForIdentity, accessByIdentity, automapping });
+
+        public bool AddMailboxPermissionFullAccessWithAutomapping(ExchangeOnlineCredentials credentials, string accessForIdentity, string accessByIdentity) =>
+            Post<bool>(EnviromentHelper.AddMailboxPermissionFullAccessWithAutomapping, new { credentials, accessForIdentity, accessByIdentity });
+
+        public void ClearCache() =>
+            Post(EnviromentHelper.ClearCache, new { });
+
+        public void ClearExpiredItemsOfCache() =>
+            Post(EnviromentHelper.ClearExpiredItemsOfCache, new { });
+
+        public void ClearItemFromCache(ExchangeOnlineCredentials credentials) =>
+            Post(EnviromentHelper.ClearItemFromCache, new { credentials });
+
+        public int CountOfCachedItems() =>
+            Post<int>(EnviromentHelper.CountOfCachedItems, new { });
+
+        public string CreateAntiPhishPolicy(ExchangeOnlineCredentials credentials, ExchangeOnlineAntiPhishPolicy policy) =>
+            Post<string>(EnviromentHelper.CreateAntiPhishPolicy, new { credentials, policy });
+
+        public string CreateHostedContentFilterPolicy(ExchangeOnlineCredentials credentials, ExchangeOnlineHostedContentFilterPolicy policy) =>
+            Post<string>(EnviromentHelper.CreateHostedContentFilterPolicy, new { credentials, policy });
+
+        public string CreateMalwareFilterPolicy(ExchangeOnlineCredentials credentials, ExchangeOnlineMalwareFilterPolicy policy) =>
+            Post<string>(EnviromentHelper.CreateMalwareFilterPolicy, new { credentials, policy });
+
+        public string CreateSafeLinksPolicy(ExchangeOnlineCredentials credentials, ExchangeOnlineSafeLinksPolicy policy) =>
+            Post<string>(EnviromentHelper.CreateSafeLinksPolicy, new { credentials, policy });
+
+        public string CreateSafeLinksRule(ExchangeOnlineCredentials credentials, ExchangeOnlineSafeLinksRule rule) =>
+            Post<string>(EnviromentHelper.CreateSafeLinksRule, new { credentials, rule });
+
+        public void DeleteQuarantineMessage(ExchangeOnlineCredentials credentials, DeleteQuarantineMessageRequest request) =>
+            Post(EnviromentHelper.DeleteQuarantineMessage, new { credentials, request });
+
+        public void DisableStandardProtectionPolicy(ExchangeOnlineCredentials credentials) =>
+            Post(EnviromentHelper.DisableStandardProtectionPolicy, new { credentials });
+
+        public bool DistributionGroupWithEmailAddressExists(ExchangeOnlineCredentials credentials, string emailAddress) =>
+            Post<bool>(EnviromentHelper.DistributionGroupWithEmailAddressExists, new { credentials, emailAddress });
+
+        public ExchangeOnlineArchiveEnableResult EnableMailboxArchive(ExchangeOnlineCredentials credentials, string mailboxName, bool enableAutoExpandingArchive) =>
+            Post<ExchangeOnlineArchiveEnableResult>(EnviromentHelper.EnableMailboxArchive, new { credentials, mailboxName, enableAutoExpandingArchive });
+
+        public void EnableOrganizationCustomizationIfNotYet(ExchangeOnlineCredentials credentials) =>
+            Post(EnviromentHelper.EnableOrganizationCustomizationIfNotYet, new { credentials });
+
+        public ExchangeOnlineAdminAuditLogConfig GetAdminAuditLogConfig(ExchangeOnlineCredentials credentials) =>
+            Post<ExchangeOnlineAdminAuditLogConfig>(EnviromentHelper.GetAdminAuditLogConfig, new { credentials });
+
+        public ExchangeOnlineAntiPhishPolicy[] GetAntiPhishPolicies(ExchangeOnlineCredentials credentials, string identity) =>
+            Post<ExchangeOnlineAntiPhishPolicy[]>(EnviromentHelper.GetAntiPhishPolicies, new { credentials, identity });
+
+        public List<string> GetArchiveEnabledMailboxes(ExchangeOnlineCredentials credentials) =>
+            Post<List<string>>(EnviromentHelper.GetArchiveEnabledMailboxes, new { credentials });
+
+        public bool GetDkimSigningConfigEnabled(ExchangeOnlineCredentials credentials, string identity) =>
+            Post<bool>(EnviromentHelper.GetDkimSigningConfigEnabled, new { credentials, identity });
+
+        public List<DynamicDistributionGroupRecipient> GetDynamicDistributionGroupRecipients(ExchangeOnlineCredentials credentials, string identity) =>
+            Post<List<DynamicDistributionGroupRecipient>>(EnviromentHelper.GetDynamicDistributionGroupRecipients, new { credentials, identity });
+
+        public List<ExchangeOnlineEmptyDistributionListModel> GetEmptyDistributionLists(ExchangeOnlineCredentials credentials) =>
+            Post<List<ExchangeOnlineEmptyDistributionListModel>>(EnviromentHelper.GetEmptyDistributionLists, new { credentials });
+
+        public ExchangeOnlineHostedContentFilterPolicy[] GetHostedContentFilterPolicies(ExchangeOnlineCredentials credentials, string identity) =>
+            Post<ExchangeOnlineHostedContentFilterPolicy[]>(EnviromentHelper.GetHostedContentFilterPolicies, new { credentials, identity });
+
+        public ExchangeOnlineInboundConnector GetInboundConnector(ExchangeOnlineCredentials credentials, string identity) =>
+            Post<ExchangeOnlineInboundConnector>(EnviromentHelper.GetInboundConnector, new { credentials, identity });
+
+        public ExchangeOnlineInboundConnector[] GetInboundConnectorList(ExchangeOnlineCredentials credentials) =>
+            Post<ExchangeOnlineInboundConnector[]>(EnviromentHelper.GetInboundConnectorList, new { credentials });
+
+        public string GetMailboxTypeIfExists(string tenantId, string userPrincipalName) =>
+            Post<string>(EnviromentHelper.GetMailboxTypeIfExists, new { tenantId, userPrincipalName });
+
+        public Collection<ExchangeOnlineMailboxFolderAccessItem> GetMailboxesCalendarAccessUsers(ExchangeOnlineCredentials credentials, string userPrincipalName = null) =>
+            Post<Collection<ExchangeOnlineMailboxFolderAccessItem>>(EnviromentHelper.GetMailboxesCalendarAccessUsers, new { credentials, userPrincipalName });
+
+        public Collection<ExchangeOnlineMailboxFolderAccessItem> GetMailboxesContactsAccessUsers(ExchangeOnlineCredentials credentials, string userPrincipalName = null) =>
+            Post<Collection<ExchangeOnlineMailboxFolderAccessItem>>(EnviromentHelper.GetMailboxesContactsAccessUsers, new { credentials, userPrincipalName });
+
+        public ExchangeOnlineMailboxDelegation GetMailboxesDelegation(ExchangeOnlineCredentials credentials) =>
+            Post<ExchangeOnlineMailboxDelegation>(EnviromentHelper.GetMailboxesDelegation, new { credentials });
+
+        public List<ExchangeOnlineEmailAddress> GetMailboxesEmailAddress(ExchangeOnlineCredentials credentials, string[] identities) =>
+            Post<List<ExchangeOnlineEmailAddress>>(EnviromentHelper.GetMailboxesEmailAddress, new { credentials, identities });
+
+        public Collection<ExchangeOnlineMailboxFullAccessItem> GetMailboxesFullAccessUsers(ExchangeOnlineCredentials credentials, string userPrincipalName = null) =>
+            Post<Collection<ExchangeOnlineMailboxFullAccessItem>>(EnviromentHelper.GetMailboxesFullAccessUsers, new { credentials, userPrincipalName });
+
+        public Collection<ExchangeOnlineMailboxSendOnBehalfItem> GetMailboxesSendOfBehalfUsers(ExchangeOnlineCredentials credentials, string userPrincipalName = null) =>
+            Post<Collection<ExchangeOnlineMailboxSendOnBehalfItem>>(EnviromentHelper.GetMailboxesSendOfBehalfUsers, new { credentials, userPrincipalName });
+
+        public Collection<ExchangeOnlineMailboxSendAsItem> GetMailboxesSensAsUsers(ExchangeOnlineCredentials credentials, string userPrincipalName = null) =>
+            Post<Collection<ExchangeOnlineMailboxSendAsItem>>(EnviromentHelper.GetMailboxesSensAsUsers, new { credentials, userPrincipalName });
+
+        public MailboxUsageDetail[] GetMailboxesUsageDetails(string tenantId) =>
+            Post<MailboxUsageDetail[]>(EnviromentHelper.GetMailboxesUsageDetails, new { tenantId });
+
+        public ExchangeOnlineMalwareFilterPolicy[] GetMalwareFilterPolicies(ExchangeOnlineCredentials credentials, string identity) =>
+            Post<ExchangeOnlineMalwareFilterPolicy[]>(EnviromentHelper.GetMalwareFilterPolicies, new { credentials, identity });
+
+        public ExchangeOnlineMessageTrace[] GetMessageTrace(ExchangeOnlineCredentials credentials, GetMessageTraceRequest request) =>
+            Post<ExchangeOnlineMessageTrace[]>(EnviromentHelper.GetMessageTrace, new { credentials, request });
+
+        public ExchangeOnlineMessageTraceDetail[] GetMessageTraceDetail(ExchangeOnlineCredentials credentials, GetMessageTraceDetailRequest request) =>
+            Post<ExchangeOnlineMessageTraceDetail[]>(EnviromentHelper.GetMessageTraceDetail, new { credentials, request });
+
+        public ExchangeOnlineQuarantineMessage GetQuarantineMessageByIdentity(ExchangeOnlineCredentials credentials, string identity) =>
+            Post<ExchangeOnlineQuarantineMessage>(EnviromentHelper.GetQuarantineMessageByIdentity, new { credentials, identity });
+
+        public string GetQuarantineMessageHeader(ExchangeOnlineCredentials credentials, string identity, string recipientAddress) =>
+            Post<string>(EnviromentHelper.GetQuarantineMessageHeader, new { credentials, identity, recipientAddress });
+
+        public ExchangeOnlineQuarantineMessage[] GetQuarantineMessages(ExchangeOnlineCredentials credentials, GetQuarantineMessagesRequest request) =>
+            Post<ExchangeOnlineQuarantineMessage[]>(EnviromentHelper.GetQuarantineMessages, new { credentials, request });
+
+        public ExchangeOnlineQuarantinePolicy[] GetQuarantinePolicies(ExchangeOnlineCredentials credentials) =>
+            Post<ExchangeOnlineQuarantinePolicy[]>(EnviromentHelper.GetQuarantinePolicies, new { credentials });
+
+        public ExchangeOnlineSafeLinksPolicy[] GetSafeLinksPolicies(ExchangeOnlineCredentials credentials, string identity) =>
+            Post<ExchangeOnlineSafeLinksPolicy[]>(EnviromentHelper.GetSafeLinksPolicies, new { credentials, identity });
+
+        public ExchangeOnlineSafeLinksRule[] GetSafeLinksRules(ExchangeOnlineCredentials credentials, string identity) =>
+            Post<ExchangeOnlineSafeLinksRule[]>(EnviromentHelper.GetSafeLinksRules, new { credentials, identity });
+
+        public ExchangeOnlineStandardProtectionPolicy GetStandardProtectionPolicy(ExchangeOnlineCredentials credentials) =>
+            Post<ExchangeOnlineStandardProtectionPolicy>(EnviromentHelper.GetStandardProtectionPolicy, new { credentials });
+
+        public ExchangeOnlineTenantAllowBlockListItem[] GetTenantAllowBlockListItems(ExchangeOnlineCredentials credentials, string listType, string entry) =>
+            Post<ExchangeOnlineTenantAllowBlockListItem[]>(EnviromentHelper.GetTenantAllowBlockListItems, new { credentials, listType, entry });
+
+        public List<ExchangeOnlineUnifiedAuditLog> GetUnifiedAuditLogs(ExchangeOnlineCredentials credentials, GetUnifiedAuditLogsRequest request) =>
+            Post<List<ExchangeOnlineUnifiedAuditLog>>(EnviromentHelper.GetUnifiedAuditLogs, new { credentials, request });
+
+        public bool IsOrganizationDirectSendEnabled(ExchangeOnlineCredentials credentials) =>
+            Post<bool>(EnviromentHelper.IsOrganizationDirectSendEnabled, new { credentials });
+
+        public bool IsOrganizationModernAuthenticationEnabled(ExchangeOnlineCredentials credentials) =>
+            Post<bool>(EnviromentHelper.IsOrganizationModernAuthenticationEnabled, new { credentials });
+
+        public bool IsUnifiedAuditLogEnabled(ExchangeOnlineCredentials credentials) =>
+            Post<bool>(EnviromentHelper.IsUnifiedAuditLogEnabled, new { credentials });
+
+        public ExchangeOnlineTenantAllowBlockListItem[] NewTenantAllowBlockListItems(ExchangeOnlineCredentials credentials, NewTenantAllowBlockListItemRequest request) =>
+            Post<ExchangeOnlineTenantAllowBlockListItem[]>(EnviromentHelper.NewTenantAllowBlockListItems, new { credentials, request });
+
+        public ExchangeOnlineQuarantineMessagePreview PreviewQuarantineMessage(ExchangeOnlineCredentials credentials, string identity, string recipientAddress) =>
+            Post<ExchangeOnlineQuarantineMessagePreview>(EnviromentHelper.PreviewQuarantineMessage, new { credentials, identity, recipientAddress });
+
+        public void ReleaseQuarantineMessage(ExchangeOnlineCredentials credentials, ReleaseQuarantineMessageRequest request) =>
+            Post(EnviromentHelper.ReleaseQuarantineMessage, new { credentials, request });
+
+        public void RemoveAntiPhishPolicy(ExchangeOnlineCredentials credentials, string identity) =>
+            Post(EnviromentHelper.RemoveAntiPhishPolicy, new { credentials, identity });
+
+        public void RemoveHostedContentFilterPolicy(ExchangeOnlineCredentials credentials, string identity) =>
+            Post(EnviromentHelper.RemoveHostedContentFilterPolicy, new { credentials, identity });
+
+        public void RemoveInboundConnector(ExchangeOnlineCredentials credentials, string identity) =>
+            Post(EnviromentHelper.RemoveInboundConnector, new { credentials, identity });
+
+        public void RemoveMailboxFromSendAsPermissions(ExchangeOnlineCredentials credentials, string mailboxName) =>
+            Post(EnviromentHelper.RemoveMailboxFromSendAsPermissions, new { credentials, mailboxName });
+
+        public void RemoveMalwareFilterPolicy(ExchangeOnlineCredentials credentials, string identity) =>
+            Post(EnviromentHelper.RemoveMalwareFilterPolicy, new { credentials, identity });
+
+        public void RemoveSafeLinksPolicy(ExchangeOnlineCredentials credentials, string identity) =>
+            Post(EnviromentHelper.RemoveSafeLinksPolicy, new { credentials, identity });
+
+        public void RemoveSafeLinksRule(ExchangeOnlineCredentials credentials, string identity) =>
+            Post(EnviromentHelper.RemoveSafeLinksRule, new { credentials, identity });
+
+        public void RemoveTenantAllowBlockListItems(ExchangeOnlineCredentials credentials, RemoveTenantAllowBlockListItemRequest request) =>
+            Post(EnviromentHelper.RemoveTenantAllowBlockListItems, new { credentials, request });
+
+        public ExchangeOnlineQuarantineMessage[] SearchQuarantineMessages(ExchangeOnlineCredentials credentials, SearchQuarantineMessagesRequest request) =>
+            Post<ExchangeOnlineQuarantineMessage[]>(EnviromentHelper.SearchQuarantineMessages, new { credentials, request });
+
+        public void SetDistributionGroupManagers(ExchangeOnlineCredentials credentials, string identity, ExchangeOnlineAccount[] managedBy) =>
+            Post(EnviromentHelper.SetDistributionGroupManagers, new { credentials, identity, managedBy });
+
+        public void SetEnabledInboundConnector(ExchangeOnlineCredentials credentials, string identity, bool enabled) =>
+            Post(EnviromentHelper.SetEnabledInboundConnector, new { credentials, identity, enabled });
+
+        public void SetInboundConnector(ExchangeOnlineCredentials credentials, ExchangeOnlineInboundConnector connector) =>
+            Post(EnviromentHelper.SetInboundConnector, new { credentials, connector });
+
+        public void SetMailboxMessageCopyForSendOnBehalfEnabled(ExchangeOnlineCredentials credentials, string identity, bool messageCopyForSendOnBehalfEnabled) =>
+            Post(EnviromentHelper.SetMailboxMessageCopyForSendOnBehalfEnabled, new { credentials, identity, messageCopyForSendOnBehalfEnabled });
+
+        public void SetMailboxMessageCopyForSentAsEnabled(ExchangeOnlineCredentials credentials, string identity, bool messageCopyForSentAsEnabled) =>
+            Post(EnviromentHelper.SetMailboxMessageCopyForSentAsEnabled, new { credentials, identity, messageCopyForSentAsEnabled });
+
+        public void SetOrganizationModernAuthentication(ExchangeOnlineCredentials credentials, bool modernAuthenticationEnabled) =>
+            Post(EnviromentHelper.SetOrganizationModernAuthentication, new { credentials, modernAuthenticationEnabled });
+
+        public void SetStandardProtectionPolicy(ExchangeOnlineCredentials credentials, ExchangeOnlineStandardProtectionPolicy policy) =>
+            Post(EnviromentHelper.SetStandardProtectionPolicy, new { credentials, policy });
+
+        public bool StandardProtectionPolicyInitialized(ExchangeOnlineCredentials credentials) =>
+            Post<bool>(EnviromentHelper.StandardProtectionPolicyInitialized, new { credentials });
+
+        public void StartManagedFolderAssistant(ExchangeOnlineCredentials credentials, string mailboxName) =>
+            Post(EnviromentHelper.StartManagedFolderAssistant, new { credentials, mailboxName });
+
+        public void UpdateAdminAuditLogConfig(ExchangeOnlineCredentials credentials, ExchangeOnlineAdminAuditLogConfig config) =>
+            Post(EnviromentHelper.UpdateAdminAuditLogConfig, new { credentials, config });
+
+        public void UpdateAntiPhishPolicy(ExchangeOnlineCredentials credentials, ExchangeOnlineAntiPhishPolicy policy) =>
+            Post(EnviromentHelper.UpdateAntiPhishPolicy, new { credentials, policy });
+
+        public void UpdateEnhancedFiltersInboundConnector(ExchangeOnlineCredentials credentials, ExchangeOnlineInboundConnector connector) =>
+            Post(EnviromentHelper.UpdateEnhancedFiltersInboundConnector, new { credentials, connector });
+
+        public void UpdateHostedContentFilterPolicy(ExchangeOnlineCredentials credentials, ExchangeOnlineHostedContentFilterPolicy policy) =>
+            Post(EnviromentHelper.UpdateHostedContentFilterPolicy, new { credentials, policy });
+
+        public void UpdateMalwareFilterPolicy(ExchangeOnlineCredentials credentials, ExchangeOnlineMalwareFilterPolicy policy) =>
+            Post(EnviromentHelper.UpdateMalwareFilterPolicy, new { credentials, policy });
+
+        public void UpdateSafeLinksPolicy(ExchangeOnlineCredentials credentials, ExchangeOnlineSafeLinksPolicy policy) =>
+            Post(EnviromentHelper.UpdateSafeLinksPolicy, new { credentials, policy });
+
+        public void UpdateSafeLinksRule(ExchangeOnlineCredentials credentials, ExchangeOnlineSafeLinksRule rule) =>
+            Post(EnviromentHelper.UpdateSafeLinksRule, new { credentials, rule });
+
+        public Task<ExchangeOnlineMailboxTableItem[]> GetExchangeOnlineMailBoxesAsync(ExchangeOnlineCredentials credentials) =>
+            PostAsync<ExchangeOnlineMailboxTableItem[]>(EnviromentHelper.GetExchangeOnlineMailBoxes, new { credentials });
+
+        public Task<ExchangeOnlineMailboxTableItem[]> GetExchangeOnlineMailBoxesFromGraphAsync(string tenantId) =>
+            PostAsync<ExchangeOnlineMailboxTableItem[]>(EnviromentHelper.GetExchangeOnlineMailBoxesFromGraph, new { tenantId });
+
+        public Task HideFromAddressListsAsync(ExchangeOnlineCredentials credentials, string mailboxName, bool hide) =>
+            PostAsync(EnviromentHelper.HideFromAddressLists, new { credentials, mailboxName, hide });
+
+        public Task<ExchangeOnlineMailboxSendOnBehalfItem[]> GetMailboxSendOnBehalfUsersAsync(ExchangeOnlineCredentials credentials, string mailboxName) =>
+            PostAsync<ExchangeOnlineMailboxSendOnBehalfItem[]>(EnviromentHelper.GetMailboxSendOnBehalfUsers, new { credentials, mailboxName });
+
+        public Task<ExchangeOnlineMailboxSendAsItem[]> GetMailboxSendAsUsersAsync(ExchangeOnlineCredentials credentials, string mailboxName) =>
+            PostAsync<ExchangeOnlineMailboxSendAsItem[]>(EnviromentHelper.GetMailboxSendAsUsers, new { credentials, mailboxName });
+
+        public Task<ExchangeOnlineMailboxFullAccessItem[]> GetMailboxFullAccessUsersAsync(ExchangeOnlineCredentials credentials, string mailboxName) =>
+            PostAsync<ExchangeOnlineMailboxFullAccessItem[]>(EnviromentHelper.GetMailboxFullAccessUsers, new { credentials, mailboxName });
+
+        public Task<ExchangeOnlineMailboxFolderAccessItem[]> GetMailboxCalendarAccessUsersAsync(ExchangeOnlineCredentials credentials, string mailboxName) =>
+            PostAsync<ExchangeOnlineMailboxFolderAccessItem[]>(EnviromentHelper.GetMailboxCalendarAccessUsers, new { credentials, mailboxName });
+
+        public Task<ExchangeOnlineMailboxFolderAccessItem[]> GetMailboxContactsAccessUsersAsync(ExchangeOnlineCredentials credentials, string mailboxName) =>
+            PostAsync<ExchangeOnlineMailboxFolderAccessItem[]>(EnviromentHelper.GetMailboxContactsAccessUsers, new { credentials, mailboxName });
+
+        public Task CreateDisclaimerAsync(ExchangeOnlineCredentials credentials, ExchangeDisclaimer disclaimer) =>
+            PostAsync(EnviromentHelper.CreateDisclaimer, new { credentials, disclaimer });
+
+        public Task UpdateDisclaimerAsync(ExchangeOnlineCredentials credentials, ExchangeDisclaimer disclaimer) =>
+            PostAsync(EnviromentHelper.UpdateDisclaimer, new { credentials, disclaimer });
+
+        public Task AddDisclaimerMemberAsync(ExchangeOnlineCredentials credentials, string memberEmail, string disclaimerName) =>
+            PostAsync(EnviromentHelper.AddDisclaimerMember, new { credentials, memberEmail, disclaimerName });
+
+        public Task<string[]> SyncDisclaimerMembersAsync(ExchangeOnlineCredentials credentials, string disclaimerName, string[] memberEmails) =>
+            PostAsync<string[]>(EnviromentHelper.SyncDisclaimerMembers, new { credentials, disclaimerName, memberEmails });
+
+        public Task RemoveDisclaimerMemberAsync(ExchangeOnlineCredentials credentials, string memberEmail, string disclaimerName) =>
+            PostAsync(EnviromentHelper.RemoveDisclaimerMember, new { credentials, memberEmail, disclaimerName });
+
+        public Task RemoveDisclaimerAsync(ExchangeOnlineCredentials credentials, string identity, string name) =>
+            PostAsync(EnviromentHelper.ExoRemoveDisclaimer, new { credentials, identity, name });
+
+        public ExchangeOnlineMailboxStorageUsageDetailed GetMailboxStorageUsageDetailedV2(ExchangeOnlineCredentials credentials, ExchangeOnlineMailboxTableItem exchangeOnlineMailbox) =>
+            Post<ExchangeOnlineMailboxStorageUsageDetailed>(EnviromentHelper.GetMailboxStorageUsageDetailedV2, new { credentials, exchangeOnlineMailbox });
 
         // The mailboxes of the tenant, or the one of userPrincipalName (IExchangeOnlineServer.GetExchangeOnlineMailBoxes).
-        public ExchangeOnlineMailboxTableItem[] GetExchangeOnlineMailBoxes(ExchangeOnlineCredentials credentials, string userPrincipalName)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineMailboxTableItem[], object>(EnviromentHelper.GetExchangeOnlineMailBoxesOfUser, new { credentials, userPrincipalName }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public ExchangeOnlineMailboxTableItem[] GetExchangeOnlineMailBoxes(ExchangeOnlineCredentials credentials, string userPrincipalName) =>
+            Post<ExchangeOnlineMailboxTableItem[]>(EnviromentHelper.GetExchangeOnlineMailBoxesOfUser, new { credentials, userPrincipalName });
 
         // All rules of the account's mailbox (no single rule identity).
         public ExchangeOnlineMailboxRuleInstance[] GetMailboxRules(ExchangeOnlineCredentials credentials, string organizationid, string accountName)
@@ -649,26 +313,15 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             => GetMailContacts(credentials, (long)ExchangeOnlineContactsFilter.MailContacts);
 
         // IExchangeOnlineServer.SetForwardingAddress with the forwarding SMTP address (credentials last, as there).
-        public void SetForwardingAddress(string accountName, bool enableForwarding, string forwardingAccountName, string forwardingSmtpAddress, bool forwardToBoth, ExchangeOnlineCredentials credentials)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.SetForwardingAddress, new { accountName, enableForwarding, forwardingAccountName, forwardingSmtpAddress, forwardToBoth, credentials }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
+        public void SetForwardingAddress(string accountName, bool enableForwarding, string forwardingAccountName, string forwardingSmtpAddress, bool forwardToBoth, ExchangeOnlineCredentials credentials) =>
+            Post(EnviromentHelper.SetForwardingAddress, new { accountName, enableForwarding, forwardingAccountName, forwardingSmtpAddress, forwardToBoth, credentials });
 
-        public Collection<ExchangeOnlineDistributionGroupTableItem> GetExchangeOnlineDistributionGroupsByMember(ExchangeOnlineCredentials credentials, string memberPrimaryEmailAddress)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<Collection<ExchangeOnlineDistributionGroupTableItem>, object>(EnviromentHelper.GetExchangeOnlineDistributionGroupsByMember, new { credentials, memberPrimaryEmailAddress }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public Collection<ExchangeOnlineDistributionGroupTableItem> GetExchangeOnlineDistributionGroupsByMember(ExchangeOnlineCredentials credentials, string memberPrimaryEmailAddress) =>
+            Post<Collection<ExchangeOnlineDistributionGroupTableItem>>(EnviromentHelper.GetExchangeOnlineDistributionGroupsByMember, new { credentials, memberPrimaryEmailAddress });
 
         // Mail-enabled security groups of the tenant (no IExchangeOnlineServer member names the call; posted like its siblings).
-        public ExchangeOnlineDistributionGroupTableItem[] GetMailEnabledSecurityGroups(ExchangeOnlineCredentials credentials)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineDistributionGroupTableItem[], object>(EnviromentHelper.GetMailEnabledSecurityGroups, new { credentials }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public ExchangeOnlineDistributionGroupTableItem[] GetMailEnabledSecurityGroups(ExchangeOnlineCredentials credentials) =>
+            Post<ExchangeOnlineDistributionGroupTableItem[]>(EnviromentHelper.GetMailEnabledSecurityGroups, new { credentials });
 
         // The id of the managed server this proxy is configured for (0 when it carries no server settings).
         public int ServerId => (Configuration as IRemoteServerProxyConfiguration)?.ServerSettings?.ServerId ?? 0;

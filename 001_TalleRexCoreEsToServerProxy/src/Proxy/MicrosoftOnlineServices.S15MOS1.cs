@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using System;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
 using TalleRex.Providers.Base.HostedSolution;
@@ -78,6 +79,25 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<T, object>(route, request));
             if (!response.IsSuccess) throw new Exception(response.Error);
             return response.Data;
+        }
+
+        private void Post(Uri route, object request)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(route, request));
+            if (!response.IsSuccess) throw new Exception(response.Error);
+        }
+
+        private async Task<T> PostAsync<T>(Uri route, object request)
+        {
+            var response = await SendPostRequestAsync<T, object>(route, request);
+            if (!response.IsSuccess) throw new Exception(response.Error);
+            return response.Data;
+        }
+
+        private async Task PostAsync(Uri route, object request)
+        {
+            var response = await SendPostRequestAsync(route, request);
+            if (!response.IsSuccess) throw new Exception(response.Error);
         }
 
         private T PostTenant<T>(Uri route, string tenantId)

@@ -17,73 +17,37 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
     /// </summary>
     public partial class MicrosoftOnlineServices : ServiceProxy
     {
-        public AadAdministrativeUnit[] GetAllAdministrativeUnits(string tenantId)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<AadAdministrativeUnit[], object>(EnviromentHelper.GetAllAdministrativeUnits, new { tenantId }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public AadAdministrativeUnit[] GetAllAdministrativeUnits(string tenantId) =>
+            Post<AadAdministrativeUnit[]>(EnviromentHelper.GetAllAdministrativeUnits, new { tenantId });
 
-        public AadAdministrativeUnit CreateAdministrativeUnit(string tenantId, AadAdministrativeUnit administrativeUnit)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<AadAdministrativeUnit, object>(EnviromentHelper.CreateAdministrativeUnit, new { tenantId, administrativeUnit }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public AadAdministrativeUnit CreateAdministrativeUnit(string tenantId, AadAdministrativeUnit administrativeUnit) =>
+            Post<AadAdministrativeUnit>(EnviromentHelper.CreateAdministrativeUnit, new { tenantId, administrativeUnit });
 
-        public void UpdateAdministrativeUnit(string tenantId, AadAdministrativeUnit administrativeUnit)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.UpdateAdministrativeUnit, new { tenantId, administrativeUnit }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
+        public void UpdateAdministrativeUnit(string tenantId, AadAdministrativeUnit administrativeUnit) =>
+            Post(EnviromentHelper.UpdateAdministrativeUnit, new { tenantId, administrativeUnit });
 
-        public void DeleteAdministrativeUnit(string tenantId, string administrativeUnitId)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.DeleteAdministrativeUnit, new { tenantId, administrativeUnitId }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
+        public void DeleteAdministrativeUnit(string tenantId, string administrativeUnitId) =>
+            Post(EnviromentHelper.DeleteAdministrativeUnit, new { tenantId, administrativeUnitId });
 
-        public string[] GetAdministrativeUnitUsers(string tenantId, string administrativeUnitId)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string[], object>(EnviromentHelper.GetAdministrativeUnitUsers, new { tenantId, administrativeUnitId }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public string[] GetAdministrativeUnitUsers(string tenantId, string administrativeUnitId) =>
+            Post<string[]>(EnviromentHelper.GetAdministrativeUnitUsers, new { tenantId, administrativeUnitId });
 
-        public void AddAdministrativeUnitMember(string tenantId, string administrativeUnitId, string userPrincipalName, string azureObjectId)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.AddAdministrativeUnitMember, new { tenantId, administrativeUnitId, userPrincipalName, azureObjectId }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
+        public void AddAdministrativeUnitMember(string tenantId, string administrativeUnitId, string userPrincipalName, string azureObjectId) =>
+            Post(EnviromentHelper.AddAdministrativeUnitMember, new { tenantId, administrativeUnitId, userPrincipalName, azureObjectId });
 
-        public void RemoveMemberFromAdministrativeUnit(string tenantId, string administrativeUnitId, string userPrincipalName, string azureObjectId)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.RemoveMemberFromAdministrativeUnit, new { tenantId, administrativeUnitId, userPrincipalName, azureObjectId }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
+        public void RemoveMemberFromAdministrativeUnit(string tenantId, string administrativeUnitId, string userPrincipalName, string azureObjectId) =>
+            Post(EnviromentHelper.RemoveMemberFromAdministrativeUnit, new { tenantId, administrativeUnitId, userPrincipalName, azureObjectId });
 
         // The provider's activeSubscriptionsOnly is false here: the callers filter the subscriptions themselves.
-        public MosSubscription[] GetMosSubscriptionsSimplify(OrganizationO365Settings settings, bool activeSubscriptionsOnly = false)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<MosSubscription[], object>(EnviromentHelper.GetMosSubscriptionsSimplify, new { settings, activeSubscriptionsOnly }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public MosSubscription[] GetMosSubscriptionsSimplify(OrganizationO365Settings settings, bool activeSubscriptionsOnly = false) =>
+            Post<MosSubscription[]>(EnviromentHelper.GetMosSubscriptionsSimplify, new { settings, activeSubscriptionsOnly });
 
-        public CreateO365UserResult RestoreO365UserFromRecycleBin(OrganizationO365Settings settings, string userPrincipalName, string azureObjectId)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<CreateO365UserResult, object>(EnviromentHelper.RestoreO365UserFromRecycleBin, new { settings, userPrincipalName, azureObjectId }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public CreateO365UserResult RestoreO365UserFromRecycleBin(OrganizationO365Settings settings, string userPrincipalName, string azureObjectId) =>
+            Post<CreateO365UserResult>(EnviromentHelper.RestoreO365UserFromRecycleBin, new { settings, userPrincipalName, azureObjectId });
 
         // The provider's form that also hands the user's directory details.
         public CreateO365UserResult CreateO365User(OrganizationO365Settings orgSettings, string userPrincipalName, string azureObjectId, string orgDistinguishedName, string managerPrincipalName, string managerAzureObjectId, bool passwordNeverExpired, OrganizationUser organizationUser)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<CreateO365UserResult, object>(EnviromentHelper.CreateO365User,
-                new { orgSettings, userPrincipalName, azureObjectId, orgDistinguishedName, managerPrincipalName, managerAzureObjectId, passwordNeverExpired, organizationUser }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+            => Post<CreateO365UserResult>(EnviromentHelper.CreateO365User,
+                new { orgSettings, userPrincipalName, azureObjectId, orgDistinguishedName, managerPrincipalName, managerAzureObjectId, passwordNeverExpired, organizationUser });
     }
 }

@@ -11,53 +11,25 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
     /// </summary>
     public partial class MicrosoftOnlineServices : ServiceProxy
     {
-        public BoolResult SetTeamsUserPlan(string tenantId, string userPrincipalName, string azureObjectId, TeamsUserPlan plan)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<BoolResult, object>(EnviromentHelper.SetTeamsUserPlan, new { tenantId, userPrincipalName, azureObjectId, plan }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public BoolResult SetTeamsUserPlan(string tenantId, string userPrincipalName, string azureObjectId, TeamsUserPlan plan) =>
+            Post<BoolResult>(EnviromentHelper.SetTeamsUserPlan, new { tenantId, userPrincipalName, azureObjectId, plan });
 
-        public BoolResult SetTeamsUserPlanForUsers(string tenantId, string[] userPrincipalNames, TeamsUserPlan plan, bool notChangeOrgWidePolicies)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<BoolResult, object>(EnviromentHelper.SetTeamsUserPlanForUsers, new { tenantId, userPrincipalNames, plan, notChangeOrgWidePolicies }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public BoolResult SetTeamsUserPlanForUsers(string tenantId, string[] userPrincipalNames, TeamsUserPlan plan, bool notChangeOrgWidePolicies) =>
+            Post<BoolResult>(EnviromentHelper.SetTeamsUserPlanForUsers, new { tenantId, userPrincipalNames, plan, notChangeOrgWidePolicies });
 
-        public TeamsUser[] GetTeamsUsers(string tenantId)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<TeamsUser[], object>(EnviromentHelper.GetTeamsUsers, new { tenantId }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public TeamsUser[] GetTeamsUsers(string tenantId) =>
+            Post<TeamsUser[]>(EnviromentHelper.GetTeamsUsers, new { tenantId });
 
-        public TeamsUser[] GetTeamsUser(string tenantId, string userPrincipalName, string azureObjectId)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<TeamsUser[], object>(EnviromentHelper.GetTeamsUser, new { tenantId, userPrincipalName, azureObjectId }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public TeamsUser[] GetTeamsUser(string tenantId, string userPrincipalName, string azureObjectId) =>
+            Post<TeamsUser[]>(EnviromentHelper.GetTeamsUser, new { tenantId, userPrincipalName, azureObjectId });
 
-        public TeamsUser GetTeamsUserGeneralSettings(string tenantId, string userPrincipalName, string azureObjectId)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<TeamsUser, object>(EnviromentHelper.GetTeamsUserGeneralSettings, new { tenantId, userPrincipalName, azureObjectId }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public TeamsUser GetTeamsUserGeneralSettings(string tenantId, string userPrincipalName, string azureObjectId) =>
+            Post<TeamsUser>(EnviromentHelper.GetTeamsUserGeneralSettings, new { tenantId, userPrincipalName, azureObjectId });
 
-        public TeamsUserPlan GeTeamsUserPlanWithGlobalSettings(string tenantId)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<TeamsUserPlan, object>(EnviromentHelper.GeTeamsUserPlanWithGlobalSettings, new { tenantId }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public TeamsUserPlan GeTeamsUserPlanWithGlobalSettings(string tenantId) =>
+            Post<TeamsUserPlan>(EnviromentHelper.GeTeamsUserPlanWithGlobalSettings, new { tenantId });
 
-        public BoolResult CreateOrUpdateTeamsPolicies(string tenantId, TeamsUserPlan plan)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<BoolResult, object>(EnviromentHelper.CreateOrUpdateTeamsPolicies, new { tenantId, plan }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public BoolResult CreateOrUpdateTeamsPolicies(string tenantId, TeamsUserPlan plan) =>
+            Post<BoolResult>(EnviromentHelper.CreateOrUpdateTeamsPolicies, new { tenantId, plan });
     }
 }

@@ -16,76 +16,37 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
     /// </summary>
     public partial class MicrosoftOnlineServices : ServiceProxy
     {
-        public async Task<IntuneAppInfo[]> GetAppsAsync(OrganizationO365Settings settings)
-        {
-            var response = await SendPostRequestAsync<IntuneAppInfo[], object>(EnviromentHelper.GetIntuneApps, new { settings });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public Task<IntuneAppInfo[]> GetAppsAsync(OrganizationO365Settings settings) =>
+            PostAsync<IntuneAppInfo[]>(EnviromentHelper.GetIntuneApps, new { settings });
 
-        public async Task DeleteIntuneAppAsync(OrganizationO365Settings settings, Guid appId)
-        {
-            var response = await SendPostRequestAsync(EnviromentHelper.DeleteIntuneApp, new { settings, appId });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
+        public Task DeleteIntuneAppAsync(OrganizationO365Settings settings, Guid appId) =>
+            PostAsync(EnviromentHelper.DeleteIntuneApp, new { settings, appId });
 
-        public async Task SetIntuneAppLogoAsync(OrganizationO365Settings settings, Guid appId, byte[] logo)
-        {
-            var response = await SendPostRequestAsync(EnviromentHelper.SetIntuneAppLogo, new { settings, appId, logo });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
+        public Task SetIntuneAppLogoAsync(OrganizationO365Settings settings, Guid appId, byte[] logo) =>
+            PostAsync(EnviromentHelper.SetIntuneAppLogo, new { settings, appId, logo });
 
-        public async Task<AppAssignment> GetAppAssignmentsAsync(OrganizationO365Settings settings, Guid appId)
-        {
-            var response = await SendPostRequestAsync<AppAssignment, object>(EnviromentHelper.GetAppAssignments, new { settings, appId });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public Task<AppAssignment> GetAppAssignmentsAsync(OrganizationO365Settings settings, Guid appId) =>
+            PostAsync<AppAssignment>(EnviromentHelper.GetAppAssignments, new { settings, appId });
 
-        public async Task SetAppAssignmentsAsync(OrganizationO365Settings settings, Guid appId, List<Guid> requiredGroups, List<Guid> availableGroups, bool allDevices = false, bool allUsers = false)
-        {
-            var response = await SendPostRequestAsync(EnviromentHelper.SetAppAssignments, new { settings, appId, requiredGroups, availableGroups, allDevices, allUsers });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
+        public Task SetAppAssignmentsAsync(OrganizationO365Settings settings, Guid appId, List<Guid> requiredGroups, List<Guid> availableGroups, bool allDevices = false, bool allUsers = false) =>
+            PostAsync(EnviromentHelper.SetAppAssignments, new { settings, appId, requiredGroups, availableGroups, allDevices, allUsers });
 
-        public async Task<IntuneEnrollmentStatusPage> UpdateEnrollmentStatusPageAsync(OrganizationO365Settings settings, IntuneEnrollmentStatusPage profile)
-        {
-            var response = await SendPostRequestAsync<IntuneEnrollmentStatusPage, object>(EnviromentHelper.UpdateEnrollmentStatusPage, new { settings, profile });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public Task<IntuneEnrollmentStatusPage> UpdateEnrollmentStatusPageAsync(OrganizationO365Settings settings, IntuneEnrollmentStatusPage profile) =>
+            PostAsync<IntuneEnrollmentStatusPage>(EnviromentHelper.UpdateEnrollmentStatusPage, new { settings, profile });
 
-        public async Task<Microsoft365Group> GetMicrosoft365GroupAsync(OrganizationO365Settings settings, string groupId)
-        {
-            var response = await SendPostRequestAsync<Microsoft365Group, object>(EnviromentHelper.GetMicrosoft365Group, new { settings, groupId });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public Task<Microsoft365Group> GetMicrosoft365GroupAsync(OrganizationO365Settings settings, string groupId) =>
+            PostAsync<Microsoft365Group>(EnviromentHelper.GetMicrosoft365Group, new { settings, groupId });
 
-        public async Task UpdateMicrosoft365GroupAsync(OrganizationO365Settings settings, string groupId, string displayName, string mailNickname, string description, string[] ownersUserPrincipalNames)
-        {
-            var response = await SendPostRequestAsync(EnviromentHelper.UpdateMicrosoft365Group, new { settings, groupId, displayName, mailNickname, description, ownersUserPrincipalNames });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
+        public Task UpdateMicrosoft365GroupAsync(OrganizationO365Settings settings, string groupId, string displayName, string mailNickname, string description, string[] ownersUserPrincipalNames) =>
+            PostAsync(EnviromentHelper.UpdateMicrosoft365Group, new { settings, groupId, displayName, mailNickname, description, ownersUserPrincipalNames });
 
-        public async Task DeleteMicrosoft365GroupAsync(OrganizationO365Settings settings, string groupId)
-        {
-            var response = await SendPostRequestAsync(EnviromentHelper.DeleteMicrosoft365Group, new { settings, groupId });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
+        public Task DeleteMicrosoft365GroupAsync(OrganizationO365Settings settings, string groupId) =>
+            PostAsync(EnviromentHelper.DeleteMicrosoft365Group, new { settings, groupId });
 
-        public async Task<string> CreateO365SecurityGroupIfNotExistsAsync(OrganizationO365Settings settings, string displayName, string description, string mailNickName)
-        {
-            var response = await SendPostRequestAsync<string, object>(EnviromentHelper.CreateO365SecurityGroupIfNotExists, new { settings, displayName, description, mailNickName });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public Task<string> CreateO365SecurityGroupIfNotExistsAsync(OrganizationO365Settings settings, string displayName, string description, string mailNickName) =>
+            PostAsync<string>(EnviromentHelper.CreateO365SecurityGroupIfNotExists, new { settings, displayName, description, mailNickName });
 
-        public async Task<string[]> GetO365GroupTransitiveMemberIdsAsync(OrganizationO365Settings settings, string groupDisplayNameOrId)
-        {
-            var response = await SendPostRequestAsync<string[], object>(EnviromentHelper.GetO365GroupTransitiveMemberIds, new { settings, groupDisplayNameOrId });
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public Task<string[]> GetO365GroupTransitiveMemberIdsAsync(OrganizationO365Settings settings, string groupDisplayNameOrId) =>
+            PostAsync<string[]>(EnviromentHelper.GetO365GroupTransitiveMemberIds, new { settings, groupDisplayNameOrId });
     }
 }

@@ -16,97 +16,46 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
     /// </summary>
     public partial class MicrosoftOnlineServices : ServiceProxy
     {
-        public SharePointOnlineSiteCollection GetSiteCollection(int siteId, OrganizationO365Settings o365Settings)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<SharePointOnlineSiteCollection, object>(EnviromentHelper.GetSharePointOnlineSiteCollection, new { siteId, o365Settings }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public SharePointOnlineSiteCollection GetSiteCollection(int siteId, OrganizationO365Settings o365Settings) =>
+            Post<SharePointOnlineSiteCollection>(EnviromentHelper.GetSharePointOnlineSiteCollection, new { siteId, o365Settings });
 
-        public string GetSiteOwnerTitle(Uri siteUrl, OrganizationO365Settings o365Settings)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.GetSiteOwnerTitle, new { siteUrl, o365Settings }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public string GetSiteOwnerTitle(Uri siteUrl, OrganizationO365Settings o365Settings) =>
+            Post<string>(EnviromentHelper.GetSiteOwnerTitle, new { siteUrl, o365Settings });
 
-        public List<SiteList> GetSiteContexts(OrganizationO365Settings o365Settings, string siteUrl)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<List<SiteList>, object>(EnviromentHelper.GetSiteContexts, new { o365Settings, siteUrl }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public List<SiteList> GetSiteContexts(OrganizationO365Settings o365Settings, string siteUrl) =>
+            Post<List<SiteList>>(EnviromentHelper.GetSiteContexts, new { o365Settings, siteUrl });
 
-        public string GetSharePointListNameById(OrganizationO365Settings o365Settings, string siteUrl, Guid id)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.GetSharePointListNameById, new { o365Settings, siteUrl, id }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public string GetSharePointListNameById(OrganizationO365Settings o365Settings, string siteUrl, Guid id) =>
+            Post<string>(EnviromentHelper.GetSharePointListNameById, new { o365Settings, siteUrl, id });
 
-        public ExternalLogResult<List<LibraryUserPermission>> GetListUserPermissions(OrganizationO365Settings o365Settings, string siteUrl, ExchangeAccount[] accounts, string listName)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExternalLogResult<List<LibraryUserPermission>>, object>(EnviromentHelper.GetListUserPermissions, new { o365Settings, siteUrl, accounts, listName }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public ExternalLogResult<List<LibraryUserPermission>> GetListUserPermissions(OrganizationO365Settings o365Settings, string siteUrl, ExchangeAccount[] accounts, string listName) =>
+            Post<ExternalLogResult<List<LibraryUserPermission>>>(EnviromentHelper.GetListUserPermissions, new { o365Settings, siteUrl, accounts, listName });
 
-        public ExternalLogResult<List<LibraryUserPermission>> GetListUserPermissionsById(OrganizationO365Settings o365Settings, string siteUrl, ExchangeAccount[] accounts, Guid listId)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExternalLogResult<List<LibraryUserPermission>>, object>(EnviromentHelper.GetListUserPermissionsById, new { o365Settings, siteUrl, accounts, listId }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public ExternalLogResult<List<LibraryUserPermission>> GetListUserPermissionsById(OrganizationO365Settings o365Settings, string siteUrl, ExchangeAccount[] accounts, Guid listId) =>
+            Post<ExternalLogResult<List<LibraryUserPermission>>>(EnviromentHelper.GetListUserPermissionsById, new { o365Settings, siteUrl, accounts, listId });
 
-        public ExternalLogResult<LibraryUserPermission> GetListOneUserPermissions(OrganizationO365Settings o365Settings, string siteUrl, ExchangeAccount account, Guid listId)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExternalLogResult<LibraryUserPermission>, object>(EnviromentHelper.GetListOneUserPermissions, new { o365Settings, siteUrl, account, listId }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public ExternalLogResult<LibraryUserPermission> GetListOneUserPermissions(OrganizationO365Settings o365Settings, string siteUrl, ExchangeAccount account, Guid listId) =>
+            Post<ExternalLogResult<LibraryUserPermission>>(EnviromentHelper.GetListOneUserPermissions, new { o365Settings, siteUrl, account, listId });
 
-        public void AddListUserPermissionLevel(OrganizationO365Settings o365Settings, string siteUrl, string userPrincipalName, Guid listId, RoleDefinition roleDefinition)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.AddListUserPermissionLevel, new { o365Settings, siteUrl, userPrincipalName, listId, roleDefinition }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
+        public void AddListUserPermissionLevel(OrganizationO365Settings o365Settings, string siteUrl, string userPrincipalName, Guid listId, RoleDefinition roleDefinition) =>
+            Post(EnviromentHelper.AddListUserPermissionLevel, new { o365Settings, siteUrl, userPrincipalName, listId, roleDefinition });
 
-        public void RemoveListUserPermissionLevel(OrganizationO365Settings o365Settings, string siteUrl, string userPrincipalName, Guid listId, RoleDefinition roleDefinition)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.RemoveListUserPermissionLevel, new { o365Settings, siteUrl, userPrincipalName, listId, roleDefinition }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
+        public void RemoveListUserPermissionLevel(OrganizationO365Settings o365Settings, string siteUrl, string userPrincipalName, Guid listId, RoleDefinition roleDefinition) =>
+            Post(EnviromentHelper.RemoveListUserPermissionLevel, new { o365Settings, siteUrl, userPrincipalName, listId, roleDefinition });
 
-        public string AddOneDriveSharepointShortcut(OrganizationO365Settings o365Settings, string userPrincipalName, string shortcutName, string siteUrl, Guid listId)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.AddOneDriveSharepointShortcut, new { o365Settings, userPrincipalName, shortcutName, siteUrl, listId }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public string AddOneDriveSharepointShortcut(OrganizationO365Settings o365Settings, string userPrincipalName, string shortcutName, string siteUrl, Guid listId) =>
+            Post<string>(EnviromentHelper.AddOneDriveSharepointShortcut, new { o365Settings, userPrincipalName, shortcutName, siteUrl, listId });
 
-        public void DeleteOneDriveSharepointShortcut(OrganizationO365Settings o365Settings, string userPrincipalName, string driveItemId)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.DeleteOneDriveSharepointShortcut, new { o365Settings, userPrincipalName, driveItemId }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
+        public void DeleteOneDriveSharepointShortcut(OrganizationO365Settings o365Settings, string userPrincipalName, string driveItemId) =>
+            Post(EnviromentHelper.DeleteOneDriveSharepointShortcut, new { o365Settings, userPrincipalName, driveItemId });
 
-        public void RenameOneDriveSharepointShortcut(OrganizationO365Settings o365Settings, string userPrincipalName, string driveItemId, string shortcutName)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.RenameOneDriveSharepointShortcut, new { o365Settings, userPrincipalName, driveItemId, shortcutName }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
+        public void RenameOneDriveSharepointShortcut(OrganizationO365Settings o365Settings, string userPrincipalName, string driveItemId, string shortcutName) =>
+            Post(EnviromentHelper.RenameOneDriveSharepointShortcut, new { o365Settings, userPrincipalName, driveItemId, shortcutName });
 
-        public int GetSharePointOneDriveRetentionDays(OrganizationO365Settings o365Settings)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetSharePointOneDriveRetentionDays, new { o365Settings }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public int GetSharePointOneDriveRetentionDays(OrganizationO365Settings o365Settings) =>
+            Post<int>(EnviromentHelper.GetSharePointOneDriveRetentionDays, new { o365Settings });
 
-        public void SetSharePointOneDriveRetentionDays(OrganizationO365Settings o365Settings, int retentionDays)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.SetSharePointOneDriveRetentionDays, new { o365Settings, retentionDays }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-        }
+        public void SetSharePointOneDriveRetentionDays(OrganizationO365Settings o365Settings, int retentionDays) =>
+            Post(EnviromentHelper.SetSharePointOneDriveRetentionDays, new { o365Settings, retentionDays });
     }
 }

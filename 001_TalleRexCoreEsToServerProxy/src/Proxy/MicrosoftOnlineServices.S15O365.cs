@@ -17,19 +17,11 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         // The controller's one-argument form: every subscription of the tenant, which its callers filter themselves.
         public MosSubscription[] GetMosSubscriptions(OrganizationO365Settings settings) => GetMosSubscriptionsSimplify(settings, false);
 
-        public MosSubscriptionExtra[] GetMosSubscriptionsExtra(OrganizationO365Settings settings)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<MosSubscriptionExtra[], object>(EnviromentHelper.GetMosSubscriptionsExtra, new { settings }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public MosSubscriptionExtra[] GetMosSubscriptionsExtra(OrganizationO365Settings settings) =>
+            Post<MosSubscriptionExtra[]>(EnviromentHelper.GetMosSubscriptionsExtra, new { settings });
 
-        public Guid ChangeUserLicenseBySkuId(string userPrincipalName, string azureObjectId, OrganizationO365Settings settings, Guid skuIdToAdd, Guid skuIdToRemove)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<Guid, object>(EnviromentHelper.ChangeUserLicenseBySkuId, new { userPrincipalName, azureObjectId, settings, skuIdToAdd, skuIdToRemove }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public Guid ChangeUserLicenseBySkuId(string userPrincipalName, string azureObjectId, OrganizationO365Settings settings, Guid skuIdToAdd, Guid skuIdToRemove) =>
+            Post<Guid>(EnviromentHelper.ChangeUserLicenseBySkuId, new { userPrincipalName, azureObjectId, settings, skuIdToAdd, skuIdToRemove });
 
         public void RemoveLicenseFromUserBySkuId(string userPrincipalName, string azureObjectId, OrganizationO365Settings settings, Guid skuId)
         {
@@ -37,53 +29,25 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             if (!response.IsSuccess) throw new Exception(response.Error);
         }
 
-        public O365UserLicense[] GetUserO365LicensesExtra(string userPrincipalName, string azureObjectId, OrganizationO365Settings settings)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<O365UserLicense[], object>(EnviromentHelper.GetUserO365LicensesExtra, new { userPrincipalName, azureObjectId, settings }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public O365UserLicense[] GetUserO365LicensesExtra(string userPrincipalName, string azureObjectId, OrganizationO365Settings settings) =>
+            Post<O365UserLicense[]>(EnviromentHelper.GetUserO365LicensesExtra, new { userPrincipalName, azureObjectId, settings });
 
-        public O365UserLicense[] GetUserO365LicensesSimple(string userPrincipalName, string azureObjectId, OrganizationO365Settings settings)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<O365UserLicense[], object>(EnviromentHelper.GetUserO365LicensesSimple, new { userPrincipalName, azureObjectId, settings }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public O365UserLicense[] GetUserO365LicensesSimple(string userPrincipalName, string azureObjectId, OrganizationO365Settings settings) =>
+            Post<O365UserLicense[]>(EnviromentHelper.GetUserO365LicensesSimple, new { userPrincipalName, azureObjectId, settings });
 
-        public O365UserLicense GetUserO365LicenseExtra(string userPrincipalName, string azureObjectId, string skuId, OrganizationO365Settings settings)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<O365UserLicense, object>(EnviromentHelper.GetUserO365LicenseExtra, new { userPrincipalName, azureObjectId, skuId, settings }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public O365UserLicense GetUserO365LicenseExtra(string userPrincipalName, string azureObjectId, string skuId, OrganizationO365Settings settings) =>
+            Post<O365UserLicense>(EnviromentHelper.GetUserO365LicenseExtra, new { userPrincipalName, azureObjectId, skuId, settings });
 
-        public NewCommerceOffer[] GetNewCommerceOffers(int year, int month)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<NewCommerceOffer[], object>(EnviromentHelper.GetNewCommerceOffers, new { year, month }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public NewCommerceOffer[] GetNewCommerceOffers(int year, int month) =>
+            Post<NewCommerceOffer[]>(EnviromentHelper.GetNewCommerceOffers, new { year, month });
 
-        public NewCommercePrice[] GetNewCommercePriceList(string market)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<NewCommercePrice[], object>(EnviromentHelper.GetNewCommercePriceList, new { market }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public NewCommercePrice[] GetNewCommercePriceList(string market) =>
+            Post<NewCommercePrice[]>(EnviromentHelper.GetNewCommercePriceList, new { market });
 
-        public string SetAadUserLocationAttributes(string userPrincipalName, string azureObjectId, OrganizationO365Settings settings, OrganizationUser adUser)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.SetAadUserLocationAttributes, new { userPrincipalName, azureObjectId, o365Settings = settings, adUser }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public string SetAadUserLocationAttributes(string userPrincipalName, string azureObjectId, OrganizationO365Settings settings, OrganizationUser adUser) =>
+            Post<string>(EnviromentHelper.SetAadUserLocationAttributes, new { userPrincipalName, azureObjectId, o365Settings = settings, adUser });
 
-        public O365UserLicense[] GetUsersO365LicensesExtra(OrganizationUser[] users, OrganizationO365Settings settings)
-        {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<O365UserLicense[], object>(EnviromentHelper.GetUsersO365LicensesExtra, new { users, settings }));
-            if (!response.IsSuccess) throw new Exception(response.Error);
-            return response.Data;
-        }
+        public O365UserLicense[] GetUsersO365LicensesExtra(OrganizationUser[] users, OrganizationO365Settings settings) =>
+            Post<O365UserLicense[]>(EnviromentHelper.GetUsersO365LicensesExtra, new { users, settings });
     }
 }
