@@ -37,6 +37,8 @@ namespace TalleRex.SchedulerService
                     .AddJsonFile("appsettings.local.json", optional: true, reloadOnChange: true)
                     .AddEnvironmentVariables()
                     .Build();
+                // The server's own settings (TalleRex.Base.Configuration.Settings) read the same configuration.
+                TalleRex.Base.Configuration.Settings.Initialize(Configuration);
                 // Configuration has to be built first, because ConfigureServices registers this
                 // static instance as the IConfiguration singleton.
                 ConfigureServices(services);

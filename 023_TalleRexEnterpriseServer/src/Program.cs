@@ -7,9 +7,11 @@ public class Program
 {
     public static void Main(string[] args)
     {
-        Host.CreateDefaultBuilder(args)
+        var host = Host.CreateDefaultBuilder(args)
             .ConfigureWebHostDefaults(web => web.UseStartup<Startup>())
-            .Build()
-            .Run();
+            .Build();
+        // The server's own settings (TalleRex.Base.Configuration.Settings) read the configuration Startup built.
+        TalleRex.Base.Configuration.Settings.Initialize(host.Services.GetRequiredService<IConfiguration>());
+        host.Run();
     }
 }

@@ -233,6 +233,9 @@ public class Startup
 				Description = "This is the description of the REST API of TalleRex Enterprise Server. The REST API is disabled when the server runs without SSL."
 			});
 
+			// Two generations of the provider models (TalleRex.Providers.HostedSolution and .Base.HostedSolution) share class names.
+			c.CustomSchemaIds(type => type.FullName);
+
 			c.SwaggerDoc("automation", new OpenApiInfo
 			{
 				Version = Startup.ContractVersion,
@@ -370,12 +373,6 @@ public class Startup
 			});
 		});
 
-		var rateLimitingOptions = Configuration.GetSection("RateLimiting").Get<RateLimitingOptions>() ?? new RateLimitingOptions();
-		if (rateLimitingOptions.Enabled)
-		{
-			app.UseRateLimiter();
-		}
-
 		app.UseSwagger();
 		app.UseSwaggerUI(c =>
 		{
@@ -393,6 +390,13 @@ public class Startup
 		app.UseHttpsRedirection();
 
 		app.UseRouting();
+		// After routing: the endpoints' policies (per-user, mcp) are read from the endpoint routing selected.
+		var rateLimitingOptions = Configuration.GetSection("RateLimiting").Get<RateLimitingOptions>() ?? new RateLimitingOptions();
+		if (rateLimitingOptions.Enabled)
+		{
+			app.UseRateLimiter();
+		}
+
 		app.UseAuthorization();
 		app.UseEndpoints(endpoints =>
 		{

@@ -1555,6 +1555,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 
         [Access(PeerPerm.ExchangeOnline_ClassificationAsACondition, PeerRoles.RoleAccessType.ReadStatisticsAndSettingsObjects, AccountTypes = PeerPermContext.Provider)]
         [AiExposed("Exchange Online (Microsoft 365) — Lists the global transport rule templates available across organizations. Use this to see which mail-flow rule templates can be applied.")]
+        [HttpPost]
         public List<GlobalExchangeOnlineTransportRuleTemplate> GetGlobalTransportRuleTemplates()
         {
             return _exchangeOnlineController.GetGlobalTransportRuleTemplates();
