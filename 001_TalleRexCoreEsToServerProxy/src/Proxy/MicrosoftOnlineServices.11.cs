@@ -4,7 +4,7 @@ using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM;
 using ActionGroupEntity = TalleRex.Providers.MicrosoftOnlineServices.AzureMonitor.ActionGroupEntity;
-using SavedSearch = TalleRex.Providers.MicrosoftOnlineServices.AzureMonitor.SavedSearch;
+using SavedSearch = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.SavedSearch;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
 using TalleRex.Base.BaseProxy.Base.Models;
 using TalleRex.Providers.MicrosoftOnlineServices.SharePointOnline;

@@ -96,7 +96,8 @@ namespace TalleRex.EnterpriseServer.Code.Mapper
         public static partial Data.Entity.Entities.ExchangeAccountsArchivesEntity ToExchangeAccountsArchivesEntity(TalleRex.Providers.Base.HostedSolution.ExchangeAccountArchive source);
 
         // ActionGroupObject
-        public static partial TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.ActionGroupObject ToActionGroupObject(AlertsActionGroupsEntity source);
+        [MapProperty(nameof(AlertsActionGroupsEntity.AlertsEmailReceivers), nameof(TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.ActionGroupObject.EmailReceivers))]
+        public static partial TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.ActionGroupObject ToActionGroupObject(this AlertsActionGroupsEntity source);
 
         // AlertsActionGroupsEntity
         public static partial AlertsActionGroupsEntity ToAlertsActionGroupsEntity(TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.ActionGroupObject source);
@@ -108,39 +109,42 @@ namespace TalleRex.EnterpriseServer.Code.Mapper
         public static partial AlertsEmailReceiversEntity ToAlertsEmailReceiversEntity(TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.EmailReceiver source);
 
         // ActivityLogAlertTemplate
-        public static partial TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.ActivityLogAlertTemplate ToActivityLogAlertTemplate(AlertsActivityLogAlertTemplatesEntity source);
+        public static partial TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.ActivityLogAlertTemplate ToActivityLogAlertTemplate(this AlertsActivityLogAlertTemplatesEntity source);
 
         // AlertsActivityLogAlertTemplatesEntity
         public static partial AlertsActivityLogAlertTemplatesEntity ToAlertsActivityLogAlertTemplatesEntity(TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.ActivityLogAlertTemplate source);
 
         // AlertTemplate
-        public static partial TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.AlertTemplate ToAlertTemplate(AlertsTemplatesEntity source);
+        public static partial TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.AlertTemplate ToAlertTemplate(this AlertsTemplatesEntity source);
 
         // AlertsTemplatesEntity
         public static partial AlertsTemplatesEntity ToAlertsTemplatesEntity(TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.AlertTemplate source);
 
         // LogAlertActionTemplate
-        public static partial TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.LogAlertActionTemplate ToLogAlertActionTemplate(AlertsLogAlertActionTemplatesEntity source);
+        public static partial TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.LogAlertActionTemplate ToLogAlertActionTemplate(this AlertsLogAlertActionTemplatesEntity source);
 
         // AlertsLogAlertActionTemplatesEntity
         public static partial AlertsLogAlertActionTemplatesEntity ToAlertsLogAlertActionTemplatesEntity(TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.LogAlertActionTemplate source);
 
         // MetricCriteriaObject
+        [MapperIgnoreTarget(nameof(TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.MetricCriteriaObject.MetricAlertTemplate))]
         public static partial TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.MetricCriteriaObject ToMetricCriteriaObject(AlertsMetricCriteriasEntity source);
 
         // AlertsMetricCriteriasEntity
+        [MapperIgnoreTarget(nameof(AlertsMetricCriteriasEntity.MetricAlertTemplate))]
         public static partial AlertsMetricCriteriasEntity ToAlertsMetricCriteriasEntity(TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.MetricCriteriaObject source);
         
         // MetricAlertTemplate
-        public static partial TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.MetricAlertTemplate ToMetricAlertTemplate(AlertsMetricAlertTemplatesEntity source);
+        [MapProperty(nameof(AlertsMetricAlertTemplatesEntity.AlertsMetricCriterias), nameof(TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.MetricAlertTemplate.Criterias))]
+        public static partial TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.MetricAlertTemplate ToMetricAlertTemplate(this AlertsMetricAlertTemplatesEntity source);
 
         // AlertsMetricAlertTemplatesEntity
         public static partial AlertsMetricAlertTemplatesEntity ToAlertsMetricAlertTemplatesEntity(TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.MetricAlertTemplate source);
 
         // SavedSearchObject
-        public static partial TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.SavedSearchObject ToSavedSearchObject(AlertsSavedSearchesEntity source);
+        public static partial TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.SavedSearchObject ToSavedSearchObject(this AlertsSavedSearchesEntity source);
 
         // AlertsSavedSearchesEntity
-        public static partial AlertsSavedSearchesEntity ToAlertsSavedSearchesEntity(TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.SavedSearchObject source);
+        public static partial AlertsSavedSearchesEntity ToAlertsSavedSearchesEntity(this TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.SavedSearchObject source);
     }
 }

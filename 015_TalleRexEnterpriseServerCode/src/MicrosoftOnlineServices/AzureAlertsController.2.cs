@@ -352,7 +352,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         alertTemplateEntity.AlertTemplate.Name = name;
                         alertTemplateEntity.AlertTemplate.ResourceType = resourceType;
                         alertTemplateEntity.AlertTemplate.ActionGroupEntity = activityGroup == null ? null : db.AlertsActionGroups.Include(g => g.AlertsEmailReceivers).FirstOrDefault(g => g.Id == activityGroup.Id);
-                        alertTemplateEntity.AlertTemplate.AlertType = AlertType.AzureActivityLogAlert;
+                        alertTemplateEntity.AlertTemplate.AlertType = (int)AlertType.AzureActivityLogAlert;
 
                         // Only brand-new entities need Add; an existing tracked entity is saved
                         // through change tracking.

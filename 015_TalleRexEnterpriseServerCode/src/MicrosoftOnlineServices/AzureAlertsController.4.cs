@@ -41,13 +41,17 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             if (string.IsNullOrEmpty(locationForNewResourceGroup))
             {
                 var resourceGroups = mos.GetAzureResourceGroups(o365Settings);
-                if (resourceGroups == null || !resourceGroups.Any(rg => rg.ResourceGroupName == alertTemplate.ResourceGroup))
+                if (resourceGroups == null || !resourceGroups.Any(rg => rg.Name == alertTemplate.ResourceGroup))
                     locationForNewResourceGroup = mos.GetAzureResources(o365Settings)?.FirstOrDefault()?.Location;
             }
 
             // The existing Azure name is reused, so publishing updates the imported rule rather
             // than creating a second one named after the template.
             var azureRuleName = GetAzureRuleName(alertTemplate);
+            // The action group the rule notifies: the template's receivers as a group in its resource group, made as
+            // CreateOrUpdateAzureAlertRulesForOrg makes it, only when a rule is written.
+            string tenantActionGroupId() => mos.CreateOrUpdateAzureEmailActionGroup(o365Settings, alertTemplate.ResourceGroup,
+                locationForNewResourceGroup, alertTemplate.ActionGroupEntity)?.ResourceId;
 
             if (alertTemplate.AlertType == AlertType.ActivityLogAlert)
             {

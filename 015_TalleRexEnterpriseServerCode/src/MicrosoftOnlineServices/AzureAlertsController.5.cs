@@ -53,7 +53,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         /// </summary>
         private int GetOwnerIdForOrganization(int itemId)
         {
-            var org = _organizationController.Value.GetOrganization(itemId, loadSecurityGroups: false);
+            var org = _organizationController.Value.GetOrganization(itemId);
             return _packageController.Value.GetPackage(org.PackageId).UserId;
         }
 

@@ -36,12 +36,25 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor
 {
     public enum AlertType
     {
-        ActivityLogAlert, MetricsAlert, LogAlert
+        ActivityLogAlert, MetricsAlert, LogAlert,
+        // The names the enterprise server's AzureAlertsController and the portal's alert templates give the same three kinds.
+        ActivityLog = ActivityLogAlert, AzureActivityLogAlert = ActivityLogAlert,
+        Metric = MetricsAlert, MetricAlert = MetricsAlert,
+        Log = LogAlert, LogAlertAction = LogAlert, LogSearch = LogAlert
     }
 
     public enum PublishingType
     {
-        Undefined, NotPublished, HalfPublished, FullPublished
+        Undefined, NotPublished, HalfPublished, FullPublished,
+        // The names AzureAlertsController's publishing checks give the same states, by their place in the check (as the
+        // older controllers' NotSpecified/Published/NotPublished/PartlyPublished): the state every template starts in, rules
+        // for every resource, for none, for some organizations only.
+        ToAll = Undefined, NotAvailable = Undefined, OffForAllOrgs = Undefined,
+        ArmTemplate = FullPublished, OffForOneOrg = FullPublished,
+        OperationalInsightsWeb = NotPublished, AllOrgs = NotPublished,
+        AllResources = HalfPublished,
+        // Still undetermined because an organization refused the check (access denied): no line gives it a stored value.
+        ToUser = 4
     }
 
     public enum AlertCategory
@@ -51,12 +64,16 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor
 
     public enum AlertEventLevel
     {
-        All, Critical, Error, Warning, Informational, Verbose
+        All, Critical, Error, Warning, Informational, Verbose,
+        // An imported Azure rule without a level condition (AzureAlertsController's comparison): no condition is every level.
+        None = All
     }
 
     public enum AlertStatus
     {
-        All, Failed, Started, Succeeded
+        All, Failed, Started, Succeeded,
+        // An imported Azure rule without a status condition (as AlertEventLevel.None).
+        None = All
     }
 }
 

@@ -1,9 +1,11 @@
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
-    /// A row of AlertsActivityLogAlertTemplates (the columns EsMapper copies to and from ActivityLogAlertTemplate).
+    /// A row of AlertsActivityLogAlertTemplates (the columns EsMapper copies to and from ActivityLogAlertTemplate;
+    /// SavedSearchEntityId as 018's Migration4283 adds it).
     /// </summary>
     public partial class AlertsActivityLogAlertTemplatesEntity
     {
@@ -14,6 +16,15 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public string Status { get; set; }
         public string OperationName { get; set; }
         public string Caller { get; set; }
+
+        // Named as AlertsLogAlertActionTemplates' column (018's Migration0012) for the same link.
+        [Column("AlertTemplate_Id")]
+        public int AlertTemplateId { get; set; }
+        [ForeignKey(nameof(AlertTemplateId))]
+        public AlertsTemplatesEntity AlertTemplate { get; set; }
+
         public string SavedSearchEntityId { get; set; }
+        [ForeignKey(nameof(SavedSearchEntityId))]
+        public AlertsSavedSearchesEntity SavedSearchEntity { get; set; }
     }
 }
