@@ -24,5 +24,8 @@ namespace TalleRex.EnterpriseServer.Base.Azure
         /// </summary>
         [Description("Enforced (Conditional Access - Azure Free License Not Compliant)")]
         EnforcedContionalAccessPolicyAzureFreeLicenseNotCompliant = 5,
+        // No MFA method registered (the ConnectWise global-admin MFA tickets name it; GetUserMfaState does not give it).
+        [Description("Not Registered")]
+        NotRegistered = 6,
     }
 }

@@ -27,5 +27,16 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
 
         // The UKG (UltiPro) location code (018 Migration 4253's OrganizationLocations.LocationCode).
         public string LocationCode { get; set; }
+
+        // The address the ConnectWise site sync reads and writes: no 018 column holds these; filled where the location query returns them.
+        public string Address { get; set; }
+        public string Address2 { get; set; }
+        public string City { get; set; }
+        public string State { get; set; }
+        public string Zip { get; set; }
+        public string Country { get; set; }
+        public string PhoneNumber { get; set; }
+        public string Fax { get; set; }
+        public DateTimeOffset? LastUpdated { get; set; }
     }
 }

@@ -155,5 +155,25 @@ namespace TalleRex.Providers.Base.Common
                 }
             }
         }
+
+        // ConnectWiseSyncTaskLogic's form: retries only while the failure's message contains retryOn, waiting delayInMs
+        // before the second attempt and backoffFactor times longer before each later one; the last failure is rethrown.
+        public static void RepeatingRunAttemptsWithExponentialBackoff(int maxAttempts, int delayInMs, string retryOn, int backoffFactor, Action action)
+        {
+            var delay = delayInMs;
+            for (var attempt = 1; ; attempt++)
+            {
+                try
+                {
+                    action?.Invoke();
+                    return;
+                }
+                catch (Exception ex) when (attempt < maxAttempts && ex.Message.Contains(retryOn))
+                {
+                    System.Threading.Thread.Sleep(delay);
+                    delay *= backoffFactor;
+                }
+            }
+        }
     }
 }

@@ -88,6 +88,8 @@ namespace TalleRex.Providers.Base.HostedSolution
         Guest = GuestUser,
         OtherMailbox = 24,
         StrandedCloudOnly = 25,
+        // A type the ConnectWise contact sync names among the accounts it syncs (another generation's); nothing stores it yet.
+        Archived = 26,
     }
 
     #endregion

@@ -68,6 +68,9 @@ namespace TalleRex.Providers.Base.HostedSolution
         // The organization's disk space in MB (mailboxes plus public folders), as ReportController stores it.
         [Persistent]
         public int DiskSpace { get; set; }
+
+        // The organization list's IsDefault column (the owner's default organization; the portal's organization grid shows it).
+        public bool IsDefault { get; set; }
     }
 
     /// <summary>
@@ -321,6 +324,8 @@ namespace TalleRex.Providers.Base.HostedSolution
         public string DistinguishedName { get; set; }
         // s15cw2: ExchangeAccounts.ExclusionReasonMFAComplianceUpdatedOn (018 Migration4093/4919 select it with ...UpdatedBy).
         public DateTime? ExclusionReasonMFAComplianceUpdatedOn { get; set; }
+        // When the user was last changed, where a provider answer gives it (the ConnectWise contact sync compares it); no 018 column holds it.
+        public DateTimeOffset? LastUpdatedDateTime { get; set; }
     }
 
     /// <summary>

@@ -30,5 +30,8 @@ namespace TalleRex.Providers.Base.HostedSolution
         public MosDomainTypes MosDomainType { get; set; }
 
         public bool MosIsVerified { get; set; }
+
+        // Domains.CwDisableTicketCreationDkimSignatureNotConfigured (018 Migration4608, bit NOT NULL DEFAULT 0).
+        public bool CwDisableTicketCreationDkimSignatureNotConfigured { get; set; }
     }
 }

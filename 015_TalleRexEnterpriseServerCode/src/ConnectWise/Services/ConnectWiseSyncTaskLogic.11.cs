@@ -28,9 +28,9 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
         {
             StringBuilder description = new StringBuilder();
 
-            // The id is prefixed with the detection source name, for example "MicrosoftGraph:abc",
+            // The id is prefixed with the detection source name, for example "RiskySignIn:abc",
             // so ids from different sources cannot collide.
-            description.AppendLine($"Sign-in Id: {RiskDetectionType.MicrosoftGraph.ToString()}:{riskySignIn.RequestId ?? string.Empty}");
+            description.AppendLine($"Sign-in Id: {RiskDetectionType.RiskySignIn.ToString()}:{riskySignIn.RequestId ?? string.Empty}");
 
             description.AppendLine($"Created Date: {riskySignIn.CreatedDateTime.ToString("G")}");
 

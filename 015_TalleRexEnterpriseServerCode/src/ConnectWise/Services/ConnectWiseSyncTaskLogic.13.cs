@@ -203,9 +203,9 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                 var budgetHours = connectWisePolicySettings.TicketSecurityComplianceBaselinePolicyBudgetHours;
 
                 // These settings are routed to their own board, type and subtype.
-                // MostRecentUpdateDelayInApplications keeps the baseline budget hours, while the
+                // MicrosoftIntuneMdmUserScope keeps the baseline budget hours, while the
                 // two user-consent and standard-protection settings also override the budget.
-                if (securityComplianceBaselinePolicySettingState.SettingId == SecurityComplianceBaselinePolicySetting.MostRecentUpdateDelayInApplications)
+                if (securityComplianceBaselinePolicySettingState.SettingId == SecurityComplianceBaselinePolicySetting.MicrosoftIntuneMdmUserScope)
                 {
                     boardName = connectWisePolicySettings.TicketSecurityComplianceIntuneMdmUserScopeBoardName;
                     typeName = connectWisePolicySettings.TicketSecurityComplianceIntuneMdmUserScopeTypeName;

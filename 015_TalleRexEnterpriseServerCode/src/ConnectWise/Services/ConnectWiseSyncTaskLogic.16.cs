@@ -330,7 +330,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                         inputData));
 
                 var domainsRecordsDoesNotExistToAddIds =
-                    domainsRecordsDoesNotExistToAdd.Select(x => x.Domain.DomainId).ToHashSet();
+                    domainsRecordsDoesNotExistToAdd.Select(x => x.DomainInfo.DomainId).ToHashSet();
 
                 var domainsRecordsDoesNotExistIds =
                     domainsRecordsDoesNotExist.Select(x => x.DomainInfo.DomainId).ToHashSet();

@@ -138,7 +138,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
         {
             return domains.Where(d =>
                 !d.DomainInfo.CwDisableTicketCreationDmarcRecordIsNonCompliant &&
-                DomainsReport.UnprotectedDomainsReportLogic.ClassifyDmarc(d.TxtRecordsInfo.DmarcRecords, dmarcBaseline) != MailAuthComplianceClass.Compliant).ToList();
+                DomainsReport.UnprotectedDomainsReportLogic.ClassifyDmarc(d.TxtRecordsInfo.DmarcRecords, dmarcBaseline) != DomainDmarcRecordPolicyCompliance.Compliant).ToList();
         }
 
         /// <summary>

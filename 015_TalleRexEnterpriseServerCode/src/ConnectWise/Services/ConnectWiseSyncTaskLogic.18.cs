@@ -160,7 +160,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
         {
             try
             {
-                return connectWiseApiClient!.GetTicket(connectWiseDomainNonCompliantDmarcRecord.TicketId);
+                return connectWiseApiClient!.GetTicket(connectWiseDomainNonCompliantDmarcRecord.TicketId ?? 0);
             }
             catch (ConnectWiseProxy.GeneratedProxy.ApiException exception)
             {
@@ -195,7 +195,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
         {
             try
             {
-                return connectWiseApiClient.GetTicket(connectWiseDomainRecordsDoesNotExist.TicketId);
+                return connectWiseApiClient.GetTicket(connectWiseDomainRecordsDoesNotExist.TicketId ?? 0);
             }
             catch (ConnectWiseProxy.GeneratedProxy.ApiException exception)
             {

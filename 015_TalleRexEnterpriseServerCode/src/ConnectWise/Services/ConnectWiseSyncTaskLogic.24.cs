@@ -313,8 +313,8 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
 
         /// <summary>
         /// Upserts by ticket id and always marks the row closed. An existing row keeps its
-        /// CreatedDate. Passing a null item clears ItemId, ExchangeAccountId and IsO365Account on
-        /// an existing row.
+        /// CreatedDate. Passing a null item clears ItemId and ExchangeAccountId on
+        /// an existing row; a new row without one keeps IsO365Account at the column default (true).
         /// </summary>
         private void AddOrUpdateDbOversizedMailboxClosedTicket(
             List<ConnectWiseOversizedMailboxEntity> dbCwOversizedMailboxTickets,
@@ -332,7 +332,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                     CreatedDate = DateTime.Parse(existingTicket._info["dateEntered"]),
                     ResolvedDate = GetCwTicketResolvedDate(existingTicket),
                     IsTicketClosed = true,
-                    IsO365Account = item?.IsO365Account
+                    IsO365Account = item?.IsO365Account ?? true
                 });
             }
             else
@@ -513,11 +513,11 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
             }
 
             // External tenants skip the licence lookup, so they get null and are always synced.
-            // Otherwise only the two P2 licence kinds, or an unknown licence, qualify.
+            // Otherwise only Azure AD Premium P2, or an unknown licence, qualify.
             var azureADLicense = (!o365Settings.IsExternalTenantBool) ? GetCachedAzureADLicense(org.Id) : null;
             if (azureADLicense == null
-                || azureADLicense is AzureADLicenseEnum.AccessRight_P2_LicenseResellerOffice
-                || azureADLicense is AzureADLicenseEnum.AccessRight_P2)
+                || azureADLicense is AzureADLicenseEnum.AzureADPremiumP2
+                || azureADLicense is AzureADLicenseEnum.AzureADPremiumP2)
             {
                 orgReportData.RiskDetectionsReportData = RunRiskDetectionsSyncForOrganization(org.Id,
                     userInfo.ConnectWiseCompanyId,

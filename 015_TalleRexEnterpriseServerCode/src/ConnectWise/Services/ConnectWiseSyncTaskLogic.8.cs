@@ -101,10 +101,10 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                 if (!activeUsers.Any())
                     return items;
 
-                // Only the primary email is loaded, and users without one are skipped below, since
+                // A user the directory does not answer for keeps its stored fields; users without a primary email are skipped below, since
                 // the email is the contact lookup key.
                 var users = _organizationController.Value.GetUsersGeneralSettings(orgId, activeUsers,
-                    primaryEmailOnly: true);
+                    includeFailedUsers: true);
                 foreach (var user in users.ToList())
                 {
                     // This is set before each step that may throw, so the error row reports which
@@ -132,7 +132,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                             // attempts are made, and only the error that matches
                             // SslConnectErrorMessage is retried. A report row is added only when a
                             // contact was actually deactivated or would be in test mode.
-                            Utils.RepeatingRunAttemptsWithExponentialBackoff(3, DelayBeforeLocationsReload, SslConnectErrorMessage, 2, () =>
+                            global::TalleRex.Providers.Base.Common.Utils.RepeatingRunAttemptsWithExponentialBackoff(3, DelayBeforeLocationsReload, SslConnectErrorMessage, 2, () =>
                             {
                                 var disabledItem = DeactivateContactOfDisabledUser(user, connectWiseApiClient, connectWiseCompany, testMode);
                                 if (disabledItem != null)
@@ -156,7 +156,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                         // FindCompanyContactByEmail run again on each attempt. The report rows and
                         // the duplicate list are reassigned inside the block, which keeps a
                         // retried attempt from stacking up duplicate rows from earlier tries.
-                        Utils.RepeatingRunAttemptsWithExponentialBackoff(3, DelayBeforeLocationsReload, SslConnectErrorMessage, 2, () =>
+                        global::TalleRex.Providers.Base.Common.Utils.RepeatingRunAttemptsWithExponentialBackoff(3, DelayBeforeLocationsReload, SslConnectErrorMessage, 2, () =>
                         {
                             // attempt is captured by the lambda and counts executions. Only runs
                             // after the first one are logged as SSL retries.

@@ -422,6 +422,9 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD
         public DateTime? ExpirationDateTime { get; set; }
 
         public DateTime? LastModifiedDateTime { get; set; }
+
+        // Whether the token renews on its own (the ConnectWise sync skips such tokens); null where the answer does not say.
+        public bool? EnableAutoRenew { get; set; }
     }
 
     public class IntuneComplianceProfile
