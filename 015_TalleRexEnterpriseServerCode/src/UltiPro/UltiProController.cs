@@ -1097,7 +1097,7 @@ namespace TalleRex.EnterpriseServer.Code.UltiPro
 			sb.AppendLine($"Manager:{userInfo.Manager?.DisplayName};");
 
 			var exchangeAccountsArchives = db.ExchangeAccountsArchives
-				.Where(a => a.AccountID == account.AccountId).OrderByDescending(a => a.Date).ToList();
+				.Where(a => a.AccountId == account.AccountId).OrderByDescending(a => a.Date).ToList();
 			sb.AppendLine($"Archive: {(exchangeAccountsArchives.Any() ? "Yes" : "No")};");
 
 			var lastArchive = exchangeAccountsArchives.FirstOrDefault();

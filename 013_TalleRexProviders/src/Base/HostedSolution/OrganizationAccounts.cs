@@ -321,6 +321,18 @@ namespace TalleRex.Providers.Base.HostedSolution
         public string DistinguishedName { get; set; }
         // s15cw2: ExchangeAccounts.ExclusionReasonMFAComplianceUpdatedOn (018 Migration4093/4919 select it with ...UpdatedBy).
         public DateTime? ExclusionReasonMFAComplianceUpdatedOn { get; set; }
+        // The user's custom attributes 1-10 (the slots of 010's CustomFieldTypeEs, named by the organization's
+        // CustomFields): what IOrganizationController.UpdateUserCustomData sets; UltiProController keeps its UKG values in them.
+        public string Custom1 { get; set; }
+        public string Custom2 { get; set; }
+        public string Custom3 { get; set; }
+        public string Custom4 { get; set; }
+        public string Custom5 { get; set; }
+        public string Custom6 { get; set; }
+        public string Custom7 { get; set; }
+        public string Custom8 { get; set; }
+        public string Custom9 { get; set; }
+        public string Custom10 { get; set; }
     }
 
     /// <summary>

@@ -194,5 +194,10 @@ namespace TalleRex.Providers.Base.HostedSolution
         public bool DisableOpportunityAutoCreationForSharePointStorage { get; set; }
         public bool DisableTicketAutoCreationForSharePointStorage { get; set; }
         public bool IgnoreOversizedMailbox { get; set; }
+        // s16ukgpbx: the custom attribute slot (1-10, as 010's CustomFieldTypeEs; null: not kept) that holds the UKG employee
+        // status, employee number and location code (OrganizationUserUltiProExtensions' Get/Set...).
+        public int? UltimateEmployeeStatusCustomField { get; set; }
+        public int? UltimateEmployeeNumberCustomField { get; set; }
+        public int? UltimateLocationCodeCustomField { get; set; }
     }
 }
