@@ -9,5 +9,8 @@ namespace TalleRex.EnterpriseServer.Base.PBX
         PartialConsent = 1,
         MissingPermissions = 2,
         Unreachable = 3,
+        // RenvedorPbxServerController: the app is not found in Entra; not compliant with no missing permission named.
+        AppMissing = 4,
+        Unknown = 5,
     }
 }

@@ -15,5 +15,8 @@ namespace TalleRex.EnterpriseServer.Base.PBX
         public string ExtensionName { get; set; }
         public bool IsTeamsAuth { get; set; }
         public DateTime CreatedDateUtc { get; set; }
+        // The extension's outbound number and external caller id, as the Renvedor PBX reports them (GetUserExtensions).
+        public string OutboundNumber { get; set; }
+        public string ExternalCallerId { get; set; }
     }
 }

@@ -17,13 +17,23 @@ public partial class OrganizationController
     public void SetDefaultOrganization(int newDefaultOrganizationId, int currentDefaultOrganizationId)
         => throw new NotSupportedException("The default organization cannot be set: no stored procedure or column holds it.");
 
-    // Rests on: ExchangeAccountUkgSettings is created by no 018 migration and has no entity or procedure.
+    // Rests on: the account's ExchangeAccountUkgSettings row (018 Migration 5041), which UltiProController reads; no row: false.
     public bool DoNotDisableUserOnUkgStatus(int accountId)
-        => throw new NotSupportedException("The UKG status setting of an account cannot be read: no stored procedure or table holds it.");
+    {
+        using var db = _dbContextFactory.Value.Create();
+        return db.ExchangeAccountUkgSettings.Find(accountId)?.DoNotDisableUserOnUkgStatus ?? false;
+    }
 
-    // Rests on: as DoNotDisableUserOnUkgStatus.
     public void SetDoNotDisableUserOnUkgStatus(int accountId, bool doNotDisableUserOnUkgStatus)
-        => throw new NotSupportedException("The UKG status setting of an account cannot be set: no stored procedure or table holds it.");
+    {
+        using var db = _dbContextFactory.Value.Create();
+        var settings = db.ExchangeAccountUkgSettings.Find(accountId);
+        if (settings == null)
+            db.ExchangeAccountUkgSettings.Add(new Data.Entity.Entities.ExchangeAccountUkgSettingsEntity { AccountId = accountId, DoNotDisableUserOnUkgStatus = doNotDisableUserOnUkgStatus });
+        else
+            settings.DoNotDisableUserOnUkgStatus = doNotDisableUserOnUkgStatus;
+        db.SaveChanges();
+    }
 
     // Rests on: the Microsoft Online proxy has no call that revokes a user's sign-in sessions.
     public void RevokeSignInSessions(int orgItemId, int accountId)

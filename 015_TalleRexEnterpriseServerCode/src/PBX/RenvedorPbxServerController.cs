@@ -1360,7 +1360,7 @@ public class RenvedorPbxServerController : IRenvedorPbxServerController
                 if (!string.IsNullOrEmpty(oubN) && !string.IsNullOrEmpty(authN) && oubN != authN)
                     issues.Add(new PbxMisconfigurationIssue
                     {
-                        IssueType = PbxMisconfigurationIssueType.CallerIdMismatch,
+                        IssueType = PbxMisconfigurationIssueType.OutboundCallerIdMismatch,
                         Description = $"Outbound Number ({ext.OutboundNumber}) does not match Authentication CallerID ({ext.AuthenticationCallerId}). Microsoft Teams Direct Routing requires both to be equal.",
                     });
             }
@@ -1375,7 +1375,7 @@ public class RenvedorPbxServerController : IRenvedorPbxServerController
                 if (match == null)
                     issues.Add(new PbxMisconfigurationIssue
                     {
-                        IssueType = PbxMisconfigurationIssueType.NoDid,
+                        IssueType = PbxMisconfigurationIssueType.DidNotInTenant,
                         Description = $"No DID with number {ext.OutboundNumber} exists in this Renvedor tenant.",
                     });
                 else if (ext.IsTeamsAuth)
@@ -1393,7 +1393,7 @@ public class RenvedorPbxServerController : IRenvedorPbxServerController
                     if (misrouted)
                         issues.Add(new PbxMisconfigurationIssue
                         {
-                            IssueType = PbxMisconfigurationIssueType.DidNotInDestinationList,
+                            IssueType = PbxMisconfigurationIssueType.DidNotRoutedHere,
                             Description = $"DID {ext.OutboundNumber} exists but does not route inbound calls to extension {ext.ExtensionNumber}.",
                         });
                 }
@@ -1525,7 +1525,7 @@ public class RenvedorPbxServerController : IRenvedorPbxServerController
         if (!snapshot.Reachable)
         {
             foreach (var card in new[] { result.PstnGateway, result.PstnUsage, result.VoiceRoute, result.VoiceRoutingPolicy })
-                card.Status = PbxVoicePolicyStatus.Unknown;
+                card.Status = PbxVoicePolicyStatus.Unreachable;
         }
 
         return result;
@@ -1692,7 +1692,7 @@ public class RenvedorPbxServerController : IRenvedorPbxServerController
 
         // Status reflects only the five compared values. The details added below are shown but
         // never affect it.
-        check.Status = check.Issues.Count == 0 ? PbxVoicePolicyStatus.Ok : PbxVoicePolicyStatus.Wrong;
+        check.Status = check.Issues.Count == 0 ? PbxVoicePolicyStatus.Present : PbxVoicePolicyStatus.Misconfigured;
 
         // Populate full configured-state descriptors so the UI can show the admin
         // "what's actually on this gateway" even when Status=Ok. Read-only — none of these
@@ -1735,7 +1735,7 @@ public class RenvedorPbxServerController : IRenvedorPbxServerController
         if (snapshot.GlobalPstnUsages.Any(u => IdentityMatches(u, SopPstnUsageUnrestricted)))
         {
             check.ActualIdentity = SopPstnUsageUnrestricted;
-            check.Status = PbxVoicePolicyStatus.Ok;
+            check.Status = PbxVoicePolicyStatus.Present;
         }
         else
         {
@@ -1765,7 +1765,7 @@ public class RenvedorPbxServerController : IRenvedorPbxServerController
         if (!actualGateways.Any(g => IdentityMatches(g, expectedGateway)))
             check.Issues.Add($"Route's gateway list does not contain '{expectedGateway}'. Actual: [{FormatList(actualGateways)}]");
 
-        check.Status = check.Issues.Count == 0 ? PbxVoicePolicyStatus.Ok : PbxVoicePolicyStatus.Wrong;
+        check.Status = check.Issues.Count == 0 ? PbxVoicePolicyStatus.Present : PbxVoicePolicyStatus.Misconfigured;
         // Surface the full route configuration so the admin sees what's actually on the
         // Teams side — labels mirror Teams UI vocabulary where possible.
         check.Details.Add(new PbxVoicePolicyDetail { Label = "Number Pattern", Value = string.IsNullOrEmpty(match.NumberPattern) ? "(empty)" : match.NumberPattern });
@@ -1789,7 +1789,7 @@ public class RenvedorPbxServerController : IRenvedorPbxServerController
         if (!actualUsages.Any(u => IdentityMatches(u, SopPstnUsageUnrestricted)))
             check.Issues.Add($"Policy's PSTN usage list does not contain '{SopPstnUsageUnrestricted}'. Actual: [{FormatList(actualUsages)}]");
         check.Details.Add(new PbxVoicePolicyDetail { Label = "OnlinePstnUsages", Value = FormatList(match.OnlinePstnUsages) });
-        check.Status = check.Issues.Count == 0 ? PbxVoicePolicyStatus.Ok : PbxVoicePolicyStatus.Wrong;
+        check.Status = check.Issues.Count == 0 ? PbxVoicePolicyStatus.Present : PbxVoicePolicyStatus.Misconfigured;
         return check;
     }
 
