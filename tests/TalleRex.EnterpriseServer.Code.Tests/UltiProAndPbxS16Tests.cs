@@ -47,7 +47,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.Equal(UltiProController.TestModeOnlyDisplayChanges, result[0].SuccessMessage);
             var error = Assert.Single(result.Skip(1));
             Assert.Equal("settings unreadable", error.ErrorMessage);
-            Assert.Equal(4, error.ItemId);
+            Assert.Equal(4, error.OrganizationItemId);
             Assert.Contains(orgCalls.Calls, c => c.Name == nameof(IOrganizationController.GetOrganizationGeneralSettings) && (int)c.Args[0] == 5);
         }
 

@@ -167,7 +167,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 
             // The same spreadsheet data is uploaded first and then attached, and it is disposed
             // when the method ends.
-            using var attachedFileData = ExcelAttachmentsHelper.GenerateExcelFileData(GenerateExcelReportData(reportItems));
+            using var attachedFileData = ExcelAttachmentsHelper.GenerateExcelFileData(GenerateExcelReportData(reportItems), "Report");
 
             // Persist generated XLSX to Azure Blob Storage.
             if (organization is not null)
@@ -237,7 +237,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                 fullNameColumn.Values.Add(resultItem.UserData?.FirstName + " " + resultItem.UserData?.LastName);
                 emailColumn.Values.Add(resultItem.UserData?.EmailAddress);
                 employeeNumberColumn.Values.Add(resultItem.UserData?.EmployeeNumber);
-                employeeStatusColumn.Values.Add(resultItem.UserData?.EmployeeStatus == EmployeeStatus.Null ? "" : resultItem.UserData?.EmployeeStatus.ToString());
+                employeeStatusColumn.Values.Add(resultItem.UserData?.EmployeeStatus == EmployeeStatus.None ? "" : resultItem.UserData?.EmployeeStatus.ToString());
                 firstNameColumn.Values.Add(resultItem.UserData?.FirstName);
                 lastNameColumn.Values.Add(resultItem.UserData?.LastName);
                 jobColumn.Values.Add(resultItem.UserData?.JobTitle);

@@ -8,15 +8,16 @@ public class UltiProSyncResultItem
 {
 	public UltiProSyncResultItem(int itemId, string userIdentity, string successMessage, string errorMessage, UltiProUserData userData)
 	{
-		ItemId = itemId;
-		UserIdentity = userIdentity;
+		OrganizationItemId = itemId;
+		UserPrincipalName = userIdentity;
 		SuccessMessage = successMessage;
 		ErrorMessage = errorMessage;
 		UserData = userData;
 	}
 
-	public int ItemId { get; }
-	public string UserIdentity { get; }
+	// The names UltiProSyncTask reads them by (the row's user is named by UPN or e-mail address, or is empty).
+	public int OrganizationItemId { get; }
+	public string UserPrincipalName { get; }
 	public string SuccessMessage { get; }
 	public string ErrorMessage { get; }
 	public UltiProUserData UserData { get; }

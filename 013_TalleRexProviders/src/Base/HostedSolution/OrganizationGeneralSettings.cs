@@ -199,5 +199,7 @@ namespace TalleRex.Providers.Base.HostedSolution
         public int? UltimateEmployeeStatusCustomField { get; set; }
         public int? UltimateEmployeeNumberCustomField { get; set; }
         public int? UltimateLocationCodeCustomField { get; set; }
+        // The address UltiProSyncTask mails the organization's own UKG sync report to (none: not sent).
+        public string EmailAddressForUltimateReport { get; set; }
     }
 }
