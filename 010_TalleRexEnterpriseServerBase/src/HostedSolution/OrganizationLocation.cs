@@ -28,12 +28,13 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
         // The UKG (UltiPro) location code (018 Migration 4253's OrganizationLocations.LocationCode).
         public string LocationCode { get; set; }
 
-        // The location's address as the portal shows it and UltiProController syncs it from UKG (no OrganizationLocations
+        // The location's address as the portal shows it, UltiProController syncs it from UKG and WindowsAgentController geocodes it (no OrganizationLocations
         // column or procedure of 018 holds it; the directory keeps a location's address, IOrganization.GetLocationSettings).
         public string Address { get; set; }
         public string Address2 { get; set; }
         public string City { get; set; }
         public string State { get; set; }
         public string Zip { get; set; }
+        public string Country { get; set; }
     }
 }
