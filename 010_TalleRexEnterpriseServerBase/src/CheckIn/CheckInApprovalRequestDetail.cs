@@ -17,5 +17,21 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
         public string ApprovedBy { get; set; }
         public DateTime? ApprovedDate { get; set; }
         public string DeclinedReason { get; set; }
+
+        // The members CheckInApprovalService.16's fuller GetApprovalRequestDetailAsync sets (s16chkcw).
+        public int Id { get; set; }
+        public string Username { get; set; }
+        public string Email { get; set; }
+        public CheckInApprovalRequestType RequestType { get; set; }
+        public string Status { get; set; }
+        public DateTime UpdatedAt { get; set; }
+        public double? HoursFrom { get; set; }
+        public double? HoursTo { get; set; }
+        public DateTime? WeekRangeStart { get; set; }
+        public DateTime? WeekRangeEnd { get; set; }
+        public global::System.Collections.Generic.List<CheckInApprovalDaySummary> DaySummaries { get; set; }
+        public double FinalWeeklyTotal { get; set; }
+        public double OvertimeTotal { get; set; }
+        public global::System.Collections.Generic.List<CheckInApprovalRequestEntryPoint> EntryPoints { get; set; }
     }
 }

@@ -10,5 +10,8 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
         // The names EsMapper gives the same two link kinds.
         AutoTaskTicket = Ticket,
         AutoTaskCustomer = Customer,
+        // The names CheckInApprovalService.16 gives them.
+        TicketId = Ticket,
+        CustomerId = Customer,
     }
 }

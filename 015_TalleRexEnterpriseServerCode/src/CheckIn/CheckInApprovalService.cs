@@ -122,6 +122,8 @@ public partial class CheckInApprovalService : ICheckInApprovalService
         };
     }
 
+    // Another copy of this member; the fuller one in CheckInApprovalService.16.cs is built (one copy of each member).
+#if CHECKIN_APPROVAL_OTHER_COPIES
     public async Task<CheckInApprovalRequestDetail> GetApprovalRequestDetailAsync(int headRequestId)
     {
         await using var db = _dbContext.Create();
@@ -172,6 +174,7 @@ public partial class CheckInApprovalService : ICheckInApprovalService
             DeclinedReason = head.DeclineReason
         };
     }
+#endif
 
     public async Task CreateApprovalRequestAsync(int timeEntryPointId)
     {
