@@ -64,8 +64,7 @@ public partial class CheckInApprovalService : ICheckInApprovalService
         var query = db.CheckInApprovalRequests
             .Include(x => x.TimeEntryPoint)
             .ThenInclude(x => x.TimeEntry)
-            .ThenInclude(x => x.TimeEntryUser)
-            .ThenInclude(x => x.User)
+            .ThenInclude(x => x.Account)
             .Where(x => x.RequestType == 0); // Only parent/daily requests, not overtime requests
 
         int parentUserId;
@@ -75,7 +74,7 @@ public partial class CheckInApprovalService : ICheckInApprovalService
             parentUserId = filters.ParentId.Value;
 
         query = query.Where(x =>
-            db.VUsers.Any(u => u.UserId == x.TimeEntryPoint.TimeEntry.TimeEntryUser.UserId && u.ParentId == parentUserId));
+            x.TimeEntryPoint.TimeEntry.Account.Item.Package.UserID == parentUserId);
 
         if (filters.Statuses != null && filters.Statuses.Count != 0)
         {
@@ -110,7 +109,7 @@ public partial class CheckInApprovalService : ICheckInApprovalService
             Data = requests.Select(x => new CheckInApprovalHistoryItem
             {
                 RequestId = x.Id,
-                EmployeeName = x.TimeEntryPoint?.TimeEntry.TimeEntryUser.User.DisplayUserName,
+                EmployeeName = GetAccountDisplayName(db, x.TimeEntryPoint?.TimeEntry.AccountId),
                 Status = x.Status,
                 Hours = GetHoursFormatted(x.TimeEntryPoint?.TimeEntry,
                     x.TimeEntryPoint?.Date),
@@ -353,7 +352,6 @@ public partial class CheckInApprovalService : ICheckInApprovalService
                 .SetProperty(p => p.ApprovedById, p => _securityContext.User.UserId)
                 .SetProperty(p => p.UpdatedAt, p => timestamp)
                 .SetProperty(p => p.ApprovalDate, p => DateTime.Now)
-                .SetProperty(p => p.DeclineReason, p => "")
             );
 
         // Update child rows (TimeEntryPointId is NOT null)
@@ -367,7 +365,6 @@ public partial class CheckInApprovalService : ICheckInApprovalService
                 .SetProperty(p => p.ApprovedById, p => (int?)_securityContext.User.UserId)
                 .SetProperty(p => p.UpdatedAt, p => timestamp)
                 .SetProperty(p => p.ApprovalDate, p => DateTime.Now)
-                .SetProperty(p => p.DeclineReason, p => "")
             );
 
         // After updating, delete declined CCTV/Mobile Check-In time entries (TimeEntryTypeId == 4 or 5)
@@ -401,7 +398,7 @@ public partial class CheckInApprovalService : ICheckInApprovalService
                     || (x.WeeklyGroupId != null && headRequestIds.Contains(x.WeeklyGroupId.Value))
                 )
                 && x.TimeEntryPoint != null
-                && (x.TimeEntryPoint.TypeId == 4 || x.TimeEntryPoint.TypeId == 5)
+                && (x.TimeEntryPoint.Type == 4 || x.TimeEntryPoint.Type == 5)
             )
             .ToListAsync();
 
@@ -472,10 +469,7 @@ public partial class CheckInApprovalService : ICheckInApprovalService
             return;
         }
 
-        // Remove dependent time_entry_users first to avoid orphans (and satisfy any restrict constraints).
-        await db.TimeEntryUsers
-            .Where(x => emptyTimeEntryIds.Contains(x.TimeEntryId))
-            .ExecuteDeleteAsync();
+        // The account sits on the time entry itself (TimeEntries.AccountId): no time entry users to remove first.
 
         await db.TimeEntries
             .Where(x => emptyTimeEntryIds.Contains(x.Id))
@@ -594,7 +588,6 @@ public partial class CheckInApprovalService : ICheckInApprovalService
                 .SetProperty(p => p.ApprovedById, p => (int?)_securityContext.User.UserId)
                 .SetProperty(p => p.UpdatedAt, p => timestamp)
                 .SetProperty(p => p.ApprovalDate, p => DateTime.Now)
-                .SetProperty(p => p.DeclineReason, p => "")
             );
 
         await db.SaveChangesAsync();
@@ -611,9 +604,7 @@ public partial class CheckInApprovalService : ICheckInApprovalService
         var headRequests = await db.CheckInApprovalRequests
             .Include(x => x.TimeEntryPoint)
             .ThenInclude(x => x.TimeEntry)
-            .ThenInclude(x => x.TimeEntryUser)
-            .ThenInclude(x => x.User)
-            .ThenInclude(x => x.ProfileImage)
+            .ThenInclude(x => x.Account)
             .Where(x =>
                 headRequestIds.Contains(x.Id))
             .ToListAsync();

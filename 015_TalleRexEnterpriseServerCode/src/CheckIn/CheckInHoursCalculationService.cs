@@ -765,4 +765,23 @@ public class CheckInHoursCalculationService : ICheckInHoursCalculationService
             }
         }
     }
+
+    /// <summary>
+    /// The entry starts at its earliest point and is closed at its last check-out when that comes after its last
+    /// check-in, else open (as CheckInService keeps an entry); an entry without points is left as it is.
+    /// </summary>
+    public async Task CalculateTimeEntryHoursAsync(EnterpriseServerContext db, int timeEntryId)
+    {
+        var timeEntry = await db.TimeEntries.Include(x => x.TimeEntryPoints).FirstOrDefaultAsync(x => x.Id == timeEntryId);
+        if (timeEntry == null || timeEntry.TimeEntryPoints.Count == 0)
+            return;
+        var lastCheckIn = timeEntry.TimeEntryPoints.Where(p => p.Type == POINT_TYPE_CHECK_IN).OrderByDescending(p => p.Date).FirstOrDefault();
+        var lastCheckOut = timeEntry.TimeEntryPoints.Where(p => p.Type == POINT_TYPE_CHECK_OUT).OrderByDescending(p => p.Date).FirstOrDefault();
+        var closed = lastCheckOut != null && (lastCheckIn == null || lastCheckOut.Date > lastCheckIn.Date);
+        timeEntry.StartDate = timeEntry.TimeEntryPoints.Min(p => p.Date);
+        timeEntry.EndDate = closed ? lastCheckOut.Date : null;
+        timeEntry.Type = (int)(closed ? global::TalleRex.EnterpriseServer.Base.CheckIn.TimeEntryType.CheckOut : global::TalleRex.EnterpriseServer.Base.CheckIn.TimeEntryType.CheckIn);
+        timeEntry.LastUpdated = DateTimeOffset.Now;
+        await db.SaveChangesAsync();
+    }
 }

@@ -45,5 +45,11 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             int accountId,
             DateTime weekStart,
             DateTime weekEnd);
+    
+        /// <summary>
+        /// Brings the time entry's start, end and type back in line with the points it still has (CheckInApprovalService
+        /// calls it after declined points are removed).
+        /// </summary>
+        global::System.Threading.Tasks.Task CalculateTimeEntryHoursAsync(EnterpriseServerContext db, int timeEntryId);
     }
 }
