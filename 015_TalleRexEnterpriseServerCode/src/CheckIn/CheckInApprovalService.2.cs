@@ -138,17 +138,17 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             // below are not saved by a later SaveChanges on this context.
             var result = db.OpenCryptoKey(() =>
             {
-                // The filter needs the whole chain through ExchangeOrganization. A child lacking
+                // The filter needs the whole chain through the account's organization item. A child lacking
                 // any link is not matched, and the method returns null for that head.
                 var childReq = db.CheckInApprovalRequests
                     .AsNoTracking()
                     .Include(x => x.TimeEntryPoint!)
                     .ThenInclude(tep => tep.TimeEntry!)
                     .ThenInclude(te => te.Account!)
-                    .Include(x => x.TimeEntryPoint!).ThenInclude(tep => tep.TimeEntry!).ThenInclude(te => te.Account!).ThenInclude(acc => acc.ExchangeOrganization!)
+                    .Include(x => x.TimeEntryPoint!).ThenInclude(tep => tep.TimeEntry!).ThenInclude(te => te.Account!).ThenInclude(acc => acc.Item!)
                     .Include(x => x.TimeEntryPoint!)
                     .ThenInclude(tep => tep.TimeEntryLinks!)
-                    .Where(x => x.ParentId == headRequestId && x.TimeEntryPoint != null && x.TimeEntryPoint.TimeEntry != null && x.TimeEntryPoint.TimeEntry.Account != null && x.TimeEntryPoint.TimeEntry.Account.ExchangeOrganization != null)
+                    .Where(x => (x.DailyGroupId == headRequestId || x.WeeklyGroupId == headRequestId) && x.TimeEntryPoint != null && x.TimeEntryPoint.TimeEntry != null && x.TimeEntryPoint.TimeEntry.Account != null && x.TimeEntryPoint.TimeEntry.Account.Item != null)
                     .Select(x => new
                     {
                         Request = x,
@@ -409,7 +409,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                     .ThenInclude(te => te.Account)
                     .Include(x => x.TimeEntryPoint!)
                     .ThenInclude(tep => tep.TimeEntry!)
-                    .ThenInclude(te => te.Account!.ExchangeOrganization)
+                    .ThenInclude(te => te.Account!.Item)
                     .Include(x => x.TimeEntryPoint!)
                     .ThenInclude(tep => tep.TimeEntryLinks)
                     .Select(x => new
