@@ -1,0 +1,17 @@
+using System.Linq;
+using TalleRex.EnterpriseServer.Code.Data;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+
+namespace TalleRex.EnterpriseServer.Code.CheckIn;
+
+// The constructor's fields under the names CheckInApprovalService.16 reads them (s16chkcw).
+public partial class CheckInApprovalService
+{
+    private IDbContextFactory pja => _dbContext;
+    private ICheckInHoursCalculationService pji => _hoursCalculationService;
+
+    /// <summary>The account's display name, decrypted (GetApprovalHistoryItems' employee name); null without an account.</summary>
+    private static string GetAccountDisplayName(EnterpriseServerContext db, int? accountId) =>
+        accountId == null ? null : db.OpenCryptoKey(() => db.ExchangeAccounts.Where(a => a.AccountID == accountId)
+            .Select(a => EnterpriseServerContext.CYNEDEXDecryptString(a.DisplayName)).FirstOrDefault());
+}
