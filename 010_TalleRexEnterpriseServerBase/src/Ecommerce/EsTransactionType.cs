@@ -21,6 +21,10 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce
         /// <summary>
         /// Numbered 10, after the others, so earlier stored values stay unchanged.
         /// </summary>
-        Removal = 10
+        Removal = 10,
+        // Offline-payment choices of 041 Subscriptions_OfflinePayment; no line gives their numbers: next free ones.
+        ChargeOffline = 11,
+        OtherPayment = 12,
+        PayPal = 13
     }
 }

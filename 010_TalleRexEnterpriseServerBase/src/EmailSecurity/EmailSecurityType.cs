@@ -6,6 +6,8 @@ namespace TalleRex.EnterpriseServer.Base.EmailSecurity
     public enum EmailSecurityType
     {
         Inbound = 0,
-        Outbound
+        Outbound,
+        // The route type 041 ExchangeDomainNamesDataTable lists; no line gives its number: next free one (s16portal guess).
+        Route = 2
     }
 }

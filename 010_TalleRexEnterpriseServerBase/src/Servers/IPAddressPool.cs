@@ -40,6 +40,14 @@ namespace TalleRex.EnterpriseServer.Base.Servers
         /// <summary>
         /// Location specific IPAddresses (e.g. Cloud PBX)
         /// </summary>
-        LocationIPAddresses = 6
+        LocationIPAddresses = 6,
+        // Pools the 041 location IP-address screens name; no line gives their numbers: next free ones.
+        CustomerHosting = 7,
+        IIS = 8,
+        // Global dedicated pools 041 PackageIPAddressesDataTable names; no line gives its number: next free one (s16portal guess).
+        GlobalDedicatedVPS2012 = 9,
+        GlobalDedicateVirtualMachines = 10,
+        // The SSL-certificate pool whose columns 012 IPAddressesController hides; no line gives its number: next free one (s16portal guess).
+        SslCertificates = 11
     }
 }

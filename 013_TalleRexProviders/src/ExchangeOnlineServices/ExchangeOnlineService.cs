@@ -76,7 +76,9 @@ namespace TalleRex.Providers.MicrosoftOnlineServices
         // service offers these as its managed domain.
         Custom,
         // A domain the organization uses with Office 365 (the domain settings page's choice besides None).
-        O365
+        O365,
+        // A domain of no known Office 365 type (041 ExchangeDomainNamesDataTable); no line gives its number: next free one (s16portal guess).
+        Unknown = 5
     }
 }
 

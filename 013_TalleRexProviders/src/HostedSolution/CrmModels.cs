@@ -71,7 +71,10 @@ namespace TalleRex.Providers.HostedSolution
         /// <summary>
         /// Contacts only.
         /// </summary>
-        Contacts = 5
+        Contacts = 5,
+        // User and RDS-user imports 041 ExchangeImport offers; no line gives its number: next free one (s16portal guess).
+        Users = 6,
+        RdsUsers = 7
     }
 
 #pragma warning restore 1591

@@ -23,7 +23,9 @@ namespace TalleRex.Providers.WinAgent
     {
         Undefined = 0,
         Auto = 1,
-        UserAction = 2
+        UserAction = 2,
+        // 041 WindowsUpdateSettings' default when no policy is set; no line gives its number: next free one (s16portal guess).
+        NotConfigured = 3
     }
 
     public enum TrustedSiteZone
@@ -61,7 +63,9 @@ namespace TalleRex.Providers.WinAgent
         NotifyBeforeDownload = 2,
         AutomaticallyDownloadAndNotify = 3,
         AutomaticallyDownloadAndInstall = 4,
-        RequiredAndUserControlled = 5
+        RequiredAndUserControlled = 5,
+        // 041 WindowsUpdateSettings' name; 010's copy describes 4 as "Automatically download and schedule installation".
+        AutoDownloadAndScheduledInstall = AutomaticallyDownloadAndInstall
     }
 
     /// <summary>

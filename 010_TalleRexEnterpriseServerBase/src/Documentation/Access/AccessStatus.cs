@@ -14,6 +14,8 @@ namespace TalleRex.EnterpriseServer.Base.Documentation.Access
         Requested = 4,
         Approved = 5,
         Accepted = 6,
-        Accessed = 7
+        Accessed = 7,
+        // The certificate grid's (041 DataTableRowCertificate) in-progress state; no line gives its number: next free one (s16portal guess).
+        InProgress = 8
     }
 }

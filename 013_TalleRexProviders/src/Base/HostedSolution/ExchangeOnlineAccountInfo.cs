@@ -29,7 +29,11 @@ namespace TalleRex.Providers.Base.HostedSolution
         // A synced account whose mailbox is still being provisioned (the User Roles evaluator treats it as pending).
         MailboxPending = 13,
         // ExchangeOnlineController's name of an account the panel created whose Exchange Online creation is pending.
-        CreatinginExchange = PendingUserCreation
+        CreatinginExchange = PendingUserCreation,
+        // Mailbox states 041 ExchangeMailboxesDataTable names; no line gives its number: next free one (s16portal guess).
+        PendingArchiving = 14,
+        MailboxRemovingInProgress = 15,
+        MailboxArchived = 16
     }
 
     #endregion
@@ -90,6 +94,8 @@ namespace TalleRex.Providers.Base.HostedSolution
         StrandedCloudOnly = 25,
         // A type the ConnectWise contact sync names among the accounts it syncs (another generation's); nothing stores it yet.
         Archived = 26,
+        // The default account type 041 OrganizationsDataTable hides; no line gives its number: next free one (s16portal guess).
+        DefaultAccount = 27
     }
 
     #endregion

@@ -1,0 +1,33 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Ecommerce.Subscriptions_OfflinePayment" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<asp:Label ID="lblCaption" runat="server" Text="Caption" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<tr:CollapsiblePanel ID="secGeneral" runat="server" />
+<asp:Panel ID="pnlGeneral" runat="server" />
+<asp:UpdatePanel ID="updPanelPaymentTypes" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<div id="rowPaymentProfile" runat="server"></div>
+<asp:Label ID="lblPaymentType" runat="server" Text="Payment Type" />
+<asp:DropDownList ID="ddlPaymentProfile" runat="server" OnSelectedIndexChanged="ddlPaymentProfile_SelectedIndexChanged" AutoPostBack="true" />
+<div id="rowCheckNumber" runat="server"></div>
+<asp:Label ID="lblCheckNumber" runat="server" Text="Check Number" />
+<asp:TextBox ID="txtCheckNumber" runat="server" />
+<asp:RequiredFieldValidator ID="valRequiredCheckNumber" runat="server" ControlToValidate="txtCheckNumber" />
+<div id="rowOfflineMode" runat="server"></div>
+<asp:Label ID="lblOfflineMode" runat="server" Text="Offline Mode" />
+<tr:SimpleCheckBox ID="chkOfflineMode" runat="server" />
+<asp:Label ID="lblAmount" runat="server" Text="Amount" />
+<asp:TextBox ID="txtAmount" runat="server" />
+<asp:RequiredFieldValidator ID="valRequiredAmount" runat="server" ControlToValidate="txtCheckNumber" />
+<asp:RegularExpressionValidator ID="valRegexAmount" runat="server" ControlToValidate="txtCheckNumber" ValidationExpression=".*" />
+<div id="rowCommentPayment" runat="server"></div>
+<asp:Label ID="lblComment" runat="server" Text="Comment" />
+<asp:TextBox ID="txtComment" runat="server" />
+<asp:Label ID="lblAttachment" runat="server" Text="Attachment" />
+<tr:FileUpload ID="fileAttachment" runat="server" />
+<asp:UpdatePanel ID="updPanelInvoices" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<asp:GridView ID="gvInvoiceItems" runat="server" />
+<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<tr:SimpleButton ID="btnSave" runat="server" OnClick="btnSave_Click" />

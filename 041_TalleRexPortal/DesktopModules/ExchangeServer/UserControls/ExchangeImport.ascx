@@ -1,0 +1,19 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.UserControls.ExchangeImport" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="LocationSelector" Src="~/DesktopModules/ExchangeServer/UserControls/LocationSelector.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:SimpleButton ID="updateModal" runat="server" />
+<tr:SimpleButton ID="btnImportFromAD" runat="server" />
+<asp:HiddenField ID="hdUpdateError" runat="server" />
+<asp:Localize ID="headerImportUsers" runat="server" />
+<div id="locationPanel" runat="server"></div>
+<asp:Localize ID="locLocation" runat="server" Text="Location" />
+<uc:LocationSelector ID="locationSelector" runat="server" />
+<asp:Localize ID="locOuFilter" runat="server" Text="Ou Filter" />
+<tr:BootstrapDropDownList ID="ddlOuFilter" runat="server" />
+<div id="ServiceLevelRow" runat="server"></div>
+<asp:Localize ID="locServiceLevel" runat="server" Text="Service Level" />
+<tr:ServiceLevelSelector ID="serviceLevelSelector" runat="server" />
+<asp:GridView ID="gvImport" runat="server" />
+<tr:SimpleButton ID="btnModalImport" runat="server" OnClick="btnModalImport_Click" />
+<tr:SimpleButton ID="btnModalCancel" runat="server" />
