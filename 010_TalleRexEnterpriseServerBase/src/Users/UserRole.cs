@@ -12,6 +12,8 @@ namespace TalleRex.EnterpriseServer.Base.Users
         ResellerCSR = 4,
         PlatformCSR = 5,
         ResellerHelpdesk = 6,
-        PlatformHelpdesk = 7
+        PlatformHelpdesk = 7,
+        // The role 041 CertificatesViewGrid counts among the documentation managers; no line gives its number: next free one (s16portal guess).
+        Maintainer = 8
     }
 }

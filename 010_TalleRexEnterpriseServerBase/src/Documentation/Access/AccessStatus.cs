@@ -16,6 +16,8 @@ namespace TalleRex.EnterpriseServer.Base.Documentation.Access
         Accepted = 6,
         Accessed = 7,
         // The certificate grid's (041 DataTableRowCertificate) in-progress state; no line gives its number: next free one (s16portal guess).
-        InProgress = 8
+        InProgress = 8,
+        // The status of grants 041 CertificatesViewNew sends with a new certificate; no line gives its number: next free one (s16portal guess).
+        Sent = 9
     }
 }

@@ -4,8 +4,6 @@ using System.Linq;
 using System.Web;
 using TalleRex.EnterpriseServer.Base.Documentation.Tags;
 using TalleRex.Portal.Code.Framework.Documentation.Notes;
-using Gma.QrCodeNet.Encoding;
-using Gma.QrCodeNet.Encoding.Windows.Render;
 using TalleRex.Portal.Code.Helpers;
 using TalleRex.EnterpriseServer.Base.Util;
 using TalleRex.Portal.UserControls;

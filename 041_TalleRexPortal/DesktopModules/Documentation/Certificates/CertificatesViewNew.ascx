@@ -1,0 +1,32 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Documentation.Certificates.CertificatesViewNew" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="TagSelector" Src="~/DesktopModules/Documentation/Tags/TagSelector.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<tr:PageTitleControl ID="certificatesPageTitle" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<asp:Label ID="lblDescription" runat="server" Text="Description" />
+<asp:TextBox ID="txtDescription" runat="server" />
+<asp:Label ID="lblCertificate" runat="server" Text="Certificate" />
+<asp:FileUpload ID="uploadCert" runat="server" />
+<asp:Label ID="lblPassword" runat="server" Text="Password" />
+<tr:PasswordControl ID="txtPassword" runat="server" />
+<div id="peerAccessMainBlock" runat="server"></div>
+<asp:Label ID="lblCertificatePeersTag" runat="server" Text="Certificate Peers Tag" />
+<uc:TagSelector ID="peerAccessMain" runat="server" />
+<div id="usersTagBlock" runat="server"></div>
+<asp:Label ID="lblCertificateUsersTag" runat="server" Text="Certificate Users Tag" />
+<uc:TagSelector ID="usersTag" runat="server" />
+<div id="locationsTagBlock" runat="server"></div>
+<asp:Label ID="lblCertificateLocationsTag" runat="server" Text="Certificate Locations Tag" />
+<uc:TagSelector ID="locationsTag" runat="server" />
+<div id="devicesTagBlock" runat="server"></div>
+<asp:Label ID="lblCertificateDevicesTag" runat="server" Text="Certificate Devices Tag" />
+<uc:TagSelector ID="devicesTag" runat="server" />
+<asp:Label ID="lblCertificateIsPrivate" runat="server" Text="Certificate Is Private" />
+<tr:SimpleCheckBox ID="chkIsPrivate" runat="server" />
+<asp:Label ID="lblPeersWithAccess" runat="server" Text="Peers With Access" />
+<uc:TagSelector ID="peerWithAccess" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<asp:ValidationSummary ID="valSummary" runat="server" />
