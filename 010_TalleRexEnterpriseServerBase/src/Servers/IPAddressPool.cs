@@ -48,6 +48,12 @@ namespace TalleRex.EnterpriseServer.Base.Servers
         GlobalDedicatedVPS2012 = 9,
         GlobalDedicateVirtualMachines = 10,
         // The SSL-certificate pool whose columns 012 IPAddressesController hides; no line gives its number: next free one (s16portal guess).
-        SslCertificates = 11
+        SslCertificates = 11,
+        // The all-locations pool and second VPS external pool 041 IPAddressesHelper names, and the organization pool of 041 IPAddressesDataTable; no line gives their numbers: next free ones (s16portal guess).
+        GlobalIPAddresses = 12,
+        VpsExternalNetwork1 = 13,
+        OrganizationIP = 14,
+        // The pool 041 LocationEditIPAddress saves an edited location address under; no line gives its number: next free one (s16portal guess).
+        Vpsexternal = 15
     }
 }
