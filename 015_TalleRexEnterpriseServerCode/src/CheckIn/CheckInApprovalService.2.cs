@@ -503,7 +503,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             if (headRequestIds.Length == 0) return;
 
             // Get the current week (Mon-Sun) that contains the first request's TimeEntryPoint
-            var db = Server.Core.OrganizationInformationManager.OrganizationsInformation[securityContext.User.OrganizationId].GetService<EnterpriseServerContext>();
+            var db = dbContextFactory.Create();
             var (weekStart, weekEnd) = db.OpenCryptoKey(() =>
             {
                 var firstRequest = db.CheckInApprovalRequests
@@ -513,7 +513,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                     .ThenInclude(te => te.Account)
                     .FirstOrDefault(x => headRequestIds.Contains(x.Id) && x.TimeEntryPoint != null && x.TimeEntryPoint.TimeEntry != null);
 
-                if (firstRequest?.TimeEntryPoint?.TimeEntry?.Date == null)
+                if (firstRequest?.TimeEntryPoint?.TimeEntry?.StartDate == null)
                 {
                     // Fallback to current week
                     var now = DateTime.Now;
@@ -528,9 +528,9 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 // TimeEntryPoint.Date is used as is. The Monday of that local date starts the
                 // Mon–Sun range.
                 var timeEntryDate = db.OpenCryptoKey(() =>
-                    firstRequest.TimeEntryPoint!.TimeEntry!.Account!.ExchangeOrganization!.TimeZone == null
+                    OrganizationTimeZone(firstRequest.TimeEntryPoint!.TimeEntry!.Account!) == null
                     ? firstRequest.TimeEntryPoint.Date
-                    : firstRequest.TimeEntryPoint.TimeEntry.Date.ToAccountTimeZone(firstRequest.TimeEntryPoint!.TimeEntry!.Account!.ExchangeOrganization!.TimeZone!));
+                    : ToAccountTimeZone(firstRequest.TimeEntryPoint.TimeEntry.StartDate, OrganizationTimeZone(firstRequest.TimeEntryPoint!.TimeEntry!.Account!)!));
                 var dow = (int)timeEntryDate.DayOfWeek;
                 var mon = dow == 0 ? timeEntryDate.AddDays(-6) : timeEntryDate.AddDays(1 - dow);
                         return (mon.Date, mon.Date.AddDays(6));
@@ -539,12 +539,12 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             // User, organization, week and ids are copied into locals so the work inside Task.Run
             // reads no securityContext state.
             var capturedUserId = securityContext.User.UserId;
-            var capturedOrgId = securityContext.User.OrganizationId;
+            var capturedOrgId = 0; // one context serves every organization here (the principal holds no OrganizationId)
             var capturedWeekStart = weekStart;
             var capturedWeekEnd = weekEnd;
             var capturedCount = headRequestIds.Length;
             var capturedHeadRequestIds = headRequestIds;
-            var logger = Server.Core.OrganizationInformationManager.OrganizationsInformation[capturedOrgId].GetService<Microsoft.Extensions.Logging.ILogger<CheckInApprovalService>>();
+            var logger = new TaskManagerLogger(taskManager);
 
             // The Task.Run is awaited, so the caller waits until every recipient has been
             // processed. Exceptions are logged, not rethrown.
@@ -552,7 +552,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             {
                 try
                 {
-                    var db2 = Server.Core.OrganizationInformationManager.OrganizationsInformation[capturedOrgId].GetService<EnterpriseServerContext>();
+                    var db2 = dbContextFactory.Create();
 
                     // Get authorizers: seat-assigned users from CheckInPolicies + domain access users (OTP enabled)
                     var userIdsWithAccess = userController.GetDomainAccessUsers();
@@ -606,7 +606,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             if (headRequestIds.Length == 0) return;
 
             // Get the current week (Mon-Sun) that contains the first request's TimeEntryPoint
-            var db = Server.Core.OrganizationInformationManager.OrganizationsInformation[securityContext.User.OrganizationId].GetService<EnterpriseServerContext>();
+            var db = dbContextFactory.Create();
             var (weekStart, weekEnd, targetUserId) = db.OpenCryptoKey(() =>
             {
                 var firstRequest = db.CheckInApprovalRequests
@@ -627,9 +627,9 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 }
 
                 var timeEntryDate = db.OpenCryptoKey(() =>
-                    firstRequest.TimeEntryPoint!.TimeEntry!.Account!.ExchangeOrganization!.TimeZone == null
+                    OrganizationTimeZone(firstRequest.TimeEntryPoint!.TimeEntry!.Account!) == null
                     ? firstRequest.TimeEntryPoint.Date
-                    : firstRequest.TimeEntryPoint.TimeEntry.Date.ToAccountTimeZone(firstRequest.TimeEntryPoint!.TimeEntry!.Account!.ExchangeOrganization!.TimeZone!));
+                    : ToAccountTimeZone(firstRequest.TimeEntryPoint.TimeEntry.StartDate, OrganizationTimeZone(firstRequest.TimeEntryPoint!.TimeEntry!.Account!)!));
                 var dow = (int)timeEntryDate.DayOfWeek;
                 var mon = dow == 0 ? timeEntryDate.AddDays(-6) : timeEntryDate.AddDays(1 - dow);
                 var timeEntryPoint = firstRequest.TimeEntryPoint!;
@@ -644,12 +644,12 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 .Where(x => headRequestIds.Contains(x.Id))
                 .Select(x => x.Status)
                 .FirstOrDefault();
-            var capturedOrgId = securityContext.User.OrganizationId;
+            var capturedOrgId = 0; // one context serves every organization here (the principal holds no OrganizationId)
             var capturedWeekStart = weekStart;
             var capturedWeekEnd = weekEnd;
             var capturedCount = headRequestIds.Length;
-            var capturedUpdatedBy = userController.GetUser().DisplayName;
-            var logger = Server.Core.OrganizationInformationManager.OrganizationsInformation[capturedOrgId].GetService<Microsoft.Extensions.Logging.ILogger<CheckInApprovalService>>();
+            var capturedUpdatedBy = userController.GetUser(securityContext.User.UserId).GetFullName();
+            var logger = new TaskManagerLogger(taskManager);
 
             // No mail is sent when no head has a status.
             if (string.IsNullOrEmpty(capturedStatus))

@@ -235,7 +235,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                         new
                         {
                             UserId = key.UserId,
-                            Email = KeyCryptHelper.DecryptString(key.Email),
+                            Email = EnterpriseServerContext.CYNEDEXDecryptString(key.Email),
                             Language = string.IsNullOrEmpty(key.Language) ? "en" : key.Language!
                         })
                     .ToArray()
