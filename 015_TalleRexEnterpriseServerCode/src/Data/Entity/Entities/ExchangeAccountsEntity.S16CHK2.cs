@@ -2,8 +2,11 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     public partial class ExchangeAccountsEntity
     {
-        /// <summary>The panel user of the account as CheckInApprovalService.3 reads it: no 018 column links the two, so it is not mapped.</summary>
-        [global::System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        /// <summary>
+        /// The panel user the account is linked to (PeerId, 018 Migration4046's FK to Users), read through the UsersDecrypted
+        /// view, as CheckInApprovalService.3 reads a request owner's names.
+        /// </summary>
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(PeerId))]
         public UsersDecryptedEntity Users { get; set; }
     }
 }
