@@ -1,12 +1,19 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
+using TalleRex.EnterpriseServer.Base.CheckIn;
+using TalleRex.EnterpriseServer.Base.MailTemplate.Models;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.MailTemplate.Extensions;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Tasks;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn;
 
-// What CheckInApprovalService.2's two daily notifications call and this generation holds under no name (s16chk2).
+// What CheckInApprovalService.2's two daily notifications call and this generation held under no name (s16chk2).
 public partial class CheckInApprovalService
 {
     /// <summary>The organization's time zone: no 018 column holds one, so none is known and dates stay as stored (UTC).</summary>
@@ -17,13 +24,55 @@ public partial class CheckInApprovalService
         TimeZoneInfo.ConvertTime(date, TimeZoneInfo.FindSystemTimeZoneById(timeZone));
 
     /// <summary>
-    /// The grouped daily approval request mail (template DailyChangeRequestApprovalEmail): refused, as its #DailyEntries#
-    /// model (per requester: FullName, Email, Dates, LinkToApproveTime; per date: DateForApproval, Original/NewTotalHours)
-    /// is built nowhere in this generation.
+    /// Mails one recipient the grouped daily approval request (template DailyChangeRequestApprovalEmail): per employee the
+    /// pending dates of the given head requests with their original and new total hours, and a link to the approve screen
+    /// filtered to that employee's head requests. The week, count and organization are not in the template.
     /// </summary>
     private void SendGroupedApprovalEmailToRecipient(int recipientId, int requesterUserId, int[] headRequestIds,
-        DateTime weekStart, DateTime weekEnd, int count, int organizationId, EnterpriseServerContext db) =>
-        throw new NotSupportedException("DailyChangeRequestApprovalEmail: no builder of its DailyEntries model exists in this generation; the mail to user " + recipientId + " was not sent.");
+        DateTime weekStart, DateTime weekEnd, int count, int organizationId, EnterpriseServerContext db)
+    {
+        var template = userController.GetMailTemplate((int)eIdentity.SYSTEM_OBJECT_ID_PREDEFINED, "DailyChangeRequestApprovalEmail")
+            ?? throw new InvalidOperationException("Daily Change Request Approval mail template not found");
+        if (!template.Enable) return;
+
+        var recipient = db.OpenCryptoKey(() => db.UsersDecrypted.AsNoTracking().FirstOrDefault(x => x.UserID == recipientId));
+        if (string.IsNullOrEmpty(recipient?.Email)) return;
+
+        var entries = new Dictionary<int, DailyApprovalUserEntry>();
+        foreach (var headRequestId in headRequestIds)
+        {
+            var first = db.OpenCryptoKey(() => GetGroupRequests(db, headRequestId).FirstOrDefault());
+            var head = db.CheckInApprovalRequests.AsNoTracking().FirstOrDefault(x => x.Id == headRequestId);
+            if (first.Account == null || head == null) continue;
+
+            var (originalHours, newHours) = checkInHoursCalculationService.CalculateHoursRange(db, head);
+            if (!entries.TryGetValue(first.Account.AccountID, out var entry))
+            {
+                entry = new DailyApprovalUserEntry
+                {
+                    FullName = first.DecryptedDisplayName, Email = first.DecryptedEmail ?? string.Empty, AccountId = first.Account.AccountID,
+                    Dates = new List<DailyDateEntry>(), HeadRequestIds = new List<int>(), CheckIns = new List<CheckInEntryInfo>()
+                };
+                entries[first.Account.AccountID] = entry;
+            }
+            entry.HeadRequestIds.Add(headRequestId);
+            entry.Dates.Add(new DailyDateEntry
+            {
+                DateForApproval = first.TimeEntry.StartDate.ToString("MM/dd/yyyy"),
+                OriginalTotalHours = originalHours.GetValueOrDefault().ToString("F2"),
+                NewTotalHours = (newHours ?? originalHours.GetValueOrDefault()).ToString("F2"),
+                LinkToApproveTime = $"{GetPortalUrl()}/checkin/current?id={headRequestId}",
+                HeadRequestId = headRequestId
+            });
+        }
+        if (entries.Count == 0) return;
+        foreach (var entry in entries.Values)
+            entry.LinkToApproveTime = $"{GetPortalUrl()}/checkin/current?ids={string.Join(",", entry.HeadRequestIds)}";
+
+        var letter = new ApprovalNotificationLetter { User = new UserInfo { FirstName = recipient.FirstName }, DailyEntries = entries.Values.ToList() };
+        SendMessage(letter.GetTemplateHashtable(userController, _organizationController), template.Subject, template.HtmlBody,
+            template.From, recipient.Email, template.Priority);
+    }
 
     /// <summary>
     /// The daily approval result mail to the requester (template DailyChangeRequestApprovalEmailForUser): refused, as its
