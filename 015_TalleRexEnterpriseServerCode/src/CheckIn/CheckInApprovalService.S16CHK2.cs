@@ -75,12 +75,14 @@ public partial class CheckInApprovalService
     }
 
     /// <summary>
-    /// The daily approval result mail to the requester (template DailyChangeRequestApprovalEmailForUser): refused, as its
-    /// RequestUser/DayEntry model is built nowhere in this generation.
+    /// The daily approval result mail to the requester (template DailyChangeRequestApprovalEmailForUser): refused. The
+    /// template shows one request's date, original/final hours and check-ins (#RequestUser.DateForApproval#,
+    /// #DayEntry.CheckIns#), which this call is not handed (only the week, a count and the status) and 010's
+    /// ApprovalRequestUserInfo does not hold; nothing calls SendDailyApprovalResultForUserAsync in this generation.
     /// </summary>
     private void SendApprovalResultEmailToUser(int userId, string status, DateTime weekStart, DateTime weekEnd, int count,
         string updatedBy, int organizationId, EnterpriseServerContext db) =>
-        throw new NotSupportedException("DailyChangeRequestApprovalEmailForUser: no builder of its RequestUser/DayEntry model exists in this generation; the " + status + " result for account " + userId + " was not sent.");
+        throw new NotSupportedException("DailyChangeRequestApprovalEmailForUser: the request's date, hours and check-ins the template shows are not handed to this call; the " + status + " result for account " + userId + " was not sent.");
 
     /// <summary>The notifications' logger over the task log (this host hands the class no ILogger).</summary>
     private sealed class TaskManagerLogger(ITaskManager taskManager) : ILogger<CheckInApprovalService>
