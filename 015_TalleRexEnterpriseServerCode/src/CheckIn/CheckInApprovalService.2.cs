@@ -503,7 +503,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             if (headRequestIds.Length == 0) return;
 
             // Get the current week (Mon-Sun) that contains the first request's TimeEntryPoint
-            var db = dbContextFactory.Create();
+            using var db = dbContextFactory.Create();
             var (weekStart, weekEnd) = db.OpenCryptoKey(() =>
             {
                 var firstRequest = db.CheckInApprovalRequests
@@ -552,7 +552,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             {
                 try
                 {
-                    var db2 = dbContextFactory.Create();
+                    using var db2 = dbContextFactory.Create();
 
                     // Get authorizers: seat-assigned users from CheckInPolicies + domain access users (OTP enabled)
                     var userIdsWithAccess = userController.GetDomainAccessUsers();
@@ -606,7 +606,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             if (headRequestIds.Length == 0) return;
 
             // Get the current week (Mon-Sun) that contains the first request's TimeEntryPoint
-            var db = dbContextFactory.Create();
+            using var db = dbContextFactory.Create();
             var (weekStart, weekEnd, targetUserId) = db.OpenCryptoKey(() =>
             {
                 var firstRequest = db.CheckInApprovalRequests
