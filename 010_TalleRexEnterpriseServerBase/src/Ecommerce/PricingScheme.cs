@@ -14,6 +14,8 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce
         // The one-time scheme 041 Subscriptions_Add shows as free at a zero price; no line gives its number: next free one (s16portal guess).
         OneTime = 5,
         // 041 Details' name for a single price with no quantity intervals, which EcommerceDataProvider reads as NoPricing.
-        Flat = NoPricing
+        Flat = NoPricing,
+        // The never-ending scheme 041 Subscriptions_Buy shows as free at a zero price; no line gives its number: next free one (s16portal guess).
+        Forever = 6
     }
 }

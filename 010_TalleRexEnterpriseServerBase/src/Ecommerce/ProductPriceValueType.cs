@@ -6,6 +6,8 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce
     public enum ProductPriceValueType
     {
         Price = 0,
-        SetupFee = 1
+        SetupFee = 1,
+        // The overridden total price 041 Subscriptions_Edit sets; no line gives its number: next free one (s16portal guess).
+        TotalPrice = 2
     }
 }

@@ -12,7 +12,7 @@ using TalleRex.Extensions;
 using TalleRex.Portal.Ecommerce.Code;
 using TalleRex.WebPortal;
 using TalleRex.WebPortal.Models;
-using Loops = TalleRex.Extensions.Loops;
+using Product = TalleRex.EnterpriseServer.Base.Ecommerce.Product;
 
 namespace TalleRex.Portal.Ecommerce
 {
@@ -421,7 +421,7 @@ namespace TalleRex.Portal.Ecommerce
             // These are the products directly in the chosen category. When there are none, the
             // cards fall back to all subcategory products and the "All" subcategory is marked
             // current.
-            var addonsToBind = prodsByCats.SingleOrDefault(x => x.CategoryName == parentCategory.Name)?.Items.ToArray()
+            var addonsToBind = prodsByCats.SingleOrDefault(x => x.CategoryName == parentCategory.Name).Items?.ToArray()
                                ?? new IGrouping<int, AddonProduct>[0];
 
             hdnAddonsCurrentSubcategory.Value = string.Empty;

@@ -19,7 +19,7 @@ namespace TalleRex.Portal.Ecommerce
         private EcSubscriptionBillingAddress _subscriptionBillingAddress;
 
         protected EnableAsyncTasksSupport asyncTasks;
-        protected SubscriptionsBriefInfo briefInfo;
+        protected UserControls.SubscriptionsBriefInfo briefInfo;
         protected SubscriptionTab subscripitonTab;
         protected Label lblCaption;
         protected TalleRex.Portal.UserControls.SimpleMessageBox messageBox;
@@ -265,7 +265,7 @@ namespace TalleRex.Portal.Ecommerce
 
         private void RefreshImage()
         {
-            Product product = ES.Services.Ecommerce.GetEcProduct(PlanId);
+            var product = ES.Services.Ecommerce.GetEcProduct(PlanId);
             imgProduct.FileId = product?.ImageId;
             lblProductDescription.Text = product?.Description;
         }

@@ -1,0 +1,73 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Ecommerce.Subscriptions_Edit" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="SubscriptionsBriefInfo" Src="~/DesktopModules/Ecommerce/UserControls/SubscriptionsBriefInfo.ascx" %>
+<%@ Register TagPrefix="uc" TagName="SubscriptionTab" Src="~/DesktopModules/Ecommerce/UserControls/SubscriptionTab.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="ImageUpload" Src="~/DesktopModules/UserControls/ImageUpload.ascx" %>
+<%@ Register TagPrefix="uc" TagName="PaymentProfilePopup" Src="~/DesktopModules/ExchangeServer/UserControls/PaymentProfilePopup.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls.Locations" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<uc:SubscriptionsBriefInfo ID="briefInfo" runat="server" />
+<uc:SubscriptionTab ID="subscripitonTab" runat="server" />
+<asp:Label ID="lblCaption" runat="server" Text="Caption" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<tr:SimpleButton ID="btnOfflinePayment" runat="server" OnClick="btnOfflinePayment_Click" />
+<tr:SimpleButton ID="btnAdjustBalance" runat="server" OnClick="btnAdjustBalance_Click" />
+<tr:SimpleButton ID="btnRefund" runat="server" OnClick="btnRefund_Click" />
+<tr:SimpleButton ID="btnReactivate" runat="server" OnClick="btnReactivate_Click" />
+<tr:SimpleButton ID="btnCancelSubscription" runat="server" OnClick="btnCancelSubscription_Click" />
+<tr:CollapsiblePanel ID="secGeneral" runat="server" />
+<asp:Panel ID="pnlGeneral" runat="server" />
+<asp:Label ID="lblDescription" runat="server" Text="Description" />
+<uc:ImageUpload ID="imgProduct" runat="server" />
+<asp:Label ID="lblProductDescription" runat="server" Text="Product Description" />
+<asp:Label ID="lblTerm" runat="server" Text="Term" />
+<asp:Label ID="lblTermValue" runat="server" Text="Term Value" />
+<asp:LinkButton ID="btnChangeTerm" runat="server" />
+<div id="rowQuantity" runat="server"></div>
+<asp:Label ID="lblQuantity" runat="server" Text="Quantity" />
+<asp:Label ID="lblQuantityValue" runat="server" Text="Quantity Value" />
+<asp:LinkButton ID="btnChangeQuantity" runat="server" />
+<div id="rowUnitPrice" runat="server"></div>
+<asp:Label ID="lblUnitPrice" runat="server" Text="Unit Price" />
+<div id="divUnitPriceReadonly" runat="server"></div>
+<asp:Label ID="lblUnitPriceValue" runat="server" Text="Unit Price Value" />
+<asp:LinkButton ID="linkOverrideUnitPrice" runat="server" />
+<div id="divUnitPriceEditable" runat="server"></div>
+<asp:TextBox ID="txtOverriddenUnitPrice" runat="server" />
+<asp:LinkButton ID="linkOverrideUnitPriceOk" runat="server" />
+<asp:LinkButton ID="linkOverrideUnitPriceCancel" runat="server" />
+<asp:LinkButton ID="linkOverrideUnitPriceReset" runat="server" />
+<asp:Label ID="lblPrice" runat="server" Text="Price" />
+<div id="divPriceReadonly" runat="server"></div>
+<asp:Label ID="lblPriceValue" runat="server" Text="Price Value" />
+<asp:LinkButton ID="linkOverridePrice" runat="server" />
+<div id="divPriceEditable" runat="server"></div>
+<asp:TextBox ID="txtOverriddenPrice" runat="server" />
+<asp:LinkButton ID="linkOverridePriceOk" runat="server" />
+<asp:LinkButton ID="linkOverridePriceCancel" runat="server" />
+<asp:LinkButton ID="linkOverridePriceReset" runat="server" />
+<div id="rowTotalRevenue" runat="server"></div>
+<asp:Label ID="lblTotalRevenue" runat="server" Text="Total Revenue" />
+<asp:Label ID="lblTotalRevenueValue" runat="server" Text="Total Revenue Value" />
+<div id="rowCurrentBalance" runat="server"></div>
+<asp:Label ID="lblCurrentBalance" runat="server" Text="Current Balance" />
+<asp:Label ID="lblCurrentBalanceValue" runat="server" Text="Current Balance Value" />
+<div id="rowPaymentProfile" runat="server"></div>
+<asp:Label ID="lblPaymentProfile" runat="server" Text="Payment Profile" />
+<asp:DropDownList ID="ddlPaymentProfile" runat="server" />
+<asp:RequiredFieldValidator ID="valRequiredPaymentProfile" runat="server" ControlToValidate="txtOverriddenUnitPrice" />
+<uc:PaymentProfilePopup ID="paymentProfilePopup" runat="server" />
+<div id="rowNextBillingAt" runat="server"></div>
+<asp:Label ID="lblNextBillingAt" runat="server" Text="Next Billing At" />
+<asp:Label ID="lblNextBillingAtValue" runat="server" Text="Next Billing At Value" />
+<div id="rowCanceled" runat="server"></div>
+<asp:Label ID="lblCanceledValue" runat="server" Text="Canceled Value" />
+<asp:LinkButton ID="btnDoNotCancel" runat="server" OnClick="btnDoNotCancel_Click" />
+<tr:CollapsiblePanel ID="secBillingAddress" runat="server" />
+<asp:Panel ID="pnlBillingAddress" runat="server" />
+<tr:LocationAddress ID="locationAddress" runat="server" />
+<asp:Label ID="lblBillingEmail" runat="server" Text="Billing Email" />
+<tr:EmailControl ID="txtBillingEmail" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
