@@ -225,7 +225,7 @@ namespace TalleRex.Portal.Ecommerce
                     Domains = o.Value.Domains,
                     PriceId = o.Value.PriceId,
                     OverridenPrice = o.Value.OverridenPrice,
-                })).Select(o1 => new
+                }).Select(o1 => new
                 {
                     PlanId = o1.Item.PlanId,
                     Name = o1.Item.Name + (o1.IsDomain ? " (" + string.Join(", ", o1.Domains.Select(o2 => o2.Name)) + ")" : ""),
@@ -234,7 +234,7 @@ namespace TalleRex.Portal.Ecommerce
                     SubtotalVal = o1.Item.Prices.First(o => o.PriceId == o1.PriceId).GetPrice(o1.Qty, o1.OverridenPrice, o1.Domains?.Count(o2 => o2.IsPrivate) ?? 0),
                     TermValue = o1.Item.Prices.FirstOrDefault(o => o.PriceId == o1.PriceId).Name,
                     NextBilling = DateTime.Parse(txtNextBillingAt.Text)
-                }).Where(o => o != null).ToArray();
+                })).Where(o => o != null).ToArray();
 
             repeaterCart.DataSource = orderItems.Select(o => new
             {

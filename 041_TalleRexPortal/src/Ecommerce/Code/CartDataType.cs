@@ -9,6 +9,9 @@ namespace TalleRex.Portal.Ecommerce.Code
     public enum CartDataType
     {
         General,
-        ChangeQty
+        ChangeQty,
+        // Subscriptions_Add_Summary clears the cart it read (ChangeQty or General) under these names.
+        Qty = ChangeQty,
+        New = General
     }
 }

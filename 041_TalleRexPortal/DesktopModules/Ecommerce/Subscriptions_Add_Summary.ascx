@@ -1,0 +1,44 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Ecommerce.Subscriptions_Add_Summary" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls.Locations" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<asp:Wizard ID="wizard" runat="server" OnNextButtonClick="wizard_NextButtonClick" OnFinishButtonClick="wizard_FinishButtonClick" />
+<asp:Wizard ID="wz_stepBillingAddress" runat="server"><WizardSteps><asp:WizardStep ID="stepBillingAddress" runat="server"></asp:WizardStep></WizardSteps></asp:Wizard>
+<tr:CollapsiblePanel ID="secBillingAddress" runat="server" />
+<asp:Panel ID="pnlBillingAddress" runat="server" />
+<tr:LocationAddress ID="locationAddress" runat="server" />
+<asp:Label ID="lblBillingEmail" runat="server" Text="Billing Email" />
+<tr:EmailControl ID="txtBillingEmail" runat="server" />
+<asp:Wizard ID="wz_stepSummary" runat="server"><WizardSteps><asp:WizardStep ID="stepSummary" runat="server"></asp:WizardStep></WizardSteps></asp:Wizard>
+<tr:CollapsiblePanel ID="secGeneral" runat="server" />
+<asp:Panel ID="pnlGeneral" runat="server" />
+<div id="rowPaymentProfile" runat="server"></div>
+<asp:Label ID="lblPaymentProfile" runat="server" Text="Payment Profile" />
+<asp:DropDownList ID="ddlPaymentProfile" runat="server" />
+<a id="lnkPaymentProfileEdit" runat="server"></a>
+<a id="lnkPaymentProfileCreate" runat="server"></a>
+<asp:LinkButton ID="lnkPaymentProfileRefresh" runat="server" />
+<asp:Label ID="lblOneTimePayment" runat="server" Text="One Time Payment" />
+<asp:Label ID="lblOneTimePaymentValue" runat="server" Text="One Time Payment Value" />
+<asp:Label ID="lblNextBillingAt" runat="server" Text="Next Billing At" />
+<asp:Label ID="lblNextBillingAtValue" runat="server" Text="Next Billing At Value" />
+<asp:TextBox ID="txtNextBillingAt" runat="server" />
+<asp:RequiredFieldValidator ID="valRequiredNextBillingAt" runat="server" ControlToValidate="txtNextBillingAt" />
+<asp:Label ID="lblRecurringPayment" runat="server" Text="Recurring Payment" />
+<asp:Label ID="lblRecurringPaymentValue" runat="server" Text="Recurring Payment Value" />
+<asp:Label ID="lblConfirmationEmail" runat="server" Text="Confirmation Email" />
+<asp:Label ID="lblConfirmationEmailValue" runat="server" Text="Confirmation Email Value" />
+<asp:Label ID="lblTotal" runat="server" Text="Total" />
+<asp:Label ID="lblTotalPriceValue" runat="server" Text="Total Price Value" />
+<div id="divCart" runat="server"></div>
+<table><tr><td id="cellSpace" runat="server"></td></tr></table>
+<asp:Label ID="lblSpace" runat="server" Text="Space" />
+<asp:Label ID="lblTerm" runat="server" Text="Term" />
+<asp:Label ID="lblCurCh" runat="server" Text="Cur Ch" />
+<asp:Label ID="lblPrice" runat="server" Text="Price" />
+<asp:Label ID="lblQuantity" runat="server" Text="Quantity" />
+<asp:Label ID="NextBilling" runat="server" />
+<asp:Label ID="lblSubtotal" runat="server" Text="Subtotal" />
+<asp:Repeater ID="repeaterCart" runat="server" />
