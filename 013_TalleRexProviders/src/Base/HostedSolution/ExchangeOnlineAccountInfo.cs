@@ -33,7 +33,11 @@ namespace TalleRex.Providers.Base.HostedSolution
         // Mailbox states 041 ExchangeMailboxesDataTable names; no line gives its number: next free one (s16portal guess).
         PendingArchiving = 14,
         MailboxRemovingInProgress = 15,
-        MailboxArchived = 16
+        MailboxArchived = 16,
+        // Archiving states 041 OrganizationUserArchives sets and reads while a scheduled archive runs; no line gives its number: next free one (s16portal guess).
+        ArchivingOnpremise = 17,
+        ArchivingOnline = 18,
+        ArchivingOnlineAndOnpremise = 19
     }
 
     #endregion

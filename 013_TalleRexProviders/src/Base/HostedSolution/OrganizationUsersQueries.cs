@@ -111,6 +111,9 @@ namespace TalleRex.Providers.Base.HostedSolution
         public ExchangeAccountArchiveTypes Type { get; set; }
 
         public long Size { get; set; }
+
+        // Column ID of ExchangeAccountsArchives (018), which GetExchangeAccountArchives returns; 041 OrganizationUserArchives downloads by it.
+        public int Id { get; set; }
     }
 
     /// <summary>A pending password change of an account (table Exchange_AccountsPasswordChangeRequests).</summary>

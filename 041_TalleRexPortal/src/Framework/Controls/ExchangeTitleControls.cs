@@ -32,13 +32,15 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
     {
         public OrganizationUser User { get; set; }
 
-        public string DisplayName => User?.DisplayName;
+        // The heading's name where a page sets it without a user (OrganizationUserArchives, for a deleted user).
+        public System.Web.UI.WebControls.Literal DisplayName { get; } = new System.Web.UI.WebControls.Literal();
 
         protected override void Render(HtmlTextWriter writer)
         {
-            if (User == null) return;
+            if (User == null && string.IsNullOrEmpty(DisplayName.Text)) return;
             writer.RenderBeginTag(HtmlTextWriterTag.H3);
-            writer.WriteEncodedText(User.DisplayName ?? User.AccountName ?? "");
+            writer.WriteEncodedText(User?.DisplayName ?? User?.AccountName ?? DisplayName.Text ?? "");
+            if (User == null) { writer.RenderEndTag(); return; }
             if (!string.IsNullOrEmpty(User.UserPrincipalName))
             {
                 writer.Write(" <small>");
