@@ -363,6 +363,10 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices
         Users = User,
         SharedMailbox = Mailbox,
         SecurityGroups = SecurityGroup,
-        DistributionLists = DistributionList
+        DistributionLists = DistributionList,
+        // The plural names 041 ExchangeOnlineTransportRuleEdit tags its account groups with (the Descriptions above).
+        Mailboxes = Mailbox,
+        Distribution_Groups = DistributionList,
+        Contacts = Contact
     }
 }

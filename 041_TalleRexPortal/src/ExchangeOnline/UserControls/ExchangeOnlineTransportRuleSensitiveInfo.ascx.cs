@@ -10,6 +10,7 @@ namespace TalleRex.Portal.ExchangeOnline.UserControls {
 
     using TalleRex.Portal.UserControls;
     using TalleRex.Providers.ExchangeOnlineServices;
+    using ExchangeOnlineDataClassification = TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineDataClassification;
 
     public partial class ExchangeOnlineTransportRuleSensitiveInfo : Portal.UserControls.ItemsGridBase<ExchangeOnlineTransportSensitiveInfoParameter>
     {
