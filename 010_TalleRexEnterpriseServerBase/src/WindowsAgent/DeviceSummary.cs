@@ -147,15 +147,29 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public int Count { get; set; }
     }
 
-    /// <summary>A device's DEX event counts over a period (GetDeviceDexEventCounts, which no class of the server implements yet).</summary>
+    /// <summary>A device's DEX event counts over a period (GetDeviceDexEventCounts), counted by the group its GroupBy names.</summary>
     [Serializable]
     public class DexEventCounts
     {
+        public int DeviceId { get; set; }
+        public DateTime From { get; set; }
+        public DateTime To { get; set; }
+        public string GroupBy { get; set; }
+        public int Total { get; set; }
+        public DexCategoryCount[] Groups { get; set; }
     }
 
-    /// <summary>An organization's settings for deploying the agent through Intune (no class of the server implements their get and set yet).</summary>
+    /// <summary>An organization's settings for deploying the agent through Intune.</summary>
     [Serializable]
     public class WindowsAgentIntuneDeploySettingsView
     {
+        // WindowsAgentIntuneDeploySettings without the userless key itself.
+        public string UserlessDomain { get; set; }
+        public DateTime? UserlessCreatedUtc { get; set; }
+        public DateTime? UserlessExpirationUtc { get; set; }
+        public bool IsUserlessExpired { get; set; }
+        public bool AssignRequiredAllDevices { get; set; }
+        public bool AssignRequiredAllUsers { get; set; }
+        public bool LinkToEsp { get; set; }
     }
 }
