@@ -95,7 +95,7 @@ public static partial class EsMapper
 
         public static partial SharepointOnlineOneDriveShortcutsEntity ToSharepointOnlineOneDriveShortcutsEntity(SharepointOnlineOneDriveShortcut source);
         
-        public static partial VeeamO365Job ToVeeamO365Job(VeeamO365JobsEntity source);
+        public static partial VeeamO365Job ToVeeamO365Job(this VeeamO365JobsEntity source);
         public static partial VeeamO365JobsEntity ToVeeamO365JobsEntity(VeeamO365Job source);
         
         /// <summary>
@@ -103,14 +103,14 @@ public static partial class EsMapper
         /// explicitly in each direction.
         /// </summary>
         [MapProperty(nameof(VeeamO365JobSessionsEntity.VeeamO365JobSessionLogs), nameof(VeeamO365JobSession.Logs))]
-        public static partial VeeamO365JobSession ToVeeamO365JobSession(VeeamO365JobSessionsEntity source);
+        public static partial VeeamO365JobSession ToVeeamO365JobSession(this VeeamO365JobSessionsEntity source);
         [MapProperty(nameof(VeeamO365JobSession.Logs), nameof(VeeamO365JobSessionsEntity.VeeamO365JobSessionLogs))]
         public static partial VeeamO365JobSessionsEntity ToVeeamO365JobSessionsEntity(VeeamO365JobSession source);
         
-        public static partial VeeamO365JobSessionLog ToVeeamO365JobSessionLog(VeeamO365JobSessionLogsEntity source);
+        public static partial VeeamO365JobSessionLog ToVeeamO365JobSessionLog(this VeeamO365JobSessionLogsEntity source);
         public static partial VeeamO365JobSessionLogsEntity ToVeeamO365JobSessionLogsEntity(VeeamO365JobSessionLog source);
         
-        public static partial VeeamO365JobSessionObject ToVeeamO365JobSessionObject(VeeamO365JobSessionObjectsEntity source);
+        public static partial VeeamO365JobSessionObject ToVeeamO365JobSessionObject(this VeeamO365JobSessionObjectsEntity source);
         public static partial VeeamO365JobSessionObjectsEntity ToVeeamO365JobSessionObjectsEntity(VeeamO365JobSessionObject source);
 
         public static partial CustomField ToCustomField(CustomFieldsEntity source);

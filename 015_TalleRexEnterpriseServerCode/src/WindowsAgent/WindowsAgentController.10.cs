@@ -22,7 +22,7 @@ public partial class WindowsAgentController : IWindowsAgentController
     #region Devices
 
     public TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceInfoBase
-GetDevice(Guid guid, bool withInfo, int? orgItemId = null)
+GetDevice(Guid guid, bool withInfo = false, int? orgItemId = null)
     {
         _securityContext.CheckAccess();
         if (orgItemId > 0)
@@ -48,7 +48,7 @@ GetDevice(Guid guid, bool withInfo, int? orgItemId = null)
 
     }
 
-    public TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceInfo GetDevice(int id, bool withInfo, bool clearPasswords = false)
+    public TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceInfo GetDevice(int id, bool withInfo = false, bool clearPasswords = false)
     {
         _securityContext.CheckAccess();
         var reader = _windowsAgentDataProvider.GetDevice(id, withInfo);

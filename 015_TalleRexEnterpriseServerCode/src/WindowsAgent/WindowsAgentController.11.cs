@@ -433,7 +433,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             {
                 // A missing rollup is not a reason to abort the recommendation: the
                 // complaint alone can still pick a profile.
-                Log.WriteWarning($"Could not read the yearly rollup of device {deviceId} for a profile recommendation: {ex.Message}");
+                TalleRex.Base.Log.Log.WriteWarning($"Could not read the yearly rollup of device {deviceId} for a profile recommendation: {ex.Message}");
             }
 
             // Events after the rollup's ingest window are read live. A rollup that has fallen
@@ -481,7 +481,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             }
             catch (Exception ex)
             {
-                Log.WriteWarning($"Could not read recent DEX events of device {device.Id} for a profile recommendation: {ex.Message}");
+                TalleRex.Base.Log.Log.WriteWarning($"Could not read recent DEX events of device {device.Id} for a profile recommendation: {ex.Message}");
                 return null;
             }
         }

@@ -17,7 +17,6 @@ using TalleRex.EnterpriseServer.Code.ExchangeServer;
 using TalleRex.EnterpriseServer.Code.MailTemplate;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.Packages;
-using TalleRex.EnterpriseServer.Code.StorageSpaces;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.EnterpriseServer.Code.WindowsAgent.Services;
@@ -48,6 +47,8 @@ using OpenAI;
 using OpenAI.Chat;
 using Microsoft.Extensions.Hosting;
 using Attachment = global::System.Net.Mail.Attachment;
+using Workbook = DocumentFormat.OpenXml.Spreadsheet.Workbook;
+using UserSettings = TalleRex.EnterpriseServer.Base.Users.UserSettings;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 {

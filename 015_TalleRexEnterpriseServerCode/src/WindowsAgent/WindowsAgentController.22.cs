@@ -43,7 +43,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                     var currentSetting = this.GetWinAgentSettingsByDeviceGuid(device.Guid, false);
                     
                     this._windowsAgentDataProvider.SetDeviceWinAgentSettings(deviceId, settingId);
-                    this.AddDeviceCommand(deviceId, new RepairSettingsCommand() { Settings = this.GetOrgDeviceSettings(settings, device.Guid, settings.ItemId) }, true, null, this.GetSettingsCommandExpiredDateTimeUtc());
+                    this.AddDeviceCommand(deviceId, new RepairSettingsCommand() { Settings = this.GetOrgDeviceSettings(settings, device.Guid, settings.ItemId) }, true, null, GetSettingsCommandExpiredDateTimeUtc());
                     await this._microsoftOnlineServicesController.Value.ChangeDeviceGroup(device, currentSetting, settingId.Value);
                     StartDevicesGroupSync(new[] { device.ItemID }, $"device Id={deviceId} moved to device profile Id={settingId.Value}");
                 }
@@ -212,7 +212,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             catch (Exception ex)
             {
                 // The settings request must not fail over this diagnostic. A ring that is off is the safe default.
-                Log.WriteWarning($"Could not resolve the process ring for device {deviceGuid}; it stays off: {ex.Message}");
+                TalleRex.Base.Log.Log.WriteWarning($"Could not resolve the process ring for device {deviceGuid}; it stays off: {ex.Message}");
                 settings.DiagnosticsProcessRing = ProcessRingMode.Off;
                 settings.DiagnosticsProcessRingSize = 0;
             }

@@ -379,7 +379,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                 }
 
                 // Zero or a negative business error code: what refused the queueing is worth a line.
-                Log.WriteError(
+                TalleRex.Base.Log.Log.WriteError(
                     $"Could not queue the diagnosis of bundle {delivery.BundleId}; no diagnosis will run for it.",
                     new InvalidOperationException($"CreateOneTimeTask returned {createResultCode.ToString(CultureInfo.InvariantCulture)}."));
 
@@ -389,7 +389,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             {
                 // Any exception, including a missing organization or device, is logged and turned
                 // into false, so the caller falls back to mailing.
-                Log.WriteError(
+                TalleRex.Base.Log.Log.WriteError(
                     $"Could not queue the diagnosis of bundle {delivery.BundleId}; no diagnosis will run for it.",
                     ex);
 
@@ -480,7 +480,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             }
             catch (Exception ex)
             {
-                Log.WriteError($"Failed to audit the analysis of diagnostic bundle {bundleId}", ex);
+                TalleRex.Base.Log.Log.WriteError($"Failed to audit the analysis of diagnostic bundle {bundleId}", ex);
             }
         }
 

@@ -21,6 +21,32 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
     // scheduler tasks) and the parts beside them; the guesses are listed in /tmp/brief/s16/s16waa-guesses.txt.
     public partial class WindowsAgentController
     {
+        // The settings-catalog rows of the given ids, by id (.2's template edits check and rebuild settings with them).
+        private async Task<Dictionary<int, IntuneSettingsCatalogEntity>> LoadCatalog(IEnumerable<int> ids)
+        {
+            var idList = ids.Distinct().ToList();
+            await using var dbContext = _dbContextFactory.Create();
+            return await dbContext.IntuneSettingsCatalog.AsNoTracking()
+                .Where(c => idList.Contains(c.Id))
+                .ToDictionaryAsync(c => c.Id);
+        }
+
+        // .2 reads its entities through DataContext: a context of the controller's factory.
+        private EnterpriseServerContext DataContext => _dataContext ??= _dbContextFactory.Create();
+        private EnterpriseServerContext _dataContext;
+
+        // .2 loads a long id list in pages (so no single Contains query grows too large) through this helper.
+        private static class DataAccessHelperCommon
+        {
+            public static async Task<List<T>> GetEntitiesInBatchsAsync<T>(IEnumerable<int> ids, Func<List<int>, Task<List<T>>> loadPage, int pageSize)
+            {
+                var result = new List<T>();
+                foreach (var page in ids.Distinct().Chunk(pageSize))
+                    result.AddRange(await loadPage(page.ToList()));
+                return result;
+            }
+        }
+
         // The parts call AddDeviceCommand(deviceId, command) and with expiryUtcTime:/isDeleteOnCommandExpired:/
         // commandExpiredDateTimeUtc:; the one written (.14) takes allowMulitpleForDevice (it does not read it)
         // and expiryTimeUtc.
@@ -145,7 +171,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             var orderBy = (filter.OrderBy ?? string.Empty).Trim();
             var desc = orderBy.EndsWith(" desc", StringComparison.OrdinalIgnoreCase);
             var column = orderBy.Split(' ')[0].ToLowerInvariant();
-            query = column switch
+            var ordered = column switch
             {
                 "lastheartbeat" => desc ? query.OrderByDescending(d => d.LastHeartbeat) : query.OrderBy(d => d.LastHeartbeat),
                 "friendlyname" => desc ? query.OrderByDescending(d => d.FriendlyName) : query.OrderBy(d => d.FriendlyName),
@@ -155,7 +181,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                 "devicetype" => desc ? query.OrderByDescending(d => d.DeviceType) : query.OrderBy(d => d.DeviceType),
                 _ => desc ? query.OrderByDescending(d => d.Name) : query.OrderBy(d => d.Name),
             };
-            query = query.ThenBy(d => d.ID);
+            query = ordered.ThenBy(d => d.ID);
 
             if (filter.PageSize > 0)
                 query = query.Skip(Math.Max(filter.PageIndex, 0) * filter.PageSize).Take(filter.PageSize);
@@ -503,7 +529,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                 itemId = device.ItemID;
             }
 
-            await SetAzureAdMigrationStatus(deviceGuid, status, $"By {_securityContext.User?.Username}", itemId);
+            await SetAzureAdMigrationStatus(deviceGuid, status, $"By {_securityContext.User?.Identity?.Name}", itemId);
             return true;
         }
 
