@@ -85,5 +85,30 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public string AutoDiagnosisExclusionReason { get; set; }
         public string AutoDiagnosisExclusionUpdatedBy { get; set; }
         public DateTime? AutoDiagnosisExclusionUpdatedOnUtc { get; set; }
+
+        // Named by 015's WindowsAgentController.15 (the Veeam command's database type; who last changed the exclusion).
+        public VeeamDatabaseType VeeamDatabaseType { get; set; }
+        public int? AutoDiagnosisExclusionUpdatedByUserId { get; set; }
+
+        /// <summary>
+        /// The secrets this save keeps (SecretFields: sent as the mask, or blank with their UseExisting flag) whose
+        /// connection target differs from the stored settings' (targets compared trimmed, without a trailing slash,
+        /// ignoring case).
+        /// </summary>
+        public string[] KeptSecretsWithChangedTarget(DeviceSettings stored)
+        {
+            if (stored == null) return new string[0];
+            var secrets = new (string Name, string Stored, string[] Targets, string[] StoredTargets)[]
+            {
+                (nameof(AdPass), stored.AdPass, new[] { AdLogin }, new[] { stored.AdLogin }),
+                (nameof(VeeamPass), stored.VeeamPass, new[] { VeeamServer, VeeamDb, VeeamLogin }, new[] { stored.VeeamServer, stored.VeeamDb, stored.VeeamLogin }),
+                (nameof(VeeamO365ApiPass), stored.VeeamO365ApiPass, new[] { VeeamO365ApiUrl, VeeamO365ApiLogin }, new[] { stored.VeeamO365ApiUrl, stored.VeeamO365ApiLogin }),
+            };
+            return secrets
+                .Where(s => !string.IsNullOrEmpty(s.Stored) && Common.SecretFields.Keeps(this, s.Name)
+                    && s.Targets.Where((t, i) => !string.Equals((t ?? "").Trim().TrimEnd('/'), (s.StoredTargets[i] ?? "").Trim().TrimEnd('/'), StringComparison.OrdinalIgnoreCase)).Any())
+                .Select(s => s.Name)
+                .ToArray();
+        }
     }
 }

@@ -16,5 +16,9 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public int ItemID { get; set; }
 
         public string UserPrincipalName { get; set; }
+
+        // Columns GetDeviceUsers also returns (DU.Name, E.DisplayName AS AccountDisplayName), read by WindowsAgentController .9/.21.
+        public string Name { get; set; }
+        public string AccountDisplayName { get; set; }
     }
 }

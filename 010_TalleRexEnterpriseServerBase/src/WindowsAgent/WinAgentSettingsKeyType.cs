@@ -9,5 +9,8 @@ public enum WinAgentSettingsKeyType
     Security,
     Other,
     Application,
-    Intune
+    Intune,
+    // Named by 015's WinAgentSettingsAiEdits (a key type of another generation; WinAgentSettingsKey.Type gives neither).
+    Int,
+    Text
 }

@@ -12,6 +12,10 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         Default = 99,
         // The names WindowsAgentDataProvider gives the global default profile and an item's own (custom) profile.
         Global = Default,
-        Item = Custom
+        Item = Custom,
+        // 015's WindowsAgentController.28 names the profile pinned to its devices Client (the custom profile);
+        // .21 keeps a Template apart from its parent (no stored profile has this type).
+        Client = Custom,
+        Template = 3
     }
 }

@@ -144,5 +144,8 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         {
             return Key + ": " + Value;
         }
+
+        /// <summary>Set with an empty secret Value: keep the stored secret (see WinAgentSettings.KeepExistingSecrets).</summary>
+        public bool UseExisting { get; set; }
     }
 }

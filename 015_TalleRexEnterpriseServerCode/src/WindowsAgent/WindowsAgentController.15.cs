@@ -265,7 +265,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             if (checkQuota && !this.CheckVeeamQuota(deviceId))
             {
                 info.VeeamEnabled = false;
-                info.VeeamDatabaseType = VeeamDatabaseType.Default;
+                info.VeeamDatabaseType = VeeamDatabaseType.MsSql;
                 info.VeeamServer = null;
                 info.VeeamDb = null;
                 info.VeeamLogin = null;
@@ -450,7 +450,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                                                 .ToArray();
 
                 if (accusedResourceGroups.Any(g => g.Name == "Office365ProfessionalPlus"))
-                    return O365Version.Professional;
+                    return O365Version.ProfessionalPlus;
 
                 if (accusedResourceGroups.Any(g => g.Name == "Office365Business"))
                     return O365Version.Business;

@@ -11,8 +11,6 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Code.Common;
 using Microsoft.Azure.Devices;
-using CollectionHelper = TalleRex.EnterpriseServer.Code.Helpers.CollectionHelper;
-using ConvertHelper = TalleRex.EnterpriseServer.Code.Helpers.ConvertHelper;
 
 using TalleRex.EnterpriseServer.Code.WindowsAgent.Services;
 
