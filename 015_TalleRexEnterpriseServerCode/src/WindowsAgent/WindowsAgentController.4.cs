@@ -322,7 +322,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                 var entity = new WindowsAutopilotTemplateEntity
                 {
                     ItemId = windowsAutopilotTemplate.ItemId,
-                    Type = (int)OptionalFeatureContract.WindowsAutoPilotTemplate,
+                    Type = (int)TalleRex.EnterpriseServer.Base.WindowsAgent.WindowsAutopilotTemplate.WindowsAutopilotTemplateType.Custom,
                     Name = windowsAutopilotTemplate.Name,
                     Description = windowsAutopilotTemplate.Description,
                     DeploymentMode = (int)windowsAutopilotTemplate.DeploymentMode,

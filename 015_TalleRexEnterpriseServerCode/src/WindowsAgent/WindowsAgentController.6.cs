@@ -243,7 +243,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                     // A log, not a diagnostic bundle.
                     { "IsBundle", false },
 
-                    { "Profile", DiagnosticCollectionProfile.Logs.ToString() }
+                    { "Profile", DiagnosticCollectionProfile.AgentLogs.ToString() }
                 };
 
                 subject = _packageController.Value.EvaluateTemplate(subject, ht);

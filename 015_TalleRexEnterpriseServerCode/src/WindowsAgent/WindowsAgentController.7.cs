@@ -97,7 +97,7 @@ public partial class WindowsAgentController : IWindowsAgentController
 		if (bundle == null)
 		{
 			// A missing bundle returns NotAuthorized rather than a not-found status.
-			return new DiagnosticBundleRedemption { Status = DiagnosticBundleRedemptionStatus.NotAuthorized };
+			return new DiagnosticBundleRedemption { Status = DiagnosticBundleRedemptionStatus.Invalid };
 		}
 
 		DeviceInfoLite device = GetDeviceLite(bundle.DeviceId);
@@ -289,9 +289,9 @@ public partial class WindowsAgentController : IWindowsAgentController
 			osCaption: deviceInfo?.OsCaption,
 			osBuildNumber: deviceInfo?.OsBuildNumber,
 			wuPolicyGpoManaged: deviceInfo?.WuPolicyGpoManaged,
-			hasPrimaryUserEligibleAccount: primaryUserEligibleAccountId.HasValue,
-			primaryUserAccountIsEligible: primaryUserEligibleAccountId.HasValue && eligibleAccountIds.Contains(primaryUserEligibleAccountId.Value),
-			ref cloudUpdateReadinessReasons);
+			hasResolvableUser: primaryUserEligibleAccountId.HasValue,
+			hasQualifyingLicense: primaryUserEligibleAccountId.HasValue && eligibleAccountIds.Contains(primaryUserEligibleAccountId.Value),
+			out cloudUpdateReadinessReasons);
 
 		// The log line is written when either the readiness or the reasons change;
 		// readinessChanged reports only a readiness change.

@@ -42,6 +42,11 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
                 .UsingEntity("NotificationGroupSchedules",
                     r => r.HasOne(typeof(NotificationGroupsEntity)).WithMany().HasForeignKey("NotificationGroupId"),
                     l => l.HasOne(typeof(ScheduleEntity)).WithMany().HasForeignKey("ScheduleId"));
+            modelBuilder.Entity<DeviceEntity>()
+                .HasMany(d => d.Application).WithMany(a => a.Device)
+                .UsingEntity("ApplicationsDevices",
+                    r => r.HasOne(typeof(ApplicationsEntity)).WithMany().HasForeignKey("ApplicationId"),
+                    l => l.HasOne(typeof(DeviceEntity)).WithMany().HasForeignKey("DeviceId"));
         }
     }
 }
