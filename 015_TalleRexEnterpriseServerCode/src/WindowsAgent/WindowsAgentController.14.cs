@@ -132,7 +132,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                                     CloudUpdateModeResolver.GetEffectiveMode(
                                         settings.CloudUpdateTemplateMode,
                                         customerDevice.CloudUpdateReadiness,
-                                        CloudUpdateFallbackModeEnum.Standard),
+                                        CloudUpdateFallbackModeEnum.WindowsUpdate),
                                     settings.CloudUpdateSettings);
 
                                 var reportInfo = JsonConvert.DeserializeObject<DeviceReportInfo>(customerDevice.Info);

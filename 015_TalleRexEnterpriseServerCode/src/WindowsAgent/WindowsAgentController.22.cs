@@ -274,8 +274,8 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             clone.CloudUpdateMode = CloudUpdateModeResolver.GetEffectiveMode(
                 settings.CloudUpdateTemplateMode,
                 readiness,
-                settings.CloudUpdateSettings?.FallbackMode ?? CloudUpdateFallbackModeEnum.Inherit);
-            clone.WsusServerEnabled = clone.CloudUpdateMode == CloudUpdateModeEnum.CloudUpdate;
+                settings.CloudUpdateSettings?.FallbackMode ?? CloudUpdateFallbackModeEnum.WindowsUpdate);
+            clone.WsusServerEnabled = clone.CloudUpdateMode == CloudUpdateModeEnum.Wsus;
             return clone;
         }
 

@@ -150,11 +150,11 @@ public partial class WindowsAgentController : IWindowsAgentController
             mode = CloudUpdateModeResolver.GetEffectiveMode(
                 automaticHealthModeSetting,
                 resolverUnknownReadiness,
-                cloudUpdateSettingsToDispatch?.FallbackMode ?? CloudUpdateFallbackModeEnum.Enable);
+                cloudUpdateSettingsToDispatch?.FallbackMode ?? CloudUpdateFallbackModeEnum.Wsus);
         }
 
         //Automatic health enabled?
-        var axcrAutomaticHealthEnabled = mode == CloudUpdateModeEnum.Cloud;
+        var axcrAutomaticHealthEnabled = mode == CloudUpdateModeEnum.Wsus;
         if (axcrAutomaticHealthEnabled)
         {
             if (settings[WinAgentSettingsKey.WsusServerTargetGroupEnabled].BoolValue == true)

@@ -49,12 +49,12 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 			var readiness = (CloudUpdateReadiness)entity.CloudUpdateReadiness;
 			// Falls back to NoLocalSolution when the settings or the fallback mode are missing.
 			var fallbackMode = settings[WinAgentSettingsKey.CloudUpdateSettings]
-				.Get<CloudUpdateSettings>()?.FallbackMode ?? CloudUpdateFallbackModeEnum.NoLocalSolution;
+				.Get<CloudUpdateSettings>()?.FallbackMode ?? CloudUpdateFallbackModeEnum.WindowsUpdate;
 
 			var effectiveMode = CloudUpdateModeResolver.GetEffectiveMode(updateMode, readiness, fallbackMode);
 			// A ring counts as assigned only in the expedite mode and only when a ring object id
 			// is set.
-			var updateRingAssigned = effectiveMode == CloudUpdateModeEnum.WindowsUpdatesKeptCurrentExpedite
+			var updateRingAssigned = effectiveMode == CloudUpdateModeEnum.Wufb
 				&& !string.IsNullOrEmpty(settings[WinAgentSettingsKey.AzureWindowsUpdateRingObjectId].StringValue);
 
 			return new AutopatchDeviceStatus

@@ -82,7 +82,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                     // The type's DisplayName is preferred over its TypeName so the audit line is
                     // readable, for example "item type 7 (Exchange)". A missing type id prints
                     // "(none)" and a missing type row prints "unknown".
-                    itemProof = $"item type {item.ItemTypeID?.ToString() ?? "(none)"} ({brandKey ?? "unknown"})";
+                    itemProof = $"item type {((int?)item.ItemTypeID)?.ToString() ?? "(none)"} ({brandKey ?? "unknown"})";
                 }
             }
 

@@ -47,6 +47,49 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             }
         }
 
+        // .8's GetMyDevices projects the account's devices with this and filters them by ItemId.
+        private static global::System.Linq.Expressions.Expression<Func<DeviceEntity, DeviceInfoExt>> MapDeviceInfoExt(int accountId)
+        {
+            return x => new DeviceInfoExt
+            {
+                ID = x.ID,
+                Guid = x.Guid,
+                ItemID = x.ItemID == null ? 0 : x.ItemID.Value,
+                Name = x.Name,
+                FriendlyName = x.FriendlyName,
+                LastHeartbeat = x.LastHeartbeat,
+                Deleted = x.Deleted,
+                IsRemoteAd = x.IsRemoteAd,
+                IoTName = x.IoTName,
+                OrganizationLocationId = x.OrganizationLocationId,
+                DeviceType = (DeviceType)x.DeviceType,
+                SettingId = x.SettingId,
+                AssetId = x.AssetId,
+                IntuneCompliantStatus = (IntuneCompliantStatus)x.IntuneCompliantStatus,
+                IpGeolocationDataId = x.IpGeolocationDataId,
+                DisableIpBasedLocation = x.DisableIpBasedLocation,
+                AzureAdMigrationStatus = (AzureAdMigrationStatus)x.AzureAdMigrationStatus,
+                PrimaryUserPrincipalName = x.PrimaryUserPrincipalName,
+                CloudUpdateReadiness = (CloudUpdateReadiness)x.CloudUpdateReadiness,
+                CloudUpdateReadinessReasons = (CloudUpdateReadinessReasons)x.CloudUpdateReadinessReasons,
+                IntuneLastSyncUtc = x.IntuneLastSyncUtc,
+            };
+        }
+
+        // A DeviceInfo with the organization item under the name .8's access filter reads.
+        private sealed class DeviceInfoExt : DeviceInfo
+        {
+            [Newtonsoft.Json.JsonIgnore, global::System.Text.Json.Serialization.JsonIgnore]
+            public int ItemId => ItemID;
+        }
+
+        // .9 refuses a registration on an item that is no organization with this: an access refusal like
+        // SecurityContext's (UnauthorizedAccessException), so callers treat it the same.
+        private sealed class ForbiddenAccessException : UnauthorizedAccessException
+        {
+            public ForbiddenAccessException(string message) : base(message) { }
+        }
+
         // The parts call AddDeviceCommand(deviceId, command) and with expiryUtcTime:/isDeleteOnCommandExpired:/
         // commandExpiredDateTimeUtc:; the one written (.14) takes allowMulitpleForDevice (it does not read it)
         // and expiryTimeUtc.

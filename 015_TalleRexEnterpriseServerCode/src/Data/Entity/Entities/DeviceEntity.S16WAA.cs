@@ -24,3 +24,21 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public global::System.DateTime? UpdatedDate { get; set; }
     }
 }
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    public partial class DeviceEntity
+    {
+        // Device.ApiKey (encrypted with dbo.NewFieldEncrypt; WindowsAgentController .9 reads it through NewFieldDecrypt).
+        public string ApiKey { get; set; }
+    }
+}
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    public partial class ServiceItemTypesEntity
+    {
+        // ServiceItemTypes.TypeName (the provider type; WindowsAgentController .9 names an item's type with it).
+        public string TypeName { get; set; }
+    }
+}
