@@ -25,6 +25,16 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         EndOfServicing = 15,
         PendingReboot = 16,
         Wifi = 17,
-        Wired = 18
+        Wired = 18,
+        // Names WindowsAgentController's settings-status buckets use (.36, .51); no stored selection carries them yet.
+        ConnectedStatus = 19,
+        ForOsVersionWithUpdateError = 20,
+        UnhealthyOsBelowSupported = 21,
+        ForOsVersionWithUpdateRequiredOrAvailable = 22,
+        ComplianceSla = 23,
+        ComplianceMaintenance = 24,
+        ComplianceUpdates = 25,
+        HasManagedWindowsUpdateIssues = 26,
+        HasWindowsUpdateErrors = 27
     }
 }

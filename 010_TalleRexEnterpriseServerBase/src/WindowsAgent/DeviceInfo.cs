@@ -50,5 +50,14 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public CloudUpdateTransitionStatus? CloudUpdateTransitionStatus { get; set; }
         public string CloudUpdateTransitionError { get; set; }
         public Guid? MsDefenderId { get; set; }
+        // DeviceFull's current-user and SLA columns and the cloud-update modes the devices grid shows (WindowsAgentController .36/.38).
+        public int CurrentUserId { get; set; }
+        public string CurrentUser { get; set; }
+        public bool IsJoinedToIntune { get; set; }
+        public bool IsOperationSystemMeetSla { get; set; }
+        public CloudUpdateModeEnum? IntendedCloudUpdateMode { get; set; }
+        public CloudUpdateModeEnum? EffectiveCloudUpdateMode { get; set; }
+        /// <summary>The signed-in user the agent reports, else the device's assigned user (the grids' user column).</summary>
+        public string GetCurrentUserDisplayText() => !string.IsNullOrEmpty(CurrentUser) ? CurrentUser : DeviceUser;
     }
 }

@@ -145,6 +145,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
     public class DeviceUpdateDiagnosticsResult
     {
         public int Count { get; set; }
+        public List<DeviceUpdateDiagnostic> Items { get; set; }
     }
 
     /// <summary>A device's DEX event counts over a period (GetDeviceDexEventCounts, which no class of the server implements yet).</summary>

@@ -62,5 +62,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
     public class DevicePropertyFilterModel
     {
         public DevicePropertyFilter Value { get; set; }
+        // The property value the filter matches (WindowsAgentController's property filter compares the column with it).
+        public string Name { get; set; }
     }
 }

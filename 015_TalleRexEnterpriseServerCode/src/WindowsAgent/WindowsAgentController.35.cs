@@ -121,32 +121,32 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 
         private IQueryable<DeviceFullEntity> ApplyPropertyFilter(IQueryable<DeviceFullEntity> result, EnterpriseServerContext dbContext, DevicePropertyFilterModel filter)
         {
-            if (filter == null || filter.Value == DevicePropertyFilter.NONE)
+            if (filter == null || filter.Value == DevicePropertyFilter.All)
                 return result;
 
             switch (filter.Value)
             {
-                case DevicePropertyFilter.EXTERNAL_IP:
+                case DevicePropertyFilter.ExternalIPv4:
                     result = result.Where(x => x.ExternalIp == filter.Name);
                     break;
 
-                case DevicePropertyFilter.EXTERNAL_IP_V6:
+                case DevicePropertyFilter.ExternalIPv6:
                     result = result.Where(x => x.ExternalIpV6 == filter.Name);
                     break;
 
-                case DevicePropertyFilter.AGENT_VERSION:
+                case DevicePropertyFilter.AgentVersion:
                     result = result.Where(x => x.AgentVersion == filter.Name);
                     break;
 
-                case DevicePropertyFilter.OS_CAPTION:
+                case DevicePropertyFilter.OperatingSystem:
                     result = result.Where(x => x.OsCaption == filter.Name);
                     break;
 
-                case DevicePropertyFilter.TEMPLATE_TYPE:
+                case DevicePropertyFilter.TemplateType:
                     result = ApplyTemplateTypeFilter(result, dbContext, filter.Name);
                     break;
 
-                case DevicePropertyFilter.AZUREAD_STATUS:
+                case DevicePropertyFilter.AzureAdMigrationStatus:
                     // When the name does not parse to a status, no filter is applied and the whole
                     // list comes back instead of an empty one.
                     if (Enum.TryParse<AzureAdMigrationStatus>(filter.Name, out var status))

@@ -76,11 +76,10 @@ public partial class WindowsAgentController : IWindowsAgentController
         var ids = settingIds.Distinct().ToList();
 
         return dbContext.OpenCryptoKey(() =>
-            dbContext.WinAgentSettingsValues
-                .Where(x => ids.Contains(x.ID))
+            dbContext.WinAgentSettingsValuesExpandedDecrypted
+                .Where(x => ids.Contains(x.SettingId))
                 .AsEnumerable()
-                .Select(x => x.GetExpandDecrypted())
-                .ToDictionary(x => x.ID, x => (WinAgentSettingsValuesExpandedDecryptedEntity?)x));
+                .ToDictionary(x => x.SettingId, x => (WinAgentSettingsValuesExpandedDecryptedEntity?)x));
     }
 
     internal static bool MatchesSettingsStatus(
@@ -109,10 +108,10 @@ public partial class WindowsAgentController : IWindowsAgentController
 
         return status switch
         {
-            DeviceFilterStatus.Online =>
+            DeviceFilterStatus.OnlineDevices =>
                 d.LastHeartbeat < onlineDate && d.LastHeartbeat >= orphanedDate,
 
-            DeviceFilterStatus.Offline =>
+            DeviceFilterStatus.OfflineDevices =>
                 d.LastHeartbeat < orphanedDate,
 
             DeviceFilterStatus.ConnectedStatus =>
@@ -175,11 +174,10 @@ public partial class WindowsAgentController : IWindowsAgentController
         // Several devices can share one setting, so each settings row is decrypted once and looked
         // up per device.
         var settingIds = settingIdByDevice.Values.Distinct().ToList();
-        var modesBySetting = dbContext.OpenCryptoKey(() => dbContext.WinAgentSettingsValues
-            .Where(x => settingIds.Contains(x.ID))
+        var modesBySetting = dbContext.OpenCryptoKey(() => dbContext.WinAgentSettingsValuesExpandedDecrypted
+            .Where(x => settingIds.Contains(x.SettingId))
             .AsEnumerable()
-            .Select(x => x.GetExpandDecrypted())
-            .ToDictionary(x => x.ID, x => (x.CloudUpdateMode, x.CloudUpdateFallbackMode, x.EnforceCloudUpdateModifiers)));
+            .ToDictionary(x => x.SettingId, x => (x.CloudUpdateMode, x.CloudUpdateFallbackMode)));
 
         foreach (var device in devices)
         {
@@ -311,7 +309,7 @@ public partial class WindowsAgentController : IWindowsAgentController
         {
             try
             {
-                var device = GetDevice(deviceId, withInfo: true, withDeleted: false);
+                var device = GetDevice(deviceId, withInfo: true);
 
                 if (device is null)
                     continue;

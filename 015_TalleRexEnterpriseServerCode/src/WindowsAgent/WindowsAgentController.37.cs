@@ -30,22 +30,22 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 
                 // Every enum value gets a key, and any property not filled in below keeps a null
                 // entry.
-                var filters = Enum.GetValues<DevicePropertyFilter>().ToDictionary(x => x, x => (Dictionary<string, int>)null);
+                var filters = Enum.GetValues<DevicePropertyFilter>().Distinct().ToDictionary(x => x, x => (Dictionary<string, int>)null);
                 filters[DevicePropertyFilter.All] = new Dictionary<string, int>
                 {
                     { DevicePropertyFilter.All.ToString(), full.Count }
                 };
                 // Null addresses are grouped under the empty-string key, because a null dictionary
                 // key would throw; the grid sees devices without an address as one "" choice.
-                filters[DevicePropertyFilter.ExternalIp] = full.GroupBy(x => x.ExternalIp ?? "").ToDictionary(x => x.Key, x => x.Count());
-                filters[DevicePropertyFilter.ExternalIpV6] = full.GroupBy(x => x.ExternalIpV6 ?? "").ToDictionary(x => x.Key, x => x.Count());
+                filters[DevicePropertyFilter.ExternalIPv4] = full.GroupBy(x => x.ExternalIp ?? "").ToDictionary(x => x.Key, x => x.Count());
+                filters[DevicePropertyFilter.ExternalIPv6] = full.GroupBy(x => x.ExternalIpV6 ?? "").ToDictionary(x => x.Key, x => x.Count());
                 filters[DevicePropertyFilter.AgentVersion] = full.GroupBy(x => x.AgentVersion ?? "").ToDictionary(x => x.Key, x => x.Count());
-                filters[DevicePropertyFilter.OsCaption] = full.GroupBy(x => x.OsCaption ?? "").ToDictionary(x => x.Key, x => x.Count());
+                filters[DevicePropertyFilter.OperatingSystem] = full.GroupBy(x => x.OsCaption ?? "").ToDictionary(x => x.Key, x => x.Count());
                 filters[DevicePropertyFilter.TemplateType] = full.GroupBy(x => x.TemplateType ?? "").ToDictionary(x => x.Key, x => x.Count());
                 // AzureAdMigrationStatus is grouped as stored and only named through the enum
                 // cast, so each status becomes one key such as "NotStarted"; a stored number
                 // outside the enum shows as its digits.
-                filters[DevicePropertyFilter.AzureAdMigration] = full.GroupBy(x => x.AzureAdMigrationStatus).ToDictionary(x => ((AzureAdMigrationStatus)x.Key).ToString(), x => x.Count());
+                filters[DevicePropertyFilter.AzureAdMigrationStatus] = full.GroupBy(x => x.AzureAdMigrationStatus).ToDictionary(x => ((AzureAdMigrationStatus)x.Key).ToString(), x => x.Count());
                 return filters;
             }
         }

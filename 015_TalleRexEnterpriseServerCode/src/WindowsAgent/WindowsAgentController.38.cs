@@ -37,7 +37,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 			// distributions reflect the rest of the filter.
 			DevicesFilter facetFilter = filter.Clone();
 			facetFilter.FilterStatus = DeviceFilterStatus.All;
-			facetFilter.PropertyFilter = new DevicePropertyFilterModel { Value = DevicePropertyFilter.DeviceName };
+			facetFilter.PropertyFilter = new DevicePropertyFilterModel { Value = DevicePropertyFilter.All };
 			facetFilter.FilterValue = null;
 
 			using EnterpriseServerContext context = _dbContextFactory.Create();

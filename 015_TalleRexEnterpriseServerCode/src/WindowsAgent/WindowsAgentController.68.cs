@@ -6,7 +6,6 @@ using TalleRex.EnterpriseServer.Code.Mapper;
 using TalleRex.EnterpriseServer.Code.WindowsAgent;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using System.Diagnostics;
-using static TalleRex.EnterpriseServer.Code.Data.Entity.Entities.NotificationDefinitionEntity;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent;
 

@@ -66,7 +66,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Base
         /// Returns the lowest disk free space in GB
         /// </summary>
         /// <returns></returns>
-        public int? GetLowestDiskFreeSpace(char[] excludedLowSpaceDrives)
+        public int? GetLowestDiskFreeSpace(char[] excludedLowSpaceDrives = null)
         {
             // Null means there is no disk data at all.
             if (SystemInfo?.DisksLogical?.Disks == null)

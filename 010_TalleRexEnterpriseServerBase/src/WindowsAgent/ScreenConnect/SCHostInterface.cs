@@ -1,0 +1,52 @@
+// Stand-in for the ScreenConnect host API client (SCHostInterface/SCHostSession), which no folder holds: a ScreenConnect
+// server commands other machines and is not rebuilt here. The client keeps its host address and credentials; every
+// request to the host fails as an unreachable host would (InvalidOperationException), so callers take their own failure
+// paths (WindowsAgentController's "ScreenConnect" session and clean-up steps). Only the members 015 calls.
+using System;
+
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent.ScreenConnect
+{
+    /// <summary>A ScreenConnect host reached with the policy's URL, user name and password.</summary>
+    public class SCHostInterface
+    {
+        public SCHostInterface(string url, string userName, string password)
+        {
+            Url = url;
+            UserName = userName;
+            Password = password;
+        }
+
+        public string Url { get; }
+        public string UserName { get; }
+        internal string Password { get; }
+
+        /// <summary>The host session with this id.</summary>
+        public SCHostSession GetHostSessionInfo(string sessionId) => new SCHostSession(this, sessionId);
+
+        internal Exception Unreachable() =>
+            new InvalidOperationException($"The ScreenConnect host {Url} cannot be reached from this server.");
+    }
+
+    /// <summary>One session on a ScreenConnect host.</summary>
+    public class SCHostSession
+    {
+        private readonly SCHostInterface _host;
+
+        internal SCHostSession(SCHostInterface host, string sessionId)
+        {
+            _host = host;
+            SessionID = sessionId;
+        }
+
+        public string SessionID { get; }
+
+        /// <summary>Whether the host still holds the session.</summary>
+        public bool Exists() => throw _host.Unreachable();
+
+        /// <summary>Ends the session on the host.</summary>
+        public void EndSession() => throw _host.Unreachable();
+
+        /// <summary>A host link that opens the session, valid for the given number of seconds.</summary>
+        public string GetHostPass(int validSeconds) => throw _host.Unreachable();
+    }
+}
