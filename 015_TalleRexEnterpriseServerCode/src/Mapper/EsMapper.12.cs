@@ -375,7 +375,7 @@ public static partial class EsMapper
         return managedDeviceEntity;
     }
 
-    public static ManagedDeviceInfo? ToManagedDeviceInfo(ManagedDeviceEntity? source)
+    public static ManagedDeviceInfo? ToManagedDeviceInfo(this ManagedDeviceEntity? source)
     {
         if (source == null)
         {

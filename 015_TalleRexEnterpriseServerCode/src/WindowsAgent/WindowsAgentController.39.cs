@@ -115,7 +115,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                     .Where(d => d.OrganizationLocationId != null)
                     .Join(context.OrganizationLocations,
                           d => d.OrganizationLocationId,
-                          l => (int?)l.ID,
+                          l => (int?)l.Id,
                           (d, l) => l.LocationName)
                     .Distinct()
                     .OrderBy(v => v)
@@ -184,8 +184,8 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                     var locationIds = rankingRows.Where(r => r.LocationId.HasValue).Select(r => r.LocationId.Value).ToList();
 
                     var locationNames = context.OrganizationLocations
-                        .Where(l => locationIds.Contains(l.ID))
-                        .ToDictionary(l => l.ID, l => l.LocationName);
+                        .Where(l => locationIds.Contains(l.Id))
+                        .ToDictionary(l => l.Id, l => l.LocationName);
 
                     // A row with no location, or whose location has no matching record, gets a
                     // null GroupName. Location rows carry no OrgItemId.
@@ -201,7 +201,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 
                     // Counts every location defined for the organization, not just those holding
                     // matching devices, so this can be true while the ranking shows a single row.
-                    result.HasMultipleLocations = context.OrganizationLocations.Count(l => l.ItemID == filter.OrgItemId.Value) > 1;
+                    result.HasMultipleLocations = context.OrganizationLocations.Count(l => l.ItemId == filter.OrgItemId.Value) > 1;
                 }
 
                 return result;

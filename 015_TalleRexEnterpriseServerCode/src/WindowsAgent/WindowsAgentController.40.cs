@@ -58,7 +58,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             // Left join on the location: a device with no matching location is kept, and its
             // LocationName is left at its default.
             var withOrg = joined.SelectMany(
-                x => dbContext.OrganizationLocations.Where(l => l.ID == x.d.OrganizationLocationId)
+                x => dbContext.OrganizationLocations.Where(l => l.Id == x.d.OrganizationLocationId)
                     .DefaultIfEmpty(),
                 (x, loc) => new
                 {
@@ -142,6 +142,8 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             };
         }
 
+        // Another generation of the interface's GetIntuneComplianceProfiles (an Intune devices mirror table no 018 migration creates): out of the build; WindowsAgentController.S16WAB.cs hands the interface form to .63's copy over IntuneComplianceProfile.
+#if WA_OTHER_GENERATION
         public async Task<PagedData<IntuneComplianceDevicesProfile>> GetIntuneComplianceProfiles(
             string filterValue,
             string orderBy,
@@ -191,7 +193,10 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 
             return new PagedData<IntuneComplianceDevicesProfile>(deviceRows, total);
         }
+#endif
 
+        // Another generation of the interface's GetIntuneComplianceAgentlessProfiles (an agentless devices mirror with e-mail access, credentials and CIPP apps that no 018 table holds): out of the build; S16WAB.cs hands the interface form to .IntuneCompliance's copy.
+#if WA_OTHER_GENERATION
         public async Task<PagedData<IntuneComplianceAgentlessProfile>> GetIntuneComplianceAgentlessProfiles(
             string filterValue,
             string orderBy,
@@ -244,5 +249,6 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 
             return new PagedData<IntuneComplianceAgentlessProfile>(profiles, total);
         }
+#endif
     }
 }

@@ -92,7 +92,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                                 EndOfServicingEnterprise = f.EndOfServicingEnterprise,
                                 EndOfServicingLtsc = f.EndOfServicingLtsc
                             })
-                            .ToList()
+                            .ToArray()
                     })
                     .ToArray();
 

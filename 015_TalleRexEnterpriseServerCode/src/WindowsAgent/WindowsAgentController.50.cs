@@ -167,17 +167,17 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                     {
                         switch (filter.Status)
                         {
-                            case UnmanagedDevicesFilter.Last30Days:
+                            case UnmanagedDevicesFilter.NoContact45:
                                 managedDevices = managedDevices.Where(r =>
                                     r.Activity <= DateTimeOffset.UtcNow.Date.AddDays(-45)
                                 ).ToArray();
                                 break;
-                            case UnmanagedDevicesFilter.Last60Days:
+                            case UnmanagedDevicesFilter.NoContact90:
                                 managedDevices = managedDevices.Where(r =>
                                     r.Activity <= DateTimeOffset.UtcNow.Date.AddDays(-90)
                                 ).ToArray();
                                 break;
-                            case UnmanagedDevicesFilter.Last90Days:
+                            case UnmanagedDevicesFilter.NoContact180:
                                 managedDevices = managedDevices.Where(r =>
                                     r.Activity <= DateTimeOffset.UtcNow.Date.AddDays(-180)
                                 ).ToArray();

@@ -12,6 +12,8 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 {
     public partial class WindowsAgentController : IWindowsAgentController
     {
+        // Another generation (_ormSecurityService, OrgNotifications table: declared nowhere, no 018 table); nothing calls it: out of the build.
+#if WA_OTHER_GENERATION
         public async Task<List<NotificationGroupsEntity>> LinkNotificationGroups(int deviceId, int[] notificationGroupIds)
         {
             using var dbContext = this._dbContextFactory.Create();
@@ -89,6 +91,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 
             return list;
         }
+#endif
 
         /// <summary>
         /// Cleanup Intune/Entra ID/Autopilot for a device that was moved to a new tenant.

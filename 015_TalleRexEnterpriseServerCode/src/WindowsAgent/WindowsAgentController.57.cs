@@ -36,31 +36,31 @@ public partial class WindowsAgentController : IWindowsAgentController
             var effectiveMode = CloudUpdateModeResolver.GetEffectiveMode(
                 mode,
                 readiness,
-                updateSettings?.FallbackMode ?? CloudUpdateFallbackModeEnum.None);
+                updateSettings?.FallbackMode ?? CloudUpdateFallbackModeEnum.WindowsUpdate);
             // A mode that isn't cloud managed is reported as Pending, not Failed, because the mode
             // can still change to a cloud mode.
             if (!CloudUpdateModeResolver.IsCloudManaged(effectiveMode))
-                return new CloudUpdateRingConfirmation { Result = CloudUpdateRingConfirmationResult.Pending, Message = $"The device's update mode is {effectiveMode}, not a cloud mode." };
+                return new CloudUpdateRingConfirmation { Result = CloudUpdateRingConfirmationResult.NotConfirmed, Message = $"The device's update mode is {effectiveMode}, not a cloud mode." };
             if (deviceAzureId == null)
-                return new CloudUpdateRingConfirmation { Result = CloudUpdateRingConfirmationResult.Pending, Message = "The device hasn't reported its Entra device id, so it can't be found in Intune." };
+                return new CloudUpdateRingConfirmation { Result = CloudUpdateRingConfirmationResult.NotConfirmed, Message = "The device hasn't reported its Entra device id, so it can't be found in Intune." };
 
             string ringId = agentSettings[WinAgentSettingsKey.AzureWindowsUpdateRingObjectId].StringValue;
             // Without a ring id the name filter would match nothing, so waiting here gives a
             // clearer message than the generic one below.
-            if (effectiveMode == CloudUpdateModeEnum.WindowsUpdateRings && string.IsNullOrEmpty(ringId))
-                return new CloudUpdateRingConfirmation { Result = CloudUpdateRingConfirmationResult.Pending, Message = "The profile's update ring hasn't been created in Intune yet." };
+            if (effectiveMode == CloudUpdateModeEnum.Wufb && string.IsNullOrEmpty(ringId))
+                return new CloudUpdateRingConfirmation { Result = CloudUpdateRingConfirmationResult.NotConfirmed, Message = "The profile's update ring hasn't been created in Intune yet." };
 
             // A null result means the device isn't known to Intune, while an empty array means it
             // is known but reports no rings.
             DeviceUpdateRingState[]? states = await _microsoftOnlineServicesController.Value.GetDeviceUpdateRingStates(deviceInfo.ItemID, deviceAzureId.Value.ToString());
             if (states == null)
-                return new CloudUpdateRingConfirmation { Result = CloudUpdateRingConfirmationResult.Pending, Message = "The device isn't found in Intune." };
+                return new CloudUpdateRingConfirmation { Result = CloudUpdateRingConfirmationResult.NotConfirmed, Message = "The device isn't found in Intune." };
 
             // The effective mode's rings, and the other mode's rings still on the device after a mode switch
-            DeviceUpdateRingState[] modeRings = states.Where(effectiveMode == CloudUpdateModeEnum.WindowsUpdateRings ? (Func<DeviceUpdateRingState, bool>)(r => r.RingName == ringId) : IsAutopatchRing).ToArray();
+            DeviceUpdateRingState[] modeRings = states.Where(effectiveMode == CloudUpdateModeEnum.Wufb ? (Func<DeviceUpdateRingState, bool>)(r => r.RingName == ringId) : IsAutopatchRing).ToArray();
             // In Windows update rings mode the leftovers are Autopatch rings, otherwise the
             // profile's own ring, which is matched by name against the stored ring id.
-            DeviceUpdateRingState[] leftoverRings = states.Where(effectiveMode == CloudUpdateModeEnum.WindowsUpdateRings ? (Func<DeviceUpdateRingState, bool>)IsAutopatchRing : r => r.RingName == ringId).ToArray();
+            DeviceUpdateRingState[] leftoverRings = states.Where(effectiveMode == CloudUpdateModeEnum.Wufb ? (Func<DeviceUpdateRingState, bool>)IsAutopatchRing : r => r.RingName == ringId).ToArray();
             _taskManager.Write($"Mode={effectiveMode}, rings on the device: {string.Join(", ", states.Select(r => $"{r.RingName}={r.State}"))}, " +
                 $"of them for this mode: {modeRings.Length}, of the previous mode: {leftoverRings.Length}");
 
@@ -69,7 +69,7 @@ public partial class WindowsAgentController : IWindowsAgentController
             // falls through to Pending.
             DeviceUpdateRingState? ring = modeRings.OrderBy(r => r.State.GetConfirmationRank()).FirstOrDefault();
             if (ring is { State: DeviceUpdateRingApplyState.Installed or DeviceUpdateRingApplyState.Installing })
-                return new CloudUpdateRingConfirmation { Result = CloudUpdateRingConfirmationResult.Succeeded };
+                return new CloudUpdateRingConfirmation { Result = CloudUpdateRingConfirmationResult.Confirmed };
             
             // Conflict is kept Pending, not Failed, because a ring left over from the previous
             // mode can cause it and may leave on its own; only the first leftover ring is named in
@@ -77,7 +77,7 @@ public partial class WindowsAgentController : IWindowsAgentController
             if (ring != null && ring.State == DeviceUpdateRingApplyState.Conflict)
                 return new CloudUpdateRingConfirmation
                 {
-                    Result = CloudUpdateRingConfirmationResult.Pending,
+                    Result = CloudUpdateRingConfirmationResult.NotConfirmed,
                     Message = $"Intune reports the update ring '{ring.RingName}' as Conflict on this device" + (leftoverRings.Length > 0 ? $" while the ring '{leftoverRings[0].RingName}' of the previous update mode is still on it - waiting for it to leave." : " - waiting for Intune to report the ring again.")
                 };
 
@@ -86,7 +86,7 @@ public partial class WindowsAgentController : IWindowsAgentController
             if (ring is { State: not (DeviceUpdateRingApplyState.NotApplicable or DeviceUpdateRingApplyState.Applicable) })
                 return new CloudUpdateRingConfirmation
                 {
-                    Result = CloudUpdateRingConfirmationResult.Failed,
+                    Result = CloudUpdateRingConfirmationResult.Error,
                     Message = $"Intune reports the update ring '{ring.RingName}' as {ring.State} on this device" + (ring.SettingErrors != null ? $": {ring.SettingErrors}" : ".")
                 };
             // This is reached when no ring of this mode is reported or its state is NotApplicable
@@ -94,8 +94,8 @@ public partial class WindowsAgentController : IWindowsAgentController
             // at all.
             return new CloudUpdateRingConfirmation
             {
-                Result = CloudUpdateRingConfirmationResult.Pending,
-                Message = effectiveMode == CloudUpdateModeEnum.WindowsAutopatch && modeRings.Length == 0
+                Result = CloudUpdateRingConfirmationResult.NotConfirmed,
+                Message = effectiveMode == CloudUpdateModeEnum.Autopatch && modeRings.Length == 0
                         ? "Intune hasn't reported a Windows Autopatch update ring on this device yet. Is the profile's Autopatch devices group added to a deployment ring of an Autopatch group in Intune?"
                         : "Intune hasn't reported the update ring as applied to this device yet."
             };

@@ -83,7 +83,7 @@ public partial class WindowsAgentController : IWindowsAgentController
         // The access filter runs in memory on the loaded item ids, so only ids and item ids are
         // fetched first.
         var ids = candidates
-            .Where(d => canAccess(d.ItemID))
+            .Where(d => d.ItemID.HasValue && canAccess(d.ItemID.Value))
             .Select(d => d.Id)
             .ToList();
         // An empty list means no match, or none the caller may access. Both cases log the same

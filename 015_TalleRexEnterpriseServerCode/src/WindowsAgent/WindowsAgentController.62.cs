@@ -40,6 +40,8 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                 .ToArrayAsync();
         }
 
+        // Another generation's map view (Device HostName/SiteName/State/MonitoredStateOnline/OnDutyPeriods, DeviceState, NodaInstantWrapper: no 018 column or type); nothing calls it: out of the build.
+#if WA_OTHER_GENERATION
         /// <summary>
         /// Builds map entries for one user's non-deleted devices. Database-side filters run first.
         /// Login, distance and monitored-state filters then run in memory on the projected list.
@@ -227,6 +229,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 
             return result.ToArray();
         }
+#endif
 
         /// <summary>
         /// Collects disconnected devices whose alert is still due: no alert sent yet, no

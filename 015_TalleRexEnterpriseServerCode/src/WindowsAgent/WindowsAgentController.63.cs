@@ -37,7 +37,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 
 				// A null or empty platform list, or one that contains NA, applies no platform
 				// filter, so NA acts as "all platforms".
-				if (platforms != null && platforms.Length > 0 && platforms.Contains(IntuneCompliancePlatformType.NA) == false)
+				if (platforms != null && platforms.Length > 0 && platforms.Contains(IntuneCompliancePlatformType.All) == false)
 					list = list.Where(t => platforms.Select(p => (int)p).Contains(t.Platform));
 
 
@@ -101,6 +101,8 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 			return result;
 		}
 
+		// Another generation (IntuneAgentlessDevice table, LogReviewerRuleClaims, ITaskManager.TaskRunning: declared nowhere); nothing calls it: out of the build.
+#if WA_OTHER_GENERATION
 		/// <summary>
 		/// Same paging as above, restricted to one organisation's agentless device profiles, and
 		/// sortable by name or platform.
@@ -203,5 +205,6 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 
 			return result;
 		}
+#endif
 	}
 }

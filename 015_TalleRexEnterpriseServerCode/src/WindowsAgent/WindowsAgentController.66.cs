@@ -33,7 +33,7 @@ public partial class WindowsAgentController : IWindowsAgentController
 
             // A null scope leaves devices unrestricted; otherwise devices with no ItemID are
             // excluded, since they belong to no visible organisation.
-            int[] accessibleOrgItemIds = GetFleetWideOrgItemIdsScope(dbContext, null);
+            IQueryable<int> accessibleOrgItemIds = GetFleetWideOrgItemIdsScope(dbContext, null);
             if (accessibleOrgItemIds is not null)
             {
                 queryDevices = queryDevices.Where(d =>

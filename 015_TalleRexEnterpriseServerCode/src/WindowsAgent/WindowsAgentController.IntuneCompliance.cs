@@ -27,7 +27,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                 IQueryable<IntuneComplianceAgentlessProfileEntity> query = context.IntuneComplianceAgentlessProfile
                   .Where(s => s.OrgItemId == orgItemId).AsNoTracking();
                 // Any in the list, or an empty or null list, means no platform filter at all.
-                if (platforms != null && platforms.Length > 0 && !platforms.Contains(IntuneCompliancePlatformType.Any))
+                if (platforms != null && platforms.Length > 0 && !platforms.Contains(IntuneCompliancePlatformType.All))
                     query = query.Where(t => platforms.Select(p => (int)p).Contains(t.Platform));
                 // Both sides are upper-cased so the Like match ignores case whatever the database
                 // collation is.
@@ -71,6 +71,8 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             return new PagedData<IntuneComplianceAgentlessProfile>();
         }
 
+        // Another generation (IntuneComplianceAgentlessDevicesProfile table with a Devices link, which no 018 migration creates); nothing calls it: out of the build.
+#if WA_OTHER_GENERATION
         /// <summary>
         /// Not scoped to an organization and runs without an access check.
         /// </summary>
@@ -82,7 +84,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             {
                 await using EnterpriseServerContext context = _dbContextFactory.Create();
                 IQueryable<IntuneComplianceAgentlessDevicesProfileEntity> query = context.IntuneComplianceAgentlessDevicesProfile;
-                if (platforms != null && platforms.Length > 0 && !platforms.Contains(IntuneCompliancePlatformType.Any))
+                if (platforms != null && platforms.Length > 0 && !platforms.Contains(IntuneCompliancePlatformType.All))
                     query = query.Where(t => platforms.Select(p => (int)p).Contains(t.Platform));
                 if (!string.IsNullOrEmpty(filterValue))
                     query = query.Where(s => EF.Functions.Like(s.Name.ToUpper(),
@@ -111,5 +113,6 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             _taskManager.Write("GetIntuneDevicesComplianceProfiles completed.");
             return new PagedData<IntuneComplianceDevicesProfile>();
         }
+#endif
     }
 }

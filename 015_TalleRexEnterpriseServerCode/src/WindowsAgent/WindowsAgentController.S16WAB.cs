@@ -1,5 +1,10 @@
+using System.Collections.Concurrent;
 using Microsoft.EntityFrameworkCore;
+using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent;
@@ -88,5 +93,119 @@ public partial class WindowsAgentController
             ImportErrors = omaUris.Where(u => !catalogSettings.Any(s => Matches(u, s)))
                 .Select(u => $"No {platform} catalog setting matches {u}").ToArray()
         };
+    }
+
+    // The interface's form of GetIntuneComplianceProfiles (023's esWindowsAgentController calls it): .63's copy over the
+    // IntuneComplianceProfile table does the work (.40's copy of another generation is out of the build).
+    public Task<PagedData<IntuneComplianceDevicesProfile>> GetIntuneComplianceProfiles(string filterValue, string orderBy,
+        int pageSize, int pageIndex, IntuneCompliancePlatformType[] platforms)
+        => GetIntuneComplianceProfiles(platforms, orderBy, pageSize, pageIndex, filterValue);
+
+    // The interface's form of GetIntuneComplianceAgentlessProfiles: .IntuneCompliance's copy over the
+    // IntuneComplianceAgentlessProfile table does the work (.40's copy of another generation is out of the build).
+    public Task<PagedData<IntuneComplianceAgentlessProfile>> GetIntuneComplianceAgentlessProfiles(string filterValue,
+        string orderBy, int pageSize, int pageIndex, IntuneCompliancePlatformType[] platforms, int orgItemId)
+        => GetIntuneComplianceAgentlessProfiles(orgItemId, platforms, filterValue, orderBy, pageSize, pageIndex);
+
+    /// <summary>
+    /// The DEX band filter of the dashboard (.39): a band keeps the devices of that band or worse (.36's
+    /// ExpandBandToBytes), else the listed bands; noScore adds (or, alone, keeps) the devices without a score.
+    /// </summary>
+    private static IQueryable<DeviceFullEntity> ApplyBandFilter(IQueryable<DeviceFullEntity> query, DexBand? band,
+        DexBand[] bands, bool noScore)
+    {
+        var bytes = band.HasValue ? ExpandBandToBytes(band.Value)
+            : bands is { Length: > 0 } ? bands.Select(b => (byte)b).ToArray() : null;
+        if (bytes == null)
+            return noScore ? query.Where(d => d.DexBand == null) : query;
+        return noScore
+            ? query.Where(d => d.DexBand == null || bytes.Contains(d.DexBand.Value))
+            : query.Where(d => d.DexBand != null && bytes.Contains(d.DexBand.Value));
+    }
+
+    /// <summary>
+    /// One dashboard row from the device's DeviceFull columns (read while the crypto key is open, .40), with its
+    /// organization and location names; the settings cache gives the organization's ScreenConnect integration once.
+    /// </summary>
+    private DexDashboardPagedRow DecryptAndFillDexDashboardRow(EnterpriseServerContext dbContext, DeviceFullEntity d,
+        DateTime deviceOnlineDate, ConcurrentDictionary<string, OrganizationDeviceSettings> settingsCache,
+        string organizationName, string locationName)
+    {
+        var integration = GetOrganizationDeviceSettionsCached(settingsCache, d.ItemID ?? 0, d.SettingId, d.DeviceType)
+            ?.ScreenConnectIntegrationEnabled ?? false;
+        return new DexDashboardPagedRow
+        {
+            DeviceId = d.ID,
+            Guid = d.Guid,
+            Name = d.Name,
+            LastHeartbeat = d.LastHeartbeat,
+            OrgItemId = d.ItemID ?? 0,
+            OrganizationName = organizationName,
+            LocationName = locationName,
+            CurrentUser = d.CurrentUser,
+            OsCaption = d.OsCaption,
+            DexScoreOverall = d.DexScoreOverall,
+            DexBand = d.DexBand,
+            TopIssueFactor = d.TopIssueFactor,
+            TopIssueText = d.TopIssueText,
+            DexRollupIssue = d.DexRollupIssue,
+            // The session id is shown only where the organization's policy turns the integration on.
+            ScreenConnectId = integration ? d.ScreenConnectId : null,
+            SettingId = d.SettingId,
+            DeviceType = d.DeviceType
+        };
+    }
+
+    // The dashboard row as the API returns it; online means a heartbeat within GetDeviceOnlineDate's window.
+    private static DeviceDexDiagnostic MapDexDashboardRow(DexDashboardPagedRow r) => new()
+    {
+        DeviceId = r.DeviceId,
+        Guid = r.Guid,
+        Name = r.Name,
+        Online = r.LastHeartbeat >= GetDeviceOnlineDate(),
+        OrganizationName = r.OrganizationName,
+        OrgItemId = r.OrgItemId,
+        LocationName = r.LocationName,
+        CurrentUser = r.CurrentUser,
+        OsCaption = r.OsCaption,
+        DexScoreOverall = r.DexScoreOverall,
+        DexBand = (DexBand?)r.DexBand,
+        TopIssueFactor = r.TopIssueFactor,
+        TopIssueText = r.TopIssueText,
+        RollupIssue = (DexRollupIssue?)r.DexRollupIssue,
+        ScreenConnectId = r.ScreenConnectId,
+        ScreenConnectIntegration = r.ScreenConnectId != null
+    };
+
+    /// <summary>
+    /// Checks that the caller may see the device and every requested notification group (.46/.47) and returns the
+    /// groups. An unknown id fails with .51's "not found" text; a global group (owner 1) may be linked by anyone, the
+    /// others only by a user who can reach the group's owner.
+    /// </summary>
+    private async Task<List<NotificationGroupsEntity>> CheckDeviceNotificationGroupsAccess(EnterpriseServerContext dbContext,
+        int deviceId, int[] notificationGroupIds)
+    {
+        _securityContext.CheckDeviceAccess(deviceId);
+        var ids = (notificationGroupIds ?? Array.Empty<int>()).Distinct().ToArray();
+        var groups = await dbContext.NotificationGroups.Where(g => ids.Contains(g.Id)).ToListAsync();
+        var missing = ids.Except(groups.Select(g => g.Id)).ToArray();
+        if (missing.Length > 0)
+            throw new ArgumentException(FormatMissingNotificationGroups(missing));
+        foreach (var group in groups.Where(g => g.UserId != 1))
+            _securityContext.CheckAccessToUserId(group.UserId);
+        return groups;
+    }
+
+    // Graph refuses to delete a device object that Entra Connect syncs from on-premises AD (.56 then tells the operator
+    // to remove the computer object there); its error text names the on-premises mastered / directory sync object.
+    private static bool IsDirectorySyncedDeviceError(Exception ex)
+    {
+        for (var e = ex; e != null; e = e.InnerException)
+        {
+            if (e.Message?.IndexOf("on-premises mastered", StringComparison.OrdinalIgnoreCase) >= 0 ||
+                e.Message?.IndexOf("Directory Sync", StringComparison.OrdinalIgnoreCase) >= 0)
+                return true;
+        }
+        return false;
     }
 }

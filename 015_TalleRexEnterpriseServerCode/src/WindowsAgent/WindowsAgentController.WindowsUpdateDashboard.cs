@@ -160,7 +160,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                       (d, dsm) => new { d, dsm })
                 .SelectMany(
                     x => dbContext.OrganizationLocations
-                        .Where(l => l.ID == x.d.OrganizationLocationId)
+                        .Where(l => l.Id == x.d.OrganizationLocationId)
                         .DefaultIfEmpty(),
                     (x, loc) => new
                     {
