@@ -51,7 +51,6 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public string CloudUpdateTransitionError { get; set; }
         public Guid? MsDefenderId { get; set; }
         // DeviceFull's current-user and SLA columns and the cloud-update modes the devices grid shows (WindowsAgentController .36/.38).
-        public int CurrentUserId { get; set; }
         public string CurrentUser { get; set; }
         public bool IsJoinedToIntune { get; set; }
         public bool IsOperationSystemMeetSla { get; set; }

@@ -14,5 +14,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public int? PackageId { get; set; }
         public Guid Guid { get; set; }
         public string Name { get; set; }
+        // DeviceFull's current-user account (WindowsAgentController .15/.38 look the organization account up by it).
+        public int CurrentUserId { get; set; }
     }
 }

@@ -255,7 +255,7 @@ public partial class WindowsAgentController : IWindowsAgentController
             // The comparison is ordinal and case-sensitive, so "Dropdown" does not match.
             if (setting.UxBehavior.Equals("dropdown") || setting.UxBehavior.Equals("default"))
             {
-                var options = JsonConvert.DeserializeObject<SettingOption[]>(setting.Options);
+                var options = JsonConvert.DeserializeObject<IntuneOption[]>(setting.Options);
                 return options == null || !options.Any() || index < 0 || index >= options.Length
                     ? value
                     : options[index].ItemId;

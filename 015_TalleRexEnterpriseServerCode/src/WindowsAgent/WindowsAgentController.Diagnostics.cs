@@ -39,14 +39,14 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             // True only for an Evaluated analysis with at least one cause. The default arm of the
             // switch yields a null verdict only in that case, so the cause loops below always see
             // a non-null Result and Causes.
-            var wasEvaluated = analysis.Status == DiagnosticAnalysisStatus.Evaluated
+            var wasEvaluated = analysis.Status == DiagnosticAnalysisStatus.Completed
                 && causes != null && causes.Count > 0;
 
             // A non-null verdict is a single sentence that replaces the cause list in both
             // formats. A null verdict means the full diagnosis is rendered.
             string verdict = analysis.Status switch
             {
-                DiagnosticAnalysisStatus.Running =>
+                DiagnosticAnalysisStatus.Pending =>
                     "The analysis of this bundle is still running. It will appear on the device's "
                     + "Diagnostics tab when it finishes.",
                 DiagnosticAnalysisStatus.Failed =>
@@ -60,7 +60,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                     + (string.IsNullOrEmpty(analysis.Result?.Summary)
                         ? "The evidence in this bundle shows a healthy machine."
                         : analysis.Result.Summary),
-                DiagnosticAnalysisStatus.Inconclusive =>
+                DiagnosticAnalysisStatus.InsufficientEvidence =>
                     "The evidence in this bundle does not support a conclusion"
                     + (string.IsNullOrEmpty(analysis.Result?.InsufficientEvidenceReason)
                         ? "."
@@ -207,16 +207,16 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             // cause may carry either, both or neither.
             string affecting = cause.Impact switch
             {
-                DiagnosisImpact.AffectingUser => "Affecting the user",
+                DiagnosisImpact.AffectsUser => "Affecting the user",
                 DiagnosisImpact.Risk => "Risk",
-                DiagnosisImpact.Housekeeping => "Housekeeping",
+                DiagnosisImpact.Hygiene => "Housekeeping",
                 _ => null
             };
 
             string urgency = cause.Urgency switch
             {
-                DiagnosisUrgency.ActNow => "act now",
-                DiagnosisUrgency.ActSoon => "act soon",
+                DiagnosisUrgency.Now => "act now",
+                DiagnosisUrgency.Soon => "act soon",
                 DiagnosisUrgency.Monitor => "monitor",
                 _ => null
             };
@@ -417,7 +417,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             catch (Exception ex)
             {
                 // The tickets are context, not the analysis - the page empties its list.
-                Log.WriteError($"Could not read the tickets of device {deviceId}", ex);
+                global::TalleRex.Base.Log.Log.WriteError($"Could not read the tickets of device {deviceId}", ex);
                 // Returns an empty list, never null, so the page can render the list without a
                 // null check.
                 return new List<DeviceTicketInfo>();

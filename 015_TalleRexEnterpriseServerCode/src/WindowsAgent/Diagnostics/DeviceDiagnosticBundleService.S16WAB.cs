@@ -1,0 +1,72 @@
+using Microsoft.EntityFrameworkCore;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+
+namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
+{
+    // The bundle reads and steps WindowsAgentController's diagnostics parts (.7, .Diagnostics) call through the
+    // interface (helper s16wab): the class's own ReportProgressAsync/GetBundleDigestAsync/RecordTicketAsync/
+    // DeleteBundleAsync/GetArtifactAsync, and the reads and the abandon step no part wrote.
+    public partial interface IDeviceDiagnosticBundleService
+    {
+        Task ReportProgressAsync(Guid deviceGuid, DiagnosticBundleProgressRequest request);
+
+        Task<string> GetBundleDigestAsync(int bundleId, int? orgItemId);
+
+        Task RecordTicketAsync(int bundleId, int ticketId);
+
+        Task<DeviceDiagnosticBundleInfo> GetBundleAsync(int bundleId, int? orgItemId);
+
+        Task<DeviceDiagnosticBundleInfo[]> GetBundlesAsync(int deviceId, int? orgItemId);
+
+        Task AbandonUploadAsync(Guid deviceGuid, Guid bundleGuid, string reason);
+
+        Task<bool> DeleteAsync(int bundleId, int? orgItemId);
+
+        Task<DiagnosticBundleArtifact> ReadArtifactAsync(int bundleId, string path, int? orgItemId,
+            IEnumerable<(string Collector, string Artifact)> additionalAllowed);
+    }
+
+    public partial class DeviceDiagnosticBundleService
+    {
+        /// <summary>The bundle with this id, or null when there is none or it belongs to another organization.</summary>
+        public async Task<DeviceDiagnosticBundleInfo> GetBundleAsync(int bundleId, int? orgItemId)
+        {
+            await using var db = _dbContextFactory.Create();
+            DeviceDiagnosticBundlesEntity entity = await db.DeviceDiagnosticBundles.AsNoTracking()
+                .FirstOrDefaultAsync(b => b.Id == bundleId && (orgItemId == null || b.OrgItemId == orgItemId));
+            return entity == null ? null : Map(entity);
+        }
+
+        /// <summary>The device's bundles within the organization, newest request first.</summary>
+        public async Task<DeviceDiagnosticBundleInfo[]> GetBundlesAsync(int deviceId, int? orgItemId)
+        {
+            await using var db = _dbContextFactory.Create();
+            var entities = await db.DeviceDiagnosticBundles.AsNoTracking()
+                .Where(b => b.DeviceId == deviceId && (orgItemId == null || b.OrgItemId == orgItemId))
+                .OrderByDescending(b => b.RequestedAtUtc)
+                .ToListAsync();
+            return entities.Select(Map).ToArray();
+        }
+
+        /// <summary>
+        /// The device gives up an upload it began: a bundle still Pending is marked failed with the device's reason. As in
+        /// ReportProgressAsync, the bundle must belong to the device holding both Guids; anything else is ignored.
+        /// </summary>
+        public async Task AbandonUploadAsync(Guid deviceGuid, Guid bundleGuid, string reason)
+        {
+            await using var db = _dbContextFactory.Create();
+            var entity = await db.DeviceDiagnosticBundles.FirstOrDefaultAsync(b => b.BundleGuid == bundleGuid);
+            if (entity == null || entity.Status != (byte)DiagnosticBundleStatus.Pending) return;
+            if (!await db.Device.AnyAsync(d => d.ID == entity.DeviceId && d.Guid == deviceGuid)) return;
+            await FailAsync(db, entity, string.IsNullOrWhiteSpace(reason) ? "upload abandoned by the device" : reason);
+        }
+
+        public Task<bool> DeleteAsync(int bundleId, int? orgItemId) => DeleteBundleAsync(bundleId, orgItemId);
+
+        public Task<DiagnosticBundleArtifact> ReadArtifactAsync(int bundleId, string path, int? orgItemId,
+            IEnumerable<(string Collector, string Artifact)> additionalAllowed)
+            => GetArtifactAsync(bundleId, orgItemId, path, additionalAllowed);
+    }
+}
