@@ -291,6 +291,52 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             };
         }
 
+        // The Windows Update dashboard's rows: the filtered devices' OS and last update, one page (the dashboard
+        // part fills the statuses). PageSize int.MaxValue (or 0) reads every device.
+        public DeviceUpdateDiagnosticsResult GetDeviceUpdateDiagnostics(DevicesFilterPaged filter)
+        {
+            CheckDevicesFilterAccess(filter);
+            using var dbContext = _dbContextFactory.Create();
+
+            var query = GetDevicesFilteredQuery(dbContext, filter);
+            var count = query.Count();
+
+            var orderBy = (filter.OrderBy ?? string.Empty).Trim();
+            var desc = orderBy.EndsWith(" desc", StringComparison.OrdinalIgnoreCase);
+            var ordered = orderBy.Split(' ')[0].ToLowerInvariant() switch
+            {
+                "lastheartbeat" => desc ? query.OrderByDescending(d => d.LastHeartbeat) : query.OrderBy(d => d.LastHeartbeat),
+                "oscaption" => desc ? query.OrderByDescending(d => d.OsCaption) : query.OrderBy(d => d.OsCaption),
+                "osbuildnumber" => desc ? query.OrderByDescending(d => d.OsBuildNumber) : query.OrderBy(d => d.OsBuildNumber),
+                "dateoflastwindowsupdate" => desc ? query.OrderByDescending(d => d.DateOfLastWindowsUpdate) : query.OrderBy(d => d.DateOfLastWindowsUpdate),
+                _ => desc ? query.OrderByDescending(d => d.Name) : query.OrderBy(d => d.Name),
+            };
+            query = ordered.ThenBy(d => d.ID);
+            if (filter.PageSize > 0 && filter.PageSize < int.MaxValue)
+                query = query.Skip(Math.Max(filter.PageIndex, 0) * filter.PageSize).Take(filter.PageSize);
+
+            var onlineDate = GetDeviceOnlineDate();
+            var rows = query.Select(d => new DeviceUpdateDiagnostic
+            {
+                DeviceId = d.ID,
+                Guid = d.Guid,
+                Name = d.FriendlyName ?? d.Name,
+                OrgItemId = d.ItemID,
+                LastHeartbeat = d.LastHeartbeat,
+                Online = d.LastHeartbeat >= onlineDate,
+                OsCaption = d.OsCaption,
+                OsBuildNumber = d.OsBuildNumber,
+                DateOfLastWindowsUpdate = d.DateOfLastWindowsUpdate,
+            }).ToList();
+
+            var organizationNames = rows.Where(r => r.OrgItemId != null).Select(r => r.OrgItemId.Value).Distinct()
+                .ToDictionary(id => id, id => _organizationController.Value.GetOrganization(id)?.Name);
+            foreach (var row in rows)
+                row.OrganizationName = row.OrgItemId != null && organizationNames.TryGetValue(row.OrgItemId.Value, out var name) ? name : null;
+
+            return new DeviceUpdateDiagnosticsResult { Count = count, Items = rows };
+        }
+
         // The number of devices the filter selects for each grid status (All counts them all).
         public Dictionary<DeviceFilterStatus, int> GetDeviceGridStatusFilters(DevicesFilter filter)
         {
