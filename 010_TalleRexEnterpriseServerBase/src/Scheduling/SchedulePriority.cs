@@ -9,6 +9,9 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling
         AboveNormal,
         Normal,
         BelowNormal,
-        Lowest
+        Lowest,
+        // The names 015's WindowsAgentController (.16, .28) gives the priorities just below and above Normal.
+        Low = BelowNormal,
+        High = AboveNormal
     }
 }

@@ -13,6 +13,8 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling
         // The name the scheduler tasks give a one-time run.
         Once = OneTime,
         ONCE = OneTime,
-        BiWeekly = 5
+        BiWeekly = 5,
+        // 015's WindowsAgentController.16 names the daily schedule Day.
+        Day = Daily
     }
 }

@@ -10,5 +10,8 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         Job = 2,
         // The name WindowsAgentDataProvider gives the per-VM view.
         Vm = VM,
+        // 015's WindowsAgentController.16: the Veeam for Microsoft 365 views (by category, or by result of the latest reports).
+        O365 = 3,
+        Latest = 4,
     }
 }

@@ -54,10 +54,13 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
 
         }
 
-
-
-
-
-
+        /// <summary>The stored lifetime (UserlessKeyLifetime) as the enum 015's WindowsAgentController reads and sets.</summary>
+        [XmlIgnore]
+        [JsonIgnore]
+        public global::TalleRex.EnterpriseServer.Base.WindowsAgent.UserlessKeyLifetime? Lifetime
+        {
+            get => (global::TalleRex.EnterpriseServer.Base.WindowsAgent.UserlessKeyLifetime)UserlessKeyLifetime;
+            set => UserlessKeyLifetime = (int)(value ?? global::TalleRex.EnterpriseServer.Base.WindowsAgent.UserlessKeyLifetime.TwoDays);
+        }
     }
 }

@@ -237,16 +237,16 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                 case UserlessKeyLifetime.TwoDays:
                     return DateTime.UtcNow.AddDays(2);
 
-                case UserlessKeyLifetime.OneWeek:
+                case UserlessKeyLifetime.Week:
                     return DateTime.UtcNow.AddDays(7);
 
-                case UserlessKeyLifetime.OneMonth:
+                case UserlessKeyLifetime.Month:
                     return DateTime.UtcNow.AddMonths(1);
 
-                case UserlessKeyLifetime.SixMonths:
+                case UserlessKeyLifetime.HalfYear:
                     return DateTime.UtcNow.AddMonths(6);
 
-                case UserlessKeyLifetime.OneYear:
+                case UserlessKeyLifetime.Year:
                     return DateTime.UtcNow.AddYears(1);
 
                 default:
@@ -283,7 +283,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                 credentials.GenerateNewKey(GetUserlessExpirationUtc(userlessKeySettings.Lifetime ?? UserlessKeyLifetime.TwoDays));
                 userlessKeySettings.UserlessKey = credentials.Key;
                 userlessKeySettings.UserlessExpiration = credentials.ExpirationUtcTime;
-                _organizationController.Value.SetWindowsAgentUserlessKey(domainId: itemId, userlessKeySettings);
+                _organizationController.Value.SetWindowsAgentUserlessKey(itemId: itemId, userlessKeySettings);
             }
             else
             {
@@ -306,7 +306,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 
                 userlessKeySettings.UserlessExpiration = GetUserlessExpirationUtc(lifeTime);
                 userlessKeySettings.Lifetime = lifeTime;
-                _organizationController.Value.SetWindowsAgentUserlessKey(domainId: itemId, userlessKeySettings);
+                _organizationController.Value.SetWindowsAgentUserlessKey(itemId: itemId, userlessKeySettings);
             }
             catch (Exception ex)
             {

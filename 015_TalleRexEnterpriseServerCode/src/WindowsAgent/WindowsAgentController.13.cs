@@ -57,7 +57,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             {
                 // Bulk refresh passes updateDeviceServices: false, unlike SetInfo, so a mass
                 // re-parse of stored reports does not touch device services.
-                UpdateDeviceInfo(item.Id, item.info, updateDeviceServices: false);
+                UpdateDeviceInfo(item.Id, item.info, updateStringInfo: false);
             }
         }
 
@@ -67,7 +67,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             {
                 // The report is stored before any geolocation work, so a failure further down
                 // cannot lose it.
-                var deviceInfo = UpdateDeviceInfoCore(deviceId, info, updateDeviceServices: true);
+                var deviceInfo = UpdateDeviceInfoCore(deviceId, info, updateStringInfo: true);
 
                 PushMissingUpdatesNotificationIfNeeded(deviceId, deviceInfo);
 
@@ -85,7 +85,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 
                         if (winAgentSettings[WinAgentSettingsKey.GeolocationEnabled].BoolValue == true)
                         {
-                            var newInfo = new Helpers.ESDeviceInfoHelper(info);
+                            var newInfo = new Helper.ESDeviceInfoHelper(info);
                             var externalIp = newInfo.GetExternalIpAddress();
 
                             if (!string.IsNullOrWhiteSpace(externalIp))

@@ -146,9 +146,9 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                         ExposedMachines = x.Vulnerability.ExposedMachines,
                         Name = x.Vulnerability.Name,
                         PublicExploit = x.Vulnerability.PublicExploit,
-                        PublishedOn = x.Vulnerability.PublishedOn,
+                        PublishedOn = x.Vulnerability.PublishedOn.GetValueOrDefault(),
                         Severity = x.Vulnerability.Severity,
-                        UpdatedOn = x.Vulnerability.UpdatedOn
+                        UpdatedOn = x.Vulnerability.UpdatedOn.GetValueOrDefault()
                     })
                     .ToArray();
             }

@@ -81,7 +81,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             // One save writes the log entries and the status changes together.
             await db.SaveChangesAsync();
 
-            if (status == AzureAdMigrationStatus.MigrationSucceeded)
+            if (status == AzureAdMigrationStatus.Completed)
             {
                 // Runs after the save commits, so setup sees the new status. It is not awaited, so
                 // the caller returns before setup finishes, and failures are only logged as a

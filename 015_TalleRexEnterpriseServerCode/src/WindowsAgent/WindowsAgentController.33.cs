@@ -52,7 +52,7 @@ public partial class WindowsAgentController : IWindowsAgentController
                 (d, dsm) => new { d, dsm })
             .SelectMany(
                 x => dbContext.OrganizationLocations
-                    .Where(l => l.ID == x.d.OrganizationLocationId)
+                    .Where(l => l.Id == x.d.OrganizationLocationId)
                     .DefaultIfEmpty(),
                 (x, loc) => new
                 {

@@ -42,3 +42,18 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public string TypeName { get; set; }
     }
 }
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    public partial class VeeamO365JobsEntity
+    {
+        // The job's device (VeeamO365Jobs.DeviceId; WindowsAgentController.16 reaches the device's owner through it).
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(DeviceId))] public DeviceEntity Device { get; set; }
+    }
+
+    public partial class WinAgentSettingsEntity
+    {
+        // WinAgentSettings.ParentId (the profile this one inherits from; 018 Migration0006 fills it).
+        public int? ParentId { get; set; }
+    }
+}
