@@ -51,5 +51,9 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
 
         /// <summary>The container the hub routes DEX events to, when not the StorageContainer.</summary>
         public string DexEventsContainer { get; set; }
+
+        /// <summary>How many telemetry samples the agent sends in one message, when the setting names it (015's
+        /// WindowsAgentController hands it to the device; 0 leaves the agent's own default).</summary>
+        public int TelemetryBatchSize { get; set; }
     }
 }

@@ -135,14 +135,14 @@ public partial class WindowsAgentController : IWindowsAgentController
         //health data preparation
         var automaticHealthModeSetting = settings[WinAgentSettingsKey.CloudUpdateMode].Get<CloudUpdateModeEnum>();
         var mode = automaticHealthModeSetting;
-        var resolverUnknownReadiness = CloudUpdateReadiness.Unknown;
+        var resolverUnknownReadiness = CloudUpdateReadiness.NotEvaluated;
         var resolverUnknownReadinessReasons = CloudUpdateReadinessReasons.None;
         CloudUpdateSettings cloudUpdateSettingsToDispatch = null;
         // Only cloud-managed modes consult device readiness; for other modes the readiness fields
         // stay Unknown/None and no cloud update settings are sent.
         if (CloudUpdateModeResolver.IsCloudManaged(automaticHealthModeSetting))
         {
-            resolverUnknownReadiness = lazyDevice.Value?.CloudUpdateReadiness ?? CloudUpdateReadiness.Unknown;
+            resolverUnknownReadiness = lazyDevice.Value?.CloudUpdateReadiness ?? CloudUpdateReadiness.NotEvaluated;
             resolverUnknownReadinessReasons = lazyDevice.Value?.CloudUpdateReadinessReasons ?? CloudUpdateReadinessReasons.None;
             cloudUpdateSettingsToDispatch = settings[WinAgentSettingsKey.CloudUpdateSettings].Get<CloudUpdateSettings>();
             // With no cloud update settings stored, the fallback mode defaults to Enable when
@@ -347,7 +347,7 @@ public partial class WindowsAgentController : IWindowsAgentController
             OrgMigrationModeEnabled = deviceLorgSettings?.OrgMigrationModeEnabled ?? false,
             EntraTenantId = GetMigrationDestinationTenantId(deviceLorgSettings, lazyDevice.Value),
             OrgMigrationT2TExcludedAntiviruses = deviceLorgSettings?.OrgMigrationT2TExcludedAntiviruses,
-            MicrosoftLoginEnabled = _authController.Value.IsExternalLoginEnabled(Base.ExternalLogin.ExternalLoginDest.MS_ENTRA, TalleRex.EnterpriseServer.Base.Users.ExternalLoginType.Portal),
+            MicrosoftLoginEnabled = _authController.Value.IsExternalLoginEnabled(Base.ExternalLogin.ExternalLoginDest.Portal, TalleRex.EnterpriseServer.Base.Users.ExternalLoginType.Microsoft),
             DexEventSettings = settings[WinAgentSettingsKey.DexEventSettings].Get<DeviceDexEventSettings>() is { Rules: not null } dex ? dex : DeviceDexEventSettings.Default,
             DiagnosticsProbeEndpoints = diagnosticsSettings.ProbeEndpoints,
             DiagnosticsExpectedTlsIssuer = diagnosticsSettings.ExpectedTlsIssuer,
@@ -360,8 +360,8 @@ public partial class WindowsAgentController : IWindowsAgentController
             DiagnosticsProcessRingOrganizationMode = diagnosticsSettings.ProcessRing,
             DiagnosticsProcessRingHealthBandThreshold = diagnosticsSettings.ProcessRingHealthBandThreshold,
             DiagnosticsAutoEscalateFull = diagnosticsSettings.AutoEscalateFull,
-            DiagnosticsProcessRing = diagnosticsSettings.ProcessRing == ProcessRingMode.Standard ? ProcessRingMode.Standard : ProcessRingMode.Off,
-            DiagnosticsProcessRingSize = diagnosticsSettings.ProcessRing == ProcessRingMode.Standard ? 10000 : 0
+            DiagnosticsProcessRing = diagnosticsSettings.ProcessRing == ProcessRingMode.On ? ProcessRingMode.On : ProcessRingMode.Off,
+            DiagnosticsProcessRingSize = diagnosticsSettings.ProcessRing == ProcessRingMode.On ? 10000 : 0
         };
 
         // The screen saver and power management flag groups each reuse one setting, so all flags

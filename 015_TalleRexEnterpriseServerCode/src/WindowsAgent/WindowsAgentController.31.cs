@@ -58,16 +58,16 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             double avgPage = Average(pageValues);
             double avgDisk = Average(diskValues);
 
-            var criticalEvents = dex.Count(x => x.Severity == DeviceDexSeverity.CRITICAL);
-            var highEvents = dex.Count(x => x.Severity == DeviceDexSeverity.HIGH);
-            var mediumEvents = dex.Count(x => x.Severity == DeviceDexSeverity.MEDIUM);
-            var lowEvents = dex.Count(x => x.Severity == DeviceDexSeverity.LOW);
+            var criticalEvents = dex.Count(x => x.Severity == DeviceDexEventSeverity.Critical);
+            var highEvents = dex.Count(x => x.Severity == DeviceDexEventSeverity.High);
+            var mediumEvents = dex.Count(x => x.Severity == DeviceDexEventSeverity.Medium);
+            var lowEvents = dex.Count(x => x.Severity == DeviceDexEventSeverity.Low);
 
             // Events with a blank category are left out of the top five, but they are still
             // counted in EventCount and in the severity counts.
             var categories = dex
-                .Where(x => !string.IsNullOrWhiteSpace(x.CategoryCode))
-                .GroupBy(x => x.CategoryCode)
+                .Where(x => !string.IsNullOrWhiteSpace(x.Category))
+                .GroupBy(x => x.Category)
                 .Select(g => new DexCategoryCount { Category = g.Key, Count = g.Count() })
                 .OrderByDescending(x => x.Count)
                 .Take(5)

@@ -90,6 +90,39 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             public ForbiddenAccessException(string message) : base(message) { }
         }
 
+        // .31's DEX summary statistics: the mean of the samples, 0 without any.
+        private static double Average(List<double> values) => values == null || values.Count == 0 ? 0 : values.Average();
+
+        // The percentile of the samples by linear interpolation between the closest ranks; 0 without any.
+        private static double Percentile(List<double> values, double percentile)
+        {
+            if (values == null || values.Count == 0) return 0;
+            var sorted = values.OrderBy(v => v).ToArray();
+            var rank = Math.Clamp(percentile, 0d, 100d) / 100d * (sorted.Length - 1);
+            var lower = (int)Math.Floor(rank);
+            var upper = (int)Math.Ceiling(rank);
+            return sorted[lower] + (sorted[upper] - sorted[lower]) * (rank - lower);
+        }
+
+        // Guess (no line gives the weights): 100 less the load above comfortable levels (CPU over 50 %, memory over
+        // 70 %, paging over 50 %, a disk queue over 1) and the critical (10), high (5) and medium (2) events, each
+        // part capped, never below 0. The summary reads 80 and up as Good, 50 and up as Fair.
+        private static int ComputeDexScore(double avgCpu, double avgMem, double avgPage, double avgDisk, int criticalEvents, int highEvents, int mediumEvents)
+        {
+            double penalty = Math.Min(25d, Math.Max(0d, avgCpu - 50d) * 0.5d)
+                + Math.Min(15d, Math.Max(0d, avgMem - 70d) * 0.5d)
+                + Math.Min(10d, Math.Max(0d, avgPage - 50d) * 0.2d)
+                + Math.Min(10d, Math.Max(0d, avgDisk - 1d) * 5d)
+                + Math.Min(40d, criticalEvents * 10d + highEvents * 5d + mediumEvents * 2d);
+            return (int)Math.Round(Math.Clamp(100d - penalty, 0d, 100d));
+        }
+
+        // .34 reads an app group's risk level as an int and falls back to Unknown (guess: 0, the unset value).
+        private static class DeviceAppRiskLevel
+        {
+            public const int Unknown = 0;
+        }
+
         // The parts call AddDeviceCommand(deviceId, command) and with expiryUtcTime:/isDeleteOnCommandExpired:/
         // commandExpiredDateTimeUtc:; the one written (.14) takes allowMulitpleForDevice (it does not read it)
         // and expiryTimeUtc.
