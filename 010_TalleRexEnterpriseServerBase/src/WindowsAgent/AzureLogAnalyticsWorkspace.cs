@@ -28,4 +28,11 @@ public class AzureLogAnalyticsWorkspace
 
     /// <summary>Gets or sets whether Sentinel watchlists should be synchronized for this workspace.</summary>
     public bool SyncSentinelWatchlists { get; set; }
+
+    /// <summary>Whether this save asks to keep the stored primary key (SecretFields.WantsExisting).</summary>
+    public bool WantsExisting() => SecretFields.WantsExisting(this);
+
+    /// <summary>Clears the keep request before the workspace is stored: a masked key is not saved as a value and the
+    /// flag is used up (SecretFields.KeepExisting with no stored workspace; 015's controller puts the stored key back).</summary>
+    public void KeepExisting() => SecretFields.KeepExisting(this, default(AzureLogAnalyticsWorkspace));
 }

@@ -17,5 +17,19 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public string Name { get; set; }
         public string SID { get; set; }
         public string Status { get; set; }
+
+        public DeviceLocalGroup() { }
+
+        /// <summary>The row for a group the agent reports (015's WindowsAgentController.23 stores the report with it).</summary>
+        public DeviceLocalGroup(Infos.LocalUsersInfo_Group group)
+        {
+            Caption = group.Caption;
+            Description = group.Description;
+            Domain = group.Domain;
+            InstallDate = group.InstallDate;
+            Name = group.Name;
+            SID = group.SID;
+            Status = group.Status;
+        }
     }
 }

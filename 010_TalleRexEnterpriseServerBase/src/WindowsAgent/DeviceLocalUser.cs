@@ -41,5 +41,31 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
 
         /// <summary>LastPasswordSet (stored in UTC) in the server's local time, as the local users report shows it.</summary>
         public DateTime? LastPasswordSetLocalTime => LastPasswordSet?.ToLocalTime();
+
+        public DeviceLocalUser() { }
+
+        /// <summary>The row for a user the agent reports (015's WindowsAgentController.23 stores the report with it).</summary>
+        public DeviceLocalUser(Infos.LocalUsersInfo_User user)
+        {
+            AccountType = user.AccountType;
+            Caption = user.Caption;
+            Description = user.Description;
+            Disabled = user.Disabled;
+            Domain = user.Domain;
+            FullName = user.FullName;
+            InstallDate = user.InstallDate;
+            LocalAccount = !user.IsDomainAccount;
+            Loaded = user.Loaded;
+            Lockout = user.Lockout;
+            Name = user.Name;
+            PasswordChangeable = user.PasswordChangeable;
+            PasswordExpires = user.PasswordExpires;
+            PasswordRequired = user.PasswordRequired;
+            PasswordExpired = user.PasswordExpired;
+            LastLogin = user.LastLogin;
+            LastPasswordSet = user.LastPasswordSet;
+            SID = user.SID;
+            Status = user.Status;
+        }
     }
 }

@@ -15,5 +15,27 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public string GroupSID { get; set; }
         public string GroupName { get; set; }
         public DateTime LastUpdate { get; set; }
+
+        public DeviceLocalUserMemberOf() { }
+
+        /// <summary>The row for a membership the agent reports (015's WindowsAgentController.24 stores the report with it).</summary>
+        public DeviceLocalUserMemberOf(Infos.LocalUsersInfo_MemberOfGroup memberOf)
+        {
+            UserSID = memberOf.UserSID;
+            UserName = memberOf.UserName;
+            GroupSID = memberOf.GroupSID;
+            GroupName = memberOf.GroupName;
+        }
+
+        /// <summary>The stored membership as the agent's report shape (.24 compares the two by their ClassName/Sid key).</summary>
+        [Newtonsoft.Json.JsonIgnore]
+        [global::System.Xml.Serialization.XmlIgnore]
+        public Infos.LocalUsersInfo_MemberOfGroup MemberOfGroup => new Infos.LocalUsersInfo_MemberOfGroup
+        {
+            UserSID = UserSID,
+            UserName = UserName,
+            GroupSID = GroupSID,
+            GroupName = GroupName
+        };
     }
 }

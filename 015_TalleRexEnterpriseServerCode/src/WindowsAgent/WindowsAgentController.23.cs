@@ -430,7 +430,7 @@ public partial class WindowsAgentController : IWindowsAgentController
                 // there. The results are then copied into decrypted entities outside it.
                 organizationUsers = db.OpenCryptoKey(
                     () => db.ExchangeAccounts
-                        .Where(x => x.OrganizationId == device.OrganizationId)
+                        .Where(x => x.ItemID == device.ItemID)
                         .Select(x => new
                         {
                             x.UserPrincipalName,
