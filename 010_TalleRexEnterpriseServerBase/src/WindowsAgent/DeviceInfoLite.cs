@@ -28,6 +28,9 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public bool DisableIpBasedLocation { get; set; }
         public CloudUpdateReadiness CloudUpdateReadiness { get; set; }
         public CloudUpdateReadinessReasons CloudUpdateReadinessReasons { get; set; }
+
+        /// <summary>Enrolled in Intune: its compliance is known (Compliant or NotCompliant), as 015's device filters read it.</summary>
+        public bool IsJoinedToIntune => IntuneCompliantStatus == IntuneCompliantStatus.Compliant || IntuneCompliantStatus == IntuneCompliantStatus.NotCompliant;
     }
 
     /// <summary>The lite device with its decrypted API key (015's MapDeviceInfoLiteApiKey).</summary>

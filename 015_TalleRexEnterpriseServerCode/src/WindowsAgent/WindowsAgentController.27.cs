@@ -46,7 +46,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                 // any other failure on an existing session is rethrown unchanged.
                 if (session.Exists()) throw;
 
-                var deviceInfo = GetDevice(deviceGuid);
+                var deviceInfo = GetDevice(GetDevice(deviceGuid).ID, true);
                 var infoJObject = JsonHelper.DeserializeExcludingNulls(deviceInfo.Info);
                 var agentScreenConnectId =
                     infoJObject?["SystemInfo"]?["ScreenConnectID"]?.ToString();
@@ -197,7 +197,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             // Reading User forces the security context to resolve the current user before the
             // session is logged.
             _ = _securityContext.User;
-            AddDeviceLog(deviceId, WriteLogCommandLogType.PsCommand, "ScreenConnectIntegration",
+            AddDeviceLog(deviceId, WriteLogCommandLogType.Info, "ScreenConnectIntegration",
                 $"ScreenConnect session started (Date: {DateTime.Now}, User: {userName}, IP: {clientIp})");
 
             return session;
@@ -304,7 +304,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                     // between reported and stored ids still match. A reported object with no
                     // stored match is kept with a null ObjectId and its reported name.
                     var veeamObject = objects.FirstOrDefault(dbObj =>
-                        dbObj.Type == (int)obj.ObjectType && (obj.ObjectType == VeeamO365ObjectType.Mailbox
+                        dbObj.Type == (int)obj.ObjectType && (obj.ObjectType == VeeamO365ObjectType.User
                             ? new Guid(dbObj.VeeamId) == new Guid(obj.VeeamObjectId)
                             : dbObj.VeeamId == obj.VeeamObjectId));
                     var dbLog = new Data.Entity.Entities.VeeamO365JobSessionObjectsEntity

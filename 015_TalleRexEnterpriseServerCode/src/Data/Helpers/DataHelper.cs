@@ -17,7 +17,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Helpers
 		/// name; columns without a property and properties without a column are ignored. func, when
 		/// given, can veto a property by name. DBNull becomes null.
 		/// </summary>
-		public static T1 GetInstanceByRow<T1>(DataRow row, Func<T1, string, bool> func = null)
+		public static T1 GetInstanceByRow<T1>(this DataRow row, Func<T1, string, bool> func = null)
 		{
 			var res = Activator.CreateInstance<T1>();
 
