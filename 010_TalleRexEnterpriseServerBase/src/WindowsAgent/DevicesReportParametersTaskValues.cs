@@ -19,6 +19,9 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         /// </summary>
         public static List<DevicesReportParametersTask> GetParametersValues => GetValues.Where(f => !f.GetAttribute<Common.Attributes.Exclude>().ExcludeValue).ToList();
 
+        /// <summary>The check's label (its Display name, e.g. "Online Devices"), else its name (015's device report names its sheets with it).</summary>
+        public static string GetParameterName(DevicesReportParametersTask task) =>
+            task.GetAttribute<global::System.ComponentModel.DataAnnotations.DisplayAttribute>()?.Name ?? task.ToString();
     }
 
     public class DevicesStatusFiltered

@@ -223,7 +223,7 @@ public partial class WindowsAgentController : IWindowsAgentController
         // Paging from 0 with int.MaxValue as the page size fetches every device in one page, and
         // showDeleted includes deleted devices so the report also covers them.
         var devicesPaged =
-            await GetDevicesPagedWithRealTimeInfo(itemId, "", "", "", 0, int.MaxValue, excludeServers: false, -1, showDeleted: true);
+            await GetDevicesPagedWithRealTimeInfo(itemId, "", "", "", 0, int.MaxValue, deleted: null, -1);
 
         // An itemId of 0 means all organizations; any other value limits the report to that single
         // organization, wrapped in a one-element array.

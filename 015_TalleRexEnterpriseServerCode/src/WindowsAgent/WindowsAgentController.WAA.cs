@@ -123,6 +123,52 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             public const int Unknown = 0;
         }
 
+        // .20's missing-updates report rows, ported from the old layer's GetMissingUpdatesDevices: a row for each device
+        // and update category that has missing updates, in the old order of the categories.
+        private List<MissingUpdateDevice> GetMissingUpdatesDevices(DeviceInfo[] devices, TalleRex.Providers.Base.HostedSolution.Organization[] organizations)
+        {
+            var rows = new List<MissingUpdateDevice>();
+            foreach (var device in devices)
+            {
+                try
+                {
+                    var organization = organizations.FirstOrDefault(o => o.Id == device.ItemID);
+                    if (organization == null || string.IsNullOrEmpty(device.Info))
+                        continue;
+
+                    var deviceInfo = JsonHelper.DeserializeExcludingNulls(device.Info);
+                    if (deviceInfo == null || !deviceInfo.HasValues || !deviceInfo["SystemInfo"].HasValues || !deviceInfo["SystemInfo"]["Updates"].HasValues)
+                        continue;
+
+                    var updates = Newtonsoft.Json.JsonConvert.DeserializeObject<TalleRex.EnterpriseServer.Base.WindowsAgent.Infos.DeviceInfo_Updates>(deviceInfo["SystemInfo"]["Updates"].ToString());
+                    var categories = new (string Type, List<TalleRex.EnterpriseServer.Base.WindowsAgent.Infos.DeviceInfo_Update> Updates)[]
+                    {
+                        ("CriticalUpdates", updates.CriticalUpdates), ("DefinitionUpdates", updates.DefinitionUpdates),
+                        ("Drivers", updates.Drivers), ("FeaturePacks", updates.FeaturePacks),
+                        ("SecurityUpdates", updates.SecurityUpdates), ("ServicePacks", updates.ServicePacks),
+                        ("Tools", updates.Tools), ("UpdateRollups", updates.UpdateRollups), ("Updates", updates.Updates),
+                    };
+                    foreach (var category in categories.Where(c => c.Updates != null && c.Updates.Any()))
+                    {
+                        rows.Add(new MissingUpdateDevice
+                        {
+                            OrganizationName = organization.Name,
+                            UpdateType = category.Type,
+                            Count = category.Updates.Count,
+                            DeviceName = device.Name,
+                            MissingUpdateInfos = category.Updates.Select(u => new MissingUpdateInfo { Description = u.Description, Title = u.Title }).ToList()
+                        });
+                    }
+                }
+                catch (Exception ex)
+                {
+                    _taskManager.WriteError(ex, $"Device ID = {device.ID} Org ID = {device.ItemID}");
+                }
+            }
+
+            return rows;
+        }
+
         // The parts call AddDeviceCommand(deviceId, command) and with expiryUtcTime:/isDeleteOnCommandExpired:/
         // commandExpiredDateTimeUtc:; the one written (.14) takes allowMulitpleForDevice (it does not read it)
         // and expiryTimeUtc.
