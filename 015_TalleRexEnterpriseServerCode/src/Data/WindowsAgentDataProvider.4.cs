@@ -240,7 +240,7 @@ exec dbo.CloseCYNEDEXKey")
         /// the next midnight. Objects deleted before that row was created are excluded. Results are
         /// filtered by owner, result and category bits, then by metric.
         /// </summary>
-        public DataTable GetBackupReportObjectsByDate(int? userId, DateTime date, int? result, int? category, BackupReportMetric metric)
+        public DataTable GetBackupReportObjectsByDate(int? userId, DateTime date, int? result = null, int? category = null, BackupReportMetric metric = BackupReportMetric.None)
         {
             // The category filter needs every requested bit set, e.g. @category 6 matches a
             // Category of 7 but not 4. RestorePointsCount is the lowest valid count over copies
@@ -473,7 +473,7 @@ ORDER BY reportPoint.CreationTime DESC")
         /// newest entry overall. When the object has no history the history columns are null, and
         /// the row is missing only when the object itself does not exist.
         /// </summary>
-        public BackupReportObjectHistoryItem GetLastBackupReportObjectHistoryItem(int deviceId, Guid objectId, DateTime? date, SqlTransaction trans)
+        public BackupReportObjectHistoryItem GetLastBackupReportObjectHistoryItem(int deviceId, Guid objectId, DateTime? date, SqlTransaction trans = null)
         {
             var query = @"SELECT h1.*,
 obj.MaxLastSeenDaysCount,

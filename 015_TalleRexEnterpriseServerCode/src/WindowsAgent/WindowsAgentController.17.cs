@@ -25,8 +25,8 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
         /// category, result and last-seen text. Null userId, result or category means that filter
         /// is not applied. Only reports whose device row is found by the inner join are returned.
         /// </summary>
-        public VeeamO365ReportObjectRow[] GetVeeamO365ReportObjectsByDate(int? userId, DateTime date, BackupReportObjectResult? result,
-            BackupReportObjectCategory? category)
+        public VeeamO365ReportObjectRow[] GetVeeamO365ReportObjectsByDate(int? userId, DateTime date, BackupReportObjectResult? result = null,
+            BackupReportObjectCategory? category = null)
         {
             using (EnterpriseServerContext context = _dbContextFactory.Create())
             {

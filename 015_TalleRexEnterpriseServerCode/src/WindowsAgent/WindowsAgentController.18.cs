@@ -114,7 +114,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 
                         // Any row carrying the Error or Failed bit counts as a failure, even when
                         // other bits are set too.
-                        if ((resultTemp & (BackupReportObjectResultFlag.Error | BackupReportObjectResultFlag.Failed)) != 0)
+                        if ((resultTemp & (BackupReportObjectResultFlag.Error | BackupReportObjectResultFlag.NotSeen)) != 0)
                         {
                             var userId = user.Id;
                             var failure = new BackupReportFailureItem
@@ -196,7 +196,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                             ResultFlag = resultFlag
                         });
 
-                        if ((resultFlag & (BackupReportObjectResultFlag.Error | BackupReportObjectResultFlag.Failed)) != 0)
+                        if ((resultFlag & (BackupReportObjectResultFlag.Error | BackupReportObjectResultFlag.NotSeen)) != 0)
                             Collect(user.Id, new BackupReportFailureItem
                             {
                                 PackageId = row.PackageId,
@@ -224,10 +224,10 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                 void Collect(int userId, BackupReportFailureItem item)
                 {
                     allFailures.Add(item);
-                    if (item.PackageId.HasValue)
+                    if (item.PackageId > 0)
                     {
-                        if (!failuresByPackageId.TryGetValue(item.PackageId.Value, out var list))
-                            failuresByPackageId[item.PackageId.Value] = list = new List<BackupReportFailureItem>();
+                        if (!failuresByPackageId.TryGetValue(item.PackageId, out var list))
+                            failuresByPackageId[item.PackageId] = list = new List<BackupReportFailureItem>();
                         list.Add(item);
                     }
                     if (!failuresByUserId.TryGetValue(userId, out var userList))
@@ -272,7 +272,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                         }
 
                         await _connectWiseController.Value.EnsureBackupFailureTicketAsync(
-                            organization.Id, BackupFailureCategory.Backup, kv.Value);
+                            organization.Id, BackupFailureCategory.Veeam, kv.Value);
                     }
                     catch (Exception ex)
                     {
@@ -301,7 +301,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             // flows into the email template.
             if (settings.Enabled)
                 model.AiSummary = await _backupReportAiSummaryService.BuildBackupFailureSummaryAsync(
-                    1, BackupFailureCategory.Backup, failures);
+                    1, BackupFailureCategory.Veeam, failures);
 
             // The scoped copy keeps only the result kinds the user chose, and the spreadsheet, the
             // upload and the email all use that copy.

@@ -481,7 +481,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 							FilterValue = null,
 							PageIndex = 0,
 							PageSize = int.MaxValue,
-							Status = UnmanagedDevicesFilter.AllAccounts,
+							Status = UnmanagedDevicesFilter.All,
 							ShowMdm = true,
 							ShowMobile = true,
 						});
