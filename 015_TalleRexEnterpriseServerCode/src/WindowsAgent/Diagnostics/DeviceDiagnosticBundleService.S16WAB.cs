@@ -7,7 +7,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 {
     // The bundle reads and steps WindowsAgentController's diagnostics parts (.7, .Diagnostics) call through the
     // interface (helper s16wab): the class's own ReportProgressAsync/GetBundleDigestAsync/RecordTicketAsync/
-    // DeleteBundleAsync/GetArtifactAsync, and the reads and the abandon step no part wrote.
+    // DeleteBundleAsync/GetArtifactAsync, and the device's bundle list and the abandon step no part wrote (GetBundleAsync is s16waa's, S16WAA.cs).
     public partial interface IDeviceDiagnosticBundleService
     {
         Task ReportProgressAsync(Guid deviceGuid, DiagnosticBundleProgressRequest request);
@@ -15,8 +15,6 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
         Task<string> GetBundleDigestAsync(int bundleId, int? orgItemId);
 
         Task RecordTicketAsync(int bundleId, int ticketId);
-
-        Task<DeviceDiagnosticBundleInfo> GetBundleAsync(int bundleId, int? orgItemId);
 
         Task<DeviceDiagnosticBundleInfo[]> GetBundlesAsync(int deviceId, int? orgItemId);
 
@@ -26,19 +24,12 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 
         Task<DiagnosticBundleArtifact> ReadArtifactAsync(int bundleId, string path, int? orgItemId,
             IEnumerable<(string Collector, string Artifact)> additionalAllowed);
+
+        Task<IReadOnlyList<DiagnosticSignatureFleetDevice>> GetSignatureFleetDevicesAsync(string signature, int days);
     }
 
     public partial class DeviceDiagnosticBundleService
     {
-        /// <summary>The bundle with this id, or null when there is none or it belongs to another organization.</summary>
-        public async Task<DeviceDiagnosticBundleInfo> GetBundleAsync(int bundleId, int? orgItemId)
-        {
-            await using var db = _dbContextFactory.Create();
-            DeviceDiagnosticBundlesEntity entity = await db.DeviceDiagnosticBundles.AsNoTracking()
-                .FirstOrDefaultAsync(b => b.Id == bundleId && (orgItemId == null || b.OrgItemId == orgItemId));
-            return entity == null ? null : Map(entity);
-        }
-
         /// <summary>The device's bundles within the organization, newest request first.</summary>
         public async Task<DeviceDiagnosticBundleInfo[]> GetBundlesAsync(int deviceId, int? orgItemId)
         {
@@ -68,5 +59,47 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
         public Task<DiagnosticBundleArtifact> ReadArtifactAsync(int bundleId, string path, int? orgItemId,
             IEnumerable<(string Collector, string Artifact)> additionalAllowed)
             => GetArtifactAsync(bundleId, orgItemId, path, additionalAllowed);
+    
+
+        /// <summary>
+        /// Every device whose bundles showed the finding signature within the last days, all organizations (the caller
+        /// narrows them, DiagnosisFleetScope): one entry per device from its newest observation, with its organization.
+        /// </summary>
+        public async Task<IReadOnlyList<DiagnosticSignatureFleetDevice>> GetSignatureFleetDevicesAsync(string signature, int days)
+        {
+            var since = DateTime.UtcNow.AddDays(-days);
+            await using var db = _dbContextFactory.Create();
+            var rows = await db.DeviceDiagnosticFindingSignatures.AsNoTracking()
+                .Where(s => s.Signature == signature && s.CollectedAtUtc >= since)
+                .Select(s => new { s.DeviceId, s.OrgItemId, s.CollectedAtUtc, s.Count })
+                .ToListAsync();
+            if (rows.Count == 0)
+                return Array.Empty<DiagnosticSignatureFleetDevice>();
+
+            var latest = rows.GroupBy(r => r.DeviceId).Select(g => g.OrderByDescending(r => r.CollectedAtUtc).First()).ToList();
+            var deviceIds = latest.Select(r => r.DeviceId).ToList();
+            var devices = await db.Device.AsNoTracking().Where(d => deviceIds.Contains(d.ID))
+                .Select(d => new { d.ID, d.Guid, d.FriendlyName, d.Name }).ToDictionaryAsync(d => d.ID);
+            var orgIds = latest.Where(r => r.OrgItemId.HasValue).Select(r => r.OrgItemId.Value).Distinct().ToList();
+            var orgs = await db.ServiceItems.AsNoTracking().Where(s => orgIds.Contains(s.ItemID))
+                .Select(s => new { s.ItemID, s.ItemName, s.PackageID }).ToDictionaryAsync(s => s.ItemID);
+
+            return latest.Select(r =>
+            {
+                devices.TryGetValue(r.DeviceId, out var d);
+                var org = r.OrgItemId.HasValue && orgs.TryGetValue(r.OrgItemId.Value, out var o) ? o : null;
+                return new DiagnosticSignatureFleetDevice
+                {
+                    DeviceId = r.DeviceId,
+                    DeviceGuid = d?.Guid ?? Guid.Empty,
+                    DeviceName = d?.FriendlyName ?? d?.Name,
+                    OrgItemId = r.OrgItemId,
+                    PackageId = org?.PackageID,
+                    OrganizationName = org?.ItemName,
+                    LastSeenUtc = r.CollectedAtUtc,
+                    Count = r.Count
+                };
+            }).ToList();
+        }
     }
 }

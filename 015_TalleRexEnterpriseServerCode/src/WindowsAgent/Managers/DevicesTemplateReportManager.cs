@@ -15,6 +15,7 @@ using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using TalleRex.EnterpriseServer.Code.Common.Managers;
 using TalleRex.EnterpriseServer.Code.Reports;
 using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers;
 using TalleRex.EnterpriseServer.Code.WindowsAgent.Reports;
 
 using Newtonsoft.Json;
@@ -166,7 +167,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Managers
 
             // Grouping keeps the order in which each category first appears in the loaded catalog,
             // so row order follows the order of the settings returned.
-            var policies = (await _windowsAgentController.LoadTemplateIntuneCatalogSettings(settings, IntuneSettingsPlatformType.Windows10)).GroupBy(s => s.Category).ToArray();
+            var policies = (await _windowsAgentController.LoadTemplateIntuneCatalogSettings(settings, IntuneSettingsPlatformType.Windows)).GroupBy(s => s.Category).ToArray();
             string category = string.Empty;
 
             foreach (var policy in policies)
@@ -309,7 +310,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Managers
         /// </summary>
         private ExcelSheetReportData GetSecurityHardeningSheet(WinAgentSettings template, int orgItemId)
         {
-            IEnumerable<KeyValuePair<string, WinAgentSettingsKey>> keys = WinAgentSettingsKey.KeysDic.Where(s => s.Value.Type == WinAgentSettingsKeyType.SecurityHardening && (orgItemId == 0 || s.Value.IsInheritable));
+            IEnumerable<KeyValuePair<string, WinAgentSettingsKey>> keys = WinAgentSettingsKey.KeysDic.Where(s => s.Value.Type == WinAgentSettingsKeyType.Security && (orgItemId == 0 || s.Value.IsInheritable));
             ExcelSheetColumn[] columns = GetSecurityHardeningSheetColumns().ToArray();
 
             foreach (var kvp in keys)
@@ -450,7 +451,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Managers
         private void PopulateWindowsUpdateSettings(ExcelSheetColumn[] columns, WindowsUpdateSettings settings)
         {
             PopulateColumns(columns, Localize("WindowsUpdateSettings"), Localize("NoAutoUpdate"), BoolToString(settings.NoAutoUpdate));
-            PopulateColumns(columns, string.Empty, Localize("AuOptions"), GetEnumDescription(settings.AuOptions ?? WindowsUpdateOptions.NeverAutoUpdate));
+            PopulateColumns(columns, string.Empty, Localize("AuOptions"), GetEnumDescription(settings.AuOptions ?? WindowsUpdateOptions.KeepMyComputerUpToDateIsDisabledInAutomaticUpdates));
             PopulateColumns(columns, string.Empty, Localize("ScheduledInstallDay"), GetEnumDescription(settings.ScheduledInstallDay.GetValueOrDefault()));
             PopulateColumns(columns, string.Empty, Localize("ScheduledInstallTime"), settings.ScheduledInstallTime?.ToString(CultureInfo.InvariantCulture) ?? string.Empty);
             PopulateColumns(columns, string.Empty, Localize("NoAutoRebootWithLoggedOnUsers"), BoolToString(settings.NoAutoRebootWithLoggedOnUsers ?? false));

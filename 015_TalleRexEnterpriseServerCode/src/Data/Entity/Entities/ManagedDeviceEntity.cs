@@ -11,8 +11,8 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public string SerialNumber { get; set; }
         public bool? IsCompliant { get; set; }
         public string DisplayName { get; set; }
-        public Guid? DeviceId { get; set; }
-        public Guid? ObjectId { get; set; }
+        public Guid DeviceId { get; set; }
+        public Guid ObjectId { get; set; }
         public bool Enabled { get; set; }
         public string OperatingSystem { get; set; }
         public string Version { get; set; }

@@ -366,5 +366,19 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers
             // counts as activated.
             return jsonString.ToLower() == "windows is not activated";
         }
+
+        /// <summary>
+        /// The connect status as 015 asks for it (DevicesTemplateReportManager), from the organization's Windows agent
+        /// settings model of 010: the same rule as the settings overload above.
+        /// </summary>
+        public static DeviceConnectStatus GetDeviceConnectStatus(
+            TalleRex.EnterpriseServer.Base.WindowsAgent.Base.OrganizationDeviceSettings deviceSettings, DateTime dateTime)
+        {
+            if (IsDeviceOnline(dateTime))
+                return DeviceConnectStatus.Online;
+            return dateTime.AddDays(deviceSettings.NumberOfDaysBeforeOrphaned) < DateTime.Now
+                ? DeviceConnectStatus.Orphaned
+                : DeviceConnectStatus.Offline;
+        }
     }
 }
