@@ -3,6 +3,7 @@
 // request to the host fails as an unreachable host would (InvalidOperationException), so callers take their own failure
 // paths (WindowsAgentController's "ScreenConnect" session and clean-up steps). Only the members 015 calls.
 using System;
+using System.Collections.Generic;
 
 namespace TalleRex.EnterpriseServer.Base.WindowsAgent.ScreenConnect
 {
@@ -23,6 +24,12 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.ScreenConnect
         /// <summary>The host session with this id.</summary>
         public SCHostSession GetHostSessionInfo(string sessionId) => new SCHostSession(this, sessionId);
 
+        /// <summary>The host's sessions whose name matches (the host's search may match loosely).</summary>
+        public IEnumerable<SCHostSession> FindSessions(string name) => throw Unreachable();
+
+        /// <summary>The sessions of one category (SCHostCategory.Sessions).</summary>
+        public List<SCHostSession> GetSessions(string categoryName, int categoryType) => throw Unreachable();
+
         internal Exception Unreachable() =>
             new InvalidOperationException($"The ScreenConnect host {Url} cannot be reached from this server.");
     }
@@ -40,6 +47,15 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.ScreenConnect
 
         public string SessionID { get; }
 
+        /// <summary>The host this session was read from.</summary>
+        public SCHostInterface Interface => _host;
+
+        /// <summary>The session's name on the host.</summary>
+        public string Name { get; internal set; }
+
+        /// <summary>The session's connections and their events, as the host reports them.</summary>
+        public SCHostSessionDetails Details => throw _host.Unreachable();
+
         /// <summary>Whether the host still holds the session.</summary>
         public bool Exists() => throw _host.Unreachable();
 
@@ -48,5 +64,18 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.ScreenConnect
 
         /// <summary>A host link that opens the session, valid for the given number of seconds.</summary>
         public string GetHostPass(int validSeconds) => throw _host.Unreachable();
+    }
+
+    /// <summary>A session's details: its guest and host connections.</summary>
+    public class SCHostSessionDetails
+    {
+        public SCHostConnection[] Connections { get; internal set; }
+    }
+
+    /// <summary>One event of a connection (connected, disconnected, ...), with its time.</summary>
+    public class SCHostSessionEvent
+    {
+        public DateTime Time { get; internal set; }
+        public string EventType { get; internal set; }
     }
 }
