@@ -236,7 +236,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 
             // The service level lookup runs the agent template and its settings joins, so it is only paid when coverage can change the outcome.
             var covered = false;
-            if (organizationMode == ProcessRingMode.Cancel || state == ProcessRingMode.Cancel)
+            if (organizationMode == ProcessRingMode.EnabledFromBand || state == ProcessRingMode.EnabledFromBand)
             {
                 var coverageCacheKey = $"agent_processring_covered_{orgItemId}";
                 if (!_agentHotPathCache.TryGetValue(coverageCacheKey, out covered))

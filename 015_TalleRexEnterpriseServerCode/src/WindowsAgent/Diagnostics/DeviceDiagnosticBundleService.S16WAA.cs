@@ -10,7 +10,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 {
     // The bundle-service members WindowsAgentController (.6, .7, .11) calls through the interface (helper s16waa):
-    // those the service holds already, some under other names, and the upload completion and the
+    // those the service holds already, some under other names, and the upload completion, bundle lookup and
     // due-for-attempt list its parts lead up to (StoreDigest, Map, DiagnosticDelivery.IsDueForAttempt).
     public partial interface IDeviceDiagnosticBundleService
     {
@@ -23,6 +23,8 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
         Task<DiagnosticBundleReadyNotice> PrepareReadyNoticeAsync(Guid bundleGuid);
 
         Task<bool> CompleteUploadAsync(Guid deviceGuid, DiagnosticBundleUploadCompleteRequest request);
+
+        Task<DeviceDiagnosticBundleInfo> GetBundleAsync(int bundleId, int? orgItemId);
 
         Task<DiagnosticBundleRedemption> RedeemDownloadLinkAsync(Guid tokenGuid, string pincode);
 
@@ -62,6 +64,14 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
             StoreDigest(entity, request);
             await db.SaveChangesAsync();
             return true;
+        }
+
+        /// <summary>The bundle, or null when there is none or it belongs to another organization than orgItemId.</summary>
+        public async Task<DeviceDiagnosticBundleInfo> GetBundleAsync(int bundleId, int? orgItemId)
+        {
+            await using EnterpriseServerContext db = _dbContextFactory.Create();
+            DeviceDiagnosticBundlesEntity entity = await db.DeviceDiagnosticBundles.AsNoTracking().FirstOrDefaultAsync(b => b.Id == bundleId);
+            return entity == null || (orgItemId.HasValue && entity.OrgItemId != orgItemId) ? null : Map(entity);
         }
 
         /// <summary>The device's collections that did not reach it and are due for another attempt now (DiagnosticDelivery).</summary>

@@ -31,7 +31,7 @@ public static class DiagnosticsProcessRingResolver
         bool isServer)
     {
         // Defensive: 0 is "never stored", and should resolve rather than disable the setting.
-        DexBand effectiveThreshold = threshold == 0 ? DexBand.Gold : threshold;
+        DexBand effectiveThreshold = threshold == 0 ? DexBand.Healthy : threshold;
 
         // The inherited mode is worked out even when a device override exists, because the device
         // record shows both values.
