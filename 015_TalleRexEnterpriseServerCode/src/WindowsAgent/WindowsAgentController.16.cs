@@ -231,7 +231,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                                 End = x.Key.DateOnly,
                                 Name = x.Count().ToString(),
                                 NameFormatResourceKey = x.Key.Category.ToString(),
-                                Result = (x.Key.Category == (int)VeeamO365ReportCategory.PolicyBackupItemStateAge) ? BackupReportEventResultType.Success : BackupReportEventResultType.Error, // Success for Policy Check
+                                Result = (x.Key.Category == (int)BackupReportObjectCategory.Sucess) ? BackupReportEventResultType.Success : BackupReportEventResultType.Error, // Success for Policy Check
                                 Id = $"O365|{x.Key.DateOnly.ToString("yyyy-MM-dd")}|{x.Key.Category}",
                                 PolicyValue = x.First().MaxLastSeenDaysCount,
                             })

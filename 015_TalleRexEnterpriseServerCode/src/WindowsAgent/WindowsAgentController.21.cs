@@ -25,6 +25,7 @@ using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.WindowsAgent.Managers;
 using TalleRex.EnterpriseServer.Code.WindowsAgent.Services;
+using TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers;
 using TalleRex.Providers.Base;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.ResultObjects;
