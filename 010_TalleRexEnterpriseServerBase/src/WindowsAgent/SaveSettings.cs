@@ -66,6 +66,12 @@ public class ProfileSettingsEditResult
     public string[] Changed { get; set; } = global::System.Array.Empty<string>();
     public ProfileSettingNotApplied[] NotApplied { get; set; } = global::System.Array.Empty<ProfileSettingNotApplied>();
     public string[] Notes { get; set; } = global::System.Array.Empty<string>();
+
+    // The results 015's WindowsAgentController.3 returns: no such profile, and a save with the settings it did not apply.
+    public static ProfileSettingsEditResult Missing => new ProfileSettingsEditResult { Notes = new[] { "No such profile." } };
+
+    public static ProfileSettingsEditResult Ok(global::System.Collections.Generic.IEnumerable<ProfileSettingNotApplied> notApplied = null) =>
+        new ProfileSettingsEditResult { NotApplied = notApplied == null ? global::System.Array.Empty<ProfileSettingNotApplied>() : global::System.Linq.Enumerable.ToArray(notApplied) };
 };
 
 // A named patch setting the profile + data model cannot apply, with its reason text.

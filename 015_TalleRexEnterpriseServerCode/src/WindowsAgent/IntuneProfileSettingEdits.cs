@@ -23,7 +23,7 @@ internal static class IntuneProfileSettingEdits
     /// that cannot hold a value are named, not applied.
     /// </summary>
     internal static (Dictionary<int, string> Declared, List<ProfileSettingNotApplied> NotApplied) Apply(
-        IReadOnlyDictionary<int, string> current,
+        Dictionary<int, string> current,
         IEnumerable<IntuneSettingValueChange> changes,
         Func<int, string?> whyNotValid)
     {

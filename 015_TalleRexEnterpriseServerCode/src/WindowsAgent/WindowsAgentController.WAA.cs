@@ -169,6 +169,24 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             return rows;
         }
 
+        // .3's agentless compliance edits: why a compliance setting id cannot be set on the organization's profile
+        // (unknown id), or null. The organization is the caller's to edit.
+        private string CanApplyComplianceSetting(int settingId, int? orgItemId)
+        {
+            if (orgItemId is > 0)
+                _securityContext.CheckAccess(orgItemId.Value);
+            using var dbContext = _dbContextFactory.Create();
+            return dbContext.IntuneComplianceSetting.AsNoTracking().Any(s => s.Id == settingId)
+                ? null
+                : "no such compliance setting id";
+        }
+
+        // Whether the edited values differ from the stored settings (.3 writes only then).
+        private static bool ApplyIfChanged(List<ProfileSettingNotApplied> refused, IEnumerable<IntuneComplianceProfileSettingItem> current, Dictionary<int, string> values)
+        {
+            return IntuneProfileSettingEdits.Differences(ValuesOf(current), values).Length > 0;
+        }
+
         // The parts call AddDeviceCommand(deviceId, command) and with expiryUtcTime:/isDeleteOnCommandExpired:/
         // commandExpiredDateTimeUtc:; the one written (.14) takes allowMulitpleForDevice (it does not read it)
         // and expiryTimeUtc.
