@@ -58,5 +58,9 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public CloudUpdateModeEnum? EffectiveCloudUpdateMode { get; set; }
         /// <summary>The signed-in user the agent reports, else the device's assigned user (the grids' user column).</summary>
         public string GetCurrentUserDisplayText() => !string.IsNullOrEmpty(CurrentUser) ? CurrentUser : DeviceUser;
+        // The device's own settings (excluded low-space drives, ...) and whether its user is an Azure AD account, as the
+        // device report's checks read them (WindowsAgentController .10/.14).
+        public DeviceSettings DeviceSettings { get; set; }
+        public bool DeviceUserIsAzureAd { get; set; }
     }
 }

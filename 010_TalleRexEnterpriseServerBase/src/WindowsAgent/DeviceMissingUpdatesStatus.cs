@@ -12,6 +12,8 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         None = 0,
         MissingOptionalUpdates = 1,
         EndOfServicing = 2,
-        MissingCriticalUpdates = 4
+        MissingCriticalUpdates = 4,
+        // Important (not critical) updates pending (WindowsAgentController .14's report check; no status sets it yet).
+        MissingImportantUpdates = 8
     }
 }

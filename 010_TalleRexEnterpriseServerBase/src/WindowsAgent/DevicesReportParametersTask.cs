@@ -133,6 +133,19 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         INTUNE_NOT_SYNCED_FOR_AT_LEAST_5_DAYS = 37,
         [Exclude(true)]
         CONDITIONAL_ACCESS_FAIL_DEVICE = 38,
+        // Further checks WindowsAgentController.GetDevicesStatusFiltered (.14) fills; no other value means the same.
+        [Exclude(false)]
+        [Display(Name = "Missing Critical Updates")]
+        MISSING_CRITICAL_UPDATES = 39,
+        [Exclude(false)]
+        [Display(Name = "Missing Important Updates")]
+        MISSING_IMPORTANT_UPDATES = 40,
+        [Exclude(false)]
+        [Display(Name = "Intune Compliance Grace Period")]
+        INTUNE_COMPLIANCE_GRACE_PERIOD = 41,
+        [Exclude(false)]
+        [Display(Name = "Intune Compliance not Evaluated")]
+        INTUNE_COMPLIANCE_NOT_EVALUATED = 42,
 
     }
 }

@@ -8,5 +8,8 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         NotAvailable = 0,
         Compliant = 1,
         NotCompliant = 2,
+        // Intune's grace period and not-yet-evaluated states (WindowsAgentController .14's report checks).
+        Grace = 3,
+        NotEvaluated = 4,
     }
 }

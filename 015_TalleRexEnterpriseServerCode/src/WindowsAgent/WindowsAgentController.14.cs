@@ -44,9 +44,9 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 
             var concurrentFilteredDevices = CreateConcurrentFilteredDevicesDictionary();
 
-            if (includes.Contains(DevicesReportParametersTask.AllDevices))
+            if (includes.Contains(DevicesReportParametersTask.ALL_DEVICES))
             {
-                concurrentFilteredDevices.GetOrAdd(DevicesReportParametersTask.AllDevices, new ConcurrentBag<DeviceInfo>(devices));
+                concurrentFilteredDevices.GetOrAdd(DevicesReportParametersTask.ALL_DEVICES, new ConcurrentBag<DeviceInfo>(devices));
             }
 
             var lastVersion = EsUpgradeHelper.GetLatestAgentVersionNumber(_systemController);
@@ -65,13 +65,13 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                         return;
                     }
 
-                    if (includes.Contains(DevicesReportParametersTask.Offline)
-                        || includes.Contains(DevicesReportParametersTask.Online)
-                        || includes.Contains(DevicesReportParametersTask.NeverReported)
-                        || includes.Contains(DevicesReportParametersTask.NotEnoughDiskSpace)
-                        || includes.Contains(DevicesReportParametersTask.MissingUpdates)
-                        || includes.Contains(DevicesReportParametersTask.MissingCriticalUpdates)
-                        || includes.Contains(DevicesReportParametersTask.MissingImportantUpdates)
+                    if (includes.Contains(DevicesReportParametersTask.OFFLINE_DEVICES)
+                        || includes.Contains(DevicesReportParametersTask.ONLINE_DEVICES)
+                        || includes.Contains(DevicesReportParametersTask.ORPHANED_DEVICES)
+                        || includes.Contains(DevicesReportParametersTask.LOW_DRIVE_SPACE)
+                        || includes.Contains(DevicesReportParametersTask.MISSING_UPDATES)
+                        || includes.Contains(DevicesReportParametersTask.MISSING_CRITICAL_UPDATES)
+                        || includes.Contains(DevicesReportParametersTask.MISSING_IMPORTANT_UPDATES)
                         )
                     {
                         var settings = settingsCache.GetOrAdd($"{customerDevice.ItemID}|{customerDevice.SettingId}|{customerDevice.DeviceType}", key =>
@@ -85,45 +85,45 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                             return GetOrganizationDeviceSettingsBySettingId(itemId, settingId, deviceType);
                         });
 
-                        if (includes.Contains(DevicesReportParametersTask.Online))
+                        if (includes.Contains(DevicesReportParametersTask.ONLINE_DEVICES))
                         {
                             var status = deviceStatusHelper.OnlineStatus(settings, customerDevice.LastHeartbeat);
 
                             if (status == true)
                             {
-                                concurrentFilteredDevices[DevicesReportParametersTask.Online].Add(customerDevice);
+                                concurrentFilteredDevices[DevicesReportParametersTask.ONLINE_DEVICES].Add(customerDevice);
                             }
                         }
-                        if (includes.Contains(DevicesReportParametersTask.Offline))
+                        if (includes.Contains(DevicesReportParametersTask.OFFLINE_DEVICES))
                         {
                             var status = deviceStatusHelper.OnlineStatus(settings, customerDevice.LastHeartbeat);
 
                             if (status == false)
                             {
-                                concurrentFilteredDevices[DevicesReportParametersTask.Offline].Add(customerDevice);
+                                concurrentFilteredDevices[DevicesReportParametersTask.OFFLINE_DEVICES].Add(customerDevice);
                             }
                         }
-                        if (includes.Contains(DevicesReportParametersTask.NeverReported))
+                        if (includes.Contains(DevicesReportParametersTask.ORPHANED_DEVICES))
                         {
                             var status = deviceStatusHelper.OnlineStatus(settings, customerDevice.LastHeartbeat);
 
                             if (status == null)
                             {
-                                concurrentFilteredDevices[DevicesReportParametersTask.NeverReported].Add(customerDevice);
+                                concurrentFilteredDevices[DevicesReportParametersTask.ORPHANED_DEVICES].Add(customerDevice);
                             }
                         }
 
-                        if (includes.Contains(DevicesReportParametersTask.NotEnoughDiskSpace))
+                        if (includes.Contains(DevicesReportParametersTask.LOW_DRIVE_SPACE))
                         {
                             if (deviceStatusHelper.LowDriveSpace(settings, customerDevice.DeviceSettings))
                             {
-                                concurrentFilteredDevices[DevicesReportParametersTask.NotEnoughDiskSpace].Add(customerDevice);
+                                concurrentFilteredDevices[DevicesReportParametersTask.LOW_DRIVE_SPACE].Add(customerDevice);
                             }
                         }
 
-                        if (includes.Contains(DevicesReportParametersTask.MissingUpdates)
-                        || includes.Contains(DevicesReportParametersTask.MissingCriticalUpdates)
-                        || includes.Contains(DevicesReportParametersTask.MissingImportantUpdates))
+                        if (includes.Contains(DevicesReportParametersTask.MISSING_UPDATES)
+                        || includes.Contains(DevicesReportParametersTask.MISSING_CRITICAL_UPDATES)
+                        || includes.Contains(DevicesReportParametersTask.MISSING_IMPORTANT_UPDATES))
                         {
                             if (settings.WindowsPatchManagement != null)
                             {
@@ -139,35 +139,35 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 
                                 var visibleStatus = _windowsAgentService.Value.GetUpdatesStatus(reportInfo.SystemInfo, criticalDaysSLA);
 
-                                if (includes.Contains(DevicesReportParametersTask.MissingUpdates))
+                                if (includes.Contains(DevicesReportParametersTask.MISSING_UPDATES))
                                 {
                                     if (visibleStatus.HasValue)
                                     {
-                                        if (_windowsAgentService.Value.GetVisibleUpdatesStatus(visibleStatus) == DeviceMissingUpdatesStatus.Missing)
+                                        if (_windowsAgentService.Value.GetVisibleUpdatesStatus(visibleStatus) == DeviceMissingUpdatesStatus.MissingOptionalUpdates)
                                         {
-                                            concurrentFilteredDevices[DevicesReportParametersTask.MissingUpdates].Add(customerDevice);
+                                            concurrentFilteredDevices[DevicesReportParametersTask.MISSING_UPDATES].Add(customerDevice);
                                         }
                                     }
                                 }
 
-                                if (includes.Contains(DevicesReportParametersTask.MissingCriticalUpdates))
+                                if (includes.Contains(DevicesReportParametersTask.MISSING_CRITICAL_UPDATES))
                                 {
                                     if (visibleStatus.HasValue)
                                     {
-                                        if (_windowsAgentService.Value.GetVisibleUpdatesStatus(visibleStatus) == DeviceMissingUpdatesStatus.MissingCritical)
+                                        if (_windowsAgentService.Value.GetVisibleUpdatesStatus(visibleStatus) == DeviceMissingUpdatesStatus.MissingCriticalUpdates)
                                         {
-                                            concurrentFilteredDevices[DevicesReportParametersTask.MissingCriticalUpdates].Add(customerDevice);
+                                            concurrentFilteredDevices[DevicesReportParametersTask.MISSING_CRITICAL_UPDATES].Add(customerDevice);
                                         }
                                     }
                                 }
 
-                                if (includes.Contains(DevicesReportParametersTask.MissingImportantUpdates))
+                                if (includes.Contains(DevicesReportParametersTask.MISSING_IMPORTANT_UPDATES))
                                 {
                                     if (visibleStatus.HasValue)
                                     {
-                                        if (_windowsAgentService.Value.GetVisibleUpdatesStatus(visibleStatus) == DeviceMissingUpdatesStatus.MissingImportant)
+                                        if (_windowsAgentService.Value.GetVisibleUpdatesStatus(visibleStatus) == DeviceMissingUpdatesStatus.MissingImportantUpdates)
                                         {
-                                            concurrentFilteredDevices[DevicesReportParametersTask.MissingImportantUpdates].Add(customerDevice);
+                                            concurrentFilteredDevices[DevicesReportParametersTask.MISSING_IMPORTANT_UPDATES].Add(customerDevice);
                                         }
                                     }
                                 }
@@ -179,91 +179,91 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                         }
                     }
 
-                    if (includes.Contains(DevicesReportParametersTask.LessThanLastAgentVersion))
+                    if (includes.Contains(DevicesReportParametersTask.AGENTS_NOT_UPTODATE))
                     {
                         if (deviceStatusHelper.AgentsNotUpToDateWithLastVersion(lastVersion))
                         {
-                            concurrentFilteredDevices[DevicesReportParametersTask.LessThanLastAgentVersion].Add(customerDevice);
+                            concurrentFilteredDevices[DevicesReportParametersTask.AGENTS_NOT_UPTODATE].Add(customerDevice);
                         }
                     }
-                    if (includes.Contains(DevicesReportParametersTask.IncorrectFirewall))
+                    if (includes.Contains(DevicesReportParametersTask.FIREWALL_NOT_OPTIMAL))
                     {
                         if (deviceStatusHelper.FirewallNotOptimal())
                         {
-                            concurrentFilteredDevices[DevicesReportParametersTask.IncorrectFirewall].Add(customerDevice);
+                            concurrentFilteredDevices[DevicesReportParametersTask.FIREWALL_NOT_OPTIMAL].Add(customerDevice);
                         }
                     }
-                    if (includes.Contains(DevicesReportParametersTask.IncorrectAntivirus))
+                    if (includes.Contains(DevicesReportParametersTask.ANTIVIRUS_NOT_OPTIMAL))
                     {
                         if (deviceStatusHelper.AntiVirusNotOptimal())
                         {
-                            concurrentFilteredDevices[DevicesReportParametersTask.IncorrectAntivirus].Add(customerDevice);
+                            concurrentFilteredDevices[DevicesReportParametersTask.ANTIVIRUS_NOT_OPTIMAL].Add(customerDevice);
                         }
                     }
-                    if (includes.Contains(DevicesReportParametersTask.NotValidDriversSigned))
+                    if (includes.Contains(DevicesReportParametersTask.UNSIGNED_DRIVERS))
                     {
                         if (deviceStatusHelper.AnyUnsignedDrivers())
                         {
-                            concurrentFilteredDevices[DevicesReportParametersTask.NotValidDriversSigned].Add(customerDevice);
+                            concurrentFilteredDevices[DevicesReportParametersTask.UNSIGNED_DRIVERS].Add(customerDevice);
                         }
                     }
-                    if (includes.Contains(DevicesReportParametersTask.MachinesNotJoinedToAzureActiveDirectory))
+                    if (includes.Contains(DevicesReportParametersTask.NOT_JOINED_TO_AAD))
                     {
                         if (!deviceStatusHelper.AzureAdJoined())
                         {
-                            concurrentFilteredDevices[DevicesReportParametersTask.MachinesNotJoinedToAzureActiveDirectory].Add(customerDevice);
+                            concurrentFilteredDevices[DevicesReportParametersTask.NOT_JOINED_TO_AAD].Add(customerDevice);
                         }
                     }
 
-                    if (includes.Contains(DevicesReportParametersTask.AzureAdJoined))
+                    if (includes.Contains(DevicesReportParametersTask.JOINED_TO_AAD))
                     {
                         if (deviceStatusHelper.AzureAdJoined())
                         {
-                            concurrentFilteredDevices[DevicesReportParametersTask.AzureAdJoined].Add(customerDevice);
+                            concurrentFilteredDevices[DevicesReportParametersTask.JOINED_TO_AAD].Add(customerDevice);
                         }
                     }
 
-                    if (includes.Contains(DevicesReportParametersTask.DeviceAdminUsersAreNotFromTheAzureAdSource))
+                    if (includes.Contains(DevicesReportParametersTask.JOINED_TO_AAD_BUT_USER_NOT_SIGNED_TO_AAD))
                     {
                         if (deviceStatusHelper.AzureAdJoined() && !customerDevice.DeviceUserIsAzureAd)
                         {
-                            concurrentFilteredDevices[DevicesReportParametersTask.DeviceAdminUsersAreNotFromTheAzureAdSource].Add(customerDevice);
+                            concurrentFilteredDevices[DevicesReportParametersTask.JOINED_TO_AAD_BUT_USER_NOT_SIGNED_TO_AAD].Add(customerDevice);
                         }
                     }
 
-                    if (includes.Contains(DevicesReportParametersTask.DeviceComplianceStatus))
+                    if (includes.Contains(DevicesReportParametersTask.NOT_COMPLIANT_IN_INTUNE))
                     {
                         if (customerDevice.IntuneCompliantStatus == IntuneCompliantStatus.NotCompliant)
                         {
-                            concurrentFilteredDevices[DevicesReportParametersTask.DeviceComplianceStatus].Add(customerDevice);
+                            concurrentFilteredDevices[DevicesReportParametersTask.NOT_COMPLIANT_IN_INTUNE].Add(customerDevice);
                         }
                     }
 
-                    if (includes.Contains(DevicesReportParametersTask.IsJoinedToIntune))
+                    if (includes.Contains(DevicesReportParametersTask.JOINED_TO_INTUNE))
                     {
                         if (customerDevice.IsJoinedToIntune)
                         {
-                            concurrentFilteredDevices[DevicesReportParametersTask.IsJoinedToIntune].Add(customerDevice);
+                            concurrentFilteredDevices[DevicesReportParametersTask.JOINED_TO_INTUNE].Add(customerDevice);
                         }
                     }
 
-                    if (includes.Contains(DevicesReportParametersTask.IntuneComplianceGracePeriod))
+                    if (includes.Contains(DevicesReportParametersTask.INTUNE_COMPLIANCE_GRACE_PERIOD))
                     {
                         if (customerDevice.IntuneCompliantStatus == IntuneCompliantStatus.Grace)
                         {
-                            concurrentFilteredDevices[DevicesReportParametersTask.IntuneComplianceGracePeriod].Add(customerDevice);
+                            concurrentFilteredDevices[DevicesReportParametersTask.INTUNE_COMPLIANCE_GRACE_PERIOD].Add(customerDevice);
                         }
                     }
 
-                    if (includes.Contains(DevicesReportParametersTask.IntuneComplianceNotEvaluated))
+                    if (includes.Contains(DevicesReportParametersTask.INTUNE_COMPLIANCE_NOT_EVALUATED))
                     {
                         if (customerDevice.IntuneCompliantStatus == IntuneCompliantStatus.NotEvaluated)
                         {
-                            concurrentFilteredDevices[DevicesReportParametersTask.IntuneComplianceNotEvaluated].Add(customerDevice);
+                            concurrentFilteredDevices[DevicesReportParametersTask.INTUNE_COMPLIANCE_NOT_EVALUATED].Add(customerDevice);
                         }
                     }
 
-                    if (includes.Contains(DevicesReportParametersTask.VersionsLessThan))
+                    if (includes.Contains(DevicesReportParametersTask.OS_VERSION_LESS_THAN))
                     {
                         var ver = deviceStatusHelper.OsVersion();
 
@@ -274,11 +274,11 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 
                         if (ver != null && osVersionLessThan != null && ver < osVersionLessThan)
                         {
-                            concurrentFilteredDevices[DevicesReportParametersTask.VersionsLessThan].Add(customerDevice);
+                            concurrentFilteredDevices[DevicesReportParametersTask.OS_VERSION_LESS_THAN].Add(customerDevice);
                         }
                     }
 
-                    if (includes.Contains(DevicesReportParametersTask.MachinesWithoutUser))
+                    if (includes.Contains(DevicesReportParametersTask.DEVICE_UNKNOWN_LOCATIONS))
                     {
                         Boolean compare = true;
 
@@ -289,15 +289,15 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 
                         if (compare)
                         {
-                            concurrentFilteredDevices[DevicesReportParametersTask.MachinesWithoutUser].Add(customerDevice);
+                            concurrentFilteredDevices[DevicesReportParametersTask.DEVICE_UNKNOWN_LOCATIONS].Add(customerDevice);
                         }
                     }
 
-                    if (includes.Contains(DevicesReportParametersTask.MachinesWithoutActivatedWindows))
+                    if (includes.Contains(DevicesReportParametersTask.WINDOWS_IS_NOT_ACTIVATED))
                     {
                         if (deviceStatusHelper.WindowsIsNotActivated())
                         {
-                            concurrentFilteredDevices[DevicesReportParametersTask.MachinesWithoutActivatedWindows].Add(customerDevice);
+                            concurrentFilteredDevices[DevicesReportParametersTask.WINDOWS_IS_NOT_ACTIVATED].Add(customerDevice);
                         }
                     }
                 }

@@ -7,7 +7,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 {
     // The bundle reads and steps WindowsAgentController's diagnostics parts (.7, .Diagnostics) call through the
     // interface (helper s16wab): the class's own ReportProgressAsync/GetBundleDigestAsync/RecordTicketAsync/
-    // DeleteBundleAsync/GetArtifactAsync, and the device's bundle list and the abandon step no part wrote, and the bundle lookup.
+    // DeleteBundleAsync/GetArtifactAsync, and the device's bundle list and the abandon step no part wrote. (GetBundleAsync: s16waa's S16WAA.cs.)
     public partial interface IDeviceDiagnosticBundleService
     {
         Task ReportProgressAsync(Guid deviceGuid, DiagnosticBundleProgressRequest request);
@@ -15,8 +15,6 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
         Task<string> GetBundleDigestAsync(int bundleId, int? orgItemId);
 
         Task RecordTicketAsync(int bundleId, int ticketId);
-
-        Task<DeviceDiagnosticBundleInfo> GetBundleAsync(int bundleId, int? orgItemId);
 
         Task<DeviceDiagnosticBundleInfo[]> GetBundlesAsync(int deviceId, int? orgItemId);
 
@@ -32,15 +30,6 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 
     public partial class DeviceDiagnosticBundleService
     {
-        /// <summary>The bundle with this id, or null when there is none or it belongs to another organization.</summary>
-        public async Task<DeviceDiagnosticBundleInfo> GetBundleAsync(int bundleId, int? orgItemId)
-        {
-            await using var db = _dbContextFactory.Create();
-            DeviceDiagnosticBundlesEntity entity = await db.DeviceDiagnosticBundles.AsNoTracking()
-                .FirstOrDefaultAsync(b => b.Id == bundleId && (orgItemId == null || b.OrgItemId == orgItemId));
-            return entity == null ? null : Map(entity);
-        }
-
         /// <summary>The device's bundles within the organization, newest request first.</summary>
         public async Task<DeviceDiagnosticBundleInfo[]> GetBundlesAsync(int deviceId, int? orgItemId)
         {

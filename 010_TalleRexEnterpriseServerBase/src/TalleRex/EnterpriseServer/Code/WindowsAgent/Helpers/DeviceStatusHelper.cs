@@ -368,6 +368,34 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers
         }
 
         /// <summary>
+        /// Whether the agent reports the machine Windows 11 compatible ("Yes", "Capable" or "Compatible" in
+        /// System.Windows11Compatibility, as the health score reads it); no value counts as not compatible.
+        /// </summary>
+        public bool Windows11Compatible()
+        {
+            var value = DeviceSystemInfo?["System"]?["Windows11Compatibility"]?.ToString()?.Trim();
+            return value != null && (value.Equals("Yes", StringComparison.OrdinalIgnoreCase)
+                || value.Equals("Capable", StringComparison.OrdinalIgnoreCase)
+                || value.Equals("Compatible", StringComparison.OrdinalIgnoreCase));
+        }
+
+        // 015 hands the organization's settings as 010's model (GetOrganizationDeviceSettingsBySettingId); the status
+        // rules above read only its orphan period and low-space threshold.
+        private static OrganizationDeviceSettings ToProviderSettings(
+            TalleRex.EnterpriseServer.Base.WindowsAgent.Base.OrganizationDeviceSettings settings) =>
+            settings == null ? null : new OrganizationDeviceSettings
+            {
+                LowSpaceAlert = settings.LowSpaceAlert,
+                NumberOfDaysBeforeOrphaned = settings.NumberOfDaysBeforeOrphaned
+            };
+
+        public bool? OnlineStatus(TalleRex.EnterpriseServer.Base.WindowsAgent.Base.OrganizationDeviceSettings deviceSettings, DateTime dt)
+            => OnlineStatus(ToProviderSettings(deviceSettings), dt);
+
+        public bool LowDriveSpace(TalleRex.EnterpriseServer.Base.WindowsAgent.Base.OrganizationDeviceSettings deviceSettings, DeviceSettings settings)
+            => LowDriveSpace(ToProviderSettings(deviceSettings), settings);
+
+        /// <summary>
         /// The connect status as 015 asks for it (DevicesTemplateReportManager), from the organization's Windows agent
         /// settings model of 010: the same rule as the settings overload above.
         /// </summary>
