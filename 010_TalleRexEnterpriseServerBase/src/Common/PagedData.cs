@@ -3,7 +3,7 @@ namespace TalleRex.EnterpriseServer.Base.Common;
     /// <summary>
     /// One page of results; Total counts every matching item, not just Data.
     /// </summary>
-    public class PagedData<T>
+    public partial class PagedData<T>
     {
         public int Total { get; set; }
 
@@ -15,13 +15,4 @@ namespace TalleRex.EnterpriseServer.Base.Common;
 
         /// <summary>The name ObjectAuditLogController gives Total.</summary>
         public int TotalRowCount { get => Total; set => Total = value; }
-
-        public PagedData() { }
-
-        /// <summary>One page of items with the count of every match (WindowsAgentController's Intune profile pages).</summary>
-        public PagedData(global::System.Collections.Generic.IEnumerable<T> data, int total)
-        {
-            Data = data == null ? null : global::System.Linq.Enumerable.ToArray(data);
-            Total = total;
-        }
     }
