@@ -7,14 +7,12 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
     /// enterprise server hands it out where the caller asked by guid; DeviceInfo adds the rest.
     /// </summary>
     [Serializable]
-    public class DeviceInfoBase
+    public partial class DeviceInfoBase
     {
         public int ID { get; set; }
         public int ItemID { get; set; }
         public int? PackageId { get; set; }
         public Guid Guid { get; set; }
         public string Name { get; set; }
-        // DeviceFull's current-user account (WindowsAgentController .15/.38 look the organization account up by it).
-        public int CurrentUserId { get; set; }
     }
 }
