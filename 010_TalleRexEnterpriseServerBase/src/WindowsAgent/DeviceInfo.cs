@@ -58,5 +58,26 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public CloudUpdateModeEnum? EffectiveCloudUpdateMode { get; set; }
         /// <summary>The signed-in user the agent reports, else the device's assigned user (the grids' user column).</summary>
         public string GetCurrentUserDisplayText() => !string.IsNullOrEmpty(CurrentUser) ? CurrentUser : DeviceUser;
+
+        // What GetDevice(id, withInfo) adds for the device page (WindowsAgentController.10): its applications, the local
+        // users signed in now and before, its notification groups, and its settings (read from Settings when not set).
+        public ApplicationInfo[] Applications { get; set; }
+        public DeviceLoadedUserInfo[] LoadedUsers { get; set; }
+        public DeviceLoadedUserInfo[] FormerUsers { get; set; }
+        public int[] NotificationGroupsIds { get; set; }
+        private DeviceSettings _deviceSettings;
+        public DeviceSettings DeviceSettings
+        {
+            get
+            {
+                if (_deviceSettings == null && !string.IsNullOrEmpty(Settings))
+                {
+                    try { _deviceSettings = Newtonsoft.Json.JsonConvert.DeserializeObject<DeviceSettings>(Settings); }
+                    catch (Newtonsoft.Json.JsonException) { }
+                }
+                return _deviceSettings;
+            }
+            set => _deviceSettings = value;
+        }
     }
 }

@@ -187,6 +187,56 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             return IntuneProfileSettingEdits.Differences(ValuesOf(current), values).Length > 0;
         }
 
+        // .18's daily Veeam for Microsoft 365 step (declared nowhere): a VeeamO365Reports row for each live object of each
+        // live job, dated the report day: when a session last backed it up successfully, how many days ago, and against
+        // the device's Veeam last-seen limit (DeviceSettings.DefaultMaxLastSeenDaysCount when unset) whether it is
+        // fine (Sucess/Success), too old (LastSeenError/Error) or never seen (NotSeen/NotSeen).
+        private void GenerateVeeamO365Report(DateTime date)
+        {
+            using var dbContext = _dbContextFactory.Create();
+            var day = date.Date;
+            var objects = (from o in dbContext.VeeamO365Objects
+                           where o.DeltedAt == null && !o.IsArchived
+                           join j in dbContext.VeeamO365Jobs on o.JobId equals j.Id
+                           where j.DeltedAt == null
+                           select new { o.Id, o.Type, o.Name, o.VeeamId, j.DeviceId }).ToList();
+
+            foreach (var device in objects.GroupBy(o => o.DeviceId))
+            {
+                var maxDays = _windowsAgentDataProvider.GetDeviceSettings(device.Key)?.VeeamMaxLastSeenDaysCount ?? DeviceSettings.DefaultMaxLastSeenDaysCount;
+                foreach (var obj in device)
+                {
+                    var lastSeen = (from so in dbContext.VeeamO365JobSessionObjects
+                                    where so.ObjectId == obj.Id && so.Status == (int)VeeamO365JobSessionObjectStatus.Success
+                                    join session in dbContext.VeeamO365JobSessions on so.SessionId equals session.Id
+                                    select session.EndDateUtc ?? session.StartDateUtc).Max();
+                    int? days = lastSeen == null ? null : (int)(day - lastSeen.Value.Date).TotalDays;
+                    var category = lastSeen == null ? BackupReportObjectCategory.NotSeen
+                        : days > maxDays ? BackupReportObjectCategory.LastSeenError
+                        : BackupReportObjectCategory.Sucess;
+                    var result = category == BackupReportObjectCategory.Sucess ? BackupReportObjectResult.Success
+                        : category == BackupReportObjectCategory.NotSeen ? BackupReportObjectResult.NotSeen
+                        : BackupReportObjectResult.Error;
+
+                    dbContext.VeeamO365Reports.Add(new VeeamO365ReportsEntity
+                    {
+                        CreatedAt = day,
+                        ObjectType = obj.Type,
+                        ObjectName = obj.Name,
+                        VeeamObjectId = obj.VeeamId,
+                        Category = (int)category,
+                        Result = (int)result,
+                        MaxLastSeenDaysCount = maxDays,
+                        LastSeenDate = lastSeen,
+                        LastSeenDaysCount = days,
+                        DeviceId = device.Key,
+                    });
+                }
+            }
+
+            dbContext.SaveChanges();
+        }
+
         // The parts call AddDeviceCommand(deviceId, command) and with expiryUtcTime:/isDeleteOnCommandExpired:/
         // commandExpiredDateTimeUtc:; the one written (.14) takes allowMulitpleForDevice (it does not read it)
         // and expiryTimeUtc.
