@@ -58,9 +58,28 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public CloudUpdateModeEnum? EffectiveCloudUpdateMode { get; set; }
         /// <summary>The signed-in user the agent reports, else the device's assigned user (the grids' user column).</summary>
         public string GetCurrentUserDisplayText() => !string.IsNullOrEmpty(CurrentUser) ? CurrentUser : DeviceUser;
-        // The device's own settings (excluded low-space drives, ...) and whether its user is an Azure AD account, as the
-        // device report's checks read them (WindowsAgentController .10/.14).
-        public DeviceSettings DeviceSettings { get; set; }
+
+        // What GetDevice(id, withInfo) adds for the device page (WindowsAgentController.10): its applications, the local
+        // users signed in now and before, its notification groups, and its settings (read from Settings when not set).
+        public ApplicationInfo[] Applications { get; set; }
+        public DeviceLoadedUserInfo[] LoadedUsers { get; set; }
+        public DeviceLoadedUserInfo[] FormerUsers { get; set; }
+        public int[] NotificationGroupsIds { get; set; }
+        private DeviceSettings _deviceSettings;
+        public DeviceSettings DeviceSettings
+        {
+            get
+            {
+                if (_deviceSettings == null && !string.IsNullOrEmpty(Settings))
+                {
+                    try { _deviceSettings = Newtonsoft.Json.JsonConvert.DeserializeObject<DeviceSettings>(Settings); }
+                    catch (Newtonsoft.Json.JsonException) { }
+                }
+                return _deviceSettings;
+            }
+            set => _deviceSettings = value;
+        }
+        // Whether the device's user is an Azure AD account (WindowsAgentController .14's report check).
         public bool DeviceUserIsAzureAd { get; set; }
     }
 }
