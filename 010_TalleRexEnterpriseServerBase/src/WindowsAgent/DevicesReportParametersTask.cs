@@ -133,17 +133,18 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         INTUNE_NOT_SYNCED_FOR_AT_LEAST_5_DAYS = 37,
         [Exclude(true)]
         CONDITIONAL_ACCESS_FAIL_DEVICE = 38,
-        // Further checks WindowsAgentController.GetDevicesStatusFiltered (.14) fills; no other value means the same.
-        [Exclude(false)]
+        // Further checks WindowsAgentController.GetDevicesStatusFiltered (.14) can fill; no other value means the same.
+        // Not offered as report options (Exclude(true)), so no stored report asks for them yet.
+        [Exclude(true)]
         [Display(Name = "Missing Critical Updates")]
         MISSING_CRITICAL_UPDATES = 39,
-        [Exclude(false)]
+        [Exclude(true)]
         [Display(Name = "Missing Important Updates")]
         MISSING_IMPORTANT_UPDATES = 40,
-        [Exclude(false)]
+        [Exclude(true)]
         [Display(Name = "Intune Compliance Grace Period")]
         INTUNE_COMPLIANCE_GRACE_PERIOD = 41,
-        [Exclude(false)]
+        [Exclude(true)]
         [Display(Name = "Intune Compliance not Evaluated")]
         INTUNE_COMPLIANCE_NOT_EVALUATED = 42,
 
