@@ -44,6 +44,18 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.VeeamO365
         public string LastSeenDaysCountStr { get; set; }
         public int? LastBackupDaysCount { get; set; }
         public string LastBackupDaysCountStr { get; set; }
+
+        // The row as 015's WindowsAgentController.17 fills it: the device's organization, the report row's id, job and
+        // message, the device's last heartbeat (Unix milliseconds and as text) and the backup's versions and repository.
+        public int? OrganizationId { get; set; }
+        public string OrganizationName { get; set; }
+        public int ObjectId { get; set; }
+        public string JobName { get; set; }
+        public string Reason { get; set; }
+        public long LastSeen { get; set; }
+        public string LastSeenStr { get; set; }
+        public string Versions { get; set; }
+        public string Repository { get; set; }
     }
 
     /// <summary>

@@ -57,3 +57,16 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public int? ParentId { get; set; }
     }
 }
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    public partial class VeeamO365ReportsEntity
+    {
+        // What WindowsAgentController.17 shows of a report row beside the 018 columns: no VeeamO365Reports column holds
+        // them (018 Migrations 3361/4742), so they are not mapped and stay empty.
+        [global::System.ComponentModel.DataAnnotations.Schema.NotMapped] public string JobName { get; set; }
+        [global::System.ComponentModel.DataAnnotations.Schema.NotMapped] public string Message { get; set; }
+        [global::System.ComponentModel.DataAnnotations.Schema.NotMapped] public string Versions { get; set; }
+        [global::System.ComponentModel.DataAnnotations.Schema.NotMapped] public string Repository { get; set; }
+    }
+}
