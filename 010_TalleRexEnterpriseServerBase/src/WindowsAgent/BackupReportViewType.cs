@@ -8,10 +8,11 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         VM = 0,
         Category = 1,
         Job = 2,
+        // 015's WindowsAgentController.16: the Veeam for Microsoft 365 views (by category, or by result of the latest
+        // reports); numbered apart from the values other helpers add at the end.
+        O365 = 4,
+        Latest = 5,
         // The name WindowsAgentDataProvider gives the per-VM view.
         Vm = VM,
-        // 015's WindowsAgentController.16: the Veeam for Microsoft 365 views (by category, or by result of the latest reports).
-        O365 = 3,
-        Latest = 4,
     }
 }

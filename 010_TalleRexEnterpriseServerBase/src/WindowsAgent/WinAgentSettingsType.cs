@@ -5,6 +5,10 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         Workstation,
         Server,
         Custom,
+        // 015's WindowsAgentController.28 names the profile pinned to its devices Client (the custom profile); .21 keeps
+        // a Template apart from its parent (no stored profile has this type; numbered apart from the values added at the end).
+        Client = Custom,
+        Template = 4,
         /// <summary>
         /// Default is set apart at 99, so new types can go after Custom at 3 and onward without
         /// reaching it.
@@ -12,10 +16,6 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         Default = 99,
         // The names WindowsAgentDataProvider gives the global default profile and an item's own (custom) profile.
         Global = Default,
-        Item = Custom,
-        // 015's WindowsAgentController.28 names the profile pinned to its devices Client (the custom profile);
-        // .21 keeps a Template apart from its parent (no stored profile has this type).
-        Client = Custom,
-        Template = 3
+        Item = Custom
     }
 }
