@@ -79,5 +79,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
             }
             set => _deviceSettings = value;
         }
+        // Whether the device's user is an Azure AD account (WindowsAgentController .14's report check).
+        public bool DeviceUserIsAzureAd { get; set; }
     }
 }
