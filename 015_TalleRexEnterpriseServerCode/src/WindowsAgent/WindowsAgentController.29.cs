@@ -48,7 +48,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 						continue;
 					}
 					_taskManager.Write($"Starting devices group sync (ScheduleId={schedule.ScheduleId}) for organization '{organizationId}' after {reason}.");
-					ScheduleActionResult result = ScheduleActionResult.OK;
+					ScheduleActionResult result = ScheduleActionResult.Success;
 					_securityContext.ExecuteBehalf(1, () => result = _serverController.Value.TriggerScheduleJob(new ScheduleParameters
 					{
 						ScheduleId = schedule.ScheduleId
@@ -99,7 +99,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 				int wsusServiceId = _dataProvider.GetAllPackageServiceIdDynamic(organization.PackageId, "Wsus").FirstOrDefault();
 				if (wsusServiceId > 0)
 				{
-					Dictionary<string, string> serviceSettings = _serverController.Value.GetServiceSettings(wsusServiceId);
+					global::System.Collections.Specialized.StringDictionary serviceSettings = _serverController.Value.GetServiceSettings(wsusServiceId);
 					string certificateData = serviceSettings["CertificateData"];
 					Convert.FromBase64String(certificateData);
 					return certificateData;
