@@ -117,7 +117,7 @@ GetDevice(Guid guid, bool withInfo = false, int? orgItemId = null)
                 try
                 {
                     var orgAccounts = dbContext.OpenCryptoKey(() =>
-                        dbContext.GetOrganizationAccounts(result.ItemID.Value)
+                        dbContext.GetOrganizationAccounts(result.ItemID)
                             .Select(a => new { a.AccountName, a.UserPrincipalName, a.AccountID })
                             .ToArray());
                     if (orgAccounts.Length > 0)

@@ -7,5 +7,8 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
     {
         // WindowsAgentController.2 reads the IntuneComplianceSetting set under this name.
         public IQueryable<IntuneComplianceSettingEntity> IntuneComplianceSettingEntities => IntuneComplianceSetting;
+
+        // The organization's accounts (decrypted; read inside OpenCryptoKey), as WindowsAgentController.10 matches device users to them.
+        public IQueryable<ExchangeAccountsDecryptedEntity> GetOrganizationAccounts(int itemId) => ExchangeAccountsDecrypted.Where(a => a.ItemID == itemId);
     }
 }

@@ -70,3 +70,13 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         [global::System.ComponentModel.DataAnnotations.Schema.NotMapped] public string Repository { get; set; }
     }
 }
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    public partial class DeviceEntity
+    {
+        // The device's local users (DeviceLocalUser.DeviceId; WindowsAgentController.10 loads them with the device).
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(DeviceLocalUserEntity.DeviceId))]
+        public global::System.Collections.Generic.ICollection<DeviceLocalUserEntity> DeviceLocalUser { get; set; } = new global::System.Collections.Generic.List<DeviceLocalUserEntity>();
+    }
+}
