@@ -68,6 +68,7 @@ GetDevice(Guid guid, bool withInfo = false, int? orgItemId = null)
                 .Where(d => d.ID == result.ID).FirstOrDefault();
             if (applicationEntity != null)
             {
+#if WA_OTHER_GENERATION
                 var intuneApps = dbContext.IntuneApps.AsNoTracking()
                     .Where(ia => !ia.IsDeleted &&
                         (ia.OrgItemId == null || ia.OrgItemId == result.ItemID))
@@ -110,6 +111,17 @@ GetDevice(Guid guid, bool withInfo = false, int? orgItemId = null)
                         UninstallResult = s.UninstallResult
                     }).ToList()
                 }).ToArray();
+#else
+                // The managed-application columns this block reads (friendly name, management state, versions, file
+                // actions) are of another generation: the Applications table holds name, version and vendor only.
+                result.Applications = applicationEntity.Application.Select(application => new TalleRex.EnterpriseServer.Base.WindowsAgent.ApplicationInfo
+                {
+                    Id = application.Id,
+                    Name = application.Name,
+                    Version = application.Version,
+                    Vendor = application.Vendor,
+                }).ToArray();
+#endif
                 var deviceUserEntities =  applicationEntity.DeviceLocalUser.Where(u => !String.IsNullOrEmpty(u.Name) && !u.Name.Trim().Equals(@"\"))
                     .ToArray();
                 // Wrapped defensively so an error here can never break the device detail endpoint.

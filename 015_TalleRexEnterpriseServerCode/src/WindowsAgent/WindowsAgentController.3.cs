@@ -137,6 +137,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
         {
             try
             {
+#if WA_OTHER_GENERATION
                 using var db = _dbContextFactory.Create();
                 IQueryable<ApplicationsEntity> query;
 
@@ -356,6 +357,58 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                         };
                     }
                 }
+#else
+                // Another generation's applications (device counts, created dates, Intune links, update flags) are
+                // stored in no 018 table: the page is read from Applications and ApplicationsDevices; Intune-only asks
+                // for links nothing stores, so its page is empty.
+                using var db = _dbContextFactory.Create();
+                IQueryable<ApplicationsEntity> query = db.Applications.AsNoTracking();
+                if (isIntuneAppsOnly)
+                    query = query.Where(a => false);
+                if (orgItemId.HasValue)
+                    query = query.Where(a => a.Device.Any(d => !d.Deleted && d.ItemID == orgItemId));
+                if (!string.IsNullOrEmpty(searchInput))
+                    query = query.Where(a => a.Name != null && a.Name.Contains(searchInput));
+                var blockedIds = await GetBlockedApplicationIds(db, orgItemId);
+                if (blockedIds.Length > 0)
+                    query = query.Where(a => !blockedIds.Contains(a.Id));
+
+                var totalCount = await query.CountAsync();
+                orderBy ??= string.Empty;
+                var desc = orderBy.Contains(" DESC", StringComparison.OrdinalIgnoreCase);
+                query = orderBy.Contains("Vendor", StringComparison.OrdinalIgnoreCase)
+                    ? (desc ? query.OrderByDescending(a => a.Vendor) : query.OrderBy(a => a.Vendor))
+                    : orderBy.Contains("DeviceCount", StringComparison.OrdinalIgnoreCase)
+                        ? (desc ? query.OrderByDescending(a => a.Device.Count(d => !d.Deleted)) : query.OrderBy(a => a.Device.Count(d => !d.Deleted)))
+                        : orderBy.Contains("Name", StringComparison.OrdinalIgnoreCase)
+                            ? (desc ? query.OrderByDescending(a => a.Name) : query.OrderBy(a => a.Name))
+                            : query.OrderBy(a => a.Id);
+
+                var rows = await query.Skip(pageIndex * pageSize).Take(pageSize)
+                    .Select(a => new
+                    {
+                        App = a,
+                        DeviceCount = a.Device.Count(d => !d.Deleted && (orgItemId == null || d.ItemID == orgItemId)),
+                        DeviceNames = includeDevices && orgItemId.HasValue
+                            ? a.Device.Where(d => !d.Deleted && d.ItemID == orgItemId).Select(d => d.Name).ToList()
+                            : null
+                    })
+                    .ToArrayAsync();
+
+                return new PagedData<ApplicationInfo>
+                {
+                    Data = rows.Select(r =>
+                    {
+                        var info = r.App.ToApplicationInfo();
+                        info.DeviceCount = r.DeviceCount;
+                        info.DevicesNames = r.DeviceNames?.ToArray();
+                        return info;
+                    }).ToArray(),
+                    TotalCount = totalCount,
+                    PageIndex = pageIndex,
+                    PageSize = pageSize
+                };
+#endif
             }
             catch (Exception ex)
             {
@@ -385,6 +438,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
         {
             try
             {
+#if WA_OTHER_GENERATION
                 var swGetAppDevicesTotal = global::System.Diagnostics.Stopwatch.GetTimestamp();
                 var swQuery = swGetAppDevicesTotal;
                 using var db = _dbContextFactory.Create();
@@ -463,6 +517,28 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                     PageIndex = pageIndex,
                     PageSize = pageSize
                 };
+#else
+                // The application's devices as another generation stored them (connect status, product type, last user,
+                // ping) are in no 018 table: the page lists the live devices ApplicationsDevices links to the application.
+                using var db = _dbContextFactory.Create();
+                var query = db.Device.AsNoTracking().Where(d => !d.Deleted && d.Application.Any(a => a.Id == applicationId));
+                if (orgItemId.HasValue)
+                    query = query.Where(d => d.ItemID == orgItemId.Value);
+                if (!string.IsNullOrEmpty(searchInput))
+                    query = query.Where(d => d.Name.Contains(searchInput) || (d.FriendlyName != null && d.FriendlyName.Contains(searchInput)));
+                var totalCount = await query.CountAsync();
+                var rows = await query.OrderBy(d => d.Name).ThenBy(d => d.ID)
+                    .Skip(pageIndex * pageSize).Take(pageSize)
+                    .Select(d => new { d.ID, d.Name, d.FriendlyName })
+                    .ToArrayAsync();
+                return new PagedData<ApplicationDeviceInfo>
+                {
+                    Data = rows.Select(r => new ApplicationDeviceInfo { DeviceId = r.ID, DeviceName = r.Name, FriendlyName = r.FriendlyName }).ToArray(),
+                    TotalCount = totalCount,
+                    PageIndex = pageIndex,
+                    PageSize = pageSize
+                };
+#endif
             }
             catch (Exception ex)
             {
