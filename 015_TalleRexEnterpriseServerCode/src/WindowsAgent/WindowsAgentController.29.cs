@@ -28,6 +28,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 		{
 			try
 			{
+#if WA_OTHER_GENERATION
 				List<ScheduleInfo>? schedules = null;
 				_securityContext.ExecuteBehalf(1, () => schedules = _serverController.Value.SearchScheduledJobs(new ScheduleParameters
 				{
@@ -58,6 +59,36 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 						_taskManager.Write($"Devices group sync (ScheduleId={schedule.ScheduleId}) for organization '{organizationId}' not started: {result}.");
 					}
 				}
+#else
+				// The scheduled-jobs search and trigger by job type name (ScheduleParameters, SearchScheduledJobs,
+				// TriggerScheduleJob) are another generation's: the organization's devices group sync is the scheduler's
+				// SCHEDULE_TASK_AZURE_DEVICES_GROUP_SYNC schedule whose ORGANIZATION_ID is the organization's id.
+				foreach (int itemId in itemIds)
+				{
+					string? organizationId = _organizationController.Value.GetOrganization(itemId)?.OrganizationId;
+					if (string.IsNullOrEmpty(organizationId))
+					{
+						continue;
+					}
+					ScheduleInfo? schedule = null;
+					_securityContext.ExecuteBehalf(1, () => schedule = _schedulerController.Value.GetSchedulersByTask(
+						ScheduleTaskParamters.AzureDevicesGroupSyncTask.ScheduleTaskId,
+						ScheduleTaskParamters.AzureDevicesGroupSyncTask.OrganizationId,
+						organizationId).FirstOrDefault());
+					if (schedule == null)
+					{
+						_taskManager.Write($"No devices group sync schedule of organization '{organizationId}' to start after {reason}; the shared daily sync picks the change up.");
+						continue;
+					}
+					_taskManager.Write($"Starting devices group sync (ScheduleId={schedule.ScheduleId}) for organization '{organizationId}' after {reason}.");
+					int result = 0;
+					_securityContext.ExecuteBehalf(1, () => result = _schedulerController.Value.StartSchedule(schedule.ScheduleId));
+					if (result != 0)
+					{
+						_taskManager.Write($"Devices group sync (ScheduleId={schedule.ScheduleId}) for organization '{organizationId}' not started: {(ScheduleActionResult)result}.");
+					}
+				}
+#endif
 			}
 			catch (Exception error)
 			{
