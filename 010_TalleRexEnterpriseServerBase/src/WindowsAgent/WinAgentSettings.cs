@@ -7,7 +7,7 @@ using TalleRex.Providers.WinAgent;
 namespace TalleRex.EnterpriseServer.Base.WindowsAgent
 {
     [Serializable]
-    public class WinAgentSettings
+    public partial class WinAgentSettings
     {
         /// <summary>
         /// Label constant; nothing in this class reads it.

@@ -237,16 +237,16 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                 case UserlessKeyLifetime.TwoDays:
                     return DateTime.UtcNow.AddDays(2);
 
-                case UserlessKeyLifetime.OneWeek:
+                case UserlessKeyLifetime.Week:
                     return DateTime.UtcNow.AddDays(7);
 
-                case UserlessKeyLifetime.OneMonth:
+                case UserlessKeyLifetime.Month:
                     return DateTime.UtcNow.AddMonths(1);
 
-                case UserlessKeyLifetime.SixMonths:
+                case UserlessKeyLifetime.HalfYear:
                     return DateTime.UtcNow.AddMonths(6);
 
-                case UserlessKeyLifetime.OneYear:
+                case UserlessKeyLifetime.Year:
                     return DateTime.UtcNow.AddYears(1);
 
                 default:
@@ -283,7 +283,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                 credentials.GenerateNewKey(GetUserlessExpirationUtc(userlessKeySettings.Lifetime ?? UserlessKeyLifetime.TwoDays));
                 userlessKeySettings.UserlessKey = credentials.Key;
                 userlessKeySettings.UserlessExpiration = credentials.ExpirationUtcTime;
-                _organizationController.Value.SetWindowsAgentUserlessKey(domainId: itemId, userlessKeySettings);
+                _organizationController.Value.SetWindowsAgentUserlessKey(itemId: itemId, userlessKeySettings);
             }
             else
             {
@@ -306,7 +306,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 
                 userlessKeySettings.UserlessExpiration = GetUserlessExpirationUtc(lifeTime);
                 userlessKeySettings.Lifetime = lifeTime;
-                _organizationController.Value.SetWindowsAgentUserlessKey(domainId: itemId, userlessKeySettings);
+                _organizationController.Value.SetWindowsAgentUserlessKey(itemId: itemId, userlessKeySettings);
             }
             catch (Exception ex)
             {
@@ -433,7 +433,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             {
                 // A missing rollup is not a reason to abort the recommendation: the
                 // complaint alone can still pick a profile.
-                Log.WriteWarning($"Could not read the yearly rollup of device {deviceId} for a profile recommendation: {ex.Message}");
+                TalleRex.Base.Log.Log.WriteWarning($"Could not read the yearly rollup of device {deviceId} for a profile recommendation: {ex.Message}");
             }
 
             // Events after the rollup's ingest window are read live. A rollup that has fallen
@@ -481,7 +481,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             }
             catch (Exception ex)
             {
-                Log.WriteWarning($"Could not read recent DEX events of device {device.Id} for a profile recommendation: {ex.Message}");
+                TalleRex.Base.Log.Log.WriteWarning($"Could not read recent DEX events of device {device.Id} for a profile recommendation: {ex.Message}");
                 return null;
             }
         }

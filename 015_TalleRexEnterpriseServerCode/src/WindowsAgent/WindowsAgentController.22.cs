@@ -43,7 +43,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                     var currentSetting = this.GetWinAgentSettingsByDeviceGuid(device.Guid, false);
                     
                     this._windowsAgentDataProvider.SetDeviceWinAgentSettings(deviceId, settingId);
-                    this.AddDeviceCommand(deviceId, new RepairSettingsCommand() { Settings = this.GetOrgDeviceSettings(settings, device.Guid, settings.ItemId) }, true, null, this.GetSettingsCommandExpiredDateTimeUtc());
+                    this.AddDeviceCommand(deviceId, new RepairSettingsCommand() { Settings = this.GetOrgDeviceSettings(settings, device.Guid, settings.ItemId) }, true, null, GetSettingsCommandExpiredDateTimeUtc());
                     await this._microsoftOnlineServicesController.Value.ChangeDeviceGroup(device, currentSetting, settingId.Value);
                     StartDevicesGroupSync(new[] { device.ItemID }, $"device Id={deviceId} moved to device profile Id={settingId.Value}");
                 }
@@ -212,7 +212,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             catch (Exception ex)
             {
                 // The settings request must not fail over this diagnostic. A ring that is off is the safe default.
-                Log.WriteWarning($"Could not resolve the process ring for device {deviceGuid}; it stays off: {ex.Message}");
+                TalleRex.Base.Log.Log.WriteWarning($"Could not resolve the process ring for device {deviceGuid}; it stays off: {ex.Message}");
                 settings.DiagnosticsProcessRing = ProcessRingMode.Off;
                 settings.DiagnosticsProcessRingSize = 0;
             }
@@ -236,7 +236,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 
             // The service level lookup runs the agent template and its settings joins, so it is only paid when coverage can change the outcome.
             var covered = false;
-            if (organizationMode == ProcessRingMode.Cancel || state == ProcessRingMode.Cancel)
+            if (organizationMode == ProcessRingMode.EnabledFromBand || state == ProcessRingMode.EnabledFromBand)
             {
                 var coverageCacheKey = $"agent_processring_covered_{orgItemId}";
                 if (!_agentHotPathCache.TryGetValue(coverageCacheKey, out covered))
@@ -274,8 +274,8 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             clone.CloudUpdateMode = CloudUpdateModeResolver.GetEffectiveMode(
                 settings.CloudUpdateTemplateMode,
                 readiness,
-                settings.CloudUpdateSettings?.FallbackMode ?? CloudUpdateFallbackModeEnum.Inherit);
-            clone.WsusServerEnabled = clone.CloudUpdateMode == CloudUpdateModeEnum.CloudUpdate;
+                settings.CloudUpdateSettings?.FallbackMode ?? CloudUpdateFallbackModeEnum.WindowsUpdate);
+            clone.WsusServerEnabled = clone.CloudUpdateMode == CloudUpdateModeEnum.Wsus;
             return clone;
         }
 
