@@ -1,6 +1,7 @@
 // Stand-in for Aspose.Email (not to be used in this build). Only the members that the Microsoft 365
-// provider's PST export (019) calls. The PST and MAPI formats are that library's engine and are not
-// rebuilt: every call that would read or write one throws NotSupportedException.
+// provider's PST export (019) and 015's mailbox export (FtsToMapi) call. The PST and MAPI formats are
+// that library's engine and are not rebuilt: every call that would read or write one throws
+// NotSupportedException; a message is only held in memory as the property bags its caller fills.
 using System;
 using System.IO;
 using Aspose.Email.Mapi;
@@ -31,11 +32,161 @@ namespace Aspose.Email.Mapi
     {
     }
 
-    public class MapiMessage : IMapiMessageItem
+    public class MapiMessage : MapiMessageItemBase, IMapiMessageItem, IDisposable
     {
+        public MapiMessage()
+        {
+            Recipients = new MapiRecipientCollection();
+            Attachments = new MapiAttachmentCollection();
+        }
+
+        public MapiRecipientCollection Recipients { get; private set; }
+
+        public MapiAttachmentCollection Attachments { get; private set; }
+
         public static MapiMessage FromStream(Stream stream)
         {
             throw StandIn.Refuse("MapiMessage.FromStream");
+        }
+
+        /// <summary>Refuses: writing the Outlook message file format is the library's engine.</summary>
+        public void Save(Stream stream)
+        {
+            throw StandIn.Refuse("MapiMessage.Save");
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    // The in-memory message model that 015's FtsToMapi fills: property bags keyed by property tag
+    // (id in the high 16 bits, type in the low 16), recipients and attachments as lists.
+    public enum MapiRecipientType
+    {
+    }
+
+    public enum MapiPropertyType
+    {
+    }
+
+    public class MapiProperty
+    {
+        public MapiProperty(long tag, byte[] data)
+        {
+            Tag = tag;
+            Data = data;
+        }
+
+        public MapiProperty(long tag, System.Collections.Generic.IList<object> values)
+        {
+            Tag = tag;
+            Values = values;
+        }
+
+        public long Tag { get; private set; }
+
+        public byte[] Data { get; private set; }
+
+        public System.Collections.Generic.IList<object> Values { get; private set; }
+    }
+
+    public class MapiPropertyCollection : System.Collections.Generic.Dictionary<long, MapiProperty>
+    {
+    }
+
+    public class MapiPropertyContainer
+    {
+        private readonly MapiPropertyCollection _properties = new MapiPropertyCollection();
+
+        public MapiPropertyCollection Properties
+        {
+            get { return _properties; }
+        }
+
+        public void SetProperty(MapiProperty property)
+        {
+            _properties[property.Tag] = property;
+        }
+    }
+
+    public class MapiMessageItemBase : MapiPropertyContainer
+    {
+        private readonly MapiNamedPropertyMappingStorage _namedPropertyMapping = new MapiNamedPropertyMappingStorage();
+
+        public MapiNamedPropertyMappingStorage NamedPropertyMapping
+        {
+            get { return _namedPropertyMapping; }
+        }
+    }
+
+    /// <summary>
+    /// The named properties of one message: each gets a tag from the named range (ids from 0x8000 up)
+    /// and is recorded with its property set and name or dispid.
+    /// </summary>
+    public class MapiNamedPropertyMappingStorage
+    {
+        private int _nextId = 0x8000;
+        private readonly System.Collections.Generic.Dictionary<long, Tuple<Guid, string, long?>> _mappings =
+            new System.Collections.Generic.Dictionary<long, Tuple<Guid, string, long?>>();
+
+        public long GetNextAvailablePropertyId(MapiPropertyType type)
+        {
+            if (_nextId > 0xFFFE)
+            {
+                throw new InvalidOperationException("No named property id is left in this message.");
+            }
+            return ((long)_nextId++ << 16) | (ushort)type;
+        }
+
+        public void AddNamedPropertyMapping(MapiProperty property, string name, Guid propertySet)
+        {
+            _mappings[property.Tag] = Tuple.Create(propertySet, name, (long?)null);
+        }
+
+        public void AddNamedPropertyMapping(MapiProperty property, long dispid, Guid propertySet)
+        {
+            _mappings[property.Tag] = Tuple.Create(propertySet, (string)null, (long?)dispid);
+        }
+    }
+
+    public class MapiRecipient : MapiPropertyContainer
+    {
+    }
+
+    public class MapiRecipientCollection : System.Collections.Generic.List<MapiRecipient>
+    {
+        public void Add(string emailAddress, string displayName, string addressType, MapiRecipientType recipientType)
+        {
+            var recipient = new MapiRecipient();
+            recipient.SetProperty(new MapiProperty(0x3003001FL, System.Text.Encoding.Unicode.GetBytes(emailAddress ?? string.Empty)));
+            recipient.SetProperty(new MapiProperty(0x3001001FL, System.Text.Encoding.Unicode.GetBytes(displayName ?? string.Empty)));
+            recipient.SetProperty(new MapiProperty(0x3002001FL, System.Text.Encoding.Unicode.GetBytes(addressType ?? string.Empty)));
+            recipient.SetProperty(new MapiProperty(0x0C150003L, BitConverter.GetBytes((int)recipientType)));
+            Add(recipient);
+        }
+    }
+
+    public class MapiAttachment : MapiPropertyContainer
+    {
+        public MapiMessage EmbeddedMessage { get; set; }
+    }
+
+    public class MapiAttachmentCollection : System.Collections.Generic.List<MapiAttachment>
+    {
+        public void Add(string name, byte[] data)
+        {
+            var attachment = new MapiAttachment();
+            attachment.SetProperty(new MapiProperty(0x3707001FL, System.Text.Encoding.Unicode.GetBytes(name ?? string.Empty)));
+            attachment.SetProperty(new MapiProperty(0x37010102L, data ?? new byte[0]));
+            Add(attachment);
+        }
+
+        public void Add(string name, MapiMessage message)
+        {
+            var attachment = new MapiAttachment { EmbeddedMessage = message };
+            attachment.SetProperty(new MapiProperty(0x3707001FL, System.Text.Encoding.Unicode.GetBytes(name ?? string.Empty)));
+            Add(attachment);
         }
     }
 

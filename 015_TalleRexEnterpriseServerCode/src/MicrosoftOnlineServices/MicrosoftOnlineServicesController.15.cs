@@ -4,7 +4,6 @@ using DocumentFormat.OpenXml.Spreadsheet;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base.MailTemplate.Models;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
-using TalleRex.EnterpriseServer.Code.Data.Entity.Exchange;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;

@@ -36,6 +36,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.Gdap;
 using TalleRex.Providers.Base.ResultObjects;
 using NodaTime;
+using O365CreateCustomer = TalleRex.Providers.MicrosoftOnlineServices.Office365.O365CreateCustomer;
 using Newtonsoft.Json;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices

@@ -14,7 +14,6 @@ using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Scheduling;
-using TalleRex.EnterpriseServer.Code.StorageSpaces;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Code.WindowsAgent;

@@ -14,6 +14,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.Network;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.RecoveryServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.ResourceManagement;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Sql;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.Web;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {

@@ -48,16 +48,11 @@ using Microsoft.Data.SqlClient;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;
-using Group = TalleRex.Providers.Base.OperatingSystems.Group;
 using Microsoft.Graph.Models;
 using TalleRex.Providers.HostedSolution;
 using NodaTime;
-using ObjectType = TalleRex.Providers.Base.MicrosoftOnlineServices.ObjectType;
-using Sku = TalleRex.Providers.Base.MicrosoftOnlineServices.Sku;
 using Task = System.Threading.Tasks.Task;
-using AzureOrgSettings = TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.AzureOrganizationSettings;
 using O365Utils = TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.MicrosoftOnlineServiceUtils;
-using OrgResult = TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.OrganizationResult;
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 
 public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineServicesController
@@ -91,7 +86,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
     private readonly Defer<Scheduling.ISchedulerController> _schedulerController;
     private readonly SecurityContext _securityContext;
     private readonly Defer<Servers.IServerController> _serverController;
-    private readonly Defer<global::System.ISystemController> _systemController;
+    private readonly Defer<System.ISystemController> _systemController;
     private readonly Tasks.ITaskManager _taskManager;
     private readonly Defer<TalleRex.EnterpriseServer.Code.Users.IUserController> _userController;
     private readonly Defer<IVaultCertificatesController> _vaultCertificateController;

@@ -14,6 +14,9 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices
     [Serializable]
     public class DefenderDevicePackageCollection
     {
+        // What 015's Defender sync (MicrosoftOnlineServicesController .61) reads: the packages and the agent's log.
+        public System.Collections.Generic.List<WindowsDefenderATP.DefenderDevicePackage> Items { get; set; }
+        public TalleRex.Providers.Base.Common.ExternalLog Log { get; set; }
     }
 
     [Serializable]
@@ -50,6 +53,12 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices
 // Named by its callers in this namespace.
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.DefenderForCloud
 {
+    /// <summary>A Defender for Cloud compliance assessment (015 GetTenantDefenderAssessments hands them on unread).</summary>
+    [Serializable]
+    public class AzureDefenderAssessmentItem
+    {
+    }
+
     [Serializable]
     public class AzureDefenderSecureScore
     {
@@ -149,5 +158,20 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.SharePointOnline
     [Serializable]
     public class SiteUser
     {
+    }
+}
+
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP
+{
+    /// <summary>
+    /// One Defender for Endpoint machine with its vulnerabilities and recommendations, as 015's Defender sync
+    /// (MicrosoftOnlineServicesController .14/.50/.61) saves it.
+    /// </summary>
+    [Serializable]
+    public class DefenderDevicePackage
+    {
+        public WindowsDefenderMachine Machine { get; set; }
+        public System.Collections.Generic.List<WindowsDefenderVulnerability> Vulnerabilities { get; set; }
+        public System.Collections.Generic.List<WindowsDefenderRecommendation> Recommendations { get; set; }
     }
 }
