@@ -20,7 +20,6 @@ using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
-using TalleRex.EnterpriseServer.Code.Data.Entity.SearchExtensions;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Packages;

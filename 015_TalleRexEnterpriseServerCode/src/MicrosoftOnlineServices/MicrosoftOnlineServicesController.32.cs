@@ -7,12 +7,7 @@ using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.Gdap;
 using TalleRex.Providers.Base.ResultObjects;
-using ICacheRepository = TalleRex.Base.ICacheRepository;
-using JobStatus = TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.Gdap.JobStatus;
-using LinqExtensions = TalleRex.Base.Extensions.LinqExtensions;
-using StringArrayExtensions = TalleRex.Base.Extensions.StringArrayExtensions;
 using StringExtensions = TalleRex.Base.Extensions.StringExtensions;
-using SummaryLoggingExtensions = TalleRex.Base.SummaryLoggingExtensions;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 

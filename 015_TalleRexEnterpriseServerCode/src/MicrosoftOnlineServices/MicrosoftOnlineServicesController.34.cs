@@ -8,8 +8,6 @@ using Microsoft.Graph;
 using Microsoft.Graph.Models;
 using TalleRex.Base.Access;
 using TalleRex.Core.Server.Client;
-using TalleRex.Core.Server.Client.Models.Exchange;
-using TalleRex.Core.Server.Client.Models.Unixserver;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Common.Extensions;
 using TalleRex.EnterpriseServer.Base.HostedSolution;

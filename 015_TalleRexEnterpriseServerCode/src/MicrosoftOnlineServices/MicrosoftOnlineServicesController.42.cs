@@ -23,8 +23,6 @@ using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.Providers.SharePoint;
-using OrganizationSupportServices = TalleRex.EnterpriseServer.Code.SupportServices.Organization;
-using TalleRex.Base.Access.SchedulerJob;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.Providers.Base.Common;

@@ -29,7 +29,6 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.SensitivityLabels;
 using TalleRex.Providers.Base.ResultObjects;
 using NodaTime;
 using MicrosoftAzureAD = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
-using C = TalleRex.Core.Constants;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 

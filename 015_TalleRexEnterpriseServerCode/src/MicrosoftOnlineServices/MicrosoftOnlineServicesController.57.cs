@@ -16,15 +16,11 @@ using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using System.Collections.Concurrent;
 
-using DeviceConfigurationContentProperty = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.DeviceConfigurationContentProperty;
-using IntuneAdmxDefinition = TalleRex.EnterpriseServer.Base.WindowsAgent.Base.DeviceIntuneWindowsSettingsDefinition;
 using IntuneDeviceProfileSetting = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.IntuneDeviceProfileSetting;
-using IntuneDeviceProfileSettingCatalogDefinition = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.DeviceManagementConfigurationSettingDefinition;
 using IntuneDeviceTemplateSetting = TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneDeviceTemplateSetting;
 using WinAgentSettingsDataModel = TalleRex.EnterpriseServer.Base.WindowsAgent.WinAgentSettingsDataModel;
 using WindowsAgentSettingsDataModel = TalleRex.EnterpriseServer.Base.WindowsAgent.WinAgentSettingsDataModel;
 
-using ResourcesCWApi = TalleRex.Core.Server.Client.Model.Dataset.Resources;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {

@@ -15,7 +15,6 @@ using TalleRex.EnterpriseServer.Base.Tasks;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Data.Entity.Entities.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Mapper;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureServices;
@@ -23,13 +22,7 @@ using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base;
 using TalleRex.Providers.Base.HostedSolution;
 using Newtonsoft.Json;
-using TalleRexSecurity = TalleRex.Providers.Base.Security;
 using Domain = Microsoft.Graph.Models.Domain;
-using Organization = TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.Organization;
-using O365 = TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.Office365;
-using OrganizationCloud = TalleRex.EnterpriseServer.Base.Organizations.OrganizationCloudCore;
-using ServiceCloud = TalleRex.EnterpriseServer.Base.Organizations.ServicesCloud;
-using SystemSecurity = TalleRex.Providers.Base.Security;
 using TalleRex.EnterpriseServer.Code.Common;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices

@@ -22,7 +22,6 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
-using SupportPackageDataProvider = TalleRex.EnterpriseServer.Code.SupportPackages.SupportPackageDataProvider;
 using TalleRex.Core.Server.Client;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices {

@@ -30,8 +30,6 @@ using System.Security.Cryptography;
 using System.Threading.Tasks;
 using Twilio.Rest.Pricing.V1;
 using io = System.IO;
-using WorkflowEFProperties = TalleRex.Base.WorkflowEFProperties;
-using WorkflowSetup = TalleRex.EnterpriseServer.Code.DataMigartServices.WorkflowSetup;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
