@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using TalleRex.Base.Access.Properties;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.Web;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.HostedSolution;

@@ -3,7 +3,6 @@ using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.Base.ResultObjects;
-using static Microsoft.IdentityModel.JsonWebTokens.JsonWebTokenFacts.Payload;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {

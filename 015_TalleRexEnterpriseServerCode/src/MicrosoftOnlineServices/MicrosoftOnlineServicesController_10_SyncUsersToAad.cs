@@ -115,7 +115,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			return result;
 		}
 
-		private static TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.User GetAadUserOfAccount(MicrosoftOnlineServicesProxy mos, OrganizationO365Settings settings, ExchangeAccount adUser)
+		private static TalleRex.Providers.MicrosoftOnlineServices.AzureAD.User GetAadUserOfAccount(MicrosoftOnlineServicesProxy mos, OrganizationO365Settings settings, ExchangeAccount adUser)
 		{
 			return mos.GetAADUser(settings, adUser.AzureObjectId);
 		}

@@ -5,7 +5,6 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using OpenAI.Chat;
 using System.Collections.Frozen;
 using System.Net.Mail;
-using Message = TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.Outlook.Message;
 using TalleRex.Providers.Base.Common;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using System.Net;

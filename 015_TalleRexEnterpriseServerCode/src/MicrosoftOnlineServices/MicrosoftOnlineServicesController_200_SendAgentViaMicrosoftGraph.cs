@@ -9,7 +9,7 @@ using OpenAI.Chat;
 using System.Collections.Frozen;
 using System.Net.Mail;
 using static System.Runtime.InteropServices.JavaScript.JSType;
-using AccountInfo = TalleRex.EnterpriseServer.Base.WindowsAgent.AccountInfo;
+using AccountInfo = TalleRex.EnterpriseServer.Base.WindowsAgent.Infos.AccountInfo;
 using DeviceInfo = TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceInfo;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
