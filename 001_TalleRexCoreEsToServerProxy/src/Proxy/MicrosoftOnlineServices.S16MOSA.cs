@@ -98,8 +98,8 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         public void CheckAsposeEmailLicense() =>
             Post(EnviromentHelper.MicrosoftOnlineServicesRoute("CheckAsposeEmailLicense"), new { });
 
-        public Task<AuditLogQuery> CreateAuditLogQuery(string tenantId, AuditLogQuery auditLogQuery) =>
-            PostAsync<AuditLogQuery>(EnviromentHelper.MicrosoftOnlineServicesRoute("CreateAuditLogQuery"), new { tenantId, auditLogQuery });
+        public AuditLogQuery CreateAuditLogQuery(string tenantId, AuditLogQuery auditLogQuery) =>
+            Post<AuditLogQuery>(EnviromentHelper.MicrosoftOnlineServicesRoute("CreateAuditLogQuery"), new { tenantId, auditLogQuery });
 
         public IntuneEnrollmentStatusPage CreateEnrollmentStatusPage(OrganizationO365Settings settings, IntuneEnrollmentStatusPage profile) =>
             Post<IntuneEnrollmentStatusPage>(EnviromentHelper.MicrosoftOnlineServicesRoute("CreateEnrollmentStatusPage"), new { settings, profile });
@@ -191,8 +191,8 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         public List<MsolRoleMember> GetAADRoleMembersById(OrganizationO365Settings settings, Guid roleObjectId) =>
             Post<List<MsolRoleMember>>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetAADRoleMembersById"), new { settings, roleObjectId });
 
-        public Task<UserStrongAuthentication> GetAADUserStrongAuthenticationData(OrganizationO365Settings settings, string azureObjectId) =>
-            PostAsync<UserStrongAuthentication>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetAADUserStrongAuthenticationData"), new { settings, azureObjectId });
+        public UserStrongAuthentication GetAADUserStrongAuthenticationData(OrganizationO365Settings settings, string azureObjectId) =>
+            Post<UserStrongAuthentication>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetAADUserStrongAuthenticationData"), new { settings, azureObjectId });
 
         public DeviceRegistrationServicePolicy GetADDDeviceRegistrationServicePolicy(OrganizationO365Settings settings) =>
             Post<DeviceRegistrationServicePolicy>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetADDDeviceRegistrationServicePolicy"), new { settings });
@@ -212,8 +212,8 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         public AzureApplicationGatewayItem[] GetApplicationGateways(OrganizationO365Settings o365Settings) =>
             Post<AzureApplicationGatewayItem[]>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetApplicationGateways"), new { o365Settings });
 
-        public Task<AuditLogQuery> GetAuditLogQuery(string tenantId, string queryId) =>
-            PostAsync<AuditLogQuery>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetAuditLogQuery"), new { tenantId, queryId });
+        public AuditLogQuery GetAuditLogQuery(string tenantId, string queryId) =>
+            Post<AuditLogQuery>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetAuditLogQuery"), new { tenantId, queryId });
 
         public Task<AuditLogRecord[]> GetAuditLogRecords(string tenantId, string queryId) =>
             PostAsync<AuditLogRecord[]>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetAuditLogRecords"), new { tenantId, queryId });
@@ -266,8 +266,8 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         public AzureCosmosDbAccountItem[] GetCosmosDbAccounts(OrganizationO365Settings o365Settings) =>
             Post<AzureCosmosDbAccountItem[]>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetCosmosDbAccounts"), new { o365Settings });
 
-        public Task<CustomerSnapshotReportScoresModel> GetCustomerSnapshotReportData(OrganizationO365Settings o365Settings) =>
-            PostAsync<CustomerSnapshotReportScoresModel>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetCustomerSnapshotReportData"), new { o365Settings });
+        public CustomerSnapshotReportScoresModel GetCustomerSnapshotReportData(OrganizationO365Settings o365Settings) =>
+            Post<CustomerSnapshotReportScoresModel>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetCustomerSnapshotReportData"), new { o365Settings });
 
         public AzureDataCollectionEndpointItem[] GetDataCollectionEndpoints(OrganizationO365Settings o365Settings) =>
             Post<AzureDataCollectionEndpointItem[]>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetDataCollectionEndpoints"), new { o365Settings });
@@ -413,8 +413,8 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         public AzureNetworkSecurityGroupItem[] GetNetworkSecurityGroups(OrganizationO365Settings o365Settings) =>
             Post<AzureNetworkSecurityGroupItem[]>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetNetworkSecurityGroups"), new { o365Settings });
 
-        public Task<IList<O365DomainDependencyInfo>> GetO365DomainDependencies(OrganizationO365Settings settings, string domainName) =>
-            PostAsync<IList<O365DomainDependencyInfo>>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetO365DomainDependencies"), new { settings, domainName });
+        public IList<O365DomainDependencyInfo> GetO365DomainDependencies(OrganizationO365Settings settings, string domainName) =>
+            Post<IList<O365DomainDependencyInfo>>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetO365DomainDependencies"), new { settings, domainName });
 
         public string GetO365UserAzureObjectId(OrganizationO365Settings settings, string userPrincipalName) =>
             Post<string>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetO365UserAzureObjectId"), new { settings, userPrincipalName });
@@ -539,8 +539,8 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         public GroupAssignment[] GetUserGroupEligibilityInstances(OrganizationO365Settings settings, string azureObjectId) =>
             Post<GroupAssignment[]>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetUserGroupEligibilityInstances"), new { settings, azureObjectId });
 
-        public Task<UserMfaStateEnum?> GetUserMfaState(OrganizationO365Settings settings, string azureObjectId) =>
-            PostAsync<UserMfaStateEnum?>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetUserMfaState"), new { settings, azureObjectId });
+        public UserMfaStateEnum? GetUserMfaState(OrganizationO365Settings settings, string azureObjectId) =>
+            Post<UserMfaStateEnum?>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetUserMfaState"), new { settings, azureObjectId });
 
         public UserSettingsModel GetUserSettingsModel(OrganizationO365Settings settings) =>
             Post<UserSettingsModel>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetUserSettingsModel"), new { settings });
