@@ -11,5 +11,6 @@ namespace TalleRex.EnterpriseServer
         public const string Lync = "Lync";
         public const string EnterpriseStorage = "EnterpriseStorage";
         public const string EmailSecurity = "EmailSecurity";
+        public const string MicrosoftOnlineServices = "MicrosoftOnlineServices";
     }
 }

@@ -22,7 +22,11 @@ namespace TalleRex.EnterpriseServer.Base.o365
     public enum ExchangeOnlineMailboxType
     {
         MainMailbox = 0,
-        ArchiveMailbox = 1
+        ArchiveMailbox = 1,
+        // The names 015's mailbox export (MicrosoftOnlineServicesController .29, MailboxArchiveServiceGraphExport) uses.
+        Main = MainMailbox,
+        Mailbox = MainMailbox,
+        Archive = ArchiveMailbox
     }
 
     public enum O365HealthShortStatus

@@ -106,7 +106,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         ParameterId = "FORCE_RESET_PASSWORD",
                         ParameterValue = forceResetPassword.ToString()
                     }
-                }, Int32.MaxValue, ScheduleTaskRunStatusBehavior.Start);
+                }, Int32.MaxValue);
         }
 
         /// <summary>

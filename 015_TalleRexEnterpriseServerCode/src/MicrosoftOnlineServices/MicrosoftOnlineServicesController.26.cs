@@ -26,6 +26,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EDiscovery;
 using Newtonsoft.Json;
+using PstEDiscoveryStatusEnum = TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.PstEDiscoverySearchStatus;
 
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices

@@ -380,7 +380,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         private void RemovePartnerRelationship(string orgName, int packageId, OrganizationO365Settings? settings)
         {
             var serviceId = _packageController.Value.GetPackageServiceId(packageId,
-                ResourceAssemblies.MicrosoftOnlineServices);
+                ResourceGroups.MicrosoftOnlineServices);
 
             // Tenants without a Microsoft Online Services service in the package or without a
             // tenant id are not queued.

@@ -6,6 +6,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
     public enum PstEDiscoverySearchStatus
     {
         Pending,
-        Running
+        Running,
+        InProgress = Running
     }
 }

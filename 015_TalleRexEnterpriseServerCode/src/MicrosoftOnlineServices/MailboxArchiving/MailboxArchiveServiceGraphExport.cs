@@ -731,6 +731,23 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.MailboxArchivin
 		}
 
 		/// <summary>
+		/// Exports one request of item ids; when the request fails as a whole (other than by cancellation or a
+		/// transient error), its items are exported one by one to tell the broken ones from the intact ones.
+		/// </summary>
+		private List<PreparedItem> ExportBatch(GraphMailboxFolder folder, string[] itemIds)
+		{
+			try
+			{
+				return _graph.ExportItemsAsync(folder, itemIds).GetAwaiter().GetResult().Select(Prepare).ToList();
+			}
+			catch (Exception e) when (e is not OperationCanceledException &&
+			                          !GraphMailboxExportClient.IsTransient(e))
+			{
+				return ExportOneByOneAsync(folder, itemIds, e).GetAwaiter().GetResult();
+			}
+		}
+
+		/// <summary>
 		/// Items of a request that failed as a whole are then exported one request per item to tell
 		/// the broken ones from the intact ones; an item that fails on its own carries its error.
 		/// </summary>

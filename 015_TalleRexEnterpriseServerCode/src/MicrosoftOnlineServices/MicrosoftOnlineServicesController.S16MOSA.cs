@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Concurrent;
+using System.Threading;
+using TalleRex.Providers.Base.HostedSolution;
+
+namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
+{
+    // Members that parts of this class read and that no part declares (helper s16mosa). Each value is a guess where no
+    // line gives it; the comment says what it rests on.
+    public partial class MicrosoftOnlineServicesController
+    {
+        /// <summary>Time kept free before the running task's own cut-off when waiting for Azure plan work (.4): a guess.</summary>
+        private static readonly TimeSpan AzurePlanTaskReserve = TimeSpan.FromMinutes(5);
+
+        /// <summary>Pause between two attempts of the Azure plan retry loop (.4 reports it in whole minutes): a guess.</summary>
+        private static readonly TimeSpan AzurePlanRetryPause = TimeSpan.FromMinutes(5);
+
+        /// <summary>The report periods Microsoft Graph's usage reports accept (D7, D30, D90, D180); .cs falls back to D30.</summary>
+        private static readonly string[] AllowedCopilotReportPeriods = { "D7", "D30", "D90", "D180" };
+
+        /// <summary>One audit-query semaphore per tenant id, for the life of the process (.cs GetTenantSemaphore).</summary>
+        private static readonly ConcurrentDictionary<string, SemaphoreSlim> _tenantQuerySemaphores =
+            new ConcurrentDictionary<string, SemaphoreSlim>(StringComparer.Ordinal);
+
+        /// <summary>How old a completed mailbox archive may be and still be reused (.29): a guess of one day.</summary>
+        private static readonly TimeSpan CompletedArchiveMaxAge = TimeSpan.FromDays(1);
+
+        /// <summary>Microsoft Graph application roles the e-mail remediation reads with (.27).</summary>
+        private static readonly string[] EmailRemediationReadGraphRoles = { "Mail.Read" };
+
+        /// <summary>Microsoft Graph application roles the e-mail remediation moves and deletes messages with (.27).</summary>
+        private static readonly string[] EmailRemediationWriteGraphRoles = { "Mail.ReadWrite" };
+
+        /// <summary>Microsoft Graph application roles a threat submission needs (.27).</summary>
+        private static readonly string[] EmailSubmissionGraphRoles = { "ThreatSubmission.ReadWrite.All" };
+
+        /// <summary>Orders the customer-create check-and-set among callers in this process (.18).</summary>
+        private static readonly object LockObjectForCustomerCreate = new object();
+
+        /// <summary>
+        /// The account types GetOrganizationO365UsersCount counts (.7): those of 018's procedure of that name
+        /// (AccountType in (7,1,6,5,10,15)).
+        /// </summary>
+        private static readonly ExchangeAccountType[] O365UsersCountAccountTypes =
+        {
+            ExchangeAccountType.User, ExchangeAccountType.Mailbox, ExchangeAccountType.Equipment,
+            ExchangeAccountType.Room, ExchangeAccountType.SharedMailbox, ExchangeAccountType.OnlineSharedMailbox
+        };
+
+        /// <summary>
+        /// True when the exception or any exception inside it (inner exceptions, the parts of an AggregateException)
+        /// carries the text in its message, ignoring case (.4, .47: the original message may be wrapped).
+        /// </summary>
+        private static bool ContainsMessage(Exception exception, string text)
+        {
+            if (exception == null)
+            {
+                return false;
+            }
+            if (exception.Message != null && exception.Message.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)
+            {
+                return true;
+            }
+            if (exception is AggregateException aggregate)
+            {
+                foreach (var inner in aggregate.InnerExceptions)
+                {
+                    if (ContainsMessage(inner, text))
+                    {
+                        return true;
+                    }
+                }
+                return false;
+            }
+            return ContainsMessage(exception.InnerException, text);
+        }
+    }
+}
