@@ -206,7 +206,7 @@ public partial class MicrosoftOnlineServicesController
         // Only a refusal that says a subscription under the plan still shows as active is retried.
         // Other refusals come out at once as failures.
         foreach (OrganizationAzurePlan failedPlan in RetryUntilDeadline(plans, AzurePlanSuspendWaitLimit,
-            static plan => AzurePlanSuspensionRules.IsAzurePlanActiveRefusal(plan.LastRefusal),
+            plan => SuspendOrganizationAzurePlan(plan, failures),
             "Microsoft does not let the Azure plan be suspended yet (900115: an Azure subscription under it still shows as active)"))
         {
             // The wait is rounded to whole minutes. For example, 2.6 minutes is reported as 3.

@@ -491,8 +491,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             if (settings.Enabled)
             {
                 model.AiSummary = await _backupReportAiSummaryService.BuildBackupFailureSummaryAsync(
-                    serviceType: 1,
-                    category: BackupFailureCategory.COMBINED,
+                    userId: userId,
+                    category: BackupFailureCategory.Azure,
                     failures: failures);
             }
 

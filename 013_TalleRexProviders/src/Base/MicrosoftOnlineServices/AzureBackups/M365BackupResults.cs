@@ -27,6 +27,23 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups
         public string ErrorMessage { get; set; }
 
         public ExternalLog Log { get; set; } = new ExternalLog();
+
+        // What the tenant's backup service reads after the call (s16mosc: the members the
+        // enterprise server logs and checks).
+        public string ServiceStatusAfter { get; set; }
+
+        public string DisableReasonAfter { get; set; }
+
+        public string BackupServiceConsumerAfter { get; set; }
+
+        /// <summary>True when the service now bills to the provider's own billing policy.</summary>
+        public bool BillingBoundToUs { get; set; }
+
+        public int ActivatedCount { get; set; }
+
+        public int InFlightCount { get; set; }
+
+        public int FailedCount { get; set; }
     }
 
     [Serializable]
@@ -37,6 +54,12 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups
         public string ErrorMessage { get; set; }
 
         public ExternalLog Log { get; set; } = new ExternalLog();
+
+        /// <summary>True when the call created the policy rather than finding it.</summary>
+        public bool Created { get; set; }
+
+        /// <summary>The provider's own billing policy in the tenant; null when there is none.</summary>
+        public M365BackupBillingPolicy OurPolicy { get; set; }
     }
 
     [Serializable]
@@ -47,6 +70,13 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups
         public string ErrorMessage { get; set; }
 
         public ExternalLog Log { get; set; } = new ExternalLog();
+
+        /// <summary>The address the result refers to.</summary>
+        public string Email { get; set; }
+
+        public bool AlreadyEnrolled { get; set; }
+
+        public string[] Recipients { get; set; } = Array.Empty<string>();
     }
 
     [Serializable]
@@ -57,6 +87,12 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups
         public string ErrorMessage { get; set; }
 
         public ExternalLog Log { get; set; } = new ExternalLog();
+
+        /// <summary>Each protection-unit change the call asked for, with Graph's answer.</summary>
+        public System.Collections.Generic.List<M365BackupUnitChange> UnitChanges { get; set; } = new System.Collections.Generic.List<M365BackupUnitChange>();
+
+        /// <summary>The unit changes Graph rejected inside a successful response.</summary>
+        public int FailedUnitCount => UnitChanges?.FindAll(change => !change.Succeeded).Count ?? 0;
     }
 
     /// <summary>The outcome of creating, changing or deleting a policy's inclusion rule.</summary>
@@ -78,6 +114,42 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups
     [Serializable]
     public class AzureBackupPackage
     {
-        public AzureProtectedItem[] ProtectedItems { get; set; }
+        public System.Collections.Generic.List<AzureProtectedItem> ProtectedItems { get; set; } = new System.Collections.Generic.List<AzureProtectedItem>();
+
+        public bool Success { get; set; }
+
+        public ExternalLog Log { get; set; } = new ExternalLog();
+    }
+
+    /// <summary>A Microsoft 365 Backup billing policy (the Azure subscription the tenant's backup bills to).</summary>
+    [Serializable]
+    public class M365BackupBillingPolicy
+    {
+        public string ApplicationId { get; set; }
+
+        public string AzureSubscriptionId { get; set; }
+
+        public string ResourceGroup { get; set; }
+
+        public string AzureRegion { get; set; }
+
+        public bool IsActivated { get; set; }
+
+        public string SubscriptionState { get; set; }
+
+        public bool IsUsableForBackup { get; set; }
+
+        public override string ToString() => $"{ApplicationId} ({AzureSubscriptionId}/{ResourceGroup}/{AzureRegion}, activated={IsActivated}, state={SubscriptionState})";
+    }
+
+    /// <summary>One protection-unit change of a policy change, with Graph's answer.</summary>
+    [Serializable]
+    public class M365BackupUnitChange
+    {
+        public string UnitId { get; set; }
+
+        public bool Succeeded { get; set; }
+
+        public string ErrorMessage { get; set; }
     }
 }

@@ -1,0 +1,12 @@
+using Microsoft.EntityFrameworkCore;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity
+{
+    public partial class EnterpriseServerContext
+    {
+        // The Azure / Microsoft 365 backup items and their per-item settings (MicrosoftOnlineServicesController.Backups).
+        public DbSet<AzureBackupsProtectedItemsEntity> AzureBackupsProtectedItems { get; set; }
+        public DbSet<AzureBackupsProtectedItemsSettingsEntity> AzureBackupsProtectedItemsSettings { get; set; }
+    }
+}
