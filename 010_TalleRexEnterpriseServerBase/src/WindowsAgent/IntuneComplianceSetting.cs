@@ -43,13 +43,32 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
 
     /// <summary>An organization's compliance profile for devices without the agent.</summary>
     [Serializable]
-    public class IntuneComplianceAgentlessProfile
+    public class IntuneComplianceAgentlessProfile : IntuneComplianceProfileBase
     {
         public int Id { get; set; }
         public int OrgItemId { get; set; }
         public string Name { get; set; }
-        public IntuneComplianceProfilePlatform Platform { get; set; }
         public IntuneDeviceOwnershipType Ownership { get; set; }
+    }
+
+    /// <summary>
+    /// What a compliance profile sends to the tenant: its platform and its setting values
+    /// (MicrosoftOnlineServicesController builds the Intune profile's settings from these).
+    /// </summary>
+    [Serializable]
+    public class IntuneComplianceProfileBase
+    {
+        public IntuneComplianceProfilePlatform Platform { get; set; }
         public IntuneComplianceProfileSettingItem[] Settings { get; set; }
+    }
+
+    /// <summary>
+    /// The IntuneCompliance value of a device settings template (WinAgentSettingsKey.IntuneCompliance):
+    /// whether the template's compliance profile is made in the tenant, and its settings.
+    /// </summary>
+    [Serializable]
+    public class IntuneComplianceDeviceTemplate : IntuneComplianceProfileBase
+    {
+        public bool IntuneComplianceProfileEnabled { get; set; }
     }
 }

@@ -26,6 +26,7 @@ using TalleRex.Providers.SharePoint;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.Providers.Base.Common;
+using OrganizationStatisticsSelectively = TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationStatisticsSelectively;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {

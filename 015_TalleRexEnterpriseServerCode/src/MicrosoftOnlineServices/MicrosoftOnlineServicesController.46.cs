@@ -22,6 +22,8 @@ using TalleRex.Providers.Base.ResultObjects;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using AzureAD = TalleRex.Providers.MicrosoftOnlineServices.AzureAD;
+using OrganizationUserWhenChanged = TalleRex.Providers.HostedSolution.OrganizationUserWhenChanged;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {

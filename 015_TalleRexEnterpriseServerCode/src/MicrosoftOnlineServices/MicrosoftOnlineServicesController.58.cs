@@ -77,29 +77,6 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             }
         }
 
-        public async Task<List<IntuneApp>> GetIntuneApps(int? orgItemId = null)
-        {
-            List<IntuneAppsEntity> result = new();
-            try
-            {
-
-                await using (EnterpriseServerContext context = _dbContextFactory.Create())
-                {
-                    result = await context.IntuneApps
-                        .AsNoTracking().Where(a => !a.IsDeleted && (orgItemId == null || a.OrgItemId == null || a.OrgItemId == orgItemId))
-                        .ToListAsync();
-                }
-
-                return result.ToList(EsMapper.ToIntuneApp);
-            }
-            catch (Exception ex)
-            {
-                using var task = _taskManager.StartTask(MicrosoftOnlineServices, nameof(GetIntuneApps), orgItemId);
-                _taskManager.Write($"Found {result.Count} apps (orgItemId: {orgItemId})");
-                throw _taskManager.WriteError(ex);
-            }
-        }
-
        /// <summary>
 /// Exchanges the provided tenant administrator authorization code for a refresh token, resolving the tenant identifier from stored settings when not supplied and reading the partner application credentials of the effective user.
 /// </summary>

@@ -30,7 +30,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
     public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineServicesController
     {
-        public async Task SyncAzureDefenderRecommendationVulnerabilities(int orgItemId, AzureDefenderCatalog catalog, MicrosoftOnlineServicesProxy mos, OrganizationO365Settings o365settings)
+        internal async Task SyncAzureDefenderRecommendationVulnerabilities(int orgItemId, AzureDefenderCatalog catalog, MicrosoftOnlineServicesProxy mos, OrganizationO365Settings o365settings)
         {
             try
             {
