@@ -313,7 +313,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             // all-tenant listing does.
             UserSettings gdapPolicySettings = _userController.Value.GetUserSettings(1, UserSettings.AZURE_GDAP_POLICY);
             var gdapPolicy = new GdapPolicy(gdapPolicySettings);
-            var adminRelationships = mos.GetDelegatedAdminRelationshipsForOrg(tenantId)
+            var adminRelationships = mos.GetDelegatedAdminRelationships(tenantId)
                 .AsEnumerable()
                 .Where(r => !onlyCreatedInControlPanel || r.DisplayName.StartsWith(
                     $"{gdapPolicy.PartnerName}-", StringComparison.InvariantCultureIgnoreCase))
@@ -335,7 +335,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             if (o365Settings is not { TenantId: not null })
                 return [];
             var tenantId = o365Settings.TenantId.Value.ToString("D", CultureInfo.InvariantCulture);
-            return mos.GetDelegatedAdminRelationshipsForOrg(tenantId).ToArray();
+            return mos.GetDelegatedAdminRelationships(tenantId).ToArray();
         }
 
         public DelegatedAdminRelationship GetFirstDelegatedAdminRelationship(string tenantId,

@@ -70,7 +70,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         // The tenant admin's refresh token is passed through unchanged; this
                         // overload acts on the admin's behalf instead of with the stored
                         // application identity.
-                        microsoftOnlineServicesProxy.DeleteRolesForTenantApplicationOnBehalfOfTenantAdmin(tenantId, tenantAdminRefreshToken);
+                        microsoftOnlineServicesProxy.DeleteRolesForTenantApplication(tenantId, tenantAdminRefreshToken);
 
                         _taskManager.Write("DeleteRolesForTenantApplication. TenantId=" + tenantId);
                     }
@@ -132,7 +132,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                             AppId = o365Settings.TenantApplicationClientId,
                         };
 
-                        microsoftOnlineServicesProxy.AddApplicationApiPermissionsOnBehalfOfTenantAdmin(tenantId, tenantAppCredentials, permissionsScope, tenantAdminRefreshToken);
+                        microsoftOnlineServicesProxy.AddApplicationApiPermissions(tenantId, tenantAppCredentials, permissionsScope, tenantAdminRefreshToken);
 
                         _taskManager.Write("AddApplicationApiPermissions. TenantId=" + tenantId + ", PermissionsScope=" + permissionsScope);
                     }
@@ -199,7 +199,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
                         _taskManager.Write("RemoveApplicationApiPermissions. TenantId=" + tenantId);
 
-                        return microsoftOnlineServicesProxy.RemoveApplicationApiPermissionsOnBehalfOfTenantAdmin(tenantId, tenantAppCredentials, tenantAdminRefreshToken);
+                        return microsoftOnlineServicesProxy.RemoveApplicationApiPermissions(tenantId, tenantAppCredentials, tenantAdminRefreshToken);
                     }
                     catch (Exception ex)
                     {
@@ -347,7 +347,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     AppId = o365Settings.TenantApplicationClientId,
                 };
 
-                return microsoftOnlineServicesProxy.GetApiPermissionsScopeOnBehalfOfTenantAdmin(tenantId, tenantAppCredentials, tenantAdminRefreshToken);
+                return microsoftOnlineServicesProxy.GetApiPermissionsScope(tenantId, tenantAppCredentials, tenantAdminRefreshToken);
             }
 
             return TenantAppPermissionsScope.AvailabilityAccess;
