@@ -137,6 +137,9 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         public Task DeleteAuditLogQuery(string tenantId, string queryId) =>
             PostAsync(EnviromentHelper.MicrosoftOnlineServicesRoute("DeleteAuditLogQuery"), new { tenantId, queryId });
 
+        public Task DeleteAutopilotDeviceAsync(OrganizationO365Settings settings, string deviceId) =>
+            PostAsync(EnviromentHelper.MicrosoftOnlineServicesRoute("DeleteAutopilotDevice"), new { settings, deviceId });
+
         public void DeleteConditionalAccessPolicy(OrganizationO365Settings settings, string policyId) =>
             Post(EnviromentHelper.MicrosoftOnlineServicesRoute("DeleteConditionalAccessPolicy"), new { settings, policyId });
 
@@ -305,6 +308,9 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         public AzureDnsZoneItem[] GetDnsZones(OrganizationO365Settings o365Settings) =>
             Post<AzureDnsZoneItem[]>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetDnsZones"), new { o365Settings });
 
+        public string GetEmailActivityUserDetailCsv(OrganizationO365Settings o365Settings, string period) =>
+            Post<string>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetEmailActivityUserDetailCsv"), new { o365Settings, period });
+
         public IntuneEnrollmentStatusPageAssignment[] GetEnrollmentStatusPageAssignments(OrganizationO365Settings settings, string profileId) =>
             Post<IntuneEnrollmentStatusPageAssignment[]>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetEnrollmentStatusPageAssignments"), new { settings, profileId });
 
@@ -371,6 +377,9 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         public AzureMachineLearningWorkspaceItem[] GetMachineLearningWorkspaces(OrganizationO365Settings o365Settings) =>
             Post<AzureMachineLearningWorkspaceItem[]>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetMachineLearningWorkspaces"), new { o365Settings });
 
+        public string GetMailboxUsageDetailCsv(OrganizationO365Settings o365Settings, string period) =>
+            Post<string>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetMailboxUsageDetailCsv"), new { o365Settings, period });
+
         public Task<ManagedDevicePrimaryUser> GetManagedDevicePrimaryUserAsync(OrganizationO365Settings settings, string managedDeviceId) =>
             PostAsync<ManagedDevicePrimaryUser>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetManagedDevicePrimaryUser"), new { settings, managedDeviceId });
 
@@ -425,6 +434,15 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         public OAuth2PermissionGrantsPage GetOAuth2PermissionGrantsReportPage(OrganizationO365Settings o365Settings, int pageSize, string pageToken) =>
             Post<OAuth2PermissionGrantsPage>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetOAuth2PermissionGrantsReportPage"), new { o365Settings, pageSize, pageToken });
 
+        public string GetOffice365ActiveUserDetailCsv(OrganizationO365Settings o365Settings, string period) =>
+            Post<string>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetOffice365ActiveUserDetailCsv"), new { o365Settings, period });
+
+        public string GetOffice365ServicesUserCountsCsv(OrganizationO365Settings o365Settings, string period) =>
+            Post<string>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetOffice365ServicesUserCountsCsv"), new { o365Settings, period });
+
+        public string GetOneDriveActivityUserDetailCsv(OrganizationO365Settings o365Settings, string period) =>
+            Post<string>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetOneDriveActivityUserDetailCsv"), new { o365Settings, period });
+
         public OrganizationBranding GetOrganizationBrandingDefault(OrganizationO365Settings o365Settings) =>
             Post<OrganizationBranding>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetOrganizationBrandingDefault"), new { o365Settings });
 
@@ -464,6 +482,9 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         public AzureRecoveryServicesVaultItem[] GetRecoveryServicesVaults(OrganizationO365Settings o365Settings) =>
             Post<AzureRecoveryServicesVaultItem[]>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetRecoveryServicesVaults"), new { o365Settings });
 
+        public bool GetReportNamesConcealed(OrganizationO365Settings o365Settings) =>
+            Post<bool>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetReportNamesConcealed"), new { o365Settings });
+
         public AzureReservationRecommendationItem[] GetReservationRecommendations(OrganizationO365Settings o365Settings, string lookBackPeriod) =>
             Post<AzureReservationRecommendationItem[]>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetReservationRecommendations"), new { o365Settings, lookBackPeriod });
 
@@ -496,6 +517,9 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
 
         public List<SentinelWatchlist> GetSentinelWatchLists(OrganizationO365Settings o365Settings, GetSentinelWatchlistsRequest request) =>
             Post<List<SentinelWatchlist>>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetSentinelWatchLists"), new { o365Settings, request });
+
+        public string GetSharePointActivityUserDetailCsv(OrganizationO365Settings o365Settings, string period) =>
+            Post<string>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetSharePointActivityUserDetailCsv"), new { o365Settings, period });
 
         public string GetSharePointSiteUsageDetailCsv(OrganizationO365Settings o365Settings, string period) =>
             Post<string>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetSharePointSiteUsageDetailCsv"), new { o365Settings, period });
@@ -532,6 +556,12 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
 
         public SystemPreferredMfaPolicy GetSystemPreferredMfaPolicy(OrganizationO365Settings settings) =>
             Post<SystemPreferredMfaPolicy>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetSystemPreferredMfaPolicy"), new { settings });
+
+        public string GetTeamsUserActivityUserDetailCsv(OrganizationO365Settings o365Settings, string period) =>
+            Post<string>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetTeamsUserActivityUserDetailCsv"), new { o365Settings, period });
+
+        public SignInLogsPage GetTenantSignInLogsPage(string tenantId, TenantSignInLogQuery query, int pageSize, string pageToken) =>
+            Post<SignInLogsPage>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetTenantSignInLogsPage"), new { tenantId, query, pageSize, pageToken });
 
         public TenantSkuInfoModel GetTenantSkuInfo(OrganizationO365Settings settings) =>
             Post<TenantSkuInfoModel>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetTenantSkuInfo"), new { settings });

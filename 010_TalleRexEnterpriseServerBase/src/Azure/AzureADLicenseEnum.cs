@@ -26,5 +26,11 @@ namespace TalleRex.EnterpriseServer.Base.Azure
         AzureADPremiumP2 = 4,
         [Description("Azure AD Basic for EDU")]
         AzureADBasicEdu = 5,
+        // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa).
+        Free = AzureADFree,
+        Basic = AzureADBasic,
+        P1 = AzureADPremiumP1,
+        P2 = AzureADPremiumP2,
+        AadBasicEdu = AzureADBasicEdu
     }
 }

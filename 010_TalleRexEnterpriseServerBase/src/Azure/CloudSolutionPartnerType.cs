@@ -11,6 +11,8 @@ namespace TalleRex.EnterpriseServer.Base.Azure
         // AzureSubscriptionsController's spelling.
         Indirect = InDirect,
         // Office365LicensesController leaves MPN partners out of the policy repair.
-        Mpn = 3
+        Mpn = 3,
+        // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa).
+        IndirectProvider = InDirect
     }
 }

@@ -15,6 +15,8 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         Nothing = None,
         Online = Offline,
         DbConnection = ConnectError,
-        License = LicenseError
+        License = LicenseError,
+        // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa).
+        Unknown = None
     }
 }

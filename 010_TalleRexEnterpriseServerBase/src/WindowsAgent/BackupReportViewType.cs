@@ -10,5 +10,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         Job = 2,
         // The name WindowsAgentDataProvider gives the per-VM view.
         Vm = VM,
+        // Name of another generation that 015's MicrosoftOnlineServicesController .14 uses (s16mosa): one organization's items (next free number).
+        Organization = 3
     }
 }

@@ -7,6 +7,9 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         /// </summary>
         Personal = 0,
         Corporate = 1,
-        Both = 2
+        Both = 2,
+        // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa): Yes matches every device (as Both); No, only devices without a recorded ownership (next free number).
+        Yes = Both,
+        No = 3
     }
 }

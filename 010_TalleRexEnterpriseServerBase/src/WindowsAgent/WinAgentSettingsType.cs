@@ -12,6 +12,8 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         Default = 99,
         // The names WindowsAgentDataProvider gives the global default profile and an item's own (custom) profile.
         Global = Default,
-        Item = Custom
+        Item = Custom,
+        // Name of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa): an Intune device profile's settings (next free number).
+        Device = 3
     }
 }

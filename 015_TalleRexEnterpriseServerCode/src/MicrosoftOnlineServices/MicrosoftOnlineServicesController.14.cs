@@ -21,6 +21,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
+using BackupReportType = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups.AzureProtectedItemType;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {

@@ -9,12 +9,6 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
     // line gives it; the comment says what it rests on.
     public partial class MicrosoftOnlineServicesController
     {
-        /// <summary>Time kept free before the running task's own cut-off when waiting for Azure plan work (.4): a guess.</summary>
-        private static readonly TimeSpan AzurePlanTaskReserve = TimeSpan.FromMinutes(5);
-
-        /// <summary>Pause between two attempts of the Azure plan retry loop (.4 reports it in whole minutes): a guess.</summary>
-        private static readonly TimeSpan AzurePlanRetryPause = TimeSpan.FromMinutes(5);
-
         /// <summary>The report periods Microsoft Graph's usage reports accept (D7, D30, D90, D180); .cs falls back to D30.</summary>
         private static readonly string[] AllowedCopilotReportPeriods = { "D7", "D30", "D90", "D180" };
 
@@ -46,33 +40,5 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             ExchangeAccountType.User, ExchangeAccountType.Mailbox, ExchangeAccountType.Equipment,
             ExchangeAccountType.Room, ExchangeAccountType.SharedMailbox, ExchangeAccountType.OnlineSharedMailbox
         };
-
-        /// <summary>
-        /// True when the exception or any exception inside it (inner exceptions, the parts of an AggregateException)
-        /// carries the text in its message, ignoring case (.4, .47: the original message may be wrapped).
-        /// </summary>
-        private static bool ContainsMessage(Exception exception, string text)
-        {
-            if (exception == null)
-            {
-                return false;
-            }
-            if (exception.Message != null && exception.Message.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)
-            {
-                return true;
-            }
-            if (exception is AggregateException aggregate)
-            {
-                foreach (var inner in aggregate.InnerExceptions)
-                {
-                    if (ContainsMessage(inner, text))
-                    {
-                        return true;
-                    }
-                }
-                return false;
-            }
-            return ContainsMessage(exception.InnerException, text);
-        }
     }
 }

@@ -6,6 +6,8 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Base
         /// The numbers match the first two members of CloudUpdateModeEnum, 0 and 1.
         /// </summary>
         WindowsUpdate = 0,
-        Wsus
+        Wsus,
+        // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa): no fallback (next free number).
+        None = 2
     }
 }

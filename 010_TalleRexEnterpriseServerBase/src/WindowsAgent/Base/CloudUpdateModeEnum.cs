@@ -8,6 +8,8 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Base
         WindowsUpdate = 0,
         Wsus,
         Wufb,
-        Autopatch
+        Autopatch,
+        // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa).
+        WUFB = Wufb
     }
 }

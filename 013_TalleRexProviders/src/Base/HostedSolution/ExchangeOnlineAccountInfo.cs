@@ -88,6 +88,8 @@ namespace TalleRex.Providers.Base.HostedSolution
         Guest = GuestUser,
         OtherMailbox = 24,
         StrandedCloudOnly = 25,
+        // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa): a directory-only (MSOL) user; nothing stores it, the sync only compares against it (next free number).
+        MsolUser = 26
     }
 
     #endregion
