@@ -11,6 +11,8 @@ using TalleRex.CoreEsToServerProxy.Proxy.Base;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {
+    // This file imports Base.ResultObjects for its results; the project-wide ResultObject alias (Providers.Common) would hide it.
+    using ResultObject = TalleRex.Providers.Base.ResultObjects.ResultObject;
     public partial class MicrosoftOnlineServices : ServiceProxy
     {
         /// <summary>
