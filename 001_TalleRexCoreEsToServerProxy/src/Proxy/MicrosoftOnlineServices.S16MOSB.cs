@@ -263,8 +263,11 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         public Task SetManagedDevicePrimaryUserAsync(OrganizationO365Settings settings, string managedDeviceId, string azureObjectId) =>
             PostAsync(EnviromentHelper.MicrosoftOnlineServicesRoute("SetManagedDevicePrimaryUser"), new { settings, managedDeviceId, azureObjectId });
 
-        public void SetO365GroupUsers(OrganizationO365Settings settings, string groupNameOrId, List<ExchangeAccount> members, bool throwOnNotFoundUser) =>
+        public void SetO365GroupUsers(OrganizationO365Settings settings, string groupNameOrId, IEnumerable<ExchangeAccount> members, bool throwOnNotFoundUser) =>
             Post(EnviromentHelper.MicrosoftOnlineServicesRoute("SetO365GroupUsers"), new { settings, groupNameOrId, members, throwOnNotFoundUser });
+
+        public Task SetO365GroupUsersAsync(OrganizationO365Settings settings, string groupNameOrId, IEnumerable<ExchangeAccount> members, bool throwOnNotFoundUser) =>
+            PostAsync(EnviromentHelper.MicrosoftOnlineServicesRoute("SetO365GroupUsersAsync"), new { settings, groupNameOrId, members, throwOnNotFoundUser });
 
         public void SetOneDriveNewOwner(OrganizationO365Settings o365Settings, string userPrincipalName, string newOwnerPrincipalName) =>
             Post(EnviromentHelper.MicrosoftOnlineServicesRoute("SetOneDriveNewOwner"), new { o365Settings, userPrincipalName, newOwnerPrincipalName });

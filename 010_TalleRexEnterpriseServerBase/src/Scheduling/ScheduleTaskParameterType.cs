@@ -18,6 +18,7 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling
         Bool = Boolean,
         Number = Integer,
         Int = Integer,
-        Int32 = Integer
+        Int32 = Integer,
+        Switch = Boolean
     }
 }

@@ -70,5 +70,14 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
     public class IntuneComplianceDeviceTemplate : IntuneComplianceProfileBase
     {
         public bool IntuneComplianceProfileEnabled { get; set; }
+        public bool IntuneComplianceAssignmentEnabled { get; set; }
+    }
+
+    /// <summary>
+    /// The AvailableValues JSON of a "multiple" compliance setting: the column names of each row.
+    /// </summary>
+    public class IntuneMultipleControlValues
+    {
+        public string[] Columns { get; set; }
     }
 }

@@ -20,6 +20,7 @@ using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.Gdap;
+using AdminRelationshipRequestAction = TalleRex.Providers.Base.MicrosoftOnlineServices.AdminRelationshipRequestAction;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
@@ -192,7 +193,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         /// policy. A name that matches no policy falls through to the next step rather than
         /// failing. The result is null only when AllPolicies is empty.
         /// </summary>
-        public GdapPolicy ResolveEffectiveGdapPolicy(int itemId, GdapPolicy gdapPolicy, DelegatedAdminRelationship relationshipForRoleMatch, string explicitPolicyName)
+        public GdapPolicy ResolveEffectiveGdapPolicy(int itemId, GdapPolicy gdapPolicy, DelegatedAdminRelationship relationshipForRoleMatch = null, string explicitPolicyName = null)
         {
             if (!string.IsNullOrWhiteSpace(explicitPolicyName))
             {

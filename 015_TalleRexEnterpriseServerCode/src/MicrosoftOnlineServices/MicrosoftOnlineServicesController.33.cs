@@ -136,7 +136,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			}
 		}
 
-		private static bool IsExistsRelationshipWithStatusAnd(List<DelegatedAdminRelationship> adminRelationships, string customerTenantId, DelegatedAdminRelationshipStatus delegatedAdminRelationshipStatus, Func<DelegatedAdminRelationship, bool>? extraCheck)
+		private static bool IsExistsRelationshipWithStatusAnd(List<DelegatedAdminRelationship> adminRelationships, string customerTenantId, DelegatedAdminRelationshipStatus delegatedAdminRelationshipStatus, Func<DelegatedAdminRelationship, bool>? extraCheck = null)
 		{
 			// A null extraCheck means only tenant and status must match. The tenant comparison
 			// ignores case, so "D"-formatted GUID strings match however the relationship reports

@@ -16,6 +16,8 @@ using Microsoft.Graph.Users.Item.AssignLicense;
 using Newtonsoft.Json;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.Providers.HostedSolution;
+using TalleRex.Core.Server.Client;
+using OrganizationO365Settings = TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings;
 
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices

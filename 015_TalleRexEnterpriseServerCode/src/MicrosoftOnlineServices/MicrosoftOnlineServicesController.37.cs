@@ -24,6 +24,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Microsoft365Group = TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.Microsoft365Group;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
@@ -118,7 +119,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 				{
 					try
 					{
-						await SyncIntuneApps(orgItemId, settingOnly: true);
+						await SyncIntuneApps(orgItemId, skipNotChangedApps: true);
 					}
 			        catch (Exception syncEx)
 			        {
@@ -165,7 +166,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 				{
 					try
 					{
-						await SyncIntuneApps(orgItemId, settingOnly: true);
+						await SyncIntuneApps(orgItemId, skipNotChangedApps: true);
 					}
 					catch (Exception syncEx)
 					{
@@ -470,7 +471,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 		{
 			// Same connection string policy as Documentation uses
 			int userId = _securityContext.User.EffectiveUserId;
-			Dictionary<string, string> properties = _userController.Value.GetUserSettings(userId, UserSettings.AZURE_BLOB_CONNECTION_POLICY);
+			UserSettings properties = _userController.Value.GetUserSettings(userId, UserSettings.AZURE_BLOB_CONNECTION_POLICY);
 			return properties?[UserSettings.DOCUMENTATION_AZURE_BLOB_CONNECTION];
 		}
 

@@ -19,6 +19,7 @@ using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.WindowsAgent;
+using O365AgreementType = TalleRex.Providers.Base.MicrosoftOnlineServices.O365AgreementType;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {

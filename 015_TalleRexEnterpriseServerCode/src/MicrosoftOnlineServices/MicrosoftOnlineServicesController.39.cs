@@ -172,7 +172,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
     {
         OrganizationStatistics organizationStat = _organizationController.Value.GetOrganizationStatistics(itemId, false);
         O365Offer offer = ObjectUtils.FillObjectFromDataReader<O365Offer>(_dataProvider.GetO365Offer(offerId));
-        _dataProvider.AddPrerequisiteOffersToO365Offer(offer,
+        _dataProvider.AddPrerequisiteOffersToO365OfferNewCommerce(offer,
             oid => organizationStat.O365Offers.Any(o => o.QuotaName.EqualsCI("Mos.O." + oid)));
         return offer;
     }
@@ -206,7 +206,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
     public O365Offer GetO365OfferWithPrices(string offerId)
     {
         O365Offer offer = ObjectUtils.FillObjectFromDataReader<O365Offer>(_dataProvider.GetO365Offer(offerId));
-        FillOfferWithExtraData(offer, onlyPrices: true);
+        FillOfferWithExtraData(offer, withPrices: true);
         if (offer is null)
         {
             _taskManager.WriteWarning("Can't find offerId - " + offerId);

@@ -194,7 +194,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             // Each attempt reloads the user's service plans from the partner API and retries until
             // an Exchange plan turns up. The flag is set inside the delegate, so after the loop it
             // tells whether any attempt found one.
-            TalleRex.EnterpriseServer.Base.Common.Utils.RepeatingRunAttempts(TenantSignInMaxDaysBack, 30000,
+            TalleRex.Base.Common.Utils.RepeatingRunAttempts(TenantSignInMaxDaysBack, 30000,
                 delegate
                 {
                     licenseWithServicePlans = GetUserO365LicenseServicePlans(license.ItemId, license.AccountId, license);
@@ -343,7 +343,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         }
 
                         _office365LicensesController.Value.DeleteUserO365License(itemId, license.Id, leaveUserInO365,
-                            deleteUser, resumableTask: false);
+                            deleteUser);
                     }
                 }
                 catch (OperationCanceledException)

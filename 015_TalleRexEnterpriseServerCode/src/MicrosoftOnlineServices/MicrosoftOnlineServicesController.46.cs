@@ -494,7 +494,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
 					// The lookup is attempted up to 5 times, with 3000 passed as the delay between
 					// attempts.
-					AzureAD.User aadUser = Common.Utils.RepeatingRunAttempts(5, 3000,
+					AzureAD.User aadUser = TalleRex.Base.Common.Utils.RepeatingRunAttempts(5, 3000,
 						() => mos.GetAADUser(settings, adUser.AzureObjectId));
 
 					if (aadUser == null)

@@ -15,6 +15,7 @@ using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.ResultObjects;
 using Newtonsoft.Json;
+using Utils = TalleRex.Base.Common.Utils;
 using User = TalleRex.Providers.MicrosoftOnlineServices.AzureAD.User;
 using OrganizationUserWhenChanged = TalleRex.Providers.HostedSolution.OrganizationUserWhenChanged;
 

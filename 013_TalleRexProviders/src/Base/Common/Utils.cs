@@ -155,5 +155,31 @@ namespace TalleRex.Providers.Base.Common
                 }
             }
         }
+
+        /// <summary>
+        /// The asynchronous form of the void RepeatingRunAttempts: awaits action until it completes
+        /// without throwing, and rethrows the last exception after maxAttempts failures.
+        /// </summary>
+        public static async System.Threading.Tasks.Task RepeatingRunAttemptsAsync(int maxAttempts, int delayBetweenAttemptsInMs, Func<System.Threading.Tasks.Task> action)
+        {
+            int currentAttemptCount = 0;
+
+            while (true)
+            {
+                try
+                {
+                    if (action != null)
+                        await action();
+                    break;
+                }
+                catch (Exception)
+                {
+                    if (++currentAttemptCount >= maxAttempts)
+                        throw;
+
+                    await System.Threading.Tasks.Task.Delay(delayBetweenAttemptsInMs);
+                }
+            }
+        }
     }
 }

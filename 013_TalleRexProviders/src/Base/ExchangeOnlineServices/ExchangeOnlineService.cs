@@ -107,7 +107,9 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices
 {
     public enum O365AgreementType
     {
-        Corporate, Government, Academic
+        Corporate, Government, Academic,
+        // The new-commerce import's agreement kinds (MicrosoftOnlineServicesController.38): trial or monthly.
+        FreeTrial, MonthToMonth
     }
 }
 

@@ -88,6 +88,10 @@ namespace TalleRex.Providers.Base.HostedSolution
         Guest = GuestUser,
         OtherMailbox = 24,
         StrandedCloudOnly = 25,
+        // Names MicrosoftOnlineServicesController uses: the mailbox of another kind its archiving lookup
+        // leaves aside (above), and the Exchange Online user mailbox its user sync counts as active.
+        NonUserMailbox = OtherMailbox,
+        MicrosoftExchangeUser = OnlineMailbox,
     }
 
     #endregion

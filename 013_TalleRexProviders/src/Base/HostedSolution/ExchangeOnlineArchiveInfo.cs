@@ -66,6 +66,8 @@ namespace TalleRex.Providers.Base.HostedSolution
         /// Values start at one, so zero matches no archive type.
         /// </summary>
         Mailbox = 1,
-        EDiscoverySearchResult = 2
+        EDiscoverySearchResult = 2,
+        // MicrosoftOnlineServicesController.30's name for a mailbox exported to a PST file (a mailbox archive).
+        ExportPst = Mailbox
     }
 }

@@ -21,5 +21,12 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Office365
         public DateTime EffectiveStartDate { get; set; }
 
         public DateTime EffectiveEndDate { get; set; }
+
+        // MicrosoftOnlineServicesController.38 (ImportNewCommerceOffers) copies these onto the offer's prices.
+        public string Currency { get; set; }
+
+        public decimal ErpPrice { get; set; }
+
+        public decimal UnitPrice { get; set; }
     }
 }
