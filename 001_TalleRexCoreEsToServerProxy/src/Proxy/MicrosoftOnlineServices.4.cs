@@ -33,9 +33,9 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             return (O365UserRoles) response.Data.ToInt();
         }
 
-        public OrganizationUser[] GetO365UsersRoles(OrganizationO365Settings orgSettings, ExchangeAccount[] accounts)
+        public TalleRex.Providers.HostedSolution.OrganizationUser[] GetO365UsersRoles(OrganizationO365Settings orgSettings, ExchangeAccount[] accounts)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<OrganizationUser[], object>(EnviromentHelper.GetO365UsersRoles,
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.Providers.HostedSolution.OrganizationUser[], object>(EnviromentHelper.GetO365UsersRoles,
                 new { orgSettings, accounts }));
 
             if (!response.IsSuccess)

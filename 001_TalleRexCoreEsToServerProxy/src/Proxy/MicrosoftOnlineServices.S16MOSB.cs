@@ -285,6 +285,10 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             Post<TeamsPresenceAppInfo>(EnviromentHelper.MicrosoftOnlineServicesRoute("ValidateTeamsPresenceApp"), new { tenantId, clientId, clientSecret });
 
         // Calls 015's MicrosoftOnlineServicesController makes under names the contract does not hold.
+        // GetRiskyUsers(settings): every risky user of the tenant (the contract's form with no user ids).
+        public List<RiskyUserModel> GetRiskyUsers(OrganizationO365Settings settings) =>
+            GetRiskyUsers(settings, null)?.RiskyUsers;
+
         // RemoveOneDriveSharedLinks is the contract's RemoveOneDriveSharedLinksAsync, called synchronously.
 
         public void RemoveOneDriveSharedLinks(OrganizationO365Settings o365Settings, string userPrincipalName) =>

@@ -11,6 +11,8 @@ namespace TalleRex.EnterpriseServer.Base.Azure
         // AzureSubscriptionsController's spelling.
         Indirect = InDirect,
         // Office365LicensesController leaves MPN partners out of the policy repair.
-        Mpn = 3
+        Mpn = 3,
+        // MicrosoftOnlineServicesController.41's name for the indirect reseller.
+        IndirectReseller = InDirect
     }
 }

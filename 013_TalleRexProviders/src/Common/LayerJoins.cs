@@ -36,6 +36,9 @@ namespace TalleRex.Providers.HostedSolution
     {
         // 019's GetO365UsersRoles hands each account's Office 365 roles back in this.
         public TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365UserRoles AzureRole { get; set; }
+
+        // Set when the account has no Azure AD user (MicrosoftOnlineServicesController.42 hands it on).
+        public bool UserNotFoundInAzure { get; set; }
     }
 
     public class OrganizationSecurityGroup : TalleRex.Providers.Base.HostedSolution.OrganizationSecurityGroup

@@ -46,5 +46,7 @@ namespace TalleRex.Providers.HostedSolution
         public bool RealPasswordNeverExpires { get; set; }
         /// <summary>Names of the locations this user manages.</summary>
         public System.Collections.Generic.List<string> Locations { get; set; }
+        /// <summary>The user's directory roles as text (MicrosoftOnlineServicesController.44's missing-user ticket shows them).</summary>
+        public string Roles { get; set; }
     }
 }

@@ -320,7 +320,7 @@ namespace TalleRex.EnterpriseServer.Code.Mapper
 			return result;
 		}
 
-		public static IntuneAppsEntity ToIntuneAppsEntity(IntuneApp source)
+		public static IntuneAppsEntity ToIntuneAppsEntity(this IntuneApp source)
 		{
 			bool flag = source == null;
 			IntuneAppsEntity result;
@@ -439,7 +439,7 @@ namespace TalleRex.EnterpriseServer.Code.Mapper
 			return result;
 		}
 
-		public static IntuneApp ToIntuneApp(IntuneAppsEntity source)
+		public static IntuneApp ToIntuneApp(this IntuneAppsEntity source)
 		{
 			bool flag = source == null;
 			IntuneApp result;
@@ -499,7 +499,7 @@ namespace TalleRex.EnterpriseServer.Code.Mapper
 
 		[GeneratedCode("Riok.Mapperly", "4.3.1.0")]
 		[return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull("source")]
-		public static IntuneAppOrg ToIntuneAppOrg(IntuneAppsOrgsEntity source)
+		public static IntuneAppOrg ToIntuneAppOrg(this IntuneAppsOrgsEntity source)
 		{
 			return (source == null) ? null : new IntuneAppOrg
 			{

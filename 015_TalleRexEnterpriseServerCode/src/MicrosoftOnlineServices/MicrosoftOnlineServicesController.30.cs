@@ -80,7 +80,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         private string CreateStoreFile(string mailboxSmtpAddress, Organization org, MicrosoftOnlineServicesProxy mos, bool archivingFromScratch, bool isArchivingArchiveMailbox, out bool newArchive)
         {
             var archiveMask = isArchivingArchiveMailbox ? ".arc" : "";
-            var folder = _organizationController.Value.GetOrCreateSpaceFolder(org, null, FolderType.Archiving);
+            var folder = _organizationController.Value.GetOrCreateSpaceFolder(org, null, FolderType.Archiving, null);
 
             if (folder == null)
                 throw new BasePanelException("Can't get Archiving folder for " + org.OrganizationId + ". Make sure quota enabled and Hosted Organization service exist.");

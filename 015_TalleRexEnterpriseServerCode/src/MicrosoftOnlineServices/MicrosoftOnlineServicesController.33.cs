@@ -438,7 +438,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 		{
 			// The task is named after CreateIntuneWinApp, not this method, so logs from here
 			// appear under that name.
-			using var task = _taskManager.StartTask(MicrosoftOnlineServices, nameof(CreateIntuneWinApp), app.Name);
+			using var task = _taskManager.StartTask(MicrosoftOnlineServices, nameof(global::TalleRex.Providers.Base.MicrosoftOnlineServices.IMicrosoftOnlineServices.CreateIntuneWinApp), app.Name);
 
 			try
 			{

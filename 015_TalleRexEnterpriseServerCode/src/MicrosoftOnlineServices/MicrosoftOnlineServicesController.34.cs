@@ -90,7 +90,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         // Returns another app with the same name that would collide on a create/update, or null.
         // A customer (orgItemId set) may not use a global app's name, and a global app (orgItemId null) may not
         // use any customer's name.
-        private static async Task<IntuneAppsEntity?> FindIntuneAppNameConflict(EnterpriseServerContext db, string name, int? orgItemId, int? excludeAppId)
+        private static async Task<IntuneAppsEntity?> FindIntuneAppNameConflict(EnterpriseServerContext db, string name, int? orgItemId, int? excludeAppId = null)
         {
             // For a customer app (orgItemId 5), a clash is any same-named app that is global or
             // also in org 5; an app named the same in org 7 is allowed. For a global app, every

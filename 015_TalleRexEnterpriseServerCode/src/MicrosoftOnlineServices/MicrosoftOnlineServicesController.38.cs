@@ -211,7 +211,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         }
 
         private void ImportNewCommerceOffer(O365Offer currentOfferFromDb, O365Offer o365Offer,
-            ResultObject result)
+            ResultObject result = null)
         {
             if (currentOfferFromDb == null) // add new offer from microsoft to db
             {
@@ -304,13 +304,13 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 return offerLinks
                     .Join(resourceGroups,
                         link => link.ResourceGroupId,
-                        rg => rg.ID,
+                        rg => rg.Id,
                         (link, rg) => new { link, rg })
                     .OrderBy(x => x.link.ID)
                     .Select(x => new
                     {
                         x.link.OfferId,
-                        x.rg.ID,
+                        x.rg.Id,
                         x.rg.Name
                     })
                     .ToList()
@@ -319,7 +319,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         g => g.Key,
                         g => g.Select(r => new O365ResourceGroup
                         {
-                            Id = r.ID,
+                            Id = r.Id,
                             Name = r.Name
                         }).ToList(),
                         StringComparer.OrdinalIgnoreCase);

@@ -242,7 +242,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     {
                         throw new BusinessErrorException(new[]
                         {
-                            new BusinessError { Code = nameof(ActivateSoftwareSubscription), Message = $"'{offerId}' is not a Software offer." }
+                            new BusinessError { Code = "ActivateSoftwareSubscription", Message = $"'{offerId}' is not a Software offer." }
                         });
                     }
 
@@ -254,7 +254,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     {
                         throw new BusinessErrorException(new[]
                         {
-                            new BusinessError { Code = nameof(ActivateSoftwareSubscription), Message = $"There is no quota allocated for offer '{offerId}' - nothing to activate." }
+                            new BusinessError { Code = "ActivateSoftwareSubscription", Message = $"There is no quota allocated for offer '{offerId}' - nothing to activate." }
                         });
                     }
 
@@ -332,7 +332,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     {
                         throw new BusinessErrorException(new[]
                         {
-                            new BusinessError { Code = nameof(CancelSoftwareSubscription), Message = $"'{offerId}' is not a Software offer." }
+                            new BusinessError { Code = "CancelSoftwareSubscription", Message = $"'{offerId}' is not a Software offer." }
                         });
                     }
                     OrganizationO365Settings settings = _organizationController.Value.GetOrganizationO365Settings(itemId);
@@ -383,7 +383,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     {
                         throw new BusinessErrorException(new[]
                         {
-                            new BusinessError { Code = nameof(EnableAutoRenewSoftwareSubscription), Message = $"'{offerId}' is not a Software offer." }
+                            new BusinessError { Code = "EnableAutoRenewSoftwareSubscription", Message = $"'{offerId}' is not a Software offer." }
                         });
                     }
                     OrganizationO365Settings settings = _organizationController.Value.GetOrganizationO365Settings(itemId);

@@ -392,7 +392,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 // A missing add-on and an add-on in a package the caller cannot access throw the
                 // same exception, so the caller cannot tell the two apart; a null package id is
                 // checked as package 0.
-                if (packageAddon == null || !_securityContext.HasAccessToPackage(packageAddon.PackageID.GetValueOrDefault()))
+                if (packageAddon == null || !_securityContext.HasAccessToPackage(packageAddon.PackageId))
                 {
                     throw new UnauthorizedAccessException("Access to the add-on is denied.");
                 }
@@ -400,7 +400,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 // Plan quotas are loaded with their Quota entity because the name filter and the
                 // projection below read q.Quota.QuotaName.
                 var quotas = db.HostingPlanQuotas
-                    .Where(q => q.PlanID == packageAddon.PlanID)
+                    .Where(q => q.PlanID == packageAddon.PlanId)
                     .Include(q => q.Quota)
                     .ToArray();
 

@@ -577,10 +577,10 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
                 return string.Empty;
             }
 
-            var policy = _packageController.Value.GetPackageSettingsInternal(organization.PackageId, UserSettings.AZURE_POLICY);
+            var policy = _packageController.Value.GetPackageSettings(organization.PackageId, UserSettings.AZURE_POLICY);
             var partnerId = policy[UserSettings.AZURE_AUTHORIZE_POLICY_PARTNER_ID];
-            var partnerClientId = policy[UserSettings.AZURE_AUTHORIZE_POLICY_PARTNER_APPLICATION_CLIENT_ID];
-            var partnerClientSecret = policy[UserSettings.AZURE_AUTHORIZE_POLICY_PARTNER_APPLICATION_CLIENT_SECRET];
+            var partnerClientId = policy[UserSettings.AZURE_AUTHORIZE_POLICY_CYNEDEX_APP_CLIENT_ID];
+            var partnerClientSecret = policy[UserSettings.AZURE_AUTHORIZE_POLICY_CYNEDEX_APP_CLIENT_SECRET];
 
             if (authorizationCode.IsNullOrEmpty() ||
                 tenantId.IsNullOrEmpty() ||
@@ -593,13 +593,12 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
 
             // Exchange the code against the customer tenant's OAuth endpoint
             var refreshToken = await new Common.OAuth2Utils(_httpClientFactory).GetRefreshTokenFromAuthorizationCode(
-                partnerId,
+                tenantId,
                 partnerClientId,
                 partnerClientSecret,
                 authorizationCode,
                 redirectUri,
-                PartnerCenterTenantOAuthScope,
-                $"https://login.microsoftonline.com/{tenantId}/oauth2/v2.0/token");
+                TenantAdminOAuthScope);
 
             return refreshToken ?? string.Empty;
         }
@@ -616,7 +615,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
 
                 // Resellers and super users read the organization's own O365 settings directly.
                 // Other roles go through the service utilities lookup.
-                var orgSettings = _securityContext.User.Role == UserRole.Reseller || _securityContext.User.Role == UserRole.SuperUser
+                var orgSettings = _securityContext.User.IsInRole(SecurityContext.ROLE_RESELLER) || _securityContext.User.IsInRole(SecurityContext.ROLE_ADMINISTRATOR)
                     ? _organizationController.Value.GetOrganizationO365Settings(itemId)
                     : _microsoftOnlineServiceUtils.Value.GetO365Settings(itemId);
 

@@ -9,5 +9,13 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         // tickets of expiring GDAP relationships (MicrosoftOnlineServicesController).
         public DbSet<AzureUsersSyncResultEntity> AzureUsersSyncResult { get; set; }
         public DbSet<GdapTicketsEntity> GdapTickets { get; set; }
+
+        // Offers, their prices and resource groups, hosting plan quotas and package add-ons as
+        // MicrosoftOnlineServicesController's offer import and add-on quotas read them.
+        public DbSet<HostingPlanQuotasEntity> HostingPlanQuotas { get; set; }
+        public DbSet<O365OfferResourceGroupsEntity> O365OfferResourceGroups { get; set; }
+        public DbSet<O365ResourceGroupsEntity> O365ResourceGroups { get; set; }
+        public DbSet<O365OfferPriceEntity> O365OfferPrice { get; set; }
+        public DbSet<PackageAddonsEntity> PackageAddons { get; set; }
     }
 }

@@ -1,0 +1,16 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    /// <summary>
+    /// A row of O365OfferResourceGroups: links an offer to one of its resource groups
+    /// (the columns MicrosoftOnlineServicesController.38 reads; 018's migrations clear it by OfferId).
+    /// </summary>
+    public class O365OfferResourceGroupsEntity
+    {
+        [Key]
+        public int ID { get; set; }
+        public string OfferId { get; set; }
+        public int ResourceGroupId { get; set; }
+    }
+}
