@@ -136,7 +136,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			}
 		}
 
-		private static bool IsExistsRelationshipWithStatusAnd(List<DelegatedAdminRelationship> adminRelationships, string customerTenantId, DelegatedAdminRelationshipStatus delegatedAdminRelationshipStatus, Func<DelegatedAdminRelationship, bool>? extraCheck)
+		private static bool IsExistsRelationshipWithStatusAnd(List<DelegatedAdminRelationship> adminRelationships, string customerTenantId, DelegatedAdminRelationshipStatus delegatedAdminRelationshipStatus, Func<DelegatedAdminRelationship, bool>? extraCheck = null)
 		{
 			// A null extraCheck means only tenant and status must match. The tenant comparison
 			// ignores case, so "D"-formatted GUID strings match however the relationship reports
@@ -438,7 +438,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 		{
 			// The task is named after CreateIntuneWinApp, not this method, so logs from here
 			// appear under that name.
-			using var task = _taskManager.StartTask(MicrosoftOnlineServices, nameof(CreateIntuneWinApp), app.Name);
+			using var task = _taskManager.StartTask(MicrosoftOnlineServices, nameof(global::TalleRex.Providers.Base.MicrosoftOnlineServices.IMicrosoftOnlineServices.CreateIntuneWinApp), app.Name);
 
 			try
 			{

@@ -19,6 +19,7 @@ using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.WindowsAgent;
+using O365AgreementType = TalleRex.Providers.Base.MicrosoftOnlineServices.O365AgreementType;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
@@ -210,7 +211,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         }
 
         private void ImportNewCommerceOffer(O365Offer currentOfferFromDb, O365Offer o365Offer,
-            ResultObject result)
+            ResultObject result = null)
         {
             if (currentOfferFromDb == null) // add new offer from microsoft to db
             {
@@ -303,13 +304,13 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 return offerLinks
                     .Join(resourceGroups,
                         link => link.ResourceGroupId,
-                        rg => rg.ID,
+                        rg => rg.Id,
                         (link, rg) => new { link, rg })
                     .OrderBy(x => x.link.ID)
                     .Select(x => new
                     {
                         x.link.OfferId,
-                        x.rg.ID,
+                        x.rg.Id,
                         x.rg.Name
                     })
                     .ToList()
@@ -318,7 +319,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         g => g.Key,
                         g => g.Select(r => new O365ResourceGroup
                         {
-                            Id = r.ID,
+                            Id = r.Id,
                             Name = r.Name
                         }).ToList(),
                         StringComparer.OrdinalIgnoreCase);

@@ -68,6 +68,8 @@ namespace TalleRex.Providers.Base.HostedSolution
         Mailbox = 1,
         EDiscoverySearchResult = 2,
         // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa).
-        EDiscoveryResult = EDiscoverySearchResult
+        EDiscoveryResult = EDiscoverySearchResult,
+        // MicrosoftOnlineServicesController.30's name for a mailbox exported to a PST file (a mailbox archive).
+        ExportPst = Mailbox
     }
 }
