@@ -43,5 +43,7 @@ namespace TalleRex.CoreEsToServerProxy {
         public Uri GetDefenderEndpointResource => new Uri(_baseUri, "MicrosoftOnlineServices/GetDefenderEndpointResource");
         public Uri CreateEnrollmentStatusPage => new Uri(_baseUri, "MicrosoftOnlineServices/CreateEnrollmentStatusPage");
         public Uri DeleteEnrollmentStatusPage => new Uri(_baseUri, "MicrosoftOnlineServices/DeleteEnrollmentStatusPage");
+        public Uri UpdateRoleEligibility => new Uri(_baseUri, "MicrosoftOnlineServices/UpdateRoleEligibility");
+        public Uri ExtendRoleAssignment => new Uri(_baseUri, "MicrosoftOnlineServices/ExtendRoleAssignment");
     }
 }

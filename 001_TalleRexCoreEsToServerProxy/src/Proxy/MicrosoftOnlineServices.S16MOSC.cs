@@ -155,5 +155,11 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
 
         public Task DeleteEnrollmentStatusPageAsync(OrganizationO365Settings settings, string profileId) =>
             PostAsync(EnviromentHelper.DeleteEnrollmentStatusPage, new { settings, profileId });
+
+        public void UpdateRoleEligibility(OrganizationO365Settings settings, string userPrincipalId, string roleDefinitionId, string justification, DateTimeOffset startDateTime, DateTimeOffset? endDateTime) =>
+            Post<object>(EnviromentHelper.UpdateRoleEligibility, new { settings, userPrincipalId, roleDefinitionId, justification, startDateTime, endDateTime });
+
+        public void ExtendRoleAssignment(OrganizationO365Settings settings, string userPrincipalId, string roleDefinitionId, string justification, DateTimeOffset? endDateTime) =>
+            Post<object>(EnviromentHelper.ExtendRoleAssignment, new { settings, userPrincipalId, roleDefinitionId, justification, endDateTime });
     }
 }

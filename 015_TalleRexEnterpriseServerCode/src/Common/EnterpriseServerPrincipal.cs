@@ -46,4 +46,7 @@ public class EnterpriseServerPrincipal : ClaimsPrincipal
             ClientId = ClientId,
             IsBotServicePeer = IsBotServicePeer
         };
+
+    // The account a peer acts for, the name MicrosoftOnlineServicesController.Intune gives it (s16mosc: OwnerId, as EffectiveUserId reads it).
+    public int TenantId => OwnerId;
 }

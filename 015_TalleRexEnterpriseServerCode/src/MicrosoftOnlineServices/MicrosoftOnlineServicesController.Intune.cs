@@ -19,6 +19,8 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using Newtonsoft.Json;
 using Task = System.Threading.Tasks.Task;
+using System.Linq.Dynamic.Core;
+using IMicrosoftOnlineService = TalleRex.Core.Server.Client.MicrosoftOnlineServicesProxy;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
@@ -440,7 +442,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 var espPage = MapToEnrollmentStatusPage(profileEntity);
 
                 // Deploy the profile to Graph API
-                var graphId = await service.CreateEnrollmentStatusPageAsync(orgSettings, espPage);
+                var graphId = (await service.CreateEnrollmentStatusPageAsync(orgSettings, espPage))?.Id;
 
                 // Update or create the org tracking record
                 var existingOrgProfile = await db.IntuneEspOrganizationProfile

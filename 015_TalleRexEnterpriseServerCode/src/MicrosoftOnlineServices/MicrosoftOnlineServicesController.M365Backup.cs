@@ -401,7 +401,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			var service = _microsoftOnlineServiceUtils.Value.GetMicrosoftOnlineService(out settings, itemId);
 			// A tenant with no groups (or a listing that could not be read) is simply nothing
 			// to offer.
-			return service.GetAllO365Groups(settings) ?? Array.Empty<TalleRex.Providers.Base.HostedSolution.OrganizationSecurityGroup>();
+			return service.GetAllO365Groups(settings)?.ToArray() ?? Array.Empty<TalleRex.Providers.Base.HostedSolution.OrganizationSecurityGroup>();
 		}
 
 		public M365BackupTakeoverResult ResumeM365BackupTakeover(int itemId)

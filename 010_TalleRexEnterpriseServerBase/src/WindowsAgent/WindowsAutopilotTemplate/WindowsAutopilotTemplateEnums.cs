@@ -39,6 +39,8 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.WindowsAutopilotTemplate
         [Description("Administrator")]
         Administrator = 1,
         [Description("Standard")]
-        Standard = 2
+        Standard = 2,
+        // The name MicrosoftOnlineServicesController.WindowsAutopilot gives Standard (s16mosc).
+        StandardUser = Standard
     }
 }

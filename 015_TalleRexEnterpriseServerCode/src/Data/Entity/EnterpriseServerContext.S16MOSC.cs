@@ -8,5 +8,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         // The Azure / Microsoft 365 backup items and their per-item settings (MicrosoftOnlineServicesController.Backups).
         public DbSet<AzureBackupsProtectedItemsEntity> AzureBackupsProtectedItems { get; set; }
         public DbSet<AzureBackupsProtectedItemsSettingsEntity> AzureBackupsProtectedItemsSettings { get; set; }
+        // The ESP profiles deployed to organizations (MicrosoftOnlineServicesController.Intune, .55).
+        public DbSet<IntuneEspOrganizationProfileEntity> IntuneEspOrganizationProfile { get; set; }
     }
 }
