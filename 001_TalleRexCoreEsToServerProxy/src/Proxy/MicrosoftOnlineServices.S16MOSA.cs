@@ -218,11 +218,11 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         public AuditLogQuery GetAuditLogQuery(string tenantId, string queryId) =>
             Post<AuditLogQuery>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetAuditLogQuery"), new { tenantId, queryId });
 
-        public Task<AuditLogRecord[]> GetAuditLogRecords(string tenantId, string queryId) =>
-            PostAsync<AuditLogRecord[]>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetAuditLogRecords"), new { tenantId, queryId });
+        public AuditLogRecord[] GetAuditLogRecords(string tenantId, string queryId) =>
+            Post<AuditLogRecord[]>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetAuditLogRecords"), new { tenantId, queryId });
 
-        public Task<AuditLogRecordsPage> GetAuditLogRecordsPage(string tenantId, string queryId, int pageSize, string pageToken) =>
-            PostAsync<AuditLogRecordsPage>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetAuditLogRecordsPage"), new { tenantId, queryId, pageSize, pageToken });
+        public AuditLogRecordsPage GetAuditLogRecordsPage(string tenantId, string queryId, int pageSize, string pageToken) =>
+            Post<AuditLogRecordsPage>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetAuditLogRecordsPage"), new { tenantId, queryId, pageSize, pageToken });
 
         public AuthorizationPolicy GetAuthorizationPolicy(OrganizationO365Settings settings) =>
             Post<AuthorizationPolicy>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetAuthorizationPolicy"), new { settings });
