@@ -11,14 +11,14 @@ public static partial class EsMapper
 
     // AzureDefenderMachineRecommendationEntity
     [MapProperty(nameof(Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP.WindowsDefenderRecommendation.Id), nameof(Data.Entity.Entities.AzureDefenderMachineRecommendationEntity.RecommendationId))]
-    public static partial Data.Entity.Entities.AzureDefenderMachineRecommendationEntity? ToAzureDefenderMachineRecommendationEntity(Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP.WindowsDefenderRecommendation? source);
+    public static partial Data.Entity.Entities.AzureDefenderMachineRecommendationEntity? ToAzureDefenderMachineRecommendationEntity(this Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP.WindowsDefenderRecommendation? source);
 
     // AzureDefenderMachineVulnerabilityEntity
     [MapProperty(nameof(Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP.WindowsDefenderVulnerability.Id), nameof(Data.Entity.Entities.AzureDefenderMachineVulnerabilityEntity.VulnerabilityId))]
-    public static partial Data.Entity.Entities.AzureDefenderMachineVulnerabilityEntity? ToAzureDefenderMachineVulnerabilityEntity(Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP.WindowsDefenderVulnerability? source);
+    public static partial Data.Entity.Entities.AzureDefenderMachineVulnerabilityEntity? ToAzureDefenderMachineVulnerabilityEntity(this Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP.WindowsDefenderVulnerability? source);
 
     // AzureDefenderMachineEntity
-    public static partial Data.Entity.Entities.AzureDefenderMachineEntity? ToAzureDefenderMachineEntity(Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP.WindowsDefenderMachine? source);
+    public static partial Data.Entity.Entities.AzureDefenderMachineEntity? ToAzureDefenderMachineEntity(this Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP.WindowsDefenderMachine? source);
 
     // AzureDefenderMachineIpEntity
     public static partial Data.Entity.Entities.AzureDefenderMachineIpEntity? ToAzureDefenderMachineIpEntity(Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP.WindowsDefenderMachineIpAddress? source);

@@ -77,7 +77,7 @@ public static partial class EsMapper
 
     [UserMapping(Default = true)]
     [return: NotNullIfNotNull(nameof(source))]
-    public static partial TalleRex.EnterpriseServer.Code.Data.Entity.Entities.PartnerInvoicesEntity? ToPartnerInvoicesEntity(TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.PartnerInvoice? source);
+    public static partial TalleRex.EnterpriseServer.Code.Data.Entity.Entities.PartnerInvoicesEntity? ToPartnerInvoicesEntity(this TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.PartnerInvoice? source);
 
     [UserMapping(Default = true)]
     [return: NotNullIfNotNull(nameof(source))]
@@ -98,7 +98,7 @@ public static partial class EsMapper
     /// directly whenever the qualifiers must be stored.
     /// </summary>
     [UserMapping(Ignore = true)]
-    public static TalleRex.EnterpriseServer.Code.Data.Entity.Entities.PartnerInvoiceItemsEntity? ToPartnerInvoiceItemsEntity(TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.PartnerInvoiceItem? source)
+    public static TalleRex.EnterpriseServer.Code.Data.Entity.Entities.PartnerInvoiceItemsEntity? ToPartnerInvoiceItemsEntity(this TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.PartnerInvoiceItem? source)
     {
         // A null source returns null before the core is called, so the core's result below is
         // never null.
@@ -170,7 +170,7 @@ public static partial class EsMapper
     /// then the derived resource fields are set below.
     /// </summary>
     [UserMapping(Ignore = true)]
-    public static TalleRex.EnterpriseServer.Base.Azure.AzureEcInvoiceItem? ToAzureEcInvoiceItem(TalleRex.EnterpriseServer.Code.Data.Entity.Entities.PartnerInvoiceItemsEntity? source)
+    public static TalleRex.EnterpriseServer.Base.Azure.AzureEcInvoiceItem? ToAzureEcInvoiceItem(this TalleRex.EnterpriseServer.Code.Data.Entity.Entities.PartnerInvoiceItemsEntity? source)
     {
         if (source == null)
         {

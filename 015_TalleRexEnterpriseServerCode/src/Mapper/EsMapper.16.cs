@@ -130,7 +130,7 @@ public static partial class EsMapper
     public static partial UsersPIMEligibleGroupsEntity? ToUsersPIMEligibleGroupsEntity(UserPimEligibleGroup? source);
 
     [return: NotNullIfNotNull(nameof(source))]
-    public static partial PimEligibleEntraGroup? ToPimEligibleEntraGroup(PimEligibleEntraGroupsEntity? source);
+    public static partial PimEligibleEntraGroup? ToPimEligibleEntraGroup(this PimEligibleEntraGroupsEntity? source);
 
     [return: NotNullIfNotNull(nameof(source))]
     public static partial PimEligibleEntraGroupsEntity? ToPimEligibleEntraGroupsEntity(PimEligibleEntraGroup? source);
@@ -151,10 +151,10 @@ public static partial class EsMapper
     public static partial PamRequestEntraGroupsEntity? ToPamRequestEntraGroupsEntity(PamRequestEntraGroup? source);
 
     [return: NotNullIfNotNull(nameof(source))]
-    public static partial PimAuthorizationRequiredItem? ToPimAuthorizationRequiredItem(PimAuthorizationRequiredItemsEntity? source);
+    public static partial PimAuthorizationRequiredItem? ToPimAuthorizationRequiredItem(this PimAuthorizationRequiredItemsEntity? source);
 
     [return: NotNullIfNotNull(nameof(source))]
-    public static partial PimAuthorizationRequiredItemsEntity? ToPimAuthorizationRequiredItemsEntity(PimAuthorizationRequiredItem? source);
+    public static partial PimAuthorizationRequiredItemsEntity? ToPimAuthorizationRequiredItemsEntity(this PimAuthorizationRequiredItem? source);
 
     /// <summary>
     /// The request's own members are mapped by matching names. Nested roles, groups and items use

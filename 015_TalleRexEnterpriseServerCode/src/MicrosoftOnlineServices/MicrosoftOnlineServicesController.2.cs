@@ -15,6 +15,7 @@ using System.Linq;
 using TalleRex.Core.Server.Client;
 using TalleRex.Base.Access;
 using TalleRex.Base.Common;
+using Utils = TalleRex.Providers.Base.Common.Utils;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureCost;

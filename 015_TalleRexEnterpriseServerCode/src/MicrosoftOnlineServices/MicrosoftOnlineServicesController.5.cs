@@ -14,6 +14,7 @@ using TalleRex.Base.Extensions;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.Azure;
 using TalleRex.EnterpriseServer.Base.Common;
+using Utils = TalleRex.Providers.Base.Common.Utils;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Code.Common;

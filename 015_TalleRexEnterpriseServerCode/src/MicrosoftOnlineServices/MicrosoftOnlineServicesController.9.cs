@@ -49,7 +49,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     // Up to 5 attempts, 30000 between them. Returning false requests another
                     // attempt. Only HTTP 429 is retried. Any other error is logged, and the
                     // response's user data is accepted as is.
-                    global::TalleRex.EnterpriseServer.Base.Common.Utils.RepeatingRunAttempts(5, 30000,
+                    global::TalleRex.Providers.Base.Common.Utils.RepeatingRunAttempts(5, 30000,
                     attemptNumber =>
                     {
                         var response = mos.GetAADUsersStrongAuthenticationData(oO365Settings);

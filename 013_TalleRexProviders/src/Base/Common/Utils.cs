@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading;
 using System.Xml.Serialization;
 
@@ -178,6 +179,71 @@ namespace TalleRex.Providers.Base.Common
                         throw;
 
                     await System.Threading.Tasks.Task.Delay(delayBetweenAttemptsInMs);
+                }
+            }
+        }
+
+        // The retry forms 015's MicrosoftOnlineServicesController (.2, .6, .9) calls (s16mosa).
+
+        /// <summary>
+        /// Runs action until it completes; an exception whose message contains one of retryOn is retried after
+        /// delayBetweenAttemptsInMs, up to maxAttempts runs; any other exception, or the last one, goes to the caller.
+        /// </summary>
+        public static void RepeatingRunAttempts(int maxAttempts, int delayBetweenAttemptsInMs, string[] retryOn, Action action)
+        {
+            for (var attempt = 1; ; attempt++)
+            {
+                try
+                {
+                    action?.Invoke();
+                    return;
+                }
+                catch (Exception ex) when (attempt < maxAttempts && retryOn != null && retryOn.Any(r => ex.Message.Contains(r)))
+                {
+                    System.Threading.Thread.Sleep(delayBetweenAttemptsInMs);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Calls attempt with the attempt number (from 1) until it returns true, waiting delayBetweenAttemptsInMs between
+        /// calls, at most maxAttempts times; returns whether an attempt succeeded.
+        /// </summary>
+        public static bool RepeatingRunAttempts(int maxAttempts, int delayBetweenAttemptsInMs, Func<int, bool> attempt)
+        {
+            for (var attemptNumber = 1; attemptNumber <= maxAttempts; attemptNumber++)
+            {
+                if (attempt(attemptNumber))
+                {
+                    return true;
+                }
+                if (attemptNumber < maxAttempts)
+                {
+                    System.Threading.Thread.Sleep(delayBetweenAttemptsInMs);
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Runs onFail's work until it completes, at most maxAttempts runs; after a failed run it waits
+        /// initialDelayInMs, doubled after each further failure. An OperationCanceledException is not retried; the last
+        /// failure goes to the caller.
+        /// </summary>
+        public static void RepeatingRunAttemptsWithExponentialBackoff(int maxAttempts, int initialDelayInMs, Action onFail)
+        {
+            var delay = initialDelayInMs;
+            for (var attempt = 1; ; attempt++)
+            {
+                try
+                {
+                    onFail?.Invoke();
+                    return;
+                }
+                catch (Exception ex) when (attempt < maxAttempts && ex is not OperationCanceledException)
+                {
+                    System.Threading.Thread.Sleep(delay);
+                    delay *= 2;
                 }
             }
         }

@@ -3,10 +3,13 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity
 {
-    // Tables MicrosoftOnlineServicesController's parts .4/.5 and .27 read and write (helper s16mosa).
+    // Tables MicrosoftOnlineServicesController's parts .4/.5, .12/.13, .27, .28 and .29 read and write (helper s16mosa).
     public partial class EnterpriseServerContext
     {
         public DbSet<CustomersPendingForDeleteEntity> CustomersPendingForDelete { get; set; }
         public DbSet<PstEDiscoverySearchRequestsEntity> PstEDiscoverySearchRequests { get; set; }
+        public DbSet<PimEligibleEntraGroupsEntity> PimEligibleEntraGroups { get; set; }
+        public DbSet<PimAuthorizationRequiredItemsEntity> PimAuthorizationRequiredItems { get; set; }
+        public DbSet<IntuneEspProfileAssignmentEntity> IntuneEspProfileAssignment { get; set; }
     }
 }
