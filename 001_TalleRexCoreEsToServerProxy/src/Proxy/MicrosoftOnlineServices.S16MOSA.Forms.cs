@@ -98,6 +98,12 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         public void UpdateRoleAssignmentWithDuration(OrganizationO365Settings settings, string userPrincipalId, string roleDefinitionId, string justification, int durationInMinutes) =>
             UpdateRoleAssignment(settings, userPrincipalId, roleDefinitionId, justification, durationInMinutes);
 
+        public M365AppUserDetail[] GetM365AppUsages(OrganizationO365Settings settings) =>
+            Post<M365AppUserDetail[]>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetM365AppUsages"), new { settings, period = (M365AppUsagePeriod)null });
+
+        public EntraRoleAssignment[] GetRoleEligibilityInstances(OrganizationO365Settings settings, string userPrincipalId) =>
+            GetRoleEligibilityInstances(settings, userPrincipalId, false);
+
         /// <summary>Refuses: no IMicrosoftOnlineServices member lists Defender for Cloud assessments, so no agent route answers it.</summary>
         public AzureDefenderAssessmentItem[] GetDefenderAssessments(OrganizationO365Settings o365Settings) =>
             throw new NotSupportedException("GetDefenderAssessments: the server agent has no Defender for Cloud assessments call.");

@@ -254,7 +254,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 					ArchivePath = resultPstPath,
 					Date = _clock.GetCurrentInstant().ToDateTimeUtc(),
 					Type = ExchangeAccountArchiveTypes.EDiscoveryResult,
-					Size = archiveSize
+					Size = archiveSize ?? 0
 				});
 
 			try

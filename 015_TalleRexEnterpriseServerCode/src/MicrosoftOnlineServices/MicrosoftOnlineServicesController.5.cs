@@ -676,8 +676,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     mos.DeleteTenantApplication(tenantId, o365Settings.TenantApplicationClientId);
 
                     var secretName = Documentation.Passwords.PasswordsController.GetVaultKey(o365Settings.TenantApplicationClientId, itemId);
-                    _vaultCertificateController.Value.DeleteSecret(secretName);
-                    _vaultCertificateController.Value.DeleteCertificate(tenantId);
+                    _vaultCertificateController.Value.DeleteSecret(secretName, _securityContext.User.EffectiveUserId);
+                    _vaultCertificateController.Value.DeleteCertificate(tenantId, _securityContext.User.EffectiveUserId);
                 }
             }
             catch (Exception ex)

@@ -10,6 +10,9 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Base
         Wufb,
         Autopatch,
         // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa).
-        WUFB = Wufb
+        WUFB = Wufb,
+        // MicrosoftOnlineServicesController .25's names: the update rings managed by policy (its comment: WufbPolicyManaged = Windows Update for Business, AutopatchPolicyManaged = Microsoft Autopatch).
+        WufbPolicyManaged = Wufb,
+        AutopatchPolicyManaged = Autopatch
     }
 }

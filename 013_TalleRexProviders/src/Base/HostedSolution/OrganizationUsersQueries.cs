@@ -111,6 +111,13 @@ namespace TalleRex.Providers.Base.HostedSolution
         public ExchangeAccountArchiveTypes Type { get; set; }
 
         public long Size { get; set; }
+
+        // What 015's e-discovery search (MicrosoftOnlineServicesController .27) reads of an archive: its file's name, and
+        // whether the path is an Azure storage blob (an http(s) address) rather than a file share path (s16mosa).
+        public string FileName => string.IsNullOrEmpty(ArchivePath) ? ArchivePath : ArchivePath.Substring(ArchivePath.LastIndexOfAny(new[] { '/', '\\' }) + 1);
+
+        public bool IsAzureBlobLocation => ArchivePath != null &&
+            (ArchivePath.StartsWith("https://", StringComparison.OrdinalIgnoreCase) || ArchivePath.StartsWith("http://", StringComparison.OrdinalIgnoreCase));
     }
 
     /// <summary>A pending password change of an account (table Exchange_AccountsPasswordChangeRequests).</summary>
