@@ -289,6 +289,13 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         public List<RiskyUserModel> GetRiskyUsers(OrganizationO365Settings settings) =>
             GetRiskyUsers(settings, null)?.RiskyUsers;
 
+        // The contract's SyncUserAttributesFromOrgUser(orgUser, adUser, ...), called synchronously (parts .8 and .47).
+        public void SyncUserAttributesFromOrgUser(OrganizationUser orgUser, OrganizationUser adUser, string userPrincipalName,
+            string azureObjectId, string managerPrincipalName, string managerAzureObjectId,
+            OrganizationO365Settings settings, bool syncImmutableId) =>
+            Post(EnviromentHelper.MicrosoftOnlineServicesRoute("SyncUserAttributesFromOrgUser"),
+                new { orgUser, adUser, userPrincipalName, azureObjectId, managerPrincipalName, managerAzureObjectId, settings, syncImmutableId });
+
         // RemoveOneDriveSharedLinks is the contract's RemoveOneDriveSharedLinksAsync, called synchronously.
 
         public void RemoveOneDriveSharedLinks(OrganizationO365Settings o365Settings, string userPrincipalName) =>

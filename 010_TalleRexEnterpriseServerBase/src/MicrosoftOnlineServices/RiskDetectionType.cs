@@ -9,5 +9,7 @@ namespace TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices
         RiskDetection,
         RiskySignIn,
         RiskyUser,
+        // A risk an administrator set on the account by hand (MicrosoftOnlineServicesController.45).
+        Manual,
     }
 }

@@ -12,5 +12,7 @@ namespace TalleRex.EnterpriseServer.Base.o365
         public string Currency { get; set; }
         public double UnitPrice { get; set; }
         public double ErpPrice { get; set; }
+        // The price list's tags column; ImportSoftwareOffers keeps the subscription and perpetual rows.
+        public string Tags { get; set; }
     }
 }

@@ -163,7 +163,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
                 var user = _userController.Value.GetUser(package.UserId);
 
                 // get exchange account
-                var account = _exchangeServerController.Value.GetAccount(itemId, accountId, forceLoad: true);
+                var account = _exchangeServerController.Value.GetAccount(itemId, accountId);
 
                 var cwSettings = _connectWiseSyncService.GetConnectWiseSettingsForOrganization(itemId, _connectWisePolicy.GetSettings());
 
@@ -222,7 +222,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
             try
             {
                 // get account
-                var account = _exchangeServerController.Value.GetAccount(itemId, accountId, forceLoad: true);
+                var account = _exchangeServerController.Value.GetAccount(itemId, accountId);
 
                 var cwSettings = _connectWiseSyncService.GetConnectWiseSettingsForOrganization(itemId, _connectWisePolicy.GetSettings());
                 var status = cwSettings.TicketRiskDetectionCloseStatusName;
@@ -461,7 +461,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
     public ResultObject SynchronizeAzureUsersAttributes(int itemId, bool aadUsersPriority = true, bool isTestMode = false)
     {
         return _taskManager.RunActionInsideTask(MicrosoftOnlineServices, "SYNCHRONIZE_AZURE_USERS_ATTRIBUTES",
-            result => SynchronizeAzureUsersAttributesInternal(result, itemId, aadUsersPriority, isTestMode));
+            result => SyncOrganizationUsers(itemId, aadUsersPriority, isTestMode, result));
     }
 
     public async Task<bool> CheckDeltaLinkFailedAsync(int orgItemId)

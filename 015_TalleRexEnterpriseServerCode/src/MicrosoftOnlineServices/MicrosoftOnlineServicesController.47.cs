@@ -16,6 +16,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.ResultObjects;
 using Newtonsoft.Json;
 using Utils = TalleRex.Base.Common.Utils;
+using UsersResponse = TalleRex.Providers.MicrosoftOnlineServices.AzureAD.UsersResponse;
 using User = TalleRex.Providers.MicrosoftOnlineServices.AzureAD.User;
 using OrganizationUserWhenChanged = TalleRex.Providers.HostedSolution.OrganizationUserWhenChanged;
 
@@ -286,7 +287,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         orgUser.Manager?.UserPrincipalName,
                         null,
                         settings,
-                        configurePasswordPerPolicy: false);
+                        false);
                 }
                 catch (Exception ex) when (IsInvalidUsageLocationException(ex))
                 {

@@ -11,6 +11,7 @@ using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.ResultObjects;
+using ADPhoneFormatUtils = TalleRex.EnterpriseServer.Base.Common.ADPhoneFormatUtils;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 

@@ -321,6 +321,28 @@ namespace TalleRex.Providers.Base.HostedSolution
         public string DistinguishedName { get; set; }
         // s15cw2: ExchangeAccounts.ExclusionReasonMFAComplianceUpdatedOn (018 Migration4093/4919 select it with ...UpdatedBy).
         public DateTime? ExclusionReasonMFAComplianceUpdatedOn { get; set; }
+
+        public OrganizationUser()
+        {
+        }
+
+        // A plain OrganizationUser with the same property values as the given one (of this type or a derived one):
+        // MicrosoftOnlineServicesController.46 hands the changed AD users on as plain users.
+        public OrganizationUser(OrganizationUser source) : this()
+        {
+            if (source == null)
+            {
+                return;
+            }
+
+            foreach (var property in typeof(OrganizationUser).GetProperties())
+            {
+                if (property.CanRead && property.CanWrite && property.GetIndexParameters().Length == 0)
+                {
+                    property.SetValue(this, property.GetValue(source));
+                }
+            }
+        }
     }
 
     /// <summary>

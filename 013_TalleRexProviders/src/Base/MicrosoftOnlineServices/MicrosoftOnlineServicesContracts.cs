@@ -9,6 +9,11 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices
     [Serializable]
     public class BprtTokenResult
     {
+        // The bulk enrollment token, its expiry and the package account it was made for
+        // (MicrosoftOnlineServicesController.49 stores them as the organization's AzureBulkToken).
+        public string Token { get; set; }
+        public DateTime ExpirationDate { get; set; }
+        public string PackageUserUpn { get; set; }
     }
 
     [Serializable]

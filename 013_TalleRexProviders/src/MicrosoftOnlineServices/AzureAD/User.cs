@@ -78,5 +78,9 @@ namespace TalleRex.Providers.MicrosoftOnlineServices.AzureAD
 
         [DataMember]
         public DateTime? HireDate { get; set; }
+
+        // Set when the delta read reports the user's manager removed (MicrosoftOnlineServicesController.47 clears it in AD).
+        [DataMember]
+        public bool ManagerRemoved { get; set; }
     }
 }

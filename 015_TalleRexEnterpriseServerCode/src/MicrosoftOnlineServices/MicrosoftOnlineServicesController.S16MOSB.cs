@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using TalleRex.Core.Server.Client;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
+
+namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
+{
+    // s16mosb: members the parts .30-.63 name and no part declares.
+    public partial class MicrosoftOnlineServicesController
+    {
+        // The account types whose Exchange Online service plans EnableExchangeOnlineServicePlans turns back on
+        // (the older layer's EnableExchangeOnlineServicePlans read user and room mailbox accounts).
+        private static readonly ExchangeAccountType[] ExchangeOnlineServicePlanAccountTypes =
+            { ExchangeAccountType.User, ExchangeAccountType.RoomMailbox };
+
+        private List<ExchangeAccount> GetExchangeAccountsByTypes(int itemId, ExchangeAccountType accountType) =>
+            _exchangeServerController.Value.GetAccounts(itemId, accountType) ?? new List<ExchangeAccount>();
+
+        // Graph application roles the tenant application needs for the mailbox export (Graph's mailbox
+        // import/export API and the folder list it walks), the WUfB update rings, and the devices groups.
+        private static readonly string[] MailboxArchiveExportGraphRoles = { "MailboxItem.ImportExport.All", "MailboxFolder.Read.All" };
+        private static readonly string[] WufbProvisioningGraphRoles = { "DeviceManagementConfiguration.ReadWrite.All" };
+        private static readonly string[] DevicesGroupGraphRoles = { "Group.ReadWrite.All", "GroupMember.ReadWrite.All" };
+
+        // Where the server agent's error text leaves the message and turns into diagnostics: a stack
+        // trace ("   at ...", "--- End of"), an inner exception ("--->"), and a line naming an exception type.
+        private static readonly string[] ProxyErrorSectionMarkers = { "Stack trace:", "StackTrace:", "--->", "\n   at ", "--- End of" };
+        private static readonly Regex ProxyErrorTypeLine =
+            new Regex(@"(?m)^\s*(?:[A-Za-z_][A-Za-z0-9_]*\.)+[A-Za-z_][A-Za-z0-9_]*Exception\b", RegexOptions.Compiled);
+
+        /// <summary>
+        /// The devices group of a device profile, as CreateDevicesGroup resolves it: the existing group
+        /// (by its stored id or name), else a new group whose id is stored on the profile. Call under
+        /// DevicesGroupLockService, as the other devices group callers do.
+        /// </summary>
+        private async Task<DevicesGroupEnsureResult> EnsureDevicesGroupAsync(MicrosoftOnlineServicesProxy mos,
+            OrganizationO365Settings o365Settings, WinAgentSettings settings, string groupName)
+        {
+            var existingGroup = await ResolveDevicesGroupAsync(mos, o365Settings, settings, groupName);
+            if (existingGroup != null)
+            {
+                return new DevicesGroupEnsureResult(existingGroup, null);
+            }
+
+            var createdGroupId = await CreateDeviceGroupAsync(groupName, mos, o365Settings);
+            PersistDevicesGroupId(settings, createdGroupId, groupName, "the device profile change");
+            return new DevicesGroupEnsureResult(null, createdGroupId);
+        }
+
+        // Group: the group found; RenamedOldName: the id of a group just created (ChangeDeviceGroup waits
+        // for it to become readable), null when an existing group was found.
+        private sealed record DevicesGroupEnsureResult(Microsoft365Group Group, string RenamedOldName);
+
+        // GetUsersRisksAsync runs its proxy calls off the request thread; the caller's context flows with it.
+        private static class ExecutionContext
+        {
+            public static Task RunAs(Action action) => Task.Run(action);
+        }
+    }
+}
