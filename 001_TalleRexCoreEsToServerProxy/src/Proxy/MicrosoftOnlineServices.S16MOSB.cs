@@ -296,6 +296,9 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             Post(EnviromentHelper.MicrosoftOnlineServicesRoute("SyncUserAttributesFromOrgUser"),
                 new { orgUser, adUser, userPrincipalName, azureObjectId, managerPrincipalName, managerAzureObjectId, settings, syncImmutableId });
 
+        public AutopilotImportedDevice[] GetAutopilotImportedDevices(OrganizationO365Settings settings) =>
+            Post<AutopilotImportedDevice[]>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetAutopilotImportedDevices"), new { settings });
+
         // RemoveOneDriveSharedLinks is the contract's RemoveOneDriveSharedLinksAsync, called synchronously.
 
         public void RemoveOneDriveSharedLinks(OrganizationO365Settings o365Settings, string userPrincipalName) =>

@@ -38,7 +38,6 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public CloudUpdateReadinessReasons CloudUpdateReadinessReasons { get; set; }
         public DateTime? CloudUpdateReadinessEvaluatedUtc { get; set; }
         public DateTime? IntuneLastSyncUtc { get; set; }
-        public string Info { get; set; }
         // GetDevicesGridPaged returns SI.ItemName as OrganizationName; the location name is filled in by the reports.
         public string OrganizationName { get; set; }
         public string OrganizationLocationName { get; set; }

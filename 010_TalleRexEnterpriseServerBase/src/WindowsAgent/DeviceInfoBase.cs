@@ -14,5 +14,8 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public int? PackageId { get; set; }
         public Guid Guid { get; set; }
         public string Name { get; set; }
+        // The agent's info JSON (withInfo reads); DeviceInfo had it, moved here so GetDevice(guid, withInfo) fills it
+        // (MicrosoftOnlineServicesController.60/.62 read the hardware hash from it).
+        public string Info { get; set; }
     }
 }

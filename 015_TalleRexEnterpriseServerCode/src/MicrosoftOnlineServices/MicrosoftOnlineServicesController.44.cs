@@ -615,7 +615,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
 
                 // Resellers and super users read the organization's own O365 settings directly.
                 // Other roles go through the service utilities lookup.
-                var orgSettings = _securityContext.User.IsInRole(SecurityContext.ROLE_RESELLER) || _securityContext.User.IsInRole(SecurityContext.ROLE_ADMINISTRATOR)
+                var orgSettings = _securityContext.User.IsInRole(Common.SecurityContext.ROLE_RESELLER) || _securityContext.User.IsInRole(Common.SecurityContext.ROLE_ADMINISTRATOR)
                     ? _organizationController.Value.GetOrganizationO365Settings(itemId)
                     : _microsoftOnlineServiceUtils.Value.GetO365Settings(itemId);
 

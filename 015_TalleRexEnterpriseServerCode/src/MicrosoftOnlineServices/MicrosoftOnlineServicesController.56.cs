@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Linq.Dynamic.Core;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Base.Common;
@@ -94,7 +95,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 				.Where(x => x.OrgItemId == orgItemId);
 
 			if (!string.IsNullOrEmpty(filterValue))
-				query = query.Where(x => x.ProfileName.Contains(filterValue));
+				query = query.Where(x => x.DisplayName.Contains(filterValue));
 
             // The total is counted after the name filter but before ordering and paging, so it
             // reports every matching profile rather than the size of the returned page.
@@ -111,12 +112,12 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 }
                 catch
                 {
-                    query = query.OrderByDescending(x => x.CreatedOn);
+                    query = query.OrderByDescending(x => x.CreatedDate);
                 }
             }
             else
             {
-                query = query.OrderByDescending(x => x.CreatedOn);
+                query = query.OrderByDescending(x => x.CreatedDate);
             }
 
             // A page size of zero or less returns every matching profile. Otherwise pageIndex is
@@ -128,8 +129,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
             return new PagedData<IntuneEspProfile>
             {
-                Items = result.Select(this.MapEspProfile).ToArray(),
-                TotalRecords = totalRecords
+                Data = result.Select(Mapper.EsMapper.ToIntuneEspProfile).ToArray(),
+                Total = totalRecords
             };
         }
     }

@@ -47,7 +47,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 _taskManager.Write($"SetupTargetTenantDevice: Guid={deviceGuid}");
 
                 // Get the device by GUID
-                var device = _windowsAgentController.Value.GetDevice(deviceGuid, ensureStateObject: true, orgItemId: orgItemId);
+                var device = _windowsAgentController.Value.GetDevice(deviceGuid, withInfo: true, orgItemId: orgItemId);
                 // Without Info there is no hardware hash to read, so the method ends here before
                 // opening a database context.
                 if (device == null || string.IsNullOrEmpty(device.Info))

@@ -7,6 +7,8 @@ using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
@@ -55,6 +57,82 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         // Group: the group found; RenamedOldName: the id of a group just created (ChangeDeviceGroup waits
         // for it to become readable), null when an existing group was found.
         private sealed record DevicesGroupEnsureResult(Microsoft365Group Group, string RenamedOldName);
+
+        private bool IsOperatingSystemSupported(string operatingSystemCaption) =>
+            !string.IsNullOrEmpty(operatingSystemCaption)
+            && _supportedOperatingSystems.Any(s => operatingSystemCaption.Contains(s, StringComparison.InvariantCultureIgnoreCase));
+
+        // An organization in Azure AD migration mode takes its devices out of Windows Autopilot instead of enrolling them.
+        private bool IsOrgMigrationModeEnabled(int orgItemId) =>
+            _windowsAgentController.Value.IsOrgAzureAdMigrationEnabled(orgItemId).GetAwaiter().GetResult();
+
+        private async Task<AutopilotImportedDevice[]> GetAutopilotDevices(int orgItemId)
+        {
+            var mos = _microsoftOnlineServiceUtils.Value.GetMicrosoftOnlineService(out var settings, orgItemId);
+            if (mos == null || settings?.TenantId == null)
+            {
+                return Array.Empty<AutopilotImportedDevice>();
+            }
+
+            return await Task.Run(() => mos.GetAutopilotImportedDevices(settings));
+        }
+
+        // The Windows Autopilot state stored on the device (DeviceInfo.WindowsAutopilotState): a completed import
+        // is "Enrolled" (SyncDeviceWindowsAutopilot re-checks only such devices), any other import state its name.
+        private static string GetDeviceImportStatus(AutopilotDeviceImportStatus status) =>
+            status == AutopilotDeviceImportStatus.Complete ? "Enrolled" : status.ToString();
+
+        private static async Task UpdateDevice(int deviceId, string windowsAutopilotId, string windowsAutopilotState, EnterpriseServerContext context)
+        {
+            var deviceInfo = await context.DeviceInfo.FindAsync(deviceId);
+            if (deviceInfo == null)
+            {
+                return;
+            }
+
+            deviceInfo.WindowsAutopilotId = Guid.TryParse(windowsAutopilotId, out var autopilotId) ? autopilotId : null;
+            deviceInfo.WindowsAutopilotState = windowsAutopilotState;
+            await context.SaveChangesAsync();
+        }
+
+        /// <summary>
+        /// Imports the device (serial number and hardware hash) into the tenant's Windows Autopilot devices and stores the
+        /// import's id and state on the device; returns that state, or the failure's message.
+        /// </summary>
+        private async Task<string> EnrollDeviceInWindowsAutopilot(string serialNumber, string hardwareHash, int deviceId,
+            OrganizationO365Settings settings, MicrosoftOnlineServicesProxy mos, EnterpriseServerContext context)
+        {
+            try
+            {
+                var imported = await mos.AddAutopilotImportedDeviceAsync(settings, new AutopilotImportedDevice
+                {
+                    SerialNumber = serialNumber,
+                    HardwareIdentifier = Convert.FromBase64String(hardwareHash)
+                });
+                var state = GetDeviceImportStatus(imported.DeviceImportStatus);
+                await UpdateDevice(deviceId, imported.Id, state, context);
+                _taskManager.Write($"Device with ID {deviceId} imported into Windows Autopilot ({state}).");
+                return state;
+            }
+            catch (Exception ex)
+            {
+                _taskManager.WriteError(ex, $"Device with ID {deviceId} could not be imported into Windows Autopilot.");
+                return ex.Message;
+            }
+        }
+
+        // Deletes the device's Windows Autopilot identity (found by its Azure AD device id) and clears the stored id and state.
+        private async Task UnenrollDeviceFromWindowsAutopilot(int deviceId, Guid? azureAdId, OrganizationO365Settings settings,
+            MicrosoftOnlineServicesProxy mos, EnterpriseServerContext context)
+        {
+            if (azureAdId != null)
+            {
+                await mos.DeleteAutopilotDeviceAsync(settings, azureAdId.Value.ToString());
+            }
+
+            await UpdateDevice(deviceId, null, null, context);
+            _taskManager.Write($"Device with ID {deviceId} removed from Windows Autopilot.");
+        }
 
         // GetUsersRisksAsync runs its proxy calls off the request thread; the caller's context flows with it.
         private static class ExecutionContext

@@ -72,6 +72,12 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD
 
     public enum AutopilotDeviceImportStatus
     {
+        // The import states of a Windows Autopilot device import (MicrosoftOnlineServicesController stores them per device).
+        Unknown,
+        Pending,
+        Partial,
+        Complete,
+        Error
     }
 
     public enum DeviceRegistrationServicePolicyScopeEnum
