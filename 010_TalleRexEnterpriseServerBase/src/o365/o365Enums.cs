@@ -22,7 +22,11 @@ namespace TalleRex.EnterpriseServer.Base.o365
     public enum ExchangeOnlineMailboxType
     {
         MainMailbox = 0,
-        ArchiveMailbox = 1
+        ArchiveMailbox = 1,
+        // The names 015's mailbox export (MicrosoftOnlineServicesController .29, MailboxArchiveServiceGraphExport) uses.
+        Main = MainMailbox,
+        Mailbox = MainMailbox,
+        Archive = ArchiveMailbox
     }
 
     public enum O365HealthShortStatus
@@ -79,6 +83,9 @@ namespace TalleRex.EnterpriseServer.Base.o365
         Microsoft365SecuritySpamFiltering = 35,
         // Office365LicensesController compares these names with the licence's resource group names.
         Exchange = 36,
-        OneDriveDesktopKiosk = 37
+        OneDriveDesktopKiosk = 37,
+        // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa): Azure AD Premium is Entra ID's older name.
+        AzureADPremiumP1 = MicrosoftEntraIDP1,
+        AzureADPremiumP2 = MicrosoftEntraIDP2
     }
 }
