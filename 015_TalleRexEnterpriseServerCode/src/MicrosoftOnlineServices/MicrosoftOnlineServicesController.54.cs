@@ -7,7 +7,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
     public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineServicesController
     {
-        public async Task ChangeDeviceGroup(TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceInfo device, TalleRex.EnterpriseServer.Base.WindowsAgent.WinAgentSettings? oldSettings, int newTemplateId)
+        public async Task ChangeDeviceGroup(TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceInfo device, int newTemplateId, TalleRex.EnterpriseServer.Base.WindowsAgent.WinAgentSettings? oldSettings)
         {
             _taskManager.Write("Start ChangeDeviceGroup");
 

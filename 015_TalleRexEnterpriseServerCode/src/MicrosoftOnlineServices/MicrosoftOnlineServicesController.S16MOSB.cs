@@ -121,19 +121,6 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             }
         }
 
-        // Deletes the device's Windows Autopilot identity (found by its Azure AD device id) and clears the stored id and state.
-        private async Task UnenrollDeviceFromWindowsAutopilot(int deviceId, Guid? azureAdId, OrganizationO365Settings settings,
-            MicrosoftOnlineServicesProxy mos, EnterpriseServerContext context)
-        {
-            if (azureAdId != null)
-            {
-                await mos.DeleteAutopilotDeviceAsync(settings, azureAdId.Value.ToString());
-            }
-
-            await UpdateDevice(deviceId, null, null, context);
-            _taskManager.Write($"Device with ID {deviceId} removed from Windows Autopilot.");
-        }
-
         // GetUsersRisksAsync runs its proxy calls off the request thread; the caller's context flows with it.
         private static class ExecutionContext
         {
