@@ -13,6 +13,10 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
 {
     // This file imports Base.ResultObjects for its results; the project-wide ResultObject alias (Providers.Common) would hide it.
     using ResultObject = TalleRex.Providers.Base.ResultObjects.ResultObject;
+    // The domain and contract results as the enterprise server's Microsoft 365 controller (015) reads them (Base).
+    using O365DomainInfoResult = TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365DomainInfoResult;
+    using O365DomainVerificationDns = TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365DomainVerificationDns;
+    using O365ContractsResult = TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365ContractsResult;
     public partial class MicrosoftOnlineServices : ServiceProxy
     {
         /// <summary>

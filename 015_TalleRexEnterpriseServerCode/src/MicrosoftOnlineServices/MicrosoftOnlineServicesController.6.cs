@@ -535,7 +535,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     OrganizationSecurityGroup group = _organizationController.Value.GetSecurityGroupGeneralSettings(itemId, accountId, false, false);
                     if (string.IsNullOrEmpty(group.AzureObjectId))
                     {
-                        OrganizationStatisticsSelectively orgStatistics = _organizationController.Value.OrganizationStatisticsSelectively(itemId, loadO365Groups: true);
+                        OrganizationStatisticsSelectively orgStatistics = _organizationController.Value.OrganizationStatisticsSelectively(itemId, getO365BasicInfo: true);
                         // The group limit is checked only when the group is not yet linked to an
                         // Entra object, since only then would a new group be created; an
                         // allocation of -1 means unlimited.
@@ -610,7 +610,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         // A group not yet linked to an Entra object gets its mapping now, so the next run does not create a duplicate group.
                         if (string.IsNullOrEmpty(group.AzureObjectId) && !string.IsNullOrEmpty(syncGroupWithO365Result.AzureObjectId))
                         {
-                            _dataProvider.CreateExchangeAccountAzureObjectId(accountId, syncGroupWithO365Result.AzureObjectId);
+                            _dataProvider.UpdateExchangeAccountAzureObjectId(accountId, syncGroupWithO365Result.AzureObjectId);
                         }
                         return result;
                     }
@@ -621,7 +621,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     {
                         if (string.IsNullOrEmpty(group.AzureObjectId))
                         {
-                            _dataProvider.CreateExchangeAccountAzureObjectId(accountId, syncGroupWithO365Result.AzureObjectId);
+                            _dataProvider.UpdateExchangeAccountAzureObjectId(accountId, syncGroupWithO365Result.AzureObjectId);
                         }
                         else
                         {

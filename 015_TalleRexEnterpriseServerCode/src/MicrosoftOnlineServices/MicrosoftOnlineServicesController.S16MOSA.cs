@@ -9,6 +9,12 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
     // line gives it; the comment says what it rests on.
     public partial class MicrosoftOnlineServicesController
     {
+        /// <summary>Pause between two attempts of the Azure plan retry loop (.4 reports it in whole minutes): a guess (s16mosc's value).</summary>
+        private static readonly TimeSpan AzurePlanRetryPause = TimeSpan.FromMinutes(1);
+
+        /// <summary>Time kept free before the running task's own cut-off when waiting for Azure plan work (.4): AzurePlanSuspensionRules.GetDeadline's example.</summary>
+        private static readonly TimeSpan AzurePlanTaskReserve = TimeSpan.FromSeconds(30);
+
         /// <summary>The report periods Microsoft Graph's usage reports accept (D7, D30, D90, D180); .cs falls back to D30.</summary>
         private static readonly string[] AllowedCopilotReportPeriods = { "D7", "D30", "D90", "D180" };
 

@@ -141,6 +141,9 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Office365
     [Serializable]
     public class M365AppUserDetail
     {
+        // What 015's app-usage read (MicrosoftOnlineServicesController .6) looks at: the user's principal name, which a
+        // tenant that conceals names reports without an '@'.
+        public string UserPrincipalName { get; set; }
     }
 }
 
