@@ -119,10 +119,10 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             return result.Data;
         }
 
-        public UserStrongAuthentication[] GetAADUsersStrongAuthenticationData(OrganizationO365Settings orgSettings)
+        public UsersStrongAuthenticationModel GetAADUsersStrongAuthenticationData(OrganizationO365Settings orgSettings)
         {
             var result = AsyncHelpers.RunSync(() =>
-                 SendPostRequestAsync<UserStrongAuthentication[], OrganizationO365Settings>(EnviromentHelper.GetAADUsersStrongAuthenticationData, orgSettings));
+                 SendPostRequestAsync<UsersStrongAuthenticationModel, OrganizationO365Settings>(EnviromentHelper.GetAADUsersStrongAuthenticationData, orgSettings));
 
             if (!result.IsSuccess)
             {

@@ -16,6 +16,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
     // The enterprise server's Microsoft 365 controller (015) reads these results as the provider contract's types (Base).
     using BoolResult = TalleRex.Providers.Base.ResultObjects.BoolResult;
     using O365Profile = TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365Profile;
+    using ResultObject = TalleRex.Providers.Base.ResultObjects.ResultObject;
     using O365CustomerCreateResult = TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365CustomerCreateResult;
     public partial class MicrosoftOnlineServices : ServiceProxy
     {

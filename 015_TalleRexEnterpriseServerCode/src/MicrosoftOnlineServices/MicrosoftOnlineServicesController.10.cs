@@ -503,7 +503,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     // A service id of 0 or less means the space has no Microsoft service, so its
                     // organizations are skipped without recording a failure.
                     organizationIds = mosServiceId > 0
-                        ? _organizationController.Value.GetOrganizations(packageId).Select(o => o.Id).ToList()
+                        ? _organizationController.Value.GetOrganizations(packageId, false).Select(o => o.Id).ToList()
                         : null;
                 }
                 catch (Exception e) when (!IsTaskStopping(e))

@@ -64,7 +64,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
 
 					if (usersToDelete.Count != 0)
 					{
-						var licenses = _office365LicensesController.Value.GetOrganizationO365Licenses(itemId).ToList();
+						var licenses = GetOrganizationO365Licenses(itemId).ToList();
 
 						// Holds orphaned seats per offer, with offer keys compared
 						// case-insensitively. For example, two missing users who both hold offer X
@@ -356,7 +356,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
 
 		var syncedUsers = _organizationController.Value.GetOrganizationUsers(itemId);
 		var settings = _organizationController.Value.GetOrganizationO365Settings(itemId);
-		var domains = _organizationController.Value.GetOrganizationDomains(itemId, loadAllDomains: true);
+		var domains = _organizationController.Value.GetOrganizationDomains(itemId);
 		var mos = GetMicrosoftOnlineServices(GetMosServiceId(org.PackageId), itemId);
 
 		var o365Users = mos.GetAllO365Users(settings).ToList();
@@ -398,7 +398,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
 			.ToList();
 
 		// Domains are loaded even when alternate addresses are not requested.
-		var organizationDomains = _organizationController.Value.GetOrganizationDomains(itemId, loadAllDomains: true);
+		var organizationDomains = _organizationController.Value.GetOrganizationDomains(itemId);
 
 		if (!withAlternateEmailAddress)
 		{

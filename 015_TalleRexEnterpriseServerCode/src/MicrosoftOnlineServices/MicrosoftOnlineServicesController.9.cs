@@ -356,8 +356,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         }
 
                         var setO365SyncResult = _office365SyncController.Value.SetUserSynchronizationWithO365(
-                               itemId, accountId, synchronizeUser: true, synchronizeGroups: false,
-                               synchronizeMemberships: false, failIfMemberOfAnyGroup: true, createOffice365User: false);
+                               itemId, accountId, syncStatus: true);
 
                         // Check setO365Sync for failure first (before we just suppress a Mailbox synchronization failure as below).
                         if (setO365SyncResult.Value < 0 || !setO365SyncResult.IsSuccess)

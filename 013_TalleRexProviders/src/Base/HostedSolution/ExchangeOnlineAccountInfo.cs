@@ -94,6 +94,9 @@ namespace TalleRex.Providers.Base.HostedSolution
         // leaves aside (above), and the Exchange Online user mailbox its user sync counts as active.
         NonUserMailbox = OtherMailbox,
         MicrosoftExchangeUser = OnlineMailbox,
+        // 015 MailboxAccountTypeReconciler's names (s16mosa): an account without a mailbox (a user), and an Exchange Online user mailbox.
+        ExchangeCommunication = User,
+        ExchangeOnlineCommunication = OnlineMailbox
     }
 
     #endregion
