@@ -64,6 +64,9 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices;
 
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {
+    // The contract's results are Base.ResultObjects; the project-wide ResultObject alias (Providers.Common) would hide it.
+    using ResultObject = TalleRex.Providers.Base.ResultObjects.ResultObject;
+
     /// <summary>
     /// IMicrosoftOnlineServices calls that 015's MicrosoftOnlineServicesController makes (S16MOSA): each posts its arguments
     /// under the provider method's parameter names to the server agent's MicrosoftOnlineServices/<method> route and throws

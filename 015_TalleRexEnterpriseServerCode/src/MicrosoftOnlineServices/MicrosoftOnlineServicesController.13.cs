@@ -128,7 +128,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 {
                     try
                     {
-                        await SyncAzureDefenderInternal(org.Id, syncMasterData, syncLinks, catalog);
+                        await SyncAzureDefenderInternal(org.Id, syncMasterData, catalog, syncLinks);
                     }
                     finally
                     {

@@ -13,6 +13,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.Base.ResultObjects;
+using CreateO365UserResult = TalleRex.Providers.HostedSolution.CreateO365UserResult;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Base.Defer;
 using Newtonsoft.Json;
@@ -229,7 +230,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                             ExchangeAccount[] securityGroupsEa =
                                 _exchangeServerController.Value.GetAccounts(itemId, ExchangeAccountType.SecurityGroup, true)
                                 .Where(exchangeAccount => !exchangeAccount.PrimaryEmailAddress.Contains("\\") &&
-                                                          exchangeAccount.Name != "basic-security-group")
+                                                          exchangeAccount.AccountName != "basic-security-group")
                                 .ToArray();
 
 
@@ -357,7 +358,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     OrganizationUser account2 = _organizationController.Value.GetUserGeneralSettingsWithExtraData(itemId, accountId, false);
                     CreateO365UserResult createO365UserResult = mosProxy.CreateO365User(settings, account.UserPrincipalName,
                         account.AzureObjectId, org.DistinguishedName, manager?.UserPrincipalName, manager?.AzureObjectId,
-                        addAccountByGraphApi: false, userMailbox: account2);
+                        account2.PasswordNeverExpires, account2);
 
                     // The provider result replaces the local one, so its Value is used as the
                     // account id for the licence and password-status updates below.

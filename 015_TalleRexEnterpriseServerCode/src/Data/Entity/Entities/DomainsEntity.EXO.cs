@@ -94,5 +94,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
     {
         public int ItemID { get; set; }
         public int DomainID { get; set; }
+        // The domain's Microsoft 365 type (MosDomainTypes; the column 018's procedures read as ED.MosDomainType).
+        public int MosDomainType { get; set; }
     }
 }

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    public partial class O365OffersEntity
+    {
+        // The offer's resource groups (O365OfferResourceGroups.OfferId), as MicrosoftOnlineServicesController .11 reads
+        // them (s16mosa).
+        [ForeignKey(nameof(O365OfferResourceGroupsEntity.OfferId))]
+        public List<O365OfferResourceGroupsEntity> O365OfferResourceGroups { get; set; } = new List<O365OfferResourceGroupsEntity>();
+    }
+}

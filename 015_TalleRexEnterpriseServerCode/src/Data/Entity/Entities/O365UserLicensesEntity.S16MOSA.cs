@@ -1,0 +1,12 @@
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    public partial class O365UserLicensesEntity
+    {
+        // The licence's offer (O365UserLicenses.OfferId -> O365Offers), as MicrosoftOnlineServicesController .11 filters
+        // licences by the offer's resource groups (s16mosa).
+        [ForeignKey(nameof(OfferId))]
+        public O365OffersEntity Offer { get; set; }
+    }
+}
