@@ -299,6 +299,22 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         public AutopilotImportedDevice[] GetAutopilotImportedDevices(OrganizationO365Settings settings) =>
             Post<AutopilotImportedDevice[]>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetAutopilotImportedDevices"), new { settings });
 
+        // The Identity Protection reads the controller's risk lookups (IMicrosoftOnlineServiceUtils) make.
+        public RiskDetectionsModel GetRiskDetections(OrganizationO365Settings settings, int? startWithinLastXDays, string[] userIds, string[] riskDetails, string[] riskEventTypes, string[] riskLevels, string[] riskStates) =>
+            Post<RiskDetectionsModel>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetRiskDetections"), new { settings, startWithinLastXDays, userIds, riskDetails, riskEventTypes, riskLevels, riskStates });
+
+        public RiskySignInsModel GetRiskySignIns(OrganizationO365Settings settings, int? startWithinLastXDays, RiskySignInRiskState[] riskStates, string[] userIds) =>
+            Post<RiskySignInsModel>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetRiskySignIns"), new { settings, startWithinLastXDays, riskStates, userIds });
+
+        public Task<RiskySignIn> GetRiskySignIn(string id, string tenantId) =>
+            PostAsync<RiskySignIn>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetRiskySignIn"), new { id, tenantId });
+
+        public Task<RiskDetection> GetRiskyDetection(string id, string tenantId) =>
+            PostAsync<RiskDetection>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetRiskyDetection"), new { id, tenantId });
+
+        public RiskyUserModel GetRiskyUser(string id, string tenantId) =>
+            Post<RiskyUserModel>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetRiskyUser"), new { id, tenantId });
+
         // RemoveOneDriveSharedLinks is the contract's RemoveOneDriveSharedLinksAsync, called synchronously.
 
         public void RemoveOneDriveSharedLinks(OrganizationO365Settings o365Settings, string userPrincipalName) =>

@@ -8,7 +8,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 /// <summary>
 /// Helpers that look up service settings and run an action across tenant organizations.
 /// </summary>
-public interface IMicrosoftOnlineServiceUtils
+public partial interface IMicrosoftOnlineServiceUtils
 {
     /// <summary>
     /// Both ids default to 0, so either one can be omitted.

@@ -25,7 +25,7 @@ using TalleRex.Providers.Base.HostedSolution;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
-    public class MicrosoftOnlineServiceUtils : IMicrosoftOnlineServiceUtils
+    public partial class MicrosoftOnlineServiceUtils : IMicrosoftOnlineServiceUtils
     {
         private const string MicrosoftLoginUrl = "https://login.microsoftonline.com";
 

@@ -175,7 +175,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
                 {
                     // Runs even when syncMasterData is false, so links can be refreshed without
                     // reloading device data.
-                    await SyncAzureDefenderRecommendationVulnerabilities(mosProxy, organization, orgItemId, catalog);
+                    await SyncAzureDefenderRecommendationVulnerabilities(orgItemId, catalog, mosProxy, organization);
                 }
             }
             else

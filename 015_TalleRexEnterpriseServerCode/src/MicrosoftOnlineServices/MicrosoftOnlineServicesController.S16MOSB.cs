@@ -9,6 +9,7 @@ using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
@@ -57,6 +58,26 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         // Group: the group found; RenamedOldName: the id of a group just created (ChangeDeviceGroup waits
         // for it to become readable), null when an existing group was found.
         private sealed record DevicesGroupEnsureResult(Microsoft365Group Group, string RenamedOldName);
+
+        // The O365 resource groups (018 Migration3348) whose licences include Microsoft Defender for Endpoint, the
+        // machine data SyncAzureDefenderInternal reads.
+        private static readonly string[] DefenderResourceGroups =
+            { "DefenderForEndpointPlan1", "DefenderForEndpointPlan2", "DefenderForEndpointBusiness" };
+
+        /// <summary>
+        /// Saves one Defender machine with its vulnerabilities and recommendations in one SaveChanges, as the Defender
+        /// sync does per device (the catalog's shared rows are saved by the caller first); a null context means one of its own.
+        /// </summary>
+        private void SaveDefenderMachine(int orgItemId, DefenderDevicePackage item, EnterpriseServerContext context,
+            List<(int, Guid?, string[])> devicesDic, AzureDefenderCatalog catalog)
+        {
+            using var ownContext = context == null ? _dbContextFactory.Create() : null;
+            var dbContext = context ?? ownContext;
+            var machine = SyncAzureDefenderMachine(orgItemId, dbContext, devicesDic, item);
+            SyncAzyreDefenderVulnerabilities(dbContext, machine, item);
+            SyncAzureDefenderRecommendations(dbContext, machine, item);
+            dbContext.SaveChanges();
+        }
 
         private bool IsOperatingSystemSupported(string operatingSystemCaption) =>
             !string.IsNullOrEmpty(operatingSystemCaption)

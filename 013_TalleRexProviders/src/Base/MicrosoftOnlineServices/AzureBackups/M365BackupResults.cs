@@ -17,6 +17,15 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups
 
         /// <summary>False when the tenant state blocks onboarding.</summary>
         public bool CanProceed { get; set; }
+
+        /// <summary>
+        /// The pre-flight's outcome in one line (MicrosoftOnlineServicesController.43 records it as the refusal reason):
+        /// the provider's message when it gave one.
+        /// </summary>
+        public string Describe() =>
+            !string.IsNullOrWhiteSpace(ErrorMessage) ? ErrorMessage
+            : CanProceed ? "The tenant can be onboarded to Microsoft 365 Backup."
+            : "The tenant's state blocks Microsoft 365 Backup onboarding.";
     }
 
     [Serializable]
