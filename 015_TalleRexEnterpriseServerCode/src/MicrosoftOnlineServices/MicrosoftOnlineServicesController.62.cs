@@ -76,7 +76,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         sw.Stop();
 
                         _taskManager.Write($"[{orgItemId}] GetDefenderRecommendationVulnerabilities('{recId}') - completed in {sw.Elapsed}, records: {result?.Result?.Length}.");
-                        _taskManager.Write(result.Log, name: $"[{orgItemId}] GetDefenderRecommendationVulnerabilities External Log: ");
+                        _taskManager.Write(result.Log, null, prefix: $"[{orgItemId}] GetDefenderRecommendationVulnerabilities External Log: ");
 
                         // A null result is treated as empty, so a snapshot with no vulnerability
                         // links is still written for this recommendation.
@@ -133,10 +133,10 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                                 };
 
                                 // A vulnerability without a CVSS v3 score is stored with score 0.
-                                entity.CvssScore = vuln.CvssV3?.Score ?? 0;
+                                entity.CvssScore = double.TryParse(vuln.CvssV3, global::System.Globalization.NumberStyles.Float, global::System.Globalization.CultureInfo.InvariantCulture, out var cvssScore) ? cvssScore : 0;
                                 // Dates are normalized to UTC before storing.
                                 entity.LastModifiedOn = vuln.LastModifiedOn.ToUniversalTime();
-                                entity.PublishedOn = vuln.PublishedOn.ToUniversalTime();
+                                entity.PublishedOn = vuln.PublishedOn?.ToUniversalTime();
                                 entity.Severity = vuln.Severity;
                                 entity.UpdatedAt = DateTime.UtcNow;
 

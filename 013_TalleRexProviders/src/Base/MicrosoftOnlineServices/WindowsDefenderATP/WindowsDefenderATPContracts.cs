@@ -19,6 +19,9 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP
         public bool PublicExploit { get; set; }
         public bool ExploitVerified { get; set; }
         public bool ExploitInKit { get; set; }
+        // The recommendation the vulnerability was read for and its last change (MicrosoftOnlineServicesController.62).
+        public string RecommendationId { get; set; }
+        public DateTime LastModifiedOn { get; set; }
     }
 
     [Serializable]
