@@ -13,8 +13,6 @@ namespace TalleRex.EnterpriseServer.Base.Azure
         // Office365LicensesController leaves MPN partners out of the policy repair.
         Mpn = 3,
         // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa).
-        IndirectProvider = InDirect,
-        // MicrosoftOnlineServicesController.41's name for the indirect reseller.
-        IndirectReseller = InDirect
+        IndirectProvider = InDirect
     }
 }

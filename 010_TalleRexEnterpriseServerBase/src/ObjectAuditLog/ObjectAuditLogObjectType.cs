@@ -15,9 +15,6 @@ namespace TalleRex.EnterpriseServer.Base.ObjectAuditLog
         // Office365LicensesController's names.
         OrgUser = OrganizationUser,
         MailboxUser = OrganizationUser,
-        O365License = 2,
-        // MicrosoftOnlineServicesController's names for the account its log entries name (by account id).
-        ExchangeUser = OrganizationUser,
-        MicrosoftOnlineService = OrganizationUser
+        O365License = 2
     }
 }

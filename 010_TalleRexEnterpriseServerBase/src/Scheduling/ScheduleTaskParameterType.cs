@@ -18,7 +18,6 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling
         Bool = Boolean,
         Number = Integer,
         Int = Integer,
-        Int32 = Integer,
-        Switch = Boolean
+        Int32 = Integer
     }
 }

@@ -8,8 +8,6 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         AzureBackup,
         Veeam,
         // The name BackupReportAiSummaryService gives Azure Backup.
-        Azure = AzureBackup,
-        // The Azure backup report's name for its failure tickets (MicrosoftOnlineServicesController.59).
-        TotalBackupItems = AzureBackup
+        Azure = AzureBackup
     }
 }

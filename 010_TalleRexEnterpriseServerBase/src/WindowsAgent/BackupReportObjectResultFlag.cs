@@ -11,9 +11,6 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         Warning = 0x2,
         Error = 0x4,
         NotSeen = 0x8,
-        All = 0xF,
-        // The colour names MicrosoftOnlineServicesController.59 gives the error and warning bits.
-        Red = Error,
-        Yellow = Warning
+        All = 0xF
     }
 }

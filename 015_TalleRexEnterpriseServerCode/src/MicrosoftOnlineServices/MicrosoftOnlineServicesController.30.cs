@@ -67,12 +67,12 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             _taskManager.Write("processFilePath '" + processFilePath + "'");
             var account =
                 _exchangeServerController.Value.GetAccountsByAccountName(mailboxSmtpAddress)
-                    .Find(a => a.AccountType != ExchangeAccountType.NonUserMailbox);
+                    .Find(a => a.AccountType != ExchangeAccountType.OtherMailbox);
             // Only new archives get a database record, because a resumed archive already has the
             // one added when it started.
             if (newArchive)
                 _dataProvider.AddExchangeAccountArchive(account.AccountId, "msol-" + account.UserPrincipalName, storeFilePath,
-                        _clock.GetCurrentInstant().ToDateTimeOffset().LocalDateTime, ExchangeAccountArchiveTypes.ExportPst, 0L);
+                        _clock.GetCurrentInstant().ToDateTimeOffset().LocalDateTime, ExchangeAccountArchiveTypes.Mailbox, 0L);
 
             return processFilePath;
         }

@@ -424,7 +424,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         new ScheduleTaskParameterInfo
                         {
                             TaskId = "SCHEDULE_TASK_FULL_QUOTA_SUBSCRIPTION",
-                            DataType = ScheduleTaskParameterType.Switch,
+                            DataType = ScheduleTaskParameterType.Boolean,
                             ParameterId = "SetQuota",
                             ParameterValue = true.ToString(),
                         },

@@ -106,7 +106,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 try
                 {
                     var azurePolicyParameters = new AzurePolicyParameters(_securityContext.User.EffectiveUserId, _userController.Value);
-                    if (azurePolicyParameters.PartnerType == CloudSolutionPartnerType.IndirectReseller)
+                    if (azurePolicyParameters.PartnerType == CloudSolutionPartnerType.InDirect)
                     {
                         _taskManager.Write("Task is disabled for In-direct CS Partners");
                         return result;
@@ -543,7 +543,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 string message = licenseNames.Length == 1
                     ? "Service plans of license " + licenseNames[0] + " updated"
                     : "Service plans of licenses " + string.Join(", ", licenseNames) + " updated";
-                _objectAuditLogController.Value.Log(ObjectAuditLogObjectType.ExchangeUser, accountId.ToString(CultureInfo.InvariantCulture), ObjectAuditLogActionType.Update, message);
+                _objectAuditLogController.Value.Log(ObjectAuditLogObjectType.OrganizationUser, accountId.ToString(CultureInfo.InvariantCulture), ObjectAuditLogActionType.Update, message);
             }
             catch (Exception ex)
             {

@@ -197,7 +197,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
                     cwSettings,
                     new ConnectWiseSyncTaskInputDataModel { NotEscalateAfterHours = false, TopTask = _taskManager.TopTask });
 
-                _objectAuditLogController.Value.Log(ObjectAuditLogObjectType.MicrosoftOnlineService, accountId.ToString(CultureInfo.InvariantCulture), ObjectAuditLogActionType.Update, "Set Risky Users", new { riskDescription });
+                _objectAuditLogController.Value.Log(ObjectAuditLogObjectType.OrganizationUser, accountId.ToString(CultureInfo.InvariantCulture), ObjectAuditLogActionType.Update, "Set Risky Users", new { riskDescription });
             }
             catch (Exception ex)
             {
@@ -268,7 +268,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
                     }
                 }
                 
-                _objectAuditLogController.Value.Log(ObjectAuditLogObjectType.MicrosoftOnlineService, accountId.ToString(CultureInfo.InvariantCulture), ObjectAuditLogActionType.Update, "Unset Risky Users", new { account.AzureObjectId });
+                _objectAuditLogController.Value.Log(ObjectAuditLogObjectType.OrganizationUser, accountId.ToString(CultureInfo.InvariantCulture), ObjectAuditLogActionType.Update, "Unset Risky Users", new { account.AzureObjectId });
             }
             catch (Exception ex)
             {

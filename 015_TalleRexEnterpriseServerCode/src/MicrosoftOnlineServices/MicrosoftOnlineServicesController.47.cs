@@ -227,7 +227,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             // active account type in the database, or has on-premises sync enabled in the cloud.
             var aadUser = aadUsers.FirstOrDefault(u => u.UserPrincipalName.EqualsCI(orgUser.UserPrincipalName));
             bool IsActiveUser(ExchangeAccount a) => a.AccountType
-                is ExchangeAccountType.Mailbox or ExchangeAccountType.User or ExchangeAccountType.MicrosoftExchangeUser
+                is ExchangeAccountType.Mailbox or ExchangeAccountType.User or ExchangeAccountType.OnlineMailbox
                 or ExchangeAccountType.RoomMailbox or ExchangeAccountType.EquipmentMailbox or ExchangeAccountType.SharedMailbox;
 
             if (aadUser == null)

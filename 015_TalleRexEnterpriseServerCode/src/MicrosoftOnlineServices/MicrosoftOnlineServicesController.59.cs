@@ -131,7 +131,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices {
 						// An item counts as a failure when either the Red or the Yellow bit is
 						// set, so warnings go into the failure lists, the client digest and the
 						// tickets alongside errors.
-						if ((result & BackupReportObjectResultFlag.Red) != 0 || (result & BackupReportObjectResultFlag.Yellow) != 0) {
+						if ((result & BackupReportObjectResultFlag.Error) != 0 || (result & BackupReportObjectResultFlag.Warning) != 0) {
 							BackupReportFailureItem item = new BackupReportFailureItem {
 								PackageId = dr["PackageId"] is int v ? v : Convert.ToInt32(dr["PackageId"]),
 								ObjectName = dr["Name"].ToString(),
@@ -206,7 +206,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices {
 						// with.
 						await _connectWiseController.EnsureBackupFailureTicketAsync(
 							org.Id,
-							BackupFailureCategory.TotalBackupItems,
+							BackupFailureCategory.AzureBackup,
 							kvp.Value);
 					} catch (Exception ex) {
 						_taskManager.WriteError(ex);

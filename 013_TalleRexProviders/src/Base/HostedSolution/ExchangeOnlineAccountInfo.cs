@@ -90,10 +90,6 @@ namespace TalleRex.Providers.Base.HostedSolution
         StrandedCloudOnly = 25,
         // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa): a directory-only (MSOL) user; nothing stores it, the sync only compares against it (next free number).
         MsolUser = 26,
-        // Names MicrosoftOnlineServicesController uses: the mailbox of another kind its archiving lookup
-        // leaves aside (above), and the Exchange Online user mailbox its user sync counts as active.
-        NonUserMailbox = OtherMailbox,
-        MicrosoftExchangeUser = OnlineMailbox,
     }
 
     #endregion

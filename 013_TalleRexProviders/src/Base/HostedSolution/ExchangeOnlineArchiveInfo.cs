@@ -68,8 +68,6 @@ namespace TalleRex.Providers.Base.HostedSolution
         Mailbox = 1,
         EDiscoverySearchResult = 2,
         // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa).
-        EDiscoveryResult = EDiscoverySearchResult,
-        // MicrosoftOnlineServicesController.30's name for a mailbox exported to a PST file (a mailbox archive).
-        ExportPst = Mailbox
+        EDiscoveryResult = EDiscoverySearchResult
     }
 }
