@@ -104,6 +104,10 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         public EntraRoleAssignment[] GetRoleEligibilityInstances(OrganizationO365Settings settings, string userPrincipalId) =>
             GetRoleEligibilityInstances(settings, userPrincipalId, false);
 
+        // The group's device ids as an array, as .21/.23 read them (the contract's List<string> in the same JSON).
+        public Task<string[]> GetGroupDevicesIdsAsync(OrganizationO365Settings settings, string groupName) =>
+            PostAsync<string[]>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetGroupDevicesIds"), new { settings, groupName });
+
         /// <summary>Refuses: no IMicrosoftOnlineServices member lists Defender for Cloud assessments, so no agent route answers it.</summary>
         public AzureDefenderAssessmentItem[] GetDefenderAssessments(OrganizationO365Settings o365Settings) =>
             throw new NotSupportedException("GetDefenderAssessments: the server agent has no Defender for Cloud assessments call.");

@@ -347,9 +347,6 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         public GroupAssignment[] GetGroupAssignmentInstances(OrganizationO365Settings settings, string groupId) =>
             Post<GroupAssignment[]>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetGroupAssignmentInstances"), new { settings, groupId });
 
-        public Task<List<string>> GetGroupDevicesIdsAsync(OrganizationO365Settings settings, string groupName) =>
-            PostAsync<List<string>>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetGroupDevicesIds"), new { settings, groupName });
-
         public IntuneApplePushNotificationCertificate GetIntuneApplePushNotificationCertificate(OrganizationO365Settings settings) =>
             Post<IntuneApplePushNotificationCertificate>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetIntuneApplePushNotificationCertificate"), new { settings });
 

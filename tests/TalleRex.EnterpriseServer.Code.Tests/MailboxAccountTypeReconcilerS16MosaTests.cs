@@ -1,0 +1,27 @@
+using TalleRex.EnterpriseServer.Code.HostedSolution;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
+using TalleRex.Providers.Base.HostedSolution;
+using Xunit;
+
+namespace TalleRex.EnterpriseServer.Code.Tests
+{
+    // The Exchange account reconciliation rule MicrosoftOnlineServicesController .9 applies to a tenant's mailboxes.
+    public class MailboxAccountTypeReconcilerS16MosaTests
+    {
+        [Fact]
+        public void AUserWhoseMailboxTurnedSharedIsRetypedAndAMatchIsLeftAlone()
+        {
+            Assert.Equal(ExchangeAccountType.SharedMailbox,
+                MailboxAccountTypeReconciler.ResolveTarget(ExchangeAccountType.ExchangeCommunication, ExchangeOnlineRecipientTypeDetails.SharedMailbox, true));
+            Assert.Null(MailboxAccountTypeReconciler.ResolveTarget(ExchangeAccountType.SharedMailbox, ExchangeOnlineRecipientTypeDetails.SharedMailbox, true));
+        }
+
+        [Fact]
+        public void NoDecisionWithoutTheListingOrForAnAccountKindItDoesNotManage()
+        {
+            // A failed listing must never send a mailbox back to a plain user account.
+            Assert.Null(MailboxAccountTypeReconciler.ResolveTarget(ExchangeAccountType.SharedMailbox, null, false));
+            Assert.Null(MailboxAccountTypeReconciler.ResolveTarget(ExchangeAccountType.SecurityGroup, ExchangeOnlineRecipientTypeDetails.SharedMailbox, true));
+        }
+    }
+}
