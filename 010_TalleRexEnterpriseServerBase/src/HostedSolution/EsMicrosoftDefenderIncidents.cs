@@ -10,5 +10,16 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
         /// Count is set on its own and may differ from the length of Incidents.
         /// </summary>
         public long Count { get; set; }
+
+        public EsMicrosoftDefenderIncidents()
+        {
+        }
+
+        // The provider's page as returned: its Count and Incidents (MicrosoftOnlineServicesController .17; s16mosc).
+        public EsMicrosoftDefenderIncidents(MicrosoftDefenderIncidents incidents)
+        {
+            Count = incidents?.Count ?? 0;
+            Incidents = incidents?.Incidents;
+        }
     }
 }

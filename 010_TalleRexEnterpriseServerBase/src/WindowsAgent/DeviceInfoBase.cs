@@ -7,7 +7,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
     /// enterprise server hands it out where the caller asked by guid; DeviceInfo adds the rest.
     /// </summary>
     [Serializable]
-    public class DeviceInfoBase
+    public partial class DeviceInfoBase
     {
         public int ID { get; set; }
         public int ItemID { get; set; }

@@ -167,47 +167,7 @@ public partial class ExchangeServerController
     /// The reports' styles: format 0 plain, 1 bold with a border on every side (headers), 2 and 3
     /// the same on a green and a red background, 4 a date and time, 5 wrapped text, 6 wrapped text on the red background.
     /// </summary>
-    public Stylesheet GenerateStylesheet()
-    {
-        var fonts = new Fonts(
-            new DocumentFormat.OpenXml.Spreadsheet.Font(new FontSize { Val = 11 }, new FontName { Val = "Calibri" }),
-            new DocumentFormat.OpenXml.Spreadsheet.Font(new Bold(), new FontSize { Val = 11 }, new FontName { Val = "Calibri" }));
-
-        var fills = new Fills(
-            new Fill(new PatternFill { PatternType = PatternValues.None }),
-            new Fill(new PatternFill { PatternType = PatternValues.Gray125 }),
-            new Fill(new PatternFill(new ForegroundColor { Rgb = "FFC6EFCE" }) { PatternType = PatternValues.Solid }),
-            new Fill(new PatternFill(new ForegroundColor { Rgb = "FFFFC7CE" }) { PatternType = PatternValues.Solid }),
-            new Fill(new PatternFill(new ForegroundColor { Rgb = "FFFFEB9C" }) { PatternType = PatternValues.Solid }),
-            new Fill(new PatternFill(new ForegroundColor { Rgb = "FFFFC000" }) { PatternType = PatternValues.Solid }),
-            new Fill(new PatternFill(new ForegroundColor { Rgb = "FFFFFF00" }) { PatternType = PatternValues.Solid }));
-
-        var borders = new Borders(
-            new Border(),
-            new Border(
-                new LeftBorder(new DocumentFormat.OpenXml.Spreadsheet.Color { Auto = true }) { Style = BorderStyleValues.Thin },
-                new RightBorder(new DocumentFormat.OpenXml.Spreadsheet.Color { Auto = true }) { Style = BorderStyleValues.Thin },
-                new TopBorder(new DocumentFormat.OpenXml.Spreadsheet.Color { Auto = true }) { Style = BorderStyleValues.Thin },
-                new BottomBorder(new DocumentFormat.OpenXml.Spreadsheet.Color { Auto = true }) { Style = BorderStyleValues.Thin },
-                new DiagonalBorder()));
-
-        var cellFormats = new CellFormats(
-            new CellFormat { FontId = 0, FillId = 0, BorderId = 0 },
-            new CellFormat { FontId = 1, FillId = 0, BorderId = 1, ApplyFont = true, ApplyBorder = true },
-            new CellFormat { FontId = 1, FillId = 2, BorderId = 1, ApplyFont = true, ApplyFill = true, ApplyBorder = true },
-            new CellFormat { FontId = 1, FillId = 3, BorderId = 1, ApplyFont = true, ApplyFill = true, ApplyBorder = true },
-            new CellFormat { FontId = 0, FillId = 0, BorderId = 0, NumberFormatId = 22, ApplyNumberFormat = true },
-            new CellFormat(new Alignment { WrapText = true, Vertical = VerticalAlignmentValues.Top }) { FontId = 0, FillId = 0, BorderId = 0, ApplyAlignment = true },
-            new CellFormat(new Alignment { WrapText = true, Vertical = VerticalAlignmentValues.Top }) { FontId = 0, FillId = 3, BorderId = 0, ApplyFill = true, ApplyAlignment = true },
-            // The EMS compliance report's status cells (OpenXMLUtils 7-11): good, neutral, bad, orange, yellow.
-            new CellFormat { FontId = 0, FillId = 2, BorderId = 0, ApplyFill = true },
-            new CellFormat { FontId = 0, FillId = 4, BorderId = 0, ApplyFill = true },
-            new CellFormat { FontId = 0, FillId = 3, BorderId = 0, ApplyFill = true },
-            new CellFormat { FontId = 0, FillId = 5, BorderId = 0, ApplyFill = true },
-            new CellFormat { FontId = 0, FillId = 6, BorderId = 0, ApplyFill = true });
-
-        return new Stylesheet(fonts, fills, borders, cellFormats);
-    }
+    public Stylesheet GenerateStylesheet() => OpenXMLUtils.GenerateStyleSheet();
 
     public byte[] GenerateExcelReportGeneral(string sheetName, Row headerRow, Row[] dataRows, List<double> columnInfo,
         Row headerRow2 = null, bool? skipDefaultHeaderFormatting = null)

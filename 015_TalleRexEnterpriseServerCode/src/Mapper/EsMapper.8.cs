@@ -80,7 +80,7 @@ namespace TalleRex.EnterpriseServer.Code.Mapper
         public static partial 
             TalleRex.Providers.Base.MicrosoftOnlineServices.DataCollectionRules.DataCollectionRuleModel
             ToDataCollectionRuleModel(
-                Data.Entity.Entities.DataCollectionRulesEntity source
+                this Data.Entity.Entities.DataCollectionRulesEntity source
                 );
 
         // UserInvitationsEntity

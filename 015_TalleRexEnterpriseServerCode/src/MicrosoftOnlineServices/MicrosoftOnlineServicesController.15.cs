@@ -30,7 +30,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
         var workbookStylesPart = workBook.AddNewPart<WorkbookStylesPart>();
         // Style indexes used below, such as the bold bordered header, refer to this stylesheet, so
         // it has to be in place before cells take those indexes.
-        workbookStylesPart.Stylesheet = Common.OpenXMLUtils.GenerateStyleSheet();
+        workbookStylesPart.Stylesheet = OpenXMLUtils.GenerateStyleSheet();
         workbookStylesPart.Stylesheet.Save();
 
         var sheets = new Sheets();
@@ -47,7 +47,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
 
         // Items are flattened with their owning user, then grouped by type and ordered by type so
         // the sheet order is the same on every run.
-        foreach (var group in model.Users.SelectMany(user => user.Items.Select(item => new { User = user, Record = item })).GroupBy(item => item.Record.Type).OrderBy(group => group.Key))
+        foreach (var group in model.Users.SelectMany(user => user.Records.Select(item => new { User = user, Record = item })).GroupBy(item => item.Record.TypeId).OrderBy(group => group.Key))
         {
             var sheetPart = workBook.AddNewPart<WorksheetPart>();
             var columns = new Columns();
@@ -56,7 +56,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
             sheetPart.Worksheet = new Worksheet();
             // The frozen header row is added before the columns and sheet data, which keeps the
             // worksheet children in the order the spreadsheet schema expects.
-            Common.OpenXMLUtils.AddFrozenHeaderRow(ref sheetPart);
+            OpenXMLUtils.AddFrozenHeaderRow(ref sheetPart);
             sheetPart.Worksheet.AppendChild(columns);
             sheetPart.Worksheet.AppendChild(sheetData);
 
@@ -95,7 +95,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
             var headerRow = _exchangeServerController.Value.SingleRow(simpleGraphics, simpleFont, out var widths, row++, header.ToArray());
 
             foreach (var cell in headerRow.Elements<Cell>())
-                cell.StyleIndex = Common.OpenXMLUtils.CELL_STYLE_BOLD_BORDER_ALL;
+                cell.StyleIndex = OpenXMLUtils.CELL_STYLE_BOLD_BORDER_ALL;
 
             sheetData.AppendChild(headerRow);
 

@@ -666,7 +666,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     {
                         var subscriptionId = o365Config.OrganizationAzureSettings.FirstSubscriptionId;
 
-                        result = proxy.GetAzureWorkspacesSimplify(orgConfigDetails, subscriptionId);
+                        result = proxy.GetAzureWorkspacesSimplify(orgConfigDetails, subscriptionId)?.ToArray();
                     }
                 }
             }

@@ -158,7 +158,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         _microsoftOnlineServiceUtils.Value.GetMicrosoftOnlineService(out OrganizationO365Settings settings, itemId);
                     if (proxy != null)
                     {
-                        result = proxy.GetSecureScores(settings, top);
+                        result = proxy.GetSecureScores(settings, top)?.SecureScores;
                     }
                 },
                 suppressErrorLog);
@@ -199,7 +199,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         _microsoftOnlineServiceUtils.Value.GetMicrosoftOnlineService(out OrganizationO365Settings settings, itemId);
                     if (proxy != null)
                     {
-                        result = proxy.GetWindowsDefenderRecommendations(settings, status);
+                        result = proxy.GetWindowsDefenderRecommendations(settings, status)?.Recommendations;
                     }
                 },
                 suppressErrorLog);
@@ -548,7 +548,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         _microsoftOnlineServiceUtils.Value.GetMicrosoftOnlineService(out OrganizationO365Settings settings, itemId);
                     if (proxy != null)
                     {
-                        result = proxy.GetSecurityAlerts(settings, startWithinLastXDays, vendorProvider, status);
+                        result = proxy.GetSecurityAlerts(settings, startWithinLastXDays, vendorProvider, status)?.SecurityAlerts;
                     }
                 });
 
@@ -703,7 +703,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
                     if (proxy != null)
                     {
-                        result = proxy.GetIntuneAppleVppTokens(settings);
+                        result = proxy.GetIntuneAppleVppTokens(settings)?.Tokens;
                     }
                 }, suppressErrorLog);
 
@@ -775,7 +775,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
                     if (proxy != null)
                     {
-                        result = proxy.GetWindowsAutopilotProfilesCount(settings);
+                        result = proxy.GetWindowsAutopilotProfilesCount(settings)?.Count;
                     }
                 }, suppressErrorLog);
 

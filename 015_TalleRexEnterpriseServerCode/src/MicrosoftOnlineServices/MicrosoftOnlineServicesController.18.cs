@@ -370,7 +370,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             {
                 // All of the user's passwords are loaded in one page and then filtered in memory.
                 // The first description equal to the admin login, ignoring case, wins.
-                var paswordItem = _passwordsController.Value.GetPasswordsPaged(userId, nameof(Password.Description), null, nameof(Password.Description), 0, int.MaxValue)
+                var paswordItem = _passwordsController.Value.GetPasswordsPaged(userId, nameof(Password.Description), null, nameof(Password.Description), 0, int.MaxValue, null, false)
                    .Items
                    .ToList()
                    .Find(p => p.Description.EqualsCI(settings.Username));
@@ -485,7 +485,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     var body = owner.HtmlMail ? template.HtmlBody : template.TextBody;
                     // The invitation-letter requirement is disabled here because this call only
                     // reads the partner id and invitation link for the letter.
-                    var azurePolicyParameters = new AzurePolicyParameters(owner.UserId, _userController.Value, isPartnerInvitationLetterRequired: false);
+                    var azurePolicyParameters = new AzurePolicyParameters(owner.UserId, _userController.Value);
 
                     TemplateHashtable th = new PartnerInvitationLetter
                     {
@@ -655,7 +655,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     return result;
                 }
 
-                result.UnresolvedCount = incidents?.Count ?? 0;
+                result.UnresolvedCount = (int)(incidents?.Count ?? 0);
 
                 var severities = IncidentsHelper.GetSeveritiesCount(_userController.Value, _emsComplianceReportLogic.Value, packageId, orgItemId);
                 // Missing severity data still returns the unresolved count already set.

@@ -233,7 +233,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
         private void SaveProfileObjectIds(WinAgentSettings settings)
         {
-            _windowsAgentController.Value.CreateOrUpdateWinAgentSettings(settings.Clone(), backgroundTask: false);
+            _windowsAgentController.Value.CreateOrUpdateWinAgentSettings(settings.Clone(), sendCommand: false);
         }
 
         // Reads the value stored on the profile row before and after the write rather

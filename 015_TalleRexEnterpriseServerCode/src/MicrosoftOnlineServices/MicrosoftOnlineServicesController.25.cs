@@ -197,7 +197,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 {
                     // The Autopilot devices are kept, not deleted. Turning the group off removes
                     // the group only and leaves the registered devices alone.
-                    await DeleteDevicesGroup(organization, settings, deleteAutopilotDevices: false);
+                    await DeleteDevicesGroup(organization, settings, profileDeleted: false);
                     _taskManager.Write("SyncDevicesGroups Completed");
                 }
                 else
@@ -296,7 +296,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             {
                 try
                 {
-                    await SetupWindowsUpdateRingForGroup(organization, settings, wufbGroupId, mos, o365Settings);
+                    await SetupWindowsUpdateRingForGroup(settings, organization, wufbGroupId, mos, o365Settings);
                 }
                 catch (Exception e)
                 {
@@ -438,7 +438,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
             // The cache is evicted so that assignment checks see profiles created or deleted by
             // earlier passes.
-            var allProfiles = GetWindowsAutopilotProfiles(orgId, forceCacheEvict: true) ?? Array.Empty<IntuneWindowsAutopilotProfile>();
+            var allProfiles = GetWindowsAutopilotProfiles(orgId, includeAssignments: true) ?? Array.Empty<IntuneWindowsAutopilotProfile>();
             // Only profiles with a non-null assignment list appear in the dictionary. Each entry
             // keeps only the assignments that target this group.
             var allAssignments = allProfiles

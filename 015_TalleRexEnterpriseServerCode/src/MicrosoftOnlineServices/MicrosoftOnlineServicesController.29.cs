@@ -325,7 +325,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
             // Also creates the archiving folder when absent; it fails when the quota or the hosted
             // organization service is not set up.
-            var archivingFolder = _organizationController.Value.GetOrCreateSpaceFolder(org, null, FolderType.Archiving)
+            var archivingFolder = _organizationController.Value.GetOrCreateSpaceFolder(org, null, FolderType.Archiving, null)
                                   ?? throw new BasePanelException("Can't get Archiving folder for " + org.OrganizationId + ". Make sure quota enabled and Hosted Organization service exist.");
             return (mos, archivingFolder.UncPath);
         }

@@ -10,5 +10,9 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<AzureBackupsProtectedItemsSettingsEntity> AzureBackupsProtectedItemsSettings { get; set; }
         // The ESP profiles deployed to organizations (MicrosoftOnlineServicesController.Intune, .55).
         public DbSet<IntuneEspOrganizationProfileEntity> IntuneEspOrganizationProfile { get; set; }
+        // The Defender for Endpoint machines of the organizations (MicrosoftOnlineServicesController .14).
+        public DbSet<AzureDefenderMachineEntity> AzureDefenderMachine { get; set; }
+        // The data collection rule stored per organization workspace (MicrosoftOnlineServicesController .19).
+        public DbSet<DataCollectionRulesEntity> DataCollectionRules { get; set; }
     }
 }

@@ -25,8 +25,11 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP
     }
 
     [Serializable]
-    public class WindowsDefenderRecommendations
+    public class WindowsDefenderRecommendations : TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.GeneralApiErrorModel
     {
+        // The tenant's recommendations and the API error fields, as MicrosoftOnlineServicesController .17 (and .50's
+        // older form) read them (s16mosc).
+        public System.Collections.Generic.List<WindowsDefenderRecommendation> Recommendations { get; set; } = new System.Collections.Generic.List<WindowsDefenderRecommendation>();
     }
 
     /// <summary>

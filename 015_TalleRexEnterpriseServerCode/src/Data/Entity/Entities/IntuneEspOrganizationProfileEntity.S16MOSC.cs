@@ -11,6 +11,16 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public DateTime? LastSyncAt { get; set; }
         public string ErrorMessage { get; set; }
         public DateTime? DeployedDate { get; set; }
-        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(EspProfileId))] public IntuneEspProfileEntity EspProfile { get; set; }
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(EspProfileId))]
+        [global::System.ComponentModel.DataAnnotations.Schema.InverseProperty(nameof(IntuneEspProfileEntity.IntuneEspOrganizationProfile))]
+        public IntuneEspProfileEntity EspProfile { get; set; }
+    }
+
+    // The organization's ESP profile an assignment belongs to (MicrosoftOnlineServicesController .29 includes it).
+    public partial class IntuneEspProfileAssignmentEntity
+    {
+        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(EspOrganizationProfileId))]
+        [global::System.ComponentModel.DataAnnotations.Schema.InverseProperty(nameof(IntuneEspOrganizationProfileEntity.IntuneEspProfileAssignment))]
+        public IntuneEspOrganizationProfileEntity EspOrganizationProfile { get; set; }
     }
 }

@@ -1,0 +1,8 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent
+{
+    public partial class DeviceInfoBase
+    {
+        // DeviceFull's current-user account (WindowsAgentController .15/.38 look the organization account up by it).
+        public int CurrentUserId { get; set; }
+    }
+}
