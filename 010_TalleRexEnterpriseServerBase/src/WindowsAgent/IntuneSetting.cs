@@ -78,6 +78,21 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public string Options { get; set; }
         public string Value { get; set; }
         public IntuneSettingDependency[] Dependencies { get; set; }
+
+        // The settings-catalog form MicrosoftOnlineServicesController .22 builds a profile from: the tab the setting
+        // shows on and its catalog definition (s16mosc).
+        public string TabImplementationId { get; set; }
+        public IntuneDeviceTemplateSettingDefinition IntuneSetting { get; set; }
+    }
+
+    /// <summary>A template setting's catalog definition: its item id, type, options and child settings (MicrosoftOnlineServicesController .22).</summary>
+    [Serializable]
+    public class IntuneDeviceTemplateSettingDefinition
+    {
+        public string TemplateItemId { get; set; }
+        public string Type { get; set; }
+        public TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.IntuneDeviceProfilePresetValue[] Options { get; set; }
+        public IntuneDeviceTemplateSetting[] Children { get; set; }
     }
 
     /// <summary>An Intune device configuration template (table IntuneDeviceTemplate) with its catalog settings.</summary>

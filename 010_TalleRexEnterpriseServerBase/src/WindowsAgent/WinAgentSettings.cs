@@ -806,5 +806,14 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
             clone.UnreadableKeys = UnreadableKeys == null ? new List<string>() : new List<string>(UnreadableKeys);
             return clone;
         }
+
+        // The Entra ID groups MicrosoftOnlineServicesController .22 keeps for a template's devices running Windows Update
+        // for Business and Microsoft Autopatch: named like the template's devices group ("<organizationId>-<template>"),
+        // with a suffix as its profile is ("-Profile"). No line gives the suffixes (s16mosc).
+        public static string GetWufbDevicesGroupName(string organizationId, WinAgentSettings settings)
+            => organizationId + "-" + settings.Name + "-WUfB";
+
+        public static string GetAutopatchDevicesGroupName(string organizationId, WinAgentSettings settings)
+            => organizationId + "-" + settings.Name + "-Autopatch";
     }
 }

@@ -15,6 +15,7 @@ using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using Newtonsoft.Json;
+using Mapster;
 using Task = System.Threading.Tasks.Task;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
@@ -294,7 +295,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
 
             var org = _organizationController.Value.GetOrganization(orgItemId);
 
-            await DeleteDevicesGroup(org, settings);
+            await DeleteDevicesGroup(org, settings, false);
 
             _taskManager.Write("DeleteDevicesGroup completed");
         }
@@ -514,7 +515,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
         var readinessByDevice = GetCloudUpdateReadinessByAzureAdId(organization.Id);
         // A device counts only if its readiness entry exists and is true. For example, with 10
         // devices of which 3 are ready, modeDevices holds 3.
-        var modeDevices = devices.Where(d => readinessByDevice.TryGetValue(d, out var isReady) && isReady).ToArray();
+        var modeDevices = devices.Where(d => readinessByDevice.TryGetValue(d, out var isReady) && isReady >= CloudUpdateReadiness.ReadyForWufb).ToArray();
 
         _taskManager.Write($"Update mode groups: mode={mode}, devices running it: {modeDevices.Length} of {devices.Length}");
 

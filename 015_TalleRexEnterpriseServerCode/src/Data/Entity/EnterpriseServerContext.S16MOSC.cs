@@ -14,5 +14,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<AzureDefenderMachineEntity> AzureDefenderMachine { get; set; }
         // The data collection rule stored per organization workspace (MicrosoftOnlineServicesController .19).
         public DbSet<DataCollectionRulesEntity> DataCollectionRules { get; set; }
+        // The settings-catalog templates (MicrosoftOnlineServicesController .22).
+        public DbSet<IntuneSettingsCatalogTemplatesEntity> IntuneSettingsCatalogTemplates { get; set; }
     }
 }

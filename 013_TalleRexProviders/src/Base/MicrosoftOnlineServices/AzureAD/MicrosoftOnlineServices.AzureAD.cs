@@ -514,6 +514,11 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD
     public class SettingOptionValue
     {
         public string Value { get; set; }
+
+        /// <summary>The value as T (MicrosoftOnlineServicesController .22 reads integer and string options); T's default when empty.</summary>
+        public T Get<T>() => string.IsNullOrEmpty(Value)
+            ? default
+            : (T)Convert.ChangeType(Value, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public class DependentOn
@@ -550,6 +555,22 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD
         public string Id { get; set; }
 
         public IntuneSettingInstance SettingInstance { get; set; }
+
+        // The settings-catalog form MicrosoftOnlineServicesController .22 builds a profile's settings in: the catalog
+        // setting's type, the value chosen, its child settings and the catalog's options (s16mosc).
+        public string Type { get; set; }
+
+        public object Value { get; set; }
+
+        public List<IntuneDeviceProfileSetting> Children { get; set; }
+
+        public IntuneDeviceProfilePresetValue[] Options { get; set; }
+    }
+
+    /// <summary>A catalog option of a profile setting (SettingOption's JSON) with the child settings chosen under it.</summary>
+    public class IntuneDeviceProfilePresetValue : SettingOption
+    {
+        public List<IntuneDeviceProfileSetting> Children { get; set; }
     }
 
     public class IntuneSettingInstance
