@@ -83,9 +83,6 @@ namespace TalleRex.EnterpriseServer.Base.o365
         Microsoft365SecuritySpamFiltering = 35,
         // Office365LicensesController compares these names with the licence's resource group names.
         Exchange = 36,
-        OneDriveDesktopKiosk = 37,
-        // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa): Azure AD Premium is Entra ID's older name.
-        AzureADPremiumP1 = MicrosoftEntraIDP1,
-        AzureADPremiumP2 = MicrosoftEntraIDP2
+        OneDriveDesktopKiosk = 37
     }
 }

@@ -229,8 +229,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
         public O365UserLicensesEntity[] GetEntraIdOffice365Licenses(int itemId, bool entraIdP1Requires, bool entraIdP2Requires)
         {
-            var entraIdP1 = O365ResourceGroups.AzureADPremiumP1.ToString();
-            var entraIdP2 = O365ResourceGroups.AzureADPremiumP2.ToString();
+            var entraIdP1 = O365ResourceGroups.MicrosoftEntraIDP1.ToString();
+            var entraIdP2 = O365ResourceGroups.MicrosoftEntraIDP2.ToString();
 
             using var context = _dbContextFactory.Create();
             // A licence qualifies when its offer includes any resource group that was requested.

@@ -3,6 +3,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
+    // O365Offers' key is its OfferId (O365UserLicenses.OfferId and O365OfferResourceGroups.OfferId refer to it).
+    [Microsoft.EntityFrameworkCore.PrimaryKey(nameof(OfferId))]
     public partial class O365OffersEntity
     {
         // The offer's resource groups (O365OfferResourceGroups.OfferId), as MicrosoftOnlineServicesController .11 reads

@@ -1,7 +1,6 @@
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
-    // The UserRoles services only read offer names from O365Offers; no key column is mapped on this entity.
-    [Microsoft.EntityFrameworkCore.Keyless]
+    // The UserRoles services only read offer names from O365Offers (its key, OfferId, is declared in O365OffersEntity.S16MOSA.cs).
     public partial class O365OffersEntity
     {
     }
