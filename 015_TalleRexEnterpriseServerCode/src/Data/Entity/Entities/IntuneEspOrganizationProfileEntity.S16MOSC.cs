@@ -11,7 +11,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public DateTime? LastSyncAt { get; set; }
         public string ErrorMessage { get; set; }
         public DateTime? DeployedDate { get; set; }
-        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(EspProfileId))]
+        // The key column is named on the template's collection (EspProfileId).
         [global::System.ComponentModel.DataAnnotations.Schema.InverseProperty(nameof(IntuneEspProfileEntity.IntuneEspOrganizationProfile))]
         public IntuneEspProfileEntity EspProfile { get; set; }
     }
@@ -19,7 +19,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
     // The organization's ESP profile an assignment belongs to (MicrosoftOnlineServicesController .29 includes it).
     public partial class IntuneEspProfileAssignmentEntity
     {
-        [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(EspOrganizationProfileId))]
+        // The key column is named on the organization profile's collection (EspOrganizationProfileId).
         [global::System.ComponentModel.DataAnnotations.Schema.InverseProperty(nameof(IntuneEspOrganizationProfileEntity.IntuneEspProfileAssignment))]
         public IntuneEspOrganizationProfileEntity EspOrganizationProfile { get; set; }
     }
