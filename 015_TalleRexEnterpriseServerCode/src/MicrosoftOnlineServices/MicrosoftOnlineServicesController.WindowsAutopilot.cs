@@ -55,7 +55,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 				WindowsAutopilotTemplateUserAccountType.Administrator
 					=> IntuneWindowsAutopilotProfileUserType.Administrator,
 
-				WindowsAutopilotTemplateUserAccountType.StandardUser
+				WindowsAutopilotTemplateUserAccountType.Standard
 					=> IntuneWindowsAutopilotProfileUserType.Standard,
 
 				_ => IntuneWindowsAutopilotProfileUserType.Standard
@@ -244,7 +244,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 				WindowsAutopilotTemplateUserAccountType.Administrator
 					=> IntuneWindowsAutopilotProfileUserType.Administrator,
 
-				WindowsAutopilotTemplateUserAccountType.StandardUser
+				WindowsAutopilotTemplateUserAccountType.Standard
 					=> IntuneWindowsAutopilotProfileUserType.Standard,
 
 				_ => IntuneWindowsAutopilotProfileUserType.Standard

@@ -39,8 +39,6 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.WindowsAutopilotTemplate
         [Description("Administrator")]
         Administrator = 1,
         [Description("Standard")]
-        Standard = 2,
-        // The name MicrosoftOnlineServicesController.WindowsAutopilot gives Standard (s16mosc).
-        StandardUser = Standard
+        Standard = 2
     }
 }
