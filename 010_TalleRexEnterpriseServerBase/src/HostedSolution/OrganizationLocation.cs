@@ -28,7 +28,7 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
         // The UKG (UltiPro) location code (018 Migration 4253's OrganizationLocations.LocationCode).
         public string LocationCode { get; set; }
 
-        // The address the ConnectWise site sync, UltiProController (from UKG) and WindowsAgentController (geocoding) read and write: no 018 column holds these.
+        // The address the ConnectWise site sync, UltiProController (from UKG) and WindowsAgentController (geocoding) read and write, MicrosoftOnlineServicesController hands Country on as a new user's usage location: no 018 column holds these.
         public string Address { get; set; }
         public string Address2 { get; set; }
         public string City { get; set; }

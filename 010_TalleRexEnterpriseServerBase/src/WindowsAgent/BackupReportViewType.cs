@@ -14,5 +14,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         Latest = 5,
         // The name WindowsAgentDataProvider gives the per-VM view.
         Vm = VM,
+        // Name of another generation that 015's MicrosoftOnlineServicesController .14 uses (s16mosa): one organization's items (next free number).
+        Organization = 3
     }
 }

@@ -14,7 +14,6 @@ using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Scheduling;
-using TalleRex.EnterpriseServer.Code.StorageSpaces;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Code.WindowsAgent;
@@ -27,6 +26,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EDiscovery;
 using Newtonsoft.Json;
+using PstEDiscoveryStatusEnum = TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.PstEDiscoverySearchStatus;
 
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices

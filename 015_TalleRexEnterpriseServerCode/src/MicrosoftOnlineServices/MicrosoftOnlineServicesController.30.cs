@@ -20,7 +20,6 @@ using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
-using TalleRex.EnterpriseServer.Code.Data.Entity.SearchExtensions;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Packages;
@@ -68,12 +67,12 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             _taskManager.Write("processFilePath '" + processFilePath + "'");
             var account =
                 _exchangeServerController.Value.GetAccountsByAccountName(mailboxSmtpAddress)
-                    .Find(a => a.AccountType != ExchangeAccountType.NonUserMailbox);
+                    .Find(a => a.AccountType != ExchangeAccountType.OtherMailbox);
             // Only new archives get a database record, because a resumed archive already has the
             // one added when it started.
             if (newArchive)
                 _dataProvider.AddExchangeAccountArchive(account.AccountId, "msol-" + account.UserPrincipalName, storeFilePath,
-                        _clock.GetCurrentInstant().ToDateTimeOffset().LocalDateTime, ExchangeAccountArchiveTypes.ExportPst, 0L);
+                        _clock.GetCurrentInstant().ToDateTimeOffset().LocalDateTime, ExchangeAccountArchiveTypes.Mailbox, 0L);
 
             return processFilePath;
         }
@@ -81,7 +80,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         private string CreateStoreFile(string mailboxSmtpAddress, Organization org, MicrosoftOnlineServicesProxy mos, bool archivingFromScratch, bool isArchivingArchiveMailbox, out bool newArchive)
         {
             var archiveMask = isArchivingArchiveMailbox ? ".arc" : "";
-            var folder = _organizationController.Value.GetOrCreateSpaceFolder(org, null, FolderType.Archiving);
+            var folder = _organizationController.Value.GetOrCreateSpaceFolder(org, null, FolderType.Archiving, null);
 
             if (folder == null)
                 throw new BasePanelException("Can't get Archiving folder for " + org.OrganizationId + ". Make sure quota enabled and Hosted Organization service exist.");
@@ -314,7 +313,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             // all-tenant listing does.
             UserSettings gdapPolicySettings = _userController.Value.GetUserSettings(1, UserSettings.AZURE_GDAP_POLICY);
             var gdapPolicy = new GdapPolicy(gdapPolicySettings);
-            var adminRelationships = mos.GetDelegatedAdminRelationshipsForOrg(tenantId)
+            var adminRelationships = mos.GetDelegatedAdminRelationships(tenantId)
                 .AsEnumerable()
                 .Where(r => !onlyCreatedInControlPanel || r.DisplayName.StartsWith(
                     $"{gdapPolicy.PartnerName}-", StringComparison.InvariantCultureIgnoreCase))
@@ -336,7 +335,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             if (o365Settings is not { TenantId: not null })
                 return [];
             var tenantId = o365Settings.TenantId.Value.ToString("D", CultureInfo.InvariantCulture);
-            return mos.GetDelegatedAdminRelationshipsForOrg(tenantId).ToArray();
+            return mos.GetDelegatedAdminRelationships(tenantId).ToArray();
         }
 
         public DelegatedAdminRelationship GetFirstDelegatedAdminRelationship(string tenantId,

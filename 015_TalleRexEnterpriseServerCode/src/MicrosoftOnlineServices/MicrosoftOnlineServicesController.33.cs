@@ -14,9 +14,6 @@ using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Data.Entity.Entities.ConnectWise;
-using TalleRex.EnterpriseServer.Code.Data.Entity.Repositories.ConnectWise.Interfaces;
-using TalleRex.EnterpriseServer.Code.Data.Entity.TypedQueries.ConnectWise;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Mapper;
 using TalleRex.EnterpriseServer.Code.Notifications;
@@ -31,7 +28,6 @@ using Newtonsoft.Json;
 using NodaTime;
 using NodaTime.Extensions;
 using DelegatedAdminRelationship = TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.Gdap.DelegatedAdminRelationship;
-using SecurityGroup = TalleRex.EnterpriseServer.Base.Organizations.SecurityGroup;
 using TalleRex.Core.Server.Client;
 using Task = System.Threading.Tasks.Task;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
@@ -140,7 +136,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			}
 		}
 
-		private static bool IsExistsRelationshipWithStatusAnd(List<DelegatedAdminRelationship> adminRelationships, string customerTenantId, DelegatedAdminRelationshipStatus delegatedAdminRelationshipStatus, Func<DelegatedAdminRelationship, bool>? extraCheck)
+		private static bool IsExistsRelationshipWithStatusAnd(List<DelegatedAdminRelationship> adminRelationships, string customerTenantId, DelegatedAdminRelationshipStatus delegatedAdminRelationshipStatus, Func<DelegatedAdminRelationship, bool>? extraCheck = null)
 		{
 			// A null extraCheck means only tenant and status must match. The tenant comparison
 			// ignores case, so "D"-formatted GUID strings match however the relationship reports
@@ -442,7 +438,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 		{
 			// The task is named after CreateIntuneWinApp, not this method, so logs from here
 			// appear under that name.
-			using var task = _taskManager.StartTask(MicrosoftOnlineServices, nameof(CreateIntuneWinApp), app.Name);
+			using var task = _taskManager.StartTask(MicrosoftOnlineServices, nameof(global::TalleRex.Providers.Base.MicrosoftOnlineServices.IMicrosoftOnlineServices.CreateIntuneWinApp), app.Name);
 
 			try
 			{

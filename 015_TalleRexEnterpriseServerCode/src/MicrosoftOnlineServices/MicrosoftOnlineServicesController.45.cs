@@ -29,7 +29,6 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.SensitivityLabels;
 using TalleRex.Providers.Base.ResultObjects;
 using NodaTime;
 using MicrosoftAzureAD = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
-using C = TalleRex.Core.Constants;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 
@@ -164,7 +163,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
                 var user = _userController.Value.GetUser(package.UserId);
 
                 // get exchange account
-                var account = _exchangeServerController.Value.GetAccount(itemId, accountId, forceLoad: true);
+                var account = _exchangeServerController.Value.GetAccount(itemId, accountId);
 
                 var cwSettings = _connectWiseSyncService.GetConnectWiseSettingsForOrganization(itemId, _connectWisePolicy.GetSettings());
 
@@ -198,7 +197,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
                     cwSettings,
                     new ConnectWiseSyncTaskInputDataModel { NotEscalateAfterHours = false, TopTask = _taskManager.TopTask });
 
-                _objectAuditLogController.Value.Log(ObjectAuditLogObjectType.MicrosoftOnlineService, accountId.ToString(CultureInfo.InvariantCulture), ObjectAuditLogActionType.Update, "Set Risky Users", new { riskDescription });
+                _objectAuditLogController.Value.Log(ObjectAuditLogObjectType.OrganizationUser, accountId.ToString(CultureInfo.InvariantCulture), ObjectAuditLogActionType.Update, "Set Risky Users", new { riskDescription });
             }
             catch (Exception ex)
             {
@@ -223,7 +222,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
             try
             {
                 // get account
-                var account = _exchangeServerController.Value.GetAccount(itemId, accountId, forceLoad: true);
+                var account = _exchangeServerController.Value.GetAccount(itemId, accountId);
 
                 var cwSettings = _connectWiseSyncService.GetConnectWiseSettingsForOrganization(itemId, _connectWisePolicy.GetSettings());
                 var status = cwSettings.TicketRiskDetectionCloseStatusName;
@@ -269,7 +268,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
                     }
                 }
                 
-                _objectAuditLogController.Value.Log(ObjectAuditLogObjectType.MicrosoftOnlineService, accountId.ToString(CultureInfo.InvariantCulture), ObjectAuditLogActionType.Update, "Unset Risky Users", new { account.AzureObjectId });
+                _objectAuditLogController.Value.Log(ObjectAuditLogObjectType.OrganizationUser, accountId.ToString(CultureInfo.InvariantCulture), ObjectAuditLogActionType.Update, "Unset Risky Users", new { account.AzureObjectId });
             }
             catch (Exception ex)
             {
@@ -462,7 +461,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
     public ResultObject SynchronizeAzureUsersAttributes(int itemId, bool aadUsersPriority = true, bool isTestMode = false)
     {
         return _taskManager.RunActionInsideTask(MicrosoftOnlineServices, "SYNCHRONIZE_AZURE_USERS_ATTRIBUTES",
-            result => SynchronizeAzureUsersAttributesInternal(result, itemId, aadUsersPriority, isTestMode));
+            result => SyncOrganizationUsers(itemId, aadUsersPriority, isTestMode, result));
     }
 
     public async Task<bool> CheckDeltaLinkFailedAsync(int orgItemId)

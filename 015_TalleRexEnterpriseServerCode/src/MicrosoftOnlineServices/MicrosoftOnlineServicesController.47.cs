@@ -15,6 +15,10 @@ using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.ResultObjects;
 using Newtonsoft.Json;
+using Utils = TalleRex.Base.Common.Utils;
+using UsersResponse = TalleRex.Providers.MicrosoftOnlineServices.AzureAD.UsersResponse;
+using User = TalleRex.Providers.MicrosoftOnlineServices.AzureAD.User;
+using OrganizationUserWhenChanged = TalleRex.Providers.HostedSolution.OrganizationUserWhenChanged;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
@@ -223,7 +227,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             // active account type in the database, or has on-premises sync enabled in the cloud.
             var aadUser = aadUsers.FirstOrDefault(u => u.UserPrincipalName.EqualsCI(orgUser.UserPrincipalName));
             bool IsActiveUser(ExchangeAccount a) => a.AccountType
-                is ExchangeAccountType.Mailbox or ExchangeAccountType.User or ExchangeAccountType.MicrosoftExchangeUser
+                is ExchangeAccountType.Mailbox or ExchangeAccountType.User or ExchangeAccountType.OnlineMailbox
                 or ExchangeAccountType.RoomMailbox or ExchangeAccountType.EquipmentMailbox or ExchangeAccountType.SharedMailbox;
 
             if (aadUser == null)
@@ -283,7 +287,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         orgUser.Manager?.UserPrincipalName,
                         null,
                         settings,
-                        configurePasswordPerPolicy: false);
+                        false);
                 }
                 catch (Exception ex) when (IsInvalidUsageLocationException(ex))
                 {

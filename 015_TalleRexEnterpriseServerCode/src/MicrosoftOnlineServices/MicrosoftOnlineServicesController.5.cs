@@ -14,6 +14,7 @@ using TalleRex.Base.Extensions;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.Azure;
 using TalleRex.EnterpriseServer.Base.Common;
+using Utils = TalleRex.Providers.Base.Common.Utils;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Code.Common;
@@ -41,7 +42,6 @@ using TalleRex.Providers.Base.ResultObjects;
 using System;
 using System.Net.Http;
 using System.Net.Http.Json;
-using Aspose.Email.Clients.Imap;
 using TalleRex.EnterpriseServer.Code.ConnectWise;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using Microsoft.Extensions.Caching.Memory;
@@ -51,7 +51,6 @@ using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Intune;
 using TalleRex.EnterpriseServer.Code.PublicLinks;
 using TalleRex.EnterpriseServer.Base.PublicLinks;
 using NodaTime;
-using User = TalleRex.EnterpriseServer.Base.Users.User;
 using UserInfo = TalleRex.EnterpriseServer.Base.Users.UserInfo;
 using TalleRex.EnterpriseServer.Code.ObjectAuditLog;
 using TalleRex.EnterpriseServer.Code.Common.Extensions;
@@ -677,8 +676,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     mos.DeleteTenantApplication(tenantId, o365Settings.TenantApplicationClientId);
 
                     var secretName = Documentation.Passwords.PasswordsController.GetVaultKey(o365Settings.TenantApplicationClientId, itemId);
-                    _vaultCertificateController.Value.DeleteSecret(secretName);
-                    _vaultCertificateController.Value.DeleteCertificate(tenantId);
+                    _vaultCertificateController.Value.DeleteSecret(secretName, _securityContext.User.EffectiveUserId);
+                    _vaultCertificateController.Value.DeleteCertificate(tenantId, _securityContext.User.EffectiveUserId);
                 }
             }
             catch (Exception ex)

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using TalleRex.Base.Access.Properties;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.Web;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
@@ -206,7 +206,7 @@ public partial class MicrosoftOnlineServicesController
         // Only a refusal that says a subscription under the plan still shows as active is retried.
         // Other refusals come out at once as failures.
         foreach (OrganizationAzurePlan failedPlan in RetryUntilDeadline(plans, AzurePlanSuspendWaitLimit,
-            static plan => AzurePlanSuspensionRules.IsAzurePlanActiveRefusal(plan.LastRefusal),
+            plan => SuspendOrganizationAzurePlan(plan, failures),
             "Microsoft does not let the Azure plan be suspended yet (900115: an Azure subscription under it still shows as active)"))
         {
             // The wait is rounded to whole minutes. For example, 2.6 minutes is reported as 3.

@@ -8,6 +8,11 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Base
         WindowsUpdate = 0,
         Wsus,
         Wufb,
-        Autopatch
+        Autopatch,
+        // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa).
+        WUFB = Wufb,
+        // MicrosoftOnlineServicesController .25's names: the update rings managed by policy (its comment: WufbPolicyManaged = Windows Update for Business, AutopatchPolicyManaged = Microsoft Autopatch).
+        WufbPolicyManaged = Wufb,
+        AutopatchPolicyManaged = Autopatch
     }
 }

@@ -116,7 +116,9 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Office365
 {
     public enum O365ContractTypes
     {
-        Unknown, ResellerPartnerContract, SupportPartnerContract
+        Unknown, ResellerPartnerContract, SupportPartnerContract,
+        // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa); no counterpart: next free number.
+        AAD = 3
     }
 }
 
@@ -124,7 +126,9 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices
 {
     public enum O365AgreementType
     {
-        Corporate, Government, Academic
+        Corporate, Government, Academic,
+        // The new-commerce import's agreement kinds (MicrosoftOnlineServicesController.38): trial or monthly.
+        FreeTrial, MonthToMonth
     }
 }
 

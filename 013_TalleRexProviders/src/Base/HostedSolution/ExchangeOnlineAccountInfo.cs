@@ -99,7 +99,12 @@ namespace TalleRex.Providers.Base.HostedSolution
         // A type the ConnectWise contact sync names among the accounts it syncs (another generation's); nothing stores it yet.
         Archived = 26,
         // The default account type 041 OrganizationsDataTable hides; no line gives its number: next free one (s16portal guess).
-        DefaultAccount = 27
+        DefaultAccount = 27,
+        // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa): a directory-only (MSOL) user; nothing stores it, the sync only compares against it (next free number).
+        MsolUser = 28,
+        // 015 MailboxAccountTypeReconciler's names (s16mosa): an account without a mailbox (a user), and an Exchange Online user mailbox.
+        ExchangeCommunication = User,
+        ExchangeOnlineCommunication = OnlineMailbox
     }
 
     #endregion

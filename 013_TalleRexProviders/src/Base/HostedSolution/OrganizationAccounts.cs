@@ -338,6 +338,28 @@ namespace TalleRex.Providers.Base.HostedSolution
         public string Custom8 { get; set; }
         public string Custom9 { get; set; }
         public string Custom10 { get; set; }
+
+        public OrganizationUser()
+        {
+        }
+
+        // A plain OrganizationUser with the same property values as the given one (of this type or a derived one):
+        // MicrosoftOnlineServicesController.46 hands the changed AD users on as plain users.
+        public OrganizationUser(OrganizationUser source) : this()
+        {
+            if (source == null)
+            {
+                return;
+            }
+
+            foreach (var property in typeof(OrganizationUser).GetProperties())
+            {
+                if (property.CanRead && property.CanWrite && property.GetIndexParameters().Length == 0)
+                {
+                    property.SetValue(this, property.GetValue(source));
+                }
+            }
+        }
     }
 
     /// <summary>
@@ -363,5 +385,7 @@ namespace TalleRex.Providers.Base.HostedSolution
         public string Notes { get; set; }
 
         public ExchangeAccount[] MembersAccounts { get; set; }
+        // Set when the group was not found in Microsoft 365 (015 MicrosoftOnlineServicesController .7 then skips the remote unsync).
+        public bool O365GroupNotFound { get; set; }
     }
 }

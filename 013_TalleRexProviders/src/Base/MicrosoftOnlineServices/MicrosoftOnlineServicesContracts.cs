@@ -9,11 +9,19 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices
     [Serializable]
     public class BprtTokenResult
     {
+        // The bulk enrollment token, its expiry and the package account it was made for
+        // (MicrosoftOnlineServicesController.49 stores them as the organization's AzureBulkToken).
+        public string Token { get; set; }
+        public DateTime ExpirationDate { get; set; }
+        public string PackageUserUpn { get; set; }
     }
 
     [Serializable]
     public class DefenderDevicePackageCollection
     {
+        // What 015's Defender sync (MicrosoftOnlineServicesController .61) reads: the packages and the agent's log.
+        public System.Collections.Generic.List<WindowsDefenderATP.DefenderDevicePackage> Items { get; set; }
+        public TalleRex.Providers.Base.Common.ExternalLog Log { get; set; }
     }
 
     [Serializable]
@@ -50,6 +58,12 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices
 // Named by its callers in this namespace.
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.DefenderForCloud
 {
+    /// <summary>A Defender for Cloud compliance assessment (015 GetTenantDefenderAssessments hands them on unread).</summary>
+    [Serializable]
+    public class AzureDefenderAssessmentItem
+    {
+    }
+
     [Serializable]
     public class AzureDefenderSecureScore
     {
@@ -127,6 +141,9 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Office365
     [Serializable]
     public class M365AppUserDetail
     {
+        // What 015's app-usage read (MicrosoftOnlineServicesController .6) looks at: the user's principal name, which a
+        // tenant that conceals names reports without an '@'.
+        public string UserPrincipalName { get; set; }
     }
 }
 
@@ -149,5 +166,20 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.SharePointOnline
     [Serializable]
     public class SiteUser
     {
+    }
+}
+
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP
+{
+    /// <summary>
+    /// One Defender for Endpoint machine with its vulnerabilities and recommendations, as 015's Defender sync
+    /// (MicrosoftOnlineServicesController .14/.50/.61) saves it.
+    /// </summary>
+    [Serializable]
+    public class DefenderDevicePackage
+    {
+        public WindowsDefenderMachine Machine { get; set; }
+        public System.Collections.Generic.List<WindowsDefenderVulnerability> Vulnerabilities { get; set; }
+        public System.Collections.Generic.List<WindowsDefenderRecommendation> Recommendations { get; set; }
     }
 }

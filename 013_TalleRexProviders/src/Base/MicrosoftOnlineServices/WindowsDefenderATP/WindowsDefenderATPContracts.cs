@@ -19,11 +19,17 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP
         public bool PublicExploit { get; set; }
         public bool ExploitVerified { get; set; }
         public bool ExploitInKit { get; set; }
+        // The recommendation the vulnerability was read for and its last change (MicrosoftOnlineServicesController.62).
+        public string RecommendationId { get; set; }
+        public DateTime LastModifiedOn { get; set; }
     }
 
     [Serializable]
-    public class WindowsDefenderRecommendations
+    public class WindowsDefenderRecommendations : TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.GeneralApiErrorModel
     {
+        // The tenant's recommendations and the API error fields, as MicrosoftOnlineServicesController .17 (and .50's
+        // older form) read them (s16mosc).
+        public System.Collections.Generic.List<WindowsDefenderRecommendation> Recommendations { get; set; } = new System.Collections.Generic.List<WindowsDefenderRecommendation>();
     }
 
     /// <summary>
