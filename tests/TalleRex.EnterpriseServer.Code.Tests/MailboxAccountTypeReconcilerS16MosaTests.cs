@@ -12,7 +12,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
         public void AUserWhoseMailboxTurnedSharedIsRetypedAndAMatchIsLeftAlone()
         {
             Assert.Equal(ExchangeAccountType.SharedMailbox,
-                MailboxAccountTypeReconciler.ResolveTarget(ExchangeAccountType.ExchangeCommunication, ExchangeOnlineRecipientTypeDetails.SharedMailbox, true));
+                MailboxAccountTypeReconciler.ResolveTarget(ExchangeAccountType.User, ExchangeOnlineRecipientTypeDetails.SharedMailbox, true));
             Assert.Null(MailboxAccountTypeReconciler.ResolveTarget(ExchangeAccountType.SharedMailbox, ExchangeOnlineRecipientTypeDetails.SharedMailbox, true));
         }
 

@@ -11,8 +11,6 @@ namespace TalleRex.EnterpriseServer.Base.Azure
         // AzureSubscriptionsController's spelling.
         Indirect = InDirect,
         // Office365LicensesController leaves MPN partners out of the policy repair.
-        Mpn = 3,
-        // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa).
-        IndirectProvider = InDirect
+        Mpn = 3
     }
 }

@@ -16,8 +16,6 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         Online = Offline,
         DbConnection = ConnectError,
         License = LicenseError,
-        // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa).
-        Unknown = None,
         // The Azure backup report's metric (MicrosoftOnlineServicesController.59): every backup item, whatever its state.
         TotalBackupItems = 6
     }

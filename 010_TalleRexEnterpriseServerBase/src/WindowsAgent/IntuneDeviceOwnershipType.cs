@@ -8,8 +8,8 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         Personal = 0,
         Corporate = 1,
         Both = 2,
-        // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa): Yes matches every device (as Both); No, only devices without a recorded ownership (next free number).
-        Yes = Both,
+        // A name of another generation that 015's MicrosoftOnlineServicesController .21 uses (s16mosa): matches only devices
+        // without a recorded ownership (next free number).
         No = 3
     }
 }

@@ -9,11 +9,6 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         Windows = 0,
         Mac = 1,
         iOS = 2,
-        Android = 3,
-        // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa).
-        Device = Windows,
-        DevicesForMac = Mac,
-        DevicesForApple = iOS,
-        DevicesForAndroid = Android
+        Android = 3
     }
 }

@@ -76,10 +76,7 @@ namespace TalleRex.Providers.MicrosoftOnlineServices
         // service offers these as its managed domain.
         Custom,
         // A domain the organization uses with Office 365 (the domain settings page's choice besides None).
-        O365,
-        // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa): a domain whose type is not (or no longer) set.
-        Default = None,
-        Unknown = None
+        O365
     }
 }
 

@@ -32,8 +32,8 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution
         /// <summary>The account kinds the cycle manages.</summary>
         internal static readonly ExchangeAccountType[] ReconciledTypes =
         {
-            ExchangeAccountType.ExchangeCommunication,
-            ExchangeAccountType.ExchangeOnlineCommunication,
+            ExchangeAccountType.User,
+            ExchangeAccountType.OnlineMailbox,
             ExchangeAccountType.SharedMailbox,
             ExchangeAccountType.RoomMailbox,
             ExchangeAccountType.Equipment,
@@ -42,7 +42,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution
         /// <summary>The account kinds whose presence triggers the empty-listing guard.</summary>
         private static readonly ExchangeAccountType[] MailboxStoredTypes =
         {
-            ExchangeAccountType.ExchangeOnlineCommunication,
+            ExchangeAccountType.OnlineMailbox,
             ExchangeAccountType.SharedMailbox,
             ExchangeAccountType.RoomMailbox,
             ExchangeAccountType.Equipment,
@@ -74,11 +74,11 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution
             // ExchangeCommunication; any unrecognised enum value yields null and is never retyped.
             ExchangeAccountType? mapped = live switch
             {
-                ExchangeOnlineRecipientTypeDetails.UserMailbox => ExchangeAccountType.ExchangeOnlineCommunication,
+                ExchangeOnlineRecipientTypeDetails.UserMailbox => ExchangeAccountType.OnlineMailbox,
                 ExchangeOnlineRecipientTypeDetails.SharedMailbox => ExchangeAccountType.SharedMailbox,
                 ExchangeOnlineRecipientTypeDetails.RoomMailbox => ExchangeAccountType.RoomMailbox,
                 ExchangeOnlineRecipientTypeDetails.EquipmentMailbox => ExchangeAccountType.Equipment,
-                null => ExchangeAccountType.ExchangeCommunication,
+                null => ExchangeAccountType.User,
                 _ => null,
             };
             // Returning null on a match lets callers treat any non-null result as a transition to
@@ -92,9 +92,9 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution
         /// Online user account becoming a shared, room or equipment mailbox.
         /// </summary>
         public static bool BypassesOrgTestMode(ExchangeAccountType stored, ExchangeAccountType target)
-            => (stored == ExchangeAccountType.ExchangeCommunication
-                && target == ExchangeAccountType.ExchangeOnlineCommunication)
-               || ((stored == ExchangeAccountType.ExchangeCommunication || stored == ExchangeAccountType.ExchangeOnlineCommunication)
+            => (stored == ExchangeAccountType.User
+                && target == ExchangeAccountType.OnlineMailbox)
+               || ((stored == ExchangeAccountType.User || stored == ExchangeAccountType.OnlineMailbox)
                    && (target == ExchangeAccountType.SharedMailbox
                        || target == ExchangeAccountType.RoomMailbox
                        || target == ExchangeAccountType.Equipment));
@@ -167,7 +167,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution
             // Comparison ignores case, so "User" or "SHARED" from a table row resolve the same as
             // the constants.
             if (string.Equals(mailboxType, MailboxTypeUser, StringComparison.OrdinalIgnoreCase))
-                return ExchangeAccountType.ExchangeOnlineCommunication;
+                return ExchangeAccountType.OnlineMailbox;
             if (string.Equals(mailboxType, MailboxTypeShared, StringComparison.OrdinalIgnoreCase))
                 return ExchangeAccountType.SharedMailbox;
             if (string.Equals(mailboxType, MailboxTypeRoom, StringComparison.OrdinalIgnoreCase))
@@ -189,8 +189,8 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution
         {
             // Only a freshly created ExchangeCommunication account qualifies; a licensed account
             // whose plan is disabled keeps its kind.
-            if (stored == ExchangeAccountType.ExchangeCommunication && exchangeOnlineLicenseAssigned && !exchangeOnlinePlanDisabled)
-                return ExchangeAccountType.ExchangeOnlineCommunication;
+            if (stored == ExchangeAccountType.User && exchangeOnlineLicenseAssigned && !exchangeOnlinePlanDisabled)
+                return ExchangeAccountType.OnlineMailbox;
             return null;
         }
 

@@ -219,14 +219,14 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         {
             // The item filter applies only to the organization view and to the converged Microsoft
             // 365 backup report type.
-            return _azureDataProvider.GetBackupReportEvents(BackupReportViewType.Organization, null, start, end, itemId, (int)BackupReportType.MicrosoftOfficeConvergedBackup, null, null);
+            return _azureDataProvider.GetBackupReportEvents(BackupReportViewType.Organization, null, start, end, itemId, (int)BackupReportType.Microsoft365Backup, null, null);
         }
 
         public DataTable GetM365BackupReportObjectsByDate(int itemId, DateTime date, int? result)
         {
             // The metric is left as Unknown, so only date, result, item and report type narrow the
             // objects.
-            return _azureDataProvider.GetBackupReportObjectsByDate(null, date, result, null, BackupReportMetric.Unknown, itemId, (int)BackupReportType.MicrosoftOfficeConvergedBackup, null, null);
+            return _azureDataProvider.GetBackupReportObjectsByDate(null, date, result, null, BackupReportMetric.None, itemId, (int)BackupReportType.Microsoft365Backup, null, null);
         }
 
         public DateTime? GetLatestAzureBackupReportDate(int? userId, int? actorId = null)

@@ -313,7 +313,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             // The password is owned by, created by and assigned to the package owner, with
             // creation and modification set to the same current instant.
             createCustomerResult.PasswordId = _passwordsController.Value.AddPassword(
-                description, isAuthorizationRequired, package.UserId, tags, LinkedItemType.Organization, _clock.GetCurrentInstant().ToDateTimeUtc(),
+                description, isAuthorizationRequired, package.UserId, tags, LinkedItemType.Customer, _clock.GetCurrentInstant().ToDateTimeUtc(),
                 _clock.GetCurrentInstant().ToDateTimeUtc(), package.UserId, package.UserId, createCustomerResult.Password, false);
         }
 

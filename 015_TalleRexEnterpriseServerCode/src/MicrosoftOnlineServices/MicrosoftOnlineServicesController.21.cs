@@ -430,7 +430,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
     private bool CheckOwnership(IntuneAgentlessDeviceProfile profile, string deviceOwnership)
     {
         // Ownership type Yes matches every device regardless of its recorded ownership.
-        if (profile.OwnershipType == IntuneDeviceOwnershipType.Yes)
+        if (profile.OwnershipType == IntuneDeviceOwnershipType.Both)
         {
             return true;
         }

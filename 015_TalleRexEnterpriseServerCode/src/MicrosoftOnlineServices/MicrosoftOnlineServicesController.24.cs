@@ -150,8 +150,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 profile = new TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.IntuneDevicesProfile
                 {
                     Name = "Exported",
-                    Platforms = IntuneSettingsPlatformType.Device.ToString(),
-                    Technologies = GetTechnologies(IntuneSettingsPlatformType.Device),
+                    Platforms = IntuneSettingsPlatformType.Windows.ToString(),
+                    Technologies = GetTechnologies(IntuneSettingsPlatformType.Windows),
                     Settings = await GetGraphIntuneSettings(settings)
                 };
             }
@@ -206,9 +206,9 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         /// </summary>
         private static string GetPlatform(IntuneAgentlessDeviceProfile profile) => profile.Platform switch
         {
-            IntuneSettingsPlatformType.DevicesForAndroid => "androidEnterprise",
-            IntuneSettingsPlatformType.DevicesForMac => "macOS",
-            IntuneSettingsPlatformType.DevicesForApple => "iOS",
+            IntuneSettingsPlatformType.Android => "androidEnterprise",
+            IntuneSettingsPlatformType.Mac => "macOS",
+            IntuneSettingsPlatformType.iOS => "iOS",
             _ => "windows10",
         };
 
@@ -217,8 +217,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         /// </summary>
         private static string GetTechnologies(IntuneSettingsPlatformType platformType) => platformType switch
         {
-            IntuneSettingsPlatformType.DevicesForApple => "appleRemoteManagement",
-            IntuneSettingsPlatformType.DevicesForAndroid => "android",
+            IntuneSettingsPlatformType.iOS => "appleRemoteManagement",
+            IntuneSettingsPlatformType.Android => "android",
             _ => "mdm",
         };
 

@@ -383,7 +383,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 return context.PstEDiscoverySearchRequests.Any(r =>
                     r.AccountId == accountId &&
                     (r.Status == (byte)(int)PstEDiscoveryStatusEnum.Pending ||
-                     r.Status == (byte)(int)PstEDiscoveryStatusEnum.InProgress));
+                     r.Status == (byte)(int)PstEDiscoveryStatusEnum.Running));
             }
         }
 

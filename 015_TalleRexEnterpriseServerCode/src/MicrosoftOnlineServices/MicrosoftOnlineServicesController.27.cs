@@ -253,7 +253,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 					Name = archiveName,
 					ArchivePath = resultPstPath,
 					Date = _clock.GetCurrentInstant().ToDateTimeUtc(),
-					Type = ExchangeAccountArchiveTypes.EDiscoveryResult,
+					Type = ExchangeAccountArchiveTypes.EDiscoverySearchResult,
 					Size = archiveSize ?? 0
 				});
 

@@ -627,7 +627,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     var domains = _organizationController.Value.GetOrganizationO365Domains(itemId);
                     foreach (var domain in domains)
                     {
-                        _dataProvider.UpdateDomainMosSettings(itemId, domain.DomainId, MosDomainTypes.Default, false);
+                        _dataProvider.UpdateDomainMosSettings(itemId, domain.DomainId, MosDomainTypes.None, false);
                     }
 
                     // This must run before the settings are cleared, because it needs TenantId and

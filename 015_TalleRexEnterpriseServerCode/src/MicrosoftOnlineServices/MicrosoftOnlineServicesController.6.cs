@@ -262,7 +262,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
         public bool IsIndirectPartner()
         {
-            return AzurePolicyParameters.Inst(_securityContext.User.EffectiveUserId, _userController.Value).PartnerType == CloudSolutionPartnerType.IndirectProvider;
+            return AzurePolicyParameters.Inst(_securityContext.User.EffectiveUserId, _userController.Value).PartnerType == CloudSolutionPartnerType.InDirect;
         }
 
         public PartnerBillingProfile GetPartnerBillingProfileFromServiceSettings(int packageId)

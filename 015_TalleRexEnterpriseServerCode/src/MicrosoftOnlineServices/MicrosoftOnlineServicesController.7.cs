@@ -517,7 +517,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             }
 
             //domain type should be defined
-            if (domain.MosDomainType == MosDomainTypes.Unknown)
+            if (domain.MosDomainType == MosDomainTypes.None)
                 return -3110;
 
             //onmicrosoft.com domain should be present

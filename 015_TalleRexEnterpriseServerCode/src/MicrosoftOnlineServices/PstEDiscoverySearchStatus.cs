@@ -6,7 +6,6 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
     public enum PstEDiscoverySearchStatus
     {
         Pending,
-        Running,
-        InProgress = Running
+        Running
     }
 }

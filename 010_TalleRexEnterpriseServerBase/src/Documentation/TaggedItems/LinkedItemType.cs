@@ -33,8 +33,6 @@ namespace TalleRex.EnterpriseServer.Base.Documentation.TaggedItems
         GalleryImage = 19,
         GalleryAudioOrVideo = 20,
         // The name the portal's notes screens use for Note.
-        Notes = Note,
-        // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa): an organization is the documentation's customer.
-        Organization = Customer
+        Notes = Note
     }
 }

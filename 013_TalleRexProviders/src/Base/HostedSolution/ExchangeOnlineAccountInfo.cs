@@ -89,10 +89,7 @@ namespace TalleRex.Providers.Base.HostedSolution
         OtherMailbox = 24,
         StrandedCloudOnly = 25,
         // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa): a directory-only (MSOL) user; nothing stores it, the sync only compares against it (next free number).
-        MsolUser = 26,
-        // 015 MailboxAccountTypeReconciler's names (s16mosa): an account without a mailbox (a user), and an Exchange Online user mailbox.
-        ExchangeCommunication = User,
-        ExchangeOnlineCommunication = OnlineMailbox
+        MsolUser = 26
     }
 
     #endregion

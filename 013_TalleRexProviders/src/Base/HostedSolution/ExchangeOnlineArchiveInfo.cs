@@ -66,8 +66,6 @@ namespace TalleRex.Providers.Base.HostedSolution
         /// Values start at one, so zero matches no archive type.
         /// </summary>
         Mailbox = 1,
-        EDiscoverySearchResult = 2,
-        // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa).
-        EDiscoveryResult = EDiscoverySearchResult
+        EDiscoverySearchResult = 2
     }
 }

@@ -19,8 +19,6 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups
         SqlInAzureVmDatabase,
         StorageAccount,
         ClassicStorageAccountFileShare,
-        M365,
-        // Name of another generation that 015's MicrosoftOnlineServicesController .14 uses (s16mosa): the converged Microsoft 365 backup.
-        MicrosoftOfficeConvergedBackup = Microsoft365Backup
+        M365
     }
 }
