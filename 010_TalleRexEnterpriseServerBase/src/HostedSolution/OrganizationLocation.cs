@@ -27,9 +27,5 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
 
         // The UKG (UltiPro) location code (018 Migration 4253's OrganizationLocations.LocationCode).
         public string LocationCode { get; set; }
-
-        // The location's country, which 015's MicrosoftOnlineServicesController .6 hands on as a new Entra user's usage
-        // location. No 018 column or procedure holds it, so it stays null (the provider's default applies) (s16mosa).
-        public string Country { get; set; }
     }
 }
