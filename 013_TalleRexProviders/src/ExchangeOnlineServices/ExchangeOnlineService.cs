@@ -77,10 +77,8 @@ namespace TalleRex.Providers.MicrosoftOnlineServices
         Custom,
         // A domain the organization uses with Office 365 (the domain settings page's choice besides None).
         O365,
-        // Names of another generation: a domain whose type is not (or no longer) set. 015's MicrosoftOnlineServicesController
-        // resets an unlinked domain to Default where 038's older copy sets Unknown; 041's domain grid reads Unknown (s16mosa, s16portal).
-        Default = None,
-        Unknown = None
+        // A domain of no known Office 365 type (041 ExchangeDomainNamesDataTable); no line gives its number: next free one (s16portal guess).
+        Unknown = 5
     }
 }
 
