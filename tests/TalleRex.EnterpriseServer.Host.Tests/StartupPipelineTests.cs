@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.TestHost;
+using Microsoft.Extensions.Hosting;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace TalleRex.EnterpriseServer.Host.Tests
+{
+    /// <summary>
+    /// The enterprise server as Program starts it: 023's Startup with its appsettings.json, every service
+    /// RegisterEsServices registers, its middleware and endpoints (no SQL Server here: no call below needs one).
+    /// </summary>
+    public class StartupPipelineTests
+    {
+        static async Task<IHost> StartAsync(string environment = "Production", string environmentSettings = null)
+        {
+            var root = Path.Combine(Path.GetTempPath(), "es-startup-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(root);
+            File.Copy(Path.Combine(AppContext.BaseDirectory, "appsettings.json"), Path.Combine(root, "appsettings.json"));
+            if (environmentSettings != null)
+                File.WriteAllText(Path.Combine(root, $"appsettings.{environment}.json"), environmentSettings);
+            return await new HostBuilder().ConfigureWebHost(web => web.UseTestServer()
+                .UseContentRoot(root).UseEnvironment(environment).UseStartup<Startup>()).StartAsync();
+        }
+
+        static StringContent Json(string json) => new StringContent(json, Encoding.UTF8, "application/json");
+
+        [Fact]
+        public async Task ServerInfoAndBothSwaggerDocumentsAnswer()
+        {
+            using var host = await StartAsync();
+            var client = host.GetTestClient();
+
+            var info = await client.GetAsync("/");
+            Assert.Equal(HttpStatusCode.OK, info.StatusCode);
+            Assert.Contains("TalleRex Enterprise Server", await info.Content.ReadAsStringAsync());
+
+            var v2 = JObject.Parse(await client.GetStringAsync("/swagger/v2/swagger.json"));
+            var automation = JObject.Parse(await client.GetStringAsync("/swagger/automation/swagger.json"));
+            var v2Paths = ((JObject)v2["paths"]).Properties().Select(p => p.Name).ToList();
+            Assert.Contains("/esUsers/GetUserByUsername", v2Paths);
+            // Each endpoint belongs to exactly one of the two documents.
+            Assert.Empty(((JObject)automation["paths"]).Properties().Select(p => p.Name).Intersect(v2Paths));
+        }
+
+        [Fact]
+        public async Task UnauthenticatedCallsToControllersAndMcpAreRefused()
+        {
+            using var host = await StartAsync();
+            var client = host.GetTestClient();
+
+            var call = await client.PostAsync("/esUsers/GetUserByUsername", Json("{\"username\":\"ann\"}"));
+            Assert.Equal(HttpStatusCode.Unauthorized, call.StatusCode);
+
+            var mcp = await client.PostAsync("/mcp", Json("{\"jsonrpc\":\"2.0\",\"id\":1,\"method\":\"tools/list\"}"));
+            Assert.Equal(HttpStatusCode.Unauthorized, mcp.StatusCode);
+            Assert.Contains("/.well-known/oauth-protected-resource", mcp.Headers.WwwAuthenticate.ToString());
+        }
+
+        [Fact]
+        public async Task AnAddressPastItsPerIpWindowGets429WithRetryAfter()
+        {
+            using var host = await StartAsync("RateLimited",
+                "{\"RateLimiting\":{\"PerIp\":{\"PermitLimit\":1,\"WindowSeconds\":60,\"QueueLimit\":0},\"RetryAfterSeconds\":7}}");
+            var client = host.GetTestClient();
+
+            Assert.Equal(HttpStatusCode.OK, (await client.GetAsync("/")).StatusCode);
+            var refused = await client.GetAsync("/");
+            Assert.Equal((HttpStatusCode)429, refused.StatusCode);
+            Assert.True(refused.Headers.Contains("Retry-After"));
+            Assert.Contains("RateLimitExceeded", await refused.Content.ReadAsStringAsync());
+        }
+    }
+}
