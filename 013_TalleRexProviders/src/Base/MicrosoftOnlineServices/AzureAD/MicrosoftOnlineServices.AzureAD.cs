@@ -567,12 +567,6 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD
         public IntuneDeviceProfilePresetValue[] Options { get; set; }
     }
 
-    /// <summary>A catalog option of a profile setting (SettingOption's JSON) with the child settings chosen under it.</summary>
-    public class IntuneDeviceProfilePresetValue : SettingOption
-    {
-        public List<IntuneDeviceProfileSetting> Children { get; set; }
-    }
-
     public class IntuneSettingInstance
     {
         public string SettingDefinitionId { get; set; }
