@@ -5,5 +5,14 @@ namespace TalleRex.Core.Server.Client
     /// </summary>
     public class CynedexStorageSpacesProxy : TalleRex.CoreEsToServerProxy.Proxy.StorageSpaceServices
     {
+        /// <summary>
+        /// The WebDAV portal's upload (esCynedexCloudFolders.UploadFile). The server agent's
+        /// StorageSpaceServices has no call that writes a file, so the upload is refused the way
+        /// the other proxies refuse calls the agent lacks.
+        /// </summary>
+        public void UploadFile(string fileServer, string uncPath, byte[] bytes)
+        {
+            throw new System.NotSupportedException("The server agent's StorageSpaceServices has no call that uploads a file.");
+        }
     }
 }

@@ -95,7 +95,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed()]
         public SystemFile GetEnterpriseFolderV2([OrgItemId] int itemId, string folderName, bool loadMappedDriveInfo, bool loadUsages, bool loadRules)
         {
-            return _enterpriseStorageController.GetFolder(itemId, folderName, loadMappedDriveInfo, loadUsages, loadRules);
+            return _enterpriseStorageController.GetFolder(itemId, folderName, loadMappedDriveInfo, loadUsages, loadRules, false);
         }
 
         [HttpPost]

@@ -66,7 +66,7 @@ public class esDomainRegistrarController(
             UserSettings.DEVICE_DOMAIN_REGISTRAR_POLICY);
         // Any environment other than Production reads the TEST setting names, so every
         // non-production value shares one set of stored credentials.
-        var isProd = env == DomainRegistrarEnv.Production;
+        var isProd = env == DomainRegistrarEnv.Prod;
 
         // The API URL always comes from the stored policy, even when the caller sent one, so only
         // the key and secret can be tested with new values. When the user has no stored policy,

@@ -275,7 +275,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [HttpPost]
         [PeerRolesSecurity.Access(PeerPerm.RequestDeviceDiagnostics)]
         public void SendLogs(string email, [PeerRolesSecurity.ParameterAttributes.DeviceId] int id,
-                             DiagnosticCollectionProfile profile = DiagnosticCollectionProfile.Minimal,
+                             DiagnosticCollectionProfile profile = DiagnosticCollectionProfile.AgentLogs,
                              bool generateDiagnosis = false,
                              string complaint = null,
                              int? ticketId = null)
@@ -287,7 +287,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [PeerRolesSecurity.Access(PeerPerm.RequestDeviceDiagnostics)]
         [AiExposed]
         public void RequestDeviceDiagnostics([PeerRolesSecurity.ParameterAttributes.DeviceId] int deviceId,
-                                             DiagnosticCollectionProfile profile = DiagnosticCollectionProfile.Complete,
+                                             DiagnosticCollectionProfile profile = DiagnosticCollectionProfile.Full,
                                              bool generateDiagnosis = true,
                                              string complaint = null,
                                              int? ticketId = null)
@@ -502,9 +502,9 @@ namespace TalleRex.EnterpriseServer.Controllers
         public DeviceSettings GetDeviceSettingsWithPolicies(
             [PeerRolesSecurity.ParameterAttributes.DeviceId] int deviceId)
         {
-            // returnReferences is fixed to true on this endpoint. GetDeviceSettings below calls a
+            // checkQuota is fixed to true on this endpoint. GetDeviceSettings below calls a
             // different method, which is the one without policies applied.
-            return _windowsAgentController.GetDeviceSettingsWithPolicies(deviceId, returnReferences: true);
+            return _windowsAgentController.GetDeviceSettingsWithPolicies(deviceId, checkQuota: true);
         }
 
         [HttpPost]
