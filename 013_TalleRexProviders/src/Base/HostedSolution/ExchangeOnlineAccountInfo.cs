@@ -37,7 +37,9 @@ namespace TalleRex.Providers.Base.HostedSolution
         // Archiving states 041 OrganizationUserArchives sets and reads while a scheduled archive runs; no line gives its number: next free one (s16portal guess).
         ArchivingOnpremise = 17,
         ArchivingOnline = 18,
-        ArchivingOnlineAndOnpremise = 19
+        ArchivingOnlineAndOnpremise = 19,
+        // CreateOrganizationUserTask's state of an account whose scheduled creation failed; no line gives its number: next free one (s16tasks guess).
+        Error = 20
     }
 
     #endregion
