@@ -15,6 +15,8 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling
         ONCE = OneTime,
         BiWeekly = 5,
         // 015's WindowsAgentController.16 names the daily schedule Day.
-        Day = Daily
+        Day = Daily,
+        // WindowsAgentPolicyReportTask's name of the schedule that runs once ("SaaS schedules run once").
+        SaaS = OneTime
     }
 }

@@ -204,7 +204,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                         // as a marker for no real logon.
                         var time = new DateTimeOffset(new DateTime(2000, 1, 1));
 
-                        var user = _userController.Value.GetUser(account.UserId);
+                        var user = _userController.Value.GetUser(_packageController.Value.GetPackage(account.PackageId).UserId);
 
                         disabledAccounts.Add(new FtpInfo
                         {

@@ -148,7 +148,7 @@ public class WindowsAgentPolicyReportManager(
             IntuneCreateDeviceGroup = settings[WinAgentSettingsKey.AzureDevicesGroupEnabled].BoolValue ?? false,
             IntuneDeviceOwnership = settings[WinAgentSettingsKey.IntuneDeviceOwnership].IntValue is { } deviceOwnership
                 ? ((DeviceOwnerTypeEnum)deviceOwnership).ToString()
-                : DeviceOwnerTypeEnum.NotSelected.ToString(),
+                : DeviceOwnerTypeEnum.Unknown.ToString(),
             LocalAdminEnabled = settings[WinAgentSettingsKey.DeviceLocalAdminEnabled].BoolValue ?? false,
             MicrosoftDefenderEnabled = settings[WinAgentSettingsKey.MicrosoftDefenderEnabled].BoolValue ?? false,
             TemplateName = template.Name
