@@ -304,7 +304,7 @@ public class ExportMailboxesTask : SchedulerTask
                             $"T{Thread.CurrentThread.ManagedThreadId:00}{(folderName.IsNullOrEmpty() ? "" : $"-{folderName}.")} {logLine}");
                         break;
                 }
-            }, isArchiveMailbox ? ExchangeOnlineMailboxType.Archive : ExchangeOnlineMailboxType.User, storePath);
+            }, isArchiveMailbox ? ExchangeOnlineMailboxType.Archive : ExchangeOnlineMailboxType.Main, storePath, false);
 
         if (!resultObject.IsSuccess)
         {
@@ -371,7 +371,7 @@ public class ExportMailboxesTask : SchedulerTask
         });
 
         resultDataHashTable["Archives"] = exchangeAccountArchives.Select(a =>
-            (a.ArchivePath, a.Name, $"{a.Size.GetValueOrDefault() / 1024d / 1024d:N0} Mb", $"{a.Date:g} (UTC)")).ToList();
+            (a.ArchivePath, a.Name, $"{a.Size / 1024d / 1024d:N0} Mb", $"{a.Date:g} (UTC)")).ToList();
 
         var bodyToSend = _packageController.Value.EvaluateTemplate(body, resultDataHashTable);
         var priority = archivedMailboxArchivePath.Priority;
