@@ -16,6 +16,7 @@ using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.HostedSolution;
 
 namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 {

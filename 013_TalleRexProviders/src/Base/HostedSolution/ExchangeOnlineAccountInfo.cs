@@ -39,7 +39,9 @@ namespace TalleRex.Providers.Base.HostedSolution
         ArchivingOnline = 18,
         ArchivingOnlineAndOnpremise = 19,
         // CreateOrganizationUserTask's state of an account whose scheduled creation failed; no line gives its number: next free one (s16tasks guess).
-        Error = 20
+        Error = 20,
+        // DisableMailboxTask's state of an account whose scheduled mailbox disabling failed; no line gives its number: next free one (s16tasks guess).
+        Disabled = 21
     }
 
     #endregion
