@@ -110,7 +110,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                         var serverName = schedulerComponent.Components.First().Name;
 
                         _taskManager.Write("Start updating " + serverName + " machine which has scheduler in new task. This task will be closed");
-                        var schedulerTask = _taskManager.StartTask("SYSTEM", "UPDATE_SERVER_WITH_SCHEDULER", 0, 0, schedulerId);
+                        var schedulerTask = _taskManager.StartTask("SYSTEM", "UPDATE_SERVER_WITH_SCHEDULER", 0, 0, schedulerId, 0, -1, new List<BackgroundTaskParameter>());
                         try
                         {
                             _taskManager.InitAsyncLocalGuid();
@@ -123,7 +123,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                             // An Azure scheduler host is updated through the Azure deploy path
                             // instead of DoUpgrade.
                             var btask = !schedulerComponent.IsAzure
-                                            ? _taskManager.CreateSubThreadTask(() => _systemController.Value.DoUpgrade(schedulerComponent.PrimaryServerId, serverName))
+                                            ? _taskManager.CreateSubThreadTask(() => _systemController.Value.DoUpgrade(schedulerComponent.PrimaryServerId, serverName, null))
                                             : _taskManager.CreateSubThreadTask(() => Base.System.AzureDeploy.Instance.Update(TalleRex.Providers.Base.OS.ServerTypes.Scheduler));
 
                             btask.Start();
