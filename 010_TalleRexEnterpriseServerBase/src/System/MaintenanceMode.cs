@@ -14,6 +14,9 @@ namespace TalleRex.EnterpriseServer.Base.System
         // and fully active.
         Disabled = Off,
         MaintenancePartial = On,
-        MaintenanceReady = Idle
+        MaintenanceReady = Idle,
+        // UpgradeServerByScheduledTimeTask's names: maintenance off, and on (it logs "Maintenance Mode - On").
+        None = Off,
+        MaintenanceInProgress = On
     }
 }

@@ -142,7 +142,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                     foreach (var machine in serverComponents.Where(m => m.PrimaryServerId != 0))
                     {
                         var serverName = machine.Components.First().Name;
-                        var serverTask = _taskManager.CreateSubThreadTask(() => _systemController.Value.DoUpgrade(machine.PrimaryServerId, serverName));
+                        var serverTask = _taskManager.CreateSubThreadTask(() => _systemController.Value.DoUpgrade(machine.PrimaryServerId, serverName, null));
                         serverTask.Start();
                         serverTasks.Add(serverTask);
                     }
@@ -169,7 +169,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                     {
                         var serverName = schedulerComponent.Components.First().Name;
                         _taskManager.Write("Start updating " + serverName + " machine which has scheduler");
-                        var schedulerTask = _taskManager.StartTask("SYSTEM", "UPDATE_SERVER_WITH_SCHEDULER", 0, 0, backgroundSchedulerId);
+                        var schedulerTask = _taskManager.StartTask("SYSTEM", "UPDATE_SERVER_WITH_SCHEDULER", 0, 0, backgroundSchedulerId, 0, -1, new List<BackgroundTaskParameter>());
                         try
                         {
                             _taskManager.InitAsyncLocalGuid();
@@ -178,7 +178,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                             // process is stopped during it, the finally block leaves maintenance
                             // mode alone.
                             _systemController.Value.SetIsSchedulerUpdating("1");
-                            var btask = _taskManager.CreateSubThreadTask(() => _systemController.Value.DoUpgrade(schedulerComponent.PrimaryServerId, serverName));
+                            var btask = _taskManager.CreateSubThreadTask(() => _systemController.Value.DoUpgrade(schedulerComponent.PrimaryServerId, serverName, null));
                             btask.Start();
                             Task.WaitAll(btask);
                         }
