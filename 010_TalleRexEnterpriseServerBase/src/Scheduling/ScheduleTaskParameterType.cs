@@ -18,8 +18,6 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling
         Bool = Boolean,
         Number = Integer,
         Int = Integer,
-        Int32 = Integer,
-        // CloudflareZoneActivationCheckTask's name of the plain text (string) type.
-        Text = String
+        Int32 = Integer
     }
 }

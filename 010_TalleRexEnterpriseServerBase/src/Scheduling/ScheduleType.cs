@@ -15,8 +15,6 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling
         ONCE = OneTime,
         BiWeekly = 5,
         // 015's WindowsAgentController.16 names the daily schedule Day.
-        Day = Daily,
-        // WindowsAgentPolicyReportTask's name of the schedule that runs once ("SaaS schedules run once").
-        SaaS = OneTime
+        Day = Daily
     }
 }

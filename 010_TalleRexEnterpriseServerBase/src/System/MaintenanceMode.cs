@@ -14,9 +14,6 @@ namespace TalleRex.EnterpriseServer.Base.System
         // and fully active.
         Disabled = Off,
         MaintenancePartial = On,
-        MaintenanceReady = Idle,
-        // UpgradeServerByScheduledTimeTask's names: maintenance off, and on (it logs "Maintenance Mode - On").
-        None = Off,
-        MaintenanceInProgress = On
+        MaintenanceReady = Idle
     }
 }

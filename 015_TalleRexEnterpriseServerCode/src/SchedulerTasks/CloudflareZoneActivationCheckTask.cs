@@ -175,7 +175,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                     },
                     new TalleRex.EnterpriseServer.Base.Scheduling.ScheduleTaskParameterInfo
                     {
-                        DataType = ScheduleTaskParameterType.Text,
+                        DataType = ScheduleTaskParameterType.String,
                         ParameterId = "DOMAIN_NAME",
                         ParameterValue = domainName
                     },

@@ -103,7 +103,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 
                 _taskManager.Write("Maintenance Mode - On");
 
-                _systemController.Value.SetMaintenanceMode(MaintenanceMode.MaintenanceInProgress);
+                _systemController.Value.SetMaintenanceMode(MaintenanceMode.On);
 
                 // Cleared again here so that a failure before the scheduler host upgrade does not
                 // leave the flag set, which would stop the finally block from restoring
@@ -216,7 +216,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 
                 _taskManager.Write("Maintenance Mode - Off");
 
-                _systemController.Value.SetMaintenanceMode(MaintenanceMode.None, machinesAlive, machinesNotAlive);
+                _systemController.Value.SetMaintenanceMode(MaintenanceMode.Off, machinesAlive, machinesNotAlive);
                 _systemController.Value.SetNeedUpdateDashboard("1");
                 maintenanceDisabled = true;
             }
@@ -239,10 +239,10 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                     try
                     {
                         if (_systemController.Value.GetIsSchedulerUpdating() != "1" &&
-                            _systemController.Value.GetMaintenanceMode() != MaintenanceMode.None)
+                            _systemController.Value.GetMaintenanceMode() != MaintenanceMode.Off)
                         {
                             _taskManager.Write("Restoring maintenance mode after abnormal task exit.");
-                            _systemController.Value.SetMaintenanceMode(MaintenanceMode.None);
+                            _systemController.Value.SetMaintenanceMode(MaintenanceMode.Off);
                             _systemController.Value.SetNeedUpdateDashboard("1");
                         }
                     }

@@ -137,7 +137,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
             {
                 // SaaS schedules run once. They are deleted after every outcome, including no
                 // data, errors and cancellation.
-                if (scheduleInfo.ScheduleType == ScheduleType.SaaS)
+                if (scheduleInfo.ScheduleType == ScheduleType.OneTime)
                     _schedulerController.Value.DeleteSchedule(scheduleInfo.ScheduleId);
 
                 _taskManager.Write("End WindowsAgentPolicyReportTask");
