@@ -394,6 +394,18 @@ namespace TalleRex.WebPortal.Code
     {
       return AddText(text, configuration, encodeText: isEncoded);
     }
+
+    /// <summary>
+    /// The isTruncated form the storage migration tables call: the text is cut to the cell's width (the
+    /// Bootstrap text-truncate class; no line names the class).
+    /// </summary>
+    public DataTableHelper AddText(string text, bool isTruncated, bool encodeText = true)
+    {
+      AddText(text, null, encodeText);
+      if (isTruncated)
+        this._items[this._items.Count - 1].CssClassBuilder.Append(" text-truncate");
+      return this;
+    }
   }
 
   /// <summary>

@@ -14,7 +14,6 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Constants = TalleRex.Portal.Code.Constants;
 
 namespace TalleRex.Portal.StorageSpaces
 {
