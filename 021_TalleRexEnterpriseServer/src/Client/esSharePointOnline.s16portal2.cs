@@ -20,5 +20,11 @@ namespace TalleRex.EnterpriseServer.Client
                 int.TryParse(result.ErrorCodes.First(), NumberStyles.Integer, CultureInfo.InvariantCulture, out errorCode);
             return result?.Value;
         }
+
+        // The one-argument form the site collection editor calls (it reads no details): withDetails false.
+        public SharePointOnlineSiteCollection[] GetAllSharePointOnlineSiteCollections(int itemId)
+        {
+            return GetAllSharePointOnlineSiteCollections(itemId, false);
+        }
     }
 }
