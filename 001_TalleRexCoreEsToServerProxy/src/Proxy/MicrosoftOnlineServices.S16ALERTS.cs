@@ -1,5 +1,4 @@
 using System;
-using TalleRex.Core.Common.Extensions;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor;
 using TalleRex.CoreEsToServerProxy.Proxy.Base;
@@ -12,17 +11,8 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
     /// </summary>
     public partial class MicrosoftOnlineServices : ServiceProxy
     {
-        public ActionGroupObject CreateOrUpdateAzureEmailActionGroup(OrganizationO365Settings o365Settings, string resourceGroup, string locationForNewResourceGroup, ActionGroupObject actionGroup)
-        {
-            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<ActionGroupObject, object>(EnviromentHelper.CreateOrUpdateAzureEmailActionGroup, new { o365Settings, resourceGroup, locationForNewResourceGroup, actionGroup }));
-
-            if (!result.IsSuccess)
-            {
-                throw new Exception(result.Error);
-            }
-
-            return result.Data;
-        }
+        public ActionGroupObject CreateOrUpdateAzureEmailActionGroup(OrganizationO365Settings o365Settings, string resourceGroup, string locationForNewResourceGroup, ActionGroupObject actionGroup) =>
+            Post<ActionGroupObject>(EnviromentHelper.CreateOrUpdateAzureEmailActionGroup, new { o365Settings, resourceGroup, locationForNewResourceGroup, actionGroup });
 
         /// <summary>
         /// The agent sets one level and one status per rule (none listed: All); an activity log alert holds no query, so
