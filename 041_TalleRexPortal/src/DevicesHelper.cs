@@ -22,7 +22,7 @@ namespace TalleRex.Portal
 	/// filter and builds device links. An instance keeps the last fetched list, so the paged call
 	/// and the count call must run on the same instance, in that order.
 	/// </summary>
-	public class DevicesHelper
+	public partial class DevicesHelper
 	{
 		private DeviceInfo[] _notDeletedDevices;
 

@@ -54,6 +54,9 @@ namespace TalleRex.EnterpriseServer.Base.Servers
         VpsExternalNetwork1 = 13,
         OrganizationIP = 14,
         // The pool 041 LocationEditIPAddress saves an edited location address under; no line gives its number: next free one (s16portal guess).
-        Vpsexternal = 15
+        Vpsexternal = 15,
+        // The pool 041 AllLocationsIPAddressesAddNew adds and allocates location addresses in: the location pool, whose
+        // grid (LocationIPAddressesHelper) lists what that screen adds.
+        ExchangeExternal = LocationIPAddresses
     }
 }

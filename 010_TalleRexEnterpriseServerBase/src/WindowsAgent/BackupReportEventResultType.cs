@@ -9,6 +9,8 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         Success = 0,
         Warning = 1,
         Error = 2,
-        NotSeen = 3
+        NotSeen = 3,
+        // 041 BackupReport's name for an event whose backup was not seen.
+        Missed = NotSeen
     }
 }

@@ -17,6 +17,11 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         DbConnection = ConnectError,
         License = LicenseError,
         // The Azure backup report's metric (MicrosoftOnlineServicesController.59): every backup item, whatever its state.
-        TotalBackupItems = 6
+        TotalBackupItems = 6,
+        // The names 041's backup report screens give the same metrics.
+        DbConnectionError = ConnectError,
+        ConnectErrors = ConnectError,
+        LicenseErrors = LicenseError,
+        NotSeenVms = NotSeen
     }
 }

@@ -15,6 +15,13 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         // The name WindowsAgentDataProvider gives the per-VM view.
         Vm = VM,
         // Name of another generation that 015's MicrosoftOnlineServicesController .14 uses (s16mosa): one organization's items (next free number).
-        Organization = 3
+        Organization = 3,
+        // The names 041's backup report screens give the views: Overview is the page's default view (VM, "the default
+        // view"), Backup the per-VM results, ReplicaJob the per-category view (its filter lists the object categories),
+        // BackupJob the job view.
+        Overview = VM,
+        Backup = VM,
+        ReplicaJob = Category,
+        BackupJob = Job
     }
 }

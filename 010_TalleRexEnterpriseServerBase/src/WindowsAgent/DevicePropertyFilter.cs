@@ -14,6 +14,12 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         AzureAdMigrationStatus = 6,
         // The names ESDeviceInfoHelper gives the two address filters.
         FilterIpvV4 = ExternalIPv4,
-        FilterIpvV6 = ExternalIPv6
+        FilterIpvV6 = ExternalIPv6,
+        // The names the portal's device filter (041 DevicesHelper, DeviceInfoHelper) gives the same filters.
+        None = All,
+        ExternalIpAddress = ExternalIPv4,
+        ExternalIp = ExternalIPv4,
+        PublicIpAddress = ExternalIPv6,
+        ExternalIpV6 = ExternalIPv6
     }
 }

@@ -4,8 +4,8 @@ using TalleRex.Base.BaseProxy.Helpers;
 namespace TalleRex.EnterpriseServer.Client
 {
     /// <summary>
-    /// The device group actions of the portal (DeviceActions): send a device's logs, unmap and remap its drives,
-    /// each posted to the enterprise server's esWindowsAgent action of that name.
+    /// The device group actions of the portal (DeviceActions): send a device's logs (its unmap and remap
+    /// drives calls are esWindowsAgent.6's), posted to the enterprise server's esWindowsAgent action of that name.
     /// </summary>
     public partial class esWindowsAgent : ServiceProxy
     {
@@ -15,18 +15,6 @@ namespace TalleRex.EnterpriseServer.Client
         public void SendLogs(int id)
         {
             var raw = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esWindowsAgent/SendLogs"), new { email = (string)null, id = id }));
-            if (!raw.IsSuccess) throw raw.GetException();
-        }
-
-        public void UnmapDrives(int id)
-        {
-            var raw = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esWindowsAgent/UnmapDrives"), id));
-            if (!raw.IsSuccess) throw raw.GetException();
-        }
-
-        public void RemapDrives(int id)
-        {
-            var raw = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esWindowsAgent/RemapDrives"), id));
             if (!raw.IsSuccess) throw raw.GetException();
         }
     }

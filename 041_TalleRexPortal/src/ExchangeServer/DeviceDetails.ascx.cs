@@ -20,6 +20,7 @@ using TalleRex.Portal.UserControls;
 using TalleRex.Providers.WinAgent;
 using TalleRex.Providers.WinAgent.Commands;
 using TalleRex.Providers.WinAgent.Infos;
+using WinAgentSettings = TalleRex.EnterpriseServer.Base.WindowsAgent.WinAgentSettings;
 
 namespace TalleRex.Portal.ExchangeServer
 {

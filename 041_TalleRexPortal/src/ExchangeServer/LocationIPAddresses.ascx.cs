@@ -24,7 +24,6 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using ElementType = TalleRex.EnterpriseServer.Base.Documentation.Documentation_Templates.ElementType;
 
 namespace TalleRex.Portal.ExchangeServer
 {

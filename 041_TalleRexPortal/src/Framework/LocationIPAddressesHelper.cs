@@ -60,5 +60,26 @@ namespace TalleRex.Portal
                 };
             }).ToArray();
         }
+
+        /// <summary>
+        /// The addresses a location can be given (the allocation screens' picker, and the count of addresses not yet
+        /// at a location): the external addresses the organization's devices report outside its locations, once each.
+        /// </summary>
+        public List<IPAddressDdlModel> GetAllIPAddressesForAllocateDdl(int packageId, int itemId)
+        {
+            var addresses = ES.Services.Servers.GetUnallocatedIPAddressesCommentsWithDevicesInfo(itemId, false) ?? new LocationsIPAddressesDeviceInfo[0];
+            return addresses.Where(a => !string.IsNullOrEmpty(a.ExternalIP)).Select(a => a.ExternalIP.Trim()).Distinct()
+                .Select(ip => new IPAddressDdlModel { ExternalIp = ip, AddressId = ip, Type = IPAddressDdlType.Device }).ToList();
+        }
+
+        /// <summary>
+        /// Moves the organization's devices whose external address is one of these to the location (null: no location),
+        /// as an address-based placement, not a user's choice (UpdateDeviceOrgLocationById's setLocationByUser off).
+        /// </summary>
+        public void UpdateDeviceOrgLocationForIPAddresses(string[] externalIPs, int? organizationLocationId)
+        {
+            foreach (var deviceId in DevicesHelper.GetDeviceIdsByIPAddresses(PanelRequest.ItemID, externalIPs))
+                ES.Services.WindowsAgent.UpdateDeviceOrgLocationById(deviceId, organizationLocationId, false);
+        }
     }
 }

@@ -325,5 +325,11 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Base
         /// </summary>
         public bool DiagnosticsAutoEscalateFull { get; set; }
 
+        // The organization's own ScreenConnect host and credentials, which 041's ScreenConnectHelper reads before the
+        // policy's (WinAgentSettingsKey.ScreenConnectUrl/UserName/Password); 013's copy of this class holds the same three.
+        public string ScreenConnectUrl { get; set; }
+        public string ScreenConnectUserName { get; set; }
+        public string ScreenConnectPassword { get; set; }
+
     }
 }

@@ -118,7 +118,11 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics
         Standard = 1,
         Full = 2,
         /// <summary>The profile that the server's SendLogs uses by default.</summary>
-        Screenshot = 3
+        Screenshot = 3,
+        // The names 021's esWindowsAgent.6 gives the profiles: Complete is Full (as 023 reads it); Quick, the lighter
+        // diagnostics request, taken as Standard (no line gives it).
+        Complete = Full,
+        Quick = Standard
     }
 
     /// <summary>

@@ -32,5 +32,8 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.ScreenConnect
                 return _sessions ?? (_sessions = _interface.GetSessions(Name, CategoryType));
             }
         }
+
+        // The name the host client's callers (041 ScreenConnectHelper, 027 ScreenConnectIntegration) read the sessions under.
+        public List<SCHostSession> sessions => Sessions;
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the ScreenConnect host API client (SCHostInterface/SCHostSession), which no folder holds: a ScreenConnect
 // server commands other machines and is not rebuilt here. The client keeps its host address and credentials; every
 // request to the host fails as an unreachable host would (InvalidOperationException), so callers take their own failure
-// paths (WindowsAgentController's "ScreenConnect" session and clean-up steps). Only the members 015 calls.
+// paths (WindowsAgentController's "ScreenConnect" session and clean-up steps). Only the members 015 and the portal (041) call.
 using System;
 using System.Collections.Generic;
 
@@ -29,6 +29,9 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.ScreenConnect
 
         /// <summary>The sessions of one category (SCHostCategory.Sessions).</summary>
         public List<SCHostSession> GetSessions(string categoryName, int categoryType) => throw Unreachable();
+
+        /// <summary>The host's session categories with their sessions (the portal's ScreenConnect session list).</summary>
+        public List<SCHostCategory> access => throw Unreachable();
 
         internal Exception Unreachable() =>
             new InvalidOperationException($"The ScreenConnect host {Url} cannot be reached from this server.");
@@ -64,6 +67,16 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.ScreenConnect
 
         /// <summary>A host link that opens the session, valid for the given number of seconds.</summary>
         public string GetHostPass(int validSeconds) => throw _host.Unreachable();
+
+        /// <summary>Whether a guest (the device's client) is connected to the session.</summary>
+        public bool GuestConnected { get; internal set; }
+
+        /// <summary>The host's sign-in address and form fields, and the address that opens the session (041 DeviceScreenConnect).</summary>
+        public string GetAuthorizeURL() => throw _host.Unreachable();
+
+        public IDictionary<string, string> GetAuthorizePostParameters() => throw _host.Unreachable();
+
+        public string GetLaunchURL() => throw _host.Unreachable();
     }
 
     /// <summary>A session's details: its guest and host connections.</summary>

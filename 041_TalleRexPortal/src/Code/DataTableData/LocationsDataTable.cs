@@ -34,7 +34,7 @@ namespace TalleRex.Portal.Code.DataTableData
             rows);
         }
 
-        private IEnumerable<PageDataTableRowModel> Map(global::TalleRex.Providers.HostedSolution.OrganizationLocation[] table, LocationsFilter filter)
+        private IEnumerable<PageDataTableRowModel> Map(global::TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationLocation[] table, LocationsFilter filter)
         {
             var list = new List<PageDataTableRowModel>();
 

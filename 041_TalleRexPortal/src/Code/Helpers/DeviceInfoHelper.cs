@@ -14,7 +14,6 @@ using TalleRex.Providers.WinAgent;
 using TalleRex.Providers.WinAgent.Infos;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using DriverInfo = TalleRex.EnterpriseServer.Base.WindowsAgent.DriverInfo;
 
 namespace TalleRex.Portal.Code.Helpers
 {
@@ -617,7 +616,7 @@ namespace TalleRex.Portal.Code.Helpers
             }
         }
 
-        public bool AllowScreenConnect(DateTime lastHeartBeat, OrganizationDeviceSettings settings)
+        public bool AllowScreenConnect(DateTime lastHeartBeat, OrganizationDeviceSettings settings = null)
         {
             try
             {

@@ -41,7 +41,7 @@ namespace TalleRex.Portal.Code.Helpers
             }
         }
 
-        public static string FormatForDisplaying(string phone, string counrtyCode)
+        public static string FormatForDisplaying(this string phone, string counrtyCode)
         {
             var phoneUtil = PhoneNumbers.PhoneNumberUtil.GetInstance();
 

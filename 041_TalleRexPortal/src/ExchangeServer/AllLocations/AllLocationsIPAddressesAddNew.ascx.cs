@@ -14,7 +14,7 @@ namespace TalleRex.Portal.ExchangeServer.AllLocations
             // Binding only on the first load keeps the location chosen before a postback.
             if (IsPostBack) return;
 
-            locationAddExternalIPAddressPageTitle.TitlePage = TalleRex.WebPortal.DefaultPage.GetLocalizedModuleTitle("AddLocationIPAddress");
+            locationAddExternalIPAddressPageTitle.TitlePage = DefaultPage.GetLocalizedModuleTitle("AddLocationIPAddress");
             locationAddExternalIPAddressPageTitle.VisibleActionIcon = TalleRex.Portal.UserControls.ActionIconTypes.Add;
 
             var organizationLocations = ES.Services.Organizations.GetOrganizationLocationsFromDb(PanelRequest.ItemID, false)

@@ -56,7 +56,7 @@ namespace TalleRex.Portal.ExchangeServer.AllLocations
 			if (!IsPostBack)
 			{
 				locationAllocateExternalIPAddressPageTitle.TitlePage = DefaultPage.GetLocalizedModuleTitle("AllLocationsAllocateIPAddresses");
-				locationAllocateExternalIPAddressPageTitle.VisibleActionIcon = UserControls.ActionIconTypes.Add;
+				locationAllocateExternalIPAddressPageTitle.VisibleActionIcon = global::TalleRex.Portal.UserControls.ActionIconTypes.Add;
 
 				BindData();
 			}
@@ -83,7 +83,7 @@ namespace TalleRex.Portal.ExchangeServer.AllLocations
 
 			var locations = ES.Services.Organizations.GetOrganizationLocationsFromDb(PanelRequest.ItemID, false).OrderBy(x => x.LocationName).ToList();
 			// The placeholder's Id 0 must stay equal to the "no selection" value of LocationId.
-			locations.Insert(0, new Providers.HostedSolution.OrganizationLocation
+			locations.Insert(0, new global::TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationLocation
 			{
 				LocationName = "-- Select --",
 				Id = 0

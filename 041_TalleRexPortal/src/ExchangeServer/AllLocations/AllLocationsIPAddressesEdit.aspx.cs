@@ -112,7 +112,7 @@ namespace TalleRex.Portal.ExchangeServer.AllLocations
 				txtComments.Text = address.Comments;
 
 				//Location
-				int locationId = ES.Services.WindowsAgent.GetLocationByIPAddress(address.ExternalIP);
+				int locationId = ES.Services.WindowsAgent.GetLocationByIPAddress(address.ExternalIP, PanelRequest.ItemID);
 				// Only a positive id is preselected. Otherwise the placeholder stays selected and
 				// CurrentLocationId stays 0.
 				if (locationId > 0)

@@ -20,7 +20,7 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
     {
         protected UpdatePanel tblDeviceProperties;
         protected HtmlGenericControl ddl;
-        protected TalleRex.Portal.SkinControls.Bootstrap.BootstrapMenu BootstrapMenu1;
+        protected TalleRex.Portal.SkinControls.Bootstrap.SmartAdminMenu BootstrapMenu1;
         protected HtmlInputHidden uiError;
         protected HtmlInputHidden hdMenuSelectedValue;
         protected Button btnRefresh;
