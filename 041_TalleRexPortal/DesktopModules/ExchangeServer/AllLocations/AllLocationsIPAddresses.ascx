@@ -1,0 +1,17 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.AllLocations.AllLocationsIPAddresses" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<uc:CynedexDataTable ID="allLocationsIPAddressesDataTable" runat="server" />
+<asp:Localize ID="Localize2" runat="server" />
+<tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
+<tr:SimpleButton ID="btnAddItem" runat="server" OnClick="btnAddItem_Click" />
+<tr:SimpleButton ID="btnAllocateAddress" runat="server" OnClick="btnAllocateAddress_Click" />
+<tr:SimpleButton ID="btnDeallocateAddresses" runat="server" OnClick="btnDeallocateAddresses_Click" />
+<tr:SimpleButton ID="btnDeleteSelected" runat="server" OnClick="btnDeleteSelected_Click" />
+<tr:BootstrapDropDownList ID="filterDdlLocation" runat="server" />
+<tr:SimpleButton ID="btnDownloadReport" runat="server" OnClick="btnDownloadReport_Click" />
+<tr:SimpleButton ID="btnUnallocatedIPAddresses" runat="server" OnClick="btnUnallocatedIPAddresses_Click" />

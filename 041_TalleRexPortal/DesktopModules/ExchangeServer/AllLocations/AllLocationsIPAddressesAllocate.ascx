@@ -1,0 +1,15 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.AllLocations.AllLocationsIPAddressesAllocate" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:PageTitleControl ID="locationAllocateExternalIPAddressPageTitle" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<asp:ValidationSummary ID="validatorsSummary" runat="server" />
+<div id="ErrorMessagesList" runat="server"></div>
+<div id="EmptyAddressesMessage" runat="server"></div>
+<asp:Localize ID="locNotEnoughAddresses" runat="server" Text="Not Enough Addresses" />
+<asp:UpdatePanel ID="AddressesTable" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<tr:IPAddressesDropDownList ID="ipAddressesSelector" runat="server" />
+<asp:Localize ID="lblLocation" runat="server" Text="Location" />
+<tr:BootstrapDropDownList ID="ddlLocation" runat="server" />
+<tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />

@@ -1,0 +1,17 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.LocationIPAddresses" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="DocumentationTabs" Src="~/DesktopModules/Documentation/Notes/DocumentationTabs.ascx" %>
+<%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:PageTitleControl ID="locationExternalIPAddressesPageTitle" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<uc:DocumentationTabs ID="tabs" runat="server" />
+<uc:CynedexDataTable ID="TableIPAddresses" runat="server" />
+<asp:Localize ID="Localize1" runat="server" />
+<tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
+<asp:HiddenField ID="LocationId" runat="server" />
+<asp:HiddenField ID="PoolValue" runat="server" />
+<asp:HiddenField ID="AllocateAddressesControlValue" runat="server" />
+<tr:SimpleButton ID="btnAddItem" runat="server" OnClick="btnAddItem_Click" />
+<tr:SimpleButton ID="btnAllocateAddress" runat="server" />
+<tr:SimpleButton ID="btnDeallocateAddresses" runat="server" />
