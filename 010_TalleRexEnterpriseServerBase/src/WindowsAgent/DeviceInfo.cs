@@ -80,5 +80,12 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         }
         // Whether the device's user is an Azure AD account (WindowsAgentController .14's report check).
         public bool DeviceUserIsAzureAd { get; set; }
+        // The device grids' flags (041 DevicesDataTable, DevicesGridDataTable, DeviceDetails), read from the device's settings
+        // and its IoT hub registration (IoTName).
+        public bool AdSyncEnabled => DeviceSettings?.AdEnabled == true;
+        public bool VeeamEnabled => DeviceSettings?.VeeamEnabled == true;
+        public bool? VeeamLastConnectResult => DeviceSettings?.VeeamLastConnectResult;
+        public string VeeamLastConnectMessage => DeviceSettings?.VeeamLastConnectMessage;
+        public bool IoTEnabled => !string.IsNullOrEmpty(IoTName);
     }
 }

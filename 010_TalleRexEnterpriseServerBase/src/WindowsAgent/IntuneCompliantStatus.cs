@@ -11,5 +11,9 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         // Intune's grace period and not-yet-evaluated states (WindowsAgentController .14's report checks).
         Grace = 3,
         NotEvaluated = 4,
+        // The names 041's device grids give the states: joined and compliant, and not joined (no state).
+        IntuneCompliant = Compliant,
+        IntuneNotJoined = NotAvailable,
+        IntuneDisabled = NotAvailable,
     }
 }

@@ -27,7 +27,7 @@ namespace TalleRex.Portal.ExchangeServer
         /// Settings are fetched once per device GUID per request, so status and tooltip for the
         /// same device share one service call. A null result is cached as well.
         /// </summary>
-        private TalleRex.Providers.WinAgent.OrganizationDeviceSettings GetOrganizationDeviceSettings(DeviceInfo device)
+        private OrganizationDeviceSettings GetOrganizationDeviceSettings(DeviceInfo device)
         {
             if (!_settingsCache.ContainsKey(device.Guid))
             {
@@ -83,7 +83,7 @@ namespace TalleRex.Portal.ExchangeServer
             }
         }
 
-        private Dictionary<Guid, TalleRex.Providers.WinAgent.OrganizationDeviceSettings> _settingsCache = new Dictionary<Guid, TalleRex.Providers.WinAgent.OrganizationDeviceSettings>();
+        private Dictionary<Guid, OrganizationDeviceSettings> _settingsCache = new Dictionary<Guid, OrganizationDeviceSettings>();
 
         public string GetDeviceStatus(DeviceInfo device)
         {

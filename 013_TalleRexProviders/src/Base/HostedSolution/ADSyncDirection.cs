@@ -7,6 +7,8 @@ namespace TalleRex.Providers.Base.HostedSolution
         /// </summary>
         PanelIsMaster = 0,
         RemoteADIsMaster = 1,
-        Bidirectional = 2
+        Bidirectional = 2,
+        // 041 DevicesRemoteUsers' name for the direction shown when no setting exists, i.e. the unset value above (guess: no line says more).
+        ToCRM = PanelIsMaster
     }
 }

@@ -1,0 +1,23 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.DevicesGrid" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="DownloadAgentLink" Src="~/DesktopModules/ExchangeServer/UserControls/DownloadAgentLink.ascx" %>
+<%@ Register TagPrefix="uc" TagName="LocationSelector" Src="~/DesktopModules/ExchangeServer/UserControls/LocationSelector.ascx" %>
+<%@ Register TagPrefix="html" Namespace="System.Web.UI.HtmlControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<uc:CynedexDataTable ID="DevicesGridDataTable" runat="server" />
+<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
+<tr:SimpleButton ID="btnMissingUpdatesReport" runat="server" />
+<uc:DownloadAgentLink ID="hypDownloadAgent" runat="server" />
+<tr:BootstrapDropDownList ID="DeviceStatus" runat="server" />
+<tr:BootstrapDropDownList ID="ddlGridCustomers" runat="server" />
+<tr:SimpleCheckBox ID="chkOnlineOnly" runat="server" />
+<uc:LocationSelector ID="OrganizationLocationId" runat="server" />
+<html:HtmlIframe ID="iframeScreenConnect" runat="server" />
+<asp:HiddenField ID="hdnDeviceId" runat="server" />
+<asp:TextBox ID="txtFriendlyName" runat="server" />
+<tr:SimpleButton ID="btnSetFriendlyName" runat="server" OnClick="btnSetFriendlyName_Click" />

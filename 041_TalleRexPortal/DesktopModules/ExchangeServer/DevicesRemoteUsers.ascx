@@ -1,0 +1,28 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.DevicesRemoteUsers" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="RemoteAdImport" Src="~/DesktopModules/ExchangeServer/UserControls/RemoteAdImport.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<asp:Image ID="Image1" runat="server" />
+<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locSyncDirection" runat="server" Text="Sync Direction" />
+<asp:HyperLink ID="lnkSyncDirection" runat="server" />
+<asp:Label ID="lblEmptyDevices" runat="server" Text="Empty Devices" />
+<div id="divTabs" runat="server"></div>
+<asp:Repeater ID="deviceTabsRepeater" runat="server" />
+<div id="divTabContent" runat="server"></div>
+<uc:RemoteAdImport ID="RemoteImport" runat="server" />
+<tr:BootstrapDropDownList ID="ddlDeviceCommands" runat="server" />
+<asp:Button ID="btnApply" runat="server" OnClick="btnApply_Click" />
+<tr:BootstrapDropDownList ID="ddlItemsPerPage" runat="server" OnSelectedIndexChanged="ddlItemsPerPage_SelectedIndexChanged" AutoPostBack="true" />
+<tr:SearchBox ID="searchBox" runat="server" />
+<asp:GridView ID="gvRemoteUsers" runat="server" />
+<asp:ObjectDataSource ID="odsRemoteUsers" runat="server" />
+<asp:Button ID="btnSave" runat="server" />
+<asp:HiddenField ID="hdnShowCreateNewModel" runat="server" />
+<tr:BootstrapDropDownList ID="ddlDomains" runat="server" />
+<div id="rowServiceLevel" runat="server"></div>
+<tr:BootstrapDropDownList ID="ddlServiceLevels" runat="server" />
+<asp:Button ID="btnAddNew" runat="server" />

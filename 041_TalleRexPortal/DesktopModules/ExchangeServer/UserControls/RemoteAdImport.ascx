@@ -1,0 +1,9 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.UserControls.RemoteAdImport" %>
+<asp:Button ID="btnImport" runat="server" OnClick="btnImport_Click" />
+<asp:ModalPopupExtender ID="Modal" runat="server" />
+<asp:Button ID="btnImportUsersFake" runat="server" />
+<asp:Panel ID="UsersImportPanel" runat="server" />
+<asp:Localize ID="headerImportUsers" runat="server" />
+<asp:GridView ID="gvImport" runat="server" />
+<asp:Button ID="btnModalImport" runat="server" OnClick="btnModalImport_Click" />
+<asp:Button ID="btnModalCancel" runat="server" />
