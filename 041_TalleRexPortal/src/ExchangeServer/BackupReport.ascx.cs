@@ -261,7 +261,7 @@ namespace TalleRex.Portal.ExchangeServer
                                     new DataTableHelper()
                                         .AddText(o["CompanyName"].ToString())
                                         .Build(),
-                                    new DataTableHelper().AddIcon("fa fa-circle", (DevicesHelper.IsDeviceOnline((DateTime)o["LastHeartbeat"]) ? "green" : "red") , configure: ttp =>
+                                    new DataTableHelper().AddIcon("fa fa-circle", (DevicesHelper.IsDeviceOnline((DateTime)o["LastHeartbeat"]) ? "green" : "red") , configuration: ttp =>
                                         ttp.WithTooltip(String.Format(DevicesHelper.IsDeviceOnline((DateTime)o["LastHeartbeat"]) ? "Online , last check-in: {0}" : "Offline, last seen: {0}", o["LastHeartbeat"]))
                                         )
                                         .AddNbsp()

@@ -11,6 +11,7 @@ namespace TalleRex.Portal.Code.DataTableData
     using global::TalleRex.Providers.WinAgent;
     using global::TalleRex.WebPortal.Models;
     using global::TalleRex.WebPortal.Models.Filters;
+    using OrganizationDeviceSettings = global::TalleRex.EnterpriseServer.Base.WindowsAgent.Base.OrganizationDeviceSettings;
 
     /// <summary>
     /// Builds one page of the managed-devices table. Each device becomes a row whose cells are

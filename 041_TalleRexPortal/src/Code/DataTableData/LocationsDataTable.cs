@@ -25,7 +25,7 @@ namespace TalleRex.Portal.Code.DataTableData
 
             // The whole list is sized as one page of the full count, while the page number is
             // taken from the filter.
-            return new TalleRex.WebPortal.Models.PageDataTableModel(new PageDataTabelPagingModel
+            return new global::TalleRex.WebPortal.Models.PageDataTableModel(new PageDataTabelPagingModel
             {
                 TotalItems = count,
                 Page = filter.Page,
@@ -42,7 +42,7 @@ namespace TalleRex.Portal.Code.DataTableData
 
             foreach (var tableRow in table)
             {
-                var row = new TalleRex.WebPortal.Models.PageDataTableRowModel();
+                var row = new global::TalleRex.WebPortal.Models.PageDataTableRowModel();
 
                 // A location without a name shows the shared default-location text, so the link
                 // always has a caption.

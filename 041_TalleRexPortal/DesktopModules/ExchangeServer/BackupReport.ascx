@@ -1,0 +1,21 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.BackupReport" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
+<%@ Register TagPrefix="html" Namespace="System.Web.UI.HtmlControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<div id="divTitle" runat="server"></div>
+<asp:Image ID="Image1" runat="server" />
+<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<div id="divCustomerFilter" runat="server"></div>
+<asp:LinkButton ID="lnkLicenseError" runat="server" />
+<asp:LinkButton ID="lnkOfflineDivices" runat="server" />
+<asp:LinkButton ID="lnkConnectErrorDevices" runat="server" />
+<asp:LinkButton ID="lnkLowSpaceError" runat="server" />
+<asp:Label ID="lblNotSeenVms" runat="server" Text="Not Seen Vms" />
+<asp:LinkButton ID="lnkNotSeenVms" runat="server" />
+<asp:TextBox ID="txtEmailAddress" runat="server" />
+<uc:CynedexDataTable ID="tableMetricDetails" runat="server" />
+<asp:HiddenField ID="hdnUserId" runat="server" />
+<html:HtmlIframe ID="iframeScreenConnect" runat="server" />
