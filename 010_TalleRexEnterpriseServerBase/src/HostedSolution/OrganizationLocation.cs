@@ -2,6 +2,8 @@ using System;
 
 namespace TalleRex.EnterpriseServer.Base.HostedSolution
 {
+    // Serializable: the location screens keep the list in the view state (041 AllLocationsIPAddresses, AllLocationsIPAddressesAllocate).
+    [Serializable]
     public class OrganizationLocation
     {
         public int Id { get; set; }

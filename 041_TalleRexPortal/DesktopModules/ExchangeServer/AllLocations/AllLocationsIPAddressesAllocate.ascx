@@ -10,6 +10,6 @@
 <asp:UpdatePanel ID="AddressesTable" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <tr:IPAddressesDropDownList ID="ipAddressesSelector" runat="server" />
 <asp:Localize ID="lblLocation" runat="server" Text="Location" />
-<tr:BootstrapDropDownList ID="ddlLocation" runat="server" />
+<tr:BootstrapDropDownList ID="ddlLocation" runat="server" DataTextField="LocationName" DataValueField="Id" />
 <tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
 <tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />

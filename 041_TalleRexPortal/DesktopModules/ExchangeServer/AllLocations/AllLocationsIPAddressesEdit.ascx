@@ -5,7 +5,7 @@
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:ValidationSummary ID="validatorsSummary" runat="server" />
 <asp:Localize ID="lblLocation" runat="server" Text="Location" />
-<tr:BootstrapDropDownList ID="ddlLocation" runat="server" />
+<tr:BootstrapDropDownList ID="ddlLocation" runat="server" DataTextField="LocationName" DataValueField="Id" />
 <asp:CompareValidator ID="valCompareLocation" runat="server" ControlToValidate="txtComments" Operator="DataTypeCheck" Type="String" />
 <div id="ExternalRow" runat="server"></div>
 <asp:Localize ID="lblExternalIP" runat="server" Text="External IP" />
