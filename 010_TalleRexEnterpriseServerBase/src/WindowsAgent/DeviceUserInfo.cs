@@ -20,5 +20,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         // Columns GetDeviceUsers also returns (DU.Name, E.DisplayName AS AccountDisplayName), read by WindowsAgentController .9/.21.
         public string Name { get; set; }
         public string AccountDisplayName { get; set; }
+        // Whether the user is an Azure AD account, as DeviceLoadedUserInfo.IsAzureAd (041 DeviceDetails' user list).
+        public bool IsAzureAd { get; set; }
     }
 }

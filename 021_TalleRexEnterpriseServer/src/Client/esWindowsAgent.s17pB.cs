@@ -13,5 +13,14 @@ namespace TalleRex.EnterpriseServer.Client
         {
             ImportRemoteAdUsers(deviceId, userIds, false);
         }
+
+        /// <summary>
+        /// DeviceDetails' "force full Veeam sync": the enterprise server serves no esWindowsAgent action of that name (015's
+        /// data provider has the reset, no controller reaches it), so the call is refused as the proxies refuse what no route serves.
+        /// </summary>
+        public void ForceFullBackupSync(int deviceId)
+        {
+            throw new System.NotSupportedException("The enterprise server serves no esWindowsAgent/ForceFullBackupSync.");
+        }
     }
 }

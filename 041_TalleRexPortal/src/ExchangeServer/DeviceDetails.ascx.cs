@@ -343,7 +343,7 @@ namespace TalleRex.Portal.ExchangeServer
 
                 ddlSettings.SelectedValue = string.Format("{0}", deviceInfo.SettingId ??
                                                          settingsList
-                                                             .Where(o => o.Type == deviceInfo.DeviceType)
+                                                             .Where(o => (int)o.Type == (int)deviceInfo.DeviceType)
                                                              .Select(o => (int?)o.Id)
                                                              .FirstOrDefault());
 

@@ -6,3 +6,4 @@ global using OrganizationDeviceSettings = TalleRex.EnterpriseServer.Base.Windows
 global using FirewallCommand = TalleRex.EnterpriseServer.Base.WindowsAgent.Base.FirewallCommand;
 global using WriteLogCommandLogType = TalleRex.EnterpriseServer.Base.WindowsAgent.Commands.WriteLogCommandLogType;
 global using IntuneCompliantStatus = TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneCompliantStatus;
+global using SetFirewallStatusCommand = TalleRex.EnterpriseServer.Base.WindowsAgent.Commands.SetFirewallStatusCommand;

@@ -1,0 +1,124 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.DeviceDetails" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="DocumentationTabs" Src="~/DesktopModules/Documentation/Notes/DocumentationTabs.ascx" %>
+<%@ Register TagPrefix="uc" TagName="GeoLocationViewer" Src="~/DesktopModules/ExchangeServer/UserControls/GeoLocationViewer.ascx" %>
+<%@ Register TagPrefix="uc" TagName="Telemetry" Src="~/DesktopModules/ExchangeServer/UserControls/Telemetry.ascx" %>
+<%@ Register TagPrefix="html" Namespace="System.Web.UI.HtmlControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="dv" Namespace="System.Web.UI.DataVisualization.Charting" Assembly="System.Web.DataVisualization" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<asp:Image ID="Image1" runat="server" />
+<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Literal ID="litSeparator" runat="server" Text="Separator" />
+<asp:Literal ID="litDisplayName" runat="server" Text="Display Name" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<uc:DocumentationTabs ID="tabs" runat="server" />
+<asp:Repeater ID="rptUsers" runat="server" />
+<asp:Label ID="AntivirusLabel" runat="server" />
+<asp:Label ID="ConnectedToWsusServerLabel" runat="server" />
+<asp:Label ID="UpdatesLabel" runat="server" />
+<asp:Label ID="lblLastCheckin" runat="server" Text="Last Checkin" />
+<div id="divAzureIoTName" runat="server"></div>
+<asp:Label ID="lblAzureIoTName" runat="server" Text="Azure Io TName" />
+<div id="div1" runat="server"></div>
+<asp:Label ID="lblLogAnaliticName" runat="server" Text="Log Analitic Name" />
+<div id="div2" runat="server"></div>
+<asp:Label ID="lblSoftwareInstallationStatus" runat="server" Text="Software Installation Status" />
+<div id="divWarrantyEndDate" runat="server"></div>
+<asp:Label ID="lblWarrantyEndDate" runat="server" Text="Warranty End Date" />
+<div id="divUnsignedDrivers" runat="server"></div>
+<asp:Label ID="lblUnsignedDrivers" runat="server" Text="Unsigned Drivers" />
+<div id="divIntuneCompliantStatus" runat="server"></div>
+<asp:Label ID="lblIntuneCompliantStatus" runat="server" Text="Intune Compliant Status" />
+<uc:GeoLocationViewer ID="geolocation" runat="server" />
+<div id="liMemory" runat="server"></div>
+<div id="updatesDropdown" runat="server"></div>
+<a id="criticalUpdatesLink" runat="server"></a>
+<a id="definitionUpdatesLink" runat="server"></a>
+<a id="driversLink" runat="server"></a>
+<a id="featurePacksLink" runat="server"></a>
+<a id="securityUpdatesLink" runat="server"></a>
+<a id="servicePacksLink" runat="server"></a>
+<a id="toolsLink" runat="server"></a>
+<a id="updateRollupsLink" runat="server"></a>
+<a id="updatesLink" runat="server"></a>
+<div id="liLocation" runat="server"></div>
+<asp:Repeater ID="rptOS" runat="server" />
+<asp:Repeater ID="rptCPU" runat="server" />
+<uc:Telemetry ID="telemetryCpu" runat="server" />
+<uc:Telemetry ID="telemetryMemory" runat="server" />
+<asp:Repeater ID="rptBIOS" runat="server" />
+<asp:Repeater ID="rptMotherboard" runat="server" />
+<asp:Repeater ID="rptMonitor" runat="server" />
+<asp:Repeater ID="rptSystem" runat="server" />
+<asp:Repeater ID="rptNetwork" runat="server" />
+<asp:Repeater ID="rptPhysDisks" runat="server" />
+<asp:Repeater ID="rptLogicDisks" runat="server" />
+<asp:Repeater ID="rptSoftware" runat="server" />
+<uc:Telemetry ID="telemetryNetwork" runat="server" />
+<uc:Telemetry ID="telemetryDrives" runat="server" />
+<asp:UpdatePanel ID="UpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<asp:Label ID="DomainNetworksLabel" runat="server" />
+<asp:CheckBox ID="DomainNetworksCheckbox" runat="server" OnCheckedChanged="DomainNetworksCheckbox_CheckedChanged" AutoPostBack="true" />
+<asp:Label ID="NoDomainLabel" runat="server" />
+<asp:Label ID="EnablingDomainLabel" runat="server" />
+<asp:Label ID="DisablingDomainLabel" runat="server" />
+<asp:Label ID="PrivateNetworksLabel" runat="server" />
+<asp:CheckBox ID="PrivateNetworksCheckbox" runat="server" OnCheckedChanged="PrivateNetworksCheckbox_CheckedChanged" AutoPostBack="true" />
+<asp:Label ID="EnablingPrivateLabel" runat="server" />
+<asp:Label ID="DisablingPrivateLabel" runat="server" />
+<asp:Label ID="PublicNetworksLabel" runat="server" />
+<asp:CheckBox ID="PublicNetworksCheckbox" runat="server" OnCheckedChanged="PublicNetworksCheckbox_CheckedChanged" AutoPostBack="true" />
+<asp:Label ID="EnablingPublicLabel" runat="server" />
+<asp:Label ID="DisablingPublicLabel" runat="server" />
+<asp:Repeater ID="rptCriticalUpdates" runat="server" />
+<asp:Repeater ID="rptDefinitionUpdates" runat="server" />
+<asp:Repeater ID="rptDrivers" runat="server" />
+<asp:Repeater ID="rptFeaturePacks" runat="server" />
+<asp:Repeater ID="rptSecurityUpdates" runat="server" />
+<asp:Repeater ID="rptServicePacks" runat="server" />
+<asp:Repeater ID="rptTools" runat="server" />
+<asp:Repeater ID="rptUpdateRollups" runat="server" />
+<asp:Repeater ID="rptUpdates" runat="server" />
+<asp:UpdatePanel ID="UpdatePanel1" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<tr:SimpleMessageBox ID="messageBoxSettings" runat="server" />
+<div id="rowRemoteAdSsl" runat="server"></div>
+<div id="rowAdSyncLogin" runat="server"></div>
+<asp:TextBox ID="txtAdSyncLogin" runat="server" />
+<div id="rowAdSyncPassword" runat="server"></div>
+<tr:PasswordControl ID="txtAdSyncPassword" runat="server" />
+<div id="rowAdLastLoginStatus" runat="server"></div>
+<asp:TextBox ID="txtAdLastLoginStatus" runat="server" />
+<div id="rowSyncPasswords" runat="server"></div>
+<div id="fieldsetVeeam" runat="server"></div>
+<div id="divForceFullSync" runat="server"></div>
+<div id="rowVeeamServer" runat="server"></div>
+<asp:TextBox ID="txtVeeamSever" runat="server" />
+<div id="rowVeeamDatabase" runat="server"></div>
+<asp:TextBox ID="txtVeeamDatabase" runat="server" />
+<div id="rowVeeamTrusted" runat="server"></div>
+<div id="rowVeeamLogin" runat="server"></div>
+<asp:TextBox ID="txtVeeamLogin" runat="server" />
+<div id="rowVeeamPassword" runat="server"></div>
+<tr:PasswordControl ID="txtVeeamPassword" runat="server" />
+<div id="rowVeeamLastConnectStatus" runat="server"></div>
+<asp:TextBox ID="txtVeeamLastConnectStatus" runat="server" />
+<div id="rowVeeamMaxLastSeenDaysCount" runat="server"></div>
+<asp:Localize ID="locMaxLastSeenDaysCount" runat="server" Text="Max Last Seen Days Count" />
+<asp:TextBox ID="txtVeeamMaxLastSeenDaysCount" runat="server" />
+<asp:RegularExpressionValidator ID="valRegexMaxLastSeenDaysCount" runat="server" ControlToValidate="txtAdSyncLogin" ValidationExpression=".*" />
+<div id="rowVeeamMinRestorePointsCount" runat="server"></div>
+<asp:Localize ID="locMinRestorePointsCount" runat="server" Text="Min Restore Points Count" />
+<asp:TextBox ID="txtVeeamMinRestorePointsCount" runat="server" />
+<asp:RegularExpressionValidator ID="valRegexMinRestorePointsCount" runat="server" ControlToValidate="txtAdSyncLogin" ValidationExpression=".*" />
+<div id="rowVeeamMinCopiesCount" runat="server"></div>
+<asp:Localize ID="locMinCopiesCount" runat="server" Text="Min Copies Count" />
+<asp:TextBox ID="txtVeeamMinCopiesCount" runat="server" />
+<asp:RegularExpressionValidator ID="valRegexMinCopiesCount" runat="server" ControlToValidate="txtAdSyncLogin" ValidationExpression=".*" />
+<div id="fieldsetLowDriveSpaceAlert" runat="server"></div>
+<div id="fieldsetAzureIoT" runat="server"></div>
+<uc:Telemetry ID="telemetryLocation" runat="server" />
+<html:HtmlIframe ID="iframeScreenConnect" runat="server" />
+<asp:TextBox ID="txtNewName" runat="server" />
+
+<dv:Chart ID="UpdatesChart" runat="server"><Series><dv:Series Name="Series1" /></Series></dv:Chart>
