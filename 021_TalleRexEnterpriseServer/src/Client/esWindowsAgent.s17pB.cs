@@ -15,6 +15,14 @@ namespace TalleRex.EnterpriseServer.Client
         }
 
         /// <summary>
+        /// The Devices screen's key renewal, which names no lifetime: the default one (010's UserlessKeyLifetime: TwoDays is the default).
+        /// </summary>
+        public void RenewUserlessKey(int itemId)
+        {
+            RenewUserlessKey(itemId, TalleRex.EnterpriseServer.Base.WindowsAgent.UserlessKeyLifetime.TwoDays);
+        }
+
+        /// <summary>
         /// DeviceDetails' "force full Veeam sync": the enterprise server serves no esWindowsAgent action of that name (015's
         /// data provider has the reset, no controller reaches it), so the call is refused as the proxies refuse what no route serves.
         /// </summary>

@@ -91,18 +91,18 @@ namespace TalleRex.Portal.ExchangeServer
 
                 var locationId = DeviceLocationId.LocationIdInt;
                 var excludeStorage = chbExcludeDeviceStorage.Checked;
-                var result = ES.Services.WindowsAgent.GenerateDevicesReportFile(PanelRequest.ItemID, PanelRequest.SpaceID, relativeDestinationFolder, reportFileName, excludeStorage, locationId);
+                var result = ES.Services.WindowsAgent.GenerateDevicesReportFile(PanelRequest.ItemID, PanelRequest.SpaceID, relativeDestinationFolder, reportFileName, excludeStorage, locationId, false);
                 // A failed result shows the service's error codes as a warning and downloads
                 // nothing. Exceptions are reported separately as errors.
-                if (!result.IsSuccess)
+                if (result == null)
                 {
-                    messageBox.ShowWarningMessage("DEVICES_REPORT", result.ErrorCodes);
+                    messageBox.ShowWarningMessage("DEVICES_REPORT");
                     return;
                 }
 
                 // The path is rebuilt from the same name and folder given to the generator; both
                 // must match for the download to find the file.
-                FileManagerHelper.DownloadFile(Response, PanelSecurity.PackageId, PortalUtils.BuildFilePath(reportFileName, relativeDestinationFolder), DownloadReportCookieName);
+                FileManagerHelper.DownloadFile(Response, reportFileName, result, DownloadReportCookieName);
             }
             catch (Exception ex)
             {
@@ -133,13 +133,13 @@ namespace TalleRex.Portal.ExchangeServer
                 string reportFileName = string.Format("MissingUpdatesReport_{0}_{1:yyyy-MM-dd}.xlsx", org.OrganizationId, reportDate);
 
                 var result = ES.Services.WindowsAgent.GenerateMissingUpdatesReportFile(PanelRequest.ItemID, PanelRequest.SpaceID, relativeDestinationFolder, reportFileName);
-                if (!result.IsSuccess)
+                if (result == null)
                 {
-                    messageBox.ShowWarningMessage("DEVICES_REPORT", result.ErrorCodes);
+                    messageBox.ShowWarningMessage("DEVICES_REPORT");
                     return;
                 }
 
-                FileManagerHelper.DownloadFile(Response, PanelSecurity.PackageId, PortalUtils.BuildFilePath(reportFileName, relativeDestinationFolder), DownloadReportCookieName);
+                FileManagerHelper.DownloadFile(Response, reportFileName, result, DownloadReportCookieName);
             }
             catch (Exception ex)
             {
@@ -218,13 +218,13 @@ namespace TalleRex.Portal.ExchangeServer
                 string reportFileName = string.Format("DeviceUnknownLocationsReport_{0}_{1:yyyy-MM-dd}.xlsx", org.OrganizationId, reportDate);
 
                 var result = ES.Services.WindowsAgent.GenerateUnknownLocationsDevicesReportFile(PanelRequest.ItemID, PanelRequest.SpaceID, relativeDestinationFolder, reportFileName);
-                if (!result.IsSuccess)
+                if (result == null)
                 {
-                    messageBox.ShowWarningMessage("DEVICES_REPORT", result.ErrorCodes);
+                    messageBox.ShowWarningMessage("DEVICES_REPORT");
                     return;
                 }
 
-                FileManagerHelper.DownloadFile(Response, PanelSecurity.PackageId, PortalUtils.BuildFilePath(reportFileName, relativeDestinationFolder), DownloadReportCookieName);
+                FileManagerHelper.DownloadFile(Response, reportFileName, result, DownloadReportCookieName);
             }
             catch (Exception ex)
             {
@@ -244,13 +244,13 @@ namespace TalleRex.Portal.ExchangeServer
                 var locationId = DeviceLocationId.LocationIdInt;
                 var excludeStorage = chbExcludeDeviceStorage.Checked;
                 var result = ES.Services.WindowsAgent.GenerateDevicesSoftwareReportFile(PanelRequest.ItemID, PanelRequest.SpaceID, relativeDestinationFolder, reportFileName);
-                if (!result.IsSuccess)
+                if (result == null)
                 {
-                    messageBox.ShowWarningMessage("DEVICES_REPORT", result.ErrorCodes);
+                    messageBox.ShowWarningMessage("DEVICES_REPORT");
                     return;
                 }
 
-                FileManagerHelper.DownloadFile(Response, PanelSecurity.PackageId, PortalUtils.BuildFilePath(reportFileName, relativeDestinationFolder), DownloadReportCookieName);
+                FileManagerHelper.DownloadFile(Response, reportFileName, result, DownloadReportCookieName);
             }
             catch (Exception ex)
             {

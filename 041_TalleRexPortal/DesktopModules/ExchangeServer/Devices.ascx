@@ -1,0 +1,41 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.Devices" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="DownloadAgentLink" Src="~/DesktopModules/ExchangeServer/UserControls/DownloadAgentLink.ascx" %>
+<%@ Register TagPrefix="uc" TagName="DevicePropertiesSelector" Src="~/DesktopModules/ExchangeServer/UserControls/DevicePropertiesSelector.ascx" %>
+<%@ Register TagPrefix="uc" TagName="LocationSelector" Src="~/DesktopModules/ExchangeServer/UserControls/LocationSelector.ascx" %>
+<%@ Register TagPrefix="html" Namespace="System.Web.UI.HtmlControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<asp:HiddenField ID="itemIdOfOrg" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<uc:CynedexDataTable ID="DevicesDataTable" runat="server" />
+<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
+<tr:BootstrapDropDownList ID="DownloadReports" runat="server" OnSelectedIndexChanged="DownloadReports_SelectedIndexChanged" AutoPostBack="true" />
+<tr:SimpleButton ID="btnShowKey" runat="server" />
+<uc:DownloadAgentLink ID="hypDownloadAgent" runat="server" />
+<tr:BootstrapDropDownList ID="DeviceStatus" runat="server" />
+<tr:SimpleCheckBox ID="chkOnlineOnly" runat="server" />
+<uc:DevicePropertiesSelector ID="DevicePropertyValue" runat="server" />
+<uc:LocationSelector ID="OrganizationLocationId" runat="server" />
+<asp:UpdatePanel ID="tblActions" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<asp:Localize ID="headerKey" runat="server" />
+<asp:Label ID="lblDomain" runat="server" Text="Domain" />
+<asp:TextBox ID="txtDomain" runat="server" />
+<asp:Label ID="lblKey" runat="server" Text="Key" />
+<asp:TextBox ID="txtKey" runat="server" />
+<asp:Label ID="lblExpiresPrefix" runat="server" Text="Expires Prefix" />
+<asp:Label ID="lblExpires" runat="server" Text="Expires" />
+<tr:SimpleButton ID="btnRenewKey" runat="server" OnClick="btnRenewKey_Click" />
+<tr:SimpleButton ID="btnShowKeyOk" runat="server" />
+<html:HtmlIframe ID="iframeScreenConnect" runat="server" />
+<asp:HiddenField ID="hdnDeviceId" runat="server" />
+<asp:TextBox ID="txtFriendlyName" runat="server" />
+<tr:SimpleButton ID="btnSetFriendlyName" runat="server" OnClick="btnSetFriendlyName_Click" />
+<asp:Label ID="lblExcludeDeviceStorage" runat="server" Text="Exclude Device Storage" />
+<tr:SimpleCheckBox ID="chbExcludeDeviceStorage" runat="server" />
+<asp:Label ID="lblDeviceLocation" runat="server" Text="Device Location" />
+<uc:LocationSelector ID="DeviceLocationId" runat="server" />
+<tr:SimpleButton ID="btnDownloadReport" runat="server" />
