@@ -6,8 +6,13 @@ using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Hosting;
+using System.Net.Http.Headers;
 using Microsoft.AspNetCore.TestHost;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using Moq;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Users;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -19,7 +24,8 @@ namespace TalleRex.EnterpriseServer.Host.Tests
     /// </summary>
     public class StartupPipelineTests
     {
-        static async Task<IHost> StartAsync(string environment = "Production", string environmentSettings = null)
+        static async Task<IHost> StartAsync(string environment = "Production", string environmentSettings = null,
+            Action<IServiceCollection> testServices = null)
         {
             var root = Path.Combine(Path.GetTempPath(), "es-startup-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(root);
@@ -27,7 +33,8 @@ namespace TalleRex.EnterpriseServer.Host.Tests
             if (environmentSettings != null)
                 File.WriteAllText(Path.Combine(root, $"appsettings.{environment}.json"), environmentSettings);
             return await new HostBuilder().ConfigureWebHost(web => web.UseTestServer()
-                .UseContentRoot(root).UseEnvironment(environment).UseStartup<Startup>()).StartAsync();
+                .UseContentRoot(root).UseEnvironment(environment).UseStartup<Startup>()
+                .ConfigureTestServices(testServices ?? (_ => { }))).StartAsync();
         }
 
         static StringContent Json(string json) => new StringContent(json, Encoding.UTF8, "application/json");
@@ -76,6 +83,29 @@ namespace TalleRex.EnterpriseServer.Host.Tests
             Assert.Equal((HttpStatusCode)429, refused.StatusCode);
             Assert.True(refused.Headers.Contains("Retry-After"));
             Assert.Contains("RateLimitExceeded", await refused.Content.ReadAsStringAsync());
+        }
+
+        [Fact]
+        public async Task ASignedInCallReachesTheControllersLogicAndTheConfiguredDatabase()
+        {
+            // The credential check is the one call answered here without SQL Server: the user lookup stands in for it.
+            var users = new Mock<IUserController>();
+            users.Setup(u => u.GetUserByUsernamePassword("ann", "secret", It.IsAny<string>()))
+                .Returns(new UserInfo { UserId = 40, Username = "ann", RoleId = (int)UserRole.Administrator, Status = UserStatus.Active });
+            using var host = await StartAsync(testServices: s => s.AddScoped(_ => users.Object));
+            var client = host.GetTestClient();
+            HttpRequestMessage Call(string credentials) => new HttpRequestMessage(HttpMethod.Post, "/esPackages/GetMyPackages")
+            {
+                Content = Json("{\"userId\":40}"),
+                Headers = { Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(credentials))) }
+            };
+
+            Assert.Equal(HttpStatusCode.Unauthorized, (await client.SendAsync(Call("ann:wrong"))).StatusCode);
+
+            // Signed in, the action runs PackageController.GetMyPackages, whose data provider opens the configured connection.
+            var signedIn = await client.SendAsync(Call("ann:secret"));
+            Assert.Equal(HttpStatusCode.InternalServerError, signedIn.StatusCode);
+            Assert.Contains("connection to SQL Server", await signedIn.Content.ReadAsStringAsync());
         }
     }
 }
