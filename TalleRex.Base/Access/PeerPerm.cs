@@ -515,5 +515,18 @@ namespace TalleRex.Base.Access
         WorkstationsView = 492,
         ZccUsers = 493,
         ZccUsersPlans = 494,
+        // The permissions esWindowsAgentController's Access attributes name and no catalog row, portal screen or
+        // other line gives: like the members above without an attribute, stored under their own names as Page.
+        IntuneAgentless = 495, // agentless Intune device profiles (esWindowsAgentController.8)
+        SettingsAgentProfile = 496, // device asset link, devices by user, hardware hash export (.8)
+        DesktopSharing = 497, // device asset link, devices by user (.8)
+        DesktopSessionAlertsProfile = 498, // device asset link (.8)
+        WindowsUpdateProfile = 499, // device asset link (.8)
+        WindowsAutoPilotEntraOnlyDeploymentProfile = 500, // enable/disable a device's Azure AD migration (.8)
+        WindowsTrafficAlert = 501, // Intune catalog settings, device templates and Autopilot templates (.8)
+        MigrationOperation = 502, // the Azure AD tenant-to-tenant migration steps of a device (.8)
+        WindowsAutoPilotProfilesDistributing = 503, // Autopilot templates (.8)
+        IntuneDesiredConfiguration = 504, // Intune device templates (.8)
+        EndUserComputingTrafficAlert = 505, // an organization's Intune deploy settings (.8)
     }
 }

@@ -1,16 +1,11 @@
 using TalleRex.Base.Access;
 using TalleRex.Base.MvcWebApi.Attributes;
-using TalleRex.EnterpriseServer.Base.Licenses;
-using TalleRex.EnterpriseServer.Base.Org.DataManagement;
-using TalleRex.EnterpriseServer.Base.Org.Devices;
 using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
 using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Infos;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
-using TalleRex.EnterpriseServer.Code.Providers.WindowsAgent;
-using TalleRex.EnterpriseServer.Code.Web.WindowsAgent;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;

@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Mvc;
 using TalleRex.Base.MvcWebApi.Attributes;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
 using TalleRex.EnterpriseServer.Code.WindowsAgent;
-using TalleRex.EnterpriseServer.Code.WindowsAgent.Web;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using Microsoft.AspNetCore.Authorization;
 
@@ -23,7 +22,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		[PeerRolesSecurity.Access(TalleRex.Base.Access.PeerPerm.TalleRexView, TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType.show)]
 		[HttpPost]
       [AiExposed]
-      public TalleRex.Providers.Base.HostedSolution.OrganizationLocation[] GetDevicesOrgLocations(
+      public TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationLocation[] GetDevicesOrgLocations(
             [PeerRolesSecurity.ParameterAttributes.OrgItemId(TalleRex.Base.Access.PeerPerm.TalleRexViewAllOrganizations)]TalleRex.EnterpriseServer.Base.WindowsAgent.DevicesFilter filter)
       {
          return _windowsAgentController.GetDevicesOrgLocations(filter);

@@ -6,15 +6,15 @@ using TalleRex.Base.Access;
 using TalleRex.Base.MvcWebApi.Attributes;
 
 using TalleRex.EnterpriseServer.Base.Common;
-using TalleRex.EnterpriseServer.Base.Templates;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
-using TalleRex.EnterpriseServer.Code.AzureHelpers;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
 using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttributes;
 using TalleRex.EnterpriseServer.Code.WindowsAgent;
+using DeviceHealth = TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth;
+using Infos = TalleRex.EnterpriseServer.Base.WindowsAgent.Infos;
 
 using System;
 using System.Collections.Generic;

@@ -1,11 +1,7 @@
   using TalleRex.Base.MvcWebApi.Attributes;
   using TalleRex.EnterpriseServer.Base.Common;
   using TalleRex.EnterpriseServer.Base.WindowsAgent;
-  using TalleRex.EnterpriseServer.Base.WindowsAgent.AgentSettingsProfile;
   using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
-  using TalleRex.EnterpriseServer.Base.WindowsAgent.DesktopSessionAlerts;
-  using TalleRex.EnterpriseServer.Base.WindowsAgent.DesktopSharing;
-  using TalleRex.EnterpriseServer.Base.WindowsAgent.WindowsUpdateProfile;
   using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
   using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.DocParameterAttributes;
   using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity.ParameterAttributes;
@@ -16,7 +12,6 @@
   using System.Threading.Tasks;
   using static TalleRex.Base.Access.PeerPerm;
   using static TalleRex.EnterpriseServer.Base.Users.PeerRoles.RoleAccessType;
-  using WindowsAgent = TalleRex.EnterpriseServer.Base.WindowsAgent.WindowsAgent;
   using WindowsAutopilotTemplate = TalleRex.EnterpriseServer.Base.WindowsAgent.WindowsAutopilotTemplate;
 
   namespace TalleRex.EnterpriseServer.Controllers
