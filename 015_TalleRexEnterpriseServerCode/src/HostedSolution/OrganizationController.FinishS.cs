@@ -159,7 +159,8 @@ public partial class OrganizationController
     /// Exchange organization where the space has Exchange, its stored accounts, its unit through the agent and its item.
     /// </summary>
     // Rests on: IMicrosoftOnlineServicesController.CleanUpO365 (whose doc names both flags), IExchangeServerController.
-    // DeleteOrganization, the agent's DeleteOrganization, IDataProvider.DeleteExchangeAccount, PackageController.DeletePackageItem.
+    // DeleteOrganization, the agent's DeleteOrganization, IDataProvider.DeleteExchangeAccount, OrganizationDeleteCleanup (the rows that
+    // would block the item's delete), PackageController.DeletePackageItem.
     public int DeleteOrganization(int itemId, bool leaveUsersInO365 = false, bool removePartnerRelationship = false)
     {
         int check = CheckOrganizationDomainChange(itemId, out var org);
@@ -186,6 +187,8 @@ public partial class OrganizationController
                     _dataProvider.DeleteExchangeAccount(itemId, account.AccountId);
 
                 GetOrganizationProxy(org.ServiceId).DeleteOrganization(org.OrganizationId);
+                using (var db = _dbContextFactory.Value.Create())
+                    OrganizationDeleteCleanup.DeleteRowsBlockingOrganizationDelete(db, itemId);
                 return _packageController.Value.DeletePackageItem(itemId);
             }
             catch (Exception ex)
