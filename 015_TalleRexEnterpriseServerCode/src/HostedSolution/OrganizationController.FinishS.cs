@@ -385,10 +385,15 @@ public partial class OrganizationController
     /// <summary>
     /// Deletes the user from the organization's directory and its panel account (the mailbox first, where it has one).
     /// </summary>
-    // Rests on: IExchangeServerController.DeleteMailbox, the agent's DeleteUser, IDataProvider.DeleteExchangeAccount.
+    // Rests on: IExchangeServerController.DeleteMailbox, the agent's DeleteUser, IDataProvider.DeleteExchangeAccount, and
+    // DeleteUserAccountTypeGates for which account types lose their on-premises mailbox and their directory object (this
+    // path: DeletesFromAdInDeleteUser; the deletion task: DeletesFromAdInDeletionTask).
     // The Microsoft 365 user is left in place whatever leaveUserInO365 says (no Microsoft Online call deletes one), and
     // deleteFromRemoteAd has no remote-AD delete call to reach.
     public int DeleteUser(int itemId, int accountId, bool leaveUserInO365, bool deleteFromRemoteAd)
+        => DeleteUser(itemId, accountId, DeleteUserAccountTypeGates.DeletesFromAdInDeleteUser);
+
+    private int DeleteUser(int itemId, int accountId, Func<ExchangeAccountType, bool> deletesFromAd)
     {
         int check = CheckOrganizationDomainChange(itemId, out var org);
         if (check < 0)
@@ -401,13 +406,14 @@ public partial class OrganizationController
         {
             try
             {
-                if (account.AccountType != ExchangeAccountType.User && PackageHasGroup(org.PackageId, ResourceGroups.Exchange))
+                if (DeleteUserAccountTypeGates.DisablesOnPremisesMailbox(account.AccountType) && PackageHasGroup(org.PackageId, ResourceGroups.Exchange))
                 {
                     int mailboxResult = _exchangeServerController.Value.DeleteMailbox(itemId, accountId);
                     if (mailboxResult < 0)
                         return mailboxResult;
                 }
-                GetOrganizationProxy(org.ServiceId).DeleteUser(account.AccountName, org.OrganizationId);
+                if (deletesFromAd(account.AccountType))
+                    GetOrganizationProxy(org.ServiceId).DeleteUser(account.AccountName, org.OrganizationId);
                 _dataProvider.DeleteExchangeAccount(itemId, accountId);
                 return 0;
             }
@@ -1050,11 +1056,12 @@ public partial class OrganizationController
         return Task.CompletedTask;
     }
 
-    // Rests on: DeleteUser with the model's LeaveO365User and DeleteFromRemoteAd; archives, forwards, personal folder and
+    // Rests on: DeleteUser with the deletion task's directory gate (DeleteUserAccountTypeGates.DeletesFromAdInDeletionTask;
+    // LeaveO365User and DeleteFromRemoteAd reach no call, as in DeleteUser); archives, forwards, personal folder and
     // OneDrive options have no member here to carry them out.
     public Task DeleteUserTaskExecute(DeleteUserTaskExecuteDataModel data)
     {
-        int result = DeleteUser(data.ItemId, data.AccountId, data.LeaveO365User, data.DeleteFromRemoteAd);
+        int result = DeleteUser(data.ItemId, data.AccountId, DeleteUserAccountTypeGates.DeletesFromAdInDeletionTask);
         if (result < 0)
             throw new InvalidOperationException("The user was not deleted: " + result);
         return Task.CompletedTask;
