@@ -49,6 +49,16 @@ namespace Aspose.Email.Mapi
             throw StandIn.Refuse("MapiMessage.FromStream");
         }
 
+        /// <summary>Refuses: reading the Outlook message file format is the library's engine.</summary>
+        public static MapiMessage Load(Stream stream)
+        {
+            throw StandIn.Refuse("MapiMessage.Load");
+        }
+
+        public DateTime DeliveryTime { get; set; }
+
+        public DateTime ClientSubmitTime { get; set; }
+
         /// <summary>Refuses: writing the Outlook message file format is the library's engine.</summary>
         public void Save(Stream stream)
         {
@@ -64,6 +74,7 @@ namespace Aspose.Email.Mapi
     // (id in the high 16 bits, type in the low 16), recipients and attachments as lists.
     public enum MapiRecipientType
     {
+        MAPI_TO = 1 // PidTagRecipientType: a To recipient (MAPI_TO)
     }
 
     public enum MapiPropertyType
@@ -152,10 +163,17 @@ namespace Aspose.Email.Mapi
 
     public class MapiRecipient : MapiPropertyContainer
     {
+        public MapiRecipientTrackStatus RecipientTrackStatus { get; set; }
     }
 
     public class MapiRecipientCollection : System.Collections.Generic.List<MapiRecipient>
     {
+        /// <summary>An internet (SMTP) recipient.</summary>
+        public void Add(string emailAddress, string displayName, MapiRecipientType recipientType)
+        {
+            Add(emailAddress, displayName, "SMTP", recipientType);
+        }
+
         public void Add(string emailAddress, string displayName, string addressType, MapiRecipientType recipientType)
         {
             var recipient = new MapiRecipient();
@@ -190,11 +208,34 @@ namespace Aspose.Email.Mapi
         }
     }
 
-    public class MapiContact : IMapiMessageItem
+    public class MapiContact : IMapiMessageItem, IDisposable
     {
         public static MapiContact FromVCard(Stream stream)
         {
             throw StandIn.Refuse("MapiContact.FromVCard");
+        }
+
+        // The contact's fields as 015's Graph archive fills them (MailboxArchiveServiceGraph.Contacts).
+        public MapiContactPhysicalAddressPropertySet PhysicalAddresses { get; } = new MapiContactPhysicalAddressPropertySet();
+
+        public MapiContactProfessionalPropertySet ProfessionalInfo { get; } = new MapiContactProfessionalPropertySet();
+
+        public MapiContactTelephonePropertySet Telephones { get; } = new MapiContactTelephonePropertySet();
+
+        public MapiContactNamePropertySet NameInfo { get; } = new MapiContactNamePropertySet();
+
+        public MapiContactElectronicAddressPropertySet ElectronicAddresses { get; } = new MapiContactElectronicAddressPropertySet();
+
+        public MapiContactPersonalInfoPropertySet PersonalInfo { get; } = new MapiContactPersonalInfoPropertySet();
+
+        /// <summary>Refuses: writing the Outlook message file format is the library's engine.</summary>
+        public void Save(Stream stream, ContactSaveFormat format)
+        {
+            throw StandIn.Refuse("MapiContact.Save");
+        }
+
+        public void Dispose()
+        {
         }
     }
 }

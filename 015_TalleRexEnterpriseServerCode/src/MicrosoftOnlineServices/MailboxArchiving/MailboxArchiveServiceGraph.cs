@@ -11,6 +11,7 @@ using TalleRex.Base.Common;
 using TalleRex.Core.Server.Client;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
+using Utils = TalleRex.Providers.Base.Common.Utils;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.MailboxArchiving.ApiClients;
 using TalleRex.EnterpriseServer.Code.Tasks;
 
@@ -96,7 +97,7 @@ public partial class MailboxArchiveServiceGraph
 		_dataForNextPstFileExists = false;
 		_maxThreadsNumber = maxThreadsNumber;
 		graphClientMail = new MicrosoftGraphApiClientMail(appClientId, appClientSecret, tenantId);
-		_requestsLimiter = new RequestsLimiter(intervalInMilliseconds: 600 * 1000, maxRequestsInInterval: 10000);
+		_requestsLimiter = new RequestsLimiter(timeIntervalInMilliSeconds: 600 * 1000, maxRequestPerTimeInterval: 10000);
 	}
 
 	/// <summary>

@@ -160,7 +160,7 @@ public class MicrosoftGraphApiClientMail : MicrosoftGraphApiClientBase
         return await GetMailMessagesPageAsync(mailboxAddress, folderId, pageLength, pageNumber, GetMessageProperties());
     }
 
-    public async Task<ICollection<Message>> GetMailMessagesPageAsync(string mailboxAddress, string folderId, int pageLength, int pageNumber, string[] properties)
+    public async Task<ICollection<Message>> GetMailMessagesPageAsync(string mailboxAddress, string folderId, int pageLength, int pageNumber, params string[] properties)
     {
         // An empty folderId means no filter, so the query spans every message in the mailbox.
         // Single quotes are doubled because that is how OData escapes them inside a string
