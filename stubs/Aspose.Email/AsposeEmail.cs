@@ -57,6 +57,18 @@ namespace Aspose.Email.Mapi
 
         public DateTime DeliveryTime { get; set; }
 
+        /// <summary>Refuses: converting a MIME message to the Outlook message format is the library's engine.</summary>
+        public static MapiMessage FromMailMessage(Aspose.Email.MailMessage message, MapiConversionOptions options)
+        {
+            throw StandIn.Refuse("MapiMessage.FromMailMessage");
+        }
+
+        /// <summary>Refuses: reading the item a message holds (appointment, task, contact) is the library's engine.</summary>
+        public IMapiMessageItem ToMapiMessageItem()
+        {
+            throw StandIn.Refuse("MapiMessage.ToMapiMessageItem");
+        }
+
         public DateTime ClientSubmitTime { get; set; }
 
         /// <summary>Refuses: writing the Outlook message file format is the library's engine.</summary>

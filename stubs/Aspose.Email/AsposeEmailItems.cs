@@ -1,6 +1,8 @@
 // Stand-in for Aspose.Email (not to be used in this build): the mail, calendar, task and contact
-// items that 015's Graph mailbox archive (MailboxArchiveServiceGraph and its Calendars/Contacts
-// parts) fills before saving each as an Outlook message file. The items hold what their caller
+// items that 015's Graph and EWS mailbox archives (MailboxArchiveServiceGraph and its
+// Calendars/Contacts parts, MailboxArchiveServiceEws) fill before saving each as an Outlook
+// message file. Reading MIME, iCalendar or message files (MailMessage.Load, Appointment.Load,
+// MapiMessage.FromMailMessage) is the library's engine too and refuses. The items hold what their caller
 // sets; writing the Outlook message format is the library's engine and is not rebuilt: each Save
 // and Load refuses, as MapiMessage.Save does. Enum values are those of the MAPI calendar and
 // recipient properties (MS-OXOCAL, MS-OXOMSG).
@@ -77,6 +79,24 @@ namespace Aspose.Email
         }
     }
 
+    /// <summary>An alternative body of a message (such as a calendar request) in its own content type.</summary>
+    public class AlternateView
+    {
+        public AlternateView(Stream contentStream, string mediaType)
+        {
+            ContentStream = contentStream;
+            MediaType = mediaType;
+        }
+
+        public Stream ContentStream { get; private set; }
+
+        public string MediaType { get; private set; }
+    }
+
+    public class EmlLoadOptions
+    {
+    }
+
     public class MailMessage : IDisposable
     {
         public MailMessage()
@@ -114,6 +134,33 @@ namespace Aspose.Email
             Attachments.Add(attachment);
         }
 
+        public List<AlternateView> AlternateViews { get; } = new List<AlternateView>();
+
+        public void AddAlternateView(AlternateView view)
+        {
+            AlternateViews.Add(view);
+        }
+
+        /// <summary>The HTML body as plain text (tags dropped, entities decoded); the plain body when there is no HTML one.</summary>
+        public string GetHtmlBodyText(bool shouldAddLineBreaks)
+        {
+            if (!IsBodyHtml || HtmlBody == null)
+            {
+                return Body;
+            }
+            var text = shouldAddLineBreaks
+                ? System.Text.RegularExpressions.Regex.Replace(HtmlBody, @"<\s*(br|/p|/div|/li|/tr)\b[^>]*>", Environment.NewLine, System.Text.RegularExpressions.RegexOptions.IgnoreCase)
+                : HtmlBody;
+            text = System.Text.RegularExpressions.Regex.Replace(text, @"<[^>]*>", string.Empty);
+            return System.Net.WebUtility.HtmlDecode(text).Trim();
+        }
+
+        /// <summary>Refuses: parsing a MIME message is the library's engine.</summary>
+        public static MailMessage Load(Stream stream, EmlLoadOptions options)
+        {
+            throw StandIn.Refuse("MailMessage.Load");
+        }
+
         /// <summary>Refuses: writing the Outlook message file format is the library's engine.</summary>
         public void Save(Stream stream, SaveOptions options)
         {
@@ -128,6 +175,32 @@ namespace Aspose.Email
 
 namespace Aspose.Email.Calendar
 {
+    public class AppointmentLoadOptions
+    {
+        /// <summary>Whether the loaded times are moved to the local time zone.</summary>
+        public bool ApplyLocalTZ { get; set; }
+    }
+
+    /// <summary>An iCalendar appointment.</summary>
+    public class Appointment
+    {
+        private Appointment()
+        {
+        }
+
+        /// <summary>Refuses: parsing iCalendar is the library's engine.</summary>
+        public static Appointment Load(Stream stream, AppointmentLoadOptions options)
+        {
+            throw StandIn.Refuse("Appointment.Load");
+        }
+
+        /// <summary>Refuses: writing iCalendar is the library's engine.</summary>
+        public AlternateView RequestApointment()
+        {
+            throw StandIn.Refuse("Appointment.RequestApointment");
+        }
+    }
+
     public enum AppointmentSaveFormat
     {
         Ics,
@@ -161,6 +234,32 @@ namespace Aspose.Email.Mapi
     public enum TaskSaveFormat
     {
         Msg
+    }
+
+    /// <summary>How a MIME message is converted to an Outlook message.</summary>
+    public class MapiConversionOptions
+    {
+        private MapiConversionOptions(bool unicode)
+        {
+            UseUnicode = unicode;
+        }
+
+        public bool UseUnicode { get; private set; }
+
+        public static MapiConversionOptions UnicodeFormat
+        {
+            get { return new MapiConversionOptions(true); }
+        }
+    }
+
+    /// <summary>Who owns, last assigned and delegated a task.</summary>
+    public class MapiTaskUsers
+    {
+        public string Owner { get; set; }
+
+        public string LastAssigner { get; set; }
+
+        public string LastDelegate { get; set; }
     }
 
     public enum ContactSaveFormat
@@ -341,6 +440,8 @@ namespace Aspose.Email.Mapi
         public DateTime LastUpdate { get; set; }
 
         public MapiCalendarRecurrencePattern Recurrence { get; set; }
+
+        public MapiTaskUsers Users { get; set; }
 
         public MapiAttachmentCollection Attachments { get; private set; }
 

@@ -7,7 +7,9 @@ namespace Microsoft.Exchange.WebServices.Data
     public enum WellKnownFolderName
     {
         MsgFolderRoot,
-        ArchiveMsgFolderRoot
+        ArchiveMsgFolderRoot,
+        ArchiveRecoverableItemsRoot,
+        AdminAuditLogs
     }
 
     /// <summary>Credentials an EWS connection would present.</summary>

@@ -23,10 +23,11 @@ namespace TalleRex.EnterpriseServer.Base.o365
     {
         MainMailbox = 0,
         ArchiveMailbox = 1,
-        // The names 015's mailbox export (MicrosoftOnlineServicesController .29, MailboxArchiveServiceGraphExport) uses.
+        // The names 015's mailbox export (MicrosoftOnlineServicesController .29, MailboxArchiveServiceGraphExport, MailboxArchiveServiceEws) uses.
         Main = MainMailbox,
         Mailbox = MainMailbox,
-        Archive = ArchiveMailbox
+        Archive = ArchiveMailbox,
+        UserMailbox = MainMailbox
     }
 
     public enum O365HealthShortStatus

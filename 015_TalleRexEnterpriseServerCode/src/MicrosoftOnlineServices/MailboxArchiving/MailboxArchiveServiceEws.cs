@@ -15,7 +15,6 @@ using Microsoft.Exchange.WebServices.Data;
 using Microsoft.Identity.Client;
 using TalleRex.Base.Common;
 using TalleRex.Base.Defer;
-using TalleRex.Base.Pdf;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.o365;
 using TalleRex.EnterpriseServer.Code.Common;
@@ -32,6 +31,7 @@ using Appointment = Microsoft.Exchange.WebServices.Data.Appointment;
 using MailAddress = Aspose.Email.MailAddress;
 using MailMessage = Aspose.Email.MailMessage;
 using Task = System.Threading.Tasks.Task;
+using Utils = TalleRex.Base.Common.Utils;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.MailboxArchiving;
 

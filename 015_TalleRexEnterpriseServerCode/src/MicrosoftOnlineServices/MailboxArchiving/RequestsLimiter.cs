@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.MailboxArchiving
 {
