@@ -12,6 +12,7 @@ namespace TalleRex.Providers.Web
     {
         public string Name { get; set; }
         public string ContentPath { get; set; }
+        public TalleRex.Providers.Base.Web.UrlRewriteRule[] UrlRewriteRules { get; set; }
     }
 
     [Serializable]

@@ -151,7 +151,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
         {
             var organizationSettings = _organizationController.Value.GetOrganizationO365Settings(organizationItemId);
 
-            if (organizationSettings.OrganizationAzureSettings.SendBudgetExceedAlert == AlertSetting.UseUserSettings)
+            if (organizationSettings.OrganizationAzureSettings.SendBudgetExceedAlert == AlertSetting.SystemPolicy)
             {
                 var userSettingsFields = userAzurePolicySetting.Split(';');
                 // Policy strings with fewer than seven fields have no alert flag, and alerts
@@ -165,8 +165,8 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
             }
 
             // Always and Enable both send. Any other value suppresses the alert.
-            return organizationSettings.OrganizationAzureSettings.SendBudgetExceedAlert == AlertSetting.Always
-                   || organizationSettings.OrganizationAzureSettings.SendBudgetExceedAlert == AlertSetting.Enable;
+            return organizationSettings.OrganizationAzureSettings.SendBudgetExceedAlert == AlertSetting.NotDefined
+                   || organizationSettings.OrganizationAzureSettings.SendBudgetExceedAlert == AlertSetting.Yes;
         }
     }
 }

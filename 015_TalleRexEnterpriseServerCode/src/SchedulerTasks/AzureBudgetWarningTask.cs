@@ -131,7 +131,7 @@ public class AzureBudgetWarningTask(
     {
         var organizationAzureSettingsSnapshot = organizationController.Value.GetOrganizationO365Settings(organizationItemId);
 
-        if (organizationAzureSettingsSnapshot.OrganizationAzureSettings.SendBudgetWarningAlert == AlertSetting.UseCustomerSetting)
+        if (organizationAzureSettingsSnapshot.OrganizationAzureSettings.SendBudgetWarningAlert == AlertSetting.SystemPolicy)
         {
             var arr = userAzurePolicySetting.Split(';');
             // The customer policy string is ';'-separated and its eighth field is the
@@ -142,7 +142,7 @@ public class AzureBudgetWarningTask(
 
         // Any other setting, such as an explicit disable, suppresses the alert for this
         // organization.
-        return organizationAzureSettingsSnapshot.OrganizationAzureSettings.SendBudgetWarningAlert is AlertSetting.Default or AlertSetting.Enable;
+        return organizationAzureSettingsSnapshot.OrganizationAzureSettings.SendBudgetWarningAlert is AlertSetting.NotDefined or AlertSetting.Yes;
     }
 
     protected bool HasLiveAzureSubscription(int organizationItemId, string organizationName)

@@ -193,7 +193,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 				// destination ids.
 				var freeTags = ToFreeTagModels(password.TagItemModels);
 				int newId = _passwordsController.Value.AddPassword(password.Description, password.IsPrivate,
-					destinationUserId, freeTags, LinkedItemType.Organization,
+					destinationUserId, freeTags, LinkedItemType.Password,
 					password.CreatedDate, password.UpdatedDate, password.CreatedBy, password.UpdatedBy,
 					passwordValue, password.NotifyOnAccess);
 
@@ -284,7 +284,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 			var destIndex = BuildNameIndex(await CollectResourcesAsync(destinationUserId));
 
 			int relinked = 0;
-			relinked += RelinkItemTags(destinationUserId, copiedPasswords, LinkedItemType.Organization,
+			relinked += RelinkItemTags(destinationUserId, copiedPasswords, LinkedItemType.Password,
 				passwordIdMap, noteIdMap, sourceNames, destIndex);
 			relinked += RelinkItemTags(destinationUserId, copiedNotes, LinkedItemType.Note,
 				passwordIdMap, noteIdMap, sourceNames, destIndex);
@@ -315,9 +315,9 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 						Name = loc.LocationName });
 			}
 
-			var assets = await _assetManagerController.Value.GetAssets(customerUserId);
+			var assets = await _assetManagerController.Value.GetAssets(customerUserId, null);
 			foreach (var asset in assets)
-				rows.Add(new ResourceRow { Type = TagType.AssetManagerAsset, Id = asset.Id,
+				rows.Add(new ResourceRow { Type = TagType.Assets, Id = asset.Id,
 					Name = asset.Name });
 
 			return rows;
@@ -338,13 +338,13 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 						// Free tags were already attached when the item was created; adding them
 						// again here would duplicate them.
 						case TagType.None:
-						case TagType.Freetag:
+						case TagType.Default:
 							continue;
 
 						case TagType.Organization:
 						case TagType.Device:
 						case TagType.User:
-						case TagType.AssetManagerAsset:
+						case TagType.Assets:
 							string name = sourceNames.TryGetValue(tag.TagType, out var names)
 								&& names.TryGetValue(tag.TagTypeId, out var resolvedName)
 									? resolvedName
@@ -488,13 +488,13 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 			// A null tag list gives no free tags, rather than an exception.
 			if (tags == null)
 				return Array.Empty<TagItemModel>();
-			return tags.Where(t => t.TagType == TagType.Freetag)
+			return tags.Where(t => t.TagType == TagType.Default)
 				.Select(t => new TagItemModel
 				{
 					Id = t.TagTypeId,
 					Text = t.TagTypeName,
-					TagType = TagType.Freetag,
-					TagTypeInt = (int)TagType.Freetag
+					TagType = TagType.Default,
+					TagTypeInt = (int)TagType.Default
 				}).ToArray();
 		}
 

@@ -354,7 +354,7 @@ public class CustomerSnapshotReportTask : SchedulerTask
                 devicesInfo.TotalCount = allCount.ToString(CultureInfo.InvariantCulture);
             }
 
-            if (info.TryGetValue(DeviceFilterStatus.AgentNotUpToDate, out var agentNotUpToDateCount))
+            if (info.TryGetValue(DeviceFilterStatus.AgentsNotUpToDate, out var agentNotUpToDateCount))
             {
                 devicesInfo.AgentsNotUpToDateCount = agentNotUpToDateCount.ToString(CultureInfo.InvariantCulture);
             }
@@ -364,7 +364,7 @@ public class CustomerSnapshotReportTask : SchedulerTask
                 devicesInfo.AntiVirusNotOptimalCount = antiVirusNotOptimalCount.ToString(CultureInfo.InvariantCulture);
             }
 
-            if (info.TryGetValue(DeviceFilterStatus.DevicesNotIntuneJoined, out var devicesNotIntuneJoinedCount))
+            if (info.TryGetValue(DeviceFilterStatus.NotJoinedToIntune, out var devicesNotIntuneJoinedCount))
             {
                 devicesInfo.DevicesNotIntuneJoinedCount = devicesNotIntuneJoinedCount.ToString(CultureInfo.InvariantCulture);
             }
@@ -384,22 +384,22 @@ public class CustomerSnapshotReportTask : SchedulerTask
                 devicesInfo.MissingUpdatesCount = missingUpdatesCount.ToString(CultureInfo.InvariantCulture);
             }
 
-            if (info.TryGetValue(DeviceFilterStatus.NotAzureADJoined, out var notAzureADJoinedCount))
+            if (info.TryGetValue(DeviceFilterStatus.NotConnectedToAzure, out var notAzureADJoinedCount))
             {
                 devicesInfo.NotAzureADJoinedCount = notAzureADJoinedCount.ToString(CultureInfo.InvariantCulture);
             }
 
-            if (info.TryGetValue(DeviceFilterStatus.NotLoggedInWithAzureADCredentials, out var notLoggedInWithAzureADCredentialsCount))
+            if (info.TryGetValue(DeviceFilterStatus.NotLoggedInWithAzure, out var notLoggedInWithAzureADCredentialsCount))
             {
                 devicesInfo.NotLoggedInWithAzureADCredentialsCount = notLoggedInWithAzureADCredentialsCount.ToString(CultureInfo.InvariantCulture);
             }
 
-            if (info.TryGetValue(DeviceFilterStatus.NotMeetSlaForUpdates, out var notMeetSlaForUpdatesCount))
+            if (info.TryGetValue(DeviceFilterStatus.NotMeetingSla, out var notMeetSlaForUpdatesCount))
             {
                 devicesInfo.NotMeetSlaForUpdatesCount = notMeetSlaForUpdatesCount.ToString(CultureInfo.InvariantCulture);
             }
 
-            if (info.TryGetValue(DeviceFilterStatus.Orphaned, out var orphanedCount))
+            if (info.TryGetValue(DeviceFilterStatus.OrphanedDevices, out var orphanedCount))
             {
                 devicesInfo.OrphanedCount = orphanedCount.ToString(CultureInfo.InvariantCulture);
             }
@@ -409,7 +409,7 @@ public class CustomerSnapshotReportTask : SchedulerTask
                 devicesInfo.ServerCount = serverCount.ToString(CultureInfo.InvariantCulture);
             }
 
-            if (info.TryGetValue(DeviceFilterStatus.Workstation, out var workstationCount))
+            if (info.TryGetValue(DeviceFilterStatus.WorkStation, out var workstationCount))
             {
                 devicesInfo.WorkstationCount = workstationCount.ToString(CultureInfo.InvariantCulture);
             }
@@ -641,7 +641,7 @@ public class CustomerSnapshotReportTask : SchedulerTask
             model.SlaResponded = ZeroString;
         }
 
-        if (slaInfo != null && slaInfo.TryGetValue(ConnectWiseApiSlaScores.RespondedPlan, out var respondedPlanValue))
+        if (slaInfo != null && slaInfo.TryGetValue(ConnectWiseApiSlaScores.RespPlan, out var respondedPlanValue))
         {
             model.SlaRespondedPlan = respondedPlanValue;
         }
@@ -749,7 +749,7 @@ public class CustomerSnapshotReportTask : SchedulerTask
     {
         try
         {
-            int count = await _azureIndexConnector.Value.GetClosedTicketsCountByDateRangeAsync(companyId, startDate, endDate);
+            int count = await _azureIndexConnector.Value.GetClosedTicketsCountByDateRangeAsync(companyId, startDate, endDate, CancellationToken.None);
             return count;
         }
         catch (Exception ex)

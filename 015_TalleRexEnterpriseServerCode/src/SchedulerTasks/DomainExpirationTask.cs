@@ -35,6 +35,8 @@ using TalleRex.EnterpriseServer.Base.DnsServers;
 using TalleRex.EnterpriseServer.Base.PublicLinks;
 using TalleRex.Providers.Base.DNS;
 using TalleRex.Providers.Base.HostedSolution;
+using ConnectWiseApiTicket = TalleRex.EnterpriseServer.Base.ConnectWise.Api.ConnectWiseApiTicket;
+using DomainWithMxInfo = TalleRex.EnterpriseServer.Base.Servers.DomainInfo;
 
 namespace TalleRex.EnterpriseServer.Code.SchedulerTasks;
 

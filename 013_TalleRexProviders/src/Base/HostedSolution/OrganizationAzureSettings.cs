@@ -44,9 +44,11 @@ namespace TalleRex.Providers.Base.HostedSolution
 
         public int? Budget { get; set; }
 
-        public bool SendBudgetExceedAlert { get; set; }
+        // The portal's organization screen stores these as AlertSetting ((AlertSetting)int.Parse of its lists). The budget tasks
+        // read SystemPolicy as "defer to the customer's Azure billing policy", NotDefined and Yes as "send", No as "don't" (a guess: no line maps them).
+        public Common.Enums.AlertSetting SendBudgetExceedAlert { get; set; }
 
-        public bool SendBudgetWarningAlert { get; set; }
+        public Common.Enums.AlertSetting SendBudgetWarningAlert { get; set; }
 
         public bool DisableBudgetNotifications { get; set; }
 

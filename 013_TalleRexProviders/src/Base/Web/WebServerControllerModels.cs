@@ -5,6 +5,12 @@ using System;
 
 namespace TalleRex.Providers.Base.Web
 {
+    // A rule of the web policy's "UrlRewriteRules" JSON (CommonUrlRewriteForAllWebsitesTask hands them to the agent unread).
+    [Serializable]
+    public class UrlRewriteRule
+    {
+    }
+
     [Serializable]
     public class SharedSSLFolder : TalleRex.Providers.Base.Common.ServiceProviderItem
     {
