@@ -60,7 +60,7 @@ public class DexScoreReportTask : SchedulerTask
             BackgroundTask topTask = _taskManager.TopTask;
             // A blank or whitespace EMAIL throws here; the catch below logs it and nothing is
             // sent.
-            string email = topTask.GetParamValue("EMAIL").ToString();
+            string email = topTask.GetParamValue(ScheduleTaskParamters.DexScoreReportTask.Recipients).ToString();
 
             if (string.IsNullOrWhiteSpace(email))
             {
@@ -83,7 +83,7 @@ public class DexScoreReportTask : SchedulerTask
                 .ToDictionary(o => o.Id, o => o.Name ?? string.Empty);
 
             // Rows are aggregated per org in SQL (GroupBy + Count) so the DB returns one row per org.
-            using EnterpriseServerContext db = _dbContextFactory.CreateContext();
+            using EnterpriseServerContext db = _dbContextFactory.Create();
             // Removed devices are excluded. An organization with no active devices returns no row
             // and gets no line in the report. Devices without a score count only in Total. Below
             // 70, a device counts as Degraded when any experience score is positive and as
@@ -136,7 +136,7 @@ public class DexScoreReportTask : SchedulerTask
                 new Attachment(new MemoryStream(data), $"DEX_Score_{DateTime.UtcNow.Date:yyyy-MM-dd}.xlsx")
             };
 
-            MailTemplateItem message = _userController.Value.GetMailTemplate(user.UserId);
+            MailTemplateItem message = _userController.Value.GetMailTemplate(user.UserId, MailTemplates.DEX_SCORE_REPORT);
             if (message == null)
             {
                 throw new ObjectNotFoundException($"Mail template for user (id={user.UserId}) was not found.");

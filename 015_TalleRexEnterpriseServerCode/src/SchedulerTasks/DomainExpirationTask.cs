@@ -35,7 +35,7 @@ using TalleRex.EnterpriseServer.Base.DnsServers;
 using TalleRex.EnterpriseServer.Base.PublicLinks;
 using TalleRex.Providers.Base.DNS;
 using TalleRex.Providers.Base.HostedSolution;
-using ConnectWiseApiTicket = TalleRex.EnterpriseServer.Base.ConnectWise.Api.ConnectWiseApiTicket;
+using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 using DomainWithMxInfo = TalleRex.EnterpriseServer.Base.Servers.DomainInfo;
 
 namespace TalleRex.EnterpriseServer.Code.SchedulerTasks;

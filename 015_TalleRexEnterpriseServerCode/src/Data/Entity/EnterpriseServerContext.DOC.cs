@@ -20,7 +20,10 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public IQueryable<DocumentationItemOwner> Devices => Device.Select(d => new DocumentationItemOwner
         {
             DeviceId = d.ID,
-            UserId = ServiceItems.Where(si => si.ItemID == d.ItemID).Select(si => si.Package != null ? (int?)si.Package.UserID : null).FirstOrDefault()
+            UserId = ServiceItems.Where(si => si.ItemID == d.ItemID).Select(si => si.Package != null ? (int?)si.Package.UserID : null).FirstOrDefault(),
+            OrganizationId = d.ItemID ?? 0,
+            RemovedDate = d.Deleted ? (DateTime?)d.LastHeartbeat : null,
+            DeviceHealthScore = d.DeviceInfo != null ? d.DeviceInfo.DexScoreOverall : null
         });
 
         public IQueryable<DocumentationItemOwner> Locations => OrganizationLocations.Select(l => new DocumentationItemOwner

@@ -1,3 +1,5 @@
+using System;
+
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
@@ -9,5 +11,13 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public int Id { get; set; }
         public int DeviceId { get; set; }
         public int? UserId { get; set; }
+        // Of a device (DexScoreReportTask's rows): its organization (Device.ItemID), when it was removed (a deleted device's
+        // last heartbeat), its health score (DeviceInfo.DexScoreOverall). No 018 column holds the three experience scores: null.
+        public int OrganizationId { get; set; }
+        public DateTime? RemovedDate { get; set; }
+        public int? DeviceHealthScore { get; set; }
+        public int? DeviceExperienceScore { get; set; }
+        public int? AppExperienceScore { get; set; }
+        public int? ConnectionExperienceScore { get; set; }
     }
 }
