@@ -97,62 +97,62 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
             {
                 var task = _taskManager.TopTask;
 
-                var emails = task.GetParamValue(DevicesReportParametersTask.Email.ToString()).ToString();
+                var emails = task.GetParamValue(DevicesReportParametersTask.EMAIL.ToString()).ToString();
                 _taskManager.WriteParameter("email(s)", emails);
-                var subject = task.GetParamValue(DevicesReportParametersTask.SubjectReport.ToString()).ToString();
+                var subject = task.GetParamValue(DevicesReportParametersTask.SUBJECT.ToString()).ToString();
                 _taskManager.WriteParameter("subject", subject);
-                var additionalText = task.GetParamValue(DevicesReportParametersTask.AdditionalText.ToString()).ToString();
+                var additionalText = task.GetParamValue(DevicesReportParametersTask.ADDITIONAL_TEXT.ToString()).ToString();
                 _taskManager.WriteParameter("additional text", additionalText);
 
                 var user = _packageController.Value.GetPackageOwner(task.PackageId);
                 _taskManager.WriteParameter("user", user.Username);
 
-                var showDriveInfo = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.ShowDriveInfo.ToString()).ToString());
+                var showDriveInfo = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.SHOW_DRIVE_INFO.ToString()).ToString());
                 _taskManager.WriteParameter("showDriveInfo", showDriveInfo);
 
                 // HideTpm, GroupByLocation and SkipAfterHours fall back to false when the
                 // parameter is absent. The other flags require the parameter to be present.
-                var hideTpm = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.HideTpm.ToString())?.ToString() ?? bool.FalseString);
+                var hideTpm = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.HIDE_TPM.ToString())?.ToString() ?? bool.FalseString);
                 _taskManager.WriteParameter("hideTpm", hideTpm);
 
-                var deviceUnknownLocations = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.DeviceUnknownLocations.ToString()).ToString());
+                var deviceUnknownLocations = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.DEVICE_UNKNOWN_LOCATIONS.ToString()).ToString());
                 _taskManager.WriteParameter("deviceUnknownLocations", deviceUnknownLocations);
 
-                var windowsIsNotActivated = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.WindowsIsntActivated.ToString()).ToString());
+                var windowsIsNotActivated = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.WINDOWS_IS_NOT_ACTIVATED.ToString()).ToString());
                 _taskManager.WriteParameter("windowsIsNotActivated", windowsIsNotActivated);
 
-                var includeAll = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.All.ToString()).ToString());
+                var includeAll = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.ALL.ToString()).ToString());
                 _taskManager.WriteParameter("includeAll", includeAll);
 
-                var allDevices = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.AllDevices.ToString()).ToString());
+                var allDevices = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.ALL_DEVICES.ToString()).ToString());
                 _taskManager.WriteParameter("allDevices", allDevices);
 
-                var groupByLocation = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.GroupByLocation.ToString())?.ToString() ?? bool.FalseString);
+                var groupByLocation = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.GROUP_BY_LOCATION.ToString())?.ToString() ?? bool.FalseString);
                 _taskManager.WriteParameter("groupByLocation", groupByLocation);
 
-                var createPMTicketSlaNotMet = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.CreatePMTicketSlaNotMet.ToString()).ToString());
+                var createPMTicketSlaNotMet = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.CREATE_PM_TICKET_SLA_NOT_MET.ToString()).ToString());
                 _taskManager.WriteParameter("createPMTicketSlaNotMet", createPMTicketSlaNotMet);
 
-                var createPMTicketEndOfServicing = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.CreatePMTicketEndOfServicing.ToString()).ToString());
+                var createPMTicketEndOfServicing = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.CREATE_PM_TICKET_END_OF_SERVICING.ToString()).ToString());
                 _taskManager.WriteParameter("createPMTicketEndOfServicing", createPMTicketEndOfServicing);
 
-                var createPMTicketWindowsIsNotActivated = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.CreatePMTicketWindowsIsNotActivated.ToString()).ToString());
+                var createPMTicketWindowsIsNotActivated = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.CREATE_PM_TICKET_WINDOWS_IS_NOT_ACTIVATED.ToString()).ToString());
                 _taskManager.WriteParameter("createPMTicketWindowsIsNotActivated", createPMTicketWindowsIsNotActivated);
 
-                var includeUnmanagedDevices = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.IncludeUnmanagedDevices.ToString()).ToString());
+                var includeUnmanagedDevices = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.UNMANAGED_DEVICES.ToString()).ToString());
                 _taskManager.WriteParameter("includeUnmanagedDevices", includeUnmanagedDevices);
                 // Selecting 'All' also switches on unmanaged devices, even when that parameter
                 // itself is false.
                 includeUnmanagedDevices |= includeAll;
 
-                var win11Compatible = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.Win11Compatible.ToString()).ToString());
+                var win11Compatible = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.WINDOWS11_COMPATIBLE.ToString()).ToString());
                 _taskManager.WriteParameter("win11Compatible", win11Compatible);
 
                 var includes = new List<DevicesReportParametersTask>();
-                includes.AddIfTrue(DevicesReportParametersTask.AllDevices, allDevices); // Force including all devices if 'All Devices' is selected
+                includes.AddIfTrue(DevicesReportParametersTask.ALL_DEVICES, allDevices); // Force including all devices if 'All Devices' is selected
 
                 
-                var skipAfterHours = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.SkipAfterHours.ToString())?.ToString() ?? bool.FalseString);
+                var skipAfterHours = Convert.ToBoolean(task.GetParamValue(DevicesReportParametersTask.NOT_ESCALATE_AFTER_HOURS.ToString())?.ToString() ?? bool.FalseString);
                 _taskManager.WriteParameter("skipAfterHours", skipAfterHours);
 
                 if(includeAll)
@@ -165,20 +165,20 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                         // Platform is always added here and then removed below when no minimum
                         // platform is set. Other parameters need a stored value that converts to
                         // true.
-                        var addToList = item == DevicesReportParametersTask.Platform || paramValue != null && Convert.ToBoolean(paramValue);
+                        var addToList = item == DevicesReportParametersTask.OS_VERSION_LESS_THAN || paramValue != null && Convert.ToBoolean(paramValue);
                         includes.AddIfTrue(item, addToList);
                         _taskManager.WriteParameter(item.ToString(), addToList.ToString());
                     }
                 }
 
-                var minPlatformStr = task.GetParamValue(DevicesReportParametersTask.Platform.ToString())?.ToString();
+                var minPlatformStr = task.GetParamValue(DevicesReportParametersTask.OS_VERSION_LESS_THAN.ToString())?.ToString();
                 
                 if(string.IsNullOrEmpty(minPlatformStr))
-                    includes.Remove(DevicesReportParametersTask.Platform);
+                    includes.Remove(DevicesReportParametersTask.OS_VERSION_LESS_THAN);
                 // Unmanaged devices are collected separately through GetUnmanagedDevices, so this
                 // is not passed on as a status filter.
-                if (includes.Contains(DevicesReportParametersTask.IncludeUnmanagedDevices))
-                    includes.Remove(DevicesReportParametersTask.IncludeUnmanagedDevices);
+                if (includes.Contains(DevicesReportParametersTask.UNMANAGED_DEVICES))
+                    includes.Remove(DevicesReportParametersTask.UNMANAGED_DEVICES);
 
                 var ticketIncludes = GetTicketIncludes(createPMTicketSlaNotMet, createPMTicketEndOfServicing, createPMTicketWindowsIsNotActivated);
                 var includesToRequest = includes.Union(ticketIncludes).ToList();
@@ -243,7 +243,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                     devicesReports, includeUnmanagedDevices, unmanagedDevices);
                 _taskManager.WriteParameter("FINISHED GENERATE_DEVICES_REPORT:", DateTime.Now);
 
-                var periodTitle = $"{System.DateTime.Now.Date:yyyy-MM-dd}";
+                var periodTitle = $"{DateTime.Now.Date:yyyy-MM-dd}";
                 var reportFileName = $"DevicesReport_AllOrgs_{DateTime.Now.Date:yyyy-MM-dd}.xlsx";
 
                 if (data != null && data.Length > 0)
@@ -409,7 +409,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
             {
                 [StatusType.EndOfService] = IsStatusMatch(device.UpdatesStatus, DeviceMissingUpdatesStatus.EndOfServicing),
                 [StatusType.WindowsNotActivated] = IsWindowsNotActivated(device),
-                [StatusType.SlaNotMet] = IsStatusMatch(device.UpdatesStatus, DeviceMissingUpdatesStatus.FarOutOfDate)
+                [StatusType.SlaNotMet] = IsStatusMatch(device.UpdatesStatus, DeviceMissingUpdatesStatus.MissingCriticalUpdates)
             };
 
             var stillOpen = new HashSet<StatusType>();
@@ -720,10 +720,10 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
             bool createPMTicketEndOfServicing,
             bool createPMTicketWindowsIsNotActivated)
         {
-            var ticketIncludes = new List<DevicesReportParametersTask> { DevicesReportParametersTask.AllDevices };
-            ticketIncludes.AddIfTrue(DevicesReportParametersTask.FarOutOfDate, createPMTicketSlaNotMet);
-            ticketIncludes.AddIfTrue(DevicesReportParametersTask.EndOfServicing, createPMTicketEndOfServicing);
-            ticketIncludes.AddIfTrue(DevicesReportParametersTask.WindowsIsntActivated, createPMTicketWindowsIsNotActivated);
+            var ticketIncludes = new List<DevicesReportParametersTask> { DevicesReportParametersTask.ALL_DEVICES };
+            ticketIncludes.AddIfTrue(DevicesReportParametersTask.NOT_MEETING_SLA, createPMTicketSlaNotMet);
+            ticketIncludes.AddIfTrue(DevicesReportParametersTask.OS_END_OF_SERVICING, createPMTicketEndOfServicing);
+            ticketIncludes.AddIfTrue(DevicesReportParametersTask.WINDOWS_IS_NOT_ACTIVATED, createPMTicketWindowsIsNotActivated);
             return ticketIncludes;
         }
 
@@ -745,7 +745,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                 if (!filtered.Devices.TryGetValue(include, out var devices))
                     continue;
 
-                if (include == DevicesReportParametersTask.AllDevices)
+                if (include == DevicesReportParametersTask.ALL_DEVICES)
                     allDevices.AddRange(devices);
                 else
                     problemDevices.AddRange(devices);
@@ -991,7 +991,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
             _taskManager.WriteParameter("SendMessage to ", email);
 
             var attachments = new List<Attachment>();
-            PrepareExcelAttachment(reportFileName, reportData, attachments);
+            _mailHelper.Value.AddExcelAttachment(attachments, reportFileName, reportData);
 
             var template = _userController.Value.GetMailTemplate(user.UserId, "DevicesReportLetter");
 
@@ -1038,7 +1038,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
             // A fresh attachment list is built for the group send, because the first list may
             // already have been consumed by the first send.
             attachments = new List<Attachment>();
-            PrepareExcelAttachment(reportFileName, reportData, attachments);
+            _mailHelper.Value.AddExcelAttachment(attachments, reportFileName, reportData);
             await SendNotificationGroupMessage(scheduleId, from, cc, subject, body, css, priority, isHtml, attachments, template.AipLabelId, email);
 
             _taskManager.WriteParameter("", res);
