@@ -51,5 +51,13 @@ namespace TalleRex.EnterpriseServer.Base.Servers
         public int? InstantAliasId { get; set; }
         public DateTime? LastUpdateDate { get; set; }
         public DomainStatus Status { get; set; }
+        // s17tasksA (DomainExpirationTask): GetDomains' MX column; registered through the local registrar (set per run, no
+        // column); left out of the expiration checks (no column or line sets it); the DNS state GetDomains(.., checkDns) fills.
+        public string Mx { get; set; }
+        public bool IsLocalRegistration { get; set; }
+        public bool ExcludeFromCheckResults { get; set; }
+        public bool DnsEnabled { get; set; }
+        public bool DnsValid { get; set; }
+        public string DnsToolTip { get; set; }
     }
 }

@@ -290,7 +290,7 @@ public class DomainExpirationTask : SchedulerTask
                             if (isParentWhoisInfoDifferent
                                 || CheckIfNeedToRunWhoisCheck(domain, numberOfDaysBetweenDomainRefresh, daysBeforeNotify))
                             {
-                                _serverController.Value.UpdateDomainWhoisInfo(domain, 
+                                _serverController.Value.UpdateDomainWhoisData(domain, 
                                     parentDomain.CreationDate, 
                                     parentDomain.ExpirationDate, 
                                     parentDomain.RegistrarName);
@@ -364,7 +364,7 @@ public class DomainExpirationTask : SchedulerTask
                         // The domain's MX is compared with the package's email security gateway
                         // FQDN and the route assigned to the domain. Domains with an empty MX are
                         // never reported as mismatched.
-                        if (!_emailSecurityController.Value.CheckDomainMx(domainMxEsgFQDn, domainEsr, esgFqdn).MxMatches)
+                        if (!_emailSecurityController.Value.CheckDomainMx(domainMxEsgFQDn, domainEsr, esgFqdn).Exists)
                         {
                             domainsWithInvalidMx.Add(domain);
                         }
@@ -406,7 +406,7 @@ public class DomainExpirationTask : SchedulerTask
                     if (isParentWhoisInfoDifferent
                         || CheckIfNeedToRunWhoisCheck(domain, numberOfDaysBetweenDomainRefresh, daysBeforeNotify))
                     {
-                        _serverController.Value.UpdateDomainWhoisInfo(domain,
+                        _serverController.Value.UpdateDomainWhoisData(domain,
                             parentDomain.CreationDate,
                             parentDomain.ExpirationDate,
                             parentDomain.RegistrarName);
@@ -818,7 +818,7 @@ public class DomainExpirationTask : SchedulerTask
                     var tenantId = customerItem.Key;
                     var userInfo = customerItem.Value;
 
-                    var orgs = _organizationController.Value.GetOrganizations(tenantId);
+                    var orgs = _organizationController.Value.GetOrganizations(tenantId, false);
                     var csEmails = new List<string>();
                     foreach (var org in orgs)
                     {
@@ -1444,7 +1444,7 @@ public class DomainExpirationTask : SchedulerTask
     /// </summary>
     private string QueryNs(string domainName)
     {
-        var lookupResult = _externalDnsResolver.Value.Resolve(domainName, DnsRecordType.Ns, null);
+        var lookupResult = _externalDnsResolver.Value.Resolve(domainName, DnsRecordType.NS, null);
         if (!lookupResult.Success)
         {
             return string.Empty;

@@ -201,5 +201,8 @@ namespace TalleRex.Providers.Base.HostedSolution
         public int? UltimateLocationCodeCustomField { get; set; }
         // The address UltiProSyncTask mails the organization's own UKG sync report to (none: not sent).
         public string EmailAddressForUltimateReport { get; set; }
+        // DomainExpirationTask mails the organization's customer-level expiration notice to this address instead of the customer's own.
+        public bool OverrideNotifyDomainExpirationNotification { get; set; }
+        public string OverrideNotifyDomainExpirationNotificationEmail { get; set; }
     }
 }
