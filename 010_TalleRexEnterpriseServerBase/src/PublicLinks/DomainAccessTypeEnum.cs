@@ -7,6 +7,7 @@ public enum DomainAccessTypeEnum
 {
     DomainIsOnAutoRenew = 1,
     NoLongerAutoRenewLetItExpire = 2,
+
     // The customer-level domain expiration letter's links (DomainExpirationTask); no line gives a number: the next free ones.
     Summary = 3,
     Billing = 4,
