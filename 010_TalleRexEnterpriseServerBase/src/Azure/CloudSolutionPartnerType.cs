@@ -11,6 +11,8 @@ namespace TalleRex.EnterpriseServer.Base.Azure
         // AzureSubscriptionsController's spelling.
         Indirect = InDirect,
         // Office365LicensesController leaves MPN partners out of the policy repair.
-        Mpn = 3
+        Mpn = 3,
+        // MosO365CredentialRegenerateTask regenerates this partner type's tenant app credentials (the others are updated); no line gives a number: next free one (s17tasksB guess).
+        Lanvalia = 4
     }
 }

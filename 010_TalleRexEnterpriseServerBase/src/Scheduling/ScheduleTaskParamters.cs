@@ -888,6 +888,8 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling
             /// is not copied into the assemblies that use it.
             /// </summary>
             public static readonly int MaximumExecutionTimeInSec = 1800;
+            // UserStatusChangeTask's user id when USER_ID cannot be read: no user (0), so no account's status changes (s17tasksB guess).
+            public static readonly int LocalizingUserId = 0;
         }
 
         public static class OrgUserDeferredOnOffTask

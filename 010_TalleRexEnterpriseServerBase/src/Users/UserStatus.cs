@@ -10,6 +10,8 @@ namespace TalleRex.EnterpriseServer.Base.Users
         Cancelled = 3,
         Pending = 4,
         PendingDeletion = 5,
-        DeleteError = 6
+        DeleteError = 6,
+        // UserStatusChangeTask's fallback for a missing/unreadable status, which it rejects; no line gives a number: next free one (s17tasksB guess).
+        All = 7
     }
 }

@@ -52,6 +52,10 @@ namespace TalleRex.EnterpriseServer.Code.Common
 		/// The schedule id selects the notification group that also receives the report.
 		/// </summary>
 		Task SendMessageWithAttachedReportAndNotificationGroup(int scheduleId, UserInfo user, string mailTemplate, string emailTo, List<Attachment> attachments);
+		/// <summary>
+		/// A plain-text message with no style sheet or footer (the report tasks' error notices).
+		/// </summary>
+		int SendMessage(string from, string to, string subject, string body);
 	}
 
 	/// <summary>

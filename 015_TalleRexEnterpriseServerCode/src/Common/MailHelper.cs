@@ -1111,4 +1111,12 @@ public class MailHelper : IMailHelper
         _taskManager.Write("End SendMessage");
         return r;
     }
+
+    /// <summary>
+    ///     Sends a plain-text message with no style sheet or footer
+    /// </summary>
+    public int SendMessage(string from, string to, string subject, string body)
+    {
+        return SendMessage(from, to, subject, body, null, false);
+    }
 }

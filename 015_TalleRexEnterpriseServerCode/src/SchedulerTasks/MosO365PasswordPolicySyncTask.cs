@@ -124,13 +124,13 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                 {
                     // The single-item path runs under the User role, while the bulk path runs in
                     // the task's own context.
-                    _securityContext.ExecuteBehalf(UserRole.User, () =>
+                    _securityContext.ExecuteBehalf(_taskManager.TopTask.UserId, () =>
                         SetO365PasswordPolicy(itemId, notificationDays, validityPeriod));
                 }
             }
             finally
             {
-                _securityContext.ExecuteBehalf(UserRole.User, () =>
+                _securityContext.ExecuteBehalf(_taskManager.TopTask.UserId, () =>
                     _schedulerController.Value.DeleteSchedule(_taskManager.TopTask.ScheduleId));
             }
         }

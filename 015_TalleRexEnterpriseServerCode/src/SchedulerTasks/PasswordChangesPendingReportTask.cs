@@ -139,7 +139,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                             var attachments = PrepareAttachment(reportName, orgData);
 
                             var model = packageOwner.GetModel(organizationDisplayName, data.Items);
-                            SendMessage(packageOwner, mailTo, attachments, model, nameof(OrganizationPasswordChangesPandingReportLetter), false);
+                            SendMessage(packageOwner, mailTo, attachments, model, "OrganizationPasswordChangesPandingReportLetter", false);
                         }
                         catch (Exception ex)
                         {

@@ -149,8 +149,8 @@ public class UserPasswordExpirationNotificationTask : SchedulerTask
                     // MaxPasswordAge is passed as stored.
                     var users = (await _organizationController.Value.GetOrganizationUsersWithExpiredPassword(
                             organization.Id,
-                            pswSettings.NotificationDays ?? OrganizationDefaultPasswordSettings.NotificationDays,
-                            pswSettings.NotificationDaysAfterExpiration ?? OrganizationDefaultPasswordSettings.NotificationDaysAfterExpiration,
+                            pswSettings.NotificationDays,
+                            pswSettings.NotificationDaysAfterExpiration,
                             pswSettings.MaxPasswordAge
                         )
                     ).ToList();
@@ -292,7 +292,7 @@ public class UserPasswordExpirationNotificationTask : SchedulerTask
                             // Only the email restore type needs an address check; for other types
                             // the reminder is sent to the notification address as it stands, which
                             // may be empty.
-                            if (passwordResetState.RestoreType == UserPasswordRestoreType.ResetUsingEmail)
+                            if (passwordResetState.RestoreType == UserPasswordRestoreType.Email)
                             {
                                 if (string.IsNullOrEmpty(passwordResetState.Address) && string.IsNullOrEmpty(email))
                                 {
@@ -600,7 +600,7 @@ public class UserPasswordExpirationNotificationTask : SchedulerTask
                     new RenewLocalAdminPasswordCommand()
                     {
                         LocalAdmin = deviceSettings.DeviceLocalAdmin
-                    }
+                    }, true
                 );
 
                 _taskManager.Write("Device " + deviceInfo.Name + " - RenewLocalAdminPasswordCommand has been sent");

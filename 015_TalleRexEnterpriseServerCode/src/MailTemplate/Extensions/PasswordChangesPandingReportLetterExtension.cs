@@ -8,7 +8,7 @@ namespace TalleRex.EnterpriseServer.Code.MailTemplate.Extensions
 {
 	public static class PasswordChangesPandingReportLetterExtension
 	{
-		public static PasswordChangesPandingReportLetter GetModel(UserInfo user, string organizationName, List<PasswordResetStateExtended> list)
+		public static PasswordChangesPandingReportLetter GetModel(this UserInfo user, string organizationName, List<PasswordResetStateExtended> list)
 		{
 			// Each entry in the list becomes one report item carrying only its account, display
 			// name, primary e-mail and UPN; an empty list gives an empty report.

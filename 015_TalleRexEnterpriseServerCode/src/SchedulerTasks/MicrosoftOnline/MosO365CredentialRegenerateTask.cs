@@ -123,7 +123,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks.MicrosoftOnline
                 // and between organizations.
                 taskManager.InterruptionPoint();
 
-                foreach (var org in exchangeServerController.GetExchangeOrganizations(package.PackageId))
+                foreach (var org in exchangeServerController.GetExchangeOrganizations(package.PackageId, true))
                 {
                     taskManager.InterruptionPoint();
 
@@ -166,7 +166,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks.MicrosoftOnline
                             if (isExternal)
                                 taskManager.Write($"Organization '{org.Name}' is an External tenant: GDAP relationship check skipped.");
 
-                            if (isExternal || microsoftOnlineServicesController.PolicyMatchRelationshipExists(org.Id))
+                            if (isExternal || microsoftOnlineServicesController.PolicyMatchRelationshipExists(org.Id, true))
                             {
                                 var res = RegenerateO365ApiClientCredentialInternal(org, cloudSolutionPartnerType);
                                 result.InfoMessages.AddRange(res.InfoMessages);
@@ -224,7 +224,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks.MicrosoftOnline
 
             try
             {
-                TalleRex.EnterpriseServer.Base.Common.Utils.RepeatingRunAttempts(5, 30000,
+                TalleRex.Providers.Base.Common.Utils.RepeatingRunAttempts(5, 30000,
                     () =>
                     {
                         result = cloudSolutionPartnerType == CloudSolutionPartnerType.Lanvalia

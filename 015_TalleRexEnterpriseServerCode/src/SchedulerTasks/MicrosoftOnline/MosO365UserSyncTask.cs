@@ -460,7 +460,7 @@ public class MosO365UserSyncTask : SchedulerTask
                 // asks for exceptions so that failures reach the filter below.
                 RepeatingRunAttempts(3, 5000, () =>
                 {
-                    policyMatchRelationshipExists = _microsoftOnlineServicesController.Value.PolicyMatchRelationshipExists(orgItemId, throwException: true);
+                    policyMatchRelationshipExists = _microsoftOnlineServicesController.Value.PolicyMatchRelationshipExists(orgItemId, true);
                 });
 
                 if (!policyMatchRelationshipExists)
@@ -662,7 +662,7 @@ public class MosO365UserSyncTask : SchedulerTask
         if (o365Settings.FullQuotaSubscription && !o365Settings.IsExternalTenantBool)
         {
             var partnerType = new AzurePolicyParameters(_securityContext.User.EffectiveUserId, _userController.Value).PartnerType;
-            if (partnerType == CloudSolutionPartnerType.WithCspPartnerAndAzureBilling)
+            if (partnerType == CloudSolutionPartnerType.CSP)
                 _office365LicensesController.Value.RepairPossibleInconsistentOfFullQuota(itemId);
         }
 
@@ -755,7 +755,7 @@ public class MosO365UserSyncTask : SchedulerTask
                     // explicit user-management permission. The AAD-master branch has no such
                     // check.
                     if (!o365Settings.AppPermissionsReadOnly || o365Settings.AppPermissionsAllowUserManagement)
-                        result = _microsoftOnlineServicesController.Value.SyncGroupWithO365(itemId, group.AccountId);
+                        result = _microsoftOnlineServicesController.Value.SyncGroupWithO365(itemId, group.AccountId, null, null);
                 }
                 else
                     result = _microsoftOnlineServicesController.Value.SyncEntraIdGroupMembersWithAd(itemId, group.AccountId);
@@ -842,7 +842,7 @@ public class MosO365UserSyncTask : SchedulerTask
         {
             _taskManager.InterruptionPoint();
 
-            var result = _office365SyncController.Value.SyncDomainsWithAAD(itemId);
+            var result = _office365SyncController.Value.SyncDomainsWithAAD(itemId, null);
             UpdateResultInfo(result.InfoMessages);
         }
     }

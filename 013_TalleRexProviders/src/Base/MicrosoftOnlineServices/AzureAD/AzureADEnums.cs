@@ -254,7 +254,10 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD
     {
         AvailabilityAccess,
         FullReadWrite,
-        EmailGroupsReadWrite
+        EmailGroupsReadWrite,
+        // MosO365CredentialRegenerateTask's scopes for read-only tenant apps with/without user management; no line gives numbers: next free ones (s17tasksB guess).
+        UserManagement,
+        ReadOnly
     }
 
     public enum UserSettingsEnableLinkedInAppFamilyEnum
