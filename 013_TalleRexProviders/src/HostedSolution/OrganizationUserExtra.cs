@@ -48,5 +48,10 @@ namespace TalleRex.Providers.HostedSolution
         public System.Collections.Generic.List<string> Locations { get; set; }
         /// <summary>The user's directory roles as text (MicrosoftOnlineServicesController.44's missing-user ticket shows them).</summary>
         public string Roles { get; set; }
+        /// <summary>MosMissingO365UserNotificationTask's outcome for a missing user (imported, skipped and why, error), shown in its report.</summary>
+        public string ImportStatus { get; set; }
+        /// <summary>The ConnectWise ticket MosMissingO365UserNotificationTask holds open for a missing user, and its status, shown in its report.</summary>
+        public string ConnectWiseMissingO365UserTicketNumber { get; set; }
+        public string ConnectWiseMissingO365UserTicketStatus { get; set; }
     }
 }

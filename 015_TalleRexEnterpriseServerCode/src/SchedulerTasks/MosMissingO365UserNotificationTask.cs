@@ -276,7 +276,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 
             var missingADUsers = this.office365SyncController.Value.GetMissingADUsers(true);
 
-            var mailTemplate = this.userController.Value.GetMailTemplate(user.UserId, EmailTemplatePackageTemplate.MissingO365UserAdminNotificationLetter);
+            var mailTemplate = this.userController.Value.GetMailTemplate(user.UserId, TalleRex.EnterpriseServer.Base.MailTemplate.MailTemplates.MISSING_O365USERS_ADMIN_NOTIFICATION_LETTER);
             string from = mailTemplate.From;
             string bcc = mailTemplate.CC;
             string subject = mailTemplate.Subject;
@@ -322,7 +322,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                 }
             }
 
-            mailTemplate = this.userController.Value.GetMailTemplate(user.UserId, EmailTemplatePackageTemplate.MissingO365UserNotificationLetter);
+            mailTemplate = this.userController.Value.GetMailTemplate(user.UserId, TalleRex.EnterpriseServer.Base.MailTemplate.MailTemplates.MISSING_O365USERS_NOTIFICATION_LETTER);
             from = mailTemplate.From;
             bcc = mailTemplate.CC;
             subject = mailTemplate.Subject;
@@ -393,7 +393,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                         // legacy role flags are used; otherwise the role assignment display names
                         // are joined.
                         var licenses = this.microsoftOnlineServicesController.GetEntraIdOffice365Licenses(
-                            missedO365UsersPerOrg.OrganizationId, onlyEnabled: false, refresh: true);
+                            missedO365UsersPerOrg.OrganizationId, true, true);
 
                         if (licenses.Length == 0)
                         {
@@ -563,7 +563,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                     }
 
                     var result = this.microsoftOnlineServicesController.ImportO365Users(
-                        orgUsers.OrganizationId, exchangeAccountList, 0, serviceLevelId);
+                        orgUsers.OrganizationId, exchangeAccountList, 0, serviceLevelId, this.userController.Value.GetUser(this.taskManager.TopTask.EffectiveUserId), false);
 
                     if (!result.IsSuccess)
                     {

@@ -201,5 +201,7 @@ namespace TalleRex.Providers.Base.HostedSolution
         public int? UltimateLocationCodeCustomField { get; set; }
         // The address UltiProSyncTask mails the organization's own UKG sync report to (none: not sent).
         public string EmailAddressForUltimateReport { get; set; }
+        // The tenant opts out of MosMissingO365UserNotificationTask's ConnectWise tickets (no new tickets, no closures).
+        public bool DisableTicketAutoCreationForMissingO365Users { get; set; }
     }
 }

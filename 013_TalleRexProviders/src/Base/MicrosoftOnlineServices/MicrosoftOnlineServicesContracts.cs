@@ -132,6 +132,8 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.EntraRolesPim
     [Serializable]
     public class EntraRoleAssignment
     {
+        // The assigned directory role's name (MosMissingO365UserNotificationTask lists a missing user's roles by it).
+        public string RoleDisplayName { get; set; }
     }
 }
 
