@@ -3,7 +3,7 @@ namespace TalleRex.Core.Server.Client
     /// <summary>
     /// The name under which the enterprise server's code uses the server agent's StorageSpaceServices proxy.
     /// </summary>
-    public class CynedexStorageSpacesProxy : TalleRex.CoreEsToServerProxy.Proxy.StorageSpaceServices
+    public partial class CynedexStorageSpacesProxy : TalleRex.CoreEsToServerProxy.Proxy.StorageSpaceServices
     {
         /// <summary>
         /// The WebDAV portal's upload (esCynedexCloudFolders.UploadFile). The server agent's

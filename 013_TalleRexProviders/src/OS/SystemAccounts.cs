@@ -28,6 +28,11 @@ namespace TalleRex.Providers.OS
     [Serializable]
     public class UserPermission
     {
+        // What the cloud-folder repair tasks read of a folder's NTFS entry: the account (its sAMAccountName and
+        // display name) and whether it may write.
+        public string AccountName { get; set; }
+        public string DisplayName { get; set; }
+        public bool Write { get; set; }
     }
 
     /// <summary>One entry of a recursive file listing (no line of the agent reads a member of it).</summary>

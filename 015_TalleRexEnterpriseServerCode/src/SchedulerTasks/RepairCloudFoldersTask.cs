@@ -95,7 +95,7 @@ public class RepairCloudFoldersTask(
                             // between them. The lambda returns false to ask for another try. On
                             // the fifth failure it rethrows, and the catch below logs that error
                             // for the folder.
-                            TalleRex.EnterpriseServer.Base.Common.Utils.RepeatingRunAttempts(5, 10_000, attemptNumber =>
+                            TalleRex.Providers.Base.Common.Utils.RepeatingRunAttempts(5, 10_000, attemptNumber =>
                             {
                                 try
                                 {

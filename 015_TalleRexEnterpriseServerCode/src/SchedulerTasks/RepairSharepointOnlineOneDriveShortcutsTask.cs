@@ -597,7 +597,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 				return "Some issues could not be fixed automatically.";
 			}
 
-			if (records.Exists(r => r.Level == ExternalLogLevel.Ok))
+			if (records.Exists(r => r.Level == ExternalLogLevel.Info))
 			{
 				return "Issues were fixed.";
 			}

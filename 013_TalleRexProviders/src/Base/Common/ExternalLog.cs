@@ -50,9 +50,11 @@ namespace TalleRex.Providers.Base.Common
             Add(ExternalLogLevel.Warning, message);
         }
 
-        public void Error(string message)
+        /// <summary>Returns the log itself, so a new log can be made with its error record in one expression.</summary>
+        public ExternalLog Error(string message)
         {
             Add(ExternalLogLevel.Error, message);
+            return this;
         }
 
         /// <summary>An exception is written as an error record with its message.</summary>

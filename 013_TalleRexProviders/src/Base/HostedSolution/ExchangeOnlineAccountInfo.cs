@@ -105,7 +105,13 @@ namespace TalleRex.Providers.Base.HostedSolution
         // The default account type 041 OrganizationsDataTable hides; no line gives its number: next free one (s16portal guess).
         DefaultAccount = 27,
         // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa): a directory-only (MSOL) user; nothing stores it, the sync only compares against it (next free number).
-        MsolUser = 28
+        MsolUser = 28,
+        // ADFS-federated accounts that 015's DeleteUserAccountTypeGates names (a user, and a shared mailbox signed in through ADFS); nothing stores them yet (next free numbers, s17esA guess).
+        AdfsUser = 29,
+        SharedMailboxWithAdfsPassword = 30,
+        // An organizational unit and a SharePoint Foundation user, which the cloud-folder repair tasks leave out of folder permissions; nothing stores them yet (next free numbers, s17tasksB guess).
+        OrganizationUnit = 31,
+        SharepointFoundationUser = 32
     }
 
     #endregion
