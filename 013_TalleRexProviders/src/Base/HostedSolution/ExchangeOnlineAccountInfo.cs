@@ -108,7 +108,10 @@ namespace TalleRex.Providers.Base.HostedSolution
         MsolUser = 28,
         // ADFS-federated accounts that 015's DeleteUserAccountTypeGates names (a user, and a shared mailbox signed in through ADFS); nothing stores them yet (next free numbers, s17esA guess).
         AdfsUser = 29,
-        SharedMailboxWithAdfsPassword = 30
+        SharedMailboxWithAdfsPassword = 30,
+        // An organizational unit and a SharePoint Foundation user, which the cloud-folder repair tasks leave out of folder permissions; nothing stores them yet (next free numbers, s17tasksB guess).
+        OrganizationUnit = 31,
+        SharepointFoundationUser = 32
     }
 
     #endregion

@@ -204,5 +204,7 @@ namespace TalleRex.Providers.Base.HostedSolution
         // DomainExpirationTask mails the organization's customer-level expiration notice to this address instead of the customer's own.
         public bool OverrideNotifyDomainExpirationNotification { get; set; }
         public string OverrideNotifyDomainExpirationNotificationEmail { get; set; }
+        // The tenant opts out of MosMissingO365UserNotificationTask's ConnectWise tickets (no new tickets, no closures).
+        public bool DisableTicketAutoCreationForMissingO365Users { get; set; }
     }
 }
