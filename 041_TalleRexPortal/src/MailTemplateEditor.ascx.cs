@@ -5,13 +5,13 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using TalleRex.EnterpriseServer;
-using TalleRex.EnterpriseServer.MailTemplate;
+using TalleRex.EnterpriseServer.Base.MailTemplate;
 using TalleRex.Portal.Code.Helpers;
 using TalleRex.Portal.SkinControls;
 
 namespace TalleRex.Portal
 {
-    public class MailTemplateEditor : TalleRexModuleBase
+    public partial class MailTemplateEditor : TalleRexModuleBase
     {
         protected SimpleCheckBox chkEnableLetter;
         protected HtmlGenericControl divResellerEnable;

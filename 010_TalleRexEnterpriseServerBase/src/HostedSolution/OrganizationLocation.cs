@@ -38,5 +38,7 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
         public string PhoneNumber { get; set; }
         public string Fax { get; set; }
         public DateTimeOffset? LastUpdated { get; set; }
+        /// <summary>The organization's item name, beside its ItemId (the peer locations tree groups by it).</summary>
+        public string ItemName { get; set; }
     }
 }

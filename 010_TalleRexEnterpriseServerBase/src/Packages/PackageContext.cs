@@ -36,5 +36,19 @@ namespace TalleRex.EnterpriseServer.Base.Packages
 			get { return _quotasArray ?? new List<QuotaValueInfo>(Quotas.Values).ToArray(); }
 			set { _quotasArray = value; }
 		}
+
+		[NonSerialized]
+		private Dictionary<string, object> _cache;
+
+		/// <summary>A value looked up once for this context (the portal keeps the context cached), kept under its key.</summary>
+		public T Cache<T>(string key, Func<T> load)
+		{
+			if (_cache == null)
+				_cache = new Dictionary<string, object>();
+			object value;
+			if (!_cache.TryGetValue(key, out value))
+				_cache[key] = value = load();
+			return (T)value;
+		}
 	}
 }

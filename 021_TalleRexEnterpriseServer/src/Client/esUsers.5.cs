@@ -368,13 +368,14 @@ public partial class esUsers : ServiceProxy
 		return response.Data;
 	}
 
-	public void UpdatePeerRole(PeerRole peerRole)
+	public int UpdatePeerRole(PeerRole peerRole)
 	{
 		var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esUsers/UpdatePeerRole"), peerRole));
 		if (!response.IsSuccess)
 		{
 			throw response.GetException();
 		}
+		return 0; // 023 answers nothing: a failure is thrown, so the portal's result code is 0
 	}
 
 	public async Task UpdatePeerRoleAsync(PeerRole peerRole)

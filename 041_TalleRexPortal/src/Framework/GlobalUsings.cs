@@ -92,7 +92,8 @@ global using ExchangeOnlineCreateContact = TalleRex.Providers.Base.ExchangeOnlin
 global using WebSite = TalleRex.Providers.Base.Web.WebSite;
 global using SSLCertificate = TalleRex.Providers.Base.Web.SSLCertificate;
 global using DevicesPaged = TalleRex.EnterpriseServer.Base.WindowsAgent.DevicesPaged;
-global using RecaptchaSettings = TalleRex.EnterpriseServer.Base.System.RecaptchaSettings;
+// The sign-in screens' captcha settings: the RechaptchaSettings their AttemptsCounter counts with.
+global using RecaptchaSettings = TalleRex.EnterpriseServer.RechaptchaSettings;
 global using State = TalleRex.EnterpriseServer.Base.RegionalData.State;
 global using Country = TalleRex.EnterpriseServer.Base.RegionalData.Country;
 // Names two imported namespaces both hold: the account's own types (UserInfo.Role is Base.Users' UserRole) and the

@@ -26,6 +26,7 @@ namespace TalleRex.EnterpriseServer.Base.Common.WebPortal.Recaptcha
         InvalidPrivateKey,
         NullOrEmptyCaptchaSolution,
         ChallengeNotProvided,
-        NullOrEmptyPrivateKey
+        NullOrEmptyPrivateKey,
+        Captcha_Valid = Success // the name the portal's sign-in screens read a passed captcha by
     }
 }

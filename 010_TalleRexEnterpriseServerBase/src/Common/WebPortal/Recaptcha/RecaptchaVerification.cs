@@ -66,5 +66,14 @@ namespace TalleRex.EnterpriseServer.Base.Common.WebPortal.Recaptcha
                 return RecaptchaVerificationResult.UnknownError;
             }
         }
+
+#if NETFRAMEWORK
+        /// <summary>The portal's form: the answer and the client address of the current request.</summary>
+        public RecaptchaVerification(string privateKey)
+            : this(privateKey, false, global::System.Web.HttpContext.Current?.Request.UserHostAddress,
+                global::System.Web.HttpContext.Current?.Request.Form["g-recaptcha-response"])
+        {
+        }
+#endif
     }
 }

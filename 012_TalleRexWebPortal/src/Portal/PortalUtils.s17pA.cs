@@ -1,0 +1,87 @@
+using System.Web;
+using TalleRex.EnterpriseServer.Base.Common;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Client;
+using TalleRex.WebPortal.Code.NetIdentity;
+using TalleRex.WebPortal.Code.NetIdentity.TwoFactor;
+
+namespace TalleRex.Portal
+{
+    // The sign-in and account steps the portal's screens call through PortalUtils: sign-out, deleting an
+    // account, and the second step of a two-factor sign-in, over the two-factor cookie AuthenticateUser issues
+    // (result 102: user name, password and flags in its claims).
+    public static partial class PortalUtils
+    {
+        /// <summary>Ends the sign-in (both cookies).</summary>
+        public static void UserSignOut()
+        {
+            new AuthManager().SignOut();
+        }
+
+        /// <summary>
+        /// Deletes an account through the enterprise server; a negative result is the failure code. 023's
+        /// esUsers/DeleteUser takes no deleteSpaceDirectory: the flag is not sent.
+        /// </summary>
+        public static int DeleteUserAccount(int userId, bool deleteSpaceDirectory, int[] organizationIdsForLeaveO365Users,
+            int[] organizationsIdsForRemovePartnerRelationship)
+        {
+            var users = new esUsers();
+            ConfigureEnterpriseServerProxy(users);
+            return users.DeleteUser(userId, organizationIdsForLeaveO365Users, organizationsIdsForRemovePartnerRelationship);
+        }
+
+        /// <summary>The provider that sends (or, for an authenticator app, makes) the code of the pending sign-in.</summary>
+        public static string GetCurrentTwoFactorProvider()
+        {
+            var manager = new TwoFactorAuthManager();
+            return manager.GetCurrentTwoFactorProvider(GetTwoFactorUser(manager));
+        }
+
+        /// <summary>
+        /// Checks the code of the pending two-factor sign-in: a wrong or expired code gives
+        /// ERROR_USER_WRONG_OR_EXPIRED_CODE; a right one issues the sign-in cookie and gives 0, or 101 when the
+        /// password had expired (as AuthenticateUser marked it).
+        /// </summary>
+        public static int TwoFactorSignIn(string code, string ipAddress)
+        {
+            var manager = new TwoFactorAuthManager();
+            var user = GetTwoFactorUser(manager);
+            if (user == null || !manager.VerifyCode(code, user))
+                return BusinessErrorCodes.ERROR_USER_WRONG_OR_EXPIRED_CODE;
+
+            bool expired = manager.GetIsExpired();
+            new AuthManager().IssueAuthToken(manager.GetPassword(), manager.GetPasswordHash(), manager.GetIsPersistent(), expired, user);
+            return expired ? BusinessSuccessCodes.SUCCESS_BUT_PEER_PASSWORD_EXPIRED : 0;
+        }
+
+        /// <summary>Sends the pending sign-in's code again; ERROR_USER_NOT_FOUND when no sign-in is pending.</summary>
+        public static int ResendCode()
+        {
+            var manager = new TwoFactorAuthManager();
+            var user = GetTwoFactorUser(manager);
+            if (user == null)
+                return BusinessErrorCodes.ERROR_USER_NOT_FOUND;
+            manager.SendTwoFactorToken(user, manager.GetPassword());
+            return 0;
+        }
+
+        /// <summary>The account of the two-factor cookie, read with its own credentials; null when none is pending.</summary>
+        private static UserInfo GetTwoFactorUser(TwoFactorAuthManager manager)
+        {
+            string username = manager.GetUserName();
+            if (string.IsNullOrEmpty(username))
+                return null;
+            var users = new esUsers();
+            ConfigureEnterpriseServerProxy(users, false);
+            users.Username = username;
+            users.Password = manager.GetPassword();
+            return users.GetUserByUsername(username);
+        }
+
+        /// <summary>The page the browser came from (the request's referrer); null when it sent none.</summary>
+        public static string GetReferredUrl()
+        {
+            return HttpContext.Current?.Request.UrlReferrer?.ToString();
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using TalleRex.Base.BaseProxy.Helpers;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
+
+namespace TalleRex.EnterpriseServer.Client
+{
+    /// <summary>
+    /// The esUsers calls of the portal's peer role and peer location screens in the forms they make: a role read by
+    /// its id alone (the older generation's esUsers/GetPeerRole body; 023 reads the user id beside it and answers
+    /// only roles that user's list holds), its modules cleared (esUsers/ClearPeerRoleModules, which 023 does not
+    /// serve), and the peer locations set with the user id inside the info.
+    /// </summary>
+    public partial class esUsers
+    {
+        public PeerRole GetPeerRole(int id)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<PeerRole, object>(EnviromentHelper.GetUri("esUsers/GetPeerRole"), new { id }));
+            if (!response.IsSuccess)
+                throw response.GetException();
+            return response.Data;
+        }
+
+        public int ClearPeerRoleModules(int peerRoleId)
+        {
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esUsers/ClearPeerRoleModules"), new { peerRoleId }));
+            if (!response.IsSuccess)
+                throw response.GetException();
+            return response.Data;
+        }
+
+        public int SetUserPeerLocations(UserPeerLocationsInfo info)
+        {
+            return SetUserPeerLocations(info.UserId, info);
+        }
+    }
+}

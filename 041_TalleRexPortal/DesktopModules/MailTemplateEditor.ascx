@@ -1,0 +1,34 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.MailTemplateEditor" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="CynedexCKEditor" Src="~/DesktopModules/SkinControls/CynedexCKEditor.ascx" %>
+<tr:SimpleCheckBox ID="chkEnableLetter" runat="server" />
+<div id="divResellerEnable" runat="server"></div>
+<tr:SimpleCheckBox ID="chkResellerEnable" runat="server" />
+<asp:Label ID="lblFrom" runat="server" Text="From" />
+<asp:TextBox ID="txtFrom" runat="server" />
+<div id="divTo" runat="server"></div>
+<asp:Label ID="lblTo" runat="server" Text="To" />
+<asp:TextBox ID="txtTo" runat="server" />
+<asp:Label ID="lblCC" runat="server" Text="CC" />
+<asp:TextBox ID="txtCC" runat="server" />
+<asp:Label ID="lblSubject" runat="server" Text="Subject" />
+<asp:TextBox ID="txtSubject" runat="server" />
+<asp:Label ID="lblPriority" runat="server" Text="Priority" />
+<tr:BootstrapDropDownList ID="ddlPriority" runat="server"><asp:ListItem Value="Low">Low</asp:ListItem><asp:ListItem Value="Normal">Normal</asp:ListItem><asp:ListItem Value="High">High</asp:ListItem></tr:BootstrapDropDownList>
+<div id="divAipLabels" runat="server"></div>
+<asp:Label ID="lblAipLabel" runat="server" Text="Aip Label" />
+<tr:BootstrapDropDownList ID="ddlAipLabel" runat="server" />
+<div id="divNoitificationDays" runat="server"></div>
+<asp:Label ID="lblNotificationDays" runat="server" Text="Notification Days" />
+<asp:TextBox ID="txtNoitificationDays" runat="server" />
+<tr:SimpleButton ID="btnResetToDefault" runat="server" OnClick="btnResetToDefault_Click" />
+<asp:Label ID="lblHtmlBody" runat="server" Text="Html Body" />
+<uc:CynedexCKEditor ID="ckEditor" runat="server" />
+<asp:Label ID="lblTextBody" runat="server" Text="Text Body" />
+<asp:TextBox ID="txtTextBody" runat="server" />
+<div id="divLblSmsBody" runat="server"></div>
+<asp:Label ID="lblSmsBody" runat="server" Text="Sms Body" />
+<div id="divSmsBody" runat="server"></div>
+<asp:TextBox ID="txtSmsBody" runat="server" />
+<tr:SimpleButton ID="btnSave" runat="server" OnClick="btnSave_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />

@@ -1,0 +1,16 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.PeersEditPeerLocations" %>
+<%@ Register TagPrefix="uc" TagName="PeerEditTabs" Src="~/DesktopModules/UserControls/PeerEditTabs.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<asp:BulletedList ID="blLog" runat="server" />
+<asp:Panel ID="pnlEdit" runat="server" />
+<uc:PeerEditTabs ID="tabs" runat="server" />
+<tr:SimpleCheckBox ID="chkAllLocations" runat="server" />
+<asp:Label ID="lblAddLocation" runat="server" Text="Add Location" />
+<table id="pnlAdd" runat="server"></table>
+<asp:Localize ID="lblLocation" runat="server" Text="Location" />
+<asp:HiddenField ID="hdnLocations" runat="server" />
+<asp:Localize ID="locTotal" runat="server" Text="Total" />
+<asp:Label ID="lblTotal" runat="server" Text="Total" />
+<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:SimpleButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />

@@ -1,0 +1,10 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.TwoFactorLogin" %>
+<%@ Register TagPrefix="uc" TagName="Recaptcha" Src="~/DesktopModules/Recaptcha.ascx" %>
+<asp:Panel ID="Panel" runat="server" />
+<div id="trTwoFactorAuth" runat="server"></div>
+<asp:TextBox ID="txtTwoFactorAuth" runat="server" />
+<uc:Recaptcha ID="Recaptcha1" runat="server" />
+<asp:RequiredFieldValidator ID="codeValidator" runat="server" ControlToValidate="txtTwoFactorAuth" />
+<asp:Button ID="cmdVerifycode" runat="server" OnClick="cmdVerifycode_Click" />
+<asp:Button ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<asp:Button ID="btnResend" runat="server" OnClick="btnResend_Click" />

@@ -1,0 +1,4 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.VpsMenu" %>
+<asp:Localize ID="locMenuTitle" runat="server" Text="Menu Title" />
+<div id="vpsMenu" runat="server"></div>
+<asp:Menu ID="menu" runat="server" />
