@@ -10,6 +10,7 @@ namespace TalleRex.EnterpriseServer.Base.Bot
         AuthenticatedCustomerUser,
         AuthenticatedEmployeeUser,
         AuthenticatedCustomerAdmin,
-        AuthenticatedEmployeeAdmin
+        AuthenticatedEmployeeAdmin,
+        Unknown = Anonymous // the portal's bot endpoint answers it to a call without the bot's API key
     }
 }

@@ -167,5 +167,12 @@ namespace TalleRex.EnterpriseServer.Base.Users
 
         // "First Last (email)", how 015's access requests name their reviewer.
         public string GetFullNameWithEmail() => $"{GetFullName()} ({Email})";
+
+        // A new account's picture as sent by the portal's sign-up form (base64 with its MIME type, and a thumbnail),
+        // which the server stores as the account's PhotoFileId/ThumbnailFileId.
+        public string PhotoImageBase64 { get; set; }
+        public string ThumbnailPhotoBase64 { get; set; }
+        public string PhotoImageMimeType { get; set; }
+        public string ThumbnailPhotoMimeType { get; set; }
     }
 }

@@ -83,5 +83,17 @@ namespace TalleRex.Portal
         {
             return HttpContext.Current?.Request.UrlReferrer?.ToString();
         }
+
+        /// <summary>
+        /// The public sign-up form's new account, through the open esUsersOpen service (no sign-in): a negative result
+        /// is the failure code; sendLetter sends the account letter, approveUrl is the base of the approval link. The
+        /// server answers no messages, so log stays as given.
+        /// </summary>
+        public static int AddSelfCreatedUserAccount(System.Collections.Generic.List<string> log, UserInfo user, bool sendLetter, string approveUrl)
+        {
+            var users = new esUsersOpen();
+            ConfigureEnterpriseServerProxyWithoutAuthData(users);
+            return users.AddSelfCreatedUser(user, sendLetter, approveUrl);
+        }
     }
 }

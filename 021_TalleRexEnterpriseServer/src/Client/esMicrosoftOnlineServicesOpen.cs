@@ -10,7 +10,7 @@ namespace TalleRex.EnterpriseServer.Client
 	/// <summary>
 	/// Client proxy for public anonymous Azure Office App Consent Approval actions.
 	/// </summary>
-	public class esMicrosoftOnlineServicesOpen : TalleRex.Base.BaseProxy.Base.ServiceProxy
+	public partial class esMicrosoftOnlineServicesOpen : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	{
 		#region Azure Office App Consent Approval
 
