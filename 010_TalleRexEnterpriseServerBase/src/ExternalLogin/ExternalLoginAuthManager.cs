@@ -141,6 +141,55 @@ public class ExternalLoginAuthManager
         private const string SessionExternalLoginResponseFunc = "ExternalLoginAuthManager_ResponseFunc";
         private const string SessionExternalLoginHandlerType = "ExternalLoginAuthManager_HandlerType";
         private const string SessionExternalLoginDest = "ExternalLoginAuthManager_Dest";
+
+#if NETFRAMEWORK
+        // The portal's (System.Web) form: the settings of each destination, kept for the process once read (or
+        // saved by the settings screen), and the Microsoft provider over them; a challenge keeps its callback in
+        // the session for the return from the provider, where the callback is handed the identity.
+        private static readonly Dictionary<ExternalLoginDest, UserSettings> _externalLoginSettings = new Dictionary<ExternalLoginDest, UserSettings>();
+        private static readonly object LockObject = new object();
+        private const string SessionExternalLoginIdentityCallback = "ExternalLoginAuthManager_IdentityCallback";
+
+        private static IExternalLoginProvider GetProvider(ExternalLoginDest dest, Users.ExternalLoginType type)
+        {
+            UserSettings settings;
+            lock (LockObject)
+                _externalLoginSettings.TryGetValue(dest, out settings);
+            return new MicrosoftExternalLoginProvider(settings);
+        }
+
+        /// <summary>False until the destination's settings are configured, or while they lack any Microsoft value.</summary>
+        public static bool ExternalLoginEnabled(Users.ExternalLoginType type, ExternalLoginDest dest)
+        {
+            return GetProvider(dest, type).Enabled;
+        }
+
+        /// <summary>Reads the destination's settings once (the first caller's getter), unless they are set already.</summary>
+        public static void ConfigureExternalLoginSettingsIfNecessary(ExternalLoginDest dest, Func<UserSettings> getExternalLoginSettings)
+        {
+            lock (LockObject)
+            {
+                if (!_externalLoginSettings.ContainsKey(dest))
+                    _externalLoginSettings[dest] = getExternalLoginSettings();
+            }
+        }
+
+        public static void ConfigureExternalLoginSettings(ExternalLoginDest dest, UserSettings settings)
+        {
+            lock (LockObject)
+                _externalLoginSettings[dest] = settings;
+        }
+
+        /// <summary>Sends the browser to the provider's sign-in (account choice); callback waits in the session.</summary>
+        public static void ExternalLoginChallange(Users.ExternalLoginType type, ExternalLoginDest dest, Action<Func<string>> callback)
+        {
+            var session = global::System.Web.HttpContext.Current.Session;
+            session[SessionExternalLoginType] = type;
+            session[SessionExternalLoginDest] = dest;
+            session[SessionExternalLoginIdentityCallback] = callback;
+            GetProvider(dest, type).Challange(LoginPrompt.SelectAccount);
+        }
+#endif
     }
 
 /// <summary>

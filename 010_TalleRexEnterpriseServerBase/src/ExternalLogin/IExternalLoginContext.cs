@@ -15,6 +15,7 @@ namespace TalleRex.EnterpriseServer.Base.ExternalLogin
         Portal = CorePortal,
         Exchange = WebDav,
         User = CorePortal,
+        Panel = CorePortal, // the control panel's (portal's) own sign-in, as its account screens name it
     }
 
     /// <summary>

@@ -95,5 +95,42 @@ namespace TalleRex.Portal
             ConfigureEnterpriseServerProxyWithoutAuthData(users);
             return users.AddSelfCreatedUser(user, sendLetter, approveUrl);
         }
+
+        /// <summary>
+        /// The languages a user may choose: the one the portal's resources are written in (en-US; no other
+        /// language's resources ship).
+        /// </summary>
+        public static void LoadCultureDropDownList(System.Web.UI.WebControls.ListItemCollection items)
+        {
+            var culture = System.Globalization.CultureInfo.GetCultureInfo("en-US");
+            items.Add(new System.Web.UI.WebControls.ListItem(culture.NativeName, culture.Name));
+        }
+
+        /// <summary>Whether the account screens hide the theme and language choice: SiteSettings "HideThemeAndLocale" = "true".</summary>
+        public static bool GetHideThemeAndLocale()
+        {
+            return string.Equals(TalleRex.WebPortal.PortalConfiguration.SiteSettings["HideThemeAndLocale"], "true", System.StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>The language chosen: the "UserCulture" cookie, as sign-in sets it from the preferred locale.</summary>
+        public static void SetCurrentLanguage(string culture)
+        {
+            if (!string.IsNullOrEmpty(culture))
+                HttpContext.Current.Response.Cookies.Add(new HttpCookie("UserCulture", culture));
+        }
+
+        /// <summary>
+        /// Saves the account (esUsers/UpdateUserAsync; withPamGroups as 023 takes it); a negative result is the
+        /// failure code. refreshCurrentUser drops this request's copy of the signed-in account, so it is read anew.
+        /// </summary>
+        public static int UpdateUserAccount(UserInfo user, bool withPamGroups, bool refreshCurrentUser)
+        {
+            var users = new esUsers();
+            ConfigureEnterpriseServerProxy(users);
+            int result = users.UpdateUserAsync(user, withPamGroups);
+            if (result >= 0 && refreshCurrentUser)
+                HttpContext.Current?.Items.Remove(CurrentUserItemKey);
+            return result;
+        }
     }
 }

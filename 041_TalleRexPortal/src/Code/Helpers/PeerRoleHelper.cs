@@ -365,7 +365,7 @@ namespace TalleRex.Portal.Code.Helpers
         /// Returns role access for specified page
         /// </summary>
         /// <param name="page">Page</param>
-        public static RoleAccessType GetRoleAccess(string page, string control)
+        public static RoleAccessType GetRoleAccess(string page, string control = "")
         {
             // Only logged-in peers with a positive role id are restricted. Everyone else gets
             // None, which IsAccessibleOrAdmin treats as allowed.

@@ -1,0 +1,4 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.SetupExternalLogin" %>
+<asp:Panel ID="Panel" runat="server" />
+<a id="lnkSingInWithMicrosoft" runat="server"></a>
+<asp:Button ID="btnCancel" runat="server" OnClick="btnCancel_Click" />

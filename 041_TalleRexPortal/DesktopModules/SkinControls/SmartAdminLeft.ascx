@@ -1,0 +1,8 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.SkinControls.SmartAdminLeft" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls.Bootstrap" Assembly="TalleRex.Portal.Modules" %>
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<asp:HyperLink ID="lnkEditUserDetails" runat="server" />
+<asp:Image ID="imgUser" runat="server" />
+<div id="editUserDetails" runat="server"></div>
+<tr:SmartAdminMenu ID="topMenu" runat="server" />

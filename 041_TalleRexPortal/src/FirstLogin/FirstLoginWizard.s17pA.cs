@@ -1,0 +1,8 @@
+namespace TalleRex.Portal.FirstLogin
+{
+    public partial class FirstLoginWizard
+    {
+        // Set when the server cannot tell the latest version (-3400); no line reads it.
+        private bool ayz;
+    }
+}
