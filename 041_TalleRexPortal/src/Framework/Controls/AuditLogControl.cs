@@ -63,5 +63,17 @@ namespace TalleRex.Portal.UserControls
             }).ToList();
             _records.DataBind();
         }
+
+        /// <summary>
+        /// A task's execution log (the text the server formats: one line per record) for an HTML label: the start
+        /// time under the shared "Started" text, then the lines, encoded, one per row.
+        /// </summary>
+        public static string FormatExecutionLog(string executionLog, DateTime startDate, Func<string, string> getSharedLocalizedString)
+        {
+            var lines = (executionLog ?? "").Replace("\r\n", "\n").Split('\n').Where(l => l.Length > 0)
+                .Select(global::System.Web.HttpUtility.HtmlEncode);
+            return "<div>" + global::System.Web.HttpUtility.HtmlEncode((getSharedLocalizedString("Started") ?? "Started") + ": " + startDate) + "</div>"
+                + string.Join("", lines.Select(l => "<div>" + l + "</div>"));
+        }
     }
 }

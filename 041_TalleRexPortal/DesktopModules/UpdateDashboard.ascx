@@ -1,0 +1,42 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.UpdateDashboard" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ScheduleTaskControls" Assembly="TalleRex.Portal.Modules" %>
+<div id="divUpdateScript" runat="server"></div>
+<asp:UpdatePanel ID="schedulesUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<asp:HiddenField ID="hdnMaintenanceTimerEnabled" runat="server" />
+<asp:HiddenField ID="hdnTasksTimerEnabled" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<asp:Label ID="locLatest" runat="server" Text="Latest" />
+<asp:Label ID="lblLatest" runat="server" Text="Latest" />
+<asp:Label ID="lblDbLatest" runat="server" Text="Db Latest" />
+<tr:CollapsiblePanel ID="secMode" runat="server" />
+<asp:Panel ID="panMode" runat="server" />
+<asp:Label ID="lblModeOff" runat="server" Text="Mode Off" />
+<asp:Image ID="ImageLoading2" runat="server" />
+<asp:Label ID="lblModeStarting" runat="server" Text="Mode Starting" />
+<asp:Label ID="lblModeStartingTasks" runat="server" Text="Mode Starting Tasks" />
+<asp:Label ID="lblModeOn" runat="server" Text="Mode On" />
+<tr:SimpleCheckBox ID="chkAutoDisableMode" runat="server" />
+<tr:SimpleButton ID="btnSetModeOn" runat="server" />
+<tr:SimpleButton ID="btnSetModeOff" runat="server" />
+<asp:Image ID="ImageLoading" runat="server" />
+<asp:Label ID="lblUpdateProgress" runat="server" Text="Update Progress" />
+<asp:Label ID="lblMail" runat="server" Text="Mail" />
+<asp:TextBox ID="txtMail" runat="server" />
+<asp:RequiredFieldValidator ID="RequiredEmailValidator" runat="server" ControlToValidate="txtMail" />
+<asp:RegularExpressionValidator ID="RequiredRegularExpressionEmailValidator" runat="server" ControlToValidate="txtMail" ValidationExpression=".*" />
+<asp:Label ID="lblEmailValidMsg" runat="server" Text="Email Valid Msg" />
+<tr:SimpleButton ID="UpdateNotificationEmails" runat="server" />
+<asp:Panel ID="panMachines" runat="server" />
+<tr:SimpleButton ID="btnUpgradeAll" runat="server" />
+<tr:SimpleButton ID="btnForceStop" runat="server" />
+<tr:SimpleCheckBox ID="chkSelectAll" runat="server" />
+<asp:Repeater ID="dlServers" runat="server" />
+<tr:CollapsiblePanel ID="ScheduleTimeCollapsiblePanel" runat="server" />
+<asp:Panel ID="ScheduleTimePanel" runat="server" />
+<tr:UpdateDashboardScheduleTime ID="UpdateDashboardScheduleTime" runat="server" />
+<tr:CollapsiblePanel ID="secLog" runat="server" />
+<asp:Panel ID="panLog" runat="server" />
+<asp:Label ID="lblLastLog" runat="server" Text="Last Log" />

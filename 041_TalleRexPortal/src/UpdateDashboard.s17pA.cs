@@ -1,0 +1,8 @@
+namespace TalleRex.Portal
+{
+    public partial class UpdateDashboard
+    {
+        // Set when the server cannot tell the latest version (-3400); no line reads it.
+        private bool latestVersionUnavailable;
+    }
+}
