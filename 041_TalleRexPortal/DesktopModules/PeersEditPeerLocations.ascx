@@ -14,3 +14,6 @@
 <asp:Label ID="lblTotal" runat="server" Text="Total" />
 <tr:ItemButtonPanel ID="buttonPanel" runat="server" />
 <tr:SimpleButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />
+<asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
+<asp:Button ID="btnSaveExit" runat="server" Text="Save and Exit" OnClick="btnSaveExit_Click" />
+<asp:Button ID="btnCancel" runat="server" Text="Cancel" CausesValidation="false" OnClick="btnCancel_Click" />

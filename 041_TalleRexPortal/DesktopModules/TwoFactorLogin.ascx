@@ -1,5 +1,7 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.TwoFactorLogin" %>
 <%@ Register TagPrefix="uc" TagName="Recaptcha" Src="~/DesktopModules/Recaptcha.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Panel ID="Panel" runat="server" />
 <div id="trTwoFactorAuth" runat="server"></div>
 <asp:TextBox ID="txtTwoFactorAuth" runat="server" />

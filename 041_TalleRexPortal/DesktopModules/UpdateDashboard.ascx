@@ -19,8 +19,8 @@
 <asp:Label ID="lblModeStartingTasks" runat="server" Text="Mode Starting Tasks" />
 <asp:Label ID="lblModeOn" runat="server" Text="Mode On" />
 <tr:SimpleCheckBox ID="chkAutoDisableMode" runat="server" />
-<tr:SimpleButton ID="btnSetModeOn" runat="server" />
-<tr:SimpleButton ID="btnSetModeOff" runat="server" />
+<tr:SimpleButton ID="btnSetModeOn" runat="server" OnClick="btnSetModeOn_OnClick" />
+<tr:SimpleButton ID="btnSetModeOff" runat="server" OnClick="btnSetModeOff_OnClick" />
 <asp:Image ID="ImageLoading" runat="server" />
 <asp:Label ID="lblUpdateProgress" runat="server" Text="Update Progress" />
 <asp:Label ID="lblMail" runat="server" Text="Mail" />
@@ -28,10 +28,10 @@
 <asp:RequiredFieldValidator ID="RequiredEmailValidator" runat="server" ControlToValidate="txtMail" />
 <asp:RegularExpressionValidator ID="RequiredRegularExpressionEmailValidator" runat="server" ControlToValidate="txtMail" ValidationExpression=".*" />
 <asp:Label ID="lblEmailValidMsg" runat="server" Text="Email Valid Msg" />
-<tr:SimpleButton ID="UpdateNotificationEmails" runat="server" />
+<tr:SimpleButton ID="UpdateNotificationEmails" runat="server" OnClick="btnUpdateNotificationEmails_OnClick" />
 <asp:Panel ID="panMachines" runat="server" />
-<tr:SimpleButton ID="btnUpgradeAll" runat="server" />
-<tr:SimpleButton ID="btnForceStop" runat="server" />
+<tr:SimpleButton ID="btnUpgradeAll" runat="server" OnClick="btnUpgradeAll_OnClick" />
+<tr:SimpleButton ID="btnForceStop" runat="server" OnClick="btnForceStop_OnClick" />
 <tr:SimpleCheckBox ID="chkSelectAll" runat="server" />
 <asp:Repeater ID="dlServers" runat="server" />
 <tr:CollapsiblePanel ID="ScheduleTimeCollapsiblePanel" runat="server" />

@@ -89,7 +89,7 @@
 <asp:Label ID="lblEncryptionIntroduction" runat="server" Text="Encryption Introduction" />
 <asp:Localize ID="lblRestorePassword" runat="server" Text="Restore Password" />
 <tr:PasswordControl ID="txtRestorePassword" runat="server" />
-<tr:SimpleButton ID="btnCreateMasterKey" runat="server" />
+<tr:SimpleButton ID="btnCreateMasterKey" runat="server" OnClick="btnCreateMasterKey_OnClick" />
 </asp:WizardStep>
 <asp:WizardStep ID="accountDetailsStep" runat="server">
 <asp:Button ID="accountDetailsNextBtn" runat="server" />
@@ -132,14 +132,14 @@
 <asp:WizardStep ID="updateStep" runat="server">
 <div id="isLatest" runat="server"></div>
 <div id="canUpdate" runat="server"></div>
-<tr:SimpleButton ID="btnUpgradeLicense" runat="server" />
+<tr:SimpleButton ID="btnUpgradeLicense" runat="server" OnClick="UpgradeLicense_Click" />
 <tr:SimpleButton ID="btnUpdateVirsion" runat="server" OnClick="btnUpdateVirsion_Click" />
 <tr:SimpleButton ID="btnNext" runat="server" />
 </asp:WizardStep>
 <asp:WizardStep ID="PasswordsStep" runat="server">
 <asp:Localize ID="locPasswordSalt" runat="server" Text="Password Salt" />
 <asp:Label ID="Labelpwds" runat="server" />
-<tr:SimpleButton ID="btnSaltPasswords" runat="server" />
+<tr:SimpleButton ID="btnSaltPasswords" runat="server" OnClick="btnSaltPasswords_OnClick" />
 <tr:SimpleButton ID="btnPwdsNext" runat="server" />
 </asp:WizardStep>
 <asp:WizardStep ID="FinishStep" runat="server">
