@@ -18,6 +18,7 @@ namespace TalleRex.EnterpriseServer.Base.Common;
         /// Lets System.Text.Json rebuild the read-only properties when it deserializes.
         /// </summary>
         [JsonConstructor]
+        [Newtonsoft.Json.JsonConstructor] // the 021 client's serializer, now that a second constructor stands
         public Result(bool isSuccess, T value, List<Error> errors)
         {
             IsSuccess = isSuccess;
@@ -34,5 +35,10 @@ namespace TalleRex.EnterpriseServer.Base.Common;
         {
             // Failure() with no arguments still gives IsSuccess false with an empty error list.
             return new(isSuccess: false, value: default, errors.ToList());
+        }
+
+        /// <summary>A failure with one unexpected error of the given text (the portal's DocumentationTagsHandler answers an exception so).</summary>
+        public Result(string error) : this(false, default, new List<Error> { new Error(ResultErrorType.Unexpected, "Error", error) })
+        {
         }
     }

@@ -294,7 +294,7 @@ namespace TalleRex.WebPortal.Code
     /// Text is HTML-encoded by default; pass encodeText false only for text that must be rendered
     /// as markup. bold shows the text in bold.
     /// </summary>
-    public DataTableHelper AddText(string text, Action<DataTableTooltipConfigurationBulder> configuration = null, bool encodeText = true, bool bold = false)
+    public DataTableHelper AddText(string text, Action<DataTableTooltipConfigurationBulder> configuration = null, bool encodeText = true, bool bold = false, bool wrap = false, bool link = false)
     {
       var item = new PageDataTableTextCellItem
       {
@@ -302,6 +302,12 @@ namespace TalleRex.WebPortal.Code
       };
       if (bold)
         item.Text = "<b>" + item.Text + "</b>";
+      // wrap: the text may break over lines (Bootstrap text-wrap); link: shown in the link colour (text-primary), as the row's link
+      // cells are (the passwords and domains tables pass them; no line names the classes).
+      if (wrap)
+        item.CssClassBuilder.Append(" text-wrap");
+      if (link)
+        item.CssClassBuilder.Append(" text-primary");
 
       if (configuration != null)
       {

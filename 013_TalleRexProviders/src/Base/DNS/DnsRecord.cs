@@ -37,6 +37,18 @@ namespace TalleRex.Providers.Base.DNS
 
         /// <summary>For a type with no DnsRecordType value (stored as None): "TYPE&lt;number&gt;".</summary>
         public string RecordText { get; set; }
+
+        /// <summary>The record's data as a zone file writes it: MX with its priority, SRV with priority, weight and port
+        /// (the portal's DnsRecordModel compares an expected record with the one found by it).</summary>
+        public string FormatedRecordData
+        {
+            get
+            {
+                if (RecordType == DnsRecordType.MX) return MxPriority + " " + RecordData;
+                if (RecordType == DnsRecordType.SRV) return SrvPriority + " " + SrvWeight + " " + SrvPort + " " + RecordData;
+                return RecordData;
+            }
+        }
     }
 
     /// <summary>The start-of-authority record of a zone.</summary>

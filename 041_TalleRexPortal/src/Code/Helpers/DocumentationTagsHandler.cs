@@ -1,4 +1,5 @@
 using TalleRex.EnterpriseServer.Base;
+using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
 using TalleRex.WebPortal;
 using System;

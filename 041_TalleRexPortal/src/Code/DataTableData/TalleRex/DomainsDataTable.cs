@@ -1,4 +1,5 @@
 using TalleRex.EnterpriseServer;
+using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.Portal.Code.Helpers;
 using TalleRex.Providers.HostedSolution;
 using TalleRex.WebPortal;

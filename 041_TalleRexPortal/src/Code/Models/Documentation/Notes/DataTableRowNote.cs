@@ -55,7 +55,7 @@ namespace TalleRex.Portal.Code.Models.Documentation.Notes
                 AccessItems.Value, Authorizers.Value));
             AccessItems = new Lazy<List<AccessItem>>(() =>
                 ES.Services.AccessItems.GetAccessItemsByLinkedItemIdAndLinkedItemType(Id,
-                    LinkedItemType.DocumentationNote).ToList());
+                    LinkedItemType.Note).ToList());
             Authorizers = new Lazy<List<int>>(() =>
                 ES.Services.AccessItems.GetAuthorizers(note.UserId).ToList());
 
@@ -90,7 +90,7 @@ namespace TalleRex.Portal.Code.Models.Documentation.Notes
         {
             if (UserId != PanelSecurity.SelectedUserId || PanelSecurity.LoggedUserId != PanelSecurity.SelectedUserId)
             {
-                if (PanelSecurity.LoggedUser.Role != UserRole.Admin)
+                if (PanelSecurity.LoggedUser.Role != UserRole.Administrator)
                 {
                     return CreatedBy == PanelSecurity.LoggedUserId;
                 }
@@ -116,7 +116,7 @@ namespace TalleRex.Portal.Code.Models.Documentation.Notes
             return new DataTableHelper()
                 .AddAsyncTags(OrganizationUsersHelper.GetThemedImage("loading.gif"), x => x
                     .WithData("linkedItemId", Id.ToString())
-                    .WithData("linkedItemType", LinkedItemType.DocumentationNote.ToString()))
+                    .WithData("linkedItemType", LinkedItemType.Note.ToString()))
                 .Build();
         }
 
@@ -184,7 +184,7 @@ namespace TalleRex.Portal.Code.Models.Documentation.Notes
 
             // For a peer admin whose policy disables authorization messages, every action is
             // dropped and the cell becomes empty text.
-            if (PanelSecurity.LoggedUser.Role == UserRole.Admin && PanelSecurity.LoggedUser.IsPeer)
+            if (PanelSecurity.LoggedUser.Role == UserRole.Administrator && PanelSecurity.LoggedUser.IsPeer)
             {
                 // The setting value is read by key; Convert.ToBoolean gives false for null, and a
                 // missing key throws from the dictionary.
@@ -269,7 +269,7 @@ namespace TalleRex.Portal.Code.Models.Documentation.Notes
             if (IsPrivate)
             {
                 if (AccessItems.Value.Exists(ai =>
-                    ai.AccessStatus == AccessStatus.EnterWaiting && ai.AccessUserId == PanelSecurity.LoggedUser?.Id))
+                    ai.AccessStatus == AccessStatus.Pending && ai.AccessUserId == PanelSecurity.LoggedUser?.Id))
                 {
                     return true;
                 }
@@ -286,7 +286,7 @@ namespace TalleRex.Portal.Code.Models.Documentation.Notes
         {
             if (PanelSecurity.LoggedUser.IsPeer)
             {
-                if (PanelSecurity.LoggedUser.RoleId == (int) Scopes.Organization &&
+                if (PanelSecurity.LoggedUser.RoleId == (int) UserRole.User &&
                     PanelSecurity.LoggedUser.PeerRoleId == 0)
                 {
                     return true;
@@ -295,7 +295,7 @@ namespace TalleRex.Portal.Code.Models.Documentation.Notes
                 if (IsPrivate)
                 {
                     if (AccessItems.Value.Exists(ai =>
-                        ai.AccessStatus == AccessStatus.General && ai.AccessUserId == PanelSecurity.LoggedUserId))
+                        ai.AccessStatus == AccessStatus.Approved && ai.AccessUserId == PanelSecurity.LoggedUserId))
                     {
                         return true;
                     }
