@@ -494,7 +494,7 @@ using TalleRex.Extensions;
                         ddlPeriod.SelectedValue,
                         new[]
                         {
-                            new nsc.MetricCriteriaEntity
+                            new nsc.MetricCriteriaObject
                             {
                                 // The metric value is "namespace|name", so index 1 is the name and
                                 // index 0 the namespace.

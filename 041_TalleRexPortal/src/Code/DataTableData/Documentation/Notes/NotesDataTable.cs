@@ -9,7 +9,7 @@ using TalleRex.WebPortal.Code;
 using TalleRex.WebPortal.Models;
 using TalleRex.EnterpriseServer.Base.Documentation.Notes;
 using TalleRex.WebPortal.Models.Filters.Documentation.Notes;
-using NotesHelper = TalleRex.Portal.Code.Helpers.NotesHelper;
+using TalleRex.EnterpriseServer.Base.Documentation.Tags;
 
 namespace TalleRex.Portal.Code.DataTableData.Documentation.Notes
 {
@@ -36,8 +36,8 @@ namespace TalleRex.Portal.Code.DataTableData.Documentation.Notes
 
             // With a tag type set and the tag not an entity-assigned tag, the user filter is
             // cleared by passing 0.
-            if (filter.TagType != (int) AssignedTagType.Undefined &&
-                filter.TagTypeId != (int) TagTypeId.EntityAssignedTag)
+            if (filter.TagType != (int) TagType.NotSet &&
+                filter.TagTypeId != 1)
             {
                 selectedUser = 0;
             }
