@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -180,7 +181,7 @@ namespace TalleRex.Portal.Lync
                         else
                         {
                             chkManaged.Checked = true;
-                            Members = rgs.Managers;
+                            Members = rgs.Managers.Select(sip => new LyncUser { SipAddress = sip }).ToList();
                         }
 
                         divAgents.Visible = chkManaged.Checked;
@@ -247,7 +248,7 @@ namespace TalleRex.Portal.Lync
                         DefaultActionType.SelectedIndex = 0; // Queue
                         if (rgs.DefaultAction != null)
                         {
-                            if (rgs.DefaultAction.Action == CallActionType.ExecuteEisAudioApplication)
+                            if (rgs.DefaultAction.Action == CallActionType.TransferToQuestion)
                             {
                                 DefaultActionType.SelectedIndex = 1;
                                 DefaultActionQuestion.Question = rgs.DefaultAction.Question;
@@ -344,7 +345,7 @@ namespace TalleRex.Portal.Lync
                 rgs.TimeZone = ddlTimeZone.SelectedValue;
 
                 // Sent as held in view state; it is an empty list when no managers were added.
-                rgs.Managers = Members;
+                rgs.Managers = Members.Select(m => m.SipAddress).ToList();
 
                 RgsHoursOfBusiness hob = new RgsHoursOfBusiness();
 
@@ -421,7 +422,7 @@ namespace TalleRex.Portal.Lync
                 }
                 else // Question
                 {
-                    rgs.DefaultAction.Action = CallActionType.ExecuteEisAudioApplication;
+                    rgs.DefaultAction.Action = CallActionType.TransferToQuestion;
                     rgs.DefaultAction.Question = DefaultActionQuestion.Question;
                 }
 
