@@ -198,6 +198,9 @@ namespace TalleRex.Portal.ProviderControls
 			return dic;
 		}
 
+		// The enterprise server answers the service settings as key/value pairs (esServers/GetServiceSettings).
+		private StringDictionary ConvertArrayToDictionary(TalleRex.Providers.Base.Common.KeyValue[] settings) => ConvertArrayToDictionary(settings.Select(s => s.Key + "=" + s.Value).ToArray());
+
 		/// <summary>
 		/// Shows the rows for the selected replication mode and clears both replica error rows, so
 		/// callers that report an error must set it after this call.
