@@ -294,7 +294,7 @@ namespace TalleRex.WebPortal.Code
     /// Text is HTML-encoded by default; pass encodeText false only for text that must be rendered
     /// as markup. bold shows the text in bold.
     /// </summary>
-    public DataTableHelper AddText(string text, Action<DataTableTooltipConfigurationBulder> configuration = null, bool encodeText = true, bool bold = false, bool wrap = false, bool link = false)
+    public DataTableHelper AddText(string text, Action<DataTableTooltipConfigurationBulder> configuration = null, bool encodeText = true, bool bold = false, bool wrap = false, bool link = false, bool lineBreak = false, bool ntWrap = false, bool toolTip = false)
     {
       var item = new PageDataTableTextCellItem
       {
@@ -308,6 +308,14 @@ namespace TalleRex.WebPortal.Code
         item.CssClassBuilder.Append(" text-wrap");
       if (link)
         item.CssClassBuilder.Append(" text-primary");
+      // lineBreak: a long word may break anywhere (text-break); ntWrap: the text stays on one line (text-nowrap); toolTip: the
+      // whole text is its tooltip too, for a cell that cuts it (the location, device and user tables pass them; no line names the classes).
+      if (lineBreak)
+        item.CssClassBuilder.Append(" text-break");
+      if (ntWrap)
+        item.CssClassBuilder.Append(" text-nowrap");
+      if (toolTip)
+        item.Tooltip = item.Text;
 
       if (configuration != null)
       {

@@ -1,5 +1,4 @@
 using System.Web.UI;
-using Microsoft.Reporting.WebForms;
 using System.Web.UI.WebControls;
 using TalleRex.Portal.UserControls;
 using System.Web.UI.HtmlControls;

@@ -39,7 +39,7 @@ namespace TalleRex.Portal.Code.DataTableData
             var Count = _helper.GetOrganizationDeletedUsersPagedCount(PanelRequest.ItemID, filter.FilterColumn, filter.Query);
             var rows = Map(deletedUsers, filter);
 
-            return new TalleRex.WebPortal.Models.PageDataTableModel(new PageDataTabelPagingModel
+            return new global::TalleRex.WebPortal.Models.PageDataTableModel(new PageDataTabelPagingModel
             {
                 TotalItems = Count,
                 Page = filter.Page,
@@ -48,7 +48,7 @@ namespace TalleRex.Portal.Code.DataTableData
             rows);
         }
 
-        private IEnumerable<PageDataTableRowModel> Map(global::TalleRex.Providers.HostedSolution.OrganizationDeletedUser[] table, OrganizationDeletedUsersFilter filter)
+        private IEnumerable<PageDataTableRowModel> Map(global::TalleRex.Providers.Base.HostedSolution.OrganizationDeletedUser[] table, OrganizationDeletedUsersFilter filter)
         {
             var list = new List<PageDataTableRowModel>();
 
