@@ -10,11 +10,11 @@ namespace TalleRex.Portal.DomainRegistrar.UserControls
 
         }
 
-        public TalleRex.Providers.DomainRegistrar.Contact ContactInfo
+        public TalleRex.Providers.Base.DomainRegistrar.Godaddy.Contact ContactInfo
         {
             get
             {
-                return new TalleRex.Providers.DomainRegistrar.Contact
+                return new TalleRex.Providers.Base.DomainRegistrar.Godaddy.Contact
                 {
                     Email = txtEmail.Text,
                     FirstName = txtFirstName.Text,
@@ -26,8 +26,8 @@ namespace TalleRex.Portal.DomainRegistrar.UserControls
                     Address2 = locationAddress.Address2,
                     City = locationAddress.City,
                     Country = locationAddress.Country,
-                    Phone = Providers.DomainRegistrar.Contact.ParsePhoneNumber(locationAddress.PhoneNumber),
-                    Fax = Providers.DomainRegistrar.Contact.ParsePhoneNumber(locationAddress.Fax),
+                    Phone = Providers.Base.DomainRegistrar.Godaddy.Contact.ParsePhoneNumber(locationAddress.PhoneNumber),
+                    Fax = Providers.Base.DomainRegistrar.Godaddy.Contact.ParsePhoneNumber(locationAddress.Fax),
                     State = locationAddress.State,
                     Zip = locationAddress.PostalCode
                 };
@@ -45,8 +45,8 @@ namespace TalleRex.Portal.DomainRegistrar.UserControls
                 locationAddress.City = value?.City ?? "";
                 locationAddress.Country = value?.Country ?? "";
                 locationAddress.CountrySelectedIndexChanged();
-                locationAddress.PhoneNumber = Providers.DomainRegistrar.Contact.FormatPhoneNumber(value?.Phone) ?? "";
-                locationAddress.Fax = Providers.DomainRegistrar.Contact.FormatPhoneNumber(value?.Fax) ?? "";
+                locationAddress.PhoneNumber = Providers.Base.DomainRegistrar.Godaddy.Contact.FormatPhoneNumber(value?.Phone) ?? "";
+                locationAddress.Fax = Providers.Base.DomainRegistrar.Godaddy.Contact.FormatPhoneNumber(value?.Fax) ?? "";
                 locationAddress.State = value?.State ?? "";
                 locationAddress.PostalCode = value?.Zip ?? "";
             }

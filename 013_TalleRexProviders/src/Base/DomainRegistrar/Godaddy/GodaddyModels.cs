@@ -97,6 +97,15 @@ namespace TalleRex.Providers.Base.DomainRegistrar.Godaddy
 
             return trimmed.StartsWith("+") ? "+" + digits : digits;
         }
+
+        /// <summary>
+        /// A registrar phone number as the panel's address form shows it: the number the registrar holds (ParsePhoneNumber's
+        /// form), trimmed; null or blank gives null (the portal's Contact control reads it back so).
+        /// </summary>
+        public static string FormatPhoneNumber(string phone)
+        {
+            return string.IsNullOrWhiteSpace(phone) ? null : phone.Trim();
+        }
     }
 
     [Serializable]
