@@ -28,4 +28,4 @@
 <tr:CollapsiblePanel ID="secBillingContact" runat="server" />
 <asp:Panel ID="pnlBillingContact" runat="server" />
 <uc:Contact ID="contactBilling" runat="server" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" runat="server" OnSaveClick="btnSave_Click" OnSaveExitClick="btnSaveExit_Click" OnCancelClick="btnCancel_Click" />
