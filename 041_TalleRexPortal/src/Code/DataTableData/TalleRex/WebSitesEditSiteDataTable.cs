@@ -28,7 +28,7 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
             // marked as an instant alias, so it gets no delete command.
             if (!domains.Any(o => o.DomainName == webSite.Name))
             {
-                var pointerModel = new EnterpriseServer.DomainInfo
+                var pointerModel = new EnterpriseServer.Base.Servers.DomainInfo
                 {
                     DomainName = webSite.Name,
                     IsInstantAlias = true
@@ -59,7 +59,7 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
             return responseModel;
         }
 
-        private PageDataTableRowModel Map(EnterpriseServer.DomainInfo model, SSLCertificate cert, WebSitesEditSiteFilter filter)
+        private PageDataTableRowModel Map(EnterpriseServer.Base.Servers.DomainInfo model, SSLCertificate cert, WebSitesEditSiteFilter filter)
         {
             var result = new PageDataTableRowModel();
 
