@@ -159,7 +159,8 @@ public partial class OrganizationController
     /// Exchange organization where the space has Exchange, its stored accounts, its unit through the agent and its item.
     /// </summary>
     // Rests on: IMicrosoftOnlineServicesController.CleanUpO365 (whose doc names both flags), IExchangeServerController.
-    // DeleteOrganization, the agent's DeleteOrganization, IDataProvider.DeleteExchangeAccount, PackageController.DeletePackageItem.
+    // DeleteOrganization, the agent's DeleteOrganization, IDataProvider.DeleteExchangeAccount, OrganizationDeleteCleanup (the rows that
+    // would block the item's delete), PackageController.DeletePackageItem.
     public int DeleteOrganization(int itemId, bool leaveUsersInO365 = false, bool removePartnerRelationship = false)
     {
         int check = CheckOrganizationDomainChange(itemId, out var org);
@@ -186,6 +187,8 @@ public partial class OrganizationController
                     _dataProvider.DeleteExchangeAccount(itemId, account.AccountId);
 
                 GetOrganizationProxy(org.ServiceId).DeleteOrganization(org.OrganizationId);
+                using (var db = _dbContextFactory.Value.Create())
+                    OrganizationDeleteCleanup.DeleteRowsBlockingOrganizationDelete(db, itemId);
                 return _packageController.Value.DeletePackageItem(itemId);
             }
             catch (Exception ex)
@@ -382,10 +385,15 @@ public partial class OrganizationController
     /// <summary>
     /// Deletes the user from the organization's directory and its panel account (the mailbox first, where it has one).
     /// </summary>
-    // Rests on: IExchangeServerController.DeleteMailbox, the agent's DeleteUser, IDataProvider.DeleteExchangeAccount.
+    // Rests on: IExchangeServerController.DeleteMailbox, the agent's DeleteUser, IDataProvider.DeleteExchangeAccount, and
+    // DeleteUserAccountTypeGates for which account types lose their on-premises mailbox and their directory object (this
+    // path: DeletesFromAdInDeleteUser; the deletion task: DeletesFromAdInDeletionTask).
     // The Microsoft 365 user is left in place whatever leaveUserInO365 says (no Microsoft Online call deletes one), and
     // deleteFromRemoteAd has no remote-AD delete call to reach.
     public int DeleteUser(int itemId, int accountId, bool leaveUserInO365, bool deleteFromRemoteAd)
+        => DeleteUser(itemId, accountId, DeleteUserAccountTypeGates.DeletesFromAdInDeleteUser);
+
+    private int DeleteUser(int itemId, int accountId, Func<ExchangeAccountType, bool> deletesFromAd)
     {
         int check = CheckOrganizationDomainChange(itemId, out var org);
         if (check < 0)
@@ -398,13 +406,14 @@ public partial class OrganizationController
         {
             try
             {
-                if (account.AccountType != ExchangeAccountType.User && PackageHasGroup(org.PackageId, ResourceGroups.Exchange))
+                if (DeleteUserAccountTypeGates.DisablesOnPremisesMailbox(account.AccountType) && PackageHasGroup(org.PackageId, ResourceGroups.Exchange))
                 {
                     int mailboxResult = _exchangeServerController.Value.DeleteMailbox(itemId, accountId);
                     if (mailboxResult < 0)
                         return mailboxResult;
                 }
-                GetOrganizationProxy(org.ServiceId).DeleteUser(account.AccountName, org.OrganizationId);
+                if (deletesFromAd(account.AccountType))
+                    GetOrganizationProxy(org.ServiceId).DeleteUser(account.AccountName, org.OrganizationId);
                 _dataProvider.DeleteExchangeAccount(itemId, accountId);
                 return 0;
             }
@@ -1047,11 +1056,12 @@ public partial class OrganizationController
         return Task.CompletedTask;
     }
 
-    // Rests on: DeleteUser with the model's LeaveO365User and DeleteFromRemoteAd; archives, forwards, personal folder and
+    // Rests on: DeleteUser with the deletion task's directory gate (DeleteUserAccountTypeGates.DeletesFromAdInDeletionTask;
+    // LeaveO365User and DeleteFromRemoteAd reach no call, as in DeleteUser); archives, forwards, personal folder and
     // OneDrive options have no member here to carry them out.
     public Task DeleteUserTaskExecute(DeleteUserTaskExecuteDataModel data)
     {
-        int result = DeleteUser(data.ItemId, data.AccountId, data.LeaveO365User, data.DeleteFromRemoteAd);
+        int result = DeleteUser(data.ItemId, data.AccountId, DeleteUserAccountTypeGates.DeletesFromAdInDeletionTask);
         if (result < 0)
             throw new InvalidOperationException("The user was not deleted: " + result);
         return Task.CompletedTask;
@@ -1314,7 +1324,7 @@ public partial class OrganizationController
     public void UpdateSecurityComplianceMfaStateForUserInternal(int itemId, int accountId) => throw new NotSupportedException("The MFA compliance state of a user cannot be recomputed: no Microsoft Online call reads the user's MFA registration.");
     public void DeleteTenantAdmin(int itemId, string adminPrincipalName) => throw new NotSupportedException("A tenant admin cannot be deleted: the Microsoft Online proxy has no call that deletes a user by principal name.");
     public void SetupRemoteAdMapping(int? createInRemoteAdDeviceId, int itemId, int accountId, string passwordString, List<RemoteAdUser> newRemoteAdMappedUsers, bool isRemoteAdAllowed) => throw new NotSupportedException("Remote AD mapping cannot be set up: no Windows-agent call creates or maps a remote AD user.");
-    public Task<MailboxAccountsMaintenanceResult> MailboxAccountsMaintenanceAsync(DisableMailboxesOptions options) => throw new NotSupportedException("Mailbox maintenance cannot run: DisableMailboxesOptions and its report item hold no fields.");
+    public Task<MailboxAccountsMaintenanceResult> MailboxAccountsMaintenanceAsync(DisableMailboxesOptions options) => throw new NotSupportedException("Mailbox maintenance cannot run: no file gives what a run does to each mailbox (disable, change the account type, enforce a service level, verify licences against ConnectWise opportunities).");
     public ServiceLevelMissingLicense[] GetUserServiceLevelMissingLicenses(int itemId, int accountId, int levelId) => throw new NotSupportedException("A service level's missing licences cannot be found: no file maps service levels to Microsoft 365 offers.");
     public bool IsPendingActiveUserRequestsEnabled() => throw new NotSupportedException("No setting names whether pending active user requests are on.");
 
