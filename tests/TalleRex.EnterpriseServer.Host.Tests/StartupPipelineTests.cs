@@ -86,7 +86,7 @@ namespace TalleRex.EnterpriseServer.Host.Tests
         }
 
         [Fact]
-        public async Task ASignedInCallReachesTheControllersLogicAndTheConfiguredDatabase()
+        public async Task ASignedInCallReachesTheControllersLogicAndTheConfiguredDatabaseAndTheMcpToolList()
         {
             // The credential check is the one call answered here without SQL Server: the user lookup stands in for it.
             var users = new Mock<IUserController>();
@@ -106,6 +106,17 @@ namespace TalleRex.EnterpriseServer.Host.Tests
             var signedIn = await client.SendAsync(Call("ann:secret"));
             Assert.Equal(HttpStatusCode.InternalServerError, signedIn.StatusCode);
             Assert.Contains("connection to SQL Server", await signedIn.Content.ReadAsStringAsync());
+
+            var mcp = new HttpRequestMessage(HttpMethod.Post, "/mcp") { Content = Json("{\"jsonrpc\":\"2.0\",\"id\":1,\"method\":\"tools/list\"}") };
+            mcp.Headers.Authorization = Call("ann:secret").Headers.Authorization;
+            mcp.Headers.Accept.ParseAdd("application/json");
+            mcp.Headers.Accept.ParseAdd("text/event-stream");
+            var tools = await client.SendAsync(mcp);
+            // The MCP server lists the tools of both tool controllers (esBotService, esEmailTriage) to a signed-in caller.
+            Assert.Equal(HttpStatusCode.OK, tools.StatusCode);
+            var list = await tools.Content.ReadAsStringAsync();
+            Assert.Contains("\"cynedex_get_user_permissions\"", list);
+            Assert.Contains("\"cynedex_request_email_action_approval\"", list);
         }
     }
 }
