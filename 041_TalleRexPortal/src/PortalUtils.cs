@@ -293,6 +293,7 @@ namespace TalleRex.Portal
         SendInstructions = 25,
         SetUpnDefaultDomain = 26,
         EnableDailyJournalEmail = 27,
-        DisableDailyJournalEmail = 28
+        DisableDailyJournalEmail = 28,
+        Select = None // the drop-down's placeholder, which performs nothing (UserActions)
     }
 }

@@ -69,5 +69,11 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
         public int AllocatedMailboxes { get; set; }
         public int AllocatedDiskSpace { get; set; }
         public int AllocatedPublicFolders { get; set; }
+        // The Exchange counts 041 UserActions checks before converting mailboxes (018's CreatedMailboxes/CreatedResourceMailboxes/CreatedSharedMailboxes columns).
+        public int CreatedMailboxes { get; set; }
+        public int AllocatedResourceMailboxes { get; set; }
+        public int CreatedResourceMailboxes { get; set; }
+        public int AllocatedSharedMailboxes { get; set; }
+        public int CreatedSharedMailboxes { get; set; }
     }
 }

@@ -31,7 +31,7 @@ namespace TalleRex.EnterpriseServer.Client
             }
         }
 
-        public void WriteWarning(string source, string taskName, string itemName, string warningText, string parameters)
+        public void WriteWarning(string source, string taskName, string itemName, string warningText, string parameters = null)
         {
             var result = AsyncHelpers.RunSync(() => SendPostRequestAsync(this.EnviromentHelper.GetUri("esAuditLog/WriteWarning"), new { source = source, taskName = taskName, itemName = itemName, warningText = warningText, parameters = parameters }));
             if (!result.IsSuccess)

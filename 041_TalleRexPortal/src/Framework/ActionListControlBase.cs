@@ -40,7 +40,9 @@ namespace TalleRex.Portal.UserControls
         }
 
         /// <summary>The message key of the selected action: its text in the drop-down.</summary>
-        protected string Message => Items?.FindByValue(SelectedValue ?? "")?.Text;
+        protected string Message { get => _message ?? Items?.FindByValue(SelectedValue ?? "")?.Text; set => _message = value; }
+
+        private string _message; // an action that queues a task sets its own message key (UserActions)
 
         protected SimpleMessageBox MessageBox => (Page == null ? null : Utils.FindControlRecursive(Page, "messageBox") as SimpleMessageBox)
             ?? FindFirst<SimpleMessageBox>(Page);

@@ -41,7 +41,13 @@ namespace TalleRex.Providers.Base.HostedSolution
         // CreateOrganizationUserTask's state of an account whose scheduled creation failed; no line gives its number: next free one (s16tasks guess).
         Error = 20,
         // DisableMailboxTask's state of an account whose scheduled mailbox disabling failed; no line gives its number: next free one (s16tasks guess).
-        Disabled = 21
+        Disabled = 21,
+        // Names of another generation 041's organization users list reads (s17pE): the account still being created, a deleted mailbox pending archiving, an archive running (on premises, the first archiving state above).
+        CreatingUser = PendingUserCreation,
+        Pending = PendingMailboxArchiving,
+        ArchivingInProgress = ArchivingOnpremise,
+        // A mailbox that holds only a migration licence, whose deletion 041 OrganizationUsers refuses; no line gives its number: next free one (s17pE guess).
+        CreatedExMigrateOnlyLicense = 22
     }
 
     #endregion
@@ -111,7 +117,9 @@ namespace TalleRex.Providers.Base.HostedSolution
         SharedMailboxWithAdfsPassword = 30,
         // An organizational unit and a SharePoint Foundation user, which the cloud-folder repair tasks leave out of folder permissions; nothing stores them yet (next free numbers, s17tasksB guess).
         OrganizationUnit = 31,
-        SharepointFoundationUser = 32
+        SharepointFoundationUser = 32,
+        // 041 UserActions' resource mailbox, which shares one quota with Equipment: the room (018 counts types 5 and 6 as CreatedResourceMailboxes).
+        Resource = Room
     }
 
     #endregion

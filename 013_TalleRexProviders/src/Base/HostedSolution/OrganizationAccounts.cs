@@ -360,6 +360,15 @@ namespace TalleRex.Providers.Base.HostedSolution
                 }
             }
         }
+
+        // Read by 041's organization users list and actions (another generation; s17pE): ExchangeAccount.ScreenConnectAllowed's
+        // flag, the user's location names (icon tooltip), a deleted mailbox, a pending password reset, a personal folder, litigation hold.
+        public bool? ScreenConnectAllowed { get; set; }
+        public string Locations { get; set; }
+        public bool MailboxDeleted { get; set; }
+        public bool IsPendingPassword { get; set; }
+        public bool IsExistFolder { get; set; }
+        public bool AllowLitigationHold { get; set; }
     }
 
     /// <summary>

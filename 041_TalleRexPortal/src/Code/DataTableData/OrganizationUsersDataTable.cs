@@ -313,12 +313,12 @@ namespace TalleRex.Portal.Code.DataTableData
 				}
 				else if( !licenses.Any() || licenses.Any( l => !l.IsExternal ) )
 				{
-					features.AddRowCommand( "OpenUserO365", OrganizationUsersHelper.GetUserO365Url( user.AccountId, filter.Pid ), x => x.WithImage( _iconsHelper.GetO365Image( user.AccountId, user.IsO365Account, user.IsO365PasswordSynced, user.O365WrongAccount, licenses, isAdminAADUser ), img => img.HideEmptySet( true, "o365-account" ) ).WithTooltip( _iconsHelper.GetO365ImageTooltip( user.AccountId, user.IsO365PasswordSynced, user.O365WrongAccount, licenses.Where( l => !l.IsExternal ).ToArray(), isAdminAATUser: isAdminAADUser ) ).WithCssClass( " small-image" ) );
+					features.AddRowCommand( "OpenUserO365", OrganizationUsersHelper.GetUserO365Url( user.AccountId, filter.Pid ), x => x.WithImage( _iconsHelper.GetO365Image( user.AccountId, user.IsO365Account, user.IsO365PasswordSynced, user.O365WrongAccount, licenses, isAdminAADUser ), img => img.HideEmptySet( true, "o365-account" ) ).WithTooltip( _iconsHelper.GetO365ImageTooltip( user.AccountId, user.IsO365PasswordSynced, user.O365WrongAccount, licenses.Where( l => !l.IsExternal ).ToArray(), isAzureAdmin: isAdminAADUser ) ).WithCssClass( " small-image" ) );
 				}
 
 				if( licenses.Any( l => l.IsExternal ) )
 				{
-					features.AddRowCommand( "OpenUserO365", OrganizationUsersHelper.GetUserO365Url( user.AccountId, filter.Pid ), x => x.WithImage( _iconsHelper.GetO365Image( user.AccountId, user.IsO365Account, user.IsO365PasswordSynced, user.O365WrongAccount, licenses, isAdminAATUser: isAdminAADUser ), img => img.HideEmptySet( true, "o365-account-external" ) ).WithTooltip( _iconsHelper.GetO365ImageTooltip( user.AccountId, user.IsO365PasswordSynced, user.O365WrongAccount, licenses.Where( l => l.IsExternal ).ToArray(), isAdminAATUser: isAdminAADUser ) ).WithCssClass( " small-image" ) );
+					features.AddRowCommand( "OpenUserO365", OrganizationUsersHelper.GetUserO365Url( user.AccountId, filter.Pid ), x => x.WithImage( _iconsHelper.GetO365Image( user.AccountId, user.IsO365Account, user.IsO365PasswordSynced, user.O365WrongAccount, licenses, isAzureAdmin: isAdminAADUser ), img => img.HideEmptySet( true, "o365-account-external" ) ).WithTooltip( _iconsHelper.GetO365ImageTooltip( user.AccountId, user.IsO365PasswordSynced, user.O365WrongAccount, licenses.Where( l => l.IsExternal ).ToArray(), isAzureAdmin: isAdminAADUser ) ).WithCssClass( " small-image" ) );
 				}
 				else
 				{
