@@ -1,0 +1,31 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.HostedSolution.OrganizationUsers" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="cdt" Namespace="TalleRex.Portal.SkinControls.CynedexDataTableElements" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="O365UsersImport" Src="~/DesktopModules/ExchangeServer/UserControls/Office365/O365UsersImport.ascx" %>
+<%@ Register TagPrefix="uc" TagName="ExchangeImport" Src="~/DesktopModules/ExchangeServer/UserControls/ExchangeImport.ascx" %>
+<%@ Register TagPrefix="uc" TagName="LocationSelector" Src="~/DesktopModules/ExchangeServer/UserControls/LocationSelector.ascx" %>
+<%@ Register TagPrefix="uc" TagName="UserActions" Src="~/DesktopModules/UserActions.ascx" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<uc:CynedexDataTable ID="UsersDataTable" runat="server" ApiUrl="/api/OrganizationUsers/GetOrganizationUsersPage">
+  <cdt:Actions ID="importO365Users" />
+</uc:CynedexDataTable>
+<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
+<uc:O365UsersImport ID="ImporO365Users1" runat="server" />
+<uc:ExchangeImport ID="ExchangeImport1" runat="server" />
+<uc:LocationSelector ID="OrganizationLocationId" runat="server" />
+<uc:UserActions ID="UsersAction" runat="server" />
+<tr:BootstrapDropDownList ID="UserStatus" runat="server" />
+<tr:SimpleButton ID="btnCancelPendingState" runat="server" OnClick="btnCancelPendingState_Click" />
+<asp:Localize ID="locQuota" runat="server" Text="Quota" />
+<tr:QuotaViewer ID="usersQuota" runat="server" />
+<div id="o365UsersQuotaRow" runat="server"></div>
+<asp:Localize ID="loco365UsersQuota" runat="server" Text="o365Users Quota" />
+<tr:QuotaViewer ID="o365UsersQuota" runat="server" />
+<asp:Repeater ID="dlServiceLevelQuotas" runat="server" />
+<asp:Repeater ID="repO365Offers" runat="server" />
+<asp:Label ID="test" runat="server" />
