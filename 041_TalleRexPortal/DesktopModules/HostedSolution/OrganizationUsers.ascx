@@ -18,7 +18,7 @@
 <uc:O365UsersImport ID="ImporO365Users1" runat="server" />
 <uc:ExchangeImport ID="ExchangeImport1" runat="server" />
 <uc:LocationSelector ID="OrganizationLocationId" runat="server" />
-<uc:UserActions ID="UsersAction" runat="server" />
+<uc:UserActions ID="UsersAction" runat="server" CheckboxesName="SelectedUsersIds" ShowActiveUsersActions="true" />
 <tr:BootstrapDropDownList ID="UserStatus" runat="server" />
 <tr:SimpleButton ID="btnCancelPendingState" runat="server" OnClick="btnCancelPendingState_Click" />
 <asp:Localize ID="locQuota" runat="server" Text="Quota" />
