@@ -159,7 +159,7 @@ namespace TalleRex.Portal.Code.DataTableData
             var resultModel = new PageDataTableModel(new PageDataTabelPagingModel() { TotalItems = 0, Page = 0, PageSize = 0 }, new PageDataTableRowModel[0]);
 
             var errorString = PortalUtils.GetSharedLocalizedString("TalleRex", errorResourceKey);
-            resultModel.MessageBox = new MessageBox { Description = errorString, Type = MessageBoxType.Error };
+            resultModel.MessageBox = new MessageBox { Description = errorString, Type = global::TalleRex.WebPortal.Models.MessageBoxType.Error };
 
             return resultModel;
         }

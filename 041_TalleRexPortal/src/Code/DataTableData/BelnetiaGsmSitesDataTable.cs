@@ -36,7 +36,7 @@ namespace TalleRex.Portal.Code.DataTableData
             if (items.Any(s => s.NoContact < 0))
             {
                 var errorString = PortalUtils.GetSharedLocalizedString("TalleRex", "Belnetia_ErrorOnGettingAgents");
-                model.MessageBox = new MessageBox { Description = errorString, Type = MessageBoxType.Error };
+                model.MessageBox = new MessageBox { Description = errorString, Type = global::TalleRex.WebPortal.Models.MessageBoxType.Error };
             }
 
             return model;

@@ -107,7 +107,7 @@ namespace TalleRex.Portal.Code.DataTableData
             table.MessageBox = new MessageBox
             {
                 Description = errorMessage,
-                Type = MessageBoxType.Error
+                Type = global::TalleRex.WebPortal.Models.MessageBoxType.Error
             };
 
             return table;

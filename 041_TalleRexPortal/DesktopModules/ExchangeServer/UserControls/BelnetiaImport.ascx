@@ -1,0 +1,9 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.UserControls.BelnetiaImport" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:SimpleButton ID="updateModal" runat="server" />
+<tr:SimpleButton ID="btnImport" runat="server" />
+<asp:HiddenField ID="hdUpdateError" runat="server" />
+<asp:Localize ID="headerImport" runat="server" />
+<asp:GridView ID="gvImport" runat="server" />
+<tr:SimpleButton ID="btnModalImport" runat="server" OnClick="btnModalImport_Click" />
+<tr:SimpleButton ID="btnModalCancel" runat="server" />
