@@ -233,12 +233,13 @@ namespace TalleRex.WebPortal.Code
 
       return this;
     }
-    public DataTableHelper AddAsyncImage(string src, Action<DataTableImageAsyncConfigurationBuilder> configuration = null, bool isBootstrap = false)
+    public DataTableHelper AddAsyncImage(string src, Action<DataTableImageAsyncConfigurationBuilder> configuration = null, bool isBootstrap = false, bool onlyColumnLoad = false)
     {
       var item = new PageDataTableAsyncImageCellItem
       {
         Src = src,
-        IsBootstrap = isBootstrap
+        IsBootstrap = isBootstrap,
+        OnlyColumnLoad = onlyColumnLoad
       };
 
       if (configuration != null)
@@ -254,13 +255,14 @@ namespace TalleRex.WebPortal.Code
     /// <summary>
     /// Text starts empty for the async cell.
     /// </summary>
-    public DataTableHelper AddAsyncText(string src, Action<DataTableTextAsyncConfigurationBuilder> configuration = null, bool isBootstrap = false)
+    public DataTableHelper AddAsyncText(string src, Action<DataTableTextAsyncConfigurationBuilder> configuration = null, bool isBootstrap = false, bool onlyColumnLoad = false)
     {
       var item = new PageDataTableAsyncTextCellItem
       {
         Src = src,
         Text = "",
-        IsBootstrap = isBootstrap
+        IsBootstrap = isBootstrap,
+        OnlyColumnLoad = onlyColumnLoad
       };
 
       if (configuration != null)

@@ -155,6 +155,9 @@ namespace TalleRex.WebPortal.Models
         {
             Data = new Dictionary<string, string>();
         }
+
+        // The cell's own value alone is loaded (not the row's): DataTableHelper's onlyColumnLoad (041 SpaceServiceItemsDataTable).
+        public bool OnlyColumnLoad { get; set; }
     }
 
     /// <summary>

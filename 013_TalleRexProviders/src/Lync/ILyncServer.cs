@@ -46,6 +46,11 @@ namespace TalleRex.Providers.HostedSolution
     [Serializable]
     public class LyncUserPlan
     {
+        // 018's LyncUserPlans columns, the ones the portal's plans grid reads.
+        public int LyncUserPlanId { get; set; }
+        public string LyncUserPlanName { get; set; }
+        public int LyncUserPlanType { get; set; }
+        public bool IsDefault { get; set; }
     }
 
     [Serializable]

@@ -5,8 +5,9 @@ using TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline;
 namespace TalleRex.EnterpriseServer.Client
 {
     /// <summary>
-    /// The Skype Online users page of the portal's grid, on the route and body of 036's esMicrosoftOnlineServicesController
-    /// (only 023's older microsoftonlineservices.asmx serves it): the grid answers as the server answers.
+    /// The Skype Online users page and user plans of the portal's grids, on the routes and bodies of 036's
+    /// esMicrosoftOnlineServicesController (only 023's older microsoftonlineservices.asmx serves them): each grid
+    /// answers as the server answers.
     /// </summary>
     public partial class esMicrosoftOnlineServices
     {
@@ -14,6 +15,15 @@ namespace TalleRex.EnterpriseServer.Client
         {
             var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<SkypeOnlineUsersPagedResult, object>(
                 EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetSkypeOnlineUsersPaged"), new { itemId, sortColumn, sortDirection, startRow, count }, true, CancellationToken.None));
+            if (!result.IsSuccess)
+                throw result.GetException();
+            return result.Data;
+        }
+
+        public SkypeOnlineUserPlan[] GetSkypeOnlineUserPlans(int itemId)
+        {
+            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<SkypeOnlineUserPlan[], object>(
+                EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetSkypeOnlineUserPlans"), new { itemId }, true, CancellationToken.None));
             if (!result.IsSuccess)
                 throw result.GetException();
             return result.Data;

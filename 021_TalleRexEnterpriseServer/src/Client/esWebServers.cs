@@ -23,7 +23,7 @@ namespace TalleRex.EnterpriseServer.Client
     /// both forms, or the blocking and async callers will end up talking to different server
     /// contracts.
     /// </summary>
-    public class esWebServers : TalleRex.Base.BaseProxy.Base.ServiceProxy
+    public partial class esWebServers : TalleRex.Base.BaseProxy.Base.ServiceProxy
     {
         /// <summary>
         /// Blocking form. RunSync waits on the async request on the calling thread. A failed

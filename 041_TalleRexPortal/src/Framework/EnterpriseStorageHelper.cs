@@ -90,5 +90,14 @@ namespace TalleRex.Portal
                 ?? new SystemFile[0];
             return all.Where(f => names.Contains(f.Name));
         }
+
+        /// <summary>
+        /// Whether machines may sit on storage spaces (VmGrid's storage column), a portal-wide answer: as S2DEnabled, some
+        /// service of the enterprise server offers storage volumes (no line names another setting).
+        /// </summary>
+        public static bool HyperVStorageEnabled()
+        {
+            return S2DEnabled();
+        }
     }
 }

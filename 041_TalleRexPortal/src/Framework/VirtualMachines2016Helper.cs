@@ -38,5 +38,25 @@ namespace TalleRex.Portal
         {
             return ES.Services.VPS2016.GetPackagePrivateIPAddressesPaged(packageId, filterColumn, filterValue, null, 0, 0).Count;
         }
+
+        /// <summary>The machines of the space and its sub-spaces (VmGrid), paged by the enterprise server.</summary>
+        public VirtualMachineMetaItem[] GetVirtualMachines(int packageId, string filterColumn, string filterValue,
+            string sortColumn, int maximumRows, int startRowIndex)
+        {
+            var machines = ES.Services.VPS2016.GetVirtualMachines(packageId, filterColumn, filterValue, sortColumn, startRowIndex, maximumRows, true);
+            return machines != null && machines.Items != null ? machines.Items : new VirtualMachineMetaItem[0];
+        }
+
+        public int GetVirtualMachinesCount(int packageId, string filterColumn, string filterValue)
+        {
+            var machines = ES.Services.VPS2016.GetVirtualMachines(packageId, filterColumn, filterValue, null, 0, 0, true);
+            return machines == null ? 0 : machines.Count;
+        }
+
+        /// <summary>Whether the space's users may create and import machines: its "VPS2016.ManagingAllowed" quota (018's "Allow user to create VPS").</summary>
+        public static bool IsVirtualMachineManagementAllowed(int packageId)
+        {
+            return Utils.CheckQouta("VPS2016.ManagingAllowed", PackagesHelper.GetCachedPackageContext(packageId));
+        }
     }
 }

@@ -32,22 +32,22 @@ namespace TalleRex.Portal.VPS2016
         /// sends SpaceId=1, and GetDataSource's SpaceID &lt;= 1 tests treat that as the global
         /// grid.
         /// </summary>
-        private bool IsGlobalGrid => this.PanelRequest.SpaceID <= 0;
+        private bool IsGlobalGrid => PanelRequest.SpaceID <= 0;
 
         protected void Page_Load(object sender, EventArgs e)
         {
             // This is lazy so the package context is fetched only when a space-level quota check
             // runs. On the global grid the || short-circuits, so it is never loaded.
-            var packageContext = new Lazy<PackageContext>(() => PackagesHelper.GetCachedPackageContext(this.PanelSecurity.PackageId));
+            var packageContext = new Lazy<PackageContext>(() => PackagesHelper.GetCachedPackageContext(PanelSecurity.PackageId));
             var actions = this.Table.Template.Actions;
 
             actions.First(x => x.ID == "ActionReplication").Visible = this.IsGlobalGrid || IsReplicationEnabled(packageContext);
             // The package check comes first, so the global grid, which has no package, never
             // offers create or import.
-            var isVmManagementAllow = this.PanelSecurity.PackageId > 0 && VirtualMachines2016Helper.IsVirtualMachineManagementAllowed(this.PanelSecurity.PackageId);
+            var isVmManagementAllow = PanelSecurity.PackageId > 0 && VirtualMachines2016Helper.IsVirtualMachineManagementAllowed(PanelSecurity.PackageId);
             actions.First(x => x.ID == "ActionCreate").Visible = isVmManagementAllow;
             // Import also needs the effective user to be an administrator.
-            actions.First(x => x.ID == "ActionImport").Visible = isVmManagementAllow && this.PanelSecurity.EffectiveUser.Role == UserRole.Administrator;
+            actions.First(x => x.ID == "ActionImport").Visible = isVmManagementAllow && PanelSecurity.EffectiveUser.Role == UserRole.Administrator;
 
             var columns = this.Table.Template.Columns;
 
