@@ -5,7 +5,7 @@ using TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline;
 namespace TalleRex.EnterpriseServer.Client
 {
     /// <summary>
-    /// The Skype Online users page and user plans of the portal's grids, on the routes and bodies of 036's
+    /// The Skype Online users page and user plans of the portal's grids, and whether a Microsoft Online service still holds its older Msol settings (its provider settings form),, on the routes and bodies of 036's
     /// esMicrosoftOnlineServicesController (only 023's older microsoftonlineservices.asmx serves them): each grid
     /// answers as the server answers.
     /// </summary>
@@ -15,6 +15,15 @@ namespace TalleRex.EnterpriseServer.Client
         {
             var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<SkypeOnlineUsersPagedResult, object>(
                 EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetSkypeOnlineUsersPaged"), new { itemId, sortColumn, sortDirection, startRow, count }, true, CancellationToken.None));
+            if (!result.IsSuccess)
+                throw result.GetException();
+            return result.Data;
+        }
+
+        public bool IsExistsMsolServiceProperties(int serviceId)
+        {
+            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(
+                EnviromentHelper.GetUri("esMicrosoftOnlineServices/IsExistsMsolServiceProperties"), new { serviceId }, true, CancellationToken.None));
             if (!result.IsSuccess)
                 throw result.GetException();
             return result.Data;

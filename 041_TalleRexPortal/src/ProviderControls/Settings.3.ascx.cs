@@ -287,6 +287,9 @@ namespace TalleRex.Portal.ProviderControls
             return dictionary;
         }
 
+        // GetServiceSettings answers key/value pairs (as Settings.2's overload takes them).
+        private StringDictionary ConvertArrayToDictionary(TalleRex.Providers.Base.Common.KeyValue[] settings) => ConvertArrayToDictionary(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(settings, s => s.Key + "=" + s.Value)));
+
         #endregion
 
         /// <summary>
