@@ -20,6 +20,7 @@ using TalleRex.Portal.UserControls;
 using TalleRex.Providers.WinAgent;
 using TalleRex.Providers.WinAgent.Commands;
 using TalleRex.Providers.WinAgent.Infos;
+using WinAgentSettings = TalleRex.EnterpriseServer.Base.WindowsAgent.WinAgentSettings;
 
 namespace TalleRex.Portal.ExchangeServer
 {
@@ -342,7 +343,7 @@ namespace TalleRex.Portal.ExchangeServer
 
                 ddlSettings.SelectedValue = string.Format("{0}", deviceInfo.SettingId ??
                                                          settingsList
-                                                             .Where(o => o.Type == deviceInfo.DeviceType)
+                                                             .Where(o => (int)o.Type == (int)deviceInfo.DeviceType)
                                                              .Select(o => (int?)o.Id)
                                                              .FirstOrDefault());
 
