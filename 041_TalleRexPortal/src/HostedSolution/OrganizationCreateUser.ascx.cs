@@ -23,7 +23,7 @@ namespace TalleRex.Portal.HostedSolution
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            PackageContext cntx = PackagesHelper.GetCachedPackageContext(this.PanelSecurity.PackageId);
+            PackageContext cntx = PackagesHelper.GetCachedPackageContext(PanelSecurity.PackageId);
 
             if (!IsPostBack)
             {
@@ -31,7 +31,7 @@ namespace TalleRex.Portal.HostedSolution
                 BindPasswordSettings();
 
                 //bind screenConnectAllowed settings
-                Providers.Base.HostedSolution.OrganizationGeneralSettings settings = ES.Services.Organizations.GetOrganizationGeneralSettings(this.PanelRequest.ItemID);
+                Providers.Base.HostedSolution.OrganizationGeneralSettings settings = ES.Services.Organizations.GetOrganizationGeneralSettings(PanelRequest.ItemID);
                 if (settings?.ScreenConnectAllowed == true)
                 {
                     this.rowScreenConnectAllowed.Visible = false;
@@ -47,7 +47,7 @@ namespace TalleRex.Portal.HostedSolution
 
                 // The owner's email prefills both letter recipients only when a summary letter can
                 // be produced.
-                if (!string.IsNullOrEmpty(ES.Services.Organizations.GetOrganizationUserSummuryLetter(this.PanelRequest.ItemID, this.PanelRequest.AccountID, false, false, false)))
+                if (!string.IsNullOrEmpty(ES.Services.Organizations.GetOrganizationUserSummuryLetter(PanelRequest.ItemID, PanelRequest.AccountID, false, false, false)))
                 {
                     PackageInfo pi = ES.Services.Packages.GetPackage(PanelSecurity.PackageId);
                     if (pi != null)
@@ -222,7 +222,7 @@ namespace TalleRex.Portal.HostedSolution
 
         private void BindPasswordSettings()
         {
-            Providers.Base.HostedSolution.OrganizationPasswordSettings settings = ES.Services.Organizations.GetOrganizationPasswordSettings(this.PanelRequest.ItemID);
+            Providers.Base.HostedSolution.OrganizationPasswordSettings settings = ES.Services.Organizations.GetOrganizationPasswordSettings(PanelRequest.ItemID);
             if (settings != null)
             {
                 this.password.SetUserPolicy(settings);
@@ -405,7 +405,7 @@ namespace TalleRex.Portal.HostedSolution
                     IsO365User = this.chkO365User.Checked,
                     OfferId = this.ddlLicenses.SelectedValue,
 
-                    SelectedUser = this.PanelSecurity.SelectedUser,
+                    SelectedUser = PanelSecurity.SelectedUser,
                     OnlineGroups = this.PrepareOnlineGroupsForAdding(),
 
                     SkypeFBUserChecked = this.chkSkypeFBUser.Checked,
@@ -447,8 +447,8 @@ namespace TalleRex.Portal.HostedSolution
                     return;
                 }
 
-                Response.Redirect(this.EditUrl("ItemID", this.PanelRequest.ItemID.ToString(), "users",
-                    new[] { "SpaceID=" + this.PanelSecurity.PackageId.ToString() }));
+                Response.Redirect(this.EditUrl("ItemID", PanelRequest.ItemID.ToString(), "users",
+                    new[] { "SpaceID=" + PanelSecurity.PackageId.ToString() }));
             }
             catch (Exception ex)
             {
@@ -576,7 +576,7 @@ namespace TalleRex.Portal.HostedSolution
                 this.ddlEmailSignature.Items.Add(new ListItem(signature.Name, signature.ID.ToString()));
             }
 
-            var accountSignature = ES.Services.ExchangeServer.GetExchangeAccountEmailSignatureSettings(this.PanelRequest.AccountID, this.PanelRequest.ItemID);
+            var accountSignature = ES.Services.ExchangeServer.GetExchangeAccountEmailSignatureSettings(PanelRequest.AccountID, PanelRequest.ItemID);
 
             // SelectedValue must match one of the items added above.
             this.ddlEmailSignature.SelectedValue = accountSignature.SignatureId.ToString();
@@ -584,13 +584,13 @@ namespace TalleRex.Portal.HostedSolution
 
         private void BindEmailSecurityData()
         {
-            var context = PackagesHelper.GetCachedPackageContext(this.PanelSecurity.PackageId);
+            var context = PackagesHelper.GetCachedPackageContext(PanelSecurity.PackageId);
 
             if (context.Groups.ContainsKey("EmailSecurity"))
             {
                 //email filtering
                 int allocatedEmailSecurityQuota = context.Quotas["EmailSecurity.Emails"].QuotaAllocatedValue;
-                int currentEmailSecurityUsage = ES.Services.EmailSecurity.GetEmailSecurityQuotaUsedValue(this.PanelSecurity.PackageId);
+                int currentEmailSecurityUsage = ES.Services.EmailSecurity.GetEmailSecurityQuotaUsedValue(PanelSecurity.PackageId);
                 // A negative allocation means unlimited. Once usage reaches a limited allocation,
                 // the option is forced off and locked.
                 if (allocatedEmailSecurityQuota >= 0 && currentEmailSecurityUsage >= allocatedEmailSecurityQuota)
@@ -614,13 +614,13 @@ namespace TalleRex.Portal.HostedSolution
                 }
 
                 // daily journal email
-                if (ES.Services.Servers.IsDailyJournalEmailsSettingsEnabled(this.PanelSecurity.PackageId))
+                if (ES.Services.Servers.IsDailyJournalEmailsSettingsEnabled(PanelSecurity.PackageId))
                 {
                     int allocatedDailyJournalEmailQuota = context.Quotas["EmailSecurity.DailyJournalEmails"].QuotaAllocatedValue;
-                    int currentDailyJournalEmailUsage = ES.Services.EmailSecurity.GetDailyJournalEmailQuotaUsedValue(this.PanelSecurity.PackageId);
+                    int currentDailyJournalEmailUsage = ES.Services.EmailSecurity.GetDailyJournalEmailQuotaUsedValue(PanelSecurity.PackageId);
                     // Daily journal e-mail
                     ExchangeHelper helper = new ExchangeHelper();
-                    var recipientProtectionReportFrequency = helper.GetDefaultEmailSecurityRecipientProtectionReportFrequency(this.PanelRequest.ItemID, this.PanelSecurity.PackageId);
+                    var recipientProtectionReportFrequency = helper.GetDefaultEmailSecurityRecipientProtectionReportFrequency(PanelRequest.ItemID, PanelSecurity.PackageId);
                     ddlEmailProtectionReportFrequency.SelectedValue = ((int)recipientProtectionReportFrequency).ToString();
                     // The same limit rule applies here: a negative allocation is unlimited, and
                     // when the limit is reached both the journal option and its frequency are
