@@ -18,7 +18,7 @@ namespace TalleRex.Portal
 			// back on its own.
 			DateTime startDate = tStartDate.HasValue ? tStartDate.Value : sStartDate;
 			DateTime endDate = tEndDate.HasValue ? tEndDate.Value : sEndDate;
-			dsLog = ES.Services.AuditLog.GetAuditLogRecordsPaged(PanelSecurity.SelectedUserId, packageId, itemId, itemName, startDate, endDate, sourceName, taskName,customerID, customerOrganizationID, sortColumn, startRowIndex, maximumRows, isInformation, isWarning, isError, false);
+			dsLog = ES.Services.AuditLogArchive.GetAuditLogRecordsPaged(PanelSecurity.SelectedUserId, packageId, itemId, itemName, startDate, endDate, sourceName, taskName,customerID, customerOrganizationID, sortColumn, startRowIndex, maximumRows, isInformation, isWarning, isError, false);
 			// Table 0 holds the total row count in its first cell, and table 1 holds the requested
 			// page.
 			count = (int)dsLog.Tables[0].Rows[0][0];
