@@ -8,6 +8,7 @@ using System.Globalization;
 using TalleRex.EnterpriseServer;
 using TalleRex.Portal.Code.DataTableData.Helpers;
 using TalleRex.Portal.Code.Helpers;
+using LogRecord = TalleRex.EnterpriseServer.Base.Log.LogRecordArchive;
 
 namespace TalleRex.Portal.Code.DataTableData
 {
@@ -30,7 +31,7 @@ namespace TalleRex.Portal.Code.DataTableData
 				Title = title + " " + copyButton,
 				Data = new AuditModalExecutionLogRecordData()
             };
-			LogRecord record = ES.Services.AuditLog.GetAuditLogRecord(recordId);
+			LogRecord record = ES.Services.AuditLogArchive.GetAuditLogRecord(recordId);
 
             
 			// An exact match on the empty-log document counts as empty. A variant with different
@@ -164,7 +165,7 @@ namespace TalleRex.Portal.Code.DataTableData
 
 	    public AuditModalLogRecord GetLogRecords(string recordId)
         {
-            LogRecord record = ES.Services.AuditLog.GetAuditLogRecord(recordId);
+            LogRecord record = ES.Services.AuditLogArchive.GetAuditLogRecord(recordId);
             AuditLogRecord logRecord = new AuditLogRecord();
             logRecord.Username = record.Username;
             logRecord.LogTaskName = PortalUtils.GetSharedLocalizedString("TalleRex", "AuditLogTask." + record.SourceName + "_" + record.TaskName) ?? record.TaskName;
