@@ -52,7 +52,9 @@ namespace TalleRex.Providers.WinAgent
         Bubbles = 3,
         Mystify = 4,
         Photos = 5,
-        Ribbons = 6
+        Ribbons = 6,
+        // The name the portal's policy editor (041 ValreLor WinAgentSettingsEdit) gives Text3D.
+        ThreeDText = Text3D
     }
 
     /// <summary>
@@ -87,7 +89,10 @@ namespace TalleRex.Providers.WinAgent
     public enum MapiProfiles
     {
         OnPremise = 0,
-        O365 = 1
+        O365 = 1,
+        // The names the portal's policy editor gives the two profiles (its MapiProfileType).
+        ExchangeOnPremise = OnPremise,
+        Office365 = O365
     }
 
     /// <summary>
@@ -106,7 +111,14 @@ namespace TalleRex.Providers.WinAgent
         SixMonths = 7,
         OneYear = 8,
         TwoYears = 9,
-        All = 10
+        All = 10,
+        // The names the portal's policy editor gives ThreeMonths/SixMonths.
+        ThreeMonth = ThreeMonths,
+        SixMonth = SixMonths,
+        // Offered by the portal's policy editor and held nowhere else (next free numbers; guess list s17pF).
+        ThreeYears = 11,
+        FourYears = 12,
+        FiveYears = 13
     }
 
     /// <summary>

@@ -41,6 +41,12 @@ namespace TalleRex.Portal.UserControls
             get => _password.ValidationGroup;
             set => _password.ValidationGroup = value;
         }
+
+        public bool Enabled
+        {
+            get => _password.Enabled;
+            set => _password.Enabled = value;
+        }
     }
 
     /// <summary>An e-mail address field.</summary>

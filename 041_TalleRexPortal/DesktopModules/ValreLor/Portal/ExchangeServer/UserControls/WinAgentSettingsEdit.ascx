@@ -1,0 +1,155 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="ValreLor.Portal.ExchangeServer.UserControls.WinAgentSettingsEdit" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="WindowsUpdateSettings" Src="~/DesktopModules/ExchangeServer/UserControls/WindowsUpdateSettings.ascx" %>
+<%@ Register TagPrefix="uc" TagName="InternetZoneSettings" Src="~/DesktopModules/ExchangeServer/UserControls/InternetZoneSettings.ascx" %>
+<%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<asp:HiddenField ID="hdnSelectedTab" runat="server" />
+<asp:Label ID="lblName" runat="server" Text="Name" />
+<asp:TextBox ID="txtName" runat="server" />
+<asp:RequiredFieldValidator ID="valRequiredName" runat="server" ControlToValidate="txtName" />
+<tr:CollapsiblePanel ID="secSettings" runat="server" />
+<asp:Panel ID="Settings" runat="server" />
+<asp:GridView ID="gvSettings" runat="server" AutoGenerateColumns="false">
+<Columns>
+<asp:TemplateField HeaderText="Setting"><ItemTemplate><asp:Label ID="lbName" runat="server" Text='<%# Eval("Name") %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Enabled"><ItemTemplate><asp:CheckBox ID="chkValue" runat="server" Checked='<%# Eval("Value") %>' Visible='<%# Eval("ConrolBoolValue") %>' Enabled='<%# Eval("Enabled") %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="colAllowUserControl"><ItemTemplate><asp:CheckBox ID="chkEnabled" runat="server" Checked='<%# Eval("AllowUserControl") %>' Visible='<%# Eval("ConrolInheritance") %>' /></ItemTemplate></asp:TemplateField>
+</Columns>
+</asp:GridView>
+<asp:Label ID="lblMaxUploadSize" runat="server" Text="Max Upload Size" />
+<asp:TextBox ID="txtMaxUploadSize" runat="server" />
+<asp:RequiredFieldValidator ID="valRequireMaxUploadSize" runat="server" ControlToValidate="txtMaxUploadSize" />
+<asp:RegularExpressionValidator ID="valMaxUploadSize" runat="server" ControlToValidate="txtMaxUploadSize" ValidationExpression=".*" />
+<asp:Label ID="lblUploadTimeout" runat="server" Text="Upload Timeout" />
+<asp:TextBox ID="txtUploadTime" runat="server" />
+<asp:RequiredFieldValidator ID="valRequireMessage" runat="server" ControlToValidate="txtUploadTime" />
+<asp:RegularExpressionValidator ID="valUploadTimeout" runat="server" ControlToValidate="txtUploadTime" ValidationExpression=".*" />
+<asp:Label ID="lblLowSpaceAlert" runat="server" Text="Low Space Alert" />
+<asp:TextBox ID="txtLowSpaceAlert" runat="server" />
+<asp:RequiredFieldValidator ID="valRequireLowSpaceAlert" runat="server" ControlToValidate="txtLowSpaceAlert" />
+<asp:RegularExpressionValidator ID="valRegExpLowSpaceAlert" runat="server" ControlToValidate="txtLowSpaceAlert" ValidationExpression=".*" />
+<asp:Label ID="lblNumberOfDaysBeforeOrphaned" runat="server" Text="Number Of Days Before Orphaned" />
+<asp:TextBox ID="txtNumberOfDaysBeforeOrphaned" runat="server" />
+<asp:RequiredFieldValidator ID="valRequireNumberOfDaysBeforeOrphaned" runat="server" ControlToValidate="txtNumberOfDaysBeforeOrphaned" />
+<asp:RegularExpressionValidator ID="valRegExpNumberOfDaysBeforeOrphaned" runat="server" ControlToValidate="txtNumberOfDaysBeforeOrphaned" ValidationExpression=".*" />
+<asp:Label ID="lblRemoteAppFolderName" runat="server" Text="Remote App Folder Name" />
+<asp:TextBox ID="txtRemoteAppFolderName" runat="server" />
+<asp:RequiredFieldValidator ID="txtRemoteAppFolderNameRequiredFieldValidator" runat="server" ControlToValidate="txtRemoteAppFolderName" />
+<asp:RegularExpressionValidator ID="txtRemoteAppFolderNameRegularExpressionValidator" runat="server" ControlToValidate="txtRemoteAppFolderName" ValidationExpression=".*" />
+<asp:Label ID="lblFederatedSearchFolderName" runat="server" Text="Federated Search Folder Name" />
+<asp:TextBox ID="txtFederatedSearchFolderName" runat="server" />
+<asp:RequiredFieldValidator ID="txtFederatedSearchFolderNameRequiredFieldValidator" runat="server" ControlToValidate="txtFederatedSearchFolderName" />
+<asp:RegularExpressionValidator ID="txtFederatedSearchFolderNameRegularExpressionValidator" runat="server" ControlToValidate="txtFederatedSearchFolderName" ValidationExpression=".*" />
+<asp:Label ID="lblMapiProfileType" runat="server" Text="Mapi Profile Type" />
+<tr:BootstrapDropDownList ID="ddlMapiProfileType" runat="server" />
+<asp:Label ID="lblMapiExchangeCache" runat="server" Text="Mapi Exchange Cache" />
+<tr:BootstrapDropDownList ID="ddlMapiExchangeCache" runat="server" />
+<asp:Label ID="lblEmailSignaturePrefix" runat="server" Text="Email Signature Prefix" />
+<asp:TextBox ID="txtEmailSignaturePrefix" runat="server" />
+<asp:RegularExpressionValidator ID="valEmailSignaturePrefix" runat="server" ControlToValidate="txtEmailSignaturePrefix" ValidationExpression=".*" />
+<asp:Label ID="lblWsusServer" runat="server" Text="Wsus Server" />
+<asp:TextBox ID="txtWsusServer" runat="server" />
+<asp:RequiredFieldValidator ID="txtWsusServerRequiredFieldValidator1" runat="server" ControlToValidate="txtWsusServer" />
+<asp:RegularExpressionValidator ID="txtWsusServerRegularExpressionValidator" runat="server" ControlToValidate="txtWsusServer" ValidationExpression=".*" />
+<asp:Label ID="lblScreenConnetUrl" runat="server" Text="Screen Connet Url" />
+<asp:TextBox ID="txtScreenConnetUrl" runat="server" />
+<asp:RegularExpressionValidator ID="txtScreenConnetUrlRegularExpressionValidator" runat="server" ControlToValidate="txtScreenConnetUrl" ValidationExpression=".*" />
+<div id="rowAllowUseCredentialsForPeers" runat="server">
+<tr:SimpleCheckBox ID="chkAllowUseCredentialsForPeers" runat="server" />
+</div>
+<asp:Label ID="lblScreenConnetUserName" runat="server" Text="Screen Connet User Name" />
+<asp:TextBox ID="txtScreenConnetUserName" runat="server" />
+<asp:Label ID="lblScreenConnetPassword" runat="server" Text="Screen Connet Password" />
+<tr:PasswordControl ID="txtScreenConnetPassword" runat="server" />
+<asp:Label ID="lblScreenSaver" runat="server" Text="Screen Saver" />
+<tr:BootstrapDropDownList ID="ddlScreenSaver" runat="server" />
+<tr:SimpleCheckBox ID="chkScreenSaverIsSecure" runat="server" />
+<asp:Label ID="lblScreenSaverTimeOut" runat="server" Text="Screen Saver Time Out" />
+<asp:TextBox ID="txtScreenSaverTimeOut" runat="server" />
+<asp:RequiredFieldValidator ID="valRequireScreenSaverTimeOut" runat="server" ControlToValidate="txtScreenSaverTimeOut" />
+<asp:RegularExpressionValidator ID="valScreenSaverTimeOut" runat="server" ControlToValidate="txtScreenSaverTimeOut" ValidationExpression=".*" />
+<asp:TextBox ID="txtPowerManagementSleepTimeout" runat="server" />
+<asp:RegularExpressionValidator ID="valRegexPowerManagementSleepTimeout" runat="server" ControlToValidate="txtPowerManagementSleepTimeout" ValidationExpression=".*" />
+<tr:SimpleCheckBox ID="chkPowerManagementSleepTimeoutNever" runat="server" AutoPostBack="true" OnCheckedChanged="chkPowerManagementSleepTimeoutNever_OnCheckedChanged" />
+<asp:TextBox ID="txtPowerManagementSleepTimeoutDCPower" runat="server" />
+<asp:RegularExpressionValidator ID="valRegexPowerManagementSleepTimeoutDCPower" runat="server" ControlToValidate="txtPowerManagementSleepTimeoutDCPower" ValidationExpression=".*" />
+<tr:SimpleCheckBox ID="chkPowerManagementSleepTimeoutDCPowerNever" runat="server" AutoPostBack="true" OnCheckedChanged="chkPowerManagementSleepTimeoutDCPowerNever_OnCheckedChanged" />
+<asp:TextBox ID="txtPowerManagementDisplayTimeout" runat="server" />
+<asp:RegularExpressionValidator ID="valRegexPowerManagementDisplayTimeout" runat="server" ControlToValidate="txtPowerManagementDisplayTimeout" ValidationExpression=".*" />
+<tr:SimpleCheckBox ID="chkPowerManagementDisplayTimeoutNever" runat="server" AutoPostBack="true" OnCheckedChanged="chkPowerManagementDisplayTimeoutNever_OnCheckedChanged" />
+<asp:TextBox ID="txtPowerManagementDisplayTimeoutDCPower" runat="server" />
+<asp:RegularExpressionValidator ID="valRegexPowerManagementDisplayTimeoutDCPower" runat="server" ControlToValidate="txtPowerManagementDisplayTimeoutDCPower" ValidationExpression=".*" />
+<tr:SimpleCheckBox ID="chkPowerManagementDisplayTimeoutDCPowerNever" runat="server" AutoPostBack="true" OnCheckedChanged="chkPowerManagementDisplayTimeoutDCPowerNever_OnCheckedChanged" />
+<tr:IotConnectionString ID="iotConnectionString" runat="server" />
+<div id="rowBelnetiaSiteId" runat="server">
+<asp:Label ID="lblBelnetiaSiteId" runat="server" Text="Belnetia Site Id" />
+<tr:BootstrapDropDownList ID="ddlBelnetiaSiteId" runat="server" DataValueField="Value" DataTextField="Text" />
+<asp:RequiredFieldValidator ID="valRequiredBelnetiaSiteId" runat="server" ControlToValidate="ddlBelnetiaSiteId" />
+</div>
+<div id="rowGeolocationApiKey" runat="server">
+<asp:Label ID="lblGeolocationApiKey" runat="server" Text="Geolocation Api Key" />
+<tr:PasswordControl ID="txtGeolocationApiKey" runat="server" />
+</div>
+<tr:CollapsiblePanel ID="colLogAnalytics" runat="server" />
+<asp:Panel ID="panLogAnalytics" runat="server" />
+<div id="rowAnalyticsUrl32" runat="server">
+<asp:Label ID="lblLogAnalyticsUrl32" runat="server" Text="Log Analytics Url32" />
+<asp:TextBox ID="txtLogAnalyticsUrl32" runat="server" />
+<asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtLogAnalyticsUrl32" ValidationExpression=".*" />
+</div>
+<div id="rowLogAnalyticsUrl64" runat="server">
+<asp:Label ID="lblLogAnalyticsUrl64" runat="server" Text="Log Analytics Url64" />
+<asp:TextBox ID="txtLogAnalyticsUrl64" runat="server" />
+<asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtLogAnalyticsUrl64" ValidationExpression=".*" />
+</div>
+<div id="rowLogAnalyticsDependencyUrl" runat="server">
+<asp:Label ID="lblLogAnalyticsDependencyUrl" runat="server" Text="Log Analytics Dependency Url" />
+<asp:TextBox ID="txtLogAnalyticsDependencyUrl" runat="server" />
+<asp:RegularExpressionValidator ID="RegularExpressionValidator3" runat="server" ControlToValidate="txtLogAnalyticsDependencyUrl" ValidationExpression=".*" />
+</div>
+<div id="rowLogAnalyticsRulesUrl" runat="server">
+<asp:Label ID="lblLogAnalyticsRulesUrl" runat="server" Text="Log Analytics Rules Url" />
+<asp:TextBox ID="txtLogAnalyticsRulesUrl" runat="server" />
+<asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="txtLogAnalyticsRulesUrl" ValidationExpression=".*" />
+</div>
+<div id="rowLogAnalyticsWorkspaceId" runat="server">
+<asp:Label ID="lblLogAnalyticsWorkspaceId" runat="server" Text="Log Analytics Workspace Id" />
+<tr:BootstrapDropDownList ID="ddlLogAnalyticsWorkspaceId" runat="server" DataValueField="Value" DataTextField="Text" />
+<asp:RequiredFieldValidator ID="valRequiredLogAnalyticsWorkspaceId" runat="server" ControlToValidate="ddlLogAnalyticsWorkspaceId" />
+</div>
+<tr:CollapsiblePanel ID="colTSPrint" runat="server" />
+<asp:Panel ID="panTSPrint" runat="server" />
+<asp:TextBox ID="txtTSPrinterUrl" runat="server" />
+<asp:TextBox ID="txtTSScanUrl" runat="server" />
+<tr:CollapsiblePanel ID="colWarrantyInfo" runat="server" />
+<asp:Panel ID="panWarrantyInfo" runat="server" />
+<asp:TextBox ID="txtWarrantyInfoHpApiKey" runat="server" />
+<tr:PasswordControl ID="txtWarrantyInfoHpApiSecret" runat="server" />
+<uc:WindowsUpdateSettings ID="windowsUpdateSettings" runat="server" />
+<uc:InternetZoneSettings ID="internetZoneSettings" runat="server" />
+<tr:CollapsiblePanel ID="secTrustedSite" runat="server" />
+<asp:Panel ID="TrustedSites" runat="server" />
+<asp:GridView ID="gvTrustedSites" runat="server" AutoGenerateColumns="false" OnRowCommand="gvTrustedSites_RowCommand">
+<Columns>
+<asp:BoundField DataField="Url" HeaderText="Url" />
+<asp:BoundField DataField="Comment" HeaderText="Comment" />
+<asp:BoundField DataField="Zone" HeaderText="Zone" />
+<asp:TemplateField><ItemTemplate><asp:LinkButton ID="btnEdit" runat="server" CommandName="EditItem" CommandArgument='<%# Eval("Url") %>' Visible='<%# !(bool)Eval("IsInherited") %>' CausesValidation="false" Text="Edit" /> <asp:LinkButton ID="btnDelete" runat="server" CommandName="DeleteItem" CommandArgument='<%# Eval("Url") %>' Visible='<%# !(bool)Eval("IsInherited") %>' CausesValidation="false" Text="Delete" /></ItemTemplate></asp:TemplateField>
+</Columns>
+</asp:GridView>
+<div id="divTrustedSitesEdit" runat="server"></div>
+<asp:Label ID="lblTrustedSiteUrl" runat="server" Text="Trusted Site Url" />
+<asp:TextBox ID="txtTrustedSiteUrl" runat="server" />
+<asp:RequiredFieldValidator ID="valRequireTrustedSiteUrl" runat="server" ControlToValidate="txtTrustedSiteUrl" ValidationGroup="CreateTrustedSite" />
+<asp:RegularExpressionValidator ID="valRegexUrl" runat="server" ControlToValidate="txtTrustedSiteUrl" ValidationGroup="CreateTrustedSite" ValidationExpression=".*" />
+<asp:Label ID="lblTrustedSiteComments" runat="server" Text="Trusted Site Comments" />
+<asp:TextBox ID="txtTrustedSiteComments" runat="server" />
+<asp:Label ID="lblTrustedSiteZone" runat="server" Text="Trusted Site Zone" />
+<tr:BootstrapDropDownList ID="ddlTrustedSiteZone" runat="server"><asp:ListItem Value="Trusted" Text="Trusted" /><asp:ListItem Value="Intranet" Text="Intranet" /></tr:BootstrapDropDownList>
+<tr:SimpleButton ID="btnAddTrustedSite" runat="server" OnClick="btnAddTrustedSite_Click" ValidationGroup="CreateTrustedSite" />
+<tr:SimpleButton ID="btnUpdateTrustedSite" runat="server" OnClick="btnUpdateTrustedSite_Click" ValidationGroup="CreateTrustedSite" />
+<uc:CynedexDataTable ID="tableDevices" runat="server" />
