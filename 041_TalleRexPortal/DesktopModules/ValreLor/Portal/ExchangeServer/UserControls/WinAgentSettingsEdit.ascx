@@ -64,7 +64,7 @@
 <asp:Label ID="lblScreenConnetUserName" runat="server" Text="Screen Connet User Name" />
 <asp:TextBox ID="txtScreenConnetUserName" runat="server" />
 <asp:Label ID="lblScreenConnetPassword" runat="server" Text="Screen Connet Password" />
-<tr:PasswordControl ID="txtScreenConnetPassword" runat="server" />
+<tr:PasswordControl ID="txtScreenConnetPassword" runat="server" ShowValue="true" />
 <asp:Label ID="lblScreenSaver" runat="server" Text="Screen Saver" />
 <tr:BootstrapDropDownList ID="ddlScreenSaver" runat="server" />
 <tr:SimpleCheckBox ID="chkScreenSaverIsSecure" runat="server" />
@@ -92,7 +92,7 @@
 </div>
 <div id="rowGeolocationApiKey" runat="server">
 <asp:Label ID="lblGeolocationApiKey" runat="server" Text="Geolocation Api Key" />
-<tr:PasswordControl ID="txtGeolocationApiKey" runat="server" />
+<tr:PasswordControl ID="txtGeolocationApiKey" runat="server" ShowValue="true" />
 </div>
 <tr:CollapsiblePanel ID="colLogAnalytics" runat="server" />
 <asp:Panel ID="panLogAnalytics" runat="server" />
@@ -128,7 +128,7 @@
 <tr:CollapsiblePanel ID="colWarrantyInfo" runat="server" />
 <asp:Panel ID="panWarrantyInfo" runat="server" />
 <asp:TextBox ID="txtWarrantyInfoHpApiKey" runat="server" />
-<tr:PasswordControl ID="txtWarrantyInfoHpApiSecret" runat="server" />
+<tr:PasswordControl ID="txtWarrantyInfoHpApiSecret" runat="server" ShowValue="true" />
 <uc:WindowsUpdateSettings ID="windowsUpdateSettings" runat="server" />
 <uc:InternetZoneSettings ID="internetZoneSettings" runat="server" />
 <tr:CollapsiblePanel ID="secTrustedSite" runat="server" />
