@@ -1,0 +1,41 @@
+using System.Threading;
+using TalleRex.Base.BaseProxy.Helpers;
+using TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline;
+
+namespace TalleRex.EnterpriseServer.Client
+{
+    /// <summary>
+    /// The Skype Online users page and user plans of the portal's grids, and whether a Microsoft Online service still holds its older Msol settings (its provider settings form),, on the routes and bodies of 036's
+    /// esMicrosoftOnlineServicesController (only 023's older microsoftonlineservices.asmx serves them): each grid
+    /// answers as the server answers.
+    /// </summary>
+    public partial class esMicrosoftOnlineServices
+    {
+        public SkypeOnlineUsersPagedResult GetSkypeOnlineUsersPaged(int itemId, string sortColumn, string sortDirection, int startRow, int count)
+        {
+            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<SkypeOnlineUsersPagedResult, object>(
+                EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetSkypeOnlineUsersPaged"), new { itemId, sortColumn, sortDirection, startRow, count }, true, CancellationToken.None));
+            if (!result.IsSuccess)
+                throw result.GetException();
+            return result.Data;
+        }
+
+        public bool IsExistsMsolServiceProperties(int serviceId)
+        {
+            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(
+                EnviromentHelper.GetUri("esMicrosoftOnlineServices/IsExistsMsolServiceProperties"), new { serviceId }, true, CancellationToken.None));
+            if (!result.IsSuccess)
+                throw result.GetException();
+            return result.Data;
+        }
+
+        public SkypeOnlineUserPlan[] GetSkypeOnlineUserPlans(int itemId)
+        {
+            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<SkypeOnlineUserPlan[], object>(
+                EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetSkypeOnlineUserPlans"), new { itemId }, true, CancellationToken.None));
+            if (!result.IsSuccess)
+                throw result.GetException();
+            return result.Data;
+        }
+    }
+}
