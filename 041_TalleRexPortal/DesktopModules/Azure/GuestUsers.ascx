@@ -6,7 +6,7 @@
 <%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <uc:JQueryLockScreenMessage ID="lockScreenMessage" runat="server" />
-<asp:UpdateProgress ID="updateProgress1" runat="server" />
+<asp:UpdateProgress ID="updateProgress1" runat="server"><ProgressTemplate></ProgressTemplate></asp:UpdateProgress>
 <asp:UpdatePanel ID="GuestUserPanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:HiddenField ID="hdObjectId" runat="server" />
 <div id="errorMessagePanel" runat="server"></div>
@@ -22,7 +22,7 @@
 <asp:TextBox ID="txtGuestExpirationEdit" runat="server" />
 <tr:SimpleButton ID="btnEditOk" runat="server" />
 <tr:SimpleButton ID="btnEditCancel" runat="server" />
-<asp:UpdateProgress ID="updateProgress2" runat="server" />
+<asp:UpdateProgress ID="updateProgress2" runat="server"><ProgressTemplate></ProgressTemplate></asp:UpdateProgress>
 <asp:UpdatePanel ID="CreateGuestUserPanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:HiddenField ID="hdTemplateName" runat="server" />
 <asp:HiddenField ID="hdTemplateIdForCreate" runat="server" />
