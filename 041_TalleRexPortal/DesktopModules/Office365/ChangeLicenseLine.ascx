@@ -3,7 +3,6 @@
 <asp:Label ID="lblLicenseName" runat="server" Text="License Name" />
 <asp:HiddenField ID="HdLicenseOfferId" runat="server" />
 <asp:LinkButton ID="externalLicense" runat="server" />
-<tr:BootstrapDropDownList ID="ddlLicenses" runat="server" />
-<div id="spanDeleteNewLicense" runat="server"></div>
-<asp:LinkButton ID="lnkDeleteNewLicense" runat="server" />
+<tr:BootstrapDropDownList ID="ddlLicenses" runat="server" OnSelectedIndexChanged="ddlLicenses_OnSelectedIndexChanged" />
+<div id="spanDeleteNewLicense" runat="server"><asp:LinkButton ID="lnkDeleteNewLicense" runat="server" Text="Delete" OnClick="lnkDeleteNewLicense_OnClick" /></div>
 <tr:SimpleCheckBox ID="chbRemove" runat="server" />
