@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using TalleRex.Portal.Code.DataTableData;
+using TalleRex.WebPortal;
+using Xunit;
+
+namespace TalleRex.Portal.Tests
+{
+    /// <summary>The served portal's own site definition (041's App_Data), as Default.aspx reads it.</summary>
+    [Collection("HttpContext")]
+    public class ServedSiteJobTests : IDisposable
+    {
+        private static readonly string Data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TestData");
+
+        public void Dispose()
+        {
+            PortalConfiguration.Load(Path.Combine(Data, "SiteSettings.config"), Path.Combine(Data, "ModulesDefinitions.config"), Path.Combine(Data, "Pages.config"));
+        }
+
+        [Fact]
+        public void PeerRolesScreenIsPlacedAndSignedInUsersLandOffTheLoginPage()
+        {
+            var appData = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal/App_Data"));
+            PortalConfiguration.Load(Path.Combine(appData, "SiteSettings.config"), Path.Combine(appData, "ModulesDefinitions.config"), Path.Combine(appData, "Pages.config"));
+
+            // The peer-roles grid links each role to the PeerRoles module's editor; the screen itself redirects to pid=PeerRoles.
+            var url = PageControlDataTable.EditUrlStat("PeerRoles", "PeerRoles", "PeerRoleID", "1", "edit_peerrole");
+            var module = PortalConfiguration.Site.Pages["PeerRoles"].ContentPanes["ContentPane"].Modules[0];
+            Assert.Equal("~/Default.aspx?pid=PeerRoles&mid=" + module.ModuleId + "&ctl=edit_peerrole&PeerRoleID=1", url);
+            Assert.NotNull(PortalConfiguration.ModuleDefinitions["peerroles"].Controls["edit_peerrole"]);
+
+            // Default.aspx without pid is where the Login screen sends a signed-in user: not the Login page again.
+            Assert.NotEqual(PortalConfiguration.SiteSettings["LoginPage"], PortalConfiguration.SiteSettings["DefaultPage"]);
+        }
+    }
+}
