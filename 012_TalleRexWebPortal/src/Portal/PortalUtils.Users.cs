@@ -61,7 +61,12 @@ namespace TalleRex.Portal
             var user = users.GetUserByUsername(username);
 
             if (result == 102)
-                new TalleRex.WebPortal.Code.NetIdentity.TwoFactor.TwoFactorAuthManager().IssueTwoFactorAuthToken(password, user.PasswordHash ?? "", rememberLogin, false, user);
+            {
+                // The second step's cookie, then its code: made and sent (mail, SMS) by the user's provider.
+                var twoFactor = new TalleRex.WebPortal.Code.NetIdentity.TwoFactor.TwoFactorAuthManager();
+                twoFactor.IssueTwoFactorAuthToken(password, user.PasswordHash ?? "", rememberLogin, false, user);
+                twoFactor.SendTwoFactorToken(user, password);
+            }
             else
                 new TalleRex.WebPortal.Code.NetIdentity.AuthManager().IssueAuthToken(password, user.PasswordHash ?? "", rememberLogin, result == 101, user);
 
