@@ -1,0 +1,37 @@
+using System.Web.Http;
+using TalleRex.WebPortal.Code.PortalModules;
+using TalleRex.WebPortal.Models;
+using TalleRex.WebPortal.Models.Filters;
+
+namespace TalleRex.WebPortal.Controllers.DataTables
+{
+    public class ExchangeDomainNamesController : ApiController
+    {
+        private readonly ExchangeDomainNamesPortalModulesData _dataManager;
+
+        public ExchangeDomainNamesController()
+        {
+            _dataManager = new ExchangeDomainNamesPortalModulesData();
+        }
+
+        [Authorize]
+        [HttpGet]
+        public IHttpActionResult GetExchangeDomainNames()
+        {
+            var model = _dataManager.GetExchangeDomainNames();
+            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
+
+            return dataModel;
+        }
+
+        [Authorize]
+        [HttpGet]
+        public IHttpActionResult GetOrganizationDomainNames()
+        {
+            var model = _dataManager.GetOrganizationDomainNames();
+            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
+
+            return dataModel;
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System.Web.Http;
+using TalleRex.WebPortal.Code.PortalModules;
+using TalleRex.WebPortal.Models;
+using TalleRex.WebPortal.Models.Filters;
+
+namespace TalleRex.WebPortal.Controllers.DataTables
+{
+    public class ExchangeMailboxPlansController : ApiController
+    {
+        private readonly ExchangeMailboxPlansPortalModulesData _dataManager;
+
+        public ExchangeMailboxPlansController()
+        {
+            _dataManager = new ExchangeMailboxPlansPortalModulesData();
+        }
+
+        [Authorize]
+        [HttpGet]
+        public IHttpActionResult GetExchangeMailboxPlans()
+        {
+            var model = _dataManager.GetExchangeMailboxPlans();
+            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
+
+            return dataModel;
+        }
+    }
+}
