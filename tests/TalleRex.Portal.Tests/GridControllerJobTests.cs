@@ -1,0 +1,91 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Security.Principal;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Web;
+using System.Web.Http;
+using TalleRex.WebPortal;
+using Xunit;
+
+namespace TalleRex.Portal.Tests
+{
+    /// <summary>
+    /// A grid's JSON endpoint as the portal routes it (api/{controller}/{action}/{id}, Global.asax): the guest users
+    /// grid's ApiUrl reaches its controller, which hands the filter to the grid's data class through the adapter.
+    /// </summary>
+    [Collection("HttpContext")]
+    public class GridControllerJobTests : IDisposable
+    {
+        private readonly EnterpriseServerStandIn _server = new EnterpriseServerStandIn();
+
+        private static readonly string Data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TestData");
+        private readonly string _settings = Path.GetTempFileName();
+
+        public GridControllerJobTests()
+        {
+            File.WriteAllText(_settings, File.ReadAllText(Path.Combine(Data, "SiteSettings.config"))
+                .Replace("</SiteSettings>", "  <add key=\"EnterpriseServerUrl\" value=\"" + _server.Url + "\" />\n</SiteSettings>"));
+            Load(_settings);
+        }
+
+        private static void Load(string siteSettings)
+        {
+            PortalConfiguration.Load(siteSettings, Path.Combine(Data, "ModulesDefinitions.config"), Path.Combine(Data, "Pages.config"));
+        }
+
+        public void Dispose()
+        {
+            _server.Dispose();
+            Load(Path.Combine(Data, "SiteSettings.config"));
+            File.Delete(_settings);
+            HttpContext.Current = null;
+        }
+
+        /// <summary>Signs the request in, as the portal's sign-in cookie does.</summary>
+        private sealed class SignedIn : DelegatingHandler
+        {
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            {
+                request.GetRequestContext().Principal = new GenericPrincipal(new GenericIdentity("ann"), new string[0]);
+                return base.SendAsync(request, cancellationToken);
+            }
+        }
+
+        private static HttpResponseMessage Get(string url, bool signedIn)
+        {
+            var config = new HttpConfiguration();
+            config.Routes.MapHttpRoute("DefaultApi", "api/{controller}/{action}/{id}", new { id = RouteParameter.Optional });
+            config.IncludeErrorDetailPolicy = IncludeErrorDetailPolicy.Always;
+            if (signedIn)
+            {
+                config.MessageHandlers.Add(new SignedIn());
+            }
+            using (var client = new HttpClient(new HttpServer(config)))
+            {
+                return client.GetAsync("http://localhost" + url).GetAwaiter().GetResult();
+            }
+        }
+
+        [Fact]
+        public void GuestUsersGridUrlReachesItsControllerAndAnswersThePageRowsForSignedInUsersOnly()
+        {
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            HttpContext.Current = new HttpContext(new HttpRequest("Default.aspx", "http://localhost/Default.aspx?pid=GuestUsers&ItemID=4", "pid=GuestUsers&ItemID=4"), new HttpResponse(new StringWriter()));
+            _server.Answers["/esMicrosoftOnlineServices/GetGuestUsersPaged"] =
+                "{\"RecordsCount\":12,\"GuestUsersPage\":[{\"ObjectId\":\"6f0c1c9e-0000-4000-8000-000000000001\",\"DisplayName\":\"Guest One\",\"SignInName\":\"one@partner.example\",\"UserPrincipalName\":\"one_partner#EXT#\"}]}";
+
+            Assert.Equal(HttpStatusCode.Unauthorized, Get("/api/GuestUsers/GetGuestUsers?ItemID=4", false).StatusCode);
+            var response = Get("/api/GuestUsers/GetGuestUsers?ItemID=4&Page=2&PageSize=5", true);
+
+            var json = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+            Assert.True(response.StatusCode == HttpStatusCode.OK, json);
+            Assert.Contains("\"TotalItems\":12", json);
+            Assert.Contains("\"Page\":2", json);
+            Assert.Contains("Guest One", json);
+            Assert.Equal(new[] { "/esMicrosoftOnlineServices/GetGuestUsersPaged" }, _server.Paths);
+        }
+    }
+}
