@@ -3,6 +3,7 @@ using System.Data;
 using System.Linq;
 using TalleRex.Extensions;
 using TalleRex.Providers.MicrosoftOnlineServices.Office365;
+using O365OfferPrice = TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365OfferPrice;
 
 namespace TalleRex.Portal.Code.Helpers.O365
 {
