@@ -7,6 +7,7 @@ using System.Web.UI.WebControls;
 using TalleRex.Base;
 using TalleRex.EnterpriseServer;
 using TalleRex.Providers.MicrosoftOnlineServices.Office365;
+using Office365OfferReference = TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.Office365OfferReference;
 using TalleRex.Portal.Code.Helpers.O365;
 using System.IO;
 using TalleRex.EnterpriseServer.Providers.MicrosoftOnlineServices;

@@ -5,7 +5,7 @@ using TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline;
 namespace TalleRex.EnterpriseServer.Client
 {
     /// <summary>
-    /// The Skype Online users page and user plans of the portal's grids, and whether a Microsoft Online service still holds its older Msol settings (its provider settings form),, on the routes and bodies of 036's
+    /// The Skype Online users page and user plans of the portal's grids, whether a Microsoft Online service still holds its older Msol settings (its provider settings form), and the offer price list import,, on the routes and bodies of 036's
     /// esMicrosoftOnlineServicesController (only 023's older microsoftonlineservices.asmx serves them): each grid
     /// answers as the server answers.
     /// </summary>
@@ -24,6 +24,16 @@ namespace TalleRex.EnterpriseServer.Client
         {
             var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(
                 EnviromentHelper.GetUri("esMicrosoftOnlineServices/IsExistsMsolServiceProperties"), new { serviceId }, true, CancellationToken.None));
+            if (!result.IsSuccess)
+                throw result.GetException();
+            return result.Data;
+        }
+
+        public TalleRex.Providers.Base.ResultObjects.ResultObject ImportO365Offers(TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365Offer[] offers)
+        {
+            // 036 takes the offers as the whole body.
+            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.Providers.Base.ResultObjects.ResultObject, object>(
+                EnviromentHelper.GetUri("esMicrosoftOnlineServices/ImportO365Offers"), offers, true, CancellationToken.None));
             if (!result.IsSuccess)
                 throw result.GetException();
             return result.Data;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using TalleRex.Providers.MicrosoftOnlineServices.Office365;
+using O365OfferPrice = TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365OfferPrice;
 
 namespace TalleRex.Portal.UserControls
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web.UI.WebControls;
 using TalleRex.Providers.MicrosoftOnlineServices.Office365;
+using O365ResourceGroup = TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365ResourceGroup;
 
 namespace TalleRex.Portal.UserControls
 {
