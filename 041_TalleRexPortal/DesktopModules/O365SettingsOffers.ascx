@@ -1,0 +1,44 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.O365SettingsOffers" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="O365PricesEditorControl" Src="~/DesktopModules/UserControls/O365OfferPricesEditor.ascx" %>
+<%@ Register TagPrefix="uc" TagName="O365OfferResourceGroupsEditor" Src="~/DesktopModules/UserControls/O365OfferResourceGroupsEditor.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<asp:UpdatePanel ID="OfferPanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<input type="hidden" id="offerForEdit" runat="server" />
+<asp:Label ID="lblOfferId" runat="server" Text="Offer Id" />
+<asp:TextBox ID="txtOfferId" runat="server" />
+<asp:RequiredFieldValidator ID="valRequireOfferId" runat="server" ControlToValidate="txtOfferId" />
+<asp:Label ID="lblDisplayName" runat="server" Text="Display Name" />
+<asp:TextBox ID="txtDisplayName" runat="server" />
+<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtOfferId" />
+<asp:Label ID="lblLicenseAgreementType" runat="server" Text="License Agreement Type" />
+<tr:BootstrapDropDownList ID="ddlLicenseAgreementType" runat="server" />
+<asp:Label ID="lblOfferUrl" runat="server" Text="Offer Url" />
+<asp:TextBox ID="txtOfferUrl" runat="server" />
+<asp:RequiredFieldValidator ID="valRequiredOfferUrl" runat="server" ControlToValidate="txtOfferId" />
+<asp:Label ID="lblIsAddon" runat="server" Text="Is Addon" />
+<tr:SimpleCheckBox ID="chkIsAddon" runat="server" />
+<asp:Label ID="lblUnitType" runat="server" Text="Unit Type" />
+<asp:TextBox ID="txtUnitType" runat="server" />
+<uc:O365PricesEditorControl ID="priceControl" runat="server" />
+<uc:O365OfferResourceGroupsEditor ID="resourceGroupsEditor" runat="server" />
+<tr:SettingsList ID="SettingsList" runat="server" />
+<tr:SimpleButton ID="btnEditOk" runat="server" />
+<tr:SimpleButton ID="btnEditCancel" runat="server" />
+<asp:Localize ID="headerUpgradePanel" runat="server" />
+<asp:UpdatePanel ID="UpgradeOfferPanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<input type="hidden" id="offerhidden" runat="server" />
+<asp:GridView ID="gvUpgradeOffers" runat="server" />
+<tr:SimpleButton ID="btnUpgradeOk" runat="server" />
+<tr:SimpleButton ID="btnUpgradeCancel" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<tr:SimpleButton ID="btnAddOffer" runat="server" />
+<tr:CollapsiblePanel ID="colOfferImport" runat="server" />
+<asp:Panel ID="OffersImportPanel" runat="server" />
+<asp:FileUpload ID="offerImportFile" runat="server" />
+<tr:SimpleButton ID="offerImportFile1" runat="server" />
+<tr:SimpleButton ID="btnImport" runat="server" />
+<uc:CynedexDataTable ID="Offers" runat="server" />
