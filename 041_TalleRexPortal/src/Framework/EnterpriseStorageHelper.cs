@@ -99,5 +99,29 @@ namespace TalleRex.Portal
         {
             return S2DEnabled();
         }
+
+        /// <summary>The organization's personal folders (one per account), paged by the enterprise server.</summary>
+        public IEnumerable<SharedFolderViewMModel> GetPersonalFoldersPaged(int itemId, string filterValue, int maximumRows, int startRowIndex, string sortColumn)
+        {
+            var folders = ES.Services.CloudFolders.GetPersonalFoldersPaged(itemId, filterValue, sortColumn, startRowIndex, maximumRows, true).PageItems
+                ?? new SystemFile[0];
+            return folders.Select(folder => new SharedFolderViewMModel
+            {
+                Id = folder.Id,
+                Name = folder.Name,
+                Url = folder.Url,
+                FRSMQuotaMB = folder.FRSMQuotaMB,
+                Size = folder.Size,
+                UsedSpaceInPer = folder.FRSMQuotaMB > 0 ? folder.Size * 100 / folder.FRSMQuotaMB : 0,
+                DriverLetter = folder.DriveLetter,
+                OrganizationId = itemId,
+                AccountID = folder.AccountID
+            }).ToList();
+        }
+
+        public int GetPersonalFoldersPagedCount(int itemId, string filterValue)
+        {
+            return ES.Services.CloudFolders.GetPersonalFoldersPaged(itemId, filterValue, null, 0, 0, false).RecordsCount;
+        }
     }
 }

@@ -38,5 +38,8 @@ namespace TalleRex.Providers.Base.OS
         public int FRSMQuotaMB { get; set; }
 
         public QuotaType FsrmQuotaType { get; set; }
+
+        /// <summary>The account a personal folder belongs to (its folder row's AccountID; the portal's personal folder screens read it).</summary>
+        public int AccountID { get; set; }
     }
 }

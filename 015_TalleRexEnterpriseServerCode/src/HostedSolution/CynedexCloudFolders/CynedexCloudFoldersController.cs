@@ -295,7 +295,8 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
                 StorageSpaceId = folder.StorageSpaceId,
                 Domain = folder.Domain,
                 FsrmQuotaType = folder.FsrmQuotaType,
-                FRSMQuotaMB = (int)(folder.FsrmQuotaSizeBytes / (1024 * 1024))
+                FRSMQuotaMB = (int)(folder.FsrmQuotaSizeBytes / (1024 * 1024)),
+                AccountID = folder.AccountID ?? 0
             };
         }
     }
