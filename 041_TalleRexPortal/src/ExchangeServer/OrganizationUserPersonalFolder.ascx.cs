@@ -25,7 +25,7 @@ namespace TalleRex.Portal.ExchangeServer
 
 			// Response.Redirect(string) ends the response, so nothing below runs without the users
 			// domain.
-			if (!ES.Services.EnterpriseStorage.CheckUsersDomainExists(PanelRequest.ItemID))
+			if (!ES.Services.CloudFolders.CheckUsersDomainExists(PanelRequest.ItemID))
 			{
 				Response.Redirect(EditUrl("SpaceID", PanelSecurity.PackageId.ToString(), "enterprisestorage_folders", new[] { $"ItemID={PanelRequest.ItemID}" }));
 			}
@@ -86,7 +86,7 @@ namespace TalleRex.Portal.ExchangeServer
 
 		private void BindSettings()
 		{
-			var personalFolder = ES.Services.EnterpriseStorage.GetPersonalFolder(PanelRequest.ItemID, PanelRequest.AccountID, true);
+			var personalFolder = ES.Services.CloudFolders.GetPersonalFolder(PanelRequest.ItemID, PanelRequest.AccountID, true);
 			hdFolderId.Value = personalFolder?.Id.ToString();
 
 			var userSettings = ES.Services.Organizations.GetUserGeneralSettings(PanelRequest.ItemID, PanelRequest.AccountID);
@@ -116,8 +116,8 @@ namespace TalleRex.Portal.ExchangeServer
 		private void PopulateAttachExistenFolders()
 		{
 			// A page size of int.MaxValue fetches every folder in a single page.
-			var orgFolders = ES.Services.EnterpriseStorage.GetEnterpriseFoldersPaged(PanelRequest.ItemID, false, false, 0, "", "", 0, int.MaxValue).PageItems.ToList();
-			var personalFolders = ES.Services.EnterpriseStorage.GetPersonalFoldersPaged(PanelRequest.ItemID, string.Empty, string.Empty, 0, int.MaxValue, false).PageItems;
+			var orgFolders = ES.Services.CloudFolders.GetEnterpriseFoldersPaged(PanelRequest.ItemID, false, false, 0, "", "", 0, int.MaxValue).PageItems.ToList();
+			var personalFolders = ES.Services.CloudFolders.GetPersonalFoldersPaged(PanelRequest.ItemID, string.Empty, string.Empty, 0, int.MaxValue, false).PageItems;
 
 			// Shared folders already used as someone's personal folder are left out, matched by
 			// FullName.
@@ -149,7 +149,7 @@ namespace TalleRex.Portal.ExchangeServer
 
 				// An existing personal folder always takes the update path, whichever radio button
 				// is checked.
-				var personalFolder = ES.Services.EnterpriseStorage.GetPersonalFolder(PanelRequest.ItemID, PanelRequest.AccountID, false);
+				var personalFolder = ES.Services.CloudFolders.GetPersonalFolder(PanelRequest.ItemID, PanelRequest.AccountID, false);
 				if (personalFolder != null)
 				{
 					return UpdatePersonalFolder(personalFolder.Name);
@@ -184,7 +184,7 @@ namespace TalleRex.Portal.ExchangeServer
 			var result = new Providers.Common.ResultObject();
 			var packageContext = PackagesHelper.GetLongCachedPackageContext(PanelRequest.SpaceID);
 
-			var personalFolders = ES.Services.EnterpriseStorage.GetPersonalFoldersPaged(PanelRequest.ItemID, string.Empty, string.Empty, 0, int.MaxValue, false).PageItems;
+			var personalFolders = ES.Services.CloudFolders.GetPersonalFoldersPaged(PanelRequest.ItemID, string.Empty, string.Empty, 0, int.MaxValue, false).PageItems;
 			var quota = packageContext?.Quotas["EnterpriseStorage.PersonalFolders"];
 			// If the quota is missing, both comparisons against null are false, so no folder-count
 			// limit applies. Example: an allocation of 5 with 5 existing folders gives 6 > 5 and
@@ -214,12 +214,12 @@ namespace TalleRex.Portal.ExchangeServer
 			// Converts GB to MB and truncates any fraction of a MB, so 1.5 becomes 1536. Casting a
 			// decimal to int throws OverflowException above about 2,097,151 GB.
 			var folderSize = (int)(size * OneGb);
-			var quotaType = isSoft ? Providers.OS.QuotaType.Soft : Providers.OS.QuotaType.Hard;
+			var quotaType = isSoft ? Providers.Base.OS.QuotaType.Soft : Providers.Base.OS.QuotaType.Hard;
 
-			result = ES.Services.EnterpriseStorage.CreatePersonalFolder(PanelRequest.ItemID, accountId, folderName, folderSize, quotaType);
+			result = ES.Services.CloudFolders.CreatePersonalFolder(PanelRequest.ItemID, accountId, folderName, folderSize, quotaType);
 			// The created folder's URL comes back in AdditionalInfo and is needed for the drive
 			// mapping and the web-editing list.
-			var folderUrl = result.AdditionalInfo;
+			var folderUrl = (result as Providers.Base.ResultObjects.ResultObject)?.AdditionalInfo;
 			if (!result.IsSuccess)
 			{
 				return result;
@@ -228,7 +228,7 @@ namespace TalleRex.Portal.ExchangeServer
 			// An empty drive letter skips the mapping.
 			if (!string.IsNullOrEmpty(driveLetter))
 			{
-				result = ES.Services.EnterpriseStorage.CreateMappedDrive(PanelRequest.ItemID, driveLetter, folderName, folderUrl);
+				result = ES.Services.CloudFolders.CreateMappedDrive(PanelRequest.ItemID, driveLetter, folderName, folderUrl);
 				if (!result.IsSuccess)
 				{
 					return result;
@@ -261,7 +261,7 @@ namespace TalleRex.Portal.ExchangeServer
 
 				}
 
-				var folder = new Providers.OS.SystemFile
+				var folder = new Providers.Base.OS.SystemFile
 				{
 					Name = folderName,
 					Url = lblFolderUrl.Text
@@ -269,12 +269,12 @@ namespace TalleRex.Portal.ExchangeServer
 
 				// Steps run in order. If one throws, the catch ends the sequence, and steps
 				// already done stay applied. decimal.Parse throws on unparsable size text.
-				ES.Services.EnterpriseStorage.SetEnterpriseFolderGeneralSettings(PanelRequest.ItemID, folder, false, (int)(decimal.Parse(txtFolderSize.Text) * OneGb), rbtnQuotaSoft.Checked ? Providers.OS.QuotaType.Soft : Providers.OS.QuotaType.Hard, driveLetter.DriveLetter);
+				ES.Services.CloudFolders.SetEnterpriseFolderGeneralSettings(PanelRequest.ItemID, folder, false, (int)(decimal.Parse(txtFolderSize.Text) * OneGb), rbtnQuotaSoft.Checked ? Providers.Base.OS.QuotaType.Soft : Providers.Base.OS.QuotaType.Hard, driveLetter.DriveLetter);
 				// These rows are made visible only in BindFolderSettings, so share flags are
 				// written only after a folder's settings were bound.
 				if (edaRow.Visible && abeRow.Visible)
 				{
-					ES.Services.EnterpriseStorage.SetEsFolderShareSettings(PanelRequest.ItemID, folderName, chkAbe.Checked, chkEda.Checked);
+					ES.Services.CloudFolders.SetEsFolderShareSettings(PanelRequest.ItemID, folderName, chkAbe.Checked, chkEda.Checked);
 				}
 
 				UpdateOwaAccount(folderName, lblFolderUrl.Text, cbOfficeWebAppEditing.Checked);
@@ -296,21 +296,21 @@ namespace TalleRex.Portal.ExchangeServer
 
 			try
 			{
-				var personalFolder = ES.Services.EnterpriseStorage.GetPersonalFolder(PanelRequest.ItemID, PanelRequest.AccountID, false);
+				var personalFolder = ES.Services.CloudFolders.GetPersonalFolder(PanelRequest.ItemID, PanelRequest.AccountID, false);
 				if (personalFolder != null)
 				{
 					if (cbDelete.Checked)
 					{
-						result = ES.Services.EnterpriseStorage.DeletePersonalFolder(PanelRequest.ItemID, PanelRequest.AccountID, personalFolder.Name);
+						result = ES.Services.CloudFolders.DeletePersonalFolder(PanelRequest.ItemID, PanelRequest.AccountID, personalFolder.Name);
 					}
 					else
 					{
 						// Detaching only follows a successful unmapping; the folder itself is
 						// kept.
-						result = ES.Services.EnterpriseStorage.DeleteMappedDrive(PanelRequest.ItemID, personalFolder.Name);
+						result = ES.Services.CloudFolders.DeleteMappedDrive(PanelRequest.ItemID, personalFolder.Name);
 						if (result.IsSuccess)
 						{
-							ES.Services.EnterpriseStorage.DetachFolder(personalFolder.Id);
+							ES.Services.CloudFolders.DetachFolder(personalFolder.Id);
 						}
 					}
 				}
@@ -325,23 +325,23 @@ namespace TalleRex.Portal.ExchangeServer
 
 		public static Providers.Common.ResultObject BindExistingFolder(string folderName, string selectedFolderName)
 		{
-			var orgFolder = ES.Services.EnterpriseStorage.GetEnterpriseFolderWithExtraData(PanelRequest.ItemID, selectedFolderName, true);
+			var orgFolder = ES.Services.CloudFolders.GetEnterpriseFolderWithExtraData(PanelRequest.ItemID, selectedFolderName, true);
 
-			return ES.Services.EnterpriseStorage.SetFolderAsPersonal(PanelRequest.ItemID, PanelRequest.AccountID, orgFolder.Name, folderName);
+			return ES.Services.CloudFolders.SetFolderAsPersonal(PanelRequest.ItemID, PanelRequest.AccountID, orgFolder.Name, folderName);
 		}
 
 		public static Providers.Common.ResultObject UpdateOwaAccount(string folderName, string folderUrl, bool enableWebApp)
 		{
 			try
 			{
-				var osFolder = new Providers.OS.SystemFile
+				var osFolder = new Providers.Base.OS.SystemFile
 				{
 					Name = folderName,
 					Url = folderUrl
 				};
 
 				var userSettings = ES.Services.Organizations.GetUserGeneralSettings(PanelRequest.ItemID, PanelRequest.AccountID);
-				var owaAccounts = ES.Services.EnterpriseStorage.GetFolderOwaAccounts(PanelRequest.ItemID, osFolder).ToList();
+				var owaAccounts = ES.Services.CloudFolders.GetFolderOwaAccounts(PanelRequest.ItemID, osFolder).ToList();
 
 				// Only the first entry for this user is removed. The break is required because
 				// changing a List<T> during foreach throws InvalidOperationException on the next
@@ -363,7 +363,7 @@ namespace TalleRex.Portal.ExchangeServer
 					owaAccounts.Add(userSettings);
 				}
 
-				ES.Services.EnterpriseStorage.SetFolderOwaAccounts(PanelRequest.ItemID, osFolder, owaAccounts.ToArray());
+				ES.Services.CloudFolders.SetFolderOwaAccounts(PanelRequest.ItemID, osFolder, owaAccounts.ToArray());
 
 				return new Providers.Common.ResultObject { IsSuccess = true };
 			}
@@ -379,11 +379,11 @@ namespace TalleRex.Portal.ExchangeServer
 
 		private void BindFolderSettings()
 		{
-			var folder = ES.Services.EnterpriseStorage.GetEnterpriseFolder(PanelRequest.ItemID, ddlSharedFolders.SelectedValue);
+			var folder = ES.Services.CloudFolders.GetEnterpriseFolder(PanelRequest.ItemID, ddlSharedFolders.SelectedValue);
 			BindFolderSettings(folder);
 		}
 
-		private void BindFolderSettings(Providers.OS.SystemFile folder)
+		private void BindFolderSettings(Providers.Base.OS.SystemFile folder)
 		{
 			try
 			{
@@ -398,16 +398,16 @@ namespace TalleRex.Portal.ExchangeServer
 				// Any other quota type leaves both radio buttons as they were.
 				switch (folder.FsrmQuotaType)
 				{
-					case Providers.OS.QuotaType.Soft:
+					case Providers.Base.OS.QuotaType.Soft:
 						rbtnQuotaSoft.Checked = true;
 						break;
 
-					case Providers.OS.QuotaType.Hard:
+					case Providers.Base.OS.QuotaType.Hard:
 						rbtnQuotaHard.Checked = true;
 						break;
 				}
 
-				var owaAccounts = ES.Services.EnterpriseStorage.GetFolderOwaAccounts(PanelRequest.ItemID, folder);
+				var owaAccounts = ES.Services.CloudFolders.GetFolderOwaAccounts(PanelRequest.ItemID, folder);
 				cbOfficeWebAppEditing.Checked = owaAccounts.Any(permission => permission.AccountId == PanelRequest.AccountID);
 
 				// The UNC path row is shown only to administrators.
@@ -442,9 +442,9 @@ namespace TalleRex.Portal.ExchangeServer
 				limitPercent = Convert.ToInt32(txtLimitPercent.Text);
 			}
 
-			Providers.StorageSpaces.StorageSpaceFolder storageFolder = null;
+			Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFolder storageFolder = null;
 
-			var folder = ES.Services.EnterpriseStorage.GetEnterpriseFolder(PanelRequest.ItemID, folderName);
+			var folder = ES.Services.CloudFolders.GetEnterpriseFolder(PanelRequest.ItemID, folderName);
 
 			storageFolder = ES.Services.StorageSpaces.GetStorageSpaceFolderById(folder.Id);
 			// Notifications are written only when the email or the percent changed, and never when
@@ -492,7 +492,7 @@ namespace TalleRex.Portal.ExchangeServer
 			var result = new Providers.Common.ResultObject();
 			var packageContext = PackagesHelper.GetLongCachedPackageContext(PanelRequest.SpaceID);
 
-			var personalFolders = ES.Services.EnterpriseStorage.GetPersonalFoldersPaged(PanelRequest.ItemID, string.Empty, string.Empty, 0, int.MaxValue, false).PageItems;
+			var personalFolders = ES.Services.CloudFolders.GetPersonalFoldersPaged(PanelRequest.ItemID, string.Empty, string.Empty, 0, int.MaxValue, false).PageItems;
 			var quota = packageContext?.Quotas["EnterpriseStorage.PersonalFolders"];
 			if (quota?.QuotaAllocatedValue != -1)
 			{
@@ -530,11 +530,11 @@ namespace TalleRex.Portal.ExchangeServer
 				return;
 			}
 
-			var personalFolder = ES.Services.EnterpriseStorage.GetPersonalFolder(PanelRequest.ItemID, PanelRequest.AccountID, true);
+			var personalFolder = ES.Services.CloudFolders.GetPersonalFolder(PanelRequest.ItemID, PanelRequest.AccountID, true);
 			if (personalFolder != null)
 			{
 				// The owner's account ID is passed as a string.
-				var result = ES.Services.EnterpriseStorage.ReassignPersonalFolderPermissions(PanelRequest.ItemID, personalFolder.DriveLetter, personalFolder, PanelRequest.AccountID, personalFolder.AccountID.ToString());
+				var result = ES.Services.CloudFolders.ReassignPersonalFolderPermissions(PanelRequest.ItemID, personalFolder.DriveLetter, personalFolder, PanelRequest.AccountID, personalFolder.AccountID.ToString());
 				if (result.IsSuccess)
 				{
 					ShowSuccessMessage("The personal folder has been successfully converted to the Shared folder. Reload this Page");

@@ -94,5 +94,13 @@ namespace TalleRex.Portal
         {
             return PortalUtils.GetPerRequest(ItemKey + key, load);
         }
+
+        /// <summary>What the space uses of the quota with that id (its QuotaUsedValue in the cached package context; 0 when the space has no such quota).</summary>
+        public static long GetCachedPackageQuotaUsage(int packageId, int quotaId)
+        {
+            var context = GetCachedPackageContext(packageId);
+            var quota = System.Linq.Enumerable.FirstOrDefault(context?.Quotas?.Values ?? new Dictionary<string, QuotaValueInfo>().Values, q => q.QuotaId == quotaId);
+            return quota?.QuotaUsedValue ?? 0;
+        }
     }
 }
