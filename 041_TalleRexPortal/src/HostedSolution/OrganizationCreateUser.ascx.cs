@@ -47,7 +47,7 @@ namespace TalleRex.Portal.HostedSolution
 
                 // The owner's email prefills both letter recipients only when a summary letter can
                 // be produced.
-                if (!string.IsNullOrEmpty(ES.Services.Organizations.GetOrganizationUserSummuryLetter(PanelRequest.ItemID, PanelRequest.AccountID, false, false, false)))
+                if (!string.IsNullOrEmpty(ES.Services.Organizations.GetOrganizationUserSummuryLetter(PanelRequest.ItemID, PanelRequest.AccountID, false, false, false)?.Letter))
                 {
                     PackageInfo pi = ES.Services.Packages.GetPackage(PanelSecurity.PackageId);
                     if (pi != null)
@@ -253,7 +253,7 @@ namespace TalleRex.Portal.HostedSolution
                 return;
             }
 
-            Providers.HostedSolution.OrganizationLocation location = ES.Services.Organizations.GetOrganizationLocation(PanelRequest.ItemID, userDetail.Location);
+            EnterpriseServer.Base.HostedSolution.OrganizationLocation location = ES.Services.Organizations.GetOrganizationLocation(PanelRequest.ItemID, userDetail.Location);
             if (ES.Services.Organizations.CheckRequiredManager(PanelRequest.ItemID) && !chkExcludeFromUsersWithoutManagerReport.Checked)
             {
                 // A manager is needed only if the organization requires one, the user is not
@@ -341,8 +341,8 @@ namespace TalleRex.Portal.HostedSolution
                 }
 
                 // Save birthdate and HireDateTime
-                ES.Services.Organizations.AddOrUpdateOrganizationUserDateProperty(accountId, UserProperty.Birthday, userDetail.BirthDate);
-                ES.Services.Organizations.AddOrUpdateOrganizationUserDateProperty(accountId, UserProperty.HireDateTime, userDetail.HireDate);
+                ES.Services.Organizations.AddOrUpdateOrganizationUserDateProperty(accountId, UserProperty.BirthDate, userDetail.BirthDate);
+                ES.Services.Organizations.AddOrUpdateOrganizationUserDateProperty(accountId, UserProperty.HireDate, userDetail.HireDate);
 
                 //create mailbox task
                 CreateUserTaskExecuteDataModel taskData = new CreateUserTaskExecuteDataModel
@@ -403,7 +403,7 @@ namespace TalleRex.Portal.HostedSolution
                     SendPasswordRequestMobile = this.sendToControl.Mobile,
 
                     IsO365User = this.chkO365User.Checked,
-                    OfferId = this.ddlLicenses.SelectedValue,
+                    OfferIds = new[] { this.ddlLicenses.SelectedValue },
 
                     SelectedUser = PanelSecurity.SelectedUser,
                     OnlineGroups = this.PrepareOnlineGroupsForAdding(),
@@ -425,7 +425,7 @@ namespace TalleRex.Portal.HostedSolution
                 {
                     taskData.EnableEmailSecurity = cbEnableEmailSecurity.Checked;
                     taskData.EnableDailyJournalEmail = cbEnableDailyJournalEmail.Checked;
-                    taskData.EmailProtectionReportFrequency = (Providers.EmailSecurity.EmailSecurityRecipientProtectionReportFrequencyEnum)Convert.ToInt32(ddlEmailProtectionReportFrequency.SelectedValue);
+                    taskData.EmailProtectionReportFrequency = (Providers.Base.EmailSecurity.EmailSecurityRecipientProtectionReportFrequencyEnum)Convert.ToInt32(ddlEmailProtectionReportFrequency.SelectedValue);
                 }
 
                 // Create User Task
@@ -548,7 +548,7 @@ namespace TalleRex.Portal.HostedSolution
 
             // Online distribution lists are enabled only when the offer includes the Exchange
             // Online resource group.
-            this.groups.OnlineDistributionListsEnabled = groups.Any(r => r.Id == (int)Providers.MicrosoftOnlineServices.Office365.EnumO365ResourceGroup.ExchangeOnline);
+            this.groups.OnlineDistributionListsEnabled = groups.Any(r => r.Id == (int)EnterpriseServer.Base.o365.O365ResourceGroups.ExchangeOnline);
             this.groups.BindAccounts();
         }
 
@@ -557,7 +557,7 @@ namespace TalleRex.Portal.HostedSolution
             rowEmailProtectionReportFrequency.Visible = cbEnableDailyJournalEmail.Checked;
         }
 
-        private Providers.MicrosoftOnlineServices.Office365.O365ResourceGroup[] GetO365ResourceGroups(string offerId)
+        private Providers.Base.MicrosoftOnlineServices.Office365.O365ResourceGroup[] GetO365ResourceGroups(string offerId)
         {
             return ES.Services.MicrosoftOnline.GetO365OfferResourceGroups(offerId);
         }

@@ -181,5 +181,10 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling.Models
         public DateTime? ScheduledActivationDate { get; set; }
         public bool ApplyUserRolesAfterCreate { get; set; }
         public string[] UserRolesExcludedIssueKeys { get; set; }
+        // The create-user form's: the address the password request goes to (beside SendPasswordRequestMobile), the user
+        // the form acts for, and the Skype for Business plan the new user gets.
+        public string SendPasswordRequestEmail { get; set; }
+        public TalleRex.EnterpriseServer.Base.Users.UserInfo SelectedUser { get; set; }
+        public int LyncUserPlanId { get; set; }
     }
 }

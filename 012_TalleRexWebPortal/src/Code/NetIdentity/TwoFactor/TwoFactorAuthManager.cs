@@ -62,5 +62,11 @@ namespace TalleRex.WebPortal.Code.NetIdentity.TwoFactor
         {
             return _authenticationManager?.AuthenticateAsync("TwoFactorCookie")?.Result == null;
         }
+
+        /// <summary>The name a two-factor provider goes by (its ProviderName; the create-user form compares the chosen one with it).</summary>
+        public static string GetDefaultProviderName<T>() where T : ICynedexTokenProvider, new()
+        {
+            return new T().ProviderName;
+        }
     }
 }
