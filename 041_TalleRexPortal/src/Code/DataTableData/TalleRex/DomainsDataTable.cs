@@ -166,8 +166,8 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
 			var objExpirationDate = model.FieldObject("ExpirationDate");
 			var objLastUpdateDate = model.FieldObject("LastUpdateDate");
 
-			var isInstantAlias = model.FieldBool("IsSubDomain", false);
-			var isDomainPointer = model.FieldBool("IsSubDomain", false);
+			var isInstantAlias = model.FieldBool("IsInstantAlias", false);
+			var isDomainPointer = model.FieldBool("IsDomainPointer", false);
 
 			var objRegistrarName = model.FieldObject("RegistrarName");
 			var strRegistrarName = model.FieldString("RegistrarName");
