@@ -11,12 +11,12 @@
 <uc:CynedexDataTable ID="DevicesGridDataTable" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
-<tr:SimpleButton ID="btnMissingUpdatesReport" runat="server" />
+<tr:SimpleButton ID="btnMissingUpdatesReport" OnClick="btnMissingUpdatesReport_OnClick" runat="server" />
 <uc:DownloadAgentLink ID="hypDownloadAgent" runat="server" />
-<tr:BootstrapDropDownList ID="DeviceStatus" runat="server" />
-<tr:BootstrapDropDownList ID="ddlGridCustomers" runat="server" />
+<tr:BootstrapDropDownList ID="DeviceStatus" OnLoad="DeviceStatus_OnLoad" runat="server" />
+<tr:BootstrapDropDownList ID="ddlGridCustomers" OnLoad="ddlGridCustomers_OnLoad" runat="server" />
 <tr:SimpleCheckBox ID="chkOnlineOnly" runat="server" />
-<uc:LocationSelector ID="OrganizationLocationId" runat="server" />
+<uc:LocationSelector ID="OrganizationLocationId" OnLoad="OrganizationLocationId_OnLoad" runat="server" />
 <html:HtmlIframe ID="iframeScreenConnect" runat="server" />
 <asp:HiddenField ID="hdnDeviceId" runat="server" />
 <asp:TextBox ID="txtFriendlyName" runat="server" />

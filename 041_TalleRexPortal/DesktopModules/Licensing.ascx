@@ -9,7 +9,7 @@
 <tr:CollapsiblePanel ID="secBuyLicense" runat="server" />
 <asp:Panel ID="panBuyLicense" runat="server" />
 <tr:SimpleButton ID="btnUpdateLicense" runat="server" OnClick="btnUpdateLicense_Click" />
-<tr:SimpleCheckBox ID="chkAutoRenewLicense" runat="server" />
+<tr:SimpleCheckBox ID="chkAutoRenewLicense" OnCheckedChanged="chkAutoRenewLicense_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <asp:Localize ID="locBuyMachineSID" runat="server" Text="Buy Machine SID" />
 <tr:SimpleButton ID="btnBuyLicense" runat="server" OnClick="btnBuyLicense_Click" />
 <asp:Localize ID="lblBuyLicense" runat="server" Text="Buy License" />

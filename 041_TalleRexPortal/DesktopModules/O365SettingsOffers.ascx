@@ -26,13 +26,13 @@
 <uc:O365PricesEditorControl ID="priceControl" runat="server" />
 <uc:O365OfferResourceGroupsEditor ID="resourceGroupsEditor" runat="server" />
 <tr:SettingsList ID="SettingsList" runat="server" />
-<tr:SimpleButton ID="btnEditOk" runat="server" />
+<tr:SimpleButton ID="btnEditOk" OnClick="btnEditOk_OnClick" runat="server" />
 <tr:SimpleButton ID="btnEditCancel" runat="server" />
 <asp:Localize ID="headerUpgradePanel" runat="server" />
 <asp:UpdatePanel ID="UpgradeOfferPanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <input type="hidden" id="offerhidden" runat="server" />
 <asp:GridView ID="gvUpgradeOffers" runat="server" />
-<tr:SimpleButton ID="btnUpgradeOk" runat="server" />
+<tr:SimpleButton ID="btnUpgradeOk" OnClick="btnUpgradeOk_OnClick" runat="server" />
 <tr:SimpleButton ID="btnUpgradeCancel" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <tr:SimpleButton ID="btnAddOffer" runat="server" />
@@ -40,5 +40,5 @@
 <asp:Panel ID="OffersImportPanel" runat="server" />
 <asp:FileUpload ID="offerImportFile" runat="server" />
 <tr:SimpleButton ID="offerImportFile1" runat="server" />
-<tr:SimpleButton ID="btnImport" runat="server" />
+<tr:SimpleButton ID="btnImport" OnClick="btnImport_OnClick" runat="server" />
 <uc:CynedexDataTable ID="Offers" runat="server" />

@@ -5,6 +5,6 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:CynedexDataTable ID="PeersInvitationsDataTable" runat="server" />
+<uc:CynedexDataTable ID="PeersInvitationsDataTable" OnRowCommand="PeersInvitationsDataTable_OnRowCommand" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />

@@ -6,4 +6,4 @@
 <asp:Localize ID="lblRestore" runat="server" Text="Restore" />
 <asp:Label ID="lblRestoreWithPasswordNote" runat="server" Text="Restore With Password Note" />
 <asp:Localize ID="lblRestoreWithPassword" runat="server" Text="Restore With Password" />
-<asp:Button ID="btnRestoreWithPassword" runat="server" />
+<asp:Button ID="btnRestoreWithPassword" OnClick="btnRestoreWithPassword_OnClick" runat="server" />

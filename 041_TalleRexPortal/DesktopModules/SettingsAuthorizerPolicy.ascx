@@ -9,7 +9,7 @@
 <uc:TagSelector ID="authorizerPeer" runat="server" />
 <asp:Label ID="lblAvailableHours" runat="server" Text="Available Hours" />
 <asp:HiddenField ID="SelectedHours" runat="server" />
-<tr:BootstrapDropDownList ID="ddlAvailableHours" runat="server" />
+<tr:BootstrapDropDownList ID="ddlAvailableHours" OnDataBinding="ddlAvailableHours_OnDataBinding" runat="server" />
 <div id="Settings" runat="server"></div>
 <asp:Label ID="lblEnableAuthorizePeer" runat="server" Text="Enable Authorize Peer" />
 <tr:SimpleCheckBox ID="chkEnableAuthorizePeer" runat="server" />

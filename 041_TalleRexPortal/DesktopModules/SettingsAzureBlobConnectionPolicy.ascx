@@ -10,7 +10,7 @@
 <tr:PasswordControl ID="txtAzureBlobConnection" runat="server" />
 <asp:Label ID="lblAvailableHours" runat="server" Text="Available Hours" />
 <asp:HiddenField ID="SelectedHours" runat="server" />
-<tr:BootstrapDropDownList ID="ddlAvailableHours" runat="server" />
+<tr:BootstrapDropDownList ID="ddlAvailableHours" OnDataBinding="ddlAvailableHours_OnDataBinding" runat="server" />
 <tr:CollapsiblePanel ID="secSystemAlbums" runat="server" />
 <asp:Panel ID="SystemAlbums" runat="server" />
 <asp:GridView ID="gvServiceLevels" runat="server" OnRowCommand="gvServiceLevels_RowCommand" />

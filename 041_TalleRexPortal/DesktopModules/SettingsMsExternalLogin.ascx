@@ -2,7 +2,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <asp:Label ID="lblMsAccountLoginEnabled" runat="server" Text="Ms Account Login Enabled" />
-<tr:SimpleCheckBox ID="chkMsAccountLoginEnabled" runat="server" />
+<tr:SimpleCheckBox ID="chkMsAccountLoginEnabled" OnCheckedChanged="chkMsAccountLoginEnabled_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <div id="rowMsAccountLoginClientId" runat="server"></div>
 <asp:Label ID="lblMsAccountLoginClientId" runat="server" Text="Ms Account Login Client Id" />
 <asp:TextBox ID="txtMsAccountLoginClientId" runat="server" />

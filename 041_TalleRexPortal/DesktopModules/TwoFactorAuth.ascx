@@ -7,7 +7,7 @@
 <asp:UpdatePanel ID="updTwoFactor" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <tr:SimpleMessageBox ID="MessageBox" runat="server" />
 <asp:Label ID="lblProvider" runat="server" Text="Provider" />
-<tr:BootstrapDropDownList ID="ddlProviders" runat="server" />
+<tr:BootstrapDropDownList ID="ddlProviders" OnSelectedIndexChanged="ddlProviders_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
 <tr:SimpleButton ID="btnEnableToken" runat="server" OnClick="btnEnableToken_Click" />
 <tr:SimpleButton ID="btnDisableToken" runat="server" OnClick="btnDisableToken_Click" />
 <asp:Literal ID="litGoogleAuthImage" runat="server" Text="Google Auth Image" />

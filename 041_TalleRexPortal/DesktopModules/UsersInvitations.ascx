@@ -10,9 +10,9 @@
 <asp:HiddenField ID="hdUserId" runat="server" />
 <asp:Label ID="lblReason" runat="server" Text="Reason" />
 <asp:TextBox ID="txtReason" runat="server" />
-<tr:SimpleButton ID="btRejectInvitation" runat="server" />
+<tr:SimpleButton ID="btRejectInvitation" OnClick="btRejectInvitation_OnClick" runat="server" />
 <tr:SimpleButton ID="btCancel" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:CynedexDataTable ID="UsersInvitationsDataTable" runat="server" />
+<uc:CynedexDataTable ID="UsersInvitationsDataTable" OnRowCommand="UsersInvitationsDataTable_OnRowCommand" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />

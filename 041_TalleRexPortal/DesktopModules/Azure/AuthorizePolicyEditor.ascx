@@ -10,7 +10,7 @@
 <asp:Label ID="lblApplicationClientSecret" runat="server" Text="Application Client Secret" />
 <asp:TextBox ID="txtAppClientSecret" runat="server" />
 <asp:RequiredFieldValidator ID="reqAppClientSecret" runat="server" ControlToValidate="txtAppClientSecret" />
-<tr:SimpleCheckBox ID="chkAppClientSecretUseExisting" runat="server" />
+<tr:SimpleCheckBox ID="chkAppClientSecretUseExisting" OnCheckedChanged="chkAppClientSecretUseExisting_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <asp:Label ID="lblApplicationDisplayName" runat="server" Text="Application Display Name" />
 <asp:TextBox ID="txtApplicationDisplayName" runat="server" />
 <asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txtTenantId" />
@@ -22,7 +22,7 @@
 <asp:Literal ID="litRefreshTokenIsFailed" runat="server" Text="Refresh Token Is Failed" />
 <asp:Literal ID="litRefreshTokenNotExists" runat="server" Text="Refresh Token Not Exists" />
 <div id="divRequestPartnerCenterRefreshToken" runat="server"></div>
-<asp:LinkButton ID="lnkRequestPartnerCenterRefreshToken" runat="server" />
+<asp:LinkButton ID="lnkRequestPartnerCenterRefreshToken" OnClick="lnkRequestPartnerCenterRefreshToken_OnClick" runat="server" />
 <div id="divUseRefreshToken" runat="server"></div>
 <asp:Label ID="lblUseRefreshToken" runat="server" Text="Use Refresh Token" />
 <tr:SimpleCheckBox ID="chkUseRefreshToken" runat="server" />

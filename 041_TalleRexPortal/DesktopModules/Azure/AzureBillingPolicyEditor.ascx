@@ -2,7 +2,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <asp:UpdatePanel ID="AzureBillingPolicyPanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:Label ID="lblPartnerType" runat="server" Text="Partner Type" />
-<tr:BootstrapDropDownList ID="ddlPartnerType" runat="server" />
+<tr:BootstrapDropDownList ID="ddlPartnerType" OnDataBinding="ddlPartnerType_DataBinding" runat="server" />
 <asp:Label ID="lblStartBillingDay" runat="server" Text="Start Billing Day" />
 <asp:TextBox ID="txtStartBillingDay" runat="server" />
 <asp:RequiredFieldValidator ID="valRequireMaxLength" runat="server" ControlToValidate="txtStartBillingDay" />
@@ -16,10 +16,10 @@
 <asp:RequiredFieldValidator ID="RequiredFieldValidator4" runat="server" ControlToValidate="txtStartBillingDay" />
 <asp:RangeValidator ID="RangeValidator4" runat="server" ControlToValidate="txtStartBillingDay" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
 <asp:Label ID="lblSubscriptionType" runat="server" Text="Subscription Type" />
-<tr:BootstrapDropDownList ID="ddlSubscriptionType" runat="server" />
+<tr:BootstrapDropDownList ID="ddlSubscriptionType" OnDataBinding="ddlSubscriptionType_DataBinding" runat="server" />
 <div id="divGranularity" runat="server"></div>
 <asp:Label ID="lblGranularity" runat="server" Text="Granularity" />
-<tr:BootstrapDropDownList ID="ddlGranularity" runat="server" />
+<tr:BootstrapDropDownList ID="ddlGranularity" OnDataBinding="ddlGranularity_DataBinding" runat="server" />
 <asp:Label ID="lblMaxConsumptionLimit" runat="server" Text="Max Consumption Limit" />
 <asp:TextBox ID="txtMaxConsumptionLimit" runat="server" />
 <asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="txtStartBillingDay" />

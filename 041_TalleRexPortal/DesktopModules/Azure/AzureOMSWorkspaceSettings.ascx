@@ -7,4 +7,4 @@
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <asp:Literal ID="litOrganizationName" runat="server" Text="Organization Name" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:OMSWorkspace ID="OMSWorkspaceControl" runat="server" />
+<uc:OMSWorkspace ID="OMSWorkspaceControl" OnShowResultMessage="OMSWorkspaceControl_OnShowResultMessage" runat="server" />

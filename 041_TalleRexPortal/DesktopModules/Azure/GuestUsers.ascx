@@ -20,7 +20,7 @@
 <tr:SimpleCheckBox ID="chbGuestExpirationEdit" runat="server" />
 <div id="divGuestExpirationEdit" runat="server"></div>
 <asp:TextBox ID="txtGuestExpirationEdit" runat="server" />
-<tr:SimpleButton ID="btnEditOk" runat="server" />
+<tr:SimpleButton ID="btnEditOk" OnClick="btnEditOk_OnClick" runat="server" />
 <tr:SimpleButton ID="btnEditCancel" runat="server" />
 <asp:UpdateProgress ID="updateProgress2" runat="server"><ProgressTemplate></ProgressTemplate></asp:UpdateProgress>
 <asp:UpdatePanel ID="CreateGuestUserPanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
@@ -32,10 +32,10 @@
 <asp:Label ID="lblPersonalMessage" runat="server" Text="Personal Message" />
 <asp:TextBox ID="txtPersonalMessage" runat="server" />
 <asp:Label ID="lblGuestExpiration" runat="server" Text="Guest Expiration" />
-<tr:SimpleCheckBox ID="chbNoExpiration" runat="server" />
+<tr:SimpleCheckBox ID="chbNoExpiration" OnCheckedChanged="chbNoExpiration_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <div id="divExpirationDays" runat="server"></div>
 <asp:TextBox ID="txtGuestExpirationDays" runat="server" />
-<tr:SimpleButton ID="btCreateGuestUser" runat="server" />
+<tr:SimpleButton ID="btCreateGuestUser" OnClick="btCreateGuestUser_OnClick" runat="server" />
 <tr:SimpleButton ID="btCancelCreating" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <uc:CynedexDataTable ID="GuestUsersTable" runat="server" />

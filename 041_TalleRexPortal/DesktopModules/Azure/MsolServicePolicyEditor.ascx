@@ -15,11 +15,11 @@
 <asp:TextBox ID="txtAzureCurrency" runat="server" />
 <asp:Label ID="locAzureRegion" runat="server" Text="Azure Region" />
 <asp:TextBox ID="txtAzureRegion" runat="server" />
-<tr:BootstrapDropDownList ID="ddlMsolServices" runat="server" />
-<tr:SimpleButton ID="btnTestMsolService" runat="server" />
+<tr:BootstrapDropDownList ID="ddlMsolServices" OnSelectedIndexChanged="ddlMsolServices_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
+<tr:SimpleButton ID="btnTestMsolService" OnClick="btnTestMsolService_OnClick" runat="server" />
 <div id="divError" runat="server"></div>
 <asp:Literal ID="litErrorMessage" runat="server" Text="Error Message" />
 <div id="divSuccess" runat="server"></div>
 <asp:Literal ID="litSuccesssMessage" runat="server" Text="Successs Message" />
 <asp:Panel ID="pnlDeleteMsolServiceSettings" runat="server" />
-<tr:SimpleButton ID="btnDeleteMsolServicesSettings" runat="server" />
+<tr:SimpleButton ID="btnDeleteMsolServicesSettings" OnClick="btnDeleteMsolServicesSettings_OnClick" runat="server" />

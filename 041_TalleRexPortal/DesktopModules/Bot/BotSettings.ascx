@@ -4,4 +4,4 @@
 <tr:UserTitle ID="UserTitle" runat="server" />
 <tr:UserTabs ID="UserTabsId" runat="server" />
 <asp:Label ID="lblEnableBot" runat="server" Text="Enable Bot" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnSaveExitClick="btnSaveExit_Click" OnSaveClick="btnSave_Click" runat="server" />

@@ -20,13 +20,13 @@
 <asp:TextBox ID="txtAuthCode" runat="server" />
 <asp:RequiredFieldValidator ID="valRequiredAuthCode" runat="server" ControlToValidate="txtDomain" />
 <div id="Div1" runat="server"></div>
-<tr:SimpleButton ID="btnCheck" runat="server" />
+<tr:SimpleButton ID="btnCheck" OnClick="btnCheck_OnClick" runat="server" />
 <div id="divAavailable" runat="server"></div>
 <div id="spanDomainName" runat="server"></div>
 <div id="spanPrice" runat="server"></div>
 <asp:CheckBox ID="chkPrivate" runat="server" />
 <tr:SimpleButton ID="btnAddToCart" runat="server" OnClick="btnAddToCart_Click" />
 <div id="divSuggestions" runat="server"></div>
-<asp:Repeater ID="repeaterSuggestions" runat="server" />
+<asp:Repeater ID="repeaterSuggestions" OnItemCommand="repeaterSuggestions_OnItemCommand" runat="server" />
 <tr:SimpleButton ID="btnGoToCart" runat="server" OnClick="btnGoToCart_Click" />
 <tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />

@@ -24,5 +24,5 @@
 <asp:TextBox ID="txtAuthCode" runat="server" />
 <asp:RequiredFieldValidator ID="valRequiredAuthCode" runat="server" ControlToValidate="txtDomain" />
 <table><tr><td id="cellAvailability" runat="server"></td></tr></table>
-<tr:SimpleButton ID="btnCheck" runat="server" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:SimpleButton ID="btnCheck" OnClick="btnCheck_OnClick" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="btnCancel_Click" OnSaveExitClick="btnSaveExit_Click" OnSaveClick="btnSave_Click" runat="server" />

@@ -27,7 +27,7 @@
 <tr:PasswordControl ID="txtApiTransactionKey" runat="server" />
 <asp:RequiredFieldValidator ID="reqApiUserName" runat="server" ControlToValidate="txtCancellationNote" />
 <asp:Panel ID="pnlTestSettings" runat="server" />
-<tr:SimpleButton ID="btnTestSettings" runat="server" />
+<tr:SimpleButton ID="btnTestSettings" OnClick="btnTestSettings_OnClick" runat="server" />
 <asp:Label ID="lblSandboxEnvironment" runat="server" Text="Sandbox Environment" />
 <asp:Localize ID="locApiLoginIdTest" runat="server" Text="Api Login Id Test" />
 <asp:TextBox ID="txtApiLoginIdTest" runat="server" />
@@ -36,7 +36,7 @@
 <tr:PasswordControl ID="txtApiTransactionKeyTest" runat="server" />
 <asp:RequiredFieldValidator ID="RequiredFieldValidator3" runat="server" ControlToValidate="txtCancellationNote" />
 <asp:Panel ID="pnlTestSettingsTest" runat="server" />
-<tr:SimpleButton ID="btnTestSettingsTest" runat="server" />
+<tr:SimpleButton ID="btnTestSettingsTest" OnClick="btnTestSettingsTest_OnClick" runat="server" />
 <asp:Localize ID="locNumberOfOverduePaymentDays" runat="server" Text="Number Of Overdue Payment Days" />
 <asp:TextBox ID="txtNumberOfOverduePaymentDays" runat="server" />
 <asp:RequiredFieldValidator ID="reqNumberOfOverduePaymentDays" runat="server" ControlToValidate="txtNumberOfOverduePaymentDays" />
@@ -58,7 +58,7 @@
 <asp:RequiredFieldValidator ID="varRequiredTaxJarApiToken" runat="server" ControlToValidate="txtCancellationNote" />
 <tr:LocationAddress ID="locationAddress" runat="server" />
 <asp:Panel ID="pnlTestTaxJarSettings" runat="server" />
-<tr:SimpleButton ID="btnTestTaxJarSettings" runat="server" />
+<tr:SimpleButton ID="btnTestTaxJarSettings" OnClick="btnTestTaxJarSettings_OnClick" runat="server" />
 <div id="divNexusAddresses" runat="server"></div>
 <asp:UpdatePanel ID="updPanelNexus" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <tr:SimpleMessageBox ID="messageBox" runat="server" />

@@ -19,12 +19,12 @@
 <asp:DropDownList ID="ddlPaymentProfile" runat="server" />
 <a id="lnkPaymentProfileEdit" runat="server"></a>
 <a id="lnkPaymentProfileCreate" runat="server"></a>
-<asp:LinkButton ID="lnkPaymentProfileRefresh" runat="server" />
+<asp:LinkButton ID="lnkPaymentProfileRefresh" OnClick="lnkPaymentProfileRefresh_OnClick" runat="server" />
 <asp:Label ID="lblOneTimePayment" runat="server" Text="One Time Payment" />
 <asp:Label ID="lblOneTimePaymentValue" runat="server" Text="One Time Payment Value" />
 <asp:Label ID="lblNextBillingAt" runat="server" Text="Next Billing At" />
 <asp:Label ID="lblNextBillingAtValue" runat="server" Text="Next Billing At Value" />
-<asp:TextBox ID="txtNextBillingAt" runat="server" />
+<asp:TextBox ID="txtNextBillingAt" OnTextChanged="txtNextBillingAt_OnTextChanged" AutoPostBack="true" runat="server" />
 <asp:RequiredFieldValidator ID="valRequiredNextBillingAt" runat="server" ControlToValidate="txtNextBillingAt" />
 <asp:Label ID="lblRecurringPayment" runat="server" Text="Recurring Payment" />
 <asp:Label ID="lblRecurringPaymentValue" runat="server" Text="Recurring Payment Value" />

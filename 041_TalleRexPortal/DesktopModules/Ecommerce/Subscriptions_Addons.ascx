@@ -14,4 +14,4 @@
 <tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
 <tr:BootstrapDropDownList ID="ddlStatus" runat="server" OnSelectedIndexChanged="ddlStatus_SelectedIndexChanged" AutoPostBack="true" />
 <asp:GridView ID="gvItems" runat="server" OnRowCommand="gvItems_RowCommand" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="btnCancel_Click" runat="server" />

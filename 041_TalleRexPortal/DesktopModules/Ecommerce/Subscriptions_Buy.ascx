@@ -1,9 +1,9 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Ecommerce.Subscriptions_Buy" %>
 <%@ Register TagPrefix="uc" TagName="ShoppingCartIcon" Src="~/DesktopModules/Ecommerce/UserControls/ShoppingCartIcon.ascx" %>
-<asp:DropDownList ID="ddlUserSpaces" runat="server" />
+<asp:DropDownList ID="ddlUserSpaces" OnSelectedIndexChanged="ddlUserSpaces_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
 <uc:ShoppingCartIcon ID="ShoppingCartIcon" runat="server" />
 <div id="divHostingPlans" runat="server"></div>
-<asp:Repeater ID="rep1HostingPlan" runat="server" />
+<asp:Repeater ID="rep1HostingPlan" OnItemDataBound="rep1HostingPlan_OnItemDataBound" runat="server"><ItemTemplate><asp:Repeater ID="rep2HostingPlan" OnItemDataBound="rep2HostingPlan_OnItemDataBound" runat="server"><ItemTemplate><asp:Repeater ID="rep3HostingPlan" OnItemCommand="rep3HostingPlan_OnItemCommand" runat="server" /></ItemTemplate></asp:Repeater></ItemTemplate></asp:Repeater>
 <div id="divAddons" runat="server"></div>
 <asp:Repeater ID="rpOptionsCategoryNames" runat="server" />
 <asp:UpdatePanel ID="updCategoryNames" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
@@ -12,6 +12,6 @@
 <asp:UpdatePanel ID="updAddons" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:HiddenField ID="hdnAddonsCurrentCategory" runat="server" />
 <asp:HiddenField ID="hdnAddonsCurrentSubcategory" runat="server" />
-<asp:Button ID="btnSelectCategory" runat="server" />
-<asp:Button ID="btnSelectSubcategory" runat="server" />
-<asp:Repeater ID="rpAddonCards" runat="server" />
+<asp:Button ID="btnSelectCategory" OnClick="btnSelectCategory_OnClick" runat="server" />
+<asp:Button ID="btnSelectSubcategory" OnClick="btnSelectSubcategory_OnClick" runat="server" />
+<asp:Repeater ID="rpAddonCards" OnItemDataBound="rpAddonCards_OnItemDataBound" runat="server"><ItemTemplate><asp:Repeater ID="rp3" OnItemCommand="rp3_Addons_OnItemCommand" runat="server"><ItemTemplate><asp:DropDownList ID="ddlTerm" runat="server" /></ItemTemplate></asp:Repeater></ItemTemplate></asp:Repeater>

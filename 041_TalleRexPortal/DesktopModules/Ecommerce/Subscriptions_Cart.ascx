@@ -16,7 +16,7 @@
 <asp:Label ID="lblQuantity" runat="server" Text="Quantity" />
 <asp:Label ID="lblSubtotal" runat="server" Text="Subtotal" />
 <table><tr><td id="cellActions" runat="server"></td></tr></table>
-<asp:Repeater ID="repeaterCart" runat="server" />
+<asp:Repeater ID="repeaterCart" OnItemDataBound="repeaterCart_OnItemDataBound" OnItemCommand="repeaterCart_OnItemCommand" runat="server"><ItemTemplate><asp:DropDownList ID="ddlTerm" OnSelectedIndexChanged="ddlTerm_OnSelectedIndexChanged" AutoPostBack="true" runat="server" /><asp:Label ID="lblTermValue" runat="server" /><asp:TextBox ID="txtOldQuantity" runat="server" /><asp:PlaceHolder ID="minBillingDate" runat="server" /><asp:PlaceHolder ID="tdMinBillingDate" runat="server" /></ItemTemplate></asp:Repeater>
 <asp:Label ID="lblTotal" runat="server" Text="Total" />
 <asp:Label ID="lblTotalValue" runat="server" Text="Total Value" />
 <tr:SimpleButton ID="btnContinueShopping" runat="server" OnClick="btnContinueShopping_Click" />

@@ -10,13 +10,13 @@
 <asp:Label ID="lblCurrentTerm" runat="server" Text="Current Term" />
 <asp:Label ID="lblTermValue" runat="server" Text="Term Value" />
 <asp:Label ID="lblNewTerm" runat="server" Text="New Term" />
-<asp:DropDownList ID="ddlTerm" runat="server" />
+<asp:DropDownList ID="ddlTerm" OnSelectedIndexChanged="ddlTerm_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
 <div id="rowPaymentProfile" runat="server"></div>
 <asp:Label ID="lblPaymentProfile" runat="server" Text="Payment Profile" />
 <asp:DropDownList ID="ddlPaymentProfile" runat="server" />
 <a id="lnkPaymentProfileEdit" runat="server"></a>
 <a id="lnkPaymentProfileCreate" runat="server"></a>
-<asp:LinkButton ID="lnkPaymentProfileRefresh" runat="server" />
+<asp:LinkButton ID="lnkPaymentProfileRefresh" OnClick="lnkPaymentProfileRefresh_OnClick" runat="server" />
 <asp:Label ID="lblOneTimePayment" runat="server" Text="One Time Payment" />
 <asp:Label ID="lblOneTimePaymentValue" runat="server" Text="One Time Payment Value" />
 <asp:Label ID="lblRecurringPayment" runat="server" Text="Recurring Payment" />

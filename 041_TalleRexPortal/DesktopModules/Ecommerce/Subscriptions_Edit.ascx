@@ -24,30 +24,30 @@
 <asp:Label ID="lblProductDescription" runat="server" Text="Product Description" />
 <asp:Label ID="lblTerm" runat="server" Text="Term" />
 <asp:Label ID="lblTermValue" runat="server" Text="Term Value" />
-<asp:LinkButton ID="btnChangeTerm" runat="server" />
+<asp:LinkButton ID="btnChangeTerm" OnClick="btnChangeTerm_OnClick" runat="server" />
 <div id="rowQuantity" runat="server"></div>
 <asp:Label ID="lblQuantity" runat="server" Text="Quantity" />
 <asp:Label ID="lblQuantityValue" runat="server" Text="Quantity Value" />
-<asp:LinkButton ID="btnChangeQuantity" runat="server" />
+<asp:LinkButton ID="btnChangeQuantity" OnClick="btnChangeQuantity_OnClick" runat="server" />
 <div id="rowUnitPrice" runat="server"></div>
 <asp:Label ID="lblUnitPrice" runat="server" Text="Unit Price" />
 <div id="divUnitPriceReadonly" runat="server"></div>
 <asp:Label ID="lblUnitPriceValue" runat="server" Text="Unit Price Value" />
-<asp:LinkButton ID="linkOverrideUnitPrice" runat="server" />
+<asp:LinkButton ID="linkOverrideUnitPrice" OnClick="linkOverrideUnitPrice_OnClick" runat="server" />
 <div id="divUnitPriceEditable" runat="server"></div>
 <asp:TextBox ID="txtOverriddenUnitPrice" runat="server" />
-<asp:LinkButton ID="linkOverrideUnitPriceOk" runat="server" />
-<asp:LinkButton ID="linkOverrideUnitPriceCancel" runat="server" />
-<asp:LinkButton ID="linkOverrideUnitPriceReset" runat="server" />
+<asp:LinkButton ID="linkOverrideUnitPriceOk" OnClick="linkOverrideUnitPriceOk_OnClick" runat="server" />
+<asp:LinkButton ID="linkOverrideUnitPriceCancel" OnClick="linkOverrideUnitPriceCancel_OnClick" runat="server" />
+<asp:LinkButton ID="linkOverrideUnitPriceReset" OnClick="linkOverrideUnitPriceReset_OnClick" runat="server" />
 <asp:Label ID="lblPrice" runat="server" Text="Price" />
 <div id="divPriceReadonly" runat="server"></div>
 <asp:Label ID="lblPriceValue" runat="server" Text="Price Value" />
-<asp:LinkButton ID="linkOverridePrice" runat="server" />
+<asp:LinkButton ID="linkOverridePrice" OnClick="linkOverridePrice_OnClick" runat="server" />
 <div id="divPriceEditable" runat="server"></div>
 <asp:TextBox ID="txtOverriddenPrice" runat="server" />
-<asp:LinkButton ID="linkOverridePriceOk" runat="server" />
-<asp:LinkButton ID="linkOverridePriceCancel" runat="server" />
-<asp:LinkButton ID="linkOverridePriceReset" runat="server" />
+<asp:LinkButton ID="linkOverridePriceOk" OnClick="linkOverridePriceOk_OnClick" runat="server" />
+<asp:LinkButton ID="linkOverridePriceCancel" OnClick="linkOverridePriceCancel_OnClick" runat="server" />
+<asp:LinkButton ID="linkOverridePriceReset" OnClick="linkOverridePriceReset_OnClick" runat="server" />
 <div id="rowTotalRevenue" runat="server"></div>
 <asp:Label ID="lblTotalRevenue" runat="server" Text="Total Revenue" />
 <asp:Label ID="lblTotalRevenueValue" runat="server" Text="Total Revenue Value" />
@@ -56,9 +56,9 @@
 <asp:Label ID="lblCurrentBalanceValue" runat="server" Text="Current Balance Value" />
 <div id="rowPaymentProfile" runat="server"></div>
 <asp:Label ID="lblPaymentProfile" runat="server" Text="Payment Profile" />
-<asp:DropDownList ID="ddlPaymentProfile" runat="server" />
+<asp:DropDownList ID="ddlPaymentProfile" OnSelectedIndexChanged="ddlPaymentProfile_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
 <asp:RequiredFieldValidator ID="valRequiredPaymentProfile" runat="server" ControlToValidate="txtOverriddenUnitPrice" />
-<uc:PaymentProfilePopup ID="paymentProfilePopup" runat="server" />
+<uc:PaymentProfilePopup ID="paymentProfilePopup" OnProfileUpdatedWithError="paymentProfilePopup_OnProfileUpdatedWithError" OnProfileUpdatedSuccess="paymentProfilePopup_OnProfileUpdatedSuccess" runat="server" />
 <div id="rowNextBillingAt" runat="server"></div>
 <asp:Label ID="lblNextBillingAt" runat="server" Text="Next Billing At" />
 <asp:Label ID="lblNextBillingAtValue" runat="server" Text="Next Billing At Value" />
@@ -70,4 +70,4 @@
 <tr:LocationAddress ID="locationAddress" runat="server" />
 <asp:Label ID="lblBillingEmail" runat="server" Text="Billing Email" />
 <tr:EmailControl ID="txtBillingEmail" runat="server" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="btnCancel_Click" OnSaveExitClick="btnSaveExit_Click" OnSaveClick="btnSave_Click" runat="server" />

@@ -19,7 +19,7 @@
 <asp:Label ID="lblOfflineMode" runat="server" Text="Offline Mode" />
 <tr:SimpleCheckBox ID="chkOfflineMode" runat="server" />
 <asp:Label ID="lblAmount" runat="server" Text="Amount" />
-<asp:TextBox ID="txtAmount" runat="server" />
+<asp:TextBox ID="txtAmount" OnTextChanged="txtAmount_OnTextChanged" AutoPostBack="true" runat="server" />
 <asp:RequiredFieldValidator ID="valRequiredAmount" runat="server" ControlToValidate="txtCheckNumber" />
 <asp:RegularExpressionValidator ID="valRegexAmount" runat="server" ControlToValidate="txtCheckNumber" ValidationExpression=".*" />
 <div id="rowCommentPayment" runat="server"></div>

@@ -11,14 +11,14 @@
 <asp:Label ID="lblCanceledAtValue" runat="server" Text="Canceled At Value" />
 <div id="rowNextBillingAt" runat="server"></div>
 <asp:Label ID="lblNextBillingAt" runat="server" Text="Next Billing At" />
-<asp:TextBox ID="txtNextBillingAt" runat="server" />
+<asp:TextBox ID="txtNextBillingAt" OnTextChanged="txtNextBillingAt_OnTextChanged" AutoPostBack="true" runat="server" />
 <asp:RequiredFieldValidator ID="valRequiredNextBillingAt" runat="server" ControlToValidate="txtNextBillingAt" />
 <asp:Label ID="lblTerm" runat="server" Text="Term" />
-<asp:DropDownList ID="ddlTerm" runat="server" />
+<asp:DropDownList ID="ddlTerm" OnSelectedIndexChanged="ddlTerm_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
 <asp:RequiredFieldValidator ID="valRequiredTerm" runat="server" ControlToValidate="txtNextBillingAt" />
 <div id="rowQuantity" runat="server"></div>
 <asp:Label ID="lblQuantity" runat="server" Text="Quantity" />
-<asp:TextBox ID="txtQuantity" runat="server" />
+<asp:TextBox ID="txtQuantity" OnTextChanged="txtQuantity_OnTextChanged" AutoPostBack="true" runat="server" />
 <asp:RequiredFieldValidator ID="valRequiredQuantity" runat="server" ControlToValidate="txtNextBillingAt" />
 <asp:RegularExpressionValidator ID="valRegexQuantity" runat="server" ControlToValidate="txtNextBillingAt" ValidationExpression=".*" />
 <div id="rowSurcharge" runat="server"></div>
@@ -28,7 +28,7 @@
 <asp:Label ID="lblPriceValue" runat="server" Text="Price Value" />
 <div id="rowPaymentProfile" runat="server"></div>
 <asp:Label ID="lblPaymentProfile" runat="server" Text="Payment Profile" />
-<asp:DropDownList ID="ddlPaymentProfile" runat="server" />
+<asp:DropDownList ID="ddlPaymentProfile" OnSelectedIndexChanged="ddlPaymentProfile_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
 <asp:RequiredFieldValidator ID="valRequiredPaymentProfile" runat="server" ControlToValidate="txtNextBillingAt" />
 <tr:SimpleButton ID="btnSave" runat="server" OnClick="btnSave_Click" />
 <tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />

@@ -10,5 +10,5 @@
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <tr:BootstrapDropDownList ID="ddlTransactionsFilter" runat="server" OnSelectedIndexChanged="ddlTransactionsFilter_SelectedIndexChanged" AutoPostBack="true" />
 <tr:BootstrapDropDownList ID="ddlItemsPerPage" runat="server" OnSelectedIndexChanged="ddlItemsPerPage_SelectedIndexChanged" AutoPostBack="true" />
-<asp:GridView ID="gvItems" runat="server" />
+<asp:GridView ID="gvItems" OnRowDataBound="gvItems_OnRowDataBound" OnDataBound="gvItems_OnDataBound" runat="server" />
 <asp:ObjectDataSource ID="odsItems" runat="server" />

@@ -9,6 +9,6 @@
 <asp:Localize ID="Localize1" runat="server" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:SimpleButton ID="btnCreateContact" runat="server" OnClick="btnCreateContact_Click" />
-<asp:HiddenField ID="EditUrlValue" runat="server" />
+<asp:HiddenField ID="EditUrlValue" OnLoad="EditUrlValue_Load" runat="server" />
 <asp:Localize ID="locTotal" runat="server" Text="Total" />
 <asp:Label ID="lblTotal" runat="server" Text="Total" />

@@ -8,6 +8,6 @@
 <uc:CynedexDataTable ID="dynamicDistributionListsDataTable" runat="server" OnRowCommand="dynamicDistributionListsDataTable_RowCommand" />
 <asp:Localize ID="Localize1" runat="server" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
-<tr:SimpleButton ID="btnCreateNewDynamicDistributionList" runat="server" OnClick="btnCreateNewDynamicDistributionList_Click" />
+<tr:SimpleButton ID="btnCreateNewDynamicDistributionList" OnLoad="btnCreateNewDynamicDistributionList_OnLoad" runat="server" OnClick="btnCreateNewDynamicDistributionList_Click" />
 <asp:Localize ID="locTotal" runat="server" Text="Total" />
 <asp:Label ID="lblTotal" runat="server" Text="Total" />

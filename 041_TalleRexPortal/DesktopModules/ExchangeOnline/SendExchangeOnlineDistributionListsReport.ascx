@@ -3,4 +3,4 @@
 <%@ Register TagPrefix="uc" TagName="RunSendReportTask" Src="~/DesktopModules/ScheduleTaskControls/RunSendReportTask.ascx" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
-<uc:RunSendReportTask ID="RunReport" runat="server" />
+<uc:RunSendReportTask ID="RunReport" OnExitFromPage="RunReport_OnExitFromPage" runat="server" />

@@ -9,12 +9,12 @@
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <div id="divCustomerFilter" runat="server"></div>
-<asp:LinkButton ID="lnkLicenseError" runat="server" />
-<asp:LinkButton ID="lnkOfflineDivices" runat="server" />
-<asp:LinkButton ID="lnkConnectErrorDevices" runat="server" />
+<asp:LinkButton ID="lnkLicenseError" OnClick="lnkLicenseError_OnClick" runat="server" />
+<asp:LinkButton ID="lnkOfflineDivices" OnClick="lnkOfflineDivices_OnClick" runat="server" />
+<asp:LinkButton ID="lnkConnectErrorDevices" OnClick="lnkConnectErrorDevices_OnClick" runat="server" />
 <asp:LinkButton ID="lnkLowSpaceError" runat="server" />
 <asp:Label ID="lblNotSeenVms" runat="server" Text="Not Seen Vms" />
-<asp:LinkButton ID="lnkNotSeenVms" runat="server" />
+<asp:LinkButton ID="lnkNotSeenVms" OnClick="lnkNotSeenVms_OnClick" runat="server" />
 <asp:TextBox ID="txtEmailAddress" runat="server" />
 <uc:CynedexDataTable ID="tableMetricDetails" runat="server" />
 <asp:HiddenField ID="hdnUserId" runat="server" />

@@ -10,5 +10,5 @@
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <uc:BackupReportEvent_Job ID="job" runat="server" />
 <uc:BackupReportEvent_VM ID="vm" runat="server" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="buttonPanel_OnCancelClick" runat="server" />
 <asp:ValidationSummary ID="valSummary" runat="server" />

@@ -7,5 +7,5 @@
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <uc:SettingsBackupReportPolicy ID="settings" runat="server" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="btnCancel_Click" OnSaveExitClick="btnSaveExit_Click" OnSaveClick="btnSave_Click" runat="server" />
 <asp:ValidationSummary ID="valSummary" runat="server" />

@@ -16,10 +16,10 @@
 <tr:BootstrapDropDownList ID="DownloadReports" runat="server" OnSelectedIndexChanged="DownloadReports_SelectedIndexChanged" AutoPostBack="true" />
 <tr:SimpleButton ID="btnShowKey" runat="server" />
 <uc:DownloadAgentLink ID="hypDownloadAgent" runat="server" />
-<tr:BootstrapDropDownList ID="DeviceStatus" runat="server" />
+<tr:BootstrapDropDownList ID="DeviceStatus" OnLoad="DeviceStatus_OnLoad" runat="server" />
 <tr:SimpleCheckBox ID="chkOnlineOnly" runat="server" />
 <uc:DevicePropertiesSelector ID="DevicePropertyValue" runat="server" />
-<uc:LocationSelector ID="OrganizationLocationId" runat="server" />
+<uc:LocationSelector ID="OrganizationLocationId" OnLoad="OrganizationLocationId_OnLoad" runat="server" />
 <asp:UpdatePanel ID="tblActions" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:Localize ID="headerKey" runat="server" />
 <asp:Label ID="lblDomain" runat="server" Text="Domain" />
@@ -38,4 +38,4 @@
 <tr:SimpleCheckBox ID="chbExcludeDeviceStorage" runat="server" />
 <asp:Label ID="lblDeviceLocation" runat="server" Text="Device Location" />
 <uc:LocationSelector ID="DeviceLocationId" runat="server" />
-<tr:SimpleButton ID="btnDownloadReport" runat="server" />
+<tr:SimpleButton ID="btnDownloadReport" OnClick="btnDownloadReport_OnClick" runat="server" />

@@ -18,11 +18,11 @@
 <asp:Button ID="btnApply" runat="server" OnClick="btnApply_Click" />
 <tr:BootstrapDropDownList ID="ddlItemsPerPage" runat="server" OnSelectedIndexChanged="ddlItemsPerPage_SelectedIndexChanged" AutoPostBack="true" />
 <tr:SearchBox ID="searchBox" runat="server" />
-<asp:GridView ID="gvRemoteUsers" runat="server" />
+<asp:GridView ID="gvRemoteUsers" OnDataBound="gvRemoteUsers_OnDataBound" OnPageIndexChanged="gvRemoteUsers_OnPageIndexChanged" OnRowCommand="gvRemoteUsers_OnRowCommand" runat="server" />
 <asp:ObjectDataSource ID="odsRemoteUsers" runat="server" />
-<asp:Button ID="btnSave" runat="server" />
+<asp:Button ID="btnSave" OnClick="btnSave_OnClick" runat="server" />
 <asp:HiddenField ID="hdnShowCreateNewModel" runat="server" />
 <tr:BootstrapDropDownList ID="ddlDomains" runat="server" />
 <div id="rowServiceLevel" runat="server"></div>
 <tr:BootstrapDropDownList ID="ddlServiceLevels" runat="server" />
-<asp:Button ID="btnAddNew" runat="server" />
+<asp:Button ID="btnAddNew" OnClick="btnAddNew_OnClick" runat="server" />

@@ -13,7 +13,7 @@
 <div id="SignatureSettingsTable" runat="server"></div>
 <asp:Label ID="lblDefaultSignature" runat="server" Text="Default Signature" />
 <tr:BootstrapDropDownList ID="ddlDefaultSignature" runat="server" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnSaveExitClick="buttonPanel_SaveExitClick" OnSaveClick="buttonPanel_SaveClick" runat="server" />
 <tr:CollapsiblePanel ID="colSignatures" runat="server" />
 <asp:Panel ID="panelSignatures" runat="server" />
 <asp:Repeater ID="rptSignatures" runat="server" />

@@ -13,7 +13,7 @@
 <div id="o365Panel" runat="server"></div>
 <asp:Localize ID="O365Section" runat="server" />
 <asp:Localize ID="locMosDomainType" runat="server" Text="Mos Domain Type" />
-<tr:BootstrapDropDownList ID="ddlMosDomainTypes" runat="server" />
+<tr:BootstrapDropDownList ID="ddlMosDomainTypes" OnSelectedIndexChanged="ddlMosDomainTypes_Changed" AutoPostBack="true" runat="server" />
 <table><tr id="verifyStatusBlock" runat="server"><td></td></tr></table>
 <asp:Localize ID="locVerifyStatus" runat="server" Text="Verify Status" />
 <asp:Label ID="lblVerifyStatus" runat="server" Text="Verify Status" />
@@ -31,6 +31,6 @@
 <asp:Localize ID="Localize1" runat="server" />
 <asp:Localize ID="locDomainVerificationPleaseWait" runat="server" Text="Domain Verification Please Wait" />
 <asp:Timer ID="verifyTimer" runat="server" OnTick="verifyTimer_Tick" />
-<asp:Button ID="btnApplyO365Settings" runat="server" />
-<asp:Button ID="btnVerifyO365Domain" runat="server" />
+<asp:Button ID="btnApplyO365Settings" OnClick="btnApplyO365Settings_OnClick" runat="server" />
+<asp:Button ID="btnVerifyO365Domain" OnClick="btnVerifyO365Domain_OnClick" runat="server" />
 <asp:Button ID="btnDelete" runat="server" />

@@ -20,4 +20,4 @@
 <asp:Localize ID="locTotal" runat="server" Text="Total" />
 <asp:Label ID="lblTotal" runat="server" Text="Total" />
 <tr:SimpleButton ID="btnDeleteAddresses" runat="server" OnClick="btnDeleteAddresses_Click" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="btnSave_Click" runat="server" />

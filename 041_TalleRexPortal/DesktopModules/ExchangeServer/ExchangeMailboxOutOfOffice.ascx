@@ -18,5 +18,5 @@
 <uc:CynedexCKEditor ID="txtExternalMessage" runat="server" />
 <asp:Localize ID="locInternalMessage" runat="server" Text="Internal Message" />
 <uc:CynedexCKEditor ID="txtInternalMessage" runat="server" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnSaveExitClick="btnSaveExit_Click" OnSaveClick="btnSave_Click" runat="server" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />

@@ -1,4 +1,5 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.ExchangeMailboxesDelete" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="JQueryLockScreenMessage" Src="~/DesktopModules/UserControls/JQueryLockScreenMessage.ascx" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
@@ -14,7 +15,7 @@
 <div id="rowDeleteFromRemoteAd" runat="server"></div>
 <tr:CollapsiblePanel ID="secEmailAliases" runat="server" />
 <asp:Panel ID="panelEmailAliases" runat="server" />
-<asp:Repeater ID="repAliases" runat="server" />
+<asp:Repeater ID="repAliases" runat="server"><ItemTemplate><tr:BootstrapDropDownList ID="ddNewAliases" OnDataBinding="ddNewAliases_DataBinding" runat="server" /><asp:Literal ID="litAlias" runat="server" /></ItemTemplate></asp:Repeater>
 <tr:CollapsiblePanel ID="secOffice365Info" runat="server" />
 <asp:Panel ID="panelO356Info" runat="server" />
 <div id="OneDrivaUsagePanel" runat="server"></div>

@@ -10,8 +10,8 @@
 <asp:Localize ID="Localize1" runat="server" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <asp:HiddenField ID="LocationId" runat="server" />
-<asp:HiddenField ID="PoolValue" runat="server" />
-<asp:HiddenField ID="AllocateAddressesControlValue" runat="server" />
+<asp:HiddenField ID="PoolValue" OnLoad="PoolValue_Load" runat="server" />
+<asp:HiddenField ID="AllocateAddressesControlValue" OnLoad="AllocateAddressesControlValue_Load" runat="server" />
 <tr:SimpleButton ID="btnAddItem" runat="server" OnClick="btnAddItem_Click" />
 <tr:SimpleButton ID="btnAllocateAddress" runat="server" />
 <tr:SimpleButton ID="btnDeallocateAddresses" runat="server" />

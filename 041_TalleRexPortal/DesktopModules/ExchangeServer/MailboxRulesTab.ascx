@@ -25,5 +25,5 @@
 <tr:SimpleButton ID="btnMoveDown" runat="server" OnClick="btnMoveDown_Click" />
 <tr:SimpleButton ID="btnEnable" runat="server" OnClick="btnEnable_Click" />
 <tr:SimpleButton ID="btnDisable" runat="server" OnClick="btnDisable_Click" />
-<uc:ExchangeMailboxRuleControl ID="ctrlRule" runat="server" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<uc:ExchangeMailboxRuleControl ID="ctrlRule" OnMessage="ctrlRule_Message" OnResponseRedirect="ctrlRule_ResponseRedirect" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="btnSave_Click" OnSaveExitClick="btnSaveExit_Click" runat="server" />

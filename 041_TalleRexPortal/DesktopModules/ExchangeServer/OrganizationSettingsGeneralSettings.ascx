@@ -48,7 +48,7 @@
 <tr:BootstrapDropDownList ID="ddlEmailProtectionReportFrequency" runat="server" />
 <tr:CollapsiblePanel ID="colUltimateSyncSettings" runat="server" />
 <asp:Panel ID="panelUltimateSyncSettings" runat="server" />
-<tr:SimpleCheckBox ID="chkUltimateSyncEnabled" runat="server" />
+<tr:SimpleCheckBox ID="chkUltimateSyncEnabled" OnCheckedChanged="chkUltimateSyncEnabled_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <div id="divUltimateSyncParameters" runat="server"></div>
 <div id="Div1" runat="server"></div>
 <asp:Label ID="lblUltimateApiKey" runat="server" Text="Ultimate Api Key" />
@@ -59,4 +59,4 @@
 <tr:SimpleCheckBox ID="chkSyncHireDate" runat="server" />
 <tr:SimpleCheckBox ID="chkSyncBirthDate" runat="server" />
 <tr:SimpleCheckBox ID="chkSyncManager" runat="server" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnSaveExitClick="btnSaveExit_Click" OnSaveClick="btnSave_Click" runat="server" />

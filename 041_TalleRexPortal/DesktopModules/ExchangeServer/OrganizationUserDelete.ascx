@@ -13,7 +13,7 @@
 <asp:UpdatePanel ID="updDeleteOptions" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <tr:CollapsiblePanel ID="secDeleteOptions" runat="server" />
 <asp:Panel ID="panelDeleteOptions" runat="server" />
-<tr:SimpleCheckBox ID="cbArchiveUser" runat="server" />
+<tr:SimpleCheckBox ID="cbArchiveUser" OnCheckedChanged="cbArchiveUser_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <div id="rowDeleteFromRemoteAd" runat="server"></div>
 <tr:SimpleCheckBox ID="cbDeleteFromRemoteAd" runat="server" />
 <tr:SimpleCheckBox ID="cbArchiveMailbox" runat="server" />
@@ -26,11 +26,11 @@
 <tr:DriveLetterSelector ID="driveLetter" runat="server" />
 <tr:CollapsiblePanel ID="secEmailAliases" runat="server" />
 <asp:Panel ID="panelEmailAliases" runat="server" />
-<asp:Repeater ID="repAliases" runat="server" />
-<asp:Repeater ID="repExchangeOnlineEmailAddresses" runat="server" />
+<asp:Repeater ID="repAliases" runat="server"><ItemTemplate><tr:BootstrapDropDownList ID="ddNewAliases" OnDataBinding="ddNewAliases_DataBinding" runat="server" /><asp:Literal ID="litAlias" runat="server" /><tr:BootstrapDropDownList ID="ddlMailboxes" runat="server" /><asp:Literal ID="litEmailAddress" runat="server" /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="repExchangeOnlineEmailAddresses" runat="server"><ItemTemplate><tr:BootstrapDropDownList ID="ddNewAliases" runat="server" /><asp:Literal ID="litAlias" runat="server" /><tr:BootstrapDropDownList ID="ddlMailboxes" runat="server" /><asp:Literal ID="litEmailAddress" runat="server" /></ItemTemplate></asp:Repeater>
 <tr:CollapsiblePanel ID="secOffice365Info" runat="server" />
 <asp:Panel ID="panelO356Info" runat="server" />
-<tr:SimpleCheckBox ID="cbLeaveO365User" runat="server" />
+<tr:SimpleCheckBox ID="cbLeaveO365User" OnCheckedChanged="cbLeaveO365User_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <div id="OneDrivaUsagePanel" runat="server"></div>
 <tr:Gauge ID="OneDriveGauge" runat="server" />
 <asp:Label ID="OneDriveUsageText" runat="server" />

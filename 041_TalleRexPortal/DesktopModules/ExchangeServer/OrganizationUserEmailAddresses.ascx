@@ -19,4 +19,4 @@
 <asp:Label ID="lblTotal" runat="server" Text="Total" />
 <tr:SimpleButton ID="btnSetAsPrimary" runat="server" OnClick="btnSetAsPrimary_Click" />
 <tr:SimpleButton ID="btnDeleteAddresses" runat="server" OnClick="btnDeleteAddresses_Click" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="btnSave_Click" OnSaveExitClick="btnSaveExit_Click" runat="server" />

@@ -60,7 +60,7 @@
 <div id="DivMakeShared" runat="server"></div>
 <asp:Localize ID="lblDivMakeShared" runat="server" Text="Div Make Shared" />
 <tr:SimpleButton ID="btnMakeShared" runat="server" OnClick="btnMakeShared_Click" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="btnSave_Click" OnSaveExitClick="btnSaveExit_Click" runat="server" />
 <tr:SimpleButton ID="btnRemovePersonalFolder" runat="server" />
 <asp:ValidationSummary ID="valSummary" runat="server" />
 <asp:UpdatePanel ID="tblActions" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>

@@ -3,4 +3,4 @@
 <%@ Register TagPrefix="uc" TagName="RunSendReportTask" Src="~/DesktopModules/ScheduleTaskControls/RunSendReportTask.ascx" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
-<uc:RunSendReportTask ID="RunOrganizationUsersReport" runat="server" />
+<uc:RunSendReportTask ID="RunOrganizationUsersReport" OnExitFromPage="RunOrganizationUsersReport_OnExitFromPage" runat="server" />

@@ -5,7 +5,7 @@
 <%@ Register TagPrefix="uc" TagName="ImageUpload" Src="~/DesktopModules/UserControls/ImageUpload.ascx" %>
 <%@ Register TagPrefix="uc" TagName="ExternalLogin" Src="~/DesktopModules/ExternalLogin.ascx" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
-<asp:Wizard ID="WizardFirstSetup" runat="server"><WizardSteps>
+<asp:Wizard ID="WizardFirstSetup" OnFinishButtonClick="WizardFirstSetup_OnFinishButtonClick" OnActiveStepChanged="WizardFirstSetup_OnActiveStepChanged" runat="server"><WizardSteps>
 <asp:WizardStep ID="firstUserSetupStep" runat="server">
 </asp:WizardStep>
 <asp:WizardStep ID="proxySettingsStep" runat="server">

@@ -46,7 +46,7 @@
 <tr:SimpleCheckBox ID="chkO365User" runat="server" OnCheckedChanged="chkO365User_CheckedChanged" AutoPostBack="true" />
 <div id="o365LicenseRow" runat="server"></div>
 <asp:Label ID="lblLicense" runat="server" Text="License" />
-<tr:BootstrapDropDownList ID="ddlLicenses" runat="server" />
+<tr:BootstrapDropDownList ID="ddlLicenses" OnSelectedIndexChanged="ddlLicenses_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
 <div id="rowScreenConnectAllowed" runat="server"></div>
 <tr:SimpleCheckBox ID="chkScreenConnectAllowed" runat="server" />
 <tr:CollapsiblePanel ID="secExchange" runat="server" />

@@ -10,16 +10,16 @@
 <%@ Register TagPrefix="uc" TagName="UserActions" Src="~/DesktopModules/UserActions.ascx" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:CynedexDataTable ID="UsersDataTable" runat="server" ApiUrl="/api/OrganizationUsers/GetOrganizationUsersPage">
+<uc:CynedexDataTable ID="UsersDataTable" OnPreRender="UsersDataTable_OnPreRender" runat="server" ApiUrl="/api/OrganizationUsers/GetOrganizationUsersPage">
   <cdt:Actions ID="importO365Users" />
 </uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <uc:O365UsersImport ID="ImporO365Users1" runat="server" />
 <uc:ExchangeImport ID="ExchangeImport1" runat="server" />
-<uc:LocationSelector ID="OrganizationLocationId" runat="server" />
+<uc:LocationSelector ID="OrganizationLocationId" OnLoad="OrganizationLocationId_OnLoad" runat="server" />
 <uc:UserActions ID="UsersAction" runat="server" CheckboxesName="SelectedUsersIds" ShowActiveUsersActions="true" />
-<tr:BootstrapDropDownList ID="UserStatus" runat="server" />
+<tr:BootstrapDropDownList ID="UserStatus" OnLoad="UserStatus_OnLoad" runat="server" />
 <tr:SimpleButton ID="btnCancelPendingState" runat="server" OnClick="btnCancelPendingState_Click" />
 <asp:Localize ID="locQuota" runat="server" Text="Quota" />
 <tr:QuotaViewer ID="usersQuota" runat="server" />

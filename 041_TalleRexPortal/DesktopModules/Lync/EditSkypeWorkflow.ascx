@@ -35,7 +35,7 @@
 <asp:RadioButton ID="chkUnManaged" runat="server" />
 <asp:RadioButton ID="chkManaged" runat="server" OnCheckedChanged="chkManaged_CheckedChanged" AutoPostBack="true" />
 <div id="divAgents" runat="server"></div>
-<tr:LyncUserSelector ID="LyncUserSelector" runat="server" />
+<tr:LyncUserSelector ID="LyncUserSelector" OnSelected="LyncUserSelector_Selected" runat="server" />
 <tr:SimpleButton ID="btnAddMember" runat="server" OnClick="btnAddMember_Click" />
 <tr:SimpleButton ID="btnDeleteMember" runat="server" OnClick="btnDeleteMember_Click" />
 <asp:GridView ID="gvMembers" runat="server" />

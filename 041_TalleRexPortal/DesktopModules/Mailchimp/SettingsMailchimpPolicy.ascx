@@ -13,17 +13,17 @@
 <tr:PasswordControl ID="txtApiKey" runat="server" />
 <asp:RequiredFieldValidator ID="reqApiUserName" runat="server" ControlToValidate="txtMembersListId1" />
 <asp:Localize ID="locMembersList1" runat="server" Text="Members List1" />
-<tr:SimpleCheckBox ID="chkUseMemberList1" runat="server" />
+<tr:SimpleCheckBox ID="chkUseMemberList1" OnCheckedChanged="chkUseMemberList1_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <div id="divMailList1" runat="server"></div>
 <asp:TextBox ID="txtMembersListId1" runat="server" />
 <asp:TextBox ID="txtMembersListName1" runat="server" />
 <asp:Localize ID="locMembersList2" runat="server" Text="Members List2" />
-<tr:SimpleCheckBox ID="chkUseMemberList2" runat="server" />
+<tr:SimpleCheckBox ID="chkUseMemberList2" OnCheckedChanged="chkUseMemberList2_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <div id="divMailList2" runat="server"></div>
 <asp:TextBox ID="txtMembersListId2" runat="server" />
 <asp:TextBox ID="txtMembersListName2" runat="server" />
 <asp:Localize ID="locMembersList3" runat="server" Text="Members List3" />
-<tr:SimpleCheckBox ID="chkUseMemberList3" runat="server" />
+<tr:SimpleCheckBox ID="chkUseMemberList3" OnCheckedChanged="chkUseMemberList3_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <div id="divMailList3" runat="server"></div>
 <asp:TextBox ID="txtMembersListId3" runat="server" />
 <asp:TextBox ID="txtMembersListName3" runat="server" />

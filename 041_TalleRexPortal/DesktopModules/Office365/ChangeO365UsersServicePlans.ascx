@@ -6,8 +6,8 @@
 <asp:Image ID="Image1" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<asp:Repeater ID="repUsers" runat="server" />
-<tr:SimpleButton ID="btChangeLicenses" runat="server" />
-<tr:SimpleButton ID="btChangeLicensesAndExit" runat="server" />
-<tr:SimpleButton ID="btCancelPending" runat="server" />
-<tr:SimpleButton ID="btCancelChangingLicenses" runat="server" />
+<asp:Repeater ID="repUsers" OnItemDataBound="repUsers_OnItemDataBound" runat="server"><ItemTemplate><asp:Repeater ID="repLicenses" OnItemDataBound="repLicenses_OnItemDataBound" runat="server"><ItemTemplate><asp:HiddenField ID="hidOfferId" runat="server" /><asp:HiddenField ID="hdnSkuId" runat="server" /><asp:Repeater ID="repServicePlans" runat="server" /></ItemTemplate></asp:Repeater><asp:HiddenField ID="hdAccountId" runat="server" /><asp:PlaceHolder ID="repUsers" runat="server" /></ItemTemplate></asp:Repeater>
+<tr:SimpleButton ID="btChangeLicenses" OnClick="btChangeLicenses_OnClick" runat="server" />
+<tr:SimpleButton ID="btChangeLicensesAndExit" OnClick="btChangeLicensesAndExit_OnClick" runat="server" />
+<tr:SimpleButton ID="btCancelPending" OnClick="btCancelPending_OnClick" runat="server" />
+<tr:SimpleButton ID="btCancelChangingLicenses" OnClick="btCancelChangingLicenses_OnClick" runat="server" />

@@ -21,7 +21,7 @@
 <asp:TextBox ID="txtExportedVpsPath" runat="server" />
 <asp:RequiredFieldValidator ID="ExportedVpsPathValidator" runat="server" ControlToValidate="txtServerName" />
 <asp:Localize ID="locHighlyAvailable" runat="server" Text="Highly Available" />
-<tr:SimpleCheckBox ID="chkHighlyAvailable" runat="server" />
+<tr:SimpleCheckBox ID="chkHighlyAvailable" OnCheckedChanged="chkHighlyAvailable_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <div id="rowCluster" runat="server"></div>
 <asp:Localize ID="locCluster" runat="server" Text="Cluster" />
 <asp:TextBox ID="txtCluster" runat="server" />

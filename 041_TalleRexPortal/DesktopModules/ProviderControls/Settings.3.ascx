@@ -25,7 +25,7 @@
 <asp:Localize ID="locClientSecret" runat="server" Text="Client Secret" />
 <asp:TextBox ID="txtClientSecret" runat="server" />
 <asp:RequiredFieldValidator ID="reqClientSecret" runat="server" ControlToValidate="txtClientSecret" />
-<tr:SimpleCheckBox ID="chkClientSecretUseExisting" runat="server" />
+<tr:SimpleCheckBox ID="chkClientSecretUseExisting" OnCheckedChanged="chkClientSecretUseExisting_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <asp:Localize ID="locClientIdNative" runat="server" Text="Client Id Native" />
 <asp:TextBox ID="txtClientIdNative" runat="server" />
 <asp:RequiredFieldValidator ID="RequiredFieldValidator5" runat="server" ControlToValidate="txtApiBaseUrl" />
@@ -38,7 +38,7 @@
 <asp:Localize ID="locPartnerPassword" runat="server" Text="Partner Password" />
 <tr:PasswordControl ID="txtPartnerPassword" runat="server" />
 <asp:RequiredFieldValidator ID="reqPartnerPassword" runat="server" ControlToValidate="txtApiBaseUrl" />
-<tr:SimpleCheckBox ID="chkPartnerPasswordUseExisting" runat="server" />
+<tr:SimpleCheckBox ID="chkPartnerPasswordUseExisting" OnCheckedChanged="chkPartnerPasswordUseExisting_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <asp:Localize ID="locPasswordExpirationTime" runat="server" Text="Password Expiration Time" />
 <asp:Label ID="lblPasswordExpirationTime" runat="server" Text="Password Expiration Time" />
 <asp:Localize ID="locRegisterResellerClient" runat="server" Text="Register Reseller Client" />
@@ -50,4 +50,4 @@
 <asp:Panel ID="pnlTestSettings" runat="server" />
 <tr:SimpleButton ID="btnTestSettings" runat="server" />
 <asp:Localize ID="locPolicySettingRequired" runat="server" Text="Policy Setting Required" />
-<asp:LinkButton ID="lnkGoToPolicy" runat="server" />
+<asp:LinkButton ID="lnkGoToPolicy" OnClick="lnkGoToPolicy_OnClick" runat="server" />

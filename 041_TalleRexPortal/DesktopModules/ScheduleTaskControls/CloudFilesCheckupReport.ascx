@@ -4,6 +4,6 @@
 <asp:TextBox ID="txtEmail" runat="server" />
 <asp:Label ID="lblCustomer" runat="server" Text="Customer" />
 <asp:TextBox ID="txtCustomerItemId" runat="server" />
-<tr:BootstrapDropDownList ID="ddlCustomerItemId" runat="server" />
+<tr:BootstrapDropDownList ID="ddlCustomerItemId" OnDataBinding="ddlCustomerItemId_DataBinding" runat="server" />
 <asp:Label ID="lblSendGlobalReport" runat="server" Text="Send Global Report" />
 <tr:SimpleCheckBox ID="chkSendGlobalReport" runat="server" />

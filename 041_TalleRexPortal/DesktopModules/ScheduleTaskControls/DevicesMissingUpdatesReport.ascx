@@ -4,4 +4,4 @@
 <asp:TextBox ID="txtEmail" runat="server" />
 <asp:Label ID="lblOrganizationId" runat="server" Text="Organization Id" />
 <asp:TextBox ID="txtOrganizationId" runat="server" />
-<tr:BootstrapDropDownList ID="ddlOrganizationId" runat="server" />
+<tr:BootstrapDropDownList ID="ddlOrganizationId" OnDataBinding="ddlOrganizationId_DataBinding" runat="server" />

@@ -2,7 +2,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <asp:Label ID="lblOrganizationId" runat="server" Text="Organization Id" />
 <asp:TextBox ID="txtOrganizationId" runat="server" />
-<tr:BootstrapDropDownList ID="ddlOrganizationId" runat="server" />
+<tr:BootstrapDropDownList ID="ddlOrganizationId" OnSelectedIndexChanged="ddlOrganizationId_OnSelectedIndexChanged" AutoPostBack="true" OnDataBinding="ddlOrganizationId_DataBinding" runat="server" />
 <asp:Label ID="lblMailboxSmtpAddress" runat="server" Text="Mailbox Smtp Address" />
 <asp:TextBox ID="txtMailboxSmtpAddress" runat="server" />
 <tr:BootstrapDropDownList ID="ddlMailboxSmtpAddress" runat="server" />

@@ -3,7 +3,7 @@
 <%@ Register TagPrefix="uc" TagName="LocationSelector" Src="~/DesktopModules/ExchangeServer/UserControls/LocationSelector.ascx" %>
 <asp:Label ID="lblOrganizationId" runat="server" Text="Organization Id" />
 <asp:TextBox ID="txtOrganizationId" runat="server" />
-<tr:BootstrapDropDownList ID="ddlOrganizationId" runat="server" />
+<tr:BootstrapDropDownList ID="ddlOrganizationId" OnSelectedIndexChanged="ddlOrganizationId_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
 <table><tr id="LocationRow" runat="server"><td></td></tr></table>
 <asp:TextBox ID="txtLocationId" runat="server" />
 <asp:Label ID="lblLocationId" runat="server" Text="Location Id" />

@@ -4,5 +4,5 @@
 <asp:TextBox ID="txtMail" runat="server" />
 <asp:Label ID="lblOrganizationId" runat="server" Text="Organization Id" />
 <asp:TextBox ID="txtOrganizationId" runat="server" />
-<tr:BootstrapDropDownList ID="ddlOrganizationId" runat="server" />
+<tr:BootstrapDropDownList ID="ddlOrganizationId" OnDataBinding="ddlOrganizationId_DataBinding" runat="server" />
 <tr:SimpleCheckBox ID="cbRemoveScheduleAfterExecution" runat="server" />

@@ -11,7 +11,7 @@
 <asp:TextBox ID="txtMail" runat="server" />
 <asp:RequiredFieldValidator ID="RequiredEmailValidator" runat="server" ControlToValidate="txtMail" />
 <tr:SimpleButton ID="btnSendNow" runat="server" OnClick="btnSendNow_Click" />
-<tr:SimpleCheckBox ID="cbEnableSchedule" runat="server" />
+<tr:SimpleCheckBox ID="cbEnableSchedule" OnCheckedChanged="cbEnableSchedule_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <asp:Panel ID="panelSchedule" runat="server" />
 <asp:Label ID="lblMailForSchedule" runat="server" Text="Mail For Schedule" />
 <asp:TextBox ID="txtMailForSchedule" runat="server" />

@@ -9,13 +9,13 @@
 <asp:TextBox ID="txtName" runat="server" />
 <asp:RequiredFieldValidator ID="valReqTxtName" runat="server" ControlToValidate="txtName" />
 <asp:Localize ID="lblStorageService" runat="server" Text="Storage Service" />
-<tr:BootstrapDropDownList ID="ddlStorageService" runat="server" />
+<tr:BootstrapDropDownList ID="ddlStorageService" OnSelectedIndexChanged="ddlStorageService_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
 <asp:RequiredFieldValidator ID="valReqStorageService" runat="server" ControlToValidate="txtName" />
 <asp:Localize ID="lblFileSystem" runat="server" Text="File System" />
 <tr:BootstrapDropDownList ID="ddlFileSystem" runat="server" />
 <asp:RequiredFieldValidator ID="valReqFileSy" runat="server" ControlToValidate="txtName" />
 <asp:Localize ID="locStorageType" runat="server" Text="Storage Type" />
-<asp:RadioButtonList ID="radGroup" runat="server" />
+<asp:RadioButtonList ID="radGroup" OnSelectedIndexChanged="radGroup_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
 <asp:Localize ID="locStorageTypeInfo" runat="server" Text="Storage Type Info" />
 <asp:Localize ID="locStoragTypeVariantsInfo" runat="server" Text="Storag Type Variants Info" />
 <asp:Panel ID="panCapacity" runat="server" />
@@ -33,4 +33,4 @@
 <asp:Localize ID="locTotalSize" runat="server" Text="Total Size" />
 <tr:Gauge ID="gauTotalSize" runat="server" />
 <asp:Localize ID="locTotalText" runat="server" Text="Total Text" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnSaveExitClick="btnSaveExit_Click" OnSaveClick="btnSave_Click" runat="server" />

@@ -30,4 +30,4 @@
 <asp:TextBox ID="txtPerformanceSize" runat="server" />
 <asp:RequiredFieldValidator ID="valRequirePerformanceSize" runat="server" ControlToValidate="txtName" />
 <asp:RangeValidator ID="rangePerformanceSize" runat="server" ControlToValidate="txtName" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnDeleteClick="buttonPanel_OnDeleteClick" OnSaveExitClick="btnSaveExit_Click" OnSaveClick="btnSave_Click" runat="server" />

@@ -10,4 +10,4 @@
 <uc:CynedexDataTable ID="TableStorageVolumeList" runat="server" />
 <asp:Localize ID="Localize1" runat="server" />
 <tr:SimpleButton ID="btnAddStoragSpace" runat="server" OnClick="btnAddStoragSpace_Click" />
-<uc:StorageVolumeImport ID="VolumeImport" runat="server" />
+<uc:StorageVolumeImport ID="VolumeImport" OnImportFinished="VolumeImport_OnImportFinished" runat="server" />

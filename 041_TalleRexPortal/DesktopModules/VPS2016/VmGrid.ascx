@@ -22,6 +22,6 @@
 <tr:SimpleButton ID="btnCreate" runat="server" OnClick="btnCreate_Click" />
 <tr:SimpleButton ID="btnImport" runat="server" OnClick="btnImport_Click" />
 <tr:SimpleButton ID="btnReplicaStates" runat="server" OnClick="btnReplicaStates_Click" />
-<asp:HiddenField ID="Mid" runat="server" />
-<asp:HiddenField ID="ReplicationVisibility" runat="server" />
+<asp:HiddenField ID="Mid" OnLoad="Mid_Load" runat="server" />
+<asp:HiddenField ID="ReplicationVisibility" OnLoad="ReplicationVisibility_Load" runat="server" />
 <uc:VmActions ID="actions" runat="server" OnActionFinished="actions_ActionFinished" />

@@ -3,5 +3,5 @@
 <%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:CynedexDataTable ID="tableVmTemplates" runat="server" />
+<uc:CynedexDataTable ID="tableVmTemplates" OnRowCommand="tableVmTemplates_OnRowCommand" runat="server" />
 <tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />

@@ -10,7 +10,7 @@
 <tr:BootstrapDropDownList ID="ddlHostingAddon" runat="server" />
 <asp:RequiredFieldValidator ID="valRequiredHostingAddon" runat="server" ControlToValidate="txtName" />
 <asp:Label ID="locService" runat="server" Text="Service" />
-<tr:BootstrapDropDownList ID="ddlService" runat="server" />
+<tr:BootstrapDropDownList ID="ddlService" OnSelectedIndexChanged="ddlService_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
 <asp:RequiredFieldValidator ID="valRquiredService" runat="server" ControlToValidate="txtName" />
 <div id="rowFileTemplate" runat="server"></div>
 <asp:Localize ID="locFileTemplate" runat="server" Text="File Template" />
@@ -21,7 +21,7 @@
 <tr:BootstrapDropDownList ID="ddlScvmmTemplate" runat="server" />
 <asp:RequiredFieldValidator ID="valRequiredScvmmTemplate" runat="server" ControlToValidate="txtName" />
 <asp:Localize ID="locGeneration" runat="server" Text="Generation" />
-<tr:BootstrapDropDownList ID="ddlGeneration" runat="server" />
+<tr:BootstrapDropDownList ID="ddlGeneration" OnSelectedIndexChanged="ddlGeneration_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
 <asp:RequiredFieldValidator ID="valRequiredGenearation" runat="server" ControlToValidate="txtName" />
 <asp:Label ID="lblCpu" runat="server" Text="Cpu" />
 <asp:TextBox ID="txtCores" runat="server" />
@@ -47,7 +47,7 @@
 <tr:SimpleCheckBox ID="chkAllowUserControlHddIopsMax" runat="server" />
 <div id="lblAllowUserControlHddIopsMax" runat="server"></div>
 <asp:Localize ID="locDynamicMemory" runat="server" Text="Dynamic Memory" />
-<tr:SimpleCheckBox ID="chkDynamicMemory" runat="server" />
+<tr:SimpleCheckBox ID="chkDynamicMemory" OnCheckedChanged="chkDynamicMemory_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <tr:SimpleCheckBox ID="chkAllowUserControlDynamicMemory" runat="server" />
 <div id="lblAllowUserControlDynamicMemory" runat="server"></div>
 <div id="divDynamicMemoryMin" runat="server"></div>

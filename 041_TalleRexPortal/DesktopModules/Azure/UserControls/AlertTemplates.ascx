@@ -14,7 +14,7 @@
 <tr:CollapsiblePanel ID="colAlertDetails" runat="server" />
 <asp:Panel ID="panelAlertDetails" runat="server" />
 <asp:Label ID="lblRuleType" runat="server" Text="Rule Type" />
-<asp:DropDownList ID="ddlRuleType" runat="server" />
+<asp:DropDownList ID="ddlRuleType" OnSelectedIndexChanged="ddlRuleType_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
 <asp:Label ID="lblEnableTemplate" runat="server" Text="Enable Template" />
 <tr:SimpleCheckBox ID="chbEnableTemplate" runat="server" />
 <asp:Label ID="lblDisablingOnCustomerLevel" runat="server" Text="Disabling On Customer Level" />
@@ -49,7 +49,7 @@
 <tr:CollapsiblePanel ID="colMetricAlertConditions" runat="server" />
 <asp:Panel ID="panelMetricAlertConditions" runat="server" />
 <asp:Label ID="lblMetric" runat="server" Text="Metric" />
-<asp:DropDownList ID="ddlMetric" runat="server" />
+<asp:DropDownList ID="ddlMetric" OnSelectedIndexChanged="ddlMetric_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
 <asp:Label ID="lblAlertLogic" runat="server" Text="Alert Logic" />
 <asp:Label ID="lblOperator" runat="server" Text="Operator" />
 <asp:DropDownList ID="ddlOperator" runat="server" />
@@ -70,7 +70,7 @@
 <asp:HiddenField ID="hdSavedSearchId" runat="server" />
 <div id="fgSavedSearches" runat="server"></div>
 <asp:Label ID="lblSavedSearches" runat="server" Text="Saved Searches" />
-<asp:ListBox ID="ddlSavedSearches" runat="server" />
+<asp:ListBox ID="ddlSavedSearches" OnSelectedIndexChanged="ddlSavedSearches_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
 <asp:Label ID="lblSearchQuery" runat="server" Text="Search Query" />
 <asp:TextBox ID="txtQuery" runat="server" />
 <asp:Label ID="lblAlertLogicAnalytics" runat="server" Text="Alert Logic Analytics" />
@@ -89,7 +89,7 @@
 <asp:TextBox ID="txtCustomEmailSubject" runat="server" />
 <asp:Label ID="lblSeverityLogAlert" runat="server" Text="Severity Log Alert" />
 <asp:DropDownList ID="ddlSeverityLogAlert" runat="server" />
-<tr:SimpleButton ID="btnEditOk" runat="server" />
+<tr:SimpleButton ID="btnEditOk" OnClick="btnEditOk_OnClick" runat="server" />
 <tr:SimpleButton ID="btnEditCancel" runat="server" />
 <asp:UpdateProgress ID="updateProgress2" runat="server"><ProgressTemplate></ProgressTemplate></asp:UpdateProgress>
 <asp:UpdatePanel ID="CreateAlertRulePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
@@ -103,7 +103,7 @@
 <div id="fgLocationName" runat="server"></div>
 <asp:Label ID="lblLocation" runat="server" Text="Location" />
 <asp:DropDownList ID="ddlAzureLocation" runat="server" />
-<tr:SimpleButton ID="btCreateAlertRule" runat="server" />
+<tr:SimpleButton ID="btCreateAlertRule" OnClick="btCreateAlertRule_OnClick" runat="server" />
 <tr:SimpleButton ID="btCancelCreating" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <uc:CynedexDataTable ID="AlertTemplatesTable" runat="server" />

@@ -6,7 +6,7 @@
 <asp:HiddenField ID="hdSelectedLocation" runat="server" />
 <div id="fgWorkspaces" runat="server"></div>
 <asp:Label ID="lblWorkspaces" runat="server" Text="Workspaces" />
-<asp:DropDownList ID="ddlWorkspaces" runat="server" />
+<asp:DropDownList ID="ddlWorkspaces" OnSelectedIndexChanged="ddlWorkspaces_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
 <asp:Label ID="lblResourceGroup" runat="server" Text="Resource Group" />
 <asp:DropDownList ID="dlResourceGroup" runat="server" />
 <asp:Label ID="lblResourceGroupName" runat="server" Text="Resource Group Name" />
@@ -31,5 +31,5 @@
 <tr:SimpleCheckBox ID="chkTalleRex" runat="server" />
 <asp:Label ID="lblCYNEDEXAutopilot" runat="server" Text="CYNEDEXAutopilot" />
 <tr:SimpleCheckBox ID="chkCYNEDEXAutopilot" runat="server" />
-<tr:SimpleButton ID="btCreateWorkspace" runat="server" />
-<tr:SimpleButton ID="btRemoveWorkspace" runat="server" />
+<tr:SimpleButton ID="btCreateWorkspace" OnClick="btCreateWorkspace_OnClick" runat="server" />
+<tr:SimpleButton ID="btRemoveWorkspace" OnClick="btRemoveWorkspace_OnClick" runat="server" />

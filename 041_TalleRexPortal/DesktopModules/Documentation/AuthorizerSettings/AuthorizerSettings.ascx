@@ -12,5 +12,5 @@
 <div id="divAuthMess" runat="server"></div>
 <asp:Label ID="lblDisableAuthorizationMessage" runat="server" Text="Disable Authorization Message" />
 <tr:SimpleCheckBox ID="chkDisableAuthorizationMessage" runat="server" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="btnSave_Click" OnCancelClick="btnCancel_Click" OnSaveExitClick="btnSaveExit_Click" runat="server" />
 <asp:ValidationSummary ID="valSummary" runat="server" />

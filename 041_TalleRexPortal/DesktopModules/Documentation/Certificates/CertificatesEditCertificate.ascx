@@ -38,5 +38,5 @@
 <tr:SimpleCheckBox ID="chkIsPrivate" runat="server" />
 <asp:Label ID="lblPeersWithAccess" runat="server" Text="Peers With Access" />
 <uc:AccessItemsEditor ID="peerWithAccess1" runat="server" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="btnCancel_Click" OnSaveExitClick="btnSaveExit_Click" OnSaveClick="btnSave_Click" runat="server" />
 <asp:ValidationSummary ID="valSummary" runat="server" />

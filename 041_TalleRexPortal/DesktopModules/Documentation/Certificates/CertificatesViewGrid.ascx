@@ -7,9 +7,9 @@
 <asp:HiddenField ID="hdnReturnViewUrl" runat="server" />
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:CynedexDataTable ID="CertificatesDataTable" runat="server" />
+<uc:CynedexDataTable ID="CertificatesDataTable" OnRowCommand="CertificatesDataTable_OnRowCommand" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
-<tr:SimpleButton ID="btnAddCertificate" runat="server" />
+<tr:SimpleButton ID="btnAddCertificate" OnClick="btnAddCertificate_OnClick" runat="server" />
 <uc:DocActions ID="actions" runat="server" />
 <tr:SimpleCheckBox ID="ShowDeleted" runat="server" />

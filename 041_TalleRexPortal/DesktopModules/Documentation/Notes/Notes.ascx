@@ -8,7 +8,7 @@
 <%@ Register TagPrefix="uc" TagName="DocActions" Src="~/DesktopModules/Documentation/DocActions.ascx" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:CynedexDataTable ID="NotesDataTable" runat="server">
+<uc:CynedexDataTable ID="NotesDataTable" OnRowCommand="NotesDataTable_OnRowCommand" runat="server">
   <cdt:Actions ID="peerAccessMainFilterAction" />
   <cdt:Actions ID="usersPeersFilterAction" />
   <cdt:Actions ID="locationsFilterAction" />
@@ -16,7 +16,7 @@
 </uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
-<tr:SimpleButton ID="btnAddNote" runat="server" />
+<tr:SimpleButton ID="btnAddNote" OnClick="btnAddNote_OnClick" runat="server" />
 <uc:TagSelector ID="peerAccessMain" runat="server" />
 <uc:TagSelector ID="usersPeersFilter" runat="server" />
 <uc:TagSelector ID="locationsFilter" runat="server" />

@@ -8,10 +8,10 @@
 <asp:HiddenField ID="hdnReturnViewUrl" runat="server" />
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:CynedexDataTable ID="NotesDataTable" runat="server">
+<uc:CynedexDataTable ID="NotesDataTable" OnRowCommand="NotesDataTable_OnRowCommand" runat="server">
   <cdt:Actions ID="btnAddNoteAction" />
 </uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
-<tr:SimpleButton ID="btnAddNote" runat="server" />
+<tr:SimpleButton ID="btnAddNote" OnClick="btnAddNote_OnClick" runat="server" />
 <uc:DocActions ID="actions" runat="server" />

@@ -8,11 +8,11 @@
 <asp:HiddenField ID="hdnReturnViewUrl" runat="server" />
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:CynedexDataTable ID="PasswordsDataTable" runat="server">
+<uc:CynedexDataTable ID="PasswordsDataTable" OnRowCommand="PasswordsDataTable_OnRowCommand" runat="server">
   <cdt:Actions ID="btnAddPasswordAction" />
 </uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
-<tr:SimpleButton ID="btnAddPassword" runat="server" />
+<tr:SimpleButton ID="btnAddPassword" OnClick="btnAddPassword_OnClick" runat="server" />
 <uc:DocActions ID="actions" runat="server" />
 <tr:SimpleCheckBox ID="ShowDeleted" runat="server" />

@@ -11,4 +11,4 @@
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:SimpleButton ID="btnCreateList" runat="server" OnClick="btnCreateList_Click" />
 <uc:DistributionListsImport ID="btnDistributionListsImport" runat="server" />
-<asp:HiddenField ID="EditUrlValue" runat="server" />
+<asp:HiddenField ID="EditUrlValue" OnLoad="EditUrlValue_Load" runat="server" />

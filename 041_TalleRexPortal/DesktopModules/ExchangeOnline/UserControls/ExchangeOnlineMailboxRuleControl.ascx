@@ -139,6 +139,6 @@
 <asp:TextBox ID="tbExceptIfWithinSizeRangeMinimum" runat="server" />
 <asp:RegularExpressionValidator ID="valRegexExceptIfWithinSizeRangeMinimum" runat="server" ControlToValidate="txtMailboxRule" ValidationExpression=".*" />
 <asp:Label ID="lblExceptIfWithSensitivity" runat="server" Text="Except If With Sensitivity" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="buttonPanel_CancelClick" OnSaveExitClick="btnSaveExit_Click" runat="server" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />
 <asp:HiddenField ID="hfIdentity" runat="server" />

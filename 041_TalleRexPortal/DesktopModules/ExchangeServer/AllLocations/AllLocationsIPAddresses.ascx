@@ -9,9 +9,9 @@
 <asp:Localize ID="Localize2" runat="server" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:SimpleButton ID="btnAddItem" runat="server" OnClick="btnAddItem_Click" />
-<tr:SimpleButton ID="btnAllocateAddress" runat="server" OnClick="btnAllocateAddress_Click" />
+<tr:SimpleButton ID="btnAllocateAddress" OnLoad="btnAllocateAddress_Load" runat="server" OnClick="btnAllocateAddress_Click" />
 <tr:SimpleButton ID="btnDeallocateAddresses" runat="server" OnClick="btnDeallocateAddresses_Click" />
 <tr:SimpleButton ID="btnDeleteSelected" runat="server" OnClick="btnDeleteSelected_Click" />
-<tr:BootstrapDropDownList ID="filterDdlLocation" runat="server" />
+<tr:BootstrapDropDownList ID="filterDdlLocation" OnLoad="filterDdlLocation_Load" runat="server" />
 <tr:SimpleButton ID="btnDownloadReport" runat="server" OnClick="btnDownloadReport_Click" />
 <tr:SimpleButton ID="btnUnallocatedIPAddresses" runat="server" OnClick="btnUnallocatedIPAddresses_Click" />

@@ -36,7 +36,7 @@
 <div id="rowRemoveVirtualNetworkAndResourceGroup" runat="server"></div>
 <asp:Label ID="lblRemoveVirtualNetworkAndResourceGroup" runat="server" Text="Remove Virtual Network And Resource Group" />
 <tr:SimpleCheckBox ID="chkRemoveVirtualNetworkAndResourceGroup" runat="server" />
-<tr:SimpleButton ID="btCreateDomainService" runat="server" />
+<tr:SimpleButton ID="btCreateDomainService" OnClick="btCreateDomainService_OnClick" runat="server" />
 <div id="divDomainServicePending" runat="server"></div>
 <div id="divDomainServiceRemovePending" runat="server"></div>
-<tr:SimpleButton ID="btCancelDomainServiceRemovePending" runat="server" />
+<tr:SimpleButton ID="btCancelDomainServiceRemovePending" OnClick="btCancelDomainServiceRemovePending_OnClick" runat="server" />

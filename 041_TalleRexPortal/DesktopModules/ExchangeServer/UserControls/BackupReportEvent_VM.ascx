@@ -2,7 +2,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
 <%@ Register TagPrefix="html" Namespace="System.Web.UI.HtmlControls" Assembly="TalleRex.Portal.Modules" %>
-<asp:TextBox ID="txtDate" runat="server" />
+<asp:TextBox ID="txtDate" OnTextChanged="txtDate_OnTextChanged" AutoPostBack="true" runat="server" />
 <asp:Label ID="lblResult" runat="server" Text="Result" />
 <tr:BootstrapDropDownList ID="ddlResult" runat="server" OnSelectedIndexChanged="ddlResult_SelectedIndexChanged" AutoPostBack="true" />
 <div id="divCustomer" runat="server"></div>
@@ -44,7 +44,7 @@
 <asp:Localize ID="locMinCopiesCount" runat="server" Text="Min Copies Count" />
 <asp:TextBox ID="txtVeeamMinCopiesCount" runat="server" />
 <asp:RegularExpressionValidator ID="valRegexMinCopiesCount" runat="server" ControlToValidate="txtDate" ValidationExpression=".*" />
-<tr:SimpleButton ID="btnUpdateHistoryRecord" runat="server" />
+<tr:SimpleButton ID="btnUpdateHistoryRecord" OnClick="btnUpdateHistoryRecord_OnClick" runat="server" />
 <uc:CynedexDataTable ID="tableRestorePoints" runat="server" />
 <asp:Localize ID="Localize1" runat="server" />
 <html:HtmlIframe ID="iframeScreenConnect" runat="server" />

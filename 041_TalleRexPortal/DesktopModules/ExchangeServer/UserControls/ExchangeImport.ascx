@@ -10,7 +10,7 @@
 <asp:Localize ID="locLocation" runat="server" Text="Location" />
 <uc:LocationSelector ID="locationSelector" runat="server" />
 <asp:Localize ID="locOuFilter" runat="server" Text="Ou Filter" />
-<tr:BootstrapDropDownList ID="ddlOuFilter" runat="server" />
+<tr:BootstrapDropDownList ID="ddlOuFilter" OnSelectedIndexChanged="ddlOuFilter_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
 <div id="ServiceLevelRow" runat="server"></div>
 <asp:Localize ID="locServiceLevel" runat="server" Text="Service Level" />
 <tr:ServiceLevelSelector ID="serviceLevelSelector" runat="server" />

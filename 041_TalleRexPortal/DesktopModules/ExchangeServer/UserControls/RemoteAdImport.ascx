@@ -6,4 +6,4 @@
 <asp:Localize ID="headerImportUsers" runat="server" />
 <asp:GridView ID="gvImport" runat="server" />
 <asp:Button ID="btnModalImport" runat="server" OnClick="btnModalImport_Click" />
-<asp:Button ID="btnModalCancel" runat="server" />
+<asp:Button ID="btnModalCancel" OnClick="btnModalCancel_OnClick" runat="server" />

@@ -5,7 +5,7 @@
 <asp:HiddenField ID="hdUpdateError" runat="server" />
 <asp:Localize ID="headerImportVolumes" runat="server" />
 <asp:Localize ID="locService" runat="server" Text="Service" />
-<tr:BootstrapDropDownList ID="ddlStorageService" runat="server" />
+<tr:BootstrapDropDownList ID="ddlStorageService" OnSelectedIndexChanged="ddlStorageService_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
 <asp:GridView ID="gvVolumes" runat="server" />
 <tr:SimpleButton ID="btnModalImport" runat="server" OnClick="btnModalImport_Click" />
 <tr:SimpleButton ID="btnModalCancel" runat="server" />

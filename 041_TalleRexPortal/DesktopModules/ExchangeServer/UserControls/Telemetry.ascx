@@ -4,7 +4,7 @@
 <%@ Register TagPrefix="uc" TagName="GeoLocationViewer" Src="~/DesktopModules/ExchangeServer/UserControls/GeoLocationViewer.ascx" %>
 <asp:UpdatePanel ID="updatePanelTelemetry" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<tr:BootstrapDropDownList ID="ddlTelemetryPeriod" runat="server" />
+<tr:BootstrapDropDownList ID="ddlTelemetryPeriod" OnSelectedIndexChanged="ddlTelemetryPeriod_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
 <asp:Label ID="lblEmpty" runat="server" Text="Empty" />
 <div id="divCpu" runat="server"></div>
 <div id="divMemory" runat="server"></div>

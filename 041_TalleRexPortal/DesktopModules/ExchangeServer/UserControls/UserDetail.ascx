@@ -11,13 +11,13 @@
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <div id="rowCreateInRemoteAd" runat="server"></div>
 <asp:Label ID="lblCreateInRemoteAd" runat="server" Text="Create In Remote Ad" />
-<tr:SimpleCheckBox ID="chkCreateInRemoteAd" runat="server" />
+<tr:SimpleCheckBox ID="chkCreateInRemoteAd" OnCheckedChanged="chkCreateInRemoteAd_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <div id="rowRemoteAdDevice" runat="server"></div>
 <asp:Label ID="lblRemoteAdDevice" runat="server" Text="Remote Ad Device" />
 <tr:BootstrapDropDownList ID="ddlRemoteAdDevices" runat="server" />
 <div id="rowRemoteAdAccount" runat="server"></div>
 <asp:Label ID="locRemoteAd" runat="server" Text="Remote Ad" />
-<uc:RemoteAdUserSelectorField ID="RemoteAdSelector" runat="server" />
+<uc:RemoteAdUserSelectorField ID="RemoteAdSelector" OnApply="RemoteAdSelector_OnApply" runat="server" />
 <tr:CollapsiblePanel ID="colDefaultDeviceProfile" runat="server" />
 <asp:Panel ID="pnlDefaultDeviceProfile" runat="server" />
 <asp:Label ID="lblDefaultDeviceProfile" runat="server" Text="Default Device Profile" />

@@ -4,10 +4,10 @@
 <tr:CollapsiblePanel ID="colPanelSettings" runat="server" />
 <asp:Panel ID="pnlSettings" runat="server" />
 <asp:Label ID="lblEnabled" runat="server" Text="Enabled" />
-<tr:BootstrapDropDownList ID="ddlEnabled" runat="server"><asp:ListItem Value="" Text="Not configured" /><asp:ListItem Value="True" Text="Enabled" /><asp:ListItem Value="False" Text="Disabled" /></tr:BootstrapDropDownList>
+<tr:BootstrapDropDownList ID="ddlEnabled" OnSelectedIndexChanged="ddlEnabled_OnSelectedIndexChanged" AutoPostBack="true" runat="server"><asp:ListItem Value="" Text="Not configured" /><asp:ListItem Value="True" Text="Enabled" /><asp:ListItem Value="False" Text="Disabled" /></tr:BootstrapDropDownList>
 <div id="windowsAutoUpdateSettingsBlock" runat="server"></div>
 <asp:Label ID="lblAuOptions" runat="server" Text="Au Options" />
-<tr:BootstrapDropDownList ID="ddlAuOptions" runat="server"><asp:ListItem Value="NotifyBeforeDownload" Text="Notify before download" /><asp:ListItem Value="AutomaticallyDownloadAndNotify" Text="Automatically download and notify" /><asp:ListItem Value="AutomaticallyDownloadAndInstall" Text="Automatically download and schedule installation" /><asp:ListItem Value="RequiredAndUserControlled" Text="Required and user controlled" /></tr:BootstrapDropDownList>
+<tr:BootstrapDropDownList ID="ddlAuOptions" OnSelectedIndexChanged="ddlAuOptions_OnSelectedIndexChanged" AutoPostBack="true" runat="server"><asp:ListItem Value="NotifyBeforeDownload" Text="Notify before download" /><asp:ListItem Value="AutomaticallyDownloadAndNotify" Text="Automatically download and notify" /><asp:ListItem Value="AutomaticallyDownloadAndInstall" Text="Automatically download and schedule installation" /><asp:ListItem Value="RequiredAndUserControlled" Text="Required and user controlled" /></tr:BootstrapDropDownList>
 <div id="windowsAutoUpdateOptionsBlock" runat="server"></div>
 <asp:Label ID="lblScheduledInstallDay" runat="server" Text="Scheduled Install Day" />
 <tr:BootstrapDropDownList ID="ddlScheduledInstallDay" runat="server"><asp:ListItem Value="EveryDay" Text="EveryDay" /><asp:ListItem Value="Sunday" Text="Sunday" /><asp:ListItem Value="Monday" Text="Monday" /><asp:ListItem Value="Tuesday" Text="Tuesday" /><asp:ListItem Value="Wednesday" Text="Wednesday" /><asp:ListItem Value="Thursday" Text="Thursday" /><asp:ListItem Value="Friday" Text="Friday" /><asp:ListItem Value="Saturday" Text="Saturday" /></tr:BootstrapDropDownList>

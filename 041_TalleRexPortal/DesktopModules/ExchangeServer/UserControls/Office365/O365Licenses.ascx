@@ -18,18 +18,18 @@
 <asp:Label ID="lblAzureObjectIdTitle" runat="server" Text="Azure Object Id Title" />
 <asp:Label ID="lblAzureObjectId" runat="server" Text="Azure Object Id" />
 <asp:TextBox ID="txtAzureObjectId" runat="server" />
-<tr:SimpleButton ID="btnAttachAzureObjectId" runat="server" />
+<tr:SimpleButton ID="btnAttachAzureObjectId" OnClick="btnAttachAzureObjectId_OnClick" runat="server" />
 <a id="anchorAzurePortal" runat="server"></a>
 <asp:Label ID="lblLicenses" runat="server" Text="Licenses" />
-<tr:BootstrapDropDownList ID="ddlLiceneses" runat="server" />
-<tr:SimpleButton ID="btnAddLicense" runat="server" />
+<tr:BootstrapDropDownList ID="ddlLiceneses" OnSelectedIndexChanged="ddlLiceneses_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
+<tr:SimpleButton ID="btnAddLicense" OnClick="btnAddLicense_OnClick" runat="server" />
 <div id="divAddons" runat="server"></div>
 <asp:Label ID="lblAddons" runat="server" Text="Addons" />
 <asp:DataList ID="dlAddons" runat="server" />
 <tr:SimpleButton ID="btnAddLicenseWithAddons" runat="server" />
 <tr:CollapsiblePanel ID="colLicensesPanel" runat="server" />
 <asp:Panel ID="LicensesPanel" runat="server" />
-<asp:Repeater ID="repLicenses" runat="server" />
+<asp:Repeater ID="repLicenses" OnItemCommand="repLicenses_OnItemCommand" OnItemDataBound="repLicenses_OnItemDataBound" runat="server"><ItemTemplate><asp:DataList ID="dlServicePlans" OnItemDataBound="dlServicePlans_OnItemDataBound" runat="server" /></ItemTemplate></asp:Repeater>
 <asp:Panel ID="SelectLicensePanelControl" runat="server" />
 <asp:Localize ID="headerMessage" runat="server" />
 <asp:Label ID="lblNewLicense" runat="server" Text="New License" />

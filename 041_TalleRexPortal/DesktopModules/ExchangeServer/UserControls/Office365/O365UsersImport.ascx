@@ -4,7 +4,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:SimpleButton ID="updateModal" runat="server" />
 <tr:SimpleButton ID="btImportFromAAD" runat="server" />
-<tr:SimpleButton ID="btCancelImportFromAADPending" runat="server" />
+<tr:SimpleButton ID="btCancelImportFromAADPending" OnClick="btCancelImportFromAADPending_OnClick" runat="server" />
 <asp:HiddenField ID="hdUpdateError" runat="server" />
 <asp:Localize ID="headerImportO365Users" runat="server" />
 <div id="locationPanel" runat="server"></div>
