@@ -1,6 +1,7 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.UserControls.RemoteAdImport" %>
+<%@ Register TagPrefix="ajax" Namespace="AjaxControlToolkit" Assembly="AjaxControlToolkit" %>
 <asp:Button ID="btnImport" runat="server" OnClick="btnImport_Click" />
-<asp:ModalPopupExtender ID="Modal" runat="server" />
+<ajax:ModalPopupExtender ID="Modal" runat="server" />
 <asp:Button ID="btnImportUsersFake" runat="server" />
 <asp:Panel ID="UsersImportPanel" runat="server" />
 <asp:Localize ID="headerImportUsers" runat="server" />
