@@ -102,4 +102,32 @@ public sealed class TelemetrySubscription : IDisposable
 		if (Interlocked.Exchange(ref _disposed, 1) == 0)
 			_release(this);
 	}
+
+	/// <summary>
+	/// The sequence of the last message a reconnecting stream already has. The relay keeps no history: a new
+	/// subscription starts at the latest status, so there is nothing earlier to resume from (the relay controller's
+	/// resume line is then not written).
+	/// </summary>
+	public int LastSequence => 0;
+
+	/// <summary>
+	/// Waits up to <paramref name="timeout"/> for a message to read from <see cref="Reader"/>; false when none came in
+	/// that window (the relay controller writes a ping then). A completed channel waits the window out too, so that
+	/// caller does not spin.
+	/// </summary>
+	public async Task<bool> WaitToReadAsync(TimeSpan timeout, CancellationToken cancellationToken)
+	{
+		using var window = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
+		window.CancelAfter(timeout);
+		try
+		{
+			if (await Reader.WaitToReadAsync(window.Token).ConfigureAwait(false))
+				return true;
+			await Task.Delay(Timeout.Infinite, window.Token).ConfigureAwait(false);
+		}
+		catch (OperationCanceledException) when (!cancellationToken.IsCancellationRequested)
+		{
+		}
+		return false;
+	}
 }

@@ -40,7 +40,7 @@ public class esTelemetryRelayController : ControllerBase
     {
         // The token is read only from the query string here, whatever the header constant
         // suggests, and must match the requested device.
-        var check = tokens.Verify(Request.Query[TaskEndpointTokenService.QueryParameterName], deviceId, tasks: null, TaskEndpointTokenService.Telemetry);
+        var check = tokens.Verify(Request.Query[TaskEndpointTokenService.QueryParameterName], deviceId, out _);
         if (check != TelemetryTokenCheck.Valid)
         {
             var reason = check == TelemetryTokenCheck.Key ? "the key cannot be loaded" : "the token is missing, malformed, expired, or for another device";
@@ -53,7 +53,7 @@ public class esTelemetryRelayController : ControllerBase
 
         // A slot is taken per device and remote address; every path after a successful acquire
         // must reach the Release in the finally below.
-        if (!relay.TryAcquire(deviceId, RemoteIp()))
+        if (relay.TrySubscribe(deviceId) is not { } subscription)
         {
             logger.LogWarning("Telemetry for device {DeviceId} refused: no slot free.", deviceId);
             await RefuseAsync(StatusCodes.Status503ServiceUnavailable, "capacity", "This Enterprise Server is shedding telemetry streams right now. Try again in a moment.");
@@ -62,7 +62,6 @@ public class esTelemetryRelayController : ControllerBase
 
         try
         {
-            using var subscription = relay.Subscribe(deviceId);
             var lifetime = HttpContext.RequestServices.GetRequiredService<Microsoft.Extensions.Hosting.IHostApplicationLifetime>();
 
             // Caching and proxy buffering are turned off so each line reaches the client as soon
@@ -96,12 +95,12 @@ public class esTelemetryRelayController : ControllerBase
                     continue;
                 }
 
-                while (subscription.TryRead(out var message))
+                while (subscription.Reader.TryRead(out var message))
                 {
                     // Tracks the next id from the message's own "id" field, or steps by one when a
                     // message has none.
-                    next = message["id"]?.Value<int>() ?? next + 1;
-                    await WriteLineAsync(message.ToString(Formatting.None), cancellationToken);
+                    next = JObject.Parse(message.Line)["id"]?.Value<int>() ?? next + 1;
+                    await WriteLineAsync(message.Line, cancellationToken);
                 }
             }
         }
@@ -111,7 +110,7 @@ public class esTelemetryRelayController : ControllerBase
         }
         finally
         {
-            relay.Release(deviceId, RemoteIp());
+            subscription.Dispose();
         }
     }
 
