@@ -14,6 +14,9 @@ using TalleRex.Providers.OS;
 using TalleRex.Providers.RemoteDesktopServices;
 using TalleRex.Providers.ResultObjects;
 using TalleRex.Core;
+// The form's mailbox types are the selector's ExchangeAccountType values (plain mailbox = Mailbox, shared = SharedMailbox).
+using ExchangeOnlineAccountTypes = TalleRex.Providers.Base.HostedSolution.ExchangeAccountType;
+using QuotaType = TalleRex.Providers.Base.OS.QuotaType;
 
 namespace TalleRex.Portal.ExchangeOnline
 {
@@ -183,7 +186,7 @@ namespace TalleRex.Portal.ExchangeOnline
 					return;
 				}
 
-				var exchangeOnlineMailboxGeneral = new ExchangeOnlineMailboxGeneral()
+				var exchangeOnlineMailboxGeneral = new TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxGeneral()
 				{
 					FirstName = txtFirstName.Text.Trim(),
 					Alias = email.AccountName.ToLower(),
@@ -211,7 +214,7 @@ namespace TalleRex.Portal.ExchangeOnline
 
 				// A new mailbox is created as a User mailbox; only the other types need an
 				// explicit type change.
-				if ((int)rbMailboxType.SelectedType != (int)ExchangeOnlineAccountTypes.User)
+				if ((int)rbMailboxType.SelectedType != (int)ExchangeOnlineAccountTypes.Mailbox)
 				{
 					var mailboxTypeResult = ES.Services.ExchangeOnline.SetMailboxType(PanelRequest.ItemID, primaryEmailAddress, rbMailboxType.SelectedType);
 					if (mailboxTypeResult < 0)
@@ -231,7 +234,7 @@ namespace TalleRex.Portal.ExchangeOnline
 				{
 					ES.Services.Organizations.SendUserPasswordRequestEmail(PanelRequest.ItemID, accountId,
 						"User creation",
-						sendToControl.Email, true);
+						sendToControl.Email);
 				}
 				else if (sendToControl.SendMobile)
 				{
@@ -397,7 +400,7 @@ namespace TalleRex.Portal.ExchangeOnline
 
 			switch ((ExchangeOnlineAccountTypes)accountTypeId)
 			{
-				case ExchangeOnlineAccountTypes.User:
+				case ExchangeOnlineAccountTypes.Mailbox:
 					return true;
 				case ExchangeOnlineAccountTypes.Room:
 				case ExchangeOnlineAccountTypes.Equipment:
@@ -405,7 +408,7 @@ namespace TalleRex.Portal.ExchangeOnline
 						return true;
 
 					return orgStats.AllocatedO365ResourceMailboxes >= orgStats.O365ResourceMailboxes + 1;
-				case ExchangeOnlineAccountTypes.Shared:
+				case ExchangeOnlineAccountTypes.SharedMailbox:
 					if (orgStats.AllocatedO365SharedMailboxes == -1)
 						return true;
 
@@ -450,9 +453,9 @@ namespace TalleRex.Portal.ExchangeOnline
 		private void PopulateExistingPersonalFolders()
 		{
 			// Page size int.MaxValue fetches every folder in one page.
-			var sharedFolders = ES.Services.EnterpriseStorage.GetEnterpriseFoldersPaged(PanelRequest.ItemID, false, false, 0, "", "", 0, int.MaxValue).PageItems.ToList();
+			var sharedFolders = ES.Services.CloudFolders.GetEnterpriseFoldersPaged(PanelRequest.ItemID, false, false, 0, "", "", 0, int.MaxValue).PageItems.ToList();
 			var personalFolders =
-				ES.Services.EnterpriseStorage.GetPersonalFoldersPaged(PanelRequest.ItemID, "", "", 0, int.MaxValue, false)
+				ES.Services.CloudFolders.GetPersonalFoldersPaged(PanelRequest.ItemID, "", "", 0, int.MaxValue, false)
 					.PageItems;
 
 			// A shared folder is offered only if no personal folder has the same FullName.
@@ -479,19 +482,19 @@ namespace TalleRex.Portal.ExchangeOnline
 					var createFolderSize = (int)(decimal.Parse(txtCreateFolderSize.Text) * 1024);
 
 					var quotaType = rbtnCreateQuotaSoft.Checked ? QuotaType.Soft : QuotaType.Hard;
-					result = ES.Services.EnterpriseStorage.CreatePersonalFolder(PanelRequest.ItemID, accountId, folderName, createFolderSize, quotaType);
+					result = ES.Services.CloudFolders.CreatePersonalFolder(PanelRequest.ItemID, accountId, folderName, createFolderSize, quotaType);
 
 					if (!string.IsNullOrEmpty(createDriveLetter.DriveLetter))
 					{
-						result = ES.Services.EnterpriseStorage.CreateMappedDrive(PanelRequest.ItemID, createDriveLetter.DriveLetter, folderName, folderName);
+						result = ES.Services.CloudFolders.CreateMappedDrive(PanelRequest.ItemID, createDriveLetter.DriveLetter, folderName, folderName);
 					}
 				}
 
 				// Using an existing folder requires a selection in the dropdown.
 				if (rbtnUseExistingFolder.Checked && !string.IsNullOrWhiteSpace(ddlSharedFolders.SelectedValue))
 				{
-					var sharedFolder = ES.Services.EnterpriseStorage.GetEnterpriseFolderWithExtraData(PanelRequest.ItemID, ddlSharedFolders.SelectedValue, true);
-					result = ES.Services.EnterpriseStorage.SetFolderAsPersonal(PanelRequest.ItemID, accountId, sharedFolder.Name, folderName);
+					var sharedFolder = ES.Services.CloudFolders.GetEnterpriseFolderWithExtraData(PanelRequest.ItemID, ddlSharedFolders.SelectedValue, true);
+					result = ES.Services.CloudFolders.SetFolderAsPersonal(PanelRequest.ItemID, accountId, sharedFolder.Name, folderName);
 				}
 
 				return result;
@@ -519,7 +522,7 @@ namespace TalleRex.Portal.ExchangeOnline
 				// collections are gathered and the loop continues.
 				foreach (var rdsCollection in rdsCollections.GetSelectedCollections())
 				{
-					ES.Services.RDS.AddNewRdsCollectionUsers(rdsCollection.Id, users);
+					ES.Services.RDS.AddNewRdsCollectionUsers(PanelSecurity.PackageId, rdsCollection.Id, users);
 					var applyUsersResult = ES.Services.RDS.SetUsersToRdsCollection(PanelRequest.ItemID, rdsCollection.Id);
 					if (!applyUsersResult.IsSuccess)
 					{
