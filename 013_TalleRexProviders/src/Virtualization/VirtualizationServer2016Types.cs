@@ -23,6 +23,9 @@ namespace TalleRex.Providers.Virtualization
         public string[] VirtualHardDrivePath { get; set; }
         public string[] AvailabilitySets { get; set; }
         public string ScvmmTemplateId { get; set; }
+        // Set by 041's create-by-template wizard (its settings controls and summary): the machine's dynamic memory and secure boot.
+        public DynamicMemory DynamicMemory { get; set; }
+        public bool SecureBootEnabled { get; set; }
     }
 
     [Serializable]

@@ -1,0 +1,171 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.VPS2016.VdcCreateServerByTemplate" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.VPS2016.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<asp:ValidationSummary ID="validatorsSummary" runat="server" />
+<asp:Wizard ID="wizard" runat="server" DisplaySideBar="false" OnNextButtonClick="wizard_NextButtonClick" OnFinishButtonClick="wizard_FinishButtonClick" OnActiveStepChanged="wizard_ActiveStepChanged" OnSideBarButtonClick="wizard_SideBarButtonClick">
+<WizardSteps>
+<asp:WizardStep ID="stepName" runat="server" Title="Name">
+<asp:Localize ID="locNameStepTitle" runat="server" Text="Name Step Title" />
+<div id="rowServer" runat="server"></div>
+<asp:Localize ID="locServer" runat="server" Text="Server" />
+<tr:BootstrapDropDownList ID="ddlServer" runat="server" DataTextField="Text" DataValueField="Value" />
+<asp:RequiredFieldValidator ID="valRequiredServer" runat="server" ControlToValidate="ddlServer" />
+<asp:Localize ID="locHostname" runat="server" Text="Hostname" />
+<asp:TextBox ID="txtHostname" runat="server" />
+<tr:BootstrapDropDownList ID="listDomains" runat="server" DataTextField="DomainName" DataValueField="DomainName" />
+<asp:RequiredFieldValidator ID="HostnameValidator" runat="server" ControlToValidate="txtHostname" />
+<asp:RegularExpressionValidator ID="valCorrectHostname" runat="server" ControlToValidate="txtHostname" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="DomainValidator" runat="server" ControlToValidate="listDomains" />
+<asp:Localize ID="locTemplate" runat="server" Text="Template" />
+<tr:BootstrapDropDownList ID="ddlTemplate" runat="server" DataTextField="Name" DataValueField="Id" />
+<asp:RequiredFieldValidator ID="valRequiredTemplate" runat="server" ControlToValidate="ddlTemplate" />
+<tr:PasswordControlBlock ID="password" runat="server" />
+<tr:SimpleCheckBox ID="chkSendSummary" runat="server" AutoPostBack="true" />
+<asp:TextBox ID="txtSummaryEmail" runat="server" />
+<asp:RequiredFieldValidator ID="SummaryEmailValidator" runat="server" ControlToValidate="txtSummaryEmail" />
+</asp:WizardStep>
+<asp:WizardStep ID="stepConfig" runat="server" Title="Configuration">
+<asp:Localize ID="locConfigStepTitle" runat="server" Text="Config Step Title" />
+<tr:Generation ID="GenerationSetting" runat="server" Mode="Edit" />
+<div id="HeaderResourcesPanel" runat="server"></div>
+<asp:Localize ID="secResources" runat="server" />
+<asp:Panel ID="ResourcesPanel" runat="server" />
+<asp:Label ID="lblCpu" runat="server" Text="Cpu" />
+<asp:TextBox ID="txtCpu" runat="server" />
+<asp:Localize ID="locCores" runat="server" Text="Cores" />
+<asp:Label ID="lblRam" runat="server" Text="Ram" />
+<asp:TextBox ID="txtRam" runat="server" />
+<asp:Localize ID="locMB" runat="server" Text="MB" />
+<asp:RequiredFieldValidator ID="RequireRamValidator" runat="server" ControlToValidate="txtRam" />
+<asp:Label ID="lblHdd" runat="server" Text="Hdd" />
+<asp:TextBox ID="txtHdd" runat="server" />
+<asp:Localize ID="locGB" runat="server" Text="GB" />
+<asp:RequiredFieldValidator ID="RequireHddValidator" runat="server" ControlToValidate="txtHdd" />
+<asp:RangeValidator ID="rangeHddValidator" runat="server" ControlToValidate="txtHdd" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<div id="HeaderQOSPanel" runat="server"></div>
+<asp:Localize ID="secQOS" runat="server" />
+<asp:Panel ID="QOSPanel" runat="server" />
+<asp:Localize ID="locIOPSSubTitle" runat="server" Text="IOPSSub Title" />
+<asp:Label ID="lbltxtHddIOPSmin" runat="server" Text="txt Hdd IOPSmin" />
+<asp:TextBox ID="txtHddIOPSmin" runat="server" />
+<asp:Localize ID="locIOPSmin" runat="server" Text="IOPSmin" />
+<asp:RequiredFieldValidator ID="RequireHddIOPSminValidator" runat="server" ControlToValidate="txtHddIOPSmin" />
+<asp:Label ID="lbltxtHddIOPSmax" runat="server" Text="txt Hdd IOPSmax" />
+<asp:TextBox ID="txtHddIOPSmax" runat="server" />
+<asp:Localize ID="locIOPSmax" runat="server" Text="IOPSmax" />
+<asp:RequiredFieldValidator ID="RequireHddIOPSmaxValidator" runat="server" ControlToValidate="txtHddIOPSmax" />
+<tr:DynamicMemoryControl ID="DynamicMemorySetting" runat="server" Mode="Edit" />
+<div id="HeaderSnapshotsPanel" runat="server"></div>
+<asp:Localize ID="secSnapshots" runat="server" />
+<asp:Panel ID="SnapshotsPanel" runat="server" />
+<asp:Localize ID="locSnapshots" runat="server" Text="Snapshots" />
+<asp:TextBox ID="txtSnapshots" runat="server" />
+<asp:RequiredFieldValidator ID="SnapshotsValidator" runat="server" ControlToValidate="txtSnapshots" />
+<div id="HeaderDvdPanel" runat="server"></div>
+<asp:Localize ID="secDvd" runat="server" />
+<asp:Panel ID="DvdPanel" runat="server" />
+<tr:SimpleCheckBox ID="chkDvdInstalled" runat="server" />
+<div id="HeaderBiosPanel" runat="server"></div>
+<asp:Localize ID="secBios" runat="server" />
+<asp:Panel ID="BiosPanel" runat="server" />
+<tr:SimpleCheckBox ID="chkBootFromCd" runat="server" />
+<tr:SimpleCheckBox ID="chkNumLock" runat="server" />
+<tr:SimpleCheckBox ID="chkSecureBootDisabled" runat="server" />
+<div id="rowAvailabilitySets" runat="server"></div>
+<asp:Localize ID="locAvailabilitySets" runat="server" Text="Availability Sets" />
+<tr:AvailabilitySets ID="availabilitySets" runat="server" />
+</asp:WizardStep>
+<asp:WizardStep ID="stepExternalNetwork" runat="server" Title="External Network">
+<asp:Localize ID="locExternalNetwork" runat="server" Text="External Network" />
+<div id="EmptyExternalAddressesMessage" runat="server"></div>
+<asp:Localize ID="locNotEnoughExternalAddresses" runat="server" Text="Not Enough External Addresses" />
+<div id="tableExternalNetwork" runat="server"></div>
+<asp:RadioButton ID="radioExternalRandom" runat="server" GroupName="ExternalAddresses" Checked="true" AutoPostBack="true" />
+<div id="ExternalAddressesNumberRow" runat="server"></div>
+<asp:Localize ID="locExternalAddresses" runat="server" Text="External Addresses" />
+<asp:TextBox ID="txtExternalAddressesNumber" runat="server" />
+<asp:RequiredFieldValidator ID="ExternalAddressesValidator" runat="server" ControlToValidate="txtExternalAddressesNumber" />
+<asp:Literal ID="litMaxExternalAddresses" runat="server" Text="Max External Addresses" />
+<asp:RadioButton ID="radioExternalSelected" runat="server" GroupName="ExternalAddresses" AutoPostBack="true" />
+<div id="ExternalAddressesListRow" runat="server"></div>
+<tr:IPAddressesDropDownList ID="ipAddressesSelector" runat="server" />
+</asp:WizardStep>
+<asp:WizardStep ID="stepPrivateNetwork" runat="server" Title="Private Network">
+<asp:Localize ID="locPrivateNetwork" runat="server" Text="Private Network" />
+<div id="tablePrivateNetwork" runat="server"></div>
+<asp:RadioButton ID="radioPrivateRandom" runat="server" GroupName="PrivateAddresses" Checked="true" AutoPostBack="true" />
+<div id="PrivateAddressesNumberRow" runat="server"></div>
+<asp:Localize ID="locPrivateAddresses" runat="server" Text="Private Addresses" />
+<asp:TextBox ID="txtPrivateAddressesNumber" runat="server" />
+<asp:RequiredFieldValidator ID="PrivateAddressesValidator" runat="server" ControlToValidate="txtPrivateAddressesNumber" />
+<asp:Literal ID="litMaxPrivateAddresses" runat="server" Text="Max Private Addresses" />
+<asp:RadioButton ID="radioPrivateSelected" runat="server" GroupName="PrivateAddresses" AutoPostBack="true" />
+<div id="PrivateAddressesListRow" runat="server"></div>
+<asp:TextBox ID="txtPrivateAddressesList" runat="server" TextMode="MultiLine" />
+<asp:Localize ID="locOnePerLine" runat="server" Text="One Per Line" />
+<asp:Localize ID="locPrivateNetworkFormat" runat="server" Text="Private Network Format" />
+<asp:Literal ID="litPrivateNetworkFormat" runat="server" Text="Private Network Format" />
+<asp:Localize ID="locPrivateSubnetMask" runat="server" Text="Private Subnet Mask" />
+<asp:Literal ID="litPrivateSubnetMask" runat="server" Text="Private Subnet Mask" />
+</asp:WizardStep>
+<asp:WizardStep ID="stepSummary" runat="server" Title="Summary" StepType="Finish">
+<asp:Localize ID="locSummary" runat="server" Text="Summary" />
+<asp:Localize ID="locNameStepTitle2" runat="server" Text="Name Step Title2" />
+<asp:Localize ID="Localize1" runat="server" />
+<asp:Literal ID="litHostname" runat="server" Text="Hostname" />
+<asp:Localize ID="Localize2" runat="server" />
+<asp:Literal ID="litOperatingSystem" runat="server" Text="Operating System" />
+<div id="SummSummaryEmailRow" runat="server"></div>
+<asp:Localize ID="locSendSummary" runat="server" Text="Send Summary" />
+<asp:Literal ID="litSummaryEmail" runat="server" Text="Summary Email" />
+<asp:Localize ID="locConfig2" runat="server" Text="Config2" />
+<tr:Generation ID="GenerationSettingsSummary" runat="server" Mode="Summary" />
+<asp:Localize ID="locCpu" runat="server" Text="Cpu" />
+<asp:Literal ID="litCpu" runat="server" Text="Cpu" />
+<asp:Localize ID="locRam" runat="server" Text="Ram" />
+<asp:Literal ID="litRam" runat="server" Text="Ram" />
+<asp:Localize ID="locHdd" runat="server" Text="Hdd" />
+<asp:Literal ID="litHdd" runat="server" Text="Hdd" />
+<asp:Localize ID="locHddIOPSmin" runat="server" Text="Hdd IOPSmin" />
+<asp:Literal ID="litHddIOPSmin" runat="server" Text="Hdd IOPSmin" />
+<asp:Localize ID="locHddIOPSmax" runat="server" Text="Hdd IOPSmax" />
+<asp:Literal ID="litHddIOPSmax" runat="server" Text="Hdd IOPSmax" />
+<asp:Localize ID="locSnapshots2" runat="server" Text="Snapshots2" />
+<asp:Literal ID="litSnapshots" runat="server" Text="Snapshots" />
+<asp:Localize ID="locDvdInstalled" runat="server" Text="Dvd Installed" />
+<tr:CheckBoxOption ID="optionDvdInstalled" runat="server" />
+<asp:Localize ID="locBootFromCd" runat="server" Text="Boot From Cd" />
+<tr:CheckBoxOption ID="optionBootFromCd" runat="server" />
+<div id="SummDisableSecureBootRow" runat="server"></div>
+<asp:Localize ID="locDisableSecureBoot" runat="server" Text="Disable Secure Boot" />
+<tr:CheckBoxOption ID="optionDisableSecureBoot" runat="server" />
+<tr:CheckBoxOptionVPS2012 ID="optionNumLock" runat="server" />
+<asp:Localize ID="locDynamicMemory" runat="server" Text="Dynamic Memory" />
+<tr:DynamicMemoryControl ID="DynamicMemoryControlSummary" runat="server" Mode="Summary" />
+<div id="rowSummaryExternalNetwork" runat="server"></div>
+<asp:Localize ID="locExternalNetwork2" runat="server" Text="External Network2" />
+<asp:Localize ID="locExternalNetworkEnabled" runat="server" Text="External Network Enabled" />
+<tr:CheckBoxOption ID="optionExternalNetwork" runat="server" />
+<div id="SummExternalAddressesNumberRow" runat="server"></div>
+<asp:Localize ID="locExternalAddressesNumber" runat="server" Text="External Addresses Number" />
+<asp:Literal ID="litExternalAddressesNumber" runat="server" Text="External Addresses Number" />
+<div id="SummExternalAddressesListRow" runat="server"></div>
+<asp:Localize ID="locExternalAddressesList" runat="server" Text="External Addresses List" />
+<asp:Literal ID="litExternalAddresses" runat="server" Text="External Addresses" />
+<div id="rowSummaryPrivateNetwork" runat="server"></div>
+<asp:Localize ID="locPrivateNetwork2" runat="server" Text="Private Network2" />
+<asp:Localize ID="locPrivateNetworkEnabled" runat="server" Text="Private Network Enabled" />
+<tr:CheckBoxOption ID="optionPrivateNetwork" runat="server" />
+<div id="SummPrivateAddressesNumberRow" runat="server"></div>
+<asp:Localize ID="locPrivateAddressesNumber" runat="server" Text="Private Addresses Number" />
+<asp:Literal ID="litPrivateAddressesNumber" runat="server" Text="Private Addresses Number" />
+<div id="SummPrivateAddressesListRow" runat="server"></div>
+<asp:Localize ID="locPrivateAddressesList" runat="server" Text="Private Addresses List" />
+<asp:Literal ID="litPrivateAddressesList" runat="server" Text="Private Addresses List" />
+</asp:WizardStep>
+</WizardSteps>
+</asp:Wizard>
