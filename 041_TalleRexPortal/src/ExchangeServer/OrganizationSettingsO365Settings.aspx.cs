@@ -21,6 +21,13 @@ using TalleRex.Providers.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.MicrosoftOnlineServices.PartnerCenter;
 using TalleRex.Providers.MicrosoftOnlineServices.SecurityCenter;
 using TalleRex.Providers.Organizations;
+// The served (Base) names of the settings, subscriptions, alerts and results this page reads.
+using SubscriptionStatus = TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.SubscriptionStatus;
+using MosSubscriptionState = TalleRex.Providers.Base.MicrosoftOnlineServices.MosSubscriptionState;
+using AlertSetting = TalleRex.Providers.Base.Common.Enums.AlertSetting;
+using OrganizationPasswordSettings = TalleRex.Providers.Base.HostedSolution.OrganizationPasswordSettings;
+using IntResult = TalleRex.Providers.Base.ResultObjects.IntResult;
+using BoolResult = TalleRex.Providers.Base.ResultObjects.BoolResult;
 
 namespace TalleRex.Portal.ExchangeServer
 {
@@ -599,8 +606,8 @@ namespace TalleRex.Portal.ExchangeServer
                                 azureSubscriptionAccessControl.BindData();
 
                                 // A stored alert value of 0 is shown as the critical alert.
-                                ddlAzureBudgetExceedAlert.SelectedValue = settings.OrganizationAzureSettings.SendBudgetExceedAlert == 0 ? ((int)AlertSetting.CriticalAlert).ToString() : ((int)settings.OrganizationAzureSettings.SendBudgetExceedAlert).ToString();
-                                ddlAzureBudgetWarningAlert.SelectedValue = settings.OrganizationAzureSettings.SendBudgetWarningAlert == 0 ? ((int)AlertSetting.CriticalAlert).ToString() : ((int)settings.OrganizationAzureSettings.SendBudgetWarningAlert).ToString();
+                                ddlAzureBudgetExceedAlert.SelectedValue = settings.OrganizationAzureSettings.SendBudgetExceedAlert == 0 ? ((int)AlertSetting.Yes).ToString() : ((int)settings.OrganizationAzureSettings.SendBudgetExceedAlert).ToString();
+                                ddlAzureBudgetWarningAlert.SelectedValue = settings.OrganizationAzureSettings.SendBudgetWarningAlert == 0 ? ((int)AlertSetting.Yes).ToString() : ((int)settings.OrganizationAzureSettings.SendBudgetWarningAlert).ToString();
                             }
                         }
                     }
@@ -1227,7 +1234,7 @@ namespace TalleRex.Portal.ExchangeServer
 
             int serviceLevelId = serviceLevelSelector.ServiceLevelIdInt;
 
-            IntResult importResult = ES.Services.MicrosoftOnline.ImportO365Users(PanelRequest.ItemID, new [] {importAccounts} , locationSelector.LocationIdInt, serviceLevelId, PanelSecurity.SelectedUser);
+            IntResult importResult = ES.Services.MicrosoftOnline.ImportO365Users(PanelRequest.ItemID, new [] {importAccounts} , locationSelector.LocationIdInt, serviceLevelId, PanelSecurity.SelectedUser, false);
 
             if (!importResult.IsSuccess)
             {

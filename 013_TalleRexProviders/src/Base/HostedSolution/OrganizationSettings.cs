@@ -116,6 +116,8 @@ namespace TalleRex.Providers.Base.HostedSolution
         public Guid? ClientId { get; set; }
         [Common.SecretField]
         public string ClientSecret { get; set; }
+        // The tenant admin's password, which 041's O365 settings page records on creating the tenant and reads when none is typed.
+        public string Password { get; set; }
     }
 
 

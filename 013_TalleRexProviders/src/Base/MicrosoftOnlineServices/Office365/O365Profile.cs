@@ -42,6 +42,13 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Office365
         public bool IsPremiumP2LicenseAssigned => ServicePlans.Any(x => x.ServicePlanId == AzurePremiumP2ServicePlanId);
 
         public bool IsOnPremiseSyncEnabled { get; set; }
+
+        // 041's O365 settings page hands the edited (served) profile to the new customer, whose Profile is the other O365Profile.
+        public static implicit operator TalleRex.Providers.MicrosoftOnlineServices.Office365.O365Profile(O365Profile profile) => profile == null ? null : new TalleRex.Providers.MicrosoftOnlineServices.Office365.O365Profile
+        {
+            Type = profile.Type, FirstName = profile.FirstName, LastName = profile.LastName, Address = profile.Address, Email = profile.Email,
+            CompanyName = profile.CompanyName, Culture = profile.Culture, Language = profile.Language
+        };
     }
 
     public class OrganizationServicePlan

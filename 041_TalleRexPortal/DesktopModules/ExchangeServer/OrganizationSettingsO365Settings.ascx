@@ -1,0 +1,173 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.OrganizationSettingsO365Settings" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="JQueryLockScreenMessage" Src="~/DesktopModules/UserControls/JQueryLockScreenMessage.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="CynedexCKEditor" Src="~/DesktopModules/SkinControls/CynedexCKEditor.ascx" %>
+<%@ Register TagPrefix="uc" TagName="LocationSelector" Src="~/DesktopModules/ExchangeServer/UserControls/LocationSelector.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="AzureSubscriptionAccessControl" Src="~/DesktopModules/ExchangeServer/UserControls/AzureSubscriptionAccessControl.ascx" %>
+<%@ Register TagPrefix="uc" TagName="AzureDomainService" Src="~/DesktopModules/ExchangeServer/UserControls/AzureDomainService.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls.Office365" Assembly="TalleRex.Portal.Modules" %>
+<tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
+<uc:JQueryLockScreenMessage ID="lockScreenMessage" runat="server" />
+<asp:Image ID="Image1" runat="server" />
+<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Literal ID="litOrganizationName" runat="server" Text="Organization Name" />
+<asp:UpdatePanel ID="upatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<tr:SimpleMessageBox ID="messageBox" runat="server" />
+<div id="O365Creation" runat="server"></div>
+<asp:Localize ID="loc0365Customer" runat="server" Text="0365Customer" />
+<div id="divCreateNewTenant" runat="server"></div>
+<asp:RadioButton ID="rbtnCreateNew" runat="server" GroupName="O365Creation" Checked="true" OnCheckedChanged="O365CreationCheckedChanged" AutoPostBack="true" />
+<asp:RadioButton ID="rbtnAttachExisten" runat="server" GroupName="O365Creation" OnCheckedChanged="O365CreationCheckedChanged" AutoPostBack="true" />
+<div id="attachTable" runat="server"></div>
+<asp:Localize ID="locO365Tenant" runat="server" Text="O365Tenant" />
+<tr:BootstrapDropDownList ID="ddlFreetenants" runat="server" OnSelectedIndexChanged="ddlFreetenants_SelectedIndexChanged" AutoPostBack="true" />
+<asp:RequiredFieldValidator ID="valReqFreetenants" runat="server" ControlToValidate="ddlFreetenants" ValidationGroup="o365" />
+<div id="tableAdminServices" runat="server"></div>
+<asp:Localize ID="locAdminServices" runat="server" Text="Admin Services" />
+<a id="anchorO365Portal" runat="server"></a>
+<a id="anchorAzurePortal" runat="server"></a>
+<tr:CollapsiblePanel ID="colO365Settings" runat="server" />
+<asp:Panel ID="panelO365Settings" runat="server" />
+<div id="O365SettingsTable" runat="server"></div>
+<asp:Label ID="lblO365TenantId" runat="server" Text="O365Tenant Id" />
+<asp:Label ID="lblO365TenantIdValue" runat="server" Text="O365Tenant Id Value" />
+<div id="divUnbindCustomerId" runat="server"></div>
+<asp:LinkButton ID="lnkUnbindCustomerId" runat="server" OnClick="lnkUnbindCustomerId_OnClick" />
+<div id="RegisterApi" runat="server"></div>
+<asp:LinkButton ID="lnkRegisterApi" runat="server" OnClick="lnkRegisterApi_OnClick" />
+<div id="divRegenerateApiCred" runat="server"></div>
+<asp:LinkButton ID="lnkRegenerateApiCred" runat="server" OnClick="lnkRegenerateApiCred_OnClick" />
+<asp:Label ID="lblO365PasswordSync" runat="server" Text="O365Password Sync" />
+<tr:SimpleCheckBox ID="chkO365PasswordSync" runat="server" />
+<asp:Label ID="lblO365ImmutableIdSync" runat="server" Text="O365Immutable Id Sync" />
+<tr:SimpleCheckBox ID="chkO365ImmutableIdSync" runat="server" />
+<div id="divFullQuotaSubscription" runat="server"></div>
+<asp:Label ID="lblFullQuotaSubscription" runat="server" Text="Full Quota Subscription" />
+<tr:SimpleCheckBox ID="chkFullQuotaSubscription" runat="server" />
+<asp:Label ID="Label1" runat="server" />
+<asp:Label ID="lblO365AdminUserNameValue" runat="server" Text="O365Admin User Name Value" />
+<div id="divChangeAdmin" runat="server"></div>
+<asp:LinkButton ID="lnkChangeAdmin" runat="server" OnClick="lnkChangeAdmin_OnClick" />
+<div id="O365CredentialTable" runat="server"></div>
+<div id="usernameRow" runat="server"></div>
+<asp:Label ID="lblUserName" runat="server" Text="User Name" />
+<div id="tenantAdminsColumn" runat="server"></div>
+<asp:TextBox ID="txtUserNameAttachedAdmin" runat="server" />
+<div id="divTenantAdminDomains" runat="server"></div>
+<tr:BootstrapDropDownList ID="ddlTenantAdminDomains" runat="server" />
+<div id="usernameEditColumn" runat="server"></div>
+<asp:TextBox ID="txtUsername" runat="server" />
+<asp:TextBox ID="txtDomainPrefix" runat="server" />
+<asp:RequiredFieldValidator ID="valReqUsername" runat="server" ControlToValidate="txtUsername" ValidationGroup="o365" />
+<asp:RequiredFieldValidator ID="valReqDomainPrefix" runat="server" ControlToValidate="txtDomainPrefix" ValidationGroup="o365" />
+<tr:PasswordControlBlock ID="password" runat="server" />
+<div id="passwordRow" runat="server"></div>
+<tr:SimpleButton ID="btnSetUserPassword" runat="server" OnClick="btnSetUserPassword_Click" />
+<div id="panelSendCloudAgreement" runat="server"></div>
+<asp:Label ID="lblEmailForSendCloudAgreement" runat="server" Text="Email For Send Cloud Agreement" />
+<asp:TextBox ID="txtEmailForSendCloudAgreement" runat="server" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidatorEmailCloudAgreement" runat="server" ControlToValidate="txtEmailForSendCloudAgreement" ValidationGroup="CloudAgreement" />
+<asp:RegularExpressionValidator ID="RegularExpressionValidatorCloudAgreement" runat="server" ControlToValidate="txtEmailForSendCloudAgreement" ValidationGroup="CloudAgreement" ValidationExpression=".*" />
+<tr:SimpleButton ID="btnSendCloudAgreement" runat="server" OnClick="btnSendCloudAgreement_OnClick" ValidationGroup="CloudAgreement" />
+<div id="panelCloudAgreementAcceptance" runat="server"></div>
+<asp:Label ID="lblAcceptedBy" runat="server" Text="Accepted By" />
+<asp:Label ID="lblCloudAgreementDate" runat="server" Text="Cloud Agreement Date" />
+<asp:Label ID="lblCloudAgreementDisplayName" runat="server" Text="Cloud Agreement Display Name" />
+<asp:Label ID="lblCloudAgreementEmail" runat="server" Text="Cloud Agreement Email" />
+<asp:Label ID="lblCloudAgreementPhone" runat="server" Text="Cloud Agreement Phone" />
+<asp:Label ID="lblCloudAgreementIp" runat="server" Text="Cloud Agreement Ip" />
+<tr:SimpleButton ID="btnResetCloudAgreement" runat="server" OnClick="btnResetCloudAgreement_OnClick" />
+<div id="panelGuestsRedirectUrl" runat="server"></div>
+<asp:Label ID="lblGuestsRedirectUrl" runat="server" Text="Guests Redirect Url" />
+<uc:CynedexCKEditor ID="ckGuestsRedirectPage" runat="server" />
+<div id="divAdminParametersForImport" runat="server"></div>
+<asp:Label ID="lblAdminLocation" runat="server" Text="Admin Location" />
+<uc:LocationSelector ID="locationSelector" runat="server" />
+<div id="AdminServiceLevelRow" runat="server"></div>
+<asp:Label ID="lblAdminServiceLevel" runat="server" Text="Admin Service Level" />
+<tr:ServiceLevelSelector ID="serviceLevelSelector" runat="server" />
+<asp:RequiredFieldValidator ID="reqServiceLevels" runat="server" ControlToValidate="txtUserNameAttachedAdmin" EnableClientScript="false" />
+<div id="divChangeAdminControls" runat="server"></div>
+<tr:SimpleButton ID="btnChangeAdmin" runat="server" OnClick="btnChangeAdmin_OnClick" />
+<tr:SimpleButton ID="btnCancelChangeAdmin" runat="server" OnClick="btCancelChangeAdmin_OnClick" />
+<div id="divRefreshToken" runat="server"></div>
+<asp:Label ID="lblReplyUrl" runat="server" Text="Reply Url" />
+<asp:TextBox ID="txtReplyUrl" runat="server" />
+<asp:Label ID="lblApiRefreshTokenTitle" runat="server" Text="Api Refresh Token Title" />
+<asp:Literal ID="litRefreshTokenIsCorrect" runat="server" Text="Refresh Token Is Correct" />
+<asp:Literal ID="litRefreshTokenIsFailed" runat="server" Text="Refresh Token Is Failed" />
+<asp:Literal ID="litRefreshTokenNotExists" runat="server" Text="Refresh Token Not Exists" />
+<div id="divRequestRefreshToken" runat="server"></div>
+<asp:LinkButton ID="lnkRequestRefreshToken" runat="server" OnClick="lnkRequestRefreshToken_OnClick" />
+<tr:CollapsiblePanel ID="colAzureSubscription" runat="server" />
+<asp:Panel ID="panelAzureSubscription" runat="server" />
+<asp:HiddenField ID="hdPartnerCompanyName" runat="server" />
+<asp:Label ID="lblAzureSubscription" runat="server" Text="Azure Subscription" />
+<tr:BootstrapDropDownList ID="ddlAzureSubscriptions" runat="server" OnSelectedIndexChanged="ddlAzureSubscriptions_OnSelectedIndexChanged" AutoPostBack="true" />
+<div id="divTransitionToAzurelan" runat="server"></div>
+<div id="divTransitionToAzurelanButton" runat="server"></div>
+<tr:SimpleButton ID="btnTransitionToAzurePlan" runat="server" OnClick="btnTransitionToAzurePlan_OnClick" />
+<div id="divTransitionToAzurelanMessage" runat="server"></div>
+<asp:Label ID="lblTransitionToAzurelanMessage" runat="server" Text="Transition To Azurelan Message" />
+<div id="trSubscriptionId" runat="server"></div>
+<asp:Label ID="lblSubscriptionIdTitle" runat="server" Text="Subscription Id Title" />
+<asp:Label ID="lblSubscriptionId" runat="server" Text="Subscription Id" />
+<div id="trSubscriptionStatus" runat="server"></div>
+<asp:Label ID="lblSubscriptionStatus" runat="server" Text="Subscription Status" />
+<asp:RadioButton ID="rbActive" runat="server" GroupName="SubscriptionState" OnCheckedChanged="rbSubscriptionState_OnCheckedChanged" AutoPostBack="true" />
+<asp:RadioButton ID="rbSuspended" runat="server" GroupName="SubscriptionState" OnCheckedChanged="rbSubscriptionState_OnCheckedChanged" AutoPostBack="true" />
+<div id="trSubscriptionName" runat="server"></div>
+<asp:Label ID="lblSubscriptionNameTitle" runat="server" Text="Subscription Name Title" />
+<asp:Label ID="lblSubscriptionName" runat="server" Text="Subscription Name" />
+<div id="trCreateDate" runat="server"></div>
+<asp:Label ID="lblCreateDateTitle" runat="server" Text="Create Date Title" />
+<asp:Label ID="lblCreateDate" runat="server" Text="Create Date" />
+<div id="trSuspendDate" runat="server"></div>
+<asp:Label ID="lblSuspendDateTitle" runat="server" Text="Suspend Date Title" />
+<asp:Label ID="lblSuspendDate" runat="server" Text="Suspend Date" />
+<div id="trSecurityContactEmai" runat="server"></div>
+<asp:Label ID="lblSecurityContactEmails" runat="server" Text="Security Contact Emails" />
+<asp:TextBox ID="txtSecurityContactEmails" runat="server" />
+<asp:RequiredFieldValidator ID="valReqEmail" runat="server" ControlToValidate="txtSecurityContactEmails" ValidationGroup="o365" />
+<asp:RegularExpressionValidator ID="valRegEmail" runat="server" ControlToValidate="txtSecurityContactEmails" ValidationGroup="o365" ValidationExpression=".*" />
+<asp:Label ID="Label2" runat="server" />
+<div id="trAzureBudget" runat="server"></div>
+<asp:Label ID="lblAzureBudget" runat="server" Text="Azure Budget" />
+<asp:TextBox ID="txtAzureBudget" runat="server" />
+<asp:Label ID="lblCurrency" runat="server" Text="Currency" />
+<div id="trAzureBudgetExceedAlert" runat="server"></div>
+<asp:Label ID="lblAzureBudgetExceedAlert" runat="server" Text="Azure Budget Exceed Alert" />
+<tr:BootstrapDropDownList ID="ddlAzureBudgetExceedAlert" runat="server"><asp:ListItem Value="1" Text="Yes" /><asp:ListItem Value="2" Text="No" /><asp:ListItem Value="3" Text="System policy" /></tr:BootstrapDropDownList>
+<div id="trAzureBudgetWarningAlert" runat="server"></div>
+<asp:Label ID="lblAzureBudgetWarningAlert" runat="server" Text="Azure Budget Warning Alert" />
+<tr:BootstrapDropDownList ID="ddlAzureBudgetWarningAlert" runat="server"><asp:ListItem Value="1" Text="Yes" /><asp:ListItem Value="2" Text="No" /><asp:ListItem Value="3" Text="System policy" /></tr:BootstrapDropDownList>
+<div id="trUsersRoles" runat="server"></div>
+<asp:Label ID="lblUsersRoles" runat="server" Text="Users Roles" />
+<uc:AzureSubscriptionAccessControl ID="azureSubscriptionAccessControl" runat="server" />
+<tr:CollapsiblePanel ID="colTransitionToAzurePlanPending" runat="server" />
+<asp:Panel ID="panelTransitionToAzurePlanPending" runat="server" />
+<div id="divTransitionToAzurePlanPending" runat="server"></div>
+<tr:SimpleButton ID="btCancelTransitionToAzurePlanPending" runat="server" OnClick="btCancelTransitionToAzurePlanPending_OnClick" />
+<tr:CollapsiblePanel ID="colAzureDomainService" runat="server" />
+<asp:Panel ID="panelAzureDomainService" runat="server" />
+<uc:AzureDomainService ID="AzureDomainServiceControl" runat="server" OnShowResultMessage="AzureDomainServiceControl_OnShowResultMessage" />
+<asp:UpdatePanel ID="UpdatePanel1" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<tr:Office365Profile ID="profileControl" runat="server" />
+<tr:CollapsiblePanel ID="colNotificationSettings" runat="server" />
+<asp:Panel ID="panelNotificationSettings" runat="server" />
+<div id="NotificationSettignsTable" runat="server"></div>
+<tr:SimpleCheckBox ID="cbExcludeFromServerAdminReport" runat="server" />
+<tr:SimpleCheckBox ID="cbEnableMissingNotification" runat="server" />
+<tr:SimpleCheckBox ID="chEnableSendingConsumedReport" runat="server" />
+<tr:SimpleCheckBox ID="chDisableBudgetNotifications" runat="server" />
+<asp:Label ID="lblAddressesToNotify" runat="server" Text="Addresses To Notify" />
+<asp:TextBox ID="txtAddressesToNotify" runat="server" />
+<asp:RegularExpressionValidator ID="RegExprValidator" runat="server" ControlToValidate="txtAddressesToNotify" ValidationExpression=".*" />
+<asp:Label ID="lblEmailValidMsg" runat="server" Text="Email Valid Msg" />
+<tr:CollapsiblePanel ID="colOtherSettings" runat="server" />
+<asp:Panel ID="panelOtherSettings" runat="server" />
+<tr:SimpleCheckBox ID="cbNotDisableExchangeOnline" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" runat="server" OnSaveClick="btnSave_Click" OnSaveExitClick="btnSaveExit_Click" />
