@@ -11,6 +11,10 @@ namespace TalleRex.Portal.StorageSpaces
     using TalleRex.WebPortal.Models.Filters.StorageSpaces;
 
     using TalleRex.EnterpriseServer.Base.HostedSolution;
+    // The listed websites are the served StorageSpaces model (HostedSolution's copy of the statuses is another).
+    using SpaceMigrationWebsite = TalleRex.EnterpriseServer.Base.StorageSpaces.SpaceMigrationWebsite;
+    using WebsiteMigrationStorageStatus = TalleRex.EnterpriseServer.Base.StorageSpaces.WebsiteMigrationStorageStatus;
+    using WebsiteMigrationServiceStatus = TalleRex.EnterpriseServer.Base.StorageSpaces.WebsiteMigrationServiceStatus;
 
     public class StorageMigrationWebsites : TalleRexModuleBase
     {
@@ -147,9 +151,9 @@ namespace TalleRex.Portal.StorageSpaces
                     new DataTableHelper().AddText(string.IsNullOrEmpty(item.LogsPath) ? "Default" : item.LogsPath).Build(),
                     new DataTableHelper().AddText(string.IsNullOrEmpty(item.DataPath) ? "Default" : item.DataPath).Build(),
 
-                    new DataTableHelper().AddText((item.StorageStatus == WebsiteMigrationStorageStatus.NotOnStorage ?
+                    new DataTableHelper().AddText((item.StorageStatus == WebsiteMigrationStorageStatus.DifferentStorageSpace ?
                         "On Other Storage Space" :
-                        "On Destination Storage Space") + " / " + (item.ServiceStatus == WebsiteMigrationServiceStatus.NotOnService ?
+                        "On Destination Storage Space") + " / " + (item.ServiceStatus == WebsiteMigrationServiceStatus.DifferentService ?
                         "On Other Service" : "On Destination Service")).Build(),
                 }.Where(o => o != null).ToList();
                 return row;
