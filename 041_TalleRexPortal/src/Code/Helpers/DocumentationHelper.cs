@@ -22,7 +22,9 @@ namespace TalleRex.Portal.Code.Helpers
         {
             DocumentationNotes,
             DocumentationPasswords,
-            DocumentationCertificates
+            DocumentationCertificates,
+            // ConfirmationPage links an approved Document here; no module of this portal serves it (GetModuleId falls back to passwords).
+            FileView = 3
         }
         /// <summary>
         /// Throws InvalidOperationException if no module with that definition id is configured.

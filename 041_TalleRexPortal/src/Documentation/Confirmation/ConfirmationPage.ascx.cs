@@ -62,7 +62,7 @@ namespace TalleRex.Portal.Documentation.Confirmation
                         return;
                     }
                     var model = ES.Services.AccessItems.GetInfoForConfirmation(AccessItemId, RequestAccessUserId,
-                                                                                PanelSecurity.LoggedUserId, LinkedItemType);
+                                                                                LinkedItemType);
                     titlePage.Text = string.Format("Confirm access from {0} for {1}",
                                                    model.AccessRequestUser,
                                                    LinkedItemType);
@@ -82,7 +82,7 @@ namespace TalleRex.Portal.Documentation.Confirmation
                     foreach (var confirmModelTag in model.Tags)
                     {
                         if (confirmModelTag.Label !=
-                            TagTypeLabels.NotSetted)
+                            TagType.NotSet)
                             lblTags.Text += GetHtmlLabelTag(confirmModelTag.Label,
                                                             confirmModelTag.Value);
                     }
@@ -212,7 +212,7 @@ namespace TalleRex.Portal.Documentation.Confirmation
             {
                 var nextUrl = string.Empty;
 
-                if (LinkedItemType == LinkedItemType.Photo)
+                if (LinkedItemType == LinkedItemType.Gallery)
                 {
                     var requestUser = ES.Services.Users.GetUserById(requestUserIdValue);
                     var ownerUser = ES.Services.Users.GetUserById(requestUser.OwnerId);
@@ -221,7 +221,7 @@ namespace TalleRex.Portal.Documentation.Confirmation
                 }
                 else
                 {
-                    nextUrl = DocumentationHelper.GetLinkedItemView((LinkedItemType == LinkedItemType.File) ? DocumentationHelper.Page.FileView : DocumentationHelper.Page.NotesView,
+                    nextUrl = DocumentationHelper.GetLinkedItemView((LinkedItemType == LinkedItemType.Document) ? DocumentationHelper.Page.FileView : DocumentationHelper.Page.DocumentationNotes,
                                                                         TagType, TagTypeId,
                                                                         itemIdValue, PanelSecurity.SelectedUserId);
                 }
@@ -229,15 +229,15 @@ namespace TalleRex.Portal.Documentation.Confirmation
                 itemPath = AccessItemsHelper.CreateFullUrl(System.Web.HttpContext.Current.Request.Url, nextUrl);
             }
             var selectedHoursId = Convert.ToInt32(ddlAvailableHours.SelectedValue.Trim());
-            if (LinkedItemType == LinkedItemType.Photo)
+            if (LinkedItemType == LinkedItemType.Gallery)
             {
-                ES.Services.AccessItems.ConfirmRequest(itemIdValue, PanelSecurity.LoggedUserId,
+                ES.Services.AccessItems.ConfirmRequest(itemIdValue,
                     requestUserIdValue,
                     confirmAccessRequestItem, LinkedItemType,
                     txtComment.Text, itemPath, DateTime.UtcNow, DateTime.UtcNow, selectedHoursId, false);
                 return;
             }
-            ES.Services.AccessItems.ConfirmRequest(itemIdValue, PanelSecurity.LoggedUserId,
+            ES.Services.AccessItems.ConfirmRequest(itemIdValue,
                 requestUserIdValue,
                 confirmAccessRequestItem, LinkedItemType,
                 txtComment.Text, itemPath, DateTime.UtcNow, DateTime.UtcNow, selectedHoursId, true);
