@@ -594,7 +594,8 @@ namespace TalleRex.Providers.HostedSolution
         /// <summary>
         /// High severity audit
         /// </summary>
-        High
+        High,
+        Off = 4, // audit switched off (ExchangeTransportRuleEdit names it)
     }
 
     /// <summary>

@@ -15,6 +15,10 @@ using System.Web.UI.WebControls.WebParts;
 
 namespace TalleRex.Portal.ExchangeServer
 {
+    // The shared AccountsList/TransportRuleManageProperties controls hold the TalleRex.Providers.HostedSolution models;
+    // the screen works on those and converts the proxy's Base copies (ProviderModelConvert) where it calls the proxy.
+    using TalleRex.Providers.HostedSolution;
+    using ExchangeAccountType = TalleRex.Providers.Base.HostedSolution.ExchangeAccountType;
     public class ExchangeTransportRuleEdit : TalleRexModuleBase
     {
         #region Controls
@@ -493,7 +497,7 @@ namespace TalleRex.Portal.ExchangeServer
                 {
                     // The final argument is false here, while the duplicate-name check passes true
                     // with a rule name instead of an id.
-                    transportRule = ES.Services.ExchangeServer.GetTransportRule(PanelRequest.ItemID, this.TransportRuleId.ToString(), false);
+                    transportRule = ProviderModelConvert.To<ExchangeTransportRule>(ES.Services.ExchangeServer.GetTransportRule(PanelRequest.ItemID, this.TransportRuleId.ToString(), false));
                     locTitle.Text = String.Format(GetLocalizedString("locTitleEdit.Text"), transportRule.Name);
                 }
                 else
@@ -872,7 +876,7 @@ namespace TalleRex.Portal.ExchangeServer
 
 
                 //# no same name
-                ExchangeTransportRule serverTransport = ES.Services.ExchangeServer.GetTransportRule(PanelRequest.ItemID, transportRuleName.ToString(), true);
+                ExchangeTransportRule serverTransport = ProviderModelConvert.To<ExchangeTransportRule>(ES.Services.ExchangeServer.GetTransportRule(PanelRequest.ItemID, transportRuleName.ToString(), true));
                 if (serverTransport != null)
                 {
                     if (IsEditMode == false)
@@ -986,7 +990,7 @@ namespace TalleRex.Portal.ExchangeServer
                 transportRule.ActionHtmlDisclaimerText = string.IsNullOrWhiteSpace(this.tbActionHtmlDisclaimerText.Text) ? string.Empty : tbActionHtmlDisclaimerText.Text.Trim();
                 transportRule.ActionNotifySender = !string.IsNullOrWhiteSpace(this.ddlActionNotifySender.SelectedValue) ? (ExchangeTransportRuleNotifySenderEnum?)Enum.Parse(typeof(ExchangeTransportRuleNotifySenderEnum), this.ddlActionNotifySender.SelectedValue) : null;
 
-                List<ExchangeAccount> listForAccountGenerateIncidentReport = acActionGenerateIncidentReport.GetAccounts(true);
+                List<ExchangeAccount> listForAccountGenerateIncidentReport = ProviderModelConvert.To<List<ExchangeAccount>>(acActionGenerateIncidentReport.GetAccounts(true));
                 // A null or empty selection clears the incident report recipient; more than one
                 // selected account keeps only the first.
                 transportRule.ActionGenerateIncidentReport = listForAccountGenerateIncidentReport != null && listForAccountGenerateIncidentReport.Count > 0 ? listForAccountGenerateIncidentReport.First() : null;
@@ -1162,7 +1166,7 @@ namespace TalleRex.Portal.ExchangeServer
                     // The title is refreshed before the update call so that a renamed rule shows
                     // its new name even if the update fails.
                     locTitle.Text = String.Format(GetLocalizedString("locTitleEdit.Text"), transportRule.Name);
-                    if (ES.Services.ExchangeServer.UpdateTransportRule(PanelRequest.ItemID, transportRule) == false)
+                    if (ES.Services.ExchangeServer.UpdateTransportRule(PanelRequest.ItemID, ProviderModelConvert.To<TalleRex.Providers.Base.HostedSolution.ExchangeTransportRule>(transportRule)) == false)
                     {
                         OnMessage(MessageBoxType.Error, "EXCHANGE_UPDATE_TRANSPORT_RULE", null);
                         return false;
@@ -1173,7 +1177,7 @@ namespace TalleRex.Portal.ExchangeServer
                     // Create returns the new id as a string. A blank result is a failure, and the
                     // value -2621 is a result code shown through ShowResultMessage instead of an
                     // id.
-                    string transportRuleId = ES.Services.ExchangeServer.CreateTransportRule(PanelRequest.ItemID, transportRule);
+                    string transportRuleId = ES.Services.ExchangeServer.CreateTransportRule(PanelRequest.ItemID, ProviderModelConvert.To<TalleRex.Providers.Base.HostedSolution.ExchangeTransportRule>(transportRule));
 
                     if (string.IsNullOrWhiteSpace(transportRuleId))
                     {
@@ -1222,7 +1226,7 @@ namespace TalleRex.Portal.ExchangeServer
                 typesQuery.Add(ExchangeAccountType.Equipment);
                 typesQuery.Add(ExchangeAccountType.User);
                 // Empty filter arguments request all accounts of these types.
-                ExchangeAccount[] lstAccount = ES.Services.ExchangeServer.SearchAccountsByTypes(PanelRequest.ItemID, typesQuery.ToArray(), string.Empty, string.Empty, string.Empty);
+                ExchangeAccount[] lstAccount = ProviderModelConvert.To<ExchangeAccount[]>(ES.Services.ExchangeServer.SearchAccountsByTypes(PanelRequest.ItemID, typesQuery.ToArray(), string.Empty, string.Empty, string.Empty));
                 cahcheAccounts.AddRange(lstAccount);
             }
             catch (Exception ex)
@@ -1263,7 +1267,7 @@ namespace TalleRex.Portal.ExchangeServer
             this.acListActionBlindCopyTo.CacheItems = cahcheAccounts;
             this.acListActionAddToRecipients.CacheItems = cahcheAccounts;
             this.acListActionCopyTo.CacheItems = cahcheAccounts;
-            this.acActionGenerateIncidentReport.CacheItems = cahcheAccounts;
+            this.acActionGenerateIncidentReport.CacheItems = ProviderModelConvert.To<List<TalleRex.Providers.Base.HostedSolution.ExchangeAccount>>(cahcheAccounts);
         }
 
         /// <summary>
