@@ -6,6 +6,7 @@
 <%@ Register TagPrefix="uc" TagName="TransportRuleManageProperties" Src="~/DesktopModules/ExchangeServer/UserControls/TransportRuleManageProperties.ascx" %>
 <%@ Register TagPrefix="uc" TagName="TransportRuleSensitiveInfo" Src="~/DesktopModules/ExchangeServer/UserControls/TransportRuleSensitiveInfo.ascx" %>
 <%@ Register TagPrefix="uc" TagName="AccountListSelectorField" Src="~/DesktopModules/ExchangeServer/UserControls/AccountListSelectorField.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <uc:JQueryLockScreenMessage ID="lockScreenMessage" runat="server" />
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <div id="divTitle" runat="server"></div>
@@ -24,9 +25,11 @@
 <tr:CollapsiblePanel ID="secConditions" runat="server" />
 <asp:Panel ID="pnlConditions" runat="server" />
 <asp:Label ID="lblApplyIfSenderIsThisPerson" runat="server" Text="Apply If Sender Is This Person" />
+<tr:AccountsList ID="acListApplyIfSenderIsThisPerson" runat="server" />
 <asp:Label ID="lblApplyIfFromScope" runat="server" Text="Apply If From Scope" />
 <tr:BootstrapDropDownList ID="ddlApplyIfFromScope" runat="server" />
 <asp:Label ID="lblApplyIfSenderIsAMemberOfThisGroup" runat="server" Text="Apply If Sender Is AMember Of This Group" />
+<tr:AccountsList ID="acListApplyIfIsAMemberOfThisGroup" runat="server" />
 <asp:Label ID="lblApplyIfSenderAddressIncludeWords" runat="server" Text="Apply If Sender Address Include Words" />
 <asp:TextBox ID="tbApplyIfSenderAddressIncludeWords" runat="server" />
 <asp:Label ID="lblApplyIfSenderAddressMatchesPatterns" runat="server" Text="Apply If Sender Address Matches Patterns" />
@@ -42,9 +45,11 @@
 <asp:Label ID="lblApplyIfSenderDomainIs" runat="server" Text="Apply If Sender Domain Is" />
 <asp:TextBox ID="tbApplyIfSenderDomainIs" runat="server" />
 <asp:Label ID="lblApplyIfSentTo" runat="server" Text="Apply If Sent To" />
+<tr:AccountsList ID="acListApplyIfSentTo" runat="server" />
 <asp:Label ID="lblApplyIfSentToScope" runat="server" Text="Apply If Sent To Scope" />
 <tr:BootstrapDropDownList ID="ddlApplyIfSentToScope" runat="server" />
 <asp:Label ID="lblApplyIfSentToMemberOf" runat="server" Text="Apply If Sent To Member Of" />
+<tr:AccountsList ID="acListApplyIfSentToMemberOf" runat="server" />
 <asp:Label ID="lblApplyIfRecipientAddressContainsWords" runat="server" Text="Apply If Recipient Address Contains Words" />
 <asp:TextBox ID="tbApplyIfRecipientAddressContainsWords" runat="server" />
 <asp:Label ID="lblApplyIfRecipientAddressMatchesPatterns" runat="server" Text="Apply If Recipient Address Matches Patterns" />
@@ -93,11 +98,17 @@
 <asp:Label ID="lblApplyIfMessageContainsDataClassifications" runat="server" Text="Apply If Message Contains Data Classifications" />
 <uc:TransportRuleSensitiveInfo ID="mrpApplyIfMessageContainsDataClassifications" runat="server" />
 <asp:Label ID="lblApplyIfAnyOfToHeader" runat="server" Text="Apply If Any Of To Header" />
+<tr:AccountsList ID="acApplyIfAnyOfToHeader" runat="server" />
 <asp:Label ID="lblApplyIfAnyOfToHeaderMemberOf" runat="server" Text="Apply If Any Of To Header Member Of" />
+<tr:AccountsList ID="acApplyIfAnyOfToHeaderMemberOf" runat="server" />
 <asp:Label ID="lblApplyIfAnyOfCcHeader" runat="server" Text="Apply If Any Of Cc Header" />
+<tr:AccountsList ID="acApplyIfAnyOfCcHeader" runat="server" />
 <asp:Label ID="lblApplyIfAnyOfCcHeaderMemberOf" runat="server" Text="Apply If Any Of Cc Header Member Of" />
+<tr:AccountsList ID="acApplyIfAnyOfCcHeaderMemberOf" runat="server" />
 <asp:Label ID="lblApplyIfAnyOfToCcHeader" runat="server" Text="Apply If Any Of To Cc Header" />
+<tr:AccountsList ID="acApplyIfAnyOfToCcHeader" runat="server" />
 <asp:Label ID="lblApplyIfAnyOfToCcHeaderMemberOf" runat="server" Text="Apply If Any Of To Cc Header Member Of" />
+<tr:AccountsList ID="acApplyIfAnyOfToCcHeaderMemberOf" runat="server" />
 <asp:Label ID="lblApplyIfMessageSizeOver" runat="server" Text="Apply If Message Size Over" />
 <asp:TextBox ID="tbApplyIfMessageSizeOver" runat="server" />
 <asp:RegularExpressionValidator ID="revApplyIfMessageSizeOver" runat="server" ControlToValidate="tbApplyIfMessageSizeOver" ValidationExpression=".*" />
@@ -107,11 +118,14 @@
 <tr:BootstrapDropDownList ID="ddlApplyIfSenderManagementRelationship" runat="server" />
 <asp:Label ID="lblApplyIfBetweenMemberOf" runat="server" Text="Apply If Between Member Of" />
 <asp:Label ID="lblApplyIfBetweenMemberOf1" runat="server" Text="Apply If Between Member Of1" />
+<tr:AccountsList ID="acListApplyIfBetweenMemberOf1" runat="server" />
 <asp:Label ID="lblApplyIfBetweenMemberOf2" runat="server" Text="Apply If Between Member Of2" />
+<tr:AccountsList ID="acListApplyIfBetweenMemberOf2" runat="server" />
 <asp:Label ID="lblApplyIfManagerForEvaluatedUserBlock" runat="server" Text="Apply If Manager For Evaluated User Block" />
 <asp:Label ID="lblApplyIfManagerForEvaluatedUser" runat="server" Text="Apply If Manager For Evaluated User" />
 <tr:BootstrapDropDownList ID="ddlApplyIfManagerForEvaluatedUser" runat="server" />
 <asp:Label ID="lblApplyIfManagerAddresses" runat="server" Text="Apply If Manager Addresses" />
+<tr:AccountsList ID="acListApplyIfManagerAddresses" runat="server" />
 <asp:Label ID="lblApplyIfADComparison" runat="server" Text="Apply If ADComparison" />
 <asp:Label ID="lblApplyIfADComparisonAttribute" runat="server" Text="Apply If ADComparison Attribute" />
 <tr:BootstrapDropDownList ID="ddlApplyIfADComparisonAttribute" runat="server" />
@@ -144,9 +158,11 @@
 <tr:CollapsiblePanel ID="secActions" runat="server" />
 <asp:Panel ID="pnlActions" runat="server" />
 <asp:Label ID="lblActionModerateMessageByUser" runat="server" Text="Action Moderate Message By User" />
+<tr:AccountsList ID="acListActionModerateMessageByUser" runat="server" />
 <asp:Label ID="lblActionModerateMessageByManager" runat="server" Text="Action Moderate Message By Manager" />
 <asp:CheckBox ID="cbActionModerateMessageByManager" runat="server" />
 <asp:Label ID="lblActionRedirectMessageTo" runat="server" Text="Action Redirect Message To" />
+<tr:AccountsList ID="acListActionRedirectMessageTo" runat="server" />
 <asp:Label ID="lblActionRejectMessageReasonText" runat="server" Text="Action Reject Message Reason Text" />
 <asp:TextBox ID="tbActionRejectMessageReasonText" runat="server" />
 <asp:Label ID="lblActionRejectMessageEnhancedStatusCode" runat="server" Text="Action Reject Message Enhanced Status Code" />
@@ -154,8 +170,11 @@
 <asp:Label ID="lblActionDeleteMessage" runat="server" Text="Action Delete Message" />
 <asp:CheckBox ID="cbActionDeleteMessage" runat="server" />
 <asp:Label ID="lblActionBlindCopyTo" runat="server" Text="Action Blind Copy To" />
+<tr:AccountsList ID="acListActionBlindCopyTo" runat="server" />
 <asp:Label ID="lblActionAddToRecipients" runat="server" Text="Action Add To Recipients" />
+<tr:AccountsList ID="acListActionAddToRecipients" runat="server" />
 <asp:Label ID="lblActionCopyTo" runat="server" Text="Action Copy To" />
+<tr:AccountsList ID="acListActionCopyTo" runat="server" />
 <asp:Label ID="lblActionAddManagerAsRecipientType" runat="server" Text="Action Add Manager As Recipient Type" />
 <tr:BootstrapDropDownList ID="ddlActionAddManagerAsRecipientType" runat="server" />
 <asp:Label ID="lblActionRemoveHeader" runat="server" Text="Action Remove Header" />
@@ -207,9 +226,11 @@
 <tr:CollapsiblePanel ID="secExceptConditions" runat="server" />
 <asp:Panel ID="pnlExceptConditions" runat="server" />
 <asp:Label ID="lblExceptIfSenderIsThisPerson" runat="server" Text="Except If Sender Is This Person" />
+<tr:AccountsList ID="acListExceptIfSenderIsThisPerson" runat="server" />
 <asp:Label ID="lblExceptIfFromScope" runat="server" Text="Except If From Scope" />
 <tr:BootstrapDropDownList ID="ddlExceptIfFromScope" runat="server" />
 <asp:Label ID="lblExceptIfSenderIsAMemberOfThisGroup" runat="server" Text="Except If Sender Is AMember Of This Group" />
+<tr:AccountsList ID="acListExceptIfIsAMemberOfThisGroup" runat="server" />
 <asp:Label ID="lblExceptIfSenderAddressIncludeWords" runat="server" Text="Except If Sender Address Include Words" />
 <asp:TextBox ID="tbExceptIfSenderAddressIncludeWords" runat="server" />
 <asp:Label ID="lblExceptIfSenderAddressMatchesPatterns" runat="server" Text="Except If Sender Address Matches Patterns" />
@@ -225,9 +246,11 @@
 <asp:Label ID="lblExceptIfSenderDomainIs" runat="server" Text="Except If Sender Domain Is" />
 <asp:TextBox ID="tbExceptIfSenderDomainIs" runat="server" />
 <asp:Label ID="lblExceptIfSentTo" runat="server" Text="Except If Sent To" />
+<tr:AccountsList ID="acListExceptIfSentTo" runat="server" />
 <asp:Label ID="lblExceptIfSentToScope" runat="server" Text="Except If Sent To Scope" />
 <tr:BootstrapDropDownList ID="ddlExceptIfSentToScope" runat="server" />
 <asp:Label ID="lblExceptIfSentToMemberOf" runat="server" Text="Except If Sent To Member Of" />
+<tr:AccountsList ID="acListExceptIfSentToMemberOf" runat="server" />
 <asp:Label ID="lblExceptIfRecipientAddressContainsWords" runat="server" Text="Except If Recipient Address Contains Words" />
 <asp:TextBox ID="tbExceptIfRecipientAddressContainsWords" runat="server" />
 <asp:Label ID="lblExceptIfRecipientAddressMatchesPatterns" runat="server" Text="Except If Recipient Address Matches Patterns" />
@@ -276,11 +299,17 @@
 <asp:Label ID="lblExceptIfMessageContainsDataClassifications" runat="server" Text="Except If Message Contains Data Classifications" />
 <uc:TransportRuleSensitiveInfo ID="mrpExceptIfMessageContainsDataClassifications" runat="server" />
 <asp:Label ID="lblExceptIfAnyOfToHeader" runat="server" Text="Except If Any Of To Header" />
+<tr:AccountsList ID="acExceptIfAnyOfToHeader" runat="server" />
 <asp:Label ID="lblExceptIfAnyOfToHeaderMemberOf" runat="server" Text="Except If Any Of To Header Member Of" />
+<tr:AccountsList ID="acExceptIfAnyOfToHeaderMemberOf" runat="server" />
 <asp:Label ID="lblExceptIfAnyOfCcHeader" runat="server" Text="Except If Any Of Cc Header" />
+<tr:AccountsList ID="acExceptIfAnyOfCcHeader" runat="server" />
 <asp:Label ID="lblExceptIfAnyOfCcHeaderMemberOf" runat="server" Text="Except If Any Of Cc Header Member Of" />
+<tr:AccountsList ID="acExceptIfAnyOfCcHeaderMemberOf" runat="server" />
 <asp:Label ID="lblExceptIfAnyOfToCcHeader" runat="server" Text="Except If Any Of To Cc Header" />
+<tr:AccountsList ID="acExceptIfAnyOfToCcHeader" runat="server" />
 <asp:Label ID="lblExceptIfAnyOfToCcHeaderMemberOf" runat="server" Text="Except If Any Of To Cc Header Member Of" />
+<tr:AccountsList ID="acExceptIfAnyOfToCcHeaderMemberOf" runat="server" />
 <asp:Label ID="lblExceptIfMessageSizeOver" runat="server" Text="Except If Message Size Over" />
 <asp:TextBox ID="tbExceptIfMessageSizeOver" runat="server" />
 <asp:RegularExpressionValidator ID="revExceptIfMessageSizeOver" runat="server" ControlToValidate="tbExceptIfMessageSizeOver" ValidationExpression=".*" />
@@ -290,11 +319,14 @@
 <tr:BootstrapDropDownList ID="ddlExceptIfSenderManagementRelationship" runat="server" />
 <asp:Label ID="lblExceptIfBetweenMemberOf" runat="server" Text="Except If Between Member Of" />
 <asp:Label ID="lblExceptIfBetweenMemberOf1" runat="server" Text="Except If Between Member Of1" />
+<tr:AccountsList ID="acListExceptIfBetweenMemberOf1" runat="server" />
 <asp:Label ID="lblExceptIfBetweenMemberOf2" runat="server" Text="Except If Between Member Of2" />
+<tr:AccountsList ID="acListExceptIfBetweenMemberOf2" runat="server" />
 <asp:Label ID="lblExceptIfManagerForEvaluatedUserBlock" runat="server" Text="Except If Manager For Evaluated User Block" />
 <asp:Label ID="lblExceptIfManagerForEvaluatedUser" runat="server" Text="Except If Manager For Evaluated User" />
 <tr:BootstrapDropDownList ID="ddlExceptIfManagerForEvaluatedUser" runat="server" />
 <asp:Label ID="lblExceptIfManagerAddresses" runat="server" Text="Except If Manager Addresses" />
+<tr:AccountsList ID="acListExceptIfManagerAddresses" runat="server" />
 <asp:Label ID="lblExceptIfADComparison" runat="server" Text="Except If ADComparison" />
 <asp:Label ID="lblExceptIfADComparisonAttribute" runat="server" Text="Except If ADComparison Attribute" />
 <tr:BootstrapDropDownList ID="ddlExceptIfADComparisonAttribute" runat="server" />

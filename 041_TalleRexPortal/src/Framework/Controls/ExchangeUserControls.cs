@@ -179,9 +179,12 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
             var selected = ((CheckBox)row.FindControl("chkSelect")).Checked;
             if (state == SelectedState.Selected && !selected || state == SelectedState.Unselected && selected)
                 return null;
-            var name = (string)Grid.DataKeys[row.RowIndex].Value;
+            // Under Mono the grid's data keys do not come back on a postback: then the row's e-mail address finds the account.
+            var name = row.RowIndex < Grid.DataKeys.Count ? (string)Grid.DataKeys[row.RowIndex].Value : null;
+            var email = System.Web.HttpUtility.HtmlDecode(row.Cells[2].Text);
             return (CacheItems ?? new List<ExchangeAccount>()).Concat(OriginalItems ?? new ExchangeAccount[0])
-                .FirstOrDefault(a => string.Equals(a.AccountName, name, StringComparison.OrdinalIgnoreCase))
+                .FirstOrDefault(a => name != null ? string.Equals(a.AccountName, name, StringComparison.OrdinalIgnoreCase)
+                    : string.Equals(a.PrimaryEmailAddress, email, StringComparison.OrdinalIgnoreCase))
                 ?? new ExchangeAccount { AccountName = name, DisplayName = row.Cells[1].Text, PrimaryEmailAddress = row.Cells[2].Text };
         }
 
