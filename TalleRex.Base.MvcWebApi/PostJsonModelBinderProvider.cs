@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.ApplicationModels;
 using Microsoft.AspNetCore.Mvc.ModelBinding;
 using Microsoft.AspNetCore.Mvc.ModelBinding.Metadata;
 using Microsoft.Extensions.DependencyInjection;
@@ -18,19 +19,38 @@ namespace TalleRex.Base.MvcWebApi
     /// Binds the plain parameters of an action from a JSON request body, the way the REST proxies
     /// post them: an action with one such parameter takes the whole body (or the body's only
     /// property when it is named like the parameter); an action with several takes each from the
-    /// body's property of the same name (any case). Requests without a JSON body bind as usual.
+    /// body's property of the same name (any case). Requests without a JSON body, and parameters the
+    /// body does not hold, bind as usual (from the query).
     /// </summary>
-    public class PostJsonModelBinderProvider : IModelBinderProvider
+    public class PostJsonModelBinderProvider : IModelBinderProvider, IParameterModelConvention
     {
+        /// <summary>
+        /// The source of the parameters this provider binds. It is greedy, as the body is: the API
+        /// explorer describes such a parameter whole instead of walking its model's properties.
+        /// </summary>
+        public static readonly BindingSource Source = new BindingSource("PostJson", "PostJson", isGreedy: true, isFromRequest: true);
+
         public static void Register(MvcOptions options)
         {
-            options.ModelBinderProviders.Insert(0, new PostJsonModelBinderProvider());
+            var provider = new PostJsonModelBinderProvider();
+            options.ModelBinderProviders.Insert(0, provider);
+            options.Conventions.Add(provider);
+        }
+
+        /// <summary>
+        /// Gives <see cref="Source"/> to each action parameter that has no source of its own.
+        /// </summary>
+        public void Apply(ParameterModel parameter)
+        {
+            if (parameter.BindingInfo?.BindingSource != null || !IsJsonBindable(parameter.ParameterType))
+                return;
+            parameter.BindingInfo ??= new BindingInfo();
+            parameter.BindingInfo.BindingSource = Source;
         }
 
         public IModelBinder GetBinder(ModelBinderProviderContext context)
         {
-            if (context.Metadata.MetadataKind != ModelMetadataKind.Parameter || context.BindingInfo?.BindingSource != null
-                || !IsJsonBindable(context.Metadata.ModelType))
+            if (context.Metadata.MetadataKind != ModelMetadataKind.Parameter || context.BindingInfo?.BindingSource != Source)
                 return null;
 
             // The usual binder for the parameter; the explicit source keeps this provider out of it.
@@ -79,7 +99,10 @@ namespace TalleRex.Base.MvcWebApi
             }
             var token = Select(body, bindingContext);
             if (token == null)
+            {
+                await fallback.BindModelAsync(bindingContext);
                 return;
+            }
 
             var settings = httpContext.RequestServices?.GetService<IOptions<MvcNewtonsoftJsonOptions>>()?.Value.SerializerSettings
                            ?? new JsonSerializerSettings();
@@ -105,7 +128,7 @@ namespace TalleRex.Base.MvcWebApi
 
             var name = bindingContext.FieldName;
             var bodyParameters = bindingContext.ActionContext.ActionDescriptor.Parameters
-                .Count(p => p.BindingInfo?.BindingSource == null && PostJsonModelBinderProvider.IsJsonBindable(p.ParameterType));
+                .Count(p => p.BindingInfo?.BindingSource == PostJsonModelBinderProvider.Source);
             var property = (body as JObject)?.Properties().FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase));
 
             if (bodyParameters > 1)

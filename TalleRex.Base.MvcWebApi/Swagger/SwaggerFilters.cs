@@ -41,9 +41,7 @@ namespace TalleRex.Base.MvcWebApi.Swagger
                 return;
 
             var bodyParameters = context.ApiDescription.ParameterDescriptions
-                .Where(p => p.ParameterDescriptor != null && p.ParameterDescriptor.BindingInfo?.BindingSource == null
-                            && (p.Source == BindingSource.Query || p.Source == BindingSource.ModelBinding)
-                            && PostJsonModelBinderProvider.IsJsonBindable(p.ParameterDescriptor.ParameterType))
+                .Where(p => p.ParameterDescriptor != null && p.Source == PostJsonModelBinderProvider.Source)
                 .GroupBy(p => p.ParameterDescriptor.Name)
                 .Select(g => g.First().ParameterDescriptor)
                 .ToList();

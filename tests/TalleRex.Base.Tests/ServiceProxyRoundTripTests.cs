@@ -175,6 +175,15 @@ namespace TalleRex.Base.Tests
         }
 
         [Fact]
+        public async Task AParameterTheBodyDoesNotHoldBindsFromTheQuery()
+        {
+            using var client = new HttpClient();
+            var response = await client.PostAsync(baseUrl + "/esSample/Join?text=ab", new StringContent("{\"count\":2}", Encoding.UTF8, "application/json"));
+
+            Assert.Equal("abab", await response.Content.ReadAsStringAsync());
+        }
+
+        [Fact]
         public void CredentialsAndProviderSettingsTravelWithTheCall()
         {
             Assert.Equal(@"admin|Windows Server|C:\Hosting|7", NewProxy().WhoAmI().Data);

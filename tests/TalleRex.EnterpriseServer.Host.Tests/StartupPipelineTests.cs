@@ -53,6 +53,8 @@ namespace TalleRex.EnterpriseServer.Host.Tests
             var automation = JObject.Parse(await client.GetStringAsync("/swagger/automation/swagger.json"));
             var v2Paths = ((JObject)v2["paths"]).Properties().Select(p => p.Name).ToList();
             Assert.Contains("/esUsers/GetUserByUsername", v2Paths);
+            // A model whose policies point back at it (TeamsUserPlan) is described as one body, not walked.
+            Assert.Equal("body", (string)v2["paths"]["/esMicrosoftOnlineServices/AddTeamsUserPlan"]["post"]["parameters"][0]["in"]);
             // Each endpoint belongs to exactly one of the two documents.
             Assert.Empty(((JObject)automation["paths"]).Properties().Select(p => p.Name).Intersect(v2Paths));
         }
@@ -106,6 +108,14 @@ namespace TalleRex.EnterpriseServer.Host.Tests
             var signedIn = await client.SendAsync(Call("ann:secret"));
             Assert.Equal(HttpStatusCode.InternalServerError, signedIn.StatusCode);
             Assert.Contains("connection to SQL Server", await signedIn.Content.ReadAsStringAsync());
+
+            // The Microsoft 365 controller is served: 015's controller behind it reads the configured database as it is made.
+            var microsoft365 = Call("ann:secret");
+            microsoft365.RequestUri = new Uri("/esMicrosoftOnlineServices/HasMicrosoftOnlineService", UriKind.Relative);
+            microsoft365.Content = Json("{\"orgItemId\":5}");
+            var reached = await Assert.ThrowsAnyAsync<Exception>(() => client.SendAsync(microsoft365));
+            Assert.Contains("connection to SQL Server", reached.Message);
+            Assert.Contains("MicrosoftOnlineServices.MicrosoftOnlineServicesController..ctor", reached.StackTrace);
 
             var mcp = new HttpRequestMessage(HttpMethod.Post, "/mcp") { Content = Json("{\"jsonrpc\":\"2.0\",\"id\":1,\"method\":\"tools/list\"}") };
             mcp.Headers.Authorization = Call("ann:secret").Headers.Authorization;

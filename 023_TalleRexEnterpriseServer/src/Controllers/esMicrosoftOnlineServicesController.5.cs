@@ -108,20 +108,12 @@ namespace TalleRex.EnterpriseServer.Controllers
             return _microsoftOnlineServicesController.GetPartnerBillingProfile(packageId);
         }
 
-        /// <summary>
-        /// UnrestrictedAccess, so any caller reaching the endpoint receives the document bytes
-        /// without a permission check.
-        /// </summary>
         [HttpPost]
-        [UnrestrictedAccess]
+        [UnrestrictedAccess("No sensitive data")]
         public byte[] GetDemoPdfDocument() => _azureSubscriptionsController.GetDemoPdfDocument();
 
-        /// <summary>
-        /// UnrestrictedAccess means no permission attribute guards this call. The account-type
-        /// check and package filter in the body are the only narrowing of the result.
-        /// </summary>
         [HttpPost]
-        [UnrestrictedAccess]
+        [UnrestrictedAccessSecuredByUserId]
         [AiExposed]
         public ServiceInfo[] GetAllMsolServices([UserId] int userId)
         {

@@ -369,25 +369,16 @@ public partial class esMicrosoftOnlineServicesController : ControllerBase
         return _microsoftOnlineServicesController.GetSecurityScoresForWidget(itemId);
     }
 
-    /// <summary>
-    /// UnrestrictedAccess skips the peer-permission check for this action, and the PackageId(false)
-    /// marker still tags packageId for the access layer. Adding AiExposed here makes the quota list
-    /// reachable from the AI surface without a permission.
-    /// </summary>
     [HttpPost]
-    [UnrestrictedAccess]
+    [UnrestrictedAccess("Secured by PackageId attribute and returns only quotas")]
     [AiExposed]
     public QuotaValueInfo[] GetPackageSoftwareQuotas([PackageId(false)] int packageId)
     {
         return _microsoftOnlineServicesController.GetPackageSoftwareQuotas(packageId);
     }
 
-    /// <summary>
-    /// Unlike the action above, packageAddonId carries no parameter marker, so no access attribute
-    /// ties it to an item the caller owns.
-    /// </summary>
     [HttpPost]
-    [UnrestrictedAccess]
+    [Access(PeerPerm.PackageAddons, RoleAccessType.Read)]
     [AiExposed]
     public QuotaValueInfo[] GetPackageAddonSoftwareQuotas(int packageAddonId)
     {
@@ -406,12 +397,8 @@ public partial class esMicrosoftOnlineServicesController : ControllerBase
         return _microsoftOnlineServicesController.GetMicrosoftDefenderIncidentsCount(packageId, orgItemId);
     }
 
-    /// <summary>
-    /// UnrestrictedAccess: any caller may ask this yes/no question for any orgItemId tagged by the
-    /// marker.
-    /// </summary>
     [HttpPost]
-    [UnrestrictedAccess]
+    [UnrestrictedAccessSecuredByOrgItemId]
     [AiExposed]
     public bool HasMicrosoftOnlineService([OrgItemId] int orgItemId)
     {
