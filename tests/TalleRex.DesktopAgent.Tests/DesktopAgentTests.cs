@@ -9,6 +9,8 @@ using TalleRex.Desktop.Agent.Common.Model;
 using TalleRex.Desktop.Agent.Common.Service.Services;
 using TalleRex.Desktop.Agent.Common.Service.Setting;
 using TalleRex.Desktop.Agent.Common.Services;
+using TalleRex.Desktop.Agent.Common.Settings;
+using TalleRex.EnterpriseServer.Base.PasswordFilter;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Commands;
 using Xunit;
@@ -93,6 +95,38 @@ namespace TalleRex.DesktopAgent.Tests
                 Assert.Null(SystemApiService.Inst.GetFromApi(access, "/api/v2/device/GetIp"));
                 Assert.Throws<System.Net.WebException>(() => SystemApiService.Inst.GetFromApi(access, "/api/v2/device/GetIp", true));
             }
+        }
+
+        [Fact]
+        public void PasswordFilterQuestionIsAnsweredByTheEnterpriseServer()
+        {
+            using (var server = new HttpStandIn(r =>
+                r.Path == "/api/v2/authentication/RequestUserToken" ? Tuple.Create(200, TokenJson("jwt-pf"))
+                : r.Path == "/esPasswordFilter/PasswordFilter" && r.Authorization == "Bearer jwt-pf"
+                    ? Tuple.Create(200, r.Body.Contains("\"Password\":\"Long-enough-1\"") ? "true" : "false")
+                : Tuple.Create(404, "")))
+            {
+                SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.BaseUrl, Key = "key-pf" });
+                var manager = new ServiceManager();
+
+                Assert.True(manager.PasswordFilter("anna", "Long-enough-1", "DesktopAgent.7"));
+                Assert.False(manager.PasswordFilter("anna", "short", "DesktopAgent.7"));
+                var asked = JsonConvert.DeserializeObject<PasswordFilterRequestModel>(server.Requests.Last().Body);
+                Assert.Equal("anna", asked.Username);
+                Assert.Equal("DesktopAgent.7", asked.Key);
+            }
+        }
+
+        [Fact]
+        public void CommonSettingsAreReadFromTheDeviceSettingsThatHoldThem()
+        {
+            DeviceSettingsHelper.Set(DeviceSettings.Inst, DeviceSettingKeys.DriveMappingEnabled, true);
+            DeviceSettingsHelper.Set(DeviceSettings.Inst, DeviceSettingKeys.DriveMappingProvider, new[] { "dav.example.com" });
+            var manager = new ServiceManager();
+
+            Assert.Equal("True", manager.GetCommonSettings(CommonSettingKeys.MapDrivesEnabled));
+            Assert.Equal(new[] { "dav.example.com" },
+                JsonConvert.DeserializeObject<string[]>(manager.GetCommonSettings(CommonSettingKeys.DriveMappingProviderWebDavDomains)));
         }
 
         [Fact]

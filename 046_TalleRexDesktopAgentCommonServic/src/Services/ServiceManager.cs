@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -12,6 +13,7 @@ using TalleRex.Desktop.Agent.Common.Service.Services.Intall;
 using TalleRex.Desktop.Agent.Common.Service.Setting;
 using TalleRex.Desktop.Agent.Common.Services;
 using TalleRex.Desktop.Agent.Common.Settings;
+using TalleRex.EnterpriseServer.Base.PasswordFilter;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using AzureAdMigrationStatus = TalleRex.EnterpriseServer.Base.WindowsAgent.AzureAdMigrationStatus;
 
@@ -49,9 +51,13 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
         }
 
         /// <summary>
-        /// The filter DLL's policy question; the agent sets no password rules of its own.
+        /// The filter DLL's policy question, handed on to the enterprise server
+        /// (esPasswordFilter/PasswordFilter), whose answer decides; without server access, or when
+        /// the call fails, the password is refused.
         /// </summary>
-        public bool PasswordFilter(string username, string password, string key) => true;
+        public bool PasswordFilter(string username, string password, string key) =>
+            Singleton<SystemApiService>.Inst.GetFromApi<bool>(Singleton<SystemApiService>.Inst.GetAgentAccessModel(), "/esPasswordFilter/PasswordFilter", false,
+                new PasswordFilterRequestModel { Username = username, Password = password, Key = key });
 
         public string GetLatestVersionOfApplication() => throw NotCalled(nameof(GetLatestVersionOfApplication));
 
@@ -88,8 +94,22 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
                 case CommonSettingKeys.EntraMigrationStatus:
                     return MigrationRegistry.GetStatus(CallerSid) ?? MigrationRegistry.GetGlobalStatus();
             }
-            return Enum.TryParse(key.ToString(), out DeviceSettingKeys deviceKey) ? DeviceSettings.Inst[deviceKey] : null;
+            return DeviceSettingOf.TryGetValue(key, out DeviceSettingKeys deviceKey) || Enum.TryParse(key.ToString(), out deviceKey) ? DeviceSettings.Inst[deviceKey] : null;
         }
+
+        /// <summary>
+        /// The common settings that the user-session programs ask for under another name than the
+        /// device setting that holds them.
+        /// </summary>
+        private static readonly Dictionary<CommonSettingKeys, DeviceSettingKeys> DeviceSettingOf = new Dictionary<CommonSettingKeys, DeviceSettingKeys>
+        {
+            { CommonSettingKeys.MapDrivesEnabled, DeviceSettingKeys.DriveMappingEnabled },
+            { CommonSettingKeys.AutomaticOutlookSignatureEnabled, DeviceSettingKeys.EmailSignatureEnabled },
+            { CommonSettingKeys.AutomaticOutlookSignatureDisableRoaming, DeviceSettingKeys.DisableOutlookRoamingSignature },
+            { CommonSettingKeys.AutomaticOutlookSignaturePrefix, DeviceSettingKeys.EmailSignaturePrefix },
+            { CommonSettingKeys.DriveMappingProviderWebDavDomains, DeviceSettingKeys.DriveMappingProvider },
+            { CommonSettingKeys.ExcludedCloudFoldersProviders, DeviceSettingKeys.DriveMappingProvider },
+        };
 
         public HeartbeatResult Heartbeat(bool isFull, Guid userGuid, string loggedUserName, string userToken) =>
             HeartbeatService.Inst.Heartbeat(isFull, userGuid, loggedUserName, userToken);
