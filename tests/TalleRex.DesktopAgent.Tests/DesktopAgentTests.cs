@@ -130,6 +130,14 @@ namespace TalleRex.DesktopAgent.Tests
         }
 
         [Fact]
+        public void RegistryWriteWithTheDefaultKindTakesTheValuesKind()
+        {
+            WindowsUpdateService.Inst.SetWsusServer(true, "http://wsus.example:8530", null, null);
+
+            Assert.Equal("http://wsus.example:8530", RegistryService.Inst.GetHklmKey(@"SOFTWARE\Policies\Microsoft\Windows\WindowsUpdate", "WUServer"));
+        }
+
+        [Fact]
         public void NoAccessWithoutAStoredApiKey()
         {
             Assert.Null(SystemApiService.Inst.GetApiKey());

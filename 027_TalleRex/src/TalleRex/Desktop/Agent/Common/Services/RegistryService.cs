@@ -45,12 +45,24 @@ namespace TalleRex.Desktop.Agent.Common.Services
         {
             using (var root = Hklm(x64))
             using (var subKey = root.CreateSubKey(path))
-                subKey.SetValue(key, value, kind);
+                SetValue(subKey, key, value, kind);
         }
 
         public void SetHkcuKey(string path, string key, object value, RegistryValueKind kind = RegistryValueKind.Unknown)
         {
             using (var subKey = Registry.CurrentUser.CreateSubKey(path))
+                SetValue(subKey, key, value, kind);
+        }
+
+        /// <summary>
+        /// Unknown stands for the kind the value's type implies, which SetValue without a kind
+        /// picks; Mono's registry refuses Unknown as a kind.
+        /// </summary>
+        private static void SetValue(RegistryKey subKey, string key, object value, RegistryValueKind kind)
+        {
+            if (kind == RegistryValueKind.Unknown)
+                subKey.SetValue(key, value);
+            else
                 subKey.SetValue(key, value, kind);
         }
 
