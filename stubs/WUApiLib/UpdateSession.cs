@@ -1,12 +1,23 @@
-// Stand-in for WUApiLib (the Windows Update Agent COM library), which exists only on Windows.
-// Plain stand-in: a session here sees a machine with no update service — a search finds no
-// updates, the history is empty, and nothing is downloaded or installed.
+// Stand-in for WUApiLib, the interop library of the Windows Update Agent's COM types (Windows only,
+// not served by a registry). It declares the types as an interop library does: UpdateSession,
+// UpdateCollection and AutomaticUpdates are the interfaces of the agent's creatable classes (their
+// CLSIDs as the callers name them), so "new UpdateSession()" and a cast of the object made from the
+// CLSID both reach the agent; the others are the agent's interfaces, called through IDispatch. The
+// interface ids and DispIds are those the first commit's interop fragments (027 and 048 WUApiLib)
+// give; an interface they do not name is asked for as IDispatch, which every automation object
+// answers, and a member without a DispId is bound by its name. Off Windows, creating an object fails
+// as COM does there.
 using System;
 using System.Collections;
-using System.Collections.Generic;
+using System.Runtime.InteropServices;
 
 namespace WUApiLib
 {
+    internal static class Iid
+    {
+        public const string IDispatch = "00020400-0000-0000-C000-000000000046";
+    }
+
     public enum OperationResultCode
     {
         orcNotStarted = 0,
@@ -23,101 +34,143 @@ namespace WUApiLib
         uoUninstallation = 2
     }
 
-    public interface ICategory
+    [ComImport, Guid("4CB43D7F-7EEE-4906-8698-60DA1C38F2FE")]
+    public class UpdateSessionClass
     {
-        string Name { get; }
-        string Type { get; }
     }
 
-    public interface ICategoryCollection : IEnumerable
+    [ComImport, Guid(Iid.IDispatch), InterfaceType(ComInterfaceType.InterfaceIsIDispatch), CoClass(typeof(UpdateSessionClass))]
+    public interface UpdateSession
     {
+        IUpdateSearcher CreateUpdateSearcher();
+        IUpdateDownloader CreateUpdateDownloader();
+        IUpdateInstaller CreateUpdateInstaller();
+    }
+
+    [ComImport, Guid("13639463-00DB-4646-803D-528026140D88")]
+    public class UpdateCollectionClass
+    {
+    }
+
+    [ComImport, Guid(Iid.IDispatch), InterfaceType(ComInterfaceType.InterfaceIsIDispatch), CoClass(typeof(UpdateCollectionClass))]
+    public interface UpdateCollection
+    {
+        [DispId(0)]
+        IUpdate this[int index] { get; }
         int Count { get; }
-        ICategory this[int index] { get; }
+        int Add(IUpdate update);
     }
 
-    public interface IUpdate
+    [ComImport, Guid("BFE18E9C-6D87-4450-B37C-E02F0B373803")]
+    public class AutomaticUpdatesClass
     {
-        string Title { get; }
-        string Description { get; }
-        ICategoryCollection Categories { get; }
-        DateTime LastDeploymentChangeTime { get; }
-        bool EulaAccepted { get; }
-        bool IsDownloaded { get; }
-        bool IsHidden { get; set; }
-        bool BrowseOnly { get; }
-        void AcceptEula();
     }
 
-    public class UpdateCollection : IEnumerable
+    [ComImport, Guid(Iid.IDispatch), InterfaceType(ComInterfaceType.InterfaceIsIDispatch), CoClass(typeof(AutomaticUpdatesClass))]
+    public interface AutomaticUpdates
     {
-        private readonly List<IUpdate> _updates = new List<IUpdate>();
+        [DispId(1610743814)]
+        bool ServiceEnabled { get; }
 
-        public int Count => _updates.Count;
+        [DispId(1610743815)]
+        void EnableService();
 
-        public IUpdate this[int index] => _updates[index];
-
-        public int Add(IUpdate update)
-        {
-            _updates.Add(update);
-            return _updates.Count - 1;
-        }
-
-        public IEnumerator GetEnumerator() => _updates.GetEnumerator();
+        IAutomaticUpdatesResults Results { get; }
     }
 
-    public interface ISearchResult
+    [ComImport, Guid(Iid.IDispatch), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface IAutomaticUpdatesResults
     {
-        OperationResultCode ResultCode { get; }
-        UpdateCollection Updates { get; }
+        object LastSearchSuccessDate { get; }
     }
 
-    public interface IUpdateHistoryEntry
-    {
-        string Title { get; }
-        DateTime Date { get; }
-        UpdateOperation Operation { get; }
-        OperationResultCode ResultCode { get; }
-    }
-
-    public interface IUpdateHistoryEntryCollection
-    {
-        int Count { get; }
-        IUpdateHistoryEntry this[int index] { get; }
-    }
-
+    [ComImport, Guid("8F45ABF1-F9AE-4B95-A933-F0F66E5056EA"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IUpdateSearcher
     {
+        [DispId(1610743821)]
         bool Online { get; set; }
+
+        [DispId(1610743820)]
         ISearchResult Search(string criteria);
+
         int GetTotalHistoryCount();
         IUpdateHistoryEntryCollection QueryHistory(int startIndex, int count);
     }
 
-    public interface IUpdateResult
+    [ComImport, Guid("D40CFF62-E08C-4498-941A-01E25F0FD33C"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface ISearchResult
     {
-        int HResult { get; }
-        OperationResultCode ResultCode { get; }
-        bool RebootRequired { get; }
+        [DispId(1610743811)]
+        UpdateCollection Updates { get; }
     }
 
-    public interface IInstallationResult
+    [ComImport, Guid("6A92B07A-D821-4682-B423-5C805022CC4D"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface IUpdate
     {
-        bool RebootRequired { get; }
-        OperationResultCode ResultCode { get; }
-        IUpdateResult GetUpdateResult(int updateIndex);
+        [DispId(0)]
+        string Title { get; }
+
+        [DispId(1610743812)]
+        ICategoryCollection Categories { get; }
+
+        [DispId(1610743816)]
+        string Description { get; }
+
+        [DispId(1610743817)]
+        bool EulaAccepted { get; }
+
+        [DispId(1610743824)]
+        bool IsDownloaded { get; }
+
+        [DispId(1610743847)]
+        void AcceptEula();
+
+        bool IsHidden { get; set; }
+        DateTime LastDeploymentChangeTime { get; }
     }
 
-    public interface IDownloadResult
+    [ComImport, Guid(Iid.IDispatch), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface ICategoryCollection : IEnumerable
     {
-        OperationResultCode ResultCode { get; }
+        [DispId(0)]
+        ICategory this[int index] { get; }
+        int Count { get; }
     }
 
+    [ComImport, Guid("81DDC1B8-9D35-47A6-B471-5B80F519223B"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface ICategory
+    {
+        [DispId(0)]
+        string Name { get; }
+
+        [DispId(1610743815)]
+        string Type { get; }
+    }
+
+    [ComImport, Guid(Iid.IDispatch), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface IUpdateHistoryEntryCollection
+    {
+        [DispId(0)]
+        IUpdateHistoryEntry this[int index] { get; }
+        int Count { get; }
+    }
+
+    [ComImport, Guid(Iid.IDispatch), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface IUpdateHistoryEntry
+    {
+        UpdateOperation Operation { get; }
+        OperationResultCode ResultCode { get; }
+        DateTime Date { get; }
+    }
+
+    [ComImport, Guid(Iid.IDispatch), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IUpdateDownloader
     {
         UpdateCollection Updates { get; set; }
-        IDownloadResult Download();
+        object Download();
     }
 
+    [ComImport, Guid(Iid.IDispatch), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IUpdateInstaller
     {
         UpdateCollection Updates { get; set; }
@@ -125,68 +178,22 @@ namespace WUApiLib
         IInstallationResult Install();
     }
 
-    public class UpdateSession
+    [ComImport, Guid("A43C56D6-7451-48D4-AF96-B6CD2D0D9B7A"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface IInstallationResult
     {
-        public IUpdateSearcher CreateUpdateSearcher() => new Searcher();
+        [DispId(1610743810)]
+        bool RebootRequired { get; }
 
-        public IUpdateDownloader CreateUpdateDownloader() => new Downloader();
+        [DispId(1610743811)]
+        OperationResultCode ResultCode { get; }
 
-        public IUpdateInstaller CreateUpdateInstaller() => new Installer();
-
-        private sealed class Searcher : IUpdateSearcher, ISearchResult, IUpdateHistoryEntryCollection
-        {
-            public bool Online { get; set; }
-            public ISearchResult Search(string criteria) => this;
-            public OperationResultCode ResultCode => OperationResultCode.orcSucceeded;
-            public UpdateCollection Updates { get; } = new UpdateCollection();
-            public int GetTotalHistoryCount() => 0;
-            public IUpdateHistoryEntryCollection QueryHistory(int startIndex, int count) => this;
-            public int Count => 0;
-            public IUpdateHistoryEntry this[int index] => throw new ArgumentOutOfRangeException(nameof(index));
-        }
-
-        private sealed class Downloader : IUpdateDownloader, IDownloadResult
-        {
-            public UpdateCollection Updates { get; set; } = new UpdateCollection();
-            public IDownloadResult Download() => this;
-            public OperationResultCode ResultCode => Updates.Count == 0 ? OperationResultCode.orcSucceeded : OperationResultCode.orcFailed;
-        }
-
-        private sealed class Installer : IUpdateInstaller, IInstallationResult
-        {
-            public UpdateCollection Updates { get; set; } = new UpdateCollection();
-            public bool IsBusy => false;
-            public IInstallationResult Install() => this;
-            public bool RebootRequired => false;
-            public OperationResultCode ResultCode => Updates.Count == 0 ? OperationResultCode.orcSucceeded : OperationResultCode.orcFailed;
-            public IUpdateResult GetUpdateResult(int updateIndex) => throw new ArgumentOutOfRangeException(nameof(updateIndex));
-        }
+        IUpdateResult GetUpdateResult(int updateIndex);
     }
 
-    public interface IAutomaticUpdatesResults
+    [ComImport, Guid(Iid.IDispatch), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface IUpdateResult
     {
-        object LastSearchSuccessDate { get; }
-        object LastInstallationSuccessDate { get; }
-    }
-
-    public interface IAutomaticUpdates
-    {
-        bool ServiceEnabled { get; }
-        void EnableService();
-    }
-
-    /// <summary>
-    /// The automatic-updates service object: its service is reported off, and it has no results.
-    /// </summary>
-    public class AutomaticUpdates : IAutomaticUpdates
-    {
-        public bool ServiceEnabled => false;
-
-        public void EnableService()
-        {
-            throw new PlatformNotSupportedException("The Windows Update service is not available on this machine.");
-        }
-
-        public IAutomaticUpdatesResults Results => null;
+        int HResult { get; }
+        OperationResultCode ResultCode { get; }
     }
 }

@@ -309,10 +309,23 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
             }
         }
 
+        /// <summary>
+        /// The Windows Update Agent is a COM server of Windows. Off Windows its objects cannot be
+        /// created, and Mono ends the whole process (rather than throwing) when asked to create a
+        /// COM object by CLSID, so each call that creates one fails here first, with the exception
+        /// COM interop raises where it is missing.
+        /// </summary>
+        private static void EnsureUpdateAgent()
+        {
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                throw new PlatformNotSupportedException("The Windows Update Agent (COM) exists only on Windows.");
+        }
+
         public bool IsUpdatesAvailable()
         {
             Log.Info($"Checking available updates...");
-            var session = new UpdateSession();
+            EnsureUpdateAgent();
+            var session = (UpdateSession)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("4CB43D7F-7EEE-4906-8698-60DA1C38F2FE")));
 
             Log.Info($"Create update searcher.");
             var updateSearcher = session.CreateUpdateSearcher();
@@ -330,7 +343,8 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
         public void HideUpdate(string updateTitle)
         {
             Log.Info($"HideUpdate: searching for '{updateTitle}'...");
-            var session = new UpdateSession();
+            EnsureUpdateAgent();
+            var session = (UpdateSession)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("4CB43D7F-7EEE-4906-8698-60DA1C38F2FE")));
             var updateSearcher = session.CreateUpdateSearcher();
 
             // Already hidden updates are excluded, so hiding the same title twice logs "not
@@ -352,7 +366,8 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
         public void EnableUpdateServices()
         {
             Log.Info($"Enabling update services...");
-            var updateServices = new AutomaticUpdates();
+            EnsureUpdateAgent();
+            var updateServices = (AutomaticUpdates)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("BFE18E9C-6D87-4450-B37C-E02F0B373803")));
 
             // EnableService is called only when the service is reported disabled.
             if (updateServices.ServiceEnabled == false)
@@ -398,7 +413,8 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
         {
             Log.Info($"DownloadUpdates method started...");
 
-            var session = new UpdateSession();
+            EnsureUpdateAgent();
+            var session = (UpdateSession)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("4CB43D7F-7EEE-4906-8698-60DA1C38F2FE")));
 
             Log.Info($"Create update searcher.");
             var updateSearcher = session.CreateUpdateSearcher();
@@ -406,7 +422,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
             Log.Info($"Searching...");
             var searchResult = updateSearcher.Search("IsInstalled=0 AND IsPresent=0 AND IsHidden=0");
 
-            var searchResultUpdates = new UpdateCollection();
+            var searchResultUpdates = (UpdateCollection)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("13639463-00DB-4646-803D-528026140D88")));
 
             Log.Info($"Available updates count {searchResult.Updates.Count}");
 
@@ -429,7 +445,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
 
             if (searchResult.Updates.Count > 0)
             {
-                var updatesToDownload = new UpdateCollection();
+                var updatesToDownload = (UpdateCollection)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("13639463-00DB-4646-803D-528026140D88")));
                 var updateDownloader = session.CreateUpdateDownloader();
 
                 for (int i = 0; i < searchResultUpdates.Count; i++)
@@ -442,7 +458,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
                 updateDownloader.Download();
 
                 // Only include updates that were actually downloaded
-                var downloadedUpdates = new UpdateCollection();
+                var downloadedUpdates = (UpdateCollection)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("13639463-00DB-4646-803D-528026140D88")));
                 for (int i = 0; i < searchResultUpdates.Count; i++)
                 {
                     // searchResultUpdates and updatesToDownload hold the same updates in the same
@@ -474,7 +490,8 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
 
             var result = new UpdateInstallationResult();
 
-            var session = new UpdateSession();
+            EnsureUpdateAgent();
+            var session = (UpdateSession)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("4CB43D7F-7EEE-4906-8698-60DA1C38F2FE")));
 
             // The as cast gives null instead of throwing. That case is reported through LastError.
             var updateInstaller = session.CreateUpdateInstaller() as IUpdateInstaller;
@@ -1123,7 +1140,8 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
         {
             try
             {
-                var session = new UpdateSession();
+                EnsureUpdateAgent();
+                var session = (UpdateSession)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("4CB43D7F-7EEE-4906-8698-60DA1C38F2FE")));
                 var updateInstaller = session.CreateUpdateInstaller();
                 // Only IsBusy is checked. Any failure is reported as "not installing".
                 if (updateInstaller != null && updateInstaller.IsBusy)
@@ -1178,7 +1196,8 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
             {
                 var task = Task.Run(() =>
                 {
-                    var session = new UpdateSession();
+                    EnsureUpdateAgent();
+                    var session = (UpdateSession)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("4CB43D7F-7EEE-4906-8698-60DA1C38F2FE")));
                     var searcher = session.CreateUpdateSearcher();
                     searcher.GetTotalHistoryCount();
                     return true;
@@ -1228,6 +1247,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
         {
             try
             {
+                EnsureUpdateAgent();
                 var automaticUpdates = (AutomaticUpdates)Activator.CreateInstance(
                     Type.GetTypeFromCLSID(new Guid("BFE18E9C-6D87-4450-B37C-E02F0B373803")));
                 var results       = automaticUpdates.Results;
