@@ -9,6 +9,7 @@ using Newtonsoft.Json.Linq;
 using TalleRex.Desktop.Agent.Common.Model;
 using TalleRex.Desktop.Agent.Common.Service.Services;
 using TalleRex.Desktop.Agent.Common.Service.Setting;
+using TalleRex.Desktop.Agent.Common.User.Setting;
 using TalleRex.Desktop.Agent.Configuration;
 using TalleRex.Desktop.Agent.Configuration.Helpers;
 using TalleRex.Desktop.Agent.Configuration.Properties;
@@ -127,6 +128,15 @@ namespace TalleRex.DesktopAgent.Tests
 
             call("TryCloseSplash");
             Assert.False(uiThread.IsAlive);
+        }
+
+        [Fact]
+        public void ServiceStartsTheUserSessionProgramBesideItself()
+        {
+            SystemProcessService.Inst.InvokeInUserScope("SetMigrationCredentials", "anna:pa:ss");
+
+            Assert.Equal("pa:ss", UserSettingsHelper.GetCredentials(UserSettings.Inst, UserSettingKeys.MigrationCredentials).Password);
+            UserSettingsHelper.SetCredentials(UserSettings.Inst, UserSettingKeys.MigrationCredentials, null);
         }
 
         [Fact]
