@@ -6,7 +6,7 @@ namespace TalleRex.EnterpriseServer.Code.Common;
 
 /// <summary>
 /// Turns the rows the data providers return (IDataReader, DataSet, DataView) into objects: each
-/// column fills the writable property of the same name (case ignored); NULL and unmatched columns
+/// column fills the writable property of the same name (case ignored where no name matches exactly); NULL and unmatched columns
 /// leave the property as it is. The readers handed in are read to the end and closed. Serialize,
 /// Deserialize and Clone go through XML (XmlHelper), the form the settings store keeps.
 /// </summary>
@@ -87,8 +87,11 @@ public static class ObjectUtils
     {
         if (value == null || value is DBNull)
             return;
-        var property = item.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
-        if (property == null || !property.CanWrite)
+        // A type may hold two names that differ in case only (UserInfo's Username and UserName): the exact name wins.
+        var properties = item.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
+            .Where(p => p.CanWrite && string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase)).ToList();
+        var property = properties.Find(p => p.Name == name) ?? properties.FirstOrDefault();
+        if (property == null)
             return;
         property.SetValue(item, ChangeType(value, property.PropertyType));
     }

@@ -185,10 +185,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
         public TalleRex.EnterpriseServer.Base.Users.UserInfo GetUser(IDataReader reader)
         {
-            var parameters = new List<SqlParameter>();
-            AddObjectParameters(parameters, reader, null);
-            var table = FirstTable(SqlHelper.ExecuteDataset(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetUser", parameters.ToArray()));
-            return table.Rows.Count == 0 ? default : GetInstanceByRow<TalleRex.EnterpriseServer.Base.Users.UserInfo>(table.Rows[0]);
+            return TalleRex.EnterpriseServer.Code.Common.ObjectUtils.FillObjectFromDataReader<TalleRex.EnterpriseServer.Base.Users.UserInfo>(reader);
         }
 
         public int? GetSystemPeerRoleId(int systemRole)
