@@ -131,7 +131,8 @@ namespace TalleRex.Base.MvcWebApi
                 .Count(p => p.BindingInfo?.BindingSource == PostJsonModelBinderProvider.Source);
             var property = (body as JObject)?.Properties().FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase));
 
-            if (bodyParameters > 1)
+            // A plain value (int, string) is held by the body only as its own property, or as the bare body.
+            if (bodyParameters > 1 || (body is JObject && !bindingContext.ModelMetadata.IsComplexType))
                 return property?.Value;
             return property != null && ((JObject)body).Count == 1 ? property.Value : body;
         }

@@ -181,6 +181,8 @@ namespace TalleRex.Base.Tests
             var response = await client.PostAsync(baseUrl + "/esSample/Join?text=ab", new StringContent("{\"count\":2}", Encoding.UTF8, "application/json"));
 
             Assert.Equal("abab", await response.Content.ReadAsStringAsync());
+            response = await client.PostAsync(baseUrl + "/esSample/Twice?value=21", new StringContent("{}", Encoding.UTF8, "application/json"));
+            Assert.Equal("42", await response.Content.ReadAsStringAsync());
         }
 
         [Fact]
