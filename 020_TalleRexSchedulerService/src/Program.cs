@@ -110,7 +110,8 @@ namespace TalleRex.SchedulerService
                     evtLog.WriteEntry(message, EventLogEntryType.Information);
                 }
             }
-            catch { }
+            // Where the event log cannot be written (off Windows there is none), the entry goes to the console.
+            catch { Console.WriteLine($"{EventLogEntryType.Information}: {message}"); }
         }
 
         private static void LogStartupException(Exception ex)
@@ -128,7 +129,7 @@ namespace TalleRex.SchedulerService
                     evtLog.WriteEntry(message, EventLogEntryType.Error);
                 }
             }
-            catch { }
+            catch { Console.WriteLine($"{EventLogEntryType.Error}: {message}"); }
 
             // Written to a file as well, so the failure is recorded even when the event log source
             // cannot be written.

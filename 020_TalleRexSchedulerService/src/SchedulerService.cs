@@ -105,15 +105,17 @@ namespace TalleRex.SchedulerService
 
         public static void LogException(Exception ex)
         {
+            string message = $"Scheduler unhandled error. {ex?.InnerException?.Message}. {ex?.InnerException?.StackTrace}. {ex?.Message}. {ex?.StackTrace}.";
             try
             {
                 using (EventLog eLog = new EventLog("TalleRex"))
                 {
                     eLog.Source = "TalleRex";
-                    eLog.WriteEntry($"Scheduler unhandled error. {ex?.InnerException?.Message}. {ex?.InnerException?.StackTrace}. {ex?.Message}. {ex?.StackTrace}.", EventLogEntryType.Error);
+                    eLog.WriteEntry(message, EventLogEntryType.Error);
                 }
             }
-            catch { }
+            // Where the event log cannot be written (off Windows there is none), the entry goes to the console.
+            catch { Console.WriteLine($"{EventLogEntryType.Error}: {message}"); }
         }
     }
 }

@@ -136,8 +136,7 @@ public sealed class Scheduler
         catch (Exception ex)
         {
             _circuitBreaker.RecordFailure();
-            using EventLog eventLog = new("TalleRex") { Source = "TalleRex" };
-            eventLog.WriteEntry(
+            WriteEventLog(
                 $"Scheduler error (Start). {ex.InnerException?.Message}. {ex.InnerException?.StackTrace}. " +
                 $"{ex.Message}. {ex.StackTrace}.", EventLogEntryType.Error);
         }
@@ -841,16 +840,19 @@ public sealed class Scheduler
         }
     }
 
-    private void WriteWarningEventLog(string message)
+    private void WriteWarningEventLog(string message) => WriteEventLog(message, EventLogEntryType.Warning);
+
+    // Where the event log cannot be written (off Windows there is none), the entry goes to the console.
+    private static void WriteEventLog(string message, EventLogEntryType type)
     {
         try
         {
             using EventLog eventLog = new("TalleRex") { Source = "TalleRex" };
-            eventLog.WriteEntry(message, EventLogEntryType.Warning);
+            eventLog.WriteEntry(message, type);
         }
         catch
         {
-            // ignore
+            Console.WriteLine($"{type}: {message}");
         }
     }
 
