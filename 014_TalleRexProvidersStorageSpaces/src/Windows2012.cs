@@ -10,10 +10,11 @@ namespace TalleRex.Providers.StorageSpaces
     /// <summary>
     /// Base of the storage spaces providers: runs the storage and cluster cmdlets in a PowerShell
     /// runspace, on the server named by the last SetRemoteServer call (through WinRM) or, when
-    /// none is named, on this machine. The storage operations are the ones the Storage Spaces
-    /// Direct providers (Windows2016 and later) implement.
+    /// none is named, on this machine. The volume operations are the ones the Storage Spaces
+    /// Direct providers (Windows2016 and later) implement; the folder, file, quota and share
+    /// operations of IStorageSpace stand in Windows2012.FilesAndShares.cs.
     /// </summary>
-    public abstract class Windows2012 : HostingServiceProviderBase
+    public abstract partial class Windows2012 : HostingServiceProviderBase
     {
         /// <summary>
         /// The server the commands run on; null or empty means this machine.
@@ -168,13 +169,27 @@ namespace TalleRex.Providers.StorageSpaces
         /// </summary>
         protected virtual Collection<PSObject> ExecuteScript(string[] scriptLines)
         {
+            return ExecuteScript(string.Join(Environment.NewLine, scriptLines), new object[0]);
+        }
+
+        /// <summary>
+        /// Runs the script with the arguments, in order, for its param() block, so no value is
+        /// written into the script's text; any error record throws.
+        /// </summary>
+        protected virtual Collection<PSObject> ExecuteScript(string script, params object[] arguments)
+        {
             var runspace = OpenRunspace();
             try
             {
                 using (var powerShell = PowerShell.Create())
                 {
                     powerShell.Runspace = runspace;
-                    powerShell.AddScript(string.Join(Environment.NewLine, scriptLines));
+                    powerShell.AddScript(script);
+                    foreach (var argument in arguments)
+                    {
+                        powerShell.AddArgument(argument);
+                    }
+
                     var result = powerShell.Invoke();
                     var errors = powerShell.Streams.Error.ReadAll();
                     if (errors.Any())
@@ -221,11 +236,7 @@ namespace TalleRex.Providers.StorageSpaces
 
         protected virtual bool DirectoryExists(string path)
         {
-            var command = new Command("Test-Path");
-            command.Parameters.Add("Path", path);
-            command.Parameters.Add("PathType", "Container");
-            var result = ExecuteCommand(command).FirstOrDefault();
-            return result != null && result.BaseObject is bool exists && exists;
+            return PathExists(path, "Container");
         }
 
         /// <summary>

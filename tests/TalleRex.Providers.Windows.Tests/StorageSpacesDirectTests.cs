@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Management.Automation;
 using System.Management.Automation.Runspaces;
+using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
 using TalleRex.Providers.StorageSpaces;
 using Xunit;
 
@@ -160,6 +161,25 @@ namespace TalleRex.Providers.Windows.Tests
             Assert.Equal(@"D:\ClusterStorage", withShare.GetClusterStoragePath());
             Assert.Equal(@"C:\ClusterStorage", withoutShare.GetClusterStoragePath());
             Assert.Equal("ClusterStorage$", withoutShare.Parameter(withoutShare.Commands.Single(), "Name"));
+        }
+
+        [Fact]
+        public void AFolderIsSharedOnItsFileServerWithEachAccountsStrongestAccess()
+        {
+            var provider = new RecordedS2D();
+
+            var share = ((IStorageSpace)provider).ShareFolder("fs1", @"D:\Spaces\org1", "org1$", new[]
+            {
+                new SharePermission { Name = @"org1\admins", FullButNtfsRead = true, Read = true },
+                new SharePermission { Name = @"org1\users", Change = true, Read = true }
+            });
+
+            var newShare = provider.Commands.Single(c => c.CommandText == "New-SmbShare");
+            Assert.Equal(@"D:\Spaces\org1", provider.Parameter(newShare, "Path"));
+            Assert.Equal(new[] { @"org1\admins" }, provider.Parameter(newShare, "FullAccess"));
+            Assert.Equal(new[] { @"org1\users" }, provider.Parameter(newShare, "ChangeAccess"));
+            Assert.False(provider.HasParameter(newShare, "ReadAccess"));
+            Assert.Equal(@"\\fs1\org1$", share.UncPath);
         }
     }
 }
