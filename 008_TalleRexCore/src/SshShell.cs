@@ -59,8 +59,8 @@ namespace TalleRex.Core
         }
 
         /// <summary>
-        /// The outputFile and append arguments are not used. The return value is the text that
-        /// EndExecute gives back.
+        /// The outputFile and append arguments are not used. The return value is the command's
+        /// output, as Outputs holds it.
         /// </summary>
         public string Run(string scriptcontent, string outputFile = null, bool append = false)
         {
@@ -81,7 +81,7 @@ namespace TalleRex.Core
                 {
                     Process(outputReader, errorReader, output, error, outAndErr);
                 }
-                var result = cmd.EndExecute(ac);
+                cmd.EndExecute(ac);
                 // One last pass after EndExecute picks up anything written after the loop's final
                 // read.
                 Process(outputReader, errorReader, output, error, outAndErr);
@@ -90,7 +90,7 @@ namespace TalleRex.Core
                 // The output and error texts are always joined by a newline, even when one of them
                 // is empty.
                 OutputsAndErrors = Outputs + Environment.NewLine + Errors;
-                return result;
+                return Outputs;
             }
         }
 

@@ -61,7 +61,7 @@ namespace TalleRex.Providers.Small.Tests
             using var shell = new SshShell($"ssh://127.0.0.1:{port}", "root", certificateFile: $"{dir}/client_key");
             shell.Connect();
 
-            shell.Execute("echo", "hello there");
+            Assert.Equal("hello there\n", shell.Execute("echo", "hello there"));
             Assert.Equal("hello there\n", shell.Outputs);
             shell.Execute("ls", "/no/such/folder");
             Assert.Equal("", shell.Outputs);
