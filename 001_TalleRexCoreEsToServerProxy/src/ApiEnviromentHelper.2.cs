@@ -430,15 +430,11 @@ namespace TalleRex.CoreEsToServerProxy
             }
         }
 
-        /// <summary>
-        /// The member name and the route segment differ. Callers see GetPublicFolderSize, while the
-        /// agent receives the GetPublicFoldersRecursive operation.
-        /// </summary>
         public Uri GetPublicFolderSize
         {
             get
             {
-                return new Uri(_baseUri, "ExchangeServer/GetPublicFoldersRecursive");
+                return new Uri(_baseUri, "ExchangeServer/GetPublicFolderSize");
             }
         }
 

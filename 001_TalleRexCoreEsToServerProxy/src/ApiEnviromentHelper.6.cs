@@ -146,7 +146,7 @@ namespace TalleRex.CoreEsToServerProxy
 
         public Uri FolderIsEmpty => new Uri(_baseUri, "StorageSpaceServices/FolderIsEmpty");
 
-        public Uri FileOrDirectoryExist => new Uri(_baseUri, "StorageSpaceServices/FileOrDirectoryExist");
+        public Uri FileOrDirectoryExist => new Uri(_baseUri, "StorageSpaceServices/FileOrDirectoryExists");
 
         public Uri SetFolderNtfsPermissions => new Uri(_baseUri, "StorageSpaceServices/SetFolderNtfsPermissions");
 
@@ -214,10 +214,6 @@ namespace TalleRex.CoreEsToServerProxy
         public Uri GetPerformanceInfo => new Uri(_baseUri, "StorageSpaceServices/GetPerformanceInfo");
         public Uri IsFileServer => new Uri(_baseUri, "StorageSpaceServices/IsFileServer");
         public Uri MoveResourceToFileServer => new Uri(_baseUri, "StorageSpaceServices/MoveResourceToFileServer");
-        /// <summary>
-        /// FileOrDirectoryExists and FileOrDirectoryExist are separate routes that differ only by
-        /// the final "s". Removing either changes which agent action is called.
-        /// </summary>
         public Uri FileOrDirectoryExists => new Uri(_baseUri, "StorageSpaceServices/FileOrDirectoryExists");
 
         public Uri GetServerInfoApi => new Uri(_baseUri, "ServerInfo/GetServerInfo");

@@ -209,9 +209,9 @@ namespace TalleRex.Providers.DomainRegistrar.Godaddy
             catch (WebException ex)
             {
                 var resp = ex.Response as HttpWebResponse;
-                // A DELETE 404 is passed on unchanged so that DeleteRequest can turn it into a
-                // default result. Any other 404 is still parsed as an API error.
-                if (resp != null && resp.StatusCode == HttpStatusCode.NotFound && method == Method.DELETE)
+                // A GET or DELETE 404 is passed on unchanged so that GetRequest and DeleteRequest
+                // can turn it into a default result. Any other 404 is still parsed as an API error.
+                if (resp != null && resp.StatusCode == HttpStatusCode.NotFound && (method == Method.GET || method == Method.DELETE))
                 {
                     throw;
                 }

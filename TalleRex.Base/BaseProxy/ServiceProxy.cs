@@ -231,7 +231,7 @@ namespace TalleRex.Base.BaseProxy.Base
                         }
                         var text = answer.Content == null ? null : await answer.Content.ReadAsStringAsync().ConfigureAwait(false);
                         response.Failure = TryReadFailure(text);
-                        response.Error = response.Failure?.Message ?? response.Failure?.ExceptionMessage
+                        response.Error = response.Failure?.ExceptionMessage ?? response.Failure?.Message
                             ?? (string.IsNullOrWhiteSpace(text) ? $"{(int)answer.StatusCode} {answer.ReasonPhrase}" : text);
                     }
                 }

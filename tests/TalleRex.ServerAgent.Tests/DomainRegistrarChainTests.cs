@@ -92,6 +92,25 @@ namespace TalleRex.ServerAgent.Tests
         }
 
         [Fact]
+        public void CheckDomainAsksTheRegistrarWhetherTheDomainIsFree()
+        {
+            answer = (200, "{\"available\":true,\"domain\":\"contoso.test\"}");
+
+            var result = Proxy().CheckDomain("contoso.test", true);
+
+            Assert.StartsWith("GET /v1/domains/available?domain=contoso.test&forTransfer=true&", FirstRequest());
+            Assert.True(result.Avail);
+        }
+
+        [Fact]
+        public void ADomainTheRegistrarDoesNotKnowIsNone()
+        {
+            answer = (404, "{\"code\":\"NOT_FOUND\",\"message\":\"Domain not found\"}");
+
+            Assert.Null(Proxy().GetRegistredDomain("shopper1", "unknown.test"));
+        }
+
+        [Fact]
         public void ARegistrarErrorReachesTheEnterpriseServerAsAFailedCall()
         {
             answer = (422, "{\"code\":\"INVALID_BODY\",\"message\":\"domain is not valid\"}");

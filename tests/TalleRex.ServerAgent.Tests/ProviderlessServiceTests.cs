@@ -10,7 +10,7 @@ using Xunit;
 
 namespace TalleRex.ServerAgent.Tests
 {
-    /// <summary>The services no provider in the tree implements (RDS, Hyper-V 2016, IIS): reached, then refused.</summary>
+    /// <summary>Services called with no provider named (RDS, Hyper-V 2016, IIS): reached, then refused.</summary>
     [Collection("TalleRex.Core.Settings")]
     public class ProviderlessServiceTests : IDisposable
     {

@@ -79,6 +79,26 @@ namespace TalleRex.ServerAgent.Tests
         }
 
         [Fact]
+        public void HealthCarriesWhatTheAgentsCheckFound()
+        {
+            // The agent's check needs its ASP.NET host (its SOAP probes read the web configuration): here its answer,
+            // as Web API writes the check's ServerHealth, comes from a stand-in on 127.0.0.1.
+            var reported = new ServerHealth { Url = "http://agent.test:9003", IsResponding = true, HttpErrorStatusCode = System.Net.HttpStatusCode.OK, BindingsNotWorking = TalleRex.Providers.Base.Core.Bindings.ASMX };
+            using (var agent = new HttpStandIn(r => (200, Newtonsoft.Json.JsonConvert.SerializeObject(reported))))
+            {
+                var proxy = new TalleRex.CoreEsToServerProxy.Proxy.ServerInfo();
+                ((ServiceProxy)proxy).EnviromentHelper = new TalleRex.Base.BaseProxy.Helpers.ApiEnviromentHelper(agent.Url);
+
+                var health = proxy.GetHealth();
+
+                Assert.Equal("/ServerInfo/GetHealth", agent.Requests[0].Path);
+                Assert.Equal("http://agent.test:9003", health.Url);
+                Assert.True(health.IsResponding);
+                Assert.Equal((uint)TalleRex.Providers.Base.Core.Bindings.ASMX, health.BindingsNotWorking);
+            }
+        }
+
+        [Fact]
         public void IsInstalledAnswersWhatTheNamedProviderSaysAndAnUnknownOneFails()
         {
             var installed = Proxy().IsInstalled(typeof(RecordingEdgeProvider).FullName + ", TalleRex.ServerAgent.Tests");

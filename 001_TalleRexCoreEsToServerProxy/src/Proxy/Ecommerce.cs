@@ -225,14 +225,12 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             string apiToken,
             TaxJarAddress address)
         {
-            // The address is sent under the name NexusAddress, not Address; keep that field name
-            // when editing this object.
             var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(
                 EnviromentHelper.VerifyTaxJarSettings,
                 new
                 {
                     ApiToken = apiToken,
-                    NexusAddress = address
+                    Address = address
                 }));
 
             if (!result.IsSuccess)

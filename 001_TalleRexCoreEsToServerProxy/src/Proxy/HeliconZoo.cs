@@ -68,13 +68,12 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
 
         public void SetEnabledEnginesForSite(string siteId, string[] engineNames)
         {
-            // The anonymous property names set the body field names, so the list goes out as
-            // engines, not engineNames.
+            // The anonymous property names set the body field names, as the agent binds them.
             var result = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.SetEnabledEnginesForSite,
                 new
                 {
                     siteId = siteId,
-                    engines = engineNames
+                    engineNames = engineNames
                 }));
 
             if (!result.IsSuccess)

@@ -118,13 +118,13 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             var response = AsyncHelpers.RunSync<ApiResponse>(() =>
             {
                 // The anonymous object's member names become the JSON property names, so
-                // org_settings and security_policy must match what the backend binds to; renaming
+                // orgSettings and securityPolicy must match what the backend binds to; renaming
                 // them breaks the call without a compile error.
                 return SendPostRequestAsync(EnviromentHelper.UpdateSubscriptionSecurityPolicy,
                     new
                     {
-                        org_settings = orgSettings,
-                        security_policy = securityPolicy,
+                        orgSettings = orgSettings,
+                        securityPolicy = securityPolicy,
                     });
             });
 
@@ -136,12 +136,10 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         {
             var response = AsyncHelpers.RunSync<ApiResponse<string>>(() =>
             {
-                // As with the other snake_case bodies, org_settings is a wire name the server
-                // expects, not a C# convention slip.
                 return SendPostRequestAsync<string, object>(EnviromentHelper.IsAssignApiAppWithRoleToSubscription,
                     new
                     {
-                        org_settings = orgSettings,
+                        orgSettings = orgSettings,
                         role = role
                     });
             });
@@ -176,7 +174,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
                 return SendPostRequestAsync<SecurityPolicy, object>(EnviromentHelper.GetSecurityPolicy,
                     new
                     {
-                        org_settings = orgSettings,
+                        orgSettings = orgSettings,
                         subscriptionId = subscriptionId
                     });
             });

@@ -581,16 +581,11 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             }
         }
 
-        /// <summary>
-        /// The JSON key is spelled "collectioName", and the backend binds this field by that exact
-        /// name. Changing the spelling would send the collection name under a key the server does
-        /// not read.
-        /// </summary>
         public bool CheckCollectionDriveMappingGPOExist(string organizationId, string collectionName, string resourceUrl, string microsoftLoginUrl, TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings)
         {
             var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, dynamic>(EnviromentHelper.CheckCollectionDriveMappingGPOExist, new
             {
-                collectioName = collectionName,
+                collectionName = collectionName,
                 organizationId = organizationId,
                 resourceUrl = resourceUrl,
                 microsoftLoginUrl = microsoftLoginUrl,

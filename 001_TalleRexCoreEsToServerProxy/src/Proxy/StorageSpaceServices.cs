@@ -600,9 +600,8 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         }
 
         /// <summary>
-        /// This uses a different endpoint from FileOrDirectoryExist above, even though the name is
-        /// nearly the same. The anonymous object lists fullPath first, but the JSON is matched on
-        /// property names, so the order does not matter.
+        /// The same call as FileOrDirectoryExist above. The anonymous object lists fullPath first,
+        /// but the JSON is matched on property names, so the order does not matter.
         /// </summary>
         public bool FileOrDirectoryExists(string fileServer, string fullPath)
         {

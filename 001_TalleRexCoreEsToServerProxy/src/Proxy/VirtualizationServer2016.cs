@@ -298,9 +298,8 @@ public VirtualSwitch[] GetExternalSwitches(string computerName)
 
 public List<VirtualSwitch> GetSwitches()
   {
-    // An empty anonymous object is posted as the body because this endpoint takes a POST with no
-    // parameters.
-    var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<List<VirtualSwitch>, object>(EnviromentHelper.GetSwitches, new {}));
+    // The body is the server the agent reads, here none (null): the provider's own host.
+    var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<List<VirtualSwitch>, string>(EnviromentHelper.GetSwitches, null));
     if (!result.IsSuccess)
     {
       throw new Exception(result.Error);
@@ -322,8 +321,8 @@ public string GetVmServer(string vmId)
 
 public bool SwitchExists(string switchId)
   {
-    // The switch id is posted as a bare string body, not as an object with a named property.
-    var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.SwitchExists, switchId));
+    // The switch id is posted under its name; no server is named, so the provider's own host is asked.
+    var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.SwitchExists, new { switchId }));
     if (!result.IsSuccess)
     {
       throw new Exception(result.Error);
@@ -347,8 +346,8 @@ public VirtualSwitch CreateSwitch(string server, string name)
 
 public ReturnCode DeleteSwitch(string switchId)
   {
-    // As with SwitchExists, the body is the bare id string, and the reply is a code in text form.
-    var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.DeleteSwitch, switchId));
+    // As with SwitchExists, the body names the id only, and the reply is a code in text form.
+    var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.DeleteSwitch, new { switchId }));
     if (!result.IsSuccess)
     {
       throw new Exception(result.Error);

@@ -18,6 +18,7 @@ namespace TalleRex.Core.Web.WebServices
 
         [HttpGet]
         [Route( "GetServerInfo" )]
+        [Route( "~/" )]
         [SafeBindings]
         public ServerConnectionInfoInstance GetServerInfo()
         {
@@ -31,7 +32,7 @@ namespace TalleRex.Core.Web.WebServices
             return this._service.Echo(message);
         }
 
-        [HttpPut]
+        [HttpPut, HttpPost]
         [Route( "EchoBytes" )]
         public byte[] EchoBytes([System.Web.Http.FromBody()]byte[] message)
         {
@@ -53,7 +54,7 @@ namespace TalleRex.Core.Web.WebServices
             return this._service.GetHealth();
         }
 
-        [HttpPut]
+        [HttpPut, HttpPost]
         [Route( "ResetEncryptionKey" )]
         [Authenticated]
         public void ResetEncryptionKey()
@@ -61,15 +62,15 @@ namespace TalleRex.Core.Web.WebServices
             this._service.ResetEncryptionKey();
         }
 
-        [HttpPut]
+        [HttpPut, HttpPost]
         [Route( "ResetServerConnectionInfos" )]
         [Authenticated]
-        public void ResetServerConnectionInfos(bool force = false)
+        public void ResetServerConnectionInfos([System.Web.Http.FromBody()]bool force)
         {
             this._service.ResetServerConnectionInfos(force);
         }
 
-        [HttpPut]
+        [HttpPut, HttpPost]
         [Route( "SetServerBindings" )]
         [Authenticated]
         public void SetServerBindings([System.Web.Http.FromBody()]SetServerBindingsArgs body)
@@ -90,6 +91,13 @@ namespace TalleRex.Core.Web.WebServices
         public void KeepAlive([System.Xml.Serialization.XmlElementAttribute(typeof(XmlTimeSpan))] System.TimeSpan keepAlive)
         {
             this._service.KeepAlive(keepAlive);
+        }
+
+        [HttpPost]
+        [Route( "UpgradeServerTo1p1" )]
+        public void UpgradeServerTo1p1()
+        {
+            this._service.UpgradeServerTo1p1();
         }
 
         [FromBody]

@@ -41,6 +41,12 @@ namespace TalleRex.Providers.DomainRegistrar.WebServices {
             return this._service.CheckDomain(body.domain, body.forTransfer);
         }
         
+        [HttpGet()]
+        [Route("CheckDomain/{domain}/{forTransfer}")]
+        public DomainAvailableResult CheckDomain(string domain, bool forTransfer) {
+            return this._service.CheckDomain(domain, forTransfer);
+        }
+        
         [Route("ValidateContact")]
         [HttpPost()]
         public void ValidateContact([FromBody()] ValidateContactArgs body) {

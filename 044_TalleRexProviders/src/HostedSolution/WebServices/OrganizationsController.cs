@@ -50,8 +50,8 @@ namespace TalleRex.Providers.HostedSolution.WebServices
             return _service.CreateOrganization(organizationId);
         }
 
-        // DELETE api/Organizations/DeleteOrganization/{organizationId}
-        [HttpDelete, Route("DeleteOrganization/{organizationId}")]
+        // DELETE (or GET, as 001's client sends it) api/Organizations/DeleteOrganization/{organizationId}
+        [HttpDelete, HttpGet, Route("DeleteOrganization/{organizationId}")]
         public void DeleteOrganization(string organizationId)
         {
             _service.DeleteOrganization(organizationId);

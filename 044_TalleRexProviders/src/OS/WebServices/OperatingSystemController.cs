@@ -175,7 +175,7 @@ namespace TalleRex.Providers.OS.WebServices
       public DateTime changedTime;
     }
     [Route( "ChangeFileAttributes" )]
-    [HttpPost]
+    [HttpPost, HttpPatch]
     public void ChangeFileAttributes( [FromBody] ChangeFileAttributesArgs body )
     {
       _service.ChangeFileAttributes( body.path, body.createdTime, body.changedTime );
