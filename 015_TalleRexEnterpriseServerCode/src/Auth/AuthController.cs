@@ -30,6 +30,8 @@ using TalleRex.EnterpriseServer.Code.Ecommerce;
 using TalleRex.EnterpriseServer.Base.Ecommerce;
 using System.Security.Claims;
 using Microsoft.Extensions.Caching.Memory;
+using TalleRex.Base.Defer;
+using TalleRex.EnterpriseServer.Code.WindowsAgent;
 
 namespace TalleRex.EnterpriseServer.Code.Auth
 {
@@ -48,6 +50,7 @@ namespace TalleRex.EnterpriseServer.Code.Auth
         private readonly IAuthOtpService _authOtpService;
         private readonly IOrganizationController _orgController;
         private readonly IJwtTokenService _jwtTokenService;
+        private readonly Defer<IWindowsAgentController> _windowsAgentController;
 
         private const string InvalidRecaptchaWarning = "Invalid recaptcha";
         private const string InviteCodeCaptchaId = "#inviteCode#";
@@ -73,7 +76,8 @@ namespace TalleRex.EnterpriseServer.Code.Auth
             IBackgroundController backgroundController,
             IAuthOtpService authOtpService,
             IOrganizationController orgController,
-            IJwtTokenService jwtTokenService)
+            IJwtTokenService jwtTokenService,
+            Defer<IWindowsAgentController> windowsAgentController)
         {
             _taskManager = taskManager;
             _systemController = systemController;
@@ -88,6 +92,7 @@ namespace TalleRex.EnterpriseServer.Code.Auth
             _authOtpService = authOtpService;
             _orgController = orgController;
             _jwtTokenService = jwtTokenService;
+            _windowsAgentController = windowsAgentController;
         }
 
         /// <summary>

@@ -1,4 +1,7 @@
+using System;
 using TalleRex.EnterpriseServer.Base.Auth;
+using TalleRex.EnterpriseServer.Base.Security;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using TalleRex.EnterpriseServer.Base.ExternalLogin;
 using TalleRex.EnterpriseServer.Base.Tasks;
 using TalleRex.EnterpriseServer.Base.Users;
@@ -97,5 +100,14 @@ namespace TalleRex.EnterpriseServer.Code.Auth
 		/// Automation refresh is checked against clientId rather than the client IP.
 		/// </summary>
 		JwtTokenResponse RefreshAutomationJwtToken(string refreshToken, string clientId);
+
+		/// <summary>
+		/// The desktop agent's sign-in; the token's claims name the device (AuthController.Agent*Claim).
+		/// </summary>
+		JwtCynedexToken RequestAgentToken(AgentAccount account);
+		JwtCynedexToken RefreshAgentToken(RefreshAgentTokenRequest request, string ip);
+		bool ValidateAgentCredentials(string login, string password, Guid? deviceGuid);
+		DeviceAuthInitiateResult DeviceAuthInitiate(DeviceAuthInitiateRequest request);
+		DeviceAuthPollResult DeviceAuthPoll(DeviceAuthPollRequest request);
 	}
 }

@@ -927,5 +927,15 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
         /// Task&lt;bool&gt; result.
         /// </summary>
         Task<bool> DisableAzureAdMigration(int deviceId);
+
+        /// <summary>
+        /// The desktop agent's own calls, for the device, organization and login its token names.
+        /// </summary>
+        AgentResult Heartbeat(Guid deviceGuid, DeviceType deviceType, int itemId, string login, HeartbeatModel model);
+        string GetAgentApiKey(Guid deviceGuid, int itemId);
+        Tuple<string, string> GetAgentUserEmailSignature(int itemId, string login);
+        MapiModel GetAgentUserMapiModel(int itemId, string login);
+        Task<bool> IsUserValidForAadMigration(int itemId, string username, string password);
+        string GetAgentUserMigrationDestinationUpn(int itemId, string login);
     }
 }

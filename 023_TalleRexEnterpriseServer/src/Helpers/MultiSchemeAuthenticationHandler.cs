@@ -285,7 +285,25 @@ public class MultiSchemeAuthenticationHandler : AuthenticationHandler<Authentica
         return AuthenticateResult.Fail("User login is disabled");
       }
 
+      // A desktop agent's token (AuthController.RequestAgentToken) names its device: it serves the
+      // agent's api/v2 routes only, which read the device, organization and login from its claims.
+      bool agentToken = principal.FindFirst(AuthController.AgentDeviceGuidClaim) != null;
+      if (agentToken && !Request.Path.StartsWithSegments("/api/v2"))
+      {
+        _securityContext.Initialize(
+          1,
+          null,
+          null,
+          false,
+          null);
+        return AuthenticateResult.Fail("A desktop agent token serves the agent's routes only");
+      }
+
       _securityContext.Initialize(null, user, null, true);
+      if (agentToken)
+      {
+        _securityContext.User.AddIdentity(new ClaimsIdentity(principal.Claims));
+      }
 
       // Preserve client_id from token for audit purposes
       var clientIdClaim = principal.FindFirst("clientId")?.Value;
