@@ -94,6 +94,10 @@ namespace TalleRex.EnterpriseServer.Host.Tests
             Assert.Equal(HttpStatusCode.InternalServerError, beat.StatusCode);
             Assert.Contains("WindowsAgentController.RegisterDevice", await beat.Content.ReadAsStringAsync());
 
+            // The password filter's question, which the agent posts with its token, reaches its anonymous route.
+            var filter = await client.SendAsync(Call("/esPasswordFilter/PasswordFilter", agent, "{\"Username\":\"ann\",\"Password\":\"p\",\"Key\":\"k\"}"));
+            Assert.Equal(HttpStatusCode.OK, filter.StatusCode);
+
             // It opens none of the portal's routes, and a token naming no device opens none of the agent's.
             Assert.Equal(HttpStatusCode.Unauthorized, (await client.SendAsync(Call("/esPackages/GetMyPackages", agent, "{\"userId\":40}"))).StatusCode);
             Assert.Equal(HttpStatusCode.Forbidden, (await client.SendAsync(Call("/api/v2/heartbeats/Heartbeat", Token(), "{}"))).StatusCode);
