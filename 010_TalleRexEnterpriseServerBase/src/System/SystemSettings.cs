@@ -449,6 +449,10 @@ namespace TalleRex.EnterpriseServer.Base.System
 		public const string PARTNER_ORG_SETTINGS = "PartnerOrgSettings";
 		public const string PARTNER_ORG_SETTINGS_ORG_ID = "PartnerOrgId";
 
+		// Pending active user requests (esOrganizations/IsPendingActiveUserRequestsEnabled)
+		public const string PENDING_ACTIVE_USER_REQUESTS_SETTINGS = "PendingActiveUserRequestsSettings";
+		public const string PENDING_ACTIVE_USER_REQUESTS_ENABLED = "PendingActiveUserRequestsEnabled";
+
 		//Online Mailboxes
 		public const string ONLINE_MAILBOXES_SETTINGS = "OnlineMailboxesSettings";
 		public const string ONLINE_MAILBOXES_SETTINGS_READ_METHOD = "OnlineMailboxesReadMethod";

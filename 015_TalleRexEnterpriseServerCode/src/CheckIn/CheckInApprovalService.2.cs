@@ -397,7 +397,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
         /// Optimized: Single query with all navigation properties (including TimeEntryLinks with CUSTOMER/TICKET values)
         /// included and no additional filters. Single CYNEDEXKey bracket decrypts DisplayName and PrimaryEmailAddress.
         /// </summary>
-        private static List<CheckInApprovalRequestsEntity> GetDecryptedChildRequests(EnterpriseServerContext db, IQueryable<CheckInApprovalRequestsEntity> query)
+        internal static List<CheckInApprovalRequestsEntity> GetDecryptedChildRequests(EnterpriseServerContext db, IQueryable<CheckInApprovalRequestsEntity> query)
         {
             // The includes load the chain, and the projection also returns each level separately
             // with decrypted names. The decryption must run inside the key bracket.

@@ -97,7 +97,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             UsersDecryptedEntity currentAuthorizer,
             EnterpriseServerContext db)
         {
-            var mailer = mailTemplate.CreateMailer(new TalleRex.EnterpriseServer.Base.MailTemplate.ParamSet(currentAuthorizer));
+            var mailer = mailTemplate.CreateMailer(new TalleRex.EnterpriseServer.Base.MailTemplate.ParamSet(currentAuthorizer), mailHelper);
 
             foreach (var recipient in recipients)
             {
@@ -329,7 +329,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             UsersDecryptedEntity currentAuthorizer,
             EnterpriseServerContext db)
         {
-            var mailer = mailTemplate.CreateMailer(new ParamSet(currentAuthorizer));
+            var mailer = mailTemplate.CreateMailer(new ParamSet(currentAuthorizer), mailHelper);
 
             foreach (var recipient in recipients)
             {

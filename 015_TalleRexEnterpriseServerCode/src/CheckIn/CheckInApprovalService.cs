@@ -548,7 +548,7 @@ public partial class CheckInApprovalService : ICheckInApprovalService
       return date - checkPointDate.Value;
   }
   
-  private static string GetHoursFormatted(TimeEntriesEntity timeEntry, DateTimeOffset? checkPointDate)
+  internal static string GetHoursFormatted(TimeEntriesEntity timeEntry, DateTimeOffset? checkPointDate)
   {
       var hours = GetHours(timeEntry, checkPointDate);
       return $"{(int)hours.TotalHours:00}:{hours.Minutes:00}:{hours.Seconds:00}";

@@ -75,7 +75,6 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 public partial class OrganizationController
 {
     private const string PamModelsMissing = "Privileged access management cannot be served: its request and user models (CreatePAMRequestData, PrivilegedAccessManagementRequest(Data), PrivilegedAccessManagementUserData) hold no fields.";
-    private const string ArchiveIdMissing = "The mailbox archive cannot be reached by id: ExchangeAccountArchive holds no archive id or file location.";
     private const string PersonalSignaturesMissing = "Personal e-mail signatures cannot be read: EmailSignature holds no account id.";
 
     // Refusal: the PAM models are empty stand-ins (010 OrganizationRequestModels.cs).
@@ -134,37 +133,9 @@ public partial class OrganizationController
     public void PAMRequestCreatedSendNotificationsBackgroundTask(CreatePAMRequestData requestData, Guid accessTokenGuid, int[] pamAuthorizersIds, IList<ServicePAMShadowGroup> shadowGroups, DirectoryRole[] pimRoles, PimEligibleEntraGroup[] pimGroups)
         => throw new NotSupportedException(PamModelsMissing);
 
-    // Refusal: ExchangeAccountArchive (013 stand-in) has no archive id to match.
-    public ExchangeAccountArchive GetExchangeAccountArchivesById(int accountId, int archiveId)
-        => throw new NotSupportedException(ArchiveIdMissing);
-
-    // Refusal: ExchangeAccountArchive has no archive id or file location.
-    public byte[] GetArchiveFileBinaryChunkById(int packageId, int itemId, int deleteAccountId, int archiveId, long offset, int length)
-        => throw new NotSupportedException(ArchiveIdMissing);
-
-    // Refusal: ExchangeAccountArchive has no archive id or Azure blob location.
+    // Refusal: a SAS needs the key of the storage account an archive blob lies in, which no setting or table names.
     public Uri GetArchiveFileSasUri(int itemId, int deleteAccountId, int archiveId)
-        => throw new NotSupportedException(ArchiveIdMissing);
-
-    // Refusal: ExchangeAccountArchive has no archive id or file location.
-    public void RemoveExchangeAccountArchive(int packageId, int itemId, int deleteAccountId, int archiveId)
-        => throw new NotSupportedException(ArchiveIdMissing);
-
-    // Refusal: ExchangeAccountArchive has no archive id or file location.
-    public SystemFile GetMailboxArchiveFileInfo(int packageId, int itemId, int deleteAccountId, int archiveId)
-        => throw new NotSupportedException(ArchiveIdMissing);
-
-    // Refusal: no archive id in the model and no stored procedure updates an archive's size.
-    public void UpdateExchangeAccountArchiveSizeIfNeed(int archiveId, long size)
-        => throw new NotSupportedException("The archive size cannot be updated: no stored procedure updates an archive row and ExchangeAccountArchive holds no archive id.");
-
-    // Refusal: no archive id in the model and no stored procedure updates an archive's path.
-    public void UpdateExchangeAccountArchivePath(int archiveId, string newArchivePath, long size)
-        => throw new NotSupportedException("The archive path cannot be updated: no stored procedure updates an archive row and ExchangeAccountArchive holds no archive id.");
-
-    // Refusal: no stored procedure updates an archive's size.
-    public void UpdateExchangeAccountArchiveSize(int itemId, string userPrincipalName, string storePath)
-        => throw new NotSupportedException("The archive size cannot be updated: no stored procedure updates an archive row.");
+        => throw new NotSupportedException("No setting names the storage account (or its key) that keeps the archive blobs, so no SAS can be signed.");
 
     // Refusal: EmailSignature (013) has no account id.
     public Task<EmailSignature[]> GetPersonalEmailSignatures(int itemId, int accountId)

@@ -1315,9 +1315,7 @@ public partial class OrganizationController
     public StorageSpaceFileItem ExportMailbox(Organization organization, ExchangeAccount account, int itemId) => throw new NotSupportedException(SpaceFoldersMissing);
     public StorageSpaceFileItem ExportMailboxAsync(int itemId, string batchName, Organization org, ExchangeAccount account) => throw new NotSupportedException(SpaceFoldersMissing);
     public void RewriteArchiveFolderPaths(int spaceId, int[] orgIds) => throw new NotSupportedException(SpaceFoldersMissing);
-    public void ArchiveMaintenance(ArchiveMaintenanceOptions archiveMaintenanceOptions, bool isTestMode, int organizationId) => throw new NotSupportedException(ArchiveIdMissing);
-    public long? GetLocalArchiveFileSize(int itemId, string archivePath) => throw new NotSupportedException("An archive file's size cannot be read: no agent call reads files on the storage-space server.");
-    public void CleanupExpiredEDiscoverySearchResults() => throw new NotSupportedException("eDiscovery search results cannot be cleaned up: no store keeps their location or expiry.");
+    public void ArchiveMaintenance(ArchiveMaintenanceOptions archiveMaintenanceOptions, bool isTestMode, int organizationId) => throw new NotSupportedException("Archive maintenance cannot run: no line names the age after which archives are removed, the blob folder archives are imported from, or what marks an archive as still processing.");
 
     public void UpdateIntuneScheduleForAllOrgs(int userId) => throw new NotSupportedException(SchedulePolicyMissing);
 
@@ -1326,9 +1324,16 @@ public partial class OrganizationController
     public void SetupRemoteAdMapping(int? createInRemoteAdDeviceId, int itemId, int accountId, string passwordString, List<RemoteAdUser> newRemoteAdMappedUsers, bool isRemoteAdAllowed) => throw new NotSupportedException("Remote AD mapping cannot be set up: no Windows-agent call creates or maps a remote AD user.");
     public Task<MailboxAccountsMaintenanceResult> MailboxAccountsMaintenanceAsync(DisableMailboxesOptions options) => throw new NotSupportedException("Mailbox maintenance cannot run: no file gives what a run does to each mailbox (disable, change the account type, enforce a service level, verify licences against ConnectWise opportunities).");
     public ServiceLevelMissingLicense[] GetUserServiceLevelMissingLicenses(int itemId, int accountId, int levelId) => throw new NotSupportedException("A service level's missing licences cannot be found: no file maps service levels to Microsoft 365 offers.");
-    public bool IsPendingActiveUserRequestsEnabled() => throw new NotSupportedException("No setting names whether pending active user requests are on.");
 
     #endregion
+}
+
+public partial class OrganizationController
+{
+    /// <summary>Whether the active user requests queue is on: the system setting PendingActiveUserRequestsSettings/PendingActiveUserRequestsEnabled (off when unset).</summary>
+    public bool IsPendingActiveUserRequestsEnabled() =>
+        _systemController.Value.GetSystemSettings(SystemSettings.PENDING_ACTIVE_USER_REQUESTS_SETTINGS)?
+            .GetValueOrDefault(SystemSettings.PENDING_ACTIVE_USER_REQUESTS_ENABLED, false) ?? false;
 }
 
 // IOrganizationController (session 15): the per-organization schedules the scheduled-tasks policy asks for.

@@ -1,20 +1,22 @@
-using System;
-using System.Linq;
+using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity
 {
     public partial class EnterpriseServerContext
     {
-        /// <summary>Account managers with their decrypted e-mail (CheckInApprovalService.3): no 018 table or view holds them, so refused.</summary>
-        public IQueryable<AccountUsersDecryptedEntity> AccountUsersDecrypted =>
-            throw new NotSupportedException("AccountUsersDecrypted: no table or view links accounts to their managing users in this generation.");
+        /// <summary>Account managers with their e-mail (CheckInApprovalService.3): the view AccountUsersDecrypted (018 Migration5050).</summary>
+        public DbSet<AccountUsersDecryptedEntity> AccountUsersDecrypted { get; set; }
     }
 }
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
-    /// <summary>A managing user of an account as CheckInApprovalService.3 reads it (no table).</summary>
+    /// <summary>
+    /// A row of the view AccountUsersDecrypted: an account with the panel user who manages it (the user linked to the
+    /// manager account of the account's location). Email is the stored (encrypted) value; the view has no key.
+    /// </summary>
+    [Keyless]
     public class AccountUsersDecryptedEntity
     {
         public int AccountId { get; set; }
