@@ -28,5 +28,20 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.Contains("[PeerId] = ", sql);
             Assert.Contains("[UsersDecrypted]", sql);
         }
+
+        [Fact]
+        public void OvertimeManagersAreReadFromTheAccountManagersView()
+        {
+            using var db = new EnterpriseServerContext(databaseServerFetcher: () => "Server=localhost;Database=EnterpriseServer;User ID=es;Password=es;TrustServerCertificate=true");
+
+            // As CheckInApprovalService.3 reads the managers of the head requests' accounts.
+            var sql = db.AccountUsersDecrypted
+                .Where(x => db.CheckInApprovalRequests.Where(y => new[] { 7 }.Contains(y.Id) && y.AccountId != null).Select(y => y.AccountId!.Value).Contains(x.AccountId) && x.UserId != 3)
+                .GroupBy(x => new { x.UserId, x.Email, x.Language }, (key, grp) => new { key.UserId, Email = EnterpriseServerContext.CYNEDEXDecryptString(key.Email) })
+                .ToQueryString();
+
+            Assert.Contains("FROM [AccountUsersDecrypted]", sql);
+            Assert.Contains("[dbo].[CYNEDEXDecryptString]", sql);
+        }
     }
 }

@@ -25,9 +25,19 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public DexBand[] FilterBands { get; set; }
         public bool FilterNoScore { get; set; }
         public bool UseFilterLastSeenDate { get; set; }
+        /// <summary>Online or offline devices only (the map of devices); All takes both.</summary>
+        public DeviceOnlineStatusFilter FilterOnlineStatus { get; set; }
 
         /// <summary>A shallow copy, so the facet counts can change the copy's filter and leave the caller's as it was.</summary>
         public DevicesFilter Clone() => (DevicesFilter)MemberwiseClone();
+    }
+
+    /// <summary>Which devices the map shows by their last heartbeat: all, only the online or only the offline ones.</summary>
+    public enum DeviceOnlineStatusFilter
+    {
+        All = 0,
+        Online = 1,
+        Offline = 2
     }
 
     /// <summary>The device filter with its sort ("Column [asc|desc]") and zero-based page.</summary>

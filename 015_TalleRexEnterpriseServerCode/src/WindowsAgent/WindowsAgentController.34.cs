@@ -283,7 +283,6 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 
         public async Task<DeviceMapInfo[]> GetDevicesOnMapByFilter(DevicesFilterPaged filter, bool geoLocationApiEnabled)
         {
-#if WA_OTHER_GENERATION
             var onlineDate = GetDeviceOnlineDate();
 
             // Any status filter other than Online forces the last-seen date filter on, so offline
@@ -297,6 +296,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             // At most 250 devices are returned for the map, whatever page size the filter carries.
             query = query.Take(250);
             var queryResults = await query.ToArrayAsync();
+            FillIpGeolocationDetails(queryResults);
 
             var devices = new List<DeviceMapInfo>();
             foreach (var device in queryResults)
@@ -383,11 +383,6 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             }
 
             return devices.ToArray();
-#else
-            // The map reads another generation's monitored devices (last states with temperature and humidity,
-            // hardware, plugins, GetDevicesOnMapQuery): no 018 table or class holds them.
-            throw new NotSupportedException("The map of monitored devices cannot be read: no table holds their last states, hardware and plugins.");
-#endif
         }
 
         #endregion
