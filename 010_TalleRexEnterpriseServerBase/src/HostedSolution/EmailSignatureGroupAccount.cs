@@ -1,9 +1,11 @@
 namespace TalleRex.EnterpriseServer.Base.HostedSolution
 {
     /// <summary>
-    /// An account grouped under an e-mail signature (no line of the tree reads a member).
+    /// An account grouped under an e-mail signature: a row of EmailSignatureGroupAccounts whose group holds the signature.
     /// </summary>
     public class EmailSignatureGroupAccount
     {
+        public int EmailSignatureGroupId { get; set; }
+        public int AccountId { get; set; }
     }
 }

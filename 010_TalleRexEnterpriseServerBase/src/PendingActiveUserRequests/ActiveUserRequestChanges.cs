@@ -40,10 +40,12 @@ namespace TalleRex.EnterpriseServer.Base.PendingActiveUserRequests
 	}
 
 	/// <summary>
-	/// Request body for asking that an employee account be disabled (handed through by the web
-	/// API; no line reads a member).
+	/// Request body for asking that an employee account of an organization be disabled.
 	/// </summary>
 	public class DisableActiveUserRequestData
 	{
+		public int OrganizationId { get; set; }
+
+		public int AccountId { get; set; }
 	}
 }

@@ -5,6 +5,8 @@ namespace TalleRex.EnterpriseServer.Base.RegionalData
     /// </summary>
     public class Country
     {
+        /// <summary>The country's row id (the id GetStatesByCountryId takes).</summary>
+        public int Id { get; set; }
         public string Name { get; set; }
         public string Code { get; set; }
         public bool IsStateRequired { get; set; }

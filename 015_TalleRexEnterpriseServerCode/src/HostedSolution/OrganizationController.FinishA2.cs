@@ -13,9 +13,6 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 // ExchangeServerController.Finish.cs does for the same reason, rather than answer something made up.
 public partial class OrganizationController
 {
-    // Rests on: no model, column or procedure holds a default organization.
-    public void SetDefaultOrganization(int newDefaultOrganizationId, int currentDefaultOrganizationId)
-        => throw new NotSupportedException("The default organization cannot be set: no stored procedure or column holds it.");
 
     // Rests on: the account's ExchangeAccountUkgSettings row (018 Migration 5041), which UltiProController reads; no row: false.
     public bool DoNotDisableUserOnUkgStatus(int accountId)
@@ -74,14 +71,6 @@ public partial class OrganizationController
         return accessToken != null && VerifiedIdService.IsConfigured(accessToken.ItemId);
     }
 
-    // Rests on: no table, column or procedure for the blocking exclusion exists in 018 or the EF model.
-    public void SetAccountBlockingExcluding(int accountId, bool exclude)
-        => throw new NotSupportedException("The blocking exclusion of an account cannot be set: no stored procedure or table holds it.");
-
-    // Rests on: as SetAccountBlockingExcluding.
-    public bool GetAccountBlockingExcluding(int accountId)
-        => throw new NotSupportedException("The blocking exclusion of an account cannot be read: no stored procedure or table holds it.");
-
     // Rests on: the server agent's Organizations proxy has no thumbnail call.
     public byte[] GetUserThumbnailPhoto(int itemId, int accountId)
         => throw new NotSupportedException("The thumbnail photo cannot be read: the server agent has no call for it.");
@@ -90,11 +79,4 @@ public partial class OrganizationController
     public ResultObject SetUserThumbnailPhoto(int itemId, int accountId, byte[] photo)
         => throw new NotSupportedException("The thumbnail photo cannot be set: the server agent has no call for it.");
 
-    // Rests on: no procedure returns a group's owner and no migration names the AdditionalGroups table's owner.
-    public int? GetAdditionalGroupOwnerId(int groupId)
-        => throw new NotSupportedException("The owner of an additional group cannot be read: no stored procedure returns it.");
-
-    // Rests on: ExchangeOrganizationDomains' default flag is set by no stored procedure (018) and has no EF set.
-    public int SetOrganizationDefaultDomain(int itemId, int domainId)
-        => throw new NotSupportedException("The default domain of an organization cannot be set: no stored procedure sets it.");
 }

@@ -89,10 +89,6 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 /// </summary>
 public partial class OrganizationController
 {
-    // Rests on: EmailSignatureGroupAccount has no members and no IDataProvider method, procedure or EF entity reads
-    // the EmailSignatureGroupAccounts table (018 Migration 4607).
-    public Task<EmailSignatureGroupAccount[]> GetEmailSignatureGroupAccounts(int orgItemId, int signatureId)
-        => throw new NotSupportedException("The signature group accounts cannot be read: no stored procedure or model reads them.");
 
     // Rests on: the Organizations proxy has no call that sets a user's custom attributes, and no 018 column or
     // procedure holds custom1..custom10.

@@ -75,7 +75,6 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 public partial class OrganizationController
 {
     private const string PamModelsMissing = "Privileged access management cannot be served: its request and user models (CreatePAMRequestData, PrivilegedAccessManagementRequest(Data), PrivilegedAccessManagementUserData) hold no fields.";
-    private const string PersonalSignaturesMissing = "Personal e-mail signatures cannot be read: EmailSignature holds no account id.";
 
     // Refusal: the PAM models are empty stand-ins (010 OrganizationRequestModels.cs).
     public bool CheckIfUserIsPAMAuthorizer(int customerId, int userId)
@@ -137,31 +136,4 @@ public partial class OrganizationController
     public Uri GetArchiveFileSasUri(int itemId, int deleteAccountId, int archiveId)
         => throw new NotSupportedException("No setting names the storage account (or its key) that keeps the archive blobs, so no SAS can be signed.");
 
-    // Refusal: EmailSignature (013) has no account id.
-    public Task<EmailSignature[]> GetPersonalEmailSignatures(int itemId, int accountId)
-        => throw new NotSupportedException(PersonalSignaturesMissing);
-
-    // Refusal: EmailSignature (013) has no account id (accountId/includeOrganization select personal signatures).
-    public Task<PagedData<EmailSignature>> GetEmailSignaturesPaged(int orgItemId, int? accountId, bool includeOrganization, int pageSize, int pageIndex, string searchInput, string searchField, string orderBy)
-        => throw new NotSupportedException(PersonalSignaturesMissing);
-
-    // Refusal: EmailSignature (013) has no account id.
-    public Task<EmailSignature[]> GetEmailSignaturesByAccountId(int orgItemId, int accountId, bool personal)
-        => throw new NotSupportedException(PersonalSignaturesMissing);
-
-    // Refusal: EmailSignature (013) has no account id.
-    public Task<EmailSignature[]> GetAllEmailSignaturesByAccountId(int orgItemId, int accountId)
-        => throw new NotSupportedException(PersonalSignaturesMissing);
-
-    // Refusal: DisableActiveUserRequestData (010) is an empty stand-in (no organization, account or user to queue).
-    public Task<Result<int>> AddDisableUserRequestAsync(DisableActiveUserRequestData data)
-        => throw new NotSupportedException("A disable-user request cannot be queued: DisableActiveUserRequestData holds no fields.");
-
-    // Refusal: as the source-less overload.
-    public Task<Result<int>> AddDisableUserRequestAsync(DisableActiveUserRequestData data, ActiveUserRequestSource source)
-        => throw new NotSupportedException("A disable-user request cannot be queued: DisableActiveUserRequestData holds no fields.");
-
-    // Refusal: Country (010) has no id for LookupItem<int> and no migration creates a countries table.
-    public Task<List<LookupItem<int>>> GetCountriesLookup()
-        => throw new NotSupportedException("The countries lookup cannot be served: Country holds no id and no table stores countries.");
 }

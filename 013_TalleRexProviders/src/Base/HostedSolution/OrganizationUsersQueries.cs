@@ -159,6 +159,9 @@ namespace TalleRex.Providers.Base.HostedSolution
         public string QrCodeSecondaryColor { get; set; }
 
         public bool QrCodeTransparent { get; set; }
+
+        /// <summary>The account a personal signature belongs to (EmailSignatures.AccountId); null or 0 for an organization signature.</summary>
+        public int? AccountId { get; set; }
     }
 
     [Serializable]
