@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces;
 using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
 using TalleRex.Providers.Base.OS;
+using ExchangeAccount = TalleRex.Providers.Base.HostedSolution.ExchangeAccount;
+using Organization = TalleRex.Providers.Base.HostedSolution.Organization;
 using ExchangeAccountArchive = TalleRex.Providers.Base.HostedSolution.ExchangeAccountArchive;
 using ExchangeAccountArchiveTypes = TalleRex.Providers.Base.HostedSolution.ExchangeAccountArchiveTypes;
 
@@ -94,14 +97,40 @@ public partial class OrganizationController
         db.SaveChanges();
     }
 
+    /// <summary>The path is stored encrypted, as RewriteArchiveFolderPaths (018 Migration 2153) stores it.</summary>
     public void UpdateExchangeAccountArchivePath(int archiveId, string newArchivePath, long size)
     {
         using var db = _dbContextFactory.Value.Create();
-        var row = db.ExchangeAccountsArchives.FirstOrDefault(a => a.ID == archiveId)
-            ?? throw new InvalidOperationException("Archive " + archiveId + " not found.");
-        row.ArchivePath = newArchivePath;
-        row.Size = size;
-        db.SaveChanges();
+        var updated = db.OpenCryptoKey(() => db.Database.ExecuteSql(
+            $"UPDATE ExchangeAccountsArchives SET ArchivePath = dbo.CYNEDEXEncryptString({newArchivePath}), Size = {size} WHERE ID = {archiveId}"));
+        if (updated == 0)
+            throw new InvalidOperationException("Archive " + archiveId + " not found.");
+    }
+
+    /// <summary>
+    /// Points the archives of each organization at its Archive folder in the storage space (made by CreateNewArchiveFolders):
+    /// each archive keeps its file name under the folder's UNC path. An organization that fails is logged and named in
+    /// the error raised after all were tried.
+    /// </summary>
+    public void RewriteArchiveFolderPaths(int spaceId, int[] orgIds)
+    {
+        var failed = new List<int>();
+        foreach (var orgId in orgIds ?? Array.Empty<int>())
+        {
+            try
+            {
+                var org = GetOrganization(orgId) ?? throw new InvalidOperationException("Organization " + orgId + " not found.");
+                var folder = GetOrCreateSpaceFolder(org, spaceId, FolderType.Archive, null);
+                _dataProvider.RewriteArchiveFolderPaths(org.Id, folder.UncPath.TrimEnd('\\') + "\\");
+            }
+            catch (Exception ex)
+            {
+                _taskManager.WriteError(ex, "The archive paths of organization " + orgId + " were not rewritten.");
+                failed.Add(orgId);
+            }
+        }
+        if (failed.Count > 0)
+            throw new InvalidOperationException("The archive paths of organizations " + string.Join(", ", failed) + " were not rewritten.");
     }
 
     /// <summary>The size of the archive at that path of the user's account, read from its file in the storage space.</summary>
@@ -113,6 +142,37 @@ public partial class OrganizationController
         var size = archive == null ? null : GetLocalArchiveFileSize(itemId, storePath);
         if (size.HasValue)
             UpdateExchangeAccountArchiveSizeIfNeed(archive.Id, size.Value);
+    }
+
+    /// <summary>
+    /// Starts the export of the account's mailbox to a PST in the organization's Archive folder (the Exchange server's
+    /// export request, ExchangeServerController.ExportMailBox) and records it as the account's archive; null when the
+    /// export was refused. The archive's size is 0 until the export has written the file.
+    /// </summary>
+    public StorageSpaceFileItem ExportMailbox(Organization organization, ExchangeAccount account, int itemId)
+        => ExportMailbox(itemId, null, organization, account);
+
+    /// <summary>As ExportMailbox, under the batch name the caller polls (ExchangeServerController.IsExportMailboxCompleted).</summary>
+    public StorageSpaceFileItem ExportMailboxAsync(int itemId, string batchName, Organization org, ExchangeAccount account)
+        => ExportMailbox(itemId, batchName, org, account);
+
+    private StorageSpaceFileItem ExportMailbox(int itemId, string batchName, Organization org, ExchangeAccount account)
+    {
+        var folder = GetOrCreateSpaceFolder(org, null, FolderType.Archive, null);
+        var fileName = (account.AccountName ?? account.UserPrincipalName) + "_" + DateTime.Now.ToString("yyyyMMddHHmmss", global::System.Globalization.CultureInfo.InvariantCulture) + ".pst";
+        var path = folder.UncPath.TrimEnd('\\') + "\\" + fileName;
+        if (_exchangeServerController.Value.ExportMailBox(itemId, batchName, account.AccountId, path, false) < 0)
+            return null;
+
+        var archiveId = AddExchangeAccountArchive(new ExchangeAccountArchive
+        {
+            AccountId = account.AccountId,
+            Name = fileName,
+            ArchivePath = path,
+            Date = DateTime.Now,
+            Type = ExchangeAccountArchiveTypes.Mailbox
+        });
+        return new StorageSpaceFileItem { Id = (int)archiveId, FileName = fileName, StoragePath = path, FolderName = folder.Name };
     }
 
     private ICynedexStorageSpacesController StorageSpaces => _serviceProvider.GetRequiredService<ICynedexStorageSpacesController>();

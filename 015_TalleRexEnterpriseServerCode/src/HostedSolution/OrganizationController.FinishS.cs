@@ -1300,7 +1300,6 @@ public partial class OrganizationController
     #region Refusals: no store, model field, agent or Microsoft Online call serves these
 
     private const string RestoreStepsMissing = "The deleted user cannot be restored step by step: OrganizationDeletedUser models none of ExchangeDeletedAccounts' saved state, and no Azure recycle-bin, OneDrive or licence-restore call exists.";
-    private const string SpaceFoldersMissing = "Mailboxes cannot be exported and archive paths cannot be rewritten: no agent call exports a mailbox to a PST and no stored procedure updates an archive row.";
     private const string SchedulePolicyMissing = "The Intune sync schedule cannot be updated: no line names the task that IntuneSyncTaskParameters schedules.";
 
     public bool IsUserRestorableFromAzureRecycleBin(int itemId, int accountId) => throw new NotSupportedException(RestoreStepsMissing);
@@ -1312,9 +1311,6 @@ public partial class OrganizationController
     public List<string> RestoreLicenses(int itemId, int accountId, int restoredBy, string[] selectedOfferIds, bool confirmBillableSeats) => throw new NotSupportedException(RestoreStepsMissing);
     public void RestoreUserTaskExecute(RestoreUserTaskExecuteDataModel data) => throw new NotSupportedException(RestoreStepsMissing);
 
-    public StorageSpaceFileItem ExportMailbox(Organization organization, ExchangeAccount account, int itemId) => throw new NotSupportedException(SpaceFoldersMissing);
-    public StorageSpaceFileItem ExportMailboxAsync(int itemId, string batchName, Organization org, ExchangeAccount account) => throw new NotSupportedException(SpaceFoldersMissing);
-    public void RewriteArchiveFolderPaths(int spaceId, int[] orgIds) => throw new NotSupportedException(SpaceFoldersMissing);
     public void ArchiveMaintenance(ArchiveMaintenanceOptions archiveMaintenanceOptions, bool isTestMode, int organizationId) => throw new NotSupportedException("Archive maintenance cannot run: no line names the age after which archives are removed, the blob folder archives are imported from, or what marks an archive as still processing.");
 
     public void UpdateIntuneScheduleForAllOrgs(int userId) => throw new NotSupportedException(SchedulePolicyMissing);
