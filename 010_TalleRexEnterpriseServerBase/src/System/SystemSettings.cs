@@ -453,6 +453,10 @@ namespace TalleRex.EnterpriseServer.Base.System
 		public const string PENDING_ACTIVE_USER_REQUESTS_SETTINGS = "PendingActiveUserRequestsSettings";
 		public const string PENDING_ACTIVE_USER_REQUESTS_ENABLED = "PendingActiveUserRequestsEnabled";
 
+		// Web server settings (esWebServers/GetSharedSSLDomains)
+		public const string WEB_SERVER_SETTINGS = "WebServerSettings";
+		public const string WEB_SERVER_SHARED_SSL_DOMAINS = "SharedSSLDomains";
+
 		//Online Mailboxes
 		public const string ONLINE_MAILBOXES_SETTINGS = "OnlineMailboxesSettings";
 		public const string ONLINE_MAILBOXES_SETTINGS_READ_METHOD = "OnlineMailboxesReadMethod";

@@ -1,4 +1,6 @@
 using System;
+using TalleRex.EnterpriseServer.Base.System;
+using TalleRex.EnterpriseServer.Code.System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
@@ -58,13 +60,16 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
         private readonly Defer<IServerController> _serverController;
         private readonly ITaskManager _taskManager;
         private readonly Defer<IUserController> _userController;
+        private readonly Defer<ISystemController> _systemController;
 
         public WebServerController(SecurityContext securityContext, ITaskManager taskManager, IDataProvider dataProvider,
             ApiEnviromentHelper apiEnviromentHelper, Defer<IPackageController> packageController,
             Defer<IServerController> serverController, Defer<IFilesController> filesController,
             Defer<IUserController> userController, Defer<IOrganizationController> organizationController,
-            Defer<IMailHelper> mailHelper, Defer<IBackgroundController> backgroundController)
+            Defer<IMailHelper> mailHelper, Defer<IBackgroundController> backgroundController,
+            Defer<ISystemController> systemController = null)
         {
+            _systemController = systemController;
             _securityContext = securityContext;
             _taskManager = taskManager;
             _dataProvider = dataProvider;
@@ -1414,7 +1419,10 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
 
         public void ResetAppPoolCpuLimits(int userId) => throw NoAgentCall("CPU limit reset");
 
-        public List<string> GetSharedSSLDomains(int packageId) => throw new NotSupportedException("No setting names the shared SSL domains.");
+        /// <summary>The domains shared SSL folders can be made under: the system setting WebServerSettings/SharedSSLDomains (separated by commas or semicolons).</summary>
+        public List<string> GetSharedSSLDomains(int packageId)
+            => (_systemController.Value.GetSystemSettings(SystemSettings.WEB_SERVER_SETTINGS)?[SystemSettings.WEB_SERVER_SHARED_SSL_DOMAINS] ?? string.Empty)
+                .Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries).ToList();
 
         public string GetWebUsersOU(int packageId) => throw new NotSupportedException("No setting names the web users' OU.");
 
