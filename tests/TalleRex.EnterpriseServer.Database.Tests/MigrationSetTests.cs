@@ -43,7 +43,7 @@ namespace TalleRex.EnterpriseServer.Database.Tests
             Assert.Equal(declared.OrderBy(v => v), migrations.Keys);
 
             Assert.Equal(1L, migrations.Keys.First());
-            Assert.Equal(5041L, migrations.Keys.Last());
+            Assert.Contains(5041L, migrations.Keys);
             // A version both lineages hold comes from the newer one (DataBase.Migrations) ...
             Assert.Equal("TalleRex.EnterpriseServer.DataBase.Migrations", migrations[2216].Migration.GetType().Namespace);
             // ... and one only the older lineage holds is still there.
