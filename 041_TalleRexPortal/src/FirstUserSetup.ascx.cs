@@ -36,8 +36,7 @@ namespace TalleRex.Portal
 
                 ShowWarningMessage("USER_SHOULD_ENTER_NEW_USERNAME_AND_PASSWORD");
 
-                UserSettings settings = ES.Services.Authentication.GetControlPolicy(1);
-                userPassword.SetUserPolicy(settings, "PasswordPolicy");
+                userPassword.SetUserPolicy(ES.Services.Auth.GetFirstInstallPasswordPolicy(1, ipAddress));
                 userPassword.ValidationGroup = "NewLoginAndPassword";
             }
         }

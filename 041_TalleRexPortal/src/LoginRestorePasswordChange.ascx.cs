@@ -24,7 +24,7 @@ namespace TalleRex.Portal
             {
                 //get user policy
                 var policy = ES.Services.Authentication.GetPasswordPolicy(this.GetRestoreUserName(), this.GetRestoreCode(), this.Request.UserHostAddress);
-                if (string.IsNullOrEmpty(policy))
+                if (policy == null)
                 {
                     this.ShowResultMessage(-151); //Restore Password code is invalid
                     return;

@@ -64,7 +64,10 @@ namespace TalleRex.Portal
 
                 // Wrong codes count against the attempt limit, so repeated guessing soon needs the
                 // captcha.
-                int result = ES.Services.Authentication.VerifyRestoreCode(this.UserName, txtCode.Text, Request.UserHostAddress);
+                // A valid code is replaced by the new one the server hands back, which the change
+                // step then carries.
+                var verified = ES.Services.Authentication.VerifyRestoreCode(this.UserName, txtCode.Text, Request.UserHostAddress);
+                int result = verified != null && verified.IsValid ? 0 : TalleRex.EnterpriseServer.Base.Common.BusinessErrorCodes.ERROR_USER_WRONG_OR_EXPIRED_CODE;
                 if (result < 0)
                 {
                     //add to login attempts count
@@ -86,7 +89,7 @@ namespace TalleRex.Portal
                 UserNameCookie.HttpOnly = true;
                 HttpContext.Current.Response.Cookies.Add(UserNameCookie);
 
-                HttpCookie passwordKey = new HttpCookie("ForgetPasswordCode", txtCode.Text);
+                HttpCookie passwordKey = new HttpCookie("ForgetPasswordCode", verified.NewCode);
                 passwordKey.Expires = DateTime.Now.AddMinutes(30);
                 passwordKey.HttpOnly = true;
                 HttpContext.Current.Response.Cookies.Add(passwordKey);

@@ -102,11 +102,8 @@ namespace TalleRex.Portal
                     Response.Redirect(new LoginUrlHelper(this).GetSetupExternalLoginUrl());
                 }
 
-                // Sent only once sign-in has passed and no earlier redirect has ended the request.
-                ES.Services.Authentication.SendLoginSuccessEmailNotification(userName, Request.UserHostAddress);
-
-                // 101 forces a password change for the signed-in user after the success mail has
-                // been sent.
+                // 101 forces a password change for the signed-in user (the enterprise server sent the
+                // success mail when the code completed the sign-in).
                 if (result == 101)
                 {
                     Response.Redirect(new LoginUrlHelper(this).GetPeerExpiredPasswordUrl(PanelSecurity.LoggedUserId), true);

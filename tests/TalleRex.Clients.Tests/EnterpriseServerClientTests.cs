@@ -56,28 +56,34 @@ namespace TalleRex.Clients.Tests
         }
 
         [Fact]
-        public void Two_factor_code_is_checked_under_the_servers_body_names()
+        public void Two_factor_code_completes_the_sign_in_it_is_posted_with()
         {
-            using var es = new HttpStandIn(r => r.Path == "/esAuthentication/ValidTwoFactorToken" ? (200, "true") : (404, null));
+            using var es = new HttpStandIn(r => r.Path == "/esAuth/Login" ? (200, "{\"Result\":0}") : (404, null));
             var auth = ServiceProxy.New<esAuthentication>(new ServerConfiguration(es.Url, "es-secret"));
 
             Assert.True(auth.ValidTwoFactorToken("ann", "pw", "10.0.0.5", "123456"));
 
             var body = JObject.Parse(Assert.Single(es.Requests).Body);
-            Assert.Equal("ann", (string)body["username"]);
-            Assert.Equal("10.0.0.5", (string)body["ip"]);
-            Assert.Equal("123456", (string)body["twoFactorToken"]);
+            Assert.Equal("ann", (string)body["Login"]);
+            Assert.Equal("10.0.0.5", (string)body["Ip"]);
+            Assert.Equal("123456", (string)body["TwoFactorCode"]);
         }
 
         [Fact]
-        public void Password_reminder_names_user_and_type_in_the_route_and_posts_the_ip()
+        public void Password_reminder_is_the_servers_restore_code_step_and_a_refusal_is_a_failure_code()
         {
-            using var es = new HttpStandIn(r => r.Path == "/esAuthentication/SendPasswordReminder/ann%20b/Sms" ? (200, "0") : (404, null));
+            var sent = "true";
+            using var es = new HttpStandIn(r => r.Path == "/esAuth/SendPasswordRestoreCode" ? (200, "{\"Result\":" + sent + "}") : (404, null));
             var auth = ServiceProxy.New<esAuthentication>(new ServerConfiguration(es.Url, "es-secret"));
 
             Assert.Equal(0, auth.SendPasswordReminder("ann b", "10.0.0.5", TalleRex.EnterpriseServer.Base.Users.UserRestoreTypes.Sms));
+            sent = "false";
+            Assert.True(auth.SendPasswordReminder("ann b", "10.0.0.5", TalleRex.EnterpriseServer.Base.Users.UserRestoreTypes.Sms) < 0);
 
-            Assert.Equal("\"10.0.0.5\"", Assert.Single(es.Requests).Body);
+            var body = JObject.Parse(es.Requests[0].Body);
+            Assert.Equal("ann b", (string)body["username"]);
+            Assert.Equal(1, (int)body["type"]);
+            Assert.Equal("10.0.0.5", (string)body["ip"]);
         }
         [Fact]
         public void WebDav_sign_in_posts_the_login_as_the_body_and_reads_the_two_factor_answer()

@@ -74,6 +74,7 @@ namespace TalleRex.Portal.Tests
         public void ProductCategoryEditorStoresTheNoParentChoiceAsNoParentAndUpdatesTheCategoryItWasOpenedFor()
         {
             SignedInRequest("pid=Ecommerce&ctl=product_categories_edit&UserID=7");
+            _server.Answers["/esEcommerce/CreateEcProductCategory"] = _server.Answers["/esEcommerce/UpdateEcProductCategory"] = null;
 
             Assert.True(new CategoryEditor("Routers", "Edge devices", "0").Save());
 

@@ -45,6 +45,7 @@ namespace TalleRex.Portal.Tests
             HttpContext.Current.User = new System.Security.Principal.GenericPrincipal(new System.Security.Principal.GenericIdentity("ann"), new string[0]);
             _server.Answers["/esUsers/GetUserByUsername"] = "{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}";
             _server.Answers["/esUsers/GetUserById"] = "{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}";
+            _server.Answers["/esUsers/GetUserSettings"] = null;
             _server.Answers["/esCertificates/GetCertificatesPaged"] = "{\"Count\":9,\"Items\":[]}";
             var grid = new TalleRex.Portal.Code.DataTableData.Documentation.Certificates.CertificatesDataTable();
 

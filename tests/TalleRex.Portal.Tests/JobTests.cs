@@ -66,13 +66,14 @@ namespace TalleRex.Portal.Tests
         [Fact]
         public void SignInWithAWrongPasswordIsReportedToTheServerAndStaysOnTheForm()
         {
-            _server.Answers["/esAuthentication/AuthenticateUser"] = "-129";
+            _server.Answers["/esAuth/Login"] = "{\"Result\":2}";
+            _server.Answers["/esAuth/SendLoginFailEmailNotification"] = null;
             Request("pid=Login");
 
             new LoginForm("ann", "wrong").SignIn();
 
-            Assert.Equal(new[] { "/esAuthentication/AuthenticateUser", "/esAuthentication/SendLoginFailEmailNotification" }, _server.Paths);
-            Assert.Contains("\"password\":\"wrong\"", _server.Bodies[0]);
+            Assert.Equal(new[] { "/esAuth/Login", "/esAuth/SendLoginFailEmailNotification" }, _server.Paths);
+            Assert.Contains("\"Login\":\"ann\",\"Password\":\"wrong\"", _server.Bodies[0]);
             Assert.Null(HttpContext.Current.Response.RedirectLocation);
         }
 
@@ -187,12 +188,12 @@ namespace TalleRex.Portal.Tests
         [Fact]
         public void FirstSetupRenamesTheFirstAccountAndSignsInOnlyWhenTheServerTakesTheChange()
         {
-            _server.Answers["/esAuthentication/ChangeUserFirstUsernameAndPassword"] = "-100";
+            _server.Answers["/esAuth/ChangeUserFirstUsernameAndPassword"] = "-100";
             Request("pid=FirstSetup");
 
             new FirstSetupForm(" admin2 ", "Secret#123").Save();
 
-            Assert.Equal(new[] { "/esAuthentication/ChangeUserFirstUsernameAndPassword" }, _server.Paths);
+            Assert.Equal(new[] { "/esAuth/ChangeUserFirstUsernameAndPassword" }, _server.Paths);
             Assert.Contains("\"userId\":1", _server.Bodies[0]);
             Assert.Contains("\"username\":\"admin2\"", _server.Bodies[0]);
             Assert.Contains("\"password\":\"Secret#123\"", _server.Bodies[0]);
@@ -280,7 +281,7 @@ namespace TalleRex.Portal.Tests
 
         public EnterpriseServerStandIn()
         {
-            _http = new HttpStandIn(r => Answers.TryGetValue(r.Path, out var answer) ? (200, answer) : (204, (string)null));
+            _http = new HttpStandIn(r => Answers.TryGetValue(r.Path, out var answer) ? (answer == null ? 204 : 200, answer) : (404, (string)null));
         }
 
         public string Url => _http.Url;

@@ -41,7 +41,7 @@ namespace TalleRex.Portal.Tests
         {
             AppDomain.CurrentDomain.SetData(".appVPath", "/");
             HttpContext.Current = new HttpContext(new HttpRequest("Default.aspx", "http://localhost/Default.aspx?pid=Login", "pid=Login"), new HttpResponse(new StringWriter()));
-            _server.Answers["/esAuthentication/GetRecaptchaSettings"] = "{\"Enable\":true,\"PublicKey\":\"pk\",\"AttempsCount\":2,\"RememberMinutes\":5}";
+            _server.Answers["/esAuth/GetRecaptchaSettings"] = "{\"Enable\":true,\"PublicKey\":\"pk\",\"AttempsCount\":2,\"RememberMinutes\":5}";
 
             var attempts = new AttemptsCounter("Restore" + Guid.NewGuid(), ES.Services.Authentication.GetRecaptchaSettings());
             attempts.AddOne("ann");

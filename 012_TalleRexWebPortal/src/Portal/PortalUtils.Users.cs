@@ -1,4 +1,6 @@
 using System.Web;
+using TalleRex.EnterpriseServer.Base.Auth;
+using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Client;
 
@@ -40,18 +42,19 @@ namespace TalleRex.Portal
         }
 
         /// <summary>
-        /// Signs in through the enterprise server: a negative result is the failure code, handed back with
-        /// nobody signed in. Otherwise the account gets the sign-in cookie (result 102, two factors required:
-        /// the two-factor cookie that the code page completes; 101, password expired: marked expired) and
-        /// preferredLocale becomes the "UserCulture" cookie. The result code goes back to the login module.
+        /// Signs in through the enterprise server (esAuth/Login), whose result becomes the login module's code: a
+        /// negative one is the failure, handed back with nobody signed in, as is 106 (the first setup, which has no
+        /// password yet). Otherwise the account gets the sign-in cookie (102, two factors required: the two-factor
+        /// cookie that the code page completes, the code made and sent by the server; 101, password expired: marked
+        /// expired) and preferredLocale becomes the "UserCulture" cookie. The result code goes back to the login module.
         /// </summary>
         public static int AuthenticateUser(string username, string password, string ipAddress, bool rememberLogin,
             string preferredLocale, string theme, string inviteCode, UserInfo externalUserInfo)
         {
-            var auth = new esAuthentication();
+            var auth = new esAuth();
             ConfigureEnterpriseServerProxy(auth, false);
-            int result = auth.AuthenticateUser(username, password, ipAddress);
-            if (result < 0)
+            int result = LoginResultCode(auth.Login(new AuthLogin { Login = username, Password = password, Ip = ipAddress }).Result);
+            if (result < 0 || result == 106)
                 return result;
 
             var users = new esUsers();
@@ -61,12 +64,7 @@ namespace TalleRex.Portal
             var user = users.GetUserByUsername(username);
 
             if (result == 102)
-            {
-                // The second step's cookie, then its code: made and sent (mail, SMS) by the user's provider.
-                var twoFactor = new TalleRex.WebPortal.Code.NetIdentity.TwoFactor.TwoFactorAuthManager();
-                twoFactor.IssueTwoFactorAuthToken(password, user.PasswordHash ?? "", rememberLogin, false, user);
-                twoFactor.SendTwoFactorToken(user, password);
-            }
+                new TalleRex.WebPortal.Code.NetIdentity.TwoFactor.TwoFactorAuthManager().IssueTwoFactorAuthToken(password, user.PasswordHash ?? "", rememberLogin, false, user);
             else
                 new TalleRex.WebPortal.Code.NetIdentity.AuthManager().IssueAuthToken(password, user.PasswordHash ?? "", rememberLogin, result == 101, user);
 
@@ -75,10 +73,30 @@ namespace TalleRex.Portal
             return result;
         }
 
+        /// <summary>
+        /// The login module's code for a result of esAuth/Login: 0 signed in, 102 two factors required, 101 password
+        /// expired, 106 first setup, 107 external sign-in to set up; a locked or inactive account -128, external sign-in
+        /// required -109, any other failure (wrong password, captcha, code) -141.
+        /// </summary>
+        public static int LoginResultCode(AuthResultCode code)
+        {
+            switch (code)
+            {
+                case AuthResultCode.Success: return 0;
+                case AuthResultCode.TwoFactorRequired: return 102;
+                case AuthResultCode.PasswordExpired: return 101;
+                case AuthResultCode.FirstInstall: return 106;
+                case AuthResultCode.SuccessExternalLoginRequired: return 107;
+                case AuthResultCode.AccountIsBlocked: return BusinessErrorCodes.ERROR_USER_LOCKEDOUT;
+                case AuthResultCode.ExternalLoginRequire: return BusinessErrorCodes.ERROR_REQUIRE_EXTERNAL_LOGIN;
+                default: return BusinessErrorCodes.ERROR_USER_WRONG_PASSWORD;
+            }
+        }
+
         /// <summary>Whether the panel still waits for its first setup (asked of the enterprise server for this client address).</summary>
         public static bool IsFirstInstall(string ipAddress)
         {
-            var auth = new esAuthentication();
+            var auth = new esAuth();
             ConfigureEnterpriseServerProxy(auth, false);
             return auth.IsFirstInstall(ipAddress);
         }
@@ -86,7 +104,7 @@ namespace TalleRex.Portal
         /// <summary>The first setup: renames the account and sets its password; a negative result is the failure code.</summary>
         public static int ChangeUserFirstUsernameAndPassword(int userId, string username, string password, string ipAddress)
         {
-            var auth = new esAuthentication();
+            var auth = new esAuth();
             ConfigureEnterpriseServerProxy(auth, false);
             return auth.ChangeUserFirstUsernameAndPassword(userId, username, password, ipAddress);
         }

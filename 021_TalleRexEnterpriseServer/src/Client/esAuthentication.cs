@@ -1,254 +1,123 @@
-using System;
+using System.Linq;
 using System.Threading;
 using TalleRex.Base.BaseProxy.Helpers;
+using TalleRex.EnterpriseServer.Base.Auth;
+using TalleRex.EnterpriseServer.Base.Common;
+using TalleRex.EnterpriseServer.Base.ExternalLogin;
 using TalleRex.EnterpriseServer.Base.Users;
 
 namespace TalleRex.EnterpriseServer.Client;
 
 	/// <summary>
-	/// Client of the enterprise server's "esAuthentication" routes: the sign-in steps of the portal
-	/// (two-factor codes, restore types, sign-in notices). No controller of 023 serves them; the routes
-	/// and body names are those of 036's esAuthenticationController. Each method throws the server's
-	/// error when the result is not successful. The three that read by user id are GETs there, the rest POSTs.
+	/// The sign-in steps of the portal (ES.Services.Authentication) in the forms its screens call them, each posted to
+	/// the enterprise server's action that serves it: the sign-in itself, its two-factor codes and notices on esAuth
+	/// (esAuth/Login makes, sends and checks the second factor's code and sends the success notice itself), the
+	/// password restore on esAuth's restore steps, the branding and captcha settings on esAuth, the signed-in user's
+	/// settings on esUsers, the master key on esSystem. Each method throws the server's error when the call fails.
 	/// </summary>
 	public partial class esAuthentication : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	{
-		public void SetTwoFactorToken(string username, string password, string ip, string token)
-		{
-			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync(
-				EnviromentHelper.GetUri("esAuthentication/SetTwoFactorToken"), new { username, password, ip, twoFactorToken = token },
-				true, CancellationToken.None));
+		private T Post<T>(string route, object body) =>
+			AsyncHelpers.RunSync(() => SendPostRequestAsync<T, object>(EnviromentHelper.GetUri(route), body, true, CancellationToken.None)).EnsureSuccessWithData();
 
-			if (!result.IsSuccess)
-			{
-				throw result.GetException();
-			}
-		}
+		private void Post(string route, object body) =>
+			AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri(route), body, true, CancellationToken.None)).EnsureSuccess();
 
+		private AuthResult Login(string username, string password, string ip, string twoFactorCode, TwoFactorProvider provider) =>
+			Post<AuthResult>("esAuth/Login", new AuthLogin { Login = username, Password = password, Ip = ip, TwoFactorCode = twoFactorCode, TwoFactorProvider = provider });
+
+		/// <summary>Whether the code completes the sign-in (esAuth/Login with the code, which the server made and keeps).</summary>
 		public bool ValidTwoFactorToken(string username, string password, string ip, string token)
 		{
-			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(
-				EnviromentHelper.GetUri("esAuthentication/ValidTwoFactorToken"), new { username, password, ip, twoFactorToken = token },
-				true, CancellationToken.None));
-
-			if (!result.IsSuccess)
-			{
-				throw result.GetException();
-			}
-			return result.Data;
+			var result = Login(username, password, ip, token, TwoFactorProvider.None).Result;
+			return result == AuthResultCode.Success || result == AuthResultCode.SuccessExternalLoginRequired;
 		}
 
-		public void SendPeerTwoFactorCodeEmail(string username, string password, string code, string ip)
+		/// <summary>Has the server make a new code and mail it (esAuth/Login without a code).</summary>
+		public void SendPeerTwoFactorCodeEmail(string username, string password, string ip)
 		{
-			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync(
-				EnviromentHelper.GetUri("esAuthentication/SendPeerTwoFactorCodeEmail"), new { username, password, code, ip },
-				true, CancellationToken.None));
-
-			if (!result.IsSuccess)
-			{
-				throw result.GetException();
-			}
+			Login(username, password, ip, null, TwoFactorProvider.Email);
 		}
 
-		public void SendPeerTwoFactorCodeSms(string username, string password, string code, string ip)
+		/// <summary>Has the server make a new code and send it by SMS (esAuth/Login without a code).</summary>
+		public void SendPeerTwoFactorCodeSms(string username, string password, string ip)
 		{
-			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync(
-				EnviromentHelper.GetUri("esAuthentication/SendPeerTwoFactorCodeSms"), new { username, password, code, ip },
-				true, CancellationToken.None));
-
-			if (!result.IsSuccess)
-			{
-				throw result.GetException();
-			}
-		}
-
-		public void SendLoginSuccessEmailNotification(string login, string ip)
-		{
-			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync(
-				EnviromentHelper.GetUri("esAuthentication/SendLoginSuccessEmailNotification"), new { login, ip },
-				true, CancellationToken.None));
-
-			if (!result.IsSuccess)
-			{
-				throw result.GetException();
-			}
+			Login(username, password, ip, null, TwoFactorProvider.Sms);
 		}
 
 		public void SendLoginFailEmailNotification(string login, string ip)
 		{
-			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync(
-				EnviromentHelper.GetUri("esAuthentication/SendLoginFailEmailNotification"), new { login, ip },
-				true, CancellationToken.None));
-
-			if (!result.IsSuccess)
-			{
-				throw result.GetException();
-			}
+			Post("esAuth/SendLoginFailEmailNotification", new { login, ip });
 		}
 
-		public bool IsFirstInstall(string ip)
+		public void SendManyUsernamesLoginFailEmailNotification(string[] loginNames, string ip)
 		{
-			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(
-				EnviromentHelper.GetUri("esAuthentication/IsFirstInstall"), ip,
-				true, CancellationToken.None));
-
-			if (!result.IsSuccess)
-			{
-				throw result.GetException();
-			}
-			return result.Data;
+			Post("esAuth/SendManyUsernamesLoginFailEmailNotification", new { loginNames, ip });
 		}
 
-		public UserSettings GetControlPolicy(int userId)
-		{
-			var result = AsyncHelpers.RunSync(() => SendGetRequestAsync<UserSettings>(
-				EnviromentHelper.GetUri("esAuthentication/GetControlPolicy/" + userId)));
+		public UserSettings GetBrandingPolicy() => Post<UserSettings>("esAuth/GetBrandingPolicy", new { });
 
-			if (!result.IsSuccess)
-			{
-				throw result.GetException();
-			}
-			return result.Data;
-		}
+		/// <summary>The logo of the branding policy (esAuth/GetBrandingPolicy).</summary>
+		public string GetLogotypeImageData() => GetBrandingPolicy()?[UserSettings.BRANDING_POLICY_LOGO_IMAGEDATA];
 
-		public int ChangeUserFirstUsernameAndPassword(int userId, string username, string password, string ip)
-		{
-			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(
-				EnviromentHelper.GetUri("esAuthentication/ChangeUserFirstUsernameAndPassword"), new { userId, username, password, ip },
-				true, CancellationToken.None));
+		/// <summary>The captcha's public settings (esAuth/GetRecaptchaSettings): no private key, the server checks the captcha itself.</summary>
+		public RechaptchaSettings GetRecaptchaSettings() => Post<RechaptchaSettings>("esAuth/GetRecaptchaSettings", new { });
 
-			if (!result.IsSuccess)
-			{
-				throw result.GetException();
-			}
-			return result.Data;
-		}
+		/// <summary>The external sign-in settings of a destination: the administrator's user settings of that name (esUsers/GetUserSettings).</summary>
+		public UserSettings GetExternalLoginSettings(ExternalLoginDest dest) =>
+			Post<UserSettings>("esUsers/GetUserSettings", new { userId = 1, settingsName = dest.GetUserSettingsName() });
 
+		/// <summary>
+		/// null when the user's policy requires no second factor, else the empty string: a factor is required and the
+		/// policy names no provider to the portal (esUsers/IsTwoFactorProviderRequired).
+		/// </summary>
+		public string GetTwoFactorRequiredProvider(int userId) => Post<bool>("esUsers/IsTwoFactorProviderRequired", new { userId }) ? "" : null;
+
+		/// <summary>The account signed in with these credentials (esUsers/GetUserByUsername, asked as that user).</summary>
 		public UserInfo GetUserByUsernamePassword(string username, string password, string ip)
 		{
-			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<UserInfo, object>(
-				EnviromentHelper.GetUri("esAuthentication/GetUserByUsernamePassword"), new { username, password, ip },
-				true, CancellationToken.None));
-
-			if (!result.IsSuccess)
-			{
-				throw result.GetException();
-			}
-			return result.Data;
+			var users = new esUsers { EnviromentHelper = EnviromentHelper, Username = username, Password = password };
+			return users.GetUserByUsername(username);
 		}
 
-		public string GetPasswordPolicy(string username, string code, string ip)
-		{
-			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(
-				EnviromentHelper.GetUri("esAuthentication/GetPasswordPolicy"), new { username, code, ip },
-				true, CancellationToken.None));
+		/// <summary>The ways a restore code can reach the user (esAuth/GetPasswordRestoreTypes): none for an unknown user.</summary>
+		public UserRestoreType[] GetRestoreTypes(string username, string ip) =>
+			Post<AuthResultBase<UserPasswordRestoreTypeAddress[]>>("esAuth/GetPasswordRestoreTypes", new { username, recaptcha = (string)null, ip })
+				.Result?.Where(t => t.Type != UserPasswordRestoreType.OneTimePassword)
+				.Select(t => new UserRestoreType { Type = (UserRestoreTypes)t.Type, Address = t.Address }).ToArray();
 
-			if (!result.IsSuccess)
-			{
-				throw result.GetException();
-			}
-			return result.Data;
-		}
+		/// <summary>Sends a restore code (esAuth/SendPasswordRestoreCode): 0 when it went out, else a failure code.</summary>
+		public int SendPasswordReminder(string username, string ip, UserRestoreTypes type) =>
+			Post<AuthResultBase<bool>>("esAuth/SendPasswordRestoreCode", new { username, type = (UserPasswordRestoreType)type, recaptcha = (string)null, ip }).Result
+				? 0 : BusinessErrorCodes.ERROR_USER_NOT_FOUND;
 
+		/// <summary>
+		/// Checks a restore code (esAuth/ReissuePasswordRestoreCode): when it is valid the server replaces it with the
+		/// new code it hands back, which the next steps then carry.
+		/// </summary>
+		public ReissueRestoreCodeResult VerifyRestoreCode(string username, string code, string ip) =>
+			Post<AuthResultBase<ReissueRestoreCodeResult>>("esAuth/ReissuePasswordRestoreCode", new { username, code, recaptcha = (string)null, ip }).Result;
+
+		/// <summary>The password policy for a restoring user with a valid code (esAuth/GetPasswordPolicy).</summary>
+		public UserPasswordPolicy GetPasswordPolicy(string username, string code, string ip) =>
+			Post<AuthResultBase<UserPasswordPolicy>>("esAuth/GetPasswordPolicy", new { username, code, recaptcha = (string)null, ip }).Result;
+
+		/// <summary>Sets the restoring user's new password (esAuth/RestorePassword): 0 when set, else a failure code.</summary>
 		public int RestorePasswordChange(string username, string code, string newPassword, string ip)
 		{
-			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(
-				EnviromentHelper.GetUri("esAuthentication/RestorePasswordChange"), new { username, code, newPassword, ip },
-				true, CancellationToken.None));
-
-			if (!result.IsSuccess)
+			switch (Post<AuthResultBase<RestorePasswordResultCode>>("esAuth/RestorePassword", new { username, code, password = newPassword, recaptcha = (string)null, ip }).Result)
 			{
-				throw result.GetException();
+				case RestorePasswordResultCode.Success: return 0;
+				case RestorePasswordResultCode.NewPasswordPolicyHistoryError: return BusinessErrorCodes.ERROR_USER_PASSWORD_HISTORY;
+				case RestorePasswordResultCode.NoPasswordPolicyToUse: return -151;
+				default: return BusinessErrorCodes.ERROR_USER_WRONG_OR_EXPIRED_CODE;
 			}
-			return result.Data;
 		}
 
-		public int GetUserIdByUsername(string username, string ip)
+		/// <summary>Restores the master key (esSystem/RestoreMasterKeyWithPassword, the password as the body): true when it succeeded.</summary>
+		public bool RestoreMasterKeyWithPassword(string password)
 		{
-			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(
-				EnviromentHelper.GetUri("esAuthentication/GetUserIdByUsername/" + Uri.EscapeDataString(username ?? "")), ip,
-				true, CancellationToken.None));
-
-			if (!result.IsSuccess)
-			{
-				throw result.GetException();
-			}
-			return result.Data;
-		}
-
-		public UserRestoreType[] GetRestoreTypes(string username, string ip)
-		{
-			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<UserRestoreType[], object>(
-				EnviromentHelper.GetUri("esAuthentication/GetRestoreTypes/" + Uri.EscapeDataString(username ?? "")), ip,
-				true, CancellationToken.None));
-
-			if (!result.IsSuccess)
-			{
-				throw result.GetException();
-			}
-			return result.Data;
-		}
-
-		public PeerInvitation GetPeerInvitationByUserId(int userId)
-		{
-			var result = AsyncHelpers.RunSync(() => SendGetRequestAsync<PeerInvitation>(
-				EnviromentHelper.GetUri("esAuthentication/GetPeerInvitationByUserId/" + userId)));
-
-			if (!result.IsSuccess)
-			{
-				throw result.GetException();
-			}
-			return result.Data;
-		}
-
-		public bool PeerInvitationIsExpired(int userId)
-		{
-			var result = AsyncHelpers.RunSync(() => SendGetRequestAsync<bool>(
-				EnviromentHelper.GetUri("esAuthentication/PeerInvitationIsExpired/" + userId)));
-
-			if (!result.IsSuccess)
-			{
-				throw result.GetException();
-			}
-			return result.Data;
-		}
-
-		public string GetTwoFactorRequiredProvider(int userId)
-		{
-			var result = AsyncHelpers.RunSync(() => SendGetRequestAsync<string>(
-				EnviromentHelper.GetUri("esAuthentication/GetTwoFactorRequiredProvider/" + userId)));
-
-			if (!result.IsSuccess)
-			{
-				throw result.GetException();
-			}
-			return result.Data;
-		}
-	
-
-		public int AuthenticateUser(string username, string password, string ip)
-		{
-			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(
-				EnviromentHelper.GetUri("esAuthentication/AuthenticateUser"), new { username, password, ip },
-				true, CancellationToken.None));
-
-			if (!result.IsSuccess)
-			{
-				throw result.GetException();
-			}
-			return result.Data;
-		}
-
-		public int SendPasswordReminder(string username, string ip, UserRestoreTypes type)
-		{
-			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(
-				EnviromentHelper.GetUri("esAuthentication/SendPasswordReminder/" + Uri.EscapeDataString(username ?? "") + "/" + type), ip,
-				true, CancellationToken.None));
-
-			if (!result.IsSuccess)
-			{
-				throw result.GetException();
-			}
-			return result.Data;
+			Post("esSystem/RestoreMasterKeyWithPassword", password);
+			return true;
 		}
 	}

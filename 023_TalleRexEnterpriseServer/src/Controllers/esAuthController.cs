@@ -153,6 +153,22 @@ namespace TalleRex.EnterpriseServer.Controllers
             return _authController.Login(data);
         }
 
+        /// <summary>Tells the account holder of a failed sign-in to the portal (its notice mail, when its policy asks for one).</summary>
+        [HttpPost]
+        [AnonymousAccess]
+        public void SendLoginFailEmailNotification(string login, string ip)
+        {
+            _userController.SendLoginFailEmailNotification(login, ip);
+        }
+
+        /// <summary>Tells the holders of the accounts tried in a row of failed sign-ins from one address.</summary>
+        [HttpPost]
+        [AnonymousAccess]
+        public void SendManyUsernamesLoginFailEmailNotification(string[] loginNames, string ip)
+        {
+            _userController.SendManyUsernamesLoginFailEmailNotification(loginNames, ip);
+        }
+
         [HttpPost]
         [AnonymousAccess]
         public JwtTokenResponse IssueJwtToken(JwtTokenRequest request, string ip)

@@ -32,9 +32,9 @@ namespace TalleRex.Portal.FirstLogin
 
                 // Policy for user 1, the same account whose name and password are changed on
                 // submit, so the validator and the change apply to one user.
-                UserSettings passwordPolicy = ES.Services.Authentication.GetControlPolicy(1);
+                UserPasswordPolicy passwordPolicy = ES.Services.Auth.GetFirstInstallPasswordPolicy(1, clientIp);
 
-                userPassword.SetUserPolicy(passwordPolicy, "PasswordPolicy");
+                userPassword.SetUserPolicy(passwordPolicy);
 
                 userPassword.ValidationGroup = "NewLoginAndPassword";
             }

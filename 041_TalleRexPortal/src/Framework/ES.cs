@@ -55,6 +55,7 @@ namespace TalleRex.Portal
         public esRemoteDesktopServices RDS => Get<esRemoteDesktopServices>();
         public esRegionalData RegionalDataNoSecure => Get<esRegionalData>(false);
         public esAuthentication Authentication => Get<esAuthentication>();
+        public esAuth Auth => Get<esAuth>(false);
         public esSystem System => Get<esSystem>();
         public esServers Servers => Get<esServers>();
         public esCynedexStorageSpaces StorageSpaces => Get<esCynedexStorageSpaces>();

@@ -38,13 +38,11 @@ namespace TalleRex.Portal.Code.Framework
         }
 
         /// <summary>
-        /// The notification and clearing happen before the redirect, since the redirect ends the
-        /// request.
+        /// The clearing happens before the redirect, since the redirect ends the request. The success
+        /// e-mail went out from the enterprise server when the sign-in (esAuth/Login) succeeded.
         /// </summary>
         protected void RedirectAndSendEmail(string url, string userName, string ipAddress)
         {
-            ES.Services.Authentication.SendLoginSuccessEmailNotification(userName, ipAddress);
-
             ClearSessionData();
 
             Response.Redirect(url);
