@@ -5,8 +5,7 @@ using TalleRex.Providers.SharePoint;
 namespace TalleRex.EnterpriseServer.Client
 {
     /// <summary>
-    /// The SharePoint Enterprise site collections page and disk space of the portal's grids, on the routes and bodies
-    /// of 036's esHostedSharePointServersEntController. No controller of 023 serves them: each grid answers as the server answers.
+    /// The SharePoint Enterprise site collections page and disk space of the portal's grids (esHostedSharePointServersEnt).
     /// </summary>
     public partial class esHostedSharePointServersEnt : TalleRex.Base.BaseProxy.Base.ServiceProxy
     {
@@ -20,21 +19,15 @@ namespace TalleRex.EnterpriseServer.Client
             return result.Data;
         }
 
+        /// <summary>The disk space of the organization's site collections; errorCode is negative when the server could not read it.</summary>
         public SharePointSiteDiskSpace[] Enterprise_CalculateSharePointSitesDiskSpace(int itemId, out int errorCode)
         {
-            // 036's answer: the disk space rows and the error code in one object.
-            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<DiskSpaceAnswer, object>(
+            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.Providers.Base.ResultObjects.SharePointSiteDiskSpacesResultObject, object>(
                 EnviromentHelper.GetUri("esHostedSharePointServersEnt/Enterprise_CalculateSharePointSitesDiskSpace"), new { itemId }, true, CancellationToken.None));
             if (!result.IsSuccess)
                 throw result.GetException();
-            errorCode = result.Data == null ? 0 : result.Data.errorCode;
-            return result.Data?.Result;
-        }
-
-        private class DiskSpaceAnswer
-        {
-            public SharePointSiteDiskSpace[] Result { get; set; }
-            public int errorCode { get; set; }
+            errorCode = result.Data == null || result.Data.IsSuccess ? 0 : -1;
+            return result.Data?.Value;
         }
     }
 }

@@ -5,8 +5,7 @@ using TalleRex.Providers.SharePoint;
 namespace TalleRex.EnterpriseServer.Client
 {
     /// <summary>
-    /// The hosted SharePoint site collections page of the portal's grid, on the route and body of 036's
-    /// esHostedSharePointServersController. No controller of 023 serves it: the grid answers as the server answers.
+    /// The hosted SharePoint site collections page of the portal's grid (esHostedSharePointServers/GetSiteCollectionsPaged).
     /// </summary>
     public partial class esHostedSharePointServers : TalleRex.Base.BaseProxy.Base.ServiceProxy
     {
