@@ -58,7 +58,7 @@ namespace TalleRex.Portal.Tests
         public void CloudFolderTotalsSplitThisOrganizationFromTheOthersAndAnUnlimitedPartMakesTheSpaceUnlimited()
         {
             HttpContext.Current = new HttpContext(new HttpRequest("Default.aspx", "http://localhost/Default.aspx?pid=SpaceExchangeServer&ItemID=5", "pid=SpaceExchangeServer&ItemID=5"), new HttpResponse(new StringWriter()));
-            _server.Answers["/esEnterpriseStorage/GetStatisticsByOrganization"] =
+            _server.Answers["/esCynedexCloudFolders/GetStatisticsByOrganization"] =
                 "{\"AllocatedEnterpriseStorageFolders\":20,\"CreatedEnterpriseStorageFolders\":12,\"CreatedEnterpriseStorageFoldersCurrentOrganization\":5," +
                 "\"AllocatedEnterpriseStorageSpace\":1000,\"UsedEnterpriseStorageSpace\":600,\"UsedEnterpriseStorageSpaceCurrentOrganization\":250," +
                 "\"AllocatedEnterpriseStoragePersonalFoldersSpaces\":100,\"UsedEnterpriseStoragePersonalFoldersSpaces\":40}";
@@ -73,10 +73,10 @@ namespace TalleRex.Portal.Tests
             Assert.Equal(350, totals.SpaceAvailable.QuotaUsedOthersValue);
             Assert.Equal(1100, totals.SpaceAvailable.QuotaValue);
             Assert.Equal(460, totals.SpaceAvailable.QuotaAvailable);
-            Assert.Equal("/esEnterpriseStorage/GetStatisticsByOrganization", _server.Paths[0]);
+            Assert.Equal("/esCynedexCloudFolders/GetStatisticsByOrganization", _server.Paths[0]);
             Assert.Contains("\"itemId\":5", _server.Bodies[0]);
 
-            _server.Answers["/esEnterpriseStorage/GetStatisticsByOrganization"] =
+            _server.Answers["/esCynedexCloudFolders/GetStatisticsByOrganization"] =
                 "{\"AllocatedEnterpriseStorageFolders\":-1,\"AllocatedEnterpriseStorageSpace\":1000,\"AllocatedEnterpriseStoragePersonalFoldersSpaces\":-1}";
             totals = new CloudFoldersTotals();
             totals.BindEnterpriseStorageStats(5);

@@ -10,30 +10,30 @@ namespace TalleRex.EnterpriseServer.Client
     /// </summary>
     public partial class esBelnetia : TalleRex.Base.BaseProxy.Base.ServiceProxy
     {
-        private T Post<T>(string method, object body)
+        private T Post<T>(string route, object body)
         {
             var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<T, object>(
-                EnviromentHelper.GetUri("esBelnetia/" + method), body, true, CancellationToken.None));
+                EnviromentHelper.GetUri(route), body, true, CancellationToken.None));
             if (!result.IsSuccess)
                 throw result.GetException();
             return result.Data;
         }
 
-        public bool ImportBelnetiaSitesAllowed(int packageId) => Post<bool>("ImportBelnetiaSitesAllowed", new { packageId });
+        public bool ImportBelnetiaSitesAllowed(int packageId) => Post<bool>("esBelnetia/ImportBelnetiaSitesAllowed", new { packageId });
 
-        public GsmSite[] GetAllBelnetiaGSMSites(int packageId) => Post<GsmSite[]>("GetAllBelnetiaGSMSites", new { packageId });
+        public GsmSite[] GetAllBelnetiaGSMSites(int packageId) => Post<GsmSite[]>("esBelnetia/GetAllBelnetiaGSMSites", new { packageId });
 
-        public GsmSite[] GetBelnetiaGSMSitesForImport(int packageId) => Post<GsmSite[]>("GetBelnetiaGSMSitesForImport", new { packageId });
+        public GsmSite[] GetBelnetiaGSMSitesForImport(int packageId) => Post<GsmSite[]>("esBelnetia/GetBelnetiaGSMSitesForImport", new { packageId });
 
         public GsmSitesPaged GetBelnetiaGSMSites(int packageId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows)
-            => Post<GsmSitesPaged>("GetBelnetiaGSMSites", new { packageId, filterColumn, filterValue, sortColumn, startRow, maximumRows });
+            => Post<GsmSitesPaged>("esBelnetia/GetBelnetiaGSMSites", new { packageId, filterColumn, filterValue, sortColumn, startRow, maximumRows });
 
-        public int ImportBelnetiaSites(int packageId, GsmSite[] sites) => Post<int>("ImportBelnetiaSites", new { packageId, sites });
+        public int ImportBelnetiaSites(int packageId, GsmSite[] sites) => Post<int>("esBelnetia/ImportBelnetiaSites", new { packageId, sites });
 
         public AgentsList GetBelnetiaAgentsBySite(int packageId, string siteId, string filterColumn, string filterValue, string sortColumn, int startRow, int pageSize, bool dispayNoContact, bool displayDeactivated)
-            => Post<AgentsList>("GetBelnetiaAgentsBySite", new { packageId, siteId, filterColumn, filterValue, sortColumn, startRow, pageSize, dispayNoContact, displayDeactivated });
+            => Post<AgentsList>("esBelnetia/GetBelnetiaAgentsBySite", new { packageId, siteId, filterColumn, filterValue, sortColumn, startRow, pageSize, dispayNoContact, displayDeactivated });
 
         public SiteGroupsList GetSiteGroups(int packageId, string siteId, string filterColumn, string filterValue, string sortColumn, int startRow, int pageSize)
-            => Post<SiteGroupsList>("GetSiteGroups", new { packageId, siteId, filterColumn, filterValue, sortColumn, startRow, pageSize });
+            => Post<SiteGroupsList>("esBelnetia/GetSiteGroups", new { packageId, siteId, filterColumn, filterValue, sortColumn, startRow, pageSize });
     }
 }

@@ -12,33 +12,33 @@ namespace TalleRex.EnterpriseServer.Client
     /// </summary>
     public partial class esEnterpriseStorage : ServiceProxy
     {
-        public PackageServiceInfo[] GetUserWebServices(int userId) => PostMigration<PackageServiceInfo[]>("GetUserWebServices", new { userId });
+        public PackageServiceInfo[] GetUserWebServices(int userId) => PostMigration<PackageServiceInfo[]>("esEnterpriseStorage/GetUserWebServices", new { userId });
 
         public SpaceMigrationWebsite[] GetMigrationWebsites(int userId, int destinationSpaceId, int destServiceId)
-            => PostMigration<SpaceMigrationWebsite[]>("GetMigrationWebsites", new { userId, destinationSpaceId, destServiceId });
+            => PostMigration<SpaceMigrationWebsite[]>("esEnterpriseStorage/GetMigrationWebsites", new { userId, destinationSpaceId, destServiceId });
 
-        public void MigrationWebSiteCreateStructure(int[] siteIds, int destinationSpaceId, int destinationPackageId) => PostMigrationStep("MigrationWebSiteCreateStructure", new { siteIds, destinationSpaceId, destinationPackageId });
+        public void MigrationWebSiteCreateStructure(int[] siteIds, int destinationSpaceId, int destinationPackageId) => PostMigrationStep("esEnterpriseStorage/MigrationWebSiteCreateStructure", new { siteIds, destinationSpaceId, destinationPackageId });
 
-        public void MigrationWebSiteSwitchUp(int[] siteIds, int destinationSpaceId, int destinationPackageId) => PostMigrationStep("MigrationWebSiteSwitchUp", new { siteIds, destinationSpaceId, destinationPackageId });
+        public void MigrationWebSiteSwitchUp(int[] siteIds, int destinationSpaceId, int destinationPackageId) => PostMigrationStep("esEnterpriseStorage/MigrationWebSiteSwitchUp", new { siteIds, destinationSpaceId, destinationPackageId });
 
-        public void MigrationWebSiteCopyData(int[] siteIds, int destinationSpaceId, int destinationPackageId) => PostMigrationStep("MigrationWebSiteCopyData", new { siteIds, destinationSpaceId, destinationPackageId });
+        public void MigrationWebSiteCopyData(int[] siteIds, int destinationSpaceId, int destinationPackageId) => PostMigrationStep("esEnterpriseStorage/MigrationWebSiteCopyData", new { siteIds, destinationSpaceId, destinationPackageId });
 
-        public void MigrationWebSiteCopyContent(int[] siteIds, int destinationSpaceId, int destinationPackageId) => PostMigrationStep("MigrationWebSiteCopyContent", new { siteIds, destinationSpaceId, destinationPackageId });
+        public void MigrationWebSiteCopyContent(int[] siteIds, int destinationSpaceId, int destinationPackageId) => PostMigrationStep("esEnterpriseStorage/MigrationWebSiteCopyContent", new { siteIds, destinationSpaceId, destinationPackageId });
 
-        public void MigrationWebSiteCopyLogs(int[] siteIds, int destinationSpaceId, int destinationPackageId) => PostMigrationStep("MigrationWebSiteCopyLogs", new { siteIds, destinationSpaceId, destinationPackageId });
+        public void MigrationWebSiteCopyLogs(int[] siteIds, int destinationSpaceId, int destinationPackageId) => PostMigrationStep("esEnterpriseStorage/MigrationWebSiteCopyLogs", new { siteIds, destinationSpaceId, destinationPackageId });
 
-        public void MoveWebsiteOnNewService(int[] siteIds, int destinationPackageId, int destinationServiceId) => PostMigrationStep("MoveWebsiteOnNewService", new { siteIds, destinationPackageId, destinationServiceId });
+        public void MoveWebsiteOnNewService(int[] siteIds, int destinationPackageId, int destinationServiceId) => PostMigrationStep("esEnterpriseStorage/MoveWebsiteOnNewService", new { siteIds, destinationPackageId, destinationServiceId });
 
-        private T PostMigration<T>(string method, object body)
+        private T PostMigration<T>(string route, object body)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<T, object>(EnviromentHelper.GetUri("esEnterpriseStorage/" + method), body));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<T, object>(EnviromentHelper.GetUri(route), body));
             if (!response.IsSuccess) throw response.GetException();
             return response.Data;
         }
 
-        private void PostMigrationStep(string method, object body)
+        private void PostMigrationStep(string route, object body)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esEnterpriseStorage/" + method), body));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri(route), body));
             if (!response.IsSuccess) throw response.GetException();
         }
     }

@@ -10,7 +10,8 @@ namespace TalleRex.EnterpriseServer.Client
     using TalleRex.Base.BaseProxy.Helpers;
 
     /// <summary>
-    /// Every method posts to a path under "esMicrosoftOnlineServices/" and comes in a blocking and
+    /// Every method posts to a path under "esMicrosoftOnlineServices/" (a device's backup reports, jobs and
+    /// restore points under "esWindowsAgent/", where the server serves them) and comes in a blocking and
     /// an awaitable form that share that path and the same payload. A change to one form's path or
     /// payload shape must be made in the other too, or the two will reach different endpoints.
     /// </summary>
@@ -174,7 +175,7 @@ namespace TalleRex.EnterpriseServer.Client
         public BackupReportPolicy GetBackupReportPolicyByDate(System.Nullable<int> userId, DateTime date) {
             var response = AsyncHelpers.RunSync(() =>
             {
-                return base.SendPostRequestAsync<BackupReportPolicy, object>(base.EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetBackupReportPolicyByDate"), new { userId, date });
+                return base.SendPostRequestAsync<BackupReportPolicy, object>(base.EnviromentHelper.GetUri("esWindowsAgent/GetBackupReportPolicyByDate"), new { userId, date });
             });
             if (!response.IsSuccess)
             {
@@ -184,7 +185,7 @@ namespace TalleRex.EnterpriseServer.Client
         }
 
         public async Task<BackupReportPolicy> GetBackupReportPolicyByDateAsync(System.Nullable<int> userId, DateTime date) {
-            var response = await base.SendPostRequestAsync<BackupReportPolicy, object>(base.EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetBackupReportPolicyByDate"), new { userId, date });
+            var response = await base.SendPostRequestAsync<BackupReportPolicy, object>(base.EnviromentHelper.GetUri("esWindowsAgent/GetBackupReportPolicyByDate"), new { userId, date });
             if (!response.IsSuccess)
             {
                 throw response.GetException();
@@ -224,7 +225,7 @@ namespace TalleRex.EnterpriseServer.Client
         public DataTable GetBackupReportObjectCopies(int deviceId, int objectId, System.Nullable<int> result) {
             var response = AsyncHelpers.RunSync(() =>
             {
-                return base.SendPostRequestAsync<DataTable, object>(base.EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetBackupReportObjectCopies"), new { deviceId, objectId, result });
+                return base.SendPostRequestAsync<DataTable, object>(base.EnviromentHelper.GetUri("esWindowsAgent/GetBackupReportObjectCopies"), new { deviceId, objectId, result });
             });
             if (!response.IsSuccess)
             {
@@ -234,7 +235,7 @@ namespace TalleRex.EnterpriseServer.Client
         }
 
         public async Task<DataTable> GetBackupReportObjectCopiesAsync(int deviceId, int objectId, System.Nullable<int> result) {
-            var response = await base.SendPostRequestAsync<DataTable, object>(base.EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetBackupReportObjectCopies"), new { deviceId, objectId, result });
+            var response = await base.SendPostRequestAsync<DataTable, object>(base.EnviromentHelper.GetUri("esWindowsAgent/GetBackupReportObjectCopies"), new { deviceId, objectId, result });
             if (!response.IsSuccess)
             {
                 throw response.GetException();
@@ -249,7 +250,7 @@ namespace TalleRex.EnterpriseServer.Client
         public DataTable GetObjectHistory(int deviceId, Guid objectId, DateTime date) {
             var response = AsyncHelpers.RunSync(() =>
             {
-                return base.SendPostRequestAsync<DataTable, object>(base.EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetObjectHistory"), new { deviceId, objectId, date });
+                return base.SendPostRequestAsync<DataTable, object>(base.EnviromentHelper.GetUri("esWindowsAgent/GetObjectHistory"), new { deviceId, objectId, date });
             });
             if (!response.IsSuccess)
             {
@@ -259,7 +260,7 @@ namespace TalleRex.EnterpriseServer.Client
         }
 
         public async Task<DataTable> GetObjectHistoryAsync(int deviceId, Guid objectId, DateTime date) {
-            var response = await base.SendPostRequestAsync<DataTable, object>(base.EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetObjectHistory"), new { deviceId, objectId, date });
+            var response = await base.SendPostRequestAsync<DataTable, object>(base.EnviromentHelper.GetUri("esWindowsAgent/GetObjectHistory"), new { deviceId, objectId, date });
             if (!response.IsSuccess)
             {
                 throw response.GetException();
@@ -270,7 +271,7 @@ namespace TalleRex.EnterpriseServer.Client
         public DataTable GetObjectBriefHistory(int deviceId, Guid objectId, DateTime date) {
             var response = AsyncHelpers.RunSync(() =>
             {
-                return base.SendPostRequestAsync<DataTable, object>(base.EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetObjectBriefHistory"), new { deviceId, objectId, date });
+                return base.SendPostRequestAsync<DataTable, object>(base.EnviromentHelper.GetUri("esWindowsAgent/GetObjectBriefHistory"), new { deviceId, objectId, date });
             });
             if (!response.IsSuccess)
             {
@@ -280,7 +281,7 @@ namespace TalleRex.EnterpriseServer.Client
         }
 
         public async Task<DataTable> GetObjectBriefHistoryAsync(int deviceId, Guid objectId, DateTime date) {
-            var response = await base.SendPostRequestAsync<DataTable, object>(base.EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetObjectBriefHistory"), new { deviceId, objectId, date });
+            var response = await base.SendPostRequestAsync<DataTable, object>(base.EnviromentHelper.GetUri("esWindowsAgent/GetObjectBriefHistory"), new { deviceId, objectId, date });
             if (!response.IsSuccess)
             {
                 throw response.GetException();
@@ -294,7 +295,7 @@ namespace TalleRex.EnterpriseServer.Client
         public BackupJob GetBackupJob(int deviceId, Guid id) {
             var response = AsyncHelpers.RunSync(() =>
             {
-                return base.SendPostRequestAsync<BackupJob, object>(base.EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetBackupJob"), new { deviceId, id });
+                return base.SendPostRequestAsync<BackupJob, object>(base.EnviromentHelper.GetUri("esWindowsAgent/GetBackupJob"), new { deviceId, id });
             });
             if (!response.IsSuccess)
             {
@@ -304,7 +305,7 @@ namespace TalleRex.EnterpriseServer.Client
         }
 
         public async Task<BackupJob> GetBackupJobAsync(int deviceId, Guid id) {
-            var response = await base.SendPostRequestAsync<BackupJob, object>(base.EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetBackupJob"), new { deviceId, id });
+            var response = await base.SendPostRequestAsync<BackupJob, object>(base.EnviromentHelper.GetUri("esWindowsAgent/GetBackupJob"), new { deviceId, id });
             if (!response.IsSuccess)
             {
                 throw response.GetException();
@@ -315,7 +316,7 @@ namespace TalleRex.EnterpriseServer.Client
         public BackupJobSession GetBackupJobSession(int deviceId, Guid id) {
             var response = AsyncHelpers.RunSync(() =>
             {
-                return base.SendPostRequestAsync<BackupJobSession, object>(base.EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetBackupJobSession"), new { deviceId, id });
+                return base.SendPostRequestAsync<BackupJobSession, object>(base.EnviromentHelper.GetUri("esWindowsAgent/GetBackupJobSession"), new { deviceId, id });
             });
             if (!response.IsSuccess)
             {
@@ -325,7 +326,7 @@ namespace TalleRex.EnterpriseServer.Client
         }
 
         public async Task<BackupJobSession> GetBackupJobSessionAsync(int deviceId, Guid id) {
-            var response = await base.SendPostRequestAsync<BackupJobSession, object>(base.EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetBackupJobSession"), new { deviceId, id });
+            var response = await base.SendPostRequestAsync<BackupJobSession, object>(base.EnviromentHelper.GetUri("esWindowsAgent/GetBackupJobSession"), new { deviceId, id });
             if (!response.IsSuccess)
             {
                 throw response.GetException();
@@ -339,7 +340,7 @@ namespace TalleRex.EnterpriseServer.Client
         public BackupStorage GetBackupStorage(int deviceId, Guid sessionId) {
             var response = AsyncHelpers.RunSync(() =>
             {
-                return base.SendPostRequestAsync<BackupStorage, object>(base.EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetBackupStorage"), new { deviceId, sessionId });
+                return base.SendPostRequestAsync<BackupStorage, object>(base.EnviromentHelper.GetUri("esWindowsAgent/GetBackupStorage"), new { deviceId, sessionId });
             });
             if (!response.IsSuccess)
             {
@@ -349,7 +350,7 @@ namespace TalleRex.EnterpriseServer.Client
         }
 
         public async Task<BackupStorage> GetBackupStorageAsync(int deviceId, Guid sessionId) {
-            var response = await base.SendPostRequestAsync<BackupStorage, object>(base.EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetBackupStorage"), new { deviceId, sessionId });
+            var response = await base.SendPostRequestAsync<BackupStorage, object>(base.EnviromentHelper.GetUri("esWindowsAgent/GetBackupStorage"), new { deviceId, sessionId });
             if (!response.IsSuccess)
             {
                 throw response.GetException();
@@ -364,7 +365,7 @@ namespace TalleRex.EnterpriseServer.Client
         public BackupRestorePointWithObject[] GetBackupRestorePoints(int deviceId, Guid storageId, DateTime date) {
             var response = AsyncHelpers.RunSync(() =>
             {
-                return base.SendPostRequestAsync<BackupRestorePointWithObject[], object>(base.EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetBackupRestorePoints"), new { deviceId, storageId, date });
+                return base.SendPostRequestAsync<BackupRestorePointWithObject[], object>(base.EnviromentHelper.GetUri("esWindowsAgent/GetBackupRestorePoints"), new { deviceId, storageId, date });
             });
             if (!response.IsSuccess)
             {
@@ -374,7 +375,7 @@ namespace TalleRex.EnterpriseServer.Client
         }
 
         public async Task<BackupRestorePointWithObject[]> GetBackupRestorePointsAsync(int deviceId, Guid storageId, DateTime date) {
-            var response = await base.SendPostRequestAsync<BackupRestorePointWithObject[], object>(base.EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetBackupRestorePoints"), new { deviceId, storageId, date });
+            var response = await base.SendPostRequestAsync<BackupRestorePointWithObject[], object>(base.EnviromentHelper.GetUri("esWindowsAgent/GetBackupRestorePoints"), new { deviceId, storageId, date });
             if (!response.IsSuccess)
             {
                 throw response.GetException();

@@ -30,7 +30,7 @@ namespace TalleRex.EnterpriseServer.Client
             // The sync method blocks on the async request through RunSync. It keeps the same
             // route, payload and error handling as GetLastBackupReportObjectHistoryItemAsync, so a
             // change to one must be made in both.
-            ApiResponse<BackupReportObjectHistoryItem> _result_ = TalleRex.Base.BaseProxy.Helpers.AsyncHelpers.RunSync(() => SendPostRequestAsync<BackupReportObjectHistoryItem, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetLastBackupReportObjectHistoryItem"), new
+            ApiResponse<BackupReportObjectHistoryItem> _result_ = TalleRex.Base.BaseProxy.Helpers.AsyncHelpers.RunSync(() => SendPostRequestAsync<BackupReportObjectHistoryItem, object>(EnviromentHelper.GetUri("esWindowsAgent/GetLastBackupReportObjectHistoryItem"), new
                 {
                    deviceId = deviceId, 
                    objectId = objectId, 
@@ -59,7 +59,7 @@ namespace TalleRex.EnterpriseServer.Client
         /// </summary>
         public async System.Threading.Tasks.Task<BackupReportObjectHistoryItem> GetLastBackupReportObjectHistoryItemAsync(int deviceId, System.Guid objectId, System.Nullable<System.DateTime> date)
         {
-            ApiResponse<BackupReportObjectHistoryItem> _result_ = await SendPostRequestAsync<BackupReportObjectHistoryItem, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetLastBackupReportObjectHistoryItem"), new
+            ApiResponse<BackupReportObjectHistoryItem> _result_ = await SendPostRequestAsync<BackupReportObjectHistoryItem, object>(EnviromentHelper.GetUri("esWindowsAgent/GetLastBackupReportObjectHistoryItem"), new
                 {
                    deviceId = deviceId, 
                    objectId = objectId, 
@@ -87,7 +87,7 @@ namespace TalleRex.EnterpriseServer.Client
         {
             // Uses the non-generic SendPostRequestAsync, which returns an ApiResponse without
             // data. The only check possible is IsSuccess.
-            ApiResponse _result_ = TalleRex.Base.BaseProxy.Helpers.AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esMicrosoftOnlineServices/SetLastBackupReportObjectHistoryItem"), new
+            ApiResponse _result_ = TalleRex.Base.BaseProxy.Helpers.AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esWindowsAgent/SetLastBackupReportObjectHistoryItem"), new
                 {
                    deviceId = deviceId, 
                    objectId = objectId, 
@@ -112,7 +112,7 @@ namespace TalleRex.EnterpriseServer.Client
         /// </summary>
         public async System.Threading.Tasks.Task SetLastBackupReportObjectHistoryItemAsync(int deviceId, System.Guid objectId, BackupReportObjectHistoryItem item)
         {
-            ApiResponse _result_ = await SendPostRequestAsync(EnviromentHelper.GetUri("esMicrosoftOnlineServices/SetLastBackupReportObjectHistoryItem"), new
+            ApiResponse _result_ = await SendPostRequestAsync(EnviromentHelper.GetUri("esWindowsAgent/SetLastBackupReportObjectHistoryItem"), new
                 {
                    deviceId = deviceId, 
                    objectId = objectId, 

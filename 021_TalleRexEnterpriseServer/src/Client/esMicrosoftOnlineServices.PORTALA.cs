@@ -3,6 +3,7 @@ using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter;
 using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.Base.BaseProxy.Base;
 using TalleRex.Base.BaseProxy.Helpers;
@@ -42,15 +43,17 @@ namespace TalleRex.EnterpriseServer.Client
             response.EnsureSuccess();
         }
 
+        /// <summary>The id of the first subscription of the organization's Azure plan (esMicrosoftOnlineServices/GetCustomerAzurePlanSubscription), or null.</summary>
         public string GetAzurePlanSubscription(int itemId)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetAzurePlanSubscription"), new { itemId }));
-            return response.EnsureSuccessWithData();
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<PartnerSubscription, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetCustomerAzurePlanSubscription"), new { itemId }));
+            return response.EnsureSuccessWithData()?.Id;
         }
 
-        public O365Offer[] GetO365OfferAddons(string offerId)
+        /// <summary>The addons of an offer, with their prerequisites as the organization holds them (esMicrosoftOnlineServices/GetO365OfferAddonsWithUsingQuotas).</summary>
+        public O365Offer[] GetO365OfferAddons(string offerId, int itemId)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<O365Offer[], object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetO365OfferAddons"), new { offerId }));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<O365Offer[], object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetO365OfferAddonsWithUsingQuotas"), new { offerId, itemId }));
             return response.EnsureSuccessWithData();
         }
 

@@ -14,9 +14,9 @@ namespace TalleRex.EnterpriseServer.Client
     /// </summary>
     public partial class esMicrosoftOnlineServices : ServiceProxy
     {
-        private T PostFederation<T>(string method, object body)
+        private T PostFederation<T>(string route, object body)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<T, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/" + method), body));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<T, object>(EnviromentHelper.GetUri(route), body));
             if (!response.IsSuccess)
                 throw response.GetException();
             return response.Data;
@@ -24,17 +24,17 @@ namespace TalleRex.EnterpriseServer.Client
 
         public TenantFederationSettings GetFederationSettings(int itemId)
         {
-            return PostFederation<TenantFederationSettings>("GetFederationSettings", new { itemId });
+            return PostFederation<TenantFederationSettings>("esMicrosoftOnlineServices/GetFederationSettings", new { itemId });
         }
 
         public TenantFederationSettings SetFederationSettings(int itemId, TenantFederationSettings federationSettings)
         {
-            return PostFederation<TenantFederationSettings>("SetFederationSettings", new { itemId, federationSettings });
+            return PostFederation<TenantFederationSettings>("esMicrosoftOnlineServices/SetFederationSettings", new { itemId, federationSettings });
         }
 
         public FederationDomain[] SetFederationExternalAccessType(int itemId, FederationExternalAccessType accessType)
         {
-            return PostFederation<FederationDomain[]>("SetFederationExternalAccessType", new { itemId, accessType });
+            return PostFederation<FederationDomain[]>("esMicrosoftOnlineServices/SetFederationExternalAccessType", new { itemId, accessType });
         }
 
         public void SetFederationAllowPublicUsers(int itemId, bool allowPublicUsers)
@@ -46,17 +46,17 @@ namespace TalleRex.EnterpriseServer.Client
 
         public FederationDomain[] AddSkypeOnlineFederationDomain(int itemId, string domainName)
         {
-            return PostFederation<FederationDomain[]>("AddSkypeOnlineFederationDomain", new { itemId, domainName });
+            return PostFederation<FederationDomain[]>("esMicrosoftOnlineServices/AddSkypeOnlineFederationDomain", new { itemId, domainName });
         }
 
         public FederationDomain[] RemoveSkypeOnlineFederationDomain(int itemId, FederationDomain domain)
         {
-            return PostFederation<FederationDomain[]>("RemoveSkypeOnlineFederationDomain", new { itemId, domain });
+            return PostFederation<FederationDomain[]>("esMicrosoftOnlineServices/RemoveSkypeOnlineFederationDomain", new { itemId, domain });
         }
 
         public FederationDomain[] ChangeFederationDomain(int itemId, string domainOld, string domainNew, DomainStatus status)
         {
-            return PostFederation<FederationDomain[]>("ChangeFederationDomain", new { itemId, domainOld, domainNew, status });
+            return PostFederation<FederationDomain[]>("esMicrosoftOnlineServices/ChangeFederationDomain", new { itemId, domainOld, domainNew, status });
         }
     }
 }

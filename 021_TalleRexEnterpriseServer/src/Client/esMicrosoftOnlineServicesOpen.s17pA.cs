@@ -4,14 +4,14 @@ using TalleRex.Base.BaseProxy.Helpers;
 namespace TalleRex.EnterpriseServer.Client
 {
     /// <summary>
-    /// The domain access link the portal's DomainExpiration page presses (036's PressDomainAccessTokenLink/{id}):
-    /// the page it answers, as bytes. No controller of 023 serves it: it answers as the server answers.
+    /// The domain access link the portal's DomainExpiration page presses (its token as the id): the page it answers,
+    /// as bytes.
     /// </summary>
     public partial class esMicrosoftOnlineServicesOpen
     {
         public byte[] PressDomainAccessTokenLink(Guid id)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<byte[], object>(EnviromentHelper.GetUri("esMicrosoftOnlineServicesOpen/PressDomainAccessTokenLink/" + id), new { }));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<byte[], object>(EnviromentHelper.GetUri("esMicrosoftOnlineServicesOpen/PressDomainAccessTokenLink"), new { id }));
             if (!response.IsSuccess)
                 throw response.GetException();
             return response.Data;

@@ -6,20 +6,20 @@ using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
 
 namespace TalleRex.EnterpriseServer.Client
 {
-    // Two esUsers operations that the portal calls (settings of another user; a module added to a peer role), in the
-    // pair form of the other esUsers files. The enterprise server's older generations serve them (023's esUsers.asmx,
-    // 036's esUsersController, whose AddPeerRoleModule takes the module as the whole body).
+    // Two esUsers operations that the portal calls (settings of another user, which the enterprise server serves as
+    // esUsers/GetUserSettings; a module added to a peer role), in the pair form of the other esUsers files.
+    // AddPeerRoleModule posts the module as the whole body.
     public partial class esUsers
     {
         public UserSettings GetSettingsFromOtherUser(int userId, string settingsName)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<UserSettings, object>(EnviromentHelper.GetUri("esUsers/GetSettingsFromOtherUser"), new { userId, settingsName }));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<UserSettings, object>(EnviromentHelper.GetUri("esUsers/GetUserSettings"), new { userId, settingsName }));
             return response.EnsureSuccessWithData();
         }
 
         public async Task<UserSettings> GetSettingsFromOtherUserAsync(int userId, string settingsName)
         {
-            var response = await SendPostRequestAsync<UserSettings, object>(EnviromentHelper.GetUri("esUsers/GetSettingsFromOtherUser"), new { userId, settingsName }, true);
+            var response = await SendPostRequestAsync<UserSettings, object>(EnviromentHelper.GetUri("esUsers/GetUserSettings"), new { userId, settingsName }, true);
             return response.EnsureSuccessWithData();
         }
 

@@ -7,8 +7,7 @@ namespace TalleRex.EnterpriseServer.Client
 {
     /// <summary>
     /// Client of the enterprise server's open (no sign-in) esUsersOpen routes the portal calls: the public sign-up
-    /// form's new account and the approval link of a self-created account, with the routes and bodies of 036's
-    /// esUsersOpenController. No controller of 023 serves them: each answers as the server answers.
+    /// form's new account and the approval link of a self-created account.
     /// </summary>
     public class esUsersOpen : ServiceProxy
     {

@@ -1672,6 +1672,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [HttpPost]
         [Access(SecurityGroups.BotTickets, RoleAccessType.User)]
         [Description("Send a message to multiple users via Microsoft Teams in batch")]
+        [ActionName(nameof(SendTeamsMessagesBatchAsync))]
         public async Task SendTeamsMessagesBatchAsync([Description("User ID")][UserId] int userId, [Description("Azure AD tenant ID")] string tenantId, [Description("List of recipient Azure AD user IDs")] List<string> aadUsersIds, [Description("Message text")] string message, [Description("Save to history")] bool saveToHistory = true, [Description("Allow emoji reactions")] bool allowEmojiReaction = false,
             [Description("Message type")] TelriVanMessageType messageType = TelriVanMessageType.Notification, Dictionary<string, string> metadata = null)
         {

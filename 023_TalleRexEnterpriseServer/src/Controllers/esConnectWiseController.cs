@@ -828,6 +828,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [HttpPost]
         [Access(PeerPerm.ConnectWiseModuleAccess, RoleAccessType.Read)]
         [AiExposed]
+        [ActionName(nameof(GetDailySchedulesAsync))]
         public async Task<IEnumerable<CwScheduleEntry>> GetDailySchedulesAsync(string user, DateTime day)
         {
             var result = await _connectWiseController.GetDailySchedules(user, day);

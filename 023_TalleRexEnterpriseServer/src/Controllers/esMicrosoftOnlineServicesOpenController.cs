@@ -17,13 +17,24 @@ namespace TalleRex.EnterpriseServer.Controllers
         private readonly IAzureAppConsentApprovalController _azureAppConsentApprovalController;
         private readonly IVerifiedIdService _verifiedIdService;
         private readonly IMicrosoftOnlineServicesController _microsoftOnlineServicesController;
+        private readonly TalleRex.EnterpriseServer.Code.Servers.IServerController _serverController;
 
-        public esMicrosoftOnlineServicesOpenController(IMicrosoftCloudAgreementController microsoftCloudAgreementController, IAzureAppConsentApprovalController azureAppConsentApprovalController, IVerifiedIdService verifiedIdService, IMicrosoftOnlineServicesController microsoftOnlineServicesController)
+        public esMicrosoftOnlineServicesOpenController(IMicrosoftCloudAgreementController microsoftCloudAgreementController, IAzureAppConsentApprovalController azureAppConsentApprovalController, IVerifiedIdService verifiedIdService, IMicrosoftOnlineServicesController microsoftOnlineServicesController,
+            TalleRex.EnterpriseServer.Code.Servers.IServerController serverController)
         {
+            _serverController = serverController;
             _microsoftCloudAgreementController = microsoftCloudAgreementController;
             _azureAppConsentApprovalController = azureAppConsentApprovalController;
             _verifiedIdService = verifiedIdService;
             _microsoftOnlineServicesController = microsoftOnlineServicesController;
+        }
+
+        /// <summary>The page a domain's access link opens (the link's token is its id).</summary>
+        [HttpPost]
+        [PeerRolesSecurity.AnonymousAccess]
+        public byte[] PressDomainAccessTokenLink(Guid id)
+        {
+            return _serverController.PressDomainAccessTokenLink(id);
         }
 
         [HttpPost]

@@ -125,6 +125,14 @@ namespace TalleRex.EnterpriseServer.Controllers
         #endregion
 
         #region Servers
+        /// <summary>Each server with the services it runs (the portal's top menu lists them).</summary>
+        [HttpPost]
+        [AccessAttribute(SecurityDefinitions.IT_INFRASTRUCTURE_MANAGED_SERVERS, RoleAccessType.ITAdminPeerReadOnly)]
+        public List<ServerServicesInfo> GetServersWithServices()
+        {
+            return _serverController.GetServersWithServices();
+        }
+
         [HttpPost]
         [AccessAttribute(SecurityDefinitions.IT_INFRASTRUCTURE_MANAGED_SERVERS, RoleAccessType.ITAdminPeer)]
         [AiExposed]

@@ -365,7 +365,7 @@ namespace TalleRex.Portal.ExchangeServer.UserControls.Office365
 
 			foreach (var license in userlicenses)
 			{
-				var offerAddons = ES.Services.MicrosoftOnline.GetO365OfferAddons(license.OfferId);
+				var offerAddons = ES.Services.MicrosoftOnline.GetO365OfferAddons(license.OfferId, PanelRequest.ItemID);
 				// Only addons sold per license and not already held by the user are shown.
 				foreach (var addon in offerAddons
 					.Where(a => a.UnitType.Equals("Licenses", StringComparison.OrdinalIgnoreCase))
