@@ -19,8 +19,10 @@ namespace TalleRex.Base.MvcWebApi
     /// Binds the plain parameters of an action from a JSON request body, the way the REST proxies
     /// post them: an action with one such parameter takes the whole body (or the body's only
     /// property when it is named like the parameter); an action with several takes each from the
-    /// body's property of the same name (any case). Requests without a JSON body, and parameters the
-    /// body does not hold, bind as usual (from the query).
+    /// body's property of the same name (any case). A [FromBody] model beside other such parameters is
+    /// one of them: the proxies post it under its name with the rest; so is a parameter that [ApiController]
+    /// sends to the query or the body where no attribute of its own names a source. Requests without a
+    /// JSON body, and parameters the body does not hold, bind as usual (from the query).
     /// </summary>
     public class PostJsonModelBinderProvider : IModelBinderProvider, IParameterModelConvention
     {
@@ -38,14 +40,27 @@ namespace TalleRex.Base.MvcWebApi
         }
 
         /// <summary>
-        /// Gives <see cref="Source"/> to each action parameter that has no source of its own.
+        /// Gives <see cref="Source"/> to each action parameter that has no source of its own, and to a
+        /// [FromBody] one that has such parameters beside it.
         /// </summary>
         public void Apply(ParameterModel parameter)
         {
-            if (parameter.BindingInfo?.BindingSource != null || !IsJsonBindable(parameter.ParameterType))
+            var source = OwnSource(parameter);
+            var bodyBesideOthers = source == BindingSource.Body
+                && parameter.Action.Parameters.Any(p => p != parameter && TakesJson(p));
+            if (!bodyBesideOthers && (source != null || !IsJsonBindable(parameter.ParameterType)))
                 return;
             parameter.BindingInfo ??= new BindingInfo();
             parameter.BindingInfo.BindingSource = Source;
+        }
+
+        /// <summary>The parameter's source, but for a query or body source that no attribute of the parameter names.</summary>
+        private static BindingSource OwnSource(ParameterModel parameter)
+        {
+            var source = parameter.BindingInfo?.BindingSource;
+            var inferred = (source == BindingSource.Query || source == BindingSource.Body)
+                && !parameter.Attributes.OfType<IBindingSourceMetadata>().Any();
+            return inferred ? null : source;
         }
 
         public IModelBinder GetBinder(ModelBinderProviderContext context)
@@ -56,6 +71,12 @@ namespace TalleRex.Base.MvcWebApi
             // The usual binder for the parameter; the explicit source keeps this provider out of it.
             var fallback = context.CreateBinder(context.Metadata, new BindingInfo(context.BindingInfo) { BindingSource = BindingSource.ModelBinding });
             return new PostJsonModelBinder(fallback);
+        }
+
+        private static bool TakesJson(ParameterModel parameter)
+        {
+            var source = OwnSource(parameter);
+            return source == Source || source == BindingSource.Body || (source == null && IsJsonBindable(parameter.ParameterType));
         }
 
         internal static bool IsJsonBindable(Type type)
@@ -121,6 +142,10 @@ namespace TalleRex.Base.MvcWebApi
         /// <summary>
         /// The part of the body that belongs to this parameter, or null when the body has none.
         /// </summary>
+        /// <remarks>
+        /// A property may also carry the name with the proxies' "TalleRex__" prefix, and a value tuple that a
+        /// proxy posts (Item1, Item2 ...) gives the parameters their values in their order.
+        /// </remarks>
         internal static JToken Select(JToken body, ModelBindingContext bindingContext)
         {
             if (body == null)
@@ -128,12 +153,14 @@ namespace TalleRex.Base.MvcWebApi
 
             var name = bindingContext.FieldName;
             var bodyParameters = bindingContext.ActionContext.ActionDescriptor.Parameters
-                .Count(p => p.BindingInfo?.BindingSource == PostJsonModelBinderProvider.Source);
-            var property = (body as JObject)?.Properties().FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase));
+                .Where(p => p.BindingInfo?.BindingSource == PostJsonModelBinderProvider.Source).ToList();
+            var properties = (body as JObject)?.Properties().ToList();
+            var property = properties?.FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase)
+                                                           || string.Equals(p.Name, "TalleRex__" + name, StringComparison.OrdinalIgnoreCase));
 
-            if (bodyParameters > 1)
-                return property?.Value;
-            return property != null && ((JObject)body).Count == 1 ? property.Value : body;
+            if (bodyParameters.Count > 1)
+                return (property ?? properties?.FirstOrDefault(p => p.Name == "Item" + (bodyParameters.FindIndex(b => b.Name == name) + 1)))?.Value;
+            return property != null && properties.Count == 1 ? property.Value : body;
         }
 
         private static async Task<JToken> ReadBodyAsync(HttpContext httpContext)

@@ -75,7 +75,7 @@ namespace TalleRex.Portal
         {
             foreach (int id in idRoles)
             {
-                var role = ES.Services.Users.GetPeerRole(id);
+                var role = ES.Services.Users.GetUserPeerRole(id, PanelSecurity.SelectedUserId);
                 role.Inheritable = value;
                 ES.Services.Users.UpdatePeerRole(role);
             }
@@ -88,7 +88,7 @@ namespace TalleRex.Portal
             try
             {
                 var id = Convert.ToInt32(e.CommandArgument);
-                var role = ES.Services.Users.GetPeerRole(id);
+                var role = ES.Services.Users.GetUserPeerRole(id, PanelSecurity.SelectedUserId);
                 // The copy belongs to the selected user, whoever owned the source role.
                 role.OwnerUserId = PanelSecurity.SelectedUser.UserId;
 

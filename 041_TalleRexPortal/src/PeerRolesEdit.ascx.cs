@@ -67,7 +67,7 @@ namespace TalleRex.Portal
                 }
                 else
                 {
-                    var role = ES.Services.Users.GetPeerRole(PanelRequest.PeerRoleId);
+                    var role = ES.Services.Users.GetUserPeerRole(PanelRequest.PeerRoleId, PanelSecurity.SelectedUserId);
 
                     // An id that does not resolve to a role sends the user back instead of showing
                     // an empty form.

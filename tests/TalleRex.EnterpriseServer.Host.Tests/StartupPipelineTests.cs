@@ -24,7 +24,7 @@ namespace TalleRex.EnterpriseServer.Host.Tests
     /// </summary>
     public class StartupPipelineTests
     {
-        static async Task<IHost> StartAsync(string environment = "Production", string environmentSettings = null,
+        internal static async Task<IHost> StartAsync(string environment = "Production", string environmentSettings = null,
             Action<IServiceCollection> testServices = null)
         {
             var root = Path.Combine(Path.GetTempPath(), "es-startup-" + Guid.NewGuid().ToString("N"));

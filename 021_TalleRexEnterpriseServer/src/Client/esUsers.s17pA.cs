@@ -6,15 +6,15 @@ namespace TalleRex.EnterpriseServer.Client
 {
     /// <summary>
     /// The esUsers calls of the portal's peer role and peer location screens in the forms they make: a role read by
-    /// its id alone (the older generation's esUsers/GetPeerRole body; 023 reads the user id beside it and answers
-    /// only roles that user's list holds), its modules cleared (esUsers/ClearPeerRoleModules, which 023 does not
-    /// serve), and the peer locations set with the user id inside the info.
+    /// its id and the user whose role list holds it (esUsers/GetPeerRole, as the portal's PeerRole), its modules
+    /// cleared (esUsers/ClearPeerRoleModules, which 023 does not serve), and the peer locations set with the user id
+    /// inside the info.
     /// </summary>
     public partial class esUsers
     {
-        public PeerRole GetPeerRole(int id)
+        public PeerRole GetUserPeerRole(int id, int userId)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<PeerRole, object>(EnviromentHelper.GetUri("esUsers/GetPeerRole"), new { id }));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<PeerRole, object>(EnviromentHelper.GetUri("esUsers/GetPeerRole"), new { id, userId }));
             if (!response.IsSuccess)
                 throw response.GetException();
             return response.Data;

@@ -15,7 +15,7 @@ namespace TalleRex.EnterpriseServer.Controllers
     public partial class esMicrosoftOnlineServicesController
     {
         [HttpPost, Access(PeerPerm.Service_Mailboxes_View, RoleAccessType.EnterpriseAdministrator)]
-        public ResultObject SetO365CustomerPassword([OrgItemId] int itemId, string upn, string password, string azureObjectId, bool isNewCustomer = true)
+        public ResultObject SetO365CustomerPassword([OrgItemId] int itemId, string upn, string password, string azureObjectId = null, bool isNewCustomer = true)
         {
             return _microsoftOnlineServicesController.SetO365CustomerPassword(itemId, upn, password, azureObjectId, isNewCustomer);
         }

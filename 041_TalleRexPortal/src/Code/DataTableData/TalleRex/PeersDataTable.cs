@@ -228,7 +228,7 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
 		{
 			if (peerRoleId > 0)
 			{
-				PeerRole peerRole = ES.Services.Users.GetPeerRole(peerRoleId);
+				PeerRole peerRole = ES.Services.Users.GetUserPeerRole(peerRoleId, PanelSecurity.SelectedUserId);
 				if (peerRole != null)
 				{
 					return peerRole.Name;

@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.TestHost;
+using Microsoft.Extensions.DependencyInjection;
+using Moq;
+using TalleRex.Base.BaseProxy.Helpers;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Client;
+using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
+using TalleRex.EnterpriseServer.Code.SchedulingGroups;
+using TalleRex.EnterpriseServer.Code.Users;
+using Xunit;
+
+namespace TalleRex.EnterpriseServer.Host.Tests
+{
+    /// <summary>
+    /// The client's (021) request bodies as the server's actions bind them, through the server as Program starts it:
+    /// a [FromBody] model posted beside the other arguments, the "TalleRex__" names and the value tuples of the
+    /// generated Microsoft 365 calls.
+    /// </summary>
+    public class ProxyBodyBindingTests
+    {
+        [Fact]
+        public async Task EachArgumentReachesTheActionUnderTheFormTheClientPostsIt()
+        {
+            var users = new Mock<IUserController>();
+            users.Setup(u => u.GetUserByUsernamePassword("ann", "secret", It.IsAny<string>()))
+                .Returns(new UserInfo { UserId = 40, Username = "ann", RoleId = (int)UserRole.Administrator, Status = UserStatus.Active });
+            var groups = new Mock<ISchedulingGroupsController>();
+            groups.Setup(g => g.GetAverageSkillScoresAsync(It.IsAny<string[]>(), It.IsAny<int>())).ReturnsAsync(new Dictionary<string, double>());
+            var licenses = new Mock<IOffice365LicensesController>();
+            var protection = new Mock<IAzureInformationProtectionController>();
+            using var host = await StartupPipelineTests.StartAsync(testServices: s => s
+                .AddScoped(_ => users.Object).AddScoped(_ => groups.Object).AddScoped(_ => licenses.Object)
+                .AddScoped(_ => protection.Object).AddScoped(_ => new Mock<IMicrosoftOnlineServicesController>().Object)
+                // No database: the administrator's system peer role is then none, which grants every permission.
+                .AddScoped(_ => new Mock<TalleRex.EnterpriseServer.Code.Data.IDataProvider>().Object));
+            T Proxy<T>() where T : TalleRex.Base.BaseProxy.Base.ServiceProxy, new() => new T
+            {
+                EnviromentHelper = new ApiEnviromentHelper("http://localhost/"), ExternalHttpClient = host.GetTestClient(),
+                Username = "ann", Password = "secret"
+            };
+
+            Proxy<esSchedulingGroups>().GetAverageSkillScores(new[] { "ann", "bob" }, 7);
+            Proxy<esMicrosoftOnlineServices>().GetLicenseMismatchesAcrossOrgs(new[] { 3, 4 }, true);
+            Proxy<esMicrosoftOnlineServices>().SaveAipClientSecret("s3cret", "client-1");
+
+            groups.Verify(g => g.GetAverageSkillScoresAsync(new[] { "ann", "bob" }, 7));
+            licenses.Verify(l => l.GetLicenseMismatchesAcrossOrgs(new[] { 3, 4 }, true));
+            protection.Verify(p => p.SaveAipClientSecret("s3cret", "client-1"));
+        }
+    }
+}
