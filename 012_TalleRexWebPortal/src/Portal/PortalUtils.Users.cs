@@ -78,7 +78,7 @@ namespace TalleRex.Portal
         /// expired, 106 first setup, 107 external sign-in to set up; a locked or inactive account -128, external sign-in
         /// required -109, any other failure (wrong password, captcha, code) -141.
         /// </summary>
-        public static int LoginResultCode(AuthResultCode code)
+        private static int LoginResultCode(AuthResultCode code)
         {
             switch (code)
             {
