@@ -26,6 +26,8 @@ http {
     root $app;
     location / {
       fastcgi_pass 127.0.0.1:$fcgi;
+      # Mono compiles the site on its first request (over a minute): nginx waits for it.
+      fastcgi_read_timeout 600s;
       include /etc/nginx/fastcgi_params;
       fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
       fastcgi_param PATH_INFO "";
