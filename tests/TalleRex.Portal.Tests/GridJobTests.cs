@@ -86,5 +86,31 @@ namespace TalleRex.Portal.Tests
             Assert.Contains("\"startRow\":10", page);
             Assert.Contains("\"maximumRows\":10", page);
         }
+
+        [Fact]
+        public void DataTableHandlerAnswersTheSignedInUserWithTheNamedDataSourceAndAnUnknownNameWith404()
+        {
+            _server.Answers["/esVirtualizationServer/GetVmTemplates"] = "[{\"Id\":3,\"Name\":\"Web server\"},{\"Id\":4,\"Name\":\"Mail\"}]";
+            string Handle(string query, out int status)
+            {
+                AppDomain.CurrentDomain.SetData(".appVPath", "/");
+                var output = new StringWriter();
+                HttpContext.Current = new HttpContext(new HttpRequest("DataTableHandler.ashx", "http://localhost/DataTableHandler.ashx?" + query, query), new HttpResponse(output));
+                HttpContext.Current.User = new System.Security.Principal.GenericPrincipal(new System.Security.Principal.GenericIdentity("admin"), new string[0]);
+                new DataTableHandler().ProcessRequest(HttpContext.Current);
+                status = HttpContext.Current.Response.StatusCode;
+                return output.ToString();
+            }
+
+            var json = Handle("callMethod=VmTemplates.GetDataSource&Query=web", out var found);
+            Handle("callMethod=VmTemplates.Unknown", out var unknown);
+
+            Assert.Equal(200, found);
+            var grid = JsonConvert.DeserializeAnonymousType(json, new { Paging = new { TotalItems = 0 }, Rows = new object[0] });
+            Assert.Equal(1, grid.Paging.TotalItems);
+            Assert.Contains("Web server", json);
+            Assert.DoesNotContain("Mail", json);
+            Assert.Equal(404, unknown);
+        }
     }
 }

@@ -10,16 +10,24 @@
 <%@ Register TagPrefix="uc" TagName="UserActions" Src="~/DesktopModules/UserActions.ascx" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:CynedexDataTable ID="UsersDataTable" OnPreRender="UsersDataTable_OnPreRender" runat="server" ApiUrl="/api/OrganizationUsers/GetOrganizationUsersPage">
+<uc:CynedexDataTable ID="UsersDataTable" OnPreRender="UsersDataTable_OnPreRender" OnRowCommand="gvUsers_RowCommand" runat="server" ApiUrl="/api/OrganizationUsers/GetOrganizationUsersPage">
   <cdt:Actions ID="importO365Users" />
+  <cdt:CustomFilters FiltersBlockId="organizationUsersFilters" />
+  <cdt:Column ID="ColumnSelect" Checked="true" CheckedPropertyName="SelectedUsersIds" />
+  <cdt:Column ID="ColumnState" />
+  <cdt:Column ID="ColumnDisplayName" DisplayName="Display Name" PropertyName="DisplayName" Sorted="true" IsDefaultSortColumn="true" />
+  <cdt:Column ID="ColumnPrimaryEmailAddress" DisplayName="E-mail Address" PropertyName="PrimaryEmailAddress" Sorted="true" />
+  <cdt:Column ID="ColumnFeatures" />
 </uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
+<div id="organizationUsersFilters">
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
+<tr:BootstrapDropDownList ID="UserStatus" OnLoad="UserStatus_OnLoad" runat="server" />
+</div>
 <uc:O365UsersImport ID="ImporO365Users1" runat="server" />
 <uc:ExchangeImport ID="ExchangeImport1" runat="server" />
 <uc:LocationSelector ID="OrganizationLocationId" OnLoad="OrganizationLocationId_OnLoad" runat="server" />
 <uc:UserActions ID="UsersAction" runat="server" CheckboxesName="SelectedUsersIds" ShowActiveUsersActions="true" />
-<tr:BootstrapDropDownList ID="UserStatus" OnLoad="UserStatus_OnLoad" runat="server" />
 <tr:SimpleButton ID="btnCancelPendingState" runat="server" OnClick="btnCancelPendingState_Click" />
 <asp:Localize ID="locQuota" runat="server" Text="Quota" />
 <tr:QuotaViewer ID="usersQuota" runat="server" />

@@ -7,6 +7,8 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 
+[assembly: WebResource("TalleRex.Portal.Scripts.CynedexDataTable.js", "application/javascript")]
+
 namespace TalleRex.Portal.SkinControls
 {
 	[ParseChildren(true, "Template")]

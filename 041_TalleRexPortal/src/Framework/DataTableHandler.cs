@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.Web;
+using System.Web.SessionState;
+using Newtonsoft.Json;
+using TalleRex.WebPortal.Models;
+
+namespace TalleRex.Portal
+{
+    /// <summary>
+    /// DataTableHandler.ashx: the address of the data tables whose rows come from a module's own data source
+    /// ("DataTableHandler.ashx?callMethod=NAME&amp;..."): answers the signed-in user with the PageDataTableModel of the
+    /// source NAME names, as JSON; an unknown name answers 404.
+    /// </summary>
+    public class DataTableHandler : IHttpHandler, IRequiresSessionState
+    {
+        private static readonly Dictionary<string, Func<HttpContext, PageDataTableModel>> DataSources =
+            new Dictionary<string, Func<HttpContext, PageDataTableModel>>(StringComparer.OrdinalIgnoreCase)
+            {
+                ["Passwords.GetPasswordsHistoryDataSource"] = Documentation.Passwords.PasswordsHistory.GetPasswordsHistoryDataSource,
+                ["Certificates.GetCertificatesHistoryDataSource"] = Documentation.Certificates.CertificatesHistory.GetCertificatesHistoryDataSource,
+                ["StorageSpaces.GetArchiveWizardOrgs"] = StorageSpaces.StorageMigrationArchiving.GetArchiveWizardOrgs,
+                ["StorageSpaces.GetMigrationWizardWebsites"] = StorageSpaces.StorageMigrationWebsites.GetMigrationWizardWebsites,
+                ["StorageSpaces.GetWizardFolders"] = StorageSpaces.StorageMigrationFolders.GetWizardFolders,
+                ["BackupReport.Events.Job.GetRestorePointsDataSource"] = ExchangeServer.UserControls.BackupReportEvent_Job.GetRestorePointsDataSource,
+                ["BackupReport.Events.VM.GetObjectsDataSource"] = ExchangeServer.UserControls.BackupReportEvent_VM.GetObjectsDataSource,
+                ["WinAgent.Settings.GetWinAgentSettingsDataSource"] = ExchangeServer.UserControls.WinAgentSettings.GetWinAgentSettingsDataSource,
+                ["HyperV.Vm.GetDataSource"] = VPS2016.VmGrid.GetDataSource,
+                ["VmTemplates.GetDataSource"] = VPS2016.VmTemplates.GetDataSource
+            };
+
+        private static readonly JsonSerializerSettings SerializerSettings = new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore };
+
+        public bool IsReusable => true;
+
+        public void ProcessRequest(HttpContext context)
+        {
+            if (!context.Request.IsAuthenticated)
+            {
+                context.Response.StatusCode = 401;
+                return;
+            }
+            if (!DataSources.TryGetValue(context.Request["callMethod"] ?? "", out var dataSource))
+            {
+                context.Response.StatusCode = 404;
+                return;
+            }
+            context.Response.ContentType = "application/json";
+            context.Response.Write(JsonConvert.SerializeObject(dataSource(context), SerializerSettings));
+        }
+    }
+}
