@@ -102,5 +102,17 @@ namespace TalleRex.Portal.Tests
             Assert.Equal(today, PortalUtils.GetWorkDate(today.Year + "-" + today.Month));
             Assert.Equal(new DateTime(2023, 2, 28), PortalUtils.GetWorkDate("2023-2"));
         }
+
+        [Fact]
+        public void WebApiRequestsAreHandledWithTheSessionOfThePages()
+        {
+            typeof(Global).GetMethod("Application_Start", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(new Global(), new object[] { null, EventArgs.Empty });
+
+            var route = System.Linq.Enumerable.Single(System.Linq.Enumerable.OfType<System.Web.Routing.Route>(System.Web.Routing.RouteTable.Routes), r => r.Url == "api/{controller}/{action}/{id}");
+            var handler = route.RouteHandler.GetHttpHandler(new System.Web.Routing.RequestContext(new HttpContextWrapper(new HttpContext(new HttpRequest("", "http://localhost/api/PeerRoles/GetPeerRoles", ""), new HttpResponse(new StringWriter()))), new System.Web.Routing.RouteData()));
+
+            Assert.IsAssignableFrom<System.Web.SessionState.IRequiresSessionState>(handler);
+        }
     }
 }
