@@ -1,7 +1,8 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeOnline.UserControls.EoRetentionPolicyTagEdit" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
-<tr:CollapsiblePanel ID="secPolicy" runat="server" />
+<%@ Register TagPrefix="cp" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<cp:CollapsiblePanel ID="secPolicy" runat="server" />
 <asp:Panel ID="Policy" runat="server" />
 <asp:HiddenField ID="hdnId" runat="server" />
 <asp:Localize ID="locName" runat="server" Text="Name" />

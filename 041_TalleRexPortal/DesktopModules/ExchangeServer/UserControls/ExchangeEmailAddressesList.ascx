@@ -2,12 +2,13 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="cp" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <asp:Label ID="lblAddEmail" runat="server" Text="Add Email" />
 <asp:Localize ID="locAccount" runat="server" Text="Account" />
 <tr:EmailAddress ID="email" runat="server" />
 <asp:CustomValidator ID="valEmailAddress" runat="server" OnServerValidate="valEmailAddress_ServerValidate" />
 <tr:SimpleButton ID="btnAddEmail" runat="server" OnClick="btnAddEmail_Click" />
-<tr:CollapsiblePanel ID="secExistingAddresses" runat="server" />
+<cp:CollapsiblePanel ID="secExistingAddresses" runat="server" />
 <asp:Panel ID="ExistingAddresses" runat="server" />
 <tr:SimpleButton ID="btnSetAsPrimary" runat="server" OnClick="btnSetAsPrimary_Click" />
 <tr:SimpleButton ID="btnDeleteAddresses" runat="server" OnClick="btnDeleteAddresses_Click" />

@@ -3,11 +3,12 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="cp" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <div id="divTitle" runat="server"></div>
 <asp:Image ID="Image1" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<tr:CollapsiblePanel ID="secGeneral" runat="server" />
+<cp:CollapsiblePanel ID="secGeneral" runat="server" />
 <asp:Panel ID="pnlGeneral" runat="server" />
 <asp:Label ID="lblName" runat="server" Text="Name" />
 <asp:TextBox ID="txtMailboxRule" runat="server" />
@@ -18,7 +19,7 @@
 <table><tr id="rowComments" runat="server"><td></td></tr></table>
 <asp:Label ID="lblComments" runat="server" Text="Comments" />
 <asp:TextBox ID="txtComments" runat="server" />
-<tr:CollapsiblePanel ID="secActions" runat="server" />
+<cp:CollapsiblePanel ID="secActions" runat="server" />
 <asp:Panel ID="pnlActions" runat="server" />
 <asp:Label ID="lblApplyCategory" runat="server" Text="Apply Category" />
 <asp:TextBox ID="tbApplyCategory" runat="server" />
@@ -49,7 +50,7 @@
 <asp:RegularExpressionValidator ID="valRegexRedirectTo" runat="server" ControlToValidate="txtMailboxRule" ValidationExpression=".*" />
 <asp:Label ID="lblStopProcessingRules" runat="server" Text="Stop Processing Rules" />
 <asp:CheckBox ID="chkStopProcessingRules" runat="server" />
-<tr:CollapsiblePanel ID="secConditions" runat="server" />
+<cp:CollapsiblePanel ID="secConditions" runat="server" />
 <asp:Panel ID="pnlConditions" runat="server" />
 <asp:Label ID="lblbBodyContainsWords" runat="server" Text="b Body Contains Words" />
 <asp:TextBox ID="tbBodyContainsWords" runat="server" />
@@ -102,7 +103,7 @@
 <asp:RegularExpressionValidator ID="valRegexWithinSizeRangeMinimum" runat="server" ControlToValidate="txtMailboxRule" ValidationExpression=".*" />
 <asp:Label ID="lblWithSensitivity" runat="server" Text="With Sensitivity" />
 <tr:BootstrapDropDownList ID="ddlWithSensitivity" runat="server" />
-<tr:CollapsiblePanel ID="secExceptConditions" runat="server" />
+<cp:CollapsiblePanel ID="secExceptConditions" runat="server" />
 <asp:Panel ID="pnlExceptConditions" runat="server" />
 <asp:Label ID="lblExceptIfbBodyContainsWords" runat="server" Text="Except Ifb Body Contains Words" />
 <asp:TextBox ID="tbExceptIfBodyContainsWords" runat="server" />

@@ -6,7 +6,8 @@
 <%@ Register TagPrefix="uc" TagName="LocationSelector" Src="~/DesktopModules/ExchangeServer/UserControls/LocationSelector.ascx" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls.Locations" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="CalendarJQueryUi" Src="~/DesktopModules/CalendarJQueryUi.ascx" %>
-<tr:CollapsiblePanel ID="secRemoteAd" runat="server" />
+<%@ Register TagPrefix="cp" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
+<cp:CollapsiblePanel ID="secRemoteAd" runat="server" />
 <asp:Panel ID="RemoteAdPanel" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <div id="rowCreateInRemoteAd" runat="server"></div>
@@ -18,26 +19,26 @@
 <div id="rowRemoteAdAccount" runat="server"></div>
 <asp:Label ID="locRemoteAd" runat="server" Text="Remote Ad" />
 <uc:RemoteAdUserSelectorField ID="RemoteAdSelector" OnApply="RemoteAdSelector_OnApply" runat="server" />
-<tr:CollapsiblePanel ID="colDefaultDeviceProfile" runat="server" />
+<cp:CollapsiblePanel ID="colDefaultDeviceProfile" runat="server" />
 <asp:Panel ID="pnlDefaultDeviceProfile" runat="server" />
 <asp:Label ID="lblDefaultDeviceProfile" runat="server" Text="Default Device Profile" />
 <tr:BootstrapDropDownList ID="ddlDefaultDeviceProfile" runat="server" />
-<tr:CollapsiblePanel ID="secLocation" runat="server" />
+<cp:CollapsiblePanel ID="secLocation" runat="server" />
 <asp:Panel ID="LocationPanel" runat="server" />
 <asp:Label ID="locLocation" runat="server" Text="Location" />
 <uc:LocationSelector ID="locationSelector" runat="server" />
-<tr:CollapsiblePanel ID="secAddressInfo" runat="server" />
+<cp:CollapsiblePanel ID="secAddressInfo" runat="server" />
 <asp:Panel ID="AddressInfo" runat="server" />
 <asp:HiddenField ID="hfLocationExcludeFromManagerRequirement" runat="server" />
 <tr:LocationAddress ID="locationAddress" runat="server" />
-<tr:CollapsiblePanel ID="secServiceLevels" runat="server" />
+<cp:CollapsiblePanel ID="secServiceLevels" runat="server" />
 <asp:Panel ID="ServiceLevels" runat="server" />
 <asp:Label ID="locServiceLevel" runat="server" Text="Service Level" />
 <tr:BootstrapDropDownList ID="ddlServiceLevels" runat="server" />
 <asp:CustomValidator ID="reqServiceLevels" runat="server" />
 <asp:Label ID="locVIPUser" runat="server" Text="VIPUser" />
 <tr:SimpleCheckBox ID="chkVIP" runat="server" />
-<tr:CollapsiblePanel ID="secCompanyInfo" runat="server" />
+<cp:CollapsiblePanel ID="secCompanyInfo" runat="server" />
 <asp:Panel ID="CompanyInfo" runat="server" />
 <asp:Label ID="locJobTitle" runat="server" Text="Job Title" />
 <asp:TextBox ID="txtJobTitle" runat="server" />
@@ -54,7 +55,7 @@
 <uc:CalendarJQueryUi ID="birthDate" runat="server" />
 <asp:Label ID="lblHireDate" runat="server" Text="Hire Date" />
 <uc:CalendarJQueryUi ID="hireDate" runat="server" />
-<tr:CollapsiblePanel ID="secContactInfo" runat="server" />
+<cp:CollapsiblePanel ID="secContactInfo" runat="server" />
 <asp:Panel ID="ContactInfo" runat="server" />
 <asp:Label ID="locHomePhone" runat="server" Text="Home Phone" />
 <asp:TextBox ID="txtHomePhone" runat="server" />
