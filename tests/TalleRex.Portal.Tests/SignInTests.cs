@@ -46,5 +46,29 @@ namespace TalleRex.Portal.Tests
             Assert.False(provider.ValidateAsync("TwoFactor", wrong, null, user).Result);
             Assert.True(provider.IsValidProviderForUserAsync(null, user).Result);
         }
+
+        [Fact]
+        public void AccountTheServerRefusesIsSignedOutAndThePageSendsToSignIn()
+        {
+            using (var server = new HttpStandIn(r => (401, (string)null)))
+            {
+                var settings = System.IO.Path.GetTempFileName();
+                var data = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TestData");
+                System.IO.File.WriteAllText(settings, System.IO.File.ReadAllText(System.IO.Path.Combine(data, "SiteSettings.config"))
+                    .Replace("</SiteSettings>", "  <add key=\"EnterpriseServerUrl\" value=\"" + server.Url + "\" />\n</SiteSettings>"));
+                PortalConfiguration.Load(settings, System.IO.Path.Combine(data, "ModulesDefinitions.config"), System.IO.Path.Combine(data, "Pages.config"));
+                System.Web.HttpContext.Current = new System.Web.HttpContext(new System.Web.HttpRequest("Default.aspx", "http://localhost/Default.aspx?pid=Home", "pid=Home"), new System.Web.HttpResponse(new System.IO.StringWriter()));
+                System.Web.HttpContext.Current.User = new System.Security.Claims.ClaimsPrincipal(new System.Security.Claims.ClaimsIdentity(new[] { new System.Security.Claims.Claim(System.Security.Claims.ClaimTypes.Name, "admin") }, "ApplicationCookie"));
+
+                var user = PortalUtils.GetCurrentUser();
+
+                Assert.Null(user);
+                Assert.False(System.Web.HttpContext.Current.Request.IsAuthenticated);
+                Assert.False(DefaultPage.IsAccessible(new PortalPage { Name = "Home", Roles = { "Administrator" } }));
+                PortalConfiguration.Load(System.IO.Path.Combine(data, "SiteSettings.config"), System.IO.Path.Combine(data, "ModulesDefinitions.config"), System.IO.Path.Combine(data, "Pages.config"));
+                System.IO.File.Delete(settings);
+                System.Web.HttpContext.Current = null;
+            }
+        }
     }
 }

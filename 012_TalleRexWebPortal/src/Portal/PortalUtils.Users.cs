@@ -10,7 +10,9 @@ namespace TalleRex.Portal
 
         /// <summary>
         /// The signed-in account as the enterprise server knows it, fetched once a request (by the user name
-        /// of the sign-in cookie); null when nobody is signed in.
+        /// of the sign-in cookie); null when nobody is signed in. Where the server refuses the cookie's
+        /// credentials (401), the cookie is dropped and the request goes on anonymous, so a page that needs a
+        /// role sends the visitor to sign in.
         /// </summary>
         public static UserInfo GetCurrentUser()
         {
@@ -21,7 +23,17 @@ namespace TalleRex.Portal
             {
                 var users = new esUsers();
                 ConfigureEnterpriseServerProxy(users);
-                return users.GetUserByUsername(context.User.Identity.Name);
+                try
+                {
+                    return users.GetUserByUsername(context.User.Identity.Name);
+                }
+                catch (System.Exception ex) when ((ex as TalleRex.Base.BaseProxy.Base.Models.ApiException)?.StatusCode == 401
+                    || (ex is System.Net.Http.HttpRequestException && ex.Message.StartsWith("The server returned 401 ")))
+                {
+                    new TalleRex.WebPortal.Code.NetIdentity.AuthManager().SignOut();
+                    context.User = new System.Security.Principal.GenericPrincipal(new System.Security.Principal.GenericIdentity(""), new string[0]);
+                    return null;
+                }
             });
         }
 
