@@ -32,5 +32,15 @@ namespace TalleRex.Portal.Tests
             // Default.aspx without pid is where the Login screen sends a signed-in user: not the Login page again.
             Assert.NotEqual(PortalConfiguration.SiteSettings["LoginPage"], PortalConfiguration.SiteSettings["DefaultPage"]);
         }
+
+        [Fact]
+        public void JournalRulesPageIsClosedToAnonymousVisitors()
+        {
+            var appData = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal/App_Data"));
+            PortalConfiguration.Load(Path.Combine(appData, "SiteSettings.config"), Path.Combine(appData, "ModulesDefinitions.config"), Path.Combine(appData, "Pages.config"));
+            System.Web.HttpContext.Current = null;
+
+            Assert.False(DefaultPage.IsAccessible(PortalConfiguration.Site.Pages["JournalRules"]));
+        }
     }
 }
