@@ -40,7 +40,7 @@
 <tr:BootstrapDropDownList ID="role" runat="server"><asp:ListItem Value="User">User</asp:ListItem></tr:BootstrapDropDownList>
 <div id="rowStatus" runat="server"></div>
 <asp:Label ID="lblStatus" runat="server" Text="Status" />
-<tr:BootstrapDropDownList ID="status" runat="server"><asp:ListItem Value="4">Pending</asp:ListItem><asp:ListItem Value="1">Active</asp:ListItem></tr:BootstrapDropDownList>
+<tr:BootstrapDropDownList ID="status" runat="server"><asp:ListItem Value="4">Pending</asp:ListItem></tr:BootstrapDropDownList>
 <div id="divSendWelcomeLetter" runat="server"></div>
 <tr:SimpleCheckBox ID="chkAccountLetter" runat="server" />
 <asp:Label ID="lblProvider" runat="server" Text="Provider" />

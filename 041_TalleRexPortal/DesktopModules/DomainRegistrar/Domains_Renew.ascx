@@ -7,6 +7,6 @@
 <tr:CollapsiblePanel ID="secGeneral" runat="server" />
 <asp:Panel ID="pnlGeneral" runat="server" />
 <asp:Label ID="lblPeriod" runat="server" Text="Period" />
-<asp:DropDownList ID="ddlPeriod" runat="server" />
+<asp:DropDownList ID="ddlPeriod" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:Button ID="btnSave" runat="server" OnClick="btnSave_Click" />
 <asp:Button ID="btnCancel" runat="server" OnClick="btnCancel_Click" />

@@ -8,6 +8,10 @@
 <asp:Label ID="lblCaption" runat="server" Text="Caption" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <tr:BootstrapDropDownList ID="ddlItemsPerPage" runat="server" OnSelectedIndexChanged="ddlItemsPerPage_SelectedIndexChanged" AutoPostBack="true" />
-<asp:GridView ID="gvItems" runat="server" />
-<asp:ObjectDataSource ID="odsItems" runat="server" />
+<asp:GridView ID="gvItems" DataSourceID="odsItems" AllowPaging="true" AllowSorting="true" runat="server" />
+<asp:ObjectDataSource ID="odsItems" runat="server" TypeName="TalleRex.Portal.EcommerceHelper" SelectMethod="GetTransactionsItems" SelectCountMethod="GetTransactionsItemsCount" EnablePaging="true" SortParameterName="sortColumn" MaximumRowsParameterName="maximumRows" StartRowIndexParameterName="startRowIndex">
+  <SelectParameters>
+    <asp:Parameter Name="openInvoices" Type="Int32" DefaultValue="0" />
+  </SelectParameters>
+</asp:ObjectDataSource>
 <tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="btnCancel_Click" runat="server" />

@@ -12,8 +12,12 @@
 <tr:SimpleButton ID="btnOfflinePayment" runat="server" OnClick="btnOfflinePayment_Click" />
 <tr:SimpleButton ID="btnAdjustBalance" runat="server" OnClick="btnAdjustBalance_Click" />
 <tr:SimpleButton ID="btnRefund" runat="server" OnClick="btnRefund_Click" />
-<tr:BootstrapDropDownList ID="ddlTransactionsFilter" runat="server" OnSelectedIndexChanged="ddlTransactionsFilter_SelectedIndexChanged" AutoPostBack="true" />
+<tr:BootstrapDropDownList ID="ddlTransactionsFilter" runat="server" OnSelectedIndexChanged="ddlTransactionsFilter_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0">All</asp:ListItem><asp:ListItem Value="1">Open invoices</asp:ListItem></tr:BootstrapDropDownList>
 <tr:BootstrapDropDownList ID="ddlItemsPerPage" runat="server" OnSelectedIndexChanged="ddlItemsPerPage_SelectedIndexChanged" AutoPostBack="true" />
-<asp:GridView ID="gvItems" OnRowDataBound="gvItems_OnRowDataBound" OnDataBound="gvItems_OnDataBound" runat="server" />
-<asp:ObjectDataSource ID="odsItems" runat="server" />
+<asp:GridView ID="gvItems" DataSourceID="odsItems" AllowPaging="true" AllowSorting="true" OnRowDataBound="gvItems_OnRowDataBound" OnDataBound="gvItems_OnDataBound" runat="server" />
+<asp:ObjectDataSource ID="odsItems" runat="server" TypeName="TalleRex.Portal.EcommerceHelper" SelectMethod="GetTransactionsItems" SelectCountMethod="GetTransactionsItemsCount" EnablePaging="true" SortParameterName="sortColumn" MaximumRowsParameterName="maximumRows" StartRowIndexParameterName="startRowIndex">
+  <SelectParameters>
+    <asp:ControlParameter Name="openInvoices" ControlID="ddlTransactionsFilter" PropertyName="SelectedValue" Type="Int32" DefaultValue="0" />
+  </SelectParameters>
+</asp:ObjectDataSource>
 <tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="btnCancel_Click" runat="server" />

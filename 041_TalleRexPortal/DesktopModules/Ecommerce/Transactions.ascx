@@ -8,7 +8,11 @@
 <uc:SubscriptionsBriefInfo ID="briefInfo" runat="server" />
 <uc:GeneralTab ID="tabs" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<tr:BootstrapDropDownList ID="ddlTransactionsFilter" runat="server" OnSelectedIndexChanged="ddlTransactionsFilter_SelectedIndexChanged" AutoPostBack="true" />
+<tr:BootstrapDropDownList ID="ddlTransactionsFilter" runat="server" OnSelectedIndexChanged="ddlTransactionsFilter_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0">All</asp:ListItem><asp:ListItem Value="1">Open invoices</asp:ListItem></tr:BootstrapDropDownList>
 <tr:BootstrapDropDownList ID="ddlItemsPerPage" runat="server" OnSelectedIndexChanged="ddlItemsPerPage_SelectedIndexChanged" AutoPostBack="true" />
-<asp:GridView ID="gvItems" OnRowDataBound="gvItems_OnRowDataBound" OnDataBound="gvItems_OnDataBound" runat="server" />
-<asp:ObjectDataSource ID="odsItems" runat="server" />
+<asp:GridView ID="gvItems" DataSourceID="odsItems" AllowPaging="true" AllowSorting="true" OnRowDataBound="gvItems_OnRowDataBound" OnDataBound="gvItems_OnDataBound" runat="server" />
+<asp:ObjectDataSource ID="odsItems" runat="server" TypeName="TalleRex.Portal.EcommerceHelper" SelectMethod="GetTransactionsItems" SelectCountMethod="GetTransactionsItemsCount" EnablePaging="true" SortParameterName="sortColumn" MaximumRowsParameterName="maximumRows" StartRowIndexParameterName="startRowIndex">
+  <SelectParameters>
+    <asp:ControlParameter Name="openInvoices" ControlID="ddlTransactionsFilter" PropertyName="SelectedValue" Type="Int32" DefaultValue="0" />
+  </SelectParameters>
+</asp:ObjectDataSource>

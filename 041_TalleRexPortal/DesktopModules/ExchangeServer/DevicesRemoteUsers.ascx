@@ -3,6 +3,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="RemoteAdImport" Src="~/DesktopModules/ExchangeServer/UserControls/RemoteAdImport.ascx" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="uc" TagName="OrganizationUserSelectorField" Src="~/DesktopModules/ExchangeServer/UserControls/OrganizationUserSelectorField.ascx" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Image ID="Image1" runat="server" />
@@ -18,8 +19,21 @@
 <asp:Button ID="btnApply" runat="server" OnClick="btnApply_Click" />
 <tr:BootstrapDropDownList ID="ddlItemsPerPage" runat="server" OnSelectedIndexChanged="ddlItemsPerPage_SelectedIndexChanged" AutoPostBack="true" />
 <tr:SearchBox ID="searchBox" runat="server" />
-<asp:GridView ID="gvRemoteUsers" OnDataBound="gvRemoteUsers_OnDataBound" OnPageIndexChanged="gvRemoteUsers_OnPageIndexChanged" OnRowCommand="gvRemoteUsers_OnRowCommand" runat="server" />
-<asp:ObjectDataSource ID="odsRemoteUsers" runat="server" />
+<asp:GridView ID="gvRemoteUsers" DataSourceID="odsRemoteUsers" DataKeyNames="Id" AllowPaging="true" AllowSorting="true" OnDataBound="gvRemoteUsers_OnDataBound" OnPageIndexChanged="gvRemoteUsers_OnPageIndexChanged" OnRowCommand="gvRemoteUsers_OnRowCommand" runat="server" AutoGenerateColumns="false">
+  <Columns>
+    <asp:BoundField DataField="DisplayName" HeaderText="Display Name" SortExpression="DisplayName" />
+    <asp:BoundField DataField="UserPrincipalName" HeaderText="User Principal Name" SortExpression="UserPrincipalName" />
+    <asp:TemplateField HeaderText="Mapped Account"><ItemTemplate><uc:OrganizationUserSelectorField ID="MappedAccountSelector" runat="server" /></ItemTemplate></asp:TemplateField>
+  </Columns>
+</asp:GridView>
+<asp:ObjectDataSource ID="odsRemoteUsers" runat="server" TypeName="TalleRex.Portal.WindowsAgentHelper" SelectMethod="GetRemoteAdUsersPaged" SelectCountMethod="GetRemoteAdUsersPagedCount" EnablePaging="true" SortParameterName="sortColumn" MaximumRowsParameterName="maximumRows" StartRowIndexParameterName="startRowIndex">
+  <SelectParameters>
+    <asp:Parameter Name="deviceId" Type="Int32" DefaultValue="0" />
+    <asp:Parameter Name="isImported" Type="Boolean" DefaultValue="true" />
+    <asp:Parameter Name="filterColumn" Type="String" DefaultValue="" />
+    <asp:ControlParameter Name="filterValue" ControlID="searchBox" PropertyName="Text" Type="String" DefaultValue="" />
+  </SelectParameters>
+</asp:ObjectDataSource>
 <asp:Button ID="btnSave" OnClick="btnSave_OnClick" runat="server" />
 <asp:HiddenField ID="hdnShowCreateNewModel" runat="server" />
 <tr:BootstrapDropDownList ID="ddlDomains" runat="server" />
