@@ -42,5 +42,19 @@ namespace TalleRex.Portal.Tests
 
             Assert.False(DefaultPage.IsAccessible(PortalConfiguration.Site.Pages["JournalRules"]));
         }
+
+        [Fact]
+        public void HostingPlansAndAddonsArePlacedSoTheirGridsLinkToTheirModules()
+        {
+            var appData = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal/App_Data"));
+            PortalConfiguration.Load(Path.Combine(appData, "SiteSettings.config"), Path.Combine(appData, "ModulesDefinitions.config"), Path.Combine(appData, "Pages.config"));
+
+            var plan = PageControlDataTable.EditUrlStat("HostingPlans", "HostingPlans", "PlanID", "3", "edit_plan");
+            var addon = PageControlDataTable.EditUrlStat("HostingAddons", "HostingAddons", "PlanID", "4", "edit_addon");
+
+            Assert.StartsWith("~/Default.aspx?pid=HostingPlans&mid=", plan);
+            Assert.StartsWith("~/Default.aspx?pid=HostingAddons&mid=", addon);
+            Assert.Equal("userspaces", PortalConfiguration.Site.Pages["Home"].ContentPanes["ContentPane"].Modules[0].ModuleDefinitionID);
+        }
     }
 }

@@ -1,0 +1,7 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.TalleRexModuleBase" %>
+<%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
+<%@ Register TagPrefix="cdt" Namespace="TalleRex.Portal.SkinControls.CynedexDataTableElements" Assembly="TalleRex.Portal.Modules" %>
+<%-- The hosting plans list: its rows come from api/HostingPlans/GetRawHostingPlans (HostingPlansDataTable), sorted by a column of its data set. --%>
+<uc:CynedexDataTable ID="TablePlans" runat="server" ApiUrl="/api/HostingPlans/GetRawHostingPlans">
+  <cdt:Column ID="ColumnPlanName" DisplayName="Name" PropertyName="PlanName" Sorted="true" IsDefaultSortColumn="true" />
+</uc:CynedexDataTable>
