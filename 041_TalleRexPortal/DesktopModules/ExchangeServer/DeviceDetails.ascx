@@ -6,6 +6,7 @@
 <%@ Register TagPrefix="uc" TagName="Telemetry" Src="~/DesktopModules/ExchangeServer/UserControls/Telemetry.ascx" %>
 <%@ Register TagPrefix="html" Namespace="System.Web.UI.HtmlControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="dv" Namespace="System.Web.UI.DataVisualization.Charting" Assembly="System.Web.DataVisualization" %>
+<%@ Register TagPrefix="sk" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <asp:Image ID="Image1" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
@@ -122,3 +123,11 @@
 <asp:TextBox ID="txtNewName" runat="server" />
 
 <dv:Chart ID="UpdatesChart" runat="server"><Series><dv:Series Name="Series1" /></Series></dv:Chart>
+<sk:BootstrapDropDownList ID="ddlDeviceCommands" runat="server" />
+<sk:SimpleButton ID="btnApply" runat="server" OnClick="btnApply_Click" />
+<sk:SimpleButton ID="btnRename" runat="server" />
+<sk:BootstrapDropDownList ID="ddlOrganizationLocations" runat="server" />
+<sk:SimpleButton ID="btnSetLocation" runat="server" OnClick="btnSetLocation_OnClick" />
+<sk:BootstrapDropDownList ID="ddlSettings" runat="server" />
+<sk:SimpleButton ID="btnSetSettings" runat="server" OnClick="btnSetSettings_OnClick" />
+<sk:SimpleButton ID="btnScreenConnect" runat="server" OnClick="btnScreenConnect_Click" />
