@@ -10,7 +10,7 @@ using Xunit;
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
     // The authenticator-app second factor (Users/AuthOtpService) without SQL Server.
-    public class AuthOtpHs2Tests
+    public class AuthOtpTests
     {
         private static ITaskManager TaskManager()
         {

@@ -11,7 +11,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
 {
     // AzureAlertsController's stored alert templates: the rows as 018's tables hold them and the templates EsMapper makes
     // of them (no database runs here: the SQL is only generated).
-    public class AzureAlertsS16Tests
+    public class AzureAlertsTests
     {
         [Fact]
         public void LogAlertTemplateQueryReadsTheMigrationsLinkColumns()

@@ -11,7 +11,7 @@ using Xunit;
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
     // AzureDataProvider's rating of Azure backup items and the shared MIP context, without SQL Server or the cloud.
-    public class AzureS15Mos1Tests
+    public class AzureBackupAndMipTests
     {
         private static ITaskManager TaskManager()
         {

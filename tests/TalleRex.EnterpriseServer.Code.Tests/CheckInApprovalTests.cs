@@ -7,7 +7,7 @@ using Xunit;
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
     // CheckInApprovalService's request-owner lookup; the query is only translated, no database runs here.
-    public class CheckInApprovalS16Chk2Tests
+    public class CheckInApprovalTests
     {
         [Fact]
         public void RequestOwnerIsTheHeadRequestsAccountsLinkedPeerUser()

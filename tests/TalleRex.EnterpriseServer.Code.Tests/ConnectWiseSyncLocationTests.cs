@@ -10,7 +10,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
 {
     // The ConnectWise sync of organization locations and company sites (s16chkcw): how a site's address becomes a
     // location's and a location's becomes a site's, through ConnectWiseSyncTaskLogic's own builders.
-    public class ConnectWiseSyncLocationS16Tests
+    public class ConnectWiseSyncLocationTests
     {
         private static T Call<T>(string name, params object[] args) =>
             (T)typeof(ConnectWiseSyncTaskLogic).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);

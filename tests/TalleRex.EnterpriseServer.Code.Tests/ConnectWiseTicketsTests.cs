@@ -20,7 +20,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
     // ConnectWise jobs that run without the ConnectWise API, Azure or SQL Server: the SOC e-mail ticket
     // intake (which polled tickets go to the security queue, with which organization; the lookups and
     // the bus are the seams the service is built on) and the ticket history kept in the Azure index.
-    public class CwConnectWiseTests
+    public class ConnectWiseTicketsTests
     {
         private sealed class Lookups : ISocEmailTicketIntakeLookups
         {

@@ -5,7 +5,7 @@ using Xunit;
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
     // Which teardown a deleted account's type receives (DeleteUserAccountTypeGates, s17esA).
-    public class DeleteUserAccountTypeGatesS17Tests
+    public class DeleteUserAccountTypeGatesTests
     {
         [Fact]
         public void MailboxDisableIsTheDefaultAndTheAdfsSharedMailboxLeavesAdOnlyInTheDeletionTask()

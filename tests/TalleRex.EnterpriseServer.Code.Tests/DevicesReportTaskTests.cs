@@ -5,7 +5,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    public class DevicesReportTaskS17Tests
+    public class DevicesReportTaskTests
     {
         [Fact]
         public void ACategoryAskedForOnlyByThePmTicketsFeedsTheTicketsButStaysOutOfTheReport()

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    public class EcommerceS15EcomTests
+    public class EcommercePriceTests
     {
         // EcommerceDataProvider prorates and sums subscription charges with the two-argument GetPrice (no private domains).
         [Fact]

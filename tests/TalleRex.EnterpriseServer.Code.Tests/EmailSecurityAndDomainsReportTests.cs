@@ -17,7 +17,7 @@ using DomainInfo = Nager.PublicSuffix.DomainInfo;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    public class EmailSecurityAndDomainsReportExoTests
+    public class EmailSecurityAndDomainsReportTests
     {
         // The gateway's mail log: a classification line in scope gets its delivery line attached by message id and
         // recipient; a message of other domains is dropped.

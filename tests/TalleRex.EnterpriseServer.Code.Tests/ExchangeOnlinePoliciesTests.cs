@@ -5,7 +5,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    public class ExchangeOnlineS15Exo3Tests
+    public class ExchangeOnlinePoliciesTests
     {
         [Fact]
         public void MailboxTypeConversion_MapsLegacyMailboxToRegular_AndRefusesUnlistedTypes()

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    public class ExchangeServerControllerFinishTests
+    public class ExchangeServerControllerMailboxSetupTests
     {
         private static T Fake<T>(Func<string, object[], object> answer, out SchedulerTasks2Tests.Answering calls)
         {

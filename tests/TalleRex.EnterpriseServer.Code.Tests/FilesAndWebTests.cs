@@ -10,7 +10,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    public class FilesAndWebFwebTests
+    public class FilesAndWebTests
     {
         // A hosting space (id 7) whose OS service (id 9) keeps its homes under C:\Home and which has no storage-space folder.
         public class SpaceStandIn : global::System.Reflection.DispatchProxy

@@ -6,7 +6,7 @@ using Xunit;
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
     // The Exchange account reconciliation rule MicrosoftOnlineServicesController .9 applies to a tenant's mailboxes.
-    public class MailboxAccountTypeReconcilerS16MosaTests
+    public class MailboxAccountTypeReconcilerTests
     {
         [Fact]
         public void AUserWhoseMailboxTurnedSharedIsRetypedAndAMatchIsLeftAlone()

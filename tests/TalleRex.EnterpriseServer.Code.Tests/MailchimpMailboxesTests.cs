@@ -5,7 +5,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    public class S15MiscTests
+    public class MailchimpMailboxesTests
     {
         // The Mailchimp sync's mailbox filter: non-person mailboxes never, an online shared mailbox only for an online
         // account of a read-only organization, person mailboxes always.

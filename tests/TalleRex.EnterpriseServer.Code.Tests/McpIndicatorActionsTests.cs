@@ -5,7 +5,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    public class S15Misc2Tests
+    public class McpIndicatorActionsTests
     {
         [Fact]
         public void McpIndicatorOnlyActions_AreStoredTrimmedWithoutBlanksOrDuplicates_AndReadBackAsDefaultsWhenUnreadable()

@@ -9,7 +9,7 @@ using Xunit;
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
     // MicrosoftOnlineServicesController's Azure web-app and application reads (.Azure) without the server agent.
-    public class MicrosoftOnlineS16MoscTests
+    public class MicrosoftOnlineAzurePlanTests
     {
         // The organization's proxy and settings as MicrosoftOnlineServiceUtils hands them out; the proxy points at no
         // server, so any call through it throws.

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    public class MicrosoftOnlineMosTests
+    public class MicrosoftOnlineControllerTests
     {
         [Fact]
         public void DefenderCatalogWritesOnlyNewIdsAndCopiesNewerBySecond()

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    public class MicrosoftOnlineS16MosbTests
+    public class MicrosoftOnlineProxyErrorTests
     {
         [Fact]
         public void ShortenedProxyErrorKeepsOnlyTheMessage()

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    public class PackageOffersFuserTests
+    public class PackageOffersTests
     {
         // GetHostingPlanQuotas as the procedure answers it: resource groups, then quotas (offers are 60000-69999).
         private static DataSet PlanQuotas()

@@ -29,7 +29,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
     /// The user creation wizard's undo of a failed account and the backup catalog's signature, with the controllers
     /// they call answered by recorders.
     /// </summary>
-    public class ProvisioningPkgTests
+    public class ProvisioningTests
     {
         /// <summary>
         /// Answers each call through Answer and keeps the calls, in order, in the shared list.

@@ -8,7 +8,7 @@ using Xunit;
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
     // EsMapper.5 (brought in with PtoService): the PTO request pair and the device-owner enum pair.
-    public class PtoMapperS15wa2Tests
+    public class PtoMapperTests
     {
         [Fact]
         public void PtoRequest_StatusAndApproverName_RoundTrip()

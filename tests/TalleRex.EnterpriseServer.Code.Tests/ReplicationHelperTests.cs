@@ -12,7 +12,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    public class ReplicationHelperSrvTests
+    public class ReplicationHelperTests
     {
         // Service 1 does not replicate; service 2 replicates but names no replica server. Any other call fails the test.
         public class ServerSettingsStandIn : global::System.Reflection.DispatchProxy

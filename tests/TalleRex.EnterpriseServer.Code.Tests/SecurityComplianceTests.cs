@@ -11,7 +11,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    public class SecurityComplianceMos2Tests
+    public class SecurityComplianceTests
     {
         public class Licenses : DispatchProxy
         {

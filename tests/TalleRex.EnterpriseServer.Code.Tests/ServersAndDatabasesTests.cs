@@ -12,7 +12,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    public class ServersAndDatabasesFsrvTests
+    public class ServersAndDatabasesTests
     {
         [Fact]
         public void A_records_file_saved_from_the_export_is_read_back_as_the_same_records()

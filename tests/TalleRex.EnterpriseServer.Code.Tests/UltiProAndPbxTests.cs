@@ -15,7 +15,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    public class UltiProAndPbxS16Tests
+    public class UltiProAndPbxTests
     {
         private static T Fake<T>(Func<string, object[], object> answer, out SchedulerTasks2Tests.Answering calls)
         {

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    public class FvirtServiceRulesTests
+    public class VirtualizationServiceRulesTests
     {
         // Server 5 runs RDS services 51 and 52; the VPS2016 services are 1 (storage spaces on) and 2 (off). Any other call fails.
         public class ServersStandIn : global::System.Reflection.DispatchProxy

@@ -11,7 +11,7 @@ using Xunit;
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
     // Rules of the device report and the Intune profile edits that run before any database or Graph call.
-    public class WindowsAgentWaTests
+    public class WindowsAgentReportsTests
     {
         [Fact]
         public void DeviceReportWithoutDataIsOneVisibleMessageColumn()

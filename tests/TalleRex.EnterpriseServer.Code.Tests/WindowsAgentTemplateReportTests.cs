@@ -14,7 +14,7 @@ using Xunit;
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
     // The device template report (DevicesTemplateReportManager, taken into the build by helper s16wab).
-    public class WindowsAgentS16wabTests
+    public class WindowsAgentTemplateReportTests
     {
         // A template with its update, winget, firewall and cleanup settings, two devices on it (one reporting now, one silent for 40 days) and an organization
         // that calls a device orphaned after 30 days.

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    public class WsusAndCloudFoldersFccfTests
+    public class WsusAndCloudFoldersTests
     {
         [Fact]
         public void A_Wsus_sync_with_no_service_in_the_Wsus_group_logs_an_error_and_syncs_nothing()

@@ -15,14 +15,14 @@ namespace TalleRex.Portal.Tests
     /// at the stand-in on 127.0.0.1.
     /// </summary>
     [Collection("HttpContext")]
-    public class PortalgJobTests : IDisposable
+    public class CountrySelectorJobTests : IDisposable
     {
         private readonly EnterpriseServerStandIn _server = new EnterpriseServerStandIn();
 
         private static readonly string Data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TestData");
         private readonly string _settings = Path.GetTempFileName();
 
-        public PortalgJobTests()
+        public CountrySelectorJobTests()
         {
             File.WriteAllText(_settings, File.ReadAllText(Path.Combine(Data, "SiteSettings.config"))
                 .Replace("</SiteSettings>", "  <add key=\"EnterpriseServerUrl\" value=\"" + _server.Url + "\" />\n</SiteSettings>"));

@@ -13,14 +13,14 @@ namespace TalleRex.Portal.Tests
     /// stand-in on 127.0.0.1.
     /// </summary>
     [Collection("HttpContext")]
-    public class PortalfJobTests : IDisposable
+    public class DomainRecordsJobTests : IDisposable
     {
         private readonly EnterpriseServerStandIn _server = new EnterpriseServerStandIn();
 
         private static readonly string Data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TestData");
         private readonly string _settings = Path.GetTempFileName();
 
-        public PortalfJobTests()
+        public DomainRecordsJobTests()
         {
             File.WriteAllText(_settings, File.ReadAllText(Path.Combine(Data, "SiteSettings.config"))
                 .Replace("</SiteSettings>", "  <add key=\"EnterpriseServerUrl\" value=\"" + _server.Url + "\" />\n</SiteSettings>"));

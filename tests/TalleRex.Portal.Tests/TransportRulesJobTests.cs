@@ -13,14 +13,14 @@ namespace TalleRex.Portal.Tests
     /// server's address pointed at the stand-in on 127.0.0.1.
     /// </summary>
     [Collection("HttpContext")]
-    public class PortaleJobTests : IDisposable
+    public class TransportRulesJobTests : IDisposable
     {
         private readonly EnterpriseServerStandIn _server = new EnterpriseServerStandIn();
 
         private static readonly string Data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TestData");
         private readonly string _settings = Path.GetTempFileName();
 
-        public PortaleJobTests()
+        public TransportRulesJobTests()
         {
             File.WriteAllText(_settings, File.ReadAllText(Path.Combine(Data, "SiteSettings.config"))
                 .Replace("</SiteSettings>", "  <add key=\"EnterpriseServerUrl\" value=\"" + _server.Url + "\" />\n</SiteSettings>"));
