@@ -2,7 +2,7 @@ using System;
 
 namespace TalleRex.CoreEsToServerProxy {
     // The server agent's EmailSecurity routes of the gateway list, mail-log, alias and connection-test calls
-    // (ServerClient/EmailSecurityProxy.EXO.cs), named after IEmailSecurity's methods.
+    // (ServerClient/EmailSecurityProxy.Gateway.cs), named after IEmailSecurity's methods.
     public partial class ApiEnviromentHelper {
         public Uri EmailSecurityTestConnection => new Uri(_baseUri, "EmailSecurity/TestConnection");
         public Uri EmailSecurityGetDomainLists => new Uri(_baseUri, "EmailSecurity/GetDomainLists");

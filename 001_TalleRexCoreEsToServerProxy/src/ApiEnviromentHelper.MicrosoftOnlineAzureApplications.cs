@@ -1,7 +1,7 @@
 using System;
 
 namespace TalleRex.CoreEsToServerProxy {
-    // The server agent's MicrosoftOnlineServices routes of the calls in Proxy/MicrosoftOnlineServices.S15MOS1.cs (application catalog, Azure plan).
+    // The server agent's MicrosoftOnlineServices routes of the calls in Proxy/MicrosoftOnlineServices.AzureApplications.cs (application catalog, Azure plan).
     public partial class ApiEnviromentHelper {
         public Uri GetApplicationsExpirations => new Uri(_baseUri, "MicrosoftOnlineServices/GetApplicationsExpirations");
         public Uri GetAppRegistrationsHygiene => new Uri(_baseUri, "MicrosoftOnlineServices/GetAppRegistrationsHygiene");

@@ -1,7 +1,7 @@
 using System;
 
 namespace TalleRex.CoreEsToServerProxy {
-    // The server agent's MicrosoftOnlineServices routes of the calls in Proxy/MicrosoftOnlineServices.MOS.cs.
+    // The server agent's MicrosoftOnlineServices routes of the calls in Proxy/MicrosoftOnlineServices.AzureConsentIntune.cs.
     public partial class ApiEnviromentHelper {
         public Uri GrantAdminConsent => new Uri(_baseUri, "MicrosoftOnlineServices/GrantAdminConsent");
         public Uri GetAdvisorRecommendations => new Uri(_baseUri, "MicrosoftOnlineServices/GetAdvisorRecommendations");

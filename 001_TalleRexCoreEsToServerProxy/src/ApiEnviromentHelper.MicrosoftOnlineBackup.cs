@@ -1,7 +1,7 @@
 using System;
 
 namespace TalleRex.CoreEsToServerProxy {
-    // The server agent's MicrosoftOnlineServices routes of the calls in Proxy/MicrosoftOnlineServices.S16MOSC.cs.
+    // The server agent's MicrosoftOnlineServices routes of the calls in Proxy/MicrosoftOnlineServices.Backup.cs.
     public partial class ApiEnviromentHelper {
         public Uri GetAzureBackupPackage => new Uri(_baseUri, "MicrosoftOnlineServices/GetAzureBackupPackage");
         public Uri GetMicrosoft365BackupPackage => new Uri(_baseUri, "MicrosoftOnlineServices/GetMicrosoft365BackupPackage");

@@ -1,7 +1,7 @@
 using System;
 
 namespace TalleRex.CoreEsToServerProxy {
-    // The server agent's MicrosoftOnlineServices routes of the calls in Proxy/MicrosoftOnlineServices.BOT2.cs.
+    // The server agent's MicrosoftOnlineServices routes of the calls in Proxy/MicrosoftOnlineServices.Bot.cs.
     public partial class ApiEnviromentHelper {
         public Uri GetTeamsAppInstallationStatus => new Uri(_baseUri, "MicrosoftOnlineServices/GetTeamsAppInstallationStatus");
         public Uri AddTeamsAppForUser => new Uri(_baseUri, "MicrosoftOnlineServices/AddTeamsAppForUser");

@@ -1,7 +1,7 @@
 using System;
 
 namespace TalleRex.CoreEsToServerProxy {
-    // The server agent's MicrosoftOnlineServices routes of the calls in Proxy/MicrosoftOnlineServices.S15EXO2.cs.
+    // The server agent's MicrosoftOnlineServices routes of the calls in Proxy/MicrosoftOnlineServices.ExchangeOnline.cs.
     public partial class ApiEnviromentHelper {
         public Uri AddMailboxPermissionFullAccess => new Uri(_baseUri, "MicrosoftOnlineServices/AddMailboxPermissionFullAccess");
         public Uri AddMailboxPermissionFullAccessWithAutomapping => new Uri(_baseUri, "MicrosoftOnlineServices/AddMailboxPermissionFullAccessWithAutomapping");

@@ -1,7 +1,7 @@
 using System;
 
 namespace TalleRex.CoreEsToServerProxy {
-    // The server agent's MicrosoftOnlineServices routes of the calls in Proxy/MicrosoftOnlineServices.S15MOS2.cs.
+    // The server agent's MicrosoftOnlineServices routes of the calls in Proxy/MicrosoftOnlineServices.IntuneApps.cs.
     public partial class ApiEnviromentHelper {
         public Uri GetIntuneApps => new Uri(_baseUri, "MicrosoftOnlineServices/GetIntuneApps");
         public Uri DeleteIntuneApp => new Uri(_baseUri, "MicrosoftOnlineServices/DeleteIntuneApp");

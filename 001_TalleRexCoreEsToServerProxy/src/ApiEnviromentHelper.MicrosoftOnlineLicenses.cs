@@ -1,7 +1,7 @@
 using System;
 
 namespace TalleRex.CoreEsToServerProxy {
-    // The server agent's MicrosoftOnlineServices routes of the licence calls in Proxy/MicrosoftOnlineServices.S15O365.cs.
+    // The server agent's MicrosoftOnlineServices routes of the licence calls in Proxy/MicrosoftOnlineServices.Licenses.cs.
     public partial class ApiEnviromentHelper {
         public Uri GetMosSubscriptionsExtra => new Uri(_baseUri, "MicrosoftOnlineServices/GetMosSubscriptionsExtra");
         public Uri ChangeUserLicenseBySkuId => new Uri(_baseUri, "MicrosoftOnlineServices/ChangeUserLicenseBySkuId");

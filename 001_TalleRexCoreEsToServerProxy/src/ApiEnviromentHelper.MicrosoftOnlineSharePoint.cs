@@ -1,7 +1,7 @@
 using System;
 
 namespace TalleRex.CoreEsToServerProxy {
-    // The server agent's MicrosoftOnlineServices routes of the calls in Proxy/MicrosoftOnlineServices.S15MOS3.cs.
+    // The server agent's MicrosoftOnlineServices routes of the calls in Proxy/MicrosoftOnlineServices.SharePointOnline.cs.
     public partial class ApiEnviromentHelper {
         public Uri GetSharePointOnlineSiteCollection => new Uri(_baseUri, "MicrosoftOnlineServices/GetSiteCollection");
         public Uri GetSiteOwnerTitle => new Uri(_baseUri, "MicrosoftOnlineServices/GetSiteOwnerTitle");

@@ -1,7 +1,7 @@
 using System;
 
 namespace TalleRex.CoreEsToServerProxy {
-    // The server agent's MicrosoftOnlineServices routes of the Teams channel documents calls (Proxy/MicrosoftOnlineServices.DOC.cs).
+    // The server agent's MicrosoftOnlineServices routes of the Teams channel documents calls (Proxy/MicrosoftOnlineServices.TeamsDocuments.cs).
     public partial class ApiEnviromentHelper {
         public Uri AttachTeam => new Uri(_baseUri, "MicrosoftOnlineServices/AttachTeam");
         public Uri SyncTeamOwners => new Uri(_baseUri, "MicrosoftOnlineServices/SyncTeamOwners");

@@ -1,5 +1,5 @@
 // Stand-in for the models of ConnectWiseProxy.GeneratedProxy (ConnectWise Manage REST API objects): the Member and
-// ScheduleType properties ConnectWiseController reads (CW3), and the two reference objects they name.
+// ScheduleType properties ConnectWiseController reads, and the two reference objects they name.
 namespace ConnectWiseProxy.GeneratedProxy
 {
     public partial class Member

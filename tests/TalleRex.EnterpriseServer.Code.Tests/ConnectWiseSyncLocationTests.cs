@@ -8,7 +8,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    // The ConnectWise sync of organization locations and company sites (s16chkcw): how a site's address becomes a
+    // The ConnectWise sync of organization locations and company sites: how a site's address becomes a
     // location's and a location's becomes a site's, through ConnectWiseSyncTaskLogic's own builders.
     public class ConnectWiseSyncLocationTests
     {

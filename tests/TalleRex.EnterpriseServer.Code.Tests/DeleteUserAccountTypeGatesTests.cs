@@ -4,7 +4,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    // Which teardown a deleted account's type receives (DeleteUserAccountTypeGates, s17esA).
+    // Which teardown a deleted account's type receives (DeleteUserAccountTypeGates).
     public class DeleteUserAccountTypeGatesTests
     {
         [Fact]

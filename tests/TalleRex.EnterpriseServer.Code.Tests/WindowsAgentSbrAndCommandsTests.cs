@@ -19,7 +19,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    // The transport agent's SBR address lookup, the IoT command path and the device problem report (helper s15wa).
+    // The transport agent's SBR address lookup, the IoT command path and the device problem report.
     public class WindowsAgentSbrAndCommandsTests
     {
         // Two Exchange services on the same server URL: service 1 with another key, service 2 with the caller's key.

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    // The device template report (DevicesTemplateReportManager, taken into the build by helper s16wab).
+    // The device template report (DevicesTemplateReportManager).
     public class WindowsAgentTemplateReportTests
     {
         // A template with its update, winget, firewall and cleanup settings, two devices on it (one reporting now, one silent for 40 days) and an organization

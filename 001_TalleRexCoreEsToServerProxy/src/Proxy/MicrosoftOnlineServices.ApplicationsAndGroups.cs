@@ -65,7 +65,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices;
 namespace TalleRex.CoreEsToServerProxy.Proxy
 {
     /// <summary>
-    /// IMicrosoftOnlineServices calls that 015's MicrosoftOnlineServicesController makes (S16MOSB): each posts its arguments
+    /// IMicrosoftOnlineServices calls that 015's MicrosoftOnlineServicesController makes: each posts its arguments
     /// under the provider method's parameter names to the server agent's MicrosoftOnlineServices/<method> route and throws
     /// when the agent reports failure, as the sibling proxy calls do.
     /// </summary>
@@ -322,7 +322,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
 
         // No contract member and no server-agent route exists for these (software subscription state,
         // Teams Direct Routing): they post under the controller's names and parameter names, so they fail
-        // with the agent's error until an agent answers them (as the Teams plan calls of S15MOS2.Teams do).
+        // with the agent's error until an agent answers them (as the Teams plan calls of MicrosoftOnlineServices.Teams.cs do).
         public void UpdateSoftwareSubscriptionStatus(OrganizationO365Settings settings, Guid subscriptionId, SubscriptionStateAction subscriptionAction) =>
             Post(EnviromentHelper.MicrosoftOnlineServicesRoute("UpdateSoftwareSubscriptionStatus"), new { settings, subscriptionId, subscriptionAction });
 

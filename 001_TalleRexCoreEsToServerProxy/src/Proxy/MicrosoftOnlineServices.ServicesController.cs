@@ -68,7 +68,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
     using ResultObject = TalleRex.Providers.Base.ResultObjects.ResultObject;
 
     /// <summary>
-    /// IMicrosoftOnlineServices calls that 015's MicrosoftOnlineServicesController makes (S16MOSA): each posts its arguments
+    /// IMicrosoftOnlineServices calls that 015's MicrosoftOnlineServicesController makes: each posts its arguments
     /// under the provider method's parameter names to the server agent's MicrosoftOnlineServices/<method> route and throws
     /// when the agent reports failure, as the sibling proxy calls do.
     /// </summary>

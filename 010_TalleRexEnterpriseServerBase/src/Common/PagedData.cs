@@ -16,7 +16,7 @@ namespace TalleRex.EnterpriseServer.Base.Common;
         /// <summary>The name ObjectAuditLogController gives Total.</summary>
         public int TotalRowCount { get => Total; set => Total = value; }
 
-        /// <summary>The names MicrosoftOnlineServicesController's ESP profile pages give Data and Total (s16mosc).</summary>
+        /// <summary>The names MicrosoftOnlineServicesController's ESP profile pages give Data and Total.</summary>
         public global::System.Collections.Generic.IEnumerable<T> Items { get => Data; set => Data = value == null ? null : global::System.Linq.Enumerable.ToArray(value); }
         public int TotalItems { get => Total; set => Total = value; }
         public int TotalRecords { get => Total; set => Total = value; }

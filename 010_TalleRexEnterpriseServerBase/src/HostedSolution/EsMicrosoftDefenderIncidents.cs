@@ -15,7 +15,7 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
         {
         }
 
-        // The provider's page as returned: its Count and Incidents (MicrosoftOnlineServicesController .17; s16mosc).
+        // The provider's page as returned: its Count and Incidents (MicrosoftOnlineServicesController .17).
         public EsMicrosoftDefenderIncidents(MicrosoftDefenderIncidents incidents)
         {
             Count = incidents?.Count ?? 0;

@@ -42,7 +42,7 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
         public DateTimeOffset? LastUpdated { get; set; }
         /// <summary>The organization's item name, beside its ItemId (the peer locations tree groups by it).</summary>
         public string ItemName { get; set; }
-        /// <summary>The location's second phone, beside PhoneNumber and Fax (041 UserDetail copies it into the user's address; for s17pB).</summary>
+        /// <summary>The location's second phone, beside PhoneNumber and Fax (041 UserDetail copies it into the user's address).</summary>
         public string SecondaryPhone { get; set; }
     }
 }

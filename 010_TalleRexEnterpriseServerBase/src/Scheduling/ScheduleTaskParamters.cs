@@ -888,7 +888,7 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling
             /// is not copied into the assemblies that use it.
             /// </summary>
             public static readonly int MaximumExecutionTimeInSec = 1800;
-            // UserStatusChangeTask's user id when USER_ID cannot be read: no user (0), so no account's status changes (s17tasksB guess).
+            // UserStatusChangeTask's user id when USER_ID cannot be read: no user (0), so no account's status changes.
             public static readonly int LocalizingUserId = 0;
         }
 

@@ -41,17 +41,17 @@ namespace TalleRex.EnterpriseServer.Base.Servers
         public bool CwDisableTicketCreationDkimSignatureNotConfigured { get; set; }
         public bool CwDisableTicketCreationDmarcDnsMissing { get; set; }
         public bool CwDisableTicketCreationDmarcRecordIsNonCompliant { get; set; }
-        // SRV s13: the Domains columns 018's AddDomain/UpdateDomain take (Migration4608).
+        // The Domains columns 018's AddDomain/UpdateDomain take (Migration4608).
         public bool IsUseForInstanceAliasHostnames { get; set; }
         public bool AllowHypervHostnames { get; set; }
         public bool AllowHypervForAllCustomers { get; set; }
-        // s15exo: GetDomains' ServerId/ServerName (the zone's DNS server) and the Domains columns the domains report reads.
+        // GetDomains' ServerId/ServerName (the zone's DNS server) and the Domains columns the domains report reads.
         public string ServerId { get; set; }
         public string ServerName { get; set; }
         public int? InstantAliasId { get; set; }
         public DateTime? LastUpdateDate { get; set; }
         public DomainStatus Status { get; set; }
-        // s17tasksA (DomainExpirationTask): GetDomains' MX column; registered through the local registrar (set per run, no
+        // DomainExpirationTask: GetDomains' MX column; registered through the local registrar (set per run, no
         // column); left out of the expiration checks (no column or line sets it); the DNS state GetDomains(.., checkDns) fills.
         public string Mx { get; set; }
         public bool IsLocalRegistration { get; set; }

@@ -44,16 +44,16 @@ namespace TalleRex.EnterpriseServer.Base.Servers
         // Pools the 041 location IP-address screens name; no line gives their numbers: next free ones.
         CustomerHosting = 7,
         IIS = 8,
-        // Global dedicated pools 041 PackageIPAddressesDataTable names; no line gives its number: next free one (s16portal guess).
+        // Global dedicated pools 041 PackageIPAddressesDataTable names; no line gives its number: next free one.
         GlobalDedicatedVPS2012 = 9,
         GlobalDedicateVirtualMachines = 10,
-        // The SSL-certificate pool whose columns 012 IPAddressesController hides; no line gives its number: next free one (s16portal guess).
+        // The SSL-certificate pool whose columns 012 IPAddressesController hides; no line gives its number: next free one.
         SslCertificates = 11,
-        // The all-locations pool and second VPS external pool 041 IPAddressesHelper names, and the organization pool of 041 IPAddressesDataTable; no line gives their numbers: next free ones (s16portal guess).
+        // The all-locations pool and second VPS external pool 041 IPAddressesHelper names, and the organization pool of 041 IPAddressesDataTable; no line gives their numbers: next free ones.
         GlobalIPAddresses = 12,
         VpsExternalNetwork1 = 13,
         OrganizationIP = 14,
-        // The pool 041 LocationEditIPAddress saves an edited location address under; no line gives its number: next free one (s16portal guess).
+        // The pool 041 LocationEditIPAddress saves an edited location address under; no line gives its number: next free one.
         Vpsexternal = 15,
         // The pool 041 AllLocationsIPAddressesAddNew adds and allocates location addresses in: the location pool, whose
         // grid (LocationIPAddressesHelper) lists what that screen adds.

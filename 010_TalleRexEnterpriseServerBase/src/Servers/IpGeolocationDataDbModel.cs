@@ -30,7 +30,7 @@ namespace TalleRex.EnterpriseServer.Base.Servers
         public string ConnectionType { get; set; }
         public string ExternalIp { get; set; }
         public string FullJson { get; set; }
-        // SRV s13: the IpGeolocationData row's dates (018 Migration3094); the refresh age is read from WhoisLastRefreshedDate.
+        // The IpGeolocationData row's dates (018 Migration3094); the refresh age is read from WhoisLastRefreshedDate.
         public DateTime? WhoisLastRefreshedDate { get; set; }
         public DateTime? CreatedDate { get; set; }
         public DateTime? UpdatedDate { get; set; }

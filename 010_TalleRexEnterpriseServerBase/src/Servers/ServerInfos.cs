@@ -42,7 +42,7 @@ namespace TalleRex.EnterpriseServer.Base.Servers
         public string Comments { get; set; }
         public int ServiceQuotaValue { get; set; }
         public int ClusterId { get; set; }
-        // SRV s13: columns of GetServicesByServerId (038's GetServicesByServerIdReturnModel), which the portal's menu reads.
+        // Columns of GetServicesByServerId (038's GetServicesByServerIdReturnModel), which the portal's menu reads.
         public string GroupName { get; set; }
         public string ProviderName { get; set; }
     }
@@ -95,14 +95,14 @@ namespace TalleRex.EnterpriseServer.Base.Servers
 
     public class ClusterInfo
     {
-        // SRV s13: the Clusters columns that GetClusters returns and AddCluster stores.
+        // The Clusters columns that GetClusters returns and AddCluster stores.
         public int ClusterId { get; set; }
         public string ClusterName { get; set; }
     }
 
     public class VirtualGroupInfo
     {
-        // SRV s13: the attributes 018's UpdateVirtualGroups reads from /groups/group (Migration2141).
+        // The attributes 018's UpdateVirtualGroups reads from /groups/group (Migration2141).
         public int GroupId { get; set; }
         public int DistributionType { get; set; }
         public bool BindDistributionToPrimary { get; set; }
@@ -111,7 +111,7 @@ namespace TalleRex.EnterpriseServer.Base.Servers
 
     public class ServerServicesInfo
     {
-        // SRV s13: a server with its services, as the portal's top menu reads them (ServiceInfos[].ProviderName).
+        // A server with its services, as the portal's top menu reads them (ServiceInfos[].ProviderName).
         public int ServerId { get; set; }
         public string ServerName { get; set; }
         public List<ServiceInfo> ServiceInfos { get; set; }

@@ -11,7 +11,7 @@ namespace TalleRex.EnterpriseServer.Base.Servers
     {
         public int Id { get; set; }
         public string DisplayName { get; set; }
-        // SRV s13: the other ServicePAMShadowGroup columns (018 Migration3161).
+        // The other ServicePAMShadowGroup columns (018 Migration3161).
         public int ServiceId { get; set; }
         public string ShadowGroup { get; set; }
         public bool RequiredAuthentication { get; set; }

@@ -8,7 +8,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         Personal = 0,
         Corporate = 1,
         Both = 2,
-        // A name of another generation that 015's MicrosoftOnlineServicesController .21 uses (s16mosa): matches only devices
+        // A name of another generation that 015's MicrosoftOnlineServicesController .21 uses: matches only devices
         // without a recorded ownership (next free number).
         No = 3
     }

@@ -80,7 +80,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public IntuneSettingDependency[] Dependencies { get; set; }
 
         // The settings-catalog form MicrosoftOnlineServicesController .22 builds a profile from: the tab the setting
-        // shows on and its catalog definition (s16mosc).
+        // shows on and its catalog definition.
         public string TabImplementationId { get; set; }
         public IntuneDeviceTemplateSettingDefinition IntuneSetting { get; set; }
     }

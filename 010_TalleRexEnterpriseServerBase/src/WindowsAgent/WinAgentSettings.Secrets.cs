@@ -4,8 +4,7 @@ using System.Linq;
 
 namespace TalleRex.EnterpriseServer.Base.WindowsAgent
 {
-    // Secret keeping for 015's WindowsAgentController (.cs copy, .21 save), in a file of its own so that members other
-    // helpers append to WinAgentSettings do not collide with these.
+    // Secret keeping for 015's WindowsAgentController (.cs copy, .21 save).
     public partial class WinAgentSettings
     {
         /// <summary>The profile a new profile is copied from: its stored secrets are the ones a use-existing mark keeps.</summary>

@@ -1,2 +1,2 @@
-// Models PORTALB's controllers name through "using TalleRex.EnterpriseServer;" (as in GlobalUsings.cs).
+// Models the Web API controllers name through "using TalleRex.EnterpriseServer;" (as in GlobalUsings.cs).
 global using IPAddressPool = TalleRex.EnterpriseServer.Base.Servers.IPAddressPool;

@@ -77,7 +77,7 @@ namespace TalleRex.Providers.MicrosoftOnlineServices
         Custom,
         // A domain the organization uses with Office 365 (the domain settings page's choice besides None).
         O365,
-        // A domain of no known Office 365 type (041 ExchangeDomainNamesDataTable); no line gives its number: next free one (s16portal guess).
+        // A domain of no known Office 365 type (041 ExchangeDomainNamesDataTable); no line gives its number: next free one.
         Unknown = 5
     }
 }

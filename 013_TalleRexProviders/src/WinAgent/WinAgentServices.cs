@@ -24,7 +24,7 @@ namespace TalleRex.Providers.WinAgent
         Undefined = 0,
         Auto = 1,
         UserAction = 2,
-        // 041 WindowsUpdateSettings' default when no policy is set; no line gives its number: next free one (s16portal guess).
+        // 041 WindowsUpdateSettings' default when no policy is set; no line gives its number: next free one.
         NotConfigured = 3
     }
 
@@ -115,7 +115,7 @@ namespace TalleRex.Providers.WinAgent
         // The names the portal's policy editor gives ThreeMonths/SixMonths.
         ThreeMonth = ThreeMonths,
         SixMonth = SixMonths,
-        // Offered by the portal's policy editor and held nowhere else (next free numbers; guess list s17pF).
+        // Offered by the portal's policy editor and held nowhere else (next free numbers).
         ThreeYears = 11,
         FourYears = 12,
         FiveYears = 13

@@ -47,6 +47,6 @@ public class EnterpriseServerPrincipal : ClaimsPrincipal
             IsBotServicePeer = IsBotServicePeer
         };
 
-    // The account a peer acts for, the name MicrosoftOnlineServicesController.Intune gives it (s16mosc: OwnerId, as EffectiveUserId reads it).
+    // The account a peer acts for, the name MicrosoftOnlineServicesController.Intune gives it (OwnerId, as EffectiveUserId reads it).
     public int TenantId => OwnerId;
 }

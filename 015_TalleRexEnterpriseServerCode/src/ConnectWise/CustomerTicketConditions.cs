@@ -7,7 +7,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise;
 
 // The ConnectWise condition text a portal bucket and search add to a contact's ticket query
 // (ConnectWiseController.GetCustomerTicketsPagedAsync / GetCustomerTicketsCountAsync). Written from
-// those callers (CW3).
+// those callers.
 internal static class CustomerTicketConditions
 {
 	/// <summary>

@@ -9,7 +9,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 
 namespace TalleRex.EnterpriseServer.Code.Data
 {
-    // s15o3652: no 018 procedure reads these, so they are parameterized SQL over 018's tables
+    // No 018 procedure reads these, so they are parameterized SQL over 018's tables
     // (O365OffersHierarchy, HostingPlans/HostingPlanQuotas/Quotas, O365UserLicenses).
     public partial class DataProvider
     {

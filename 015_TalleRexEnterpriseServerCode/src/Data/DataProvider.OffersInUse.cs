@@ -5,7 +5,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 
 namespace TalleRex.EnterpriseServer.Code.Data
 {
-    // s16mosb: no 018 procedure reads the offers in use, so this is SQL over 018's tables
+    // No 018 procedure reads the offers in use, so this is SQL over 018's tables
     // (O365Offers, HostingPlanQuotas, Quotas), with the test GetHostingPlansForO365Offer uses.
     public partial class DataProvider
     {

@@ -5518,7 +5518,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
                 parameters.Add(new SqlParameter("@" + name, prop.GetValue(obj) ?? DBNull.Value));
             }
         }
-            // ConnectWise tickets opened for Defender security recommendations (ConnectWiseController; CW3).
+            // ConnectWise tickets opened for Defender security recommendations (ConnectWiseController).
         public int AddConnectWiseSecurityRecommendation(global::TalleRex.EnterpriseServer.Base.ConnectWise.ConnectWiseSecurityRecommendation recommendation)
         {
             var returnValue = new SqlParameter("@RETURN_VALUE", SqlDbType.Int) { Direction = ParameterDirection.ReturnValue };

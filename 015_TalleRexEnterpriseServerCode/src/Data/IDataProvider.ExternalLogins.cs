@@ -2,7 +2,7 @@ using System.Data;
 
 namespace TalleRex.EnterpriseServer.Code.Data
 {
-    // AuthController's external-login binding (helper AUTH).
+    // AuthController's external-login binding.
     public partial interface IDataProvider
     {
         /// <summary>The Exchange account whose decrypted user principal name is the given one, else null.</summary>

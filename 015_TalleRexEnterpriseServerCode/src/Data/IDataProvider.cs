@@ -1711,7 +1711,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		void UpdateUnallocatedIPAddressCommentLastSeen(int id, DateTime? lastSeen);
 		#endregion
 
-		// ConnectWise tickets opened for Defender security recommendations (CW3).
+		// ConnectWise tickets opened for Defender security recommendations.
 		int AddConnectWiseSecurityRecommendation(global::TalleRex.EnterpriseServer.Base.ConnectWise.ConnectWiseSecurityRecommendation recommendation);
 		List<global::TalleRex.EnterpriseServer.Base.ConnectWise.ConnectWiseSecurityRecommendation> GetConnectWiseSecurityRecommendations(int itemId, List<string> windowsDefenderRecommendationIds);
 	}

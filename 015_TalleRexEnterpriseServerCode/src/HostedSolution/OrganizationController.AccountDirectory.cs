@@ -4,7 +4,7 @@ using Organization = TalleRex.Providers.Base.HostedSolution.Organization;
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
-// IOrganizationController, first half (FINISH round): account directory changes through the server agent.
+// IOrganizationController, first half: account directory changes through the server agent.
 public partial class OrganizationController
 {
     private OrganizationUser LoadOrgAndAccount(int itemId, int accountId, out Organization org)

@@ -5,7 +5,7 @@ using Organization = TalleRex.Providers.Base.HostedSolution.Organization;
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
-// IOrganizationController, first half (FINISH round): the organizations with cloud folders.
+// IOrganizationController, first half: the organizations with cloud folders.
 public partial class OrganizationController
 {
     // Rests on: the organizations of the user's spaces (as ProcessActionForAllOrganizations walks them) whose space holds

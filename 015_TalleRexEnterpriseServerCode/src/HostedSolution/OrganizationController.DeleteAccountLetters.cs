@@ -4,7 +4,7 @@ using TalleRex.EnterpriseServer.Code.MailTemplate.Extensions;
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
-// IOrganizationController, first half (FINISH round): account deletion letters, as the create-user letters
+// IOrganizationController, first half: account deletion letters, as the create-user letters
 // (SendCreateNewUserLetter) and DisableMailboxTask's delete-mailbox letters are sent.
 public partial class OrganizationController
 {

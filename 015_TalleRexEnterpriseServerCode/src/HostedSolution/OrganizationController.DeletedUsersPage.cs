@@ -7,7 +7,7 @@ using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
-// IOrganizationController, first half (FINISH round): the deleted users page. No procedure pages deleted users, so
+// IOrganizationController, first half: the deleted users page. No procedure pages deleted users, so
 // GetOrganizationDeletedUsers' list is filtered, ordered and paged as DataQueryOptions describes.
 public partial class OrganizationController
 {

@@ -7,7 +7,7 @@ using Organization = TalleRex.Providers.Base.HostedSolution.Organization;
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
-// IOrganizationController, first half (FINISH round): the organization's domains. The directory gets the UPN suffix
+// IOrganizationController, first half: the organization's domains. The directory gets the UPN suffix
 // (Organizations proxy Create/DeleteOrganizationDomain); where the space holds Exchange, ExchangeServerController's
 // accepted-domain members change Exchange and the stored link together, else the stored link alone changes.
 public partial class OrganizationController

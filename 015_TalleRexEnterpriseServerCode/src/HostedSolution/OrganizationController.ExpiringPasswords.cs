@@ -5,7 +5,7 @@ using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
-// IOrganizationController, first half (FINISH round): users whose password expires, from the server agent's
+// IOrganizationController, first half: users whose password expires, from the server agent's
 // GetOrganizationUsersWithExpiredPassword, joined to the stored accounts so callers get the panel's ids.
 public partial class OrganizationController
 {

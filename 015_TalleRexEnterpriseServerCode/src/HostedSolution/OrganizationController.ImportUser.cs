@@ -4,7 +4,7 @@ using ExchangeAccountType = TalleRex.Providers.Base.HostedSolution.ExchangeAccou
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
-// IOrganizationController, first half (FINISH round): importing a directory user into the panel.
+// IOrganizationController, first half: importing a directory user into the panel.
 public partial class OrganizationController
 {
     // Rests on: CreateSecurityGroup's checks and AddExchangeAccount call for an object the directory already holds;

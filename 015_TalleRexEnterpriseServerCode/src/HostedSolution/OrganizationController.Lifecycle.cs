@@ -91,7 +91,7 @@ using PendingActiveUserRequestsEntity = TalleRex.EnterpriseServer.Code.Data.Enti
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
-// IOrganizationController (session 15): creating and deleting organizations, their statistics and domain checks.
+// IOrganizationController: creating and deleting organizations, their statistics and domain checks.
 public partial class OrganizationController
 {
     // The resource group whose service holds the organizations (the portal's IP allocation and BotController name it).
@@ -208,7 +208,7 @@ public partial class OrganizationController
     /// HostedSolution.Users / DeletedUsers quotas and its service-level quotas.
     /// </summary>
     // Rests on: 018 Migration 3017's GetOrganizationStatistics columns, the quota names the portal checks
-    // ("HostedSolution.Users", "HostedSolution.DeletedUsers") and "ServiceLevel." + level name as Members2Locations reads
+    // ("HostedSolution.Users", "HostedSolution.DeletedUsers") and "ServiceLevel." + level name as OrganizationController.Locations reads
     // them. Counters no procedure returns (O365, journaling, RDS, storage) stay 0.
     public OrganizationStatistics GetOrganizationStatistics(int itemId, bool withLog = false)
     {
@@ -327,7 +327,7 @@ public partial class OrganizationController
     }
 }
 
-// IOrganizationController (session 15): creating, deleting, moving and writing back organization users.
+// IOrganizationController: creating, deleting, moving and writing back organization users.
 public partial class OrganizationController
 {
     /// <summary>
@@ -727,7 +727,7 @@ public partial class OrganizationController
     }
 }
 
-// IOrganizationController (session 15): the user summary and verification letters, and the user lists built on the
+// IOrganizationController: the user summary and verification letters, and the user lists built on the
 // stored accounts.
 public partial class OrganizationController
 {
@@ -839,8 +839,8 @@ public partial class OrganizationController
     }
 }
 
-// IOrganizationController (session 15): the paged user lists, searches and reports on the stored accounts, the
-// create/delete user tasks, and the members whose store or service call exists nowhere (they refuse, as FinishA2 does).
+// IOrganizationController: the paged user lists, searches and reports on the stored accounts, the
+// create/delete user tasks, and the members whose store or service call exists nowhere (they refuse, as OrganizationController.Unserved's do).
 public partial class OrganizationController
 {
     // Rests on: IDataProvider.GetExchangeAccountsPaged (018 procedure: userStatus as @UserStatus) over the user account
@@ -1332,7 +1332,7 @@ public partial class OrganizationController
             .GetValueOrDefault(SystemSettings.PENDING_ACTIVE_USER_REQUESTS_ENABLED, false) ?? false;
 }
 
-// IOrganizationController (session 15): the per-organization schedules the scheduled-tasks policy asks for.
+// IOrganizationController: the per-organization schedules the scheduled-tasks policy asks for.
 // The policy is the space owner's ScheduledTasksParametersPolicy setting (UserSettings.SCHEDULED_TASKS_PARAMETERS_*),
 // one value per task holding that task's parameter model (010 Scheduling/Models) as JSON; where none is stored no
 // schedule is created or removed.
@@ -1518,7 +1518,7 @@ public partial class OrganizationController
     }
 }
 
-// IOrganizationController (session 15): approving or rejecting a pending active user request, and the account's state
+// IOrganizationController: approving or rejecting a pending active user request, and the account's state
 // after a cancelled deletion.
 public partial class OrganizationController
 {

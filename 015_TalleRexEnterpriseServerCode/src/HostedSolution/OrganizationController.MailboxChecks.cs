@@ -7,7 +7,7 @@ using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
-// IOrganizationController, first half (FINISH round): whether an address is a mailbox of the organization.
+// IOrganizationController, first half: whether an address is a mailbox of the organization.
 public partial class OrganizationController
 {
     // Rests on: the stored accounts: the address is the primary address of one of the organization's mailbox

@@ -8,7 +8,7 @@ using ItemNotFoundException = System.Management.Automation.ItemNotFoundException
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
-// IOrganizationController, first half (FINISH round): password renewal: a new random password that meets the
+// IOrganizationController, first half: password renewal: a new random password that meets the
 // organization's policy (DisableUserOptionsPolicy.GeneratePassword, else IUserController.GeneratePassword), set in the
 // directory and synced to remote AD. The changed-password letter is the caller's (UserPasswordExpirationNotificationTask).
 public partial class OrganizationController

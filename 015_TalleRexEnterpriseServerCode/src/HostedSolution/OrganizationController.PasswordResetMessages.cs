@@ -8,7 +8,7 @@ using ItemNotFoundException = System.Management.Automation.ItemNotFoundException
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
-// IOrganizationController, first half (FINISH round): the password reset letter and the reset/request SMS, in the
+// IOrganizationController, first half: the password reset letter and the reset/request SMS, in the
 // organization owner's templates (the SMS body as SendUserVerificationPinCodeSms sends it).
 public partial class OrganizationController
 {

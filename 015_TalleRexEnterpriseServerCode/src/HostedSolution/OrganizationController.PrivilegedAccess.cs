@@ -71,7 +71,7 @@ using PasswordResetState = TalleRex.EnterpriseServer.Base.Users.PasswordResetSta
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
-// FORGD: members whose data model or agent call exists nowhere in the repo; each refuses the way FinishA2's siblings do.
+// Members whose data model or agent call exists nowhere in the repo; each refuses the way OrganizationController.Unserved's members do.
 public partial class OrganizationController
 {
     private const string PamModelsMissing = "Privileged access management cannot be served: its request and user models (CreatePAMRequestData, PrivilegedAccessManagementRequest(Data), PrivilegedAccessManagementUserData) hold no fields.";

@@ -4,7 +4,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
-// IOrganizationController, first half (FINISH round): Microsoft 365 resource groups of accounts. A licence carries
+// IOrganizationController, first half: Microsoft 365 resource groups of accounts. A licence carries
 // a resource group when its offer lists it by the enum's name, as MailchimpController.GetUserO365ResourceGroups reads it.
 public partial class OrganizationController
 {

@@ -85,7 +85,7 @@ using TalleRex.EnterpriseServer.Code.SchedulerTasks.OrganizationTasks;
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
 /// <summary>
-/// FORGC: restoring a deleted user in the background (one-time schedules of SCHEDULE_TASK_RESTORE_USER, which
+/// Restoring a deleted user in the background (one-time schedules of SCHEDULE_TASK_RESTORE_USER, which
 /// RestoreUserTask runs) and the user's country.
 /// </summary>
 public partial class OrganizationController

@@ -8,9 +8,9 @@ using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
-// IOrganizationController, first half (FINISH round): members whose store or service call exists nowhere in this
+// IOrganizationController, first half: members whose store or service call exists nowhere in this
 // repository (no 018 table/procedure, no server-agent or Microsoft Online proxy call). They refuse, as
-// ExchangeServerController.Finish.cs does for the same reason, rather than answer something made up.
+// ExchangeServerController.MailboxSetup.cs does for the same reason, rather than answer something made up.
 public partial class OrganizationController
 {
 

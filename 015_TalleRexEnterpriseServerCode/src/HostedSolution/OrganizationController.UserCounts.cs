@@ -6,7 +6,7 @@ using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
-// IOrganizationController, first half (FINISH round): user counts, property values and note logging.
+// IOrganizationController, first half: user counts, property values and note logging.
 public partial class OrganizationController
 {
     // Rests on: the enabled state is the directory's (OrganizationUser.Disabled from GetAllUsersGeneralSettingsWithExtraData);

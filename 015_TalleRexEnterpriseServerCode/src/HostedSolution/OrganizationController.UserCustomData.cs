@@ -85,7 +85,7 @@ using TalleRex.EnterpriseServer.Code.SchedulerTasks.OrganizationTasks;
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
 /// <summary>
-/// FORGC: members whose store or agent call exists nowhere; they refuse as FinishA2's siblings do.
+/// Members whose store or agent call exists nowhere; they refuse as OrganizationController.Unserved's members do.
 /// </summary>
 public partial class OrganizationController
 {

@@ -8,7 +8,7 @@ using UserInfo = TalleRex.EnterpriseServer.Base.Users.UserInfo;
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
-// IOrganizationController, first half (FINISH round): the user letters. The settings named in
+// IOrganizationController, first half: the user letters. The settings named in
 // MailTemplateVariablesCatalog for UserVerificationLetter's model (reset reminder, expiration, verification,
 // new O365 user, password request) carry the user, the reason and a link; the letter is the organization
 // owner's template, evaluated as SendLoginEmailNotification does.

@@ -5,7 +5,7 @@ using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
-// IOrganizationController, first half (FINISH round): user list files (Excel, as GenerateSecurityGroupReport builds
+// IOrganizationController, first half: user list files (Excel, as GenerateSecurityGroupReport builds
 // its sheet) and account-name forms.
 public partial class OrganizationController
 {

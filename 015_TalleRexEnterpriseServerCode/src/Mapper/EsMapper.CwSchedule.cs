@@ -4,7 +4,7 @@ using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 
 namespace TalleRex.EnterpriseServer.Code.Mapper;
 
-// ConnectWise schedule entry <-> CwScheduleEntry, the members both sides have (CW3). Written by hand:
+// ConnectWise schedule entry <-> CwScheduleEntry, the members both sides have. Written by hand:
 // cw_scheduleEntry.To.cs (pending) declares the same two maps as Mapperly maps of a CwScheduleEntry with
 // ~70 more members; when that file is taken in, these two go.
 public static partial class EsMapper

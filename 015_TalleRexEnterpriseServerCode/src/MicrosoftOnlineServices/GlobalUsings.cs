@@ -1,5 +1,5 @@
 // Names that MicrosoftOnlineServicesController's parts and the Windows agent's template code give types that stand
-// under another name (s16mosc):
+// under another name:
 // - IntuneOption (.22, .WindowsAutopilot, WindowsAgentController.42, DevicesTemplateReportManager): 013's SettingOption,
 //   an Intune setting definition's option (ItemId, DisplayName, OptionValue), the JSON they read back from a stored
 //   setting's Options;

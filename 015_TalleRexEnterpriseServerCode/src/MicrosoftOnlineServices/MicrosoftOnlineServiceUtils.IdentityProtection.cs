@@ -10,7 +10,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
-    // s16mosb: the Identity Protection reads of IMicrosoftOnlineServiceUtils.S16MOSB.cs, over the provider
+    // The Identity Protection reads of IMicrosoftOnlineServiceUtils.IdentityProtection.cs, over the provider
     // contract's GetRiskDetections/GetRiskySignIns/GetRiskySignIn/GetRiskyDetection/GetRiskyUser. An organization
     // without a service or tenant gets an empty answer; a provider error is written as a warning.
     public partial class MicrosoftOnlineServiceUtils

@@ -2,7 +2,7 @@ using System;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 
-// Members of MicrosoftOnlineServicesController that its part .Azure names and no line defines (s16mosc).
+// Members of MicrosoftOnlineServicesController that its part .Azure names and no line defines.
 public partial class MicrosoftOnlineServicesController
 {
     // How long Suspend keeps retrying an Azure plan Microsoft refuses to suspend while a subscription under it

@@ -5,11 +5,11 @@ using TalleRex.Providers.Base.HostedSolution;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
-    // Members that parts of this class read and that no part declares (helper s16mosa). Each value is a guess where no
+    // Members that parts of this class read and that no part declares. Each value is a guess where no
     // line gives it; the comment says what it rests on.
     public partial class MicrosoftOnlineServicesController
     {
-        /// <summary>Pause between two attempts of the Azure plan retry loop (.4 reports it in whole minutes): a guess (s16mosc's value).</summary>
+        /// <summary>Pause between two attempts of the Azure plan retry loop (.4 reports it in whole minutes): a guess.</summary>
         private static readonly TimeSpan AzurePlanRetryPause = TimeSpan.FromMinutes(1);
 
         /// <summary>Time kept free before the running task's own cut-off when waiting for Azure plan work (.4): AzurePlanSuspensionRules.GetDeadline's example.</summary>

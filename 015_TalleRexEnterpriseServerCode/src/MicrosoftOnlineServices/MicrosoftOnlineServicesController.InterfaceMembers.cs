@@ -16,7 +16,7 @@ using O365UserLicense = TalleRex.Providers.Base.MicrosoftOnlineServices.Office36
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
-    // IMicrosoftOnlineServicesController members that no part of the class implements (helper s16mosa). Each rests on
+    // IMicrosoftOnlineServicesController members that no part of the class implements. Each rests on
     // the interface, its 023/021 callers' doc comments and the provider contract members they reach; where no line
     // gives the rule, the member's comment says what it rests on.
     public partial class MicrosoftOnlineServicesController

@@ -94,7 +94,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         .Where(of => of.ValidForPurchase).ToArray();
                     // Only the "WW" price row is used. If an offer has none, both price cells show
                     // 0 rather than being left empty.
-                    var offerPrice = _microsoftOnlineServicesController.Value.GetO365OfferPrices(offer.OfferId).FirstOrDefault(op => op.Currency.EqualsCI("USD")); // s15o3652: O365OfferPrice has no market column (018 neither); the WW row is the USD one the "$" columns show
+                    var offerPrice = _microsoftOnlineServicesController.Value.GetO365OfferPrices(offer.OfferId).FirstOrDefault(op => op.Currency.EqualsCI("USD")); // O365OfferPrice has no market column (018 neither); the WW row is the USD one the "$" columns show
                     displayNameColumn.Values.Add(offer.DisplayName);
                     offerIdColumn.Values.Add(offer.OfferId);
                     // Every exported offer is marked "Yes" here, whatever its data says.
@@ -105,7 +105,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     addOnColumn.Values.Add(ExcelReportGenerator.CenterAlign + (offer.IsAddOn ? "Add-On" : ""));
                     availableColumn.Values.Add(ExcelReportGenerator.CenterAlign + (offer.IsNotAvailableForPurchase ? "No" : "Yes"));
                     resourceGroupItemsColumn.Values.Add(string.Join(", ", offer.ResourceGroups.Select(r => r.Name)));
-                    // s15o3652: HostingPlanInfo has no ItemTypeName (nor 018 a column); the plan kind is its IsAddon flag.
+                    // HostingPlanInfo has no ItemTypeName (nor 018 a column); the plan kind is its IsAddon flag.
                     availableHostingPlansColumn.Values.Add(string.Join(", ", availableHostingPlans.Select(hp => $"{hp.PlanName} ({(hp.IsAddon ? "Add-on" : "Hosting Plan")})")));
                     speedUpOfferColumn.Values.Add(string.Join(", ", speedUpOffers.Select(so => so.DisplayName)));
                     // Number2 is a prefix the report generator reads as a two-decimal number

@@ -128,7 +128,7 @@ public partial class Office365LicensesController : IOffice365LicensesController
             statItem.StartDate = subscription.StartDate;
             statItem.CancellationAllowedUntilDate = subscription.CancellationAllowedUntilDate;
             statItem.AutoRenewEnabled = subscription.AutoRenewEnabled;
-            // s15o3652: RefundableQuantities is on no model, proxy or 018 column, so it is not carried.
+            // RefundableQuantities is on no model, proxy or 018 column, so it is not carried.
             result.Add(statItem);
         }
 

@@ -551,7 +551,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         result.Join(SyncUserO365Licenses(itemId, user.AccountId, true, selectedUser));
                     }
 
-                    List<O365UserLicense> localLicenses = _microsoftOnlineServicesController.Value.GetUserO365Licenses(itemId, 0, false, extendedLogging); // accountId 0 = every account of the item (s15o3652)
+                    List<O365UserLicense> localLicenses = _microsoftOnlineServicesController.Value.GetUserO365Licenses(itemId, 0, false, extendedLogging); // accountId 0 = every account of the item
                     var offers = _microsoftOnlineServicesController.Value.GetO365Offers();
                     // Run after all users so that licenses stored without a resolved offer are
                     // relinked in one pass; user is null, so the message shows empty quotes as the

@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
     public partial class Office365LicensesController
     {
-        // s15o3652 (FINISH rule): a plan is reachable when the caller is an administrator, owns it (a peer through its
+        // A plan is reachable when the caller is an administrator, owns it (a peer through its
         // owner) or is among the parents of its owner (UserController.GetUserParents) - the offers export lists only those.
         private bool IsHostingPlanReachable(HostingPlanInfo plan)
         {

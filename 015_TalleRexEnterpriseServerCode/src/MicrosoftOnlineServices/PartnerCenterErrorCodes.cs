@@ -3,7 +3,7 @@ using System.Globalization;
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
     /// <summary>
-    /// Partner Center business error codes as Office365LicensesController reads them (s15o3652: no line gives the class;
+    /// Partner Center business error codes as Office365LicensesController reads them (no line gives the class;
     /// the codes are those Office365LicensesController.DescribeSubscriptionFailure names).
     /// </summary>
     public static class PartnerCenterErrorCodes

@@ -11,7 +11,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulingInvitations
     /// The ticket notes SchedulingInvitationsController writes when a customer reschedules, and the time helpers
     /// they share.
     /// </summary>
-    // Guess (s15misc2): declared nowhere; every member is the plainest text/time rule its name and the controller's
+    // Declared nowhere; every member is the plainest text/time rule its name and the controller's
     // call give (no line gives the notes' wording).
     public static class RescheduleNotes
     {

@@ -6,7 +6,7 @@ using TalleRex.Providers.Base.DNS;
 
 namespace TalleRex.EnterpriseServer.Code.Servers
 {
-    // The domain members DomainExpirationTask calls in the forms it calls them (helper s17tasksA).
+    // The domain members DomainExpirationTask calls in the forms it calls them.
     public partial interface IServerController
     {
         List<DomainInfo> GetDomains(int packageId, bool recursive, bool checkDns);

@@ -33,7 +33,7 @@ public partial class ServerController
 
     #region Servers
 
-    // Rests on IServerController.SYS's doc comment (null when unknown): no server agent call reports free disk space.
+    // Rests on the interface's doc comment (null when unknown): no server agent call reports free disk space.
     public int? GetServerFreeSpacePercents(int serverId) => null;
 
     /// <summary>

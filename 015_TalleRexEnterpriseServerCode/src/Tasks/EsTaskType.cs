@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Code.Tasks
 {
     // Task sources (ITaskManager.StartTask's first argument) named by constant; written from
-    // ConnectWiseController's calls (CW3). The value is the source string other calls pass inline.
+    // ConnectWiseController's calls. The value is the source string other calls pass inline.
     public static class EsTaskType
     {
         public const string CONNECT_WISE = "CONNECT_WISE";
@@ -26,7 +26,7 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
 
 namespace TalleRex.EnterpriseServer.Code.Tasks
 {
-    // The same task sources and names under the older names ConnectWiseController.10 uses (CW3).
+    // The same task sources and names under the older names ConnectWiseController.10 uses.
     public static class WorkCategories
     {
         public const string CONNECT_WISE = EsTaskType.CONNECT_WISE;

@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
 {
     /// <summary>
     /// ITaskManager.Write(ExternalLog, ...) in the form MicrosoftOnlineServicesController's backup collection calls it:
-    /// only the provider log's records of the given levels are written (s16mosc).
+    /// only the provider log's records of the given levels are written.
     /// </summary>
     public static class TaskManagerExternalLogExtensions
     {

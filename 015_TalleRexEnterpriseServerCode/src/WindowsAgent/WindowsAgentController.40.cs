@@ -142,7 +142,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             };
         }
 
-        // Another generation of the interface's GetIntuneComplianceProfiles (an Intune devices mirror table no 018 migration creates): out of the build; WindowsAgentController.S16WAB.cs hands the interface form to .63's copy over IntuneComplianceProfile.
+        // Another generation of the interface's GetIntuneComplianceProfiles (an Intune devices mirror table no 018 migration creates): out of the build; WindowsAgentController.IntuneAndDex.cs hands the interface form to .63's copy over IntuneComplianceProfile.
 #if WA_OTHER_GENERATION
         public async Task<PagedData<IntuneComplianceDevicesProfile>> GetIntuneComplianceProfiles(
             string filterValue,
@@ -195,7 +195,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
         }
 #endif
 
-        // Another generation of the interface's GetIntuneComplianceAgentlessProfiles (an agentless devices mirror with e-mail access, credentials and CIPP apps that no 018 table holds): out of the build; S16WAB.cs hands the interface form to .IntuneCompliance's copy.
+        // Another generation of the interface's GetIntuneComplianceAgentlessProfiles (an agentless devices mirror with e-mail access, credentials and CIPP apps that no 018 table holds): out of the build; WindowsAgentController.IntuneAndDex.cs hands the interface form to .IntuneCompliance's copy.
 #if WA_OTHER_GENERATION
         public async Task<PagedData<IntuneComplianceAgentlessProfile>> GetIntuneComplianceAgentlessProfiles(
             string filterValue,

@@ -17,8 +17,8 @@ using TalleRex.Providers.Base.Common;
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 {
     // IWindowsAgentController members no part implements, and the helpers several parts call under names
-    // declared nowhere (helper s16waa). Written from their callers (023's esWindowsAgentController, the
-    // scheduler tasks) and the parts beside them; the guesses are listed in /tmp/brief/s16/s16waa-guesses.txt.
+    // declared nowhere. Written from their callers (023's esWindowsAgentController, the
+    // scheduler tasks) and the parts beside them.
     public partial class WindowsAgentController
     {
         // The settings-catalog rows of the given ids, by id (.2's template edits check and rebuild settings with them).

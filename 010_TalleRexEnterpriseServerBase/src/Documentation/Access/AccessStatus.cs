@@ -15,9 +15,9 @@ namespace TalleRex.EnterpriseServer.Base.Documentation.Access
         Approved = 5,
         Accepted = 6,
         Accessed = 7,
-        // The certificate grid's (041 DataTableRowCertificate) in-progress state; no line gives its number: next free one (s16portal guess).
+        // The certificate grid's (041 DataTableRowCertificate) in-progress state; no line gives its number: next free one.
         InProgress = 8,
-        // The status of grants 041 CertificatesViewNew sends with a new certificate; no line gives its number: next free one (s16portal guess).
+        // The status of grants 041 CertificatesViewNew sends with a new certificate; no line gives its number: next free one.
         Sent = 9
     }
 }

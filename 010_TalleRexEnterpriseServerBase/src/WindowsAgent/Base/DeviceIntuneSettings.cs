@@ -23,7 +23,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Base
 
         /// <summary>
         /// One setting value in the settings-catalog form MicrosoftOnlineServicesController .22 reads the values in:
-        /// the catalog item it sets and the child settings chosen under it (s16mosc).
+        /// the catalog item it sets and the child settings chosen under it.
         /// </summary>
         public class DeviceIntuneSetting : IntuneDeviceTemplateSetting
         {

@@ -203,7 +203,7 @@ namespace TalleRex.Providers.Base.Common
             }
         }
 
-        // The retry forms 015's MicrosoftOnlineServicesController (.2, .6, .9) calls (s16mosa).
+        // The retry forms 015's MicrosoftOnlineServicesController (.2, .6, .9) calls.
 
         /// <summary>
         /// Runs action until it completes; an exception whose message contains one of retryOn is retried after

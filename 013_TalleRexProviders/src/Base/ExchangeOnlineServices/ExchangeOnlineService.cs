@@ -117,7 +117,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Office365
     public enum O365ContractTypes
     {
         Unknown, ResellerPartnerContract, SupportPartnerContract,
-        // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa); no counterpart: next free number.
+        // Names of another generation that 015's MicrosoftOnlineServicesController uses; no counterpart: next free number.
         AAD = 3
     }
 }

@@ -30,23 +30,23 @@ namespace TalleRex.Providers.Base.HostedSolution
         MailboxPending = 13,
         // ExchangeOnlineController's name of an account the panel created whose Exchange Online creation is pending.
         CreatinginExchange = PendingUserCreation,
-        // Mailbox states 041 ExchangeMailboxesDataTable names; no line gives its number: next free one (s16portal guess).
+        // Mailbox states 041 ExchangeMailboxesDataTable names; no line gives its number: next free one.
         PendingArchiving = 14,
         MailboxRemovingInProgress = 15,
         MailboxArchived = 16,
-        // Archiving states 041 OrganizationUserArchives sets and reads while a scheduled archive runs; no line gives its number: next free one (s16portal guess).
+        // Archiving states 041 OrganizationUserArchives sets and reads while a scheduled archive runs; no line gives its number: next free one.
         ArchivingOnpremise = 17,
         ArchivingOnline = 18,
         ArchivingOnlineAndOnpremise = 19,
-        // CreateOrganizationUserTask's state of an account whose scheduled creation failed; no line gives its number: next free one (s16tasks guess).
+        // CreateOrganizationUserTask's state of an account whose scheduled creation failed; no line gives its number: next free one.
         Error = 20,
-        // DisableMailboxTask's state of an account whose scheduled mailbox disabling failed; no line gives its number: next free one (s16tasks guess).
+        // DisableMailboxTask's state of an account whose scheduled mailbox disabling failed; no line gives its number: next free one.
         Disabled = 21,
-        // Names of another generation 041's organization users list reads (s17pE): the account still being created, a deleted mailbox pending archiving, an archive running (on premises, the first archiving state above).
+        // Names of another generation 041's organization users list reads: the account still being created, a deleted mailbox pending archiving, an archive running (on premises, the first archiving state above).
         CreatingUser = PendingUserCreation,
         Pending = PendingMailboxArchiving,
         ArchivingInProgress = ArchivingOnpremise,
-        // A mailbox that holds only a migration licence, whose deletion 041 OrganizationUsers refuses; no line gives its number: next free one (s17pE guess).
+        // A mailbox that holds only a migration licence, whose deletion 041 OrganizationUsers refuses; no line gives its number: next free one.
         CreatedExMigrateOnlyLicense = 22
     }
 
@@ -108,14 +108,14 @@ namespace TalleRex.Providers.Base.HostedSolution
         StrandedCloudOnly = 25,
         // A type the ConnectWise contact sync names among the accounts it syncs (another generation's); nothing stores it yet.
         Archived = 26,
-        // The default account type 041 OrganizationsDataTable hides; no line gives its number: next free one (s16portal guess).
+        // The default account type 041 OrganizationsDataTable hides; no line gives its number: next free one.
         DefaultAccount = 27,
-        // Names of another generation that 015's MicrosoftOnlineServicesController uses (s16mosa): a directory-only (MSOL) user; nothing stores it, the sync only compares against it (next free number).
+        // Names of another generation that 015's MicrosoftOnlineServicesController uses: a directory-only (MSOL) user; nothing stores it, the sync only compares against it (next free number).
         MsolUser = 28,
-        // ADFS-federated accounts that 015's DeleteUserAccountTypeGates names (a user, and a shared mailbox signed in through ADFS); nothing stores them yet (next free numbers, s17esA guess).
+        // ADFS-federated accounts that 015's DeleteUserAccountTypeGates names (a user, and a shared mailbox signed in through ADFS); nothing stores them yet (next free numbers).
         AdfsUser = 29,
         SharedMailboxWithAdfsPassword = 30,
-        // An organizational unit and a SharePoint Foundation user, which the cloud-folder repair tasks leave out of folder permissions; nothing stores them yet (next free numbers, s17tasksB guess).
+        // An organizational unit and a SharePoint Foundation user, which the cloud-folder repair tasks leave out of folder permissions; nothing stores them yet (next free numbers).
         OrganizationUnit = 31,
         SharepointFoundationUser = 32,
         // 041 UserActions' resource mailbox, which shares one quota with Equipment: the room (018 counts types 5 and 6 as CreatedResourceMailboxes).

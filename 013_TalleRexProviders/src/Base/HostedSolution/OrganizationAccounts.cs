@@ -322,7 +322,7 @@ namespace TalleRex.Providers.Base.HostedSolution
         public bool ExcludeFromBlockLegacyAuthentication { get; set; }
         public bool IgnoreOversizedMailboxCondition { get; set; }
         public string DistinguishedName { get; set; }
-        // s15cw2: ExchangeAccounts.ExclusionReasonMFAComplianceUpdatedOn (018 Migration4093/4919 select it with ...UpdatedBy).
+        // ExchangeAccounts.ExclusionReasonMFAComplianceUpdatedOn (018 Migration4093/4919 select it with ...UpdatedBy).
         public DateTime? ExclusionReasonMFAComplianceUpdatedOn { get; set; }
         // When the user was last changed, where a provider answer gives it (the ConnectWise contact sync compares it); no 018 column holds it.
         public DateTimeOffset? LastUpdatedDateTime { get; set; }
@@ -361,7 +361,7 @@ namespace TalleRex.Providers.Base.HostedSolution
             }
         }
 
-        // Read by 041's organization users list and actions (another generation; s17pE): ExchangeAccount.ScreenConnectAllowed's
+        // Read by 041's organization users list and actions (another generation): ExchangeAccount.ScreenConnectAllowed's
         // flag, the user's location names (icon tooltip), a deleted mailbox, a pending password reset, a personal folder, litigation hold.
         public bool? ScreenConnectAllowed { get; set; }
         public string Locations { get; set; }

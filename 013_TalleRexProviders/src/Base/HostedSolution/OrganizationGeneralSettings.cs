@@ -131,7 +131,7 @@ namespace TalleRex.Providers.Base.HostedSolution
         public string UltimateApiPassword { get; set; }
         public string AssignUkgTicketToHrManager { get; set; }
 
-        // s15cw2: the organization's ConnectWise overrides ConnectWiseSyncTaskLogic reads (each group's *OverrideGlobalPolicy flag
+        // The organization's ConnectWise overrides ConnectWiseSyncTaskLogic reads (each group's *OverrideGlobalPolicy flag
         // replaces the group's fields of ConnectWisePolicySettingsModel; each type is that model field's type).
         public bool ConnectWiseContactOverrideGlobalPolicy { get; set; }
         public string ConnectWiseContactPortalSecurityLevelName { get; set; }
@@ -194,7 +194,7 @@ namespace TalleRex.Providers.Base.HostedSolution
         public bool DisableOpportunityAutoCreationForSharePointStorage { get; set; }
         public bool DisableTicketAutoCreationForSharePointStorage { get; set; }
         public bool IgnoreOversizedMailbox { get; set; }
-        // s16ukgpbx: the custom attribute slot (1-10, as 010's CustomFieldTypeEs; null: not kept) that holds the UKG employee
+        // The custom attribute slot (1-10, as 010's CustomFieldTypeEs; null: not kept) that holds the UKG employee
         // status, employee number and location code (OrganizationUserUltiProExtensions' Get/Set...).
         public int? UltimateEmployeeStatusCustomField { get; set; }
         public int? UltimateEmployeeNumberCustomField { get; set; }

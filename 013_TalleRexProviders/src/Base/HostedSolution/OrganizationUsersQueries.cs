@@ -116,7 +116,7 @@ namespace TalleRex.Providers.Base.HostedSolution
         public int Id { get; set; }
 
         // What 015's e-discovery search (MicrosoftOnlineServicesController .27) reads of an archive: its file's name, and
-        // whether the path is an Azure storage blob (an http(s) address) rather than a file share path (s16mosa).
+        // whether the path is an Azure storage blob (an http(s) address) rather than a file share path.
         public string FileName => string.IsNullOrEmpty(ArchivePath) ? ArchivePath : ArchivePath.Substring(ArchivePath.LastIndexOfAny(new[] { '/', '\\' }) + 1);
 
         public bool IsAzureBlobLocation => ArchivePath != null &&

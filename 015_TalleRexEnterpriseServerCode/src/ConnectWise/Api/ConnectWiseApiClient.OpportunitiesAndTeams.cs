@@ -8,7 +8,7 @@ using TalleRex.EnterpriseServer.Code.ConnectWise.Models.CompanyTeamReport;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api;
 
-// Client calls ConnectWiseController makes that no other part declares (CW3).
+// Client calls ConnectWiseController makes that no other part declares.
 public partial class ConnectWiseApiClient
 {
     // The same call as CreateSalesOpportunityFromTicket, under the name ConnectWiseController.8 uses.

@@ -3,7 +3,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity
 {
-    // The Microsoft 365 / Azure area's tables (session 12).
+    // The Microsoft 365 / Azure area's tables.
     public partial class EnterpriseServerContext
     {
         public DbSet<AzureAppConsentApprovalRequestEntity> AzureAppConsentApprovalRequest { get; set; }

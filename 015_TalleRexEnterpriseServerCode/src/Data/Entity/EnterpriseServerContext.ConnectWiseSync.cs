@@ -3,7 +3,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity
 {
-    // Sets the ConnectWise sync/SOC intake and ManageEngine SDP files read (CW, session 12).
+    // Sets the ConnectWise sync/SOC intake and ManageEngine SDP files read.
     public partial class EnterpriseServerContext
     {
         public DbSet<ConnectWiseRiskDetectionTicketsEntity> ConnectWiseRiskDetectionTickets { get; set; }

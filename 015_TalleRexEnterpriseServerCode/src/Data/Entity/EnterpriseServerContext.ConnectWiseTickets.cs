@@ -3,7 +3,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity
 {
-    // ConnectWise sets ConnectWiseController and DevicesReportTask read (CW3).
+    // ConnectWise sets ConnectWiseController and DevicesReportTask read.
     public partial class EnterpriseServerContext
     {
         public DbSet<ConnectWiseTicketsEntity> ConnectWiseTickets { get; set; }

@@ -3,7 +3,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity
 {
-    // Exchange Online error translation's lookup table (MOS2, session 12).
+    // Exchange Online error translation's lookup table.
     public partial class EnterpriseServerContext
     {
         public DbSet<ExchangeAccountEmailAddressesEntity> ExchangeAccountEmailAddresses { get; set; }

@@ -3,7 +3,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity
 {
-    // Tables the sign-in controllers read and write (helper AUTH).
+    // Tables the sign-in controllers read and write.
     public partial class EnterpriseServerContext
     {
         public DbSet<ExchangeAccountsExternalLoginsEntity> ExchangeAccountsExternalLogins { get; set; }

@@ -3,7 +3,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity
 {
-    // Tables the IP-ban sync and the Windows agent's services read (helper WA).
+    // Tables the IP-ban sync and the Windows agent's services read.
     public partial class EnterpriseServerContext
     {
         public DbSet<PackageIPAddressesEntity> PackageIPAddresses { get; set; }

@@ -3,7 +3,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity
 {
-    // Tables MicrosoftOnlineServicesController's parts .4/.5, .12/.13, .27, .28 and .29 read and write (helper s16mosa).
+    // Tables MicrosoftOnlineServicesController's parts .4/.5, .12/.13, .27, .28 and .29 read and write.
     public partial class EnterpriseServerContext
     {
         public DbSet<CustomersPendingForDeleteEntity> CustomersPendingForDelete { get; set; }

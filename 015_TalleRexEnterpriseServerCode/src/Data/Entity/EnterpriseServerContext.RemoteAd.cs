@@ -4,7 +4,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity
 {
-    // Helper s15wa: RemoteAdController's table, and the database's decryption function as queries of
+    // RemoteAdController's table, and the database's decryption function as queries of
     // WindowsAgentController and DeviceStatsService call it inside OpenCryptoKey.
     public partial class EnterpriseServerContext
     {

@@ -3,7 +3,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity
 {
-    // Tables UserController reads and writes (helper USER).
+    // Tables UserController reads and writes.
     public partial class EnterpriseServerContext
     {
         public DbSet<UserInvitationsEntity> UserInvitations { get; set; }

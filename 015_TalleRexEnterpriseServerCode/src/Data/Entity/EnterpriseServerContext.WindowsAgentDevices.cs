@@ -3,7 +3,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity
 {
-    // Tables WindowsAgentController's parts read and write (helper WA2; columns from 018's migrations).
+    // Tables WindowsAgentController's parts read and write (columns from 018's migrations).
     public partial class EnterpriseServerContext
     {
         public DbSet<ApplicationsWithBlockedUpdatesEntity> ApplicationsWithBlockedUpdates { get; set; }

@@ -6,8 +6,8 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 {
     // The bundle reads and steps WindowsAgentController's diagnostics parts (.7, .Diagnostics) call through the
-    // interface (helper s16wab): the class's own ReportProgressAsync/GetBundleDigestAsync/RecordTicketAsync/
-    // DeleteBundleAsync/GetArtifactAsync, and the device's bundle list and the abandon step no part wrote. (GetBundleAsync: s16waa's S16WAA.cs.)
+    // interface: the class's own ReportProgressAsync/GetBundleDigestAsync/RecordTicketAsync/
+    // DeleteBundleAsync/GetArtifactAsync, and the device's bundle list and the abandon step no part wrote. (GetBundleAsync: DeviceDiagnosticBundleService.Delivery.cs.)
     public partial interface IDeviceDiagnosticBundleService
     {
         Task ReportProgressAsync(Guid deviceGuid, DiagnosticBundleProgressRequest request);

@@ -9,7 +9,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 {
-    // The bundle-service members WindowsAgentController (.6, .7, .11) calls through the interface (helper s16waa):
+    // The bundle-service members WindowsAgentController (.6, .7, .11) calls through the interface:
     // those the service holds already, some under other names, and the upload completion, bundle lookup and
     // due-for-attempt list its parts lead up to (StoreDigest, Map, DiagnosticDelivery.IsDueForAttempt).
     public partial interface IDeviceDiagnosticBundleService

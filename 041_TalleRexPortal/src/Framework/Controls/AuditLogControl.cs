@@ -14,7 +14,7 @@ namespace TalleRex.Portal.UserControls
     /// </summary>
     public class AuditLogControl : UserControl
     {
-        // No line gives the period the log opens on; the last 30 days (s16portal guess).
+        // No line gives the period the log opens on; the last 30 days.
         private const int DefaultDays = 30;
 
         private readonly GridView _records = new GridView

@@ -218,7 +218,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD
         Medium,
         None,
         High,
-        // s15cw2: Graph's riskLevel "hidden" (ConnectWiseSyncTaskLogic reads it).
+        // Graph's riskLevel "hidden" (ConnectWiseSyncTaskLogic reads it).
         Hidden
     }
 
@@ -255,7 +255,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD
         AvailabilityAccess,
         FullReadWrite,
         EmailGroupsReadWrite,
-        // MosO365CredentialRegenerateTask's scopes for read-only tenant apps with/without user management; no line gives numbers: next free ones (s17tasksB guess).
+        // MosO365CredentialRegenerateTask's scopes for read-only tenant apps with/without user management; no line gives numbers: next free ones.
         UserManagement,
         ReadOnly
     }

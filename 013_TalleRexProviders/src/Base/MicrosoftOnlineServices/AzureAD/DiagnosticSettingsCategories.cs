@@ -1,5 +1,5 @@
 // The Azure Monitor diagnostic-setting names MicrosoftOnlineServicesController .16 enables on a resource: the log
-// category group that takes every log category and the metric category that takes every metric (s16mosc). The
+// category group that takes every log category and the metric category that takes every metric. The
 // member names are the values sent (ToString()).
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD
 {

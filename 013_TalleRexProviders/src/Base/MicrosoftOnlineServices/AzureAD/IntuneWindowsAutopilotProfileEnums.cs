@@ -3,7 +3,7 @@ using System.ComponentModel;
 // The Microsoft Graph values an Intune Windows Autopilot deployment profile's string fields take
 // (IntuneWindowsAutopilotProfile.DeviceType, its OutOfBoxExperienceSetting's UserType/DeviceUsageType,
 // an assignment target's Type): each member's [Description] is the value sent. Only the members
-// MicrosoftOnlineServicesController.WindowsAutopilot names (s16mosc).
+// MicrosoftOnlineServicesController.WindowsAutopilot names.
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD
 {
     public enum IntuneWindowsAutopilotProfileUserType

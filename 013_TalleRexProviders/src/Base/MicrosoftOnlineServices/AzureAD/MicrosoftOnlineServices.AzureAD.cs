@@ -560,7 +560,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD
         public IntuneSettingInstance SettingInstance { get; set; }
 
         // The settings-catalog form MicrosoftOnlineServicesController .22 builds a profile's settings in: the catalog
-        // setting's type, the value chosen, its child settings and the catalog's options (s16mosc).
+        // setting's type, the value chosen, its child settings and the catalog's options.
         public string Type { get; set; }
 
         public object Value { get; set; }

@@ -37,7 +37,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups
 
         public ExternalLog Log { get; set; } = new ExternalLog();
 
-        // What the tenant's backup service reads after the call (s16mosc: the members the
+        // What the tenant's backup service reads after the call (the members the
         // enterprise server logs and checks).
         public string ServiceStatusAfter { get; set; }
 

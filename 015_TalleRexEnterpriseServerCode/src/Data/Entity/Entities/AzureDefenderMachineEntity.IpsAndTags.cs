@@ -5,7 +5,7 @@ using Riok.Mapperly.Abstractions;
 
 // The Defender machine's address and tag rows (018 Migration4359: AzureDefenderMachineIp/AzureDefenderMachineTag,
 // MachineId references AzureDefenderMachine) and the navigations MicrosoftOnlineServicesController .14 syncs them
-// through (s16mosc). EsMapper leaves the navigations out.
+// through. EsMapper leaves the navigations out.
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     public partial class AzureDefenderMachineEntity

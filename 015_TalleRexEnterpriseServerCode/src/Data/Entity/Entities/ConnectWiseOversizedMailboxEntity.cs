@@ -19,7 +19,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public DateTime? ResolvedDate { get; set; }
         public bool IsTicketClosed { get; set; }
         public bool IsOrphan { get; set; }
-        // 018 Migration4279: IsO365Account BIT NOT NULL DEFAULT(1) (s15cw2).
+        // 018 Migration4279: IsO365Account BIT NOT NULL DEFAULT(1).
         public bool IsO365Account { get; set; }
     }
 }

@@ -11,7 +11,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public int Id { get; set; }
         public int ItemId { get; set; }
         public int TicketId { get; set; }
-        // 018 Migration4704 renamed the UserId column to AzureObjectId (s15cw2).
+        // 018 Migration4704 renamed the UserId column to AzureObjectId.
         public string AzureObjectId { get; set; }
         public DateTimeOffset CreatedDate { get; set; }
         public bool Closed { get; set; }

@@ -4,7 +4,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     // The columns MicrosoftOnlineServicesController.19's GetDataCollectionRule reads: the rule (its ARM resource id,
     // which EsMapper copies to DataCollectionRuleModel.Id) stored for an organization's Log Analytics workspace
-    // (s16mosc; no 018 migration creates the table).
+    // (no 018 migration creates the table).
     public partial class DataCollectionRulesEntity
     {
         [Key] public string Id { get; set; }

@@ -3,7 +3,7 @@ using System.ComponentModel.DataAnnotations;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
-    // Columns of Device that 018's migrations add and WindowsAgentController reads (helper WA2).
+    // Columns of Device that 018's migrations add and WindowsAgentController reads.
     public partial class DeviceEntity
     {
         public int HeartbeatCommandFlag { get; set; }

@@ -3,7 +3,7 @@ using System.ComponentModel.DataAnnotations;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
-    // Columns of DeviceInfo that 018's migrations add and WindowsAgentController reads (helper WA2).
+    // Columns of DeviceInfo that 018's migrations add and WindowsAgentController reads.
     public partial class DeviceInfoEntity
     {
         public int? LowestDiskFreeSpace { get; set; }

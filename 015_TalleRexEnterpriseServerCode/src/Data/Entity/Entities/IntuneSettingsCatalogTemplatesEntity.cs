@@ -8,7 +8,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
     /// A settings-catalog template and the catalog settings it holds, in their order, as MicrosoftOnlineServicesController
-    /// .22 builds an Intune profile payload from them (s16mosc). No 018 migration creates the tables: the columns and
+    /// .22 builds an Intune profile payload from them. No 018 migration creates the tables: the columns and
     /// the join are the ones that line reads.
     /// </summary>
     [EntityTypeConfiguration(typeof(IntuneSettingsCatalogTemplatesEntityConfiguration))]

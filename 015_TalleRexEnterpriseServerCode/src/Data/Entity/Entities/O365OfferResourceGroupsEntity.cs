@@ -12,7 +12,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public int ID { get; set; }
         public string OfferId { get; set; }
         public int ResourceGroupId { get; set; }
-        // The resource group (O365ResourceGroups.Id), as MicrosoftOnlineServicesController .11 matches it by name (s16mosa).
+        // The resource group (O365ResourceGroups.Id), as MicrosoftOnlineServicesController .11 matches it by name.
         [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(ResourceGroupId))]
         public O365ResourceGroupsEntity ResourceGroup { get; set; }
     }

@@ -8,7 +8,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
     public partial class O365OffersEntity
     {
         // The offer's resource groups (O365OfferResourceGroups.OfferId), as MicrosoftOnlineServicesController .11 reads
-        // them (s16mosa).
+        // them.
         [ForeignKey(nameof(O365OfferResourceGroupsEntity.OfferId))]
         public List<O365OfferResourceGroupsEntity> O365OfferResourceGroups { get; set; } = new List<O365OfferResourceGroupsEntity>();
     }

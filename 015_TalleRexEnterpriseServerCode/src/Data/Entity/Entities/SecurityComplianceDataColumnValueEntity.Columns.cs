@@ -1,6 +1,6 @@
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
-    // SecurityComplianceDataColumnValue's columns (018 Migration4635), which UserController reads and writes (helper USER).
+    // SecurityComplianceDataColumnValue's columns (018 Migration4635), which UserController reads and writes.
     public partial class SecurityComplianceDataColumnValueEntity
     {
         public int Id { get; set; }

@@ -1,6 +1,6 @@
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
-    // SecurityComplianceDataColumnValueHistory's columns (018 Migration4635), which UserController reads and writes (helper USER).
+    // SecurityComplianceDataColumnValueHistory's columns (018 Migration4635), which UserController reads and writes.
     public partial class SecurityComplianceDataColumnValueHistoryEntity
     {
         public int Id { get; set; }

@@ -4,7 +4,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     // A row of the UsersDecrypted view (018 Migration3363: Users with the encrypted columns decrypted),
-    // with the columns ConnectWiseController reads (CW3).
+    // with the columns ConnectWiseController reads.
     public class UsersDecryptedEntity
     {
         [Key]

@@ -1,6 +1,6 @@
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
-    // Users columns UserController writes outside the UpdateUser procedure (helper USER).
+    // Users columns UserController writes outside the UpdateUser procedure.
     public partial class UsersEntity
     {
         public bool? MfaPassed { get; set; }

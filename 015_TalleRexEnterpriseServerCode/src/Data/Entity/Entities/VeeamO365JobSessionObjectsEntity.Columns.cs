@@ -3,7 +3,7 @@ using System.ComponentModel.DataAnnotations;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
-    // Columns of VeeamO365JobSessionObjects that 018's migrations add and WindowsAgentController reads (helper WA2).
+    // Columns of VeeamO365JobSessionObjects that 018's migrations add and WindowsAgentController reads.
     public partial class VeeamO365JobSessionObjectsEntity
     {
         [Key]

@@ -2,7 +2,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
-    // Navigations WindowsAgentController's parts include (helper WA2), each over a column 018's migrations create.
+    // Navigations WindowsAgentController's parts include, each over a column 018's migrations create.
 
     public partial class AzureDefenderMachineRecommendationEntity
     {
