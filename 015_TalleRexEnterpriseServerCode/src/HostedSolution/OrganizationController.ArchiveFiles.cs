@@ -15,7 +15,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
 /// <summary>
 /// The files of the mailbox archives (ExchangeAccountsArchives rows by their ID): each lies in a folder of the
-/// organization's storage spaces (its Archive or PST library folder, whose UNC path starts the archive's path) and is read,
+/// organization's storage spaces (its Archive, Archiving or PST library folder, whose UNC path starts the archive's path) and is read,
 /// described and deleted through that space's StorageSpaceServices calls.
 /// </summary>
 public partial class OrganizationController
@@ -181,9 +181,9 @@ public partial class OrganizationController
         => GetExchangeAccountArchivesById(accountId, archiveId)
             ?? throw new InvalidOperationException("Archive " + archiveId + " of account " + accountId + " not found.");
 
-    /// <summary>The organization's Archive or PST library folder that holds the path (its UNC path starts the path).</summary>
+    /// <summary>The organization's Archive, Archiving or PST library folder that holds the path (its UNC path starts the path).</summary>
     private StorageSpaceFolder ArchiveSpaceFolder(int itemId, string path)
-        => new[] { FolderType.Archive, FolderType.PstLibrary }
+        => new[] { FolderType.Archive, FolderType.Archiving, FolderType.PstLibrary }
             .SelectMany(t => _cynedexCloudFoldersController.Value.GetEnterpriseFoldersFast(itemId, t) ?? new List<StorageSpaceFolder>())
             .FirstOrDefault(f => !string.IsNullOrEmpty(f.UncPath) && path != null
                 && path.StartsWith(f.UncPath.TrimEnd('\\', '/'), StringComparison.OrdinalIgnoreCase));

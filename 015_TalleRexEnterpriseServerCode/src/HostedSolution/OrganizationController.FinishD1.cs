@@ -132,8 +132,4 @@ public partial class OrganizationController
     public void PAMRequestCreatedSendNotificationsBackgroundTask(CreatePAMRequestData requestData, Guid accessTokenGuid, int[] pamAuthorizersIds, IList<ServicePAMShadowGroup> shadowGroups, DirectoryRole[] pimRoles, PimEligibleEntraGroup[] pimGroups)
         => throw new NotSupportedException(PamModelsMissing);
 
-    // Refusal: a SAS needs the key of the storage account an archive blob lies in, which no setting or table names.
-    public Uri GetArchiveFileSasUri(int itemId, int deleteAccountId, int archiveId)
-        => throw new NotSupportedException("No setting names the storage account (or its key) that keeps the archive blobs, so no SAS can be signed.");
-
 }
