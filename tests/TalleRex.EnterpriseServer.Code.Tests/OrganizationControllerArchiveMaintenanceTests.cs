@@ -2,19 +2,26 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Threading.Tasks;
 using Microsoft.AspNetCore.Http;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.ConnectWise.Models;
 using TalleRex.EnterpriseServer.Code.Data;
+using TalleRex.EnterpriseServer.Code.ExchangeOnline;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders;
 using TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces;
+using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
+using TalleRex.EnterpriseServer.Base.HostedSolution;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
 using TalleRex.Providers.Base.OS;
 using TalleRex.Providers.Base.ResultObjects;
@@ -22,8 +29,9 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    // OrganizationController.ArchiveMaintenance (RemoveUsersArchivesTask): one log line per archive it acts on, in the form
-    // the task's letter reads ("rule|path|organization|user|user type").
+    // The organization maintenance runs of the scheduled tasks: ArchiveMaintenance (RemoveUsersArchivesTask) writes one log line
+    // per archive it acts on, in the form the task's letter reads ("rule|path|organization|user|user type");
+    // MailboxAccountsMaintenanceAsync (MailboxAccountsMaintenanceTask) reports one line per change to a mailbox account.
     public class OrganizationControllerArchiveMaintenanceTests
     {
         private static T Fake<T>(Func<string, object[], object> answer, out SchedulerTasks2Tests.Answering calls)
@@ -111,5 +119,51 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             var added = dataCalls.Calls.Single(c => c.Name == nameof(IDataProvider.AddExchangeAccountArchive));
             Assert.Equal((1, archive + "ann@acme.test_20250101120000.pst", 9L), ((int)added.Args[0], (string)added.Args[2], (long?)added.Args[5]));
         }
-    }
+    
+        [Fact]
+        public async Task Mailbox_maintenance_retypes_disables_levels_and_flags_unlicensed_user_mailboxes_from_the_tenant_listing()
+        {
+            var data = Fake<IDataProvider>((name, args) => name == nameof(IDataProvider.SearchExchangeAccountsByTypes)
+                ? Rows(new[] { "AccountID", "ItemID", "AccountType", "UserPrincipalName", "PrimaryEmailAddress", "Disabled", "LevelId" },
+                    new object[] { 1, 7, (int)ExchangeAccountType.User, "info@acme.test", "info@acme.test", false, 0 },
+                    new object[] { 2, 7, (int)ExchangeAccountType.RoomMailbox, "room@acme.test", "room@acme.test", true, 5 },
+                    new object[] { 3, 7, (int)ExchangeAccountType.OnlineMailbox, "bob@acme.test", "bob@acme.test", false, 0 })
+                : null, out var dataCalls);
+            var packages = Fake<IPackageController>((name, args) => new Organization { Id = 7, Name = "Acme", PackageId = 3 }, out _);
+            var online = Fake<IExchangeOnlineController>((name, args) => new[]
+            {
+                new ExchangeOnlineMailboxTableItem { UserPrincipalName = "INFO@acme.test", TypeDetails = ExchangeOnlineRecipientTypeDetails.SharedMailbox },
+                new ExchangeOnlineMailboxTableItem { UserPrincipalName = "room@acme.test", TypeDetails = ExchangeOnlineRecipientTypeDetails.RoomMailbox },
+                new ExchangeOnlineMailboxTableItem { PrimaryEmailAddress = "bob@acme.test", TypeDetails = ExchangeOnlineRecipientTypeDetails.UserMailbox },
+            }, out _);
+            var microsoftOnline = Fake<IMicrosoftOnlineServicesController>((name, args) => new Dictionary<int, O365UserLicense[]>
+            {
+                [1] = new[] { new O365UserLicense { Name = "Exchange Online (Plan 1)" } }
+            }, out _);
+            var licences = Fake<IOffice365LicensesController>((name, args) => Task.FromResult(new MailboxLicenseOpportunityInfo()), out var licenceCalls);
+            var services = Fake<IServiceProvider>((name, args) => licences, out _);
+            var security = new SecurityContext(new HttpContextAccessor(), data, null, null, null, null);
+            security.Initialize(userId: 1);
+            var controller = new OrganizationController(security, data, Fake<ITaskManager>((n, a) => null, out _), services, null, null,
+                new Defer<IPackageController>(() => packages), null, null, new Defer<IExchangeOnlineController>(() => online),
+                new Defer<IMicrosoftOnlineServicesController>(() => microsoftOnline), null, null, null, null, null, null, null);
+
+            var result = await controller.MailboxAccountsMaintenanceAsync(new DisableMailboxesOptions
+            {
+                OrgItemId = 7, ChangeAccountType = true, DisableSharedMailboxes = true, DisableRoomMailboxes = true,
+                EnforceServiceLevel = true, ServiceLevelId = 5, ServiceLevelName = "Resource", LicenseVerification = true, IsTestMode = true
+            });
+
+            Assert.Equal(new[]
+            {
+                "info@acme.test SharedMailbox Account type changed from User to SharedMailbox",
+                "info@acme.test SharedMailbox Account disabled",
+                "info@acme.test SharedMailbox Service level set to Resource",
+                "bob@acme.test UserMailbox Licence required",
+            }, result.Items.Select(i => i.Mailbox + " " + i.MailboxType + " " + i.Status));
+            Assert.Equal("bob@acme.test", licenceCalls.Calls.Single().Args[4]);
+            Assert.True((bool)licenceCalls.Calls.Single().Args[6]);
+            Assert.DoesNotContain(dataCalls.Calls, c => c.Name.StartsWith("Update"));
+        }
+}
 }
