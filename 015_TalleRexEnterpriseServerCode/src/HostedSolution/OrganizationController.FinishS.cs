@@ -20,6 +20,7 @@ using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.PendingActiveUserRequests;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.Scheduling.Models;
+using IntuneAppsSyncTask = TalleRex.EnterpriseServer.Code.SchedulerTasks.IntuneAppsSyncTask;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.EnterpriseServer.Base.Tasks;
@@ -91,7 +92,7 @@ using PendingActiveUserRequestsEntity = TalleRex.EnterpriseServer.Code.Data.Enti
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
-// IOrganizationController (session 15): creating and deleting organizations, their statistics and domain checks.
+// IOrganizationController: creating and deleting organizations, their statistics and domain checks.
 public partial class OrganizationController
 {
     // The resource group whose service holds the organizations (the portal's IP allocation and BotController name it).
@@ -327,7 +328,7 @@ public partial class OrganizationController
     }
 }
 
-// IOrganizationController (session 15): creating, deleting, moving and writing back organization users.
+// IOrganizationController: creating, deleting, moving and writing back organization users.
 public partial class OrganizationController
 {
     /// <summary>
@@ -727,7 +728,7 @@ public partial class OrganizationController
     }
 }
 
-// IOrganizationController (session 15): the user summary and verification letters, and the user lists built on the
+// IOrganizationController: the user summary and verification letters, and the user lists built on the
 // stored accounts.
 public partial class OrganizationController
 {
@@ -839,7 +840,7 @@ public partial class OrganizationController
     }
 }
 
-// IOrganizationController (session 15): the paged user lists, searches and reports on the stored accounts, the
+// IOrganizationController: the paged user lists, searches and reports on the stored accounts, the
 // create/delete user tasks, and the members whose store or service call exists nowhere (they refuse, as FinishA2 does).
 public partial class OrganizationController
 {
@@ -1300,7 +1301,6 @@ public partial class OrganizationController
     #region Refusals: no store, model field, agent or Microsoft Online call serves these
 
     private const string RestoreStepsMissing = "The deleted user cannot be restored step by step: OrganizationDeletedUser models none of ExchangeDeletedAccounts' saved state, and no Azure recycle-bin, OneDrive or licence-restore call exists.";
-    private const string SchedulePolicyMissing = "The Intune sync schedule cannot be updated: no line names the task that IntuneSyncTaskParameters schedules.";
 
     public bool IsUserRestorableFromAzureRecycleBin(int itemId, int accountId) => throw new NotSupportedException(RestoreStepsMissing);
     public List<string> RestoreAccountRecord(int itemId, int accountId, int restoredBy) => throw new NotSupportedException(RestoreStepsMissing);
@@ -1311,8 +1311,6 @@ public partial class OrganizationController
     public List<string> RestoreLicenses(int itemId, int accountId, int restoredBy, string[] selectedOfferIds, bool confirmBillableSeats) => throw new NotSupportedException(RestoreStepsMissing);
     public void RestoreUserTaskExecute(RestoreUserTaskExecuteDataModel data) => throw new NotSupportedException(RestoreStepsMissing);
 
-
-    public void UpdateIntuneScheduleForAllOrgs(int userId) => throw new NotSupportedException(SchedulePolicyMissing);
 
     public void UpdateSecurityComplianceMfaStateForUserInternal(int itemId, int accountId) => throw new NotSupportedException("The MFA compliance state of a user cannot be recomputed: no Microsoft Online call reads the user's MFA registration.");
     public void DeleteTenantAdmin(int itemId, string adminPrincipalName) => throw new NotSupportedException("A tenant admin cannot be deleted: the Microsoft Online proxy has no call that deletes a user by principal name.");
@@ -1330,7 +1328,7 @@ public partial class OrganizationController
             .GetValueOrDefault(SystemSettings.PENDING_ACTIVE_USER_REQUESTS_ENABLED, false) ?? false;
 }
 
-// IOrganizationController (session 15): the per-organization schedules the scheduled-tasks policy asks for.
+// IOrganizationController: the per-organization schedules the scheduled-tasks policy asks for.
 // The policy is the space owner's ScheduledTasksParametersPolicy setting (UserSettings.SCHEDULED_TASKS_PARAMETERS_*),
 // one value per task holding that task's parameter model (010 Scheduling/Models) as JSON; where none is stored no
 // schedule is created or removed.
@@ -1505,6 +1503,53 @@ public partial class OrganizationController
             _schedulerController.Value.DeleteSchedule(existing.ScheduleId);
     }
 
+    /// <summary>
+    /// Puts the Intune sync schedule (IntuneAppsSyncTask, the Intune sync that takes an organization) of each Microsoft
+    /// 365 organization of the user in line with the owner's IntuneSyncTask policy: an organization the enabled policy
+    /// covers gets its schedule, or has its schedule's timing set to the policy's; a schedule of an organization the
+    /// policy no longer covers is removed.
+    /// </summary>
+    public void UpdateIntuneScheduleForAllOrgs(int userId)
+    {
+        foreach (var org in GetOrganizationsWithO365Settings(userId))
+        {
+            try
+            {
+                var policy = ReadScheduledTaskPolicy<IntuneSyncTaskParameters>(org.PackageId, UserSettings.SCHEDULED_TASKS_PARAMETERS_INTUNE_SYNC_TASK);
+                var existing = _schedulerController.Value.GetSchedulersByTask(IntuneAppsSyncTask.ScheduleTaskId, IntuneAppsSyncTask.OrgItemIdParam,
+                    org.Id.ToString(CultureInfo.InvariantCulture)).FirstOrDefault();
+                if (policy == null || !policy.Enabled || !IsServiceLevelEligible(org.Id, policy.ServiceLevelIds))
+                {
+                    if (existing != null)
+                        _schedulerController.Value.DeleteSchedule(existing.ScheduleId);
+                }
+                else if (existing == null)
+                    AddPolicySchedule(org, org.PackageId, null, null, policy.ScheduleInfo, string.IsNullOrEmpty(policy.TaskName) ? IntuneSyncTaskParameters.DefaultTaskName : policy.TaskName,
+                        IntuneAppsSyncTask.ScheduleTaskId, ScheduleParameter(IntuneAppsSyncTask.OrgItemIdParam, org.Id.ToString(CultureInfo.InvariantCulture)));
+                else
+                {
+                    var schedule = _schedulerController.Value.GetScheduleInternal(existing.ScheduleId) ?? existing;
+                    var source = ActiveUserRolesComplianceScheduleRules.NormalizePolicySchedule(policy.ScheduleInfo);
+                    schedule.ScheduleTypeId = source.ScheduleTypeId;
+                    schedule.StartTime = source.StartTime;
+                    schedule.FromTime = source.FromTime;
+                    schedule.ToTime = source.ToTime;
+                    schedule.Interval = source.Interval;
+                    schedule.MonthDay = source.MonthDay;
+                    schedule.WeekDays = source.WeekDays;
+                    schedule.WeekMonthDay = source.WeekMonthDay;
+                    schedule.Enabled = source.Enabled;
+                    schedule.Parameters ??= _schedulerController.Value.GetScheduleParameters(IntuneAppsSyncTask.ScheduleTaskId, schedule.ScheduleId)?.ToArray();
+                    _schedulerController.Value.UpdateSchedule(schedule);
+                }
+            }
+            catch (Exception ex)
+            {
+                _taskManager.WriteError(ex, "Intune sync schedule of " + org.Name);
+            }
+        }
+    }
+
     // The space and its parent spaces, nearest first.
     private List<int> PackageChain(int packageId)
     {
@@ -1516,7 +1561,7 @@ public partial class OrganizationController
     }
 }
 
-// IOrganizationController (session 15): approving or rejecting a pending active user request, and the account's state
+// IOrganizationController: approving or rejecting a pending active user request, and the account's state
 // after a cancelled deletion.
 public partial class OrganizationController
 {
