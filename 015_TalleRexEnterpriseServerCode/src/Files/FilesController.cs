@@ -369,10 +369,15 @@ namespace TalleRex.EnterpriseServer.Code.Files
             return new PackageFolder { PackageId = packageId, Path = usersHome.TrimEnd('\\') + "\\" + packageId };
         }
 
-        // Refused: SystemFileData (013) has no member a file's data could be put in.
+        /// <summary>The files at those paths of the space (relative to its home folder), each with its content.</summary>
         public List<SystemFileData> GetFilesByPaths(int packageId, string[] paths)
         {
-            throw new NotSupportedException("SystemFileData holds no file data to return.");
+            return (paths ?? new string[0]).Select(path => new SystemFileData
+            {
+                Path = path,
+                Name = path.Substring(path.LastIndexOfAny(new[] { '\\', '/' }) + 1),
+                Content = GetFileBinaryContent(packageId, null, path)
+            }).ToList();
         }
 
         /// <summary>
@@ -395,7 +400,8 @@ namespace TalleRex.EnterpriseServer.Code.Files
                 os.GrantGroupPermissions(GetFullPackagePath(packageId, isStorageSpace, path), users ?? new UserPermission[0], null, resetChildPermissions));
         }
 
-        // Refused: FileSyncAction (013) is empty, so its paths cannot be kept inside the space's home folder before the agent runs them.
+        // Refused: no provider runs sync actions (011's OperatingSystem service hands them to an OS provider that no folder
+        // holds, 025's Unix provider refuses them), and FileSyncAction (013) names no paths to keep inside the space.
         public void ExecuteSyncActions(int packageId, bool? isStorageSpace, FileSyncAction[] actions)
         {
             throw new NotSupportedException("File sync actions hold no paths that can be kept inside the space.");

@@ -3,11 +3,14 @@ using System;
 namespace TalleRex.Providers.Base.OS
 {
     /// <summary>
-    /// A file that IFilesController.GetFilesByPaths hands on (023's esFilesController returns it as it is); written from
-    /// those callers, which read none of its members yet.
+    /// A file that IFilesController.GetFilesByPaths hands on (023's esFilesController returns it as it is): its path in the
+    /// space as asked, its name and its content.
     /// </summary>
     [Serializable]
     public class SystemFileData
     {
+        public string Path { get; set; }
+        public string Name { get; set; }
+        public byte[] Content { get; set; }
     }
 }
