@@ -49,5 +49,33 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.Null(controller.GetDatabaseBrowserLogonScript(3, "MsSQL2019", "bob"));
             Assert.NotNull(controller.GetDatabaseBrowserLogonScript(3, "MsSQL2019", "ANN"));
         }
-    }
+    
+        [Fact]
+        public void A_page_of_privileged_access_requests_carries_the_count_and_the_rows_with_their_statuses()
+        {
+            var count = new global::System.Data.DataTable();
+            count.Columns.Add("Count", typeof(int));
+            count.Rows.Add(41);
+            var rows = new global::System.Data.DataTable();
+            foreach (var (name, type) in new[] { ("Id", typeof(int)), ("AccessUserId", typeof(int)), ("TimeToLeave", typeof(int)), ("AccessStatus", typeof(int)),
+                         ("CurrentAccessStatus", typeof(int)), ("AccessUserUsername", typeof(string)), ("UpdatedBy", typeof(int)) })
+                rows.Columns.Add(name, type);
+            rows.Rows.Add(7, 12, 3600, 2, 3, "ann", DBNull.Value);
+            var data = global::System.Reflection.DispatchProxy.Create<TalleRex.EnterpriseServer.Code.Data.IDataProvider, SchedulerTasks2Tests.Answering>();
+            var calls = (SchedulerTasks2Tests.Answering)(object)data;
+            calls.Answer = (name, args) => new global::System.Data.DataTableReader(new[] { count, rows });
+            var security = new TalleRex.EnterpriseServer.Code.Common.SecurityContext(new Microsoft.AspNetCore.Http.HttpContextAccessor(), data, null, null, null, null);
+            security.Initialize(userId: 1);
+            var controller = new ServerController(null, null, null, null, data, null, null, null, null, null, null, null, null, security, null, null, null, null);
+
+            var page = controller.GetPAMRequestsPaged("", "", "", 40, 10, 0, 0, 0, null, null, 0);
+
+            Assert.Equal(41, page.Count);
+            var request = Assert.Single(page.Items);
+            Assert.Equal((7, 12, 3600, "ann", (int?)null), (request.Id, request.AccessUserId, request.TimeToLeave, request.AccessUserUsername, request.UpdatedBy));
+            Assert.Equal(TalleRex.EnterpriseServer.Base.System.PrivilegedAccessManagementRequestStatusEnum.Approved, request.AccessStatus);
+            Assert.Equal(TalleRex.EnterpriseServer.Base.System.PamCurrentAccessStatus.Revoked, request.CurrentAccessStatus);
+            Assert.Equal((1, 40, 10), ((int)calls.Calls[0].Args[0], (int)calls.Calls[0].Args[4], (int)calls.Calls[0].Args[5]));
+        }
+}
 }

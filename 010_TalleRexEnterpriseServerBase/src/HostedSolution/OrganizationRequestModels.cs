@@ -55,8 +55,32 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
     {
     }
 
+    /// <summary>
+    /// A privileged access request (a PrivilegedAccessManagementRequest row): the user who asked (AccessUserId) in a
+    /// customer, for how long (TimeToLeave, seconds), its review (AccessStatus) and whether the access is on now
+    /// (CurrentAccessStatus); the names are those GetPAMRequestsPaged joins in.
+    /// </summary>
     public class PrivilegedAccessManagementRequest
     {
+        public int Id { get; set; }
+        public Guid AccessTokenGuid { get; set; }
+        public int CustomerId { get; set; }
+        public int AccessUserId { get; set; }
+        public int TimeToLeave { get; set; }
+        public TalleRex.EnterpriseServer.Base.System.PrivilegedAccessManagementRequestStatusEnum AccessStatus { get; set; }
+        public TalleRex.EnterpriseServer.Base.System.PamCurrentAccessStatus CurrentAccessStatus { get; set; }
+        public string Comment { get; set; }
+        public DateTime CreatedDate { get; set; }
+        public DateTime? UpdatedDate { get; set; }
+        public int? UpdatedBy { get; set; }
+        public string ReasonForElevation { get; set; }
+        public string IPAddress { get; set; }
+        public string CustomerUsername { get; set; }
+        public string AccessUserUsername { get; set; }
+        public string AccessUserEmail { get; set; }
+        public string AccessUserPAMIdentity { get; set; }
+        public string UpdatedByUsername { get; set; }
+        public string UpdatedByEmail { get; set; }
     }
 
     public class PrivilegedAccessManagementRequestData

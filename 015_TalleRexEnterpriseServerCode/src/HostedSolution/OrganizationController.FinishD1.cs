@@ -108,9 +108,17 @@ public partial class OrganizationController
     public int RevokePamAccess(Guid accessToken, int revokedBy)
         => throw new NotSupportedException(PamModelsMissing);
 
-    // Refusal: the PAM models are empty stand-ins.
+    /// <summary>Marks the request's access as revoked (CurrentAccessStatus), by whom and when.</summary>
     public void SetPamCurrentAccessStatusRevoked(int requestId, int updatedBy)
-        => throw new NotSupportedException(PamModelsMissing);
+    {
+        using var db = _dbContextFactory.Value.Create();
+        var row = db.PrivilegedAccessManagementRequest.FirstOrDefault(r => r.Id == requestId)
+            ?? throw new InvalidOperationException("Privileged access request " + requestId + " not found.");
+        row.CurrentAccessStatus = (int)PamCurrentAccessStatus.Revoked;
+        row.UpdatedBy = updatedBy;
+        row.UpdatedDate = DateTime.Now;
+        db.SaveChanges();
+    }
 
     // Refusal: the PAM models are empty stand-ins.
     public EntraAccessAssignmentRemovingType RemoveUserEntraAccessAssignment(int accessUserId, string accessItemId, int pamRequestId, int updatedBy, PimAccessItemType accessItemType)

@@ -459,20 +459,34 @@ public partial class ServerController
 
     #endregion
 
-    #region Refused: models or endpoints that exist nowhere yet
+    #region Privileged access pages; refused: what exists nowhere yet
 
-    // 018 has the procedures, but 010's paged models (and their row types) hold no members to fill.
+    /// <summary>A page of the privileged access requests of the users under the caller (018's GetPAMRequestsPaged).</summary>
     public PAMRequestsPaged GetPAMRequestsPaged(string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows,
         int userId, int accessStatusId, int currentAccessStatusId, DateTime? dateFrom, DateTime? dateTo, int customerId)
-        => throw NotAvailable("PAM requests are not available: their page model holds no members.");
+    {
+        var items = ReadPage<PrivilegedAccessManagementRequest>(_dataProvider.GetPAMRequestsPaged(ActorId, filterColumn, filterValue, sortColumn,
+            startRow, maximumRows, userId, accessStatusId, currentAccessStatusId, dateFrom, dateTo, customerId), out int count);
+        return new PAMRequestsPaged { Count = count, Items = items };
+    }
 
+    /// <summary>A page of the privileged access and documentation access requests together (018's GetAccessRequestsPaged).</summary>
     public AccessRequestsPaged GetAccessRequestsPaged(string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows,
         int userId, int accessStatusId, int currentAccessStatusId, DateTime? dateFrom, DateTime? dateTo, int customerId, int requestType)
-        => throw NotAvailable("Access requests are not available: their page model holds no members.");
+    {
+        var items = ReadPage<AccessRequest>(_dataProvider.GetAccessRequestsPaged(ActorId, filterColumn, filterValue, sortColumn, startRow,
+            maximumRows, userId, accessStatusId, currentAccessStatusId, dateFrom, dateTo, customerId, requestType), out int count);
+        return new AccessRequestsPaged { Count = count, Items = items };
+    }
 
+    /// <summary>A page of the actions taken on users' privileged access (018's GetPAMAccessUserActionsHistoryPaged).</summary>
     public PAMUserActionsHistoryPaged GetPAMAccessUserActionsHistoryPaged(string filterColumn, string filterValue, string sortColumn,
         int startRow, int maximumRows, int userId, int actionId)
-        => throw NotAvailable("The PAM user action history is not available: its page model holds no members.");
+    {
+        var items = ReadPage<PAMUserActionHistoryItem>(_dataProvider.GetPAMAccessUserActionsHistoryPaged(ActorId, filterColumn, filterValue,
+            sortColumn, startRow, maximumRows, userId, actionId), out int count);
+        return new PAMUserActionsHistoryPaged { Count = count, Items = items };
+    }
 
     // No line says how a domain leads to a hosted organization's PAM service.
     public PAMServiceModel FindHostedOrgPAMServiceWithGroups(string domainName)
