@@ -3381,9 +3381,9 @@ namespace TalleRex.EnterpriseServer.Code.Data
             return ToValue<int>(returnValue.Value);
         }
 
-        public void UpdateSupportServiceLevel(int levelID, string levelName, string levelDescription, string color = "FFFFFF")
+        public void UpdateSupportServiceLevel(int levelID, string levelName, string levelDescription, string color = "FFFFFF", string connectWiseContactTypeName = null, bool connectWiseContactsSyncDisabled = false, bool enforceLicenseAssignment = false)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@LevelID", levelID), new SqlParameter("@LevelName", (object)levelName ?? DBNull.Value), new SqlParameter("@LevelDescription", (object)levelDescription ?? DBNull.Value), new SqlParameter("@Color", (object)color ?? DBNull.Value) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@LevelID", levelID), new SqlParameter("@LevelName", (object)levelName ?? DBNull.Value), new SqlParameter("@LevelDescription", (object)levelDescription ?? DBNull.Value), new SqlParameter("@Color", (object)color ?? DBNull.Value), new SqlParameter("@ConnectWiseContactTypeName", (object)connectWiseContactTypeName ?? DBNull.Value), new SqlParameter("@ConnectWiseContactsSyncDisabled", connectWiseContactsSyncDisabled), new SqlParameter("@EnforceLicenseAssignment", enforceLicenseAssignment) };
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateSupportServiceLevel", parameters.ToArray());
         }
 

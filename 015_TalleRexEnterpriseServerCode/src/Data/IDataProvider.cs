@@ -1062,9 +1062,10 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		int AddSupportServiceLevel(string levelName, string levelDescription, string color = "FFFFFF");
 		/// <summary>
 		/// Omitting color on update sends "FFFFFF", not the level's stored color. To keep a
-		/// different stored value, a call must pass it explicitly.
+		/// different stored value, a call must pass it explicitly. The ConnectWise values and the licence
+		/// enforcement flag are the procedure's other parameters.
 		/// </summary>
-		void UpdateSupportServiceLevel(int levelID, string levelName, string levelDescription, string color = "FFFFFF");
+		void UpdateSupportServiceLevel(int levelID, string levelName, string levelDescription, string color = "FFFFFF", string connectWiseContactTypeName = null, bool connectWiseContactsSyncDisabled = false, bool enforceLicenseAssignment = false);
 		void DeleteSupportServiceLevel(int levelID);
 		IDataReader GetSupportServiceLevel(int levelID);
 		bool CheckServiceLevelUsage(int levelID);

@@ -92,7 +92,10 @@ public partial class OrganizationController
         if (accountCheck < 0)
             return accountCheck;
 
-        return _dataProvider.AddSupportServiceLevel(serviceLevel.LevelName, serviceLevel.LevelDescription, serviceLevel.Color ?? "FFFFFF");
+        var levelId = _dataProvider.AddSupportServiceLevel(serviceLevel.LevelName, serviceLevel.LevelDescription, serviceLevel.Color ?? "FFFFFF");
+        if (levelId > 0 && serviceLevel.LicenseOffers?.Length > 0)
+            _dataProvider.SetSupportServiceLevelLicenseOffers(levelId, serviceLevel.LicenseOffers);
+        return levelId;
     }
 
     public ResultObject DeleteSupportServiceLevel(int levelId)
@@ -121,7 +124,9 @@ public partial class OrganizationController
         if (_securityContext.CheckAccount(DemandAccount.NotDemo | DemandAccount.IsActive) < 0)
             return;
 
-        _dataProvider.UpdateSupportServiceLevel(serviceLevel.LevelId, serviceLevel.LevelName, serviceLevel.LevelDescription, serviceLevel.Color ?? "FFFFFF");
+        _dataProvider.UpdateSupportServiceLevel(serviceLevel.LevelId, serviceLevel.LevelName, serviceLevel.LevelDescription, serviceLevel.Color ?? "FFFFFF",
+            serviceLevel.ConnectWiseContactTypeName, serviceLevel.ConnectWiseContactsSyncDisabled, serviceLevel.EnforceLicenseAssignment);
+        _dataProvider.SetSupportServiceLevelLicenseOffers(serviceLevel.LevelId, serviceLevel.LicenseOffers);
     }
 
     public ServiceLevel[] GetSupportServiceLevels()
@@ -129,9 +134,43 @@ public partial class OrganizationController
         return ObjectUtils.CreateListFromDataReader<ServiceLevel>(_dataProvider.GetSupportServiceLevels()).ToArray();
     }
 
+    /// <summary>
+    /// The level with the licence offers it requires, each also as a "offer|upgrade|..." group of the offer and the
+    /// offers that supersede it (its offer references, as the offers report lists them).
+    /// </summary>
     public ServiceLevel GetSupportServiceLevel(int levelID)
     {
-        return ObjectUtils.FillObjectFromDataReader<ServiceLevel>(_dataProvider.GetSupportServiceLevel(levelID));
+        var level = ObjectUtils.FillObjectFromDataReader<ServiceLevel>(_dataProvider.GetSupportServiceLevel(levelID));
+        if (level == null)
+            return null;
+        var offers = new List<string>();
+        using (var reader = _dataProvider.GetSupportServiceLevelLicenseOffers(levelID))
+            while (reader.Read())
+                offers.Add((string)reader["OfferId"]);
+        level.LicenseOffers = offers.ToArray();
+        level.LicenseOffersWithUpgrades = offers.Select(offer => string.Join("|", new[] { offer }
+            .Concat(_microsoftOnlineServicesController.Value.GetOfferReferences(offer).Select(r => r.OfferId)))).ToArray();
+        return level;
+    }
+
+    /// <summary>
+    /// The licence offers the level requires (when it enforces licence assignment) that the member holds neither
+    /// itself nor as one of its upgrades, with their display names.
+    /// </summary>
+    public ServiceLevelMissingLicense[] GetUserServiceLevelMissingLicenses(int itemId, int accountId, int levelId)
+    {
+        var level = GetSupportServiceLevel(levelId);
+        if (level == null || !level.EnforceLicenseAssignment)
+            return Array.Empty<ServiceLevelMissingLicense>();
+        var held = _microsoftOnlineServicesController.Value.GetUserO365Licenses(itemId, accountId, false).Select(l => l.OfferId);
+        var missing = ServiceLevelLicenseCheck.FindMissing(level.LicenseOffersWithUpgrades, held);
+        string Name(string offerId) => _microsoftOnlineServicesController.Value.GetO365Offer(offerId)?.DisplayName ?? offerId;
+        foreach (var license in missing)
+        {
+            license.DisplayName = Name(license.OfferId);
+            license.UpgradeDisplayNames = license.UpgradeOfferIds.Select(Name).ToArray();
+        }
+        return missing.ToArray();
     }
 
     /// <summary>
