@@ -145,25 +145,49 @@ public partial class ServerController
         return domainId;
     }
 
-    // Web sites and mail domains are provisioned by controllers that are not in the build (IWebServerController is
-    // pending, and no IMailServerController member points a domain): a call that asks for them is refused.
-    private static void CheckNoSiteOrMailProvisioning(bool createWebSite, int pointWebSiteId, int pointMailDomainId)
+    /// <summary>
+    /// What a new domain is provisioned with besides its zone: a web site of the host name on it (with a Let's Encrypt
+    /// certificate when asked), or the domain pointed at an existing web site; and pointed at an existing mail domain.
+    /// </summary>
+    private int ProvisionSiteAndMail(int packageId, int domainId, string domainName, string hostName, bool createWebSite, bool enableSsl,
+        int pointWebSiteId, int pointMailDomainId)
     {
-        if (createWebSite || pointWebSiteId > 0 || pointMailDomainId > 0)
-            throw NotAvailable("Web site and mail domain provisioning of a new domain is not available.");
+        if (createWebSite)
+        {
+            int siteId = _webServerController.Value.AddWebSite(packageId, hostName ?? string.Empty, domainId, 0);
+            if (siteId < 0)
+                return siteId;
+            if (enableSsl)
+            {
+                var host = string.IsNullOrEmpty(hostName) ? domainName : hostName + "." + domainName;
+                var certificate = _webServerController.Value.InstallLetsEncryptCertificate(siteId, host, null);
+                if (certificate?.IsSuccess == false)
+                    _taskManager.WriteWarning("The certificate of " + host + " was not installed: " + string.Join(", ", certificate.ErrorCodes ?? new List<string>()));
+            }
+        }
+        else if (pointWebSiteId > 0)
+        {
+            int result = _webServerController.Value.AddWebSitePointer(pointWebSiteId, hostName ?? string.Empty, domainId);
+            if (result < 0)
+                return result;
+        }
+
+        return pointMailDomainId > 0 ? Math.Min(0, _mailServerController.Value.AddMailDomainPointer(pointMailDomainId, domainId)) : 0;
     }
 
     public int AddDomainWithProvisioning(int packageId, string domainName, DomainType domainType, bool createWebSite,
         int pointWebSiteId, int pointMailDomainId, bool createDnsZone, bool createInstantAlias, bool allowSubDomains, string hostName, bool isAutoRenew = false)
     {
-        CheckNoSiteOrMailProvisioning(createWebSite, pointWebSiteId, pointMailDomainId);
-
         var domain = NewDomain(packageId, domainName, domainType, allowSubDomains);
         int domainId = AddDomain(domain, false, createDnsZone);
-        if (domainId < 0 || !createInstantAlias || GetDomainsForInstantAlias(packageId).Count == 0)
+        if (domainId < 0)
             return domainId;
 
-        int result = CreateDomainInstantAlias(hostName, domainId);
+        int result = ProvisionSiteAndMail(packageId, domainId, domainName, hostName, createWebSite, false, pointWebSiteId, pointMailDomainId);
+        if (result < 0 || !createInstantAlias || GetDomainsForInstantAlias(packageId).Count == 0)
+            return result < 0 ? result : domainId;
+
+        result = CreateDomainInstantAlias(hostName, domainId);
         return result < 0 ? result : domainId;
     }
 
@@ -173,8 +197,6 @@ public partial class ServerController
         bool excludeDomainFromDmarcAutoCorrection, bool cwDisableTicketCreationDkimDnsMissing, bool cwDisableTicketCreationSpfDnsMissing,
         bool cwDisableTicketCreationDmarcDnsMissing, bool cwDisableTicketCreationDkimSignatureNotConfigured, bool cwDisableTicketCreationDmarcRecordIsNonCompliant)
     {
-        CheckNoSiteOrMailProvisioning(createWebSite, pointWebSiteId, pointMailDomainId);
-
         var domain = NewDomain(packageId, domainName, domainType, allowSubDomains);
         domain.IsUseForInstanceAliasHostnames = isUseForInstanceAliasHostnames;
         domain.AllowHypervHostnames = allowHypervHostnames;
@@ -186,7 +208,11 @@ public partial class ServerController
         domain.CwDisableTicketCreationDkimSignatureNotConfigured = cwDisableTicketCreationDkimSignatureNotConfigured;
         domain.CwDisableTicketCreationDmarcRecordIsNonCompliant = cwDisableTicketCreationDmarcRecordIsNonCompliant;
 
-        return AddDomain(domain, false, createDnsZone);
+        int domainId = AddDomain(domain, false, createDnsZone);
+        if (domainId < 0)
+            return domainId;
+        int result = ProvisionSiteAndMail(packageId, domainId, domainName, hostName, createWebSite, enableSSLForWebSite, pointWebSiteId, pointMailDomainId);
+        return result < 0 ? result : domainId;
     }
 
     // Rests on the name: the model carries the same values as the long overload, which runs here inside a task.

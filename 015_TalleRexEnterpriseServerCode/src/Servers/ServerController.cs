@@ -75,13 +75,19 @@ public partial class ServerController : IServerController
 
     private readonly Defer<IExternalDnsResolver> _externalDnsResolver;
 
+    private readonly Defer<TalleRex.EnterpriseServer.Code.WebServers.IWebServerController> _webServerController;
+
+    private readonly Defer<TalleRex.EnterpriseServer.Code.MailServers.IMailServerController> _mailServerController;
+
     public ServerController(ApiEnviromentHelper apiEnviromentHelper, Defer<IAzureMapsApiClient> azureMapsApiClient,
         Defer<IAzureMapsSasTokenProvider> azureMapsSasTokenProvider, ICryptoController cryptoController, IDataProvider dataProvider,
         IDbContextFactory dbContextFactory, Defer<IDnsServerController> dnsServerController, Defer<IEmailSecurityController> emailSecurityController,
         Defer<IIPAddressesReportLogic> ipAddressesReportLogic, Defer<IIPGeolocationApiClient> ipGeolocationApiClient,
         Defer<IIpBanService> ipBanService, IMemoryCache memoryCache,
         Defer<IPackageController> packageController, SecurityContext securityContext, Defer<ISystemController> systemController,
-        ITaskManager taskManager, Defer<IUserController> userController, Defer<IExternalDnsResolver> externalDnsResolver)
+        ITaskManager taskManager, Defer<IUserController> userController, Defer<IExternalDnsResolver> externalDnsResolver,
+        Defer<TalleRex.EnterpriseServer.Code.WebServers.IWebServerController> webServerController = null,
+        Defer<TalleRex.EnterpriseServer.Code.MailServers.IMailServerController> mailServerController = null)
     {
         _apiEnviromentHelper = apiEnviromentHelper;
         _azureMapsApiClient = azureMapsApiClient;
@@ -101,6 +107,8 @@ public partial class ServerController : IServerController
         _taskManager = taskManager;
         _userController = userController;
         _externalDnsResolver = externalDnsResolver;
+        _webServerController = webServerController;
+        _mailServerController = mailServerController;
     }
 
     private int ActorId => _securityContext.User.UserId;
