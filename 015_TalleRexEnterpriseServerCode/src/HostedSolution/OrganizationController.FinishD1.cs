@@ -71,40 +71,40 @@ using PasswordResetState = TalleRex.EnterpriseServer.Base.Users.PasswordResetSta
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
-// FORGD: members whose data model or agent call exists nowhere in the repo; each refuses the way FinishA2's siblings do.
+// Members whose data model or agent call exists nowhere in the repo; each refuses the way FinishA2's siblings do.
 public partial class OrganizationController
 {
-    private const string PamModelsMissing = "Privileged access management cannot be served: its request and user models (CreatePAMRequestData, PrivilegedAccessManagementRequest(Data), PrivilegedAccessManagementUserData) hold no fields.";
+    private const string PamModelsMissing = "Privileged access management cannot be served: its request, review and grant flow (CreatePAMRequestData, PrivilegedAccessManagementRequestData, PrivilegedAccessManagementUserData hold no fields) is not written yet.";
 
-    // Refusal: the PAM models are empty stand-ins (010 OrganizationRequestModels.cs).
+    // Refusal: the PAM flow is not written (010 OrganizationRequestModels.cs).
     public bool CheckIfUserIsPAMAuthorizer(int customerId, int userId)
         => throw new NotSupportedException(PamModelsMissing);
 
-    // Refusal: the PAM models are empty stand-ins.
+    // Refusal: the PAM flow is not written.
     public CreatePamRequestResult CreatePrivilegedAccessManagementRequest(CreatePAMRequestData requestData)
         => throw new NotSupportedException(PamModelsMissing);
 
-    // Refusal: the PAM models are empty stand-ins.
+    // Refusal: the PAM flow is not written.
     public PrivilegedAccessManagementRequestData GetPrivilegedAccessManagementRequestData(Guid accessToken)
         => throw new NotSupportedException(PamModelsMissing);
 
-    // Refusal: the PAM models are empty stand-ins.
+    // Refusal: the PAM flow is not written.
     public PrivilegedAccessManagementUserData GetPrivilegedAccessManagementUserData(int accessUserId)
         => throw new NotSupportedException(PamModelsMissing);
 
-    // Refusal: the PAM models are empty stand-ins (no request to answer for).
+    // Refusal: the PAM flow is not written (no request to answer for).
     public PamResponseData GetPamResponseData()
         => throw new NotSupportedException(PamModelsMissing);
 
-    // Refusal: the PAM models are empty stand-ins.
+    // Refusal: the PAM flow is not written.
     public int EvaluateUserPermissionsToPAM(Guid accessToken, bool isApproved, string comment, int updatedBy, int timeToLeave, string ipAddress)
         => throw new NotSupportedException(PamModelsMissing);
 
-    // Refusal: the PAM models are empty stand-ins.
+    // Refusal: the PAM flow is not written.
     public int RemoveUserPermissionsToPAM(int accessUserId, int groupId, int updatedBy)
         => throw new NotSupportedException(PamModelsMissing);
 
-    // Refusal: the PAM models are empty stand-ins.
+    // Refusal: the PAM flow is not written.
     public int RevokePamAccess(Guid accessToken, int revokedBy)
         => throw new NotSupportedException(PamModelsMissing);
 
@@ -120,23 +120,23 @@ public partial class OrganizationController
         db.SaveChanges();
     }
 
-    // Refusal: the PAM models are empty stand-ins.
+    // Refusal: the PAM flow is not written.
     public EntraAccessAssignmentRemovingType RemoveUserEntraAccessAssignment(int accessUserId, string accessItemId, int pamRequestId, int updatedBy, PimAccessItemType accessItemType)
         => throw new NotSupportedException(PamModelsMissing);
 
-    // Refusal: the PAM models are empty stand-ins (no letter model or recipients).
+    // Refusal: the PAM flow is not written (no letter model or recipients).
     public int SendPrivilegedAccessCreationConfirmEmail(Guid accessTokenGuid, int userId)
         => throw new NotSupportedException(PamModelsMissing);
 
-    // Refusal: the PAM models are empty stand-ins (no SMS text).
+    // Refusal: the PAM flow is not written (no SMS text).
     public int SendPrivilegedAccessCreationConfirmSms(Guid accessTokenGuid, int userId)
         => throw new NotSupportedException(PamModelsMissing);
 
-    // Refusal: the PAM models are empty stand-ins.
+    // Refusal: the PAM flow is not written.
     public void PAMRequestReviewedSendNotificationsBackgroundTask(PrivilegedAccessManagementRequest request, string ipAddress)
         => throw new NotSupportedException(PamModelsMissing);
 
-    // Refusal: the PAM models are empty stand-ins.
+    // Refusal: the PAM flow is not written.
     public void PAMRequestCreatedSendNotificationsBackgroundTask(CreatePAMRequestData requestData, Guid accessTokenGuid, int[] pamAuthorizersIds, IList<ServicePAMShadowGroup> shadowGroups, DirectoryRole[] pimRoles, PimEligibleEntraGroup[] pimGroups)
         => throw new NotSupportedException(PamModelsMissing);
 
