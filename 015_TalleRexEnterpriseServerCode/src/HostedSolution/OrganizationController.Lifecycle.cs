@@ -20,6 +20,7 @@ using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.PendingActiveUserRequests;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.Scheduling.Models;
+using IntuneAppsSyncTask = TalleRex.EnterpriseServer.Code.SchedulerTasks.IntuneAppsSyncTask;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.EnterpriseServer.Base.Tasks;
@@ -1300,7 +1301,6 @@ public partial class OrganizationController
     #region Refusals: no store, model field, agent or Microsoft Online call serves these
 
     private const string RestoreStepsMissing = "The deleted user cannot be restored step by step: OrganizationDeletedUser models none of ExchangeDeletedAccounts' saved state, and no Azure recycle-bin, OneDrive or licence-restore call exists.";
-    private const string SchedulePolicyMissing = "The Intune sync schedule cannot be updated: no line names the task that IntuneSyncTaskParameters schedules.";
 
     public bool IsUserRestorableFromAzureRecycleBin(int itemId, int accountId) => throw new NotSupportedException(RestoreStepsMissing);
     public List<string> RestoreAccountRecord(int itemId, int accountId, int restoredBy) => throw new NotSupportedException(RestoreStepsMissing);
@@ -1311,15 +1311,10 @@ public partial class OrganizationController
     public List<string> RestoreLicenses(int itemId, int accountId, int restoredBy, string[] selectedOfferIds, bool confirmBillableSeats) => throw new NotSupportedException(RestoreStepsMissing);
     public void RestoreUserTaskExecute(RestoreUserTaskExecuteDataModel data) => throw new NotSupportedException(RestoreStepsMissing);
 
-    public void ArchiveMaintenance(ArchiveMaintenanceOptions archiveMaintenanceOptions, bool isTestMode, int organizationId) => throw new NotSupportedException("Archive maintenance cannot run: no line names the age after which archives are removed, the blob folder archives are imported from, or what marks an archive as still processing.");
-
-    public void UpdateIntuneScheduleForAllOrgs(int userId) => throw new NotSupportedException(SchedulePolicyMissing);
 
     public void UpdateSecurityComplianceMfaStateForUserInternal(int itemId, int accountId) => throw new NotSupportedException("The MFA compliance state of a user cannot be recomputed: no Microsoft Online call reads the user's MFA registration.");
     public void DeleteTenantAdmin(int itemId, string adminPrincipalName) => throw new NotSupportedException("A tenant admin cannot be deleted: the Microsoft Online proxy has no call that deletes a user by principal name.");
     public void SetupRemoteAdMapping(int? createInRemoteAdDeviceId, int itemId, int accountId, string passwordString, List<RemoteAdUser> newRemoteAdMappedUsers, bool isRemoteAdAllowed) => throw new NotSupportedException("Remote AD mapping cannot be set up: no Windows-agent call creates or maps a remote AD user.");
-    public Task<MailboxAccountsMaintenanceResult> MailboxAccountsMaintenanceAsync(DisableMailboxesOptions options) => throw new NotSupportedException("Mailbox maintenance cannot run: no file gives what a run does to each mailbox (disable, change the account type, enforce a service level, verify licences against ConnectWise opportunities).");
-    public ServiceLevelMissingLicense[] GetUserServiceLevelMissingLicenses(int itemId, int accountId, int levelId) => throw new NotSupportedException("A service level's missing licences cannot be found: no file maps service levels to Microsoft 365 offers.");
 
     #endregion
 }
@@ -1505,6 +1500,53 @@ public partial class OrganizationController
             _schedulerController.Value.AddScheduleInternal(expected);
         else if (action == ActiveUserRolesComplianceScheduleAction.Delete)
             _schedulerController.Value.DeleteSchedule(existing.ScheduleId);
+    }
+
+    /// <summary>
+    /// Puts the Intune sync schedule (IntuneAppsSyncTask, the Intune sync that takes an organization) of each Microsoft
+    /// 365 organization of the user in line with the owner's IntuneSyncTask policy: an organization the enabled policy
+    /// covers gets its schedule, or has its schedule's timing set to the policy's; a schedule of an organization the
+    /// policy no longer covers is removed.
+    /// </summary>
+    public void UpdateIntuneScheduleForAllOrgs(int userId)
+    {
+        foreach (var org in GetOrganizationsWithO365Settings(userId))
+        {
+            try
+            {
+                var policy = ReadScheduledTaskPolicy<IntuneSyncTaskParameters>(org.PackageId, UserSettings.SCHEDULED_TASKS_PARAMETERS_INTUNE_SYNC_TASK);
+                var existing = _schedulerController.Value.GetSchedulersByTask(IntuneAppsSyncTask.ScheduleTaskId, IntuneAppsSyncTask.OrgItemIdParam,
+                    org.Id.ToString(CultureInfo.InvariantCulture)).FirstOrDefault();
+                if (policy == null || !policy.Enabled || !IsServiceLevelEligible(org.Id, policy.ServiceLevelIds))
+                {
+                    if (existing != null)
+                        _schedulerController.Value.DeleteSchedule(existing.ScheduleId);
+                }
+                else if (existing == null)
+                    AddPolicySchedule(org, org.PackageId, null, null, policy.ScheduleInfo, string.IsNullOrEmpty(policy.TaskName) ? IntuneSyncTaskParameters.DefaultTaskName : policy.TaskName,
+                        IntuneAppsSyncTask.ScheduleTaskId, ScheduleParameter(IntuneAppsSyncTask.OrgItemIdParam, org.Id.ToString(CultureInfo.InvariantCulture)));
+                else
+                {
+                    var schedule = _schedulerController.Value.GetScheduleInternal(existing.ScheduleId) ?? existing;
+                    var source = ActiveUserRolesComplianceScheduleRules.NormalizePolicySchedule(policy.ScheduleInfo);
+                    schedule.ScheduleTypeId = source.ScheduleTypeId;
+                    schedule.StartTime = source.StartTime;
+                    schedule.FromTime = source.FromTime;
+                    schedule.ToTime = source.ToTime;
+                    schedule.Interval = source.Interval;
+                    schedule.MonthDay = source.MonthDay;
+                    schedule.WeekDays = source.WeekDays;
+                    schedule.WeekMonthDay = source.WeekMonthDay;
+                    schedule.Enabled = source.Enabled;
+                    schedule.Parameters ??= _schedulerController.Value.GetScheduleParameters(IntuneAppsSyncTask.ScheduleTaskId, schedule.ScheduleId)?.ToArray();
+                    _schedulerController.Value.UpdateSchedule(schedule);
+                }
+            }
+            catch (Exception ex)
+            {
+                _taskManager.WriteError(ex, "Intune sync schedule of " + org.Name);
+            }
+        }
     }
 
     // The space and its parent spaces, nearest first.

@@ -145,25 +145,49 @@ public partial class ServerController
         return domainId;
     }
 
-    // Web sites and mail domains are provisioned by controllers that are not in the build (IWebServerController is
-    // pending, and no IMailServerController member points a domain): a call that asks for them is refused.
-    private static void CheckNoSiteOrMailProvisioning(bool createWebSite, int pointWebSiteId, int pointMailDomainId)
+    /// <summary>
+    /// What a new domain is provisioned with besides its zone: a web site of the host name on it (with a Let's Encrypt
+    /// certificate when asked), or the domain pointed at an existing web site; and pointed at an existing mail domain.
+    /// </summary>
+    private int ProvisionSiteAndMail(int packageId, int domainId, string domainName, string hostName, bool createWebSite, bool enableSsl,
+        int pointWebSiteId, int pointMailDomainId)
     {
-        if (createWebSite || pointWebSiteId > 0 || pointMailDomainId > 0)
-            throw NotAvailable("Web site and mail domain provisioning of a new domain is not available.");
+        if (createWebSite)
+        {
+            int siteId = _webServerController.Value.AddWebSite(packageId, hostName ?? string.Empty, domainId, 0);
+            if (siteId < 0)
+                return siteId;
+            if (enableSsl)
+            {
+                var host = string.IsNullOrEmpty(hostName) ? domainName : hostName + "." + domainName;
+                var certificate = _webServerController.Value.InstallLetsEncryptCertificate(siteId, host, null);
+                if (certificate?.IsSuccess == false)
+                    _taskManager.WriteWarning("The certificate of " + host + " was not installed: " + string.Join(", ", certificate.ErrorCodes ?? new List<string>()));
+            }
+        }
+        else if (pointWebSiteId > 0)
+        {
+            int result = _webServerController.Value.AddWebSitePointer(pointWebSiteId, hostName ?? string.Empty, domainId);
+            if (result < 0)
+                return result;
+        }
+
+        return pointMailDomainId > 0 ? Math.Min(0, _mailServerController.Value.AddMailDomainPointer(pointMailDomainId, domainId)) : 0;
     }
 
     public int AddDomainWithProvisioning(int packageId, string domainName, DomainType domainType, bool createWebSite,
         int pointWebSiteId, int pointMailDomainId, bool createDnsZone, bool createInstantAlias, bool allowSubDomains, string hostName, bool isAutoRenew = false)
     {
-        CheckNoSiteOrMailProvisioning(createWebSite, pointWebSiteId, pointMailDomainId);
-
         var domain = NewDomain(packageId, domainName, domainType, allowSubDomains);
         int domainId = AddDomain(domain, false, createDnsZone);
-        if (domainId < 0 || !createInstantAlias || GetDomainsForInstantAlias(packageId).Count == 0)
+        if (domainId < 0)
             return domainId;
 
-        int result = CreateDomainInstantAlias(hostName, domainId);
+        int result = ProvisionSiteAndMail(packageId, domainId, domainName, hostName, createWebSite, false, pointWebSiteId, pointMailDomainId);
+        if (result < 0 || !createInstantAlias || GetDomainsForInstantAlias(packageId).Count == 0)
+            return result < 0 ? result : domainId;
+
+        result = CreateDomainInstantAlias(hostName, domainId);
         return result < 0 ? result : domainId;
     }
 
@@ -173,8 +197,6 @@ public partial class ServerController
         bool excludeDomainFromDmarcAutoCorrection, bool cwDisableTicketCreationDkimDnsMissing, bool cwDisableTicketCreationSpfDnsMissing,
         bool cwDisableTicketCreationDmarcDnsMissing, bool cwDisableTicketCreationDkimSignatureNotConfigured, bool cwDisableTicketCreationDmarcRecordIsNonCompliant)
     {
-        CheckNoSiteOrMailProvisioning(createWebSite, pointWebSiteId, pointMailDomainId);
-
         var domain = NewDomain(packageId, domainName, domainType, allowSubDomains);
         domain.IsUseForInstanceAliasHostnames = isUseForInstanceAliasHostnames;
         domain.AllowHypervHostnames = allowHypervHostnames;
@@ -186,7 +208,11 @@ public partial class ServerController
         domain.CwDisableTicketCreationDkimSignatureNotConfigured = cwDisableTicketCreationDkimSignatureNotConfigured;
         domain.CwDisableTicketCreationDmarcRecordIsNonCompliant = cwDisableTicketCreationDmarcRecordIsNonCompliant;
 
-        return AddDomain(domain, false, createDnsZone);
+        int domainId = AddDomain(domain, false, createDnsZone);
+        if (domainId < 0)
+            return domainId;
+        int result = ProvisionSiteAndMail(packageId, domainId, domainName, hostName, createWebSite, enableSSLForWebSite, pointWebSiteId, pointMailDomainId);
+        return result < 0 ? result : domainId;
     }
 
     // Rests on the name: the model carries the same values as the long overload, which runs here inside a task.
@@ -459,20 +485,34 @@ public partial class ServerController
 
     #endregion
 
-    #region Refused: models or endpoints that exist nowhere yet
+    #region Privileged access pages; refused: what exists nowhere yet
 
-    // 018 has the procedures, but 010's paged models (and their row types) hold no members to fill.
+    /// <summary>A page of the privileged access requests of the users under the caller (018's GetPAMRequestsPaged).</summary>
     public PAMRequestsPaged GetPAMRequestsPaged(string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows,
         int userId, int accessStatusId, int currentAccessStatusId, DateTime? dateFrom, DateTime? dateTo, int customerId)
-        => throw NotAvailable("PAM requests are not available: their page model holds no members.");
+    {
+        var items = ReadPage<PrivilegedAccessManagementRequest>(_dataProvider.GetPAMRequestsPaged(ActorId, filterColumn, filterValue, sortColumn,
+            startRow, maximumRows, userId, accessStatusId, currentAccessStatusId, dateFrom, dateTo, customerId), out int count);
+        return new PAMRequestsPaged { Count = count, Items = items };
+    }
 
+    /// <summary>A page of the privileged access and documentation access requests together (018's GetAccessRequestsPaged).</summary>
     public AccessRequestsPaged GetAccessRequestsPaged(string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows,
         int userId, int accessStatusId, int currentAccessStatusId, DateTime? dateFrom, DateTime? dateTo, int customerId, int requestType)
-        => throw NotAvailable("Access requests are not available: their page model holds no members.");
+    {
+        var items = ReadPage<AccessRequest>(_dataProvider.GetAccessRequestsPaged(ActorId, filterColumn, filterValue, sortColumn, startRow,
+            maximumRows, userId, accessStatusId, currentAccessStatusId, dateFrom, dateTo, customerId, requestType), out int count);
+        return new AccessRequestsPaged { Count = count, Items = items };
+    }
 
+    /// <summary>A page of the actions taken on users' privileged access (018's GetPAMAccessUserActionsHistoryPaged).</summary>
     public PAMUserActionsHistoryPaged GetPAMAccessUserActionsHistoryPaged(string filterColumn, string filterValue, string sortColumn,
         int startRow, int maximumRows, int userId, int actionId)
-        => throw NotAvailable("The PAM user action history is not available: its page model holds no members.");
+    {
+        var items = ReadPage<PAMUserActionHistoryItem>(_dataProvider.GetPAMAccessUserActionsHistoryPaged(ActorId, filterColumn, filterValue,
+            sortColumn, startRow, maximumRows, userId, actionId), out int count);
+        return new PAMUserActionsHistoryPaged { Count = count, Items = items };
+    }
 
     // No line says how a domain leads to a hosted organization's PAM service.
     public PAMServiceModel FindHostedOrgPAMServiceWithGroups(string domainName)
