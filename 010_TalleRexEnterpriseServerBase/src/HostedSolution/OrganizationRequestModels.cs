@@ -14,8 +14,17 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
         public int OrgItemId { get; set; }
     }
 
+    /// <summary>
+    /// A licence offer a deleted user held (ExchangeDeletedAccounts.KindOfLicenses), with the seats its organization has
+    /// left for it (the offer's quota: allocated less used, -1 unlimited); with none left, restoring it takes a new,
+    /// billable seat.
+    /// </summary>
     public class LicenseRestoreMatch
     {
+        public string OfferId { get; set; }
+        public string DisplayName { get; set; }
+        public int FreeSeats { get; set; }
+        public bool RequiresBillableSeat => FreeSeats != -1 && FreeSeats <= 0;
     }
 
     public class WindowsAgentIntuneDeploySettings
@@ -51,8 +60,36 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
         }
     }
 
+    /// <summary>
+    /// A privileged access request as the user asks for it: the columns of PrivilegedAccessManagementRequest the user
+    /// gives (the customer whose authorizers review it, how long in seconds, why, from where), the shadow groups
+    /// (ServicePAMShadowGroup ids), Entra roles and Entra groups asked for, the review page's address the authorizers'
+    /// letter links to, and the token and code SendPrivilegedAccessCreationConfirmEmail/Sms sent to confirm it.
+    /// </summary>
     public class CreatePAMRequestData
     {
+        public int CustomerId { get; set; }
+        public int AccessUserId { get; set; }
+        public int TimeToLeave { get; set; }
+        public string ReasonForElevation { get; set; }
+        public string IPAddress { get; set; }
+        public int[] ShadowGroupIds { get; set; } = new int[0];
+        public string[] EntraRoleIds { get; set; } = new string[0];
+        public string[] EntraGroupIds { get; set; } = new string[0];
+        public string ConfirmPageUrl { get; set; }
+        public Guid ConfirmationRequestToken { get; set; }
+        public string ConfirmationRequestPincode { get; set; }
+    }
+
+    /// <summary>A shadow group as a privileged access request took it (a PAMRequestShadowGroup row).</summary>
+    public class PamRequestShadowGroup
+    {
+        public int Id { get; set; }
+        public int PAMRequestId { get; set; }
+        public int GroupId { get; set; }
+        public string DisplayNameHistory { get; set; }
+        public string ShadowGroupHistory { get; set; }
+        public bool RequiredAuthenticationHistory { get; set; }
     }
 
     /// <summary>
@@ -83,12 +120,31 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
         public string UpdatedByEmail { get; set; }
     }
 
+    /// <summary>A request as its review page shows it: the request, who asked, for whom, what, and from where.</summary>
     public class PrivilegedAccessManagementRequestData
     {
+        public PrivilegedAccessManagementRequest Request { get; set; }
+        public TalleRex.EnterpriseServer.Base.Users.UserInfo RequestUser { get; set; }
+        public TalleRex.EnterpriseServer.Base.Users.UserInfo Customer { get; set; }
+        public List<PamRequestShadowGroup> ShadowGroups { get; set; } = new List<PamRequestShadowGroup>();
+        public List<TalleRex.EnterpriseServer.Base.Azure.PamRequestEntraRole> EntraRoles { get; set; } = new List<TalleRex.EnterpriseServer.Base.Azure.PamRequestEntraRole>();
+        public List<TalleRex.EnterpriseServer.Base.Azure.PamRequestEntraGroup> EntraGroups { get; set; } = new List<TalleRex.EnterpriseServer.Base.Azure.PamRequestEntraGroup>();
+        public TalleRex.EnterpriseServer.Base.Servers.IPGeolocationData Location { get; set; }
     }
 
+    /// <summary>
+    /// What a user may ask privileged access for (the shadow groups, Entra roles and groups the user is eligible for),
+    /// the user's identity there, the last request and the default time to live (hours) of the customer's policy.
+    /// </summary>
     public class PrivilegedAccessManagementUserData
     {
+        public int AccessUserId { get; set; }
+        public string PAMIdentity { get; set; }
+        public List<TalleRex.EnterpriseServer.Base.Servers.ServicePAMShadowGroup> ShadowGroups { get; set; } = new List<TalleRex.EnterpriseServer.Base.Servers.ServicePAMShadowGroup>();
+        public TalleRex.EnterpriseServer.Base.Users.UserPimEligibleRole[] EntraRoles { get; set; } = new TalleRex.EnterpriseServer.Base.Users.UserPimEligibleRole[0];
+        public TalleRex.EnterpriseServer.Base.Users.UserPimEligibleGroup[] EntraGroups { get; set; } = new TalleRex.EnterpriseServer.Base.Users.UserPimEligibleGroup[0];
+        public PrivilegedAccessManagementRequest LastRequest { get; set; }
+        public int DefaultTimeToLeaveHours { get; set; }
     }
 
     /// <summary>What the mailbox accounts maintenance task is asked to do for an organization.</summary>

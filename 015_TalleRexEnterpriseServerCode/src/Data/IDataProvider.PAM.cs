@@ -16,5 +16,28 @@ namespace TalleRex.EnterpriseServer.Code.Data
         /// <summary>018's GetPAMAccessUserActionsHistoryPaged: the number of matching history rows, then the page.</summary>
         IDataReader GetPAMAccessUserActionsHistoryPaged(int actorId, string filterColumn, string filterValue, string sortColumn, int startRow,
             int maximumRows, int userId, int actionId);
+
+        /// <summary>018's AddPrivilegedAccessManagementRequest; the new id.</summary>
+        int AddPrivilegedAccessManagementRequest(Guid accessTokenGuid, int customerId, int accessUserId, int timeToLeave, int accessStatus,
+            string reasonForElevation, string ipAddress, DateTime expirationDate);
+
+        /// <summary>018's GetPrivilegedAccessManagementRequestByGuid (expired requests and accesses marked first).</summary>
+        IDataReader GetPrivilegedAccessManagementRequestByGuid(Guid accessTokenGuid);
+
+        /// <summary>018's GetPrivilegedAccessManagementRequestByAccessUserId: the user's requests, the newest first.</summary>
+        IDataReader GetPrivilegedAccessManagementRequestByAccessUserId(int accessUserId);
+
+        /// <summary>018's AddPAMRequestShadowGroup: the shadow group as the request takes it; the new id.</summary>
+        int AddPAMRequestShadowGroup(int pamRequestId, int groupId, string displayNameHistory, string shadowGroupHistory, bool requiredAuthenticationHistory);
+
+        /// <summary>018's GetPAMRequestShadowGroup: the request's shadow groups (the group decrypted).</summary>
+        IDataReader GetPAMRequestShadowGroup(int pamRequestId);
+
+        /// <summary>018's GetServicePAMShadowGroupById (the group decrypted).</summary>
+        IDataReader GetServicePAMShadowGroupById(int groupId);
+
+        /// <summary>018's AddPrivilegedAccessManagementRequestHistory: an action taken on a user's access to a shadow group.</summary>
+        void AddPrivilegedAccessManagementRequestHistory(int accessUserId, int groupId, string shadowGroup, string shadowGroupDisplayName, string comments,
+            int actionId, int createdBy, string createdByFullName);
     }
 }

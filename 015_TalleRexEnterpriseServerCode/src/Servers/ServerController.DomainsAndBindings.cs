@@ -514,9 +514,16 @@ public partial class ServerController
         return new PAMUserActionsHistoryPaged { Count = count, Items = items };
     }
 
-    // No line says how a domain leads to a hosted organization's PAM service.
+    /// <summary>
+    /// The service of the hosted organization that holds the domain, with its privileged access shadow groups; null when
+    /// no organization holds it.
+    /// </summary>
     public PAMServiceModel FindHostedOrgPAMServiceWithGroups(string domainName)
-        => throw NotAvailable("Finding a hosted organization's PAM service by domain is not available.");
+    {
+        var domain = ObjectUtils.FillObjectFromDataReader<TalleRex.Providers.Base.HostedSolution.OrganizationDomainName>(_dataProvider.GetExchangeOrganizationDomainByDomain(domainName));
+        var organization = domain == null ? null : _packageController.Value.GetPackageItem(domain.ItemId);
+        return organization == null ? null : new PAMServiceModel { ServiceId = organization.ServiceId, ShadowGroups = GetServicePAMShadowGroups(organization.ServiceId) };
+    }
 
     // The link format, its lifetime and its store are named nowhere (no table, setting or endpoint).
     public string GenerateDomainAccessTokenLink(string webPortalUrl, int ownerUserId, int customerId, int domainId, DomainAccessTokenTypeEnum tokenType)
