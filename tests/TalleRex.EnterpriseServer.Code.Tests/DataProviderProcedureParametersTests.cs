@@ -15,7 +15,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
         // Methods whose callers do not hand the value yet (see the DPFIX report); nothing else may miss one.
         static readonly string[] Waiting =
         {
-            "UpdateUser", "AddDomain", "UpdateDomain", "AddOrganizationDeletedUser", "GetOrganizationLocations",
+            "UpdateUser", "AddDomain", "UpdateDomain", "GetOrganizationLocations",
             "AddEmailSignature", "UpdateEmailSignature", "GetPackageIPAddress", "UpdateSupportServiceLevel",
             "GetStorageMigrationFolders", "UpdateRDSCollectionSettings", "GetDomainDnsRecords", "GetDomainAllDnsRecords",
             "UpdateWhoisDomainInfo", "GetPeersInvitationsPaged",

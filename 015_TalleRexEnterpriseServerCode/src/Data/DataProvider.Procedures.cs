@@ -2390,10 +2390,16 @@ namespace TalleRex.EnterpriseServer.Code.Data
             return result;
         }
 
-        public int AddOrganizationDeletedUser(int AccountID, int originAT, DateTime deletedOn, int deletedBy)
+        public int AddOrganizationDeletedUser(TalleRex.Providers.Base.HostedSolution.OrganizationDeletedUser deletedUser, int deletedBy)
         {
             var outID = new SqlParameter("@ID", SqlDbType.Int) { Direction = ParameterDirection.Output };
-            var parameters = new List<SqlParameter> { new SqlParameter("@AccountID", AccountID), new SqlParameter("@OriginAT", originAT), new SqlParameter("@DeletedOn", deletedOn), new SqlParameter("@DeletedBy", deletedBy), outID };
+            object Value(object value) => value ?? DBNull.Value;
+            var parameters = new List<SqlParameter> { new SqlParameter("@AccountID", deletedUser.AccountId), new SqlParameter("@OriginAT", (int)deletedUser.OriginAT), new SqlParameter("@DeletedOn", deletedUser.DeletedOn), new SqlParameter("@DeletedBy", deletedBy),
+                new SqlParameter("@IsAzureADUser", Value(deletedUser.IsAzureADUser)), new SqlParameter("@KindOfLicenses", Value(deletedUser.KindOfLicenses)), new SqlParameter("@LicenseId", Value(deletedUser.LicenseId)), new SqlParameter("@ServiceLevelId", Value(deletedUser.ServiceLevelId)),
+                new SqlParameter("@EmailAliases", Value(deletedUser.EmailAliases)), new SqlParameter("@EnableEmailSecurity", Value(deletedUser.EnableEmailSecurity)), new SqlParameter("@EnableEmailProtectionReport", Value(deletedUser.EnableEmailProtectionReport)),
+                new SqlParameter("@EmailSignatureId", Value(deletedUser.EmailSignatureId)), new SqlParameter("@GroupsAndDistributionLists", Value(deletedUser.GroupsAndDistributionLists)), new SqlParameter("@AccessToRDS", Value(deletedUser.AccessToRDS)),
+                new SqlParameter("@AccessToCloudFolder", Value(deletedUser.AccessToCloudFolder)), new SqlParameter("@HavePersonalFolderWithInformation", Value(deletedUser.HavePersonalFolderWithInformation)), new SqlParameter("@IsOneDriveExists", deletedUser.IsOneDriveExists ?? false),
+                new SqlParameter("@OneDriveRetentionDays", Value(deletedUser.OneDriveRetentionDays)), new SqlParameter("@OneDriveNewOwner", Value(deletedUser.OneDriveNewOwner)), new SqlParameter("@RDSCollectionIds", Value(deletedUser.RDSCollectionIds)), new SqlParameter("@BoundPeerUserId", Value(deletedUser.BoundPeerUserId)), outID };
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddOrganizationDeletedUser", parameters.ToArray());
             return ToValue<int>(outID.Value);
         }

@@ -799,7 +799,8 @@ namespace TalleRex.EnterpriseServer.Code.Data
         IDataReader GetOrganizationSettings(int ItemID, string settingsName);
         IDataReader GetAllOrganizationSettings(string settingsName);
         
-		int AddOrganizationDeletedUser(int AccountID, int originAT, DateTime deletedOn, int deletedBy);
+		/// <summary>018's AddOrganizationDeletedUser: the deleted user's record with what its deletion took away (the restore reads it).</summary>
+		int AddOrganizationDeletedUser(TalleRex.Providers.Base.HostedSolution.OrganizationDeletedUser deletedUser, int deletedBy);
 		void UpdateOrganizationDeletedUser(int AccountID, int originAT, string storagePath, string folderName, string fileName, DateTime expirationDate, bool archivingRequired);
 		void DeleteRDSCollectonUsersByAccount(int id);
 		void DeleteOrganizationDeletedUser(int id);

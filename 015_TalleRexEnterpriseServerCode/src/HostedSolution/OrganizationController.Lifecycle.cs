@@ -394,7 +394,8 @@ public partial class OrganizationController
     public int DeleteUser(int itemId, int accountId, bool leaveUserInO365, bool deleteFromRemoteAd)
         => DeleteUser(itemId, accountId, DeleteUserAccountTypeGates.DeletesFromAdInDeleteUser);
 
-    private int DeleteUser(int itemId, int accountId, Func<ExchangeAccountType, bool> deletesFromAd)
+    // keptAsDeleted: the panel account stays as a deleted user (ExchangeAccountType.DeletedUser) with that record, instead of being removed.
+    private int DeleteUser(int itemId, int accountId, Func<ExchangeAccountType, bool> deletesFromAd, OrganizationDeletedUser keptAsDeleted = null, int? deletedBy = null)
     {
         int check = CheckOrganizationDomainChange(itemId, out var org);
         if (check < 0)
@@ -415,7 +416,13 @@ public partial class OrganizationController
                 }
                 if (deletesFromAd(account.AccountType))
                     GetOrganizationProxy(org.ServiceId).DeleteUser(account.AccountName, org.OrganizationId);
-                _dataProvider.DeleteExchangeAccount(itemId, accountId);
+                if (keptAsDeleted == null)
+                    _dataProvider.DeleteExchangeAccount(itemId, accountId);
+                else
+                {
+                    _dataProvider.SetExchangeAccountType(accountId, (int)ExchangeAccountType.DeletedUser);
+                    AddDeletedUser(keptAsDeleted, false, deletedBy);
+                }
                 return 0;
             }
             catch (Exception ex)
@@ -425,13 +432,14 @@ public partial class OrganizationController
         }
     }
 
-    /// <summary>Records the deleted user (AddOrganizationDeletedUser); with archivingRequired the record is marked so.</summary>
+    /// <summary>Records the deleted user with what its deletion took away (AddOrganizationDeletedUser); with archivingRequired the record is marked so.</summary>
     // Rests on: the two procedures; no caller hands the archive's storage path, folder, file or expiry, so they stay empty
     // and the expiry open (DateTime.MaxValue) until the archive is written.
     public int AddDeletedUser(OrganizationDeletedUser deletedUser, bool archivingRequired, int? deletedById = null)
     {
         var deletedOn = deletedUser.DeletedOn == default ? DateTime.Now : deletedUser.DeletedOn;
-        int id = _dataProvider.AddOrganizationDeletedUser(deletedUser.AccountId, (int)deletedUser.OriginAT, deletedOn, deletedById ?? _securityContext.User.UserId);
+        deletedUser.DeletedOn = deletedOn;
+        int id = _dataProvider.AddOrganizationDeletedUser(deletedUser, deletedById ?? _securityContext.User.UserId);
         if (archivingRequired)
             _dataProvider.UpdateOrganizationDeletedUser(deletedUser.AccountId, (int)deletedUser.OriginAT, string.Empty, string.Empty, string.Empty, DateTime.MaxValue, true);
         return id;
@@ -1059,13 +1067,40 @@ public partial class OrganizationController
 
     // Rests on: DeleteUser with the deletion task's directory gate (DeleteUserAccountTypeGates.DeletesFromAdInDeletionTask;
     // LeaveO365User and DeleteFromRemoteAd reach no call, as in DeleteUser); archives, forwards, personal folder and
-    // OneDrive options have no member here to carry them out.
+    // OneDrive options have no member here to carry them out. An archived user (IsArchiveUser, the portal's choice under
+    // the HostedSolution.DeletedUsers quota) stays as a deleted user, recorded with what the deletion takes away (its
+    // type, licences, service level, aliases, groups, RDS collections, the OneDrive options), which the restore reads.
     public Task DeleteUserTaskExecute(DeleteUserTaskExecuteDataModel data)
     {
-        int result = DeleteUser(data.ItemId, data.AccountId, DeleteUserAccountTypeGates.DeletesFromAdInDeletionTask);
+        var keptAsDeleted = data.IsArchiveUser ? DeletedUserRecord(data) : null;
+        int result = DeleteUser(data.ItemId, data.AccountId, DeleteUserAccountTypeGates.DeletesFromAdInDeletionTask, keptAsDeleted, data.DeletedBy > 0 ? data.DeletedBy : null);
         if (result < 0)
             throw new InvalidOperationException("The user was not deleted: " + result);
         return Task.CompletedTask;
+    }
+
+    private OrganizationDeletedUser DeletedUserRecord(DeleteUserTaskExecuteDataModel data)
+    {
+        var account = GetAccount(data.ItemId, data.AccountId) ?? throw new ItemNotFoundException("Account not found");
+        var rdsCollectionIds = _remoteDesktopServicesController.Value.GetRDSCollectionIdsByAccountId(data.AccountId) ?? new List<int>();
+        return new OrganizationDeletedUser
+        {
+            AccountId = data.AccountId,
+            OriginAT = account.AccountType,
+            IsAzureADUser = account.IsO365Account,
+            KindOfLicenses = account.IsO365Account
+                ? string.Join(",", (_microsoftOnlineServicesController.Value.GetUserO365Licenses(data.ItemId, data.AccountId, false) ?? new List<Providers.Base.MicrosoftOnlineServices.Office365.O365UserLicense>()).Select(l => l.OfferId).Distinct())
+                : null,
+            ServiceLevelId = account.LevelId > 0 ? account.LevelId : null,
+            EmailAliases = string.Join(",", (_exchangeServerController.Value.GetAccountEmailAddresses(data.ItemId, data.AccountId) ?? Array.Empty<TalleRex.EnterpriseServer.Base.ExchangeServer.ExchangeEmailAddress>())
+                .Where(a => !a.IsPrimary).Select(a => a.EmailAddress)),
+            GroupsAndDistributionLists = string.Join(",", GetSecurityGroupsByMember(data.ItemId, data.AccountId, false).Select(g => g.AccountId)),
+            AccessToRDS = rdsCollectionIds.Count > 0,
+            RDSCollectionIds = string.Join(",", rdsCollectionIds),
+            IsOneDriveExists = !string.IsNullOrEmpty(data.OneDriveNewOwner),
+            OneDriveRetentionDays = data.OneDriveRetentionDays,
+            OneDriveNewOwner = data.OneDriveNewOwner
+        };
     }
 
     // Rests on: GetExchangeAccountArchives; no line gives the "additional checking".
@@ -1300,17 +1335,7 @@ public partial class OrganizationController
 
     #region Refusals: no store, model field, agent or Microsoft Online call serves these
 
-    private const string RestoreStepsMissing = "The deleted user cannot be restored step by step: OrganizationDeletedUser models none of ExchangeDeletedAccounts' saved state, and no Azure recycle-bin, OneDrive or licence-restore call exists.";
-
-    public bool IsUserRestorableFromAzureRecycleBin(int itemId, int accountId) => throw new NotSupportedException(RestoreStepsMissing);
-    public List<string> RestoreAccountRecord(int itemId, int accountId, int restoredBy) => throw new NotSupportedException(RestoreStepsMissing);
-    public List<string> RestoreAdLogin(int itemId, int accountId, int restoredBy) => throw new NotSupportedException(RestoreStepsMissing);
-    public List<string> RestoreGroupsRolesRdsAndFolderAccess(int itemId, int accountId, int restoredBy) => throw new NotSupportedException(RestoreStepsMissing);
-    public List<string> RestoreSettingsFlagsAndOneDriveOwnership(int itemId, int accountId, int restoredBy) => throw new NotSupportedException(RestoreStepsMissing);
-    public List<LicenseRestoreMatch> MatchLicensesForRestore(int itemId, int accountId) => throw new NotSupportedException(RestoreStepsMissing);
-    public List<string> RestoreLicenses(int itemId, int accountId, int restoredBy, string[] selectedOfferIds, bool confirmBillableSeats) => throw new NotSupportedException(RestoreStepsMissing);
-    public void RestoreUserTaskExecute(RestoreUserTaskExecuteDataModel data) => throw new NotSupportedException(RestoreStepsMissing);
-
+    public bool IsUserRestorableFromAzureRecycleBin(int itemId, int accountId) => throw new NotSupportedException("Whether a deleted user is in the Azure recycle bin cannot be read: no Microsoft Online call reads a deleted user.");
 
     public void UpdateSecurityComplianceMfaStateForUserInternal(int itemId, int accountId) => throw new NotSupportedException("The MFA compliance state of a user cannot be recomputed: no Microsoft Online call reads the user's MFA registration.");
     public void DeleteTenantAdmin(int itemId, string adminPrincipalName) => throw new NotSupportedException("A tenant admin cannot be deleted: the Microsoft Online proxy has no call that deletes a user by principal name.");

@@ -86,10 +86,192 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
 /// <summary>
 /// Restoring a deleted user in the background (one-time schedules of SCHEDULE_TASK_RESTORE_USER, which
-/// RestoreUserTask runs) and the user's country.
+/// RestoreUserTask runs) from what its deletion recorded (ExchangeDeletedAccounts), and the user's country.
 /// </summary>
 public partial class OrganizationController
 {
+    /// <summary>
+    /// Runs the restore steps in order (account record, directory login, groups and RDS, settings and OneDrive, the
+    /// chosen licences), writes what each did to the task log, then drops the deleted-user record.
+    /// </summary>
+    public void RestoreUserTaskExecute(RestoreUserTaskExecuteDataModel data)
+    {
+        var steps = new Func<List<string>>[]
+        {
+            () => RestoreAccountRecord(data.ItemId, data.AccountId, data.RestoredBy),
+            () => RestoreAdLogin(data.ItemId, data.AccountId, data.RestoredBy),
+            () => RestoreGroupsRolesRdsAndFolderAccess(data.ItemId, data.AccountId, data.RestoredBy),
+            () => RestoreSettingsFlagsAndOneDriveOwnership(data.ItemId, data.AccountId, data.RestoredBy),
+            () => RestoreLicenses(data.ItemId, data.AccountId, data.RestoredBy, data.SelectedLicenseOfferIds, data.ConfirmBillableSeats)
+        };
+        foreach (var step in steps)
+            foreach (var line in step())
+                _taskManager.Write(line);
+        RemoveDeletedUser(data.AccountId);
+    }
+
+    /// <summary>The account is of its type before the deletion again, active, with the e-mail aliases it had.</summary>
+    public List<string> RestoreAccountRecord(int itemId, int accountId, int restoredBy)
+    {
+        var deleted = DeletedUserOrThrow(itemId, accountId);
+        var messages = new List<string>();
+        _dataProvider.SetExchangeAccountType(accountId, (int)deleted.OriginAT);
+        messages.Add("The account is a " + deleted.OriginAT + " again.");
+
+        var account = _exchangeServerController.Value.GetAccount(itemId, accountId);
+        if (account != null && account.AccountStatus != ExchangeAccountStatus.Active)
+            _exchangeServerController.Value.UpdateAccountStatus(account, ExchangeAccountStatus.Active);
+
+        var present = (_exchangeServerController.Value.GetAccountEmailAddresses(itemId, accountId) ?? Array.Empty<TalleRex.EnterpriseServer.Base.ExchangeServer.ExchangeEmailAddress>())
+            .Select(a => a.EmailAddress).ToHashSet(StringComparer.OrdinalIgnoreCase);
+        var aliases = SplitDeletedList(deleted.EmailAliases).Where(present.Add).ToList();
+        foreach (var alias in aliases)
+            _dataProvider.AddExchangeAccountEmailAddress(accountId, alias);
+        if (aliases.Count > 0)
+            messages.Add("E-mail aliases restored: " + string.Join(", ", aliases) + ".");
+        return messages;
+    }
+
+    /// <summary>The directory login: enabled where it still stands, else created again (same name and principal name) with a new policy password.</summary>
+    public List<string> RestoreAdLogin(int itemId, int accountId, int restoredBy)
+    {
+        var deleted = DeletedUserOrThrow(itemId, accountId);
+        var org = GetOrganization(itemId) ?? throw new ItemNotFoundException("Organization not found");
+        var account = deleted.User;
+        var proxy = GetOrganizationProxy(org.ServiceId);
+        OrganizationUser directoryUser;
+        try
+        {
+            directoryUser = proxy.GetUserGeneralSettings(account.AccountName, org.OrganizationId);
+        }
+        catch (Exception)
+        {
+            directoryUser = null;
+        }
+
+        if (directoryUser != null)
+        {
+            EnableUser(itemId, account.AccountName);
+            return new List<string> { "The directory login " + account.AccountName + " is enabled." };
+        }
+
+        int created = proxy.CreateUser(org.OrganizationId, account.AccountName, account.DisplayName, account.UserPrincipalName,
+            NewPolicyPassword(GetOrganizationPasswordSettings(itemId)), true);
+        if (created < 0)
+            throw new InvalidOperationException("The directory login " + account.AccountName + " was not created again: " + created);
+        return new List<string> { "The directory login " + account.AccountName + " is created again with a new password: set the user's password." };
+    }
+
+    /// <summary>
+    /// Back into the groups and distribution lists and the RDS collections it was in. Roles are not recorded; cloud
+    /// folder access is not restored: no server agent call sets a cloud folder's permissions.
+    /// </summary>
+    public List<string> RestoreGroupsRolesRdsAndFolderAccess(int itemId, int accountId, int restoredBy)
+    {
+        var deleted = DeletedUserOrThrow(itemId, accountId);
+        var messages = new List<string>();
+        var groupIds = SplitDeletedList(deleted.GroupsAndDistributionLists).Select(int.Parse).ToList();
+        if (groupIds.Count > 0)
+        {
+            var org = GetOrganization(itemId) ?? throw new ItemNotFoundException("Organization not found");
+            var proxy = GetOrganizationProxy(org.ServiceId);
+            foreach (var group in groupIds.Select(id => GetAccount(itemId, id)))
+            {
+                if (group == null)
+                    continue;
+                proxy.AddObjectToSecurityGroup(org.OrganizationId, deleted.User.AccountName, group.AccountName);
+                messages.Add("Member of " + (group.DisplayName ?? group.AccountName) + " again.");
+            }
+        }
+
+        foreach (var collectionId in SplitDeletedList(deleted.RDSCollectionIds).Select(int.Parse))
+        {
+            var collection = _remoteDesktopServicesController.Value.GetRdsCollection(collectionId);
+            if (collection == null)
+                continue;
+            var result = _remoteDesktopServicesController.Value.GetRdsCollectionUsers(collectionId).Any(u => u.AccountId == accountId)
+                ? _remoteDesktopServicesController.Value.SetUsersToRdsCollection(collection.ItemId, collectionId)
+                : _remoteDesktopServicesController.Value.AddNewRdsCollectionUsers(GetOrganization(itemId)?.PackageId ?? 0, collectionId, new List<OrganizationUser> { deleted.User });
+            messages.Add((result?.IsSuccess == false ? "Not back in" : "Back in") + " the RDS collection " + (collection.DisplayName ?? collection.Name) + ".");
+        }
+
+        if (!string.IsNullOrEmpty(deleted.AccessToCloudFolder))
+            messages.Add("Cloud folder access is not restored (no server agent call sets a cloud folder's permissions): " + deleted.AccessToCloudFolder + ".");
+        return messages;
+    }
+
+    /// <summary>The service level and e-mail signature it had, and its OneDrive back from the owner the deletion named.</summary>
+    public List<string> RestoreSettingsFlagsAndOneDriveOwnership(int itemId, int accountId, int restoredBy)
+    {
+        var deleted = DeletedUserOrThrow(itemId, accountId);
+        var messages = new List<string>();
+        if (deleted.ServiceLevelId > 0 && SetUserServiceLevel(itemId, accountId, deleted.ServiceLevelId.Value) >= 0)
+            messages.Add("Service level " + deleted.ServiceLevelId + " restored.");
+        if (deleted.EmailSignatureId > 0)
+        {
+            SetExchangeAccountEmailSignature(accountId, deleted.EmailSignatureId);
+            messages.Add("E-mail signature " + deleted.EmailSignatureId + " restored.");
+        }
+        if (!string.IsNullOrEmpty(deleted.OneDriveNewOwner) && !string.IsNullOrEmpty(deleted.User.UserPrincipalName))
+        {
+            _microsoftOnlineServicesController.Value.SetOneDriveNewOwner(itemId, deleted.User.UserPrincipalName, deleted.User.UserPrincipalName);
+            messages.Add("The OneDrive is owned by " + deleted.User.UserPrincipalName + " again (not " + deleted.OneDriveNewOwner + ").");
+        }
+        return messages;
+    }
+
+    /// <summary>The licence offers the user held, each with the seats its organization has left (its quota: allocated less used, -1 unlimited).</summary>
+    public List<LicenseRestoreMatch> MatchLicensesForRestore(int itemId, int accountId)
+    {
+        var deleted = DeletedUserOrThrow(itemId, accountId);
+        return SplitDeletedList(deleted.KindOfLicenses).Distinct(StringComparer.OrdinalIgnoreCase).Select(offerId =>
+        {
+            var quota = _microsoftOnlineServicesController.Value.GetOfferQuota(itemId, offerId);
+            return new LicenseRestoreMatch
+            {
+                OfferId = offerId,
+                DisplayName = _microsoftOnlineServicesController.Value.GetO365Offer(offerId)?.DisplayName ?? offerId,
+                FreeSeats = quota == null ? 0 : quota.QuotaAllocatedValue == -1 ? -1 : quota.QuotaAllocatedValue - quota.QuotaUsedValue
+            };
+        }).ToList();
+    }
+
+    /// <summary>
+    /// Assigns the chosen offers among those the user held; one with no seat left is assigned only when the billable
+    /// seats are confirmed.
+    /// </summary>
+    public List<string> RestoreLicenses(int itemId, int accountId, int restoredBy, string[] selectedOfferIds, bool confirmBillableSeats)
+    {
+        var selected = (selectedOfferIds ?? Array.Empty<string>()).ToHashSet(StringComparer.OrdinalIgnoreCase);
+        var messages = new List<string>();
+        var offers = new List<LicenseRestoreMatch>();
+        foreach (var match in MatchLicensesForRestore(itemId, accountId).Where(m => selected.Contains(m.OfferId)))
+        {
+            if (match.RequiresBillableSeat && !confirmBillableSeats)
+                messages.Add(match.DisplayName + " is not restored: it needs a new billable seat, which was not confirmed.");
+            else
+                offers.Add(match);
+        }
+        if (offers.Count == 0)
+            return messages;
+
+        var licenses = _microsoftOnlineServicesController.Value.GetUserO365Licenses(itemId, accountId, false) ?? new List<Providers.Base.MicrosoftOnlineServices.Office365.O365UserLicense>();
+        var held = licenses.Select(l => l.OfferId).ToHashSet(StringComparer.OrdinalIgnoreCase);
+        licenses.AddRange(offers.Where(o => held.Add(o.OfferId))
+            .Select(o => new Providers.Base.MicrosoftOnlineServices.Office365.O365UserLicense { ItemId = itemId, AccountId = accountId, OfferId = o.OfferId, Name = o.DisplayName }));
+        var result = _microsoftOnlineServicesController.Value.UpdateUserO365Licenses(itemId, accountId, licenses);
+        messages.Add(result?.IsSuccess == false
+            ? "Licences not restored: " + string.Join("; ", result.ErrorCodes ?? new List<string>())
+            : "Licences restored: " + string.Join(", ", offers.Select(o => o.DisplayName)) + ".");
+        return messages;
+    }
+
+    private OrganizationDeletedUser DeletedUserOrThrow(int itemId, int accountId)
+        => GetOrganizationDeletedUser(itemId, accountId) ?? throw new ItemNotFoundException("Deleted user not found");
+
+    private static IEnumerable<string> SplitDeletedList(string value)
+        => (value ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+
     /// <summary>
     /// Schedules the account's restore: a one-time RestoreUserTask schedule in the organization's space whose
     /// parameters are the ones RestoreUserTask reads back (offer ids comma-joined, as it splits them). Returns the

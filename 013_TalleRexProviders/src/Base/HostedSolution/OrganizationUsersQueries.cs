@@ -26,6 +26,27 @@ namespace TalleRex.Providers.Base.HostedSolution
         public string DeletedByDisplayName { get; set; }
 
         public DateTime DeletedOn { get; set; }
+
+        // What the deletion took away, as ExchangeDeletedAccounts keeps it for the restore (018's GetOrganizationDeletedUser);
+        // lists are comma-separated: offer ids, e-mail addresses, group account ids, RDS collection ids.
+        public int DeletedBy { get; set; }
+        public bool? IsAzureADUser { get; set; }
+        public string KindOfLicenses { get; set; }
+        public int? LicenseId { get; set; }
+        public int? ServiceLevelId { get; set; }
+        public string EmailAliases { get; set; }
+        public bool? EnableEmailSecurity { get; set; }
+        public bool? EnableEmailProtectionReport { get; set; }
+        public int? EmailSignatureId { get; set; }
+        public string GroupsAndDistributionLists { get; set; }
+        public bool? AccessToRDS { get; set; }
+        public string AccessToCloudFolder { get; set; }
+        public bool? HavePersonalFolderWithInformation { get; set; }
+        public bool? IsOneDriveExists { get; set; }
+        public int? OneDriveRetentionDays { get; set; }
+        public string OneDriveNewOwner { get; set; }
+        public string RDSCollectionIds { get; set; }
+        public int? BoundPeerUserId { get; set; }
     }
 
     [Serializable]
