@@ -31,7 +31,12 @@
 <asp:Localize ID="headerUpgradePanel" runat="server" />
 <asp:UpdatePanel ID="UpgradeOfferPanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <input type="hidden" id="offerhidden" runat="server" />
-<asp:GridView ID="gvUpgradeOffers" runat="server" />
+<asp:GridView ID="gvUpgradeOffers" runat="server" DataKeyNames="OfferId" AutoGenerateColumns="false">
+  <Columns>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" Checked='<%# Eval("IsSelected") %>' /></ItemTemplate></asp:TemplateField>
+    <asp:BoundField DataField="DisplayName" HeaderText="Offer" />
+  </Columns>
+</asp:GridView>
 <tr:SimpleButton ID="btnUpgradeOk" OnClick="btnUpgradeOk_OnClick" runat="server" />
 <tr:SimpleButton ID="btnUpgradeCancel" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />

@@ -29,7 +29,12 @@
 <asp:FileUpload ID="offerImportFile" runat="server" />
 <asp:Panel ID="OfferUpgradePanel" runat="server" />
 <asp:Localize ID="headerUpgradePanel" runat="server" />
-<asp:GridView ID="gvUpgradeOffers" runat="server" />
+<asp:GridView ID="gvUpgradeOffers" runat="server" DataKeyNames="OfferId" AutoGenerateColumns="false">
+  <Columns>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" Checked='<%# Eval("Selected") %>' /></ItemTemplate></asp:TemplateField>
+    <asp:BoundField DataField="DisplayName" HeaderText="Offer" />
+  </Columns>
+</asp:GridView>
 <tr:SimpleButton ID="btnOkUpgradeTo" runat="server" OnClick="btnOkUpgradeTo_Click" />
 <tr:SimpleButton ID="btnCancelUpgradeTo" runat="server" />
 <tr:SimpleButton ID="btnUpgradeOffersFake" runat="server" />

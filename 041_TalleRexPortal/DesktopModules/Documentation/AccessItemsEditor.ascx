@@ -11,4 +11,7 @@
 <table><tr><td id="cellSelectAll" runat="server"></td></tr></table>
 <asp:CheckBox ID="chkSelectAll" runat="server" OnCheckedChanged="chkSelectAll_CheckedChanged" AutoPostBack="true" />
 <table><tr><td id="cellActions" runat="server"></td></tr></table>
-<asp:ListView ID="lvItems" runat="server" OnItemCommand="lvItems_ItemCommand" />
+<asp:ListView ID="lvItems" runat="server" OnItemCommand="lvItems_ItemCommand">
+  <LayoutTemplate><table><asp:PlaceHolder ID="itemPlaceholder" runat="server" /></table></LayoutTemplate>
+  <ItemTemplate><tr><td><asp:CheckBox ID="chkSelectItem" runat="server" /><asp:HiddenField ID="hdnId" runat="server" Value='<%# Eval("userId") %>' /></td><td><%# Eval("UserName") %></td><td><%# Eval("dt") %></td><td><asp:LinkButton ID="lnkDelete" runat="server" CommandName="DeleteItem" CommandArgument='<%# Eval("userId") %>' Text="Delete" /></td></tr></ItemTemplate>
+</asp:ListView>

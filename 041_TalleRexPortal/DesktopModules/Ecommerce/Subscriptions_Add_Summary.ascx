@@ -4,14 +4,17 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls.Locations" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<asp:Wizard ID="wizard" runat="server" OnNextButtonClick="wizard_NextButtonClick" OnFinishButtonClick="wizard_FinishButtonClick" />
-<asp:Wizard ID="wz_stepBillingAddress" runat="server"><WizardSteps><asp:WizardStep ID="stepBillingAddress" runat="server"></asp:WizardStep></WizardSteps></asp:Wizard>
+<asp:Wizard ID="wizard" runat="server" DisplaySideBar="false" OnNextButtonClick="wizard_NextButtonClick" OnFinishButtonClick="wizard_FinishButtonClick">
+<FinishNavigationTemplate><asp:Button ID="btnPrevious" runat="server" CommandName="MovePrevious" Text="Previous" CausesValidation="false" /><asp:Button ID="btnFinish" runat="server" CommandName="MoveComplete" Text="Finish" /></FinishNavigationTemplate>
+<WizardSteps>
+<asp:WizardStep ID="stepBillingAddress" runat="server">
 <tr:CollapsiblePanel ID="secBillingAddress" runat="server" />
 <asp:Panel ID="pnlBillingAddress" runat="server" />
 <tr:LocationAddress ID="locationAddress" runat="server" />
 <asp:Label ID="lblBillingEmail" runat="server" Text="Billing Email" />
 <tr:EmailControl ID="txtBillingEmail" runat="server" />
-<asp:Wizard ID="wz_stepSummary" runat="server"><WizardSteps><asp:WizardStep ID="stepSummary" runat="server"></asp:WizardStep></WizardSteps></asp:Wizard>
+</asp:WizardStep>
+<asp:WizardStep ID="stepSummary" runat="server" StepType="Finish">
 <tr:CollapsiblePanel ID="secGeneral" runat="server" />
 <asp:Panel ID="pnlGeneral" runat="server" />
 <div id="rowPaymentProfile" runat="server"></div>
@@ -42,3 +45,6 @@
 <asp:Label ID="NextBilling" runat="server" />
 <asp:Label ID="lblSubtotal" runat="server" Text="Subtotal" />
 <asp:Repeater ID="repeaterCart" runat="server" />
+</asp:WizardStep>
+</WizardSteps>
+</asp:Wizard>

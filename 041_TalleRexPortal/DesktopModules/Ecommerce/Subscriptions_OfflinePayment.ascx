@@ -28,6 +28,13 @@
 <asp:Label ID="lblAttachment" runat="server" Text="Attachment" />
 <tr:FileUpload ID="fileAttachment" runat="server" />
 <asp:UpdatePanel ID="updPanelInvoices" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-<asp:GridView ID="gvInvoiceItems" runat="server" />
+<asp:GridView ID="gvInvoiceItems" runat="server" ShowFooter="true" AutoGenerateColumns="false">
+  <Columns>
+    <asp:BoundField DataField="Date" HeaderText="Date" />
+    <asp:BoundField DataField="Id" HeaderText="Invoice" />
+    <asp:BoundField DataField="UnpaidAmount" HeaderText="Unpaid" DataFormatString="{0:N2}" />
+    <asp:TemplateField HeaderText="Payment"><ItemTemplate><asp:TextBox ID="txtPayment" runat="server" /></ItemTemplate><FooterTemplate><asp:Label ID="txtPaymentDue" runat="server" /><asp:Label ID="txtAppliedPayment" runat="server" /><asp:Label ID="lblOverPayment" runat="server" Visible="false" /><asp:Label ID="txtOverPayment" runat="server" Visible="false" /></FooterTemplate></asp:TemplateField>
+  </Columns>
+</asp:GridView>
 <tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
 <tr:SimpleButton ID="btnSave" runat="server" OnClick="btnSave_Click" />

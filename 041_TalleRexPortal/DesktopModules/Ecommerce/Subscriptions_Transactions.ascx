@@ -14,7 +14,11 @@
 <tr:SimpleButton ID="btnRefund" runat="server" OnClick="btnRefund_Click" />
 <tr:BootstrapDropDownList ID="ddlTransactionsFilter" runat="server" OnSelectedIndexChanged="ddlTransactionsFilter_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0">All</asp:ListItem><asp:ListItem Value="1">Open invoices</asp:ListItem></tr:BootstrapDropDownList>
 <tr:BootstrapDropDownList ID="ddlItemsPerPage" runat="server" OnSelectedIndexChanged="ddlItemsPerPage_SelectedIndexChanged" AutoPostBack="true" />
-<asp:GridView ID="gvItems" DataSourceID="odsItems" AllowPaging="true" AllowSorting="true" OnRowDataBound="gvItems_OnRowDataBound" OnDataBound="gvItems_OnDataBound" runat="server" />
+<asp:GridView ID="gvItems" DataSourceID="odsItems" AllowPaging="true" AllowSorting="true" OnRowDataBound="gvItems_OnRowDataBound" OnDataBound="gvItems_OnDataBound" runat="server">
+  <Columns>
+    <asp:TemplateField HeaderText="Attachments"><ItemTemplate><asp:Repeater ID="repAttachments" runat="server"><ItemTemplate><%# Container.DataItem %> </ItemTemplate></asp:Repeater></ItemTemplate></asp:TemplateField>
+  </Columns>
+</asp:GridView>
 <asp:ObjectDataSource ID="odsItems" runat="server" TypeName="TalleRex.Portal.EcommerceHelper" SelectMethod="GetTransactionsItems" SelectCountMethod="GetTransactionsItemsCount" EnablePaging="true" SortParameterName="sortColumn" MaximumRowsParameterName="maximumRows" StartRowIndexParameterName="startRowIndex">
   <SelectParameters>
     <asp:ControlParameter Name="openInvoices" ControlID="ddlTransactionsFilter" PropertyName="SelectedValue" Type="Int32" DefaultValue="0" />

@@ -14,7 +14,12 @@
 <asp:RequiredFieldValidator ID="valRequireSmartHost" runat="server" ControlToValidate="smartHost" />
 <tr:CollapsiblePanel ID="secExistingAddresses" runat="server" />
 <asp:Panel ID="ExistingAddresses" runat="server" />
-<asp:GridView ID="gvSmartHosts" runat="server" />
+<asp:GridView ID="gvSmartHosts" runat="server" DataKeyNames="Sh" AutoGenerateColumns="false">
+  <Columns>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:BoundField DataField="Sh" HeaderText="Smart Host" />
+  </Columns>
+</asp:GridView>
 <asp:Localize ID="locTotal" runat="server" Text="Total" />
 <asp:Label ID="lblTotal" runat="server" Text="Total" />
 <tr:SimpleButton ID="btnDeleteAddresses" runat="server" />

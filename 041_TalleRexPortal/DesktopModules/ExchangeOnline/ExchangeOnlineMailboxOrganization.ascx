@@ -3,6 +3,7 @@
 <%@ Register TagPrefix="uc" TagName="ExchangeOnlineMailboxTabs" Src="~/DesktopModules/ExchangeOnline/UserControls/ExchangeOnlineMailboxTabs.ascx" %>
 <%@ Register TagPrefix="uc" TagName="ExchangeOnlineModelFieldBox" Src="~/DesktopModules/ExchangeOnline/UserControls/ExchangeOnlineModelFieldBox.ascx" %>
 <%@ Register TagPrefix="uc" TagName="ExchangeOnlineModelComboBox" Src="~/DesktopModules/ExchangeOnline/UserControls/ExchangeOnlineModelComboBox.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <asp:Image ID="Image1" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
@@ -19,3 +20,4 @@
 <uc:ExchangeOnlineModelFieldBox ID="DirectReportsFieldBox" runat="server" />
 <tr:ItemButtonPanel ID="buttonPanel" runat="server" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />
+<tr:SimpleMessageBox ID="messageBox" runat="server" />

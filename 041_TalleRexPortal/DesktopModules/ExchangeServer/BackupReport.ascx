@@ -3,6 +3,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
 <%@ Register TagPrefix="html" Namespace="System.Web.UI.HtmlControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <div id="divTitle" runat="server"></div>
 <asp:Image ID="Image1" runat="server" />
@@ -19,3 +20,10 @@
 <uc:CynedexDataTable ID="tableMetricDetails" runat="server" />
 <asp:HiddenField ID="hdnUserId" runat="server" />
 <html:HtmlIframe ID="iframeScreenConnect" runat="server" />
+<tr:BootstrapDropDownList ID="ddlReportType" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlReportType_OnSelectedIndexChanged"><asp:ListItem Value="Overview" /><asp:ListItem Value="Backup" /><asp:ListItem Value="ReplicaJob" /><asp:ListItem Value="BackupJob" /></tr:BootstrapDropDownList>
+<tr:BootstrapDropDownList ID="ddlCustomer" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlCustomer_OnSelectedIndexChanged" />
+<tr:SimpleCheckBox ID="chkReceiveReports" runat="server" />
+<tr:SimpleCheckBox ID="chkSuccess" runat="server" />
+<tr:SimpleCheckBox ID="chkWarning" runat="server" />
+<tr:SimpleCheckBox ID="chkError" runat="server" />
+<tr:SimpleButton ID="btnSaveNotificationSettings" runat="server" OnClick="btnSaveNotificationSettings_Click" />

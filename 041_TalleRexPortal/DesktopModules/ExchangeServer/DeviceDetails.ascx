@@ -14,7 +14,7 @@
 <asp:Literal ID="litDisplayName" runat="server" Text="Display Name" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <uc:DocumentationTabs ID="tabs" runat="server" />
-<asp:Repeater ID="rptUsers" runat="server" />
+<asp:Repeater ID="rptUsers" runat="server"><ItemTemplate><%# Eval("AccountDisplayName") %> (<%# Eval("Name") %>)<br /></ItemTemplate></asp:Repeater>
 <asp:Label ID="AntivirusLabel" runat="server" />
 <asp:Label ID="ConnectedToWsusServerLabel" runat="server" />
 <asp:Label ID="UpdatesLabel" runat="server" />
@@ -44,18 +44,18 @@
 <a id="updateRollupsLink" runat="server"></a>
 <a id="updatesLink" runat="server"></a>
 <div id="liLocation" runat="server"></div>
-<asp:Repeater ID="rptOS" runat="server" />
-<asp:Repeater ID="rptCPU" runat="server" />
+<asp:Repeater ID="rptOS" runat="server"><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptCPU" runat="server"><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater>
 <uc:Telemetry ID="telemetryCpu" runat="server" />
 <uc:Telemetry ID="telemetryMemory" runat="server" />
-<asp:Repeater ID="rptBIOS" runat="server" />
-<asp:Repeater ID="rptMotherboard" runat="server" />
-<asp:Repeater ID="rptMonitor" runat="server" />
-<asp:Repeater ID="rptSystem" runat="server" />
-<asp:Repeater ID="rptNetwork" runat="server" />
-<asp:Repeater ID="rptPhysDisks" runat="server" />
-<asp:Repeater ID="rptLogicDisks" runat="server" />
-<asp:Repeater ID="rptSoftware" runat="server" />
+<asp:Repeater ID="rptBIOS" runat="server"><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptMotherboard" runat="server"><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptMonitor" runat="server"><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptSystem" runat="server"><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptNetwork" runat="server"><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptPhysDisks" runat="server"><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptLogicDisks" runat="server"><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptSoftware" runat="server"><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
 <uc:Telemetry ID="telemetryNetwork" runat="server" />
 <uc:Telemetry ID="telemetryDrives" runat="server" />
 <asp:UpdatePanel ID="UpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
@@ -72,15 +72,15 @@
 <asp:CheckBox ID="PublicNetworksCheckbox" runat="server" OnCheckedChanged="PublicNetworksCheckbox_CheckedChanged" AutoPostBack="true" />
 <asp:Label ID="EnablingPublicLabel" runat="server" />
 <asp:Label ID="DisablingPublicLabel" runat="server" />
-<asp:Repeater ID="rptCriticalUpdates" runat="server" />
-<asp:Repeater ID="rptDefinitionUpdates" runat="server" />
-<asp:Repeater ID="rptDrivers" runat="server" />
-<asp:Repeater ID="rptFeaturePacks" runat="server" />
-<asp:Repeater ID="rptSecurityUpdates" runat="server" />
-<asp:Repeater ID="rptServicePacks" runat="server" />
-<asp:Repeater ID="rptTools" runat="server" />
-<asp:Repeater ID="rptUpdateRollups" runat="server" />
-<asp:Repeater ID="rptUpdates" runat="server" />
+<asp:Repeater ID="rptCriticalUpdates" runat="server"><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptDefinitionUpdates" runat="server"><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptDrivers" runat="server"><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptFeaturePacks" runat="server"><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptSecurityUpdates" runat="server"><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptServicePacks" runat="server"><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptTools" runat="server"><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptUpdateRollups" runat="server"><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptUpdates" runat="server"><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
 <asp:UpdatePanel ID="UpdatePanel1" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <tr:SimpleMessageBox ID="messageBoxSettings" runat="server" />
 <div id="rowRemoteAdSsl" runat="server"></div>
@@ -128,6 +128,27 @@
 <sk:SimpleButton ID="btnRename" runat="server" />
 <sk:BootstrapDropDownList ID="ddlOrganizationLocations" runat="server" />
 <sk:SimpleButton ID="btnSetLocation" runat="server" OnClick="btnSetLocation_OnClick" />
-<sk:BootstrapDropDownList ID="ddlSettings" runat="server" />
+<sk:BootstrapDropDownList ID="ddlSettings" runat="server" DataTextField="Name" DataValueField="Id" />
 <sk:SimpleButton ID="btnSetSettings" runat="server" OnClick="btnSetSettings_OnClick" />
 <sk:SimpleButton ID="btnScreenConnect" runat="server" OnClick="btnScreenConnect_Click" />
+<asp:Label ID="FirewallLabel" runat="server" />
+<asp:Label ID="InternalIpAddressLabel" runat="server" />
+<asp:Label ID="ExternalIpAddressLabel" runat="server" />
+<asp:Label ID="lblTalleRexWindowsAgentVersion" runat="server" />
+<asp:Label ID="lblTalleRexTSPrint" runat="server" />
+<asp:Label ID="lblTalleRexTSScan" runat="server" />
+<asp:Label ID="lblOfficeVersion" runat="server" />
+<asp:Label ID="lblChromeVersion" runat="server" />
+<asp:Label ID="lblTeamsVersion" runat="server" />
+<asp:Label ID="lblAdobeAcrobatVersion" runat="server" />
+<asp:Label ID="lblAzureInfoProtectionVersion" runat="server" />
+<sk:SimpleCheckBox ID="chkAdSyncEnabled" runat="server" AutoPostBack="true" OnCheckedChanged="chkAdSyncEnabled_OnCheckedChanged" />
+<sk:SimpleCheckBox ID="chkRemoteAdSsl" runat="server" />
+<sk:SimpleCheckBox ID="chkSyncPasswords" runat="server" />
+<sk:SimpleCheckBox ID="chkVeeamSyncEnabled" runat="server" AutoPostBack="true" OnCheckedChanged="chkVeeamSyncEnabled_OnCheckedChanged" />
+<sk:SimpleCheckBox ID="chkVeeamTrusted" runat="server" AutoPostBack="true" OnCheckedChanged="chkVeeamTrusted_OnCheckedChanged" />
+<sk:SimpleButton ID="btnForceVeeamFullSync" runat="server" OnClick="btnForceVeeamFullSync_OnClick" />
+<sk:SimpleCheckBoxList ID="cblLowDriveSpaceAlertDisks1" runat="server" />
+<sk:SimpleCheckBox ID="chkAzureIoTDisabled" runat="server" />
+<sk:SimpleButton ID="btnUpdateDeviceSettings" runat="server" OnClick="btnUpdateDeviceSettings_OnClick" />
+<sk:SimpleButton ID="btnRenameDevice" runat="server" OnClick="btnRenameDevice_Click" />

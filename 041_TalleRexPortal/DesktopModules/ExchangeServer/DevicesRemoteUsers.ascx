@@ -21,6 +21,7 @@
 <tr:SearchBox ID="searchBox" runat="server" />
 <asp:GridView ID="gvRemoteUsers" DataSourceID="odsRemoteUsers" DataKeyNames="Id" AllowPaging="true" AllowSorting="true" OnDataBound="gvRemoteUsers_OnDataBound" OnPageIndexChanged="gvRemoteUsers_OnPageIndexChanged" OnRowCommand="gvRemoteUsers_OnRowCommand" runat="server" AutoGenerateColumns="false">
   <Columns>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
     <asp:BoundField DataField="DisplayName" HeaderText="Display Name" SortExpression="DisplayName" />
     <asp:BoundField DataField="UserPrincipalName" HeaderText="User Principal Name" SortExpression="UserPrincipalName" />
     <asp:TemplateField HeaderText="Mapped Account"><ItemTemplate><uc:OrganizationUserSelectorField ID="MappedAccountSelector" runat="server" /></ItemTemplate></asp:TemplateField>
@@ -40,3 +41,4 @@
 <div id="rowServiceLevel" runat="server"></div>
 <tr:BootstrapDropDownList ID="ddlServiceLevels" runat="server" />
 <asp:Button ID="btnAddNew" OnClick="btnAddNew_OnClick" runat="server" />
+<asp:RequiredFieldValidator ID="reqServiceLevels" runat="server" ControlToValidate="ddlServiceLevels" InitialValue="0" ValidationGroup="ServiceLevel" />

@@ -16,7 +16,12 @@
 <tr:SimpleCheckBox ID="chkMaxMessageSizeUnlimited" runat="server" />
 <tr:CollapsiblePanel ID="secExistingAddresses" runat="server" />
 <asp:Panel ID="ExistingAddresses" runat="server" />
-<asp:GridView ID="gvEmails" runat="server" />
+<asp:GridView ID="gvEmails" runat="server" DataKeyNames="Item" AutoGenerateColumns="false">
+  <Columns>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:BoundField DataField="Item" HeaderText="Smart Host" />
+  </Columns>
+</asp:GridView>
 <asp:Localize ID="locTotal" runat="server" Text="Total" />
 <asp:Label ID="lblTotal" runat="server" Text="Total" />
 <tr:SimpleButton ID="btnDeleteAddresses" runat="server" OnClick="btnDeleteAddresses_Click" />

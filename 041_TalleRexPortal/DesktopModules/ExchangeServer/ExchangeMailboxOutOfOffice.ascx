@@ -3,6 +3,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="CynedexCKEditor" Src="~/DesktopModules/SkinControls/CynedexCKEditor.ascx" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <tr:MailboxTitle ID="MailboxTitle" runat="server" />
 <tr:MailboxTabs ID="tabs" runat="server" />
@@ -20,3 +21,4 @@
 <uc:CynedexCKEditor ID="txtInternalMessage" runat="server" />
 <tr:ItemButtonPanel ID="buttonPanel" OnSaveExitClick="btnSaveExit_Click" OnSaveClick="btnSave_Click" runat="server" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />
+<tr:SimpleCheckBox ID="chkOooEnabled" runat="server" AutoPostBack="true" />

@@ -22,3 +22,12 @@
 <tr:Gauge ID="OneDriveGauge" runat="server" />
 <asp:Label ID="OneDriveUsageText" runat="server" />
 <asp:Label ID="lblMailboxNotExists" runat="server" Text="Mailbox Not Exists" />
+<tr:SimpleCheckBox ID="cbDeleteUser" runat="server" AutoPostBack="true" OnCheckedChanged="cbDeleteUser_CheckedChanged" />
+<tr:SimpleCheckBox ID="cbArchiveUser" runat="server" />
+<tr:SimpleCheckBox ID="cbArchive" runat="server" />
+<tr:SimpleCheckBox ID="cbDeleteFromRemoteAd" runat="server" />
+<tr:SimpleCheckBox ID="cbEmailForwarding" runat="server" AutoPostBack="true" OnCheckedChanged="cbEmailForwarding_CheckedChanged" />
+<tr:SimpleCheckBox ID="cbLeaveO365User" runat="server" />
+<tr:SimpleCheckBox ID="cbArchiveExchangeOnlineMailbox" runat="server" />
+<tr:SimpleButton ID="btnDeleteMailbox" runat="server" OnClick="btnDeleteMailbox_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />

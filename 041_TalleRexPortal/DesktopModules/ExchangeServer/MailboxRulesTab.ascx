@@ -17,7 +17,12 @@
 <tr:CollapsiblePanel ID="secExistinRules" runat="server" />
 <asp:Panel ID="ExistingRules" runat="server" />
 <asp:Panel ID="divGrid" runat="server" />
-<asp:GridView ID="gvRules" runat="server" OnRowCommand="gvRules_RowCommand" />
+<asp:GridView ID="gvRules" runat="server" DataKeyNames="Identity" OnRowCommand="gvRules_RowCommand" AutoGenerateColumns="false">
+  <Columns>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="Rule"><ItemTemplate><asp:LinkButton ID="lnkEditRule" runat="server" CommandName="EditRule" CommandArgument='<%# Eval("Identity") %>' Text='<%# Eval("MailboxRuleName") %>' /></ItemTemplate></asp:TemplateField>
+  </Columns>
+</asp:GridView>
 <asp:Localize ID="locTotal" runat="server" Text="Total" />
 <asp:Label ID="lblTotal" runat="server" Text="Total" />
 <tr:SimpleButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />

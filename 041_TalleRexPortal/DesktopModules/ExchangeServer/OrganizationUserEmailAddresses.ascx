@@ -14,7 +14,13 @@
 <tr:SimpleButton ID="btnAddEmail" runat="server" OnClick="btnAddEmail_Click" />
 <tr:CollapsiblePanel ID="secExistingAddresses" runat="server" />
 <asp:Panel ID="ExistingAddresses" runat="server" />
-<asp:GridView ID="gvEmails" runat="server" />
+<asp:GridView ID="gvEmails" runat="server" DataKeyNames="EmailAddress" AutoGenerateColumns="false">
+  <Columns>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:BoundField DataField="EmailAddress" HeaderText="E-mail Address" />
+    <asp:BoundField DataField="IsPrimary" HeaderText="Primary" />
+  </Columns>
+</asp:GridView>
 <asp:Localize ID="locTotal" runat="server" Text="Total" />
 <asp:Label ID="lblTotal" runat="server" Text="Total" />
 <tr:SimpleButton ID="btnSetAsPrimary" runat="server" OnClick="btnSetAsPrimary_Click" />

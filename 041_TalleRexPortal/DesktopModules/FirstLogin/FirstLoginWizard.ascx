@@ -5,7 +5,10 @@
 <%@ Register TagPrefix="uc" TagName="ImageUpload" Src="~/DesktopModules/UserControls/ImageUpload.ascx" %>
 <%@ Register TagPrefix="uc" TagName="ExternalLogin" Src="~/DesktopModules/ExternalLogin.ascx" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
-<asp:Wizard ID="WizardFirstSetup" OnFinishButtonClick="WizardFirstSetup_OnFinishButtonClick" OnActiveStepChanged="WizardFirstSetup_OnActiveStepChanged" runat="server"><WizardSteps>
+<asp:Wizard ID="WizardFirstSetup" OnFinishButtonClick="WizardFirstSetup_OnFinishButtonClick" OnActiveStepChanged="WizardFirstSetup_OnActiveStepChanged" runat="server" DisplaySideBar="false">
+<HeaderTemplate><ul class="wizard-steps"><asp:Repeater ID="SideBarList" runat="server"><ItemTemplate><li class="<%# GetClassForWizardStep(Container.DataItem) %>"><%# Eval("Title") %></li></ItemTemplate></asp:Repeater></ul></HeaderTemplate>
+<StepNavigationTemplate><asp:Button ID="StepPreviousButton" runat="server" CommandName="MovePrevious" Text="Previous" CausesValidation="false" /><asp:Button ID="StepNextButton" runat="server" CommandName="MoveNext" Text="Next" /></StepNavigationTemplate>
+<WizardSteps>
 <asp:WizardStep ID="firstUserSetupStep" runat="server">
 </asp:WizardStep>
 <asp:WizardStep ID="proxySettingsStep" runat="server">

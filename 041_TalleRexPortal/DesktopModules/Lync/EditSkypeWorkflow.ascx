@@ -38,7 +38,13 @@
 <tr:LyncUserSelector ID="LyncUserSelector" OnSelected="LyncUserSelector_Selected" runat="server" />
 <tr:SimpleButton ID="btnAddMember" runat="server" OnClick="btnAddMember_Click" />
 <tr:SimpleButton ID="btnDeleteMember" runat="server" OnClick="btnDeleteMember_Click" />
-<asp:GridView ID="gvMembers" runat="server" />
+<asp:GridView ID="gvMembers" runat="server" AutoGenerateColumns="false">
+  <Columns>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:BoundField DataField="DisplayName" HeaderText="Display Name" />
+    <asp:BoundField DataField="SipAddress" HeaderText="SIP Address" />
+  </Columns>
+</asp:GridView>
 <tr:CollapsiblePanel ID="secLanguagePanel" runat="server" />
 <asp:Panel ID="LanguagePanel" runat="server" />
 <asp:Localize ID="locLanguage" runat="server" Text="Language" />

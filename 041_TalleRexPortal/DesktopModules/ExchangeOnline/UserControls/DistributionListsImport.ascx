@@ -3,6 +3,12 @@
 <tr:SimpleButton ID="updateModal" runat="server" />
 <tr:SimpleButton ID="btImportFromExchange" runat="server" />
 <asp:Localize ID="headerImportDistributionLists" runat="server" />
-<asp:GridView ID="gvDistributionListsImport" runat="server" />
+<asp:GridView ID="gvDistributionListsImport" runat="server" DataKeyNames="AccountName" AutoGenerateColumns="false">
+  <Columns>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="Display Name"><ItemTemplate><asp:Literal ID="litDisplayName" runat="server" Text='<%# Eval("DisplayName") %>' /></ItemTemplate></asp:TemplateField>
+    <asp:BoundField DataField="PrimaryEmailAddress" HeaderText="E-mail Address" />
+  </Columns>
+</asp:GridView>
 <tr:SimpleButton ID="btnModalImportGroups" runat="server" OnClick="btnModalImportGroups_Click" />
 <tr:SimpleButton ID="btnModalCancel" runat="server" />

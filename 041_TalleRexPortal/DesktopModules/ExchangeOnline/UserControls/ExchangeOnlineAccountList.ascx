@@ -5,5 +5,11 @@
 <uc:ExchangeOnlineAccountSelector ID="accounts" runat="server" />
 <tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
 <asp:Panel ID="accountsGridPanel" runat="server" />
-<asp:GridView ID="gvAccounts" runat="server" />
+<asp:GridView ID="gvAccounts" runat="server" DataKeyNames="Id" AutoGenerateColumns="false">
+  <Columns>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="Display Name"><ItemTemplate><asp:Literal ID="litDisplayName" runat="server" Text='<%# Eval("DisplayName") %>' /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="E-mail Address"><ItemTemplate><asp:Literal ID="litPrimaryEmailAddress" runat="server" Text='<%# Eval("PrimaryEmailAddress") %>' /></ItemTemplate></asp:TemplateField>
+  </Columns>
+</asp:GridView>
 <tr:SimpleButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />

@@ -8,7 +8,13 @@
 <tr:BootstrapDropDownList ID="ddlSearchColumn" runat="server" />
 <asp:TextBox ID="txtSearchValue" runat="server" />
 <asp:ImageButton ID="cmdSearch" runat="server" OnClick="cmdSearch_Click" />
-<asp:GridView ID="gvPopupAccounts" runat="server" />
+<asp:GridView ID="gvPopupAccounts" runat="server" DataKeyNames="Id" AutoGenerateColumns="false">
+  <Columns>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="Display Name"><ItemTemplate><asp:Literal ID="litDisplayName" runat="server" Text='<%# Eval("DisplayName") %>' /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="E-mail Address"><ItemTemplate><asp:Literal ID="litPrimaryEmailAddress" runat="server" Text='<%# Eval("PrimaryEmailAddress") %>' /></ItemTemplate></asp:TemplateField>
+  </Columns>
+</asp:GridView>
 <asp:Button ID="btnAddSelected" runat="server" OnClick="btnAddSelected_Click" />
 <asp:Button ID="btnCancelAdd" runat="server" />
 <asp:Button ID="btnAddAccountsFake" runat="server" />

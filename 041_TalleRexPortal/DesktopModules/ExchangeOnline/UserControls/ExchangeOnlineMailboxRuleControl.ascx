@@ -1,6 +1,7 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeOnline.UserControls.ExchangeOnlineMailboxRuleControl" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <div id="divTitle" runat="server"></div>
 <asp:Image ID="Image1" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
@@ -142,3 +143,15 @@
 <tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="buttonPanel_CancelClick" OnSaveExitClick="btnSaveExit_Click" runat="server" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />
 <asp:HiddenField ID="hfIdentity" runat="server" />
+<tr:SimpleCheckBox ID="chkAddToNewMailboxesAutomatically" runat="server" />
+<tr:BootstrapDropDownList ID="ddlMarkImportance" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Low" /><asp:ListItem Value="Normal" /><asp:ListItem Value="High" /></tr:BootstrapDropDownList>
+<tr:BootstrapDropDownList ID="ddlFlaggedForAction" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Any" /><asp:ListItem Value="Call" /><asp:ListItem Value="DoNotForward" /><asp:ListItem Value="FollowUp" /><asp:ListItem Value="ForYourInformation" /><asp:ListItem Value="Forward" /><asp:ListItem Value="NoResponseNecessary" /><asp:ListItem Value="Read" /><asp:ListItem Value="Reply" /><asp:ListItem Value="ReplyToAll" /><asp:ListItem Value="Review" /></tr:BootstrapDropDownList>
+<tr:BootstrapDropDownList ID="ddlHasClassification" runat="server" DataTextField="DisplayName" DataValueField="Identity" />
+<tr:BootstrapDropDownList ID="ddlMessageTypeMatches" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="AutomaticReply" /><asp:ListItem Value="AutomaticForward" /><asp:ListItem Value="Encrypted" /><asp:ListItem Value="Calendaring" /><asp:ListItem Value="CalendaringResponse" /><asp:ListItem Value="PermissionControlled" /><asp:ListItem Value="Voicemail" /><asp:ListItem Value="Signed" /><asp:ListItem Value="ApprovalRequest" /><asp:ListItem Value="ReadReceipt" /><asp:ListItem Value="NonDeliveryReport" /></tr:BootstrapDropDownList>
+<tr:BootstrapDropDownList ID="ddlWithImportance" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Low" /><asp:ListItem Value="Normal" /><asp:ListItem Value="High" /></tr:BootstrapDropDownList>
+<tr:BootstrapDropDownList ID="ddlWithSensitivity" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Normal" /><asp:ListItem Value="Personal" /><asp:ListItem Value="Private" /><asp:ListItem Value="CompanyConfidential" /></tr:BootstrapDropDownList>
+<tr:BootstrapDropDownList ID="ddlExceptIfFlaggedForAction" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Any" /><asp:ListItem Value="Call" /><asp:ListItem Value="DoNotForward" /><asp:ListItem Value="FollowUp" /><asp:ListItem Value="ForYourInformation" /><asp:ListItem Value="Forward" /><asp:ListItem Value="NoResponseNecessary" /><asp:ListItem Value="Read" /><asp:ListItem Value="Reply" /><asp:ListItem Value="ReplyToAll" /><asp:ListItem Value="Review" /></tr:BootstrapDropDownList>
+<tr:BootstrapDropDownList ID="ddlExceptIfHasClassification" runat="server" DataTextField="DisplayName" DataValueField="Identity" />
+<tr:BootstrapDropDownList ID="ddlExceptIfMessageTypeMatches" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="AutomaticReply" /><asp:ListItem Value="AutomaticForward" /><asp:ListItem Value="Encrypted" /><asp:ListItem Value="Calendaring" /><asp:ListItem Value="CalendaringResponse" /><asp:ListItem Value="PermissionControlled" /><asp:ListItem Value="Voicemail" /><asp:ListItem Value="Signed" /><asp:ListItem Value="ApprovalRequest" /><asp:ListItem Value="ReadReceipt" /><asp:ListItem Value="NonDeliveryReport" /></tr:BootstrapDropDownList>
+<tr:BootstrapDropDownList ID="ddlExceptIfWithImportance" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Low" /><asp:ListItem Value="Normal" /><asp:ListItem Value="High" /></tr:BootstrapDropDownList>
+<tr:BootstrapDropDownList ID="ddlExceptIfWithSensitivity" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Normal" /><asp:ListItem Value="Personal" /><asp:ListItem Value="Private" /><asp:ListItem Value="CompanyConfidential" /></tr:BootstrapDropDownList>

@@ -17,5 +17,14 @@
 <asp:RangeValidator ID="ravMaxConfidence" runat="server" ControlToValidate="txtMinCount" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
 <tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
 <asp:Panel ID="panelSensitiveInfoParameters" runat="server" />
-<asp:GridView ID="gvSensitiveInfoParameters" runat="server" />
+<asp:GridView ID="gvSensitiveInfoParameters" runat="server" DataKeyNames="Identity" AutoGenerateColumns="false">
+  <Columns>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="Name"><ItemTemplate><asp:Literal ID="litSiName" runat="server" Text='<%# Eval("Name") %>' /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="Min Count"><ItemTemplate><asp:Literal ID="litSiMinCount" runat="server" Text='<%# Eval("MinCount") %>' /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="Max Count"><ItemTemplate><asp:Literal ID="litSiMaxCount" runat="server" Text='<%# Eval("MaxCount") %>' /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="Min Confidence"><ItemTemplate><asp:Literal ID="litSiMinConfidence" runat="server" Text='<%# Eval("MinConfidence") %>' /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="Max Confidence"><ItemTemplate><asp:Literal ID="litSiMaxConfidence" runat="server" Text='<%# Eval("MaxConfidence") %>' /></ItemTemplate></asp:TemplateField>
+  </Columns>
+</asp:GridView>
 <tr:SimpleButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />

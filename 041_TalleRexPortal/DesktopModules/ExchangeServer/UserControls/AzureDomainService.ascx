@@ -40,3 +40,5 @@
 <div id="divDomainServicePending" runat="server"></div>
 <div id="divDomainServiceRemovePending" runat="server"></div>
 <tr:SimpleButton ID="btCancelDomainServiceRemovePending" OnClick="btCancelDomainServiceRemovePending_OnClick" runat="server" />
+<tr:SimpleButton ID="btRemoveDomainService" OnClick="btRemoveDomainService_OnClick" runat="server" />
+<tr:SimpleButton ID="btCancelDomainServicePending" OnClick="btCancelDomainServicePending_OnClick" runat="server" />

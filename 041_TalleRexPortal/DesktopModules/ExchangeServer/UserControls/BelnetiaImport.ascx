@@ -4,6 +4,11 @@
 <tr:SimpleButton ID="btnImport" runat="server" />
 <asp:HiddenField ID="hdUpdateError" runat="server" />
 <asp:Localize ID="headerImport" runat="server" />
-<asp:GridView ID="gvImport" runat="server" />
+<asp:GridView ID="gvImport" runat="server" DataKeyNames="SiteId" AutoGenerateColumns="false">
+  <Columns>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:BoundField DataField="SiteName" HeaderText="Site Name" />
+  </Columns>
+</asp:GridView>
 <tr:SimpleButton ID="btnModalImport" runat="server" OnClick="btnModalImport_Click" />
 <tr:SimpleButton ID="btnModalCancel" runat="server" />

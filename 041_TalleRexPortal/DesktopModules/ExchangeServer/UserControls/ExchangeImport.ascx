@@ -14,6 +14,12 @@
 <div id="ServiceLevelRow" runat="server"></div>
 <asp:Localize ID="locServiceLevel" runat="server" Text="Service Level" />
 <tr:ServiceLevelSelector ID="serviceLevelSelector" runat="server" />
-<asp:GridView ID="gvImport" runat="server" />
+<asp:GridView ID="gvImport" runat="server" DataKeyNames="AccountName" AutoGenerateColumns="false">
+  <Columns>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:BoundField DataField="DisplayName" HeaderText="Display Name" />
+    <asp:BoundField DataField="PrimaryEmailAddress" HeaderText="E-mail Address" />
+  </Columns>
+</asp:GridView>
 <tr:SimpleButton ID="btnModalImport" runat="server" OnClick="btnModalImport_Click" />
 <tr:SimpleButton ID="btnModalCancel" runat="server" />

@@ -5,6 +5,12 @@
 <asp:Button ID="btnImportUsersFake" runat="server" />
 <asp:Panel ID="UsersImportPanel" runat="server" />
 <asp:Localize ID="headerImportUsers" runat="server" />
-<asp:GridView ID="gvImport" runat="server" />
+<asp:GridView ID="gvImport" runat="server" DataKeyNames="Id" AutoGenerateColumns="false">
+  <Columns>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:BoundField DataField="DisplayName" HeaderText="Display Name" />
+    <asp:BoundField DataField="UserPrincipalName" HeaderText="User Principal Name" />
+  </Columns>
+</asp:GridView>
 <asp:Button ID="btnModalImport" runat="server" OnClick="btnModalImport_Click" />
 <asp:Button ID="btnModalCancel" OnClick="btnModalCancel_OnClick" runat="server" />

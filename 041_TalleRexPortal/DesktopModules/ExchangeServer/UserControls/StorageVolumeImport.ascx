@@ -6,6 +6,13 @@
 <asp:Localize ID="headerImportVolumes" runat="server" />
 <asp:Localize ID="locService" runat="server" Text="Service" />
 <tr:BootstrapDropDownList ID="ddlStorageService" OnSelectedIndexChanged="ddlStorageService_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
-<asp:GridView ID="gvVolumes" runat="server" />
+<asp:GridView ID="gvVolumes" runat="server" DataKeyNames="FriendlyName" AutoGenerateColumns="false">
+  <Columns>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:BoundField DataField="FriendlyName" HeaderText="Name" />
+    <asp:BoundField DataField="Path" HeaderText="Path" />
+    <asp:BoundField DataField="Size" HeaderText="Size" />
+  </Columns>
+</asp:GridView>
 <tr:SimpleButton ID="btnModalImport" runat="server" OnClick="btnModalImport_Click" />
 <tr:SimpleButton ID="btnModalCancel" runat="server" />

@@ -11,5 +11,11 @@
 <asp:RequiredFieldValidator ID="valPropertyValue" runat="server" ControlToValidate="txtPropertyValue" />
 <tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
 <asp:Panel ID="panelProperties" runat="server" />
-<asp:GridView ID="gvProperties" runat="server" />
+<asp:GridView ID="gvProperties" runat="server" DataKeyNames="Id" AutoGenerateColumns="false">
+  <Columns>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="Name"><ItemTemplate><asp:Literal ID="litName" runat="server" Text='<%# Eval("Name") %>' /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="Value"><ItemTemplate><asp:Literal ID="litValue" runat="server" Text='<%# Eval("Value") %>' /></ItemTemplate></asp:TemplateField>
+  </Columns>
+</asp:GridView>
 <tr:SimpleButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />

@@ -6,11 +6,16 @@ using System.Web.UI.WebControls;
 namespace TalleRex.Portal
 {
     /// <summary>
-    /// The "please wait" support of a module that runs long server calls: its markup holds the progress popup
+    /// The "please wait" support of a module that runs long server calls: it holds the progress popup
     /// (ModalPopupProperties) that the page shows while a postback runs.
     /// </summary>
     public class EnableAsyncTasksSupport : UserControl
     {
+        protected override void CreateChildControls()
+        {
+            base.CreateChildControls();
+            Controls.Add(new AjaxControlToolkit.ModalPopupExtender { ID = "ModalPopupProperties" });
+        }
     }
 
     /// <summary>

@@ -11,6 +11,11 @@
 <asp:Panel ID="ExistingAddresses" runat="server" />
 <tr:SimpleButton ID="btnSetAsPrimary" runat="server" OnClick="btnSetAsPrimary_Click" />
 <tr:SimpleButton ID="btnDeleteAddresses" runat="server" OnClick="btnDeleteAddresses_Click" />
-<asp:GridView ID="gvEmails" runat="server" />
+<asp:GridView ID="gvEmails" runat="server" AutoGenerateColumns="false">
+  <Columns>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="E-mail Address"><ItemTemplate><asp:Literal ID="litEmailAddress" runat="server" Text='<%# Eval("EmailAddress") %>' /><asp:HiddenField ID="hdnIsPrimary" runat="server" Value='<%# Eval("IsPrimary") %>' /></ItemTemplate></asp:TemplateField>
+  </Columns>
+</asp:GridView>
 <asp:Localize ID="locTotal" runat="server" Text="Total" />
 <asp:Label ID="lblTotal" runat="server" Text="Total" />

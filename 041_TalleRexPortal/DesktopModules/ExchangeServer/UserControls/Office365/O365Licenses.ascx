@@ -25,11 +25,11 @@
 <tr:SimpleButton ID="btnAddLicense" OnClick="btnAddLicense_OnClick" runat="server" />
 <div id="divAddons" runat="server"></div>
 <asp:Label ID="lblAddons" runat="server" Text="Addons" />
-<asp:DataList ID="dlAddons" runat="server" />
+<asp:DataList ID="dlAddons" runat="server"><ItemTemplate><asp:CheckBox ID="chkAddon" runat="server" Text='<%# Eval("DisplayName") %>' /><asp:HiddenField ID="hdnOfferId" runat="server" Value='<%# Eval("OfferId") %>' /></ItemTemplate></asp:DataList>
 <tr:SimpleButton ID="btnAddLicenseWithAddons" runat="server" />
 <tr:CollapsiblePanel ID="colLicensesPanel" runat="server" />
 <asp:Panel ID="LicensesPanel" runat="server" />
-<asp:Repeater ID="repLicenses" OnItemCommand="repLicenses_OnItemCommand" OnItemDataBound="repLicenses_OnItemDataBound" runat="server"><ItemTemplate><asp:DataList ID="dlServicePlans" OnItemDataBound="dlServicePlans_OnItemDataBound" runat="server" /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="repLicenses" OnItemCommand="repLicenses_OnItemCommand" OnItemDataBound="repLicenses_OnItemDataBound" runat="server"><ItemTemplate><asp:HiddenField ID="hidOfferId" runat="server" Value='<%# Eval("OfferId") %>' /><asp:HiddenField ID="hdnSkuId" runat="server" Value='<%# Eval("SkuId") %>' /><asp:HiddenField ID="hdnIsAddon" runat="server" Value='<%# Eval("IsAddon") %>' /><asp:Literal ID="litName" runat="server" Text='<%# Eval("Name") %>' /><asp:LinkButton ID="lnkChange" runat="server" CommandName="Change" CommandArgument='<%# Eval("Id") + ":" + Eval("OfferId") %>' Text="Change" /><asp:LinkButton ID="lnkDelete" runat="server" CommandName="Delete" CommandArgument='<%# Eval("Id") %>' Text="Delete" /><asp:DataList ID="dlServicePlans" OnItemDataBound="dlServicePlans_OnItemDataBound" runat="server"><ItemTemplate><asp:HiddenField ID="hdnServicePlanId" runat="server" /><asp:HiddenField ID="hdnServicePlanName" runat="server" /><asp:CheckBox ID="chkServicePlan" runat="server" Text='<%# Eval("ServicePlanName") %>' /><asp:Label ID="lblExchangeOnpremiseText" runat="server" Text="Exchange on-premises" Visible="false" /><div id="OneDrivaUsagePanel" runat="server" visible="false"><tr:Gauge ID="OneDriveGauge" runat="server" /><asp:Label ID="OneDriveUsageText" runat="server" /></div></ItemTemplate></asp:DataList></ItemTemplate></asp:Repeater>
 <asp:Panel ID="SelectLicensePanelControl" runat="server" />
 <asp:Localize ID="headerMessage" runat="server" />
 <asp:Label ID="lblNewLicense" runat="server" Text="New License" />

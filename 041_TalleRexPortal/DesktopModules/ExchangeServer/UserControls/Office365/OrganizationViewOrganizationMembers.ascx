@@ -7,6 +7,11 @@
 <div id="locationPanel" runat="server"></div>
 <asp:Localize ID="locLocation" runat="server" Text="Location" />
 <uc:LocationSelector ID="locationSelector" runat="server" />
-<asp:GridView ID="gvO365GroupsImport" runat="server" />
+<asp:GridView ID="gvO365GroupsImport" runat="server" DataKeyNames="AccountName" AutoGenerateColumns="false">
+  <Columns>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="Display Name"><ItemTemplate><asp:Literal ID="litDisplayName" runat="server" Text='<%# Eval("DisplayName") %>' /></ItemTemplate></asp:TemplateField>
+  </Columns>
+</asp:GridView>
 <tr:SimpleButton ID="btnModalImportGroups" runat="server" OnClick="btnModalImportGroups_Click" />
 <tr:SimpleButton ID="btnModalCancel" runat="server" />
