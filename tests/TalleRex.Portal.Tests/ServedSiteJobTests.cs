@@ -56,5 +56,22 @@ namespace TalleRex.Portal.Tests
             Assert.StartsWith("~/Default.aspx?pid=HostingAddons&mid=", addon);
             Assert.Equal("userspaces", PortalConfiguration.Site.Pages["Home"].ContentPanes["ContentPane"].Modules[0].ModuleDefinitionID);
         }
+
+        [Fact]
+        public void MailboxUserAndSpaceLinksOpenTheControlsThatServeThem()
+        {
+            var appData = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal/App_Data"));
+            PortalConfiguration.Load(Path.Combine(appData, "SiteSettings.config"), Path.Combine(appData, "ModulesDefinitions.config"), Path.Combine(appData, "Pages.config"));
+            var exchange = PortalConfiguration.ModuleDefinitions["ExchangeServer"].Controls;
+
+            // MailboxTabs' General and UserTabs' General pages; the spaces list links to the space's home page.
+            Assert.Equal("ExchangeServer/ExchangeMailboxOutOfOffice.ascx", exchange["mailbox_settings"].Src);
+            Assert.Equal("ExchangeServer/OrganizationUserArchives.ascx", exchange["edit_user"].Src);
+            var spaceHome = PortalUtils.GetSpaceHomePageUrl(7);
+            Assert.Equal("~/Default.aspx?pid=SpaceHome&SpaceID=7", spaceHome);
+            var module = PortalConfiguration.Site.Pages["SpaceHome"].ContentPanes["ContentPane"].Modules[0];
+            Assert.NotNull(PortalConfiguration.ModuleDefinitions[module.ModuleDefinitionID].DefaultControl);
+            Assert.NotNull(PortalConfiguration.ModuleDefinitions["Users"].DefaultControl);
+        }
     }
 }

@@ -70,7 +70,7 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
                     HostModule.EditUrl("AccountID", PanelRequest.AccountID.ToString(), key.Key,
                         "SpaceID=" + PanelSecurity.PackageId, "ItemID=" + PanelRequest.ItemID));
                 writer.Write(string.Equals(tab.Id, SelectedTab, StringComparison.OrdinalIgnoreCase) ? "<li class=\"active\">" : "<li>");
-                writer.Write("<a href=\"" + ResolveUrl(tab.Url) + "\">");
+                writer.Write("<a href=\"" + Page.ResolveUrl(tab.Url) + "\">");
                 writer.WriteEncodedText(tab.Name ?? tab.Id);
                 writer.Write("</a></li>");
             }

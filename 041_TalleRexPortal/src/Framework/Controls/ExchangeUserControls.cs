@@ -98,7 +98,7 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
             foreach (var tab in tabs)
             {
                 writer.Write(string.Equals(tab.Id, SelectedTab, StringComparison.OrdinalIgnoreCase) ? "<li class=\"active\">" : "<li>");
-                writer.Write("<a href=\"" + ResolveUrl(tab.Url) + "\">");
+                writer.Write("<a href=\"" + Page.ResolveUrl(tab.Url) + "\">");
                 writer.WriteEncodedText(tab.Name ?? tab.Id);
                 writer.Write("</a></li>");
             }
