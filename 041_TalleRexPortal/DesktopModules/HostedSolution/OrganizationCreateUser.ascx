@@ -24,15 +24,15 @@
 <asp:TextBox ID="txtLastName" runat="server" />
 <asp:Localize ID="locDisplayName" runat="server" Text="Display Name" />
 <asp:TextBox ID="txtDisplayName" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtFirstName" />
+<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" />
 <asp:Localize ID="locSubscriberNumber" runat="server" Text="Subscriber Number" />
 <asp:TextBox ID="txtSubscriberNumber" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireSubscriberNumber" runat="server" ControlToValidate="txtFirstName" />
+<asp:RequiredFieldValidator ID="valRequireSubscriberNumber" runat="server" ControlToValidate="txtSubscriberNumber" />
 <asp:Localize ID="locAccount" runat="server" Text="Account" />
 <tr:EmailAddress ID="email" runat="server" />
 <asp:Localize ID="locAlternateEmail" runat="server" Text="Alternate Email" />
 <asp:TextBox ID="txtAlternateEmail" runat="server" />
-<asp:RegularExpressionValidator ID="valRequireCorrectEmail" runat="server" ControlToValidate="txtFirstName" ValidationExpression=".*" />
+<asp:RegularExpressionValidator ID="valRequireCorrectEmail" runat="server" ControlToValidate="txtAlternateEmail" ValidationExpression=".*" />
 <tr:SendToControl ID="sendToControl" runat="server" />
 <div id="PasswordBlock" runat="server"></div>
 <tr:PasswordControlBlock ID="password" runat="server" />
@@ -92,7 +92,7 @@
 <asp:Label ID="locCreateFolderSize" runat="server" Text="Create Folder Size" />
 <asp:TextBox ID="txtCreateFolderSize" runat="server" />
 <asp:RequiredFieldValidator ID="valRequireCreateFolderSize" runat="server" ControlToValidate="txtFirstName" />
-<asp:RangeValidator ID="valRangeCreateFolderSize" runat="server" ControlToValidate="txtFirstName" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RangeValidator ID="valRangeCreateFolderSize" runat="server" ControlToValidate="txtCreateFolderSize" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
 <asp:Label ID="locCreateDriveLetter" runat="server" Text="Create Drive Letter" />
 <tr:DriveLetterSelector ID="createDriveLetter" runat="server" />
 <asp:Label ID="locCreateQuotaType" runat="server" Text="Create Quota Type" />

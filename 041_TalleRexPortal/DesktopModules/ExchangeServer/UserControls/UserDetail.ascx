@@ -15,14 +15,14 @@
 <tr:SimpleCheckBox ID="chkCreateInRemoteAd" OnCheckedChanged="chkCreateInRemoteAd_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <div id="rowRemoteAdDevice" runat="server"></div>
 <asp:Label ID="lblRemoteAdDevice" runat="server" Text="Remote Ad Device" />
-<tr:BootstrapDropDownList ID="ddlRemoteAdDevices" runat="server" />
+<tr:BootstrapDropDownList ID="ddlRemoteAdDevices" runat="server" DataTextField="Name" DataValueField="ID" />
 <div id="rowRemoteAdAccount" runat="server"></div>
 <asp:Label ID="locRemoteAd" runat="server" Text="Remote Ad" />
 <uc:RemoteAdUserSelectorField ID="RemoteAdSelector" OnApply="RemoteAdSelector_OnApply" runat="server" />
 <cp:CollapsiblePanel ID="colDefaultDeviceProfile" runat="server" />
 <asp:Panel ID="pnlDefaultDeviceProfile" runat="server" />
 <asp:Label ID="lblDefaultDeviceProfile" runat="server" Text="Default Device Profile" />
-<tr:BootstrapDropDownList ID="ddlDefaultDeviceProfile" runat="server" />
+<tr:BootstrapDropDownList ID="ddlDefaultDeviceProfile" runat="server" DataTextField="Name" DataValueField="Id" />
 <cp:CollapsiblePanel ID="secLocation" runat="server" />
 <asp:Panel ID="LocationPanel" runat="server" />
 <asp:Label ID="locLocation" runat="server" Text="Location" />

@@ -212,6 +212,9 @@ namespace TalleRex.Portal.ExchangeServer.UserControls.Locations
         private readonly TextBox _secondaryPhone = new TextBox { ID = "txtSecondaryPhone", CssClass = "form-control" };
         private readonly TextBox _fax = new TextBox { ID = "txtFax", CssClass = "form-control" };
         private StateSelector _state;
+        private Country[] _countries;
+
+        private Country[] Countries => _countries ?? (_countries = ES.Services.RegionalDataNoSecure.GetAllCountries() ?? new Country[0]);
 
         protected override void CreateChildControls()
         {
@@ -224,7 +227,7 @@ namespace TalleRex.Portal.ExchangeServer.UserControls.Locations
             if (!Page.IsPostBack)
             {
                 _country.Items.Add(new ListItem("", ""));
-                foreach (var country in ES.Services.RegionalDataNoSecure.GetAllCountries() ?? new Country[0])
+                foreach (var country in Countries)
                     _country.Items.Add(new ListItem(country.Name, country.Code));
                 CountrySelectedIndexChanged();
             }
@@ -236,6 +239,8 @@ namespace TalleRex.Portal.ExchangeServer.UserControls.Locations
             _state.CountryCode = _country.SelectedValue;
             _state.RefreshItems();
             _state.RefreshVisibleElements();
+            // As the payment profile's address: a state is required only where the country demands one and it is typed.
+            _state.Required = !_state.IsDropDownListIsActive && Countries.Any(c => c.Code == _country.SelectedValue && c.IsStateRequired);
         }
 
         private TextBox Box(TextBox box) { EnsureChildControls(); return box; }
