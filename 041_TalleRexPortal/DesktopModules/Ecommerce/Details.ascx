@@ -16,6 +16,6 @@
 <tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
 <div id="div1" runat="server"></div>
 <asp:Label ID="lblTerm" runat="server" Text="Term" />
-<tr:BootstrapDropDownList ID="ddlTerm" OnSelectedIndexChanged="ddlTerm_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
+<tr:BootstrapDropDownList ID="ddlTerm" OnSelectedIndexChanged="ddlTerm_OnSelectedIndexChanged" AutoPostBack="true" runat="server" DataTextField="Name" DataValueField="Id" />
 <div id="divAddons" runat="server"></div>
 <asp:Repeater ID="repeater1" OnItemDataBound="repeater1_OnItemDataBound" runat="server"><ItemTemplate><%# Eval("Category") %><asp:Repeater ID="repeater2" OnItemDataBound="repeater2_OnItemDataBound" runat="server"><ItemTemplate><asp:Repeater ID="repeater3" OnItemCommand="repeater3_OnItemCommand" runat="server"><ItemTemplate><%# Eval("Name") %><%# Eval("Info") %><asp:LinkButton ID="lnkPurchase" runat="server" CommandName="Purchase" CommandArgument='<%# Eval("PlanId") %>' Text="Add" /></ItemTemplate></asp:Repeater></ItemTemplate></asp:Repeater></ItemTemplate></asp:Repeater>

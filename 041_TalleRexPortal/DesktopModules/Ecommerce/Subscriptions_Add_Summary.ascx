@@ -19,7 +19,7 @@
 <asp:Panel ID="pnlGeneral" runat="server" />
 <div id="rowPaymentProfile" runat="server"></div>
 <asp:Label ID="lblPaymentProfile" runat="server" Text="Payment Profile" />
-<asp:DropDownList ID="ddlPaymentProfile" runat="server" />
+<asp:DropDownList ID="ddlPaymentProfile" runat="server" DataTextField="Title" DataValueField="Value" />
 <a id="lnkPaymentProfileEdit" runat="server"></a>
 <a id="lnkPaymentProfileCreate" runat="server"></a>
 <asp:LinkButton ID="lnkPaymentProfileRefresh" OnClick="lnkPaymentProfileRefresh_OnClick" runat="server" />

@@ -1,6 +1,6 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Ecommerce.Subscriptions_Buy" %>
 <%@ Register TagPrefix="uc" TagName="ShoppingCartIcon" Src="~/DesktopModules/Ecommerce/UserControls/ShoppingCartIcon.ascx" %>
-<asp:DropDownList ID="ddlUserSpaces" OnSelectedIndexChanged="ddlUserSpaces_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
+<asp:DropDownList ID="ddlUserSpaces" OnSelectedIndexChanged="ddlUserSpaces_OnSelectedIndexChanged" AutoPostBack="true" runat="server" DataTextField="PackageName" DataValueField="PackageId" />
 <uc:ShoppingCartIcon ID="ShoppingCartIcon" runat="server" />
 <div id="divHostingPlans" runat="server"></div>
 <asp:Repeater ID="rep1HostingPlan" OnItemDataBound="rep1HostingPlan_OnItemDataBound" runat="server"><ItemTemplate><asp:Repeater ID="rep2HostingPlan" OnItemDataBound="rep2HostingPlan_OnItemDataBound" runat="server"><ItemTemplate><asp:Repeater ID="rep3HostingPlan" OnItemCommand="rep3HostingPlan_OnItemCommand" runat="server"><ItemTemplate><%# Eval("Name") %><%# Eval("Price") %><asp:LinkButton ID="lnkPurchase" runat="server" CommandName="Purchase" CommandArgument='<%# Eval("PlanId") %>' Enabled='<%# Eval("Enabled") %>' Text="Purchase" /></ItemTemplate></asp:Repeater></ItemTemplate></asp:Repeater></ItemTemplate></asp:Repeater>

@@ -10,7 +10,7 @@
 <asp:UpdatePanel ID="updPanelPaymentTypes" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <div id="rowPaymentProfile" runat="server"></div>
 <asp:Label ID="lblPaymentType" runat="server" Text="Payment Type" />
-<asp:DropDownList ID="ddlPaymentProfile" runat="server" OnSelectedIndexChanged="ddlPaymentProfile_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlPaymentProfile" runat="server" OnSelectedIndexChanged="ddlPaymentProfile_SelectedIndexChanged" AutoPostBack="true" DataTextField="Text" DataValueField="Value" />
 <div id="rowCheckNumber" runat="server"></div>
 <asp:Label ID="lblCheckNumber" runat="server" Text="Check Number" />
 <asp:TextBox ID="txtCheckNumber" runat="server" />

@@ -11,7 +11,7 @@
 <asp:Label ID="lblAddRule" runat="server" Text="Add Rule" />
 <div id="pnlAdd" runat="server"></div>
 <asp:Localize ID="locAccount" runat="server" Text="Account" />
-<tr:BootstrapDropDownList ID="ddlRules" runat="server" />
+<tr:BootstrapDropDownList ID="ddlRules" runat="server" DataTextField="MailboxRuleName" DataValueField="MailboxRuleID" />
 <tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
 <tr:SimpleButton ID="btnCreate" runat="server" OnClick="btnCreate_Click" />
 <tr:CollapsiblePanel ID="secExistinRules" runat="server" />

@@ -2,7 +2,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <asp:UpdatePanel ID="PropertiesUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:Label ID="lblProperties" runat="server" Text="Properties" />
-<tr:BootstrapDropDownList ID="ddlProperties" runat="server" />
+<tr:BootstrapDropDownList ID="ddlProperties" runat="server" DataTextField="Name" DataValueField="Value" />
 <table><tr id="customPropertyRow" runat="server"><td></td></tr></table>
 <asp:Label ID="lblCustomProperty" runat="server" Text="Custom Property" />
 <asp:TextBox ID="txtCustomProperty" runat="server" />

@@ -2,7 +2,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <asp:UpdatePanel ID="SIParameterUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:Label ID="lblDataClassification" runat="server" Text="Data Classification" />
-<tr:BootstrapDropDownList ID="ddlDataClassification" runat="server" />
+<tr:BootstrapDropDownList ID="ddlDataClassification" runat="server" DataTextField="Name" DataValueField="Identity" />
 <asp:Label ID="lblMinCount" runat="server" Text="Min Count" />
 <asp:TextBox ID="txtMinCount" runat="server" />
 <asp:RangeValidator ID="valMinCount" runat="server" ControlToValidate="txtMinCount" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />

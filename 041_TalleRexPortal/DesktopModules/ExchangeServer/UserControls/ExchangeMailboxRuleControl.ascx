@@ -40,7 +40,7 @@
 <asp:Label ID="lblMarkAsRead" runat="server" Text="Mark As Read" />
 <asp:CheckBox ID="chkMarkAsRead" runat="server" />
 <asp:Label ID="lblMarkImportance" runat="server" Text="Mark Importance" />
-<tr:BootstrapDropDownList ID="ddlMarkImportance" runat="server" />
+<tr:BootstrapDropDownList ID="ddlMarkImportance" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Low" /><asp:ListItem Value="Normal" /><asp:ListItem Value="High" /></tr:BootstrapDropDownList>
 <asp:Label ID="lblMoveToFolder" runat="server" Text="Move To Folder" />
 <asp:TextBox ID="tbMoveToFolder" runat="server" />
 <asp:Label ID="lblPinMessage" runat="server" Text="Pin Message" />
@@ -55,7 +55,7 @@
 <asp:Label ID="lblbBodyContainsWords" runat="server" Text="b Body Contains Words" />
 <asp:TextBox ID="tbBodyContainsWords" runat="server" />
 <asp:Label ID="lblFlaggedForAction" runat="server" Text="Flagged For Action" />
-<tr:BootstrapDropDownList ID="ddlFlaggedForAction" runat="server" />
+<tr:BootstrapDropDownList ID="ddlFlaggedForAction" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Any" /><asp:ListItem Value="Call" /><asp:ListItem Value="DoNotForward" /><asp:ListItem Value="FollowUp" /><asp:ListItem Value="ForYourInformation" /><asp:ListItem Value="Forward" /><asp:ListItem Value="NoResponseNecessary" /><asp:ListItem Value="Read" /><asp:ListItem Value="Reply" /><asp:ListItem Value="ReplyToAll" /><asp:ListItem Value="Review" /></tr:BootstrapDropDownList>
 <asp:Label ID="lblFrom" runat="server" Text="From" />
 <asp:TextBox ID="tbFrom" runat="server" />
 <asp:RegularExpressionValidator ID="valRegexFrom" runat="server" ControlToValidate="txtMailboxRule" ValidationExpression=".*" />
@@ -65,11 +65,11 @@
 <asp:CheckBox ID="chkHasAttachment" runat="server" />
 <asp:Label ID="lblHasClassification" runat="server" Text="Has Classification" />
 <asp:TextBox ID="tbHasClassification" runat="server" />
-<tr:BootstrapDropDownList ID="ddlHasClassification" runat="server" />
+<tr:BootstrapDropDownList ID="ddlHasClassification" runat="server" DataTextField="DisplayName" DataValueField="Identity" />
 <asp:Label ID="lblHeaderContainsWords" runat="server" Text="Header Contains Words" />
 <asp:TextBox ID="tbHeaderContainsWords" runat="server" />
 <asp:Label ID="lblMessageTypeMatches" runat="server" Text="Message Type Matches" />
-<tr:BootstrapDropDownList ID="ddlMessageTypeMatches" runat="server" />
+<tr:BootstrapDropDownList ID="ddlMessageTypeMatches" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="AutomaticReply" /><asp:ListItem Value="AutomaticForward" /><asp:ListItem Value="Encrypted" /><asp:ListItem Value="Calendaring" /><asp:ListItem Value="CalendaringResponse" /><asp:ListItem Value="PermissionControlled" /><asp:ListItem Value="Voicemail" /><asp:ListItem Value="Signed" /><asp:ListItem Value="ApprovalRequest" /><asp:ListItem Value="ReadReceipt" /><asp:ListItem Value="NonDeliveryReport" /></tr:BootstrapDropDownList>
 <asp:Label ID="lblMyNameInCcBox" runat="server" Text="My Name In Cc Box" />
 <asp:CheckBox ID="chkMyNameInCcBox" runat="server" />
 <asp:Label ID="lblMyNameInToBox" runat="server" Text="My Name In To Box" />
@@ -94,7 +94,7 @@
 <asp:Label ID="lblSubjectOrBodyContainsWords" runat="server" Text="Subject Or Body Contains Words" />
 <asp:TextBox ID="tbSubjectOrBodyContainsWords" runat="server" />
 <asp:Label ID="lblWithImportance" runat="server" Text="With Importance" />
-<tr:BootstrapDropDownList ID="ddlWithImportance" runat="server" />
+<tr:BootstrapDropDownList ID="ddlWithImportance" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Low" /><asp:ListItem Value="Normal" /><asp:ListItem Value="High" /></tr:BootstrapDropDownList>
 <asp:Label ID="lblWithinSizeRangeMaximum" runat="server" Text="Within Size Range Maximum" />
 <asp:TextBox ID="tbWithinSizeRangeMaximum" runat="server" />
 <asp:RegularExpressionValidator ID="valRegexWithinSizeRangeMaximum" runat="server" ControlToValidate="txtMailboxRule" ValidationExpression=".*" />
@@ -102,13 +102,13 @@
 <asp:TextBox ID="tbWithinSizeRangeMinimum" runat="server" />
 <asp:RegularExpressionValidator ID="valRegexWithinSizeRangeMinimum" runat="server" ControlToValidate="txtMailboxRule" ValidationExpression=".*" />
 <asp:Label ID="lblWithSensitivity" runat="server" Text="With Sensitivity" />
-<tr:BootstrapDropDownList ID="ddlWithSensitivity" runat="server" />
+<tr:BootstrapDropDownList ID="ddlWithSensitivity" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Normal" /><asp:ListItem Value="Personal" /><asp:ListItem Value="Private" /><asp:ListItem Value="CompanyConfidential" /></tr:BootstrapDropDownList>
 <cp:CollapsiblePanel ID="secExceptConditions" runat="server" />
 <asp:Panel ID="pnlExceptConditions" runat="server" />
 <asp:Label ID="lblExceptIfbBodyContainsWords" runat="server" Text="Except Ifb Body Contains Words" />
 <asp:TextBox ID="tbExceptIfBodyContainsWords" runat="server" />
 <asp:Label ID="lblExceptIfFlaggedForAction" runat="server" Text="Except If Flagged For Action" />
-<tr:BootstrapDropDownList ID="ddlExceptIfFlaggedForAction" runat="server" />
+<tr:BootstrapDropDownList ID="ddlExceptIfFlaggedForAction" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Any" /><asp:ListItem Value="Call" /><asp:ListItem Value="DoNotForward" /><asp:ListItem Value="FollowUp" /><asp:ListItem Value="ForYourInformation" /><asp:ListItem Value="Forward" /><asp:ListItem Value="NoResponseNecessary" /><asp:ListItem Value="Read" /><asp:ListItem Value="Reply" /><asp:ListItem Value="ReplyToAll" /><asp:ListItem Value="Review" /></tr:BootstrapDropDownList>
 <asp:Label ID="lblExceptIfFrom" runat="server" Text="Except If From" />
 <asp:TextBox ID="tbExceptIfFrom" runat="server" />
 <asp:RegularExpressionValidator ID="valRegexExceptIfFrom" runat="server" ControlToValidate="txtMailboxRule" ValidationExpression=".*" />
@@ -118,11 +118,11 @@
 <asp:CheckBox ID="chkExceptIfHasAttachment" runat="server" />
 <asp:Label ID="lblExceptIfHasClassification" runat="server" Text="Except If Has Classification" />
 <asp:TextBox ID="tbExceptIfHasClassification" runat="server" />
-<tr:BootstrapDropDownList ID="ddlExceptIfHasClassification" runat="server" />
+<tr:BootstrapDropDownList ID="ddlExceptIfHasClassification" runat="server" DataTextField="DisplayName" DataValueField="Identity" />
 <asp:Label ID="lblExceptIfHeaderContainsWords" runat="server" Text="Except If Header Contains Words" />
 <asp:TextBox ID="tbExceptIfHeaderContainsWords" runat="server" />
 <asp:Label ID="lblExceptIfMessageTypeMatches" runat="server" Text="Except If Message Type Matches" />
-<tr:BootstrapDropDownList ID="ddlExceptIfMessageTypeMatches" runat="server" />
+<tr:BootstrapDropDownList ID="ddlExceptIfMessageTypeMatches" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="AutomaticReply" /><asp:ListItem Value="AutomaticForward" /><asp:ListItem Value="Encrypted" /><asp:ListItem Value="Calendaring" /><asp:ListItem Value="CalendaringResponse" /><asp:ListItem Value="PermissionControlled" /><asp:ListItem Value="Voicemail" /><asp:ListItem Value="Signed" /><asp:ListItem Value="ApprovalRequest" /><asp:ListItem Value="ReadReceipt" /><asp:ListItem Value="NonDeliveryReport" /></tr:BootstrapDropDownList>
 <asp:Label ID="lblExceptIfMyNameInCcBox" runat="server" Text="Except If My Name In Cc Box" />
 <asp:CheckBox ID="chkExceptIfMyNameInCcBox" runat="server" />
 <asp:Label ID="lblExceptIfMyNameInToBox" runat="server" Text="Except If My Name In To Box" />
@@ -147,7 +147,7 @@
 <asp:Label ID="lblExceptIfSubjectOrBodyContainsWords" runat="server" Text="Except If Subject Or Body Contains Words" />
 <asp:TextBox ID="tbExceptIfSubjectOrBodyContainsWords" runat="server" />
 <asp:Label ID="lblExceptIfWithImportance" runat="server" Text="Except If With Importance" />
-<tr:BootstrapDropDownList ID="ddlExceptIfWithImportance" runat="server" />
+<tr:BootstrapDropDownList ID="ddlExceptIfWithImportance" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Low" /><asp:ListItem Value="Normal" /><asp:ListItem Value="High" /></tr:BootstrapDropDownList>
 <asp:Label ID="lblExceptIfWithinSizeRangeMaximum" runat="server" Text="Except If Within Size Range Maximum" />
 <asp:TextBox ID="tbExceptIfWithinSizeRangeMaximum" runat="server" />
 <asp:RegularExpressionValidator ID="valRegexExceptIfWithinSizeRangeMaximum" runat="server" ControlToValidate="txtMailboxRule" ValidationExpression=".*" />
@@ -155,7 +155,7 @@
 <asp:TextBox ID="tbExceptIfWithinSizeRangeMinimum" runat="server" />
 <asp:RegularExpressionValidator ID="valRegexExceptIfWithinSizeRangeMinimum" runat="server" ControlToValidate="txtMailboxRule" ValidationExpression=".*" />
 <asp:Label ID="lblExceptIfWithSensitivity" runat="server" Text="Except If With Sensitivity" />
-<tr:BootstrapDropDownList ID="ddlExceptIfWithSensitivity" runat="server" />
+<tr:BootstrapDropDownList ID="ddlExceptIfWithSensitivity" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Normal" /><asp:ListItem Value="Personal" /><asp:ListItem Value="Private" /><asp:ListItem Value="CompanyConfidential" /></tr:BootstrapDropDownList>
 <tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="buttonPanel_CancelClick" OnSaveExitClick="btnSaveExit_Click" runat="server" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />
 <asp:HiddenField ID="hfIdentity" runat="server" />
