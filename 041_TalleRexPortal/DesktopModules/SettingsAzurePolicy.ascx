@@ -15,7 +15,7 @@
 <uc:OMSWorkspacePolicyEditor ID="OMSWorkspacePolicy" runat="server" />
 <tr:CollapsiblePanel ID="secAuthorizePolicy" runat="server" />
 <asp:Panel ID="AuthorizePolicyPanel" runat="server" />
-<uc:AuthorizePolicyEditor ID="AuthorizePolicyEditor1" runat="server" />
+<uc:AuthorizePolicyEditor ID="AuthorizePolicyEditor1" OnAuthorizeMessage="AuthorizePolicyEditor1_OnAuthorizeMessage" runat="server" />
 <tr:CollapsiblePanel ID="secAipPolicy" runat="server" />
 <asp:Panel ID="AipPolicyPanel" runat="server" />
 <uc:AipPolicyEditor ID="AipPolicyEditor1" runat="server" />

@@ -24,10 +24,10 @@
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:BootstrapDropDownList ID="UserStatus" OnLoad="UserStatus_OnLoad" runat="server" />
 </div>
-<uc:O365UsersImport ID="ImporO365Users1" runat="server" />
-<uc:ExchangeImport ID="ExchangeImport1" runat="server" />
+<uc:O365UsersImport ID="ImporO365Users1" OnImportFinished="ImporO365Users1_OnImportFinished" runat="server" />
+<uc:ExchangeImport ID="ExchangeImport1" OnImportFinished="ExchangeImport1_OnImportFinished" runat="server" />
 <uc:LocationSelector ID="OrganizationLocationId" OnLoad="OrganizationLocationId_OnLoad" runat="server" />
-<uc:UserActions ID="UsersAction" runat="server" CheckboxesName="SelectedUsersIds" ShowActiveUsersActions="true" />
+<uc:UserActions ID="UsersAction" OnActionFinished="UsersAction_OnActionFinished" runat="server" CheckboxesName="SelectedUsersIds" ShowActiveUsersActions="true" />
 <tr:SimpleButton ID="btnCancelPendingState" runat="server" OnClick="btnCancelPendingState_Click" />
 <asp:Localize ID="locQuota" runat="server" Text="Quota" />
 <tr:QuotaViewer ID="usersQuota" runat="server" />

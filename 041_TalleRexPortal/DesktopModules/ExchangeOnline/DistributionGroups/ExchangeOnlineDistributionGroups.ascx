@@ -10,5 +10,5 @@
 <asp:Localize ID="Localize1" runat="server" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:SimpleButton ID="btnCreateList" runat="server" OnClick="btnCreateList_Click" />
-<uc:DistributionListsImport ID="btnDistributionListsImport" runat="server" />
+<uc:DistributionListsImport ID="btnDistributionListsImport" OnImportFinished="btnDistributionListsImport_OnImportFinished" runat="server" />
 <asp:HiddenField ID="EditUrlValue" OnLoad="EditUrlValue_Load" runat="server" />
