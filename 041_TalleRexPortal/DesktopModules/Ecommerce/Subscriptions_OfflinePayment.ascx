@@ -10,7 +10,7 @@
 <asp:UpdatePanel ID="updPanelPaymentTypes" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <div id="rowPaymentProfile" runat="server"></div>
 <asp:Label ID="lblPaymentType" runat="server" Text="Payment Type" />
-<asp:DropDownList ID="ddlPaymentProfile" runat="server" OnSelectedIndexChanged="ddlPaymentProfile_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlPaymentProfile" runat="server" OnSelectedIndexChanged="ddlPaymentProfile_SelectedIndexChanged" AutoPostBack="true" DataTextField="Text" DataValueField="Value" />
 <div id="rowCheckNumber" runat="server"></div>
 <asp:Label ID="lblCheckNumber" runat="server" Text="Check Number" />
 <asp:TextBox ID="txtCheckNumber" runat="server" />
@@ -28,6 +28,13 @@
 <asp:Label ID="lblAttachment" runat="server" Text="Attachment" />
 <tr:FileUpload ID="fileAttachment" runat="server" />
 <asp:UpdatePanel ID="updPanelInvoices" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-<asp:GridView ID="gvInvoiceItems" runat="server" />
+<asp:GridView ID="gvInvoiceItems" runat="server" ShowFooter="true" AutoGenerateColumns="false">
+  <Columns>
+    <asp:BoundField DataField="Date" HeaderText="Date" />
+    <asp:BoundField DataField="Id" HeaderText="Invoice" />
+    <asp:BoundField DataField="UnpaidAmount" HeaderText="Unpaid" DataFormatString="{0:N2}" />
+    <asp:TemplateField HeaderText="Payment"><ItemTemplate><asp:TextBox ID="txtPayment" runat="server" /></ItemTemplate><FooterTemplate><asp:Label ID="txtPaymentDue" runat="server" /><asp:Label ID="txtAppliedPayment" runat="server" /><asp:Label ID="lblOverPayment" runat="server" Visible="false" /><asp:Label ID="txtOverPayment" runat="server" Visible="false" /></FooterTemplate></asp:TemplateField>
+  </Columns>
+</asp:GridView>
 <tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
 <tr:SimpleButton ID="btnSave" runat="server" OnClick="btnSave_Click" />

@@ -11,13 +11,18 @@
 <asp:Label ID="lblAddRule" runat="server" Text="Add Rule" />
 <div id="pnlAdd" runat="server"></div>
 <asp:Localize ID="locAccount" runat="server" Text="Account" />
-<tr:BootstrapDropDownList ID="ddlRules" runat="server" />
+<tr:BootstrapDropDownList ID="ddlRules" runat="server" DataTextField="MailboxRuleName" DataValueField="MailboxRuleID" />
 <tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
 <tr:SimpleButton ID="btnCreate" runat="server" OnClick="btnCreate_Click" />
 <tr:CollapsiblePanel ID="secExistinRules" runat="server" />
 <asp:Panel ID="ExistingRules" runat="server" />
 <asp:Panel ID="divGrid" runat="server" />
-<asp:GridView ID="gvRules" runat="server" OnRowCommand="gvRules_RowCommand" />
+<asp:GridView ID="gvRules" runat="server" DataKeyNames="Identity" OnRowCommand="gvRules_RowCommand" AutoGenerateColumns="false">
+  <Columns>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="Rule"><ItemTemplate><asp:LinkButton ID="lnkEditRule" runat="server" CommandName="EditRule" CommandArgument='<%# Eval("Identity") %>' Text='<%# Eval("MailboxRuleName") %>' /></ItemTemplate></asp:TemplateField>
+  </Columns>
+</asp:GridView>
 <asp:Localize ID="locTotal" runat="server" Text="Total" />
 <asp:Label ID="lblTotal" runat="server" Text="Total" />
 <tr:SimpleButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />

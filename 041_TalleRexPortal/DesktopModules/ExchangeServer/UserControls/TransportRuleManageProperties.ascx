@@ -2,7 +2,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <asp:UpdatePanel ID="PropertiesUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:Label ID="lblProperties" runat="server" Text="Properties" />
-<tr:BootstrapDropDownList ID="ddlProperties" runat="server" />
+<tr:BootstrapDropDownList ID="ddlProperties" runat="server" DataTextField="Name" DataValueField="Value" />
 <table><tr id="customPropertyRow" runat="server"><td></td></tr></table>
 <asp:Label ID="lblCustomProperty" runat="server" Text="Custom Property" />
 <asp:TextBox ID="txtCustomProperty" runat="server" />
@@ -11,5 +11,11 @@
 <asp:RequiredFieldValidator ID="valPropertyValue" runat="server" ControlToValidate="txtPropertyValue" />
 <tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
 <asp:Panel ID="panelProperties" runat="server" />
-<asp:GridView ID="gvProperties" runat="server" />
+<asp:GridView ID="gvProperties" runat="server" DataKeyNames="Id" AutoGenerateColumns="false">
+  <Columns>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="Name"><ItemTemplate><asp:Literal ID="litName" runat="server" Text='<%# Eval("Name") %>' /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="Value"><ItemTemplate><asp:Literal ID="litValue" runat="server" Text='<%# Eval("Value") %>' /></ItemTemplate></asp:TemplateField>
+  </Columns>
+</asp:GridView>
 <tr:SimpleButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />
