@@ -9,8 +9,8 @@
 <asp:RequiredFieldValidator ID="valReqName" runat="server" ControlToValidate="txtName" />
 <asp:Localize ID="locUrl" runat="server" Text="Url" />
 <asp:TextBox ID="txtUrl" runat="server" />
-<asp:RequiredFieldValidator ID="valReqdUrl" runat="server" ControlToValidate="txtName" />
-<asp:RegularExpressionValidator ID="valRegexUrl" runat="server" ControlToValidate="txtName" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="valReqdUrl" runat="server" ControlToValidate="txtUrl" />
+<asp:RegularExpressionValidator ID="valRegexUrl" runat="server" ControlToValidate="txtUrl" ValidationExpression=".*" />
 <tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
 <tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
 <asp:ValidationSummary ID="valSummary" runat="server" />

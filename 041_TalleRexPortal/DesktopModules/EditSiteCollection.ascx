@@ -6,7 +6,7 @@
 <asp:Image ID="Image1" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:SimpleMessageBox ID="localMessageBox" runat="server" />
-<div id="tblEditItem" runat="server"></div>
+<div id="tblEditItem" runat="server">
 <div id="rowUrl" runat="server"></div>
 <asp:Label ID="lblSiteCollectionUrl" runat="server" Text="Site Collection Url" />
 <asp:TextBox ID="txtHostName" runat="server" />
@@ -19,13 +19,14 @@
 <tr:BootstrapDropDownList ID="ddlLocaleID" runat="server" />
 <asp:Label ID="lblMaxStorage" runat="server" Text="Max Storage" />
 <asp:TextBox ID="maxStorage" runat="server" />
-<asp:RangeValidator ID="maxStorageValidator" runat="server" ControlToValidate="txtHostName" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RangeValidator ID="maxStorageValidator" runat="server" ControlToValidate="maxStorage" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
 <asp:Label ID="lblWarningStorage" runat="server" Text="Warning Storage" />
 <tr:QuotaEditor ID="warningStorage" runat="server" />
 <asp:Label ID="lblTitle" runat="server" Text="Title" />
 <asp:TextBox ID="txtTitle" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireTitle" runat="server" ControlToValidate="txtHostName" />
-<div id="tblViewItem" runat="server"></div>
+<asp:RequiredFieldValidator ID="valRequireTitle" runat="server" ControlToValidate="txtTitle" />
+</div>
+<div id="tblViewItem" runat="server">
 <asp:Label ID="lblSiteCollectionUrl2" runat="server" Text="Site Collection Url2" />
 <asp:HyperLink ID="lnkUrl" runat="server" />
 <asp:Label ID="lblSiteCollectionOwner2" runat="server" Text="Site Collection Owner2" />
@@ -34,11 +35,12 @@
 <asp:Literal ID="litLocaleID" runat="server" Text="Locale ID" />
 <asp:Label ID="lblMaxStorageView" runat="server" Text="Max Storage View" />
 <asp:TextBox ID="editMaxStorage" runat="server" />
-<asp:RangeValidator ID="editMaxStorageBValidator" runat="server" ControlToValidate="txtHostName" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RangeValidator ID="editMaxStorageBValidator" runat="server" ControlToValidate="editMaxStorage" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
 <asp:Label ID="lblWarningStorageView" runat="server" Text="Warning Storage View" />
 <tr:QuotaEditor ID="editWarningStorage" runat="server" />
 <asp:Label ID="lblTitle2" runat="server" Text="Title2" />
 <asp:Literal ID="litTitle" runat="server" Text="Title" />
+</div>
 <asp:ValidationSummary ID="valSum" runat="server" />
 <tr:SimpleButton ID="btnUpdate" runat="server" OnClick="btnUpdate_Click" />
 <tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />

@@ -13,12 +13,12 @@
 <asp:RequiredFieldValidator ID="valRequireOfferId" runat="server" ControlToValidate="txtOfferId" />
 <asp:Label ID="lblDisplayName" runat="server" Text="Display Name" />
 <asp:TextBox ID="txtDisplayName" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtOfferId" />
+<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" />
 <asp:Label ID="lblLicenseAgreementType" runat="server" Text="License Agreement Type" />
 <tr:BootstrapDropDownList ID="ddlLicenseAgreementType" runat="server" />
 <asp:Label ID="lblOfferUrl" runat="server" Text="Offer Url" />
 <asp:TextBox ID="txtOfferUrl" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredOfferUrl" runat="server" ControlToValidate="txtOfferId" />
+<asp:RequiredFieldValidator ID="valRequiredOfferUrl" runat="server" ControlToValidate="txtOfferUrl" />
 <asp:Label ID="lblIsAddon" runat="server" Text="Is Addon" />
 <tr:SimpleCheckBox ID="chkIsAddon" runat="server" />
 <asp:Label ID="lblUnitType" runat="server" Text="Unit Type" />

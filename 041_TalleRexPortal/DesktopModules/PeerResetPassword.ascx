@@ -4,17 +4,19 @@
 <asp:Localize ID="locSendTo" runat="server" Text="Send To" />
 <asp:RadioButton ID="rbtnEmail" runat="server" />
 <asp:RadioButton ID="rbtnMobile" runat="server" />
-<div id="EmailRow" runat="server"></div>
+<div id="EmailRow" runat="server">
 <asp:Localize ID="locEmailAddress" runat="server" Text="Email Address" />
 <asp:TextBox ID="txtEmailAddress" runat="server" />
 <asp:RequiredFieldValidator ID="valEmailAddress" runat="server" ControlToValidate="txtEmailAddress" />
 <asp:RegularExpressionValidator ID="regexEmailValid" runat="server" ControlToValidate="txtEmailAddress" ValidationExpression=".*" />
-<div id="MobileRow" runat="server"></div>
+</div>
+<div id="MobileRow" runat="server">
 <asp:Localize ID="locMobile" runat="server" Text="Mobile" />
 <asp:TextBox ID="txtMobile" runat="server" />
 <tr:SimpleCheckBox ID="chkSaveAsMobile" runat="server" />
 <asp:RequiredFieldValidator ID="valMobile" runat="server" ControlToValidate="txtMobile" />
-<asp:RegularExpressionValidator ID="regexMobileValid" runat="server" ControlToValidate="txtEmailAddress" ValidationExpression=".*" />
+<asp:RegularExpressionValidator ID="regexMobileValid" runat="server" ControlToValidate="txtMobile" ValidationExpression=".*" />
+</div>
 <asp:Localize ID="locReason" runat="server" Text="Reason" />
 <asp:TextBox ID="txtReason" runat="server" />
 <asp:RequiredFieldValidator ID="valReason" runat="server" ControlToValidate="txtReason" />

@@ -3,15 +3,16 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <asp:GridView ID="gvAzureOffers" runat="server" OnRowCommand="gvAzureOffers_RowCommand" />
 <tr:CollapsiblePanel ID="secOffer" runat="server" />
-<asp:Panel ID="OfferPanel" runat="server" />
+<asp:Panel ID="OfferPanel" runat="server">
 <asp:HiddenField ID="hdOfferIdBefore" runat="server" />
 <asp:Label ID="lblOfferId" runat="server" Text="Offer Id" />
 <asp:TextBox ID="txtOfferId" runat="server" />
 <asp:RequiredFieldValidator ID="valRequireOfferId" runat="server" ControlToValidate="txtOfferId" />
 <asp:Label ID="lblDisplayName" runat="server" Text="Display Name" />
 <asp:TextBox ID="txtDisplayName" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtOfferId" />
+<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" />
 <asp:Label ID="lblOfferUrl" runat="server" Text="Offer Url" />
 <asp:TextBox ID="txtOfferUrl" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredOfferUrl" runat="server" ControlToValidate="txtOfferId" />
+<asp:RequiredFieldValidator ID="valRequiredOfferUrl" runat="server" ControlToValidate="txtOfferUrl" />
 <tr:SimpleButton ID="btnUpdateOffer" runat="server" OnClick="btnUpdateOffer_Click" />
+</asp:Panel>

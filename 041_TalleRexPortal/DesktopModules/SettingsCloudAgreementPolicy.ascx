@@ -14,8 +14,8 @@
 <asp:RangeValidator ID="valRange" runat="server" ControlToValidate="txtLimitOfShow" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
 <asp:Label ID="lblLimitOfShowTime" runat="server" Text="Limit Of Show Time" />
 <asp:TextBox ID="txtLimitOfShowTime" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txtLimitOfShow" />
-<asp:RangeValidator ID="RangeValidator1" runat="server" ControlToValidate="txtLimitOfShow" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txtLimitOfShowTime" />
+<asp:RangeValidator ID="RangeValidator1" runat="server" ControlToValidate="txtLimitOfShowTime" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
 <asp:Label ID="lblLogotype" runat="server" Text="Logotype" />
 <asp:FileUpload ID="uploadAgreement" runat="server" />
 <tr:SimpleButton ID="uploadAgreementFake" runat="server" />

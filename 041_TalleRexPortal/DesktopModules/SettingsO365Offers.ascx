@@ -14,12 +14,12 @@
 <asp:RequiredFieldValidator ID="valRequireOfferId" runat="server" ControlToValidate="txtOfferId" />
 <asp:Label ID="lblDisplayName" runat="server" Text="Display Name" />
 <asp:TextBox ID="txtDisplayName" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtOfferId" />
+<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" />
 <asp:Label ID="lblLicenseAgreementType" runat="server" Text="License Agreement Type" />
 <tr:BootstrapDropDownList ID="ddlLicenseAgreementType" runat="server" />
 <asp:Label ID="lblOfferUrl" runat="server" Text="Offer Url" />
 <asp:TextBox ID="txtOfferUrl" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredOfferUrl" runat="server" ControlToValidate="txtOfferId" />
+<asp:RequiredFieldValidator ID="valRequiredOfferUrl" runat="server" ControlToValidate="txtOfferUrl" />
 <uc:O365PricesEditorControl ID="priceControl" runat="server" />
 <uc:O365OfferResourceGroupsEditor ID="resourceGroupsEditor" runat="server" />
 <tr:SimpleButton ID="btnAddOffer" runat="server" OnClick="btnAddOffer_Click" />

@@ -20,7 +20,7 @@
 <asp:Localize ID="headerMailboxRuleLabel" runat="server" />
 <asp:Literal ID="litMailboxRule" runat="server" Text="Mailbox Rule" />
 <tr:BootstrapDropDownList ID="ddlRules" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireMailboxRule" runat="server" ControlToValidate="txtFolderSize" />
+<asp:RequiredFieldValidator ID="valRequireMailboxRule" runat="server" ControlToValidate="ddlRules" />
 <tr:SimpleButton ID="btnMailboxRuleOk" runat="server" />
 <tr:SimpleButton ID="btnMailboxRuleCancel" runat="server" />
 <asp:Localize ID="headerLocationLabel" runat="server" />

@@ -1,5 +1,9 @@
 using System;
+using System.ComponentModel;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Web.UI;
 using TalleRex.Portal.Code.DataTableData;
 using TalleRex.WebPortal;
 using Xunit;
@@ -72,6 +76,38 @@ namespace TalleRex.Portal.Tests
             var module = PortalConfiguration.Site.Pages["SpaceHome"].ContentPanes["ContentPane"].Modules[0];
             Assert.NotNull(PortalConfiguration.ModuleDefinitions[module.ModuleDefinitionID].DefaultControl);
             Assert.NotNull(PortalConfiguration.ModuleDefinitions["Users"].DefaultControl);
+        }
+
+        [Fact]
+        public void EveryValidatorChecksAnInputOfItsOwnMarkupThatCanBeValidated()
+        {
+            // As ASP.NET does on each request: ControlToValidate names a control of the same file whose type declares
+            // the value to validate (a ValidationProperty), else the page stops with "cannot be validated".
+            var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal"));
+            var modules = typeof(TalleRex.Portal.UserControls.PasswordControl).Assembly;
+            var faults = new System.Collections.Generic.List<string>();
+            foreach (var file in Directory.GetFiles(Path.Combine(root, "DesktopModules"), "*.ascx", SearchOption.AllDirectories))
+            {
+                var text = File.ReadAllText(file);
+                foreach (Match v in Regex.Matches(text, "<asp:\\w+Validator [^>]*?\\bID=\"(\\w+)\"[^>]*?ControlToValidate=\"(\\w+)(\\$\\w+)?\""))
+                {
+                    var tag = Regex.Match(text, "<(\\w+):(\\w+) [^>]*?\\bID=\"" + v.Groups[2].Value + "\"");
+                    Type type = null;
+                    if (tag.Groups[1].Value == "asp") type = typeof(System.Web.UI.WebControls.TextBox).Assembly.GetType("System.Web.UI.WebControls." + tag.Groups[2].Value);
+                    else if (tag.Success)
+                    {
+                        var prefix = tag.Groups[1].Value;
+                        var src = Regex.Match(text, "TagPrefix=\"" + prefix + "\" TagName=\"" + tag.Groups[2].Value + "\" Src=\"~/([^\"]+)\"");
+                        type = src.Success
+                            ? modules.GetType(Regex.Match(File.ReadAllText(Path.Combine(root, src.Groups[1].Value)), "Inherits=\"([\\w.]+)\"").Groups[1].Value)
+                            : Regex.Matches(text, "TagPrefix=\"" + prefix + "\" Namespace=\"([\\w.]+)\"").Cast<Match>()
+                                .Select(ns => modules.GetType(ns.Groups[1].Value + "." + tag.Groups[2].Value)).FirstOrDefault(t => t != null);
+                    }
+                    var validatable = tag.Success && (v.Groups[3].Success || type != null && TypeDescriptor.GetAttributes(type)[typeof(ValidationPropertyAttribute)] != null);
+                    if (!validatable) faults.Add(Path.GetFileName(file) + ": " + v.Groups[1].Value + " -> " + v.Groups[2].Value);
+                }
+            }
+            Assert.Empty(faults);
         }
     }
 }

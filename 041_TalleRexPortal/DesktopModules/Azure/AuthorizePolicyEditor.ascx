@@ -13,7 +13,7 @@
 <tr:SimpleCheckBox ID="chkAppClientSecretUseExisting" OnCheckedChanged="chkAppClientSecretUseExisting_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <asp:Label ID="lblApplicationDisplayName" runat="server" Text="Application Display Name" />
 <asp:TextBox ID="txtApplicationDisplayName" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txtTenantId" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txtApplicationDisplayName" />
 <asp:Label ID="lblReplyUrl" runat="server" Text="Reply Url" />
 <asp:TextBox ID="txtReplyUrl" runat="server" />
 <asp:Label ID="lblPartnerCenterApiRefreshTokenTitle" runat="server" Text="Partner Center Api Refresh Token Title" />

@@ -9,12 +9,12 @@
 <asp:RangeValidator ID="valRange" runat="server" ControlToValidate="txtStartBillingDay" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
 <asp:Label ID="lblBudgetDefault" runat="server" Text="Budget Default" />
 <asp:TextBox ID="txtBudgetDefault" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txtStartBillingDay" />
-<asp:RangeValidator ID="RangeValidator1" runat="server" ControlToValidate="txtStartBillingDay" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txtBudgetDefault" />
+<asp:RangeValidator ID="RangeValidator1" runat="server" ControlToValidate="txtBudgetDefault" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
 <asp:Label ID="lblAzureCreditInterval" runat="server" Text="Azure Credit Interval" />
 <asp:TextBox ID="txtAzureCreditInterval" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator4" runat="server" ControlToValidate="txtStartBillingDay" />
-<asp:RangeValidator ID="RangeValidator4" runat="server" ControlToValidate="txtStartBillingDay" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator4" runat="server" ControlToValidate="txtAzureCreditInterval" />
+<asp:RangeValidator ID="RangeValidator4" runat="server" ControlToValidate="txtAzureCreditInterval" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
 <asp:Label ID="lblSubscriptionType" runat="server" Text="Subscription Type" />
 <tr:BootstrapDropDownList ID="ddlSubscriptionType" OnDataBinding="ddlSubscriptionType_DataBinding" runat="server" />
 <div id="divGranularity" runat="server"></div>
@@ -22,12 +22,12 @@
 <tr:BootstrapDropDownList ID="ddlGranularity" OnDataBinding="ddlGranularity_DataBinding" runat="server" />
 <asp:Label ID="lblMaxConsumptionLimit" runat="server" Text="Max Consumption Limit" />
 <asp:TextBox ID="txtMaxConsumptionLimit" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="txtStartBillingDay" />
-<asp:RangeValidator ID="RangeValidator2" runat="server" ControlToValidate="txtStartBillingDay" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="txtMaxConsumptionLimit" />
+<asp:RangeValidator ID="RangeValidator2" runat="server" ControlToValidate="txtMaxConsumptionLimit" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
 <asp:Label ID="lblWaringPercentage" runat="server" Text="Waring Percentage" />
 <asp:TextBox ID="txtWaringPercentage" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator3" runat="server" ControlToValidate="txtStartBillingDay" />
-<asp:RangeValidator ID="RangeValidator3" runat="server" ControlToValidate="txtStartBillingDay" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator3" runat="server" ControlToValidate="txtWaringPercentage" />
+<asp:RangeValidator ID="RangeValidator3" runat="server" ControlToValidate="txtWaringPercentage" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
 <asp:Label ID="lblAzureBudgetExceedAlert" runat="server" Text="Azure Budget Exceed Alert" />
 <tr:BootstrapDropDownList ID="ddlAzureBudgetExceedAlert" runat="server" />
 <asp:Label ID="lblAzureBudgetWarningAlert" runat="server" Text="Azure Budget Warning Alert" />

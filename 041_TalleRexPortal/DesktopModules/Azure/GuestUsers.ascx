@@ -28,7 +28,7 @@
 <asp:HiddenField ID="hdTemplateIdForCreate" runat="server" />
 <asp:Label ID="lblEmailAddress" runat="server" Text="Email Address" />
 <asp:TextBox ID="txtEmailAddress" runat="server" />
-<asp:RegularExpressionValidator ID="valRegEmail" runat="server" ControlToValidate="txtUserName" ValidationExpression=".*" />
+<asp:RegularExpressionValidator ID="valRegEmail" runat="server" ControlToValidate="txtEmailAddress" ValidationExpression=".*" />
 <asp:Label ID="lblPersonalMessage" runat="server" Text="Personal Message" />
 <asp:TextBox ID="txtPersonalMessage" runat="server" />
 <asp:Label ID="lblGuestExpiration" runat="server" Text="Guest Expiration" />

@@ -8,7 +8,7 @@
 <asp:RequiredFieldValidator ID="RequiredFieldValidator3" runat="server" ControlToValidate="txtDefaultDomain" />
 <asp:Localize ID="locPartnerUsername" runat="server" Text="Partner Username" />
 <asp:TextBox ID="txtPartnerUsername" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator7" runat="server" ControlToValidate="txtDefaultDomain" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator7" runat="server" ControlToValidate="txtPartnerUsername" />
 <asp:Localize ID="locPasswordExpirationTime" runat="server" Text="Password Expiration Time" />
 <asp:Label ID="lblPasswordExpirationTime" runat="server" Text="Password Expiration Time" />
 <asp:Label ID="locAzureCurrency" runat="server" Text="Azure Currency" />

@@ -10,7 +10,7 @@
 <asp:Label ID="lblDomain" runat="server" Text="Domain" />
 <asp:TextBox ID="txtDomain" runat="server" />
 <tr:BootstrapDropDownList ID="ddlTopLevelDomain" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredTopLevelDomain" runat="server" ControlToValidate="txtDomain" />
+<asp:RequiredFieldValidator ID="valRequiredTopLevelDomain" runat="server" ControlToValidate="ddlTopLevelDomain" />
 <asp:RequiredFieldValidator ID="valRequiredDomain" runat="server" ControlToValidate="txtDomain" />
 <div id="rowExistingDomain" runat="server"></div>
 <asp:Label ID="lblExistingDomain" runat="server" Text="Existing Domain" />
@@ -18,7 +18,7 @@
 <div id="rowAuthCode" runat="server"></div>
 <asp:Label ID="lblAuthCode" runat="server" Text="Auth Code" />
 <asp:TextBox ID="txtAuthCode" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredAuthCode" runat="server" ControlToValidate="txtDomain" />
+<asp:RequiredFieldValidator ID="valRequiredAuthCode" runat="server" ControlToValidate="txtAuthCode" />
 <div id="Div1" runat="server"></div>
 <tr:SimpleButton ID="btnCheck" OnClick="btnCheck_OnClick" runat="server" />
 <div id="divAavailable" runat="server"></div>

@@ -19,10 +19,10 @@
 <asp:CheckBox ID="chkPrivate" runat="server" />
 <asp:Label ID="lblPeriod" runat="server" Text="Period" />
 <asp:DropDownList ID="ddlPeriod" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredPeriod" runat="server" ControlToValidate="txtDomain" />
+<asp:RequiredFieldValidator ID="valRequiredPeriod" runat="server" ControlToValidate="ddlPeriod" />
 <asp:Label ID="lblAuthCode" runat="server" Text="Auth Code" />
 <asp:TextBox ID="txtAuthCode" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredAuthCode" runat="server" ControlToValidate="txtDomain" />
+<asp:RequiredFieldValidator ID="valRequiredAuthCode" runat="server" ControlToValidate="txtAuthCode" />
 <table><tr><td id="cellAvailability" runat="server"></td></tr></table>
 <tr:SimpleButton ID="btnCheck" OnClick="btnCheck_OnClick" runat="server" />
 <tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="btnCancel_Click" OnSaveExitClick="btnSaveExit_Click" OnSaveClick="btnSave_Click" runat="server" />

@@ -12,7 +12,7 @@
 <asp:Label ID="lblCurrentBalanceValue" runat="server" Text="Current Balance Value" />
 <asp:Label ID="lblAdjustmenType" runat="server" Text="Adjustmen Type" />
 <tr:BootstrapDropDownList ID="ddlAdjustmenType" runat="server" />
-<asp:RequiredFieldValidator ID="valRequriredCustomerType" runat="server" ControlToValidate="txtAmount" />
+<asp:RequiredFieldValidator ID="valRequriredCustomerType" runat="server" ControlToValidate="ddlAdjustmenType" />
 <table><tr id="rowNextBillingAt" runat="server"><td></td></tr></table>
 <asp:Label ID="lblAmount" runat="server" Text="Amount" />
 <asp:TextBox ID="txtAmount" runat="server" />

@@ -8,7 +8,7 @@
 <table><tr id="rowPaymentProfile" runat="server"><td></td></tr></table>
 <asp:Label ID="lblPaymentProfile" runat="server" Text="Payment Profile" />
 <asp:DropDownList ID="ddlPaymentProfile" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredPaymentProfile" runat="server" ControlToValidate="txtAmount" />
+<asp:RequiredFieldValidator ID="valRequiredPaymentProfile" runat="server" ControlToValidate="ddlPaymentProfile" />
 <table><tr id="rowNextBillingAt" runat="server"><td></td></tr></table>
 <asp:Label ID="lblAmount" runat="server" Text="Amount" />
 <asp:TextBox ID="txtAmount" runat="server" />

@@ -15,36 +15,38 @@
 <tr:CollapsiblePanel ID="secPanelSettings" runat="server" />
 <asp:Panel ID="PanelSettingsPanel" runat="server" />
 <tr:SimpleCheckBox ID="chkEnabled" runat="server" OnCheckedChanged="chkEnabled_CheckedChanged" AutoPostBack="true" />
-<div id="divEnvironment" runat="server"></div>
+<div id="divEnvironment" runat="server">
 <tr:BootstrapDropDownList ID="ddlEnvironment" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredEnvirenment" runat="server" ControlToValidate="txtCancellationNote" />
-<div id="tblSettings" runat="server"></div>
+<asp:RequiredFieldValidator ID="valRequiredEnvirenment" runat="server" ControlToValidate="ddlEnvironment" />
+</div>
+<div id="tblSettings" runat="server">
 <asp:Label ID="lblEnvironment" runat="server" Text="Environment" />
 <asp:Localize ID="locApiLoginId" runat="server" Text="Api Login Id" />
 <asp:TextBox ID="txtApiLoginId" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredApiLoginId" runat="server" ControlToValidate="txtCancellationNote" />
+<asp:RequiredFieldValidator ID="valRequiredApiLoginId" runat="server" ControlToValidate="txtApiLoginId" />
 <asp:Localize ID="locApiTransactionKey" runat="server" Text="Api Transaction Key" />
 <tr:PasswordControl ID="txtApiTransactionKey" runat="server" />
-<asp:RequiredFieldValidator ID="reqApiUserName" runat="server" ControlToValidate="txtCancellationNote" />
+<asp:RequiredFieldValidator ID="reqApiUserName" runat="server" ControlToValidate="txtApiTransactionKey$txtPassword" />
 <asp:Panel ID="pnlTestSettings" runat="server" />
 <tr:SimpleButton ID="btnTestSettings" OnClick="btnTestSettings_OnClick" runat="server" />
 <asp:Label ID="lblSandboxEnvironment" runat="server" Text="Sandbox Environment" />
 <asp:Localize ID="locApiLoginIdTest" runat="server" Text="Api Login Id Test" />
 <asp:TextBox ID="txtApiLoginIdTest" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="txtCancellationNote" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="txtApiLoginIdTest" />
 <asp:Localize ID="locApiTransactionKeyTest" runat="server" Text="Api Transaction Key Test" />
 <tr:PasswordControl ID="txtApiTransactionKeyTest" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator3" runat="server" ControlToValidate="txtCancellationNote" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator3" runat="server" ControlToValidate="txtApiTransactionKeyTest$txtPassword" />
 <asp:Panel ID="pnlTestSettingsTest" runat="server" />
 <tr:SimpleButton ID="btnTestSettingsTest" OnClick="btnTestSettingsTest_OnClick" runat="server" />
+</div>
 <asp:Localize ID="locNumberOfOverduePaymentDays" runat="server" Text="Number Of Overdue Payment Days" />
 <asp:TextBox ID="txtNumberOfOverduePaymentDays" runat="server" />
 <asp:RequiredFieldValidator ID="reqNumberOfOverduePaymentDays" runat="server" ControlToValidate="txtNumberOfOverduePaymentDays" />
 <asp:RegularExpressionValidator ID="regexNumberOfOverduePaymentDays" runat="server" ControlToValidate="txtNumberOfOverduePaymentDays" ValidationExpression=".*" />
 <asp:Localize ID="locNumberOfDaysExceedingCreditLimit" runat="server" Text="Number Of Days Exceeding Credit Limit" />
 <asp:TextBox ID="txtNumberOfDaysExceedingCreditLimit" runat="server" />
-<asp:RequiredFieldValidator ID="ReqNumberOfDaysOverdueCreditLimit" runat="server" ControlToValidate="txtCancellationNote" />
-<asp:RegularExpressionValidator ID="regexNumberOfDaysOverdueCreditLimit" runat="server" ControlToValidate="txtCancellationNote" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="ReqNumberOfDaysOverdueCreditLimit" runat="server" ControlToValidate="txtNumberOfDaysExceedingCreditLimit" />
+<asp:RegularExpressionValidator ID="regexNumberOfDaysOverdueCreditLimit" runat="server" ControlToValidate="txtNumberOfDaysExceedingCreditLimit" ValidationExpression=".*" />
 <asp:Localize ID="locCreditCardEnabled" runat="server" Text="Credit Card Enabled" />
 <tr:SimpleCheckBox ID="chkCreditCardEnabled" runat="server" />
 <asp:Localize ID="locBancAccountEnable" runat="server" Text="Banc Account Enable" />
@@ -52,13 +54,14 @@
 <tr:CollapsiblePanel ID="secPanelTaxJar" runat="server" />
 <asp:Panel ID="PanelTaxJarPanel" runat="server" />
 <tr:SimpleCheckBox ID="chkTaxJarEnabled" runat="server" />
-<div id="tblTaxJarSettings" runat="server"></div>
+<div id="tblTaxJarSettings" runat="server">
 <asp:Localize ID="locTaxJarApiToken" runat="server" Text="Tax Jar Api Token" />
 <tr:PasswordControl ID="txtTaxJarApiToken" runat="server" />
-<asp:RequiredFieldValidator ID="varRequiredTaxJarApiToken" runat="server" ControlToValidate="txtCancellationNote" />
+<asp:RequiredFieldValidator ID="varRequiredTaxJarApiToken" runat="server" ControlToValidate="txtTaxJarApiToken$txtPassword" />
 <tr:LocationAddress ID="locationAddress" runat="server" />
 <asp:Panel ID="pnlTestTaxJarSettings" runat="server" />
 <tr:SimpleButton ID="btnTestTaxJarSettings" OnClick="btnTestTaxJarSettings_OnClick" runat="server" />
+</div>
 <div id="divNexusAddresses" runat="server"></div>
 <asp:UpdatePanel ID="updPanelNexus" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <tr:SimpleMessageBox ID="messageBox" runat="server" />

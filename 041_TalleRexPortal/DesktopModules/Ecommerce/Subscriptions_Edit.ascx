@@ -57,7 +57,7 @@
 <div id="rowPaymentProfile" runat="server"></div>
 <asp:Label ID="lblPaymentProfile" runat="server" Text="Payment Profile" />
 <asp:DropDownList ID="ddlPaymentProfile" OnSelectedIndexChanged="ddlPaymentProfile_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredPaymentProfile" runat="server" ControlToValidate="txtOverriddenUnitPrice" />
+<asp:RequiredFieldValidator ID="valRequiredPaymentProfile" runat="server" ControlToValidate="ddlPaymentProfile" />
 <uc:PaymentProfilePopup ID="paymentProfilePopup" OnProfileUpdatedWithError="paymentProfilePopup_OnProfileUpdatedWithError" OnProfileUpdatedSuccess="paymentProfilePopup_OnProfileUpdatedSuccess" runat="server" />
 <div id="rowNextBillingAt" runat="server"></div>
 <asp:Label ID="lblNextBillingAt" runat="server" Text="Next Billing At" />

@@ -20,8 +20,8 @@
 <tr:SimpleCheckBox ID="chkOfflineMode" runat="server" />
 <asp:Label ID="lblAmount" runat="server" Text="Amount" />
 <asp:TextBox ID="txtAmount" OnTextChanged="txtAmount_OnTextChanged" AutoPostBack="true" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredAmount" runat="server" ControlToValidate="txtCheckNumber" />
-<asp:RegularExpressionValidator ID="valRegexAmount" runat="server" ControlToValidate="txtCheckNumber" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="valRequiredAmount" runat="server" ControlToValidate="txtAmount" />
+<asp:RegularExpressionValidator ID="valRegexAmount" runat="server" ControlToValidate="txtAmount" ValidationExpression=".*" />
 <div id="rowCommentPayment" runat="server"></div>
 <asp:Label ID="lblComment" runat="server" Text="Comment" />
 <asp:TextBox ID="txtComment" runat="server" />

@@ -15,12 +15,12 @@
 <asp:RequiredFieldValidator ID="valRequiredNextBillingAt" runat="server" ControlToValidate="txtNextBillingAt" />
 <asp:Label ID="lblTerm" runat="server" Text="Term" />
 <asp:DropDownList ID="ddlTerm" OnSelectedIndexChanged="ddlTerm_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredTerm" runat="server" ControlToValidate="txtNextBillingAt" />
+<asp:RequiredFieldValidator ID="valRequiredTerm" runat="server" ControlToValidate="ddlTerm" />
 <div id="rowQuantity" runat="server"></div>
 <asp:Label ID="lblQuantity" runat="server" Text="Quantity" />
 <asp:TextBox ID="txtQuantity" OnTextChanged="txtQuantity_OnTextChanged" AutoPostBack="true" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredQuantity" runat="server" ControlToValidate="txtNextBillingAt" />
-<asp:RegularExpressionValidator ID="valRegexQuantity" runat="server" ControlToValidate="txtNextBillingAt" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="valRequiredQuantity" runat="server" ControlToValidate="txtQuantity" />
+<asp:RegularExpressionValidator ID="valRegexQuantity" runat="server" ControlToValidate="txtQuantity" ValidationExpression=".*" />
 <div id="rowSurcharge" runat="server"></div>
 <asp:Label ID="lblSurcharge" runat="server" Text="Surcharge" />
 <asp:Label ID="lblSurchargeValue" runat="server" Text="Surcharge Value" />
@@ -29,7 +29,7 @@
 <div id="rowPaymentProfile" runat="server"></div>
 <asp:Label ID="lblPaymentProfile" runat="server" Text="Payment Profile" />
 <asp:DropDownList ID="ddlPaymentProfile" OnSelectedIndexChanged="ddlPaymentProfile_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredPaymentProfile" runat="server" ControlToValidate="txtNextBillingAt" />
+<asp:RequiredFieldValidator ID="valRequiredPaymentProfile" runat="server" ControlToValidate="ddlPaymentProfile" />
 <tr:SimpleButton ID="btnSave" runat="server" OnClick="btnSave_Click" />
 <tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
 <div id="confilrmDialog" runat="server"></div>

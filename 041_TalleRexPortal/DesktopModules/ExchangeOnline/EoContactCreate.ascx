@@ -11,8 +11,8 @@
 <asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" />
 <asp:Localize ID="locEmail" runat="server" Text="Email" />
 <asp:TextBox ID="txtEmail" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireAccount" runat="server" ControlToValidate="txtDisplayName" />
-<asp:RegularExpressionValidator ID="valCorrectEmail" runat="server" ControlToValidate="txtDisplayName" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="valRequireAccount" runat="server" ControlToValidate="txtEmail" />
+<asp:RegularExpressionValidator ID="valCorrectEmail" runat="server" ControlToValidate="txtEmail" ValidationExpression=".*" />
 <asp:Label ID="lblEmailValidMsg" runat="server" Text="Email Valid Msg" />
 <tr:SimpleButton ID="btnCreate" runat="server" OnClick="btnCreate_Click" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />

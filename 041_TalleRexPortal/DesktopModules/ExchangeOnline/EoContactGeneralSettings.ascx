@@ -16,8 +16,8 @@
 <asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" />
 <asp:Localize ID="locEmail" runat="server" Text="Email" />
 <asp:TextBox ID="txtEmail" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireAccount" runat="server" ControlToValidate="txtDisplayName" />
-<asp:RegularExpressionValidator ID="valCorrectEmail" runat="server" ControlToValidate="txtDisplayName" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="valRequireAccount" runat="server" ControlToValidate="txtEmail" />
+<asp:RegularExpressionValidator ID="valCorrectEmail" runat="server" ControlToValidate="txtEmail" ValidationExpression=".*" />
 <asp:Localize ID="locMAPIRichTextFormat" runat="server" Text="MAPIRich Text Format" />
 <tr:BootstrapDropDownList ID="ddlMAPIRichTextFormat" runat="server" />
 <tr:SimpleCheckBox ID="chkHideAddressBook" runat="server" />

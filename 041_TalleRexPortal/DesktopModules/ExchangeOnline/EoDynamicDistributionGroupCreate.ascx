@@ -17,8 +17,8 @@
 <asp:RequiredFieldValidator ID="valRequiredDisplayName" runat="server" ControlToValidate="txtDisplayName" />
 <asp:Localize ID="locAlias" runat="server" Text="Alias" />
 <asp:TextBox ID="txtAlias" runat="server" />
-<asp:RequiredFieldValidator ID="varRequiredAlias" runat="server" ControlToValidate="txtDisplayName" />
-<asp:RegularExpressionValidator ID="valEmptySpaceAlias" runat="server" ControlToValidate="txtDisplayName" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="varRequiredAlias" runat="server" ControlToValidate="txtAlias" />
+<asp:RegularExpressionValidator ID="valEmptySpaceAlias" runat="server" ControlToValidate="txtAlias" ValidationExpression=".*" />
 <div id="emailAddressBlock" runat="server"></div>
 <asp:Localize ID="locEmailAddress" runat="server" Text="Email Address" />
 <tr:EmailAddress ID="emailAddress" runat="server" />

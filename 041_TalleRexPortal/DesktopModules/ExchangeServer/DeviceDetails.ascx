@@ -104,18 +104,21 @@
 <tr:PasswordControl ID="txtVeeamPassword" runat="server" />
 <div id="rowVeeamLastConnectStatus" runat="server"></div>
 <asp:TextBox ID="txtVeeamLastConnectStatus" runat="server" />
-<div id="rowVeeamMaxLastSeenDaysCount" runat="server"></div>
+<div id="rowVeeamMaxLastSeenDaysCount" runat="server">
 <asp:Localize ID="locMaxLastSeenDaysCount" runat="server" Text="Max Last Seen Days Count" />
 <asp:TextBox ID="txtVeeamMaxLastSeenDaysCount" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexMaxLastSeenDaysCount" runat="server" ControlToValidate="txtAdSyncLogin" ValidationExpression=".*" />
-<div id="rowVeeamMinRestorePointsCount" runat="server"></div>
+<asp:RegularExpressionValidator ID="valRegexMaxLastSeenDaysCount" runat="server" ControlToValidate="txtVeeamMaxLastSeenDaysCount" ValidationExpression=".*" />
+</div>
+<div id="rowVeeamMinRestorePointsCount" runat="server">
 <asp:Localize ID="locMinRestorePointsCount" runat="server" Text="Min Restore Points Count" />
 <asp:TextBox ID="txtVeeamMinRestorePointsCount" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexMinRestorePointsCount" runat="server" ControlToValidate="txtAdSyncLogin" ValidationExpression=".*" />
-<div id="rowVeeamMinCopiesCount" runat="server"></div>
+<asp:RegularExpressionValidator ID="valRegexMinRestorePointsCount" runat="server" ControlToValidate="txtVeeamMinRestorePointsCount" ValidationExpression=".*" />
+</div>
+<div id="rowVeeamMinCopiesCount" runat="server">
 <asp:Localize ID="locMinCopiesCount" runat="server" Text="Min Copies Count" />
 <asp:TextBox ID="txtVeeamMinCopiesCount" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexMinCopiesCount" runat="server" ControlToValidate="txtAdSyncLogin" ValidationExpression=".*" />
+<asp:RegularExpressionValidator ID="valRegexMinCopiesCount" runat="server" ControlToValidate="txtVeeamMinCopiesCount" ValidationExpression=".*" />
+</div>
 <div id="fieldsetLowDriveSpaceAlert" runat="server"></div>
 <div id="fieldsetAzureIoT" runat="server"></div>
 <uc:Telemetry ID="telemetryLocation" runat="server" />

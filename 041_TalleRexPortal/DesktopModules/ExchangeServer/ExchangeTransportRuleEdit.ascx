@@ -144,13 +144,13 @@
 <asp:Label ID="lblApplyIfHeaderIncludes" runat="server" Text="Apply If Header Includes" />
 <asp:Label ID="lblApplyIfHeaderContainsMessageHeader" runat="server" Text="Apply If Header Contains Message Header" />
 <asp:TextBox ID="tbApplyIfHeaderContainsMessageHeader" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexTbApplyIfHeaderContainsMessageHeader" runat="server" ControlToValidate="txtName" ValidationExpression=".*" />
+<asp:RegularExpressionValidator ID="valRegexTbApplyIfHeaderContainsMessageHeader" runat="server" ControlToValidate="tbApplyIfHeaderContainsMessageHeader" ValidationExpression=".*" />
 <asp:Label ID="lblApplyIfHeaderContainsWords" runat="server" Text="Apply If Header Contains Words" />
 <asp:TextBox ID="tbApplyIfHeaderContainsWords" runat="server" />
 <asp:Label ID="lblApplyIfHeaderMatches" runat="server" Text="Apply If Header Matches" />
 <asp:Label ID="lblApplyIfHeaderMatchesMessageHeader" runat="server" Text="Apply If Header Matches Message Header" />
 <asp:TextBox ID="tbApplyIfHeaderMatchesMessageHeader" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexTbApplyIfHeaderMatchesMessageHeader" runat="server" ControlToValidate="txtName" ValidationExpression=".*" />
+<asp:RegularExpressionValidator ID="valRegexTbApplyIfHeaderMatchesMessageHeader" runat="server" ControlToValidate="tbApplyIfHeaderMatchesMessageHeader" ValidationExpression=".*" />
 <asp:Label ID="lblApplyIfHeaderMatchesPatterns" runat="server" Text="Apply If Header Matches Patterns" />
 <asp:TextBox ID="tbApplyIfHeaderMatchesPatterns" runat="server" />
 <asp:Label ID="lblApplyToAll" runat="server" Text="Apply To All" />
@@ -345,13 +345,13 @@
 <asp:Label ID="lblExceptIfHeaderIncludes" runat="server" Text="Except If Header Includes" />
 <asp:Label ID="lblExceptIfHeaderContainsMessageHeader" runat="server" Text="Except If Header Contains Message Header" />
 <asp:TextBox ID="tbExceptIfHeaderContainsMessageHeader" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexTbExceptIfHeaderContainsMessageHeader" runat="server" ControlToValidate="txtName" ValidationExpression=".*" />
+<asp:RegularExpressionValidator ID="valRegexTbExceptIfHeaderContainsMessageHeader" runat="server" ControlToValidate="tbExceptIfHeaderContainsMessageHeader" ValidationExpression=".*" />
 <asp:Label ID="lblExceptIfHeaderContainsWords" runat="server" Text="Except If Header Contains Words" />
 <asp:TextBox ID="tbExceptIfHeaderContainsWords" runat="server" />
 <asp:Label ID="lblExceptIfHeaderMatches" runat="server" Text="Except If Header Matches" />
 <asp:Label ID="lblExceptIfHeaderMatchesMessageHeader" runat="server" Text="Except If Header Matches Message Header" />
 <asp:TextBox ID="tbExceptIfHeaderMatchesMessageHeader" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexTbExceptIfHeaderMatchesMessageHeader" runat="server" ControlToValidate="txtName" ValidationExpression=".*" />
+<asp:RegularExpressionValidator ID="valRegexTbExceptIfHeaderMatchesMessageHeader" runat="server" ControlToValidate="tbExceptIfHeaderMatchesMessageHeader" ValidationExpression=".*" />
 <asp:Label ID="lblExceptIfHeaderMatchesPatterns" runat="server" Text="Except If Header Matches Patterns" />
 <asp:TextBox ID="tbExceptIfHeaderMatchesPatterns" runat="server" />
 <tr:CollapsiblePanel ID="cpPropertiesOfRule" runat="server" />

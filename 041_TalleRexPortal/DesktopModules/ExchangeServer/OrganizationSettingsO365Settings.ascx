@@ -86,10 +86,11 @@
 <div id="divAdminParametersForImport" runat="server"></div>
 <asp:Label ID="lblAdminLocation" runat="server" Text="Admin Location" />
 <uc:LocationSelector ID="locationSelector" runat="server" />
-<div id="AdminServiceLevelRow" runat="server"></div>
+<div id="AdminServiceLevelRow" runat="server">
 <asp:Label ID="lblAdminServiceLevel" runat="server" Text="Admin Service Level" />
 <tr:ServiceLevelSelector ID="serviceLevelSelector" runat="server" />
-<asp:RequiredFieldValidator ID="reqServiceLevels" runat="server" ControlToValidate="txtUserNameAttachedAdmin" EnableClientScript="false" />
+<asp:RequiredFieldValidator ID="reqServiceLevels" runat="server" ControlToValidate="serviceLevelSelector$ddlServiceLevels" EnableClientScript="false" />
+</div>
 <div id="divChangeAdminControls" runat="server"></div>
 <tr:SimpleButton ID="btnChangeAdmin" runat="server" OnClick="btnChangeAdmin_OnClick" />
 <tr:SimpleButton ID="btnCancelChangeAdmin" runat="server" OnClick="btCancelChangeAdmin_OnClick" />

@@ -9,12 +9,12 @@
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <tr:UserTabs ID="UserTabsId" runat="server" />
 <asp:HiddenField ID="hdFolderId" runat="server" />
-<asp:Panel ID="personalFolderCreation" runat="server" />
+<asp:Panel ID="personalFolderCreation" runat="server">
 <asp:Localize ID="locPersonalFolder" runat="server" Text="Personal Folder" />
 <asp:RadioButton ID="rbtnNoChange" runat="server" OnCheckedChanged="rbtnNoChange_CheckedChanged" AutoPostBack="true" />
 <asp:RadioButton ID="rbtnCreateNew" runat="server" OnCheckedChanged="rbtnCreateNew_CheckedChanged" AutoPostBack="true" />
 <asp:RadioButton ID="rbtnUseExisten" runat="server" OnCheckedChanged="rbtnUseExisten_CheckedChanged" AutoPostBack="true" />
-<asp:Panel ID="panelCreatePersonalFolder" runat="server" />
+<asp:Panel ID="panelCreatePersonalFolder" runat="server">
 <asp:Localize ID="locCreateFolderSize" runat="server" Text="Create Folder Size" />
 <asp:TextBox ID="txtCreateFolderSize" runat="server" />
 <asp:RequiredFieldValidator ID="valRequireCreateFolderSize" runat="server" ControlToValidate="txtCreateFolderSize" />
@@ -24,21 +24,24 @@
 <asp:Localize ID="locCreateQuotaType" runat="server" Text="Create Quota Type" />
 <asp:RadioButton ID="rbtnCreateQuotaSoft" runat="server" />
 <asp:RadioButton ID="rbtnCreateQuotaHard" runat="server" />
-<asp:Panel ID="panelUseExistingPersonalFolder" runat="server" />
+</asp:Panel>
+<asp:Panel ID="panelUseExistingPersonalFolder" runat="server">
 <asp:Label ID="Label1" runat="server" />
 <tr:BootstrapDropDownList ID="ddlSharedFolders" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txtCreateFolderSize" />
-<asp:Panel ID="panelFolderGeneralSettings" runat="server" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="ddlSharedFolders" />
+</asp:Panel>
+</asp:Panel>
+<asp:Panel ID="panelFolderGeneralSettings" runat="server">
 <asp:Localize ID="locFolderSize" runat="server" Text="Folder Size" />
 <asp:TextBox ID="txtFolderSize" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireFolderSize" runat="server" ControlToValidate="txtCreateFolderSize" />
-<asp:RangeValidator ID="rangeFolderSize" runat="server" ControlToValidate="txtCreateFolderSize" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RequiredFieldValidator ID="valRequireFolderSize" runat="server" ControlToValidate="txtFolderSize" />
+<asp:RangeValidator ID="rangeFolderSize" runat="server" ControlToValidate="txtFolderSize" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
 <asp:Localize ID="locLimitPercent" runat="server" Text="Limit Percent" />
 <asp:TextBox ID="txtLimitPercent" runat="server" />
 <asp:RangeValidator ID="valLimitPercent" runat="server" ControlToValidate="txtLimitPercent" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
 <asp:Localize ID="locAdministratorEmail" runat="server" Text="Administrator Email" />
 <asp:TextBox ID="txtAdministratorEmail" runat="server" />
-<asp:RegularExpressionValidator ID="validateEmail" runat="server" ControlToValidate="txtCreateFolderSize" ValidationExpression=".*" />
+<asp:RegularExpressionValidator ID="validateEmail" runat="server" ControlToValidate="txtAdministratorEmail" ValidationExpression=".*" />
 <asp:Localize ID="locQuotaType" runat="server" Text="Quota Type" />
 <asp:RadioButton ID="rbtnQuotaSoft" runat="server" />
 <asp:RadioButton ID="rbtnQuotaHard" runat="server" />
@@ -46,6 +49,7 @@
 <tr:SimpleCheckBox ID="cbOfficeWebAppEditing" runat="server" />
 <asp:Localize ID="locDriveLetter" runat="server" Text="Drive Letter" />
 <tr:DriveLetterSelector ID="driveLetter" runat="server" />
+</asp:Panel>
 <asp:Localize ID="locFolderUrl" runat="server" Text="Folder Url" />
 <asp:Label ID="lblFolderUrl" runat="server" Text="Folder Url" />
 <div id="uncPathRow" runat="server"></div>

@@ -10,9 +10,9 @@
 <asp:RegularExpressionValidator ID="valRegexMaxLastSeenDaysCount" runat="server" ControlToValidate="txtMaxLastSeenDaysCount" ValidationExpression=".*" />
 <asp:Localize ID="locMinRestorePointsCount" runat="server" Text="Min Restore Points Count" />
 <asp:TextBox ID="txtMinRestorePointsCount" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredMinRestorePointsCount" runat="server" ControlToValidate="txtMaxLastSeenDaysCount" />
-<asp:RegularExpressionValidator ID="valRegexMinRestorePointsCount" runat="server" ControlToValidate="txtMaxLastSeenDaysCount" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="valRequiredMinRestorePointsCount" runat="server" ControlToValidate="txtMinRestorePointsCount" />
+<asp:RegularExpressionValidator ID="valRegexMinRestorePointsCount" runat="server" ControlToValidate="txtMinRestorePointsCount" ValidationExpression=".*" />
 <asp:Localize ID="locMinCopiesCount" runat="server" Text="Min Copies Count" />
 <asp:TextBox ID="txtMinCopiesCount" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredMinCopiesCount" runat="server" ControlToValidate="txtMaxLastSeenDaysCount" />
-<asp:RegularExpressionValidator ID="valRegexMinCopiesCount" runat="server" ControlToValidate="txtMaxLastSeenDaysCount" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="valRequiredMinCopiesCount" runat="server" ControlToValidate="txtMinCopiesCount" />
+<asp:RegularExpressionValidator ID="valRegexMinCopiesCount" runat="server" ControlToValidate="txtMinCopiesCount" ValidationExpression=".*" />

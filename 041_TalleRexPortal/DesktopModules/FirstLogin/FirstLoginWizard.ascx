@@ -30,7 +30,7 @@
 <asp:WizardStep ID="licensingStep" runat="server">
 <asp:Button ID="LicenseNextButton" runat="server" />
 <tr:CollapsiblePanel ID="secGetLicense" runat="server" />
-<asp:Panel ID="panGetLicense" runat="server" />
+<asp:Panel ID="panGetLicense" runat="server">
 <asp:Label ID="Label1" runat="server" />
 <asp:TextBox ID="txtName" runat="server" />
 <asp:Label ID="Label2" runat="server" />
@@ -38,8 +38,8 @@
 <asp:Label ID="Label3" runat="server" />
 <asp:TextBox ID="EmailcontrolForm" runat="server" />
 <asp:Label ID="lblEmailValidMsg" runat="server" Text="Email Valid Msg" />
-<asp:RegularExpressionValidator ID="valCorrectEmail" runat="server" ControlToValidate="txtProxyAddress" ValidationExpression=".*" />
-<asp:RequiredFieldValidator ID="valRequireEmail" runat="server" ControlToValidate="txtProxyAddress" />
+<asp:RegularExpressionValidator ID="valCorrectEmail" runat="server" ControlToValidate="EmailcontrolForm" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="valRequireEmail" runat="server" ControlToValidate="EmailcontrolForm" />
 <asp:Label ID="Label5" runat="server" />
 <asp:TextBox ID="txtAddress" runat="server" />
 <asp:Label ID="Label6" runat="server" />
@@ -58,6 +58,7 @@
 <asp:Localize ID="lblMachineSID" runat="server" Text="Machine SID" />
 <asp:Button ID="btnGetFreeLicense" runat="server" OnClick="btnGetFreeLicense_Click" />
 <asp:HyperLink ID="hlFreeLicenseLimit" runat="server" />
+</asp:Panel>
 <tr:CollapsiblePanel ID="secLicenseQuotas" runat="server" />
 <asp:Panel ID="panLicenseQuotas" runat="server" />
 <asp:Localize ID="txtNameInfo" runat="server" />
@@ -104,10 +105,10 @@
 <uc:ImageUpload ID="imageUpload" runat="server" />
 <asp:Label ID="lblFirstName" runat="server" Text="First Name" />
 <asp:TextBox ID="txtFirstName" runat="server" />
-<asp:RequiredFieldValidator ID="firstNameValidator" runat="server" ControlToValidate="txtProxyAddress" />
+<asp:RequiredFieldValidator ID="firstNameValidator" runat="server" ControlToValidate="txtFirstName" />
 <asp:Label ID="lblLastName" runat="server" Text="Last Name" />
 <asp:TextBox ID="txtLastName" runat="server" />
-<asp:RequiredFieldValidator ID="lastNameValidator" runat="server" ControlToValidate="txtProxyAddress" />
+<asp:RequiredFieldValidator ID="lastNameValidator" runat="server" ControlToValidate="txtLastName" />
 <asp:Label ID="lblCompanyName" runat="server" Text="Company Name" />
 <asp:TextBox ID="txtCompanyName" runat="server" />
 <asp:Label ID="lblEmail" runat="server" Text="Email" />
@@ -128,8 +129,8 @@
 <tr:BootstrapDropDownList ID="ddlLanguage" runat="server" />
 <asp:Label ID="lblItemsPerPage" runat="server" Text="Items Per Page" />
 <tr:BootstrapDropDownList ID="DdlItemsPerPage" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireGridItems" runat="server" ControlToValidate="txtProxyAddress" />
-<asp:RegularExpressionValidator ID="valCorrectGridItems" runat="server" ControlToValidate="txtProxyAddress" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="valRequireGridItems" runat="server" ControlToValidate="DdlItemsPerPage" />
+<asp:RegularExpressionValidator ID="valCorrectGridItems" runat="server" ControlToValidate="DdlItemsPerPage" ValidationExpression=".*" />
 <tr:SimpleButton ID="updateStep_nextBtn" runat="server" />
 </asp:WizardStep>
 <asp:WizardStep ID="updateStep" runat="server">

@@ -91,7 +91,7 @@
 <asp:Panel ID="panelCreateNewPersonalFolder" runat="server" />
 <asp:Label ID="locCreateFolderSize" runat="server" Text="Create Folder Size" />
 <asp:TextBox ID="txtCreateFolderSize" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireCreateFolderSize" runat="server" ControlToValidate="txtFirstName" />
+<asp:RequiredFieldValidator ID="valRequireCreateFolderSize" runat="server" ControlToValidate="txtCreateFolderSize" />
 <asp:RangeValidator ID="valRangeCreateFolderSize" runat="server" ControlToValidate="txtCreateFolderSize" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
 <asp:Label ID="locCreateDriveLetter" runat="server" Text="Create Drive Letter" />
 <tr:DriveLetterSelector ID="createDriveLetter" runat="server" />

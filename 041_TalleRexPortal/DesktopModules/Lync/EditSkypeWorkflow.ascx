@@ -16,7 +16,7 @@
 <asp:RequiredFieldValidator ID="valRequireName" runat="server" ControlToValidate="txtName" />
 <asp:Localize ID="locPrimaryUri" runat="server" Text="Primary Uri" />
 <asp:TextBox ID="txtPrimaryUri" runat="server" />
-<asp:RequiredFieldValidator ID="valRequirePrimaryUri" runat="server" ControlToValidate="txtName" />
+<asp:RequiredFieldValidator ID="valRequirePrimaryUri" runat="server" ControlToValidate="txtPrimaryUri" />
 <asp:Localize ID="locLineUri" runat="server" Text="Line Uri" />
 <asp:TextBox ID="txtLineUri" runat="server" />
 <asp:Localize ID="locDisplayNumber" runat="server" Text="Display Number" />

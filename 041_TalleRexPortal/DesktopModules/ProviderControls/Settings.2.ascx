@@ -6,5 +6,5 @@
 <asp:RequiredFieldValidator ID="RequiredFieldValidator7" runat="server" ControlToValidate="txtPartnerUsername" />
 <asp:Localize ID="locPartnerPassword" runat="server" Text="Partner Password" />
 <tr:PasswordControl ID="txtPartnerPassword" runat="server" />
-<asp:RequiredFieldValidator ID="reqPartnerPassword" runat="server" ControlToValidate="txtPartnerUsername" />
+<asp:RequiredFieldValidator ID="reqPartnerPassword" runat="server" ControlToValidate="txtPartnerPassword$txtPassword" />
 <asp:CheckBox ID="chkPartnerPasswordUseExisting" OnCheckedChanged="chkPartnerPasswordUseExisting_OnCheckedChanged" AutoPostBack="true" runat="server" />

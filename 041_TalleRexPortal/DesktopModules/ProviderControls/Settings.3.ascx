@@ -9,35 +9,35 @@
 <asp:RequiredFieldValidator ID="valReqO365CustomerId" runat="server" ControlToValidate="txtApiBaseUrl" />
 <asp:Localize ID="locResourceUrl" runat="server" Text="Resource Url" />
 <asp:TextBox ID="txtResourceUrl" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txtApiBaseUrl" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txtResourceUrl" />
 <asp:Localize ID="locCommunicationUrl" runat="server" Text="Communication Url" />
 <asp:TextBox ID="txtCommunicationUrl" runat="server" />
-<asp:RequiredFieldValidator ID="CommunicationValidator" runat="server" ControlToValidate="txtApiBaseUrl" />
+<asp:RequiredFieldValidator ID="CommunicationValidator" runat="server" ControlToValidate="txtCommunicationUrl" />
 <asp:Localize ID="locMicrosoftLoginUrl" runat="server" Text="Microsoft Login Url" />
 <asp:TextBox ID="txtMicrosoftLoginUrl" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="txtApiBaseUrl" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="txtMicrosoftLoginUrl" />
 <asp:Localize ID="locDefaultDomain" runat="server" Text="Default Domain" />
 <asp:TextBox ID="txtDefaultDomain" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator3" runat="server" ControlToValidate="txtApiBaseUrl" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator3" runat="server" ControlToValidate="txtDefaultDomain" />
 <asp:Localize ID="locClientId" runat="server" Text="Client Id" />
 <asp:TextBox ID="txtClientId" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator4" runat="server" ControlToValidate="txtApiBaseUrl" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator4" runat="server" ControlToValidate="txtClientId" />
 <asp:Localize ID="locClientSecret" runat="server" Text="Client Secret" />
 <asp:TextBox ID="txtClientSecret" runat="server" />
 <asp:RequiredFieldValidator ID="reqClientSecret" runat="server" ControlToValidate="txtClientSecret" />
 <tr:SimpleCheckBox ID="chkClientSecretUseExisting" OnCheckedChanged="chkClientSecretUseExisting_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <asp:Localize ID="locClientIdNative" runat="server" Text="Client Id Native" />
 <asp:TextBox ID="txtClientIdNative" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator5" runat="server" ControlToValidate="txtApiBaseUrl" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator5" runat="server" ControlToValidate="txtClientIdNative" />
 <asp:Localize ID="locAccountId" runat="server" Text="Account Id" />
 <asp:TextBox ID="txtAccountId" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator6" runat="server" ControlToValidate="txtApiBaseUrl" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator6" runat="server" ControlToValidate="txtAccountId" />
 <asp:Localize ID="locPartnerUsername" runat="server" Text="Partner Username" />
 <asp:TextBox ID="txtPartnerUsername" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator7" runat="server" ControlToValidate="txtApiBaseUrl" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator7" runat="server" ControlToValidate="txtPartnerUsername" />
 <asp:Localize ID="locPartnerPassword" runat="server" Text="Partner Password" />
 <tr:PasswordControl ID="txtPartnerPassword" runat="server" />
-<asp:RequiredFieldValidator ID="reqPartnerPassword" runat="server" ControlToValidate="txtApiBaseUrl" />
+<asp:RequiredFieldValidator ID="reqPartnerPassword" runat="server" ControlToValidate="txtPartnerPassword$txtPassword" />
 <tr:SimpleCheckBox ID="chkPartnerPasswordUseExisting" OnCheckedChanged="chkPartnerPasswordUseExisting_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <asp:Localize ID="locPasswordExpirationTime" runat="server" Text="Password Expiration Time" />
 <asp:Label ID="lblPasswordExpirationTime" runat="server" Text="Password Expiration Time" />

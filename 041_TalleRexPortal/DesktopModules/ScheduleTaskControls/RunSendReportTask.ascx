@@ -12,24 +12,27 @@
 <asp:RequiredFieldValidator ID="RequiredEmailValidator" runat="server" ControlToValidate="txtMail" />
 <tr:SimpleButton ID="btnSendNow" runat="server" OnClick="btnSendNow_Click" />
 <tr:SimpleCheckBox ID="cbEnableSchedule" OnCheckedChanged="cbEnableSchedule_OnCheckedChanged" AutoPostBack="true" runat="server" />
-<asp:Panel ID="panelSchedule" runat="server" />
+<asp:Panel ID="panelSchedule" runat="server">
 <asp:Label ID="lblMailForSchedule" runat="server" Text="Mail For Schedule" />
 <asp:TextBox ID="txtMailForSchedule" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txtMail" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txtMailForSchedule" />
 <asp:Label ID="lblSchedule" runat="server" Text="Schedule" />
 <tr:BootstrapDropDownList ID="ddlSchedule" runat="server" OnSelectedIndexChanged="ddlSchedule_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Label ID="lblStartTime" runat="server" Text="Start Time" />
 <tr:ScheduleTime ID="timeStartTime" runat="server" />
-<div id="tblWeekly" runat="server"></div>
+<div id="tblWeekly" runat="server">
 <asp:Label ID="lblWeekDay" runat="server" Text="Week Day" />
 <asp:TextBox ID="txtWeekDay" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator3" runat="server" ControlToValidate="txtMail" />
-<asp:RangeValidator ID="RangeValidatorWeekDay" runat="server" ControlToValidate="txtMail" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
-<div id="tblMonthly" runat="server"></div>
+<asp:RequiredFieldValidator ID="RequiredFieldValidator3" runat="server" ControlToValidate="txtWeekDay" />
+<asp:RangeValidator ID="RangeValidatorWeekDay" runat="server" ControlToValidate="txtWeekDay" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+</div>
+<div id="tblMonthly" runat="server">
 <asp:Label ID="lblMonthDay" runat="server" Text="Month Day" />
 <asp:TextBox ID="txtMonthDay" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator4" runat="server" ControlToValidate="txtMail" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator4" runat="server" ControlToValidate="txtMonthDay" />
+</div>
 <asp:Label ID="lblMaxExecutionTime" runat="server" Text="Max Execution Time" />
 <tr:ScheduleInterval ID="intMaxExecutionTime" runat="server" />
+</asp:Panel>
 <tr:SimpleButton ID="btnSaveSchedule" runat="server" OnClick="btnSaveSchedule_Click" />
 <tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />

@@ -10,26 +10,28 @@
 <asp:RequiredFieldValidator ID="valReqTxtName" runat="server" ControlToValidate="txtName" />
 <asp:Localize ID="lblStorageService" runat="server" Text="Storage Service" />
 <tr:BootstrapDropDownList ID="ddlStorageService" OnSelectedIndexChanged="ddlStorageService_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
-<asp:RequiredFieldValidator ID="valReqStorageService" runat="server" ControlToValidate="txtName" />
+<asp:RequiredFieldValidator ID="valReqStorageService" runat="server" ControlToValidate="ddlStorageService" />
 <asp:Localize ID="lblFileSystem" runat="server" Text="File System" />
 <tr:BootstrapDropDownList ID="ddlFileSystem" runat="server" />
-<asp:RequiredFieldValidator ID="valReqFileSy" runat="server" ControlToValidate="txtName" />
+<asp:RequiredFieldValidator ID="valReqFileSy" runat="server" ControlToValidate="ddlFileSystem" />
 <asp:Localize ID="locStorageType" runat="server" Text="Storage Type" />
 <asp:RadioButtonList ID="radGroup" OnSelectedIndexChanged="radGroup_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
 <asp:Localize ID="locStorageTypeInfo" runat="server" Text="Storage Type Info" />
 <asp:Localize ID="locStoragTypeVariantsInfo" runat="server" Text="Storag Type Variants Info" />
-<asp:Panel ID="panCapacity" runat="server" />
+<asp:Panel ID="panCapacity" runat="server">
 <asp:Localize ID="locCapacitySize" runat="server" Text="Capacity Size" />
 <asp:TextBox ID="txtCapacitySize" runat="server" />
 <asp:Label ID="labCapacityFreeSize" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireCapacitySize" runat="server" ControlToValidate="txtName" />
-<asp:RangeValidator ID="rangeCapacitySize" runat="server" ControlToValidate="txtName" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
-<asp:Panel ID="panPerformance" runat="server" />
+<asp:RequiredFieldValidator ID="valRequireCapacitySize" runat="server" ControlToValidate="txtCapacitySize" />
+<asp:RangeValidator ID="rangeCapacitySize" runat="server" ControlToValidate="txtCapacitySize" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+</asp:Panel>
+<asp:Panel ID="panPerformance" runat="server">
 <asp:Localize ID="locPerformanceSize" runat="server" Text="Performance Size" />
 <asp:TextBox ID="txtPerformanceSize" runat="server" />
 <asp:Label ID="labPerformanceFreeSize" runat="server" />
-<asp:RequiredFieldValidator ID="valRequirePerformanceSize" runat="server" ControlToValidate="txtName" />
-<asp:RangeValidator ID="rangePerformanceSize" runat="server" ControlToValidate="txtName" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RequiredFieldValidator ID="valRequirePerformanceSize" runat="server" ControlToValidate="txtPerformanceSize" />
+<asp:RangeValidator ID="rangePerformanceSize" runat="server" ControlToValidate="txtPerformanceSize" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+</asp:Panel>
 <asp:Localize ID="locTotalSize" runat="server" Text="Total Size" />
 <tr:Gauge ID="gauTotalSize" runat="server" />
 <asp:Localize ID="locTotalText" runat="server" Text="Total Text" />

@@ -20,14 +20,16 @@
 <asp:Label ID="lblFileSystem" runat="server" Text="File System" />
 <asp:Localize ID="locStorageType" runat="server" Text="Storage Type" />
 <asp:Label ID="lblStorageType" runat="server" Text="Storage Type" />
-<asp:Panel ID="panCapacity" runat="server" />
+<asp:Panel ID="panCapacity" runat="server">
 <asp:Localize ID="locCapacitySize" runat="server" Text="Capacity Size" />
 <asp:TextBox ID="txtCapacitySize" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireCapacitySize" runat="server" ControlToValidate="txtName" />
-<asp:RangeValidator ID="rangeCapacitySize" runat="server" ControlToValidate="txtName" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
-<asp:Panel ID="panPerformance" runat="server" />
+<asp:RequiredFieldValidator ID="valRequireCapacitySize" runat="server" ControlToValidate="txtCapacitySize" />
+<asp:RangeValidator ID="rangeCapacitySize" runat="server" ControlToValidate="txtCapacitySize" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+</asp:Panel>
+<asp:Panel ID="panPerformance" runat="server">
 <asp:Localize ID="locPerformanceSize" runat="server" Text="Performance Size" />
 <asp:TextBox ID="txtPerformanceSize" runat="server" />
-<asp:RequiredFieldValidator ID="valRequirePerformanceSize" runat="server" ControlToValidate="txtName" />
-<asp:RangeValidator ID="rangePerformanceSize" runat="server" ControlToValidate="txtName" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RequiredFieldValidator ID="valRequirePerformanceSize" runat="server" ControlToValidate="txtPerformanceSize" />
+<asp:RangeValidator ID="rangePerformanceSize" runat="server" ControlToValidate="txtPerformanceSize" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+</asp:Panel>
 <tr:ItemButtonPanel ID="buttonPanel" OnDeleteClick="buttonPanel_OnDeleteClick" OnSaveExitClick="btnSaveExit_Click" OnSaveClick="btnSave_Click" runat="server" />

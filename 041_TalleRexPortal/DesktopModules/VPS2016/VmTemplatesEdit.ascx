@@ -8,75 +8,81 @@
 <asp:RequiredFieldValidator ID="valRequiredIp" runat="server" ControlToValidate="txtName" />
 <asp:Label ID="lblHostingAddon" runat="server" Text="Hosting Addon" />
 <tr:BootstrapDropDownList ID="ddlHostingAddon" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredHostingAddon" runat="server" ControlToValidate="txtName" />
+<asp:RequiredFieldValidator ID="valRequiredHostingAddon" runat="server" ControlToValidate="ddlHostingAddon" />
 <asp:Label ID="locService" runat="server" Text="Service" />
 <tr:BootstrapDropDownList ID="ddlService" OnSelectedIndexChanged="ddlService_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
-<asp:RequiredFieldValidator ID="valRquiredService" runat="server" ControlToValidate="txtName" />
-<div id="rowFileTemplate" runat="server"></div>
+<asp:RequiredFieldValidator ID="valRquiredService" runat="server" ControlToValidate="ddlService" />
+<div id="rowFileTemplate" runat="server">
 <asp:Localize ID="locFileTemplate" runat="server" Text="File Template" />
 <tr:BootstrapDropDownList ID="ddlFileTemplate" runat="server" />
-<asp:RequiredFieldValidator ID="OperatingSystemValidator" runat="server" ControlToValidate="txtName" />
-<div id="rowScvmmTemplate" runat="server"></div>
+<asp:RequiredFieldValidator ID="OperatingSystemValidator" runat="server" ControlToValidate="ddlFileTemplate" />
+</div>
+<div id="rowScvmmTemplate" runat="server">
 <asp:Localize ID="locScvmmTemplate" runat="server" Text="Scvmm Template" />
 <tr:BootstrapDropDownList ID="ddlScvmmTemplate" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredScvmmTemplate" runat="server" ControlToValidate="txtName" />
+<asp:RequiredFieldValidator ID="valRequiredScvmmTemplate" runat="server" ControlToValidate="ddlScvmmTemplate" />
+</div>
 <asp:Localize ID="locGeneration" runat="server" Text="Generation" />
 <tr:BootstrapDropDownList ID="ddlGeneration" OnSelectedIndexChanged="ddlGeneration_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredGenearation" runat="server" ControlToValidate="txtName" />
+<asp:RequiredFieldValidator ID="valRequiredGenearation" runat="server" ControlToValidate="ddlGeneration" />
 <asp:Label ID="lblCpu" runat="server" Text="Cpu" />
 <asp:TextBox ID="txtCores" runat="server" />
 <asp:Localize ID="locCores" runat="server" Text="Cores" />
-<asp:RequiredFieldValidator ID="valRequiredCores" runat="server" ControlToValidate="txtName" />
+<asp:RequiredFieldValidator ID="valRequiredCores" runat="server" ControlToValidate="txtCores" />
 <asp:Label ID="lblRam" runat="server" Text="Ram" />
 <asp:TextBox ID="txtRam" runat="server" />
 <asp:Localize ID="locMB" runat="server" Text="MB" />
-<asp:RequiredFieldValidator ID="RequireRamValidator" runat="server" ControlToValidate="txtName" />
+<asp:RequiredFieldValidator ID="RequireRamValidator" runat="server" ControlToValidate="txtRam" />
 <asp:Label ID="lblHdd" runat="server" Text="Hdd" />
 <asp:TextBox ID="txtHdd" runat="server" />
 <asp:Localize ID="locGB" runat="server" Text="GB" />
-<asp:RequiredFieldValidator ID="RequireHddValidator" runat="server" ControlToValidate="txtName" />
-<asp:RangeValidator ID="rangeHddValidator" runat="server" ControlToValidate="txtName" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RequiredFieldValidator ID="RequireHddValidator" runat="server" ControlToValidate="txtHdd" />
+<asp:RangeValidator ID="rangeHddValidator" runat="server" ControlToValidate="txtHdd" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
 <asp:Localize ID="locHddIopsMin" runat="server" Text="Hdd Iops Min" />
 <asp:TextBox ID="txtHddIopsMin" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredHddIopsMin" runat="server" ControlToValidate="txtName" />
+<asp:RequiredFieldValidator ID="valRequiredHddIopsMin" runat="server" ControlToValidate="txtHddIopsMin" />
 <tr:SimpleCheckBox ID="chkAllowUserControlHddIopsMin" runat="server" />
 <div id="lblAllowUserControlHddIopsMin" runat="server"></div>
 <asp:Localize ID="locHddIopsMax" runat="server" Text="Hdd Iops Max" />
 <asp:TextBox ID="txtHddIopsMax" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredHddIopsMax" runat="server" ControlToValidate="txtName" />
+<asp:RequiredFieldValidator ID="valRequiredHddIopsMax" runat="server" ControlToValidate="txtHddIopsMax" />
 <tr:SimpleCheckBox ID="chkAllowUserControlHddIopsMax" runat="server" />
 <div id="lblAllowUserControlHddIopsMax" runat="server"></div>
 <asp:Localize ID="locDynamicMemory" runat="server" Text="Dynamic Memory" />
 <tr:SimpleCheckBox ID="chkDynamicMemory" OnCheckedChanged="chkDynamicMemory_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <tr:SimpleCheckBox ID="chkAllowUserControlDynamicMemory" runat="server" />
 <div id="lblAllowUserControlDynamicMemory" runat="server"></div>
-<div id="divDynamicMemoryMin" runat="server"></div>
+<div id="divDynamicMemoryMin" runat="server">
 <asp:Localize ID="locDynamicMemoryMin" runat="server" Text="Dynamic Memory Min" />
 <asp:TextBox ID="txtDynamicMemoryMin" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredDynamicMemoryMin" runat="server" ControlToValidate="txtName" />
+<asp:RequiredFieldValidator ID="valRequiredDynamicMemoryMin" runat="server" ControlToValidate="txtDynamicMemoryMin" />
 <tr:SimpleCheckBox ID="chkAllowUserControlDynamicMemoryMin" runat="server" />
 <div id="lblAllowUserControlDynamicMemoryMin" runat="server"></div>
-<div id="divDynamicMemoryMax" runat="server"></div>
+</div>
+<div id="divDynamicMemoryMax" runat="server">
 <asp:Localize ID="locDynamicMemoryMax" runat="server" Text="Dynamic Memory Max" />
 <asp:TextBox ID="txtDynamicMemoryMax" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredDynamicMemoryMax" runat="server" ControlToValidate="txtName" />
+<asp:RequiredFieldValidator ID="valRequiredDynamicMemoryMax" runat="server" ControlToValidate="txtDynamicMemoryMax" />
 <tr:SimpleCheckBox ID="chkAllowUserControlDynamicMemoryMax" runat="server" />
 <div id="lblAllowUserControlDynamicMemoryMax" runat="server"></div>
-<div id="divDynamicMemoryBuffer" runat="server"></div>
+</div>
+<div id="divDynamicMemoryBuffer" runat="server">
 <asp:Localize ID="locDynamicMemoryBuffer" runat="server" Text="Dynamic Memory Buffer" />
 <asp:TextBox ID="txtDynamicMemoryBuffer" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredDynamicMemoryBuffer" runat="server" ControlToValidate="txtName" />
+<asp:RequiredFieldValidator ID="valRequiredDynamicMemoryBuffer" runat="server" ControlToValidate="txtDynamicMemoryBuffer" />
 <tr:SimpleCheckBox ID="chkAllowUserControlDynamicMemoryBuffer" runat="server" />
 <div id="lblAllowUserControlDynamicMemoryBuffer" runat="server"></div>
-<div id="divDynamicMemoryWeight" runat="server"></div>
+</div>
+<div id="divDynamicMemoryWeight" runat="server">
 <asp:Localize ID="locDynamicMemoryWeight" runat="server" Text="Dynamic Memory Weight" />
 <asp:TextBox ID="txtDynamicMemoryWeight" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredDynamicMemoryWeight" runat="server" ControlToValidate="txtName" />
+<asp:RequiredFieldValidator ID="valRequiredDynamicMemoryWeight" runat="server" ControlToValidate="txtDynamicMemoryWeight" />
 <tr:SimpleCheckBox ID="chkAllowUserControlDynamicMemoryWeight" runat="server" />
 <div id="lblAllowUserControlDynamicMemoryWeight" runat="server"></div>
+</div>
 <asp:Localize ID="locSnapshots" runat="server" Text="Snapshots" />
 <asp:TextBox ID="txtSnapshots" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredSnapshots" runat="server" ControlToValidate="txtName" />
+<asp:RequiredFieldValidator ID="valRequiredSnapshots" runat="server" ControlToValidate="txtSnapshots" />
 <tr:SimpleCheckBox ID="chkAllowUserControlSnapshots" runat="server" />
 <div id="lblAllowUserControlSnapshots" runat="server"></div>
 <asp:Localize ID="locDvdInstalled" runat="server" Text="Dvd Installed" />

@@ -13,14 +13,14 @@
 <asp:TextBox ID="txtResourceGroupName" runat="server" />
 <asp:Label ID="lblLocation" runat="server" Text="Location" />
 <asp:DropDownList ID="dlAzureLocation" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txtResourceGroupName" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="dlAzureLocation" />
 <asp:Label ID="lblWorkspaceName" runat="server" Text="Workspace Name" />
 <asp:TextBox ID="txtWorkspaceName" runat="server" />
 <asp:Label ID="lblSku" runat="server" Text="Sku" />
 <asp:DropDownList ID="ddlSku" runat="server" />
 <asp:Label ID="lblDataRetention" runat="server" Text="Data Retention" />
 <asp:TextBox ID="txtDataRetention" runat="server" />
-<asp:RangeValidator ID="vlRetentionData" runat="server" ControlToValidate="txtResourceGroupName" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RangeValidator ID="vlRetentionData" runat="server" ControlToValidate="txtDataRetention" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
 <tr:CollapsiblePanel ID="colWindowsEventLogs" runat="server" />
 <asp:Panel ID="panelcolWindowsEventLogs" runat="server" />
 <asp:Label ID="lblApplication" runat="server" Text="Application" />

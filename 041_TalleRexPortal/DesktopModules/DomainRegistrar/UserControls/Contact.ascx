@@ -6,7 +6,7 @@
 <asp:RequiredFieldValidator ID="valRequiredFirstName" runat="server" ControlToValidate="txtFirstName" />
 <asp:Label ID="lblLastName" runat="server" Text="Last Name" />
 <asp:TextBox ID="txtLastName" runat="server" />
-<asp:RequiredFieldValidator ID="lastNameValidator" runat="server" ControlToValidate="txtFirstName" />
+<asp:RequiredFieldValidator ID="lastNameValidator" runat="server" ControlToValidate="txtLastName" />
 <asp:Label ID="lblMiddleName" runat="server" Text="Middle Name" />
 <asp:TextBox ID="txtMiddleName" runat="server" />
 <asp:Label ID="lblOrganization" runat="server" Text="Organization" />

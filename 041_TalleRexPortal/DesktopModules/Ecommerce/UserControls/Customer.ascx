@@ -6,7 +6,7 @@
 <div id="divAttachExisting" runat="server"></div>
 <asp:Label ID="lblExistingId" runat="server" Text="Existing Id" />
 <tr:BootstrapDropDownList ID="ddlExistingId" runat="server" />
-<asp:RequiredFieldValidator ID="valRequierdExistingId" runat="server" ControlToValidate="txtEmail" />
+<asp:RequiredFieldValidator ID="valRequierdExistingId" runat="server" ControlToValidate="ddlExistingId" />
 <table id="tblDetails" runat="server"></table>
 <asp:Label ID="lblEmail" runat="server" Text="Email" />
 <asp:TextBox ID="txtEmail" runat="server" />

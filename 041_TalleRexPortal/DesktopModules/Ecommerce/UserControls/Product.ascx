@@ -20,14 +20,14 @@
 <tr:SimpleButton ID="imageUpload1" runat="server" />
 <asp:Label ID="lblCost" runat="server" Text="Cost" />
 <asp:TextBox ID="txtCost" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexCost" runat="server" ControlToValidate="txtName" ValidationExpression=".*" />
+<asp:RegularExpressionValidator ID="valRegexCost" runat="server" ControlToValidate="txtCost" ValidationExpression=".*" />
 <asp:Label ID="lblSetupFee" runat="server" Text="Setup Fee" />
 <asp:TextBox ID="txtSetupFee" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexSetupFee" runat="server" ControlToValidate="txtName" ValidationExpression=".*" />
+<asp:RegularExpressionValidator ID="valRegexSetupFee" runat="server" ControlToValidate="txtSetupFee" ValidationExpression=".*" />
 <table><tr id="rowDomainTransferFee" runat="server"><td></td></tr></table>
 <asp:Label ID="lblDomainTransferFee" runat="server" Text="Domain Transfer Fee" />
 <asp:TextBox ID="txtDomainTransferFee" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexDomainTransferFee" runat="server" ControlToValidate="txtName" ValidationExpression=".*" />
+<asp:RegularExpressionValidator ID="valRegexDomainTransferFee" runat="server" ControlToValidate="txtDomainTransferFee" ValidationExpression=".*" />
 <asp:Label ID="lblCategory" runat="server" Text="Category" />
 <tr:BootstrapDropDownList ID="ddlCategory" runat="server" />
 <asp:Label ID="lblTaxJarCategory" runat="server" Text="Tax Jar Category" />

@@ -4,13 +4,15 @@
 <asp:Panel ID="MainPanel" runat="server" />
 <asp:Label ID="ModelLabelText" runat="server" />
 <tr:BootstrapDropDownList ID="ddlUmPolicies" runat="server" />
-<div id="rowExtensionNumber" runat="server"></div>
+<div id="rowExtensionNumber" runat="server">
 <asp:Label ID="lblExtensionNumber" runat="server" Text="Extension Number" />
 <asp:TextBox ID="txtExtensionNumber" runat="server" />
 <asp:RequiredFieldValidator ID="valExtensionNumber" runat="server" ControlToValidate="txtExtensionNumber" />
 <asp:RegularExpressionValidator ID="valRegExtensionNumber" runat="server" ControlToValidate="txtExtensionNumber" ValidationExpression=".*" />
-<div id="rowResourceIdentifier" runat="server"></div>
+</div>
+<div id="rowResourceIdentifier" runat="server">
 <asp:Label ID="lblResourceIdentifier" runat="server" Text="Resource Identifier" />
 <asp:TextBox ID="txtResourceIdentifier" runat="server" />
-<asp:RequiredFieldValidator ID="valReqResourceIdentifier" runat="server" ControlToValidate="txtExtensionNumber" />
-<asp:RegularExpressionValidator ID="valRegResourceIdentifier" runat="server" ControlToValidate="txtExtensionNumber" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="valReqResourceIdentifier" runat="server" ControlToValidate="txtResourceIdentifier" />
+<asp:RegularExpressionValidator ID="valRegResourceIdentifier" runat="server" ControlToValidate="txtResourceIdentifier" ValidationExpression=".*" />
+</div>

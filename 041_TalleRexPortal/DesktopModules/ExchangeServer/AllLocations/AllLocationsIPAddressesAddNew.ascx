@@ -7,7 +7,7 @@
 <asp:CustomValidator ID="consistentAddresses" runat="server" />
 <asp:Localize ID="lblLocation" runat="server" Text="Location" />
 <tr:BootstrapDropDownList ID="ddlLocation" runat="server" DataTextField="LocationName" DataValueField="Id" />
-<asp:CompareValidator ID="valCompareLocation" runat="server" ControlToValidate="txtComments" Operator="DataTypeCheck" Type="String" />
+<asp:CompareValidator ID="valCompareLocation" runat="server" ControlToValidate="ddlLocation" Operator="DataTypeCheck" Type="String" />
 <asp:Localize ID="lblExternalIP" runat="server" Text="External IP" />
 <tr:EditIPAddressControl ID="startIP" runat="server" />
 <asp:Localize ID="locTo" runat="server" Text="To" />

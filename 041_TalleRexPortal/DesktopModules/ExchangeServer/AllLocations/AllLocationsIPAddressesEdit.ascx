@@ -6,7 +6,7 @@
 <asp:ValidationSummary ID="validatorsSummary" runat="server" />
 <asp:Localize ID="lblLocation" runat="server" Text="Location" />
 <tr:BootstrapDropDownList ID="ddlLocation" runat="server" DataTextField="LocationName" DataValueField="Id" />
-<asp:CompareValidator ID="valCompareLocation" runat="server" ControlToValidate="txtComments" Operator="DataTypeCheck" Type="String" />
+<asp:CompareValidator ID="valCompareLocation" runat="server" ControlToValidate="ddlLocation" Operator="DataTypeCheck" Type="String" />
 <div id="ExternalRow" runat="server"></div>
 <asp:Localize ID="lblExternalIP" runat="server" Text="External IP" />
 <tr:EditIPAddressControl ID="externalIP" runat="server" />

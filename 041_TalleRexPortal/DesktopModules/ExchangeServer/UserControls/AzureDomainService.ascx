@@ -19,7 +19,7 @@
 <div id="fgVirtualNetwork" runat="server"></div>
 <asp:Label ID="lblVirtualNetwork" runat="server" Text="Virtual Network" />
 <tr:CollapsiblePanel ID="colVirtualNetwork" runat="server" />
-<asp:Panel ID="panelVirtualNetwork" runat="server" />
+<asp:Panel ID="panelVirtualNetwork" runat="server">
 <asp:Label ID="lblVirtualNetworkName" runat="server" Text="Virtual Network Name" />
 <asp:TextBox ID="txtVirtualNetworkName" runat="server" />
 <asp:Label ID="lblVirtualNetworkAddressSpace" runat="server" Text="Virtual Network Address Space" />
@@ -29,10 +29,11 @@
 <asp:TextBox ID="txtDomainServiceSubnetName" runat="server" />
 <asp:Label ID="lblDomainServiceSubnetAddressRange" runat="server" Text="Domain Service Subnet Address Range" />
 <asp:TextBox ID="txtDomainServiceSubnetAddressRange" runat="server" />
-<asp:RequiredFieldValidator ID="validatorDomainServiceSubnetAddressRange" runat="server" ControlToValidate="txtResourceGroupName" />
+<asp:RequiredFieldValidator ID="validatorDomainServiceSubnetAddressRange" runat="server" ControlToValidate="txtDomainServiceSubnetAddressRange" />
 <asp:Label ID="lblWorkloadSubnetAddressRange" runat="server" Text="Workload Subnet Address Range" />
 <asp:TextBox ID="txtWorkloadSubnetAddressRange" runat="server" />
-<asp:RequiredFieldValidator ID="validatorWorkloadSubnetAddressRange" runat="server" ControlToValidate="txtResourceGroupName" />
+<asp:RequiredFieldValidator ID="validatorWorkloadSubnetAddressRange" runat="server" ControlToValidate="txtWorkloadSubnetAddressRange" />
+</asp:Panel>
 <div id="rowRemoveVirtualNetworkAndResourceGroup" runat="server"></div>
 <asp:Label ID="lblRemoveVirtualNetworkAndResourceGroup" runat="server" Text="Remove Virtual Network And Resource Group" />
 <tr:SimpleCheckBox ID="chkRemoveVirtualNetworkAndResourceGroup" runat="server" />

@@ -35,15 +35,15 @@
 <div id="rowVeeamMaxLastSeenDaysCount" runat="server"></div>
 <asp:Localize ID="locMaxLastSeenDaysCount" runat="server" Text="Max Last Seen Days Count" />
 <asp:TextBox ID="txtVeeamMaxLastSeenDaysCount" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexMaxLastSeenDaysCount" runat="server" ControlToValidate="txtDate" ValidationExpression=".*" />
+<asp:RegularExpressionValidator ID="valRegexMaxLastSeenDaysCount" runat="server" ControlToValidate="txtVeeamMaxLastSeenDaysCount" ValidationExpression=".*" />
 <div id="rowVeeamMinRestorePointsCount" runat="server"></div>
 <asp:Localize ID="locMinRestorePointsCount" runat="server" Text="Min Restore Points Count" />
 <asp:TextBox ID="txtVeeamMinRestorePointsCount" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexMinRestorePointsCount" runat="server" ControlToValidate="txtDate" ValidationExpression=".*" />
+<asp:RegularExpressionValidator ID="valRegexMinRestorePointsCount" runat="server" ControlToValidate="txtVeeamMinRestorePointsCount" ValidationExpression=".*" />
 <div id="rowVeeamMinCopiesCount" runat="server"></div>
 <asp:Localize ID="locMinCopiesCount" runat="server" Text="Min Copies Count" />
 <asp:TextBox ID="txtVeeamMinCopiesCount" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexMinCopiesCount" runat="server" ControlToValidate="txtDate" ValidationExpression=".*" />
+<asp:RegularExpressionValidator ID="valRegexMinCopiesCount" runat="server" ControlToValidate="txtVeeamMinCopiesCount" ValidationExpression=".*" />
 <tr:SimpleButton ID="btnUpdateHistoryRecord" OnClick="btnUpdateHistoryRecord_OnClick" runat="server" />
 <uc:CynedexDataTable ID="tableRestorePoints" runat="server" />
 <asp:Localize ID="Localize1" runat="server" />

@@ -3,4 +3,4 @@
 <tr:BootstrapDropDownList ID="ddlStates" OnSelectedIndexChanged="ddlStates_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
 <asp:TextBox ID="txtState" runat="server" />
 <asp:RequiredFieldValidator ID="valReqState" runat="server" ControlToValidate="txtState" />
-<asp:RequiredFieldValidator ID="valReqStateDropDown" runat="server" ControlToValidate="txtState" />
+<asp:RequiredFieldValidator ID="valReqStateDropDown" runat="server" ControlToValidate="ddlStates" />

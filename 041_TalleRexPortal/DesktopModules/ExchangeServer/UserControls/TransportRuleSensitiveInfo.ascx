@@ -8,13 +8,13 @@
 <asp:RangeValidator ID="valMinCount" runat="server" ControlToValidate="txtMinCount" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
 <asp:Label ID="lblMaxCount" runat="server" Text="Max Count" />
 <asp:TextBox ID="txtMaxCount" runat="server" />
-<asp:RangeValidator ID="ravMaxCount" runat="server" ControlToValidate="txtMinCount" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RangeValidator ID="ravMaxCount" runat="server" ControlToValidate="txtMaxCount" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
 <asp:Label ID="lblMinConfidence" runat="server" Text="Min Confidence" />
 <asp:TextBox ID="txtMinConfidence" runat="server" />
-<asp:RangeValidator ID="ravMinConfidence" runat="server" ControlToValidate="txtMinCount" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RangeValidator ID="ravMinConfidence" runat="server" ControlToValidate="txtMinConfidence" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
 <asp:Label ID="lblMaxConfidence" runat="server" Text="Max Confidence" />
 <asp:TextBox ID="txtMaxConfidence" runat="server" />
-<asp:RangeValidator ID="ravMaxConfidence" runat="server" ControlToValidate="txtMinCount" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RangeValidator ID="ravMaxConfidence" runat="server" ControlToValidate="txtMaxConfidence" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
 <tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
 <asp:Panel ID="panelSensitiveInfoParameters" runat="server" />
 <asp:GridView ID="gvSensitiveInfoParameters" runat="server" DataKeyNames="Identity" AutoGenerateColumns="false">

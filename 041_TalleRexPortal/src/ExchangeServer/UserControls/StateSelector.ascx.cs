@@ -108,10 +108,11 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
         {
             set
             {
-                valReqState.Enabled = value;
-                valReqState.Visible = value;
-                valReqStateDropDown.Enabled = value;
-                valReqStateDropDown.Visible = value;
+                // Only the active input's validator checks: the hidden drop-down keeps its placeholder.
+                valReqState.Enabled = value && !IsDropDownListIsActive;
+                valReqState.Visible = value && !IsDropDownListIsActive;
+                valReqStateDropDown.Enabled = value && IsDropDownListIsActive;
+                valReqStateDropDown.Visible = value && IsDropDownListIsActive;
             }
         }
 

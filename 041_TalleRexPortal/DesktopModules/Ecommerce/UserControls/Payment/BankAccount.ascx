@@ -4,13 +4,13 @@
 <asp:TextBox ID="txtAccountName" runat="server" />
 <asp:Label ID="lblAccountType" runat="server" Text="Account Type" />
 <tr:BootstrapDropDownList ID="ddlAccountType" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredAccountType" runat="server" ControlToValidate="txtAccountName" />
+<asp:RequiredFieldValidator ID="valRequiredAccountType" runat="server" ControlToValidate="ddlAccountType" />
 <asp:Label ID="lblBankName" runat="server" Text="Bank Name" />
 <asp:TextBox ID="txtBankName" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredBankName" runat="server" ControlToValidate="txtAccountName" />
+<asp:RequiredFieldValidator ID="valRequiredBankName" runat="server" ControlToValidate="txtBankName" />
 <asp:Label ID="lblRouningNumber" runat="server" Text="Rouning Number" />
 <asp:TextBox ID="txtRoutingNumber" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredRoutingNumber" runat="server" ControlToValidate="txtAccountName" />
+<asp:RequiredFieldValidator ID="valRequiredRoutingNumber" runat="server" ControlToValidate="txtRoutingNumber" />
 <asp:Label ID="lblAccountNumber" runat="server" Text="Account Number" />
 <asp:TextBox ID="txtAccountNumber" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredAccountNumber" runat="server" ControlToValidate="txtAccountName" />
+<asp:RequiredFieldValidator ID="valRequiredAccountNumber" runat="server" ControlToValidate="txtAccountNumber" />

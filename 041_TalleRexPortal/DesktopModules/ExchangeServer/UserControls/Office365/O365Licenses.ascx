@@ -34,7 +34,7 @@
 <asp:Localize ID="headerMessage" runat="server" />
 <asp:Label ID="lblNewLicense" runat="server" Text="New License" />
 <tr:BootstrapDropDownList ID="ddNewLicense" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txtAzureObjectId" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="ddNewLicense" />
 <tr:SimpleButton ID="btnChange" runat="server" OnClick="btnChange_Click" />
 <tr:SimpleButton ID="btnCancelNewLicenseControl" runat="server" />
 <tr:SimpleButton ID="btnEnterFakeMessage" runat="server" />
