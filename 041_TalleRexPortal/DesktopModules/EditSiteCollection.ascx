@@ -14,9 +14,9 @@
 <asp:RequiredFieldValidator ID="valRequireHostName" runat="server" ControlToValidate="txtHostName" />
 <asp:RegularExpressionValidator ID="valRequireCorrectHostName" runat="server" ControlToValidate="txtHostName" ValidationExpression=".*" />
 <asp:Label ID="lblSiteCollectionOwner" runat="server" Text="Site Collection Owner" />
-<tr:BootstrapDropDownList ID="ddlCompanyAdmins" runat="server" />
+<tr:BootstrapDropDownList ID="ddlCompanyAdmins" runat="server" DataTextField="DisplayName" DataValueField="LoginName" />
 <asp:Label ID="lblSiteCollectionLocaleID" runat="server" Text="Site Collection Locale ID" />
-<tr:BootstrapDropDownList ID="ddlLocaleID" runat="server" />
+<tr:BootstrapDropDownList ID="ddlLocaleID" runat="server" DataTextField="DisplayName" DataValueField="LCID" />
 <asp:Label ID="lblMaxStorage" runat="server" Text="Max Storage" />
 <asp:TextBox ID="maxStorage" runat="server" />
 <asp:RangeValidator ID="maxStorageValidator" runat="server" ControlToValidate="maxStorage" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />

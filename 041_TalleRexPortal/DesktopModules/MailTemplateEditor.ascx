@@ -17,7 +17,7 @@
 <tr:BootstrapDropDownList ID="ddlPriority" runat="server"><asp:ListItem Value="Low">Low</asp:ListItem><asp:ListItem Value="Normal">Normal</asp:ListItem><asp:ListItem Value="High">High</asp:ListItem></tr:BootstrapDropDownList>
 <div id="divAipLabels" runat="server"></div>
 <asp:Label ID="lblAipLabel" runat="server" Text="Aip Label" />
-<tr:BootstrapDropDownList ID="ddlAipLabel" runat="server" />
+<tr:BootstrapDropDownList ID="ddlAipLabel" runat="server" DataTextField="Text" DataValueField="Value" />
 <div id="divNoitificationDays" runat="server"></div>
 <asp:Label ID="lblNotificationDays" runat="server" Text="Notification Days" />
 <asp:TextBox ID="txtNoitificationDays" runat="server" />

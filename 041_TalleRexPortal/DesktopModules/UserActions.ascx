@@ -19,7 +19,7 @@
 <tr:SimpleButton ID="btnMailboxPlanCancel" runat="server" />
 <asp:Localize ID="headerMailboxRuleLabel" runat="server" />
 <asp:Literal ID="litMailboxRule" runat="server" Text="Mailbox Rule" />
-<tr:BootstrapDropDownList ID="ddlRules" runat="server" />
+<tr:BootstrapDropDownList ID="ddlRules" runat="server" DataTextField="MailboxRuleName" DataValueField="MailboxRuleID" />
 <asp:RequiredFieldValidator ID="valRequireMailboxRule" runat="server" ControlToValidate="ddlRules" />
 <tr:SimpleButton ID="btnMailboxRuleOk" runat="server" />
 <tr:SimpleButton ID="btnMailboxRuleCancel" runat="server" />

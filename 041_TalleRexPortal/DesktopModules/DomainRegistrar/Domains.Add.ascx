@@ -9,7 +9,7 @@
 <div id="rowDomain" runat="server"></div>
 <asp:Label ID="lblDomain" runat="server" Text="Domain" />
 <asp:TextBox ID="txtDomain" runat="server" />
-<tr:BootstrapDropDownList ID="ddlTopLevelDomain" runat="server" />
+<tr:BootstrapDropDownList ID="ddlTopLevelDomain" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:RequiredFieldValidator ID="valRequiredTopLevelDomain" runat="server" ControlToValidate="ddlTopLevelDomain" />
 <asp:RequiredFieldValidator ID="valRequiredDomain" runat="server" ControlToValidate="txtDomain" />
 <div id="rowExistingDomain" runat="server"></div>

@@ -18,7 +18,7 @@
 <asp:Label ID="lblPrivate" runat="server" Text="Private" />
 <asp:CheckBox ID="chkPrivate" runat="server" />
 <asp:Label ID="lblPeriod" runat="server" Text="Period" />
-<asp:DropDownList ID="ddlPeriod" runat="server" />
+<asp:DropDownList ID="ddlPeriod" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:RequiredFieldValidator ID="valRequiredPeriod" runat="server" ControlToValidate="ddlPeriod" />
 <asp:Label ID="lblAuthCode" runat="server" Text="Auth Code" />
 <asp:TextBox ID="txtAuthCode" runat="server" />

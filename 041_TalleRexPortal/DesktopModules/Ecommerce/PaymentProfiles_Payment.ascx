@@ -7,7 +7,7 @@
 <asp:Panel ID="pnlGeneral" runat="server" />
 <table><tr id="rowPaymentProfile" runat="server"><td></td></tr></table>
 <asp:Label ID="lblPaymentProfile" runat="server" Text="Payment Profile" />
-<asp:DropDownList ID="ddlPaymentProfile" runat="server" />
+<asp:DropDownList ID="ddlPaymentProfile" runat="server" DataTextField="Caption" DataValueField="Id" />
 <asp:RequiredFieldValidator ID="valRequiredPaymentProfile" runat="server" ControlToValidate="ddlPaymentProfile" />
 <table><tr id="rowNextBillingAt" runat="server"><td></td></tr></table>
 <asp:Label ID="lblAmount" runat="server" Text="Amount" />

@@ -11,7 +11,7 @@
 <asp:Label ID="lblInvoiceMessage" runat="server" Text="Invoice Message" />
 <asp:TextBox ID="txtInvoiceMessage" runat="server" />
 <asp:Label ID="lblDefaultHostingPlan" runat="server" Text="Default Hosting Plan" />
-<tr:BootstrapDropDownList ID="ddlDefaultHostingPlan" runat="server" />
+<tr:BootstrapDropDownList ID="ddlDefaultHostingPlan" runat="server" DataTextField="Text" DataValueField="Value" />
 <tr:CollapsiblePanel ID="secPanelSettings" runat="server" />
 <asp:Panel ID="PanelSettingsPanel" runat="server" />
 <tr:SimpleCheckBox ID="chkEnabled" runat="server" OnCheckedChanged="chkEnabled_CheckedChanged" AutoPostBack="true" />

@@ -10,10 +10,10 @@
 <asp:Label ID="lblCurrentTerm" runat="server" Text="Current Term" />
 <asp:Label ID="lblTermValue" runat="server" Text="Term Value" />
 <asp:Label ID="lblNewTerm" runat="server" Text="New Term" />
-<asp:DropDownList ID="ddlTerm" OnSelectedIndexChanged="ddlTerm_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
+<asp:DropDownList ID="ddlTerm" OnSelectedIndexChanged="ddlTerm_OnSelectedIndexChanged" AutoPostBack="true" runat="server" DataTextField="Key" DataValueField="Value" />
 <div id="rowPaymentProfile" runat="server"></div>
 <asp:Label ID="lblPaymentProfile" runat="server" Text="Payment Profile" />
-<asp:DropDownList ID="ddlPaymentProfile" runat="server" />
+<asp:DropDownList ID="ddlPaymentProfile" runat="server" DataTextField="Key" DataValueField="Value" />
 <a id="lnkPaymentProfileEdit" runat="server"></a>
 <a id="lnkPaymentProfileCreate" runat="server"></a>
 <asp:LinkButton ID="lnkPaymentProfileRefresh" OnClick="lnkPaymentProfileRefresh_OnClick" runat="server" />

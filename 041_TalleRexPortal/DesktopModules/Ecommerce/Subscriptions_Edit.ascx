@@ -56,7 +56,7 @@
 <asp:Label ID="lblCurrentBalanceValue" runat="server" Text="Current Balance Value" />
 <div id="rowPaymentProfile" runat="server"></div>
 <asp:Label ID="lblPaymentProfile" runat="server" Text="Payment Profile" />
-<asp:DropDownList ID="ddlPaymentProfile" OnSelectedIndexChanged="ddlPaymentProfile_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
+<asp:DropDownList ID="ddlPaymentProfile" OnSelectedIndexChanged="ddlPaymentProfile_OnSelectedIndexChanged" AutoPostBack="true" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:RequiredFieldValidator ID="valRequiredPaymentProfile" runat="server" ControlToValidate="ddlPaymentProfile" />
 <uc:PaymentProfilePopup ID="paymentProfilePopup" OnProfileUpdatedWithError="paymentProfilePopup_OnProfileUpdatedWithError" OnProfileUpdatedSuccess="paymentProfilePopup_OnProfileUpdatedSuccess" runat="server" />
 <div id="rowNextBillingAt" runat="server"></div>

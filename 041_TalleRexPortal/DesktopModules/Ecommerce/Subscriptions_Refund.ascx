@@ -8,7 +8,7 @@
 <asp:Panel ID="pnlGeneral" runat="server" />
 <div id="rowPaymentProfile" runat="server"></div>
 <asp:Label ID="lblPaymentProfile" runat="server" Text="Payment Profile" />
-<asp:DropDownList ID="ddlPaymentProfile" runat="server" />
+<asp:DropDownList ID="ddlPaymentProfile" runat="server" DataTextField="Text" DataValueField="ProfileId" />
 <div id="rowNextBillingAt" runat="server"></div>
 <asp:Label ID="lblAmount" runat="server" Text="Amount" />
 <asp:TextBox ID="txtAmount" runat="server" />

@@ -141,7 +141,7 @@
 <asp:Label ID="lblApplyIfMessageTypeMatches" runat="server" Text="Apply If Message Type Matches" />
 <tr:BootstrapDropDownList ID="ddlApplyIfMessageTypeMatches" runat="server" />
 <asp:Label ID="lblApplyIfHasClassification" runat="server" Text="Apply If Has Classification" />
-<tr:BootstrapDropDownList ID="ddlApplyIfHasClassification" runat="server" />
+<tr:BootstrapDropDownList ID="ddlApplyIfHasClassification" runat="server" DataTextField="DisplayName" DataValueField="Identity" />
 <asp:Label ID="lblApplyIfHasNoClassification" runat="server" Text="Apply If Has No Classification" />
 <asp:CheckBox ID="cbApplyIfHasNoClassification" runat="server" />
 <asp:Label ID="lblApplyIfSCLOver" runat="server" Text="Apply If SCLOver" />
@@ -173,7 +173,7 @@
 <asp:Label ID="lblActionQuarantine" runat="server" Text="Action Quarantine" />
 <asp:CheckBox ID="cbActionQuarantine" runat="server" />
 <asp:Label ID="lblActionRouteMessageOutboundConnector" runat="server" Text="Action Route Message Outbound Connector" />
-<tr:BootstrapDropDownList ID="ddlActionRouteMessageOutboundConnector" runat="server" />
+<tr:BootstrapDropDownList ID="ddlActionRouteMessageOutboundConnector" runat="server" DataTextField="Name" DataValueField="Identity" />
 <asp:Label ID="lblActionRejectMessageReasonText" runat="server" Text="Action Reject Message Reason Text" />
 <asp:TextBox ID="tbActionRejectMessageReasonText" runat="server" />
 <asp:Label ID="lblActionRejectMessageEnhancedStatusCode" runat="server" Text="Action Reject Message Enhanced Status Code" />
@@ -198,13 +198,13 @@
 <asp:Label ID="lblActionSetHeaderValue" runat="server" Text="Action Set Header Value" />
 <asp:TextBox ID="tbActionSetHeaderValue" runat="server" />
 <asp:Label ID="lblActionApplyClassification" runat="server" Text="Action Apply Classification" />
-<tr:BootstrapDropDownList ID="ddlActionApplyClassification" runat="server" />
+<tr:BootstrapDropDownList ID="ddlActionApplyClassification" runat="server" DataTextField="DisplayName" DataValueField="Identity" />
 <asp:Label ID="lblActionSetSCL" runat="server" Text="Action Set SCL" />
 <tr:BootstrapDropDownList ID="ddlActionSetSCL" runat="server" />
 <asp:Label ID="lblActionApplyRightsProtectionTemplate" runat="server" Text="Action Apply Rights Protection Template" />
-<tr:BootstrapDropDownList ID="ddlActionApplyRightsProtectionTemplate" runat="server" />
+<tr:BootstrapDropDownList ID="ddlActionApplyRightsProtectionTemplate" runat="server" DataTextField="Name" DataValueField="Identity" />
 <asp:Label ID="lblActionApplyRightsProtectionCustomizationTemplate" runat="server" Text="Action Apply Rights Protection Customization Template" />
-<tr:BootstrapDropDownList ID="ddlActionApplyRightsProtectionCustomizationTemplate" runat="server" />
+<tr:BootstrapDropDownList ID="ddlActionApplyRightsProtectionCustomizationTemplate" runat="server" DataTextField="Name" DataValueField="Identity" />
 <asp:Label ID="lblActionRouteMessageOutboundRequirTls" runat="server" Text="Action Route Message Outbound Requir Tls" />
 <asp:CheckBox ID="cbActionRouteMessageOutboundRequireTls" runat="server" />
 <asp:Label ID="lblActionApplyOME" runat="server" Text="Action Apply OME" />
@@ -356,7 +356,7 @@
 <asp:Label ID="lblExceptIfMessageTypeMatches" runat="server" Text="Except If Message Type Matches" />
 <tr:BootstrapDropDownList ID="ddlExceptIfMessageTypeMatches" runat="server" />
 <asp:Label ID="lblExceptIfHasClassification" runat="server" Text="Except If Has Classification" />
-<tr:BootstrapDropDownList ID="ddlExceptIfHasClassification" runat="server" />
+<tr:BootstrapDropDownList ID="ddlExceptIfHasClassification" runat="server" DataTextField="DisplayName" DataValueField="Identity" />
 <asp:Label ID="lblExceptIfHasNoClassification" runat="server" Text="Except If Has No Classification" />
 <asp:CheckBox ID="cbExceptIfHasNoClassification" runat="server" />
 <asp:Label ID="lblExceptIfSCLOver" runat="server" Text="Except If SCLOver" />

@@ -107,7 +107,7 @@
 <asp:Panel ID="panelAzureSubscription" runat="server" />
 <asp:HiddenField ID="hdPartnerCompanyName" runat="server" />
 <asp:Label ID="lblAzureSubscription" runat="server" Text="Azure Subscription" />
-<tr:BootstrapDropDownList ID="ddlAzureSubscriptions" runat="server" OnSelectedIndexChanged="ddlAzureSubscriptions_OnSelectedIndexChanged" AutoPostBack="true" />
+<tr:BootstrapDropDownList ID="ddlAzureSubscriptions" runat="server" OnSelectedIndexChanged="ddlAzureSubscriptions_OnSelectedIndexChanged" AutoPostBack="true" DataTextField="Text" DataValueField="Value" />
 <div id="divTransitionToAzurelan" runat="server"></div>
 <div id="divTransitionToAzurelanButton" runat="server"></div>
 <tr:SimpleButton ID="btnTransitionToAzurePlan" runat="server" OnClick="btnTransitionToAzurePlan_OnClick" />

@@ -106,7 +106,7 @@
 <tr:CollapsiblePanel ID="secSpecifyHolidaysPanel" runat="server" />
 <asp:Panel ID="SpecifyHolidaysPanel" runat="server" />
 <asp:Localize ID="locHolidaySet" runat="server" Text="Holiday Set" />
-<asp:CheckBoxList ID="chkHolidaySet" runat="server" />
+<asp:CheckBoxList ID="chkHolidaySet" runat="server" DataTextField="Name" DataValueField="IdentityName" />
 <asp:Localize ID="locNoHolidaySets" runat="server" Text="No Holiday Sets" />
 <asp:Localize ID="locHolidaysPrompt" runat="server" Text="Holidays Prompt" />
 <tr:SkypeRgsPrompt ID="HolidaysPrompt" runat="server" />

@@ -51,4 +51,4 @@
 <asp:Label ID="locErrorSetReplica" runat="server" Text="Error Set Replica" />
 <asp:Localize ID="locVirtualNetwork" runat="server" Text="Virtual Network" />
 <asp:Localize ID="locPortProfile" runat="server" Text="Port Profile" />
-<tr:BootstrapDropDownList ID="ddlPortProfile" runat="server" />
+<tr:BootstrapDropDownList ID="ddlPortProfile" runat="server" DataTextField="Name" DataValueField="Id" />

@@ -14,12 +14,12 @@
 <asp:RequiredFieldValidator ID="valRquiredService" runat="server" ControlToValidate="ddlService" />
 <div id="rowFileTemplate" runat="server">
 <asp:Localize ID="locFileTemplate" runat="server" Text="File Template" />
-<tr:BootstrapDropDownList ID="ddlFileTemplate" runat="server" />
+<tr:BootstrapDropDownList ID="ddlFileTemplate" runat="server" DataTextField="Name" DataValueField="Path" />
 <asp:RequiredFieldValidator ID="OperatingSystemValidator" runat="server" ControlToValidate="ddlFileTemplate" />
 </div>
 <div id="rowScvmmTemplate" runat="server">
 <asp:Localize ID="locScvmmTemplate" runat="server" Text="Scvmm Template" />
-<tr:BootstrapDropDownList ID="ddlScvmmTemplate" runat="server" />
+<tr:BootstrapDropDownList ID="ddlScvmmTemplate" runat="server" DataTextField="Name" DataValueField="Id" />
 <asp:RequiredFieldValidator ID="valRequiredScvmmTemplate" runat="server" ControlToValidate="ddlScvmmTemplate" />
 </div>
 <asp:Localize ID="locGeneration" runat="server" Text="Generation" />

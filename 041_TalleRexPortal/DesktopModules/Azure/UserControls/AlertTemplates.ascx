@@ -21,7 +21,7 @@
 <tr:SimpleCheckBox ID="chbDisablingOnCustomerLevel" runat="server" />
 <div id="fgTenant" runat="server"></div>
 <asp:Label ID="lblTenant" runat="server" Text="Tenant" />
-<asp:ListBox ID="ddlTenants" runat="server" OnSelectedIndexChanged="ddlTenants_SelectedIndexChanged" AutoPostBack="true" />
+<asp:ListBox ID="ddlTenants" runat="server" OnSelectedIndexChanged="ddlTenants_SelectedIndexChanged" AutoPostBack="true" DataTextField="Text" DataValueField="Value" />
 <div id="fgAlertTarget" runat="server"></div>
 <asp:Label ID="lblAlertTarget" runat="server" Text="Alert Target" />
 <asp:ListBox ID="ddlResourceTypeList" runat="server" />
@@ -38,7 +38,7 @@
 <asp:Label ID="lblCategory" runat="server" Text="Category" />
 <asp:DropDownList ID="ddlCategory" runat="server" />
 <asp:Label ID="lblOperation" runat="server" Text="Operation" />
-<asp:DropDownList ID="ddlOperationsList" runat="server" />
+<asp:DropDownList ID="ddlOperationsList" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:Label ID="lblAlertLogicActivityLog" runat="server" Text="Alert Logic Activity Log" />
 <asp:Label ID="lblEventLevel" runat="server" Text="Event Level" />
 <asp:DropDownList ID="ddlEventLevel" runat="server" />
@@ -49,18 +49,18 @@
 <tr:CollapsiblePanel ID="colMetricAlertConditions" runat="server" />
 <asp:Panel ID="panelMetricAlertConditions" runat="server" />
 <asp:Label ID="lblMetric" runat="server" Text="Metric" />
-<asp:DropDownList ID="ddlMetric" OnSelectedIndexChanged="ddlMetric_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
+<asp:DropDownList ID="ddlMetric" OnSelectedIndexChanged="ddlMetric_OnSelectedIndexChanged" AutoPostBack="true" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:Label ID="lblAlertLogic" runat="server" Text="Alert Logic" />
 <asp:Label ID="lblOperator" runat="server" Text="Operator" />
 <asp:DropDownList ID="ddlOperator" runat="server" />
 <asp:Label ID="lblAggregationType" runat="server" Text="Aggregation Type" />
-<asp:DropDownList ID="ddlAggregationType" runat="server" />
+<asp:DropDownList ID="ddlAggregationType" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:Label ID="lblThreshold" runat="server" Text="Threshold" />
 <asp:Label ID="lblUnit" runat="server" Text="Unit" />
 <asp:TextBox ID="txtThreshold" runat="server" />
 <asp:Label ID="lblSchedule" runat="server" Text="Schedule" />
 <asp:Label ID="lblPeriod" runat="server" Text="Period" />
-<asp:DropDownList ID="ddlPeriod" runat="server" />
+<asp:DropDownList ID="ddlPeriod" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:Label ID="lblFrequency" runat="server" Text="Frequency" />
 <asp:DropDownList ID="ddlFrequency" runat="server" />
 <asp:Label ID="lblSeverityMetricsAlert" runat="server" Text="Severity Metrics Alert" />
@@ -70,7 +70,7 @@
 <asp:HiddenField ID="hdSavedSearchId" runat="server" />
 <div id="fgSavedSearches" runat="server"></div>
 <asp:Label ID="lblSavedSearches" runat="server" Text="Saved Searches" />
-<asp:ListBox ID="ddlSavedSearches" OnSelectedIndexChanged="ddlSavedSearches_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
+<asp:ListBox ID="ddlSavedSearches" OnSelectedIndexChanged="ddlSavedSearches_OnSelectedIndexChanged" AutoPostBack="true" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:Label ID="lblSearchQuery" runat="server" Text="Search Query" />
 <asp:TextBox ID="txtQuery" runat="server" />
 <asp:Label ID="lblAlertLogicAnalytics" runat="server" Text="Alert Logic Analytics" />
@@ -96,13 +96,13 @@
 <asp:HiddenField ID="hdTemplateName" runat="server" />
 <asp:HiddenField ID="hdTemplateIdForCreate" runat="server" />
 <asp:Label ID="lblResourceGroup" runat="server" Text="Resource Group" />
-<asp:DropDownList ID="ddlResourceGroup" runat="server" />
+<asp:DropDownList ID="ddlResourceGroup" runat="server" DataTextField="Text" DataValueField="Value" />
 <div id="fgResourceGroupName" runat="server"></div>
 <asp:Label ID="lblResourceGroupName" runat="server" Text="Resource Group Name" />
 <asp:TextBox ID="txtResourceGroupName" runat="server" />
 <div id="fgLocationName" runat="server"></div>
 <asp:Label ID="lblLocation" runat="server" Text="Location" />
-<asp:DropDownList ID="ddlAzureLocation" runat="server" />
+<asp:DropDownList ID="ddlAzureLocation" runat="server" DataTextField="Text" DataValueField="Value" />
 <tr:SimpleButton ID="btCreateAlertRule" OnClick="btCreateAlertRule_OnClick" runat="server" />
 <tr:SimpleButton ID="btCancelCreating" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />

@@ -6,13 +6,13 @@
 <asp:HiddenField ID="hdSelectedLocation" runat="server" />
 <div id="fgWorkspaces" runat="server"></div>
 <asp:Label ID="lblWorkspaces" runat="server" Text="Workspaces" />
-<asp:DropDownList ID="ddlWorkspaces" OnSelectedIndexChanged="ddlWorkspaces_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
+<asp:DropDownList ID="ddlWorkspaces" OnSelectedIndexChanged="ddlWorkspaces_OnSelectedIndexChanged" AutoPostBack="true" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:Label ID="lblResourceGroup" runat="server" Text="Resource Group" />
-<asp:DropDownList ID="dlResourceGroup" runat="server" />
+<asp:DropDownList ID="dlResourceGroup" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:Label ID="lblResourceGroupName" runat="server" Text="Resource Group Name" />
 <asp:TextBox ID="txtResourceGroupName" runat="server" />
 <asp:Label ID="lblLocation" runat="server" Text="Location" />
-<asp:DropDownList ID="dlAzureLocation" runat="server" />
+<asp:DropDownList ID="dlAzureLocation" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="dlAzureLocation" />
 <asp:Label ID="lblWorkspaceName" runat="server" Text="Workspace Name" />
 <asp:TextBox ID="txtWorkspaceName" runat="server" />

@@ -21,7 +21,7 @@
 <div id="tagsDevices" runat="server"></div>
 <uc:TagSelector ID="devicesTag" runat="server" />
 <button id="btnImageDelete" runat="server"></button>
-<tr:BootstrapDropDownList ID="userAlbums" runat="server" />
+<tr:BootstrapDropDownList ID="userAlbums" runat="server" DataTextField="Name" DataValueField="Id" />
 <div id="tagsPeerAccessMain" runat="server"></div>
 <uc:TagSelector ID="peerAccessMain" runat="server" />
 <div id="tagsUsersMain" runat="server"></div>

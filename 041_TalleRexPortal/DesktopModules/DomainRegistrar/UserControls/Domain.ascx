@@ -61,7 +61,7 @@
 <asp:Label ID="lblPrivate" runat="server" Text="Private" />
 <asp:CheckBox ID="chkPrivate" runat="server" />
 <asp:Label ID="lblPeriod" runat="server" Text="Period" />
-<asp:DropDownList ID="ddlPeriod" runat="server" />
+<asp:DropDownList ID="ddlPeriod" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:RequiredFieldValidator ID="valRequiredPeriod" runat="server" ControlToValidate="ddlPeriod" />
 <table><tr id="rowEnableLocalDns" runat="server"><td></td></tr></table>
 <asp:Label ID="lblEnableDns" runat="server" Text="Enable Dns" />

@@ -5,7 +5,7 @@
 <asp:CheckBox ID="chkAttachExisting" runat="server" OnCheckedChanged="chkAttachExisting_CheckedChanged" AutoPostBack="true" />
 <div id="divAttachExisting" runat="server"></div>
 <asp:Label ID="lblExistingId" runat="server" Text="Existing Id" />
-<tr:BootstrapDropDownList ID="ddlExistingId" runat="server" />
+<tr:BootstrapDropDownList ID="ddlExistingId" runat="server" DataTextField="Email" DataValueField="CustomerProfileId" />
 <asp:RequiredFieldValidator ID="valRequierdExistingId" runat="server" ControlToValidate="ddlExistingId" />
 <table id="tblDetails" runat="server"></table>
 <asp:Label ID="lblEmail" runat="server" Text="Email" />

@@ -29,11 +29,11 @@
 <asp:TextBox ID="txtDomainTransferFee" runat="server" />
 <asp:RegularExpressionValidator ID="valRegexDomainTransferFee" runat="server" ControlToValidate="txtDomainTransferFee" ValidationExpression=".*" />
 <asp:Label ID="lblCategory" runat="server" Text="Category" />
-<tr:BootstrapDropDownList ID="ddlCategory" runat="server" />
+<tr:BootstrapDropDownList ID="ddlCategory" runat="server" DataTextField="Name" DataValueField="Id" />
 <asp:Label ID="lblTaxJarCategory" runat="server" Text="Tax Jar Category" />
-<tr:BootstrapDropDownList ID="ddlTaxJarCategory" runat="server" />
+<tr:BootstrapDropDownList ID="ddlTaxJarCategory" runat="server" DataTextField="Name" DataValueField="ProductTaxCode" />
 <asp:Label ID="lblTaxJarCategorySetup" runat="server" Text="Tax Jar Category Setup" />
-<tr:BootstrapDropDownList ID="ddlTaxJarCategorySetup" runat="server" />
+<tr:BootstrapDropDownList ID="ddlTaxJarCategorySetup" runat="server" DataTextField="Name" DataValueField="ProductTaxCode" />
 <table><tr id="rowAddonPlans" runat="server"><td></td></tr></table>
 <asp:Label ID="lblPlans" runat="server" Text="Plans" />
 <uc:AddonPrices ID="addonPrices" runat="server" />

@@ -9,13 +9,13 @@
 <asp:HiddenField ID="hdWorkloadsSubnetAddressRange" runat="server" />
 <div id="divDomainServiceControls" runat="server"></div>
 <asp:Label ID="lblResourceGroup" runat="server" Text="Resource Group" />
-<asp:DropDownList ID="dlResourceGroup" runat="server" />
+<asp:DropDownList ID="dlResourceGroup" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:Label ID="lblResourceGroupName" runat="server" Text="Resource Group Name" />
 <asp:TextBox ID="txtResourceGroupName" runat="server" />
 <asp:Label ID="lblManagedDomain" runat="server" Text="Managed Domain" />
-<asp:DropDownList ID="dlManagedDomain" runat="server" />
+<asp:DropDownList ID="dlManagedDomain" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:Label ID="lblLocation" runat="server" Text="Location" />
-<asp:DropDownList ID="dlAzureLocation" runat="server" />
+<asp:DropDownList ID="dlAzureLocation" runat="server" DataTextField="Text" DataValueField="Value" />
 <div id="fgVirtualNetwork" runat="server"></div>
 <asp:Label ID="lblVirtualNetwork" runat="server" Text="Virtual Network" />
 <tr:CollapsiblePanel ID="colVirtualNetwork" runat="server" />

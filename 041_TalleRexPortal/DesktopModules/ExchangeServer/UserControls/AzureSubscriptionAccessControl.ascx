@@ -1,3 +1,3 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.UserControls.AzureSubscriptionAccessControl" %>
-<asp:ListBox ID="ddlUsers" runat="server" />
-<asp:ListBox ID="ddlRoles" runat="server" />
+<asp:ListBox ID="ddlUsers" runat="server" DataTextField="Text" DataValueField="Value" />
+<asp:ListBox ID="ddlRoles" runat="server" DataTextField="Text" DataValueField="Value" />

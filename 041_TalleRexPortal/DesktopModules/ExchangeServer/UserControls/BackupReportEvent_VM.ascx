@@ -4,7 +4,7 @@
 <%@ Register TagPrefix="html" Namespace="System.Web.UI.HtmlControls" Assembly="TalleRex.Portal.Modules" %>
 <asp:TextBox ID="txtDate" OnTextChanged="txtDate_OnTextChanged" AutoPostBack="true" runat="server" />
 <asp:Label ID="lblResult" runat="server" Text="Result" />
-<tr:BootstrapDropDownList ID="ddlResult" runat="server" OnSelectedIndexChanged="ddlResult_SelectedIndexChanged" AutoPostBack="true" />
+<tr:BootstrapDropDownList ID="ddlResult" runat="server" OnSelectedIndexChanged="ddlResult_SelectedIndexChanged" AutoPostBack="true" DataTextField="Key" DataValueField="Value" />
 <div id="divCustomer" runat="server"></div>
 <asp:Label ID="lblCustomer" runat="server" Text="Customer" />
 <tr:BootstrapDropDownList ID="ddlCustomer" runat="server" OnSelectedIndexChanged="ddlCustomer_SelectedIndexChanged" AutoPostBack="true" />

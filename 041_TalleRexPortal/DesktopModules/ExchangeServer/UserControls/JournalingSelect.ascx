@@ -3,6 +3,6 @@
 <tr:SimpleCheckBox ID="chkEnableJournaling" runat="server" />
 <div id="rowJournaling" runat="server"></div>
 <asp:Label ID="locJournalingRule" runat="server" Text="Journaling Rule" />
-<tr:BootstrapDropDownList ID="ddlJournalingRules" runat="server" />
+<tr:BootstrapDropDownList ID="ddlJournalingRules" runat="server" DataTextField="DisplayName" DataValueField="AccountId" />
 <asp:Label ID="Localize1" runat="server" />
 <tr:BootstrapDropDownList ID="ddlJournalingScope" runat="server" />
