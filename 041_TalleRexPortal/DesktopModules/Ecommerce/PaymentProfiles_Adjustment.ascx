@@ -11,7 +11,7 @@
 <asp:Label ID="lblCurrentBalance" runat="server" Text="Current Balance" />
 <asp:Label ID="lblCurrentBalanceValue" runat="server" Text="Current Balance Value" />
 <asp:Label ID="lblAdjustmenType" runat="server" Text="Adjustmen Type" />
-<tr:BootstrapDropDownList ID="ddlAdjustmenType" runat="server" />
+<tr:BootstrapDropDownList ID="ddlAdjustmenType" runat="server"><asp:ListItem Value="" Text="Select Type" /><asp:ListItem Value="1" Text="Credit" /><asp:ListItem Value="2" Text="Debit" /></tr:BootstrapDropDownList>
 <asp:RequiredFieldValidator ID="valRequriredCustomerType" runat="server" ControlToValidate="ddlAdjustmenType" />
 <table><tr id="rowNextBillingAt" runat="server"><td></td></tr></table>
 <asp:Label ID="lblAmount" runat="server" Text="Amount" />

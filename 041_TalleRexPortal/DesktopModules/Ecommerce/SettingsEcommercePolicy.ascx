@@ -16,7 +16,7 @@
 <asp:Panel ID="PanelSettingsPanel" runat="server" />
 <tr:SimpleCheckBox ID="chkEnabled" runat="server" OnCheckedChanged="chkEnabled_CheckedChanged" AutoPostBack="true" />
 <div id="divEnvironment" runat="server">
-<tr:BootstrapDropDownList ID="ddlEnvironment" runat="server" />
+<tr:BootstrapDropDownList ID="ddlEnvironment" runat="server"><asp:ListItem Value="SANDBOX" Text="Sandbox" /><asp:ListItem Value="PRODUCTION" Text="Production" /></tr:BootstrapDropDownList>
 <asp:RequiredFieldValidator ID="valRequiredEnvirenment" runat="server" ControlToValidate="ddlEnvironment" />
 </div>
 <div id="tblSettings" runat="server">

@@ -86,8 +86,8 @@
 <tr:CollapsiblePanel ID="secPersonalFolders" runat="server" />
 <asp:Panel ID="PersonalFoldersPanel" runat="server" />
 <asp:Label ID="locPersonalFolder" runat="server" Text="Personal Folder" />
-<asp:RadioButton ID="rbtnNoFolder" runat="server" />
-<asp:RadioButton ID="rbtnCreateNewFolder" runat="server" />
+<asp:RadioButton ID="rbtnNoFolder" runat="server" GroupName="PersonalFolder" Checked="true" AutoPostBack="true" />
+<asp:RadioButton ID="rbtnCreateNewFolder" runat="server" GroupName="PersonalFolder" AutoPostBack="true" />
 <asp:Panel ID="panelCreateNewPersonalFolder" runat="server" />
 <asp:Label ID="locCreateFolderSize" runat="server" Text="Create Folder Size" />
 <asp:TextBox ID="txtCreateFolderSize" runat="server" />

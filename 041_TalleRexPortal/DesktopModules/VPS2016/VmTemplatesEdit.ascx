@@ -23,7 +23,7 @@
 <asp:RequiredFieldValidator ID="valRequiredScvmmTemplate" runat="server" ControlToValidate="ddlScvmmTemplate" />
 </div>
 <asp:Localize ID="locGeneration" runat="server" Text="Generation" />
-<tr:BootstrapDropDownList ID="ddlGeneration" OnSelectedIndexChanged="ddlGeneration_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
+<tr:BootstrapDropDownList ID="ddlGeneration" OnSelectedIndexChanged="ddlGeneration_OnSelectedIndexChanged" AutoPostBack="true" runat="server"><asp:ListItem Value="1" Text="Generation 1" /><asp:ListItem Value="2" Text="Generation 2" /></tr:BootstrapDropDownList>
 <asp:RequiredFieldValidator ID="valRequiredGenearation" runat="server" ControlToValidate="ddlGeneration" />
 <asp:Label ID="lblCpu" runat="server" Text="Cpu" />
 <asp:TextBox ID="txtCores" runat="server" />

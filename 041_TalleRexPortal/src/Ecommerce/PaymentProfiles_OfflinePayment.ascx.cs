@@ -18,12 +18,12 @@ namespace TalleRex.Portal.Ecommerce
 
         private void BindPaymentProfiles()
         {
-            // A blank first entry with a null Id lets the payment be recorded without linking it
+            // A blank first entry with an empty Id lets the payment be recorded without linking it
             // to a card.
-            var cards = new[] { new { Caption = "", Id = (int?)null } }
+            var cards = new[] { new { Caption = "", Id = "" } }
                 .Union(ES.Services.Ecommerce.GetCustomerPaymentProfiles(PanelSecurity.SelectedUserId)
                 .Where(o => !o.IsLocal())
-                .Select(o => new { Caption = o.ToString(), Id = (int?)o.Id })).ToArray();
+                .Select(o => new { Caption = o.ToString(), Id = o.Id.ToString() })).ToArray();
 
             // The earlier selection is restored after rebinding; an empty value leaves the blank
             // entry chosen.

@@ -341,14 +341,14 @@ namespace TalleRex.Portal.Ecommerce
 
         private void BindPaymentProfiles()
         {
-            // The "Credit Account" entry has a null value, so it binds as an empty selection and
+            // The "Credit Account" entry has an empty value, so it binds as an empty selection and
             // leads to a null payment profile id on finish.
             var paymentProfiles = IsCreditLimitEnabled()
-                ? new[] { new { Title = "Credit Account", Value = (int?) null } }.Union(
+                ? new[] { new { Title = "Credit Account", Value = "" } }.Union(
                         ES.Services.Ecommerce.GetCustomerPaymentProfiles(PanelSecurity.SelectedUserId)
-                            .Select(o => new { Title = o.ToString(), Value = (int?)o.Id })).ToArray()
+                            .Select(o => new { Title = o.ToString(), Value = o.Id.ToString() })).ToArray()
                 : ES.Services.Ecommerce.GetCustomerPaymentProfiles(PanelSecurity.SelectedUserId)
-                    .Select(o => new { Title = o.ToString(), Value = (int?)o.Id }).ToArray();
+                    .Select(o => new { Title = o.ToString(), Value = o.Id.ToString() }).ToArray();
 
             // Keep the previous choice across a rebind, for example after the profile refresh link
             // is clicked.

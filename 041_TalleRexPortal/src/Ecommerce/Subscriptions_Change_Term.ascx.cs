@@ -81,11 +81,11 @@ namespace TalleRex.Portal.Ecommerce
 
         private void BindPaymentProfiles()
         {
-            // With the credit limit policy enabled, Credit Account is listed first with a null
+            // With the credit limit policy enabled, Credit Account is listed first with an empty
             // value, ahead of the customer's profiles.
             var paymentProfiles = IsCreditLimitEnabled() ?
-                new[] { new { Key = "Credit Account", Value = (int?)null } }.Union(ES.Services.Ecommerce.GetCustomerPaymentProfiles(PanelSecurity.SelectedUserId).Select(o => new { Key = o.ToString(), Value = (int?)o.Id })).ToArray() :
-                ES.Services.Ecommerce.GetCustomerPaymentProfiles(PanelSecurity.SelectedUserId).Select(o => new { Key = o.ToString(), Value = (int?)o.Id }).ToArray();
+                new[] { new { Key = "Credit Account", Value = "" } }.Union(ES.Services.Ecommerce.GetCustomerPaymentProfiles(PanelSecurity.SelectedUserId).Select(o => new { Key = o.ToString(), Value = o.Id.ToString() })).ToArray() :
+                ES.Services.Ecommerce.GetCustomerPaymentProfiles(PanelSecurity.SelectedUserId).Select(o => new { Key = o.ToString(), Value = o.Id.ToString() }).ToArray();
 
             // The selection is captured before rebinding so a refresh keeps the user's choice.
             var paymentProfileId = ddlPaymentProfile.SelectedValue;

@@ -197,15 +197,15 @@ namespace TalleRex.Portal.Ecommerce
 
         private void BindPaymentProfiles()
         {
-            // With credit limits on, a "Credit Account" entry with a null value goes first, so the
+            // With credit limits on, a "Credit Account" entry with an empty value goes first, so the
             // subscription can run without a profile. Union compares the anonymous items by value,
             // so duplicate entries collapse.
             var paymentProfiles = (IsCreditLimitEnabled()
-                    ? new[] {new {Text = "Credit Account", Value = (int?) null}}.Union(
+                    ? new[] {new {Text = "Credit Account", Value = ""}}.Union(
                         ES.Services.Ecommerce.GetCustomerPaymentProfiles(PanelSecurity.SelectedUserId)
-                            .Select(o => new {Text = o.ToString(), Value = (int?) o.Id})).ToArray()
+                            .Select(o => new {Text = o.ToString(), Value = o.Id.ToString()})).ToArray()
                     : ES.Services.Ecommerce.GetCustomerPaymentProfiles(PanelSecurity.SelectedUserId)
-                        .Select(o => new {Text = o.ToString(), Value = (int?) o.Id}).ToArray());
+                        .Select(o => new {Text = o.ToString(), Value = o.Id.ToString()}).ToArray());
 
 
             // DataBind resets the selection. Keep the old value so a refresh after a popup edit

@@ -78,18 +78,18 @@ namespace TalleRex.Portal.Ecommerce
 				? new[] { new
 				{
 					Text = "Credit Account",
-					ProfileId = (int?)null
+					ProfileId = ""
 				}}.Union(ES.Services.Ecommerce.GetCustomerPaymentProfiles(PanelSecurity.SelectedUserId)
 					.Select(o => new
 					{
 						Text = o.ToString(),
-						ProfileId = (int?)o.Id
+						ProfileId = o.Id.ToString()
 					}))
 				: ES.Services.Ecommerce.GetCustomerPaymentProfiles(PanelSecurity.SelectedUserId)
 					.Select(o => new
 					{
 						Text = o.ToString(),
-						ProfileId = (int?)o.Id
+						ProfileId = o.Id.ToString()
 					})).ToArray();
 			ddlPaymentProfile.DataSource = paymentProfiles;
 			ddlPaymentProfile.DataBind();

@@ -144,9 +144,10 @@ namespace TalleRex.Portal.HostedSolution
                 locSubscriberNumber.Visible = txtSubscriberNumber.Visible = valRequireSubscriberNumber.Enabled = false;
             }
 
-            // Postbacks do not keep an inline style, so the display state of the folder panel is
-            // rebuilt from the radio button on each request.
+            // Postbacks do not keep an inline style, so the display state of the folder panel, and
+            // whether its size is required, are rebuilt from the radio button on each request.
             panelCreateNewPersonalFolder.Attributes.Add("style", rbtnCreateNewFolder.Checked ? "display:block" : "display:none");
+            valRequireCreateFolderSize.Enabled = rbtnCreateNewFolder.Checked;
         }
 
         private void BindTwoFactorDropDownList()

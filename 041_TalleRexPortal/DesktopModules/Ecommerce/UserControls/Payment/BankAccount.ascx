@@ -3,7 +3,7 @@
 <asp:Label ID="lblAccountName" runat="server" Text="Account Name" />
 <asp:TextBox ID="txtAccountName" runat="server" />
 <asp:Label ID="lblAccountType" runat="server" Text="Account Type" />
-<tr:BootstrapDropDownList ID="ddlAccountType" runat="server" />
+<tr:BootstrapDropDownList ID="ddlAccountType" runat="server"><asp:ListItem Value="0" Text="Checking" /><asp:ListItem Value="1" Text="Savings" /><asp:ListItem Value="2" Text="Business Checking" /></tr:BootstrapDropDownList>
 <asp:RequiredFieldValidator ID="valRequiredAccountType" runat="server" ControlToValidate="ddlAccountType" />
 <asp:Label ID="lblBankName" runat="server" Text="Bank Name" />
 <asp:TextBox ID="txtBankName" runat="server" />
