@@ -9,11 +9,11 @@
 <asp:Localize ID="headerJournaling" runat="server" />
 <asp:UpdatePanel ID="GeneralUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <uc:JournalingSelect ID="wspJournalingSelect" runat="server" />
-<tr:SimpleButton ID="btnJournalingOk" runat="server" />
+<tr:SimpleButton ID="btnJournalingOk" runat="server" OnClick="btnModalOk_Click" />
 <tr:SimpleButton ID="btnJournalingCancel" runat="server" />
 <asp:Panel ID="LocationPanel" runat="server" />
 <asp:Localize ID="headerLocationLabel" runat="server" />
 <asp:Literal ID="litLocation" runat="server" Text="Location" />
 <uc:LocationSelector ID="locationSelector" runat="server" />
-<tr:SimpleButton ID="btnLocationOk" runat="server" />
+<tr:SimpleButton ID="btnLocationOk" runat="server" OnClick="btnModalOk_Click" />
 <tr:SimpleButton ID="btnLocationCancel" runat="server" />

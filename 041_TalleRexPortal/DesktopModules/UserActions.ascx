@@ -10,24 +10,24 @@
 <asp:Localize ID="headerServiceLevel" runat="server" />
 <asp:Literal ID="litServiceLevel" runat="server" Text="Service Level" />
 <tr:BootstrapKODropdownList ID="ddlServiceLevels" runat="server" />
-<tr:SimpleButton ID="btnServiceLevelOk" runat="server" />
-<tr:SimpleButton ID="btnServiceLevelCancel" runat="server" />
+<tr:SimpleButton ID="btnServiceLevelOk" runat="server" OnClick="btnModalOk_Click" />
+<tr:SimpleButton ID="btnServiceLevelCancel" runat="server" OnClick="btnModalCancel_OnClick" CausesValidation="false" />
 <asp:Localize ID="headerMailboxPlanLabel" runat="server" />
 <asp:Literal ID="litMailboxPlan" runat="server" Text="Mailbox Plan" />
 <tr:MailboxPlanSelector ID="mailboxPlanSelector" runat="server" />
-<tr:SimpleButton ID="btnMailboxPlanOk" runat="server" />
-<tr:SimpleButton ID="btnMailboxPlanCancel" runat="server" />
+<tr:SimpleButton ID="btnMailboxPlanOk" runat="server" OnClick="btnModalOk_Click" />
+<tr:SimpleButton ID="btnMailboxPlanCancel" runat="server" OnClick="btnModalCancel_OnClick" CausesValidation="false" />
 <asp:Localize ID="headerMailboxRuleLabel" runat="server" />
 <asp:Literal ID="litMailboxRule" runat="server" Text="Mailbox Rule" />
 <tr:BootstrapDropDownList ID="ddlRules" runat="server" DataTextField="MailboxRuleName" DataValueField="MailboxRuleID" />
-<asp:RequiredFieldValidator ID="valRequireMailboxRule" runat="server" ControlToValidate="ddlRules" />
-<tr:SimpleButton ID="btnMailboxRuleOk" runat="server" />
-<tr:SimpleButton ID="btnMailboxRuleCancel" runat="server" />
+<asp:RequiredFieldValidator ID="valRequireMailboxRule" runat="server" ControlToValidate="ddlRules" ValidationGroup="MailboxRule" />
+<tr:SimpleButton ID="btnMailboxRuleOk" runat="server" OnClick="btnModalOk_Click" ValidationGroup="MailboxRule" />
+<tr:SimpleButton ID="btnMailboxRuleCancel" runat="server" OnClick="btnModalCancel_OnClick" CausesValidation="false" />
 <asp:Localize ID="headerLocationLabel" runat="server" />
 <asp:Literal ID="litLocation" runat="server" Text="Location" />
 <uc:LocationSelector ID="locationSelector" runat="server" />
-<tr:SimpleButton ID="btnLocationOk" runat="server" />
-<tr:SimpleButton ID="btnLocationCancel" runat="server" />
+<tr:SimpleButton ID="btnLocationOk" runat="server" OnClick="btnModalOk_Click" />
+<tr:SimpleButton ID="btnLocationCancel" runat="server" OnClick="btnModalCancel_OnClick" CausesValidation="false" />
 <asp:Panel ID="PasswordResetNotificationPanel" runat="server" />
 <asp:Localize ID="headerPasswordResetSendBySms" runat="server" />
 <asp:Literal ID="litAccountsWithoutPhone" runat="server" Text="Accounts Without Phone" />
@@ -37,8 +37,8 @@
 <asp:Localize ID="headerJournaling" runat="server" />
 <asp:UpdatePanel ID="GeneralUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <uc:JournalingSelect ID="wspJournalingSelect" runat="server" />
-<tr:SimpleButton ID="btnJournalingOk" runat="server" />
-<tr:SimpleButton ID="btnJournalingCancel" runat="server" />
+<tr:SimpleButton ID="btnJournalingOk" runat="server" OnClick="btnModalOk_Click" />
+<tr:SimpleButton ID="btnJournalingCancel" runat="server" OnClick="btnModalCancel_OnClick" CausesValidation="false" />
 <asp:Localize ID="locConvertMailboxHeader" runat="server" Text="Convert Mailbox Header" />
 <asp:Literal ID="litConvertMailbox" runat="server" Text="Convert Mailbox" />
 <tr:MailboxTypeSelector ID="selMailboxType" runat="server" />
@@ -74,10 +74,10 @@
 <asp:Localize ID="headerDisclaimers" runat="server" />
 <asp:Literal ID="litDisclaimers" runat="server" Text="Disclaimers" />
 <tr:BootstrapDropDownList ID="ddlDisclaimers" runat="server" />
-<tr:SimpleButton ID="btnDisclaimersOk" runat="server" />
-<tr:SimpleButton ID="btnDisclaimersCancel" runat="server" />
+<tr:SimpleButton ID="btnDisclaimersOk" runat="server" OnClick="btnModalOk_Click" />
+<tr:SimpleButton ID="btnDisclaimersCancel" runat="server" OnClick="btnModalCancel_OnClick" CausesValidation="false" />
 <asp:Localize ID="locEnablingEmailProtectionReportPanel" runat="server" Text="Enabling Email Protection Report Panel" />
 <asp:Literal ID="litEmailProtectionReportFrequency" runat="server" Text="Email Protection Report Frequency" />
 <tr:BootstrapDropDownList ID="ddlEmailProtectionReportFrequency" runat="server" />
-<tr:SimpleButton ID="btnEnablingEmailProtectionReportOk" runat="server" />
-<tr:SimpleButton ID="btnEnablingEmailProtectionReportCancel" runat="server" />
+<tr:SimpleButton ID="btnEnablingEmailProtectionReportOk" runat="server" OnClick="btnModalOk_Click" />
+<tr:SimpleButton ID="btnEnablingEmailProtectionReportCancel" runat="server" OnClick="btnModalCancel_OnClick" CausesValidation="false" />

@@ -13,5 +13,5 @@
 <asp:HiddenField ID="PoolValue" OnLoad="PoolValue_Load" runat="server" />
 <asp:HiddenField ID="AllocateAddressesControlValue" OnLoad="AllocateAddressesControlValue_Load" runat="server" />
 <tr:SimpleButton ID="btnAddItem" runat="server" OnClick="btnAddItem_Click" />
-<tr:SimpleButton ID="btnAllocateAddress" runat="server" />
-<tr:SimpleButton ID="btnDeallocateAddresses" runat="server" />
+<tr:SimpleButton ID="btnAllocateAddress" runat="server" OnClick="BtnAllocateAddress_Click" />
+<tr:SimpleButton ID="btnDeallocateAddresses" runat="server" OnClick="BtnDeallocateAddresses_Click" />

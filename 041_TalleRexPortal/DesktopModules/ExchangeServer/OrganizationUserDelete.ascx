@@ -26,8 +26,8 @@
 <tr:DriveLetterSelector ID="driveLetter" runat="server" />
 <tr:CollapsiblePanel ID="secEmailAliases" runat="server" />
 <asp:Panel ID="panelEmailAliases" runat="server" />
-<asp:Repeater ID="repAliases" runat="server"><ItemTemplate><tr:BootstrapDropDownList ID="ddNewAliases" OnDataBinding="ddNewAliases_DataBinding" runat="server" /><asp:Literal ID="litAlias" runat="server" /><tr:BootstrapDropDownList ID="ddlMailboxes" runat="server" /><asp:Literal ID="litEmailAddress" runat="server" /></ItemTemplate></asp:Repeater>
-<asp:Repeater ID="repExchangeOnlineEmailAddresses" runat="server"><ItemTemplate><tr:BootstrapDropDownList ID="ddNewAliases" runat="server" /><asp:Literal ID="litAlias" runat="server" /><tr:BootstrapDropDownList ID="ddlMailboxes" runat="server" /><asp:Literal ID="litEmailAddress" runat="server" /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="repAliases" runat="server"><ItemTemplate><tr:BootstrapDropDownList ID="ddNewAliases" OnDataBinding="ddNewAliases_DataBinding" runat="server" /><asp:Literal ID="litAlias" runat="server" Text='<%# Eval("EmailAddress") %>' /><tr:BootstrapDropDownList ID="ddlMailboxes" runat="server" /><asp:Literal ID="litEmailAddress" runat="server" /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="repExchangeOnlineEmailAddresses" runat="server"><ItemTemplate><tr:BootstrapDropDownList ID="ddNewAliases" runat="server" /><asp:Literal ID="litAlias" runat="server" /><tr:BootstrapDropDownList ID="ddlMailboxes" OnDataBinding="ddMailboxes_DataBinding" runat="server" /><asp:Literal ID="litEmailAddress" runat="server" Text='<%# Eval("EmailAddress") %>' /></ItemTemplate></asp:Repeater>
 <tr:CollapsiblePanel ID="secOffice365Info" runat="server" />
 <asp:Panel ID="panelO356Info" runat="server" />
 <tr:SimpleCheckBox ID="cbLeaveO365User" OnCheckedChanged="cbLeaveO365User_OnCheckedChanged" AutoPostBack="true" runat="server" />

@@ -6,5 +6,5 @@
 <asp:Panel ID="DeleteLyncUsersPanel" runat="server" />
 <asp:Localize ID="headerDelete" runat="server" />
 <asp:Localize ID="bodyDelete" runat="server" />
-<tr:SimpleButton ID="btnDeleteOk" runat="server" />
-<tr:SimpleButton ID="btnDeleteCancel" runat="server" />
+<tr:SimpleButton ID="btnDeleteOk" runat="server" OnClick="btnModalOk_Click" />
+<tr:SimpleButton ID="btnDeleteCancel" runat="server" OnClick="btnModalCancel_OnClick" CausesValidation="false" />

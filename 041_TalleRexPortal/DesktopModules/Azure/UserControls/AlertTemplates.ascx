@@ -24,7 +24,7 @@
 <asp:ListBox ID="ddlTenants" runat="server" OnSelectedIndexChanged="ddlTenants_SelectedIndexChanged" AutoPostBack="true" DataTextField="Text" DataValueField="Value" />
 <div id="fgAlertTarget" runat="server"></div>
 <asp:Label ID="lblAlertTarget" runat="server" Text="Alert Target" />
-<asp:ListBox ID="ddlResourceTypeList" runat="server" />
+<asp:ListBox ID="ddlResourceTypeList" runat="server" OnSelectedIndexChanged="ddlResourceType_OnSelectedIndexChanged" AutoPostBack="true" />
 <asp:Label ID="lblRuleName" runat="server" Text="Rule Name" />
 <asp:TextBox ID="txtRuleName" runat="server" />
 <asp:Label ID="lblRuleDescription" runat="server" Text="Rule Description" />
@@ -96,7 +96,7 @@
 <asp:HiddenField ID="hdTemplateName" runat="server" />
 <asp:HiddenField ID="hdTemplateIdForCreate" runat="server" />
 <asp:Label ID="lblResourceGroup" runat="server" Text="Resource Group" />
-<asp:DropDownList ID="ddlResourceGroup" runat="server" DataTextField="Text" DataValueField="Value" />
+<asp:DropDownList ID="ddlResourceGroup" runat="server" DataTextField="Text" DataValueField="Value" OnSelectedIndexChanged="dlResourceGroup_OnSelectedIndexChanged" AutoPostBack="true" />
 <div id="fgResourceGroupName" runat="server"></div>
 <asp:Label ID="lblResourceGroupName" runat="server" Text="Resource Group Name" />
 <asp:TextBox ID="txtResourceGroupName" runat="server" />

@@ -15,7 +15,7 @@
 <asp:Localize ID="locEnablingEmailProtectionReportPanel" runat="server" Text="Enabling Email Protection Report Panel" />
 <asp:Literal ID="litEmailProtectionReportFrequency" runat="server" Text="Email Protection Report Frequency" />
 <tr:BootstrapDropDownList ID="ddlEmailProtectionReportFrequency" runat="server" />
-<tr:SimpleButton ID="btnEnablingEmailProtectionReportOk" runat="server" />
+<tr:SimpleButton ID="btnEnablingEmailProtectionReportOk" runat="server" OnClick="btnModalOk_Click" />
 <tr:SimpleButton ID="btnEnablingEmailProtectionReportCancel" runat="server" />
 <ajax:ModalPopupExtender ID="Modal" runat="server" />
 <asp:Button ID="FakeModalPopupTarget" runat="server" />
