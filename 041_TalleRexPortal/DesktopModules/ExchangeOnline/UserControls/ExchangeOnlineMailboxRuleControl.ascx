@@ -140,7 +140,7 @@
 <asp:TextBox ID="tbExceptIfWithinSizeRangeMinimum" runat="server" />
 <asp:RegularExpressionValidator ID="valRegexExceptIfWithinSizeRangeMinimum" runat="server" ControlToValidate="tbExceptIfWithinSizeRangeMinimum" ValidationExpression=".*" />
 <asp:Label ID="lblExceptIfWithSensitivity" runat="server" Text="Except If With Sensitivity" />
-<tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="buttonPanel_CancelClick" OnSaveExitClick="btnSaveExit_Click" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="buttonPanel_CancelClick" OnSaveClick="btnAdd_Click" OnSaveExitClick="btnSaveExit_Click" runat="server" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />
 <asp:HiddenField ID="hfIdentity" runat="server" />
 <tr:SimpleCheckBox ID="chkAddToNewMailboxesAutomatically" runat="server" />

@@ -156,6 +156,6 @@
 <asp:RegularExpressionValidator ID="valRegexExceptIfWithinSizeRangeMinimum" runat="server" ControlToValidate="tbExceptIfWithinSizeRangeMinimum" ValidationExpression=".*" />
 <asp:Label ID="lblExceptIfWithSensitivity" runat="server" Text="Except If With Sensitivity" />
 <tr:BootstrapDropDownList ID="ddlExceptIfWithSensitivity" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Normal" /><asp:ListItem Value="Personal" /><asp:ListItem Value="Private" /><asp:ListItem Value="CompanyConfidential" /></tr:BootstrapDropDownList>
-<tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="buttonPanel_CancelClick" OnSaveExitClick="btnSaveExit_Click" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="buttonPanel_CancelClick" OnSaveClick="btnAdd_Click" OnSaveExitClick="btnSaveExit_Click" runat="server" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />
 <asp:HiddenField ID="hfIdentity" runat="server" />
