@@ -15,7 +15,11 @@
 <tr:BootstrapDropDownList ID="ddlFileSystem" runat="server" />
 <asp:RequiredFieldValidator ID="valReqFileSy" runat="server" ControlToValidate="ddlFileSystem" />
 <asp:Localize ID="locStorageType" runat="server" Text="Storage Type" />
-<asp:RadioButtonList ID="radGroup" OnSelectedIndexChanged="radGroup_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
+<asp:RadioButtonList ID="radGroup" OnSelectedIndexChanged="radGroup_OnSelectedIndexChanged" AutoPostBack="true" runat="server">
+<asp:ListItem Value="Capacity" Selected="True" />
+<asp:ListItem Value="Mixed" />
+<asp:ListItem Value="Performance" />
+</asp:RadioButtonList>
 <asp:Localize ID="locStorageTypeInfo" runat="server" Text="Storage Type Info" />
 <asp:Localize ID="locStoragTypeVariantsInfo" runat="server" Text="Storag Type Variants Info" />
 <asp:Panel ID="panCapacity" runat="server">
@@ -23,14 +27,14 @@
 <asp:TextBox ID="txtCapacitySize" runat="server" />
 <asp:Label ID="labCapacityFreeSize" runat="server" />
 <asp:RequiredFieldValidator ID="valRequireCapacitySize" runat="server" ControlToValidate="txtCapacitySize" />
-<asp:RangeValidator ID="rangeCapacitySize" runat="server" ControlToValidate="txtCapacitySize" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RangeValidator ID="rangeCapacitySize" runat="server" ControlToValidate="txtCapacitySize" MinimumValue="0" MaximumValue="2147483647" Type="Double" />
 </asp:Panel>
 <asp:Panel ID="panPerformance" runat="server">
 <asp:Localize ID="locPerformanceSize" runat="server" Text="Performance Size" />
 <asp:TextBox ID="txtPerformanceSize" runat="server" />
 <asp:Label ID="labPerformanceFreeSize" runat="server" />
 <asp:RequiredFieldValidator ID="valRequirePerformanceSize" runat="server" ControlToValidate="txtPerformanceSize" />
-<asp:RangeValidator ID="rangePerformanceSize" runat="server" ControlToValidate="txtPerformanceSize" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RangeValidator ID="rangePerformanceSize" runat="server" ControlToValidate="txtPerformanceSize" MinimumValue="0" MaximumValue="2147483647" Type="Double" />
 </asp:Panel>
 <asp:Localize ID="locTotalSize" runat="server" Text="Total Size" />
 <tr:Gauge ID="gauTotalSize" runat="server" />

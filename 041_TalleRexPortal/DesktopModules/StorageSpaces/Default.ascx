@@ -24,12 +24,12 @@
 <asp:Localize ID="locCapacitySize" runat="server" Text="Capacity Size" />
 <asp:TextBox ID="txtCapacitySize" runat="server" />
 <asp:RequiredFieldValidator ID="valRequireCapacitySize" runat="server" ControlToValidate="txtCapacitySize" />
-<asp:RangeValidator ID="rangeCapacitySize" runat="server" ControlToValidate="txtCapacitySize" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RangeValidator ID="rangeCapacitySize" runat="server" ControlToValidate="txtCapacitySize" MinimumValue="0" MaximumValue="2147483647" Type="Double" />
 </asp:Panel>
 <asp:Panel ID="panPerformance" runat="server">
 <asp:Localize ID="locPerformanceSize" runat="server" Text="Performance Size" />
 <asp:TextBox ID="txtPerformanceSize" runat="server" />
 <asp:RequiredFieldValidator ID="valRequirePerformanceSize" runat="server" ControlToValidate="txtPerformanceSize" />
-<asp:RangeValidator ID="rangePerformanceSize" runat="server" ControlToValidate="txtPerformanceSize" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RangeValidator ID="rangePerformanceSize" runat="server" ControlToValidate="txtPerformanceSize" MinimumValue="0" MaximumValue="2147483647" Type="Double" />
 </asp:Panel>
 <tr:ItemButtonPanel ID="buttonPanel" OnDeleteClick="buttonPanel_OnDeleteClick" OnSaveExitClick="btnSaveExit_Click" OnSaveClick="btnSave_Click" runat="server" />
