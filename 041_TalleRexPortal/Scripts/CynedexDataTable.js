@@ -13,7 +13,7 @@
         '<!-- ko if: Type === "nbsp" -->&nbsp;<!-- /ko -->' +
         '<!-- ko if: Type === "icon" --><i data-bind="attr: { \'class\': ClassIcon + \' \' + CssClass, title: Tooltip }, style: { color: Color }"></i><!-- /ko -->' +
         '<!-- ko if: Type === "image" || Type === "async-image" || Type === "async-driver-letter" || Type === "async-space-usages" || Type === "async-tags" -->' +
-        '<img data-bind="attr: { src: Src, alt: Alt, title: Tooltip, onclick: OnClick }, css: CssClass" /><!-- /ko -->' +
+        '<img data-bind="attr: { src: Src, alt: $data.Alt, title: Tooltip, onclick: $data.OnClick }, css: CssClass" /><!-- /ko -->' +
         '<!-- ko if: Type === "p" --><p data-bind="css: CssClass, template: { name: \'cynedex-data-table-item\', foreach: Items }"></p><!-- /ko -->' +
         '<!-- ko if: Type === "popover" --><span data-bind="css: CssClass, attr: { title: Comment }, template: { name: \'cynedex-data-table-item\', foreach: Items }"></span><!-- /ko -->' +
         '<!-- ko if: Type === "link" || Type === "modal-link" || Type === "action-link" -->' +

@@ -1,4 +1,5 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Documentation.Certificates.CertificatesViewGrid" %>
+<%@ Register TagPrefix="cdt" Namespace="TalleRex.Portal.SkinControls.CynedexDataTableElements" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
@@ -7,7 +8,19 @@
 <asp:HiddenField ID="hdnReturnViewUrl" runat="server" />
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:CynedexDataTable ID="CertificatesDataTable" OnRowCommand="CertificatesDataTable_OnRowCommand" runat="server" />
+<uc:CynedexDataTable ID="CertificatesDataTable" OnRowCommand="CertificatesDataTable_OnRowCommand" runat="server">
+  <cdt:Column ID="ColumnSelect" Checked="true" />
+  <cdt:Column ID="ColumnCertificate" DisplayName="Certificate" PropertyName="Description" Sorted="true" IsDefaultSortColumn="true" />
+  <cdt:Column ID="ColumnSubject" DisplayName="Subject" PropertyName="Subject" Sorted="true" />
+  <cdt:Column ID="ColumnSubjectAlternativeNames" DisplayName="Subject Alternative Names" />
+  <cdt:Column ID="ColumnTags" DisplayName="Tags" />
+  <cdt:Column ID="ColumnCreatedDate" DisplayName="Created" PropertyName="CreatedDate" Sorted="true" />
+  <cdt:Column ID="ColumnUpdatedDate" DisplayName="Updated" PropertyName="UpdatedDate" Sorted="true" />
+  <cdt:Column ID="ColumnIsPrivate" DisplayName="Private" PropertyName="IsPrivate" Sorted="true" />
+  <cdt:Column ID="ColumnIsDisabled" DisplayName="Disabled" PropertyName="DeletedAt" Sorted="true" />
+  <cdt:Column ID="ColumnExpires" DisplayName="Expires" PropertyName="Expires" Sorted="true" />
+  <cdt:Column ID="ColumnActions" DisplayName="Actions" />
+</uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:SimpleButton ID="btnAddCertificate" OnClick="btnAddCertificate_OnClick" runat="server" />

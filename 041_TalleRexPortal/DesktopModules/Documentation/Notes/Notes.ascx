@@ -13,6 +13,13 @@
   <cdt:Actions ID="usersPeersFilterAction" />
   <cdt:Actions ID="locationsFilterAction" />
   <cdt:Actions ID="devicesFilterAction" />
+  <cdt:Column ID="ColumnSelect" Checked="true" />
+  <cdt:Column ID="ColumnNote" DisplayName="Note" />
+  <cdt:Column ID="ColumnTags" DisplayName="Tags" />
+  <cdt:Column ID="ColumnCreatedDate" DisplayName="Created" PropertyName="N.CreatedDate" Sorted="true" IsDefaultSortColumn="true" />
+  <cdt:Column ID="ColumnUpdatedDate" DisplayName="Updated" PropertyName="N.UpdatedDate" Sorted="true" />
+  <cdt:Column ID="ColumnIsPrivate" DisplayName="Private" PropertyName="N.IsPrivate" Sorted="true" />
+  <cdt:Column ID="ColumnActions" DisplayName="Actions" />
 </uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />

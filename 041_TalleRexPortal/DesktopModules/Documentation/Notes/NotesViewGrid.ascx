@@ -10,6 +10,13 @@
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <uc:CynedexDataTable ID="NotesDataTable" OnRowCommand="NotesDataTable_OnRowCommand" runat="server">
   <cdt:Actions ID="btnAddNoteAction" />
+  <cdt:Column ID="ColumnSelect" Checked="true" />
+  <cdt:Column ID="ColumnNote" DisplayName="Note" />
+  <cdt:Column ID="ColumnTags" DisplayName="Tags" />
+  <cdt:Column ID="ColumnCreatedDate" DisplayName="Created" PropertyName="N.CreatedDate" Sorted="true" IsDefaultSortColumn="true" />
+  <cdt:Column ID="ColumnUpdatedDate" DisplayName="Updated" PropertyName="N.UpdatedDate" Sorted="true" />
+  <cdt:Column ID="ColumnIsPrivate" DisplayName="Private" PropertyName="N.IsPrivate" Sorted="true" />
+  <cdt:Column ID="ColumnActions" DisplayName="Actions" />
 </uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />

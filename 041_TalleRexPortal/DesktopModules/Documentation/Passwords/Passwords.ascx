@@ -13,6 +13,14 @@
   <cdt:Actions ID="usersPeersFilterAction" />
   <cdt:Actions ID="locationsFilterAction" />
   <cdt:Actions ID="devicesFilterAction" />
+  <cdt:Column ID="ColumnSelect" Checked="true" />
+  <cdt:Column ID="ColumnPassword" DisplayName="Password" PropertyName="Description" Sorted="true" IsDefaultSortColumn="true" />
+  <cdt:Column ID="ColumnTags" DisplayName="Tags" />
+  <cdt:Column ID="ColumnCreatedDate" DisplayName="Created" PropertyName="CreatedDate" Sorted="true" />
+  <cdt:Column ID="ColumnUpdatedDate" DisplayName="Updated" PropertyName="UpdatedDate" Sorted="true" />
+  <cdt:Column ID="ColumnIsPrivate" DisplayName="Private" PropertyName="IsPrivate" Sorted="true" />
+  <cdt:Column ID="ColumnIsDisabled" DisplayName="Disabled" PropertyName="DeletedAt" Sorted="true" />
+  <cdt:Column ID="ColumnActions" DisplayName="Actions" />
 </uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />

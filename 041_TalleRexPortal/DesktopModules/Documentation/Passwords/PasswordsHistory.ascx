@@ -1,4 +1,5 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Documentation.Passwords.PasswordsHistory" %>
+<%@ Register TagPrefix="cdt" Namespace="TalleRex.Portal.SkinControls.CynedexDataTableElements" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="PasswordsLogTabs" Src="~/DesktopModules/Documentation/Passwords/PasswordsLogTabs.ascx" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
@@ -6,7 +7,13 @@
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <uc:PasswordsLogTabs ID="tabs" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:CynedexDataTable ID="PasswordsHistoryDataTable" runat="server" />
+<uc:CynedexDataTable ID="PasswordsHistoryDataTable" runat="server">
+  <cdt:Column ID="ColumnVersion" DisplayName="Version" PropertyName="Version" Sorted="true" />
+  <cdt:Column ID="ColumnEnabled" DisplayName="Status" PropertyName="Enabled" Sorted="true" />
+  <cdt:Column ID="ColumnNotBefore" DisplayName="Activation Date" PropertyName="NotBefore" Sorted="true" />
+  <cdt:Column ID="ColumnExpires" DisplayName="Expiration Date" PropertyName="Expires" Sorted="true" />
+  <cdt:Column ID="ColumnShow" DisplayName="" />
+</uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <asp:Label ID="lblPassword" runat="server" Text="Password" />
 <asp:TextBox ID="txtPassword" runat="server" />

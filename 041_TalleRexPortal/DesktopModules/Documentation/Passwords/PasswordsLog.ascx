@@ -1,10 +1,15 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Documentation.Passwords.PasswordsLog" %>
+<%@ Register TagPrefix="cdt" Namespace="TalleRex.Portal.SkinControls.CynedexDataTableElements" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="PasswordsLogTabs" Src="~/DesktopModules/Documentation/Passwords/PasswordsLogTabs.ascx" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <uc:PasswordsLogTabs ID="tabs" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:CynedexDataTable ID="PasswordsLogDataTable" runat="server" />
+<uc:CynedexDataTable ID="PasswordsLogDataTable" runat="server">
+  <cdt:Column ID="ColumnUserName" DisplayName="User" PropertyName="U.UserName" Sorted="true" />
+  <cdt:Column ID="ColumnCreatedDate" DisplayName="Date" PropertyName="N.CreatedDate" Sorted="true" IsDefaultSortColumn="true" />
+  <cdt:Column ID="ColumnComment" DisplayName="Comment" />
+</uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
