@@ -1,4 +1,5 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.StorageSpaces.StorageMigrationFolders" %>
+<%@ Register TagPrefix="cdt" Namespace="TalleRex.Portal.SkinControls.CynedexDataTableElements" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.StorageSpaces.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
@@ -15,7 +16,12 @@
 <tr:SimpleMessageBox ID="WizardMessageBox" runat="server" />
 <div id="ArchivesPanel" runat="server"></div>
 <asp:Localize ID="descriptionArchiveWizard" runat="server" />
-<uc:CynedexDataTable ID="Table" runat="server" />
+<uc:CynedexDataTable ID="Table" runat="server">
+  <cdt:Column ID="ColumnSelect" Checked="true" />
+  <cdt:Column ID="ColumnFolder" DisplayName="Folder" PropertyName="Name" Sorted="true" IsDefaultSortColumn="true" />
+  <cdt:Column ID="ColumnUncPath" DisplayName="UNC Path" />
+  <cdt:Column ID="ColumnStatus" DisplayName="Status" />
+</uc:CynedexDataTable>
 <asp:Localize ID="locOrgFolders" runat="server" Text="Org Folders" />
 <tr:SimpleButton ID="btnStep1" runat="server" OnClick="btnStep1_Click" />
 <tr:SimpleButton ID="btnStep2" runat="server" OnClick="btnStep2_Click" />

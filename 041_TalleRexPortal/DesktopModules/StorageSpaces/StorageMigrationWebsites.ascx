@@ -1,4 +1,5 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.StorageSpaces.StorageMigrationWebsites" %>
+<%@ Register TagPrefix="cdt" Namespace="TalleRex.Portal.SkinControls.CynedexDataTableElements" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.StorageSpaces.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
@@ -15,7 +16,14 @@
 <tr:SimpleMessageBox ID="WizardMessageBox" runat="server" />
 <div id="ArchivesPanel" runat="server"></div>
 <asp:Localize ID="descriptionArchiveWizard" runat="server" />
-<uc:CynedexDataTable ID="Table" runat="server" />
+<uc:CynedexDataTable ID="Table" runat="server">
+  <cdt:Column ID="ColumnSelect" Checked="true" />
+  <cdt:Column ID="ColumnWebsite" DisplayName="Web Site" PropertyName="Name" Sorted="true" IsDefaultSortColumn="true" />
+  <cdt:Column ID="ColumnContentPath" DisplayName="Content Path" PropertyName="ContentPath" Sorted="true" />
+  <cdt:Column ID="ColumnLogsPath" DisplayName="Logs Path" PropertyName="LogsPath" Sorted="true" />
+  <cdt:Column ID="ColumnDataPath" DisplayName="Data Path" PropertyName="DataPath" Sorted="true" />
+  <cdt:Column ID="ColumnStatus" DisplayName="Status" />
+</uc:CynedexDataTable>
 <asp:Localize ID="locOrgFolders" runat="server" Text="Org Folders" />
 <tr:SimpleButton ID="btnCreateStruct" runat="server" OnClick="btnCreateStruct_Click" />
 <tr:SimpleButton ID="btnCopyContent" runat="server" OnClick="btnCopyContent_OnClick" />
