@@ -1,0 +1,28 @@
+using System;
+using System.Reflection;
+using TalleRex.WebPortal.Models;
+using TalleRex.WebPortal.Models.Filters.Lync;
+
+namespace TalleRex.WebPortal.Code.PortalModules.Lync
+{
+    /// <summary>
+    /// Fetches the response group queues of a Skype for Business organization through a module library type resolved by name.
+    /// </summary>
+    public class SkypeQueuesPortalModulesData : BasePortalModulesData
+    {
+        public SkypeQueuesPortalModulesData() : base("TalleRex.Portal.Modules", "TalleRex.Portal.Code.DataTableData.Lync.SkypeQueuesDataTable")
+        {
+        }
+
+        MethodInfo _getMethod;
+        object _classObject;
+        protected MethodInfo GetMethod => _getMethod ?? (_getMethod = Type.GetMethod("GetRgsQueues"));
+
+        protected object ClassObject => _classObject ?? (_classObject = Activator.CreateInstance(Type));
+
+        public PageDataTableModel GetRgsQueues(SkypeQueuesFilter filter)
+        {
+            return (PageDataTableModel)GetMethod.Invoke(ClassObject, new object[] { filter });
+        }
+    }
+}
