@@ -99,7 +99,11 @@
         self.load = function () {
             var url = new URL(data.mspctableApiurl, window.location.href);
             var params = new URLSearchParams(window.location.search);
-            url.searchParams.forEach(function (value, key) { params.set(key, value); });
+            // The server reads its parameters by name whatever their case (SpaceId is SpaceID): the API address's replace the page's.
+            url.searchParams.forEach(function (value, key) {
+                Array.from(params.keys()).forEach(function (name) { if (name.toLowerCase() === key.toLowerCase()) params.delete(name); });
+                params.set(key, value);
+            });
             params.set('Page', self.page());
             if (self.pageSize()) params.set('PageSize', self.pageSize());
             params.set('SortColumn', self.sortColumn());
