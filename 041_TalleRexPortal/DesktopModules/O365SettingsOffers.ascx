@@ -58,3 +58,9 @@
   <cdt:Column ID="ColumnUpgrade" />
   <cdt:Column ID="ColumnDelete" />
 </uc:CynedexDataTable>
+<script type="text/javascript">
+    // The offers table's edit, upgrade and delete links: posted back to the panels and the "delete" target that Page_Load reads.
+    function EditOffer(offerId) { __doPostBack('<%= OfferPanel.ID %>', offerId); }
+    function UpgradeOffer(offerId) { __doPostBack('<%= UpgradeOfferPanel.ID %>', offerId); }
+    function DeleteOffer(offerId) { __doPostBack('delete', offerId); }
+</script>
