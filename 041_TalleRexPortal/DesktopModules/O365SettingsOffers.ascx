@@ -5,6 +5,7 @@
 <%@ Register TagPrefix="uc" TagName="O365OfferResourceGroupsEditor" Src="~/DesktopModules/UserControls/O365OfferResourceGroupsEditor.ascx" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
+<%@ Register TagPrefix="cdt" Namespace="TalleRex.Portal.SkinControls.CynedexDataTableElements" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <asp:UpdatePanel ID="OfferPanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <input type="hidden" id="offerForEdit" runat="server" />
@@ -46,4 +47,14 @@
 <asp:FileUpload ID="offerImportFile" runat="server" />
 <tr:SimpleButton ID="offerImportFile1" runat="server" />
 <tr:SimpleButton ID="btnImport" OnClick="btnImport_OnClick" runat="server" />
-<uc:CynedexDataTable ID="Offers" runat="server" />
+<uc:CynedexDataTable ID="Offers" runat="server" ApiUrl="/api/settings/o365settings" OnRowCommand="OnRowCommand">
+  <cdt:Column ID="ColumnEdit" />
+  <cdt:Column ID="ColumnDisplayName" DisplayName="Offer" />
+  <cdt:Column ID="ColumnOfferUrl" DisplayName="Offer Url" />
+  <cdt:Column ID="ColumnIsAddon" DisplayName="Add-on" />
+  <cdt:Column ID="ColumnUnitType" DisplayName="Unit Type" />
+  <cdt:Column ID="ColumnAvailable" DisplayName="Available" />
+  <cdt:Column ID="ColumnServices" DisplayName="Services" />
+  <cdt:Column ID="ColumnUpgrade" />
+  <cdt:Column ID="ColumnDelete" />
+</uc:CynedexDataTable>
