@@ -2,21 +2,41 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
+<%@ Register TagPrefix="cdt" Namespace="TalleRex.Portal.SkinControls.CynedexDataTableElements" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="DownloadAgentLink" Src="~/DesktopModules/ExchangeServer/UserControls/DownloadAgentLink.ascx" %>
 <%@ Register TagPrefix="uc" TagName="LocationSelector" Src="~/DesktopModules/ExchangeServer/UserControls/LocationSelector.ascx" %>
 <%@ Register TagPrefix="html" Namespace="System.Web.UI.HtmlControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:CynedexDataTable ID="DevicesGridDataTable" runat="server" />
+<uc:CynedexDataTable ID="DevicesGridDataTable" runat="server">
+  <cdt:CustomFilters FiltersBlockId="devicesGridFilters" />
+  <cdt:Column ID="ColumnSelect" Checked="true" CheckedPropertyName="SelectedUsersIds" />
+  <cdt:Column ID="ColumnUserName" DisplayName="User" PropertyName="Username" Sorted="true" />
+  <cdt:Column ID="ColumnName" DisplayName="Device Name" PropertyName="Name" Sorted="true" IsDefaultSortColumn="true" />
+  <cdt:Column ID="ColumnFeatures" />
+  <cdt:Column ID="ColumnFriendlyName" DisplayName="Friendly Name" />
+  <cdt:Column ID="ColumnCurrentUser" DisplayName="Current User" />
+  <cdt:Column ID="ColumnStatus" DisplayName="Status" />
+  <cdt:Column ID="ColumnOS" DisplayName="OS" />
+  <cdt:Column ID="ColumnSettingName" DisplayName="Settings" />
+  <cdt:Column ID="ColumnAgentVersion" DisplayName="Agent Version" />
+  <cdt:Column ID="ColumnAntivirus" DisplayName="Antivirus" />
+  <cdt:Column ID="ColumnSpace" DisplayName="Space" />
+  <cdt:Column ID="ColumnFirewall" DisplayName="Firewall" />
+  <cdt:Column ID="ColumnUpdates" DisplayName="Updates" />
+  <cdt:Column ID="ColumnScreenConnect" DisplayName="ScreenConnect" />
+</uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
-<tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:SimpleButton ID="btnMissingUpdatesReport" OnClick="btnMissingUpdatesReport_OnClick" runat="server" />
 <uc:DownloadAgentLink ID="hypDownloadAgent" runat="server" />
+<div id="devicesGridFilters">
+<tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:BootstrapDropDownList ID="DeviceStatus" OnLoad="DeviceStatus_OnLoad" runat="server" />
 <tr:BootstrapDropDownList ID="ddlGridCustomers" OnLoad="ddlGridCustomers_OnLoad" runat="server" />
 <tr:SimpleCheckBox ID="chkOnlineOnly" runat="server" />
 <uc:LocationSelector ID="OrganizationLocationId" OnLoad="OrganizationLocationId_OnLoad" runat="server" />
+</div>
 <html:HtmlIframe ID="iframeScreenConnect" runat="server" />
 <asp:HiddenField ID="hdnDeviceId" runat="server" />
 <asp:TextBox ID="txtFriendlyName" runat="server" />

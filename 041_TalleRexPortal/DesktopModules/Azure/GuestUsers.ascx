@@ -4,6 +4,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
+<%@ Register TagPrefix="cdt" Namespace="TalleRex.Portal.SkinControls.CynedexDataTableElements" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <uc:JQueryLockScreenMessage ID="lockScreenMessage" runat="server" />
 <asp:UpdateProgress ID="updateProgress1" runat="server"><ProgressTemplate></ProgressTemplate></asp:UpdateProgress>
@@ -38,6 +39,12 @@
 <tr:SimpleButton ID="btCreateGuestUser" OnClick="btCreateGuestUser_OnClick" runat="server" />
 <tr:SimpleButton ID="btCancelCreating" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:CynedexDataTable ID="GuestUsersTable" runat="server" />
+<uc:CynedexDataTable ID="GuestUsersTable" runat="server">
+  <cdt:Column ID="ColumnEdit" />
+  <cdt:Column ID="ColumnDisplayName" DisplayName="Display Name" PropertyName="DisplayName" Sorted="true" IsDefaultSortColumn="true" />
+  <cdt:Column ID="ColumnSignInName" DisplayName="Sign-in Name" PropertyName="SignInName" Sorted="true" />
+  <cdt:Column ID="ColumnEmailAddress" DisplayName="E-mail Address" />
+  <cdt:Column ID="ColumnDelete" />
+</uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />

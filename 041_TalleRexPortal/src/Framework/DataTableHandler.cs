@@ -25,6 +25,7 @@ namespace TalleRex.Portal
                 ["BackupReport.Events.Job.GetRestorePointsDataSource"] = ExchangeServer.UserControls.BackupReportEvent_Job.GetRestorePointsDataSource,
                 ["BackupReport.Events.VM.GetObjectsDataSource"] = ExchangeServer.UserControls.BackupReportEvent_VM.GetObjectsDataSource,
                 ["WinAgent.Settings.GetWinAgentSettingsDataSource"] = ExchangeServer.UserControls.WinAgentSettings.GetWinAgentSettingsDataSource,
+                ["WinAgent.Settings.GetDevicesDataSource"] = ValreLor.Portal.ExchangeServer.UserControls.WinAgentSettingsEdit.GetDevicesDataSource,
                 ["HyperV.Vm.GetDataSource"] = VPS2016.VmGrid.GetDataSource,
                 ["VmTemplates.GetDataSource"] = VPS2016.VmTemplates.GetDataSource
             };

@@ -4,6 +4,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
+<%@ Register TagPrefix="cdt" Namespace="TalleRex.Portal.SkinControls.CynedexDataTableElements" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <uc:JQueryLockScreenMessage ID="lockScreenMessage" runat="server" />
 <asp:UpdateProgress ID="updateProgress1" runat="server"><ProgressTemplate></ProgressTemplate></asp:UpdateProgress>
@@ -106,6 +107,18 @@
 <tr:SimpleButton ID="btCreateAlertRule" OnClick="btCreateAlertRule_OnClick" runat="server" />
 <tr:SimpleButton ID="btCancelCreating" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:CynedexDataTable ID="AlertTemplatesTable" runat="server" />
+<uc:CynedexDataTable ID="AlertTemplatesTable" runat="server" OnRowCommand="gvUsers_RowCommand">
+  <cdt:Column ID="ColumnEdit" />
+  <cdt:Column ID="ColumnType" DisplayName="Type" />
+  <cdt:Column ID="ColumnName" DisplayName="Name" PropertyName="Name" Sorted="true" IsDefaultSortColumn="true" />
+  <cdt:Column ID="ColumnDescription" DisplayName="Description" />
+  <cdt:Column ID="ColumnResourceType" DisplayName="Resource Type" PropertyName="ResourceType" Sorted="true" />
+  <cdt:Column ID="ColumnAlertType" DisplayName="Classification" PropertyName="AlertType" Sorted="true" />
+  <cdt:Column ID="ColumnEmails" DisplayName="E-mail Addresses" />
+  <cdt:Column ID="ColumnEnabled" DisplayName="Enabled" />
+  <cdt:Column ID="ColumnCustomerActivation" DisplayName="Customer Activation" />
+  <cdt:Column ID="ColumnActivate" />
+  <cdt:Column ID="ColumnDelete" />
+</uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />

@@ -6,6 +6,7 @@
 <%@ Register TagPrefix="uc" TagName="WindowsUpdateSettings" Src="~/DesktopModules/ExchangeServer/UserControls/WindowsUpdateSettings.ascx" %>
 <%@ Register TagPrefix="uc" TagName="InternetZoneSettings" Src="~/DesktopModules/ExchangeServer/UserControls/InternetZoneSettings.ascx" %>
 <%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
+<%@ Register TagPrefix="cdt" Namespace="TalleRex.Portal.SkinControls.CynedexDataTableElements" Assembly="TalleRex.Portal.Modules" %>
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:HiddenField ID="hdnSelectedTab" runat="server" />
 <asp:Label ID="lblName" runat="server" Text="Name" />
@@ -152,4 +153,7 @@
 <tr:BootstrapDropDownList ID="ddlTrustedSiteZone" runat="server"><asp:ListItem Value="Trusted" Text="Trusted" /><asp:ListItem Value="Intranet" Text="Intranet" /></tr:BootstrapDropDownList>
 <tr:SimpleButton ID="btnAddTrustedSite" runat="server" OnClick="btnAddTrustedSite_Click" ValidationGroup="CreateTrustedSite" />
 <tr:SimpleButton ID="btnUpdateTrustedSite" runat="server" OnClick="btnUpdateTrustedSite_Click" ValidationGroup="CreateTrustedSite" />
-<uc:CynedexDataTable ID="tableDevices" runat="server" />
+<uc:CynedexDataTable ID="tableDevices" runat="server" ApiUrl="DataTableHandler.ashx?callMethod=WinAgent.Settings.GetDevicesDataSource">
+  <cdt:Column ID="ColumnName" DisplayName="Device Name" PropertyName="Name" Sorted="true" IsDefaultSortColumn="true" />
+  <cdt:Column ID="ColumnStatus" DisplayName="Status" />
+</uc:CynedexDataTable>
