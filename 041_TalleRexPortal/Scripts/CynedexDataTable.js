@@ -13,7 +13,7 @@
         '<!-- ko if: Type === "nbsp" -->&nbsp;<!-- /ko -->' +
         '<!-- ko if: Type === "icon" --><i data-bind="attr: { \'class\': ClassIcon + \' \' + CssClass, title: Tooltip }, style: { color: Color }"></i><!-- /ko -->' +
         '<!-- ko if: Type === "image" || Type === "async-image" || Type === "async-driver-letter" || Type === "async-space-usages" || Type === "async-tags" -->' +
-        '<img data-bind="attr: { src: Src, alt: Alt, title: Tooltip, onclick: OnClick }, css: CssClass" /><!-- /ko -->' +
+        '<img data-bind="attr: { src: Src, alt: $data.Alt, title: Tooltip, onclick: $data.OnClick }, css: CssClass" /><!-- /ko -->' +
         '<!-- ko if: Type === "p" --><p data-bind="css: CssClass, template: { name: \'cynedex-data-table-item\', foreach: Items }"></p><!-- /ko -->' +
         '<!-- ko if: Type === "popover" --><span data-bind="css: CssClass, attr: { title: Comment }, template: { name: \'cynedex-data-table-item\', foreach: Items }"></span><!-- /ko -->' +
         '<!-- ko if: Type === "link" || Type === "modal-link" || Type === "action-link" -->' +
@@ -49,6 +49,11 @@
         }
 
         // The header cells' bindings (CynedexDataTable.ConfigureTable): sorting and the columns' visibility.
+        // A row's cells stand for the columns the markup shows (Visible), in order; a cell hides with its column.
+        self.cellVisible = function (index) {
+            var column = self.columns.filter(function (c) { return c.visibleColumn; })[index];
+            return !column || column.visible();
+        };
         self.getColumn = function (name) {
             return self.columns.filter(function (column) { return column.propertyName === name; })[0] || { visible: true };
         };
@@ -124,6 +129,7 @@
                     return response.json();
                 })
                 .then(function (model) {
+                    model = model || {};
                     (model.ColumnConfigurations || []).forEach(function (configuration) {
                         var column = self.getColumn(configuration.ColumnName);
                         if (column.propertyName) column.visible(configuration.Visible);

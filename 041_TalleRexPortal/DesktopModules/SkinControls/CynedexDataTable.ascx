@@ -22,7 +22,7 @@
 <table class="table">
 <thead<%= HideHeaders ? " hidden" : "" %>><asp:TableHeaderRow ID="dataTableHeader" runat="server" /></thead>
 <tbody data-bind="foreach: { data: rows, afterRender: rowRendered }">
-<tr data-bind="css: { selected: IsSelected }, foreach: Cells"><td data-bind="css: CssClass, style: { whiteSpace: Nowrap ? 'nowrap' : '' }, template: { name: 'cynedex-data-table-item', foreach: Items }"></td></tr>
+<tr data-bind="css: { selected: IsSelected }, foreach: Cells"><td data-bind="visible: $root.cellVisible($index()), css: CssClass, style: { whiteSpace: Nowrap ? 'nowrap' : '' }, template: { name: 'cynedex-data-table-item', foreach: Items }"></td></tr>
 </tbody>
 </table>
 <div class="mspctable-footer"<%= HideFooter ? " hidden" : "" %>>
