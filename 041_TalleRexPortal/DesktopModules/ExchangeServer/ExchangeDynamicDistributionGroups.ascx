@@ -2,10 +2,15 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
+<%@ Register TagPrefix="cdt" Namespace="TalleRex.Portal.SkinControls.CynedexDataTableElements" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:CynedexDataTable ID="dynamicDistributionListsDataTable" runat="server" OnRowCommand="dynamicDistributionListsDataTable_RowCommand" />
+<uc:CynedexDataTable ID="dynamicDistributionListsDataTable" runat="server" OnRowCommand="dynamicDistributionListsDataTable_RowCommand" ApiUrl="/api/ExchangeDynamicDistributionGroups/GetExchangeDynamicDistributionGroups">
+  <cdt:Column ID="ColumnDisplayName" DisplayName="Display Name" PropertyName="DisplayName" Sorted="true" IsDefaultSortColumn="true" />
+  <cdt:Column ID="ColumnEmailAddress" DisplayName="E-mail Address" PropertyName="EmailAddress" Sorted="true" />
+  <cdt:Column ID="ColumnDelete" DisplayName="" />
+</uc:CynedexDataTable>
 <asp:Localize ID="Localize1" runat="server" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:SimpleButton ID="btnCreateNewDynamicDistributionList" runat="server" OnClick="btnCreateNewDynamicDistributionList_Click" />
