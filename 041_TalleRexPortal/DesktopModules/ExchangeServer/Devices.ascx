@@ -2,6 +2,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
+<%@ Register TagPrefix="cdt" Namespace="TalleRex.Portal.SkinControls.CynedexDataTableElements" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="DownloadAgentLink" Src="~/DesktopModules/ExchangeServer/UserControls/DownloadAgentLink.ascx" %>
 <%@ Register TagPrefix="uc" TagName="DevicePropertiesSelector" Src="~/DesktopModules/ExchangeServer/UserControls/DevicePropertiesSelector.ascx" %>
@@ -10,7 +11,22 @@
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <asp:HiddenField ID="itemIdOfOrg" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:CynedexDataTable ID="DevicesDataTable" runat="server" />
+<uc:CynedexDataTable ID="DevicesDataTable" runat="server" ApiUrl="/api/Devices/GetDevicesPage">
+  <cdt:Column ID="ColumnSelect" Checked="true" CheckedPropertyName="SelectedUsersIds" />
+  <cdt:Column ID="ColumnName" DisplayName="Name" />
+  <cdt:Column ID="ColumnImages" DisplayName="" />
+  <cdt:Column ID="ColumnFriendlyName" DisplayName="Friendly Name" />
+  <cdt:Column ID="ColumnUserName" DisplayName="User Name" />
+  <cdt:Column ID="ColumnOnline" DisplayName="Online" />
+  <cdt:Column ID="ColumnOS" DisplayName="OS" />
+  <cdt:Column ID="ColumnConnection" DisplayName="Connection" />
+  <cdt:Column ID="ColumnAgentVersion" DisplayName="Agent Version" />
+  <cdt:Column ID="ColumnAntivirus" DisplayName="Antivirus" />
+  <cdt:Column ID="ColumnDiskSpace" DisplayName="Disk Space" />
+  <cdt:Column ID="ColumnFirewall" DisplayName="Firewall" />
+  <cdt:Column ID="ColumnUpdates" DisplayName="Updates" />
+  <cdt:Column ID="ColumnRemoteSupport" DisplayName="Remote Support" />
+</uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:BootstrapDropDownList ID="DownloadReports" runat="server" OnSelectedIndexChanged="DownloadReports_SelectedIndexChanged" AutoPostBack="true" />
