@@ -2,10 +2,19 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
+<%@ Register TagPrefix="cdt" Namespace="TalleRex.Portal.SkinControls.CynedexDataTableElements" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:CynedexDataTable ID="allLocationsIPAddressesDataTable" runat="server" />
+<uc:CynedexDataTable ID="allLocationsIPAddressesDataTable" runat="server" ApiUrl="/api/AllLocationsIPAddresses/GetAllLocationsIPAddresses">
+  <cdt:Column ID="ColumnSelect" Checked="true" CheckedPropertyName="cbSelectedAddressesIds" />
+  <cdt:Column ID="ColumnExternalIP" DisplayName="External IP" />
+  <cdt:Column ID="ColumnInternalIP" DisplayName="Internal IP" />
+  <cdt:Column ID="ColumnDefaultGateway" DisplayName="Default Gateway" />
+  <cdt:Column ID="ColumnSubnetMask" DisplayName="Subnet Mask" />
+  <cdt:Column ID="ColumnLocation" DisplayName="Location" />
+  <cdt:Column ID="ColumnComments" DisplayName="Comments" />
+</uc:CynedexDataTable>
 <asp:Localize ID="Localize2" runat="server" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:SimpleButton ID="btnAddItem" runat="server" OnClick="btnAddItem_Click" />
