@@ -2,6 +2,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
+<%@ Register TagPrefix="cdt" Namespace="TalleRex.Portal.SkinControls.CynedexDataTableElements" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="html" Namespace="System.Web.UI.HtmlControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
@@ -17,7 +18,15 @@
 <asp:Label ID="lblNotSeenVms" runat="server" Text="Not Seen Vms" />
 <asp:LinkButton ID="lnkNotSeenVms" OnClick="lnkNotSeenVms_OnClick" runat="server" />
 <asp:TextBox ID="txtEmailAddress" runat="server" />
-<uc:CynedexDataTable ID="tableMetricDetails" runat="server" />
+<uc:CynedexDataTable ID="tableMetricDetails" runat="server" ApiUrl="DataTableHandler.ashx?callMethod=BackupReport.GetMetricDetailsDataSource">
+  <cdt:Column ID="ColumnCompanyName" DisplayName="Company" />
+  <cdt:Column ID="ColumnDevice" DisplayName="Device" />
+  <cdt:Column ID="ColumnConnect" DisplayName="" />
+  <cdt:Column ID="ColumnLastHeartbeat" DisplayName="Last Seen" PropertyName="LastHeartbeat" />
+  <cdt:Column ID="ColumnVeeamLicenseExpirationDate" DisplayName="License Expiration" PropertyName="VeeamLicenseExpirationDate" />
+  <cdt:Column ID="ColumnVeeamLastConnectMessage" DisplayName="Connect Error" PropertyName="VeeamLastConnectMessage" />
+  <cdt:Column ID="ColumnLowSpaceReasons" DisplayName="Low Space" PropertyName="LowSpaceReasons" />
+</uc:CynedexDataTable>
 <asp:HiddenField ID="hdnUserId" runat="server" />
 <html:HtmlIframe ID="iframeScreenConnect" runat="server" />
 <tr:BootstrapDropDownList ID="ddlReportType" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlReportType_OnSelectedIndexChanged"><asp:ListItem Value="Overview" /><asp:ListItem Value="Backup" /><asp:ListItem Value="ReplicaJob" /><asp:ListItem Value="BackupJob" /></tr:BootstrapDropDownList>

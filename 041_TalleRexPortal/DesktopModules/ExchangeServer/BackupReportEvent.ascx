@@ -8,7 +8,7 @@
 <asp:Image ID="Image1" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:BackupReportEvent_Job ID="job" runat="server" />
-<uc:BackupReportEvent_VM ID="vm" runat="server" />
+<uc:BackupReportEvent_Job ID="job" runat="server" Visible="false" />
+<uc:BackupReportEvent_VM ID="vm" runat="server" Visible="false" />
 <tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="buttonPanel_OnCancelClick" runat="server" />
 <asp:ValidationSummary ID="valSummary" runat="server" />

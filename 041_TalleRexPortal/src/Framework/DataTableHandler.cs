@@ -24,6 +24,11 @@ namespace TalleRex.Portal
                 ["StorageSpaces.GetWizardFolders"] = StorageSpaces.StorageMigrationFolders.GetWizardFolders,
                 ["BackupReport.Events.Job.GetRestorePointsDataSource"] = ExchangeServer.UserControls.BackupReportEvent_Job.GetRestorePointsDataSource,
                 ["BackupReport.Events.VM.GetObjectsDataSource"] = ExchangeServer.UserControls.BackupReportEvent_VM.GetObjectsDataSource,
+                ["BackupReport.Events.VM.GetObjectCopiesDataSource"] = ExchangeServer.UserControls.BackupReportEvent_VM.GetObjectCopiesDataSource,
+                ["BackupReport.Events.VM.GetObjectHistoryDataSource"] = ExchangeServer.UserControls.BackupReportEvent_VM.GetObjectHistoryDataSource,
+                ["BackupReport.Events.VM.GetObjectBriefHistoryDataSource"] = ExchangeServer.UserControls.BackupReportEvent_VM.GetObjectBriefHistoryDataSource,
+                ["BackupReport.Events.VM.GetRestorePointsDataSource"] = ExchangeServer.UserControls.BackupReportEvent_VM.GetRestorePointsDataSource,
+                ["BackupReport.GetMetricDetailsDataSource"] = ExchangeServer.BackupReport.GetMetricDetailsDataSource,
                 ["WinAgent.Settings.GetWinAgentSettingsDataSource"] = ExchangeServer.UserControls.WinAgentSettings.GetWinAgentSettingsDataSource,
                 ["HyperV.Vm.GetDataSource"] = VPS2016.VmGrid.GetDataSource,
                 ["VmTemplates.GetDataSource"] = VPS2016.VmTemplates.GetDataSource

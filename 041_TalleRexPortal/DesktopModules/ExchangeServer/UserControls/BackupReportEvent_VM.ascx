@@ -1,6 +1,7 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.UserControls.BackupReportEvent_VM" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
+<%@ Register TagPrefix="cdt" Namespace="TalleRex.Portal.SkinControls.CynedexDataTableElements" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="html" Namespace="System.Web.UI.HtmlControls" Assembly="TalleRex.Portal.Modules" %>
 <asp:TextBox ID="txtDate" OnTextChanged="txtDate_OnTextChanged" AutoPostBack="true" runat="server" />
 <asp:Label ID="lblResult" runat="server" Text="Result" />
@@ -20,10 +21,55 @@
 <div id="divNotSeen" runat="server"></div>
 <asp:Label ID="lblNotSeen" runat="server" Text="Not Seen" />
 <tr:SimpleCheckBox ID="chkNotSeen" runat="server" />
-<uc:CynedexDataTable ID="tableObjects" runat="server" />
-<uc:CynedexDataTable ID="tableObjectCopies" runat="server" />
-<uc:CynedexDataTable ID="tableObjectHistory" runat="server" />
-<uc:CynedexDataTable ID="dtObjectBriefHistory" runat="server" />
+<uc:CynedexDataTable ID="tableObjects" runat="server" ApiUrl='<%# ObjectsDataSourceUrl %>'>
+  <cdt:Column ID="ColumnObjectUserName" DisplayName="Device" PropertyName="UserName" />
+  <cdt:Column ID="ColumnObjectConnectError" DisplayName="Connect Error" PropertyName="ConnectError" Visible="false" />
+  <cdt:Column ID="ColumnObjectObjectName" DisplayName="Object" PropertyName="ObjectName" Sorted="true" IsDefaultSortColumn="true" />
+  <cdt:Column ID="ColumnObjectLastSeenDate" DisplayName="Last Seen" PropertyName="LastSeenDate" />
+  <cdt:Column ID="ColumnObjectSuccessCopies" DisplayName="Success" />
+  <cdt:Column ID="ColumnObjectWarningCopies" DisplayName="Warning" />
+  <cdt:Column ID="ColumnObjectErrorCopies" DisplayName="Error" />
+  <cdt:Column ID="ColumnObjectLastBackupDate" DisplayName="Last Backup" />
+  <cdt:Column ID="ColumnObjectDaysSinceLastSeen" DisplayName="Days Since Last Seen" />
+  <cdt:Column ID="ColumnObjectResult" DisplayName="Result" />
+  <cdt:Column ID="ColumnObjectReason" DisplayName="Reason" />
+  <cdt:Column ID="ColumnObjectNotes" DisplayName="Notes" />
+  <cdt:Column ID="ColumnObjectStatus" DisplayName="Status" />
+  <cdt:Column ID="ColumnObjectActions" DisplayName="" />
+</uc:CynedexDataTable>
+<uc:CynedexDataTable ID="tableObjectCopies" runat="server" ApiUrl="DataTableHandler.ashx?callMethod=BackupReport.Events.VM.GetObjectCopiesDataSource&Id=">
+  <cdt:Column ID="ColumnCopiesExpand" DisplayName="" />
+  <cdt:Column ID="ColumnCopiesJobName" DisplayName="Job" />
+  <cdt:Column ID="ColumnCopiesJobIsRunning" DisplayName="Running" />
+  <cdt:Column ID="ColumnCopiesJobEnabled" DisplayName="Enabled" />
+  <cdt:Column ID="ColumnCopiesLastBackupDate" DisplayName="Last Backup" />
+  <cdt:Column ID="ColumnCopiesRestorePoints" DisplayName="Restore Points" />
+  <cdt:Column ID="ColumnCopiesFullBackupIsOk" DisplayName="Full Backup" />
+  <cdt:Column ID="ColumnCopiesLastBackupIsOk" DisplayName="Last Backup Result" />
+  <cdt:Column ID="ColumnCopiesLastBackupDateIsOk" DisplayName="Last Backup Date" />
+  <cdt:Column ID="ColumnCopiesRestorePointsCountIsOk" DisplayName="Restore Points Count" />
+  <cdt:Column ID="ColumnCopiesResult" DisplayName="Result" />
+  <cdt:Column ID="ColumnCopiesReason" DisplayName="Reason" />
+</uc:CynedexDataTable>
+<uc:CynedexDataTable ID="tableObjectHistory" runat="server" ApiUrl="DataTableHandler.ashx?callMethod=BackupReport.Events.VM.GetObjectHistoryDataSource&Id=">
+  <cdt:Column ID="ColumnHistoryDate" DisplayName="Date" />
+  <cdt:Column ID="ColumnHistorySuccessCopies" DisplayName="Success" />
+  <cdt:Column ID="ColumnHistoryWarningCopies" DisplayName="Warning" />
+  <cdt:Column ID="ColumnHistoryErrorCopies" DisplayName="Error" />
+  <cdt:Column ID="ColumnHistoryLastBackupDate" DisplayName="Last Backup" />
+  <cdt:Column ID="ColumnHistoryDaysSinceLastSeen" DisplayName="Days Since Last Seen" />
+  <cdt:Column ID="ColumnHistoryResult" DisplayName="Result" />
+  <cdt:Column ID="ColumnHistoryReason" DisplayName="Reason" />
+  <cdt:Column ID="ColumnHistoryNotes" DisplayName="Notes" />
+  <cdt:Column ID="ColumnHistoryStatus" DisplayName="Status" />
+</uc:CynedexDataTable>
+<uc:CynedexDataTable ID="dtObjectBriefHistory" runat="server" ApiUrl="DataTableHandler.ashx?callMethod=BackupReport.Events.VM.GetObjectBriefHistoryDataSource&Id=">
+  <cdt:Column ID="ColumnBriefHistoryCreationTime" DisplayName="Date" />
+  <cdt:Column ID="ColumnBriefHistoryReason" DisplayName="Reason" />
+  <cdt:Column ID="ColumnBriefHistoryNotes" DisplayName="Notes" />
+  <cdt:Column ID="ColumnBriefHistoryStatus" DisplayName="Status" />
+  <cdt:Column ID="ColumnBriefHistoryIsArchived" DisplayName="Archived" />
+</uc:CynedexDataTable>
 <asp:HiddenField ID="hdnCurrentId" runat="server" />
 <tr:BootstrapDropDownList ID="ddlReason" runat="server" />
 <div id="lblNotes" runat="server"></div>
@@ -45,6 +91,10 @@
 <asp:TextBox ID="txtVeeamMinCopiesCount" runat="server" />
 <asp:RegularExpressionValidator ID="valRegexMinCopiesCount" runat="server" ControlToValidate="txtVeeamMinCopiesCount" ValidationExpression=".*" />
 <tr:SimpleButton ID="btnUpdateHistoryRecord" OnClick="btnUpdateHistoryRecord_OnClick" runat="server" />
-<uc:CynedexDataTable ID="tableRestorePoints" runat="server" />
+<uc:CynedexDataTable ID="tableRestorePoints" runat="server" ApiUrl="DataTableHandler.ashx?callMethod=BackupReport.Events.VM.GetRestorePointsDataSource&Id=">
+  <cdt:Column ID="ColumnRestorePointsDate" DisplayName="Date" PropertyName="Date" Sorted="true" IsDefaultSortColumn="true" />
+  <cdt:Column ID="ColumnRestorePointsType" DisplayName="Type" PropertyName="Type" Sorted="true" />
+  <cdt:Column ID="ColumnRestorePointsStatus" DisplayName="Status" PropertyName="Status" Sorted="true" />
+</uc:CynedexDataTable>
 <asp:Localize ID="Localize1" runat="server" />
 <html:HtmlIframe ID="iframeScreenConnect" runat="server" />
