@@ -49,6 +49,11 @@
         }
 
         // The header cells' bindings (CynedexDataTable.ConfigureTable): sorting and the columns' visibility.
+        // A row's cells stand for the columns the markup shows (Visible), in order; a cell hides with its column.
+        self.cellVisible = function (index) {
+            var column = self.columns.filter(function (c) { return c.visibleColumn; })[index];
+            return !column || column.visible();
+        };
         self.getColumn = function (name) {
             return self.columns.filter(function (column) { return column.propertyName === name; })[0] || { visible: true };
         };
@@ -128,6 +133,7 @@
                     return response.json();
                 })
                 .then(function (model) {
+                    model = model || {};
                     (model.ColumnConfigurations || []).forEach(function (configuration) {
                         var column = self.getColumn(configuration.ColumnName);
                         if (column.propertyName) column.visible(configuration.Visible);
