@@ -123,23 +123,23 @@ namespace TalleRex.Portal.UserControls
         }
 
         /// <summary>
-        /// A failed result shows its first error code as the message (errorKey where it has none) and the rest
-        /// as details; a successful one shows successKey.
+        /// A failed result shows its first error code as the message ("Error.messageKey" where it has none) and
+        /// the rest as details; a successful one shows "Success.messageKey". sourceName names the caller's area.
         /// </summary>
-        public void ShowMessage(ResultObject result, string successKey, string errorKey)
+        public void ShowMessage(ResultObject result, string messageKey, string sourceName)
         {
             if (result == null)
             {
-                ShowErrorMessage(errorKey ?? successKey);
+                ShowErrorMessage(messageKey);
                 return;
             }
             if (result.IsSuccess)
             {
-                if (successKey != null) ShowSuccessMessage(successKey);
+                if (messageKey != null) ShowSuccessMessage(messageKey);
                 return;
             }
             var codes = result.ErrorCodes ?? new List<string>();
-            var first = codes.FirstOrDefault() ?? errorKey ?? successKey;
+            var first = codes.FirstOrDefault() ?? messageKey;
             RenderMessage(MessageBoxType.Error, Localize("Error", first), codes.Count > 1 ? string.Join(Environment.NewLine, codes.Skip(1).Select(c => Localize("Error", c))) : null, null);
         }
     }
