@@ -78,6 +78,18 @@ namespace TalleRex.Portal.Tests
         }
 
         [Fact]
+        public void FailedResultWithoutCodesShowsTheMessageKeyNotTheSourceName()
+        {
+            Request("pid=Home");
+            var box = new TalleRex.Portal.UserControls.SimpleMessageBox();
+            box.ShowMessage(new TalleRex.Providers.Common.ResultObject { IsSuccess = false }, "IP_ADD_IP", "IP");
+            var html = new StringWriter();
+            box.RenderControl(new System.Web.UI.HtmlTextWriter(html));
+
+            Assert.Contains("alert-danger\">IP_ADD_IP<", html.ToString());
+        }
+
+        [Fact]
         public void OnlyPathsOfThisSiteAreLocalUrls()
         {
             Assert.True(PortalUtils.IsLocalUrl("/Default.aspx?pid=Home"));
