@@ -162,6 +162,8 @@
         root.addEventListener('change', function (event) {
             if (event.target.closest('.mspctable-filters')) self.goTo(1);
         });
+        var filtersBlock = data.mspctableFilters && document.getElementById(data.mspctableFilters);
+        if (filtersBlock) filtersBlock.addEventListener('change', function () { self.goTo(1); });
 
         // Column titles: each visible column's header cell shows its display name where its markup gives no content.
         var visibleColumns = self.columns.filter(function (column) { return column.visibleColumn; });

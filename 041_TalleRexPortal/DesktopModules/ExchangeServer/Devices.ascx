@@ -12,6 +12,7 @@
 <asp:HiddenField ID="itemIdOfOrg" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <uc:CynedexDataTable ID="DevicesDataTable" runat="server" ApiUrl="/api/Devices/GetDevicesPage">
+  <cdt:CustomFilters FiltersBlockId="devicesFilters" />
   <cdt:Column ID="ColumnSelect" Checked="true" CheckedPropertyName="SelectedUsersIds" />
   <cdt:Column ID="ColumnName" DisplayName="Name" />
   <cdt:Column ID="ColumnImages" DisplayName="" />
@@ -28,14 +29,16 @@
   <cdt:Column ID="ColumnRemoteSupport" DisplayName="Remote Support" />
 </uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
-<tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:BootstrapDropDownList ID="DownloadReports" runat="server" OnSelectedIndexChanged="DownloadReports_SelectedIndexChanged" AutoPostBack="true" />
 <tr:SimpleButton ID="btnShowKey" runat="server" />
 <uc:DownloadAgentLink ID="hypDownloadAgent" runat="server" />
+<div id="devicesFilters">
+<tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:BootstrapDropDownList ID="DeviceStatus" OnLoad="DeviceStatus_OnLoad" runat="server" />
 <tr:SimpleCheckBox ID="chkOnlineOnly" runat="server" />
 <uc:DevicePropertiesSelector ID="DevicePropertyValue" runat="server" />
 <uc:LocationSelector ID="OrganizationLocationId" OnLoad="OrganizationLocationId_OnLoad" runat="server" />
+</div>
 <asp:UpdatePanel ID="tblActions" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:Localize ID="headerKey" runat="server" />
 <asp:Label ID="lblDomain" runat="server" Text="Domain" />

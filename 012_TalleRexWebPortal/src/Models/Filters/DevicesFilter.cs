@@ -22,8 +22,25 @@ namespace TalleRex.WebPortal.Models.Filters
 
         public string[] SelectedUsersIds { get; set; }
 
-        public bool chkOnlineOnly { get; set; }
+        /// <summary>The online-only check box: a checked box posts "on".</summary>
+        public string chkOnlineOnly { get; set; }
+
+        public bool OnlineOnly => chkOnlineOnly == "on" || chkOnlineOnly == "true";
 
         public string DevicePropertyValue { get; set; }
+
+        /// <summary>The location selector (OrganizationLocationId) posts its list under the list's own id.</summary>
+        public string ddlLocation
+        {
+            get { return OrganizationLocationId.ToString(); }
+            set { int id; OrganizationLocationId = int.TryParse(value, out id) ? id : 0; }
+        }
+
+        /// <summary>The device properties selector (DevicePropertyValue) posts its choice in its hidden field.</summary>
+        public string hdMenuSelectedValue
+        {
+            get { return DevicePropertyValue; }
+            set { DevicePropertyValue = value; }
+        }
     }
 }

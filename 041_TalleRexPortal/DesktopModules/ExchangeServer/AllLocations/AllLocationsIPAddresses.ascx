@@ -7,6 +7,7 @@
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <uc:CynedexDataTable ID="allLocationsIPAddressesDataTable" runat="server" ApiUrl="/api/AllLocationsIPAddresses/GetAllLocationsIPAddresses">
+  <cdt:CustomFilters FiltersBlockId="allLocationsIPAddressesFilters" />
   <cdt:Column ID="ColumnSelect" Checked="true" CheckedPropertyName="cbSelectedAddressesIds" />
   <cdt:Column ID="ColumnExternalIP" DisplayName="External IP" />
   <cdt:Column ID="ColumnInternalIP" DisplayName="Internal IP" />
@@ -16,11 +17,13 @@
   <cdt:Column ID="ColumnComments" DisplayName="Comments" />
 </uc:CynedexDataTable>
 <asp:Localize ID="Localize2" runat="server" />
-<tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:SimpleButton ID="btnAddItem" runat="server" OnClick="btnAddItem_Click" />
 <tr:SimpleButton ID="btnAllocateAddress" OnLoad="btnAllocateAddress_Load" runat="server" OnClick="btnAllocateAddress_Click" />
 <tr:SimpleButton ID="btnDeallocateAddresses" runat="server" OnClick="btnDeallocateAddresses_Click" />
 <tr:SimpleButton ID="btnDeleteSelected" runat="server" OnClick="btnDeleteSelected_Click" />
-<tr:BootstrapDropDownList ID="filterDdlLocation" OnLoad="filterDdlLocation_Load" runat="server" />
+<div id="allLocationsIPAddressesFilters">
+<tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
+<tr:BootstrapDropDownList ID="filterDdlLocation" OnLoad="filterDdlLocation_Load" runat="server" DataTextField="LocationName" DataValueField="Id" />
+</div>
 <tr:SimpleButton ID="btnDownloadReport" runat="server" OnClick="btnDownloadReport_Click" />
 <tr:SimpleButton ID="btnUnallocatedIPAddresses" runat="server" OnClick="btnUnallocatedIPAddresses_Click" />

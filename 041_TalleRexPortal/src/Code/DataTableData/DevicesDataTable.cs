@@ -52,7 +52,7 @@ namespace TalleRex.Portal.Code.DataTableData
                 pageSize,
                 startRow,
                 filter.DeviceStatus,
-                filter.chkOnlineOnly,
+                filter.OnlineOnly,
                 "", "", filter.DevicePropertyValue,
                 filter.OrganizationLocationId);
 

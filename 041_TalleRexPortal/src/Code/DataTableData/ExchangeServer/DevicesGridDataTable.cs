@@ -51,7 +51,7 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeServer
                 pageSize,
                 pageIndex,
                 filter.DeviceStatus,
-                filter.ddlGridCustomers, filter.chkOnlineOnly, filter.OrganizationLocationId, filter.chkWorkstationOnly, filter.chkServerOnly
+                filter.ddlGridCustomers, filter.OnlineOnly, filter.OrganizationLocationId, filter.chkWorkstationOnly, filter.chkServerOnly
                 );
 
             // The count takes only ItemID, FilterColumn, Query and Deauthorized. The status,
