@@ -26,3 +26,7 @@
 <div id="usersInvitationsFilters">
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server"><asp:ListItem Value="UserName" Text="Account Name" /></tr:BootstrapDropDownList>
 </div>
+<script type="text/javascript">
+    // The table's reject link: posted back to the panel whose target Page_Load reads, which keeps the user id for btRejectInvitation.
+    function RejectInvitation(userId) { __doPostBack('<%= RejectInvitePanel.ID %>', userId); }
+</script>

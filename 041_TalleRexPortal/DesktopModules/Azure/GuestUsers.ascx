@@ -48,3 +48,8 @@
 </uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
+<script type="text/javascript">
+    // The guest users table's edit and delete links: posted back to the panel and the "delete" target that Page_Load reads.
+    function EditGuestUser(objectId) { __doPostBack('<%= GuestUserPanel.ID %>', objectId); }
+    function DeleteGuestUser(objectIdAndUpn) { __doPostBack('delete', objectIdAndUpn); }
+</script>

@@ -122,3 +122,12 @@
 </uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
+<script type="text/javascript">
+    // The templates table's links, posted back to the targets that Page_Load reads: edit, delete, and the rule for
+    // the template's resource group ("id|name|item|user|group"), or, with no group, the panel that offers the groups.
+    function EditTemplate(templateId) { __doPostBack('<%= AlertTemplatePanel.ID %>', templateId); }
+    function DeleteTemplate(templateIdAndName) { __doPostBack('delete', templateIdAndName); }
+    function CreateOrUpdateRule(argument) {
+        __doPostBack(argument.split('|')[4] ? 'CreateOrUpdateAlertRule' : '<%= CreateAlertRulePanel.ID %>', argument);
+    }
+</script>
