@@ -41,3 +41,15 @@
 <asp:HiddenField ID="hdnDeviceId" runat="server" />
 <asp:TextBox ID="txtFriendlyName" runat="server" />
 <tr:SimpleButton ID="btnSetFriendlyName" runat="server" OnClick="btnSetFriendlyName_Click" />
+<script type="text/javascript">
+    // The devices table's links: the friendly name goes to the fields that btnSetFriendlyName_Click reads, and Connect
+    // opens the device's ScreenConnect control in the frame.
+    function setFriendlyName(deviceId, friendlyName) {
+        document.getElementById('<%= hdnDeviceId.ClientID %>').value = deviceId;
+        document.getElementById('<%= txtFriendlyName.ClientID %>').value = friendlyName;
+    }
+    function screenConnectJoin(deviceGuid, itemId) {
+        document.getElementById('<%= iframeScreenConnect.ClientID %>').src = '<%= ResolveUrl(EditUrl("device_screen_connect", "SpaceID=" + TalleRex.Portal.PanelRequest.SpaceID)) %>&Id=' + deviceGuid + '&ItemID=' + itemId;
+        return false;
+    }
+</script>

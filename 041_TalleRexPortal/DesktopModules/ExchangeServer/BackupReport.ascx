@@ -36,3 +36,10 @@
 <tr:SimpleCheckBox ID="chkWarning" runat="server" />
 <tr:SimpleCheckBox ID="chkError" runat="server" />
 <tr:SimpleButton ID="btnSaveNotificationSettings" runat="server" OnClick="btnSaveNotificationSettings_Click" />
+<script type="text/javascript">
+    // The metric details' Connect link opens the device's ScreenConnect control in the frame.
+    function screenConnectJoin(deviceGuid, itemId) {
+        document.getElementById('<%= iframeScreenConnect.ClientID %>').src = '<%= ResolveUrl(EditUrl("device_screen_connect", "SpaceID=" + TalleRex.Portal.PanelRequest.SpaceID)) %>&Id=' + deviceGuid + '&ItemID=' + itemId;
+        return false;
+    }
+</script>

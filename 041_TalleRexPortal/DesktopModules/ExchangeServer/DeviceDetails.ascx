@@ -155,3 +155,10 @@
 <sk:SimpleCheckBox ID="chkAzureIoTDisabled" runat="server" />
 <sk:SimpleButton ID="btnUpdateDeviceSettings" runat="server" OnClick="btnUpdateDeviceSettings_OnClick" />
 <sk:SimpleButton ID="btnRenameDevice" runat="server" OnClick="btnRenameDevice_Click" />
+<script type="text/javascript">
+    // The Connect button opens the device's ScreenConnect control in the frame, as btnScreenConnect_Click does.
+    function screenConnectJoin(deviceGuid, itemId) {
+        document.getElementById('<%= iframeScreenConnect.ClientID %>').src = '<%= ResolveUrl(EditUrl("device_screen_connect", "SpaceID=" + TalleRex.Portal.PanelRequest.SpaceID)) %>&Id=' + deviceGuid + '&ItemID=' + itemId;
+        return false;
+    }
+</script>
