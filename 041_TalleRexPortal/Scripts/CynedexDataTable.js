@@ -3,8 +3,8 @@
    loads the table's rows from its API address (a Web API controller, or DataTableHandler.ashx, answering a
    PageDataTableModel) with the page's query string, the paging, sorting and search state and the values of the
    table's filter inputs; shows each cell's items by their Type; raises a row command by posting the form with
-   "Comand=X;Argument=Y" in the table's command field; and keeps its state in the CurrentState field across
-   post-backs. */
+   "Comand=X;Argument=Y" in the table's command field; keeps its state in the CurrentState field across
+   post-backs; and reloads from the address a page's script hands the element's reload(apiUrl). */
 (function () {
     var itemTemplate =
         '<!-- ko if: Type === "text" --><span data-bind="html: Text, css: CssClass, attr: { title: Tooltip }"></span><!-- /ko -->' +
@@ -168,6 +168,12 @@
         root.querySelectorAll('thead th').forEach(function (cell, index) {
             if (visibleColumns[index] && !cell.textContent.trim()) cell.appendChild(document.createTextNode(visibleColumns[index].displayName || ''));
         });
+
+        // A page's script loads the table again from another address (a row's link showing its details).
+        root.reload = function (apiUrl) {
+            data.mspctableApiurl = apiUrl;
+            self.goTo(1);
+        };
 
         ko.applyBindings(self, root);
         self.load();

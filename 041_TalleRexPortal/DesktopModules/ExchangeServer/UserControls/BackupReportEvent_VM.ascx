@@ -37,7 +37,7 @@
   <cdt:Column ID="ColumnObjectStatus" DisplayName="Status" />
   <cdt:Column ID="ColumnObjectActions" DisplayName="" />
 </uc:CynedexDataTable>
-<uc:CynedexDataTable ID="tableObjectCopies" runat="server" ApiUrl="DataTableHandler.ashx?callMethod=BackupReport.Events.VM.GetObjectCopiesDataSource&Id=">
+<uc:CynedexDataTable ID="tableObjectCopies" runat="server" Name="tableObjectCopies" ApiUrl="DataTableHandler.ashx?callMethod=BackupReport.Events.VM.GetObjectCopiesDataSource&Id=">
   <cdt:Column ID="ColumnCopiesExpand" DisplayName="" />
   <cdt:Column ID="ColumnCopiesJobName" DisplayName="Job" />
   <cdt:Column ID="ColumnCopiesJobIsRunning" DisplayName="Running" />
@@ -51,7 +51,7 @@
   <cdt:Column ID="ColumnCopiesResult" DisplayName="Result" />
   <cdt:Column ID="ColumnCopiesReason" DisplayName="Reason" />
 </uc:CynedexDataTable>
-<uc:CynedexDataTable ID="tableObjectHistory" runat="server" ApiUrl="DataTableHandler.ashx?callMethod=BackupReport.Events.VM.GetObjectHistoryDataSource&Id=">
+<uc:CynedexDataTable ID="tableObjectHistory" runat="server" Name="tableObjectHistory" ApiUrl="DataTableHandler.ashx?callMethod=BackupReport.Events.VM.GetObjectHistoryDataSource&Id=">
   <cdt:Column ID="ColumnHistoryDate" DisplayName="Date" />
   <cdt:Column ID="ColumnHistorySuccessCopies" DisplayName="Success" />
   <cdt:Column ID="ColumnHistoryWarningCopies" DisplayName="Warning" />
@@ -63,7 +63,7 @@
   <cdt:Column ID="ColumnHistoryNotes" DisplayName="Notes" />
   <cdt:Column ID="ColumnHistoryStatus" DisplayName="Status" />
 </uc:CynedexDataTable>
-<uc:CynedexDataTable ID="dtObjectBriefHistory" runat="server" ApiUrl="DataTableHandler.ashx?callMethod=BackupReport.Events.VM.GetObjectBriefHistoryDataSource&Id=">
+<uc:CynedexDataTable ID="dtObjectBriefHistory" runat="server" Name="dtObjectBriefHistory" ApiUrl="DataTableHandler.ashx?callMethod=BackupReport.Events.VM.GetObjectBriefHistoryDataSource&Id=">
   <cdt:Column ID="ColumnBriefHistoryCreationTime" DisplayName="Date" />
   <cdt:Column ID="ColumnBriefHistoryReason" DisplayName="Reason" />
   <cdt:Column ID="ColumnBriefHistoryNotes" DisplayName="Notes" />
@@ -91,10 +91,27 @@
 <asp:TextBox ID="txtVeeamMinCopiesCount" runat="server" />
 <asp:RegularExpressionValidator ID="valRegexMinCopiesCount" runat="server" ControlToValidate="txtVeeamMinCopiesCount" ValidationExpression=".*" />
 <tr:SimpleButton ID="btnUpdateHistoryRecord" OnClick="btnUpdateHistoryRecord_OnClick" runat="server" />
-<uc:CynedexDataTable ID="tableRestorePoints" runat="server" ApiUrl="DataTableHandler.ashx?callMethod=BackupReport.Events.VM.GetRestorePointsDataSource&Id=">
+<uc:CynedexDataTable ID="tableRestorePoints" runat="server" Name="tableRestorePoints" ApiUrl="DataTableHandler.ashx?callMethod=BackupReport.Events.VM.GetRestorePointsDataSource&Id=">
   <cdt:Column ID="ColumnRestorePointsDate" DisplayName="Date" PropertyName="Date" Sorted="true" IsDefaultSortColumn="true" />
   <cdt:Column ID="ColumnRestorePointsType" DisplayName="Type" PropertyName="Type" Sorted="true" />
   <cdt:Column ID="ColumnRestorePointsStatus" DisplayName="Status" PropertyName="Status" Sorted="true" />
 </uc:CynedexDataTable>
 <asp:Localize ID="Localize1" runat="server" />
 <html:HtmlIframe ID="iframeScreenConnect" runat="server" />
+<script type="text/javascript">
+    // The objects' and copies' links: each loads its table with the row's id, the Id its data source reads;
+    // the edit link puts the id in the field that btnUpdateHistoryRecord_OnClick reads.
+    function showTable(name, id) {
+        var table = document.querySelector('[data-mspctable="' + name + '"]');
+        table.reload(table.getAttribute('data-mspctable-apiurl').replace(/&Id=.*$/, '') + '&Id=' + encodeURIComponent(id));
+    }
+    function showCopies(id) { showTable('tableObjectCopies', id); }
+    function showHistory(id) { showTable('tableObjectHistory', id); }
+    function showBriefHistory(id) { showTable('dtObjectBriefHistory', id); }
+    function showRestorePoints(id) { showTable('tableRestorePoints', id); }
+    function showEditPopup(id) { document.getElementById('<%= hdnCurrentId.ClientID %>').value = id; }
+    function screenConnectJoin(deviceGuid, itemId) {
+        document.getElementById('<%= iframeScreenConnect.ClientID %>').src = '<%= ResolveUrl(EditUrl("device_screen_connect", "SpaceID=" + TalleRex.Portal.PanelRequest.SpaceID)) %>&Id=' + deviceGuid + '&ItemID=' + itemId;
+        return false;
+    }
+</script>
