@@ -1,6 +1,8 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.UserControls.BulkApplyLicense" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="ajax" Namespace="AjaxControlToolkit" Assembly="AjaxControlToolkit" %>
+<%@ Register TagPrefix="uc" TagName="JQueryLockScreenMessage" Src="~/DesktopModules/UserControls/JQueryLockScreenMessage.ascx" %>
+<uc:JQueryLockScreenMessage ID="lockScreenMessage" runat="server" />
 <asp:Panel ID="SelectLicensePanel" runat="server" />
 <asp:Localize ID="headerMessage" runat="server" />
 <asp:Label ID="lblNewLicense" runat="server" Text="New License" />
