@@ -4,7 +4,5 @@
 <div id="chartIsEmpty" runat="server"></div>
 <div id="warningMessage" runat="server"></div>
 <div id="loading" runat="server"></div>
-<div id="divLegend" runat="server"></div>
-<div id="chartLegend" runat="server"></div>
-<div id="divChart" runat="server"></div>
-<div id="chart" runat="server"></div>
+<div id="divLegend" runat="server"><div id="chartLegend" runat="server"></div></div>
+<div id="divChart" runat="server"><canvas id="chart" runat="server"></canvas></div>
