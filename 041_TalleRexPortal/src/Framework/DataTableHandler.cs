@@ -10,15 +10,18 @@ namespace TalleRex.Portal
     /// <summary>
     /// DataTableHandler.ashx: the address of the data tables whose rows come from a module's own data source
     /// ("DataTableHandler.ashx?callMethod=NAME&amp;..."): answers the signed-in user with the PageDataTableModel of the
-    /// source NAME names, as JSON; an unknown name answers 404.
+    /// source NAME names, or the value a module's row link shows (a password's, a certificate's), as JSON; an unknown
+    /// name answers 404.
     /// </summary>
     public class DataTableHandler : IHttpHandler, IRequiresSessionState
     {
-        private static readonly Dictionary<string, Func<HttpContext, PageDataTableModel>> DataSources =
-            new Dictionary<string, Func<HttpContext, PageDataTableModel>>(StringComparer.OrdinalIgnoreCase)
+        private static readonly Dictionary<string, Func<HttpContext, object>> DataSources =
+            new Dictionary<string, Func<HttpContext, object>>(StringComparer.OrdinalIgnoreCase)
             {
                 ["Passwords.GetPasswordsHistoryDataSource"] = Documentation.Passwords.PasswordsHistory.GetPasswordsHistoryDataSource,
+                ["Passwords.GetValue"] = Documentation.Passwords.PasswordsHistory.GetValue,
                 ["Certificates.GetCertificatesHistoryDataSource"] = Documentation.Certificates.CertificatesHistory.GetCertificatesHistoryDataSource,
+                ["Certificates.GetValue"] = Documentation.Certificates.CertificatesHistory.GetValue,
                 ["StorageSpaces.GetArchiveWizardOrgs"] = StorageSpaces.StorageMigrationArchiving.GetArchiveWizardOrgs,
                 ["StorageSpaces.GetMigrationWizardWebsites"] = StorageSpaces.StorageMigrationWebsites.GetMigrationWizardWebsites,
                 ["StorageSpaces.GetWizardFolders"] = StorageSpaces.StorageMigrationFolders.GetWizardFolders,

@@ -17,3 +17,11 @@
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <asp:Label ID="lblCertificate" runat="server" Text="Certificate" />
 <asp:TextBox ID="txtCertificate" runat="server" />
+<script type="text/javascript">
+    // The history's Show link ("id|version"): the version's certificate, from GetValue, in the field below the table.
+    function showCertificate(id) {
+        fetch('DataTableHandler.ashx?callMethod=Certificates.GetValue&Id=' + encodeURIComponent(id), { credentials: 'same-origin' })
+            .then(function (response) { return response.json(); })
+            .then(function (result) { document.getElementById('<%= txtCertificate.ClientID %>').value = result.Data; });
+    }
+</script>

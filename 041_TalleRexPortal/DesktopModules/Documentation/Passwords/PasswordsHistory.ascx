@@ -17,3 +17,11 @@
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <asp:Label ID="lblPassword" runat="server" Text="Password" />
 <asp:TextBox ID="txtPassword" runat="server" />
+<script type="text/javascript">
+    // The history's Show link ("id|version"): the version's password, from GetValue, in the field below the table.
+    function showPassword(id) {
+        fetch('DataTableHandler.ashx?callMethod=Passwords.GetValue&Id=' + encodeURIComponent(id), { credentials: 'same-origin' })
+            .then(function (response) { return response.json(); })
+            .then(function (result) { document.getElementById('<%= txtPassword.ClientID %>').value = result.Value; });
+    }
+</script>
