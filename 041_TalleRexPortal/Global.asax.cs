@@ -10,7 +10,7 @@ namespace TalleRex.Portal
 {
     /// <summary>
     /// The portal's web application: the pages are Default.aspx (DefaultPage), the portal's Web API 2 controllers
-    /// (TalleRex.WebPortal) answer by their attribute routes, else by api/{controller}/{action}, with the session.
+    /// (TalleRex.WebPortal) answer by their attribute routes, else by api/{controller}/{id} or api/{controller}/{action}, with the session.
     /// </summary>
     public class Global : HttpApplication
     {
@@ -19,6 +19,8 @@ namespace TalleRex.Portal
             GlobalConfiguration.Configure(config =>
             {
                 config.MapHttpAttributeRoutes();
+                // Controllers answering by verb (Get, Post): api/X?query and api/X/5; the others by api/X/Action.
+                config.Routes.MapHttpRoute("VerbApi", "api/{controller}/{id}", new { id = RouteParameter.Optional }, new { id = @"\d*" });
                 config.Routes.MapHttpRoute("DefaultApi", "api/{controller}/{action}/{id}", new { id = RouteParameter.Optional });
             });
             // The controllers read the session of the pages (the grids' sort and paging, the mail templates): their
