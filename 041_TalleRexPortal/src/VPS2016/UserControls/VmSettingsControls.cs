@@ -171,7 +171,7 @@ namespace TalleRex.Portal.UserControls
     /// <summary>
     /// A yes/no line of a summary, declared by no folder: a read-only check box showing Value.
     /// </summary>
-    public class CheckBoxOption : System.Web.UI.WebControls.WebControl
+    public class CheckBoxOption : System.Web.UI.WebControls.WebControl, System.Web.UI.INamingContainer
     {
         private readonly System.Web.UI.WebControls.CheckBox chkValue = new System.Web.UI.WebControls.CheckBox { ID = "chkValue", Enabled = false };
 
