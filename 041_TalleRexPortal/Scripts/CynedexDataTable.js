@@ -50,8 +50,9 @@
 
         // The header cells' bindings (CynedexDataTable.ConfigureTable): sorting and the columns' visibility.
         // A row's cells stand for the columns the markup shows (Visible), in order; a cell hides with its column.
+        var visibleColumns = self.columns.filter(function (column) { return column.visibleColumn; });
         self.cellVisible = function (index) {
-            var column = self.columns.filter(function (c) { return c.visibleColumn; })[index];
+            var column = visibleColumns[index];
             return !column || column.visible();
         };
         self.getColumn = function (name) {
@@ -114,16 +115,12 @@
             params.set('SortColumn', self.sortColumn());
             params.set('SortWay', self.sortWay());
             params.set('Query', self.query());
-            root.querySelectorAll('.mspctable-filters input[name], .mspctable-filters select[name]').forEach(function (input) {
+            var setFilter = function (input) {
                 if ((input.type !== 'checkbox' && input.type !== 'radio') || input.checked)
                     params.set(input.name.split('$').pop(), input.value);
-            });
-            if (data.mspctableFilters) {
-                document.querySelectorAll('#' + data.mspctableFilters + ' [name]').forEach(function (input) {
-                    if ((input.type !== 'checkbox' && input.type !== 'radio') || input.checked)
-                        params.set(input.name.split('$').pop(), input.value);
-                });
-            }
+            };
+            root.querySelectorAll('.mspctable-filters input[name], .mspctable-filters select[name]').forEach(setFilter);
+            if (data.mspctableFilters) document.querySelectorAll('#' + data.mspctableFilters + ' [name]').forEach(setFilter);
             if (stateField)
                 stateField.value = JSON.stringify({ page: self.page(), sortColumn: self.sortColumn(), sortWay: self.sortWay(), query: self.query() });
             url.search = params.toString();
@@ -166,7 +163,6 @@
         if (filtersBlock) filtersBlock.addEventListener('change', function () { self.goTo(1); });
 
         // Column titles: each visible column's header cell shows its display name where its markup gives no content.
-        var visibleColumns = self.columns.filter(function (column) { return column.visibleColumn; });
         root.querySelectorAll('thead th').forEach(function (cell, index) {
             if (visibleColumns[index] && !cell.textContent.trim()) cell.appendChild(document.createTextNode(visibleColumns[index].displayName || ''));
         });
