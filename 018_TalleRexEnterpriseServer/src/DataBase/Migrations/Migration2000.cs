@@ -13,7 +13,7 @@ namespace TalleRex.EnterpriseServer.Database.Migrations
 
         public override void Up()
         {
-            this.Execute.Sql(Properties.Resources.update_db_2_0);
+            this.Execute.Sql(DataBase.Properties.Resources.update_db_2_0);
         }
 
         public override void Down()
