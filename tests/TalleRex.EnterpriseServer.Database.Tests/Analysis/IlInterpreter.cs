@@ -111,6 +111,15 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
             {
                 if (labels.TryGetValue(ins, out var saved) && (!reachable || saved.Length != stack.Count))
                     stack = new Stack<Value>(saved.Reverse());
+                else if (saved != null && reachable)
+                {
+                    // Both paths meet (x ?? DBNull.Value, a ? b : c): keep what the value is where one path knows more.
+                    var current = stack.ToArray().Reverse().ToArray();
+                    for (int i = 0; i < current.Length; i++)
+                        if (Weak(current[i]) && !Weak(saved[i]))
+                            current[i] = saved[i];
+                    stack = new Stack<Value>(current);
+                }
                 else if (!reachable)
                     stack = new Stack<Value>();
                 reachable = true;
@@ -125,6 +134,8 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
                 }
             }
         }
+
+        static bool Weak(Value v) => v == null || v.GetType() == typeof(Value) && (v.Type == null || v.Type.Name == "DBNull");
 
         static Value Pop(Stack<Value> stack) => stack.Count > 0 ? stack.Pop() : new Value(null);
 
@@ -383,6 +394,9 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
 
             if (isNew)
             {
+                // A delegate over a method (object, IntPtr): the method.
+                if (args.Length == 2 && args[1] is FnValue fn)
+                    return fn;
                 if (type == "SqlParameter")
                 {
                     var p = new ParamValue(callee.DeclaringType);

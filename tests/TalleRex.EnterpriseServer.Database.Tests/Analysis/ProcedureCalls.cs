@@ -71,6 +71,7 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
                 {
                     found.Add(call);
                     result = call.Result = result ?? new Value(callee.ReturnType);
+                    result.Origin ??= call;
                 }
                 return next?.Invoke(m, ins, callee, args, result) ?? result;
             };

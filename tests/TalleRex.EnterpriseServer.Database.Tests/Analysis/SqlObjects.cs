@@ -210,7 +210,9 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
 
             public override void Visit(FunctionCall node)
             {
-                if (node.CallTarget is MultiPartIdentifierCallTarget target && target.MultiPartIdentifier.Identifiers.Count == 1)
+                // A user function is called by its schema (dbo.Name(...)); X.nodes(...) and the like are methods of a column.
+                if (node.CallTarget is MultiPartIdentifierCallTarget target && target.MultiPartIdentifier.Identifiers.Count == 1
+                    && string.Equals(target.MultiPartIdentifier.Identifiers[0].Value, "dbo", StringComparison.OrdinalIgnoreCase))
                 {
                     var name = new SchemaObjectName();
                     name.Identifiers.Add(target.MultiPartIdentifier.Identifiers[0]);
