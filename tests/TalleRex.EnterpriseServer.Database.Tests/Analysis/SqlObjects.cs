@@ -203,6 +203,10 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
 
             public override void Visit(SchemaObjectFunctionTableReference node)
             {
+                // Xml.nodes(...) is a method of a column, not a function of a schema.
+                var schema = node.SchemaObject.SchemaIdentifier?.Value;
+                if (schema != null && !string.Equals(schema, "dbo", StringComparison.OrdinalIgnoreCase))
+                    return;
                 var op = Add(SqlObjectKind.Function, SqlAction.Reference, node.SchemaObject, node);
                 if (op != null)
                     op.Arguments = string.Join(", ", node.Parameters.Select(Text));
