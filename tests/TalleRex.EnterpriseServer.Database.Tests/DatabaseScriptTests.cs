@@ -109,8 +109,8 @@ namespace TalleRex.EnterpriseServer.Database.Tests
                         defined[op.Name] = (op, st);
                     else if (op.Action == SqlAction.Alter && !alteredFirst.ContainsKey(op.Name))
                         alteredFirst[op.Name] = st;
-                    else if (op.Action == SqlAction.Drop)
-                        defined.Remove(op.Name);
+                    // A procedure that a later migration drops was still created, with the parameters
+                    // of its last definition before the drop.
                 }
 
             var calls = ProcedureCalls.Read(new[] { typeof(DataProvider).Assembly.Location, typeof(MigrationManager).Assembly.Location })
