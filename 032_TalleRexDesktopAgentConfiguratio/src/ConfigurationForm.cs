@@ -174,7 +174,7 @@ namespace TalleRex.Desktop.Agent.Configuration
             {
                 try
                 {
-                    var bytes = long.Parse(txtUploadSize.Text) * 1024 * 1024;
+                    var bytes = long.Parse(txtUploadSize.Text) * 1000000;
                     Singleton<RegistryService>.Inst.SetHklmKey(Resources.FileSizeRegistryPath, Resources.FileSizeRegistryName, unchecked((int)(uint)bytes), RegistryValueKind.DWord);
                 }
                 catch (Exception ex)
@@ -190,7 +190,7 @@ namespace TalleRex.Desktop.Agent.Configuration
             try
             {
                 var value = Singleton<RegistryService>.Inst.GetHklmKey(Resources.FileSizeRegistryPath, Resources.FileSizeRegistryName);
-                return value == null ? string.Empty : ((long)(uint)Convert.ToInt32(value) / (1024 * 1024)).ToString();
+                return value == null ? string.Empty : ((long)(uint)Convert.ToInt32(value) / 1000000).ToString();
             }
             catch (Exception ex)
             {

@@ -59,10 +59,14 @@ namespace TalleRex.DesktopAgent.Tests
         public void ConfigurationFormShowsWhatTheRunningServiceReports()
         {
             var token = JsonConvert.SerializeObject(new { Token = "jwt-cf", ValidFrom = DateTime.UtcNow, Expiration = DateTime.UtcNow.AddHours(1) });
+            // The heartbeat hands the service the organization's settings: 50 MB uploads.
+            var heartbeat = JsonConvert.SerializeObject(new { CommandsToExecute = new[] { new { Id = 36, CommandType = "OrganizationDeviceSettingsChangedCommand",
+                SerializedContent = JsonConvert.SerializeObject(new { Settings = new { MaxUploadSize = 50, DriveMappingEnabled = true } }) } } });
             using (var server = new HttpStandIn(r =>
                 r.Path == "/api/v2/authentication/RequestUserToken" ? Tuple.Create(200, token)
                 : r.Path == "/api/v2/setting/GetOrgDeviceSettings" ? Tuple.Create(200, "{\"DriveMappingEnabled\":true}")
-                : r.Path == "/api/v2/heartbeats/Heartbeat" ? Tuple.Create(200, "{}")
+                : r.Path == "/api/v2/heartbeats/Heartbeat" ? Tuple.Create(200, heartbeat)
+                : r.Path == "/api/v2/heartbeats/CommandExecuted" ? Tuple.Create(200, "")
                 : Tuple.Create(404, "")))
             {
                 SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.BaseUrl, Key = "key-cf" });
@@ -71,6 +75,9 @@ namespace TalleRex.DesktopAgent.Tests
                 service.StartAgent();
                 try
                 {
+                    var applied = DateTime.UtcNow.AddSeconds(60);
+                    while (!server.Requests.Any(r => r.Path == "/api/v2/heartbeats/CommandExecuted") && DateTime.UtcNow < applied)
+                        System.Threading.Thread.Sleep(100);
                     // As Program.Main does: the form runs its own message loop on an STA thread.
                     ConfigurationForm form = null;
                     var shown = new System.Threading.ManualResetEventSlim();
@@ -97,6 +104,10 @@ namespace TalleRex.DesktopAgent.Tests
                     var reconnect = find("btnReconnect");
                     Assert.True((bool)form.Invoke(new Func<bool>(() => reconnect.Visible)));
                     Assert.Equal("Sytera Autopilot", (string)form.Invoke(new Func<string>(() => form.Text)));
+                    // The upload limit the service wrote shows in its megabytes and is saved back unchanged.
+                    Assert.Equal("50", text(find("txtUploadSize")));
+                    form.Invoke(new Action(((Button)find("btnSaveUploadSize")).PerformClick));
+                    Assert.Equal(50000000, TalleRex.Desktop.Agent.Common.Services.RegistryService.Inst.GetHklmKey(Resources.FileSizeRegistryPath, Resources.FileSizeRegistryName));
 
                     form.Invoke(new Action(form.Close));
                     Assert.True(ui.Join(TimeSpan.FromSeconds(10)));
