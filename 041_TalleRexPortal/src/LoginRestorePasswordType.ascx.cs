@@ -22,9 +22,35 @@ namespace TalleRex.Portal
         {
             if (!IsPostBack)
             {
-                // With no restore methods (an unknown user has none: the enterprise server tells
-                // no user name from another before sign-in) there is nothing to send, so the page
-                // ends the flow here.
+                // A result of zero means no user was found for the name and client address; the
+                // send button is hidden so nothing can be requested.
+                int userId = ES.Services.Authentication.GetUserIdByUsername(this.UserName, Request.UserHostAddress);
+                if (userId == 0)
+                {
+                    ShowErrorMessage("PASSWORD_RESTORE_TYPES");
+                    btnSend.Visible = false;
+                    return;
+                }
+
+                // A user with a pending peer invitation cannot reset the password this way, so the
+                // flow ends here with a warning.
+                PeerInvitation peerInvitation = ES.Services.Authentication.GetPeerInvitationByUserId(userId);
+                if (peerInvitation != null)
+                {
+                    ShowWarningMessage("PEER_CANT_CHANGE_PASSWORD_WITH_INVITE_CODE");
+                    btnSend.Visible = false;
+                    return;
+                }
+
+                if (ES.Services.Authentication.PeerInvitationIsExpired(userId))
+                {
+                    ShowWarningMessage("PEER_INVITATION_CODE_EXPIRED");
+                    btnSend.Visible = false;
+                    return;
+                }
+
+                // With no restore methods there is nothing to send, so the page ends the flow the
+                // same way as for an unknown user.
                 UserRestoreType[] types = ES.Services.Authentication.GetRestoreTypes(this.UserName, Request.UserHostAddress);
                 if (types == null || types.Length == 0)
                 {

@@ -6,13 +6,16 @@ using TalleRex.EnterpriseServer.Base.Common.WebPortal;
 using TalleRex.EnterpriseServer.Base.ExternalLogin;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.WebPortal;
+using TalleRex.WebPortal.Code.NetIdentity;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace TalleRex.Portal.Tests
 {
     /// <summary>
     /// The sign-in steps' gates: the captcha the restore-code and two-factor screens ask for once the server's
-    /// attempt limit is passed, and whether the account screens offer the Microsoft sign-in.
+    /// attempt limit is passed, whether the account screens offer the Microsoft sign-in, and the second factor's
+    /// code a resend makes.
     /// </summary>
     [Collection("HttpContext")]
     public class SignInStepsJobTests : IDisposable
@@ -51,6 +54,28 @@ namespace TalleRex.Portal.Tests
 
             Assert.True(attempts.IsEnded);
             Assert.Equal(new[] { "ann", "bob" }, attempts.LastUsernames.ToArray());
+        }
+
+        [Fact]
+        public void ResentCodeIsSixDigitsKeptByTheServerAndSentAsKept()
+        {
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            HttpContext.Current = new HttpContext(new HttpRequest("Default.aspx", "http://localhost/Default.aspx?pid=TwoFactorLogin", "pid=TwoFactorLogin"), new HttpResponse(new StringWriter()));
+            _server.Answers["/esAuth/SetTwoFactorToken"] = null;
+            _server.Answers["/esAuth/SendPeerTwoFactorCodeEmail"] = null;
+            var user = new UserInfo { UserId = 40, Username = "ann", Email = "ann@contoso.test", TwoFactorProvider = "EmailCode" };
+            var manager = new UserManagerCynedex(new UserStoreCynedex()) { CurrentUser = user, CurrentPassword = "secret" };
+
+            // As TwoFactorAuthManager.SendTwoFactorToken does for the user's provider.
+            string token = manager.GenerateTwoFactorTokenAsync(user.Id, "EmailCode").Result;
+            manager.NotifyTwoFactorTokenAsync(user.Id, "EmailCode", token).Wait();
+
+            Assert.Matches("^[1-9][0-9]{5}$", token);
+            Assert.Equal(new[] { "/esAuth/SetTwoFactorToken", "/esAuth/SendPeerTwoFactorCodeEmail" }, _server.Paths.ToArray());
+            var kept = JObject.Parse(_server.Bodies[0]);
+            var sent = JObject.Parse(_server.Bodies[1]);
+            Assert.Equal(new[] { "ann", "secret", token }, new[] { (string)kept["username"], (string)kept["password"], (string)kept["twoFactorToken"] });
+            Assert.Equal(new[] { "ann", "secret", token }, new[] { (string)sent["username"], (string)sent["password"], (string)sent["code"] });
         }
 
         [Fact]

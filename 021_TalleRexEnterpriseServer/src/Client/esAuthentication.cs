@@ -11,9 +11,10 @@ namespace TalleRex.EnterpriseServer.Client;
 	/// <summary>
 	/// The sign-in steps of the portal (ES.Services.Authentication) in the forms its screens call them, each posted to
 	/// the enterprise server's action that serves it: the sign-in itself, its two-factor codes and notices on esAuth
-	/// (esAuth/Login makes, sends and checks the second factor's code and sends the success notice itself), the
-	/// password restore on esAuth's restore steps, the branding and captcha settings on esAuth, the signed-in user's
-	/// settings on esUsers, the master key on esSystem. Each method throws the server's error when the call fails.
+	/// (esAuth/Login sends the code of a sign-in's first step, checks the code entered and sends the success notice
+	/// itself; a code the portal makes is kept by esAuth/SetTwoFactorToken), the password restore on esAuth's restore
+	/// steps and its account checks, the branding and captcha settings on esAuth, the signed-in user's settings on
+	/// esUsers, the master key on esSystem. Each method throws the server's error when the call fails.
 	/// </summary>
 	public partial class esAuthentication : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	{
@@ -33,16 +34,22 @@ namespace TalleRex.EnterpriseServer.Client;
 			return result == AuthResultCode.Success || result == AuthResultCode.SuccessExternalLoginRequired;
 		}
 
-		/// <summary>Has the server make a new code and mail it (esAuth/Login without a code).</summary>
-		public void SendPeerTwoFactorCodeEmail(string username, string password, string ip)
+		/// <summary>Keeps the code for the account of these credentials (esAuth/SetTwoFactorToken), which ValidTwoFactorToken then checks.</summary>
+		public void SetTwoFactorToken(string username, string password, string ip, string twoFactorToken)
 		{
-			Login(username, password, ip, null, TwoFactorProvider.Email);
+			Post("esAuth/SetTwoFactorToken", new { username, password, ip, twoFactorToken });
 		}
 
-		/// <summary>Has the server make a new code and send it by SMS (esAuth/Login without a code).</summary>
-		public void SendPeerTwoFactorCodeSms(string username, string password, string ip)
+		/// <summary>Mails the code to the account of these credentials (esAuth/SendPeerTwoFactorCodeEmail).</summary>
+		public void SendPeerTwoFactorCodeEmail(string username, string password, string code, string ip)
 		{
-			Login(username, password, ip, null, TwoFactorProvider.Sms);
+			Post("esAuth/SendPeerTwoFactorCodeEmail", new { username, password, code, ip });
+		}
+
+		/// <summary>Sends the code by SMS to the account of these credentials (esAuth/SendPeerTwoFactorCodeSms).</summary>
+		public void SendPeerTwoFactorCodeSms(string username, string password, string code, string ip)
+		{
+			Post("esAuth/SendPeerTwoFactorCodeSms", new { username, password, code, ip });
 		}
 
 		public void SendLoginFailEmailNotification(string login, string ip)
@@ -79,6 +86,15 @@ namespace TalleRex.EnterpriseServer.Client;
 			var users = new esUsers { EnviromentHelper = EnviromentHelper, Username = username, Password = password };
 			return users.GetUserByUsername(username);
 		}
+
+		/// <summary>The id of the account of that name (esAuth/GetUserIdByUsername): 0 when there is none.</summary>
+		public int GetUserIdByUsername(string username, string ip) => Post<int>("esAuth/GetUserIdByUsername", new { username, ip });
+
+		/// <summary>The user's pending peer invitation (esAuth/GetPeerInvitationByUserId): null when there is none.</summary>
+		public PeerInvitation GetPeerInvitationByUserId(int userId) => Post<PeerInvitation>("esAuth/GetPeerInvitationByUserId", new { userId });
+
+		/// <summary>Whether the peer's invitation code has expired (esAuth/PeerInvitationIsExpired).</summary>
+		public bool PeerInvitationIsExpired(int userId) => Post<bool>("esAuth/PeerInvitationIsExpired", new { userId });
 
 		/// <summary>The ways a restore code can reach the user (esAuth/GetPasswordRestoreTypes): none for an unknown user.</summary>
 		public UserRestoreType[] GetRestoreTypes(string username, string ip) =>

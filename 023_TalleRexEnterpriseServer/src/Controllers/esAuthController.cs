@@ -139,6 +139,29 @@ namespace TalleRex.EnterpriseServer.Controllers
             return _authController.GetPasswordPolicy(username, code, recaptcha, ip);
         }
 
+        /// <summary>The id of the account of that name, 0 when there is none (the restore page asks before it offers a way).</summary>
+        [HttpPost]
+        [AnonymousAccess]
+        public int GetUserIdByUsername(string username, string ip)
+        {
+            return _userController.GetUserByUsername(username, ip)?.UserId ?? 0;
+        }
+
+        /// <summary>The peer's pending invitation, null when there is none: such a peer signs in with the invitation's code instead of restoring a password.</summary>
+        [HttpPost]
+        [AnonymousAccess]
+        public PeerInvitation GetPeerInvitationByUserId(int userId)
+        {
+            return _userController.GetPeerInvitationByUserId(userId);
+        }
+
+        [HttpPost]
+        [AnonymousAccess]
+        public bool PeerInvitationIsExpired(int userId)
+        {
+            return _userController.PeerInvitationIsExpired(userId);
+        }
+
         [HttpPost]
         [AnonymousAccess]
         public bool IsPasswordCompromised(string password, int breachTolerance)
@@ -151,6 +174,36 @@ namespace TalleRex.EnterpriseServer.Controllers
         public AuthResult Login(AuthLogin data)
         {
             return _authController.Login(data);
+        }
+
+        /// <summary>Keeps the second factor's code the portal made for the account these credentials sign in to; esAuth/Login checks the code the user enters against it.</summary>
+        [HttpPost]
+        [AnonymousAccess]
+        public void SetTwoFactorToken(string username, string password, string ip, string twoFactorToken)
+        {
+            _userController.ChangeUserTwoFactorToken(GetUserByCredentials(username, password, ip).UserId, twoFactorToken);
+        }
+
+        /// <summary>Mails the second factor's code to the account these credentials sign in to.</summary>
+        [HttpPost]
+        [AnonymousAccess]
+        public void SendPeerTwoFactorCodeEmail(string username, string password, string code, string ip)
+        {
+            _userController.SendPeerTwoFactorEmail(GetUserByCredentials(username, password, ip), code);
+        }
+
+        /// <summary>Sends the second factor's code by SMS to the account these credentials sign in to.</summary>
+        [HttpPost]
+        [AnonymousAccess]
+        public void SendPeerTwoFactorCodeSms(string username, string password, string code, string ip)
+        {
+            _userController.SendPeerTwoFactorCodeSms(GetUserByCredentials(username, password, ip), code);
+        }
+
+        private UserInfo GetUserByCredentials(string username, string password, string ip)
+        {
+            return _userController.GetUserByUsernamePassword(username, password, ip)
+                ?? throw new UnauthorizedAccessException("The user name or password is wrong.");
         }
 
         /// <summary>Tells the account holder of a failed sign-in to the portal (its notice mail, when its policy asks for one).</summary>

@@ -2,6 +2,7 @@ using Microsoft.AspNet.Identity;
 using TalleRex.EnterpriseServer;
 using TalleRex.Portal;
 using System;
+using System.Security.Cryptography;
 using System.Threading.Tasks;
 using System.Web;
 
@@ -21,10 +22,16 @@ namespace TalleRex.WebPortal.Code.NetIdentity.TwoFactor.Providers
             PortalUtils.ConfigureEnterpriseServerProxy(_authService, false);
         }
 
-        /// <summary>The enterprise server makes and keeps the code when it is asked to send one (NotifyAsync).</summary>
         public Task<string> GenerateAsync(string purpose, UserManager<UserInfo, int> manager, UserInfo user)
         {
-            return Task.FromResult<string>(null);
+            byte[] randomBytes = new byte[4];
+            using (var rng = RandomNumberGenerator.Create())
+                rng.GetBytes(randomBytes);
+            string token = (100000 + BitConverter.ToUInt32(randomBytes, 0) % 899999).ToString();
+
+            _authService.SetTwoFactorToken(user.UserName, ((UserManagerCynedex)manager).CurrentPassword,
+                                           HttpContext.Current.Request.UserHostAddress, token);
+            return Task.FromResult(token);
         }
 
         public Task<bool> ValidateAsync(string purpose, string token, UserManager<UserInfo, int> manager, UserInfo user)
@@ -36,7 +43,7 @@ namespace TalleRex.WebPortal.Code.NetIdentity.TwoFactor.Providers
         public Task NotifyAsync(string token, UserManager<UserInfo, int> manager, UserInfo user)
         {
             _authService.SendPeerTwoFactorCodeEmail(user.UserName, ((UserManagerCynedex)manager).CurrentPassword,
-                                                    HttpContext.Current.Request.UserHostAddress);
+                                                    token, HttpContext.Current.Request.UserHostAddress);
             return Task.FromResult(true);
         }
 
