@@ -318,6 +318,16 @@ Set-Acl -Path $Path -AclObject $acl",
             return new StorageSpaceFolderShare { Name = shareName, Path = fullPath, UncPath = $"\\\\{server}\\{shareName}" };
         }
 
+        /// <summary>
+        /// Shares the folder under the name for the accounts, each with full access to the share: what they may do
+        /// in the folder is its NTFS permissions'.
+        /// </summary>
+        public virtual StorageSpaceFolderShare ShareFolderForAccounts(string fileServer, string fullPath, string shareName, string[] accountNames)
+        {
+            return ShareFolder(fileServer, fullPath, shareName,
+                (accountNames ?? new string[0]).Select(n => new SharePermission { Name = n, Full = true }).ToArray());
+        }
+
         /// <summary>The folder's shares are removed; the folder stays.</summary>
         public virtual void RemoveShare(string fileServer, string fullPath)
         {

@@ -8,6 +8,7 @@ using TalleRex.Core;
 using TalleRex.Core.Web;
 using TalleRex.Providers;
 using TalleRex.Providers.HeliconZoo;
+using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
 using Xunit;
 using IRemoteServerProxyConfiguration = TalleRex.Base.BaseProxy.Configuration.IRemoteServerProxyConfiguration;
 using ServiceProxy = TalleRex.Base.BaseProxy.Base.ServiceProxy;
@@ -29,6 +30,19 @@ namespace TalleRex.ServerAgent.Tests
         public void SetEnabledEnginesForSite(string siteId, string[] engineNames) { Calls.Add(siteId + ": " + string.Join(",", engineNames)); }
         public bool IsWebCosoleEnabled() { return false; }
         public void SetWebCosoleEnabled(bool enabled) { }
+    }
+
+    /// <summary>The storage provider of the migrations' type name, its share of a folder recorded instead of run.</summary>
+    public class RecordingStorageSpace : TalleRex.Providers.StorageSpaces.Windows2019
+    {
+        public static readonly List<string> Calls = new List<string>();
+
+        public override StorageSpaceFolderShare ShareFolder(string fileServer, string fullPath, string shareName, SharePermission[] accounts)
+        {
+            foreach (var a in accounts)
+                Calls.Add(fileServer + " " + fullPath + " " + shareName + ": " + a.Name + (a.Full ? " full" : ""));
+            return new StorageSpaceFolderShare { Name = shareName, Path = fullPath };
+        }
     }
 
     /// <summary>
@@ -63,6 +77,7 @@ namespace TalleRex.ServerAgent.Tests
             config.EnsureInitialized();
             server = new HttpServer(config);
             RecordingZooProvider.Calls.Clear();
+            RecordingStorageSpace.Calls.Clear();
         }
 
         public void Dispose() { server.Dispose(); }
@@ -122,6 +137,17 @@ namespace TalleRex.ServerAgent.Tests
             };
             foreach (var call in calls)
                 Assert.Matches("^(Can not create|Mockup)", ErrorOf(call));
+        }
+
+        [Fact]
+        public void AShareForAccountNamesReachesTheStorageProviderWithShareAccessForEach()
+        {
+            var share = Proxy<Proxy.StorageSpaceServices>(typeof(RecordingStorageSpace).AssemblyQualifiedName)
+                .ShareFolderForAccounts("fs1", @"D:\Spaces\org1\Docs", "org1-Docs$", new[] { @"org1\anna", @"org1\bob" });
+
+            Assert.Equal("org1-Docs$", share.Name);
+            Assert.Equal(new[] { @"fs1 D:\Spaces\org1\Docs org1-Docs$: org1\anna full", @"fs1 D:\Spaces\org1\Docs org1-Docs$: org1\bob full" },
+                RecordingStorageSpace.Calls);
         }
 
         [Fact]

@@ -22,6 +22,7 @@ namespace TalleRex.Providers.StorageSpaces
         bool IsUserHasNtfsPermissionsOnFolder(string uncPath, string principalName);
         bool IsNtfsPermissionsHasIssues(string uncPath);
         StorageSpaceFolderShare ShareFolder(string fileServer, string fullPath, string shareName, SharePermission[] accounts);
+        StorageSpaceFolderShare ShareFolderForAccounts(string fileServer, string fullPath, string shareName, string[] accountNames);
         Quota GetFolderQuota(string fileServer, string fullPath);
         void DeleteFolder(string fileServer, string fullPath);
         bool RenameFolder(string fileServer, string originalPath, string newName);

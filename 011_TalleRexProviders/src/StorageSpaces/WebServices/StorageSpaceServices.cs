@@ -161,6 +161,22 @@ namespace TalleRex.Providers.StorageSpaces.WebServices
             }
         }
 
+        public StorageSpaceFolderShare ShareFolderForAccounts(string fileServer, string fullPath, string shareName, string[] accountNames)
+        {
+            try
+            {
+                TalleRex.Core.Log.WriteStart("'{0}' ShareFolderForAccounts", ProviderSettings.ProviderName);
+                var result = StorageSpaceServicesProvider.ShareFolderForAccounts(fileServer, fullPath, shareName, accountNames);
+                TalleRex.Core.Log.WriteEnd("'{0}' ShareFolderForAccounts", ProviderSettings.ProviderName);
+                return result;
+            }
+            catch (Exception ex)
+            {
+                TalleRex.Core.Log.WriteError(String.Format("'{0}' ShareFolderForAccounts", ProviderSettings.ProviderName), ex);
+                throw;
+            }
+        }
+
         public Quota GetFolderQuota(string fileServer, string fullPath)
         {
             try

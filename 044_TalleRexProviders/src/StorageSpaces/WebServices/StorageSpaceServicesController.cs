@@ -172,6 +172,25 @@ namespace TalleRex.Providers.StorageSpaces.WebServices
         
         
         /// <summary>
+        /// ShareFolderForAccounts
+        /// </summary>
+        [Route("ShareFolderForAccounts")]
+        [HttpPost]
+        public StorageSpaceFolderShare ShareFolderForAccounts([FromBody] StorageSpaceServicesController.ShareFolderForAccountsArgs body)
+        {
+            return _service.ShareFolderForAccounts(body.fileServer, body.fullPath, body.shareName, body.accountNames);            
+        }
+        [FromBody]
+        public class ShareFolderForAccountsArgs
+        {
+            public string fileServer {get;set;}
+            public string fullPath {get;set;}
+            public string shareName {get;set;}
+            public string[] accountNames {get;set;}
+        }
+        
+        
+        /// <summary>
         /// GetFolderQuota
         /// </summary>
         [Route("GetFolderQuota")]
