@@ -99,6 +99,26 @@ namespace TalleRex.ServerAgent.Tests
         }
 
         [Fact]
+        public void HealthCheckAsksTheServerInfoServiceOverSoapAndKeepsNoRecordOfAServerThatDidNotAnswer()
+        {
+            // The check as the agent's GetHealth runs it, on its own address: a stand-in that answers the root as the agent
+            // does and, as the agent, serves no SOAP service. (Outside an ASP.NET host, so no request context here.)
+            HttpContext.Current = null;
+            using (var agent = new HttpStandIn(r => r.Path == "/" ? (200, "{}") : (404, "")))
+            {
+                var health = ServerHealth.Check(agent.BaseUrl);
+
+                Assert.True(health.IsResponding);
+                var soap = Assert.Single(agent.Requests, r => r.Path == "/ServerInfo.asmx");
+                Assert.Equal("\"http://smbsaas/TalleRex/server/GetServerInfo\"", soap.Headers["SOAPAction"]);
+
+                var proxy = ServiceProxy.New<TalleRex.CoreEsToServerProxy.Proxy.ServerInfo>(new Configuration());
+                proxy.ExternalHttpClient = new HttpClient(server);
+                proxy.ResetServerConnectionInfos(false);
+            }
+        }
+
+        [Fact]
         public void IsInstalledAnswersWhatTheNamedProviderSaysAndAnUnknownOneFails()
         {
             var installed = Proxy().IsInstalled(typeof(RecordingEdgeProvider).FullName + ", TalleRex.ServerAgent.Tests");

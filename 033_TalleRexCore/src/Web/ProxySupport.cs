@@ -15,8 +15,11 @@ namespace TalleRex.Core.Web
 
     /// <summary>
     /// The inner proxy of the WSE 3.0 bindings. WSE 3.0 (Microsoft.Web.Services3) is served by no registry: this
-    /// stand-in sends the same SOAP messages without the WS-Security policy (plain ASP.NET SOAP).
+    /// stand-in sends the same SOAP messages without the WS-Security policy (plain ASP.NET SOAP). It keeps the
+    /// connection settings; the SOAP client that sends a call is the parent proxy, whose type (the one this proxy
+    /// stands for) carries the service's binding, methods and headers.
     /// </summary>
+    [System.Web.Services.WebServiceBinding]
     public class WSE3ServiceProxy : SoapHttpClientProtocol, IServiceProxy
     {
         /// <summary>The WSE proxy of a service proxy type (a SpecificWSE3ServiceProxy of it).</summary>
@@ -39,7 +42,12 @@ namespace TalleRex.Core.Web
         /// <summary>Calls a method of the parent proxy's service by its SOAP description on the parent proxy type.</summary>
         public new object[] Invoke(string methodName, object[] parameters)
         {
-            return base.Invoke(methodName, parameters);
+            SoapHttpClientProtocol soap = ParentProxy;
+            soap.Url = Url;
+            soap.Timeout = Timeout;
+            soap.Username = Username;
+            soap.Password = Password;
+            return ((IServiceProxy)ParentProxy).Invoke(methodName, parameters);
         }
     }
 

@@ -178,8 +178,16 @@ namespace TalleRex.Core.Web
                     Add(info);
                     if (!url.StartsWith(KeyCacheID))
                     {
-                        var remote = RemoteServer.GetInfo(url);
-                        Remove(info);
+                        ServerConnectionInfoInstance remote;
+                        try
+                        {
+                            remote = RemoteServer.GetInfo(url);
+                        }
+                        finally
+                        {
+                            // A server that could not be asked leaves no record behind.
+                            Remove(info);
+                        }
                         if (remote == null)
                             throw new System.Net.WebException("Unable to get connection info for server " + url + ".");
                         remote.Url = url;

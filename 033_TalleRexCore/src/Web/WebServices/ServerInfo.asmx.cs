@@ -118,8 +118,10 @@ namespace TalleRex.Core.Web.WebServices
         {
             // The time left until Startup + KeepAliveTime, counted from now, plus keepAlive
             // becomes the new KeepAliveTime. For example, 10 minutes left plus a keepAlive of 15
-            // minutes stores 25 minutes.
-            Services.KeepAliveTime = Services.Startup + Services.KeepAliveTime - DateTime.Now + keepAlive;
+            // minutes stores 25 minutes. A server kept alive without end (KeepServerAlive not set,
+            // TimeSpan.MaxValue) stays so.
+            if ( Services.KeepAliveTime != TimeSpan.MaxValue )
+                Services.KeepAliveTime = Services.Startup + Services.KeepAliveTime - DateTime.Now + keepAlive;
         }
 
         #region compatibility code
