@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Web;
 using System.Web.Http;
@@ -98,23 +99,64 @@ namespace TalleRex.ServerAgent.Tests
             }
         }
 
-        [Fact]
-        public void HealthCheckAsksTheServerInfoServiceOverSoapAndKeepsNoRecordOfAServerThatDidNotAnswer()
+        /// <summary>
+        /// The agent as it answers on its own address under Mono: its root, and its ServerInfo SOAP service at
+        /// /ServerInfo.asmx (the .asmx markup), which takes only its own namespace's actions, answers GetServerInfo with
+        /// what the agent says of itself and echoes the argument of the other calls.
+        /// </summary>
+        private static (int, string, string) SoapAgent(HttpStandIn.Request r)
         {
-            // The check as the agent's GetHealth runs it, on its own address: a stand-in that answers the root as the agent
-            // does and, as the agent, serves no SOAP service. (Outside an ASP.NET host, so no request context here.)
+            const string ns = "http://elvilio/TalleRex/server/";
+            if (r.Method == "GET" && r.Path == "/")
+                return (200, "application/json", "{}");
+            var action = r.Headers["SOAPAction"]?.Trim('"') ?? "";
+            if (r.Path != "/ServerInfo.asmx" || !action.StartsWith(ns))
+                return (r.Path == "/ServerInfo.asmx" ? 500 : 404, "text/plain", "Server did not recognize the value of HTTP Header SOAPAction: " + action);
+            var op = action.Substring(ns.Length);
+            string result;
+            if (op == "GetServerInfo")
+            {
+                var info = ServerConnectionInfos.LocalServerCore("http://" + r.Headers["Host"]);
+                info.ServerType = TalleRex.Core.Common.Providers.Base.OS.ServerTypes.Server;
+                var xml = new StringWriter();
+                new System.Xml.Serialization.XmlSerializer(info.GetType(), new System.Xml.Serialization.XmlRootAttribute(op + "Result") { Namespace = ns })
+                    .Serialize(System.Xml.XmlWriter.Create(xml, new System.Xml.XmlWriterSettings { OmitXmlDeclaration = true }), info);
+                result = xml.ToString();
+            }
+            else
+                result = new System.Xml.Linq.XElement(System.Xml.Linq.XName.Get(op + "Result", ns),
+                    System.Xml.Linq.XDocument.Parse(r.Body).Descendants(System.Xml.Linq.XName.Get(op, ns)).Single().Elements().Single().Value).ToString();
+            return (200, "text/xml; charset=utf-8", "<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body><" + op
+                + "Response xmlns=\"" + ns + "\">" + result + "</" + op + "Response></soap:Body></soap:Envelope>");
+        }
+
+        [Fact]
+        public void HealthCheckFindsTheAgentOnlineOverItsSoapServiceAndKeepsNoRecordOfAServerThatDidNotAnswer()
+        {
+            // The check as the agent's GetHealth runs it, on its own address, with the bindings its web.config names.
+            // (Outside an ASP.NET host, so no request context here.)
             HttpContext.Current = null;
+            Settings.Server.AvailableBindings = TalleRex.Providers.Base.Core.Bindings.WSE3Http | TalleRex.Providers.Base.Core.Bindings.WebApiRESTHttp;
+            // A server that serves no SOAP service is found responding, not online, and leaves no record behind.
             using (var agent = new HttpStandIn(r => r.Path == "/" ? (200, "{}") : (404, "")))
             {
                 var health = ServerHealth.Check(agent.BaseUrl);
 
                 Assert.True(health.IsResponding);
-                var soap = Assert.Single(agent.Requests, r => r.Path == "/ServerInfo.asmx");
-                Assert.Equal("\"http://smbsaas/TalleRex/server/GetServerInfo\"", soap.Headers["SOAPAction"]);
-
+                Assert.False(health.IsOnline);
                 var proxy = ServiceProxy.New<TalleRex.CoreEsToServerProxy.Proxy.ServerInfo>(new Configuration());
                 proxy.ExternalHttpClient = new HttpClient(server);
                 proxy.ResetServerConnectionInfos(false);
+            }
+
+            using (var agent = new HttpStandIn(SoapAgent))
+            {
+                var health = ServerHealth.Check(agent.BaseUrl);
+
+                Assert.True(health.IsOnline);
+                Assert.Equal(TalleRex.Core.Common.Providers.Base.OS.ServerTypes.Server, health.Type);
+                Assert.Equal(agent.BaseUrl, health.Info.Url);
+                Assert.All(agent.Requests.Where(r => r.Method == "POST"), r => Assert.Equal("/ServerInfo.asmx", r.Path));
             }
         }
 

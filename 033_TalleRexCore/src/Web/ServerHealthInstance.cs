@@ -59,6 +59,7 @@ namespace TalleRex.Core.Web
                 HttpErrorStatusCode = web.StatusCode;
                 IsOnline = Web.RemoteServer.IsOnline(Url);
                 Info = Web.RemoteServer.GetInfo(Url);
+                Type = Info.ServerType;
                 BindingsNotWorking = 0;
                 // Walks single bits from 1 up to 0x400000, probing each binding the server
                 // advertises; a bit that fails its echo is OR-ed into WebBindingsNotWorking.

@@ -127,7 +127,7 @@ namespace TalleRex.Providers.Base.Core
         Tcp = AllTcp,
         NamedPipes = AllPipe,
         Plaintext = AllInsecure,
-        System3 = AllWCF,
+        System3 = AllWSE, // the WSE binding that 033's Services always offers (CanWSE), as GetServerInfo takes it
         System4 = AllAspNet,
 
         WSE3BindingMask = WSE3Http | WSE3Https,

@@ -1,0 +1,1 @@
+<%@ WebService Class="TalleRex.Core.Web.WebServices.ServerInfo" %>
