@@ -12,4 +12,4 @@
   <cdt:Column ID="ColumnDelete" />
 </uc:CynedexDataTable>
 <asp:Localize ID="Localize1" runat="server" />
-<tr:SimpleButton ID="btnAddChocoSource" runat="server" OnClick="btnAddChocoSource_Click" />
+<tr:SimpleButton ID="btnAddChocoSource" runat="server" Text="Add Source" OnClick="btnAddChocoSource_Click" />

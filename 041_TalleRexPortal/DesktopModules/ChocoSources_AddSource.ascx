@@ -6,11 +6,11 @@
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Localize ID="locName" runat="server" Text="Name" />
 <asp:TextBox ID="txtName" runat="server" />
-<asp:RequiredFieldValidator ID="valReqName" runat="server" ControlToValidate="txtName" />
+<asp:RequiredFieldValidator ID="valReqName" runat="server" ControlToValidate="txtName" ErrorMessage="Enter the name" />
 <asp:Localize ID="locUrl" runat="server" Text="Url" />
 <asp:TextBox ID="txtUrl" runat="server" />
-<asp:RequiredFieldValidator ID="valReqdUrl" runat="server" ControlToValidate="txtUrl" />
-<asp:RegularExpressionValidator ID="valRegexUrl" runat="server" ControlToValidate="txtUrl" ValidationExpression=".*" />
-<tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
-<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<asp:RequiredFieldValidator ID="valReqdUrl" runat="server" ControlToValidate="txtUrl" ErrorMessage="Enter the URL" />
+<asp:RegularExpressionValidator ID="valRegexUrl" runat="server" ControlToValidate="txtUrl" ValidationExpression=".*" ErrorMessage="Enter a valid URL" />
+<tr:SimpleButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
 <asp:ValidationSummary ID="valSummary" runat="server" />

@@ -28,7 +28,7 @@
   <cdt:Column ID="ColumnScreenConnect" DisplayName="ScreenConnect" />
 </uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
-<tr:SimpleButton ID="btnMissingUpdatesReport" OnClick="btnMissingUpdatesReport_OnClick" runat="server" />
+<tr:SimpleButton ID="btnMissingUpdatesReport" OnClick="btnMissingUpdatesReport_OnClick" runat="server" Text="Missing Updates Report" />
 <uc:DownloadAgentLink ID="hypDownloadAgent" runat="server" />
 <div id="devicesGridFilters">
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
@@ -40,7 +40,7 @@
 <html:HtmlIframe ID="iframeScreenConnect" runat="server" />
 <asp:HiddenField ID="hdnDeviceId" runat="server" />
 <asp:TextBox ID="txtFriendlyName" runat="server" />
-<tr:SimpleButton ID="btnSetFriendlyName" runat="server" OnClick="btnSetFriendlyName_Click" />
+<tr:SimpleButton ID="btnSetFriendlyName" runat="server" Text="Set Friendly Name" OnClick="btnSetFriendlyName_Click" />
 <script type="text/javascript">
     // The devices table's links: the friendly name goes to the fields that btnSetFriendlyName_Click reads, and Connect
     // opens the device's ScreenConnect control in the frame.

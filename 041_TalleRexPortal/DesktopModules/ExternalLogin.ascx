@@ -9,7 +9,7 @@
 <div id="rowMicrosoft" runat="server"></div>
 <asp:Label ID="lblMicrosoft" runat="server" Text="Microsoft" />
 <asp:Label ID="lblMicrosoftIdentity" runat="server" Text="Microsoft Identity" />
-<tr:SimpleButton ID="btnMicrosoft" runat="server" OnClick="btnMicrosoft_Click" />
+<tr:SimpleButton ID="btnMicrosoft" runat="server" Text="Enable" OnClick="btnMicrosoft_Click" />
 <div id="rowRequireExternalLogin" runat="server"></div>
 <asp:Label ID="lblReqExternalLogin" runat="server" Text="Req External Login" />
 <tr:SimpleCheckBox ID="chkRequireExternalLogin" runat="server" />

@@ -3,6 +3,6 @@
 <asp:Panel ID="FirstUserSetupPanel" runat="server" />
 <asp:Label ID="lblUsername" runat="server" Text="Username" />
 <asp:TextBox ID="txtUsername" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireUsername" runat="server" ControlToValidate="txtUsername" />
+<asp:RequiredFieldValidator ID="valRequireUsername" runat="server" ControlToValidate="txtUsername" ErrorMessage="Enter the username" />
 <tr:PasswordControlTable ID="userPassword" runat="server" />
-<asp:Button ID="btnChangeLoginAndPassword" runat="server" OnClick="btnChangeLoginAndPassword_Click" />
+<asp:Button ID="btnChangeLoginAndPassword" runat="server" Text="Change Login and Password" OnClick="btnChangeLoginAndPassword_Click" />

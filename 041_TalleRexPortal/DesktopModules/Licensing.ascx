@@ -5,22 +5,22 @@
 <tr:CollapsiblePanel ID="secGetLicense" runat="server" />
 <asp:Panel ID="panGetLicense" runat="server" />
 <asp:Localize ID="locMachineSID" runat="server" Text="Machine SID" />
-<tr:SimpleButton ID="btnGetLicense" runat="server" OnClick="btnGetLicense_Click" />
+<tr:SimpleButton ID="btnGetLicense" runat="server" Text="Get License" OnClick="btnGetLicense_Click" />
 <tr:CollapsiblePanel ID="secBuyLicense" runat="server" />
 <asp:Panel ID="panBuyLicense" runat="server" />
-<tr:SimpleButton ID="btnUpdateLicense" runat="server" OnClick="btnUpdateLicense_Click" />
+<tr:SimpleButton ID="btnUpdateLicense" runat="server" Text="Update License" OnClick="btnUpdateLicense_Click" />
 <tr:SimpleCheckBox ID="chkAutoRenewLicense" OnCheckedChanged="chkAutoRenewLicense_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <asp:Localize ID="locBuyMachineSID" runat="server" Text="Buy Machine SID" />
-<tr:SimpleButton ID="btnBuyLicense" runat="server" OnClick="btnBuyLicense_Click" />
+<tr:SimpleButton ID="btnBuyLicense" runat="server" Text="Buy License" OnClick="btnBuyLicense_Click" />
 <asp:Localize ID="lblBuyLicense" runat="server" Text="Buy License" />
-<tr:SimpleButton ID="btnUpgradeLicense" runat="server" OnClick="btnUpgradeLicense_Click" />
+<tr:SimpleButton ID="btnUpgradeLicense" runat="server" Text="Upgrade License" OnClick="btnUpgradeLicense_Click" />
 <asp:Localize ID="lblUpgradeLicense" runat="server" Text="Upgrade License" />
 <asp:LinkButton ID="lnkUpgradeLicense" runat="server" OnClick="lnkUpgradeLicense_Click" />
 <tr:CollapsiblePanel ID="secUploadLicense" runat="server" />
 <asp:Panel ID="panUploadLicense" runat="server" />
 <asp:FileUpload ID="LicenseFileUpload" runat="server" />
-<tr:SimpleButton ID="LicenseFileUpload_fake" runat="server" />
-<tr:SimpleButton ID="btnUploadLicense" runat="server" OnClick="btnUploadLicense_Click" />
+<tr:SimpleButton ID="LicenseFileUpload_fake" runat="server" Visible="false" />
+<tr:SimpleButton ID="btnUploadLicense" runat="server" Text="Upload License" OnClick="btnUploadLicense_Click" />
 <tr:CollapsiblePanel ID="secLicenseQuotas" runat="server" />
 <asp:Panel ID="panLicenseQuotas" runat="server" />
 <asp:Localize ID="txtName" runat="server" />
@@ -39,4 +39,4 @@
 <asp:Repeater ID="dlGroups" runat="server" />
 <tr:CollapsiblePanel ID="secClearLicense" runat="server" />
 <asp:Panel ID="panClearLicense" runat="server" />
-<tr:SimpleButton ID="btnClearLicense" runat="server" OnClick="btnClearLicense_Click" />
+<tr:SimpleButton ID="btnClearLicense" runat="server" Text="Clear License" OnClick="btnClearLicense_Click" />

@@ -15,8 +15,8 @@
 <asp:TextBox ID="txtFax" runat="server" />
 <asp:TextBox ID="txtWebSite" runat="server" />
 <asp:Localize ID="lblMachineSID" runat="server" Text="Machine SID" />
-<asp:Button ID="btnGetFreeLicense" runat="server" OnClick="btnGetFreeLicense_Click" />
+<asp:Button ID="btnGetFreeLicense" runat="server" Text="Get Free License" OnClick="btnGetFreeLicense_Click" />
 <asp:HyperLink ID="hlFreeLicenseLimit" runat="server" />
-<asp:Button ID="btnGetPremiumLicense" runat="server" OnClick="btnGetPremiumLicense_Click" />
+<asp:Button ID="btnGetPremiumLicense" runat="server" Text="Get Premium License" OnClick="btnGetPremiumLicense_Click" />
 <asp:HyperLink ID="hlPremiumLicenseLimit" runat="server" />
-<asp:Button ID="Button1" runat="server" />
+<asp:Button ID="Button1" runat="server" Visible="false" />

@@ -18,5 +18,5 @@
 <tr:EditIPAddressControl ID="defaultGateway" runat="server" />
 <asp:Localize ID="lblComments" runat="server" Text="Comments" />
 <asp:TextBox ID="txtComments" runat="server" />
-<tr:SimpleButton ID="btnUpdate" runat="server" OnClick="btnUpdate_Click" />
-<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<tr:SimpleButton ID="btnUpdate" runat="server" Text="Update" OnClick="btnUpdate_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />

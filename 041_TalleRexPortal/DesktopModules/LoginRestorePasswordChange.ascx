@@ -4,6 +4,6 @@
 <asp:Label ID="lblUsername2" runat="server" Text="Username2" />
 <asp:Literal ID="lblUsername" runat="server" Text="Username" />
 <tr:PasswordControlBlock ID="userPassword" runat="server" />
-<asp:Button ID="cmdChangePassword" runat="server" OnClick="cmdChangePassword_Click" />
-<asp:Button ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<asp:Button ID="cmdChangePassword" runat="server" Text="Change Password" OnClick="cmdChangePassword_Click" />
+<asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />

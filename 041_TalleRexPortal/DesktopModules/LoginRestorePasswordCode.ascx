@@ -4,7 +4,7 @@
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:TextBox ID="txtCode" runat="server" />
 <uc:Recaptcha ID="Recaptcha1" runat="server" />
-<asp:RequiredFieldValidator ID="usernameValidator" runat="server" ControlToValidate="txtCode" />
-<asp:Button ID="btnSend" runat="server" OnClick="btnVerifyCode_Click" />
-<asp:Button ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
-<asp:Button ID="btnResend" runat="server" OnClick="btnResend_Click" />
+<asp:RequiredFieldValidator ID="usernameValidator" runat="server" ControlToValidate="txtCode" ErrorMessage="Enter the code" />
+<asp:Button ID="btnSend" runat="server" Text="Verify Code" OnClick="btnVerifyCode_Click" />
+<asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
+<asp:Button ID="btnResend" runat="server" Text="Resend" OnClick="btnResend_Click" />

@@ -21,7 +21,7 @@
 <div id="divNoitificationDays" runat="server"></div>
 <asp:Label ID="lblNotificationDays" runat="server" Text="Notification Days" />
 <asp:TextBox ID="txtNoitificationDays" runat="server" />
-<tr:SimpleButton ID="btnResetToDefault" runat="server" OnClick="btnResetToDefault_Click" />
+<tr:SimpleButton ID="btnResetToDefault" runat="server" Text="Reset to Default" OnClick="btnResetToDefault_Click" />
 <asp:Label ID="lblHtmlBody" runat="server" Text="Html Body" />
 <uc:CynedexCKEditor ID="ckEditor" runat="server" />
 <asp:Label ID="lblTextBody" runat="server" Text="Text Body" />
@@ -30,5 +30,5 @@
 <asp:Label ID="lblSmsBody" runat="server" Text="Sms Body" />
 <div id="divSmsBody" runat="server"></div>
 <asp:TextBox ID="txtSmsBody" runat="server" />
-<tr:SimpleButton ID="btnSave" runat="server" OnClick="btnSave_Click" />
-<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<tr:SimpleButton ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />

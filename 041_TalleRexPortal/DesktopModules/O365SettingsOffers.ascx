@@ -11,15 +11,15 @@
 <input type="hidden" id="offerForEdit" runat="server" />
 <asp:Label ID="lblOfferId" runat="server" Text="Offer Id" />
 <asp:TextBox ID="txtOfferId" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireOfferId" runat="server" ControlToValidate="txtOfferId" />
+<asp:RequiredFieldValidator ID="valRequireOfferId" runat="server" ControlToValidate="txtOfferId" ErrorMessage="Enter the offer ID" />
 <asp:Label ID="lblDisplayName" runat="server" Text="Display Name" />
 <asp:TextBox ID="txtDisplayName" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" />
+<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" ErrorMessage="Enter the display name" />
 <asp:Label ID="lblLicenseAgreementType" runat="server" Text="License Agreement Type" />
 <tr:BootstrapDropDownList ID="ddlLicenseAgreementType" runat="server" />
 <asp:Label ID="lblOfferUrl" runat="server" Text="Offer Url" />
 <asp:TextBox ID="txtOfferUrl" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredOfferUrl" runat="server" ControlToValidate="txtOfferUrl" />
+<asp:RequiredFieldValidator ID="valRequiredOfferUrl" runat="server" ControlToValidate="txtOfferUrl" ErrorMessage="Enter the offer URL" />
 <asp:Label ID="lblIsAddon" runat="server" Text="Is Addon" />
 <tr:SimpleCheckBox ID="chkIsAddon" runat="server" />
 <asp:Label ID="lblUnitType" runat="server" Text="Unit Type" />
@@ -27,8 +27,8 @@
 <uc:O365PricesEditorControl ID="priceControl" runat="server" />
 <uc:O365OfferResourceGroupsEditor ID="resourceGroupsEditor" runat="server" />
 <tr:SettingsList ID="SettingsList" runat="server" />
-<tr:SimpleButton ID="btnEditOk" OnClick="btnEditOk_OnClick" runat="server" />
-<tr:SimpleButton ID="btnEditCancel" runat="server" />
+<tr:SimpleButton ID="btnEditOk" OnClick="btnEditOk_OnClick" runat="server" Text="OK" />
+<tr:SimpleButton ID="btnEditCancel" runat="server" Text="Cancel" />
 <asp:Localize ID="headerUpgradePanel" runat="server" />
 <asp:UpdatePanel ID="UpgradeOfferPanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <input type="hidden" id="offerhidden" runat="server" />
@@ -38,15 +38,15 @@
     <asp:BoundField DataField="DisplayName" HeaderText="Offer" />
   </Columns>
 </asp:GridView>
-<tr:SimpleButton ID="btnUpgradeOk" OnClick="btnUpgradeOk_OnClick" runat="server" />
-<tr:SimpleButton ID="btnUpgradeCancel" runat="server" />
+<tr:SimpleButton ID="btnUpgradeOk" OnClick="btnUpgradeOk_OnClick" runat="server" Text="OK" />
+<tr:SimpleButton ID="btnUpgradeCancel" runat="server" Text="Cancel" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<tr:SimpleButton ID="btnAddOffer" runat="server" />
+<tr:SimpleButton ID="btnAddOffer" runat="server" Text="Add Offer" />
 <tr:CollapsiblePanel ID="colOfferImport" runat="server" />
 <asp:Panel ID="OffersImportPanel" runat="server" />
 <asp:FileUpload ID="offerImportFile" runat="server" />
-<tr:SimpleButton ID="offerImportFile1" runat="server" />
-<tr:SimpleButton ID="btnImport" OnClick="btnImport_OnClick" runat="server" />
+<tr:SimpleButton ID="offerImportFile1" runat="server" Visible="false" />
+<tr:SimpleButton ID="btnImport" OnClick="btnImport_OnClick" runat="server" Text="Import" />
 <uc:CynedexDataTable ID="Offers" runat="server" OnRowCommand="OnRowCommand" ApiUrl="/api/settings/o365settings">
   <cdt:Column ID="ColumnEdit" />
   <cdt:Column ID="ColumnDisplayName" DisplayName="Display Name" />

@@ -12,5 +12,5 @@
   <cdt:Column ID="ColumnRolesListCopy" DisplayName="" />
 </uc:CynedexDataTable>
 <asp:Localize ID="Localize1" runat="server" />
-<tr:SimpleButton ID="btnAddItem" runat="server" OnClick="btnAddItem_Click" />
-<asp:Button ID="btnSetInheritance" runat="server" OnClick="btnSetInheritance_Click" />
+<tr:SimpleButton ID="btnAddItem" runat="server" Text="Add" OnClick="btnAddItem_Click" />
+<asp:Button ID="btnSetInheritance" runat="server" Text="Set Inheritance" OnClick="btnSetInheritance_Click" />

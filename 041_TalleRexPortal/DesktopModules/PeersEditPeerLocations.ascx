@@ -13,7 +13,7 @@
 <asp:Localize ID="locTotal" runat="server" Text="Total" />
 <asp:Label ID="lblTotal" runat="server" Text="Total" />
 <tr:ItemButtonPanel ID="buttonPanel" runat="server" />
-<tr:SimpleButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />
+<tr:SimpleButton ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />
 <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 <asp:Button ID="btnSaveExit" runat="server" Text="Save and Exit" OnClick="btnSaveExit_Click" />
 <asp:Button ID="btnCancel" runat="server" Text="Cancel" CausesValidation="false" OnClick="btnCancel_Click" />

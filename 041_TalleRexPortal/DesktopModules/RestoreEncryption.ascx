@@ -7,5 +7,5 @@
 <asp:Localize ID="lblRestore" runat="server" Text="Restore" />
 <asp:Label ID="lblRestoreWithPasswordNote" runat="server" Text="Restore With Password Note" />
 <asp:Localize ID="lblRestoreWithPassword" runat="server" Text="Restore With Password" />
-<asp:Button ID="btnRestoreWithPassword" OnClick="btnRestoreWithPassword_OnClick" runat="server" />
+<asp:Button ID="btnRestoreWithPassword" OnClick="btnRestoreWithPassword_OnClick" runat="server" Text="Restore with Password" />
 <uc:PasswordControl ID="txtRestoreWithPassword" runat="server" />

@@ -11,18 +11,18 @@
 <asp:Panel ID="UserCreateUserAccountPanel" runat="server" />
 <asp:Label ID="lblUsername1" runat="server" Text="Username1" />
 <asp:TextBox ID="txtUsername" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireUsername" runat="server" ControlToValidate="txtUsername" />
-<asp:RegularExpressionValidator ID="valCorrectMinLength" runat="server" ControlToValidate="txtUsername" ValidationExpression=".*" />
-<asp:RegularExpressionValidator ID="valCorrectUsernameSpace" runat="server" ControlToValidate="txtUsername" ValidationExpression=".*" />
-<asp:RegularExpressionValidator ID="valCorrectUsername" runat="server" ControlToValidate="txtUsername" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="valRequireUsername" runat="server" ControlToValidate="txtUsername" ErrorMessage="Enter the username" />
+<asp:RegularExpressionValidator ID="valCorrectMinLength" runat="server" ControlToValidate="txtUsername" ValidationExpression=".*" ErrorMessage="The username is too short" />
+<asp:RegularExpressionValidator ID="valCorrectUsernameSpace" runat="server" ControlToValidate="txtUsername" ValidationExpression=".*" ErrorMessage="The username must not contain spaces" />
+<asp:RegularExpressionValidator ID="valCorrectUsername" runat="server" ControlToValidate="txtUsername" ValidationExpression=".*" ErrorMessage="Enter a valid username" />
 <div id="divImageUpload" runat="server"></div>
 <tr:ImageUploadSimple ID="imageUpload" runat="server" />
 <asp:Label ID="lblFirstName" runat="server" Text="First Name" />
 <asp:TextBox ID="txtFirstName" runat="server" />
-<asp:RequiredFieldValidator ID="firstNameValidator" runat="server" ControlToValidate="txtFirstName" />
+<asp:RequiredFieldValidator ID="firstNameValidator" runat="server" ControlToValidate="txtFirstName" ErrorMessage="Enter the first name" />
 <asp:Label ID="lblLastName" runat="server" Text="Last Name" />
 <asp:TextBox ID="txtLastName" runat="server" />
-<asp:RequiredFieldValidator ID="lastNameValidator" runat="server" ControlToValidate="txtLastName" />
+<asp:RequiredFieldValidator ID="lastNameValidator" runat="server" ControlToValidate="txtLastName" ErrorMessage="Enter the last name" />
 <div id="divAccountNumber" runat="server"></div>
 <asp:Label ID="lblSubscriberNumber" runat="server" Text="Subscriber Number" />
 <asp:TextBox ID="txtSubscriberNumber" runat="server" />
@@ -48,5 +48,5 @@
 <asp:Panel ID="pnlContact" runat="server" />
 <tr:ContactDetails ID="contact" runat="server" />
 <uc:Recaptcha ID="inputRecaptcha" runat="server" />
-<tr:SimpleButton ID="btnCreate" runat="server" OnClick="btnCreate_Click" />
+<tr:SimpleButton ID="btnCreate" runat="server" Text="Create" OnClick="btnCreate_Click" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />

@@ -7,12 +7,12 @@
 <asp:HiddenField ID="hdOfferIdBefore" runat="server" />
 <asp:Label ID="lblOfferId" runat="server" Text="Offer Id" />
 <asp:TextBox ID="txtOfferId" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireOfferId" runat="server" ControlToValidate="txtOfferId" />
+<asp:RequiredFieldValidator ID="valRequireOfferId" runat="server" ControlToValidate="txtOfferId" ErrorMessage="Enter the offer ID" />
 <asp:Label ID="lblDisplayName" runat="server" Text="Display Name" />
 <asp:TextBox ID="txtDisplayName" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" />
+<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" ErrorMessage="Enter the display name" />
 <asp:Label ID="lblOfferUrl" runat="server" Text="Offer Url" />
 <asp:TextBox ID="txtOfferUrl" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredOfferUrl" runat="server" ControlToValidate="txtOfferUrl" />
-<tr:SimpleButton ID="btnUpdateOffer" runat="server" OnClick="btnUpdateOffer_Click" />
+<asp:RequiredFieldValidator ID="valRequiredOfferUrl" runat="server" ControlToValidate="txtOfferUrl" ErrorMessage="Enter the offer URL" />
+<tr:SimpleButton ID="btnUpdateOffer" runat="server" Text="Update Offer" OnClick="btnUpdateOffer_Click" />
 </asp:Panel>

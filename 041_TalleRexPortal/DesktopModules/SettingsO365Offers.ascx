@@ -11,19 +11,19 @@
 <asp:Panel ID="OfferPanel" runat="server" />
 <asp:Label ID="lblOfferId" runat="server" Text="Offer Id" />
 <asp:TextBox ID="txtOfferId" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireOfferId" runat="server" ControlToValidate="txtOfferId" />
+<asp:RequiredFieldValidator ID="valRequireOfferId" runat="server" ControlToValidate="txtOfferId" ErrorMessage="Enter the offer ID" />
 <asp:Label ID="lblDisplayName" runat="server" Text="Display Name" />
 <asp:TextBox ID="txtDisplayName" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" />
+<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" ErrorMessage="Enter the display name" />
 <asp:Label ID="lblLicenseAgreementType" runat="server" Text="License Agreement Type" />
 <tr:BootstrapDropDownList ID="ddlLicenseAgreementType" runat="server" />
 <asp:Label ID="lblOfferUrl" runat="server" Text="Offer Url" />
 <asp:TextBox ID="txtOfferUrl" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredOfferUrl" runat="server" ControlToValidate="txtOfferUrl" />
+<asp:RequiredFieldValidator ID="valRequiredOfferUrl" runat="server" ControlToValidate="txtOfferUrl" ErrorMessage="Enter the offer URL" />
 <uc:O365PricesEditorControl ID="priceControl" runat="server" />
 <uc:O365OfferResourceGroupsEditor ID="resourceGroupsEditor" runat="server" />
-<tr:SimpleButton ID="btnAddOffer" runat="server" OnClick="btnAddOffer_Click" />
-<tr:SimpleButton ID="btnUpdateOffer" runat="server" OnClick="btnUpdateOffer_Click" />
+<tr:SimpleButton ID="btnAddOffer" runat="server" Text="Add Offer" OnClick="btnAddOffer_Click" />
+<tr:SimpleButton ID="btnUpdateOffer" runat="server" Text="Update Offer" OnClick="btnUpdateOffer_Click" />
 <tr:CollapsiblePanel ID="colOfferImport" runat="server" />
 <asp:Panel ID="OffersImportPanel" runat="server" />
 <asp:FileUpload ID="offerImportFile" runat="server" />
@@ -35,7 +35,7 @@
     <asp:BoundField DataField="DisplayName" HeaderText="Offer" />
   </Columns>
 </asp:GridView>
-<tr:SimpleButton ID="btnOkUpgradeTo" runat="server" OnClick="btnOkUpgradeTo_Click" />
-<tr:SimpleButton ID="btnCancelUpgradeTo" runat="server" />
-<tr:SimpleButton ID="btnUpgradeOffersFake" runat="server" />
+<tr:SimpleButton ID="btnOkUpgradeTo" runat="server" Text="OK" OnClick="btnOkUpgradeTo_Click" />
+<tr:SimpleButton ID="btnCancelUpgradeTo" runat="server" Text="Cancel" />
+<tr:SimpleButton ID="btnUpgradeOffersFake" runat="server" Visible="false" />
 <ajax:ModalPopupExtender ID="UpgradeOffersModal" runat="server" />

@@ -6,6 +6,6 @@
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Localize ID="Localize1" runat="server" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
-<tr:SimpleButton ID="btnCreateSiteCollection" runat="server" OnClick="btnCreateSiteCollection_Click" />
+<tr:SimpleButton ID="btnCreateSiteCollection" runat="server" Text="Create Site Collection" OnClick="btnCreateSiteCollection_Click" />
 <asp:Localize ID="locQuota" runat="server" Text="Quota" />
 <tr:QuotaViewer ID="siteCollectionsQuota" runat="server" />

@@ -11,5 +11,5 @@
 <tr:QuotaEditor ID="maxStorageSettingsValue" runat="server" />
 <asp:Localize ID="locWarningStorage" runat="server" Text="Warning Storage" />
 <tr:QuotaEditor ID="warningValue" runat="server" />
-<tr:SimpleButton ID="btnSave" runat="server" OnClick="btnSave_Click" />
-<tr:SimpleButton ID="btnSaveApply" runat="server" OnClick="btnSaveApply_Click" />
+<tr:SimpleButton ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
+<tr:SimpleButton ID="btnSaveApply" runat="server" Text="Save and Apply" OnClick="btnSaveApply_Click" />

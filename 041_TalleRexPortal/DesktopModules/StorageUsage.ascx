@@ -6,7 +6,7 @@
 <tr:CollapsiblePanel ID="secSiteCollectionsReport" runat="server" />
 <asp:Panel ID="siteCollectionsReport" runat="server" />
 <asp:Localize ID="Localize1" runat="server" />
-<tr:SimpleButton ID="btnRecalculateDiscSpace" runat="server" OnClick="btnRecalculateDiscSpace_Click" />
+<tr:SimpleButton ID="btnRecalculateDiscSpace" runat="server" Text="Recalculate Disk Space" OnClick="btnRecalculateDiscSpace_Click" />
 <asp:Localize ID="locTotalboxItems" runat="server" Text="Totalbox Items" />
 <asp:Label ID="lblTotalItems" runat="server" Text="Total Items" />
 <asp:Localize ID="locTotalMailboxesSize" runat="server" Text="Total Mailboxes Size" />

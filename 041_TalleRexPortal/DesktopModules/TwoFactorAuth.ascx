@@ -8,7 +8,7 @@
 <tr:SimpleMessageBox ID="MessageBox" runat="server" />
 <asp:Label ID="lblProvider" runat="server" Text="Provider" />
 <tr:BootstrapDropDownList ID="ddlProviders" OnSelectedIndexChanged="ddlProviders_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
-<tr:SimpleButton ID="btnEnableToken" runat="server" OnClick="btnEnableToken_Click" />
-<tr:SimpleButton ID="btnDisableToken" runat="server" OnClick="btnDisableToken_Click" />
+<tr:SimpleButton ID="btnEnableToken" runat="server" Text="Enable Token" OnClick="btnEnableToken_Click" />
+<tr:SimpleButton ID="btnDisableToken" runat="server" Text="Disable Token" OnClick="btnDisableToken_Click" />
 <asp:Literal ID="litGoogleAuthImage" runat="server" Text="Google Auth Image" />
 <asp:HiddenField ID="hdnUserId" runat="server" />

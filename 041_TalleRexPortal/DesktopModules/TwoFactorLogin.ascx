@@ -6,7 +6,7 @@
 <div id="trTwoFactorAuth" runat="server"></div>
 <asp:TextBox ID="txtTwoFactorAuth" runat="server" />
 <uc:Recaptcha ID="Recaptcha1" runat="server" />
-<asp:RequiredFieldValidator ID="codeValidator" runat="server" ControlToValidate="txtTwoFactorAuth" />
-<asp:Button ID="cmdVerifycode" runat="server" OnClick="cmdVerifycode_Click" />
-<asp:Button ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
-<asp:Button ID="btnResend" runat="server" OnClick="btnResend_Click" />
+<asp:RequiredFieldValidator ID="codeValidator" runat="server" ControlToValidate="txtTwoFactorAuth" ErrorMessage="Enter the verification code" />
+<asp:Button ID="cmdVerifycode" runat="server" Text="Verify Code" OnClick="cmdVerifycode_Click" />
+<asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
+<asp:Button ID="btnResend" runat="server" Text="Resend" OnClick="btnResend_Click" />

@@ -19,21 +19,21 @@
 <asp:Label ID="lblModeStartingTasks" runat="server" Text="Mode Starting Tasks" />
 <asp:Label ID="lblModeOn" runat="server" Text="Mode On" />
 <tr:SimpleCheckBox ID="chkAutoDisableMode" runat="server" />
-<tr:SimpleButton ID="btnSetModeOn" runat="server" OnClick="btnSetModeOn_OnClick" />
-<tr:SimpleButton ID="btnSetModeOff" runat="server" OnClick="btnSetModeOff_OnClick" />
+<tr:SimpleButton ID="btnSetModeOn" runat="server" Text="Set Mode On" OnClick="btnSetModeOn_OnClick" />
+<tr:SimpleButton ID="btnSetModeOff" runat="server" Text="Set Mode Off" OnClick="btnSetModeOff_OnClick" />
 <asp:Image ID="ImageLoading" runat="server" />
 <asp:Label ID="lblUpdateProgress" runat="server" Text="Update Progress" />
 <asp:Label ID="lblMail" runat="server" Text="Mail" />
 <asp:TextBox ID="txtMail" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredEmailValidator" runat="server" ControlToValidate="txtMail" />
-<asp:RegularExpressionValidator ID="RequiredRegularExpressionEmailValidator" runat="server" ControlToValidate="txtMail" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="RequiredEmailValidator" runat="server" ControlToValidate="txtMail" ErrorMessage="Enter an e-mail address" />
+<asp:RegularExpressionValidator ID="RequiredRegularExpressionEmailValidator" runat="server" ControlToValidate="txtMail" ValidationExpression=".*" ErrorMessage="Enter a valid e-mail address" />
 <asp:Label ID="lblEmailValidMsg" runat="server" Text="Email Valid Msg" />
-<tr:SimpleButton ID="UpdateNotificationEmails" runat="server" OnClick="btnUpdateNotificationEmails_OnClick" />
+<tr:SimpleButton ID="UpdateNotificationEmails" runat="server" Text="Update Notification Emails" OnClick="btnUpdateNotificationEmails_OnClick" />
 <asp:Panel ID="panMachines" runat="server" />
-<tr:SimpleButton ID="btnUpgradeAll" runat="server" OnClick="btnUpgradeAll_OnClick" />
-<tr:SimpleButton ID="btnForceStop" runat="server" OnClick="btnForceStop_OnClick" />
+<tr:SimpleButton ID="btnUpgradeAll" runat="server" Text="Upgrade All" OnClick="btnUpgradeAll_OnClick" />
+<tr:SimpleButton ID="btnForceStop" runat="server" Text="Force Stop" OnClick="btnForceStop_OnClick" />
 <tr:SimpleCheckBox ID="chkSelectAll" runat="server" />
-<asp:Repeater ID="dlServers" OnItemCommand="dlServers_OnRowCommand" runat="server"><ItemTemplate><asp:Button ID="btnGetLog" runat="server" /><asp:Button ID="btnUpgrade" OnClick="btnUpgrade_OnClick" runat="server" /><asp:CheckBox ID="chkSelectService" runat="server" /><asp:HiddenField ID="hdnPrimaryServerId" runat="server" /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="dlServers" OnItemCommand="dlServers_OnRowCommand" runat="server"><ItemTemplate><asp:Button ID="btnGetLog" runat="server" Text="Get Log" /><asp:Button ID="btnUpgrade" OnClick="btnUpgrade_OnClick" runat="server" Text="Upgrade" /><asp:CheckBox ID="chkSelectService" runat="server" /><asp:HiddenField ID="hdnPrimaryServerId" runat="server" /></ItemTemplate></asp:Repeater>
 <tr:CollapsiblePanel ID="ScheduleTimeCollapsiblePanel" runat="server" />
 <asp:Panel ID="ScheduleTimePanel" runat="server" />
 <tr:UpdateDashboardScheduleTime ID="UpdateDashboardScheduleTime" runat="server" />

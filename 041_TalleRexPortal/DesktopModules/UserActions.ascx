@@ -4,46 +4,46 @@
 <%@ Register TagPrefix="uc" TagName="LocationSelector" Src="~/DesktopModules/ExchangeServer/UserControls/LocationSelector.ascx" %>
 <%@ Register TagPrefix="uc" TagName="JournalingSelect" Src="~/DesktopModules/ExchangeServer/UserControls/JournalingSelect.ascx" %>
 <tr:BootstrapDropDownList ID="ddlUserActions" runat="server"><asp:ListItem Value="Select" Text="Select" /><asp:ListItem Value="Disable" Text="Disable" /><asp:ListItem Value="Enable" Text="Enable" /><asp:ListItem Value="SetServiceLevel" Text="SetServiceLevel" /><asp:ListItem Value="SetVIP" Text="SetVIP" /><asp:ListItem Value="UnsetVIP" Text="UnsetVIP" /><asp:ListItem Value="SetMailboxPlan" Text="SetMailboxPlan" /><asp:ListItem Value="SendBySms" Text="SendBySms" /><asp:ListItem Value="SendByEmail" Text="SendByEmail" /><asp:ListItem Value="Journaling" Text="Journaling" /><asp:ListItem Value="SyncO365" Text="SyncO365" /><asp:ListItem Value="DeSyncO365" Text="DeSyncO365" /><asp:ListItem Value="AssignO365License" Text="AssignO365License" /><asp:ListItem Value="SetLocation" Text="SetLocation" /><asp:ListItem Value="AddMailboxRule" Text="AddMailboxRule" /><asp:ListItem Value="CreatePersonalFolder" Text="CreatePersonalFolder" /><asp:ListItem Value="RemovePersonalFolder" Text="RemovePersonalFolder" /><asp:ListItem Value="SetEmailSecurity" Text="SetEmailSecurity" /><asp:ListItem Value="UnsetEmailSecurity" Text="UnsetEmailSecurity" /><asp:ListItem Value="CancelPendingPasswordResetRequest" Text="CancelPendingPasswordResetRequest" /><asp:ListItem Value="ConvertMailbox" Text="ConvertMailbox" /><asp:ListItem Value="SetDisclaimers" Text="SetDisclaimers" /><asp:ListItem Value="UnsetDisclaimers" Text="UnsetDisclaimers" /><asp:ListItem Value="ChangeO365UsersLicenses" Text="ChangeO365UsersLicenses" /><asp:ListItem Value="ChangeO365UsersServicePlans" Text="ChangeO365UsersServicePlans" /><asp:ListItem Value="SendInstructions" Text="SendInstructions" /><asp:ListItem Value="SetUpnDefaultDomain" Text="SetUpnDefaultDomain" /><asp:ListItem Value="EnableDailyJournalEmail" Text="EnableDailyJournalEmail" /><asp:ListItem Value="DisableDailyJournalEmail" Text="DisableDailyJournalEmail" /></tr:BootstrapDropDownList>
-<tr:SimpleButton ID="updateModal" runat="server" />
-<tr:SimpleButton ID="btnApply" runat="server" OnClick="btnApply_Click" />
+<tr:SimpleButton ID="updateModal" runat="server" Visible="false" />
+<tr:SimpleButton ID="btnApply" runat="server" Text="Apply" OnClick="btnApply_Click" />
 <asp:UpdatePanel ID="tblActions" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:Localize ID="headerServiceLevel" runat="server" />
 <asp:Literal ID="litServiceLevel" runat="server" Text="Service Level" />
 <tr:BootstrapKODropdownList ID="ddlServiceLevels" runat="server" />
-<tr:SimpleButton ID="btnServiceLevelOk" runat="server" OnClick="btnModalOk_Click" />
-<tr:SimpleButton ID="btnServiceLevelCancel" runat="server" OnClick="btnModalCancel_OnClick" CausesValidation="false" />
+<tr:SimpleButton ID="btnServiceLevelOk" runat="server" Text="OK" OnClick="btnModalOk_Click" />
+<tr:SimpleButton ID="btnServiceLevelCancel" runat="server" Text="Cancel" OnClick="btnModalCancel_OnClick" CausesValidation="false" />
 <asp:Localize ID="headerMailboxPlanLabel" runat="server" />
 <asp:Literal ID="litMailboxPlan" runat="server" Text="Mailbox Plan" />
 <tr:MailboxPlanSelector ID="mailboxPlanSelector" runat="server" />
-<tr:SimpleButton ID="btnMailboxPlanOk" runat="server" OnClick="btnModalOk_Click" />
-<tr:SimpleButton ID="btnMailboxPlanCancel" runat="server" OnClick="btnModalCancel_OnClick" CausesValidation="false" />
+<tr:SimpleButton ID="btnMailboxPlanOk" runat="server" Text="OK" OnClick="btnModalOk_Click" />
+<tr:SimpleButton ID="btnMailboxPlanCancel" runat="server" Text="Cancel" OnClick="btnModalCancel_OnClick" CausesValidation="false" />
 <asp:Localize ID="headerMailboxRuleLabel" runat="server" />
 <asp:Literal ID="litMailboxRule" runat="server" Text="Mailbox Rule" />
 <tr:BootstrapDropDownList ID="ddlRules" runat="server" DataTextField="MailboxRuleName" DataValueField="MailboxRuleID" />
-<asp:RequiredFieldValidator ID="valRequireMailboxRule" runat="server" ControlToValidate="ddlRules" ValidationGroup="MailboxRule" />
-<tr:SimpleButton ID="btnMailboxRuleOk" runat="server" OnClick="btnModalOk_Click" ValidationGroup="MailboxRule" />
-<tr:SimpleButton ID="btnMailboxRuleCancel" runat="server" OnClick="btnModalCancel_OnClick" CausesValidation="false" />
+<asp:RequiredFieldValidator ID="valRequireMailboxRule" runat="server" ControlToValidate="ddlRules" ValidationGroup="MailboxRule" ErrorMessage="Select a mailbox rule" />
+<tr:SimpleButton ID="btnMailboxRuleOk" runat="server" Text="OK" OnClick="btnModalOk_Click" ValidationGroup="MailboxRule" />
+<tr:SimpleButton ID="btnMailboxRuleCancel" runat="server" Text="Cancel" OnClick="btnModalCancel_OnClick" CausesValidation="false" />
 <asp:Localize ID="headerLocationLabel" runat="server" />
 <asp:Literal ID="litLocation" runat="server" Text="Location" />
 <uc:LocationSelector ID="locationSelector" runat="server" />
-<tr:SimpleButton ID="btnLocationOk" runat="server" OnClick="btnModalOk_Click" />
-<tr:SimpleButton ID="btnLocationCancel" runat="server" OnClick="btnModalCancel_OnClick" CausesValidation="false" />
+<tr:SimpleButton ID="btnLocationOk" runat="server" Text="OK" OnClick="btnModalOk_Click" />
+<tr:SimpleButton ID="btnLocationCancel" runat="server" Text="Cancel" OnClick="btnModalCancel_OnClick" CausesValidation="false" />
 <asp:Panel ID="PasswordResetNotificationPanel" runat="server" />
 <asp:Localize ID="headerPasswordResetSendBySms" runat="server" />
 <asp:Literal ID="litAccountsWithoutPhone" runat="server" Text="Accounts Without Phone" />
 <asp:Repeater ID="repAccountsWithoutPhone" runat="server" />
-<tr:SimpleButton ID="btnPasswordResetNotificationSend" runat="server" />
-<tr:SimpleButton ID="btnPasswordResetNotificationSendCancel" runat="server" />
+<tr:SimpleButton ID="btnPasswordResetNotificationSend" runat="server" Text="Send" />
+<tr:SimpleButton ID="btnPasswordResetNotificationSendCancel" runat="server" Text="Cancel" />
 <asp:Localize ID="headerJournaling" runat="server" />
 <asp:UpdatePanel ID="GeneralUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <uc:JournalingSelect ID="wspJournalingSelect" runat="server" />
-<tr:SimpleButton ID="btnJournalingOk" runat="server" OnClick="btnModalOk_Click" />
-<tr:SimpleButton ID="btnJournalingCancel" runat="server" OnClick="btnModalCancel_OnClick" CausesValidation="false" />
+<tr:SimpleButton ID="btnJournalingOk" runat="server" Text="OK" OnClick="btnModalOk_Click" />
+<tr:SimpleButton ID="btnJournalingCancel" runat="server" Text="Cancel" OnClick="btnModalCancel_OnClick" CausesValidation="false" />
 <asp:Localize ID="locConvertMailboxHeader" runat="server" Text="Convert Mailbox Header" />
 <asp:Literal ID="litConvertMailbox" runat="server" Text="Convert Mailbox" />
 <tr:MailboxTypeSelector ID="selMailboxType" runat="server" />
-<tr:SimpleButton ID="btnConvertMailbox" runat="server" />
-<tr:SimpleButton ID="btnConvertMailboxCancel" runat="server" />
+<tr:SimpleButton ID="btnConvertMailbox" runat="server" Text="Convert Mailbox" />
+<tr:SimpleButton ID="btnConvertMailboxCancel" runat="server" Text="Cancel" />
 <asp:Localize ID="locFolderSettingsHeader" runat="server" Text="Folder Settings Header" />
 <asp:Label ID="lblFolderSettings" runat="server" Text="Folder Settings" />
 <asp:TextBox ID="txtFolderSize" runat="server" />
@@ -52,32 +52,32 @@
 <asp:Localize ID="locQuotaType" runat="server" Text="Quota Type" />
 <asp:RadioButton ID="rbtnQuotaSoft" runat="server" />
 <asp:RadioButton ID="rbtnQuotaHard" runat="server" />
-<tr:SimpleButton ID="btnFolderCreate" runat="server" />
-<tr:SimpleButton ID="btnFolderCancel" runat="server" />
+<tr:SimpleButton ID="btnFolderCreate" runat="server" Text="Create Folder" />
+<tr:SimpleButton ID="btnFolderCancel" runat="server" Text="Cancel" />
 <asp:Panel ID="FolderResultsPanel" runat="server" />
 <asp:Localize ID="locFolderResultsHeader" runat="server" Text="Folder Results Header" />
 <asp:GridView ID="gvFolderResults" runat="server" />
-<tr:SimpleButton ID="btnFolderResultsCancel" runat="server" />
+<tr:SimpleButton ID="btnFolderResultsCancel" runat="server" Text="Cancel" />
 <asp:Localize ID="headerMessage" runat="server" />
 <asp:Label ID="lblNewLicense" runat="server" Text="New License" />
 <tr:BootstrapDropDownList ID="ddNewLicense" runat="server" />
-<tr:SimpleButton ID="btnAssign" runat="server" />
-<tr:SimpleButton ID="btnCancelNewLicense" runat="server" />
+<tr:SimpleButton ID="btnAssign" runat="server" Text="Assign" />
+<tr:SimpleButton ID="btnCancelNewLicense" runat="server" Text="Cancel" />
 <asp:Localize ID="headerAssignResults" runat="server" />
 <asp:Literal ID="litSelectedLicense" runat="server" Text="Selected License" />
 <asp:GridView ID="gvAssignResults" runat="server" />
-<tr:SimpleButton ID="btnCancelAssignResults" runat="server" />
+<tr:SimpleButton ID="btnCancelAssignResults" runat="server" Text="Close" />
 <asp:Localize ID="postActionResultTitle" runat="server" />
 <asp:Literal ID="Literal1" runat="server" />
 <asp:GridView ID="gvActionResult" runat="server" />
-<tr:SimpleButton ID="btCancelActionResult" runat="server" />
+<tr:SimpleButton ID="btCancelActionResult" runat="server" Text="Close" />
 <asp:Localize ID="headerDisclaimers" runat="server" />
 <asp:Literal ID="litDisclaimers" runat="server" Text="Disclaimers" />
 <tr:BootstrapDropDownList ID="ddlDisclaimers" runat="server" />
-<tr:SimpleButton ID="btnDisclaimersOk" runat="server" OnClick="btnModalOk_Click" />
-<tr:SimpleButton ID="btnDisclaimersCancel" runat="server" OnClick="btnModalCancel_OnClick" CausesValidation="false" />
+<tr:SimpleButton ID="btnDisclaimersOk" runat="server" Text="OK" OnClick="btnModalOk_Click" />
+<tr:SimpleButton ID="btnDisclaimersCancel" runat="server" Text="Cancel" OnClick="btnModalCancel_OnClick" CausesValidation="false" />
 <asp:Localize ID="locEnablingEmailProtectionReportPanel" runat="server" Text="Enabling Email Protection Report Panel" />
 <asp:Literal ID="litEmailProtectionReportFrequency" runat="server" Text="Email Protection Report Frequency" />
 <tr:BootstrapDropDownList ID="ddlEmailProtectionReportFrequency" runat="server" />
-<tr:SimpleButton ID="btnEnablingEmailProtectionReportOk" runat="server" OnClick="btnModalOk_Click" />
-<tr:SimpleButton ID="btnEnablingEmailProtectionReportCancel" runat="server" OnClick="btnModalCancel_OnClick" CausesValidation="false" />
+<tr:SimpleButton ID="btnEnablingEmailProtectionReportOk" runat="server" Text="OK" OnClick="btnModalOk_Click" />
+<tr:SimpleButton ID="btnEnablingEmailProtectionReportCancel" runat="server" Text="Cancel" OnClick="btnModalCancel_OnClick" CausesValidation="false" />

@@ -11,8 +11,8 @@
 <asp:HiddenField ID="hdUserId" runat="server" />
 <asp:Label ID="lblReason" runat="server" Text="Reason" />
 <asp:TextBox ID="txtReason" runat="server" />
-<tr:SimpleButton ID="btRejectInvitation" OnClick="btRejectInvitation_OnClick" runat="server" />
-<tr:SimpleButton ID="btCancel" runat="server" />
+<tr:SimpleButton ID="btRejectInvitation" OnClick="btRejectInvitation_OnClick" runat="server" Text="Reject Invitation" />
+<tr:SimpleButton ID="btCancel" runat="server" Text="Cancel" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <uc:CynedexDataTable ID="UsersInvitationsDataTable" OnRowCommand="UsersInvitationsDataTable_OnRowCommand" runat="server" ApiUrl="/api/UsersInvitations/GetUsersInvitationsPage">
   <cdt:CustomFilters FiltersBlockId="usersInvitationsFilters" />

@@ -79,10 +79,11 @@ namespace TalleRex.Portal.Tests
         }
 
         [Fact]
-        public void EveryValidatorChecksAnInputOfItsOwnMarkupThatCanBeValidated()
+        public void EveryValidatorChecksAnInputOfItsOwnMarkupThatCanBeValidatedAndSaysWhatIsWrongAndEveryButtonIsLabelled()
         {
             // As ASP.NET does on each request: ControlToValidate names a control of the same file whose type declares
-            // the value to validate (a ValidationProperty), else the page stops with "cannot be validated".
+            // the value to validate (a ValidationProperty), else the page stops with "cannot be validated". The
+            // validator's ErrorMessage is what it and the ValidationSummary show; a shown button carries its text.
             var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal"));
             var modules = typeof(TalleRex.Portal.UserControls.PasswordControl).Assembly;
             var faults = new System.Collections.Generic.List<string>();
@@ -106,6 +107,10 @@ namespace TalleRex.Portal.Tests
                     var validatable = tag.Success && (v.Groups[3].Success || type != null && TypeDescriptor.GetAttributes(type)[typeof(ValidationPropertyAttribute)] != null);
                     if (!validatable) faults.Add(Path.GetFileName(file) + ": " + v.Groups[1].Value + " -> " + v.Groups[2].Value);
                 }
+                foreach (Match v in Regex.Matches(text, "<asp:\\w+Validator (?:[^>\"']|\"[^\"]*\"|'[^']*')*>"))
+                    if (!Regex.IsMatch(v.Value, "\\bErrorMessage=\"[^\"*][^\"]*\"")) faults.Add(Path.GetFileName(file) + ": no message: " + v.Value);
+                foreach (Match b in Regex.Matches(text, "<(?:tr:SimpleButton|asp:Button) (?:[^>\"']|\"[^\"]*\"|'[^']*')*>"))
+                    if (!Regex.IsMatch(b.Value, "\\bText=\"[^\"]+\"|\\bVisible=\"false\"")) faults.Add(Path.GetFileName(file) + ": no label: " + b.Value);
             }
             Assert.Empty(faults);
         }

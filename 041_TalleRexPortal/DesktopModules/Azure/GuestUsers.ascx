@@ -21,23 +21,23 @@
 <tr:SimpleCheckBox ID="chbGuestExpirationEdit" runat="server" />
 <div id="divGuestExpirationEdit" runat="server"></div>
 <asp:TextBox ID="txtGuestExpirationEdit" runat="server" />
-<tr:SimpleButton ID="btnEditOk" OnClick="btnEditOk_OnClick" runat="server" />
-<tr:SimpleButton ID="btnEditCancel" runat="server" />
+<tr:SimpleButton ID="btnEditOk" OnClick="btnEditOk_OnClick" runat="server" Text="OK" />
+<tr:SimpleButton ID="btnEditCancel" runat="server" Text="Cancel" />
 <asp:UpdateProgress ID="updateProgress2" runat="server"><ProgressTemplate></ProgressTemplate></asp:UpdateProgress>
 <asp:UpdatePanel ID="CreateGuestUserPanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:HiddenField ID="hdTemplateName" runat="server" />
 <asp:HiddenField ID="hdTemplateIdForCreate" runat="server" />
 <asp:Label ID="lblEmailAddress" runat="server" Text="Email Address" />
 <asp:TextBox ID="txtEmailAddress" runat="server" />
-<asp:RegularExpressionValidator ID="valRegEmail" runat="server" ControlToValidate="txtEmailAddress" ValidationExpression=".*" />
+<asp:RegularExpressionValidator ID="valRegEmail" runat="server" ControlToValidate="txtEmailAddress" ValidationExpression=".*" ErrorMessage="Enter a valid e-mail address" />
 <asp:Label ID="lblPersonalMessage" runat="server" Text="Personal Message" />
 <asp:TextBox ID="txtPersonalMessage" runat="server" />
 <asp:Label ID="lblGuestExpiration" runat="server" Text="Guest Expiration" />
 <tr:SimpleCheckBox ID="chbNoExpiration" OnCheckedChanged="chbNoExpiration_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <div id="divExpirationDays" runat="server"></div>
 <asp:TextBox ID="txtGuestExpirationDays" runat="server" />
-<tr:SimpleButton ID="btCreateGuestUser" OnClick="btCreateGuestUser_OnClick" runat="server" />
-<tr:SimpleButton ID="btCancelCreating" runat="server" />
+<tr:SimpleButton ID="btCreateGuestUser" OnClick="btCreateGuestUser_OnClick" runat="server" Text="Create Guest User" />
+<tr:SimpleButton ID="btCancelCreating" runat="server" Text="Cancel" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <uc:CynedexDataTable ID="GuestUsersTable" runat="server">
   <cdt:Column ID="ColumnEdit" />

@@ -5,10 +5,10 @@
 <asp:UpdatePanel ID="MsolServicePropertiesPanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:Localize ID="locDefaultDomain" runat="server" Text="Default Domain" />
 <asp:TextBox ID="txtDefaultDomain" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator3" runat="server" ControlToValidate="txtDefaultDomain" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator3" runat="server" ControlToValidate="txtDefaultDomain" ErrorMessage="Enter the default domain" />
 <asp:Localize ID="locPartnerUsername" runat="server" Text="Partner Username" />
 <asp:TextBox ID="txtPartnerUsername" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator7" runat="server" ControlToValidate="txtPartnerUsername" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator7" runat="server" ControlToValidate="txtPartnerUsername" ErrorMessage="Enter the partner username" />
 <asp:Localize ID="locPasswordExpirationTime" runat="server" Text="Password Expiration Time" />
 <asp:Label ID="lblPasswordExpirationTime" runat="server" Text="Password Expiration Time" />
 <asp:Label ID="locAzureCurrency" runat="server" Text="Azure Currency" />
@@ -16,10 +16,10 @@
 <asp:Label ID="locAzureRegion" runat="server" Text="Azure Region" />
 <asp:TextBox ID="txtAzureRegion" runat="server" />
 <tr:BootstrapDropDownList ID="ddlMsolServices" OnSelectedIndexChanged="ddlMsolServices_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
-<tr:SimpleButton ID="btnTestMsolService" OnClick="btnTestMsolService_OnClick" runat="server" />
+<tr:SimpleButton ID="btnTestMsolService" OnClick="btnTestMsolService_OnClick" runat="server" Text="Test Connection" />
 <div id="divError" runat="server"></div>
 <asp:Literal ID="litErrorMessage" runat="server" Text="Error Message" />
 <div id="divSuccess" runat="server"></div>
 <asp:Literal ID="litSuccesssMessage" runat="server" Text="Successs Message" />
 <asp:Panel ID="pnlDeleteMsolServiceSettings" runat="server" />
-<tr:SimpleButton ID="btnDeleteMsolServicesSettings" OnClick="btnDeleteMsolServicesSettings_OnClick" runat="server" />
+<tr:SimpleButton ID="btnDeleteMsolServicesSettings" OnClick="btnDeleteMsolServicesSettings_OnClick" runat="server" Text="Delete Settings" />

@@ -5,9 +5,9 @@
 <uc:TagSelector ID="peerWithAccess" runat="server" />
 <tr:BootstrapDropDownList ID="ddlPeriod" runat="server" />
 <div id="pnlButtons" runat="server"></div>
-<tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
-<tr:SimpleButton ID="bntDeleteSelected" runat="server" OnClick="bntDeleteSelected_Click" />
-<tr:SimpleButton ID="btnUpdateSelected" runat="server" OnClick="btnUpdateSelected_Click" />
+<tr:SimpleButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
+<tr:SimpleButton ID="bntDeleteSelected" runat="server" Text="Delete Selected" OnClick="bntDeleteSelected_Click" />
+<tr:SimpleButton ID="btnUpdateSelected" runat="server" Text="Update Selected" OnClick="btnUpdateSelected_Click" />
 <table><tr><td id="cellSelectAll" runat="server"></td></tr></table>
 <asp:CheckBox ID="chkSelectAll" runat="server" OnCheckedChanged="chkSelectAll_CheckedChanged" AutoPostBack="true" />
 <table><tr><td id="cellActions" runat="server"></td></tr></table>

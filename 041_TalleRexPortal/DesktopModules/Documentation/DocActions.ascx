@@ -2,7 +2,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="TagSelector" Src="~/DesktopModules/Documentation/Tags/TagSelector.ascx" %>
 <tr:BootstrapDropDownList ID="ddlActions" runat="server" />
-<tr:SimpleButton ID="btnApply" runat="server" OnClick="btnApply_Click" />
+<tr:SimpleButton ID="btnApply" runat="server" Text="Apply" OnClick="btnApply_Click" />
 <asp:Localize ID="locSetRequiresAuthorization" runat="server" Text="Set Requires Authorization" />
 <asp:Literal ID="litSetRequiresAuthorization" runat="server" Text="Set Requires Authorization" />
 <tr:SimpleCheckBox ID="chkSetRequiresAuthorization" runat="server" />

@@ -10,23 +10,23 @@
 <asp:Label ID="lblDomain" runat="server" Text="Domain" />
 <asp:TextBox ID="txtDomain" runat="server" />
 <tr:BootstrapDropDownList ID="ddlTopLevelDomain" runat="server" DataTextField="Text" DataValueField="Value" />
-<asp:RequiredFieldValidator ID="valRequiredTopLevelDomain" runat="server" ControlToValidate="ddlTopLevelDomain" />
-<asp:RequiredFieldValidator ID="valRequiredDomain" runat="server" ControlToValidate="txtDomain" />
+<asp:RequiredFieldValidator ID="valRequiredTopLevelDomain" runat="server" ControlToValidate="ddlTopLevelDomain" ErrorMessage="Select the top-level domain" />
+<asp:RequiredFieldValidator ID="valRequiredDomain" runat="server" ControlToValidate="txtDomain" ErrorMessage="Enter the domain" />
 <div id="rowExistingDomain" runat="server"></div>
 <asp:Label ID="lblExistingDomain" runat="server" Text="Existing Domain" />
 <asp:Label ID="lblExistingDomainValue" runat="server" Text="Existing Domain Value" />
 <div id="rowAuthCode" runat="server"></div>
 <asp:Label ID="lblAuthCode" runat="server" Text="Auth Code" />
 <asp:TextBox ID="txtAuthCode" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredAuthCode" runat="server" ControlToValidate="txtAuthCode" />
+<asp:RequiredFieldValidator ID="valRequiredAuthCode" runat="server" ControlToValidate="txtAuthCode" ErrorMessage="Enter the authorization code" />
 <div id="Div1" runat="server"></div>
-<tr:SimpleButton ID="btnCheck" OnClick="btnCheck_OnClick" runat="server" />
+<tr:SimpleButton ID="btnCheck" OnClick="btnCheck_OnClick" runat="server" Text="Check" />
 <div id="divAavailable" runat="server"></div>
 <div id="spanDomainName" runat="server"></div>
 <div id="spanPrice" runat="server"></div>
 <asp:CheckBox ID="chkPrivate" runat="server" />
-<tr:SimpleButton ID="btnAddToCart" runat="server" OnClick="btnAddToCart_Click" />
+<tr:SimpleButton ID="btnAddToCart" runat="server" Text="Add to Cart" OnClick="btnAddToCart_Click" />
 <div id="divSuggestions" runat="server"></div>
 <asp:Repeater ID="repeaterSuggestions" OnItemCommand="repeaterSuggestions_OnItemCommand" runat="server" />
-<tr:SimpleButton ID="btnGoToCart" runat="server" OnClick="btnGoToCart_Click" />
-<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<tr:SimpleButton ID="btnGoToCart" runat="server" Text="Go to Cart" OnClick="btnGoToCart_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />

@@ -15,7 +15,7 @@
 <asp:LinkButton ID="btnShowAuthCode" OnClick="btnShowAuthCode_OnClick" runat="server" />
 <asp:Localize ID="locEditNameServers" runat="server" Text="Edit Name Servers" />
 <tr:EditDomainsList ID="nameServers" runat="server" />
-<tr:SimpleButton ID="btnSaveNameServers" runat="server" OnClick="btnSaveNameServers_Click" />
+<tr:SimpleButton ID="btnSaveNameServers" runat="server" Text="Save Name Servers" OnClick="btnSaveNameServers_Click" />
 <tr:CollapsiblePanel ID="secRegistrantContact" runat="server" />
 <asp:Panel ID="pnlRegistrantContact" runat="server" />
 <uc:Contact ID="contactRegistrantContact" runat="server" />

@@ -8,5 +8,5 @@
 <asp:Panel ID="pnlGeneral" runat="server" />
 <asp:Label ID="lblPeriod" runat="server" Text="Period" />
 <asp:DropDownList ID="ddlPeriod" runat="server" DataTextField="Text" DataValueField="Value" />
-<asp:Button ID="btnSave" runat="server" OnClick="btnSave_Click" />
-<asp:Button ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
+<asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />

@@ -12,17 +12,17 @@
 <asp:Panel ID="pnlGeneral" runat="server" />
 <asp:Label ID="lblDomain" runat="server" Text="Domain" />
 <asp:TextBox ID="txtDomain" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredDomain" runat="server" ControlToValidate="txtDomain" />
+<asp:RequiredFieldValidator ID="valRequiredDomain" runat="server" ControlToValidate="txtDomain" ErrorMessage="Enter the domain" />
 <asp:Label ID="lblAutoRenew" runat="server" Text="Auto Renew" />
 <asp:CheckBox ID="chkAutoRenew" runat="server" />
 <asp:Label ID="lblPrivate" runat="server" Text="Private" />
 <asp:CheckBox ID="chkPrivate" runat="server" />
 <asp:Label ID="lblPeriod" runat="server" Text="Period" />
 <asp:DropDownList ID="ddlPeriod" runat="server" DataTextField="Text" DataValueField="Value" />
-<asp:RequiredFieldValidator ID="valRequiredPeriod" runat="server" ControlToValidate="ddlPeriod" />
+<asp:RequiredFieldValidator ID="valRequiredPeriod" runat="server" ControlToValidate="ddlPeriod" ErrorMessage="Select the period" />
 <asp:Label ID="lblAuthCode" runat="server" Text="Auth Code" />
 <asp:TextBox ID="txtAuthCode" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredAuthCode" runat="server" ControlToValidate="txtAuthCode" />
+<asp:RequiredFieldValidator ID="valRequiredAuthCode" runat="server" ControlToValidate="txtAuthCode" ErrorMessage="Enter the authorization code" />
 <table><tr><td id="cellAvailability" runat="server"></td></tr></table>
-<tr:SimpleButton ID="btnCheck" OnClick="btnCheck_OnClick" runat="server" />
+<tr:SimpleButton ID="btnCheck" OnClick="btnCheck_OnClick" runat="server" Text="Check" />
 <tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="btnCancel_Click" OnSaveExitClick="btnSaveExit_Click" OnSaveClick="btnSave_Click" runat="server" />

@@ -9,7 +9,7 @@
 <div class="form-group"><asp:Label ID="lblSuspendSubscriptions" runat="server" Text="Suspend subscriptions automatically" AssociatedControlID="chkSuspendSubscriptions" /> <asp:CheckBox ID="chkSuspendSubscriptions" runat="server" /></div>
 <div class="form-group" id="rowInvoiceTerms" runat="server">Invoice terms: <asp:Label ID="lblInvoiceTermsValue" runat="server" />
 <asp:DropDownList ID="ddlInvoiceTerms" runat="server" DataTextField="TermName" DataValueField="TermId" CssClass="form-control" />
-<asp:RequiredFieldValidator ID="valRequiredTerm" runat="server" ControlToValidate="ddlInvoiceTerms" Text="*" /></div>
+<asp:RequiredFieldValidator ID="valRequiredTerm" runat="server" ControlToValidate="ddlInvoiceTerms" Text="*" ErrorMessage="Select the invoice terms" /></div>
 <div class="form-group"><asp:CheckBox ID="chkUseTestEnvironment" runat="server" Text="Use the payment gateway's test environment" /></div>
 <div class="form-group"><asp:CheckBox ID="chkDomainRegistrarTestMode" runat="server" Text="Domain registrar in test mode" /></div>
 <tr:ItemButtonPanel ID="buttonPanel" runat="server" OnSaveClick="btnSave_Click" />

@@ -12,8 +12,8 @@
 <asp:Repeater ID="repeaterCart" OnItemDataBound="repeaterCart_OnItemDataBound" OnItemCommand="repeaterCart_OnItemCommand" runat="server"><ItemTemplate><asp:HiddenField ID="hdnPlanId" runat="server" Value='<%# Eval("PlanId") %>' /><%# Eval("Name") %><asp:DropDownList ID="ddlSpace" OnSelectedIndexChanged="ddlSpace_OnSelectedIndexChanged" AutoPostBack="true" runat="server" DataTextField="Name" DataValueField="Id" /><%# Eval("UnitPrice") %><asp:TextBox ID="txtQuantity" runat="server" Text='<%# Eval("Quantity") %>' ReadOnly='<%# Eval("ReadOnly") %>' AutoPostBack="true" OnTextChanged="OnQuantityTextChanged" /><%# Eval("Price") %><asp:LinkButton ID="lnkDelete" runat="server" CommandName="DeleteItem" CommandArgument='<%# Eval("PlanId") %>' Visible='<%# !(bool)Eval("ReadOnly") %>' Text="Delete" /></ItemTemplate></asp:Repeater>
 <asp:Label ID="lblTotal" runat="server" Text="Total" />
 <asp:Label ID="lblTotalValue" runat="server" Text="Total Value" />
-<tr:SimpleButton ID="btnProceed" runat="server" OnClick="bntProceed_Click" />
-<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<tr:SimpleButton ID="btnProceed" runat="server" Text="Proceed" OnClick="bntProceed_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
 <div id="div1" runat="server"></div>
 <asp:Label ID="lblTerm" runat="server" Text="Term" />
 <tr:BootstrapDropDownList ID="ddlTerm" OnSelectedIndexChanged="ddlTerm_OnSelectedIndexChanged" AutoPostBack="true" runat="server" DataTextField="Name" DataValueField="Id" />

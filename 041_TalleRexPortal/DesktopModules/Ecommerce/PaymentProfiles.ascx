@@ -10,5 +10,5 @@
 <uc:SubscriptionsBriefInfo ID="briefInfo" runat="server" />
 <uc:GeneralTab ID="tabs" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
+<tr:SimpleButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <asp:GridView ID="gvItems" runat="server" OnRowCommand="gvItems_RowCommand" />

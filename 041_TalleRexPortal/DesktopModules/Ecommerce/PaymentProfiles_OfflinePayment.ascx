@@ -12,12 +12,12 @@
 <table><tr id="rowNextBillingAt" runat="server"><td></td></tr></table>
 <asp:Label ID="lblAmount" runat="server" Text="Amount" />
 <asp:TextBox ID="txtAmount" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredAmount" runat="server" ControlToValidate="txtAmount" />
-<asp:RegularExpressionValidator ID="valRegexAmount" runat="server" ControlToValidate="txtAmount" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="valRequiredAmount" runat="server" ControlToValidate="txtAmount" ErrorMessage="Enter the amount" />
+<asp:RegularExpressionValidator ID="valRegexAmount" runat="server" ControlToValidate="txtAmount" ValidationExpression=".*" ErrorMessage="Enter a valid amount" />
 <table><tr id="Tr1" runat="server"><td></td></tr></table>
 <asp:Label ID="lblComment" runat="server" Text="Comment" />
 <asp:TextBox ID="txtComment" runat="server" />
 <asp:Label ID="lblAttachment" runat="server" Text="Attachment" />
 <tr:FileUpload ID="fileAttachment" runat="server" />
-<asp:Button ID="btnSave" runat="server" OnClick="btnSave_Click" />
-<asp:Button ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
+<asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />

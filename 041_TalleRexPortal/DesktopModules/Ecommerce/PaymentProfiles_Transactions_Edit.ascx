@@ -28,4 +28,4 @@
 <asp:Label ID="lblCreatedAtValue" runat="server" Text="Created At Value" />
 <asp:Label ID="lblAttachment" runat="server" Text="Attachment" />
 <tr:FileUpload ID="fileAttachment" runat="server" />
-<asp:Button ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />

@@ -10,7 +10,7 @@
 <uc:SubscriptionsBriefInfo ID="briefInfo" runat="server" />
 <uc:GeneralTab ID="tabs" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
+<tr:SimpleButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <tr:BootstrapDropDownList ID="ddlStatus" runat="server" OnSelectedIndexChanged="ddlStatus_SelectedIndexChanged" AutoPostBack="true" />
 <asp:GridView ID="gvItems" runat="server" OnRowCommand="gvItems_RowCommand" AutoGenerateColumns="false">
   <Columns>

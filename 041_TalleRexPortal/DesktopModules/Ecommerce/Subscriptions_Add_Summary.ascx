@@ -28,7 +28,7 @@
 <asp:Label ID="lblNextBillingAt" runat="server" Text="Next Billing At" />
 <asp:Label ID="lblNextBillingAtValue" runat="server" Text="Next Billing At Value" />
 <asp:TextBox ID="txtNextBillingAt" OnTextChanged="txtNextBillingAt_OnTextChanged" AutoPostBack="true" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredNextBillingAt" runat="server" ControlToValidate="txtNextBillingAt" />
+<asp:RequiredFieldValidator ID="valRequiredNextBillingAt" runat="server" ControlToValidate="txtNextBillingAt" ErrorMessage="Enter the next billing date" />
 <asp:Label ID="lblRecurringPayment" runat="server" Text="Recurring Payment" />
 <asp:Label ID="lblRecurringPaymentValue" runat="server" Text="Recurring Payment Value" />
 <asp:Label ID="lblConfirmationEmail" runat="server" Text="Confirmation Email" />

@@ -11,7 +11,7 @@
 <uc:SubscriptionTab ID="subscripitonTab" runat="server" />
 <asp:Label ID="lblCaption" runat="server" Text="Caption" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
+<tr:SimpleButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <tr:BootstrapDropDownList ID="ddlStatus" runat="server" OnSelectedIndexChanged="ddlStatus_SelectedIndexChanged" AutoPostBack="true" />
 <asp:GridView ID="gvItems" runat="server" OnRowCommand="gvItems_RowCommand" />
 <tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="btnCancel_Click" runat="server" />

@@ -12,6 +12,6 @@
 <asp:UpdatePanel ID="updAddons" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:HiddenField ID="hdnAddonsCurrentCategory" runat="server" />
 <asp:HiddenField ID="hdnAddonsCurrentSubcategory" runat="server" />
-<asp:Button ID="btnSelectCategory" OnClick="btnSelectCategory_OnClick" runat="server" />
-<asp:Button ID="btnSelectSubcategory" OnClick="btnSelectSubcategory_OnClick" runat="server" />
+<asp:Button ID="btnSelectCategory" OnClick="btnSelectCategory_OnClick" runat="server" Text="Select Category" />
+<asp:Button ID="btnSelectSubcategory" OnClick="btnSelectSubcategory_OnClick" runat="server" Text="Select Subcategory" />
 <asp:Repeater ID="rpAddonCards" OnItemDataBound="rpAddonCards_OnItemDataBound" runat="server"><ItemTemplate><asp:Repeater ID="rp3" OnItemCommand="rp3_Addons_OnItemCommand" runat="server"><ItemTemplate><asp:HiddenField ID="hdnPlanId" runat="server" Value='<%# Eval("PlanId") %>' /><%# Eval("Name") %><%# Eval("Price") %><asp:DropDownList ID="ddlTerm" runat="server" DataSource='<%# Eval("Prices") %>' DataTextField="Name" DataValueField="PriceId" /><asp:LinkButton ID="lnkPurchase" runat="server" CommandName="Purchase" CommandArgument='<%# Eval("PlanId") %>' Enabled='<%# Eval("Enabled") %>' Text="Purchase" /></ItemTemplate></asp:Repeater></ItemTemplate></asp:Repeater>

@@ -15,5 +15,5 @@
 <div id="rowCancelImmediately" runat="server"></div>
 <asp:Label ID="lblCancelImmediately" runat="server" Text="Cancel Immediately" />
 <asp:RadioButton ID="rbCancelImmediately" runat="server" />
-<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
-<tr:SimpleButton ID="btnNext" runat="server" OnClick="btnNext_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
+<tr:SimpleButton ID="btnNext" runat="server" Text="Next" OnClick="btnNext_Click" />

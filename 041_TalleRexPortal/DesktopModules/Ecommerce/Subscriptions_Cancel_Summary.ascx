@@ -13,5 +13,5 @@
 <table><tr id="rowAddons" runat="server"><td></td></tr></table>
 <asp:Label ID="lblAddons" runat="server" Text="Addons" />
 <asp:Label ID="lblAddonsName" runat="server" Text="Addons Name" />
-<tr:SimpleButton ID="btnConfirm" runat="server" OnClick="btnConfirm_Click" />
-<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<tr:SimpleButton ID="btnConfirm" runat="server" Text="Confirm" OnClick="btnConfirm_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />

@@ -25,5 +25,5 @@
 <asp:Label ID="lblRecurringPaymentValue" runat="server" Text="Recurring Payment Value" />
 <asp:Label ID="lblNextBillingAt" runat="server" Text="Next Billing At" />
 <asp:Label ID="lblNextBillingAtValue" runat="server" Text="Next Billing At Value" />
-<tr:SimpleButton ID="btnPurchase" runat="server" OnClick="btnPurchase_Click" />
-<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<tr:SimpleButton ID="btnPurchase" runat="server" Text="Purchase" OnClick="btnPurchase_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />

@@ -12,11 +12,11 @@
 <uc:SubscriptionTab ID="subscripitonTab" runat="server" />
 <asp:Label ID="lblCaption" runat="server" Text="Caption" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<tr:SimpleButton ID="btnOfflinePayment" runat="server" OnClick="btnOfflinePayment_Click" />
-<tr:SimpleButton ID="btnAdjustBalance" runat="server" OnClick="btnAdjustBalance_Click" />
-<tr:SimpleButton ID="btnRefund" runat="server" OnClick="btnRefund_Click" />
-<tr:SimpleButton ID="btnReactivate" runat="server" OnClick="btnReactivate_Click" />
-<tr:SimpleButton ID="btnCancelSubscription" runat="server" OnClick="btnCancelSubscription_Click" />
+<tr:SimpleButton ID="btnOfflinePayment" runat="server" Text="Offline Payment" OnClick="btnOfflinePayment_Click" />
+<tr:SimpleButton ID="btnAdjustBalance" runat="server" Text="Adjust Balance" OnClick="btnAdjustBalance_Click" />
+<tr:SimpleButton ID="btnRefund" runat="server" Text="Refund" OnClick="btnRefund_Click" />
+<tr:SimpleButton ID="btnReactivate" runat="server" Text="Reactivate" OnClick="btnReactivate_Click" />
+<tr:SimpleButton ID="btnCancelSubscription" runat="server" Text="Cancel Subscription" OnClick="btnCancelSubscription_Click" />
 <tr:CollapsiblePanel ID="secGeneral" runat="server" />
 <asp:Panel ID="pnlGeneral" runat="server" />
 <asp:Label ID="lblDescription" runat="server" Text="Description" />
@@ -57,7 +57,7 @@
 <div id="rowPaymentProfile" runat="server"></div>
 <asp:Label ID="lblPaymentProfile" runat="server" Text="Payment Profile" />
 <asp:DropDownList ID="ddlPaymentProfile" OnSelectedIndexChanged="ddlPaymentProfile_OnSelectedIndexChanged" AutoPostBack="true" runat="server" DataTextField="Text" DataValueField="Value" />
-<asp:RequiredFieldValidator ID="valRequiredPaymentProfile" runat="server" ControlToValidate="ddlPaymentProfile" />
+<asp:RequiredFieldValidator ID="valRequiredPaymentProfile" runat="server" ControlToValidate="ddlPaymentProfile" ErrorMessage="Select the payment profile" />
 <uc:PaymentProfilePopup ID="paymentProfilePopup" OnProfileUpdatedWithError="paymentProfilePopup_OnProfileUpdatedWithError" OnProfileUpdatedSuccess="paymentProfilePopup_OnProfileUpdatedSuccess" runat="server" />
 <div id="rowNextBillingAt" runat="server"></div>
 <asp:Label ID="lblNextBillingAt" runat="server" Text="Next Billing At" />

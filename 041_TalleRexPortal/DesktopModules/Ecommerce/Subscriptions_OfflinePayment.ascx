@@ -16,14 +16,14 @@
 <div id="rowCheckNumber" runat="server"></div>
 <asp:Label ID="lblCheckNumber" runat="server" Text="Check Number" />
 <asp:TextBox ID="txtCheckNumber" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredCheckNumber" runat="server" ControlToValidate="txtCheckNumber" />
+<asp:RequiredFieldValidator ID="valRequiredCheckNumber" runat="server" ControlToValidate="txtCheckNumber" ErrorMessage="Enter the check number" />
 <div id="rowOfflineMode" runat="server"></div>
 <asp:Label ID="lblOfflineMode" runat="server" Text="Offline Mode" />
 <tr:SimpleCheckBox ID="chkOfflineMode" runat="server" />
 <asp:Label ID="lblAmount" runat="server" Text="Amount" />
 <asp:TextBox ID="txtAmount" OnTextChanged="txtAmount_OnTextChanged" AutoPostBack="true" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredAmount" runat="server" ControlToValidate="txtAmount" />
-<asp:RegularExpressionValidator ID="valRegexAmount" runat="server" ControlToValidate="txtAmount" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="valRequiredAmount" runat="server" ControlToValidate="txtAmount" ErrorMessage="Enter the amount" />
+<asp:RegularExpressionValidator ID="valRegexAmount" runat="server" ControlToValidate="txtAmount" ValidationExpression=".*" ErrorMessage="Enter a valid amount" />
 <div id="rowCommentPayment" runat="server"></div>
 <asp:Label ID="lblComment" runat="server" Text="Comment" />
 <asp:TextBox ID="txtComment" runat="server" />
@@ -38,5 +38,5 @@
     <asp:TemplateField HeaderText="Payment"><ItemTemplate><asp:TextBox ID="txtPayment" runat="server" /></ItemTemplate><FooterTemplate><asp:Label ID="txtPaymentDue" runat="server" /><asp:Label ID="txtAppliedPayment" runat="server" /><asp:Label ID="lblOverPayment" runat="server" Visible="false" /><asp:Label ID="txtOverPayment" runat="server" Visible="false" /></FooterTemplate></asp:TemplateField>
   </Columns>
 </asp:GridView>
-<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
-<tr:SimpleButton ID="btnSave" runat="server" OnClick="btnSave_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
+<tr:SimpleButton ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />

@@ -12,15 +12,15 @@
 <div id="rowNextBillingAt" runat="server"></div>
 <asp:Label ID="lblNextBillingAt" runat="server" Text="Next Billing At" />
 <asp:TextBox ID="txtNextBillingAt" OnTextChanged="txtNextBillingAt_OnTextChanged" AutoPostBack="true" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredNextBillingAt" runat="server" ControlToValidate="txtNextBillingAt" />
+<asp:RequiredFieldValidator ID="valRequiredNextBillingAt" runat="server" ControlToValidate="txtNextBillingAt" ErrorMessage="Enter the next billing date" />
 <asp:Label ID="lblTerm" runat="server" Text="Term" />
 <asp:DropDownList ID="ddlTerm" OnSelectedIndexChanged="ddlTerm_OnSelectedIndexChanged" AutoPostBack="true" runat="server" DataTextField="Text" DataValueField="Value" />
-<asp:RequiredFieldValidator ID="valRequiredTerm" runat="server" ControlToValidate="ddlTerm" />
+<asp:RequiredFieldValidator ID="valRequiredTerm" runat="server" ControlToValidate="ddlTerm" ErrorMessage="Select the term" />
 <div id="rowQuantity" runat="server"></div>
 <asp:Label ID="lblQuantity" runat="server" Text="Quantity" />
 <asp:TextBox ID="txtQuantity" OnTextChanged="txtQuantity_OnTextChanged" AutoPostBack="true" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredQuantity" runat="server" ControlToValidate="txtQuantity" />
-<asp:RegularExpressionValidator ID="valRegexQuantity" runat="server" ControlToValidate="txtQuantity" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="valRequiredQuantity" runat="server" ControlToValidate="txtQuantity" ErrorMessage="Enter the quantity" />
+<asp:RegularExpressionValidator ID="valRegexQuantity" runat="server" ControlToValidate="txtQuantity" ValidationExpression=".*" ErrorMessage="Enter a valid quantity" />
 <div id="rowSurcharge" runat="server"></div>
 <asp:Label ID="lblSurcharge" runat="server" Text="Surcharge" />
 <asp:Label ID="lblSurchargeValue" runat="server" Text="Surcharge Value" />
@@ -29,9 +29,9 @@
 <div id="rowPaymentProfile" runat="server"></div>
 <asp:Label ID="lblPaymentProfile" runat="server" Text="Payment Profile" />
 <asp:DropDownList ID="ddlPaymentProfile" OnSelectedIndexChanged="ddlPaymentProfile_OnSelectedIndexChanged" AutoPostBack="true" runat="server" DataTextField="Text" DataValueField="Value" />
-<asp:RequiredFieldValidator ID="valRequiredPaymentProfile" runat="server" ControlToValidate="ddlPaymentProfile" />
-<tr:SimpleButton ID="btnSave" runat="server" OnClick="btnSave_Click" />
-<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<asp:RequiredFieldValidator ID="valRequiredPaymentProfile" runat="server" ControlToValidate="ddlPaymentProfile" ErrorMessage="Select the payment profile" />
+<tr:SimpleButton ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
 <div id="confilrmDialog" runat="server"></div>
 <asp:Label ID="lblConfirmSurcharge" runat="server" Text="Confirm Surcharge" />
 <asp:Label ID="lblConfirmNextBillingAt" runat="server" Text="Confirm Next Billing At" />

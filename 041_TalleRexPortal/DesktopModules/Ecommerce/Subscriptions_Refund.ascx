@@ -12,10 +12,10 @@
 <div id="rowNextBillingAt" runat="server"></div>
 <asp:Label ID="lblAmount" runat="server" Text="Amount" />
 <asp:TextBox ID="txtAmount" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredAmount" runat="server" ControlToValidate="txtAmount" />
-<asp:RegularExpressionValidator ID="valRegexAmount" runat="server" ControlToValidate="txtAmount" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="valRequiredAmount" runat="server" ControlToValidate="txtAmount" ErrorMessage="Enter the amount" />
+<asp:RegularExpressionValidator ID="valRegexAmount" runat="server" ControlToValidate="txtAmount" ValidationExpression=".*" ErrorMessage="Enter a valid amount" />
 <div id="Tr1" runat="server"></div>
 <asp:Label ID="lblComment" runat="server" Text="Comment" />
 <asp:TextBox ID="txtComment" runat="server" />
-<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
-<tr:SimpleButton ID="btnSave" runat="server" OnClick="btnSave_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
+<tr:SimpleButton ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />

@@ -9,9 +9,9 @@
 <uc:SubscriptionTab ID="subscripitonTab" runat="server" />
 <asp:Label ID="lblCaption" runat="server" Text="Caption" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<tr:SimpleButton ID="btnOfflinePayment" runat="server" OnClick="btnOfflinePayment_Click" />
-<tr:SimpleButton ID="btnAdjustBalance" runat="server" OnClick="btnAdjustBalance_Click" />
-<tr:SimpleButton ID="btnRefund" runat="server" OnClick="btnRefund_Click" />
+<tr:SimpleButton ID="btnOfflinePayment" runat="server" Text="Offline Payment" OnClick="btnOfflinePayment_Click" />
+<tr:SimpleButton ID="btnAdjustBalance" runat="server" Text="Adjust Balance" OnClick="btnAdjustBalance_Click" />
+<tr:SimpleButton ID="btnRefund" runat="server" Text="Refund" OnClick="btnRefund_Click" />
 <tr:BootstrapDropDownList ID="ddlTransactionsFilter" runat="server" OnSelectedIndexChanged="ddlTransactionsFilter_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0">All</asp:ListItem><asp:ListItem Value="1">Open invoices</asp:ListItem></tr:BootstrapDropDownList>
 <tr:BootstrapDropDownList ID="ddlItemsPerPage" runat="server" OnSelectedIndexChanged="ddlItemsPerPage_SelectedIndexChanged" AutoPostBack="true" />
 <asp:GridView ID="gvItems" DataSourceID="odsItems" AllowPaging="true" AllowSorting="true" OnRowDataBound="gvItems_OnRowDataBound" OnDataBound="gvItems_OnDataBound" runat="server">

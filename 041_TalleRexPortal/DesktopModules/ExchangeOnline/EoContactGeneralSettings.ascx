@@ -13,11 +13,11 @@
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Localize ID="locDisplayName" runat="server" Text="Display Name" />
 <asp:TextBox ID="txtDisplayName" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" />
+<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" ErrorMessage="Enter the display name" />
 <asp:Localize ID="locEmail" runat="server" Text="Email" />
 <asp:TextBox ID="txtEmail" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireAccount" runat="server" ControlToValidate="txtEmail" />
-<asp:RegularExpressionValidator ID="valCorrectEmail" runat="server" ControlToValidate="txtEmail" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="valRequireAccount" runat="server" ControlToValidate="txtEmail" ErrorMessage="Enter the e-mail address" />
+<asp:RegularExpressionValidator ID="valCorrectEmail" runat="server" ControlToValidate="txtEmail" ValidationExpression=".*" ErrorMessage="Enter a valid e-mail address" />
 <asp:Localize ID="locMAPIRichTextFormat" runat="server" Text="MAPIRich Text Format" />
 <tr:BootstrapDropDownList ID="ddlMAPIRichTextFormat" runat="server" />
 <tr:SimpleCheckBox ID="chkHideAddressBook" runat="server" />

@@ -17,6 +17,6 @@
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <asp:HiddenField ID="EditUrlValue" OnLoad="EditUrlValue_Load" runat="server" />
 </div>
-<tr:SimpleButton ID="btnCreateContact" runat="server" OnClick="btnCreateContact_Click" />
+<tr:SimpleButton ID="btnCreateContact" runat="server" Text="Create Contact" OnClick="btnCreateContact_Click" />
 <asp:Localize ID="locTotal" runat="server" Text="Total" />
 <asp:Label ID="lblTotal" runat="server" Text="Total" />

@@ -20,7 +20,7 @@
 <asp:Panel ID="SendOnBehalfAccountsPanel" runat="server" />
 <asp:Localize ID="locSendOnBehalfAccounts" runat="server" Text="Send On Behalf Accounts" />
 <uc:ExchangeOnlineAccountList ID="sendOnBehalfAccounts" runat="server" />
-<tr:SimpleButton ID="btnUpdate" runat="server" OnClick="btnUpdate_Click" />
-<tr:SimpleButton ID="btnUpdateAndExit" runat="server" OnClick="btnUpdateAndExit_Click" />
-<tr:SimpleButton ID="btnClose" runat="server" OnClick="btnClose_Click" />
+<tr:SimpleButton ID="btnUpdate" runat="server" Text="Update" OnClick="btnUpdate_Click" />
+<tr:SimpleButton ID="btnUpdateAndExit" runat="server" Text="Update and Exit" OnClick="btnUpdateAndExit_Click" />
+<tr:SimpleButton ID="btnClose" runat="server" Text="Close" OnClick="btnClose_Click" />
 <asp:ValidationSummary ID="ValSummary" runat="server" />

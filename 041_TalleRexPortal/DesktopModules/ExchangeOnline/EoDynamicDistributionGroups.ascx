@@ -16,6 +16,6 @@
 <div id="eoDynamicDistributionGroupsFilters">
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 </div>
-<tr:SimpleButton ID="btnCreateNewDynamicDistributionList" OnLoad="btnCreateNewDynamicDistributionList_OnLoad" runat="server" OnClick="btnCreateNewDynamicDistributionList_Click" />
+<tr:SimpleButton ID="btnCreateNewDynamicDistributionList" OnLoad="btnCreateNewDynamicDistributionList_OnLoad" runat="server" Text="Create Dynamic Distribution List" OnClick="btnCreateNewDynamicDistributionList_Click" />
 <asp:Localize ID="locTotal" runat="server" Text="Total" />
 <asp:Label ID="lblTotal" runat="server" Text="Total" />

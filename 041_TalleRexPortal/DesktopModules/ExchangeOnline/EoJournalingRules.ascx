@@ -7,6 +7,6 @@
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Localize ID="Localize1" runat="server" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
-<tr:SimpleButton ID="btnAddRule" runat="server" OnClick="btnAddRule_Click" />
+<tr:SimpleButton ID="btnAddRule" runat="server" Text="Add Rule" OnClick="btnAddRule_Click" />
 <asp:Localize ID="locTotal" runat="server" Text="Total" />
 <asp:Label ID="lblTotal" runat="server" Text="Total" />

@@ -21,7 +21,7 @@
 <asp:Panel ID="Messages" runat="server" />
 <asp:Localize ID="locExternalMessage" runat="server" Text="External Message" />
 <uc:CynedexCKEditor ID="txtExternalMessage" runat="server" />
-<tr:SimpleButton ID="btnCopy" runat="server" />
+<tr:SimpleButton ID="btnCopy" runat="server" Text="Copy" />
 <asp:Localize ID="locInternalMessage" runat="server" Text="Internal Message" />
 <uc:CynedexCKEditor ID="txtInternalMessage" runat="server" />
 <tr:ItemButtonPanel ID="buttonPanel" runat="server" />

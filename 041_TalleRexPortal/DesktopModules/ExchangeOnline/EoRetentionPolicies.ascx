@@ -16,6 +16,6 @@
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <asp:HiddenField ID="EditUrlValue" OnLoad="EditUrlValue_Load" runat="server" />
 </div>
-<tr:SimpleButton ID="Button1" runat="server" OnClick="btnAddPolicy_Click" />
+<tr:SimpleButton ID="Button1" runat="server" Text="Add Policy" OnClick="btnAddPolicy_Click" />
 <asp:Localize ID="locTotal" runat="server" Text="Total" />
 <asp:Label ID="lblTotal" runat="server" Text="Total" />

@@ -8,6 +8,6 @@
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <uc:EoRetentionPolicyEdit ID="policyEdit" runat="server" />
-<tr:SimpleButton ID="btnCreate" runat="server" OnClick="btnCreate_Click" />
-<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<tr:SimpleButton ID="btnCreate" runat="server" Text="Create" OnClick="btnCreate_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />

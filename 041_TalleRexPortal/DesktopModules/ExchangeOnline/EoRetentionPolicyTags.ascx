@@ -12,6 +12,6 @@
 </uc:CynedexDataTable>
 <asp:Localize ID="Localize1" runat="server" />
 <uc:EoRetentionPolicyTagEdit ID="editTag" runat="server" />
-<tr:SimpleButton ID="btnAddPolicy" runat="server" OnClick="btnAddPolicy_Click" />
-<tr:SimpleButton ID="btnUpdatePolicy" runat="server" OnClick="btnUpdatePolicy_Click" />
-<tr:SimpleButton ID="btnCancelPolicy" runat="server" OnClick="btnCancelPolicy_Click" />
+<tr:SimpleButton ID="btnAddPolicy" runat="server" Text="Add Policy" OnClick="btnAddPolicy_Click" />
+<tr:SimpleButton ID="btnUpdatePolicy" runat="server" Text="Update Policy" OnClick="btnUpdatePolicy_Click" />
+<tr:SimpleButton ID="btnCancelPolicy" runat="server" Text="Cancel" OnClick="btnCancelPolicy_Click" />

@@ -7,7 +7,7 @@
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Localize ID="Localize1" runat="server" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
-<tr:SimpleButton ID="btnCreateMailbox" runat="server" OnClick="btnCreateMailbox_Click" />
+<tr:SimpleButton ID="btnCreateMailbox" runat="server" Text="Create Mailbox" OnClick="btnCreateMailbox_Click" />
 <uc:EoMailboxListActions ID="eoMailboxListActions" runat="server" />
 <asp:CheckBox ID="chkMailboxes" OnLoad="chkMailboxes_Load" runat="server" />
 <asp:CheckBox ID="chkResourceMailboxes" OnLoad="chkResourceMailboxes_Load" runat="server" />

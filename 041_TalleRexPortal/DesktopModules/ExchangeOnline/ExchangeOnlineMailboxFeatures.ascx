@@ -61,7 +61,7 @@
 <asp:Localize ID="locConvertMailboxHeader" runat="server" Text="Convert Mailbox Header" />
 <asp:Literal ID="litConvertMailbox" runat="server" Text="Convert Mailbox" />
 <uc:ExchangeOnlineMailboxTypeSelector ID="selMailboxType" runat="server" />
-<tr:SimpleButton ID="btnConvertMailbox" runat="server" OnClick="btnConvertMailbox_Click" />
-<tr:SimpleButton ID="btnConvertMailboxCancel" runat="server" />
+<tr:SimpleButton ID="btnConvertMailbox" runat="server" Text="Convert Mailbox" OnClick="btnConvertMailbox_Click" />
+<tr:SimpleButton ID="btnConvertMailboxCancel" runat="server" Text="Cancel" />
 <ajax:ModalPopupExtender ID="ChangeMailboxTypeModal" runat="server" />
 <tr:ItemButtonPanel ID="buttonPanel" runat="server" />

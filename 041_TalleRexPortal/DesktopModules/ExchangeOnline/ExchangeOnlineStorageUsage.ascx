@@ -8,4 +8,4 @@
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Localize ID="locUsedSize" runat="server" Text="Used Size" />
 <asp:LinkButton ID="btnUsedSize" runat="server" OnClick="btnUsedSize_Click" />
-<tr:SimpleButton ID="btnRecalculate" runat="server" OnClick="btnRecalculate_Click" />
+<tr:SimpleButton ID="btnRecalculate" runat="server" Text="Recalculate" OnClick="btnRecalculate_Click" />

@@ -9,5 +9,5 @@
 <asp:Localize ID="locNotEnoughAddresses" runat="server" Text="Not Enough Addresses" />
 <asp:UpdatePanel ID="AddressesTable" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <tr:IPAddressesDropDownList ID="ipAddressesSelector" runat="server" />
-<tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
-<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<tr:SimpleButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />

@@ -35,7 +35,7 @@
 <tr:SimpleCheckBox ID="chkSuccess" runat="server" />
 <tr:SimpleCheckBox ID="chkWarning" runat="server" />
 <tr:SimpleCheckBox ID="chkError" runat="server" />
-<tr:SimpleButton ID="btnSaveNotificationSettings" runat="server" OnClick="btnSaveNotificationSettings_Click" />
+<tr:SimpleButton ID="btnSaveNotificationSettings" runat="server" Text="Save Notification Settings" OnClick="btnSaveNotificationSettings_Click" />
 <script type="text/javascript">
     // The metric details' Connect link opens the device's ScreenConnect control in the frame.
     function screenConnectJoin(deviceGuid, itemId) {

@@ -7,9 +7,9 @@
 <tr:BootstrapDropDownList ID="ddlPeriods" runat="server" AutoPostBack="true" OnDataBinding="ddlPeriods_DataBinding" OnSelectedIndexChanged="ddlPeriods_OnSelectedIndexChanged" />
 <tr:BootstrapDropDownList ID="ddlCustomers" runat="server" AutoPostBack="true" OnDataBinding="ddlCustomers_DataBinding" OnSelectedIndexChanged="ddlCustomers_OnSelectedIndexChanged" />
 <uc:Chosen ID="chResourceGroups" runat="server" />
-<tr:SimpleButton ID="btnSetGroups" runat="server" OnClick="btnSetGroups_OnClick" />
+<tr:SimpleButton ID="btnSetGroups" runat="server" Text="Set Groups" OnClick="btnSetGroups_OnClick" />
 <a id="anchorConsumptionReport" runat="server"></a>
-<tr:SimpleButton ID="btnDownloadReport" runat="server" OnClick="btnDownloadReport_OnClick" />
+<tr:SimpleButton ID="btnDownloadReport" runat="server" Text="Download Report" OnClick="btnDownloadReport_OnClick" />
 <asp:Localize ID="locCostByResourcesTitle" runat="server" Text="Cost By Resources Title" />
 <asp:Localize ID="locBurnRateTitle" runat="server" Text="Burn Rate Title" />
 <asp:Localize ID="Localize2" runat="server" />

@@ -30,7 +30,7 @@
 </uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="DownloadReports" runat="server" OnSelectedIndexChanged="DownloadReports_SelectedIndexChanged" AutoPostBack="true" />
-<tr:SimpleButton ID="btnShowKey" runat="server" />
+<tr:SimpleButton ID="btnShowKey" runat="server" Text="Show Key" />
 <uc:DownloadAgentLink ID="hypDownloadAgent" runat="server" />
 <div id="devicesFilters">
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
@@ -47,17 +47,17 @@
 <asp:TextBox ID="txtKey" runat="server" />
 <asp:Label ID="lblExpiresPrefix" runat="server" Text="Expires Prefix" />
 <asp:Label ID="lblExpires" runat="server" Text="Expires" />
-<tr:SimpleButton ID="btnRenewKey" runat="server" OnClick="btnRenewKey_Click" />
-<tr:SimpleButton ID="btnShowKeyOk" runat="server" />
+<tr:SimpleButton ID="btnRenewKey" runat="server" Text="Renew Key" OnClick="btnRenewKey_Click" />
+<tr:SimpleButton ID="btnShowKeyOk" runat="server" Text="OK" />
 <html:HtmlIframe ID="iframeScreenConnect" runat="server" />
 <asp:HiddenField ID="hdnDeviceId" runat="server" />
 <asp:TextBox ID="txtFriendlyName" runat="server" />
-<tr:SimpleButton ID="btnSetFriendlyName" runat="server" OnClick="btnSetFriendlyName_Click" />
+<tr:SimpleButton ID="btnSetFriendlyName" runat="server" Text="Set Friendly Name" OnClick="btnSetFriendlyName_Click" />
 <asp:Label ID="lblExcludeDeviceStorage" runat="server" Text="Exclude Device Storage" />
 <tr:SimpleCheckBox ID="chbExcludeDeviceStorage" runat="server" />
 <asp:Label ID="lblDeviceLocation" runat="server" Text="Device Location" />
 <uc:LocationSelector ID="DeviceLocationId" runat="server" />
-<tr:SimpleButton ID="btnDownloadReport" OnClick="btnDownloadReport_OnClick" runat="server" />
+<tr:SimpleButton ID="btnDownloadReport" OnClick="btnDownloadReport_OnClick" runat="server" Text="Download Report" />
 <script type="text/javascript">
     // The devices table's links: the friendly name goes to the fields that btnSetFriendlyName_Click reads, and Connect
     // opens the device's ScreenConnect control in the frame.

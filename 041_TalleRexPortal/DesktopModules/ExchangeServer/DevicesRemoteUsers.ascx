@@ -16,7 +16,7 @@
 <div id="divTabContent" runat="server"></div>
 <uc:RemoteAdImport ID="RemoteImport" runat="server" />
 <tr:BootstrapDropDownList ID="ddlDeviceCommands" runat="server" />
-<asp:Button ID="btnApply" runat="server" OnClick="btnApply_Click" />
+<asp:Button ID="btnApply" runat="server" Text="Apply" OnClick="btnApply_Click" />
 <tr:BootstrapDropDownList ID="ddlItemsPerPage" runat="server" OnSelectedIndexChanged="ddlItemsPerPage_SelectedIndexChanged" AutoPostBack="true" />
 <tr:SearchBox ID="searchBox" runat="server" />
 <asp:GridView ID="gvRemoteUsers" DataSourceID="odsRemoteUsers" DataKeyNames="Id" AllowPaging="true" AllowSorting="true" OnDataBound="gvRemoteUsers_OnDataBound" OnPageIndexChanged="gvRemoteUsers_OnPageIndexChanged" OnRowCommand="gvRemoteUsers_OnRowCommand" runat="server" AutoGenerateColumns="false">
@@ -35,10 +35,10 @@
     <asp:ControlParameter Name="filterValue" ControlID="searchBox" PropertyName="Text" Type="String" DefaultValue="" />
   </SelectParameters>
 </asp:ObjectDataSource>
-<asp:Button ID="btnSave" OnClick="btnSave_OnClick" runat="server" />
+<asp:Button ID="btnSave" OnClick="btnSave_OnClick" runat="server" Text="Save" />
 <asp:HiddenField ID="hdnShowCreateNewModel" runat="server" />
 <tr:BootstrapDropDownList ID="ddlDomains" runat="server" />
 <div id="rowServiceLevel" runat="server"></div>
 <tr:BootstrapDropDownList ID="ddlServiceLevels" runat="server" />
-<asp:Button ID="btnAddNew" OnClick="btnAddNew_OnClick" runat="server" />
-<asp:RequiredFieldValidator ID="reqServiceLevels" runat="server" ControlToValidate="ddlServiceLevels" InitialValue="0" ValidationGroup="ServiceLevel" />
+<asp:Button ID="btnAddNew" OnClick="btnAddNew_OnClick" runat="server" Text="Add New" />
+<asp:RequiredFieldValidator ID="reqServiceLevels" runat="server" ControlToValidate="ddlServiceLevels" InitialValue="0" ValidationGroup="ServiceLevel" ErrorMessage="Select a service level" />

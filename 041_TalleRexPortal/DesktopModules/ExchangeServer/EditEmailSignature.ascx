@@ -12,13 +12,13 @@
 <asp:HiddenField ID="hfEmailSignatureId" runat="server" />
 <asp:Label ID="lblSignatureName" runat="server" Text="Signature Name" />
 <asp:TextBox ID="txtSignatureName" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireSignatureName" runat="server" ControlToValidate="txtSignatureName" />
+<asp:RequiredFieldValidator ID="valRequireSignatureName" runat="server" ControlToValidate="txtSignatureName" ErrorMessage="Enter the signature name" />
 <asp:Label ID="lblHtmlBody" runat="server" Text="Html Body" />
 <uc:CynedexCKEditor ID="txtHtmlBody" runat="server" />
 <asp:Label ID="lblTextBody" runat="server" Text="Text Body" />
 <asp:TextBox ID="txtTextBody" runat="server" />
 <tr:CollapsiblePanel ID="colAvailableTemplates" runat="server" />
 <asp:Panel ID="panelAvailableTempaltes" runat="server" />
-<tr:SimpleButton ID="btnSaveChanges" runat="server" OnClick="btnSaveChanges_Click" />
-<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
-<tr:SimpleButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />
+<tr:SimpleButton ID="btnSaveChanges" runat="server" Text="Save Changes" OnClick="btnSaveChanges_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
+<tr:SimpleButton ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />

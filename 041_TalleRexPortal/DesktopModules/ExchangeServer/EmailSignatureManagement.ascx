@@ -17,4 +17,4 @@
 <tr:CollapsiblePanel ID="colSignatures" runat="server" />
 <asp:Panel ID="panelSignatures" runat="server" />
 <asp:Repeater ID="rptSignatures" runat="server" />
-<tr:SimpleButton ID="btnAddSignature" runat="server" OnClick="btnAddSignature_Click" />
+<tr:SimpleButton ID="btnAddSignature" runat="server" Text="Add Signature" OnClick="btnAddSignature_Click" />

@@ -8,6 +8,6 @@
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Localize ID="locDisplayName" runat="server" Text="Display Name" />
 <asp:TextBox ID="txtDisplayName" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" />
-<tr:SimpleButton ID="btnCreate" runat="server" OnClick="btnCreate_Click" />
+<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" ErrorMessage="Enter the display name" />
+<tr:SimpleButton ID="btnCreate" runat="server" Text="Create" OnClick="btnCreate_Click" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />

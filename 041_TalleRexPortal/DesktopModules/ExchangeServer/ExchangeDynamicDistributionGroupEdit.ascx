@@ -14,11 +14,11 @@
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Localize ID="locDisplayName" runat="server" Text="Display Name" />
 <asp:TextBox ID="txtDisplayName" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredDisplayName" runat="server" ControlToValidate="txtDisplayName" />
+<asp:RequiredFieldValidator ID="valRequiredDisplayName" runat="server" ControlToValidate="txtDisplayName" ErrorMessage="Enter the display name" />
 <asp:Localize ID="locAlias" runat="server" Text="Alias" />
 <asp:TextBox ID="txtAlias" runat="server" />
-<asp:RequiredFieldValidator ID="varRequiredAlias" runat="server" ControlToValidate="txtAlias" />
-<asp:RegularExpressionValidator ID="valEmptySpaceAlias" runat="server" ControlToValidate="txtAlias" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="varRequiredAlias" runat="server" ControlToValidate="txtAlias" ErrorMessage="Enter the alias" />
+<asp:RegularExpressionValidator ID="valEmptySpaceAlias" runat="server" ControlToValidate="txtAlias" ValidationExpression=".*" ErrorMessage="The alias must not contain spaces" />
 <div id="emailAddressBlock" runat="server"></div>
 <asp:Localize ID="locEmailAddress" runat="server" Text="Email Address" />
 <tr:EmailAddress ID="emailAddress" runat="server" />
@@ -76,8 +76,8 @@
 <asp:TextBox ID="tbConditionalCustomAttribute14" runat="server" />
 <asp:Localize ID="locConditionalCustomAttribute15" runat="server" Text="Conditional Custom Attribute15" />
 <asp:TextBox ID="tbConditionalCustomAttribute15" runat="server" />
-<tr:SimpleButton ID="btnCreate" runat="server" OnClick="btnCreate_Click" />
-<tr:SimpleButton ID="btnUpdate" runat="server" OnClick="btnUpdate_Click" />
-<tr:SimpleButton ID="btnUpdateAndExit" runat="server" OnClick="btnUpdateAndExit_Click" />
-<tr:SimpleButton ID="btnClose" runat="server" OnClick="btnClose_Click" />
+<tr:SimpleButton ID="btnCreate" runat="server" Text="Create" OnClick="btnCreate_Click" />
+<tr:SimpleButton ID="btnUpdate" runat="server" Text="Update" OnClick="btnUpdate_Click" />
+<tr:SimpleButton ID="btnUpdateAndExit" runat="server" Text="Update and Exit" OnClick="btnUpdateAndExit_Click" />
+<tr:SimpleButton ID="btnClose" runat="server" Text="Close" OnClick="btnClose_Click" />
 <asp:ValidationSummary ID="ValSummary" runat="server" />

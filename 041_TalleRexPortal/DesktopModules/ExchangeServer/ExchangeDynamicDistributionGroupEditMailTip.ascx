@@ -12,8 +12,8 @@
 <asp:Localize ID="locMailtipInfo" runat="server" Text="Mailtip Info" />
 <asp:Localize ID="locMailtip" runat="server" Text="Mailtip" />
 <asp:TextBox ID="txtMailtip" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredMailTip" runat="server" ControlToValidate="txtMailtip" />
-<tr:SimpleButton ID="btnUpdate" runat="server" OnClick="btnUpdate_Click" />
-<tr:SimpleButton ID="btnUpdateAndExit" runat="server" OnClick="btnUpdateAndExit_Click" />
-<tr:SimpleButton ID="btnClose" runat="server" OnClick="btnClose_Click" />
+<asp:RequiredFieldValidator ID="valRequiredMailTip" runat="server" ControlToValidate="txtMailtip" ErrorMessage="Enter the mail tip" />
+<tr:SimpleButton ID="btnUpdate" runat="server" Text="Update" OnClick="btnUpdate_Click" />
+<tr:SimpleButton ID="btnUpdateAndExit" runat="server" Text="Update and Exit" OnClick="btnUpdateAndExit_Click" />
+<tr:SimpleButton ID="btnClose" runat="server" Text="Close" OnClick="btnClose_Click" />
 <asp:ValidationSummary ID="ValSummary" runat="server" />

@@ -13,6 +13,6 @@
 </uc:CynedexDataTable>
 <asp:Localize ID="Localize1" runat="server" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
-<tr:SimpleButton ID="btnCreateNewDynamicDistributionList" runat="server" OnClick="btnCreateNewDynamicDistributionList_Click" />
+<tr:SimpleButton ID="btnCreateNewDynamicDistributionList" runat="server" Text="Create Dynamic Distribution List" OnClick="btnCreateNewDynamicDistributionList_Click" />
 <asp:Localize ID="locTotal" runat="server" Text="Total" />
 <tr:QuotaViewer ID="groupsQuota" runat="server" />

@@ -9,8 +9,8 @@
 <asp:Label ID="lblAddSmtp" runat="server" Text="Add Smtp" />
 <asp:Localize ID="locSmtp" runat="server" Text="Smtp" />
 <asp:TextBox ID="smartHost" runat="server" />
-<tr:SimpleButton ID="btnAddSmtp" runat="server" OnClick="btnAddSmtp_Click" />
-<asp:RequiredFieldValidator ID="valRequireSmartHost" runat="server" ControlToValidate="smartHost" />
+<tr:SimpleButton ID="btnAddSmtp" runat="server" Text="Add SMTP Address" OnClick="btnAddSmtp_Click" />
+<asp:RequiredFieldValidator ID="valRequireSmartHost" runat="server" ControlToValidate="smartHost" ErrorMessage="Enter the smart host" />
 <asp:Localize ID="locMaxMessageSize" runat="server" Text="Max Message Size" />
 <asp:TextBox ID="txtMaxMessageSize" runat="server" />
 <tr:SimpleCheckBox ID="chkMaxMessageSizeUnlimited" runat="server" />
@@ -24,5 +24,5 @@
 </asp:GridView>
 <asp:Localize ID="locTotal" runat="server" Text="Total" />
 <asp:Label ID="lblTotal" runat="server" Text="Total" />
-<tr:SimpleButton ID="btnDeleteAddresses" runat="server" OnClick="btnDeleteAddresses_Click" />
+<tr:SimpleButton ID="btnDeleteAddresses" runat="server" Text="Delete Addresses" OnClick="btnDeleteAddresses_Click" />
 <tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="btnSave_Click" runat="server" />

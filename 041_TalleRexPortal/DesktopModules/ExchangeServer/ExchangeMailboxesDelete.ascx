@@ -29,5 +29,5 @@
 <tr:SimpleCheckBox ID="cbEmailForwarding" runat="server" AutoPostBack="true" OnCheckedChanged="cbEmailForwarding_CheckedChanged" />
 <tr:SimpleCheckBox ID="cbLeaveO365User" runat="server" />
 <tr:SimpleCheckBox ID="cbArchiveExchangeOnlineMailbox" runat="server" />
-<tr:SimpleButton ID="btnDeleteMailbox" runat="server" OnClick="btnDeleteMailbox_Click" />
-<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<tr:SimpleButton ID="btnDeleteMailbox" runat="server" Text="Delete Mailbox" OnClick="btnDeleteMailbox_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />

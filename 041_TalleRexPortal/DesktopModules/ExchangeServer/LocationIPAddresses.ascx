@@ -22,6 +22,6 @@
 <asp:HiddenField ID="PoolValue" OnLoad="PoolValue_Load" runat="server" />
 <asp:HiddenField ID="AllocateAddressesControlValue" OnLoad="AllocateAddressesControlValue_Load" runat="server" />
 </div>
-<tr:SimpleButton ID="btnAddItem" runat="server" OnClick="btnAddItem_Click" />
-<tr:SimpleButton ID="btnAllocateAddress" runat="server" OnClick="BtnAllocateAddress_Click" />
-<tr:SimpleButton ID="btnDeallocateAddresses" runat="server" OnClick="BtnDeallocateAddresses_Click" />
+<tr:SimpleButton ID="btnAddItem" runat="server" Text="Add" OnClick="btnAddItem_Click" />
+<tr:SimpleButton ID="btnAllocateAddress" runat="server" Text="Allocate Address" OnClick="BtnAllocateAddress_Click" />
+<tr:SimpleButton ID="btnDeallocateAddresses" runat="server" Text="Deallocate Addresses" OnClick="BtnDeallocateAddresses_Click" />

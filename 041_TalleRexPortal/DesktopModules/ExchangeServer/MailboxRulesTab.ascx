@@ -12,8 +12,8 @@
 <div id="pnlAdd" runat="server"></div>
 <asp:Localize ID="locAccount" runat="server" Text="Account" />
 <tr:BootstrapDropDownList ID="ddlRules" runat="server" DataTextField="MailboxRuleName" DataValueField="MailboxRuleID" />
-<tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
-<tr:SimpleButton ID="btnCreate" runat="server" OnClick="btnCreate_Click" />
+<tr:SimpleButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
+<tr:SimpleButton ID="btnCreate" runat="server" Text="Create" OnClick="btnCreate_Click" />
 <tr:CollapsiblePanel ID="secExistinRules" runat="server" />
 <asp:Panel ID="ExistingRules" runat="server" />
 <asp:Panel ID="divGrid" runat="server" />
@@ -25,10 +25,10 @@
 </asp:GridView>
 <asp:Localize ID="locTotal" runat="server" Text="Total" />
 <asp:Label ID="lblTotal" runat="server" Text="Total" />
-<tr:SimpleButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />
-<tr:SimpleButton ID="btnMoveUp" runat="server" OnClick="btnMoveUp_Click" />
-<tr:SimpleButton ID="btnMoveDown" runat="server" OnClick="btnMoveDown_Click" />
-<tr:SimpleButton ID="btnEnable" runat="server" OnClick="btnEnable_Click" />
-<tr:SimpleButton ID="btnDisable" runat="server" OnClick="btnDisable_Click" />
+<tr:SimpleButton ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />
+<tr:SimpleButton ID="btnMoveUp" runat="server" Text="Move Up" OnClick="btnMoveUp_Click" />
+<tr:SimpleButton ID="btnMoveDown" runat="server" Text="Move Down" OnClick="btnMoveDown_Click" />
+<tr:SimpleButton ID="btnEnable" runat="server" Text="Enable" OnClick="btnEnable_Click" />
+<tr:SimpleButton ID="btnDisable" runat="server" Text="Disable" OnClick="btnDisable_Click" />
 <uc:ExchangeMailboxRuleControl ID="ctrlRule" OnMessage="ctrlRule_Message" OnResponseRedirect="ctrlRule_ResponseRedirect" runat="server" />
 <tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="btnSave_Click" OnSaveExitClick="btnSaveExit_Click" runat="server" />

@@ -9,10 +9,10 @@
 <asp:Literal ID="litOrganizationName" runat="server" Text="Organization Name" />
 <tr:BootstrapDropDownList ID="ddlPeriods" OnSelectedIndexChanged="ddlPeriods_OnSelectedIndexChanged" AutoPostBack="true" OnDataBinding="ddlPeriods_DataBinding" runat="server" />
 <uc:Chosen ID="chResourceGroups" runat="server" />
-<tr:SimpleButton ID="btnSetGroups" OnClick="btnSetGroups_OnClick" runat="server" />
+<tr:SimpleButton ID="btnSetGroups" OnClick="btnSetGroups_OnClick" runat="server" Text="Set Groups" />
 <a id="anchorAzurePortal" runat="server"></a>
 <a id="anchorConsumptionReport" runat="server"></a>
-<tr:SimpleButton ID="btnDownloadReport" OnClick="btnDownloadReport_OnClick" runat="server" />
+<tr:SimpleButton ID="btnDownloadReport" OnClick="btnDownloadReport_OnClick" runat="server" Text="Download Report" />
 <asp:Localize ID="locCostByResourcesTitle" runat="server" Text="Cost By Resources Title" />
 <uc:Chart ID="chartCostByResources" runat="server" />
 <div id="chartPerResourcesTitle" runat="server"></div>

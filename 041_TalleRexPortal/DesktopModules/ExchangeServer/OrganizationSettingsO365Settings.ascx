@@ -24,7 +24,7 @@
 <div id="attachTable" runat="server"></div>
 <asp:Localize ID="locO365Tenant" runat="server" Text="O365Tenant" />
 <tr:BootstrapDropDownList ID="ddlFreetenants" runat="server" OnSelectedIndexChanged="ddlFreetenants_SelectedIndexChanged" AutoPostBack="true" />
-<asp:RequiredFieldValidator ID="valReqFreetenants" runat="server" ControlToValidate="ddlFreetenants" ValidationGroup="o365" />
+<asp:RequiredFieldValidator ID="valReqFreetenants" runat="server" ControlToValidate="ddlFreetenants" ValidationGroup="o365" ErrorMessage="Select a free tenant" />
 <div id="tableAdminServices" runat="server"></div>
 <asp:Localize ID="locAdminServices" runat="server" Text="Admin Services" />
 <a id="anchorO365Portal" runat="server"></a>
@@ -61,17 +61,17 @@
 <div id="usernameEditColumn" runat="server"></div>
 <asp:TextBox ID="txtUsername" runat="server" />
 <asp:TextBox ID="txtDomainPrefix" runat="server" />
-<asp:RequiredFieldValidator ID="valReqUsername" runat="server" ControlToValidate="txtUsername" ValidationGroup="o365" />
-<asp:RequiredFieldValidator ID="valReqDomainPrefix" runat="server" ControlToValidate="txtDomainPrefix" ValidationGroup="o365" />
+<asp:RequiredFieldValidator ID="valReqUsername" runat="server" ControlToValidate="txtUsername" ValidationGroup="o365" ErrorMessage="Enter the username" />
+<asp:RequiredFieldValidator ID="valReqDomainPrefix" runat="server" ControlToValidate="txtDomainPrefix" ValidationGroup="o365" ErrorMessage="Enter the domain prefix" />
 <tr:PasswordControlBlock ID="password" runat="server" />
 <div id="passwordRow" runat="server"></div>
-<tr:SimpleButton ID="btnSetUserPassword" runat="server" OnClick="btnSetUserPassword_Click" />
+<tr:SimpleButton ID="btnSetUserPassword" runat="server" Text="Set User Password" OnClick="btnSetUserPassword_Click" />
 <div id="panelSendCloudAgreement" runat="server"></div>
 <asp:Label ID="lblEmailForSendCloudAgreement" runat="server" Text="Email For Send Cloud Agreement" />
 <asp:TextBox ID="txtEmailForSendCloudAgreement" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidatorEmailCloudAgreement" runat="server" ControlToValidate="txtEmailForSendCloudAgreement" ValidationGroup="CloudAgreement" />
-<asp:RegularExpressionValidator ID="RegularExpressionValidatorCloudAgreement" runat="server" ControlToValidate="txtEmailForSendCloudAgreement" ValidationGroup="CloudAgreement" ValidationExpression=".*" />
-<tr:SimpleButton ID="btnSendCloudAgreement" runat="server" OnClick="btnSendCloudAgreement_OnClick" ValidationGroup="CloudAgreement" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidatorEmailCloudAgreement" runat="server" ControlToValidate="txtEmailForSendCloudAgreement" ValidationGroup="CloudAgreement" ErrorMessage="Enter the e-mail address to send the cloud agreement to" />
+<asp:RegularExpressionValidator ID="RegularExpressionValidatorCloudAgreement" runat="server" ControlToValidate="txtEmailForSendCloudAgreement" ValidationGroup="CloudAgreement" ValidationExpression=".*" ErrorMessage="Enter a valid e-mail address to send the cloud agreement to" />
+<tr:SimpleButton ID="btnSendCloudAgreement" runat="server" Text="Send Cloud Agreement" OnClick="btnSendCloudAgreement_OnClick" ValidationGroup="CloudAgreement" />
 <div id="panelCloudAgreementAcceptance" runat="server"></div>
 <asp:Label ID="lblAcceptedBy" runat="server" Text="Accepted By" />
 <asp:Label ID="lblCloudAgreementDate" runat="server" Text="Cloud Agreement Date" />
@@ -79,7 +79,7 @@
 <asp:Label ID="lblCloudAgreementEmail" runat="server" Text="Cloud Agreement Email" />
 <asp:Label ID="lblCloudAgreementPhone" runat="server" Text="Cloud Agreement Phone" />
 <asp:Label ID="lblCloudAgreementIp" runat="server" Text="Cloud Agreement Ip" />
-<tr:SimpleButton ID="btnResetCloudAgreement" runat="server" OnClick="btnResetCloudAgreement_OnClick" />
+<tr:SimpleButton ID="btnResetCloudAgreement" runat="server" Text="Reset Cloud Agreement" OnClick="btnResetCloudAgreement_OnClick" />
 <div id="panelGuestsRedirectUrl" runat="server"></div>
 <asp:Label ID="lblGuestsRedirectUrl" runat="server" Text="Guests Redirect Url" />
 <uc:CynedexCKEditor ID="ckGuestsRedirectPage" runat="server" />
@@ -89,11 +89,11 @@
 <div id="AdminServiceLevelRow" runat="server">
 <asp:Label ID="lblAdminServiceLevel" runat="server" Text="Admin Service Level" />
 <tr:ServiceLevelSelector ID="serviceLevelSelector" runat="server" />
-<asp:RequiredFieldValidator ID="reqServiceLevels" runat="server" ControlToValidate="serviceLevelSelector$ddlServiceLevels" EnableClientScript="false" />
+<asp:RequiredFieldValidator ID="reqServiceLevels" runat="server" ControlToValidate="serviceLevelSelector$ddlServiceLevels" EnableClientScript="false" ErrorMessage="Select a service level" />
 </div>
 <div id="divChangeAdminControls" runat="server"></div>
-<tr:SimpleButton ID="btnChangeAdmin" runat="server" OnClick="btnChangeAdmin_OnClick" />
-<tr:SimpleButton ID="btnCancelChangeAdmin" runat="server" OnClick="btCancelChangeAdmin_OnClick" />
+<tr:SimpleButton ID="btnChangeAdmin" runat="server" Text="Change Admin" OnClick="btnChangeAdmin_OnClick" />
+<tr:SimpleButton ID="btnCancelChangeAdmin" runat="server" Text="Cancel" OnClick="btCancelChangeAdmin_OnClick" />
 <div id="divRefreshToken" runat="server"></div>
 <asp:Label ID="lblReplyUrl" runat="server" Text="Reply Url" />
 <asp:TextBox ID="txtReplyUrl" runat="server" />
@@ -110,7 +110,7 @@
 <tr:BootstrapDropDownList ID="ddlAzureSubscriptions" runat="server" OnSelectedIndexChanged="ddlAzureSubscriptions_OnSelectedIndexChanged" AutoPostBack="true" DataTextField="Text" DataValueField="Value" />
 <div id="divTransitionToAzurelan" runat="server"></div>
 <div id="divTransitionToAzurelanButton" runat="server"></div>
-<tr:SimpleButton ID="btnTransitionToAzurePlan" runat="server" OnClick="btnTransitionToAzurePlan_OnClick" />
+<tr:SimpleButton ID="btnTransitionToAzurePlan" runat="server" Text="Transition to Azure Plan" OnClick="btnTransitionToAzurePlan_OnClick" />
 <div id="divTransitionToAzurelanMessage" runat="server"></div>
 <asp:Label ID="lblTransitionToAzurelanMessage" runat="server" Text="Transition To Azurelan Message" />
 <div id="trSubscriptionId" runat="server"></div>
@@ -132,8 +132,8 @@
 <div id="trSecurityContactEmai" runat="server"></div>
 <asp:Label ID="lblSecurityContactEmails" runat="server" Text="Security Contact Emails" />
 <asp:TextBox ID="txtSecurityContactEmails" runat="server" />
-<asp:RequiredFieldValidator ID="valReqEmail" runat="server" ControlToValidate="txtSecurityContactEmails" ValidationGroup="o365" />
-<asp:RegularExpressionValidator ID="valRegEmail" runat="server" ControlToValidate="txtSecurityContactEmails" ValidationGroup="o365" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="valReqEmail" runat="server" ControlToValidate="txtSecurityContactEmails" ValidationGroup="o365" ErrorMessage="Enter the security contact e-mail addresses" />
+<asp:RegularExpressionValidator ID="valRegEmail" runat="server" ControlToValidate="txtSecurityContactEmails" ValidationGroup="o365" ValidationExpression=".*" ErrorMessage="Enter valid security contact e-mail addresses" />
 <asp:Label ID="Label2" runat="server" />
 <div id="trAzureBudget" runat="server"></div>
 <asp:Label ID="lblAzureBudget" runat="server" Text="Azure Budget" />
@@ -151,7 +151,7 @@
 <tr:CollapsiblePanel ID="colTransitionToAzurePlanPending" runat="server" />
 <asp:Panel ID="panelTransitionToAzurePlanPending" runat="server" />
 <div id="divTransitionToAzurePlanPending" runat="server"></div>
-<tr:SimpleButton ID="btCancelTransitionToAzurePlanPending" runat="server" OnClick="btCancelTransitionToAzurePlanPending_OnClick" />
+<tr:SimpleButton ID="btCancelTransitionToAzurePlanPending" runat="server" Text="Cancel Transition" OnClick="btCancelTransitionToAzurePlanPending_OnClick" />
 <tr:CollapsiblePanel ID="colAzureDomainService" runat="server" />
 <asp:Panel ID="panelAzureDomainService" runat="server" />
 <uc:AzureDomainService ID="AzureDomainServiceControl" runat="server" OnShowResultMessage="AzureDomainServiceControl_OnShowResultMessage" />
@@ -166,7 +166,7 @@
 <tr:SimpleCheckBox ID="chDisableBudgetNotifications" runat="server" />
 <asp:Label ID="lblAddressesToNotify" runat="server" Text="Addresses To Notify" />
 <asp:TextBox ID="txtAddressesToNotify" runat="server" />
-<asp:RegularExpressionValidator ID="RegExprValidator" runat="server" ControlToValidate="txtAddressesToNotify" ValidationExpression=".*" />
+<asp:RegularExpressionValidator ID="RegExprValidator" runat="server" ControlToValidate="txtAddressesToNotify" ValidationExpression=".*" ErrorMessage="Enter valid e-mail addresses to notify" />
 <asp:Label ID="lblEmailValidMsg" runat="server" Text="Email Valid Msg" />
 <tr:CollapsiblePanel ID="colOtherSettings" runat="server" />
 <asp:Panel ID="panelOtherSettings" runat="server" />

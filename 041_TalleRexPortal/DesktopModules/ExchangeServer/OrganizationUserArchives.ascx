@@ -16,7 +16,7 @@
 <asp:UpdatePanel ID="archivesUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate>
 <asp:GridView ID="gvArchives" runat="server" OnRowCommand="gvMailboxes_RowCommand" />
 </ContentTemplate></asp:UpdatePanel>
-<tr:SimpleButton ID="btExportOnpremiseMailbox" runat="server" OnClick="btExportOnpremiseMailbox_Click" />
-<tr:SimpleButton ID="btExportOnlineMailbox" runat="server" OnClick="btExportOnlineMailbox_OnClick" />
-<tr:SimpleButton ID="btResetAccountState" runat="server" OnClick="btResetAccountState_OnClick" />
-<tr:SimpleButton ID="btnExit" runat="server" OnClick="btnExit_Click" />
+<tr:SimpleButton ID="btExportOnpremiseMailbox" runat="server" Text="Archive on-premise Mailbox to PST" OnClick="btExportOnpremiseMailbox_Click" />
+<tr:SimpleButton ID="btExportOnlineMailbox" runat="server" Text="Archive online Mailbox to PST" OnClick="btExportOnlineMailbox_OnClick" />
+<tr:SimpleButton ID="btResetAccountState" runat="server" Text="Reset Account State" OnClick="btResetAccountState_OnClick" />
+<tr:SimpleButton ID="btnExit" runat="server" Text="Exit" OnClick="btnExit_Click" />

@@ -38,5 +38,5 @@
 <asp:Label ID="lblMailboxNotExists" runat="server" Text="Mailbox Not Exists" />
 <asp:Localize ID="locDeletedUsersQuota" runat="server" Text="Deleted Users Quota" />
 <tr:QuotaViewer ID="deletedUsersQuota" runat="server" />
-<tr:SimpleButton ID="btnDeleteUser" runat="server" OnClick="btnDeleteUser_Click" />
-<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<tr:SimpleButton ID="btnDeleteUser" runat="server" Text="Delete User" OnClick="btnDeleteUser_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />

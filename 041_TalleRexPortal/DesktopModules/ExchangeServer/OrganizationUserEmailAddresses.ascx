@@ -11,7 +11,7 @@
 <asp:Label ID="lblAddEmail" runat="server" Text="Add Email" />
 <asp:Localize ID="locAccount" runat="server" Text="Account" />
 <tr:EmailAddress ID="email" runat="server" />
-<tr:SimpleButton ID="btnAddEmail" runat="server" OnClick="btnAddEmail_Click" />
+<tr:SimpleButton ID="btnAddEmail" runat="server" Text="Add Email" OnClick="btnAddEmail_Click" />
 <tr:CollapsiblePanel ID="secExistingAddresses" runat="server" />
 <asp:Panel ID="ExistingAddresses" runat="server" />
 <asp:GridView ID="gvEmails" runat="server" DataKeyNames="EmailAddress" AutoGenerateColumns="false">
@@ -23,6 +23,6 @@
 </asp:GridView>
 <asp:Localize ID="locTotal" runat="server" Text="Total" />
 <asp:Label ID="lblTotal" runat="server" Text="Total" />
-<tr:SimpleButton ID="btnSetAsPrimary" runat="server" OnClick="btnSetAsPrimary_Click" />
-<tr:SimpleButton ID="btnDeleteAddresses" runat="server" OnClick="btnDeleteAddresses_Click" />
+<tr:SimpleButton ID="btnSetAsPrimary" runat="server" Text="Set as Primary" OnClick="btnSetAsPrimary_Click" />
+<tr:SimpleButton ID="btnDeleteAddresses" runat="server" Text="Delete Addresses" OnClick="btnDeleteAddresses_Click" />
 <tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="btnSave_Click" OnSaveExitClick="btnSaveExit_Click" runat="server" />

@@ -18,8 +18,8 @@
 <tr:EmailAddress ID="upn" runat="server" />
 <asp:Localize ID="locDisplayName" runat="server" Text="Display Name" />
 <asp:TextBox ID="txtDisplayName" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" />
+<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" ErrorMessage="Enter the display name" />
 <tr:PasswordControlTable ID="password" runat="server" />
-<asp:Button ID="btnMoveUser" runat="server" OnClick="btnMoveUser_Click" />
-<asp:Button ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<asp:Button ID="btnMoveUser" runat="server" Text="Move User" OnClick="btnMoveUser_Click" />
+<asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />

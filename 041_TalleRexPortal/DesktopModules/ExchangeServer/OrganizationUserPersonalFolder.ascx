@@ -17,8 +17,8 @@
 <asp:Panel ID="panelCreatePersonalFolder" runat="server">
 <asp:Localize ID="locCreateFolderSize" runat="server" Text="Create Folder Size" />
 <asp:TextBox ID="txtCreateFolderSize" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireCreateFolderSize" runat="server" ControlToValidate="txtCreateFolderSize" />
-<asp:RangeValidator ID="rangeCreateFolderSize" runat="server" ControlToValidate="txtCreateFolderSize" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RequiredFieldValidator ID="valRequireCreateFolderSize" runat="server" ControlToValidate="txtCreateFolderSize" ErrorMessage="Enter the folder size" />
+<asp:RangeValidator ID="rangeCreateFolderSize" runat="server" ControlToValidate="txtCreateFolderSize" MinimumValue="0" MaximumValue="2147483647" Type="Integer" ErrorMessage="Folder size must be a whole number of 0 or more" />
 <asp:Localize ID="locCreateDriveLetter" runat="server" Text="Create Drive Letter" />
 <tr:DriveLetterSelector ID="createDriveLetter" runat="server" />
 <asp:Localize ID="locCreateQuotaType" runat="server" Text="Create Quota Type" />
@@ -28,20 +28,20 @@
 <asp:Panel ID="panelUseExistingPersonalFolder" runat="server">
 <asp:Label ID="Label1" runat="server" />
 <tr:BootstrapDropDownList ID="ddlSharedFolders" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="ddlSharedFolders" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="ddlSharedFolders" ErrorMessage="Select a shared folder" />
 </asp:Panel>
 </asp:Panel>
 <asp:Panel ID="panelFolderGeneralSettings" runat="server">
 <asp:Localize ID="locFolderSize" runat="server" Text="Folder Size" />
 <asp:TextBox ID="txtFolderSize" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireFolderSize" runat="server" ControlToValidate="txtFolderSize" />
-<asp:RangeValidator ID="rangeFolderSize" runat="server" ControlToValidate="txtFolderSize" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RequiredFieldValidator ID="valRequireFolderSize" runat="server" ControlToValidate="txtFolderSize" ErrorMessage="Enter the folder size" />
+<asp:RangeValidator ID="rangeFolderSize" runat="server" ControlToValidate="txtFolderSize" MinimumValue="0" MaximumValue="2147483647" Type="Integer" ErrorMessage="Folder size must be a whole number of 0 or more" />
 <asp:Localize ID="locLimitPercent" runat="server" Text="Limit Percent" />
 <asp:TextBox ID="txtLimitPercent" runat="server" />
-<asp:RangeValidator ID="valLimitPercent" runat="server" ControlToValidate="txtLimitPercent" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RangeValidator ID="valLimitPercent" runat="server" ControlToValidate="txtLimitPercent" MinimumValue="0" MaximumValue="2147483647" Type="Integer" ErrorMessage="Limit percentage must be a whole number of 0 or more" />
 <asp:Localize ID="locAdministratorEmail" runat="server" Text="Administrator Email" />
 <asp:TextBox ID="txtAdministratorEmail" runat="server" />
-<asp:RegularExpressionValidator ID="validateEmail" runat="server" ControlToValidate="txtAdministratorEmail" ValidationExpression=".*" />
+<asp:RegularExpressionValidator ID="validateEmail" runat="server" ControlToValidate="txtAdministratorEmail" ValidationExpression=".*" ErrorMessage="Enter a valid administrator e-mail address" />
 <asp:Localize ID="locQuotaType" runat="server" Text="Quota Type" />
 <asp:RadioButton ID="rbtnQuotaSoft" runat="server" />
 <asp:RadioButton ID="rbtnQuotaHard" runat="server" />
@@ -63,14 +63,14 @@
 <tr:SimpleCheckBox ID="chkEda" runat="server" />
 <div id="DivMakeShared" runat="server"></div>
 <asp:Localize ID="lblDivMakeShared" runat="server" Text="Div Make Shared" />
-<tr:SimpleButton ID="btnMakeShared" runat="server" OnClick="btnMakeShared_Click" />
+<tr:SimpleButton ID="btnMakeShared" runat="server" Text="Make Shared" OnClick="btnMakeShared_Click" />
 <tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="btnSave_Click" OnSaveExitClick="btnSaveExit_Click" runat="server" />
-<tr:SimpleButton ID="btnRemovePersonalFolder" runat="server" />
+<tr:SimpleButton ID="btnRemovePersonalFolder" runat="server" Text="Remove Personal Folder" />
 <asp:ValidationSummary ID="valSummary" runat="server" />
 <asp:UpdatePanel ID="tblActions" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:Panel ID="FolerRemovingPanel" runat="server" />
 <asp:Localize ID="headerFolerRemoving" runat="server" />
 <asp:Localize ID="locDelete" runat="server" Text="Delete" />
 <tr:SimpleCheckBox ID="cbDelete" runat="server" />
-<tr:SimpleButton ID="btnDeleteOk" runat="server" />
-<tr:SimpleButton ID="btnDeleteCancel" runat="server" />
+<tr:SimpleButton ID="btnDeleteOk" runat="server" Text="OK" />
+<tr:SimpleButton ID="btnDeleteCancel" runat="server" Text="Cancel" />

@@ -22,13 +22,13 @@
 <div id="divProxyCredentials" runat="server"></div>
 <asp:TextBox ID="txtProxyUserName" runat="server" />
 <asp:TextBox ID="txtProxyPassword" runat="server" />
-<asp:Button ID="saveProxy" runat="server" OnClick="saveProxy_Click" />
+<asp:Button ID="saveProxy" runat="server" Text="Save Proxy" OnClick="saveProxy_Click" />
 <asp:Label ID="lblApplyProxy" runat="server" Text="Apply Proxy" />
 <asp:Label ID="lblErrorProxy" runat="server" Text="Error Proxy" />
 <asp:Label ID="lblDisabledProxy" runat="server" Text="Disabled Proxy" />
 </asp:WizardStep>
 <asp:WizardStep ID="licensingStep" runat="server">
-<asp:Button ID="LicenseNextButton" runat="server" />
+<asp:Button ID="LicenseNextButton" runat="server" Text="Next" />
 <tr:CollapsiblePanel ID="secGetLicense" runat="server" />
 <asp:Panel ID="panGetLicense" runat="server">
 <asp:Label ID="Label1" runat="server" />
@@ -38,8 +38,8 @@
 <asp:Label ID="Label3" runat="server" />
 <asp:TextBox ID="EmailcontrolForm" runat="server" />
 <asp:Label ID="lblEmailValidMsg" runat="server" Text="Email Valid Msg" />
-<asp:RegularExpressionValidator ID="valCorrectEmail" runat="server" ControlToValidate="EmailcontrolForm" ValidationExpression=".*" />
-<asp:RequiredFieldValidator ID="valRequireEmail" runat="server" ControlToValidate="EmailcontrolForm" />
+<asp:RegularExpressionValidator ID="valCorrectEmail" runat="server" ControlToValidate="EmailcontrolForm" ValidationExpression=".*" ErrorMessage="Enter a valid e-mail address" />
+<asp:RequiredFieldValidator ID="valRequireEmail" runat="server" ControlToValidate="EmailcontrolForm" ErrorMessage="Enter the e-mail address" />
 <asp:Label ID="Label5" runat="server" />
 <asp:TextBox ID="txtAddress" runat="server" />
 <asp:Label ID="Label6" runat="server" />
@@ -56,7 +56,7 @@
 <asp:TextBox ID="txtWebSite" runat="server" />
 <asp:Label ID="Label13" runat="server" />
 <asp:Localize ID="lblMachineSID" runat="server" Text="Machine SID" />
-<asp:Button ID="btnGetFreeLicense" runat="server" OnClick="btnGetFreeLicense_Click" />
+<asp:Button ID="btnGetFreeLicense" runat="server" Text="Get Free License" OnClick="btnGetFreeLicense_Click" />
 <asp:HyperLink ID="hlFreeLicenseLimit" runat="server" />
 </asp:Panel>
 <tr:CollapsiblePanel ID="secLicenseQuotas" runat="server" />
@@ -78,11 +78,11 @@
 <tr:CollapsiblePanel ID="secUploadLicense" runat="server" />
 <asp:Panel ID="panUploadLicense" runat="server" />
 <asp:FileUpload ID="LicenseFileUpload" runat="server" />
-<tr:SimpleButton ID="LicenseFileUpload_fake" runat="server" />
-<tr:SimpleButton ID="btnUploadLicense" runat="server" OnClick="btnUploadLicense_Click" />
+<tr:SimpleButton ID="LicenseFileUpload_fake" runat="server" Visible="false" />
+<tr:SimpleButton ID="btnUploadLicense" runat="server" Text="Upload License" OnClick="btnUploadLicense_Click" />
 <tr:CollapsiblePanel ID="secClearLicense" runat="server" />
 <asp:Panel ID="panClearLicense" runat="server" />
-<tr:SimpleButton ID="btnClearLicense" runat="server" OnClick="btnClearLicense_Click" />
+<tr:SimpleButton ID="btnClearLicense" runat="server" Text="Clear License" OnClick="btnClearLicense_Click" />
 </asp:WizardStep>
 <asp:WizardStep ID="enableEncryptionStep" runat="server">
 <tr:CollapsiblePanel ID="SecuritySettings" runat="server" />
@@ -93,10 +93,10 @@
 <asp:Label ID="lblEncryptionIntroduction" runat="server" Text="Encryption Introduction" />
 <asp:Localize ID="lblRestorePassword" runat="server" Text="Restore Password" />
 <tr:PasswordControl ID="txtRestorePassword" runat="server" />
-<tr:SimpleButton ID="btnCreateMasterKey" runat="server" OnClick="btnCreateMasterKey_OnClick" />
+<tr:SimpleButton ID="btnCreateMasterKey" runat="server" Text="Create Master Key" OnClick="btnCreateMasterKey_OnClick" />
 </asp:WizardStep>
 <asp:WizardStep ID="accountDetailsStep" runat="server">
-<asp:Button ID="accountDetailsNextBtn" runat="server" />
+<asp:Button ID="accountDetailsNextBtn" runat="server" Text="Next" />
 <asp:Panel ID="pnlEdit" runat="server" />
 <asp:Panel ID="pnlAccount" runat="server" />
 <div id="rowUsernameReadonly" runat="server"></div>
@@ -105,10 +105,10 @@
 <uc:ImageUpload ID="imageUpload" runat="server" />
 <asp:Label ID="lblFirstName" runat="server" Text="First Name" />
 <asp:TextBox ID="txtFirstName" runat="server" />
-<asp:RequiredFieldValidator ID="firstNameValidator" runat="server" ControlToValidate="txtFirstName" />
+<asp:RequiredFieldValidator ID="firstNameValidator" runat="server" ControlToValidate="txtFirstName" ErrorMessage="Enter the first name" />
 <asp:Label ID="lblLastName" runat="server" Text="Last Name" />
 <asp:TextBox ID="txtLastName" runat="server" />
-<asp:RequiredFieldValidator ID="lastNameValidator" runat="server" ControlToValidate="txtLastName" />
+<asp:RequiredFieldValidator ID="lastNameValidator" runat="server" ControlToValidate="txtLastName" ErrorMessage="Enter the last name" />
 <asp:Label ID="lblCompanyName" runat="server" Text="Company Name" />
 <asp:TextBox ID="txtCompanyName" runat="server" />
 <asp:Label ID="lblEmail" runat="server" Text="Email" />
@@ -129,22 +129,22 @@
 <tr:BootstrapDropDownList ID="ddlLanguage" runat="server" />
 <asp:Label ID="lblItemsPerPage" runat="server" Text="Items Per Page" />
 <tr:BootstrapDropDownList ID="DdlItemsPerPage" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireGridItems" runat="server" ControlToValidate="DdlItemsPerPage" />
-<asp:RegularExpressionValidator ID="valCorrectGridItems" runat="server" ControlToValidate="DdlItemsPerPage" ValidationExpression=".*" />
-<tr:SimpleButton ID="updateStep_nextBtn" runat="server" />
+<asp:RequiredFieldValidator ID="valRequireGridItems" runat="server" ControlToValidate="DdlItemsPerPage" ErrorMessage="Select the number of items per page" />
+<asp:RegularExpressionValidator ID="valCorrectGridItems" runat="server" ControlToValidate="DdlItemsPerPage" ValidationExpression=".*" ErrorMessage="Select a valid number of items per page" />
+<tr:SimpleButton ID="updateStep_nextBtn" runat="server" Text="Next" />
 </asp:WizardStep>
 <asp:WizardStep ID="updateStep" runat="server">
 <div id="isLatest" runat="server"></div>
 <div id="canUpdate" runat="server"></div>
-<tr:SimpleButton ID="btnUpgradeLicense" runat="server" OnClick="UpgradeLicense_Click" />
-<tr:SimpleButton ID="btnUpdateVirsion" runat="server" OnClick="btnUpdateVirsion_Click" />
-<tr:SimpleButton ID="btnNext" runat="server" />
+<tr:SimpleButton ID="btnUpgradeLicense" runat="server" Text="Upgrade License" OnClick="UpgradeLicense_Click" />
+<tr:SimpleButton ID="btnUpdateVirsion" runat="server" Text="Update Version" OnClick="btnUpdateVirsion_Click" />
+<tr:SimpleButton ID="btnNext" runat="server" Text="Next" />
 </asp:WizardStep>
 <asp:WizardStep ID="PasswordsStep" runat="server">
 <asp:Localize ID="locPasswordSalt" runat="server" Text="Password Salt" />
 <asp:Label ID="Labelpwds" runat="server" />
-<tr:SimpleButton ID="btnSaltPasswords" runat="server" OnClick="btnSaltPasswords_OnClick" />
-<tr:SimpleButton ID="btnPwdsNext" runat="server" />
+<tr:SimpleButton ID="btnSaltPasswords" runat="server" Text="Salt Passwords" OnClick="btnSaltPasswords_OnClick" />
+<tr:SimpleButton ID="btnPwdsNext" runat="server" Text="Next" />
 </asp:WizardStep>
 <asp:WizardStep ID="FinishStep" runat="server">
 </asp:WizardStep>

@@ -24,15 +24,15 @@
 <asp:TextBox ID="txtLastName" runat="server" />
 <asp:Localize ID="locDisplayName" runat="server" Text="Display Name" />
 <asp:TextBox ID="txtDisplayName" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" />
+<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" ErrorMessage="Enter the display name" />
 <asp:Localize ID="locSubscriberNumber" runat="server" Text="Subscriber Number" />
 <asp:TextBox ID="txtSubscriberNumber" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireSubscriberNumber" runat="server" ControlToValidate="txtSubscriberNumber" />
+<asp:RequiredFieldValidator ID="valRequireSubscriberNumber" runat="server" ControlToValidate="txtSubscriberNumber" ErrorMessage="Enter the subscriber number" />
 <asp:Localize ID="locAccount" runat="server" Text="Account" />
 <tr:EmailAddress ID="email" runat="server" />
 <asp:Localize ID="locAlternateEmail" runat="server" Text="Alternate Email" />
 <asp:TextBox ID="txtAlternateEmail" runat="server" />
-<asp:RegularExpressionValidator ID="valRequireCorrectEmail" runat="server" ControlToValidate="txtAlternateEmail" ValidationExpression=".*" />
+<asp:RegularExpressionValidator ID="valRequireCorrectEmail" runat="server" ControlToValidate="txtAlternateEmail" ValidationExpression=".*" ErrorMessage="Enter a valid alternate e-mail address" />
 <tr:SendToControl ID="sendToControl" runat="server" />
 <div id="PasswordBlock" runat="server"></div>
 <tr:PasswordControlBlock ID="password" runat="server" />
@@ -91,8 +91,8 @@
 <asp:Panel ID="panelCreateNewPersonalFolder" runat="server" />
 <asp:Label ID="locCreateFolderSize" runat="server" Text="Create Folder Size" />
 <asp:TextBox ID="txtCreateFolderSize" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireCreateFolderSize" runat="server" ControlToValidate="txtCreateFolderSize" />
-<asp:RangeValidator ID="valRangeCreateFolderSize" runat="server" ControlToValidate="txtCreateFolderSize" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RequiredFieldValidator ID="valRequireCreateFolderSize" runat="server" ControlToValidate="txtCreateFolderSize" ErrorMessage="Enter the folder size" />
+<asp:RangeValidator ID="valRangeCreateFolderSize" runat="server" ControlToValidate="txtCreateFolderSize" MinimumValue="0" MaximumValue="2147483647" Type="Integer" ErrorMessage="Folder size must be a whole number of 0 or more" />
 <asp:Label ID="locCreateDriveLetter" runat="server" Text="Create Drive Letter" />
 <tr:DriveLetterSelector ID="createDriveLetter" runat="server" />
 <asp:Label ID="locCreateQuotaType" runat="server" Text="Create Quota Type" />
@@ -109,5 +109,5 @@
 <div id="sendEmailSetupInstructionsPanel" runat="server"></div>
 <tr:SimpleCheckBox ID="chkSendEmailSetupInstrustions" runat="server" />
 <tr:EmailControl ID="sendEmailSetupInstructions" runat="server" />
-<tr:SimpleButton ID="btnCreate" runat="server" OnClick="btnCreate_Click" />
+<tr:SimpleButton ID="btnCreate" runat="server" Text="Create" OnClick="btnCreate_Click" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />

@@ -28,7 +28,7 @@
 <uc:ExchangeImport ID="ExchangeImport1" OnImportFinished="ExchangeImport1_OnImportFinished" runat="server" />
 <uc:LocationSelector ID="OrganizationLocationId" OnLoad="OrganizationLocationId_OnLoad" runat="server" />
 <uc:UserActions ID="UsersAction" OnActionFinished="UsersAction_OnActionFinished" runat="server" CheckboxesName="SelectedUsersIds" ShowActiveUsersActions="true" />
-<tr:SimpleButton ID="btnCancelPendingState" runat="server" OnClick="btnCancelPendingState_Click" />
+<tr:SimpleButton ID="btnCancelPendingState" runat="server" Text="Cancel Pending State" OnClick="btnCancelPendingState_Click" />
 <asp:Localize ID="locQuota" runat="server" Text="Quota" />
 <tr:QuotaViewer ID="usersQuota" runat="server" />
 <div id="o365UsersQuotaRow" runat="server"></div>

@@ -13,10 +13,10 @@
 <asp:Panel ID="GeneralPanel" runat="server" />
 <asp:Localize ID="locName" runat="server" Text="Name" />
 <asp:TextBox ID="txtName" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireName" runat="server" ControlToValidate="txtName" />
+<asp:RequiredFieldValidator ID="valRequireName" runat="server" ControlToValidate="txtName" ErrorMessage="Enter the name" />
 <asp:Localize ID="locPrimaryUri" runat="server" Text="Primary Uri" />
 <asp:TextBox ID="txtPrimaryUri" runat="server" />
-<asp:RequiredFieldValidator ID="valRequirePrimaryUri" runat="server" ControlToValidate="txtPrimaryUri" />
+<asp:RequiredFieldValidator ID="valRequirePrimaryUri" runat="server" ControlToValidate="txtPrimaryUri" ErrorMessage="Enter the primary URI" />
 <asp:Localize ID="locLineUri" runat="server" Text="Line Uri" />
 <asp:TextBox ID="txtLineUri" runat="server" />
 <asp:Localize ID="locDisplayNumber" runat="server" Text="Display Number" />
@@ -36,8 +36,8 @@
 <asp:RadioButton ID="chkManaged" runat="server" OnCheckedChanged="chkManaged_CheckedChanged" AutoPostBack="true" />
 <div id="divAgents" runat="server"></div>
 <tr:LyncUserSelector ID="LyncUserSelector" OnSelected="LyncUserSelector_Selected" runat="server" />
-<tr:SimpleButton ID="btnAddMember" runat="server" OnClick="btnAddMember_Click" />
-<tr:SimpleButton ID="btnDeleteMember" runat="server" OnClick="btnDeleteMember_Click" />
+<tr:SimpleButton ID="btnAddMember" runat="server" Text="Add Member" OnClick="btnAddMember_Click" />
+<tr:SimpleButton ID="btnDeleteMember" runat="server" Text="Delete Member" OnClick="btnDeleteMember_Click" />
 <asp:GridView ID="gvMembers" runat="server" AutoGenerateColumns="false">
   <Columns>
     <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>

@@ -13,4 +13,4 @@
   <cdt:Column ID="ColumnDelete" />
 </uc:CynedexDataTable>
 <asp:Localize ID="Localize1" runat="server" />
-<tr:SimpleButton ID="btnCreate" runat="server" OnClick="btnCreate_Click" />
+<tr:SimpleButton ID="btnCreate" runat="server" Text="Create" OnClick="btnCreate_Click" />

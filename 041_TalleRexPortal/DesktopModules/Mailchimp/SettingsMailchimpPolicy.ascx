@@ -11,7 +11,7 @@
 <div id="tblSettings" runat="server"></div>
 <asp:Localize ID="locApiKey" runat="server" Text="Api Key" />
 <tr:PasswordControl ID="txtApiKey" runat="server" />
-<asp:RequiredFieldValidator ID="reqApiUserName" runat="server" ControlToValidate="txtApiKey$txtPassword" />
+<asp:RequiredFieldValidator ID="reqApiUserName" runat="server" ControlToValidate="txtApiKey$txtPassword" ErrorMessage="Enter the API key" />
 <asp:Localize ID="locMembersList1" runat="server" Text="Members List1" />
 <tr:SimpleCheckBox ID="chkUseMemberList1" OnCheckedChanged="chkUseMemberList1_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <div id="divMailList1" runat="server"></div>

@@ -13,7 +13,7 @@
 <asp:Literal ID="litUserName" runat="server" Text='<%# Eval("Account.DisplayName") %>' /><asp:HiddenField ID="hdAccountId" runat="server" Value='<%# Eval("Account.AccountId") %>' />
 <asp:Repeater ID="repLicenses" runat="server" OnItemDataBound="repLicenses_OnItemDataBound"><ItemTemplate><uc:ChangeLicenseLine ID="ctrlChangeLicenseLine" runat="server" OnLicenseAdded="ctrlChangeLicenseLine_OnLicenseAdded" OnDeleteNewLicenseClick="ctrlChangeLicenseLine_OnDeleteNewLicenseClick" /></ItemTemplate></asp:Repeater>
 </ItemTemplate></asp:Repeater>
-<tr:SimpleButton ID="btChangeLicenses" runat="server" OnClick="btChangeLicenses_OnClick" />
-<tr:SimpleButton ID="btChangeLicensesAndExit" runat="server" OnClick="btChangeLicensesAndExit_OnClick" />
-<tr:SimpleButton ID="btCancelPending" runat="server" OnClick="btCancelPending_OnClick" />
-<tr:SimpleButton ID="btCancelChangingLicenses" runat="server" OnClick="btCancelChangingLicenses_OnClick" />
+<tr:SimpleButton ID="btChangeLicenses" runat="server" Text="Change Licenses" OnClick="btChangeLicenses_OnClick" />
+<tr:SimpleButton ID="btChangeLicensesAndExit" runat="server" Text="Change Licenses and Exit" OnClick="btChangeLicensesAndExit_OnClick" />
+<tr:SimpleButton ID="btCancelPending" runat="server" Text="Cancel Pending Change" OnClick="btCancelPending_OnClick" />
+<tr:SimpleButton ID="btCancelChangingLicenses" runat="server" Text="Cancel" OnClick="btCancelChangingLicenses_OnClick" />

@@ -3,8 +3,8 @@
 <tr:SimpleMessageBox ID="wspMessageBox" runat="server" />
 <asp:Localize ID="locPartnerUsername" runat="server" Text="Partner Username" />
 <asp:TextBox ID="txtPartnerUsername" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator7" runat="server" ControlToValidate="txtPartnerUsername" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator7" runat="server" ControlToValidate="txtPartnerUsername" ErrorMessage="Enter the partner username" />
 <asp:Localize ID="locPartnerPassword" runat="server" Text="Partner Password" />
 <tr:PasswordControl ID="txtPartnerPassword" runat="server" />
-<asp:RequiredFieldValidator ID="reqPartnerPassword" runat="server" ControlToValidate="txtPartnerPassword$txtPassword" />
+<asp:RequiredFieldValidator ID="reqPartnerPassword" runat="server" ControlToValidate="txtPartnerPassword$txtPassword" ErrorMessage="Enter the partner password" />
 <asp:CheckBox ID="chkPartnerPasswordUseExisting" OnCheckedChanged="chkPartnerPasswordUseExisting_OnCheckedChanged" AutoPostBack="true" runat="server" />

@@ -7,6 +7,6 @@
 <asp:Panel ID="panelSendNow" runat="server" />
 <asp:Label ID="lblMail" runat="server" Text="Mail" />
 <asp:TextBox ID="txtMail" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredEmailValidator" runat="server" ControlToValidate="txtMail" />
-<tr:SimpleButton ID="btnSendNow" runat="server" OnClick="btnSendNow_Click" />
+<asp:RequiredFieldValidator ID="RequiredEmailValidator" runat="server" ControlToValidate="txtMail" ErrorMessage="Enter an e-mail address" />
+<tr:SimpleButton ID="btnSendNow" runat="server" Text="Send Now" OnClick="btnSendNow_Click" />
 <tr:SimpleMessageBox ID="PortalMessages" runat="server" />

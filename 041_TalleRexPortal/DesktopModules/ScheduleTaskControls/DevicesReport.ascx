@@ -2,7 +2,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <asp:Label ID="lblEmail" runat="server" Text="Email" />
 <asp:TextBox ID="txtEmail" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredEmail" runat="server" ControlToValidate="txtEmail" />
+<asp:RequiredFieldValidator ID="valRequiredEmail" runat="server" ControlToValidate="txtEmail" ErrorMessage="Enter the e-mail address" />
 <asp:TextBox ID="txtOrganizationId" runat="server" />
 <asp:Label ID="lblSubject" runat="server" Text="Subject" />
 <asp:TextBox ID="txtSubject" runat="server" />
@@ -42,6 +42,6 @@
 <tr:SimpleCheckBox ID="chkNotCompliantInIntune" runat="server" />
 <asp:Label ID="Label3" runat="server" />
 <asp:TextBox ID="txtOsVersionLessThan" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexOsVersionLessThan" runat="server" ControlToValidate="txtOsVersionLessThan" ValidationExpression=".*" />
+<asp:RegularExpressionValidator ID="valRegexOsVersionLessThan" runat="server" ControlToValidate="txtOsVersionLessThan" ValidationExpression=".*" ErrorMessage="Enter a valid OS version" />
 <asp:Label ID="lblWindowsIsNotActivated" runat="server" Text="Windows Is Not Activated" />
 <tr:SimpleCheckBox ID="chkWindowsIsNotActivated" runat="server" />

@@ -5,4 +5,4 @@
 <tr:SimpleCheckBox ID="cbIncludeAllMailboxes" runat="server" />
 <asp:Label ID="lblUsageTreshold" runat="server" Text="Usage Treshold" />
 <asp:TextBox ID="txtUsageTreshold" runat="server" />
-<asp:CompareValidator ID="valUsageTreshold" runat="server" ControlToValidate="txtUsageTreshold" Operator="DataTypeCheck" Type="String" />
+<asp:CompareValidator ID="valUsageTreshold" runat="server" ControlToValidate="txtUsageTreshold" Operator="DataTypeCheck" Type="String" ErrorMessage="Enter a valid usage threshold" />

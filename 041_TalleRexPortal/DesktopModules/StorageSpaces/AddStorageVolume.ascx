@@ -7,13 +7,13 @@
 <asp:Panel ID="panelStorageSpaceGeneralSettings" runat="server" />
 <asp:Localize ID="locName" runat="server" Text="Name" />
 <asp:TextBox ID="txtName" runat="server" />
-<asp:RequiredFieldValidator ID="valReqTxtName" runat="server" ControlToValidate="txtName" />
+<asp:RequiredFieldValidator ID="valReqTxtName" runat="server" ControlToValidate="txtName" ErrorMessage="Enter the name" />
 <asp:Localize ID="lblStorageService" runat="server" Text="Storage Service" />
 <tr:BootstrapDropDownList ID="ddlStorageService" OnSelectedIndexChanged="ddlStorageService_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
-<asp:RequiredFieldValidator ID="valReqStorageService" runat="server" ControlToValidate="ddlStorageService" />
+<asp:RequiredFieldValidator ID="valReqStorageService" runat="server" ControlToValidate="ddlStorageService" ErrorMessage="Select the storage service" />
 <asp:Localize ID="lblFileSystem" runat="server" Text="File System" />
 <tr:BootstrapDropDownList ID="ddlFileSystem" runat="server" />
-<asp:RequiredFieldValidator ID="valReqFileSy" runat="server" ControlToValidate="ddlFileSystem" />
+<asp:RequiredFieldValidator ID="valReqFileSy" runat="server" ControlToValidate="ddlFileSystem" ErrorMessage="Select the file system" />
 <asp:Localize ID="locStorageType" runat="server" Text="Storage Type" />
 <asp:RadioButtonList ID="radGroup" OnSelectedIndexChanged="radGroup_OnSelectedIndexChanged" AutoPostBack="true" runat="server">
 <asp:ListItem Value="Capacity" Selected="True" />
@@ -26,15 +26,15 @@
 <asp:Localize ID="locCapacitySize" runat="server" Text="Capacity Size" />
 <asp:TextBox ID="txtCapacitySize" runat="server" />
 <asp:Label ID="labCapacityFreeSize" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireCapacitySize" runat="server" ControlToValidate="txtCapacitySize" />
-<asp:RangeValidator ID="rangeCapacitySize" runat="server" ControlToValidate="txtCapacitySize" MinimumValue="0" MaximumValue="2147483647" Type="Double" />
+<asp:RequiredFieldValidator ID="valRequireCapacitySize" runat="server" ControlToValidate="txtCapacitySize" ErrorMessage="Enter the capacity size" />
+<asp:RangeValidator ID="rangeCapacitySize" runat="server" ControlToValidate="txtCapacitySize" MinimumValue="0" MaximumValue="2147483647" Type="Double" ErrorMessage="Capacity size must be a number of 0 or more" />
 </asp:Panel>
 <asp:Panel ID="panPerformance" runat="server">
 <asp:Localize ID="locPerformanceSize" runat="server" Text="Performance Size" />
 <asp:TextBox ID="txtPerformanceSize" runat="server" />
 <asp:Label ID="labPerformanceFreeSize" runat="server" />
-<asp:RequiredFieldValidator ID="valRequirePerformanceSize" runat="server" ControlToValidate="txtPerformanceSize" />
-<asp:RangeValidator ID="rangePerformanceSize" runat="server" ControlToValidate="txtPerformanceSize" MinimumValue="0" MaximumValue="2147483647" Type="Double" />
+<asp:RequiredFieldValidator ID="valRequirePerformanceSize" runat="server" ControlToValidate="txtPerformanceSize" ErrorMessage="Enter the performance size" />
+<asp:RangeValidator ID="rangePerformanceSize" runat="server" ControlToValidate="txtPerformanceSize" MinimumValue="0" MaximumValue="2147483647" Type="Double" ErrorMessage="Performance size must be a number of 0 or more" />
 </asp:Panel>
 <asp:Localize ID="locTotalSize" runat="server" Text="Total Size" />
 <tr:Gauge ID="gauTotalSize" runat="server" />

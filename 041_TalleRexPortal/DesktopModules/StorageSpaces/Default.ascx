@@ -6,7 +6,7 @@
 <asp:Panel ID="panelStorageSpaceGeneralSettings" runat="server" />
 <asp:Localize ID="locName" runat="server" Text="Name" />
 <asp:TextBox ID="txtName" runat="server" />
-<asp:RequiredFieldValidator ID="valReqTxtName" runat="server" ControlToValidate="txtName" />
+<asp:RequiredFieldValidator ID="valReqTxtName" runat="server" ControlToValidate="txtName" ErrorMessage="Enter the name" />
 <asp:Panel ID="panPath" runat="server" />
 <asp:Localize ID="locPath" runat="server" Text="Path" />
 <asp:Label ID="lblPath" runat="server" Text="Path" />
@@ -23,13 +23,13 @@
 <asp:Panel ID="panCapacity" runat="server">
 <asp:Localize ID="locCapacitySize" runat="server" Text="Capacity Size" />
 <asp:TextBox ID="txtCapacitySize" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireCapacitySize" runat="server" ControlToValidate="txtCapacitySize" />
-<asp:RangeValidator ID="rangeCapacitySize" runat="server" ControlToValidate="txtCapacitySize" MinimumValue="0" MaximumValue="2147483647" Type="Double" />
+<asp:RequiredFieldValidator ID="valRequireCapacitySize" runat="server" ControlToValidate="txtCapacitySize" ErrorMessage="Enter the capacity size" />
+<asp:RangeValidator ID="rangeCapacitySize" runat="server" ControlToValidate="txtCapacitySize" MinimumValue="0" MaximumValue="2147483647" Type="Double" ErrorMessage="Capacity size must be a number of 0 or more" />
 </asp:Panel>
 <asp:Panel ID="panPerformance" runat="server">
 <asp:Localize ID="locPerformanceSize" runat="server" Text="Performance Size" />
 <asp:TextBox ID="txtPerformanceSize" runat="server" />
-<asp:RequiredFieldValidator ID="valRequirePerformanceSize" runat="server" ControlToValidate="txtPerformanceSize" />
-<asp:RangeValidator ID="rangePerformanceSize" runat="server" ControlToValidate="txtPerformanceSize" MinimumValue="0" MaximumValue="2147483647" Type="Double" />
+<asp:RequiredFieldValidator ID="valRequirePerformanceSize" runat="server" ControlToValidate="txtPerformanceSize" ErrorMessage="Enter the performance size" />
+<asp:RangeValidator ID="rangePerformanceSize" runat="server" ControlToValidate="txtPerformanceSize" MinimumValue="0" MaximumValue="2147483647" Type="Double" ErrorMessage="Performance size must be a number of 0 or more" />
 </asp:Panel>
 <tr:ItemButtonPanel ID="buttonPanel" OnDeleteClick="buttonPanel_OnDeleteClick" OnSaveExitClick="btnSaveExit_Click" OnSaveClick="btnSave_Click" runat="server" />

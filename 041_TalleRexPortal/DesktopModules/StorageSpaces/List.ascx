@@ -15,5 +15,5 @@
   <cdt:Column ID="ColumnActuallyUsedSize" DisplayName="Actually Used Size" />
 </uc:CynedexDataTable>
 <asp:Localize ID="Localize1" runat="server" />
-<tr:SimpleButton ID="btnAddStoragSpace" runat="server" OnClick="btnAddStoragSpace_Click" />
+<tr:SimpleButton ID="btnAddStoragSpace" runat="server" Text="Add Storage Space" OnClick="btnAddStoragSpace_Click" />
 <uc:StorageVolumeImport ID="VolumeImport" OnImportFinished="VolumeImport_OnImportFinished" runat="server" />

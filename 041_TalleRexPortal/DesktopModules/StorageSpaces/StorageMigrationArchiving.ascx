@@ -18,5 +18,5 @@
   <cdt:Column ID="ColumnStatus" DisplayName="Status" PropertyName="StepsDone" Sorted="true" />
 </uc:CynedexDataTable>
 <asp:Localize ID="locOrgs" runat="server" Text="Orgs" />
-<tr:SimpleButton ID="btnStep1" runat="server" OnClick="btnStep1_Click" />
-<tr:SimpleButton ID="btnStep2" runat="server" OnClick="btnStep2_Click" />
+<tr:SimpleButton ID="btnStep1" runat="server" Text="Step 1" OnClick="btnStep1_Click" />
+<tr:SimpleButton ID="btnStep2" runat="server" Text="Step 2" OnClick="btnStep2_Click" />

@@ -25,9 +25,9 @@
   <cdt:Column ID="ColumnStatus" DisplayName="Status" />
 </uc:CynedexDataTable>
 <asp:Localize ID="locOrgFolders" runat="server" Text="Org Folders" />
-<tr:SimpleButton ID="btnCreateStruct" runat="server" OnClick="btnCreateStruct_Click" />
-<tr:SimpleButton ID="btnCopyContent" runat="server" OnClick="btnCopyContent_OnClick" />
-<tr:SimpleButton ID="btnCopyData" runat="server" OnClick="btnCopyData_OnClick" />
-<tr:SimpleButton ID="btnCopyLogs" runat="server" OnClick="btnCopyLogs_OnClick" />
-<tr:SimpleButton ID="btnSwitchUp" runat="server" OnClick="btnSwitchUp_Click" />
-<tr:SimpleButton ID="btnMoveOnNewService" runat="server" OnClick="btnMoveOnNewService_Click" />
+<tr:SimpleButton ID="btnCreateStruct" runat="server" Text="Create Structure" OnClick="btnCreateStruct_Click" />
+<tr:SimpleButton ID="btnCopyContent" runat="server" Text="Copy Content" OnClick="btnCopyContent_OnClick" />
+<tr:SimpleButton ID="btnCopyData" runat="server" Text="Copy Data" OnClick="btnCopyData_OnClick" />
+<tr:SimpleButton ID="btnCopyLogs" runat="server" Text="Copy Logs" OnClick="btnCopyLogs_OnClick" />
+<tr:SimpleButton ID="btnSwitchUp" runat="server" Text="Switch Over" OnClick="btnSwitchUp_Click" />
+<tr:SimpleButton ID="btnMoveOnNewService" runat="server" Text="Move to New Service" OnClick="btnMoveOnNewService_Click" />

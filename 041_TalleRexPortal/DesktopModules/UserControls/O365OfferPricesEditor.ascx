@@ -1,7 +1,7 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.UserControls.O365PricesEditorControl" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <asp:Panel ID="pnlButtons" runat="server" />
-<tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
+<tr:SimpleButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <asp:GridView ID="gvPrices" runat="server" DataKeyNames="Id" OnRowCommand="gvPrices_RowCommand" AutoGenerateColumns="false">
   <Columns>
     <asp:TemplateField HeaderText="Currency"><ItemTemplate><asp:Literal ID="litCurrency" runat="server" Text='<%# Eval("Currency") %>' /></ItemTemplate></asp:TemplateField>
@@ -18,5 +18,5 @@
 <asp:TextBox ID="txtListPrice" runat="server" />
 <asp:Label ID="lblErpPrice" runat="server" Text="Erp Price" />
 <asp:TextBox ID="txtErpPrice" runat="server" />
-<tr:SimpleButton ID="btnSave" runat="server" OnClick="btnSave_Click" />
-<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<tr:SimpleButton ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />

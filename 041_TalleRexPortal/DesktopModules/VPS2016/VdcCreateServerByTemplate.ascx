@@ -13,20 +13,20 @@
 <div id="rowServer" runat="server"></div>
 <asp:Localize ID="locServer" runat="server" Text="Server" />
 <tr:BootstrapDropDownList ID="ddlServer" runat="server" DataTextField="Text" DataValueField="Value" />
-<asp:RequiredFieldValidator ID="valRequiredServer" runat="server" ControlToValidate="ddlServer" />
+<asp:RequiredFieldValidator ID="valRequiredServer" runat="server" ControlToValidate="ddlServer" ErrorMessage="Select the server" />
 <asp:Localize ID="locHostname" runat="server" Text="Hostname" />
 <asp:TextBox ID="txtHostname" runat="server" />
 <tr:BootstrapDropDownList ID="listDomains" runat="server" DataTextField="DomainName" DataValueField="DomainName" />
-<asp:RequiredFieldValidator ID="HostnameValidator" runat="server" ControlToValidate="txtHostname" />
-<asp:RegularExpressionValidator ID="valCorrectHostname" runat="server" ControlToValidate="txtHostname" ValidationExpression=".*" />
-<asp:RequiredFieldValidator ID="DomainValidator" runat="server" ControlToValidate="listDomains" />
+<asp:RequiredFieldValidator ID="HostnameValidator" runat="server" ControlToValidate="txtHostname" ErrorMessage="Enter the hostname" />
+<asp:RegularExpressionValidator ID="valCorrectHostname" runat="server" ControlToValidate="txtHostname" ValidationExpression=".*" ErrorMessage="Enter a valid hostname" />
+<asp:RequiredFieldValidator ID="DomainValidator" runat="server" ControlToValidate="listDomains" ErrorMessage="Select a domain" />
 <asp:Localize ID="locTemplate" runat="server" Text="Template" />
 <tr:BootstrapDropDownList ID="ddlTemplate" runat="server" DataTextField="Name" DataValueField="Id" />
-<asp:RequiredFieldValidator ID="valRequiredTemplate" runat="server" ControlToValidate="ddlTemplate" />
+<asp:RequiredFieldValidator ID="valRequiredTemplate" runat="server" ControlToValidate="ddlTemplate" ErrorMessage="Select the template" />
 <tr:PasswordControlBlock ID="password" runat="server" />
 <tr:SimpleCheckBox ID="chkSendSummary" runat="server" AutoPostBack="true" />
 <asp:TextBox ID="txtSummaryEmail" runat="server" />
-<asp:RequiredFieldValidator ID="SummaryEmailValidator" runat="server" ControlToValidate="txtSummaryEmail" />
+<asp:RequiredFieldValidator ID="SummaryEmailValidator" runat="server" ControlToValidate="txtSummaryEmail" ErrorMessage="Enter the e-mail address for the summary" />
 </asp:WizardStep>
 <asp:WizardStep ID="stepConfig" runat="server" Title="Configuration">
 <asp:Localize ID="locConfigStepTitle" runat="server" Text="Config Step Title" />
@@ -40,12 +40,12 @@
 <asp:Label ID="lblRam" runat="server" Text="Ram" />
 <asp:TextBox ID="txtRam" runat="server" />
 <asp:Localize ID="locMB" runat="server" Text="MB" />
-<asp:RequiredFieldValidator ID="RequireRamValidator" runat="server" ControlToValidate="txtRam" />
+<asp:RequiredFieldValidator ID="RequireRamValidator" runat="server" ControlToValidate="txtRam" ErrorMessage="Enter the RAM size" />
 <asp:Label ID="lblHdd" runat="server" Text="Hdd" />
 <asp:TextBox ID="txtHdd" runat="server" />
 <asp:Localize ID="locGB" runat="server" Text="GB" />
-<asp:RequiredFieldValidator ID="RequireHddValidator" runat="server" ControlToValidate="txtHdd" />
-<asp:RangeValidator ID="rangeHddValidator" runat="server" ControlToValidate="txtHdd" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RequiredFieldValidator ID="RequireHddValidator" runat="server" ControlToValidate="txtHdd" ErrorMessage="Enter the HDD size" />
+<asp:RangeValidator ID="rangeHddValidator" runat="server" ControlToValidate="txtHdd" MinimumValue="0" MaximumValue="2147483647" Type="Integer" ErrorMessage="HDD size must be a whole number of 0 or more" />
 <div id="HeaderQOSPanel" runat="server"></div>
 <asp:Localize ID="secQOS" runat="server" />
 <asp:Panel ID="QOSPanel" runat="server" />
@@ -53,18 +53,18 @@
 <asp:Label ID="lbltxtHddIOPSmin" runat="server" Text="txt Hdd IOPSmin" />
 <asp:TextBox ID="txtHddIOPSmin" runat="server" />
 <asp:Localize ID="locIOPSmin" runat="server" Text="IOPSmin" />
-<asp:RequiredFieldValidator ID="RequireHddIOPSminValidator" runat="server" ControlToValidate="txtHddIOPSmin" />
+<asp:RequiredFieldValidator ID="RequireHddIOPSminValidator" runat="server" ControlToValidate="txtHddIOPSmin" ErrorMessage="Enter the minimum HDD IOPS" />
 <asp:Label ID="lbltxtHddIOPSmax" runat="server" Text="txt Hdd IOPSmax" />
 <asp:TextBox ID="txtHddIOPSmax" runat="server" />
 <asp:Localize ID="locIOPSmax" runat="server" Text="IOPSmax" />
-<asp:RequiredFieldValidator ID="RequireHddIOPSmaxValidator" runat="server" ControlToValidate="txtHddIOPSmax" />
+<asp:RequiredFieldValidator ID="RequireHddIOPSmaxValidator" runat="server" ControlToValidate="txtHddIOPSmax" ErrorMessage="Enter the maximum HDD IOPS" />
 <tr:DynamicMemoryControl ID="DynamicMemorySetting" runat="server" Mode="Edit" />
 <div id="HeaderSnapshotsPanel" runat="server"></div>
 <asp:Localize ID="secSnapshots" runat="server" />
 <asp:Panel ID="SnapshotsPanel" runat="server" />
 <asp:Localize ID="locSnapshots" runat="server" Text="Snapshots" />
 <asp:TextBox ID="txtSnapshots" runat="server" />
-<asp:RequiredFieldValidator ID="SnapshotsValidator" runat="server" ControlToValidate="txtSnapshots" />
+<asp:RequiredFieldValidator ID="SnapshotsValidator" runat="server" ControlToValidate="txtSnapshots" ErrorMessage="Enter the number of snapshots" />
 <div id="HeaderDvdPanel" runat="server"></div>
 <asp:Localize ID="secDvd" runat="server" />
 <asp:Panel ID="DvdPanel" runat="server" />
@@ -88,7 +88,7 @@
 <div id="ExternalAddressesNumberRow" runat="server"></div>
 <asp:Localize ID="locExternalAddresses" runat="server" Text="External Addresses" />
 <asp:TextBox ID="txtExternalAddressesNumber" runat="server" />
-<asp:RequiredFieldValidator ID="ExternalAddressesValidator" runat="server" ControlToValidate="txtExternalAddressesNumber" />
+<asp:RequiredFieldValidator ID="ExternalAddressesValidator" runat="server" ControlToValidate="txtExternalAddressesNumber" ErrorMessage="Enter the number of external addresses" />
 <asp:Literal ID="litMaxExternalAddresses" runat="server" Text="Max External Addresses" />
 <asp:RadioButton ID="radioExternalSelected" runat="server" GroupName="ExternalAddresses" AutoPostBack="true" />
 <div id="ExternalAddressesListRow" runat="server"></div>
@@ -101,7 +101,7 @@
 <div id="PrivateAddressesNumberRow" runat="server"></div>
 <asp:Localize ID="locPrivateAddresses" runat="server" Text="Private Addresses" />
 <asp:TextBox ID="txtPrivateAddressesNumber" runat="server" />
-<asp:RequiredFieldValidator ID="PrivateAddressesValidator" runat="server" ControlToValidate="txtPrivateAddressesNumber" />
+<asp:RequiredFieldValidator ID="PrivateAddressesValidator" runat="server" ControlToValidate="txtPrivateAddressesNumber" ErrorMessage="Enter the number of private addresses" />
 <asp:Literal ID="litMaxPrivateAddresses" runat="server" Text="Max Private Addresses" />
 <asp:RadioButton ID="radioPrivateSelected" runat="server" GroupName="PrivateAddresses" AutoPostBack="true" />
 <div id="PrivateAddressesListRow" runat="server"></div>

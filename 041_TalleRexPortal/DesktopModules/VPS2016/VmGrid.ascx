@@ -26,8 +26,8 @@
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <asp:HiddenField ID="ReplicationVisibility" OnLoad="ReplicationVisibility_Load" runat="server" />
 </div>
-<tr:SimpleButton ID="btnCreate" runat="server" OnClick="btnCreate_Click" />
-<tr:SimpleButton ID="btnImport" runat="server" OnClick="btnImport_Click" />
-<tr:SimpleButton ID="btnReplicaStates" runat="server" OnClick="btnReplicaStates_Click" />
+<tr:SimpleButton ID="btnCreate" runat="server" Text="Create" OnClick="btnCreate_Click" />
+<tr:SimpleButton ID="btnImport" runat="server" Text="Import" OnClick="btnImport_Click" />
+<tr:SimpleButton ID="btnReplicaStates" runat="server" Text="Replica States" OnClick="btnReplicaStates_Click" />
 <asp:HiddenField ID="Mid" OnLoad="Mid_Load" runat="server" />
 <uc:VmActions ID="actions" runat="server" OnActionFinished="actions_ActionFinished" />

@@ -90,8 +90,8 @@
 <asp:TextBox ID="txtCustomEmailSubject" runat="server" />
 <asp:Label ID="lblSeverityLogAlert" runat="server" Text="Severity Log Alert" />
 <asp:DropDownList ID="ddlSeverityLogAlert" runat="server" />
-<tr:SimpleButton ID="btnEditOk" OnClick="btnEditOk_OnClick" runat="server" />
-<tr:SimpleButton ID="btnEditCancel" runat="server" />
+<tr:SimpleButton ID="btnEditOk" OnClick="btnEditOk_OnClick" runat="server" Text="OK" />
+<tr:SimpleButton ID="btnEditCancel" runat="server" Text="Cancel" />
 <asp:UpdateProgress ID="updateProgress2" runat="server"><ProgressTemplate></ProgressTemplate></asp:UpdateProgress>
 <asp:UpdatePanel ID="CreateAlertRulePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:HiddenField ID="hdTemplateName" runat="server" />
@@ -104,8 +104,8 @@
 <div id="fgLocationName" runat="server"></div>
 <asp:Label ID="lblLocation" runat="server" Text="Location" />
 <asp:DropDownList ID="ddlAzureLocation" runat="server" DataTextField="Text" DataValueField="Value" />
-<tr:SimpleButton ID="btCreateAlertRule" OnClick="btCreateAlertRule_OnClick" runat="server" />
-<tr:SimpleButton ID="btCancelCreating" runat="server" />
+<tr:SimpleButton ID="btCreateAlertRule" OnClick="btCreateAlertRule_OnClick" runat="server" Text="Create Alert Rule" />
+<tr:SimpleButton ID="btCancelCreating" runat="server" Text="Cancel" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <uc:CynedexDataTable ID="AlertTemplatesTable" runat="server" OnRowCommand="gvUsers_RowCommand">
   <cdt:Column ID="ColumnEdit" />

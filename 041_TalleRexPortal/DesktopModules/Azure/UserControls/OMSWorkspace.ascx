@@ -13,14 +13,14 @@
 <asp:TextBox ID="txtResourceGroupName" runat="server" />
 <asp:Label ID="lblLocation" runat="server" Text="Location" />
 <asp:DropDownList ID="dlAzureLocation" runat="server" DataTextField="Text" DataValueField="Value" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="dlAzureLocation" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="dlAzureLocation" ErrorMessage="Select the Azure location" />
 <asp:Label ID="lblWorkspaceName" runat="server" Text="Workspace Name" />
 <asp:TextBox ID="txtWorkspaceName" runat="server" />
 <asp:Label ID="lblSku" runat="server" Text="Sku" />
 <asp:DropDownList ID="ddlSku" runat="server" />
 <asp:Label ID="lblDataRetention" runat="server" Text="Data Retention" />
 <asp:TextBox ID="txtDataRetention" runat="server" />
-<asp:RangeValidator ID="vlRetentionData" runat="server" ControlToValidate="txtDataRetention" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RangeValidator ID="vlRetentionData" runat="server" ControlToValidate="txtDataRetention" MinimumValue="0" MaximumValue="2147483647" Type="Integer" ErrorMessage="Data retention in days must be a whole number of 0 or more" />
 <tr:CollapsiblePanel ID="colWindowsEventLogs" runat="server" />
 <asp:Panel ID="panelcolWindowsEventLogs" runat="server" />
 <asp:Label ID="lblApplication" runat="server" Text="Application" />
@@ -31,5 +31,5 @@
 <tr:SimpleCheckBox ID="chkTalleRex" runat="server" />
 <asp:Label ID="lblCYNEDEXAutopilot" runat="server" Text="CYNEDEXAutopilot" />
 <tr:SimpleCheckBox ID="chkCYNEDEXAutopilot" runat="server" />
-<tr:SimpleButton ID="btCreateWorkspace" OnClick="btCreateWorkspace_OnClick" runat="server" />
-<tr:SimpleButton ID="btRemoveWorkspace" OnClick="btRemoveWorkspace_OnClick" runat="server" />
+<tr:SimpleButton ID="btCreateWorkspace" OnClick="btCreateWorkspace_OnClick" runat="server" Text="Create Workspace" />
+<tr:SimpleButton ID="btRemoveWorkspace" OnClick="btRemoveWorkspace_OnClick" runat="server" Text="Remove Workspace" />

@@ -23,6 +23,6 @@
 </uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
-<tr:SimpleButton ID="btnAddCertificate" OnClick="btnAddCertificate_OnClick" runat="server" />
+<tr:SimpleButton ID="btnAddCertificate" OnClick="btnAddCertificate_OnClick" runat="server" Text="Add Certificate" />
 <uc:DocActions ID="actions" runat="server" />
 <tr:SimpleCheckBox ID="ShowDeleted" runat="server" />

@@ -23,7 +23,7 @@
 </uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
-<tr:SimpleButton ID="btnAddNote" OnClick="btnAddNote_OnClick" runat="server" />
+<tr:SimpleButton ID="btnAddNote" OnClick="btnAddNote_OnClick" runat="server" Text="Add Note" />
 <uc:TagSelector ID="peerAccessMain" runat="server" />
 <uc:TagSelector ID="usersPeersFilter" runat="server" />
 <uc:TagSelector ID="locationsFilter" runat="server" />

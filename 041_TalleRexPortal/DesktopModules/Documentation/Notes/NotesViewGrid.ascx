@@ -20,5 +20,5 @@
 </uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
-<tr:SimpleButton ID="btnAddNote" OnClick="btnAddNote_OnClick" runat="server" />
+<tr:SimpleButton ID="btnAddNote" OnClick="btnAddNote_OnClick" runat="server" Text="Add Note" />
 <uc:DocActions ID="actions" runat="server" />

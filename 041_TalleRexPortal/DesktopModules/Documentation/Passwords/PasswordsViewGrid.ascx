@@ -21,6 +21,6 @@
 </uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
-<tr:SimpleButton ID="btnAddPassword" OnClick="btnAddPassword_OnClick" runat="server" />
+<tr:SimpleButton ID="btnAddPassword" OnClick="btnAddPassword_OnClick" runat="server" Text="Add Password" />
 <uc:DocActions ID="actions" runat="server" />
 <tr:SimpleCheckBox ID="ShowDeleted" runat="server" />

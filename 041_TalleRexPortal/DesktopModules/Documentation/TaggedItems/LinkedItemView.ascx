@@ -51,5 +51,5 @@
 <div id="rowPeerWithAccess" runat="server"></div>
 <asp:Label ID="lblPeersWithAccess" runat="server" Text="Peers With Access" />
 <uc:AccessItemsEditor ID="peerWithAccess1" runat="server" />
-<tr:SimpleButton ID="btnEdit" runat="server" OnClick="btnEdit_Click" />
-<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<tr:SimpleButton ID="btnEdit" runat="server" Text="Edit" OnClick="btnEdit_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />

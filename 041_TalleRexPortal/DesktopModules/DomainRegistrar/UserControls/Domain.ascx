@@ -10,10 +10,10 @@
 <asp:Panel ID="pnlContact" runat="server" />
 <asp:Label ID="lblFirstName" runat="server" Text="First Name" />
 <asp:TextBox ID="txtFirstName" runat="server" />
-<asp:RequiredFieldValidator ID="valReqFirstName" runat="server" ControlToValidate="txtFirstName" />
+<asp:RequiredFieldValidator ID="valReqFirstName" runat="server" ControlToValidate="txtFirstName" ErrorMessage="Enter the first name" />
 <asp:Label ID="lblLastName" runat="server" Text="Last Name" />
 <asp:TextBox ID="txtLastName" runat="server" />
-<asp:RequiredFieldValidator ID="valReqLastName" runat="server" ControlToValidate="txtLastName" />
+<asp:RequiredFieldValidator ID="valReqLastName" runat="server" ControlToValidate="txtLastName" ErrorMessage="Enter the last name" />
 <asp:Label ID="lblMiddleName" runat="server" Text="Middle Name" />
 <asp:TextBox ID="txtMiddleName" runat="server" />
 <asp:Label ID="lblOrganization" runat="server" Text="Organization" />
@@ -28,41 +28,41 @@
 <uc:StateSelector ID="stateSelector" runat="server" />
 <asp:Label ID="lblZip" runat="server" Text="Zip" />
 <asp:TextBox ID="txtPostalCode" runat="server" />
-<asp:RequiredFieldValidator ID="valReqPostalCode" runat="server" ControlToValidate="txtPostalCode" />
-<asp:RegularExpressionValidator ID="valRegexPostalCode" runat="server" ControlToValidate="txtPostalCode" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="valReqPostalCode" runat="server" ControlToValidate="txtPostalCode" ErrorMessage="Enter the postal code" />
+<asp:RegularExpressionValidator ID="valRegexPostalCode" runat="server" ControlToValidate="txtPostalCode" ValidationExpression=".*" ErrorMessage="Enter a valid postal code" />
 <asp:Label ID="lblCity" runat="server" Text="City" />
 <asp:TextBox ID="txtCity" runat="server" />
-<asp:RequiredFieldValidator ID="valReqCity" runat="server" ControlToValidate="txtCity" />
+<asp:RequiredFieldValidator ID="valReqCity" runat="server" ControlToValidate="txtCity" ErrorMessage="Enter the city" />
 <asp:Label ID="lblAddress1" runat="server" Text="Address1" />
 <asp:TextBox ID="txtAddress1" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredAddress1" runat="server" ControlToValidate="txtAddress1" />
+<asp:RequiredFieldValidator ID="valRequiredAddress1" runat="server" ControlToValidate="txtAddress1" ErrorMessage="Enter the address" />
 <asp:Label ID="lblAddress2" runat="server" Text="Address2" />
 <asp:TextBox ID="txtAddress2" runat="server" />
 <asp:Label ID="lblPhone" runat="server" Text="Phone" />
 <asp:TextBox ID="txtPhoneCountryCode" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredPhoneCountryCode" runat="server" ControlToValidate="txtPhoneCountryCode" />
-<asp:RegularExpressionValidator ID="valRegexPhoneCountryCode" runat="server" ControlToValidate="txtPhoneCountryCode" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="valRequiredPhoneCountryCode" runat="server" ControlToValidate="txtPhoneCountryCode" ErrorMessage="Enter the phone country code" />
+<asp:RegularExpressionValidator ID="valRegexPhoneCountryCode" runat="server" ControlToValidate="txtPhoneCountryCode" ValidationExpression=".*" ErrorMessage="Enter a valid phone country code" />
 <asp:TextBox ID="txtPhone" runat="server" />
-<asp:RequiredFieldValidator ID="valReqPhone" runat="server" ControlToValidate="txtPhone" />
-<asp:RegularExpressionValidator ID="valRegexPhone" runat="server" ControlToValidate="txtPhone" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="valReqPhone" runat="server" ControlToValidate="txtPhone" ErrorMessage="Enter the phone number" />
+<asp:RegularExpressionValidator ID="valRegexPhone" runat="server" ControlToValidate="txtPhone" ValidationExpression=".*" ErrorMessage="Enter a valid phone number" />
 <asp:Label ID="lblFax" runat="server" Text="Fax" />
 <asp:TextBox ID="txtFaxCountryCode" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexFaxCountryCode" runat="server" ControlToValidate="txtFaxCountryCode" ValidationExpression=".*" />
+<asp:RegularExpressionValidator ID="valRegexFaxCountryCode" runat="server" ControlToValidate="txtFaxCountryCode" ValidationExpression=".*" ErrorMessage="Enter a valid fax country code" />
 <asp:TextBox ID="txtFax" runat="server" />
-<asp:RequiredFieldValidator ID="valFaxRequired" runat="server" ControlToValidate="txtFax" />
-<asp:RegularExpressionValidator ID="valRegexFax" runat="server" ControlToValidate="txtFax" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="valFaxRequired" runat="server" ControlToValidate="txtFax" ErrorMessage="Enter the fax number" />
+<asp:RegularExpressionValidator ID="valRegexFax" runat="server" ControlToValidate="txtFax" ValidationExpression=".*" ErrorMessage="Enter a valid fax number" />
 <tr:CollapsiblePanel ID="secGeneral" runat="server" />
 <asp:Panel ID="pnlGeneral" runat="server" />
 <asp:Label ID="lblDomain" runat="server" Text="Domain" />
 <asp:TextBox ID="txtDomain" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredDomain" runat="server" ControlToValidate="txtDomain" />
+<asp:RequiredFieldValidator ID="valRequiredDomain" runat="server" ControlToValidate="txtDomain" ErrorMessage="Enter the domain" />
 <asp:Label ID="lblAutoRenew" runat="server" Text="Auto Renew" />
 <asp:CheckBox ID="chkAutoRenew" runat="server" />
 <asp:Label ID="lblPrivate" runat="server" Text="Private" />
 <asp:CheckBox ID="chkPrivate" runat="server" />
 <asp:Label ID="lblPeriod" runat="server" Text="Period" />
 <asp:DropDownList ID="ddlPeriod" runat="server" DataTextField="Text" DataValueField="Value" />
-<asp:RequiredFieldValidator ID="valRequiredPeriod" runat="server" ControlToValidate="ddlPeriod" />
+<asp:RequiredFieldValidator ID="valRequiredPeriod" runat="server" ControlToValidate="ddlPeriod" ErrorMessage="Select the period" />
 <table><tr id="rowEnableLocalDns" runat="server"><td></td></tr></table>
 <asp:Label ID="lblEnableDns" runat="server" Text="Enable Dns" />
 <asp:CheckBox ID="chkEnableDns" runat="server" />

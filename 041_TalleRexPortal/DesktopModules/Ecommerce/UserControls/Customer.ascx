@@ -6,11 +6,11 @@
 <div id="divAttachExisting" runat="server"></div>
 <asp:Label ID="lblExistingId" runat="server" Text="Existing Id" />
 <tr:BootstrapDropDownList ID="ddlExistingId" runat="server" DataTextField="Email" DataValueField="CustomerProfileId" />
-<asp:RequiredFieldValidator ID="valRequierdExistingId" runat="server" ControlToValidate="ddlExistingId" />
+<asp:RequiredFieldValidator ID="valRequierdExistingId" runat="server" ControlToValidate="ddlExistingId" ErrorMessage="Select an existing customer" />
 <table id="tblDetails" runat="server"></table>
 <asp:Label ID="lblEmail" runat="server" Text="Email" />
 <asp:TextBox ID="txtEmail" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredEmail" runat="server" ControlToValidate="txtEmail" />
-<asp:RegularExpressionValidator ID="valRegexEmail" runat="server" ControlToValidate="txtEmail" ValidationExpression=".*" />
+<asp:RequiredFieldValidator ID="valRequiredEmail" runat="server" ControlToValidate="txtEmail" ErrorMessage="Enter the e-mail address" />
+<asp:RegularExpressionValidator ID="valRegexEmail" runat="server" ControlToValidate="txtEmail" ValidationExpression=".*" ErrorMessage="Enter a valid e-mail address" />
 <asp:Label ID="lblDescription" runat="server" Text="Description" />
 <asp:TextBox ID="txtDescription" runat="server" />

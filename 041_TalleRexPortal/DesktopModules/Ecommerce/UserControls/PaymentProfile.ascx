@@ -7,7 +7,7 @@
 <%@ Register TagPrefix="uc" TagName="CreditAccount" Src="~/DesktopModules/Ecommerce/UserControls/Payment/CreditAccount.ascx" %>
 <asp:Label ID="lblCustomerType" runat="server" Text="Customer Type" />
 <tr:BootstrapDropDownList ID="ddlCustomerType" runat="server"><asp:ListItem Value="0" Text="Individual" /><asp:ListItem Value="1" Text="Business" /></tr:BootstrapDropDownList>
-<asp:RequiredFieldValidator ID="valRequiredCustomerType" runat="server" ControlToValidate="ddlCustomerType" />
+<asp:RequiredFieldValidator ID="valRequiredCustomerType" runat="server" ControlToValidate="ddlCustomerType" ErrorMessage="Select the customer type" />
 <asp:Label ID="lblFirstName" runat="server" Text="First Name" />
 <asp:TextBox ID="txtFirstName" runat="server" />
 <asp:Label ID="lblLastName" runat="server" Text="Last Name" />
@@ -22,7 +22,7 @@
 <uc:StateSelector ID="state" runat="server" />
 <asp:Label ID="lblZipCode" runat="server" Text="Zip Code" />
 <asp:TextBox ID="txtZipCode" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexZipCode" runat="server" ControlToValidate="txtZipCode" ValidationExpression=".*" />
+<asp:RegularExpressionValidator ID="valRegexZipCode" runat="server" ControlToValidate="txtZipCode" ValidationExpression=".*" ErrorMessage="Enter a valid zip code" />
 <asp:Label ID="lblCountry" runat="server" Text="Country" />
 <tr:CountrySelector ID="country" runat="server" />
 <asp:Label ID="lblPhone" runat="server" Text="Phone" />
@@ -35,7 +35,7 @@
 <asp:Label ID="lblFaxNoValidMsg" runat="server" Text="Fax No Valid Msg" />
 <asp:Label ID="lblPaymentType" runat="server" Text="Payment Type" />
 <tr:BootstrapDropDownList ID="ddlPaymentType" runat="server" DataTextField="DisplayTitle" DataValueField="ValueField" OnSelectedIndexChanged="ddlPaymentType_SelectedIndexChanged" AutoPostBack="true" />
-<asp:RequiredFieldValidator ID="valRequiredPaymentType" runat="server" ControlToValidate="ddlPaymentType" />
+<asp:RequiredFieldValidator ID="valRequiredPaymentType" runat="server" ControlToValidate="ddlPaymentType" ErrorMessage="Select the payment type" />
 <uc:CreditCard ID="creditCard" runat="server" />
 <uc:BankAccount ID="bankAccount" runat="server" />
 <uc:CreditAccount ID="creditAccount" runat="server" />

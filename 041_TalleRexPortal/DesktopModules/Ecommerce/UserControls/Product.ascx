@@ -8,7 +8,7 @@
 <asp:Panel ID="pnlProduct" runat="server" />
 <asp:Label ID="lblName" runat="server" Text="Name" />
 <asp:TextBox ID="txtName" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredName" runat="server" ControlToValidate="txtName" />
+<asp:RequiredFieldValidator ID="valRequiredName" runat="server" ControlToValidate="txtName" ErrorMessage="Enter the name" />
 <asp:Label ID="lblDescription" runat="server" Text="Description" />
 <uc:CynedexCKEditor ID="ckeDetails" runat="server" />
 <asp:Label ID="lblProductInfo" runat="server" Text="Product Info" />
@@ -17,17 +17,17 @@
 <tr:SimpleCheckBox ID="chbPopular" runat="server" />
 <asp:Label ID="lblImageUrl" runat="server" Text="Image Url" />
 <uc:ImageUpload ID="imageUpload" runat="server" />
-<tr:SimpleButton ID="imageUpload1" runat="server" />
+<tr:SimpleButton ID="imageUpload1" runat="server" Visible="false" />
 <asp:Label ID="lblCost" runat="server" Text="Cost" />
 <asp:TextBox ID="txtCost" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexCost" runat="server" ControlToValidate="txtCost" ValidationExpression=".*" />
+<asp:RegularExpressionValidator ID="valRegexCost" runat="server" ControlToValidate="txtCost" ValidationExpression=".*" ErrorMessage="Enter a valid cost" />
 <asp:Label ID="lblSetupFee" runat="server" Text="Setup Fee" />
 <asp:TextBox ID="txtSetupFee" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexSetupFee" runat="server" ControlToValidate="txtSetupFee" ValidationExpression=".*" />
+<asp:RegularExpressionValidator ID="valRegexSetupFee" runat="server" ControlToValidate="txtSetupFee" ValidationExpression=".*" ErrorMessage="Enter a valid setup fee" />
 <table><tr id="rowDomainTransferFee" runat="server"><td></td></tr></table>
 <asp:Label ID="lblDomainTransferFee" runat="server" Text="Domain Transfer Fee" />
 <asp:TextBox ID="txtDomainTransferFee" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexDomainTransferFee" runat="server" ControlToValidate="txtDomainTransferFee" ValidationExpression=".*" />
+<asp:RegularExpressionValidator ID="valRegexDomainTransferFee" runat="server" ControlToValidate="txtDomainTransferFee" ValidationExpression=".*" ErrorMessage="Enter a valid domain transfer fee" />
 <asp:Label ID="lblCategory" runat="server" Text="Category" />
 <tr:BootstrapDropDownList ID="ddlCategory" runat="server" DataTextField="Name" DataValueField="Id" />
 <asp:Label ID="lblTaxJarCategory" runat="server" Text="Tax Jar Category" />

@@ -18,5 +18,5 @@
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <asp:HiddenField ID="EditUrlValue" OnLoad="EditUrlValue_Load" runat="server" />
 </div>
-<tr:SimpleButton ID="btnCreateList" runat="server" OnClick="btnCreateList_Click" />
+<tr:SimpleButton ID="btnCreateList" runat="server" Text="Create List" OnClick="btnCreateList_Click" />
 <uc:DistributionListsImport ID="btnDistributionListsImport" OnImportFinished="btnDistributionListsImport_OnImportFinished" runat="server" />

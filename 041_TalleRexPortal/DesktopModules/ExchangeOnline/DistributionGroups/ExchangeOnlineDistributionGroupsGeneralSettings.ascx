@@ -15,11 +15,11 @@
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Localize ID="locDisplayName" runat="server" Text="Display Name" />
 <asp:TextBox ID="txtDisplayName" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" />
+<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" ErrorMessage="Enter the display name" />
 <tr:SimpleCheckBox ID="chkHideAddressBook" runat="server" />
 <asp:Localize ID="locManager" runat="server" Text="Manager" />
 <uc:ExchangeOnlineAccountSelector ID="eoManager" runat="server" />
-<asp:CustomValidator ID="valManager" runat="server" OnServerValidate="valManager_ServerValidate" />
+<asp:CustomValidator ID="valManager" runat="server" OnServerValidate="valManager_ServerValidate" ErrorMessage="Select at least one manager" />
 <asp:Localize ID="locMembers" runat="server" Text="Members" />
 <uc:ExchangeOnlineAccountList ID="Members" runat="server" />
 <asp:Localize ID="locNotes" runat="server" Text="Notes" />

@@ -10,11 +10,11 @@
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Localize ID="locDisplayName" runat="server" Text="Display Name" />
 <asp:TextBox ID="txtDisplayName" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" />
+<asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" ErrorMessage="Enter the display name" />
 <asp:Localize ID="locAccount" runat="server" Text="Account" />
 <tr:EmailAddress ID="email" runat="server" />
 <asp:Localize ID="Localize1" runat="server" />
 <uc:ExchangeOnlineAccountSelector ID="eoManager" runat="server" />
-<asp:CustomValidator ID="valManager" runat="server" OnServerValidate="valManager_ServerValidate" />
-<tr:SimpleButton ID="btnCreate" runat="server" OnClick="btnCreate_Click" />
+<asp:CustomValidator ID="valManager" runat="server" OnServerValidate="valManager_ServerValidate" ErrorMessage="Select at least one manager" />
+<tr:SimpleButton ID="btnCreate" runat="server" Text="Create" OnClick="btnCreate_Click" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />

@@ -1,7 +1,7 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeOnline.UserControls.DistributionListsImport" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
-<tr:SimpleButton ID="updateModal" runat="server" />
-<tr:SimpleButton ID="btImportFromExchange" runat="server" />
+<tr:SimpleButton ID="updateModal" runat="server" Visible="false" />
+<tr:SimpleButton ID="btImportFromExchange" runat="server" Text="Import from Exchange" />
 <asp:Localize ID="headerImportDistributionLists" runat="server" />
 <asp:GridView ID="gvDistributionListsImport" runat="server" DataKeyNames="AccountName" AutoGenerateColumns="false">
   <Columns>
@@ -10,5 +10,5 @@
     <asp:BoundField DataField="PrimaryEmailAddress" HeaderText="E-mail Address" />
   </Columns>
 </asp:GridView>
-<tr:SimpleButton ID="btnModalImportGroups" runat="server" OnClick="btnModalImportGroups_Click" />
-<tr:SimpleButton ID="btnModalCancel" runat="server" />
+<tr:SimpleButton ID="btnModalImportGroups" runat="server" Text="Import Groups" OnClick="btnModalImportGroups_Click" />
+<tr:SimpleButton ID="btnModalCancel" runat="server" Text="Cancel" />

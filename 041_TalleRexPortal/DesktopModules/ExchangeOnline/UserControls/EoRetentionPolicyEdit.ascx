@@ -6,10 +6,10 @@
 <asp:Panel ID="RetentionPolicyPanel" runat="server" />
 <asp:Label ID="lblRetentionPolicyName" runat="server" Text="Retention Policy Name" />
 <asp:TextBox ID="txtRetentionPolicyName" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireRetentionPlan" runat="server" ControlToValidate="txtRetentionPolicyName" />
+<asp:RequiredFieldValidator ID="valRequireRetentionPlan" runat="server" ControlToValidate="txtRetentionPolicyName" ErrorMessage="Enter the retention policy name" />
 <tr:CollapsiblePanel ID="secRetentionPolicyTags" runat="server" />
 <asp:Panel ID="RetentionPolicyTags" runat="server" />
 <asp:UpdatePanel ID="GeneralUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:GridView ID="gvTags" runat="server" OnRowCommand="gvTags_RowCommand" />
 <tr:BootstrapDropDownList ID="ddTags" runat="server" />
-<tr:SimpleButton ID="bntAddTag" runat="server" OnClick="bntAddTag_Click" />
+<tr:SimpleButton ID="bntAddTag" runat="server" Text="Add Tag" OnClick="bntAddTag_Click" />

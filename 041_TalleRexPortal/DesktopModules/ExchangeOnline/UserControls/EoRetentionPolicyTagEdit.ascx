@@ -7,7 +7,7 @@
 <asp:HiddenField ID="hdnId" runat="server" />
 <asp:Localize ID="locName" runat="server" Text="Name" />
 <asp:TextBox ID="txtPolicy" runat="server" />
-<asp:RequiredFieldValidator ID="valRequirePolicy" runat="server" ControlToValidate="txtPolicy" />
+<asp:RequiredFieldValidator ID="valRequirePolicy" runat="server" ControlToValidate="txtPolicy" ErrorMessage="Enter the policy name" />
 <asp:Localize ID="locType" runat="server" Text="Type" />
 <tr:BootstrapDropDownList ID="ddTagType" runat="server" />
 <asp:Localize ID="locAgeLimitForRetention" runat="server" Text="Age Limit For Retention" />

@@ -8,8 +8,8 @@
 <asp:TextBox ID="txtCustomProperty" runat="server" />
 <asp:Label ID="lblPropertyValue" runat="server" Text="Property Value" />
 <asp:TextBox ID="txtPropertyValue" runat="server" />
-<asp:RequiredFieldValidator ID="valPropertyValue" runat="server" ControlToValidate="txtPropertyValue" />
-<tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
+<asp:RequiredFieldValidator ID="valPropertyValue" runat="server" ControlToValidate="txtPropertyValue" ErrorMessage="Enter the property value" />
+<tr:SimpleButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <asp:Panel ID="panelProperties" runat="server" />
 <asp:GridView ID="gvProperties" runat="server" DataKeyNames="Id" AutoGenerateColumns="false">
   <Columns>
@@ -18,4 +18,4 @@
     <asp:TemplateField HeaderText="Value"><ItemTemplate><asp:Literal ID="litValue" runat="server" Text='<%# Eval("Value") %>' /></ItemTemplate></asp:TemplateField>
   </Columns>
 </asp:GridView>
-<tr:SimpleButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />
+<tr:SimpleButton ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />

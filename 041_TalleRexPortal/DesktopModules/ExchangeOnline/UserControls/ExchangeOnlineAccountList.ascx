@@ -3,7 +3,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <asp:UpdatePanel ID="AccountsUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <uc:ExchangeOnlineAccountSelector ID="accounts" runat="server" />
-<tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
+<tr:SimpleButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <asp:Panel ID="accountsGridPanel" runat="server" />
 <asp:GridView ID="gvAccounts" runat="server" DataKeyNames="Id" AutoGenerateColumns="false">
   <Columns>
@@ -12,4 +12,4 @@
     <asp:TemplateField HeaderText="E-mail Address"><ItemTemplate><asp:Literal ID="litPrimaryEmailAddress" runat="server" Text='<%# Eval("PrimaryEmailAddress") %>' /></ItemTemplate></asp:TemplateField>
   </Columns>
 </asp:GridView>
-<tr:SimpleButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />
+<tr:SimpleButton ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />

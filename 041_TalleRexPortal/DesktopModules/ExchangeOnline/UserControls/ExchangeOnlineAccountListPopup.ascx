@@ -15,7 +15,7 @@
     <asp:TemplateField HeaderText="E-mail Address"><ItemTemplate><asp:Literal ID="litPrimaryEmailAddress" runat="server" Text='<%# Eval("PrimaryEmailAddress") %>' /></ItemTemplate></asp:TemplateField>
   </Columns>
 </asp:GridView>
-<asp:Button ID="btnAddSelected" runat="server" OnClick="btnAddSelected_Click" />
-<asp:Button ID="btnCancelAdd" runat="server" />
-<asp:Button ID="btnAddAccountsFake" runat="server" />
+<asp:Button ID="btnAddSelected" runat="server" Text="Add Selected" OnClick="btnAddSelected_Click" />
+<asp:Button ID="btnCancelAdd" runat="server" Text="Cancel" />
+<asp:Button ID="btnAddAccountsFake" runat="server" Visible="false" />
 <ajax:ModalPopupExtender ID="AddAccountsModal" runat="server" />

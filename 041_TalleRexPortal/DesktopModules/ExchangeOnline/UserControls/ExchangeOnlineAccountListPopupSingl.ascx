@@ -9,6 +9,6 @@
 <asp:TextBox ID="txtSearchValue" runat="server" />
 <asp:ImageButton ID="cmdSearch" runat="server" OnClick="cmdSearch_Click" />
 <asp:GridView ID="gvPopupAccounts" runat="server" OnRowCommand="gvPopupAccounts_RowCommand" />
-<tr:SimpleButton ID="btnCancelAdd" runat="server" />
-<tr:SimpleButton ID="btnAddAccountsFake" runat="server" />
+<tr:SimpleButton ID="btnCancelAdd" runat="server" Text="Cancel" />
+<tr:SimpleButton ID="btnAddAccountsFake" runat="server" Visible="false" />
 <ajax:ModalPopupExtender ID="AddAccountsModal" runat="server" />

@@ -3,7 +3,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <asp:UpdatePanel ID="AccountsUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <uc:ExchangeOnlineAccountSelector ID="AccountListSelectorField" runat="server" />
-<tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
+<tr:SimpleButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <asp:GridView ID="gvAccounts" runat="server" DataKeyNames="Id" OnRowDataBound="gvAccounts_RowDataBound" AutoGenerateColumns="false">
   <Columns>
     <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
@@ -12,5 +12,5 @@
     <asp:TemplateField HeaderText="Permissions"><ItemTemplate><tr:BootstrapDropDownList ID="ddlPermissions" runat="server" OnSelectedIndexChanged="ddlPermissions_SelectedIndexChanged"><asp:ListItem Value="Owner" /><asp:ListItem Value="PublishingEditor" /><asp:ListItem Value="Editor" /><asp:ListItem Value="PublishingAuthor" /><asp:ListItem Value="Author" /><asp:ListItem Value="NonEditingAuthor" /><asp:ListItem Value="Reviewer" /><asp:ListItem Value="Contributor" /><asp:ListItem Value="AvailabilityOnly" /><asp:ListItem Value="LimitedDetails" /><asp:ListItem Value="None" /></tr:BootstrapDropDownList><asp:HiddenField ID="PermissionLabel" runat="server" /></ItemTemplate></asp:TemplateField>
   </Columns>
 </asp:GridView>
-<tr:SimpleButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />
+<tr:SimpleButton ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />
 

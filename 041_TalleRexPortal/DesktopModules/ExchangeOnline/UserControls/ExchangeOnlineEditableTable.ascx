@@ -2,5 +2,5 @@
 <asp:Panel ID="MainPanel" runat="server" />
 <asp:Label ID="HeadText" runat="server" />
 <asp:TextBox ID="AddEmailTextBox" runat="server" />
-<asp:Button ID="AddEmailButton" runat="server" />
+<asp:Button ID="AddEmailButton" runat="server" Text="Add" />
 <asp:Repeater ID="Rep" runat="server" />

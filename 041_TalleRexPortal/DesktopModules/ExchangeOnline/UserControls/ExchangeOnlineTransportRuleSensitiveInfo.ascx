@@ -5,17 +5,17 @@
 <tr:BootstrapDropDownList ID="ddlDataClassification" runat="server" DataTextField="Name" DataValueField="Identity" />
 <asp:Label ID="lblMinCount" runat="server" Text="Min Count" />
 <asp:TextBox ID="txtMinCount" runat="server" />
-<asp:RangeValidator ID="valMinCount" runat="server" ControlToValidate="txtMinCount" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RangeValidator ID="valMinCount" runat="server" ControlToValidate="txtMinCount" MinimumValue="0" MaximumValue="2147483647" Type="Integer" ErrorMessage="Min count must be a whole number of 0 or more" />
 <asp:Label ID="lblMaxCount" runat="server" Text="Max Count" />
 <asp:TextBox ID="txtMaxCount" runat="server" />
-<asp:RangeValidator ID="ravMaxCount" runat="server" ControlToValidate="txtMaxCount" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RangeValidator ID="ravMaxCount" runat="server" ControlToValidate="txtMaxCount" MinimumValue="0" MaximumValue="2147483647" Type="Integer" ErrorMessage="Max count must be a whole number of 0 or more" />
 <asp:Label ID="lblMinConfidence" runat="server" Text="Min Confidence" />
 <asp:TextBox ID="txtMinConfidence" runat="server" />
-<asp:RangeValidator ID="ravMinConfidence" runat="server" ControlToValidate="txtMinConfidence" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RangeValidator ID="ravMinConfidence" runat="server" ControlToValidate="txtMinConfidence" MinimumValue="0" MaximumValue="2147483647" Type="Integer" ErrorMessage="Min confidence must be a whole number of 0 or more" />
 <asp:Label ID="lblMaxConfidence" runat="server" Text="Max Confidence" />
 <asp:TextBox ID="txtMaxConfidence" runat="server" />
-<asp:RangeValidator ID="ravMaxConfidence" runat="server" ControlToValidate="txtMaxConfidence" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
-<tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
+<asp:RangeValidator ID="ravMaxConfidence" runat="server" ControlToValidate="txtMaxConfidence" MinimumValue="0" MaximumValue="2147483647" Type="Integer" ErrorMessage="Max confidence must be a whole number of 0 or more" />
+<tr:SimpleButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <asp:Panel ID="panelSensitiveInfoParameters" runat="server" />
 <asp:GridView ID="gvSensitiveInfoParameters" runat="server" DataKeyNames="Identity" AutoGenerateColumns="false">
   <Columns>
@@ -27,4 +27,4 @@
     <asp:TemplateField HeaderText="Max Confidence"><ItemTemplate><asp:Literal ID="litSiMaxConfidence" runat="server" Text='<%# Eval("MaxConfidence") %>' /></ItemTemplate></asp:TemplateField>
   </Columns>
 </asp:GridView>
-<tr:SimpleButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />
+<tr:SimpleButton ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />

@@ -17,13 +17,13 @@
   <cdt:Column ID="ColumnComments" DisplayName="Comments" />
 </uc:CynedexDataTable>
 <asp:Localize ID="Localize2" runat="server" />
-<tr:SimpleButton ID="btnAddItem" runat="server" OnClick="btnAddItem_Click" />
-<tr:SimpleButton ID="btnAllocateAddress" OnLoad="btnAllocateAddress_Load" runat="server" OnClick="btnAllocateAddress_Click" />
-<tr:SimpleButton ID="btnDeallocateAddresses" runat="server" OnClick="btnDeallocateAddresses_Click" />
-<tr:SimpleButton ID="btnDeleteSelected" runat="server" OnClick="btnDeleteSelected_Click" />
+<tr:SimpleButton ID="btnAddItem" runat="server" Text="Add" OnClick="btnAddItem_Click" />
+<tr:SimpleButton ID="btnAllocateAddress" OnLoad="btnAllocateAddress_Load" runat="server" Text="Allocate Address" OnClick="btnAllocateAddress_Click" />
+<tr:SimpleButton ID="btnDeallocateAddresses" runat="server" Text="Deallocate Addresses" OnClick="btnDeallocateAddresses_Click" />
+<tr:SimpleButton ID="btnDeleteSelected" runat="server" Text="Delete Selected" OnClick="btnDeleteSelected_Click" />
 <div id="allLocationsIPAddressesFilters">
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:BootstrapDropDownList ID="filterDdlLocation" OnLoad="filterDdlLocation_Load" runat="server" DataTextField="LocationName" DataValueField="Id" />
 </div>
-<tr:SimpleButton ID="btnDownloadReport" runat="server" OnClick="btnDownloadReport_Click" />
-<tr:SimpleButton ID="btnUnallocatedIPAddresses" runat="server" OnClick="btnUnallocatedIPAddresses_Click" />
+<tr:SimpleButton ID="btnDownloadReport" runat="server" Text="Download Report" OnClick="btnDownloadReport_Click" />
+<tr:SimpleButton ID="btnUnallocatedIPAddresses" runat="server" Text="Unallocated IP Addresses" OnClick="btnUnallocatedIPAddresses_Click" />

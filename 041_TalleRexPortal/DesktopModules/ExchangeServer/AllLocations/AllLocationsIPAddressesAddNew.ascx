@@ -4,10 +4,10 @@
 <tr:PageTitleControl ID="locationAddExternalIPAddressPageTitle" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:ValidationSummary ID="validatorsSummary" runat="server" />
-<asp:CustomValidator ID="consistentAddresses" runat="server" />
+<asp:CustomValidator ID="consistentAddresses" runat="server" OnServerValidate="CheckIPAddresses" ErrorMessage="The start and end addresses and the subnet mask must be of one IP version" />
 <asp:Localize ID="lblLocation" runat="server" Text="Location" />
 <tr:BootstrapDropDownList ID="ddlLocation" runat="server" DataTextField="LocationName" DataValueField="Id" />
-<asp:CompareValidator ID="valCompareLocation" runat="server" ControlToValidate="ddlLocation" Operator="DataTypeCheck" Type="String" />
+<asp:CompareValidator ID="valCompareLocation" runat="server" ControlToValidate="ddlLocation" Operator="DataTypeCheck" Type="String" ErrorMessage="Select a location" />
 <asp:Localize ID="lblExternalIP" runat="server" Text="External IP" />
 <tr:EditIPAddressControl ID="startIP" runat="server" />
 <asp:Localize ID="locTo" runat="server" Text="To" />
@@ -23,5 +23,5 @@
 <tr:EditIPAddressControl ID="defaultGateway" runat="server" />
 <asp:Localize ID="lblComments" runat="server" Text="Comments" />
 <asp:TextBox ID="txtComments" runat="server" />
-<tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
-<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<tr:SimpleButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />

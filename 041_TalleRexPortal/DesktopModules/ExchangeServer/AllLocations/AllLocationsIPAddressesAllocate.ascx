@@ -11,5 +11,5 @@
 <tr:IPAddressesDropDownList ID="ipAddressesSelector" runat="server" />
 <asp:Localize ID="lblLocation" runat="server" Text="Location" />
 <tr:BootstrapDropDownList ID="ddlLocation" runat="server" DataTextField="LocationName" DataValueField="Id" />
-<tr:SimpleButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
-<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<tr:SimpleButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />

@@ -6,7 +6,7 @@
 <asp:ValidationSummary ID="validatorsSummary" runat="server" />
 <asp:Localize ID="lblLocation" runat="server" Text="Location" />
 <tr:BootstrapDropDownList ID="ddlLocation" runat="server" DataTextField="LocationName" DataValueField="Id" />
-<asp:CompareValidator ID="valCompareLocation" runat="server" ControlToValidate="ddlLocation" Operator="DataTypeCheck" Type="String" />
+<asp:CompareValidator ID="valCompareLocation" runat="server" ControlToValidate="ddlLocation" Operator="DataTypeCheck" Type="String" ErrorMessage="Select a location" />
 <div id="ExternalRow" runat="server"></div>
 <asp:Localize ID="lblExternalIP" runat="server" Text="External IP" />
 <tr:EditIPAddressControl ID="externalIP" runat="server" />
@@ -21,5 +21,5 @@
 <tr:EditIPAddressControl ID="defaultGateway" runat="server" />
 <asp:Localize ID="lblComments" runat="server" Text="Comments" />
 <asp:TextBox ID="txtComments" runat="server" />
-<tr:SimpleButton ID="btnUpdate" runat="server" OnClick="btnUpdate_Click" />
-<tr:SimpleButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<tr:SimpleButton ID="btnUpdate" runat="server" Text="Update" OnClick="btnUpdate_Click" />
+<tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />

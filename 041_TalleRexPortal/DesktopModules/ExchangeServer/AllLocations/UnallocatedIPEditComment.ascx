@@ -7,5 +7,5 @@
 <asp:Label ID="txtExternalIP" runat="server" />
 <asp:Localize ID="lblComments" runat="server" Text="Comments" />
 <asp:TextBox ID="txtComments" runat="server" />
-<tr:SimpleButton ID="btnUpdate" runat="server" OnClick="btnUpdate_Click" />
-<tr:SimpleButton ID="btnClose" runat="server" OnClick="btnClose_Click" />
+<tr:SimpleButton ID="btnUpdate" runat="server" Text="Update" OnClick="btnUpdate_Click" />
+<tr:SimpleButton ID="btnClose" runat="server" Text="Close" OnClick="btnClose_Click" />

@@ -14,4 +14,4 @@
 </uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
-<tr:SimpleButton ID="btnBackToLocationsIPAddresses" runat="server" OnClick="btnBackToLocationsIPAddresses_Click" />
+<tr:SimpleButton ID="btnBackToLocationsIPAddresses" runat="server" Text="Back to Locations IP Addresses" OnClick="btnBackToLocationsIPAddresses_Click" />

@@ -29,17 +29,17 @@
 <asp:TextBox ID="txtDomainServiceSubnetName" runat="server" />
 <asp:Label ID="lblDomainServiceSubnetAddressRange" runat="server" Text="Domain Service Subnet Address Range" />
 <asp:TextBox ID="txtDomainServiceSubnetAddressRange" runat="server" />
-<asp:RequiredFieldValidator ID="validatorDomainServiceSubnetAddressRange" runat="server" ControlToValidate="txtDomainServiceSubnetAddressRange" />
+<asp:RequiredFieldValidator ID="validatorDomainServiceSubnetAddressRange" runat="server" ControlToValidate="txtDomainServiceSubnetAddressRange" ErrorMessage="Enter the domain service subnet address range" />
 <asp:Label ID="lblWorkloadSubnetAddressRange" runat="server" Text="Workload Subnet Address Range" />
 <asp:TextBox ID="txtWorkloadSubnetAddressRange" runat="server" />
-<asp:RequiredFieldValidator ID="validatorWorkloadSubnetAddressRange" runat="server" ControlToValidate="txtWorkloadSubnetAddressRange" />
+<asp:RequiredFieldValidator ID="validatorWorkloadSubnetAddressRange" runat="server" ControlToValidate="txtWorkloadSubnetAddressRange" ErrorMessage="Enter the workload subnet address range" />
 </asp:Panel>
 <div id="rowRemoveVirtualNetworkAndResourceGroup" runat="server"></div>
 <asp:Label ID="lblRemoveVirtualNetworkAndResourceGroup" runat="server" Text="Remove Virtual Network And Resource Group" />
 <tr:SimpleCheckBox ID="chkRemoveVirtualNetworkAndResourceGroup" runat="server" />
-<tr:SimpleButton ID="btCreateDomainService" OnClick="btCreateDomainService_OnClick" runat="server" />
+<tr:SimpleButton ID="btCreateDomainService" OnClick="btCreateDomainService_OnClick" runat="server" Text="Create Domain Service" />
 <div id="divDomainServicePending" runat="server"></div>
 <div id="divDomainServiceRemovePending" runat="server"></div>
-<tr:SimpleButton ID="btCancelDomainServiceRemovePending" OnClick="btCancelDomainServiceRemovePending_OnClick" runat="server" />
-<tr:SimpleButton ID="btRemoveDomainService" OnClick="btRemoveDomainService_OnClick" runat="server" />
-<tr:SimpleButton ID="btCancelDomainServicePending" OnClick="btCancelDomainServicePending_OnClick" runat="server" />
+<tr:SimpleButton ID="btCancelDomainServiceRemovePending" OnClick="btCancelDomainServiceRemovePending_OnClick" runat="server" Text="Cancel Removal" />
+<tr:SimpleButton ID="btRemoveDomainService" OnClick="btRemoveDomainService_OnClick" runat="server" Text="Remove Domain Service" />
+<tr:SimpleButton ID="btCancelDomainServicePending" OnClick="btCancelDomainServicePending_OnClick" runat="server" Text="Cancel Creation" />

@@ -7,14 +7,14 @@
 <asp:Localize ID="headerMessage" runat="server" />
 <asp:Label ID="lblNewLicense" runat="server" Text="New License" />
 <tr:BootstrapDropDownList ID="ddNewLicense" runat="server" />
-<asp:Button ID="btnAssign" runat="server" OnClick="btnAssign_Click" />
-<asp:Button ID="btnCancelNewLicense" runat="server" />
-<asp:Button ID="btnSelectLicenseFake" runat="server" />
+<asp:Button ID="btnAssign" runat="server" Text="Assign" OnClick="btnAssign_Click" />
+<asp:Button ID="btnCancelNewLicense" runat="server" Text="Cancel" />
+<asp:Button ID="btnSelectLicenseFake" runat="server" Visible="false" />
 <ajax:ModalPopupExtender ID="NewLicenseModal" runat="server" />
 <asp:Panel ID="AssignResultsPanel" runat="server" />
 <asp:Localize ID="headerAssignResults" runat="server" />
 <asp:Literal ID="litSelectedLicense" runat="server" Text="Selected License" />
 <asp:GridView ID="gvAssignResults" runat="server" />
-<asp:Button ID="btnCancelAssignResults" runat="server" />
-<asp:Button ID="btnAssignResultsFake" runat="server" />
+<asp:Button ID="btnCancelAssignResults" runat="server" Text="Close" />
+<asp:Button ID="btnAssignResultsFake" runat="server" Visible="false" />
 <ajax:ModalPopupExtender ID="AssignResultsModal" runat="server" />

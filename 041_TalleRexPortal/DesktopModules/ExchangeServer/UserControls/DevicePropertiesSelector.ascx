@@ -5,4 +5,4 @@
 <tr:SmartAdminMenu ID="BootstrapMenu1" runat="server" />
 <input type="hidden" id="uiError" runat="server" />
 <input type="hidden" id="hdMenuSelectedValue" runat="server" />
-<asp:Button ID="btnRefresh" runat="server" />
+<asp:Button ID="btnRefresh" runat="server" Text="Refresh" />

@@ -6,12 +6,12 @@
 <asp:Label ID="lblAddEmail" runat="server" Text="Add Email" />
 <asp:Localize ID="locAccount" runat="server" Text="Account" />
 <tr:EmailAddress ID="email" runat="server" />
-<asp:CustomValidator ID="valEmailAddress" runat="server" OnServerValidate="valEmailAddress_ServerValidate" />
-<tr:SimpleButton ID="btnAddEmail" runat="server" OnClick="btnAddEmail_Click" />
+<asp:CustomValidator ID="valEmailAddress" runat="server" OnServerValidate="valEmailAddress_ServerValidate" ErrorMessage="The e-mail address is already in use" />
+<tr:SimpleButton ID="btnAddEmail" runat="server" Text="Add Email" OnClick="btnAddEmail_Click" />
 <cp:CollapsiblePanel ID="secExistingAddresses" runat="server" />
 <asp:Panel ID="ExistingAddresses" runat="server" />
-<tr:SimpleButton ID="btnSetAsPrimary" runat="server" OnClick="btnSetAsPrimary_Click" />
-<tr:SimpleButton ID="btnDeleteAddresses" runat="server" OnClick="btnDeleteAddresses_Click" />
+<tr:SimpleButton ID="btnSetAsPrimary" runat="server" Text="Set as Primary" OnClick="btnSetAsPrimary_Click" />
+<tr:SimpleButton ID="btnDeleteAddresses" runat="server" Text="Delete Addresses" OnClick="btnDeleteAddresses_Click" />
 <asp:GridView ID="gvEmails" runat="server" AutoGenerateColumns="false">
   <Columns>
     <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>

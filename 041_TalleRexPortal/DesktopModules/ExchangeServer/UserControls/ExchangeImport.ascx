@@ -2,8 +2,8 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="LocationSelector" Src="~/DesktopModules/ExchangeServer/UserControls/LocationSelector.ascx" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
-<tr:SimpleButton ID="updateModal" runat="server" />
-<tr:SimpleButton ID="btnImportFromAD" runat="server" />
+<tr:SimpleButton ID="updateModal" runat="server" Visible="false" />
+<tr:SimpleButton ID="btnImportFromAD" runat="server" Text="Import from AD" />
 <asp:HiddenField ID="hdUpdateError" runat="server" />
 <asp:Localize ID="headerImportUsers" runat="server" />
 <div id="locationPanel" runat="server"></div>
@@ -21,5 +21,5 @@
     <asp:BoundField DataField="PrimaryEmailAddress" HeaderText="E-mail Address" />
   </Columns>
 </asp:GridView>
-<tr:SimpleButton ID="btnModalImport" runat="server" OnClick="btnModalImport_Click" />
-<tr:SimpleButton ID="btnModalCancel" runat="server" />
+<tr:SimpleButton ID="btnModalImport" runat="server" Text="Import" OnClick="btnModalImport_Click" />
+<tr:SimpleButton ID="btnModalCancel" runat="server" Text="Cancel" />

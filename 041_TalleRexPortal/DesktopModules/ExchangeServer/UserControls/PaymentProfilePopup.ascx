@@ -2,9 +2,9 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="PaymentProfile" Src="~/DesktopModules/Ecommerce/UserControls/PaymentProfile.ascx" %>
-<tr:SimpleButton ID="updateModal" runat="server" />
-<tr:SimpleButton ID="btnEditProfile" runat="server" />
-<tr:SimpleButton ID="btnCreateProfile" runat="server" />
+<tr:SimpleButton ID="updateModal" runat="server" Visible="false" />
+<tr:SimpleButton ID="btnEditProfile" runat="server" Text="Edit Profile" />
+<tr:SimpleButton ID="btnCreateProfile" runat="server" Text="Create Profile" />
 <asp:HiddenField ID="hdPaymentProfileId" runat="server" />
 <asp:HiddenField ID="hdMode" runat="server" />
 <asp:HiddenField ID="hdProfileUpdateError" runat="server" />
@@ -12,5 +12,5 @@
 <asp:Localize ID="headerEditPaymentProfile" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <uc:PaymentProfile ID="paymentProfile" runat="server" />
-<tr:SimpleButton ID="btnModalUpdate" runat="server" OnClick="btnModalUpdate_Click" />
-<tr:SimpleButton ID="btnModalCancel" runat="server" />
+<tr:SimpleButton ID="btnModalUpdate" runat="server" Text="Update" OnClick="btnModalUpdate_Click" />
+<tr:SimpleButton ID="btnModalCancel" runat="server" Text="Cancel" />

@@ -1,7 +1,7 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.UserControls.StorageVolumeImport" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
-<tr:SimpleButton ID="updateModal" runat="server" />
-<tr:SimpleButton ID="btnImport" runat="server" />
+<tr:SimpleButton ID="updateModal" runat="server" Visible="false" />
+<tr:SimpleButton ID="btnImport" runat="server" Text="Import" />
 <asp:HiddenField ID="hdUpdateError" runat="server" />
 <asp:Localize ID="headerImportVolumes" runat="server" />
 <asp:Localize ID="locService" runat="server" Text="Service" />
@@ -14,5 +14,5 @@
     <asp:BoundField DataField="Size" HeaderText="Size" />
   </Columns>
 </asp:GridView>
-<tr:SimpleButton ID="btnModalImport" runat="server" OnClick="btnModalImport_Click" />
-<tr:SimpleButton ID="btnModalCancel" runat="server" />
+<tr:SimpleButton ID="btnModalImport" runat="server" Text="Import" OnClick="btnModalImport_Click" />
+<tr:SimpleButton ID="btnModalCancel" runat="server" Text="Cancel" />

@@ -35,7 +35,7 @@
 <asp:Panel ID="ServiceLevels" runat="server" />
 <asp:Label ID="locServiceLevel" runat="server" Text="Service Level" />
 <tr:BootstrapDropDownList ID="ddlServiceLevels" runat="server" />
-<asp:CustomValidator ID="reqServiceLevels" runat="server" />
+<asp:CustomValidator ID="reqServiceLevels" runat="server" ErrorMessage="Select a service level" />
 <asp:Label ID="locVIPUser" runat="server" Text="VIPUser" />
 <tr:SimpleCheckBox ID="chkVIP" runat="server" />
 <cp:CollapsiblePanel ID="secCompanyInfo" runat="server" />
@@ -50,7 +50,7 @@
 <asp:TextBox ID="txtOffice" runat="server" />
 <asp:Label ID="locManager" runat="server" Text="Manager" />
 <tr:UserSelector ID="manager" runat="server" />
-<asp:CustomValidator ID="cvRequiredManager" runat="server" />
+<asp:CustomValidator ID="cvRequiredManager" runat="server" ErrorMessage="Select a manager" />
 <asp:Label ID="lblBirthDate" runat="server" Text="Birth Date" />
 <uc:CalendarJQueryUi ID="birthDate" runat="server" />
 <asp:Label ID="lblHireDate" runat="server" Text="Hire Date" />

@@ -9,4 +9,4 @@
   <cdt:Column ID="ColumnType" DisplayName="Type" PropertyName="Type" Sorted="true" />
   <cdt:Column ID="ColumnCommands" DisplayName="" />
 </uc:CynedexDataTable>
-<tr:SimpleButton ID="btnAddItem" runat="server" OnClick="btnAddItem_Click" />
+<tr:SimpleButton ID="btnAddItem" runat="server" Text="Add" OnClick="btnAddItem_Click" />

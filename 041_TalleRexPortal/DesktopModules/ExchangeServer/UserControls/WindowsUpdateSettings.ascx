@@ -19,8 +19,8 @@
 <tr:SimpleCheckBox ID="cbAlwaysAutoRebootAtScheduledTime" runat="server" OnCheckedChanged="cbAlwaysAutoRebootAtScheduledTime_CheckedChanged" AutoPostBack="true" />
 <asp:Label ID="lblAlwaysAutoRebootAtScheduledTimeMinutes" runat="server" Text="Always Auto Reboot At Scheduled Time Minutes" />
 <asp:TextBox ID="txtAlwaysAutoRebootAtScheduledTimeMinutes" runat="server" />
-<asp:RequiredFieldValidator ID="valRequiredAlwaysAutoRebootAtScheduledTimeMinutes" runat="server" ControlToValidate="txtAlwaysAutoRebootAtScheduledTimeMinutes" />
-<asp:RangeValidator ID="valRangeAlwaysAutoRebootAtScheduledTimeMinutes" runat="server" ControlToValidate="txtAlwaysAutoRebootAtScheduledTimeMinutes" MinimumValue="0" MaximumValue="2147483647" Type="Integer" />
+<asp:RequiredFieldValidator ID="valRequiredAlwaysAutoRebootAtScheduledTimeMinutes" runat="server" ControlToValidate="txtAlwaysAutoRebootAtScheduledTimeMinutes" ErrorMessage="Enter the minutes before the automatic reboot" />
+<asp:RangeValidator ID="valRangeAlwaysAutoRebootAtScheduledTimeMinutes" runat="server" ControlToValidate="txtAlwaysAutoRebootAtScheduledTimeMinutes" MinimumValue="0" MaximumValue="2147483647" Type="Integer" ErrorMessage="Minutes before the automatic reboot must be a whole number of 0 or more" />
 <div id="windowsUpdateSettingsBlock" runat="server"></div>
 <asp:Label ID="lblIncludeRecommendedUpdates" runat="server" Text="Include Recommended Updates" />
 <tr:SimpleCheckBox ID="chkIncludeRecommendedUpdates" runat="server" />

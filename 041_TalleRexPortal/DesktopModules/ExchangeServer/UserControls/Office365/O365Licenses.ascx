@@ -18,15 +18,15 @@
 <asp:Label ID="lblAzureObjectIdTitle" runat="server" Text="Azure Object Id Title" />
 <asp:Label ID="lblAzureObjectId" runat="server" Text="Azure Object Id" />
 <asp:TextBox ID="txtAzureObjectId" runat="server" />
-<tr:SimpleButton ID="btnAttachAzureObjectId" OnClick="btnAttachAzureObjectId_OnClick" runat="server" />
+<tr:SimpleButton ID="btnAttachAzureObjectId" OnClick="btnAttachAzureObjectId_OnClick" runat="server" Text="Attach Azure Object ID" />
 <a id="anchorAzurePortal" runat="server"></a>
 <asp:Label ID="lblLicenses" runat="server" Text="Licenses" />
 <tr:BootstrapDropDownList ID="ddlLiceneses" OnSelectedIndexChanged="ddlLiceneses_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
-<tr:SimpleButton ID="btnAddLicense" OnClick="btnAddLicense_OnClick" runat="server" />
+<tr:SimpleButton ID="btnAddLicense" OnClick="btnAddLicense_OnClick" runat="server" Text="Add License" />
 <div id="divAddons" runat="server"></div>
 <asp:Label ID="lblAddons" runat="server" Text="Addons" />
 <asp:DataList ID="dlAddons" runat="server"><ItemTemplate><asp:CheckBox ID="chkAddon" runat="server" Text='<%# Eval("DisplayName") %>' /><asp:HiddenField ID="hdnOfferId" runat="server" Value='<%# Eval("OfferId") %>' /></ItemTemplate></asp:DataList>
-<tr:SimpleButton ID="btnAddLicenseWithAddons" runat="server" />
+<tr:SimpleButton ID="btnAddLicenseWithAddons" runat="server" Text="Add License with Add-ons" />
 <tr:CollapsiblePanel ID="colLicensesPanel" runat="server" />
 <asp:Panel ID="LicensesPanel" runat="server" />
 <asp:Repeater ID="repLicenses" OnItemCommand="repLicenses_OnItemCommand" OnItemDataBound="repLicenses_OnItemDataBound" runat="server"><ItemTemplate><asp:HiddenField ID="hidOfferId" runat="server" Value='<%# Eval("OfferId") %>' /><asp:HiddenField ID="hdnSkuId" runat="server" Value='<%# Eval("SkuId") %>' /><asp:HiddenField ID="hdnIsAddon" runat="server" Value='<%# Eval("IsAddon") %>' /><asp:Literal ID="litName" runat="server" Text='<%# Eval("Name") %>' /><asp:LinkButton ID="lnkChange" runat="server" CommandName="Change" CommandArgument='<%# Eval("Id") + ":" + Eval("OfferId") %>' Text="Change" /><asp:LinkButton ID="lnkDelete" runat="server" CommandName="Delete" CommandArgument='<%# Eval("Id") %>' Text="Delete" /><asp:DataList ID="dlServicePlans" OnItemDataBound="dlServicePlans_OnItemDataBound" runat="server"><ItemTemplate><asp:HiddenField ID="hdnServicePlanId" runat="server" /><asp:HiddenField ID="hdnServicePlanName" runat="server" /><asp:CheckBox ID="chkServicePlan" runat="server" Text='<%# Eval("ServicePlanName") %>' /><asp:Label ID="lblExchangeOnpremiseText" runat="server" Text="Exchange on-premises" Visible="false" /><div id="OneDrivaUsagePanel" runat="server" visible="false"><tr:Gauge ID="OneDriveGauge" runat="server" /><asp:Label ID="OneDriveUsageText" runat="server" /></div></ItemTemplate></asp:DataList></ItemTemplate></asp:Repeater>
@@ -34,8 +34,8 @@
 <asp:Localize ID="headerMessage" runat="server" />
 <asp:Label ID="lblNewLicense" runat="server" Text="New License" />
 <tr:BootstrapDropDownList ID="ddNewLicense" runat="server" />
-<asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="ddNewLicense" />
-<tr:SimpleButton ID="btnChange" runat="server" OnClick="btnChange_Click" />
-<tr:SimpleButton ID="btnCancelNewLicenseControl" runat="server" />
-<tr:SimpleButton ID="btnEnterFakeMessage" runat="server" />
+<asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="ddNewLicense" ErrorMessage="Select the new license" />
+<tr:SimpleButton ID="btnChange" runat="server" Text="Change" OnClick="btnChange_Click" />
+<tr:SimpleButton ID="btnCancelNewLicenseControl" runat="server" Text="Cancel" />
+<tr:SimpleButton ID="btnEnterFakeMessage" runat="server" Visible="false" />
 <ajax:ModalPopupExtender ID="NewLicenseModalWindow" runat="server" />

@@ -2,9 +2,9 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="LocationSelector" Src="~/DesktopModules/ExchangeServer/UserControls/LocationSelector.ascx" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
-<tr:SimpleButton ID="updateModal" runat="server" />
-<tr:SimpleButton ID="btImportFromAAD" runat="server" />
-<tr:SimpleButton ID="btCancelImportFromAADPending" OnClick="btCancelImportFromAADPending_OnClick" runat="server" />
+<tr:SimpleButton ID="updateModal" runat="server" Visible="false" />
+<tr:SimpleButton ID="btImportFromAAD" runat="server" Text="Import from AAD" />
+<tr:SimpleButton ID="btCancelImportFromAADPending" OnClick="btCancelImportFromAADPending_OnClick" runat="server" Text="Cancel Import" />
 <asp:HiddenField ID="hdUpdateError" runat="server" />
 <asp:Localize ID="headerImportO365Users" runat="server" />
 <div id="locationPanel" runat="server"></div>
@@ -20,5 +20,5 @@
     <asp:BoundField DataField="UserPrincipalName" HeaderText="User Principal Name" />
   </Columns>
 </asp:GridView>
-<tr:SimpleButton ID="btnModalImportUsers" runat="server" OnClick="btnModalImportUsers_Click" />
-<tr:SimpleButton ID="btnModalCancel" runat="server" />
+<tr:SimpleButton ID="btnModalImportUsers" runat="server" Text="Import Users" OnClick="btnModalImportUsers_Click" />
+<tr:SimpleButton ID="btnModalCancel" runat="server" Text="Cancel" />

@@ -1,8 +1,8 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.ExchangeServer.UserControls.Office365.O365GroupsImport" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="LocationSelector" Src="~/DesktopModules/ExchangeServer/UserControls/LocationSelector.ascx" %>
-<tr:SimpleButton ID="updateModal" runat="server" />
-<tr:SimpleButton ID="btImportFromAAD" runat="server" />
+<tr:SimpleButton ID="updateModal" runat="server" Visible="false" />
+<tr:SimpleButton ID="btImportFromAAD" runat="server" Text="Import from AAD" />
 <asp:Localize ID="headerImportO365Groups" runat="server" />
 <div id="locationPanel" runat="server"></div>
 <asp:Localize ID="locLocation" runat="server" Text="Location" />
@@ -13,5 +13,5 @@
     <asp:TemplateField HeaderText="Display Name"><ItemTemplate><asp:Literal ID="litDisplayName" runat="server" Text='<%# Eval("DisplayName") %>' /></ItemTemplate></asp:TemplateField>
   </Columns>
 </asp:GridView>
-<tr:SimpleButton ID="btnModalImportGroups" runat="server" OnClick="btnModalImportGroups_Click" />
-<tr:SimpleButton ID="btnModalCancel" runat="server" />
+<tr:SimpleButton ID="btnModalImportGroups" runat="server" Text="Import Groups" OnClick="btnModalImportGroups_Click" />
+<tr:SimpleButton ID="btnModalCancel" runat="server" Text="Cancel" />
