@@ -17,7 +17,7 @@
 <asp:UpdatePanel ID="upatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <div id="O365Creation" runat="server"></div>
-<asp:Localize ID="loc0365Customer" runat="server" Text="0365Customer" />
+<asp:Localize ID="loc0365Customer" runat="server" Text="Office 365 Customer" />
 <div id="divCreateNewTenant" runat="server"></div>
 <asp:RadioButton ID="rbtnCreateNew" runat="server" GroupName="O365Creation" Checked="true" OnCheckedChanged="O365CreationCheckedChanged" AutoPostBack="true" />
 <asp:RadioButton ID="rbtnAttachExisten" runat="server" GroupName="O365Creation" OnCheckedChanged="O365CreationCheckedChanged" AutoPostBack="true" />
@@ -97,12 +97,12 @@
 <div id="divRefreshToken" runat="server"></div>
 <asp:Label ID="lblReplyUrl" runat="server" Text="Reply Url" />
 <asp:TextBox ID="txtReplyUrl" runat="server" />
-<asp:Label ID="lblApiRefreshTokenTitle" runat="server" Text="Api Refresh Token Title" />
-<asp:Literal ID="litRefreshTokenIsCorrect" runat="server" Text="Refresh Token Is Correct" />
-<asp:Literal ID="litRefreshTokenIsFailed" runat="server" Text="Refresh Token Is Failed" />
-<asp:Literal ID="litRefreshTokenNotExists" runat="server" Text="Refresh Token Not Exists" />
+<asp:Label ID="lblApiRefreshTokenTitle" runat="server" Text="API Refresh Token" />
+<asp:Literal ID="litRefreshTokenIsCorrect" runat="server" Text="A refresh token is stored" />
+<asp:Literal ID="litRefreshTokenIsFailed" runat="server" Text="The refresh token failed" Visible="false" />
+<asp:Literal ID="litRefreshTokenNotExists" runat="server" Text="No refresh token is stored" />
 <div id="divRequestRefreshToken" runat="server"></div>
-<asp:LinkButton ID="lnkRequestRefreshToken" runat="server" OnClick="lnkRequestRefreshToken_OnClick" />
+<asp:LinkButton ID="lnkRequestRefreshToken" runat="server" Text="Request Refresh Token" OnClick="lnkRequestRefreshToken_OnClick" />
 <tr:CollapsiblePanel ID="colAzureSubscription" runat="server" />
 <asp:Panel ID="panelAzureSubscription" runat="server" />
 <asp:HiddenField ID="hdPartnerCompanyName" runat="server" />
@@ -167,7 +167,7 @@
 <asp:Label ID="lblAddressesToNotify" runat="server" Text="Addresses To Notify" />
 <asp:TextBox ID="txtAddressesToNotify" runat="server" />
 <asp:RegularExpressionValidator ID="RegExprValidator" runat="server" ControlToValidate="txtAddressesToNotify" ValidationExpression=".*" ErrorMessage="Enter valid e-mail addresses to notify" />
-<asp:Label ID="lblEmailValidMsg" runat="server" Text="Email Valid Msg" />
+<asp:Label ID="lblEmailValidMsg" runat="server" Text="Separate several e-mail addresses with commas" />
 <tr:CollapsiblePanel ID="colOtherSettings" runat="server" />
 <asp:Panel ID="panelOtherSettings" runat="server" />
 <tr:SimpleCheckBox ID="cbNotDisableExchangeOnline" runat="server" />

@@ -37,7 +37,7 @@
 <asp:TextBox ID="txtCreateCompanyName" runat="server" />
 <asp:Label ID="Label3" runat="server" />
 <asp:TextBox ID="EmailcontrolForm" runat="server" />
-<asp:Label ID="lblEmailValidMsg" runat="server" Text="Email Valid Msg" />
+<asp:Label ID="lblEmailValidMsg" runat="server" Text="Such as name@example.com" />
 <asp:RegularExpressionValidator ID="valCorrectEmail" runat="server" ControlToValidate="EmailcontrolForm" ValidationExpression=".*" ErrorMessage="Enter a valid e-mail address" />
 <asp:RequiredFieldValidator ID="valRequireEmail" runat="server" ControlToValidate="EmailcontrolForm" ErrorMessage="Enter the e-mail address" />
 <asp:Label ID="Label5" runat="server" />

@@ -14,8 +14,8 @@
   <cdt:Actions ID="importO365Users" />
   <cdt:CustomFilters FiltersBlockId="organizationUsersFilters" />
   <cdt:Column ID="ColumnSelect" Checked="true" CheckedPropertyName="SelectedUsersIds" />
-  <cdt:Column ID="ColumnState" />
   <cdt:Column ID="ColumnDisplayName" DisplayName="Display Name" PropertyName="DisplayName" Sorted="true" IsDefaultSortColumn="true" />
+  <cdt:Column ID="ColumnUserPrincipalName" DisplayName="User Principal Name" PropertyName="UserPrincipalName" Sorted="true" />
   <cdt:Column ID="ColumnPrimaryEmailAddress" DisplayName="E-mail Address" PropertyName="PrimaryEmailAddress" Sorted="true" />
   <cdt:Column ID="ColumnFeatures" />
 </uc:CynedexDataTable>
