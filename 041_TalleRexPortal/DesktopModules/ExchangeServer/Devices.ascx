@@ -45,8 +45,8 @@
 <asp:TextBox ID="txtDomain" runat="server" />
 <asp:Label ID="lblKey" runat="server" Text="Key" />
 <asp:TextBox ID="txtKey" runat="server" />
-<asp:Label ID="lblExpiresPrefix" runat="server" Text="Expires Prefix" />
-<asp:Label ID="lblExpires" runat="server" Text="Expires" />
+<asp:Label ID="lblExpiresPrefix" runat="server" Text="Expires in" />
+<asp:Label ID="lblExpires" runat="server" />
 <tr:SimpleButton ID="btnRenewKey" runat="server" Text="Renew Key" OnClick="btnRenewKey_Click" />
 <tr:SimpleButton ID="btnShowKeyOk" runat="server" Text="OK" />
 <html:HtmlIframe ID="iframeScreenConnect" runat="server" />
@@ -69,4 +69,10 @@
         document.getElementById('<%= iframeScreenConnect.ClientID %>').src = '<%= ResolveUrl(EditUrl("device_screen_connect", "SpaceID=" + TalleRex.Portal.PanelRequest.SpaceID)) %>&Id=' + deviceGuid + '&ItemID=' + itemId;
         return false;
     }
+    // The key's expiry (UTC, as SetProvisioningKeys writes it) counts down with jquery.countdown.
+    $(function () {
+        var expires = $('#<%= lblExpires.ClientID %>'), date = new Date(expires.text());
+        if (!isNaN(date.getTime()) && $.fn.countdown)
+            expires.countdown(date, function (e) { expires.text(e.strftime('%D days %H:%M:%S')); });
+    });
 </script>

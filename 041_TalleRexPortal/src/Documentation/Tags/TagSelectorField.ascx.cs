@@ -80,6 +80,7 @@ namespace TalleRex.Portal.Documentation.Tags
         private void RegisterStatusScript()
         {
             Page.ClientScript.RegisterClientScriptInclude("chosen", ResolveUrl("~/Scripts/chosen.jquery.min.js"));
+            Page.ClientScript.RegisterClientScriptInclude("chosenHelper", ResolveUrl("~/Scripts/ChosenHelper.js"));
         }
 
         protected void ddlTagItemModels_SelectedIndexChanged(object sender, EventArgs e)

@@ -42,7 +42,7 @@ namespace TalleRex.Portal.Ecommerce.UserControls
 
 		private void RegisterStatusScript()
 		{
-			Page.ClientScript.RegisterClientScriptInclude("chosen", ResolveUrl("~/Scripts/chosen.custom.jquery.js"));
+			Page.ClientScript.RegisterClientScriptInclude("chosen", ResolveUrl("~/Scripts/chosen.jquery.min.js"));
 			Page.ClientScript.RegisterClientScriptInclude("chosenHelper", ResolveUrl("~/Scripts/ChosenHelper.js"));
 		}
 

@@ -19,7 +19,7 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
 		#region Properties
 		private void RegisterStatusScript()
 		{
-			Page.ClientScript.RegisterClientScriptInclude("chosen", ResolveUrl("~/Scripts/chosen.custom.jquery.js"));
+			Page.ClientScript.RegisterClientScriptInclude("chosen", ResolveUrl("~/Scripts/chosen.jquery.min.js"));
 			Page.ClientScript.RegisterClientScriptInclude("chosenHelper", ResolveUrl("~/Scripts/ChosenHelper.js"));
 		}
 
