@@ -16,7 +16,7 @@ namespace TalleRex.Portal.UserControls
     {
         protected readonly TextBox txtPassword = new TextBox { ID = "txtPassword", TextMode = TextBoxMode.Password, CssClass = "form-control" };
         protected readonly TextBox txtConfirmPassword = new TextBox { ID = "txtConfirmPassword", TextMode = TextBoxMode.Password, CssClass = "form-control" };
-        private readonly RequiredFieldValidator _required = new RequiredFieldValidator { ID = "valRequirePassword", ControlToValidate = "txtPassword", ErrorMessage = "*", Display = ValidatorDisplay.Dynamic };
+        private readonly RequiredFieldValidator _required = new RequiredFieldValidator { ID = "valRequirePassword", ControlToValidate = "txtPassword", ErrorMessage = "Enter the password", Text = "*", Display = ValidatorDisplay.Dynamic };
         private readonly CompareValidator _compare = new CompareValidator { ID = "valComparePassword", ControlToValidate = "txtConfirmPassword", ControlToCompare = "txtPassword", ErrorMessage = "Passwords do not match", Display = ValidatorDisplay.Dynamic };
         private readonly CustomValidator _policy = new CustomValidator { ID = "valPasswordPolicy", ControlToValidate = "txtPassword", Display = ValidatorDisplay.Dynamic };
 

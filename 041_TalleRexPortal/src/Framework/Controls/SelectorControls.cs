@@ -8,7 +8,8 @@ namespace TalleRex.Portal.Lync.UserControls
 {
     /// <summary>
     /// The Skype for Business (Lync) user plan picker of the create-user form, declared by no folder: the organization's
-    /// plans (esLync/GetLyncUserPlans), the default one first; planId is the chosen plan's id ("" when there is none).
+    /// plans (esLync/GetLyncUserPlans), the default one first, asked for only where the space holds Lync (the form shows
+    /// its Skype section only then); planId is the chosen plan's id ("" when there is none).
     /// </summary>
     public class LyncUserPlanSelector : TalleRexControlBase
     {
@@ -29,7 +30,8 @@ namespace TalleRex.Portal.Lync.UserControls
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            if (IsPostBack || PanelRequest.ItemID <= 0)
+            if (IsPostBack || PanelRequest.ItemID <= 0
+                || !PackagesHelper.GetCachedPackageContext(PanelSecurity.PackageId).Groups.ContainsKey(TalleRex.EnterpriseServer.ResourceGroups.Lync))
                 return;
             var plans = ES.Services.Lync.GetLyncUserPlans(PanelRequest.ItemID) ?? new TalleRex.Providers.HostedSolution.LyncUserPlan[0];
             foreach (var plan in plans.OrderByDescending(p => p.IsDefault))
