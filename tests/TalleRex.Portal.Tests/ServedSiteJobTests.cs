@@ -109,7 +109,7 @@ namespace TalleRex.Portal.Tests
                 }
                 foreach (Match v in Regex.Matches(text, "<asp:\\w+Validator (?:[^>\"']|\"[^\"]*\"|'[^']*')*>"))
                     if (!Regex.IsMatch(v.Value, "\\bErrorMessage=\"[^\"*][^\"]*\"")) faults.Add(Path.GetFileName(file) + ": no message: " + v.Value);
-                foreach (Match b in Regex.Matches(text, "<(?:tr:SimpleButton|asp:Button) (?:[^>\"']|\"[^\"]*\"|'[^']*')*>"))
+                foreach (Match b in Regex.Matches(text, "<(?:\\w+:SimpleButton|asp:Button) (?:[^>\"']|\"[^\"]*\"|'[^']*')*>"))
                     if (!Regex.IsMatch(b.Value, "\\bText=\"[^\"]+\"|\\bVisible=\"false\"")) faults.Add(Path.GetFileName(file) + ": no label: " + b.Value);
             }
             Assert.Empty(faults);

@@ -127,13 +127,13 @@
 
 <dv:Chart ID="UpdatesChart" runat="server"><Series><dv:Series Name="Series1" /></Series></dv:Chart>
 <sk:BootstrapDropDownList ID="ddlDeviceCommands" runat="server" />
-<sk:SimpleButton ID="btnApply" runat="server" OnClick="btnApply_Click" />
-<sk:SimpleButton ID="btnRename" runat="server" />
+<sk:SimpleButton ID="btnApply" runat="server" Text="Apply" OnClick="btnApply_Click" />
+<sk:SimpleButton ID="btnRename" runat="server" Text="Rename" />
 <sk:BootstrapDropDownList ID="ddlOrganizationLocations" runat="server" />
-<sk:SimpleButton ID="btnSetLocation" runat="server" OnClick="btnSetLocation_OnClick" />
+<sk:SimpleButton ID="btnSetLocation" runat="server" Text="Set Location" OnClick="btnSetLocation_OnClick" />
 <sk:BootstrapDropDownList ID="ddlSettings" runat="server" DataTextField="Name" DataValueField="Id" />
-<sk:SimpleButton ID="btnSetSettings" runat="server" OnClick="btnSetSettings_OnClick" />
-<sk:SimpleButton ID="btnScreenConnect" runat="server" OnClick="btnScreenConnect_Click" />
+<sk:SimpleButton ID="btnSetSettings" runat="server" Text="Set Settings" OnClick="btnSetSettings_OnClick" />
+<sk:SimpleButton ID="btnScreenConnect" runat="server" Text="Connect" OnClick="btnScreenConnect_Click" />
 <asp:Label ID="FirewallLabel" runat="server" />
 <asp:Label ID="InternalIpAddressLabel" runat="server" />
 <asp:Label ID="ExternalIpAddressLabel" runat="server" />
@@ -150,11 +150,11 @@
 <sk:SimpleCheckBox ID="chkSyncPasswords" runat="server" />
 <sk:SimpleCheckBox ID="chkVeeamSyncEnabled" runat="server" AutoPostBack="true" OnCheckedChanged="chkVeeamSyncEnabled_OnCheckedChanged" />
 <sk:SimpleCheckBox ID="chkVeeamTrusted" runat="server" AutoPostBack="true" OnCheckedChanged="chkVeeamTrusted_OnCheckedChanged" />
-<sk:SimpleButton ID="btnForceVeeamFullSync" runat="server" OnClick="btnForceVeeamFullSync_OnClick" />
+<sk:SimpleButton ID="btnForceVeeamFullSync" runat="server" Text="Force Veeam Full Sync" OnClick="btnForceVeeamFullSync_OnClick" />
 <sk:SimpleCheckBoxList ID="cblLowDriveSpaceAlertDisks1" runat="server" />
 <sk:SimpleCheckBox ID="chkAzureIoTDisabled" runat="server" />
-<sk:SimpleButton ID="btnUpdateDeviceSettings" runat="server" OnClick="btnUpdateDeviceSettings_OnClick" />
-<sk:SimpleButton ID="btnRenameDevice" runat="server" OnClick="btnRenameDevice_Click" />
+<sk:SimpleButton ID="btnUpdateDeviceSettings" runat="server" Text="Update Device Settings" OnClick="btnUpdateDeviceSettings_OnClick" />
+<sk:SimpleButton ID="btnRenameDevice" runat="server" Text="Rename Device" OnClick="btnRenameDevice_Click" />
 <script type="text/javascript">
     // The Connect button opens the device's ScreenConnect control in the frame, as btnScreenConnect_Click does.
     function screenConnectJoin(deviceGuid, itemId) {
