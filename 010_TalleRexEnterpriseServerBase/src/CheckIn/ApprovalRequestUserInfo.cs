@@ -10,5 +10,9 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
     {
         public string FullName { get; set; }
         public string Email { get; set; }
+        public string DateForApproval { get; set; }
+        public string OriginalTotalHours { get; set; }
+        public string NewTotalHours { get; set; }
+        public string LinkToApproveTime { get; set; }
     }
 }

@@ -14,7 +14,7 @@ namespace TalleRex.EnterpriseServer.Base.Servers
         public int DomainID { get; set; }
         public Guid AccessTokenGuid { get; set; }
         public DateTime ExpirationDate { get; set; }
-        public DomainAccessTokenTypeEnum TokenType { get; set; }
+        public TalleRex.EnterpriseServer.Base.PublicLinks.DomainAccessTypeEnum TokenType { get; set; }
         public DateTime CreatedDate { get; set; }
     }
 }

@@ -101,7 +101,7 @@ public static class ApprovalEmailHelper
     /// The check-ins of a group's requests (check-outs, type 1, left out): the hours worked from each point, the
     /// customer (its company name, else user name, else full name), site, tickets and comment.
     /// </summary>
-    private static List<CheckInEntryInfo> CheckIns(EnterpriseServerContext db, List<CheckInApprovalRequestsEntity> children)
+    internal static List<CheckInEntryInfo> CheckIns(EnterpriseServerContext db, List<CheckInApprovalRequestsEntity> children)
     {
         var result = new List<CheckInEntryInfo>();
         foreach (var point in children.Select(x => x.TimeEntryPoint).Where(p => p?.TimeEntry != null && p.Type != 1))

@@ -657,11 +657,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 
             try
             {
-                SendApprovalResultEmailToUser(
-                    capturedUserId, capturedStatus,
-                    capturedWeekStart, capturedWeekEnd, capturedCount,
-                    capturedUpdatedBy,
-                    capturedOrgId, db);
+                SendApprovalResultEmailToUser(headRequestIds, capturedUpdatedBy, db);
             }
             catch (Exception ex)
             {

@@ -75,14 +75,48 @@ public partial class CheckInApprovalService
     }
 
     /// <summary>
-    /// The daily approval result mail to the requester (template DailyChangeRequestApprovalEmailForUser): refused. The
-    /// template shows one request's date, original/final hours and check-ins (#RequestUser.DateForApproval#,
-    /// #DayEntry.CheckIns#), which this call is not handed (only the week, a count and the status) and 010's
-    /// ApprovalRequestUserInfo does not hold; nothing calls SendDailyApprovalResultForUserAsync in this generation.
+    /// The daily approval result mail (template DailyChangeRequestApprovalEmailForUser), one per head request to the e-mail
+    /// of the account whose check-ins it holds, as CheckInApprovalService.18 words it: the request's date, its original and
+    /// new total hours and its check-ins, who decided and whether it was approved.
     /// </summary>
-    private void SendApprovalResultEmailToUser(int userId, string status, DateTime weekStart, DateTime weekEnd, int count,
-        string updatedBy, int organizationId, EnterpriseServerContext db) =>
-        throw new NotSupportedException("DailyChangeRequestApprovalEmailForUser: the request's date, hours and check-ins the template shows are not handed to this call; the " + status + " result for account " + userId + " was not sent.");
+    private void SendApprovalResultEmailToUser(int[] headRequestIds, string updatedBy, EnterpriseServerContext db)
+    {
+        var template = userController.GetMailTemplate((int)eIdentity.SYSTEM_OBJECT_ID_PREDEFINED, "DailyChangeRequestApprovalEmailForUser")
+            ?? throw new InvalidOperationException("Daily Change Request Approval Email For User template not found");
+        if (!template.Enable) return;
+
+        foreach (var head in db.CheckInApprovalRequests.AsNoTracking().Where(x => headRequestIds.Contains(x.Id) && x.TimeEntryPointId == null).ToList())
+        {
+            var children = GetDecryptedChildRequests(db, db.CheckInApprovalRequests.Where(x => x.DailyGroupId == head.Id && x.TimeEntryPointId != null).OrderBy(x => x.CreatedAt));
+            var letter = ApprovalResultLetter(head, children, checkInHoursCalculationService.CalculateHoursRange(db, head), updatedBy, GetPortalUrl(), db);
+            if (!string.IsNullOrEmpty(letter?.RequestUser.Email))
+                SendMessage(letter.GetTemplateHashtable(userController, _organizationController), template.Subject, template.HtmlBody,
+                    template.From, letter.RequestUser.Email, global::System.Net.Mail.MailPriority.High);
+        }
+    }
+
+    /// <summary>The result letter of one head request; null when none of its check-ins names an account.</summary>
+    internal static ApprovalNotificationLetter ApprovalResultLetter(CheckInApprovalRequestsEntity head, List<CheckInApprovalRequestsEntity> children,
+        (double? Before, double? After) hours, string updatedBy, string portalUrl, EnterpriseServerContext db)
+    {
+        var account = children.Select(x => x.TimeEntryPoint?.TimeEntry?.Account).FirstOrDefault(a => a != null);
+        return account == null ? null : new ApprovalNotificationLetter
+        {
+            User = new UserInfo { FirstName = account.DisplayName },
+            RequestUser = new ApprovalRequestUserInfo
+            {
+                FullName = account.DisplayName,
+                Email = account.PrimaryEmailAddress,
+                DateForApproval = head.CreatedAt.ToString("M/dd/yyyy", global::System.Globalization.CultureInfo.InvariantCulture),
+                OriginalTotalHours = hours.Before?.ToString("0.#", global::System.Globalization.CultureInfo.InvariantCulture) ?? "0",
+                NewTotalHours = hours.After?.ToString("0.#", global::System.Globalization.CultureInfo.InvariantCulture) ?? "0",
+                LinkToApproveTime = $"{portalUrl}/checkin/current?id={head.Id}"
+            },
+            AuthorizerUser = new ApprovalRequestUserInfo { FullName = updatedBy },
+            DayEntry = new DayEntryApprovalInfo { CheckIns = ApprovalEmailHelper.CheckIns(db, children) },
+            IsApproved = head.Status == "Approved"
+        };
+    }
 
     /// <summary>The notifications' logger over the task log (this host hands the class no ILogger).</summary>
     private sealed class TaskManagerLogger(ITaskManager taskManager) : ILogger<CheckInApprovalService>

@@ -384,18 +384,28 @@ public partial class OrganizationController
         => throw new NotSupportedException("A directory user for an FTP account cannot be created: no setting or agent call names it.");
 
     /// <summary>
-    /// Deletes the user from the organization's directory and its panel account (the mailbox first, where it has one).
+    /// Deletes the user from the organization's directory and its panel account (the mailbox first, where it has one),
+    /// and from Microsoft 365 unless leaveUserInO365.
     /// </summary>
     // Rests on: IExchangeServerController.DeleteMailbox, the agent's DeleteUser, IDataProvider.DeleteExchangeAccount, and
     // DeleteUserAccountTypeGates for which account types lose their on-premises mailbox and their directory object (this
-    // path: DeletesFromAdInDeleteUser; the deletion task: DeletesFromAdInDeletionTask).
-    // The Microsoft 365 user is left in place whatever leaveUserInO365 says (no Microsoft Online call deletes one), and
-    // deleteFromRemoteAd has no remote-AD delete call to reach.
+    // path: DeletesFromAdInDeleteUser; the deletion task: DeletesFromAdInDeletionTask). deleteFromRemoteAd has no
+    // remote-AD delete call to reach.
     public int DeleteUser(int itemId, int accountId, bool leaveUserInO365, bool deleteFromRemoteAd)
-        => DeleteUser(itemId, accountId, DeleteUserAccountTypeGates.DeletesFromAdInDeleteUser);
+        => DeleteUser(itemId, accountId, DeleteUserAccountTypeGates.DeletesFromAdInDeleteUser,
+            new DeleteUserTaskExecuteDataModel { ItemId = itemId, AccountId = accountId, LeaveO365User = leaveUserInO365, DeleteFromRemoteAd = deleteFromRemoteAd });
 
+    /// <summary>
+    /// The deletion with its options, in this order: the mailbox archives (the on-premises mailbox through ExportMailbox,
+    /// also for a user kept as deleted; the Exchange Online mailbox and its archive through ExportExchangeOnlineMailbox),
+    /// the personal folder (deleted, or handed to another account with its drive letter; neither when
+    /// IgnoreDeletePersonalFolderSettings), the OneDrive's new owner, the Exchange Online forwardings, the Microsoft 365
+    /// user (Office365SyncController's unsync, which removes it unless LeaveO365User), the on-premises mailbox and its
+    /// addresses' forwardings, the directory object, then the panel account. An archive that fails stops the deletion.
+    /// </summary>
     // keptAsDeleted: the panel account stays as a deleted user (ExchangeAccountType.DeletedUser) with that record, instead of being removed.
-    private int DeleteUser(int itemId, int accountId, Func<ExchangeAccountType, bool> deletesFromAd, OrganizationDeletedUser keptAsDeleted = null, int? deletedBy = null)
+    private int DeleteUser(int itemId, int accountId, Func<ExchangeAccountType, bool> deletesFromAd, DeleteUserTaskExecuteDataModel options,
+        OrganizationDeletedUser keptAsDeleted = null, int? deletedBy = null)
     {
         int check = CheckOrganizationDomainChange(itemId, out var org);
         if (check < 0)
@@ -408,11 +418,44 @@ public partial class OrganizationController
         {
             try
             {
-                if (DeleteUserAccountTypeGates.DisablesOnPremisesMailbox(account.AccountType) && PackageHasGroup(org.PackageId, ResourceGroups.Exchange))
+                bool onPremisesMailbox = DeleteUserAccountTypeGates.DisablesOnPremisesMailbox(account.AccountType) && PackageHasGroup(org.PackageId, ResourceGroups.Exchange);
+                var mailbox = onPremisesMailbox ? ObjectUtils.FillObjectFromDataReader<ExchangeAccount>(_dataProvider.GetExchangeAccount(itemId, accountId)) : null;
+                StorageSpaceFileItem archive = null;
+                if (onPremisesMailbox && (options.EnableExchangeOnpremiseMailboxArchive || keptAsDeleted != null))
+                    archive = ExportMailbox(org, mailbox, itemId) ?? throw new InvalidOperationException("The mailbox of " + account.UserPrincipalName + " was not archived.");
+                if (account.IsO365Account && options.EnableExchangeOnlineMailboxArchive)
+                    ExportOnlineMailbox(itemId, account, ExchangeOnlineMailboxType.Main, options.MailboxArchivingFromScratch);
+                if (account.IsO365Account && options.EnableExchangeOnlineArchiveMailboxArchive)
+                    ExportOnlineMailbox(itemId, account, ExchangeOnlineMailboxType.Archive, options.ArchiveMailboxArchivingFromScratch);
+
+                if (!options.IgnoreDeletePersonalFolderSettings && _cynedexCloudFoldersController.Value.GetPersonalFolder(itemId, accountId, false) is { } personalFolder)
+                {
+                    var folderResult = options.IsDeletePersonalFolder
+                        ? _cynedexCloudFoldersController.Value.DeletePersonalFolder(itemId, accountId, personalFolder.Name)
+                        : string.IsNullOrEmpty(options.PFReassignToNewAccountId) ? null
+                        : _cynedexCloudFoldersController.Value.ReassignPersonalFolderPermissions(itemId, options.PFDriveLetter, personalFolder, accountId, options.PFReassignToNewAccountId);
+                    if (folderResult?.IsSuccess == false)
+                        _taskManager.WriteError("Personal folder " + personalFolder.Name + ": " + string.Join("; ", folderResult.ErrorCodes));
+                }
+
+                if (account.IsO365Account)
+                {
+                    if (!string.IsNullOrEmpty(options.OneDriveNewOwner))
+                        _microsoftOnlineServicesController.Value.SetOneDriveNewOwner(itemId, account.UserPrincipalName, options.OneDriveNewOwner);
+                    foreach (var forward in options.ForwardsOnline ?? new List<TalleRex.Providers.HostedSolution.ExchangeOnlineMailForwarding>())
+                        _exchangeOnlineController.Value.SetForwardingAddress(itemId, forward.OldUserEmailAddress, true, forward.NewUserPrimaryEmailAddress, null, false);
+                    var unsync = _serviceProvider.GetRequiredService<MicrosoftOnlineServices.IOffice365SyncController>()
+                        .SetUserSynchronizationWithO365(itemId, accountId, false, options.LeaveO365User, true);
+                    if (unsync?.IsSuccess != true)
+                        throw new InvalidOperationException("The Microsoft 365 user " + account.UserPrincipalName + " was not removed: " + string.Join("; ", unsync?.ErrorCodes ?? new List<string>()));
+                }
+
+                if (onPremisesMailbox)
                 {
                     int mailboxResult = _exchangeServerController.Value.DeleteMailbox(itemId, accountId);
                     if (mailboxResult < 0)
                         return mailboxResult;
+                    _exchangeServerController.Value.SetEmailForwardings(itemId, options.Forwards, mailbox, org);
                 }
                 if (deletesFromAd(account.AccountType))
                     GetOrganizationProxy(org.ServiceId).DeleteUser(account.AccountName, org.OrganizationId);
@@ -422,6 +465,8 @@ public partial class OrganizationController
                 {
                     _dataProvider.SetExchangeAccountType(accountId, (int)ExchangeAccountType.DeletedUser);
                     AddDeletedUser(keptAsDeleted, false, deletedBy);
+                    if (archive != null)
+                        _dataProvider.UpdateOrganizationDeletedUser(accountId, (int)keptAsDeleted.OriginAT, archive.StoragePath, archive.FolderName, archive.FileName, DateTime.MaxValue, false);
                 }
                 return 0;
             }
@@ -430,6 +475,15 @@ public partial class OrganizationController
                 throw _taskManager.WriteError(ex);
             }
         }
+    }
+
+    /// <summary>Exports the account's Exchange Online mailbox (or its archive) to a new PST; a failed export throws.</summary>
+    private void ExportOnlineMailbox(int itemId, OrganizationUser account, ExchangeOnlineMailboxType mailboxType, bool fromScratch)
+    {
+        var result = _microsoftOnlineServicesController.Value.ExportExchangeOnlineMailbox(itemId, account.PrimaryEmailAddress ?? account.UserPrincipalName, out _,
+            (line, severity) => _taskManager.Write(line), mailboxType, string.Empty, fromScratch);
+        if (result?.IsSuccess != true)
+            throw new InvalidOperationException("The Exchange Online " + mailboxType + " of " + account.UserPrincipalName + " was not archived: " + string.Join("; ", result?.ErrorCodes ?? new List<string>()));
     }
 
     /// <summary>Records the deleted user with what its deletion took away (AddOrganizationDeletedUser); with archivingRequired the record is marked so.</summary>
@@ -1065,15 +1119,15 @@ public partial class OrganizationController
         return Task.CompletedTask;
     }
 
-    // Rests on: DeleteUser with the deletion task's directory gate (DeleteUserAccountTypeGates.DeletesFromAdInDeletionTask;
-    // LeaveO365User and DeleteFromRemoteAd reach no call, as in DeleteUser); archives, forwards, personal folder and
-    // OneDrive options have no member here to carry them out. An archived user (IsArchiveUser, the portal's choice under
-    // the HostedSolution.DeletedUsers quota) stays as a deleted user, recorded with what the deletion takes away (its
-    // type, licences, service level, aliases, groups, RDS collections, the OneDrive options), which the restore reads.
+    // Rests on: DeleteUser with the deletion task's directory gate (DeleteUserAccountTypeGates.DeletesFromAdInDeletionTask)
+    // and the task's options (DeleteFromRemoteAd reaches no call, as in DeleteUser). An archived user (IsArchiveUser, the
+    // portal's choice under the HostedSolution.DeletedUsers quota) stays as a deleted user, recorded with what the deletion
+    // takes away (its type, licences, service level, aliases, groups, RDS collections, the OneDrive options) and its
+    // mailbox archive, which the restore reads.
     public Task DeleteUserTaskExecute(DeleteUserTaskExecuteDataModel data)
     {
         var keptAsDeleted = data.IsArchiveUser ? DeletedUserRecord(data) : null;
-        int result = DeleteUser(data.ItemId, data.AccountId, DeleteUserAccountTypeGates.DeletesFromAdInDeletionTask, keptAsDeleted, data.DeletedBy > 0 ? data.DeletedBy : null);
+        int result = DeleteUser(data.ItemId, data.AccountId, DeleteUserAccountTypeGates.DeletesFromAdInDeletionTask, data, keptAsDeleted, data.DeletedBy > 0 ? data.DeletedBy : null);
         if (result < 0)
             throw new InvalidOperationException("The user was not deleted: " + result);
         return Task.CompletedTask;
@@ -1097,7 +1151,10 @@ public partial class OrganizationController
             GroupsAndDistributionLists = string.Join(",", GetSecurityGroupsByMember(data.ItemId, data.AccountId, false).Select(g => g.AccountId)),
             AccessToRDS = rdsCollectionIds.Count > 0,
             RDSCollectionIds = string.Join(",", rdsCollectionIds),
-            IsOneDriveExists = !string.IsNullOrEmpty(data.OneDriveNewOwner),
+            AccessToCloudFolder = string.Join(",", _cynedexCloudFoldersController.Value.GetEnterpriseFoldersFast(data.ItemId, Providers.Base.HostedSolution.CynedexStorageSpaces.FolderType.System)
+                .SelectMany(f => (_cynedexCloudFoldersController.Value.GetFolderPermissions(data.ItemId, f.Name, true)?.Permissions ?? Array.Empty<ESPermission>())
+                    .Where(p => !p.IsGroup && p.UserAccointId == data.AccountId).Select(p => f.Name + ":" + p.Access))),
+            IsOneDriveExists = account.IsO365Account && !string.IsNullOrEmpty(data.OneDriveNewOwner),
             OneDriveRetentionDays = data.OneDriveRetentionDays,
             OneDriveNewOwner = data.OneDriveNewOwner
         };
@@ -1338,7 +1395,14 @@ public partial class OrganizationController
     public bool IsUserRestorableFromAzureRecycleBin(int itemId, int accountId) => throw new NotSupportedException("Whether a deleted user is in the Azure recycle bin cannot be read: no Microsoft Online call reads a deleted user.");
 
     public void UpdateSecurityComplianceMfaStateForUserInternal(int itemId, int accountId) => throw new NotSupportedException("The MFA compliance state of a user cannot be recomputed: no Microsoft Online call reads the user's MFA registration.");
-    public void DeleteTenantAdmin(int itemId, string adminPrincipalName) => throw new NotSupportedException("A tenant admin cannot be deleted: the Microsoft Online proxy has no call that deletes a user by principal name.");
+    /// <summary>Removes the admin user from the organization's Microsoft 365 tenant (the agent's RemoveO365User, found by principal name).</summary>
+    public void DeleteTenantAdmin(int itemId, string adminPrincipalName)
+    {
+        var mos = _serviceProvider.GetRequiredService<MicrosoftOnlineServices.IMicrosoftOnlineServiceUtils>().GetMicrosoftOnlineService(out var settings, itemId);
+        var result = mos.RemoveO365User(settings, adminPrincipalName, null);
+        if (result?.IsSuccess != true)
+            throw new InvalidOperationException("The tenant admin " + adminPrincipalName + " was not removed: " + string.Join("; ", result?.ErrorCodes ?? new List<string>()));
+    }
     public void SetupRemoteAdMapping(int? createInRemoteAdDeviceId, int itemId, int accountId, string passwordString, List<RemoteAdUser> newRemoteAdMappedUsers, bool isRemoteAdAllowed) => throw new NotSupportedException("Remote AD mapping cannot be set up: no Windows-agent call creates or maps a remote AD user.");
 
     #endregion

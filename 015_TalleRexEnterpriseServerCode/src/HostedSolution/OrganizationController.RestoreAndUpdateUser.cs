@@ -163,8 +163,8 @@ public partial class OrganizationController
     }
 
     /// <summary>
-    /// Back into the groups and distribution lists and the RDS collections it was in. Roles are not recorded; cloud
-    /// folder access is not restored: no server agent call sets a cloud folder's permissions.
+    /// Back into the groups and distribution lists and the RDS collections it was in, and its own access to the cloud
+    /// folders it had (folder:access, as the deletion recorded it). Roles are not recorded.
     /// </summary>
     public List<string> RestoreGroupsRolesRdsAndFolderAccess(int itemId, int accountId, int restoredBy)
     {
@@ -195,12 +195,18 @@ public partial class OrganizationController
             messages.Add((result?.IsSuccess == false ? "Not back in" : "Back in") + " the RDS collection " + (collection.DisplayName ?? collection.Name) + ".");
         }
 
-        if (!string.IsNullOrEmpty(deleted.AccessToCloudFolder))
-            messages.Add("Cloud folder access is not restored (no server agent call sets a cloud folder's permissions): " + deleted.AccessToCloudFolder + ".");
+        foreach (var access in SplitDeletedList(deleted.AccessToCloudFolder))
+        {
+            var folder = access.Substring(0, Math.Max(access.LastIndexOf(':'), 0));
+            var permissions = _cynedexCloudFoldersController.Value.GetFolderPermissions(itemId, folder);
+            var result = permissions == null ? null : _cynedexCloudFoldersController.Value.SetFolderPermission(itemId, folder, permissions.Permissions.Append(new ESPermission
+                { Account = deleted.User.AccountName, Access = access.Substring(folder.Length + 1), UserAccointId = accountId }).ToArray());
+            messages.Add((result?.IsSuccess == true ? "Access to the cloud folder " : "Access not restored to the cloud folder ") + folder + ".");
+        }
         return messages;
     }
 
-    /// <summary>The service level and e-mail signature it had, and its OneDrive back from the owner the deletion named.</summary>
+    /// <summary>The service level and e-mail signature it had, and its OneDrive back from the owner the deletion handed it to.</summary>
     public List<string> RestoreSettingsFlagsAndOneDriveOwnership(int itemId, int accountId, int restoredBy)
     {
         var deleted = DeletedUserOrThrow(itemId, accountId);
@@ -212,7 +218,7 @@ public partial class OrganizationController
             SetExchangeAccountEmailSignature(accountId, deleted.EmailSignatureId);
             messages.Add("E-mail signature " + deleted.EmailSignatureId + " restored.");
         }
-        if (!string.IsNullOrEmpty(deleted.OneDriveNewOwner) && !string.IsNullOrEmpty(deleted.User.UserPrincipalName))
+        if (deleted.IsOneDriveExists == true && !string.IsNullOrEmpty(deleted.OneDriveNewOwner) && !string.IsNullOrEmpty(deleted.User.UserPrincipalName))
         {
             _microsoftOnlineServicesController.Value.SetOneDriveNewOwner(itemId, deleted.User.UserPrincipalName, deleted.User.UserPrincipalName);
             messages.Add("The OneDrive is owned by " + deleted.User.UserPrincipalName + " again (not " + deleted.OneDriveNewOwner + ").");

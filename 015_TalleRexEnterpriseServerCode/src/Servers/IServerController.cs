@@ -352,7 +352,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
         byte[] GenerateIPAddressesReportExcel(int serverId);
 
         string GenerateDomainAccessTokenLink(string webPortalUrl, int ownerUserId,
-            int customerId, int domainId, DomainAccessTokenTypeEnum tokenType);
+            int customerId, int domainId, TalleRex.EnterpriseServer.Base.PublicLinks.DomainAccessTypeEnum accessType);
         byte[] PressDomainAccessTokenLink(Guid accessTokenGuid);
         /// <summary>
         /// The anonymous form esOrganizationsOpen serves: the public link as the portal shows it and the caller's address.

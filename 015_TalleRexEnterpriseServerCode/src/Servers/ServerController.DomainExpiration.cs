@@ -1,5 +1,4 @@
 using System.Data;
-using TalleRex.EnterpriseServer.Base.PublicLinks;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Code.WhoisApi;
 using TalleRex.Providers.Base.DNS;
@@ -12,7 +11,6 @@ namespace TalleRex.EnterpriseServer.Code.Servers
         List<DomainInfo> GetDomains(int packageId, bool recursive, bool checkDns);
         DomainInfo WhoisAndUpdateDomainInfo(DomainInfo domain, DateTime? registrarExpires, bool ignoreResetAutoRenew, bool useWhoisXmlApi, bool forcedLookup = false);
         DataTable GetExternalDnsDomains();
-        string GenerateDomainAccessTokenLink(string webPortalUrl, int ownerUserId, int customerId, int domainId, DomainAccessTypeEnum accessType);
     }
 
     public partial class ServerController
@@ -129,10 +127,5 @@ namespace TalleRex.EnterpriseServer.Code.Servers
                 table.Rows.Add(row.DomainID, row.DomainName, row.Username, string.Empty);
             return table;
         }
-
-        // The customer-level expiration letter's summary and billing links: like the other form, their format, lifetime and
-        // store are named nowhere.
-        public string GenerateDomainAccessTokenLink(string webPortalUrl, int ownerUserId, int customerId, int domainId, DomainAccessTypeEnum accessType)
-            => throw NotAvailable("Domain access token links are not available.");
     }
 }

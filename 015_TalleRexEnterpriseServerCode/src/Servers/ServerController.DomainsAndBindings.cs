@@ -1,14 +1,18 @@
 using System.Collections.Specialized;
 using System.Security.Cryptography.X509Certificates;
+using System.Text;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 using System.Text.Json.Serialization;
 using TalleRex.Base.BaseProxy.Helpers;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.PublicLinks;
 using TalleRex.EnterpriseServer.Base.Security;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Base.System;
+using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.Virtualization;
 using TalleRex.EnterpriseServer.Code.Cloudflare;
 using TalleRex.Providers.Base.Core;
@@ -525,15 +529,69 @@ public partial class ServerController
         return organization == null ? null : new PAMServiceModel { ServiceId = organization.ServiceId, ShadowGroups = GetServicePAMShadowGroups(organization.ServiceId) };
     }
 
-    // The link format, its lifetime and its store are named nowhere (no table, setting or endpoint).
-    public string GenerateDomainAccessTokenLink(string webPortalUrl, int ownerUserId, int customerId, int domainId, DomainAccessTokenTypeEnum tokenType)
-        => throw NotAvailable("Domain access token links are not available.");
+    /// <summary>
+    /// A domain expiration letter's link: a DomainsAccessTokens row (AddDomainAccessToken) under a new guid, living the
+    /// hours that the DomainExpirationSettings system setting gives its kind (else 24), pressed at the portal's
+    /// api/DomainExpiration (DomainExpirationController).
+    /// </summary>
+    public string GenerateDomainAccessTokenLink(string webPortalUrl, int ownerUserId, int customerId, int domainId, DomainAccessTypeEnum accessType)
+    {
+        string lifeSpanSetting = accessType switch
+        {
+            DomainAccessTypeEnum.DomainIsOnAutoRenew => SystemSettings.LINK_DOMAIN_IS_ON_AUTO_RENEW_LIFE_SPAN,
+            DomainAccessTypeEnum.NoLongerAutoRenewLetItExpire => SystemSettings.LINK_NO_LONGER_AUTO_RENEW_LET_IT_EXPIRE_LIFE_SPAN,
+            _ => null
+        };
+        int hours = lifeSpanSetting == null ? 0 : _systemController.Value.GetSystemSettings(SystemSettings.DOMAIN_EXPIRATION_SETTINGS)?.GetValueOrDefault(lifeSpanSetting, 0) ?? 0;
+        var token = new DomainAccessToken
+        {
+            OwnerUserID = ownerUserId,
+            CustomerID = customerId,
+            DomainID = domainId,
+            AccessTokenGuid = Guid.NewGuid(),
+            ExpirationDate = DateTime.Now.AddHours(hours > 0 ? hours : 24),
+            TokenType = accessType
+        };
+        _dataProvider.AddDomainAccessToken(token);
+        return (webPortalUrl ?? string.Empty).TrimEnd('/') + "/api/DomainExpiration?id=" + token.AccessTokenGuid;
+    }
 
+    /// <summary>
+    /// The page a pressed domain link answers. A link of the auto-renew or let-it-expire kind turns the domain's
+    /// expiration notifications off and answers its owner's thank-you text (DomainExpirationSettings); a summary or
+    /// billing link answers the domain's name, expiration date and registrar; an unknown or expired link the owner's
+    /// LinkExpiredMessage.
+    /// </summary>
     public byte[] PressDomainAccessTokenLink(Guid accessTokenGuid)
-        => throw NotAvailable("Domain access token links are not available.");
+    {
+        var token = _dataProvider.GetDomainAccessTokenByGuid(accessTokenGuid);
+        var domain = token == null ? null : _dataProvider.GetDomain(token.OwnerUserID, token.DomainID).FillObjectFromDataReader<DomainInfo>();
+        var settings = token == null ? null : _userController.Value.GetUserSettings(token.OwnerUserID, UserSettings.DOMAIN_EXPIRATION_SETTINGS);
+        string Text(string name, string otherwise) => string.IsNullOrEmpty(settings?[name]) ? otherwise : settings[name];
 
+        string[] lines;
+        if (domain == null || token.ExpirationDate < DateTime.Now)
+            lines = new[] { Text(UserSettings.LINK_EXPIRED_THANK_YOU_MESSAGE, "This link has expired.") };
+        else if (token.TokenType == DomainAccessTypeEnum.DomainIsOnAutoRenew || token.TokenType == DomainAccessTypeEnum.NoLongerAutoRenewLetItExpire)
+        {
+            domain.IsDisableExpirationNotifications = true;
+            _dataProvider.UpdateDomain(token.OwnerUserID, domain);
+            lines = new[] { Text(token.TokenType == DomainAccessTypeEnum.DomainIsOnAutoRenew
+                    ? UserSettings.LINK_DOMAIN_IS_ON_AUTO_RENEW_THANK_YOU_MESSAGE : UserSettings.LINK_NO_LONGER_AUTO_RENEW_LET_IT_EXPIRE_THANK_YOU_MESSAGE,
+                "Thank you! You will no longer get Expiration Notifications for this domain until Next Expiration Period.") };
+        }
+        else
+            lines = new[] { domain.DomainName, "Expiration date: " + domain.ExpirationDate?.ToString("d"), "Registrar: " + domain.RegistrarName };
+        return Encoding.UTF8.GetBytes("<html><body><p>" + string.Join("<br/>", lines.Select(global::System.Net.WebUtility.HtmlEncode)) + "</p></body></html>");
+    }
+
+    /// <summary>As PressDomainAccessTokenLink, for the link as the portal shows it (the token is its guid); the caller's address goes to the log.</summary>
     public string PressDomainAccessLink(string publicLink, string ipAddress)
-        => throw NotAvailable("Domain access links are not available.");
+    {
+        var guid = Regex.Match(publicLink ?? string.Empty, @"[0-9a-fA-F]{8}-([0-9a-fA-F]{4}-){3}[0-9a-fA-F]{12}");
+        _taskManager.Write("Domain link pressed from " + ipAddress);
+        return Encoding.UTF8.GetString(PressDomainAccessTokenLink(guid.Success ? Guid.Parse(guid.Value) : Guid.Empty));
+    }
 
     #endregion
 }

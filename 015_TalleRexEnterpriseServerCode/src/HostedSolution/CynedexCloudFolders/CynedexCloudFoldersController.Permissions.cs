@@ -7,44 +7,98 @@ using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
 using TalleRex.Providers.Base.OS;
 using TalleRex.Providers.Base.ResultObjects;
+using TalleRex.Providers.OS;
+using TalleRex.EnterpriseServer.Code.Files;
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
 {
     /// <summary>
-    /// The members that rest on a cloud folder's permissions (its WebDAV rules and share/NTFS
-    /// entries), on WebDAV sites and on moving folders and sites between spaces. The server agent
-    /// serves none of these reads or writes and 013's WebDavFolderRule/UserPermission hold nothing
-    /// to map to ESPermission, so these members refuse the way CynedexStorageSpacesController
-    /// refuses the agent calls it lacks; members built from them run them and pass the refusal on.
+    /// A cloud folder's permissions are its NTFS entries, which the server agent reads and sets (StorageSpaceServices'
+    /// GetFolderNtfsPermissions and SetFolderNtfsPermissions): each entry that names one of the organization's accounts
+    /// is an ESPermission ("Read-Write" where it may write, else "Read-Only"); setting them makes the folder's own
+    /// entries and its share those of the given accounts. A user's folders are its personal folder and the shared ones
+    /// whose permissions name it or one of its groups. The folder's WebDAV rules (013's WebDavFolderRule has no members),
+    /// WebDAV sites and moving folders and sites between spaces have no agent call: those members refuse.
     /// </summary>
     public partial class CynedexCloudFoldersController
     {
-        private const string NoPermissionRead = "The permissions of a cloud folder cannot be read: the server agent has no call that reads its WebDAV rules or share permissions.";
-        private const string NoPermissionWrite = "The permissions of a cloud folder cannot be set: the server agent has no call that writes its WebDAV rules or share permissions.";
+        private const string NoWebDavRules = "The WebDAV rules of a cloud folder cannot be read or written: 013's WebDavFolderRule holds no member.";
 
+        /// <summary>The folder's permissions; null when it is unknown or its entries cannot be read (logged as a warning when asked, else as an error).</summary>
         public EsPermissionsWithHash GetFolderPermissions(int itemId, string folder, bool logAsWarning = false)
         {
-            throw new NotSupportedException(NoPermissionRead);
+            try
+            {
+                var row = _dataProvider.GetEnterpriseFolder(itemId, folder);
+                if (row == null)
+                    return null;
+
+                var accounts = (_organizationController.Value.SearchOrganizationAccounts(itemId, null, null, null, false) ?? new List<ExchangeAccount>())
+                    .Where(a => !string.IsNullOrEmpty(a.AccountName))
+                    .GroupBy(a => a.AccountName, StringComparer.OrdinalIgnoreCase).ToDictionary(g => g.Key, g => g.First(), StringComparer.OrdinalIgnoreCase);
+                var entries = _storageSpacesController.Value.GetFolderNtfsPermissions(row.StorageSpaceId, row.Path, null) ?? new UserPermission[0];
+                return new EsPermissionsWithHash
+                {
+                    Permissions = entries.Where(e => e.AccountName != null && accounts.ContainsKey(e.AccountName))
+                        .GroupBy(e => e.AccountName, StringComparer.OrdinalIgnoreCase)
+                        .Select(g => ToEsPermission(accounts[g.Key], g.Any(e => e.Write))).ToArray()
+                };
+            }
+            catch (Exception ex)
+            {
+                if (logAsWarning)
+                    _taskManager.WriteWarning(ex, "Permissions of folder {0} not read", folder);
+                else
+                    _taskManager.WriteError(ex, "Permissions of folder {0} not read", folder);
+                return null;
+            }
         }
 
+        /// <summary>As GetFolderPermissions, each group's entry with the group's members.</summary>
         public EsPermissionsWithHash GetFolderPermissionsWithMembers(int itemId, string folder, bool logAsWarning = false)
         {
-            throw new NotSupportedException(NoPermissionRead);
+            var permissions = GetFolderPermissions(itemId, folder, logAsWarning);
+            foreach (var group in permissions?.Permissions.Where(p => p.IsGroup) ?? Enumerable.Empty<ESPermission>())
+                group.GroupAccountList = (_organizationController.Value.GetSecurityGroupGeneralSettings(itemId, group.GroupAccountId ?? 0, false, false)?.MembersAccounts
+                    ?? new ExchangeAccount[0]).ToList();
+            return permissions;
         }
 
         public ESPermission[] GetAllWebDavRules(int itemId, string folder)
         {
-            throw new NotSupportedException(NoPermissionRead);
+            throw new NotSupportedException(NoWebDavRules);
         }
 
+        /// <summary>
+        /// The folder's own NTFS entries and its share become the given accounts' (write access for "Read-Write",
+        /// the letters compared alone, else read access); an error for an unknown folder or an account the agent could not set.
+        /// </summary>
         public ResultObject SetFolderPermission(int itemId, string folder, ESPermission[] permission)
         {
-            throw new NotSupportedException(NoPermissionWrite);
+            var row = _dataProvider.GetEnterpriseFolder(itemId, folder);
+            if (row == null)
+                return Error("Folder not found");
+
+            var entries = (permission ?? new ESPermission[0]).Where(p => !string.IsNullOrEmpty(p.Account))
+                .Select(p => new ESPermission { Account = p.Account, IsGroup = p.IsGroup, Access = Writes(p.Access) ? "Read-Write" : "Read-Only" }).ToArray();
+            var result = _storageSpacesController.Value.SetFolderNtfsPermissions(row.StorageSpaceId, row.Path,
+                entries.Select(p => new UserPermission { AccountName = p.Account, Write = Writes(p.Access) }).ToArray(), false, true);
+            if (!result.IsSuccess)
+                return result;
+            try
+            {
+                _storageSpacesController.Value.UpdatePermission(row, entries.Select(ConvertToSharePermission).ToArray(), true);
+            }
+            catch (Exception ex)
+            {
+                result.AddError("Share permissions not set", ex);
+            }
+            return result;
         }
 
         public ResultObject SetESFolderPermissionSettings(int itemId, string folderName, EsPermissionsWithHash permissions)
         {
-            throw new NotSupportedException(NoPermissionWrite);
+            return SetFolderPermission(itemId, folderName, permissions?.Permissions);
         }
 
         /// <summary>
@@ -60,11 +114,11 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
             }
         }
 
-        /// <summary>Re-applies the folder's permissions as read; no permission read exists (see the class).</summary>
+        /// <summary>Re-applies the folder's permissions as read (its NTFS entries and share); an error when they cannot be read.</summary>
         public ResultObject FixFolderPermissions(int itemId, string folderName)
         {
             var permissions = GetFolderPermissions(itemId, folderName);
-            return SetESFolderPermissionSettings(itemId, folderName, permissions);
+            return permissions == null ? Error("Permissions of folder " + folderName + " not read") : SetESFolderPermissionSettings(itemId, folderName, permissions);
         }
 
         /// <summary>
@@ -105,25 +159,85 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
             return result;
         }
 
+        /// <summary>The account loses its entries on each selected folder; the folders' errors are gathered.</summary>
         public ResultObject RemoveSharedFoldersAccess(int itemId, string[] selectedFolders, string accountName)
         {
-            throw new NotSupportedException(NoPermissionWrite);
+            var result = new ResultObject { IsSuccess = true };
+            foreach (var folder in selectedFolders ?? new string[0])
+                foreach (var error in RemoveAccountFromFolder(itemId, folder, accountName, null)?.ErrorCodes ?? new List<string>())
+                    result.AddError(error);
+            return result;
         }
 
+        /// <summary>
+        /// The account (a group when isGroup) loses its entries on every folder of the organization. Drive maps are the
+        /// organization's (its policy names no account), so deleteMappedDrive finds none of the account's to drop.
+        /// </summary>
         public void DeleteCloudFolderPermissions(int itemId, string accountName, bool isGroup, bool deleteMappedDrive = true)
         {
-            throw new NotSupportedException(NoPermissionWrite);
+            foreach (var folder in GetEnterpriseFoldersFast(itemId, null))
+            {
+                var result = RemoveAccountFromFolder(itemId, folder.Name, accountName, isGroup);
+                if (result?.IsSuccess == false)
+                    _taskManager.WriteError("Permissions of folder " + folder.Name + " not changed: " + string.Join("; ", result.ErrorCodes));
+            }
         }
 
+        /// <summary>
+        /// The personal folder becomes a shared folder of the organization, the new account (its id) gets write access
+        /// to it in place of the old one, and the drive letter, when given, maps it unless a drive map already does.
+        /// </summary>
         public ResultObject ReassignPersonalFolderPermissions(int itemId, string driveLetter, SystemFile folder, int accountId, string newAccountId)
         {
-            throw new NotSupportedException(NoPermissionWrite);
+            var newAccount = int.TryParse(newAccountId, out var newId) ? _organizationController.Value.GetAccount(itemId, newId) : null;
+            var permissions = newAccount == null ? null : GetFolderPermissions(itemId, folder.Name);
+            if (permissions == null)
+                return Error(newAccount == null ? "Account " + newAccountId + " not found" : "Permissions of folder " + folder.Name + " not read");
+
+            MakeFolderShared(folder.Id);
+            var entries = permissions.Permissions.Where(p => p.IsGroup || (p.UserAccointId != accountId && p.UserAccointId != newId)).ToList();
+            entries.Add(new ESPermission { Account = newAccount.AccountName, Access = "Read-Write", UserAccointId = newId, UserPrincipalName = newAccount.UserPrincipalName });
+            var result = SetFolderPermission(itemId, folder.Name, entries.ToArray());
+            if (result.IsSuccess && !string.IsNullOrEmpty(driveLetter)
+                && !GetDriveMaps(itemId).Any(d => string.Equals(d.Path, folder.UncPath, StringComparison.OrdinalIgnoreCase)))
+                return CreateMappedDrive(itemId, driveLetter, folder.Name, folder.Name);
+            return result;
         }
 
-        /// <summary>A login's folders are those its permissions name; no permission read exists (see the class).</summary>
+        /// <summary>
+        /// The login's personal folder and the shared folders whose permissions name it or one of its groups, each with its
+        /// UNC path as its address and its drive letter; only the mapped ones when asked. A folder whose permissions cannot
+        /// be read is an error (thrown with throwOnError). An unknown login has none.
+        /// </summary>
         public UserFoldersOutcome GetUserFoldersWithErrors(string login, bool onlyMappedDriveFolders, string[] mappedDrivesUrls, bool tryEnableUserInCaseOfError = false, bool throwOnError = false)
         {
-            throw new NotSupportedException(NoPermissionRead);
+            var outcome = new UserFoldersOutcome { Folders = new List<SystemFile>(), Errors = new List<SystemFile>() };
+            var account = string.IsNullOrEmpty(login) ? null : _organizationController.Value.GetAccountByUserPrincipalName(login);
+            if (account == null)
+                return outcome;
+
+            var ids = new HashSet<int>((_organizationController.Value.GetSecurityGroupsByMember(account.ItemId, account.AccountId, false) ?? new ExchangeAccount[0])
+                .Select(g => g.AccountId)) { account.AccountId };
+            var personal = GetAccountPersonalFolder(account.ItemId, account.AccountId);
+            if (personal != null)
+                outcome.Folders.Add(ToSystemFile(personal));
+            foreach (var folder in GetEnterpriseFoldersFast(account.ItemId, FolderType.System))
+            {
+                var permissions = GetFolderPermissions(account.ItemId, folder.Name, true);
+                if (permissions == null && throwOnError)
+                    throw new InvalidOperationException("Permissions of folder " + folder.Name + " not read.");
+                if (permissions == null)
+                    outcome.Errors.Add(ToSystemFile(folder));
+                else if (permissions.Permissions.Any(p => ids.Contains((p.IsGroup ? p.GroupAccountId : p.UserAccointId) ?? 0)))
+                    outcome.Folders.Add(ToSystemFile(folder));
+            }
+
+            foreach (var file in outcome.Folders)
+                file.Url = file.UncPath;
+            FillDriveLetters(account.ItemId, outcome.Folders);
+            if (onlyMappedDriveFolders)
+                outcome.Folders = outcome.Folders.Where(f => !string.IsNullOrEmpty(f.DriveLetter)).ToList();
+            return outcome;
         }
 
         public List<SystemFile> GetUserFolders(string login, bool onlyMappedDriveFolders, bool tryEnableUserInCaseOfError = false)
@@ -137,8 +251,8 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
         }
 
         /// <summary>
-        /// A caller without access to the login gets the default; otherwise the login's folder
-        /// holding the path would be found through its permissions, which no call reads (see the class).
+        /// A caller without access to the login gets the default; otherwise the path's first part names one of the
+        /// login's folders, and the rest is resolved inside it on its file server (a path outside it is refused).
         /// </summary>
         public T ExecuteStorageSpaceQueryForUser<T>(string login, string path, Func<ExecuteStorageSpaceQueryForUserArg, T> act, Func<T> @default = null)
         {
@@ -147,19 +261,43 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
                 return @default != null ? @default() : default;
             }
 
-            throw new NotSupportedException(NoPermissionRead);
+            var relative = (path ?? string.Empty).TrimStart('\\', '/');
+            var slash = relative.IndexOfAny(new[] { '\\', '/' });
+            var rest = slash < 0 ? string.Empty : relative.Substring(slash + 1);
+            var root = GetUserFolders(login, false).FirstOrDefault(f => string.Equals(f.Name, slash < 0 ? relative : relative.Substring(0, slash), StringComparison.OrdinalIgnoreCase))
+                ?? throw new UnauthorizedAccessException(PackagePathResolver.AccessDeniedMessage);
+            var space = _storageSpacesController.Value.GetStorageSpaceById(root.StorageSpaceId);
+            var rootPath = PackagePathResolver.Resolve(root.FullName, "\\");
+            var fullPath = PackagePathResolver.Resolve(root.FullName, rest.Length == 0 ? "\\" : rest);
+            return act(new ExecuteStorageSpaceQueryForUserArg
+            {
+                StorageSpacesProxy = _storageSpacesController.Value.GetStorageSpaceService(space.ServiceId),
+                FileServer = _storageSpacesController.Value.GetFileServer(space.VolumeId),
+                RootFolder = root,
+                UncPath = fullPath,
+                Url = (root.UncPath ?? string.Empty).TrimEnd('\\') + fullPath.Substring(rootPath.TrimEnd('\\').Length)
+            });
         }
 
+        /// <summary>The files and folders directly in the login's path (none for a caller without access to the login).</summary>
         public SystemFile[] GetFolderChildItems(string login, string path)
         {
-            return ExecuteStorageSpaceQueryForUser<SystemFile[]>(login, path,
-                _ => throw new NotSupportedException(NoPermissionRead), () => Array.Empty<SystemFile>());
+            return ExecuteStorageSpaceQueryForUser(login, path,
+                arg => arg.StorageSpacesProxy.Search(arg.FileServer, "*", new[] { arg.UncPath }, false) ?? Array.Empty<SystemFile>(), () => Array.Empty<SystemFile>());
         }
 
-        /// <summary>A search for a user is limited to the folders the user's permissions name; no permission read exists.</summary>
+        /// <summary>
+        /// The files named like the text in those of the search paths that are the user's folders (each folder searched on
+        /// its space; all of them under recursive, else only the paths themselves).
+        /// </summary>
         public SystemFile[] SearchFiles(int itemId, string[] searchPaths, string searchText, string userPrincipalName, bool recursive)
         {
-            throw new NotSupportedException(NoPermissionRead);
+            var paths = new HashSet<string>(searchPaths ?? new string[0], StringComparer.OrdinalIgnoreCase);
+            var requests = GetUserFolders(userPrincipalName, false).Where(f => paths.Contains(f.FullName))
+                .Select(f => new StorageSpaceFolderSearchRequest { StorageSpaceId = f.StorageSpaceId, StorageSpaceFolderId = f.Id, SearchPath = f.FullName, SearchValue = searchText });
+            var tasks = _storageSpacesController.Value.SearchInStorageSpaceFolders(requests);
+            global::System.Threading.Tasks.Task.WaitAll(tasks.ToArray());
+            return tasks.SelectMany(t => t.Result).ToArray();
         }
 
         public CloudServicePool GetCloudServicePool(string domain)
@@ -215,7 +353,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
 
         public void MigrationStep2ShareAndWebapp(int[] folderIds, int destinationCloudServiceId, int destinationSpaceId)
         {
-            throw new NotSupportedException(NoPermissionRead);
+            throw new NotSupportedException("The server agent's EnterpriseStorage service has no call that creates a folder's WebDAV virtual directory on the destination.");
         }
 
         public void MigrateWebsites(int[] siteIds, int destinationSpaceId, int destinationPackageId, int destinationServiceId)
@@ -226,6 +364,32 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
         public void MigrationWebSiteSwitchDNS(int[] siteIds)
         {
             throw new NotSupportedException("The web server service has no call that moves a site to another space, so no DNS records switch.");
+        }
+        /// <summary>The folder's permissions without the account's entries (of a group, or not, when isGroup is given); null when nothing changes.</summary>
+        private ResultObject RemoveAccountFromFolder(int itemId, string folder, string accountName, bool? isGroup)
+        {
+            var permissions = GetFolderPermissions(itemId, folder);
+            if (permissions == null)
+                return Error("Permissions of folder " + folder + " not read");
+            var kept = permissions.Permissions.Where(p => !string.Equals(p.Account, accountName, StringComparison.OrdinalIgnoreCase) || (isGroup.HasValue && p.IsGroup != isGroup.Value)).ToArray();
+            return kept.Length == permissions.Permissions.Length ? null : SetFolderPermission(itemId, folder, kept);
+        }
+
+        private static bool Writes(string access) => string.Equals(new string((access ?? string.Empty).Where(char.IsLetter).ToArray()), "ReadWrite", StringComparison.OrdinalIgnoreCase);
+
+        private static ESPermission ToEsPermission(ExchangeAccount account, bool write)
+        {
+            bool isGroup = account.AccountType == ExchangeAccountType.SecurityGroup || account.AccountType == ExchangeAccountType.DefaultSecurityGroup;
+            return new ESPermission
+            {
+                Account = account.AccountName,
+                DisplayName = account.DisplayName,
+                UserPrincipalName = account.UserPrincipalName,
+                IsGroup = isGroup,
+                UserAccointId = isGroup ? -1 : account.AccountId,
+                GroupAccountId = isGroup ? account.AccountId : -1,
+                Access = write ? "Read-Write" : "Read-Only"
+            };
         }
     }
 }

@@ -4,30 +4,20 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
     /// The licence offers a service level requires of its members (ServiceLevel.LicenseOffers, 010), which
-    /// OrganizationController (015) keeps with the level and checks a member's licences against: one row per level and
-    /// offer, read and replaced through two procedures.
+    /// OrganizationController (015) keeps with the level and checks a member's licences against: Migration4496's
+    /// SupportServiceLevelsLicenses rows (LevelId, OfferId), read and replaced through two procedures.
     /// </summary>
     [Migration(5053, "Service level licence offers")]
     public class Migration5053 : Migration
     {
         public override void Up()
         {
-            Execute.Sql(@"IF OBJECT_ID(N'[dbo].[SupportServiceLevelLicenseOffers]', N'U') IS NULL
-CREATE TABLE [dbo].[SupportServiceLevelLicenseOffers]
-(
-	[LevelID] int NOT NULL CONSTRAINT [FK_SupportServiceLevelLicenseOffers_SupportServiceLevels]
-		FOREIGN KEY REFERENCES [dbo].[SupportServiceLevels] ([LevelID]) ON DELETE CASCADE,
-	[OfferId] nvarchar(255) NOT NULL,
-	CONSTRAINT [PK_SupportServiceLevelLicenseOffers] PRIMARY KEY CLUSTERED ([LevelID], [OfferId])
-)
-GO
-
-CREATE OR ALTER PROCEDURE [dbo].[GetSupportServiceLevelLicenseOffers]
+            Execute.Sql(@"CREATE OR ALTER PROCEDURE [dbo].[GetSupportServiceLevelLicenseOffers]
 (
 	@LevelID int
 )
 AS
-SELECT [OfferId] FROM [dbo].[SupportServiceLevelLicenseOffers] WHERE [LevelID] = @LevelID ORDER BY [OfferId]
+SELECT DISTINCT [OfferId] FROM [dbo].[SupportServiceLevelsLicenses] WHERE [LevelId] = @LevelID ORDER BY [OfferId]
 GO
 
 CREATE OR ALTER PROCEDURE [dbo].[SetSupportServiceLevelLicenseOffers]
@@ -37,9 +27,9 @@ CREATE OR ALTER PROCEDURE [dbo].[SetSupportServiceLevelLicenseOffers]
 )
 AS
 BEGIN
-	DELETE FROM [dbo].[SupportServiceLevelLicenseOffers] WHERE [LevelID] = @LevelID
+	DELETE FROM [dbo].[SupportServiceLevelsLicenses] WHERE [LevelId] = @LevelID
 
-	INSERT INTO [dbo].[SupportServiceLevelLicenseOffers] ([LevelID], [OfferId])
+	INSERT INTO [dbo].[SupportServiceLevelsLicenses] ([LevelId], [OfferId])
 	SELECT DISTINCT @LevelID, LTRIM(RTRIM([value]))
 	FROM STRING_SPLIT(ISNULL(@OfferIds, N''), N',')
 	WHERE LTRIM(RTRIM([value])) <> N''
