@@ -389,8 +389,7 @@ public partial class OrganizationController
     /// </summary>
     // Rests on: IExchangeServerController.DeleteMailbox, the agent's DeleteUser, IDataProvider.DeleteExchangeAccount, and
     // DeleteUserAccountTypeGates for which account types lose their on-premises mailbox and their directory object (this
-    // path: DeletesFromAdInDeleteUser; the deletion task: DeletesFromAdInDeletionTask). deleteFromRemoteAd has no
-    // remote-AD delete call to reach.
+    // path: DeletesFromAdInDeleteUser; the deletion task: DeletesFromAdInDeletionTask).
     public int DeleteUser(int itemId, int accountId, bool leaveUserInO365, bool deleteFromRemoteAd)
         => DeleteUser(itemId, accountId, DeleteUserAccountTypeGates.DeletesFromAdInDeleteUser,
             new DeleteUserTaskExecuteDataModel { ItemId = itemId, AccountId = accountId, LeaveO365User = leaveUserInO365, DeleteFromRemoteAd = deleteFromRemoteAd });
@@ -401,7 +400,8 @@ public partial class OrganizationController
     /// the personal folder (deleted, or handed to another account with its drive letter; neither when
     /// IgnoreDeletePersonalFolderSettings), the OneDrive's new owner, the Exchange Online forwardings, the Microsoft 365
     /// user (Office365SyncController's unsync, which removes it unless LeaveO365User), the on-premises mailbox and its
-    /// addresses' forwardings, the directory object, then the panel account. An archive that fails stops the deletion.
+    /// addresses' forwardings, the directory object, the remote AD users mapped to it (DeleteFromRemoteAd), then the panel
+    /// account. An archive that fails stops the deletion.
     /// </summary>
     // keptAsDeleted: the panel account stays as a deleted user (ExchangeAccountType.DeletedUser) with that record, instead of being removed.
     private int DeleteUser(int itemId, int accountId, Func<ExchangeAccountType, bool> deletesFromAd, DeleteUserTaskExecuteDataModel options,
@@ -459,6 +459,8 @@ public partial class OrganizationController
                 }
                 if (deletesFromAd(account.AccountType))
                     GetOrganizationProxy(org.ServiceId).DeleteUser(account.AccountName, org.OrganizationId);
+                if (options.DeleteFromRemoteAd)
+                    _serviceProvider.GetRequiredService<WindowsAgent.IRemoteAdController>().DeleteUserFromRemoteAd(accountId);
                 if (keptAsDeleted == null)
                     _dataProvider.DeleteExchangeAccount(itemId, accountId);
                 else
@@ -1120,10 +1122,10 @@ public partial class OrganizationController
     }
 
     // Rests on: DeleteUser with the deletion task's directory gate (DeleteUserAccountTypeGates.DeletesFromAdInDeletionTask)
-    // and the task's options (DeleteFromRemoteAd reaches no call, as in DeleteUser). An archived user (IsArchiveUser, the
-    // portal's choice under the HostedSolution.DeletedUsers quota) stays as a deleted user, recorded with what the deletion
-    // takes away (its type, licences, service level, aliases, groups, RDS collections, the OneDrive options) and its
-    // mailbox archive, which the restore reads.
+    // and the task's options. An archived user (IsArchiveUser, the portal's choice under the HostedSolution.DeletedUsers
+    // quota) stays as a deleted user, recorded with what the deletion takes away (its type, licences, service level,
+    // aliases, groups, RDS collections, cloud folder access, the OneDrive options) and its mailbox archive, which the
+    // restore reads.
     public Task DeleteUserTaskExecute(DeleteUserTaskExecuteDataModel data)
     {
         var keptAsDeleted = data.IsArchiveUser ? DeletedUserRecord(data) : null;
@@ -1394,7 +1396,8 @@ public partial class OrganizationController
 
     public bool IsUserRestorableFromAzureRecycleBin(int itemId, int accountId) => throw new NotSupportedException("Whether a deleted user is in the Azure recycle bin cannot be read: no Microsoft Online call reads a deleted user.");
 
-    public void UpdateSecurityComplianceMfaStateForUserInternal(int itemId, int accountId) => throw new NotSupportedException("The MFA compliance state of a user cannot be recomputed: no Microsoft Online call reads the user's MFA registration.");
+    // Refused: the user's MFA state is read live (SecurityComplianceService.GetUserMfaState), but no column, table or procedure keeps a user's MFA compliance state to update.
+    public void UpdateSecurityComplianceMfaStateForUserInternal(int itemId, int accountId) => throw new NotSupportedException("The MFA compliance state of a user cannot be recomputed: nothing stores it.");
     /// <summary>Removes the admin user from the organization's Microsoft 365 tenant (the agent's RemoveO365User, found by principal name).</summary>
     public void DeleteTenantAdmin(int itemId, string adminPrincipalName)
     {
@@ -1403,7 +1406,23 @@ public partial class OrganizationController
         if (result?.IsSuccess != true)
             throw new InvalidOperationException("The tenant admin " + adminPrincipalName + " was not removed: " + string.Join("; ", result?.ErrorCodes ?? new List<string>()));
     }
-    public void SetupRemoteAdMapping(int? createInRemoteAdDeviceId, int itemId, int accountId, string passwordString, List<RemoteAdUser> newRemoteAdMappedUsers, bool isRemoteAdAllowed) => throw new NotSupportedException("Remote AD mapping cannot be set up: no Windows-agent call creates or maps a remote AD user.");
+    /// <summary>
+    /// The account's remote AD side as the user pages set it: created in the device's directory (with the password) when a
+    /// device is given; when remote AD is allowed, mapped to exactly the given remote users (those no longer given are unmapped).
+    /// </summary>
+    public void SetupRemoteAdMapping(int? createInRemoteAdDeviceId, int itemId, int accountId, string passwordString, List<RemoteAdUser> newRemoteAdMappedUsers, bool isRemoteAdAllowed)
+    {
+        var remoteAd = _serviceProvider.GetRequiredService<WindowsAgent.IRemoteAdController>();
+        if (createInRemoteAdDeviceId.HasValue)
+            remoteAd.CreateUserInRemoteAd(itemId, accountId, createInRemoteAdDeviceId.Value, passwordString);
+        if (!isRemoteAdAllowed)
+            return;
+        var mapped = newRemoteAdMappedUsers ?? new List<RemoteAdUser>();
+        foreach (var user in (remoteAd.GetOrgUserRemoteUsers(itemId, accountId) ?? new List<RemoteAdUser>()).Where(old => mapped.All(m => m.Id != old.Id)))
+            remoteAd.UnmapRemoteAdUsers(user.DeviceId, user.Id);
+        foreach (var user in mapped)
+            remoteAd.MapRemoteAdUsers(user.DeviceId, user.Id, accountId);
+    }
 
     #endregion
 }

@@ -330,7 +330,7 @@ public partial class VirtualizationServerController
         return ToDetails(addresses.Select(ToAdapterAddress).ToArray());
     }
 
-    // Rests on: the space's private addresses; no setting names the private network's format or mask.
+    // Rests on: the space's private addresses.
     public NetworkAdapterDetails GetPrivateNetworkDetails(int packageId)
         => ToDetails(GetPackagePrivateIPAddresses(packageId).Select(ToAdapterAddress).ToArray());
 
@@ -373,13 +373,25 @@ public partial class VirtualizationServerController
                 _dataProvider.DeleteItemIPAddress(_securityContext.User.UserId, itemId, id);
         }, "VPS_DELETE_EXTERNAL_IP");
 
-    /// <summary>Gives the machine the listed private addresses; random ones need the private network's range, which no setting names.</summary>
+    /// <summary>
+    /// Gives the machine the listed private addresses, or (selectRandom) the first addressesNumber ones of the VPS service's
+    /// private network that no machine of the space holds: from its PrivateIPAddress setting up to the last host of the
+    /// network its PrivateSubnetMask setting gives.
+    /// </summary>
     public ResultObject AddVirtualMachinePrivateIPAddresses(int itemId, bool selectRandom, int addressesNumber, string[] addresses,
         bool provisionKvp)
         => OnMachine(itemId, (vm, proxy) =>
         {
             if (selectRandom)
-                throw new NotSupportedException("Random private addresses cannot be chosen: no setting gives the private network's range.");
+            {
+                var settings = _serverController.Value.GetServiceSettings(vm.ServiceId);
+                if (!global::System.Net.IPAddress.TryParse(settings?["PrivateIPAddress"], out var first) || !global::System.Net.IPAddress.TryParse(settings?["PrivateSubnetMask"], out var mask))
+                    throw new InvalidOperationException("The VPS service's PrivateIPAddress and PrivateSubnetMask settings give no private network.");
+                uint start = ToNumber(first), last = (start & ToNumber(mask)) | ~ToNumber(mask);
+                var taken = GetPackagePrivateIPAddresses(vm.PackageId).Select(a => a.IPAddress).ToHashSet();
+                addresses = Enumerable.Range(0, (int)Math.Min(last - start, int.MaxValue)).Select(i => ToAddress(start + (uint)i))
+                    .Where(a => !taken.Contains(a)).Take(addressesNumber).ToArray();
+            }
             foreach (string address in addresses ?? [])
                 _dataProvider.AddItemPrivateIPAddress(_securityContext.User.UserId, itemId, address);
         }, "VPS_ADD_PRIVATE_IP");
@@ -620,5 +632,14 @@ public partial class VirtualizationServerController
         }
 
         return _auditLogController.Value.GetAuditLogRecordsPaged(filter).Records.ToList();
+    }
+
+    private static uint ToNumber(global::System.Net.IPAddress address) => global::System.Buffers.Binary.BinaryPrimitives.ReadUInt32BigEndian(address.GetAddressBytes());
+
+    private static string ToAddress(uint number)
+    {
+        var bytes = new byte[4];
+        global::System.Buffers.Binary.BinaryPrimitives.WriteUInt32BigEndian(bytes, number);
+        return new global::System.Net.IPAddress(bytes).ToString();
     }
 }

@@ -1417,7 +1417,8 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
 
         public string GetAppPoolUsername(string appPoolName) => throw NoAgentCall("application pool account");
 
-        public void ResetAppPoolCpuLimits(int userId) => throw NoAgentCall("CPU limit reset");
+        // Refused: the agent's SetAppPoolCpuLimit takes a WebSite, which carries no CPU limit (the Web.CpuThrottleLimit quota reaches none of its members).
+        public void ResetAppPoolCpuLimits(int userId) => throw new NotSupportedException("Application pool CPU limits cannot be reset: WebSite carries no CPU limit for the agent to apply.");
 
         /// <summary>The domains shared SSL folders can be made under: the system setting WebServerSettings/SharedSSLDomains (separated by commas or semicolons).</summary>
         public List<string> GetSharedSSLDomains(int packageId)

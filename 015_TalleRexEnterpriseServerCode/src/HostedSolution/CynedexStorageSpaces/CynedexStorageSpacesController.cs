@@ -474,10 +474,10 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces
             return result;
         }
 
-        // Refused: UserPermission carries no account name, so no entry can be built from the names for SetFolderNtfsPermissions.
+        // Refused: reached by nothing.
         public void RevokeFolderNtfsPermissions(int storageSpaceId, string fullPath, string[] accountNames)
         {
-            throw new NotSupportedException("The server agent has no call that revokes folder permissions by account name.");
+            throw new NotSupportedException("Revoking folder permissions by account name is reached by nothing.");
         }
 
         // Refused: the server agent's storage-space service has no call that adds share entries (ShareFolder replaces the share).
