@@ -8,6 +8,8 @@ using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Scheduling.Models;
 using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Connectors;
+using TalleRex.EnterpriseServer.Code.Documentation.Passwords;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.ExchangeOnline;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
@@ -16,6 +18,8 @@ using TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.EnterpriseServer.Code.Users;
+using TalleRex.EnterpriseServer.Code.WindowsAgent;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
 using TalleRex.Providers.Base.OS;
@@ -52,9 +56,9 @@ namespace TalleRex.EnterpriseServer.Code.Tests
         {
             var table = new DataTable();
             foreach (var (name, type) in new[] { ("AccountId", typeof(int)), ("ItemId", typeof(int)), ("AccountType", typeof(int)), ("AccountName", typeof(string)),
-                         ("UserPrincipalName", typeof(string)), ("PrimaryEmailAddress", typeof(string)), ("IsO365Account", typeof(bool)) })
+                         ("UserPrincipalName", typeof(string)), ("PrimaryEmailAddress", typeof(string)), ("IsO365Account", typeof(bool)), ("PeerId", typeof(int)) })
                 table.Columns.Add(name, type);
-            table.Rows.Add(12, 7, (int)ExchangeAccountType.Mailbox, "ann", "ann@acme.test", "ann@acme.test", true);
+            table.Rows.Add(12, 7, (int)ExchangeAccountType.Mailbox, "ann", "ann@acme.test", "ann@acme.test", true, 44);
             return table.CreateDataReader();
         }
 
@@ -74,6 +78,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             {
                 nameof(IPackageController.GetPackageItem) => new Organization { Id = 7, PackageId = 3, ServiceId = 5, OrganizationId = "acme" },
                 nameof(IPackageController.GetPackageContext) => new PackageContext { Groups = { [ResourceGroups.Exchange] = new HostingPlanGroupInfo() } },
+                nameof(IPackageController.GetPackage) => new PackageInfo { UserId = 2 },
                 _ => null
             });
             var exchange = Fake<IExchangeServerController>(calls, (name, args) => name == nameof(IExchangeServerController.ExportMailBox) ? exportResult : null);
@@ -87,18 +92,26 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             var online = Fake<IMicrosoftOnlineServicesController>(calls, (name, args) => null);
             var exchangeOnline = Fake<IExchangeOnlineController>(calls, (name, args) => null);
             var sync = Fake<IOffice365SyncController>(calls, (name, args) => new IntResult { IsSuccess = true });
-            var remoteAd = Fake<TalleRex.EnterpriseServer.Code.WindowsAgent.IRemoteAdController>(calls, (name, args) => null);
-            var services = Fake<IServiceProvider>(null, (name, args) => (Type)args[0] == typeof(IOffice365SyncController) ? sync : remoteAd);
+            var remoteAd = Fake<IRemoteAdController>(calls, (name, args) => null);
+            var connectors = Fake<IConnectorLifecycleService>(calls, (name, args) => global::System.Threading.Tasks.Task.CompletedTask);
+            var passwords = Fake<IPasswordsController>(calls, (name, args) => null);
+            var users = Fake<IUserController>(calls, (name, args) => name == nameof(IUserController.GetUser) ? new TalleRex.EnterpriseServer.Base.Users.UserInfoInternal { UserId = (int)args[0], Email = "owner@msp.test" } : null);
+            var mail = Fake<IMailHelper>(calls, (name, args) => null);
+            var byType = new Dictionary<Type, object> { [typeof(IOffice365SyncController)] = sync, [typeof(IRemoteAdController)] = remoteAd,
+                [typeof(IConnectorLifecycleService)] = connectors, [typeof(IPasswordsController)] = passwords };
+            var services = Fake<IServiceProvider>(null, (name, args) => byType.GetValueOrDefault((Type)args[0]));
             var tasks = Fake<ITaskManager>(null, (name, args) => name == nameof(ITaskManager.WriteError) ? args[0] as Exception : null);
-            return (new OrganizationController(security, data, tasks, services, null, null, new Defer<IPackageController>(() => packages), null,
+            return (new OrganizationController(security, data, tasks, services, null, new Defer<IUserController>(() => users), new Defer<IPackageController>(() => packages), null,
                 new Defer<IExchangeServerController>(() => exchange), new Defer<IExchangeOnlineController>(() => exchangeOnline),
-                new Defer<IMicrosoftOnlineServicesController>(() => online), null, null, null, null,
+                new Defer<IMicrosoftOnlineServicesController>(() => online), null, null, new Defer<IMailHelper>(() => mail), null,
                 new Defer<ICynedexCloudFoldersController>(() => folders), null, null), calls);
         }
 
         private static DeleteUserTaskExecuteDataModel Options() => new DeleteUserTaskExecuteDataModel
         {
+            DeletedAccountLink = "https://panel.test/deleted/12",
             ItemId = 7, AccountId = 12, EnableForceArchive = true, IsDeletePersonalFolder = true, OneDriveNewOwner = "bob@acme.test", DeleteFromRemoteAd = true,
+            ReleaseThirdPartyLicenses = true, DeleteUserPasswords = true, DeleteBoundPeerUser = true,
             ForwardsOnline = { new ExchangeOnlineMailForwarding { OldUserEmailAddress = "ann@acme.test", NewUserPrimaryEmailAddress = "bob@acme.test" } },
             Forwards = { new ExchangeMailForwarding { AccountId = 13, OldEmail = "sales@acme.test" } }
         };
@@ -112,13 +125,16 @@ namespace TalleRex.EnterpriseServer.Code.Tests
 
             var done = calls.Where(c => !c.StartsWith("Get") && !c.StartsWith("AddExchangeAccountArchive")).ToList();
             Assert.Equal(new[] { "ExportMailBox", "DeletePersonalFolder", "SetOneDriveNewOwner", "SetForwardingAddress", "SetUserSynchronizationWithO365",
-                "DeleteMailbox", "SetEmailForwardings", "DeleteUserFromRemoteAd", "DeleteExchangeAccount" }, done.Select(c => c.Substring(0, c.IndexOf('('))));
+                "DeleteMailbox", "SetEmailForwardings", "DeleteUserFromRemoteAd", "OffboardDeletedUserAsync", "DeleteOrganizationUserPasswords", "DeleteUser",
+                "DeleteExchangeAccount", "SendMessageBasedOnTemplate" }, done.Select(c => c.Substring(0, c.IndexOf('('))));
             Assert.StartsWith(@"ExportMailBox(7,,12,\\fs1\acme\Archive\ann_", done[0]);
             Assert.Equal("DeletePersonalFolder(7,12,ann-home)", done[1]);
             Assert.Equal("SetOneDriveNewOwner(7,ann@acme.test,bob@acme.test)", done[2]);
             Assert.Equal("SetForwardingAddress(7,ann@acme.test,True,bob@acme.test,,False)", done[3]);
             // unsynced and removed from Microsoft 365 (leaveUserInO365 false, deleteUser true)
             Assert.Equal("SetUserSynchronizationWithO365(7,12,False,False,True,True,False)", done[4]);
+            Assert.Contains(",DeleteAccountSuccessMessage,owner@msp.test,", done[12]);
+            Assert.Equal(new[] { "OffboardDeletedUserAsync(7,12,True,False,System.Threading.CancellationToken)", "DeleteUser(44,,True,)" }, new[] { done[8], done[10] });
         }
 
         [Fact]
@@ -130,6 +146,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.Contains("not archived", error.Message);
 
             Assert.DoesNotContain(calls, c => c.StartsWith("Delete") || c.StartsWith("Set"));
+            Assert.Contains(calls, c => c.Contains(",DeleteAccountFailMessage,owner@msp.test,"));
         }
 
         [Fact]
@@ -157,7 +174,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
         public void A_remote_AD_mapping_creates_the_user_in_the_device_and_maps_exactly_the_given_remote_users()
         {
             var calls = new List<string>();
-            var remoteAd = Fake<TalleRex.EnterpriseServer.Code.WindowsAgent.IRemoteAdController>(calls, (name, args) =>
+            var remoteAd = Fake<IRemoteAdController>(calls, (name, args) =>
                 name == "GetOrgUserRemoteUsers" ? new List<RemoteAdUser> { new() { Id = 5, DeviceId = 2 }, new() { Id = 6, DeviceId = 2 } } : null);
             var services = Fake<IServiceProvider>(null, (name, args) => remoteAd);
             var controller = new OrganizationController(null, null, null, services, null, null, null, null, null, null, null, null, null, null, null, null, null, null);

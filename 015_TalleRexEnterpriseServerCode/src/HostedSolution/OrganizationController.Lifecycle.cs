@@ -400,8 +400,9 @@ public partial class OrganizationController
     /// the personal folder (deleted, or handed to another account with its drive letter; neither when
     /// IgnoreDeletePersonalFolderSettings), the OneDrive's new owner, the Exchange Online forwardings, the Microsoft 365
     /// user (Office365SyncController's unsync, which removes it unless LeaveO365User), the on-premises mailbox and its
-    /// addresses' forwardings, the directory object, the remote AD users mapped to it (DeleteFromRemoteAd), then the panel
-    /// account. An archive that fails stops the deletion.
+    /// addresses' forwardings, the directory object, the remote AD users mapped to it (DeleteFromRemoteAd), its third-party
+    /// licences and accounts on the connected systems, its documentation passwords and its bound peer user, then the
+    /// panel account. An archive that fails stops the deletion.
     /// </summary>
     // keptAsDeleted: the panel account stays as a deleted user (ExchangeAccountType.DeletedUser) with that record, instead of being removed.
     private int DeleteUser(int itemId, int accountId, Func<ExchangeAccountType, bool> deletesFromAd, DeleteUserTaskExecuteDataModel options,
@@ -461,6 +462,13 @@ public partial class OrganizationController
                     GetOrganizationProxy(org.ServiceId).DeleteUser(account.AccountName, org.OrganizationId);
                 if (options.DeleteFromRemoteAd)
                     _serviceProvider.GetRequiredService<WindowsAgent.IRemoteAdController>().DeleteUserFromRemoteAd(accountId);
+                if (options.ReleaseThirdPartyLicenses || options.DeleteThirdPartyAccounts)
+                    _serviceProvider.GetRequiredService<Connectors.IConnectorLifecycleService>()
+                        .OffboardDeletedUserAsync(itemId, accountId, options.ReleaseThirdPartyLicenses, options.DeleteThirdPartyAccounts).GetAwaiter().GetResult();
+                if (options.DeleteUserPasswords)
+                    _serviceProvider.GetRequiredService<Documentation.Passwords.IPasswordsController>().DeleteOrganizationUserPasswords(accountId);
+                if (options.DeleteBoundPeerUser && account.PeerId > 0)
+                    _userController.Value.DeleteUser(account.PeerId.Value);
                 if (keptAsDeleted == null)
                     _dataProvider.DeleteExchangeAccount(itemId, accountId);
                 else
@@ -1126,12 +1134,25 @@ public partial class OrganizationController
     // quota) stays as a deleted user, recorded with what the deletion takes away (its type, licences, service level,
     // aliases, groups, RDS collections, cloud folder access, the OneDrive options) and its mailbox archive, which the
     // restore reads.
+    // The organization owner's delete-account letter then tells the one who deleted it the outcome (with DeletedAccountLink).
     public Task DeleteUserTaskExecute(DeleteUserTaskExecuteDataModel data)
     {
-        var keptAsDeleted = data.IsArchiveUser ? DeletedUserRecord(data) : null;
-        int result = DeleteUser(data.ItemId, data.AccountId, DeleteUserAccountTypeGates.DeletesFromAdInDeletionTask, data, keptAsDeleted, data.DeletedBy > 0 ? data.DeletedBy : null);
-        if (result < 0)
-            throw new InvalidOperationException("The user was not deleted: " + result);
+        var org = GetOrganization(data.ItemId);
+        var name = GetAccount(data.ItemId, data.AccountId)?.DisplayName;
+        int ownerId = org == null ? 0 : _packageController.Value.GetPackage(org.PackageId)?.UserId ?? 0;
+        try
+        {
+            var keptAsDeleted = data.IsArchiveUser ? DeletedUserRecord(data) : null;
+            int result = DeleteUser(data.ItemId, data.AccountId, DeleteUserAccountTypeGates.DeletesFromAdInDeletionTask, data, keptAsDeleted, data.DeletedBy > 0 ? data.DeletedBy : null);
+            if (result < 0)
+                throw new InvalidOperationException("The user was not deleted: " + result);
+        }
+        catch (Exception ex)
+        {
+            SendDeleteAccountFailMessage(ownerId, data.DeletedBy, org?.Name, name, ex.Message);
+            throw;
+        }
+        SendDeleteAccountSuccessMessage(data.ItemId, data.AccountId, ownerId, data.DeletedBy, org?.Name, name, data.DeletedAccountLink);
         return Task.CompletedTask;
     }
 
