@@ -184,5 +184,34 @@ namespace TalleRex.EnterpriseServer.Code.Tests
 
             Assert.Equal(new[] { "CreateUserInRemoteAd(7,12,4,pw)", "GetOrgUserRemoteUsers(7,12)", "UnmapRemoteAdUsers(2,5)", "MapRemoteAdUsers(2,6,12)", "MapRemoteAdUsers(3,9,12)" }, calls);
         }
+
+        [Fact]
+        public void The_restore_hands_the_OneDrive_back_and_gives_the_cloud_folder_access_the_deletion_recorded()
+        {
+            var calls = new List<string>();
+            var data = Fake<IDataProvider>(null, (name, args) => name switch
+            {
+                nameof(IDataProvider.GetExchangeAccount) => Account(),
+                nameof(IDataProvider.GetOrganizationDeletedUser) => Row(("AccountID", 12), ("OriginAT", 1), ("IsOneDriveExists", true),
+                    ("OneDriveNewOwner", "bob@acme.test"), ("AccessToCloudFolder", "Sales:Read-Only")),
+                _ => null
+            });
+            ESPermission[] written = null;
+            var folders = Fake<ICynedexCloudFoldersController>(calls, (name, args) => name switch
+            {
+                nameof(ICynedexCloudFoldersController.GetFolderPermissions) => new EsPermissionsWithHash { Permissions = new[] { new ESPermission { Account = "bob", Access = "Read-Write" } } },
+                nameof(ICynedexCloudFoldersController.SetFolderPermission) => (written = (ESPermission[])args[2]) == null ? null : new ResultObject { IsSuccess = true },
+                _ => null
+            });
+            var online = Fake<IMicrosoftOnlineServicesController>(calls, (name, args) => null);
+            var controller = new OrganizationController(null, data, null, null, null, null, null, null, null, null,
+                new Defer<IMicrosoftOnlineServicesController>(() => online), null, null, null, null, new Defer<ICynedexCloudFoldersController>(() => folders), null, null);
+
+            Assert.Contains("The OneDrive is owned by ann@acme.test again (not bob@acme.test).", controller.RestoreSettingsFlagsAndOneDriveOwnership(7, 12, 1));
+            Assert.Contains("Access to the cloud folder Sales.", controller.RestoreGroupsRolesRdsAndFolderAccess(7, 12, 1));
+
+            Assert.Equal(new[] { "SetOneDriveNewOwner(7,ann@acme.test,ann@acme.test)", "RemoveOneDriveOwner(7,ann@acme.test,bob@acme.test)", "GetFolderPermissions(7,Sales,False)" }, calls.Take(3));
+            Assert.Equal(new[] { ("bob", "Read-Write"), ("ann", "Read-Only") }, written.Select(p => (p.Account, p.Access)));
+        }
     }
 }

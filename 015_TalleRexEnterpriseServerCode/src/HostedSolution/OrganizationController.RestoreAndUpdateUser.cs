@@ -221,6 +221,7 @@ public partial class OrganizationController
         if (deleted.IsOneDriveExists == true && !string.IsNullOrEmpty(deleted.OneDriveNewOwner) && !string.IsNullOrEmpty(deleted.User.UserPrincipalName))
         {
             _microsoftOnlineServicesController.Value.SetOneDriveNewOwner(itemId, deleted.User.UserPrincipalName, deleted.User.UserPrincipalName);
+            _microsoftOnlineServicesController.Value.RemoveOneDriveOwner(itemId, deleted.User.UserPrincipalName, deleted.OneDriveNewOwner);
             messages.Add("The OneDrive is owned by " + deleted.User.UserPrincipalName + " again (not " + deleted.OneDriveNewOwner + ").");
         }
         return messages;

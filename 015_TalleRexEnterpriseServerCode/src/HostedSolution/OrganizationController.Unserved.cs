@@ -44,7 +44,7 @@ public partial class OrganizationController
     public void DisableUserDevices(int orgItemId, int accountId)
         => throw new NotSupportedException("User devices cannot be disabled: the Microsoft Online proxy has no call for it.");
 
-    // Rests on: no Entra sign-in-activity call in the Microsoft Online proxy.
+    // Rests on: no Entra sign-in-activity call in the Microsoft Online proxy (its sign-in logs are entries, not a user's last sign-in).
     public OrganizationUser[] GetAadUsersWithLastSignInData(int itemId, out AzureADLicenseEnum? orgAadLicense)
         => throw new NotSupportedException("Last sign-in data cannot be read: the Microsoft Online proxy has no sign-in-activity call.");
 
