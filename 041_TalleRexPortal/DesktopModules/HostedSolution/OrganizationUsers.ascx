@@ -14,21 +14,21 @@
   <cdt:Actions ID="importO365Users" />
   <cdt:CustomFilters FiltersBlockId="organizationUsersFilters" />
   <cdt:Column ID="ColumnSelect" Checked="true" CheckedPropertyName="SelectedUsersIds" />
-  <cdt:Column ID="ColumnState" />
   <cdt:Column ID="ColumnDisplayName" DisplayName="Display Name" PropertyName="DisplayName" Sorted="true" IsDefaultSortColumn="true" />
+  <cdt:Column ID="ColumnUserPrincipalName" DisplayName="User Principal Name" PropertyName="UserPrincipalName" Sorted="true" />
   <cdt:Column ID="ColumnPrimaryEmailAddress" DisplayName="E-mail Address" PropertyName="PrimaryEmailAddress" Sorted="true" />
   <cdt:Column ID="ColumnFeatures" />
 </uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <div id="organizationUsersFilters">
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
-<tr:BootstrapDropDownList ID="UserStatus" OnLoad="UserStatus_OnLoad" runat="server" />
+<tr:BootstrapDropDownList ID="UserStatus" OnLoad="UserStatus_OnLoad" runat="server"><asp:ListItem Value="0" Text="All Users" /><asp:ListItem Value="3" Text="Users with Office 365" /><asp:ListItem Value="4" Text="Users without Office 365" /><asp:ListItem Value="5" Text="Users with RDS" /><asp:ListItem Value="10" Text="Users without RDS" /><asp:ListItem Value="6" Text="Users without Service Level" /></tr:BootstrapDropDownList>
 </div>
 <uc:O365UsersImport ID="ImporO365Users1" OnImportFinished="ImporO365Users1_OnImportFinished" runat="server" />
 <uc:ExchangeImport ID="ExchangeImport1" OnImportFinished="ExchangeImport1_OnImportFinished" runat="server" />
 <uc:LocationSelector ID="OrganizationLocationId" OnLoad="OrganizationLocationId_OnLoad" runat="server" />
 <uc:UserActions ID="UsersAction" OnActionFinished="UsersAction_OnActionFinished" runat="server" CheckboxesName="SelectedUsersIds" ShowActiveUsersActions="true" />
-<tr:SimpleButton ID="btnCancelPendingState" runat="server" OnClick="btnCancelPendingState_Click" />
+<tr:SimpleButton ID="btnCancelPendingState" runat="server" Text="Cancel Pending State" OnClick="btnCancelPendingState_Click" />
 <asp:Localize ID="locQuota" runat="server" Text="Quota" />
 <tr:QuotaViewer ID="usersQuota" runat="server" />
 <div id="o365UsersQuotaRow" runat="server"></div>
