@@ -105,6 +105,10 @@ namespace TalleRex.EnterpriseServer.Database.Tests
             foreach (var st in statements.Where(s => s.Sql != null))
                 foreach (var op in SqlObjects.Parse(st.Sql).Operations.Where(o => o.Kind == SqlObjectKind.Procedure))
                 {
+                    // A CREATE inside an IF (Migration0001's placeholder when the procedure is missing)
+                    // leaves a procedure that already stands as it is.
+                    if (op.Guarded && op.Action == SqlAction.Create && defined.ContainsKey(op.Name))
+                        continue;
                     if (op.Action == SqlAction.Create || op.Action == SqlAction.CreateOrAlter || op.Action == SqlAction.Alter && defined.ContainsKey(op.Name))
                         defined[op.Name] = (op, st);
                     else if (op.Action == SqlAction.Alter && !alteredFirst.ContainsKey(op.Name))
@@ -115,6 +119,8 @@ namespace TalleRex.EnterpriseServer.Database.Tests
 
             var calls = ProcedureCalls.Read(new[] { typeof(DataProvider).Assembly.Location, typeof(MigrationManager).Assembly.Location })
                 .Where(c => c.Procedure != null && !c.Procedure.StartsWith("sp_", StringComparison.OrdinalIgnoreCase))
+                // ConnectWiseDbConnector runs GetTemplateTasks on the ConnectWise database its policy names.
+                .Where(c => c.CallerName == null || !c.CallerName.StartsWith("ConnectWiseDbConnector.", StringComparison.Ordinal))
                 .ToList();
             Assert.NotEmpty(calls);
 
