@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What IAmazonS3CompatibleObjectStorageApi.AmazonS3CompatibleObjectStorageGetBucket answers with. No line of the code reads or sets its members, so it declares none.
+    /// What IAmazonS3CompatibleObjectStorageApi.AmazonS3CompatibleObjectStorageGetBucket answers with.
     /// </summary>
     [DataContract]
     public class RESTAmazonBucketS3Compatible

@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What IEC2ResourcesApi.EC2ResourcesGetSubnetByName answers with. No line of the code reads or sets its members, so it declares none.
+    /// What IEC2ResourcesApi.EC2ResourcesGetSubnetByName answers with.
     /// </summary>
     [DataContract]
     public class RESTAmazonSubnet

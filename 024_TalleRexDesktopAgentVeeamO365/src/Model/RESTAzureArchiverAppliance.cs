@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// The type of RESTObjectStorageRepositoryComposed.AzureArchiverAppliance. No line of the code reads or sets its members, so it declares none.
+    /// The type of RESTObjectStorageRepositoryComposed.AzureArchiverAppliance.
     /// </summary>
     [DataContract]
     public class RESTAzureArchiverAppliance

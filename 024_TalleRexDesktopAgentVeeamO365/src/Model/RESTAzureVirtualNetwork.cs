@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What IAzureServiceAccountsApi.AzureServiceAccountsGetVirtualNetworkByName answers with. No line of the code reads or sets its members, so it declares none.
+    /// What IAzureServiceAccountsApi.AzureServiceAccountsGetVirtualNetworkByName answers with.
     /// </summary>
     [DataContract]
     public class RESTAzureVirtualNetwork

@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What IBackupOrganizationApi.BackupOrganizationGetByRestoreSessionId answers with. No line of the code reads or sets its members, so it declares none.
+    /// What IBackupOrganizationApi.BackupOrganizationGetByRestoreSessionId answers with.
     /// </summary>
     [DataContract]
     public class RESTBackupOrganization

@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What IOneDriveDocumentApi.OneDriveDocumentCopyToDocumentAction sends. No line of the code reads or sets its members, so it declares none.
+    /// What IOneDriveDocumentApi.OneDriveDocumentCopyToDocumentAction sends.
     /// </summary>
     [DataContract]
     public class RESTCopyToDocument

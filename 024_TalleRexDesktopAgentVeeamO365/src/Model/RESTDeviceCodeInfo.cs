@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What IAzureServiceAccountsApi.AzureServiceAccountsGetDeviceCode answers with. No line of the code reads or sets its members, so it declares none.
+    /// What IAzureServiceAccountsApi.AzureServiceAccountsGetDeviceCode answers with.
     /// </summary>
     [DataContract]
     public class RESTDeviceCodeInfo

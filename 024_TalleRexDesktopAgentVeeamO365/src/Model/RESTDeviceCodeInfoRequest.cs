@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What IAzureServiceAccountsApi.AzureServiceAccountsGetDeviceCode sends. No line of the code reads or sets its members, so it declares none.
+    /// What IAzureServiceAccountsApi.AzureServiceAccountsGetDeviceCode sends.
     /// </summary>
     [DataContract]
     public class RESTDeviceCodeInfoRequest

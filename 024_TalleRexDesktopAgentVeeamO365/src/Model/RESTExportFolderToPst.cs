@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What IBackupOrganizationApi.BackupOrganizationRestoreSessionsAction sends. No line of the code reads or sets its members, so it declares none.
+    /// What IBackupOrganizationApi.BackupOrganizationRestoreSessionsAction sends.
     /// </summary>
     [DataContract]
     public class RESTExportFolderToPst

@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What ITeamsPostApi.TeamsPostExport sends. No line of the code reads or sets its members, so it declares none.
+    /// What ITeamsPostApi.TeamsPostExport sends.
     /// </summary>
     [DataContract]
     public class RESTExportOptions

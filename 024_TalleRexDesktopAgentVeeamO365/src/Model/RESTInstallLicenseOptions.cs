@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What ILicenseApi.LicenseInstallAction sends. No line of the code reads or sets its members, so it declares none.
+    /// What ILicenseApi.LicenseInstallAction sends.
     /// </summary>
     [DataContract]
     public class RESTInstallLicenseOptions

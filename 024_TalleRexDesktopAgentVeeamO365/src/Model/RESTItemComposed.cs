@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// An item of PageOfRESTItemComposed. No line of the code reads or sets its members, so it declares none.
+    /// An item of PageOfRESTItemComposed.
     /// </summary>
     [DataContract]
     public class RESTItemComposed

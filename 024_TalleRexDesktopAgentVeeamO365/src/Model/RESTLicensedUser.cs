@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// An item of PageOfRESTLicensedUser. No line of the code reads or sets its members, so it declares none.
+    /// An item of PageOfRESTLicensedUser.
     /// </summary>
     [DataContract]
     public class RESTLicensedUser

@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What IOrganizationApi.OrganizationGetCurrentOrganization answers with. No line of the code reads or sets its members, so it declares none.
+    /// What IOrganizationApi.OrganizationGetCurrentOrganization answers with.
     /// </summary>
     [DataContract]
     public class RESTLoggedInOrganization

@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What IRestoreSessionApi.RestoreSessionOperatorExploreAction sends. No line of the code reads or sets its members, so it declares none.
+    /// What IRestoreSessionApi.RestoreSessionOperatorExploreAction sends.
     /// </summary>
     [DataContract]
     public class RESTOperatorExploreOptions

@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// An item of PageOfRESTOrganizationStorageSpaceUsage. No line of the code reads or sets its members, so it declares none.
+    /// An item of PageOfRESTOrganizationStorageSpaceUsage.
     /// </summary>
     [DataContract]
     public class RESTOrganizationStorageSpaceUsage

@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What IRbacRoleApi.RbacRoleAdd sends. No line of the code reads or sets its members, so it declares none.
+    /// What IRbacRoleApi.RbacRoleAdd sends.
     /// </summary>
     [DataContract]
     public class RESTRbacRoleCreateModel

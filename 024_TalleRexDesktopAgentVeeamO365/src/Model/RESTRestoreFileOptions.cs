@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What ITeamsFileApi.TeamsFileRestoreById sends. No line of the code reads or sets its members, so it declares none.
+    /// What ITeamsFileApi.TeamsFileRestoreById sends.
     /// </summary>
     [DataContract]
     public class RESTRestoreFileOptions

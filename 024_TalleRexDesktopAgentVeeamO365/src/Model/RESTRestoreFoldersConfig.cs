@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What ISharePointFolderApi.SharePointFolderRestoreFoldersAction sends. No line of the code reads or sets its members, so it declares none.
+    /// What ISharePointFolderApi.SharePointFolderRestoreFoldersAction sends.
     /// </summary>
     [DataContract]
     public class RESTRestoreFoldersConfig

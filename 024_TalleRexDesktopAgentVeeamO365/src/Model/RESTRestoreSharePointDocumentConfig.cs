@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// The type of RESTOperatorRestoreSharePointDocumentsConfig.DocumentsRestoreConfigs. No line of the code reads or sets its members, so it declares none.
+    /// The type of RESTOperatorRestoreSharePointDocumentsConfig.DocumentsRestoreConfigs.
     /// </summary>
     [DataContract]
     public class RESTRestoreSharePointDocumentConfig

@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What ISharePointFolderApi.SharePointFolderRestoreFoldersActionTo sends. No line of the code reads or sets its members, so it declares none.
+    /// What ISharePointFolderApi.SharePointFolderRestoreFoldersActionTo sends.
     /// </summary>
     [DataContract]
     public class RESTRestoreToFoldersConfig

@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What ISharePointAttachmentApi.SharePointAttachmentSaveAttachmentsAction sends. No line of the code reads or sets its members, so it declares none.
+    /// What ISharePointAttachmentApi.SharePointAttachmentSaveAttachmentsAction sends.
     /// </summary>
     [DataContract]
     public class RESTSaveAttachmentsOptions

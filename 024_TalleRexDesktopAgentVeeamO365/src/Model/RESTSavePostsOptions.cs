@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What ITeamsPostApi.TeamsPostSave sends. No line of the code reads or sets its members, so it declares none.
+    /// What ITeamsPostApi.TeamsPostSave sends.
     /// </summary>
     [DataContract]
     public class RESTSavePostsOptions

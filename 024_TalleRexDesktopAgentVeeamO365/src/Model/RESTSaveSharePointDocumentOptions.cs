@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What ISharePointDocumentApi.SharePointDocumentSaveDocumentAction sends. No line of the code reads or sets its members, so it declares none.
+    /// What ISharePointDocumentApi.SharePointDocumentSaveDocumentAction sends.
     /// </summary>
     [DataContract]
     public class RESTSaveSharePointDocumentOptions

@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What ISharePointFolderApi.SharePointFolderSaveFoldersAction sends. No line of the code reads or sets its members, so it declares none.
+    /// What ISharePointFolderApi.SharePointFolderSaveFoldersAction sends.
     /// </summary>
     [DataContract]
     public class RESTSaveSharePointFoldersOptions

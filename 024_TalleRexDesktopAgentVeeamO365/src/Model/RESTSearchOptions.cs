@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What IBackupOrganizationApi.BackupOrganizationRestoreSessionsSearchExchange sends. No line of the code reads or sets its members, so it declares none.
+    /// What IBackupOrganizationApi.BackupOrganizationRestoreSessionsSearchExchange sends.
     /// </summary>
     [DataContract]
     public class RESTSearchOptions

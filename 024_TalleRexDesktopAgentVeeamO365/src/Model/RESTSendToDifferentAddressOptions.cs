@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What IExchangeItemApi.ExchangeItemSendItemsToDifferentAddressAction sends. No line of the code reads or sets its members, so it declares none.
+    /// What IExchangeItemApi.ExchangeItemSendItemsToDifferentAddressAction sends.
     /// </summary>
     [DataContract]
     public class RESTSendToDifferentAddressOptions

@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What ISharePointDocumentApi.SharePointDocumentGetById answers with. No line of the code reads or sets its members, so it declares none.
+    /// What ISharePointDocumentApi.SharePointDocumentGetById answers with.
     /// </summary>
     [DataContract]
     public class RESTSharePointDocument

@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// The type of RESTRestoreStatistics.RestoreIssues. No line of the code reads or sets its members, so it declares none.
+    /// The type of RESTRestoreStatistics.RestoreIssues.
     /// </summary>
     [DataContract]
     public class RESTSummaryItem

@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What ITeamsFileApi.TeamsFileOperatorRestore answers with. No line of the code reads or sets its members, so it declares none.
+    /// What ITeamsFileApi.TeamsFileOperatorRestore answers with.
     /// </summary>
     [DataContract]
     public class RESTTeamsOperatorRestoreSessionResponse

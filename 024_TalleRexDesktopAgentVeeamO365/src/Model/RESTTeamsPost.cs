@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What ITeamsPostApi.TeamsPostGet answers with. No line of the code reads or sets its members, so it declares none.
+    /// What ITeamsPostApi.TeamsPostGet answers with.
     /// </summary>
     [DataContract]
     public class RESTTeamsPost

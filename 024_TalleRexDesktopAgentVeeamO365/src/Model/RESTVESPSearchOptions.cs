@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace TalleRex.Desktop.Agent.VeeamO365.Model
 {
     /// <summary>
-    /// What IOneDriveApi.OneDriveSearchOneDriveByOptions sends. No line of the code reads or sets its members, so it declares none.
+    /// What IOneDriveApi.OneDriveSearchOneDriveByOptions sends.
     /// </summary>
     [DataContract]
     public class RESTVESPSearchOptions
