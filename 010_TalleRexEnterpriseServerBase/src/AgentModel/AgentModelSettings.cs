@@ -2,7 +2,7 @@ namespace TalleRex.EnterpriseServer.Base.AgentModel;
 
 /// <summary>
 /// The base settings of a user's AI model: which model, of which type, and whether it is the
-/// user's default chat or default embedding model. Written from its callers.
+/// user's default chat or default embedding model.
 /// </summary>
 public class AgentModelSettings
 {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.Auth
 {
     /// <summary>
-    /// A peer account the external sign-in matched, with its token. Written from its callers.
+    /// A peer account the external sign-in matched, with its token.
     /// </summary>
     public class ExternalAuthResultPeer
     {

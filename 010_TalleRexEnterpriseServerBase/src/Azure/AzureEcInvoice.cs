@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Base.Azure
 {
     /// <summary>
     /// An e-commerce invoice raised for an organisation's Azure usage (the AzureEcInvoices table),
-    /// with its usage lines in Items. Written from its callers: the data provider fills Items
+    /// with its usage lines in Items. The data provider fills Items
     /// from AzureEcInvoiceItems after reading the invoice, and the account statement groups
     /// invoices by Comment and sums Amount.
     /// </summary>

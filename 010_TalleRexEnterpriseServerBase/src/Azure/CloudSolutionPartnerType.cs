@@ -12,7 +12,7 @@ namespace TalleRex.EnterpriseServer.Base.Azure
         Indirect = InDirect,
         // Office365LicensesController leaves MPN partners out of the policy repair.
         Mpn = 3,
-        // MosO365CredentialRegenerateTask regenerates this partner type's tenant app credentials (the others are updated); no line gives a number: next free one.
+        // MosO365CredentialRegenerateTask regenerates this partner type's tenant app credentials (the others are updated).
         Lanvalia = 4
     }
 }

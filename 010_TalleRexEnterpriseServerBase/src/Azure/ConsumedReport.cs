@@ -1,4 +1,3 @@
-// Copied from 042 (the older copy of this library), in the namespace its callers name.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,6 @@ namespace TalleRex.EnterpriseServer.Base.Bot;
 
 /// <summary>
 /// The tokens one bot function used for a prompt (BotController.FormatUsageInfo prints one line per entry).
-/// Written from its callers.
 /// </summary>
 public class PromptUsageInfo
 {

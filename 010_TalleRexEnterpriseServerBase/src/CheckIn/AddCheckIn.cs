@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
     /// A check-in request: the start, the optional lunch window, the linked customers and tickets (ids) and where
-    /// it was made from. Written from its callers (CheckInService.CheckIn, SendCheckInNotificationMessageAsync).
+    /// it was made from.
     /// </summary>
     public class AddCheckIn
     {

@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
     /// The filters and page of the check-in approval history (CheckInApprovalService.GetApprovalHistoryItems).
-    /// Every filter is optional. Written from its callers.
+    /// Every filter is optional.
     /// </summary>
     public class ApprovalRequestFilters
     {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
-    /// The requesting or authorizing person named in an approval letter. Written from its callers.
+    /// The requesting or authorizing person named in an approval letter.
     /// </summary>
     public class ApprovalRequestUserInfo
     {

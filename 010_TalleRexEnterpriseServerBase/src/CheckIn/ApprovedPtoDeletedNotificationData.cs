@@ -4,7 +4,7 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
     /// An approved PTO request that an administrator deleted, for the letter to the user's authorizers
-    /// (PtoService.SendApprovedPtoDeletedNotification). Written from its callers.
+    /// (PtoService.SendApprovedPtoDeletedNotification).
     /// </summary>
     public class ApprovedPtoDeletedNotificationData
     {

@@ -4,7 +4,7 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
     /// A head (daily or weekly) approval request with the employee it concerns and its child requests
-    /// (CheckInApprovalService.GetApprovalRequestDetailAsync). Written from its callers.
+    /// (CheckInApprovalService.GetApprovalRequestDetailAsync).
     /// </summary>
     public class CheckInApprovalRequestDetail
     {

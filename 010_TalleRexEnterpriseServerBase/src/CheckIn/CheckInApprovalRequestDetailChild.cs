@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
-    /// One child request (a check-in point) of a <see cref="CheckInApprovalRequestDetail"/>. Written from its callers.
+    /// One child request (a check-in point) of a <see cref="CheckInApprovalRequestDetail"/>.
     /// </summary>
     public class CheckInApprovalRequestDetailChild
     {

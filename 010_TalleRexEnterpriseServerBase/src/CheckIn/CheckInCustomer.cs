@@ -2,7 +2,6 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
     /// A customer linked to a check-in point (a time entry link of type 1): the user id, company and user name.
-    /// Written from its callers.
     /// </summary>
     public class CheckInCustomer
     {

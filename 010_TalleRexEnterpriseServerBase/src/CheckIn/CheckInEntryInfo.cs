@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
-    /// One check-in line of an approval letter. Written from its callers.
+    /// One check-in line of an approval letter.
     /// </summary>
     public class CheckInEntryInfo
     {

@@ -2,7 +2,7 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
     /// The period data of one employee (CheckInService.GetTimeEntries): the same sources as
-    /// <see cref="CheckInPeriodTotal"/> plus the employee's display name and rate type. Written from its callers.
+    /// <see cref="CheckInPeriodTotal"/> plus the employee's display name and rate type.
     /// </summary>
     public class CheckInPeriod : CheckInPeriodTotal
     {

@@ -4,7 +4,7 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
     /// The time entries of a period from every source: own check-ins, ConnectWise work and PTO entries (split by
-    /// work type) and locally approved PTO. Written from its callers (CheckInService.GetTotalTimeEntries).
+    /// work type) and locally approved PTO.
     /// </summary>
     public class CheckInPeriodTotal
     {

@@ -2,7 +2,6 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
     /// A ticket linked to a check-in point (a time entry link of type 0), with the summary the ticket index holds.
-    /// Written from its callers.
     /// </summary>
     public class CheckInTicket
     {

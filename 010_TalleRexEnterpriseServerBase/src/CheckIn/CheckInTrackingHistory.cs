@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
     /// One change of a check-in, with the values before and after it (CheckInService check-in history and its
-    /// Excel report). Written from its callers.
+    /// Excel report).
     /// </summary>
     public class CheckInTrackingHistory
     {

@@ -4,7 +4,7 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
     /// The overtime check of a check-out (CheckInOvertimeService): the week's total, and how much of the session is
-    /// normal time and how much overtime. Written from its callers.
+    /// normal time and how much overtime.
     /// </summary>
     public class CheckOvertimeModel
     {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
-    /// Check-in facts shown in the check-in and check-out letters. Written from its callers.
+    /// Check-in facts shown in the check-in and check-out letters.
     /// </summary>
     public class CheckedInModel
     {

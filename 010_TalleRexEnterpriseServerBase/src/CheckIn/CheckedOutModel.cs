@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
-    /// Check-out facts shown in the check-out letter. Written from its callers.
+    /// Check-out facts shown in the check-out letter.
     /// </summary>
     public class CheckedOutModel
     {

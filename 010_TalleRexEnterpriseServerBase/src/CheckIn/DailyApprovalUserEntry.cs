@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
-    /// An employee's daily time changes awaiting one authorizer, with one DailyDateEntry per date. Written from its callers.
+    /// An employee's daily time changes awaiting one authorizer, with one DailyDateEntry per date.
     /// </summary>
     public class DailyApprovalUserEntry
     {

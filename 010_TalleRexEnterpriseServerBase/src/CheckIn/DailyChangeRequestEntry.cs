@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
-    /// An approved daily change request as listed to the authorizer. Written from its callers.
+    /// An approved daily change request as listed to the authorizer.
     /// </summary>
     public class DailyChangeRequestEntry
     {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
-    /// One date of an employee's daily approval entry. Written from its callers.
+    /// One date of an employee's daily approval entry.
     /// </summary>
     public class DailyDateEntry
     {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
-    /// The check-in lines of one day sent for approval. Written from its callers.
+    /// The check-in lines of one day sent for approval.
     /// </summary>
     public class DayEntryApprovalInfo
     {

@@ -2,7 +2,6 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
     /// A ConnectWise member with the panel user it is linked to, if any (CheckInService.GetEmployees).
-    /// Written from its callers.
     /// </summary>
     public class Employee
     {

@@ -3,7 +3,7 @@ using System;
 namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
-    /// A user's request to lock their own week (CheckInService.LockMyWeekAsync). Written from its callers.
+    /// A user's request to lock their own week (CheckInService.LockMyWeekAsync).
     /// </summary>
     public class LockWeekRequest
     {

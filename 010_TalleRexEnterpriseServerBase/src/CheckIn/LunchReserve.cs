@@ -4,7 +4,6 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
     /// A lunch period taken or asked for, checked against a scheduling group's cap of lunches at one time.
-    /// Written from its callers.
     /// </summary>
     public class LunchReserve
     {

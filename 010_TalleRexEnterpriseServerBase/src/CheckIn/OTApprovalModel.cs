@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
-    /// The week's hours and the overtime above the threshold, for the authorizers' summary letter. Written from its callers.
+    /// The week's hours and the overtime above the threshold, for the authorizers' summary letter.
     /// </summary>
     public class OTApprovalModel
     {

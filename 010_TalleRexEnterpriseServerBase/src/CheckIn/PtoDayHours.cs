@@ -3,7 +3,7 @@ using System;
 namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
-    /// The PTO hours of one calendar day of an approved PTO request. Written from its callers.
+    /// The PTO hours of one calendar day of an approved PTO request.
     /// </summary>
     public class PtoDayHours
     {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
-    /// One check-in day of an account with its points, as the callers see it. Written from its callers.
+    /// One check-in day of an account with its points, as the callers see it.
     /// </summary>
     public class TimeEntry
     {

@@ -3,7 +3,7 @@ using System;
 namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
-    /// One check-in, check-out or meal break point of a time entry as the callers see it. Written from its callers.
+    /// One check-in, check-out or meal break point of a time entry as the callers see it.
     /// </summary>
     public class TimeEntryPoint
     {

@@ -4,7 +4,6 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
     /// Who locked (approved) an employee's week and when (CheckInService.GetWeekApprovalInfoForEmployees).
-    /// Written from its callers.
     /// </summary>
     public class WeekApprovalInfo
     {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
-    /// One employee's weekly overtime as listed for approval. Written from its callers.
+    /// One employee's weekly overtime as listed for approval.
     /// </summary>
     public class WeeklyOvertimeEntry
     {

@@ -4,7 +4,7 @@ using Newtonsoft.Json.Linq;
 namespace TalleRex.EnterpriseServer.Base.Common
 {
     /// <summary>
-    /// Reads the device inventory JSON the agents report. Written from its callers: the device
+    /// Reads the device inventory JSON the agents report. The device
     /// status helpers and pages index the result by key ("SystemInfo", "Firewall" ...) and test
     /// keys for presence, so properties whose value is null are dropped, at every depth, and read
     /// as missing.

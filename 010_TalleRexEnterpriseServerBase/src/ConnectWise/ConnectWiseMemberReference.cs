@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.ConnectWise
 {
     /// <summary>
-    /// Id, identifier and name that refer to a member. Written from its callers.
+    /// Id, identifier and name that refer to a member.
     /// </summary>
     public class ConnectWiseMemberReference
     {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.ConnectWise
 {
     /// <summary>
-    /// A customer's average sentiment score. Written from its callers.
+    /// A customer's average sentiment score.
     /// </summary>
     public class CustomerSentimentSeries
     {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.ConnectWise
 {
     /// <summary>
-    /// A resource's count of negative-sentiment notes. Written from its callers.
+    /// A resource's count of negative-sentiment notes.
     /// </summary>
     public class ResourceSentimentSeries
     {

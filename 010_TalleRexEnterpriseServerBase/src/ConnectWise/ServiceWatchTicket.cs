@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.ConnectWise
 {
     /// <summary>
-    /// A ticket on the service watch list, with its age and whether it exceeds the limit. Written from its callers.
+    /// A ticket on the service watch list, with its age and whether it exceeds the limit.
     /// </summary>
     public class ServiceWatchTicket
     {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.ConnectWise
 {
     /// <summary>
-    /// A customer among the top contributors of positive or negative ticket sentiment. Written from its callers.
+    /// A customer among the top contributors of positive or negative ticket sentiment.
     /// </summary>
     public class TopContributorSentiment
     {

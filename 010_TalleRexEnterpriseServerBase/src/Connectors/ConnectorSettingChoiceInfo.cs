@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.Connectors
 {
     /// <summary>
-    /// One allowed value of a connector setting. Written from its callers.
+    /// One allowed value of a connector setting.
     /// </summary>
     public class ConnectorSettingChoiceInfo
     {

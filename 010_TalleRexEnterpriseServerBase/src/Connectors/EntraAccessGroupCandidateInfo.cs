@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.Connectors
 {
     /// <summary>
-    /// A directory group that may serve as a connector's access group, with why it cannot when it cannot. Written from its callers.
+    /// A directory group that may serve as a connector's access group, with why it cannot when it cannot.
     /// </summary>
     public class EntraAccessGroupCandidateInfo
     {

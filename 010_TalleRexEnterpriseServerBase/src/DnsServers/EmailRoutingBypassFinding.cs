@@ -4,7 +4,7 @@ namespace TalleRex.EnterpriseServer.Base.DnsServers
 {
     /// <summary>
     /// One way mail can reach the mailboxes around the e-mail security gateway, with what to do
-    /// about it. Written from its callers (the routing bypass analyzer).
+    /// about it, as the routing bypass analyzer reports it.
     /// </summary>
     public class EmailRoutingBypassFinding
     {

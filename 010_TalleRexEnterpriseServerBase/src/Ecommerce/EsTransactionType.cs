@@ -22,7 +22,7 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce
         /// Numbered 10, after the others, so earlier stored values stay unchanged.
         /// </summary>
         Removal = 10,
-        // Offline-payment choices of 041 Subscriptions_OfflinePayment; no line gives their numbers: next free ones.
+        // Offline-payment choices of 041 Subscriptions_OfflinePayment.
         ChargeOffline = 11,
         OtherPayment = 12,
         PayPal = 13

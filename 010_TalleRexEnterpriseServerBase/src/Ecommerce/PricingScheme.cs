@@ -11,11 +11,11 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce
         Stairstep = 3,
         // Read by EcommerceDataProvider (a price with no quantity intervals); no number in 010/042/038/018: next free one.
         NoPricing = 4,
-        // The one-time scheme 041 Subscriptions_Add shows as free at a zero price; no line gives its number: next free one.
+        // The one-time scheme 041 Subscriptions_Add shows as free at a zero price.
         OneTime = 5,
         // 041 Details' name for a single price with no quantity intervals, which EcommerceDataProvider reads as NoPricing.
         Flat = NoPricing,
-        // The never-ending scheme 041 Subscriptions_Buy shows as free at a zero price; no line gives its number: next free one.
+        // The never-ending scheme 041 Subscriptions_Buy shows as free at a zero price.
         Forever = 6
     }
 }

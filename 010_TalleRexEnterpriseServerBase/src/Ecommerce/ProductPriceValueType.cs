@@ -7,7 +7,7 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce
     {
         Price = 0,
         SetupFee = 1,
-        // The overridden total price 041 Subscriptions_Edit sets; no line gives its number: next free one.
+        // The overridden total price 041 Subscriptions_Edit sets.
         TotalPrice = 2
     }
 }

@@ -7,7 +7,7 @@ namespace TalleRex.EnterpriseServer.Base.EmailSecurity
     {
         Inbound = 0,
         Outbound,
-        // The route type 041 ExchangeDomainNamesDataTable lists; no line gives its number: next free one.
+        // The route type 041 ExchangeDomainNamesDataTable lists.
         Route = 2
     }
 }

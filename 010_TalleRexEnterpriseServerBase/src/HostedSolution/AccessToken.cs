@@ -3,7 +3,7 @@ using System;
 namespace TalleRex.EnterpriseServer.Base.HostedSolution
 {
     /// <summary>
-    /// One row of the AccessTokens table (password reset and user verification links), written from 015's callers.
+    /// One row of the AccessTokens table (password reset and user verification links).
     /// </summary>
     public class AccessToken
     {

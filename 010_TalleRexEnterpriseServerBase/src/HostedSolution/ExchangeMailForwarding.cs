@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.HostedSolution
 {
     /// <summary>
-    /// Where mail of a deleted mailbox is forwarded. Written from its callers.
+    /// Where mail of a deleted mailbox is forwarded.
     /// </summary>
     public class ExchangeMailForwarding
     {

@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
     /// <summary>
     /// An Exchange account row with its sign-in and Microsoft 365 facts, as the exchange server
     /// controller returns it by name, id or external identity; SimpleExchangeAccount copies its
-    /// summary from it. Written from its callers.
+    /// summary from it.
     /// </summary>
     [Serializable]
     public class FullExchangeAccount

@@ -8,7 +8,7 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
     /// An organization's (or a space's) counts of created objects against their allocated
     /// quotas; the "CurrentOrganization" counts cover the one organization when the others
     /// cover the whole space. ServiceLevels and O365Offers hold the per-level and per-offer quota
-    /// values. Written from its callers.
+    /// values.
     /// </summary>
     [Serializable]
     public class OrganizationStatistics

@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Base.PBX
 {
     /// <summary>
-    /// An organization of the space that no PBX tenant serves yet. Written from its callers (015's RenvedorPbxServerController, 023's esRenvedorPbx).
+    /// An organization of the space that no PBX tenant serves yet.
     /// </summary>
     public class PbxAvailableOrg
     {

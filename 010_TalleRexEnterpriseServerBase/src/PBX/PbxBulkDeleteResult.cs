@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.PBX
 {
     /// <summary>
-    /// The outcome of a bulk delete. Written from its callers (015's RenvedorPbxServerController, 023's esRenvedorPbx).
+    /// The outcome of a bulk delete.
     /// </summary>
     public class PbxBulkDeleteResult
     {

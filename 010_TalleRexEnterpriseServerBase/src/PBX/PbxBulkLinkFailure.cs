@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Base.PBX
 {
     /// <summary>
-    /// An extension a bulk link could not link, and why. Written from its callers (015's RenvedorPbxServerController, 023's esRenvedorPbx).
+    /// An extension a bulk link could not link, and why.
     /// </summary>
     public class PbxBulkLinkFailure
     {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.PBX
 {
     /// <summary>
-    /// The outcome of a bulk link. Written from its callers (015's RenvedorPbxServerController, 023's esRenvedorPbx).
+    /// The outcome of a bulk link.
     /// </summary>
     public class PbxBulkLinkResult
     {

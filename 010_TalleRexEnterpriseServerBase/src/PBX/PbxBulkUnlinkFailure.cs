@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Base.PBX
 {
     /// <summary>
-    /// An extension a bulk unlink could not unlink, and why. Written from its callers (015's RenvedorPbxServerController, 023's esRenvedorPbx).
+    /// An extension a bulk unlink could not unlink, and why.
     /// </summary>
     public class PbxBulkUnlinkFailure
     {

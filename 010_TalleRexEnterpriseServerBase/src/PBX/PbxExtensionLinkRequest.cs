@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Base.PBX
 {
     /// <summary>
-    /// One extension to link to one user in a bulk link. Written from its callers (015's RenvedorPbxServerController, 023's esRenvedorPbx).
+    /// One extension to link to one user in a bulk link.
     /// </summary>
     public class PbxExtensionLinkRequest
     {

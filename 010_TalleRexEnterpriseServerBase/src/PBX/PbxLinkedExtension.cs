@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Base.PBX
 {
     /// <summary>
-    /// A linked extension with the user it is linked to. Written from its callers (015's RenvedorPbxServerController, 023's esRenvedorPbx).
+    /// A linked extension with the user it is linked to.
     /// </summary>
     public class PbxLinkedExtension
     {

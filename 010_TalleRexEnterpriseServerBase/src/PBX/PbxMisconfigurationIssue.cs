@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Base.PBX
 {
     /// <summary>
-    /// One problem found on an extension's caller id or DID routing. Written from its callers (015's RenvedorPbxServerController, 023's esRenvedorPbx).
+    /// One problem found on an extension's caller id or DID routing.
     /// </summary>
     public class PbxMisconfigurationIssue
     {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.PBX
 {
     /// <summary>
-    /// An extension with the problems found on it. Written from its callers (015's RenvedorPbxServerController, 023's esRenvedorPbx).
+    /// An extension with the problems found on it.
     /// </summary>
     public class PbxMisconfiguredExtension
     {

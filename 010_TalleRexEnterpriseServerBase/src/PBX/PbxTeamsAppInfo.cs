@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.PBX
 {
     /// <summary>
-    /// The Teams (Entra) application a PBX tenant signs in with, and whether its consent is complete. Written from its callers (015's RenvedorPbxServerController, 023's esRenvedorPbx).
+    /// The Teams (Entra) application a PBX tenant signs in with, and whether its consent is complete.
     /// </summary>
     public class PbxTeamsAppInfo
     {

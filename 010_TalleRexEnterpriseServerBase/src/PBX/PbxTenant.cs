@@ -3,7 +3,7 @@ using System;
 namespace TalleRex.EnterpriseServer.Base.PBX
 {
     /// <summary>
-    /// A PBX tenant of a hosting space: its Renvedor tenant (code, name, extension range, limits) and the organization it serves. Written from its callers (015's RenvedorPbxServerController, 023's esRenvedorPbx).
+    /// A PBX tenant of a hosting space: its Renvedor tenant (code, name, extension range, limits) and the organization it serves.
     /// </summary>
     public class PbxTenant
     {

@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Base.PBX
 {
     /// <summary>
-    /// Counts of a tenant's extensions by link state. Written from its callers (015's RenvedorPbxServerController, 023's esRenvedorPbx).
+    /// Counts of a tenant's extensions by link state.
     /// </summary>
     public class PbxTenantExtensionStats
     {

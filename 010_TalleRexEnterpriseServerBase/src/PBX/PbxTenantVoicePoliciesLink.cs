@@ -2,7 +2,7 @@ namespace TalleRex.EnterpriseServer.Base.PBX
 {
     /// <summary>
     /// The Teams Direct Routing identities stored for a PBX tenant (018 Migration 4748's PbxTenantVoicePolicies row);
-    /// a null identity means the tenant uses the default one. Written from RenvedorPbxServerController.
+    /// a null identity means the tenant uses the default one.
     /// </summary>
     public class PbxTenantVoicePoliciesLink
     {

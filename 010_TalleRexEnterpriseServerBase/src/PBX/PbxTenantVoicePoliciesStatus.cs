@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Base.PBX
 {
     /// <summary>
-    /// The Teams direct-routing state of a tenant's organization, one check per voice object. Written from its callers (015's RenvedorPbxServerController, 023's esRenvedorPbx).
+    /// The Teams direct-routing state of a tenant's organization, one check per voice object.
     /// </summary>
     public class PbxTenantVoicePoliciesStatus
     {

@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Base.PBX
 {
     /// <summary>
-    /// An extension linked to no user, with the user its Teams identity matches (if any). Written from its callers (015's RenvedorPbxServerController, 023's esRenvedorPbx).
+    /// An extension linked to no user, with the user its Teams identity matches (if any).
     /// </summary>
     public class PbxUnlinkedExtension
     {

@@ -3,7 +3,7 @@ using System;
 namespace TalleRex.EnterpriseServer.Base.PBX
 {
     /// <summary>
-    /// A Renvedor extension linked to an organization user. Written from its callers (015's RenvedorPbxServerController, 023's esRenvedorPbx).
+    /// A Renvedor extension linked to an organization user.
     /// </summary>
     public class PbxUserExtension
     {

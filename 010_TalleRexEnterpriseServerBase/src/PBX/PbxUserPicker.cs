@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Base.PBX
 {
     /// <summary>
-    /// A user of the tenant's organization offered for linking. Written from its callers (015's RenvedorPbxServerController, 023's esRenvedorPbx).
+    /// A user of the tenant's organization offered for linking.
     /// </summary>
     public class PbxUserPicker
     {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.PBX
 {
     /// <summary>
-    /// A Teams voice object (PSTN gateway, usage, route or routing policy) compared with what the tenant expects. Written from its callers (015's RenvedorPbxServerController, 023's esRenvedorPbx).
+    /// A Teams voice object (PSTN gateway, usage, route or routing policy) compared with what the tenant expects.
     /// </summary>
     public class PbxVoicePolicyCheck
     {

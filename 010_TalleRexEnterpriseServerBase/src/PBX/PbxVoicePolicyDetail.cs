@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Base.PBX
 {
     /// <summary>
-    /// One configured value of a Teams voice object, shown as label and text. Written from its callers (015's RenvedorPbxServerController, 023's esRenvedorPbx).
+    /// One configured value of a Teams voice object, shown as label and text.
     /// </summary>
     public class PbxVoicePolicyDetail
     {

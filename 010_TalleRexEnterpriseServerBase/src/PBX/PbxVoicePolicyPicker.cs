@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Base.PBX
 {
     /// <summary>
-    /// An existing Teams voice object offered for linking: its identity and a one-line summary. Written from its callers (015's RenvedorPbxServerController, 023's esRenvedorPbx).
+    /// An existing Teams voice object offered for linking: its identity and a one-line summary.
     /// </summary>
     public class PbxVoicePolicyPicker
     {

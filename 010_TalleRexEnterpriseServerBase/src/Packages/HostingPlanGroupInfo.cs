@@ -3,7 +3,7 @@ using System;
 namespace TalleRex.EnterpriseServer.Base.Packages
 {
 	/// <summary>
-	/// A resource group as enabled in a plan or a package context. Written from its callers.
+	/// A resource group as enabled in a plan or a package context.
 	/// </summary>
 	[Serializable]
 	public class HostingPlanGroupInfo

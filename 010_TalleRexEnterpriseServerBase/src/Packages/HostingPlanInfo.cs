@@ -4,7 +4,7 @@ namespace TalleRex.EnterpriseServer.Base.Packages
 {
 	/// <summary>
 	/// A hosting plan or add-on plan; Groups and Quotas carry the plan's resource groups and quota
-	/// values when the plan is saved or shown. Written from its callers.
+	/// values when the plan is saved or shown.
 	/// </summary>
 	[Serializable]
 	public class HostingPlanInfo

@@ -6,7 +6,6 @@ namespace TalleRex.EnterpriseServer.Base.Packages
 	/// <summary>
 	/// A package with its enabled resource groups and quota values, keyed by group name and by
 	/// quota name (for example "EmailSecurity.Emails"), as the package controller hands it on.
-	/// Written from its callers.
 	/// </summary>
 	[Serializable]
 	public class PackageContext

@@ -8,7 +8,7 @@ public enum DomainAccessTypeEnum
     DomainIsOnAutoRenew = 1,
     NoLongerAutoRenewLetItExpire = 2,
 
-    // The customer-level domain expiration letter's links (DomainExpirationTask); no line gives a number: the next free ones.
+    // The customer-level domain expiration letter's links (DomainExpirationTask).
     Summary = 3,
     Billing = 4,
 }

@@ -3,7 +3,7 @@ using System;
 namespace TalleRex.EnterpriseServer.Base.Scheduling
 {
 	/// <summary>
-	/// One schedule of a task, as the Schedule table holds it. Written from its callers: the type
+	/// One schedule of a task, as the Schedule table holds it. The type
 	/// and priority are stored as strings (ScheduleTypeId, PriorityId), and ScheduleType and
 	/// Priority are their typed views, read without regard to case; an Id that does not parse
 	/// reads as the enum's default.

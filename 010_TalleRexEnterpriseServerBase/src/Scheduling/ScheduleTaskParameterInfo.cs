@@ -3,7 +3,7 @@ using System;
 namespace TalleRex.EnterpriseServer.Base.Scheduling
 {
 	/// <summary>
-	/// One parameter value of a schedule, keyed by ParameterId. Written from its callers.
+	/// One parameter value of a schedule, keyed by ParameterId.
 	/// </summary>
 	[Serializable]
 	public class ScheduleTaskParameterInfo

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.Security
 {
     /// <summary>
-    /// An issued access token with its refresh token and validity window. Written from its callers.
+    /// An issued access token with its refresh token and validity window.
     /// </summary>
     public class JwtCynedexToken
     {

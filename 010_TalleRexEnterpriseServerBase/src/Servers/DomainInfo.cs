@@ -4,7 +4,7 @@ namespace TalleRex.EnterpriseServer.Base.Servers
 {
     /// <summary>
     /// A domain of a hosting space, as the Domains table and its joins return it, with its
-    /// registration facts and its e-mail security routing. Written from its callers.
+    /// registration facts and its e-mail security routing.
     /// </summary>
     [Serializable]
     public class DomainInfo

@@ -4,7 +4,7 @@ namespace TalleRex.EnterpriseServer.Base.Servers
 {
     /// <summary>
     /// A DNS record template of a server, service or space (the GlobalDnsRecords table), from
-    /// which zone records are made. Written from its callers.
+    /// which zone records are made.
     /// </summary>
     [Serializable]
     public class GlobalDnsRecord

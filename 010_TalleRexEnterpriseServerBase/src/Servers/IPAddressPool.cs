@@ -41,19 +41,19 @@ namespace TalleRex.EnterpriseServer.Base.Servers
         /// Location specific IPAddresses (e.g. Cloud PBX)
         /// </summary>
         LocationIPAddresses = 6,
-        // Pools the 041 location IP-address screens name; no line gives their numbers: next free ones.
+        // Pools the 041 location IP-address screens name.
         CustomerHosting = 7,
         IIS = 8,
-        // Global dedicated pools 041 PackageIPAddressesDataTable names; no line gives its number: next free one.
+        // Global dedicated pools 041 PackageIPAddressesDataTable names.
         GlobalDedicatedVPS2012 = 9,
         GlobalDedicateVirtualMachines = 10,
-        // The SSL-certificate pool whose columns 012 IPAddressesController hides; no line gives its number: next free one.
+        // The SSL-certificate pool whose columns 012 IPAddressesController hides.
         SslCertificates = 11,
-        // The all-locations pool and second VPS external pool 041 IPAddressesHelper names, and the organization pool of 041 IPAddressesDataTable; no line gives their numbers: next free ones.
+        // The all-locations pool and second VPS external pool 041 IPAddressesHelper names, and the organization pool of 041 IPAddressesDataTable.
         GlobalIPAddresses = 12,
         VpsExternalNetwork1 = 13,
         OrganizationIP = 14,
-        // The pool 041 LocationEditIPAddress saves an edited location address under; no line gives its number: next free one.
+        // The pool 041 LocationEditIPAddress saves an edited location address under.
         Vpsexternal = 15,
         // The pool 041 AllLocationsIPAddressesAddNew adds and allocates location addresses in: the location pool, whose
         // grid (LocationIPAddressesHelper) lists what that screen adds.

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.Servers
 {
     /// <summary>
-    /// An IP address with its map image for mail templates: MapImage is the HTML tag that shows it and MapImageAttachment the inline image it refers to. Written from its callers.
+    /// An IP address with its map image for mail templates: MapImage is the HTML tag that shows it and MapImageAttachment the inline image it refers to.
     /// </summary>
     public class IPGeolocationData
     {

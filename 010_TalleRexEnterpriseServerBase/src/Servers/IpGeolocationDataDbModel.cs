@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.Servers
 {
     /// <summary>
-    /// A stored IP geolocation lookup. Written from its callers.
+    /// A stored IP geolocation lookup.
     /// </summary>
     public class IpGeolocationDataDbModel
     {

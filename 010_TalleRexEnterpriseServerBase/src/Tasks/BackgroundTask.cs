@@ -6,7 +6,7 @@ namespace TalleRex.EnterpriseServer.Base.Tasks
 {
     /// <summary>
     /// A background task as the task manager runs and logs it: what it works on, its parameters and
-    /// its log records. Written from its callers (015's tasks and audit log, the portal's task views).
+    /// its log records.
     /// </summary>
     public class BackgroundTask
     {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.Tasks
 {
     /// <summary>
-    /// One log line of a background task (the BackgroundTaskLogs table); Severity 0 is information, 1 a warning and 2 an error, as the tasks write them. Written from its callers.
+    /// One log line of a background task (the BackgroundTaskLogs table); Severity 0 is information, 1 a warning and 2 an error, as the tasks write them.
     /// </summary>
     public class BackgroundTaskLogRecord
     {

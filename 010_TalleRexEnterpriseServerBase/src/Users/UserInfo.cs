@@ -4,7 +4,7 @@ namespace TalleRex.EnterpriseServer.Base.Users
 {
     /// <summary>
     /// One panel account (administrator, reseller, customer or peer) as the Users table holds it.
-    /// Written from its callers: Role, Status and LoginStatus are the typed views of RoleId,
+    /// Role, Status and LoginStatus are the typed views of RoleId,
     /// StatusId and LoginStatusId, and the copy constructor carries every field over, as
     /// UserInfoForApproving and the user controller's "new UserInfo(internalUser)" expect.
     /// </summary>

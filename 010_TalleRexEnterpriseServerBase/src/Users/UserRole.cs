@@ -13,7 +13,7 @@ namespace TalleRex.EnterpriseServer.Base.Users
         PlatformCSR = 5,
         ResellerHelpdesk = 6,
         PlatformHelpdesk = 7,
-        // The role 041 CertificatesViewGrid counts among the documentation managers; no line gives its number: next free one.
+        // The role 041 CertificatesViewGrid counts among the documentation managers.
         Maintainer = 8
     }
 }

@@ -11,7 +11,7 @@ namespace TalleRex.EnterpriseServer.Base.Users
         Pending = 4,
         PendingDeletion = 5,
         DeleteError = 6,
-        // UserStatusChangeTask's fallback for a missing/unreadable status, which it rejects; no line gives a number: next free one.
+        // UserStatusChangeTask's fallback for a missing/unreadable status, which it rejects.
         All = 7
     }
 }

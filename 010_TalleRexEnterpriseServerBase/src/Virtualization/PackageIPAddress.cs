@@ -4,7 +4,6 @@ namespace TalleRex.EnterpriseServer.Base.Virtualization;
 
 /// <summary>
 /// An IP address of the pool allocated to a space, with the item (and location) it is bound to.
-/// Written from its callers.
 /// </summary>
 [Serializable]
 public class PackageIPAddress

@@ -6,7 +6,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
     /// <summary>
     /// One managed device as the Devices table holds it (the enterprise server's mapper and its
     /// data readers fill it by these names); Info carries the device's reported inventory JSON
-    /// when it was asked for. Written from its callers.
+    /// when it was asked for.
     /// </summary>
     [Serializable]
     public class DeviceInfo : DeviceInfoBase

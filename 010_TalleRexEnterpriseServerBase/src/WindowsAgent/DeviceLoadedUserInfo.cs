@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.WindowsAgent
 {
     /// <summary>
-    /// A user profile found loaded on a device. Written from its callers.
+    /// A user profile found loaded on a device.
     /// </summary>
     public class DeviceLoadedUserInfo
     {

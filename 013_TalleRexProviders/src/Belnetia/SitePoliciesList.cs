@@ -1,5 +1,3 @@
-// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/Belnetia/SitePoliciesList.cs), the older copy of these contracts, under the namespace its callers here use.
-
 namespace TalleRex.Providers.Belnetia
 {
 	/// <summary>

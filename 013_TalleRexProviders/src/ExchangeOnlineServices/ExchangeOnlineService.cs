@@ -1,4 +1,3 @@
-// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/ExchangeOnlineServices/ExchangeOnlineService.cs), the older copy of these contracts, under the namespace its callers here use.
 using System;
 using System.Collections.Generic;
 using TalleRex.Providers.Common;
@@ -77,7 +76,7 @@ namespace TalleRex.Providers.MicrosoftOnlineServices
         Custom,
         // A domain the organization uses with Office 365 (the domain settings page's choice besides None).
         O365,
-        // A domain of no known Office 365 type (041 ExchangeDomainNamesDataTable); no line gives its number: next free one.
+        // A domain of no known Office 365 type (041 ExchangeDomainNamesDataTable).
         Unknown = 5
     }
 }

@@ -72,7 +72,7 @@ namespace TalleRex.Providers.HostedSolution
         /// Contacts only.
         /// </summary>
         Contacts = 5,
-        // User and RDS-user imports 041 ExchangeImport offers; no line gives its number: next free one.
+        // User and RDS-user imports 041 ExchangeImport offers.
         Users = 6,
         RdsUsers = 7
     }

@@ -24,7 +24,7 @@ namespace TalleRex.Providers.WinAgent
         Undefined = 0,
         Auto = 1,
         UserAction = 2,
-        // 041 WindowsUpdateSettings' default when no policy is set; no line gives its number: next free one.
+        // 041 WindowsUpdateSettings' default when no policy is set.
         NotConfigured = 3
     }
 

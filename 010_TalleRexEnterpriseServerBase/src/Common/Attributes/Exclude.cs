@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Base.Common.Attributes
     /// <summary>
     /// Marks a DevicesReportParametersTask member as a setting (true) or as a device check
     /// (false); DevicesReportParametersTaskValues lists only the members whose ExcludeValue is
-    /// false. Written from its callers.
+    /// false.
     /// </summary>
     [AttributeUsage(AttributeTargets.Field)]
     public class Exclude : Attribute

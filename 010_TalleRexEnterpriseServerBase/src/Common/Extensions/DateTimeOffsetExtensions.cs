@@ -4,7 +4,7 @@ using System.Globalization;
 namespace TalleRex.EnterpriseServer.Base.Common.Extensions
 {
     /// <summary>
-    /// Period arithmetic on DateTimeOffset. Written from its callers.
+    /// Period arithmetic on DateTimeOffset.
     /// </summary>
     public static class DateTimeOffsetExtensions
     {

@@ -6,7 +6,7 @@ using System.Reflection;
 namespace TalleRex.EnterpriseServer.Base.Common.Extensions
 {
     /// <summary>
-    /// Reads attributes placed on enum members. Written from its callers.
+    /// Reads attributes placed on enum members.
     /// </summary>
     public static class EnumExtensions
     {

@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 namespace TalleRex.EnterpriseServer.Base.Common.Extensions
 {
     /// <summary>
-    /// String helper the enterprise server's notes, group and file names use. Written from their callers.
+    /// String helper the enterprise server's notes, group and file names use.
     /// </summary>
     public static class EsStringExtensions
     {

@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Base.Common.Extensions
 {
     /// <summary>
     /// Reads the comma-separated id lists that user settings hold (the check-in policy's administrators
-    /// and authorizers). Written from its callers.
+    /// and authorizers).
     /// </summary>
     public static class SettingStringExtensions
     {

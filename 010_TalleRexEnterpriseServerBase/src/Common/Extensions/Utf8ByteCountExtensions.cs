@@ -6,7 +6,7 @@ namespace TalleRex.EnterpriseServer.Base.Common.Extensions
 {
     /// <summary>
     /// UTF-8 size of a list of strings (015's TicketVersionService keeps each revert-patch chunk of a ticket's
-    /// history under a byte limit). Written from its callers.
+    /// history under a byte limit).
     /// </summary>
     public static class Utf8ByteCountExtensions
     {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.ConnectWise.Api
 {
     /// <summary>
-    /// A board's type, sub-type and item combination. Written from its callers.
+    /// A board's type, sub-type and item combination.
     /// </summary>
     public class ConnectWiseApiBoardTypeSubTypeItemAssociations
     {

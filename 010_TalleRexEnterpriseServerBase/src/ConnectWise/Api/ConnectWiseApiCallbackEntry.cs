@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.ConnectWise.Api
 {
     /// <summary>
-    /// A callback registered with the ticketing system. Written from its callers (ConnectWiseTicketCallback).
+    /// A callback registered with the ticketing system.
     /// </summary>
     public class ConnectWiseApiCallbackEntry
     {

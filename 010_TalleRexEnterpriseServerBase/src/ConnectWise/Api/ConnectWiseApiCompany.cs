@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.ConnectWise.Api
 {
     /// <summary>
-    /// A company of the ticketing system, by id and identifier. Written from its callers.
+    /// A company of the ticketing system, by id and identifier.
     /// </summary>
     public class ConnectWiseApiCompany
     {

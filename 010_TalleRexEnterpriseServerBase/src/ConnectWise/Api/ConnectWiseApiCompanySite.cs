@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.ConnectWise.Api
 {
     /// <summary>
-    /// A site (address) of a company. Written from its callers.
+    /// A site (address) of a company.
     /// </summary>
     public class ConnectWiseApiCompanySite
     {

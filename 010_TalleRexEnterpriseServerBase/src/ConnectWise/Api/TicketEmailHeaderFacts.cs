@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.ConnectWise.Api
 {
     /// <summary>
-    /// Facts read from one e-mail's transport headers on a ticket, with notes on what was found. Written from its callers.
+    /// Facts read from one e-mail's transport headers on a ticket, with notes on what was found.
     /// </summary>
     public class TicketEmailHeaderFacts
     {

@@ -15,9 +15,9 @@ namespace TalleRex.EnterpriseServer.Base.Documentation.Access
         Approved = 5,
         Accepted = 6,
         Accessed = 7,
-        // The certificate grid's (041 DataTableRowCertificate) in-progress state; no line gives its number: next free one.
+        // The certificate grid's (041 DataTableRowCertificate) in-progress state.
         InProgress = 8,
-        // The status of grants 041 CertificatesViewNew sends with a new certificate; no line gives its number: next free one.
+        // The status of grants 041 CertificatesViewNew sends with a new certificate.
         Sent = 9
     }
 }

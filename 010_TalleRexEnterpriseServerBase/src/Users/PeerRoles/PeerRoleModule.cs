@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.Users.PeerRoles
 {
     /// <summary>
-    /// One page/control a peer role may reach, with its access as an int of RoleAccessType (the PeerRoleModules table). Written from its callers.
+    /// One page/control a peer role may reach, with its access as an int of RoleAccessType (the PeerRoleModules table).
     /// </summary>
     public class PeerRoleModule
     {

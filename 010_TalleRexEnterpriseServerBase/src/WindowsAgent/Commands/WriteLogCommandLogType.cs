@@ -11,7 +11,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Commands
         Fatal,
         Info,
         Warn,
-        // 041 DeviceScreenConnect's entry for a session the panel started; no line gives its number: next free one.
+        // 041 DeviceScreenConnect's entry for a session the panel started.
         System = 5,
     }
 }

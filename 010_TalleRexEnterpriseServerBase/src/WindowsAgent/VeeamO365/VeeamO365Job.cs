@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.VeeamO365
 {
     /// <summary>
     /// A backup job the device's Veeam for Microsoft 365 server reports, known by its Veeam id
-    /// and name. Written from its callers (the job list sync matches stored jobs by VeeamId).
+    /// and name; the job list sync matches stored jobs by VeeamId.
     /// </summary>
     public class VeeamO365Job
     {

@@ -1,4 +1,3 @@
-// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/EmailSecurity/EmailSecurityMailboxData.cs), the older copy of these contracts, under the namespace its callers here use.
 namespace TalleRex.Providers.Base.EmailSecurity
 {
     public class EmailSecurityMailboxData

@@ -1,4 +1,3 @@
-// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/EmailSecurity/EmailSecurityResult.cs), the older copy of these contracts, under the namespace its callers here use.
 using System;
 
 namespace TalleRex.Providers.Base.EmailSecurity

@@ -1,4 +1,3 @@
-// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/ExchangeOnlineServices/ExchangeOnlineMailFlow.cs), the older copy of these contracts, under the namespace its callers here use.
 using System.Collections.Generic;
 using TalleRex.Providers.Base.Common.Attributes;
 

@@ -1,4 +1,3 @@
-// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/ExchangeOnlineServices/ExchangeOnlineMailboxStorageUsageDetailed.cs), the older copy of these contracts, under the namespace its callers here use.
 using System;
 using TalleRex.Providers.Base.Common.Runspace.Getters;
 

@@ -1,4 +1,3 @@
-// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/ExchangeOnlineServices/ExchangeOnlineMailboxUsage.cs), the older copy of these contracts, under the namespace its callers here use.
 using TalleRex.Providers.Base.Common.Runspace.Getters;
 using TalleRex.Providers.Base.Common.Attributes;
 using TalleRex.Providers.Base.Common.Runspace.Getters;

@@ -1,5 +1,4 @@
 using TalleRex.Providers.Base.Common.Attributes;
-// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/ExchangeOnlineServices/ExchangeOnlineOMEConfiguration.cs), the older copy of these contracts, under the namespace its callers here use.
 
 namespace TalleRex.Providers.Base.ExchangeOnlineServices
 {

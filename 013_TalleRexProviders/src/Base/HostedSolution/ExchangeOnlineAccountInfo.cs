@@ -30,23 +30,23 @@ namespace TalleRex.Providers.Base.HostedSolution
         MailboxPending = 13,
         // ExchangeOnlineController's name of an account the panel created whose Exchange Online creation is pending.
         CreatinginExchange = PendingUserCreation,
-        // Mailbox states 041 ExchangeMailboxesDataTable names; no line gives its number: next free one.
+        // Mailbox states 041 ExchangeMailboxesDataTable names.
         PendingArchiving = 14,
         MailboxRemovingInProgress = 15,
         MailboxArchived = 16,
-        // Archiving states 041 OrganizationUserArchives sets and reads while a scheduled archive runs; no line gives its number: next free one.
+        // Archiving states 041 OrganizationUserArchives sets and reads while a scheduled archive runs.
         ArchivingOnpremise = 17,
         ArchivingOnline = 18,
         ArchivingOnlineAndOnpremise = 19,
-        // CreateOrganizationUserTask's state of an account whose scheduled creation failed; no line gives its number: next free one.
+        // CreateOrganizationUserTask's state of an account whose scheduled creation failed.
         Error = 20,
-        // DisableMailboxTask's state of an account whose scheduled mailbox disabling failed; no line gives its number: next free one.
+        // DisableMailboxTask's state of an account whose scheduled mailbox disabling failed.
         Disabled = 21,
         // Names of another generation 041's organization users list reads: the account still being created, a deleted mailbox pending archiving, an archive running (on premises, the first archiving state above).
         CreatingUser = PendingUserCreation,
         Pending = PendingMailboxArchiving,
         ArchivingInProgress = ArchivingOnpremise,
-        // A mailbox that holds only a migration licence, whose deletion 041 OrganizationUsers refuses; no line gives its number: next free one.
+        // A mailbox that holds only a migration licence, whose deletion 041 OrganizationUsers refuses.
         CreatedExMigrateOnlyLicense = 22
     }
 
@@ -108,7 +108,7 @@ namespace TalleRex.Providers.Base.HostedSolution
         StrandedCloudOnly = 25,
         // A type the ConnectWise contact sync names among the accounts it syncs (another generation's); nothing stores it yet.
         Archived = 26,
-        // The default account type 041 OrganizationsDataTable hides; no line gives its number: next free one.
+        // The default account type 041 OrganizationsDataTable hides.
         DefaultAccount = 27,
         // Names of another generation that 015's MicrosoftOnlineServicesController uses: a directory-only (MSOL) user; nothing stores it, the sync only compares against it (next free number).
         MsolUser = 28,

@@ -1,7 +1,7 @@
 namespace TalleRex.Providers.Base.PBX
 {
     /// <summary>
-    /// An extension as the Renvedor PBX reports it. Written from its callers (015's RenvedorPbxServerController and the 021/023 esRenvedorPbx calls, which name it here).
+    /// An extension as the Renvedor PBX reports it.
     /// </summary>
     public class RenvedorExtensionInfo
     {

@@ -1,4 +1,3 @@
-// Enums that no folder declares; their members are the ones their callers name.
 namespace TalleRex.Providers.Base.Intune.Configs.Microsoft365
 {
     public enum InstallProgressDisplayLevel

@@ -1,4 +1,3 @@
-// Enums that no folder declares; their members are the ones their callers name.
 using System;
 
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.Gdap
