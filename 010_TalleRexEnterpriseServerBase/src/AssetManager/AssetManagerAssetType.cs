@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 
-// AssetManagerAssetType, AssetManagerAssetProperty and AssetManagerAssetPredecessorProperty are
-// declared by no folder; written from their callers: 015's AssetManagerController (GetAssetType,
-// AddAssetType, UpdateAssetType, the asset save) and EsMapper, which maps them to and from the
-// AssetManagerAssetTypes / AssetManagerAssetProperties / AssetManagerAssetPredecessorProperties rows
-// by member name; 023 and 021 hand them on.
+// 015's EsMapper maps AssetManagerAssetType, AssetManagerAssetProperty and AssetManagerAssetPredecessorProperty to and
+// from the AssetManagerAssetTypes / AssetManagerAssetProperties / AssetManagerAssetPredecessorProperties rows
+// by member name.
 namespace TalleRex.EnterpriseServer.Base.AssetManager;
 
 /// <summary>

@@ -1,9 +1,8 @@
 namespace TalleRex.EnterpriseServer.Base.AssetManager;
 
-// Declared by no folder; written from their callers: 015's AssetManagerController (the category,
-// section and asset type queries) and EsMapper, which maps AssetManagerCategory and
+// 015's EsMapper maps AssetManagerCategory and
 // AssetManagerSection to and from the AssetManagerCategories / AssetManagerSections rows by member
-// name; 023 and 021 hand them on.
+// name.
 
 /// <summary>
 /// A group of asset types within a section.

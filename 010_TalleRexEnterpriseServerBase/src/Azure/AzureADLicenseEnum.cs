@@ -26,7 +26,7 @@ namespace TalleRex.EnterpriseServer.Base.Azure
         AzureADPremiumP2 = 4,
         [Description("Azure AD Basic for EDU")]
         AzureADBasicEdu = 5,
-        // Names of another generation that 015's MicrosoftOnlineServicesController uses.
+        // Names that 015's MicrosoftOnlineServicesController uses.
         Free = AzureADFree,
         Basic = AzureADBasic,
         P1 = AzureADPremiumP1,

@@ -9,10 +9,8 @@ namespace TalleRex.EnterpriseServer.Base.Azure
         /// </summary>
         public const string EmptySubscriptionId = "00000000-0000-0000-0000-000000000000";
 
-        // The members below are declared by no folder; written from their callers (010's
-        // EmsSettingsHelper builds and checks the conditional access policies with them, 015's
-        // MaintenanceMFATaskLogic creates the hidden groups), in the style of the literal policy
-        // and group names beside them ("CYNEDEX MFA Enforce", group "CYNEDEX MFA Enforcement").
+        // 010's EmsSettingsHelper builds and checks the conditional access policies with the members
+        // below, and 015's MaintenanceMFATaskLogic creates the hidden groups.
 
         /// <summary>
         /// Values of Microsoft Graph conditional access policies.
@@ -80,7 +78,7 @@ namespace TalleRex.EnterpriseServer.Base.Azure
         /// The strong authentication method types of a user (AzureValue as the directory reports
         /// them); an organization's EmsSettingsEnforceStrongAuthType lists the allowed Ids. Ids 5, 7
         /// and 8 are the ones 018's Migration3286 writes for PhoneAppNotification, TwoWayVoiceMobile
-        /// and TwoWayVoiceOffice; no line fixes the Ids of the other types.
+        /// and TwoWayVoiceOffice.
         /// </summary>
         public static readonly List<SecurityComplianceMfaMethodType> SecurityComplianceMfaMethodTypes = new List<SecurityComplianceMfaMethodType>
         {

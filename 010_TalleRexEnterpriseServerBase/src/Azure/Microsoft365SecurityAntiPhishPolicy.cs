@@ -3,7 +3,7 @@ using TalleRex.Providers.Base.ExchangeOnlineServices;
 namespace TalleRex.EnterpriseServer.Base.Azure
 {
     /// <summary>
-    /// An organisation's anti-phishing settings, from which the expected tenant policy is built and checked (Microsoft365SecuritySpamFilteringHelper). Written from its callers; member types follow ExchangeOnlineAntiPhishPolicy.
+    /// An organisation's anti-phishing settings, from which the expected tenant policy is built and checked (Microsoft365SecuritySpamFilteringHelper); member types follow ExchangeOnlineAntiPhishPolicy.
     /// </summary>
     public class Microsoft365SecurityAntiPhishPolicy
     {

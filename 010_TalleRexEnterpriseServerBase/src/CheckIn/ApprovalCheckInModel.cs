@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
-    /// The check-in of an approval request letter; no caller reads or sets a member yet.
+    /// The check-in of an approval request letter.
     /// </summary>
     public class ApprovalCheckInModel
     {

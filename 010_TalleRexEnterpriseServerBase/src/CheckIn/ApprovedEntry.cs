@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
-    /// An approved entry of the multiple-approval letter; no caller reads or sets a member yet.
+    /// An approved entry of the multiple-approval letter.
     /// </summary>
     public class ApprovedEntry
     {

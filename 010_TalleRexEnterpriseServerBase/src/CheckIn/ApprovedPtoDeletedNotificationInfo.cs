@@ -4,8 +4,7 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
     /// The "ApprovedPtoDeletedNotification" letter's values for one authorizer: the deleted request's
-    /// dates and reason, formatted for the letter. Written from its callers (PtoService,
-    /// MailTemplateVariablesCatalog).
+    /// dates and reason, formatted for the letter.
     /// </summary>
     public class ApprovedPtoDeletedNotificationInfo : StatementModel
     {

@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
-    /// An approved PTO request of a user (peer id) with its hours per day. Written from its callers
+    /// An approved PTO request of a user (peer id) with its hours per day
     /// (CheckInService day totals).
     /// </summary>
     public class ApprovedPtoSpan

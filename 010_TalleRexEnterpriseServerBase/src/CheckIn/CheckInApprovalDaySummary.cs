@@ -5,8 +5,8 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
     /// One day of an approval request's week as the detail view shows it: the hours worked, whether a request of
-    /// that day is still pending, the day's status and its entry points. Written from its caller
-    /// (CheckInApprovalService.16's GetApprovalRequestDetailAsync).
+    /// that day is still pending, the day's status and its entry points
+    /// (CheckInApprovalService.GetApprovalRequestDetailAsync).
     /// </summary>
     public class CheckInApprovalDaySummary
     {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
-    // Written from 015's callers (CheckIn/CheckInApprovalService.cs and .2.cs, Mapper/EsMapper.9.cs) and 021's esCheckIn proxy.
-
     /// <summary>
     /// One approval request as the history list shows it: who asked (Username, Email, EmployeeName), the hours asked for,
     /// when and by whom it was decided, and its tickets joined into one text ("12, 40").

@@ -5,8 +5,7 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
     /// One time-entry point of an approval request as the detail view shows it: its type and site by name, the
-    /// first linked customer and the linked ticket numbers. Written from its callers (CheckInApprovalService.16,
-    /// EsMapper.5).
+    /// first linked customer and the linked ticket numbers.
     /// </summary>
     public class CheckInApprovalRequestEntryPoint
     {

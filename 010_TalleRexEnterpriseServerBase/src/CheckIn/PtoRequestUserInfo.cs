@@ -4,8 +4,7 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
 {
     /// <summary>
     /// The PTO letters' values ("PtoRequestApprovalNotification", "...ForUser", "...ForAuthorizers"): the request's
-    /// dates and reason formatted for the letter, and for a decided request who decided it. Written from its callers
-    /// (PtoService, MailTemplateVariablesCatalog).
+    /// dates and reason formatted for the letter, and for a decided request who decided it.
     /// </summary>
     public class PtoRequestUserInfo : StatementModel
     {

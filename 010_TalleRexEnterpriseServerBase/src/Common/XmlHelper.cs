@@ -4,8 +4,8 @@ using System.Xml.Serialization;
 namespace TalleRex.EnterpriseServer.Base.Common
 {
     /// <summary>
-    /// XML text of an object and back, with the framework's XmlSerializer. Declared by no folder;
-    /// written from its callers: 015 hands the text of item arrays to the data provider (access
+    /// XML text of an object and back, with the framework's XmlSerializer.
+    /// 015 hands the text of item arrays to the data provider (access
     /// items, tags), and the licence manager reads and writes licence files with it.
     /// </summary>
     public static class XmlHelper

@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Base.CustomFields
 {
     /// <summary>
-    /// A custom field of an organization (handed through by the web API; no line reads a member).
+    /// A custom field of an organization (handed through by the web API).
     /// </summary>
     public class CustomField
     {

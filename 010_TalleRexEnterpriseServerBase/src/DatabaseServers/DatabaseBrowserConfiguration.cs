@@ -1,8 +1,7 @@
 namespace TalleRex.EnterpriseServer.Base.DatabaseServers
 {
     /// <summary>
-    /// The configuration (or logon script) of a package's database browser (the enterprise server fills it; no line of
-    /// the tree reads a member).
+    /// The configuration (or logon script) of a package's database browser (the enterprise server fills it).
     /// </summary>
     public class DatabaseBrowserConfiguration
     {

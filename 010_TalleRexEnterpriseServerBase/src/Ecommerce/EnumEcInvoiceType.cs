@@ -2,7 +2,7 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce
 {
     /// <summary>
     /// The value EcommerceDataProvider.ProcessNotPaidInvoices writes to an invoice it records a payment for; the old
-    /// layer's same method writes EcInvoices.Status = 0 there. Only the member a caller names.
+    /// layer's same method writes EcInvoices.Status = 0 there.
     /// </summary>
     public enum EnumEcInvoiceType
     {

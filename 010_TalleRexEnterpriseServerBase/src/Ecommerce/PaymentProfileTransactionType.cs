@@ -10,7 +10,7 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce
         OfflinePayment = 2,
         AdjustmentDebit = 3,
         AdjustmentCredit = 4,
-        // A credit-account charge for a transaction (038 named it Manual); next free number.
+        // A credit-account charge for a transaction (038 named it Manual).
         NotSet = 5
     }
 }

@@ -11,9 +11,9 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce
         ACHBankAccount = 3,
         ConnectWise = 4,
         VISACheckout = 5,
-        // Read by EcommerceDataProvider (subscriptions billed by a manual invoice ahead of the period); next free number.
+        // Read by EcommerceDataProvider (subscriptions billed by a manual invoice ahead of the period).
         ManualInvoice = 6,
-        // Read by EcommerceController (ProfileType.Service); next free number.
+        // Read by EcommerceController (ProfileType.Service).
         Service = 7
     }
 }

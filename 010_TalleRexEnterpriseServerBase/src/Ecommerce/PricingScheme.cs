@@ -9,7 +9,7 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce
         Volume = 1,
         Tiered = 2,
         Stairstep = 3,
-        // Read by EcommerceDataProvider (a price with no quantity intervals); no number in 010/042/038/018: next free one.
+        // Read by EcommerceDataProvider (a price with no quantity intervals).
         NoPricing = 4,
         // The one-time scheme 041 Subscriptions_Add shows as free at a zero price.
         OneTime = 5,

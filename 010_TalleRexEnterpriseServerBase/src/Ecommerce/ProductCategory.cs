@@ -1,5 +1,3 @@
-// Taken from 042 (042_TalleRexCoreEnterpriseServer/src/Base/Ecommerce/Product.cs), the older copy of this library, in the
-// namespace its callers name (the enterprise server's EcProductCategories and their clients).
 namespace TalleRex.EnterpriseServer.Base.Ecommerce
 {
     public class ProductCategory

@@ -1,4 +1,3 @@
-// copied from 042_TalleRexCoreEnterpriseServer/src/Base/Ecommerce/Subscription.cs (namespace as 015's callers name it)
 using System;
 
 namespace TalleRex.EnterpriseServer.Base.Ecommerce

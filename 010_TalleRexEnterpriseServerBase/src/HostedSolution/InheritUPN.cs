@@ -12,6 +12,6 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
         PrimaryEmail = 1 << 0, // PrimaryEmailAddress => UserName
         SIPAddress = 1 << 1, // ServiceFQDN => UserName
         o365UPN = 1 << 2, // (UserName + '@' + O365Domain) => UserName
-        Inherit = PrimaryEmail | SIPAddress | o365UPN // another generation's single flag (041 UserActions): everything follows the new name
+        Inherit = PrimaryEmail | SIPAddress | o365UPN // the single flag of 041 UserActions: everything follows the new name
     }
 }

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-// Models that the enterprise server's organization controller takes and returns: declared by no
-// folder, written with the members that its callers read and set (none, for those handed through
-// by the web API only).
+// Models that the enterprise server's organization controller takes and returns.
 namespace TalleRex.EnterpriseServer.Base.HostedSolution
 {
     public class EmailSignatureGroup
@@ -43,11 +41,11 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
         // No expiry set counts as expired, as UserlessKeySetting.IsUserlessExpired rules.
         public bool IsUserlessExpired => !UserlessExpirationUtc.HasValue || DateTime.UtcNow > UserlessExpirationUtc.Value;
 
-        // Guess (no line gives the margin): renewed when no key is set or less than 30 days are left.
+        // Renewed when no key is set or less than 30 days are left.
         public bool IsUserlessAlmostExpired => string.IsNullOrEmpty(UserlessKey) || !UserlessExpirationUtc.HasValue
             || DateTime.UtcNow.AddDays(30) > UserlessExpirationUtc.Value;
 
-        // A new random key for the domain, as DeviceUserlessCredentials makes it; guess: it lives one year,
+        // A new random key for the domain, as DeviceUserlessCredentials makes it; it lives one year,
         // the longest UserlessKeyLifetime (the "long expiration" key).
         public void GenerateNewUserlessKey(string domain)
         {

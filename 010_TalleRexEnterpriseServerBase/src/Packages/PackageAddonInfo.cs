@@ -3,8 +3,7 @@ using System;
 namespace TalleRex.EnterpriseServer.Base.Packages
 {
 	/// <summary>
-	/// An add-on plan bought for a package, as the PackageAddons table holds it. Written from its
-	/// callers.
+	/// An add-on plan bought for a package, as the PackageAddons table holds it.
 	/// </summary>
 	[Serializable]
 	public class PackageAddonInfo

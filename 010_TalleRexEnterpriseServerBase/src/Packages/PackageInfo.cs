@@ -3,8 +3,8 @@ using System;
 namespace TalleRex.EnterpriseServer.Base.Packages
 {
 	/// <summary>
-	/// One hosting space (package) of a user, as the Packages table holds it; written from its
-	/// callers (letters, quota reports and the package controller).
+	/// One hosting space (package) of a user, as the Packages table holds it (letters, quota
+	/// reports and the package controller read it).
 	/// </summary>
 	[Serializable]
 	public class PackageInfo

@@ -3,10 +3,6 @@ using System.Collections.Generic;
 
 namespace TalleRex.EnterpriseServer.Base.Packages
 {
-    // Written from 015's IPackageController and its callers (023's esPackagesController returns them). No
-    // implementation of IPackageController is in the tree; a class below without members is one whose members
-    // no line of the tree reads.
-
     /// <summary>Outcome of adding or updating a hosting space, plan or add-on.</summary>
     public class PackageResult
     {

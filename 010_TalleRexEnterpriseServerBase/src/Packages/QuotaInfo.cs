@@ -1,8 +1,5 @@
 namespace TalleRex.EnterpriseServer.Base.Packages
 {
-    // Written from 015's callers (IServerController, ISystemController, LicensingHelper, IPackageController)
-    // and the Quotas / HostingPlanQuotas rows.
-
     public class QuotaInfo
     {
         public int QuotaId { get; set; }

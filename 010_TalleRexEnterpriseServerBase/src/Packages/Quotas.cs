@@ -6,7 +6,6 @@ namespace TalleRex.EnterpriseServer
         public const string EXCHANGE2007_MAILBOXES = "Exchange2007.Mailboxes";
         public const string EXCHANGE2007_ISCONSUMER = "Exchange2007.IsConsumer";
         public const string RDS_USERS = "RDS.Users";
-        // No line names this quota: the name the constant spells, in the others' form.
         public const string HOSTEDSOLUTION_SENDNEWUSERWELCOMELETTER = "HostedSolution.SendNewUserWelcomeLetter";
     }
 }

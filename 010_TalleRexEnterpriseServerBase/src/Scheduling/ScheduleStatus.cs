@@ -9,6 +9,6 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling
         Idle = 1,
         Running = 2,
         Stopping = 4,
-        OneTime = 5, // the status 041 UserActions gives its one-time personal folder schedule; next free number
+        OneTime = 5, // the status 041 UserActions gives its one-time personal folder schedule
     }
 }

@@ -1,7 +1,5 @@
 namespace TalleRex.EnterpriseServer.Base.Scheduling
 {
-    // Written from 015's callers (ISchedulerController, Scheduling/Scheduler.cs): a schedule with the task it runs.
-
     /// <summary>
     /// One row of the ScheduleTasks table: the task's id, the type that runs it, the role allowed to
     /// schedule it, and how many may run at once (-1 or 0: no limit).
@@ -55,7 +53,7 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling
     }
 
     /// <summary>
-    /// Result of ISchedulerController.GetScheduledTasksCount; no line of the tree reads a member of it.
+    /// Result of ISchedulerController.GetScheduledTasksCount.
     /// </summary>
     public class ScheduledTasksCountResult
     {

@@ -5,8 +5,7 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling
 {
     /// <summary>
     /// The base of every scheduler task: the scheduler creates the task through dependency injection
-    /// and runs <see cref="DoWorkAsync"/>; a cancelled run gets <see cref="OnCancel"/>. Written from its
-    /// callers (015's Scheduling/Scheduler.cs and SchedulerTasks).
+    /// and runs <see cref="DoWorkAsync"/>; a cancelled run gets <see cref="OnCancel"/>.
     /// </summary>
     public abstract class SchedulerTask
     {

@@ -5,7 +5,7 @@ using System.Net.Mail;
 namespace TalleRex.EnterpriseServer.Base.Scheduling
 {
     /// <summary>
-    /// A scheduler task that mails its report as an .xlsx attachment. Written from its callers
+    /// A scheduler task that mails its report as an .xlsx attachment
     /// (015's DevicesMissingUpdatesTask, DevicesUnsignedDriversTask, RDSLocalAdminsReportTask).
     /// </summary>
     public abstract class SchedulerTaskWithAttachment : SchedulerTask

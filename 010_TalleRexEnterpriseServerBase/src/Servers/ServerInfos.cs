@@ -3,11 +3,6 @@ using System.Collections.Generic;
 
 namespace TalleRex.EnterpriseServer.Base.Servers
 {
-    // ServerInfo, ServiceInfo, ProviderInfo: the columns of 038's rows (038_TalleRex/src/EnterpriseServer/Data:
-    // GetServerReturnModel, GetServiceReturnModel, GetProviderReturnModel) and the members 015's callers read;
-    // IPAddressInfo/IPAddressesPaged: the members 015's callers read. A class without members is one whose members
-    // no compiled line reads yet (its callers are still in 015's pending list).
-
     public class ServerInfo
     {
         public int ServerId { get; set; }

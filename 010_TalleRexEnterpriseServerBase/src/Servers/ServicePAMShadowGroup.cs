@@ -4,8 +4,7 @@ namespace TalleRex.EnterpriseServer.Base.Servers
 {
     /// <summary>
     /// A shadow group of a service's privileged access management, into which users are put while
-    /// their elevated access lasts (UserPAMShadowGroup refers to it by Id). Written from its
-    /// callers.
+    /// their elevated access lasts (UserPAMShadowGroup refers to it by Id).
     /// </summary>
     public class ServicePAMShadowGroup
     {

@@ -1,8 +1,6 @@
 using System;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 
-// Declared by no folder; written from its callers: 015's SharePointOnlineController
-// (new SiteListOfSite(list) { SiteUrl, SiteTitle }) and EsMapper (Id, Name, SiteUrl), 023/021 hand it on.
 namespace TalleRex.EnterpriseServer.Base.SharePointOnline;
 
 /// <summary>

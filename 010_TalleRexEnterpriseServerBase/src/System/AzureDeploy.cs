@@ -4,9 +4,7 @@ using System.Net.Http.Headers;
 using System.Text;
 using TalleRex.Providers.Base.OS;
 
-// Taken from 042 (042_TalleRexCoreEnterpriseServer/src/Base/System/AzureDeploy.cs), the older copy, under the
-// namespace the callers import (015 SystemController, EsUpgradeHelper, UpgradeServerTask; 041 UpdateDashboard), with
-// 013's ServerTypes: the scheduler's web job is ServerTypes.Scheduler, the WebDAV portal ServerTypes.WebDav. The
+// The scheduler's web job is ServerTypes.Scheduler, the WebDAV portal ServerTypes.WebDav (013's ServerTypes). The
 // App Service settings are read from the environment, where App Service hands every application setting to the site.
 namespace TalleRex.EnterpriseServer.Base.System
 {

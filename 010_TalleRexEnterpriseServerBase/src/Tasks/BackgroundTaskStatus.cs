@@ -15,8 +15,7 @@ namespace TalleRex.EnterpriseServer.Base.Tasks
         Pausing,
         Paused,
 
-        // The other names the code uses, which no line gives a value (an older copy of this enum in
-        // namespace TalleRex.EnterpriseServer held only Run to Stopping). Running names the same status
+        // The other names the code uses. Running names the same status
         // as Run; the rest get their own values, in alphabetical order.
         Running = Run,
         Executing = 9,

@@ -1,4 +1,3 @@
-// copied from 042_TalleRexCoreEnterpriseServer/src/Base/Users/Security/PasswordHistoryInfo.cs (namespace as 015 names it)
 using System;
 
 namespace TalleRex.EnterpriseServer.Base.Users

@@ -3,8 +3,8 @@ using TalleRex.EnterpriseServer.Base.ConnectWise;
 
 namespace TalleRex.EnterpriseServer.Base.Users
 {
-    // The incident ticket priority names of the ConnectWise policy, by priority. Declared by no
-    // folder; written from its callers: 010's PublicGlobalConnectWisePolicy reads one priority at a
+    // The incident ticket priority names of the ConnectWise policy, by priority: 010's
+    // PublicGlobalConnectWisePolicy reads one priority at a
     // time, 015's ConnectWisePolicy and BotController index the whole map by priority.
     public partial class UserSettings
     {

@@ -14,7 +14,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         Latest = 5,
         // The name WindowsAgentDataProvider gives the per-VM view.
         Vm = VM,
-        // Name of another generation that 015's MicrosoftOnlineServicesController .14 uses: one organization's items (next free number).
+        // A name that 015's MicrosoftOnlineServicesController .14 uses: one organization's items.
         Organization = 3,
         // The names 041's backup report screens give the views: Overview is the page's default view (VM, "the default
         // view"), Backup the per-VM results, ReplicaJob the per-category view (its filter lists the object categories),

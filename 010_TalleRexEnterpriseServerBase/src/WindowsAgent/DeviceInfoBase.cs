@@ -14,7 +14,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public int? PackageId { get; set; }
         public Guid Guid { get; set; }
         public string Name { get; set; }
-        // The agent's info JSON (withInfo reads); DeviceInfo had it, moved here so GetDevice(guid, withInfo) fills it
+        // The agent's info JSON (withInfo reads), which GetDevice(guid, withInfo) fills
         // (MicrosoftOnlineServicesController.60/.62 read the hardware hash from it).
         public string Info { get; set; }
     }

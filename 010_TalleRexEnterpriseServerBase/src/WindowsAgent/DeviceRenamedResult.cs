@@ -2,8 +2,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
 {
     /// <summary>
     /// The server's answer to a device rename (esWindowsAgent/DeviceRenamed): the device's new IoT
-    /// connection string and the reported twin properties (JSON) to carry over. Written from its
-    /// callers (the controller, its REST client and the agent).
+    /// connection string and the reported twin properties (JSON) to carry over.
     /// </summary>
     public class DeviceRenamedResult
     {

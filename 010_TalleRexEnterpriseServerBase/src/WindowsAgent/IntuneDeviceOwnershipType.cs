@@ -8,8 +8,8 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         Personal = 0,
         Corporate = 1,
         Both = 2,
-        // A name of another generation that 015's MicrosoftOnlineServicesController .21 uses: matches only devices
-        // without a recorded ownership (next free number).
+        // A name that 015's MicrosoftOnlineServicesController .21 uses: matches only devices
+        // without a recorded ownership.
         No = 3
     }
 }

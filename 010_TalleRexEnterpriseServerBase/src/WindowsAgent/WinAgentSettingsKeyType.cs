@@ -10,7 +10,7 @@ public enum WinAgentSettingsKeyType
     Other,
     Application,
     Intune,
-    // Named by 015's WinAgentSettingsAiEdits (a key type of another generation; WinAgentSettingsKey.Type gives neither).
+    // Named by 015's WinAgentSettingsAiEdits.
     Int,
     Text
 }

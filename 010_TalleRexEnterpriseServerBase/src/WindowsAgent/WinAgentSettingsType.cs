@@ -17,7 +17,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         // The names WindowsAgentDataProvider gives the global default profile and an item's own (custom) profile.
         Global = Default,
         Item = Custom,
-        // Name of another generation that 015's MicrosoftOnlineServicesController uses: an Intune device profile's settings (next free number).
+        // A name that 015's MicrosoftOnlineServicesController uses: an Intune device profile's settings.
         Device = 3,
         // The portal's policy editor (041 ValreLor) names the user-made profile so: only it is renamed (015: "only a custom profile can be renamed"), copies are Custom.
         AdministrativeTemplateApplower = Custom

@@ -5,8 +5,8 @@ namespace TalleRex.EnterpriseServer.Base.Bot.Policy
 {
     /// <summary>
     /// The after-hours ticket feature's business hours, as the bot policy setting
-    /// BotPolicyTicketAfterHoursBusinessHours stores them in JSON (BotController.GetBotPolicyOptions). No line of the
-    /// server reads their fields, so they are kept as stored, name by name, and handed on to the bot unchanged.
+    /// BotPolicyTicketAfterHoursBusinessHours stores them in JSON (BotController.GetBotPolicyOptions). The
+    /// server does not read their fields: they are kept as stored, name by name, and handed on to the bot unchanged.
     /// </summary>
     public class BusinessHours : Dictionary<string, JsonElement>
     {

@@ -3,7 +3,7 @@ namespace TalleRex.EnterpriseServer.Base.Bot.Policy
     /// <summary>
     /// The names of the ticket pipeline's runbooks, whose texts the bot policy keeps under
     /// UserSettings.BotPolicyTicketRunbook(name) (BotController.GetBotPolicyOptions hands those that are set to the
-    /// bot as BotPolicyOptions.TicketRunbooks). No line of the program names a runbook or stores one, so the list is
+    /// bot as BotPolicyOptions.TicketRunbooks). The list is
     /// empty: a runbook is added by its name here.
     /// </summary>
     public static class TicketPipelineRunbooks

@@ -30,8 +30,7 @@ namespace TalleRex.EnterpriseServer.Base.ConnectWise.Api
     }
 
     /// <summary>
-    /// The signing domain (lower-cased) and selector of one DKIM-Signature header. Written from
-    /// its callers.
+    /// The signing domain (lower-cased) and selector of one DKIM-Signature header.
     /// </summary>
     public class TicketEmailDkimSignature
     {

@@ -8,7 +8,7 @@ namespace TalleRex.EnterpriseServer.Base.Documentation.Passwords
         View = 0,
         Copy = 1,
         Other = 2,
-        // Kinds 015's callers name that the list above lacks: a plain value request (the password
+        // Kinds 015 also uses: a plain value request (the password
         // controller's default INFO, its interface's Encrypted), ScreenConnectHelper's and
         // CopyDataBetweenCustomersTask's own.
         INFO = 3,

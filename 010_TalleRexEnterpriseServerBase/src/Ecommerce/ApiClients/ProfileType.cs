@@ -8,7 +8,7 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients
         Authorize = 0,
         WellsFargo = 1,
         ConnectWise = 2,
-        // Read by EcommerceController (profiles kept without a gateway profile); next free numbers.
+        // Read by EcommerceController (profiles kept without a gateway profile).
         CreditBalance = 3,
         Service = 4
     }

@@ -39,7 +39,7 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution.UserRoles
         Value = 21,
 
         /// <summary>
-        /// The outbound-delivery settings of another generation, which PendingMailboxAutoFix never applies; no requirement
+        /// The outbound-delivery settings, which PendingMailboxAutoFix never applies; no requirement
         /// of 010's kinds carries it.
         /// </summary>
         OutboundDelivery = 22

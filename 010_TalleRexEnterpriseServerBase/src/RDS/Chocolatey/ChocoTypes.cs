@@ -1,6 +1,3 @@
-// ChocoPackageStatus/ChocoSourceStatus copied from 026_TalleRexCoreCommonProvidersBase/src/ExchangeOnlineServices/ExchangeOnlineService.cs;
-// ChocoSource copied from 038_TalleRex/src/EnterpriseServer/Data/ChocoSource.cs (without its EF navigation);
-// ChocoPackage written from 038's GetChocoPackage row and 015's callers (ChocoHelper, IRemoteDesktopServicesController).
 using System;
 
 namespace TalleRex.EnterpriseServer.Base.RDS.Chocolatey

@@ -1,5 +1,4 @@
-// PeerRole copied from 038_TalleRex/src/EnterpriseServer/Data/PeerRole.cs (columns only, namespace as 015/021 name it);
-// PeerRoleTiny/PeerRoleViewTiny written from their callers (015 EsMapper.14 maps PeerRole to PeerRoleTiny by name).
+// EsMapper maps PeerRole to PeerRoleTiny by name.
 namespace TalleRex.EnterpriseServer.Base.Users.PeerRoles
 {
     public class PeerRole

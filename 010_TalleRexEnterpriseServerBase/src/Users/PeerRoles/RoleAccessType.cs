@@ -12,14 +12,13 @@ namespace TalleRex.EnterpriseServer.Base.Users.PeerRoles
         Add = 22,
         Delete = 50,
 
-        // AllowAll and the portal's names of existing values (None: no restriction, NoAccess, Create), which the
-        // older copy of this enum in namespace TalleRex.EnterpriseServer held.
+        // AllowAll and the portal's names of existing values (None: no restriction, NoAccess, Create).
         AllowAll = -1,
         None = AllowAll,
         NoAccess = DeniedAll,
         Create = Add,
 
-        // The other names the code uses, which no line gives a value. A name that says the same level as one
+        // The other names the code uses. A name that says the same level as one
         // above takes its value.
         Deny = DeniedAll,
         Prohibited = DeniedAll,

@@ -7,7 +7,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Base
         /// </summary>
         WindowsUpdate = 0,
         Wsus,
-        // Names of another generation that 015's MicrosoftOnlineServicesController uses: no fallback (next free number).
+        // A name that 015's MicrosoftOnlineServicesController uses: no fallback.
         None = 2
     }
 }

@@ -9,7 +9,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Base
         Wsus,
         Wufb,
         Autopatch,
-        // Names of another generation that 015's MicrosoftOnlineServicesController uses.
+        // Names that 015's MicrosoftOnlineServicesController uses.
         WUFB = Wufb,
         // MicrosoftOnlineServicesController .25's names: the update rings managed by policy (its comment: WufbPolicyManaged = Windows Update for Business, AutopatchPolicyManaged = Microsoft Autopatch).
         WufbPolicyManaged = Wufb,

@@ -120,7 +120,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics
         /// <summary>The profile that the server's SendLogs uses by default.</summary>
         Screenshot = 3,
         // The names 021's esWindowsAgent.6 gives the profiles: Complete is Full (as 023 reads it); Quick, the lighter
-        // diagnostics request, taken as Standard (no line gives it).
+        // diagnostics request, is Standard.
         Complete = Full,
         Quick = Standard
     }

@@ -4,8 +4,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Infos
 {
     /// <summary>
     /// The device's TPM as the agent reports it; the device report shows the same fields
-    /// (DeviceReportTpm), and nullable flags keep "not reported" apart from false. Written from
-    /// its callers.
+    /// (DeviceReportTpm), and nullable flags keep "not reported" apart from false.
     /// </summary>
     [AutoDataContract]
     [DataContract]
