@@ -1,8 +1,6 @@
 using System;
 
-// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/Belnetia/BelnetiaProvider.cs), the older copy
-// of these contracts, under the namespace its callers name (035 throws it, 015 catches
-// Providers.Belnetia.BelnetiaClientAPIException).
+// 035 throws it, 015 catches it.
 namespace TalleRex.Providers.Belnetia
 {
     /// <summary>

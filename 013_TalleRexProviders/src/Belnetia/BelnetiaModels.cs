@@ -1,7 +1,7 @@
 using System;
 
-// The endpoint security (Belnetia) provider's data: declared by no folder, written with the
-// members the provider copies from the Unity API's answers and reads from its settings.
+// The endpoint security (Belnetia) provider's data, which the provider copies from the Unity API's
+// answers and reads from its settings.
 namespace TalleRex.Providers.Belnetia
 {
     /// <summary>How the provider reaches the Unity API, from the provider settings.</summary>

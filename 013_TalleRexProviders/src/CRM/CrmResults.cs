@@ -1,8 +1,7 @@
 using System;
 
-// Results of the CRM and BlackBerry provider contracts (ICRM, IBlackBerry), declared by no folder:
-// the server agent (044's controllers, 011's services) and the proxy (001) hand them on and no line
-// reads a member beyond the ResultObject ones (IsSuccess, ErrorCodes).
+// Results of the CRM and BlackBerry provider contracts (ICRM, IBlackBerry): the server agent (044's
+// controllers, 011's services) and the proxy (001) hand them on.
 namespace TalleRex.Providers.Common
 {
     [Serializable]

@@ -1,5 +1,5 @@
-// The provider contract that the server agent's "CRM" service calls (cast from its configured provider);
-// no folder of the first commit declares it. Its members are the calls of 044's controller.
+// The provider contract that the server agent's "CRM" service calls (cast from its configured provider).
+// Its members are the calls of 044's controller.
 using TalleRex.Providers.CRM;
 using System;
 using TalleRex.Providers.Common;

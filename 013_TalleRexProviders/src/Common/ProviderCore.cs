@@ -136,7 +136,7 @@ namespace TalleRex.Providers
         }
     }
 
-    /// <summary>Disk space of one service item; the server agent hands it on, no line reads its members.</summary>
+    /// <summary>Disk space of one service item; the server agent hands it on.</summary>
     /// <summary>
     /// The service item as the server agent's web services receive it (044's ServiceProviderController
     /// takes arrays of it and hands them on to IHostingServiceProvider as ServiceProviderItem[]).
@@ -151,7 +151,7 @@ namespace TalleRex.Providers
     {
     }
 
-    /// <summary>Bandwidth of one service item; the server agent hands it on, no line reads its members.</summary>
+    /// <summary>Bandwidth of one service item; the server agent hands it on.</summary>
     [Serializable]
     public class ServiceProviderItemBandwidth
     {

@@ -1,7 +1,7 @@
 namespace TalleRex.Providers.Base.ResultObjects
 {
     /// <summary>
-    /// Error codes a ResultObject carries in ErrorCodes for the failures its callers name (PtoService: no such
+    /// Error codes a ResultObject carries in ErrorCodes for these failures (PtoService: no such
     /// request; an outside system or the database failed).
     /// </summary>
     public static class ResultObjectErrorCodes

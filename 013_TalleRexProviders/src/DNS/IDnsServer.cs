@@ -1,6 +1,6 @@
 // The DNS server contract that the server agent's "DNSServer" service (011) casts its provider to, under the
 // TalleRex.Providers.DNS names that 044's DNSServerController and 001's DNSServer proxy exchange; its members are
-// the calls of that controller. (Base.DNS.IDnsServer is the enterprise server's generation of it.)
+// the calls of that controller. (Base.DNS.IDnsServer is the enterprise server's form of it.)
 namespace TalleRex.Providers.DNS
 {
     public interface IDnsServer

@@ -1,6 +1,5 @@
 // The database server contract that the server agent's "DatabaseServer" service (011) casts its provider to; its
-// members are the calls of 044's DatabaseServerController. SqlDatabase and SqlUser are service items (no line of
-// the first commit reads a member of their own).
+// members are the calls of 044's DatabaseServerController. SqlDatabase and SqlUser are service items.
 using System;
 
 namespace TalleRex.Providers.Database

@@ -1,8 +1,7 @@
 using System;
 
 // A customer's stored payment method at the payment gateway, as the Ecommerce provider creates
-// and updates it. Declared by no folder; the members are the ones the provider reads and the
-// enterprise server's gateway client sets. CustomerPaymentProfileCreditCard is 026's.
+// and updates it; the provider reads it and the enterprise server's gateway client sets it.
 namespace TalleRex.Providers.Ecommerce
 {
     [AutoDataContract]

@@ -2,7 +2,7 @@ using System;
 
 namespace TalleRex.Providers.HeliconZoo
 {
-    /// <summary>A web engine of Helicon Zoo; named by IHeliconZooServer, no line reads its members.</summary>
+    /// <summary>A web engine of Helicon Zoo; named by IHeliconZooServer.</summary>
     [Serializable]
     public class HeliconZooEngine
     {

@@ -1,7 +1,7 @@
 using System;
 
-// Mailbox plans and retention policy tags of an organization's Exchange: declared by no folder,
-// written with the members that the enterprise server, its web API and the portal read and set.
+// Mailbox plans and retention policy tags of an organization's Exchange, as the enterprise server, its
+// web API and the portal read and set them.
 namespace TalleRex.Providers.HostedSolution
 {
     [Serializable]

@@ -1,6 +1,6 @@
 // The Exchange provider contract and the values it carries: the calls of the server agent's
-// ExchangeServer service (011/044), which ExchangeBase (017) implements. No folder of the first
-// commit declares them; the members of each value class are the ones 017 and 011 read and set.
+// ExchangeServer service (011/044), which ExchangeBase (017) implements. The
+// members of each value class are the ones 017 and 011 read and set.
 using System;
 using System.Collections.Generic;
 using TalleRex.Providers.Common;

@@ -1,7 +1,7 @@
 // The organization (Active Directory) contract that the server agent's "Organizations" service (011) casts its
 // provider to; its members are the calls of 044's OrganizationsController. The values that 013 holds in
 // TalleRex.Providers.Base.HostedSolution are named from there; OrganizationLocation, MappedDrive and
-// PasswordPolicyResult carry no members here (no line of the agent reads one).
+// PasswordPolicyResult carry no members here.
 using System;
 using System.Collections.Generic;
 using TalleRex.Providers.Common;
@@ -97,7 +97,6 @@ namespace TalleRex.Providers.HostedSolution
         public TalleRex.Providers.Base.OS.SystemFile Folder { get; set; }
     }
 
-    // Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/TalleRex/Core/Common/HostedSolution/OrganizationUsersReport.cs).
     public class OrganizationUserWhenChanged : OrganizationUser
     {
         /// <summary>

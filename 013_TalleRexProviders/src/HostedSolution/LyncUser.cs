@@ -3,8 +3,7 @@ using System;
 namespace TalleRex.Providers.HostedSolution
 {
     /// <summary>
-    /// A Lync / Skype for Business user of an organization with its plan. Declared by no folder;
-    /// the members are the ones the portal's user lists read.
+    /// A Lync / Skype for Business user of an organization with its plan, as the portal's user lists read it.
     /// </summary>
     [Serializable]
     public class LyncUser

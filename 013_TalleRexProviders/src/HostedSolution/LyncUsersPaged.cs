@@ -4,7 +4,7 @@ namespace TalleRex.Providers.HostedSolution
 {
     /// <summary>
     /// A page of an organization's Lync / Skype for Business users, as the enterprise server's esLync/GetLyncUsersPaged
-    /// hands it back inside its result. Declared by no folder; PageUsers is what the portal's user list reads.
+    /// hands it back inside its result; PageUsers is what the portal's user list reads.
     /// </summary>
     [Serializable]
     public class LyncUsersPaged

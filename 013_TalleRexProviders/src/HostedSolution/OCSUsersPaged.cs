@@ -4,8 +4,8 @@ using TalleRex.Providers.ResultObjects;
 namespace TalleRex.Providers.HostedSolution
 {
     /// <summary>
-    /// A page of an organization's OCS users (esOCS/GetOCSUsersPaged's answer inside its result); declared by no folder,
-    /// written from the portal's OCSHelper, which reads Value.PageUsers, as LyncUsersPaged for the Lync users.
+    /// A page of an organization's OCS users (esOCS/GetOCSUsersPaged's answer inside its result); the
+    /// portal's OCSHelper reads Value.PageUsers, as LyncUsersPaged for the Lync users.
     /// </summary>
     [Serializable]
     public class OCSUsersPaged

@@ -1,8 +1,5 @@
 using System;
 
-// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/TalleRex/Core/Common/HostedSolution/OrganizationUsersReport.cs),
-// the older copy of these contracts, in the layer it had there (beside OrganizationUser). Its copy
-// constructor is left out: it needs an OrganizationUser(OrganizationUser) constructor and no line calls it.
 namespace TalleRex.Providers.HostedSolution
 {
     [AutoDataContract]

@@ -1,6 +1,6 @@
 // The Lync server contract that the server agent's "LyncServer" service (011) casts its provider to; its members are
 // the calls of 044's LyncServerController. The response-group types are 013's Base.HostedSolution.Skype classes;
-// LyncUserPlan and LyncFederationDomain carry no members here (no line of the agent reads one).
+// LyncUserPlan and LyncFederationDomain carry no members here.
 using System;
 using System.Collections.Generic;
 using TalleRex.Providers.HostedSolution;

@@ -2,7 +2,7 @@ namespace TalleRex.Providers.HostedSolution
 {
     /// <summary>
     /// The kind of a Lync / Skype for Business user plan (LyncUserPlan.LyncUserPlanType, SkypeOnlineUserPlan.PlanType),
-    /// as the portal's plan grids name it; no line gives the values, so each takes the next free number.
+    /// as the portal's plan grids name it.
     /// </summary>
     public enum LyncUserPlanType
     {

@@ -1,8 +1,7 @@
 // The mail server contract that the server agent's "MailServer" service (011) casts its provider to; its members
 // are the calls of 044's MailServerController. The data classes are the ones that the agent, the portal (041's
 // PortalUtils) and the providers name under TalleRex.Providers.Mail: MailAccount, MailAlias and MailGroup are
-// 013's Base.Mail classes under this name; MailDomain and MailList are service items (no line of the first commit
-// reads a member of their own).
+// 013's Base.Mail classes under this name; MailDomain and MailList are service items.
 using System;
 
 namespace TalleRex.Providers.Mail

@@ -66,7 +66,7 @@ namespace TalleRex.Providers.MicrosoftOnlineServices
 		[DataMember]
 		public DateTime? CancellationAllowedUntilDate { get; set; }
 
-		// The expiration report's "Subscription Type" column (O365SubscriptionsExpirationReportTask); no line sets it yet, so the cell stays blank.
+		// The expiration report's "Subscription Type" column (O365SubscriptionsExpirationReportTask); nothing sets it, so the cell stays blank.
 		[DataMember]
 		public string ProductType { get; set; }
 

@@ -1,6 +1,5 @@
 // The OCS server contract that the server agent's "OCSServer" service (011) casts its provider to; its members are
-// the calls of 044's OCSServerController. OCSUser is the user settings answer (no line of the first commit reads a
-// member of it).
+// the calls of 044's OCSServerController. OCSUser is the user settings answer.
 using System;
 
 namespace TalleRex.Providers.OCS

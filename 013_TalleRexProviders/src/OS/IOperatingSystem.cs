@@ -1,6 +1,6 @@
 // The operating-system contract that the server agent's "OperatingSystem" service (011) casts its provider to; its
 // members are the calls of 044's OperatingSystemController. Files and the enums are 013's Base classes; the other
-// values carry no members here (no line of the agent reads one), except TraceRouteResult.Text, which 033's
+// values carry no members here, except TraceRouteResult.Text, which 033's
 // RemoteServer reads.
 using System;
 using System.Collections.Generic;
@@ -163,7 +163,7 @@ namespace TalleRex.Providers
 
 namespace TalleRex.Providers.Common
 {
-    /// <summary>A proxy server setting handed to the OS provider (no line of the agent reads a member of it).</summary>
+    /// <summary>A proxy server setting handed to the OS provider.</summary>
     [Serializable]
     public class ProxySettings
     {

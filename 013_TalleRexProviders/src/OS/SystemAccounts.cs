@@ -1,6 +1,5 @@
 // The operating-system values (users, groups, quotas, permissions, file listings) that the SharePoint, OS and storage providers hand through
-// under the TalleRex.Providers.OS names that 011/044 (SharePointServer, StorageSpaceServices), 015 and the portal use
-// (no line of the first commit reads a member of their own).
+// under the TalleRex.Providers.OS names that 011/044 (SharePointServer, StorageSpaceServices), 015 and the portal use.
 using System;
 
 namespace TalleRex.Providers.OS
@@ -18,7 +17,7 @@ namespace TalleRex.Providers.OS
 
 namespace TalleRex.Providers.OS
 {
-    /// <summary>A folder quota of a file server (no line of the agent reads a member of it).</summary>
+    /// <summary>A folder quota of a file server.</summary>
     [Serializable]
     public class Quota
     {
@@ -35,7 +34,7 @@ namespace TalleRex.Providers.OS
         public bool Write { get; set; }
     }
 
-    /// <summary>One entry of a recursive file listing (no line of the agent reads a member of it).</summary>
+    /// <summary>One entry of a recursive file listing.</summary>
     [Serializable]
     public class FileCheckResult
     {

@@ -1,6 +1,5 @@
-// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/ExchangeOnlineServices/ExchangeOnlineService.cs, namespace
-// TalleRex.Core.Common.Providers.Base.RootServers), the older copy of these contracts, under the namespace that 015's
-// root-server providers (src/TalleRex/Providers/RootServers) and this folder's Cancellation and Partition use.
+// The contract of 015's root-server providers (src/TalleRex/Providers/RootServers), which this folder's Cancellation
+// and Partition use.
 using System;
 using System.Collections.Generic;
 

@@ -1,6 +1,5 @@
-// The root-server model that IRootServerProvider (taken from 026) names and that no folder declares: written from its
-// callers, 015's providers (src/TalleRex/Providers/RootServers, which are switched off and throw for every call) and
-// this folder's Cancellation and Partition. Only the members those callers use.
+// The root-server model that IRootServerProvider names, used by 015's providers (src/TalleRex/Providers/RootServers,
+// which are switched off and throw for every call) and this folder's Cancellation and Partition.
 namespace TalleRex.Providers.RootServers
 {
     /// <summary>

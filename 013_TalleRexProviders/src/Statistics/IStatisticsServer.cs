@@ -25,7 +25,7 @@ namespace TalleRex.Providers.Statistics
         public string LogDirectory { get; set; }
     }
 
-    /// <summary>A server of a statistics service (no line reads a member of its own).</summary>
+    /// <summary>A server of a statistics service.</summary>
     [Serializable]
     public class StatsServer
     {

@@ -1,6 +1,3 @@
-// Copied from 026_TalleRexCoreCommonProvidersBase/src/Virtualization/ConcreteJob.cs under the namespace of the server agent's
-// VirtualizationServer2016 service and controller (011, 044); JobState and TargetState left out: their types (ConcreteJobState,
-// VMComputerSystemStateInfo) are declared nowhere and no caller reads them.
 using System;
 
 namespace TalleRex.Providers.Virtualization

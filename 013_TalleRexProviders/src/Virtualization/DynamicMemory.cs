@@ -2,7 +2,7 @@ using System;
 
 namespace TalleRex.Providers.Virtualization
 {
-    /// <summary>A machine's dynamic memory (026's DynamicMemory, which 013 does not reference): on/off, minimum and maximum
+    /// <summary>A machine's dynamic memory: on/off, minimum and maximum
     /// in MB, buffer percentage and priority, as 041's create-by-template wizard sets them.</summary>
     [Serializable]
     public class DynamicMemory

@@ -1,6 +1,5 @@
-// The Hyper-V contract that the server agent's "VirtualizationServer2016" service casts its provider to; declared by
-// no folder, its members are the calls of that service (the same as 044's controller and 001's proxy make). No provider
-// in the tree implements it yet.
+// The Hyper-V contract that the server agent's "VirtualizationServer2016" service casts its provider to; its
+// members are the calls of that service (the same as 044's controller and 001's proxy make). No provider implements it.
 using System.Collections.Generic;
 using TalleRex.Providers.Base.Virtualization;
 

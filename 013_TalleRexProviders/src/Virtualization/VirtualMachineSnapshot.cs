@@ -1,5 +1,3 @@
-// Copied from 026_TalleRexCoreCommonProvidersBase/src/Virtualization/VirtualMachineSnapshot.cs under the namespace of the server agent's
-// VirtualizationServer2016 service and controller (011, 044).
 using System;
 
 namespace TalleRex.Providers.Virtualization

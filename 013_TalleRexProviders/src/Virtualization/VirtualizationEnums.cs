@@ -1,5 +1,3 @@
-// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/ExchangeOnlineServices/ExchangeOnlineService.cs), the older
-// copy of these contracts, under the namespace of the Hyper-V providers and the server agent's service.
 namespace TalleRex.Providers.Virtualization
 {
     public enum ConcreteJobRequestedState
@@ -31,7 +29,6 @@ namespace TalleRex.Providers.Virtualization
     }
 }
 
-// Taken from 026 (ExchangeOnlineService.cs) as the Hyper-V providers (003) and their server agent service name them;
 // VirtualMachineState is the state of Hyper-V's Get-VM (Microsoft.HyperV.PowerShell.VMState), which 003 parses by name.
 namespace TalleRex.Providers.Virtualization
 {

@@ -1,8 +1,8 @@
 using System;
 
-// Declared by no folder: the virtualization (Hyper-V 2016) models that the enterprise server's
+// The virtualization (Hyper-V 2016) models that the enterprise server's
 // IVirtualizationServerController hands to the portal (041's VPS2016 screens and policy settings, 012's
-// network grids), with the members those read and set. VirtualMachineNetworkAdapter is 026's.
+// network grids), which those read and set.
 namespace TalleRex.Providers.Virtualization
 {
     /// <summary>An OS template or DVD image of the virtualization library (the VPS policy's lists).</summary>

@@ -1,8 +1,7 @@
 using System;
 
-// Declared by no folder: the data that the server agent's "VirtualizationServer2016" service (011) and its controller
-// (044) pass between the enterprise server (001's proxy) and the Hyper-V provider. No caller reads their members, so
-// they carry none; VirtualHardDiskType and PortProfile are 026's (ExchangeOnlineService.cs, VirtualNetworkSubnets.cs).
+// The data that the server agent's "VirtualizationServer2016" service (011) and its controller
+// (044) pass between the enterprise server (001's proxy) and the Hyper-V provider; they carry no members.
 namespace TalleRex.Providers.Virtualization
 {
     /// <summary>A service item: the enterprise server keeps each machine of a space (its Name, ServiceId, CreatedDate ...).</summary>

@@ -2,7 +2,7 @@ using System;
 
 namespace TalleRex.Providers.Web
 {
-    /// <summary>A WebDAV access rule of a folder; named by IEnterpriseStorage, no line reads its members.</summary>
+    /// <summary>A WebDAV access rule of a folder; named by IEnterpriseStorage.</summary>
     [Serializable]
     public class WebDavFolderRule
     {

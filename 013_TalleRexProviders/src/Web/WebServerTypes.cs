@@ -2,9 +2,8 @@ using System;
 using System.Runtime.Serialization;
 using TalleRex.Providers.Common;
 
-// Declared by no folder: the data that the server agent's "WebServer" service (011) and its controller (044) pass
-// between the enterprise server (001's WebServer proxy) and the web server provider, under the names those callers
-// use. No caller reads their members, so the classes carry none; ClamAVSettings and GalleryWebAppStatus are 026's.
+// The data that the server agent's "WebServer" service (011) and its controller (044) pass
+// between the enterprise server (001's WebServer proxy) and the web server provider; the classes carry no members.
 namespace TalleRex.Providers.Web
 {
     [Serializable]
@@ -45,7 +44,6 @@ namespace TalleRex.Providers.Web
     {
     }
 
-    // Copied from 026_TalleRexCoreCommonProvidersBase/src/Web/ClamAVSettings.cs.
     [Serializable]
     public class ClamAVSettings
     {
@@ -124,7 +122,6 @@ namespace TalleRex.Providers.ResultObjects
 
 namespace TalleRex.Providers.WebAppGallery
 {
-    // Copied from 026_TalleRexCoreCommonProvidersBase/src/TalleRex/Core/Common/ResultObjects/GalleryWebAppStatus.cs.
     /// <summary>
     /// Members carry implicit values from zero upward, so inserting or reordering a member shifts
     /// every later stored or serialized value.

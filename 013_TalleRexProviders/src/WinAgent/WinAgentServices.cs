@@ -115,7 +115,7 @@ namespace TalleRex.Providers.WinAgent
         // The names the portal's policy editor gives ThreeMonths/SixMonths.
         ThreeMonth = ThreeMonths,
         SixMonth = SixMonths,
-        // Offered by the portal's policy editor and held nowhere else (next free numbers).
+        // Offered by the portal's policy editor.
         ThreeYears = 11,
         FourYears = 12,
         FiveYears = 13

@@ -1,6 +1,6 @@
 using System;
 
-// Small shared contracts that no folder declares, with the members their callers use.
+// Small shared contracts.
 namespace TalleRex.Providers.Base.Common
 {
     [Serializable]

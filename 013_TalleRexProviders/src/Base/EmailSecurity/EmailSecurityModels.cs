@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-// What the email security gateway (a SpamExperts-like service) answers and is asked: declared by
-// no folder, written from the enterprise server's callers.
+// What the email security gateway (a SpamExperts-like service) answers and is asked.
 namespace TalleRex.Providers.Base.EmailSecurity
 {
     /// <summary>A gateway user (a domain or a mailbox); the names are the gateway's own.</summary>

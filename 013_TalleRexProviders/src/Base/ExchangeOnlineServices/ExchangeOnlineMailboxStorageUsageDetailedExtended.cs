@@ -1,4 +1,3 @@
-// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/ExchangeOnlineServices/ExchangeOnlineMailboxStorageUsageDetailedExtended.cs), under the namespace its callers here use.
 namespace TalleRex.Providers.Base.ExchangeOnlineServices
 {
 	/// <summary>

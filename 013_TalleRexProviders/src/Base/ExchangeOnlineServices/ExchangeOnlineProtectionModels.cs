@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-// Exchange Online objects that no folder declares, with the members their callers set and read:
+// Exchange Online objects:
 // the Exchange Online provider fills them from PowerShell, the enterprise server's security
 // helpers build and compare them.
 namespace TalleRex.Providers.Base.ExchangeOnlineServices

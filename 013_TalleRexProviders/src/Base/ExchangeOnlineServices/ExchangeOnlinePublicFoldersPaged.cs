@@ -1,4 +1,3 @@
-// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/ExchangeOnlineServices/ExchangeOnlinePublicFoldersPaged.cs).
 using TalleRex.Providers.Base.Common;
 
 namespace TalleRex.Providers.Base.ExchangeOnlineServices

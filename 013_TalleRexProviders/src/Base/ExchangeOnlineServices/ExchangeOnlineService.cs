@@ -52,7 +52,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor
         ArmTemplate = FullPublished, OffForOneOrg = FullPublished,
         OperationalInsightsWeb = NotPublished, AllOrgs = NotPublished,
         AllResources = HalfPublished,
-        // Still undetermined because an organization refused the check (access denied): no line gives it a stored value.
+        // Still undetermined because an organization refused the check (access denied).
         ToUser = 4
     }
 
@@ -116,7 +116,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Office365
     public enum O365ContractTypes
     {
         Unknown, ResellerPartnerContract, SupportPartnerContract,
-        // Names of another generation that 015's MicrosoftOnlineServicesController uses; no counterpart: next free number.
+        // Names that 015's MicrosoftOnlineServicesController uses.
         AAD = 3
     }
 }

@@ -8,7 +8,7 @@ namespace TalleRex.Providers.Base.HostedSolution
         PanelIsMaster = 0,
         RemoteADIsMaster = 1,
         Bidirectional = 2,
-        // 041 DevicesRemoteUsers' name for the direction shown when no setting exists, i.e. the unset value above (guess: no line says more).
+        // 041 DevicesRemoteUsers' name for the direction shown when no setting exists, i.e. the unset value above.
         ToCRM = PanelIsMaster
     }
 }

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 
-// The enterprise solution statistics report and the web site pointers report rows: declared by no folder, written
-// with the members 015's ReportController fills and reads.
+// The enterprise solution statistics report and the web site pointers report rows, which 015's ReportController
+// fills and reads.
 namespace TalleRex.Providers.Base.HostedSolution
 {
     /// <summary>The users, SharePoint and organization sections of the enterprise solution statistics report.</summary>

@@ -1,8 +1,7 @@
 using System;
 
-// Declared by no folder. The Exchange provider (017 ExchangeBase.GetMailboxesStatistics), the proxy
-// (001), the enterprise server (015, 023) and 010's InitialOrganizationData hand an array of it on;
-// no line reads a member.
+// The Exchange provider (017 ExchangeBase.GetMailboxesStatistics), the proxy
+// (001), the enterprise server (015, 023) and 010's InitialOrganizationData hand an array of it on.
 namespace TalleRex.Providers.Base.HostedSolution
 {
     /// <summary>

@@ -1,6 +1,6 @@
 using System;
 
-// The on-premises Exchange inbox rule. Declared by no folder: its members are the ones the
+// The on-premises Exchange inbox rule: its members are the ones the
 // converter to ExchangeOnlineMailboxRule reads, with the types of their Exchange Online
 // counterparts; its enums carry the same members and numbers as the Exchange Online ones, which
 // the converter's casts require.

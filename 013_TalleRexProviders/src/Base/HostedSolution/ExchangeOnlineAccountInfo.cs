@@ -42,7 +42,7 @@ namespace TalleRex.Providers.Base.HostedSolution
         Error = 20,
         // DisableMailboxTask's state of an account whose scheduled mailbox disabling failed.
         Disabled = 21,
-        // Names of another generation 041's organization users list reads: the account still being created, a deleted mailbox pending archiving, an archive running (on premises, the first archiving state above).
+        // Names 041's organization users list reads: the account still being created, a deleted mailbox pending archiving, an archive running (on premises, the first archiving state above).
         CreatingUser = PendingUserCreation,
         Pending = PendingMailboxArchiving,
         ArchivingInProgress = ArchivingOnpremise,
@@ -106,16 +106,16 @@ namespace TalleRex.Providers.Base.HostedSolution
         Guest = GuestUser,
         OtherMailbox = 24,
         StrandedCloudOnly = 25,
-        // A type the ConnectWise contact sync names among the accounts it syncs (another generation's); nothing stores it yet.
+        // A type the ConnectWise contact sync names among the accounts it syncs; nothing stores it.
         Archived = 26,
         // The default account type 041 OrganizationsDataTable hides.
         DefaultAccount = 27,
-        // Names of another generation that 015's MicrosoftOnlineServicesController uses: a directory-only (MSOL) user; nothing stores it, the sync only compares against it (next free number).
+        // A name that 015's MicrosoftOnlineServicesController uses: a directory-only (MSOL) user; nothing stores it, the sync only compares against it.
         MsolUser = 28,
-        // ADFS-federated accounts that 015's DeleteUserAccountTypeGates names (a user, and a shared mailbox signed in through ADFS); nothing stores them yet (next free numbers).
+        // ADFS-federated accounts that 015's DeleteUserAccountTypeGates names (a user, and a shared mailbox signed in through ADFS); nothing stores them.
         AdfsUser = 29,
         SharedMailboxWithAdfsPassword = 30,
-        // An organizational unit and a SharePoint Foundation user, which the cloud-folder repair tasks leave out of folder permissions; nothing stores them yet (next free numbers).
+        // An organizational unit and a SharePoint Foundation user, which the cloud-folder repair tasks leave out of folder permissions; nothing stores them.
         OrganizationUnit = 31,
         SharepointFoundationUser = 32,
         // 041 UserActions' resource mailbox, which shares one quota with Equipment: the room (018 counts types 5 and 6 as CreatedResourceMailboxes).

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 
-// Models that the enterprise server's Exchange controller takes and returns: declared by no folder,
-// written with the members that its callers read and set (none, for those handed through by the
-// web API only).
+// Models that the enterprise server's Exchange controller takes and returns.
 namespace TalleRex.Providers.Base.HostedSolution
 {
     [Serializable]

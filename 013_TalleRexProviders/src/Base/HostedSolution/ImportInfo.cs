@@ -1,7 +1,7 @@
 using System;
 
-// Declared by no folder. 010's CreateUserTaskExecuteDataModel carries one and the Exchange and
-// organization calls (017 ExchangeBase, 001, 038) take one as an optional argument; no line reads a member.
+// 010's CreateUserTaskExecuteDataModel carries one and the Exchange and
+// organization calls (017 ExchangeBase, 001, 038) take one as an optional argument.
 namespace TalleRex.Providers.Base.HostedSolution
 {
     /// <summary>

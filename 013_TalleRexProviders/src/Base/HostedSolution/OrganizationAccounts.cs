@@ -1,8 +1,8 @@
 using System;
 using TalleRex.Providers.Base.Common;
 
-// Organization, account, user and group of a hosted organization: declared by no folder, written
-// with the members that the providers, the enterprise server and the portal read and set.
+// Organization, account, user and group of a hosted organization, as the providers, the enterprise
+// server and the portal read and set them.
 namespace TalleRex.Providers.Base.HostedSolution
 {
     [Serializable]
@@ -361,7 +361,7 @@ namespace TalleRex.Providers.Base.HostedSolution
             }
         }
 
-        // Read by 041's organization users list and actions (another generation): ExchangeAccount.ScreenConnectAllowed's
+        // Read by 041's organization users list and actions: ExchangeAccount.ScreenConnectAllowed's
         // flag, the user's location names (icon tooltip), a deleted mailbox, a pending password reset, a personal folder, litigation hold.
         public bool? ScreenConnectAllowed { get; set; }
         public string Locations { get; set; }

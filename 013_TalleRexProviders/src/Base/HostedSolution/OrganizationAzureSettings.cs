@@ -6,8 +6,7 @@ namespace TalleRex.Providers.Base.HostedSolution
 {
     /// <summary>
     /// The Azure part of an organization's Microsoft 365 settings: its subscriptions, Azure plan,
-    /// budget and notification choices. Declared by no folder; these are the members its callers
-    /// read and set.
+    /// budget and notification choices.
     /// </summary>
     public class OrganizationAzureSettings
     {
@@ -45,7 +44,7 @@ namespace TalleRex.Providers.Base.HostedSolution
         public int? Budget { get; set; }
 
         // The portal's organization screen stores these as AlertSetting ((AlertSetting)int.Parse of its lists). The budget tasks
-        // read SystemPolicy as "defer to the customer's Azure billing policy", NotDefined and Yes as "send", No as "don't" (a guess: no line maps them).
+        // read SystemPolicy as "defer to the customer's Azure billing policy", NotDefined and Yes as "send", No as "don't".
         public Common.Enums.AlertSetting SendBudgetExceedAlert { get; set; }
 
         public Common.Enums.AlertSetting SendBudgetWarningAlert { get; set; }

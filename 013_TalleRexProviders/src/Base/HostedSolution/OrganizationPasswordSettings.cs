@@ -4,7 +4,7 @@ namespace TalleRex.Providers.Base.HostedSolution
 {
     /// <summary>
     /// An organization's password and lockout policy, stored as one ';'-separated string and
-    /// applied to Active Directory and Microsoft 365. Declared by no folder; the members are those
+    /// applied to Active Directory and Microsoft 365; the members are those
     /// the enterprise server parses, with the types of its defaults.
     /// </summary>
     [Serializable]

@@ -1,8 +1,7 @@
 using System;
 
 // Pages, summaries and search criteria of an organization's users and accounts, as the
-// enterprise server's organization controller hands them out: declared by no folder, written with
-// the members that its callers read and set.
+// enterprise server's organization controller hands them out.
 namespace TalleRex.Providers.Base.HostedSolution
 {
     [Serializable]
@@ -58,7 +57,7 @@ namespace TalleRex.Providers.Base.HostedSolution
     }
 
     // The summary, facet, projection and include pages of the user search: handed through by the
-    // enterprise server's web API; no line reads a member.
+    // enterprise server's web API.
     [Serializable]
     public class OrganizationUserSummary
     {

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 
-// The common parts of the enterprise server's organization reports: declared by no folder,
-// written with the members the report controller fills and reads.
+// The common parts of the enterprise server's organization reports, which the report controller
+// fills and reads.
 namespace TalleRex.Providers.Base.HostedSolution
 {
     /// <summary>A report: its rows.</summary>

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using TalleRex.Providers.Base.HostedSolution;
 
-// Results and items of the Microsoft 365 provider contract that no folder declares, with the
-// members the provider sets and the enterprise server reads.
+// Results and items of the Microsoft 365 provider contract, which the provider sets and the
+// enterprise server reads.
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices
 {
     /// <summary>The outcome of a license assignment to many users, one item per user.</summary>

@@ -1,7 +1,5 @@
 using System;
 
-// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/ExchangeOnlineServices/ExchangeOnlineService.cs),
-// the older copy of these contracts, under the namespace the callers import (010 System/AzureDeploy.cs).
 namespace TalleRex.Providers.Base.OS
 {
     [Flags]

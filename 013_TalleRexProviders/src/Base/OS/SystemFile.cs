@@ -4,7 +4,7 @@ namespace TalleRex.Providers.Base.OS
 {
     /// <summary>
     /// A file or folder on a managed server, with the quota and storage space that hold a hosted
-    /// folder. Declared by no folder; these are the members its callers read and set.
+    /// folder.
     /// </summary>
     [Serializable]
     public class SystemFile

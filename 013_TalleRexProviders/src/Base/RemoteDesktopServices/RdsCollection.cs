@@ -1,6 +1,6 @@
 using System;
 
-// Declared by no folder; its fields are the columns that 015's IDataProvider.UpdateRDSCollection
+// Its fields are the columns that 015's IDataProvider.UpdateRDSCollection
 // takes one by one beside the overload that takes the whole collection.
 namespace TalleRex.Providers.Base.RemoteDesktopServices
 {

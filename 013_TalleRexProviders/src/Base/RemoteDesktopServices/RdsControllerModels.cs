@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-// Models the enterprise server's remote desktop controller (015 IRemoteDesktopServicesController) takes and returns,
-// declared by no folder. RdsCertificate, RdsMessage and RdsCollectionCustomSetting carry the columns of 038's older
-// copies of their tables; RdsCollectionSetting the name and value RemoteDesktopServicesHelpers reads; the others are
-// handed through by the web API only.
+// Models the enterprise server's remote desktop controller (015 IRemoteDesktopServicesController) takes and returns.
+// RdsCertificate, RdsMessage and RdsCollectionCustomSetting carry the columns of their tables; RdsCollectionSetting
+// the name and value RemoteDesktopServicesHelpers reads; the others are handed through by the web API only.
 namespace TalleRex.Providers.Base.RemoteDesktopServices
 {
     /// <summary>One page of RDS servers and how many there are in all.</summary>

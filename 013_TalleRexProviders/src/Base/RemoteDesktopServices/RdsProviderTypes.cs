@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-// Declared by no folder: the data that the server agent's "RemoteDesktopServices" service (011) and its controller (044)
+// The data that the server agent's "RemoteDesktopServices" service (011) and its controller (044)
 // pass between the enterprise server (015's IRemoteDesktopServicesController, 001's proxy) and the RDS provider;
-// members are those their callers read or set (015's RemoteDesktopServicesHelpers, 041's RDS session tables).
+// 015's RemoteDesktopServicesHelpers and 041's RDS session tables read and set it.
 namespace TalleRex.Providers.Base.RemoteDesktopServices
 {
     /// <summary>

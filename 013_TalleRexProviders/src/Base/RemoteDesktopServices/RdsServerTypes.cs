@@ -1,7 +1,6 @@
 using System;
 
-// Declared by no folder but 038's database rows (038_TalleRex/src/EnterpriseServer/Data: GetRdsServerByIdReturnModel,
-// GetRdsCollectionSettingsByCollectionIdReturnModel, DataModel.cs RdsCollectionProfileDisk); members as 015's callers name them.
+// An RDS server, its collection settings and profile disks, as the database rows hold them.
 namespace TalleRex.Providers.Base.RemoteDesktopServices
 {
     /// <summary>

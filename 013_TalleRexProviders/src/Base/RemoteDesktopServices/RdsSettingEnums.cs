@@ -1,6 +1,4 @@
-// The values of the RDS collection settings, copied from 026 (026_TalleRexCoreCommonProvidersBase/src/ExchangeOnlineServices/
-// ExchangeOnlineService.cs, namespace TalleRex.Core.Common.Providers.Base.RemoteDesktopServices.Enums), the older copy of these
-// contracts, into the namespace 015's RemoteDesktopServicesHelpers imports.
+// The values of the RDS collection settings.
 namespace TalleRex.Providers.Base.RemoteDesktopServices
 {
     public enum BrokenConnectionActionValues

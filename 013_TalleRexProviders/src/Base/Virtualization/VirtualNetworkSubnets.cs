@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 
-// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/Virtualization/VirtualNetworkSubnets.cs
-// and SubnetVlan.cs), the older copy of these contracts, under the namespace 010 imports.
 namespace TalleRex.Providers.Base.Virtualization
 {
     /// <summary>

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/Web/ClamScanResult.cs and the
-// ClamScanResults enum of its ExchangeOnlineServices/ExchangeOnlineService.cs), the older copy of
-// these contracts, under the namespace the callers import (010's AntiVirusLetter, 015).
 namespace TalleRex.Providers.Web
 {
     public enum ClamScanResults

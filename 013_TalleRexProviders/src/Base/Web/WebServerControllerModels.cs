@@ -1,5 +1,5 @@
-// Models the enterprise server's web server controller (015 IWebServerController) takes and returns, declared by no
-// folder; 021's esWebServers client and 023's esWebServersController hand them through. They carry the members that
+// Models the enterprise server's web server controller (015 IWebServerController) takes and returns;
+// 021's esWebServers client and 023's esWebServersController hand them through. They carry the members that
 // 015's WebServerController reads; SharedSSLFolder is a service item of a space like the web site.
 using System;
 

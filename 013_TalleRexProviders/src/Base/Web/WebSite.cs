@@ -1,8 +1,8 @@
 using System;
 using TalleRex.Providers.Base.Common;
 
-// Declared by no folder; written with the members that the enterprise server's models read
-// (010 StorageSpaces/SpaceMigrationWebsite.cs, HostedSolution/OrganizationMigration.cs).
+// The enterprise server's models read it (010 StorageSpaces/SpaceMigrationWebsite.cs,
+// HostedSolution/OrganizationMigration.cs).
 namespace TalleRex.Providers.Base.Web
 {
     /// <summary>
@@ -34,7 +34,7 @@ namespace TalleRex.Providers.Base.Web
 
     /// <summary>
     /// A web site's SSL certificate; the enterprise server's letters and the web server contract
-    /// hand it on, and no line of the first commit reads one of its members.
+    /// hand it on.
     /// </summary>
     [Serializable]
     public class SSLCertificate

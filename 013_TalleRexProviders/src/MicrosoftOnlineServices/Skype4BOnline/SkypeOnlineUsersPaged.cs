@@ -4,8 +4,8 @@ using TalleRex.Providers.ResultObjects;
 namespace TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline
 {
     /// <summary>
-    /// esMicrosoftOnlineServices/GetSkypeOnlineUsersPaged's answer: declared by no folder, written from the portal's
-    /// SkypeOnlineHelper, which reads Value.RecordsCount and Value.PageUsers.
+    /// esMicrosoftOnlineServices/GetSkypeOnlineUsersPaged's answer: the portal's
+    /// SkypeOnlineHelper reads Value.RecordsCount and Value.PageUsers.
     /// </summary>
     [Serializable]
     public class SkypeOnlineUsersPagedResult : ValueResultObject<SkypeOnlineUsersPaged>

@@ -1,9 +1,8 @@
 using System;
 using System.Linq;
 
-// The domain registrar contract's data (GoDaddy is the registrar the code serves): declared by
-// no folder, written with the members the registrar provider fills from the registrar's answers
-// and the enterprise server sets.
+// The domain registrar contract's data (GoDaddy is the registrar the code serves): the registrar
+// provider fills it from the registrar's answers and the enterprise server sets it.
 namespace TalleRex.Providers.Base.DomainRegistrar.Godaddy
 {
     /// <summary>How the provider reaches the registrar's API.</summary>

@@ -14,7 +14,7 @@ namespace TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces
         Profile,
         PstLibrary,
         RedirectedFolder,
-        // A hosting space's own folder (ItemID is the space's id), as the older generation's FolderType names it.
+        // A hosting space's own folder (ItemID is the space's id).
         Package
     }
 }

@@ -1,5 +1,5 @@
-// Intune app kinds and the contract of an app configuration: declared by no folder, written from
-// their callers (the configs beside this folder and the enterprise server's Intune executors).
+// Intune app kinds and the contract of an app configuration (the configs beside this folder and the
+// enterprise server's Intune executors use them).
 namespace TalleRex.Providers.Base.Intune.Base
 {
     public enum IntuneAppOs

@@ -254,7 +254,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD
         AvailabilityAccess,
         FullReadWrite,
         EmailGroupsReadWrite,
-        // MosO365CredentialRegenerateTask's scopes for read-only tenant apps with/without user management; no line gives numbers: next free ones.
+        // MosO365CredentialRegenerateTask's scopes for read-only tenant apps with/without user management.
         UserManagement,
         ReadOnly
     }

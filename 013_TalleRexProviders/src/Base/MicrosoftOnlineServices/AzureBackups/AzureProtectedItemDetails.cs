@@ -33,7 +33,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups
         Warning
     }
 
-    /// <summary>The kind of Microsoft 365 backup protection unit (stored as an int; no line names a value).</summary>
+    /// <summary>The kind of Microsoft 365 backup protection unit (stored as an int).</summary>
     public enum Microsoft365BackupUnitType
     {
     }
@@ -53,7 +53,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups
     {
     }
 
-    /// <summary>One backup of a SQL database (stored as JSON; no line reads its members).</summary>
+    /// <summary>One backup of a SQL database (stored as JSON).</summary>
     [Serializable]
     public class SqlBackup
     {

@@ -1,6 +1,5 @@
-// Declared by no folder; the members are the ones the enterprise server names (015 Data/AzureDataProvider.cs,
-// MicrosoftOnlineServices/MicrosoftOnlineServicesController.15.cs). 015 stores the value as an int
-// (AzureBackupsProtectedItems.Type); no line of the tree fixes the numbers, so they follow the order below.
+// The enterprise server (015 Data/AzureDataProvider.cs, MicrosoftOnlineServices/MicrosoftOnlineServicesController.15.cs)
+// stores the value as an int (AzureBackupsProtectedItems.Type).
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups
 {
     public enum AzureProtectedItemType

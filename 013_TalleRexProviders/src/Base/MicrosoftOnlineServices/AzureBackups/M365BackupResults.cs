@@ -1,9 +1,9 @@
 using System;
 using TalleRex.Providers.Base.Common;
 
-// Outcomes of the Microsoft 365 Backup operations of the provider contract that no folder
-// declares. Each carries whether it succeeded, why not, and the provider's log of the steps; the
-// members beyond those are the ones the enterprise server reads.
+// Outcomes of the Microsoft 365 Backup operations of the provider contract. Each carries whether it
+// succeeded, why not, and the provider's log of the steps; the members beyond those are the ones the
+// enterprise server reads.
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups
 {
     [Serializable]

@@ -1,6 +1,6 @@
 using System;
 
-// Named by the provider contract; no line of the first commit fills or reads its members.
+// Named by the provider contract.
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.EDiscovery
 {
     [Serializable]

@@ -3,7 +3,7 @@ using Newtonsoft.Json;
 
 // Azure Resource Manager items named by the provider contract. Those whose ...Properties class
 // stands beside them have the shape of the other ARM items here (id, name, type, location,
-// properties; a sub-resource: name, properties); the rest carry no members, as no line reads one.
+// properties; a sub-resource: name, properties); the rest carry no members.
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Network
 {
     [Serializable]

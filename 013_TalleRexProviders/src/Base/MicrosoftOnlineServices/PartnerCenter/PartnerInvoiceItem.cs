@@ -3,7 +3,7 @@ using System;
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter
 {
     /// <summary>
-    /// One line of a partner invoice (reconciliation data). Declared by no folder; its members are
+    /// One line of a partner invoice (reconciliation data); its members are
     /// the columns of the enterprise server's PartnerInvoiceItems table, which the invoice lines
     /// are stored into.
     /// </summary>

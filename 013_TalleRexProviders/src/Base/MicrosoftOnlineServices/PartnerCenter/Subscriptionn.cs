@@ -1,5 +1,3 @@
-// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/MicrosoftOnlineServices/PartnerCenter/Subscriptionn.cs), the older copy
-// of these contracts, under the layer whose SubscriptionStatus and BillingType it names (001 MicrosoftOnlineServices.9.cs).
 using System;
 using System.Collections.Generic;
 

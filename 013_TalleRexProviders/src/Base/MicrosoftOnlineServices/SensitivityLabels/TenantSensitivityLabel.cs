@@ -1,6 +1,6 @@
 using System;
 
-// Named by the provider contract and the label deployment result; no line reads its members.
+// Named by the provider contract and the label deployment result.
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.SensitivityLabels
 {
     [Serializable]

@@ -1,8 +1,8 @@
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Teams
 {
     /// <summary>
-    /// The Teams part of the Microsoft 365 provider contract. The first commit names it as a base
-    /// of IMicrosoftOnlineServices but declares none of its members here.
+    /// The Teams part of the Microsoft 365 provider contract, a base of IMicrosoftOnlineServices; it
+    /// declares no members.
     /// </summary>
     public interface ITeamsService
     {

@@ -1,7 +1,6 @@
 using System;
 
-// Result types that the provider interfaces name but no line of the first commit fills or
-// reads; they carry no members until a caller needs one.
+// Result types that the provider interfaces name.
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Web
 {
     [Serializable]

@@ -1,7 +1,7 @@
 using System;
 
 // Defender for Endpoint results named by the provider interface; the enterprise server maps a
-// vulnerability to its entities by Id. No line reads more of them.
+// vulnerability to its entities by Id.
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP
 {
     [Serializable]
