@@ -1,6 +1,6 @@
 // The Remote Desktop Services contract that the server agent's "RemoteDesktopServices" service casts its provider to;
-// declared by no folder, its members are the calls of that service (the same as 044's controller and 001's proxy make).
-// It lives here and not in 013 because it names ChocoPackage, which 010 declares. No RDS provider exists in the tree.
+// its members are the calls of that service (the same as 044's controller and 001's proxy make).
+// It lives here and not in 013 because it names ChocoPackage, which 010 declares. No RDS provider implements it.
 using System.Collections.Generic;
 using ChocoPackage = TalleRex.EnterpriseServer.Base.RDS.Chocolatey.ChocoPackage;
 using TalleRex.Providers.Base.RemoteDesktopServices;

@@ -1,6 +1,6 @@
-// The web server contract that the server agent's "WebServer" service casts its provider to; declared by no folder,
+// The web server contract that the server agent's "WebServer" service casts its provider to;
 // its members are the calls of that service (the same as 044's WebServerController and 001's WebServer proxy make).
-// No web server provider exists in the tree.
+// No web server provider implements it.
 using System;
 using System.Collections.Generic;
 using TalleRex.Core;

@@ -1,5 +1,4 @@
-// The "ServiceProvider" service that 044's ServiceProviderController creates with `new ServiceProvider()`; no folder of the first commit
-// holds it. Written in the pattern of 011's services: the provider comes from the settings header
+// The "ServiceProvider" service that 044's ServiceProviderController creates with `new ServiceProvider()`: the provider comes from the settings header
 // (HostingServiceProviderWebService), each call logs its start and end and hands on to the provider.
 using System;
 using System.Linq;
@@ -169,7 +168,7 @@ namespace TalleRex.Providers.WebServices
 
         /// <summary>
         /// The latest release on the installer's package feed. The installer layer (the Chocolatey package feed and its
-        /// installer classes, 043's left-out TalleRexInstaller) is in no folder of the first commit.
+        /// installer classes, 043's left-out TalleRexInstaller) is in no folder.
         /// </summary>
         public TalleRexVersion LatestVersion(ServerTypes servers)
         {

@@ -1,5 +1,5 @@
-// The "AutoDiscovery" service that 044's AutoDiscoveryController creates with `new AutoDiscovery()`; no folder of the
-// first commit holds it. What the enterprise server asks a server before it manages it: whether a provider is
+// The "AutoDiscovery" service that 044's AutoDiscoveryController creates with `new AutoDiscovery()`. What the
+// enterprise server asks a server before it manages it: whether a provider is
 // installed there, the server's version (compared before and after an upgrade), its connection info, its machine's
 // SID and GUID, and whether it runs as an Azure web app.
 using System;

@@ -1,5 +1,4 @@
-// The "CRM" service that 044's CRMController creates with `new CRM()`; no folder of the first commit
-// holds it. Written in the pattern of 011's services: the provider comes from the settings header
+// The "CRM" service that 044's CRMController creates with `new CRM()`: the provider comes from the settings header
 // (HostingServiceProviderWebService), each call logs its start and end and hands on to the provider.
 using TalleRex.Providers.CRM;
 using TalleRex.Core.Web;

@@ -1,5 +1,4 @@
-// The "DatabaseServer" service that 044's DatabaseServerController creates with `new DatabaseServer()`; no folder of the first commit
-// holds it. Written in the pattern of 011's services: the provider comes from the settings header
+// The "DatabaseServer" service that 044's DatabaseServerController creates with `new DatabaseServer()`: the provider comes from the settings header
 // (HostingServiceProviderWebService), each call logs its start and end and hands on to the provider.
 using System;
 using TalleRex.Providers.Database;

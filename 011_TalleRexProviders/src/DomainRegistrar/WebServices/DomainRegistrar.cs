@@ -1,5 +1,4 @@
-// The "DomainRegistrar" service that 044's DomainRegistrarController creates with `new DomainRegistrar()`; no folder of the first commit
-// holds it. Written in the pattern of 011's services: the provider comes from the settings header
+// The "DomainRegistrar" service that 044's DomainRegistrarController creates with `new DomainRegistrar()`: the provider comes from the settings header
 // (HostingServiceProviderWebService), each call logs its start and end and hands on to the provider.
 using System;
 using System.Xml.Serialization;

@@ -1,5 +1,4 @@
-// The "EmailSecurity" service that 044's EmailSecurityController creates with `new EmailSecurity()`; no folder of the first commit
-// holds it. Written in the pattern of 011's services: the provider comes from the settings header
+// The "EmailSecurity" service that 044's EmailSecurityController creates with `new EmailSecurity()`: the provider comes from the settings header
 // (HostingServiceProviderWebService), each call logs its start and end and hands on to the provider.
 using System;
 using System.Xml.Serialization;

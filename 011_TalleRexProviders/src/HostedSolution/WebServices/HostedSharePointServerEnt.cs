@@ -1,5 +1,4 @@
-// The "HostedSharePointServerEnt" service that 044's HostedSharePointServerEntController creates with `new HostedSharePointServerEnt()`; no folder of the first commit
-// holds it. Written in the pattern of 011's services: the provider comes from the settings header
+// The "HostedSharePointServerEnt" service that 044's HostedSharePointServerEntController creates with `new HostedSharePointServerEnt()`: the provider comes from the settings header
 // (HostingServiceProviderWebService), each call logs its start and end and hands on to the provider.
 using System;
 using System.Web.Services;

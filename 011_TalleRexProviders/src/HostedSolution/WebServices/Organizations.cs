@@ -1,5 +1,4 @@
-// The "Organizations" service that 044's OrganizationsController creates with `new Organizations()`; no folder of the first commit
-// holds it. Written in the pattern of 011's services: the provider comes from the settings header
+// The "Organizations" service that 044's OrganizationsController creates with `new Organizations()`: the provider comes from the settings header
 // (HostingServiceProviderWebService), each call logs its start and end and hands on to the provider.
 using System;
 using TalleRex.Providers.Common;

@@ -1,5 +1,4 @@
-// The "StatisticsServer" service that 044's StatisticsServerController creates with `new StatisticsServer()`; no folder of the first commit
-// holds it. Written in the pattern of 011's services: the provider comes from the settings header
+// The "StatisticsServer" service that 044's StatisticsServerController creates with `new StatisticsServer()`: the provider comes from the settings header
 // (HostingServiceProviderWebService), each call logs its start and end and hands on to the provider.
 using System;
 using TalleRex.Core.Web;

@@ -1,5 +1,4 @@
-// The "VirtualizationServer2016" service that 044's VirtualizationServer2016Controller creates with `new VirtualizationServer2016()`; no folder of the first commit
-// holds it. Written in the pattern of 011's services: the provider comes from the settings header
+// The "VirtualizationServer2016" service that 044's VirtualizationServer2016Controller creates with `new VirtualizationServer2016()`: the provider comes from the settings header
 // (HostingServiceProviderWebService), each call logs its start and end and hands on to the provider.
 using System;
 using System.Collections.Generic;
