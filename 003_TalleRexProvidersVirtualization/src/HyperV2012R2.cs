@@ -1,4 +1,4 @@
-// Declared by no file of the first commit: the Hyper-V provider that HyperV2016, HyperV2019 and HyperVSCVMM derive
+// The Hyper-V provider that HyperV2016, HyperV2019 and HyperVSCVMM derive
 // from, and that the server agent's "VirtualizationServer2016" service (011) reaches through IVirtualizationServer2016.
 // It drives the hosts through the Hyper-V PowerShell module (Get-VM, New-VM, Start-VM, ...); what the module has no
 // cmdlet for (thumbnails, key-value pairs, jobs) goes through Hyper-V's WMI classes (root\virtualization\v2).

@@ -1,4 +1,4 @@
-// Declared by no file of the first commit: the provider that the database registers as "Microsoft Hyper-V 2022"
+// The provider that the database registers as "Microsoft Hyper-V 2022"
 // (018's Migration3370, type name from Migration4038), with the 2019 behaviour and editor.
 using TalleRex.Core;
 

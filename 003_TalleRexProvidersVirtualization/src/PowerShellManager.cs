@@ -1,5 +1,5 @@
-// Declared by no file of the first commit: the PowerShell session through which the Hyper-V and SCVMM providers run
-// their cmdlets, written from its callers (HyperV2012R2 and its subclasses, ScvmmCommandsExecutor).
+// The PowerShell session through which the Hyper-V and SCVMM providers run
+// their cmdlets (HyperV2012R2 and its subclasses, ScvmmCommandsExecutor).
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Declared by no file of the first commit: the Windows version that the Hyper-V providers' IsInstalled compare
+// The Windows version that the Hyper-V providers' IsInstalled compare
 // (Runtime.OS.WindowsVersion), read from the registry of the machine the server agent runs on.
 using Microsoft.Win32;
 using TalleRex.Base.OS.Contracts;

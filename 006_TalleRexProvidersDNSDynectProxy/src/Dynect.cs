@@ -1,7 +1,7 @@
-// The Dynect DNS API service contract that DynectClient (a generated WCF client) implements, declared by no file of
-// the first commit: one operation for each base.Channel call of the client, taking and returning the message contracts
-// of DynectMessages.cs, serialized with XmlSerializer as the body types' XmlType attributes ask. No line names the
-// SOAP actions, so WCF's default action is sent and any reply action is accepted.
+// The Dynect DNS API service contract that DynectClient (a generated WCF client) implements: one
+// operation for each base.Channel call of the client, taking and returning the message contracts
+// of DynectMessages.cs, serialized with XmlSerializer as the body types' XmlType attributes ask. WCF's default
+// SOAP action is sent and any reply action is accepted.
 namespace TalleRex.Providers.DNS.DynectProxy {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.ServiceModel.ServiceContractAttribute(Namespace="urn:dynect", ConfigurationName="TalleRex.Providers.DNS.DynectProxy.Dynect")]

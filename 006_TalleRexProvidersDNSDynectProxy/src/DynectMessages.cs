@@ -1,5 +1,4 @@
-// The message contracts of the Dynect operations (declared by no file but GetOnePXRecordRequest.cs, whose form they
-// repeat): each wraps the body type of one request or response under its own element in the urn:dynect namespace.
+// The message contracts of the Dynect operations (in the form of GetOnePXRecordRequest.cs): each wraps the body type of one request or response under its own element in the urn:dynect namespace.
 namespace TalleRex.Providers.DNS.DynectProxy {
     [System.ServiceModel.MessageContractAttribute(WrapperName="DeleteOneRTTMRegionRequest", WrapperNamespace="urn:dynect", IsWrapped=true)]
     public partial class DeleteOneRTTMRegionRequest {

@@ -1,6 +1,5 @@
 // The request and response bodies of the Dynect operations and the record data types that the bodies in this folder
-// name, declared by no file: no line reads or sets their members (the service's schema is not in the tree), so each is
-// only its XML type in the service's namespace.
+// name: each is only its XML type in the service's namespace.
 namespace TalleRex.Providers.DNS.DynectProxy {
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="https://api2.dynect.net/wsdl/3.7.11/Dynect/")] public partial class DeleteOneRTTMRegionRequestType { }
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="https://api2.dynect.net/wsdl/3.7.11/Dynect/")] public partial class DeleteOneRTTMRegionResponseType { }

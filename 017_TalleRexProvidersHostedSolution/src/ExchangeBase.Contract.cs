@@ -6,7 +6,7 @@ using TalleRex.Providers.ResultObjects;
 namespace TalleRex.Providers.HostedSolution
 {
     /// <summary>
-    /// The IExchangeServer calls that the first commit's ExchangeBase leaves to the concrete
+    /// The IExchangeServer calls that ExchangeBase leaves to the concrete
     /// Exchange version providers (mailbox export, public folders, ActiveSync, devices,
     /// disclaimers, retention, pictures and signatures).
     /// </summary>

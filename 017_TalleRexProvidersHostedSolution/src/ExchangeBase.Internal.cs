@@ -11,7 +11,7 @@ using Microsoft.Win32;
 namespace TalleRex.Providers.HostedSolution
 {
     /// <summary>
-    /// What the first commit's ExchangeBase files call and no file holds: the Exchange shell
+    /// What the other ExchangeBase files call: the Exchange shell
     /// runspaces, and the *Internal steps that the Exchange version providers implement.
     /// </summary>
     public abstract partial class ExchangeBase

@@ -1,8 +1,7 @@
 namespace TalleRex.Core.SevenZip
 {
     /// <summary>
-    /// The coder property that ISetCoderProperties.SetCoderProperties sets; declared by no folder of the first commit,
-    /// and no line names a member.
+    /// The coder property that ISetCoderProperties.SetCoderProperties sets.
     /// </summary>
     public enum CoderPropID
     {

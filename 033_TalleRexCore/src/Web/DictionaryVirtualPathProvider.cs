@@ -1,6 +1,6 @@
 // The virtual path provider that serves the files 033's VirtualFiles registers from embedded resources
-// (ResourceVirtualFile: the .asmx/.svc markup of the services), the base of RedirectingVirtualPathProvider; declared by
-// no folder of the first commit. Paths it does not hold go on to the provider registered before it (the disk).
+// (ResourceVirtualFile: the .asmx/.svc markup of the services), the base of RedirectingVirtualPathProvider.
+// Paths it does not hold go on to the provider registered before it (the disk).
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
-// Attributes on the fields of the body classes of 033's and 044's Web API controllers; declared by no folder of the
-// first commit. OptionalField marks a field the caller may leave out of the JSON body; DefaultFieldValue names the
+// Attributes on the fields of the body classes of 033's and 044's Web API controllers. OptionalField marks a field the caller may leave out of the JSON body; DefaultFieldValue names the
 // value such a field then has (every use names the field type's own default, which the JSON binding leaves).
 using System;
 

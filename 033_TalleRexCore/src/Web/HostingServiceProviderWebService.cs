@@ -1,6 +1,6 @@
 // Base of the server agent's service classes (011's and those 044's controllers create): builds the provider named in
-// the call's settings, as HostingServiceProviderWebServiceApiController does for Web API controllers. Declared by no
-// folder of the first commit. The settings come from the "Settings" SOAP header on the ASMX path, and from the
+// the call's settings, as HostingServiceProviderWebServiceApiController does for Web API controllers.
+// The settings come from the "Settings" SOAP header on the ASMX path, and from the
 // settings header of the Web API call (ServiceProviderSettingsHeader) when the service is created by a controller.
 using System;
 using System.Web.Services;

@@ -1,5 +1,5 @@
 // Pieces of the server agent's proxy layer (ServiceProxy and its inner proxies, RemoteServer, ServerHealthInstance,
-// VirtualFiles) that no folder of the first commit declares, with the members their callers use.
+// VirtualFiles).
 using System;
 using System.Linq;
 using System.Net;

@@ -1,6 +1,6 @@
-// The security policy of a TalleRex web program: who may call which service. Declared by no folder of the first
-// commit; written from its callers (033's WebApiAuthentication, WebApiSecurity, SoapServerProtocol, Services.Init,
-// ServerInfo.asmx.cs, and the subclass in 023's Authentication.cs, which overrides the On* members).
+// The security policy of a TalleRex web program: who may call which service (033's WebApiAuthentication,
+// WebApiSecurity, SoapServerProtocol, Services.Init and ServerInfo.asmx.cs ask it; the subclass in 023's
+// Authentication.cs overrides the On* members).
 using System;
 using System.Linq;
 using System.Security.Principal;

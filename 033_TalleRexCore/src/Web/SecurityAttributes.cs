@@ -1,5 +1,4 @@
-// Attributes that 033's and 044's services put on their classes and methods; declared by no folder of the first
-// commit. SecurityPolicy names the policy guarding a service (read by Security.OnIsPublic); Authenticated marks a
+// Attributes that 033's and 044's services put on their classes and methods. SecurityPolicy names the policy guarding a service (read by Security.OnIsPublic); Authenticated marks a
 // method of a public service that only authenticated callers may reach (answered 401 otherwise).
 using System;
 using System.Net;

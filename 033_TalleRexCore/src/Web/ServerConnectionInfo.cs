@@ -1,8 +1,6 @@
 // What a server says of itself (ServerConnectionInfo, the base of 033's ServerConnectionInfoInstance), the cache that
 // ServerConnectionInfos fronts, the probes that RemoteServer implements (IRemoteServerUtils) and the health answer
-// (ServerHealth); declared by no folder of the first commit. Members are the ones that 033's instance, wrapper,
-// RemoteServer, ServerHealthInstance and ServiceProxy read. The cache follows 043's other generation
-// (CoreBase/Core/Web/ServerConnectionInfo.cs, left out), on this generation's names.
+// (ServerHealth), as 033's instance, wrapper, RemoteServer, ServerHealthInstance and ServiceProxy read them.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,5 +1,5 @@
 // Marker attributes that the service methods (ServerInfo.asmx.cs, its controller and client) carry and that
-// ServiceProxy reads with GetCustomAttributes to choose a binding; declared by no folder of the first commit.
+// ServiceProxy reads with GetCustomAttributes to choose a binding.
 // Encrypted: the call needs an encrypting binding. SafeBindings: the call may use the safe (plain) bindings, as
 // GetServerInfo does before any key is known. Cynedex10Compatible: the call keeps the first protocol version's
 // bindings.

@@ -1,7 +1,7 @@
 // Carries the provider settings of a Web API call from its header to the services that 044's controllers create.
 // The REST client (TalleRex.Base's ServiceProxy) sends them in the "X-TalleRex-Settings" header: the "name=value" lines
-// as a JSON array, in base64 (UTF-8). Declared by no folder of the first commit: nothing filled the `settings` of
-// HostingServiceProviderWebServiceApiController nor the `Settings` of HostingServiceProviderWebService on this path.
+// as a JSON array, in base64 (UTF-8). It fills the `settings` of HostingServiceProviderWebServiceApiController and the
+// `Settings` of HostingServiceProviderWebService on this path.
 using System;
 using System.Linq;
 using System.Net.Http;

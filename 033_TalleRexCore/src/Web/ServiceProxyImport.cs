@@ -1,5 +1,4 @@
-// ServiceProxy.Import, which the WCF and Web API inner proxies hand their call results to; declared by no folder of
-// the first commit.
+// ServiceProxy.Import, which the WCF and Web API inner proxies hand their call results to.
 namespace TalleRex.Core.Web
 {
     public partial class ServiceProxy

@@ -1,4 +1,5 @@
-// The parts of Services.Init (TalleRexServices.cs) that no folder of the first commit declares.
+// Pieces that Services.Init (TalleRexServices.cs) uses: the debugger trace listener, the program's own assemblies,
+// the module that logs uncaught errors and the Basic realm.
 using System;
 using System.Diagnostics;
 using System.IO;

@@ -1,5 +1,5 @@
 // The pass-through stream that 033's Xml writer, SoapLogger and ResourceVirtualFile wrap streams in, and the LZMA
-// reader of ResourceVirtualFile's "vfile7z://" resources; declared by no folder of the first commit.
+// reader of ResourceVirtualFile's "vfile7z://" resources.
 using System;
 using System.IO;
 

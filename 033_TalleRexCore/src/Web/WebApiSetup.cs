@@ -1,5 +1,5 @@
 // The Web API 2 start of a TalleRex web program, which Services.Init calls (WebApiSetup.InitWebApi) and the server
-// agent's Global.asax reaches. Declared by no folder of the first commit: registers the attribute routes of the
+// agent's Global.asax reaches: registers the attribute routes of the
 // controllers ([RoutePrefix]/[Route]), found also in the assemblies AssemblyLoader loads (WebApiAssemblyResolver), the
 // Basic-auth filter (WebApiAuthentication) and the settings header; answers are JSON by property name.
 using System.Web.Http;

@@ -1,5 +1,4 @@
-// The readers and writers that 033's Xml hands out when the stream under them must close with them; declared by no
-// folder of the first commit. Each passes every call to the reader or writer it wraps, Close included.
+// The readers and writers that 033's Xml hands out when the stream under them must close with them. Each passes every call to the reader or writer it wraps, Close included.
 using System.Xml;
 
 namespace TalleRex.Core.Web

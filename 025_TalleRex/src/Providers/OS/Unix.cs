@@ -1,4 +1,4 @@
-// Declared by no file of the first commit: the Unix operating-system provider that UnixWsl and UnixCygwin derive
+// The Unix operating-system provider that UnixWsl and UnixCygwin derive
 // from, reached by the server agent's "OperatingSystem" service (011) through IOperatingSystem and, on a Unix server,
 // by TalleRex.Core.Runtime.OS (033's RemoteServer.TraceRoute). It works on this machine's file system with System.IO,
 // runs programs through bash, and refuses what only Windows has (ODBC data sources, Web Platform Installer, terminal

@@ -1,4 +1,4 @@
-// The WCF pieces of the server agent's plumbing that no folder of the first commit declares: the header helpers of
+// The WCF pieces of the server agent's plumbing: the header helpers of
 // the SOAP header hooks, the authentication of WCF calls (HTTP Basic, as the Web API filter does), the host factory
 // that the generated .svc markup names, the contract finder, and the markers the .asmx service classes carry.
 using System;
@@ -148,8 +148,7 @@ namespace TalleRex.Core.Web.WCF
     }
 
     /// <summary>
-    /// The JSON behavior of the WCF REST endpoints. Its answers are written by WCF's own JSON serializer: no formatter
-    /// over Newtonsoft.Json is part of the first commit.
+    /// The JSON behavior of the WCF REST endpoints. Its answers are written by WCF's own JSON serializer.
     /// </summary>
     public class NewtonsoftJsonBehavior : WebHttpBehavior
     {

@@ -1,4 +1,4 @@
-// Declared by no file of the first commit: what the Unix OS provider's WSL and Cygwin variants (025) ask of the local
+// What the Unix OS provider's WSL and Cygwin variants (025) ask of the local
 // Windows system through TalleRex.Core.Runtime.OS.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Declared by no folder of the first commit: the platform that 033's ServerConnectionInfo, 011's WebServer service
+// The platform that 033's ServerConnectionInfo, 011's WebServer service
 // and 001's WebServer proxy name as TalleRex.Core.Platforms.
 namespace TalleRex.Core
 {

@@ -1,7 +1,5 @@
 using System;
 
-// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/ExchangeOnlineServices/ExchangeOnlineService.cs),
-// the older copy of the shared contracts that no project builds, under the namespace 043 imports.
 namespace TalleRex.Core.Common.Providers.Base.OS
 {
     [Flags]

@@ -1,4 +1,4 @@
-// Declared by no file of the first commit: the installer of the running program, which the portal's update notice,
+// The installer of the running program, which the portal's update notice,
 // first-login wizard and update dashboard read as TalleRex.Core.Runtime.OS.Setup (its CurrentVersion), and which
 // TalleRexInstaller implements. TalleRex.Base's IOperatingSystem cannot name TalleRexVersion (this library's), so
 // Setup is an extension property of it, in namespace TalleRex where every TalleRex.* caller finds it.

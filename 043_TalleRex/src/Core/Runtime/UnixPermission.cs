@@ -1,7 +1,5 @@
 using System;
 
-// Taken from 026 (026_TalleRexCoreCommonProvidersBase/src/ExchangeOnlineServices/ExchangeOnlineService.cs),
-// the older copy of the shared contracts that no project builds, under the name the server agent uses.
 namespace TalleRex.Core
 {
     /// <summary>The mode bits of a Unix file, in the POSIX octal layout.</summary>

@@ -1,6 +1,5 @@
-// Written for the build: the result types, completion delegates and completion event arguments that
-// the wsdl-generated client beside this file names and the first commit lacks, in the generator's style.
-// No code here reads the result types' members, so they carry none; the client deserializes into them.
+// The result types, completion delegates and completion event arguments that the wsdl-generated client
+// beside this file names. The result types carry no members; the client deserializes into them.
 namespace TalleRex.Mail.SM15.DomainAdmin {
     using System.Xml.Serialization;
     
