@@ -1,4 +1,4 @@
-// The start of the server agent, which no file of the first commit holds: marks this program as a server, reads the
+// The start of the server agent: marks this program as a server, reads the
 // <TalleRex> section of web.config into TalleRex.Core.Settings, starts the assembly loader and registers the Web API 2
 // routes, the Basic-auth filter and the settings header (TalleRex.Core.Web.WebApiSetup). 033's Services.Init does this
 // and more, but it also builds the WCF bindings (WSHttpSecurity), which Mono's WCF lacks, and registers modules, which

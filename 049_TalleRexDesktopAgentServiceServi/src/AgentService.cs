@@ -103,7 +103,7 @@ namespace TalleRex.Desktop.Agent.Service
         }
 
         /// <summary>
-        /// The event monitor rests on the Windows event log API; where that is missing (a
+        /// The event monitor needs the Windows event log API; where that is missing (a
         /// runtime without it fails to load the watcher type) the rest of the service still runs.
         /// </summary>
         private void RunGuarded(string step, Action action)

@@ -2,8 +2,7 @@
 // (namespace Microsoft.Exchange.ServiceStatus.TenantCommunications.Data), which no registry serves.
 // They derive from the provider contracts' Event (013, TalleRex.Providers.MicrosoftOnlineServices.
 // CommunicationService), which TenantDomainEventItem sorts by runtime type, so this file is compiled
-// into 013 itself rather than into an assembly of its own. Members: those the callers use, as the
-// older copies in 026 (ExchangeOnlineServices/CommunicationService) declare them.
+// into 013 itself rather than into an assembly of its own.
 using System.Runtime.Serialization;
 using TalleRex.Providers.MicrosoftOnlineServices.CommunicationService;
 

@@ -1,5 +1,5 @@
 // Stand-in for the Nager.PublicSuffix package, which no registry serves: the members 015 calls (TldRule, TldRuleDivision,
-// DomainParser.Parse, DomainInfo.RegistrableDomain, ParseException), written from those callers. The matching follows the
+// DomainParser.Parse, DomainInfo.RegistrableDomain, ParseException). The matching follows the
 // Public Suffix List's own algorithm (publicsuffix.org/list): the exception rule wins, else the longest matching rule,
 // else "*" (the last label); the registrable domain is the public suffix plus one label.
 using System;

@@ -13,7 +13,7 @@ using ServiceStatus = TalleRex.EnterpriseServer.Base.StorageSpaces.WebsiteMigrat
 namespace TalleRex.EnterpriseServer.Base.Tests
 {
     /// <summary>
-    /// Jobs of 010 files that build since their missing pieces were joined or written.
+    /// Jobs of 010's models: kept secrets, strong-auth types, licences, payment profiles and website migration.
     /// </summary>
     public class JoinedModelsTests
     {
