@@ -305,13 +305,13 @@ namespace TalleRex.WebPortal.Code
       if (bold)
         item.Text = "<b>" + item.Text + "</b>";
       // wrap: the text may break over lines (Bootstrap text-wrap); link: shown in the link colour (text-primary), as the row's link
-      // cells are (the passwords and domains tables pass them; no line names the classes).
+      // cells are (the passwords and domains tables pass them).
       if (wrap)
         item.CssClassBuilder.Append(" text-wrap");
       if (link)
         item.CssClassBuilder.Append(" text-primary");
       // lineBreak: a long word may break anywhere (text-break); ntWrap: the text stays on one line (text-nowrap); toolTip: the
-      // whole text is its tooltip too, for a cell that cuts it (the location, device and user tables pass them; no line names the classes).
+      // whole text is its tooltip too, for a cell that cuts it (the location, device and user tables pass them).
       if (lineBreak)
         item.CssClassBuilder.Append(" text-break");
       if (ntWrap)
@@ -413,7 +413,7 @@ namespace TalleRex.WebPortal.Code
 
     /// <summary>
     /// The isTruncated form the storage migration tables call: the text is cut to the cell's width (the
-    /// Bootstrap text-truncate class; no line names the class).
+    /// Bootstrap text-truncate class).
     /// </summary>
     public DataTableHelper AddText(string text, bool isTruncated, bool encodeText = true)
     {

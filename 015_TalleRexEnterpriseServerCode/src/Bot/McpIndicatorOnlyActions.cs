@@ -15,7 +15,6 @@ public static class McpIndicatorOnlyActions
     /// <summary>
     /// Trimmed, blanks dropped, duplicates (case-insensitive) dropped, first spelling and order kept.
     /// </summary>
-    // Rests on the list's name and the controller's own ParseCsv/ParseJsonList trimming; no line gives a rule.
     public static List<string> Normalize(IEnumerable<string?>? actions)
     {
         var result = new List<string>();
@@ -32,7 +31,7 @@ public static class McpIndicatorOnlyActions
     /// <summary>
     /// Null when the (normalized) list can be stored; otherwise the reason, which the controller throws as ArgumentException.
     /// </summary>
-    // No line names the valid actions, so only the form is checked: an action is one name, without whitespace.
+    // Only the form is checked: an action is one name, without whitespace.
     public static string? Validate(IReadOnlyCollection<string>? actions)
     {
         if (actions == null) return null;
@@ -43,6 +42,6 @@ public static class McpIndicatorOnlyActions
     /// <summary>
     /// The list a server has when none is stored (a null column or one that does not read).
     /// </summary>
-    // No line (portal, proxy, bot, migration) names a default action, so no action is indicator-only by default.
+    // No action is indicator-only by default.
     public static List<string> Defaults() => new List<string>();
 }

@@ -12,8 +12,8 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 {
     /// <summary>
     /// The check-in parts call EsMapper's check-in maps, CheckInExtensions' helpers and TalleRex.Base's
-    /// day bounds as extension methods of the values; these hand on to them. The hour counts of an
-    /// entry and of a ticketing time entry, and the task-log dump, are written from their callers.
+    /// day bounds as extension methods of the values; these hand on to them. Also the hour counts of an
+    /// entry and of a ticketing time entry, and the task-log dump.
     /// </summary>
     internal static class CheckInMappingExtensions
     {

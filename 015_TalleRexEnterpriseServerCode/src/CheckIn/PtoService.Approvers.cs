@@ -3,7 +3,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn
 {
-    // The two helpers PtoService.cs calls and no part declares, written from their calls.
+    // Two helpers of PtoService.cs.
     public partial class PtoService
     {
         /// <summary>

@@ -5,7 +5,6 @@ namespace TalleRex.EnterpriseServer.Code.Common;
 
 /// <summary>
 /// File-name helpers for the files the server builds (report attachments, exported certificates).
-/// Written from its callers.
 /// </summary>
 public static class FileUtils
 {

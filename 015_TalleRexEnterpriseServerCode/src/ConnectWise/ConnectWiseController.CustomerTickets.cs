@@ -11,10 +11,8 @@ using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise
 {
-    // IConnectWiseController members that no first-commit part of the class holds: the customer
-    // (portal) ticket methods, the board type hierarchy and a device's tickets. Written from the
-    // interface and its callers (023 esConnectWiseController, esBotServiceController, 015
-    // WindowsAgentController); the work goes through ConnectWiseApiClient.
+    // IConnectWiseController members: the customer (portal) ticket methods, the board type hierarchy
+    // and a device's tickets; the work goes through ConnectWiseApiClient.
     public partial class ConnectWiseController
     {
         // Text that opens the note an escalation adds; a ticket with such a note reads as escalated.

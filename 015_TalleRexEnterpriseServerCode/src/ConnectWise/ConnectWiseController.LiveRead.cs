@@ -9,8 +9,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise
 {
-    // Helpers of the class no first-commit part declares: the live ticket reads GetAllDiagnosisTicketsAsync (.13) and GetTicketStatusAndPriority (.12)
-    // make; no first-commit part declares them. Written from those callers.
+    // Helpers of the live ticket reads that GetAllDiagnosisTicketsAsync (.13) and GetTicketStatusAndPriority (.12) make.
     public partial class ConnectWiseController
     {
         // One gate per device for EnsureDeviceDiagnosisTicketAsync, kept for the life of the process.

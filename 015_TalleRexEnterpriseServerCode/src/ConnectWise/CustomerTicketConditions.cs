@@ -6,8 +6,7 @@ using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 namespace TalleRex.EnterpriseServer.Code.ConnectWise;
 
 // The ConnectWise condition text a portal bucket and search add to a contact's ticket query
-// (ConnectWiseController.GetCustomerTicketsPagedAsync / GetCustomerTicketsCountAsync). Written from
-// those callers.
+// (ConnectWiseController.GetCustomerTicketsPagedAsync / GetCustomerTicketsCountAsync).
 internal static class CustomerTicketConditions
 {
 	/// <summary>

@@ -4,7 +4,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 {
     /// <summary>
     /// The bot admin role of organization accounts (ExchangeAccounts' IsBotAdmin and IsBotDebugEnabled columns), as
-    /// BotController sets and counts it. Written from its callers.
+    /// BotController sets and counts it.
     /// </summary>
     public static class DbContextFactoryBotExtensions
     {

@@ -6,7 +6,7 @@ using Microsoft.Extensions.Configuration;
 namespace TalleRex.EnterpriseServer.Code.Data
 {
     /// <summary>
-    /// Stores and reads gallery albums and images (ported from 038's DocumentationDataProvider): each call runs the
+    /// Stores and reads gallery albums and images: each call runs the
     /// stored procedure of its name with the parameters of 018's latest version of it.
     /// </summary>
     public class DocumentationDataProvider : DataProviderBase, IDocumentationDataProvider

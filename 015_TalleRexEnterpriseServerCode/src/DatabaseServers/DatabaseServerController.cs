@@ -677,7 +677,6 @@ public class DatabaseServerController : IDatabaseServerController
 		{
 			try
 			{
-				// Rests on the agent's proxy: it has no export call, so a bacpac is refused rather than faked.
 				if (isBacpac)
 				{
 					throw new NotSupportedException("The server agent's DatabaseServer service has no bacpac export.");
@@ -724,8 +723,8 @@ public class DatabaseServerController : IDatabaseServerController
 	/// <summary>
 	/// The browser configuration of the space's service of the group; null when the space has no such service.
 	/// </summary>
-	// Rests on the name and signature only: DatabaseBrowserConfiguration holds no members, so the answer says no more
-	// than that the space has a database service of the group.
+	// DatabaseBrowserConfiguration holds no members, so the answer says no more than that the space has a database
+	// service of the group.
 	public DatabaseBrowserConfiguration GetDatabaseBrowserConfiguration(int packageId, string groupName)
 	{
 		return GetGroupServiceId(packageId, groupName) > 0 ? new DatabaseBrowserConfiguration() : null;
@@ -734,7 +733,6 @@ public class DatabaseServerController : IDatabaseServerController
 	/// <summary>
 	/// The browser configuration built for username: null unless username is one of the space's SQL users of the group.
 	/// </summary>
-	// Rests on the name, signature and 023's comment ("built for the given username"); the model holds no members.
 	public DatabaseBrowserConfiguration GetDatabaseBrowserLogonScript(int packageId, string groupName, string username)
 	{
 		if (string.IsNullOrEmpty(username) || !GetSqlUsers(packageId, groupName, false).Any(u => string.Equals(u.Name, username, StringComparison.OrdinalIgnoreCase)))
@@ -786,7 +784,7 @@ public class DatabaseServerController : IDatabaseServerController
 	}
 
 	// Neither the agent's DatabaseServer service nor any data-provider method lists application pool users, and 010's
-	// ApplicationPoolUserInfo holds no members: refused like the host members.
+	// ApplicationPoolUserInfo holds no members, so the call throws as the host members do.
 	public List<ApplicationPoolUserInfo> GetApplicationPoolUsers(int packageId, string groupName)
 	{
 		throw new NotSupportedException("The server agent's DatabaseServer service has no application pool user call.");
@@ -795,7 +793,7 @@ public class DatabaseServerController : IDatabaseServerController
 	/// <summary>
 	/// The host configuration of the space's MySQL service of the group; null when the space has no such service.
 	/// </summary>
-	// Rests on the name and doc comment only: MySqlServiceHostConfig holds no members to fill.
+	// MySqlServiceHostConfig holds no members to fill.
 	public MySqlServiceHostConfig GetMySqlServiceHostConfig(int packageId, string groupName)
 	{
 		return GetGroupServiceId(packageId, groupName) > 0 ? new MySqlServiceHostConfig() : null;
@@ -807,7 +805,7 @@ public class DatabaseServerController : IDatabaseServerController
 	/// SuspendedServiceItems row, as DnsServerController.SuspendZone does for zones. A suspended database stays as it
 	/// is. Returns 0, a negative check code, or -1 when the item is no SQL database.
 	/// </summary>
-	// Rests on SuspendZone's pattern and the agent's UpdateUser: the agent has no suspend call of its own.
+	// The agent has no suspend call of its own.
 	public int SuspendDatabase(int itemId, ServiceItemSuspendOrigin origin = ServiceItemSuspendOrigin.System)
 	{
 		var accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo);

@@ -31,13 +31,11 @@ public partial class ExchangeServerController
 
     #region Calendar settings
 
-    // Rests on: the server agent's Exchange proxy has no calendar settings call, so the call is refused.
     public void SetCalendarSettings(int itemId, string id, ExchangeMailboxCalendarSettings calendarSettings)
     {
         throw new NotSupportedException("Calendar settings of a mailbox cannot be set: the server agent has no call for them.");
     }
 
-    // Rests on: as SetCalendarSettings, no agent call reads them.
     public ExchangeMailboxCalendarSettings GetExchangeMailboxCalendarSettings(int itemId, string accountName)
     {
         throw new NotSupportedException("Calendar settings of a mailbox cannot be read: the server agent has no call for them.");
@@ -45,7 +43,7 @@ public partial class ExchangeServerController
 
     #endregion
 
-    // Rests on: the Exchange service's AutodiscoverDomain setting, as the package summary letter reads it.
+    // The Exchange service's AutodiscoverDomain setting, as the package summary letter reads it.
     public string GetAutodiscoverRedirectServerFqdn(int itemId)
     {
         Organization org = GetOrganization(itemId);
@@ -161,7 +159,7 @@ public partial class ExchangeServerController
         return accountId;
     }
 
-    // Rests on: the doc comment's three bits (values 1, 2, 4 are ours) and the package's Exchange mailboxes quota.
+    // The answer's bits (1, 2, 4 above) against the package's Exchange mailboxes quota.
     public int CheckMailboxQuotas(PackageContext cntx, int itemId, ExchangeAccountType accountType, ExchangeMailboxPlan plan)
     {
         int result = 0;
@@ -236,7 +234,7 @@ public partial class ExchangeServerController
 
     #region Setup instructions
 
-    // Rests on: the EXCHANGE_MAILBOX_SETUP_LETTER template of the package owner, filled from ExchangeMailboxSetupLetter.
+    // The EXCHANGE_MAILBOX_SETUP_LETTER template of the package owner, filled from ExchangeMailboxSetupLetter.
     public string GetMailboxSetupInstructions(int itemId, int accountId, bool pmm, bool emailMode, bool signup, string passwordResetUrl)
     {
         Organization org = GetOrganization(itemId);
@@ -326,7 +324,7 @@ public partial class ExchangeServerController
         return 0;
     }
 
-    // Rests on: GetExchangeDiskSpaceWithMailboxesInfo (agent) and InsertPackageDiskSpace with the Exchange group.
+    // Stores the agent's GetExchangeDiskSpaceWithMailboxesInfo as the package's disk space of the Exchange group.
     public void CalculateOrganizationDiskspaceInternal(int itemId, object lockObject = null)
     {
         Organization org = GetOrganization(itemId);
@@ -359,7 +357,7 @@ public partial class ExchangeServerController
         }
     }
 
-    // Rests on: prms being the item id, or an array of item id and lock object (CalculateOrganizationDiskspaceInternal's arguments).
+    // prms is the item id, or an array of item id and lock object (CalculateOrganizationDiskspaceInternal's arguments).
     public void CalculateOrganizationDiskspaceAsync(object prms)
     {
         if (prms is int itemId)
@@ -372,7 +370,6 @@ public partial class ExchangeServerController
         }
     }
 
-    // Rests on: no procedure clears on-premises mailbox statistics; refused as the calendar calls are.
     public void ClearOnPremiseMailboxesStatistics(int itemId)
     {
         throw new NotSupportedException("On-premises mailbox statistics cannot be cleared: no stored procedure removes them.");
@@ -382,7 +379,7 @@ public partial class ExchangeServerController
 
     #region Sender based routes of domains
 
-    // Rests on: the package's Exchange2013.SenderBasedRoutingDomains quota (what 018's quota count and
+    // Checks the package's Exchange2013.SenderBasedRoutingDomains quota (what 018's quota count and
     // EmailSecurityController read for sender based routes), then SetSenderBasedRoutingForDomain.
     public int SetSbrForDomain(int domainId, int routeId, bool checkQuota = true)
     {
@@ -406,13 +403,13 @@ public partial class ExchangeServerController
         return 0;
     }
 
-    // Rests on: route 0 standing for "no route" in SetSenderBasedRoutingForDomain.
+    // Route 0 stands for "no route" in SetSenderBasedRoutingForDomain.
     public void DeleteSbrFromDomain(int itemId, int domainId)
     {
         _dataProvider.SetSenderBasedRoutingForDomain(domainId, 0)?.Dispose();
     }
 
-    // Rests on: the package's domains that carry the route get it set again (the agent reads routes from the enterprise server).
+    // The package's domains that carry the route get it set again (the agent reads routes from the enterprise server).
     public void UpdateSbrsOfEmailRoute(int packageId, int routeId)
     {
         foreach (DomainInfo domain in _serverController.Value.GetDomains(packageId, true) ?? new List<DomainInfo>())

@@ -14,14 +14,14 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeServer;
 /// the organization in front when asked for and the Exchange and online columns of the services
 /// the organization has.
 /// </summary>
-// Rests on: the fields OrganizationUserExtra and OrganizationUsersReportData carry; no line names the columns.
+// The columns are the fields OrganizationUserExtra and OrganizationUsersReportData carry.
 public partial class ExchangeServerController
 {
     /// <summary>
     /// The connector (integration) licences of each user: the SKUs of the connector user licences
     /// tied to the account, each with its licence name.
     /// </summary>
-    // Rests on: ConnectorUserLicenses.CynedexAccountId and ConnectorLicenses (same connection and SKU).
+    // Joins ConnectorUserLicenses.CynedexAccountId and ConnectorLicenses (same connection and SKU).
     public Dictionary<int, Dictionary<string, string>> GetConnectorLicensesForUsers(OrganizationUserExtra[] users)
     {
         var result = new Dictionary<int, Dictionary<string, string>>();

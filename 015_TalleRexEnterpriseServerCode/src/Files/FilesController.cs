@@ -346,9 +346,8 @@ namespace TalleRex.EnterpriseServer.Code.Files
         /// <summary>
         /// The space's home folder. A storage-space folder (isStorageSpace true, or not said and the
         /// space has one) is the space's FolderType.Package folder; else the folder named by the
-        /// space's id under its OS service's UsersHome setting (rests on that setting, 018
-        /// Migration4728, and on package folders being named by the space's id as
-        /// OrganizationFoldersManager.CreatePackageFolder names them).
+        /// space's id under its OS service's UsersHome setting (018 Migration4728), as
+        /// OrganizationFoldersManager.CreatePackageFolder names package folders.
         /// </summary>
         public PackageFolder GetPackageFolder(int packageId, bool? isStorageSpace)
         {
@@ -381,9 +380,8 @@ namespace TalleRex.EnterpriseServer.Code.Files
         }
 
         /// <summary>
-        /// The folder's permission entries as the OS service reads them. Rests on the agent's
-        /// GetGroupPermissions: no users are named by the caller and a hosting space has no OU, so
-        /// none are sent.
+        /// The folder's permission entries as the OS service reads them (the agent's
+        /// GetGroupPermissions; a hosting space has no OU, so no users and no OU are sent).
         /// </summary>
         public UserPermission[] GetFilePermissions(int packageId, bool? isStorageSpace, string path)
         {
@@ -400,8 +398,6 @@ namespace TalleRex.EnterpriseServer.Code.Files
                 os.GrantGroupPermissions(GetFullPackagePath(packageId, isStorageSpace, path), users ?? new UserPermission[0], null, resetChildPermissions));
         }
 
-        // Refused: no provider runs sync actions (011's OperatingSystem service hands them to an OS provider that no folder
-        // holds, 025's Unix provider refuses them), and FileSyncAction (013) names no paths to keep inside the space.
         public void ExecuteSyncActions(int packageId, bool? isStorageSpace, FileSyncAction[] actions)
         {
             throw new NotSupportedException("File sync actions hold no paths that can be kept inside the space.");
@@ -409,7 +405,7 @@ namespace TalleRex.EnterpriseServer.Code.Files
 
         /// <summary>
         /// Sets a hard quota of "quotas" megabytes (the agent's quota limit) on the folder, in update
-        /// mode with the agent's own credentials. Rests on SetQuotaLimitOnFolder's parameter notes.
+        /// mode with the agent's own credentials.
         /// </summary>
         public int SetFolderQuota(int packageId, bool? isStorageSpace, string path, string quotas)
         {
@@ -419,7 +415,7 @@ namespace TalleRex.EnterpriseServer.Code.Files
 
         /// <summary>
         /// Puts the space's OS.Diskspace quota as a hard quota on its home folder (an unlimited quota
-        /// sets none). Rests on the name and the space's disk-space quota.
+        /// sets none).
         /// </summary>
         public int ApplyEnableHardQuotaFeature(int packageId)
         {
@@ -432,8 +428,7 @@ namespace TalleRex.EnterpriseServer.Code.Files
 
         /// <summary>
         /// The size of the files below the space's home folder, stored as the space's OS disk space.
-        /// Rests on InsertPackageDiskSpace (the row of the OS group): UpdatePackageDiskSpace's XML
-        /// form is given by no line.
+        /// (InsertPackageDiskSpace, the row of the OS group).
         /// </summary>
         public int CalculatePackageDiskspace(int packageId)
         {
@@ -443,7 +438,7 @@ namespace TalleRex.EnterpriseServer.Code.Files
             return _packageController.Value.InsertPackageDiskSpace(packageId, group.GroupId, size);
         }
 
-        // Rests on the name and the doc comment: the single object is taken as the space's id.
+        // The single object is the space's id.
         public void CalculatePackageDiskspaceAsync(object objPrms)
         {
             var packageId = Convert.ToInt32(objPrms);

@@ -25,8 +25,8 @@ public partial class OrganizationController
 
     public int SetUserPrincipalName(int itemId, int accountId, string userPrincipalName, InheritUPN inherit)
     {
-        // Rests on the proxy's SetUserPrincipalName and the data provider's UpdateExchangeAccountUserPrincipalName;
-        // InheritUPN.PrimaryEmail makes the primary address follow the new name (the flag's comment: PrimaryEmailAddress => UserName).
+        // The proxy's SetUserPrincipalName and the data provider's UpdateExchangeAccountUserPrincipalName;
+        // InheritUPN.PrimaryEmail makes the primary address follow the new name (PrimaryEmailAddress => UserName).
         var account = LoadOrgAndAccount(itemId, accountId, out var org);
         if (account == null)
             return -1;
@@ -44,7 +44,7 @@ public partial class OrganizationController
     // Null while the remote AD service is not registered (RemoteAdController.cs is out of the build).
     private TalleRex.EnterpriseServer.Code.WindowsAgent.IRemoteAdController RemoteAdController => Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetService<TalleRex.EnterpriseServer.Code.WindowsAgent.IRemoteAdController>(_serviceProvider);
 
-    // Rests on: the proxy's SetUserPassword (directory), IRemoteAdController?.SyncPasswordFromPanelToRemoteAd for
+    // Sets the password through the proxy's SetUserPassword (directory), IRemoteAdController?.SyncPasswordFromPanelToRemoteAd for
     // syncWithRemoteAd, and, for mailboxExists, the password-changed letter to the account's mailbox (the letter
     // UserPasswordExpirationNotificationTask sends only when a mailbox exists). 0 done, -1 no organization or account.
     public int SetUserPassword(int itemId, int accountId, string password, bool syncWithRemoteAd = true, bool mailboxExists = true)

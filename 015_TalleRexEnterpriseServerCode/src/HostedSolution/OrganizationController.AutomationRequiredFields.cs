@@ -7,9 +7,9 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
 public partial class OrganizationController
 {
-    // Rests on the owner's automation integration policy (as GetOrganizationAutomationIntegrationAutoApproveSettings reads it)
-    // and the flag names of CreateUserAutomationIntegrationRequiredFields: no line writes the RequiredFields setting, so its
-    // value is read as a comma/semicolon list of flag names (case-insensitive); unknown names are skipped, empty requires nothing.
+    // The owner's automation integration policy (as GetOrganizationAutomationIntegrationAutoApproveSettings reads it): its
+    // RequiredFields setting is read as a comma/semicolon list of the flag names of CreateUserAutomationIntegrationRequiredFields
+    // (case-insensitive); unknown names are skipped, empty requires nothing.
     public CreateUserAutomationIntegrationRequiredFields GetCreateUserAutomationIntegrationRequiredFields(int orgId)
     {
         var result = new CreateUserAutomationIntegrationRequiredFields();

@@ -8,7 +8,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 // IOrganizationController, first half: the organizations with cloud folders.
 public partial class OrganizationController
 {
-    // Rests on: the organizations of the user's spaces (as ProcessActionForAllOrganizations walks them) whose space holds
+    // The organizations of the user's spaces (as ProcessActionForAllOrganizations walks them) whose space holds
     // the EnterpriseStorage resource group (the cloud folders service), as ReportController tests a package's groups.
     public List<Organization> GetCloudFoldersOrganizationsByUserId(int userId)
     {

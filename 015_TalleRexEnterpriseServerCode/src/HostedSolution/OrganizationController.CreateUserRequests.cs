@@ -11,13 +11,13 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
 public partial class OrganizationController
 {
-    // Rests on the source overload; no line names the source of the source-less call, so it counts as the portal's.
+    // A request without a source counts as the portal's.
     public Task<Result<int>> AddCreateUserRequestAsync(CreateActiveUserRequestData data)
         => AddCreateUserRequestAsync(data, ActiveUserRequestSource.ActiveUserRequestsPortal);
 
-    // Rests on CreateActiveUserRequestValidator (with the organization's required fields), the PendingActiveUserRequests
-    // row (JSON payload, as ToActiveUserRequest reads it back) and GetOrganizationAutomationIntegrationAutoApproveSettings:
-    // an auto-approved request is processed at once.
+    // Checks the request with CreateActiveUserRequestValidator (with the organization's required fields) and stores it as a
+    // PendingActiveUserRequests row (JSON payload, as ToActiveUserRequest reads it back); a request that
+    // GetOrganizationAutomationIntegrationAutoApproveSettings approves automatically is processed at once.
     public async Task<Result<int>> AddCreateUserRequestAsync(CreateActiveUserRequestData data, ActiveUserRequestSource source)
     {
         if (data == null)

@@ -11,7 +11,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 // GetOrganizationDeletedUsers' list is filtered, ordered and paged as DataQueryOptions describes.
 public partial class OrganizationController
 {
-    // Rests on: DataQueryOptions' members (filter column/value or the searchable columns, "Column [DESC]" order, page).
+    // Filters, orders and pages by DataQueryOptions (filter column/value or the searchable columns, "Column [DESC]" order, page).
     public OrganizationDeletedUsersPaged GetOrganizationDeletedUsersPaged(int itemId, DataQueryOptions dataQueryOptions)
     {
         var options = dataQueryOptions ?? new DataQueryOptions();

@@ -6,7 +6,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
 public partial class OrganizationController
 {
-    // Rests on UserRolesShared's rule for DeviceProfileOverride: a device profile is a WinAgentSettings row of the organization.
+    // A device profile is a WinAgentSettings row of the organization (UserRolesShared's rule for DeviceProfileOverride).
     public List<LookupItem<int>> GetDeviceProfilesLookup(int orgId)
     {
         using var db = _dbContextFactory.Value.Create();

@@ -12,7 +12,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 // accepted-domain members change Exchange and the stored link together, else the stored link alone changes.
 public partial class OrganizationController
 {
-    // Rests on: Office365SyncController's call (BusinessErrorCodes text of a negative result); a domain the panel does not
+    // As Office365SyncController calls it (BusinessErrorCodes text of a negative result); a domain the panel does not
     // hold gives ERROR_DOMAIN_NOT_FOUND. Returns the domain id.
     public int AddOrganizationDomain(int itemId, string domainName)
     {

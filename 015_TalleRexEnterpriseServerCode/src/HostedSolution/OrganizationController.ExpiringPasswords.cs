@@ -9,7 +9,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 // GetOrganizationUsersWithExpiredPassword, joined to the stored accounts so callers get the panel's ids.
 public partial class OrganizationController
 {
-    // Rests on: the agent's call gives the window before expiry; the window after expiry is applied to the directory's
+    // The agent's call gives the window before expiry; the window after expiry is applied to the directory's
     // RealPasswordExpirationDateTime where it is known (MinValue = unknown, kept). Users the panel does not hold are left out.
     public Task<List<OrganizationUser>> GetOrganizationUsersWithExpiredPassword(int itemId, int daysBeforeExpiration, int daysAfterExpiration, int defaultMaxDays)
     {
@@ -23,7 +23,7 @@ public partial class OrganizationController
         });
     }
 
-    // Rests on: the stored account's AutoRenewPassword flag (ExchangeAccount, GetAllOrganizationAccounts) and the agent's expiring users within autoRenewDays,
+    // The stored accounts with the AutoRenewPassword flag (ExchangeAccount, GetAllOrganizationAccounts) among the agent's expiring users within autoRenewDays,
     // with the organization's MaxPasswordAge as the default password age.
     public Task<List<OrganizationUser>> GetOrganizationUsersWithPasswordForRenew(int itemId, int autoRenewDays)
     {

@@ -7,7 +7,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 // IOrganizationController, first half: importing a directory user into the panel.
 public partial class OrganizationController
 {
-    // Rests on: CreateSecurityGroup's checks and AddExchangeAccount call for an object the directory already holds;
+    // CreateSecurityGroup's checks and AddExchangeAccount call, for an object the directory already holds;
     // name@domain is the user principal name and primary address; a given password is set in the directory.
     // Returns the new account id, -1 when the organization or the directory user is missing.
     public int ImportUser(int itemId, string accountName, string displayName, string name, string domain, string password, string subscriberNumber)

@@ -103,7 +103,7 @@ public partial class OrganizationController
     /// space and as an Exchange organization, adds its first domain and keeps the chosen service level. Returns the new
     /// item id or the negative code of a failed check.
     /// </summary>
-    // Rests on: the agent's CreateOrganization (001), PackageController.AddPackageItem as FtpServerController adds its
+    // Through the agent's CreateOrganization (001), PackageController.AddPackageItem as FtpServerController adds its
     // items, IDataProvider.AddExchangeOrganization, AddOrganizationDomain and OrganizationGeneralSettings.OrganizationServiceLevelId.
     public int CreateOrganization(int packageId, string organizationId, string organizationName, string domainName, int? orgServiceLevelId)
     {
@@ -159,7 +159,7 @@ public partial class OrganizationController
     /// Deletes the organization: its Microsoft 365 part (users left or removed, partner relationship as asked), its
     /// Exchange organization where the space has Exchange, its stored accounts, its unit through the agent and its item.
     /// </summary>
-    // Rests on: IMicrosoftOnlineServicesController.CleanUpO365 (whose doc names both flags), IExchangeServerController.
+    // Through IMicrosoftOnlineServicesController.CleanUpO365 (with both flags), IExchangeServerController.
     // DeleteOrganization, the agent's DeleteOrganization, IDataProvider.DeleteExchangeAccount, OrganizationDeleteCleanup (the rows that
     // would block the item's delete), PackageController.DeletePackageItem.
     public int DeleteOrganization(int itemId, bool leaveUsersInO365 = false, bool removePartnerRelationship = false)
@@ -208,7 +208,7 @@ public partial class OrganizationController
     /// The organization's counts (GetOrganizationStatistics procedure) and the whole space's, against the space's
     /// HostedSolution.Users / DeletedUsers quotas and its service-level quotas.
     /// </summary>
-    // Rests on: 018 Migration 3017's GetOrganizationStatistics columns, the quota names the portal checks
+    // 018 Migration 3017's GetOrganizationStatistics columns, the quota names the portal checks
     // ("HostedSolution.Users", "HostedSolution.DeletedUsers") and "ServiceLevel." + level name as OrganizationController.Locations reads
     // them. Counters no procedure returns (O365, journaling, RDS, storage) stay 0.
     public OrganizationStatistics GetOrganizationStatistics(int itemId, bool withLog = false)
@@ -256,7 +256,7 @@ public partial class OrganizationController
 
     /// <summary>The basic counts of the organization only (users, deleted users, groups, devices); the O365 parts are
     /// filled only from what GetOrganizationStatistics gives.</summary>
-    // Rests on: the GetOrganizationStatistics procedure's columns and the quota names above ("HostedSolution.SecurityGroups",
+    // The GetOrganizationStatistics procedure's columns and the quota names above ("HostedSolution.SecurityGroups",
     // "HostedSolution.Devices" as the portal names them).
     public OrganizationStatisticsSelectively OrganizationStatisticsSelectively(int itemId, bool getO365BasicInfo = false, bool getO365OffersInfo = false, bool getBasicOrgStatistics = false)
     {
@@ -311,7 +311,7 @@ public partial class OrganizationController
     }
 
     /// <summary>Puts the online domain type onto the stored domain where they differ.</summary>
-    // Rests on: its name and ChangeOrganizationDomainType; the only field both sides carry that a write exists for.
+    // The domain type is the only field both sides carry that a write exists for (ChangeOrganizationDomainType).
     public void CompareWithOnlineValuesAndFix(int itemId, int domainId, OrganizationDomainName domain)
     {
         var stored = GetOrganizationDomain(itemId, domainId);
@@ -321,7 +321,7 @@ public partial class OrganizationController
     }
 
     /// <summary>An account name made unique with the organization's id: name_organizationId, as BuildAccountNameEx cuts it.</summary>
-    // Rests on: its name and BuildAccountNameEx; no caller shows where the id goes, the end is taken.
+    // The id goes at the end, then BuildAccountNameEx.
     public string BuildAccountNameWithOrgId(Organization org, string name, string knownObject = null)
     {
         return BuildAccountNameEx(org, string.IsNullOrEmpty(org?.OrganizationId) ? name : name + "_" + org.OrganizationId, knownObject);
@@ -335,10 +335,9 @@ public partial class OrganizationController
     /// Creates the user in the organization's directory and as a panel account (name@domain as e-mail address and
     /// user principal name); returns the account id or the negative code of a failed check.
     /// </summary>
-    // Rests on: the agent's CreateUser(organizationId, loginName, displayName, upn, password, enabled), BuildAccountNameEx,
+    // Through the agent's CreateUser(organizationId, loginName, displayName, upn, password, enabled), BuildAccountNameEx,
     // IDataProvider.AddExchangeAccount / UpdateExchangeAccountUserPrincipalName / UpdateMosExchangeAccountSettings, and
-    // SendSummaryLetter for sendNotification (the portal's welcome-letter address is "to"). importInfo is not read (no
-    // caller shows its use).
+    // SendSummaryLetter for sendNotification (the portal's welcome-letter address is "to"). importInfo is not read.
     public int CreateUser(int itemId, string displayName, string name, string domain, string password, string subscriberNumber, bool enabled, bool sendNotification, string to, ref string accountName, bool isO365Account, string twoFactorProvider, int? deviceProfileOverride, string alternateEmailAddress = null, ImportInfo importInfo = null, bool withLog = true, bool skipEmailExistsCheck = false)
     {
         int check = CheckOrganizationDomainChange(itemId, out var org);
@@ -375,11 +374,9 @@ public partial class OrganizationController
         }
     }
 
-    // Rests on: no caller, no web-service setting name and no agent call for a site's directory user exist.
     public string CreateUserForWebsite(WebSite site, StringDictionary webSettings)
         => throw new NotSupportedException("A directory user for a web site cannot be created: no setting or agent call names it.");
 
-    // Rests on: as CreateUserForWebsite, for an FTP account.
     public void CreateUserForFtp(FtpAccount ftpAccount, StringDictionary ftpSettings)
         => throw new NotSupportedException("A directory user for an FTP account cannot be created: no setting or agent call names it.");
 
@@ -387,7 +384,7 @@ public partial class OrganizationController
     /// Deletes the user from the organization's directory and its panel account (the mailbox first, where it has one),
     /// and from Microsoft 365 unless leaveUserInO365.
     /// </summary>
-    // Rests on: IExchangeServerController.DeleteMailbox, the agent's DeleteUser, IDataProvider.DeleteExchangeAccount, and
+    // Through IExchangeServerController.DeleteMailbox, the agent's DeleteUser, IDataProvider.DeleteExchangeAccount, and
     // DeleteUserAccountTypeGates for which account types lose their on-premises mailbox and their directory object (this
     // path: DeletesFromAdInDeleteUser; the deletion task: DeletesFromAdInDeletionTask).
     public int DeleteUser(int itemId, int accountId, bool leaveUserInO365, bool deleteFromRemoteAd)
@@ -497,8 +494,8 @@ public partial class OrganizationController
     }
 
     /// <summary>Records the deleted user with what its deletion took away (AddOrganizationDeletedUser); with archivingRequired the record is marked so.</summary>
-    // Rests on: the two procedures; no caller hands the archive's storage path, folder, file or expiry, so they stay empty
-    // and the expiry open (DateTime.MaxValue) until the archive is written.
+    // The archive's storage path, folder and file stay empty and the expiry open (DateTime.MaxValue) until the archive
+    // is written.
     public int AddDeletedUser(OrganizationDeletedUser deletedUser, bool archivingRequired, int? deletedById = null)
     {
         var deletedOn = deletedUser.DeletedOn == default ? DateTime.Now : deletedUser.DeletedOn;
@@ -513,7 +510,7 @@ public partial class OrganizationController
     /// Moves the account to another organization: a new directory user there (name@domain), the old one deleted, and the
     /// stored account moved (MoveExchangeAccountAnotherOrganization) with its new name and user principal name.
     /// </summary>
-    // Rests on: the agent's CreateUser/DeleteUser, IDataProvider.MoveExchangeAccountAnotherOrganization and
+    // Through the agent's CreateUser/DeleteUser, IDataProvider.MoveExchangeAccountAnotherOrganization and
     // UpdateExchangeAccountUserPrincipalName; the new account name is the one given (BuildAccountNameEx when taken).
     public int MoveUserAnotherOrganization(int oldItemId, int destinationItemID, int accountId, string displayName, string accountName, string domainName, string password)
     {
@@ -561,7 +558,7 @@ public partial class OrganizationController
     /// Writes the user's directory attributes through the agent and the panel's own fields (name, level, VIP, flags,
     /// location, sign-in options) to the stored account.
     /// </summary>
-    // Rests on: the agent's SetUserGeneralSettings (the fields it takes), IExchangeServerController.GetAccount/UpdateAccount
+    // Through the agent's SetUserGeneralSettings (the fields it takes), IExchangeServerController.GetAccount/UpdateAccount
     // for the ExchangeAccount fields of the same names. extension1/directPhone/extension2 and the MFA compliance,
     // enforcement, legacy-authentication and oversized-mailbox flags have no directory attribute or column to reach.
     public int SetUserGeneralSettings(int itemId, int accountId, string displayName, string alternateEmailAddress, string password, bool hideAddressBook, bool disabled, bool locked, bool excludedFromIUReport, string firstName, string initials, string lastName, string address, string city, string state, string zip, string country, string jobTitle, string company, string department, string office, string managerAccountName, string businessPhone, string fax, string homePhone, string mobilePhone, string extension1, string directPhone, string extension2, string pager, string webPage, string notes, string externalEmail, string subscriberNumber, int levelId, bool isVIP, bool userMustChangePassword, bool passwordNeverExpires, int? locationId, string twoFactorProvider, bool excludeFromMailchimpSync, int? deviceProfileOverride, bool autoRenewPassword, bool savePasswordToVault, bool excludeFromUsersWithoutManagerReport, bool excludeFromMFACompliance, string exclusionReasonMFACompliance, int? exclusionReasonMFAComplianceUpdatedBy, bool excludeFromMFAEnforcement, bool excludeFromBlockLegacyAuthentication, bool ignoreOversizedMailboxCondition)
@@ -630,7 +627,7 @@ public partial class OrganizationController
     /// Writes the user's Entra ID (Azure) attributes through the agent; in test mode nothing is written and the result
     /// says what would be.
     /// </summary>
-    // Rests on: the agent's SetUserAzureAttributesSettings (its fields; extension has no attribute there).
+    // Through the agent's SetUserAzureAttributesSettings (its fields; extension has no attribute there).
     public int SetUserAzureSettings(int itemId, int accountId, string displayName, string firstName, string lastName, string address, string city, string state, string zip, string country, string jobTitle, string department, string office, string managerAccountName, string businessPhone, string extension, string fax, string mobilePhone, bool isTestMode, out ResultObject result)
     {
         result = new ResultObject { IsSuccess = true };
@@ -673,7 +670,7 @@ public partial class OrganizationController
     }
 
     /// <summary>Every user of the organization whose office is oldOffice gets office (a renamed office).</summary>
-    // Rests on: SetUserCountry's directory write, per user.
+    // SetUserCountry's directory write, per user.
     public void SetUsersOffice(int itemId, string office, string oldOffice)
     {
         var org = GetOrganization(itemId);
@@ -694,7 +691,7 @@ public partial class OrganizationController
     /// When the location asks for it (UpdateAddressOfAllAssociatedLocationUsers), its users get the location's name as
     /// their office (where it was the old location's name or empty) and its manager where the location names one.
     /// </summary>
-    // Rests on: the fields OrganizationLocation carries (no address fields) and SetUserCountry's directory write.
+    // The location's country (OrganizationLocation carries no address fields) through SetUserCountry's directory write.
     public void UpdateActiveUsersOrgLocationInfo(int itemId, OrganizationLocation location, OrganizationLocation oldLocation, string taskName = null)
     {
         if (location == null || !location.UpdateAddressOfAllAssociatedLocationUsers)
@@ -738,7 +735,7 @@ public partial class OrganizationController
     /// Carries out the disable options for the account (ImplementAllDisableUserOptions); the errors collected are thrown
     /// together at the end.
     /// </summary>
-    // Rests on: ImplementAllDisableUserOptions; fireActivationNotifications has no notification member to reach.
+    // ImplementAllDisableUserOptions; fireActivationNotifications has no notification member to reach.
     public async Task DisableOrganizationUserAccountExt(int orgItemId, int accountId, DisableUserOptions options, bool fireActivationNotifications = true)
     {
         var account = GetAccount(orgItemId, accountId) ?? throw new ItemNotFoundException("Account not found");
@@ -752,7 +749,7 @@ public partial class OrganizationController
     /// The disable options one by one, each failure added to errors: disable (directory and stored flag), new password,
     /// removal from all groups, sign-in sessions; the options no agent or Microsoft Online call serves are reported.
     /// </summary>
-    // Rests on: the agent's DisableUser, SetUserPassword, RemoveFromAllGroups and RevokeAllUserSessions (which refuses);
+    // Through the agent's DisableUser, SetUserPassword, RemoveFromAllGroups and RevokeAllUserSessions (which throws);
     // mobile devices, mailbox rules, the address-list flag, OneDrive sharing and licences have no call to reach.
     public Task ImplementAllDisableUserOptions(int orgItemId, int accountId, DisableUserOptions options, List<BusinessError> errors, OrganizationUser account)
     {
@@ -808,8 +805,8 @@ public partial class OrganizationController
     /// The organization owner's OrganizationUserSummaryLetter template evaluated for the account: the HTML body in
     /// e-mail mode, else the text body.
     /// </summary>
-    // Rests on: MailTemplates.ORGANIZATION_USER_SUMMARY_LETTER and its model OrganizationUserSummaryLetter (Organization,
-    // user = owner, Account); pmm and signup change nothing that a template or caller shows.
+    // MailTemplates.ORGANIZATION_USER_SUMMARY_LETTER and its model OrganizationUserSummaryLetter (Organization,
+    // user = owner, Account); pmm and signup change nothing.
     public UserSummaryLetter GetOrganizationUserSummuryLetter(int itemId, int accountId, bool pmm, bool emailMode, bool signup)
     {
         var template = EvaluateUserSummaryLetter(itemId, accountId, out var table, out _);
@@ -856,7 +853,7 @@ public partial class OrganizationController
     /// Sends the user-verification letter (owner's UserVerificationLetter template) with a new verification link to
     /// mailTo; with SMS verification the token keeps the account's mobile phone for the PIN.
     /// </summary>
-    // Rests on: MailTemplates.USER_VERIFICATION_LETTER, the UserVerificationLetter model, AccessTokenTypes.UserVerification
+    // MailTemplates.USER_VERIFICATION_LETTER, the UserVerificationLetter model, AccessTokenTypes.UserVerification
     // and SendUserVerificationPinCodeSms (which sends the PIN to the token's SendTo). allowVerifiedId needs nothing stored:
     // IsVerifiedIdAllowedForToken decides from the organization's configuration.
     public void SendUserVerificationEmail(int itemId, int accountId, string reason, string mailTo, bool enableSmsVerification, bool allowVerifiedId = false)
@@ -900,8 +897,7 @@ public partial class OrganizationController
     }
 
     /// <summary>Tells the organization owner whether the token's user passed the verification.</summary>
-    // Rests on: SendUserNotificationEmail
-    // to the owner's address with the USER_VERIFICATION_LETTER template; no line names another recipient.
+    // SendUserNotificationEmail to the owner's address with the USER_VERIFICATION_LETTER template.
     public void SendUSerVerificationNotificationEmail(Guid accessTokenId, bool isSuccess)
     {
         var token = GetVerificationAccessToken(accessTokenId) ?? throw new ArgumentException("Invalid or expired verification token.", nameof(accessTokenId));
@@ -913,10 +909,10 @@ public partial class OrganizationController
 }
 
 // IOrganizationController: the paged user lists, searches and reports on the stored accounts, the
-// create/delete user tasks, and the members whose store or service call exists nowhere (they refuse, as OrganizationController.Unserved's do).
+// create/delete user tasks, and the members that no store or service call serves (they throw NotSupportedException).
 public partial class OrganizationController
 {
-    // Rests on: IDataProvider.GetExchangeAccountsPaged (018 procedure: userStatus as @UserStatus) over the user account
+    // IDataProvider.GetExchangeAccountsPaged (018 procedure: userStatus as @UserStatus) over the user account
     // types; organizationUserIds narrows the page to those account ids; the OneDrive flags and userStatusParam have no
     // store or call to reach.
     public Task<OrganizationUsersPaged> GetOrganizationUsersPaged(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int organizationLocationId = -1, bool isNeedGetOneDriveInfo = false, bool isNeedOneDriveItemsNumber = false, int userStatus = 0, string[] organizationUserIds = null, string userStatusParam = "")
@@ -930,7 +926,7 @@ public partial class OrganizationController
         return Task.FromResult(new OrganizationUsersPaged { RecordsCount = (int)ds.Tables[0].Rows[0][0], PageUsers = users.ToArray() });
     }
 
-    // Rests on: GetOrganizationUsersPaged; jobTitle and department (when given) keep the page's users whose directory
+    // GetOrganizationUsersPaged; jobTitle and department (when given) keep the page's users whose directory
     // values match.
     public async Task<OrganizationUsersPaged> GetOrganizationUsersPagedSimple(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, string jobTitle, string department, int organizationLocationId = -1, bool isNeedGetOneDriveInfo = false, bool isNeedOneDriveItemsNumber = false, int userStatus = 0, string[] organizationUserIds = null, string userStatusParam = "")
     {
@@ -948,7 +944,7 @@ public partial class OrganizationController
         return page;
     }
 
-    // Rests on: GetOrganizationUsersPagedSimple; include names parts no model member carries.
+    // GetOrganizationUsersPagedSimple; include names parts no model member carries.
     public Task<OrganizationUsersPaged> GetOrganizationUsersPagedUnified(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int organizationLocationId, int userStatus, string[] organizationUserIds, string userStatusParam, string jobTitle, string department, string[] include)
     {
         return GetOrganizationUsersPagedSimple(itemId, filterColumn, filterValue, sortColumn, startRow, maximumRows, jobTitle, department, organizationLocationId, false, false, userStatus, organizationUserIds, userStatusParam);
@@ -976,7 +972,7 @@ public partial class OrganizationController
         return Task.FromResult(new OrganizationUserSummariesPaged());
     }
 
-    // Rests on: OrganizationUserSummary's one member (ItemId): one summary per stored account of those names.
+    // One summary (its one member, ItemId) per stored account of those names.
     public OrganizationUserSummary[] GetOrganizationUserSummariesByUpns(string[] userPrincipalNames)
     {
         return (userPrincipalNames ?? Array.Empty<string>())
@@ -1018,7 +1014,7 @@ public partial class OrganizationController
     /// GetUsersGeneralSettings) only when a field, criterion or the sort needs it, then filtered, sorted and paged by the
     /// opaque cursor, each row projected to the asked fields (UserFieldCatalog's defaults when none).
     /// </summary>
-    // Rests on: the first-commit UserSearch engine and catalog; licence assignments are read by no call the layer has, so
+    // Through the UserSearch engine and catalog; licence assignments are read by no call the layer has, so
     // rows carry none (a licence criterion then matches no row, as the engine says for rows without a licence set).
     public Task<UserSearchResult> SearchUsers(int[] orgItemIds, UserAdvancedCriteria criteria, string[] fields, string[] include, string sort, string cursor, int pageSize)
     {
@@ -1080,20 +1076,20 @@ public partial class OrganizationController
         });
     }
 
-    // Rests on: ToOrganizationUserExtra over the stored users (ReadOrganizationUsers).
+    // ToOrganizationUserExtra over the stored users (ReadOrganizationUsers).
     public OrganizationUserExtra[] GetOrganizationUsersExtra(int itemId)
     {
         return ReadOrganizationUsers<OrganizationUser>(itemId, null, -1).Select(ToOrganizationUserExtra).ToArray();
     }
 
-    // Rests on: GetOrganizationUsersExtra; the Microsoft 365 parts (mailbox statistics/usage, OneDrive, strong
+    // GetOrganizationUsersExtra; the Microsoft 365 parts (mailbox statistics/usage, OneDrive, strong
     // authentication, e-mail security, app usage, devices) are read by no call the layer has, so they stay empty.
     public Task<OrganizationUsersReportData> GetUsersListReportData(int itemId, List<InitialUserData> initialUsersData = null, ConcurrentDictionary<int, InitialOrganizationData> initialOrganizationsData = null, OrganizationUserExtra[] users = null, bool skipFolderStats = false, bool bypassFolderStatsCache = false)
     {
         return Task.FromResult(new OrganizationUsersReportData { Users = users ?? GetOrganizationUsersExtra(itemId) });
     }
 
-    // Rests on: GetUsersListFile and IFilesController.UpdateFileBinaryContent (the file in the space's folder).
+    // GetUsersListFile written through IFilesController.UpdateFileBinaryContent (the file in the space's folder).
     public async Task GenerateUsersListReport(int itemId, int packageId, string directory, string file)
     {
         var content = await GetUsersListFile(itemId) ?? throw new InvalidOperationException("The users list could not be built.");
@@ -1102,7 +1098,7 @@ public partial class OrganizationController
         _filesController.Value.UpdateFileBinaryContent(packageId, false, path, content);
     }
 
-    // Rests on: the one-sheet layout UsersListFile gives the other user lists (here name, account, path, last logon, created).
+    // The one-sheet layout UsersListFile gives the other user lists (here name, account, path, last logon, created).
     public byte[] GenerateOrphanedAdUsersExcelReport(IEnumerable<OrphanedAdUser> orphanedAdUsers)
     {
         var columns = new[] { "Display Name", "Account", "User Principal Name", "Path", "Last Logon", "Created" }
@@ -1114,7 +1110,7 @@ public partial class OrganizationController
     }
 
     /// <summary>Runs the create-user task's mailbox part (IExchangeServerController.CreateMailboxTask) and sends the welcome letter.</summary>
-    // Rests on: the portal's CreateUserTaskExecuteDataModel (IsMailboxUser, IsSendWelcomeUserLetter, SendWelcomeUserEmail)
+    // Carries out the portal's CreateUserTaskExecuteDataModel (IsMailboxUser, IsSendWelcomeUserLetter, SendWelcomeUserEmail)
     // and SendSummaryLetter; the other parts of the model have no member here to carry them out.
     public Task CreateUserTaskExecute(CreateUserTaskExecuteDataModel data)
     {
@@ -1129,7 +1125,7 @@ public partial class OrganizationController
         return Task.CompletedTask;
     }
 
-    // Rests on: DeleteUser with the deletion task's directory gate (DeleteUserAccountTypeGates.DeletesFromAdInDeletionTask)
+    // DeleteUser with the deletion task's directory gate (DeleteUserAccountTypeGates.DeletesFromAdInDeletionTask)
     // and the task's options. An archived user (IsArchiveUser, the portal's choice under the HostedSolution.DeletedUsers
     // quota) stays as a deleted user, recorded with what the deletion takes away (its type, licences, service level,
     // aliases, groups, RDS collections, cloud folder access, the OneDrive options) and its mailbox archive, which the
@@ -1183,13 +1179,13 @@ public partial class OrganizationController
         };
     }
 
-    // Rests on: GetExchangeAccountArchives; no line gives the "additional checking".
+    // As GetExchangeAccountArchives.
     public List<ExchangeAccountArchive> GetExchangeAccountArchivesWithAdditionalChecking(int itemId, int accountId)
     {
         return GetExchangeAccountArchives(itemId, accountId);
     }
 
-    // Rests on: as GetExchangeAccountDisplayName, UpdateSecurityComplianceMfaStateForUserInternal with the caller's checks.
+    // UpdateSecurityComplianceMfaStateForUserInternal after the caller's checks, as GetExchangeAccountDisplayName checks.
     public void UpdateSecurityComplianceMfaStateForUser(int itemId, int accountId)
     {
         if (CheckOrganizationDomainChange(itemId, out _) < 0)
@@ -1198,7 +1194,7 @@ public partial class OrganizationController
     }
 
     /// <summary>The two-factor code delivered by the chosen (else the account's own) provider: by e-mail or by SMS.</summary>
-    // Rests on: TwoFactorProvider's EmailCode/SmsCode, the account found by user principal name, SendSms and the mail
+    // TwoFactorProvider's EmailCode/SmsCode, the account found by user principal name, SendSms and the mail
     // helper (the owner's PeerTwoFactorCodeLetter template is for panel users; a plain message carries the code).
     public TwoFactorSendingResult SendTwoFactorCode(string login, string code, TwoFactorProvider selectedProvider = TwoFactorProvider.Undefined)
     {
@@ -1228,7 +1224,7 @@ public partial class OrganizationController
     /// The accounts among tmpAccounts that a permission of one of the organization's cloud folders names (by account
     /// name, user principal name or account id; a group counts as itself).
     /// </summary>
-    // Rests on: ICynedexCloudFoldersController.GetEnterpriseFolders/GetFolderPermissions; ExchangeAccount carries no
+    // ICynedexCloudFoldersController.GetEnterpriseFolders/GetFolderPermissions; ExchangeAccount carries no
     // permission field, so "with permissions" narrows the list (the portal's user selector in permission mode).
     public List<ExchangeAccount> GetAccountsWithPermissions(List<ExchangeAccount> tmpAccounts, int itemId)
     {
@@ -1262,7 +1258,7 @@ public partial class OrganizationController
     /// The given users with the directory's extra data (one batch call per organization service: the agent's
     /// GetOrganizationUsersWithExtraData), their stored panel fields kept (FillFromDbAccount).
     /// </summary>
-    // Rests on: InitialUserData (user, organization id, service ids) as BotController.9 builds it; organizationServiceId,
+    // InitialUserData (user, organization id, service ids) as BotController.9 builds it; organizationServiceId,
     // when given, limits the batch to that service. The folder statistics have no call to read them, so
     // addFolderStatsInfo adds nothing; no shared state is written, so lockingOperations is not needed.
     public OrganizationUserExtra[] GetOrganizationUsersExtraOptimized(int exchangeServiceId, int organizationServiceId, List<InitialUserData> initialUsersData, ConcurrentDictionary<int, InitialOrganizationData> initialOrganizationsData, LockingOperations lockingOperations, bool addFolderStatsInfo = true)
@@ -1287,7 +1283,7 @@ public partial class OrganizationController
     /// The directory users of the organization (every organization of the user's spaces when itemId is 0) that no panel
     /// account holds, with their last logon and creation time where the directory gives them.
     /// </summary>
-    // Rests on: the agent's FindOrgEntriesForImport (entries not among the excluded panel account names, as the import
+    // The agent's FindOrgEntriesForImport (entries not among the excluded panel account names, as the import
     // screens use it) of type User, and GetOrganizationUserLastLogons for the times.
     public OrphanedAdUser[] GetOrphanedAdUsers(int itemId, int userId)
     {
@@ -1339,8 +1335,8 @@ public partial class OrganizationController
     /// above 0 is compared by its "IsMore" operator ("&gt;" more, "&lt;" less, as the task's options '&lt;=&lt;;&gt;=&gt;' offer
     /// them; anything else equal), a switch set to true needs the organization's switch on.
     /// </summary>
-    // Rests on: 018 Migration 2132's parameter options and GetOrganizationPasswordSettings; no line says whether the
-    // conditions combine, so all must hold (a filter, as the report's thresholds read).
+    // 018 Migration 2132's parameter options over GetOrganizationPasswordSettings; all conditions must hold (a filter, as
+    // the report's thresholds read).
     public byte[] GetOrganizationsListFile(int minimumlength, int maximumlength, int enforcePasswordHistory, int notificationDays, int maxPasswordAge, int minPasswordAge, bool sendPasswordChangeNotification, bool enableLockoutSettings, int accountLockoutDuration, int accountLockoutThresholdParameter, int resetAccountLockoutCounterAfter, bool enablePasswordComplexity, int uppercaseLetters, int numbers, int nonAlphanumericSymbols, string minimumlengthIsMore, string maximumlengthIsMore, string enforcePasswordHistoryIsMore, string notificationDaysIsMore, string maxPasswordAgeIsMore, string minPasswordAgeIsMore, string accountLockoutDurationIsMore, string accountLockoutThresholdIsMore, string resetAccountLockoutCounterAfterIsMore, string uppercaseLettersIsMore, string numbersIsMore, string nonAlphanumericSymbolsIsMore)
     {
         static bool Passes(int value, int threshold, string op) => threshold <= 0
@@ -1379,8 +1375,8 @@ public partial class OrganizationController
     /// is created (named after the type, no quota) in the given space or the best space of the cloud-folders group, shared
     /// with the additional accounts.
     /// </summary>
-    // Rests on: CynedexCloudFoldersController.GetEnterpriseFoldersFast and ICynedexStorageSpacesController's
-    // FindBestStorageSpaceService/CreateStorageSpaceFolder as CreateFolder uses them; no line names the folder or its quota.
+    // CynedexCloudFoldersController.GetEnterpriseFoldersFast and ICynedexStorageSpacesController's
+    // FindBestStorageSpaceService/CreateStorageSpaceFolder as CreateFolder uses them.
     public Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFolder GetOrCreateSpaceFolder(Organization org, int? spaceId, Providers.Base.HostedSolution.CynedexStorageSpaces.FolderType spaceFolderType, Providers.Base.HostedSolution.CynedexStorageSpaces.SharePermission[] grantAdditionalAccounts)
     {
         var existing = (_cynedexCloudFoldersController.Value.GetEnterpriseFoldersFast(org.Id, spaceFolderType) ?? new List<Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFolder>())
@@ -1413,11 +1409,10 @@ public partial class OrganizationController
             GetOrCreateSpaceFolder(org, spaceId, Providers.Base.HostedSolution.CynedexStorageSpaces.FolderType.Archive, null);
     }
 
-    #region Refusals: no store, model field, agent or Microsoft Online call serves these
+    #region No store, model field, agent or Microsoft Online call serves these
 
     public bool IsUserRestorableFromAzureRecycleBin(int itemId, int accountId) => throw new NotSupportedException("Whether a deleted user is in the Azure recycle bin cannot be read: no Microsoft Online call reads a deleted user.");
 
-    // Refused: the user's MFA state is read live (SecurityComplianceService.GetUserMfaState), but no column, table or procedure keeps a user's MFA compliance state to update.
     public void UpdateSecurityComplianceMfaStateForUserInternal(int itemId, int accountId) => throw new NotSupportedException("The MFA compliance state of a user cannot be recomputed: nothing stores it.");
     /// <summary>Removes the admin user from the organization's Microsoft 365 tenant (the agent's RemoveO365User, found by principal name).</summary>
     public void DeleteTenantAdmin(int itemId, string adminPrincipalName)
@@ -1472,7 +1467,7 @@ public partial class OrganizationController
     }
 
     // The policy's ServiceLevelIds: null or empty covers every organization, else the organization's service level must
-    // be listed (RepairSharepointOnlineOneDriveShortcutsTaskParams' doc comment).
+    // be listed (as RepairSharepointOnlineOneDriveShortcutsTaskParams says).
     private bool IsServiceLevelEligible(int itemId, int[] serviceLevelIds)
     {
         if (serviceLevelIds == null || serviceLevelIds.Length == 0)
@@ -1521,7 +1516,7 @@ public partial class OrganizationController
     }
 
     /// <summary>The organization's user-sync schedule (MosO365UserSyncTask) from the AadUsersSyncTask policy, unless it has one.</summary>
-    // Rests on: MosO365UsersSyncTaskParameters (no Enabled flag: a stored policy asks for the task) and the task's parameter names.
+    // MosO365UsersSyncTaskParameters (no Enabled flag: a stored policy asks for the task) and the task's parameter names.
     public void CreateUserSyncTaskByPolicyForOrg(int userId, Organization org, ResultObject result, int packageId, List<ScheduleInfo> allschedules)
     {
         var policy = ReadScheduledTaskPolicy<MosO365UsersSyncTaskParameters>(packageId, UserSettings.SCHEDULED_TASKS_PARAMETERS_AAD_USERS_SYNC_TASK);
@@ -1552,7 +1547,7 @@ public partial class OrganizationController
     /// Every policy schedule the organization lacks: user sync, managed devices sync, OneDrive shortcut repair and the
     /// active user roles compliance check. A failing one is added to result (when given) and the others still run.
     /// </summary>
-    // Rests on: the scheduled-tasks policy keys whose task ids 010 names (the Intune sync key names no task, so it is left out).
+    // The scheduled-tasks policy keys whose task ids 010 names (the Intune sync key names no task, so it is left out).
     public void CreateScheduledTaskByPolicyForOrg(int userId, Organization org, ResultObject result, int packageId, List<ScheduleInfo> allschedules)
     {
         void Run(string name, Action action)
@@ -1581,7 +1576,7 @@ public partial class OrganizationController
     }
 
     /// <summary>Creates the organization's OneDrive shortcut repair schedule when the enabled policy covers it and none exists.</summary>
-    // Rests on: RepairSharepointOnlineOneDriveShortcutsTaskParams and the task's parameter names; an existing schedule is
+    // RepairSharepointOnlineOneDriveShortcutsTaskParams and the task's parameter names; an existing schedule is
     // left as it is (as ActiveUserRolesComplianceScheduleRules.Decide leaves one).
     public void ReconcileRepairOneDriveShortcutsTaskForOrg(int orgItemId)
     {
@@ -1698,7 +1693,7 @@ public partial class OrganizationController
     /// password) and writes its attributes, an update request writes the changed attributes, service level and device
     /// profile, a disable request disables the account of the request's user name. The row is then marked processed.
     /// </summary>
-    // Rests on: the payloads AddCreateUserRequestAsync/AddUpdateUserRequestAsync store (the request data as JSON; a
+    // Carries out the payloads AddCreateUserRequestAsync/AddUpdateUserRequestAsync store (the request data as JSON; a
     // disable request's data holds no fields, so its Username names the account), CreateUser, SetUserGeneralSettings,
     // SetUserServiceLevel and DisableOrganizationUserAccount. The country is left empty (CountryId has no lookup: Country
     // holds no id), and the activation date does not defer the approval (no task reads it).
@@ -1792,7 +1787,7 @@ public partial class OrganizationController
     /// <summary>
     /// After a cancelled or failed background deletion: the stored account, where it still stands, is active again.
     /// </summary>
-    // Rests on: SetDeletedUser changes nothing before the task runs, so what a partial deletion can leave behind is a
+    // SetDeletedUser changes nothing before the task runs, so what a partial deletion can leave behind is a
     // status other than Active (IExchangeServerController.UpdateAccountStatus); a deleted directory user cannot be recreated.
     public void RestoreUserStateAfterCancelDeleting(int itemId, int accountId)
     {

@@ -10,7 +10,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 // IOrganizationController, first half: whether an address is a mailbox of the organization.
 public partial class OrganizationController
 {
-    // Rests on: the stored accounts: the address is the primary address of one of the organization's mailbox
+    // The address is the primary address of one of the organization's stored mailbox
     // accounts (OrganizationUserAccountTypes less plain users: on-premises and Exchange Online mailboxes alike).
     public bool CheckThatMailboxExists(string email, OrganizationUser user, Organization organization)
     {
@@ -25,7 +25,7 @@ public partial class OrganizationController
 
 public partial class OrganizationController
 {
-    // Rests on: the stored password reset states (GetAccountsPasswordResetStates) of the organization whose NotifyAfter
+    // The stored password reset states (GetAccountsPasswordResetStates) of the organization whose NotifyAfter
     // has passed: the users the reminder pass (UserPasswordExpirationNotificationTask) walks.
     public Task<List<OrganizationUser>> GetOrganizationUsersWithPasswordResetStateAsync(int itemId)
     {

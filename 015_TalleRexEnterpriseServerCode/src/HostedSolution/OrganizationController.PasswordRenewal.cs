@@ -13,14 +13,14 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 // directory and synced to remote AD. The changed-password letter is the caller's (UserPasswordExpirationNotificationTask).
 public partial class OrganizationController
 {
-    // Rests on: CompromisedUserContainmentService ("reset the password to a new random password").
+    // Sets a new random password (CompromisedUserContainmentService's "reset the password to a new random password").
     public void RenewPasswordForUser(int accountId, int itemId)
     {
         var account = LoadOrgAndAccount(itemId, accountId, out var org) ?? throw new ItemNotFoundException("Account not found");
         SetDirectoryPassword(org, account, NewPolicyPassword(GetOrganizationPasswordSettings(itemId)));
     }
 
-    // Rests on: as above with the caller's pre-loaded settings. o365Settings, customerId and mailboxExists steer nothing
+    // As above with the caller's pre-loaded settings. o365Settings, customerId and mailboxExists steer nothing
     // here: no Microsoft 365 password call exists in the proxy, and the caller sends the letter itself.
     public void RenewPasswordForUser(OrganizationUser user, int itemId, OrganizationPasswordSettings organizationPasswordSettings, OrganizationO365Settings o365Settings, int customerId, bool mailboxExists)
     {

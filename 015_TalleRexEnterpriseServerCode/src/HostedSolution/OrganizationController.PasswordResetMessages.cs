@@ -12,7 +12,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 // organization owner's templates (the SMS body as SendUserVerificationPinCodeSms sends it).
 public partial class OrganizationController
 {
-    // Rests on: the USER_PASSWORD_RESET_LETTER setting, whose model is UserPasswordLetter (MailTemplateVariablesCatalog).
+    // The USER_PASSWORD_RESET_LETTER setting, whose model is UserPasswordLetter (MailTemplateVariablesCatalog).
     public void SendResetUserPasswordEmail(int itemId, int accountId, string reason, string mailTo)
     {
         using (_taskManager.StartTask(OrganizationTaskSource, "SEND_USER_PASSWORD_RESET_EMAIL", accountId))
@@ -27,13 +27,13 @@ public partial class OrganizationController
         }
     }
 
-    // Rests on: as SendResetUserPasswordEmail, the SMS body of the same setting; the number is phoneTo, else the account's mobile phone.
+    // As SendResetUserPasswordEmail, the SMS body of the same setting; the number is phoneTo, else the account's mobile phone.
     public ResultObject SendResetUserPasswordLinkSms(int itemId, int accountId, string reason, string phoneTo = null)
     {
         return SendUserSms(itemId, accountId, reason, phoneTo, MailTemplates.USER_PASSWORD_RESET_LETTER, true);
     }
 
-    // Rests on: the USER_PASSWORD_REQUEST_LETTER setting's SMS body (UserVerificationLetter model, with the reset link).
+    // The USER_PASSWORD_REQUEST_LETTER setting's SMS body (UserVerificationLetter model, with the reset link).
     public ResultObject SendUserPasswordRequestSms(int itemId, int accountId, string reason, string phoneTo = null)
     {
         return SendUserSms(itemId, accountId, reason, phoneTo, MailTemplates.USER_PASSWORD_REQUEST_LETTER, false);

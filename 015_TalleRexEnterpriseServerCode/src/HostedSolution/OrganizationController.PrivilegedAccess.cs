@@ -359,13 +359,11 @@ public partial class OrganizationController
     public int SendPrivilegedAccessCreationConfirmSms(Guid accessTokenGuid, int userId)
         => SendPrivilegedAccessCreationConfirm(accessTokenGuid, userId, true);
 
-    // Refusal: reached by nothing (CreatePrivilegedAccessManagementRequest sends the request letters itself).
     public void PAMRequestReviewedSendNotificationsBackgroundTask(PrivilegedAccessManagementRequest request, string ipAddress)
-        => throw new NotSupportedException("Nothing sends the reviewed-request notifications in the background.");
+        => throw new NotSupportedException("Nothing sends the reviewed-request notifications in the background: the review sends its letters itself.");
 
-    // Refusal: reached by nothing (EvaluateUserPermissionsToPAM sends the review letters itself).
     public void PAMRequestCreatedSendNotificationsBackgroundTask(CreatePAMRequestData requestData, Guid accessTokenGuid, int[] pamAuthorizersIds, IList<ServicePAMShadowGroup> shadowGroups, DirectoryRole[] pimRoles, PimEligibleEntraGroup[] pimGroups)
-        => throw new NotSupportedException("Nothing sends the created-request notifications in the background.");
+        => throw new NotSupportedException("Nothing sends the created-request notifications in the background: the request's creation sends its letters itself.");
 
     private int SendPrivilegedAccessCreationConfirm(Guid accessTokenGuid, int userId, bool bySms)
     {

@@ -8,7 +8,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
 public partial class OrganizationController
 {
-    // Rests on MicrosoftOnlineServicesController.GetO365OffersQuotas: the offers whose "Mos.O.<offer id>" quota the
+    // From MicrosoftOnlineServicesController.GetO365OffersQuotas: the offers whose "Mos.O.<offer id>" quota the
     // organization's space allocates (positive or unlimited); the id is the quota name's offer part, the name its description.
     public List<LookupItem<string>> GetQuotedOffersLookup(int orgId)
     {

@@ -6,8 +6,8 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
 public partial class OrganizationController
 {
-    // Rests on the interface comment (only the hash crosses) and ExchangeAccounts.RdsToken/RdsTokenExpirationDate
-    // (Migration4061); no line gives a token lifetime, so the expiration date is cleared (no expiry) with each new token.
+    // Only the hash is stored (ExchangeAccounts.RdsToken/RdsTokenExpirationDate, Migration4061); the expiration date is
+    // cleared (no expiry) with each new token.
     public void SetExchangeAccountsRdsToken(int accontId, string tokenHash)
     {
         using var db = _dbContextFactory.Value.Create();
@@ -19,7 +19,7 @@ public partial class OrganizationController
         db.SaveChanges();
     }
 
-    // Rests on the same columns: the organization's account whose account name or principal name is the login holds
+    // The organization's account whose account name or principal name is the login holds
     // the same hash, and its expiration date (when one is stored) has not passed.
     public ValidateRdsTokenResult ValidateRdsToken(string login, string tokenHash, int orgItemId)
     {

@@ -325,9 +325,9 @@ public partial class OrganizationController
     /// directory's current values and the new country; the empty password leaves the password unchanged (as
     /// RemoteAdController's directory sync relies on). Returns -1 when the organization or the account is not found.
     /// </summary>
-    // Rests on: the Organizations proxy's one write call for user attributes (no country-only call exists); the
+    // Through the Organizations proxy's one write call for user attributes (no country-only call exists); the
     // address-book flag is not modelled on OrganizationUser, so false is passed as the panel's own syncs
-    // (MicrosoftOnlineServicesController, RemoteAdController) do. Whether Microsoft 365 follows is not shown: not done.
+    // (MicrosoftOnlineServicesController, RemoteAdController) do. Microsoft 365 is not updated.
     public int SetUserCountry(int itemId, int accountId, string country)
     {
         var org = GetOrganization(itemId);
@@ -358,7 +358,7 @@ public partial class OrganizationController
     /// The user's general settings as GetUserGeneralSettings reads them, but a missing organization or account is an
     /// error (ItemNotFoundException "Account not found", as GetUserGeneralSettingsWithExtraDataOrThrow) instead of null.
     /// </summary>
-    // Rests on: its name and its sibling GetUserGeneralSettingsWithExtraDataOrThrow; it has no caller besides 023's pass-through.
+    // As GetUserGeneralSettingsWithExtraDataOrThrow: throws when the account is not found.
     public OrganizationUser GetUserGeneralSettingsWithErrors(int itemId, int accountId)
     {
         return GetUserGeneralSettings(itemId, accountId) ?? throw new ItemNotFoundException("Account not found");
@@ -369,8 +369,8 @@ public partial class OrganizationController
     /// organization or the manager is not found, or when any of the accounts could not be found/read (the others are
     /// still set); 0 otherwise.
     /// </summary>
-    // Rests on: the one directory write call for user attributes (no manager-only call in the Organizations proxy);
-    // the batch's single int result (023's doc) gives no per-account codes.
+    // Through the one directory write call for user attributes (no manager-only call in the Organizations proxy);
+    // the batch's single int result gives no per-account codes.
     public Task<int> SetUsersManager(int itemId, int[] accountIds, int managerAccountId)
     {
         var org = GetOrganization(itemId);
@@ -415,7 +415,7 @@ public partial class OrganizationController
     /// Stores whether the customer disabled the account (ExchangeAccounts.DisabledByCustomer, procedure
     /// UpdateExchangeAccountDisabledByCustomer) from the account's Disabled flag.
     /// </summary>
-    // Rests on: the 018 procedure's two parameters and the one matching field of ExchangeAccount (Disabled); no caller.
+    // Stores the account's Disabled flag as disabled by the customer.
     public void UpdateAccountDisabledByCustomer(ExchangeAccount account)
     {
         _dataProvider.UpdateExchangeAccountDisabledByCustomer(account.AccountId, account.Disabled);
@@ -432,7 +432,7 @@ public partial class OrganizationController
     /// <summary>
     /// The organization's stored general settings (the one-argument read).
     /// </summary>
-    // Rests on: what the layer already has. UpdateOrganizationGeneralSettings keeps every field (the secrets
+    // UpdateOrganizationGeneralSettings keeps every field (the secrets
     // GoogleController/ManageEngineSdpController read with includeAzureKeyVaultParameters = true included) in the one
     // settings XML, so there is no separate Key Vault part to add or leave out; OrganizationGeneralSettings has no
     // licence-override field and no store holds overrides, so withLicensesOverride applies none.

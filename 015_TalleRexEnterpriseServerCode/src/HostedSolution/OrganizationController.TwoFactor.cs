@@ -107,7 +107,7 @@ public partial class OrganizationController
 
     /// <summary>
     /// The provider the signed-in user's policy requires: null when no second factor is required, an
-    /// empty string when one is required with no provider set (rests on 038's GetTwoFactorRequiredProvider).
+    /// empty string when one is required with no provider set.
     /// </summary>
     public string GetTwoFactorRequiredDefault()
     {

@@ -8,13 +8,12 @@ using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
-// IOrganizationController, first half: members whose store or service call exists nowhere in this
-// repository (no 018 table/procedure, no server-agent or Microsoft Online proxy call). They refuse, as
-// ExchangeServerController.MailboxSetup.cs does for the same reason, rather than answer something made up.
+// IOrganizationController members: the UKG status flag, Verified ID, and the members that no 018 table/procedure,
+// server-agent or Microsoft Online proxy call serves, which throw NotSupportedException.
 public partial class OrganizationController
 {
 
-    // Rests on: the account's ExchangeAccountUkgSettings row (018 Migration 5041), which UltiProController reads; no row: false.
+    // The account's ExchangeAccountUkgSettings row (018 Migration 5041), which UltiProController reads; no row: false.
     public bool DoNotDisableUserOnUkgStatus(int accountId)
     {
         using var db = _dbContextFactory.Value.Create();
@@ -32,19 +31,15 @@ public partial class OrganizationController
         db.SaveChanges();
     }
 
-    // Rests on: the Microsoft Online proxy has no call that revokes a user's sign-in sessions.
     public void RevokeSignInSessions(int orgItemId, int accountId)
         => throw new NotSupportedException("Sign-in sessions cannot be revoked: the Microsoft Online proxy has no call for it.");
 
-    // Rests on: as RevokeSignInSessions.
     public void RevokeAllUserSessions(int orgItemId, int accountId)
         => throw new NotSupportedException("User sessions cannot be revoked: the Microsoft Online proxy has no call for it.");
 
-    // Rests on: the Microsoft Online proxy has no call that disables a user's registered devices.
     public void DisableUserDevices(int orgItemId, int accountId)
         => throw new NotSupportedException("User devices cannot be disabled: the Microsoft Online proxy has no call for it.");
 
-    // Rests on: no Entra sign-in-activity call in the Microsoft Online proxy (its sign-in logs are entries, not a user's last sign-in).
     public OrganizationUser[] GetAadUsersWithLastSignInData(int itemId, out AzureADLicenseEnum? orgAadLicense)
         => throw new NotSupportedException("Last sign-in data cannot be read: the Microsoft Online proxy has no sign-in-activity call.");
 
@@ -63,7 +58,7 @@ public partial class OrganizationController
         return VerifiedIdService.GetPresentationStatus(accessToken.ItemId, accessToken.AccountId);
     }
 
-    // Rests on: a valid verification token whose organization has Verified ID configured (IVerifiedIdService.IsConfigured);
+    // A valid verification token whose organization has Verified ID configured (IVerifiedIdService.IsConfigured);
     // no store keeps a per-token allowance.
     public bool IsVerifiedIdAllowedForToken(Guid token)
     {
@@ -71,11 +66,9 @@ public partial class OrganizationController
         return accessToken != null && VerifiedIdService.IsConfigured(accessToken.ItemId);
     }
 
-    // Rests on: the server agent's Organizations proxy has no thumbnail call.
     public byte[] GetUserThumbnailPhoto(int itemId, int accountId)
         => throw new NotSupportedException("The thumbnail photo cannot be read: the server agent has no call for it.");
 
-    // Rests on: as GetUserThumbnailPhoto.
     public ResultObject SetUserThumbnailPhoto(int itemId, int accountId, byte[] photo)
         => throw new NotSupportedException("The thumbnail photo cannot be set: the server agent has no call for it.");
 

@@ -15,8 +15,8 @@ public partial class OrganizationController
     public Task<Result<int>> AddUpdateUserRequestAsync(UpdateActiveUserRequestData data)
         => AddUpdateUserRequestAsync(data, ActiveUserRequestSource.ActiveUserRequestsPortal);
 
-    // Rests on UpdateActiveUserRequestValidator, the stored account (its principal name and primary address name the
-    // request) and the same queue/auto-approval as AddCreateUserRequestAsync.
+    // Checks the request with UpdateActiveUserRequestValidator against the stored account (its principal name and primary
+    // address name the request), then the same queue/auto-approval as AddCreateUserRequestAsync.
     public async Task<Result<int>> AddUpdateUserRequestAsync(UpdateActiveUserRequestData data, ActiveUserRequestSource source)
     {
         if (data == null)

@@ -9,20 +9,20 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 // IOrganizationController, first half: user counts, property values and note logging.
 public partial class OrganizationController
 {
-    // Rests on: the enabled state is the directory's (OrganizationUser.Disabled from GetAllUsersGeneralSettingsWithExtraData);
+    // The enabled state is the directory's (OrganizationUser.Disabled from GetAllUsersGeneralSettingsWithExtraData);
     // the stored accounts carry none.
     public Task<int> GetOrganizationActiveUsersCountAsync(int itemId)
     {
         return Task.Run(() => GetAllUsersGeneralSettingsWithExtraData(itemId).Count(u => !u.Disabled));
     }
 
-    // Rests on: as GetOrganizationActiveUsersCountAsync.
+    // As GetOrganizationActiveUsersCountAsync.
     public Task<int> GetOrganizationDisabledUsersCountAsync(int itemId)
     {
         return Task.Run(() => GetAllUsersGeneralSettingsWithExtraData(itemId).Count(u => u.Disabled));
     }
 
-    // Rests on: the endpoint's comment (values as a flat array for the property named by the caller): the distinct,
+    // Values as a flat array for the property named by the caller: the distinct,
     // non-empty values of that OrganizationUser property over the organization's users as the directory gives them.
     public string[] GetPropertyValuesForAllUsersInOrganization(int orgItemId, string propertyName)
     {
@@ -36,7 +36,7 @@ public partial class OrganizationController
             .ToArray();
     }
 
-    // Rests on: the object audit log (ObjectAuditLogObjectType.User by account id, as ConnectorAccessGroupService logs);
+    // Writes to the object audit log (ObjectAuditLogObjectType.User by account id, as ConnectorAccessGroupService logs);
     // the note's id names it and its initial content is the logged payload.
     public void SetUserNoteLogging(int orgItemId, int accountId, int noteId, ObjectAuditLogActionType actionType, string initialContent)
     {

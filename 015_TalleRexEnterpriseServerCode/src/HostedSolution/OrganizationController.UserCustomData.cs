@@ -85,13 +85,11 @@ using TalleRex.EnterpriseServer.Code.SchedulerTasks.OrganizationTasks;
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
 /// <summary>
-/// Members whose store or agent call exists nowhere; they refuse as OrganizationController.Unserved's members do.
+/// The user's custom attributes: no agent call sets them and no 018 column holds them, so the update throws.
 /// </summary>
 public partial class OrganizationController
 {
 
-    // Rests on: the Organizations proxy has no call that sets a user's custom attributes, and no 018 column or
-    // procedure holds custom1..custom10.
     public void UpdateUserCustomData(int itemId, int accountId, string custom1, string custom2, string custom3, string custom4, string custom5, string custom6, string custom7, string custom8, string custom9, string custom10)
         => throw new NotSupportedException("The user's custom attributes cannot be set: the Organizations proxy has no call for them.");
 }

@@ -14,9 +14,8 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 // owner's template, evaluated as SendLoginEmailNotification does.
 public partial class OrganizationController
 {
-    // Rests on: CreatePasswordResetAccessToken (token and life span) and SendPeerResetNotification's link form
-    // (base URL + escaped code). The base is the caller's resetUrl, else the WebDav portal URL setting; no route
-    // of the WebDav portal is in this repository.
+    // CreatePasswordResetAccessToken (token and life span) in SendPeerResetNotification's link form
+    // (base URL + escaped code). The base is the caller's resetUrl, else the WebDav portal URL setting.
     public string GenerateUserPasswordResetLink(int itemId, int accountId, string sendTo, out Guid tokenGuid, string resetUrl = null)
     {
         var token = CreatePasswordResetAccessToken(itemId, accountId, sendTo);
@@ -25,7 +24,7 @@ public partial class OrganizationController
         return baseUrl + Uri.EscapeDataString(tokenGuid.ToString());
     }
 
-    // Rests on: the letter family above; useExtenedUserLetterModel puts the directory's view of the user (with extra data)
+    // The letter family above; useExtenedUserLetterModel puts the directory's view of the user (with extra data)
     // into the letter instead of the given one. Returns the mail helper's code (0 sent), -1 when the user has no owner or address.
     public int SendUserNotificationEmail(UserInfo owner, OrganizationUser user, string reason, string mailTo, string settingsName, string taskName, string cc = null, bool showPasswordResetLink = true, bool useExtenedUserLetterModel = false)
     {
@@ -58,7 +57,7 @@ public partial class OrganizationController
         SendUserNotificationEmail(owner, user, reason, mailsTo, MailTemplates.USER_PASSWORD_EXPIRATION_LETTER, "SEND_USER_PASSWORD_EXPIRATION_EMAIL");
     }
 
-    // Rests on: the reminder is for users with a pending password reset, so it carries the reset link.
+    // The reminder is for users with a pending password reset, so it carries the reset link.
     public void SendResetUserPasswordReminder(UserInfo owner, OrganizationUser user, string email)
     {
         SendUserNotificationEmail(owner, user, "Password reset reminder", email, MailTemplates.USER_PASSWORD_RESET_REMINDER_LETTER, "SEND_USER_PASSWORD_RESET_REMINDER");
@@ -70,7 +69,7 @@ public partial class OrganizationController
         SendUserNotificationEmail(GetOrganizationOwner(itemId), account, reason, mailTo, MailTemplates.USER_PASSWORD_REQUEST_LETTER, "SEND_USER_PASSWORD_REQUEST_EMAIL");
     }
 
-    // Rests on: the new user's address is its primary e-mail address, else its external one.
+    // The new user's address is its primary e-mail address, else its external one.
     public void SendNewO365UserEmail(int itemId, int accountId, bool showPasswordResetLink)
     {
         var account = GetAccount(itemId, accountId);
@@ -78,7 +77,7 @@ public partial class OrganizationController
         SendUserNotificationEmail(GetOrganizationOwner(itemId), account, "New Microsoft 365 user", mailTo, MailTemplates.NEW_O365_USER_LETTER, "SEND_NEW_O365_USER_EMAIL", null, showPasswordResetLink);
     }
 
-    // Rests on: the change-notification setting (USER_PASSWORD_CHANGE_NOTIFICATION_LETTER) with the user alone; no link.
+    // The change-notification setting (USER_PASSWORD_CHANGE_NOTIFICATION_LETTER) with the user alone; no link.
     public void SendPasswordChangedEmailNotification(int itemId, int accountId, string mailTo, string cc)
     {
         var account = GetAccount(itemId, accountId);

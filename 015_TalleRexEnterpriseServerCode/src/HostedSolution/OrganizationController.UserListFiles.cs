@@ -9,13 +9,13 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 // its sheet) and account-name forms.
 public partial class OrganizationController
 {
-    // Rests on: the stored users (GetOrganizationAllUsersOptimized) and the directory's enabled state; one row per user.
+    // The stored users (GetOrganizationAllUsersOptimized) and the directory's enabled state; one row per user.
     public Task<byte[]> GetUsersListFile(int itemId)
     {
         return Task.Run(() => UsersListFile(itemId, "GET_USERS_LIST_FILE", "Users", GetAllUsersGeneralSettingsWithExtraData(itemId)));
     }
 
-    // Rests on: GetOrganizationPasswordNeverExpiresAccounts' logon names matched to the stored users.
+    // GetOrganizationPasswordNeverExpiresAccounts' logon names matched to the stored users.
     public byte[] GetUsersPasswordNeverExpiresListFile(int itemId)
     {
         var names = new HashSet<string>(GetOrganizationPasswordNeverExpiresAccounts(itemId), StringComparer.OrdinalIgnoreCase);
@@ -44,7 +44,7 @@ public partial class OrganizationController
         }
     }
 
-    // Rests on: the member's name: the user principal name where there is one, else the account name.
+    // The user principal name where there is one, else the account name.
     public string GetAccountNamePreferUpn(string accountName, string userPrincipalName)
     {
         return !string.IsNullOrEmpty(userPrincipalName) ? userPrincipalName : accountName;

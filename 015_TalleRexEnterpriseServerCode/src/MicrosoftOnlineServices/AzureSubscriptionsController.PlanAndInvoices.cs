@@ -12,8 +12,8 @@ using TalleRex.Providers.Base.HostedSolution;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
-    // IAzureSubscriptionsController members no part holds (ported from the older generation's AzureSubscriptionsController,
-    // 015 src/TalleRex/EnterpriseServer and 038, onto this generation's Azure plan records and data provider).
+    // IAzureSubscriptionsController members over the Azure plan records and the data provider: utilization records,
+    // the Azure plan's e-commerce invoices.
     public partial class AzureSubscriptionsController
     {
         /// <summary>The interface's name for the suspend the cancel task runs (part 7).</summary>
@@ -23,7 +23,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
         /// <summary>
         /// The end of the newest collected usage record, in local time; itemId 0 means all organizations, null when none.
-        /// Reads AzurePlanUtilizationRecords, the table this generation collects into (AddAzurePlanUtilizationRecord).
+        /// Reads AzurePlanUtilizationRecords, the table usage is collected into (AddAzurePlanUtilizationRecord).
         /// </summary>
         public DateTime? GetAzureUtilizationRecordsLastTime(int itemId)
         {

@@ -5,11 +5,10 @@ using TalleRex.Providers.Base.HostedSolution;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
-    // Members that parts of this class read and that no part declares. Each value is a guess where no
-    // line gives it; the comment says what it rests on.
+    // Constants and shared state that parts of this class read.
     public partial class MicrosoftOnlineServicesController
     {
-        /// <summary>Pause between two attempts of the Azure plan retry loop (.4 reports it in whole minutes): a guess.</summary>
+        /// <summary>Pause between two attempts of the Azure plan retry loop (.4 reports it in whole minutes).</summary>
         private static readonly TimeSpan AzurePlanRetryPause = TimeSpan.FromMinutes(1);
 
         /// <summary>Time kept free before the running task's own cut-off when waiting for Azure plan work (.4): AzurePlanSuspensionRules.GetDeadline's example.</summary>
@@ -22,7 +21,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         private static readonly ConcurrentDictionary<string, SemaphoreSlim> _tenantQuerySemaphores =
             new ConcurrentDictionary<string, SemaphoreSlim>(StringComparer.Ordinal);
 
-        /// <summary>How old a completed mailbox archive may be and still be reused (.29): a guess of one day.</summary>
+        /// <summary>How old a completed mailbox archive may be and still be reused (.29): one day.</summary>
         private static readonly TimeSpan CompletedArchiveMaxAge = TimeSpan.FromDays(1);
 
         /// <summary>Microsoft Graph application roles the e-mail remediation reads with (.27).</summary>

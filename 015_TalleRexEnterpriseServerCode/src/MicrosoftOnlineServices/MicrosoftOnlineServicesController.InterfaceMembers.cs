@@ -16,9 +16,7 @@ using O365UserLicense = TalleRex.Providers.Base.MicrosoftOnlineServices.Office36
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
-    // IMicrosoftOnlineServicesController members that no part of the class implements. Each rests on
-    // the interface, its 023/021 callers' doc comments and the provider contract members they reach; where no line
-    // gives the rule, the member's comment says what it rests on.
+    // IMicrosoftOnlineServicesController members, over the provider contract members they reach.
     public partial class MicrosoftOnlineServicesController
     {
         /// <summary>The interface's parameter order (WindowsAgentController.22 calls it so) for .54's ChangeDeviceGroup.</summary>

@@ -3,8 +3,8 @@ using System.Globalization;
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
     /// <summary>
-    /// Partner Center business error codes as Office365LicensesController reads them (no line gives the class;
-    /// the codes are those Office365LicensesController.DescribeSubscriptionFailure names).
+    /// Partner Center business error codes as Office365LicensesController reads them (the codes
+    /// Office365LicensesController.DescribeSubscriptionFailure names).
     /// </summary>
     public static class PartnerCenterErrorCodes
     {

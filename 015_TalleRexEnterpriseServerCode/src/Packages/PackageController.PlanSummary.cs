@@ -13,7 +13,7 @@ namespace TalleRex.EnterpriseServer.Code.Packages
     /// </summary>
     public partial class PackageController
     {
-        // Rests on GetPackage, GetHostingPlan and GetPackageAddons: the space, its plan's name and its add-ons; null
+        // GetPackage, GetHostingPlan and GetPackageAddons: the space, its plan's name and its add-ons; null
         // when the space is not found.
         public PackagePlanSummary GetPackagePlanSummary(int packageId)
         {
@@ -34,7 +34,7 @@ namespace TalleRex.EnterpriseServer.Code.Packages
             };
         }
 
-        // Rests on the Packages rows of the plan (PlanID) and GetPackageQuotaUsage for each of them.
+        // GetPackageQuotaUsage for each Packages row of the plan (PlanID).
         public HostingPlanQuotaUsage[] GetPlanQuotaUsage(int planId, int quotaId)
         {
             List<PackagesEntity> packages;

@@ -12,7 +12,7 @@ namespace TalleRex.EnterpriseServer.Code.Packages
     /// </summary>
     public partial class PackageController
     {
-        // Rests on UserCreationWizard.CreateSpace: the space, then (createResources) the domain with its web site under
+        // As UserCreationWizard.CreateSpace: the space, then (createResources) the domain with its web site under
         // hostName, the mailbox owner@domain and the FTP account; no DNS zone or instant alias is asked for here. The
         // account's password is kept only as a hash, so the mailbox and FTP account get IUserController.GeneratePassword's
         // passwords (the summary letter lists the accounts). A failed step deletes the space again, as the wizard's

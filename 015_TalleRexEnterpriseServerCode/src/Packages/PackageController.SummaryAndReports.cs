@@ -18,8 +18,8 @@ namespace TalleRex.EnterpriseServer.Code.Packages
     /// </summary>
     public partial class PackageController
     {
-        // The checked form esPackagesController calls. Rests on the AddPackage procedure, which already refuses a space
-        // whose parent would exceed its quotas (GetPackageExceedingQuotas); no other maximum of spaces is named anywhere.
+        // The checked form esPackagesController calls. The AddPackage procedure already refuses a space whose parent
+        // would exceed its quotas (GetPackageExceedingQuotas).
         public PackageResult AddPackage(int userId, int planId, string packageName, string packageComments, int statusId, DateTime purchaseDate,
             bool sendLetter = false, bool signup = false, bool checkMaxSpacesOverload = false)
         {
@@ -32,7 +32,7 @@ namespace TalleRex.EnterpriseServer.Code.Packages
             return letter == null ? null : EvaluateTemplate(template, letter.GetTemplateHashtableOverloaded(_userController.Value, _organizationController.Value));
         }
 
-        // Rests on EvaluatePackageTempate: the space's letter with the given account as its user (the owner's otherwise).
+        // As EvaluatePackageTempate: the space's letter with the given account as its user (the owner's otherwise).
         public string EvaluateUserPackageTempate(int userId, int packageId, string template)
         {
             PackageSummaryLetter letter = GetPackageSummaryLetter(packageId, false, false);
@@ -100,7 +100,7 @@ namespace TalleRex.EnterpriseServer.Code.Packages
                 _filesController);
         }
 
-        // Rests on GetPackageDiskspace and GetPackageBandwidth: the space's disk space and its bandwidth over the range
+        // GetPackageDiskspace and GetPackageBandwidth: the space's disk space and its bandwidth over the range
         // (the spaces of userId when no space is given), their tables merged into one report.
         public OverusageReport GetOverusageSummaryReport(int userId, int packageId, DateTime startDate, DateTime endDate)
         {
@@ -114,7 +114,7 @@ namespace TalleRex.EnterpriseServer.Code.Packages
             return report;
         }
 
-        // Rests on GetPackageDiskspace, as GetOverusageSummaryReport.
+        // GetPackageDiskspace, as GetOverusageSummaryReport.
         public OverusageReport GetDiskspaceOverusageDetailsReport(int userId, int packageId)
         {
             var report = new OverusageReport();
@@ -126,7 +126,7 @@ namespace TalleRex.EnterpriseServer.Code.Packages
             return report;
         }
 
-        // Rests on GetPackageBandwidth, as GetOverusageSummaryReport.
+        // GetPackageBandwidth, as GetOverusageSummaryReport.
         public OverusageReport GetBandwidthDetailsReport(int userId, int packageId, DateTime startDate, DateTime endDate)
         {
             var report = new OverusageReport();
@@ -143,7 +143,7 @@ namespace TalleRex.EnterpriseServer.Code.Packages
             return packageId > 0 ? new[] { packageId } : GetMyPackages(userId).Select(p => p.PackageId);
         }
 
-        // Rests on IFilesController.ApplyEnableHardQuotaFeature, which sets the space folder's hard quota from its quotas.
+        // IFilesController.ApplyEnableHardQuotaFeature sets the space folder's hard quota from its quotas.
         public void UpdatePackageHardQuota(int packageId)
         {
             _filesController.Value.ApplyEnableHardQuotaFeature(packageId);

@@ -21,7 +21,7 @@ public partial class RemoteDesktopServicesController
 {
 	private const string MosGroupName = "MicrosoftOnlineServices";
 
-	// Rests on: MicrosoftOnlineServiceUtils's Microsoft login URL and the Graph resource; the agent takes them with the
+	// MicrosoftOnlineServiceUtils's Microsoft login URL and the Graph resource; the agent takes them with the
 	// organization's O365 settings for Azure-connected organizations.
 	private const string MicrosoftLoginUrl = "https://login.microsoftonline.com";
 	private const string ResourceUrl = "https://graph.microsoft.com";
@@ -38,7 +38,7 @@ public partial class RemoteDesktopServicesController
 
 	#region Services
 
-	// Rests on: RdsServer's ServerId/AzureServiceId: an Azure service id is the service itself, a server's first RDS
+	// RdsServer's ServerId/AzureServiceId: an Azure service id is the service itself, a server's first RDS
 	// service is used next, else the space's RDS service.
 	public int GetRemoteDesktopServiceID(int packageId, int? serverId, int? azureServiceId)
 	{
@@ -52,7 +52,7 @@ public partial class RemoteDesktopServicesController
 	/// <summary>The space's Microsoft Online Services service.</summary>
 	public int GetMosServiceId(int packageId) => _packageController.Value.GetPackageServiceId(packageId, MosGroupName);
 
-	// Rests on: the Microsoft Online Services group as the platform's Azure services.
+	// The services of the Microsoft Online Services group are the platform's Azure services.
 	public List<ServiceInfo> GetAzureServices() => _serverController.Value.GetServicesByGroupName(MosGroupName);
 
 	public List<ServiceInfo> GetAzureServicesByItemId(int itemId)
@@ -62,14 +62,14 @@ public partial class RemoteDesktopServicesController
 		return serviceId > 0 ? new List<ServiceInfo> { _serverController.Value.GetServiceInfo(serviceId) } : new List<ServiceInfo>();
 	}
 
-	// Rests on: an organization is Azure-connected when its O365 settings hold a tenant.
+	// An organization is Azure-connected when its O365 settings hold a tenant.
 	public Dictionary<int, string> GetAzureConnectedOrganizationsForDropdown()
 		=> _organizationController.Value.GetAllOrganizationsForActor(_securityContext.User.UserId)
 			.Where(org => O365(org)?.TenantId != null)
 			.GroupBy(org => org.Id)
 			.ToDictionary(group => group.Key, group => group.First().Name);
 
-	// Rests on: the service being an RDS service (its group); no setting names an import switch.
+	// Allowed for an RDS service (by its group).
 	public bool ImportCollectionAllowed(int serviceId)
 		=> string.Equals(_serverController.Value.GetServiceInfo(serviceId)?.GroupName, GroupName, StringComparison.OrdinalIgnoreCase);
 
@@ -186,7 +186,7 @@ public partial class RemoteDesktopServicesController
 		});
 	}
 
-	// Rests on: "detach" as forgetting the host in the panel only, leaving the RDS deployment as it is.
+	// Forgets the host in the panel only, leaving the RDS deployment as it is.
 	public ResultObject DetachRdsServer(int rdsServerId)
 		=> RunRdsAction("DETACH_RDS_SERVER", rdsServerId, 0, "REMOTE_DESKTOP_SERVICES_DETACH_RDS_SERVER", () =>
 		{
@@ -232,7 +232,7 @@ public partial class RemoteDesktopServicesController
 		return GetRdsCertificateByServiceId(serviceId);
 	}
 
-	// Rests on: Content as the base64 certificate file and Hash as its password text, stored as its UTF-8 bytes.
+	// Content is the base64 certificate file and Hash its password text, stored as its UTF-8 bytes.
 	public ResultObject AddRdsCertificate(RdsCertificate certificate)
 		=> RunRdsAction("ADD_RDS_CERTIFICATE", certificate.FileName, 0, "REMOTE_DESKTOP_SERVICES_ADD_RDS_CERTIFICATE", () =>
 		{
@@ -274,7 +274,7 @@ public partial class RemoteDesktopServicesController
 		return prepared.Id;
 	}
 
-	// Rests on: the three steps as AddRdsCollection runs them, in this call; no scheduler task type for them is given.
+	// Runs the three steps as AddRdsCollection does, in this call.
 	public int SetCreateRdsCollectionTask(int orgItemId, RdsCollection collection) => AddRdsCollection(orgItemId, collection);
 
 	/// <summary>Keeps the collection (its formatted name) with the default settings; the collection with its id.</summary>
@@ -388,7 +388,7 @@ public partial class RemoteDesktopServicesController
 			return true;
 		});
 
-	// Rests on: "detach" as forgetting the collection in the panel only, leaving it on the RDS deployment.
+	// Forgets the collection in the panel only, leaving it on the RDS deployment.
 	public ResultObject DetachRdsCollection(int rdsCollectionId)
 		=> RunRdsAction("DETACH_RDS_COLLECTION", rdsCollectionId, 0, "REMOTE_DESKTOP_SERVICES_DETACH_RDS_COLLECTION", () =>
 		{
@@ -478,7 +478,7 @@ public partial class RemoteDesktopServicesController
 			result.AddError(code);
 	}
 
-	// Rests on: the agent's ApplyGPO with the default GPO settings for each of the organization's collections.
+	// The agent's ApplyGPO with the default GPO settings for each of the organization's collections.
 	public void InvokeGpUpdate(Organization org, RemoteDesktopServicesProxy rds)
 	{
 		foreach (var collection in GetOrganizationRdsCollections(org.Id))

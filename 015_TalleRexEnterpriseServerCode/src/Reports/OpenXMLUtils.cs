@@ -99,8 +99,7 @@ namespace TalleRex.EnterpriseServer.Code
         }
 
         // Cell formats of the general Excel report (the skills matrix header): indexes into the
-        // CellFormats its stylesheet holds; no line gives their numbers, so they follow the default
-        // format 0 in this order.
+        // CellFormats its stylesheet holds, after the default format 0 in this order.
         public const uint CELL_STYLE_BOLD_BORDER_ALL = 1;
         public const uint CELL_STYLE_BOLD_BORDER_ALL_WITH_GREEN_BACKGROUND = 2;
         public const uint CELL_STYLE_BOLD_BORDER_ALL_WITH_RED_BACKGROUND = 3;

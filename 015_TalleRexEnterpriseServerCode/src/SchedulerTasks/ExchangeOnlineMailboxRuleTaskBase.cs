@@ -8,8 +8,8 @@ using TalleRex.Providers.Base.ExchangeOnlineServices;
 namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 {
     /// <summary>
-    /// What the Exchange Online mailbox-rule tasks share: taking a rule off a mailbox. Written from
-    /// ExchangeOnlineMailboxRuleApplyToAllTask, which removes a rule's old association before it adds the rule again.
+    /// What the Exchange Online mailbox-rule tasks share: taking a rule off a mailbox (ExchangeOnlineMailboxRuleApplyToAllTask
+    /// removes a rule's old association before it adds the rule again).
     /// </summary>
     public abstract class ExchangeOnlineMailboxRuleTaskBase : SchedulerTask
     {

@@ -22,8 +22,8 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling;
 
 /// <summary>
 /// Schedules over the schedule procedures of IDataProvider and ScheduleDataProvider (the claims of
-/// scheduler instances), and the jobs the Scheduler runs. Written from ISchedulerController and its
-/// callers (Scheduler, TaskManager, the controllers that create one-time tasks).
+/// scheduler instances), and the jobs the Scheduler runs, for the Scheduler, TaskManager and the
+/// controllers that create one-time tasks.
 /// </summary>
 public class SchedulerController : ISchedulerController
 {

@@ -31,7 +31,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulingInvitations
         /// <summary>
         /// The candidates stored from the scheduling service's AllCandidates (a raw JSON array), best score first.
         /// </summary>
-        // No line gives the candidate's fields. The member is read from "UserIdentifier" (the
+        // The member is read from "UserIdentifier" (the
         // service's name for a member in SchedulingInfo) or "MemberId", case-insensitive; "Score" orders them;
         // an entry whose "Qualified"/"IsQualified" is false, or without a member, is left out. Anything but an array reads as none.
         public static IReadOnlyList<QualifiedCandidate> ParseCandidates(string? json)
@@ -67,7 +67,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulingInvitations
         /// Every candidate's free slots in one list by start time; a slot several technicians offer (same start and
         /// end) goes to the first of them in candidate order.
         /// </summary>
-        // The merge order rests on ParseCandidates' order (best score first); no line gives another.
+        // The merge follows ParseCandidates' order (best score first).
         public static IReadOnlyList<MergedSlot> Merge(
             IReadOnlyList<QualifiedCandidate> candidates,
             IReadOnlyDictionary<string, IEnumerable<CwScheduleEntry>> slotsByMember)

@@ -11,8 +11,6 @@ namespace TalleRex.EnterpriseServer.Code.SchedulingInvitations
     /// The ticket notes SchedulingInvitationsController writes when a customer reschedules, and the time helpers
     /// they share.
     /// </summary>
-    // Declared nowhere; every member is the plainest text/time rule its name and the controller's
-    // call give (no line gives the notes' wording).
     public static class RescheduleNotes
     {
         /// <summary>What the reschedule did to the ticket's owner (the internal note says it).</summary>

@@ -60,7 +60,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
         /// stores its creation date, expiration date and registrar; the local registrar's own expiration date, when given, wins.
         /// A lookup that answers nothing stores no dates, which the expiration task reads as a domain that does not exist.
         /// </summary>
-        // Rests on UpdateDomainWhoisData; DomainInfo holds no auto-renew flag, so ignoreResetAutoRenew has nothing to reset.
+        // Stores through UpdateDomainWhoisData; DomainInfo holds no auto-renew flag, so ignoreResetAutoRenew has nothing to reset.
         public DomainInfo WhoisAndUpdateDomainInfo(DomainInfo domain, DateTime? registrarExpires, bool ignoreResetAutoRenew, bool useWhoisXmlApi, bool forcedLookup = false)
         {
             DateTime? created, expires;

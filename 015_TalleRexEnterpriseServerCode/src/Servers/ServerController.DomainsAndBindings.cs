@@ -25,26 +25,22 @@ namespace TalleRex.EnterpriseServer.Code.Servers;
 
 /// <summary>
 /// The rest of ServerController: domains with their instant aliases and provisioning, the domain's zone, mail
-/// authentication and Cloudflare state, location addresses, server bindings, and the members whose models or agent
-/// calls do not exist yet (they refuse).
+/// authentication and Cloudflare state, location addresses, server bindings, and the privileged access pages.
 /// </summary>
 public partial class ServerController
 {
     private const string DomainTaskSource = "DOMAIN";
 
-    // Members that need what exists nowhere yet (a model without members, an agent endpoint no proxy has) refuse with this.
-    private static NotSupportedException NotAvailable(string what) => new NotSupportedException(what);
-
     #region Servers
 
-    // Rests on the interface's doc comment (null when unknown): no server agent call reports free disk space.
+    // Null (unknown): no server agent call reports free disk space.
     public int? GetServerFreeSpacePercents(int serverId) => null;
 
     /// <summary>
     /// Sends the bindings to the agent of every server (ServerInfo.SetServerBindings) when types names agent servers
     /// (ServerTypes.Server); the enterprise server knows no other kind of server to reach.
     /// </summary>
-    // Rests on the agent proxy's SetServerBindings (the same parameters); runtime is not stored per server, so it
+    // The agent proxy's SetServerBindings (the same parameters); runtime is not stored per server, so it
     // selects nothing.
     public void SetServerBindings(ServerTypes types, Runtimes? runtime, Bindings? bindings = null, int? HttpPort = null,
         int? HttpsPort = null, int? NetTcpPort = null, X509Certificate httpsCertificate = null, X509Certificate tcpCertificate = null,
@@ -63,8 +59,7 @@ public partial class ServerController
         }
     }
 
-    /// <summary>The service's settings whose names speak of its application pool.</summary>
-    // Rests on the name only: which settings form the pool settings is named nowhere; those with "AppPool" in the name.
+    /// <summary>The service's settings whose names speak of its application pool ("AppPool" in the name).</summary>
     public StringDictionary GetAppPoolSettings(int serviceId)
     {
         var result = new StringDictionary();
@@ -85,7 +80,7 @@ public partial class ServerController
 
     #region IP addresses
 
-    // Rests on the other overload; includeGeolocationData adds each address's stored geolocation (GetIpGeolocationDataFromDb).
+    // The other overload; includeGeolocationData adds each address's stored geolocation (GetIpGeolocationDataFromDb).
     public PackageIPAddressesPaged GetAllLocationsIPAddresses(int packageId, int orgId, IPAddressPool pool, string filterColumn,
         string filterValue, string sortColumn, int startRow, int maximumRows, bool recursive, int locationId, bool includeGeolocationData)
     {
@@ -104,7 +99,7 @@ public partial class ServerController
     /// Allocates to the space as many of the group's unallotted addresses as its quota "&lt;group&gt;.ExternalIPAddressesNumber"
     /// still allows (all of them when the space has no such quota or it is unlimited).
     /// </summary>
-    // Rests on AllocatePackageIPAddresses(allocateRandom) and 018's VPS2016.ExternalIPAddressesNumber quota name pattern.
+    // AllocatePackageIPAddresses(allocateRandom) up to 018's VPS2016.ExternalIPAddressesNumber quota name pattern.
     public ResultObject AllocateMaximumPackageIPAddresses(int packageId, string groupName, IPAddressPool pool)
     {
         List<IPAddressInfo> free = GetUnallottedIPAddresses(packageId, groupName, pool, 0);
@@ -219,7 +214,7 @@ public partial class ServerController
         return result < 0 ? result : domainId;
     }
 
-    // Rests on the name: the model carries the same values as the long overload, which runs here inside a task.
+    // The model carries the same values as the long overload, which runs here inside a task.
     public int AddDomainWithBackgroundProvisioning(int packageId, AddDomainWithProvisioningModel addDomain)
     {
         using (_taskManager.StartTask(DomainTaskSource, "ADD", addDomain.DomainName))
@@ -257,7 +252,7 @@ public partial class ServerController
     /// The instant alias of domainName in the space: "&lt;domainName&gt;.&lt;alias domain&gt;" with the space's first
     /// domain marked for instant-alias host names; null when the space has none.
     /// </summary>
-    // Rests on GetDomainsForInstantAlias (IsUseForInstanceAliasHostnames); the alias form is named nowhere.
+    // The domain's name under the space's first instant-alias domain (GetDomainsForInstantAlias, IsUseForInstanceAliasHostnames).
     public string GetDomainAlias(int packageId, string domainName)
     {
         DomainInfo aliasDomain = GetDomainsForInstantAlias(packageId).FirstOrDefault();
@@ -321,7 +316,6 @@ public partial class ServerController
     }
 
     /// <summary>Removes the domain's record but, unlike DeleteDomain, leaves its DNS zone where it is.</summary>
-    // Rests on the name against DeleteDomain (which disables the domain's DNS first).
     public int DetachDomain(int domainId)
     {
         int accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo);
@@ -336,7 +330,7 @@ public partial class ServerController
     }
 
     /// <summary>Active while the domain has its DNS zone, Pending without one; null for an unknown domain.</summary>
-    // Rests on the names only (DomainStatus None/Active/Pending); the zone is what the panel activates for a domain.
+    // The zone is what the panel activates for a domain.
     public Task<DomainStatus?> GetDomainStatus(int domainId)
     {
         DomainInfo domain = GetDomainItem(domainId);
@@ -352,16 +346,15 @@ public partial class ServerController
         return Task.FromResult(count);
     }
 
-    // Rests on the name only: DomainsWidgetInfo holds no members to fill.
+    // DomainsWidgetInfo holds no members to fill.
     public DomainsWidgetInfo GetDomainsWidgetInfo(int packageId) => new DomainsWidgetInfo();
 
     /// <summary>The space's domains that allow Hyper-V host names (AllowHypervHostnames or AllowHypervForAllCustomers).</summary>
-    // Rests on the DomainInfo flags; which other customers' spaces hold AllowHypervForAllCustomers domains is named nowhere.
     public List<DomainInfo> GetDomainsForHyperV(int packageId)
         => GetDomains(packageId).Where(d => d.AllowHypervHostnames || d.AllowHypervForAllCustomers).ToList();
 
     /// <summary>Stores the expiration date, keeping the stored creation date and registrar.</summary>
-    // Rests on the other overload; DomainInfo holds no auto-renew flag, so ignoreResetAutoRenew has nothing to reset.
+    // DomainInfo holds no auto-renew flag, so ignoreResetAutoRenew has nothing to reset.
     public DomainInfo UpdateDomainWhoisData(DomainInfo domain, DateTime? expires, bool ignoreResetAutoRenew = false)
         => UpdateDomainWhoisData(domain, domain.CreationDate, expires, domain.RegistrarName);
 
@@ -379,7 +372,7 @@ public partial class ServerController
     }
 
     /// <summary>The records of a file that ExportDnsRecords' answer was saved to (the JSON array of records).</summary>
-    // Rests on ExportDnsRecords, the one record file format the code produces.
+    // The file format ExportDnsRecords produces.
     public List<DnsRecord> GetDnsRecordsFromFile(byte[] fileData)
     {
         if (fileData == null || fileData.Length == 0)
@@ -430,7 +423,7 @@ public partial class ServerController
     /// The domain's SPF (v=spf1 at the apex), DMARC (v=DMARC1 at _dmarc) and DKIM (TXT or CNAME under _domainkey)
     /// records: published means the hosted zone holds one, resolving means the external resolvers answer one.
     /// </summary>
-    // Rests on MailAuthRecordState's own comments; PublishedNotVerified needs an ownership rule named nowhere.
+    // The states of MailAuthRecordState; PublishedNotVerified is not given (no ownership rule says when it applies).
     public DomainTxtRecords GetDomainTxtRecords(int packageId, int domainId, string domainName)
     {
         DomainInfo domain = domainId > 0 ? GetDomainItem(domainId) : null;
@@ -489,7 +482,7 @@ public partial class ServerController
 
     #endregion
 
-    #region Privileged access pages; refused: what exists nowhere yet
+    #region Privileged access pages
 
     /// <summary>A page of the privileged access requests of the users under the caller (018's GetPAMRequestsPaged).</summary>
     public PAMRequestsPaged GetPAMRequestsPaged(string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows,

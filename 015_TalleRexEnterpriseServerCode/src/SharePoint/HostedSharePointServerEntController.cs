@@ -501,8 +501,6 @@ public class HostedSharePointServerEntController : IHostedSharePointServerEntCon
 	/// SharePointOnlineController does: -1 unlimited, else warning capped at max); with applyToSiteCollections each of
 	/// the organization's site collections gets them on the farm through UpdateQuota. -2009 when a site fails, as there.
 	/// </summary>
-	// Rests on SharePointOnlineController.SetStorageSettings (same name, signature and return codes); no line names an
-	// on-premises storage pair of Organization.
 	public int SetStorageSettings(int itemId, int maxStorage, int warningStorage, bool applyToSiteCollections)
 	{
 		var accountCheck = _securityContext.CheckAccount(DemandAccount.IsActive);

@@ -17,7 +17,7 @@ using TalleRex.Providers.MicrosoftOnlineServices.SharePointOnline;
 namespace TalleRex.EnterpriseServer.Code.SharePointOnline
 {
     /// <summary>
-    /// The members of SharePointOnlineController that its interface and the other parts name and no part holds:
+    /// The members of SharePointOnlineController that its interface and the other parts name:
     /// the OneDrive shortcut reads and overrides, the OneDrive retention setting, and the helpers of the shortcut
     /// sync and the permissions report.
     /// </summary>

@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Code.Tasks
 {
-    // Task sources (ITaskManager.StartTask's first argument) named by constant; written from
-    // ConnectWiseController's calls. The value is the source string other calls pass inline.
+    // Task sources (ITaskManager.StartTask's first argument) named by constant, as ConnectWiseController
+    // calls them. The value is the source string other calls pass inline.
     public static class EsTaskType
     {
         public const string CONNECT_WISE = "CONNECT_WISE";

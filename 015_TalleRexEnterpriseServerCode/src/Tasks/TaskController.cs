@@ -18,8 +18,7 @@ namespace TalleRex.EnterpriseServer.Code.Tasks;
 
 /// <summary>
 /// Background task storage over IDataProvider's background task procedures (and the BackgroundTasks
-/// table for the queries no procedure serves). Written from ITaskController and its callers
-/// (Scheduler, SchedulerController).
+/// table for the queries no procedure serves), for the Scheduler and SchedulerController.
 /// </summary>
 public class TaskController : ITaskController
 {

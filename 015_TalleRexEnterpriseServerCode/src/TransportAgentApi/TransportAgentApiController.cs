@@ -14,7 +14,6 @@ namespace TalleRex.EnterpriseServer.Code.TransportAgentApi;
 /// <summary>
 /// The Exchange transport agent asks for the SBR addresses of its Exchange service: the caller's URL (Referer, else
 /// scheme and host) and its "ApiKey" header must both match an Exchange service's server URL and "SbrApiKey" setting.
-/// Ported from 038's TransportAgentApiController.
 /// </summary>
 public class TransportAgentApiController : ITransportAgentApiController
 {

@@ -2,8 +2,7 @@ namespace TalleRex.EnterpriseServer.Code.UltiPro;
 
 /// <summary>
 /// An active location of the UKG (UltiPro) company: its code, its description (the organization
-/// location's name) and its address. Written from UltiProController, which syncs these onto the
-/// organization's locations.
+/// location's name) and its address. UltiProController syncs these onto the organization's locations.
 /// </summary>
 public class UkgLocation
 {

@@ -2,7 +2,7 @@ namespace TalleRex.EnterpriseServer.Code.UltiPro;
 
 /// <summary>
 /// One row of the UKG (UltiPro) sync report: the organization, whom it concerns, and either what
-/// was changed or the error. Written from UltiProController and UltiProSyncTask.
+/// was changed or the error (UltiProController and UltiProSyncTask).
 /// </summary>
 public class UltiProSyncResultItem
 {

@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Code.UltiPro;
 
 /// <summary>
 /// One UKG (UltiPro) employment record joined with its person, manager, department and location,
-/// as GetUltiProUsersData builds it. Written from UltiProController and UltiProSyncTask.
+/// as GetUltiProUsersData builds it (UltiProController and UltiProSyncTask).
 /// </summary>
 public class UltiProUserData
 {

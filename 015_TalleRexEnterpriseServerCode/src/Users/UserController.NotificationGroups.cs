@@ -23,7 +23,7 @@ namespace TalleRex.EnterpriseServer.Code.Users;
 /// </summary>
 public partial class UserController
 {
-    // Rests on the NotificationGroups columns (Id, Name, Description, UserId): no table holds a group's recipients, so
+    // The NotificationGroups columns (Id, Name, Description, UserId): no table holds a group's recipients, so
     // Recipients come back empty and are not stored.
     public async Task<PagedData<NotificationGroupInfo>> GetNotificationGroups(int userId, string filterValue, string orderBy, int pageSize,
         int pageIndex)
@@ -61,7 +61,7 @@ public partial class UserController
         };
     }
 
-    // Rests on the NotificationGroups columns; the recipients have no table and are not kept.
+    // The NotificationGroups columns; the recipients have no table and are not kept.
     public async Task<int> AddNotificationGroup(NotificationGroupInfo group)
     {
         await using EnterpriseServerContext db = _dbContextFactory.Create();
@@ -71,7 +71,7 @@ public partial class UserController
         return entity.Id;
     }
 
-    // Rests on the NotificationGroups columns; the recipients have no table and are not kept.
+    // The NotificationGroups columns; the recipients have no table and are not kept.
     public async Task UpdateNotificationGroup(NotificationGroupInfo group)
     {
         await using EnterpriseServerContext db = _dbContextFactory.Create();
@@ -97,7 +97,7 @@ public partial class UserController
         await db.SaveChangesAsync();
     }
 
-    // Rests on the NotificationGroups columns; Recipients come back empty (no table holds them).
+    // The NotificationGroups columns; Recipients come back empty (no table holds them).
     public async Task<NotificationGroupInfo> GetNotificationGroup(int groupId)
     {
         await using EnterpriseServerContext db = _dbContextFactory.Create();
@@ -128,7 +128,7 @@ public partial class UserController
         };
     }
 
-    // Rests on the ChatBeaconPolicy keys (010 UserSettings): the stored script tag, the skipprechat/skippostchat URL
+    // From the ChatBeaconPolicy keys (010 UserSettings): the stored script tag, the skipprechat/skippostchat URL
     // parameters on its src, and the site variables set in a script block before it. Empty when chat is off.
     public string GenerateChatBeaconIntegrationScript(UserInfo userInfo)
     {
@@ -150,7 +150,7 @@ public partial class UserController
         return BuildChatBeaconScript(policy, values);
     }
 
-    // Rests on the ChatBeaconPolicyWebDavPortal keys of the administrator's settings; WebDavLoginUserInfo carries no
+    // From the ChatBeaconPolicyWebDavPortal keys of the administrator's settings; WebDavLoginUserInfo carries no
     // user data, so no site variables are set.
     public string GenerateChatBeaconIntegrationScriptWebDavPortal(WebDavLoginUserInfo userInfo)
     {
@@ -249,7 +249,7 @@ public partial class UserController
             : text.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
     }
 
-    // Rests on the template's stored EnableReseller switch (SetMailTemplate): for an account below the administrator,
+    // By the template's stored EnableReseller switch (SetMailTemplate): for an account below the administrator,
     // a template its owner keeps a copy of without letting the levels below use it cannot be edited.
     public List<string> GetProtectedMailTemplates(int userId, List<string> names)
     {
@@ -264,7 +264,7 @@ public partial class UserController
         }).ToList();
     }
 
-    // Rests on GetPeerRolesForPeerForm and GetPeerRolesForViewList: the account's roles and the system roles the
+    // GetPeerRolesForPeerForm and GetPeerRolesForViewList: the account's roles and the system roles the
     // caller may see; the organization item (checked by the caller) does not narrow the list.
     public List<PeerRoleTiny> GetPeerRolesForActiveUserPeerForm(int userId, int orgItemId = 0)
     {

@@ -37,7 +37,7 @@ public partial class VirtualizationServerController
         => GetAllVPSServices().Where(service => Utils.ParseBool(_serverController.Value.GetServiceSettings(service.ServiceId)?["UseStorageSpaces"], false))
             .ToArray();
 
-    // Rests on: the SCVMM DVD library of the VPS policy (DvdLibrarySCVMM), so the SCVMM services are the ones with extended DVDs.
+    // The SCVMM DVD library of the VPS policy (DvdLibrarySCVMM): the SCVMM services are the ones with extended DVDs.
     public ServiceInfo[] GetServicesWithExtendedDvdSupport()
         => GetAllVPSServices().Where(service => string.Equals(service.ProviderName, UserSettings.SCVMM, StringComparison.OrdinalIgnoreCase)).ToArray();
 
@@ -61,12 +61,11 @@ public partial class VirtualizationServerController
         return -1;
     }
 
-    // Rests on: the method's name and 023's doc ("virtual machines within specified service", the argument a space id):
-    // the space's machines as GetVirtualMachines lists them, not recursive.
+    // The argument is a space id: the space's machines as GetVirtualMachines lists them, not recursive.
     public VirtualMachineMetaItem[] GetVirtualMachinesBySpaceId(int serviceId)
         => GetVirtualMachines(serviceId, null, null, null, 0, int.MaxValue, false).Items;
 
-    // Rests on: the single-argument form; the dispatched server and cluster names only tell 023 where the call went,
+    // The single-argument form; the dispatched server and cluster names only tell 023 where the call went,
     // and VirtualMachine has no member for them.
     public VirtualMachine GetVirtualMachineGeneralDetails(int itemId, string dispatchedServerName, string dispatchedClusterName)
         => GetVirtualMachineGeneralDetails(itemId);
@@ -82,7 +81,7 @@ public partial class VirtualizationServerController
         return package == null ? null : GetPolicyLibrary(package.UserId, UserSettings.VPS_POLICY_OS_TEMPLATES);
     }
 
-    // Rests on: the policy editor of the caller (SettingsVpsPolicy); a service has no policy of its own.
+    // The caller's VPS policy (SettingsVpsPolicy); a service has no policy of its own.
     public LibraryItem[] GetOperatingSystemTemplatesByServiceId(int serviceId)
         => GetPolicyLibrary(_securityContext.User.UserId, UserSettings.VPS_POLICY_OS_TEMPLATES);
 
@@ -119,7 +118,7 @@ public partial class VirtualizationServerController
         return package == null ? null : GetPolicyLibrary(package.UserId, UserSettings.VPS_POLICY_DVD_LIBRARY);
     }
 
-    // Rests on: the policy editor of the caller (SettingsVpsPolicy), as GetOperatingSystemTemplatesByServiceId.
+    // The caller's VPS policy (SettingsVpsPolicy), as GetOperatingSystemTemplatesByServiceId.
     public LibraryItem[] GetLibraryDisksForPolicyEditor(int serviceId)
         => GetPolicyLibrary(_securityContext.User.UserId, UserSettings.VPS_POLICY_DVD_LIBRARY);
 
@@ -146,7 +145,7 @@ public partial class VirtualizationServerController
         int privateAddressesNumber, bool randomPrivateAddresses, string[] privateAddresses, bool skipAddManagementNetwork,
         VirtualMachine otherSettings, string[] availabilitySets, string scvmmTemplateId)
     {
-        // Rests on: the agent's CreateVirtualMachine(server, vm) and what VirtualMachine carries (name, cores, RAM,
+        // The agent's CreateVirtualMachine(server, vm) with what VirtualMachine carries (name, cores, RAM,
         // availability sets, SCVMM template); the model and the agent hold no disk/IOPS/snapshot/DVD/boot/NumLock/
         // template-file/password members, so those arguments are not sent.
         var result = new IntResult { IsSuccess = true };
@@ -194,7 +193,7 @@ public partial class VirtualizationServerController
         return result;
     }
 
-    // Rests on: CreateVirtualMachine with the smallest machine (1 core, 1 GB RAM, no addresses); no line names other defaults.
+    // CreateVirtualMachine with the smallest machine (1 core, 1 GB RAM, no addresses).
     public IntResult CreateDefaultVirtualMachine(int packageId, string server, string hostname, string osTemplate, string password,
         string summaryLetterEmail)
         => CreateVirtualMachine(packageId, server, hostname, osTemplate, password, summaryLetterEmail, 1, 1024, 0, 0, 0, 0, false, false,
@@ -208,7 +207,7 @@ public partial class VirtualizationServerController
         bool startShutdownAllowed, bool pauseResumeAllowed, bool rebootAllowed, bool resetAllowed, bool reinstallAllowed,
         string externalNicMacAddress, int[] externalAddresses, string managementNicMacAddress, int managementAddress)
     {
-        // Rests on: the agent's GetVirtualMachineEx and the item tables; VirtualMachine keeps no allowed-action flags,
+        // The agent's GetVirtualMachineEx and the item tables; VirtualMachine keeps no allowed-action flags,
         // template file, password or NIC MACs, so those arguments are not stored.
         var result = new IntResult { IsSuccess = true };
         if (!_securityContext.CheckAccount(result, DemandAccount.NotDemo | DemandAccount.IsAdmin)
@@ -246,7 +245,7 @@ public partial class VirtualizationServerController
     public ResultObject UpdateVirtualMachineConfiguration(int itemId, int cpuCores, int ramMB, int hddGB, int hddIOPSmin, int hddIOPSmax,
         int snapshots, bool dvdInstalled, bool bootFromCD, bool numLock, VirtualMachine otherSettings)
     {
-        // Rests on: the agent's UpdateVirtualMachine/ExpandVirtualHardDisk; IOPS, snapshots, DVD, boot and NumLock have no
+        // The agent's UpdateVirtualMachine/ExpandVirtualHardDisk; IOPS, snapshots, DVD, boot and NumLock have no
         // VirtualMachine member.
         return OnMachine(itemId, (vm, proxy) =>
         {
@@ -273,8 +272,8 @@ public partial class VirtualizationServerController
         }, "VPS_UPDATE_CONFIGURATION");
     }
 
-    // Rests on: the agent's RenameVirtualMachine and the item's name; the NetBIOS name inside the guest needs a KVP item
-    // whose name no line gives, so updateNetBIOS is not acted on.
+    // The agent's RenameVirtualMachine and the item's name; updateNetBIOS is not acted on (no KVP item names the NetBIOS
+    // name inside the guest).
     public ResultObject UpdateVirtualMachineHostName(int itemId, string hostname, bool updateNetBIOS)
         => OnMachine(itemId, (vm, proxy) =>
         {
@@ -302,7 +301,7 @@ public partial class VirtualizationServerController
             if (exportVps)
                 proxy.ExportVirtualMachine(vm.VirtualMachineId, string.IsNullOrEmpty(exportPath) ? GetDefaultExportPath(itemId) : exportPath);
 
-            // Rests on: DeleteVirtualMachineEx being the agent's delete that also removes the machine's files.
+            // DeleteVirtualMachineEx is the agent's delete that also removes the machine's files.
             if (saveFiles)
                 proxy.DeleteVirtualMachine(vm.VirtualMachineId);
             else
@@ -322,7 +321,7 @@ public partial class VirtualizationServerController
 
     #region Networking
 
-    // Rests on: the space's addresses of the VPS external pool; no setting names a network format.
+    // The space's addresses of the VPS external pool.
     public NetworkAdapterDetails GetExternalNetworkDetails(int packageId)
     {
         var addresses = _serverController.Value.GetPackageIPAddresses(packageId, 0, IPAddressPool.VpsExternalNetwork, null, null, null, 0,
@@ -330,7 +329,7 @@ public partial class VirtualizationServerController
         return ToDetails(addresses.Select(ToAdapterAddress).ToArray());
     }
 
-    // Rests on: the space's private addresses.
+    // The space's private addresses.
     public NetworkAdapterDetails GetPrivateNetworkDetails(int packageId)
         => ToDetails(GetPackagePrivateIPAddresses(packageId).Select(ToAdapterAddress).ToArray());
 
@@ -349,7 +348,7 @@ public partial class VirtualizationServerController
     /// <summary>
     /// Gives the machine the space's external addresses: addressesNumber random unassigned ones, or the listed ones.
     /// </summary>
-    // provisionKvp: the guest's network KVP items are named by no line, so addresses are only assigned to the item.
+    // provisionKvp: addresses are only assigned to the item (no guest network KVP items are set).
     public ResultObject AddVirtualMachineExternalIPAddresses(int itemId, bool selectRandom, int addressesNumber, int[] addressId,
         bool provisionKvp)
         => OnMachine(itemId, (vm, proxy) =>
@@ -414,7 +413,7 @@ public partial class VirtualizationServerController
     /// <summary>Fills the template with the machine (VM), its space (space), the space's owner (user) and the flags.</summary>
     public string EvaluateVirtualMachineTemplate(int itemId, bool emailMode, bool creation, string template)
     {
-        // Rests on: EvaluateTemplate as the other letters use it; the variable names are this member's own.
+        // EvaluateTemplate as the other letters use it.
         VirtualMachine vm = GetVirtualMachineByItemId(itemId);
         PackageInfo package = vm == null ? null : _packageController.Value.GetPackage(vm.PackageId);
         if (package == null || string.IsNullOrEmpty(template))
@@ -512,7 +511,7 @@ public partial class VirtualizationServerController
             .ToArray();
     }
 
-    // Rests on: the import listings (GetUsersForImportNetwork/GetPackagesForImportNetwork), which count a user as holding a
+    // As the import listings (GetUsersForImportNetwork/GetPackagesForImportNetwork), which count a user as holding a
     // network through the user setting SCVMM/VmNetworkName; the space must use the service.
     public void ImportVirtualNetwork(int serviceId, string networkName, int userId, int packageId)
     {
@@ -526,7 +525,7 @@ public partial class VirtualizationServerController
         _userController.Value.UpdateUserSettings(settings);
     }
 
-    // Rests on: ImportVirtualNetwork: the space's service is SCVMM and its owner holds a network (SCVMM/VmNetworkName).
+    // As ImportVirtualNetwork: the space's service is SCVMM and its owner holds a network (SCVMM/VmNetworkName).
     public bool IsVirtualNetworkEnabled(int packageId)
     {
         PackageInfo package = _packageController.Value.GetPackage(packageId);
@@ -534,7 +533,7 @@ public partial class VirtualizationServerController
                && !string.IsNullOrEmpty(_userController.Value.GetUserSettings(package.UserId, UserSettings.SCVMM)?["VmNetworkName"]);
     }
 
-    // Rests on: the same rule for a service: it is an SCVMM service.
+    // The same rule for a service: it is an SCVMM service.
     public bool IsVirtualNetworkEnabledByServiceId(int serviceId)
         => string.Equals(_serverController.Value.GetServiceInfo(serviceId)?.ProviderName, UserSettings.SCVMM, StringComparison.OrdinalIgnoreCase);
 
@@ -551,7 +550,7 @@ public partial class VirtualizationServerController
 
     private UserSettings GetPolicy(int userId) => _userController.Value.GetUserSettings(userId, VpsPolicySettings);
 
-    // Rests on: the policy editor storing the library as XML of its LibraryItem list (SettingsVpsPolicy.GetConfigXml);
+    // The policy editor stores the library as XML of its LibraryItem list (SettingsVpsPolicy.GetConfigXml);
     // read here as the serialized LibraryItem array.
     private LibraryItem[] GetPolicyLibrary(int userId, string settingName)
     {

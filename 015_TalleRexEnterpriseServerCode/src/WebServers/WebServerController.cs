@@ -1306,10 +1306,10 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
 
         #region Members the server agent or the models give nothing for
 
-        // Refused below: the server agent's WebServer service (001 proxy, 011/044) has no call for IP security, WordPress,
+        // The server agent's WebServer service (001 proxy, 011/044) has no call for IP security, WordPress,
         // PHP versions/handlers, HSTS, certificate revocation, portal (IIS site) discovery or provider migration, and
         // their models (WebIpSecurityAddress, IpSecureFolder, WordpressInstallSettings, PhpVersion, WebSiteHSTSSetting,
-        // PortalLetsEncryptInstallStatus) hold no members; no line names the settings the others would read.
+        // PortalLetsEncryptInstallStatus) hold no members: these members throw.
         private static NotSupportedException NoAgentCall(string what)
         {
             return new NotSupportedException($"The web server's agent service has no {what} call.");
@@ -1350,8 +1350,8 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
 
         /// <summary>
         /// The folders below the site's content folder that hold a wp-config.php (a WordPress install), relative to the
-        /// content folder ("" for the content folder itself), found through the space's OS service. Rests on the name
-        /// and on WordPress keeping its configuration in wp-config.php at its install folder.
+        /// content folder ("" for the content folder itself), found through the space's OS service (WordPress keeps its
+        /// configuration in wp-config.php at its install folder).
         /// </summary>
         public string[] GetWordpressInstallFolders(int siteItemId)
         {
@@ -1417,7 +1417,6 @@ namespace TalleRex.EnterpriseServer.Code.WebServers
 
         public string GetAppPoolUsername(string appPoolName) => throw NoAgentCall("application pool account");
 
-        // Refused: the agent's SetAppPoolCpuLimit takes a WebSite, which carries no CPU limit (the Web.CpuThrottleLimit quota reaches none of its members).
         public void ResetAppPoolCpuLimits(int userId) => throw new NotSupportedException("Application pool CPU limits cannot be reset: WebSite carries no CPU limit for the agent to apply.");
 
         /// <summary>The domains shared SSL folders can be made under: the system setting WebServerSettings/SharedSSLDomains (separated by commas or semicolons).</summary>

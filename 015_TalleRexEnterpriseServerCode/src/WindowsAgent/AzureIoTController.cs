@@ -19,7 +19,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent;
 
 /// <summary>
 /// Links panel devices to the IoT hub. Every hub call resolves the hub through AzureIoTHub, using the connection
-/// string stored for that device. Ported from 038's AzureIoTController to the new layer's instance form.
+/// string stored for that device.
 /// </summary>
 public class AzureIoTController : IAzureIoTController
 {

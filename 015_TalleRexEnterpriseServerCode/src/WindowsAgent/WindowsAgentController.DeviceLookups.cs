@@ -8,8 +8,8 @@ using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 {
-    // IWindowsAgentController members no part implements, written from their callers (023's esWindowsAgentController,
-    // DeviceConnectionAlertsTask) and the parts beside them. Access is checked by the 023 actions.
+    // IWindowsAgentController device lookups for 023's esWindowsAgentController and DeviceConnectionAlertsTask.
+    // Access is checked by the 023 actions.
     public partial class WindowsAgentController
     {
         // The outages whose offline alert is due (.62 collects them: no alert sent, not reconnected, threshold reached).

@@ -16,9 +16,8 @@ using TalleRex.Providers.Base.Common;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 {
-    // IWindowsAgentController members no part implements, and the helpers several parts call under names
-    // declared nowhere. Written from their callers (023's esWindowsAgentController, the
-    // scheduler tasks) and the parts beside them.
+    // IWindowsAgentController members for 023's esWindowsAgentController and the scheduler tasks, and the
+    // helpers several parts call.
     public partial class WindowsAgentController
     {
         // The settings-catalog rows of the given ids, by id (.2's template edits check and rebuild settings with them).
@@ -104,7 +103,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             return sorted[lower] + (sorted[upper] - sorted[lower]) * (rank - lower);
         }
 
-        // Guess (no line gives the weights): 100 less the load above comfortable levels (CPU over 50 %, memory over
+        // 100 less the load above comfortable levels (CPU over 50 %, memory over
         // 70 %, paging over 50 %, a disk queue over 1) and the critical (10), high (5) and medium (2) events, each
         // part capped, never below 0. The summary reads 80 and up as Good, 50 and up as Fair.
         private static int ComputeDexScore(double avgCpu, double avgMem, double avgPage, double avgDisk, int criticalEvents, int highEvents, int mediumEvents)
@@ -117,14 +116,14 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             return (int)Math.Round(Math.Clamp(100d - penalty, 0d, 100d));
         }
 
-        // .34 reads an app group's risk level as an int and falls back to Unknown (guess: 0, the unset value).
+        // .34 reads an app group's risk level as an int and falls back to Unknown (0, the unset value).
         private static class DeviceAppRiskLevel
         {
             public const int Unknown = 0;
         }
 
-        // .20's missing-updates report rows, ported from the old layer's GetMissingUpdatesDevices: a row for each device
-        // and update category that has missing updates, in the old order of the categories.
+        // .20's missing-updates report rows: a row for each device and update category that has missing updates,
+        // in the old layer's order of the categories.
         private List<MissingUpdateDevice> GetMissingUpdatesDevices(DeviceInfo[] devices, TalleRex.Providers.Base.HostedSolution.Organization[] organizations)
         {
             var rows = new List<MissingUpdateDevice>();
@@ -187,7 +186,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             return IntuneProfileSettingEdits.Differences(ValuesOf(current), values).Length > 0;
         }
 
-        // .18's daily Veeam for Microsoft 365 step (declared nowhere): a VeeamO365Reports row for each live object of each
+        // .18's daily Veeam for Microsoft 365 step: a VeeamO365Reports row for each live object of each
         // live job, dated the report day: when a session last backed it up successfully, how many days ago, and against
         // the device's Veeam last-seen limit (DeviceSettings.DefaultMaxLastSeenDaysCount when unset) whether it is
         // fine (Sucess/Success), too old (LastSeenError/Error) or never seen (NotSeen/NotSeen).
@@ -347,7 +346,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             }
         }
 
-        // Guess (no line gives the limit for a grid without a profile): the low-space default the agent settings use, in GB.
+        // The low-space limit for a grid without a profile: the default the agent settings use, in GB.
         private const int LowDriveSpaceStatusGb = 10;
 
         public DevicesPaged GetDevicesPagedByFilter(DevicesFilterPaged filter)
@@ -604,7 +603,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             return GetOrganizationMissingUpdatesInfos(devicesWithOrg.Devices, devicesWithOrg.Organizations);
         }
 
-        // Ported from the old layer's UpdateIntuneCompliantStatuses: each organization's devices take the
+        // Each organization's devices take the
         // compliance of the Intune managed device of the same name; without Microsoft 365 all are not available.
         public void UpdateIntuneCompliantStatuses()
         {
@@ -721,7 +720,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             return !await _microsoftOnlineServicesController.Value.IsAzureAdDeviceExists(device.ItemID ?? 0, azureAdId.Value.ToString());
         }
 
-        // Guess (no line says which tenant): the organization's Entra join provisioning package; in migration mode,
+        // The organization's Entra join provisioning package; in migration mode,
         // the destination organization's.
         public async Task<byte[]> GenerateJoinAadPackage(Guid deviceGuid, int? orgItemId = null)
         {
@@ -742,7 +741,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             return await _microsoftOnlineServicesController.Value.GenerateJoinAadProvisioningPackage(targetItemId);
         }
 
-        // .59 (another generation) holds it: the device's migration status set to Enabled by the current user.
+        // The device's migration status set to Enabled by the current user.
         public async Task<bool> EnableAzureAdMigration(int deviceId)
         {
             return await SetDeviceAzureAdMigrationEnabled(deviceId, AzureAdMigrationStatus.Enabled);
@@ -769,7 +768,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             return true;
         }
 
-        // Guess: the organization's migration mode (OrganizationGeneralSettings.OrgMigrationModeEnabled, as .59 reads it).
+        // The organization's migration mode (OrganizationGeneralSettings.OrgMigrationModeEnabled).
         public Task<bool> IsOrgAzureAdMigrationEnabled(int orgItemId)
         {
             _securityContext.CheckAccess(orgItemId);

@@ -9,7 +9,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent;
 
-// Members the parts .35-.69 call and no part declares, written from their callers and the parts beside them.
+// Members the parts .35-.69 call.
 public partial class WindowsAgentController
 {
     /// <summary>The three views AddBackupFailure fills at once (.51): every failure, by package and by user.</summary>

@@ -1,4 +1,4 @@
-// Declared by no file: the request bodies that esEcommerce.2, esMicrosoftOnlineServices.23 and esWindowsAgent.5 build
+// The request bodies that esEcommerce.2, esMicrosoftOnlineServices.23 and esWindowsAgent.5 build
 // as new i(), new ii<,>(...), new azd<,,,,>(...) and the like, where every other proxy writes an anonymous object
 // (new { }, new { userId, subscriptionId }). Each member takes the name of the argument it is built from, as an
 // anonymous object's would; those are the parameter names of the enterprise server's actions (023, e.g.

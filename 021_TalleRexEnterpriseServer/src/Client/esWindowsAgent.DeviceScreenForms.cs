@@ -24,7 +24,7 @@ namespace TalleRex.EnterpriseServer.Client
 
         /// <summary>
         /// DeviceDetails' "force full Veeam sync": the enterprise server serves no esWindowsAgent action of that name (015's
-        /// data provider has the reset, no controller reaches it), so the call is refused as the proxies refuse what no route serves.
+        /// data provider has the reset, no controller reaches it), so the call throws.
         /// </summary>
         public void ForceFullBackupSync(int deviceId)
         {

@@ -270,8 +270,8 @@ namespace TalleRex.EnterpriseServer.Controllers
         }
 
         /// <summary>
-        /// No folder holds the RDP files and icons of a user's remote applications (013's
-        /// RemoteApplication has no members): the call is refused as not implemented.
+        /// Answers 501 Not Implemented: no model holds the RDP files and icons of a user's remote
+        /// applications (013's RemoteApplication has no members).
         /// </summary>
         [HttpPost("device/[action]"), UnrestrictedAccess(AgentToken)]
         public ActionResult<UserRemoteAppsResult> GetUserRemoteApps(GetUserRemoteAppsRequest request)

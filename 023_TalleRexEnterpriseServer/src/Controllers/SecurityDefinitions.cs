@@ -4,7 +4,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 {
     /// <summary>
     /// The peer permissions that secure the server, IP address, domain and DNS actions (esServersController).
-    /// Written from those callers; no line gives their pages or values. As with SecurityGroups, each is a
+    /// As with SecurityGroups, each is a
     /// PeerPerm value that no member of the enum holds (stored under its number as Page), so only a role with
     /// every right passes until a role is given that page (fail closed).
     /// </summary>

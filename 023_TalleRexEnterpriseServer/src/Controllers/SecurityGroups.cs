@@ -3,9 +3,9 @@ using TalleRex.Base.Access;
 namespace TalleRex.EnterpriseServer.Controllers
 {
     /// <summary>
-    /// The peer permissions that secure the bot service's actions (esBotServiceController). Written from
-    /// those callers; no line gives their pages or values. Each is a PeerPerm value that no member of the
-    /// enum holds, so it is stored under its number as Page: no seeded role grants it, and only a role
+    /// The peer permissions that secure the bot service's actions (esBotServiceController). Each is a
+    /// PeerPerm value that no member of the enum holds, so it is stored under its number as Page: no seeded
+    /// role grants it, and only a role
     /// with every right (the administrator's) passes until a role is given that page (fail closed).
     /// </summary>
     public static class SecurityGroups

@@ -1,6 +1,5 @@
-// The controls of the credit-limit screen (CreditLimit.cs), which the first commit holds without its designer file:
-// one field a control the code-behind names, of the type its use needs; DesktopModules/Ecommerce/CreditLimit.ascx
-// places them.
+// The controls of the credit-limit screen (CreditLimit.cs): one field a control the code-behind names, of the type its
+// use needs; DesktopModules/Ecommerce/CreditLimit.ascx places them.
 namespace TalleRex.Portal.Ecommerce
 {
     public partial class CreditLimit

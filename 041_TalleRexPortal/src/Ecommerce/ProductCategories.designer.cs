@@ -1,5 +1,4 @@
-// The controls of the product categories screen (ProductCategories.cs), which the first commit holds without its
-// designer file: one field a control the code-behind names, of the type its use needs;
+// The controls of the product categories screen (ProductCategories.cs): one field a control the code-behind names, of the type its use needs;
 // DesktopModules/Ecommerce/ProductCategories.ascx places them.
 namespace TalleRex.Portal.Ecommerce
 {

@@ -1,5 +1,4 @@
-// The controls of the product category editor (ProductCategories_Edit.cs), which the first commit holds without its
-// designer file: one field a control the code-behind names, of the type its use needs;
+// The controls of the product category editor (ProductCategories_Edit.cs): one field a control the code-behind names, of the type its use needs;
 // DesktopModules/Ecommerce/ProductCategories_Edit.ascx places them.
 namespace TalleRex.Portal.Ecommerce
 {

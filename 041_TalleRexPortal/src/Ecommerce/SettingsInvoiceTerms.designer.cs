@@ -1,5 +1,4 @@
-// The controls of the invoice-terms settings screen (SettingsInvoiceTerms.cs), which the first commit holds without its
-// designer file: one field a control the code-behind names, of the type its use needs;
+// The controls of the invoice-terms settings screen (SettingsInvoiceTerms.cs): one field a control the code-behind names, of the type its use needs;
 // DesktopModules/Ecommerce/SettingsInvoiceTerms.ascx places them.
 namespace TalleRex.Portal.Ecommerce
 {

@@ -1,5 +1,5 @@
-// The control of the product-catalogue screen (Subscriptions_Add.cs), which the first commit holds without its designer
-// file: the one field the code-behind names; DesktopModules/Ecommerce/Subscriptions_Add.ascx places it.
+// The control of the product-catalogue screen (Subscriptions_Add.cs): the one field the code-behind names;
+// DesktopModules/Ecommerce/Subscriptions_Add.ascx places it.
 namespace TalleRex.Portal.Ecommerce
 {
     public partial class Subscriptions_Add

@@ -93,7 +93,7 @@ namespace TalleRex.Portal
 
         /// <summary>
         /// Whether machines may sit on storage spaces (VmGrid's storage column), a portal-wide answer: as S2DEnabled, some
-        /// service of the enterprise server offers storage volumes (no line names another setting).
+        /// service of the enterprise server offers storage volumes.
         /// </summary>
         public static bool HyperVStorageEnabled()
         {

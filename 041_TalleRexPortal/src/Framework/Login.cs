@@ -6,10 +6,9 @@ using TalleRex.Portal.UserControls;
 namespace TalleRex.Portal
 {
     /// <summary>
-    /// The sign-in form of the Login page (pid=Login). The first commit holds its base, TalleRexLoginModule (the
-    /// enterprise server's sign-in, the result codes and where each one leads) and the steps after it (two_factor,
-    /// restore_type, ...), but not the form itself: user name, password, "remember me", and a link to restore the
-    /// password.
+    /// The sign-in form of the Login page (pid=Login): user name, password, "remember me", and a link to restore the
+    /// password. Its base, TalleRexLoginModule, does the enterprise server's sign-in and leads each result code on to
+    /// the steps after it (two_factor, restore_type, ...).
     /// </summary>
     public class Login : TalleRexLoginModule
     {

@@ -7,8 +7,8 @@ namespace TalleRex.Providers.ExchangeOnlineServices.Journaling { }
 namespace TalleRex.Providers.ExchangeOnlineServices.Retentions { }
 namespace TalleRex.Providers.Common.Enums { }
 namespace TalleRex.EnterpriseServer.Documentation { }
-// Namespaces that files import but take no type from (stray "using" lines of the first commit); declared so that
-// the directives resolve. A file that does take a type from one still fails on that type's name.
+// Namespaces that files import but take no type from; declared so that the directives resolve. A file that does
+// take a type from one still fails on that type's name.
 namespace TalleRex.Code { }
 namespace TalleRex.Components { }
 namespace TalleRex.Core.Converters { }

@@ -2,7 +2,7 @@ namespace TalleRex.Portal.HostedSolution
 {
     /// <summary>
     /// A row of the organization users screen's Office 365 offer quotas (repO365Offers): an offer's allocation, use and
-    /// what is left in this organization. Written from OrganizationUsers.BindO365OffersStats.
+    /// what is left in this organization (OrganizationUsers.BindO365OffersStats).
     /// </summary>
     public class O365OfferQuotaValueInfo
     {
@@ -16,7 +16,7 @@ namespace TalleRex.Portal.HostedSolution
 
     /// <summary>
     /// A row of the screen's service level quotas (dlServiceLevelQuotas): as above, with the use of the space's other
-    /// organizations. Written from OrganizationUsers.BindServiceLevelsStats.
+    /// organizations (OrganizationUsers.BindServiceLevelsStats).
     /// </summary>
     public class ServiceLevelQuotaValueInfo : O365OfferQuotaValueInfo
     {

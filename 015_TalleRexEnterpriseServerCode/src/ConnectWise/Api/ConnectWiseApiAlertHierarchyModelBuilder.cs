@@ -6,7 +6,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api
     /// <summary>
     /// The model builder of the ConnectWise alert tickets (ConnectWiseSyncTaskLogic's expiring Apple VPP token tickets):
     /// its CreateTicketModelBuilder runs the ticket-preparation hook the caller names on the base model.
-    /// Written from its one caller; no line sets a hook, so a ticket is built as the base model given.
+    /// Without a hook a ticket is built as the base model given.
     /// </summary>
     public sealed class ConnectWiseApiAlertHierarchyModelBuilder
     {

@@ -1,5 +1,5 @@
 // Stand-in for the vendor connectors (Adobe, Claude, DocuSign, Google, Keeper, Slack, Zoom): each speaks to its
-// vendor's cloud API, which this build cannot reach and whose connector projects the first commit does not hold.
+// vendor's cloud API, which cannot be reached here and whose connector projects no folder holds.
 // The stand-in registers the connector under its key so connections can be stored and listed; it offers no
 // capability, fails its connection test, and a sync of it fails, saying why.
 using TalleRex.Connectors.Base.Models;

@@ -122,7 +122,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
         }
 
         /// <summary>
-        /// Rests on the name alone: runs FixFolderPermissions and writes its failure to the task log
+        /// Runs FixFolderPermissions and writes its failure to the task log
         /// instead of passing it to the caller.
         /// </summary>
         public void FixFolderPermissionsBackground(int itemId, string folderName)
@@ -305,7 +305,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
             return GetCloudServicePool(domain, false);
         }
 
-        /// <summary>No line, setting or procedure names the EnterpriseStorage services that serve a domain; catchExceptions logs the refusal and answers null.</summary>
+        /// <summary>Throws (no setting names the services that serve a domain); with catchExceptions the error is logged and null returned.</summary>
         public CloudServicePool GetCloudServicePool(string domain, bool catchExceptions)
         {
             var ex = new NotSupportedException("No setting names the EnterpriseStorage services that serve the domain " + domain + ".");
@@ -327,7 +327,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
             throw new NotSupportedException("The server agent's EnterpriseStorage service has no call that creates a WebDAV virtual directory.");
         }
 
-        /// <summary>Catches its failure, as its doc comment says; the WebDAV directory cannot be created (AddWebDavDirectory).</summary>
+        /// <summary>Writes its failure to the task log; the WebDAV directory cannot be created (AddWebDavDirectory).</summary>
         public void SwitchRootWebDavFolderToSpace(int organizationId, int destinationSpaceId, int destinationServiceId)
         {
             try
@@ -340,7 +340,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
             }
         }
 
-        /// <summary>Rests on its name and arguments alone: writes the folder's error to the task log (no recipient or template is named).</summary>
+        /// <summary>Writes the folder's error to the task log.</summary>
         public void sendErrorNotification(string folder, string errorMessage)
         {
             _taskManager.WriteError("Cloud folder " + folder + ": " + errorMessage);

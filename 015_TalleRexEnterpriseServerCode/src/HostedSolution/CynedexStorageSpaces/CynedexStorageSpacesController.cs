@@ -466,7 +466,6 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces
             return result;
         }
 
-        // Refused: the server agent's storage-space service has no call that removes NTFS entries (only Get/Set).
         public ResultObject RemoveFolderNtfsPermissions(int storageSpaceId, string fullPath, UserPermission[] permissions, bool isProtected, bool preserveInheritance)
         {
             var result = new ResultObject { IsSuccess = true };
@@ -474,25 +473,21 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces
             return result;
         }
 
-        // Refused: reached by nothing.
         public void RevokeFolderNtfsPermissions(int storageSpaceId, string fullPath, string[] accountNames)
         {
             throw new NotSupportedException("Revoking folder permissions by account name is reached by nothing.");
         }
 
-        // Refused: the server agent's storage-space service has no call that adds share entries (ShareFolder replaces the share).
         public void GrantFolderSharedPermissions(int storageSpaceId, string fullPath, ShareAccessPermission[] permissions)
         {
             throw new NotSupportedException("The server agent has no call that grants share permissions.");
         }
 
-        // Refused: the server agent's storage-space service has no call that removes share entries by account name.
         public void RevokeFolderSharedPermissions(int storageSpaceId, string fullPath, string[] accountNames)
         {
             throw new NotSupportedException("The server agent has no call that revokes share permissions.");
         }
 
-        // Refused: the server agent's storage-space service has no call that reads a share's permissions.
         public ShareAccessPermission[] GetSharedPermissions(int storageSpaceId, string fullPath)
         {
             throw new NotSupportedException("The server agent has no call that reads share permissions.");
@@ -704,8 +699,8 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces
         /// <summary>
         /// Copies the folder's structure to the destination space: the folder
         /// (destination root\organizationId\folder name) and every directory below it, with the
-        /// folder's quota and the given NTFS entries. Rests on the name and the agent's CreateFolder;
-        /// the agent has no call that writes a file's content, so files are not carried over.
+        /// folder's quota and the given NTFS entries. The agent has no call that writes a file's
+        /// content, so files are not carried over.
         /// </summary>
         public void CreateFileStructure(int destinationSpaceId, string organizationId, StorageSpaceFolder dbFolder, UserPermission[] permissions)
         {
@@ -732,9 +727,8 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces
 
         /// <summary>
         /// Shares the folder's copy in the destination space (destination root\organizationId\folder
-        /// name) for the permissions' accounts, under GenerateShareName's name. Rests on the name, the
-        /// agent's ShareFolderForAccounts and ESPermission.Account; the cloud service's settings are
-        /// not read by any step of it.
+        /// name) for the permissions' accounts (ESPermission.Account), under GenerateShareName's name,
+        /// through the agent's ShareFolderForAccounts; the cloud service's settings are not read.
         /// </summary>
         public StorageSpaceFolderShare RecreateShare(global::System.Collections.Specialized.StringDictionary destinationCloudServiceId, int destinationSpaceId,
             string organizationId, StorageSpaceFolder dbFolder, TalleRex.EnterpriseServer.Base.HostedSolution.ESPermission[] permissions)
@@ -750,7 +744,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces
 
         /// <summary>
         /// Used: the size of the files below the space's root; free: what its FSRM quota leaves.
-        /// Rests on the name and the space's quota; the agent has no call that reads a disk's free space.
+        /// The agent has no call that reads a disk's free space.
         /// </summary>
         public StorageSpaceUssage GetStorageSpaceUssage(int storageSpaceId)
         {
@@ -763,7 +757,6 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces
             };
         }
 
-        // Refused: no caller says which storage space holds an FTP account's folder or what ftpSettings holds.
         public void CreateOrUpdateFtpFolder(TalleRex.Providers.Base.FTP.FtpAccount account, string oldPath, global::System.Collections.Specialized.StringDictionary ftpSettings)
         {
             throw new NotSupportedException("No storage space is named for an FTP account's folder.");

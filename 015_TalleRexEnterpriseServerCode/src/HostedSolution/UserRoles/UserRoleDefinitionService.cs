@@ -519,7 +519,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
 		/// Records the assignments made when a user is created; source and sourceDetail say where
 		/// they came from.
 		/// </summary>
-		// Rests on the interface comment and on esOrganizations.AssignUserRolesOnCreate ("Create User screen"):
+		// Called by esOrganizations.AssignUserRolesOnCreate ("Create User screen"):
 		// the assignment rows and their history are written as UserRoleHistoryService.RecordAssignment writes them
 		// for an apply; ids of roles not in the organization are skipped the way RemoveUserRole skips them.
 		public Task AssignUserRolesOnCreate(int itemId, int accountId, int[] userRoleIds, string source, string sourceDetail = null)

@@ -7,7 +7,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 {
     // The bundle reads and steps WindowsAgentController's diagnostics parts (.7, .Diagnostics) call through the
     // interface: the class's own ReportProgressAsync/GetBundleDigestAsync/RecordTicketAsync/
-    // DeleteBundleAsync/GetArtifactAsync, and the device's bundle list and the abandon step no part wrote. (GetBundleAsync: DeviceDiagnosticBundleService.Delivery.cs.)
+    // DeleteBundleAsync/GetArtifactAsync, and the device's bundle list and the abandon step. (GetBundleAsync: DeviceDiagnosticBundleService.Delivery.cs.)
     public partial interface IDeviceDiagnosticBundleService
     {
         Task ReportProgressAsync(Guid deviceGuid, DiagnosticBundleProgressRequest request);

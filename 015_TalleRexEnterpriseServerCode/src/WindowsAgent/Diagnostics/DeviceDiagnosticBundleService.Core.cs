@@ -23,7 +23,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 {
     using Log = TalleRex.Base.Log.Log;
 
-    // The members of the bundle service that its callers use and that no part declares, and the
+    // The members of the bundle service that its callers use, and the
     // service's fields, constructor and limits. The limits follow the columns of
     // DeviceDiagnosticBundles (018's migrations 4912, 4914, 4947).
     public partial interface IDeviceDiagnosticBundleService

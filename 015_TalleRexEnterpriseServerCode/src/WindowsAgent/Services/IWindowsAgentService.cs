@@ -8,8 +8,6 @@ using TalleRex.EnterpriseServer.Base.WindowsAgent.Infos;
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Services
 {
     // The device reports, settings and update status that WindowsAgentService computes for the controllers.
-    // 038 holds an older form of this interface over 042's models (another GetDevicesReport); this one is
-    // written from 015's WindowsAgentService, with the members its callers use.
     public interface IWindowsAgentService
     {
         HashSet<int> GetDeviceIdsWithSavedBitLockerKeys(int[] deviceIds);

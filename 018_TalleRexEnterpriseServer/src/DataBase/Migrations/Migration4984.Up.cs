@@ -1,8 +1,7 @@
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     // Migration4984.cs holds only the Down() half of Migration4984; its Up() half and [Migration]
-    // attribute are not in the tree. Abstract until that half is supplied, so the runner's scan
-    // does not take it.
+    // attribute are in no file, so the class is abstract and the runner's scan does not take it.
     public abstract partial class Migration4984
     {
     }

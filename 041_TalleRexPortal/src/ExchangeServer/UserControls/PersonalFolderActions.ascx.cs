@@ -6,7 +6,7 @@ using TalleRex.Portal.UserControls;
 namespace TalleRex.Portal.ExchangeServer.UserControls
 {
     /// <summary>
-    /// The action list of the personal folders grid (EnterpriseStoragePersonalFolders), declared by no folder: the
+    /// The action list of the personal folders grid (EnterpriseStoragePersonalFolders): the
     /// PersonalFolderTypes actions over the checked accounts' personal folders. SetDriveMap maps each folder to the
     /// chosen drive letter (esCynedexCloudFolders CreateMappedDrive, the folder's name as its label, as the create
     /// forms map a new personal folder); MakeShared turns each into a shared folder (MakeFolderShared). The outcome

@@ -7,7 +7,7 @@ using TalleRex.EnterpriseServer.Base.Servers;
 namespace TalleRex.Portal.UserControls
 {
     /// <summary>
-    /// Allots addresses of the parent's pool to the selected hosting space, in the plainest form: the addresses not
+    /// Allots addresses of the parent's pool to the selected hosting space: the addresses not
     /// allotted yet (IPAddressesHelper.GetIPAddressesForAllocateDdl) as check boxes, and a button that hands the
     /// checked ones to esServers/AllocatePackageIPAddresses (no organization) and shows the result. Pool and
     /// ResourceGroup default to the VPS 2016 external network, the one screen that places it (VmAddExternalAddress).

@@ -8,13 +8,13 @@ using TalleRex.EnterpriseServer.Base.Tasks;
 namespace TalleRex.Portal.UserControls
 {
     /// <summary>
-    /// The audit log of the selected hosting space (and item, where the request names one), in the plainest form: the
+    /// The audit log of the selected hosting space (and item, where the request names one): the
     /// records esAuditLog/GetAuditLogRecordsPaged answers for information, warnings and errors, newest first, one row
     /// each (start, user, source, task, item, severity), paged by the grid.
     /// </summary>
     public class AuditLogControl : UserControl
     {
-        // No line gives the period the log opens on; the last 30 days.
+        // The log opens on the last 30 days.
         private const int DefaultDays = 30;
 
         private readonly GridView _records = new GridView

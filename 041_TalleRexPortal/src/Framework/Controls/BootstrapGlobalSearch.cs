@@ -4,8 +4,8 @@ using System.Web.UI.WebControls;
 namespace TalleRex.Portal
 {
     /// <summary>
-    /// The search field of the top bar (SmartAdminTop's globalSearch). No line reads it and no search page is
-    /// defined, so it is the field alone: the text typed is Text.
+    /// The search field of the top bar (SmartAdminTop's globalSearch): the text typed is Text (no search page
+    /// is defined).
     /// </summary>
     public class BootstrapGlobalSearch : UserControl
     {

@@ -5,7 +5,7 @@ using System.Web.UI.WebControls;
 namespace TalleRex.Portal
 {
     /// <summary>
-    /// Edits a stored password policy setting (SettingsVpsPolicy's AdministratorPasswordPolicy) in the plainest form:
+    /// Edits a stored password policy setting (SettingsVpsPolicy's AdministratorPasswordPolicy):
     /// one text box holding the setting's value as it is stored.
     /// </summary>
     public class PasswordPolicyEditor : UserControl

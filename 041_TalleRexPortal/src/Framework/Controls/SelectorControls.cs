@@ -7,7 +7,7 @@ using TalleRex.Providers.Base.RemoteDesktopServices;
 namespace TalleRex.Portal.Lync.UserControls
 {
     /// <summary>
-    /// The Skype for Business (Lync) user plan picker of the create-user form, declared by no folder: the organization's
+    /// The Skype for Business (Lync) user plan picker of the create-user form: the organization's
     /// plans (esLync/GetLyncUserPlans), the default one first, asked for only where the space holds Lync (the form shows
     /// its Skype section only then); planId is the chosen plan's id ("" when there is none).
     /// </summary>
@@ -55,7 +55,7 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
 namespace TalleRex.Portal.RDS.UserControls
 {
     /// <summary>
-    /// The RDS collection picker of the create-user and create-mailbox forms, declared by no folder: a check box list of
+    /// The RDS collection picker of the create-user and create-mailbox forms: a check box list of
     /// the organization's collections (esRemoteDesktopServices/GetRdsCollectionsPaged); GetSelectedCollections gives
     /// the checked ones, which the new user is added to.
     /// </summary>

@@ -5,7 +5,7 @@ using System.Web.UI.WebControls;
 namespace TalleRex.Portal.UserControls
 {
     /// <summary>
-    /// The upgrade-offer list of the Office 365 offer settings form (O365SettingsOffers), declared by no folder: a check
+    /// The upgrade-offer list of the Office 365 offer settings form (O365SettingsOffers): a check
     /// box per Office 365 offer (esMicrosoftOnlineServices/GetO365Offers); Select checks the given offer ids,
     /// GetSelectedOffers gives the checked ones.
     /// </summary>

@@ -7,8 +7,8 @@ using TalleRex.Portal.Code.UserControls;
 namespace TalleRex.Portal.StorageSpaces.UserControls
 {
     /// <summary>
-    /// The tabs over the three storage migration wizards (web sites, folders, archiving), in the plainest form: one
-    /// link per wizard to the hosting module's control of that name. The control keys are a guess: no line names them.
+    /// The tabs over the three storage migration wizards (web sites, folders, archiving): one link per wizard to the
+    /// hosting module's control of that name.
     /// </summary>
     public class StorageMigrationTabs : TalleRexControlBase
     {

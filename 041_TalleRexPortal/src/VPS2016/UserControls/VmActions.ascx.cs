@@ -9,7 +9,7 @@ using TalleRex.Providers.Virtualization;
 namespace TalleRex.Portal.VPS2016.UserControls
 {
     /// <summary>
-    /// The action list of the VPS2016 machine grid (VmGrid's "actions"), declared by no folder: a drop-down of
+    /// The action list of the VPS2016 machine grid (VmGrid's "actions"): a drop-down of
     /// VmActionTypes and an Apply button; the chosen action goes to each checked machine (esVirtualizationServer's
     /// ChangeVirtualMachineState, or CreateSnapshot), and the outcome is handed to the grid through ActionFinished.
     /// </summary>

@@ -7,7 +7,7 @@ using TalleRex.Providers.Virtualization;
 namespace TalleRex.Portal.VPS2016.UserControls
 {
     /// <summary>
-    /// The Hyper-V generation (1 or 2) of the VPS 2016 create-by-template wizard, declared by no folder: a drop-down in
+    /// The Hyper-V generation (1 or 2) of the VPS 2016 create-by-template wizard: a drop-down in
     /// Edit mode (saved into the machine's Generation), read-only elsewhere (the summary shows the bound machine's value).
     /// </summary>
     public class Generation : TalleRexControlBase, IVirtualMachineSettingsControl
@@ -50,8 +50,8 @@ namespace TalleRex.Portal.VPS2016.UserControls
     }
 
     /// <summary>
-    /// The machine's dynamic memory (on/off, minimum and maximum MB, buffer %, priority) in the create-by-template wizard,
-    /// declared by no folder: edited in Edit mode and saved into the machine's DynamicMemory, read-only elsewhere;
+    /// The machine's dynamic memory (on/off, minimum and maximum MB, buffer %, priority) in the create-by-template wizard:
+    /// edited in Edit mode and saved into the machine's DynamicMemory, read-only elsewhere;
     /// RefreshByTemplate takes the template's dynamic memory values, each editable as the template allows.
     /// </summary>
     public class DynamicMemoryControl : TalleRexControlBase, IVirtualMachineSettingsControl
@@ -131,7 +131,7 @@ namespace TalleRex.Portal.VPS2016.UserControls
     }
 
     /// <summary>
-    /// The SCVMM availability sets the new machine joins, declared by no folder: when IsScVmmEnabled (the wizard sets it on
+    /// The SCVMM availability sets the new machine joins: when IsScVmmEnabled (the wizard sets it on
     /// first load), a check box list of the space's sets (esVirtualizationServer/GetAvailabilitySets); Value = the checked ones.
     /// </summary>
     public class AvailabilitySets : TalleRexControlBase
@@ -169,7 +169,7 @@ namespace TalleRex.Portal.VPS2016.UserControls
 namespace TalleRex.Portal.UserControls
 {
     /// <summary>
-    /// A yes/no line of a summary, declared by no folder: a read-only check box showing Value.
+    /// A yes/no line of a summary: a read-only check box showing Value.
     /// </summary>
     public class CheckBoxOption : System.Web.UI.WebControls.WebControl, System.Web.UI.INamingContainer
     {

@@ -16,7 +16,7 @@ using TalleRex.EnterpriseServer.Code.Users;
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
 {
     // The parts of AzureIndexConnector read the constructor's fields and a few helpers under other names; these point at them,
-    // and add the old-ticket helpers the parts call and no part declares.
+    // and add the old-ticket helpers the parts call.
     public partial class AzureIndexConnector
     {
         private readonly Common.SecurityContext _securityContext;

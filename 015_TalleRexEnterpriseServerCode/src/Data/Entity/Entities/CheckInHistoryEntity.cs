@@ -41,8 +41,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 
         /// <summary>
         /// The change kinds CheckInService.11 records for a point: a new or changed point as a check-in
-        /// added or changed; notes have no CheckInType and no line gives their numbers, so they take the
-        /// next free ones.
+        /// added or changed; notes have no CheckInType and take the next free numbers.
         /// </summary>
         public static class CheckInHistoryChangeType
         {

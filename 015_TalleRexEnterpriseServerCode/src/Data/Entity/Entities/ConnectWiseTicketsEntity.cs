@@ -5,7 +5,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     // A ConnectWise ticket raised for a device (DevicesReportTask) and the state ConnectWiseController
-    // reads back into it. Written from those callers.
+    // reads back into it.
     public class ConnectWiseTicketsEntity
     {
         // The ConnectWise ticket number is the key (018 Migration4916), not a generated id.

@@ -6,7 +6,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
     /// A row of EmployeeLockedWeeks: one account's week (by its Monday) locked as submitted, by whom and
-    /// when (Migration 4445 adds LockedDateTime). Written from CheckInService's callers; an account locks
+    /// when (Migration 4445 adds LockedDateTime). An account locks
     /// a week once, so the account and the week start make the key.
     /// </summary>
     [Table("EmployeeLockedWeeks")]

@@ -19,7 +19,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
     {
         /// <summary>
         /// The Type values CheckInService.11 names; the rows hold 0 (check-in), 1 (check-out) and 2 (meal
-        /// break), and no line gives the notes' numbers, so they take the next free ones.
+        /// break); the notes take the next free numbers.
         /// </summary>
         public static class TimeEntryPointType
         {

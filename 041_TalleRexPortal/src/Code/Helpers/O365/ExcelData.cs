@@ -6,7 +6,7 @@ using ExcelDataReader;
 namespace TalleRex.Portal.Code.Helpers.O365
 {
     /// <summary>
-    /// A workbook (xls or xlsx) as the offer price list import reads it, declared by no folder: the names of its
+    /// A workbook (xls or xlsx) as the offer price list import reads it: the names of its
     /// worksheets, and each worksheet's rows as DataRows (columns by position; the first row as column names when asked).
     /// Read with the ExcelDataReader package.
     /// </summary>

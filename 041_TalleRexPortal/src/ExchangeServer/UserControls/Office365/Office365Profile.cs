@@ -5,7 +5,7 @@ using O365Address = TalleRex.Providers.MicrosoftOnlineServices.Office365.O365Add
 namespace TalleRex.Portal.ExchangeServer.UserControls.Office365
 {
     /// <summary>
-    /// The Office 365 customer profile of the O365 settings page, declared by no folder: the profile's first and last
+    /// The Office 365 customer profile of the O365 settings page: the profile's first and last
     /// name, e-mail and company name, and its default address (GetAddress1Control); SetProfile shows a served profile,
     /// GetProfile gives the edited one (esMicrosoftOnlineServices/O365UpdateProfile and the new tenant's profile).
     /// </summary>
