@@ -13,8 +13,9 @@ using Xunit;
 namespace TalleRex.Portal.Tests
 {
     /// <summary>
-    /// A grid's JSON endpoint as the portal routes it (api/{controller}/{action}/{id}, Global.asax): the guest users
-    /// grid's ApiUrl reaches its controller, which hands the filter to the grid's data class through the adapter.
+    /// A grid's JSON endpoint as the portal routes it (its attribute route, else api/{controller}/{action}/{id}, Global.asax):
+    /// the guest users grid's ApiUrl reaches its controller, which hands the filter to the grid's data class through the
+    /// adapter; the three Skype response group screens' ApiUrls reach their data tables through one controller.
     /// </summary>
     [Collection("HttpContext")]
     public class GridControllerJobTests : IDisposable
@@ -57,6 +58,7 @@ namespace TalleRex.Portal.Tests
         private static HttpResponseMessage Get(string url, bool signedIn)
         {
             var config = new HttpConfiguration();
+            config.MapHttpAttributeRoutes();
             config.Routes.MapHttpRoute("DefaultApi", "api/{controller}/{action}/{id}", new { id = RouteParameter.Optional });
             config.IncludeErrorDetailPolicy = IncludeErrorDetailPolicy.Always;
             if (signedIn)
@@ -86,6 +88,20 @@ namespace TalleRex.Portal.Tests
             Assert.Contains("\"Page\":2", json);
             Assert.Contains("Guest One", json);
             Assert.Equal(new[] { "/esMicrosoftOnlineServices/GetGuestUsersPaged" }, _server.Paths);
+        }
+
+        [Fact]
+        public void SkypeResponseGroupScreensUrlsReachTheirDataTablesThroughOneController()
+        {
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            HttpContext.Current = new HttpContext(new HttpRequest("Default.aspx", "http://localhost/Default.aspx?pid=SkypeQueues&ItemID=4", "pid=SkypeQueues&ItemID=4"), new HttpResponse(new StringWriter()));
+
+            Assert.Equal(HttpStatusCode.Unauthorized, Get("/api/SkypeQueues/GetRgsQueues?ItemID=4", false).StatusCode);
+            Get("/api/SkypeGroups/GetRgsAgentGroups?ItemID=4", true);
+            Get("/api/SkypeQueues/GetRgsQueues?ItemID=4", true);
+            Get("/api/SkypeWorkflows/GetRgsWorkflows?ItemID=4", true);
+
+            Assert.Equal(new[] { "/esLync/GetRgsAgentGroups", "/esLync/GetRgsQueues", "/esLync/GetRgsWorkflows" }, _server.Paths);
         }
     }
 }
