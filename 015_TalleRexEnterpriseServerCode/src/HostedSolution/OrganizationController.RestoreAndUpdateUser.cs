@@ -1,85 +1,29 @@
-using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Collections.Specialized;
 using System.Data;
-using System.Threading.Tasks;
-using TalleRex.Core.Server.Client;
-using TalleRex.EnterpriseServer.Base.AutomationIntegration;
 using TalleRex.EnterpriseServer.Base.Azure;
 using TalleRex.EnterpriseServer.Base.Common;
-using TalleRex.EnterpriseServer.Base.CustomFields;
-using TalleRex.EnterpriseServer.Base.EmailTriage;
 using TalleRex.EnterpriseServer.Base.ExchangeServer;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
-using TalleRex.EnterpriseServer.Base.HostedSolution.ExchangeUsersReport;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
-using TalleRex.EnterpriseServer.Base.o365;
-using TalleRex.EnterpriseServer.Base.ObjectAuditLog;
-using TalleRex.EnterpriseServer.Base.Packages;
-using TalleRex.EnterpriseServer.Base.PendingActiveUserRequests;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.Scheduling.Models;
-using TalleRex.EnterpriseServer.Base.Servers;
-using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.EnterpriseServer.Base.Tasks;
-using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteAd;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteApps;
-using TalleRex.Providers.Base.Common;
-using TalleRex.Providers.Base.FTP;
 using TalleRex.Providers.Base.HostedSolution;
-using TalleRex.Providers.Base.HostedSolution.ACL;
-using TalleRex.Providers.Base.HostedSolution.AutomationIntegration;
-using TalleRex.Providers.Base.HostedSolution.Import;
-using TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
-using TalleRex.Providers.Base.OS;
-using TalleRex.Providers.Base.ResultObjects;
-using TalleRex.Providers.Base.Web;
 using Twilio.Rest.Api.V2010.Account;
 using Organization = TalleRex.Providers.Base.HostedSolution.Organization;
-using OrphanedAdUser = TalleRex.EnterpriseServer.Base.HostedSolution.OrphanedAdUser;
-using OrganizationAzureSecuritySettings = TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationAzureSecuritySettings;
-using OrganizationO365Settings = TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings;
-using OrganizationO365TenantInfo = TalleRex.Providers.Base.HostedSolution.OrganizationO365TenantInfo;
-using OrganizationDomainName = TalleRex.Providers.Base.HostedSolution.OrganizationDomainName;
 using OrganizationUser = TalleRex.Providers.Base.HostedSolution.OrganizationUser;
-using OrganizationUsersPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUsersPaged;
-using OrganizationUserWhenChanged = TalleRex.Providers.HostedSolution.OrganizationUserWhenChanged;
-using OrganizationUserProjectionsPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserProjectionsPaged;
-using OrganizationUserIncludesPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserIncludesPaged;
-using OrganizationUserSummariesPaged = TalleRex.Providers.Base.HostedSolution.OrganizationUserSummariesPaged;
-using UserAdvancedCriteria = TalleRex.Providers.Base.HostedSolution.UserAdvancedCriteria;
-using UserSearchResult = TalleRex.Providers.Base.HostedSolution.UserSearchResult;
-using UserFieldInfo = TalleRex.Providers.Base.HostedSolution.UserFieldInfo;
-using OrganizationUserSummary = TalleRex.Providers.Base.HostedSolution.OrganizationUserSummary;
-using OrganizationUserFacets = TalleRex.Providers.Base.HostedSolution.OrganizationUserFacets;
 using ExchangeAccount = TalleRex.Providers.Base.HostedSolution.ExchangeAccount;
-using ExchangeAccountType = TalleRex.Providers.Base.HostedSolution.ExchangeAccountType;
-using ExchangeAccountArchive = TalleRex.Providers.Base.HostedSolution.ExchangeAccountArchive;
-using ExchangeAccountsPaged = TalleRex.Providers.Base.HostedSolution.ExchangeAccountsPaged;
-using ExchangeAccountsPasswordChangeRequest = TalleRex.Providers.Base.HostedSolution.ExchangeAccountsPasswordChangeRequest;
-using StorageSpaceFileItem = TalleRex.Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFileItem;
 using OrganizationDeletedUser = TalleRex.Providers.Base.HostedSolution.OrganizationDeletedUser;
-using OrganizationDeletedUsersPaged = TalleRex.Providers.Base.HostedSolution.OrganizationDeletedUsersPaged;
-using PasswordPolicyResult = TalleRex.Providers.ResultObjects.PasswordPolicyResult;
-using DirectoryEntryForImportFilter = TalleRex.Providers.HostedSolution.DirectoryEntryForImportFilter;
-using SyncGroupWithO365Result = TalleRex.Providers.Base.MicrosoftOnlineServices.SyncGroupWithO365Result;
-using PasswordResetState = TalleRex.EnterpriseServer.Base.Users.PasswordResetState;
 using System.Linq;
-using TalleRex.EnterpriseServer.Base.Security;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
-using OrganizationLocation = TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationLocation;
-using ServiceLevel = TalleRex.EnterpriseServer.Base.HostedSolution.ServiceLevel;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json;
 using ItemNotFoundException = System.Management.Automation.ItemNotFoundException;
-using TalleRex.EnterpriseServer.Code.FtpServers;
 using TalleRex.EnterpriseServer.Code.SchedulerTasks.OrganizationTasks;
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
@@ -325,9 +269,9 @@ public partial class OrganizationController
     /// directory's current values and the new country; the empty password leaves the password unchanged (as
     /// RemoteAdController's directory sync relies on). Returns -1 when the organization or the account is not found.
     /// </summary>
-    // Rests on: the Organizations proxy's one write call for user attributes (no country-only call exists); the
+    // Through the Organizations proxy's one write call for user attributes (no country-only call exists); the
     // address-book flag is not modelled on OrganizationUser, so false is passed as the panel's own syncs
-    // (MicrosoftOnlineServicesController, RemoteAdController) do. Whether Microsoft 365 follows is not shown: not done.
+    // (MicrosoftOnlineServicesController, RemoteAdController) do. Microsoft 365 is not updated.
     public int SetUserCountry(int itemId, int accountId, string country)
     {
         var org = GetOrganization(itemId);
@@ -358,7 +302,7 @@ public partial class OrganizationController
     /// The user's general settings as GetUserGeneralSettings reads them, but a missing organization or account is an
     /// error (ItemNotFoundException "Account not found", as GetUserGeneralSettingsWithExtraDataOrThrow) instead of null.
     /// </summary>
-    // Rests on: its name and its sibling GetUserGeneralSettingsWithExtraDataOrThrow; it has no caller besides 023's pass-through.
+    // As GetUserGeneralSettingsWithExtraDataOrThrow: throws when the account is not found.
     public OrganizationUser GetUserGeneralSettingsWithErrors(int itemId, int accountId)
     {
         return GetUserGeneralSettings(itemId, accountId) ?? throw new ItemNotFoundException("Account not found");
@@ -369,8 +313,8 @@ public partial class OrganizationController
     /// organization or the manager is not found, or when any of the accounts could not be found/read (the others are
     /// still set); 0 otherwise.
     /// </summary>
-    // Rests on: the one directory write call for user attributes (no manager-only call in the Organizations proxy);
-    // the batch's single int result (023's doc) gives no per-account codes.
+    // Through the one directory write call for user attributes (no manager-only call in the Organizations proxy);
+    // the batch's single int result gives no per-account codes.
     public Task<int> SetUsersManager(int itemId, int[] accountIds, int managerAccountId)
     {
         var org = GetOrganization(itemId);
@@ -415,7 +359,7 @@ public partial class OrganizationController
     /// Stores whether the customer disabled the account (ExchangeAccounts.DisabledByCustomer, procedure
     /// UpdateExchangeAccountDisabledByCustomer) from the account's Disabled flag.
     /// </summary>
-    // Rests on: the 018 procedure's two parameters and the one matching field of ExchangeAccount (Disabled); no caller.
+    // Stores the account's Disabled flag as disabled by the customer.
     public void UpdateAccountDisabledByCustomer(ExchangeAccount account)
     {
         _dataProvider.UpdateExchangeAccountDisabledByCustomer(account.AccountId, account.Disabled);
@@ -432,7 +376,7 @@ public partial class OrganizationController
     /// <summary>
     /// The organization's stored general settings (the one-argument read).
     /// </summary>
-    // Rests on: what the layer already has. UpdateOrganizationGeneralSettings keeps every field (the secrets
+    // UpdateOrganizationGeneralSettings keeps every field (the secrets
     // GoogleController/ManageEngineSdpController read with includeAzureKeyVaultParameters = true included) in the one
     // settings XML, so there is no separate Key Vault part to add or leave out; OrganizationGeneralSettings has no
     // licence-override field and no store holds overrides, so withLicensesOverride applies none.
