@@ -24,7 +24,7 @@ namespace TalleRex.Providers.WinAgent
         Undefined = 0,
         Auto = 1,
         UserAction = 2,
-        // 041 WindowsUpdateSettings' default when no policy is set; no line gives its number: next free one.
+        // 041 WindowsUpdateSettings' default when no policy is set.
         NotConfigured = 3
     }
 
@@ -115,7 +115,7 @@ namespace TalleRex.Providers.WinAgent
         // The names the portal's policy editor gives ThreeMonths/SixMonths.
         ThreeMonth = ThreeMonths,
         SixMonth = SixMonths,
-        // Offered by the portal's policy editor and held nowhere else (next free numbers).
+        // Offered by the portal's policy editor.
         ThreeYears = 11,
         FourYears = 12,
         FiveYears = 13
