@@ -18,7 +18,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             "UpdateUser", "AddDomain", "UpdateDomain", "GetOrganizationLocations",
             "AddEmailSignature", "UpdateEmailSignature", "GetPackageIPAddress", "UpdateSupportServiceLevel",
             "GetStorageMigrationFolders", "UpdateRDSCollectionSettings", "GetDomainDnsRecords", "GetDomainAllDnsRecords",
-            "UpdateWhoisDomainInfo", "GetPeersInvitationsPaged",
+            "GetPeersInvitationsPaged",
         };
 
         [Fact]

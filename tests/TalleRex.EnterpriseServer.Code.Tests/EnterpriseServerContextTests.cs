@@ -16,11 +16,11 @@ namespace TalleRex.EnterpriseServer.Code.Tests
         {
             using var ctx = Context();
 
-            // CheckAccessToConnectWiseInvoice: the transaction owners, from the snake_case columns.
+            // CheckAccessToConnectWiseInvoice: the transaction owners, from the columns the Ec procedures read.
             var owners = ctx.EcTransactions.Where(t => t.TransactionId == "CW42").Select(t => t.UserId).Distinct().ToQueryString();
             Assert.Contains("[EcTransactions]", owners);
-            Assert.Contains("[transaction_id]", owners);
-            Assert.Contains("[user_id]", owners);
+            Assert.Contains("[TransactionId]", owners);
+            Assert.Contains("[UserId]", owners);
 
             // HasAccessToServiceThroughPackage reads the keyless view.
             var packages = ctx.PackageServicesView.Where(p => p.ServiceID == 7).Select(p => p.PackageID).ToQueryString();

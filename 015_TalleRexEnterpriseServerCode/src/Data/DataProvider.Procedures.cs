@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
+using System.Globalization;
 
 using TalleRex.EnterpriseServer.Base.Documentation.Access;
 using TalleRex.EnterpriseServer.Base.Documentation.Certificates;
@@ -277,13 +278,20 @@ namespace TalleRex.EnterpriseServer.Code.Data
         public UserPeerLocationsInfo SelectUserPeerLocations(int userId)
         {
             var parameters = new List<SqlParameter> { new SqlParameter("@UserId", userId) };
-            var table = FirstTable(SqlHelper.ExecuteDataset(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "SelectUserPeerLocations", parameters.ToArray()));
-            return table.Rows.Count == 0 ? default : GetInstanceByRow<UserPeerLocationsInfo>(table.Rows[0]);
+            var ds = SqlHelper.ExecuteDataset(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "SelectUserPeerLocations", parameters.ToArray());
+            var table = FirstTable(ds);
+            if (table.Rows.Count == 0)
+                return default;
+            // The second result holds the peer's own locations (PeerUserLocations).
+            var info = GetInstanceByRow<UserPeerLocationsInfo>(table.Rows[0]);
+            info.LocationIds = ds.Tables.Count > 1 ? ds.Tables[1].Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["LocationId"])).ToArray() : Array.Empty<int>();
+            return info;
         }
 
         public void UpdateUserPeerLocations(UserPeerLocationsInfo info)
         {
-            var parameters = new List<SqlParameter>();
+            // The peer's locations go as a comma-separated list of ids.
+            var parameters = new List<SqlParameter> { new SqlParameter("@LocationIds", string.Join(",", info.LocationIds ?? Array.Empty<int>())) };
             AddObjectParameters(parameters, info, null);
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateUserPeerLocations", parameters.ToArray());
         }
@@ -353,13 +361,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
         {
             var parameters = new List<SqlParameter> { new SqlParameter("@ActorID", actorId), new SqlParameter("@UserID", userId), new SqlParameter("@SettingsName", (object)settingsName ?? DBNull.Value), new SqlParameter("@Xml", (object)xml ?? DBNull.Value) };
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateUserSettings", parameters.ToArray());
-        }
-
-        public DataSet GetPeerRoles(int ownerUserId)
-        {
-            var parameters = new List<SqlParameter> { new SqlParameter("@OwnerUserId", ownerUserId) };
-            var result = SqlHelper.ExecuteDataset(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetPeerRoles", parameters.ToArray());
-            return result;
         }
 
         public IDataReader GetPeerRole(int id)
@@ -1506,8 +1507,8 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
         public IDataReader GetBackgroundTasks(Guid guid)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@ActorID", guid) };
-            var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetBackgroundTasks", parameters.ToArray());
+            var parameters = new List<SqlParameter> { new SqlParameter("@Guid", guid) };
+            var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetThreadBackgroundTasks", parameters.ToArray());
             return result;
         }
 
@@ -1769,8 +1770,15 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
         public void AddExchangeAccountEmailAddress(int AccountID, string emailAddress)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@AccountID", AccountID), new SqlParameter("@EmailAddress", (object)emailAddress ?? DBNull.Value) };
-            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddExchangeAccountEmailAddress", parameters.ToArray());
+            // Written over the ExchangeAccountEmailAddresses set (Migration4781 drops the procedure): an address that
+            // another account holds is refused, unless that account is a deleted user or a contact.
+            using (var db = new Entity.EnterpriseServerContext(null, () => ConnectionString))
+            {
+                if (db.ExchangeAccountEmailAddresses.Any(a => a.EmailAddress == emailAddress && a.Account.AccountType != (int)ExchangeAccountType.DeletedUser && a.Account.AccountType != (int)ExchangeAccountType.Contact))
+                    throw new InvalidOperationException("EmailAddress already exists");
+                db.ExchangeAccountEmailAddresses.Add(new Entity.Entities.ExchangeAccountEmailAddressesEntity { AccountID = AccountID, EmailAddress = emailAddress });
+                db.SaveChanges();
+            }
         }
 
         public void AddExchangeOrganization(int ItemID, string organizationId)
@@ -4191,9 +4199,9 @@ namespace TalleRex.EnterpriseServer.Code.Data
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateDomainDates", parameters.ToArray());
         }
 
-        public void UpdateWhoisDomainInfo(int domainId, DateTime? domainCreationDate, DateTime? domainExpirationDate, DateTime? domainLastUpdateDate, string registrarName)
+        public void UpdateWhoisDomainInfo(int domainId, string domainName, DateTime? domainCreationDate, DateTime? domainExpirationDate, DateTime? domainLastUpdateDate, string registrarName, DateTime? whoisLastRefreshedDate)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@DomainID", domainId), new SqlParameter("@DomainCreationDate", (object)domainCreationDate ?? DBNull.Value), new SqlParameter("@DomainExpirationDate", (object)domainExpirationDate ?? DBNull.Value), new SqlParameter("@DomainLastUpdateDate", (object)domainLastUpdateDate ?? DBNull.Value), new SqlParameter("@DomainRegistrarName", (object)registrarName ?? DBNull.Value) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@DomainID", domainId), new SqlParameter("@DomainName", (object)domainName ?? DBNull.Value), new SqlParameter("@DomainCreationDate", (object)domainCreationDate ?? DBNull.Value), new SqlParameter("@DomainExpirationDate", (object)domainExpirationDate ?? DBNull.Value), new SqlParameter("@DomainLastUpdateDate", (object)domainLastUpdateDate ?? DBNull.Value), new SqlParameter("@DomainRegistrarName", (object)registrarName ?? DBNull.Value), new SqlParameter("@WhoisLastRefreshedDate", (object)whoisLastRefreshedDate ?? DBNull.Value) };
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateWhoisDomainInfo", parameters.ToArray());
         }
 
@@ -5212,9 +5220,10 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
         public void UpdateExchangeMailboxStatistics(int exchangeAccountId, ExchangeOnlineMailboxStorageUsageDetailed statistics)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@ExchangeAccountId", exchangeAccountId) };
-            AddObjectParameters(parameters, statistics, null);
-            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateExchangeMailboxStatistics", parameters.ToArray());
+            // The mailbox's creation time comes as text; one that does not read as a date is stored as NULL.
+            var parameters = new List<SqlParameter> { new SqlParameter("@ExchangeAccountId", exchangeAccountId), new SqlParameter("@WhenCreated", DateTime.TryParse(statistics?.WhenCreated, CultureInfo.InvariantCulture, DateTimeStyles.None, out var whenCreated) ? (object)whenCreated : DBNull.Value) };
+            AddObjectParameters(parameters, statistics, new[] { "ItemsCount", "TotalSizeInBytes", "LastLogoffTime", "LastLogonTime", "LitigationHoldEnabled", "LitigationSizeInBytes", "ArchiveDatabase", "ArchiveSizeInBytes", "LimitSizeInBytes", "IsO365Account", "RetentionPolicy", "TypeDetails" });
+            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateExchangeMailboxesStatistics", parameters.ToArray());
         }
 
         public List<ExchangeOnlineMailboxStorageUsageDetailedExtended> GetExchangeMailboxesStatistics(int itemId, bool? isO365Accounts = null)
@@ -5425,21 +5434,22 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
         public void DeleteDomainAccessTokenExpiredByDomain(int domainId)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@DomainId", domainId) };
-            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "DeleteDomainAccessTokenExpiredByDomain", parameters.ToArray());
+            // Migration3006 replaced the per-domain procedure with DeleteDomainAccessTokenExpired, which removes every
+            // expired link (the domain's among them).
+            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "DeleteDomainAccessTokenExpired");
         }
 
         public List<UnallocatedIPAddressComment> GetUnallocatedIPAddressesComments(int itemId)
         {
             var parameters = new List<SqlParameter> { new SqlParameter("@ItemId", itemId) };
-            var table = FirstTable(SqlHelper.ExecuteDataset(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetUnallocatedIPAddressesComments", parameters.ToArray()));
+            var table = FirstTable(SqlHelper.ExecuteDataset(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetUnallocatedIPAddressComment", parameters.ToArray()));
             return table.Rows.Cast<DataRow>().Select(r => GetInstanceByRow<UnallocatedIPAddressComment>(r)).ToList();
         }
 
         public UnallocatedIPAddressComment GetUnallocatedIPAddressesCommentById(int itemId, int id, string externalIP)
         {
             var parameters = new List<SqlParameter> { new SqlParameter("@ItemId", itemId), new SqlParameter("@Id", id), new SqlParameter("@ExternalIP", (object)externalIP ?? DBNull.Value) };
-            var table = FirstTable(SqlHelper.ExecuteDataset(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetUnallocatedIPAddressesCommentById", parameters.ToArray()));
+            var table = FirstTable(SqlHelper.ExecuteDataset(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetUnallocatedIPAddressCommentById", parameters.ToArray()));
             return table.Rows.Count == 0 ? default : GetInstanceByRow<UnallocatedIPAddressComment>(table.Rows[0]);
         }
 

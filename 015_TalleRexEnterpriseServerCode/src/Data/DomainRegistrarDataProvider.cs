@@ -221,7 +221,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 				})
 				.AddObject(new
 				{
-					OrderId = orderid
+					PrivacyOrderId = orderid
 				})
 				.GetUpdateCommand("DomainRegistrarDomains", "Id", "PackageId")
 				.ExecuteNonQuery(ConnectionString);
@@ -229,7 +229,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
 		public void UpdateDomainDnsRefreshed(int packageId, int domainId, bool value)
 		{
-			// NsDnsRefreshedAt is assigned a bool rather than a date.
 			new SqlCommandBuilder()
 				.AddObject(new
 				{
@@ -238,7 +237,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 				})
                 .AddObject(new
 				{
-                    NsDnsRefreshedAt = value
+                    DnsRefreshed = value
                 })
 				.GetUpdateCommand("DomainRegistrarDomains", "Id", "PackageId")
 				.ExecuteNonQuery(ConnectionString);

@@ -59,7 +59,7 @@ SELECT * FROM (
         public EsTransaction GetTransaction(int userId, int transactionId, SqlTransaction? transaction = null)
         {
             return new SqlCommandBuilder()
-                .AddObject(new { transactionId, userId })
+                .AddObject(new { Id = transactionId, userId })
                 .GetProcedureCommand("GetEcTransaction")
                 .First<EsTransaction>(this.ConnectionString, transaction);
         }
@@ -386,7 +386,7 @@ WHERE
                 // Attaches this subscription's pending invoice items to the new invoice. The
                 // procedure's exact selection rule is defined in the database.
                 new SqlCommandBuilder()
-                    .AddObject(new { se.Id, se.UserId, invoiceId, CreatedAt = 2 })
+                    .AddObject(new { se.Id, se.UserId, invoiceId, TransactionType = (int)EsTransactionType.Charge })
                     .GetProcedureCommand("UpdateEcInvoiceItem")
                     .ExecuteNonQuery(tran);
 
@@ -442,7 +442,7 @@ WHERE
 
                 // The item has no period dates because it mirrors an externally produced invoice,
                 // not a billing interval.
-                new SqlCommandBuilder().AddObject(new { invoiceId, userid, tranId, quantity = 1, startDateTime = (string?)null, endDateTime = (string?)null, amount = invoice.Amount.GetValueOrDefault(), product.TaxCategory })
+                new SqlCommandBuilder().AddObject(new { invoiceId, userid, TransactionId = tranId, quantity = 1, product.Name, product.Description, startDateTime = (string?)null, endDateTime = (string?)null, amount = invoice.Amount.GetValueOrDefault(), TaxCode = product.TaxCategory })
                 .GetProcedureCommand("AddEcInvoiceItem").ExecuteNonQuery(tran);
 
                 externalAction(tran);

@@ -132,7 +132,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
         public CustomerProfile GetCustomerProfile(int userid)
         {
-            return new SqlCommandBuilder().AddObject(new { userid = userid })
+            return new SqlCommandBuilder().AddObject(new { MerchantCustomerId = userid })
                 .GetProcedureCommand("GetEcCustomer")
                 .First<CustomerProfile>(ConnectionString, null);
         }

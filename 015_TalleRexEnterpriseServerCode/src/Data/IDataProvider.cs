@@ -155,7 +155,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
         IDataReader GetUserSettings(int actorId, int userId, string settingsName);
         void UpdateUserSettings(int actorId, int userId, string settingsName, string xml);
 
-        DataSet GetPeerRoles(int ownerUserId);
         IDataReader GetPeerRole(int id);
 		DataSet GetPeerRoleModules(int peerRoleId);
         int GetPeerRoleUsers(int userId, int peerRoleId);
@@ -1271,7 +1270,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		/// Like UpdateDomainDates, each date may be null independently, and registrarName is passed
 		/// in the same call.
 		/// </summary>
-		void UpdateWhoisDomainInfo(int domainId, DateTime? domainCreationDate, DateTime? domainExpirationDate, DateTime? domainLastUpdateDate, string registrarName);
+		void UpdateWhoisDomainInfo(int domainId, string domainName, DateTime? domainCreationDate, DateTime? domainExpirationDate, DateTime? domainLastUpdateDate, string registrarName, DateTime? whoisLastRefreshedDate);
 		void UpdateDomainIsAutoRenew(int domainId, bool isAutoRenew);
 		void UpdateDomainIsExpirationDisabled(int domainId, bool isExpirationDisabled);
 		#endregion 

@@ -369,7 +369,7 @@ WHERE Device.Guid =@guid ORDER BY Device.LastHeartbeat DESC")
 				// the stored value unchanged.
 				new SqlCommandBuilder()
 					.AddObject(new { guid = guid, LastBackupSyncDate = DateTime.Now })
-					.AddObjectIf(new { package.LicenseExpirationDate }, package.LicenseExpirationDate != null)
+					.AddObjectIf(new { VeeamLicenseExpirationDate = package.LicenseExpirationDate }, package.LicenseExpirationDate != null)
 					.GetUpdateCommand($"Device", $"Guid")
 					.ExecuteNonQuery(this.ConnectionString);
 

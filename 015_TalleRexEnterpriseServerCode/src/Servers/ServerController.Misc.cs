@@ -59,7 +59,7 @@ public partial class ServerController
     public DomainInfo UpdateDomainWhoisData(DomainInfo domain, DateTime? creationDate, DateTime? expirationDate, string registrarName)
     {
         DateTime refreshed = DateTime.Now;
-        _dataProvider.UpdateWhoisDomainInfo(domain.DomainId, creationDate, expirationDate, refreshed, registrarName);
+        _dataProvider.UpdateWhoisDomainInfo(domain.DomainId, domain.DomainName, creationDate, expirationDate, refreshed, registrarName, refreshed);
         domain.CreationDate = creationDate;
         domain.ExpirationDate = expirationDate;
         domain.WhoisLastRefreshedDate = refreshed;

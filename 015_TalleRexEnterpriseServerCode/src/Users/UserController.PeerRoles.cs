@@ -19,7 +19,9 @@ public partial class UserController
 {
     public List<PeerRole> GetPeerRoles(int userId)
     {
-        return ObjectUtils.CreateListFromDataSet<PeerRole>(_dataProvider.GetPeerRoles(userId));
+        // The account's roles over the PeerRoles set (Migration4553 drops the GetPeerRoles procedure).
+        using EnterpriseServerContext db = _dbContextFactory.Create();
+        return db.PeerRoles.AsNoTracking().Where(r => r.OwnerUserId == userId).OrderBy(r => r.Name).ToList().Select(EsMapper.ToPeerRole).ToList();
     }
 
     public async Task<List<PeerRoleViewTiny>> GetPeerRolesForViewList(int userId)

@@ -30,6 +30,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
     /// <summary>
     /// A row of AzureDefenderMachineTag (018 Migration4359).
     /// </summary>
+    [Table("AzureDefenderMachineTag")]
     public partial class AzureDefenderMachineTagEntity
     {
         [Key] public int Id { get; set; }

@@ -1,10 +1,12 @@
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
     /// A row of AzureDefenderMachineIp (the columns EsMapper copies to and from WindowsDefenderMachineIpAddress).
     /// </summary>
+    [Table("AzureDefenderMachineIp")]
     public partial class AzureDefenderMachineIpEntity
     {
         public int Id { get; set; }

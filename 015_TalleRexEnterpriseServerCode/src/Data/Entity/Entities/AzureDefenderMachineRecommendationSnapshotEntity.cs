@@ -26,6 +26,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
     }
 
     /// <summary>A vulnerability linked to a recommendation snapshot (see AzureDefenderMachineRecommendationSnapshotEntity).</summary>
+    [Table("AzureDefenderMachineRecommendationVulnerability")]
     public class AzureDefenderMachineRecommendationVulnerabilityEntity
     {
         [Key]

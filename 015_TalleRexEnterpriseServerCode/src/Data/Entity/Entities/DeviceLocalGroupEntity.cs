@@ -15,9 +15,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public string Description { get; set; }
         public string Domain { get; set; }
         public DateTime? InstallDate { get; set; }
-        public bool LocalAccount { get; set; }
         public string SID { get; set; }
-        public int SIDType { get; set; }
         public string Status { get; set; }
         public DateTime LastUpdate { get; set; }
     }

@@ -27,7 +27,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public DateTime? LastLogin { get; set; }
         public DateTime? LastPasswordSet { get; set; }
         public string SID { get; set; }
-        public int SIDType { get; set; }
         public string Status { get; set; }
         public DateTime LastUpdate { get; set; }
         public bool Loaded { get; set; }

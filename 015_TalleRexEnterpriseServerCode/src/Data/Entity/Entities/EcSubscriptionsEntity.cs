@@ -12,7 +12,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
     {
         [Column("id")]
         public int Id { get; set; }
-        [Column("user_id")]
         public int UserId { get; set; }
         // EcSubscriptions columns EcommerceDataProvider.8 reads (018: PriceId int, ParentId int NULL, CanceledAt/ArchivedAt datetime NULL).
         public int PriceId { get; set; }

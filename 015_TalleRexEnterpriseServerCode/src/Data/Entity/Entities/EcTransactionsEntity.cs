@@ -12,9 +12,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
     {
         [Column("id")]
         public int Id { get; set; }
-        [Column("transaction_id")]
         public string TransactionId { get; set; }
-        [Column("user_id")]
         public int UserId { get; set; }
         // EcTransactions columns WellsFargoController reads and sets (TransactionState: 018 Migration3065, int NOT NULL).
         public int SubscriptionId { get; set; }

@@ -11,7 +11,6 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         [Key]
         [Column("id")]
         public int ID { get; set; }
-        [Column("item_id")]
         public int ItemID { get; set; }
     }
 }

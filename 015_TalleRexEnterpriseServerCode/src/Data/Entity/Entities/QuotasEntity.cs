@@ -1,10 +1,12 @@
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
     /// A row of Quotas: a quota's id, its group and its name (e.g. "Mos.O." + an offer id).
     /// </summary>
+    [Table("Quotas")]
     public class QuotasEntity
     {
         [Key]

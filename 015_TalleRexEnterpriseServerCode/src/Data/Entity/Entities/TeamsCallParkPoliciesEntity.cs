@@ -1,10 +1,12 @@
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
     /// A row of TeamsCallParkPolicies (the columns EsMapper copies to and from CallParkPolicy).
     /// </summary>
+    [Table("TeamsCallParkPolicies")]
     public partial class TeamsCallParkPoliciesEntity
     {
         public bool AllowCallPark { get; set; }

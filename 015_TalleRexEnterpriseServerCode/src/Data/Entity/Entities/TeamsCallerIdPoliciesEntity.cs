@@ -1,10 +1,12 @@
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
     /// A row of TeamsCallerIdPolicies (the columns EsMapper copies to and from CallerIdPolicy).
     /// </summary>
+    [Table("TeamsCallerIdPolicies")]
     public partial class TeamsCallerIdPoliciesEntity
     {
         public bool BlockIncomingPstnCallerID { get; set; }

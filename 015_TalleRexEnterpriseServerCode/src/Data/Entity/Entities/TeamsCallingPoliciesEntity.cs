@@ -1,10 +1,12 @@
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
     /// A row of TeamsCallingPolicies (the columns EsMapper copies to and from CallingPolicy).
     /// </summary>
+    [Table("TeamsCallingPolicies")]
     public partial class TeamsCallingPoliciesEntity
     {
         public bool AllowPrivateCalling { get; set; }

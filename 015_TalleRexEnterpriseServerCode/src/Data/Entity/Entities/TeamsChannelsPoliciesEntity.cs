@@ -1,10 +1,12 @@
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
     /// A row of TeamsChannelsPolicies (the columns EsMapper copies to and from ChannelsPolicy).
     /// </summary>
+    [Table("TeamsChannelsPolicies")]
     public partial class TeamsChannelsPoliciesEntity
     {
         public bool AllowPrivateChannelCreation { get; set; }

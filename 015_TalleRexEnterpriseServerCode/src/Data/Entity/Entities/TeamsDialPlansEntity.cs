@@ -1,10 +1,12 @@
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
     /// A row of TeamsDialPlans (columns as 018's migrations create them).
     /// </summary>
+    [Table("TeamsDialPlans")]
     public partial class TeamsDialPlansEntity
     {
         [Key]

@@ -1,10 +1,12 @@
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
     /// A row of TeamsEmergencyCallRoutingPolicies (columns as 018's migrations create them).
     /// </summary>
+    [Table("TeamsEmergencyCallRoutingPolicies")]
     public partial class TeamsEmergencyCallRoutingPoliciesEntity
     {
         [Key]

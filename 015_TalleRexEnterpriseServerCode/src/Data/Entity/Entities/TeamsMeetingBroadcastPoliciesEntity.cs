@@ -1,10 +1,12 @@
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
     /// A row of TeamsMeetingBroadcastPolicies (the columns EsMapper copies to and from MeetingBroadcastPolicy).
     /// </summary>
+    [Table("TeamsMeetingBroadcastPolicies")]
     public partial class TeamsMeetingBroadcastPoliciesEntity
     {
         public bool AllowBroadcastScheduling { get; set; }

@@ -1,10 +1,12 @@
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
     /// A row of TeamsMeetingPolicies (the columns EsMapper copies to and from MeetingPolicy).
     /// </summary>
+    [Table("TeamsMeetingPolicies")]
     public partial class TeamsMeetingPoliciesEntity
     {
         public bool AllowMeetNow { get; set; }

@@ -1,10 +1,12 @@
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
     /// A row of TeamsMessagingPolicies (the columns EsMapper copies to and from MessagingPolicy).
     /// </summary>
+    [Table("TeamsMessagingPolicies")]
     public partial class TeamsMessagingPoliciesEntity
     {
         public bool AllowUrlPreviews { get; set; }

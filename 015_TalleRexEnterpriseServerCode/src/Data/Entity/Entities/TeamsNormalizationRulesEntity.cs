@@ -1,10 +1,12 @@
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
     /// A row of TeamsNormalizationRules (columns as 018's migrations create them).
     /// </summary>
+    [Table("TeamsNormalizationRules")]
     public partial class TeamsNormalizationRulesEntity
     {
         [Key]

@@ -1,10 +1,12 @@
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
     /// A row of TeamsUpdateManagementPolicies (the columns EsMapper copies to and from UpdateManagementPolicy).
     /// </summary>
+    [Table("TeamsUpdateManagementPolicies")]
     public partial class TeamsUpdateManagementPoliciesEntity
     {
         public bool AllowPreview { get; set; }

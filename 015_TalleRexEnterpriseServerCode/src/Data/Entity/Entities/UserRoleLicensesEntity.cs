@@ -1,10 +1,12 @@
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
     /// A row of UserRoleLicenses: one setting of a user role (UserRoleId), as EsMapper writes and reads it.
     /// </summary>
+    [Table("UserRoleLicenses")]
     public partial class UserRoleLicensesEntity
     {
         [Key]
