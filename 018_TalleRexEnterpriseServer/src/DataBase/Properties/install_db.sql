@@ -1940,6 +1940,24 @@ CREATE TABLE [dbo].[GdapTickets]
 	CONSTRAINT [PK_GdapTickets] PRIMARY KEY ([Id])
 );
 GO
+-- GeneralAccessTokens: links sent by e-mail (AccessTokenGuid, TokenType) until ExpirationDate. Migration 3099
+-- creates the table, without TwoFactorAuthCode, only when it is missing, and no migration adds that column, which
+-- 4377's procedures read and write (dbo.NewFieldEncrypt text) and 4612 renames TokenData: so it stands here with
+-- 3099's columns and default. Left to the migrations: RequiresAuthorization (4377; 4612 drops it with UserId and
+-- SentToEmail).
+CREATE TABLE [dbo].[GeneralAccessTokens]
+(
+	[ID] INT IDENTITY(1,1) NOT NULL,
+	[UserId] INT NOT NULL,
+	[AccessTokenGuid] UNIQUEIDENTIFIER NOT NULL,
+	[TokenType] INT NOT NULL,
+	[SentToEmail] NVARCHAR(512) NULL,
+	[ExpirationDate] DATETIME NOT NULL,
+	[CreatedDate] DATETIME NOT NULL CONSTRAINT [DF_GeneralAccessTokens_CreatedDate] DEFAULT (getdate()),
+	[TwoFactorAuthCode] NVARCHAR(MAX) NULL,
+	CONSTRAINT [PK_GeneralAccessTokens] PRIMARY KEY CLUSTERED ([ID])
+);
+GO
 -- DNS record templates of a service, a server or a space (whichever is set).
 CREATE TABLE [dbo].[GlobalDnsRecords]
 (
@@ -2185,11 +2203,11 @@ CREATE NONCLUSTERED INDEX [IX_O365OffersHierarchy_ChildOfferId] ON [dbo].[O365Of
 	[ChildOfferId] ASC
 )
 GO
+-- O365ResourceGroups: the Microsoft 365 service groups an offer can hold. Exactly ID and Name: migrations 3009, 3348
+-- and 4069 insert by position one value; 4595 adds DependOfId and ParentId.
 CREATE TABLE [dbo].[O365ResourceGroups](
 	[ID] [int] IDENTITY(1,1) NOT NULL,
 	[Name] [nvarchar](100) NOT NULL,
-	[DependOfId] [int] NULL,
-	[ParentId] [int] NULL,
  CONSTRAINT [PK_O365ResourceGroups] PRIMARY KEY CLUSTERED ([ID] ASC)
 )
 GO
@@ -2237,6 +2255,15 @@ CREATE TABLE [dbo].[OCSUsers]
 	[ModifiedDate] DATETIME NOT NULL CONSTRAINT [DF_OCSUsers_ModifiedDate] DEFAULT (GETDATE()),
 	CONSTRAINT [PK_OCSUsers] PRIMARY KEY CLUSTERED ([OCSUserID] ASC)
 )
+GO
+-- OS: operating system names. update_db_2_0 (migration 2000) renames the Windows Server 2019 Core and Nano
+-- editions in it to Windows Server 2019; nothing else reads it.
+CREATE TABLE [dbo].[OS]
+(
+	[ID] INT IDENTITY(1,1) NOT NULL,
+	[Name] NVARCHAR(255) NOT NULL,
+	CONSTRAINT [PK_OS] PRIMARY KEY ([ID])
+);
 GO
 CREATE TABLE [dbo].[Office365OfferReferences](
 	[ID] [int] IDENTITY(1,1) NOT NULL,
@@ -2440,6 +2467,27 @@ CREATE TABLE [dbo].[PrivateIPAddresses]
     [IPAddress] varchar(15) NOT NULL,
     [IsPrimary] bit NOT NULL CONSTRAINT [DF_PrivateIPAddresses_IsPrimary] DEFAULT (0),
     CONSTRAINT [PK_PrivateIPAddresses] PRIMARY KEY CLUSTERED ([PrivateAddressID] ASC)
+);
+GO
+-- PrivilegedAccessManagementRequest: a request for privileged access to a customer (CustomerId) by a user
+-- (AccessUserId), its status and its reason (ReasonForElevation). Migration 3135 creates the table, without
+-- ReasonForElevation, only when it is missing, and no migration adds that column, which 3157 ... 5025 read and
+-- write: so it stands here with 3135's columns and default. Left to the migrations: IPAddress (3157),
+-- ExpirationDate (3170), CurrentAccessStatus (4800).
+CREATE TABLE [dbo].[PrivilegedAccessManagementRequest]
+(
+	[Id] INT IDENTITY(1,1) NOT NULL,
+	[AccessTokenGuid] UNIQUEIDENTIFIER NOT NULL,
+	[CustomerId] INT NOT NULL,
+	[AccessUserId] INT NOT NULL,
+	[TimeToLeave] INT NOT NULL,
+	[AccessStatus] INT NOT NULL,
+	[Comment] NVARCHAR(MAX) NULL,
+	[CreatedDate] DATETIME NOT NULL CONSTRAINT [DF_PrivilegedAccessManagementRequest_CreatedDate] DEFAULT (getdate()),
+	[UpdatedDate] DATETIME NULL,
+	[UpdatedBy] INT NULL,
+	[ReasonForElevation] NVARCHAR(MAX) NULL,
+	CONSTRAINT [PK_PrivilegedAccessManagementRequest] PRIMARY KEY CLUSTERED ([Id])
 );
 GO
 CREATE TABLE [dbo].[Providers]
@@ -2783,8 +2831,7 @@ CREATE TABLE [dbo].[ScheduleTaskViewConfiguration]
 GO
 -- ScheduleTasks: the task types a schedule can run (TaskType: the task class, "Type, Assembly") and the role that may
 -- schedule them (RoleID: 1 administrator, 2 reseller, 3 user; 0 none). Exactly these three columns: migrations 2091 ...
--- 4338 insert rows by position. MaxNumberOfSimultaneousTasks, which 4493 and 4791 update and the scheduler reads, is
--- added by no migration.
+-- 4338 insert rows by position. MaxNumberOfSimultaneousTasks is added by migration 4491 (the rows of 4580 on have it).
 CREATE TABLE [dbo].[ScheduleTasks]
 (
 	[TaskID] NVARCHAR(100) NOT NULL,
@@ -3449,6 +3496,20 @@ CREATE TABLE [dbo].[VirtualGroups]
     [DistributionType] int NULL,
     [BindDistributionToPrimary] bit NULL,
     CONSTRAINT [PK_VirtualGroups] PRIMARY KEY CLUSTERED ([VirtualGroupID] ASC)
+);
+GO
+-- VirtualNetworks: the virtual networks of the virtualization services (Ip, Comment, Vlan: VirtualNetwork, written by
+-- VirtualizationServerDataProvider), of a space (PackageId: CalculateQuotaUsage counts them for
+-- VPS2016.NumberOfVirtualNetworks from migration 2179 on). Migration 2074 creates the table, without PackageId and
+-- Vlan, only when it is missing, and no migration adds them: so it stands here whole.
+CREATE TABLE [dbo].[VirtualNetworks]
+(
+	[Id] INT IDENTITY(1,1) NOT NULL,
+	[Ip] NVARCHAR(256) NOT NULL,
+	[Comment] NVARCHAR(256) NULL,
+	[Vlan] INT NOT NULL CONSTRAINT [DF_VirtualNetworks_Vlan] DEFAULT (0),
+	[PackageId] INT NULL,
+	CONSTRAINT [PK_VirtualNetworks] PRIMARY KEY ([Id])
 );
 GO
 CREATE TABLE [dbo].[VirtualServices]
@@ -10791,13 +10852,10 @@ INNER JOIN ServiceItems S ON E.ItemID = S.ItemID
 WHERE S.ItemTypeID = @typeId
 RETURN
 GO
+-- Every resource group; SELECT * returns DependOfId and ParentId too once migration 4595 has added them.
 CREATE PROCEDURE [dbo].[GetAllO365ResourceGroups]
 AS
-SELECT
-	[ID] AS [Id],
-	[Name],
-	[DependOfId],
-	[ParentId]
+SELECT *
 FROM [dbo].[O365ResourceGroups]
 ORDER BY [Name]
 GO
@@ -14874,16 +14932,13 @@ FROM [dbo].[Office365OfferReferences]
 WHERE @ParentOfferId IS NULL OR [ParentOfferId] = @ParentOfferId
 ORDER BY [ParentOfferId], [OfferId]
 GO
+-- The resource groups of an offer; RG.* returns DependOfId and ParentId too once migration 4595 has added them.
 CREATE PROCEDURE [dbo].[GetO365OfferResourceGroups]
 (
 	@OfferId nvarchar(200)
 )
 AS
-SELECT
-	RG.[ID] AS [Id],
-	RG.[Name],
-	RG.[DependOfId],
-	RG.[ParentId]
+SELECT RG.*
 FROM [dbo].[O365OfferResourceGroups] AS ORG
 INNER JOIN [dbo].[O365ResourceGroups] AS RG ON RG.[ID] = ORG.[ResourceGroupId]
 WHERE ORG.[OfferId] = @OfferId
@@ -24820,4 +24875,36 @@ INSERT INTO [dbo].[O365ResourceGroups] ([ID], [Name]) VALUES (4, N'Office365Prof
 INSERT INTO [dbo].[O365ResourceGroups] ([ID], [Name]) VALUES (5, N'Office365Business')
 INSERT INTO [dbo].[O365ResourceGroups] ([ID], [Name]) VALUES (6, N'SharePointOnline')
 SET IDENTITY_INSERT [dbo].[O365ResourceGroups] OFF
+GO
+-- Task types that the code schedules and reads (GetSchedule, GetNextSchedule and the portal's task list join
+-- ScheduleTasks for the task class) and that the migrations give parameters or update, but insert into ScheduleTasks
+-- nowhere. In the form the migrations expect: TaskType as 3195 finds the older rows (the class under
+-- TalleRex.EnterpriseServer; 3195 moves it under Code.SchedulerTasks, 3198 the Ecommerce ones under .Ecommerce,
+-- 3011, 4316, 4340, 4351 and 4378 point the others at their classes), RoleID 1 (2243 and 3044 open some to customers).
+INSERT INTO [dbo].[ScheduleTasks] ([TaskID], [TaskType], [RoleID]) VALUES
+(N'SCHEDULE_TASK_AZURE_APPS_EXPIRATION_MAINTENANCE', N'TalleRex.EnterpriseServer.AzureAppsExpirationMaintenanceTask, TalleRex.EnterpriseServer.Code', 1),
+(N'SCHEDULE_TASK_AZURE_CHECK_BUDGET_EXCEED', N'TalleRex.EnterpriseServer.AzureBudgetExceedTask, TalleRex.EnterpriseServer.Code', 1),
+(N'SCHEDULE_TASK_AZURE_CHECK_REACHED_WARNING_PERCENTAGE', N'TalleRex.EnterpriseServer.AzureBudgetWarningTask, TalleRex.EnterpriseServer.Code', 1),
+(N'SCHEDULE_TASK_AZURE_IOT_MESSAGES', N'TalleRex.EnterpriseServer.AzureIoTMessagesTask, TalleRex.EnterpriseServer.Code', 1),
+(N'SCHEDULE_TASK_CLOUD_FOLDERS_OVERAGE_REPORT', N'TalleRex.EnterpriseServer.CloudFoldersOverageReportTask, TalleRex.EnterpriseServer.Code', 1),
+(N'SCHEDULE_TASK_CREATE_AZURE_INVOICES', N'TalleRex.EnterpriseServer.AzureInvoiceCreateTask, TalleRex.EnterpriseServer.Code', 1),
+(N'SCHEDULE_TASK_CUSTOMER_SNAPSHOT_REPORT', N'TalleRex.EnterpriseServer.CustomerSnapshotReportTask, TalleRex.EnterpriseServer.Code', 1),
+(N'SCHEDULE_TASK_DELETE_USER', N'TalleRex.EnterpriseServer.DeleteUserTask, TalleRex.EnterpriseServer.Code', 1),
+(N'SCHEDULE_TASK_DEVICES_REPORT', N'TalleRex.EnterpriseServer.DevicesReportTask, TalleRex.EnterpriseServer.Code', 1),
+(N'SCHEDULE_TASK_DOMAIN_EXPIRATION', N'TalleRex.EnterpriseServer.DomainExpirationTask, TalleRex.EnterpriseServer.Code', 1),
+(N'SCHEDULE_TASK_ECOMMERCE_CHARGE', N'TalleRex.EnterpriseServer.EcommerceChargeTask, TalleRex.EnterpriseServer.Code', 1),
+(N'SCHEDULE_TASK_ECOMMERCE_CREDIT_LIMIT_NOTIFICATION', N'TalleRex.EnterpriseServer.EcommerceCreditLimitExceedNotification, TalleRex.EnterpriseServer.Code', 1),
+(N'SCHEDULE_TASK_ECOMMERCE_PAYMENT_NOTIFICATION', N'TalleRex.EnterpriseServer.EcommercePaymentNotification, TalleRex.EnterpriseServer.Code', 1),
+(N'SCHEDULE_TASK_ECOMMERCE_SUSPEND', N'TalleRex.EnterpriseServer.EcommerceSuspendTask, TalleRex.EnterpriseServer.Code', 1),
+(N'SCHEDULE_TASK_EXCHANGEONLINE_DISTRIBUTION_LISTS_REPORT', N'TalleRex.EnterpriseServer.ExchangeOnlineDistributionListsReportTask, TalleRex.EnterpriseServer.Code', 1),
+(N'SCHEDULE_TASK_EXCHANGE_DISTRIBUTION_LISTS_REPORT', N'TalleRex.EnterpriseServer.ExchangeDistributionListsReportTask, TalleRex.EnterpriseServer.Code', 1),
+(N'SCHEDULE_TASK_EXPORT_EXCHANGE_ONLINE_MAILBOX', N'TalleRex.EnterpriseServer.ExportMailboxesTask, TalleRex.EnterpriseServer.Code', 1),
+(N'SCHEDULE_TASK_INACTIVE_USER_NOTIFICATION', N'TalleRex.EnterpriseServer.InactiveUserNotificationTask, TalleRex.EnterpriseServer.Code', 1),
+(N'SCHEDULE_TASK_LOCATIONS_IP_ADDRESSES_REPORT', N'TalleRex.EnterpriseServer.LocationsIPAddressesReportTask, TalleRex.EnterpriseServer.Code', 1),
+(N'SCHEDULE_TASK_MAILBOX_ACCOUNTS_MAINTENANCE', N'TalleRex.EnterpriseServer.MailboxAccountsMaintenanceTask, TalleRex.EnterpriseServer.Code', 1),
+(N'SCHEDULE_TASK_MISSING_O365USER_NOTIFICATION', N'TalleRex.EnterpriseServer.MosMissingO365UserNotificationTask, TalleRex.EnterpriseServer.Code', 1),
+(N'SCHEDULE_TASK_MOS_O365_CREDENTIAL_REGENERATE', N'TalleRex.EnterpriseServer.MosO365CredentialRegenerateTask, TalleRex.EnterpriseServer.Code', 1),
+(N'SCHEDULE_TASK_MOS_O365_USER_SYNC', N'TalleRex.EnterpriseServer.MosO365UserSyncTask, TalleRex.EnterpriseServer.Code', 1),
+(N'SCHEDULE_TASK_ORGANIZATION_USERS_REPORT', N'TalleRex.EnterpriseServer.OrganizationUsersReportTask, TalleRex.EnterpriseServer.Code', 1),
+(N'SCHEDULE_TASK_USERS_MFA_REPORT', N'TalleRex.EnterpriseServer.EmsComplianceReportTask, TalleRex.EnterpriseServer.Code', 1)
 GO
