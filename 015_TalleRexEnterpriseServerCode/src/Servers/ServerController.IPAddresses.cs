@@ -445,12 +445,12 @@ public partial class ServerController
         return ids.ToArray();
     }
 
-    private static uint ToUInt32(string ip)
+    internal static uint ToUInt32(string ip)
     {
         byte[] bytes = IPAddress.Parse(ip.Trim()).GetAddressBytes();
         return (uint)(bytes[0] << 24 | bytes[1] << 16 | bytes[2] << 8 | bytes[3]);
     }
 
-    private static string ToIPString(uint address)
+    internal static string ToIPString(uint address)
         => new IPAddress(new[] { (byte)(address >> 24), (byte)(address >> 16), (byte)(address >> 8), (byte)address }).ToString();
 }

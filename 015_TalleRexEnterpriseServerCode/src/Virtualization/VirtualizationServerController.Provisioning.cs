@@ -14,6 +14,7 @@ using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.Virtualization;
 using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.Providers.Virtualization;
@@ -384,11 +385,11 @@ public partial class VirtualizationServerController
             if (selectRandom)
             {
                 var settings = _serverController.Value.GetServiceSettings(vm.ServiceId);
-                if (!global::System.Net.IPAddress.TryParse(settings?["PrivateIPAddress"], out var first) || !global::System.Net.IPAddress.TryParse(settings?["PrivateSubnetMask"], out var mask))
+                if (!global::System.Net.IPAddress.TryParse(settings?["PrivateIPAddress"], out _) || !global::System.Net.IPAddress.TryParse(settings?["PrivateSubnetMask"], out _))
                     throw new InvalidOperationException("The VPS service's PrivateIPAddress and PrivateSubnetMask settings give no private network.");
-                uint start = ToNumber(first), last = (start & ToNumber(mask)) | ~ToNumber(mask);
+                uint start = ServerController.ToUInt32(settings["PrivateIPAddress"]), mask = ServerController.ToUInt32(settings["PrivateSubnetMask"]), last = (start & mask) | ~mask;
                 var taken = GetPackagePrivateIPAddresses(vm.PackageId).Select(a => a.IPAddress).ToHashSet();
-                addresses = Enumerable.Range(0, (int)Math.Min(last - start, int.MaxValue)).Select(i => ToAddress(start + (uint)i))
+                addresses = Enumerable.Range(0, (int)Math.Min(last - start, int.MaxValue)).Select(i => ServerController.ToIPString(start + (uint)i))
                     .Where(a => !taken.Contains(a)).Take(addressesNumber).ToArray();
             }
             foreach (string address in addresses ?? [])
@@ -631,14 +632,5 @@ public partial class VirtualizationServerController
         }
 
         return _auditLogController.Value.GetAuditLogRecordsPaged(filter).Records.ToList();
-    }
-
-    private static uint ToNumber(global::System.Net.IPAddress address) => global::System.Buffers.Binary.BinaryPrimitives.ReadUInt32BigEndian(address.GetAddressBytes());
-
-    private static string ToAddress(uint number)
-    {
-        var bytes = new byte[4];
-        global::System.Buffers.Binary.BinaryPrimitives.WriteUInt32BigEndian(bytes, number);
-        return new global::System.Net.IPAddress(bytes).ToString();
     }
 }
