@@ -375,7 +375,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
             return kept.Length == permissions.Permissions.Length ? null : SetFolderPermission(itemId, folder, kept);
         }
 
-        private static bool Writes(string access) => string.Equals(new string((access ?? string.Empty).Where(char.IsLetter).ToArray()), "ReadWrite", StringComparison.OrdinalIgnoreCase);
+        private static bool Writes(string access) => UserRoles.UserRolesShared.Letters(access) == "readwrite";
 
         private static ESPermission ToEsPermission(ExchangeAccount account, bool write)
         {
