@@ -81,7 +81,13 @@ namespace TalleRex.EnterpriseServer.Code.Tests
                 nameof(IPackageController.GetPackage) => new PackageInfo { UserId = 2 },
                 _ => null
             });
-            var exchange = Fake<IExchangeServerController>(calls, (name, args) => name == nameof(IExchangeServerController.ExportMailBox) ? exportResult : null);
+            var exchange = Fake<IExchangeServerController>(calls, (name, args) => name switch
+            {
+                nameof(IExchangeServerController.ExportMailBox) => exportResult,
+                nameof(IExchangeServerController.GetAccount) => new ExchangeAccount { AccountId = 12, ItemId = 7, AccountType = ExchangeAccountType.Mailbox, AccountName = "ann",
+                    UserPrincipalName = "ann@acme.test", PrimaryEmailAddress = "ann@acme.test", IsO365Account = true, PeerId = 44 },
+                _ => null
+            });
             var folders = Fake<ICynedexCloudFoldersController>(calls, (name, args) => name switch
             {
                 nameof(ICynedexCloudFoldersController.GetEnterpriseFoldersFast) => new List<StorageSpaceFolder> { new() { Name = "Archive", UncPath = @"\\fs1\acme\Archive" } },

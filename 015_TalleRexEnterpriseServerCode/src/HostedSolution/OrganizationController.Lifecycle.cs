@@ -386,7 +386,7 @@ public partial class OrganizationController
             try
             {
                 bool onPremisesMailbox = DeleteUserAccountTypeGates.DisablesOnPremisesMailbox(account.AccountType) && PackageHasGroup(org.PackageId, ResourceGroups.Exchange);
-                var mailbox = onPremisesMailbox ? ObjectUtils.FillObjectFromDataReader<ExchangeAccount>(_dataProvider.GetExchangeAccount(itemId, accountId)) : null;
+                var mailbox = onPremisesMailbox ? _exchangeServerController.Value.GetAccount(itemId, accountId) : null;
                 StorageSpaceFileItem archive = null;
                 if (onPremisesMailbox && (options.EnableExchangeOnpremiseMailboxArchive || keptAsDeleted != null))
                     archive = ExportMailbox(org, mailbox, itemId) ?? throw new InvalidOperationException("The mailbox of " + account.UserPrincipalName + " was not archived.");
