@@ -1103,27 +1103,26 @@ public partial class OrganizationController
     public Task DeleteUserTaskExecute(DeleteUserTaskExecuteDataModel data)
     {
         var org = GetOrganization(data.ItemId);
-        var name = GetAccount(data.ItemId, data.AccountId)?.DisplayName;
+        var account = GetAccount(data.ItemId, data.AccountId);
         int ownerId = org == null ? 0 : _packageController.Value.GetPackage(org.PackageId)?.UserId ?? 0;
         try
         {
-            var keptAsDeleted = data.IsArchiveUser ? DeletedUserRecord(data) : null;
+            var keptAsDeleted = data.IsArchiveUser ? DeletedUserRecord(data, account ?? throw new ItemNotFoundException("Account not found")) : null;
             int result = DeleteUser(data.ItemId, data.AccountId, DeleteUserAccountTypeGates.DeletesFromAdInDeletionTask, data, keptAsDeleted, data.DeletedBy > 0 ? data.DeletedBy : null);
             if (result < 0)
                 throw new InvalidOperationException("The user was not deleted: " + result);
         }
         catch (Exception ex)
         {
-            SendDeleteAccountFailMessage(ownerId, data.DeletedBy, org?.Name, name, ex.Message);
+            SendDeleteAccountFailMessage(ownerId, data.DeletedBy, org?.Name, account?.DisplayName, ex.Message);
             throw;
         }
-        SendDeleteAccountSuccessMessage(data.ItemId, data.AccountId, ownerId, data.DeletedBy, org?.Name, name, data.DeletedAccountLink);
+        SendDeleteAccountSuccessMessage(data.ItemId, data.AccountId, ownerId, data.DeletedBy, org?.Name, account?.DisplayName, data.DeletedAccountLink);
         return Task.CompletedTask;
     }
 
-    private OrganizationDeletedUser DeletedUserRecord(DeleteUserTaskExecuteDataModel data)
+    private OrganizationDeletedUser DeletedUserRecord(DeleteUserTaskExecuteDataModel data, OrganizationUser account)
     {
-        var account = GetAccount(data.ItemId, data.AccountId) ?? throw new ItemNotFoundException("Account not found");
         var rdsCollectionIds = _remoteDesktopServicesController.Value.GetRDSCollectionIdsByAccountId(data.AccountId) ?? new List<int>();
         return new OrganizationDeletedUser
         {
