@@ -6013,23 +6013,6 @@ SET @ID = SCOPE_IDENTITY()
 EXEC CloseCYNEDEXKey
 RETURN @ID
 GO
-CREATE PROCEDURE [dbo].[AddExchangeAccountEmailAddress]
-(
-	@AccountID int,
-	@EmailAddress nvarchar(300)
-)
-AS
-BEGIN
-	IF EXISTS(
-		SELECT * FROM [dbo].[ExchangeAccountEmailAddresses] AS eaa
-		LEFT JOIN [dbo].[ExchangeAccounts] AS EA ON eaa.AccountID = EA.AccountID
-		WHERE eaa.EmailAddress = @EmailAddress AND EA.AccountType <> 11 AND EA.AccountType <> 2)
-		RAISERROR('EmailAddress already exists', 16, 1)
-
-	INSERT INTO ExchangeAccountEmailAddresses (AccountID, EmailAddress)
-	VALUES (@AccountID, @EmailAddress)
-END
-GO
 -- Queues a password to be set on an organization account; the password is stored encrypted. A newer request for the
 -- account replaces the older one.
 CREATE PROCEDURE [dbo].[AddExchangeAccountsPasswordChangeRequest]
