@@ -20348,7 +20348,8 @@ GROUP BY U.RoleID
 ORDER BY U.RoleID
 RETURN
 GO
--- The virtual machines (VPS group items) of a package, or of it and its sub-packages (@Recursive).
+-- The virtual machines (VirtualMachine item types of the @GroupName group) of a package, or of it and its sub-packages
+-- (@Recursive).
 -- First result: the number of machines; second: the page (rows @StartRow + 1 .. @StartRow + @MaximumRows). The
 -- filter and sort columns are taken from a fixed list (ItemName, Username, PackageName, ExternalIP, IPAddress).
 CREATE PROCEDURE [dbo].[GetVirtualMachinesPaged]
@@ -20360,7 +20361,8 @@ CREATE PROCEDURE [dbo].[GetVirtualMachinesPaged]
 	@SortColumn nvarchar(50),
 	@StartRow int,
 	@MaximumRows int,
-	@Recursive bit
+	@Recursive bit,
+	@GroupName nvarchar(100) = N'VPS'
 )
 AS
 IF dbo.CheckActorPackageRights(@ActorId, @PackageId) = 0
@@ -20406,7 +20408,7 @@ FROM
 	LEFT OUTER JOIN PrivateIPAddresses AS PIP ON PIP.ItemID = SI.ItemID AND PIP.IsPrimary = 1
 	WHERE SI.ItemTypeID IN (SELECT SIT.ItemTypeID FROM ServiceItemTypes AS SIT
 		INNER JOIN ResourceGroups AS RG ON RG.GroupID = SIT.GroupID
-		WHERE RG.GroupName = 'VPS' AND SIT.TypeName LIKE '%VirtualMachine%')
+		WHERE RG.GroupName = @GroupName AND SIT.TypeName LIKE '%VirtualMachine%')
 	AND ((@Recursive = 0 AND P.PackageID = @PackageId)
 		OR (@Recursive = 1 AND dbo.CheckPackageParent(@PackageId, P.PackageID) = 1))
 ) AS VM
@@ -20466,9 +20468,8 @@ ORDER BY TSI.ItemPosition
 
 RETURN
 GO
--- The Hyper-V 2012 virtual machines (VPS2012 group items) of a package, or of it and its sub-packages (@Recursive).
--- First result: the number of machines; second: the page (rows @StartRow + 1 .. @StartRow + @MaximumRows). The
--- filter and sort columns are taken from a fixed list (ItemName, Username, PackageName, ExternalIP, IPAddress).
+-- The Hyper-V 2012 virtual machines (VPS2012 group items) of a package, or of it and its sub-packages (@Recursive):
+-- GetVirtualMachinesPaged over the VPS2012 group.
 CREATE PROCEDURE [dbo].[GetVirtualMachinesPaged2012]
 (
 	@ActorId int,
@@ -20481,108 +20482,7 @@ CREATE PROCEDURE [dbo].[GetVirtualMachinesPaged2012]
 	@Recursive bit
 )
 AS
-IF dbo.CheckActorPackageRights(@ActorId, @PackageId) = 0
-RAISERROR('You are not allowed to access this package', 16, 1)
-
-DECLARE @FilterName nvarchar(50) = REPLACE(REPLACE(LTRIM(RTRIM(ISNULL(@FilterColumn, ''))), 'SI.', ''), 'U.', '')
-DECLARE @SortName nvarchar(50) = LTRIM(RTRIM(ISNULL(@SortColumn, '')))
-DECLARE @SortDesc bit = 0
-IF UPPER(RIGHT(@SortName, 5)) = ' DESC'
-BEGIN
-	SET @SortDesc = 1
-	SET @SortName = RTRIM(LEFT(@SortName, LEN(@SortName) - 5))
-END
-ELSE IF UPPER(RIGHT(@SortName, 4)) = ' ASC'
-	SET @SortName = RTRIM(LEFT(@SortName, LEN(@SortName) - 4))
-SET @SortName = REPLACE(REPLACE(@SortName, 'SI.', ''), 'U.', '')
-
-DECLARE @Items TABLE
-(
-	ItemPosition int IDENTITY(1,1),
-	ItemID int
-)
-
-INSERT INTO @Items (ItemID)
-SELECT VM.ItemID
-FROM
-(
-	SELECT
-		SI.ItemID,
-		SI.ItemName,
-		P.PackageName,
-		U.Username,
-		EIP.ExternalIP,
-		PIP.IPAddress
-	FROM Packages AS P
-	INNER JOIN ServiceItems AS SI ON P.PackageID = SI.PackageID
-	INNER JOIN Users AS U ON P.UserID = U.UserID
-	LEFT OUTER JOIN (
-		SELECT PIA.ItemID, IP.ExternalIP FROM PackageIPAddresses AS PIA
-		INNER JOIN IPAddresses AS IP ON PIA.AddressID = IP.AddressID
-		WHERE PIA.IsPrimary = 1 AND IP.PoolID = 3 -- external IP addresses
-	) AS EIP ON SI.ItemID = EIP.ItemID
-	LEFT OUTER JOIN PrivateIPAddresses AS PIP ON PIP.ItemID = SI.ItemID AND PIP.IsPrimary = 1
-	WHERE SI.ItemTypeID IN (SELECT SIT.ItemTypeID FROM ServiceItemTypes AS SIT
-		INNER JOIN ResourceGroups AS RG ON RG.GroupID = SIT.GroupID
-		WHERE RG.GroupName = 'VPS2012' AND SIT.TypeName LIKE '%VirtualMachine%')
-	AND ((@Recursive = 0 AND P.PackageID = @PackageId)
-		OR (@Recursive = 1 AND dbo.CheckPackageParent(@PackageId, P.PackageID) = 1))
-) AS VM
-WHERE ISNULL(@FilterValue, '') = ''
-	OR (@FilterName = '' AND (VM.ItemName LIKE @FilterValue OR VM.Username LIKE @FilterValue
-		OR VM.ExternalIP LIKE @FilterValue OR VM.IPAddress LIKE @FilterValue))
-	OR (@FilterName = 'ItemName' AND VM.ItemName LIKE @FilterValue)
-	OR (@FilterName = 'Username' AND VM.Username LIKE @FilterValue)
-	OR (@FilterName = 'PackageName' AND VM.PackageName LIKE @FilterValue)
-	OR (@FilterName = 'ExternalIP' AND VM.ExternalIP LIKE @FilterValue)
-	OR (@FilterName = 'IPAddress' AND VM.IPAddress LIKE @FilterValue)
-ORDER BY
-	CASE WHEN @SortDesc = 0 THEN
-		CASE @SortName
-			WHEN 'Username' THEN VM.Username
-			WHEN 'PackageName' THEN VM.PackageName
-			WHEN 'ExternalIP' THEN VM.ExternalIP
-			WHEN 'IPAddress' THEN VM.IPAddress
-			ELSE VM.ItemName
-		END
-	END ASC,
-	CASE WHEN @SortDesc = 1 THEN
-		CASE @SortName
-			WHEN 'Username' THEN VM.Username
-			WHEN 'PackageName' THEN VM.PackageName
-			WHEN 'ExternalIP' THEN VM.ExternalIP
-			WHEN 'IPAddress' THEN VM.IPAddress
-			ELSE VM.ItemName
-		END
-	END DESC,
-	VM.ItemID
-
-SELECT COUNT(ItemID) FROM @Items
-
-SELECT
-	SI.ItemID,
-	SI.ItemName,
-	SI.PackageID,
-	P.PackageName,
-	P.UserID,
-	U.Username,
-	EIP.ExternalIP,
-	PIP.IPAddress,
-	CAST(NULL AS varchar(15)) AS VirtualIP
-FROM @Items AS TSI
-INNER JOIN ServiceItems AS SI ON TSI.ItemID = SI.ItemID
-INNER JOIN Packages AS P ON SI.PackageID = P.PackageID
-INNER JOIN Users AS U ON P.UserID = U.UserID
-LEFT OUTER JOIN (
-	SELECT PIA.ItemID, IP.ExternalIP FROM PackageIPAddresses AS PIA
-	INNER JOIN IPAddresses AS IP ON PIA.AddressID = IP.AddressID
-	WHERE PIA.IsPrimary = 1 AND IP.PoolID = 3 -- external IP addresses
-) AS EIP ON SI.ItemID = EIP.ItemID
-LEFT OUTER JOIN PrivateIPAddresses AS PIP ON PIP.ItemID = SI.ItemID AND PIP.IsPrimary = 1
-WHERE TSI.ItemPosition BETWEEN @StartRow + 1 AND @StartRow + @MaximumRows
-ORDER BY TSI.ItemPosition
-
-RETURN
+EXEC [dbo].[GetVirtualMachinesPaged] @ActorId, @PackageId, @FilterColumn, @FilterValue, @SortColumn, @StartRow, @MaximumRows, @Recursive, N'VPS2012'
 GO
 -- The Hyper-V 2016 virtual machines of a package, or of it and its sub-packages (@Recursive). Migration 2028 alters it.
 -- First result: the number of machines; second: the page (rows @StartRow + 1 .. @StartRow + @MaximumRows). The
