@@ -102,8 +102,8 @@ namespace TalleRex.EnterpriseServer.Database.Tests
             var statements = MigrationSql.Collect();
             var defined = new Dictionary<string, (SqlOperation Op, MigrationStatement At)>(StringComparer.OrdinalIgnoreCase);
             var alteredFirst = new Dictionary<string, MigrationStatement>(StringComparer.OrdinalIgnoreCase);
-            foreach (var st in statements.Where(s => s.Sql != null))
-                foreach (var op in SqlObjects.Parse(st.Sql).Operations.Where(o => o.Kind == SqlObjectKind.Procedure))
+            foreach (var st in statements)
+                foreach (var op in st.Operations.Where(o => o.Kind == SqlObjectKind.Procedure))
                 {
                     // A CREATE inside an IF (Migration0001's placeholder when the procedure is missing)
                     // leaves a procedure that already stands as it is.

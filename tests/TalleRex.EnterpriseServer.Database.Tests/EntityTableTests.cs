@@ -28,7 +28,7 @@ namespace TalleRex.EnterpriseServer.Database.Tests
                     created.Add(r.NewName);
                 if (st.Sql == null)
                     continue;
-                foreach (var op in SqlObjects.Parse(st.Sql).Operations)
+                foreach (var op in st.Operations)
                     if ((op.Kind == SqlObjectKind.Table || op.Kind == SqlObjectKind.View) && (op.Action == SqlAction.Create || op.Action == SqlAction.CreateOrAlter))
                         created.Add(op.Name);
                 // sp_rename takes the new name as a string (Migration4922 reads its pairs from a table of literals).

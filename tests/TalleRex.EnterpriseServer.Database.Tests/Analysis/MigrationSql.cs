@@ -19,6 +19,8 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
         public IMigrationExpression Expression;
         /// <summary>Null for an operation on the connection (Execute.WithConnection), which has no text.</summary>
         public string Sql;
+        /// <summary>What the SQL creates, alters, drops and reads (SqlObjects.Parse); empty when there is no SQL.</summary>
+        public List<SqlOperation> Operations = new List<SqlOperation>();
     }
 
     /// <summary>
@@ -102,14 +104,16 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
                             }
                             break;
                     }
-                    Track(schema, expression, statement.Sql);
+                    if (statement.Sql != null)
+                        statement.Operations = SqlObjects.Parse(statement.Sql).Operations;
+                    Track(schema, expression, statement.Operations);
                     statements.Add(statement);
                 }
             }
             return statements;
         }
 
-        static void Track(TrackedSchema schema, IMigrationExpression expression, string sql)
+        static void Track(TrackedSchema schema, IMigrationExpression expression, List<SqlOperation> operations)
         {
             switch (expression)
             {
@@ -134,9 +138,7 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
                     schema.Constraints.Add(cc.Constraint.ConstraintName ?? "");
                     return;
             }
-            if (sql == null)
-                return;
-            foreach (var op in SqlObjects.Parse(sql).Operations)
+            foreach (var op in operations)
             {
                 switch (op.Kind)
                 {
