@@ -379,8 +379,6 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
             return t.Name;
         }
 
-        static readonly string[] SqlDbTypes = Enum.GetNames(typeof(System.Data.SqlDbType));
-
         static string DbTypeName(Value v) => v is IntValue n && n.Number >= 0
             ? ((System.Data.SqlDbType)n.Number).ToString()
             : null;

@@ -28,8 +28,6 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
         public string File;
         public int Line;
         public List<ProcedureParameter> Parameters = new List<ProcedureParameter>();
-        /// <summary>The value the call returns, for a reader following it.</summary>
-        public Value Result;
 
         public string CallerName => Caller.DeclaringType.Name + "." + Caller.Name;
     }
@@ -42,7 +40,7 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
     {
         const long StoredProcedure = 4;
 
-        public static List<ProcedureCall> Read(IEnumerable<string> assemblyPaths, Action<IlInterpreter> configure = null)
+        public static List<ProcedureCall> Read(IEnumerable<string> assemblyPaths)
         {
             var calls = new List<ProcedureCall>();
             foreach (var path in assemblyPaths)
@@ -53,12 +51,12 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
                 var module = ModuleDefinition.ReadModule(path, new ReaderParameters { AssemblyResolver = resolver, ReadSymbols = symbols });
                 foreach (var type in module.GetTypes())
                     foreach (var method in type.Methods.Where(m => m.HasBody))
-                        calls.AddRange(Read(method, configure));
+                        calls.AddRange(Read(method));
             }
             return calls;
         }
 
-        public static List<ProcedureCall> Read(MethodDefinition method, Action<IlInterpreter> configure = null, Value[] arguments = null)
+        public static List<ProcedureCall> Read(MethodDefinition method, Action<IlInterpreter> configure = null)
         {
             var found = new List<ProcedureCall>();
             var interpreter = new IlInterpreter();
@@ -70,12 +68,12 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
                 if (call != null)
                 {
                     found.Add(call);
-                    result = call.Result = result ?? new Value(callee.ReturnType);
+                    result ??= new Value(callee.ReturnType);
                     result.Origin ??= call;
                 }
                 return next?.Invoke(m, ins, callee, args, result) ?? result;
             };
-            interpreter.Run(method, arguments);
+            interpreter.Run(method);
             return found;
         }
 

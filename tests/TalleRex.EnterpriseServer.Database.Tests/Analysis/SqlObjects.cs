@@ -15,7 +15,6 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
         public string Name;
         public string Type;
         public bool Output;
-        public bool HasDefault;
     }
 
     /// <summary>What one statement does to, or reads of, a database object.</summary>
@@ -38,8 +37,6 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
     public sealed class SqlParseResult
     {
         public IList<ParseError> Errors = new List<ParseError>();
-        /// <summary>Errors in the text of EXEC('...') or sp_executesql, whose variables are left out.</summary>
-        public IList<ParseError> DynamicErrors = new List<ParseError>();
         public List<SqlOperation> Operations = new List<SqlOperation>();
     }
 
@@ -58,8 +55,10 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
         static void Parse(string sql, SqlParseResult result, bool guarded, string within, bool dynamic)
         {
             var fragment = NewParser().Parse(new StringReader(sql), out var errors);
-            foreach (var e in errors)
-                (dynamic ? result.DynamicErrors : result.Errors).Add(e);
+            // The text of EXEC('...') or sp_executesql leaves its variables out: its errors are not the script's.
+            if (!dynamic)
+                foreach (var e in errors)
+                    result.Errors.Add(e);
             if (fragment == null)
                 return;
             var names = new NameCollector();
@@ -136,7 +135,6 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
                             Name = p.VariableName.Value,
                             Type = Text(p.DataType),
                             Output = p.Modifier == ParameterModifier.Output,
-                            HasDefault = p.Value != null,
                         });
                 var outer = _within;
                 _within = Name(name);
