@@ -43,10 +43,11 @@ namespace TalleRex.DesktopAgent.Tests
             if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
                 return;
             var display = Enumerable.Range(90, 10).First(n => !File.Exists($"/tmp/.X{n}-lock"));
-            // The shell stops the Xvfb once this test process is gone.
+            // The shell stops the Xvfb once this test process is gone. -noreset: a server that resets when its last client
+            // leaves refuses the connections made during the reset, and WinForms opens its display only once.
             var pid = Process.GetCurrentProcess().Id;
             Process.Start(new ProcessStartInfo("/bin/sh",
-                $"-c \"Xvfb :{display} -screen 0 800x600x24 -nolisten tcp & x=$!; while kill -0 {pid} 2>/dev/null; do sleep 1; done; kill $x\"")
+                $"-c \"Xvfb :{display} -screen 0 800x600x24 -nolisten tcp -noreset & x=$!; while kill -0 {pid} 2>/dev/null; do sleep 1; done; kill $x\"")
                 { UseShellExecute = false });
             var deadline = DateTime.UtcNow.AddSeconds(10);
             while (!File.Exists($"/tmp/.X11-unix/X{display}") && DateTime.UtcNow < deadline)
