@@ -66,12 +66,13 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             {
                 nameof(IOrganizationController.GetAccountByUserPrincipalName) => new OrganizationUser { AccountId = 12, ItemId = 7, AccountName = "ann" },
                 nameof(IOrganizationController.GetSecurityGroupsByMember) => new[] { new ExchangeAccount { AccountId = 20 } },
-                nameof(IOrganizationController.SearchOrganizationAccounts) => new List<ExchangeAccount>
-                {
-                    new() { AccountId = 12, AccountName = "ann", AccountType = ExchangeAccountType.User },
-                    new() { AccountId = 13, AccountName = "bob", AccountType = ExchangeAccountType.User },
-                    new() { AccountId = 20, AccountName = "fin", AccountType = ExchangeAccountType.SecurityGroup }
-                },
+                nameof(IOrganizationController.SearchOrganizationAccounts) => (bool)args[4]
+                    ? new List<ExchangeAccount> { new() { AccountId = 20, AccountName = "fin", AccountType = ExchangeAccountType.SecurityGroup } }
+                    : new List<ExchangeAccount>
+                    {
+                        new() { AccountId = 12, AccountName = "ann", AccountType = ExchangeAccountType.User },
+                        new() { AccountId = 13, AccountName = "bob", AccountType = ExchangeAccountType.User }
+                    },
                 _ => null
             }, out _);
             var tasks = Fake<ITaskManager>((name, args) => null, out _);
@@ -83,12 +84,12 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.Equal(new[] { ("ann-home", @"\\fs1\acme-ann-home"), ("Sales", @"\\fs1\acme-Sales"), ("Finance", @"\\fs1\acme-Finance") }, outcome.Folders.Select(f => (f.Name, f.Url)));
             Assert.Equal("Legal", Assert.Single(outcome.Errors).Name);
 
-            Assert.True(controller.RemoveSharedFoldersAccess(7, new[] { "Finance" }, "FIN").IsSuccess);
+            Assert.True(controller.RemoveSharedFoldersAccess(7, new[] { "Finance" }, "BOB").IsSuccess);
             var set = spaceCalls.Calls.Single(c => c.Name == nameof(ICynedexStorageSpacesController.SetFolderNtfsPermissions));
             Assert.Equal(@"D:\Shares\acme\Finance", set.Args[1]);
-            Assert.Equal(new[] { ("bob", true) }, ((UserPermission[])set.Args[2]).Select(p => (p.AccountName, p.Write)));
+            Assert.Equal(new[] { ("fin", false) }, ((UserPermission[])set.Args[2]).Select(p => (p.AccountName, p.Write)));
             var share = spaceCalls.Calls.Single(c => c.Name == nameof(ICynedexStorageSpacesController.UpdatePermission));
-            Assert.Equal(new[] { ("bob", true) }, ((SharePermission[])share.Args[1]).Select(p => (p.Name, p.Change)));
+            Assert.Equal(new[] { ("fin", true) }, ((SharePermission[])share.Args[1]).Select(p => (p.Name, p.Read)));
         }
     }
 }

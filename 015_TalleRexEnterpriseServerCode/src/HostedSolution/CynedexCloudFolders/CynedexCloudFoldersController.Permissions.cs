@@ -34,6 +34,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
                     return null;
 
                 var accounts = (_organizationController.Value.SearchOrganizationAccounts(itemId, null, null, null, false) ?? new List<ExchangeAccount>())
+                    .Concat(_organizationController.Value.SearchOrganizationAccounts(itemId, null, null, null, true) ?? new List<ExchangeAccount>())
                     .Where(a => !string.IsNullOrEmpty(a.AccountName))
                     .GroupBy(a => a.AccountName, StringComparer.OrdinalIgnoreCase).ToDictionary(g => g.Key, g => g.First(), StringComparer.OrdinalIgnoreCase);
                 var entries = _storageSpacesController.Value.GetFolderNtfsPermissions(row.StorageSpaceId, row.Path, null) ?? new UserPermission[0];
