@@ -1382,10 +1382,12 @@ public partial class OrganizationController
     public bool IsUserRestorableFromAzureRecycleBin(int itemId, int accountId) => throw new NotSupportedException("Whether a deleted user is in the Azure recycle bin cannot be read: no Microsoft Online call reads a deleted user.");
 
     public void UpdateSecurityComplianceMfaStateForUserInternal(int itemId, int accountId) => throw new NotSupportedException("The MFA compliance state of a user cannot be recomputed: nothing stores it.");
-    /// <summary>Removes the admin user from the organization's Microsoft 365 tenant (the agent's RemoveO365User, found by principal name).</summary>
+    /// <summary>Removes the admin user from the organization's Microsoft 365 tenant (the agent's RemoveO365User, found by principal name); nothing without a Microsoft Online service.</summary>
     public void DeleteTenantAdmin(int itemId, string adminPrincipalName)
     {
         var mos = _serviceProvider.GetRequiredService<MicrosoftOnlineServices.IMicrosoftOnlineServiceUtils>().GetMicrosoftOnlineService(out var settings, itemId);
+        if (mos == null)
+            return;
         var result = mos.RemoveO365User(settings, adminPrincipalName, null);
         if (result?.IsSuccess != true)
             throw new InvalidOperationException("The tenant admin " + adminPrincipalName + " was not removed: " + string.Join("; ", result?.ErrorCodes ?? new List<string>()));
