@@ -657,7 +657,11 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 
             try
             {
-                SendApprovalResultEmailToUser(headRequestIds, capturedUpdatedBy, db);
+                SendApprovalResultEmailToUser(
+                    capturedUserId, capturedStatus,
+                    capturedWeekStart, capturedWeekEnd, capturedCount,
+                    capturedUpdatedBy,
+                    capturedOrgId, db);
             }
             catch (Exception ex)
             {

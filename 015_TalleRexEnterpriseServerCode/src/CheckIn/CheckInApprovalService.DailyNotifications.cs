@@ -75,17 +75,23 @@ public partial class CheckInApprovalService
     }
 
     /// <summary>
-    /// The daily approval result mail (template DailyChangeRequestApprovalEmailForUser), one per head request to the e-mail
-    /// of the account whose check-ins it holds, as CheckInApprovalService.18 words it: the request's date, its original and
-    /// new total hours and its check-ins, who decided and whether it was approved.
+    /// The daily approval result mail (template DailyChangeRequestApprovalEmailForUser) for the account's daily head requests
+    /// of the week that have the status, the count last decided, one per head request to the e-mail of the account whose
+    /// check-ins it holds, as CheckInApprovalService.18 words it: the request's date, its original and new total hours and
+    /// its check-ins, who decided and whether it was approved. The organization is not in the template.
     /// </summary>
-    private void SendApprovalResultEmailToUser(int[] headRequestIds, string updatedBy, EnterpriseServerContext db)
+    private void SendApprovalResultEmailToUser(int userId, string status, DateTime weekStart, DateTime weekEnd, int count,
+        string updatedBy, int organizationId, EnterpriseServerContext db)
     {
         var template = userController.GetMailTemplate((int)eIdentity.SYSTEM_OBJECT_ID_PREDEFINED, "DailyChangeRequestApprovalEmailForUser")
             ?? throw new InvalidOperationException("Daily Change Request Approval Email For User template not found");
         if (!template.Enable) return;
 
-        foreach (var head in db.CheckInApprovalRequests.AsNoTracking().Where(x => headRequestIds.Contains(x.Id) && x.TimeEntryPointId == null).ToList())
+        var heads = db.CheckInApprovalRequests.AsNoTracking()
+            .Where(x => x.TimeEntryPointId == null && x.RequestType == 0 && x.AccountId == userId && x.Status == status
+                && x.CreatedAt >= weekStart.Date && x.CreatedAt < weekEnd.Date.AddDays(1))
+            .OrderByDescending(x => x.UpdatedAt).Take(count).ToList();
+        foreach (var head in heads)
         {
             var children = GetDecryptedChildRequests(db, db.CheckInApprovalRequests.Where(x => x.DailyGroupId == head.Id && x.TimeEntryPointId != null).OrderBy(x => x.CreatedAt));
             var letter = ApprovalResultLetter(head, children, checkInHoursCalculationService.CalculateHoursRange(db, head), updatedBy, GetPortalUrl(), db);
