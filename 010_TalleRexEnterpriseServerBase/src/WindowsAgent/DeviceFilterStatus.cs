@@ -26,7 +26,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         PendingReboot = 16,
         Wifi = 17,
         Wired = 18,
-        // Names WindowsAgentController's settings-status buckets use (.36, .51); no stored selection carries them yet.
+        // Names WindowsAgentController's settings-status buckets use (.36, .51); no stored selection carries them.
         ConnectedStatus = 19,
         ForOsVersionWithUpdateError = 20,
         UnhealthyOsBelowSupported = 21,

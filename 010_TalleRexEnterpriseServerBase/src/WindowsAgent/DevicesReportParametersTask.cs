@@ -134,7 +134,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         [Exclude(true)]
         CONDITIONAL_ACCESS_FAIL_DEVICE = 38,
         // Further checks WindowsAgentController.GetDevicesStatusFiltered (.14) can fill; no other value means the same.
-        // Not offered as report options (Exclude(true)), so no stored report asks for them yet.
+        // Not offered as report options (Exclude(true)), so no stored report asks for them.
         [Exclude(true)]
         [Display(Name = "Missing Critical Updates")]
         MISSING_CRITICAL_UPDATES = 39,

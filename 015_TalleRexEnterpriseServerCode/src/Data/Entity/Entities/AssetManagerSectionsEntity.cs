@@ -15,7 +15,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public int? Cin7CategoryId { get; set; }
 
         public ICollection<AssetManagerCategoriesEntity> AssetManagerCategories { get; set; } = new List<AssetManagerCategoriesEntity>();
-        /// <summary>The section's ticket-to-email items; no table of this layer holds them yet, so they stay unmapped.</summary>
+        /// <summary>The section's ticket-to-email items; no table of this layer holds them, so they stay unmapped.</summary>
         [global::System.ComponentModel.DataAnnotations.Schema.NotMapped] public ICollection<object> TicketToEmailSectionItems { get; set; }
     }
 }

@@ -15,7 +15,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public bool IsTicketClosed { get; set; }
         public DateTime CreatedDate { get; set; }
         public DateTime UpdatedDate { get; set; }
-        /// <summary>The setting's row and the ConnectWise configuration; no table of this layer holds them yet, so they stay unmapped.</summary>
+        /// <summary>The setting's row and the ConnectWise configuration; no table of this layer holds them, so they stay unmapped.</summary>
         [global::System.ComponentModel.DataAnnotations.Schema.NotMapped] public object Setting { get; set; }
         [global::System.ComponentModel.DataAnnotations.Schema.NotMapped] public object ConnectWiseConfiguration { get; set; }
     }

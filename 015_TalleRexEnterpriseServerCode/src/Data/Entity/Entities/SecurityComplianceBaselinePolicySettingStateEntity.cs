@@ -19,7 +19,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public string ExpectedValue { get; set; }
         [Timestamp] public byte[] RowTimestamp { get; set; }
         [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(ItemId))] public ServiceItemsEntity Item { get; set; }
-        /// <summary>The setting's own row; no table of this layer holds it yet, so it stays unmapped.</summary>
+        /// <summary>The setting's own row; no table of this layer holds it, so it stays unmapped.</summary>
         [global::System.ComponentModel.DataAnnotations.Schema.NotMapped] public object Setting { get; set; }
     }
 }

@@ -37,7 +37,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public bool NeedsRebootAfterWindowsAutoPilotConfigApply { get; set; }
         public int? PackageIdForCustomerGroup { get; set; }
         public Guid? PackageGuidForCustomerGroup { get; set; }
-        /// <summary>The template's subscriptions and Intune settings profiles; no table of this layer holds them yet, so they stay unmapped.</summary>
+        /// <summary>The template's subscriptions and Intune settings profiles; no table of this layer holds them, so they stay unmapped.</summary>
         [global::System.ComponentModel.DataAnnotations.Schema.NotMapped] public ICollection<object> Subscriptions { get; set; }
         [global::System.ComponentModel.DataAnnotations.Schema.NotMapped] public ICollection<object> WindowsAutopilotIntuneSettingsProfiles { get; set; }
     }
