@@ -12,7 +12,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
     // each DataProvider method that calls that procedure.
     public class DataProviderProcedureParametersTests
     {
-        // Methods whose callers do not hand the value yet (see the DPFIX report); nothing else may miss one.
+        // Methods that leave out a required parameter because their callers hand no value for it; nothing else may miss one.
         static readonly string[] Waiting =
         {
             "UpdateUser", "AddDomain", "UpdateDomain", "GetOrganizationLocations",
