@@ -30,8 +30,8 @@ public static class McpIndicatorOnlyActions
 
     /// <summary>
     /// Null when the (normalized) list can be stored; otherwise the reason, which the controller throws as ArgumentException.
+    /// Only the form is checked: an action is one name, without whitespace.
     /// </summary>
-    // Only the form is checked: an action is one name, without whitespace.
     public static string? Validate(IReadOnlyCollection<string>? actions)
     {
         if (actions == null) return null;
@@ -40,8 +40,8 @@ public static class McpIndicatorOnlyActions
     }
 
     /// <summary>
-    /// The list a server has when none is stored (a null column or one that does not read).
+    /// The list a server has when none is stored (a null column or one that does not read): empty, no action is
+    /// indicator-only by default.
     /// </summary>
-    // No action is indicator-only by default.
     public static List<string> Defaults() => new List<string>();
 }

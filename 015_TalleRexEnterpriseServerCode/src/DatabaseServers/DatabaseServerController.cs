@@ -722,9 +722,9 @@ public class DatabaseServerController : IDatabaseServerController
 
 	/// <summary>
 	/// The browser configuration of the space's service of the group; null when the space has no such service.
+	/// DatabaseBrowserConfiguration holds no members, so the answer says no more than that the space has a database
+	/// service of the group.
 	/// </summary>
-	// DatabaseBrowserConfiguration holds no members, so the answer says no more than that the space has a database
-	// service of the group.
 	public DatabaseBrowserConfiguration GetDatabaseBrowserConfiguration(int packageId, string groupName)
 	{
 		return GetGroupServiceId(packageId, groupName) > 0 ? new DatabaseBrowserConfiguration() : null;
@@ -791,9 +791,9 @@ public class DatabaseServerController : IDatabaseServerController
 	}
 
 	/// <summary>
-	/// The host configuration of the space's MySQL service of the group; null when the space has no such service.
+	/// The host configuration of the space's MySQL service of the group (MySqlServiceHostConfig holds no members to fill);
+	/// null when the space has no such service.
 	/// </summary>
-	// MySqlServiceHostConfig holds no members to fill.
 	public MySqlServiceHostConfig GetMySqlServiceHostConfig(int packageId, string groupName)
 	{
 		return GetGroupServiceId(packageId, groupName) > 0 ? new MySqlServiceHostConfig() : null;
@@ -801,11 +801,10 @@ public class DatabaseServerController : IDatabaseServerController
 
 	/// <summary>
 	/// Takes the database out of every mapping of its service's users (the agent's UpdateUser with the service's
-	/// databases that are not suspended) and records the suspension, with its origin, in the item's
-	/// SuspendedServiceItems row, as DnsServerController.SuspendZone does for zones. A suspended database stays as it
-	/// is. Returns 0, a negative check code, or -1 when the item is no SQL database.
+	/// databases that are not suspended; the agent has no suspend call of its own) and records the suspension, with its
+	/// origin, in the item's SuspendedServiceItems row, as DnsServerController.SuspendZone does for zones. A suspended
+	/// database stays as it is. Returns 0, a negative check code, or -1 when the item is no SQL database.
 	/// </summary>
-	// The agent has no suspend call of its own.
 	public int SuspendDatabase(int itemId, ServiceItemSuspendOrigin origin = ServiceItemSuspendOrigin.System)
 	{
 		var accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo);

@@ -12,16 +12,15 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeServer;
 /// <summary>
 /// The users report: one row a user (grouped by location in the file), with the base statistics of
 /// the organization in front when asked for and the Exchange and online columns of the services
-/// the organization has.
+/// the organization has. The columns are the fields OrganizationUserExtra and OrganizationUsersReportData carry.
 /// </summary>
-// The columns are the fields OrganizationUserExtra and OrganizationUsersReportData carry.
 public partial class ExchangeServerController
 {
     /// <summary>
     /// The connector (integration) licences of each user: the SKUs of the connector user licences
-    /// tied to the account, each with its licence name.
+    /// tied to the account (ConnectorUserLicenses.CynedexAccountId), each with its licence name (ConnectorLicenses of the
+    /// same connection and SKU).
     /// </summary>
-    // Joins ConnectorUserLicenses.CynedexAccountId and ConnectorLicenses (same connection and SKU).
     public Dictionary<int, Dictionary<string, string>> GetConnectorLicensesForUsers(OrganizationUserExtra[] users)
     {
         var result = new Dictionary<int, Dictionary<string, string>>();

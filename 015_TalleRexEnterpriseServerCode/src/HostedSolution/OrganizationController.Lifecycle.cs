@@ -72,8 +72,6 @@ public partial class OrganizationController
     /// space and as an Exchange organization, adds its first domain and keeps the chosen service level. Returns the new
     /// item id or the negative code of a failed check.
     /// </summary>
-    // Through the agent's CreateOrganization (001), PackageController.AddPackageItem as FtpServerController adds its
-    // items, IDataProvider.AddExchangeOrganization, AddOrganizationDomain and OrganizationGeneralSettings.OrganizationServiceLevelId.
     public int CreateOrganization(int packageId, string organizationId, string organizationName, string domainName, int? orgServiceLevelId)
     {
         int accountCheck = _securityContext.CheckAccount(DemandAccount.NotDemo | DemandAccount.IsActive);
@@ -128,9 +126,6 @@ public partial class OrganizationController
     /// Deletes the organization: its Microsoft 365 part (users left or removed, partner relationship as asked), its
     /// Exchange organization where the space has Exchange, its stored accounts, its unit through the agent and its item.
     /// </summary>
-    // Through IMicrosoftOnlineServicesController.CleanUpO365 (with both flags), IExchangeServerController.
-    // DeleteOrganization, the agent's DeleteOrganization, IDataProvider.DeleteExchangeAccount, OrganizationDeleteCleanup (the rows that
-    // would block the item's delete), PackageController.DeletePackageItem.
     public int DeleteOrganization(int itemId, bool leaveUsersInO365 = false, bool removePartnerRelationship = false)
     {
         int check = CheckOrganizationDomainChange(itemId, out var org);
@@ -177,9 +172,6 @@ public partial class OrganizationController
     /// The organization's counts (GetOrganizationStatistics procedure) and the whole space's, against the space's
     /// HostedSolution.Users / DeletedUsers quotas and its service-level quotas.
     /// </summary>
-    // 018 Migration 3017's GetOrganizationStatistics columns, the quota names the portal checks
-    // ("HostedSolution.Users", "HostedSolution.DeletedUsers") and "ServiceLevel." + level name as OrganizationController.Locations reads
-    // them. Counters no procedure returns (O365, journaling, RDS, storage) stay 0.
     public OrganizationStatistics GetOrganizationStatistics(int itemId, bool withLog = false)
     {
         var org = GetOrganization(itemId, withLog);
@@ -225,8 +217,6 @@ public partial class OrganizationController
 
     /// <summary>The basic counts of the organization only (users, deleted users, groups, devices); the O365 parts are
     /// filled only from what GetOrganizationStatistics gives.</summary>
-    // The GetOrganizationStatistics procedure's columns and the quota names above ("HostedSolution.SecurityGroups",
-    // "HostedSolution.Devices" as the portal names them).
     public OrganizationStatisticsSelectively OrganizationStatisticsSelectively(int itemId, bool getO365BasicInfo = false, bool getO365OffersInfo = false, bool getBasicOrgStatistics = false)
     {
         var org = GetOrganization(itemId);
@@ -279,8 +269,8 @@ public partial class OrganizationController
         return cntx?.Quotas != null && cntx.Quotas.TryGetValue(quotaName, out var quota) ? quota.QuotaAllocatedValue : 0;
     }
 
-    /// <summary>Puts the online domain type onto the stored domain where they differ.</summary>
-    // The domain type is the only field both sides carry that a write exists for (ChangeOrganizationDomainType).
+    /// <summary>Puts the online domain type onto the stored domain where they differ: of the fields both sides carry, only
+    /// the type has a write (ChangeOrganizationDomainType).</summary>
     public void CompareWithOnlineValuesAndFix(int itemId, int domainId, OrganizationDomainName domain)
     {
         var stored = GetOrganizationDomain(itemId, domainId);
@@ -290,7 +280,6 @@ public partial class OrganizationController
     }
 
     /// <summary>An account name made unique with the organization's id: name_organizationId, as BuildAccountNameEx cuts it.</summary>
-    // The id goes at the end, then BuildAccountNameEx.
     public string BuildAccountNameWithOrgId(Organization org, string name, string knownObject = null)
     {
         return BuildAccountNameEx(org, string.IsNullOrEmpty(org?.OrganizationId) ? name : name + "_" + org.OrganizationId, knownObject);
@@ -302,11 +291,9 @@ public partial class OrganizationController
 {
     /// <summary>
     /// Creates the user in the organization's directory and as a panel account (name@domain as e-mail address and
-    /// user principal name); returns the account id or the negative code of a failed check.
+    /// user principal name); returns the account id or the negative code of a failed check. With sendNotification the
+    /// summary letter goes to "to"; importInfo is not read.
     /// </summary>
-    // Through the agent's CreateUser(organizationId, loginName, displayName, upn, password, enabled), BuildAccountNameEx,
-    // IDataProvider.AddExchangeAccount / UpdateExchangeAccountUserPrincipalName / UpdateMosExchangeAccountSettings, and
-    // SendSummaryLetter for sendNotification (the portal's welcome-letter address is "to"). importInfo is not read.
     public int CreateUser(int itemId, string displayName, string name, string domain, string password, string subscriberNumber, bool enabled, bool sendNotification, string to, ref string accountName, bool isO365Account, string twoFactorProvider, int? deviceProfileOverride, string alternateEmailAddress = null, ImportInfo importInfo = null, bool withLog = true, bool skipEmailExistsCheck = false)
     {
         int check = CheckOrganizationDomainChange(itemId, out var org);
@@ -351,11 +338,9 @@ public partial class OrganizationController
 
     /// <summary>
     /// Deletes the user from the organization's directory and its panel account (the mailbox first, where it has one),
-    /// and from Microsoft 365 unless leaveUserInO365.
+    /// and from Microsoft 365 unless leaveUserInO365; DeleteUserAccountTypeGates.DeletesFromAdInDeleteUser says which
+    /// account types lose their on-premises mailbox and their directory object.
     /// </summary>
-    // Through IExchangeServerController.DeleteMailbox, the agent's DeleteUser, IDataProvider.DeleteExchangeAccount, and
-    // DeleteUserAccountTypeGates for which account types lose their on-premises mailbox and their directory object (this
-    // path: DeletesFromAdInDeleteUser; the deletion task: DeletesFromAdInDeletionTask).
     public int DeleteUser(int itemId, int accountId, bool leaveUserInO365, bool deleteFromRemoteAd)
         => DeleteUser(itemId, accountId, DeleteUserAccountTypeGates.DeletesFromAdInDeleteUser,
             new DeleteUserTaskExecuteDataModel { ItemId = itemId, AccountId = accountId, LeaveO365User = leaveUserInO365, DeleteFromRemoteAd = deleteFromRemoteAd });
@@ -368,9 +353,9 @@ public partial class OrganizationController
     /// user (Office365SyncController's unsync, which removes it unless LeaveO365User), the on-premises mailbox and its
     /// addresses' forwardings, the directory object, the remote AD users mapped to it (DeleteFromRemoteAd), its third-party
     /// licences and accounts on the connected systems, its documentation passwords and its bound peer user, then the
-    /// panel account. An archive that fails stops the deletion.
+    /// panel account. An archive that fails stops the deletion. With keptAsDeleted the panel account stays as a deleted
+    /// user (ExchangeAccountType.DeletedUser) with that record, instead of being removed.
     /// </summary>
-    // keptAsDeleted: the panel account stays as a deleted user (ExchangeAccountType.DeletedUser) with that record, instead of being removed.
     private int DeleteUser(int itemId, int accountId, Func<ExchangeAccountType, bool> deletesFromAd, DeleteUserTaskExecuteDataModel options,
         OrganizationDeletedUser keptAsDeleted = null, int? deletedBy = null)
     {
@@ -462,9 +447,11 @@ public partial class OrganizationController
             throw new InvalidOperationException("The Exchange Online " + mailboxType + " of " + account.UserPrincipalName + " was not archived: " + string.Join("; ", result?.ErrorCodes ?? new List<string>()));
     }
 
-    /// <summary>Records the deleted user with what its deletion took away (AddOrganizationDeletedUser); with archivingRequired the record is marked so.</summary>
-    // The archive's storage path, folder and file stay empty and the expiry open (DateTime.MaxValue) until the archive
-    // is written.
+    /// <summary>
+    /// Records the deleted user with what its deletion took away (AddOrganizationDeletedUser); with archivingRequired the
+    /// record is marked so. The archive's storage path, folder and file stay empty and the expiry open (DateTime.MaxValue)
+    /// until the archive is written.
+    /// </summary>
     public int AddDeletedUser(OrganizationDeletedUser deletedUser, bool archivingRequired, int? deletedById = null)
     {
         var deletedOn = deletedUser.DeletedOn == default ? DateTime.Now : deletedUser.DeletedOn;
@@ -477,10 +464,9 @@ public partial class OrganizationController
 
     /// <summary>
     /// Moves the account to another organization: a new directory user there (name@domain), the old one deleted, and the
-    /// stored account moved (MoveExchangeAccountAnotherOrganization) with its new name and user principal name.
+    /// stored account moved (MoveExchangeAccountAnotherOrganization) with its new name and user principal name. The new
+    /// account name is the one given (BuildAccountNameEx when taken).
     /// </summary>
-    // Through the agent's CreateUser/DeleteUser, IDataProvider.MoveExchangeAccountAnotherOrganization and
-    // UpdateExchangeAccountUserPrincipalName; the new account name is the one given (BuildAccountNameEx when taken).
     public int MoveUserAnotherOrganization(int oldItemId, int destinationItemID, int accountId, string displayName, string accountName, string domainName, string password)
     {
         int check = CheckOrganizationDomainChange(oldItemId, out var oldOrg);
@@ -527,9 +513,6 @@ public partial class OrganizationController
     /// Writes the user's directory attributes through the agent and the panel's own fields (name, level, VIP, flags,
     /// location, sign-in options) to the stored account.
     /// </summary>
-    // Through the agent's SetUserGeneralSettings (the fields it takes), IExchangeServerController.GetAccount/UpdateAccount
-    // for the ExchangeAccount fields of the same names. extension1/directPhone/extension2 and the MFA compliance,
-    // enforcement, legacy-authentication and oversized-mailbox flags have no directory attribute or column to reach.
     public int SetUserGeneralSettings(int itemId, int accountId, string displayName, string alternateEmailAddress, string password, bool hideAddressBook, bool disabled, bool locked, bool excludedFromIUReport, string firstName, string initials, string lastName, string address, string city, string state, string zip, string country, string jobTitle, string company, string department, string office, string managerAccountName, string businessPhone, string fax, string homePhone, string mobilePhone, string extension1, string directPhone, string extension2, string pager, string webPage, string notes, string externalEmail, string subscriberNumber, int levelId, bool isVIP, bool userMustChangePassword, bool passwordNeverExpires, int? locationId, string twoFactorProvider, bool excludeFromMailchimpSync, int? deviceProfileOverride, bool autoRenewPassword, bool savePasswordToVault, bool excludeFromUsersWithoutManagerReport, bool excludeFromMFACompliance, string exclusionReasonMFACompliance, int? exclusionReasonMFAComplianceUpdatedBy, bool excludeFromMFAEnforcement, bool excludeFromBlockLegacyAuthentication, bool ignoreOversizedMailboxCondition)
     {
         int check = CheckOrganizationDomainChange(itemId, out var org);
@@ -593,10 +576,9 @@ public partial class OrganizationController
     }
 
     /// <summary>
-    /// Writes the user's Entra ID (Azure) attributes through the agent; in test mode nothing is written and the result
-    /// says what would be.
+    /// Writes the user's Entra ID (Azure) attributes through the agent (extension has no attribute there and is not
+    /// written); in test mode nothing is written and the result says what would be.
     /// </summary>
-    // Through the agent's SetUserAzureAttributesSettings (its fields; extension has no attribute there).
     public int SetUserAzureSettings(int itemId, int accountId, string displayName, string firstName, string lastName, string address, string city, string state, string zip, string country, string jobTitle, string department, string office, string managerAccountName, string businessPhone, string extension, string fax, string mobilePhone, bool isTestMode, out ResultObject result)
     {
         result = new ResultObject { IsSuccess = true };
@@ -639,7 +621,6 @@ public partial class OrganizationController
     }
 
     /// <summary>Every user of the organization whose office is oldOffice gets office (a renamed office).</summary>
-    // SetUserCountry's directory write, per user.
     public void SetUsersOffice(int itemId, string office, string oldOffice)
     {
         var org = GetOrganization(itemId);
@@ -660,7 +641,6 @@ public partial class OrganizationController
     /// When the location asks for it (UpdateAddressOfAllAssociatedLocationUsers), its users get the location's name as
     /// their office (where it was the old location's name or empty) and its manager where the location names one.
     /// </summary>
-    // The location's country (OrganizationLocation carries no address fields) through SetUserCountry's directory write.
     public void UpdateActiveUsersOrgLocationInfo(int itemId, OrganizationLocation location, OrganizationLocation oldLocation, string taskName = null)
     {
         if (location == null || !location.UpdateAddressOfAllAssociatedLocationUsers)
@@ -702,9 +682,8 @@ public partial class OrganizationController
 
     /// <summary>
     /// Carries out the disable options for the account (ImplementAllDisableUserOptions); the errors collected are thrown
-    /// together at the end.
+    /// together at the end. fireActivationNotifications changes nothing: no notification member serves it.
     /// </summary>
-    // ImplementAllDisableUserOptions; fireActivationNotifications has no notification member to reach.
     public async Task DisableOrganizationUserAccountExt(int orgItemId, int accountId, DisableUserOptions options, bool fireActivationNotifications = true)
     {
         var account = GetAccount(orgItemId, accountId) ?? throw new ItemNotFoundException("Account not found");
@@ -718,8 +697,6 @@ public partial class OrganizationController
     /// The disable options one by one, each failure added to errors: disable (directory and stored flag), new password,
     /// removal from all groups, sign-in sessions; the options no agent or Microsoft Online call serves are reported.
     /// </summary>
-    // Through the agent's DisableUser, SetUserPassword, RemoveFromAllGroups and RevokeAllUserSessions (which throws);
-    // mobile devices, mailbox rules, the address-list flag, OneDrive sharing and licences have no call to reach.
     public Task ImplementAllDisableUserOptions(int orgItemId, int accountId, DisableUserOptions options, List<BusinessError> errors, OrganizationUser account)
     {
         var org = GetOrganization(orgItemId);
@@ -772,10 +749,8 @@ public partial class OrganizationController
 {
     /// <summary>
     /// The organization owner's OrganizationUserSummaryLetter template evaluated for the account: the HTML body in
-    /// e-mail mode, else the text body.
+    /// e-mail mode, else the text body. pmm and signup change nothing.
     /// </summary>
-    // MailTemplates.ORGANIZATION_USER_SUMMARY_LETTER and its model OrganizationUserSummaryLetter (Organization,
-    // user = owner, Account); pmm and signup change nothing.
     public UserSummaryLetter GetOrganizationUserSummuryLetter(int itemId, int accountId, bool pmm, bool emailMode, bool signup)
     {
         var template = EvaluateUserSummaryLetter(itemId, accountId, out var table, out _);
@@ -820,11 +795,9 @@ public partial class OrganizationController
 
     /// <summary>
     /// Sends the user-verification letter (owner's UserVerificationLetter template) with a new verification link to
-    /// mailTo; with SMS verification the token keeps the account's mobile phone for the PIN.
+    /// mailTo; with SMS verification the token keeps the account's mobile phone for the PIN. allowVerifiedId needs nothing
+    /// stored: IsVerifiedIdAllowedForToken decides from the organization's configuration.
     /// </summary>
-    // MailTemplates.USER_VERIFICATION_LETTER, the UserVerificationLetter model, AccessTokenTypes.UserVerification
-    // and SendUserVerificationPinCodeSms (which sends the PIN to the token's SendTo). allowVerifiedId needs nothing stored:
-    // IsVerifiedIdAllowedForToken decides from the organization's configuration.
     public void SendUserVerificationEmail(int itemId, int accountId, string reason, string mailTo, bool enableSmsVerification, bool allowVerifiedId = false)
     {
         var owner = GetOrganizationOwner(itemId) ?? throw new ItemNotFoundException("Organization not found");
@@ -866,7 +839,6 @@ public partial class OrganizationController
     }
 
     /// <summary>Tells the organization owner whether the token's user passed the verification.</summary>
-    // SendUserNotificationEmail to the owner's address with the USER_VERIFICATION_LETTER template.
     public void SendUSerVerificationNotificationEmail(Guid accessTokenId, bool isSuccess)
     {
         var token = GetVerificationAccessToken(accessTokenId) ?? throw new ArgumentException("Invalid or expired verification token.", nameof(accessTokenId));
@@ -881,9 +853,9 @@ public partial class OrganizationController
 // create/delete user tasks, and the members that no store or service call serves (they throw NotSupportedException).
 public partial class OrganizationController
 {
-    // IDataProvider.GetExchangeAccountsPaged (018 procedure: userStatus as @UserStatus) over the user account
-    // types; organizationUserIds narrows the page to those account ids; the OneDrive flags and userStatusParam have no
-    // store or call to reach.
+    // Reads the page through IDataProvider.GetExchangeAccountsPaged (018 procedure: userStatus as @UserStatus) over the
+    // user account types; organizationUserIds narrows the page to those account ids; the OneDrive flags and
+    // userStatusParam have no store or call to reach.
     public Task<OrganizationUsersPaged> GetOrganizationUsersPaged(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int organizationLocationId = -1, bool isNeedGetOneDriveInfo = false, bool isNeedOneDriveItemsNumber = false, int userStatus = 0, string[] organizationUserIds = null, string userStatusParam = "")
     {
         var ds = _dataProvider.GetExchangeAccountsPaged(_securityContext.User.UserId, itemId, ToAccountTypesParameter(OrganizationUserAccountTypes),
@@ -895,7 +867,7 @@ public partial class OrganizationController
         return Task.FromResult(new OrganizationUsersPaged { RecordsCount = (int)ds.Tables[0].Rows[0][0], PageUsers = users.ToArray() });
     }
 
-    // GetOrganizationUsersPaged; jobTitle and department (when given) keep the page's users whose directory
+    // Reads GetOrganizationUsersPaged's page; jobTitle and department (when given) keep the page's users whose directory
     // values match.
     public async Task<OrganizationUsersPaged> GetOrganizationUsersPagedSimple(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, string jobTitle, string department, int organizationLocationId = -1, bool isNeedGetOneDriveInfo = false, bool isNeedOneDriveItemsNumber = false, int userStatus = 0, string[] organizationUserIds = null, string userStatusParam = "")
     {
@@ -913,7 +885,7 @@ public partial class OrganizationController
         return page;
     }
 
-    // GetOrganizationUsersPagedSimple; include names parts no model member carries.
+    // Answers GetOrganizationUsersPagedSimple's page; include names parts no model member carries.
     public Task<OrganizationUsersPaged> GetOrganizationUsersPagedUnified(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int organizationLocationId, int userStatus, string[] organizationUserIds, string userStatusParam, string jobTitle, string department, string[] include)
     {
         return GetOrganizationUsersPagedSimple(itemId, filterColumn, filterValue, sortColumn, startRow, maximumRows, jobTitle, department, organizationLocationId, false, false, userStatus, organizationUserIds, userStatusParam);
@@ -981,10 +953,10 @@ public partial class OrganizationController
     /// <summary>
     /// The stored users of the organizations as UserSearchEngine reports them: the directory's snapshot is read (agent
     /// GetUsersGeneralSettings) only when a field, criterion or the sort needs it, then filtered, sorted and paged by the
-    /// opaque cursor, each row projected to the asked fields (UserFieldCatalog's defaults when none).
+    /// opaque cursor, each row projected to the asked fields (UserFieldCatalog's defaults when none). No call reads licence
+    /// assignments, so rows carry none (a licence criterion then matches no row, as the engine says for rows without a
+    /// licence set).
     /// </summary>
-    // Through the UserSearch engine and catalog; licence assignments are read by no call the layer has, so
-    // rows carry none (a licence criterion then matches no row, as the engine says for rows without a licence set).
     public Task<UserSearchResult> SearchUsers(int[] orgItemIds, UserAdvancedCriteria criteria, string[] fields, string[] include, string sort, string cursor, int pageSize)
     {
         var watch = global::System.Diagnostics.Stopwatch.StartNew();
@@ -1045,20 +1017,20 @@ public partial class OrganizationController
         });
     }
 
-    // ToOrganizationUserExtra over the stored users (ReadOrganizationUsers).
+    // Maps the stored users (ReadOrganizationUsers) through ToOrganizationUserExtra.
     public OrganizationUserExtra[] GetOrganizationUsersExtra(int itemId)
     {
         return ReadOrganizationUsers<OrganizationUser>(itemId, null, -1).Select(ToOrganizationUserExtra).ToArray();
     }
 
-    // GetOrganizationUsersExtra; the Microsoft 365 parts (mailbox statistics/usage, OneDrive, strong
+    // Reports GetOrganizationUsersExtra's users; the Microsoft 365 parts (mailbox statistics/usage, OneDrive, strong
     // authentication, e-mail security, app usage, devices) are read by no call the layer has, so they stay empty.
     public Task<OrganizationUsersReportData> GetUsersListReportData(int itemId, List<InitialUserData> initialUsersData = null, ConcurrentDictionary<int, InitialOrganizationData> initialOrganizationsData = null, OrganizationUserExtra[] users = null, bool skipFolderStats = false, bool bypassFolderStatsCache = false)
     {
         return Task.FromResult(new OrganizationUsersReportData { Users = users ?? GetOrganizationUsersExtra(itemId) });
     }
 
-    // GetUsersListFile written through IFilesController.UpdateFileBinaryContent (the file in the space's folder).
+    // Writes GetUsersListFile's workbook through IFilesController.UpdateFileBinaryContent (the file in the space's folder).
     public async Task GenerateUsersListReport(int itemId, int packageId, string directory, string file)
     {
         var content = await GetUsersListFile(itemId) ?? throw new InvalidOperationException("The users list could not be built.");
@@ -1079,8 +1051,6 @@ public partial class OrganizationController
     }
 
     /// <summary>Runs the create-user task's mailbox part (IExchangeServerController.CreateMailboxTask) and sends the welcome letter.</summary>
-    // Carries out the portal's CreateUserTaskExecuteDataModel (IsMailboxUser, IsSendWelcomeUserLetter, SendWelcomeUserEmail)
-    // and SendSummaryLetter; the other parts of the model have no member here to carry them out.
     public Task CreateUserTaskExecute(CreateUserTaskExecuteDataModel data)
     {
         if (data.IsMailboxUser)
@@ -1094,7 +1064,7 @@ public partial class OrganizationController
         return Task.CompletedTask;
     }
 
-    // DeleteUser with the deletion task's directory gate (DeleteUserAccountTypeGates.DeletesFromAdInDeletionTask)
+    // Runs DeleteUser with the deletion task's directory gate (DeleteUserAccountTypeGates.DeletesFromAdInDeletionTask)
     // and the task's options. An archived user (IsArchiveUser, the portal's choice under the HostedSolution.DeletedUsers
     // quota) stays as a deleted user, recorded with what the deletion takes away (its type, licences, service level,
     // aliases, groups, RDS collections, cloud folder access, the OneDrive options) and its mailbox archive, which the
@@ -1147,13 +1117,13 @@ public partial class OrganizationController
         };
     }
 
-    // As GetExchangeAccountArchives.
+    // Answers as GetExchangeAccountArchives does.
     public List<ExchangeAccountArchive> GetExchangeAccountArchivesWithAdditionalChecking(int itemId, int accountId)
     {
         return GetExchangeAccountArchives(itemId, accountId);
     }
 
-    // UpdateSecurityComplianceMfaStateForUserInternal after the caller's checks, as GetExchangeAccountDisplayName checks.
+    // Runs UpdateSecurityComplianceMfaStateForUserInternal after the caller's checks, as GetExchangeAccountDisplayName checks.
     public void UpdateSecurityComplianceMfaStateForUser(int itemId, int accountId)
     {
         if (CheckOrganizationDomainChange(itemId, out _) < 0)
@@ -1161,9 +1131,9 @@ public partial class OrganizationController
         UpdateSecurityComplianceMfaStateForUserInternal(itemId, accountId);
     }
 
-    /// <summary>The two-factor code delivered by the chosen (else the account's own) provider: by e-mail or by SMS.</summary>
-    // TwoFactorProvider's EmailCode/SmsCode, the account found by user principal name, SendSms and the mail
-    // helper (the owner's PeerTwoFactorCodeLetter template is for panel users; a plain message carries the code).
+    /// <summary>The two-factor code delivered by the chosen (else the account's own) provider: by e-mail or by SMS. The login
+    /// is the account's user principal name; the e-mail is a plain message (the owner's PeerTwoFactorCodeLetter template is
+    /// for panel users).</summary>
     public TwoFactorSendingResult SendTwoFactorCode(string login, string code, TwoFactorProvider selectedProvider = TwoFactorProvider.Undefined)
     {
         var account = GetAccountByUserPrincipalName(login) ?? throw new ItemNotFoundException("Account not found");
@@ -1190,10 +1160,9 @@ public partial class OrganizationController
 
     /// <summary>
     /// The accounts among tmpAccounts that a permission of one of the organization's cloud folders names (by account
-    /// name, user principal name or account id; a group counts as itself).
+    /// name, user principal name or account id; a group counts as itself). ExchangeAccount carries no permission field, so
+    /// "with permissions" narrows the list (the portal's user selector in permission mode).
     /// </summary>
-    // ICynedexCloudFoldersController.GetEnterpriseFolders/GetFolderPermissions; ExchangeAccount carries no
-    // permission field, so "with permissions" narrows the list (the portal's user selector in permission mode).
     public List<ExchangeAccount> GetAccountsWithPermissions(List<ExchangeAccount> tmpAccounts, int itemId)
     {
         var names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
@@ -1224,11 +1193,10 @@ public partial class OrganizationController
 
     /// <summary>
     /// The given users with the directory's extra data (one batch call per organization service: the agent's
-    /// GetOrganizationUsersWithExtraData), their stored panel fields kept (FillFromDbAccount).
+    /// GetOrganizationUsersWithExtraData), their stored panel fields kept (FillFromDbAccount). organizationServiceId, when
+    /// given, limits the batch to that service. No call reads the folder statistics, so addFolderStatsInfo adds nothing; no
+    /// shared state is written, so lockingOperations is not needed.
     /// </summary>
-    // InitialUserData (user, organization id, service ids) as BotController.9 builds it; organizationServiceId,
-    // when given, limits the batch to that service. The folder statistics have no call to read them, so
-    // addFolderStatsInfo adds nothing; no shared state is written, so lockingOperations is not needed.
     public OrganizationUserExtra[] GetOrganizationUsersExtraOptimized(int exchangeServiceId, int organizationServiceId, List<InitialUserData> initialUsersData, ConcurrentDictionary<int, InitialOrganizationData> initialOrganizationsData, LockingOperations lockingOperations, bool addFolderStatsInfo = true)
     {
         var result = new List<OrganizationUserExtra>();
@@ -1251,8 +1219,6 @@ public partial class OrganizationController
     /// The directory users of the organization (every organization of the user's spaces when itemId is 0) that no panel
     /// account holds, with their last logon and creation time where the directory gives them.
     /// </summary>
-    // The agent's FindOrgEntriesForImport (entries not among the excluded panel account names, as the import
-    // screens use it) of type User, and GetOrganizationUserLastLogons for the times.
     public OrphanedAdUser[] GetOrphanedAdUsers(int itemId, int userId)
     {
         var orgs = itemId > 0
@@ -1303,8 +1269,6 @@ public partial class OrganizationController
     /// above 0 is compared by its "IsMore" operator ("&gt;" more, "&lt;" less, as the task's options '&lt;=&lt;;&gt;=&gt;' offer
     /// them; anything else equal), a switch set to true needs the organization's switch on.
     /// </summary>
-    // 018 Migration 2132's parameter options over GetOrganizationPasswordSettings; all conditions must hold (a filter, as
-    // the report's thresholds read).
     public byte[] GetOrganizationsListFile(int minimumlength, int maximumlength, int enforcePasswordHistory, int notificationDays, int maxPasswordAge, int minPasswordAge, bool sendPasswordChangeNotification, bool enableLockoutSettings, int accountLockoutDuration, int accountLockoutThresholdParameter, int resetAccountLockoutCounterAfter, bool enablePasswordComplexity, int uppercaseLetters, int numbers, int nonAlphanumericSymbols, string minimumlengthIsMore, string maximumlengthIsMore, string enforcePasswordHistoryIsMore, string notificationDaysIsMore, string maxPasswordAgeIsMore, string minPasswordAgeIsMore, string accountLockoutDurationIsMore, string accountLockoutThresholdIsMore, string resetAccountLockoutCounterAfterIsMore, string uppercaseLettersIsMore, string numbersIsMore, string nonAlphanumericSymbolsIsMore)
     {
         static bool Passes(int value, int threshold, string op) => threshold <= 0
@@ -1343,8 +1307,6 @@ public partial class OrganizationController
     /// is created (named after the type, no quota) in the given space or the best space of the cloud-folders group, shared
     /// with the additional accounts.
     /// </summary>
-    // CynedexCloudFoldersController.GetEnterpriseFoldersFast and ICynedexStorageSpacesController's
-    // FindBestStorageSpaceService/CreateStorageSpaceFolder as CreateFolder uses them.
     public Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFolder GetOrCreateSpaceFolder(Organization org, int? spaceId, Providers.Base.HostedSolution.CynedexStorageSpaces.FolderType spaceFolderType, Providers.Base.HostedSolution.CynedexStorageSpaces.SharePermission[] grantAdditionalAccounts)
     {
         var existing = (_cynedexCloudFoldersController.Value.GetEnterpriseFoldersFast(org.Id, spaceFolderType) ?? new List<Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFolder>())
@@ -1485,8 +1447,8 @@ public partial class OrganizationController
         result?.InfoMessages.Add($"Schedule '{schedule.ScheduleName}' created.");
     }
 
-    /// <summary>The organization's user-sync schedule (MosO365UserSyncTask) from the AadUsersSyncTask policy, unless it has one.</summary>
-    // MosO365UsersSyncTaskParameters (no Enabled flag: a stored policy asks for the task) and the task's parameter names.
+    /// <summary>The organization's user-sync schedule (MosO365UserSyncTask) from the AadUsersSyncTask policy, unless it has one;
+    /// a stored policy asks for the task (MosO365UsersSyncTaskParameters has no Enabled flag).</summary>
     public void CreateUserSyncTaskByPolicyForOrg(int userId, Organization org, ResultObject result, int packageId, List<ScheduleInfo> allschedules)
     {
         var policy = ReadScheduledTaskPolicy<MosO365UsersSyncTaskParameters>(packageId, UserSettings.SCHEDULED_TASKS_PARAMETERS_AAD_USERS_SYNC_TASK);
@@ -1515,9 +1477,9 @@ public partial class OrganizationController
 
     /// <summary>
     /// Every policy schedule the organization lacks: user sync, managed devices sync, OneDrive shortcut repair and the
-    /// active user roles compliance check. A failing one is added to result (when given) and the others still run.
+    /// active user roles compliance check. A failing one is added to result (when given) and the others still run. The
+    /// Intune sync key names no task, so it is left out.
     /// </summary>
-    // The scheduled-tasks policy keys whose task ids 010 names (the Intune sync key names no task, so it is left out).
     public void CreateScheduledTaskByPolicyForOrg(int userId, Organization org, ResultObject result, int packageId, List<ScheduleInfo> allschedules)
     {
         void Run(string name, Action action)
@@ -1546,8 +1508,6 @@ public partial class OrganizationController
     }
 
     /// <summary>Creates the organization's OneDrive shortcut repair schedule when the enabled policy covers it and none exists.</summary>
-    // RepairSharepointOnlineOneDriveShortcutsTaskParams and the task's parameter names; an existing schedule is
-    // left as it is (as ActiveUserRolesComplianceScheduleRules.Decide leaves one).
     public void ReconcileRepairOneDriveShortcutsTaskForOrg(int orgItemId)
     {
         var org = GetOrganization(orgItemId);
@@ -1662,11 +1622,9 @@ public partial class OrganizationController
     /// Rejects the pending request (with its reason) or approves it: a create request creates the user (a new policy
     /// password) and writes its attributes, an update request writes the changed attributes, service level and device
     /// profile, a disable request disables the account of the request's user name. The row is then marked processed.
+    /// The country is left empty (CountryId has no lookup: Country holds no id), and the activation date does not defer
+    /// the approval (no task reads it).
     /// </summary>
-    // Carries out the payloads AddCreateUserRequestAsync/AddUpdateUserRequestAsync store (the request data as JSON; a
-    // disable request's data holds no fields, so its Username names the account), CreateUser, SetUserGeneralSettings,
-    // SetUserServiceLevel and DisableOrganizationUserAccount. The country is left empty (CountryId has no lookup: Country
-    // holds no id), and the activation date does not defer the approval (no task reads it).
     public async Task ProcessActiveUserRequest(int requestId, bool isApproved, string rejectionReason)
     {
         PendingActiveUserRequestsEntity row;
@@ -1755,10 +1713,9 @@ public partial class OrganizationController
     }
 
     /// <summary>
-    /// After a cancelled or failed background deletion: the stored account, where it still stands, is active again.
+    /// After a cancelled or failed background deletion: the stored account, where it still stands, is active again. A
+    /// deleted directory user is not recreated.
     /// </summary>
-    // SetDeletedUser changes nothing before the task runs, so what a partial deletion can leave behind is a
-    // status other than Active (IExchangeServerController.UpdateAccountStatus); a deleted directory user cannot be recreated.
     public void RestoreUserStateAfterCancelDeleting(int itemId, int accountId)
     {
         var account = _exchangeServerController.Value.GetAccount(itemId, accountId);

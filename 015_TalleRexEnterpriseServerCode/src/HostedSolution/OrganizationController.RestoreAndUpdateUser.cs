@@ -265,13 +265,12 @@ public partial class OrganizationController
     }
 
     /// <summary>
-    /// Sets only the user's country in the directory: the agent's SetUserGeneralSettings is called with the
-    /// directory's current values and the new country; the empty password leaves the password unchanged (as
-    /// RemoteAdController's directory sync relies on). Returns -1 when the organization or the account is not found.
+    /// Sets only the user's country in the directory: the agent's SetUserGeneralSettings (no country-only call exists) is
+    /// called with the directory's current values and the new country; the empty password leaves the password unchanged (as
+    /// RemoteAdController's directory sync relies on). The address-book flag is not modelled on OrganizationUser, so false is
+    /// passed, as the panel's own syncs (MicrosoftOnlineServicesController, RemoteAdController) do. Microsoft 365 is not
+    /// updated. Returns -1 when the organization or the account is not found.
     /// </summary>
-    // Through the Organizations proxy's one write call for user attributes (no country-only call exists); the
-    // address-book flag is not modelled on OrganizationUser, so false is passed as the panel's own syncs
-    // (MicrosoftOnlineServicesController, RemoteAdController) do. Microsoft 365 is not updated.
     public int SetUserCountry(int itemId, int accountId, string country)
     {
         var org = GetOrganization(itemId);
@@ -302,7 +301,6 @@ public partial class OrganizationController
     /// The user's general settings as GetUserGeneralSettings reads them, but a missing organization or account is an
     /// error (ItemNotFoundException "Account not found", as GetUserGeneralSettingsWithExtraDataOrThrow) instead of null.
     /// </summary>
-    // As GetUserGeneralSettingsWithExtraDataOrThrow: throws when the account is not found.
     public OrganizationUser GetUserGeneralSettingsWithErrors(int itemId, int accountId)
     {
         return GetUserGeneralSettings(itemId, accountId) ?? throw new ItemNotFoundException("Account not found");
@@ -311,10 +309,8 @@ public partial class OrganizationController
     /// Sets the manager of each account in the directory (the attribute the agent's SetUserGeneralSettings takes as
     /// managerAccountName), keeping the directory's other values as SetUserCountry does. Returns -1 when the
     /// organization or the manager is not found, or when any of the accounts could not be found/read (the others are
-    /// still set); 0 otherwise.
+    /// still set); 0 otherwise (the batch's one result gives no per-account codes).
     /// </summary>
-    // Through the one directory write call for user attributes (no manager-only call in the Organizations proxy);
-    // the batch's single int result gives no per-account codes.
     public Task<int> SetUsersManager(int itemId, int[] accountIds, int managerAccountId)
     {
         var org = GetOrganization(itemId);
@@ -359,7 +355,6 @@ public partial class OrganizationController
     /// Stores whether the customer disabled the account (ExchangeAccounts.DisabledByCustomer, procedure
     /// UpdateExchangeAccountDisabledByCustomer) from the account's Disabled flag.
     /// </summary>
-    // Stores the account's Disabled flag as disabled by the customer.
     public void UpdateAccountDisabledByCustomer(ExchangeAccount account)
     {
         _dataProvider.UpdateExchangeAccountDisabledByCustomer(account.AccountId, account.Disabled);
@@ -374,12 +369,11 @@ public partial class OrganizationController
     }
 
     /// <summary>
-    /// The organization's stored general settings (the one-argument read).
+    /// The organization's stored general settings (the one-argument read). The one settings XML holds every field (the
+    /// secrets GoogleController/ManageEngineSdpController read with includeAzureKeyVaultParameters = true included), so
+    /// there is no separate Key Vault part to add or leave out; OrganizationGeneralSettings has no licence-override field
+    /// and no store holds overrides, so withLicensesOverride applies none.
     /// </summary>
-    // UpdateOrganizationGeneralSettings keeps every field (the secrets
-    // GoogleController/ManageEngineSdpController read with includeAzureKeyVaultParameters = true included) in the one
-    // settings XML, so there is no separate Key Vault part to add or leave out; OrganizationGeneralSettings has no
-    // licence-override field and no store holds overrides, so withLicensesOverride applies none.
     public OrganizationGeneralSettings GetOrganizationGeneralSettings(int itemId, bool includeAzureKeyVaultParameters = false, bool withLicensesOverride = false)
     {
         return GetOrganizationGeneralSettings(itemId);

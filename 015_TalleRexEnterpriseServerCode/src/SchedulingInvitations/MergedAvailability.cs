@@ -29,11 +29,11 @@ namespace TalleRex.EnterpriseServer.Code.SchedulingInvitations
     public static class MergedAvailability
     {
         /// <summary>
-        /// The candidates stored from the scheduling service's AllCandidates (a raw JSON array), best score first.
+        /// The candidates stored from the scheduling service's AllCandidates (a raw JSON array), best score first. The member
+        /// is read from "UserIdentifier" (the service's name for a member in SchedulingInfo) or "MemberId", case-insensitive;
+        /// "Score" orders them; an entry whose "Qualified"/"IsQualified" is false, or without a member, is left out. Anything
+        /// but an array reads as none.
         /// </summary>
-        // The member is read from "UserIdentifier" (the
-        // service's name for a member in SchedulingInfo) or "MemberId", case-insensitive; "Score" orders them;
-        // an entry whose "Qualified"/"IsQualified" is false, or without a member, is left out. Anything but an array reads as none.
         public static IReadOnlyList<QualifiedCandidate> ParseCandidates(string? json)
         {
             var result = new List<QualifiedCandidate>();
@@ -65,9 +65,8 @@ namespace TalleRex.EnterpriseServer.Code.SchedulingInvitations
 
         /// <summary>
         /// Every candidate's free slots in one list by start time; a slot several technicians offer (same start and
-        /// end) goes to the first of them in candidate order.
+        /// end) goes to the first of them in candidate order (ParseCandidates' order, best score first).
         /// </summary>
-        // The merge follows ParseCandidates' order (best score first).
         public static IReadOnlyList<MergedSlot> Merge(
             IReadOnlyList<QualifiedCandidate> candidates,
             IReadOnlyDictionary<string, IEnumerable<CwScheduleEntry>> slotsByMember)

@@ -57,10 +57,10 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 
         /// <summary>
         /// Looks the domain up (the WhoisXmlApi service, else plain WHOIS; forcedLookup asks the service for a fresh answer) and
-        /// stores its creation date, expiration date and registrar; the local registrar's own expiration date, when given, wins.
-        /// A lookup that answers nothing stores no dates, which the expiration task reads as a domain that does not exist.
+        /// stores its creation date, expiration date and registrar (UpdateDomainWhoisData); the local registrar's own expiration
+        /// date, when given, wins. A lookup that answers nothing stores no dates, which the expiration task reads as a domain
+        /// that does not exist. DomainInfo holds no auto-renew flag, so ignoreResetAutoRenew has nothing to reset.
         /// </summary>
-        // Stores through UpdateDomainWhoisData; DomainInfo holds no auto-renew flag, so ignoreResetAutoRenew has nothing to reset.
         public DomainInfo WhoisAndUpdateDomainInfo(DomainInfo domain, DateTime? registrarExpires, bool ignoreResetAutoRenew, bool useWhoisXmlApi, bool forcedLookup = false)
         {
             DateTime? created, expires;

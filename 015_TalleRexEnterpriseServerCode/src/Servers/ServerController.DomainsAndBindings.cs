@@ -38,10 +38,9 @@ public partial class ServerController
 
     /// <summary>
     /// Sends the bindings to the agent of every server (ServerInfo.SetServerBindings) when types names agent servers
-    /// (ServerTypes.Server); the enterprise server knows no other kind of server to reach.
+    /// (ServerTypes.Server); the enterprise server knows no other kind of server to reach. runtime is not stored per
+    /// server, so it selects nothing.
     /// </summary>
-    // The agent proxy's SetServerBindings (the same parameters); runtime is not stored per server, so it
-    // selects nothing.
     public void SetServerBindings(ServerTypes types, Runtimes? runtime, Bindings? bindings = null, int? HttpPort = null,
         int? HttpsPort = null, int? NetTcpPort = null, X509Certificate httpsCertificate = null, X509Certificate tcpCertificate = null,
         bool? allowUnsafeCertificates = null)
@@ -99,7 +98,6 @@ public partial class ServerController
     /// Allocates to the space as many of the group's unallotted addresses as its quota "&lt;group&gt;.ExternalIPAddressesNumber"
     /// still allows (all of them when the space has no such quota or it is unlimited).
     /// </summary>
-    // AllocatePackageIPAddresses(allocateRandom) up to 018's VPS2016.ExternalIPAddressesNumber quota name pattern.
     public ResultObject AllocateMaximumPackageIPAddresses(int packageId, string groupName, IPAddressPool pool)
     {
         List<IPAddressInfo> free = GetUnallottedIPAddresses(packageId, groupName, pool, 0);
@@ -252,7 +250,6 @@ public partial class ServerController
     /// The instant alias of domainName in the space: "&lt;domainName&gt;.&lt;alias domain&gt;" with the space's first
     /// domain marked for instant-alias host names; null when the space has none.
     /// </summary>
-    // The domain's name under the space's first instant-alias domain (GetDomainsForInstantAlias, IsUseForInstanceAliasHostnames).
     public string GetDomainAlias(int packageId, string domainName)
     {
         DomainInfo aliasDomain = GetDomainsForInstantAlias(packageId).FirstOrDefault();
@@ -330,7 +327,6 @@ public partial class ServerController
     }
 
     /// <summary>Active while the domain has its DNS zone, Pending without one; null for an unknown domain.</summary>
-    // The zone is what the panel activates for a domain.
     public Task<DomainStatus?> GetDomainStatus(int domainId)
     {
         DomainInfo domain = GetDomainItem(domainId);
@@ -353,8 +349,8 @@ public partial class ServerController
     public List<DomainInfo> GetDomainsForHyperV(int packageId)
         => GetDomains(packageId).Where(d => d.AllowHypervHostnames || d.AllowHypervForAllCustomers).ToList();
 
-    /// <summary>Stores the expiration date, keeping the stored creation date and registrar.</summary>
-    // DomainInfo holds no auto-renew flag, so ignoreResetAutoRenew has nothing to reset.
+    /// <summary>Stores the expiration date, keeping the stored creation date and registrar. DomainInfo holds no auto-renew
+    /// flag, so ignoreResetAutoRenew has nothing to reset.</summary>
     public DomainInfo UpdateDomainWhoisData(DomainInfo domain, DateTime? expires, bool ignoreResetAutoRenew = false)
         => UpdateDomainWhoisData(domain, domain.CreationDate, expires, domain.RegistrarName);
 
@@ -372,7 +368,6 @@ public partial class ServerController
     }
 
     /// <summary>The records of a file that ExportDnsRecords' answer was saved to (the JSON array of records).</summary>
-    // The file format ExportDnsRecords produces.
     public List<DnsRecord> GetDnsRecordsFromFile(byte[] fileData)
     {
         if (fileData == null || fileData.Length == 0)
@@ -422,8 +417,8 @@ public partial class ServerController
     /// <summary>
     /// The domain's SPF (v=spf1 at the apex), DMARC (v=DMARC1 at _dmarc) and DKIM (TXT or CNAME under _domainkey)
     /// records: published means the hosted zone holds one, resolving means the external resolvers answer one.
+    /// PublishedNotVerified is not given (no ownership rule says when it applies).
     /// </summary>
-    // The states of MailAuthRecordState; PublishedNotVerified is not given (no ownership rule says when it applies).
     public DomainTxtRecords GetDomainTxtRecords(int packageId, int domainId, string domainName)
     {
         DomainInfo domain = domainId > 0 ? GetDomainItem(domainId) : null;

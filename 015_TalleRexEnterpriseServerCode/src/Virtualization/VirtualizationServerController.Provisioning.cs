@@ -347,9 +347,9 @@ public partial class VirtualizationServerController
         => throw new NotSupportedException("The network adapters of a machine cannot be read: the server agent has no call for them.");
 
     /// <summary>
-    /// Gives the machine the space's external addresses: addressesNumber random unassigned ones, or the listed ones.
+    /// Gives the machine the space's external addresses: addressesNumber random unassigned ones, or the listed ones. With
+    /// provisionKvp the addresses are only assigned to the item (no guest network KVP items are set).
     /// </summary>
-    // provisionKvp: addresses are only assigned to the item (no guest network KVP items are set).
     public ResultObject AddVirtualMachineExternalIPAddresses(int itemId, bool selectRandom, int addressesNumber, int[] addressId,
         bool provisionKvp)
         => OnMachine(itemId, (vm, proxy) =>

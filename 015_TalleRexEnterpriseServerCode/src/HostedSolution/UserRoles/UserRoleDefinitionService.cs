@@ -516,12 +516,11 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles
 		}
 
 		/// <summary>
-		/// Records the assignments made when a user is created; source and sourceDetail say where
-		/// they came from.
+		/// Records the assignments made when a user is created (esOrganizations.AssignUserRolesOnCreate, the "Create User
+		/// screen"); source and sourceDetail say where they came from. The assignment rows and their history are written as
+		/// UserRoleHistoryService.RecordAssignment writes them for an apply; ids of roles not in the organization are skipped
+		/// the way RemoveUserRole skips them.
 		/// </summary>
-		// Called by esOrganizations.AssignUserRolesOnCreate ("Create User screen"):
-		// the assignment rows and their history are written as UserRoleHistoryService.RecordAssignment writes them
-		// for an apply; ids of roles not in the organization are skipped the way RemoveUserRole skips them.
 		public Task AssignUserRolesOnCreate(int itemId, int accountId, int[] userRoleIds, string source, string sourceDetail = null)
 		{
 			using (var task = this.taskManager.StartTask("USER_ROLES", "ASSIGN_USER_ROLES_ON_CREATE", itemId))
