@@ -8,5 +8,5 @@
 <uc:Recaptcha ID="Recaptcha1" runat="server" />
 <asp:RequiredFieldValidator ID="codeValidator" runat="server" ControlToValidate="txtTwoFactorAuth" ErrorMessage="Enter the verification code" />
 <asp:Button ID="cmdVerifycode" runat="server" Text="Verify Code" OnClick="cmdVerifycode_Click" />
-<asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
-<asp:Button ID="btnResend" runat="server" Text="Resend" OnClick="btnResend_Click" />
+<asp:Button ID="btnCancel" runat="server" Text="Cancel" CausesValidation="false" OnClick="btnCancel_Click" />
+<asp:Button ID="btnResend" runat="server" Text="Resend" CausesValidation="false" OnClick="btnResend_Click" />

@@ -79,6 +79,28 @@ namespace TalleRex.Portal.Tests
         }
 
         [Fact]
+        public void RightTwoFactorCodeIsCheckedWithThePendingSignInsPasswordAndSignsIn()
+        {
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            HttpContext.Current = new HttpContext(new HttpRequest("Default.aspx", "http://localhost/Default.aspx?pid=Login&ctl=two_factor", "pid=Login&ctl=two_factor"), new HttpResponse(new StringWriter()));
+            System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new System.Web.SessionState.HttpSessionStateContainer("two-factor",
+                new System.Web.SessionState.SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false));
+            HttpContext.Current.User = new System.Security.Principal.GenericPrincipal(new System.Security.Principal.GenericIdentity(""), new string[0]);
+            _server.Answers["/esUsers/GetUserByUsername"] = "{\"UserId\":40,\"Username\":\"ann\",\"Email\":\"ann@contoso.test\",\"TwoFactorProvider\":\"EmailCode\",\"RoleId\":3,\"Role\":3,\"StatusId\":1}";
+            _server.Answers["/esAuth/Login"] = "{\"Result\":0}";
+            // The first step's cookie, as AuthenticateUser issues it when the server asks for a second factor.
+            new TalleRex.WebPortal.Code.NetIdentity.TwoFactor.TwoFactorAuthManager().IssueTwoFactorAuthToken("secret", "hash", false, false,
+                new UserInfo { UserId = 40, Username = "ann" });
+
+            int result = PortalUtils.TwoFactorSignIn("123456", "10.0.0.5");
+
+            Assert.Equal(0, result);
+            var login = JObject.Parse(_server.Bodies[_server.Paths.IndexOf("/esAuth/Login")]);
+            Assert.Equal(new[] { "ann", "secret", "123456" }, new[] { (string)login["Login"], (string)login["Password"], (string)login["TwoFactorCode"] });
+            Assert.Equal("ann", HttpContext.Current.User.Identity.Name);
+        }
+
+        [Fact]
         public void MicrosoftSignInIsOfferedOnlyOnceTheDestinationsSettingsHoldTheApp()
         {
             var app = new UserSettings();

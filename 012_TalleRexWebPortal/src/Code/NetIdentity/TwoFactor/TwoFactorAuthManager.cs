@@ -55,6 +55,7 @@ namespace TalleRex.WebPortal.Code.NetIdentity.TwoFactor
         public bool VerifyCode(string twoFactorToken, UserInfo user)
         {
             _userManager.CurrentUser = user;
+            _userManager.CurrentPassword = GetPassword();
             return _userManager.VerifyTwoFactorTokenAsync(user.UserId, GetCurrentTwoFactorProvider(user), twoFactorToken).Result;
         }
 
