@@ -8,5 +8,5 @@
         <asp:TextBox ID="txtPassword" runat="server" TextMode="Password" /></p>
     <p><asp:CheckBox ID="chkRemember" runat="server" Text="Remember me" /></p>
     <p><asp:Button ID="btnLogin" runat="server" Text="Sign in" OnClick="btnLogin_Click" />
-        <asp:HyperLink ID="lnkForgotPassword" runat="server" Text="Forgot your password?" /></p>
+        <asp:LinkButton ID="lnkForgotPassword" runat="server" Text="Forgot your password?" OnClick="lnkForgotPassword_Click" /></p>
 </div>

@@ -6,5 +6,5 @@
 <uc:Recaptcha ID="Recaptcha1" runat="server" />
 <asp:RequiredFieldValidator ID="usernameValidator" runat="server" ControlToValidate="txtCode" ErrorMessage="Enter the code" />
 <asp:Button ID="btnSend" runat="server" Text="Verify Code" OnClick="btnVerifyCode_Click" />
-<asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
-<asp:Button ID="btnResend" runat="server" Text="Resend" OnClick="btnResend_Click" />
+<asp:Button ID="btnCancel" runat="server" Text="Cancel" CausesValidation="false" OnClick="btnCancel_Click" />
+<asp:Button ID="btnResend" runat="server" Text="Resend" CausesValidation="false" OnClick="btnResend_Click" />

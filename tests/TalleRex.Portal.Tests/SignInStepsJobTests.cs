@@ -100,6 +100,59 @@ namespace TalleRex.Portal.Tests
             Assert.Equal("ann", HttpContext.Current.User.Identity.Name);
         }
 
+        private class SignInForm : Login
+        {
+            public SignInForm(string username)
+            {
+                txtUsername = new System.Web.UI.WebControls.TextBox { Text = username };
+                Page = PageOfThisRequest();
+            }
+
+            public void ForgotPassword() => lnkForgotPassword_Click(this, EventArgs.Empty);
+        }
+
+        /// <summary>A page outside a hosted application (its constructor reads the site's configuration), on this request.</summary>
+        private static System.Web.UI.Page PageOfThisRequest()
+        {
+            var page = (System.Web.UI.Page)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(System.Web.UI.Page));
+            foreach (var field in typeof(System.Web.UI.Page).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic))
+            {
+                if (field.FieldType == typeof(HttpRequest)) field.SetValue(page, HttpContext.Current.Request);
+                if (field.FieldType == typeof(HttpResponse)) field.SetValue(page, HttpContext.Current.Response);
+            }
+            return page;
+        }
+
+        private class RestoreTypeStep : LoginRestorePasswordType
+        {
+            public RestoreTypeStep()
+            {
+                radSms = new System.Web.UI.WebControls.RadioButton();
+                radEmail = new System.Web.UI.WebControls.RadioButton();
+                btnSend = new System.Web.UI.WebControls.Button();
+                Page = PageOfThisRequest();
+            }
+
+            public void Open() => Page_Load(this, EventArgs.Empty);
+        }
+
+        [Fact]
+        public void RestoreTypeStepAsksForTheNameTypedInTheSignInForm()
+        {
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            HttpContext.Current = new HttpContext(new HttpRequest("Default.aspx", "http://localhost/Default.aspx?pid=Login", "pid=Login"), new HttpResponse(new StringWriter()));
+            new SignInForm(" ann ").ForgotPassword();
+            var next = new Uri(new Uri("http://localhost/"), HttpContext.Current.Response.RedirectLocation);
+            Assert.Contains("ctl=restore_password_type", next.Query);
+
+            HttpContext.Current = new HttpContext(new HttpRequest("Default.aspx", next.GetLeftPart(UriPartial.Path), next.Query.TrimStart('?')), new HttpResponse(new StringWriter()));
+            _server.Answers["/esAuth/GetUserIdByUsername"] = "0";
+            new RestoreTypeStep().Open();
+
+            Assert.Equal(new[] { "/esAuth/GetUserIdByUsername" }, _server.Paths.ToArray());
+            Assert.Equal("ann", (string)JObject.Parse(_server.Bodies[0])["username"]);
+        }
+
         [Fact]
         public void MicrosoftSignInIsOfferedOnlyOnceTheDestinationsSettingsHoldTheApp()
         {

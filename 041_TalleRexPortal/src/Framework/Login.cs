@@ -2,13 +2,14 @@ using System;
 using System.Web.UI.WebControls;
 using TalleRex.Portal.Code.Framework;
 using TalleRex.Portal.UserControls;
+using TalleRex.WebPortal.Code.Urls;
 
 namespace TalleRex.Portal
 {
     /// <summary>
     /// The sign-in form of the Login page (pid=Login): user name, password, "remember me", and a link to restore the
     /// password. Its base, TalleRexLoginModule, does the enterprise server's sign-in and leads each result code on to
-    /// the steps after it (two_factor, restore_type, ...).
+    /// the steps after it (two_factor, ...); the restore link leads the typed name on to restore_password_type.
     /// </summary>
     public class Login : TalleRexLoginModule
     {
@@ -17,13 +18,17 @@ namespace TalleRex.Portal
         protected TextBox txtPassword;
         protected CheckBox chkRemember;
         protected Button btnLogin;
-        protected HyperLink lnkForgotPassword;
+        protected LinkButton lnkForgotPassword;
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            lnkForgotPassword.NavigateUrl = EditUrl("restore_type");
             if (!IsPostBack && Request.IsAuthenticated && PanelSecurity.LoggedUser != null)
                 Response.Redirect(PortalUtils.DefaultPageUrl);
+        }
+
+        protected void lnkForgotPassword_Click(object sender, EventArgs e)
+        {
+            Response.Redirect(new LoginUrlHelper(this).GetRestorePasswordTypeUrl(txtUsername.Text.Trim()));
         }
 
         protected void btnLogin_Click(object sender, EventArgs e)
