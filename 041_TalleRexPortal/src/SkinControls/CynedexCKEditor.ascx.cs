@@ -6,6 +6,8 @@ using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.UI;
 
+[assembly: WebResource("TalleRex.Portal.Scripts.MscpCKEditorStatements.js", "application/javascript")]
+[assembly: WebResource("TalleRex.Portal.Scripts.CynedexCKEditorConfiguration.js", "application/javascript")]
 
 namespace TalleRex.Portal.SkinControls
 {
