@@ -14,8 +14,8 @@ namespace TalleRex.Portal.Tests
 {
     /// <summary>
     /// The sign-in steps' gates: the captcha the restore-code and two-factor screens ask for once the server's
-    /// attempt limit is passed, whether the account screens offer the Microsoft sign-in, and the second factor's
-    /// code a resend makes.
+    /// attempt limit is passed, whether the account screens offer the Microsoft sign-in, the second factor's code a
+    /// resend makes and a verify checks, and the name the restore link hands to the restore-type step.
     /// </summary>
     [Collection("HttpContext")]
     public class SignInStepsJobTests : IDisposable
