@@ -14,8 +14,8 @@ namespace TalleRex.Portal.Tests
 {
     /// <summary>
     /// The sign-in steps' gates: the captcha the restore-code and two-factor screens ask for once the server's
-    /// attempt limit is passed, whether the account screens offer the Microsoft sign-in, and the second factor's
-    /// code a resend makes.
+    /// attempt limit is passed, whether the account screens offer the Microsoft sign-in, the second factor's code a
+    /// resend makes and a verify checks, and the name the restore link hands to the restore-type step.
     /// </summary>
     [Collection("HttpContext")]
     public class SignInStepsJobTests : IDisposable
@@ -76,6 +76,81 @@ namespace TalleRex.Portal.Tests
             var sent = JObject.Parse(_server.Bodies[1]);
             Assert.Equal(new[] { "ann", "secret", token }, new[] { (string)kept["username"], (string)kept["password"], (string)kept["twoFactorToken"] });
             Assert.Equal(new[] { "ann", "secret", token }, new[] { (string)sent["username"], (string)sent["password"], (string)sent["code"] });
+        }
+
+        [Fact]
+        public void RightTwoFactorCodeIsCheckedWithThePendingSignInsPasswordAndSignsIn()
+        {
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            HttpContext.Current = new HttpContext(new HttpRequest("Default.aspx", "http://localhost/Default.aspx?pid=Login&ctl=two_factor", "pid=Login&ctl=two_factor"), new HttpResponse(new StringWriter()));
+            System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new System.Web.SessionState.HttpSessionStateContainer("two-factor",
+                new System.Web.SessionState.SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false));
+            HttpContext.Current.User = new System.Security.Principal.GenericPrincipal(new System.Security.Principal.GenericIdentity(""), new string[0]);
+            _server.Answers["/esUsers/GetUserByUsername"] = "{\"UserId\":40,\"Username\":\"ann\",\"Email\":\"ann@contoso.test\",\"TwoFactorProvider\":\"EmailCode\",\"RoleId\":3,\"Role\":3,\"StatusId\":1}";
+            _server.Answers["/esAuth/Login"] = "{\"Result\":0}";
+            // The first step's cookie, as AuthenticateUser issues it when the server asks for a second factor.
+            new TalleRex.WebPortal.Code.NetIdentity.TwoFactor.TwoFactorAuthManager().IssueTwoFactorAuthToken("secret", "hash", false, false,
+                new UserInfo { UserId = 40, Username = "ann" });
+
+            int result = PortalUtils.TwoFactorSignIn("123456", "10.0.0.5");
+
+            Assert.Equal(0, result);
+            var login = JObject.Parse(_server.Bodies[_server.Paths.IndexOf("/esAuth/Login")]);
+            Assert.Equal(new[] { "ann", "secret", "123456" }, new[] { (string)login["Login"], (string)login["Password"], (string)login["TwoFactorCode"] });
+            Assert.Equal("ann", HttpContext.Current.User.Identity.Name);
+        }
+
+        private class SignInForm : Login
+        {
+            public SignInForm(string username)
+            {
+                txtUsername = new System.Web.UI.WebControls.TextBox { Text = username };
+                Page = PageOfThisRequest();
+            }
+
+            public void ForgotPassword() => lnkForgotPassword_Click(this, EventArgs.Empty);
+        }
+
+        /// <summary>A page outside a hosted application (its constructor reads the site's configuration), on this request.</summary>
+        private static System.Web.UI.Page PageOfThisRequest()
+        {
+            var page = (System.Web.UI.Page)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(System.Web.UI.Page));
+            foreach (var field in typeof(System.Web.UI.Page).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic))
+            {
+                if (field.FieldType == typeof(HttpRequest)) field.SetValue(page, HttpContext.Current.Request);
+                if (field.FieldType == typeof(HttpResponse)) field.SetValue(page, HttpContext.Current.Response);
+            }
+            return page;
+        }
+
+        private class RestoreTypeStep : LoginRestorePasswordType
+        {
+            public RestoreTypeStep()
+            {
+                radSms = new System.Web.UI.WebControls.RadioButton();
+                radEmail = new System.Web.UI.WebControls.RadioButton();
+                btnSend = new System.Web.UI.WebControls.Button();
+                Page = PageOfThisRequest();
+            }
+
+            public void Open() => Page_Load(this, EventArgs.Empty);
+        }
+
+        [Fact]
+        public void RestoreTypeStepAsksForTheNameTypedInTheSignInForm()
+        {
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            HttpContext.Current = new HttpContext(new HttpRequest("Default.aspx", "http://localhost/Default.aspx?pid=Login", "pid=Login"), new HttpResponse(new StringWriter()));
+            new SignInForm(" ann ").ForgotPassword();
+            var next = new Uri(new Uri("http://localhost/"), HttpContext.Current.Response.RedirectLocation);
+            Assert.Contains("ctl=restore_password_type", next.Query);
+
+            HttpContext.Current = new HttpContext(new HttpRequest("Default.aspx", next.GetLeftPart(UriPartial.Path), next.Query.TrimStart('?')), new HttpResponse(new StringWriter()));
+            _server.Answers["/esAuth/GetUserIdByUsername"] = "0";
+            new RestoreTypeStep().Open();
+
+            Assert.Equal(new[] { "/esAuth/GetUserIdByUsername" }, _server.Paths.ToArray());
+            Assert.Equal("ann", (string)JObject.Parse(_server.Bodies[0])["username"]);
         }
 
         [Fact]
