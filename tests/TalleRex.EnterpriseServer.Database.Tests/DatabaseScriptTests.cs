@@ -59,14 +59,14 @@ namespace TalleRex.EnterpriseServer.Database.Tests
         [Fact]
         public void Migration0001And2000RunTheScriptsText()
         {
-            var install = MigrationSql.Up(new Migration0001(), new MigrationSql.TrackedSchema())
+            var install = MigrationSql.Up(new Migration0001(), new SchemaState())
                 .OfType<ExecuteSqlStatementExpression>().Select(e => e.SqlStatement).ToList();
             Assert.Equal(File.ReadAllText(ScriptPath("install_db")), install[0]);
             Assert.Equal(File.ReadAllText(ScriptPath("update_db")), install[1]);
 
             // A database that has SystemSettings gets only the update.
-            var existing = new MigrationSql.TrackedSchema();
-            existing.Tables.Add("SystemSettings");
+            var existing = new SchemaState();
+            existing.AddTable("SystemSettings");
             var update = MigrationSql.Up(new Migration0001(), existing).OfType<ExecuteSqlStatementExpression>().First();
             Assert.Equal(File.ReadAllText(ScriptPath("update_db")), update.SqlStatement);
 
@@ -96,26 +96,20 @@ namespace TalleRex.EnterpriseServer.Database.Tests
             Assert.True(problems.Count == 0, string.Join(Environment.NewLine, problems));
         }
 
+        /// <summary>
+        /// install_db, update_db and every migration, followed in the runner's order over the objects they make
+        /// (SchemaState): no statement needs an object that does not stand, and at the end every procedure the
+        /// built code calls stands, with each parameter its callers pass and none they leave out that it requires.
+        /// </summary>
         [Fact]
-        public void EveryCalledProcedureIsCreatedWithTheParametersItsCallersPass()
+        public void ANewDatabaseGetsPastEveryMigrationAndMeetsTheCodesCalls()
         {
-            var statements = MigrationSql.Collect();
-            var defined = new Dictionary<string, (SqlOperation Op, MigrationStatement At)>(StringComparer.OrdinalIgnoreCase);
-            var alteredFirst = new Dictionary<string, MigrationStatement>(StringComparer.OrdinalIgnoreCase);
-            foreach (var st in statements)
-                foreach (var op in st.Operations.Where(o => o.Kind == SqlObjectKind.Procedure))
-                {
-                    // A CREATE inside an IF (Migration0001's placeholder when the procedure is missing)
-                    // leaves a procedure that already stands as it is.
-                    if (op.Guarded && op.Action == SqlAction.Create && defined.ContainsKey(op.Name))
-                        continue;
-                    if (op.Action == SqlAction.Create || op.Action == SqlAction.CreateOrAlter || op.Action == SqlAction.Alter && defined.ContainsKey(op.Name))
-                        defined[op.Name] = (op, st);
-                    else if (op.Action == SqlAction.Alter && !alteredFirst.ContainsKey(op.Name))
-                        alteredFirst[op.Name] = st;
-                    // A procedure that a later migration drops was still created, with the parameters
-                    // of its last definition before the drop.
-                }
+            var errors = new List<string>();
+            var schema = new SchemaState();
+            MigrationSql.Collect((message, version) => errors.Add(message), schema);
+            var report = new StringBuilder();
+            foreach (var line in errors.Concat(schema.Faults))
+                report.AppendLine(line);
 
             var calls = ProcedureCalls.Read(new[] { typeof(DataProvider).Assembly.Location, typeof(MigrationManager).Assembly.Location })
                 .Where(c => c.Procedure != null && !c.Procedure.StartsWith("sp_", StringComparison.OrdinalIgnoreCase))
@@ -123,41 +117,28 @@ namespace TalleRex.EnterpriseServer.Database.Tests
                 .Where(c => c.CallerName == null || !c.CallerName.StartsWith("ConnectWiseDbConnector.", StringComparison.Ordinal))
                 .ToList();
             Assert.NotEmpty(calls);
-
-            var report = new StringBuilder();
-            var missing = calls.Where(c => !defined.ContainsKey(c.Procedure)).ToList();
-            if (missing.Count > 0)
+            foreach (var proc in calls.GroupBy(c => c.Procedure, StringComparer.OrdinalIgnoreCase).OrderBy(g => g.Key))
             {
-                report.AppendLine($"{missing.Select(c => c.Procedure).Distinct(StringComparer.OrdinalIgnoreCase).Count()} procedures that the code calls are created by no script or migration, by caller file:");
-                foreach (var file in missing.GroupBy(c => RelativePath(c.File)).OrderBy(g => g.Key))
+                if (!schema.Procedures.TryGetValue(proc.Key, out var declared))
                 {
-                    report.AppendLine("  " + file.Key);
-                    foreach (var proc in file.GroupBy(c => c.Procedure, StringComparer.OrdinalIgnoreCase).OrderBy(g => g.Key))
-                    {
-                        var altered = alteredFirst.TryGetValue(proc.Key, out var at) ? $" [{at.Migration} ALTERs it first]" : "";
-                        var parameters = proc.SelectMany(c => c.Parameters.Select(p => p.Name)).Distinct(StringComparer.OrdinalIgnoreCase);
-                        report.AppendLine($"    {proc.Key}({string.Join(", ", parameters)}) <- {string.Join(", ", proc.Select(c => c.CallerName).Distinct())}{altered}");
-                    }
+                    report.AppendLine($"{proc.Key} does not stand <- {Callers(proc)}");
+                    continue;
                 }
-            }
-
-            var wrong = calls.Where(c => defined.ContainsKey(c.Procedure))
-                .SelectMany(c => c.Parameters
-                    .Where(p => p.Direction != 6 && !defined[c.Procedure].Op.Parameters.Any(d => string.Equals(d.Name, p.Name, StringComparison.OrdinalIgnoreCase)))
-                    .Select(p => (Call: c, Parameter: p.Name)))
-                .ToList();
-            if (wrong.Count > 0)
-            {
-                report.AppendLine($"{wrong.Select(w => w.Call.Procedure).Distinct(StringComparer.OrdinalIgnoreCase).Count()} procedures lack parameters their callers pass, by procedure (its last definition):");
-                foreach (var proc in wrong.GroupBy(w => w.Call.Procedure, StringComparer.OrdinalIgnoreCase).OrderBy(g => g.Key))
+                foreach (var p in proc.SelectMany(c => c.Parameters).Where(p => p.Direction != 6).Select(p => p.Name).Distinct(StringComparer.OrdinalIgnoreCase))
+                    if (!declared.Any(d => string.Equals(d.Name, p, StringComparison.OrdinalIgnoreCase)))
+                        report.AppendLine($"{proc.Key} has no parameter {p} <- {Callers(proc.Where(c => c.Parameters.Any(x => string.Equals(x.Name, p, StringComparison.OrdinalIgnoreCase))))}");
+                foreach (var d in declared.Where(d => !d.Optional))
                 {
-                    report.AppendLine($"  {proc.Key} (defined in {defined[proc.Key].At.Migration})");
-                    foreach (var p in proc.GroupBy(w => w.Parameter, StringComparer.OrdinalIgnoreCase))
-                        report.AppendLine($"    {p.Key} <- {string.Join(", ", p.Select(w => $"{w.Call.CallerName} ({RelativePath(w.Call.File)})").Distinct())}");
+                    var leaving = proc.Where(c => !c.Parameters.Any(x => string.Equals(x.Name, d.Name, StringComparison.OrdinalIgnoreCase))).ToList();
+                    if (leaving.Count > 0)
+                        report.AppendLine($"{proc.Key} requires {d.Name} <- not passed by {Callers(leaving)}");
                 }
             }
             Assert.True(report.Length == 0, report.ToString());
         }
+
+        static string Callers(IEnumerable<ProcedureCall> calls) =>
+            string.Join(", ", calls.Select(c => $"{c.CallerName} ({RelativePath(c.File)})").Distinct());
 
         static string RelativePath(string file)
         {

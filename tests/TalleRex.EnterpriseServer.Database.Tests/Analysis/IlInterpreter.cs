@@ -74,6 +74,7 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
         public Func<MethodDefinition, Instruction, MethodReference, Value[], Value, Value> OnCall;
         /// <summary>Called for each return of a value.</summary>
         public Action<MethodDefinition, Instruction, Value> OnReturn;
+        int _depth;
 
         public void Run(MethodDefinition method, Value[] arguments = null)
         {
@@ -110,7 +111,7 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
             foreach (var ins in body.Instructions)
             {
                 if (labels.TryGetValue(ins, out var saved) && (!reachable || saved.Length != stack.Count))
-                    stack = new Stack<Value>(saved.Reverse());
+                    stack = new Stack<Value>(saved);
                 else if (saved != null && reachable)
                 {
                     // Both paths meet (x ?? DBNull.Value, a ? b : c): keep what the value is where one path knows more.
@@ -356,6 +357,14 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
             for (int i = count - 1; i >= 0; i--)
                 args[i] = Pop(stack);
             var result = Model(callee, isNew, args);
+            // A helper of the same assembly that builds parameters: the list it returns.
+            if (!(result is ListValue) && HoldsParameters(callee.ReturnType) && _depth < 2 && callee.Resolve() is MethodDefinition helper
+                && helper.HasBody && helper.Module == method.Module)
+            {
+                ListValue returned = null;
+                new IlInterpreter { _depth = _depth + 1, OnReturn = (m, i, v) => returned ??= v as ListValue }.Run(helper, args);
+                result = returned ?? result;
+            }
             if (OnCall != null)
                 result = OnCall(method, ins, callee, args, result) ?? result;
             if (isNew || callee.ReturnType.MetadataType != MetadataType.Void)
@@ -487,7 +496,7 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
                 }
             }
             // Enumerable.ToArray/ToList over a parameter list.
-            if (!callee.HasThis && (name == "ToArray" || name == "ToList") && args.Length == 1 && args[0] is ListValue l2)
+            if (!callee.HasThis && (name == "ToArray" || name == "ToList" || name == "Select") && args.Length >= 1 && args[0] is ListValue l2)
                 return l2;
             if (self is CommandValue cmd)
             {
@@ -514,9 +523,21 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
                 if (callee.ReturnType.Name == "SqlCommandBuilder")
                     return cmd;
             }
+            // DataProvider.AddObjectParameters(parameters, obj, names): a parameter for each public property of the
+            // object's type, or for those the names list.
+            if (name == "AddObjectParameters" && !callee.HasThis && args.Length == 3 && args[0] is ListValue target && args[1]?.Type != null)
+            {
+                var names = (args[2] as ListValue)?.Items.OfType<StrValue>().Select(x => "@" + x.Text).ToList();
+                target.Items.AddRange(ObjectParameters(args[1].Type, "")
+                    .Where(p => names == null || names.Any(x => string.Equals(x, ((ParamValue)p).Name, StringComparison.OrdinalIgnoreCase))));
+                return null;
+            }
             if (name == "CreateCommand" && callee.ReturnType.Name.EndsWith("Command"))
                 return new CommandValue(callee.ReturnType);
-            return new Value(callee.ReturnType, origin);
+            // The item type of an instantiated generic (IEnumerator<T>.Current).
+            var returns = callee.ReturnType is GenericParameter gp && gp.Type == GenericParameterType.Type && callee.DeclaringType is GenericInstanceType owner
+                && gp.Position < owner.GenericArguments.Count ? owner.GenericArguments[gp.Position] : callee.ReturnType;
+            return new Value(returns, origin);
         }
 
         /// <summary>The parameters SqlCommandBuilder.AddObject makes of a type's public properties (value types, strings, DBNull, nullable enums).</summary>

@@ -6,6 +6,7 @@ using FluentMigrator.Expressions;
 using FluentMigrator.Infrastructure;
 using FluentMigrator.Runner;
 using FluentMigrator.Runner.Generators.SqlServer;
+using Mono.Cecil;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.EnterpriseServer.DataBase.Migrations;
 
@@ -30,22 +31,6 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
     /// </summary>
     public static class MigrationSql
     {
-        public sealed class TrackedSchema : IQuerySchema
-        {
-            public readonly HashSet<string> Tables = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-            public readonly HashSet<string> Columns = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-            public readonly HashSet<string> Constraints = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-            public string DatabaseType => "SqlServer2016";
-            public IList<string> DatabaseTypeAliases => new List<string>();
-            public bool SchemaExists(string schemaName) => true;
-            public bool TableExists(string schemaName, string tableName) => Tables.Contains(tableName);
-            public bool ColumnExists(string schemaName, string tableName, string columnName) => Columns.Contains(tableName + "." + columnName);
-            public bool ConstraintExists(string schemaName, string tableName, string constraintName) => Constraints.Contains(constraintName);
-            public bool IndexExists(string schemaName, string tableName, string indexName) => Constraints.Contains(indexName);
-            public bool SequenceExists(string schemaName, string sequenceName) => false;
-            public bool DefaultValueExists(string schemaName, string tableName, string columnName, object defaultValue) => false;
-        }
-
         public static SortedList<long, IMigrationInfo> Load()
         {
             var provider = new ServiceCollection()
@@ -65,10 +50,13 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
             return context.Expressions.ToList();
         }
 
-        /// <summary>Every statement of every migration, in the order the runner applies them.</summary>
-        public static List<MigrationStatement> Collect(Action<string, long> onError = null)
+        /// <summary>
+        /// Every statement of every migration, in the order the runner applies them, each run over the schema
+        /// (a new one unless given) before the next migration asks it about its tables.
+        /// </summary>
+        public static List<MigrationStatement> Collect(Action<string, long> onError = null, SchemaState schema = null)
         {
-            var schema = new TrackedSchema();
+            schema ??= new SchemaState();
             var generator = new SqlServer2016Generator();
             var statements = new List<MigrationStatement>();
             foreach (var entry in Load())
@@ -76,7 +64,7 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
                 List<IMigrationExpression> expressions;
                 try
                 {
-                    expressions = Up(entry.Value.Migration, schema);
+                    expressions = AsksTheServer(entry.Value.Migration) ? SqlOfUp(entry.Value.Migration) : Up(entry.Value.Migration, schema);
                 }
                 catch (Exception ex)
                 {
@@ -105,57 +93,40 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
                             break;
                     }
                     if (statement.Sql != null)
-                        statement.Operations = SqlObjects.Parse(statement.Sql).Operations;
-                    Track(schema, expression, statement.Operations);
+                    {
+                        var parsed = SqlObjects.Parse(statement.Sql);
+                        statement.Operations = parsed.Operations;
+                        schema.Run(parsed.Fragment, statement.Sql, statement.Migration);
+                    }
                     statements.Add(statement);
                 }
             }
             return statements;
         }
 
-        static void Track(TrackedSchema schema, IMigrationExpression expression, List<SqlOperation> operations)
+        /// <summary>Up asks the server itself (MigrationHelper.SupportsMemoryTables opens a connection of its own).</summary>
+        static bool AsksTheServer(IMigration migration) =>
+            Up(migration)?.Body.Instructions.Any(i => i.Operand is MethodReference m && m.Name == "SupportsMemoryTables") == true;
+
+        static readonly Lazy<ModuleDefinition> Migrations = new Lazy<ModuleDefinition>(() => ModuleDefinition.ReadModule(typeof(Migration0002).Assembly.Location));
+
+        static MethodDefinition Up(IMigration migration) =>
+            Migrations.Value.GetType(migration.GetType().FullName)?.Methods.FirstOrDefault(m => m.Name == "Up" && !m.HasParameters && m.HasBody);
+
+        /// <summary>The Execute.Sql texts of Up, read from its code without a connection: both branches of an
+        /// if on the server's answer, one after the other.</summary>
+        static List<IMigrationExpression> SqlOfUp(IMigration migration)
         {
-            switch (expression)
+            var found = new List<IMigrationExpression>();
+            var interpreter = new IlInterpreter();
+            interpreter.OnCall = (m, ins, callee, args, result) =>
             {
-                case CreateTableExpression t:
-                    schema.Tables.Add(t.TableName);
-                    foreach (var c in t.Columns)
-                        schema.Columns.Add(t.TableName + "." + c.Name);
-                    return;
-                case CreateColumnExpression c:
-                    schema.Columns.Add(c.TableName + "." + c.Column.Name);
-                    return;
-                case DeleteTableExpression d:
-                    schema.Tables.Remove(d.TableName);
-                    return;
-                case CreateForeignKeyExpression fk:
-                    schema.Constraints.Add(fk.ForeignKey.Name ?? "");
-                    return;
-                case CreateIndexExpression ix:
-                    schema.Constraints.Add(ix.Index.Name ?? "");
-                    return;
-                case CreateConstraintExpression cc:
-                    schema.Constraints.Add(cc.Constraint.ConstraintName ?? "");
-                    return;
-            }
-            foreach (var op in operations)
-            {
-                switch (op.Kind)
-                {
-                    case SqlObjectKind.Table when op.Action == SqlAction.Create:
-                        schema.Tables.Add(op.Name);
-                        foreach (var c in op.Columns)
-                            schema.Columns.Add(op.Name + "." + c);
-                        break;
-                    case SqlObjectKind.Table when op.Action == SqlAction.AddColumns:
-                        foreach (var c in op.Columns)
-                            schema.Columns.Add(op.Name + "." + c);
-                        break;
-                    case SqlObjectKind.Table when op.Action == SqlAction.Drop:
-                        schema.Tables.Remove(op.Name);
-                        break;
-                }
-            }
+                if (callee.Name == "Sql" && callee.DeclaringType.Name == "IExecuteExpressionRoot" && args.Length == 2 && args[1] is StrValue text)
+                    found.Add(new ExecuteSqlStatementExpression { SqlStatement = text.Text });
+                return result;
+            };
+            interpreter.Run(Up(migration));
+            return found;
         }
     }
 }

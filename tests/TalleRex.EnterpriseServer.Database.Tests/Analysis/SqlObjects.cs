@@ -15,6 +15,8 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
         public string Name;
         public string Type;
         public bool Output;
+        /// <summary>It has a default (or is a READONLY table), so a caller may leave it out.</summary>
+        public bool Optional;
     }
 
     /// <summary>What one statement does to, or reads of, a database object.</summary>
@@ -38,6 +40,7 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
     {
         public IList<ParseError> Errors = new List<ParseError>();
         public List<SqlOperation> Operations = new List<SqlOperation>();
+        public TSqlFragment Fragment;
     }
 
     /// <summary>The objects a T-SQL text creates, alters, drops and reads, parsed with ScriptDom (dynamic SQL of EXEC('...') and sp_executesql too).</summary>
@@ -61,6 +64,8 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
                     result.Errors.Add(e);
             if (fragment == null)
                 return;
+            if (!dynamic)
+                result.Fragment = fragment;
             var names = new NameCollector();
             fragment.Accept(names);
             fragment.Accept(new Visitor(result, names, guarded, within));
