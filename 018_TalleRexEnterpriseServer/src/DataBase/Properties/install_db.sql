@@ -674,6 +674,17 @@ CREATE TABLE [dbo].[ConnectWiseDomainRecordsDoesNotExist]
 	CONSTRAINT [PK_ConnectWiseDomainRecordsDoesNotExist] PRIMARY KEY ([Id])
 );
 GO
+-- ConnectWiseTickets: the ConnectWise tickets opened for a device (Type 1-3), with their status; migration 4693 adds
+-- IsTicketClosed and 4916 rebuilds the table without the IDENTITY (TicketId is then ConnectWise's ticket number).
+CREATE TABLE [dbo].[ConnectWiseTickets]
+(
+	[TicketId] INT IDENTITY(1,1) NOT NULL CONSTRAINT [PK_ConnectWiseTickets] PRIMARY KEY,
+	[DeviceId] INT NOT NULL,
+	[Type] INT NOT NULL CONSTRAINT [CK_ConnectWiseTickets_Type] CHECK ([Type] BETWEEN 1 AND 3),
+	[CreatedDate] DATETIMEOFFSET NOT NULL CONSTRAINT [DF_ConnectWiseTickets_CreatedDate] DEFAULT (SYSDATETIMEOFFSET()),
+	[Status] NVARCHAR(50) NULL
+);
+GO
 -- ConnectWiseSecurityRecommendations: the ConnectWise ticket (TicketId) opened for a Defender security recommendation
 -- (WindowsDefenderRecommendationId) of an organization (ItemId), as ConnectWiseSecurityRecommendation maps it.
 CREATE TABLE [dbo].[ConnectWiseSecurityRecommendations]
@@ -3365,20 +3376,6 @@ CREATE TABLE [dbo].[UserPasswords]
 GO
 CREATE NONCLUSTERED INDEX [IX_UserPasswords_UserId] ON [dbo].[UserPasswords] ([UserId])
 GO
-CREATE TABLE [dbo].[UserRoleIntuneAppsOrgs](
-	[Id] [int] IDENTITY(1,1) NOT NULL,
-	[UserRoleId] [int] NOT NULL,
-	[IntuneAppOrgId] [int] NOT NULL,
- CONSTRAINT [PK_UserRoleIntuneAppsOrgs] PRIMARY KEY CLUSTERED ([Id] ASC)
-)
-GO
-CREATE TABLE [dbo].[UserRoleLicenses](
-	[Id] [int] IDENTITY(1,1) NOT NULL,
-	[UserRoleId] [int] NOT NULL,
-	[OfferId] [nvarchar](200) NOT NULL,
- CONSTRAINT [PK_UserRoleLicenses] PRIMARY KEY CLUSTERED ([Id] ASC)
-)
-GO
 -- UserSettings: named settings groups of a user (letters, policies, ...), one row per property; a user without a
 -- group inherits its owner's. No key here: migration 4263 widens SettingsName to 60 and adds PK_UserSettings.
 CREATE TABLE [dbo].[UserSettings]
@@ -3686,10 +3683,6 @@ GO
 ALTER TABLE [dbo].[TeamsMessagingPolicies] ADD CONSTRAINT [FK_TeamsMessagingPolicies_TeamsUserPlans] FOREIGN KEY ([TeamsUserPlanId]) REFERENCES [dbo].[TeamsUserPlans] ([Id]) ON DELETE CASCADE
 GO
 ALTER TABLE [dbo].[TeamsUpdateManagementPolicies] ADD CONSTRAINT [FK_TeamsUpdateManagementPolicies_TeamsUserPlans] FOREIGN KEY ([TeamsUserPlanId]) REFERENCES [dbo].[TeamsUserPlans] ([Id]) ON DELETE CASCADE
-GO
-ALTER TABLE [dbo].[UserRoleIntuneAppsOrgs] ADD CONSTRAINT [FK_UserRoleIntuneAppsOrgs_UserRoles] FOREIGN KEY ([UserRoleId]) REFERENCES [dbo].[UserRoles] ([Id]) ON DELETE CASCADE
-GO
-ALTER TABLE [dbo].[UserRoleLicenses] ADD CONSTRAINT [FK_UserRoleLicenses_UserRoles] FOREIGN KEY ([UserRoleId]) REFERENCES [dbo].[UserRoles] ([Id]) ON DELETE CASCADE
 GO
 -- 1 when every account with a password has its salt (the passwords are stored as salted hashes).
 CREATE FUNCTION [dbo].[AreAllPasswordsSalted]()
@@ -5372,16 +5365,22 @@ VALUES (@UserId, @GroupName)
 
 RETURN CAST(SCOPE_IDENTITY() AS int)
 GO
--- Starts a scan record of the site (its name from the site item); the new scan's id.
+-- Records a scan of the site with its result (ClamScanResult: the site's name, from the site item when not given,
+-- the result, the scanner's output, start and end); the new scan's id.
 CREATE PROCEDURE [dbo].[AddAntivirusScanToHistory]
 (
-	@SiteID int
+	@SiteID int,
+	@siteName nvarchar(255) = NULL,
+	@Result int = 0,
+	@RawResult nvarchar(max) = NULL,
+	@Start datetime = NULL,
+	@End datetime = NULL
 )
 AS
 DECLARE @ScanId int
 
-INSERT INTO [dbo].[AntivirusScanHistory] ([SiteID], [SiteName], [Result], [Start])
-SELECT @SiteID, (SELECT ItemName FROM ServiceItems WHERE ItemID = @SiteID), 0, GETDATE()
+INSERT INTO [dbo].[AntivirusScanHistory] ([SiteID], [SiteName], [Result], [RawResult], [Start], [End])
+SELECT @SiteID, ISNULL(@siteName, (SELECT ItemName FROM ServiceItems WHERE ItemID = @SiteID)), @Result, @RawResult, ISNULL(@Start, GETDATE()), @End
 
 SET @ScanId = SCOPE_IDENTITY()
 
@@ -8826,6 +8825,49 @@ COMMIT TRAN
 
 RETURN @NewPlanID
 GO
+-- Gives the space the addresses of the XML list (<items><item id="AddressID"/></items>) for the organization, moving
+-- them from where they were allocated. Migration 2199 drops it and creates it again with the location.
+CREATE PROCEDURE [dbo].[AllocatePackageIPAddresses]
+(
+	@PackageID int,
+	@OrgID int,
+	@Xml ntext
+)
+AS
+BEGIN
+	SET NOCOUNT ON;
+
+	DECLARE @idoc int
+	EXEC sp_xml_preparedocument @idoc OUTPUT, @Xml
+
+	DELETE FROM PackageIPAddresses
+	FROM PackageIPAddresses AS PIP
+	INNER JOIN OPENXML(@idoc, '/items/item', 1) WITH (AddressID int '@id') AS PV ON PIP.AddressID = PV.AddressID
+
+	INSERT INTO dbo.PackageIPAddresses (PackageID, OrgID, AddressID)
+	SELECT @PackageID, @OrgID, AddressID
+	FROM OPENXML(@idoc, '/items/item', 1) WITH (AddressID int '@id')
+
+	EXEC sp_xml_removedocument @idoc
+END
+GO
+-- Gives the organizations' Office 365 accounts whose password is not synchronized and that have no pending reset a
+-- reset state (by e-mail to the primary address). Migration 4938 alters it to take account type 21 as 7.
+CREATE PROCEDURE [dbo].[CreatePasswordResetStates]
+AS
+EXEC OpenCYNEDEXKey
+
+INSERT INTO ExchangeAccountPasswordResetState (AccountID, NotifyAfter, RestoreType, [Address], ResetReason)
+SELECT AccountID, GETDATE() as NotifyAfter, 'Email' AS RestoreType, PrimaryEmailAddress as [Address], 'New Office 365 User' as ResetReason
+FROM ExchangeAccountsDecrypted
+WHERE AccountType IN (1, 7)
+	AND IsO365PasswordSynced = 0
+	AND IsO365Account = 1
+	AND AccountID NOT IN (SELECT AccountId from ExchangeAccountPasswordResetState)
+
+EXEC CloseCYNEDEXKey
+RETURN
+GO
 -- Gives an organization account (@ItemID holds the account id) a CRM user, its business unit and license type.
 -- Migration 3122 drops it.
 CREATE PROCEDURE [dbo].[CreateCRMUser]
@@ -8891,8 +8933,8 @@ EXEC CloseCYNEDEXKey
 
 RETURN @ID
 GO
--- Takes a location's address (@Id: PackageIPAddresses.PackageAddressID) back from the space; with @Remove the address
--- leaves its location and the pool as well.
+-- Takes a location's address (@Id: PackageIPAddresses.PackageAddressID, whose row holds the location) back from the
+-- space; with @Remove the address leaves the pool as well.
 CREATE PROCEDURE [dbo].[DeallocateLocationPackageIPAddresses]
 (
 	@Id INT,
@@ -8909,7 +8951,6 @@ DELETE FROM PackageIPAddresses WHERE PackageAddressID = @Id
 
 IF @Remove = 1 AND NOT EXISTS (SELECT 1 FROM PackageIPAddresses WHERE AddressID = @AddressID)
 BEGIN
-	DELETE FROM LocationIPAddresses WHERE AddressID = @AddressID
 	DELETE FROM IPAddresses WHERE AddressID = @AddressID
 END
 COMMIT TRAN
