@@ -12,15 +12,6 @@ namespace TalleRex.EnterpriseServer.Code.Tests
     // each DataProvider method that calls that procedure.
     public class DataProviderProcedureParametersTests
     {
-        // Methods whose callers do not hand the value yet (see the DPFIX report); nothing else may miss one.
-        static readonly string[] Waiting =
-        {
-            "UpdateUser", "AddDomain", "UpdateDomain", "GetOrganizationLocations",
-            "AddEmailSignature", "UpdateEmailSignature", "GetPackageIPAddress", "UpdateSupportServiceLevel",
-            "GetStorageMigrationFolders", "UpdateRDSCollectionSettings", "GetDomainDnsRecords", "GetDomainAllDnsRecords",
-            "GetPeersInvitationsPaged",
-        };
-
         [Fact]
         public void EveryRequiredProcedureParameterIsPassed()
         {
@@ -49,7 +40,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
                         missing.Add(name);
             }
 
-            Assert.Empty(missing.Except(Waiting));
+            Assert.Empty(missing);
         }
 
         static IEnumerable<string> Passed(string text) =>

@@ -25,6 +25,10 @@ namespace TalleRex.EnterpriseServer.Database.Tests
     {
         static readonly string[] Scripts = { "install_db", "update_db", "update_db_2_0" };
 
+        /// <summary>Migrations that remove a feature with its procedures (CRM, BlackBerry and OCS users: 3122; the Lync
+        /// and Skype Online plans: 4285, 4654, 4703), whose data-provider methods are left calling them (README).</summary>
+        static readonly string[] FeaturesRemoved = { "Migration3122", "Migration4285", "Migration4654", "Migration4703" };
+
         static string ScriptPath(string name)
         {
             var dir = new DirectoryInfo(AppContext.BaseDirectory);
@@ -121,6 +125,8 @@ namespace TalleRex.EnterpriseServer.Database.Tests
             {
                 if (!schema.Procedures.TryGetValue(proc.Key, out var declared))
                 {
+                    if (schema.DroppedBy.TryGetValue(proc.Key, out var by) && FeaturesRemoved.Contains(by))
+                        continue;
                     report.AppendLine($"{proc.Key} does not stand <- {Callers(proc)}");
                     continue;
                 }

@@ -43,9 +43,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
         public IDataReader GetPrivilegedAccessManagementRequestByGuid(Guid accessTokenGuid)
             => SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetPrivilegedAccessManagementRequestByGuid", new SqlParameter("@AccessTokenGuid", accessTokenGuid));
 
-        public IDataReader GetPrivilegedAccessManagementRequestByAccessUserId(int accessUserId)
-            => SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetPrivilegedAccessManagementRequestByAccessUserId", new SqlParameter("@AccessUserId", accessUserId));
-
         public int AddPAMRequestShadowGroup(int pamRequestId, int groupId, string displayNameHistory, string shadowGroupHistory, bool requiredAuthenticationHistory)
         {
             var outId = new SqlParameter("@Id", SqlDbType.Int) { Direction = ParameterDirection.Output };

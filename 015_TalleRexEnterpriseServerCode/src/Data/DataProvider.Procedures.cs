@@ -269,9 +269,9 @@ namespace TalleRex.EnterpriseServer.Code.Data
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "RemoveNeedApprovingForUser", parameters.ToArray());
         }
 
-        public void UpdateUser(int actorId, int userId, int roleId, int statusId, string subscriberNumber, int loginStatusId, bool isPeer, int peerRoleId, string comments, string firstName, string lastName, string email, string secondaryEmail, string address, string city, string country, string state, string zip, string primaryPhone, string secondaryPhone, string fax, bool htmlMail, string companyName, bool ecommerceEnabled, string additionalParams, string twoFactorProvider, string screenConnectUserName, string screenConnectPassword, int? photoFileId, int? thumbnailFileId, int? ownerID, bool requireExternalLogin)
+        public void UpdateUser(int actorId, int userId, int roleId, int statusId, string subscriberNumber, int loginStatusId, bool isPeer, int peerRoleId, string comments, string firstName, string lastName, string email, string secondaryEmail, string address, string city, string country, string state, string zip, string primaryPhone, string secondaryPhone, string fax, bool htmlMail, string companyName, bool ecommerceEnabled, string additionalParams, string twoFactorProvider, string screenConnectUserName, string screenConnectPassword, int? photoFileId, int? thumbnailFileId, int? ownerID, bool requireExternalLogin, string pamIdentity, string connectWiseCompanyId, bool requireAuthorizationForSendingPasswords, bool useDocNotesInAI)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@ActorID", actorId), new SqlParameter("@UserID", userId), new SqlParameter("@RoleID", roleId), new SqlParameter("@StatusID", statusId), new SqlParameter("@SubscriberNumber", (object)subscriberNumber ?? DBNull.Value), new SqlParameter("@LoginStatusID", loginStatusId), new SqlParameter("@IsPeer", isPeer), new SqlParameter("@PeerRoleID", peerRoleId), new SqlParameter("@Comments", (object)comments ?? DBNull.Value), new SqlParameter("@FirstName", (object)firstName ?? DBNull.Value), new SqlParameter("@LastName", (object)lastName ?? DBNull.Value), new SqlParameter("@Email", (object)email ?? DBNull.Value), new SqlParameter("@SecondaryEmail", (object)secondaryEmail ?? DBNull.Value), new SqlParameter("@Address", (object)address ?? DBNull.Value), new SqlParameter("@City", (object)city ?? DBNull.Value), new SqlParameter("@Country", (object)country ?? DBNull.Value), new SqlParameter("@State", (object)state ?? DBNull.Value), new SqlParameter("@Zip", (object)zip ?? DBNull.Value), new SqlParameter("@PrimaryPhone", (object)primaryPhone ?? DBNull.Value), new SqlParameter("@SecondaryPhone", (object)secondaryPhone ?? DBNull.Value), new SqlParameter("@Fax", (object)fax ?? DBNull.Value), new SqlParameter("@HtmlMail", htmlMail), new SqlParameter("@CompanyName", (object)companyName ?? DBNull.Value), new SqlParameter("@EcommerceEnabled", ecommerceEnabled), new SqlParameter("@AdditionalParams", (object)additionalParams ?? DBNull.Value), new SqlParameter("@TwoFactorProvider", (object)twoFactorProvider ?? DBNull.Value), new SqlParameter("@ScreenConnectUserName", (object)screenConnectUserName ?? DBNull.Value), new SqlParameter("@ScreenConnectPassword", (object)screenConnectPassword ?? DBNull.Value), new SqlParameter("@PhotoFileId", (object)photoFileId ?? DBNull.Value), new SqlParameter("@ThumbnailFileId", (object)thumbnailFileId ?? DBNull.Value), new SqlParameter("@OwnerID", (object)ownerID ?? DBNull.Value), new SqlParameter("@RequireExternalLogin", requireExternalLogin) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ActorID", actorId), new SqlParameter("@UserID", userId), new SqlParameter("@RoleID", roleId), new SqlParameter("@StatusID", statusId), new SqlParameter("@SubscriberNumber", (object)subscriberNumber ?? DBNull.Value), new SqlParameter("@LoginStatusID", loginStatusId), new SqlParameter("@IsPeer", isPeer), new SqlParameter("@PeerRoleID", peerRoleId), new SqlParameter("@Comments", (object)comments ?? DBNull.Value), new SqlParameter("@FirstName", (object)firstName ?? DBNull.Value), new SqlParameter("@LastName", (object)lastName ?? DBNull.Value), new SqlParameter("@Email", (object)email ?? DBNull.Value), new SqlParameter("@SecondaryEmail", (object)secondaryEmail ?? DBNull.Value), new SqlParameter("@Address", (object)address ?? DBNull.Value), new SqlParameter("@City", (object)city ?? DBNull.Value), new SqlParameter("@Country", (object)country ?? DBNull.Value), new SqlParameter("@State", (object)state ?? DBNull.Value), new SqlParameter("@Zip", (object)zip ?? DBNull.Value), new SqlParameter("@PrimaryPhone", (object)primaryPhone ?? DBNull.Value), new SqlParameter("@SecondaryPhone", (object)secondaryPhone ?? DBNull.Value), new SqlParameter("@Fax", (object)fax ?? DBNull.Value), new SqlParameter("@HtmlMail", htmlMail), new SqlParameter("@CompanyName", (object)companyName ?? DBNull.Value), new SqlParameter("@EcommerceEnabled", ecommerceEnabled), new SqlParameter("@AdditionalParams", (object)additionalParams ?? DBNull.Value), new SqlParameter("@TwoFactorProvider", (object)twoFactorProvider ?? DBNull.Value), new SqlParameter("@ScreenConnectUserName", (object)screenConnectUserName ?? DBNull.Value), new SqlParameter("@ScreenConnectPassword", (object)screenConnectPassword ?? DBNull.Value), new SqlParameter("@PhotoFileId", (object)photoFileId ?? DBNull.Value), new SqlParameter("@ThumbnailFileId", (object)thumbnailFileId ?? DBNull.Value), new SqlParameter("@OwnerID", (object)ownerID ?? DBNull.Value), new SqlParameter("@RequireExternalLogin", requireExternalLogin), new SqlParameter("@PAMIdentity", (object)pamIdentity ?? DBNull.Value), new SqlParameter("@ConnectWiseCompanyId", (object)connectWiseCompanyId ?? DBNull.Value), new SqlParameter("@RequireAuthorizationForSendingPasswords", requireAuthorizationForSendingPasswords), new SqlParameter("@UseDocNotesInAI", useDocNotesInAI) };
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateUser", parameters.ToArray());
         }
 
@@ -774,16 +774,15 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
         public int AddDomain(int actorId, int packageId, int zoneItemId, string domainName, bool hostingAllowed, int webSiteId, int mailDomainId, bool isSubDomain, bool isInstantAlias, bool isDomainPointer, bool isAutoRenew)
         {
-            var outDomainID = new SqlParameter("@DomainID", SqlDbType.Int) { Direction = ParameterDirection.Output };
-            var parameters = new List<SqlParameter> { new SqlParameter("@ActorID", actorId), new SqlParameter("@PackageID", packageId), new SqlParameter("@ZoneItemID", zoneItemId), new SqlParameter("@DomainName", (object)domainName ?? DBNull.Value), new SqlParameter("@HostingAllowed", hostingAllowed), new SqlParameter("@WebSiteID", webSiteId), new SqlParameter("@MailDomainID", mailDomainId), new SqlParameter("@IsSubDomain", isSubDomain), new SqlParameter("@IsInstantAlias", isInstantAlias), new SqlParameter("@IsDomainPointer", isDomainPointer), outDomainID };
-            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddDomain", parameters.ToArray());
-            return ToValue<int>(outDomainID.Value);
+            // AddDomain's latest form (Migration4608) takes the domain's flags too: a new domain has none set.
+            return AddDomain(actorId, new DomainInfo { PackageId = packageId, ZoneItemId = zoneItemId, DomainName = domainName, HostingAllowed = hostingAllowed, WebSiteId = webSiteId, MailDomainId = mailDomainId, IsSubDomain = isSubDomain, IsInstantAlias = isInstantAlias, IsDomainPointer = isDomainPointer });
         }
 
         public void UpdateDomain(int actorId, int domainId, int zoneItemId, bool hostingAllowed, int webSiteId, int mailDomainId, int domainItemId, bool isAutoRenew, bool isExpirationDisabled)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@ActorID", actorId), new SqlParameter("@DomainID", domainId), new SqlParameter("@ZoneItemID", zoneItemId), new SqlParameter("@HostingAllowed", hostingAllowed), new SqlParameter("@WebSiteID", webSiteId), new SqlParameter("@MailDomainID", mailDomainId), new SqlParameter("@DomainItemID", domainItemId), new SqlParameter("@IsDisableExpirationNotifications", isAutoRenew), new SqlParameter("@IsUseForInstanceAliasHostnames", isExpirationDisabled) };
-            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateDomain", parameters.ToArray());
+            // UpdateDomain's latest form (Migration4608) takes every flag of the domain; this form holds only the
+            // expiration one (auto-renewal has UpdateDomainIsAutoRenew), so the others go as not set.
+            UpdateDomain(actorId, new DomainInfo { DomainId = domainId, ZoneItemId = zoneItemId, HostingAllowed = hostingAllowed, WebSiteId = webSiteId, MailDomainId = mailDomainId, DomainItemId = domainItemId, IsDisableExpirationNotifications = isExpirationDisabled });
         }
 
         public void DeleteDomain(int actorId, int domainId)
@@ -1387,19 +1386,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
             return result;
         }
 
-        public void AddAuditLogRecord(string recordId, int severityId, int userId, string Username, int packageId, int ItemID, string itemName, DateTime startDate, DateTime finishDate, string sourceName, string taskName, string executionLog)
-        {
-            var parameters = new List<SqlParameter> { new SqlParameter("@RecordId", (object)recordId ?? DBNull.Value), new SqlParameter("@SeverityId", severityId), new SqlParameter("@UserId", userId), new SqlParameter("@Username", (object)Username ?? DBNull.Value), new SqlParameter("@PackageId", packageId), new SqlParameter("@ItemID", ItemID), new SqlParameter("@ItemName", (object)itemName ?? DBNull.Value), new SqlParameter("@StartDate", startDate), new SqlParameter("@FinishDate", finishDate), new SqlParameter("@SourceName", (object)sourceName ?? DBNull.Value), new SqlParameter("@TaskName", (object)taskName ?? DBNull.Value), new SqlParameter("@ExecutionLog", (object)executionLog ?? DBNull.Value) };
-            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddAuditLogRecord", parameters.ToArray());
-        }
-
-        public DataSet GetAuditLogRecordsPaged(int actorId, int userId, int packageId, int ItemID, string itemName, DateTime startDate, DateTime endDate, string sourceName, string taskName, int customerID, int customerOrganizationID, string sortColumn, int startRow, int maximumRows, bool isInformation, bool isWarning, bool isError, bool withExecutionLog)
-        {
-            var parameters = new List<SqlParameter> { new SqlParameter("@ActorID", actorId), new SqlParameter("@UserID", userId), new SqlParameter("@PackageID", packageId), new SqlParameter("@ItemID", ItemID), new SqlParameter("@ItemName", (object)itemName ?? DBNull.Value), new SqlParameter("@StartDate", startDate), new SqlParameter("@EndDate", endDate), new SqlParameter("@SourceName", (object)sourceName ?? DBNull.Value), new SqlParameter("@TaskName", (object)taskName ?? DBNull.Value), new SqlParameter("@CustomerID", customerID), new SqlParameter("@CustomerOrganizationID", customerOrganizationID), new SqlParameter("@SortColumn", (object)sortColumn ?? DBNull.Value), new SqlParameter("@StartRow", startRow), new SqlParameter("@MaximumRows", maximumRows), new SqlParameter("@IsInformation", isInformation), new SqlParameter("@IsWarning", isWarning), new SqlParameter("@IsError", isError), new SqlParameter("@WithExecutionLog", withExecutionLog) };
-            var result = SqlHelper.ExecuteDataset(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetAuditLogRecordsPaged", parameters.ToArray());
-            return result;
-        }
-
         public DataSet GetAuditLogSources()
         {
             var parameters = new List<SqlParameter>();
@@ -1432,13 +1418,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
         {
             var parameters = new List<SqlParameter> { new SqlParameter("@UserID", userID) };
             var result = SqlHelper.ExecuteDataset(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetAuditLogCustomerOrganizations", parameters.ToArray());
-            return result;
-        }
-
-        public IDataReader GetAuditLogRecord(string recordId)
-        {
-            var parameters = new List<SqlParameter> { new SqlParameter("@RecordId", (object)recordId ?? DBNull.Value) };
-            var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetAuditLogRecord", parameters.ToArray());
             return result;
         }
 
@@ -2076,13 +2055,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
             return result;
         }
 
-        public IDataReader GetAllExchangeAccounts()
-        {
-            var parameters = new List<SqlParameter>();
-            var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetAllExchangeAccounts", parameters.ToArray());
-            return result;
-        }
-
         public IDataReader GetExchangeAccountByAccountNameWithoutItemId(string userPrincipalName)
         {
             var parameters = new List<SqlParameter> { new SqlParameter("@UserPrincipalName", (object)userPrincipalName ?? DBNull.Value) };
@@ -2338,11 +2310,8 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
         public int AddAccessToken(AccessToken token)
         {
-            var outTokenID = new SqlParameter("@TokenID", SqlDbType.Int) { Direction = ParameterDirection.Output };
-            var parameters = new List<SqlParameter> { outTokenID };
-            AddObjectParameters(parameters, token, new[] { "AccessToken", "ExpirationDate", "AccountID", "ItemID", "TokenType", "SendTo" });
-            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddAccessToken", parameters.ToArray());
-            return ToValue<int>(outTokenID.Value);
+            // The token's value is its AccessTokenGuid.
+            return AddAccessToken(token.AccessTokenGuid, token.AccountId, token.ItemId, token.ExpirationDate, token.TokenType, token.SendTo);
         }
 
         public int AddAccessToken(Guid accessToken, int AccountID, int ItemID, DateTime expirationDate, AccessTokenTypes type, string sendTo)
@@ -2534,18 +2503,29 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
         public int AddOrganizationLocation(int ItemID, OrganizationLocation location)
         {
-            var outID = new SqlParameter("@ID", SqlDbType.Int) { Direction = ParameterDirection.Output };
-            var parameters = new List<SqlParameter> { new SqlParameter("@ItemID", ItemID), outID };
-            AddObjectParameters(parameters, location, new[] { "ItemID", "LocationName", "LocationID", "ManagerAccountID", "ExcludeFromManagerRequirement", "UpdateAddressOfAllAssociatedLocationUsers" });
-            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddOrganizationLocation", parameters.ToArray());
-            return ToValue<int>(outID.Value);
+            // Written over the OrganizationLocations set, with the location code (Migration4253 drops the procedure).
+            using (var db = new Entity.EnterpriseServerContext(null, () => ConnectionString))
+            {
+                var row = new Entity.Entities.OrganizationLocationsEntity { ItemId = ItemID, LocationName = location.LocationName, LocationId = location.LocationId, ManagerAccountId = location.ManagerAccountId, ExcludeFromManagerRequirement = location.ExcludeFromManagerRequirement, UpdateAddressOfAllAssociatedLocationUsers = location.UpdateAddressOfAllAssociatedLocationUsers, LocationCode = location.LocationCode };
+                db.OrganizationLocations.Add(row);
+                db.SaveChanges();
+                return row.Id;
+            }
         }
 
         public void UpdateOrganizationLocation(int ItemID, OrganizationLocation location)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@ID", ItemID) };
-            AddObjectParameters(parameters, location, new[] { "ID", "LocationName", "ManagerAccountID", "ExcludeFromManagerRequirement", "UpdateAddressOfAllAssociatedLocationUsers" });
-            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateOrganizationLocation", parameters.ToArray());
+            // Written over the OrganizationLocations set, with the location code (Migration4253 drops the procedure).
+            using (var db = new Entity.EnterpriseServerContext(null, () => ConnectionString))
+            {
+                var row = db.OrganizationLocations.Single(l => l.Id == location.Id && l.ItemId == ItemID);
+                row.LocationName = location.LocationName;
+                row.ManagerAccountId = location.ManagerAccountId;
+                row.ExcludeFromManagerRequirement = location.ExcludeFromManagerRequirement;
+                row.UpdateAddressOfAllAssociatedLocationUsers = location.UpdateAddressOfAllAssociatedLocationUsers;
+                row.LocationCode = location.LocationCode;
+                db.SaveChanges();
+            }
         }
 
         public void DeleteOrganizationLocation(int id)
@@ -2575,9 +2555,9 @@ namespace TalleRex.EnterpriseServer.Code.Data
             return result;
         }
 
-        public IDataReader GetOrganizationLocations(int ItemID)
+        public IDataReader GetOrganizationLocations(int actorId, int ItemID)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@ItemID", ItemID) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ActorId", actorId), new SqlParameter("@ItemID", ItemID) };
             var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetOrganizationLocations", parameters.ToArray());
             return result;
         }
@@ -2616,15 +2596,18 @@ namespace TalleRex.EnterpriseServer.Code.Data
             return result;
         }
 
-        public void AddEmailSignature(int itemId, string name, string html, string text)
+        // Migration4441's QrCodeSize and UsersEnabled are held by no model of a signature: they go as NULL.
+        public void AddEmailSignature(EmailSignature signature)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@ItemID", itemId), new SqlParameter("@Name", (object)name ?? DBNull.Value), new SqlParameter("@Html", (object)html ?? DBNull.Value), new SqlParameter("@Text", (object)text ?? DBNull.Value) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ItemID", signature.ItemID), new SqlParameter("@QrCodeSize", DBNull.Value), new SqlParameter("@UsersEnabled", DBNull.Value) };
+            AddObjectParameters(parameters, signature, new[] { "Name", "Html", "Text", "QrCodeFields", "QrCodeColor", "QrCodeSecondaryColor", "QrCodeTransparent", "AccountId" });
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddEmailSignature", parameters.ToArray());
         }
 
-        public void UpdateEmailSignature(int signatureId, string name, string html, string text)
+        public void UpdateEmailSignature(EmailSignature signature)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@ID", signatureId), new SqlParameter("@Name", (object)name ?? DBNull.Value), new SqlParameter("@Html", (object)html ?? DBNull.Value), new SqlParameter("@Text", (object)text ?? DBNull.Value) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ID", signature.ID), new SqlParameter("@QrCodeSize", DBNull.Value), new SqlParameter("@UsersEnabled", DBNull.Value) };
+            AddObjectParameters(parameters, signature, new[] { "Name", "Html", "Text", "QrCodeFields", "QrCodeColor", "QrCodeSecondaryColor", "QrCodeTransparent", "AccountId" });
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateEmailSignature", parameters.ToArray());
         }
 
@@ -2775,9 +2758,9 @@ namespace TalleRex.EnterpriseServer.Code.Data
             return result;
         }
 
-        public IDataReader GetPackageIPAddress(int packageAddressId)
+        public IDataReader GetPackageIPAddress(int actorId, int packageAddressId)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@PackageAddressID", packageAddressId) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ActorID", actorId), new SqlParameter("@PackageAddressID", packageAddressId) };
             var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetPackageIPAddress", parameters.ToArray());
             return result;
         }
@@ -3319,9 +3302,9 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
         public DataSet GetEnterpriseFoldersFast(int ItemID, FolderType? folderType)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@ItemID", ItemID), new SqlParameter("@FolderType", (object)folderType ?? DBNull.Value) };
-            var result = SqlHelper.ExecuteDataset(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetEnterpriseFoldersFast", parameters.ToArray());
-            return result;
+            // Migration4509 drops GetEnterpriseFoldersFast: the item's folders come from GetEnterpriseFoldersPaged, all on
+            // one page (the count in the first table, the rows in the second, as the fast procedure gave them).
+            return GetEnterpriseFoldersPaged(ItemID, folderType, "", "", null, 0, int.MaxValue);
         }
 
         public StorageSpaceFolder GetEnterpriseFolder(int ItemID, string folderName)
@@ -3602,7 +3585,8 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
         public List<MigrationFolderStage> GetStorageMigrationFolders()
         {
-            var parameters = new List<SqlParameter>();
+            // Folder id 0 asks the procedure for every folder.
+            var parameters = new List<SqlParameter> { new SqlParameter("@FolderId", 0) };
             var table = FirstTable(SqlHelper.ExecuteDataset(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetStorageMigrationFolders", parameters.ToArray()));
             return table.Rows.Cast<DataRow>().Select(r => GetInstanceByRow<MigrationFolderStage>(r)).ToList();
         }
@@ -3706,10 +3690,9 @@ namespace TalleRex.EnterpriseServer.Code.Data
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateRDSCollectionSettings", parameters.ToArray());
         }
 
-        public void UpdateRDSCollectionSettings(int id, int rdsCollectionId, int disconnectedSessionLimitMin, int activeSessionLimitMin, int idleSessionLimitMin, string brokenConnectionAction, bool automaticReconnectionEnabled, bool temporaryFoldersDeletedOnExit, bool temporaryFoldersPerSession, string clientDeviceRedirectionOptions, bool ClientPrinterRedirected, bool clientPrinterAsDefault, bool rdEasyPrintDriverEnabled, int maxRedirectedMonitors)
+        public void UpdateRDSCollectionSettings(int id, int rdsCollectionId, int disconnectedSessionLimitMin, int activeSessionLimitMin, int idleSessionLimitMin, string brokenConnectionAction, bool automaticReconnectionEnabled, bool temporaryFoldersDeletedOnExit, bool temporaryFoldersPerSession, string clientDeviceRedirectionOptions, bool ClientPrinterRedirected, bool clientPrinterAsDefault, bool rdEasyPrintDriverEnabled, int maxRedirectedMonitors, string securityLayer, string encryptionLevel, bool authenticateUsingNLA, bool duoSecurity)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@ID", id), new SqlParameter("@RDSCollectionID", rdsCollectionId), new SqlParameter("@DisconnectedSessionLimitMin", disconnectedSessionLimitMin), new SqlParameter("@ActiveSessionLimitMin", activeSessionLimitMin), new SqlParameter("@IdleSessionLimitMin", idleSessionLimitMin), new SqlParameter("@BrokenConnectionAction", (object)brokenConnectionAction ?? DBNull.Value), new SqlParameter("@AutomaticReconnectionEnabled", automaticReconnectionEnabled), new SqlParameter("@TemporaryFoldersDeletedOnExit", temporaryFoldersDeletedOnExit), new SqlParameter("@TemporaryFoldersPerSession", temporaryFoldersPerSession), new SqlParameter("@ClientDeviceRedirectionOptions", (object)clientDeviceRedirectionOptions ?? DBNull.Value), new SqlParameter("@ClientPrinterRedirected", ClientPrinterRedirected), new SqlParameter("@ClientPrinterAsDefault", clientPrinterAsDefault), new SqlParameter("@RDEasyPrintDriverEnabled", rdEasyPrintDriverEnabled), new SqlParameter("@MaxRedirectedMonitors", maxRedirectedMonitors) };
-            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateRDSCollectionSettings", parameters.ToArray());
+            UpdateRDSCollectionSettings(new RdsCollectionSettings { Id = id, RdsCollectionId = rdsCollectionId, DisconnectedSessionLimitMin = disconnectedSessionLimitMin, ActiveSessionLimitMin = activeSessionLimitMin, IdleSessionLimitMin = idleSessionLimitMin, BrokenConnectionAction = brokenConnectionAction, AutomaticReconnectionEnabled = automaticReconnectionEnabled, TemporaryFoldersDeletedOnExit = temporaryFoldersDeletedOnExit, TemporaryFoldersPerSession = temporaryFoldersPerSession, ClientDeviceRedirectionOptions = clientDeviceRedirectionOptions, ClientPrinterRedirected = ClientPrinterRedirected, ClientPrinterAsDefault = clientPrinterAsDefault, RDEasyPrintDriverEnabled = rdEasyPrintDriverEnabled, MaxRedirectedMonitors = maxRedirectedMonitors, SecurityLayer = securityLayer, EncryptionLevel = encryptionLevel, AuthenticateUsingNLA = authenticateUsingNLA, DuoSecurity = duoSecurity });
         }
 
         public void DeleteRDSCollectionSettings(int id)
@@ -4141,16 +4124,16 @@ namespace TalleRex.EnterpriseServer.Code.Data
             return result;
         }
 
-        public IDataReader GetDomainDnsRecords(int domainId, DnsRecordType recordType)
+        public IDataReader GetDomainDnsRecords(int actorId, int domainId, DnsRecordType recordType)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@DomainID", domainId), new SqlParameter("@RecordType", recordType) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ActorID", actorId), new SqlParameter("@DomainID", domainId), new SqlParameter("@RecordType", recordType) };
             var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetDomainDnsRecords", parameters.ToArray());
             return result;
         }
 
-        public IDataReader GetDomainAllDnsRecords(int domainId)
+        public IDataReader GetDomainAllDnsRecords(int actorId, int domainId)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@DomainID", domainId) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ActorID", actorId), new SqlParameter("@DomainID", domainId) };
             var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetDomainAllDnsRecords", parameters.ToArray());
             return result;
         }
@@ -4256,28 +4239,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
         {
             var parameters = new List<SqlParameter> { new SqlParameter("@ItemID", ItemID), new SqlParameter("@AccountID", AccountID), new SqlParameter("@IsPasswordSynced", isPasswordSynced) };
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "UpdateMosExchangeAccountPasswordSyncedStatus", parameters.ToArray());
-        }
-
-        public int GetOrganizationO365DomainsCount(int ItemID)
-        {
-            var parameters = new List<SqlParameter> { new SqlParameter("@ItemID", ItemID) };
-            var result = ToValue<int>(SqlHelper.ExecuteScalar(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetOrganizationO365DomainsCount", parameters.ToArray()));
-            return result;
-        }
-
-        public int GetOrganizationO365UsersCount(int ItemID)
-        {
-            var outTotalNumber = new SqlParameter("@TotalNumber", SqlDbType.Int) { Direction = ParameterDirection.Output };
-            var parameters = new List<SqlParameter> { new SqlParameter("@ItemID", ItemID), outTotalNumber };
-            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetOrganizationO365UsersCount", parameters.ToArray());
-            return ToValue<int>(outTotalNumber.Value);
-        }
-
-        public int GetOrganizationO365GroupsCount(int ItemID)
-        {
-            var parameters = new List<SqlParameter> { new SqlParameter("@ItemID", ItemID) };
-            var result = ToValue<int>(SqlHelper.ExecuteScalar(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetOrganizationO365GroupsCount", parameters.ToArray()));
-            return result;
         }
 
         public void AddO365OfferReference(Office365OfferReference reference)
@@ -4781,7 +4742,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
         {
             var returnValue = new SqlParameter("@RETURN_VALUE", SqlDbType.Int) { Direction = ParameterDirection.ReturnValue };
             var parameters = new List<SqlParameter> { new SqlParameter("@SiteID", SiteID), returnValue };
-            AddObjectParameters(parameters, result, null);
+            AddObjectParameters(parameters, result, new[] { "siteName", "Result", "RawResult", "Start", "End" });
             SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "AddAntivirusScanToHistory", parameters.ToArray());
             return ToValue<int>(returnValue.Value);
         }
@@ -4909,9 +4870,9 @@ namespace TalleRex.EnterpriseServer.Code.Data
             return ToValue<int>(returnValue.Value);
         }
 
-        public IDataReader GetPeersInvitationsPaged(int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows)
+        public IDataReader GetPeersInvitationsPaged(int actorId, int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows)
         {
-            var parameters = new List<SqlParameter> { new SqlParameter("@UserId", userId), new SqlParameter("@FilterColumn", (object)filterColumn ?? DBNull.Value), new SqlParameter("@FilterValue", (object)filterValue ?? DBNull.Value), new SqlParameter("@SortColumn", (object)sortColumn ?? DBNull.Value), new SqlParameter("@StartRow", startRow), new SqlParameter("@MaximumRows", maximumRows) };
+            var parameters = new List<SqlParameter> { new SqlParameter("@ActorId", actorId), new SqlParameter("@UserId", userId), new SqlParameter("@FilterColumn", (object)filterColumn ?? DBNull.Value), new SqlParameter("@FilterValue", (object)filterValue ?? DBNull.Value), new SqlParameter("@SortColumn", (object)sortColumn ?? DBNull.Value), new SqlParameter("@StartRow", startRow), new SqlParameter("@MaximumRows", maximumRows) };
             var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetPeersInvitationsPaged", parameters.ToArray());
             return result;
         }
@@ -5067,13 +5028,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
             return result;
         }
 
-        public IDataReader GetAccessItemsByLinkedItemType(int linkedItemTypeInt)
-        {
-            var parameters = new List<SqlParameter> { new SqlParameter("@LinkedItemType", linkedItemTypeInt) };
-            var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetAccessItemsByLinkedItemType", parameters.ToArray());
-            return result;
-        }
-
         public void DeleteAccessItemsByLinkedItemIdAndLinkedItemType(int linkedItemId, int linkedItemTypeInt)
         {
             var parameters = new List<SqlParameter> { new SqlParameter("@LinkedItemId", linkedItemId), new SqlParameter("@LinkedItemTypeInt", linkedItemTypeInt) };
@@ -5098,13 +5052,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
             var parameters = new List<SqlParameter> { new SqlParameter("@TagType", tagType), new SqlParameter("@TagTypeId", tagTypeId), new SqlParameter("@LinkedItemType", linkedItemType), new SqlParameter("@LinkedItemId", linkedItemId) };
             // the deleted row's tag name; null when nothing was deleted
             return SqlHelper.ExecuteScalar(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "DeleteTaggedItems", parameters.ToArray()) as string;
-        }
-
-        public IDataReader GetTaggedItemByLinkedItemIdAndTagTypeAndTagTypeId(int linkedItemId, int tagType, int tagTypeId)
-        {
-            var parameters = new List<SqlParameter> { new SqlParameter("@LinkedItemId", linkedItemId), new SqlParameter("@TagType", tagType), new SqlParameter("@TagTypeId", tagTypeId) };
-            var result = SqlHelper.ExecuteReader(ConnectionString, CommandType.StoredProcedure, ObjectQualifier + "GetTaggedItemByLinkedItemIdAndTagTypeAndTagTypeId", parameters.ToArray());
-            return result;
         }
 
         public void DeleteTaggedItemsByLinkedItemIdAndLinkedItemType(int linkedItemId, int linkedItemType)

@@ -24,8 +24,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
         /// <summary>018's GetPrivilegedAccessManagementRequestByGuid (expired requests and accesses marked first).</summary>
         IDataReader GetPrivilegedAccessManagementRequestByGuid(Guid accessTokenGuid);
 
-        /// <summary>018's GetPrivilegedAccessManagementRequestByAccessUserId: the user's requests, the newest first.</summary>
-        IDataReader GetPrivilegedAccessManagementRequestByAccessUserId(int accessUserId);
 
         /// <summary>018's AddPAMRequestShadowGroup: the shadow group as the request takes it; the new id.</summary>
         int AddPAMRequestShadowGroup(int pamRequestId, int groupId, string displayNameHistory, string shadowGroupHistory, bool requiredAuthenticationHistory);

@@ -139,7 +139,8 @@ namespace TalleRex.EnterpriseServer.Code.Data
 			int loginStatusId, bool isPeer, int peerRoleId, string comments, string firstName, string lastName, string email,
 			string secondaryEmail, string address, string city, string country, string state, string zip, string primaryPhone,
             string secondaryPhone, string fax, bool htmlMail, string companyName, bool ecommerceEnabled,
-            string additionalParams, string twoFactorProvider, string screenConnectUserName, string screenConnectPassword, int? photoFileId, int? thumbnailFileId, int? ownerID, bool requireExternalLogin);
+            string additionalParams, string twoFactorProvider, string screenConnectUserName, string screenConnectPassword, int? photoFileId, int? thumbnailFileId, int? ownerID, bool requireExternalLogin,
+            string pamIdentity, string connectWiseCompanyId, bool requireAuthorizationForSendingPasswords, bool useDocNotesInAI);
 		UserPeerLocationsInfo SelectUserPeerLocations(int userId);
 		void UpdateUserPeerLocations(UserPeerLocationsInfo info);
         void UpdateUserFailedLoginAttempt(int userId, int lockOut, bool reset);
@@ -450,16 +451,8 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
         #region Audit Log
 
-        void AddAuditLogRecord(string recordId, int severityId, int userId, string Username, int packageId, int ItemID,
-            string itemName, DateTime startDate, DateTime finishDate, string sourceName, string taskName,
-            string executionLog);
 
 
-        DataSet GetAuditLogRecordsPaged(int actorId, int userId, int packageId, int ItemID,
-            string itemName, DateTime startDate, DateTime endDate, string sourceName, string taskName, int customerID,
-			int customerOrganizationID,
-            string sortColumn, int startRow, int maximumRows,
-            bool isInformation, bool isWarning, bool isError, bool withExecutionLog);
 
         DataSet GetAuditLogSources();
         DataSet GetAuditLogTasks(string sourceName);
@@ -467,7 +460,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
         DataSet GetAuditLogCustomers(int userID);
         DataSet GetAuditLogCustomerOrganizations(int userID);
 
-        IDataReader GetAuditLogRecord(string recordId);
         /// <summary>
         /// timeout is optional and defaults to 0 when omitted. Because the default belongs to this
         /// interface, calls through IDataProvider get 0 regardless of any default on an
@@ -693,7 +685,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		DataSet GetAccountsNotLoggedMoreThen90Days();
 
 		IDataReader GetExchangeAccounts(int actorId, int itemId, int accountType);
-		IDataReader GetAllExchangeAccounts();
 		IDataReader GetExchangeAccountByAccountNameWithoutItemId(string userPrincipalName);
 
 		DataSet GetFullExchangeAccountsByAccountName(string userPrincipalName);
@@ -834,7 +825,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		OrganizationLocation GetDefaultLocation(int itemId);
 		OrganizationLocation GetDefaultLocationByUserId(int userId);
 		IDataReader GetOrganizationLocation(int id);
-		IDataReader GetOrganizationLocations(int ItemID);
+		IDataReader GetOrganizationLocations(int actorId, int ItemID);
 		List<OrganizationLocation> GetPeerAvailableOrganizationLocations(int peerUserId);
 		void SetExchangeAccountLocationId(int AccountID, int organizationLocationId);
 		int GetExchangeAccountLocationId(int AccountID);
@@ -842,8 +833,8 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		#region Email Signatures
 		IDataReader GetOrganizationEmailSignatures(int ItemID);
 		IDataReader GetEmailSignatureById(int id);
-		void AddEmailSignature(int itemId, string name, string html, string text);
-		void UpdateEmailSignature(int signatureId, string name,  string html, string text);
+		void AddEmailSignature(EmailSignature signature);
+		void UpdateEmailSignature(EmailSignature signature);
 		void DeleteEmailSignature(int signatureId);
 		int GetExchangeAccountEmailSignatureId(int accountId);
 		void SetExchangeAccountEmailSignatureId(int accountId, int emailSignatureId);
@@ -892,7 +883,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		IDataReader GetPackagePrivateIPAddresses(int packageId);
 
 		IDataReader GetPackageUnassignedIPAddresses(int actorId, int packageId, int orgId, int poolId);
-		IDataReader GetPackageIPAddress(int packageAddressId);
+		IDataReader GetPackageIPAddress(int actorId, int packageAddressId);
 		IDataReader GetItemIPAddresses(int actorId, int ItemID, int poolId);
 		int AddItemIPAddress(int actorId, int ItemID, int packageAddressId);
 		int SetItemPrimaryIPAddress(int actorId, int ItemID, int packageAddressId);
@@ -1149,7 +1140,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 			int activeSessionLimitMin, int idleSessionLimitMin, string brokenConnectionAction,
 			bool automaticReconnectionEnabled, bool temporaryFoldersDeletedOnExit, bool temporaryFoldersPerSession,
 			string clientDeviceRedirectionOptions, bool ClientPrinterRedirected, bool clientPrinterAsDefault,
-			bool rdEasyPrintDriverEnabled, int maxRedirectedMonitors);
+			bool rdEasyPrintDriverEnabled, int maxRedirectedMonitors, string securityLayer, string encryptionLevel, bool authenticateUsingNLA, bool duoSecurity);
 		void DeleteRDSCollectionSettings(int id);
 		IDataReader GetRDSCollectionsByItemId(int ItemID);
 		IDataReader GetRDSCollectionByName(string name);
@@ -1253,8 +1244,8 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		#endregion
 
         #region WHS
-        IDataReader GetDomainDnsRecords(int domainId, DnsRecordType recordType);
-        IDataReader GetDomainAllDnsRecords(int domainId);
+        IDataReader GetDomainDnsRecords(int actorId, int domainId, DnsRecordType recordType);
+        IDataReader GetDomainAllDnsRecords(int actorId, int domainId);
 		void AddDomainDnsRecord(DnsRecordInfo domainDnsRecord);
 		IDataReader GetScheduleTaskEmailTemplate(string taskId);
 		void DeleteDomainDnsRecord(int id);
@@ -1294,9 +1285,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		void UpdateMosExchangeAccountPasswordSyncedStatus(int ItemID, int AccountID, bool isPasswordSynced);
 
 		#region Office365
-		int GetOrganizationO365DomainsCount(int ItemID);
-		int GetOrganizationO365UsersCount(int ItemID);
-		int GetOrganizationO365GroupsCount(int ItemID);
 		void AddO365OfferReference(Office365OfferReference reference);
 		void DeleteO365OfferReferences(string parentOfferId);
 		DataSet GetO365OfferReferences(string parentOfferId);
@@ -1479,7 +1467,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
         /// Takes a userId, not an invitation id.
         /// </summary>
         int DeletePeerInvitation(int userId);
-        IDataReader GetPeersInvitationsPaged(int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows);
+        IDataReader GetPeersInvitationsPaged(int actorId, int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows);
 		IDataReader GetPeerInvitationByUserId(int userId);
 
 		#endregion
@@ -1546,7 +1534,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		void DeleteAccessItem(int id);
 		IDataReader GetAccessItemById(int id);
 		IDataReader GetAccessItemsByLinkedItemIdAndLinkedItemType(int linkedItemId, int linkedItemTypeInt);
-		IDataReader GetAccessItemsByLinkedItemType(int linkedItemTypeInt);
 
 		void DeleteAccessItemsByLinkedItemIdAndLinkedItemType(int linkedItemId, int linkedItemTypeInt);
 
@@ -1560,7 +1547,6 @@ namespace TalleRex.EnterpriseServer.Code.Data
 			DateTime createdDate, string tagTypeName);
 		string DeleteTaggedItems(TagType tagType, int tagTypeId,
 			LinkedItemType linkedItemType, int linkedItemId);
-		IDataReader GetTaggedItemByLinkedItemIdAndTagTypeAndTagTypeId(int linkedItemId, int tagType, int tagTypeId);
 
 		void DeleteTaggedItemsByLinkedItemIdAndLinkedItemType(int linkedItemId, int linkedItemType);
 		void AddTaggedItem(int userId, int tagType, int tagTypeId, int linkedItemType, int linkedItemId, DateTime createdDate, string tagTypeName);

@@ -58,7 +58,7 @@ public partial class OrganizationController
 
     public List<OrganizationLocation> GetOrganizationLocationsFromDbOnly(int itemId)
     {
-        return ObjectUtils.CreateListFromDataReader<OrganizationLocation>(_dataProvider.GetOrganizationLocations(itemId));
+        return ObjectUtils.CreateListFromDataReader<OrganizationLocation>(_dataProvider.GetOrganizationLocations(_securityContext.User.UserId, itemId));
     }
 
     public List<OrganizationLocation> GetPeerAvailableOrganizationLocations(int peerUserId)
@@ -170,7 +170,7 @@ public partial class OrganizationController
         if (_securityContext.CheckAccount(DemandAccount.NotDemo | DemandAccount.IsActive) < 0)
             return;
 
-        _dataProvider.AddEmailSignature(signature.ItemID, signature.Name, signature.Html, signature.Text);
+        _dataProvider.AddEmailSignature(signature);
     }
 
     public void UpdateEmailSignature(EmailSignature signature)
@@ -178,7 +178,7 @@ public partial class OrganizationController
         if (_securityContext.CheckAccount(DemandAccount.NotDemo | DemandAccount.IsActive) < 0)
             return;
 
-        _dataProvider.UpdateEmailSignature(signature.ID, signature.Name, signature.Html, signature.Text);
+        _dataProvider.UpdateEmailSignature(signature);
     }
 
     /// <summary>Deletes the signature only when it belongs to the organization.</summary>

@@ -463,7 +463,14 @@ public partial class OrganizationController
         => ObjectUtils.FillObjectFromDataReader<PrivilegedAccessManagementRequest>(_dataProvider.GetPrivilegedAccessManagementRequestByGuid(accessToken));
 
     private List<PrivilegedAccessManagementRequest> GetPamRequests(int accessUserId)
-        => ObjectUtils.CreateListFromDataReader<PrivilegedAccessManagementRequest>(_dataProvider.GetPrivilegedAccessManagementRequestByAccessUserId(accessUserId));
+    {
+        // The user's requests, the newest first, over the PrivilegedAccessManagementRequest set (Migration4381 drops
+        // the GetPrivilegedAccessManagementRequestByAccessUserId procedure).
+        using var db = _dbContextFactory.Value.Create();
+        return Microsoft.EntityFrameworkCore.EntityFrameworkQueryableExtensions.AsNoTracking(db.PrivilegedAccessManagementRequest)
+            .Where(r => r.AccessUserId == accessUserId).OrderByDescending(r => r.CreatedDate).ToList()
+            .Select(EsMapper.ToPrivilegedAccessManagementRequest).ToList();
+    }
 
     private ServicePAMShadowGroup GetServicePamShadowGroup(int groupId)
         => ObjectUtils.FillObjectFromDataReader<ServicePAMShadowGroup>(_dataProvider.GetServicePAMShadowGroupById(groupId));

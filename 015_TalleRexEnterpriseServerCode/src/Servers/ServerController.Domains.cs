@@ -229,10 +229,10 @@ public partial class ServerController
     }
 
     /// <summary>The records external lookups found for the domain (all types).</summary>
-    public List<DnsRecordInfo> GetDomainDnsRecords(int domainId) => _dataProvider.GetDomainAllDnsRecords(domainId).CreateListFromDataReader<DnsRecordInfo>();
+    public List<DnsRecordInfo> GetDomainDnsRecords(int domainId) => _dataProvider.GetDomainAllDnsRecords(ActorId, domainId).CreateListFromDataReader<DnsRecordInfo>();
 
     public List<DnsRecordInfo> GetDomainDnsRecords(int domainId, DnsRecordType recordType)
-        => _dataProvider.GetDomainDnsRecords(domainId, recordType).CreateListFromDataReader<DnsRecordInfo>();
+        => _dataProvider.GetDomainDnsRecords(ActorId, domainId, recordType).CreateListFromDataReader<DnsRecordInfo>();
 
     public DnsRecord GetDomainDnsRecord(int domainId, string recordName, DnsRecordType recordType) => GetDnsZoneRecord(domainId, recordName, recordType);
 

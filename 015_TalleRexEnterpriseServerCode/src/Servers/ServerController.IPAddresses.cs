@@ -271,7 +271,7 @@ public partial class ServerController
         => _dataProvider.GetItemIPAddresses(ActorId, itemId, (int)pool).CreateListFromDataReader<PackageIPAddress>();
 
     public PackageIPAddress GetPackageIPAddress(int packageAddressId)
-        => _dataProvider.GetPackageIPAddress(packageAddressId).FillObjectFromDataReader<PackageIPAddress>();
+        => _dataProvider.GetPackageIPAddress(ActorId, packageAddressId).FillObjectFromDataReader<PackageIPAddress>();
 
     public int AddItemIPAddress(int itemId, int packageAddressId) => _dataProvider.AddItemIPAddress(ActorId, itemId, packageAddressId);
 

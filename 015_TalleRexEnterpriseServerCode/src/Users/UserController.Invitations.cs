@@ -118,7 +118,7 @@ public partial class UserController
             try
             {
                 var pagedList = new PeerInvitationsPaged();
-                using (IDataReader reader = _dataProvider.GetPeersInvitationsPaged(userId, filterColumn, filterValue, sortColumn, startRow, maximumRows))
+                using (IDataReader reader = _dataProvider.GetPeersInvitationsPaged(_securityContext.User.UserId, userId, filterColumn, filterValue, sortColumn, startRow, maximumRows))
                 {
                     reader.Read();
                     pagedList.Count = (int)reader[0];

@@ -549,7 +549,11 @@ public partial class UserController : IUserController
             user.PhotoFileId,
             user.ThumbnailFileId,
             user.OwnerId,
-            user.RequireExternalLogin);
+            user.RequireExternalLogin,
+            user.PAMIdentity,
+            user.ConnectWiseCompanyId,
+            user.RequireAuthorizationForSendingPasswords,
+            user.UseDocNotesInAI);
 
         if (withPamGroups)
         {

@@ -26,6 +26,8 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
         public readonly HashSet<string> Constraints = new HashSet<string>(Names);
         public readonly Dictionary<string, List<SqlParameterDefinition>> Procedures = new Dictionary<string, List<SqlParameterDefinition>>(Names);
         public readonly List<string> Faults = new List<string>();
+        /// <summary>The statement (its migration) that dropped each procedure, view, function or table that no longer stands.</summary>
+        public readonly Dictionary<string, string> DroppedBy = new Dictionary<string, string>(Names);
 
         string _at;
         string _text;
@@ -160,7 +162,9 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
         {
             bool ifExists = s is DropObjectsStatement d && d.IsIfExists;
             foreach (var o in objects.Where(o => !Outside(o)))
-                if (!remove(Name(o)) && !ifExists)
+                if (remove(Name(o)))
+                    DroppedBy[Name(o)] = _at;
+                else if (!ifExists)
                     Fault(guarded, s, $"DROP {kind} {Name(o)}: it does not stand");
         }
 

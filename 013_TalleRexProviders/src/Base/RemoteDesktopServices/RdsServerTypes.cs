@@ -44,6 +44,7 @@ namespace TalleRex.Providers.Base.RemoteDesktopServices
         public string SecurityLayer { get; set; }
         public string EncryptionLevel { get; set; }
         public bool AuthenticateUsingNLA { get; set; }
+        public bool DuoSecurity { get; set; }
     }
 
     [Serializable]
