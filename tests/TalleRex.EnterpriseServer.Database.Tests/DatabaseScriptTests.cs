@@ -26,8 +26,8 @@ namespace TalleRex.EnterpriseServer.Database.Tests
         static readonly string[] Scripts = { "install_db", "update_db", "update_db_2_0" };
 
         /// <summary>Migrations that remove a feature with its procedures (CRM, BlackBerry and OCS users: 3122; the Skype
-        /// Online plans: 4285; the Lync plans and users: 4654), whose data-provider methods are left calling them (README).</summary>
-        static readonly string[] FeaturesRemoved = { "Migration3122", "Migration4285", "Migration4654" };
+        /// Online plans: 4285; the Lync plans and users: 4654, 4703), whose data-provider methods are left calling them (README).</summary>
+        static readonly string[] FeaturesRemoved = { "Migration3122", "Migration4285", "Migration4654", "Migration4703" };
 
         static string ScriptPath(string name)
         {
