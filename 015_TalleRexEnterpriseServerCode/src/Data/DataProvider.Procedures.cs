@@ -3302,9 +3302,16 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
         public DataSet GetEnterpriseFoldersFast(int ItemID, FolderType? folderType)
         {
-            // Migration4509 drops GetEnterpriseFoldersFast: the item's folders come from GetEnterpriseFoldersPaged, all on
-            // one page (the count in the first table, the rows in the second, as the fast procedure gave them).
-            return GetEnterpriseFoldersPaged(ItemID, folderType, "", "", null, 0, int.MaxValue);
+            // Migration4509 drops the procedure GetEnterpriseFoldersFast: its query (Migration2273) runs here, an item id of 0
+            // reading every item's folders, the rows in the second table as the procedure gave them.
+            var parameters = new List<SqlParameter> { new SqlParameter("@ItemID", ItemID), new SqlParameter("@FolderType", (object)folderType ?? DBNull.Value) };
+            return SqlHelper.ExecuteDataset(ConnectionString, CommandType.Text, @"EXEC OpenCYNEDEXKey
+SELECT 0
+SELECT ssf.ID, ssf.StorageSpaceId, ssf.ItemID, ssf.Name, [Path] = dbo.NewFieldDecrypt(ssf.Path), UncPath = dbo.NewFieldDecrypt(ssf.UncPath),
+    ssf.FsrmQuotaType, ssf.FsrmQuotaSizeBytes, ssf.Domain, ssf.AccountID, ssf.FolderType, ssf.AdministratorEmail, ssf.LimitPercent
+FROM StorageSpaceFolders AS ssf
+WHERE (@ItemID = 0 OR ssf.ItemID = @ItemID) AND (@FolderType IS NULL OR ssf.FolderType = @FolderType)
+EXEC CloseCYNEDEXKey", parameters.ToArray());
         }
 
         public StorageSpaceFolder GetEnterpriseFolder(int ItemID, string folderName)
