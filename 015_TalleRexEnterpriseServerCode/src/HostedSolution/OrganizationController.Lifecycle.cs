@@ -1078,20 +1078,97 @@ public partial class OrganizationController
         return generator.Generate().ToArray();
     }
 
-    /// <summary>Runs the create-user task's mailbox part (IExchangeServerController.CreateMailboxTask) and sends the welcome letter.</summary>
-    // Carries out the portal's CreateUserTaskExecuteDataModel (IsMailboxUser, IsSendWelcomeUserLetter, SendWelcomeUserEmail)
-    // and SendSummaryLetter; the other parts of the model have no member here to carry them out.
-    public Task CreateUserTaskExecute(CreateUserTaskExecuteDataModel data)
+    /// <summary>
+    /// Carries out what the portal's create-user form chose, after the account exists: the mailbox
+    /// (IExchangeServerController.CreateMailboxTask), the details and password flags, the service level, VIP flag and
+    /// location, the groups, the Microsoft 365 licence and groups, the personal folder, the RDS collections, the
+    /// e-mail signature and e-mail security, the remote AD side, the password request, then the welcome letter.
+    /// </summary>
+    // A part that fails throws, and the task marks the account Error. The Skype for Business plan (SkypeFBUserChecked,
+    // LyncUserPlanId) stays undone: no Lync logic holds it.
+    public async Task CreateUserTaskExecute(CreateUserTaskExecuteDataModel data)
     {
+        int itemId = data.ItemId, accountId = data.AccountId;
         if (data.IsMailboxUser)
+            ThrowIfFailed(_exchangeServerController.Value.CreateMailboxTask(data), "The mailbox was not created");
+
+        // As the user pages call it: what the form does not edit is passed back as stored.
+        var stored = GetAccount(itemId, accountId) ?? throw new ItemNotFoundException("Account not found");
+        ThrowIfFailed(SetUserGeneralSettings(itemId, accountId, data.DisplayName, data.AlternateEmail, null, false, stored.Disabled, stored.Locked,
+            stored.ExcludedFromIUReport, data.FirstName, data.Initials, data.LastName, data.Address, data.City, data.State, data.Zip, data.Country,
+            data.JobTitle, data.Company, data.Department, data.Office, data.Manager, data.BusinessPhone, data.FaxPhone, data.HomePhone,
+            data.MobilePhone, stored.Extension1, stored.DirectPhone, stored.Extension2, data.Pager, data.WebPage, stored.Notes, stored.ExternalEmail,
+            data.SubscruberNumber, data.ServiceLevel, data.Vip, data.IsUserMustChangePassword, data.IsPasswordNeverExpire, data.Location,
+            data.TwoFactorProvider, stored.ExcludeFromMailchimpSync, stored.DeviceProfileOverride, stored.AutoRenewPassword, stored.SavePasswordToVault,
+            data.IsExcludeFromUsersWithoutManagerReport, stored.ExcludeFromMFACompliance, stored.ExclusionReasonMFACompliance,
+            stored.ExclusionReasonMFAComplianceUpdatedBy, stored.ExcludeFromMFAEnforcement, stored.ExcludeFromBlockLegacyAuthentication,
+            stored.IgnoreOversizedMailboxCondition), "The user's details were not set");
+        if (data.IsPasswordNeverExpire)
+            ThrowIfFailed(SetUserPasswordNeverExpires(itemId, accountId, true), "The password was not set never to expire");
+
+        if (data.ServiceLevel > 0)
+            ThrowIfFailed(SetUserServiceLevel(itemId, accountId, data.ServiceLevel), "The service level was not set");
+        if (data.Vip)
+            await SetOrganizationUserIsVip(itemId, accountId, true);
+        if (data.Location > 0)
+            ThrowIfFailed(SetExchangeAccountLocationId(itemId, accountId, data.Location), "The location was not set");
+
+        // Exchange Online's distribution lists are not in the directory.
+        foreach (var group in (data.Groups ?? new List<CreateUserTaskGroupsDataModel>()).Where(g => g.AccountType != ExchangeAccountType.DistributionListOnline))
+            ThrowIfFailed(AddObjectToSecurityGroup(itemId, accountId, group.GroupName), "The user was not added to the group " + group.GroupName);
+
+        if (data.IsO365User)
         {
-            int result = _exchangeServerController.Value.CreateMailboxTask(data);
-            if (result < 0)
-                throw new InvalidOperationException("The mailbox was not created: " + result);
+            var licenses = _serviceProvider.GetRequiredService<MicrosoftOnlineServices.IOffice365LicensesController>();
+            foreach (var offerId in (data.OfferIds ?? Array.Empty<string>()).Where(o => !string.IsNullOrEmpty(o)))
+                ThrowIfFailed(licenses.AddO365LicenseToUser(new Providers.Base.MicrosoftOnlineServices.Office365.O365UserLicense { ItemId = itemId, AccountId = accountId, OfferId = offerId }),
+                    "The licence " + offerId + " was not assigned");
+            // The form hands every chosen group here too; one that is no Microsoft 365 group is only reported, as
+            // AddObjectToSecurityGroup reports its Entra ID side.
+            foreach (var group in data.OnlineGroups ?? new List<CreateUserTaskGroupsDataModel>())
+            {
+                var added = _microsoftOnlineServicesController.Value.AddUserToGroup(itemId, group.GroupName, accountId);
+                if (added != null && !added.IsSuccess)
+                    _taskManager.WriteWarning($"The user was not added to the Microsoft 365 group '{group.GroupName}': {string.Join(", ", added.ErrorCodes)}");
+            }
         }
+
+        if (data.IsNeedSetPersonalFolder)
+            ThrowIfFailed(_cynedexCloudFoldersController.Value.CreatePersonalFolder(itemId, accountId, data.PersonalFolderName, (int)(data.PersonalFolderSize * 1024),
+                data.CreateQuotaSoft ? QuotaType.Soft : QuotaType.Hard, data.DriverLetter ?? string.Empty), "The personal folder was not created");
+
+        foreach (var collection in data.RdsCollections ?? new List<Providers.Base.RemoteDesktopServices.RdsCollection>())
+            ThrowIfFailed(_remoteDesktopServicesController.Value.AddNewRdsCollectionUsers(data.PackageId, collection.Id, new List<OrganizationUser> { stored }),
+                "The user was not added to the RDS collection " + collection.Name);
+
+        if (data.EmailSignatureId > 0)
+            await _exchangeServerController.Value.SetExchangeAccountSignaturesAsync(accountId, data.EmailSignatureId, data.ReplySignatureId, itemId);
+        if (data.EnableEmailSecurity)
+            ThrowIfFailed(_exchangeServerController.Value.SetEmailSecurity(itemId, accountId, true), "E-mail security was not enabled");
+        if (data.EnableDailyJournalEmail)
+            ThrowIfFailed(_exchangeServerController.Value.EnableDailyJournalEmail(itemId, accountId, data.EmailProtectionReportFrequency), "The daily journal e-mail was not enabled");
+
+        SetupRemoteAdMapping(data.CreateInRemoteAdDeviceId, itemId, accountId, data.PasswordString, data.NewRemoteAdMappedUsers, data.IsRemoteAdAllowed);
+
+        if (data.IsSendPasswordRequestEmail)
+            SendUserPasswordRequestEmail(itemId, accountId, "User creation", data.SendPasswordRequestEmail);
+        else if (data.IsSendPasswordRequestMobile)
+            ThrowIfFailed(SendUserPasswordRequestSms(itemId, accountId, "User creation", data.SendPasswordRequestMobile), "The password request was not sent");
+
         if (data.IsSendWelcomeUserLetter && !string.IsNullOrEmpty(data.SendWelcomeUserEmail))
             SendSummaryLetter(data.ItemId, data.AccountId, false, data.SendWelcomeUserEmail, null);
-        return Task.CompletedTask;
+    }
+
+    private static void ThrowIfFailed(int result, string message)
+    {
+        if (result < 0)
+            throw new InvalidOperationException(message + ": " + result);
+    }
+
+    private static void ThrowIfFailed(ResultObject result, string message)
+    {
+        if (result != null && !result.IsSuccess)
+            throw new InvalidOperationException(message + ": " + string.Join("; ", result.ErrorCodes ?? new List<string>()));
     }
 
     // DeleteUser with the deletion task's directory gate (DeleteUserAccountTypeGates.DeletesFromAdInDeletionTask)
