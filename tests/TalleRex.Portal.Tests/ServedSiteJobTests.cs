@@ -79,7 +79,7 @@ namespace TalleRex.Portal.Tests
         }
 
         [Fact]
-        public void EveryValidatorChecksAnInputOfItsOwnMarkupThatCanBeValidatedAndSaysWhatIsWrongAndEveryButtonIsLabelled()
+        public void EveryValidatorChecksAnInputOfItsOwnMarkupThatCanBeValidatedAndSaysWhatIsWrongAndEveryButtonIsLabelledAndWired()
         {
             // As ASP.NET does on each request: ControlToValidate names a control of the same file whose type declares
             // the value to validate (a ValidationProperty), else the page stops with "cannot be validated". The
@@ -109,6 +109,13 @@ namespace TalleRex.Portal.Tests
                 }
                 foreach (Match v in Regex.Matches(text, "<asp:\\w+Validator (?:[^>\"']|\"[^\"]*\"|'[^']*')*>"))
                     if (!Regex.IsMatch(v.Value, "\\bErrorMessage=\"[^\"*][^\"]*\"")) faults.Add(Path.GetFileName(file) + ": no message: " + v.Value);
+                // A save panel's buttons do what the code-behind's save handlers do only when the panel names them.
+                var codeBehind = modules.GetType(Regex.Match(text, "Inherits=\"([\\w.]+)\"").Groups[1].Value);
+                foreach (Match p in Regex.Matches(text, "<tr:ItemButtonPanel [^>]*>"))
+                    foreach (var click in new[] { "Save", "SaveExit" })
+                        if (!p.Value.Contains(" On" + click + "Click=\"") && codeBehind != null && new[] { "btn" + click + "_Click", "Button" + click + "_Click", "buttonPanel_" + click + "Click" }
+                            .Any(name => codeBehind.GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, new[] { typeof(object), typeof(EventArgs) }, null) != null))
+                            faults.Add(Path.GetFileName(file) + ": panel without its " + click + " handler");
                 foreach (Match b in Regex.Matches(text, "<(?:\\w+:SimpleButton|asp:Button) (?:[^>\"']|\"[^\"]*\"|'[^']*')*>"))
                     if (!Regex.IsMatch(b.Value, "\\bText=\"[^\"]+\"|\\bVisible=\"false\"")) faults.Add(Path.GetFileName(file) + ": no label: " + b.Value);
             }

@@ -67,5 +67,5 @@
 <asp:TextBox ID="txtZip" runat="server" />
 <asp:Localize ID="locCountry" runat="server" Text="Country" />
 <tr:CountrySelector ID="country" runat="server" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="ButtonSave_Click" OnSaveExitClick="ButtonSaveExit_Click" runat="server" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />

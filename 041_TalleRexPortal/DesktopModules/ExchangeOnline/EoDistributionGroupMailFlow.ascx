@@ -10,4 +10,4 @@
 <uc:EoDistributionListTabs ID="tabs" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <uc:EoMailFlow ID="eoMailFlow" runat="server" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="ButtonSave_Click" OnSaveExitClick="ButtonSaveExit_Click" runat="server" />

@@ -14,5 +14,5 @@
 <uc:ExchangeOnlineAccountList ID="SendAsPermission" runat="server" />
 <asp:Panel ID="panelSendOnBehalf" runat="server" />
 <uc:ExchangeOnlineAccountList ID="SendOnBehalf" runat="server" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="ButtonSave_Click" OnSaveExitClick="ButtonSaveExit_Click" runat="server" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />

@@ -13,5 +13,5 @@
 <asp:Panel ID="GroupsPanel" runat="server" />
 <asp:UpdatePanel ID="GeneralUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <uc:ExchangeOnlineAccountList ID="Members" runat="server" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="ButtonSave_Click" OnSaveExitClick="ButtonSaveExit_Click" runat="server" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />

@@ -24,5 +24,5 @@
 <tr:SimpleButton ID="btnCopy" runat="server" Text="Copy" />
 <asp:Localize ID="locInternalMessage" runat="server" Text="Internal Message" />
 <uc:CynedexCKEditor ID="txtInternalMessage" runat="server" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="ButtonSave_Click" OnSaveExitClick="ButtonSaveExit_Click" runat="server" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />

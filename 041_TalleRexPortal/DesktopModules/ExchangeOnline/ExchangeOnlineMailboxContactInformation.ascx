@@ -23,6 +23,6 @@
 <uc:ExchangeOnlineModelFieldBox ID="HomePhone" runat="server" />
 <uc:ExchangeOnlineModelFieldBox ID="WebPage" runat="server" />
 <uc:ExchangeOnlineModelFieldBox ID="NotesBox" runat="server" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="ButtonSave_Click" OnSaveExitClick="ButtonSaveExit_Click" runat="server" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />

@@ -30,5 +30,5 @@
 <tr:CollapsiblePanel ID="secContactsAccess" runat="server" />
 <asp:Panel ID="panelContactsAccess" runat="server" />
 <uc:ExchangeOnlineAccountsListWithPermissions ID="ContactsAccess" runat="server" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="ButtonSave_Click" OnSaveExitClick="ButtonSaveExit_Click" runat="server" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />

@@ -64,4 +64,4 @@
 <tr:SimpleButton ID="btnConvertMailbox" runat="server" Text="Convert Mailbox" OnClick="btnConvertMailbox_Click" />
 <tr:SimpleButton ID="btnConvertMailboxCancel" runat="server" Text="Cancel" />
 <ajax:ModalPopupExtender ID="ChangeMailboxTypeModal" runat="server" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="ButtonSave_Click" OnSaveExitClick="ButtonSaveExit_Click" runat="server" />

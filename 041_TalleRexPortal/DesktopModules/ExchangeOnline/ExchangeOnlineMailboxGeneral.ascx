@@ -20,6 +20,6 @@
 <asp:Panel ID="MainPanel" runat="server" />
 <asp:Label ID="lblHideFromAdressBook" runat="server" Text="Hide From Adress Book" />
 <asp:CheckBox ID="chkHideFromAdressBook" runat="server" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="ButtonSave_Click" OnSaveExitClick="ButtonSaveExit_Click" runat="server" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />

@@ -18,6 +18,6 @@
 <uc:ExchangeOnlineModelFieldBox ID="CompanyFieldBox" runat="server" />
 <uc:ExchangeOnlineModelComboBox ID="ManagerComboBox" runat="server" />
 <uc:ExchangeOnlineModelFieldBox ID="DirectReportsFieldBox" runat="server" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="ButtonSave_Click" OnSaveExitClick="ButtonSaveExit_Click" runat="server" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />

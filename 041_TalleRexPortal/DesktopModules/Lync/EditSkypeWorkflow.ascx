@@ -126,4 +126,4 @@
 <asp:RadioButtonList ID="DefaultActionType" runat="server" OnSelectedIndexChanged="DefaultActionType_SelectedIndexChanged" AutoPostBack="true" />
 <tr:BootstrapDropDownList ID="ddlDefaultActionQueue" runat="server" />
 <tr:SkypeRgsQuestion ID="DefaultActionQuestion" runat="server" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="ButtonSave_Click" OnSaveExitClick="ButtonSaveExit_Click" runat="server" />

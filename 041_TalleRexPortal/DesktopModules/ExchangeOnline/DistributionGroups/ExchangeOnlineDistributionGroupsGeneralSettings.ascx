@@ -24,5 +24,5 @@
 <uc:ExchangeOnlineAccountList ID="Members" runat="server" />
 <asp:Localize ID="locNotes" runat="server" Text="Notes" />
 <asp:TextBox ID="txtNotes" runat="server" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="ButtonSave_Click" OnSaveExitClick="ButtonSaveExit_Click" runat="server" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />
