@@ -667,6 +667,221 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
         }
 
         /// <summary>
+        /// The stored rules of the organization (all organizations' for null), then every stored
+        /// Exchange mailbox rule in the Exchange Online rule form.
+        /// </summary>
+        public List<ExchangeOnlineMailboxRule> GetExchangeOnlineMailboxRules(int? itemId)
+        {
+            using (_taskManager.StartTask(ExchangeOnlineTaskSourceName, "GET_EXCHANGE_ONLINE_MAILBOX_RULES"))
+            {
+                try
+                {
+                    var rules = _dataProvider.GetExchangeOnlineMailboxRules(itemId);
+
+                    rules.AddRange(_dataProvider.GetExchangeMailboxRules(null)
+                        .Select(ExchangeOnlineMailboxRuleHelper.ConvertExchangeOnPremiseMailboxRuleToEoMailboxRule));
+
+                    return rules;
+                }
+                catch (Exception ex)
+                {
+                    throw _taskManager.WriteError(ex);
+                }
+            }
+        }
+
+        public int GetExchangeOnlineMailboxOrgRulesCount(int? itemId, bool includeExchangeGlobalRules = false)
+        {
+            using (_taskManager.StartTask(ExchangeOnlineTaskSourceName, "GET_EXCHANGE_ONLINE_MAILBOX_RULES_COUNT"))
+            {
+                try
+                {
+                    int result = _dataProvider.GetExchangeOnlineMailboxOrgRulesCount(itemId);
+
+                    if (includeExchangeGlobalRules)
+                    {
+                        result += _dataProvider.GetExchangeMailboxGlobalRulesCount();
+                    }
+
+                    return result;
+                }
+                catch (Exception ex)
+                {
+                    throw _taskManager.WriteError(ex);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Stores the rule; no mailbox is changed.
+        /// </summary>
+        public int AddExchangeOnlineMailboxRule(ExchangeOnlineMailboxRule mailboxRule)
+        {
+            using (_taskManager.StartTask(ExchangeOnlineTaskSourceName, "ADD_EXCHANGE_ONLINE_MAILBOX_RULE", mailboxRule.ItemId))
+            {
+                try
+                {
+                    _dataProvider.AddExchangeOnlineMailboxRule(mailboxRule);
+                    return 0;
+                }
+                catch (Exception ex)
+                {
+                    throw _taskManager.WriteError(ex);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Stores the rule and hands the new definition to each mailbox it was applied to. A mailbox
+        /// that fails is logged and the others go on; the link of a mailbox or organization that is
+        /// gone, or whose rule the service no longer holds, is dropped after the update.
+        /// </summary>
+        public int UpdateExchangeOnlineMailboxRule(ExchangeOnlineMailboxRule mailboxRule)
+        {
+            using (_taskManager.StartTask(ExchangeOnlineTaskSourceName, "UPDATE_EXCHANGE_ONLINE_MAILBOX_RULE", mailboxRule.ItemId))
+            {
+                try
+                {
+                    Dictionary<int, string> accounts = _dataProvider.GetExchangeOnlineMailboxAccountIdByRuleId(mailboxRule.MailboxRuleID);
+                    var dissociated = new List<int>();
+
+                    _dataProvider.UpdateExchangeOnlineMailboxRule(mailboxRule, () =>
+                    {
+                        foreach (var account in accounts)
+                        {
+                            var target = GetRuleAccount(account.Key);
+                            if (target == null)
+                            {
+                                dissociated.Add(account.Key);
+                                continue;
+                            }
+
+                            var (org, itemId, accountName) = target.Value;
+                            try
+                            {
+                                ResultObject result = GetExchangeOnlineServer(GetMosServiceId(org.PackageId), itemId).UpdateMailboxRule(
+                                    GetExchangeOnlineCredentials(org),
+                                    org.OrganizationId,
+                                    accountName,
+                                    mailboxRule,
+                                    account.Value);
+
+                                if (!result.IsSuccess)
+                                {
+                                    if (result.ErrorCodes.Contains("DoesNotExist"))
+                                    {
+                                        dissociated.Add(account.Key);
+                                    }
+                                    else
+                                    {
+                                        throw new Exception("UpdateExchangeOnlineMailboxRule Server Error: " + string.Join(", ", result.ErrorCodes.ToArray()));
+                                    }
+                                }
+                            }
+                            catch (Exception ex)
+                            {
+                                _taskManager.WriteError(ex);
+                            }
+                        }
+                    });
+
+                    foreach (int accountId in dissociated)
+                    {
+                        _dataProvider.DissociateExchangeOnlineMailboxRule(accountId, mailboxRule.MailboxRuleID);
+                    }
+
+                    return 0;
+                }
+                catch (Exception ex)
+                {
+                    throw _taskManager.WriteError(ex);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Takes the rule out of each mailbox it was applied to, then deletes it; -2618 for a global
+        /// rule that mailboxes still hold.
+        /// </summary>
+        public int DeleteExchangeOnlineMailboxRule(int mailboxRuleId)
+        {
+            using (_taskManager.StartTask(ExchangeOnlineTaskSourceName, "DELETE_EXCHANGE_ONLINE_MAILBOX_RULE"))
+            {
+                try
+                {
+                    ExchangeOnlineMailboxRule rule = _dataProvider.GetExchangeOnlineMailboxRule(mailboxRuleId);
+                    Dictionary<int, string> accounts = _dataProvider.GetExchangeOnlineMailboxAccountIdByRuleId(rule.MailboxRuleID);
+
+                    if (rule.IsGlobal && accounts.Count > 0)
+                    {
+                        return -2618;
+                    }
+
+                    foreach (var account in accounts)
+                    {
+                        var target = GetRuleAccount(account.Key);
+                        if (target != null)
+                        {
+                            var (org, itemId, accountName) = target.Value;
+                            try
+                            {
+                                ResultObject result = GetExchangeOnlineServer(GetMosServiceId(org.PackageId), itemId).RemoveMailboxRule(
+                                    GetExchangeOnlineCredentials(org),
+                                    org.OrganizationId,
+                                    accountName,
+                                    account.Value);
+
+                                if (!result.IsSuccess)
+                                {
+                                    throw new Exception("DeleteExchangeOnlineMailboxRule Server Error: " + string.Join(", ", result.ErrorCodes.ToArray()));
+                                }
+                            }
+                            catch (Exception ex)
+                            {
+                                _taskManager.WriteError(ex);
+                            }
+                        }
+
+                        _dataProvider.DissociateExchangeOnlineMailboxRule(account.Key, mailboxRuleId);
+                    }
+
+                    _dataProvider.DeleteExchangeOnlineMailboxRule(mailboxRuleId);
+
+                    return 0;
+                }
+                catch (Exception ex)
+                {
+                    throw _taskManager.WriteError(ex);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The organization, item and account name of a mailbox a stored rule was applied to; null when
+        /// the organization or the account is gone (or cannot be read, which is logged).
+        /// </summary>
+        private (Organization org, int itemId, string accountName)? GetRuleAccount(int accountId)
+        {
+            try
+            {
+                int itemId = _dataProvider.GetItemIdByAccountId(accountId);
+                Organization org = GetOrganizationOrNull(itemId);
+                if (org == null)
+                {
+                    return null;
+                }
+
+                string accountName = _dataProvider.GetAccountNameByAccountId(accountId);
+                return GetAccount(itemId, accountName) == null ? null : (org, itemId, accountName);
+            }
+            catch (Exception ex)
+            {
+                _taskManager.WriteError(ex, "Cannot found account with id: {0}. Association Removed.", accountId.ToString());
+                return null;
+            }
+        }
+
+        /// <summary>
         /// Returns 0 on success and -1 when the organization or account is missing. Service errors
         /// come back as exceptions.
         /// </summary>

@@ -322,6 +322,11 @@ public interface IExchangeOnlineController
     /// the rest of the interface.
     /// </summary>
     ExchangeOnlineMailboxRule GetExchangeOnlineMailboxRule(int? itemId, int mailboxRuleId, bool isGlobalRule);
+    List<ExchangeOnlineMailboxRule> GetExchangeOnlineMailboxRules(int? itemId);
+    int GetExchangeOnlineMailboxOrgRulesCount(int? itemId, bool includeExchangeGlobalRules = false);
+    int AddExchangeOnlineMailboxRule(ExchangeOnlineMailboxRule mailboxRule);
+    int UpdateExchangeOnlineMailboxRule(ExchangeOnlineMailboxRule mailboxRule);
+    int DeleteExchangeOnlineMailboxRule(int mailboxRuleId);
     int CreateExchangeOnlineMailboxRuleInstance(ExchangeOnlineMailboxRule mailboxRule, int accountId);
 
     int UpdateExchangeOnlineMailboxRuleInstance(ExchangeOnlineMailboxRule mailboxRule, int accountId, string identity);

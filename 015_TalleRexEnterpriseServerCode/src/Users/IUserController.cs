@@ -242,6 +242,8 @@ namespace TalleRex.EnterpriseServer.Code.Users
         Task UpdatePeerRole(PeerRole peerRole);
         Task SetPeerRoleInheritance(int peerRoleId, int userId, bool inheritable);
         Task<int> DeletePeerRole(int id);
+        int AddPeerRoleModule(PeerRoleModule peerRoleModule);
+        int ClearPeerRoleModules(int peerRoleId);
         List<UserPasswordRestoreTypeAddress> GetRestoreTypes(string username, string ip);
         int SendPasswordReminder(string username, string ip, UserPasswordRestoreType type);
         int VerifyRestoreCode(string username, string code, string ip);

@@ -177,6 +177,62 @@ public partial class UserController
     }
 
     /// <summary>
+    /// Gives the role the right to one page or control (PeerRoleModule's page, control and access type).
+    /// </summary>
+    public int AddPeerRoleModule(PeerRoleModule peerRoleModule)
+    {
+        int result = CheckPeerRoleEditor("add");
+        if (result < 0)
+            return result;
+
+        using (_taskManager.StartTask(UserTaskSource, "ADD_PEERROLEMODULE", peerRoleModule.PageControlName))
+        {
+            try
+            {
+                PeerRole role = ObjectUtils.FillObjectFromDataReader<PeerRole>(_dataProvider.GetPeerRole(peerRoleModule.PeerRoleId))
+                    ?? throw new Exception("Peer Role could not be found");
+
+                _dataProvider.AddPeerRoleModule(_securityContext.User.UserId, _securityContext.User.UserId, role.Id, peerRoleModule.Page, peerRoleModule.Control, peerRoleModule.AccessType);
+                PeerRoleAccessCache.Clear(role.Id);
+
+                return 0;
+            }
+            catch (Exception ex)
+            {
+                throw _taskManager.WriteError(ex);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Takes every page and control right from the role; the editor then adds the chosen ones back one by one.
+    /// </summary>
+    public int ClearPeerRoleModules(int peerRoleId)
+    {
+        int result = CheckPeerRoleEditor("delete");
+        if (result < 0)
+            return result;
+
+        using (_taskManager.StartTask(UserTaskSource, "CLEAR_PEERROLEMODULES"))
+        {
+            try
+            {
+                PeerRole role = ObjectUtils.FillObjectFromDataReader<PeerRole>(_dataProvider.GetPeerRole(peerRoleId))
+                    ?? throw new Exception("Peer Role could not be found");
+
+                _dataProvider.ClearPeerRoleModules(_securityContext.User.UserId, _securityContext.User.UserId, role.Id);
+                PeerRoleAccessCache.Clear(role.Id);
+
+                return 0;
+            }
+            catch (Exception ex)
+            {
+                throw _taskManager.WriteError(ex);
+            }
+        }
+    }
+
+    /// <summary>
     /// Administrators edit peer roles; a peer that has a role of its own does not.
     /// </summary>
     private int CheckPeerRoleEditor(string action)

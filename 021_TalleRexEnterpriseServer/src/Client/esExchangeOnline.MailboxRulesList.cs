@@ -5,8 +5,7 @@ using TalleRex.Providers.Base.ExchangeOnlineServices;
 namespace TalleRex.EnterpriseServer.Client
 {
     /// <summary>
-    /// The mailbox rules list of the portal's Exchange Online rules grid, on the route its name gives (036's
-    /// esExchangeOnline controller has the action). No controller of 023 serves it: the grid answers as the server answers.
+    /// The mailbox rules list of the portal's Exchange Online rules grid, on the route its name gives.
     /// </summary>
     public partial class esExchangeOnline
     {

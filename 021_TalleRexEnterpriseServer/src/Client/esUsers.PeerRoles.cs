@@ -7,7 +7,7 @@ namespace TalleRex.EnterpriseServer.Client
     /// <summary>
     /// The esUsers calls of the portal's peer role and peer location screens in the forms they make: a role read by
     /// its id and the user whose role list holds it (esUsers/GetPeerRole, as the portal's PeerRole), its modules
-    /// cleared (esUsers/ClearPeerRoleModules, which 023 does not serve), and the peer locations set with the user id
+    /// cleared (esUsers/ClearPeerRoleModules), and the peer locations set with the user id
     /// inside the info.
     /// </summary>
     public partial class esUsers

@@ -1399,6 +1399,43 @@ namespace TalleRex.EnterpriseServer.Controllers
             return exchangeOnlineRule?.ItemId.HasValue == true && !_securityContext.HasAccessToOrganization(exchangeOnlineRule.ItemId.Value) ? (ExchangeOnlineMailboxRule)null : exchangeOnlineRule;
         }
 
+        [AiExposed()]
+        [HttpPost]
+        [Access(PeerPerm.ExchangeOnline_Mailboxes, PeerRoles.RoleAccessType.ReadStatisticsAndSettingsObjects)]
+        public List<ExchangeOnlineMailboxRule> GetExchangeOnlineMailboxRules([OrgItemId(AllowZero = true)] int? itemId)
+        {
+            return _exchangeOnlineController.GetExchangeOnlineMailboxRules(itemId);
+        }
+
+        [AiExposed()]
+        [HttpPost]
+        [Access(PeerPerm.ExchangeOnline_Mailboxes, PeerRoles.RoleAccessType.ReadStatisticsAndSettingsObjects)]
+        public int GetExchangeOnlineMailboxOrgRulesCount([OrgItemId(AllowZero = true)] int? itemId, bool includeExchangeGlobalRules = false)
+        {
+            return _exchangeOnlineController.GetExchangeOnlineMailboxOrgRulesCount(itemId, includeExchangeGlobalRules);
+        }
+
+        [Access(PeerPerm.ExchangeOnline_Mailboxes, PeerRoles.RoleAccessType.Create)]
+        [HttpPost]
+        public int AddExchangeOnlineMailboxRule(ExchangeOnlineMailboxRule mailboxRule)
+        {
+            return _exchangeOnlineController.AddExchangeOnlineMailboxRule(mailboxRule);
+        }
+
+        [Access(PeerPerm.ExchangeOnline_Mailboxes, PeerRoles.RoleAccessType.WriteStatisticsAndSettingsObjects)]
+        [HttpPost]
+        public int UpdateExchangeOnlineMailboxRule(ExchangeOnlineMailboxRule mailboxRule)
+        {
+            return _exchangeOnlineController.UpdateExchangeOnlineMailboxRule(mailboxRule);
+        }
+
+        [Access(PeerPerm.ExchangeOnline_Mailboxes, PeerRoles.RoleAccessType.WriteStatisticsAndSettingsObjects)]
+        [HttpPost]
+        public int DeleteExchangeOnlineMailboxRule(int mailboxRuleId)
+        {
+            return _exchangeOnlineController.DeleteExchangeOnlineMailboxRule(mailboxRuleId);
+        }
+
         [Access(PeerPerm.ExchangeOnline_Mailboxes, PeerRoles.RoleAccessType.Create)]
         [HttpPost]
         public int CreateExchangeOnlineMailboxRuleInstance(ExchangeOnlineMailboxRule mailboxRule, [ExchangeAccountId] int accountId)

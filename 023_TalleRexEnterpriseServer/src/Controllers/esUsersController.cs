@@ -1379,6 +1379,31 @@ namespace TalleRex.EnterpriseServer.Controllers
 		}
 
 		/// <summary>
+		/// Gives the peer role the right to one page or control.
+		/// </summary>
+		/// <param name="peerRoleModule">The role's id, the page, the control and the access type.</param>
+		/// <returns>0, or a negative error code.</returns>
+		[HttpPost]
+		[Access(PeerPerm.PEER_VIEWS_EDIT, RoleAccessType.DirectOwner)]
+		public int AddPeerRoleModule(PeerRoleModule peerRoleModule)
+		{
+			// The module carries its role's id; the controller lets only administrators change modules.
+			return _userController.AddPeerRoleModule(peerRoleModule);
+		}
+
+		/// <summary>
+		/// Takes every page and control right from the peer role.
+		/// </summary>
+		/// <param name="peerRoleId">The peer role id.</param>
+		/// <returns>0, or a negative error code.</returns>
+		[HttpPost]
+		[Access(PeerPerm.PEER_VIEWS_EDIT, RoleAccessType.DirectOwner, typeof(ParameterAttributes.PeerRoleAccessCheck))]
+		public int ClearPeerRoleModules([ParameterAttributes.PeerRoleIdHelper] int peerRoleId)
+		{
+			return _userController.ClearPeerRoleModules(peerRoleId);
+		}
+
+		/// <summary>
 		/// Adds the peer invitation.
 		/// </summary>
 		/// <param name="userId">The user id.</param>
