@@ -45,7 +45,7 @@
 <tr:CollapsiblePanel ID="colEmailProtectionReportSettings" runat="server" />
 <asp:Panel ID="panelEmailProtectionReportSettings" runat="server" />
 <asp:Label ID="lblEmailProtectionReportFrequency" runat="server" Text="Email Protection Report Frequency" />
-<tr:BootstrapDropDownList ID="ddlEmailProtectionReportFrequency" runat="server" />
+<tr:BootstrapDropDownList ID="ddlEmailProtectionReportFrequency" runat="server"><asp:ListItem Value="Disabled" Text="Disabled" /><asp:ListItem Value="Daily" Text="Daily" /><asp:ListItem Value="Weekly" Text="Weekly" /></tr:BootstrapDropDownList>
 <tr:CollapsiblePanel ID="colUltimateSyncSettings" runat="server" />
 <asp:Panel ID="panelUltimateSyncSettings" runat="server" />
 <tr:SimpleCheckBox ID="chkUltimateSyncEnabled" OnCheckedChanged="chkUltimateSyncEnabled_OnCheckedChanged" AutoPostBack="true" runat="server" />
