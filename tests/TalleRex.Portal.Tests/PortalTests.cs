@@ -90,6 +90,17 @@ namespace TalleRex.Portal.Tests
         }
 
         [Fact]
+        public void StoredEmailAddressIsRenderedSoAPostBackKeepsIt()
+        {
+            var email = new TalleRex.Portal.UserControls.EmailControl { Text = "ann@contoso.test" };
+            email.FindControl("txtEmail"); // makes the child controls, as the page's pre-render does
+            var html = new StringWriter();
+            email.RenderControl(new System.Web.UI.HtmlTextWriter(html));
+
+            Assert.Contains("value=\"ann@contoso.test\"", html.ToString());
+        }
+
+        [Fact]
         public void OnlyPathsOfThisSiteAreLocalUrls()
         {
             Assert.True(PortalUtils.IsLocalUrl("/Default.aspx?pid=Home"));

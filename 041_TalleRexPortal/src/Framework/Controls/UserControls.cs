@@ -52,7 +52,7 @@ namespace TalleRex.Portal.UserControls
     /// <summary>An e-mail address field.</summary>
     public class EmailControl : UserControl
     {
-        private readonly TextBox _email = new TextBox { ID = "txtEmail", TextMode = TextBoxMode.Email, CssClass = "form-control" };
+        private readonly TextBox _email = new TextBox { ID = "txtEmail", CssClass = "form-control" };
 
         protected override void CreateChildControls()
         {
@@ -97,7 +97,7 @@ namespace TalleRex.Portal.UserControls
         private readonly CheckBox _send = new CheckBox { ID = "chkSendPasswordRequest" };
         private readonly RadioButton _byEmail = new RadioButton { ID = "rbEmail", GroupName = "SendTo", Checked = true, Text = "Email" };
         private readonly RadioButton _byMobile = new RadioButton { ID = "rbMobile", GroupName = "SendTo", Text = "Mobile" };
-        private readonly TextBox _email = new TextBox { ID = "txtEmail", TextMode = TextBoxMode.Email, CssClass = "form-control" };
+        private readonly TextBox _email = new TextBox { ID = "txtEmail", CssClass = "form-control" };
         private readonly TextBox _mobile = new TextBox { ID = "txtMobile", CssClass = "form-control" };
 
         protected override void CreateChildControls()
