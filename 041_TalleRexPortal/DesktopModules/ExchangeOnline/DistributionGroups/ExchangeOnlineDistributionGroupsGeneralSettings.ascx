@@ -18,10 +18,10 @@
 <asp:RequiredFieldValidator ID="valRequireDisplayName" runat="server" ControlToValidate="txtDisplayName" ErrorMessage="Enter the display name" />
 <tr:SimpleCheckBox ID="chkHideAddressBook" runat="server" />
 <asp:Localize ID="locManager" runat="server" Text="Manager" />
-<uc:ExchangeOnlineAccountSelector ID="eoManager" runat="server" />
+<uc:ExchangeOnlineAccountSelector ID="eoManager" runat="server" MailboxesEnabled="true" SelectionMode="Multiple" />
 <asp:CustomValidator ID="valManager" runat="server" OnServerValidate="valManager_ServerValidate" ErrorMessage="Select at least one manager" />
 <asp:Localize ID="locMembers" runat="server" Text="Members" />
-<uc:ExchangeOnlineAccountList ID="Members" runat="server" />
+<uc:ExchangeOnlineAccountList ID="Members" runat="server" ShowDistributionListMembers="true" LoadMailboxes="true" />
 <asp:Localize ID="locNotes" runat="server" Text="Notes" />
 <asp:TextBox ID="txtNotes" runat="server" />
 <tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="ButtonSave_Click" OnSaveExitClick="ButtonSaveExit_Click" runat="server" />

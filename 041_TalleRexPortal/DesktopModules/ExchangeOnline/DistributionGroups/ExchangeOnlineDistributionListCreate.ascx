@@ -14,7 +14,7 @@
 <asp:Localize ID="locAccount" runat="server" Text="Account" />
 <tr:EmailAddress ID="email" runat="server" />
 <asp:Localize ID="Localize1" runat="server" />
-<uc:ExchangeOnlineAccountSelector ID="eoManager" runat="server" />
+<uc:ExchangeOnlineAccountSelector ID="eoManager" runat="server" MailboxesEnabled="true" SelectionMode="Multiple" />
 <asp:CustomValidator ID="valManager" runat="server" OnServerValidate="valManager_ServerValidate" ErrorMessage="Select at least one manager" />
 <tr:SimpleButton ID="btnCreate" runat="server" Text="Create" OnClick="btnCreate_Click" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />
