@@ -10,7 +10,7 @@
 <asp:Localize ID="locUrl" runat="server" Text="Url" />
 <asp:TextBox ID="txtUrl" runat="server" />
 <asp:RequiredFieldValidator ID="valReqdUrl" runat="server" ControlToValidate="txtUrl" ErrorMessage="Enter the URL" />
-<asp:RegularExpressionValidator ID="valRegexUrl" runat="server" ControlToValidate="txtUrl" ValidationExpression=".*" ErrorMessage="Enter a valid URL" />
+<asp:RegularExpressionValidator ID="valRegexUrl" runat="server" ControlToValidate="txtUrl" ValidationExpression="https?://[\w\-]+(\.[\w\-]+)*(:\d+)?(/\S*)?" ErrorMessage="Enter a valid URL" />
 <tr:SimpleButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
 <asp:ValidationSummary ID="valSummary" runat="server" />

@@ -12,7 +12,7 @@
 <asp:TextBox ID="txtHostName" runat="server" />
 <asp:TextBox ID="siteCollection" runat="server" />
 <asp:RequiredFieldValidator ID="valRequireHostName" runat="server" ControlToValidate="txtHostName" ErrorMessage="Enter the host name" />
-<asp:RegularExpressionValidator ID="valRequireCorrectHostName" runat="server" ControlToValidate="txtHostName" ValidationExpression=".*" ErrorMessage="Enter a valid host name" />
+<asp:RegularExpressionValidator ID="valRequireCorrectHostName" runat="server" ControlToValidate="txtHostName" ValidationExpression="https?://[\w\-]+(\.[\w\-]+)+" ErrorMessage="Enter a valid host name" />
 <asp:Label ID="lblSiteCollectionOwner" runat="server" Text="Site Collection Owner" />
 <tr:BootstrapDropDownList ID="ddlCompanyAdmins" runat="server" DataTextField="DisplayName" DataValueField="LoginName" />
 <asp:Label ID="lblSiteCollectionLocaleID" runat="server" Text="Site Collection Locale ID" />

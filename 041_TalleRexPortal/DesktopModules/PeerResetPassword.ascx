@@ -8,14 +8,14 @@
 <asp:Localize ID="locEmailAddress" runat="server" Text="Email Address" />
 <asp:TextBox ID="txtEmailAddress" runat="server" />
 <asp:RequiredFieldValidator ID="valEmailAddress" runat="server" ControlToValidate="txtEmailAddress" ErrorMessage="Enter the e-mail address" />
-<asp:RegularExpressionValidator ID="regexEmailValid" runat="server" ControlToValidate="txtEmailAddress" ValidationExpression=".*" ErrorMessage="Enter a valid e-mail address" />
+<asp:RegularExpressionValidator ID="regexEmailValid" runat="server" ControlToValidate="txtEmailAddress" ValidationExpression="\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*" ErrorMessage="Enter a valid e-mail address" />
 </div>
 <div id="MobileRow" runat="server">
 <asp:Localize ID="locMobile" runat="server" Text="Mobile" />
 <asp:TextBox ID="txtMobile" runat="server" />
 <tr:SimpleCheckBox ID="chkSaveAsMobile" runat="server" />
 <asp:RequiredFieldValidator ID="valMobile" runat="server" ControlToValidate="txtMobile" ErrorMessage="Enter the mobile number" />
-<asp:RegularExpressionValidator ID="regexMobileValid" runat="server" ControlToValidate="txtMobile" ValidationExpression=".*" ErrorMessage="Enter a valid mobile number" />
+<asp:RegularExpressionValidator ID="regexMobileValid" runat="server" ControlToValidate="txtMobile" ValidationExpression="\+?[\d\s().\-]{7,20}" ErrorMessage="Enter a valid mobile number" />
 </div>
 <asp:Localize ID="locReason" runat="server" Text="Reason" />
 <asp:TextBox ID="txtReason" runat="server" />

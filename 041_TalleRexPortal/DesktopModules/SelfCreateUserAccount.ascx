@@ -12,9 +12,9 @@
 <asp:Label ID="lblUsername1" runat="server" Text="Username1" />
 <asp:TextBox ID="txtUsername" runat="server" />
 <asp:RequiredFieldValidator ID="valRequireUsername" runat="server" ControlToValidate="txtUsername" ErrorMessage="Enter the username" />
-<asp:RegularExpressionValidator ID="valCorrectMinLength" runat="server" ControlToValidate="txtUsername" ValidationExpression=".*" ErrorMessage="The username is too short" />
-<asp:RegularExpressionValidator ID="valCorrectUsernameSpace" runat="server" ControlToValidate="txtUsername" ValidationExpression=".*" ErrorMessage="The username must not contain spaces" />
-<asp:RegularExpressionValidator ID="valCorrectUsername" runat="server" ControlToValidate="txtUsername" ValidationExpression=".*" ErrorMessage="Enter a valid username" />
+<asp:RegularExpressionValidator ID="valCorrectMinLength" runat="server" ControlToValidate="txtUsername" ValidationExpression=".{3,}" ErrorMessage="The username is too short" />
+<asp:RegularExpressionValidator ID="valCorrectUsernameSpace" runat="server" ControlToValidate="txtUsername" ValidationExpression="\S+" ErrorMessage="The username must not contain spaces" />
+<asp:RegularExpressionValidator ID="valCorrectUsername" runat="server" ControlToValidate="txtUsername" ValidationExpression="[\w.@\-]+" ErrorMessage="Enter a valid username" />
 <div id="divImageUpload" runat="server"></div>
 <tr:ImageUploadSimple ID="imageUpload" runat="server" />
 <asp:Label ID="lblFirstName" runat="server" Text="First Name" />

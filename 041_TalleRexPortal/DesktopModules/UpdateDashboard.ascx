@@ -26,7 +26,7 @@
 <asp:Label ID="lblMail" runat="server" Text="Mail" />
 <asp:TextBox ID="txtMail" runat="server" />
 <asp:RequiredFieldValidator ID="RequiredEmailValidator" runat="server" ControlToValidate="txtMail" ErrorMessage="Enter an e-mail address" />
-<asp:RegularExpressionValidator ID="RequiredRegularExpressionEmailValidator" runat="server" ControlToValidate="txtMail" ValidationExpression=".*" ErrorMessage="Enter a valid e-mail address" />
+<asp:RegularExpressionValidator ID="RequiredRegularExpressionEmailValidator" runat="server" ControlToValidate="txtMail" ValidationExpression="\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*" ErrorMessage="Enter a valid e-mail address" />
 <asp:Label ID="lblEmailValidMsg" runat="server" Text="Separate several e-mail addresses with commas" />
 <tr:SimpleButton ID="UpdateNotificationEmails" runat="server" Text="Update Notification Emails" OnClick="btnUpdateNotificationEmails_OnClick" />
 <asp:Panel ID="panMachines" runat="server" />

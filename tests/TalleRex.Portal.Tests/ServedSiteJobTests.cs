@@ -83,7 +83,8 @@ namespace TalleRex.Portal.Tests
         {
             // As ASP.NET does on each request: ControlToValidate names a control of the same file whose type declares
             // the value to validate (a ValidationProperty), else the page stops with "cannot be validated". The
-            // validator's ErrorMessage is what it and the ValidationSummary show; a shown button carries its text.
+            // validator's ErrorMessage is what it and the ValidationSummary show, and a pattern's expression refuses
+            // something; a shown button carries its text.
             var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal"));
             var modules = typeof(TalleRex.Portal.UserControls.PasswordControl).Assembly;
             var faults = new System.Collections.Generic.List<string>();
@@ -109,6 +110,9 @@ namespace TalleRex.Portal.Tests
                 }
                 foreach (Match v in Regex.Matches(text, "<asp:\\w+Validator (?:[^>\"']|\"[^\"]*\"|'[^']*')*>"))
                     if (!Regex.IsMatch(v.Value, "\\bErrorMessage=\"[^\"*][^\"]*\"")) faults.Add(Path.GetFileName(file) + ": no message: " + v.Value);
+                foreach (Match v in Regex.Matches(text, "<asp:RegularExpressionValidator [^>]*?ValidationExpression=\"([^\"]*)\""))
+                    if (Regex.IsMatch("", "^(?:" + v.Groups[1].Value + ")$") && Regex.IsMatch("x y", "^(?:" + v.Groups[1].Value + ")$"))
+                        faults.Add(Path.GetFileName(file) + ": checks nothing: " + v.Value);
                 // A save panel's buttons do what the code-behind's save handlers do only when the panel names them.
                 var codeBehind = modules.GetType(Regex.Match(text, "Inherits=\"([\\w.]+)\"").Groups[1].Value);
                 foreach (Match p in Regex.Matches(text, "<tr:ItemButtonPanel [^>]*>"))

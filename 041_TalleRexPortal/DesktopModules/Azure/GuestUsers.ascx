@@ -29,7 +29,7 @@
 <asp:HiddenField ID="hdTemplateIdForCreate" runat="server" />
 <asp:Label ID="lblEmailAddress" runat="server" Text="Email Address" />
 <asp:TextBox ID="txtEmailAddress" runat="server" />
-<asp:RegularExpressionValidator ID="valRegEmail" runat="server" ControlToValidate="txtEmailAddress" ValidationExpression=".*" ErrorMessage="Enter a valid e-mail address" />
+<asp:RegularExpressionValidator ID="valRegEmail" runat="server" ControlToValidate="txtEmailAddress" ValidationExpression="\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*" ErrorMessage="Enter a valid e-mail address" />
 <asp:Label ID="lblPersonalMessage" runat="server" Text="Personal Message" />
 <asp:TextBox ID="txtPersonalMessage" runat="server" />
 <asp:Label ID="lblGuestExpiration" runat="server" Text="Guest Expiration" />

@@ -42,11 +42,11 @@
 <asp:Localize ID="locNumberOfOverduePaymentDays" runat="server" Text="Number Of Overdue Payment Days" />
 <asp:TextBox ID="txtNumberOfOverduePaymentDays" runat="server" />
 <asp:RequiredFieldValidator ID="reqNumberOfOverduePaymentDays" runat="server" ControlToValidate="txtNumberOfOverduePaymentDays" ErrorMessage="Enter the number of overdue payment days" />
-<asp:RegularExpressionValidator ID="regexNumberOfOverduePaymentDays" runat="server" ControlToValidate="txtNumberOfOverduePaymentDays" ValidationExpression=".*" ErrorMessage="Enter a valid number of overdue payment days" />
+<asp:RegularExpressionValidator ID="regexNumberOfOverduePaymentDays" runat="server" ControlToValidate="txtNumberOfOverduePaymentDays" ValidationExpression="\d+" ErrorMessage="Enter a valid number of overdue payment days" />
 <asp:Localize ID="locNumberOfDaysExceedingCreditLimit" runat="server" Text="Number Of Days Exceeding Credit Limit" />
 <asp:TextBox ID="txtNumberOfDaysExceedingCreditLimit" runat="server" />
 <asp:RequiredFieldValidator ID="ReqNumberOfDaysOverdueCreditLimit" runat="server" ControlToValidate="txtNumberOfDaysExceedingCreditLimit" ErrorMessage="Enter the number of days exceeding credit limit" />
-<asp:RegularExpressionValidator ID="regexNumberOfDaysOverdueCreditLimit" runat="server" ControlToValidate="txtNumberOfDaysExceedingCreditLimit" ValidationExpression=".*" ErrorMessage="Enter a valid number of days exceeding credit limit" />
+<asp:RegularExpressionValidator ID="regexNumberOfDaysOverdueCreditLimit" runat="server" ControlToValidate="txtNumberOfDaysExceedingCreditLimit" ValidationExpression="\d+" ErrorMessage="Enter a valid number of days exceeding credit limit" />
 <asp:Localize ID="locCreditCardEnabled" runat="server" Text="Credit Card Enabled" />
 <tr:SimpleCheckBox ID="chkCreditCardEnabled" runat="server" />
 <asp:Localize ID="locBancAccountEnable" runat="server" Text="Banc Account Enable" />

@@ -20,7 +20,7 @@
 <asp:Label ID="lblQuantity" runat="server" Text="Quantity" />
 <asp:TextBox ID="txtQuantity" OnTextChanged="txtQuantity_OnTextChanged" AutoPostBack="true" runat="server" />
 <asp:RequiredFieldValidator ID="valRequiredQuantity" runat="server" ControlToValidate="txtQuantity" ErrorMessage="Enter the quantity" />
-<asp:RegularExpressionValidator ID="valRegexQuantity" runat="server" ControlToValidate="txtQuantity" ValidationExpression=".*" ErrorMessage="Enter a valid quantity" />
+<asp:RegularExpressionValidator ID="valRegexQuantity" runat="server" ControlToValidate="txtQuantity" ValidationExpression="\d+" ErrorMessage="Enter a valid quantity" />
 <div id="rowSurcharge" runat="server"></div>
 <asp:Label ID="lblSurcharge" runat="server" Text="Surcharge" />
 <asp:Label ID="lblSurchargeValue" runat="server" Text="Surcharge Value" />

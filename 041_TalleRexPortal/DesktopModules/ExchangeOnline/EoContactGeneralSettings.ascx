@@ -17,7 +17,7 @@
 <asp:Localize ID="locEmail" runat="server" Text="Email" />
 <asp:TextBox ID="txtEmail" runat="server" />
 <asp:RequiredFieldValidator ID="valRequireAccount" runat="server" ControlToValidate="txtEmail" ErrorMessage="Enter the e-mail address" />
-<asp:RegularExpressionValidator ID="valCorrectEmail" runat="server" ControlToValidate="txtEmail" ValidationExpression=".*" ErrorMessage="Enter a valid e-mail address" />
+<asp:RegularExpressionValidator ID="valCorrectEmail" runat="server" ControlToValidate="txtEmail" ValidationExpression="\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*" ErrorMessage="Enter a valid e-mail address" />
 <asp:Localize ID="locMAPIRichTextFormat" runat="server" Text="MAPIRich Text Format" />
 <tr:BootstrapDropDownList ID="ddlMAPIRichTextFormat" runat="server" />
 <tr:SimpleCheckBox ID="chkHideAddressBook" runat="server" />

@@ -18,7 +18,7 @@
 <asp:Localize ID="locAlias" runat="server" Text="Alias" />
 <asp:TextBox ID="txtAlias" runat="server" />
 <asp:RequiredFieldValidator ID="varRequiredAlias" runat="server" ControlToValidate="txtAlias" ErrorMessage="Enter the alias" />
-<asp:RegularExpressionValidator ID="valEmptySpaceAlias" runat="server" ControlToValidate="txtAlias" ValidationExpression=".*" ErrorMessage="The alias must not contain spaces" />
+<asp:RegularExpressionValidator ID="valEmptySpaceAlias" runat="server" ControlToValidate="txtAlias" ValidationExpression="\S+" ErrorMessage="The alias must not contain spaces" />
 <div id="emailAddressBlock" runat="server"></div>
 <asp:Localize ID="locEmailAddress" runat="server" Text="Email Address" />
 <tr:EmailAddress ID="emailAddress" runat="server" />

@@ -31,7 +31,7 @@
 <tr:EmailAddress ID="email" runat="server" />
 <asp:Localize ID="locAlternateEmail" runat="server" Text="Alternate Email" />
 <asp:TextBox ID="txtAlternateEmail" runat="server" />
-<asp:RegularExpressionValidator ID="valRequireCorrectEmail" runat="server" ControlToValidate="txtAlternateEmail" ValidationExpression=".*" ErrorMessage="Enter a valid alternate e-mail address" />
+<asp:RegularExpressionValidator ID="valRequireCorrectEmail" runat="server" ControlToValidate="txtAlternateEmail" ValidationExpression="\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*" ErrorMessage="Enter a valid alternate e-mail address" />
 <tr:SendToControl ID="sendToControl" runat="server" />
 <tr:PasswordControlBlock ID="password" runat="server" />
 <div id="PasswordBlock" runat="server"></div>

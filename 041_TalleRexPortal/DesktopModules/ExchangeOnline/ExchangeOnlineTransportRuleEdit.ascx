@@ -89,7 +89,7 @@
 <asp:TextBox ID="tbApplyIfAttachmentExtensionMatchesWords" runat="server" />
 <asp:Label ID="lblApplyIfAttachmentSizeOver" runat="server" Text="Apply If Attachment Size Over" />
 <asp:TextBox ID="tbApplyIfAttachmentSizeOver" runat="server" />
-<asp:RegularExpressionValidator ID="revApplyIfAttachmentSizeOver" runat="server" ControlToValidate="tbApplyIfAttachmentSizeOver" ValidationExpression=".*" ErrorMessage="Enter a valid attachment size" />
+<asp:RegularExpressionValidator ID="revApplyIfAttachmentSizeOver" runat="server" ControlToValidate="tbApplyIfAttachmentSizeOver" ValidationExpression="\d+" ErrorMessage="Enter a valid attachment size" />
 <asp:Label ID="lblApplyIfAttachmentProcessingLimitExceeded" runat="server" Text="Apply If Attachment Processing Limit Exceeded" />
 <asp:CheckBox ID="cbApplyIfAttachmentProcessingLimitExceeded" runat="server" />
 <asp:Label ID="lblApplyIfAttachmentHasExecutableContent" runat="server" Text="Apply If Attachment Has Executable Content" />
@@ -118,7 +118,7 @@
 <uc:ExchangeOnlineAccountList ID="acApplyIfAnyOfToCcHeaderMemberOf" runat="server" />
 <asp:Label ID="lblApplyIfMessageSizeOver" runat="server" Text="Apply If Message Size Over" />
 <asp:TextBox ID="tbApplyIfMessageSizeOver" runat="server" />
-<asp:RegularExpressionValidator ID="revApplyIfMessageSizeOver" runat="server" ControlToValidate="tbApplyIfMessageSizeOver" ValidationExpression=".*" ErrorMessage="Enter a valid message size" />
+<asp:RegularExpressionValidator ID="revApplyIfMessageSizeOver" runat="server" ControlToValidate="tbApplyIfMessageSizeOver" ValidationExpression="\d+" ErrorMessage="Enter a valid message size" />
 <asp:Label ID="lblApplyIfContentCharacterSetContainsWords" runat="server" Text="Apply If Content Character Set Contains Words" />
 <asp:TextBox ID="tbApplyIfContentCharacterSetContainsWords" runat="server" />
 <asp:Label ID="lblApplyIfSenderManagementRelationship" runat="server" Text="Apply If Sender Management Relationship" />
@@ -151,13 +151,13 @@
 <asp:Label ID="lblApplyIfHeaderIncludes" runat="server" Text="Apply If Header Includes" />
 <asp:Label ID="lblApplyIfHeaderContainsMessageHeader" runat="server" Text="Apply If Header Contains Message Header" />
 <asp:TextBox ID="tbApplyIfHeaderContainsMessageHeader" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexTbApplyIfHeaderContainsMessageHeader" runat="server" ControlToValidate="tbApplyIfHeaderContainsMessageHeader" ValidationExpression=".*" ErrorMessage="Enter a valid message header name" />
+<asp:RegularExpressionValidator ID="valRegexTbApplyIfHeaderContainsMessageHeader" runat="server" ControlToValidate="tbApplyIfHeaderContainsMessageHeader" ValidationExpression="[\x21-\x39\x3B-\x7E]+" ErrorMessage="Enter a valid message header name" />
 <asp:Label ID="lblApplyIfHeaderContainsWords" runat="server" Text="Apply If Header Contains Words" />
 <asp:TextBox ID="tbApplyIfHeaderContainsWords" runat="server" />
 <asp:Label ID="lblApplyIfHeaderMatches" runat="server" Text="Apply If Header Matches" />
 <asp:Label ID="lblApplyIfHeaderMatchesMessageHeader" runat="server" Text="Apply If Header Matches Message Header" />
 <asp:TextBox ID="tbApplyIfHeaderMatchesMessageHeader" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexTbApplyIfHeaderMatchesMessageHeader" runat="server" ControlToValidate="tbApplyIfHeaderMatchesMessageHeader" ValidationExpression=".*" ErrorMessage="Enter a valid message header name" />
+<asp:RegularExpressionValidator ID="valRegexTbApplyIfHeaderMatchesMessageHeader" runat="server" ControlToValidate="tbApplyIfHeaderMatchesMessageHeader" ValidationExpression="[\x21-\x39\x3B-\x7E]+" ErrorMessage="Enter a valid message header name" />
 <asp:Label ID="lblApplyIfHeaderMatchesPatterns" runat="server" Text="Apply If Header Matches Patterns" />
 <asp:TextBox ID="tbApplyIfHeaderMatchesPatterns" runat="server" />
 <asp:Label ID="lblApplyToAll" runat="server" Text="Apply To All" />
@@ -190,11 +190,11 @@
 <tr:BootstrapDropDownList ID="ddlActionAddManagerAsRecipientType" runat="server" />
 <asp:Label ID="lblActionRemoveHeader" runat="server" Text="Action Remove Header" />
 <asp:TextBox ID="tbActionRemoveHeader" runat="server" />
-<asp:RegularExpressionValidator ID="revActionRemoveHeader" runat="server" ControlToValidate="tbActionRemoveHeader" ValidationExpression=".*" ErrorMessage="Enter a valid message header name" />
+<asp:RegularExpressionValidator ID="revActionRemoveHeader" runat="server" ControlToValidate="tbActionRemoveHeader" ValidationExpression="[\x21-\x39\x3B-\x7E]+" ErrorMessage="Enter a valid message header name" />
 <asp:Label ID="lblSetHeader" runat="server" Text="Set Header" />
 <asp:Label ID="lblActionSetHeaderName" runat="server" Text="Action Set Header Name" />
 <asp:TextBox ID="tbActionSetHeaderName" runat="server" />
-<asp:RegularExpressionValidator ID="revActionSetHeaderName" runat="server" ControlToValidate="tbActionSetHeaderName" ValidationExpression=".*" ErrorMessage="Enter a valid message header name" />
+<asp:RegularExpressionValidator ID="revActionSetHeaderName" runat="server" ControlToValidate="tbActionSetHeaderName" ValidationExpression="[\x21-\x39\x3B-\x7E]+" ErrorMessage="Enter a valid message header name" />
 <asp:Label ID="lblActionSetHeaderValue" runat="server" Text="Action Set Header Value" />
 <asp:TextBox ID="tbActionSetHeaderValue" runat="server" />
 <asp:Label ID="lblActionApplyClassification" runat="server" Text="Action Apply Classification" />
@@ -304,7 +304,7 @@
 <asp:TextBox ID="tbExceptIfAttachmentExtensionMatchesWords" runat="server" />
 <asp:Label ID="lblExceptIfAttachmentSizeOver" runat="server" Text="Except If Attachment Size Over" />
 <asp:TextBox ID="tbExceptIfAttachmentSizeOver" runat="server" />
-<asp:RegularExpressionValidator ID="revExceptIfAttachmentSizeOver" runat="server" ControlToValidate="tbExceptIfAttachmentSizeOver" ValidationExpression=".*" ErrorMessage="Enter a valid attachment size" />
+<asp:RegularExpressionValidator ID="revExceptIfAttachmentSizeOver" runat="server" ControlToValidate="tbExceptIfAttachmentSizeOver" ValidationExpression="\d+" ErrorMessage="Enter a valid attachment size" />
 <asp:Label ID="lblExceptIfAttachmentProcessingLimitExceeded" runat="server" Text="Except If Attachment Processing Limit Exceeded" />
 <asp:CheckBox ID="cbExceptIfAttachmentProcessingLimitExceeded" runat="server" />
 <asp:Label ID="lblExceptIfAttachmentHasExecutableContent" runat="server" Text="Except If Attachment Has Executable Content" />
@@ -333,7 +333,7 @@
 <uc:ExchangeOnlineAccountList ID="acExceptIfAnyOfToCcHeaderMemberOf" runat="server" />
 <asp:Label ID="lblExceptIfMessageSizeOver" runat="server" Text="Except If Message Size Over" />
 <asp:TextBox ID="tbExceptIfMessageSizeOver" runat="server" />
-<asp:RegularExpressionValidator ID="revExceptIfMessageSizeOver" runat="server" ControlToValidate="tbExceptIfMessageSizeOver" ValidationExpression=".*" ErrorMessage="Enter a valid message size" />
+<asp:RegularExpressionValidator ID="revExceptIfMessageSizeOver" runat="server" ControlToValidate="tbExceptIfMessageSizeOver" ValidationExpression="\d+" ErrorMessage="Enter a valid message size" />
 <asp:Label ID="lblExceptIfContentCharacterSetContainsWords" runat="server" Text="Except If Content Character Set Contains Words" />
 <asp:TextBox ID="tbExceptIfContentCharacterSetContainsWords" runat="server" />
 <asp:Label ID="lblExceptIfSenderManagementRelationship" runat="server" Text="Except If Sender Management Relationship" />
@@ -366,13 +366,13 @@
 <asp:Label ID="lblExceptIfHeaderIncludes" runat="server" Text="Except If Header Includes" />
 <asp:Label ID="lblExceptIfHeaderContainsMessageHeader" runat="server" Text="Except If Header Contains Message Header" />
 <asp:TextBox ID="tbExceptIfHeaderContainsMessageHeader" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexTbExceptIfHeaderContainsMessageHeader" runat="server" ControlToValidate="tbExceptIfHeaderContainsMessageHeader" ValidationExpression=".*" ErrorMessage="Enter a valid message header name" />
+<asp:RegularExpressionValidator ID="valRegexTbExceptIfHeaderContainsMessageHeader" runat="server" ControlToValidate="tbExceptIfHeaderContainsMessageHeader" ValidationExpression="[\x21-\x39\x3B-\x7E]+" ErrorMessage="Enter a valid message header name" />
 <asp:Label ID="lblExceptIfHeaderContainsWords" runat="server" Text="Except If Header Contains Words" />
 <asp:TextBox ID="tbExceptIfHeaderContainsWords" runat="server" />
 <asp:Label ID="lblExceptIfHeaderMatches" runat="server" Text="Except If Header Matches" />
 <asp:Label ID="lblExceptIfHeaderMatchesMessageHeader" runat="server" Text="Except If Header Matches Message Header" />
 <asp:TextBox ID="tbExceptIfHeaderMatchesMessageHeader" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexTbExceptIfHeaderMatchesMessageHeader" runat="server" ControlToValidate="tbExceptIfHeaderMatchesMessageHeader" ValidationExpression=".*" ErrorMessage="Enter a valid message header name" />
+<asp:RegularExpressionValidator ID="valRegexTbExceptIfHeaderMatchesMessageHeader" runat="server" ControlToValidate="tbExceptIfHeaderMatchesMessageHeader" ValidationExpression="[\x21-\x39\x3B-\x7E]+" ErrorMessage="Enter a valid message header name" />
 <asp:Label ID="lblExceptIfHeaderMatchesPatterns" runat="server" Text="Except If Header Matches Patterns" />
 <asp:TextBox ID="tbExceptIfHeaderMatchesPatterns" runat="server" />
 <tr:CollapsiblePanel ID="cpPropertiesOfRule" runat="server" />

@@ -107,17 +107,17 @@
 <div id="rowVeeamMaxLastSeenDaysCount" runat="server">
 <asp:Localize ID="locMaxLastSeenDaysCount" runat="server" Text="Max Last Seen Days Count" />
 <asp:TextBox ID="txtVeeamMaxLastSeenDaysCount" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexMaxLastSeenDaysCount" runat="server" ControlToValidate="txtVeeamMaxLastSeenDaysCount" ValidationExpression=".*" ErrorMessage="Enter a valid maximum number of days since last seen" />
+<asp:RegularExpressionValidator ID="valRegexMaxLastSeenDaysCount" runat="server" ControlToValidate="txtVeeamMaxLastSeenDaysCount" ValidationExpression="\d+" ErrorMessage="Enter a valid maximum number of days since last seen" />
 </div>
 <div id="rowVeeamMinRestorePointsCount" runat="server">
 <asp:Localize ID="locMinRestorePointsCount" runat="server" Text="Min Restore Points Count" />
 <asp:TextBox ID="txtVeeamMinRestorePointsCount" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexMinRestorePointsCount" runat="server" ControlToValidate="txtVeeamMinRestorePointsCount" ValidationExpression=".*" ErrorMessage="Enter a valid minimum number of restore points" />
+<asp:RegularExpressionValidator ID="valRegexMinRestorePointsCount" runat="server" ControlToValidate="txtVeeamMinRestorePointsCount" ValidationExpression="\d+" ErrorMessage="Enter a valid minimum number of restore points" />
 </div>
 <div id="rowVeeamMinCopiesCount" runat="server">
 <asp:Localize ID="locMinCopiesCount" runat="server" Text="Min Copies Count" />
 <asp:TextBox ID="txtVeeamMinCopiesCount" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexMinCopiesCount" runat="server" ControlToValidate="txtVeeamMinCopiesCount" ValidationExpression=".*" ErrorMessage="Enter a valid minimum number of copies" />
+<asp:RegularExpressionValidator ID="valRegexMinCopiesCount" runat="server" ControlToValidate="txtVeeamMinCopiesCount" ValidationExpression="\d+" ErrorMessage="Enter a valid minimum number of copies" />
 </div>
 <div id="fieldsetLowDriveSpaceAlert" runat="server"></div>
 <div id="fieldsetAzureIoT" runat="server"></div>

@@ -15,7 +15,7 @@
 <tr:SimpleCheckBox ID="chbAllowUsersEmails" runat="server" />
 <asp:Label ID="lblMaxAgeOfArchives" runat="server" Text="Max Age Of Archives" />
 <asp:TextBox ID="txtMaxAgeOfArchives" runat="server" />
-<asp:RegularExpressionValidator ID="valMaxAgeOfArchives" runat="server" ControlToValidate="txtMaxAgeOfArchives" ValidationExpression=".*" ErrorMessage="Enter a valid maximum age of archives" />
+<asp:RegularExpressionValidator ID="valMaxAgeOfArchives" runat="server" ControlToValidate="txtMaxAgeOfArchives" ValidationExpression="\d+" ErrorMessage="Enter a valid maximum age of archives" />
 <asp:UpdatePanel ID="updPanelSettings" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <tr:SimpleCheckBox ID="chbRequireManager" runat="server" />
 <div id="panNotifyMissingManager" runat="server"></div>

@@ -70,7 +70,7 @@
 <asp:Label ID="lblEmailForSendCloudAgreement" runat="server" Text="Email For Send Cloud Agreement" />
 <asp:TextBox ID="txtEmailForSendCloudAgreement" runat="server" />
 <asp:RequiredFieldValidator ID="RequiredFieldValidatorEmailCloudAgreement" runat="server" ControlToValidate="txtEmailForSendCloudAgreement" ValidationGroup="CloudAgreement" ErrorMessage="Enter the e-mail address to send the cloud agreement to" />
-<asp:RegularExpressionValidator ID="RegularExpressionValidatorCloudAgreement" runat="server" ControlToValidate="txtEmailForSendCloudAgreement" ValidationGroup="CloudAgreement" ValidationExpression=".*" ErrorMessage="Enter a valid e-mail address to send the cloud agreement to" />
+<asp:RegularExpressionValidator ID="RegularExpressionValidatorCloudAgreement" runat="server" ControlToValidate="txtEmailForSendCloudAgreement" ValidationGroup="CloudAgreement" ValidationExpression="\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*" ErrorMessage="Enter a valid e-mail address to send the cloud agreement to" />
 <tr:SimpleButton ID="btnSendCloudAgreement" runat="server" Text="Send Cloud Agreement" OnClick="btnSendCloudAgreement_OnClick" ValidationGroup="CloudAgreement" />
 <div id="panelCloudAgreementAcceptance" runat="server"></div>
 <asp:Label ID="lblAcceptedBy" runat="server" Text="Accepted By" />
@@ -133,7 +133,7 @@
 <asp:Label ID="lblSecurityContactEmails" runat="server" Text="Security Contact Emails" />
 <asp:TextBox ID="txtSecurityContactEmails" runat="server" />
 <asp:RequiredFieldValidator ID="valReqEmail" runat="server" ControlToValidate="txtSecurityContactEmails" ValidationGroup="o365" ErrorMessage="Enter the security contact e-mail addresses" />
-<asp:RegularExpressionValidator ID="valRegEmail" runat="server" ControlToValidate="txtSecurityContactEmails" ValidationGroup="o365" ValidationExpression=".*" ErrorMessage="Enter valid security contact e-mail addresses" />
+<asp:RegularExpressionValidator ID="valRegEmail" runat="server" ControlToValidate="txtSecurityContactEmails" ValidationGroup="o365" ValidationExpression="\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*(\s*,\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*)*\s*" ErrorMessage="Enter valid security contact e-mail addresses" />
 <asp:Label ID="Label2" runat="server" />
 <div id="trAzureBudget" runat="server"></div>
 <asp:Label ID="lblAzureBudget" runat="server" Text="Azure Budget" />
@@ -166,7 +166,7 @@
 <tr:SimpleCheckBox ID="chDisableBudgetNotifications" runat="server" />
 <asp:Label ID="lblAddressesToNotify" runat="server" Text="Addresses To Notify" />
 <asp:TextBox ID="txtAddressesToNotify" runat="server" />
-<asp:RegularExpressionValidator ID="RegExprValidator" runat="server" ControlToValidate="txtAddressesToNotify" ValidationExpression=".*" ErrorMessage="Enter valid e-mail addresses to notify" />
+<asp:RegularExpressionValidator ID="RegExprValidator" runat="server" ControlToValidate="txtAddressesToNotify" ValidationExpression="\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*(\s*,\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*)*\s*" ErrorMessage="Enter valid e-mail addresses to notify" />
 <asp:Label ID="lblEmailValidMsg" runat="server" Text="Separate several e-mail addresses with commas" />
 <tr:CollapsiblePanel ID="colOtherSettings" runat="server" />
 <asp:Panel ID="panelOtherSettings" runat="server" />

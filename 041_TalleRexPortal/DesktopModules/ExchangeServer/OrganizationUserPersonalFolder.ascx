@@ -41,7 +41,7 @@
 <asp:RangeValidator ID="valLimitPercent" runat="server" ControlToValidate="txtLimitPercent" MinimumValue="0" MaximumValue="2147483647" Type="Integer" ErrorMessage="Limit percentage must be a whole number of 0 or more" />
 <asp:Localize ID="locAdministratorEmail" runat="server" Text="Administrator Email" />
 <asp:TextBox ID="txtAdministratorEmail" runat="server" />
-<asp:RegularExpressionValidator ID="validateEmail" runat="server" ControlToValidate="txtAdministratorEmail" ValidationExpression=".*" ErrorMessage="Enter a valid administrator e-mail address" />
+<asp:RegularExpressionValidator ID="validateEmail" runat="server" ControlToValidate="txtAdministratorEmail" ValidationExpression="\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*" ErrorMessage="Enter a valid administrator e-mail address" />
 <asp:Localize ID="locQuotaType" runat="server" Text="Quota Type" />
 <asp:RadioButton ID="rbtnQuotaSoft" runat="server" />
 <asp:RadioButton ID="rbtnQuotaHard" runat="server" />

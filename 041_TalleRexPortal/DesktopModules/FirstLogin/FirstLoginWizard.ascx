@@ -38,7 +38,7 @@
 <asp:Label ID="Label3" runat="server" />
 <asp:TextBox ID="EmailcontrolForm" runat="server" />
 <asp:Label ID="lblEmailValidMsg" runat="server" Text="Such as name@example.com" />
-<asp:RegularExpressionValidator ID="valCorrectEmail" runat="server" ControlToValidate="EmailcontrolForm" ValidationExpression=".*" ErrorMessage="Enter a valid e-mail address" />
+<asp:RegularExpressionValidator ID="valCorrectEmail" runat="server" ControlToValidate="EmailcontrolForm" ValidationExpression="\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*" ErrorMessage="Enter a valid e-mail address" />
 <asp:RequiredFieldValidator ID="valRequireEmail" runat="server" ControlToValidate="EmailcontrolForm" ErrorMessage="Enter the e-mail address" />
 <asp:Label ID="Label5" runat="server" />
 <asp:TextBox ID="txtAddress" runat="server" />
@@ -130,7 +130,7 @@
 <asp:Label ID="lblItemsPerPage" runat="server" Text="Items Per Page" />
 <tr:BootstrapDropDownList ID="DdlItemsPerPage" runat="server" />
 <asp:RequiredFieldValidator ID="valRequireGridItems" runat="server" ControlToValidate="DdlItemsPerPage" ErrorMessage="Select the number of items per page" />
-<asp:RegularExpressionValidator ID="valCorrectGridItems" runat="server" ControlToValidate="DdlItemsPerPage" ValidationExpression=".*" ErrorMessage="Select a valid number of items per page" />
+<asp:RegularExpressionValidator ID="valCorrectGridItems" runat="server" ControlToValidate="DdlItemsPerPage" ValidationExpression="\d+" ErrorMessage="Select a valid number of items per page" />
 <tr:SimpleButton ID="updateStep_nextBtn" runat="server" Text="Next" />
 </asp:WizardStep>
 <asp:WizardStep ID="updateStep" runat="server">

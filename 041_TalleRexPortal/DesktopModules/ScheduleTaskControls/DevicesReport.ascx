@@ -42,6 +42,6 @@
 <tr:SimpleCheckBox ID="chkNotCompliantInIntune" runat="server" />
 <asp:Label ID="Label3" runat="server" />
 <asp:TextBox ID="txtOsVersionLessThan" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexOsVersionLessThan" runat="server" ControlToValidate="txtOsVersionLessThan" ValidationExpression=".*" ErrorMessage="Enter a valid OS version" />
+<asp:RegularExpressionValidator ID="valRegexOsVersionLessThan" runat="server" ControlToValidate="txtOsVersionLessThan" ValidationExpression="\d+(\.\d+){0,3}" ErrorMessage="Enter a valid OS version" />
 <asp:Label ID="lblWindowsIsNotActivated" runat="server" Text="Windows Is Not Activated" />
 <tr:SimpleCheckBox ID="chkWindowsIsNotActivated" runat="server" />

@@ -4,4 +4,4 @@
 <tr:BootstrapDropDownList ID="ddlCommand" runat="server" />
 <asp:Label ID="lblDevicesCount" runat="server" Text="Devices Count" />
 <asp:TextBox ID="txtDevicesCount" runat="server" />
-<asp:RegularExpressionValidator ID="valInt" runat="server" ControlToValidate="txtDevicesCount" ValidationExpression=".*" ErrorMessage="Enter a valid number of devices" />
+<asp:RegularExpressionValidator ID="valInt" runat="server" ControlToValidate="txtDevicesCount" ValidationExpression="\d+" ErrorMessage="Enter a valid number of devices" />

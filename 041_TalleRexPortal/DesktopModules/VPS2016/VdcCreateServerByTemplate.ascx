@@ -18,7 +18,7 @@
 <asp:TextBox ID="txtHostname" runat="server" />
 <tr:BootstrapDropDownList ID="listDomains" runat="server" DataTextField="DomainName" DataValueField="DomainName" />
 <asp:RequiredFieldValidator ID="HostnameValidator" runat="server" ControlToValidate="txtHostname" ErrorMessage="Enter the hostname" />
-<asp:RegularExpressionValidator ID="valCorrectHostname" runat="server" ControlToValidate="txtHostname" ValidationExpression=".*" ErrorMessage="Enter a valid hostname" />
+<asp:RegularExpressionValidator ID="valCorrectHostname" runat="server" ControlToValidate="txtHostname" ValidationExpression="[a-zA-Z0-9]([a-zA-Z0-9\-]{0,61}[a-zA-Z0-9])?" ErrorMessage="Enter a valid hostname" />
 <asp:RequiredFieldValidator ID="DomainValidator" runat="server" ControlToValidate="listDomains" ErrorMessage="Select a domain" />
 <asp:Localize ID="locTemplate" runat="server" Text="Template" />
 <tr:BootstrapDropDownList ID="ddlTemplate" runat="server" DataTextField="Name" DataValueField="Id" />

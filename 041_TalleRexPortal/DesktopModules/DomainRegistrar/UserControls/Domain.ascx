@@ -29,7 +29,7 @@
 <asp:Label ID="lblZip" runat="server" Text="Zip" />
 <asp:TextBox ID="txtPostalCode" runat="server" />
 <asp:RequiredFieldValidator ID="valReqPostalCode" runat="server" ControlToValidate="txtPostalCode" ErrorMessage="Enter the postal code" />
-<asp:RegularExpressionValidator ID="valRegexPostalCode" runat="server" ControlToValidate="txtPostalCode" ValidationExpression=".*" ErrorMessage="Enter a valid postal code" />
+<asp:RegularExpressionValidator ID="valRegexPostalCode" runat="server" ControlToValidate="txtPostalCode" ValidationExpression="[A-Za-z0-9][A-Za-z0-9 \-]{1,9}" ErrorMessage="Enter a valid postal code" />
 <asp:Label ID="lblCity" runat="server" Text="City" />
 <asp:TextBox ID="txtCity" runat="server" />
 <asp:RequiredFieldValidator ID="valReqCity" runat="server" ControlToValidate="txtCity" ErrorMessage="Enter the city" />
@@ -41,16 +41,16 @@
 <asp:Label ID="lblPhone" runat="server" Text="Phone" />
 <asp:TextBox ID="txtPhoneCountryCode" runat="server" />
 <asp:RequiredFieldValidator ID="valRequiredPhoneCountryCode" runat="server" ControlToValidate="txtPhoneCountryCode" ErrorMessage="Enter the phone country code" />
-<asp:RegularExpressionValidator ID="valRegexPhoneCountryCode" runat="server" ControlToValidate="txtPhoneCountryCode" ValidationExpression=".*" ErrorMessage="Enter a valid phone country code" />
+<asp:RegularExpressionValidator ID="valRegexPhoneCountryCode" runat="server" ControlToValidate="txtPhoneCountryCode" ValidationExpression="\d{1,3}" ErrorMessage="Enter a valid phone country code" />
 <asp:TextBox ID="txtPhone" runat="server" />
 <asp:RequiredFieldValidator ID="valReqPhone" runat="server" ControlToValidate="txtPhone" ErrorMessage="Enter the phone number" />
-<asp:RegularExpressionValidator ID="valRegexPhone" runat="server" ControlToValidate="txtPhone" ValidationExpression=".*" ErrorMessage="Enter a valid phone number" />
+<asp:RegularExpressionValidator ID="valRegexPhone" runat="server" ControlToValidate="txtPhone" ValidationExpression="\d+" ErrorMessage="Enter a valid phone number" />
 <asp:Label ID="lblFax" runat="server" Text="Fax" />
 <asp:TextBox ID="txtFaxCountryCode" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexFaxCountryCode" runat="server" ControlToValidate="txtFaxCountryCode" ValidationExpression=".*" ErrorMessage="Enter a valid fax country code" />
+<asp:RegularExpressionValidator ID="valRegexFaxCountryCode" runat="server" ControlToValidate="txtFaxCountryCode" ValidationExpression="\d{1,3}" ErrorMessage="Enter a valid fax country code" />
 <asp:TextBox ID="txtFax" runat="server" />
 <asp:RequiredFieldValidator ID="valFaxRequired" runat="server" ControlToValidate="txtFax" ErrorMessage="Enter the fax number" />
-<asp:RegularExpressionValidator ID="valRegexFax" runat="server" ControlToValidate="txtFax" ValidationExpression=".*" ErrorMessage="Enter a valid fax number" />
+<asp:RegularExpressionValidator ID="valRegexFax" runat="server" ControlToValidate="txtFax" ValidationExpression="\d+" ErrorMessage="Enter a valid fax number" />
 <tr:CollapsiblePanel ID="secGeneral" runat="server" />
 <asp:Panel ID="pnlGeneral" runat="server" />
 <asp:Label ID="lblDomain" runat="server" Text="Domain" />

@@ -11,6 +11,6 @@
 <asp:Label ID="lblEmail" runat="server" Text="Email" />
 <asp:TextBox ID="txtEmail" runat="server" />
 <asp:RequiredFieldValidator ID="valRequiredEmail" runat="server" ControlToValidate="txtEmail" ErrorMessage="Enter the e-mail address" />
-<asp:RegularExpressionValidator ID="valRegexEmail" runat="server" ControlToValidate="txtEmail" ValidationExpression=".*" ErrorMessage="Enter a valid e-mail address" />
+<asp:RegularExpressionValidator ID="valRegexEmail" runat="server" ControlToValidate="txtEmail" ValidationExpression="\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*" ErrorMessage="Enter a valid e-mail address" />
 <asp:Label ID="lblDescription" runat="server" Text="Description" />
 <asp:TextBox ID="txtDescription" runat="server" />

@@ -22,7 +22,7 @@
 <uc:StateSelector ID="state" runat="server" />
 <asp:Label ID="lblZipCode" runat="server" Text="Zip Code" />
 <asp:TextBox ID="txtZipCode" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexZipCode" runat="server" ControlToValidate="txtZipCode" ValidationExpression=".*" ErrorMessage="Enter a valid zip code" />
+<asp:RegularExpressionValidator ID="valRegexZipCode" runat="server" ControlToValidate="txtZipCode" ValidationExpression="[A-Za-z0-9][A-Za-z0-9 \-]{1,9}" ErrorMessage="Enter a valid zip code" />
 <asp:Label ID="lblCountry" runat="server" Text="Country" />
 <tr:CountrySelector ID="country" runat="server" />
 <asp:Label ID="lblPhone" runat="server" Text="Phone" />

@@ -8,11 +8,11 @@
 <asp:Label ID="lblExtensionNumber" runat="server" Text="Extension Number" />
 <asp:TextBox ID="txtExtensionNumber" runat="server" />
 <asp:RequiredFieldValidator ID="valExtensionNumber" runat="server" ControlToValidate="txtExtensionNumber" ErrorMessage="Enter the extension number" />
-<asp:RegularExpressionValidator ID="valRegExtensionNumber" runat="server" ControlToValidate="txtExtensionNumber" ValidationExpression=".*" ErrorMessage="Enter a valid extension number" />
+<asp:RegularExpressionValidator ID="valRegExtensionNumber" runat="server" ControlToValidate="txtExtensionNumber" ValidationExpression="\d+" ErrorMessage="Enter a valid extension number" />
 </div>
 <div id="rowResourceIdentifier" runat="server">
 <asp:Label ID="lblResourceIdentifier" runat="server" Text="Resource Identifier" />
 <asp:TextBox ID="txtResourceIdentifier" runat="server" />
 <asp:RequiredFieldValidator ID="valReqResourceIdentifier" runat="server" ControlToValidate="txtResourceIdentifier" ErrorMessage="Enter the resource identifier" />
-<asp:RegularExpressionValidator ID="valRegResourceIdentifier" runat="server" ControlToValidate="txtResourceIdentifier" ValidationExpression=".*" ErrorMessage="Enter a valid resource identifier" />
+<asp:RegularExpressionValidator ID="valRegResourceIdentifier" runat="server" ControlToValidate="txtResourceIdentifier" ValidationExpression="\+\d{1,15}" ErrorMessage="Enter a valid resource identifier" />
 </div>

@@ -81,15 +81,15 @@
 <div id="rowVeeamMaxLastSeenDaysCount" runat="server"></div>
 <asp:Localize ID="locMaxLastSeenDaysCount" runat="server" Text="Max Last Seen Days Count" />
 <asp:TextBox ID="txtVeeamMaxLastSeenDaysCount" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexMaxLastSeenDaysCount" runat="server" ControlToValidate="txtVeeamMaxLastSeenDaysCount" ValidationExpression=".*" ErrorMessage="Enter a valid maximum number of days since last seen" />
+<asp:RegularExpressionValidator ID="valRegexMaxLastSeenDaysCount" runat="server" ControlToValidate="txtVeeamMaxLastSeenDaysCount" ValidationExpression="\d+" ErrorMessage="Enter a valid maximum number of days since last seen" />
 <div id="rowVeeamMinRestorePointsCount" runat="server"></div>
 <asp:Localize ID="locMinRestorePointsCount" runat="server" Text="Min Restore Points Count" />
 <asp:TextBox ID="txtVeeamMinRestorePointsCount" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexMinRestorePointsCount" runat="server" ControlToValidate="txtVeeamMinRestorePointsCount" ValidationExpression=".*" ErrorMessage="Enter a valid minimum number of restore points" />
+<asp:RegularExpressionValidator ID="valRegexMinRestorePointsCount" runat="server" ControlToValidate="txtVeeamMinRestorePointsCount" ValidationExpression="\d+" ErrorMessage="Enter a valid minimum number of restore points" />
 <div id="rowVeeamMinCopiesCount" runat="server"></div>
 <asp:Localize ID="locMinCopiesCount" runat="server" Text="Min Copies Count" />
 <asp:TextBox ID="txtVeeamMinCopiesCount" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexMinCopiesCount" runat="server" ControlToValidate="txtVeeamMinCopiesCount" ValidationExpression=".*" ErrorMessage="Enter a valid minimum number of copies" />
+<asp:RegularExpressionValidator ID="valRegexMinCopiesCount" runat="server" ControlToValidate="txtVeeamMinCopiesCount" ValidationExpression="\d+" ErrorMessage="Enter a valid minimum number of copies" />
 <tr:SimpleButton ID="btnUpdateHistoryRecord" OnClick="btnUpdateHistoryRecord_OnClick" runat="server" Text="Update" />
 <uc:CynedexDataTable ID="tableRestorePoints" runat="server" Name="tableRestorePoints" ApiUrl="DataTableHandler.ashx?callMethod=BackupReport.Events.VM.GetRestorePointsDataSource&Id=">
   <cdt:Column ID="ColumnRestorePointsDate" DisplayName="Date" PropertyName="Date" Sorted="true" IsDefaultSortColumn="true" />

@@ -35,10 +35,10 @@
 <asp:CheckBoxList ID="chkListDeleteSystemCategory" runat="server" />
 <asp:Label ID="lblForwardTo" runat="server" Text="Forward To" />
 <asp:TextBox ID="tbForwardTo" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexForwardTo" runat="server" ControlToValidate="tbForwardTo" ValidationExpression=".*" ErrorMessage="Enter valid e-mail addresses" />
+<asp:RegularExpressionValidator ID="valRegexForwardTo" runat="server" ControlToValidate="tbForwardTo" ValidationExpression="\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*(\s*,\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*)*\s*" ErrorMessage="Enter valid e-mail addresses" />
 <asp:Label ID="lblForwardAsAttachmentTo" runat="server" Text="Forward As Attachment To" />
 <asp:TextBox ID="tbForwardAsAttachmentTo" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexForwardAsAttachmentTo" runat="server" ControlToValidate="tbForwardAsAttachmentTo" ValidationExpression=".*" ErrorMessage="Enter valid e-mail addresses" />
+<asp:RegularExpressionValidator ID="valRegexForwardAsAttachmentTo" runat="server" ControlToValidate="tbForwardAsAttachmentTo" ValidationExpression="\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*(\s*,\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*)*\s*" ErrorMessage="Enter valid e-mail addresses" />
 <asp:Label ID="lblMarkAsRead" runat="server" Text="Mark As Read" />
 <asp:CheckBox ID="chkMarkAsRead" runat="server" />
 <asp:Label ID="lblMarkImportance" runat="server" Text="Mark Importance" />
@@ -49,7 +49,7 @@
 <asp:CheckBox ID="chkPinMessage" runat="server" />
 <asp:Label ID="lblRedirectTo" runat="server" Text="Redirect To" />
 <asp:TextBox ID="tbRedirectTo" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexRedirectTo" runat="server" ControlToValidate="tbRedirectTo" ValidationExpression=".*" ErrorMessage="Enter valid e-mail addresses" />
+<asp:RegularExpressionValidator ID="valRegexRedirectTo" runat="server" ControlToValidate="tbRedirectTo" ValidationExpression="\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*(\s*,\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*)*\s*" ErrorMessage="Enter valid e-mail addresses" />
 <asp:Label ID="lblStopProcessingRules" runat="server" Text="Stop Processing Rules" />
 <asp:CheckBox ID="chkStopProcessingRules" runat="server" />
 <cp:CollapsiblePanel ID="secConditions" runat="server" />
@@ -60,7 +60,7 @@
 <tr:BootstrapDropDownList ID="ddlFlaggedForAction" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Any" /><asp:ListItem Value="Call" /><asp:ListItem Value="DoNotForward" /><asp:ListItem Value="FollowUp" /><asp:ListItem Value="ForYourInformation" /><asp:ListItem Value="Forward" /><asp:ListItem Value="NoResponseNecessary" /><asp:ListItem Value="Read" /><asp:ListItem Value="Reply" /><asp:ListItem Value="ReplyToAll" /><asp:ListItem Value="Review" /></tr:BootstrapDropDownList>
 <asp:Label ID="lblFrom" runat="server" Text="From" />
 <asp:TextBox ID="tbFrom" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexFrom" runat="server" ControlToValidate="tbFrom" ValidationExpression=".*" ErrorMessage="Enter valid e-mail addresses" />
+<asp:RegularExpressionValidator ID="valRegexFrom" runat="server" ControlToValidate="tbFrom" ValidationExpression="\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*(\s*,\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*)*\s*" ErrorMessage="Enter valid e-mail addresses" />
 <asp:Label ID="lblFromAddressContainsWords" runat="server" Text="From Address Contains Words" />
 <asp:TextBox ID="tbFromAddressContainsWords" runat="server" />
 <asp:Label ID="lblHasAttachment" runat="server" Text="Has Attachment" />
@@ -90,7 +90,7 @@
 <asp:CheckBox ID="chkSentOnlyToMe" runat="server" />
 <asp:Label ID="lblSentTo" runat="server" Text="Sent To" />
 <asp:TextBox ID="tbSentTo" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexSentTo" runat="server" ControlToValidate="tbSentTo" ValidationExpression=".*" ErrorMessage="Enter valid e-mail addresses" />
+<asp:RegularExpressionValidator ID="valRegexSentTo" runat="server" ControlToValidate="tbSentTo" ValidationExpression="\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*(\s*,\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*)*\s*" ErrorMessage="Enter valid e-mail addresses" />
 <asp:Label ID="lblSubjectContainsWords" runat="server" Text="Subject Contains Words" />
 <asp:TextBox ID="tbSubjectContainsWords" runat="server" />
 <asp:Label ID="lblSubjectOrBodyContainsWords" runat="server" Text="Subject Or Body Contains Words" />
@@ -99,10 +99,10 @@
 <tr:BootstrapDropDownList ID="ddlWithImportance" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Low" /><asp:ListItem Value="Normal" /><asp:ListItem Value="High" /></tr:BootstrapDropDownList>
 <asp:Label ID="lblWithinSizeRangeMaximum" runat="server" Text="Within Size Range Maximum" />
 <asp:TextBox ID="tbWithinSizeRangeMaximum" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexWithinSizeRangeMaximum" runat="server" ControlToValidate="tbWithinSizeRangeMaximum" ValidationExpression=".*" ErrorMessage="Enter a valid size" />
+<asp:RegularExpressionValidator ID="valRegexWithinSizeRangeMaximum" runat="server" ControlToValidate="tbWithinSizeRangeMaximum" ValidationExpression="\d+" ErrorMessage="Enter a valid size" />
 <asp:Label ID="lblWithinSizeRangeMinimum" runat="server" Text="Within Size Range Minimum" />
 <asp:TextBox ID="tbWithinSizeRangeMinimum" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexWithinSizeRangeMinimum" runat="server" ControlToValidate="tbWithinSizeRangeMinimum" ValidationExpression=".*" ErrorMessage="Enter a valid size" />
+<asp:RegularExpressionValidator ID="valRegexWithinSizeRangeMinimum" runat="server" ControlToValidate="tbWithinSizeRangeMinimum" ValidationExpression="\d+" ErrorMessage="Enter a valid size" />
 <asp:Label ID="lblWithSensitivity" runat="server" Text="With Sensitivity" />
 <tr:BootstrapDropDownList ID="ddlWithSensitivity" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Normal" /><asp:ListItem Value="Personal" /><asp:ListItem Value="Private" /><asp:ListItem Value="CompanyConfidential" /></tr:BootstrapDropDownList>
 <cp:CollapsiblePanel ID="secExceptConditions" runat="server" />
@@ -113,7 +113,7 @@
 <tr:BootstrapDropDownList ID="ddlExceptIfFlaggedForAction" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Any" /><asp:ListItem Value="Call" /><asp:ListItem Value="DoNotForward" /><asp:ListItem Value="FollowUp" /><asp:ListItem Value="ForYourInformation" /><asp:ListItem Value="Forward" /><asp:ListItem Value="NoResponseNecessary" /><asp:ListItem Value="Read" /><asp:ListItem Value="Reply" /><asp:ListItem Value="ReplyToAll" /><asp:ListItem Value="Review" /></tr:BootstrapDropDownList>
 <asp:Label ID="lblExceptIfFrom" runat="server" Text="Except If From" />
 <asp:TextBox ID="tbExceptIfFrom" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexExceptIfFrom" runat="server" ControlToValidate="tbExceptIfFrom" ValidationExpression=".*" ErrorMessage="Enter valid e-mail addresses" />
+<asp:RegularExpressionValidator ID="valRegexExceptIfFrom" runat="server" ControlToValidate="tbExceptIfFrom" ValidationExpression="\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*(\s*,\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*)*\s*" ErrorMessage="Enter valid e-mail addresses" />
 <asp:Label ID="lblExceptIfFromAddressContainsWords" runat="server" Text="Except If From Address Contains Words" />
 <asp:TextBox ID="tbExceptIfFromAddressContainsWords" runat="server" />
 <asp:Label ID="lblExceptIfHasAttachment" runat="server" Text="Except If Has Attachment" />
@@ -143,7 +143,7 @@
 <asp:CheckBox ID="chkExceptIfSentOnlyToMe" runat="server" />
 <asp:Label ID="lblExceptIfSentTo" runat="server" Text="Except If Sent To" />
 <asp:TextBox ID="tbExceptIfSentTo" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexExceptIfSentTo" runat="server" ControlToValidate="tbExceptIfSentTo" ValidationExpression=".*" ErrorMessage="Enter valid e-mail addresses" />
+<asp:RegularExpressionValidator ID="valRegexExceptIfSentTo" runat="server" ControlToValidate="tbExceptIfSentTo" ValidationExpression="\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*(\s*,\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*)*\s*" ErrorMessage="Enter valid e-mail addresses" />
 <asp:Label ID="lblExceptIfSubjectContainsWords" runat="server" Text="Except If Subject Contains Words" />
 <asp:TextBox ID="tbExceptIfSubjectContainsWords" runat="server" />
 <asp:Label ID="lblExceptIfSubjectOrBodyContainsWords" runat="server" Text="Except If Subject Or Body Contains Words" />
@@ -152,10 +152,10 @@
 <tr:BootstrapDropDownList ID="ddlExceptIfWithImportance" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Low" /><asp:ListItem Value="Normal" /><asp:ListItem Value="High" /></tr:BootstrapDropDownList>
 <asp:Label ID="lblExceptIfWithinSizeRangeMaximum" runat="server" Text="Except If Within Size Range Maximum" />
 <asp:TextBox ID="tbExceptIfWithinSizeRangeMaximum" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexExceptIfWithinSizeRangeMaximum" runat="server" ControlToValidate="tbExceptIfWithinSizeRangeMaximum" ValidationExpression=".*" ErrorMessage="Enter a valid size" />
+<asp:RegularExpressionValidator ID="valRegexExceptIfWithinSizeRangeMaximum" runat="server" ControlToValidate="tbExceptIfWithinSizeRangeMaximum" ValidationExpression="\d+" ErrorMessage="Enter a valid size" />
 <asp:Label ID="lblExceptIfWithinSizeRangeMinimum" runat="server" Text="Except If Within Size Range Minimum" />
 <asp:TextBox ID="tbExceptIfWithinSizeRangeMinimum" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexExceptIfWithinSizeRangeMinimum" runat="server" ControlToValidate="tbExceptIfWithinSizeRangeMinimum" ValidationExpression=".*" ErrorMessage="Enter a valid size" />
+<asp:RegularExpressionValidator ID="valRegexExceptIfWithinSizeRangeMinimum" runat="server" ControlToValidate="tbExceptIfWithinSizeRangeMinimum" ValidationExpression="\d+" ErrorMessage="Enter a valid size" />
 <asp:Label ID="lblExceptIfWithSensitivity" runat="server" Text="Except If With Sensitivity" />
 <tr:BootstrapDropDownList ID="ddlExceptIfWithSensitivity" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Normal" /><asp:ListItem Value="Personal" /><asp:ListItem Value="Private" /><asp:ListItem Value="CompanyConfidential" /></tr:BootstrapDropDownList>
 <tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="buttonPanel_CancelClick" OnSaveClick="btnAdd_Click" OnSaveExitClick="btnSaveExit_Click" runat="server" />

@@ -24,41 +24,41 @@
 <asp:Label ID="lblMaxUploadSize" runat="server" Text="Max Upload Size" />
 <asp:TextBox ID="txtMaxUploadSize" runat="server" />
 <asp:RequiredFieldValidator ID="valRequireMaxUploadSize" runat="server" ControlToValidate="txtMaxUploadSize" ErrorMessage="Enter the maximum upload size" />
-<asp:RegularExpressionValidator ID="valMaxUploadSize" runat="server" ControlToValidate="txtMaxUploadSize" ValidationExpression=".*" ErrorMessage="Enter a valid maximum upload size" />
+<asp:RegularExpressionValidator ID="valMaxUploadSize" runat="server" ControlToValidate="txtMaxUploadSize" ValidationExpression="\d+" ErrorMessage="Enter a valid maximum upload size" />
 <asp:Label ID="lblUploadTimeout" runat="server" Text="Upload Timeout" />
 <asp:TextBox ID="txtUploadTime" runat="server" />
 <asp:RequiredFieldValidator ID="valRequireMessage" runat="server" ControlToValidate="txtUploadTime" ErrorMessage="Enter the upload timeout" />
-<asp:RegularExpressionValidator ID="valUploadTimeout" runat="server" ControlToValidate="txtUploadTime" ValidationExpression=".*" ErrorMessage="Enter a valid upload timeout" />
+<asp:RegularExpressionValidator ID="valUploadTimeout" runat="server" ControlToValidate="txtUploadTime" ValidationExpression="\d+" ErrorMessage="Enter a valid upload timeout" />
 <asp:Label ID="lblLowSpaceAlert" runat="server" Text="Low Space Alert" />
 <asp:TextBox ID="txtLowSpaceAlert" runat="server" />
 <asp:RequiredFieldValidator ID="valRequireLowSpaceAlert" runat="server" ControlToValidate="txtLowSpaceAlert" ErrorMessage="Enter the low space alert threshold" />
-<asp:RegularExpressionValidator ID="valRegExpLowSpaceAlert" runat="server" ControlToValidate="txtLowSpaceAlert" ValidationExpression=".*" ErrorMessage="Enter a valid low space alert threshold" />
+<asp:RegularExpressionValidator ID="valRegExpLowSpaceAlert" runat="server" ControlToValidate="txtLowSpaceAlert" ValidationExpression="\d+" ErrorMessage="Enter a valid low space alert threshold" />
 <asp:Label ID="lblNumberOfDaysBeforeOrphaned" runat="server" Text="Number Of Days Before Orphaned" />
 <asp:TextBox ID="txtNumberOfDaysBeforeOrphaned" runat="server" />
 <asp:RequiredFieldValidator ID="valRequireNumberOfDaysBeforeOrphaned" runat="server" ControlToValidate="txtNumberOfDaysBeforeOrphaned" ErrorMessage="Enter the number of days before a device is orphaned" />
-<asp:RegularExpressionValidator ID="valRegExpNumberOfDaysBeforeOrphaned" runat="server" ControlToValidate="txtNumberOfDaysBeforeOrphaned" ValidationExpression=".*" ErrorMessage="Enter a valid number of days before a device is orphaned" />
+<asp:RegularExpressionValidator ID="valRegExpNumberOfDaysBeforeOrphaned" runat="server" ControlToValidate="txtNumberOfDaysBeforeOrphaned" ValidationExpression="\d+" ErrorMessage="Enter a valid number of days before a device is orphaned" />
 <asp:Label ID="lblRemoteAppFolderName" runat="server" Text="Remote App Folder Name" />
 <asp:TextBox ID="txtRemoteAppFolderName" runat="server" />
 <asp:RequiredFieldValidator ID="txtRemoteAppFolderNameRequiredFieldValidator" runat="server" ControlToValidate="txtRemoteAppFolderName" ErrorMessage="Enter the RemoteApp folder name" />
-<asp:RegularExpressionValidator ID="txtRemoteAppFolderNameRegularExpressionValidator" runat="server" ControlToValidate="txtRemoteAppFolderName" ValidationExpression=".*" ErrorMessage="Enter a valid RemoteApp folder name" />
+<asp:RegularExpressionValidator ID="txtRemoteAppFolderNameRegularExpressionValidator" runat="server" ControlToValidate="txtRemoteAppFolderName" ValidationExpression="[^\\/:*?\x22\x3C\x3E|]+" ErrorMessage="Enter a valid RemoteApp folder name" />
 <asp:Label ID="lblFederatedSearchFolderName" runat="server" Text="Federated Search Folder Name" />
 <asp:TextBox ID="txtFederatedSearchFolderName" runat="server" />
 <asp:RequiredFieldValidator ID="txtFederatedSearchFolderNameRequiredFieldValidator" runat="server" ControlToValidate="txtFederatedSearchFolderName" ErrorMessage="Enter the federated search folder name" />
-<asp:RegularExpressionValidator ID="txtFederatedSearchFolderNameRegularExpressionValidator" runat="server" ControlToValidate="txtFederatedSearchFolderName" ValidationExpression=".*" ErrorMessage="Enter a valid federated search folder name" />
+<asp:RegularExpressionValidator ID="txtFederatedSearchFolderNameRegularExpressionValidator" runat="server" ControlToValidate="txtFederatedSearchFolderName" ValidationExpression="[^\\/:*?\x22\x3C\x3E|]+" ErrorMessage="Enter a valid federated search folder name" />
 <asp:Label ID="lblMapiProfileType" runat="server" Text="Mapi Profile Type" />
 <tr:BootstrapDropDownList ID="ddlMapiProfileType" runat="server" />
 <asp:Label ID="lblMapiExchangeCache" runat="server" Text="Mapi Exchange Cache" />
 <tr:BootstrapDropDownList ID="ddlMapiExchangeCache" runat="server" />
 <asp:Label ID="lblEmailSignaturePrefix" runat="server" Text="Email Signature Prefix" />
 <asp:TextBox ID="txtEmailSignaturePrefix" runat="server" />
-<asp:RegularExpressionValidator ID="valEmailSignaturePrefix" runat="server" ControlToValidate="txtEmailSignaturePrefix" ValidationExpression=".*" ErrorMessage="Enter a valid e-mail signature prefix" />
+<asp:RegularExpressionValidator ID="valEmailSignaturePrefix" runat="server" ControlToValidate="txtEmailSignaturePrefix" ValidationExpression="[^\\/:*?\x22\x3C\x3E|]+" ErrorMessage="Enter a valid e-mail signature prefix" />
 <asp:Label ID="lblWsusServer" runat="server" Text="Wsus Server" />
 <asp:TextBox ID="txtWsusServer" runat="server" />
 <asp:RequiredFieldValidator ID="txtWsusServerRequiredFieldValidator1" runat="server" ControlToValidate="txtWsusServer" ErrorMessage="Enter the WSUS server" />
-<asp:RegularExpressionValidator ID="txtWsusServerRegularExpressionValidator" runat="server" ControlToValidate="txtWsusServer" ValidationExpression=".*" ErrorMessage="Enter a valid WSUS server" />
+<asp:RegularExpressionValidator ID="txtWsusServerRegularExpressionValidator" runat="server" ControlToValidate="txtWsusServer" ValidationExpression="https?://[\w\-]+(\.[\w\-]+)*(:\d+)?(/\S*)?" ErrorMessage="Enter a valid WSUS server" />
 <asp:Label ID="lblScreenConnetUrl" runat="server" Text="Screen Connet Url" />
 <asp:TextBox ID="txtScreenConnetUrl" runat="server" />
-<asp:RegularExpressionValidator ID="txtScreenConnetUrlRegularExpressionValidator" runat="server" ControlToValidate="txtScreenConnetUrl" ValidationExpression=".*" ErrorMessage="Enter a valid ScreenConnect URL" />
+<asp:RegularExpressionValidator ID="txtScreenConnetUrlRegularExpressionValidator" runat="server" ControlToValidate="txtScreenConnetUrl" ValidationExpression="https?://[\w\-]+(\.[\w\-]+)*(:\d+)?(/\S*)?" ErrorMessage="Enter a valid ScreenConnect URL" />
 <div id="rowAllowUseCredentialsForPeers" runat="server">
 <tr:SimpleCheckBox ID="chkAllowUseCredentialsForPeers" runat="server" />
 </div>
@@ -72,18 +72,18 @@
 <asp:Label ID="lblScreenSaverTimeOut" runat="server" Text="Screen Saver Time Out" />
 <asp:TextBox ID="txtScreenSaverTimeOut" runat="server" />
 <asp:RequiredFieldValidator ID="valRequireScreenSaverTimeOut" runat="server" ControlToValidate="txtScreenSaverTimeOut" ErrorMessage="Enter the screen saver timeout" />
-<asp:RegularExpressionValidator ID="valScreenSaverTimeOut" runat="server" ControlToValidate="txtScreenSaverTimeOut" ValidationExpression=".*" ErrorMessage="Enter a valid screen saver timeout" />
+<asp:RegularExpressionValidator ID="valScreenSaverTimeOut" runat="server" ControlToValidate="txtScreenSaverTimeOut" ValidationExpression="\d+" ErrorMessage="Enter a valid screen saver timeout" />
 <asp:TextBox ID="txtPowerManagementSleepTimeout" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexPowerManagementSleepTimeout" runat="server" ControlToValidate="txtPowerManagementSleepTimeout" ValidationExpression=".*" ErrorMessage="Enter a valid sleep timeout" />
+<asp:RegularExpressionValidator ID="valRegexPowerManagementSleepTimeout" runat="server" ControlToValidate="txtPowerManagementSleepTimeout" ValidationExpression="\d+" ErrorMessage="Enter a valid sleep timeout" />
 <tr:SimpleCheckBox ID="chkPowerManagementSleepTimeoutNever" runat="server" AutoPostBack="true" OnCheckedChanged="chkPowerManagementSleepTimeoutNever_OnCheckedChanged" />
 <asp:TextBox ID="txtPowerManagementSleepTimeoutDCPower" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexPowerManagementSleepTimeoutDCPower" runat="server" ControlToValidate="txtPowerManagementSleepTimeoutDCPower" ValidationExpression=".*" ErrorMessage="Enter a valid sleep timeout on battery" />
+<asp:RegularExpressionValidator ID="valRegexPowerManagementSleepTimeoutDCPower" runat="server" ControlToValidate="txtPowerManagementSleepTimeoutDCPower" ValidationExpression="\d+" ErrorMessage="Enter a valid sleep timeout on battery" />
 <tr:SimpleCheckBox ID="chkPowerManagementSleepTimeoutDCPowerNever" runat="server" AutoPostBack="true" OnCheckedChanged="chkPowerManagementSleepTimeoutDCPowerNever_OnCheckedChanged" />
 <asp:TextBox ID="txtPowerManagementDisplayTimeout" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexPowerManagementDisplayTimeout" runat="server" ControlToValidate="txtPowerManagementDisplayTimeout" ValidationExpression=".*" ErrorMessage="Enter a valid display timeout" />
+<asp:RegularExpressionValidator ID="valRegexPowerManagementDisplayTimeout" runat="server" ControlToValidate="txtPowerManagementDisplayTimeout" ValidationExpression="\d+" ErrorMessage="Enter a valid display timeout" />
 <tr:SimpleCheckBox ID="chkPowerManagementDisplayTimeoutNever" runat="server" AutoPostBack="true" OnCheckedChanged="chkPowerManagementDisplayTimeoutNever_OnCheckedChanged" />
 <asp:TextBox ID="txtPowerManagementDisplayTimeoutDCPower" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexPowerManagementDisplayTimeoutDCPower" runat="server" ControlToValidate="txtPowerManagementDisplayTimeoutDCPower" ValidationExpression=".*" ErrorMessage="Enter a valid display timeout on battery" />
+<asp:RegularExpressionValidator ID="valRegexPowerManagementDisplayTimeoutDCPower" runat="server" ControlToValidate="txtPowerManagementDisplayTimeoutDCPower" ValidationExpression="\d+" ErrorMessage="Enter a valid display timeout on battery" />
 <tr:SimpleCheckBox ID="chkPowerManagementDisplayTimeoutDCPowerNever" runat="server" AutoPostBack="true" OnCheckedChanged="chkPowerManagementDisplayTimeoutDCPowerNever_OnCheckedChanged" />
 <tr:IotConnectionString ID="iotConnectionString" runat="server" />
 <div id="rowBelnetiaSiteId" runat="server">
@@ -100,22 +100,22 @@
 <div id="rowAnalyticsUrl32" runat="server">
 <asp:Label ID="lblLogAnalyticsUrl32" runat="server" Text="Log Analytics Url32" />
 <asp:TextBox ID="txtLogAnalyticsUrl32" runat="server" />
-<asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtLogAnalyticsUrl32" ValidationExpression=".*" ErrorMessage="Enter a valid Log Analytics 32-bit agent URL" />
+<asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtLogAnalyticsUrl32" ValidationExpression="https?://[\w\-]+(\.[\w\-]+)*(:\d+)?(/\S*)?" ErrorMessage="Enter a valid Log Analytics 32-bit agent URL" />
 </div>
 <div id="rowLogAnalyticsUrl64" runat="server">
 <asp:Label ID="lblLogAnalyticsUrl64" runat="server" Text="Log Analytics Url64" />
 <asp:TextBox ID="txtLogAnalyticsUrl64" runat="server" />
-<asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtLogAnalyticsUrl64" ValidationExpression=".*" ErrorMessage="Enter a valid Log Analytics 64-bit agent URL" />
+<asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtLogAnalyticsUrl64" ValidationExpression="https?://[\w\-]+(\.[\w\-]+)*(:\d+)?(/\S*)?" ErrorMessage="Enter a valid Log Analytics 64-bit agent URL" />
 </div>
 <div id="rowLogAnalyticsDependencyUrl" runat="server">
 <asp:Label ID="lblLogAnalyticsDependencyUrl" runat="server" Text="Log Analytics Dependency Url" />
 <asp:TextBox ID="txtLogAnalyticsDependencyUrl" runat="server" />
-<asp:RegularExpressionValidator ID="RegularExpressionValidator3" runat="server" ControlToValidate="txtLogAnalyticsDependencyUrl" ValidationExpression=".*" ErrorMessage="Enter a valid Log Analytics dependency agent URL" />
+<asp:RegularExpressionValidator ID="RegularExpressionValidator3" runat="server" ControlToValidate="txtLogAnalyticsDependencyUrl" ValidationExpression="https?://[\w\-]+(\.[\w\-]+)*(:\d+)?(/\S*)?" ErrorMessage="Enter a valid Log Analytics dependency agent URL" />
 </div>
 <div id="rowLogAnalyticsRulesUrl" runat="server">
 <asp:Label ID="lblLogAnalyticsRulesUrl" runat="server" Text="Log Analytics Rules Url" />
 <asp:TextBox ID="txtLogAnalyticsRulesUrl" runat="server" />
-<asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="txtLogAnalyticsRulesUrl" ValidationExpression=".*" ErrorMessage="Enter a valid Log Analytics rules URL" />
+<asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="txtLogAnalyticsRulesUrl" ValidationExpression="https?://[\w\-]+(\.[\w\-]+)*(:\d+)?(/\S*)?" ErrorMessage="Enter a valid Log Analytics rules URL" />
 </div>
 <div id="rowLogAnalyticsWorkspaceId" runat="server">
 <asp:Label ID="lblLogAnalyticsWorkspaceId" runat="server" Text="Log Analytics Workspace Id" />
@@ -146,7 +146,7 @@
 <asp:Label ID="lblTrustedSiteUrl" runat="server" Text="Trusted Site Url" />
 <asp:TextBox ID="txtTrustedSiteUrl" runat="server" />
 <asp:RequiredFieldValidator ID="valRequireTrustedSiteUrl" runat="server" ControlToValidate="txtTrustedSiteUrl" ValidationGroup="CreateTrustedSite" ErrorMessage="Enter the trusted site URL" />
-<asp:RegularExpressionValidator ID="valRegexUrl" runat="server" ControlToValidate="txtTrustedSiteUrl" ValidationGroup="CreateTrustedSite" ValidationExpression=".*" ErrorMessage="Enter a valid trusted site URL" />
+<asp:RegularExpressionValidator ID="valRegexUrl" runat="server" ControlToValidate="txtTrustedSiteUrl" ValidationGroup="CreateTrustedSite" ValidationExpression="(https?://)?(\*\.)?[\w\-]+(\.[\w\-]+)*(:\d+)?(/\S*)?" ErrorMessage="Enter a valid trusted site URL" />
 <asp:Label ID="lblTrustedSiteComments" runat="server" Text="Trusted Site Comments" />
 <asp:TextBox ID="txtTrustedSiteComments" runat="server" />
 <asp:Label ID="lblTrustedSiteZone" runat="server" Text="Trusted Site Zone" />
