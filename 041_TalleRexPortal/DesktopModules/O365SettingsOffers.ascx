@@ -34,7 +34,7 @@
 <input type="hidden" id="offerhidden" runat="server" />
 <asp:GridView ID="gvUpgradeOffers" runat="server" DataKeyNames="OfferId" AutoGenerateColumns="false">
   <Columns>
-    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" Checked='<%# Eval("IsSelected") %>' /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" Text="Select" runat="server" Checked='<%# Eval("IsSelected") %>' /></ItemTemplate></asp:TemplateField>
     <asp:BoundField DataField="DisplayName" HeaderText="Offer" />
   </Columns>
 </asp:GridView>

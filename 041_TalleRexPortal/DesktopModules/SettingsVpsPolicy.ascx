@@ -25,10 +25,10 @@
 <asp:TextBox ID="txtTemplateName" runat="server" Text='<%# Eval("Name") %>' />
 <asp:TextBox ID="txtTemplateFileName" runat="server" Text='<%# Eval("Path") %>' />
 <asp:TextBox ID="txtProcessVolume" runat="server" Text='<%# Eval("ProcessVolume") %>' />
-<asp:CheckBox ID="chkLegacyNetworkAdapter" runat="server" Checked='<%# Eval("LegacyNetworkAdapter") %>' />
-<asp:CheckBox ID="chkCanSetComputerName" runat="server" Checked='<%# Eval("ProvisionComputerName") %>' />
-<asp:CheckBox ID="chkCanSetAdminPass" runat="server" Checked='<%# Eval("ProvisionAdministratorPassword") %>' />
-<asp:CheckBox ID="chkCanSetNetwork" runat="server" Checked='<%# Eval("ProvisionNetworkAdapters") %>' />
+<asp:CheckBox ID="chkLegacyNetworkAdapter" Text="Legacy Network Adapter" runat="server" Checked='<%# Eval("LegacyNetworkAdapter") %>' />
+<asp:CheckBox ID="chkCanSetComputerName" Text="Can Set Computer Name" runat="server" Checked='<%# Eval("ProvisionComputerName") %>' />
+<asp:CheckBox ID="chkCanSetAdminPass" Text="Can Set Administrator Password" runat="server" Checked='<%# Eval("ProvisionAdministratorPassword") %>' />
+<asp:CheckBox ID="chkCanSetNetwork" Text="Can Set Network" runat="server" Checked='<%# Eval("ProvisionNetworkAdapters") %>' />
 <asp:TextBox ID="txtSysprep" runat="server" Text='<%# string.Join(";", (string[])Eval("SysprepFiles") ?? new string[0]) %>' />
 <asp:Button ID="btnRemoveOsTemplate" runat="server" Text="Remove" CommandArgument='<%# Container.ItemIndex %>' OnCommand="btnRemoveOsTemplate_OnCommand" CausesValidation="false" />
 </ItemTemplate></asp:Repeater>

@@ -33,7 +33,7 @@
 <tr:SimpleButton ID="btnUpgradeAll" runat="server" Text="Upgrade All" OnClick="btnUpgradeAll_OnClick" />
 <tr:SimpleButton ID="btnForceStop" runat="server" Text="Force Stop" OnClick="btnForceStop_OnClick" />
 <tr:SimpleCheckBox ID="chkSelectAll" runat="server" />
-<asp:Repeater ID="dlServers" OnItemCommand="dlServers_OnRowCommand" runat="server"><ItemTemplate><asp:Button ID="btnGetLog" runat="server" Text="Get Log" /><asp:Button ID="btnUpgrade" OnClick="btnUpgrade_OnClick" runat="server" Text="Upgrade" /><asp:CheckBox ID="chkSelectService" runat="server" /><asp:HiddenField ID="hdnPrimaryServerId" runat="server" /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="dlServers" OnItemCommand="dlServers_OnRowCommand" runat="server"><ItemTemplate><asp:Button ID="btnGetLog" runat="server" Text="Get Log" /><asp:Button ID="btnUpgrade" OnClick="btnUpgrade_OnClick" runat="server" Text="Upgrade" /><asp:CheckBox ID="chkSelectService" Text="Select Service" runat="server" /><asp:HiddenField ID="hdnPrimaryServerId" runat="server" /></ItemTemplate></asp:Repeater>
 <tr:CollapsiblePanel ID="ScheduleTimeCollapsiblePanel" runat="server" />
 <asp:Panel ID="ScheduleTimePanel" runat="server" />
 <tr:UpdateDashboardScheduleTime ID="UpdateDashboardScheduleTime" runat="server" />

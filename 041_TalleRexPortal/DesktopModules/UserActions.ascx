@@ -50,8 +50,8 @@
 <asp:Localize ID="locDriveLetter" runat="server" Text="Drive Letter" />
 <tr:DriveLetterSelector ID="driveLetter" runat="server" />
 <asp:Localize ID="locQuotaType" runat="server" Text="Quota Type" />
-<asp:RadioButton ID="rbtnQuotaSoft" runat="server" />
-<asp:RadioButton ID="rbtnQuotaHard" runat="server" />
+<asp:RadioButton ID="rbtnQuotaSoft" Text="Soft Quota" runat="server" />
+<asp:RadioButton ID="rbtnQuotaHard" Text="Hard Quota" runat="server" />
 <tr:SimpleButton ID="btnFolderCreate" runat="server" Text="Create Folder" />
 <tr:SimpleButton ID="btnFolderCancel" runat="server" Text="Cancel" />
 <asp:Panel ID="FolderResultsPanel" runat="server" />

@@ -79,12 +79,12 @@ namespace TalleRex.Portal.Tests
         }
 
         [Fact]
-        public void EveryValidatorChecksAnInputOfItsOwnMarkupThatCanBeValidatedAndSaysWhatIsWrongAndEveryButtonIsLabelledAndWired()
+        public void EveryValidatorChecksAnInputOfItsOwnMarkupThatCanBeValidatedAndSaysWhatIsWrongAndEveryButtonAndCheckBoxIsLabelledAndWired()
         {
             // As ASP.NET does on each request: ControlToValidate names a control of the same file whose type declares
             // the value to validate (a ValidationProperty), else the page stops with "cannot be validated". The
             // validator's ErrorMessage is what it and the ValidationSummary show, and a pattern's expression refuses
-            // something; a shown button carries its text.
+            // something; a shown button, check box or radio button carries its text.
             var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal"));
             var modules = typeof(TalleRex.Portal.UserControls.PasswordControl).Assembly;
             var faults = new System.Collections.Generic.List<string>();
@@ -120,8 +120,8 @@ namespace TalleRex.Portal.Tests
                         if (!p.Value.Contains(" On" + click + "Click=\"") && codeBehind != null && new[] { "btn" + click + "_Click", "Button" + click + "_Click", "buttonPanel_" + click + "Click" }
                             .Any(name => codeBehind.GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, new[] { typeof(object), typeof(EventArgs) }, null) != null))
                             faults.Add(Path.GetFileName(file) + ": panel without its " + click + " handler");
-                foreach (Match b in Regex.Matches(text, "<(?:\\w+:SimpleButton|asp:Button) (?:[^>\"']|\"[^\"]*\"|'[^']*')*>"))
-                    if (!Regex.IsMatch(b.Value, "\\bText=\"[^\"]+\"|\\bVisible=\"false\"")) faults.Add(Path.GetFileName(file) + ": no label: " + b.Value);
+                foreach (Match b in Regex.Matches(text, "<(?:\\w+:SimpleButton|asp:Button|asp:CheckBox|asp:RadioButton) (?:[^>\"']|\"[^\"]*\"|'[^']*')*>"))
+                    if (!Regex.IsMatch(b.Value, "\\bText=(\"[^\"]+\"|'[^']+')|\\bVisible=\"false\"")) faults.Add(Path.GetFileName(file) + ": no label: " + b.Value);
             }
             Assert.Empty(faults);
         }

@@ -9,9 +9,9 @@
 <tr:SimpleButton ID="bntDeleteSelected" runat="server" Text="Delete Selected" OnClick="bntDeleteSelected_Click" />
 <tr:SimpleButton ID="btnUpdateSelected" runat="server" Text="Update Selected" OnClick="btnUpdateSelected_Click" />
 <table><tr><td id="cellSelectAll" runat="server"></td></tr></table>
-<asp:CheckBox ID="chkSelectAll" runat="server" OnCheckedChanged="chkSelectAll_CheckedChanged" AutoPostBack="true" />
+<asp:CheckBox ID="chkSelectAll" Text="Select All" runat="server" OnCheckedChanged="chkSelectAll_CheckedChanged" AutoPostBack="true" />
 <table><tr><td id="cellActions" runat="server"></td></tr></table>
 <asp:ListView ID="lvItems" runat="server" OnItemCommand="lvItems_ItemCommand">
   <LayoutTemplate><table><asp:PlaceHolder ID="itemPlaceholder" runat="server" /></table></LayoutTemplate>
-  <ItemTemplate><tr><td><asp:CheckBox ID="chkSelectItem" runat="server" /><asp:HiddenField ID="hdnId" runat="server" Value='<%# Eval("userId") %>' /></td><td><%# Eval("UserName") %></td><td><%# Eval("dt") %></td><td><asp:LinkButton ID="lnkDelete" runat="server" CommandName="DeleteItem" CommandArgument='<%# Eval("userId") %>' Text="Delete" /></td></tr></ItemTemplate>
+  <ItemTemplate><tr><td><asp:CheckBox ID="chkSelectItem" Text="Select" runat="server" /><asp:HiddenField ID="hdnId" runat="server" Value='<%# Eval("userId") %>' /></td><td><%# Eval("UserName") %></td><td><%# Eval("dt") %></td><td><asp:LinkButton ID="lnkDelete" runat="server" CommandName="DeleteItem" CommandArgument='<%# Eval("userId") %>' Text="Delete" /></td></tr></ItemTemplate>
 </asp:ListView>

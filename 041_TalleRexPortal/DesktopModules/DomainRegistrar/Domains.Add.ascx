@@ -24,7 +24,7 @@
 <div id="divAavailable" runat="server"></div>
 <div id="spanDomainName" runat="server"></div>
 <div id="spanPrice" runat="server"></div>
-<asp:CheckBox ID="chkPrivate" runat="server" />
+<asp:CheckBox ID="chkPrivate" Text="Private" runat="server" />
 <tr:SimpleButton ID="btnAddToCart" runat="server" Text="Add to Cart" OnClick="btnAddToCart_Click" />
 <div id="divSuggestions" runat="server"></div>
 <asp:Repeater ID="repeaterSuggestions" OnItemCommand="repeaterSuggestions_OnItemCommand" runat="server" />

@@ -5,6 +5,6 @@
 <asp:Label ID="lblCaption" runat="server" Text="Caption" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Label ID="lblLocked" runat="server" Text="Locked" />
-<asp:CheckBox ID="chkLocked" runat="server" />
+<asp:CheckBox ID="chkLocked" Text="Locked" runat="server" />
 <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 <asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />

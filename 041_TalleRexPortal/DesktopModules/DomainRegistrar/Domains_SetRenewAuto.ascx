@@ -5,6 +5,6 @@
 <asp:Label ID="lblCaption" runat="server" Text="Caption" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Label ID="lblRenewAuto" runat="server" Text="Renew Auto" />
-<asp:CheckBox ID="chkRenewAuto" runat="server" />
+<asp:CheckBox ID="chkRenewAuto" Text="Auto Renew" runat="server" />
 <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 <asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />

@@ -14,9 +14,9 @@
 <asp:TextBox ID="txtDomain" runat="server" />
 <asp:RequiredFieldValidator ID="valRequiredDomain" runat="server" ControlToValidate="txtDomain" ErrorMessage="Enter the domain" />
 <asp:Label ID="lblAutoRenew" runat="server" Text="Auto Renew" />
-<asp:CheckBox ID="chkAutoRenew" runat="server" />
+<asp:CheckBox ID="chkAutoRenew" Text="Auto Renew" runat="server" />
 <asp:Label ID="lblPrivate" runat="server" Text="Private" />
-<asp:CheckBox ID="chkPrivate" runat="server" />
+<asp:CheckBox ID="chkPrivate" Text="Private" runat="server" />
 <asp:Label ID="lblPeriod" runat="server" Text="Period" />
 <asp:DropDownList ID="ddlPeriod" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:RequiredFieldValidator ID="valRequiredPeriod" runat="server" ControlToValidate="ddlPeriod" ErrorMessage="Select the period" />

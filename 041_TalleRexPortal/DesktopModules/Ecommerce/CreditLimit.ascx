@@ -6,7 +6,7 @@
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <div class="form-group"><asp:CheckBox ID="chkEnableCredit" runat="server" Text="Enable credit" AutoPostBack="true" OnCheckedChanged="chkEnableCredit_OnCheckedChanged" /></div>
 <div class="form-group"><asp:Label ID="lblCreditLimitValue" runat="server" Text="Credit limit" AssociatedControlID="txtCreditLimitValue" /> <asp:TextBox ID="txtCreditLimitValue" runat="server" CssClass="form-control" /></div>
-<div class="form-group"><asp:Label ID="lblSuspendSubscriptions" runat="server" Text="Suspend subscriptions automatically" AssociatedControlID="chkSuspendSubscriptions" /> <asp:CheckBox ID="chkSuspendSubscriptions" runat="server" /></div>
+<div class="form-group"><asp:Label ID="lblSuspendSubscriptions" runat="server" Text="Suspend subscriptions automatically" AssociatedControlID="chkSuspendSubscriptions" /> <asp:CheckBox ID="chkSuspendSubscriptions" Text="Suspend Subscriptions" runat="server" /></div>
 <div class="form-group" id="rowInvoiceTerms" runat="server">Invoice terms: <asp:Label ID="lblInvoiceTermsValue" runat="server" />
 <asp:DropDownList ID="ddlInvoiceTerms" runat="server" DataTextField="TermName" DataValueField="TermId" CssClass="form-control" />
 <asp:RequiredFieldValidator ID="valRequiredTerm" runat="server" ControlToValidate="ddlInvoiceTerms" Text="*" ErrorMessage="Select the invoice terms" /></div>

@@ -16,7 +16,7 @@
 <asp:Panel ID="ExistingAddresses" runat="server" />
 <asp:GridView ID="gvSmartHosts" runat="server" DataKeyNames="Sh" AutoGenerateColumns="false">
   <Columns>
-    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" Text="Select" runat="server" /></ItemTemplate></asp:TemplateField>
     <asp:BoundField DataField="Sh" HeaderText="Smart Host" />
   </Columns>
 </asp:GridView>

@@ -9,9 +9,9 @@
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:SimpleButton ID="btnCreateMailbox" runat="server" Text="Create Mailbox" OnClick="btnCreateMailbox_Click" />
 <uc:EoMailboxListActions ID="eoMailboxListActions" runat="server" />
-<asp:CheckBox ID="chkMailboxes" OnLoad="chkMailboxes_Load" runat="server" />
-<asp:CheckBox ID="chkResourceMailboxes" OnLoad="chkResourceMailboxes_Load" runat="server" />
-<asp:CheckBox ID="chkSharedMailboxes" OnLoad="chkSharedMailboxes_Load" runat="server" />
+<asp:CheckBox ID="chkMailboxes" Text="Mailboxes" OnLoad="chkMailboxes_Load" runat="server" />
+<asp:CheckBox ID="chkResourceMailboxes" Text="Resource Mailboxes" OnLoad="chkResourceMailboxes_Load" runat="server" />
+<asp:CheckBox ID="chkSharedMailboxes" Text="Shared Mailboxes" OnLoad="chkSharedMailboxes_Load" runat="server" />
 <asp:HiddenField ID="AccountTypes" OnLoad="AccountTypes_Load" runat="server" />
 <asp:Localize ID="locTotal" runat="server" Text="Total" />
 <asp:Label ID="lblTotal" runat="server" Text="Total" />

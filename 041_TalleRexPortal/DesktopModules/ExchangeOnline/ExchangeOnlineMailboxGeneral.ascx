@@ -19,7 +19,7 @@
 <uc:ExchangeOnlineModelFieldBox ID="AliasFieldBox" runat="server" />
 <asp:Panel ID="MainPanel" runat="server" />
 <asp:Label ID="lblHideFromAdressBook" runat="server" Text="Hide From Adress Book" />
-<asp:CheckBox ID="chkHideFromAdressBook" runat="server" />
+<asp:CheckBox ID="chkHideFromAdressBook" Text="Hide From Address Book" runat="server" />
 <tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="ButtonSave_Click" OnSaveExitClick="ButtonSaveExit_Click" runat="server" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />

@@ -60,16 +60,16 @@
 <uc:Telemetry ID="telemetryDrives" runat="server" />
 <asp:UpdatePanel ID="UpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:Label ID="DomainNetworksLabel" runat="server" />
-<asp:CheckBox ID="DomainNetworksCheckbox" runat="server" OnCheckedChanged="DomainNetworksCheckbox_CheckedChanged" AutoPostBack="true" />
+<asp:CheckBox ID="DomainNetworksCheckbox" Text="Domain Networks" runat="server" OnCheckedChanged="DomainNetworksCheckbox_CheckedChanged" AutoPostBack="true" />
 <asp:Label ID="NoDomainLabel" runat="server" />
 <asp:Label ID="EnablingDomainLabel" runat="server" />
 <asp:Label ID="DisablingDomainLabel" runat="server" />
 <asp:Label ID="PrivateNetworksLabel" runat="server" />
-<asp:CheckBox ID="PrivateNetworksCheckbox" runat="server" OnCheckedChanged="PrivateNetworksCheckbox_CheckedChanged" AutoPostBack="true" />
+<asp:CheckBox ID="PrivateNetworksCheckbox" Text="Private Networks" runat="server" OnCheckedChanged="PrivateNetworksCheckbox_CheckedChanged" AutoPostBack="true" />
 <asp:Label ID="EnablingPrivateLabel" runat="server" />
 <asp:Label ID="DisablingPrivateLabel" runat="server" />
 <asp:Label ID="PublicNetworksLabel" runat="server" />
-<asp:CheckBox ID="PublicNetworksCheckbox" runat="server" OnCheckedChanged="PublicNetworksCheckbox_CheckedChanged" AutoPostBack="true" />
+<asp:CheckBox ID="PublicNetworksCheckbox" Text="Public Networks" runat="server" OnCheckedChanged="PublicNetworksCheckbox_CheckedChanged" AutoPostBack="true" />
 <asp:Label ID="EnablingPublicLabel" runat="server" />
 <asp:Label ID="DisablingPublicLabel" runat="server" />
 <asp:Repeater ID="rptCriticalUpdates" runat="server"><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>

@@ -21,7 +21,7 @@
 <tr:SearchBox ID="searchBox" runat="server" />
 <asp:GridView ID="gvRemoteUsers" DataSourceID="odsRemoteUsers" DataKeyNames="Id" AllowPaging="true" AllowSorting="true" OnDataBound="gvRemoteUsers_OnDataBound" OnPageIndexChanged="gvRemoteUsers_OnPageIndexChanged" OnRowCommand="gvRemoteUsers_OnRowCommand" runat="server" AutoGenerateColumns="false">
   <Columns>
-    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" Text="Select" runat="server" /></ItemTemplate></asp:TemplateField>
     <asp:BoundField DataField="DisplayName" HeaderText="Display Name" SortExpression="DisplayName" />
     <asp:BoundField DataField="UserPrincipalName" HeaderText="User Principal Name" SortExpression="UserPrincipalName" />
     <asp:TemplateField HeaderText="Mapped Account"><ItemTemplate><uc:OrganizationUserSelectorField ID="MappedAccountSelector" runat="server" /></ItemTemplate></asp:TemplateField>

@@ -18,7 +18,7 @@
 <asp:Panel ID="ExistingAddresses" runat="server" />
 <asp:GridView ID="gvEmails" runat="server" DataKeyNames="Item" AutoGenerateColumns="false">
   <Columns>
-    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" Text="Select" runat="server" /></ItemTemplate></asp:TemplateField>
     <asp:BoundField DataField="Item" HeaderText="Smart Host" />
   </Columns>
 </asp:GridView>

@@ -39,7 +39,7 @@
 <asp:Label ID="lblApplyIfSenderADAttributeMatchesPatterns" runat="server" Text="Apply If Sender ADAttribute Matches Patterns" />
 <uc:TransportRuleManageProperties ID="mprApplyIfSenderADAttributeMatchesPatterns" runat="server" />
 <asp:Label ID="lblApplyIfSenderHasOverriddenThePolicyTip" runat="server" Text="Apply If Sender Has Overridden The Policy Tip" />
-<asp:CheckBox ID="chkApplyIfSenderHasOverriddenThePolicyTip" runat="server" />
+<asp:CheckBox ID="chkApplyIfSenderHasOverriddenThePolicyTip" Text="Apply If Sender Has Overridden The Policy Tip" runat="server" />
 <asp:Label ID="lblApplyIfSenderIpRanges" runat="server" Text="Apply If Sender Ip Ranges" />
 <asp:TextBox ID="tbApplyIfSenderIpRanges" runat="server" />
 <asp:Label ID="lblApplyIfSenderDomainIs" runat="server" Text="Apply If Sender Domain Is" />
@@ -75,7 +75,7 @@
 <asp:Label ID="lblApplyIfAttachmentMatchesPatterns" runat="server" Text="Apply If Attachment Matches Patterns" />
 <asp:TextBox ID="tbApplyIfAttachmentMatchesPatterns" runat="server" />
 <asp:Label ID="lblApplyIfAttachmentIsUnsupported" runat="server" Text="Apply If Attachment Is Unsupported" />
-<asp:CheckBox ID="cbApplyIfAttachmentIsUnsupported" runat="server" />
+<asp:CheckBox ID="cbApplyIfAttachmentIsUnsupported" Text="Apply If Attachment Is Unsupported" runat="server" />
 <asp:Label ID="lblApplyIfAttachmentNameMatchesPatterns" runat="server" Text="Apply If Attachment Name Matches Patterns" />
 <asp:TextBox ID="tbApplyIfAttachmentNameMatchesPatterns" runat="server" />
 <asp:Label ID="lblApplyIfAttachmentExtensionMatchesWords" runat="server" Text="Apply If Attachment Extension Matches Words" />
@@ -84,11 +84,11 @@
 <asp:TextBox ID="tbApplyIfAttachmentSizeOver" runat="server" />
 <asp:RegularExpressionValidator ID="revApplyIfAttachmentSizeOver" runat="server" ControlToValidate="tbApplyIfAttachmentSizeOver" ValidationExpression="\d+" ErrorMessage="Enter a valid attachment size" />
 <asp:Label ID="lblApplyIfAttachmentProcessingLimitExceeded" runat="server" Text="Apply If Attachment Processing Limit Exceeded" />
-<asp:CheckBox ID="cbApplyIfAttachmentProcessingLimitExceeded" runat="server" />
+<asp:CheckBox ID="cbApplyIfAttachmentProcessingLimitExceeded" Text="Apply If Attachment Processing Limit Exceeded" runat="server" />
 <asp:Label ID="lblApplyIfAttachmentHasExecutableContent" runat="server" Text="Apply If Attachment Has Executable Content" />
-<asp:CheckBox ID="cbApplyIfAttachmentHasExecutableContent" runat="server" />
+<asp:CheckBox ID="cbApplyIfAttachmentHasExecutableContent" Text="Apply If Attachment Has Executable Content" runat="server" />
 <asp:Label ID="lblApplyIfAttachmentIsPasswordProtected" runat="server" Text="Apply If Attachment Is Password Protected" />
-<asp:CheckBox ID="cbApplyIfAttachmentIsPasswordProtected" runat="server" />
+<asp:CheckBox ID="cbApplyIfAttachmentIsPasswordProtected" Text="Apply If Attachment Is Password Protected" runat="server" />
 <asp:Label ID="lblApplyIfAttachmentPropertyContainsWords" runat="server" Text="Apply If Attachment Property Contains Words" />
 <uc:TransportRuleManageProperties ID="mprApplyIfAttachmentPropertyContainsWords" runat="server" />
 <asp:Label ID="lblApplyIfAnyOfRecipientAddressContainsWords" runat="server" Text="Apply If Any Of Recipient Address Contains Words" />
@@ -136,7 +136,7 @@
 <asp:Label ID="lblApplyIfHasClassification" runat="server" Text="Apply If Has Classification" />
 <tr:BootstrapDropDownList ID="ddlApplyIfHasClassification" runat="server" DataTextField="DisplayName" DataValueField="Identity" />
 <asp:Label ID="lblApplyIfHasNoClassification" runat="server" Text="Apply If Has No Classification" />
-<asp:CheckBox ID="cbApplyIfHasNoClassification" runat="server" />
+<asp:CheckBox ID="cbApplyIfHasNoClassification" Text="Apply If Has No Classification" runat="server" />
 <asp:Label ID="lblApplyIfSCLOver" runat="server" Text="Apply If SCLOver" />
 <tr:BootstrapDropDownList ID="ddlApplyIfSCLOver" runat="server" />
 <asp:Label ID="lblApplyIfWithImportance" runat="server" Text="Apply If With Importance" />
@@ -154,13 +154,13 @@
 <asp:Label ID="lblApplyIfHeaderMatchesPatterns" runat="server" Text="Apply If Header Matches Patterns" />
 <asp:TextBox ID="tbApplyIfHeaderMatchesPatterns" runat="server" />
 <asp:Label ID="lblApplyToAll" runat="server" Text="Apply To All" />
-<asp:CheckBox ID="cbApplyToAll" runat="server" />
+<asp:CheckBox ID="cbApplyToAll" Text="Apply To All" runat="server" />
 <tr:CollapsiblePanel ID="secActions" runat="server" />
 <asp:Panel ID="pnlActions" runat="server" />
 <asp:Label ID="lblActionModerateMessageByUser" runat="server" Text="Action Moderate Message By User" />
 <tr:AccountsList ID="acListActionModerateMessageByUser" runat="server" />
 <asp:Label ID="lblActionModerateMessageByManager" runat="server" Text="Action Moderate Message By Manager" />
-<asp:CheckBox ID="cbActionModerateMessageByManager" runat="server" />
+<asp:CheckBox ID="cbActionModerateMessageByManager" Text="Moderate Message By Manager" runat="server" />
 <asp:Label ID="lblActionRedirectMessageTo" runat="server" Text="Action Redirect Message To" />
 <tr:AccountsList ID="acListActionRedirectMessageTo" runat="server" />
 <asp:Label ID="lblActionRejectMessageReasonText" runat="server" Text="Action Reject Message Reason Text" />
@@ -168,7 +168,7 @@
 <asp:Label ID="lblActionRejectMessageEnhancedStatusCode" runat="server" Text="Action Reject Message Enhanced Status Code" />
 <asp:TextBox ID="tbActionRejectMessageEnhancedStatusCode" runat="server" />
 <asp:Label ID="lblActionDeleteMessage" runat="server" Text="Action Delete Message" />
-<asp:CheckBox ID="cbActionDeleteMessage" runat="server" />
+<asp:CheckBox ID="cbActionDeleteMessage" Text="Delete Message" runat="server" />
 <asp:Label ID="lblActionBlindCopyTo" runat="server" Text="Action Blind Copy To" />
 <tr:AccountsList ID="acListActionBlindCopyTo" runat="server" />
 <asp:Label ID="lblActionAddToRecipients" runat="server" Text="Action Add To Recipients" />
@@ -193,7 +193,7 @@
 <asp:Label ID="lblActionApplyRightsProtectionTemplate" runat="server" Text="Action Apply Rights Protection Template" />
 <tr:BootstrapDropDownList ID="ddlActionApplyRightsProtectionTemplate" runat="server" DataTextField="Name" DataValueField="Identity" />
 <asp:Label ID="lblActionRouteMessageOutboundRequirTls" runat="server" Text="Action Route Message Outbound Requir Tls" />
-<asp:CheckBox ID="cbActionRouteMessageOutboundRequireTls" runat="server" />
+<asp:CheckBox ID="cbActionRouteMessageOutboundRequireTls" Text="Route Message Outbound Require TLS" runat="server" />
 <asp:Label ID="lblActionPrependSubjectPrefix" runat="server" Text="Action Prepend Subject Prefix" />
 <asp:TextBox ID="tbActionPrependSubjectPrefix" runat="server" />
 <asp:Label ID="lblActionHtmlDisclaimer" runat="server" Text="Action Html Disclaimer" />
@@ -240,7 +240,7 @@
 <asp:Label ID="lblExceptIfSenderADAttributeMatchesPatterns" runat="server" Text="Except If Sender ADAttribute Matches Patterns" />
 <uc:TransportRuleManageProperties ID="mprExceptIfSenderADAttributeMatchesPatterns" runat="server" />
 <asp:Label ID="lblExceptIfSenderHasOverriddenThePolicyTip" runat="server" Text="Except If Sender Has Overridden The Policy Tip" />
-<asp:CheckBox ID="chkExceptIfSenderHasOverriddenThePolicyTip" runat="server" />
+<asp:CheckBox ID="chkExceptIfSenderHasOverriddenThePolicyTip" Text="Except If Sender Has Overridden The Policy Tip" runat="server" />
 <asp:Label ID="lblExceptIfSenderIpRanges" runat="server" Text="Except If Sender Ip Ranges" />
 <asp:TextBox ID="tbExceptIfSenderIpRanges" runat="server" />
 <asp:Label ID="lblExceptIfSenderDomainIs" runat="server" Text="Except If Sender Domain Is" />
@@ -276,7 +276,7 @@
 <asp:Label ID="lblExceptIfAttachmentMatchesPatterns" runat="server" Text="Except If Attachment Matches Patterns" />
 <asp:TextBox ID="tbExceptIfAttachmentMatchesPatterns" runat="server" />
 <asp:Label ID="lblExceptIfAttachmentIsUnsupported" runat="server" Text="Except If Attachment Is Unsupported" />
-<asp:CheckBox ID="cbExceptIfAttachmentIsUnsupported" runat="server" />
+<asp:CheckBox ID="cbExceptIfAttachmentIsUnsupported" Text="Except If Attachment Is Unsupported" runat="server" />
 <asp:Label ID="lblExceptIfAttachmentNameMatchesPatterns" runat="server" Text="Except If Attachment Name Matches Patterns" />
 <asp:TextBox ID="tbExceptIfAttachmentNameMatchesPatterns" runat="server" />
 <asp:Label ID="lblExceptIfAttachmentExtensionMatchesWords" runat="server" Text="Except If Attachment Extension Matches Words" />
@@ -285,11 +285,11 @@
 <asp:TextBox ID="tbExceptIfAttachmentSizeOver" runat="server" />
 <asp:RegularExpressionValidator ID="revExceptIfAttachmentSizeOver" runat="server" ControlToValidate="tbExceptIfAttachmentSizeOver" ValidationExpression="\d+" ErrorMessage="Enter a valid attachment size" />
 <asp:Label ID="lblExceptIfAttachmentProcessingLimitExceeded" runat="server" Text="Except If Attachment Processing Limit Exceeded" />
-<asp:CheckBox ID="cbExceptIfAttachmentProcessingLimitExceeded" runat="server" />
+<asp:CheckBox ID="cbExceptIfAttachmentProcessingLimitExceeded" Text="Except If Attachment Processing Limit Exceeded" runat="server" />
 <asp:Label ID="lblExceptIfAttachmentHasExecutableContent" runat="server" Text="Except If Attachment Has Executable Content" />
-<asp:CheckBox ID="cbExceptIfAttachmentHasExecutableContent" runat="server" />
+<asp:CheckBox ID="cbExceptIfAttachmentHasExecutableContent" Text="Except If Attachment Has Executable Content" runat="server" />
 <asp:Label ID="lblExceptIfAttachmentIsPasswordProtected" runat="server" Text="Except If Attachment Is Password Protected" />
-<asp:CheckBox ID="cbExceptIfAttachmentIsPasswordProtected" runat="server" />
+<asp:CheckBox ID="cbExceptIfAttachmentIsPasswordProtected" Text="Except If Attachment Is Password Protected" runat="server" />
 <asp:Label ID="lblExceptIfAttachmentPropertyContainsWords" runat="server" Text="Except If Attachment Property Contains Words" />
 <uc:TransportRuleManageProperties ID="mprExceptIfAttachmentPropertyContainsWords" runat="server" />
 <asp:Label ID="lblExceptIfAnyOfRecipientAddressContainsWords" runat="server" Text="Except If Any Of Recipient Address Contains Words" />
@@ -337,7 +337,7 @@
 <asp:Label ID="lblExceptIfHasClassification" runat="server" Text="Except If Has Classification" />
 <tr:BootstrapDropDownList ID="ddlExceptIfHasClassification" runat="server" DataTextField="DisplayName" DataValueField="Identity" />
 <asp:Label ID="lblExceptIfHasNoClassification" runat="server" Text="Except If Has No Classification" />
-<asp:CheckBox ID="cbExceptIfHasNoClassification" runat="server" />
+<asp:CheckBox ID="cbExceptIfHasNoClassification" Text="Except If Has No Classification" runat="server" />
 <asp:Label ID="lblExceptIfSCLOver" runat="server" Text="Except If SCLOver" />
 <tr:BootstrapDropDownList ID="ddlExceptIfSCLOver" runat="server" />
 <asp:Label ID="lblExceptIfWithImportance" runat="server" Text="Except If With Importance" />
@@ -360,9 +360,9 @@
 <tr:SimpleCheckBox ID="cbSetAuditSeverity" runat="server" />
 <tr:BootstrapDropDownList ID="ddlSetAuditSeverity" runat="server" />
 <asp:Label ID="lblMode" runat="server" Text="Mode" />
-<asp:RadioButton ID="rbMode_Enforce" runat="server" />
-<asp:RadioButton ID="rbMode_AuditAndNotify" runat="server" />
-<asp:RadioButton ID="rbMode_Audit" runat="server" />
+<asp:RadioButton ID="rbMode_Enforce" Text="Enforce" runat="server" />
+<asp:RadioButton ID="rbMode_AuditAndNotify" Text="Audit And Notify" runat="server" />
+<asp:RadioButton ID="rbMode_Audit" Text="Audit" runat="server" />
 <asp:Label ID="lblActivationDate" runat="server" Text="Activation Date" />
 <tr:SimpleCheckBox ID="cbActivationDate" runat="server" />
 <tr:DateAndHalfHourDdl ID="dtDllActivationDate" runat="server" />

@@ -19,7 +19,7 @@
 <asp:Panel ID="divGrid" runat="server" />
 <asp:GridView ID="gvRules" runat="server" DataKeyNames="Identity" OnRowCommand="gvRules_RowCommand" AutoGenerateColumns="false">
   <Columns>
-    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" Text="Select" runat="server" /></ItemTemplate></asp:TemplateField>
     <asp:TemplateField HeaderText="Rule"><ItemTemplate><asp:LinkButton ID="lnkEditRule" runat="server" CommandName="EditRule" CommandArgument='<%# Eval("Identity") %>' Text='<%# Eval("MailboxRuleName") %>' /></ItemTemplate></asp:TemplateField>
   </Columns>
 </asp:GridView>

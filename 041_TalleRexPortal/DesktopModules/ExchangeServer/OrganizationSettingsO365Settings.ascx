@@ -19,8 +19,8 @@
 <div id="O365Creation" runat="server"></div>
 <asp:Localize ID="loc0365Customer" runat="server" Text="Office 365 Customer" />
 <div id="divCreateNewTenant" runat="server"></div>
-<asp:RadioButton ID="rbtnCreateNew" runat="server" GroupName="O365Creation" Checked="true" OnCheckedChanged="O365CreationCheckedChanged" AutoPostBack="true" />
-<asp:RadioButton ID="rbtnAttachExisten" runat="server" GroupName="O365Creation" OnCheckedChanged="O365CreationCheckedChanged" AutoPostBack="true" />
+<asp:RadioButton ID="rbtnCreateNew" Text="Create New" runat="server" GroupName="O365Creation" Checked="true" OnCheckedChanged="O365CreationCheckedChanged" AutoPostBack="true" />
+<asp:RadioButton ID="rbtnAttachExisten" Text="Attach Existing" runat="server" GroupName="O365Creation" OnCheckedChanged="O365CreationCheckedChanged" AutoPostBack="true" />
 <div id="attachTable" runat="server"></div>
 <asp:Localize ID="locO365Tenant" runat="server" Text="O365Tenant" />
 <tr:BootstrapDropDownList ID="ddlFreetenants" runat="server" OnSelectedIndexChanged="ddlFreetenants_SelectedIndexChanged" AutoPostBack="true" />
@@ -118,8 +118,8 @@
 <asp:Label ID="lblSubscriptionId" runat="server" Text="Subscription Id" />
 <div id="trSubscriptionStatus" runat="server"></div>
 <asp:Label ID="lblSubscriptionStatus" runat="server" Text="Subscription Status" />
-<asp:RadioButton ID="rbActive" runat="server" GroupName="SubscriptionState" OnCheckedChanged="rbSubscriptionState_OnCheckedChanged" AutoPostBack="true" />
-<asp:RadioButton ID="rbSuspended" runat="server" GroupName="SubscriptionState" OnCheckedChanged="rbSubscriptionState_OnCheckedChanged" AutoPostBack="true" />
+<asp:RadioButton ID="rbActive" Text="Active" runat="server" GroupName="SubscriptionState" OnCheckedChanged="rbSubscriptionState_OnCheckedChanged" AutoPostBack="true" />
+<asp:RadioButton ID="rbSuspended" Text="Suspended" runat="server" GroupName="SubscriptionState" OnCheckedChanged="rbSubscriptionState_OnCheckedChanged" AutoPostBack="true" />
 <div id="trSubscriptionName" runat="server"></div>
 <asp:Label ID="lblSubscriptionNameTitle" runat="server" Text="Subscription Name Title" />
 <asp:Label ID="lblSubscriptionName" runat="server" Text="Subscription Name" />

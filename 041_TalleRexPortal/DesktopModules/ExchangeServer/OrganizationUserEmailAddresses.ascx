@@ -16,7 +16,7 @@
 <asp:Panel ID="ExistingAddresses" runat="server" />
 <asp:GridView ID="gvEmails" runat="server" DataKeyNames="EmailAddress" AutoGenerateColumns="false">
   <Columns>
-    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" Text="Select" runat="server" /></ItemTemplate></asp:TemplateField>
     <asp:BoundField DataField="EmailAddress" HeaderText="E-mail Address" />
     <asp:BoundField DataField="IsPrimary" HeaderText="Primary" />
   </Columns>

@@ -86,8 +86,8 @@
 <tr:CollapsiblePanel ID="secPersonalFolders" runat="server" />
 <asp:Panel ID="PersonalFoldersPanel" runat="server" />
 <asp:Label ID="locPersonalFolder" runat="server" Text="Personal Folder" />
-<asp:RadioButton ID="rbtnNoFolder" runat="server" GroupName="PersonalFolder" Checked="true" AutoPostBack="true" />
-<asp:RadioButton ID="rbtnCreateNewFolder" runat="server" GroupName="PersonalFolder" AutoPostBack="true" />
+<asp:RadioButton ID="rbtnNoFolder" Text="No Folder" runat="server" GroupName="PersonalFolder" Checked="true" AutoPostBack="true" />
+<asp:RadioButton ID="rbtnCreateNewFolder" Text="Create New Folder" runat="server" GroupName="PersonalFolder" AutoPostBack="true" />
 <asp:Panel ID="panelCreateNewPersonalFolder" runat="server" />
 <asp:Label ID="locCreateFolderSize" runat="server" Text="Create Folder Size" />
 <asp:TextBox ID="txtCreateFolderSize" runat="server" />
@@ -96,8 +96,8 @@
 <asp:Label ID="locCreateDriveLetter" runat="server" Text="Create Drive Letter" />
 <tr:DriveLetterSelector ID="createDriveLetter" runat="server" />
 <asp:Label ID="locCreateQuotaType" runat="server" Text="Create Quota Type" />
-<asp:RadioButton ID="rbtnCreateQuotaSoft" runat="server" />
-<asp:RadioButton ID="rbtnCreateQuotaHard" runat="server" />
+<asp:RadioButton ID="rbtnCreateQuotaSoft" Text="Soft Quota" runat="server" />
+<asp:RadioButton ID="rbtnCreateQuotaHard" Text="Hard Quota" runat="server" />
 <tr:CollapsiblePanel ID="secRdsCollections" runat="server" />
 <asp:Panel ID="RdsCollectionsPanel" runat="server" />
 <asp:Label ID="locRdsCollections" runat="server" Text="Rds Collections" />

@@ -32,15 +32,15 @@
 <asp:Localize ID="locDescription" runat="server" Text="Description" />
 <asp:TextBox ID="txtDescription" runat="server" />
 <asp:Localize ID="locManaged" runat="server" Text="Managed" />
-<asp:RadioButton ID="chkUnManaged" runat="server" />
-<asp:RadioButton ID="chkManaged" runat="server" OnCheckedChanged="chkManaged_CheckedChanged" AutoPostBack="true" />
+<asp:RadioButton ID="chkUnManaged" Text="Unmanaged" runat="server" />
+<asp:RadioButton ID="chkManaged" Text="Managed" runat="server" OnCheckedChanged="chkManaged_CheckedChanged" AutoPostBack="true" />
 <div id="divAgents" runat="server"></div>
 <tr:LyncUserSelector ID="LyncUserSelector" OnSelected="LyncUserSelector_Selected" runat="server" />
 <tr:SimpleButton ID="btnAddMember" runat="server" Text="Add Member" OnClick="btnAddMember_Click" />
 <tr:SimpleButton ID="btnDeleteMember" runat="server" Text="Delete Member" OnClick="btnDeleteMember_Click" />
 <asp:GridView ID="gvMembers" runat="server" AutoGenerateColumns="false">
   <Columns>
-    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" Text="Select" runat="server" /></ItemTemplate></asp:TemplateField>
     <asp:BoundField DataField="DisplayName" HeaderText="Display Name" />
     <asp:BoundField DataField="SipAddress" HeaderText="SIP Address" />
   </Columns>
@@ -118,8 +118,8 @@
 <asp:TextBox ID="txtHolidaysTimeoutActionUri" runat="server" />
 <tr:CollapsiblePanel ID="secCustomMusicOnHoldFilePanel" runat="server" />
 <asp:Panel ID="CustomMusicOnHoldFilePanel" runat="server" />
-<asp:RadioButton ID="chkMusicOnHoldDefauld" runat="server" />
-<asp:RadioButton ID="chkMusicOnHoldFile" runat="server" />
+<asp:RadioButton ID="chkMusicOnHoldDefauld" Text="Default Music On Hold" runat="server" />
+<asp:RadioButton ID="chkMusicOnHoldFile" Text="Music On Hold File" runat="server" />
 <tr:SkypeRgsAudioFile ID="MusicOnHoldFile" runat="server" />
 <tr:CollapsiblePanel ID="secActionPanel" runat="server" />
 <asp:Panel ID="ActionPanel" runat="server" />

@@ -4,6 +4,6 @@
 <asp:TextBox ID="txtCustomerItemId" runat="server" />
 <tr:BootstrapDropDownList ID="ddlCustomerItemId" OnDataBinding="ddlCustomerItemId_DataBinding" runat="server" />
 <asp:Label ID="lblSendToAdmin" runat="server" Text="Send To Admin" />
-<asp:CheckBox ID="chkSendToAdmin" runat="server" />
+<asp:CheckBox ID="chkSendToAdmin" Text="Send To Admin" runat="server" />
 <asp:Label ID="lblEmail" runat="server" Text="Email" />
 <asp:TextBox ID="txtEmail" runat="server" />

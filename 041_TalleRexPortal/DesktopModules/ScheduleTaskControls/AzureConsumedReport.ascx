@@ -4,8 +4,8 @@
 <asp:TextBox ID="txtCustomerItemId" runat="server" />
 <tr:BootstrapDropDownList ID="ddlCustomerItemId" OnDataBinding="ddlCustomerItemId_DataBinding" runat="server" />
 <asp:Label ID="lblIncludeCurrentPeriod" runat="server" Text="Include Current Period" />
-<asp:CheckBox ID="chkIncludeCurrentPeriod" runat="server" />
+<asp:CheckBox ID="chkIncludeCurrentPeriod" Text="Include Current Period" runat="server" />
 <asp:Label ID="lblEnableLastPeriod" runat="server" Text="Enable Last Period" />
-<asp:CheckBox ID="chkIncludeLastPeriod" runat="server" />
+<asp:CheckBox ID="chkIncludeLastPeriod" Text="Include Last Period" runat="server" />
 <asp:Label ID="lblEmail" runat="server" Text="Email" />
 <asp:TextBox ID="txtEmail" runat="server" />

@@ -8,4 +8,4 @@
 <tr:BootstrapDropDownList ID="ddlMailboxSmtpAddress" runat="server" />
 <asp:Label ID="lblStorePath" runat="server" Text="Store Path" />
 <asp:TextBox ID="txtStorePath" runat="server" />
-<asp:CheckBox ID="cbRemoveScheduleAfterExecution" runat="server" />
+<asp:CheckBox ID="cbRemoveScheduleAfterExecution" Text="Remove Schedule After Execution" runat="server" />

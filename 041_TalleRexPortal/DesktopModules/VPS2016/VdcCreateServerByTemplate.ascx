@@ -84,26 +84,26 @@
 <div id="EmptyExternalAddressesMessage" runat="server"></div>
 <asp:Localize ID="locNotEnoughExternalAddresses" runat="server" Text="Not Enough External Addresses" />
 <div id="tableExternalNetwork" runat="server"></div>
-<asp:RadioButton ID="radioExternalRandom" runat="server" GroupName="ExternalAddresses" Checked="true" AutoPostBack="true" />
+<asp:RadioButton ID="radioExternalRandom" Text="Random External Addresses" runat="server" GroupName="ExternalAddresses" Checked="true" AutoPostBack="true" />
 <div id="ExternalAddressesNumberRow" runat="server"></div>
 <asp:Localize ID="locExternalAddresses" runat="server" Text="External Addresses" />
 <asp:TextBox ID="txtExternalAddressesNumber" runat="server" />
 <asp:RequiredFieldValidator ID="ExternalAddressesValidator" runat="server" ControlToValidate="txtExternalAddressesNumber" ErrorMessage="Enter the number of external addresses" />
 <asp:Literal ID="litMaxExternalAddresses" runat="server" Text="Max External Addresses" />
-<asp:RadioButton ID="radioExternalSelected" runat="server" GroupName="ExternalAddresses" AutoPostBack="true" />
+<asp:RadioButton ID="radioExternalSelected" Text="Selected External Addresses" runat="server" GroupName="ExternalAddresses" AutoPostBack="true" />
 <div id="ExternalAddressesListRow" runat="server"></div>
 <tr:IPAddressesDropDownList ID="ipAddressesSelector" runat="server" />
 </asp:WizardStep>
 <asp:WizardStep ID="stepPrivateNetwork" runat="server" Title="Private Network">
 <asp:Localize ID="locPrivateNetwork" runat="server" Text="Private Network" />
 <div id="tablePrivateNetwork" runat="server"></div>
-<asp:RadioButton ID="radioPrivateRandom" runat="server" GroupName="PrivateAddresses" Checked="true" AutoPostBack="true" />
+<asp:RadioButton ID="radioPrivateRandom" Text="Random Private Addresses" runat="server" GroupName="PrivateAddresses" Checked="true" AutoPostBack="true" />
 <div id="PrivateAddressesNumberRow" runat="server"></div>
 <asp:Localize ID="locPrivateAddresses" runat="server" Text="Private Addresses" />
 <asp:TextBox ID="txtPrivateAddressesNumber" runat="server" />
 <asp:RequiredFieldValidator ID="PrivateAddressesValidator" runat="server" ControlToValidate="txtPrivateAddressesNumber" ErrorMessage="Enter the number of private addresses" />
 <asp:Literal ID="litMaxPrivateAddresses" runat="server" Text="Max Private Addresses" />
-<asp:RadioButton ID="radioPrivateSelected" runat="server" GroupName="PrivateAddresses" AutoPostBack="true" />
+<asp:RadioButton ID="radioPrivateSelected" Text="Selected Private Addresses" runat="server" GroupName="PrivateAddresses" AutoPostBack="true" />
 <div id="PrivateAddressesListRow" runat="server"></div>
 <asp:TextBox ID="txtPrivateAddressesList" runat="server" TextMode="MultiLine" />
 <asp:Localize ID="locOnePerLine" runat="server" Text="One Per Line" />

@@ -57,15 +57,15 @@
 <asp:TextBox ID="txtDomain" runat="server" />
 <asp:RequiredFieldValidator ID="valRequiredDomain" runat="server" ControlToValidate="txtDomain" ErrorMessage="Enter the domain" />
 <asp:Label ID="lblAutoRenew" runat="server" Text="Auto Renew" />
-<asp:CheckBox ID="chkAutoRenew" runat="server" />
+<asp:CheckBox ID="chkAutoRenew" Text="Auto Renew" runat="server" />
 <asp:Label ID="lblPrivate" runat="server" Text="Private" />
-<asp:CheckBox ID="chkPrivate" runat="server" />
+<asp:CheckBox ID="chkPrivate" Text="Private" runat="server" />
 <asp:Label ID="lblPeriod" runat="server" Text="Period" />
 <asp:DropDownList ID="ddlPeriod" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:RequiredFieldValidator ID="valRequiredPeriod" runat="server" ControlToValidate="ddlPeriod" ErrorMessage="Select the period" />
 <table><tr id="rowEnableLocalDns" runat="server"><td></td></tr></table>
 <asp:Label ID="lblEnableDns" runat="server" Text="Enable Dns" />
-<asp:CheckBox ID="chkEnableDns" runat="server" />
+<asp:CheckBox ID="chkEnableDns" Text="Enable DNS" runat="server" />
 <tr:CollapsiblePanel ID="secRoGeneral" runat="server" />
 <asp:Panel ID="pnlRoGeneral" runat="server" />
 <asp:Label ID="lblRoDomainId" runat="server" Text="Ro Domain Id" />
@@ -75,25 +75,25 @@
 <asp:Label ID="lblRoStatus" runat="server" Text="Ro Status" />
 <asp:Label ID="lblRoStatusValue" runat="server" Text="Ro Status Value" />
 <asp:Label ID="lblRoActive" runat="server" Text="Ro Active" />
-<asp:CheckBox ID="chkRoActive" runat="server" />
+<asp:CheckBox ID="chkRoActive" Text="Active" runat="server" />
 <asp:Label ID="lblRoPrivate" runat="server" Text="Ro Private" />
-<asp:CheckBox ID="chkRoPrivate" runat="server" />
+<asp:CheckBox ID="chkRoPrivate" Text="Private" runat="server" />
 <asp:Label ID="lblRoLocked" runat="server" Text="Ro Locked" />
-<asp:CheckBox ID="chkRoLocked" runat="server" />
+<asp:CheckBox ID="chkRoLocked" Text="Locked" runat="server" />
 <asp:Label ID="lblRoRenewable" runat="server" Text="Ro Renewable" />
-<asp:CheckBox ID="chkRoRenewable" runat="server" />
+<asp:CheckBox ID="chkRoRenewable" Text="Renewable" runat="server" />
 <asp:Label ID="lblRoAutoRenew" runat="server" Text="Ro Auto Renew" />
-<asp:CheckBox ID="chkRoAutoRenew" runat="server" />
+<asp:CheckBox ID="chkRoAutoRenew" Text="Auto Renew" runat="server" />
 <asp:Label ID="lblRoRenewDeadline" runat="server" Text="Ro Renew Deadline" />
 <asp:Label ID="lblRoRenewDeadlineValue" runat="server" Text="Ro Renew Deadline Value" />
 <asp:Label ID="lblRoExpirationDate" runat="server" Text="Ro Expiration Date" />
 <asp:Label ID="lblRoExpirationDateValue" runat="server" Text="Ro Expiration Date Value" />
 <asp:Label ID="lblRoExpirationProtected" runat="server" Text="Ro Expiration Protected" />
-<asp:CheckBox ID="chkRoExpirationProtected" runat="server" />
+<asp:CheckBox ID="chkRoExpirationProtected" Text="Expiration Protected" runat="server" />
 <asp:Label ID="lblRoHoldRegistrar" runat="server" Text="Ro Hold Registrar" />
-<asp:CheckBox ID="chkRoHoldRegistrar" runat="server" />
+<asp:CheckBox ID="chkRoHoldRegistrar" Text="Hold Registrar" runat="server" />
 <asp:Label ID="lblRoTransferProtected" runat="server" Text="Ro Transfer Protected" />
-<asp:CheckBox ID="chkRoTransferProtected" runat="server" />
+<asp:CheckBox ID="chkRoTransferProtected" Text="Transfer Protected" runat="server" />
 <asp:Label ID="lblRoCreatedAt" runat="server" Text="Ro Created At" />
 <asp:Label ID="lblRoCreatedAtValue" runat="server" Text="Ro Created At Value" />
 <asp:Label ID="lblRoAuthCode" runat="server" Text="Ro Auth Code" />

@@ -1,8 +1,8 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Ecommerce.UserControls.Customer" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
-<asp:CheckBox ID="chkEnabled" runat="server" OnCheckedChanged="chkEnabled_CheckedChanged" AutoPostBack="true" />
+<asp:CheckBox ID="chkEnabled" Text="Enabled" runat="server" OnCheckedChanged="chkEnabled_CheckedChanged" AutoPostBack="true" />
 <asp:Panel ID="pnlCustomer" runat="server" />
-<asp:CheckBox ID="chkAttachExisting" runat="server" OnCheckedChanged="chkAttachExisting_CheckedChanged" AutoPostBack="true" />
+<asp:CheckBox ID="chkAttachExisting" Text="Attach Existing" runat="server" OnCheckedChanged="chkAttachExisting_CheckedChanged" AutoPostBack="true" />
 <div id="divAttachExisting" runat="server"></div>
 <asp:Label ID="lblExistingId" runat="server" Text="Existing Id" />
 <tr:BootstrapDropDownList ID="ddlExistingId" runat="server" DataTextField="Email" DataValueField="CustomerProfileId" />

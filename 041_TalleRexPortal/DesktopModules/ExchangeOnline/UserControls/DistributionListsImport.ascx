@@ -5,7 +5,7 @@
 <asp:Localize ID="headerImportDistributionLists" runat="server" />
 <asp:GridView ID="gvDistributionListsImport" runat="server" DataKeyNames="AccountName" AutoGenerateColumns="false">
   <Columns>
-    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" Text="Select" runat="server" /></ItemTemplate></asp:TemplateField>
     <asp:TemplateField HeaderText="Display Name"><ItemTemplate><asp:Literal ID="litDisplayName" runat="server" Text='<%# Eval("DisplayName") %>' /></ItemTemplate></asp:TemplateField>
     <asp:BoundField DataField="PrimaryEmailAddress" HeaderText="E-mail Address" />
   </Columns>

@@ -6,7 +6,7 @@
 <asp:Localize ID="headerImport" runat="server" />
 <asp:GridView ID="gvImport" runat="server" DataKeyNames="SiteId" AutoGenerateColumns="false">
   <Columns>
-    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" Text="Select" runat="server" /></ItemTemplate></asp:TemplateField>
     <asp:BoundField DataField="SiteName" HeaderText="Site Name" />
   </Columns>
 </asp:GridView>

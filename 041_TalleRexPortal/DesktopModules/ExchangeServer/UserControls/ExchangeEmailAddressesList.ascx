@@ -14,7 +14,7 @@
 <tr:SimpleButton ID="btnDeleteAddresses" runat="server" Text="Delete Addresses" OnClick="btnDeleteAddresses_Click" />
 <asp:GridView ID="gvEmails" runat="server" AutoGenerateColumns="false">
   <Columns>
-    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" Text="Select" runat="server" /></ItemTemplate></asp:TemplateField>
     <asp:TemplateField HeaderText="E-mail Address"><ItemTemplate><asp:Literal ID="litEmailAddress" runat="server" Text='<%# Eval("Email") %>' /><asp:HiddenField ID="hdnIsPrimary" runat="server" Value='<%# Eval("Primary") %>' /></ItemTemplate></asp:TemplateField>
   </Columns>
 </asp:GridView>

@@ -16,7 +16,7 @@
 <tr:ServiceLevelSelector ID="serviceLevelSelector" runat="server" />
 <asp:GridView ID="gvImport" runat="server" DataKeyNames="AccountName" AutoGenerateColumns="false">
   <Columns>
-    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" Text="Select" runat="server" /></ItemTemplate></asp:TemplateField>
     <asp:BoundField DataField="DisplayName" HeaderText="Display Name" />
     <asp:BoundField DataField="PrimaryEmailAddress" HeaderText="E-mail Address" />
   </Columns>

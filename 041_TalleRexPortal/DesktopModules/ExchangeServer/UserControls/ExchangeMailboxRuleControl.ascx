@@ -30,7 +30,7 @@
 <asp:Label ID="lblCopyToFolder" runat="server" Text="Copy To Folder" />
 <asp:TextBox ID="tbCopyToFolder" runat="server" />
 <asp:Label ID="lblDeleteMessage" runat="server" Text="Delete Message" />
-<asp:CheckBox ID="chkDeleteMessage" runat="server" />
+<asp:CheckBox ID="chkDeleteMessage" Text="Delete Message" runat="server" />
 <asp:Label ID="lblDeleteSystemCategory" runat="server" Text="Delete System Category" />
 <asp:CheckBoxList ID="chkListDeleteSystemCategory" runat="server" />
 <asp:Label ID="lblForwardTo" runat="server" Text="Forward To" />
@@ -40,18 +40,18 @@
 <asp:TextBox ID="tbForwardAsAttachmentTo" runat="server" />
 <asp:RegularExpressionValidator ID="valRegexForwardAsAttachmentTo" runat="server" ControlToValidate="tbForwardAsAttachmentTo" ValidationExpression="\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*(\s*,\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*)*\s*" ErrorMessage="Enter valid e-mail addresses" />
 <asp:Label ID="lblMarkAsRead" runat="server" Text="Mark As Read" />
-<asp:CheckBox ID="chkMarkAsRead" runat="server" />
+<asp:CheckBox ID="chkMarkAsRead" Text="Mark As Read" runat="server" />
 <asp:Label ID="lblMarkImportance" runat="server" Text="Mark Importance" />
 <tr:BootstrapDropDownList ID="ddlMarkImportance" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Low" /><asp:ListItem Value="Normal" /><asp:ListItem Value="High" /></tr:BootstrapDropDownList>
 <asp:Label ID="lblMoveToFolder" runat="server" Text="Move To Folder" />
 <asp:TextBox ID="tbMoveToFolder" runat="server" />
 <asp:Label ID="lblPinMessage" runat="server" Text="Pin Message" />
-<asp:CheckBox ID="chkPinMessage" runat="server" />
+<asp:CheckBox ID="chkPinMessage" Text="Pin Message" runat="server" />
 <asp:Label ID="lblRedirectTo" runat="server" Text="Redirect To" />
 <asp:TextBox ID="tbRedirectTo" runat="server" />
 <asp:RegularExpressionValidator ID="valRegexRedirectTo" runat="server" ControlToValidate="tbRedirectTo" ValidationExpression="\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*(\s*,\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*)*\s*" ErrorMessage="Enter valid e-mail addresses" />
 <asp:Label ID="lblStopProcessingRules" runat="server" Text="Stop Processing Rules" />
-<asp:CheckBox ID="chkStopProcessingRules" runat="server" />
+<asp:CheckBox ID="chkStopProcessingRules" Text="Stop Processing Rules" runat="server" />
 <cp:CollapsiblePanel ID="secConditions" runat="server" />
 <asp:Panel ID="pnlConditions" runat="server" />
 <asp:Label ID="lblbBodyContainsWords" runat="server" Text="b Body Contains Words" />
@@ -64,7 +64,7 @@
 <asp:Label ID="lblFromAddressContainsWords" runat="server" Text="From Address Contains Words" />
 <asp:TextBox ID="tbFromAddressContainsWords" runat="server" />
 <asp:Label ID="lblHasAttachment" runat="server" Text="Has Attachment" />
-<asp:CheckBox ID="chkHasAttachment" runat="server" />
+<asp:CheckBox ID="chkHasAttachment" Text="Has Attachment" runat="server" />
 <asp:Label ID="lblHasClassification" runat="server" Text="Has Classification" />
 <asp:TextBox ID="tbHasClassification" runat="server" />
 <tr:BootstrapDropDownList ID="ddlHasClassification" runat="server" DataTextField="DisplayName" DataValueField="Identity" />
@@ -73,13 +73,13 @@
 <asp:Label ID="lblMessageTypeMatches" runat="server" Text="Message Type Matches" />
 <tr:BootstrapDropDownList ID="ddlMessageTypeMatches" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="AutomaticReply" /><asp:ListItem Value="AutomaticForward" /><asp:ListItem Value="Encrypted" /><asp:ListItem Value="Calendaring" /><asp:ListItem Value="CalendaringResponse" /><asp:ListItem Value="PermissionControlled" /><asp:ListItem Value="Voicemail" /><asp:ListItem Value="Signed" /><asp:ListItem Value="ApprovalRequest" /><asp:ListItem Value="ReadReceipt" /><asp:ListItem Value="NonDeliveryReport" /></tr:BootstrapDropDownList>
 <asp:Label ID="lblMyNameInCcBox" runat="server" Text="My Name In Cc Box" />
-<asp:CheckBox ID="chkMyNameInCcBox" runat="server" />
+<asp:CheckBox ID="chkMyNameInCcBox" Text="My Name In Cc Box" runat="server" />
 <asp:Label ID="lblMyNameInToBox" runat="server" Text="My Name In To Box" />
-<asp:CheckBox ID="chkMyNameInToBox" runat="server" />
+<asp:CheckBox ID="chkMyNameInToBox" Text="My Name In To Box" runat="server" />
 <asp:Label ID="lblMyNameInToOrCcBox" runat="server" Text="My Name In To Or Cc Box" />
-<asp:CheckBox ID="chkMyNameInToOrCcBox" runat="server" />
+<asp:CheckBox ID="chkMyNameInToOrCcBox" Text="My Name In To Or Cc Box" runat="server" />
 <asp:Label ID="lblMyNameNotInToBox" runat="server" Text="My Name Not In To Box" />
-<asp:CheckBox ID="chkMyNameNotInToBox" runat="server" />
+<asp:CheckBox ID="chkMyNameNotInToBox" Text="My Name Not In To Box" runat="server" />
 <asp:Label ID="lblReceivedAfterDate" runat="server" Text="Received After Date" />
 <asp:TextBox ID="tbReceivedAfterDate" runat="server" />
 <asp:Label ID="lblReceivedBeforeDate" runat="server" Text="Received Before Date" />
@@ -87,7 +87,7 @@
 <asp:Label ID="lblRecipientAddressContainsWords" runat="server" Text="Recipient Address Contains Words" />
 <asp:TextBox ID="tbRecipientAddressContainsWords" runat="server" />
 <asp:Label ID="lblSentOnlyToMe" runat="server" Text="Sent Only To Me" />
-<asp:CheckBox ID="chkSentOnlyToMe" runat="server" />
+<asp:CheckBox ID="chkSentOnlyToMe" Text="Sent Only To Me" runat="server" />
 <asp:Label ID="lblSentTo" runat="server" Text="Sent To" />
 <asp:TextBox ID="tbSentTo" runat="server" />
 <asp:RegularExpressionValidator ID="valRegexSentTo" runat="server" ControlToValidate="tbSentTo" ValidationExpression="\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*(\s*,\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*)*\s*" ErrorMessage="Enter valid e-mail addresses" />
@@ -117,7 +117,7 @@
 <asp:Label ID="lblExceptIfFromAddressContainsWords" runat="server" Text="Except If From Address Contains Words" />
 <asp:TextBox ID="tbExceptIfFromAddressContainsWords" runat="server" />
 <asp:Label ID="lblExceptIfHasAttachment" runat="server" Text="Except If Has Attachment" />
-<asp:CheckBox ID="chkExceptIfHasAttachment" runat="server" />
+<asp:CheckBox ID="chkExceptIfHasAttachment" Text="Except If Has Attachment" runat="server" />
 <asp:Label ID="lblExceptIfHasClassification" runat="server" Text="Except If Has Classification" />
 <asp:TextBox ID="tbExceptIfHasClassification" runat="server" />
 <tr:BootstrapDropDownList ID="ddlExceptIfHasClassification" runat="server" DataTextField="DisplayName" DataValueField="Identity" />
@@ -126,13 +126,13 @@
 <asp:Label ID="lblExceptIfMessageTypeMatches" runat="server" Text="Except If Message Type Matches" />
 <tr:BootstrapDropDownList ID="ddlExceptIfMessageTypeMatches" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="AutomaticReply" /><asp:ListItem Value="AutomaticForward" /><asp:ListItem Value="Encrypted" /><asp:ListItem Value="Calendaring" /><asp:ListItem Value="CalendaringResponse" /><asp:ListItem Value="PermissionControlled" /><asp:ListItem Value="Voicemail" /><asp:ListItem Value="Signed" /><asp:ListItem Value="ApprovalRequest" /><asp:ListItem Value="ReadReceipt" /><asp:ListItem Value="NonDeliveryReport" /></tr:BootstrapDropDownList>
 <asp:Label ID="lblExceptIfMyNameInCcBox" runat="server" Text="Except If My Name In Cc Box" />
-<asp:CheckBox ID="chkExceptIfMyNameInCcBox" runat="server" />
+<asp:CheckBox ID="chkExceptIfMyNameInCcBox" Text="Except If My Name In Cc Box" runat="server" />
 <asp:Label ID="lblExceptIfMyNameInToBox" runat="server" Text="Except If My Name In To Box" />
-<asp:CheckBox ID="chkExceptIfMyNameInToBox" runat="server" />
+<asp:CheckBox ID="chkExceptIfMyNameInToBox" Text="Except If My Name In To Box" runat="server" />
 <asp:Label ID="lblExceptIfMyNameInToOrCcBox" runat="server" Text="Except If My Name In To Or Cc Box" />
-<asp:CheckBox ID="chkExceptIfMyNameInToOrCcBox" runat="server" />
+<asp:CheckBox ID="chkExceptIfMyNameInToOrCcBox" Text="Except If My Name In To Or Cc Box" runat="server" />
 <asp:Label ID="lblExceptIfMyNameNotInToBox" runat="server" Text="Except If My Name Not In To Box" />
-<asp:CheckBox ID="chkExceptIfMyNameNotInToBox" runat="server" />
+<asp:CheckBox ID="chkExceptIfMyNameNotInToBox" Text="Except If My Name Not In To Box" runat="server" />
 <asp:Label ID="lblExceptIfReceivedAfterDate" runat="server" Text="Except If Received After Date" />
 <asp:TextBox ID="tbExceptIfReceivedAfterDate" runat="server" />
 <asp:Label ID="lblExceptIfReceivedBeforeDate" runat="server" Text="Except If Received Before Date" />
@@ -140,7 +140,7 @@
 <asp:Label ID="lblExceptIfRecipientAddressContainsWords" runat="server" Text="Except If Recipient Address Contains Words" />
 <asp:TextBox ID="tbExceptIfRecipientAddressContainsWords" runat="server" />
 <asp:Label ID="lblExceptIfSentOnlyToMe" runat="server" Text="Except If Sent Only To Me" />
-<asp:CheckBox ID="chkExceptIfSentOnlyToMe" runat="server" />
+<asp:CheckBox ID="chkExceptIfSentOnlyToMe" Text="Except If Sent Only To Me" runat="server" />
 <asp:Label ID="lblExceptIfSentTo" runat="server" Text="Except If Sent To" />
 <asp:TextBox ID="tbExceptIfSentTo" runat="server" />
 <asp:RegularExpressionValidator ID="valRegexExceptIfSentTo" runat="server" ControlToValidate="tbExceptIfSentTo" ValidationExpression="\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*(\s*,\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*)*\s*" ErrorMessage="Enter valid e-mail addresses" />

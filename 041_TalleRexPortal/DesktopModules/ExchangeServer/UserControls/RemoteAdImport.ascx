@@ -7,7 +7,7 @@
 <asp:Localize ID="headerImportUsers" runat="server" />
 <asp:GridView ID="gvImport" runat="server" DataKeyNames="Id" AutoGenerateColumns="false">
   <Columns>
-    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" Text="Select" runat="server" /></ItemTemplate></asp:TemplateField>
     <asp:BoundField DataField="DisplayName" HeaderText="Display Name" />
     <asp:BoundField DataField="UserPrincipalName" HeaderText="User Principal Name" />
   </Columns>

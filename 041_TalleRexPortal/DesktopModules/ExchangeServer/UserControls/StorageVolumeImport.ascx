@@ -8,7 +8,7 @@
 <tr:BootstrapDropDownList ID="ddlStorageService" OnSelectedIndexChanged="ddlStorageService_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
 <asp:GridView ID="gvVolumes" runat="server" DataKeyNames="FriendlyName" AutoGenerateColumns="false">
   <Columns>
-    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" Text="Select" runat="server" /></ItemTemplate></asp:TemplateField>
     <asp:BoundField DataField="FriendlyName" HeaderText="Name" />
     <asp:BoundField DataField="Path" HeaderText="Path" />
     <asp:BoundField DataField="Size" HeaderText="Size" />

@@ -13,7 +13,7 @@
 <asp:Panel ID="panelProperties" runat="server" />
 <asp:GridView ID="gvProperties" runat="server" DataKeyNames="Id" AutoGenerateColumns="false">
   <Columns>
-    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" Text="Select" runat="server" /></ItemTemplate></asp:TemplateField>
     <asp:TemplateField HeaderText="Name"><ItemTemplate><asp:Literal ID="litName" runat="server" Text='<%# Eval("Name") %>' /></ItemTemplate></asp:TemplateField>
     <asp:TemplateField HeaderText="Value"><ItemTemplate><asp:Literal ID="litValue" runat="server" Text='<%# Eval("Value") %>' /></ItemTemplate></asp:TemplateField>
   </Columns>

@@ -19,7 +19,7 @@
 <asp:Panel ID="panelSensitiveInfoParameters" runat="server" />
 <asp:GridView ID="gvSensitiveInfoParameters" runat="server" DataKeyNames="Identity" AutoGenerateColumns="false">
   <Columns>
-    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" Text="Select" runat="server" /></ItemTemplate></asp:TemplateField>
     <asp:TemplateField HeaderText="Name"><ItemTemplate><asp:Literal ID="litSiName" runat="server" Text='<%# Eval("Name") %>' /></ItemTemplate></asp:TemplateField>
     <asp:TemplateField HeaderText="Min Count"><ItemTemplate><asp:Literal ID="litSiMinCount" runat="server" Text='<%# Eval("MinCount") %>' /></ItemTemplate></asp:TemplateField>
     <asp:TemplateField HeaderText="Max Count"><ItemTemplate><asp:Literal ID="litSiMaxCount" runat="server" Text='<%# Eval("MaxCount") %>' /></ItemTemplate></asp:TemplateField>

@@ -15,7 +15,7 @@
 <tr:ServiceLevelSelector ID="serviceLevelSelector" runat="server" />
 <asp:GridView ID="gvO365UsersImport" runat="server" DataKeyNames="UserPrincipalName" AutoGenerateColumns="false">
   <Columns>
-    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" Text="Select" runat="server" /></ItemTemplate></asp:TemplateField>
     <asp:TemplateField HeaderText="Display Name"><ItemTemplate><asp:Literal ID="litDisplayName" runat="server" Text='<%# Eval("DisplayName") %>' /><asp:HiddenField ID="hdnCountry" runat="server" Value='<%# Eval("Country") %>' /></ItemTemplate></asp:TemplateField>
     <asp:BoundField DataField="UserPrincipalName" HeaderText="User Principal Name" />
   </Columns>
