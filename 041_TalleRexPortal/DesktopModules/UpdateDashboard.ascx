@@ -26,14 +26,14 @@
 <asp:Label ID="lblMail" runat="server" Text="Mail" />
 <asp:TextBox ID="txtMail" runat="server" />
 <asp:RequiredFieldValidator ID="RequiredEmailValidator" runat="server" ControlToValidate="txtMail" ErrorMessage="Enter an e-mail address" />
-<asp:RegularExpressionValidator ID="RequiredRegularExpressionEmailValidator" runat="server" ControlToValidate="txtMail" ValidationExpression=".*" ErrorMessage="Enter a valid e-mail address" />
+<asp:RegularExpressionValidator ID="RequiredRegularExpressionEmailValidator" runat="server" ControlToValidate="txtMail" ValidationExpression="\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*" ErrorMessage="Enter a valid e-mail address" />
 <asp:Label ID="lblEmailValidMsg" runat="server" Text="Separate several e-mail addresses with commas" />
 <tr:SimpleButton ID="UpdateNotificationEmails" runat="server" Text="Update Notification Emails" OnClick="btnUpdateNotificationEmails_OnClick" />
 <asp:Panel ID="panMachines" runat="server" />
 <tr:SimpleButton ID="btnUpgradeAll" runat="server" Text="Upgrade All" OnClick="btnUpgradeAll_OnClick" />
 <tr:SimpleButton ID="btnForceStop" runat="server" Text="Force Stop" OnClick="btnForceStop_OnClick" />
 <tr:SimpleCheckBox ID="chkSelectAll" runat="server" />
-<asp:Repeater ID="dlServers" OnItemCommand="dlServers_OnRowCommand" runat="server"><ItemTemplate><asp:Button ID="btnGetLog" runat="server" Text="Get Log" /><asp:Button ID="btnUpgrade" OnClick="btnUpgrade_OnClick" runat="server" Text="Upgrade" /><asp:CheckBox ID="chkSelectService" runat="server" /><asp:HiddenField ID="hdnPrimaryServerId" runat="server" /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="dlServers" OnItemCommand="dlServers_OnRowCommand" runat="server"><ItemTemplate><asp:Button ID="btnGetLog" runat="server" Text="Get Log" /><asp:Button ID="btnUpgrade" OnClick="btnUpgrade_OnClick" runat="server" Text="Upgrade" /><asp:CheckBox ID="chkSelectService" Text="Select Service" runat="server" /><asp:HiddenField ID="hdnPrimaryServerId" runat="server" /></ItemTemplate></asp:Repeater>
 <tr:CollapsiblePanel ID="ScheduleTimeCollapsiblePanel" runat="server" />
 <asp:Panel ID="ScheduleTimePanel" runat="server" />
 <tr:UpdateDashboardScheduleTime ID="UpdateDashboardScheduleTime" runat="server" />

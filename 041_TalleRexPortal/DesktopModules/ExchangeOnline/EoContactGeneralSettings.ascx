@@ -17,7 +17,7 @@
 <asp:Localize ID="locEmail" runat="server" Text="Email" />
 <asp:TextBox ID="txtEmail" runat="server" />
 <asp:RequiredFieldValidator ID="valRequireAccount" runat="server" ControlToValidate="txtEmail" ErrorMessage="Enter the e-mail address" />
-<asp:RegularExpressionValidator ID="valCorrectEmail" runat="server" ControlToValidate="txtEmail" ValidationExpression=".*" ErrorMessage="Enter a valid e-mail address" />
+<asp:RegularExpressionValidator ID="valCorrectEmail" runat="server" ControlToValidate="txtEmail" ValidationExpression="\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*" ErrorMessage="Enter a valid e-mail address" />
 <asp:Localize ID="locMAPIRichTextFormat" runat="server" Text="MAPIRich Text Format" />
 <tr:BootstrapDropDownList ID="ddlMAPIRichTextFormat" runat="server" />
 <tr:SimpleCheckBox ID="chkHideAddressBook" runat="server" />
@@ -67,5 +67,5 @@
 <asp:TextBox ID="txtZip" runat="server" />
 <asp:Localize ID="locCountry" runat="server" Text="Country" />
 <tr:CountrySelector ID="country" runat="server" />
-<tr:ItemButtonPanel ID="buttonPanel" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="ButtonSave_Click" OnSaveExitClick="ButtonSaveExit_Click" runat="server" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />

@@ -18,7 +18,7 @@
 <asp:Localize ID="locAlias" runat="server" Text="Alias" />
 <asp:TextBox ID="txtAlias" runat="server" />
 <asp:RequiredFieldValidator ID="varRequiredAlias" runat="server" ControlToValidate="txtAlias" ErrorMessage="Enter the alias" />
-<asp:RegularExpressionValidator ID="valEmptySpaceAlias" runat="server" ControlToValidate="txtAlias" ValidationExpression=".*" ErrorMessage="The alias must not contain spaces" />
+<asp:RegularExpressionValidator ID="valEmptySpaceAlias" runat="server" ControlToValidate="txtAlias" ValidationExpression="\S+" ErrorMessage="The alias must not contain spaces" />
 <div id="emailAddressBlock" runat="server"></div>
 <asp:Localize ID="locEmailAddress" runat="server" Text="Email Address" />
 <tr:EmailAddress ID="emailAddress" runat="server" />
@@ -31,8 +31,8 @@
 <tr:CollapsiblePanel ID="sectionMembers" runat="server" />
 <asp:Panel ID="MembersPanel" runat="server" />
 <asp:Localize ID="locIncludeRecipients" runat="server" Text="Include Recipients" />
-<asp:RadioButton ID="rbAllRecipientTypes" runat="server" />
-<asp:RadioButton ID="rbCustomRecipientTypes" runat="server" />
+<asp:RadioButton ID="rbAllRecipientTypes" Text="All Recipient Types" runat="server" />
+<asp:RadioButton ID="rbCustomRecipientTypes" Text="Custom Recipient Types" runat="server" />
 <tr:SimpleCheckBox ID="scbRecipientTypeMailboxUsers" runat="server" />
 <tr:SimpleCheckBox ID="scbRecipientTypeMailUsers" runat="server" />
 <tr:SimpleCheckBox ID="scbRecipientTypeResources" runat="server" />

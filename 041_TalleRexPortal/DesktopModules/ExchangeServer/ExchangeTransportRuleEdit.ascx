@@ -39,7 +39,7 @@
 <asp:Label ID="lblApplyIfSenderADAttributeMatchesPatterns" runat="server" Text="Apply If Sender ADAttribute Matches Patterns" />
 <uc:TransportRuleManageProperties ID="mprApplyIfSenderADAttributeMatchesPatterns" runat="server" />
 <asp:Label ID="lblApplyIfSenderHasOverriddenThePolicyTip" runat="server" Text="Apply If Sender Has Overridden The Policy Tip" />
-<asp:CheckBox ID="chkApplyIfSenderHasOverriddenThePolicyTip" runat="server" />
+<asp:CheckBox ID="chkApplyIfSenderHasOverriddenThePolicyTip" Text="Apply If Sender Has Overridden The Policy Tip" runat="server" />
 <asp:Label ID="lblApplyIfSenderIpRanges" runat="server" Text="Apply If Sender Ip Ranges" />
 <asp:TextBox ID="tbApplyIfSenderIpRanges" runat="server" />
 <asp:Label ID="lblApplyIfSenderDomainIs" runat="server" Text="Apply If Sender Domain Is" />
@@ -75,20 +75,20 @@
 <asp:Label ID="lblApplyIfAttachmentMatchesPatterns" runat="server" Text="Apply If Attachment Matches Patterns" />
 <asp:TextBox ID="tbApplyIfAttachmentMatchesPatterns" runat="server" />
 <asp:Label ID="lblApplyIfAttachmentIsUnsupported" runat="server" Text="Apply If Attachment Is Unsupported" />
-<asp:CheckBox ID="cbApplyIfAttachmentIsUnsupported" runat="server" />
+<asp:CheckBox ID="cbApplyIfAttachmentIsUnsupported" Text="Apply If Attachment Is Unsupported" runat="server" />
 <asp:Label ID="lblApplyIfAttachmentNameMatchesPatterns" runat="server" Text="Apply If Attachment Name Matches Patterns" />
 <asp:TextBox ID="tbApplyIfAttachmentNameMatchesPatterns" runat="server" />
 <asp:Label ID="lblApplyIfAttachmentExtensionMatchesWords" runat="server" Text="Apply If Attachment Extension Matches Words" />
 <asp:TextBox ID="tbApplyIfAttachmentExtensionMatchesWords" runat="server" />
 <asp:Label ID="lblApplyIfAttachmentSizeOver" runat="server" Text="Apply If Attachment Size Over" />
 <asp:TextBox ID="tbApplyIfAttachmentSizeOver" runat="server" />
-<asp:RegularExpressionValidator ID="revApplyIfAttachmentSizeOver" runat="server" ControlToValidate="tbApplyIfAttachmentSizeOver" ValidationExpression=".*" ErrorMessage="Enter a valid attachment size" />
+<asp:RegularExpressionValidator ID="revApplyIfAttachmentSizeOver" runat="server" ControlToValidate="tbApplyIfAttachmentSizeOver" ValidationExpression="\d+" ErrorMessage="Enter a valid attachment size" />
 <asp:Label ID="lblApplyIfAttachmentProcessingLimitExceeded" runat="server" Text="Apply If Attachment Processing Limit Exceeded" />
-<asp:CheckBox ID="cbApplyIfAttachmentProcessingLimitExceeded" runat="server" />
+<asp:CheckBox ID="cbApplyIfAttachmentProcessingLimitExceeded" Text="Apply If Attachment Processing Limit Exceeded" runat="server" />
 <asp:Label ID="lblApplyIfAttachmentHasExecutableContent" runat="server" Text="Apply If Attachment Has Executable Content" />
-<asp:CheckBox ID="cbApplyIfAttachmentHasExecutableContent" runat="server" />
+<asp:CheckBox ID="cbApplyIfAttachmentHasExecutableContent" Text="Apply If Attachment Has Executable Content" runat="server" />
 <asp:Label ID="lblApplyIfAttachmentIsPasswordProtected" runat="server" Text="Apply If Attachment Is Password Protected" />
-<asp:CheckBox ID="cbApplyIfAttachmentIsPasswordProtected" runat="server" />
+<asp:CheckBox ID="cbApplyIfAttachmentIsPasswordProtected" Text="Apply If Attachment Is Password Protected" runat="server" />
 <asp:Label ID="lblApplyIfAttachmentPropertyContainsWords" runat="server" Text="Apply If Attachment Property Contains Words" />
 <uc:TransportRuleManageProperties ID="mprApplyIfAttachmentPropertyContainsWords" runat="server" />
 <asp:Label ID="lblApplyIfAnyOfRecipientAddressContainsWords" runat="server" Text="Apply If Any Of Recipient Address Contains Words" />
@@ -111,7 +111,7 @@
 <tr:AccountsList ID="acApplyIfAnyOfToCcHeaderMemberOf" runat="server" />
 <asp:Label ID="lblApplyIfMessageSizeOver" runat="server" Text="Apply If Message Size Over" />
 <asp:TextBox ID="tbApplyIfMessageSizeOver" runat="server" />
-<asp:RegularExpressionValidator ID="revApplyIfMessageSizeOver" runat="server" ControlToValidate="tbApplyIfMessageSizeOver" ValidationExpression=".*" ErrorMessage="Enter a valid message size" />
+<asp:RegularExpressionValidator ID="revApplyIfMessageSizeOver" runat="server" ControlToValidate="tbApplyIfMessageSizeOver" ValidationExpression="\d+" ErrorMessage="Enter a valid message size" />
 <asp:Label ID="lblApplyIfContentCharacterSetContainsWords" runat="server" Text="Apply If Content Character Set Contains Words" />
 <asp:TextBox ID="tbApplyIfContentCharacterSetContainsWords" runat="server" />
 <asp:Label ID="lblApplyIfSenderManagementRelationship" runat="server" Text="Apply If Sender Management Relationship" />
@@ -136,7 +136,7 @@
 <asp:Label ID="lblApplyIfHasClassification" runat="server" Text="Apply If Has Classification" />
 <tr:BootstrapDropDownList ID="ddlApplyIfHasClassification" runat="server" DataTextField="DisplayName" DataValueField="Identity" />
 <asp:Label ID="lblApplyIfHasNoClassification" runat="server" Text="Apply If Has No Classification" />
-<asp:CheckBox ID="cbApplyIfHasNoClassification" runat="server" />
+<asp:CheckBox ID="cbApplyIfHasNoClassification" Text="Apply If Has No Classification" runat="server" />
 <asp:Label ID="lblApplyIfSCLOver" runat="server" Text="Apply If SCLOver" />
 <tr:BootstrapDropDownList ID="ddlApplyIfSCLOver" runat="server" />
 <asp:Label ID="lblApplyIfWithImportance" runat="server" Text="Apply If With Importance" />
@@ -144,23 +144,23 @@
 <asp:Label ID="lblApplyIfHeaderIncludes" runat="server" Text="Apply If Header Includes" />
 <asp:Label ID="lblApplyIfHeaderContainsMessageHeader" runat="server" Text="Apply If Header Contains Message Header" />
 <asp:TextBox ID="tbApplyIfHeaderContainsMessageHeader" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexTbApplyIfHeaderContainsMessageHeader" runat="server" ControlToValidate="tbApplyIfHeaderContainsMessageHeader" ValidationExpression=".*" ErrorMessage="Enter a valid message header name" />
+<asp:RegularExpressionValidator ID="valRegexTbApplyIfHeaderContainsMessageHeader" runat="server" ControlToValidate="tbApplyIfHeaderContainsMessageHeader" ValidationExpression="[\x21-\x39\x3B-\x7E]+" ErrorMessage="Enter a valid message header name" />
 <asp:Label ID="lblApplyIfHeaderContainsWords" runat="server" Text="Apply If Header Contains Words" />
 <asp:TextBox ID="tbApplyIfHeaderContainsWords" runat="server" />
 <asp:Label ID="lblApplyIfHeaderMatches" runat="server" Text="Apply If Header Matches" />
 <asp:Label ID="lblApplyIfHeaderMatchesMessageHeader" runat="server" Text="Apply If Header Matches Message Header" />
 <asp:TextBox ID="tbApplyIfHeaderMatchesMessageHeader" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexTbApplyIfHeaderMatchesMessageHeader" runat="server" ControlToValidate="tbApplyIfHeaderMatchesMessageHeader" ValidationExpression=".*" ErrorMessage="Enter a valid message header name" />
+<asp:RegularExpressionValidator ID="valRegexTbApplyIfHeaderMatchesMessageHeader" runat="server" ControlToValidate="tbApplyIfHeaderMatchesMessageHeader" ValidationExpression="[\x21-\x39\x3B-\x7E]+" ErrorMessage="Enter a valid message header name" />
 <asp:Label ID="lblApplyIfHeaderMatchesPatterns" runat="server" Text="Apply If Header Matches Patterns" />
 <asp:TextBox ID="tbApplyIfHeaderMatchesPatterns" runat="server" />
 <asp:Label ID="lblApplyToAll" runat="server" Text="Apply To All" />
-<asp:CheckBox ID="cbApplyToAll" runat="server" />
+<asp:CheckBox ID="cbApplyToAll" Text="Apply To All" runat="server" />
 <tr:CollapsiblePanel ID="secActions" runat="server" />
 <asp:Panel ID="pnlActions" runat="server" />
 <asp:Label ID="lblActionModerateMessageByUser" runat="server" Text="Action Moderate Message By User" />
 <tr:AccountsList ID="acListActionModerateMessageByUser" runat="server" />
 <asp:Label ID="lblActionModerateMessageByManager" runat="server" Text="Action Moderate Message By Manager" />
-<asp:CheckBox ID="cbActionModerateMessageByManager" runat="server" />
+<asp:CheckBox ID="cbActionModerateMessageByManager" Text="Moderate Message By Manager" runat="server" />
 <asp:Label ID="lblActionRedirectMessageTo" runat="server" Text="Action Redirect Message To" />
 <tr:AccountsList ID="acListActionRedirectMessageTo" runat="server" />
 <asp:Label ID="lblActionRejectMessageReasonText" runat="server" Text="Action Reject Message Reason Text" />
@@ -168,7 +168,7 @@
 <asp:Label ID="lblActionRejectMessageEnhancedStatusCode" runat="server" Text="Action Reject Message Enhanced Status Code" />
 <asp:TextBox ID="tbActionRejectMessageEnhancedStatusCode" runat="server" />
 <asp:Label ID="lblActionDeleteMessage" runat="server" Text="Action Delete Message" />
-<asp:CheckBox ID="cbActionDeleteMessage" runat="server" />
+<asp:CheckBox ID="cbActionDeleteMessage" Text="Delete Message" runat="server" />
 <asp:Label ID="lblActionBlindCopyTo" runat="server" Text="Action Blind Copy To" />
 <tr:AccountsList ID="acListActionBlindCopyTo" runat="server" />
 <asp:Label ID="lblActionAddToRecipients" runat="server" Text="Action Add To Recipients" />
@@ -179,11 +179,11 @@
 <tr:BootstrapDropDownList ID="ddlActionAddManagerAsRecipientType" runat="server" />
 <asp:Label ID="lblActionRemoveHeader" runat="server" Text="Action Remove Header" />
 <asp:TextBox ID="tbActionRemoveHeader" runat="server" />
-<asp:RegularExpressionValidator ID="revActionRemoveHeader" runat="server" ControlToValidate="tbActionRemoveHeader" ValidationExpression=".*" ErrorMessage="Enter a valid message header name" />
+<asp:RegularExpressionValidator ID="revActionRemoveHeader" runat="server" ControlToValidate="tbActionRemoveHeader" ValidationExpression="[\x21-\x39\x3B-\x7E]+" ErrorMessage="Enter a valid message header name" />
 <asp:Label ID="lblSetHeader" runat="server" Text="Set Header" />
 <asp:Label ID="lblActionSetHeaderName" runat="server" Text="Action Set Header Name" />
 <asp:TextBox ID="tbActionSetHeaderName" runat="server" />
-<asp:RegularExpressionValidator ID="revActionSetHeaderName" runat="server" ControlToValidate="tbActionSetHeaderName" ValidationExpression=".*" ErrorMessage="Enter a valid message header name" />
+<asp:RegularExpressionValidator ID="revActionSetHeaderName" runat="server" ControlToValidate="tbActionSetHeaderName" ValidationExpression="[\x21-\x39\x3B-\x7E]+" ErrorMessage="Enter a valid message header name" />
 <asp:Label ID="lblActionSetHeaderValue" runat="server" Text="Action Set Header Value" />
 <asp:TextBox ID="tbActionSetHeaderValue" runat="server" />
 <asp:Label ID="lblActionApplyClassification" runat="server" Text="Action Apply Classification" />
@@ -193,7 +193,7 @@
 <asp:Label ID="lblActionApplyRightsProtectionTemplate" runat="server" Text="Action Apply Rights Protection Template" />
 <tr:BootstrapDropDownList ID="ddlActionApplyRightsProtectionTemplate" runat="server" DataTextField="Name" DataValueField="Identity" />
 <asp:Label ID="lblActionRouteMessageOutboundRequirTls" runat="server" Text="Action Route Message Outbound Requir Tls" />
-<asp:CheckBox ID="cbActionRouteMessageOutboundRequireTls" runat="server" />
+<asp:CheckBox ID="cbActionRouteMessageOutboundRequireTls" Text="Route Message Outbound Require TLS" runat="server" />
 <asp:Label ID="lblActionPrependSubjectPrefix" runat="server" Text="Action Prepend Subject Prefix" />
 <asp:TextBox ID="tbActionPrependSubjectPrefix" runat="server" />
 <asp:Label ID="lblActionHtmlDisclaimer" runat="server" Text="Action Html Disclaimer" />
@@ -240,7 +240,7 @@
 <asp:Label ID="lblExceptIfSenderADAttributeMatchesPatterns" runat="server" Text="Except If Sender ADAttribute Matches Patterns" />
 <uc:TransportRuleManageProperties ID="mprExceptIfSenderADAttributeMatchesPatterns" runat="server" />
 <asp:Label ID="lblExceptIfSenderHasOverriddenThePolicyTip" runat="server" Text="Except If Sender Has Overridden The Policy Tip" />
-<asp:CheckBox ID="chkExceptIfSenderHasOverriddenThePolicyTip" runat="server" />
+<asp:CheckBox ID="chkExceptIfSenderHasOverriddenThePolicyTip" Text="Except If Sender Has Overridden The Policy Tip" runat="server" />
 <asp:Label ID="lblExceptIfSenderIpRanges" runat="server" Text="Except If Sender Ip Ranges" />
 <asp:TextBox ID="tbExceptIfSenderIpRanges" runat="server" />
 <asp:Label ID="lblExceptIfSenderDomainIs" runat="server" Text="Except If Sender Domain Is" />
@@ -276,20 +276,20 @@
 <asp:Label ID="lblExceptIfAttachmentMatchesPatterns" runat="server" Text="Except If Attachment Matches Patterns" />
 <asp:TextBox ID="tbExceptIfAttachmentMatchesPatterns" runat="server" />
 <asp:Label ID="lblExceptIfAttachmentIsUnsupported" runat="server" Text="Except If Attachment Is Unsupported" />
-<asp:CheckBox ID="cbExceptIfAttachmentIsUnsupported" runat="server" />
+<asp:CheckBox ID="cbExceptIfAttachmentIsUnsupported" Text="Except If Attachment Is Unsupported" runat="server" />
 <asp:Label ID="lblExceptIfAttachmentNameMatchesPatterns" runat="server" Text="Except If Attachment Name Matches Patterns" />
 <asp:TextBox ID="tbExceptIfAttachmentNameMatchesPatterns" runat="server" />
 <asp:Label ID="lblExceptIfAttachmentExtensionMatchesWords" runat="server" Text="Except If Attachment Extension Matches Words" />
 <asp:TextBox ID="tbExceptIfAttachmentExtensionMatchesWords" runat="server" />
 <asp:Label ID="lblExceptIfAttachmentSizeOver" runat="server" Text="Except If Attachment Size Over" />
 <asp:TextBox ID="tbExceptIfAttachmentSizeOver" runat="server" />
-<asp:RegularExpressionValidator ID="revExceptIfAttachmentSizeOver" runat="server" ControlToValidate="tbExceptIfAttachmentSizeOver" ValidationExpression=".*" ErrorMessage="Enter a valid attachment size" />
+<asp:RegularExpressionValidator ID="revExceptIfAttachmentSizeOver" runat="server" ControlToValidate="tbExceptIfAttachmentSizeOver" ValidationExpression="\d+" ErrorMessage="Enter a valid attachment size" />
 <asp:Label ID="lblExceptIfAttachmentProcessingLimitExceeded" runat="server" Text="Except If Attachment Processing Limit Exceeded" />
-<asp:CheckBox ID="cbExceptIfAttachmentProcessingLimitExceeded" runat="server" />
+<asp:CheckBox ID="cbExceptIfAttachmentProcessingLimitExceeded" Text="Except If Attachment Processing Limit Exceeded" runat="server" />
 <asp:Label ID="lblExceptIfAttachmentHasExecutableContent" runat="server" Text="Except If Attachment Has Executable Content" />
-<asp:CheckBox ID="cbExceptIfAttachmentHasExecutableContent" runat="server" />
+<asp:CheckBox ID="cbExceptIfAttachmentHasExecutableContent" Text="Except If Attachment Has Executable Content" runat="server" />
 <asp:Label ID="lblExceptIfAttachmentIsPasswordProtected" runat="server" Text="Except If Attachment Is Password Protected" />
-<asp:CheckBox ID="cbExceptIfAttachmentIsPasswordProtected" runat="server" />
+<asp:CheckBox ID="cbExceptIfAttachmentIsPasswordProtected" Text="Except If Attachment Is Password Protected" runat="server" />
 <asp:Label ID="lblExceptIfAttachmentPropertyContainsWords" runat="server" Text="Except If Attachment Property Contains Words" />
 <uc:TransportRuleManageProperties ID="mprExceptIfAttachmentPropertyContainsWords" runat="server" />
 <asp:Label ID="lblExceptIfAnyOfRecipientAddressContainsWords" runat="server" Text="Except If Any Of Recipient Address Contains Words" />
@@ -312,7 +312,7 @@
 <tr:AccountsList ID="acExceptIfAnyOfToCcHeaderMemberOf" runat="server" />
 <asp:Label ID="lblExceptIfMessageSizeOver" runat="server" Text="Except If Message Size Over" />
 <asp:TextBox ID="tbExceptIfMessageSizeOver" runat="server" />
-<asp:RegularExpressionValidator ID="revExceptIfMessageSizeOver" runat="server" ControlToValidate="tbExceptIfMessageSizeOver" ValidationExpression=".*" ErrorMessage="Enter a valid message size" />
+<asp:RegularExpressionValidator ID="revExceptIfMessageSizeOver" runat="server" ControlToValidate="tbExceptIfMessageSizeOver" ValidationExpression="\d+" ErrorMessage="Enter a valid message size" />
 <asp:Label ID="lblExceptIfContentCharacterSetContainsWords" runat="server" Text="Except If Content Character Set Contains Words" />
 <asp:TextBox ID="tbExceptIfContentCharacterSetContainsWords" runat="server" />
 <asp:Label ID="lblExceptIfSenderManagementRelationship" runat="server" Text="Except If Sender Management Relationship" />
@@ -337,7 +337,7 @@
 <asp:Label ID="lblExceptIfHasClassification" runat="server" Text="Except If Has Classification" />
 <tr:BootstrapDropDownList ID="ddlExceptIfHasClassification" runat="server" DataTextField="DisplayName" DataValueField="Identity" />
 <asp:Label ID="lblExceptIfHasNoClassification" runat="server" Text="Except If Has No Classification" />
-<asp:CheckBox ID="cbExceptIfHasNoClassification" runat="server" />
+<asp:CheckBox ID="cbExceptIfHasNoClassification" Text="Except If Has No Classification" runat="server" />
 <asp:Label ID="lblExceptIfSCLOver" runat="server" Text="Except If SCLOver" />
 <tr:BootstrapDropDownList ID="ddlExceptIfSCLOver" runat="server" />
 <asp:Label ID="lblExceptIfWithImportance" runat="server" Text="Except If With Importance" />
@@ -345,13 +345,13 @@
 <asp:Label ID="lblExceptIfHeaderIncludes" runat="server" Text="Except If Header Includes" />
 <asp:Label ID="lblExceptIfHeaderContainsMessageHeader" runat="server" Text="Except If Header Contains Message Header" />
 <asp:TextBox ID="tbExceptIfHeaderContainsMessageHeader" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexTbExceptIfHeaderContainsMessageHeader" runat="server" ControlToValidate="tbExceptIfHeaderContainsMessageHeader" ValidationExpression=".*" ErrorMessage="Enter a valid message header name" />
+<asp:RegularExpressionValidator ID="valRegexTbExceptIfHeaderContainsMessageHeader" runat="server" ControlToValidate="tbExceptIfHeaderContainsMessageHeader" ValidationExpression="[\x21-\x39\x3B-\x7E]+" ErrorMessage="Enter a valid message header name" />
 <asp:Label ID="lblExceptIfHeaderContainsWords" runat="server" Text="Except If Header Contains Words" />
 <asp:TextBox ID="tbExceptIfHeaderContainsWords" runat="server" />
 <asp:Label ID="lblExceptIfHeaderMatches" runat="server" Text="Except If Header Matches" />
 <asp:Label ID="lblExceptIfHeaderMatchesMessageHeader" runat="server" Text="Except If Header Matches Message Header" />
 <asp:TextBox ID="tbExceptIfHeaderMatchesMessageHeader" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexTbExceptIfHeaderMatchesMessageHeader" runat="server" ControlToValidate="tbExceptIfHeaderMatchesMessageHeader" ValidationExpression=".*" ErrorMessage="Enter a valid message header name" />
+<asp:RegularExpressionValidator ID="valRegexTbExceptIfHeaderMatchesMessageHeader" runat="server" ControlToValidate="tbExceptIfHeaderMatchesMessageHeader" ValidationExpression="[\x21-\x39\x3B-\x7E]+" ErrorMessage="Enter a valid message header name" />
 <asp:Label ID="lblExceptIfHeaderMatchesPatterns" runat="server" Text="Except If Header Matches Patterns" />
 <asp:TextBox ID="tbExceptIfHeaderMatchesPatterns" runat="server" />
 <tr:CollapsiblePanel ID="cpPropertiesOfRule" runat="server" />
@@ -360,9 +360,9 @@
 <tr:SimpleCheckBox ID="cbSetAuditSeverity" runat="server" />
 <tr:BootstrapDropDownList ID="ddlSetAuditSeverity" runat="server" />
 <asp:Label ID="lblMode" runat="server" Text="Mode" />
-<asp:RadioButton ID="rbMode_Enforce" runat="server" />
-<asp:RadioButton ID="rbMode_AuditAndNotify" runat="server" />
-<asp:RadioButton ID="rbMode_Audit" runat="server" />
+<asp:RadioButton ID="rbMode_Enforce" Text="Enforce" runat="server" />
+<asp:RadioButton ID="rbMode_AuditAndNotify" Text="Audit And Notify" runat="server" />
+<asp:RadioButton ID="rbMode_Audit" Text="Audit" runat="server" />
 <asp:Label ID="lblActivationDate" runat="server" Text="Activation Date" />
 <tr:SimpleCheckBox ID="cbActivationDate" runat="server" />
 <tr:DateAndHalfHourDdl ID="dtDllActivationDate" runat="server" />

@@ -15,7 +15,7 @@
 <tr:SimpleCheckBox ID="chbAllowUsersEmails" runat="server" />
 <asp:Label ID="lblMaxAgeOfArchives" runat="server" Text="Max Age Of Archives" />
 <asp:TextBox ID="txtMaxAgeOfArchives" runat="server" />
-<asp:RegularExpressionValidator ID="valMaxAgeOfArchives" runat="server" ControlToValidate="txtMaxAgeOfArchives" ValidationExpression=".*" ErrorMessage="Enter a valid maximum age of archives" />
+<asp:RegularExpressionValidator ID="valMaxAgeOfArchives" runat="server" ControlToValidate="txtMaxAgeOfArchives" ValidationExpression="\d+" ErrorMessage="Enter a valid maximum age of archives" />
 <asp:UpdatePanel ID="updPanelSettings" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <tr:SimpleCheckBox ID="chbRequireManager" runat="server" />
 <div id="panNotifyMissingManager" runat="server"></div>
@@ -45,7 +45,7 @@
 <tr:CollapsiblePanel ID="colEmailProtectionReportSettings" runat="server" />
 <asp:Panel ID="panelEmailProtectionReportSettings" runat="server" />
 <asp:Label ID="lblEmailProtectionReportFrequency" runat="server" Text="Email Protection Report Frequency" />
-<tr:BootstrapDropDownList ID="ddlEmailProtectionReportFrequency" runat="server" />
+<tr:BootstrapDropDownList ID="ddlEmailProtectionReportFrequency" runat="server"><asp:ListItem Value="Disabled" Text="Disabled" /><asp:ListItem Value="Daily" Text="Daily" /><asp:ListItem Value="Weekly" Text="Weekly" /></tr:BootstrapDropDownList>
 <tr:CollapsiblePanel ID="colUltimateSyncSettings" runat="server" />
 <asp:Panel ID="panelUltimateSyncSettings" runat="server" />
 <tr:SimpleCheckBox ID="chkUltimateSyncEnabled" OnCheckedChanged="chkUltimateSyncEnabled_OnCheckedChanged" AutoPostBack="true" runat="server" />

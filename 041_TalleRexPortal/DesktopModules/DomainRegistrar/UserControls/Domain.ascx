@@ -29,7 +29,7 @@
 <asp:Label ID="lblZip" runat="server" Text="Zip" />
 <asp:TextBox ID="txtPostalCode" runat="server" />
 <asp:RequiredFieldValidator ID="valReqPostalCode" runat="server" ControlToValidate="txtPostalCode" ErrorMessage="Enter the postal code" />
-<asp:RegularExpressionValidator ID="valRegexPostalCode" runat="server" ControlToValidate="txtPostalCode" ValidationExpression=".*" ErrorMessage="Enter a valid postal code" />
+<asp:RegularExpressionValidator ID="valRegexPostalCode" runat="server" ControlToValidate="txtPostalCode" ValidationExpression="[A-Za-z0-9][A-Za-z0-9 \-]{1,9}" ErrorMessage="Enter a valid postal code" />
 <asp:Label ID="lblCity" runat="server" Text="City" />
 <asp:TextBox ID="txtCity" runat="server" />
 <asp:RequiredFieldValidator ID="valReqCity" runat="server" ControlToValidate="txtCity" ErrorMessage="Enter the city" />
@@ -41,31 +41,31 @@
 <asp:Label ID="lblPhone" runat="server" Text="Phone" />
 <asp:TextBox ID="txtPhoneCountryCode" runat="server" />
 <asp:RequiredFieldValidator ID="valRequiredPhoneCountryCode" runat="server" ControlToValidate="txtPhoneCountryCode" ErrorMessage="Enter the phone country code" />
-<asp:RegularExpressionValidator ID="valRegexPhoneCountryCode" runat="server" ControlToValidate="txtPhoneCountryCode" ValidationExpression=".*" ErrorMessage="Enter a valid phone country code" />
+<asp:RegularExpressionValidator ID="valRegexPhoneCountryCode" runat="server" ControlToValidate="txtPhoneCountryCode" ValidationExpression="\d{1,3}" ErrorMessage="Enter a valid phone country code" />
 <asp:TextBox ID="txtPhone" runat="server" />
 <asp:RequiredFieldValidator ID="valReqPhone" runat="server" ControlToValidate="txtPhone" ErrorMessage="Enter the phone number" />
-<asp:RegularExpressionValidator ID="valRegexPhone" runat="server" ControlToValidate="txtPhone" ValidationExpression=".*" ErrorMessage="Enter a valid phone number" />
+<asp:RegularExpressionValidator ID="valRegexPhone" runat="server" ControlToValidate="txtPhone" ValidationExpression="\d+" ErrorMessage="Enter a valid phone number" />
 <asp:Label ID="lblFax" runat="server" Text="Fax" />
 <asp:TextBox ID="txtFaxCountryCode" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexFaxCountryCode" runat="server" ControlToValidate="txtFaxCountryCode" ValidationExpression=".*" ErrorMessage="Enter a valid fax country code" />
+<asp:RegularExpressionValidator ID="valRegexFaxCountryCode" runat="server" ControlToValidate="txtFaxCountryCode" ValidationExpression="\d{1,3}" ErrorMessage="Enter a valid fax country code" />
 <asp:TextBox ID="txtFax" runat="server" />
 <asp:RequiredFieldValidator ID="valFaxRequired" runat="server" ControlToValidate="txtFax" ErrorMessage="Enter the fax number" />
-<asp:RegularExpressionValidator ID="valRegexFax" runat="server" ControlToValidate="txtFax" ValidationExpression=".*" ErrorMessage="Enter a valid fax number" />
+<asp:RegularExpressionValidator ID="valRegexFax" runat="server" ControlToValidate="txtFax" ValidationExpression="\d+" ErrorMessage="Enter a valid fax number" />
 <tr:CollapsiblePanel ID="secGeneral" runat="server" />
 <asp:Panel ID="pnlGeneral" runat="server" />
 <asp:Label ID="lblDomain" runat="server" Text="Domain" />
 <asp:TextBox ID="txtDomain" runat="server" />
 <asp:RequiredFieldValidator ID="valRequiredDomain" runat="server" ControlToValidate="txtDomain" ErrorMessage="Enter the domain" />
 <asp:Label ID="lblAutoRenew" runat="server" Text="Auto Renew" />
-<asp:CheckBox ID="chkAutoRenew" runat="server" />
+<asp:CheckBox ID="chkAutoRenew" Text="Auto Renew" runat="server" />
 <asp:Label ID="lblPrivate" runat="server" Text="Private" />
-<asp:CheckBox ID="chkPrivate" runat="server" />
+<asp:CheckBox ID="chkPrivate" Text="Private" runat="server" />
 <asp:Label ID="lblPeriod" runat="server" Text="Period" />
 <asp:DropDownList ID="ddlPeriod" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:RequiredFieldValidator ID="valRequiredPeriod" runat="server" ControlToValidate="ddlPeriod" ErrorMessage="Select the period" />
 <table><tr id="rowEnableLocalDns" runat="server"><td></td></tr></table>
 <asp:Label ID="lblEnableDns" runat="server" Text="Enable Dns" />
-<asp:CheckBox ID="chkEnableDns" runat="server" />
+<asp:CheckBox ID="chkEnableDns" Text="Enable DNS" runat="server" />
 <tr:CollapsiblePanel ID="secRoGeneral" runat="server" />
 <asp:Panel ID="pnlRoGeneral" runat="server" />
 <asp:Label ID="lblRoDomainId" runat="server" Text="Ro Domain Id" />
@@ -75,25 +75,25 @@
 <asp:Label ID="lblRoStatus" runat="server" Text="Ro Status" />
 <asp:Label ID="lblRoStatusValue" runat="server" Text="Ro Status Value" />
 <asp:Label ID="lblRoActive" runat="server" Text="Ro Active" />
-<asp:CheckBox ID="chkRoActive" runat="server" />
+<asp:CheckBox ID="chkRoActive" Text="Active" runat="server" />
 <asp:Label ID="lblRoPrivate" runat="server" Text="Ro Private" />
-<asp:CheckBox ID="chkRoPrivate" runat="server" />
+<asp:CheckBox ID="chkRoPrivate" Text="Private" runat="server" />
 <asp:Label ID="lblRoLocked" runat="server" Text="Ro Locked" />
-<asp:CheckBox ID="chkRoLocked" runat="server" />
+<asp:CheckBox ID="chkRoLocked" Text="Locked" runat="server" />
 <asp:Label ID="lblRoRenewable" runat="server" Text="Ro Renewable" />
-<asp:CheckBox ID="chkRoRenewable" runat="server" />
+<asp:CheckBox ID="chkRoRenewable" Text="Renewable" runat="server" />
 <asp:Label ID="lblRoAutoRenew" runat="server" Text="Ro Auto Renew" />
-<asp:CheckBox ID="chkRoAutoRenew" runat="server" />
+<asp:CheckBox ID="chkRoAutoRenew" Text="Auto Renew" runat="server" />
 <asp:Label ID="lblRoRenewDeadline" runat="server" Text="Ro Renew Deadline" />
 <asp:Label ID="lblRoRenewDeadlineValue" runat="server" Text="Ro Renew Deadline Value" />
 <asp:Label ID="lblRoExpirationDate" runat="server" Text="Ro Expiration Date" />
 <asp:Label ID="lblRoExpirationDateValue" runat="server" Text="Ro Expiration Date Value" />
 <asp:Label ID="lblRoExpirationProtected" runat="server" Text="Ro Expiration Protected" />
-<asp:CheckBox ID="chkRoExpirationProtected" runat="server" />
+<asp:CheckBox ID="chkRoExpirationProtected" Text="Expiration Protected" runat="server" />
 <asp:Label ID="lblRoHoldRegistrar" runat="server" Text="Ro Hold Registrar" />
-<asp:CheckBox ID="chkRoHoldRegistrar" runat="server" />
+<asp:CheckBox ID="chkRoHoldRegistrar" Text="Hold Registrar" runat="server" />
 <asp:Label ID="lblRoTransferProtected" runat="server" Text="Ro Transfer Protected" />
-<asp:CheckBox ID="chkRoTransferProtected" runat="server" />
+<asp:CheckBox ID="chkRoTransferProtected" Text="Transfer Protected" runat="server" />
 <asp:Label ID="lblRoCreatedAt" runat="server" Text="Ro Created At" />
 <asp:Label ID="lblRoCreatedAtValue" runat="server" Text="Ro Created At Value" />
 <asp:Label ID="lblRoAuthCode" runat="server" Text="Ro Auth Code" />
