@@ -4,7 +4,6 @@ namespace TalleRex.CoreEsToServerProxy {
     // The server agent's MicrosoftOnlineServices routes of the calls in Proxy/MicrosoftOnlineServices.ExchangeOnline.cs.
     public partial class ApiEnviromentHelper {
         public Uri AddMailboxPermissionFullAccess => new Uri(_baseUri, "MicrosoftOnlineServices/AddMailboxPermissionFullAccess");
-        public Uri AddMailboxPermissionFullAccessWithAutomapping => new Uri(_baseUri, "MicrosoftOnlineServices/AddMailboxPermissionFullAccessWithAutomapping");
         public Uri ClearCache => new Uri(_baseUri, "MicrosoftOnlineServices/ClearCache");
         public Uri ClearExpiredItemsOfCache => new Uri(_baseUri, "MicrosoftOnlineServices/ClearExpiredItemsOfCache");
         public Uri ClearItemFromCache => new Uri(_baseUri, "MicrosoftOnlineServices/ClearItemFromCache");

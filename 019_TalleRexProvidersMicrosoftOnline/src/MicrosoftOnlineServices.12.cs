@@ -196,7 +196,7 @@ namespace TalleRex.Providers.MicrosoftOnline
 		}
 
 		public void CreateCustomerAgreement(string customerId, string firstName, string lastName, string email,
-			string phoneNumber, DateTime dateAgreedUtc)
+			string phoneNumber, DateTime dateAgreedUtc, Guid? attestationId)
 		{
 			try
 			{
@@ -206,7 +206,7 @@ namespace TalleRex.Providers.MicrosoftOnline
 				AgreementContact contact = new AgreementContact() { FirstName = firstName, LastName = lastName, Email = email, PhoneNumber = phoneNumber };
 				MSCloudAgreement agreement = new MSCloudAgreement(){Contact = contact, DateAgreedUtc = dateAgreedUtc};
 				Log.WriteInfo($"CreateCustomerAgreement. partnerAdmin.ObjectId={partnerAdmin.ObjectId}");
-				PartnerCenterApiClientCustomers.Value.CreateCustomerAgreement(customerId, partnerAdmin.ObjectId.ToString(), agreement);
+				PartnerCenterApiClientCustomers.Value.CreateCustomerAgreement(customerId, partnerAdmin.ObjectId.ToString(), agreement, attestationId);
 			}
 			catch (Exception exception)
 			{

@@ -288,7 +288,7 @@ namespace TalleRex.Providers.MicrosoftOnline
             return null;
         }
 
-        private o365ApiClient.AzureRestApiClientAuthorization GetClientAuthorization(HostedSolution.OrganizationO365Settings o365Settings)
+        private o365ApiClient.AzureRestApiClientAuthorization GetClientAuthorization(HostedSolution.OrganizationO365Settings o365Settings, string explicitSubscriptionId = null)
         {
             this.GetClientParameters(
                 o365Settings,
@@ -299,8 +299,9 @@ namespace TalleRex.Providers.MicrosoftOnline
                 out string msolPassword,
                 out string adminApiEndpoint);
 
+            // An explicit subscription id overrides the one derived from the settings (the last out).
             return new o365ApiClient.AzureRestApiClientAuthorization(
-                tenantGuid, subscriptionId, msolTenantId, msolUsername, msolPassword, adminApiEndpoint,
+                tenantGuid, subscriptionId, msolTenantId, msolUsername, msolPassword, explicitSubscriptionId ?? adminApiEndpoint,
                 this.TalleRexApplicationClientId,
                 this.TalleRexApplicationClientSecret,
                 this.ApiAuthRefreshToken,
@@ -327,7 +328,7 @@ namespace TalleRex.Providers.MicrosoftOnline
             authorization.AssignRoleIfNotExists(servicePrincipal.ObjectId, "Contributor");
         }
 
-        public void AssignAzureRoleToUser(HostedSolution.OrganizationO365Settings o365Settings, string userPrincipalName, string objectId, string roleName)
+        public void AssignAzureRoleToUser(HostedSolution.OrganizationO365Settings o365Settings, string userPrincipalName, string objectId, string roleName, string subscriptionId)
         {
             if (!o365Settings.TenantId.HasValue)
             {
@@ -342,11 +343,11 @@ namespace TalleRex.Providers.MicrosoftOnline
                 objectId = graphApiClient.GetUser(userPrincipalName).ObjectId;
             }
 
-            var authorization = this.GetClientAuthorization(o365Settings);
+            var authorization = this.GetClientAuthorization(o365Settings, subscriptionId);
             authorization.AssignRoleIfNotExists(objectId, roleName);
         }
 
-        public void DeleteAzureRoleFromUser(HostedSolution.OrganizationO365Settings o365Settings, string userPrincipalName, string objectId, string roleName)
+        public void DeleteAzureRoleFromUser(HostedSolution.OrganizationO365Settings o365Settings, string userPrincipalName, string objectId, string roleName, string subscriptionId)
         {
             if (!o365Settings.TenantId.HasValue)
             {
@@ -359,17 +360,17 @@ namespace TalleRex.Providers.MicrosoftOnline
                 objectId = graphApiClient.GetUser(userPrincipalName).ObjectId;
             }
 
-            var authorization = this.GetClientAuthorization(o365Settings);
+            var authorization = this.GetClientAuthorization(o365Settings, subscriptionId);
             authorization.DeleteRoleAsignment(objectId, roleName);
         }
 
-        public AzureRoleDefinition[] GetAzureRoleDefinitions(HostedSolution.OrganizationO365Settings o365Settings)
+        public AzureRoleDefinition[] GetAzureRoleDefinitions(HostedSolution.OrganizationO365Settings o365Settings, string subscriptionId)
         {
             if (!o365Settings.TenantId.HasValue)
             {
                 throw new ApplicationException("Azure Tenant is not configured for Organization");
             }
-            return this.GetClientAuthorization(o365Settings).GetRoleDefinitions().Select(definition => new AzureRoleDefinition
+            return this.GetClientAuthorization(o365Settings, subscriptionId).GetRoleDefinitions().Select(definition => new AzureRoleDefinition
             {
                 RoleName = definition.Properties.RoleName,
                 Decription = definition.Properties.Description
@@ -381,9 +382,9 @@ namespace TalleRex.Providers.MicrosoftOnline
         /// (user comes back null) are skipped. The configured admin account is flagged Locked,
         /// matched without regard to case.
         /// </summary>
-        public AzureUserRoleAssignment[] GetAzureUserRoleAssignments(HostedSolution.OrganizationO365Settings o365Settings)
+        public AzureUserRoleAssignment[] GetAzureUserRoleAssignments(HostedSolution.OrganizationO365Settings o365Settings, string subscriptionId)
         {
-            var roleAsignments = this.GetClientAuthorization(o365Settings).GetRoleAsignmentsAll();
+            var roleAsignments = this.GetClientAuthorization(o365Settings, subscriptionId).GetRoleAsignmentsAll();
             var result = new List<AzureUserRoleAssignment>();
             var graphApiClient = this.GetGraphApiClient(o365Settings);
             foreach (var roleAsignment in roleAsignments)

@@ -106,6 +106,36 @@ namespace TalleRex.Providers.MicrosoftOnline
             }
         }
 
+        /// <summary>
+        /// The three alert lists of GetAzureAlertRules, each rule with its conditions; a log alert's query is its
+        /// saved search's, in the workspace its id names.
+        /// </summary>
+        public TalleRex.Providers.MicrosoftOnlineServices.AzureMonitor.AzureAlertRuleDetails[] GetAzureAlertRulesWithDetails(
+            OrganizationO365Settings o365Settings)
+        {
+            try
+            {
+                TalleRex.Providers.o365.Api.AzureRestApiClientMonitor client = GetClientMonitor(o365Settings);
+                var activityLogAlerts = client.GetActivityLogAlerts().Select(a => new TalleRex.Providers.MicrosoftOnlineServices.AzureMonitor.AzureAlertRuleDetails
+                    { AlertType = AlertType.ActivityLogAlert, ActivityLogAlert = Convert(client, a) });
+                var metricAlerts = client.GetMetricAlerts().Select(a => new TalleRex.Providers.MicrosoftOnlineServices.AzureMonitor.AzureAlertRuleDetails
+                    { AlertType = AlertType.MetricsAlert, MetricAlert = Convert(client, a) });
+                var logAlerts = client.GetLogAlertActions().Select(a =>
+                {
+                    string resourceGroup = a.Id.ResourceGroupInId(), workspaceName = a.Id.GetValueFromId("workspaces");
+                    var query = client.GetSavedSearch(resourceGroup, workspaceName, a.SavedSearchName)?.Properties?.Query;
+                    return new TalleRex.Providers.MicrosoftOnlineServices.AzureMonitor.AzureAlertRuleDetails
+                        { AlertType = AlertType.LogAlert, LogAlert = Convert(client, a, resourceGroup, workspaceName, query) };
+                });
+                return activityLogAlerts.Concat(metricAlerts).Concat(logAlerts).ToArray();
+            }
+            catch (Exception ex)
+            {
+                Log.WriteError("GetAzureAlertRulesWithDetails", ex);
+                throw;
+            }
+        }
+
         private TalleRex.Providers.MicrosoftOnlineServices.AzureMonitor.ActivityLogAlertTemplate Convert(
             TalleRex.Providers.o365.Api.AzureRestApiClientMonitor client,
             TalleRex.Providers.o365.Api.Entities.AzureRestApi.Monitor.AzureAlerts.ActivityLogAlertResource

@@ -39,7 +39,7 @@ namespace TalleRex.Providers.MicrosoftOnline
         ISkypeOnlineService,
         IAzureInformationProtectionService
     {
-        public string InviteGuestUser(OrganizationO365Settings settings, string email, string inviteMessage, string redirectUrl)
+        public string InviteGuestUser(OrganizationO365Settings settings, string email, string inviteMessage, string redirectUrl, string displayName)
         {
             var objectId = "";
 
@@ -53,7 +53,8 @@ namespace TalleRex.Providers.MicrosoftOnline
                         var scriptCom = new List<string>();
                         scriptCom.Add("$messageInfo = New-Object Microsoft.Open.MSGraph.Model.InvitedUserMessageInfo");
                         scriptCom.Add($"$messageInfo.customizedMessageBody = {QuotePowerShellLiteral(inviteMessage)}");
-                        scriptCom.Add($"$result = New-AzureADMSInvitation -InvitedUserEmailAddress {QuotePowerShellLiteral(email)} -InviteRedirectURL {QuotePowerShellLiteral(redirectUrl)} -SendInvitationMessage $true -InvitedUserMessageInfo $messageInfo");
+                        scriptCom.Add($"$result = New-AzureADMSInvitation -InvitedUserEmailAddress {QuotePowerShellLiteral(email)} -InviteRedirectURL {QuotePowerShellLiteral(redirectUrl)} -SendInvitationMessage $true -InvitedUserMessageInfo $messageInfo" +
+                            (string.IsNullOrEmpty(displayName) ? "" : $" -InvitedUserDisplayName {QuotePowerShellLiteral(displayName)}"));
                         scriptCom.Add("$result.InvitedUser.Id");
 
 

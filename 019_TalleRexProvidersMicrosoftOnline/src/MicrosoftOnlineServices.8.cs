@@ -231,7 +231,7 @@ namespace TalleRex.Providers.MicrosoftOnline
             }
         }
 
-        public void SyncUserAttributesFromOrgUser(OrganizationUser orgUser, string userPrincipalName, string azureObjectId,
+        public void SyncUserAttributesFromOrgUser(OrganizationUser orgUser, OrganizationUser adUser, string userPrincipalName, string azureObjectId,
             string managerPrincipalName, string managerAzureObjectId,
             OrganizationO365Settings settings, bool syncImmutableId)
         {
@@ -240,7 +240,8 @@ namespace TalleRex.Providers.MicrosoftOnline
             try
             {
                 var graphClient = GetGraphApiClient(settings);
-                var user = AdController.Execute<UserPrincipal>(adManager => adManager.GetUser(userPrincipalName));
+                // The AD account (whose GUID gives the immutable id) is the one adUser names, when given.
+                var user = AdController.Execute<UserPrincipal>(adManager => adManager.GetUser(adUser?.UserPrincipalName ?? userPrincipalName));
 
                 graphClient.UpdateAttributes(user, orgUser, azureObjectId, managerPrincipalName, managerAzureObjectId, syncImmutableId);
             }
@@ -343,12 +344,19 @@ namespace TalleRex.Providers.MicrosoftOnline
         }
 
         public string SetAadUserLocationAttributes(string userPrincipalName, string azureObjectId,
-            OrganizationO365Settings settings)
+            OrganizationO365Settings settings, OrganizationUser adUser)
         {
             Log.WriteStart("SetAadUserLocationAttributes");
 
             try
             {
+                // The location the enterprise server holds for the AD user, when it sends it.
+                if (adUser != null)
+                {
+                    var location = new Dictionary<string, string> { { "c", adUser.Country }, { "postalCode", adUser.Zip }, { "st", adUser.State }, { "l", adUser.City }, { "streetAddress", adUser.Address } };
+                    return GetGraphApiClient(settings).SetAadUserLocationAttributes(userPrincipalName, attribute => location[attribute], azureObjectId);
+                }
+
                 // This waits until AD exposes the user's country before the location attributes
                 // are written to the cloud user.
                 var user = CheckAndWaitADAttributeCountry(userPrincipalName);

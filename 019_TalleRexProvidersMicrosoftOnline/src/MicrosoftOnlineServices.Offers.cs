@@ -10,7 +10,7 @@ namespace TalleRex.Providers.MicrosoftOnline
         // this provider reaches subscriptions through the CREST collections, which hold neither.
         // MicrosoftOnlineServicesV2, the Partner Center provider, overrides all three.
 
-        public virtual void UpdateSubscriptionQuantity(OrganizationO365Settings settings, string subscriptionId, int quantity, SubscriptionStateAction subscriptionAction)
+        public virtual void UpdateSubscriptionQuantity(OrganizationO365Settings settings, string subscriptionId, int quantity, SubscriptionStateAction subscriptionAction, int maxAllowedValue)
         {
             throw new NotSupportedException("UpdateSubscriptionQuantity needs the Partner Center provider (MicrosoftOnlineServicesV2).");
         }

@@ -38,10 +38,10 @@ namespace TalleRex.Providers.MicrosoftOnline
         protected readonly System.Lazy<TalleRex.Providers.o365.Api.PartnerCenterApiClientSubscriptions> PartnerCenterApiClientSubscriptions;
         protected readonly System.Lazy<TalleRex.Providers.o365.Api.PartnerCenterRestApiClientAzurePlan> PartnerCenterRestApiClientAzurePlan;
 
-        public HostedSolution.CreateO365UserResult CreateO365User(OrganizationO365Settings settings, string userPrincipalName, string azureObjectId, string orgDistinguishedName, string managerPrincipalName, string managerAzureObjectId, bool passwordNeverExpired)
+        public HostedSolution.CreateO365UserResult CreateO365User(OrganizationO365Settings settings, string userPrincipalName, string azureObjectId, string orgDistinguishedName, string managerPrincipalName, string managerAzureObjectId, bool passwordNeverExpired, OrganizationUser organizationUser)
         {
             IUser resultUser;
-            var result = CreateO365User(settings, userPrincipalName, azureObjectId, managerPrincipalName, managerAzureObjectId, orgDistinguishedName, out resultUser, passwordNeverExpired);
+            var result = CreateO365User(settings, userPrincipalName, azureObjectId, managerPrincipalName, managerAzureObjectId, orgDistinguishedName, out resultUser, passwordNeverExpired, organizationUser);
             return new HostedSolution.CreateO365UserResult
             {
                 Result = result,
@@ -92,7 +92,7 @@ namespace TalleRex.Providers.MicrosoftOnline
             }
         }
 
-        private IntResult CreateO365User(OrganizationO365Settings settings, string userPrincipalName, string azureObjectId, string managerPrincipalName, string managerAzureObjectId, string orgDistinguishedName, out IUser resultUser, bool passwordNeverExpired = false)
+        private IntResult CreateO365User(OrganizationO365Settings settings, string userPrincipalName, string azureObjectId, string managerPrincipalName, string managerAzureObjectId, string orgDistinguishedName, out IUser resultUser, bool passwordNeverExpired = false, OrganizationUser organizationUser = null)
         {
             Log.WriteStart("SetUserO365Sync");
             Log.WriteInfo("userPrincipalName: {0}", userPrincipalName);
@@ -195,6 +195,11 @@ namespace TalleRex.Providers.MicrosoftOnline
                     }
                 }
                 Log.WriteInfo($"Created user {resultUser?.ObjectId} {resultUser?.UserPrincipalName}");
+                // The user's details the enterprise server holds fill what AD left empty.
+                if (organizationUser != null && resultUser != null)
+                {
+                    client.UpdateEmptyAttributes(user, organizationUser, resultUser.ObjectId);
+                }
                 return result;
             }
             catch (Exception ex)

@@ -354,11 +354,17 @@ namespace TalleRex.Providers.MicrosoftOnline
             }
         }
 
-        public override void UpdateSubscriptionQuantity(OrganizationO365Settings settings, string subscriptionId, int quantity, SubscriptionStateAction subscriptionAction)
+        public override void UpdateSubscriptionQuantity(OrganizationO365Settings settings, string subscriptionId, int quantity, SubscriptionStateAction subscriptionAction, int maxAllowedValue)
         {
             Log.WriteStart("UpdateSubscriptionQuantity");
             try
             {
+                // The package quota bounds a new quantity; a negative maximum means no quota.
+                if (subscriptionAction == SubscriptionStateAction.SetQuantity && maxAllowedValue >= 0 && quantity > maxAllowedValue)
+                {
+                    throw new ArgumentOutOfRangeException(nameof(quantity), $"The package quota allows {maxAllowedValue} seat(s); {quantity} asked for subscription '{subscriptionId}'.");
+                }
+
                 if (settings.TenantId != null)
                 {
                     PartnerCenterApiClientSubscriptions.Value.UpdateSubscriptionById(settings.TenantId.Value,

@@ -731,11 +731,17 @@ namespace TalleRex.Providers.o365.Api
         /// City and StreetAddress with any non-empty AD value, even where the directory already has
         /// one.
         /// </summary>
-        public string SetAadUserLocationAttributes(UserPrincipal adUser, string objectId)
+        public string SetAadUserLocationAttributes(UserPrincipal adUser, string objectId) =>
+            SetAadUserLocationAttributes(adUser.UserPrincipalName, adUser.GetProperty, objectId);
+
+        /// <summary>
+        /// As above, the AD attributes (c, postalCode, st, l, streetAddress) read through adAttribute.
+        /// </summary>
+        public string SetAadUserLocationAttributes(string userPrincipalName, Func<string, string> adAttribute, string objectId)
         {
             string syncResult = "";
 
-            var aadUser = GetUserByObjectId(objectId, adUser.UserPrincipalName);
+            var aadUser = GetUserByObjectId(objectId, userPrincipalName);
             if (aadUser == null)
             {
                 return string.Empty;
@@ -747,7 +753,7 @@ namespace TalleRex.Providers.o365.Api
             }
 
             //Set Country from AD
-            var country = adUser.GetProperty("c");
+            var country = adAttribute("c");
             if (!String.IsNullOrEmpty(country))
             {
                 aadUser.UsageLocation = country;
@@ -761,7 +767,7 @@ namespace TalleRex.Providers.o365.Api
             }
 
             //Set Postal Code from AD
-            var postalCode = adUser.GetProperty("postalCode");
+            var postalCode = adAttribute("postalCode");
             if (!String.IsNullOrEmpty(postalCode))
             {
                 aadUser.PostalCode = postalCode;
@@ -769,7 +775,7 @@ namespace TalleRex.Providers.o365.Api
             }
 
             //Set State/Province from AD
-            var state = adUser.GetProperty("st");
+            var state = adAttribute("st");
             if (!String.IsNullOrEmpty(state))
             {
                 aadUser.State = state;
@@ -777,7 +783,7 @@ namespace TalleRex.Providers.o365.Api
             }
 
             //Set Town/City from AD
-            var city = adUser.GetProperty("l");
+            var city = adAttribute("l");
             if (!String.IsNullOrEmpty(city))
             {
                 aadUser.City = city;
@@ -785,7 +791,7 @@ namespace TalleRex.Providers.o365.Api
             }
 
             //Set Address from AD - Street
-            var streetAddress = adUser.GetProperty("streetAddress");
+            var streetAddress = adAttribute("streetAddress");
             if (!String.IsNullOrEmpty(streetAddress))
             {
                 aadUser.StreetAddress = streetAddress;

@@ -234,12 +234,14 @@ namespace TalleRex.Providers.o365.Api
             UserPartnerOperations.Customers.ById(tenantId.ToString()).Patch(customer);
         }
 
-        public void CreateCustomerAgreement(string customerId, string userId, MSCloudAgreement cloudAgreement)
+        public void CreateCustomerAgreement(string customerId, string userId, MSCloudAgreement cloudAgreement, Guid? attestationId)
         {
             var agreement = new Agreement
             {
                 DateAgreed = cloudAgreement.DateAgreedUtc,
                 TemplateId = GetAgreementTemplateId(),
+                // The customer's enhanced attestation, when the agreement was accepted through one.
+                AttestationId = attestationId,
                 PrimaryContact = new Contact
                 {
                     FirstName = cloudAgreement.Contact.FirstName,

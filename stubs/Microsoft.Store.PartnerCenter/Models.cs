@@ -123,6 +123,7 @@ namespace Microsoft.Store.PartnerCenter.Models.Agreements
         public DateTime DateAgreed { get; set; }
         public Contact PrimaryContact { get; set; }
         public string Type { get; set; }
+        public System.Guid? AttestationId { get; set; }
     }
 
     public class AgreementMetaData : ResourceBase

@@ -461,9 +461,9 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         public AzureRoleDefinition[] GetAzureRoleDefinitions(OrganizationO365Settings o365Settings)
         {
             ApiResponse<AzureRoleDefinition[]> result = AsyncHelpers.RunSync(
-                  () => SendPostRequestAsync<AzureRoleDefinition[], OrganizationO365Settings>(
+                  () => SendPostRequestAsync<AzureRoleDefinition[], object>(
                       EnviromentHelper.GetAzureRoleDefinitions,
-                      o365Settings
+                      new { o365Settings }
                    )
               );
 
@@ -478,9 +478,9 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         public AzureUserRoleAssignment[] GetAzureUserRoleAssignments(OrganizationO365Settings o365Settings)
         {
             ApiResponse<AzureUserRoleAssignment[]> result = AsyncHelpers.RunSync(
-                  () => SendPostRequestAsync<AzureUserRoleAssignment[], OrganizationO365Settings>(
+                  () => SendPostRequestAsync<AzureUserRoleAssignment[], object>(
                       EnviromentHelper.GetAzureUserRoleAssignments,
-                      o365Settings
+                      new { o365Settings }
                    )
               );
 

@@ -195,7 +195,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
 
         public TalleRex.Providers.Base.ResultObjects.ResultObject UpdateMailboxRule(ExchangeOnlineCredentials credentials, string organizationId, string accountName, ExchangeOnlineMailboxRule rule, string identity)
         {
-            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.Providers.Base.ResultObjects.ResultObject, object>(EnviromentHelper.MosUpdateMailboxRule, new { credentials, organizationId, accountName, identity }));
+            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.Providers.Base.ResultObjects.ResultObject, object>(EnviromentHelper.MosUpdateMailboxRule, new { credentials, organizationId, accountName, rule, identity }));
             if (!result.IsSuccess)
             {
                 throw new Exception(result.Error);
@@ -207,7 +207,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
 
         public ResultObject MoveMailboxRule(ExchangeOnlineCredentials credentials, string organizationId, string accountName, string identity, bool moveUp)
         {
-            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<ResultObject, object>(EnviromentHelper.MosMoveMailboxRule, new { credentials, organizationId, accountName, identity }));
+            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<ResultObject, object>(EnviromentHelper.MosMoveMailboxRule, new { credentials, organizationId, accountName, identity, moveUp }));
             if (!result.IsSuccess)
             {
                 throw new Exception(result.Error);

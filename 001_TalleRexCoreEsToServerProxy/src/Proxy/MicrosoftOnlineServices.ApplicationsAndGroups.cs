@@ -294,7 +294,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             string azureObjectId, string managerPrincipalName, string managerAzureObjectId,
             OrganizationO365Settings settings, bool syncImmutableId) =>
             Post(EnviromentHelper.MicrosoftOnlineServicesRoute("SyncUserAttributesFromOrgUser"),
-                new { orgUser, adUser, userPrincipalName, azureObjectId, managerPrincipalName, managerAzureObjectId, settings, syncImmutableId });
+                new { orgUser, adUser, userPrincipalName, azureObjectId, managerPrincipalName, managerAzureObjectId, o365Settings = settings, syncImmutableId });
 
         public AutopilotImportedDevice[] GetAutopilotImportedDevices(OrganizationO365Settings settings) =>
             Post<AutopilotImportedDevice[]>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetAutopilotImportedDevices"), new { settings });

@@ -69,12 +69,9 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         }
 
         /// <summary>
-        /// The alert rules with their conditions (IMicrosoftOnlineServices declares it); the server agent serves only
-        /// GetAzureAlertRules, so this refuses as the other calls without an agent route do.
+        /// The alert rules with their conditions (IMicrosoftOnlineServices declares it).
         /// </summary>
-        public AzureAlertRuleDetails[] GetAzureAlertRulesWithDetails(OrganizationO365Settings o365Settings)
-        {
-            throw new Exception("The server agent has no endpoint that returns Azure alert rules with their conditions (GetAzureAlertRulesWithDetails).");
-        }
+        public AzureAlertRuleDetails[] GetAzureAlertRulesWithDetails(OrganizationO365Settings o365Settings) =>
+            Post<AzureAlertRuleDetails[]>(EnviromentHelper.MicrosoftOnlineServicesRoute("GetAzureAlertRulesWithDetails"), o365Settings);
     }
 }

@@ -27,8 +27,9 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
         public bool AddMailboxPermissionFullAccess(ExchangeOnlineCredentials credentials, string accessForIdentity, string accessByIdentity, bool automapping = false) =>
             Post<bool>(EnviromentHelper.AddMailboxPermissionFullAccess, new { credentials, accessForIdentity, accessByIdentity, automapping });
 
+        // The agent serves one route for both forms: AddMailboxPermissionFullAccess with automapping set.
         public bool AddMailboxPermissionFullAccessWithAutomapping(ExchangeOnlineCredentials credentials, string accessForIdentity, string accessByIdentity) =>
-            Post<bool>(EnviromentHelper.AddMailboxPermissionFullAccessWithAutomapping, new { credentials, accessForIdentity, accessByIdentity });
+            AddMailboxPermissionFullAccess(credentials, accessForIdentity, accessByIdentity, true);
 
         public void ClearCache() =>
             Post(EnviromentHelper.ClearCache, new { });

@@ -672,7 +672,7 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             Post<TalleRex.Providers.Base.MicrosoftOnlineServices.EmailSubmission.EmailThreatSubmissionOutcome>(EnviromentHelper.MicrosoftOnlineServicesRoute("SubmitEmailThreat"), new { settings, request });
 
         public void SyncUserOffice(OrganizationO365Settings settings, string userPrincipalName, string azureObjectId, string office) =>
-            Post(EnviromentHelper.MicrosoftOnlineServicesRoute("SyncUserOffice"), new { settings, userPrincipalName, azureObjectId, office });
+            Post(EnviromentHelper.MicrosoftOnlineServicesRoute("SyncUserOffice"), new { o365Settings = settings, userPrincipalName, azureObjectId, office });
 
         public void UpdateAuthorizationPolicyUserConsent(OrganizationO365Settings settings, AuthorizationPolicyUserConsent userConsent) =>
             Post(EnviromentHelper.MicrosoftOnlineServicesRoute("UpdateAuthorizationPolicyUserConsent"), new { settings, userConsent });

@@ -7,8 +7,9 @@ namespace TalleRex.Core.Server.Client
     /// <summary>
     /// The calls the cloud-folder repair tasks (RepairCloudFoldersTask, RepairSharepointOnlineOneDriveShortcutsTask)
     /// make to a storage-space server. The server agent's StorageSpaceServices reads and writes no share
-    /// permissions and lists no folder's NTFS entries with their rights (it sets NTFS permissions from a full list
-    /// only), so these calls are refused the way CynedexStorageSpacesController refuses its share-permission calls.
+    /// permissions and reads no folder's NTFS entries with their rights (it lists the accounts a folder allows in,
+    /// and sets NTFS permissions from a full list only), so those calls are refused the way
+    /// CynedexStorageSpacesController refuses its share-permission calls.
     /// </summary>
     public partial class CynedexStorageSpacesProxy
     {
@@ -45,9 +46,10 @@ namespace TalleRex.Core.Server.Client
             throw new System.NotSupportedException("The server agent has no call that revokes folder permissions by account name.");
         }
 
+        /// <summary>The accounts the folder allows in, as the agent's GetFolderNtfsPermissions lists them.</summary>
         public UserPermission[] GetListOfFolderNtfsPermissions(string uncPath)
         {
-            throw new System.NotSupportedException("The server agent has no call that lists a folder's NTFS entries.");
+            return GetFolderNtfsPermissions(null, uncPath, null);
         }
     }
 }

@@ -298,7 +298,7 @@ namespace TalleRex.Providers.ExchangeOnlineServices
         /// Two booleans sit among strings here. Positional calls can swap enableForwarding and
         /// forwardToBoth silently.
         /// </summary>
-        void SetForwardingAddress(string accountName, bool enableForwarding, string forwardingAccountName,
+        void SetForwardingAddress(string accountName, bool enableForwarding, string forwardingAccountName, string forwardingSmtpAddress,
             bool forwardToBoth, ExchangeOnlineCredentials credentials);
 
         #endregion
@@ -404,7 +404,7 @@ namespace TalleRex.Providers.ExchangeOnlineServices
         /// accessForIdentity and accessByIdentity are both strings in the same order as below.
         /// Swapping them still compiles.
         /// </summary>
-        bool AddMailboxPermissionFullAccess(ExchangeOnlineCredentials credentials, string accessForIdentity, string accessByIdentity);
+        bool AddMailboxPermissionFullAccess(ExchangeOnlineCredentials credentials, string accessForIdentity, string accessByIdentity, bool automapping);
 
         bool IsMailboxPermissionFullAccessExist(ExchangeOnlineCredentials credentials, string accessForIdentity, string accessByIdentity);
     

@@ -67,7 +67,7 @@ namespace TalleRex.Providers.MicrosoftOnlineServices
         /// manager is given in the same two ways.
         /// </summary>
         CreateO365UserResult CreateO365User(OrganizationO365Settings settings, string userPrincipalName, string azureObjectId, string orgDistinguishedName
-            , string managerPrincipalName, string managerAzureObjectId, bool passwordNeverExpired);
+            , string managerPrincipalName, string managerAzureObjectId, bool passwordNeverExpired, OrganizationUser organizationUser);
         CreateUserInAADResult CreateUserInAAD(OrganizationO365Settings settings, string userPrincipalName, string country
             , bool passwordNeverExpired);
         /// <summary>
@@ -112,7 +112,7 @@ namespace TalleRex.Providers.MicrosoftOnlineServices
         OrganizationUser[] GetADUsersFromAADUsers(OrganizationO365Settings settings, OrganizationUser[] users);
         void SyncUserAttributes(string userPrincipalName, string azureObjectId, string managerPrincipalName, string managerAzureObjectId, OrganizationO365Settings settings,
             bool syncImmutableId);
-        void SyncUserAttributesFromOrgUser(OrganizationUser orgUser, string userPrincipalName, string azureObjectId, string managerPrincipalName,
+        void SyncUserAttributesFromOrgUser(OrganizationUser orgUser, OrganizationUser adUser, string userPrincipalName, string azureObjectId, string managerPrincipalName,
             string managerAzureObjectId, OrganizationO365Settings settings, bool syncImmutableId);
         void SyncUserEmptyAttributesFromOrgUser(OrganizationUser orgUser, string userPrincipalName, string azureObjectId, OrganizationO365Settings settings);
         void SyncUserMobilePhone(OrganizationO365Settings settings, string userPrincipalName, string azureObjectId, string mobilePhone);
@@ -122,7 +122,7 @@ namespace TalleRex.Providers.MicrosoftOnlineServices
         /// be synchronized.
         /// </summary>
         string SyncUserAttributesRemoteEmptyOnly(string userPrincipalName, string azureObjectId, OrganizationO365Settings settings, bool checkOnly);
-        string SetAadUserLocationAttributes(string userPrincipalName,string azureObjectId, OrganizationO365Settings settings);
+        string SetAadUserLocationAttributes(string userPrincipalName,string azureObjectId, OrganizationO365Settings settings, OrganizationUser adUser);
         /// <summary>
         /// Adds one offer and removes another in a single call, so the user is not left without a
         /// licence in between.
@@ -140,7 +140,7 @@ namespace TalleRex.Providers.MicrosoftOnlineServices
         /// state should change along with the quantity.
         /// </summary>
         Guid? UpdateOfferLicenseQuantity(OrganizationO365Settings settings, O365Offer offer, int quantity, SubscriptionStateAction subscriptionAction);
-        void UpdateSubscriptionQuantity(OrganizationO365Settings settings, string subscriptionId, int quantity, SubscriptionStateAction subscriptionAction);
+        void UpdateSubscriptionQuantity(OrganizationO365Settings settings, string subscriptionId, int quantity, SubscriptionStateAction subscriptionAction, int maxAllowedValue);
         O365Offer GetO365OfferDetail(string offerId);
         O365Offer[] GetO365OffersDetail();
         O365UserRoles GetO365UserRoles(OrganizationO365Settings settings, string userPrincipalName, string azureObjectId);
@@ -268,12 +268,12 @@ namespace TalleRex.Providers.MicrosoftOnlineServices
         AzureVirtualNetwork[] GetAzureVirtualNetworks(OrganizationO365Settings o365Settings, string resourceGroupName);
 
         void AssignRequiredRolesIfNotExists(OrganizationO365Settings o365Settings);
-        void AssignAzureRoleToUser(OrganizationO365Settings o365Settings, string userPrincipalName, string objectId, string roleName);
-        void DeleteAzureRoleFromUser(OrganizationO365Settings o365Settings, string userPrincipalName, string objectId, string roleName);
+        void AssignAzureRoleToUser(OrganizationO365Settings o365Settings, string userPrincipalName, string objectId, string roleName, string subscriptionId);
+        void DeleteAzureRoleFromUser(OrganizationO365Settings o365Settings, string userPrincipalName, string objectId, string roleName, string subscriptionId);
 
-        AzureRoleDefinition[] GetAzureRoleDefinitions(OrganizationO365Settings o365Settings);
+        AzureRoleDefinition[] GetAzureRoleDefinitions(OrganizationO365Settings o365Settings, string subscriptionId);
 
-        AzureUserRoleAssignment[] GetAzureUserRoleAssignments(OrganizationO365Settings o365Settings);
+        AzureUserRoleAssignment[] GetAzureUserRoleAssignments(OrganizationO365Settings o365Settings, string subscriptionId);
 
         AzureResource[] GetAzureResources(OrganizationO365Settings o365Settings);
 
@@ -306,6 +306,7 @@ namespace TalleRex.Providers.MicrosoftOnlineServices
         ActivityLogAlertTemplate GetAzureActivityLogAlert(OrganizationO365Settings o365Settings,
             string resourceGroup, string name);
         AlertTemplate[] GetAzureAlertRules(OrganizationO365Settings o365Settings);
+        AzureAlertRuleDetails[] GetAzureAlertRulesWithDetails(OrganizationO365Settings o365Settings);
         ActivityLogOperation[] GetAzureActivityLogOperations(OrganizationO365Settings o365Settings, string resourceType);
         MetricDefinition[] GetAzureMetricDefinitions(OrganizationO365Settings o365Settings, string resourceType);
         SavedSearch[] GetAzureSavedSearches(OrganizationO365Settings o365Settings, string workspaceResourceId);
@@ -330,7 +331,7 @@ namespace TalleRex.Providers.MicrosoftOnlineServices
 
         #region Customer agreements
         bool CheckCustomerAgreementsExistanse(string customerId);
-        void CreateCustomerAgreement(string customerId, string firstName, string lastName, string email, string phoneNumber, DateTime dateAgreedUtc);
+        void CreateCustomerAgreement(string customerId, string firstName, string lastName, string email, string phoneNumber, DateTime dateAgreedUtc, Guid? attestationId);
         MSCloudAgreement[] GetCustomerAgreements(string customerId);
         #endregion
 
@@ -388,7 +389,7 @@ namespace TalleRex.Providers.MicrosoftOnlineServices
         /// <summary>
         /// Returns a string from the invitation, and the invitee is sent on to redirectUrl.
         /// </summary>
-        string InviteGuestUser(OrganizationO365Settings settings, string email, string inviteMessage, string redirectUrl);
+        string InviteGuestUser(OrganizationO365Settings settings, string email, string inviteMessage, string redirectUrl, string displayName);
         #endregion
 
         #region Check MFA on user level

@@ -140,24 +140,26 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
             executor.Execute(builder);
         }
 
-        public void SetForwardingAddress(string accountName, bool enableForwarding, string forwardingAccountName, bool forwardToBoth, ExchangeOnlineCredentials credentials)
+        public void SetForwardingAddress(string accountName, bool enableForwarding, string forwardingAccountName, string forwardingSmtpAddress, bool forwardToBoth, ExchangeOnlineCredentials credentials)
         {
             IRunspaceExecutor powershellExecutor = GetRunspaceExecutor(credentials);
 
             IRunspaceCommandBuilder<object> builder = new EoRunspaceCommand("Set-Mailbox")
                 .AddIdentity(accountName);
 
-            // When forwarding is turned off, ForwardingAddress is sent as null and
-            // DeliverToMailboxAndForward as false, clearing any earlier forwarding. The
-            // forwardingAccountName and forwardToBoth arguments are ignored in that case.
+            // When forwarding is turned off, ForwardingAddress and ForwardingSmtpAddress are sent
+            // as null and DeliverToMailboxAndForward as false, clearing any earlier forwarding. The
+            // forwarding targets and forwardToBoth are ignored in that case.
             if (enableForwarding)
             {
-                builder.AddParameter("ForwardingAddress", forwardingAccountName);
+                builder.AddParameter("ForwardingAddress", forwardingAccountName.ToNullIfEmpty());
+                builder.AddParameter("ForwardingSmtpAddress", forwardingSmtpAddress.ToNullIfEmpty());
                 builder.AddParameter("DeliverToMailboxAndForward", forwardToBoth);
             }
             else
             {
                 builder.AddParameter("ForwardingAddress", null);
+                builder.AddParameter("ForwardingSmtpAddress", null);
                 builder.AddParameter("DeliverToMailboxAndForward", false);
             }
 

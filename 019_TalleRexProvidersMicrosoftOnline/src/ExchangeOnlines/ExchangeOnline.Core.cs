@@ -199,7 +199,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
                 // it returns false, and the add is attempted anyway.
                 if (!IsMailboxPermissionFullAccessExist(credentials, accessForIdentity, credentials.UserName))
                 {
-                    AddMailboxPermissionFullAccess(credentials, accessForIdentity, credentials.UserName);
+                    AddMailboxPermissionFullAccess(credentials, accessForIdentity, credentials.UserName, false);
                 }
             }
             catch (Exception ex)
@@ -213,22 +213,22 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
                 ExchangeOnlineLog.LogEnd("Add Mailbox Permision Full Access If Not Exist For Tentant Admin");
             }
         }
-        public virtual bool AddMailboxPermissionFullAccess(ExchangeOnlineCredentials credentials, string accessForIdentity, string accessByIdentity)
+        public virtual bool AddMailboxPermissionFullAccess(ExchangeOnlineCredentials credentials, string accessForIdentity, string accessByIdentity, bool automapping)
         {
             ExchangeOnlineLog.LogStart("Add Mailbox Permision Full Access");
 
             try
             {
                 // Built as a raw script string, so every interpolated value must pass through
-                // EscapeSingleQuoted. Automapping is turned off so the mailbox is not added to the
-                // grantee's mail client.
+                // EscapeSingleQuoted. Automapping adds the mailbox to the grantee's mail client when
+                // asked for.
                 string command =
                     "Add-MailboxPermission" +
                     $" -AccessRights FullAccess" +
                     $" -Identity \'{EscapeSingleQuoted(accessForIdentity)}\'" +
                     $" -User \'{EscapeSingleQuoted(accessByIdentity)}\'" +
                     $" -InheritanceType All" +
-                    $" -Automapping:$false" +
+                    $" -Automapping:${(automapping ? "true" : "false")}" +
                     $" -Confirm:$false"
                     ;
 

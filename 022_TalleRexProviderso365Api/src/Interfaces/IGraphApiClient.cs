@@ -54,6 +54,7 @@ namespace TalleRex.Providers.o365.Api.Interfaces
         /// </summary>
         string UpdateAttributesRemoteEmptyOnly(UserPrincipal adUser, string objectId, bool checkOnly);
         string SetAadUserLocationAttributes(UserPrincipal adUser,  string objectId);
+        string SetAadUserLocationAttributes(string userPrincipalName, System.Func<string, string> adAttribute, string objectId);
         OrganizationUser GetADUserFromAADUser(string userPrincipalName, string azureObjectId);
 
         Group GetGroup(string groupName);

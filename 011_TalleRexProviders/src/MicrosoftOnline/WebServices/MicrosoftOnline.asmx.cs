@@ -158,7 +158,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [OperationContract]
         [TalleRex.Core.Web.WCF.SoapHeader("Settings")]
         [WebInvoke(Method = "PATCH")]
-        public void SetForwardingAddress(string accountName, bool enableForwarding, string forwardingAccountName, bool forwardToBoth, ExchangeOnlineCredentials credentials)
+        public void SetForwardingAddress(string accountName, bool enableForwarding, string forwardingAccountName, string forwardingSmtpAddress, bool forwardToBoth, ExchangeOnlineCredentials credentials)
         {
             string methodName = System.Reflection.MethodBase.GetCurrentMethod().Name;
             // Concatenation gives the same "'provider' method" text that String.Format produces
@@ -167,7 +167,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(actionLogSource);
-                ((IExchangeOnlineServer)MicrosoftOnlineProvider).SetForwardingAddress(accountName, enableForwarding, forwardingAccountName, forwardToBoth, credentials);
+                ((IExchangeOnlineServer)MicrosoftOnlineProvider).SetForwardingAddress(accountName, enableForwarding, forwardingAccountName, forwardingSmtpAddress, forwardToBoth, credentials);
                 Log.WriteEnd(actionLogSource);
             }
             catch (Exception ex)

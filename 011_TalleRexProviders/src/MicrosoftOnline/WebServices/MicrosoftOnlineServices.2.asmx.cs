@@ -71,11 +71,12 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             OrganizationO365Settings orgSettings,
             string subscriptionId,
             int quantity,
-            SubscriptionStateAction subscriptionAction)
+            SubscriptionStateAction subscriptionAction,
+            int maxAllowedValue)
         {
             // There is no try block or logging here. Any exception from the provider reaches the
             // caller exactly as thrown.
-            MicrosoftOnlineProvider.UpdateSubscriptionQuantity(orgSettings, subscriptionId, quantity, subscriptionAction);
+            MicrosoftOnlineProvider.UpdateSubscriptionQuantity(orgSettings, subscriptionId, quantity, subscriptionAction, maxAllowedValue);
         }
 
 

@@ -136,11 +136,11 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [System.ServiceModel.OperationContract()]
         [TalleRex.Core.Web.WCF.SoapHeader("Settings")]
         [SoapHeader("Settings")]
-        public void CreateCustomerAgreement(string customerId, string firstName, string lastName, string email, string phoneNumber, DateTime dateAgreedUtc)
+        public void CreateCustomerAgreement(string customerId, string firstName, string lastName, string email, string phoneNumber, DateTime dateAgreedUtc, Guid? attestationId)
         {
             // All agreement fields, including dateAgreedUtc, are passed on unchanged. No time zone
             // conversion is done here.
-            this.MicrosoftOnlineProvider.CreateCustomerAgreement(customerId, firstName, lastName, email, phoneNumber, dateAgreedUtc);
+            this.MicrosoftOnlineProvider.CreateCustomerAgreement(customerId, firstName, lastName, email, phoneNumber, dateAgreedUtc, attestationId);
         }
 
         [WebMethod]
@@ -406,11 +406,11 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [System.ServiceModel.OperationContract()]
         [TalleRex.Core.Web.WCF.SoapHeader("Settings")]
         [SoapHeader("Settings")]
-        public string InviteGuestUser(OrganizationO365Settings o365Settings, string email, string inviteMessage, string redirectUrl)
+        public string InviteGuestUser(OrganizationO365Settings o365Settings, string email, string inviteMessage, string redirectUrl, string displayName)
         {
             // The string the provider returns from the invitation is handed back to the caller
             // unchanged.
-            return this.MicrosoftOnlineProvider.InviteGuestUser(o365Settings, email, inviteMessage, redirectUrl);
+            return this.MicrosoftOnlineProvider.InviteGuestUser(o365Settings, email, inviteMessage, redirectUrl, displayName);
         }
 
         [WebMethod]

@@ -335,9 +335,10 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             OrganizationO365Settings o365Settings,
             string userPrincipalName,
             string objectId,
-            string roleName)
+            string roleName,
+            string subscriptionId)
         {
-            MicrosoftOnlineProvider.AssignAzureRoleToUser(o365Settings, userPrincipalName, objectId, roleName);
+            MicrosoftOnlineProvider.AssignAzureRoleToUser(o365Settings, userPrincipalName, objectId, roleName, subscriptionId);
         }
         [SoapHeader("Settings")]
         [WebInvoke(Method = "DELETE")]
@@ -348,27 +349,28 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             OrganizationO365Settings o365Settings,
             string userPrincipalName,
             string objectId,
-            string roleName)
+            string roleName,
+            string subscriptionId)
         {
-            MicrosoftOnlineProvider.DeleteAzureRoleFromUser(o365Settings, userPrincipalName, objectId, roleName);
+            MicrosoftOnlineProvider.DeleteAzureRoleFromUser(o365Settings, userPrincipalName, objectId, roleName, subscriptionId);
         }
         [System.Web.Services.Protocols.SoapHeader("Settings")]
         [OperationContract]
         [SoapHeader("Settings")]
         [WebGet]
         [WebMethod]
-        public TalleRex.Providers.MicrosoftOnlineServices.AzureRM.AzureRoleDefinition[] GetAzureRoleDefinitions(OrganizationO365Settings o365Settings)
+        public TalleRex.Providers.MicrosoftOnlineServices.AzureRM.AzureRoleDefinition[] GetAzureRoleDefinitions(OrganizationO365Settings o365Settings, string subscriptionId)
         {
-            return MicrosoftOnlineProvider.GetAzureRoleDefinitions(o365Settings);
+            return MicrosoftOnlineProvider.GetAzureRoleDefinitions(o365Settings, subscriptionId);
         }
         [SoapHeader("Settings")]
         [WebGet]
         [System.Web.Services.Protocols.SoapHeader("Settings")]
         [WebMethod]
         [OperationContract]
-        public TalleRex.Providers.MicrosoftOnlineServices.AzureRM.AzureUserRoleAssignment[] GetAzureUserRoleAssignments(OrganizationO365Settings o365Settings)
+        public TalleRex.Providers.MicrosoftOnlineServices.AzureRM.AzureUserRoleAssignment[] GetAzureUserRoleAssignments(OrganizationO365Settings o365Settings, string subscriptionId)
         {
-            return MicrosoftOnlineProvider.GetAzureUserRoleAssignments(o365Settings);
+            return MicrosoftOnlineProvider.GetAzureUserRoleAssignments(o365Settings, subscriptionId);
         }
         /// <summary>
         /// locationForNewResourceGroup is passed along with resourceGroup, so the provider can
@@ -488,6 +490,15 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         public AlertTemplate[] GetAzureAlertRules(OrganizationO365Settings o365Settings)
         {
             return MicrosoftOnlineProvider.GetAzureAlertRules(o365Settings);
+        }
+        [WebMethod]
+        [System.Web.Services.Protocols.SoapHeader("Settings")]
+        [OperationContract]
+        [SoapHeader("Settings")]
+        [WebGet]
+        public TalleRex.Providers.MicrosoftOnlineServices.AzureMonitor.AzureAlertRuleDetails[] GetAzureAlertRulesWithDetails(OrganizationO365Settings o365Settings)
+        {
+            return MicrosoftOnlineProvider.GetAzureAlertRulesWithDetails(o365Settings);
         }
         [OperationContract]
         [WebMethod]

@@ -602,7 +602,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         /// </summary>
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings")]
         [OperationContract, WebInvoke(Method = "POST"), SoapHeader("Settings")]
-        public bool AddMailboxPermissionFullAccess(ExchangeOnlineCredentials credentials, string accessForIdentity, string accessByIdentity)
+        public bool AddMailboxPermissionFullAccess(ExchangeOnlineCredentials credentials, string accessForIdentity, string accessByIdentity, bool automapping)
         {
             string methodName = MethodBase.GetCurrentMethod().Name;
             string logProvider = "'" + ProviderSettings.ProviderName + "' " + methodName;
@@ -611,7 +611,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             {
                 Log.WriteStart(logProvider);
                 // The two identities are forwarded in the same order they were received.
-                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).AddMailboxPermissionFullAccess(credentials, accessForIdentity, accessByIdentity);
+                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).AddMailboxPermissionFullAccess(credentials, accessForIdentity, accessByIdentity, automapping);
                 Log.WriteEnd(logProvider);
                 return ret;
             }

@@ -380,7 +380,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 		[OperationContract]
 		[WcfSoapHeader("Settings")]
 		[WebInvoke(Method = "POST")]
-		public CreateO365UserResult CreateO365User(OrganizationO365Settings orgSettings, string userPrincipalName, string azureObjectId, string orgDistinguishedName, string managerPrincipalName, string managerAzureObjectId, bool passwordNeverExpired)
+		public CreateO365UserResult CreateO365User(OrganizationO365Settings orgSettings, string userPrincipalName, string azureObjectId, string orgDistinguishedName, string managerPrincipalName, string managerAzureObjectId, bool passwordNeverExpired, OrganizationUser organizationUser)
 		{
 			try
 			{
@@ -397,7 +397,8 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 					 orgDistinguishedName,
 					 managerPrincipalName,
 					 managerAzureObjectId,
-					 passwordNeverExpired);
+					 passwordNeverExpired,
+					 organizationUser);
 				Log.WriteEnd("'{0}' SynchronizeUserWithO365", ProviderSettings.ProviderName);
 				return synhUserResult;
 			}

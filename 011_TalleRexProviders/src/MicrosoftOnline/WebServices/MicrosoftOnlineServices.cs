@@ -344,12 +344,12 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [SoapHeader("Settings")]
         [OperationContract]
         [WebGet]
-        public void SyncUserAttributesFromOrgUser(OrganizationUser orgUser, string userPrincipalName,
+        public void SyncUserAttributesFromOrgUser(OrganizationUser orgUser, OrganizationUser adUser, string userPrincipalName,
             string azureObjectId, string managerPrincipalName, string managerAzureObjectId, OrganizationO365Settings o365Settings, bool syncImmutableId)
         {
             // This call passes the call's arguments straight to the provider and writes nothing to
             // the log, whether it succeeds or fails.
-            MicrosoftOnlineProvider.SyncUserAttributesFromOrgUser(orgUser, userPrincipalName, azureObjectId, managerPrincipalName, managerAzureObjectId, o365Settings, syncImmutableId);
+            MicrosoftOnlineProvider.SyncUserAttributesFromOrgUser(orgUser, adUser, userPrincipalName, azureObjectId, managerPrincipalName, managerAzureObjectId, o365Settings, syncImmutableId);
         }
 
         [WebMethod]
@@ -407,10 +407,10 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [SoapHeader("Settings")]
         [OperationContract]
         [WebInvoke(Method = "PATCH")]
-        public string SetAadUserLocationAttributes(string userPrincipalName, string azureObjectId, OrganizationO365Settings o365Settings)
+        public string SetAadUserLocationAttributes(string userPrincipalName, string azureObjectId, OrganizationO365Settings o365Settings, OrganizationUser adUser)
         {
             // This call writes no log entries, so a failure here is not recorded by this service.
-            return MicrosoftOnlineProvider.SetAadUserLocationAttributes(userPrincipalName, azureObjectId, o365Settings);
+            return MicrosoftOnlineProvider.SetAadUserLocationAttributes(userPrincipalName, azureObjectId, o365Settings, adUser);
         }
 
         [WebMethod]

@@ -203,4 +203,18 @@ namespace TalleRex.Providers.MicrosoftOnlineServices.AzureMonitor
         
         public decimal Threshold { get; set; }
     }
+
+    /// <summary>
+    /// One alert rule of the subscription with its conditions: the kind, and the template of that kind.
+    /// </summary>
+    public class AzureAlertRuleDetails
+    {
+        public AlertType AlertType { get; set; }
+
+        public ActivityLogAlertTemplate ActivityLogAlert { get; set; }
+
+        public MetricAlertTemplate MetricAlert { get; set; }
+
+        public LogAlertActionTemplate LogAlert { get; set; }
+    }
 }

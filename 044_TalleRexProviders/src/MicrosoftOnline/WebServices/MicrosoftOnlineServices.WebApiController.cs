@@ -109,13 +109,14 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 			string email = body.email;
 			string inviteMessage = body.inviteMessage;
 			string redirectUrl = body.redirectUrl;
-		    		return _service.InviteGuestUser(o365Settings, email, inviteMessage, redirectUrl);
+		    		return _service.InviteGuestUser(o365Settings, email, inviteMessage, redirectUrl, body.displayName);
 		        	}
 	public class InviteGuestUserArgs {
 		public TalleRex.Providers.HostedSolution.OrganizationO365Settings o365Settings { get; set; }
 		public string email { get; set; }
 		public string inviteMessage { get; set; }
 		public string redirectUrl { get; set; }
+		public string displayName { get; set; }
 	}
 
 		[HttpGet()]
@@ -513,12 +514,13 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 			    		TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials = body.credentials;
 			string accessForIdentity = body.accessForIdentity;
 			string accessByIdentity = body.accessByIdentity;
-		    		return _service.AddMailboxPermissionFullAccess(credentials, accessForIdentity, accessByIdentity);
+		    		return _service.AddMailboxPermissionFullAccess(credentials, accessForIdentity, accessByIdentity, body.automapping);
 		        	}
 	public class AddMailboxPermissionFullAccessArgs {
 		public TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials { get; set; }
 		public string accessForIdentity { get; set; }
 		public string accessByIdentity { get; set; }
+		public bool automapping { get; set; }
 	}
 
 		[Route("IsMailboxPermissionFullAccessExist")]

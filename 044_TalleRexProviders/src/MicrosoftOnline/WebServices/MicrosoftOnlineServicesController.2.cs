@@ -71,7 +71,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         {
             // objectId is a non-nullable Guid, so if it is missing from the JSON, Guid.Empty is
             // passed rather than null.
-            _service.AssignAzureRoleToUser(body.o365Settings, body.userPrincipalName, body.objectId, body.roleName);
+            _service.AssignAzureRoleToUser(body.o365Settings, body.userPrincipalName, body.objectId, body.roleName, body.subscriptionId);
         }
 
         public class AssignAzureRoleToUserArgs {
@@ -79,13 +79,14 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             public String userPrincipalName;
             public String objectId;
             public String roleName;
+            public String subscriptionId;
         }
 
         [Route("DeleteAzureRoleFromUser")]
         [HttpPost]
         public void DeleteAzureRoleFromUser([FromBody] DeleteAzureRoleFromUserArgs body)
         {
-            _service.DeleteAzureRoleFromUser(body.o365Settings, body.userPrincipalName, body.objectId, body.roleName);
+            _service.DeleteAzureRoleFromUser(body.o365Settings, body.userPrincipalName, body.objectId, body.roleName, body.subscriptionId);
         }
 
         public class DeleteAzureRoleFromUserArgs {
@@ -93,20 +94,29 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             public String userPrincipalName;
             public String objectId;
             public String roleName;
+            public String subscriptionId;
         }
 
         [Route("GetAzureRoleDefinitions")]
         [HttpPost]
-        public AzureRoleDefinition[] GetAzureRoleDefinitions([FromBody] OrganizationO365Settings o365Settings)
+        public AzureRoleDefinition[] GetAzureRoleDefinitions([FromBody] AzureSubscriptionArgs body)
         {
-            return _service.GetAzureRoleDefinitions(o365Settings);
+            return _service.GetAzureRoleDefinitions(body.o365Settings, body.subscriptionId);
+        }
+
+        /// <summary>
+        /// The settings and the subscription a call is about (null: the organization's own).
+        /// </summary>
+        public class AzureSubscriptionArgs {
+            public OrganizationO365Settings o365Settings;
+            public String subscriptionId;
         }
 
         [HttpPost]
         [Route("GetAzureUserRoleAssignments")]
-        public AzureUserRoleAssignment[] GetAzureUserRoleAssignments([FromBody] OrganizationO365Settings o365Settings)
+        public AzureUserRoleAssignment[] GetAzureUserRoleAssignments([FromBody] AzureSubscriptionArgs body)
         {
-            return _service.GetAzureUserRoleAssignments(o365Settings);
+            return _service.GetAzureUserRoleAssignments(body.o365Settings, body.subscriptionId);
         }
 
         [HttpPost]
@@ -233,6 +243,13 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         public AlertTemplate[] GetAzureAlertRules([FromBody] OrganizationO365Settings o365Settings)
         {
             return _service.GetAzureAlertRules(o365Settings);
+        }
+
+        [Route("GetAzureAlertRulesWithDetails")]
+        [HttpPost]
+        public TalleRex.Providers.MicrosoftOnlineServices.AzureMonitor.AzureAlertRuleDetails[] GetAzureAlertRulesWithDetails([FromBody] OrganizationO365Settings o365Settings)
+        {
+            return _service.GetAzureAlertRulesWithDetails(o365Settings);
         }
 
         [Route("GetAzureResources")]
@@ -450,7 +467,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         {
             // dateAgreedUtc binds as DateTime. If it is absent it becomes DateTime.MinValue, and
             // no UTC kind is enforced here.
-            _service.CreateCustomerAgreement(body.customerId, body.firstName, body.lastName, body.email, body.phoneNumber, body.dateAgreedUtc);
+            _service.CreateCustomerAgreement(body.customerId, body.firstName, body.lastName, body.email, body.phoneNumber, body.dateAgreedUtc, body.attestationId);
         }
 
         public class CreateCustomerAgreementArgs {
@@ -460,6 +477,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             public String email;
             public String phoneNumber;
             public DateTime dateAgreedUtc;
+            public Guid? attestationId;
         }
 
         [HttpGet]
@@ -689,7 +707,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         {
             // Argument order must match _service. The principal names and distinguished name are
             // adjacent strings of the same type.
-            return _service.CreateO365User(body.orgSettings, body.userPrincipalName, body.azureObjectId, body.orgDistinguishedName, body.managerPrincipalName, body.managerAzureObjectId, body.passwordNeverExpired);
+            return _service.CreateO365User(body.orgSettings, body.userPrincipalName, body.azureObjectId, body.orgDistinguishedName, body.managerPrincipalName, body.managerAzureObjectId, body.passwordNeverExpired, body.organizationUser);
         }
 
         [Route("CreateUserInAAD")]

@@ -138,7 +138,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [Route("SyncUserAttributesFromOrgUser")]
         [HttpPost()]
         public void SyncUserAttributesFromOrgUser([FromBody()] SyncUserAttributesFromOrgUserArgs body) {
-            _service.SyncUserAttributesFromOrgUser(body.orgUser, body.userPrincipalName, body.azureObjectId, body.managerPrincipalName, body.managerAzureObjectId, body.o365Settings, body.syncImmutableId);
+            _service.SyncUserAttributesFromOrgUser(body.orgUser, body.adUser, body.userPrincipalName, body.azureObjectId, body.managerPrincipalName, body.managerAzureObjectId, body.o365Settings, body.syncImmutableId);
         }
         
         /// <summary>
@@ -176,7 +176,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [Route("SetAadUserLocationAttributes")]
         [HttpPost()]
         public string SetAadUserLocationAttributes([FromBody()] SetAadUserLocationAttributesArgs body) {
-            return _service.SetAadUserLocationAttributes(body.userPrincipalName, body.azureObjectId, body.o365Settings);
+            return _service.SetAadUserLocationAttributes(body.userPrincipalName, body.azureObjectId, body.o365Settings, body.adUser);
         }
         
         /// <summary>
@@ -248,7 +248,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [Route("UpdateSubscriptionQuantity")]
         [HttpPost()]
         public void UpdateSubscriptionQuantity([FromBody()] UpdateSubscriptionQuantityArgs body) {
-            _service.UpdateSubscriptionQuantity(body.orgSettings, body.subscriptionId, body.quantity, body.subscriptionAction);
+            _service.UpdateSubscriptionQuantity(body.orgSettings, body.subscriptionId, body.quantity, body.subscriptionAction, body.maxAllowedValue);
         }
         
         /// <summary>
@@ -454,7 +454,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         public void SetForwardingAddress([FromBody()] SetForwardingAddressArgs body) {
             // forwardToBoth is relayed unchanged. Its effect when enableForwarding is false is
             // decided by _service.
-            _service.SetForwardingAddress(body.accountName, body.enableForwarding, body.forwardingAccountName, body.forwardToBoth, body.credentials);
+            _service.SetForwardingAddress(body.accountName, body.enableForwarding, body.forwardingAccountName, body.forwardingSmtpAddress, body.forwardToBoth, body.credentials);
         }
         
         [Route("GetMailboxEmailAddress")]

@@ -624,6 +624,8 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 			public string managerPrincipalName { get; set; }
 
 			public string managerAzureObjectId { get; set; }
+
+			public OrganizationUser organizationUser;
 		}
 
 		[FromBody]

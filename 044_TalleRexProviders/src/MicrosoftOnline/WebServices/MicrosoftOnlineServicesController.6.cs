@@ -190,6 +190,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 		{
 			public string userPrincipalName { get; set; }
 			public OrganizationUser orgUser;
+			public OrganizationUser adUser;
 			public OrganizationO365Settings o365Settings;
 			public string azureObjectId { get; set; }
 			public string managerPrincipalName { get; set; }
@@ -243,6 +244,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 			public string userPrincipalName { get; set; }
 			public OrganizationO365Settings o365Settings;
 			public string azureObjectId { get; set; }
+			public OrganizationUser adUser;
 		}
 		
 		[FromBody]
@@ -336,6 +338,10 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 			/// If this is omitted, the quantity is 0.
 			/// </summary>
 			public int quantity;
+			/// <summary>
+			/// The package quota; if this is omitted, -1: no quota.
+			/// </summary>
+			public int maxAllowedValue = -1;
 		}
 		
 		[FromBody]
@@ -502,6 +508,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 		{
 			public string accountName { get; set; }
 			public string forwardingAccountName { get; set; }
+			public string forwardingSmtpAddress { get; set; }
 			/// <summary>
 			/// Both flags default to false when absent, so forwarding is turned off if
 			/// enableForwarding is not sent.
