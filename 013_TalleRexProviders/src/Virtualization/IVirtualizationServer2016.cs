@@ -1,5 +1,5 @@
 // The Hyper-V contract that the server agent's "VirtualizationServer2016" service casts its provider to; its
-// members are the calls of that service (the same as 044's controller and 001's proxy make). No provider implements it.
+// members are the calls of that service (the same as 044's controller and 001's proxy make). 003's HyperV2012R2 implements it.
 using System.Collections.Generic;
 using TalleRex.Providers.Base.Virtualization;
 

@@ -1,7 +1,7 @@
 using System;
 
 // The data that the server agent's "VirtualizationServer2016" service (011) and its controller
-// (044) pass between the enterprise server (001's proxy) and the Hyper-V provider; they carry no members.
+// (044) pass between the enterprise server (001's proxy) and the Hyper-V provider, with the members these read and set.
 namespace TalleRex.Providers.Virtualization
 {
     /// <summary>A service item: the enterprise server keeps each machine of a space (its Name, ServiceId, CreatedDate ...).</summary>

@@ -340,6 +340,19 @@ namespace TalleRex.Providers.OS
             System.Diagnostics.Process.GetProcessById(pid).Kill();
         }
 
+        /// <summary>Starts, stops or restarts the systemd unit (systemctl); a unit cannot be paused.</summary>
+        public virtual void ChangeSystemServiceStatus(string id, SystemServiceStatus status)
+        {
+            var verb = status == SystemServiceStatus.Running ? "start"
+                : status == SystemServiceStatus.Stopped ? "stop"
+                : status == SystemServiceStatus.Restart ? "restart"
+                : throw new NotSupportedException("A systemd service can be started, stopped or restarted, not set " + status + ".");
+            var shell = Shell.Bash;
+            shell.Execute("systemctl", verb + " " + Quote(id));
+            if (!shell.Success)
+                throw new Exception(shell.OutputsAndErrors);
+        }
+
         #endregion
 
         #region What only Windows has
@@ -371,7 +384,6 @@ namespace TalleRex.Providers.OS
         public virtual void CloseTerminalServicesSession(int sessionId) { throw WindowsOnly("A terminal services session"); }
         public virtual SystemProcess[] GetSystemProcesses() { throw WindowsOnly("The process list"); }
         public virtual SystemService[] GetSystemServices() { throw WindowsOnly("The service list"); }
-        public virtual void ChangeSystemServiceStatus(string id, SystemServiceStatus status) { throw WindowsOnly("A Windows service"); }
         public virtual WPIProduct[] GetWPIProducts(string tabId, string keywordId) { throw WindowsOnly("The Web Platform Installer"); }
         public virtual WPIProduct[] GetWPIProductsFiltered(string filter) { throw WindowsOnly("The Web Platform Installer"); }
         public virtual WPIProduct GetWPIProductById(string productdId) { throw WindowsOnly("The Web Platform Installer"); }
