@@ -27,6 +27,17 @@ namespace TalleRex.ServerAgent.Tests
         public void DeleteDomain(string domainName) { Calls.Add(ProviderSettings["EdgePool"] + " delete " + domainName); }
     }
 
+    /// <summary>019's Microsoft 365 provider, its SyncUserOffice recorded instead of sent to Graph (internal: xunit does not scan its inherited members).</summary>
+    internal class RecordingMicrosoftOnline : TalleRex.Providers.MicrosoftOnline.MicrosoftOnlineServices, TalleRex.Providers.MicrosoftOnlineServices.IMicrosoftOnlineServices
+    {
+        public static readonly List<string> Calls = new List<string>();
+
+        void TalleRex.Providers.MicrosoftOnlineServices.IMicrosoftOnlineServices.SyncUserOffice(TalleRex.Providers.HostedSolution.OrganizationO365Settings settings, string userPrincipalName, string azureObjectId, string office)
+        {
+            Calls.Add(settings?.TenantId + " " + userPrincipalName + " " + azureObjectId + " " + office);
+        }
+    }
+
     [Collection("TalleRex.Core.Settings")]
     public class ServiceChainTests : IDisposable
     {
@@ -75,11 +86,16 @@ namespace TalleRex.ServerAgent.Tests
 
         private EdgeProxy Proxy(string password, string providerType)
         {
+            return Proxy<EdgeProxy>(password, providerType);
+        }
+
+        private T Proxy<T>(string password, string providerType) where T : ServiceProxy, new()
+        {
             var configuration = new Configuration { Password = password };
             configuration.ProviderSettings.ProviderName = "Edge";
             configuration.ProviderSettings.ProviderType = providerType;
             configuration.ProviderSettings["EdgePool"] = "pool1";
-            var proxy = ServiceProxy.New<EdgeProxy>(configuration);
+            var proxy = ServiceProxy.New<T>(configuration);
             proxy.ExternalHttpClient = new HttpClient(new NetworkLikeHandler(server));
             return proxy;
         }
@@ -91,6 +107,18 @@ namespace TalleRex.ServerAgent.Tests
             Proxy("agent-password", typeof(RecordingEdgeProvider).AssemblyQualifiedName).DeleteDomain("contoso.test");
 
             Assert.Equal(new[] { "pool1 add contoso.test", "pool1 delete contoso.test" }, RecordingEdgeProvider.Calls);
+        }
+
+        [Fact]
+        public void SyncUserOfficeReachesTheProviderWithItsSettings()
+        {
+            RecordingMicrosoftOnline.Calls.Clear();
+            var tenant = Guid.NewGuid();
+
+            Proxy<TalleRex.CoreEsToServerProxy.Proxy.MicrosoftOnlineServices>("agent-password", typeof(RecordingMicrosoftOnline).AssemblyQualifiedName)
+                .SyncUserOffice(new TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings { TenantId = tenant }, "anna@contoso.test", "object-1", "Room 4");
+
+            Assert.Equal(new[] { tenant + " anna@contoso.test object-1 Room 4" }, RecordingMicrosoftOnline.Calls);
         }
 
         [Fact]
