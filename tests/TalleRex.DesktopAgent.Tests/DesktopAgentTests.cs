@@ -42,6 +42,26 @@ namespace TalleRex.DesktopAgent.Tests
         });
 
         [Fact]
+        public void BackupSyncsActiveObjectsReachTheBackupPackage()
+        {
+            using (var server = new HttpStandIn(r =>
+                r.Path == "/api/v2/authentication/RequestUserToken" ? Tuple.Create(200, TokenJson("jwt-veeam"))
+                : Tuple.Create(r.Path == "/api/v2/backup/SyncBackups" ? 200 : 404, "")))
+            {
+                SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.BaseUrl, Key = "key-veeam" });
+                var active = new[] { Guid.NewGuid(), Guid.NewGuid() };
+
+                // The upload of a run (RunInternal reads the rest from the Veeam database, which is not here).
+                typeof(VeeamSyncService).GetMethod("Sync", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(VeeamSyncService.Inst, new object[] { SystemApiService.Inst.GetAgentAccessModel(), null, null, null, null, null, active, null, null });
+
+                // Bound as the server's backup/SyncBackups action binds it (Newtonsoft).
+                var package = JsonConvert.DeserializeObject<TalleRex.EnterpriseServer.Base.WindowsAgent.BackupPackage>(server.Requests.Single(r => r.Path == "/api/v2/backup/SyncBackups").Body);
+                Assert.Equal(active, package.ActiveObjectGuids);
+            }
+        }
+
+        [Fact]
         public void ServerCallCarriesTheTokenIssuedForTheStoredApiKey()
         {
             using (var server = new HttpStandIn(r =>

@@ -31,13 +31,13 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
 
         /// <summary>
         /// Runs at most once per six hours; calls inside that window return at once without
-        /// touching the database or the service.
+        /// touching the database or the service, unless forced (the server's ForceVeeamSync).
         /// </summary>
-        public void Run(AgentAccessModel accessModel)
+        public void Run(AgentAccessModel accessModel, bool force = false)
         {
             lock (lockObj)
             {
-                if (_lastSyncDate.HasValue)
+                if (_lastSyncDate.HasValue && !force)
                 {
                     if (_lastSyncDate.Value.AddHours(6) > DateTime.Now)
                         return;
@@ -183,7 +183,7 @@ WHERE
                 Storages = storages,
                 Objects = objects,
                 RestorePoints = restorePoints,
-                Guids = activeObjectGuids,
+                ActiveObjectGuids = activeObjectGuids,
                 RunningJobs = runningJobs,
                 LicenseExpirationDate = expirationDate
             };
@@ -550,6 +550,19 @@ WHERE
             return _cacheTimeMark ?? (_cacheTimeMark =
                 DeviceSettingsHelper.Get<BackupTimeMark>(Singleton<DeviceSettings>.Inst, DeviceSettingKeys.VeeamBackupDateTime)
                 ?? Singleton<SystemApiService>.Inst.GetFromApi<BackupTimeMark>(accessModel, "/api/v2/backup/GetBackupTimeMark"));
+        }
+
+        /// <summary>
+        /// Drops the time mark (the server's ResetVeeamCheckpoint): the next run reads it from the server again,
+        /// which then sends the whole history.
+        /// </summary>
+        public void ResetTimeMark()
+        {
+            lock (lockObj)
+            {
+                _cacheTimeMark = null;
+                Singleton<DeviceSettings>.Inst[DeviceSettingKeys.VeeamBackupDateTime] = null;
+            }
         }
 
         private void UpdateTimeMark(DataTable sessions, DataTable storages, DateTime timeMark)
