@@ -50,7 +50,11 @@ namespace TalleRex.Desktop.Agent.Configuration
                         Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
                         AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
 
-                        Application.Run(new ConfigurationForm());
+                        var form = new ConfigurationForm();
+                        using (new SessionEventsListener(form))
+                        {
+                            Application.Run(form);
+                        }
                     }
                     else
                     {

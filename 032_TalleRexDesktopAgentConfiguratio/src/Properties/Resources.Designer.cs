@@ -384,6 +384,12 @@ namespace TalleRex.Desktop.Agent.Configuration.Properties {
             }
         }
         
+        public static string MissingUpdatesBalloonTipText {
+            get {
+                return ResourceManager.GetString("MissingUpdatesBalloonTipText", resourceCulture);
+            }
+        }
+        
         public static string UserAuthFailed {
             get {
                 return ResourceManager.GetString("UserAuthFailed", resourceCulture);

@@ -1,4 +1,5 @@
 using TalleRex.Desktop.Agent.Common.Service.Setting;
+using TalleRex.Desktop.Agent.Common.Services;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Commands;
 using NLog;
 using System;
@@ -52,7 +53,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.CommandRunners {
             // session is reached.
             foreach (var proc in Process.GetProcessesByName(ConfigurationManager.AppSettings["ConfigurationProcessName"])) {
                 try {
-                    var eventHandle = EventWaitHandle.OpenExisting($@"Global\MissingUpdates.{proc.Id}");
+                    var eventHandle = NamedEvent.OpenExisting($@"Global\MissingUpdates.{proc.Id}");
                     eventHandle.Set();
                     signaled = true;
                 }
