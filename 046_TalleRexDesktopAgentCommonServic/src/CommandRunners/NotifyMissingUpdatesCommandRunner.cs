@@ -51,7 +51,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.CommandRunners {
             bool signaled = false;
             // Each matching process has its own event, named by its process id, so every open UI
             // session is reached.
-            foreach (var proc in Process.GetProcessesByName(ConfigurationManager.AppSettings["ConfigurationProcessName"])) {
+            foreach (var proc in ProcessService.Inst.GetProcessesByName(ConfigurationManager.AppSettings["ConfigurationProcessName"])) {
                 try {
                     var eventHandle = NamedEvent.OpenExisting($@"Global\MissingUpdates.{proc.Id}");
                     eventHandle.Set();

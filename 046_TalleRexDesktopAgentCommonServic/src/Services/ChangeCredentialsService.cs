@@ -31,7 +31,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
                 _dic.AddOrUpdate( cmd.UserName.ToLower(), userName => new Tuple<ChangeCredentialsCommand, AutoResetEvent>( cmd, new AutoResetEvent( false ) ), ( userName, item ) => new Tuple<ChangeCredentialsCommand, AutoResetEvent>( cmd, item.Item2 ) );
 
                 var signaled = false;
-                foreach ( var process in Process.GetProcessesByName( ConfigurationManager.AppSettings["ConfigurationProcessName"] ) )
+                foreach ( var process in ProcessService.Inst.GetProcessesByName( ConfigurationManager.AppSettings["ConfigurationProcessName"] ) )
                 {
                     try
                     {

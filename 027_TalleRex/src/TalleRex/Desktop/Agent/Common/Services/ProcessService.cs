@@ -1,4 +1,7 @@
+using System;
 using System.Diagnostics;
+using System.IO;
+using System.Linq;
 using TalleRex.Desktop.Agent.Common.Helpers;
 
 namespace TalleRex.Desktop.Agent.Common.Services
@@ -11,6 +14,33 @@ namespace TalleRex.Desktop.Agent.Common.Services
     {
         private ProcessService()
         {
+        }
+
+        /// <summary>
+        /// The running processes of the program, named as Process.GetProcessesByName takes it; off Windows also
+        /// those Mono runs, which carry the runtime's name (the program is the .exe in their command line).
+        /// </summary>
+        public Process[] GetProcessesByName(string name)
+        {
+            var processes = Process.GetProcessesByName(name);
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT || !Directory.Exists("/proc"))
+                return processes;
+            return processes.Concat(Directory.GetDirectories("/proc").Select(Path.GetFileName).Where(pid => pid.All(char.IsDigit))
+                .Where(pid => IsMonoRunning($"/proc/{pid}/cmdline", name + ".exe"))
+                .Select(pid => Process.GetProcessById(int.Parse(pid)))).ToArray();
+        }
+
+        private static bool IsMonoRunning(string cmdlineFile, string program)
+        {
+            try
+            {
+                var args = File.ReadAllText(cmdlineFile).Split('\0');
+                return Path.GetFileName(args[0]).StartsWith("mono") && args.Any(arg => Path.GetFileName(arg) == program);
+            }
+            catch (IOException)
+            {
+                return false;
+            }
         }
 
         public string StartProcess(string fileName, string arguments, ProcessWindowStyle windowStyle,
