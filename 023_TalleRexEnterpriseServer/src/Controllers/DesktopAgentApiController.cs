@@ -209,10 +209,14 @@ namespace TalleRex.EnterpriseServer.Controllers
             return new DeviceInfo_Ip { ExternalIp = v4 ? address.ToString() : null, ExternalIpV6 = v4 ? null : address?.ToString() };
         }
 
+        /// <summary>
+        /// The status of the migration of the device's user whose SID the agent sends; the device's
+        /// status description names that user.
+        /// </summary>
         [HttpPost("device/[action]"), UnrestrictedAccess(AgentToken)]
-        public Task SetAzureAdMigrationStatus(AzureAdMigrationStatus status, string message)
+        public Task SetAzureAdMigrationStatus(AzureAdMigrationStatus status, string message, string userSid)
         {
-            return _windowsAgentController.SetAzureAdMigrationStatus(DeviceGuid, status, message, OrgItemId);
+            return _windowsAgentController.SetAzureAdMigrationStatus(DeviceGuid, status, string.IsNullOrEmpty(userSid) ? message : $"{userSid}: {message}", OrgItemId);
         }
 
         /// <summary>
@@ -299,12 +303,13 @@ namespace TalleRex.EnterpriseServer.Controllers
 
         /// <summary>
         /// Windows Search's federated search (the agent's search connector): the user's credentials
-        /// are in the query, the answer is an RSS feed of the files found in the user's cloud folders.
+        /// are in the query, the password encrypted with the agent scheme; the answer is an RSS feed of
+        /// the files found in the user's cloud folders.
         /// </summary>
         [HttpGet("device/[action]"), AllowAnonymous, UnrestrictedAccess(AgentSignIn)]
         public IActionResult GetFederatedSearchFiles(string searchText, string username, string password)
         {
-            if (!_organizationController.Value.ValidateCredentials(username, password, null, true))
+            if (!_organizationController.Value.ValidateCredentials(username, CryptoUtils.DecryptForAgent(password), null, true))
             {
                 return Unauthorized();
             }

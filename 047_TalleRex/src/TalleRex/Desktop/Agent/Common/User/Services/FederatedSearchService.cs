@@ -109,7 +109,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
         {
             var requestString = $@"{uriCredentialModel.Uri}/api/v2/device/GetFederatedSearchFiles";
             var username = HttpUtility.UrlEncode(uriCredentialModel.Username);
-            var encrypedSearchPass = HttpUtility.UrlEncode(Singleton<CryptoService>.Inst.Encrypt(uriCredentialModel.Password));
+            var encrypedSearchPass = HttpUtility.UrlEncode(Singleton<CryptoService>.Inst.EncryptForAgent(uriCredentialModel.Password));
 
             var searchUrl = requestString + "?searchText={searchTerms}&username=" + username + "&password=" + encrypedSearchPass;
 
