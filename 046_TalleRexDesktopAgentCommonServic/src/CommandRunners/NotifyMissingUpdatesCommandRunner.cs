@@ -1,4 +1,5 @@
 using TalleRex.Desktop.Agent.Common.Service.Setting;
+using TalleRex.Desktop.Agent.Common.Services;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Commands;
 using NLog;
 using System;
@@ -50,9 +51,9 @@ namespace TalleRex.Desktop.Agent.Common.Service.CommandRunners {
             bool signaled = false;
             // Each matching process has its own event, named by its process id, so every open UI
             // session is reached.
-            foreach (var proc in Process.GetProcessesByName(ConfigurationManager.AppSettings["ConfigurationProcessName"])) {
+            foreach (var proc in ProcessService.Inst.GetProcessesByName(ConfigurationManager.AppSettings["ConfigurationProcessName"])) {
                 try {
-                    var eventHandle = EventWaitHandle.OpenExisting($@"Global\MissingUpdates.{proc.Id}");
+                    var eventHandle = NamedEvent.OpenExisting($@"Global\MissingUpdates.{proc.Id}");
                     eventHandle.Set();
                     signaled = true;
                 }
