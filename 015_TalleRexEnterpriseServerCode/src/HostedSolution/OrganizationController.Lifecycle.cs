@@ -174,36 +174,49 @@ public partial class OrganizationController
     }
 
     /// <summary>
-    /// The organization's counts (GetOrganizationStatistics procedure) and the whole space's, against the space's
-    /// HostedSolution.Users / DeletedUsers quotas and its service-level quotas.
+    /// The organization's counts and the whole space's (users and deleted users, mailboxes and journaling rules, Microsoft
+    /// 365 users and domains, RDS users, servers and collections, cloud folders) against the space's quotas, its
+    /// service-level quotas and its Microsoft 365 offers.
     /// </summary>
-    // 018 Migration 3017's GetOrganizationStatistics columns, the quota names the portal checks
-    // ("HostedSolution.Users", "HostedSolution.DeletedUsers") and "ServiceLevel." + level name as OrganizationController.Locations reads
-    // them. Counters no procedure returns (O365, journaling, RDS, storage) stay 0.
+    // 018 Migration 3017's GetOrganizationStatistics and Migration 3180's GetExchangeOrganizationStatistics columns,
+    // IMicrosoftOnlineServicesController.GetOrganizationO365UsersCount/DomainsCount, IRemoteDesktopServicesController's
+    // GetOrganizationRds{Users,Servers,Collections}Count and ICynedexCloudFoldersController.GetStatisticsByOrganization (its
+    // EnterpriseStorage quotas and folders); the quota names the portal and the migrations name ("HostedSolution.Users",
+    // "Mos.Office365Users", "RDS.Users", "Exchange2007.Mailboxes", ...), "ServiceLevel." + level name as
+    // OrganizationController.Locations reads them and the "Mos.O." offers through GetO365OffersQuotas. No quota names the
+    // RDS collections, so their allocation stays 0.
     public OrganizationStatistics GetOrganizationStatistics(int itemId, bool withLog = false)
     {
         var org = GetOrganization(itemId, withLog);
         if (org == null)
             return null;
 
-        var stats = new OrganizationStatistics();
-        var own = ReadOrganizationStatisticsRow(itemId);
-        stats.CreatedUsersCurrentOrganization = own.users;
-        stats.DeletedUsersCurrentOrganization = own.deleted;
-        foreach (var other in GetOrganizations(org.PackageId, true) ?? new List<Organization>())
-        {
-            var row = other.Id == itemId ? own : ReadOrganizationStatisticsRow(other.Id);
-            stats.CreatedUsers += row.users;
-            stats.DeletedUsers += row.deleted;
-        }
+        var stats = _cynedexCloudFoldersController.Value.GetStatisticsByOrganization(itemId);
+        AddOrganizationCounts(stats, itemId, true);
+        foreach (var other in (GetOrganizations(org.PackageId, true) ?? new List<Organization>()).Where(o => o.Id != itemId))
+            AddOrganizationCounts(stats, other.Id, false);
 
         var cntx = _packageController.Value.GetPackageContext(org.PackageId);
         stats.AllocatedUsers = QuotaAllocated(cntx, "HostedSolution.Users");
         stats.AllocatedDeletedUsers = QuotaAllocated(cntx, "HostedSolution.DeletedUsers");
+        stats.AllocatedO365Users = QuotaAllocated(cntx, "Mos.Office365Users");
+        stats.AllocatedO365Domains = QuotaAllocated(cntx, "Mos.Office365Domains");
+        stats.AllocatedRdsUsers = QuotaAllocated(cntx, Quotas.RDS_USERS);
+        stats.AllocatedRdsServers = QuotaAllocated(cntx, "RDS.Servers");
+        stats.AllocatedEnterpriseStoragePersonalFoldersSpaces = QuotaAllocated(cntx, "EnterpriseStorage.PersonalFoldersDiskStorageSpace");
+        stats.AllocatedMailboxes = QuotaAllocated(cntx, Quotas.EXCHANGE2007_MAILBOXES);
+        stats.AllocatedDiskSpace = QuotaAllocated(cntx, "Exchange2007.DiskSpace");
+        stats.AllocatedPublicFolders = QuotaAllocated(cntx, "Exchange2007.PublicFolders");
+        stats.AllocatedSharedMailboxes = QuotaAllocated(cntx, "Exchange2013.SharedMailboxes");
+        stats.AllocatedResourceMailboxes = QuotaAllocated(cntx, "Exchange2013.ResourceMailboxes");
+        stats.AllocatedJournalingRules = QuotaAllocated(cntx, "Exchange2013.JournalingRulesUsers");
         if (cntx?.Quotas != null)
         {
+            if (cntx.Quotas.TryGetValue("EnterpriseStorage.PersonalFoldersDiskStorageSpace", out var personalSpace))
+                stats.UsedEnterpriseStoragePersonalFoldersSpaces = personalSpace.QuotaUsedValue;
             foreach (var quota in cntx.Quotas.Where(q => q.Key.StartsWith("ServiceLevel.", StringComparison.Ordinal)))
                 stats.ServiceLevels.Add(quota.Value);
+            stats.O365Offers = _microsoftOnlineServicesController.Value.GetO365OffersQuotas(cntx, itemId);
         }
         if (withLog)
             _taskManager.Write("Organization {0}: {1} users", itemId.ToString(), stats.CreatedUsersCurrentOrganization.ToString());
@@ -263,15 +276,46 @@ public partial class OrganizationController
         return result;
     }
 
-    private (int users, int deleted) ReadOrganizationStatisticsRow(int itemId)
+    // The organization's own counts added to the space's, and kept as the current organization's where it is that one.
+    private void AddOrganizationCounts(OrganizationStatistics stats, int itemId, bool current)
+    {
+        var users = FirstRow(_dataProvider.GetOrganizationStatistics(itemId));
+        var exchange = FirstRow(_dataProvider.GetExchangeOrganizationStatistics(itemId));
+        int created = Column(users, "CreatedUsers"), deleted = Column(users, "DeletedUsers"), journaling = Column(exchange, "CreatedJournalingRules");
+        int o365Users = _microsoftOnlineServicesController.Value.GetOrganizationO365UsersCount(itemId);
+        int o365Domains = _microsoftOnlineServicesController.Value.GetOrganizationO365DomainsCount(itemId);
+        int rdsUsers = _remoteDesktopServicesController.Value.GetOrganizationRdsUsersCount(itemId);
+        stats.CreatedUsers += created;
+        stats.DeletedUsers += deleted;
+        stats.O365Users += o365Users;
+        stats.O365Domains += o365Domains;
+        stats.CreatedRdsUsers += rdsUsers;
+        stats.CreatedMailboxes += Column(exchange, "CreatedMailboxes");
+        stats.CreatedSharedMailboxes += Column(exchange, "CreatedSharedMailboxes");
+        stats.CreatedResourceMailboxes += Column(exchange, "CreatedResourceMailboxes");
+        stats.CreatedJournalingRules += journaling;
+        if (!current)
+            return;
+        stats.CreatedUsersCurrentOrganization = created;
+        stats.DeletedUsersCurrentOrganization = deleted;
+        stats.O365UsersCurrentOrganization = o365Users;
+        stats.O365DomainsCurrentOrganization = o365Domains;
+        stats.CreatedRdsUsersCurrentOrganization = rdsUsers;
+        stats.CreatedRdsServersCurrentOrganization = _remoteDesktopServicesController.Value.GetOrganizationRdsServersCount(itemId);
+        stats.CreatedRdsCollectionsCurrentOrganization = _remoteDesktopServicesController.Value.GetOrganizationRdsCollectionsCount(itemId);
+        stats.CreatedJournalingRulesCurrentOrganization = journaling;
+    }
+
+    private static DataRow FirstRow(IDataReader reader)
     {
         var table = new DataTable();
-        using (var reader = _dataProvider.GetOrganizationStatistics(itemId))
+        using (reader)
             table.Load(reader);
-        if (table.Rows.Count == 0)
-            return (0, 0);
-        return (Convert.ToInt32(table.Rows[0]["CreatedUsers"]), Convert.ToInt32(table.Rows[0]["DeletedUsers"]));
+        return table.Rows.Count == 0 ? null : table.Rows[0];
     }
+
+    // The row's column as a number; 0 without a row or for NULL (the procedures' sums over no rows).
+    private static int Column(DataRow row, string column) => row == null || row.IsNull(column) ? 0 : Convert.ToInt32(row[column]);
 
     // The quota's allocated value; 0 when the space's plan has no such quota.
     private static int QuotaAllocated(PackageContext cntx, string quotaName)
