@@ -281,6 +281,8 @@ namespace TalleRex.Providers.HostedSolution
     [Serializable]
     public class ExchangeMobileDevice
     {
+        // The device's identity, which RemoveDevice takes (as ExchangeOnlineMobileDevice's Id).
+        public string Id { get; set; }
     }
 
     [Serializable]

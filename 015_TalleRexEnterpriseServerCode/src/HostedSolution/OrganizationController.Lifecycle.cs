@@ -760,10 +760,16 @@ public partial class OrganizationController
 
     /// <summary>
     /// The disable options one by one, each failure added to errors: disable (directory and stored flag), new password,
-    /// removal from all groups, sign-in sessions; the options no agent or Microsoft Online call serves are reported.
+    /// removal from all groups, sign-in sessions, mobile devices, mailbox rules, the address-list flag, OneDrive sharing,
+    /// Microsoft 365 licences and third-party licences.
     /// </summary>
-    // Through the agent's DisableUser, SetUserPassword, RemoveFromAllGroups and RevokeAllUserSessions (which throws);
-    // mobile devices, mailbox rules, the address-list flag, OneDrive sharing and licences have no call to reach.
+    // Through the agent's DisableUser, SetUserPassword, RemoveFromAllGroups and RevokeAllUserSessions (which throws). The
+    // on-premises mailbox (DeleteUserAccountTypeGates.DisablesOnPremisesMailbox in a space with Exchange) through
+    // IExchangeServerController's GetMobileDevices/RemoveDevice, GetExchangeMailboxAssociatedRules/
+    // DissociateExchangeMailboxRules and SetMailboxGeneralSettings; a Microsoft 365 account's mailbox through
+    // IExchangeOnlineController's GetMobileDevices/RemoveDevice and HideMailboxFromAddressLists (no member removes its
+    // rules), its OneDrive links and licences through IMicrosoftOnlineServicesController's RemoveOneDriveSharedLinks and
+    // DeleteAllUserO365Licenses; third-party licences through IConnectorLifecycleService.SuspendUserLicensesAsync.
     public Task ImplementAllDisableUserOptions(int orgItemId, int accountId, DisableUserOptions options, List<BusinessError> errors, OrganizationUser account)
     {
         var org = GetOrganization(orgItemId);
@@ -776,6 +782,11 @@ public partial class OrganizationController
         {
             try { action(); }
             catch (Exception ex) { errors.Add(new BusinessError { Code = code, Message = ex.Message }); }
+        }
+        void Check(int result, string what)
+        {
+            if (result < 0)
+                throw new InvalidOperationException(what + " failed: " + result);
         }
         if (options.DisableUser)
         {
@@ -796,16 +807,44 @@ public partial class OrganizationController
             Run("RemoveFromAllGroups", () => RemoveFromAllGroups(orgItemId, accountId));
         if (options.RevokeAllSessions == true)
             Run("RevokeAllSessions", () => RevokeAllUserSessions(orgItemId, accountId));
-        foreach (var (requested, code) in new[]
-        {
-            (options.RemoveAllMobileDevices, "RemoveAllMobileDevices"), (options.RemoveAllRules, "RemoveAllRules"),
-            (options.HideFromGlobalAddressList, "HideFromGlobalAddressList"), (options.DisableOneDriveSharing, "DisableOneDriveSharing"),
-            (options.RemoveLicenses, "RemoveLicenses"), (options.SuspendThirdPartyLicenses, "SuspendThirdPartyLicenses"),
-        })
-        {
-            if (requested == true)
-                errors.Add(new BusinessError { Code = code, Message = "No server-agent or Microsoft Online call carries this option out." });
-        }
+
+        bool onPremisesMailbox = DeleteUserAccountTypeGates.DisablesOnPremisesMailbox(account.AccountType) && PackageHasGroup(org.PackageId, ResourceGroups.Exchange);
+        var exchange = _exchangeServerController.Value;
+        if (options.RemoveAllMobileDevices == true)
+            Run("RemoveAllMobileDevices", () =>
+            {
+                if (onPremisesMailbox)
+                    foreach (var device in exchange.GetMobileDevices(orgItemId, accountId) ?? Array.Empty<ExchangeMobileDevice>())
+                        exchange.RemoveDevice(orgItemId, device.Id);
+                if (account.IsO365Account)
+                    foreach (var device in _exchangeOnlineController.Value.GetMobileDevices(orgItemId, account.UserPrincipalName) ?? Array.Empty<Providers.Base.ExchangeOnlineServices.ExchangeOnlineMobileDevice>())
+                        _exchangeOnlineController.Value.RemoveDevice(orgItemId, device.Id);
+            });
+        if (options.RemoveAllRules == true && onPremisesMailbox)
+            Run("RemoveAllRules", () => Check(exchange.DissociateExchangeMailboxRules(accountId,
+                exchange.GetExchangeMailboxAssociatedRules(accountId).Select(r => r.Identity).ToArray()), "Removing the mailbox rules"));
+        else if (options.RemoveAllRules == true && account.IsO365Account)
+            errors.Add(new BusinessError { Code = "RemoveAllRules", Message = "No member removes an Exchange Online mailbox's rules." });
+        if (options.HideFromGlobalAddressList == true)
+            Run("HideFromGlobalAddressList", () =>
+            {
+                if (onPremisesMailbox)
+                    Check(exchange.SetMailboxGeneralSettings(orgItemId, accountId, true, options.DisableUser || account.Disabled), "Hiding the mailbox");
+                if (account.IsO365Account)
+                    _exchangeOnlineController.Value.HideMailboxFromAddressLists(orgItemId, account.UserPrincipalName).GetAwaiter().GetResult();
+            });
+        if (options.DisableOneDriveSharing == true && account.IsO365Account)
+            Run("DisableOneDriveSharing", () => _microsoftOnlineServicesController.Value.RemoveOneDriveSharedLinks(orgItemId, account.UserPrincipalName));
+        if (options.RemoveLicenses == true && account.IsO365Account)
+            Run("RemoveLicenses", () =>
+            {
+                var removed = _microsoftOnlineServicesController.Value.DeleteAllUserO365Licenses(orgItemId, accountId);
+                if (removed?.IsSuccess == false)
+                    throw new InvalidOperationException(string.Join("; ", removed.ErrorCodes));
+            });
+        if (options.SuspendThirdPartyLicenses == true)
+            Run("SuspendThirdPartyLicenses", () => _serviceProvider.GetRequiredService<Connectors.IConnectorLifecycleService>()
+                .SuspendUserLicensesAsync(orgItemId, accountId).GetAwaiter().GetResult());
         return Task.CompletedTask;
     }
 }
