@@ -572,8 +572,9 @@ public partial class OrganizationController
     /// location, sign-in options) to the stored account.
     /// </summary>
     // Through the agent's SetUserGeneralSettings (the fields it takes), IExchangeServerController.GetAccount/UpdateAccount
-    // for the ExchangeAccount fields of the same names. extension1/directPhone/extension2 and the MFA compliance,
-    // enforcement, legacy-authentication and oversized-mailbox flags have no directory attribute or column to reach.
+    // for the ExchangeAccount fields of the same names, and the procedures of the MFA-compliance exclusion (written when it
+    // or its reason changes, as the procedure stamps the date), the MFA-enforcement and legacy-authentication exclusions
+    // and the oversized-mailbox flag. extension1/directPhone/extension2 have no directory attribute or column to reach.
     public int SetUserGeneralSettings(int itemId, int accountId, string displayName, string alternateEmailAddress, string password, bool hideAddressBook, bool disabled, bool locked, bool excludedFromIUReport, string firstName, string initials, string lastName, string address, string city, string state, string zip, string country, string jobTitle, string company, string department, string office, string managerAccountName, string businessPhone, string fax, string homePhone, string mobilePhone, string extension1, string directPhone, string extension2, string pager, string webPage, string notes, string externalEmail, string subscriberNumber, int levelId, bool isVIP, bool userMustChangePassword, bool passwordNeverExpires, int? locationId, string twoFactorProvider, bool excludeFromMailchimpSync, int? deviceProfileOverride, bool autoRenewPassword, bool savePasswordToVault, bool excludeFromUsersWithoutManagerReport, bool excludeFromMFACompliance, string exclusionReasonMFACompliance, int? exclusionReasonMFAComplianceUpdatedBy, bool excludeFromMFAEnforcement, bool excludeFromBlockLegacyAuthentication, bool ignoreOversizedMailboxCondition)
     {
         int check = CheckOrganizationDomainChange(itemId, out var org);
@@ -613,6 +614,12 @@ public partial class OrganizationController
                 account.SavePasswordToVault = savePasswordToVault;
                 account.ExcludeFromUsersWithoutManagerReport = excludeFromUsersWithoutManagerReport;
                 _exchangeServerController.Value.UpdateAccount(account);
+                var exclusions = GetAccount(itemId, accountId);
+                if (exclusions.ExcludeFromMFACompliance != excludeFromMFACompliance || exclusions.ExclusionReasonMFACompliance != exclusionReasonMFACompliance)
+                    _dataProvider.UpdateExchangeAccountExclusionReasonData(accountId, excludeFromMFACompliance, exclusionReasonMFACompliance, exclusionReasonMFAComplianceUpdatedBy);
+                _dataProvider.UpdateExchangeAccountExcludeFromMFAEnforcement(accountId, excludeFromMFAEnforcement);
+                _dataProvider.UpdateExchangeAccountExcludeFromBlockLegacyAuthentication(accountId, excludeFromBlockLegacyAuthentication);
+                _dataProvider.UpdateExchangeAccountIgnoreOversizedMailboxCondition(accountId, ignoreOversizedMailboxCondition);
                 return 0;
             }
             catch (Exception ex)
@@ -626,14 +633,16 @@ public partial class OrganizationController
     public int SetUserGeneralSettingsSimple(int itemId, int accountId, string displayName, string alternateEmailAddress, string password, bool hideAddressBook, bool disabled, bool locked, bool excludedFromIuReport, string firstName, string initials, string lastName, string address, string city, string state, string zip, string country, string jobTitle, string company, string department, string office, string managerAccountName, string businessPhone, string fax, string homePhone, string mobilePhone, string extension1, string directPhone, string extension2, string pager, string webPage, string notes, string externalEmail, string subscriberNumber, int levelId, bool isVip, bool userMustChangePassword, bool passwordNeverExpires)
     {
         var stored = _exchangeServerController.Value.GetAccount(itemId, accountId);
-        if (stored == null)
+        var exclusions = GetAccount(itemId, accountId);
+        if (stored == null || exclusions == null)
             return BusinessErrorCodes.ERROR_USER_NOT_FOUND;
         return SetUserGeneralSettings(itemId, accountId, displayName, alternateEmailAddress, password, hideAddressBook, disabled, locked,
             excludedFromIuReport, firstName, initials, lastName, address, city, state, zip, country, jobTitle, company, department, office,
             managerAccountName, businessPhone, fax, homePhone, mobilePhone, extension1, directPhone, extension2, pager, webPage, notes,
             externalEmail, subscriberNumber, levelId, isVip, userMustChangePassword, passwordNeverExpires, null, stored.TwoFactorProvider,
             stored.ExcludeFromMailchimpSync, stored.DeviceProfileOverride, stored.AutoRenewPassword,
-            stored.SavePasswordToVault ?? false, stored.ExcludeFromUsersWithoutManagerReport, false, null, null, false, false, false);
+            stored.SavePasswordToVault ?? false, stored.ExcludeFromUsersWithoutManagerReport, exclusions.ExcludeFromMFACompliance, exclusions.ExclusionReasonMFACompliance,
+            exclusions.ExclusionReasonMFAComplianceUpdatedBy, exclusions.ExcludeFromMFAEnforcement, exclusions.ExcludeFromBlockLegacyAuthentication, exclusions.IgnoreOversizedMailboxCondition);
     }
 
     /// <summary>
