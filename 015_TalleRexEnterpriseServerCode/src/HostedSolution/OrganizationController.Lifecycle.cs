@@ -1750,13 +1750,13 @@ public partial class OrganizationController
 {
     /// <summary>
     /// Rejects the pending request (with its reason) or approves it: a create request creates the user (a new policy
-    /// password) and writes its attributes, an update request writes the changed attributes, service level and device
+    /// password), writes its attributes and carries out the rest of the request, an update request writes the changed attributes, service level and device
     /// profile, a disable request disables the account of the request's user name. The row is then marked processed.
     /// </summary>
     // Carries out the payloads AddCreateUserRequestAsync/AddUpdateUserRequestAsync store (the request data as JSON; a
     // disable request's data holds no fields, so its Username names the account), CreateUser, SetUserGeneralSettings,
-    // SetUserServiceLevel and DisableOrganizationUserAccount. The country is left empty (CountryId has no lookup: Country
-    // holds no id), and the activation date does not defer the approval (no task reads it).
+    // SetUserServiceLevel and DisableOrganizationUserAccount. The activation date does not defer the approval (no task
+    // reads it), and the birth and hire dates have no member to keep them.
     public async Task ProcessActiveUserRequest(int requestId, bool isApproved, string rejectionReason)
     {
         PendingActiveUserRequestsEntity row;
@@ -1795,6 +1795,10 @@ public partial class OrganizationController
         }
     }
 
+    // The country is the code of the request's CountryId (GetAllCountries). After the user's settings: the password request
+    // (e-mail to the alternate address, SMS), the mailbox logon blocking exclusion, the disclaimer, the signatures, the
+    // personal folder (named after the user, size in GB), access to the shared folders (comma-separated, with the access
+    // type) and, for a Microsoft 365 user, a licence of each offer; those that fail are thrown together at the end.
     private void ApproveCreateUserRequest(CreateActiveUserRequestData data)
     {
         var itemId = data.OrganizationId;
@@ -1807,14 +1811,56 @@ public partial class OrganizationController
             throw new InvalidOperationException("The user was not created: " + accountId);
 
         var manager = data.ManagerAccountId.HasValue ? GetAccount(itemId, data.ManagerAccountId.Value) : null;
+        var country = data.CountryId.HasValue
+            ? ObjectUtils.CreateListFromDataReader<TalleRex.EnterpriseServer.Base.RegionalData.Country>(_dataProvider.GetAllCountries()).FirstOrDefault(c => c.Id == data.CountryId.Value)?.Code
+            : null;
         int result = SetUserGeneralSettings(itemId, accountId, data.DisplayName, data.AlternateEmail, null, false, false, false, false,
-            data.FirstName, data.Initials, data.LastName, data.Address, data.City, data.State, data.Zip, null, data.JobTitle, data.Company,
+            data.FirstName, data.Initials, data.LastName, data.Address, data.City, data.State, data.Zip, country, data.JobTitle, data.Company,
             data.Department, data.Office, manager?.AccountName, data.BusinessPhone, data.FaxPhone, data.HomePhone, data.MobilePhone,
             data.Extension1, data.DirectPhone, data.Extension2, data.Pager, data.WebPage, null, data.ExternalEmail, null, data.ServiceLevel,
             data.Vip, false, false, data.Location > 0 ? data.Location : null, twoFactor, false, data.DeviceProfileOverride, false, false, false,
             data.ExcludeFromMFACompliance, data.ExclusionReasonMFACompliance, null, false, false, false);
         if (result < 0)
             throw new InvalidOperationException("The new user's settings were not written: " + result);
+
+        var failures = new List<string>();
+        void Run(string part, Action action)
+        {
+            try { action(); }
+            catch (Exception ex) { failures.Add(part + ": " + ex.Message); }
+        }
+        void Succeeded(ResultObject done)
+        {
+            if (done?.IsSuccess == false)
+                throw new InvalidOperationException(string.Join("; ", done.ErrorCodes));
+        }
+        if (data.IsSendPasswordRequestEmail)
+            Run("Password request e-mail", () => SendUserPasswordRequestEmail(itemId, accountId, "User creation", data.AlternateEmail));
+        if (data.IsSendPasswordRequestMobile)
+            Run("Password request SMS", () => Succeeded(SendUserPasswordRequestSms(itemId, accountId, "User creation", data.SendPasswordRequestMobile)));
+        if (data.BlockingExclude)
+            Run("Mailbox logon blocking exclusion", () => SetAccountBlockingExcluding(accountId, true));
+        if (data.DisclaimerId > 0)
+            Run("Disclaimer", () => _exchangeServerController.Value.SetExchangeAccountDisclaimerId(itemId, accountId, data.DisclaimerId.Value));
+        if (data.EmailSignatureId.HasValue || data.ReplySignatureId.HasValue)
+            Run("Signatures", () => _exchangeServerController.Value.SetExchangeAccountSignaturesAsync(accountId, data.EmailSignatureId, data.ReplySignatureId, itemId).GetAwaiter().GetResult());
+        if (data.BlockLocalSignatures)
+            Run("Local signatures", () => _exchangeServerController.Value.SetSignatureBlockLocal(itemId, accountId, true));
+        if (data.IsNeedSetPersonalFolder)
+            Run("Personal folder", () => Succeeded(_cynedexCloudFoldersController.Value.CreatePersonalFolder(itemId, accountId, data.DisplayName,
+                (int)(data.PersonalFolderSize * 1024), data.CreateQuotaSoft ? QuotaType.Soft : QuotaType.Hard, data.DriverLetter)));
+        foreach (var folder in (data.AssignToSharedFolder ?? string.Empty).Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries))
+            Run("Shared folder " + folder, () =>
+            {
+                var permissions = _cynedexCloudFoldersController.Value.GetFolderPermissions(itemId, folder) ?? throw new InvalidOperationException("Its permissions were not read.");
+                Succeeded(_cynedexCloudFoldersController.Value.SetFolderPermission(itemId, folder, permissions.Permissions.Append(new ESPermission
+                    { Account = accountName, Access = data.SharedFolderAccessType, UserAccointId = accountId }).ToArray()));
+            });
+        foreach (var offerId in data.IsO365User ? (data.OfferIds ?? Array.Empty<string>()).Where(o => !string.IsNullOrEmpty(o)) : Enumerable.Empty<string>())
+            Run("Licence " + offerId, () => Succeeded(_serviceProvider.GetRequiredService<MicrosoftOnlineServices.IOffice365LicensesController>()
+                .AddO365LicenseToUser(new Providers.Base.MicrosoftOnlineServices.Office365.O365UserLicense { ItemId = itemId, AccountId = accountId, OfferId = offerId }, true)));
+        if (failures.Count > 0)
+            throw new InvalidOperationException("The user " + accountName + " was created, but not all of the request was carried out: " + string.Join("; ", failures));
     }
 
     private void ApproveUpdateUserRequest(UpdateActiveUserRequestData data)
