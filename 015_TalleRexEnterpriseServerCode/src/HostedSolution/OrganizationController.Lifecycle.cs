@@ -974,9 +974,10 @@ public partial class OrganizationController
 public partial class OrganizationController
 {
     // IDataProvider.GetExchangeAccountsPaged (018 procedure: userStatus as @UserStatus) over the user account
-    // types; organizationUserIds narrows the page to those account ids; the OneDrive flags and userStatusParam have no
-    // store or call to reach.
-    public Task<OrganizationUsersPaged> GetOrganizationUsersPaged(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int organizationLocationId = -1, bool isNeedGetOneDriveInfo = false, bool isNeedOneDriveItemsNumber = false, int userStatus = 0, string[] organizationUserIds = null, string userStatusParam = "")
+    // types; organizationUserIds narrows the page to those account ids; with isNeedGetOneDriveInfo the page's Microsoft 365
+    // users get their OneDrive (IMicrosoftOnlineServicesController.GetO365OneDrivesInfo, or its WithItemsNumber form with
+    // isNeedOneDriveItemsNumber; matched by its owner). userStatusParam has no store or call to reach.
+    public async Task<OrganizationUsersPaged> GetOrganizationUsersPaged(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int organizationLocationId = -1, bool isNeedGetOneDriveInfo = false, bool isNeedOneDriveItemsNumber = false, int userStatus = 0, string[] organizationUserIds = null, string userStatusParam = "")
     {
         var ds = _dataProvider.GetExchangeAccountsPaged(_securityContext.User.UserId, itemId, ToAccountTypesParameter(OrganizationUserAccountTypes),
             filterColumn, filterValue, sortColumn, startRow, maximumRows, false, organizationLocationId, userStatus);
@@ -984,7 +985,16 @@ public partial class OrganizationController
         ObjectUtils.FillCollectionFromDataView(users, ds.Tables[1].DefaultView);
         if (organizationUserIds != null && organizationUserIds.Length > 0)
             users = users.Where(u => organizationUserIds.Contains(u.AccountId.ToString(global::System.Globalization.CultureInfo.InvariantCulture))).ToList();
-        return Task.FromResult(new OrganizationUsersPaged { RecordsCount = (int)ds.Tables[0].Rows[0][0], PageUsers = users.ToArray() });
+        var upns = users.Where(u => u.IsO365Account && !string.IsNullOrEmpty(u.UserPrincipalName)).Select(u => u.UserPrincipalName).ToArray();
+        if (isNeedGetOneDriveInfo && upns.Length > 0)
+        {
+            var oneDrives = isNeedOneDriveItemsNumber
+                ? _microsoftOnlineServicesController.Value.GetO365OneDrivesInfoWithItemsNumber(itemId, upns)
+                : await _microsoftOnlineServicesController.Value.GetO365OneDrivesInfo(itemId, upns);
+            foreach (var user in users)
+                user.O365OneDriveInfo = oneDrives?.FirstOrDefault(d => string.Equals(d.Owner, user.UserPrincipalName, StringComparison.OrdinalIgnoreCase));
+        }
+        return new OrganizationUsersPaged { RecordsCount = (int)ds.Tables[0].Rows[0][0], PageUsers = users.ToArray() };
     }
 
     // GetOrganizationUsersPaged; jobTitle and department (when given) keep the page's users whose directory
