@@ -1085,13 +1085,15 @@ public partial class OrganizationController
     /// GetUsersGeneralSettings) only when a field, criterion or the sort needs it, then filtered, sorted and paged by the
     /// opaque cursor, each row projected to the asked fields (UserFieldCatalog's defaults when none).
     /// </summary>
-    // Through the UserSearch engine and catalog; licence assignments are read by no call the layer has, so
-    // rows carry none (a licence criterion then matches no row, as the engine says for rows without a licence set).
+    // Through the UserSearch engine and catalog; where the fields, include or a licence criterion ask for them, each
+    // row carries the user's stored licences (IDataProvider.GetO365UserLicenses) and their SKUs.
     public Task<UserSearchResult> SearchUsers(int[] orgItemIds, UserAdvancedCriteria criteria, string[] fields, string[] include, string sort, string cursor, int pageSize)
     {
         var watch = global::System.Diagnostics.Stopwatch.StartNew();
         var definitions = UserSearch.UserFieldCatalog.Resolve(fields, out var unknown);
         bool needDirectory = UserSearch.UserFieldCatalog.NeedsDirectory(definitions, criteria, sort);
+        bool needLicenses = definitions.Any(d => d.Name == UserSearch.UserFieldCatalog.Licenses) || criteria?.LicenseSkuIds?.Length > 0
+            || (include ?? Array.Empty<string>()).Contains(UserSearch.UserFieldCatalog.Licenses, StringComparer.OrdinalIgnoreCase);
         var readAt = DateTime.UtcNow;
         var rows = new List<UserSearch.UserSearchRow>();
         int withDirectory = 0;
@@ -1112,6 +1114,12 @@ public partial class OrganizationController
             foreach (var user in users)
             {
                 var row = new UserSearch.UserSearchRow { User = user };
+                if (needLicenses)
+                {
+                    var licenses = ObjectUtils.CreateListFromDataReader<Providers.Base.MicrosoftOnlineServices.Office365.O365UserLicense>(_dataProvider.GetO365UserLicenses(user.AccountId));
+                    row.Licenses = licenses.Select(l => new UserSearchLicense { SkuId = l.SkuId, OfferId = l.OfferId, Name = l.Name, IsExternal = l.IsExternal }).ToArray();
+                    row.LicenseSkuIds = licenses.Select(l => UserSearch.UserSearchEngine.NormalizeSkuId(l.SkuId.ToString())).ToHashSet(StringComparer.OrdinalIgnoreCase);
+                }
                 if (user.AccountName != null && directory.TryGetValue(user.AccountName, out var d))
                 {
                     if (d.Manager?.AccountName != null && byName.TryGetValue(d.Manager.AccountName, out var manager))
@@ -1153,11 +1161,51 @@ public partial class OrganizationController
         return ReadOrganizationUsers<OrganizationUser>(itemId, null, -1).Select(ToOrganizationUserExtra).ToArray();
     }
 
-    // GetOrganizationUsersExtra; the Microsoft 365 parts (mailbox statistics/usage, OneDrive, strong
-    // authentication, e-mail security, app usage, devices) are read by no call the layer has, so they stay empty.
-    public Task<OrganizationUsersReportData> GetUsersListReportData(int itemId, List<InitialUserData> initialUsersData = null, ConcurrentDictionary<int, InitialOrganizationData> initialOrganizationsData = null, OrganizationUserExtra[] users = null, bool skipFolderStats = false, bool bypassFolderStatsCache = false)
+    // GetOrganizationUsersExtra with the directory's last logons (the agent's GetOrganizationUserLastLogons, by account
+    // name) and, for the Microsoft 365 users (keyed by user principal name), their Exchange Online mailbox statistics and
+    // usage (IExchangeOnlineController.GetMailboxStatistics/GetMailboxUsage, user by user), their OneDrives
+    // (GetO365OneDrivesInfo, by owner) and the tenant's strong-authentication data; a part that fails is left out with a
+    // warning. E-mail security, app usage and devices are read by no call here, so they stay empty.
+    public async Task<OrganizationUsersReportData> GetUsersListReportData(int itemId, List<InitialUserData> initialUsersData = null, ConcurrentDictionary<int, InitialOrganizationData> initialOrganizationsData = null, OrganizationUserExtra[] users = null, bool skipFolderStats = false, bool bypassFolderStatsCache = false)
     {
-        return Task.FromResult(new OrganizationUsersReportData { Users = users ?? GetOrganizationUsersExtra(itemId) });
+        users ??= GetOrganizationUsersExtra(itemId);
+        var report = new OrganizationUsersReportData
+        {
+            Users = users,
+            OnlineMailboxStatistics = new Dictionary<string, Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxStatistics>(StringComparer.OrdinalIgnoreCase),
+            OnlineMailboxUsages = new Dictionary<string, Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxUsage>(StringComparer.OrdinalIgnoreCase),
+            OneDrivesInfo = new Dictionary<string, Providers.Base.MicrosoftOnlineServices.Office365.O365OneDriveInfo>(StringComparer.OrdinalIgnoreCase),
+        };
+        var org = GetOrganization(itemId);
+        if (org == null)
+            return report;
+        void Read(string part, Action read)
+        {
+            try { read(); }
+            catch (Exception ex) { _taskManager.WriteWarning(ex, "{0} of organization {1} not read", part, org.Name); }
+        }
+        Read("Last logons", () =>
+        {
+            var logons = (GetOrganizationProxy(org.ServiceId).GetOrganizationUserLastLogons(org.OrganizationId) ?? new List<UserWithLastLogonDate>())
+                .Where(l => l?.AccountName != null).GroupBy(l => l.AccountName, StringComparer.OrdinalIgnoreCase).ToDictionary(g => g.Key, g => g.First().LastLogon, StringComparer.OrdinalIgnoreCase);
+            report.UsersWithLastLoginTimeAD = users.Where(u => u.AccountName != null && logons.ContainsKey(u.AccountName))
+                .Select(u => new OrganizationUserExtra { AccountId = u.AccountId, LastLoginTime = logons[u.AccountName] }).ToArray();
+        });
+        var upns = users.Where(u => u.IsO365Account && !string.IsNullOrEmpty(u.UserPrincipalName)).Select(u => u.UserPrincipalName).Distinct(StringComparer.OrdinalIgnoreCase).ToArray();
+        if (upns.Length == 0)
+            return report;
+        foreach (var upn in upns)
+            Read("The mailbox of " + upn, () =>
+            {
+                report.OnlineMailboxStatistics[upn] = _exchangeOnlineController.Value.GetMailboxStatistics(itemId, upn);
+                report.OnlineMailboxUsages[upn] = _exchangeOnlineController.Value.GetMailboxUsage(itemId, upn);
+            });
+        foreach (var oneDrive in await _microsoftOnlineServicesController.Value.GetO365OneDrivesInfo(itemId, upns) ?? new List<Providers.Base.MicrosoftOnlineServices.Office365.O365OneDriveInfo>())
+            if (!string.IsNullOrEmpty(oneDrive?.Owner))
+                report.OneDrivesInfo[oneDrive.Owner] = oneDrive;
+        report.ExtraOnlinePropertiesExists = report.OneDrivesInfo.Count > 0;
+        Read("Strong authentication", () => report.UserStrongAuthentications = _microsoftOnlineServicesController.Value.GetAADUsersStrongAuthenticationData(itemId, true));
+        return report;
     }
 
     // GetUsersListFile written through IFilesController.UpdateFileBinaryContent (the file in the space's folder).
@@ -1329,8 +1377,9 @@ public partial class OrganizationController
     /// GetOrganizationUsersWithExtraData), their stored panel fields kept (FillFromDbAccount).
     /// </summary>
     // InitialUserData (user, organization id, service ids) as BotController.9 builds it; organizationServiceId,
-    // when given, limits the batch to that service. The folder statistics have no call to read them, so
-    // addFolderStatsInfo adds nothing; no shared state is written, so lockingOperations is not needed.
+    // when given, limits the batch to that service. addFolderStatsInfo gives each user its personal folder ("yes"/"no", its
+    // quota and size in GB) from ICynedexCloudFoldersController.GetCloudFoldersReport of the organization's personal
+    // folders, the folder the account's record names; no shared state is written, so lockingOperations is not needed.
     public OrganizationUserExtra[] GetOrganizationUsersExtraOptimized(int exchangeServiceId, int organizationServiceId, List<InitialUserData> initialUsersData, ConcurrentDictionary<int, InitialOrganizationData> initialOrganizationsData, LockingOperations lockingOperations, bool addFolderStatsInfo = true)
     {
         var result = new List<OrganizationUserExtra>();
@@ -1345,6 +1394,21 @@ public partial class OrganizationController
                 .ToDictionary(g => g.Key, g => g.First(), StringComparer.OrdinalIgnoreCase);
             foreach (var u in service)
                 result.Add(ToOrganizationUserExtra(u.User.AccountName != null && directory.TryGetValue(u.User.AccountName, out var d) ? FillFromDbAccount(d, u.User) : u.User));
+        }
+        foreach (var organization in addFolderStatsInfo ? result.GroupBy(u => u.ItemId) : Enumerable.Empty<IGrouping<int, OrganizationUserExtra>>())
+        {
+            var personal = Providers.Base.HostedSolution.CynedexStorageSpaces.FolderType.HomeFolder;
+            var folders = _cynedexCloudFoldersController.Value.GetEnterpriseFoldersFast(organization.Key, personal) ?? new List<Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFolder>();
+            var rows = (_cynedexCloudFoldersController.Value.GetCloudFoldersReport(0, organization.Key, false, true) ?? new List<CloudFoldersReport>())
+                .SelectMany(r => r.Organizations ?? new List<CloudFoldersReportItemOrganization>()).SelectMany(o => o.CloudFolders ?? new List<CloudFoldersReportItemFolder>()).ToList();
+            foreach (var user in organization)
+            {
+                var name = folders.FirstOrDefault(f => f.AccountID == user.AccountId)?.Name;
+                var row = name == null ? null : rows.FirstOrDefault(r => string.Equals(r.Name, name, StringComparison.OrdinalIgnoreCase));
+                user.PersonalFolder = row == null ? "no" : "yes";
+                user.PersonalFolderAllocatedSpace = row?.Quota.ToString(CultureInfo.InvariantCulture);
+                user.PersonalFolderUsedSpace = row?.Size.ToString(CultureInfo.InvariantCulture);
+            }
         }
         return result.ToArray();
     }
