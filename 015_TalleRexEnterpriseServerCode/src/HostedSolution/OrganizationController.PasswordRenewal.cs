@@ -10,7 +10,9 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
 // IOrganizationController, first half: password renewal: a new random password that meets the
 // organization's policy (DisableUserOptionsPolicy.GeneratePassword, else IUserController.GeneratePassword), set in the
-// directory and synced to remote AD. The changed-password letter is the caller's (UserPasswordExpirationNotificationTask).
+// directory, synced to remote AD and, for a Microsoft 365 account, set there too (IMicrosoftOnlineServicesController.
+// SetO365UserPassword, under the organization's password-sync settings). The changed-password letter is the caller's
+// (UserPasswordExpirationNotificationTask).
 public partial class OrganizationController
 {
     // Sets a new random password (CompromisedUserContainmentService's "reset the password to a new random password").
@@ -20,8 +22,8 @@ public partial class OrganizationController
         SetDirectoryPassword(org, account, NewPolicyPassword(GetOrganizationPasswordSettings(itemId)));
     }
 
-    // As above with the caller's pre-loaded settings. o365Settings, customerId and mailboxExists steer nothing
-    // here: no Microsoft 365 password call exists in the proxy, and the caller sends the letter itself.
+    // As above with the caller's pre-loaded password settings. o365Settings, customerId and mailboxExists steer nothing
+    // here: SetO365UserPassword reads the organization's Microsoft 365 settings itself, and the caller sends the letter.
     public void RenewPasswordForUser(OrganizationUser user, int itemId, OrganizationPasswordSettings organizationPasswordSettings, OrganizationO365Settings o365Settings, int customerId, bool mailboxExists)
     {
         var org = GetOrganization(itemId) ?? throw new ItemNotFoundException("Organization not found");
@@ -38,5 +40,10 @@ public partial class OrganizationController
     {
         GetOrganizationProxy(org.ServiceId).SetUserPassword(org.OrganizationId, account.AccountName, password);
         RemoteAdController?.SyncPasswordFromPanelToRemoteAd(org.Id, account.AccountId, password);
+        if (!account.IsO365Account)
+            return;
+        var online = _microsoftOnlineServicesController.Value.SetO365UserPassword(org.Id, account.AccountId, password);
+        if (online?.IsSuccess == false)
+            throw new InvalidOperationException("The Microsoft 365 password of " + account.UserPrincipalName + " was not set: " + string.Join("; ", online.ErrorCodes));
     }
 }
