@@ -1678,10 +1678,11 @@ public partial class OrganizationController
     }
 
     /// <summary>
-    /// Every policy schedule the organization lacks: user sync, managed devices sync, OneDrive shortcut repair and the
-    /// active user roles compliance check. A failing one is added to result (when given) and the others still run.
+    /// Every policy schedule the organization lacks: user sync, managed devices sync, Intune sync, OneDrive shortcut repair
+    /// and the active user roles compliance check. A failing one is added to result (when given) and the others still run.
     /// </summary>
-    // The scheduled-tasks policy keys whose task ids 010 names (the Intune sync key names no task, so it is left out).
+    // The scheduled-tasks policy keys and their tasks (the Intune sync key's IntuneAppsSyncTask, as
+    // UpdateIntuneScheduleForAllOrgs schedules it).
     public void CreateScheduledTaskByPolicyForOrg(int userId, Organization org, ResultObject result, int packageId, List<ScheduleInfo> allschedules)
     {
         void Run(string name, Action action)
@@ -1704,6 +1705,15 @@ public partial class OrganizationController
                 return;
             AddPolicySchedule(org, packageId, allschedules, result, policy.ScheduleInfo, policy.TaskNameTitle ?? ManagedDevicesSyncTaskParameters.AzureManagedDevicesSync, AzureManagedDevicesSyncTask.ScheduleTaskId,
                 ScheduleParameter(AzureManagedDevicesSyncTask.OrganizationID, org.Id.ToString(CultureInfo.InvariantCulture)));
+        });
+        Run("Intune sync schedule", () =>
+        {
+            var policy = ReadScheduledTaskPolicy<IntuneSyncTaskParameters>(packageId, UserSettings.SCHEDULED_TASKS_PARAMETERS_INTUNE_SYNC_TASK);
+            if (policy == null || !policy.Enabled || !IsServiceLevelEligible(org.Id, policy.ServiceLevelIds)
+                || HasOrganizationSchedule(allschedules, IntuneAppsSyncTask.ScheduleTaskId, IntuneAppsSyncTask.OrgItemIdParam, org.Id))
+                return;
+            AddPolicySchedule(org, packageId, allschedules, result, policy.ScheduleInfo, string.IsNullOrEmpty(policy.TaskName) ? IntuneSyncTaskParameters.DefaultTaskName : policy.TaskName,
+                IntuneAppsSyncTask.ScheduleTaskId, ScheduleParameter(IntuneAppsSyncTask.OrgItemIdParam, org.Id.ToString(CultureInfo.InvariantCulture)));
         });
         Run("OneDrive shortcuts repair schedule", () => ReconcileRepairOneDriveShortcutsTaskForOrg(org.Id));
         Run("Active user roles compliance schedule", () => ReconcileActiveUserRolesComplianceCheckTaskForOrg(org.Id));
