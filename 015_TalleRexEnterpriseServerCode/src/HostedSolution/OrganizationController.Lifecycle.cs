@@ -710,10 +710,11 @@ public partial class OrganizationController
     }
 
     /// <summary>
-    /// When the location asks for it (UpdateAddressOfAllAssociatedLocationUsers), its users get the location's name as
-    /// their office (where it was the old location's name or empty) and its manager where the location names one.
+    /// When the location asks for it (UpdateAddressOfAllAssociatedLocationUsers), its users get the location's address
+    /// (street, city, state, zip and country), its name as their office (where it was the old location's name or empty)
+    /// and its manager where the location names one.
     /// </summary>
-    // The location's country (OrganizationLocation carries no address fields) through SetUserCountry's directory write.
+    // SetUserCountry's directory write; the user has one street field, which takes the location's Address.
     public void UpdateActiveUsersOrgLocationInfo(int itemId, OrganizationLocation location, OrganizationLocation oldLocation, string taskName = null)
     {
         if (location == null || !location.UpdateAddressOfAllAssociatedLocationUsers)
@@ -730,6 +731,11 @@ public partial class OrganizationController
             {
                 if (user == null)
                     continue;
+                user.Address = location.Address;
+                user.City = location.City;
+                user.State = location.State;
+                user.Zip = location.Zip;
+                user.Country = location.Country;
                 if (string.IsNullOrEmpty(user.Office) || string.Equals(user.Office, oldLocation?.LocationName, StringComparison.OrdinalIgnoreCase))
                     user.Office = location.LocationName;
                 if (manager != null && manager.AccountName != user.AccountName)
