@@ -116,8 +116,10 @@ public partial class ExchangeServerController
                     accountType = ExchangeAccountType.Mailbox;
                 }
 
-                // The mailbox database is left to Exchange (empty) and no consumer mailbox is made:
-                // neither the organization nor a setting names them.
+                // The mailbox database is left to Exchange (empty): neither the organization nor a setting
+                // names one. A consumer mailbox where the space's Exchange2007.IsConsumer quota is on.
+                bool isConsumer = _packageController.Value.GetPackageContext(org.PackageId)?.Quotas
+                    .TryGetValue(Quotas.EXCHANGE2007_ISCONSUMER, out QuotaValueInfo consumer) == true && consumer.QuotaAllocatedValue == 1;
                 GetExchangeServerForOrganization(org).CreateMailEnableUser(account.UserPrincipalName, org.OrganizationId,
                     org.DistinguishedName, org.SecurityGroup, org.DefaultDomain, accountType, string.Empty,
                     org.OfflineAddressBook, org.AddressBookPolicy, account.AccountName,
@@ -126,7 +128,7 @@ public partial class ExchangeServerController
                     PercentOfSizeKB(plan.MailboxSizeMB, plan.ProhibitSendPct),
                     PercentOfSizeKB(plan.MailboxSizeMB, plan.ProhibitSendReceivePct),
                     plan.KeepDeletedItemsDays, plan.MaxRecipients, plan.MaxSendMessageSizeKB, plan.MaxReceiveMessageSizeKB,
-                    plan.HideFromAddressBook, false, plan.AllowLitigationHold, plan.RecoverableItemsSpace,
+                    plan.HideFromAddressBook, isConsumer, plan.AllowLitigationHold, plan.RecoverableItemsSpace,
                     plan.RecoverableItemsWarningPct, plan.LitigationHoldDuration, importInfo);
 
                 account.AccountType = accountType;
