@@ -18,7 +18,8 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
     /// is an ESPermission ("Read-Write" where it may write, else "Read-Only"); setting them makes the folder's own
     /// entries and its share those of the given accounts. A user's folders are its personal folder and the shared ones
     /// whose permissions name it or one of its groups. The folder's WebDAV rules (013's WebDavFolderRule has no members),
-    /// WebDAV sites and moving folders and sites between spaces have no agent call: those members refuse.
+    /// the users-domain site and moving sites between spaces have no agent call: those members refuse. A folder's WebDAV
+    /// directory is made through the web server routes of the cloud-folders service (CreateEnterpriseStorageVirtualDirectory).
     /// </summary>
     public partial class CynedexCloudFoldersController
     {
@@ -322,12 +323,25 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
             throw new NotSupportedException("No setting names the users-domain web site of cloud folders.");
         }
 
+        /// <summary>
+        /// Makes the folder's WebDAV virtual directory (orgId/folderName, its content at contentpath) in the domain's site,
+        /// on the cloud-folders service of the folder's organization's space; 0 when made.
+        /// </summary>
         public int AddWebDavDirectory(StorageSpaceFolder folder, string domain, string orgId, string folderName, string contentpath)
         {
-            throw new NotSupportedException("The server agent's EnterpriseStorage service has no call that creates a WebDAV virtual directory.");
+            var org = _organizationController.Value.GetOrganization(folder.ItemID)
+                ?? throw new InvalidOperationException("The organization of folder " + folderName + " was not found.");
+            return AddWebDavDirectory(_packageController.Value.GetPackageServiceId(org.PackageId, ResourceGroups.EnterpriseStorage), domain, orgId, folderName, contentpath);
         }
 
-        /// <summary>Writes its failure to the task log; the WebDAV directory cannot be created (AddWebDavDirectory).</summary>
+        private int AddWebDavDirectory(int cloudServiceId, string domain, string orgId, string folderName, string contentpath)
+        {
+            _webServerController.Value.GetWebServer(cloudServiceId).CreateEnterpriseStorageVirtualDirectory(domain,
+                new TalleRex.Providers.Web.WebVirtualDirectory { Name = orgId + "/" + folderName, ContentPath = contentpath });
+            return 0;
+        }
+
+        /// <summary>Writes its failure to the task log: it hands AddWebDavDirectory no folder, domain or path.</summary>
         public void SwitchRootWebDavFolderToSpace(int organizationId, int destinationSpaceId, int destinationServiceId)
         {
             try
@@ -346,15 +360,50 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders
             _taskManager.WriteError("Cloud folder " + folder + ": " + errorMessage);
         }
 
+        /// <summary>
+        /// Copies each folder's structure to the destination space (its directories, quota and NTFS entries:
+        /// CreateFileStructure, which carries no file over) and records it as moving there (GetMigrationFolders' step 1).
+        /// </summary>
         public void MigrationStep1FileStructure(int[] folderIds, int destinationCloudServiceId, int destinationSpaceId)
         {
-            throw new NotSupportedException("The server agent has no call that copies a folder's content to another space.");
+            foreach (var folder in MigrationFolders(folderIds))
+            {
+                var org = MigrationOrganization(folder);
+                _storageSpacesController.Value.CreateFileStructure(destinationSpaceId, org.OrganizationId, folder,
+                    _storageSpacesController.Value.GetFolderNtfsPermissions(folder.StorageSpaceId, folder.Path, null));
+                _dataProvider.AddStorageMigrationFolder(folder.Id, destinationSpaceId, folder.Domain ?? string.Empty);
+            }
         }
 
+        /// <summary>
+        /// Each folder whose structure is in the destination space (step 1) is shared there for its permissions' accounts
+        /// (RecreateShare), gets its WebDAV directory on the destination cloud-folders service in its domain's site, and
+        /// its record moves to the destination space (GetMigrationFolders' step 2).
+        /// </summary>
         public void MigrationStep2ShareAndWebapp(int[] folderIds, int destinationCloudServiceId, int destinationSpaceId)
         {
-            throw new NotSupportedException("The server agent's EnterpriseStorage service has no call that creates a folder's WebDAV virtual directory on the destination.");
+            var settings = _serverController.Value.GetServiceSettings(destinationCloudServiceId);
+            foreach (var folder in MigrationFolders(folderIds))
+            {
+                var stage = _dataProvider.GetStorageMigrationFolder(folder.Id);
+                if (stage == null || stage.StorageSpaceId != destinationSpaceId)
+                    throw new InvalidOperationException("The structure of folder " + folder.Name + " is not in the destination space (step 1).");
+                var org = MigrationOrganization(folder);
+                var share = _storageSpacesController.Value.RecreateShare(settings, destinationSpaceId, org.OrganizationId, folder, GetFolderPermissions(org.Id, folder.Name)?.Permissions);
+                AddWebDavDirectory(destinationCloudServiceId, stage.Domain, org.OrganizationId, folder.Name, share.UncPath);
+                var moved = _storageSpacesController.Value.UpdateStorageSpaceFolder(destinationSpaceId, folder.Id, org.OrganizationId, folder.Name, share.UncPath,
+                    folder.FsrmQuotaSizeBytes, folder.FsrmQuotaType, folder.AdministratorEmail, folder.LimitPercent, stage.Domain, folder.ItemID, folder.AccountID, folder.FolderType, share.Path);
+                if (!moved.IsSuccess)
+                    throw new InvalidOperationException("Folder " + folder.Name + " was not moved: " + string.Join("; ", moved.ErrorCodes));
+                _dataProvider.DeleteStorageMigrationFolder(folder.Id);
+            }
         }
+
+        private IEnumerable<StorageSpaceFolder> MigrationFolders(int[] folderIds)
+            => (folderIds ?? new int[0]).Select(id => _storageSpacesController.Value.GetStorageSpaceFolderById(id) ?? throw new InvalidOperationException("Folder " + id + " was not found."));
+
+        private Organization MigrationOrganization(StorageSpaceFolder folder)
+            => _organizationController.Value.GetOrganization(folder.ItemID) ?? throw new InvalidOperationException("The organization of folder " + folder.Name + " was not found.");
 
         public void MigrateWebsites(int[] siteIds, int destinationSpaceId, int destinationPackageId, int destinationServiceId)
         {
