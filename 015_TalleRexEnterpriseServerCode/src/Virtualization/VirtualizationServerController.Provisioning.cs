@@ -147,8 +147,11 @@ public partial class VirtualizationServerController
         VirtualMachine otherSettings, string[] availabilitySets, string scvmmTemplateId)
     {
         // The agent's CreateVirtualMachine(server, vm) with what VirtualMachine carries (name, cores, RAM,
-        // availability sets, SCVMM template); the model and the agent hold no disk/IOPS/snapshot/DVD/boot/NumLock/
-        // template-file/password members, so those arguments are not sent.
+        // availability sets, SCVMM template). Its disk is the OS template (the file under the VPS policy's OsTemplatesPath)
+        // converted (ConvertVirtualHardDisk, the policy's VirtualDiskType, else dynamic) to hostname\hostname.<ext> under the
+        // service's RootFolder and grown to hddGB (ExpandVirtualHardDisk); dvdInstalled gives it an empty DVD drive
+        // (InsertDVD without an ISO). The model and the agent hold no IOPS/snapshot/boot/NumLock/password members, so
+        // those arguments are not sent.
         var result = new IntResult { IsSuccess = true };
         if (!_securityContext.CheckAccount(result, DemandAccount.NotDemo)
             || !_securityContext.CheckPackage(result, packageId, DemandPackage.IsActive))
@@ -172,7 +175,22 @@ public partial class VirtualizationServerController
             vm.AvailabilitySets = availabilitySets;
             vm.ScvmmTemplateId = scvmmTemplateId;
 
-            VirtualMachine created = GetProxy(serviceId).CreateVirtualMachine(server, vm);
+            var proxy = GetProxy(serviceId);
+            if (!string.IsNullOrEmpty(osTemplateFile))
+            {
+                UserSettings policy = GetPolicy(_packageController.Value.GetPackage(packageId).UserId);
+                string disk = Path.Combine(_serverController.Value.GetServiceSettings(serviceId)?["RootFolder"] ?? string.Empty, hostname,
+                    hostname + Path.GetExtension(osTemplateFile));
+                proxy.ConvertVirtualHardDisk(server, Path.Combine(policy[UserSettings.VPS_POLICY_OS_TEMPLATES_PATH] ?? string.Empty, osTemplateFile), disk,
+                    Enum.TryParse(policy[UserSettings.VPS_POLICY_VIRTUAL_DISK_TYPE], out VirtualHardDiskType diskType) ? diskType : VirtualHardDiskType.Dynamic);
+                if (hddGB > 0)
+                    proxy.ExpandVirtualHardDisk(server, disk, (ulong)hddGB);
+                vm.VirtualHardDrivePath = new[] { disk };
+            }
+
+            VirtualMachine created = proxy.CreateVirtualMachine(server, vm);
+            if (dvdInstalled)
+                proxy.InsertDVD(created.VirtualMachineId, null);
             created.Name = hostname;
             created.PackageId = packageId;
             created.ServiceId = serviceId;
