@@ -169,8 +169,9 @@ public partial class OrganizationController
     }
 
     /// <summary>
-    /// The organization's counts (GetOrganizationStatistics procedure) and the whole space's, against the space's
-    /// HostedSolution.Users / DeletedUsers quotas and its service-level quotas.
+    /// The organization's counts and the whole space's (users and deleted users, mailboxes and journaling rules, Microsoft
+    /// 365 users and domains, RDS users, servers and collections, cloud folders) against the space's quotas, its
+    /// service-level quotas and its Microsoft 365 offers. No quota names the RDS collections, so their allocation stays 0.
     /// </summary>
     public OrganizationStatistics GetOrganizationStatistics(int itemId, bool withLog = false)
     {
@@ -178,24 +179,32 @@ public partial class OrganizationController
         if (org == null)
             return null;
 
-        var stats = new OrganizationStatistics();
-        var own = ReadOrganizationStatisticsRow(itemId);
-        stats.CreatedUsersCurrentOrganization = own.users;
-        stats.DeletedUsersCurrentOrganization = own.deleted;
-        foreach (var other in GetOrganizations(org.PackageId, true) ?? new List<Organization>())
-        {
-            var row = other.Id == itemId ? own : ReadOrganizationStatisticsRow(other.Id);
-            stats.CreatedUsers += row.users;
-            stats.DeletedUsers += row.deleted;
-        }
+        var stats = _cynedexCloudFoldersController.Value.GetStatisticsByOrganization(itemId);
+        AddOrganizationCounts(stats, itemId, true);
+        foreach (var other in (GetOrganizations(org.PackageId, true) ?? new List<Organization>()).Where(o => o.Id != itemId))
+            AddOrganizationCounts(stats, other.Id, false);
 
         var cntx = _packageController.Value.GetPackageContext(org.PackageId);
         stats.AllocatedUsers = QuotaAllocated(cntx, "HostedSolution.Users");
         stats.AllocatedDeletedUsers = QuotaAllocated(cntx, "HostedSolution.DeletedUsers");
+        stats.AllocatedO365Users = QuotaAllocated(cntx, "Mos.Office365Users");
+        stats.AllocatedO365Domains = QuotaAllocated(cntx, "Mos.Office365Domains");
+        stats.AllocatedRdsUsers = QuotaAllocated(cntx, Quotas.RDS_USERS);
+        stats.AllocatedRdsServers = QuotaAllocated(cntx, "RDS.Servers");
+        stats.AllocatedEnterpriseStoragePersonalFoldersSpaces = QuotaAllocated(cntx, "EnterpriseStorage.PersonalFoldersDiskStorageSpace");
+        stats.AllocatedMailboxes = QuotaAllocated(cntx, Quotas.EXCHANGE2007_MAILBOXES);
+        stats.AllocatedDiskSpace = QuotaAllocated(cntx, "Exchange2007.DiskSpace");
+        stats.AllocatedPublicFolders = QuotaAllocated(cntx, "Exchange2007.PublicFolders");
+        stats.AllocatedSharedMailboxes = QuotaAllocated(cntx, "Exchange2013.SharedMailboxes");
+        stats.AllocatedResourceMailboxes = QuotaAllocated(cntx, "Exchange2013.ResourceMailboxes");
+        stats.AllocatedJournalingRules = QuotaAllocated(cntx, "Exchange2013.JournalingRulesUsers");
         if (cntx?.Quotas != null)
         {
+            if (cntx.Quotas.TryGetValue("EnterpriseStorage.PersonalFoldersDiskStorageSpace", out var personalSpace))
+                stats.UsedEnterpriseStoragePersonalFoldersSpaces = personalSpace.QuotaUsedValue;
             foreach (var quota in cntx.Quotas.Where(q => q.Key.StartsWith("ServiceLevel.", StringComparison.Ordinal)))
                 stats.ServiceLevels.Add(quota.Value);
+            stats.O365Offers = _microsoftOnlineServicesController.Value.GetO365OffersQuotas(cntx, itemId);
         }
         if (withLog)
             _taskManager.Write("Organization {0}: {1} users", itemId.ToString(), stats.CreatedUsersCurrentOrganization.ToString());
@@ -253,15 +262,46 @@ public partial class OrganizationController
         return result;
     }
 
-    private (int users, int deleted) ReadOrganizationStatisticsRow(int itemId)
+    // The organization's own counts added to the space's, and kept as the current organization's where it is that one.
+    private void AddOrganizationCounts(OrganizationStatistics stats, int itemId, bool current)
+    {
+        var users = FirstRow(_dataProvider.GetOrganizationStatistics(itemId));
+        var exchange = FirstRow(_dataProvider.GetExchangeOrganizationStatistics(itemId));
+        int created = Column(users, "CreatedUsers"), deleted = Column(users, "DeletedUsers"), journaling = Column(exchange, "CreatedJournalingRules");
+        int o365Users = _microsoftOnlineServicesController.Value.GetOrganizationO365UsersCount(itemId);
+        int o365Domains = _microsoftOnlineServicesController.Value.GetOrganizationO365DomainsCount(itemId);
+        int rdsUsers = _remoteDesktopServicesController.Value.GetOrganizationRdsUsersCount(itemId);
+        stats.CreatedUsers += created;
+        stats.DeletedUsers += deleted;
+        stats.O365Users += o365Users;
+        stats.O365Domains += o365Domains;
+        stats.CreatedRdsUsers += rdsUsers;
+        stats.CreatedMailboxes += Column(exchange, "CreatedMailboxes");
+        stats.CreatedSharedMailboxes += Column(exchange, "CreatedSharedMailboxes");
+        stats.CreatedResourceMailboxes += Column(exchange, "CreatedResourceMailboxes");
+        stats.CreatedJournalingRules += journaling;
+        if (!current)
+            return;
+        stats.CreatedUsersCurrentOrganization = created;
+        stats.DeletedUsersCurrentOrganization = deleted;
+        stats.O365UsersCurrentOrganization = o365Users;
+        stats.O365DomainsCurrentOrganization = o365Domains;
+        stats.CreatedRdsUsersCurrentOrganization = rdsUsers;
+        stats.CreatedRdsServersCurrentOrganization = _remoteDesktopServicesController.Value.GetOrganizationRdsServersCount(itemId);
+        stats.CreatedRdsCollectionsCurrentOrganization = _remoteDesktopServicesController.Value.GetOrganizationRdsCollectionsCount(itemId);
+        stats.CreatedJournalingRulesCurrentOrganization = journaling;
+    }
+
+    private static DataRow FirstRow(IDataReader reader)
     {
         var table = new DataTable();
-        using (var reader = _dataProvider.GetOrganizationStatistics(itemId))
+        using (reader)
             table.Load(reader);
-        if (table.Rows.Count == 0)
-            return (0, 0);
-        return (Convert.ToInt32(table.Rows[0]["CreatedUsers"]), Convert.ToInt32(table.Rows[0]["DeletedUsers"]));
+        return table.Rows.Count == 0 ? null : table.Rows[0];
     }
+
+    // The row's column as a number; 0 without a row or for NULL (the procedures' sums over no rows).
+    private static int Column(DataRow row, string column) => row == null || row.IsNull(column) ? 0 : Convert.ToInt32(row[column]);
 
     // The quota's allocated value; 0 when the space's plan has no such quota.
     private static int QuotaAllocated(PackageContext cntx, string quotaName)
@@ -511,7 +551,9 @@ public partial class OrganizationController
 
     /// <summary>
     /// Writes the user's directory attributes through the agent and the panel's own fields (name, level, VIP, flags,
-    /// location, sign-in options) to the stored account.
+    /// location, sign-in options, the MFA, legacy-authentication and oversized-mailbox exclusions) to the stored account.
+    /// The MFA-compliance exclusion is written only when it or its reason changes, as its procedure stamps the date;
+    /// extension1, directPhone and extension2 reach no directory attribute or column.
     /// </summary>
     public int SetUserGeneralSettings(int itemId, int accountId, string displayName, string alternateEmailAddress, string password, bool hideAddressBook, bool disabled, bool locked, bool excludedFromIUReport, string firstName, string initials, string lastName, string address, string city, string state, string zip, string country, string jobTitle, string company, string department, string office, string managerAccountName, string businessPhone, string fax, string homePhone, string mobilePhone, string extension1, string directPhone, string extension2, string pager, string webPage, string notes, string externalEmail, string subscriberNumber, int levelId, bool isVIP, bool userMustChangePassword, bool passwordNeverExpires, int? locationId, string twoFactorProvider, bool excludeFromMailchimpSync, int? deviceProfileOverride, bool autoRenewPassword, bool savePasswordToVault, bool excludeFromUsersWithoutManagerReport, bool excludeFromMFACompliance, string exclusionReasonMFACompliance, int? exclusionReasonMFAComplianceUpdatedBy, bool excludeFromMFAEnforcement, bool excludeFromBlockLegacyAuthentication, bool ignoreOversizedMailboxCondition)
     {
@@ -552,6 +594,12 @@ public partial class OrganizationController
                 account.SavePasswordToVault = savePasswordToVault;
                 account.ExcludeFromUsersWithoutManagerReport = excludeFromUsersWithoutManagerReport;
                 _exchangeServerController.Value.UpdateAccount(account);
+                var exclusions = GetAccount(itemId, accountId);
+                if (exclusions.ExcludeFromMFACompliance != excludeFromMFACompliance || exclusions.ExclusionReasonMFACompliance != exclusionReasonMFACompliance)
+                    _dataProvider.UpdateExchangeAccountExclusionReasonData(accountId, excludeFromMFACompliance, exclusionReasonMFACompliance, exclusionReasonMFAComplianceUpdatedBy);
+                _dataProvider.UpdateExchangeAccountExcludeFromMFAEnforcement(accountId, excludeFromMFAEnforcement);
+                _dataProvider.UpdateExchangeAccountExcludeFromBlockLegacyAuthentication(accountId, excludeFromBlockLegacyAuthentication);
+                _dataProvider.UpdateExchangeAccountIgnoreOversizedMailboxCondition(accountId, ignoreOversizedMailboxCondition);
                 return 0;
             }
             catch (Exception ex)
@@ -565,14 +613,16 @@ public partial class OrganizationController
     public int SetUserGeneralSettingsSimple(int itemId, int accountId, string displayName, string alternateEmailAddress, string password, bool hideAddressBook, bool disabled, bool locked, bool excludedFromIuReport, string firstName, string initials, string lastName, string address, string city, string state, string zip, string country, string jobTitle, string company, string department, string office, string managerAccountName, string businessPhone, string fax, string homePhone, string mobilePhone, string extension1, string directPhone, string extension2, string pager, string webPage, string notes, string externalEmail, string subscriberNumber, int levelId, bool isVip, bool userMustChangePassword, bool passwordNeverExpires)
     {
         var stored = _exchangeServerController.Value.GetAccount(itemId, accountId);
-        if (stored == null)
+        var exclusions = GetAccount(itemId, accountId);
+        if (stored == null || exclusions == null)
             return BusinessErrorCodes.ERROR_USER_NOT_FOUND;
         return SetUserGeneralSettings(itemId, accountId, displayName, alternateEmailAddress, password, hideAddressBook, disabled, locked,
             excludedFromIuReport, firstName, initials, lastName, address, city, state, zip, country, jobTitle, company, department, office,
             managerAccountName, businessPhone, fax, homePhone, mobilePhone, extension1, directPhone, extension2, pager, webPage, notes,
             externalEmail, subscriberNumber, levelId, isVip, userMustChangePassword, passwordNeverExpires, null, stored.TwoFactorProvider,
             stored.ExcludeFromMailchimpSync, stored.DeviceProfileOverride, stored.AutoRenewPassword,
-            stored.SavePasswordToVault ?? false, stored.ExcludeFromUsersWithoutManagerReport, false, null, null, false, false, false);
+            stored.SavePasswordToVault ?? false, stored.ExcludeFromUsersWithoutManagerReport, exclusions.ExcludeFromMFACompliance, exclusions.ExclusionReasonMFACompliance,
+            exclusions.ExclusionReasonMFAComplianceUpdatedBy, exclusions.ExcludeFromMFAEnforcement, exclusions.ExcludeFromBlockLegacyAuthentication, exclusions.IgnoreOversizedMailboxCondition);
     }
 
     /// <summary>
@@ -638,8 +688,9 @@ public partial class OrganizationController
     }
 
     /// <summary>
-    /// When the location asks for it (UpdateAddressOfAllAssociatedLocationUsers), its users get the location's name as
-    /// their office (where it was the old location's name or empty) and its manager where the location names one.
+    /// When the location asks for it (UpdateAddressOfAllAssociatedLocationUsers), its users get the location's address
+    /// (street, city, state, zip and country), its name as their office (where it was the old location's name or empty)
+    /// and its manager where the location names one.
     /// </summary>
     public void UpdateActiveUsersOrgLocationInfo(int itemId, OrganizationLocation location, OrganizationLocation oldLocation, string taskName = null)
     {
@@ -657,6 +708,11 @@ public partial class OrganizationController
             {
                 if (user == null)
                     continue;
+                user.Address = location.Address;
+                user.City = location.City;
+                user.State = location.State;
+                user.Zip = location.Zip;
+                user.Country = location.Country;
                 if (string.IsNullOrEmpty(user.Office) || string.Equals(user.Office, oldLocation?.LocationName, StringComparison.OrdinalIgnoreCase))
                     user.Office = location.LocationName;
                 if (manager != null && manager.AccountName != user.AccountName)
@@ -695,7 +751,9 @@ public partial class OrganizationController
 
     /// <summary>
     /// The disable options one by one, each failure added to errors: disable (directory and stored flag), new password,
-    /// removal from all groups, sign-in sessions; the options no agent or Microsoft Online call serves are reported.
+    /// removal from all groups, sign-in sessions, mobile devices, mailbox rules, the address-list flag, OneDrive sharing,
+    /// Microsoft 365 licences and third-party licences. No member removes an Exchange Online mailbox's rules, so that
+    /// option fails for a Microsoft 365 account without an on-premises mailbox.
     /// </summary>
     public Task ImplementAllDisableUserOptions(int orgItemId, int accountId, DisableUserOptions options, List<BusinessError> errors, OrganizationUser account)
     {
@@ -709,6 +767,11 @@ public partial class OrganizationController
         {
             try { action(); }
             catch (Exception ex) { errors.Add(new BusinessError { Code = code, Message = ex.Message }); }
+        }
+        void Check(int result, string what)
+        {
+            if (result < 0)
+                throw new InvalidOperationException(what + " failed: " + result);
         }
         if (options.DisableUser)
         {
@@ -729,16 +792,44 @@ public partial class OrganizationController
             Run("RemoveFromAllGroups", () => RemoveFromAllGroups(orgItemId, accountId));
         if (options.RevokeAllSessions == true)
             Run("RevokeAllSessions", () => RevokeAllUserSessions(orgItemId, accountId));
-        foreach (var (requested, code) in new[]
-        {
-            (options.RemoveAllMobileDevices, "RemoveAllMobileDevices"), (options.RemoveAllRules, "RemoveAllRules"),
-            (options.HideFromGlobalAddressList, "HideFromGlobalAddressList"), (options.DisableOneDriveSharing, "DisableOneDriveSharing"),
-            (options.RemoveLicenses, "RemoveLicenses"), (options.SuspendThirdPartyLicenses, "SuspendThirdPartyLicenses"),
-        })
-        {
-            if (requested == true)
-                errors.Add(new BusinessError { Code = code, Message = "No server-agent or Microsoft Online call carries this option out." });
-        }
+
+        bool onPremisesMailbox = DeleteUserAccountTypeGates.DisablesOnPremisesMailbox(account.AccountType) && PackageHasGroup(org.PackageId, ResourceGroups.Exchange);
+        var exchange = _exchangeServerController.Value;
+        if (options.RemoveAllMobileDevices == true)
+            Run("RemoveAllMobileDevices", () =>
+            {
+                if (onPremisesMailbox)
+                    foreach (var device in exchange.GetMobileDevices(orgItemId, accountId) ?? Array.Empty<ExchangeMobileDevice>())
+                        exchange.RemoveDevice(orgItemId, device.Id);
+                if (account.IsO365Account)
+                    foreach (var device in _exchangeOnlineController.Value.GetMobileDevices(orgItemId, account.UserPrincipalName) ?? Array.Empty<Providers.Base.ExchangeOnlineServices.ExchangeOnlineMobileDevice>())
+                        _exchangeOnlineController.Value.RemoveDevice(orgItemId, device.Id);
+            });
+        if (options.RemoveAllRules == true && onPremisesMailbox)
+            Run("RemoveAllRules", () => Check(exchange.DissociateExchangeMailboxRules(accountId,
+                exchange.GetExchangeMailboxAssociatedRules(accountId).Select(r => r.Identity).ToArray()), "Removing the mailbox rules"));
+        else if (options.RemoveAllRules == true && account.IsO365Account)
+            errors.Add(new BusinessError { Code = "RemoveAllRules", Message = "No member removes an Exchange Online mailbox's rules." });
+        if (options.HideFromGlobalAddressList == true)
+            Run("HideFromGlobalAddressList", () =>
+            {
+                if (onPremisesMailbox)
+                    Check(exchange.SetMailboxGeneralSettings(orgItemId, accountId, true, options.DisableUser || account.Disabled), "Hiding the mailbox");
+                if (account.IsO365Account)
+                    _exchangeOnlineController.Value.HideMailboxFromAddressLists(orgItemId, account.UserPrincipalName).GetAwaiter().GetResult();
+            });
+        if (options.DisableOneDriveSharing == true && account.IsO365Account)
+            Run("DisableOneDriveSharing", () => _microsoftOnlineServicesController.Value.RemoveOneDriveSharedLinks(orgItemId, account.UserPrincipalName));
+        if (options.RemoveLicenses == true && account.IsO365Account)
+            Run("RemoveLicenses", () =>
+            {
+                var removed = _microsoftOnlineServicesController.Value.DeleteAllUserO365Licenses(orgItemId, accountId);
+                if (removed?.IsSuccess == false)
+                    throw new InvalidOperationException(string.Join("; ", removed.ErrorCodes));
+            });
+        if (options.SuspendThirdPartyLicenses == true)
+            Run("SuspendThirdPartyLicenses", () => _serviceProvider.GetRequiredService<Connectors.IConnectorLifecycleService>()
+                .SuspendUserLicensesAsync(orgItemId, accountId).GetAwaiter().GetResult());
         return Task.CompletedTask;
     }
 }
@@ -853,10 +944,11 @@ public partial class OrganizationController
 // create/delete user tasks, and the members that no store or service call serves (they throw NotSupportedException).
 public partial class OrganizationController
 {
-    // Reads the page through IDataProvider.GetExchangeAccountsPaged (018 procedure: userStatus as @UserStatus) over the
-    // user account types; organizationUserIds narrows the page to those account ids; the OneDrive flags and
-    // userStatusParam have no store or call to reach.
-    public Task<OrganizationUsersPaged> GetOrganizationUsersPaged(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int organizationLocationId = -1, bool isNeedGetOneDriveInfo = false, bool isNeedOneDriveItemsNumber = false, int userStatus = 0, string[] organizationUserIds = null, string userStatusParam = "")
+    // IDataProvider.GetExchangeAccountsPaged (018 procedure: userStatus as @UserStatus) over the user account
+    // types; organizationUserIds narrows the page to those account ids; with isNeedGetOneDriveInfo the page's Microsoft 365
+    // users get their OneDrive (IMicrosoftOnlineServicesController.GetO365OneDrivesInfo, or its WithItemsNumber form with
+    // isNeedOneDriveItemsNumber; matched by its owner). userStatusParam has no store or call to reach.
+    public async Task<OrganizationUsersPaged> GetOrganizationUsersPaged(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int organizationLocationId = -1, bool isNeedGetOneDriveInfo = false, bool isNeedOneDriveItemsNumber = false, int userStatus = 0, string[] organizationUserIds = null, string userStatusParam = "")
     {
         var ds = _dataProvider.GetExchangeAccountsPaged(_securityContext.User.UserId, itemId, ToAccountTypesParameter(OrganizationUserAccountTypes),
             filterColumn, filterValue, sortColumn, startRow, maximumRows, false, organizationLocationId, userStatus);
@@ -864,7 +956,16 @@ public partial class OrganizationController
         ObjectUtils.FillCollectionFromDataView(users, ds.Tables[1].DefaultView);
         if (organizationUserIds != null && organizationUserIds.Length > 0)
             users = users.Where(u => organizationUserIds.Contains(u.AccountId.ToString(global::System.Globalization.CultureInfo.InvariantCulture))).ToList();
-        return Task.FromResult(new OrganizationUsersPaged { RecordsCount = (int)ds.Tables[0].Rows[0][0], PageUsers = users.ToArray() });
+        var upns = users.Where(u => u.IsO365Account && !string.IsNullOrEmpty(u.UserPrincipalName)).Select(u => u.UserPrincipalName).ToArray();
+        if (isNeedGetOneDriveInfo && upns.Length > 0)
+        {
+            var oneDrives = isNeedOneDriveItemsNumber
+                ? _microsoftOnlineServicesController.Value.GetO365OneDrivesInfoWithItemsNumber(itemId, upns)
+                : await _microsoftOnlineServicesController.Value.GetO365OneDrivesInfo(itemId, upns);
+            foreach (var user in users)
+                user.O365OneDriveInfo = oneDrives?.FirstOrDefault(d => string.Equals(d.Owner, user.UserPrincipalName, StringComparison.OrdinalIgnoreCase));
+        }
+        return new OrganizationUsersPaged { RecordsCount = (int)ds.Tables[0].Rows[0][0], PageUsers = users.ToArray() };
     }
 
     // Reads GetOrganizationUsersPaged's page; jobTitle and department (when given) keep the page's users whose directory
@@ -953,15 +1054,17 @@ public partial class OrganizationController
     /// <summary>
     /// The stored users of the organizations as UserSearchEngine reports them: the directory's snapshot is read (agent
     /// GetUsersGeneralSettings) only when a field, criterion or the sort needs it, then filtered, sorted and paged by the
-    /// opaque cursor, each row projected to the asked fields (UserFieldCatalog's defaults when none). No call reads licence
-    /// assignments, so rows carry none (a licence criterion then matches no row, as the engine says for rows without a
-    /// licence set).
+    /// opaque cursor, each row projected to the asked fields (UserFieldCatalog's defaults when none). Where the fields,
+    /// include or a licence criterion ask for them, each row carries the user's stored licences
+    /// (IDataProvider.GetO365UserLicenses) and their SKUs.
     /// </summary>
     public Task<UserSearchResult> SearchUsers(int[] orgItemIds, UserAdvancedCriteria criteria, string[] fields, string[] include, string sort, string cursor, int pageSize)
     {
         var watch = global::System.Diagnostics.Stopwatch.StartNew();
         var definitions = UserSearch.UserFieldCatalog.Resolve(fields, out var unknown);
         bool needDirectory = UserSearch.UserFieldCatalog.NeedsDirectory(definitions, criteria, sort);
+        bool needLicenses = definitions.Any(d => d.Name == UserSearch.UserFieldCatalog.Licenses) || criteria?.LicenseSkuIds?.Length > 0
+            || (include ?? Array.Empty<string>()).Contains(UserSearch.UserFieldCatalog.Licenses, StringComparer.OrdinalIgnoreCase);
         var readAt = DateTime.UtcNow;
         var rows = new List<UserSearch.UserSearchRow>();
         int withDirectory = 0;
@@ -982,6 +1085,12 @@ public partial class OrganizationController
             foreach (var user in users)
             {
                 var row = new UserSearch.UserSearchRow { User = user };
+                if (needLicenses)
+                {
+                    var licenses = ObjectUtils.CreateListFromDataReader<Providers.Base.MicrosoftOnlineServices.Office365.O365UserLicense>(_dataProvider.GetO365UserLicenses(user.AccountId));
+                    row.Licenses = licenses.Select(l => new UserSearchLicense { SkuId = l.SkuId, OfferId = l.OfferId, Name = l.Name, IsExternal = l.IsExternal }).ToArray();
+                    row.LicenseSkuIds = licenses.Select(l => UserSearch.UserSearchEngine.NormalizeSkuId(l.SkuId.ToString())).ToHashSet(StringComparer.OrdinalIgnoreCase);
+                }
                 if (user.AccountName != null && directory.TryGetValue(user.AccountName, out var d))
                 {
                     if (d.Manager?.AccountName != null && byName.TryGetValue(d.Manager.AccountName, out var manager))
@@ -1023,11 +1132,51 @@ public partial class OrganizationController
         return ReadOrganizationUsers<OrganizationUser>(itemId, null, -1).Select(ToOrganizationUserExtra).ToArray();
     }
 
-    // Reports GetOrganizationUsersExtra's users; the Microsoft 365 parts (mailbox statistics/usage, OneDrive, strong
-    // authentication, e-mail security, app usage, devices) are read by no call the layer has, so they stay empty.
-    public Task<OrganizationUsersReportData> GetUsersListReportData(int itemId, List<InitialUserData> initialUsersData = null, ConcurrentDictionary<int, InitialOrganizationData> initialOrganizationsData = null, OrganizationUserExtra[] users = null, bool skipFolderStats = false, bool bypassFolderStatsCache = false)
+    // GetOrganizationUsersExtra with the directory's last logons (the agent's GetOrganizationUserLastLogons, by account
+    // name) and, for the Microsoft 365 users (keyed by user principal name), their Exchange Online mailbox statistics and
+    // usage (IExchangeOnlineController.GetMailboxStatistics/GetMailboxUsage, user by user), their OneDrives
+    // (GetO365OneDrivesInfo, by owner) and the tenant's strong-authentication data; a part that fails is left out with a
+    // warning. E-mail security, app usage and devices are read by no call here, so they stay empty.
+    public async Task<OrganizationUsersReportData> GetUsersListReportData(int itemId, List<InitialUserData> initialUsersData = null, ConcurrentDictionary<int, InitialOrganizationData> initialOrganizationsData = null, OrganizationUserExtra[] users = null, bool skipFolderStats = false, bool bypassFolderStatsCache = false)
     {
-        return Task.FromResult(new OrganizationUsersReportData { Users = users ?? GetOrganizationUsersExtra(itemId) });
+        users ??= GetOrganizationUsersExtra(itemId);
+        var report = new OrganizationUsersReportData
+        {
+            Users = users,
+            OnlineMailboxStatistics = new Dictionary<string, Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxStatistics>(StringComparer.OrdinalIgnoreCase),
+            OnlineMailboxUsages = new Dictionary<string, Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxUsage>(StringComparer.OrdinalIgnoreCase),
+            OneDrivesInfo = new Dictionary<string, Providers.Base.MicrosoftOnlineServices.Office365.O365OneDriveInfo>(StringComparer.OrdinalIgnoreCase),
+        };
+        var org = GetOrganization(itemId);
+        if (org == null)
+            return report;
+        void Read(string part, Action read)
+        {
+            try { read(); }
+            catch (Exception ex) { _taskManager.WriteWarning(ex, "{0} of organization {1} not read", part, org.Name); }
+        }
+        Read("Last logons", () =>
+        {
+            var logons = (GetOrganizationProxy(org.ServiceId).GetOrganizationUserLastLogons(org.OrganizationId) ?? new List<UserWithLastLogonDate>())
+                .Where(l => l?.AccountName != null).GroupBy(l => l.AccountName, StringComparer.OrdinalIgnoreCase).ToDictionary(g => g.Key, g => g.First().LastLogon, StringComparer.OrdinalIgnoreCase);
+            report.UsersWithLastLoginTimeAD = users.Where(u => u.AccountName != null && logons.ContainsKey(u.AccountName))
+                .Select(u => new OrganizationUserExtra { AccountId = u.AccountId, LastLoginTime = logons[u.AccountName] }).ToArray();
+        });
+        var upns = users.Where(u => u.IsO365Account && !string.IsNullOrEmpty(u.UserPrincipalName)).Select(u => u.UserPrincipalName).Distinct(StringComparer.OrdinalIgnoreCase).ToArray();
+        if (upns.Length == 0)
+            return report;
+        foreach (var upn in upns)
+            Read("The mailbox of " + upn, () =>
+            {
+                report.OnlineMailboxStatistics[upn] = _exchangeOnlineController.Value.GetMailboxStatistics(itemId, upn);
+                report.OnlineMailboxUsages[upn] = _exchangeOnlineController.Value.GetMailboxUsage(itemId, upn);
+            });
+        foreach (var oneDrive in await _microsoftOnlineServicesController.Value.GetO365OneDrivesInfo(itemId, upns) ?? new List<Providers.Base.MicrosoftOnlineServices.Office365.O365OneDriveInfo>())
+            if (!string.IsNullOrEmpty(oneDrive?.Owner))
+                report.OneDrivesInfo[oneDrive.Owner] = oneDrive;
+        report.ExtraOnlinePropertiesExists = report.OneDrivesInfo.Count > 0;
+        Read("Strong authentication", () => report.UserStrongAuthentications = _microsoftOnlineServicesController.Value.GetAADUsersStrongAuthenticationData(itemId, true));
+        return report;
     }
 
     // Writes GetUsersListFile's workbook through IFilesController.UpdateFileBinaryContent (the file in the space's folder).
@@ -1273,7 +1422,8 @@ public partial class OrganizationController
     /// <summary>
     /// The given users with the directory's extra data (one batch call per organization service: the agent's
     /// GetOrganizationUsersWithExtraData), their stored panel fields kept (FillFromDbAccount). organizationServiceId, when
-    /// given, limits the batch to that service. No call reads the folder statistics, so addFolderStatsInfo adds nothing; no
+    /// given, limits the batch to that service. addFolderStatsInfo gives each user its personal folder ("yes"/"no", its quota
+    /// and size in GB) from ICynedexCloudFoldersController.GetCloudFoldersReport of the organization's personal folders; no
     /// shared state is written, so lockingOperations is not needed.
     /// </summary>
     public OrganizationUserExtra[] GetOrganizationUsersExtraOptimized(int exchangeServiceId, int organizationServiceId, List<InitialUserData> initialUsersData, ConcurrentDictionary<int, InitialOrganizationData> initialOrganizationsData, LockingOperations lockingOperations, bool addFolderStatsInfo = true)
@@ -1290,6 +1440,21 @@ public partial class OrganizationController
                 .ToDictionary(g => g.Key, g => g.First(), StringComparer.OrdinalIgnoreCase);
             foreach (var u in service)
                 result.Add(ToOrganizationUserExtra(u.User.AccountName != null && directory.TryGetValue(u.User.AccountName, out var d) ? FillFromDbAccount(d, u.User) : u.User));
+        }
+        foreach (var organization in addFolderStatsInfo ? result.GroupBy(u => u.ItemId) : Enumerable.Empty<IGrouping<int, OrganizationUserExtra>>())
+        {
+            var personal = Providers.Base.HostedSolution.CynedexStorageSpaces.FolderType.HomeFolder;
+            var folders = _cynedexCloudFoldersController.Value.GetEnterpriseFoldersFast(organization.Key, personal) ?? new List<Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFolder>();
+            var rows = (_cynedexCloudFoldersController.Value.GetCloudFoldersReport(0, organization.Key, false, true) ?? new List<CloudFoldersReport>())
+                .SelectMany(r => r.Organizations ?? new List<CloudFoldersReportItemOrganization>()).SelectMany(o => o.CloudFolders ?? new List<CloudFoldersReportItemFolder>()).ToList();
+            foreach (var user in organization)
+            {
+                var name = folders.FirstOrDefault(f => f.AccountID == user.AccountId)?.Name;
+                var row = name == null ? null : rows.FirstOrDefault(r => string.Equals(r.Name, name, StringComparison.OrdinalIgnoreCase));
+                user.PersonalFolder = row == null ? "no" : "yes";
+                user.PersonalFolderAllocatedSpace = row?.Quota.ToString(CultureInfo.InvariantCulture);
+                user.PersonalFolderUsedSpace = row?.Size.ToString(CultureInfo.InvariantCulture);
+            }
         }
         return result.ToArray();
     }
@@ -1555,9 +1720,8 @@ public partial class OrganizationController
     }
 
     /// <summary>
-    /// Every policy schedule the organization lacks: user sync, managed devices sync, OneDrive shortcut repair and the
-    /// active user roles compliance check. A failing one is added to result (when given) and the others still run. The
-    /// Intune sync key names no task, so it is left out.
+    /// Every policy schedule the organization lacks: user sync, managed devices sync, Intune sync, OneDrive shortcut repair
+    /// and the active user roles compliance check. A failing one is added to result (when given) and the others still run.
     /// </summary>
     public void CreateScheduledTaskByPolicyForOrg(int userId, Organization org, ResultObject result, int packageId, List<ScheduleInfo> allschedules)
     {
@@ -1581,6 +1745,15 @@ public partial class OrganizationController
                 return;
             AddPolicySchedule(org, packageId, allschedules, result, policy.ScheduleInfo, policy.TaskNameTitle ?? ManagedDevicesSyncTaskParameters.AzureManagedDevicesSync, AzureManagedDevicesSyncTask.ScheduleTaskId,
                 ScheduleParameter(AzureManagedDevicesSyncTask.OrganizationID, org.Id.ToString(CultureInfo.InvariantCulture)));
+        });
+        Run("Intune sync schedule", () =>
+        {
+            var policy = ReadScheduledTaskPolicy<IntuneSyncTaskParameters>(packageId, UserSettings.SCHEDULED_TASKS_PARAMETERS_INTUNE_SYNC_TASK);
+            if (policy == null || !policy.Enabled || !IsServiceLevelEligible(org.Id, policy.ServiceLevelIds)
+                || HasOrganizationSchedule(allschedules, IntuneAppsSyncTask.ScheduleTaskId, IntuneAppsSyncTask.OrgItemIdParam, org.Id))
+                return;
+            AddPolicySchedule(org, packageId, allschedules, result, policy.ScheduleInfo, string.IsNullOrEmpty(policy.TaskName) ? IntuneSyncTaskParameters.DefaultTaskName : policy.TaskName,
+                IntuneAppsSyncTask.ScheduleTaskId, ScheduleParameter(IntuneAppsSyncTask.OrgItemIdParam, org.Id.ToString(CultureInfo.InvariantCulture)));
         });
         Run("OneDrive shortcuts repair schedule", () => ReconcileRepairOneDriveShortcutsTaskForOrg(org.Id));
         Run("Active user roles compliance schedule", () => ReconcileActiveUserRolesComplianceCheckTaskForOrg(org.Id));
@@ -1699,10 +1872,10 @@ public partial class OrganizationController
 {
     /// <summary>
     /// Rejects the pending request (with its reason) or approves it: a create request creates the user (a new policy
-    /// password) and writes its attributes, an update request writes the changed attributes, service level and device
+    /// password), writes its attributes and carries out the rest of the request, an update request writes the changed attributes, service level and device
     /// profile, a disable request disables the account of the request's user name. The row is then marked processed.
-    /// The country is left empty (CountryId has no lookup: Country holds no id), and the activation date does not defer
-    /// the approval (no task reads it).
+    /// The country is written as the code of CountryId; the activation date does not defer the approval (no task reads it),
+    /// and the birth and hire dates have no member to keep them.
     /// </summary>
     public async Task ProcessActiveUserRequest(int requestId, bool isApproved, string rejectionReason)
     {
@@ -1742,6 +1915,10 @@ public partial class OrganizationController
         }
     }
 
+    // The country is the code of the request's CountryId (GetAllCountries). After the user's settings: the password request
+    // (e-mail to the alternate address, SMS), the mailbox logon blocking exclusion, the disclaimer, the signatures, the
+    // personal folder (named after the user, size in GB), access to the shared folders (comma-separated, with the access
+    // type) and, for a Microsoft 365 user, a licence of each offer; those that fail are thrown together at the end.
     private void ApproveCreateUserRequest(CreateActiveUserRequestData data)
     {
         var itemId = data.OrganizationId;
@@ -1754,14 +1931,56 @@ public partial class OrganizationController
             throw new InvalidOperationException("The user was not created: " + accountId);
 
         var manager = data.ManagerAccountId.HasValue ? GetAccount(itemId, data.ManagerAccountId.Value) : null;
+        var country = data.CountryId.HasValue
+            ? ObjectUtils.CreateListFromDataReader<TalleRex.EnterpriseServer.Base.RegionalData.Country>(_dataProvider.GetAllCountries()).FirstOrDefault(c => c.Id == data.CountryId.Value)?.Code
+            : null;
         int result = SetUserGeneralSettings(itemId, accountId, data.DisplayName, data.AlternateEmail, null, false, false, false, false,
-            data.FirstName, data.Initials, data.LastName, data.Address, data.City, data.State, data.Zip, null, data.JobTitle, data.Company,
+            data.FirstName, data.Initials, data.LastName, data.Address, data.City, data.State, data.Zip, country, data.JobTitle, data.Company,
             data.Department, data.Office, manager?.AccountName, data.BusinessPhone, data.FaxPhone, data.HomePhone, data.MobilePhone,
             data.Extension1, data.DirectPhone, data.Extension2, data.Pager, data.WebPage, null, data.ExternalEmail, null, data.ServiceLevel,
             data.Vip, false, false, data.Location > 0 ? data.Location : null, twoFactor, false, data.DeviceProfileOverride, false, false, false,
             data.ExcludeFromMFACompliance, data.ExclusionReasonMFACompliance, null, false, false, false);
         if (result < 0)
             throw new InvalidOperationException("The new user's settings were not written: " + result);
+
+        var failures = new List<string>();
+        void Run(string part, Action action)
+        {
+            try { action(); }
+            catch (Exception ex) { failures.Add(part + ": " + ex.Message); }
+        }
+        void Succeeded(ResultObject done)
+        {
+            if (done?.IsSuccess == false)
+                throw new InvalidOperationException(string.Join("; ", done.ErrorCodes));
+        }
+        if (data.IsSendPasswordRequestEmail)
+            Run("Password request e-mail", () => SendUserPasswordRequestEmail(itemId, accountId, "User creation", data.AlternateEmail));
+        if (data.IsSendPasswordRequestMobile)
+            Run("Password request SMS", () => Succeeded(SendUserPasswordRequestSms(itemId, accountId, "User creation", data.SendPasswordRequestMobile)));
+        if (data.BlockingExclude)
+            Run("Mailbox logon blocking exclusion", () => SetAccountBlockingExcluding(accountId, true));
+        if (data.DisclaimerId > 0)
+            Run("Disclaimer", () => _exchangeServerController.Value.SetExchangeAccountDisclaimerId(itemId, accountId, data.DisclaimerId.Value));
+        if (data.EmailSignatureId.HasValue || data.ReplySignatureId.HasValue)
+            Run("Signatures", () => _exchangeServerController.Value.SetExchangeAccountSignaturesAsync(accountId, data.EmailSignatureId, data.ReplySignatureId, itemId).GetAwaiter().GetResult());
+        if (data.BlockLocalSignatures)
+            Run("Local signatures", () => _exchangeServerController.Value.SetSignatureBlockLocal(itemId, accountId, true));
+        if (data.IsNeedSetPersonalFolder)
+            Run("Personal folder", () => Succeeded(_cynedexCloudFoldersController.Value.CreatePersonalFolder(itemId, accountId, data.DisplayName,
+                (int)(data.PersonalFolderSize * 1024), data.CreateQuotaSoft ? QuotaType.Soft : QuotaType.Hard, data.DriverLetter)));
+        foreach (var folder in (data.AssignToSharedFolder ?? string.Empty).Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries))
+            Run("Shared folder " + folder, () =>
+            {
+                var permissions = _cynedexCloudFoldersController.Value.GetFolderPermissions(itemId, folder) ?? throw new InvalidOperationException("Its permissions were not read.");
+                Succeeded(_cynedexCloudFoldersController.Value.SetFolderPermission(itemId, folder, permissions.Permissions.Append(new ESPermission
+                    { Account = accountName, Access = data.SharedFolderAccessType, UserAccointId = accountId }).ToArray()));
+            });
+        foreach (var offerId in data.IsO365User ? (data.OfferIds ?? Array.Empty<string>()).Where(o => !string.IsNullOrEmpty(o)) : Enumerable.Empty<string>())
+            Run("Licence " + offerId, () => Succeeded(_serviceProvider.GetRequiredService<MicrosoftOnlineServices.IOffice365LicensesController>()
+                .AddO365LicenseToUser(new Providers.Base.MicrosoftOnlineServices.Office365.O365UserLicense { ItemId = itemId, AccountId = accountId, OfferId = offerId }, true)));
+        if (failures.Count > 0)
+            throw new InvalidOperationException("The user " + accountName + " was created, but not all of the request was carried out: " + string.Join("; ", failures));
     }
 
     private void ApproveUpdateUserRequest(UpdateActiveUserRequestData data)
