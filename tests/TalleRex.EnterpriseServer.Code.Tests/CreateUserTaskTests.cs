@@ -138,7 +138,8 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             using (agent)
                 controller.CreateUserTaskExecute(Form()).GetAwaiter().GetResult();
 
-            var done = calls.Where(c => !c.StartsWith("Get") && !c.StartsWith("Write") && !c.StartsWith("StartTask") && !c.StartsWith("UpdateAccount")).ToList();
+            var done = calls.Where(c => !c.StartsWith("Get") && !c.StartsWith("Write") && !c.StartsWith("StartTask") && !c.StartsWith("UpdateAccount")
+                && !c.StartsWith("UpdateExchangeAccountExclude") && !c.StartsWith("UpdateExchangeAccountIgnore")).ToList();
             Assert.Equal(new[] { "CreateMailboxTask", "UpdateExchangeAccountServiceLevelSettings", "UpdateExchangeAccountServiceLevelSettings", "SetExchangeAccountLocationId",
                 "AddO365LicenseToUser", "AddUserToGroup", "AddUserToGroup", "CreatePersonalFolder", "AddNewRdsCollectionUsers", "SetExchangeAccountSignaturesAsync",
                 "SetEmailSecurity", "EnableDailyJournalEmail", "CreateUserInRemoteAd" }, done.Select(c => c.Substring(0, c.IndexOf('('))));
