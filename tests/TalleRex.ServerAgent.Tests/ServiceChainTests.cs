@@ -27,14 +27,20 @@ namespace TalleRex.ServerAgent.Tests
         public void DeleteDomain(string domainName) { Calls.Add(ProviderSettings["EdgePool"] + " delete " + domainName); }
     }
 
-    /// <summary>019's Microsoft 365 provider, its SyncUserOffice recorded instead of sent to Graph (internal: xunit does not scan its inherited members).</summary>
-    internal class RecordingMicrosoftOnline : TalleRex.Providers.MicrosoftOnline.MicrosoftOnlineServices, TalleRex.Providers.MicrosoftOnlineServices.IMicrosoftOnlineServices
+    /// <summary>019's Microsoft 365 provider, its SyncUserOffice and mailbox list recorded instead of sent to Graph and Exchange Online (internal: xunit does not scan its inherited members).</summary>
+    internal class RecordingMicrosoftOnline : TalleRex.Providers.MicrosoftOnline.MicrosoftOnlineServices, TalleRex.Providers.MicrosoftOnlineServices.IMicrosoftOnlineServices, TalleRex.Providers.ExchangeOnlineServices.IExchangeOnlineServer
     {
         public static readonly List<string> Calls = new List<string>();
 
         void TalleRex.Providers.MicrosoftOnlineServices.IMicrosoftOnlineServices.SyncUserOffice(TalleRex.Providers.HostedSolution.OrganizationO365Settings settings, string userPrincipalName, string azureObjectId, string office)
         {
             Calls.Add(settings?.TenantId + " " + userPrincipalName + " " + azureObjectId + " " + office);
+        }
+
+        List<TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxTableItem> TalleRex.Providers.ExchangeOnlineServices.IExchangeOnlineServer.GetExchangeOnlineMailBoxes(TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string userPrincipalName)
+        {
+            Calls.Add(credentials?.TenantPrincipalName + " " + userPrincipalName);
+            return new List<TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxTableItem>();
         }
     }
 
@@ -119,6 +125,19 @@ namespace TalleRex.ServerAgent.Tests
                 .SyncUserOffice(new TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings { TenantId = tenant }, "anna@contoso.test", "object-1", "Room 4");
 
             Assert.Equal(new[] { tenant + " anna@contoso.test object-1 Room 4" }, RecordingMicrosoftOnline.Calls);
+        }
+
+        [Fact]
+        public void GetExchangeOnlineMailBoxesReachesTheProviderWithTheUser()
+        {
+            RecordingMicrosoftOnline.Calls.Clear();
+            var credentials = new TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials { TenantPrincipalName = "contoso.test" };
+            var proxy = Proxy<TalleRex.CoreEsToServerProxy.Proxy.MicrosoftOnlineServices>("agent-password", typeof(RecordingMicrosoftOnline).AssemblyQualifiedName);
+
+            proxy.GetExchangeOnlineMailBoxes(credentials);
+            proxy.GetExchangeOnlineMailBoxes(credentials, "anna@contoso.test");
+
+            Assert.Equal(new[] { "contoso.test ", "contoso.test anna@contoso.test" }, RecordingMicrosoftOnline.Calls);
         }
 
         [Fact]

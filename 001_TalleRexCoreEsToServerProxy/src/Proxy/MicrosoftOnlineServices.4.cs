@@ -246,9 +246,9 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
 
         public ExchangeOnlineMailboxTableItem[] GetExchangeOnlineMailBoxes(ExchangeOnlineCredentials credentials)
         {
-            var res = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineMailboxTableItem[], ExchangeOnlineCredentials>(
+            var res = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineMailboxTableItem[], object>(
                 EnviromentHelper.GetExchangeOnlineMailBoxes,
-                credentials));
+                new { credentials }));
 
             if (!res.IsSuccess)
                 throw new Exception(res.Error);

@@ -26,7 +26,7 @@ namespace TalleRex.Providers.ExchangeOnlineServices
 
         #region Mailboxes
         // Get
-        List<ExchangeOnlineMailboxTableItem> GetExchangeOnlineMailBoxes(ExchangeOnlineCredentials credentials);
+        List<ExchangeOnlineMailboxTableItem> GetExchangeOnlineMailBoxes(ExchangeOnlineCredentials credentials, string userPrincipalName = null);
         /// <summary>
         /// Returns every public folder visible to the given credentials; no identity narrows the
         /// result.

@@ -88,10 +88,12 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
         }
 
         public List<ExchangeOnlineMailboxTableItem> GetExchangeOnlineMailBoxes(
-            ExchangeOnlineCredentials credentials)
+            ExchangeOnlineCredentials credentials,
+            string userPrincipalName = null)
         {
             IRunspaceExecutor executor = this.GetRunspaceExecutor(credentials);
             var command = new EoRunspaceCommand("Get-Mailbox");
+            if (!string.IsNullOrEmpty(userPrincipalName)) command.AddIdentity(userPrincipalName);
             return executor.Execute<ExchangeOnlineMailboxTableItem>(command).ToList();
         }
 

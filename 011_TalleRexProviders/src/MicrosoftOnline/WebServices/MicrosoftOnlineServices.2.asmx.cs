@@ -493,7 +493,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [OperationContract]
         [SoapHeader("Settings")]
         [System.Web.Services.Protocols.SoapHeader("Settings")]
-        public List<ExchangeOnlineMailboxTableItem> GetExchangeOnlineMailBoxes(ExchangeOnlineCredentials credentials)
+        public List<ExchangeOnlineMailboxTableItem> GetExchangeOnlineMailBoxes(ExchangeOnlineCredentials credentials, string userPrincipalName)
         {
 			// The method name comes from reflection, so the log label cannot drift from the method
 			// if it is renamed.
@@ -505,7 +505,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 
                 // The credentials are passed through unchanged. Only the provider name and the
                 // method name go to the log.
-                List<ExchangeOnlineMailboxTableItem> result = ((IExchangeOnlineServer)MicrosoftOnlineProvider).GetExchangeOnlineMailBoxes(credentials);
+                List<ExchangeOnlineMailboxTableItem> result = ((IExchangeOnlineServer)MicrosoftOnlineProvider).GetExchangeOnlineMailBoxes(credentials, userPrincipalName);
 
                 Log.WriteEnd("'{0}' {1}", ProviderSettings.ProviderName, methodName);
                 return result;

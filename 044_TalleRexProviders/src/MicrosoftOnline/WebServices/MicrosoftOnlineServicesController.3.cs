@@ -381,8 +381,16 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         /// </summary>
         [Route("GetExchangeOnlineMailBoxes")]
         [HttpPost()]
-        public List<ExchangeOnlineMailboxTableItem> GetExchangeOnlineMailBoxes([FromBody()] ExchangeOnlineCredentials credentials) {
-            return _service.GetExchangeOnlineMailBoxes(credentials);
+        public List<ExchangeOnlineMailboxTableItem> GetExchangeOnlineMailBoxes([FromBody()] GetExchangeOnlineMailBoxesArgs body) {
+            return _service.GetExchangeOnlineMailBoxes(body.credentials, body.userPrincipalName);
+        }
+
+        /// <summary>
+        /// The credentials and the user whose mailbox is asked for (null: every mailbox of the tenant).
+        /// </summary>
+        public class GetExchangeOnlineMailBoxesArgs {
+            public ExchangeOnlineCredentials credentials { get; set; }
+            public string userPrincipalName { get; set; }
         }
         
         [Route("GetExchangeOnlinePublicFolders")]
