@@ -346,18 +346,18 @@ namespace TalleRex.EnterpriseServer.Code.Data
                         customerPaymentProfile.BankAccount = new CustomerPaymentProfileBankAccount(customerPaymentProfile.ACHBankAccount);
 
                     // The full card number, card code and account number are left out of the
-                    // property copy, and only their masked forms go in as cardLastFour, cvv and
-                    // accountLastFour. For ACH profiles the account number is passed as it is,
-                    // without masking.
+                    // property copy, and only their masked forms go in under the procedure's
+                    // CardNumber, CardCode and AccountNumber. For ACH profiles the account number
+                    // is passed as it is, without masking.
                     var retVal = new SqlCommandBuilder()
                         .AddObject(customerPaymentProfile, "Id", "DefaultPaymentProfile", "IsLocal")
                         .AddObject(customerPaymentProfile.CreditCard, nameof(CustomerPaymentProfileCreditCard.CardNumber), nameof(CustomerPaymentProfileCreditCard.CardCode))
                         .AddObject(customerPaymentProfile.BankAccount, nameof(CustomerPaymentProfileBankAccount.AccountNumber))
                         .AddObject(new
                         {
-                            cardLastFour = GetMaskedNumValue(customerPaymentProfile.CreditCard?.CardNumber, 4),
-                            cvv = GetMaskedNumValue(customerPaymentProfile.CreditCard?.CardCode, 0),
-                            accountLastFour = customerPaymentProfile.ProfileType == ProfileType.WellsFargo ? customerPaymentProfile.BankAccount?.AccountNumber : GetMaskedNumValue(customerPaymentProfile.BankAccount?.AccountNumber, 4),
+                            CardNumber = GetMaskedNumValue(customerPaymentProfile.CreditCard?.CardNumber, 4),
+                            CardCode = GetMaskedNumValue(customerPaymentProfile.CreditCard?.CardCode, 0),
+                            AccountNumber = customerPaymentProfile.ProfileType == ProfileType.WellsFargo ? customerPaymentProfile.BankAccount?.AccountNumber : GetMaskedNumValue(customerPaymentProfile.BankAccount?.AccountNumber, 4),
                         })
                         .AddObject(new
                         {
@@ -422,9 +422,9 @@ namespace TalleRex.EnterpriseServer.Code.Data
                         .AddObject(customerPaymentProfile.BankAccount, nameof(CustomerPaymentProfileBankAccount.AccountNumber))
                         .AddObject(new
                         {
-                            cardLastFour = GetMaskedNumValue(customerPaymentProfile.CreditCard?.CardNumber, 4),
-                            cvv = GetMaskedNumValue(customerPaymentProfile.CreditCard?.CardCode, 0),
-                            accountLastFour = customerPaymentProfile.ProfileType == ProfileType.WellsFargo ? customerPaymentProfile.BankAccount?.AccountNumber : GetMaskedNumValue(customerPaymentProfile.BankAccount?.AccountNumber, 4),
+                            CardNumber = GetMaskedNumValue(customerPaymentProfile.CreditCard?.CardNumber, 4),
+                            CardCode = GetMaskedNumValue(customerPaymentProfile.CreditCard?.CardCode, 0),
+                            AccountNumber = customerPaymentProfile.ProfileType == ProfileType.WellsFargo ? customerPaymentProfile.BankAccount?.AccountNumber : GetMaskedNumValue(customerPaymentProfile.BankAccount?.AccountNumber, 4),
                         })
                         .AddObject(new
                         {

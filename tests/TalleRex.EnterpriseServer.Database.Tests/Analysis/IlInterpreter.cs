@@ -110,7 +110,7 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
             foreach (var ins in body.Instructions)
             {
                 if (labels.TryGetValue(ins, out var saved) && (!reachable || saved.Length != stack.Count))
-                    stack = new Stack<Value>(saved.Reverse());
+                    stack = new Stack<Value>(saved);
                 else if (saved != null && reachable)
                 {
                     // Both paths meet (x ?? DBNull.Value, a ? b : c): keep what the value is where one path knows more.
