@@ -1,90 +1,89 @@
-using System;
-using TalleRex.Providers.HostedSolution;
+using TalleRex.EnterpriseServer.Base.Log;
+using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Code.Log;
+using TalleRex.EnterpriseServer.Code.Tasks;
 
-namespace TalleRex.EnterpriseServer
+namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 {
     /// <summary>
-    /// Deletes audit log records older than NUMBER_OF_DAYS, filtered by item, source and task
-    /// names, and optionally by severity.
+    /// Deletes live audit log records older than NUMBER_OF_DAYS, narrowed by item, source and task
+    /// names, once per selected severity (SCHEDULE_TASK_CLEAN_AUDIT_LOG_ADVANCED).
     /// </summary>
     public class CleanAuditLogAdvTask : SchedulerTask
     {
-        public override void DoWork()
+        private readonly ITaskManager _taskManager;
+        private readonly IAuditLogController _auditLogController;
+
+        public CleanAuditLogAdvTask(ITaskManager taskManager, IAuditLogController auditLogController)
         {
-            int numberOfDays;
-            // The lower bound lies far in the past, so every record up to dateTo qualifies.
-            var dateFrom = new DateTime(1900, 1, 1);
-            var dateTo = DateTime.Now;
-            var maximumExecutionTime = 0;
-            var sourceName = string.Empty;
-            var taskName = string.Empty;
-            var itemName = string.Empty;
-            bool includeInfo, includeWarn, includeError;
+            _taskManager = taskManager;
+            _auditLogController = auditLogController;
+        }
+
+        public override async Task DoWorkAsync()
+        {
+            await Task.CompletedTask;
+            // The lower bound lies far in the past, so every record up to the cutoff qualifies.
+            var startDate = new DateTime(1900, 1, 1);
+            var endDate = DateTime.Now;
+            int timeout;
+            string sourceName, taskName, itemName;
+            bool includeInformation, includeWarning, includeError;
 
             // Any missing or malformed parameter ends the task here, before anything is deleted.
             try
             {
-                numberOfDays = Convert.ToInt32(TaskManager.TopTask.GetParamValue("NUMBER_OF_DAYS"));
-                // The cut-off keeps the time of day. With 30 days at 14:00, records up to 14:00
-                // thirty days ago go.
-                dateTo = dateTo.AddDays(-1 * numberOfDays);
-                maximumExecutionTime = TaskManager.TopTask.MaximumExecutionTime;
-                sourceName = (string)TaskManager.TopTask.GetParamValue("SOURCE_NAME");
-                taskName = (string)TaskManager.TopTask.GetParamValue("TASK_NAME");
-                itemName = (string)TaskManager.TopTask.GetParamValue("ITEM_NAME");
-                includeInfo = Convert.ToBoolean(TaskManager.TopTask.GetParamValue("INCLUDE_INFORMATION"));
-                includeWarn = Convert.ToBoolean(TaskManager.TopTask.GetParamValue("INCLUDE_WARNING"));
-                includeError = Convert.ToBoolean(TaskManager.TopTask.GetParamValue("INCLUDE_ERROR"));
+                endDate = endDate.AddDays(-1 * Convert.ToInt32(_taskManager.TopTask.GetParamValue("NUMBER_OF_DAYS")));
+                timeout = _taskManager.TopTask.MaximumExecutionTime;
+                sourceName = (string)_taskManager.TopTask.GetParamValue("SOURCE_NAME");
+                taskName = (string)_taskManager.TopTask.GetParamValue("TASK_NAME");
+                itemName = (string)_taskManager.TopTask.GetParamValue("ITEM_NAME");
+                includeInformation = Convert.ToBoolean(_taskManager.TopTask.GetParamValue("INCLUDE_INFORMATION"));
+                includeWarning = Convert.ToBoolean(_taskManager.TopTask.GetParamValue("INCLUDE_WARNING"));
+                includeError = Convert.ToBoolean(_taskManager.TopTask.GetParamValue("INCLUDE_ERROR"));
             }
             catch (Exception ex)
             {
-                TaskManager.WriteError(ex, "Some parameters are absent or have incorrect value.");
+                _taskManager.WriteError(ex, "Some parameters are absent or have incorrect value.");
                 return;
             }
 
-            var success = 0;
             try
             {
-                TaskManager.ItemName = TaskManager.TopTask.ItemName + " (CLEAN AUDIT LOG ADVANCED)";
-                // With no severity selected, one call passes -1, which is logged as without
-                // severity level.
-                if (!includeInfo && !includeWarn && !includeError)
+                _taskManager.ItemName = _taskManager.TopTask.ItemName + " (CLEAN AUDIT LOG ADVANCED)";
+
+                // No severity selected: one call with -1, which removes records of every severity.
+                // Otherwise one call per selected level: 0 information, 1 warning, 2 error.
+                var levels = new List<(bool Selected, int Severity, string Name)>
                 {
-                    success = AuditLog.DeleteAuditLogRecords(1, 0, itemName, dateFrom, dateTo, -1, sourceName, taskName, maximumExecutionTime);
-                    TaskManager.Write(
-                        string.Format("Clean Audit Log Advanced without Severity Level task finished successfully. {0} records removed",
-                            success));
-                }
-                else
+                    (!includeInformation && !includeWarning && !includeError, -1, "without Severity Level"),
+                    (includeInformation, 0, "Information Level"),
+                    (includeWarning, 1, "Warning Level"),
+                    (includeError, 2, "Error level"),
+                };
+                foreach (var level in levels.Where(l => l.Selected))
                 {
-                    // Otherwise there is one call per selected level: 0 information, 1 warning, 2
-                    // error. Each count is logged right after its call.
-                    if (includeInfo)
+                    var removedRecords = _auditLogController.DeleteAuditLogRecords(new AuditLogClearFilter
                     {
-                        success = AuditLog.DeleteAuditLogRecords(1, 0, itemName, dateFrom, dateTo, 0, sourceName, taskName, maximumExecutionTime);
-                        TaskManager.Write(
-                            string.Format("Clean Audit Log Advanced Information Level task finished successfully. {0} records removed",
-                                success));
-                    }
-                    if (includeWarn)
-                    {
-                        success = AuditLog.DeleteAuditLogRecords(1, 0, itemName, dateFrom, dateTo, 1, sourceName, taskName, maximumExecutionTime);
-                        TaskManager.Write(
-                            string.Format("Clean Audit Log Advanced Warning Level task finished successfully. {0} records removed",
-                                success));
-                    }
-                    if (includeError)
-                    {
-                        success = AuditLog.DeleteAuditLogRecords(1, 0, itemName, dateFrom, dateTo, 2, sourceName, taskName, maximumExecutionTime);
-                        TaskManager.Write(
-                            string.Format("Clean Audit Log Advanced Error level task finished successfully. {0} records removed",
-                                success));
-                    }
+                        UserId = 1,
+                        ItemId = 0,
+                        ItemName = itemName,
+                        StartDate = startDate,
+                        EndDate = endDate,
+                        SeverityId = level.Severity,
+                        SourceName = sourceName,
+                        TaskName = taskName
+                    }, timeout);
+                    _taskManager.Write($"Clean Audit Log Advanced {level.Name} task finished successfully. {removedRecords} records removed");
                 }
+            }
+            catch (OperationCanceledException)
+            {
+                throw;
             }
             catch (Exception ex)
             {
-                TaskManager.WriteError(ex, "Failed to clean audit log advanced.");
+                _taskManager.WriteError(ex, "Failed to clean audit log advanced.");
             }
         }
     }

@@ -9,15 +9,16 @@ using TalleRex.EnterpriseServer.Code.Tasks;
 namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 {
 	/// <summary>
-	/// Scheduled task that reads the ConnectWise sync options from the task's parameters, logs
-	/// them, and passes them to the sync logic for the task's package.
+	/// Scheduled task (SCHEDULE_TASK_CONNECT_WISE_INCIDENTS_SYNC) that reads the ConnectWise sync
+	/// options from the task's parameters, logs them, and passes them to the sync logic for the
+	/// task's package.
 	/// </summary>
-	public class ConnectWiseSyncTask : SchedulerTask
+	public class ConnectWiseIncidentsSyncTask : SchedulerTask
 	{
 		private readonly Defer<IConnectWiseSyncTaskLogic> _connectWiseSyncTaskLogic;
 		private readonly ITaskManager _taskManager;
 
-		public ConnectWiseSyncTask(
+		public ConnectWiseIncidentsSyncTask(
 			ITaskManager taskManager,
 			Defer<IConnectWiseSyncTaskLogic> connectWiseSyncTaskLogic)
 		{

@@ -1,115 +1,102 @@
-using TalleRex.Providers.ExchangeOnlineServices;
-using TalleRex.Providers.HostedSolution;
 using System;
-using System.Collections.Generic;
+using System.Globalization;
+using System.Threading.Tasks;
+using TalleRex.Base.Defer;
+using TalleRex.EnterpriseServer.Code.ExchangeOnline;
+using TalleRex.EnterpriseServer.Code.ExchangeServer;
+using TalleRex.EnterpriseServer.Code.HostedSolution;
+using TalleRex.EnterpriseServer.Code.Scheduling;
+using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.Providers.Base.HostedSolution;
 
-namespace TalleRex.EnterpriseServer
+namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 {
     /// <summary>
-    /// Exchange Online Mailbox Rule Remove from All Scheduler task
+    /// Takes one Exchange Online mailbox rule (RULE_ID, IS_EXCHANGE_GLOBAL_RULE) off every mailbox of the
+    /// organizations it covers, or of ITEM_ID's organization alone, then deletes its own one-time schedule
+    /// (SCHEDULE_TASK_EXCHANGE_ONLINE_MAILBOX_RULE_REMOVE_FROM_ALL, scheduled by ExchangeOnlineMailboxRuleRemoveFromAll).
     /// </summary>
-    public class ExchangeOnlineMailboxRuleRemoveFromAllTask : SchedulerTask
+    public class ExchangeOnlineMailboxRuleRemoveFromAllTask : ExchangeOnlineMailboxRuleTaskBase
     {
-        /// <summary>
-        /// Do work
-        /// </summary>
-        public override void DoWork()
-        {
-            // Parsed outside the try, so a bad RULE_ID or flag leaves the schedule in place.
-            int ruleId = int.Parse(TaskManager.TopTask.GetParamValue("RULE_ID").ToString());
-            object itemId = TaskManager.TopTask.GetParamValue("ITEM_ID");
-            bool isExchangeGlobalRule = bool.Parse(TaskManager.TopTask.GetParamValue("IS_EXCHANGE_GLOBAL_RULE").ToString());
+        private readonly Defer<IExchangeOnlineController> _exchangeOnlineController;
+        private readonly Defer<IExchangeServerController> _exchangeServerController;
+        private readonly Defer<IOrganizationController> _organizationController;
+        private readonly Defer<ISchedulerController> _schedulerController;
+        private readonly ITaskManager _taskManager;
 
-            TaskManager.Write(string.Format("Rule ID to update: {0}; Item ID to update: {1}", ruleId, itemId));
+        public ExchangeOnlineMailboxRuleRemoveFromAllTask(Defer<IExchangeOnlineController> exchangeOnlineController,
+            Defer<IExchangeServerController> exchangeServerController,
+            Defer<IOrganizationController> organizationController,
+            Defer<ISchedulerController> schedulerController,
+            ITaskManager taskManager) : base(exchangeOnlineController)
+        {
+            _exchangeOnlineController = exchangeOnlineController;
+            _exchangeServerController = exchangeServerController;
+            _organizationController = organizationController;
+            _schedulerController = schedulerController;
+            _taskManager = taskManager;
+        }
+
+        public override async Task DoWorkAsync()
+        {
+            await Task.CompletedTask;
+
+            // Parsed outside the try, so a bad RULE_ID or flag leaves the schedule in place.
+            var ruleId = int.Parse(_taskManager.TopTask.GetParamValue("RULE_ID").ToString(), CultureInfo.InvariantCulture);
+            var itemId = _taskManager.TopTask.GetParamValue("ITEM_ID");
+            var isExchangeGlobalRule = bool.Parse(_taskManager.TopTask.GetParamValue("IS_EXCHANGE_GLOBAL_RULE").ToString());
+
+            _taskManager.Write($"Rule ID to update: {ruleId}; Item ID to update: {itemId}");
 
             try
             {
-                ExchangeOnlineMailboxRule rule = ExchangeOnlineController.GetExchangeOnlineMailboxRule(ruleId, isExchangeGlobalRule);
-                List<ExchangeOrganizationExt> exchangeOrganizations = ExchangeServerController.GetAllExchangeOrganizations();
-
-                foreach (ExchangeOrganizationExt exchangeOrganization in exchangeOrganizations)
+                var rule = _exchangeOnlineController.Value.GetExchangeOnlineMailboxRule(null, ruleId, isExchangeGlobalRule);
+                foreach (ExchangeOrganizationExt organization in _exchangeServerController.Value.GetAllExchangeOrganizations())
                 {
                     try
                     {
-                        // A non-global rule is removed only within its own organization. A null
-                        // ItemId throws and is logged per organization.
-                        if (!rule.IsGlobal)
-                        {
-                            if (exchangeOrganization.ItemId != rule.ItemId.Value)
-                            {
-                                continue;
-                            }
-                        }
-
-                        // ITEM_ID optionally limits the run to one organization. Null, DBNull or
-                        // blank means all.
-                        if (itemId != null && itemId != DBNull.Value && !string.IsNullOrEmpty(itemId.ToString().Trim()) && int.Parse(itemId.ToString()) != exchangeOrganization.ItemId)
+                        // A non-global rule is removed only within its own organization; ITEM_ID (null,
+                        // DBNull or blank means all) narrows the run to one organization.
+                        if (!rule.IsGlobal && organization.ItemId != rule.ItemId.Value
+                            || itemId != null && itemId != DBNull.Value && itemId.ToString().Trim() != ""
+                            && int.Parse(itemId.ToString(), CultureInfo.InvariantCulture) != organization.ItemId)
                         {
                             continue;
                         }
 
-                        // Paging from 0 to int.MaxValue returns every mailbox in a single page.
-                        List<ExchangeOnlineMailboxTableItem> mailboxes = ExchangeOnlineController.GetExchangeOnlineMailboxes(exchangeOrganization.ItemId, string.Empty, string.Empty,
-                            string.Empty, string.Empty, 0, int.MaxValue, true, false, false).Items;
-
-                        foreach (ExchangeOnlineMailboxTableItem mailbox in mailboxes)
+                        foreach (var mailbox in _exchangeOnlineController.Value.GetExchangeOnlineMailboxes(organization.ItemId, null))
                         {
-                            TaskManager.Write(string.Format("Account ID to update: {0}", mailbox.AccountId));
+                            var account = _organizationController.Value.GetAccountByUserPrincipalName(mailbox.UserPrincipalName);
+                            if (account == null)
+                            {
+                                continue;
+                            }
 
+                            mailbox.AccountId = account.AccountId;
+                            _taskManager.Write($"Account ID to update: {account.AccountId}");
                             try
                             {
-                                // The mailbox-specific identity of the rule is needed to
-                                // dissociate it, and global and online rules store it through
-                                // different lookups.
-                                string ruleIdentity;
-
-                                if (isExchangeGlobalRule)
-                                {
-                                    ruleIdentity = DataProvider.GetExchangeMailboxIdentityByRuleId(mailbox.AccountId, ruleId);
-                                }
-                                else
-                                {
-                                    ruleIdentity = DataProvider.GetExchangeOnlineMailboxIdentityByRuleId(mailbox.AccountId, ruleId);
-                                }
-
-                                // No identity means the rule is not attached to this mailbox, so
-                                // the mailbox is skipped without error.
-                                if (!string.IsNullOrEmpty(ruleIdentity))
-                                {
-                                    List<ExchangeOnlineDissociateMailboxRuleModel> ruleForDissociate = new List<ExchangeOnlineDissociateMailboxRuleModel>
-                                    {
-                                        new ExchangeOnlineDissociateMailboxRuleModel()
-                                        {
-                                            RuleIdentity = ruleIdentity,
-                                            IsExchangeGlobalRule = isExchangeGlobalRule
-                                        }
-                                    };
-
-                                    ExchangeOnlineController.DissociateExchangeOnlineMailboxRules(mailbox.AccountId, ruleForDissociate);
-                                }
+                                RemoveAssociation(mailbox, rule);
                             }
                             catch (Exception ex)
                             {
-                                TaskManager.WriteError(ex);
+                                _taskManager.WriteError(ex);
                             }
                         }
                     }
                     catch (Exception ex)
                     {
-                        TaskManager.WriteError(ex);
+                        _taskManager.WriteError(ex);
                     }
                 }
             }
             catch (Exception ex)
             {
-                TaskManager.WriteError(ex);
-
-                // The finally block still deletes the schedule after this return.
-                return;
+                _taskManager.WriteError(ex);
             }
             finally
             {
-                SchedulerController.DeleteSchedule(TaskManager.TopTask.ScheduleId);
+                _schedulerController.Value.DeleteSchedule(_taskManager.TopTask.ScheduleId);
             }
         }
     }

@@ -1,70 +1,89 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Mail;
-using TalleRex.EnterpriseServer.Code.Documentation.Certificates;
-using TalleRex.EnterpriseServer.MailTemplate;
-using TalleRex.EnterpriseServer.Base.Documentation.Certificates;
-using TalleRex.EnterpriseServer.MailTemplate.Models;
+using System.Threading.Tasks;
+using TalleRex.Base.Defer;
+using TalleRex.EnterpriseServer.Base.MailTemplate.Models;
+using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Documentation.Certificate;
+using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.MailTemplate.Extensions;
+using TalleRex.EnterpriseServer.Code.Packages;
+using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.EnterpriseServer.Code.Users;
 
-namespace TalleRex.EnterpriseServer
+namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 {
     /// <summary>
-    /// Mails each certificate owner one list of their certificates due for renewal within
-    /// DAYS_BEFORE days.
+    /// Mails each certificate owner one list of their certificates due for renewal within DAYS_BEFORE days
+    /// (SCHEDULE_TASK_EXPIRING_CERTIFICATES_NOTIFICATION).
     /// </summary>
     public class ExpiringCertificatesNotificationTask : SchedulerTask
     {
         private const string DaysBefore = "DAYS_BEFORE";
 
-        public override void DoWork()
+        private readonly ITaskManager _taskManager;
+        private readonly Defer<ICertificatesController> _certificatesController;
+        private readonly Defer<IUserController> _userController;
+        private readonly Defer<IPackageController> _packageController;
+        private readonly Defer<IOrganizationController> _organizationController;
+        private readonly Defer<IMailHelper> _mailHelper;
+
+        public ExpiringCertificatesNotificationTask(ITaskManager taskManager, Defer<ICertificatesController> certificatesController,
+            Defer<IUserController> userController, Defer<IPackageController> packageController,
+            Defer<IOrganizationController> organizationController, Defer<IMailHelper> mailHelper)
         {
-            var task = TaskManager.TopTask;
-            if (string.IsNullOrEmpty((string) task.GetParamValue(DaysBefore)))
+            _taskManager = taskManager;
+            _certificatesController = certificatesController;
+            _userController = userController;
+            _packageController = packageController;
+            _organizationController = organizationController;
+            _mailHelper = mailHelper;
+        }
+
+        public override async Task DoWorkAsync()
+        {
+            await Task.CompletedTask;
+            var daysBefore = _taskManager.TopTask.GetParamValue(DaysBefore)?.ToString();
+            if (string.IsNullOrEmpty(daysBefore))
             {
-                TaskManager.WriteError("Unable to renew certificates. The 'Days before Expiry' parameter is empty.");
+                _taskManager.WriteError("Unable to renew certificates. The 'Days before Expiry' parameter is empty.");
                 return;
             }
 
-            // The TryParse result is ignored. A non-numeric value leaves daysBeforeExpiry at 0.
-            int.TryParse((string) task.GetParamValue(DaysBefore), out var daysBeforeExpiry);
+            // The TryParse result is ignored: a non-numeric value leaves daysBeforeExpiry at 0.
+            int.TryParse(daysBefore, out var daysBeforeExpiry);
             // Grouping by user means each owner gets one mail for all their certificates.
-            var mapOfCertsGroupedByUserId = CertificatesController.GetCertificatesToRenew(daysBeforeExpiry).GroupBy(o => o.UserId);
-            foreach (var certs in mapOfCertsGroupedByUserId)
+            foreach (var certs in _certificatesController.Value.GetCertificatesToRenew(daysBeforeExpiry).GroupBy(o => o.UserId))
             {
-                var userId = certs.Key;
-                var user = UserController.GetUser(userId);
-                // Certificates whose user is not found are skipped with a warning.
+                var user = _userController.Value.GetUser(certs.Key);
                 if (user == null)
                 {
-                    TaskManager.WriteWarning("No user with ID {0} found.", userId.ToString());
+                    _taskManager.WriteWarning($"No user with ID {certs.Key} found.");
                     continue;
                 }
 
-                var certsColl = certs.Select(o => new CertExpiresInfo {Description = o.Description, Expires = o.Expires.ToString()});
-                SendMailMessageToOwner(user, certsColl);
+                SendMailMessageToOwner(user, certs.Select(o => new CertExpiresInfo { Description = o.Description, Expires = o.Expires.ToString() }));
             }
         }
 
         private void SendMailMessageToOwner(UserInfo user, IEnumerable<CertExpiresInfo> certs)
         {
-            var template = UserController.GetMailTemplate(user.UserId, "ExpiringCertificatesNotificationLetter");
+            var template = _userController.Value.GetMailTemplate(user.UserId, "ExpiringCertificatesNotificationLetter");
             // A disabled template means no mail and nothing logged.
             if (!template.Enable)
+            {
                 return;
+            }
 
-            var from = template.From;
-            var cc = template.CC;
-            var subject = template.Subject;
-            var to = user.Email;
-            var isHtml = user.HtmlMail;
-            var body = isHtml ? template.HtmlBody : template.TextBody;
-            var priority = template.Priority;
-            var model = new ExpiringCertificatesNotificationLetter{User = user, Certificates = certs};
-            var tmpH = model.GetTemplateHashtable();
-            subject = PackageController.EvaluateTemplate(subject, tmpH);
-            body = PackageController.EvaluateTemplate(body, tmpH);
-            MailHelper.SendMessage(from, to, cc, subject, body, UserController.GetUserGlobalMailCSSSettings(user.UserId), priority, isHtml);
+            var body = user.HtmlMail ? template.HtmlBody : template.TextBody;
+            var hashtable = new ExpiringCertificatesNotificationLetter { User = user, Certificates = certs }
+                .GetTemplateHashtable(_userController.Value, _organizationController.Value);
+            _mailHelper.Value.SendMessage(template.From, user.Email, template.CC,
+                _packageController.Value.EvaluateTemplate(template.Subject, hashtable),
+                _packageController.Value.EvaluateTemplate(body, hashtable),
+                _userController.Value.GetUserGlobalMailCSSSettings(user.UserId), template.Priority, user.HtmlMail);
         }
     }
 }

@@ -1,48 +1,58 @@
-using System;
-using TalleRex.Providers.Common;
-using Newtonsoft.Json;
+using TalleRex.Base.Defer;
+using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
+using TalleRex.EnterpriseServer.Code.Packages;
+using TalleRex.EnterpriseServer.Code.Tasks;
 
-using TalleRex.EnterpriseServer.Code.Common;
-
-namespace TalleRex.EnterpriseServer
+namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 {
     /// <summary>
-    /// Send cloud agreements report task.
+    /// Mails EMAIL_ADDRESS_TO_NOTIFY (else the package owner) the report of the package's organizations
+    /// that have not accepted the cloud agreement or are overdue with it (SCHEDULE_TASK_SEND_MS_CLOUD_AGREEMENT_REPORT).
     /// </summary>
     public class SendCloudAgreementsReportTask : SchedulerTask
     {
-        /// <summary>
-        /// Mails the package owner's notify address a report of organizations in the package that
-        /// have not accepted the cloud agreement.
-        /// </summary>
-        public override void DoWork()
+        private readonly ITaskManager _taskManager;
+        private readonly Defer<IPackageController> _packageController;
+        private readonly Defer<IMicrosoftCloudAgreementController> _cloudAgreementController;
+
+        public SendCloudAgreementsReportTask(ITaskManager taskManager, Defer<IPackageController> packageController,
+            Defer<IMicrosoftCloudAgreementController> cloudAgreementController)
         {
+            _taskManager = taskManager;
+            _packageController = packageController;
+            _cloudAgreementController = cloudAgreementController;
+        }
+
+        public override async Task DoWorkAsync()
+        {
+            await Task.CompletedTask;
             try
             {
-                TaskManager.Write("Start SendCloudAgreementsReportTask");
-
-                // task context
-                var task = TaskManager.TopTask;
+                _taskManager.Write("Start SendCloudAgreementsReportTask");
+                var task = _taskManager.TopTask;
 
                 var notifyAddress = task.GetParamValue("EMAIL_ADDRESS_TO_NOTIFY").ToString();
+                var packageOwner = _packageController.Value.GetPackageOwner(task.PackageId);
+                _taskManager.WriteParameter("user", packageOwner.Username);
 
-                var packageOwner = PackageController.GetPackageOwner(task.PackageId);
-                TaskManager.WriteParameter("user", packageOwner.Username);
-
-                // The report is sent even when the list is empty.
-                var orgsWithoutCloudAgreementAccetpance =
-                    Singleton<MicrosoftCloudAgreementController>.Inst.GetOrganizationsWithoutCloudAgreementAcceptance(task.PackageId);
-
-                Singleton<MicrosoftCloudAgreementController>.Inst.SendMSCloudAgreementReport(packageOwner,
-                    orgsWithoutCloudAgreementAccetpance, notifyAddress);
-
+                // The report is sent even when both lists are empty.
+                var cloudAgreements = _cloudAgreementController.Value;
+                cloudAgreements.SendMSCloudAgreementReport(packageOwner,
+                    cloudAgreements.GetOrganizationsWithoutCloudAgreementAcceptance(task.PackageId),
+                    cloudAgreements.GetOrganizationsWithOverdueCloudAgreementAcceptance(task.PackageId),
+                    notifyAddress);
+            }
+            catch (OperationCanceledException)
+            {
+                throw;
             }
             catch (Exception ex)
             {
-                TaskManager.WriteError(ex);
+                _taskManager.WriteError(ex);
             }
 
-            TaskManager.Write("End SendCloudAgreementsReportTask");
+            _taskManager.Write("End SendCloudAgreementsReportTask");
         }
     }
 }

@@ -1,49 +1,58 @@
-using System;
-using TalleRex.Providers.Common;
-using Newtonsoft.Json;
+using TalleRex.Base.Defer;
+using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
+using TalleRex.EnterpriseServer.Code.Packages;
+using TalleRex.EnterpriseServer.Code.Tasks;
 
-using TalleRex.EnterpriseServer.Code.Common;
-
-namespace TalleRex.EnterpriseServer
+namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 {
     /// <summary>
-    /// Send cloud agreements task.
+    /// Sends the cloud-agreement message to every organization of the schedule's package that has not
+    /// accepted it yet, with the portal address of WEB_PORTAL_URL (SCHEDULE_TASK_SEND_MS_CLOUD_AGREEMENT).
     /// </summary>
     public class SendCloudAgreementsTask : SchedulerTask
     {
-        /// <summary>
-        /// Sends a cloud-agreement message to every organization in the package that has not
-        /// accepted it yet, using the given portal URL.
-        /// </summary>
-        public override void DoWork()
+        private readonly ITaskManager _taskManager;
+        private readonly Defer<IPackageController> _packageController;
+        private readonly Defer<IMicrosoftCloudAgreementController> _cloudAgreementController;
+
+        public SendCloudAgreementsTask(ITaskManager taskManager, Defer<IPackageController> packageController,
+            Defer<IMicrosoftCloudAgreementController> cloudAgreementController)
         {
+            _taskManager = taskManager;
+            _packageController = packageController;
+            _cloudAgreementController = cloudAgreementController;
+        }
+
+        public override async Task DoWorkAsync()
+        {
+            await Task.CompletedTask;
             try
             {
-                TaskManager.Write("Start SendCloudAgreementsTask");
-                
-                // task context
-                var task = TaskManager.TopTask;
-                
+                _taskManager.Write("Start SendCloudAgreementsTask");
+                var task = _taskManager.TopTask;
+
                 var webPortalUrl = task.GetParamValue("WEB_PORTAL_URL").ToString();
-                TaskManager.WriteParameter("webPortalUrl", webPortalUrl);
-
-                var packageOwner = PackageController.GetPackageOwner(task.PackageId);
-                TaskManager.WriteParameter("user", packageOwner.Username);
-
-                var orgsWithoutCloudAgreementAccetpance =
-                    Singleton<MicrosoftCloudAgreementController>.Inst.GetOrganizationsWithoutCloudAgreementAcceptance(task.PackageId);
+                _taskManager.WriteParameter("webPortalUrl", webPortalUrl);
+                _taskManager.WriteParameter("user", _packageController.Value.GetPackageOwner(task.PackageId).Username);
 
                 // An exception for one organization ends the loop, so the organizations after it
                 // are not messaged in this run.
-                foreach(var orgId in orgsWithoutCloudAgreementAccetpance)
-                    Singleton<MicrosoftCloudAgreementController>.Inst.SendMSCloudAgreementMessage(orgId, webPortalUrl, null);
-           }
+                foreach (var orgId in _cloudAgreementController.Value.GetOrganizationsWithoutCloudAgreementAcceptance(task.PackageId))
+                {
+                    _cloudAgreementController.Value.SendMSCloudAgreementMessage(orgId, webPortalUrl, null);
+                }
+            }
+            catch (OperationCanceledException)
+            {
+                throw;
+            }
             catch (Exception ex)
             {
-                TaskManager.WriteError(ex);
+                _taskManager.WriteError(ex);
             }
 
-            TaskManager.Write("End SendCloudAgreementsTask");
+            _taskManager.Write("End SendCloudAgreementsTask");
         }
     }
 }
