@@ -72,6 +72,8 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
         /// <summary>Called for each call with its arguments ('this' first) and the result the interpreter made;
         /// returns the value to push (or null to keep the result).</summary>
         public Func<MethodDefinition, Instruction, MethodReference, Value[], Value, Value> OnCall;
+        /// <summary>The value of a field the method has not set itself (a known constant), or null for an unknown.</summary>
+        public Func<FieldReference, Value> OnField;
         /// <summary>Called for each return of a value.</summary>
         public Action<MethodDefinition, Instruction, Value> OnReturn;
 
@@ -188,13 +190,13 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
                 {
                     var owner = Pop(stack);
                     var field = (FieldReference)ins.Operand;
-                    stack.Push(fields.TryGetValue(field.FullName, out var v) ? v : new Value(field.FieldType, owner.Origin));
+                    stack.Push(fields.TryGetValue(field.FullName, out var v) ? v : OnField?.Invoke(field) ?? new Value(field.FieldType, owner.Origin));
                     return true;
                 }
                 case IlCode.Ldsfld: case IlCode.Ldsflda:
                 {
                     var field = (FieldReference)ins.Operand;
-                    stack.Push(fields.TryGetValue(field.FullName, out var v) ? v : new Value(field.FieldType));
+                    stack.Push(fields.TryGetValue(field.FullName, out var v) ? v : OnField?.Invoke(field) ?? new Value(field.FieldType));
                     return true;
                 }
                 case IlCode.Stfld:
