@@ -346,8 +346,9 @@ namespace TalleRex.EnterpriseServer.Code.Data
                         customerPaymentProfile.BankAccount = new CustomerPaymentProfileBankAccount(customerPaymentProfile.ACHBankAccount);
 
                     // The full card number, card code and account number are left out of the
-                    // property copy, and only their masked forms go in under those names. For ACH
-                    // profiles the account number is passed as it is, without masking.
+                    // property copy, and only their masked forms go in under the procedure's
+                    // CardNumber, CardCode and AccountNumber. For ACH profiles the account number
+                    // is passed as it is, without masking.
                     var retVal = new SqlCommandBuilder()
                         .AddObject(customerPaymentProfile, "Id", "DefaultPaymentProfile", "IsLocal")
                         .AddObject(customerPaymentProfile.CreditCard, nameof(CustomerPaymentProfileCreditCard.CardNumber), nameof(CustomerPaymentProfileCreditCard.CardCode))
