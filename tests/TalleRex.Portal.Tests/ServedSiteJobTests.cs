@@ -79,6 +79,56 @@ namespace TalleRex.Portal.Tests
         }
 
         [Fact]
+        public void EveryControlKeyTheCodeLinksToHasAModuleEntryOrIsNamedInTheReadme()
+        {
+            // Each entry's control stands; each key of EditUrl (any argument; EditUrlStat's fifth), of a tab and of a
+            // "ctl=" link has an entry.
+            var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../.."));
+            var controls = System.Xml.Linq.XDocument.Load(Path.Combine(root, "041_TalleRexPortal/App_Data/ModulesDefinitions.config")).Descendants("Control").ToList();
+            var known = new System.Collections.Generic.HashSet<string>(controls.Select(c => (string)c.Attribute("key")));
+            var faults = new System.Collections.Generic.SortedSet<string>(controls.Select(c => (string)c.Attribute("src"))
+                .Where(src => !File.Exists(Path.Combine(root, "041_TalleRexPortal/DesktopModules", src))));
+            var readme = File.ReadAllText(Path.Combine(root, "README.md"));
+            var section = Regex.Match(readme, "## Portal control keys without a control\n(?:.|\n)*?(?=\n## )").Value;
+            known.UnionWith(Regex.Matches(section, "`(\\w+)`").Cast<Match>().Select(m => m.Groups[1].Value));
+            known.UnionWith(new[] { "restore_password_type", "forgot_password" }); // the Login module's restore steps
+            foreach (var file in new[] { "041_TalleRexPortal", "012_TalleRexWebPortal" }.SelectMany(d => Directory.GetFiles(Path.Combine(root, d), "*.*", SearchOption.AllDirectories))
+                .Where(f => f.EndsWith(".cs") || f.EndsWith(".ascx")))
+            {
+                var text = File.ReadAllText(file);
+                var keys = Regex.Matches(text, "ctl=([a-z]\\w*)").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+                foreach (Match call in Regex.Matches(text, "\\b(EditUrlStat|EditUrl|NavigateURL|CreateTab)\\s*\\("))
+                {
+                    var args = Arguments(text, call.Index + call.Length);
+                    var scope = call.Groups[1].Value != "EditUrlStat" ? string.Join(",", args) : args.Count > 4 ? args[4] : "";
+                    keys.AddRange(Regex.Matches(scope, "(?<!\\[)\"([a-z][a-z0-9_]*)\"").Cast<Match>().Select(m => m.Groups[1].Value));
+                }
+                foreach (var key in keys.Where(k => !known.Contains(k)))
+                    faults.Add(key + " (" + Path.GetFileName(file) + ")");
+            }
+            Assert.Empty(faults);
+        }
+
+        /// <summary>The top-level arguments of the call whose list starts at start (just after its parenthesis).</summary>
+        private static System.Collections.Generic.List<string> Arguments(string text, int start)
+        {
+            var args = new System.Collections.Generic.List<string>();
+            int depth = 0, from = start;
+            for (var i = start; i < text.Length; i++)
+            {
+                var c = text[i];
+                if (c == '"')
+                {
+                    while (++i < text.Length && text[i] != '"') if (text[i] == '\\') i++;
+                }
+                else if (c == '(' || c == '[' || c == '{') depth++;
+                else if ((c == ')' || c == ']' || c == '}') && depth-- == 0) { args.Add(text.Substring(from, i - from)); break; }
+                else if (c == ',' && depth == 0) { args.Add(text.Substring(from, i - from)); from = i + 1; }
+            }
+            return args;
+        }
+
+        [Fact]
         public void EveryValidatorChecksAnInputOfItsOwnMarkupThatCanBeValidatedAndSaysWhatIsWrongAndEveryButtonIsLabelled()
         {
             // As ASP.NET does on each request: ControlToValidate names a control of the same file whose type declares
