@@ -48,8 +48,8 @@
 <asp:Label ID="lblFolderSettings" runat="server" Text="Folder Settings" />
 <asp:TextBox ID="txtFolderSize" runat="server" />
 <asp:Localize ID="locQuotaType" runat="server" Text="Quota Type" />
-<asp:RadioButton ID="rbtnQuotaSoft" runat="server" />
-<asp:RadioButton ID="rbtnQuotaHard" runat="server" />
+<asp:RadioButton ID="rbtnQuotaSoft" runat="server" GroupName="QuotaType" />
+<asp:RadioButton ID="rbtnQuotaHard" runat="server" GroupName="QuotaType" />
 <tr:SimpleButton ID="btnFolderCreate" runat="server" Text="Create Folder" />
 <tr:SimpleButton ID="btnFolderCancel" runat="server" Text="Cancel" />
 <asp:Panel ID="FolderResultsPanel" runat="server" />

@@ -2,8 +2,8 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <asp:UpdatePanel ID="PasswrodResetUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:Localize ID="locSendTo" runat="server" Text="Send To" />
-<asp:RadioButton ID="rbtnEmail" runat="server" />
-<asp:RadioButton ID="rbtnMobile" runat="server" />
+<asp:RadioButton ID="rbtnEmail" runat="server" GroupName="SendToGroup" Checked="true" />
+<asp:RadioButton ID="rbtnMobile" runat="server" GroupName="SendToGroup" />
 <div id="EmailRow" runat="server">
 <asp:Localize ID="locEmailAddress" runat="server" Text="Email Address" />
 <asp:TextBox ID="txtEmailAddress" runat="server" />

@@ -50,8 +50,8 @@
 <asp:Localize ID="locDriveLetter" runat="server" Text="Drive Letter" />
 <tr:DriveLetterSelector ID="driveLetter" runat="server" />
 <asp:Localize ID="locQuotaType" runat="server" Text="Quota Type" />
-<asp:RadioButton ID="rbtnQuotaSoft" runat="server" />
-<asp:RadioButton ID="rbtnQuotaHard" runat="server" />
+<asp:RadioButton ID="rbtnQuotaSoft" runat="server" GroupName="QuotaType" />
+<asp:RadioButton ID="rbtnQuotaHard" runat="server" GroupName="QuotaType" />
 <tr:SimpleButton ID="btnFolderCreate" runat="server" Text="Create Folder" />
 <tr:SimpleButton ID="btnFolderCancel" runat="server" Text="Cancel" />
 <asp:Panel ID="FolderResultsPanel" runat="server" />

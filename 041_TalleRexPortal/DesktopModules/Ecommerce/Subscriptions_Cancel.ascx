@@ -11,9 +11,9 @@
 <div id="rowCancellationNote" runat="server"></div>
 <asp:Label ID="lblCancellationNote" runat="server" Text="Cancellation Note" />
 <asp:Label ID="lblCancelAtEndOfPeriod" runat="server" Text="Cancel At End Of Period" />
-<asp:RadioButton ID="rbCancelAtEndOfPeriod" runat="server" />
+<asp:RadioButton ID="rbCancelAtEndOfPeriod" runat="server" GroupName="CancellationMode" Checked="true" />
 <div id="rowCancelImmediately" runat="server"></div>
 <asp:Label ID="lblCancelImmediately" runat="server" Text="Cancel Immediately" />
-<asp:RadioButton ID="rbCancelImmediately" runat="server" />
+<asp:RadioButton ID="rbCancelImmediately" runat="server" GroupName="CancellationMode" />
 <tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
 <tr:SimpleButton ID="btnNext" runat="server" Text="Next" OnClick="btnNext_Click" />

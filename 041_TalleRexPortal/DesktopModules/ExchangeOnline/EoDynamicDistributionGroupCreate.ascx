@@ -31,8 +31,8 @@
 <tr:CollapsiblePanel ID="sectionMembers" runat="server" />
 <asp:Panel ID="MembersPanel" runat="server" />
 <asp:Localize ID="locIncludeRecipients" runat="server" Text="Include Recipients" />
-<asp:RadioButton ID="rbAllRecipientTypes" runat="server" />
-<asp:RadioButton ID="rbCustomRecipientTypes" runat="server" />
+<asp:RadioButton ID="rbAllRecipientTypes" runat="server" GroupName="RecipientTypes" Checked="true" />
+<asp:RadioButton ID="rbCustomRecipientTypes" runat="server" GroupName="RecipientTypes" />
 <tr:SimpleCheckBox ID="scbRecipientTypeMailboxUsers" runat="server" />
 <tr:SimpleCheckBox ID="scbRecipientTypeMailUsers" runat="server" />
 <tr:SimpleCheckBox ID="scbRecipientTypeResources" runat="server" />

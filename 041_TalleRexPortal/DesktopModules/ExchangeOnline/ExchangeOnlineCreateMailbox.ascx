@@ -47,9 +47,9 @@
 <tr:CollapsiblePanel ID="secPersonalFolders" runat="server" />
 <asp:Panel ID="PersonalFoldersPanel" runat="server" />
 <asp:Label ID="locPersonalFolder" runat="server" Text="Personal Folder" />
-<asp:RadioButton ID="rbtnNoFolder" runat="server" />
-<asp:RadioButton ID="rbtnCreateNewFolder" runat="server" />
-<asp:RadioButton ID="rbtnUseExistingFolder" runat="server" />
+<asp:RadioButton ID="rbtnNoFolder" runat="server" GroupName="PersonalFolder" Checked="true" />
+<asp:RadioButton ID="rbtnCreateNewFolder" runat="server" GroupName="PersonalFolder" />
+<asp:RadioButton ID="rbtnUseExistingFolder" runat="server" GroupName="PersonalFolder" />
 <asp:Panel ID="panelCreateNewPersonalFolder" runat="server" />
 <asp:Label ID="locCreateFolderSize" runat="server" Text="Create Folder Size" />
 <asp:TextBox ID="txtCreateFolderSize" runat="server" />
@@ -58,8 +58,8 @@
 <asp:Label ID="locCreateDriveLetter" runat="server" Text="Create Drive Letter" />
 <tr:DriveLetterSelector ID="createDriveLetter" runat="server" />
 <asp:Label ID="locCreateQuotaType" runat="server" Text="Create Quota Type" />
-<asp:RadioButton ID="rbtnCreateQuotaSoft" runat="server" />
-<asp:RadioButton ID="rbtnCreateQuotaHard" runat="server" />
+<asp:RadioButton ID="rbtnCreateQuotaSoft" runat="server" GroupName="CreateQuotaType" />
+<asp:RadioButton ID="rbtnCreateQuotaHard" runat="server" GroupName="CreateQuotaType" Checked="true" />
 <asp:Panel ID="panelUseExistingPersonalFolder" runat="server" />
 <asp:Label ID="locSharedFolder" runat="server" Text="Shared Folder" />
 <tr:BootstrapDropDownList ID="ddlSharedFolders" runat="server" />

@@ -381,9 +381,9 @@
 <tr:SimpleCheckBox ID="cbSetAuditSeverity" runat="server" />
 <tr:BootstrapDropDownList ID="ddlSetAuditSeverity" runat="server" />
 <asp:Label ID="lblMode" runat="server" Text="Mode" />
-<asp:RadioButton ID="rbMode_Enforce" runat="server" />
-<asp:RadioButton ID="rbMode_AuditAndNotify" runat="server" />
-<asp:RadioButton ID="rbMode_Audit" runat="server" />
+<asp:RadioButton ID="rbMode_Enforce" runat="server" GroupName="Mode" Checked="true" />
+<asp:RadioButton ID="rbMode_AuditAndNotify" runat="server" GroupName="Mode" />
+<asp:RadioButton ID="rbMode_Audit" runat="server" GroupName="Mode" />
 <asp:Label ID="lblActivationDate" runat="server" Text="Activation Date" />
 <tr:SimpleCheckBox ID="cbActivationDate" runat="server" />
 <tr:DateAndHalfHourDdl ID="dtDllActivationDate" runat="server" />

@@ -15,8 +15,8 @@
 <tr:CollapsiblePanel ID="sectionSenders" runat="server" />
 <asp:Panel ID="SendersPanel" runat="server" />
 <asp:Localize ID="locOrgInfo" runat="server" Text="Org Info" />
-<asp:RadioButton ID="rbOrgTypeInside" runat="server" />
-<asp:RadioButton ID="rbOrgTypeInsideOutside" runat="server" />
+<asp:RadioButton ID="rbOrgTypeInside" runat="server" GroupName="OrgType" />
+<asp:RadioButton ID="rbOrgTypeInsideOutside" runat="server" GroupName="OrgType" />
 <tr:CollapsiblePanel ID="sectionAcceptMessagesFrom" runat="server" />
 <asp:Panel ID="AcceptMessagesFromPanel" runat="server" />
 <asp:Localize ID="locAcceptInfo" runat="server" Text="Accept Info" />

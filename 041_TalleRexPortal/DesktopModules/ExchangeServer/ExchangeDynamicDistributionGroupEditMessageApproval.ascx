@@ -28,9 +28,9 @@
 <tr:AccountsList ID="sendersAccountsWithoutApproval" runat="server" />
 <tr:CollapsiblePanel ID="sectionModerationNotifications" runat="server" />
 <asp:Panel ID="ModerationNotificationsPanel" runat="server" />
-<asp:RadioButton ID="rbModerationNotificationsAlways" runat="server" />
-<asp:RadioButton ID="rbModerationNotificationsInternal" runat="server" />
-<asp:RadioButton ID="rbModerationNotificationsNever" runat="server" />
+<asp:RadioButton ID="rbModerationNotificationsAlways" runat="server" GroupName="ModerationNotifications" />
+<asp:RadioButton ID="rbModerationNotificationsInternal" runat="server" GroupName="ModerationNotifications" />
+<asp:RadioButton ID="rbModerationNotificationsNever" runat="server" GroupName="ModerationNotifications" />
 <tr:SimpleButton ID="btnUpdate" runat="server" Text="Update" OnClick="btnUpdate_Click" />
 <tr:SimpleButton ID="btnUpdateAndExit" runat="server" Text="Update and Exit" OnClick="btnUpdateAndExit_Click" />
 <tr:SimpleButton ID="btnClose" runat="server" Text="Close" OnClick="btnClose_Click" />

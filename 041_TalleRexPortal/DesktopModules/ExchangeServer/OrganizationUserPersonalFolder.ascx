@@ -11,9 +11,9 @@
 <asp:HiddenField ID="hdFolderId" runat="server" />
 <asp:Panel ID="personalFolderCreation" runat="server">
 <asp:Localize ID="locPersonalFolder" runat="server" Text="Personal Folder" />
-<asp:RadioButton ID="rbtnNoChange" runat="server" OnCheckedChanged="rbtnNoChange_CheckedChanged" AutoPostBack="true" />
-<asp:RadioButton ID="rbtnCreateNew" runat="server" OnCheckedChanged="rbtnCreateNew_CheckedChanged" AutoPostBack="true" />
-<asp:RadioButton ID="rbtnUseExisten" runat="server" OnCheckedChanged="rbtnUseExisten_CheckedChanged" AutoPostBack="true" />
+<asp:RadioButton ID="rbtnNoChange" runat="server" GroupName="PersonalFolder" Checked="true" OnCheckedChanged="rbtnNoChange_CheckedChanged" AutoPostBack="true" />
+<asp:RadioButton ID="rbtnCreateNew" runat="server" GroupName="PersonalFolder" OnCheckedChanged="rbtnCreateNew_CheckedChanged" AutoPostBack="true" />
+<asp:RadioButton ID="rbtnUseExisten" runat="server" GroupName="PersonalFolder" OnCheckedChanged="rbtnUseExisten_CheckedChanged" AutoPostBack="true" />
 <asp:Panel ID="panelCreatePersonalFolder" runat="server">
 <asp:Localize ID="locCreateFolderSize" runat="server" Text="Create Folder Size" />
 <asp:TextBox ID="txtCreateFolderSize" runat="server" />
@@ -22,8 +22,8 @@
 <asp:Localize ID="locCreateDriveLetter" runat="server" Text="Create Drive Letter" />
 <tr:DriveLetterSelector ID="createDriveLetter" runat="server" />
 <asp:Localize ID="locCreateQuotaType" runat="server" Text="Create Quota Type" />
-<asp:RadioButton ID="rbtnCreateQuotaSoft" runat="server" />
-<asp:RadioButton ID="rbtnCreateQuotaHard" runat="server" />
+<asp:RadioButton ID="rbtnCreateQuotaSoft" runat="server" GroupName="CreateQuotaType" />
+<asp:RadioButton ID="rbtnCreateQuotaHard" runat="server" GroupName="CreateQuotaType" Checked="true" />
 </asp:Panel>
 <asp:Panel ID="panelUseExistingPersonalFolder" runat="server">
 <asp:Label ID="Label1" runat="server" />
@@ -43,8 +43,8 @@
 <asp:TextBox ID="txtAdministratorEmail" runat="server" />
 <asp:RegularExpressionValidator ID="validateEmail" runat="server" ControlToValidate="txtAdministratorEmail" ValidationExpression=".*" ErrorMessage="Enter a valid administrator e-mail address" />
 <asp:Localize ID="locQuotaType" runat="server" Text="Quota Type" />
-<asp:RadioButton ID="rbtnQuotaSoft" runat="server" />
-<asp:RadioButton ID="rbtnQuotaHard" runat="server" />
+<asp:RadioButton ID="rbtnQuotaSoft" runat="server" GroupName="QuotaType" />
+<asp:RadioButton ID="rbtnQuotaHard" runat="server" GroupName="QuotaType" />
 <asp:Localize ID="locOfficeWebAppEditing" runat="server" Text="Office Web App Editing" />
 <tr:SimpleCheckBox ID="cbOfficeWebAppEditing" runat="server" />
 <asp:Localize ID="locDriveLetter" runat="server" Text="Drive Letter" />

@@ -96,8 +96,8 @@
 <asp:Label ID="locCreateDriveLetter" runat="server" Text="Create Drive Letter" />
 <tr:DriveLetterSelector ID="createDriveLetter" runat="server" />
 <asp:Label ID="locCreateQuotaType" runat="server" Text="Create Quota Type" />
-<asp:RadioButton ID="rbtnCreateQuotaSoft" runat="server" />
-<asp:RadioButton ID="rbtnCreateQuotaHard" runat="server" />
+<asp:RadioButton ID="rbtnCreateQuotaSoft" runat="server" GroupName="CreateQuotaType" />
+<asp:RadioButton ID="rbtnCreateQuotaHard" runat="server" GroupName="CreateQuotaType" Checked="true" />
 <tr:CollapsiblePanel ID="secRdsCollections" runat="server" />
 <asp:Panel ID="RdsCollectionsPanel" runat="server" />
 <asp:Label ID="locRdsCollections" runat="server" Text="Rds Collections" />

@@ -32,8 +32,8 @@
 <asp:Localize ID="locDescription" runat="server" Text="Description" />
 <asp:TextBox ID="txtDescription" runat="server" />
 <asp:Localize ID="locManaged" runat="server" Text="Managed" />
-<asp:RadioButton ID="chkUnManaged" runat="server" />
-<asp:RadioButton ID="chkManaged" runat="server" OnCheckedChanged="chkManaged_CheckedChanged" AutoPostBack="true" />
+<asp:RadioButton ID="chkUnManaged" runat="server" GroupName="Managed" Checked="true" />
+<asp:RadioButton ID="chkManaged" runat="server" GroupName="Managed" OnCheckedChanged="chkManaged_CheckedChanged" AutoPostBack="true" />
 <div id="divAgents" runat="server"></div>
 <tr:LyncUserSelector ID="LyncUserSelector" OnSelected="LyncUserSelector_Selected" runat="server" />
 <tr:SimpleButton ID="btnAddMember" runat="server" Text="Add Member" OnClick="btnAddMember_Click" />
@@ -118,8 +118,8 @@
 <asp:TextBox ID="txtHolidaysTimeoutActionUri" runat="server" />
 <tr:CollapsiblePanel ID="secCustomMusicOnHoldFilePanel" runat="server" />
 <asp:Panel ID="CustomMusicOnHoldFilePanel" runat="server" />
-<asp:RadioButton ID="chkMusicOnHoldDefauld" runat="server" />
-<asp:RadioButton ID="chkMusicOnHoldFile" runat="server" />
+<asp:RadioButton ID="chkMusicOnHoldDefauld" runat="server" GroupName="MusicOnHold" Checked="true" />
+<asp:RadioButton ID="chkMusicOnHoldFile" runat="server" GroupName="MusicOnHold" />
 <tr:SkypeRgsAudioFile ID="MusicOnHoldFile" runat="server" />
 <tr:CollapsiblePanel ID="secActionPanel" runat="server" />
 <asp:Panel ID="ActionPanel" runat="server" />

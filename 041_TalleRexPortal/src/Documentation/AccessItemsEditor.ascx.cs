@@ -105,7 +105,7 @@ namespace TalleRex.Portal.Documentation
         {
             ddlPeriod.DataTextField = "Text";
             ddlPeriod.DataValueField = "Hours";
-            ddlPeriod.DataSource = DocumentationHelper.GetAvailableHoursDictionary().Select(o => new { Text = o.Key, Hours = o.Value });
+            ddlPeriod.DataSource = DocumentationHelper.GetAvailableHoursDictionary().Select(o => new { Text = o.Value, Hours = o.Key });
             ddlPeriod.DataBind();
             // The default period is preselected each time the list is bound.
             ddlPeriod.SelectedValue = DocumentationHelper.GetAvailableHours().ToString();

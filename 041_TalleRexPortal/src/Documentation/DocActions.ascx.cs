@@ -84,7 +84,7 @@ namespace TalleRex.Portal.Documentation
 
                 ddlPeriod.DataTextField = "Text";
                 ddlPeriod.DataValueField = "Hours";
-                ddlPeriod.DataSource = DocumentationHelper.GetAvailableHoursDictionary().Select(o => new {Text = o.Key, Hours = o.Value});
+                ddlPeriod.DataSource = DocumentationHelper.GetAvailableHoursDictionary().Select(o => new {Text = o.Value, Hours = o.Key});
                 ddlPeriod.DataBind();
                 // Preselects the default period, so that value must be one of the Hours values
                 // bound just above or setting SelectedValue fails.
