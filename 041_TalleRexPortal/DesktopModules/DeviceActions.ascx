@@ -49,7 +49,7 @@
 <asp:TextBox ID="txtFolderSize" runat="server" />
 <asp:Localize ID="locQuotaType" runat="server" Text="Quota Type" />
 <asp:RadioButton ID="rbtnQuotaSoft" runat="server" GroupName="QuotaType" />
-<asp:RadioButton ID="rbtnQuotaHard" runat="server" GroupName="QuotaType" />
+<asp:RadioButton ID="rbtnQuotaHard" runat="server" GroupName="QuotaType" Checked="true" />
 <tr:SimpleButton ID="btnFolderCreate" runat="server" Text="Create Folder" />
 <tr:SimpleButton ID="btnFolderCancel" runat="server" Text="Cancel" />
 <asp:Panel ID="FolderResultsPanel" runat="server" />

@@ -51,7 +51,7 @@
 <tr:DriveLetterSelector ID="driveLetter" runat="server" />
 <asp:Localize ID="locQuotaType" runat="server" Text="Quota Type" />
 <asp:RadioButton ID="rbtnQuotaSoft" runat="server" GroupName="QuotaType" />
-<asp:RadioButton ID="rbtnQuotaHard" runat="server" GroupName="QuotaType" />
+<asp:RadioButton ID="rbtnQuotaHard" runat="server" GroupName="QuotaType" Checked="true" />
 <tr:SimpleButton ID="btnFolderCreate" runat="server" Text="Create Folder" />
 <tr:SimpleButton ID="btnFolderCancel" runat="server" Text="Cancel" />
 <asp:Panel ID="FolderResultsPanel" runat="server" />

@@ -839,7 +839,7 @@ namespace TalleRex.Portal
                         new ScheduleTaskParameterInfo
                             {TaskId = "SCHEDULE_TASK_CREATE_PERSONAL_FOLDER", DataType = ScheduleTaskParameterType.Int, ParameterId = "FOLDER_SIZE", ParameterValue = enterpriseFolderSize.ToString()},
                         new ScheduleTaskParameterInfo
-                            {TaskId = "SCHEDULE_TASK_CREATE_PERSONAL_FOLDER", DataType = ScheduleTaskParameterType.Boolean, ParameterId = "FOLDER_QUOTA_TYPE", ParameterValue = rbtnQuotaSoft.Checked.ToString()},
+                            {TaskId = "SCHEDULE_TASK_CREATE_PERSONAL_FOLDER", DataType = ScheduleTaskParameterType.Boolean, ParameterId = "FOLDER_QUOTA_TYPE", ParameterValue = rbtnQuotaHard.Checked.ToString()},
                         new ScheduleTaskParameterInfo
                             {TaskId = "SCHEDULE_TASK_CREATE_PERSONAL_FOLDER", DataType = ScheduleTaskParameterType.String, ParameterId = "USER_IDS", ParameterValue = string.Join(",", userIds)},
                         new ScheduleTaskParameterInfo

@@ -30,7 +30,7 @@
 <asp:Panel ID="ModerationNotificationsPanel" runat="server" />
 <asp:RadioButton ID="rbModerationNotificationsAlways" runat="server" GroupName="ModerationNotifications" />
 <asp:RadioButton ID="rbModerationNotificationsInternal" runat="server" GroupName="ModerationNotifications" />
-<asp:RadioButton ID="rbModerationNotificationsNever" runat="server" GroupName="ModerationNotifications" />
+<asp:RadioButton ID="rbModerationNotificationsNever" runat="server" GroupName="ModerationNotifications" Checked="true" />
 <tr:SimpleButton ID="btnUpdate" runat="server" Text="Update" OnClick="btnUpdate_Click" />
 <tr:SimpleButton ID="btnUpdateAndExit" runat="server" Text="Update and Exit" OnClick="btnUpdateAndExit_Click" />
 <tr:SimpleButton ID="btnClose" runat="server" Text="Close" OnClick="btnClose_Click" />
