@@ -1,6 +1,5 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.LoginRestorePasswordChange" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
-<tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Panel ID="PasswordPanel" runat="server">
 <asp:Label ID="lblUsername2" runat="server" Text="User name" />
 <asp:Literal ID="lblUsername" runat="server" Text="Username" />

@@ -1,7 +1,5 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.LoginRestorePasswordType" %>
-<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <div class="login-restore">
-    <tr:SimpleMessageBox ID="messageBox" runat="server" />
     <asp:RadioButton ID="radSms" runat="server" GroupName="restoreType" Visible="false" />
     <asp:RadioButton ID="radEmail" runat="server" GroupName="restoreType" Visible="false" />
     <asp:Button ID="btnSend" runat="server" Text="Send" OnClick="btnSendCode_Click" />

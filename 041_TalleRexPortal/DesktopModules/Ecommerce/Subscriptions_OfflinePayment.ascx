@@ -23,7 +23,7 @@
 <asp:Label ID="lblAmount" runat="server" Text="Amount" />
 <asp:TextBox ID="txtAmount" OnTextChanged="txtAmount_OnTextChanged" AutoPostBack="true" runat="server" />
 <asp:RequiredFieldValidator ID="valRequiredAmount" runat="server" ControlToValidate="txtAmount" ErrorMessage="Enter the amount" />
-<asp:RegularExpressionValidator ID="valRegexAmount" runat="server" ControlToValidate="txtAmount" ValidationExpression="\d+([.,]\d{1,2})?" ErrorMessage="Enter a valid amount" />
+<asp:RegularExpressionValidator ID="valRegexAmount" runat="server" ControlToValidate="txtAmount" ValidationExpression="\d+(\.\d{1,2})?" ErrorMessage="Enter a valid amount" />
 <div id="rowCommentPayment" runat="server"></div>
 <asp:Label ID="lblComment" runat="server" Text="Comment" />
 <asp:TextBox ID="txtComment" runat="server" />

@@ -7,4 +7,4 @@
 <asp:Localize ID="locPartnerPassword" runat="server" Text="Partner Password" />
 <tr:PasswordControl ID="txtPartnerPassword" runat="server" />
 <asp:RequiredFieldValidator ID="reqPartnerPassword" runat="server" ControlToValidate="txtPartnerPassword$txtPassword" ErrorMessage="Enter the partner password" />
-<asp:CheckBox ID="chkPartnerPasswordUseExisting" Text="Partner Password Use Existing" OnCheckedChanged="chkPartnerPasswordUseExisting_OnCheckedChanged" AutoPostBack="true" runat="server" />
+<asp:CheckBox ID="chkPartnerPasswordUseExisting" Text="Use Existing Partner Password" OnCheckedChanged="chkPartnerPasswordUseExisting_OnCheckedChanged" AutoPostBack="true" runat="server" />

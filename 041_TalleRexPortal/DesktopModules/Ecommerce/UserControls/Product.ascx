@@ -20,14 +20,14 @@
 <tr:SimpleButton ID="imageUpload1" runat="server" Visible="false" />
 <asp:Label ID="lblCost" runat="server" Text="Cost" />
 <asp:TextBox ID="txtCost" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexCost" runat="server" ControlToValidate="txtCost" ValidationExpression="\d+([.,]\d{1,2})?" ErrorMessage="Enter a valid cost" />
+<asp:RegularExpressionValidator ID="valRegexCost" runat="server" ControlToValidate="txtCost" ValidationExpression="\d+(\.\d{1,2})?" ErrorMessage="Enter a valid cost" />
 <asp:Label ID="lblSetupFee" runat="server" Text="Setup Fee" />
 <asp:TextBox ID="txtSetupFee" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexSetupFee" runat="server" ControlToValidate="txtSetupFee" ValidationExpression="\d+([.,]\d{1,2})?" ErrorMessage="Enter a valid setup fee" />
+<asp:RegularExpressionValidator ID="valRegexSetupFee" runat="server" ControlToValidate="txtSetupFee" ValidationExpression="\d+(\.\d{1,2})?" ErrorMessage="Enter a valid setup fee" />
 <table><tr id="rowDomainTransferFee" runat="server"><td></td></tr></table>
 <asp:Label ID="lblDomainTransferFee" runat="server" Text="Domain Transfer Fee" />
 <asp:TextBox ID="txtDomainTransferFee" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexDomainTransferFee" runat="server" ControlToValidate="txtDomainTransferFee" ValidationExpression="\d+([.,]\d{1,2})?" ErrorMessage="Enter a valid domain transfer fee" />
+<asp:RegularExpressionValidator ID="valRegexDomainTransferFee" runat="server" ControlToValidate="txtDomainTransferFee" ValidationExpression="\d+(\.\d{1,2})?" ErrorMessage="Enter a valid domain transfer fee" />
 <asp:Label ID="lblCategory" runat="server" Text="Category" />
 <tr:BootstrapDropDownList ID="ddlCategory" runat="server" DataTextField="Name" DataValueField="Id" />
 <asp:Label ID="lblTaxJarCategory" runat="server" Text="Tax Jar Category" />

@@ -35,10 +35,10 @@
 <asp:CheckBoxList ID="chkListDeleteSystemCategory" runat="server" />
 <asp:Label ID="lblForwardTo" runat="server" Text="Forward To" />
 <asp:TextBox ID="tbForwardTo" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexForwardTo" runat="server" ControlToValidate="tbForwardTo" ValidationExpression="\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*(\s*,\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*)*\s*" ErrorMessage="Enter valid e-mail addresses" />
+<asp:RegularExpressionValidator ID="valRegexForwardTo" runat="server" ControlToValidate="tbForwardTo" ValidationExpression="[^,]*[^,\s][^,]*(,[^,]*[^,\s][^,]*)*" ErrorMessage="Enter recipients separated by commas" />
 <asp:Label ID="lblForwardAsAttachmentTo" runat="server" Text="Forward As Attachment To" />
 <asp:TextBox ID="tbForwardAsAttachmentTo" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexForwardAsAttachmentTo" runat="server" ControlToValidate="tbForwardAsAttachmentTo" ValidationExpression="\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*(\s*,\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*)*\s*" ErrorMessage="Enter valid e-mail addresses" />
+<asp:RegularExpressionValidator ID="valRegexForwardAsAttachmentTo" runat="server" ControlToValidate="tbForwardAsAttachmentTo" ValidationExpression="[^,]*[^,\s][^,]*(,[^,]*[^,\s][^,]*)*" ErrorMessage="Enter recipients separated by commas" />
 <asp:Label ID="lblMarkAsRead" runat="server" Text="Mark As Read" />
 <asp:CheckBox ID="chkMarkAsRead" Text="Mark As Read" runat="server" />
 <asp:Label ID="lblMarkImportance" runat="server" Text="Mark Importance" />
@@ -49,7 +49,7 @@
 <asp:CheckBox ID="chkPinMessage" Text="Pin Message" runat="server" />
 <asp:Label ID="lblRedirectTo" runat="server" Text="Redirect To" />
 <asp:TextBox ID="tbRedirectTo" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexRedirectTo" runat="server" ControlToValidate="tbRedirectTo" ValidationExpression="\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*(\s*,\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*)*\s*" ErrorMessage="Enter valid e-mail addresses" />
+<asp:RegularExpressionValidator ID="valRegexRedirectTo" runat="server" ControlToValidate="tbRedirectTo" ValidationExpression="[^,]*[^,\s][^,]*(,[^,]*[^,\s][^,]*)*" ErrorMessage="Enter recipients separated by commas" />
 <asp:Label ID="lblStopProcessingRules" runat="server" Text="Stop Processing Rules" />
 <asp:CheckBox ID="chkStopProcessingRules" Text="Stop Processing Rules" runat="server" />
 <cp:CollapsiblePanel ID="secConditions" runat="server" />
@@ -60,7 +60,7 @@
 <tr:BootstrapDropDownList ID="ddlFlaggedForAction" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Any" /><asp:ListItem Value="Call" /><asp:ListItem Value="DoNotForward" /><asp:ListItem Value="FollowUp" /><asp:ListItem Value="ForYourInformation" /><asp:ListItem Value="Forward" /><asp:ListItem Value="NoResponseNecessary" /><asp:ListItem Value="Read" /><asp:ListItem Value="Reply" /><asp:ListItem Value="ReplyToAll" /><asp:ListItem Value="Review" /></tr:BootstrapDropDownList>
 <asp:Label ID="lblFrom" runat="server" Text="From" />
 <asp:TextBox ID="tbFrom" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexFrom" runat="server" ControlToValidate="tbFrom" ValidationExpression="\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*(\s*,\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*)*\s*" ErrorMessage="Enter valid e-mail addresses" />
+<asp:RegularExpressionValidator ID="valRegexFrom" runat="server" ControlToValidate="tbFrom" ValidationExpression="[^,]*[^,\s][^,]*(,[^,]*[^,\s][^,]*)*" ErrorMessage="Enter recipients separated by commas" />
 <asp:Label ID="lblFromAddressContainsWords" runat="server" Text="From Address Contains Words" />
 <asp:TextBox ID="tbFromAddressContainsWords" runat="server" />
 <asp:Label ID="lblHasAttachment" runat="server" Text="Has Attachment" />
@@ -90,7 +90,7 @@
 <asp:CheckBox ID="chkSentOnlyToMe" Text="Sent Only To Me" runat="server" />
 <asp:Label ID="lblSentTo" runat="server" Text="Sent To" />
 <asp:TextBox ID="tbSentTo" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexSentTo" runat="server" ControlToValidate="tbSentTo" ValidationExpression="\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*(\s*,\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*)*\s*" ErrorMessage="Enter valid e-mail addresses" />
+<asp:RegularExpressionValidator ID="valRegexSentTo" runat="server" ControlToValidate="tbSentTo" ValidationExpression="[^,]*[^,\s][^,]*(,[^,]*[^,\s][^,]*)*" ErrorMessage="Enter recipients separated by commas" />
 <asp:Label ID="lblSubjectContainsWords" runat="server" Text="Subject Contains Words" />
 <asp:TextBox ID="tbSubjectContainsWords" runat="server" />
 <asp:Label ID="lblSubjectOrBodyContainsWords" runat="server" Text="Subject Or Body Contains Words" />
@@ -113,7 +113,7 @@
 <tr:BootstrapDropDownList ID="ddlExceptIfFlaggedForAction" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Any" /><asp:ListItem Value="Call" /><asp:ListItem Value="DoNotForward" /><asp:ListItem Value="FollowUp" /><asp:ListItem Value="ForYourInformation" /><asp:ListItem Value="Forward" /><asp:ListItem Value="NoResponseNecessary" /><asp:ListItem Value="Read" /><asp:ListItem Value="Reply" /><asp:ListItem Value="ReplyToAll" /><asp:ListItem Value="Review" /></tr:BootstrapDropDownList>
 <asp:Label ID="lblExceptIfFrom" runat="server" Text="Except If From" />
 <asp:TextBox ID="tbExceptIfFrom" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexExceptIfFrom" runat="server" ControlToValidate="tbExceptIfFrom" ValidationExpression="\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*(\s*,\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*)*\s*" ErrorMessage="Enter valid e-mail addresses" />
+<asp:RegularExpressionValidator ID="valRegexExceptIfFrom" runat="server" ControlToValidate="tbExceptIfFrom" ValidationExpression="[^,]*[^,\s][^,]*(,[^,]*[^,\s][^,]*)*" ErrorMessage="Enter recipients separated by commas" />
 <asp:Label ID="lblExceptIfFromAddressContainsWords" runat="server" Text="Except If From Address Contains Words" />
 <asp:TextBox ID="tbExceptIfFromAddressContainsWords" runat="server" />
 <asp:Label ID="lblExceptIfHasAttachment" runat="server" Text="Except If Has Attachment" />
@@ -143,7 +143,7 @@
 <asp:CheckBox ID="chkExceptIfSentOnlyToMe" Text="Except If Sent Only To Me" runat="server" />
 <asp:Label ID="lblExceptIfSentTo" runat="server" Text="Except If Sent To" />
 <asp:TextBox ID="tbExceptIfSentTo" runat="server" />
-<asp:RegularExpressionValidator ID="valRegexExceptIfSentTo" runat="server" ControlToValidate="tbExceptIfSentTo" ValidationExpression="\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*(\s*,\s*\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*)*\s*" ErrorMessage="Enter valid e-mail addresses" />
+<asp:RegularExpressionValidator ID="valRegexExceptIfSentTo" runat="server" ControlToValidate="tbExceptIfSentTo" ValidationExpression="[^,]*[^,\s][^,]*(,[^,]*[^,\s][^,]*)*" ErrorMessage="Enter recipients separated by commas" />
 <asp:Label ID="lblExceptIfSubjectContainsWords" runat="server" Text="Except If Subject Contains Words" />
 <asp:TextBox ID="tbExceptIfSubjectContainsWords" runat="server" />
 <asp:Label ID="lblExceptIfSubjectOrBodyContainsWords" runat="server" Text="Except If Subject Or Body Contains Words" />

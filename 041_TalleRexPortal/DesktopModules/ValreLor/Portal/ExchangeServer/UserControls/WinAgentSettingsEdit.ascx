@@ -17,8 +17,8 @@
 <asp:GridView ID="gvSettings" runat="server" AutoGenerateColumns="false">
 <Columns>
 <asp:TemplateField HeaderText="Setting"><ItemTemplate><asp:Label ID="lbName" runat="server" Text='<%# Eval("Name") %>' /></ItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="Enabled"><ItemTemplate><asp:CheckBox ID="chkValue" Text="Value" runat="server" Checked='<%# Eval("Value") %>' Visible='<%# Eval("ConrolBoolValue") %>' Enabled='<%# Eval("Enabled") %>' /></ItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="colAllowUserControl"><ItemTemplate><asp:CheckBox ID="chkEnabled" Text="Enabled" runat="server" Checked='<%# Eval("AllowUserControl") %>' Visible='<%# Eval("ConrolInheritance") %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Enabled"><ItemTemplate><asp:CheckBox ID="chkValue" Text="Enabled" runat="server" Checked='<%# Eval("Value") %>' Visible='<%# Eval("ConrolBoolValue") %>' Enabled='<%# Eval("Enabled") %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="colAllowUserControl"><ItemTemplate><asp:CheckBox ID="chkEnabled" Text="Allow User Control" runat="server" Checked='<%# Eval("AllowUserControl") %>' Visible='<%# Eval("ConrolInheritance") %>' /></ItemTemplate></asp:TemplateField>
 </Columns>
 </asp:GridView>
 <asp:Label ID="lblMaxUploadSize" runat="server" Text="Max Upload Size" />
