@@ -458,38 +458,10 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             }
         }
 
-        public AzureRoleDefinition[] GetAzureRoleDefinitions(OrganizationO365Settings o365Settings)
-        {
-            ApiResponse<AzureRoleDefinition[]> result = AsyncHelpers.RunSync(
-                  () => SendPostRequestAsync<AzureRoleDefinition[], object>(
-                      EnviromentHelper.GetAzureRoleDefinitions,
-                      new { o365Settings }
-                   )
-              );
+        /// <summary>The one-argument form: the organization's own subscription.</summary>
+        public AzureRoleDefinition[] GetAzureRoleDefinitions(OrganizationO365Settings o365Settings) => GetAzureRoleDefinitions(o365Settings, null);
 
-            if (!result.IsSuccess)
-            {
-                throw new Exception(result.Error);
-            }
-
-            return result.Data;
-        }
-
-        public AzureUserRoleAssignment[] GetAzureUserRoleAssignments(OrganizationO365Settings o365Settings)
-        {
-            ApiResponse<AzureUserRoleAssignment[]> result = AsyncHelpers.RunSync(
-                  () => SendPostRequestAsync<AzureUserRoleAssignment[], object>(
-                      EnviromentHelper.GetAzureUserRoleAssignments,
-                      new { o365Settings }
-                   )
-              );
-
-            if (!result.IsSuccess)
-            {
-                throw new Exception(result.Error);
-            }
-
-            return result.Data;
-        }
+        /// <summary>The one-argument form: the organization's own subscription.</summary>
+        public AzureUserRoleAssignment[] GetAzureUserRoleAssignments(OrganizationO365Settings o365Settings) => GetAzureUserRoleAssignments(o365Settings, null);
     }
 }

@@ -244,17 +244,8 @@ namespace TalleRex.CoreEsToServerProxy.Proxy
             return response.Data.ToBool();
         }
 
-        public ExchangeOnlineMailboxTableItem[] GetExchangeOnlineMailBoxes(ExchangeOnlineCredentials credentials)
-        {
-            var res = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeOnlineMailboxTableItem[], object>(
-                EnviromentHelper.GetExchangeOnlineMailBoxes,
-                new { credentials }));
-
-            if (!res.IsSuccess)
-                throw new Exception(res.Error);
-
-            return res.Data;
-        }
+        /// <summary>The one-argument form: every mailbox of the tenant.</summary>
+        public ExchangeOnlineMailboxTableItem[] GetExchangeOnlineMailBoxes(ExchangeOnlineCredentials credentials) => GetExchangeOnlineMailBoxes(credentials, null);
 
         public ExchangeOnlinePublicFolder[] GetExchangeOnlinePublicFolders(ExchangeOnlineCredentials credentials)
         {
