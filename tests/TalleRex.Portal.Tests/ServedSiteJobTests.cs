@@ -18,6 +18,7 @@ namespace TalleRex.Portal.Tests
 
         public void Dispose()
         {
+            System.Web.HttpContext.Current = null;
             PortalConfiguration.Load(Path.Combine(Data, "SiteSettings.config"), Path.Combine(Data, "ModulesDefinitions.config"), Path.Combine(Data, "Pages.config"));
         }
 
@@ -35,6 +36,27 @@ namespace TalleRex.Portal.Tests
 
             // Default.aspx without pid is where the Login screen sends a signed-in user: not the Login page again.
             Assert.NotEqual(PortalConfiguration.SiteSettings["LoginPage"], PortalConfiguration.SiteSettings["DefaultPage"]);
+        }
+
+        [Fact]
+        public void PeerRoleEditorOffersTheSitesConfigurationAndReportingPages()
+        {
+            var appData = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal/App_Data"));
+            var settings = Path.GetTempFileName();
+            using (var server = new EnterpriseServerStandIn())
+            {
+                File.WriteAllText(settings, File.ReadAllText(Path.Combine(appData, "SiteSettings.config")).Replace("http://127.0.0.1:9002", server.Url));
+                PortalConfiguration.Load(settings, Path.Combine(appData, "ModulesDefinitions.config"), Path.Combine(appData, "Pages.config"));
+                System.Web.HttpContext.Current = new System.Web.HttpContext(new System.Web.HttpRequest("Default.aspx", "http://localhost/Default.aspx?pid=PeerRoles", "pid=PeerRoles"), new System.Web.HttpResponse(new StringWriter()));
+                System.Web.HttpContext.Current.User = new System.Security.Principal.GenericPrincipal(new System.Security.Principal.GenericIdentity("ann"), new string[0]);
+                server.Answers["/esUsers/GetUserByUsername"] = server.Answers["/esUsers/GetUserById"] = "{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}";
+
+                var pages = TalleRex.Portal.Code.Helpers.PeerRoleHelper.GetModuleGroups().SelectMany(g => g.Modules).Select(m => m.Page).ToList();
+
+                Assert.Contains("SystemSettings", pages);
+                Assert.Contains("BackupReport", pages);
+            }
+            File.Delete(settings);
         }
 
         [Fact]
