@@ -6,7 +6,7 @@
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Label ID="lblAuthorizerPeer" runat="server" Text="Authorizer Peer" />
-<uc:TagSelector ID="authorizerPeer" runat="server" />
+<uc:TagSelector ID="authorizerPeer" runat="server" TagType="PeerAccess" />
 <asp:Label ID="lblAvailableHours" runat="server" Text="Available Hours" />
 <asp:HiddenField ID="SelectedHours" runat="server" />
 <tr:BootstrapDropDownList ID="ddlAvailableHours" OnDataBinding="ddlAvailableHours_OnDataBinding" runat="server" />

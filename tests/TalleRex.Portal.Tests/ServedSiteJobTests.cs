@@ -155,7 +155,8 @@ namespace TalleRex.Portal.Tests
             // As ASP.NET does on each request: ControlToValidate names a control of the same file whose type declares
             // the value to validate (a ValidationProperty), else the page stops with "cannot be validated". The
             // validator's ErrorMessage is what it and the ValidationSummary show, and a pattern's expression refuses
-            // something; a shown button, check box or radio button carries its text.
+            // something; a shown button, check box or radio button carries its text; a tag picker names the tag type
+            // it lists.
             var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal"));
             var modules = typeof(TalleRex.Portal.UserControls.PasswordControl).Assembly;
             var faults = new System.Collections.Generic.List<string>();
@@ -193,6 +194,8 @@ namespace TalleRex.Portal.Tests
                             faults.Add(Path.GetFileName(file) + ": panel without its " + click + " handler");
                 foreach (Match b in Regex.Matches(text, "<(?:\\w+:SimpleButton|asp:Button|asp:CheckBox|asp:RadioButton) (?:[^>\"']|\"[^\"]*\"|'[^']*')*>"))
                     if (!Regex.IsMatch(b.Value, "\\bText=(\"[^\"]+\"|'[^']+')|\\bVisible=\"false\"")) faults.Add(Path.GetFileName(file) + ": no label: " + b.Value);
+                foreach (Match t in Regex.Matches(text, "<uc:TagSelector [^>]*>"))
+                    if (!t.Value.Contains(" TagType=\"")) faults.Add(Path.GetFileName(file) + ": no tag type: " + t.Value);
             }
             Assert.Empty(faults);
         }

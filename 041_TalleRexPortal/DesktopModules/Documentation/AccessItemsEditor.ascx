@@ -2,7 +2,7 @@
 <%@ Register TagPrefix="uc" TagName="TagSelector" Src="~/DesktopModules/Documentation/Tags/TagSelector.ascx" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <div id="pnlTagSelector" runat="server"></div>
-<uc:TagSelector ID="peerWithAccess" runat="server" />
+<uc:TagSelector ID="peerWithAccess" runat="server" TagType="PeerAccess" />
 <tr:BootstrapDropDownList ID="ddlPeriod" runat="server" />
 <div id="pnlButtons" runat="server"></div>
 <tr:SimpleButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />

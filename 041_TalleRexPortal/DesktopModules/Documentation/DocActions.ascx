@@ -9,18 +9,18 @@
 <asp:Localize ID="locAddPeersWithAccess" runat="server" Text="Add Peers With Access" />
 <asp:Localize ID="locDeletePeersWithAccess" runat="server" Text="Delete Peers With Access" />
 <asp:Literal ID="lblPeersWithAccess" runat="server" Text="Peers With Access" />
-<uc:TagSelector ID="tagPeersWithAccess" runat="server" />
+<uc:TagSelector ID="tagPeersWithAccess" runat="server" TagType="PeerAccess" />
 <asp:Literal ID="lblPeriod" runat="server" Text="Period" />
 <tr:BootstrapDropDownList ID="ddlPeriod" runat="server" />
 <asp:Localize ID="locAddUsersTags" runat="server" Text="Add Users Tags" />
 <asp:Localize ID="locDeleteUsersTags" runat="server" Text="Delete Users Tags" />
 <asp:Literal ID="lblUserTags" runat="server" Text="User Tags" />
-<uc:TagSelector ID="tagUsersTags" runat="server" />
+<uc:TagSelector ID="tagUsersTags" runat="server" TagType="User" />
 <asp:Localize ID="locAddDevicesTags" runat="server" Text="Add Devices Tags" />
 <asp:Localize ID="locDeleteDevicesTags" runat="server" Text="Delete Devices Tags" />
 <asp:Literal ID="lblDevicesTags" runat="server" Text="Devices Tags" />
-<uc:TagSelector ID="tagDevicesTag" runat="server" />
+<uc:TagSelector ID="tagDevicesTag" runat="server" TagType="Device" />
 <asp:Localize ID="locAddLocationsTags" runat="server" Text="Add Locations Tags" />
 <asp:Localize ID="locDeleteLocationsTags" runat="server" Text="Delete Locations Tags" />
 <asp:Literal ID="lblLocationsTags" runat="server" Text="Locations Tags" />
-<uc:TagSelector ID="tagLocationsTag" runat="server" />
+<uc:TagSelector ID="tagLocationsTag" runat="server" TagType="Location" />

@@ -8,7 +8,7 @@
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Panel ID="Settings" runat="server" />
 <asp:Label ID="lblAuthorizerPeer" runat="server" Text="Authorizer Peer" />
-<uc:TagSelector ID="authorizerPeer" runat="server" />
+<uc:TagSelector ID="authorizerPeer" runat="server" TagType="PeerAccess" />
 <div id="divAuthMess" runat="server"></div>
 <asp:Label ID="lblDisableAuthorizationMessage" runat="server" Text="Disable Authorization Message" />
 <tr:SimpleCheckBox ID="chkDisableAuthorizationMessage" runat="server" />

@@ -14,19 +14,19 @@
 <tr:PasswordControl ID="txtPassword" runat="server" />
 <div id="peerAccessMainBlock" runat="server"></div>
 <asp:Label ID="lblCertificatePeersTag" runat="server" Text="Certificate Peers Tag" />
-<uc:TagSelector ID="peerAccessMain" runat="server" />
+<uc:TagSelector ID="peerAccessMain" runat="server" TagType="PeerAccess" />
 <div id="usersTagBlock" runat="server"></div>
 <asp:Label ID="lblCertificateUsersTag" runat="server" Text="Certificate Users Tag" />
-<uc:TagSelector ID="usersTag" runat="server" />
+<uc:TagSelector ID="usersTag" runat="server" TagType="User" />
 <div id="locationsTagBlock" runat="server"></div>
 <asp:Label ID="lblCertificateLocationsTag" runat="server" Text="Certificate Locations Tag" />
-<uc:TagSelector ID="locationsTag" runat="server" />
+<uc:TagSelector ID="locationsTag" runat="server" TagType="Location" />
 <div id="devicesTagBlock" runat="server"></div>
 <asp:Label ID="lblCertificateDevicesTag" runat="server" Text="Certificate Devices Tag" />
-<uc:TagSelector ID="devicesTag" runat="server" />
+<uc:TagSelector ID="devicesTag" runat="server" TagType="Device" />
 <asp:Label ID="lblCertificateIsPrivate" runat="server" Text="Certificate Is Private" />
 <tr:SimpleCheckBox ID="chkIsPrivate" runat="server" />
 <asp:Label ID="lblPeersWithAccess" runat="server" Text="Peers With Access" />
-<uc:TagSelector ID="peerWithAccess" runat="server" />
+<uc:TagSelector ID="peerWithAccess" runat="server" TagType="PeerAccess" />
 <tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="btnCancel_Click" OnSaveExitClick="btnSaveExit_Click" OnSaveClick="btnSave_Click" runat="server" />
 <asp:ValidationSummary ID="valSummary" runat="server" />

@@ -24,8 +24,8 @@
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:SimpleButton ID="btnAddNote" OnClick="btnAddNote_OnClick" runat="server" Text="Add Note" />
-<uc:TagSelector ID="peerAccessMain" runat="server" />
-<uc:TagSelector ID="usersPeersFilter" runat="server" />
-<uc:TagSelector ID="locationsFilter" runat="server" />
-<uc:TagSelector ID="devicesFilter" runat="server" />
+<uc:TagSelector ID="peerAccessMain" runat="server" TagType="PeerAccess" />
+<uc:TagSelector ID="usersPeersFilter" runat="server" TagType="User" />
+<uc:TagSelector ID="locationsFilter" runat="server" TagType="Location" />
+<uc:TagSelector ID="devicesFilter" runat="server" TagType="Device" />
 <uc:DocActions ID="actions" runat="server" />

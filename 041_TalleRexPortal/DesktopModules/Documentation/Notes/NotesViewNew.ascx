@@ -11,19 +11,19 @@
 <uc:CynedexCKEditor ID="txtNoteText" runat="server" />
 <div id="peerAccessMainBlock" runat="server"></div>
 <asp:Label ID="lblNotePeersTag" runat="server" Text="Note Peers Tag" />
-<uc:TagSelector ID="peerAccessMain" runat="server" />
+<uc:TagSelector ID="peerAccessMain" runat="server" TagType="PeerAccess" />
 <div id="usersTagBlock" runat="server"></div>
 <asp:Label ID="lblNoteUsersTag" runat="server" Text="Note Users Tag" />
-<uc:TagSelector ID="usersTag" runat="server" />
+<uc:TagSelector ID="usersTag" runat="server" TagType="User" />
 <div id="locationsTagBlock" runat="server"></div>
 <asp:Label ID="lblNoteLocationsTag" runat="server" Text="Note Locations Tag" />
-<uc:TagSelector ID="locationsTag" runat="server" />
+<uc:TagSelector ID="locationsTag" runat="server" TagType="Location" />
 <div id="devicesTagBlock" runat="server"></div>
 <asp:Label ID="lblNoteDevicesTag" runat="server" Text="Note Devices Tag" />
-<uc:TagSelector ID="devicesTag" runat="server" />
+<uc:TagSelector ID="devicesTag" runat="server" TagType="Device" />
 <asp:Label ID="lblNoteIsPrivate" runat="server" Text="Note Is Private" />
 <tr:SimpleCheckBox ID="chkIsPrivate" runat="server" />
 <asp:Label ID="lblPeersWithAccess" runat="server" Text="Peers With Access" />
-<uc:TagSelector ID="peerWithAccess" runat="server" />
+<uc:TagSelector ID="peerWithAccess" runat="server" TagType="PeerAccess" />
 <tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="btnCancel_Click" OnSaveExitClick="btnSaveExit_Click" OnSaveClick="btnSave_Click" runat="server" />
 <asp:ValidationSummary ID="valSummary" runat="server" />

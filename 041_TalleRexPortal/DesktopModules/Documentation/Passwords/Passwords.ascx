@@ -25,9 +25,9 @@
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:SimpleButton ID="btnAddPassword" OnClick="btnAddPassword_OnClick" runat="server" Text="Add Password" />
-<uc:TagSelector ID="peerAccessMain" runat="server" />
-<uc:TagSelector ID="usersPeersFilter" runat="server" />
-<uc:TagSelector ID="locationsFilter" runat="server" />
-<uc:TagSelector ID="devicesFilter" runat="server" />
+<uc:TagSelector ID="peerAccessMain" runat="server" TagType="PeerAccess" />
+<uc:TagSelector ID="usersPeersFilter" runat="server" TagType="User" />
+<uc:TagSelector ID="locationsFilter" runat="server" TagType="Location" />
+<uc:TagSelector ID="devicesFilter" runat="server" TagType="Device" />
 <uc:DocActions ID="actions" runat="server" />
 <tr:SimpleCheckBox ID="ShowDeleted" runat="server" />

@@ -13,22 +13,22 @@
 <asp:LinkButton ID="lbShowPassword" runat="server" OnClick="lbShowPassword_Click" />
 <div id="peerAccessMainBlock" runat="server"></div>
 <asp:Label ID="lblPasswordPeersTag" runat="server" Text="Password Peers Tag" />
-<uc:TagSelector ID="peerAccessMain" runat="server" />
+<uc:TagSelector ID="peerAccessMain" runat="server" TagType="PeerAccess" />
 <div id="usersTagBlock" runat="server"></div>
 <asp:Label ID="lblPasswordUsersTag" runat="server" Text="Password Users Tag" />
-<uc:TagSelector ID="usersTag" runat="server" />
+<uc:TagSelector ID="usersTag" runat="server" TagType="User" />
 <div id="locationsTagBlock" runat="server"></div>
 <asp:Label ID="lblPasswordLocationsTag" runat="server" Text="Password Locations Tag" />
-<uc:TagSelector ID="locationsTag" runat="server" />
+<uc:TagSelector ID="locationsTag" runat="server" TagType="Location" />
 <div id="devicesTagBlock" runat="server"></div>
 <asp:Label ID="lblPasswordDevicesTag" runat="server" Text="Password Devices Tag" />
-<uc:TagSelector ID="devicesTag" runat="server" />
+<uc:TagSelector ID="devicesTag" runat="server" TagType="Device" />
 <div id="divNotesTag" runat="server"></div>
 <asp:Label ID="lblNotesTag" runat="server" Text="Notes Tag" />
-<uc:TagSelector ID="notesTag" runat="server" />
+<uc:TagSelector ID="notesTag" runat="server" TagType="Note" />
 <asp:Label ID="lblPasswordIsPrivate" runat="server" Text="Password Is Private" />
 <tr:SimpleCheckBox ID="chkIsPrivate" runat="server" />
 <asp:Label ID="lblPeersWithAccess" runat="server" Text="Peers With Access" />
-<uc:TagSelector ID="peerWithAccess" runat="server" />
+<uc:TagSelector ID="peerWithAccess" runat="server" TagType="PeerAccess" />
 <tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="btnCancel_Click" OnSaveExitClick="btnSaveExit_Click" OnSaveClick="btnSave_Click" runat="server" />
 <asp:ValidationSummary ID="valSummary" runat="server" />

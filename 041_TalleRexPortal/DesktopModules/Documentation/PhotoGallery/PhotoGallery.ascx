@@ -9,26 +9,26 @@
 <asp:HiddenField ID="CurrentTagTypeId" runat="server" />
 <asp:HiddenField ID="IsCurrentSelectedUserServerAdmin" runat="server" />
 <button id="btnAddAlbum" runat="server"></button>
-<uc:TagSelector ID="peersAvailable" runat="server" />
-<uc:TagSelector ID="ManagePeerAccess" runat="server" />
+<uc:TagSelector ID="peersAvailable" runat="server" TagType="PeerAccess" />
+<uc:TagSelector ID="ManagePeerAccess" runat="server" TagType="PeerAccess" />
 <button id="btnAlbumDelete" runat="server"></button>
 <div id="tagsPeerAccess" runat="server"></div>
-<uc:TagSelector ID="peerWithAccessAdmin" runat="server" />
+<uc:TagSelector ID="peerWithAccessAdmin" runat="server" TagType="PeerAccess" />
 <div id="tagsUsers" runat="server"></div>
-<uc:TagSelector ID="usersTag" runat="server" />
+<uc:TagSelector ID="usersTag" runat="server" TagType="User" />
 <div id="tagsLocations" runat="server"></div>
-<uc:TagSelector ID="locationsTag" runat="server" />
+<uc:TagSelector ID="locationsTag" runat="server" TagType="Location" />
 <div id="tagsDevices" runat="server"></div>
-<uc:TagSelector ID="devicesTag" runat="server" />
+<uc:TagSelector ID="devicesTag" runat="server" TagType="Device" />
 <button id="btnImageDelete" runat="server"></button>
 <tr:BootstrapDropDownList ID="userAlbums" runat="server" DataTextField="Name" DataValueField="Id" />
 <div id="tagsPeerAccessMain" runat="server"></div>
-<uc:TagSelector ID="peerAccessMain" runat="server" />
+<uc:TagSelector ID="peerAccessMain" runat="server" TagType="PeerAccess" />
 <div id="tagsUsersMain" runat="server"></div>
-<uc:TagSelector ID="usersTagsMain" runat="server" />
+<uc:TagSelector ID="usersTagsMain" runat="server" TagType="User" />
 <div id="tagsLocationsMain" runat="server"></div>
-<uc:TagSelector ID="locationTagsMain" runat="server" />
+<uc:TagSelector ID="locationTagsMain" runat="server" TagType="Location" />
 <div id="tagsDevicesMain" runat="server"></div>
-<uc:TagSelector ID="deviceTagsMain" runat="server" />
+<uc:TagSelector ID="deviceTagsMain" runat="server" TagType="Device" />
 <button id="btnAddImage" runat="server"></button>
 <button id="btnEditManageAlbum" runat="server"></button>
