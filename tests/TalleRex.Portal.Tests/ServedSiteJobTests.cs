@@ -18,6 +18,7 @@ namespace TalleRex.Portal.Tests
 
         public void Dispose()
         {
+            System.Web.HttpContext.Current = null;
             PortalConfiguration.Load(Path.Combine(Data, "SiteSettings.config"), Path.Combine(Data, "ModulesDefinitions.config"), Path.Combine(Data, "Pages.config"));
         }
 
@@ -35,6 +36,27 @@ namespace TalleRex.Portal.Tests
 
             // Default.aspx without pid is where the Login screen sends a signed-in user: not the Login page again.
             Assert.NotEqual(PortalConfiguration.SiteSettings["LoginPage"], PortalConfiguration.SiteSettings["DefaultPage"]);
+        }
+
+        [Fact]
+        public void PeerRoleEditorOffersTheSitesConfigurationAndReportingPages()
+        {
+            var appData = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal/App_Data"));
+            var settings = Path.GetTempFileName();
+            using (var server = new EnterpriseServerStandIn())
+            {
+                File.WriteAllText(settings, File.ReadAllText(Path.Combine(appData, "SiteSettings.config")).Replace("http://127.0.0.1:9002", server.Url));
+                PortalConfiguration.Load(settings, Path.Combine(appData, "ModulesDefinitions.config"), Path.Combine(appData, "Pages.config"));
+                System.Web.HttpContext.Current = new System.Web.HttpContext(new System.Web.HttpRequest("Default.aspx", "http://localhost/Default.aspx?pid=PeerRoles", "pid=PeerRoles"), new System.Web.HttpResponse(new StringWriter()));
+                System.Web.HttpContext.Current.User = new System.Security.Principal.GenericPrincipal(new System.Security.Principal.GenericIdentity("ann"), new string[0]);
+                server.Answers["/esUsers/GetUserByUsername"] = server.Answers["/esUsers/GetUserById"] = "{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}";
+
+                var pages = TalleRex.Portal.Code.Helpers.PeerRoleHelper.GetModuleGroups().SelectMany(g => g.Modules).Select(m => m.Page).ToList();
+
+                Assert.Contains("SystemSettings", pages);
+                Assert.Contains("BackupReport", pages);
+            }
+            File.Delete(settings);
         }
 
         [Fact]
@@ -133,7 +155,8 @@ namespace TalleRex.Portal.Tests
             // As ASP.NET does on each request: ControlToValidate names a control of the same file whose type declares
             // the value to validate (a ValidationProperty), else the page stops with "cannot be validated". The
             // validator's ErrorMessage is what it and the ValidationSummary show, and a pattern's expression refuses
-            // something; a shown button, check box or radio button carries its text.
+            // something; a shown button, check box or radio button carries its text; a tag picker names the tag type
+            // it lists.
             var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal"));
             var modules = typeof(TalleRex.Portal.UserControls.PasswordControl).Assembly;
             var faults = new System.Collections.Generic.List<string>();
@@ -171,6 +194,8 @@ namespace TalleRex.Portal.Tests
                             faults.Add(Path.GetFileName(file) + ": panel without its " + click + " handler");
                 foreach (Match b in Regex.Matches(text, "<(?:\\w+:SimpleButton|asp:Button|asp:CheckBox|asp:RadioButton) (?:[^>\"']|\"[^\"]*\"|'[^']*')*>"))
                     if (!Regex.IsMatch(b.Value, "\\bText=(\"[^\"]+\"|'[^']+')|\\bVisible=\"false\"")) faults.Add(Path.GetFileName(file) + ": no label: " + b.Value);
+                foreach (Match t in Regex.Matches(text, "<uc:TagSelector [^>]*>"))
+                    if (!t.Value.Contains(" TagType=\"")) faults.Add(Path.GetFileName(file) + ": no tag type: " + t.Value);
             }
             Assert.Empty(faults);
         }
