@@ -18,7 +18,7 @@
 <asp:Label ID="lblDisplayName" runat="server" Text="Display Name" />
 <asp:TextBox ID="txtDisplayName" runat="server" />
 <asp:Label ID="lblGuestExpirationEdit" runat="server" Text="Guest Expiration Edit" />
-<tr:SimpleCheckBox ID="chbGuestExpirationEdit" runat="server" />
+<tr:SimpleCheckBox ID="chbGuestExpirationEdit" runat="server" OnCheckedChanged="chbNoExpirationEdit_OnCheckedChanged" AutoPostBack="true" />
 <div id="divGuestExpirationEdit" runat="server"></div>
 <asp:TextBox ID="txtGuestExpirationEdit" runat="server" />
 <tr:SimpleButton ID="btnEditOk" OnClick="btnEditOk_OnClick" runat="server" Text="OK" />

@@ -27,6 +27,6 @@
 <asp:CheckBox ID="chkPrivate" Text="Private" runat="server" />
 <tr:SimpleButton ID="btnAddToCart" runat="server" Text="Add to Cart" OnClick="btnAddToCart_Click" />
 <div id="divSuggestions" runat="server"></div>
-<asp:Repeater ID="repeaterSuggestions" OnItemCommand="repeaterSuggestions_OnItemCommand" runat="server" />
+<asp:Repeater ID="repeaterSuggestions" OnItemCommand="repeaterSuggestions_OnItemCommand" runat="server"><ItemTemplate><div><%# Eval("Domain") %> <%# Eval("Price", "{0:C}") %> <asp:CheckBox ID="chkSuggestionPrivate" Text="Private" runat="server" /> <asp:LinkButton ID="btnSuggestionAddToCart" runat="server" Text="Add to Cart" CommandName="AddToCart" CommandArgument='<%# Eval("Domain") %>' /></div></ItemTemplate></asp:Repeater>
 <tr:SimpleButton ID="btnGoToCart" runat="server" Text="Go to Cart" OnClick="btnGoToCart_Click" />
 <tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />

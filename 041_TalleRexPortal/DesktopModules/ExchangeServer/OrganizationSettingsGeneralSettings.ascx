@@ -17,9 +17,9 @@
 <asp:TextBox ID="txtMaxAgeOfArchives" runat="server" />
 <asp:RegularExpressionValidator ID="valMaxAgeOfArchives" runat="server" ControlToValidate="txtMaxAgeOfArchives" ValidationExpression="\d+" ErrorMessage="Enter a valid maximum age of archives" />
 <asp:UpdatePanel ID="updPanelSettings" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-<tr:SimpleCheckBox ID="chbRequireManager" runat="server" />
+<tr:SimpleCheckBox ID="chbRequireManager" runat="server" OnCheckedChanged="chb_CheckedChanged" AutoPostBack="true" />
 <div id="panNotifyMissingManager" runat="server"></div>
-<tr:SimpleCheckBox ID="chbNotifyMissingManager" runat="server" />
+<tr:SimpleCheckBox ID="chbNotifyMissingManager" runat="server" OnCheckedChanged="chb_CheckedChanged" AutoPostBack="true" />
 <div id="panNotifyMissingManagerEmail" runat="server"></div>
 <asp:Label ID="lblNotifyMissingManagerEmail" runat="server" Text="Notify Missing Manager Email" />
 <asp:TextBox ID="txtNotifyMissingManagerEmail" runat="server" />
