@@ -153,5 +153,29 @@ namespace TalleRex.EnterpriseServer.Code.Tests
                 "SuspendUserLicensesAsync(7,12,System.Threading.CancellationToken)"
             }, calls);
         }
+
+        [Fact]
+        public void A_Microsoft_365_account_without_an_on_premises_mailbox_loses_its_Exchange_Online_mailbox_rules()
+        {
+            var calls = new List<string>();
+            var packages = Fake<IPackageController>(null, (name, args) => name switch
+            {
+                nameof(IPackageController.GetPackageItem) => new Organization { Id = 7, PackageId = 3 },
+                nameof(IPackageController.GetPackageContext) => new PackageContext(),
+                _ => null
+            });
+            var exchangeOnline = Fake<IExchangeOnlineController>(calls, (name, args) => name == nameof(IExchangeOnlineController.GetExchangeOnlineMailboxAssociatedRules)
+                ? new List<ExchangeOnlineMailboxRuleInstance> { new() { Identity = "rule" } } : null);
+            var exchange = Fake<IExchangeServerController>(calls, (name, args) => null);
+            var controller = new OrganizationController(null, null, null, null, null, null, new Defer<IPackageController>(() => packages), null,
+                new Defer<IExchangeServerController>(() => exchange), new Defer<IExchangeOnlineController>(() => exchangeOnline), null, null, null, null, null, null, null, null);
+            var account = new OrganizationUser { AccountId = 12, AccountType = ExchangeAccountType.User, IsO365Account = true, UserPrincipalName = "ann@acme.test" };
+            var errors = new List<BusinessError>();
+
+            controller.ImplementAllDisableUserOptions(7, 12, new DisableUserOptions { RemoveAllRules = true }, errors, account).GetAwaiter().GetResult();
+
+            Assert.Empty(errors);
+            Assert.Equal(new[] { "GetExchangeOnlineMailboxAssociatedRules(12)", "DissociateExchangeOnlineMailboxRules(12,System.String[])" }, calls);
+        }
     }
 }

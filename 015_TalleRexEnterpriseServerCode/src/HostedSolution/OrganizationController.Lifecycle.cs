@@ -752,8 +752,8 @@ public partial class OrganizationController
     /// <summary>
     /// The disable options one by one, each failure added to errors: disable (directory and stored flag), new password,
     /// removal from all groups, sign-in sessions, mobile devices, mailbox rules, the address-list flag, OneDrive sharing,
-    /// Microsoft 365 licences and third-party licences. No member removes an Exchange Online mailbox's rules, so that
-    /// option fails for a Microsoft 365 account without an on-premises mailbox.
+    /// Microsoft 365 licences and third-party licences. A Microsoft 365 account without an on-premises mailbox has its
+    /// Exchange Online mailbox's rules removed.
     /// </summary>
     public Task ImplementAllDisableUserOptions(int orgItemId, int accountId, DisableUserOptions options, List<BusinessError> errors, OrganizationUser account)
     {
@@ -809,7 +809,8 @@ public partial class OrganizationController
             Run("RemoveAllRules", () => Check(exchange.DissociateExchangeMailboxRules(accountId,
                 exchange.GetExchangeMailboxAssociatedRules(accountId).Select(r => r.Identity).ToArray()), "Removing the mailbox rules"));
         else if (options.RemoveAllRules == true && account.IsO365Account)
-            errors.Add(new BusinessError { Code = "RemoveAllRules", Message = "No member removes an Exchange Online mailbox's rules." });
+            Run("RemoveAllRules", () => Check(_exchangeOnlineController.Value.DissociateExchangeOnlineMailboxRules(accountId,
+                _exchangeOnlineController.Value.GetExchangeOnlineMailboxAssociatedRules(accountId).Select(r => r.Identity).ToArray()), "Removing the mailbox rules"));
         if (options.HideFromGlobalAddressList == true)
             Run("HideFromGlobalAddressList", () =>
             {
