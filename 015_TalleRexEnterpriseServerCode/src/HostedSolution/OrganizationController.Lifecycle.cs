@@ -768,11 +768,6 @@ public partial class OrganizationController
             try { action(); }
             catch (Exception ex) { errors.Add(new BusinessError { Code = code, Message = ex.Message }); }
         }
-        void Check(int result, string what)
-        {
-            if (result < 0)
-                throw new InvalidOperationException(what + " failed: " + result);
-        }
         if (options.DisableUser)
         {
             Run("DisableUser", () =>
@@ -806,28 +801,24 @@ public partial class OrganizationController
                         _exchangeOnlineController.Value.RemoveDevice(orgItemId, device.Id);
             });
         if (options.RemoveAllRules == true && onPremisesMailbox)
-            Run("RemoveAllRules", () => Check(exchange.DissociateExchangeMailboxRules(accountId,
-                exchange.GetExchangeMailboxAssociatedRules(accountId).Select(r => r.Identity).ToArray()), "Removing the mailbox rules"));
+            Run("RemoveAllRules", () => ThrowIfFailed(exchange.DissociateExchangeMailboxRules(accountId,
+                exchange.GetExchangeMailboxAssociatedRules(accountId).Select(r => r.Identity).ToArray()), "The mailbox rules were not removed"));
         else if (options.RemoveAllRules == true && account.IsO365Account)
-            Run("RemoveAllRules", () => Check(_exchangeOnlineController.Value.DissociateExchangeOnlineMailboxRules(accountId,
-                _exchangeOnlineController.Value.GetExchangeOnlineMailboxAssociatedRules(accountId).Select(r => r.Identity).ToArray()), "Removing the mailbox rules"));
+            Run("RemoveAllRules", () => ThrowIfFailed(_exchangeOnlineController.Value.DissociateExchangeOnlineMailboxRules(accountId,
+                _exchangeOnlineController.Value.GetExchangeOnlineMailboxAssociatedRules(accountId).Select(r => r.Identity).ToArray()), "The mailbox rules were not removed"));
         if (options.HideFromGlobalAddressList == true)
             Run("HideFromGlobalAddressList", () =>
             {
                 if (onPremisesMailbox)
-                    Check(exchange.SetMailboxGeneralSettings(orgItemId, accountId, true, options.DisableUser || account.Disabled), "Hiding the mailbox");
+                    ThrowIfFailed(exchange.SetMailboxGeneralSettings(orgItemId, accountId, true, options.DisableUser || account.Disabled), "The mailbox was not hidden");
                 if (account.IsO365Account)
                     _exchangeOnlineController.Value.HideMailboxFromAddressLists(orgItemId, account.UserPrincipalName).GetAwaiter().GetResult();
             });
         if (options.DisableOneDriveSharing == true && account.IsO365Account)
             Run("DisableOneDriveSharing", () => _microsoftOnlineServicesController.Value.RemoveOneDriveSharedLinks(orgItemId, account.UserPrincipalName));
         if (options.RemoveLicenses == true && account.IsO365Account)
-            Run("RemoveLicenses", () =>
-            {
-                var removed = _microsoftOnlineServicesController.Value.DeleteAllUserO365Licenses(orgItemId, accountId);
-                if (removed?.IsSuccess == false)
-                    throw new InvalidOperationException(string.Join("; ", removed.ErrorCodes));
-            });
+            Run("RemoveLicenses", () => ThrowIfFailed(_microsoftOnlineServicesController.Value.DeleteAllUserO365Licenses(orgItemId, accountId),
+                "The licences were not removed"));
         if (options.SuspendThirdPartyLicenses == true)
             Run("SuspendThirdPartyLicenses", () => _serviceProvider.GetRequiredService<Connectors.IConnectorLifecycleService>()
                 .SuspendUserLicensesAsync(orgItemId, accountId).GetAwaiter().GetResult());
@@ -1950,15 +1941,10 @@ public partial class OrganizationController
             try { action(); }
             catch (Exception ex) { failures.Add(part + ": " + ex.Message); }
         }
-        void Succeeded(ResultObject done)
-        {
-            if (done?.IsSuccess == false)
-                throw new InvalidOperationException(string.Join("; ", done.ErrorCodes));
-        }
         if (data.IsSendPasswordRequestEmail)
             Run("Password request e-mail", () => SendUserPasswordRequestEmail(itemId, accountId, "User creation", data.AlternateEmail));
         if (data.IsSendPasswordRequestMobile)
-            Run("Password request SMS", () => Succeeded(SendUserPasswordRequestSms(itemId, accountId, "User creation", data.SendPasswordRequestMobile)));
+            Run("Password request SMS", () => ThrowIfFailed(SendUserPasswordRequestSms(itemId, accountId, "User creation", data.SendPasswordRequestMobile), "not sent"));
         if (data.BlockingExclude)
             Run("Mailbox logon blocking exclusion", () => SetAccountBlockingExcluding(accountId, true));
         if (data.DisclaimerId > 0)
@@ -1968,18 +1954,18 @@ public partial class OrganizationController
         if (data.BlockLocalSignatures)
             Run("Local signatures", () => _exchangeServerController.Value.SetSignatureBlockLocal(itemId, accountId, true));
         if (data.IsNeedSetPersonalFolder)
-            Run("Personal folder", () => Succeeded(_cynedexCloudFoldersController.Value.CreatePersonalFolder(itemId, accountId, data.DisplayName,
-                (int)(data.PersonalFolderSize * 1024), data.CreateQuotaSoft ? QuotaType.Soft : QuotaType.Hard, data.DriverLetter)));
+            Run("Personal folder", () => ThrowIfFailed(_cynedexCloudFoldersController.Value.CreatePersonalFolder(itemId, accountId, data.DisplayName,
+                (int)(data.PersonalFolderSize * 1024), data.CreateQuotaSoft ? QuotaType.Soft : QuotaType.Hard, data.DriverLetter), "not created"));
         foreach (var folder in (data.AssignToSharedFolder ?? string.Empty).Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries))
             Run("Shared folder " + folder, () =>
             {
                 var permissions = _cynedexCloudFoldersController.Value.GetFolderPermissions(itemId, folder) ?? throw new InvalidOperationException("Its permissions were not read.");
-                Succeeded(_cynedexCloudFoldersController.Value.SetFolderPermission(itemId, folder, permissions.Permissions.Append(new ESPermission
-                    { Account = accountName, Access = data.SharedFolderAccessType, UserAccointId = accountId }).ToArray()));
+                ThrowIfFailed(_cynedexCloudFoldersController.Value.SetFolderPermission(itemId, folder, permissions.Permissions.Append(new ESPermission
+                    { Account = accountName, Access = data.SharedFolderAccessType, UserAccointId = accountId }).ToArray()), "its permissions were not set");
             });
         foreach (var offerId in data.IsO365User ? (data.OfferIds ?? Array.Empty<string>()).Where(o => !string.IsNullOrEmpty(o)) : Enumerable.Empty<string>())
-            Run("Licence " + offerId, () => Succeeded(_serviceProvider.GetRequiredService<MicrosoftOnlineServices.IOffice365LicensesController>()
-                .AddO365LicenseToUser(new Providers.Base.MicrosoftOnlineServices.Office365.O365UserLicense { ItemId = itemId, AccountId = accountId, OfferId = offerId }, true)));
+            Run("Licence " + offerId, () => ThrowIfFailed(_serviceProvider.GetRequiredService<MicrosoftOnlineServices.IOffice365LicensesController>()
+                .AddO365LicenseToUser(new Providers.Base.MicrosoftOnlineServices.Office365.O365UserLicense { ItemId = itemId, AccountId = accountId, OfferId = offerId }, true), "not assigned"));
         if (failures.Count > 0)
             throw new InvalidOperationException("The user " + accountName + " was created, but not all of the request was carried out: " + string.Join("; ", failures));
     }

@@ -42,8 +42,7 @@ public partial class OrganizationController
         RemoteAdController?.SyncPasswordFromPanelToRemoteAd(org.Id, account.AccountId, password);
         if (!account.IsO365Account)
             return;
-        var online = _microsoftOnlineServicesController.Value.SetO365UserPassword(org.Id, account.AccountId, password);
-        if (online?.IsSuccess == false)
-            throw new InvalidOperationException("The Microsoft 365 password of " + account.UserPrincipalName + " was not set: " + string.Join("; ", online.ErrorCodes));
+        ThrowIfFailed(_microsoftOnlineServicesController.Value.SetO365UserPassword(org.Id, account.AccountId, password),
+            "The Microsoft 365 password of " + account.UserPrincipalName + " was not set");
     }
 }
