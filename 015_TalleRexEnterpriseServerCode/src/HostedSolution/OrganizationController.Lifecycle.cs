@@ -612,17 +612,16 @@ public partial class OrganizationController
     /// <summary>SetUserGeneralSettings with the account's stored location, sign-in options and exclusions kept.</summary>
     public int SetUserGeneralSettingsSimple(int itemId, int accountId, string displayName, string alternateEmailAddress, string password, bool hideAddressBook, bool disabled, bool locked, bool excludedFromIuReport, string firstName, string initials, string lastName, string address, string city, string state, string zip, string country, string jobTitle, string company, string department, string office, string managerAccountName, string businessPhone, string fax, string homePhone, string mobilePhone, string extension1, string directPhone, string extension2, string pager, string webPage, string notes, string externalEmail, string subscriberNumber, int levelId, bool isVip, bool userMustChangePassword, bool passwordNeverExpires)
     {
-        var stored = _exchangeServerController.Value.GetAccount(itemId, accountId);
-        var exclusions = GetAccount(itemId, accountId);
-        if (stored == null || exclusions == null)
+        var stored = GetAccount(itemId, accountId);
+        if (stored == null)
             return BusinessErrorCodes.ERROR_USER_NOT_FOUND;
         return SetUserGeneralSettings(itemId, accountId, displayName, alternateEmailAddress, password, hideAddressBook, disabled, locked,
             excludedFromIuReport, firstName, initials, lastName, address, city, state, zip, country, jobTitle, company, department, office,
             managerAccountName, businessPhone, fax, homePhone, mobilePhone, extension1, directPhone, extension2, pager, webPage, notes,
             externalEmail, subscriberNumber, levelId, isVip, userMustChangePassword, passwordNeverExpires, null, stored.TwoFactorProvider,
             stored.ExcludeFromMailchimpSync, stored.DeviceProfileOverride, stored.AutoRenewPassword,
-            stored.SavePasswordToVault ?? false, stored.ExcludeFromUsersWithoutManagerReport, exclusions.ExcludeFromMFACompliance, exclusions.ExclusionReasonMFACompliance,
-            exclusions.ExclusionReasonMFAComplianceUpdatedBy, exclusions.ExcludeFromMFAEnforcement, exclusions.ExcludeFromBlockLegacyAuthentication, exclusions.IgnoreOversizedMailboxCondition);
+            stored.SavePasswordToVault, stored.ExcludeFromUsersWithoutManagerReport, stored.ExcludeFromMFACompliance, stored.ExclusionReasonMFACompliance,
+            stored.ExclusionReasonMFAComplianceUpdatedBy, stored.ExcludeFromMFAEnforcement, stored.ExcludeFromBlockLegacyAuthentication, stored.IgnoreOversizedMailboxCondition);
     }
 
     /// <summary>
