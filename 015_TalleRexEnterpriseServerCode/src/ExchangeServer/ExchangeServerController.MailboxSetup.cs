@@ -8,6 +8,7 @@ using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Scheduling.Models;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Extensions;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.MailTemplate.Extensions;
 using TalleRex.Providers.Base.HostedSolution;
@@ -118,8 +119,7 @@ public partial class ExchangeServerController
 
                 // The mailbox database is left to Exchange (empty): neither the organization nor a setting
                 // names one. A consumer mailbox where the space's Exchange2007.IsConsumer quota is on.
-                bool isConsumer = _packageController.Value.GetPackageContext(org.PackageId)?.Quotas
-                    .TryGetValue(Quotas.EXCHANGE2007_ISCONSUMER, out QuotaValueInfo consumer) == true && consumer.QuotaAllocatedValue == 1;
+                bool isConsumer = _packageController.Value.GetPackageContext(org.PackageId)?.HasQuota(Quotas.EXCHANGE2007_ISCONSUMER) == true;
                 GetExchangeServerForOrganization(org).CreateMailEnableUser(account.UserPrincipalName, org.OrganizationId,
                     org.DistinguishedName, org.SecurityGroup, org.DefaultDomain, accountType, string.Empty,
                     org.OfflineAddressBook, org.AddressBookPolicy, account.AccountName,
