@@ -134,9 +134,9 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
                 case DropFunctionStatement d: Drop(d, d.Objects, Functions.Remove, "FUNCTION", guarded); return;
                 case DropProcedureStatement d: Drop(d, d.Objects, n => Procedures.Remove(n), "PROCEDURE", guarded); return;
                 case CreateTypeTableStatement t: if (!Outside(t.Name)) Types.Add(Name(t.Name)); return;
-                case CreateProcedureStatement p: Module(s, p.ProcedureReference.Name, Procedures.ContainsKey, n => Procedures[n] = Parameters(p.Parameters), "PROCEDURE", 1, guarded); return;
-                case AlterProcedureStatement p: Module(s, p.ProcedureReference.Name, Procedures.ContainsKey, n => Procedures[n] = Parameters(p.Parameters), "PROCEDURE", 2, guarded); return;
-                case CreateOrAlterProcedureStatement p: Module(s, p.ProcedureReference.Name, Procedures.ContainsKey, n => Procedures[n] = Parameters(p.Parameters), "PROCEDURE", 3, guarded); return;
+                case CreateProcedureStatement p: Module(s, p.ProcedureReference.Name, Procedures.ContainsKey, n => Procedures[n] = SqlObjects.Parameters(p.Parameters), "PROCEDURE", 1, guarded); return;
+                case AlterProcedureStatement p: Module(s, p.ProcedureReference.Name, Procedures.ContainsKey, n => Procedures[n] = SqlObjects.Parameters(p.Parameters), "PROCEDURE", 2, guarded); return;
+                case CreateOrAlterProcedureStatement p: Module(s, p.ProcedureReference.Name, Procedures.ContainsKey, n => Procedures[n] = SqlObjects.Parameters(p.Parameters), "PROCEDURE", 3, guarded); return;
                 case CreateViewStatement v: Module(s, v.SchemaObjectName, Views.Contains, n => Views.Add(n), "VIEW", 1, guarded); return;
                 case AlterViewStatement v: Module(s, v.SchemaObjectName, Views.Contains, n => Views.Add(n), "VIEW", 2, guarded); return;
                 case CreateOrAlterViewStatement v: Module(s, v.SchemaObjectName, Views.Contains, n => Views.Add(n), "VIEW", 3, guarded); return;
@@ -178,14 +178,6 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
             if (action == 2 && !exists(n)) { Fault(guarded, s, $"ALTER {kind} {n}: it does not stand"); if (guarded) return; }
             define(n);
         }
-
-        static List<SqlParameterDefinition> Parameters(IList<Microsoft.SqlServer.TransactSql.ScriptDom.ProcedureParameter> parameters) =>
-            parameters.Select(p => new SqlParameterDefinition
-            {
-                Name = p.VariableName.Value,
-                Output = p.Modifier == ParameterModifier.Output,
-                Optional = p.Value != null || p.Modifier == ParameterModifier.ReadOnly,
-            }).ToList();
 
         void Execute(ExecuteStatement e, bool guarded)
         {

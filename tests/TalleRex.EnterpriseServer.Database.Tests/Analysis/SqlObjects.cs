@@ -73,6 +73,16 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
 
         static string Name(SchemaObjectName name) => name?.BaseIdentifier?.Value;
 
+        /// <summary>The parameters a procedure or function declares.</summary>
+        public static List<SqlParameterDefinition> Parameters(IList<Microsoft.SqlServer.TransactSql.ScriptDom.ProcedureParameter> parameters) =>
+            parameters.Select(p => new SqlParameterDefinition
+            {
+                Name = p.VariableName.Value,
+                Type = Text(p.DataType),
+                Output = p.Modifier == ParameterModifier.Output,
+                Optional = p.Value != null || p.Modifier == ParameterModifier.ReadOnly,
+            }).ToList();
+
         static string Text(TSqlFragment f)
         {
             if (f == null || f.ScriptTokenStream == null || f.FirstTokenIndex < 0)
@@ -134,13 +144,7 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
             {
                 var op = Add(kind, action, name, node);
                 if (op != null && parameters != null)
-                    foreach (var p in parameters)
-                        op.Parameters.Add(new SqlParameterDefinition
-                        {
-                            Name = p.VariableName.Value,
-                            Type = Text(p.DataType),
-                            Output = p.Modifier == ParameterModifier.Output,
-                        });
+                    op.Parameters.AddRange(Parameters(parameters));
                 var outer = _within;
                 _within = Name(name);
                 visitBase();
