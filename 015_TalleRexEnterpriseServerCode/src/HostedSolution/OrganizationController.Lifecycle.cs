@@ -612,17 +612,16 @@ public partial class OrganizationController
     /// <summary>SetUserGeneralSettings with the account's stored location, sign-in options and exclusions kept.</summary>
     public int SetUserGeneralSettingsSimple(int itemId, int accountId, string displayName, string alternateEmailAddress, string password, bool hideAddressBook, bool disabled, bool locked, bool excludedFromIuReport, string firstName, string initials, string lastName, string address, string city, string state, string zip, string country, string jobTitle, string company, string department, string office, string managerAccountName, string businessPhone, string fax, string homePhone, string mobilePhone, string extension1, string directPhone, string extension2, string pager, string webPage, string notes, string externalEmail, string subscriberNumber, int levelId, bool isVip, bool userMustChangePassword, bool passwordNeverExpires)
     {
-        var stored = _exchangeServerController.Value.GetAccount(itemId, accountId);
-        var exclusions = GetAccount(itemId, accountId);
-        if (stored == null || exclusions == null)
+        var stored = GetAccount(itemId, accountId);
+        if (stored == null)
             return BusinessErrorCodes.ERROR_USER_NOT_FOUND;
         return SetUserGeneralSettings(itemId, accountId, displayName, alternateEmailAddress, password, hideAddressBook, disabled, locked,
             excludedFromIuReport, firstName, initials, lastName, address, city, state, zip, country, jobTitle, company, department, office,
             managerAccountName, businessPhone, fax, homePhone, mobilePhone, extension1, directPhone, extension2, pager, webPage, notes,
             externalEmail, subscriberNumber, levelId, isVip, userMustChangePassword, passwordNeverExpires, null, stored.TwoFactorProvider,
             stored.ExcludeFromMailchimpSync, stored.DeviceProfileOverride, stored.AutoRenewPassword,
-            stored.SavePasswordToVault ?? false, stored.ExcludeFromUsersWithoutManagerReport, exclusions.ExcludeFromMFACompliance, exclusions.ExclusionReasonMFACompliance,
-            exclusions.ExclusionReasonMFAComplianceUpdatedBy, exclusions.ExcludeFromMFAEnforcement, exclusions.ExcludeFromBlockLegacyAuthentication, exclusions.IgnoreOversizedMailboxCondition);
+            stored.SavePasswordToVault, stored.ExcludeFromUsersWithoutManagerReport, stored.ExcludeFromMFACompliance, stored.ExclusionReasonMFACompliance,
+            stored.ExclusionReasonMFAComplianceUpdatedBy, stored.ExcludeFromMFAEnforcement, stored.ExcludeFromBlockLegacyAuthentication, stored.IgnoreOversizedMailboxCondition);
     }
 
     /// <summary>
@@ -752,8 +751,8 @@ public partial class OrganizationController
     /// <summary>
     /// The disable options one by one, each failure added to errors: disable (directory and stored flag), new password,
     /// removal from all groups, sign-in sessions, mobile devices, mailbox rules, the address-list flag, OneDrive sharing,
-    /// Microsoft 365 licences and third-party licences. No member removes an Exchange Online mailbox's rules, so that
-    /// option fails for a Microsoft 365 account without an on-premises mailbox.
+    /// Microsoft 365 licences and third-party licences. A Microsoft 365 account without an on-premises mailbox has its
+    /// Exchange Online mailbox's rules removed.
     /// </summary>
     public Task ImplementAllDisableUserOptions(int orgItemId, int accountId, DisableUserOptions options, List<BusinessError> errors, OrganizationUser account)
     {
@@ -767,11 +766,6 @@ public partial class OrganizationController
         {
             try { action(); }
             catch (Exception ex) { errors.Add(new BusinessError { Code = code, Message = ex.Message }); }
-        }
-        void Check(int result, string what)
-        {
-            if (result < 0)
-                throw new InvalidOperationException(what + " failed: " + result);
         }
         if (options.DisableUser)
         {
@@ -806,27 +800,24 @@ public partial class OrganizationController
                         _exchangeOnlineController.Value.RemoveDevice(orgItemId, device.Id);
             });
         if (options.RemoveAllRules == true && onPremisesMailbox)
-            Run("RemoveAllRules", () => Check(exchange.DissociateExchangeMailboxRules(accountId,
-                exchange.GetExchangeMailboxAssociatedRules(accountId).Select(r => r.Identity).ToArray()), "Removing the mailbox rules"));
+            Run("RemoveAllRules", () => ThrowIfFailed(exchange.DissociateExchangeMailboxRules(accountId,
+                exchange.GetExchangeMailboxAssociatedRules(accountId).Select(r => r.Identity).ToArray()), "The mailbox rules were not removed"));
         else if (options.RemoveAllRules == true && account.IsO365Account)
-            errors.Add(new BusinessError { Code = "RemoveAllRules", Message = "No member removes an Exchange Online mailbox's rules." });
+            Run("RemoveAllRules", () => ThrowIfFailed(_exchangeOnlineController.Value.DissociateExchangeOnlineMailboxRules(accountId,
+                _exchangeOnlineController.Value.GetExchangeOnlineMailboxAssociatedRules(accountId).Select(r => r.Identity).ToArray()), "The mailbox rules were not removed"));
         if (options.HideFromGlobalAddressList == true)
             Run("HideFromGlobalAddressList", () =>
             {
                 if (onPremisesMailbox)
-                    Check(exchange.SetMailboxGeneralSettings(orgItemId, accountId, true, options.DisableUser || account.Disabled), "Hiding the mailbox");
+                    ThrowIfFailed(exchange.SetMailboxGeneralSettings(orgItemId, accountId, true, options.DisableUser || account.Disabled), "The mailbox was not hidden");
                 if (account.IsO365Account)
                     _exchangeOnlineController.Value.HideMailboxFromAddressLists(orgItemId, account.UserPrincipalName).GetAwaiter().GetResult();
             });
         if (options.DisableOneDriveSharing == true && account.IsO365Account)
             Run("DisableOneDriveSharing", () => _microsoftOnlineServicesController.Value.RemoveOneDriveSharedLinks(orgItemId, account.UserPrincipalName));
         if (options.RemoveLicenses == true && account.IsO365Account)
-            Run("RemoveLicenses", () =>
-            {
-                var removed = _microsoftOnlineServicesController.Value.DeleteAllUserO365Licenses(orgItemId, accountId);
-                if (removed?.IsSuccess == false)
-                    throw new InvalidOperationException(string.Join("; ", removed.ErrorCodes));
-            });
+            Run("RemoveLicenses", () => ThrowIfFailed(_microsoftOnlineServicesController.Value.DeleteAllUserO365Licenses(orgItemId, accountId),
+                "The licences were not removed"));
         if (options.SuspendThirdPartyLicenses == true)
             Run("SuspendThirdPartyLicenses", () => _serviceProvider.GetRequiredService<Connectors.IConnectorLifecycleService>()
                 .SuspendUserLicensesAsync(orgItemId, accountId).GetAwaiter().GetResult());
@@ -1949,15 +1940,10 @@ public partial class OrganizationController
             try { action(); }
             catch (Exception ex) { failures.Add(part + ": " + ex.Message); }
         }
-        void Succeeded(ResultObject done)
-        {
-            if (done?.IsSuccess == false)
-                throw new InvalidOperationException(string.Join("; ", done.ErrorCodes));
-        }
         if (data.IsSendPasswordRequestEmail)
             Run("Password request e-mail", () => SendUserPasswordRequestEmail(itemId, accountId, "User creation", data.AlternateEmail));
         if (data.IsSendPasswordRequestMobile)
-            Run("Password request SMS", () => Succeeded(SendUserPasswordRequestSms(itemId, accountId, "User creation", data.SendPasswordRequestMobile)));
+            Run("Password request SMS", () => ThrowIfFailed(SendUserPasswordRequestSms(itemId, accountId, "User creation", data.SendPasswordRequestMobile), "not sent"));
         if (data.BlockingExclude)
             Run("Mailbox logon blocking exclusion", () => SetAccountBlockingExcluding(accountId, true));
         if (data.DisclaimerId > 0)
@@ -1967,18 +1953,18 @@ public partial class OrganizationController
         if (data.BlockLocalSignatures)
             Run("Local signatures", () => _exchangeServerController.Value.SetSignatureBlockLocal(itemId, accountId, true));
         if (data.IsNeedSetPersonalFolder)
-            Run("Personal folder", () => Succeeded(_cynedexCloudFoldersController.Value.CreatePersonalFolder(itemId, accountId, data.DisplayName,
-                (int)(data.PersonalFolderSize * 1024), data.CreateQuotaSoft ? QuotaType.Soft : QuotaType.Hard, data.DriverLetter)));
+            Run("Personal folder", () => ThrowIfFailed(_cynedexCloudFoldersController.Value.CreatePersonalFolder(itemId, accountId, data.DisplayName,
+                (int)(data.PersonalFolderSize * 1024), data.CreateQuotaSoft ? QuotaType.Soft : QuotaType.Hard, data.DriverLetter), "not created"));
         foreach (var folder in (data.AssignToSharedFolder ?? string.Empty).Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries))
             Run("Shared folder " + folder, () =>
             {
                 var permissions = _cynedexCloudFoldersController.Value.GetFolderPermissions(itemId, folder) ?? throw new InvalidOperationException("Its permissions were not read.");
-                Succeeded(_cynedexCloudFoldersController.Value.SetFolderPermission(itemId, folder, permissions.Permissions.Append(new ESPermission
-                    { Account = accountName, Access = data.SharedFolderAccessType, UserAccointId = accountId }).ToArray()));
+                ThrowIfFailed(_cynedexCloudFoldersController.Value.SetFolderPermission(itemId, folder, permissions.Permissions.Append(new ESPermission
+                    { Account = accountName, Access = data.SharedFolderAccessType, UserAccointId = accountId }).ToArray()), "its permissions were not set");
             });
         foreach (var offerId in data.IsO365User ? (data.OfferIds ?? Array.Empty<string>()).Where(o => !string.IsNullOrEmpty(o)) : Enumerable.Empty<string>())
-            Run("Licence " + offerId, () => Succeeded(_serviceProvider.GetRequiredService<MicrosoftOnlineServices.IOffice365LicensesController>()
-                .AddO365LicenseToUser(new Providers.Base.MicrosoftOnlineServices.Office365.O365UserLicense { ItemId = itemId, AccountId = accountId, OfferId = offerId }, true)));
+            Run("Licence " + offerId, () => ThrowIfFailed(_serviceProvider.GetRequiredService<MicrosoftOnlineServices.IOffice365LicensesController>()
+                .AddO365LicenseToUser(new Providers.Base.MicrosoftOnlineServices.Office365.O365UserLicense { ItemId = itemId, AccountId = accountId, OfferId = offerId }, true), "not assigned"));
         if (failures.Count > 0)
             throw new InvalidOperationException("The user " + accountName + " was created, but not all of the request was carried out: " + string.Join("; ", failures));
     }
