@@ -140,14 +140,14 @@ namespace TalleRex.EnterpriseServer.Code.Tests
 
             var done = calls.Where(c => !c.StartsWith("Get") && !c.StartsWith("Write") && !c.StartsWith("StartTask") && !c.StartsWith("UpdateAccount")
                 && !c.StartsWith("UpdateExchangeAccountExclude") && !c.StartsWith("UpdateExchangeAccountIgnore")).ToList();
-            Assert.Equal(new[] { "CreateMailboxTask", "UpdateExchangeAccountServiceLevelSettings", "UpdateExchangeAccountServiceLevelSettings", "SetExchangeAccountLocationId",
+            Assert.Equal(new[] { "CreateMailboxTask", "UpdateExchangeAccountServiceLevelSettings", "SetExchangeAccountLocationId",
                 "AddO365LicenseToUser", "AddUserToGroup", "AddUserToGroup", "CreatePersonalFolder", "AddNewRdsCollectionUsers", "SetExchangeAccountSignaturesAsync",
                 "SetEmailSecurity", "EnableDailyJournalEmail", "CreateUserInRemoteAd" }, done.Select(c => c.Substring(0, c.IndexOf('('))));
-            Assert.Equal(new[] { "UpdateExchangeAccountServiceLevelSettings(12,5)", "UpdateExchangeAccountServiceLevelSettings(12,0,True)", "SetExchangeAccountLocationId(12,4)" }, done.Skip(1).Take(3));
-            Assert.Equal(new[] { "AddUserToGroup(7,sales,12)", "AddUserToGroup(7,news,12)", "CreatePersonalFolder(7,12,Ann Lee,2560,Soft,H:)" }, done.Skip(5).Take(3));
-            Assert.StartsWith("AddNewRdsCollectionUsers(3,21,", done[8]);
+            Assert.Equal(new[] { "UpdateExchangeAccountServiceLevelSettings(12,5,True)", "SetExchangeAccountLocationId(12,4)" }, done.Skip(1).Take(2));
+            Assert.Equal(new[] { "AddUserToGroup(7,sales,12)", "AddUserToGroup(7,news,12)", "CreatePersonalFolder(7,12,Ann Lee,2560,Soft,H:)" }, done.Skip(4).Take(3));
+            Assert.StartsWith("AddNewRdsCollectionUsers(3,21,", done[7]);
             Assert.Equal(new[] { "SetExchangeAccountSignaturesAsync(12,8,,7)", "SetEmailSecurity(7,12,True,False)", "EnableDailyJournalEmail(7,12,Weekly)", "CreateUserInRemoteAd(7,12,9,Secret#1)" },
-                done.Skip(9));
+                done.Skip(8));
             Assert.Contains(calls, c => c.StartsWith("StartTask(ORGANIZATION,SEND_USER_PASSWORD_REQUEST_EMAIL,"));
 
             // The details as the user pages send them: what the form does not edit (the device profile) is kept as stored.

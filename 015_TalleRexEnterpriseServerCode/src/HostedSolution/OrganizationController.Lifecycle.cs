@@ -594,6 +594,10 @@ public partial class OrganizationController
                 account.SavePasswordToVault = savePasswordToVault;
                 account.ExcludeFromUsersWithoutManagerReport = excludeFromUsersWithoutManagerReport;
                 _exchangeServerController.Value.UpdateAccount(account);
+                // UpdateAccount stores none of the service level, VIP flag and location: their procedures do.
+                _dataProvider.UpdateExchangeAccountServiceLevelSettings(accountId, levelId, isVIP);
+                if (locationId.HasValue)
+                    _dataProvider.SetExchangeAccountLocationId(accountId, locationId.Value);
                 var exclusions = GetAccount(itemId, accountId);
                 if (exclusions.ExcludeFromMFACompliance != excludeFromMFACompliance || exclusions.ExclusionReasonMFACompliance != exclusionReasonMFACompliance)
                     _dataProvider.UpdateExchangeAccountExclusionReasonData(accountId, excludeFromMFACompliance, exclusionReasonMFACompliance, exclusionReasonMFAComplianceUpdatedBy);
@@ -1217,13 +1221,6 @@ public partial class OrganizationController
             stored.IgnoreOversizedMailboxCondition), "The user's details were not set");
         if (data.IsPasswordNeverExpire)
             ThrowIfFailed(SetUserPasswordNeverExpires(itemId, accountId, true), "The password was not set never to expire");
-
-        if (data.ServiceLevel > 0)
-            ThrowIfFailed(SetUserServiceLevel(itemId, accountId, data.ServiceLevel), "The service level was not set");
-        if (data.Vip)
-            await SetOrganizationUserIsVip(itemId, accountId, true);
-        if (data.Location > 0)
-            ThrowIfFailed(SetExchangeAccountLocationId(itemId, accountId, data.Location), "The location was not set");
 
         // Exchange Online's distribution lists are not in the directory.
         foreach (var group in (data.Groups ?? new List<CreateUserTaskGroupsDataModel>()).Where(g => g.AccountType != ExchangeAccountType.DistributionListOnline))
