@@ -105,6 +105,25 @@ namespace TalleRex.Providers.Windows.Tests
         }
 
         [Fact]
+        public void VolumesAreListedWithTheFileSystemNamesGetVolumeReports()
+        {
+            var provider = new RecordedS2D
+            {
+                Answer = c => c.CommandText == "Get-Volume" ? new object[]
+                {
+                    new { FileSystemLabel = "Data", FileSystemType = "ReFS" },
+                    new { FileSystemLabel = "System", FileSystemType = "NTFS" },
+                    new { FileSystemLabel = "Csv1", FileSystemType = "CSVFS_ReFS" }
+                } : new object[0]
+            };
+
+            var volumes = provider.GetVolume("*");
+
+            Assert.Equal("*", provider.Parameter(provider.Commands.Single(), "FriendlyName"));
+            Assert.Equal(new[] { "Data ReFS", "System NTFS", "Csv1 CSVFS_ReFS" }, volumes.Select(v => v.FriendlyName + " " + v.FileSystemType));
+        }
+
+        [Fact]
         public void VolumeTiersNeedOnePerformanceAndOneCapacityTier()
         {
             var provider = new RecordedS2D
