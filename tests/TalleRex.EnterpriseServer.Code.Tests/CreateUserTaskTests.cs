@@ -40,13 +40,16 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             return proxy;
         }
 
-        private static IDataReader Account()
+        // The account's stored type: CreateUser stores a User, the updates write it again.
+        private ExchangeAccountType _stored = ExchangeAccountType.User;
+
+        private IDataReader Account()
         {
             var table = new DataTable();
             foreach (var (name, type) in new[] { ("AccountId", typeof(int)), ("ItemId", typeof(int)), ("AccountType", typeof(int)), ("AccountName", typeof(string)),
                          ("DisplayName", typeof(string)), ("UserPrincipalName", typeof(string)), ("DeviceProfileOverride", typeof(int)) })
                 table.Columns.Add(name, type);
-            table.Rows.Add(12, 7, (int)ExchangeAccountType.User, "ann", "Ann Lee", "ann@acme.test", 3);
+            table.Rows.Add(12, 7, (int)_stored, "ann", "Ann Lee", "ann@acme.test", 3);
             return table.CreateDataReader();
         }
 
@@ -61,6 +64,8 @@ namespace TalleRex.EnterpriseServer.Code.Tests
                 nameof(IDataProvider.GetUserPackageAccess) => true,
                 nameof(IDataProvider.GetExchangeAccount) or nameof(IDataProvider.GetExchangeAccountById) => Account(),
                 nameof(IDataProvider.GetPackage) => Row(("PackageID", 3), ("StatusID", 1)),
+                nameof(IDataProvider.GetExchangeMailboxPlans) => Row(("MailboxPlanId", 1), ("IsDefault", true)),
+                nameof(IDataProvider.UpdateExchangeAccount) => _stored = (ExchangeAccountType)args[2],
                 _ => null
             });
             var security = new SecurityContext(new HttpContextAccessor(), data, null, null, null, null);
@@ -75,11 +80,17 @@ namespace TalleRex.EnterpriseServer.Code.Tests
                 nameof(IServerController.GetProvider) => new ProviderInfo { ProviderName = "Organizations" },
                 _ => null
             });
+            var tasks = Fake<ITaskManager>(calls, (name, args) => name == nameof(ITaskManager.WriteError) ? args[0] as Exception : null);
+            OrganizationController controller = null;
+            // The mailbox is made by the Exchange controller itself, through the agent.
+            var mailboxes = new ExchangeServerController(security, data, tasks, null, new ApiEnviromentHelper(agent.Url), new Defer<IPackageController>(() => packages),
+                new Defer<IServerController>(() => servers), new Defer<IOrganizationController>(() => controller), null, null, null, null, null, null, null, null);
             var exchange = Fake<IExchangeServerController>(calls, (name, args) => name switch
             {
-                nameof(IExchangeServerController.GetAccount) => new ExchangeAccount { AccountId = 12, ItemId = 7, AccountName = "ann", DisplayName = "Ann Lee" },
+                nameof(IExchangeServerController.CreateMailboxTask) => mailboxes.CreateMailboxTask((CreateUserTaskExecuteDataModel)args[0]),
+                nameof(IExchangeServerController.GetAccount) => new ExchangeAccount { AccountId = 12, ItemId = 7, AccountName = "ann", DisplayName = "Ann Lee", AccountType = _stored },
                 nameof(IExchangeServerController.SetExchangeAccountSignaturesAsync) => global::System.Threading.Tasks.Task.CompletedTask,
-                nameof(IExchangeServerController.UpdateAccount) => _updated = (ExchangeAccount)args[0],
+                nameof(IExchangeServerController.UpdateAccount) => _stored = (_updated = (ExchangeAccount)args[0]).AccountType,
                 _ => null
             });
             var online = Fake<IMicrosoftOnlineServicesController>(calls, (name, args) => new ResultObject { IsSuccess = true });
@@ -91,8 +102,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             var byType = new Dictionary<Type, object> { [typeof(ApiEnviromentHelper)] = new ApiEnviromentHelper(agent.Url),
                 [typeof(IOffice365LicensesController)] = licenses, [typeof(IRemoteAdController)] = remoteAd };
             var services = Fake<IServiceProvider>(null, (name, args) => byType.GetValueOrDefault((Type)args[0]));
-            var tasks = Fake<ITaskManager>(calls, (name, args) => name == nameof(ITaskManager.WriteError) ? args[0] as Exception : null);
-            var controller = new OrganizationController(security, data, tasks, services, null, null, new Defer<IPackageController>(() => packages),
+            controller = new OrganizationController(security, data, tasks, services, null, null, new Defer<IPackageController>(() => packages),
                 new Defer<IServerController>(() => servers), new Defer<IExchangeServerController>(() => exchange), null,
                 new Defer<IMicrosoftOnlineServicesController>(() => online), null, null, null, null, new Defer<ICynedexCloudFoldersController>(() => folders),
                 new Defer<IRemoteDesktopServicesController>(() => rds), null);
@@ -139,7 +149,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
                 controller.CreateUserTaskExecute(Form()).GetAwaiter().GetResult();
 
             var done = calls.Where(c => !c.StartsWith("Get") && !c.StartsWith("Write") && !c.StartsWith("StartTask") && !c.StartsWith("UpdateAccount")
-                && !c.StartsWith("UpdateExchangeAccountExclude") && !c.StartsWith("UpdateExchangeAccountIgnore")).ToList();
+                && !c.StartsWith("UpdateExchangeAccount(") && !c.StartsWith("UpdateExchangeAccountExclude") && !c.StartsWith("UpdateExchangeAccountIgnore")).ToList();
             Assert.Equal(new[] { "CreateMailboxTask", "UpdateExchangeAccountServiceLevelSettings", "SetExchangeAccountLocationId",
                 "AddO365LicenseToUser", "AddUserToGroup", "AddUserToGroup", "CreatePersonalFolder", "AddNewRdsCollectionUsers", "SetExchangeAccountSignaturesAsync",
                 "SetEmailSecurity", "EnableDailyJournalEmail", "CreateUserInRemoteAd" }, done.Select(c => c.Substring(0, c.IndexOf('('))));
@@ -152,12 +162,15 @@ namespace TalleRex.EnterpriseServer.Code.Tests
 
             // The details as the user pages send them: what the form does not edit (the device profile) is kept as stored.
             Assert.Equal(3, _updated.DeviceProfileOverride);
-            // The directory's part: the details, never-expires, the security group (Exchange Online's list is not in the directory).
+            // The form names no type: the mailbox is made, and the account kept, as a Mailbox.
+            Assert.Equal(ExchangeAccountType.Mailbox, _stored);
+            // The agent's part: the mailbox, the details, never-expires, the security group (Exchange Online's list is not in the directory).
             var requests = agent.Requests;
-            Assert.Equal(new[] { "/Organizations/SetUserGeneralSettings", "/Organizations/SetUserPasswordNeverExpires", "/Organizations/AddObjectToSecurityGroup/acme/ann/sales/" },
+            Assert.Contains("\"accountType\":1,", requests[0].Body);
+            Assert.Equal(new[] { "/ExchangeServer/CreateMailEnableUser", "/Organizations/SetUserGeneralSettings", "/Organizations/SetUserPasswordNeverExpires", "/Organizations/AddObjectToSecurityGroup/acme/ann/sales/" },
                 requests.Select(r => r.Path));
             foreach (var field in new[] { "\"firstName\":\"Ann\"", "\"managerAccountName\":\"bob\"", "\"company\":\"Acme\"", "\"mobilePhone\":\"+15550100\"", "\"userMustChangePassword\":true" })
-                Assert.Contains(field, requests[0].Body);
+                Assert.Contains(field, requests[1].Body);
         }
 
         [Fact]
