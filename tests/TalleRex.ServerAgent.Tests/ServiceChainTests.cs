@@ -44,6 +44,21 @@ namespace TalleRex.ServerAgent.Tests
         }
     }
 
+    /// <summary>
+    /// Exchange Online's runspace pool with the remote shell replaced (no Windows PowerShell runs here): each script is
+    /// kept with the sign-in it would run under, and answers nothing.
+    /// </summary>
+    internal class RecordingRunspacePool : TalleRex.Providers.MicrosoftOnline.ExchangeOnlines.EoRunspacePool
+    {
+        public readonly List<string> Ran = new List<string>();
+
+        public override List<System.Management.Automation.PSObject> ExecuteShellCommandsWithCatchErrors(TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, List<string> scripts)
+        {
+            Ran.Add(credentials.UserName + " " + credentials.Password + " " + credentials.TenantPrincipalName + ": " + string.Join("; ", scripts));
+            return new List<System.Management.Automation.PSObject>();
+        }
+    }
+
     [Collection("TalleRex.Core.Settings")]
     public class ServiceChainTests : IDisposable
     {
@@ -95,12 +110,14 @@ namespace TalleRex.ServerAgent.Tests
             return Proxy<EdgeProxy>(password, providerType);
         }
 
-        private T Proxy<T>(string password, string providerType) where T : ServiceProxy, new()
+        private T Proxy<T>(string password, string providerType, params string[] settings) where T : ServiceProxy, new()
         {
             var configuration = new Configuration { Password = password };
             configuration.ProviderSettings.ProviderName = "Edge";
             configuration.ProviderSettings.ProviderType = providerType;
             configuration.ProviderSettings["EdgePool"] = "pool1";
+            foreach (var setting in settings)
+                configuration.ProviderSettings[setting.Split('=')[0]] = setting.Split('=')[1];
             var proxy = ServiceProxy.New<T>(configuration);
             proxy.ExternalHttpClient = new HttpClient(new NetworkLikeHandler(server));
             return proxy;
@@ -138,6 +155,30 @@ namespace TalleRex.ServerAgent.Tests
             proxy.GetExchangeOnlineMailBoxes(credentials, "anna@contoso.test");
 
             Assert.Equal(new[] { "contoso.test ", "contoso.test anna@contoso.test" }, RecordingMicrosoftOnline.Calls);
+        }
+
+        // The credentials that ExchangeOnlineController sends name the tenant only: the provider signs in with its own
+        // tenant admin (MsolTenantAdminUserName/Password) to grant, and to check, full access.
+        [Fact]
+        public void MailboxFullAccessSignsInAsTheTenantAdminAndRunsAddMailboxPermission()
+        {
+            System.Web.HttpContext.Current = new System.Web.HttpContext(new System.Web.HttpRequest("", "http://localhost/", ""), new System.Web.HttpResponse(new System.IO.StringWriter()));
+            var pool = new RecordingRunspacePool();
+            System.Web.HttpContext.Current = null;
+            typeof(TalleRex.Providers.MicrosoftOnline.ExchangeOnlines.EoRunspacePool).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, pool);
+            var credentials = new TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials { TenantPrincipalName = "contoso.test", TenantId = Guid.NewGuid().ToString("D"), PanelUserId = 1 };
+            var settings = new[] { "MsolTenantAdminUserName=admin@contoso.onmicrosoft.com", "MsolTenantAdminPassword=Pa55" };
+
+            Assert.True(Proxy<TalleRex.CoreEsToServerProxy.Proxy.MicrosoftOnlineServices>("agent-password", typeof(RecordingMicrosoftOnline).AssemblyQualifiedName, settings)
+                .AddMailboxPermissionFullAccess(credentials, "shared@contoso.test", "o'neil@contoso.test"));
+            Assert.False(new RecordingMicrosoftOnline { ProviderSettings = new ServiceProviderSettings(settings) }
+                .IsMailboxPermissionFullAccessExist(new TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials { TenantPrincipalName = "contoso.test" }, "shared@contoso.test", "o'neil@contoso.test"));
+
+            Assert.Equal(new[]
+            {
+                "admin@contoso.onmicrosoft.com Pa55 contoso.test: Add-MailboxPermission -AccessRights FullAccess -Identity 'shared@contoso.test' -User 'o''neil@contoso.test' -InheritanceType All -Automapping:$false -Confirm:$false",
+                "admin@contoso.onmicrosoft.com Pa55 contoso.test: Get-MailboxPermission -Identity 'shared@contoso.test' | where { $_.AccessRights -Match 'FullAccess' } "
+            }, pool.Ran);
         }
 
         [Fact]

@@ -117,7 +117,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
             return ExecuteShellCommandsWithCatchErrors(credentials, new List<string> { script });
         }
 
-        public List<PSObject> ExecuteShellCommandsWithCatchErrors(ExchangeOnlineCredentials credentials, List<string> scripts)
+        public virtual List<PSObject> ExecuteShellCommandsWithCatchErrors(ExchangeOnlineCredentials credentials, List<string> scripts)
         {
             var key = GetAuthorizationString(credentials);
 

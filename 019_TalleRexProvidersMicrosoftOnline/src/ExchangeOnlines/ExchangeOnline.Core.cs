@@ -219,6 +219,8 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
 
             try
             {
+                credentials = GetExchangeOnlineCredentials(credentials);
+
                 // Built as a raw script string, so every interpolated value must pass through
                 // EscapeSingleQuoted. Automapping adds the mailbox to the grantee's mail client when
                 // asked for.
@@ -257,6 +259,8 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
 
             try
             {
+                credentials = GetExchangeOnlineCredentials(credentials);
+
                 // -Match is a regex match, so any rights entry whose text contains FullAccess
                 // passes this filter.
                 string command =
