@@ -1,82 +1,118 @@
+using TalleRex.Providers.Base.ExchangeOnlineServices;
+using TalleRex.Providers.Base.HostedSolution;
 using System;
-using System.Globalization;
-using System.Threading.Tasks;
+using System.Collections.Generic;
 using TalleRex.Base.Defer;
+using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.ExchangeOnline;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
-using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.Tasks;
-using TalleRex.Providers.Base.HostedSolution;
 
 namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 {
     /// <summary>
-    /// Takes one Exchange Online mailbox rule (RULE_ID, IS_EXCHANGE_GLOBAL_RULE) off every mailbox of the
-    /// organizations it covers, or of ITEM_ID's organization alone, then deletes its own one-time schedule
-    /// (SCHEDULE_TASK_EXCHANGE_ONLINE_MAILBOX_RULE_REMOVE_FROM_ALL, scheduled by ExchangeOnlineMailboxRuleRemoveFromAll).
+    /// Exchange Online Mailbox Rule Remove from All Scheduler task
     /// </summary>
-    public class ExchangeOnlineMailboxRuleRemoveFromAllTask : ExchangeOnlineMailboxRuleTaskBase
+    public class ExchangeOnlineMailboxRuleRemoveFromAllTask : SchedulerTask
     {
         private readonly Defer<IExchangeOnlineController> _exchangeOnlineController;
         private readonly Defer<IExchangeServerController> _exchangeServerController;
-        private readonly Defer<IOrganizationController> _organizationController;
         private readonly Defer<ISchedulerController> _schedulerController;
         private readonly ITaskManager _taskManager;
+        private readonly IDataProvider _dataProvider;
 
         public ExchangeOnlineMailboxRuleRemoveFromAllTask(Defer<IExchangeOnlineController> exchangeOnlineController,
             Defer<IExchangeServerController> exchangeServerController,
-            Defer<IOrganizationController> organizationController,
             Defer<ISchedulerController> schedulerController,
-            ITaskManager taskManager) : base(exchangeOnlineController)
+            ITaskManager taskManager, IDataProvider dataProvider)
         {
             _exchangeOnlineController = exchangeOnlineController;
             _exchangeServerController = exchangeServerController;
-            _organizationController = organizationController;
             _schedulerController = schedulerController;
             _taskManager = taskManager;
+            _dataProvider = dataProvider;
         }
 
+        /// <summary>
+        /// Do work
+        /// </summary>
         public override async Task DoWorkAsync()
         {
             await Task.CompletedTask;
-
             // Parsed outside the try, so a bad RULE_ID or flag leaves the schedule in place.
-            var ruleId = int.Parse(_taskManager.TopTask.GetParamValue("RULE_ID").ToString(), CultureInfo.InvariantCulture);
-            var itemId = _taskManager.TopTask.GetParamValue("ITEM_ID");
-            var isExchangeGlobalRule = bool.Parse(_taskManager.TopTask.GetParamValue("IS_EXCHANGE_GLOBAL_RULE").ToString());
+            int ruleId = int.Parse(_taskManager.TopTask.GetParamValue("RULE_ID").ToString());
+            object itemId = _taskManager.TopTask.GetParamValue("ITEM_ID");
+            bool isExchangeGlobalRule = bool.Parse(_taskManager.TopTask.GetParamValue("IS_EXCHANGE_GLOBAL_RULE").ToString());
 
-            _taskManager.Write($"Rule ID to update: {ruleId}; Item ID to update: {itemId}");
+            _taskManager.Write(string.Format("Rule ID to update: {0}; Item ID to update: {1}", ruleId, itemId));
 
             try
             {
-                var rule = _exchangeOnlineController.Value.GetExchangeOnlineMailboxRule(null, ruleId, isExchangeGlobalRule);
-                foreach (ExchangeOrganizationExt organization in _exchangeServerController.Value.GetAllExchangeOrganizations())
+                ExchangeOnlineMailboxRule rule = _exchangeOnlineController.Value.GetExchangeOnlineMailboxRule(null, ruleId, isExchangeGlobalRule);
+                List<ExchangeOrganizationExt> exchangeOrganizations = _exchangeServerController.Value.GetAllExchangeOrganizations();
+
+                foreach (ExchangeOrganizationExt exchangeOrganization in exchangeOrganizations)
                 {
                     try
                     {
-                        // A non-global rule is removed only within its own organization; ITEM_ID (null,
-                        // DBNull or blank means all) narrows the run to one organization.
-                        if (!rule.IsGlobal && organization.ItemId != rule.ItemId.Value
-                            || itemId != null && itemId != DBNull.Value && itemId.ToString().Trim() != ""
-                            && int.Parse(itemId.ToString(), CultureInfo.InvariantCulture) != organization.ItemId)
+                        // A non-global rule is removed only within its own organization. A null
+                        // ItemId throws and is logged per organization.
+                        if (!rule.IsGlobal)
+                        {
+                            if (exchangeOrganization.ItemId != rule.ItemId.Value)
+                            {
+                                continue;
+                            }
+                        }
+
+                        // ITEM_ID optionally limits the run to one organization. Null, DBNull or
+                        // blank means all.
+                        if (itemId != null && itemId != DBNull.Value && !string.IsNullOrEmpty(itemId.ToString().Trim()) && int.Parse(itemId.ToString()) != exchangeOrganization.ItemId)
                         {
                             continue;
                         }
 
-                        foreach (var mailbox in _exchangeOnlineController.Value.GetExchangeOnlineMailboxes(organization.ItemId, null))
-                        {
-                            var account = _organizationController.Value.GetAccountByUserPrincipalName(mailbox.UserPrincipalName);
-                            if (account == null)
-                            {
-                                continue;
-                            }
+                        // Paging from 0 to int.MaxValue returns every mailbox in a single page.
+                        List<ExchangeOnlineMailboxTableItem> mailboxes = _exchangeOnlineController.Value.GetExchangeOnlineMailboxes(exchangeOrganization.ItemId, string.Empty, string.Empty,
+                            string.Empty, string.Empty, 0, int.MaxValue, true, false, false).Items;
 
-                            mailbox.AccountId = account.AccountId;
-                            _taskManager.Write($"Account ID to update: {account.AccountId}");
+                        foreach (ExchangeOnlineMailboxTableItem mailbox in mailboxes)
+                        {
+                            _taskManager.Write(string.Format("Account ID to update: {0}", mailbox.AccountId));
+
                             try
                             {
-                                RemoveAssociation(mailbox, rule);
+                                // The mailbox-specific identity of the rule is needed to
+                                // dissociate it, and global and online rules store it through
+                                // different lookups.
+                                string ruleIdentity;
+
+                                if (isExchangeGlobalRule)
+                                {
+                                    ruleIdentity = _dataProvider.GetExchangeMailboxIdentityByRuleId(mailbox.AccountId, ruleId);
+                                }
+                                else
+                                {
+                                    ruleIdentity = _dataProvider.GetExchangeOnlineMailboxIdentityByRuleId(mailbox.AccountId, ruleId);
+                                }
+
+                                // No identity means the rule is not attached to this mailbox, so
+                                // the mailbox is skipped without error.
+                                if (!string.IsNullOrEmpty(ruleIdentity))
+                                {
+                                    List<ExchangeOnlineDissociateMailboxRuleModel> ruleForDissociate = new List<ExchangeOnlineDissociateMailboxRuleModel>
+                                    {
+                                        new ExchangeOnlineDissociateMailboxRuleModel()
+                                        {
+                                            RuleIdentity = ruleIdentity,
+                                            IsExchangeGlobalRule = isExchangeGlobalRule
+                                        }
+                                    };
+
+                                    _exchangeOnlineController.Value.DissociateExchangeOnlineMailboxRules(mailbox.AccountId, ruleForDissociate.Select(r => r.RuleIdentity).ToArray());
+                                }
                             }
                             catch (Exception ex)
                             {
@@ -93,6 +129,9 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
             catch (Exception ex)
             {
                 _taskManager.WriteError(ex);
+
+                // The finally block still deletes the schedule after this return.
+                return;
             }
             finally
             {

@@ -1,3 +1,8 @@
+using System;
+using TalleRex.Providers.Common;
+using Newtonsoft.Json;
+
+using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
@@ -7,8 +12,7 @@ using TalleRex.EnterpriseServer.Code.Tasks;
 namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 {
     /// <summary>
-    /// Mails EMAIL_ADDRESS_TO_NOTIFY (else the package owner) the report of the package's organizations
-    /// that have not accepted the cloud agreement or are overdue with it (SCHEDULE_TASK_SEND_MS_CLOUD_AGREEMENT_REPORT).
+    /// Send cloud agreements report task.
     /// </summary>
     public class SendCloudAgreementsReportTask : SchedulerTask
     {
@@ -24,28 +28,32 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
             _cloudAgreementController = cloudAgreementController;
         }
 
+        /// <summary>
+        /// Mails the package owner's notify address a report of organizations in the package that
+        /// have not accepted the cloud agreement.
+        /// </summary>
         public override async Task DoWorkAsync()
         {
             await Task.CompletedTask;
             try
             {
                 _taskManager.Write("Start SendCloudAgreementsReportTask");
+
+                // task context
                 var task = _taskManager.TopTask;
 
                 var notifyAddress = task.GetParamValue("EMAIL_ADDRESS_TO_NOTIFY").ToString();
+
                 var packageOwner = _packageController.Value.GetPackageOwner(task.PackageId);
                 _taskManager.WriteParameter("user", packageOwner.Username);
 
-                // The report is sent even when both lists are empty.
-                var cloudAgreements = _cloudAgreementController.Value;
-                cloudAgreements.SendMSCloudAgreementReport(packageOwner,
-                    cloudAgreements.GetOrganizationsWithoutCloudAgreementAcceptance(task.PackageId),
-                    cloudAgreements.GetOrganizationsWithOverdueCloudAgreementAcceptance(task.PackageId),
-                    notifyAddress);
-            }
-            catch (OperationCanceledException)
-            {
-                throw;
+                // The report is sent even when the list is empty.
+                var orgsWithoutCloudAgreementAccetpance =
+                    _cloudAgreementController.Value.GetOrganizationsWithoutCloudAgreementAcceptance(task.PackageId);
+
+                _cloudAgreementController.Value.SendMSCloudAgreementReport(packageOwner,
+                    orgsWithoutCloudAgreementAccetpance, Array.Empty<int>(), notifyAddress);
+
             }
             catch (Exception ex)
             {

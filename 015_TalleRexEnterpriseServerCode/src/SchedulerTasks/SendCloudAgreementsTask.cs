@@ -1,3 +1,8 @@
+using System;
+using TalleRex.Providers.Common;
+using Newtonsoft.Json;
+
+using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
@@ -7,8 +12,7 @@ using TalleRex.EnterpriseServer.Code.Tasks;
 namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 {
     /// <summary>
-    /// Sends the cloud-agreement message to every organization of the schedule's package that has not
-    /// accepted it yet, with the portal address of WEB_PORTAL_URL (SCHEDULE_TASK_SEND_MS_CLOUD_AGREEMENT).
+    /// Send cloud agreements task.
     /// </summary>
     public class SendCloudAgreementsTask : SchedulerTask
     {
@@ -24,29 +28,34 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
             _cloudAgreementController = cloudAgreementController;
         }
 
+        /// <summary>
+        /// Sends a cloud-agreement message to every organization in the package that has not
+        /// accepted it yet, using the given portal URL.
+        /// </summary>
         public override async Task DoWorkAsync()
         {
             await Task.CompletedTask;
             try
             {
                 _taskManager.Write("Start SendCloudAgreementsTask");
+                
+                // task context
                 var task = _taskManager.TopTask;
-
+                
                 var webPortalUrl = task.GetParamValue("WEB_PORTAL_URL").ToString();
                 _taskManager.WriteParameter("webPortalUrl", webPortalUrl);
-                _taskManager.WriteParameter("user", _packageController.Value.GetPackageOwner(task.PackageId).Username);
+
+                var packageOwner = _packageController.Value.GetPackageOwner(task.PackageId);
+                _taskManager.WriteParameter("user", packageOwner.Username);
+
+                var orgsWithoutCloudAgreementAccetpance =
+                    _cloudAgreementController.Value.GetOrganizationsWithoutCloudAgreementAcceptance(task.PackageId);
 
                 // An exception for one organization ends the loop, so the organizations after it
                 // are not messaged in this run.
-                foreach (var orgId in _cloudAgreementController.Value.GetOrganizationsWithoutCloudAgreementAcceptance(task.PackageId))
-                {
+                foreach(var orgId in orgsWithoutCloudAgreementAccetpance)
                     _cloudAgreementController.Value.SendMSCloudAgreementMessage(orgId, webPortalUrl, null);
-                }
-            }
-            catch (OperationCanceledException)
-            {
-                throw;
-            }
+           }
             catch (Exception ex)
             {
                 _taskManager.WriteError(ex);
