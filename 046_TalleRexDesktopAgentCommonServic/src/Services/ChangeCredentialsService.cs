@@ -12,13 +12,10 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
 {
     /// <summary>
     /// Hands a credential change to the configuration process and blocks until that process
-    /// collects it through GetCredentialsForChange, or CollectTimeout passes.
+    /// collects it through GetCredentialsForChange.
     /// </summary>
     public class ChangeCredentialsService : Singleton<ChangeCredentialsService>
     {
-        /// <summary>A signalled configuration process asks at once; one of another user does not ask.</summary>
-        private static readonly TimeSpan CollectTimeout = TimeSpan.FromMinutes(1);
-
         private static readonly ConcurrentDictionary<string, Tuple<ChangeCredentialsCommand, AutoResetEvent>> _dic = new ConcurrentDictionary<string, Tuple<ChangeCredentialsCommand, AutoResetEvent>>();
 
         public void ChangeCredentials( ChangeCredentialsCommand cmd )
@@ -30,7 +27,6 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
                 // but keeps the existing event, so every waiter is released by the same pickup.
                 _dic.AddOrUpdate( cmd.UserName.ToLower(), userName => new Tuple<ChangeCredentialsCommand, AutoResetEvent>( cmd, new AutoResetEvent( false ) ), ( userName, item ) => new Tuple<ChangeCredentialsCommand, AutoResetEvent>( cmd, item.Item2 ) );
 
-                var signaled = false;
                 foreach ( var process in ProcessService.Inst.GetProcessesByName( ConfigurationManager.AppSettings["ConfigurationProcessName"] ) )
                 {
                     try
@@ -39,7 +35,6 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
                         // Each configuration process listens on an event named after its own id. A
                         // process without that event is logged and skipped.
                         NamedEvent.OpenExisting( string.Format( @"Global\CredentialsChanged.{0}", process.Id ) ).Set();
-                        signaled = true;
                     }
                     catch ( Exception error )
                     {
@@ -51,13 +46,9 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
                 {
                     try
                     {
-                        // Without a configuration process to collect it, or when none does in
-                        // time, the change is dropped.
-                        if ( !signaled || !val.Item2.WaitOne( CollectTimeout ) )
-                        {
-                            _dic.TryRemove( cmd.UserName.ToLower(), out _ );
-                            Log.Warn( "ChangeCredentials - no configuration process collected the credentials of " + cmd.UserName + "." );
-                        }
+                        // This waits with no timeout. If no configuration process ever collects
+                        // the entry, the call never returns.
+                        val.Item2.WaitOne();
                     }
                     finally
                     {
