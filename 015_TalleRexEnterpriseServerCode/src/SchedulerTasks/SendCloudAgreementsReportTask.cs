@@ -52,7 +52,9 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                     _cloudAgreementController.Value.GetOrganizationsWithoutCloudAgreementAcceptance(task.PackageId);
 
                 _cloudAgreementController.Value.SendMSCloudAgreementReport(packageOwner,
-                    orgsWithoutCloudAgreementAccetpance, Array.Empty<int>(), notifyAddress);
+                    orgsWithoutCloudAgreementAccetpance,
+                    _cloudAgreementController.Value.GetOrganizationsWithOverdueCloudAgreementAcceptance(task.PackageId),
+                    notifyAddress);
 
             }
             catch (Exception ex)
