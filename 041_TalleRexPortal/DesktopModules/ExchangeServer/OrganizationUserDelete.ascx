@@ -7,22 +7,22 @@
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <uc:JQueryLockScreenMessage ID="lockScreenMessage" runat="server" />
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" meta:resourcekey="locTitle" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<asp:Localize ID="locDeleteWarningUser" runat="server" Text="Delete Warning User" />
+<asp:Localize ID="locDeleteWarningUser" runat="server" meta:resourcekey="locDeleteWarningUser" />
 <asp:UpdatePanel ID="updDeleteOptions" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <tr:CollapsiblePanel ID="secDeleteOptions" runat="server" />
 <asp:Panel ID="panelDeleteOptions" runat="server" />
-<tr:SimpleCheckBox ID="cbArchiveUser" OnCheckedChanged="cbArchiveUser_OnCheckedChanged" AutoPostBack="true" runat="server" />
+<tr:SimpleCheckBox ID="cbArchiveUser" meta:resourcekey="cbArchiveUser" OnCheckedChanged="cbArchiveUser_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <div id="rowDeleteFromRemoteAd" runat="server"></div>
-<tr:SimpleCheckBox ID="cbDeleteFromRemoteAd" runat="server" />
-<tr:SimpleCheckBox ID="cbArchiveMailbox" runat="server" />
-<tr:SimpleCheckBox ID="cbEmailForwarding" runat="server" OnCheckedChanged="cbEmailForwarding_CheckedChanged" AutoPostBack="true" />
-<tr:SimpleCheckBox ID="cbDeletePersonalFolder" runat="server" OnCheckedChanged="cbDeletePersonalFolder_CheckedChanged" AutoPostBack="true" />
+<tr:SimpleCheckBox ID="cbDeleteFromRemoteAd" meta:resourcekey="cbDeleteFromRemoteAd" runat="server" />
+<tr:SimpleCheckBox ID="cbArchiveMailbox" meta:resourcekey="cbArchiveMailbox" runat="server" />
+<tr:SimpleCheckBox ID="cbEmailForwarding" meta:resourcekey="cbEmailForwarding" runat="server" OnCheckedChanged="cbEmailForwarding_CheckedChanged" AutoPostBack="true" />
+<tr:SimpleCheckBox ID="cbDeletePersonalFolder" meta:resourcekey="cbDeletePersonalFolder" runat="server" OnCheckedChanged="cbDeletePersonalFolder_CheckedChanged" AutoPostBack="true" />
 <div id="divDdl" runat="server"></div>
-<asp:Localize ID="lblUsersPermissions" runat="server" Text="Users Permissions" />
+<asp:Localize ID="lblUsersPermissions" runat="server" meta:resourcekey="lblUsersPermissions" />
 <tr:BootstrapDropDownList ID="ddlUsersPermissions" runat="server" />
-<asp:Localize ID="locDriveLetter" runat="server" Text="Drive Letter" />
+<asp:Localize ID="locDriveLetter" runat="server" meta:resourcekey="locDriveLetter" />
 <tr:DriveLetterSelector ID="driveLetter" runat="server" />
 <tr:CollapsiblePanel ID="secEmailAliases" runat="server" />
 <asp:Panel ID="panelEmailAliases" runat="server" />
@@ -30,13 +30,13 @@
 <asp:Repeater ID="repExchangeOnlineEmailAddresses" runat="server"><ItemTemplate><tr:BootstrapDropDownList ID="ddNewAliases" runat="server" /><asp:Literal ID="litAlias" runat="server" /><tr:BootstrapDropDownList ID="ddlMailboxes" OnDataBinding="ddMailboxes_DataBinding" runat="server" /><asp:Literal ID="litEmailAddress" runat="server" Text='<%# Eval("EmailAddress") %>' /></ItemTemplate></asp:Repeater>
 <tr:CollapsiblePanel ID="secOffice365Info" runat="server" />
 <asp:Panel ID="panelO356Info" runat="server" />
-<tr:SimpleCheckBox ID="cbLeaveO365User" OnCheckedChanged="cbLeaveO365User_OnCheckedChanged" AutoPostBack="true" runat="server" />
+<tr:SimpleCheckBox ID="cbLeaveO365User" meta:resourcekey="cbLeaveO365User" OnCheckedChanged="cbLeaveO365User_OnCheckedChanged" AutoPostBack="true" runat="server" />
 <div id="OneDrivaUsagePanel" runat="server"></div>
 <tr:Gauge ID="OneDriveGauge" runat="server" />
 <asp:Label ID="OneDriveUsageText" runat="server" />
-<tr:SimpleCheckBox ID="cbArchiveExchangeOnlineMailbox" runat="server" />
-<asp:Label ID="lblMailboxNotExists" runat="server" Text="Mailbox Not Exists" />
-<asp:Localize ID="locDeletedUsersQuota" runat="server" Text="Deleted Users Quota" />
+<tr:SimpleCheckBox ID="cbArchiveExchangeOnlineMailbox" meta:resourcekey="cbArchiveExchangeOnlineMailbox" runat="server" />
+<asp:Label ID="lblMailboxNotExists" runat="server" meta:resourcekey="lblMailboxNotExists" />
+<asp:Localize ID="locDeletedUsersQuota" runat="server" meta:resourcekey="locDeletedUsersQuota" />
 <tr:QuotaViewer ID="deletedUsersQuota" runat="server" />
 <tr:SimpleButton ID="btnDeleteUser" runat="server" Text="Delete User" OnClick="btnDeleteUser_Click" />
 <tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
