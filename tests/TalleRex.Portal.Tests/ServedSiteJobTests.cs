@@ -199,5 +199,61 @@ namespace TalleRex.Portal.Tests
             }
             Assert.Empty(faults);
         }
+
+        [Fact]
+        public void EveryResourceKeyAControlReadsIsItsOwnAndItsMarkupParsesAndPlacesMarkupControlsByTheirAscx()
+        {
+            // A control's GetLocalizedString (and GetLocalResourceObject) reads only the App_LocalResources file of
+            // the .ascx being run: each literal key of its code-behind, and of the base classes of this assembly it
+            // derives from (their calls run against the derived .ascx), stands there unless the call falls back with
+            // "??", as does each meta:resourcekey of its markup. ASP.NET refuses a tag that gives an attribute twice.
+            // A control whose children its markup builds (an .ascx inherits it, or a designer part declares them) has
+            // them only when placed by its .ascx (Register Src), not by its namespace.
+            var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal"));
+            var modules = typeof(TalleRex.Portal.UserControls.PasswordControl).Assembly;
+            var code = new System.Collections.Generic.Dictionary<string, string>();
+            var markupBuilt = new System.Collections.Generic.HashSet<string>();
+            foreach (var file in Directory.GetFiles(Path.Combine(root, "src"), "*.cs", SearchOption.AllDirectories))
+            {
+                var text = File.ReadAllText(file);
+                var classes = Regex.Matches(text, "^(?: {4}|\\t)?(?:(?:public|internal|abstract|sealed|static|partial)\\s+)*class\\s+(\\w+)", RegexOptions.Multiline).Cast<Match>().ToList();
+                for (var i = 0; i < classes.Count; i++)
+                {
+                    var ns = Regex.Matches(text.Substring(0, classes[i].Index), "^\\s*namespace\\s+([\\w.]+)", RegexOptions.Multiline).Cast<Match>().LastOrDefault();
+                    var name = ns?.Groups[1].Value + "." + classes[i].Groups[1].Value;
+                    var body = text.Substring(classes[i].Index, (i + 1 < classes.Count ? classes[i + 1].Index : text.Length) - classes[i].Index);
+                    code[name] = (code.TryGetValue(name, out var other) ? other : "") + body;
+                    if (file.EndsWith(".designer.cs", StringComparison.OrdinalIgnoreCase)) markupBuilt.Add(name);
+                }
+            }
+            var markup = Directory.GetFiles(root, "*.as?x", SearchOption.AllDirectories).Where(f => (f.EndsWith(".ascx") || f.EndsWith(".aspx")) && !f.Contains("/bin/") && !f.Contains("/obj/")).ToList();
+            markupBuilt.UnionWith(markup.Where(f => f.EndsWith(".ascx")).Select(f => Regex.Match(File.ReadAllText(f), "Inherits=\"([\\w.]+)\"").Groups[1].Value));
+            var faults = new System.Collections.Generic.SortedSet<string>();
+            foreach (var file in markup)
+            {
+                var text = File.ReadAllText(file);
+                var name = file.Substring(root.Length + 1);
+                var resx = Path.Combine(Path.GetDirectoryName(file), "App_LocalResources", Path.GetFileName(file) + ".resx");
+                var held = File.Exists(resx) ? System.Xml.Linq.XDocument.Load(resx).Root.Elements("data").Select(d => (string)d.Attribute("name")).ToList() : new System.Collections.Generic.List<string>();
+                var inherits = Regex.Match(text, "Inherits=\"([\\w.]+)\"");
+                for (var type = inherits.Success ? modules.GetType(inherits.Groups[1].Value) : null; type != null && type.Assembly == modules; type = type.BaseType)
+                    foreach (Match key in Regex.Matches(code.TryGetValue(type.FullName, out var body) ? body : "", "(?<![\\w.])(?:this\\.|base\\.)?(?:GetLocalizedString|GetLocalResourceObject)\\(\\s*\"([^\"]+)\"\\s*\\)(?!\\s*\\?\\?)"))
+                        if (!held.Contains(key.Groups[1].Value)) faults.Add(name + ": no resource " + key.Groups[1].Value + " (" + type.Name + ")");
+                foreach (Match key in Regex.Matches(text, "meta:resourcekey=\"(\\w+)\""))
+                    if (!held.Any(k => k.StartsWith(key.Groups[1].Value + "."))) faults.Add(name + ": no resource " + key.Groups[1].Value + ".*");
+                foreach (Match tag in Regex.Matches(text, "<(%@\\s*\\w+|[A-Za-z][\\w:]*)((?:\\s+[\\w:.-]+\\s*=\\s*(?:\"[^\"]*\"|'[^']*'))+)"))
+                {
+                    var attributes = Regex.Matches(tag.Groups[2].Value, "([\\w:.-]+)\\s*=\\s*(?:\"[^\"]*\"|'[^']*')").Cast<Match>().Select(a => a.Groups[1].Value.ToLowerInvariant()).ToList();
+                    foreach (var twice in attributes.Where((a, i) => attributes.IndexOf(a) != i).Distinct())
+                        faults.Add(name + ": " + twice + " twice on <" + tag.Groups[1].Value + ">");
+                }
+                var namespaces = Regex.Matches(text, "<%@\\s*Register\\s+TagPrefix=\"(\\w+)\"\\s+Namespace=\"([\\w.]+)\"").Cast<Match>().ToList();
+                foreach (Match tag in Regex.Matches(text, "<(\\w+):(\\w+)\\b"))
+                    if (namespaces.Any(ns => ns.Groups[1].Value == tag.Groups[1].Value && markupBuilt.Contains(ns.Groups[2].Value + "." + tag.Groups[2].Value))
+                        && !text.Contains("TagPrefix=\"" + tag.Groups[1].Value + "\" TagName=\"" + tag.Groups[2].Value + "\""))
+                        faults.Add(name + ": " + tag.Value + " is placed by its namespace, without the .ascx that builds its children");
+            }
+            Assert.True(faults.Count == 0, string.Join(Environment.NewLine, faults));
+        }
     }
 }
