@@ -599,8 +599,10 @@ public partial class OrganizationController
                 if (locationId.HasValue)
                     _dataProvider.SetExchangeAccountLocationId(accountId, locationId.Value);
                 var exclusions = GetAccount(itemId, accountId);
-                if (exclusions.ExcludeFromMFACompliance != excludeFromMFACompliance || exclusions.ExclusionReasonMFACompliance != exclusionReasonMFACompliance)
-                    _dataProvider.UpdateExchangeAccountExclusionReasonData(accountId, excludeFromMFACompliance, exclusionReasonMFACompliance, exclusionReasonMFAComplianceUpdatedBy);
+                if (exclusions.ExcludeFromMFACompliance != excludeFromMFACompliance
+                    || exclusions.ExclusionReasonMFACompliance != exclusionReasonMFACompliance)
+                    _dataProvider.UpdateExchangeAccountExclusionReasonData(accountId, excludeFromMFACompliance, exclusionReasonMFACompliance,
+                        exclusionReasonMFAComplianceUpdatedBy);
                 _dataProvider.UpdateExchangeAccountExcludeFromMFAEnforcement(accountId, excludeFromMFAEnforcement);
                 _dataProvider.UpdateExchangeAccountExcludeFromBlockLegacyAuthentication(accountId, excludeFromBlockLegacyAuthentication);
                 _dataProvider.UpdateExchangeAccountIgnoreOversizedMailboxCondition(accountId, ignoreOversizedMailboxCondition);
@@ -624,8 +626,9 @@ public partial class OrganizationController
             managerAccountName, businessPhone, fax, homePhone, mobilePhone, extension1, directPhone, extension2, pager, webPage, notes,
             externalEmail, subscriberNumber, levelId, isVip, userMustChangePassword, passwordNeverExpires, null, stored.TwoFactorProvider,
             stored.ExcludeFromMailchimpSync, stored.DeviceProfileOverride, stored.AutoRenewPassword,
-            stored.SavePasswordToVault, stored.ExcludeFromUsersWithoutManagerReport, stored.ExcludeFromMFACompliance, stored.ExclusionReasonMFACompliance,
-            stored.ExclusionReasonMFAComplianceUpdatedBy, stored.ExcludeFromMFAEnforcement, stored.ExcludeFromBlockLegacyAuthentication, stored.IgnoreOversizedMailboxCondition);
+            stored.SavePasswordToVault, stored.ExcludeFromUsersWithoutManagerReport, stored.ExcludeFromMFACompliance,
+            stored.ExclusionReasonMFACompliance, stored.ExclusionReasonMFAComplianceUpdatedBy, stored.ExcludeFromMFAEnforcement,
+            stored.ExcludeFromBlockLegacyAuthentication, stored.IgnoreOversizedMailboxCondition);
     }
 
     /// <summary>
@@ -768,8 +771,14 @@ public partial class OrganizationController
         }
         void Run(string code, Action action)
         {
-            try { action(); }
-            catch (Exception ex) { errors.Add(new BusinessError { Code = code, Message = ex.Message }); }
+            try
+            {
+                action();
+            }
+            catch (Exception ex)
+            {
+                errors.Add(new BusinessError { Code = code, Message = ex.Message });
+            }
         }
         if (options.DisableUser)
         {
@@ -785,13 +794,15 @@ public partial class OrganizationController
             });
         }
         if (options.ResetPassword == true)
-            Run("ResetPassword", () => SetUserPassword(orgItemId, accountId, string.IsNullOrEmpty(options.Password) ? NewPolicyPassword(GetOrganizationPasswordSettings(orgItemId)) : options.Password));
+            Run("ResetPassword", () => SetUserPassword(orgItemId, accountId,
+                string.IsNullOrEmpty(options.Password) ? NewPolicyPassword(GetOrganizationPasswordSettings(orgItemId)) : options.Password));
         if (options.RemoveFromAllGroups == true)
             Run("RemoveFromAllGroups", () => RemoveFromAllGroups(orgItemId, accountId));
         if (options.RevokeAllSessions == true)
             Run("RevokeAllSessions", () => RevokeAllUserSessions(orgItemId, accountId));
 
-        bool onPremisesMailbox = DeleteUserAccountTypeGates.DisablesOnPremisesMailbox(account.AccountType) && PackageHasGroup(org.PackageId, ResourceGroups.Exchange);
+        bool onPremisesMailbox = DeleteUserAccountTypeGates.DisablesOnPremisesMailbox(account.AccountType)
+            && PackageHasGroup(org.PackageId, ResourceGroups.Exchange);
         var exchange = _exchangeServerController.Value;
         if (options.RemoveAllMobileDevices == true)
             Run("RemoveAllMobileDevices", () =>
@@ -800,7 +811,8 @@ public partial class OrganizationController
                     foreach (var device in exchange.GetMobileDevices(orgItemId, accountId) ?? Array.Empty<ExchangeMobileDevice>())
                         exchange.RemoveDevice(orgItemId, device.Id);
                 if (account.IsO365Account)
-                    foreach (var device in _exchangeOnlineController.Value.GetMobileDevices(orgItemId, account.UserPrincipalName) ?? Array.Empty<Providers.Base.ExchangeOnlineServices.ExchangeOnlineMobileDevice>())
+                    foreach (var device in _exchangeOnlineController.Value.GetMobileDevices(orgItemId, account.UserPrincipalName)
+                        ?? Array.Empty<Providers.Base.ExchangeOnlineServices.ExchangeOnlineMobileDevice>())
                         _exchangeOnlineController.Value.RemoveDevice(orgItemId, device.Id);
             });
         if (options.RemoveAllRules == true && onPremisesMailbox)
@@ -808,17 +820,20 @@ public partial class OrganizationController
                 exchange.GetExchangeMailboxAssociatedRules(accountId).Select(r => r.Identity).ToArray()), "The mailbox rules were not removed"));
         else if (options.RemoveAllRules == true && account.IsO365Account)
             Run("RemoveAllRules", () => ThrowIfFailed(_exchangeOnlineController.Value.DissociateExchangeOnlineMailboxRules(accountId,
-                _exchangeOnlineController.Value.GetExchangeOnlineMailboxAssociatedRules(accountId).Select(r => r.Identity).ToArray()), "The mailbox rules were not removed"));
+                _exchangeOnlineController.Value.GetExchangeOnlineMailboxAssociatedRules(accountId).Select(r => r.Identity).ToArray()),
+                "The mailbox rules were not removed"));
         if (options.HideFromGlobalAddressList == true)
             Run("HideFromGlobalAddressList", () =>
             {
                 if (onPremisesMailbox)
-                    ThrowIfFailed(exchange.SetMailboxGeneralSettings(orgItemId, accountId, true, options.DisableUser || account.Disabled), "The mailbox was not hidden");
+                    ThrowIfFailed(exchange.SetMailboxGeneralSettings(orgItemId, accountId, true, options.DisableUser || account.Disabled),
+                        "The mailbox was not hidden");
                 if (account.IsO365Account)
                     _exchangeOnlineController.Value.HideMailboxFromAddressLists(orgItemId, account.UserPrincipalName).GetAwaiter().GetResult();
             });
         if (options.DisableOneDriveSharing == true && account.IsO365Account)
-            Run("DisableOneDriveSharing", () => _microsoftOnlineServicesController.Value.RemoveOneDriveSharedLinks(orgItemId, account.UserPrincipalName));
+            Run("DisableOneDriveSharing", () =>
+                _microsoftOnlineServicesController.Value.RemoveOneDriveSharedLinks(orgItemId, account.UserPrincipalName));
         if (options.RemoveLicenses == true && account.IsO365Account)
             Run("RemoveLicenses", () => ThrowIfFailed(_microsoftOnlineServicesController.Value.DeleteAllUserO365Licenses(orgItemId, accountId),
                 "The licences were not removed"));
@@ -943,7 +958,9 @@ public partial class OrganizationController
     // types; organizationUserIds narrows the page to those account ids; with isNeedGetOneDriveInfo the page's Microsoft 365
     // users get their OneDrive (IMicrosoftOnlineServicesController.GetO365OneDrivesInfo, or its WithItemsNumber form with
     // isNeedOneDriveItemsNumber; matched by its owner). userStatusParam has no store or call to reach.
-    public async Task<OrganizationUsersPaged> GetOrganizationUsersPaged(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int organizationLocationId = -1, bool isNeedGetOneDriveInfo = false, bool isNeedOneDriveItemsNumber = false, int userStatus = 0, string[] organizationUserIds = null, string userStatusParam = "")
+    public async Task<OrganizationUsersPaged> GetOrganizationUsersPaged(int itemId, string filterColumn, string filterValue, string sortColumn,
+        int startRow, int maximumRows, int organizationLocationId = -1, bool isNeedGetOneDriveInfo = false, bool isNeedOneDriveItemsNumber = false,
+        int userStatus = 0, string[] organizationUserIds = null, string userStatusParam = "")
     {
         var ds = _dataProvider.GetExchangeAccountsPaged(_securityContext.User.UserId, itemId, ToAccountTypesParameter(OrganizationUserAccountTypes),
             filterColumn, filterValue, sortColumn, startRow, maximumRows, false, organizationLocationId, userStatus);
@@ -958,7 +975,8 @@ public partial class OrganizationController
                 ? _microsoftOnlineServicesController.Value.GetO365OneDrivesInfoWithItemsNumber(itemId, upns)
                 : await _microsoftOnlineServicesController.Value.GetO365OneDrivesInfo(itemId, upns);
             foreach (var user in users)
-                user.O365OneDriveInfo = oneDrives?.FirstOrDefault(d => string.Equals(d.Owner, user.UserPrincipalName, StringComparison.OrdinalIgnoreCase));
+                user.O365OneDriveInfo = oneDrives?.FirstOrDefault(d =>
+                    string.Equals(d.Owner, user.UserPrincipalName, StringComparison.OrdinalIgnoreCase));
         }
         return new OrganizationUsersPaged { RecordsCount = (int)ds.Tables[0].Rows[0][0], PageUsers = users.ToArray() };
     }
@@ -1082,9 +1100,13 @@ public partial class OrganizationController
                 var row = new UserSearch.UserSearchRow { User = user };
                 if (needLicenses)
                 {
-                    var licenses = ObjectUtils.CreateListFromDataReader<Providers.Base.MicrosoftOnlineServices.Office365.O365UserLicense>(_dataProvider.GetO365UserLicenses(user.AccountId));
-                    row.Licenses = licenses.Select(l => new UserSearchLicense { SkuId = l.SkuId, OfferId = l.OfferId, Name = l.Name, IsExternal = l.IsExternal }).ToArray();
-                    row.LicenseSkuIds = licenses.Select(l => UserSearch.UserSearchEngine.NormalizeSkuId(l.SkuId.ToString())).ToHashSet(StringComparer.OrdinalIgnoreCase);
+                    var licenses = ObjectUtils.CreateListFromDataReader<Providers.Base.MicrosoftOnlineServices.Office365.O365UserLicense>(
+                        _dataProvider.GetO365UserLicenses(user.AccountId));
+                    row.Licenses = licenses
+                        .Select(l => new UserSearchLicense { SkuId = l.SkuId, OfferId = l.OfferId, Name = l.Name, IsExternal = l.IsExternal })
+                        .ToArray();
+                    row.LicenseSkuIds = licenses.Select(l => UserSearch.UserSearchEngine.NormalizeSkuId(l.SkuId.ToString()))
+                        .ToHashSet(StringComparer.OrdinalIgnoreCase);
                 }
                 if (user.AccountName != null && directory.TryGetValue(user.AccountName, out var d))
                 {
@@ -1132,32 +1154,46 @@ public partial class OrganizationController
     // usage (IExchangeOnlineController.GetMailboxStatistics/GetMailboxUsage, user by user), their OneDrives
     // (GetO365OneDrivesInfo, by owner) and the tenant's strong-authentication data; a part that fails is left out with a
     // warning. E-mail security, app usage and devices are read by no call here, so they stay empty.
-    public async Task<OrganizationUsersReportData> GetUsersListReportData(int itemId, List<InitialUserData> initialUsersData = null, ConcurrentDictionary<int, InitialOrganizationData> initialOrganizationsData = null, OrganizationUserExtra[] users = null, bool skipFolderStats = false, bool bypassFolderStatsCache = false)
+    public async Task<OrganizationUsersReportData> GetUsersListReportData(int itemId, List<InitialUserData> initialUsersData = null,
+        ConcurrentDictionary<int, InitialOrganizationData> initialOrganizationsData = null, OrganizationUserExtra[] users = null,
+        bool skipFolderStats = false, bool bypassFolderStatsCache = false)
     {
         users ??= GetOrganizationUsersExtra(itemId);
         var report = new OrganizationUsersReportData
         {
             Users = users,
-            OnlineMailboxStatistics = new Dictionary<string, Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxStatistics>(StringComparer.OrdinalIgnoreCase),
-            OnlineMailboxUsages = new Dictionary<string, Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxUsage>(StringComparer.OrdinalIgnoreCase),
-            OneDrivesInfo = new Dictionary<string, Providers.Base.MicrosoftOnlineServices.Office365.O365OneDriveInfo>(StringComparer.OrdinalIgnoreCase),
+            OnlineMailboxStatistics = new Dictionary<string, Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxStatistics>(
+                StringComparer.OrdinalIgnoreCase),
+            OnlineMailboxUsages = new Dictionary<string, Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxUsage>(
+                StringComparer.OrdinalIgnoreCase),
+            OneDrivesInfo = new Dictionary<string, Providers.Base.MicrosoftOnlineServices.Office365.O365OneDriveInfo>(
+                StringComparer.OrdinalIgnoreCase),
         };
         var org = GetOrganization(itemId);
         if (org == null)
             return report;
         void Read(string part, Action read)
         {
-            try { read(); }
-            catch (Exception ex) { _taskManager.WriteWarning(ex, "{0} of organization {1} not read", part, org.Name); }
+            try
+            {
+                read();
+            }
+            catch (Exception ex)
+            {
+                _taskManager.WriteWarning(ex, "{0} of organization {1} not read", part, org.Name);
+            }
         }
         Read("Last logons", () =>
         {
             var logons = (GetOrganizationProxy(org.ServiceId).GetOrganizationUserLastLogons(org.OrganizationId) ?? new List<UserWithLastLogonDate>())
-                .Where(l => l?.AccountName != null).GroupBy(l => l.AccountName, StringComparer.OrdinalIgnoreCase).ToDictionary(g => g.Key, g => g.First().LastLogon, StringComparer.OrdinalIgnoreCase);
+                .Where(l => l?.AccountName != null)
+                .GroupBy(l => l.AccountName, StringComparer.OrdinalIgnoreCase)
+                .ToDictionary(g => g.Key, g => g.First().LastLogon, StringComparer.OrdinalIgnoreCase);
             report.UsersWithLastLoginTimeAD = users.Where(u => u.AccountName != null && logons.ContainsKey(u.AccountName))
                 .Select(u => new OrganizationUserExtra { AccountId = u.AccountId, LastLoginTime = logons[u.AccountName] }).ToArray();
         });
-        var upns = users.Where(u => u.IsO365Account && !string.IsNullOrEmpty(u.UserPrincipalName)).Select(u => u.UserPrincipalName).Distinct(StringComparer.OrdinalIgnoreCase).ToArray();
+        var upns = users.Where(u => u.IsO365Account && !string.IsNullOrEmpty(u.UserPrincipalName)).Select(u => u.UserPrincipalName)
+            .Distinct(StringComparer.OrdinalIgnoreCase).ToArray();
         if (upns.Length == 0)
             return report;
         foreach (var upn in upns)
@@ -1166,11 +1202,13 @@ public partial class OrganizationController
                 report.OnlineMailboxStatistics[upn] = _exchangeOnlineController.Value.GetMailboxStatistics(itemId, upn);
                 report.OnlineMailboxUsages[upn] = _exchangeOnlineController.Value.GetMailboxUsage(itemId, upn);
             });
-        foreach (var oneDrive in await _microsoftOnlineServicesController.Value.GetO365OneDrivesInfo(itemId, upns) ?? new List<Providers.Base.MicrosoftOnlineServices.Office365.O365OneDriveInfo>())
+        foreach (var oneDrive in await _microsoftOnlineServicesController.Value.GetO365OneDrivesInfo(itemId, upns)
+            ?? new List<Providers.Base.MicrosoftOnlineServices.Office365.O365OneDriveInfo>())
             if (!string.IsNullOrEmpty(oneDrive?.Owner))
                 report.OneDrivesInfo[oneDrive.Owner] = oneDrive;
         report.ExtraOnlinePropertiesExists = report.OneDrivesInfo.Count > 0;
-        Read("Strong authentication", () => report.UserStrongAuthentications = _microsoftOnlineServicesController.Value.GetAADUsersStrongAuthenticationData(itemId, true));
+        Read("Strong authentication", () =>
+            report.UserStrongAuthentications = _microsoftOnlineServicesController.Value.GetAADUsersStrongAuthenticationData(itemId, true));
         return report;
     }
 
@@ -1429,12 +1467,18 @@ public partial class OrganizationController
             foreach (var u in service)
                 result.Add(ToOrganizationUserExtra(u.User.AccountName != null && directory.TryGetValue(u.User.AccountName, out var d) ? FillFromDbAccount(d, u.User) : u.User));
         }
-        foreach (var organization in addFolderStatsInfo ? result.GroupBy(u => u.ItemId) : Enumerable.Empty<IGrouping<int, OrganizationUserExtra>>())
+        foreach (var organization in addFolderStatsInfo
+            ? result.GroupBy(u => u.ItemId)
+            : Enumerable.Empty<IGrouping<int, OrganizationUserExtra>>())
         {
             var personal = Providers.Base.HostedSolution.CynedexStorageSpaces.FolderType.HomeFolder;
-            var folders = _cynedexCloudFoldersController.Value.GetEnterpriseFoldersFast(organization.Key, personal) ?? new List<Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFolder>();
-            var rows = (_cynedexCloudFoldersController.Value.GetCloudFoldersReport(0, organization.Key, false, true) ?? new List<CloudFoldersReport>())
-                .SelectMany(r => r.Organizations ?? new List<CloudFoldersReportItemOrganization>()).SelectMany(o => o.CloudFolders ?? new List<CloudFoldersReportItemFolder>()).ToList();
+            var folders = _cynedexCloudFoldersController.Value.GetEnterpriseFoldersFast(organization.Key, personal)
+                ?? new List<Providers.Base.HostedSolution.CynedexStorageSpaces.StorageSpaceFolder>();
+            var rows = (_cynedexCloudFoldersController.Value.GetCloudFoldersReport(0, organization.Key, false, true)
+                    ?? new List<CloudFoldersReport>())
+                .SelectMany(r => r.Organizations ?? new List<CloudFoldersReportItemOrganization>())
+                .SelectMany(o => o.CloudFolders ?? new List<CloudFoldersReportItemFolder>())
+                .ToList();
             foreach (var user in organization)
             {
                 var name = folders.FirstOrDefault(f => f.AccountID == user.AccountId)?.Name;
@@ -1576,7 +1620,10 @@ public partial class OrganizationController
     public bool IsUserRestorableFromAzureRecycleBin(int itemId, int accountId) => throw new NotSupportedException("Whether a deleted user is in the Azure recycle bin cannot be read: no Microsoft Online call reads a deleted user.");
 
     public void UpdateSecurityComplianceMfaStateForUserInternal(int itemId, int accountId) => throw new NotSupportedException("The MFA compliance state of a user cannot be recomputed: nothing stores it.");
-    /// <summary>Removes the admin user from the organization's Microsoft 365 tenant (the agent's RemoveO365User, found by principal name); nothing without a Microsoft Online service.</summary>
+    /// <summary>
+    /// Removes the admin user from the organization's Microsoft 365 tenant (the agent's RemoveO365User, found by principal
+    /// name); nothing without a Microsoft Online service.
+    /// </summary>
     public void DeleteTenantAdmin(int itemId, string adminPrincipalName)
     {
         var mos = _serviceProvider.GetRequiredService<MicrosoftOnlineServices.IMicrosoftOnlineServiceUtils>().GetMicrosoftOnlineService(out var settings, itemId);
@@ -1715,7 +1762,10 @@ public partial class OrganizationController
     {
         void Run(string name, Action action)
         {
-            try { action(); }
+            try
+            {
+                action();
+            }
             catch (Exception ex)
             {
                 if (result == null)
@@ -1740,8 +1790,10 @@ public partial class OrganizationController
             if (policy == null || !policy.Enabled || !IsServiceLevelEligible(org.Id, policy.ServiceLevelIds)
                 || HasOrganizationSchedule(allschedules, IntuneAppsSyncTask.ScheduleTaskId, IntuneAppsSyncTask.OrgItemIdParam, org.Id))
                 return;
-            AddPolicySchedule(org, packageId, allschedules, result, policy.ScheduleInfo, string.IsNullOrEmpty(policy.TaskName) ? IntuneSyncTaskParameters.DefaultTaskName : policy.TaskName,
-                IntuneAppsSyncTask.ScheduleTaskId, ScheduleParameter(IntuneAppsSyncTask.OrgItemIdParam, org.Id.ToString(CultureInfo.InvariantCulture)));
+            AddPolicySchedule(org, packageId, allschedules, result, policy.ScheduleInfo,
+                string.IsNullOrEmpty(policy.TaskName) ? IntuneSyncTaskParameters.DefaultTaskName : policy.TaskName,
+                IntuneAppsSyncTask.ScheduleTaskId,
+                ScheduleParameter(IntuneAppsSyncTask.OrgItemIdParam, org.Id.ToString(CultureInfo.InvariantCulture)));
         });
         Run("OneDrive shortcuts repair schedule", () => ReconcileRepairOneDriveShortcutsTaskForOrg(org.Id));
         Run("Active user roles compliance schedule", () => ReconcileActiveUserRolesComplianceCheckTaskForOrg(org.Id));
@@ -1860,8 +1912,9 @@ public partial class OrganizationController
 {
     /// <summary>
     /// Rejects the pending request (with its reason) or approves it: a create request creates the user (a new policy
-    /// password), writes its attributes and carries out the rest of the request, an update request writes the changed attributes, service level and device
-    /// profile, a disable request disables the account of the request's user name. The row is then marked processed.
+    /// password), writes its attributes and carries out the rest of the request, an update request writes the changed
+    /// attributes, service level and device profile, a disable request disables the account of the request's user name.
+    /// The row is then marked processed.
     /// The country is written as the code of CountryId; the activation date does not defer the approval (no task reads it),
     /// and the birth and hire dates have no member to keep them.
     /// </summary>
@@ -1920,7 +1973,8 @@ public partial class OrganizationController
 
         var manager = data.ManagerAccountId.HasValue ? GetAccount(itemId, data.ManagerAccountId.Value) : null;
         var country = data.CountryId.HasValue
-            ? ObjectUtils.CreateListFromDataReader<TalleRex.EnterpriseServer.Base.RegionalData.Country>(_dataProvider.GetAllCountries()).FirstOrDefault(c => c.Id == data.CountryId.Value)?.Code
+            ? ObjectUtils.CreateListFromDataReader<TalleRex.EnterpriseServer.Base.RegionalData.Country>(_dataProvider.GetAllCountries())
+                .FirstOrDefault(c => c.Id == data.CountryId.Value)?.Code
             : null;
         int result = SetUserGeneralSettings(itemId, accountId, data.DisplayName, data.AlternateEmail, null, false, false, false, false,
             data.FirstName, data.Initials, data.LastName, data.Address, data.City, data.State, data.Zip, country, data.JobTitle, data.Company,
@@ -1934,36 +1988,51 @@ public partial class OrganizationController
         var failures = new List<string>();
         void Run(string part, Action action)
         {
-            try { action(); }
-            catch (Exception ex) { failures.Add(part + ": " + ex.Message); }
+            try
+            {
+                action();
+            }
+            catch (Exception ex)
+            {
+                failures.Add(part + ": " + ex.Message);
+            }
         }
         if (data.IsSendPasswordRequestEmail)
             Run("Password request e-mail", () => SendUserPasswordRequestEmail(itemId, accountId, "User creation", data.AlternateEmail));
         if (data.IsSendPasswordRequestMobile)
-            Run("Password request SMS", () => ThrowIfFailed(SendUserPasswordRequestSms(itemId, accountId, "User creation", data.SendPasswordRequestMobile), "not sent"));
+            Run("Password request SMS", () => ThrowIfFailed(
+                SendUserPasswordRequestSms(itemId, accountId, "User creation", data.SendPasswordRequestMobile), "not sent"));
         if (data.BlockingExclude)
             Run("Mailbox logon blocking exclusion", () => SetAccountBlockingExcluding(accountId, true));
         if (data.DisclaimerId > 0)
             Run("Disclaimer", () => _exchangeServerController.Value.SetExchangeAccountDisclaimerId(itemId, accountId, data.DisclaimerId.Value));
         if (data.EmailSignatureId.HasValue || data.ReplySignatureId.HasValue)
-            Run("Signatures", () => _exchangeServerController.Value.SetExchangeAccountSignaturesAsync(accountId, data.EmailSignatureId, data.ReplySignatureId, itemId).GetAwaiter().GetResult());
+            Run("Signatures", () => _exchangeServerController.Value
+                .SetExchangeAccountSignaturesAsync(accountId, data.EmailSignatureId, data.ReplySignatureId, itemId).GetAwaiter().GetResult());
         if (data.BlockLocalSignatures)
             Run("Local signatures", () => _exchangeServerController.Value.SetSignatureBlockLocal(itemId, accountId, true));
         if (data.IsNeedSetPersonalFolder)
             Run("Personal folder", () => ThrowIfFailed(_cynedexCloudFoldersController.Value.CreatePersonalFolder(itemId, accountId, data.DisplayName,
                 (int)(data.PersonalFolderSize * 1024), data.CreateQuotaSoft ? QuotaType.Soft : QuotaType.Hard, data.DriverLetter), "not created"));
-        foreach (var folder in (data.AssignToSharedFolder ?? string.Empty).Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries))
+        foreach (var folder in (data.AssignToSharedFolder ?? string.Empty)
+            .Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries))
             Run("Shared folder " + folder, () =>
             {
-                var permissions = _cynedexCloudFoldersController.Value.GetFolderPermissions(itemId, folder) ?? throw new InvalidOperationException("Its permissions were not read.");
+                var permissions = _cynedexCloudFoldersController.Value.GetFolderPermissions(itemId, folder)
+                    ?? throw new InvalidOperationException("Its permissions were not read.");
                 ThrowIfFailed(_cynedexCloudFoldersController.Value.SetFolderPermission(itemId, folder, permissions.Permissions.Append(new ESPermission
-                    { Account = accountName, Access = data.SharedFolderAccessType, UserAccointId = accountId }).ToArray()), "its permissions were not set");
+                    { Account = accountName, Access = data.SharedFolderAccessType, UserAccointId = accountId }).ToArray()),
+                    "its permissions were not set");
             });
-        foreach (var offerId in data.IsO365User ? (data.OfferIds ?? Array.Empty<string>()).Where(o => !string.IsNullOrEmpty(o)) : Enumerable.Empty<string>())
+        foreach (var offerId in data.IsO365User
+            ? (data.OfferIds ?? Array.Empty<string>()).Where(o => !string.IsNullOrEmpty(o))
+            : Enumerable.Empty<string>())
             Run("Licence " + offerId, () => ThrowIfFailed(_serviceProvider.GetRequiredService<MicrosoftOnlineServices.IOffice365LicensesController>()
-                .AddO365LicenseToUser(new Providers.Base.MicrosoftOnlineServices.Office365.O365UserLicense { ItemId = itemId, AccountId = accountId, OfferId = offerId }, true), "not assigned"));
+                .AddO365LicenseToUser(new Providers.Base.MicrosoftOnlineServices.Office365.O365UserLicense
+                    { ItemId = itemId, AccountId = accountId, OfferId = offerId }, true), "not assigned"));
         if (failures.Count > 0)
-            throw new InvalidOperationException("The user " + accountName + " was created, but not all of the request was carried out: " + string.Join("; ", failures));
+            throw new InvalidOperationException("The user " + accountName + " was created, but not all of the request was carried out: "
+                + string.Join("; ", failures));
     }
 
     private void ApproveUpdateUserRequest(UpdateActiveUserRequestData data)
