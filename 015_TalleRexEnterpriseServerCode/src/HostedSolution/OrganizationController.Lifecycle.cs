@@ -1261,14 +1261,17 @@ public partial class OrganizationController
             ThrowIfFailed(SetUserPasswordNeverExpires(itemId, accountId, true), "The password was not set never to expire");
 
         // Exchange Online's distribution lists are not in the directory.
-        foreach (var group in (data.Groups ?? new List<CreateUserTaskGroupsDataModel>()).Where(g => g.AccountType != ExchangeAccountType.DistributionListOnline))
-            ThrowIfFailed(AddObjectToSecurityGroup(itemId, accountId, group.GroupName), "The user was not added to the group " + group.GroupName);
+        foreach (var group in (data.Groups ?? new List<CreateUserTaskGroupsDataModel>())
+            .Where(g => g.AccountType != ExchangeAccountType.DistributionListOnline))
+            ThrowIfFailed(AddObjectToSecurityGroup(itemId, accountId, group.GroupName),
+                "The user was not added to the group " + group.GroupName);
 
         if (data.IsO365User)
         {
             var licenses = _serviceProvider.GetRequiredService<MicrosoftOnlineServices.IOffice365LicensesController>();
             foreach (var offerId in (data.OfferIds ?? Array.Empty<string>()).Where(o => !string.IsNullOrEmpty(o)))
-                ThrowIfFailed(licenses.AddO365LicenseToUser(new Providers.Base.MicrosoftOnlineServices.Office365.O365UserLicense { ItemId = itemId, AccountId = accountId, OfferId = offerId }),
+                ThrowIfFailed(licenses.AddO365LicenseToUser(new Providers.Base.MicrosoftOnlineServices.Office365.O365UserLicense
+                    { ItemId = itemId, AccountId = accountId, OfferId = offerId }),
                     "The licence " + offerId + " was not assigned");
             // The form hands every chosen group here too; one that is no Microsoft 365 group is only reported, as
             // AddObjectToSecurityGroup reports its Entra ID side.
@@ -1276,31 +1279,36 @@ public partial class OrganizationController
             {
                 var added = _microsoftOnlineServicesController.Value.AddUserToGroup(itemId, group.GroupName, accountId);
                 if (added != null && !added.IsSuccess)
-                    _taskManager.WriteWarning($"The user was not added to the Microsoft 365 group '{group.GroupName}': {string.Join(", ", added.ErrorCodes)}");
+                    _taskManager.WriteWarning(
+                        $"The user was not added to the Microsoft 365 group '{group.GroupName}': {string.Join(", ", added.ErrorCodes)}");
             }
         }
 
         if (data.IsNeedSetPersonalFolder)
-            ThrowIfFailed(_cynedexCloudFoldersController.Value.CreatePersonalFolder(itemId, accountId, data.PersonalFolderName, (int)(data.PersonalFolderSize * 1024),
-                data.CreateQuotaSoft ? QuotaType.Soft : QuotaType.Hard, data.DriverLetter ?? string.Empty), "The personal folder was not created");
+            ThrowIfFailed(_cynedexCloudFoldersController.Value.CreatePersonalFolder(itemId, accountId, data.PersonalFolderName,
+                (int)(data.PersonalFolderSize * 1024), data.CreateQuotaSoft ? QuotaType.Soft : QuotaType.Hard, data.DriverLetter ?? string.Empty),
+                "The personal folder was not created");
 
         foreach (var collection in data.RdsCollections ?? new List<Providers.Base.RemoteDesktopServices.RdsCollection>())
-            ThrowIfFailed(_remoteDesktopServicesController.Value.AddNewRdsCollectionUsers(data.PackageId, collection.Id, new List<OrganizationUser> { stored }),
-                "The user was not added to the RDS collection " + collection.Name);
+            ThrowIfFailed(_remoteDesktopServicesController.Value.AddNewRdsCollectionUsers(data.PackageId, collection.Id,
+                new List<OrganizationUser> { stored }), "The user was not added to the RDS collection " + collection.Name);
 
         if (data.EmailSignatureId > 0)
             await _exchangeServerController.Value.SetExchangeAccountSignaturesAsync(accountId, data.EmailSignatureId, data.ReplySignatureId, itemId);
         if (data.EnableEmailSecurity)
             ThrowIfFailed(_exchangeServerController.Value.SetEmailSecurity(itemId, accountId, true), "E-mail security was not enabled");
         if (data.EnableDailyJournalEmail)
-            ThrowIfFailed(_exchangeServerController.Value.EnableDailyJournalEmail(itemId, accountId, data.EmailProtectionReportFrequency), "The daily journal e-mail was not enabled");
+            ThrowIfFailed(_exchangeServerController.Value.EnableDailyJournalEmail(itemId, accountId, data.EmailProtectionReportFrequency),
+                "The daily journal e-mail was not enabled");
 
-        SetupRemoteAdMapping(data.CreateInRemoteAdDeviceId, itemId, accountId, data.PasswordString, data.NewRemoteAdMappedUsers, data.IsRemoteAdAllowed);
+        SetupRemoteAdMapping(data.CreateInRemoteAdDeviceId, itemId, accountId, data.PasswordString, data.NewRemoteAdMappedUsers,
+            data.IsRemoteAdAllowed);
 
         if (data.IsSendPasswordRequestEmail)
             SendUserPasswordRequestEmail(itemId, accountId, "User creation", data.SendPasswordRequestEmail);
         else if (data.IsSendPasswordRequestMobile)
-            ThrowIfFailed(SendUserPasswordRequestSms(itemId, accountId, "User creation", data.SendPasswordRequestMobile), "The password request was not sent");
+            ThrowIfFailed(SendUserPasswordRequestSms(itemId, accountId, "User creation", data.SendPasswordRequestMobile),
+                "The password request was not sent");
 
         if (data.IsSendWelcomeUserLetter && !string.IsNullOrEmpty(data.SendWelcomeUserEmail))
             SendSummaryLetter(data.ItemId, data.AccountId, false, data.SendWelcomeUserEmail, null);
