@@ -147,7 +147,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.Equal(new[]
             {
                 "GetMobileDevices(7,12)", "RemoveDevice(7,phone)", "GetMobileDevices(7,ann@acme.test)", "RemoveDevice(7,tablet)",
-                "GetExchangeMailboxAssociatedRules(12)", "DissociateExchangeMailboxRules(12,System.String[])",
+                "GetExchangeMailboxAssociatedRules(12)", "DissociateExchangeMailboxRules(12,[rule])",
                 "SetMailboxGeneralSettings(7,12,True,False)", "HideMailboxFromAddressLists(7,ann@acme.test)",
                 "RemoveOneDriveSharedLinks(7,ann@acme.test)", "DeleteAllUserO365Licenses(7,12,False,False)",
                 "SuspendUserLicensesAsync(7,12,System.Threading.CancellationToken)"
@@ -175,7 +175,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             controller.ImplementAllDisableUserOptions(7, 12, new DisableUserOptions { RemoveAllRules = true }, errors, account).GetAwaiter().GetResult();
 
             Assert.Empty(errors);
-            Assert.Equal(new[] { "GetExchangeOnlineMailboxAssociatedRules(12)", "DissociateExchangeOnlineMailboxRules(12,System.String[])" }, calls);
+            Assert.Equal(new[] { "GetExchangeOnlineMailboxAssociatedRules(12)", "DissociateExchangeOnlineMailboxRules(12,[rule])" }, calls);
         }
     }
 }

@@ -32,7 +32,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
     public class ProvisioningTests
     {
         /// <summary>
-        /// Answers each call through Answer and keeps the calls, in order, in the shared list.
+        /// Answers each call through Answer and keeps the calls, in order, in the shared list (an array argument as its items).
         /// </summary>
         public class Responder : DispatchProxy
         {
@@ -41,7 +41,9 @@ namespace TalleRex.EnterpriseServer.Code.Tests
 
             protected override object Invoke(MethodInfo method, object[] args)
             {
-                Calls?.Add(method.Name + "(" + string.Join(",", args.Select(a => a?.ToString())) + ")");
+                Calls?.Add(method.Name + "(" + string.Join(",", args.Select(a => a is Array items
+                    ? "[" + string.Join(",", items.Cast<object>()) + "]"
+                    : a?.ToString())) + ")");
                 object answer = Answer(method.Name, args);
                 return answer ?? (method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null);
             }
