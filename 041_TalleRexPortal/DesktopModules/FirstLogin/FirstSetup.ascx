@@ -17,7 +17,7 @@
     <asp:WizardStep ID="firstUserSetupStep" runat="server" Title="Administrator">
       <asp:Label ID="lblUserName" runat="server" Text="User Name" AssociatedControlID="txtUsername" />
       <asp:TextBox ID="txtUsername" runat="server" CssClass="form-control" />
-      <asp:RequiredFieldValidator ID="valRequireUsername" runat="server" ControlToValidate="txtUsername" ValidationGroup="NewLoginAndPassword" ErrorMessage="*" ErrorMessage="Enter the username" />
+      <asp:RequiredFieldValidator ID="valRequireUsername" runat="server" ControlToValidate="txtUsername" ValidationGroup="NewLoginAndPassword" ErrorMessage="Enter the username" />
       <tr:PasswordControlTable ID="userPassword" runat="server" />
       <asp:Button ID="btnChangeLoginAndPassword" runat="server" Text="Save" CssClass="btn btn-primary" ValidationGroup="NewLoginAndPassword" OnClick="btnChangeLoginAndPassword_Click" />
     </asp:WizardStep>
