@@ -13,5 +13,14 @@
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <tr:SimpleButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <tr:BootstrapDropDownList ID="ddlStatus" runat="server" OnSelectedIndexChanged="ddlStatus_SelectedIndexChanged" AutoPostBack="true" />
-<asp:GridView ID="gvItems" runat="server" OnRowCommand="gvItems_RowCommand" />
+<asp:GridView ID="gvItems" runat="server" OnRowCommand="gvItems_RowCommand" AutoGenerateColumns="false">
+  <Columns>
+    <asp:TemplateField HeaderText="Product"><ItemTemplate><a href='<%# ResolveUrl(GetDisplayUrl(Eval("Id").ToString())) %>'><%# Eval("Product") %></a></ItemTemplate></asp:TemplateField>
+    <asp:BoundField DataField="Term" HeaderText="Term" />
+    <asp:BoundField DataField="Price" HeaderText="Price" />
+    <asp:BoundField DataField="CanceledAt" HeaderText="Canceled" />
+    <asp:TemplateField HeaderText="Next Billing" AccessibleHeaderText="gvItemsNextBillingAt"><ItemTemplate><%# Eval("NextBillingAt") %></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField><ItemTemplate><asp:LinkButton ID="cmdDelete" runat="server" CommandName="DeleteItem" CommandArgument='<%# Eval("Id") %>' Text="Delete" /></ItemTemplate></asp:TemplateField>
+  </Columns>
+</asp:GridView>
 <tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="btnCancel_Click" runat="server" />
