@@ -14,7 +14,7 @@
 <tr:BootstrapDropDownList ID="ddlStatus" runat="server" OnSelectedIndexChanged="ddlStatus_SelectedIndexChanged" AutoPostBack="true" />
 <asp:GridView ID="gvItems" runat="server" OnRowCommand="gvItems_RowCommand" AutoGenerateColumns="false">
   <Columns>
-    <asp:TemplateField HeaderText="Product"><ItemTemplate><a href='<%# GetDisplayUrl(Eval("Id").ToString()) %>'><%# Eval("Product") %></a></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="Product"><ItemTemplate><a href='<%# ResolveUrl(GetDisplayUrl(Eval("Id").ToString())) %>'><%# Eval("Product") %></a></ItemTemplate></asp:TemplateField>
     <asp:BoundField DataField="Term" HeaderText="Term" />
     <asp:BoundField DataField="Price" HeaderText="Price" />
     <asp:BoundField DataField="CanceledAt" HeaderText="Canceled" />
