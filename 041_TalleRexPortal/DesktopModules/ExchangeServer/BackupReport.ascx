@@ -6,11 +6,14 @@
 <%@ Register TagPrefix="html" Namespace="System.Web.UI.HtmlControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
-<div id="divTitle" runat="server"></div>
+<div id="divTitle" runat="server">
 <asp:Image ID="Image1" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
+</div>
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<div id="divCustomerFilter" runat="server"></div>
+<div id="divCustomerFilter" runat="server">
+<tr:BootstrapDropDownList ID="ddlCustomer" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlCustomer_OnSelectedIndexChanged" />
+</div>
 <asp:LinkButton ID="lnkLicenseError" OnClick="lnkLicenseError_OnClick" runat="server" />
 <asp:LinkButton ID="lnkOfflineDivices" OnClick="lnkOfflineDivices_OnClick" runat="server" />
 <asp:LinkButton ID="lnkConnectErrorDevices" OnClick="lnkConnectErrorDevices_OnClick" runat="server" />
@@ -30,7 +33,6 @@
 <asp:HiddenField ID="hdnUserId" runat="server" />
 <html:HtmlIframe ID="iframeScreenConnect" runat="server" />
 <tr:BootstrapDropDownList ID="ddlReportType" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlReportType_OnSelectedIndexChanged"><asp:ListItem Value="Overview" /><asp:ListItem Value="Backup" /><asp:ListItem Value="ReplicaJob" /><asp:ListItem Value="BackupJob" /></tr:BootstrapDropDownList>
-<tr:BootstrapDropDownList ID="ddlCustomer" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlCustomer_OnSelectedIndexChanged" />
 <tr:SimpleCheckBox ID="chkReceiveReports" runat="server" />
 <tr:SimpleCheckBox ID="chkSuccess" runat="server" />
 <tr:SimpleCheckBox ID="chkWarning" runat="server" />

@@ -4,9 +4,10 @@
 <%@ Register TagPrefix="uc" TagName="BackupReportEvent_Job" Src="~/DesktopModules/ExchangeServer/UserControls/BackupReportEvent_Job.ascx" %>
 <%@ Register TagPrefix="uc" TagName="BackupReportEvent_VM" Src="~/DesktopModules/ExchangeServer/UserControls/BackupReportEvent_VM.ascx" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
-<div id="divTitle" runat="server"></div>
+<div id="divTitle" runat="server">
 <asp:Image ID="Image1" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
+</div>
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <uc:BackupReportEvent_Job ID="job" runat="server" Visible="false" />
 <uc:BackupReportEvent_VM ID="vm" runat="server" Visible="false" />

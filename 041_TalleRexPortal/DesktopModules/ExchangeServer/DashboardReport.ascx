@@ -14,11 +14,13 @@
 <asp:Localize ID="locBurnRateTitle" runat="server" Text="Burn Rate Title" />
 <asp:Localize ID="Localize2" runat="server" />
 <uc:Chart ID="chartCostByResources" runat="server" />
-<div id="chartPerOrgsTitle" runat="server"></div>
+<div id="chartPerOrgsTitle" runat="server">
 <asp:Localize ID="locPerDaysPerOrgs" runat="server" Text="Per Days Per Orgs" />
+</div>
 <uc:Chart ID="chartPerDaysPerOrgs" runat="server" />
-<div id="chartPerResourcesTitle" runat="server"></div>
+<div id="chartPerResourcesTitle" runat="server">
 <asp:Localize ID="locPerDaysPerResources" runat="server" Text="Per Days Per Resources" />
+</div>
 <uc:Chart ID="chartPerDaysPerResources" runat="server" />
 <asp:Localize ID="Localize1" runat="server" />
 <uc:Chart ID="chartBurnRate" runat="server" />

@@ -19,21 +19,25 @@
 <asp:Label ID="ConnectedToWsusServerLabel" runat="server" />
 <asp:Label ID="UpdatesLabel" runat="server" />
 <asp:Label ID="lblLastCheckin" runat="server" Text="Last Checkin" />
-<div id="divAzureIoTName" runat="server"></div>
+<div id="divAzureIoTName" runat="server">
 <asp:Label ID="lblAzureIoTName" runat="server" Text="Azure Io TName" />
+</div>
 <div id="div1" runat="server"></div>
 <asp:Label ID="lblLogAnaliticName" runat="server" Text="Log Analitic Name" />
 <div id="div2" runat="server"></div>
 <asp:Label ID="lblSoftwareInstallationStatus" runat="server" Text="Software Installation Status" />
-<div id="divWarrantyEndDate" runat="server"></div>
+<div id="divWarrantyEndDate" runat="server">
 <asp:Label ID="lblWarrantyEndDate" runat="server" Text="Warranty End Date" />
+</div>
 <div id="divUnsignedDrivers" runat="server"></div>
 <asp:Label ID="lblUnsignedDrivers" runat="server" Text="Unsigned Drivers" />
 <div id="divIntuneCompliantStatus" runat="server"></div>
 <asp:Label ID="lblIntuneCompliantStatus" runat="server" Text="Intune Compliant Status" />
 <uc:GeoLocationViewer ID="geolocation" runat="server" />
-<div id="liMemory" runat="server"></div>
-<div id="updatesDropdown" runat="server"></div>
+<div id="liMemory" runat="server">
+<uc:Telemetry ID="telemetryMemory" runat="server" />
+</div>
+<div id="updatesDropdown" runat="server">
 <a id="criticalUpdatesLink" runat="server"></a>
 <a id="definitionUpdatesLink" runat="server"></a>
 <a id="driversLink" runat="server"></a>
@@ -43,11 +47,13 @@
 <a id="toolsLink" runat="server"></a>
 <a id="updateRollupsLink" runat="server"></a>
 <a id="updatesLink" runat="server"></a>
-<div id="liLocation" runat="server"></div>
+</div>
+<div id="liLocation" runat="server">
+<uc:Telemetry ID="telemetryLocation" runat="server" />
+</div>
 <asp:Repeater ID="rptOS" runat="server"><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater>
 <asp:Repeater ID="rptCPU" runat="server"><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater>
 <uc:Telemetry ID="telemetryCpu" runat="server" />
-<uc:Telemetry ID="telemetryMemory" runat="server" />
 <asp:Repeater ID="rptBIOS" runat="server"><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater>
 <asp:Repeater ID="rptMotherboard" runat="server"><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater>
 <asp:Repeater ID="rptMonitor" runat="server"><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater>
@@ -83,27 +89,42 @@
 <asp:Repeater ID="rptUpdates" runat="server"><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
 <asp:UpdatePanel ID="UpdatePanel1" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <tr:SimpleMessageBox ID="messageBoxSettings" runat="server" />
-<div id="rowRemoteAdSsl" runat="server"></div>
-<div id="rowAdSyncLogin" runat="server"></div>
+<div id="rowRemoteAdSsl" runat="server">
+<sk:SimpleCheckBox ID="chkRemoteAdSsl" runat="server" />
+</div>
+<div id="rowAdSyncLogin" runat="server">
 <asp:TextBox ID="txtAdSyncLogin" runat="server" />
-<div id="rowAdSyncPassword" runat="server"></div>
+</div>
+<div id="rowAdSyncPassword" runat="server">
 <tr:PasswordControl ID="txtAdSyncPassword" runat="server" />
-<div id="rowAdLastLoginStatus" runat="server"></div>
+</div>
+<div id="rowAdLastLoginStatus" runat="server">
 <asp:TextBox ID="txtAdLastLoginStatus" runat="server" />
+</div>
 <div id="rowSyncPasswords" runat="server"></div>
-<div id="fieldsetVeeam" runat="server"></div>
-<div id="divForceFullSync" runat="server"></div>
-<div id="rowVeeamServer" runat="server"></div>
+<div id="fieldsetVeeam" runat="server">
+<sk:SimpleCheckBox ID="chkVeeamSyncEnabled" runat="server" AutoPostBack="true" OnCheckedChanged="chkVeeamSyncEnabled_OnCheckedChanged" />
+<div id="divForceFullSync" runat="server">
+<sk:SimpleButton ID="btnForceVeeamFullSync" runat="server" Text="Force Veeam Full Sync" OnClick="btnForceVeeamFullSync_OnClick" />
+</div>
+<div id="rowVeeamServer" runat="server">
 <asp:TextBox ID="txtVeeamSever" runat="server" />
-<div id="rowVeeamDatabase" runat="server"></div>
+</div>
+<div id="rowVeeamDatabase" runat="server">
 <asp:TextBox ID="txtVeeamDatabase" runat="server" />
-<div id="rowVeeamTrusted" runat="server"></div>
-<div id="rowVeeamLogin" runat="server"></div>
+</div>
+<div id="rowVeeamTrusted" runat="server">
+<sk:SimpleCheckBox ID="chkVeeamTrusted" runat="server" AutoPostBack="true" OnCheckedChanged="chkVeeamTrusted_OnCheckedChanged" />
+</div>
+<div id="rowVeeamLogin" runat="server">
 <asp:TextBox ID="txtVeeamLogin" runat="server" />
-<div id="rowVeeamPassword" runat="server"></div>
+</div>
+<div id="rowVeeamPassword" runat="server">
 <tr:PasswordControl ID="txtVeeamPassword" runat="server" />
-<div id="rowVeeamLastConnectStatus" runat="server"></div>
+</div>
+<div id="rowVeeamLastConnectStatus" runat="server">
 <asp:TextBox ID="txtVeeamLastConnectStatus" runat="server" />
+</div>
 <div id="rowVeeamMaxLastSeenDaysCount" runat="server">
 <asp:Localize ID="locMaxLastSeenDaysCount" runat="server" Text="Max Last Seen Days Count" />
 <asp:TextBox ID="txtVeeamMaxLastSeenDaysCount" runat="server" />
@@ -119,9 +140,11 @@
 <asp:TextBox ID="txtVeeamMinCopiesCount" runat="server" />
 <asp:RegularExpressionValidator ID="valRegexMinCopiesCount" runat="server" ControlToValidate="txtVeeamMinCopiesCount" ValidationExpression="\d+" ErrorMessage="Enter a valid minimum number of copies" />
 </div>
-<div id="fieldsetLowDriveSpaceAlert" runat="server"></div>
+</div>
+<div id="fieldsetLowDriveSpaceAlert" runat="server">
+<sk:SimpleCheckBoxList ID="cblLowDriveSpaceAlertDisks1" runat="server" />
+</div>
 <div id="fieldsetAzureIoT" runat="server"></div>
-<uc:Telemetry ID="telemetryLocation" runat="server" />
 <html:HtmlIframe ID="iframeScreenConnect" runat="server" />
 <asp:TextBox ID="txtNewName" runat="server" />
 
@@ -146,12 +169,7 @@
 <asp:Label ID="lblAdobeAcrobatVersion" runat="server" />
 <asp:Label ID="lblAzureInfoProtectionVersion" runat="server" />
 <sk:SimpleCheckBox ID="chkAdSyncEnabled" runat="server" AutoPostBack="true" OnCheckedChanged="chkAdSyncEnabled_OnCheckedChanged" />
-<sk:SimpleCheckBox ID="chkRemoteAdSsl" runat="server" />
 <sk:SimpleCheckBox ID="chkSyncPasswords" runat="server" />
-<sk:SimpleCheckBox ID="chkVeeamSyncEnabled" runat="server" AutoPostBack="true" OnCheckedChanged="chkVeeamSyncEnabled_OnCheckedChanged" />
-<sk:SimpleCheckBox ID="chkVeeamTrusted" runat="server" AutoPostBack="true" OnCheckedChanged="chkVeeamTrusted_OnCheckedChanged" />
-<sk:SimpleButton ID="btnForceVeeamFullSync" runat="server" Text="Force Veeam Full Sync" OnClick="btnForceVeeamFullSync_OnClick" />
-<sk:SimpleCheckBoxList ID="cblLowDriveSpaceAlertDisks1" runat="server" />
 <sk:SimpleCheckBox ID="chkAzureIoTDisabled" runat="server" />
 <sk:SimpleButton ID="btnUpdateDeviceSettings" runat="server" Text="Update Device Settings" OnClick="btnUpdateDeviceSettings_OnClick" />
 <sk:SimpleButton ID="btnRenameDevice" runat="server" Text="Rename Device" OnClick="btnRenameDevice_Click" />

@@ -11,9 +11,10 @@
 <asp:Localize ID="locSyncDirection" runat="server" Text="Sync Direction" />
 <asp:HyperLink ID="lnkSyncDirection" runat="server" />
 <asp:Label ID="lblEmptyDevices" runat="server" Text="Empty Devices" />
-<div id="divTabs" runat="server"></div>
+<div id="divTabs" runat="server">
 <asp:Repeater ID="deviceTabsRepeater" runat="server" />
-<div id="divTabContent" runat="server"></div>
+</div>
+<div id="divTabContent" runat="server">
 <uc:RemoteAdImport ID="RemoteImport" runat="server" />
 <tr:BootstrapDropDownList ID="ddlDeviceCommands" runat="server" />
 <asp:Button ID="btnApply" runat="server" Text="Apply" OnClick="btnApply_Click" />
@@ -36,9 +37,11 @@
   </SelectParameters>
 </asp:ObjectDataSource>
 <asp:Button ID="btnSave" OnClick="btnSave_OnClick" runat="server" Text="Save" />
+</div>
 <asp:HiddenField ID="hdnShowCreateNewModel" runat="server" />
 <tr:BootstrapDropDownList ID="ddlDomains" runat="server" />
-<div id="rowServiceLevel" runat="server"></div>
+<div id="rowServiceLevel" runat="server">
 <tr:BootstrapDropDownList ID="ddlServiceLevels" runat="server" />
-<asp:Button ID="btnAddNew" OnClick="btnAddNew_OnClick" runat="server" Text="Add New" />
 <asp:RequiredFieldValidator ID="reqServiceLevels" runat="server" ControlToValidate="ddlServiceLevels" InitialValue="0" ValidationGroup="ServiceLevel" ErrorMessage="Select a service level" />
+</div>
+<asp:Button ID="btnAddNew" OnClick="btnAddNew_OnClick" runat="server" Text="Add New" />

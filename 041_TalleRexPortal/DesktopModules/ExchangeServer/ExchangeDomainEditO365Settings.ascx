@@ -14,10 +14,12 @@
 <asp:Localize ID="O365Section" runat="server" />
 <asp:Localize ID="locMosDomainType" runat="server" Text="Mos Domain Type" />
 <tr:BootstrapDropDownList ID="ddlMosDomainTypes" OnSelectedIndexChanged="ddlMosDomainTypes_Changed" AutoPostBack="true" runat="server" />
-<table><tr id="verifyStatusBlock" runat="server"><td></td></tr></table>
+<table><tr id="verifyStatusBlock" runat="server"><td>
 <asp:Localize ID="locVerifyStatus" runat="server" Text="Verify Status" />
+</td><td>
 <asp:Label ID="lblVerifyStatus" runat="server" Text="Verify Status" />
-<div id="o365DomainVerification" runat="server"></div>
+</td></tr></table>
+<div id="o365DomainVerification" runat="server">
 <asp:Localize ID="loco365DomainVerification" runat="server" Text="o365Domain Verification" />
 <asp:Localize ID="locAddTxt" runat="server" Text="Add Txt" />
 <asp:Localize ID="locNote" runat="server" Text="Note" />
@@ -27,9 +29,11 @@
 <asp:Label ID="lblTxtValue" runat="server" Text="Txt Value" />
 <asp:Label ID="lblTtl" runat="server" Text="Ttl" />
 <asp:Localize ID="locCantAdd" runat="server" Text="Cant Add" />
-<div id="o365DomainVerificationNotLoaded" runat="server"></div>
+</div>
+<div id="o365DomainVerificationNotLoaded" runat="server">
 <asp:Localize ID="Localize1" runat="server" />
 <asp:Localize ID="locDomainVerificationPleaseWait" runat="server" Text="Domain Verification Please Wait" />
+</div>
 <asp:Timer ID="verifyTimer" runat="server" OnTick="verifyTimer_Tick" />
 <asp:Button ID="btnApplyO365Settings" OnClick="btnApplyO365Settings_OnClick" runat="server" Text="Apply Office 365 Settings" />
 <asp:Button ID="btnVerifyO365Domain" OnClick="btnVerifyO365Domain_OnClick" runat="server" Text="Verify Office 365 Domain" />

@@ -12,6 +12,7 @@
   <cdt:Column ID="ColumnAddToNewMailboxes" DisplayName="Add to New Mailboxes" />
   <cdt:Column ID="ColumnCommands" DisplayName="" />
 </uc:CynedexDataTable>
-<asp:Panel ID="pnlQuota" runat="server" />
+<asp:Panel ID="pnlQuota" runat="server">
 <asp:Localize ID="locQuota" runat="server" Text="Quota" />
 <tr:QuotaViewer ID="rulesQuota" runat="server" />
+</asp:Panel>

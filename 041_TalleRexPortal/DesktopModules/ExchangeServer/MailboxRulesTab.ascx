@@ -16,7 +16,7 @@
 <tr:SimpleButton ID="btnCreate" runat="server" Text="Create" OnClick="btnCreate_Click" />
 <tr:CollapsiblePanel ID="secExistinRules" runat="server" />
 <asp:Panel ID="ExistingRules" runat="server" />
-<asp:Panel ID="divGrid" runat="server" />
+<asp:Panel ID="divGrid" runat="server">
 <asp:GridView ID="gvRules" runat="server" DataKeyNames="Identity" OnRowCommand="gvRules_RowCommand" AutoGenerateColumns="false">
   <Columns>
     <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" Text="Select" runat="server" /></ItemTemplate></asp:TemplateField>
@@ -30,5 +30,6 @@
 <tr:SimpleButton ID="btnMoveDown" runat="server" Text="Move Down" OnClick="btnMoveDown_Click" />
 <tr:SimpleButton ID="btnEnable" runat="server" Text="Enable" OnClick="btnEnable_Click" />
 <tr:SimpleButton ID="btnDisable" runat="server" Text="Disable" OnClick="btnDisable_Click" />
+</asp:Panel>
 <uc:ExchangeMailboxRuleControl ID="ctrlRule" OnMessage="ctrlRule_Message" OnResponseRedirect="ctrlRule_ResponseRedirect" runat="server" />
 <tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="btnSave_Click" OnSaveExitClick="btnSaveExit_Click" runat="server" />

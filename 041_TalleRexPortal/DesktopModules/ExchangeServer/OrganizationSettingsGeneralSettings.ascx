@@ -18,38 +18,45 @@
 <asp:RegularExpressionValidator ID="valMaxAgeOfArchives" runat="server" ControlToValidate="txtMaxAgeOfArchives" ValidationExpression="\d+" ErrorMessage="Enter a valid maximum age of archives" />
 <asp:UpdatePanel ID="updPanelSettings" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <tr:SimpleCheckBox ID="chbRequireManager" runat="server" OnCheckedChanged="chb_CheckedChanged" AutoPostBack="true" />
-<div id="panNotifyMissingManager" runat="server"></div>
+<div id="panNotifyMissingManager" runat="server">
 <tr:SimpleCheckBox ID="chbNotifyMissingManager" runat="server" OnCheckedChanged="chb_CheckedChanged" AutoPostBack="true" />
-<div id="panNotifyMissingManagerEmail" runat="server"></div>
+<div id="panNotifyMissingManagerEmail" runat="server">
 <asp:Label ID="lblNotifyMissingManagerEmail" runat="server" Text="Notify Missing Manager Email" />
 <asp:TextBox ID="txtNotifyMissingManagerEmail" runat="server" />
+</div>
+</div>
 <tr:SimpleCheckBox ID="cbEnableNotification" runat="server" />
-<div id="panEnableInactiveUsersEmail" runat="server"></div>
+<div id="panEnableInactiveUsersEmail" runat="server">
 <asp:Label ID="lblAddressesToNotify" runat="server" Text="Addresses To Notify" />
 <asp:TextBox ID="txtEnableInactiveUsersEmail" runat="server" />
+</div>
 <tr:SimpleCheckBox ID="chbNotifyInvalidFileNames" runat="server" />
-<div id="panNotifyInvalidFileNamesEmail" runat="server"></div>
+<div id="panNotifyInvalidFileNamesEmail" runat="server">
 <asp:Label ID="lblNotifyInvalidFileNamesEmail" runat="server" Text="Notify Invalid File Names Email" />
 <asp:TextBox ID="txtNotifyInvalidFileNamesEmail" runat="server" />
+</div>
 <tr:SimpleCheckBox ID="chbEnablePasswordChangesPendingNotifications" runat="server" />
-<div id="panEnablePasswordChangesPendingNotifications" runat="server"></div>
+<div id="panEnablePasswordChangesPendingNotifications" runat="server">
 <asp:Label ID="lblEnablePasswordChangesPendingNotificationsEmail" runat="server" Text="Enable Password Changes Pending Notifications Email" />
 <asp:TextBox ID="txtPasswordChangesEmail" runat="server" />
+</div>
 <tr:SimpleCheckBox ID="chkScreenConnectAllowed" runat="server" />
-<div id="divRequireAllUsersEnableMFA" runat="server"></div>
+<div id="divRequireAllUsersEnableMFA" runat="server">
 <tr:SimpleCheckBox ID="chkRequireAllUsersEnableMFA" runat="server" />
+</div>
 <tr:CollapsiblePanel ID="colADSyncSettings" runat="server" />
 <asp:Panel ID="panelADSyncSettings" runat="server" />
 <asp:Label ID="Label1" runat="server" />
 <tr:BootstrapDropDownList ID="ddlDirections" runat="server" />
 <tr:CollapsiblePanel ID="colEmailProtectionReportSettings" runat="server" />
-<asp:Panel ID="panelEmailProtectionReportSettings" runat="server" />
+<asp:Panel ID="panelEmailProtectionReportSettings" runat="server">
 <asp:Label ID="lblEmailProtectionReportFrequency" runat="server" Text="Email Protection Report Frequency" />
 <tr:BootstrapDropDownList ID="ddlEmailProtectionReportFrequency" runat="server"><asp:ListItem Value="Disabled" Text="Disabled" /><asp:ListItem Value="Daily" Text="Daily" /><asp:ListItem Value="Weekly" Text="Weekly" /></tr:BootstrapDropDownList>
+</asp:Panel>
 <tr:CollapsiblePanel ID="colUltimateSyncSettings" runat="server" />
 <asp:Panel ID="panelUltimateSyncSettings" runat="server" />
 <tr:SimpleCheckBox ID="chkUltimateSyncEnabled" OnCheckedChanged="chkUltimateSyncEnabled_OnCheckedChanged" AutoPostBack="true" runat="server" />
-<div id="divUltimateSyncParameters" runat="server"></div>
+<div id="divUltimateSyncParameters" runat="server">
 <div id="Div1" runat="server"></div>
 <asp:Label ID="lblUltimateApiKey" runat="server" Text="Ultimate Api Key" />
 <asp:TextBox ID="txtUltimateApiKey" runat="server" />
@@ -59,4 +66,5 @@
 <tr:SimpleCheckBox ID="chkSyncHireDate" runat="server" />
 <tr:SimpleCheckBox ID="chkSyncBirthDate" runat="server" />
 <tr:SimpleCheckBox ID="chkSyncManager" runat="server" />
+</div>
 <tr:ItemButtonPanel ID="buttonPanel" OnSaveExitClick="btnSaveExit_Click" OnSaveClick="btnSave_Click" runat="server" />

@@ -52,15 +52,18 @@
 </asp:Panel>
 <asp:Localize ID="locFolderUrl" runat="server" Text="Folder Url" />
 <asp:Label ID="lblFolderUrl" runat="server" Text="Folder Url" />
-<div id="uncPathRow" runat="server"></div>
+<div id="uncPathRow" runat="server">
 <asp:Localize ID="locUncPath" runat="server" Text="Unc Path" />
 <asp:Label ID="lblUncPath" runat="server" Text="Unc Path" />
-<div id="abeRow" runat="server"></div>
+</div>
+<div id="abeRow" runat="server">
 <asp:Localize ID="locABE" runat="server" Text="ABE" />
 <tr:SimpleCheckBox ID="chkAbe" runat="server" />
-<div id="edaRow" runat="server"></div>
+</div>
+<div id="edaRow" runat="server">
 <asp:Localize ID="locEda" runat="server" Text="Eda" />
 <tr:SimpleCheckBox ID="chkEda" runat="server" />
+</div>
 <div id="DivMakeShared" runat="server"></div>
 <asp:Localize ID="lblDivMakeShared" runat="server" Text="Div Make Shared" />
 <tr:SimpleButton ID="btnMakeShared" runat="server" Text="Make Shared" OnClick="btnMakeShared_Click" />

@@ -4,9 +4,11 @@
 <tr:PageTitleControl ID="locationAllocateExternalIPAddressPageTitle" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:ValidationSummary ID="validatorsSummary" runat="server" />
-<div id="ErrorMessagesList" runat="server"></div>
-<div id="EmptyAddressesMessage" runat="server"></div>
+<div id="ErrorMessagesList" runat="server">
+<div id="EmptyAddressesMessage" runat="server">
 <asp:Localize ID="locNotEnoughAddresses" runat="server" Text="Not Enough Addresses" />
+</div>
+</div>
 <asp:UpdatePanel ID="AddressesTable" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <tr:IPAddressesDropDownList ID="ipAddressesSelector" runat="server" />
 <asp:Localize ID="lblLocation" runat="server" Text="Location" />
