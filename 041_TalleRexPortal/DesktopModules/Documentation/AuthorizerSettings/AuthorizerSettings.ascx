@@ -9,8 +9,9 @@
 <asp:Panel ID="Settings" runat="server" />
 <asp:Label ID="lblAuthorizerPeer" runat="server" Text="Authorizer Peer" />
 <uc:TagSelector ID="authorizerPeer" runat="server" TagType="PeerAccess" />
-<div id="divAuthMess" runat="server"></div>
+<div id="divAuthMess" runat="server">
 <asp:Label ID="lblDisableAuthorizationMessage" runat="server" Text="Disable Authorization Message" />
 <tr:SimpleCheckBox ID="chkDisableAuthorizationMessage" runat="server" />
+</div>
 <tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="btnSave_Click" OnCancelClick="btnCancel_Click" OnSaveExitClick="btnSaveExit_Click" runat="server" />
 <asp:ValidationSummary ID="valSummary" runat="server" />

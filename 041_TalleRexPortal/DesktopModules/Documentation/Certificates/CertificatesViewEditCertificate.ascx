@@ -20,18 +20,22 @@
 <asp:Label ID="lblPassword" runat="server" Text="Password" />
 <tr:PasswordControl ID="txtPassword" runat="server" />
 <asp:LinkButton ID="lbShowPassword" runat="server" OnClick="lbShowPassword_Click" />
-<div id="peerAccessMainBlock" runat="server"></div>
+<div id="peerAccessMainBlock" runat="server">
 <asp:Label ID="lblCertificatePeersTag" runat="server" Text="Certificate Peers Tag" />
 <uc:TagSelector ID="peerAccessMain" runat="server" TagType="PeerAccess" />
-<div id="usersTagBlock" runat="server"></div>
+</div>
+<div id="usersTagBlock" runat="server">
 <asp:Label ID="lblCertificateUsersTag" runat="server" Text="Certificate Users Tag" />
 <uc:TagSelector ID="usersTag" runat="server" TagType="User" />
-<div id="locationsTagBlock" runat="server"></div>
+</div>
+<div id="locationsTagBlock" runat="server">
 <asp:Label ID="lblCertificateLocationsTag" runat="server" Text="Certificate Locations Tag" />
 <uc:TagSelector ID="locationsTag" runat="server" TagType="Location" />
-<div id="devicesTagBlock" runat="server"></div>
+</div>
+<div id="devicesTagBlock" runat="server">
 <asp:Label ID="lblCertificateDevicesTag" runat="server" Text="Certificate Devices Tag" />
 <uc:TagSelector ID="devicesTag" runat="server" TagType="Device" />
+</div>
 <asp:Label ID="lblExpires" runat="server" Text="Expires" />
 <asp:Label ID="lblExpiresValue" runat="server" Text="Expires Value" />
 <asp:Label ID="lblCertificateIsPrivate" runat="server" Text="Certificate Is Private" />

@@ -11,18 +11,22 @@
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Label ID="lblNoteText" runat="server" Text="Note Text" />
 <uc:CynedexCKEditor ID="txtNoteText" runat="server" />
-<div id="peerAccessMainBlock" runat="server"></div>
+<div id="peerAccessMainBlock" runat="server">
 <asp:Label ID="lblNotePeersTag" runat="server" Text="Note Peers Tag" />
-<asp:Label ID="lblNoteUsersTag" runat="server" Text="Note Users Tag" />
 <uc:TagSelector ID="peerAccessMain" runat="server" TagType="PeerAccess" />
+</div>
+<div id="usersTagBlock" runat="server">
+<asp:Label ID="lblNoteUsersTag" runat="server" Text="Note Users Tag" />
 <uc:TagSelector ID="usersTag" runat="server" TagType="User" />
-<div id="usersTagBlock" runat="server"></div>
-<div id="locationsTagBlock" runat="server"></div>
-<div id="devicesTagBlock" runat="server"></div>
+</div>
+<div id="locationsTagBlock" runat="server">
 <asp:Label ID="lblNoteLocationsTag" runat="server" Text="Note Locations Tag" />
-<asp:Label ID="lblNoteDevicesTag" runat="server" Text="Note Devices Tag" />
 <uc:TagSelector ID="locationsTag" runat="server" TagType="Location" />
+</div>
+<div id="devicesTagBlock" runat="server">
+<asp:Label ID="lblNoteDevicesTag" runat="server" Text="Note Devices Tag" />
 <uc:TagSelector ID="devicesTag" runat="server" TagType="Device" />
+</div>
 <asp:Label ID="lblNoteIsPrivate" runat="server" Text="Note Is Private" />
 <tr:SimpleCheckBox ID="chkIsPrivate" runat="server" />
 <asp:Label ID="lblPeersWithAccess" runat="server" Text="Peers With Access" />

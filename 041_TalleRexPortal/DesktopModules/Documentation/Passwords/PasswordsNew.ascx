@@ -12,18 +12,22 @@
 <asp:Label ID="lblPassword" runat="server" Text="Password" />
 <tr:PasswordControl ID="txtPassword" runat="server" />
 <asp:LinkButton ID="lbShowPassword" runat="server" OnClick="lbShowPassword_Click" />
-<div id="peerAccessMainBlock" runat="server"></div>
+<div id="peerAccessMainBlock" runat="server">
 <asp:Label ID="lblPasswordPeersTag" runat="server" Text="Password Peers Tag" />
 <uc:TagSelector ID="peerAccessMain" runat="server" TagType="PeerAccess" />
-<div id="usersTagBlock" runat="server"></div>
+</div>
+<div id="usersTagBlock" runat="server">
 <asp:Label ID="lblPasswordUsersTag" runat="server" Text="Password Users Tag" />
 <uc:TagSelector ID="usersTag" runat="server" TagType="User" />
-<div id="locationsTagBlock" runat="server"></div>
+</div>
+<div id="locationsTagBlock" runat="server">
 <asp:Label ID="lblPasswordLocationsTag" runat="server" Text="Password Locations Tag" />
 <uc:TagSelector ID="locationsTag" runat="server" TagType="Location" />
-<div id="devicesTagBlock" runat="server"></div>
+</div>
+<div id="devicesTagBlock" runat="server">
 <asp:Label ID="lblPasswordDevicesTag" runat="server" Text="Password Devices Tag" />
 <uc:TagSelector ID="devicesTag" runat="server" TagType="Device" />
+</div>
 <div id="divNotesTag" runat="server"></div>
 <asp:Label ID="lblNotesTag" runat="server" Text="Notes Tag" />
 <uc:TagSelector ID="notesTag" runat="server" TagType="Note" />

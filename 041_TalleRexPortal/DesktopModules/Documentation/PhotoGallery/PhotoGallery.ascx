@@ -12,23 +12,31 @@
 <uc:TagSelector ID="peersAvailable" runat="server" TagType="PeerAccess" />
 <uc:TagSelector ID="ManagePeerAccess" runat="server" TagType="PeerAccess" />
 <button id="btnAlbumDelete" runat="server"></button>
-<div id="tagsPeerAccess" runat="server"></div>
+<div id="tagsPeerAccess" runat="server">
 <uc:TagSelector ID="peerWithAccessAdmin" runat="server" TagType="PeerAccess" />
-<div id="tagsUsers" runat="server"></div>
+</div>
+<div id="tagsUsers" runat="server">
 <uc:TagSelector ID="usersTag" runat="server" TagType="User" />
-<div id="tagsLocations" runat="server"></div>
+</div>
+<div id="tagsLocations" runat="server">
 <uc:TagSelector ID="locationsTag" runat="server" TagType="Location" />
-<div id="tagsDevices" runat="server"></div>
+</div>
+<div id="tagsDevices" runat="server">
 <uc:TagSelector ID="devicesTag" runat="server" TagType="Device" />
+</div>
 <button id="btnImageDelete" runat="server"></button>
 <tr:BootstrapDropDownList ID="userAlbums" runat="server" DataTextField="Name" DataValueField="Id" />
-<div id="tagsPeerAccessMain" runat="server"></div>
+<div id="tagsPeerAccessMain" runat="server">
 <uc:TagSelector ID="peerAccessMain" runat="server" TagType="PeerAccess" />
-<div id="tagsUsersMain" runat="server"></div>
+</div>
+<div id="tagsUsersMain" runat="server">
 <uc:TagSelector ID="usersTagsMain" runat="server" TagType="User" />
-<div id="tagsLocationsMain" runat="server"></div>
+</div>
+<div id="tagsLocationsMain" runat="server">
 <uc:TagSelector ID="locationTagsMain" runat="server" TagType="Location" />
-<div id="tagsDevicesMain" runat="server"></div>
+</div>
+<div id="tagsDevicesMain" runat="server">
 <uc:TagSelector ID="deviceTagsMain" runat="server" TagType="Device" />
+</div>
 <button id="btnAddImage" runat="server"></button>
 <button id="btnEditManageAlbum" runat="server"></button>

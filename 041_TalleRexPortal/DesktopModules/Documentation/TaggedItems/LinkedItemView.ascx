@@ -16,19 +16,23 @@
 <asp:Label ID="lblLinkedItemTypeText" runat="server" Text="Linked Item Type Text" />
 <asp:Label ID="lblItemValueLabel" runat="server" Text="Item Value Label" />
 <asp:Label ID="lblItemValue" runat="server" Text="Item Value" />
-<div id="rowCertSubject" runat="server"></div>
+<div id="rowCertSubject" runat="server">
 <asp:Label ID="lblSubject" runat="server" Text="Subject" />
 <asp:Label ID="lblSubjectValue" runat="server" Text="Subject Value" />
-<div id="rowCertSubjectAlternativeName" runat="server"></div>
+</div>
+<div id="rowCertSubjectAlternativeName" runat="server">
 <asp:Label ID="lblSubjectAlternativeNames" runat="server" Text="Subject Alternative Names" />
 <asp:Label ID="lblSubjectAlternativeNamesValue" runat="server" Text="Subject Alternative Names Value" />
-<div id="rowCertificate" runat="server"></div>
+</div>
+<div id="rowCertificate" runat="server">
 <asp:Label ID="lblCertificate" runat="server" Text="Certificate" />
 <asp:LinkButton ID="lbShowCertificate" runat="server" OnClick="lbShowCertificate_Click" />
-<div id="rowPassword" runat="server"></div>
+</div>
+<div id="rowPassword" runat="server">
 <asp:Label ID="lblPassword" runat="server" Text="Password" />
 <asp:Label ID="lblPasswordValue" runat="server" Text="Password Value" />
 <asp:LinkButton ID="lbShowPassword" runat="server" OnClick="lbShowPassword_Click" />
+</div>
 <asp:Label ID="lblCreatedBy" runat="server" Text="Created By" />
 <asp:Label ID="lblCreatedByValue" runat="server" Text="Created By Value" />
 <asp:Label ID="lblCreatedOn" runat="server" Text="Created On" />
@@ -37,19 +41,23 @@
 <asp:Label ID="lblLastModifiedValue" runat="server" Text="Last Modified Value" />
 <asp:Label ID="lblUsersTag" runat="server" Text="Users Tag" />
 <asp:Label ID="lblUsersTagValue" runat="server" Text="Users Tag Value" />
-<div id="rowLocations" runat="server"></div>
+<div id="rowLocations" runat="server">
 <asp:Label ID="lblLocationsTag" runat="server" Text="Locations Tag" />
 <asp:Label ID="lblLocationsTagValue" runat="server" Text="Locations Tag Value" />
-<div id="rowDevices" runat="server"></div>
+</div>
+<div id="rowDevices" runat="server">
 <asp:Label ID="lblDevicesTag" runat="server" Text="Devices Tag" />
 <asp:Label ID="lblDevicesTagValue" runat="server" Text="Devices Tag Value" />
-<div id="rowCertExpires" runat="server"></div>
+</div>
+<div id="rowCertExpires" runat="server">
 <asp:Label ID="lblCertExpires" runat="server" Text="Cert Expires" />
 <asp:Label ID="lblCertExpiresValue" runat="server" Text="Cert Expires Value" />
+</div>
 <asp:Label ID="lblReqAuthorization" runat="server" Text="Req Authorization" />
 <asp:Label ID="lblReqAuthorizationValue" runat="server" Text="Req Authorization Value" />
-<div id="rowPeerWithAccess" runat="server"></div>
+<div id="rowPeerWithAccess" runat="server">
 <asp:Label ID="lblPeersWithAccess" runat="server" Text="Peers With Access" />
 <uc:AccessItemsEditor ID="peerWithAccess1" runat="server" />
+</div>
 <tr:SimpleButton ID="btnEdit" runat="server" Text="Edit" OnClick="btnEdit_Click" />
 <tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
