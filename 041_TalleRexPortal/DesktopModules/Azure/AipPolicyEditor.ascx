@@ -5,18 +5,21 @@
 <asp:TextBox ID="txtAipFolder" runat="server" />
 <asp:Localize ID="locLabel1" runat="server" Text="Label1" />
 <tr:SimpleCheckBox ID="chkUseLabel1" runat="server" />
-<div id="divLabel1" runat="server"></div>
+<div id="divLabel1" runat="server">
 <asp:TextBox ID="txtLabelId1" runat="server" />
 <asp:TextBox ID="txtLabelName1" runat="server" />
+</div>
 <asp:Localize ID="locLabel2" runat="server" Text="Label2" />
 <tr:SimpleCheckBox ID="chkUseLabel2" runat="server" />
-<div id="divLabel2" runat="server"></div>
+<div id="divLabel2" runat="server">
 <asp:TextBox ID="txtLabelId2" runat="server" />
 <asp:TextBox ID="txtLabelName2" runat="server" />
+</div>
 <asp:Localize ID="locLabel3" runat="server" Text="Label3" />
 <tr:SimpleCheckBox ID="chkUseLabel3" runat="server" />
-<div id="divLabel3" runat="server"></div>
+<div id="divLabel3" runat="server">
 <asp:TextBox ID="txtLabelId3" runat="server" />
 <asp:TextBox ID="txtLabelName3" runat="server" />
+</div>
 <asp:Label ID="locMsolService" runat="server" Text="Msol Service" />
 <tr:BootstrapDropDownList ID="ddlMsolServices" runat="server" />

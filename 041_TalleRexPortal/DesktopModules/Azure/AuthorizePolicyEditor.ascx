@@ -21,8 +21,10 @@
 <asp:Literal ID="litRefreshTokenIsCorrect" runat="server" Text="Refresh Token Is Correct" />
 <asp:Literal ID="litRefreshTokenIsFailed" runat="server" Text="Refresh Token Is Failed" />
 <asp:Literal ID="litRefreshTokenNotExists" runat="server" Text="Refresh Token Not Exists" />
-<div id="divRequestPartnerCenterRefreshToken" runat="server"></div>
+<div id="divRequestPartnerCenterRefreshToken" runat="server">
 <asp:LinkButton ID="lnkRequestPartnerCenterRefreshToken" OnClick="lnkRequestPartnerCenterRefreshToken_OnClick" runat="server" />
-<div id="divUseRefreshToken" runat="server"></div>
+</div>
+<div id="divUseRefreshToken" runat="server">
 <asp:Label ID="lblUseRefreshToken" runat="server" Text="Use Refresh Token" />
 <tr:SimpleCheckBox ID="chkUseRefreshToken" runat="server" />
+</div>

@@ -10,8 +10,9 @@
 <asp:UpdateProgress ID="updateProgress1" runat="server"><ProgressTemplate></ProgressTemplate></asp:UpdateProgress>
 <asp:UpdatePanel ID="GuestUserPanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:HiddenField ID="hdObjectId" runat="server" />
-<div id="errorMessagePanel" runat="server"></div>
+<div id="errorMessagePanel" runat="server">
 <div id="errorMessage" runat="server"></div>
+</div>
 <asp:Panel ID="panelGuestUserDetails" runat="server" />
 <asp:Label ID="lblUserName" runat="server" Text="User Name" />
 <asp:TextBox ID="txtUserName" runat="server" />
@@ -19,8 +20,9 @@
 <asp:TextBox ID="txtDisplayName" runat="server" />
 <asp:Label ID="lblGuestExpirationEdit" runat="server" Text="Guest Expiration Edit" />
 <tr:SimpleCheckBox ID="chbGuestExpirationEdit" runat="server" OnCheckedChanged="chbNoExpirationEdit_OnCheckedChanged" AutoPostBack="true" />
-<div id="divGuestExpirationEdit" runat="server"></div>
+<div id="divGuestExpirationEdit" runat="server">
 <asp:TextBox ID="txtGuestExpirationEdit" runat="server" />
+</div>
 <tr:SimpleButton ID="btnEditOk" OnClick="btnEditOk_OnClick" runat="server" Text="OK" />
 <tr:SimpleButton ID="btnEditCancel" runat="server" Text="Cancel" />
 <asp:UpdateProgress ID="updateProgress2" runat="server"><ProgressTemplate></ProgressTemplate></asp:UpdateProgress>
@@ -34,8 +36,9 @@
 <asp:TextBox ID="txtPersonalMessage" runat="server" />
 <asp:Label ID="lblGuestExpiration" runat="server" Text="Guest Expiration" />
 <tr:SimpleCheckBox ID="chbNoExpiration" OnCheckedChanged="chbNoExpiration_OnCheckedChanged" AutoPostBack="true" runat="server" />
-<div id="divExpirationDays" runat="server"></div>
+<div id="divExpirationDays" runat="server">
 <asp:TextBox ID="txtGuestExpirationDays" runat="server" />
+</div>
 <tr:SimpleButton ID="btCreateGuestUser" OnClick="btCreateGuestUser_OnClick" runat="server" Text="Create Guest User" />
 <tr:SimpleButton ID="btCancelCreating" runat="server" Text="Cancel" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />

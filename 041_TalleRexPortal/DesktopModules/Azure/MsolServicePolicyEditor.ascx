@@ -17,9 +17,11 @@
 <asp:TextBox ID="txtAzureRegion" runat="server" />
 <tr:BootstrapDropDownList ID="ddlMsolServices" OnSelectedIndexChanged="ddlMsolServices_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
 <tr:SimpleButton ID="btnTestMsolService" OnClick="btnTestMsolService_OnClick" runat="server" Text="Test Connection" />
-<div id="divError" runat="server"></div>
+<div id="divError" runat="server">
 <asp:Literal ID="litErrorMessage" runat="server" Text="Error Message" />
-<div id="divSuccess" runat="server"></div>
+</div>
+<div id="divSuccess" runat="server">
 <asp:Literal ID="litSuccesssMessage" runat="server" Text="Successs Message" />
+</div>
 <asp:Panel ID="pnlDeleteMsolServiceSettings" runat="server" />
 <tr:SimpleButton ID="btnDeleteMsolServicesSettings" OnClick="btnDeleteMsolServicesSettings_OnClick" runat="server" Text="Delete Settings" />

@@ -9,8 +9,9 @@
 <div id="divWrapper" runat="server"></div>
 <asp:Image ID="Image1" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
-<div id="editTabsSection" runat="server"></div>
+<div id="editTabsSection" runat="server">
 <uc:EoDynamicDistributionGroupEditTabs ID="editTabs" runat="server" />
+</div>
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Localize ID="locDisplayName" runat="server" Text="Display Name" />
 <asp:TextBox ID="txtDisplayName" runat="server" />
@@ -19,9 +20,10 @@
 <asp:TextBox ID="txtAlias" runat="server" />
 <asp:RequiredFieldValidator ID="varRequiredAlias" runat="server" ControlToValidate="txtAlias" ErrorMessage="Enter the alias" />
 <asp:RegularExpressionValidator ID="valEmptySpaceAlias" runat="server" ControlToValidate="txtAlias" ValidationExpression="\S+" ErrorMessage="The alias must not contain spaces" />
-<div id="emailAddressBlock" runat="server"></div>
+<div id="emailAddressBlock" runat="server">
 <asp:Localize ID="locEmailAddress" runat="server" Text="Email Address" />
 <tr:EmailAddress ID="emailAddress" runat="server" />
+</div>
 <asp:Localize ID="locNotes" runat="server" Text="Notes" />
 <asp:TextBox ID="txtNotes" runat="server" />
 <asp:Localize ID="locOwner" runat="server" Text="Owner" />

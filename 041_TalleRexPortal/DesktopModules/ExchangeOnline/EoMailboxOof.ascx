@@ -13,11 +13,12 @@
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Panel ID="General" runat="server" />
 <tr:SimpleCheckBox ID="chkOooEnabled" runat="server" />
-<asp:Panel ID="Dates" runat="server" />
+<asp:Panel ID="Dates" runat="server">
 <asp:Localize ID="locStartDate" runat="server" Text="Start Date" />
 <asp:TextBox ID="txtStartDate" runat="server" />
 <asp:Localize ID="locEndDate" runat="server" Text="End Date" />
 <asp:TextBox ID="txtEndDate" runat="server" />
+</asp:Panel>
 <asp:Panel ID="Messages" runat="server" />
 <asp:Localize ID="locExternalMessage" runat="server" Text="External Message" />
 <uc:CynedexCKEditor ID="txtExternalMessage" runat="server" />

@@ -45,7 +45,7 @@
 <asp:Label ID="locGroups" runat="server" Text="Groups" />
 <uc:ExchangeOnlineAccountSelector ID="groups" runat="server" />
 <tr:CollapsiblePanel ID="secPersonalFolders" runat="server" />
-<asp:Panel ID="PersonalFoldersPanel" runat="server" />
+<asp:Panel ID="PersonalFoldersPanel" runat="server">
 <asp:Label ID="locPersonalFolder" runat="server" Text="Personal Folder" />
 <asp:RadioButton ID="rbtnNoFolder" Text="No Folder" runat="server" GroupName="PersonalFolder" Checked="true" />
 <asp:RadioButton ID="rbtnCreateNewFolder" Text="Create New Folder" runat="server" GroupName="PersonalFolder" />
@@ -63,16 +63,20 @@
 <asp:Panel ID="panelUseExistingPersonalFolder" runat="server" />
 <asp:Label ID="locSharedFolder" runat="server" Text="Shared Folder" />
 <tr:BootstrapDropDownList ID="ddlSharedFolders" runat="server" />
+</asp:Panel>
 <tr:CollapsiblePanel ID="secRdsCollections" runat="server" />
-<asp:Panel ID="RdsCollectionsPanel" runat="server" />
+<asp:Panel ID="RdsCollectionsPanel" runat="server">
 <asp:Label ID="locRdsCollections" runat="server" Text="Rds Collections" />
 <tr:RDSCollectionSelectorField ID="rdsCollections" runat="server" />
+</asp:Panel>
 <tr:CollapsiblePanel ID="secEmailSecurity" runat="server" />
-<asp:Panel ID="EmailSecurityPanel" runat="server" />
+<asp:Panel ID="EmailSecurityPanel" runat="server">
 <tr:SimpleCheckBox ID="cbEnableEmailSecurity" runat="server" />
 <tr:SimpleCheckBox ID="cbEnableDailyJournalEmail" runat="server" OnCheckedChanged="cbEnableDailyJournalEmail_CheckedChanged" AutoPostBack="true" />
-<div id="rowEmailProtectionReportFrequency" runat="server"></div>
+<div id="rowEmailProtectionReportFrequency" runat="server">
 <asp:Label ID="locEmailProtectionReportFrequency" runat="server" Text="Email Protection Report Frequency" />
 <tr:BootstrapDropDownList ID="ddlEmailProtectionReportFrequency" runat="server" />
+</div>
+</asp:Panel>
 <tr:SimpleButton ID="btnCreate" runat="server" Text="Create" OnClick="btnCreate_Click" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />

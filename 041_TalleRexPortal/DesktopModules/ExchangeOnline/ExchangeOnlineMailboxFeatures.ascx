@@ -22,19 +22,23 @@
 <tr:SimpleCheckBox ID="chkHideFromAdressBook" runat="server" />
 <asp:Label ID="lblEnabledForwarding" runat="server" Text="Enabled Forwarding" />
 <tr:SimpleCheckBox ID="chkEnabledForwarding" runat="server" OnCheckedChanged="chkEnabledForwarding_CheckedChanged" AutoPostBack="true" />
-<div id="ForwardSettingsPanel" runat="server"></div>
+<div id="ForwardSettingsPanel" runat="server">
 <asp:Localize ID="locForwardTo" runat="server" Text="Forward To" />
 <uc:ExchangeOnlineAccountSelector ID="eoForwarding" runat="server" />
 <tr:SimpleCheckBox ID="chkDoNotDeleteOnForward" runat="server" />
-<div id="emailSecurityRow" runat="server"></div>
+</div>
+<div id="emailSecurityRow" runat="server">
 <asp:Label ID="lblEmailSecurity" runat="server" Text="Email Security" />
 <tr:SimpleCheckBox ID="cbEmailSecurity" runat="server" />
-<div id="dailyJournalEmailRow" runat="server"></div>
+</div>
+<div id="dailyJournalEmailRow" runat="server">
 <asp:Label ID="lblDailyJournalEmail" runat="server" Text="Daily Journal Email" />
 <tr:SimpleCheckBox ID="cbDailyJournalEmail" runat="server" />
-<div id="rowEmailProtectionReportFrequency" runat="server"></div>
+</div>
+<div id="rowEmailProtectionReportFrequency" runat="server">
 <asp:Label ID="locEmailProtectionReportFrequency" runat="server" Text="Email Protection Report Frequency" />
 <tr:BootstrapDropDownList ID="ddlEmailProtectionReportFrequency" runat="server" />
+</div>
 <asp:Localize ID="locMailboxType" runat="server" Text="Mailbox Type" />
 <asp:Literal ID="litMailboxType" runat="server" Text="Mailbox Type" />
 <asp:LinkButton ID="btnChangeMailboxTypePopup" runat="server" />

@@ -14,6 +14,7 @@
 </uc:CynedexDataTable>
 <asp:Localize ID="locTotal" runat="server" Text="Total" />
 <asp:Label ID="lblTotal" runat="server" Text="Total" />
-<div id="globalRulesCountSection" runat="server"></div>
+<div id="globalRulesCountSection" runat="server">
 <asp:Localize ID="locGlobalTotal" runat="server" Text="Global Total" />
 <asp:Label ID="lblGlobalTotal" runat="server" Text="Global Total" />
+</div>

@@ -10,10 +10,11 @@
 <WizardSteps>
 <asp:WizardStep ID="stepName" runat="server" Title="Name">
 <asp:Localize ID="locNameStepTitle" runat="server" Text="Name Step Title" />
-<div id="rowServer" runat="server"></div>
+<div id="rowServer" runat="server">
 <asp:Localize ID="locServer" runat="server" Text="Server" />
 <tr:BootstrapDropDownList ID="ddlServer" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:RequiredFieldValidator ID="valRequiredServer" runat="server" ControlToValidate="ddlServer" ErrorMessage="Select the server" />
+</div>
 <asp:Localize ID="locHostname" runat="server" Text="Hostname" />
 <asp:TextBox ID="txtHostname" runat="server" />
 <tr:BootstrapDropDownList ID="listDomains" runat="server" DataTextField="DomainName" DataValueField="DomainName" />
@@ -75,42 +76,50 @@
 <tr:SimpleCheckBox ID="chkBootFromCd" runat="server" />
 <tr:SimpleCheckBox ID="chkNumLock" runat="server" />
 <tr:SimpleCheckBox ID="chkSecureBootDisabled" runat="server" />
-<div id="rowAvailabilitySets" runat="server"></div>
+<div id="rowAvailabilitySets" runat="server">
 <asp:Localize ID="locAvailabilitySets" runat="server" Text="Availability Sets" />
 <tr:AvailabilitySets ID="availabilitySets" runat="server" />
+</div>
 </asp:WizardStep>
 <asp:WizardStep ID="stepExternalNetwork" runat="server" Title="External Network">
 <asp:Localize ID="locExternalNetwork" runat="server" Text="External Network" />
-<div id="EmptyExternalAddressesMessage" runat="server"></div>
+<div id="EmptyExternalAddressesMessage" runat="server">
 <asp:Localize ID="locNotEnoughExternalAddresses" runat="server" Text="Not Enough External Addresses" />
-<div id="tableExternalNetwork" runat="server"></div>
+</div>
+<div id="tableExternalNetwork" runat="server">
 <asp:RadioButton ID="radioExternalRandom" Text="Random External Addresses" runat="server" GroupName="ExternalAddresses" Checked="true" AutoPostBack="true" />
-<div id="ExternalAddressesNumberRow" runat="server"></div>
+<div id="ExternalAddressesNumberRow" runat="server">
 <asp:Localize ID="locExternalAddresses" runat="server" Text="External Addresses" />
 <asp:TextBox ID="txtExternalAddressesNumber" runat="server" />
 <asp:RequiredFieldValidator ID="ExternalAddressesValidator" runat="server" ControlToValidate="txtExternalAddressesNumber" ErrorMessage="Enter the number of external addresses" />
 <asp:Literal ID="litMaxExternalAddresses" runat="server" Text="Max External Addresses" />
+</div>
 <asp:RadioButton ID="radioExternalSelected" Text="Selected External Addresses" runat="server" GroupName="ExternalAddresses" AutoPostBack="true" />
-<div id="ExternalAddressesListRow" runat="server"></div>
+<div id="ExternalAddressesListRow" runat="server">
 <tr:IPAddressesDropDownList ID="ipAddressesSelector" runat="server" />
+</div>
+</div>
 </asp:WizardStep>
 <asp:WizardStep ID="stepPrivateNetwork" runat="server" Title="Private Network">
 <asp:Localize ID="locPrivateNetwork" runat="server" Text="Private Network" />
-<div id="tablePrivateNetwork" runat="server"></div>
+<div id="tablePrivateNetwork" runat="server">
 <asp:RadioButton ID="radioPrivateRandom" Text="Random Private Addresses" runat="server" GroupName="PrivateAddresses" Checked="true" AutoPostBack="true" />
-<div id="PrivateAddressesNumberRow" runat="server"></div>
+<div id="PrivateAddressesNumberRow" runat="server">
 <asp:Localize ID="locPrivateAddresses" runat="server" Text="Private Addresses" />
 <asp:TextBox ID="txtPrivateAddressesNumber" runat="server" />
 <asp:RequiredFieldValidator ID="PrivateAddressesValidator" runat="server" ControlToValidate="txtPrivateAddressesNumber" ErrorMessage="Enter the number of private addresses" />
 <asp:Literal ID="litMaxPrivateAddresses" runat="server" Text="Max Private Addresses" />
+</div>
 <asp:RadioButton ID="radioPrivateSelected" Text="Selected Private Addresses" runat="server" GroupName="PrivateAddresses" AutoPostBack="true" />
-<div id="PrivateAddressesListRow" runat="server"></div>
+<div id="PrivateAddressesListRow" runat="server">
 <asp:TextBox ID="txtPrivateAddressesList" runat="server" TextMode="MultiLine" />
 <asp:Localize ID="locOnePerLine" runat="server" Text="One Per Line" />
+</div>
 <asp:Localize ID="locPrivateNetworkFormat" runat="server" Text="Private Network Format" />
 <asp:Literal ID="litPrivateNetworkFormat" runat="server" Text="Private Network Format" />
 <asp:Localize ID="locPrivateSubnetMask" runat="server" Text="Private Subnet Mask" />
 <asp:Literal ID="litPrivateSubnetMask" runat="server" Text="Private Subnet Mask" />
+</div>
 </asp:WizardStep>
 <asp:WizardStep ID="stepSummary" runat="server" Title="Summary" StepType="Finish">
 <asp:Localize ID="locSummary" runat="server" Text="Summary" />
@@ -119,9 +128,10 @@
 <asp:Literal ID="litHostname" runat="server" Text="Hostname" />
 <asp:Localize ID="Localize2" runat="server" />
 <asp:Literal ID="litOperatingSystem" runat="server" Text="Operating System" />
-<div id="SummSummaryEmailRow" runat="server"></div>
+<div id="SummSummaryEmailRow" runat="server">
 <asp:Localize ID="locSendSummary" runat="server" Text="Send Summary" />
 <asp:Literal ID="litSummaryEmail" runat="server" Text="Summary Email" />
+</div>
 <asp:Localize ID="locConfig2" runat="server" Text="Config2" />
 <tr:Generation ID="GenerationSettingsSummary" runat="server" Mode="Summary" />
 <asp:Localize ID="locCpu" runat="server" Text="Cpu" />
@@ -140,32 +150,39 @@
 <tr:CheckBoxOption ID="optionDvdInstalled" runat="server" />
 <asp:Localize ID="locBootFromCd" runat="server" Text="Boot From Cd" />
 <tr:CheckBoxOption ID="optionBootFromCd" runat="server" />
-<div id="SummDisableSecureBootRow" runat="server"></div>
+<div id="SummDisableSecureBootRow" runat="server">
 <asp:Localize ID="locDisableSecureBoot" runat="server" Text="Disable Secure Boot" />
 <tr:CheckBoxOption ID="optionDisableSecureBoot" runat="server" />
+</div>
 <tr:CheckBoxOptionVPS2012 ID="optionNumLock" runat="server" />
 <asp:Localize ID="locDynamicMemory" runat="server" Text="Dynamic Memory" />
 <tr:DynamicMemoryControl ID="DynamicMemoryControlSummary" runat="server" Mode="Summary" />
-<div id="rowSummaryExternalNetwork" runat="server"></div>
+<div id="rowSummaryExternalNetwork" runat="server">
 <asp:Localize ID="locExternalNetwork2" runat="server" Text="External Network2" />
 <asp:Localize ID="locExternalNetworkEnabled" runat="server" Text="External Network Enabled" />
 <tr:CheckBoxOption ID="optionExternalNetwork" runat="server" />
-<div id="SummExternalAddressesNumberRow" runat="server"></div>
+<div id="SummExternalAddressesNumberRow" runat="server">
 <asp:Localize ID="locExternalAddressesNumber" runat="server" Text="External Addresses Number" />
 <asp:Literal ID="litExternalAddressesNumber" runat="server" Text="External Addresses Number" />
-<div id="SummExternalAddressesListRow" runat="server"></div>
+</div>
+<div id="SummExternalAddressesListRow" runat="server">
 <asp:Localize ID="locExternalAddressesList" runat="server" Text="External Addresses List" />
 <asp:Literal ID="litExternalAddresses" runat="server" Text="External Addresses" />
-<div id="rowSummaryPrivateNetwork" runat="server"></div>
+</div>
+</div>
+<div id="rowSummaryPrivateNetwork" runat="server">
 <asp:Localize ID="locPrivateNetwork2" runat="server" Text="Private Network2" />
 <asp:Localize ID="locPrivateNetworkEnabled" runat="server" Text="Private Network Enabled" />
 <tr:CheckBoxOption ID="optionPrivateNetwork" runat="server" />
-<div id="SummPrivateAddressesNumberRow" runat="server"></div>
+<div id="SummPrivateAddressesNumberRow" runat="server">
 <asp:Localize ID="locPrivateAddressesNumber" runat="server" Text="Private Addresses Number" />
 <asp:Literal ID="litPrivateAddressesNumber" runat="server" Text="Private Addresses Number" />
-<div id="SummPrivateAddressesListRow" runat="server"></div>
+</div>
+<div id="SummPrivateAddressesListRow" runat="server">
 <asp:Localize ID="locPrivateAddressesList" runat="server" Text="Private Addresses List" />
 <asp:Literal ID="litPrivateAddressesList" runat="server" Text="Private Addresses List" />
+</div>
+</div>
 </asp:WizardStep>
 </WizardSteps>
 </asp:Wizard>

@@ -97,11 +97,12 @@
 <tr:SimpleCheckBox ID="chkNumLock" runat="server" />
 <tr:SimpleCheckBox ID="chkAllowUserControlNumLock" runat="server" />
 <div id="lblAllowUserControlNumLock" runat="server"></div>
-<div id="rowcDisableSecureBoot" runat="server"></div>
+<div id="rowcDisableSecureBoot" runat="server">
 <asp:Localize ID="locDisableSecureBoot" runat="server" Text="Disable Secure Boot" />
 <tr:SimpleCheckBox ID="chkDisableSecureBoot" runat="server" />
 <tr:SimpleCheckBox ID="chkAllowUserControlDisableSecureBoot" runat="server" />
 <div id="lblAllowUserControlDisableSecureBoot" runat="server"></div>
+</div>
 <tr:SimpleButton ID="btnUpdate" runat="server" Text="Update" OnClick="btnUpdate_Click" />
 <tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
 <tr:SimpleButton ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />

@@ -10,8 +10,9 @@
 <asp:UpdateProgress ID="updateProgress1" runat="server"><ProgressTemplate></ProgressTemplate></asp:UpdateProgress>
 <asp:UpdatePanel ID="AlertTemplatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:HiddenField ID="hdTemplateId" runat="server" />
-<div id="errorMessagePanel" runat="server"></div>
+<div id="errorMessagePanel" runat="server">
 <div id="errorMessage" runat="server"></div>
+</div>
 <tr:CollapsiblePanel ID="colAlertDetails" runat="server" />
 <asp:Panel ID="panelAlertDetails" runat="server" />
 <asp:Label ID="lblRuleType" runat="server" Text="Rule Type" />
@@ -20,12 +21,14 @@
 <tr:SimpleCheckBox ID="chbEnableTemplate" runat="server" />
 <asp:Label ID="lblDisablingOnCustomerLevel" runat="server" Text="Disabling On Customer Level" />
 <tr:SimpleCheckBox ID="chbDisablingOnCustomerLevel" runat="server" />
-<div id="fgTenant" runat="server"></div>
+<div id="fgTenant" runat="server">
 <asp:Label ID="lblTenant" runat="server" Text="Tenant" />
 <asp:ListBox ID="ddlTenants" runat="server" OnSelectedIndexChanged="ddlTenants_SelectedIndexChanged" AutoPostBack="true" DataTextField="Text" DataValueField="Value" />
-<div id="fgAlertTarget" runat="server"></div>
+</div>
+<div id="fgAlertTarget" runat="server">
 <asp:Label ID="lblAlertTarget" runat="server" Text="Alert Target" />
 <asp:ListBox ID="ddlResourceTypeList" runat="server" OnSelectedIndexChanged="ddlResourceType_OnSelectedIndexChanged" AutoPostBack="true" />
+</div>
 <asp:Label ID="lblRuleName" runat="server" Text="Rule Name" />
 <asp:TextBox ID="txtRuleName" runat="server" />
 <asp:Label ID="lblRuleDescription" runat="server" Text="Rule Description" />
@@ -35,7 +38,7 @@
 <asp:Label ID="lblEmails" runat="server" Text="Emails" />
 <asp:TextBox ID="txtEmails" runat="server" />
 <tr:CollapsiblePanel ID="colActivityLogConditions" runat="server" />
-<asp:Panel ID="panelActivityLogConditions" runat="server" />
+<asp:Panel ID="panelActivityLogConditions" runat="server">
 <asp:Label ID="lblCategory" runat="server" Text="Category" />
 <asp:DropDownList ID="ddlCategory" runat="server" />
 <asp:Label ID="lblOperation" runat="server" Text="Operation" />
@@ -47,8 +50,9 @@
 <asp:DropDownList ID="ddlStatus" runat="server" />
 <asp:Label ID="lblEventInitiatedBy" runat="server" Text="Event Initiated By" />
 <asp:TextBox ID="txtEventInitiatedBy" runat="server" />
+</asp:Panel>
 <tr:CollapsiblePanel ID="colMetricAlertConditions" runat="server" />
-<asp:Panel ID="panelMetricAlertConditions" runat="server" />
+<asp:Panel ID="panelMetricAlertConditions" runat="server">
 <asp:Label ID="lblMetric" runat="server" Text="Metric" />
 <asp:DropDownList ID="ddlMetric" OnSelectedIndexChanged="ddlMetric_OnSelectedIndexChanged" AutoPostBack="true" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:Label ID="lblAlertLogic" runat="server" Text="Alert Logic" />
@@ -66,12 +70,14 @@
 <asp:DropDownList ID="ddlFrequency" runat="server" />
 <asp:Label ID="lblSeverityMetricsAlert" runat="server" Text="Severity Metrics Alert" />
 <asp:DropDownList ID="ddlSeverityMetricsAlert" runat="server" />
+</asp:Panel>
 <tr:CollapsiblePanel ID="colLogAlertConditions" runat="server" />
-<asp:Panel ID="panelLogAlertConditions" runat="server" />
+<asp:Panel ID="panelLogAlertConditions" runat="server">
 <asp:HiddenField ID="hdSavedSearchId" runat="server" />
-<div id="fgSavedSearches" runat="server"></div>
+<div id="fgSavedSearches" runat="server">
 <asp:Label ID="lblSavedSearches" runat="server" Text="Saved Searches" />
 <asp:ListBox ID="ddlSavedSearches" OnSelectedIndexChanged="ddlSavedSearches_OnSelectedIndexChanged" AutoPostBack="true" runat="server" DataTextField="Text" DataValueField="Value" />
+</div>
 <asp:Label ID="lblSearchQuery" runat="server" Text="Search Query" />
 <asp:TextBox ID="txtQuery" runat="server" />
 <asp:Label ID="lblAlertLogicAnalytics" runat="server" Text="Alert Logic Analytics" />
@@ -90,6 +96,7 @@
 <asp:TextBox ID="txtCustomEmailSubject" runat="server" />
 <asp:Label ID="lblSeverityLogAlert" runat="server" Text="Severity Log Alert" />
 <asp:DropDownList ID="ddlSeverityLogAlert" runat="server" />
+</asp:Panel>
 <tr:SimpleButton ID="btnEditOk" OnClick="btnEditOk_OnClick" runat="server" Text="OK" />
 <tr:SimpleButton ID="btnEditCancel" runat="server" Text="Cancel" />
 <asp:UpdateProgress ID="updateProgress2" runat="server"><ProgressTemplate></ProgressTemplate></asp:UpdateProgress>
@@ -98,12 +105,14 @@
 <asp:HiddenField ID="hdTemplateIdForCreate" runat="server" />
 <asp:Label ID="lblResourceGroup" runat="server" Text="Resource Group" />
 <asp:DropDownList ID="ddlResourceGroup" runat="server" DataTextField="Text" DataValueField="Value" OnSelectedIndexChanged="dlResourceGroup_OnSelectedIndexChanged" AutoPostBack="true" />
-<div id="fgResourceGroupName" runat="server"></div>
+<div id="fgResourceGroupName" runat="server">
 <asp:Label ID="lblResourceGroupName" runat="server" Text="Resource Group Name" />
 <asp:TextBox ID="txtResourceGroupName" runat="server" />
-<div id="fgLocationName" runat="server"></div>
+</div>
+<div id="fgLocationName" runat="server">
 <asp:Label ID="lblLocation" runat="server" Text="Location" />
 <asp:DropDownList ID="ddlAzureLocation" runat="server" DataTextField="Text" DataValueField="Value" />
+</div>
 <tr:SimpleButton ID="btCreateAlertRule" OnClick="btCreateAlertRule_OnClick" runat="server" Text="Create Alert Rule" />
 <tr:SimpleButton ID="btCancelCreating" runat="server" Text="Cancel" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />

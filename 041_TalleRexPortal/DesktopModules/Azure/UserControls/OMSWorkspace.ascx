@@ -4,9 +4,10 @@
 <tr:CollapsiblePanel ID="colOMSWorkspace" runat="server" />
 <asp:Panel ID="panelOMSWorkspace" runat="server" />
 <asp:HiddenField ID="hdSelectedLocation" runat="server" />
-<div id="fgWorkspaces" runat="server"></div>
+<div id="fgWorkspaces" runat="server">
 <asp:Label ID="lblWorkspaces" runat="server" Text="Workspaces" />
 <asp:DropDownList ID="ddlWorkspaces" OnSelectedIndexChanged="ddlWorkspaces_OnSelectedIndexChanged" AutoPostBack="true" runat="server" DataTextField="Text" DataValueField="Value" />
+</div>
 <asp:Label ID="lblResourceGroup" runat="server" Text="Resource Group" />
 <asp:DropDownList ID="dlResourceGroup" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:Label ID="lblResourceGroupName" runat="server" Text="Resource Group Name" />

@@ -4,20 +4,24 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="JQueryLockScreenMessage" Src="~/DesktopModules/UserControls/JQueryLockScreenMessage.ascx" %>
 <uc:JQueryLockScreenMessage ID="lockScreenMessage" runat="server" />
-<div id="divTitle" runat="server"></div>
+<div id="divTitle" runat="server">
 <asp:Image ID="Image1" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
+</div>
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <tr:CollapsiblePanel ID="secGeneral" runat="server" />
 <asp:Panel ID="pnlGeneral" runat="server" />
 <asp:Label ID="lblName" runat="server" Text="Name" />
 <asp:TextBox ID="txtMailboxRule" runat="server" />
 <asp:RequiredFieldValidator ID="valRequireMailboxRule" runat="server" ControlToValidate="txtMailboxRule" ErrorMessage="Enter the rule name" />
-<table><tr id="rowAddToNewMailboxesAutomatically" runat="server"><td></td></tr></table>
-<asp:Label ID="lblAddToNewMailboxesAutomatically" runat="server" Text="Add To New Mailboxes Automatically" />
-<table><tr id="rowComments" runat="server"><td></td></tr></table>
-<asp:Label ID="lblComments" runat="server" Text="Comments" />
-<asp:TextBox ID="txtComments" runat="server" />
+<table><tr id="rowAddToNewMailboxesAutomatically" runat="server">
+<td><asp:Label ID="lblAddToNewMailboxesAutomatically" runat="server" Text="Add To New Mailboxes Automatically" /></td>
+<td><tr:SimpleCheckBox ID="chkAddToNewMailboxesAutomatically" runat="server" /></td>
+</tr></table>
+<table><tr id="rowComments" runat="server">
+<td><asp:Label ID="lblComments" runat="server" Text="Comments" /></td>
+<td><asp:TextBox ID="txtComments" runat="server" /></td>
+</tr></table>
 <tr:CollapsiblePanel ID="secActions" runat="server" />
 <asp:Panel ID="pnlActions" runat="server" />
 <asp:Label ID="lblApplyCategory" runat="server" Text="Apply Category" />
@@ -145,7 +149,6 @@
 <tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="buttonPanel_CancelClick" OnSaveClick="btnAdd_Click" OnSaveExitClick="btnSaveExit_Click" runat="server" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />
 <asp:HiddenField ID="hfIdentity" runat="server" />
-<tr:SimpleCheckBox ID="chkAddToNewMailboxesAutomatically" runat="server" />
 <tr:BootstrapDropDownList ID="ddlMarkImportance" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Low" /><asp:ListItem Value="Normal" /><asp:ListItem Value="High" /></tr:BootstrapDropDownList>
 <tr:BootstrapDropDownList ID="ddlFlaggedForAction" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Any" /><asp:ListItem Value="Call" /><asp:ListItem Value="DoNotForward" /><asp:ListItem Value="FollowUp" /><asp:ListItem Value="ForYourInformation" /><asp:ListItem Value="Forward" /><asp:ListItem Value="NoResponseNecessary" /><asp:ListItem Value="Read" /><asp:ListItem Value="Reply" /><asp:ListItem Value="ReplyToAll" /><asp:ListItem Value="Review" /></tr:BootstrapDropDownList>
 <tr:BootstrapDropDownList ID="ddlHasClassification" runat="server" DataTextField="DisplayName" DataValueField="Identity" />
