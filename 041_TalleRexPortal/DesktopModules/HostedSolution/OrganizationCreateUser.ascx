@@ -38,45 +38,56 @@
 <tr:PasswordControlBlock ID="password" runat="server" />
 <tr:SimpleCheckBox ID="chkPasswordNeverExpires" runat="server" />
 <tr:SimpleCheckBox ID="chkUserMustChangePassword" runat="server" />
-<div id="rowExcludeFromUsersWithoutManagerReport" runat="server"></div>
+<div id="rowExcludeFromUsersWithoutManagerReport" runat="server">
 <tr:SimpleCheckBox ID="chkExcludeFromUsersWithoutManagerReport" runat="server" />
+</div>
 <div id="rowTwoFactorProvider" runat="server"></div>
 <asp:Label ID="lblTwoFactorProvider" runat="server" Text="Two Factor Provider" />
 <tr:BootstrapDropDownList ID="ddlTwoFactorProvider" runat="server" />
 <tr:SimpleCheckBox ID="chkO365User" runat="server" OnCheckedChanged="chkO365User_CheckedChanged" AutoPostBack="true" />
-<div id="o365LicenseRow" runat="server"></div>
+<div id="o365LicenseRow" runat="server">
 <asp:Label ID="lblLicense" runat="server" Text="License" />
 <tr:BootstrapDropDownList ID="ddlLicenses" OnSelectedIndexChanged="ddlLicenses_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
-<div id="rowScreenConnectAllowed" runat="server"></div>
+</div>
+<div id="rowScreenConnectAllowed" runat="server">
 <tr:SimpleCheckBox ID="chkScreenConnectAllowed" runat="server" />
+</div>
 <tr:CollapsiblePanel ID="secExchange" runat="server" />
 <asp:Panel ID="ExchangePanel" runat="server" />
 <tr:SimpleCheckBox ID="chkMailboxUser" runat="server" OnCheckedChanged="chkMailboxUser_CheckedChanged" AutoPostBack="true" />
-<div id="MailboxPlanRow" runat="server"></div>
+<div id="MailboxPlanRow" runat="server">
 <asp:Localize ID="locMailboxplanName" runat="server" Text="Mailboxplan Name" />
 <tr:MailboxPlanSelector ID="mailboxPlanSelector" runat="server" />
-<div id="RetentionPolicyMailboxRow" runat="server"></div>
+</div>
+<div id="RetentionPolicyMailboxRow" runat="server">
 <asp:Localize ID="locRetentionPolicyName" runat="server" Text="Retention Policy Name" />
 <tr:MailboxPlanSelector ID="archivingMailboxPlanSelector" runat="server" />
-<div id="EmailSignatureRow" runat="server"></div>
+</div>
+<div id="EmailSignatureRow" runat="server">
 <asp:Localize ID="locEmailSignature" runat="server" Text="Email Signature" />
 <tr:BootstrapDropDownList ID="ddlEmailSignature" runat="server" />
-<div id="ArchivingMailboxRow" runat="server"></div>
+</div>
+<div id="ArchivingMailboxRow" runat="server">
 <tr:SimpleCheckBox ID="chkEnableArchiving" runat="server" />
-<div id="JournalingMailboxRow" runat="server"></div>
+</div>
+<div id="JournalingMailboxRow" runat="server">
 <uc:JournalingSelect ID="wspJournalingSelect" runat="server" />
-<div id="emailSecurityRow" runat="server"></div>
+</div>
+<div id="emailSecurityRow" runat="server">
 <tr:SimpleCheckBox ID="cbEnableEmailSecurity" runat="server" />
 <tr:SimpleCheckBox ID="cbEnableDailyJournalEmail" runat="server" OnCheckedChanged="cbEnableDailyJournalEmail_CheckedChanged" AutoPostBack="true" />
-<div id="rowEmailProtectionReportFrequency" runat="server"></div>
+<div id="rowEmailProtectionReportFrequency" runat="server">
 <asp:Label ID="locEmailProtectionReportFrequency" runat="server" Text="Email Protection Report Frequency" />
 <tr:BootstrapDropDownList ID="ddlEmailProtectionReportFrequency" runat="server" />
+</div>
+</div>
 <tr:CollapsiblePanel ID="secSkype" runat="server" />
 <asp:Panel ID="SkypePanel" runat="server" />
 <tr:SimpleCheckBox ID="chkSkypeFBUser" runat="server" OnCheckedChanged="chkSkypeFBUser_CheckedChanged" AutoPostBack="true" />
-<div id="LyncPlanRow" runat="server"></div>
+<div id="LyncPlanRow" runat="server">
 <asp:Localize ID="locPlanName" runat="server" Text="Plan Name" />
 <tr:LyncUserPlanSelector ID="LyncPlanSelector" runat="server" />
+</div>
 <uc:UserDetail ID="userDetail" runat="server" />
 <tr:CollapsiblePanel ID="secGroups" runat="server" />
 <asp:Panel ID="GroupsPanel" runat="server" />
@@ -84,7 +95,7 @@
 <uc:GroupListSelectorField ID="groups" runat="server" />
 <asp:Localize ID="locDistributionListsNote" runat="server" Text="Distribution Lists Note" />
 <tr:CollapsiblePanel ID="secPersonalFolders" runat="server" />
-<asp:Panel ID="PersonalFoldersPanel" runat="server" />
+<asp:Panel ID="PersonalFoldersPanel" runat="server">
 <asp:Label ID="locPersonalFolder" runat="server" Text="Personal Folder" />
 <asp:RadioButton ID="rbtnNoFolder" Text="No Folder" runat="server" GroupName="PersonalFolder" Checked="true" AutoPostBack="true" />
 <asp:RadioButton ID="rbtnCreateNewFolder" Text="Create New Folder" runat="server" GroupName="PersonalFolder" AutoPostBack="true" />
@@ -98,16 +109,19 @@
 <asp:Label ID="locCreateQuotaType" runat="server" Text="Create Quota Type" />
 <asp:RadioButton ID="rbtnCreateQuotaSoft" Text="Soft Quota" runat="server" GroupName="CreateQuotaType" />
 <asp:RadioButton ID="rbtnCreateQuotaHard" Text="Hard Quota" runat="server" GroupName="CreateQuotaType" Checked="true" />
+</asp:Panel>
 <tr:CollapsiblePanel ID="secRdsCollections" runat="server" />
-<asp:Panel ID="RdsCollectionsPanel" runat="server" />
+<asp:Panel ID="RdsCollectionsPanel" runat="server">
 <asp:Label ID="locRdsCollections" runat="server" Text="Rds Collections" />
 <tr:RDSCollectionSelectorField ID="rdsCollections" runat="server" />
+</asp:Panel>
 <tr:CollapsiblePanel ID="secSetupLetters" runat="server" />
 <asp:Panel ID="SetupLettersPanel" runat="server" />
 <tr:SimpleCheckBox ID="chkSendWelcomeUserLetter" runat="server" />
 <tr:EmailControl ID="sendWelcomeUserEmail" runat="server" />
-<div id="sendEmailSetupInstructionsPanel" runat="server"></div>
+<div id="sendEmailSetupInstructionsPanel" runat="server">
 <tr:SimpleCheckBox ID="chkSendEmailSetupInstrustions" runat="server" />
 <tr:EmailControl ID="sendEmailSetupInstructions" runat="server" />
+</div>
 <tr:SimpleButton ID="btnCreate" runat="server" Text="Create" OnClick="btnCreate_Click" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />

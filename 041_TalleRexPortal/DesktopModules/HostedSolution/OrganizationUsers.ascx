@@ -31,9 +31,10 @@
 <tr:SimpleButton ID="btnCancelPendingState" runat="server" Text="Cancel Pending State" OnClick="btnCancelPendingState_Click" />
 <asp:Localize ID="locQuota" runat="server" Text="Quota" />
 <tr:QuotaViewer ID="usersQuota" runat="server" />
-<div id="o365UsersQuotaRow" runat="server"></div>
+<div id="o365UsersQuotaRow" runat="server">
 <asp:Localize ID="loco365UsersQuota" runat="server" Text="o365Users Quota" />
 <tr:QuotaViewer ID="o365UsersQuota" runat="server" />
+</div>
 <asp:Repeater ID="dlServiceLevelQuotas" runat="server" />
 <asp:Repeater ID="repO365Offers" runat="server" />
 <asp:Label ID="test" runat="server" />

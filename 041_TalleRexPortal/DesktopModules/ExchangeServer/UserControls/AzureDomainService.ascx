@@ -7,7 +7,7 @@
 <asp:HiddenField ID="hdNetworkAddressSpace" runat="server" />
 <asp:HiddenField ID="hdDomainServicesSubnetAddressRange" runat="server" />
 <asp:HiddenField ID="hdWorkloadsSubnetAddressRange" runat="server" />
-<div id="divDomainServiceControls" runat="server"></div>
+<div id="divDomainServiceControls" runat="server">
 <asp:Label ID="lblResourceGroup" runat="server" Text="Resource Group" />
 <asp:DropDownList ID="dlResourceGroup" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:Label ID="lblResourceGroupName" runat="server" Text="Resource Group Name" />
@@ -16,9 +16,10 @@
 <asp:DropDownList ID="dlManagedDomain" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:Label ID="lblLocation" runat="server" Text="Location" />
 <asp:DropDownList ID="dlAzureLocation" runat="server" DataTextField="Text" DataValueField="Value" />
-<div id="fgVirtualNetwork" runat="server"></div>
+<div id="fgVirtualNetwork" runat="server">
 <asp:Label ID="lblVirtualNetwork" runat="server" Text="Virtual Network" />
 <tr:CollapsiblePanel ID="colVirtualNetwork" runat="server" />
+</div>
 <asp:Panel ID="panelVirtualNetwork" runat="server">
 <asp:Label ID="lblVirtualNetworkName" runat="server" Text="Virtual Network Name" />
 <asp:TextBox ID="txtVirtualNetworkName" runat="server" />
@@ -34,12 +35,16 @@
 <asp:TextBox ID="txtWorkloadSubnetAddressRange" runat="server" />
 <asp:RequiredFieldValidator ID="validatorWorkloadSubnetAddressRange" runat="server" ControlToValidate="txtWorkloadSubnetAddressRange" ErrorMessage="Enter the workload subnet address range" />
 </asp:Panel>
-<div id="rowRemoveVirtualNetworkAndResourceGroup" runat="server"></div>
+<div id="rowRemoveVirtualNetworkAndResourceGroup" runat="server">
 <asp:Label ID="lblRemoveVirtualNetworkAndResourceGroup" runat="server" Text="Remove Virtual Network And Resource Group" />
 <tr:SimpleCheckBox ID="chkRemoveVirtualNetworkAndResourceGroup" runat="server" />
+</div>
 <tr:SimpleButton ID="btCreateDomainService" OnClick="btCreateDomainService_OnClick" runat="server" Text="Create Domain Service" />
-<div id="divDomainServicePending" runat="server"></div>
-<div id="divDomainServiceRemovePending" runat="server"></div>
-<tr:SimpleButton ID="btCancelDomainServiceRemovePending" OnClick="btCancelDomainServiceRemovePending_OnClick" runat="server" Text="Cancel Removal" />
 <tr:SimpleButton ID="btRemoveDomainService" OnClick="btRemoveDomainService_OnClick" runat="server" Text="Remove Domain Service" />
+</div>
+<div id="divDomainServicePending" runat="server">
 <tr:SimpleButton ID="btCancelDomainServicePending" OnClick="btCancelDomainServicePending_OnClick" runat="server" Text="Cancel Creation" />
+</div>
+<div id="divDomainServiceRemovePending" runat="server">
+<tr:SimpleButton ID="btCancelDomainServiceRemovePending" OnClick="btCancelDomainServiceRemovePending_OnClick" runat="server" Text="Cancel Removal" />
+</div>

@@ -6,21 +6,26 @@
 <asp:TextBox ID="txtDate" OnTextChanged="txtDate_OnTextChanged" AutoPostBack="true" runat="server" />
 <asp:Label ID="lblResult" runat="server" Text="Result" />
 <tr:BootstrapDropDownList ID="ddlResult" runat="server" OnSelectedIndexChanged="ddlResult_SelectedIndexChanged" AutoPostBack="true" DataTextField="Key" DataValueField="Value" />
-<div id="divCustomer" runat="server"></div>
+<div id="divCustomer" runat="server">
 <asp:Label ID="lblCustomer" runat="server" Text="Customer" />
 <tr:BootstrapDropDownList ID="ddlCustomer" runat="server" OnSelectedIndexChanged="ddlCustomer_SelectedIndexChanged" AutoPostBack="true" />
-<div id="divLicenseError" runat="server"></div>
+</div>
+<div id="divLicenseError" runat="server">
 <asp:Label ID="lblLicenseError" runat="server" Text="License Error" />
 <tr:SimpleCheckBox ID="chkLicenseError" runat="server" />
-<div id="divOffline" runat="server"></div>
+</div>
+<div id="divOffline" runat="server">
 <asp:Label ID="lblOffline" runat="server" Text="Offline" />
 <tr:SimpleCheckBox ID="SimpleCheckBox1" runat="server" />
-<div id="divConnectError" runat="server"></div>
+</div>
+<div id="divConnectError" runat="server">
 <asp:Label ID="lblConnectError" runat="server" Text="Connect Error" />
 <tr:SimpleCheckBox ID="SimpleCheckBox2" runat="server" />
-<div id="divNotSeen" runat="server"></div>
+</div>
+<div id="divNotSeen" runat="server">
 <asp:Label ID="lblNotSeen" runat="server" Text="Not Seen" />
 <tr:SimpleCheckBox ID="chkNotSeen" runat="server" />
+</div>
 <uc:CynedexDataTable ID="tableObjects" runat="server" ApiUrl='<%# ObjectsDataSourceUrl %>'>
   <cdt:Column ID="ColumnObjectUserName" DisplayName="Device" PropertyName="UserName" />
   <cdt:Column ID="ColumnObjectConnectError" DisplayName="Connect Error" PropertyName="ConnectError" Visible="false" />

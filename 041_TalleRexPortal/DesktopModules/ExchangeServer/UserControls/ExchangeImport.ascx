@@ -6,14 +6,16 @@
 <tr:SimpleButton ID="btnImportFromAD" runat="server" Text="Import from AD" />
 <asp:HiddenField ID="hdUpdateError" runat="server" />
 <asp:Localize ID="headerImportUsers" runat="server" />
-<div id="locationPanel" runat="server"></div>
+<div id="locationPanel" runat="server">
 <asp:Localize ID="locLocation" runat="server" Text="Location" />
 <uc:LocationSelector ID="locationSelector" runat="server" />
+</div>
 <asp:Localize ID="locOuFilter" runat="server" Text="Ou Filter" />
 <tr:BootstrapDropDownList ID="ddlOuFilter" OnSelectedIndexChanged="ddlOuFilter_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
-<div id="ServiceLevelRow" runat="server"></div>
+<div id="ServiceLevelRow" runat="server">
 <asp:Localize ID="locServiceLevel" runat="server" Text="Service Level" />
 <tr:ServiceLevelSelector ID="serviceLevelSelector" runat="server" />
+</div>
 <asp:GridView ID="gvImport" runat="server" DataKeyNames="AccountName" AutoGenerateColumns="false">
   <Columns>
     <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" Text="Select" runat="server" /></ItemTemplate></asp:TemplateField>

@@ -6,21 +6,26 @@
 <%@ Register TagPrefix="cp" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="JQueryLockScreenMessage" Src="~/DesktopModules/UserControls/JQueryLockScreenMessage.ascx" %>
 <uc:JQueryLockScreenMessage ID="lockScreenMessage" runat="server" />
-<div id="divTitle" runat="server"></div>
+<div id="divTitle" runat="server">
 <asp:Image ID="Image1" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
+</div>
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <cp:CollapsiblePanel ID="secGeneral" runat="server" />
 <asp:Panel ID="pnlGeneral" runat="server" />
 <asp:Label ID="lblName" runat="server" Text="Name" />
 <asp:TextBox ID="txtMailboxRule" runat="server" />
 <asp:RequiredFieldValidator ID="valRequireMailboxRule" runat="server" ControlToValidate="txtMailboxRule" ErrorMessage="Enter the rule name" />
-<table><tr id="rowAddToNewMailboxesAutomatically" runat="server"><td></td></tr></table>
+<table><tr id="rowAddToNewMailboxesAutomatically" runat="server"><td>
 <asp:Label ID="lblAddToNewMailboxesAutomatically" runat="server" Text="Add To New Mailboxes Automatically" />
+</td><td>
 <tr:SimpleCheckBox ID="chkAddToNewMailboxesAutomatically" runat="server" />
-<table><tr id="rowComments" runat="server"><td></td></tr></table>
+</td></tr></table>
+<table><tr id="rowComments" runat="server"><td>
 <asp:Label ID="lblComments" runat="server" Text="Comments" />
+</td><td>
 <asp:TextBox ID="txtComments" runat="server" />
+</td></tr></table>
 <cp:CollapsiblePanel ID="secActions" runat="server" />
 <asp:Panel ID="pnlActions" runat="server" />
 <asp:Label ID="lblApplyCategory" runat="server" Text="Apply Category" />

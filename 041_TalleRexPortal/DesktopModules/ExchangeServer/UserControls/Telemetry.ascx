@@ -11,5 +11,6 @@
 <div id="divPagingFile" runat="server"></div>
 <div id="divDrives" runat="server"></div>
 <div id="divNetwork" runat="server"></div>
-<div id="divLocation" runat="server"></div>
+<div id="divLocation" runat="server">
 <uc:GeoLocationViewer ID="location" runat="server" />
+</div>

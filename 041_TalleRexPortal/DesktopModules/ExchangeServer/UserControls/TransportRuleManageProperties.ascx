@@ -3,9 +3,11 @@
 <asp:UpdatePanel ID="PropertiesUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:Label ID="lblProperties" runat="server" Text="Properties" />
 <tr:BootstrapDropDownList ID="ddlProperties" runat="server" DataTextField="Name" DataValueField="Value" />
-<table><tr id="customPropertyRow" runat="server"><td></td></tr></table>
+<table><tr id="customPropertyRow" runat="server"><td>
 <asp:Label ID="lblCustomProperty" runat="server" Text="Custom Property" />
+</td><td>
 <asp:TextBox ID="txtCustomProperty" runat="server" />
+</td></tr></table>
 <asp:Label ID="lblPropertyValue" runat="server" Text="Property Value" />
 <asp:TextBox ID="txtPropertyValue" runat="server" />
 <asp:RequiredFieldValidator ID="valPropertyValue" runat="server" ControlToValidate="txtPropertyValue" ErrorMessage="Enter the property value" />

@@ -14,7 +14,7 @@
 <tr:SimpleCheckBox ID="chkO365User" runat="server" OnCheckedChanged="chkO365User_CheckedChanged" AutoPostBack="true" />
 <asp:Literal ID="litRecreateO365User" runat="server" Text="Recreate O365User" />
 <asp:LinkButton ID="lnkRecreateO365User" runat="server" OnClick="lnkRecreateO365User_Click" />
-<asp:Panel ID="panelO365EnabledUser" runat="server" />
+<asp:Panel ID="panelO365EnabledUser" runat="server">
 <asp:Label ID="lblAzureObjectIdTitle" runat="server" Text="Azure Object Id Title" />
 <asp:Label ID="lblAzureObjectId" runat="server" Text="Azure Object Id" />
 <asp:TextBox ID="txtAzureObjectId" runat="server" />
@@ -23,13 +23,16 @@
 <asp:Label ID="lblLicenses" runat="server" Text="Licenses" />
 <tr:BootstrapDropDownList ID="ddlLiceneses" OnSelectedIndexChanged="ddlLiceneses_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
 <tr:SimpleButton ID="btnAddLicense" OnClick="btnAddLicense_OnClick" runat="server" Text="Add License" />
-<div id="divAddons" runat="server"></div>
+<div id="divAddons" runat="server">
 <asp:Label ID="lblAddons" runat="server" Text="Addons" />
 <asp:DataList ID="dlAddons" runat="server"><ItemTemplate><asp:CheckBox ID="chkAddon" runat="server" Text='<%# Eval("DisplayName") %>' /><asp:HiddenField ID="hdnOfferId" runat="server" Value='<%# Eval("OfferId") %>' /></ItemTemplate></asp:DataList>
+</div>
 <tr:SimpleButton ID="btnAddLicenseWithAddons" runat="server" Text="Add License with Add-ons" />
+</asp:Panel>
 <tr:CollapsiblePanel ID="colLicensesPanel" runat="server" />
-<asp:Panel ID="LicensesPanel" runat="server" />
+<asp:Panel ID="LicensesPanel" runat="server">
 <asp:Repeater ID="repLicenses" OnItemCommand="repLicenses_OnItemCommand" OnItemDataBound="repLicenses_OnItemDataBound" runat="server"><ItemTemplate><asp:HiddenField ID="hidOfferId" runat="server" Value='<%# Eval("OfferId") %>' /><asp:HiddenField ID="hdnSkuId" runat="server" Value='<%# Eval("SkuId") %>' /><asp:HiddenField ID="hdnIsAddon" runat="server" Value='<%# Eval("IsAddon") %>' /><asp:Literal ID="litName" runat="server" Text='<%# Eval("Name") %>' /><asp:LinkButton ID="lnkChange" runat="server" CommandName="Change" CommandArgument='<%# Eval("Id") + ":" + Eval("OfferId") %>' Text="Change" /><asp:LinkButton ID="lnkDelete" runat="server" CommandName="Delete" CommandArgument='<%# Eval("Id") %>' Text="Delete" /><asp:DataList ID="dlServicePlans" OnItemDataBound="dlServicePlans_OnItemDataBound" runat="server"><ItemTemplate><asp:HiddenField ID="hdnServicePlanId" runat="server" /><asp:HiddenField ID="hdnServicePlanName" runat="server" /><asp:CheckBox ID="chkServicePlan" runat="server" Text='<%# Eval("ServicePlanName") %>' /><asp:Label ID="lblExchangeOnpremiseText" runat="server" Text="Exchange on-premises" Visible="false" /><div id="OneDrivaUsagePanel" runat="server" visible="false"><tr:Gauge ID="OneDriveGauge" runat="server" /><asp:Label ID="OneDriveUsageText" runat="server" /></div></ItemTemplate></asp:DataList></ItemTemplate></asp:Repeater>
+</asp:Panel>
 <asp:Panel ID="SelectLicensePanelControl" runat="server" />
 <asp:Localize ID="headerMessage" runat="server" />
 <asp:Label ID="lblNewLicense" runat="server" Text="New License" />

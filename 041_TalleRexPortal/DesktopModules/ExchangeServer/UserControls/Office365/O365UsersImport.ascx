@@ -7,12 +7,14 @@
 <tr:SimpleButton ID="btCancelImportFromAADPending" OnClick="btCancelImportFromAADPending_OnClick" runat="server" Text="Cancel Import" />
 <asp:HiddenField ID="hdUpdateError" runat="server" />
 <asp:Localize ID="headerImportO365Users" runat="server" />
-<div id="locationPanel" runat="server"></div>
+<div id="locationPanel" runat="server">
 <asp:Localize ID="locLocation" runat="server" Text="Location" />
 <uc:LocationSelector ID="locationSelector" runat="server" />
-<div id="ServiceLevelo365Row" runat="server"></div>
+</div>
+<div id="ServiceLevelo365Row" runat="server">
 <asp:Localize ID="locServiceLevel" runat="server" Text="Service Level" />
 <tr:ServiceLevelSelector ID="serviceLevelSelector" runat="server" />
+</div>
 <asp:GridView ID="gvO365UsersImport" runat="server" DataKeyNames="UserPrincipalName" AutoGenerateColumns="false">
   <Columns>
     <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" Text="Select" runat="server" /></ItemTemplate></asp:TemplateField>

@@ -4,9 +4,10 @@
 <tr:SimpleButton ID="updateModal" runat="server" Visible="false" />
 <tr:SimpleButton ID="btImportFromAAD" runat="server" Text="Import from AAD" />
 <asp:Localize ID="headerImportO365Groups" runat="server" />
-<div id="locationPanel" runat="server"></div>
+<div id="locationPanel" runat="server">
 <asp:Localize ID="locLocation" runat="server" Text="Location" />
 <uc:LocationSelector ID="locationSelector" runat="server" />
+</div>
 <asp:GridView ID="gvO365GroupsImport" runat="server" DataKeyNames="AccountName" AutoGenerateColumns="false">
   <Columns>
     <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" Text="Select" runat="server" /></ItemTemplate></asp:TemplateField>
