@@ -52,20 +52,22 @@
 <asp:RadioButton ID="rbtnQuotaHard" Text="Hard Quota" runat="server" GroupName="QuotaType" Checked="true" />
 <tr:SimpleButton ID="btnFolderCreate" runat="server" Text="Create Folder" />
 <tr:SimpleButton ID="btnFolderCancel" runat="server" Text="Cancel" />
-<asp:Panel ID="FolderResultsPanel" runat="server" />
+<asp:Panel ID="FolderResultsPanel" runat="server">
 <asp:Localize ID="locFolderResultsHeader" runat="server" Text="Folder Results Header" />
 <asp:GridView ID="gvFolderResults" runat="server" />
 <tr:SimpleButton ID="btnFolderResultsCancel" runat="server" Text="Cancel" />
+</asp:Panel>
 <asp:Localize ID="headerMessage" runat="server" />
 <asp:Label ID="lblNewLicense" runat="server" Text="New License" />
 <tr:BootstrapDropDownList ID="ddNewLicense" runat="server" />
 <tr:SimpleButton ID="btnAssign" runat="server" Text="Assign" />
 <tr:SimpleButton ID="btnCancelNewLicense" runat="server" Text="Cancel" />
-<asp:Panel ID="AssignResultsPanel" runat="server" />
+<asp:Panel ID="AssignResultsPanel" runat="server">
 <asp:Localize ID="headerAssignResults" runat="server" />
 <asp:Literal ID="litSelectedLicense" runat="server" Text="Selected License" />
 <asp:GridView ID="gvAssignResults" runat="server" />
 <tr:SimpleButton ID="btnCancelAssignResults" runat="server" Text="Close" />
+</asp:Panel>
 <asp:Localize ID="headerDisclaimers" runat="server" />
 <asp:Literal ID="litDisclaimers" runat="server" Text="Disclaimers" />
 <tr:BootstrapDropDownList ID="ddlDisclaimers" runat="server" />

@@ -3,9 +3,10 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <tr:CollapsiblePanel ID="secGetLicense" runat="server" />
-<asp:Panel ID="panGetLicense" runat="server" />
+<asp:Panel ID="panGetLicense" runat="server">
 <asp:Localize ID="locMachineSID" runat="server" Text="Machine SID" />
 <tr:SimpleButton ID="btnGetLicense" runat="server" Text="Get License" OnClick="btnGetLicense_Click" />
+</asp:Panel>
 <tr:CollapsiblePanel ID="secBuyLicense" runat="server" />
 <asp:Panel ID="panBuyLicense" runat="server" />
 <tr:SimpleButton ID="btnUpdateLicense" runat="server" Text="Update License" OnClick="btnUpdateLicense_Click" />

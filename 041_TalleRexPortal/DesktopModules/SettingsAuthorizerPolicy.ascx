@@ -10,9 +10,10 @@
 <asp:Label ID="lblAvailableHours" runat="server" Text="Available Hours" />
 <asp:HiddenField ID="SelectedHours" runat="server" />
 <tr:BootstrapDropDownList ID="ddlAvailableHours" OnDataBinding="ddlAvailableHours_OnDataBinding" runat="server" />
-<div id="Settings" runat="server"></div>
+<div id="Settings" runat="server">
 <asp:Label ID="lblEnableAuthorizePeer" runat="server" Text="Enable Authorize Peer" />
 <tr:SimpleCheckBox ID="chkEnableAuthorizePeer" runat="server" />
 <div id="SettingsAuthorizationMessage" runat="server"></div>
 <asp:Label ID="lblAuthorizationMessage" runat="server" Text="Authorization Message" />
 <tr:SimpleCheckBox ID="chkAuthorizationMessage" runat="server" />
+</div>

@@ -4,14 +4,17 @@
 <div id="Settings" runat="server"></div>
 <asp:Label ID="lblEnablePasswordManager" runat="server" Text="Enable Password Manager" />
 <asp:Label ID="lblEnableCertificateManager" runat="server" Text="Enable Certificate Manager" />
-<div id="rowClientId" runat="server"></div>
+<div id="rowClientId" runat="server">
 <asp:Label ID="lblClientId" runat="server" Text="Client Id" />
-<div id="rowClientSecret" runat="server"></div>
+<tr:PasswordControl ID="txtClientId" runat="server" />
+</div>
+<div id="rowClientSecret" runat="server">
 <asp:Label ID="lblClientSecret" runat="server" Text="Client Secret" />
-<div id="rowVaultBaseUrl" runat="server"></div>
+<tr:PasswordControl ID="txtClientSecret" runat="server" />
+</div>
+<div id="rowVaultBaseUrl" runat="server">
 <asp:Label ID="lblVaultBaseUrl" runat="server" Text="Vault Base Url" />
 <asp:TextBox ID="txtVaultBaseUrl" runat="server" />
+</div>
 <tr:SimpleCheckBox ID="chkEnablePasswordManager" runat="server" AutoPostBack="true" OnCheckedChanged="chkEnablePasswordManager_CheckedChanged" />
 <tr:SimpleCheckBox ID="chkEnableCertificateManager" runat="server" AutoPostBack="true" OnCheckedChanged="chkEnableCertificateManager_CheckedChanged" />
-<tr:PasswordControl ID="txtClientId" runat="server" />
-<tr:PasswordControl ID="txtClientSecret" runat="server" />

@@ -28,12 +28,13 @@
 <uc:LocationSelector ID="locationSelector" runat="server" />
 <tr:SimpleButton ID="btnLocationOk" runat="server" Text="OK" OnClick="btnModalOk_Click" />
 <tr:SimpleButton ID="btnLocationCancel" runat="server" Text="Cancel" OnClick="btnModalCancel_OnClick" CausesValidation="false" />
-<asp:Panel ID="PasswordResetNotificationPanel" runat="server" />
+<asp:Panel ID="PasswordResetNotificationPanel" runat="server">
 <asp:Localize ID="headerPasswordResetSendBySms" runat="server" />
 <asp:Literal ID="litAccountsWithoutPhone" runat="server" Text="Accounts Without Phone" />
 <asp:Repeater ID="repAccountsWithoutPhone" runat="server" />
 <tr:SimpleButton ID="btnPasswordResetNotificationSend" runat="server" Text="Send" />
 <tr:SimpleButton ID="btnPasswordResetNotificationSendCancel" runat="server" Text="Cancel" />
+</asp:Panel>
 <asp:Localize ID="headerJournaling" runat="server" />
 <asp:UpdatePanel ID="GeneralUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <uc:JournalingSelect ID="wspJournalingSelect" runat="server" />
@@ -54,10 +55,11 @@
 <asp:RadioButton ID="rbtnQuotaHard" Text="Hard Quota" runat="server" GroupName="QuotaType" Checked="true" />
 <tr:SimpleButton ID="btnFolderCreate" runat="server" Text="Create Folder" />
 <tr:SimpleButton ID="btnFolderCancel" runat="server" Text="Cancel" />
-<asp:Panel ID="FolderResultsPanel" runat="server" />
+<asp:Panel ID="FolderResultsPanel" runat="server">
 <asp:Localize ID="locFolderResultsHeader" runat="server" Text="Folder Results Header" />
 <asp:GridView ID="gvFolderResults" runat="server" />
 <tr:SimpleButton ID="btnFolderResultsCancel" runat="server" Text="Cancel" />
+</asp:Panel>
 <asp:Localize ID="headerMessage" runat="server" />
 <asp:Label ID="lblNewLicense" runat="server" Text="New License" />
 <tr:BootstrapDropDownList ID="ddNewLicense" runat="server" />

@@ -6,8 +6,9 @@
 <asp:Label ID="lblCaption" runat="server" Text="Caption" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <tr:CollapsiblePanel ID="secShopper" runat="server" />
-<asp:Panel ID="pnlShopper" runat="server" />
+<asp:Panel ID="pnlShopper" runat="server">
 <tr:PasswordControlTable ID="password" runat="server" />
+</asp:Panel>
 <tr:CollapsiblePanel ID="secGeneral" runat="server" />
 <asp:Panel ID="pnlGeneral" runat="server" />
 <asp:Label ID="lblDomain" runat="server" Text="Domain" />

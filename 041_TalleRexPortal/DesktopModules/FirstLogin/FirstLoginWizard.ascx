@@ -16,12 +16,14 @@
 <tr:CollapsiblePanel ID="colProxySettings" runat="server" />
 <asp:Panel ID="panProxySettings" runat="server" />
 <tr:SimpleCheckBox ID="chkProxyEnable" runat="server" OnCheckedChanged="chkProxyEnable_CheckedChanged" AutoPostBack="true" />
-<div id="divProxy" runat="server"></div>
+<div id="divProxy" runat="server">
 <asp:TextBox ID="txtProxyAddress" runat="server" />
 <tr:SimpleCheckBox ID="chkProxyCredentials" runat="server" />
-<div id="divProxyCredentials" runat="server"></div>
+<div id="divProxyCredentials" runat="server">
 <asp:TextBox ID="txtProxyUserName" runat="server" />
 <asp:TextBox ID="txtProxyPassword" runat="server" />
+</div>
+</div>
 <asp:Button ID="saveProxy" runat="server" Text="Save Proxy" OnClick="saveProxy_Click" />
 <asp:Label ID="lblApplyProxy" runat="server" Text="Apply Proxy" />
 <asp:Label ID="lblErrorProxy" runat="server" Text="Error Proxy" />
@@ -60,7 +62,7 @@
 <asp:HyperLink ID="hlFreeLicenseLimit" runat="server" />
 </asp:Panel>
 <tr:CollapsiblePanel ID="secLicenseQuotas" runat="server" />
-<asp:Panel ID="panLicenseQuotas" runat="server" />
+<asp:Panel ID="panLicenseQuotas" runat="server">
 <asp:Localize ID="txtNameInfo" runat="server" />
 <asp:Localize ID="txtCountryInfo" runat="server" />
 <asp:Localize ID="txtCompanyNameInfo" runat="server" />
@@ -75,6 +77,7 @@
 <asp:Localize ID="txtWebSiteInfo" runat="server" />
 <asp:Localize ID="txtAddressInfo" runat="server" />
 <asp:Repeater ID="dlGroups" runat="server" />
+</asp:Panel>
 <tr:CollapsiblePanel ID="secUploadLicense" runat="server" />
 <asp:Panel ID="panUploadLicense" runat="server" />
 <asp:FileUpload ID="LicenseFileUpload" runat="server" />
@@ -87,13 +90,15 @@
 <asp:WizardStep ID="enableEncryptionStep" runat="server">
 <tr:CollapsiblePanel ID="SecuritySettings" runat="server" />
 <asp:Panel ID="PanelSecuritySettings" runat="server" />
-<div id="SecurityConvertedEncryption" runat="server"></div>
+<div id="SecurityConvertedEncryption" runat="server">
 <asp:Label ID="lblConvertedEncryption" runat="server" Text="Converted Encryption" />
-<div id="SecurityCreateEncryption" runat="server"></div>
+</div>
+<div id="SecurityCreateEncryption" runat="server">
 <asp:Label ID="lblEncryptionIntroduction" runat="server" Text="Encryption Introduction" />
 <asp:Localize ID="lblRestorePassword" runat="server" Text="Restore Password" />
 <tr:PasswordControl ID="txtRestorePassword" runat="server" />
 <tr:SimpleButton ID="btnCreateMasterKey" runat="server" Text="Create Master Key" OnClick="btnCreateMasterKey_OnClick" />
+</div>
 </asp:WizardStep>
 <asp:WizardStep ID="accountDetailsStep" runat="server">
 <asp:Button ID="accountDetailsNextBtn" runat="server" Text="Next" />
@@ -124,9 +129,10 @@
 <tr:CollapsiblePanel ID="secDisplay" runat="server" />
 <asp:Panel ID="DisplayPanel" runat="server" />
 <div id="tblDisplay" runat="server"></div>
-<div id="trLanguage" runat="server"></div>
+<div id="trLanguage" runat="server">
 <asp:Label ID="lblLanguage" runat="server" Text="Language" />
 <tr:BootstrapDropDownList ID="ddlLanguage" runat="server" />
+</div>
 <asp:Label ID="lblItemsPerPage" runat="server" Text="Items Per Page" />
 <tr:BootstrapDropDownList ID="DdlItemsPerPage" runat="server" />
 <asp:RequiredFieldValidator ID="valRequireGridItems" runat="server" ControlToValidate="DdlItemsPerPage" ErrorMessage="Select the number of items per page" />
@@ -135,9 +141,10 @@
 </asp:WizardStep>
 <asp:WizardStep ID="updateStep" runat="server">
 <div id="isLatest" runat="server"></div>
-<div id="canUpdate" runat="server"></div>
+<div id="canUpdate" runat="server">
 <tr:SimpleButton ID="btnUpgradeLicense" runat="server" Text="Upgrade License" OnClick="UpgradeLicense_Click" />
 <tr:SimpleButton ID="btnUpdateVirsion" runat="server" Text="Update Version" OnClick="btnUpdateVirsion_Click" />
+</div>
 <tr:SimpleButton ID="btnNext" runat="server" Text="Next" />
 </asp:WizardStep>
 <asp:WizardStep ID="PasswordsStep" runat="server">

@@ -34,7 +34,7 @@
 <asp:Localize ID="locManaged" runat="server" Text="Managed" />
 <asp:RadioButton ID="chkUnManaged" Text="Unmanaged" runat="server" GroupName="Managed" Checked="true" />
 <asp:RadioButton ID="chkManaged" Text="Managed" runat="server" OnCheckedChanged="chkManaged_CheckedChanged" AutoPostBack="true" GroupName="Managed" />
-<div id="divAgents" runat="server"></div>
+<div id="divAgents" runat="server">
 <tr:LyncUserSelector ID="LyncUserSelector" OnSelected="LyncUserSelector_Selected" runat="server" />
 <tr:SimpleButton ID="btnAddMember" runat="server" Text="Add Member" OnClick="btnAddMember_Click" />
 <tr:SimpleButton ID="btnDeleteMember" runat="server" Text="Delete Member" OnClick="btnDeleteMember_Click" />
@@ -45,6 +45,7 @@
     <asp:BoundField DataField="SipAddress" HeaderText="SIP Address" />
   </Columns>
 </asp:GridView>
+</div>
 <tr:CollapsiblePanel ID="secLanguagePanel" runat="server" />
 <asp:Panel ID="LanguagePanel" runat="server" />
 <asp:Localize ID="locLanguage" runat="server" Text="Language" />

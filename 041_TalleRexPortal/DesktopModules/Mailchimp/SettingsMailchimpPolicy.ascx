@@ -14,16 +14,19 @@
 <asp:RequiredFieldValidator ID="reqApiUserName" runat="server" ControlToValidate="txtApiKey$txtPassword" ErrorMessage="Enter the API key" />
 <asp:Localize ID="locMembersList1" runat="server" Text="Members List1" />
 <tr:SimpleCheckBox ID="chkUseMemberList1" OnCheckedChanged="chkUseMemberList1_OnCheckedChanged" AutoPostBack="true" runat="server" />
-<div id="divMailList1" runat="server"></div>
+<div id="divMailList1" runat="server">
 <asp:TextBox ID="txtMembersListId1" runat="server" />
 <asp:TextBox ID="txtMembersListName1" runat="server" />
+</div>
 <asp:Localize ID="locMembersList2" runat="server" Text="Members List2" />
 <tr:SimpleCheckBox ID="chkUseMemberList2" OnCheckedChanged="chkUseMemberList2_OnCheckedChanged" AutoPostBack="true" runat="server" />
-<div id="divMailList2" runat="server"></div>
+<div id="divMailList2" runat="server">
 <asp:TextBox ID="txtMembersListId2" runat="server" />
 <asp:TextBox ID="txtMembersListName2" runat="server" />
+</div>
 <asp:Localize ID="locMembersList3" runat="server" Text="Members List3" />
 <tr:SimpleCheckBox ID="chkUseMemberList3" OnCheckedChanged="chkUseMemberList3_OnCheckedChanged" AutoPostBack="true" runat="server" />
-<div id="divMailList3" runat="server"></div>
+<div id="divMailList3" runat="server">
 <asp:TextBox ID="txtMembersListId3" runat="server" />
 <asp:TextBox ID="txtMembersListName3" runat="server" />
+</div>

@@ -45,10 +45,12 @@
 <asp:RequiredFieldValidator ID="CertificateThumbnailValidator" runat="server" ControlToValidate="txtCertThumbnail" ErrorMessage="Enter the certificate thumbprint" />
 </div>
 <tr:SimpleButton ID="btnSetReplicaServer" runat="server" Text="Set Replica Server" OnClick="btnSetReplicaServer_Click" />
-<div id="ReplicaPathErrorTr" runat="server"></div>
+<div id="ReplicaPathErrorTr" runat="server">
 <asp:Label ID="locErrorPathReplica" runat="server" Text="Error Path Replica" />
-<div id="ReplicaErrorTr" runat="server"></div>
+</div>
+<div id="ReplicaErrorTr" runat="server">
 <asp:Label ID="locErrorSetReplica" runat="server" Text="Error Set Replica" />
+</div>
 <asp:Localize ID="locVirtualNetwork" runat="server" Text="Virtual Network" />
 <asp:Localize ID="locPortProfile" runat="server" Text="Port Profile" />
 <tr:BootstrapDropDownList ID="ddlPortProfile" runat="server" DataTextField="Name" DataValueField="Id" />

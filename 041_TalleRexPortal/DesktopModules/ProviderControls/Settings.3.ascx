@@ -3,7 +3,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:SimpleMessageBox ID="wspMessageBox" runat="server" />
 <asp:UpdatePanel ID="updatePanelSettings" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-<asp:Panel ID="panelObsoleteSettings" runat="server" />
+<asp:Panel ID="panelObsoleteSettings" runat="server">
 <asp:Localize ID="locO365CustomerId" runat="server" Text="O365Customer Id" />
 <asp:TextBox ID="txtApiBaseUrl" runat="server" />
 <asp:RequiredFieldValidator ID="valReqO365CustomerId" runat="server" ControlToValidate="txtApiBaseUrl" ErrorMessage="Enter the API base URL" />
@@ -47,6 +47,7 @@
 <asp:TextBox ID="txtAzureCurrency" runat="server" />
 <asp:Label ID="locAzureRegion" runat="server" Text="Azure Region" />
 <asp:TextBox ID="txtAzureRegion" runat="server" />
+</asp:Panel>
 <asp:Panel ID="pnlTestSettings" runat="server" />
 <tr:SimpleButton ID="btnTestSettings" runat="server" Text="Test Settings" />
 <asp:Localize ID="locPolicySettingRequired" runat="server" Text="Policy Setting Required" />

@@ -4,7 +4,8 @@
 <asp:TextBox ID="txtServiceUrl" runat="server" />
 <asp:Label ID="lblAdminLogin" runat="server" Text="Admin Login" />
 <asp:TextBox ID="txtUsername" runat="server" />
-<div id="rowPassword" runat="server"></div>
+<div id="rowPassword" runat="server">
 <asp:Label ID="lblCurrPassword" runat="server" Text="Curr Password" />
+</div>
 <asp:Label ID="lblAdminPassword" runat="server" Text="Admin Password" />
 <tr:PasswordControl ID="txtPassword" runat="server" />

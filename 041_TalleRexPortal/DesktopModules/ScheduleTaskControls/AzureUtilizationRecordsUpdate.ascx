@@ -8,6 +8,7 @@
 <tr:SimpleCheckBox ID="chkNotifyOnFail" runat="server" />
 <asp:Label ID="lblNotifyOnSuccess" runat="server" Text="Notify On Success" />
 <tr:SimpleCheckBox ID="chkNotifyOnSuccess" runat="server" />
-<div id="divCollectAdditionalSubscriptions" runat="server"></div>
+<div id="divCollectAdditionalSubscriptions" runat="server">
 <asp:Label ID="lblCollectAdditionalSubscriptions" runat="server" Text="Collect Additional Subscriptions" />
 <tr:SimpleCheckBox ID="chkCollectAdditionalSubscriptions" runat="server" />
+</div>

@@ -4,7 +4,9 @@
 <asp:Label ID="lblOrganizationId" runat="server" Text="Organization Id" />
 <asp:TextBox ID="txtOrganizationId" runat="server" />
 <tr:BootstrapDropDownList ID="ddlOrganizationId" OnSelectedIndexChanged="ddlOrganizationId_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
-<table><tr id="LocationRow" runat="server"><td></td></tr></table>
+<table><tr id="LocationRow" runat="server"><td>
 <asp:TextBox ID="txtLocationId" runat="server" />
 <asp:Label ID="lblLocationId" runat="server" Text="Location Id" />
+</td><td>
 <uc:LocationSelector ID="locationSelector" runat="server" />
+</td></tr></table>

@@ -3,8 +3,9 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <img id="imgLogo" runat="server" alt="" />
-<div id="pullRight" runat="server"></div>
+<div id="pullRight" runat="server">
 <asp:Image ID="imgUser" runat="server" />
 <asp:LinkButton ID="lnkSignOut" runat="server" OnClick="lnkSignOut_Click" />
 <asp:Localize ID="locSignOut" runat="server" Text="Sign Out" />
 <tr:BootstrapGlobalSearch ID="globalSearch" runat="server" />
+</div>

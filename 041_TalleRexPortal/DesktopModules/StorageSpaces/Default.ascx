@@ -3,7 +3,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<asp:Panel ID="panelStorageSpaceGeneralSettings" runat="server" />
+<asp:Panel ID="panelStorageSpaceGeneralSettings" runat="server">
 <asp:Localize ID="locName" runat="server" Text="Name" />
 <asp:TextBox ID="txtName" runat="server" />
 <asp:RequiredFieldValidator ID="valReqTxtName" runat="server" ControlToValidate="txtName" ErrorMessage="Enter the name" />
@@ -31,5 +31,6 @@
 <asp:TextBox ID="txtPerformanceSize" runat="server" />
 <asp:RequiredFieldValidator ID="valRequirePerformanceSize" runat="server" ControlToValidate="txtPerformanceSize" ErrorMessage="Enter the performance size" />
 <asp:RangeValidator ID="rangePerformanceSize" runat="server" ControlToValidate="txtPerformanceSize" MinimumValue="0" MaximumValue="2147483647" Type="Double" ErrorMessage="Performance size must be a number of 0 or more" />
+</asp:Panel>
 </asp:Panel>
 <tr:ItemButtonPanel ID="buttonPanel" OnDeleteClick="buttonPanel_OnDeleteClick" OnSaveExitClick="btnSaveExit_Click" OnSaveClick="btnSave_Click" runat="server" />

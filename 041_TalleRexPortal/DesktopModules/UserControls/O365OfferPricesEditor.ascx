@@ -1,7 +1,8 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.UserControls.O365PricesEditorControl" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
-<asp:Panel ID="pnlButtons" runat="server" />
+<asp:Panel ID="pnlButtons" runat="server">
 <tr:SimpleButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
+</asp:Panel>
 <asp:GridView ID="gvPrices" runat="server" DataKeyNames="Id" OnRowCommand="gvPrices_RowCommand" AutoGenerateColumns="false">
   <Columns>
     <asp:TemplateField HeaderText="Currency"><ItemTemplate><asp:Literal ID="litCurrency" runat="server" Text='<%# Eval("Currency") %>' /></ItemTemplate></asp:TemplateField>
@@ -10,7 +11,7 @@
     <asp:TemplateField><ItemTemplate><asp:LinkButton ID="lnkEdit" runat="server" CommandName="EditItem" CommandArgument='<%# Eval("Id") %>' Text="Edit" /><asp:LinkButton ID="lnkDelete" runat="server" CommandName="DeleteItem" CommandArgument='<%# Eval("Id") %>' Text="Delete" /></ItemTemplate></asp:TemplateField>
   </Columns>
 </asp:GridView>
-<asp:Panel ID="pnlEdit" runat="server" />
+<asp:Panel ID="pnlEdit" runat="server">
 <asp:Label ID="lblPrice" runat="server" Text="Price" />
 <asp:Label ID="lblCurrency" runat="server" Text="Currency" />
 <asp:TextBox ID="txtCurrency" runat="server" />
@@ -20,3 +21,4 @@
 <asp:TextBox ID="txtErpPrice" runat="server" />
 <tr:SimpleButton ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 <tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
+</asp:Panel>

@@ -4,8 +4,9 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="StateSelector" Src="~/DesktopModules/ExchangeServer/UserControls/StateSelector.ascx" %>
 <tr:CollapsiblePanel ID="secShopper" runat="server" />
-<asp:Panel ID="pnlShopper" runat="server" />
+<asp:Panel ID="pnlShopper" runat="server">
 <tr:PasswordControlTable ID="password" runat="server" />
+</asp:Panel>
 <tr:CollapsiblePanel ID="secContact" runat="server" />
 <asp:Panel ID="pnlContact" runat="server" />
 <asp:Label ID="lblFirstName" runat="server" Text="First Name" />
@@ -52,7 +53,7 @@
 <asp:RequiredFieldValidator ID="valFaxRequired" runat="server" ControlToValidate="txtFax" ErrorMessage="Enter the fax number" />
 <asp:RegularExpressionValidator ID="valRegexFax" runat="server" ControlToValidate="txtFax" ValidationExpression="\d+" ErrorMessage="Enter a valid fax number" />
 <tr:CollapsiblePanel ID="secGeneral" runat="server" />
-<asp:Panel ID="pnlGeneral" runat="server" />
+<asp:Panel ID="pnlGeneral" runat="server">
 <asp:Label ID="lblDomain" runat="server" Text="Domain" />
 <asp:TextBox ID="txtDomain" runat="server" />
 <asp:RequiredFieldValidator ID="valRequiredDomain" runat="server" ControlToValidate="txtDomain" ErrorMessage="Enter the domain" />
@@ -63,11 +64,14 @@
 <asp:Label ID="lblPeriod" runat="server" Text="Period" />
 <asp:DropDownList ID="ddlPeriod" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:RequiredFieldValidator ID="valRequiredPeriod" runat="server" ControlToValidate="ddlPeriod" ErrorMessage="Select the period" />
-<table><tr id="rowEnableLocalDns" runat="server"><td></td></tr></table>
+<table><tr id="rowEnableLocalDns" runat="server"><td>
 <asp:Label ID="lblEnableDns" runat="server" Text="Enable Dns" />
+</td><td>
 <asp:CheckBox ID="chkEnableDns" Text="Enable DNS" runat="server" />
+</td></tr></table>
+</asp:Panel>
 <tr:CollapsiblePanel ID="secRoGeneral" runat="server" />
-<asp:Panel ID="pnlRoGeneral" runat="server" />
+<asp:Panel ID="pnlRoGeneral" runat="server">
 <asp:Label ID="lblRoDomainId" runat="server" Text="Ro Domain Id" />
 <asp:Label ID="lblRoDomainIdValue" runat="server" Text="Ro Domain Id Value" />
 <asp:Label ID="lblRoDomainName" runat="server" Text="Ro Domain Name" />
@@ -100,3 +104,4 @@
 <asp:Label ID="lblRoAuthCodeValue" runat="server" Text="Ro Auth Code Value" />
 <asp:Label ID="lblRoNameServers" runat="server" Text="Ro Name Servers" />
 <asp:Label ID="lblRoNameServersValue" runat="server" Text="Ro Name Servers Value" />
+</asp:Panel>

@@ -96,7 +96,7 @@
 <tr:PasswordControl ID="txtGeolocationApiKey" runat="server" ShowValue="true" />
 </div>
 <tr:CollapsiblePanel ID="colLogAnalytics" runat="server" />
-<asp:Panel ID="panLogAnalytics" runat="server" />
+<asp:Panel ID="panLogAnalytics" runat="server">
 <div id="rowAnalyticsUrl32" runat="server">
 <asp:Label ID="lblLogAnalyticsUrl32" runat="server" Text="Log Analytics Url32" />
 <asp:TextBox ID="txtLogAnalyticsUrl32" runat="server" />
@@ -122,14 +122,17 @@
 <tr:BootstrapDropDownList ID="ddlLogAnalyticsWorkspaceId" runat="server" DataValueField="Value" DataTextField="Text" />
 <asp:RequiredFieldValidator ID="valRequiredLogAnalyticsWorkspaceId" runat="server" ControlToValidate="ddlLogAnalyticsWorkspaceId" ErrorMessage="Select the Log Analytics workspace" />
 </div>
+</asp:Panel>
 <tr:CollapsiblePanel ID="colTSPrint" runat="server" />
-<asp:Panel ID="panTSPrint" runat="server" />
+<asp:Panel ID="panTSPrint" runat="server">
 <asp:TextBox ID="txtTSPrinterUrl" runat="server" />
 <asp:TextBox ID="txtTSScanUrl" runat="server" />
+</asp:Panel>
 <tr:CollapsiblePanel ID="colWarrantyInfo" runat="server" />
-<asp:Panel ID="panWarrantyInfo" runat="server" />
+<asp:Panel ID="panWarrantyInfo" runat="server">
 <asp:TextBox ID="txtWarrantyInfoHpApiKey" runat="server" />
 <tr:PasswordControl ID="txtWarrantyInfoHpApiSecret" runat="server" ShowValue="true" />
+</asp:Panel>
 <uc:WindowsUpdateSettings ID="windowsUpdateSettings" runat="server" />
 <uc:InternetZoneSettings ID="internetZoneSettings" runat="server" />
 <tr:CollapsiblePanel ID="secTrustedSite" runat="server" />
@@ -142,7 +145,7 @@
 <asp:TemplateField><ItemTemplate><asp:LinkButton ID="btnEdit" runat="server" CommandName="EditItem" CommandArgument='<%# Eval("Url") %>' Visible='<%# !(bool)Eval("IsInherited") %>' CausesValidation="false" Text="Edit" /> <asp:LinkButton ID="btnDelete" runat="server" CommandName="DeleteItem" CommandArgument='<%# Eval("Url") %>' Visible='<%# !(bool)Eval("IsInherited") %>' CausesValidation="false" Text="Delete" /></ItemTemplate></asp:TemplateField>
 </Columns>
 </asp:GridView>
-<div id="divTrustedSitesEdit" runat="server"></div>
+<div id="divTrustedSitesEdit" runat="server">
 <asp:Label ID="lblTrustedSiteUrl" runat="server" Text="Trusted Site Url" />
 <asp:TextBox ID="txtTrustedSiteUrl" runat="server" />
 <asp:RequiredFieldValidator ID="valRequireTrustedSiteUrl" runat="server" ControlToValidate="txtTrustedSiteUrl" ValidationGroup="CreateTrustedSite" ErrorMessage="Enter the trusted site URL" />
@@ -153,6 +156,7 @@
 <tr:BootstrapDropDownList ID="ddlTrustedSiteZone" runat="server"><asp:ListItem Value="Trusted" Text="Trusted" /><asp:ListItem Value="Intranet" Text="Intranet" /></tr:BootstrapDropDownList>
 <tr:SimpleButton ID="btnAddTrustedSite" runat="server" Text="Add Trusted Site" OnClick="btnAddTrustedSite_Click" ValidationGroup="CreateTrustedSite" />
 <tr:SimpleButton ID="btnUpdateTrustedSite" runat="server" Text="Update Trusted Site" OnClick="btnUpdateTrustedSite_Click" ValidationGroup="CreateTrustedSite" />
+</div>
 <uc:CynedexDataTable ID="tableDevices" runat="server" ApiUrl="DataTableHandler.ashx?callMethod=WinAgent.Settings.GetDevicesDataSource">
   <cdt:Column ID="ColumnName" DisplayName="Device Name" PropertyName="Name" Sorted="true" IsDefaultSortColumn="true" />
   <cdt:Column ID="ColumnStatus" DisplayName="Status" />
