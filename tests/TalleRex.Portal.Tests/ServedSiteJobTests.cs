@@ -149,6 +149,34 @@ namespace TalleRex.Portal.Tests
             return args;
         }
 
+        /// <summary>
+        /// The keys that each one-argument call of method in body passes, but not where "??" gives a fallback: each
+        /// whole literal of the argument (not one joined with "+" or inside a call), and each interpolated one whose
+        /// holes are enum members of type, with each of their names.
+        /// </summary>
+        private static System.Collections.Generic.IEnumerable<string> KeysPassed(string body, string method, Type type)
+        {
+            foreach (Match call in Regex.Matches(body, "(?<![\\w.])(?:this\\.|base\\.)?" + method + "\\("))
+            {
+                var args = Arguments(body, call.Index + call.Length);
+                if (args.Count != 1 || Regex.IsMatch(body.Substring(call.Index + call.Length + args[0].Length + 1), "^\\s*\\?\\?")) continue;
+                var flat = Regex.Replace(args[0], "\\w\\s*\\((?:[^()]|\\([^()]*\\))*\\)", "");
+                foreach (Match literal in Regex.Matches(flat, "(\\$?)\"((?:[^\"\\\\]|\\\\.)*)\""))
+                {
+                    if (Regex.IsMatch(flat.Substring(0, literal.Index), "\\+\\s*$") || Regex.IsMatch(flat.Substring(literal.Index + literal.Length), "^\\s*\\+")) continue;
+                    System.Collections.Generic.IEnumerable<string> keys = new[] { literal.Groups[2].Value };
+                    foreach (Match hole in Regex.Matches(literal.Groups[1].Length > 0 ? literal.Groups[2].Value : "", "\\{(\\w+)\\}"))
+                    {
+                        var member = type?.GetMember(hole.Groups[1].Value, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.FlattenHierarchy).FirstOrDefault();
+                        var kind = (member as System.Reflection.PropertyInfo)?.PropertyType ?? (member as System.Reflection.FieldInfo)?.FieldType;
+                        keys = kind != null && kind.IsEnum ? keys.SelectMany(k => Enum.GetNames(kind).Select(n => k.Replace(hole.Value, n))).ToList() : new string[0];
+                    }
+                    foreach (var key in keys.Where(k => literal.Groups[1].Length == 0 || !k.Contains("{")))
+                        yield return key;
+                }
+            }
+        }
+
         [Fact]
         public void EveryValidatorChecksAnInputOfItsOwnMarkupThatCanBeValidatedAndSaysWhatIsWrongAndEveryButtonAndCheckBoxIsLabelledAndWired()
         {
@@ -201,14 +229,16 @@ namespace TalleRex.Portal.Tests
         }
 
         [Fact]
-        public void EveryResourceKeyAControlReadsIsItsOwnAndItsMarkupParsesAndPlacesMarkupControlsByTheirAscx()
+        public void EveryResourceKeyTheCodeReadsStandsOnceWhereItIsLookedUpAndEachMarkupParsesPlacesMarkupControlsByTheirAscxAndFillsWhatItsCodeShowsOrHides()
         {
             // A control's GetLocalizedString (and GetLocalResourceObject) reads only the App_LocalResources file of
-            // the .ascx being run: each literal key of its code-behind, and of the base classes of this assembly it
-            // derives from (their calls run against the derived .ascx), stands there unless the call falls back with
-            // "??", as does each meta:resourcekey of its markup. ASP.NET refuses a tag that gives an attribute twice.
-            // A control whose children its markup builds (an .ascx inherits it, or a designer part declares them) has
-            // them only when placed by its .ascx (Register Src), not by its namespace.
+            // the .ascx being run: each literal key of its code-behind (in whatever expression), and of the base
+            // classes of this assembly it derives from (their calls run against the derived .ascx), stands there
+            // unless the call falls back with "??", as does each meta:resourcekey of its markup; a module title
+            // (GetLocalizedModuleTitle, ModuleTitleName) is the shared "ModuleTitle.KEY". ASP.NET refuses a tag that
+            // gives an attribute twice, and a .resx that gives a name twice. A control whose children its markup
+            // builds (an .ascx inherits it, or a designer part declares them) has them only when placed by its .ascx
+            // (Register Src), not by its namespace. A container that the code shows or hides holds its controls.
             var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal"));
             var modules = typeof(TalleRex.Portal.UserControls.PasswordControl).Assembly;
             var code = new System.Collections.Generic.Dictionary<string, string>();
@@ -229,6 +259,16 @@ namespace TalleRex.Portal.Tests
             var markup = Directory.GetFiles(root, "*.as?x", SearchOption.AllDirectories).Where(f => (f.EndsWith(".ascx") || f.EndsWith(".aspx")) && !f.Contains("/bin/") && !f.Contains("/obj/")).ToList();
             markupBuilt.UnionWith(markup.Where(f => f.EndsWith(".ascx")).Select(f => Regex.Match(File.ReadAllText(f), "Inherits=\"([\\w.]+)\"").Groups[1].Value));
             var faults = new System.Collections.Generic.SortedSet<string>();
+            var shared = System.Xml.Linq.XDocument.Load(Path.Combine(root, "App_GlobalResources/TalleRex_Shared.resx")).Root.Elements("data").Select(d => (string)d.Attribute("name")).ToList();
+            foreach (var pair in code)
+                foreach (var key in KeysPassed(pair.Value, "(?:DefaultPage\\.)?(?:GetLocalizedModuleTitle|ModuleTitleName)", modules.GetType(pair.Key)))
+                    if (!shared.Contains("ModuleTitle." + key)) faults.Add("App_GlobalResources: no resource ModuleTitle." + key + " (" + pair.Key + ")");
+            foreach (var file in Directory.GetFiles(root, "*.resx", SearchOption.AllDirectories).Where(f => !f.Contains("/bin/") && !f.Contains("/obj/")))
+            {
+                var names = System.Xml.Linq.XDocument.Load(file).Root.Elements("data").Select(d => (string)d.Attribute("name")).ToList();
+                foreach (var twice in names.Where((n, i) => names.IndexOf(n) != i).Distinct())
+                    faults.Add(file.Substring(root.Length + 1) + ": " + twice + " twice");
+            }
             foreach (var file in markup)
             {
                 var text = File.ReadAllText(file);
@@ -236,9 +276,25 @@ namespace TalleRex.Portal.Tests
                 var resx = Path.Combine(Path.GetDirectoryName(file), "App_LocalResources", Path.GetFileName(file) + ".resx");
                 var held = File.Exists(resx) ? System.Xml.Linq.XDocument.Load(resx).Root.Elements("data").Select(d => (string)d.Attribute("name")).ToList() : new System.Collections.Generic.List<string>();
                 var inherits = Regex.Match(text, "Inherits=\"([\\w.]+)\"");
+                var shownOrHidden = new System.Collections.Generic.HashSet<string>();
                 for (var type = inherits.Success ? modules.GetType(inherits.Groups[1].Value) : null; type != null && type.Assembly == modules; type = type.BaseType)
-                    foreach (Match key in Regex.Matches(code.TryGetValue(type.FullName, out var body) ? body : "", "(?<![\\w.])(?:this\\.|base\\.)?(?:GetLocalizedString|GetLocalResourceObject)\\(\\s*\"([^\"]+)\"\\s*\\)(?!\\s*\\?\\?)"))
-                        if (!held.Contains(key.Groups[1].Value)) faults.Add(name + ": no resource " + key.Groups[1].Value + " (" + type.Name + ")");
+                {
+                    var body = code.TryGetValue(type.FullName, out var found) ? found : "";
+                    foreach (var key in KeysPassed(body, "(?:GetLocalizedString|GetLocalResourceObject)", type))
+                        if (!held.Contains(key)) faults.Add(name + ": no resource " + key + " (" + type.Name + ")");
+                    shownOrHidden.UnionWith(Regex.Matches(body, "(?<![\\w.])(?:this\\.)?(\\w+)\\.Visible\\s*=(?!=)").Cast<Match>().Select(m => m.Groups[1].Value));
+                }
+                foreach (Match box in Regex.Matches(text, "<(div|tr|asp:Panel|asp:PlaceHolder)(?=[\\s/>])((?:[^>\"']|\"[^\"]*\"|'[^']*')*)>", RegexOptions.IgnoreCase))
+                {
+                    var id = Regex.Match(box.Groups[2].Value, "\\bid=\"(\\w+)\"", RegexOptions.IgnoreCase).Groups[1].Value;
+                    if (!shownOrHidden.Contains(id) || !Regex.IsMatch(box.Groups[2].Value, "runat=\"server\"", RegexOptions.IgnoreCase)) continue;
+                    var rest = text.Substring(box.Index + box.Length);
+                    var depth = 1;
+                    var close = Regex.Matches(rest, "<(/?)" + box.Groups[1].Value + "(?=[\\s/>])", RegexOptions.IgnoreCase).Cast<Match>().FirstOrDefault(m => (depth += m.Groups[1].Length > 0 ? -1 : 1) == 0);
+                    var inside = box.Groups[2].Value.EndsWith("/") ? "" : rest.Substring(0, close?.Index ?? rest.Length);
+                    if (!Regex.IsMatch(inside, "runat=|<%|<\\w+:") && Regex.Replace(inside, "<[^>]*>", "").Trim() == "")
+                        faults.Add(name + ":" + (text.Take(box.Index).Count(c => c == '\n') + 1) + " " + id + " is shown or hidden by its code but holds nothing");
+                }
                 foreach (Match key in Regex.Matches(text, "meta:resourcekey=\"(\\w+)\""))
                     if (!held.Any(k => k.StartsWith(key.Groups[1].Value + "."))) faults.Add(name + ": no resource " + key.Groups[1].Value + ".*");
                 foreach (Match tag in Regex.Matches(text, "<(%@\\s*\\w+|[A-Za-z][\\w:]*)((?:\\s+[\\w:.-]+\\s*=\\s*(?:\"[^\"]*\"|'[^']*'))+)"))
