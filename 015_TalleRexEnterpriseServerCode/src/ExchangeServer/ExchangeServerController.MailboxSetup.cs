@@ -113,7 +113,8 @@ public partial class ExchangeServerController
             try
             {
                 // No type (the create-user form names none), a user or a contact becomes a plain mailbox.
-                if (accountType == ExchangeAccountType.Undefined || accountType == ExchangeAccountType.User || accountType == ExchangeAccountType.Contact)
+                if (accountType == ExchangeAccountType.Undefined || accountType == ExchangeAccountType.User
+                    || accountType == ExchangeAccountType.Contact)
                 {
                     accountType = ExchangeAccountType.Mailbox;
                 }
