@@ -47,6 +47,7 @@ namespace TalleRex.Portal.Tests
             {
                 File.WriteAllText(settings, File.ReadAllText(Path.Combine(appData, "SiteSettings.config")).Replace("http://127.0.0.1:9002", server.Url));
                 PortalConfiguration.Load(settings, Path.Combine(appData, "ModulesDefinitions.config"), Path.Combine(appData, "Pages.config"));
+                AppDomain.CurrentDomain.SetData(".appVPath", "/");
                 System.Web.HttpContext.Current = new System.Web.HttpContext(new System.Web.HttpRequest("Default.aspx", "http://localhost/Default.aspx?pid=PeerRoles", "pid=PeerRoles"), new System.Web.HttpResponse(new StringWriter()));
                 System.Web.HttpContext.Current.User = new System.Security.Principal.GenericPrincipal(new System.Security.Principal.GenericIdentity("ann"), new string[0]);
                 server.Answers["/esUsers/GetUserByUsername"] = server.Answers["/esUsers/GetUserById"] = "{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}";
