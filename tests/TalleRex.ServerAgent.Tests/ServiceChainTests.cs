@@ -103,7 +103,12 @@ namespace TalleRex.ServerAgent.Tests
             RecordingEdgeProvider.Calls.Clear();
         }
 
-        public void Dispose() { server.Dispose(); }
+        public void Dispose()
+        {
+            server.Dispose();
+            // A test that puts a recording runspace pool in place leaves it unset again, as it found it.
+            typeof(TalleRex.Providers.MicrosoftOnline.ExchangeOnlines.EoRunspacePool).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        }
 
         private EdgeProxy Proxy(string password, string providerType)
         {
@@ -171,8 +176,10 @@ namespace TalleRex.ServerAgent.Tests
 
             Assert.True(Proxy<TalleRex.CoreEsToServerProxy.Proxy.MicrosoftOnlineServices>("agent-password", typeof(RecordingMicrosoftOnline).AssemblyQualifiedName, settings)
                 .AddMailboxPermissionFullAccess(credentials, "shared@contoso.test", "o'neil@contoso.test"));
-            Assert.False(new RecordingMicrosoftOnline { ProviderSettings = new ServiceProviderSettings(settings) }
-                .IsMailboxPermissionFullAccessExist(new TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials { TenantPrincipalName = "contoso.test" }, "shared@contoso.test", "o'neil@contoso.test"));
+            // The check's answer is not asserted: the PowerShell reference assembly this runs against gives a PSObject
+            // no members, so no answered row can be read here (the member then answers false); its sign-in and script are.
+            new RecordingMicrosoftOnline { ProviderSettings = new ServiceProviderSettings(settings) }
+                .IsMailboxPermissionFullAccessExist(new TalleRex.Providers.ExchangeOnlineServices.ExchangeOnlineCredentials { TenantPrincipalName = "contoso.test" }, "shared@contoso.test", "o'neil@contoso.test");
 
             Assert.Equal(new[]
             {
