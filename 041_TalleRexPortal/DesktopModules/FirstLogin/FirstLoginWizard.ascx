@@ -140,7 +140,9 @@
 <tr:SimpleButton ID="updateStep_nextBtn" runat="server" Text="Next" />
 </asp:WizardStep>
 <asp:WizardStep ID="updateStep" runat="server">
-<div id="isLatest" runat="server"></div>
+<div id="isLatest" runat="server">
+<asp:Localize ID="locIsLatest" runat="server" Text="The latest version is installed." />
+</div>
 <div id="canUpdate" runat="server">
 <tr:SimpleButton ID="btnUpgradeLicense" runat="server" Text="Upgrade License" OnClick="UpgradeLicense_Click" />
 <tr:SimpleButton ID="btnUpdateVirsion" runat="server" Text="Update Version" OnClick="btnUpdateVirsion_Click" />
