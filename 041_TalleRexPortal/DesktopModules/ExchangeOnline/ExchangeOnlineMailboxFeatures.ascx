@@ -51,12 +51,12 @@
 <asp:Label ID="lblEmailSignature" runat="server" Text="Email Signature" />
 <tr:BootstrapDropDownList ID="ddlEmailSignatures" runat="server" />
 <uc:ExchangeOnlineUm ID="umPolicySelector" runat="server" />
-<uc:ExchangeOnlineToggle ID="toOwa" runat="server" />
-<uc:ExchangeOnlineToggle ID="toImap" runat="server" />
-<uc:ExchangeOnlineToggle ID="toPop" runat="server" />
-<uc:ExchangeOnlineToggle ID="toMapi" runat="server" />
-<uc:ExchangeOnlineToggle ID="toLitigationHold" runat="server" />
-<uc:ExchangeOnlineToggle ID="toArchiving" runat="server" />
+<uc:ExchangeOnlineToggle ID="toOwa" runat="server" OptionText="OWA" />
+<uc:ExchangeOnlineToggle ID="toImap" runat="server" OptionText="IMAP" />
+<uc:ExchangeOnlineToggle ID="toPop" runat="server" OptionText="POP" />
+<uc:ExchangeOnlineToggle ID="toMapi" runat="server" OptionText="MAPI" />
+<uc:ExchangeOnlineToggle ID="toLitigationHold" runat="server" OptionText="Litigation Hold" />
+<uc:ExchangeOnlineToggle ID="toArchiving" runat="server" OptionText="Archiving" />
 <asp:Panel ID="MainPanel" runat="server" />
 <asp:Label ID="lblMobileDevices" runat="server" Text="Mobile Devices" />
 <asp:LinkButton ID="lnkActiveSync" runat="server" OnClick="lnkActiveSync_Click" />
