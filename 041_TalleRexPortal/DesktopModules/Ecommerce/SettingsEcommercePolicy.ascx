@@ -62,7 +62,7 @@
 <asp:Panel ID="pnlTestTaxJarSettings" runat="server" />
 <tr:SimpleButton ID="btnTestTaxJarSettings" OnClick="btnTestTaxJarSettings_OnClick" runat="server" Text="Test TaxJar Settings" />
 </div>
-<div id="divNexusAddresses" runat="server"></div>
+<div id="divNexusAddresses" runat="server">
 <asp:UpdatePanel ID="updPanelNexus" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:GridView ID="gvItems" runat="server" OnRowCommand="gvItems_RowCommand" />
@@ -71,3 +71,4 @@
 <tr:LocationAddress ID="nexusAddress" runat="server" />
 <tr:SimpleButton ID="btnAddNexusAddress" runat="server" Text="Add Nexus Address" OnClick="btnAddNexusAddress_Click" />
 <tr:SimpleButton ID="btnUpdateNexusAddress" runat="server" Text="Update Nexus Address" OnClick="btnUpdateNexusAddress_Click" />
+</div>

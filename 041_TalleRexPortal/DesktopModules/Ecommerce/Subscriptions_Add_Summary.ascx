@@ -17,12 +17,13 @@
 <asp:WizardStep ID="stepSummary" runat="server" StepType="Finish">
 <tr:CollapsiblePanel ID="secGeneral" runat="server" />
 <asp:Panel ID="pnlGeneral" runat="server" />
-<div id="rowPaymentProfile" runat="server"></div>
+<div id="rowPaymentProfile" runat="server">
 <asp:Label ID="lblPaymentProfile" runat="server" Text="Payment Profile" />
 <asp:DropDownList ID="ddlPaymentProfile" runat="server" DataTextField="Title" DataValueField="Value" />
 <a id="lnkPaymentProfileEdit" runat="server"></a>
 <a id="lnkPaymentProfileCreate" runat="server"></a>
 <asp:LinkButton ID="lnkPaymentProfileRefresh" OnClick="lnkPaymentProfileRefresh_OnClick" runat="server" />
+</div>
 <asp:Label ID="lblOneTimePayment" runat="server" Text="One Time Payment" />
 <asp:Label ID="lblOneTimePaymentValue" runat="server" Text="One Time Payment Value" />
 <asp:Label ID="lblNextBillingAt" runat="server" Text="Next Billing At" />

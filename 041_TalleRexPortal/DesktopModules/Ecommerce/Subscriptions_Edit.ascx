@@ -25,49 +25,61 @@
 <asp:Label ID="lblTerm" runat="server" Text="Term" />
 <asp:Label ID="lblTermValue" runat="server" Text="Term Value" />
 <asp:LinkButton ID="btnChangeTerm" OnClick="btnChangeTerm_OnClick" runat="server" />
-<div id="rowQuantity" runat="server"></div>
+<div id="rowQuantity" runat="server">
 <asp:Label ID="lblQuantity" runat="server" Text="Quantity" />
 <asp:Label ID="lblQuantityValue" runat="server" Text="Quantity Value" />
 <asp:LinkButton ID="btnChangeQuantity" OnClick="btnChangeQuantity_OnClick" runat="server" />
-<div id="rowUnitPrice" runat="server"></div>
+</div>
+<div id="rowUnitPrice" runat="server" visible="false">
 <asp:Label ID="lblUnitPrice" runat="server" Text="Unit Price" />
-<div id="divUnitPriceReadonly" runat="server"></div>
+<div id="divUnitPriceReadonly" runat="server">
 <asp:Label ID="lblUnitPriceValue" runat="server" Text="Unit Price Value" />
 <asp:LinkButton ID="linkOverrideUnitPrice" OnClick="linkOverrideUnitPrice_OnClick" runat="server" />
-<div id="divUnitPriceEditable" runat="server"></div>
+</div>
+<div id="divUnitPriceEditable" runat="server" visible="false">
 <asp:TextBox ID="txtOverriddenUnitPrice" runat="server" />
 <asp:LinkButton ID="linkOverrideUnitPriceOk" OnClick="linkOverrideUnitPriceOk_OnClick" runat="server" />
 <asp:LinkButton ID="linkOverrideUnitPriceCancel" OnClick="linkOverrideUnitPriceCancel_OnClick" runat="server" />
 <asp:LinkButton ID="linkOverrideUnitPriceReset" OnClick="linkOverrideUnitPriceReset_OnClick" runat="server" />
+</div>
+</div>
 <asp:Label ID="lblPrice" runat="server" Text="Price" />
-<div id="divPriceReadonly" runat="server"></div>
+<div id="divPriceReadonly" runat="server">
 <asp:Label ID="lblPriceValue" runat="server" Text="Price Value" />
 <asp:LinkButton ID="linkOverridePrice" OnClick="linkOverridePrice_OnClick" runat="server" />
-<div id="divPriceEditable" runat="server"></div>
+</div>
+<div id="divPriceEditable" runat="server" visible="false">
 <asp:TextBox ID="txtOverriddenPrice" runat="server" />
 <asp:LinkButton ID="linkOverridePriceOk" OnClick="linkOverridePriceOk_OnClick" runat="server" />
 <asp:LinkButton ID="linkOverridePriceCancel" OnClick="linkOverridePriceCancel_OnClick" runat="server" />
 <asp:LinkButton ID="linkOverridePriceReset" OnClick="linkOverridePriceReset_OnClick" runat="server" />
-<div id="rowTotalRevenue" runat="server"></div>
+</div>
+<div id="rowTotalRevenue" runat="server">
 <asp:Label ID="lblTotalRevenue" runat="server" Text="Total Revenue" />
 <asp:Label ID="lblTotalRevenueValue" runat="server" Text="Total Revenue Value" />
-<div id="rowCurrentBalance" runat="server"></div>
+</div>
+<div id="rowCurrentBalance" runat="server">
 <asp:Label ID="lblCurrentBalance" runat="server" Text="Current Balance" />
 <asp:Label ID="lblCurrentBalanceValue" runat="server" Text="Current Balance Value" />
-<div id="rowPaymentProfile" runat="server"></div>
+</div>
+<div id="rowPaymentProfile" runat="server">
 <asp:Label ID="lblPaymentProfile" runat="server" Text="Payment Profile" />
 <asp:DropDownList ID="ddlPaymentProfile" OnSelectedIndexChanged="ddlPaymentProfile_OnSelectedIndexChanged" AutoPostBack="true" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:RequiredFieldValidator ID="valRequiredPaymentProfile" runat="server" ControlToValidate="ddlPaymentProfile" ErrorMessage="Select the payment profile" />
 <uc:PaymentProfilePopup ID="paymentProfilePopup" OnProfileUpdatedWithError="paymentProfilePopup_OnProfileUpdatedWithError" OnProfileUpdatedSuccess="paymentProfilePopup_OnProfileUpdatedSuccess" runat="server" />
-<div id="rowNextBillingAt" runat="server"></div>
+</div>
+<div id="rowNextBillingAt" runat="server">
 <asp:Label ID="lblNextBillingAt" runat="server" Text="Next Billing At" />
 <asp:Label ID="lblNextBillingAtValue" runat="server" Text="Next Billing At Value" />
-<div id="rowCanceled" runat="server"></div>
+</div>
+<div id="rowCanceled" runat="server">
 <asp:Label ID="lblCanceledValue" runat="server" Text="Canceled Value" />
 <asp:LinkButton ID="btnDoNotCancel" runat="server" OnClick="btnDoNotCancel_Click" />
+</div>
 <tr:CollapsiblePanel ID="secBillingAddress" runat="server" />
-<asp:Panel ID="pnlBillingAddress" runat="server" />
+<asp:Panel ID="pnlBillingAddress" runat="server">
 <tr:LocationAddress ID="locationAddress" runat="server" />
 <asp:Label ID="lblBillingEmail" runat="server" Text="Billing Email" />
 <tr:EmailControl ID="txtBillingEmail" runat="server" />
+</asp:Panel>
 <tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="btnCancel_Click" OnSaveExitClick="btnSaveExit_Click" OnSaveClick="btnSave_Click" runat="server" />

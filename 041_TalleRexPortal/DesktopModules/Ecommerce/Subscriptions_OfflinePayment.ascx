@@ -13,13 +13,15 @@
 <div id="rowPaymentProfile" runat="server"></div>
 <asp:Label ID="lblPaymentType" runat="server" Text="Payment Type" />
 <asp:DropDownList ID="ddlPaymentProfile" runat="server" OnSelectedIndexChanged="ddlPaymentProfile_SelectedIndexChanged" AutoPostBack="true" DataTextField="Text" DataValueField="Value" />
-<div id="rowCheckNumber" runat="server"></div>
+<div id="rowCheckNumber" runat="server" visible="false">
 <asp:Label ID="lblCheckNumber" runat="server" Text="Check Number" />
 <asp:TextBox ID="txtCheckNumber" runat="server" />
 <asp:RequiredFieldValidator ID="valRequiredCheckNumber" runat="server" ControlToValidate="txtCheckNumber" ErrorMessage="Enter the check number" />
-<div id="rowOfflineMode" runat="server"></div>
+</div>
+<div id="rowOfflineMode" runat="server">
 <asp:Label ID="lblOfflineMode" runat="server" Text="Offline Mode" />
 <tr:SimpleCheckBox ID="chkOfflineMode" runat="server" />
+</div>
 <asp:Label ID="lblAmount" runat="server" Text="Amount" />
 <asp:TextBox ID="txtAmount" OnTextChanged="txtAmount_OnTextChanged" AutoPostBack="true" runat="server" />
 <asp:RequiredFieldValidator ID="valRequiredAmount" runat="server" ControlToValidate="txtAmount" ErrorMessage="Enter the amount" />

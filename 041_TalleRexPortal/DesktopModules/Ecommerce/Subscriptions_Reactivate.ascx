@@ -16,20 +16,23 @@
 <asp:Label ID="lblTerm" runat="server" Text="Term" />
 <asp:DropDownList ID="ddlTerm" OnSelectedIndexChanged="ddlTerm_OnSelectedIndexChanged" AutoPostBack="true" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:RequiredFieldValidator ID="valRequiredTerm" runat="server" ControlToValidate="ddlTerm" ErrorMessage="Select the term" />
-<div id="rowQuantity" runat="server"></div>
+<div id="rowQuantity" runat="server">
 <asp:Label ID="lblQuantity" runat="server" Text="Quantity" />
 <asp:TextBox ID="txtQuantity" OnTextChanged="txtQuantity_OnTextChanged" AutoPostBack="true" runat="server" />
 <asp:RequiredFieldValidator ID="valRequiredQuantity" runat="server" ControlToValidate="txtQuantity" ErrorMessage="Enter the quantity" />
 <asp:RegularExpressionValidator ID="valRegexQuantity" runat="server" ControlToValidate="txtQuantity" ValidationExpression="\d+" ErrorMessage="Enter a valid quantity" />
-<div id="rowSurcharge" runat="server"></div>
+</div>
+<div id="rowSurcharge" runat="server">
 <asp:Label ID="lblSurcharge" runat="server" Text="Surcharge" />
 <asp:Label ID="lblSurchargeValue" runat="server" Text="Surcharge Value" />
+</div>
 <asp:Label ID="lblPrice" runat="server" Text="Price" />
 <asp:Label ID="lblPriceValue" runat="server" Text="Price Value" />
-<div id="rowPaymentProfile" runat="server"></div>
+<div id="rowPaymentProfile" runat="server">
 <asp:Label ID="lblPaymentProfile" runat="server" Text="Payment Profile" />
 <asp:DropDownList ID="ddlPaymentProfile" OnSelectedIndexChanged="ddlPaymentProfile_OnSelectedIndexChanged" AutoPostBack="true" runat="server" DataTextField="Text" DataValueField="Value" />
 <asp:RequiredFieldValidator ID="valRequiredPaymentProfile" runat="server" ControlToValidate="ddlPaymentProfile" ErrorMessage="Select the payment profile" />
+</div>
 <tr:SimpleButton ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 <tr:SimpleButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
 <div id="confilrmDialog" runat="server"></div>

@@ -7,12 +7,14 @@
 <asp:Label ID="lblRelatedEntityNameValue" runat="server" Text="Related Entity Name Value" />
 <asp:Label ID="lblProductName" runat="server" Text="Product Name" />
 <asp:Label ID="LblProductNameValue" runat="server" />
-<div id="rowTransactionId" runat="server"></div>
+<div id="rowTransactionId" runat="server">
 <asp:Label ID="lblTransactionId" runat="server" Text="Transaction Id" />
 <asp:Label ID="lblTransactionIdValue" runat="server" Text="Transaction Id Value" />
-<div id="rowCheckNumber" runat="server"></div>
+</div>
+<div id="rowCheckNumber" runat="server">
 <asp:Label ID="lblCheckNumber" runat="server" Text="Check Number" />
 <asp:Label ID="lblCheckNumberValue" runat="server" Text="Check Number Value" />
+</div>
 <asp:Label ID="lblTransactionTypeName" runat="server" Text="Transaction Type Name" />
 <asp:Label ID="lblTransactionTypeNameValue" runat="server" Text="Transaction Type Name Value" />
 <asp:Label ID="lblPaymentProfileName" runat="server" Text="Payment Profile Name" />
