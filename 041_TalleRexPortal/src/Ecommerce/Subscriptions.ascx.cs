@@ -36,7 +36,7 @@ namespace TalleRex.Portal.Ecommerce
 				}
 				else if (Request["mid"] == null)
 				{
-					Response.Redirect(EditUrl("UserID", PanelSecurity.SelectedUserId.ToString(), "subscriptions"));
+					Response.Redirect(EditUrl("UserID", PanelSecurity.SelectedUserId.ToString(), "subscriptions", "mid=" + ModuleID));
 				}
 			}
 
