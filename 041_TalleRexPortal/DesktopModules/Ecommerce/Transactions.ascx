@@ -12,6 +12,7 @@
 <tr:BootstrapDropDownList ID="ddlItemsPerPage" runat="server" OnSelectedIndexChanged="ddlItemsPerPage_SelectedIndexChanged" AutoPostBack="true" />
 <asp:GridView ID="gvItems" DataSourceID="odsItems" AllowPaging="true" AllowSorting="true" OnRowDataBound="gvItems_OnRowDataBound" OnDataBound="gvItems_OnDataBound" runat="server">
   <Columns>
+    <asp:BoundField DataField="Comment" HeaderText="Comment" />
     <asp:TemplateField HeaderText="Attachments"><ItemTemplate><asp:Repeater ID="repAttachments" runat="server"><ItemTemplate><%# Container.DataItem %> </ItemTemplate></asp:Repeater></ItemTemplate></asp:TemplateField>
   </Columns>
 </asp:GridView>
