@@ -169,5 +169,27 @@ namespace TalleRex.Portal.Tests
             Assert.True(answer[0] == "200", answer[1]);
             Assert.Contains("alert-danger\">The code is wrong or has expired.", answer[1]);
         }
+
+        [Fact]
+        public void ASubscriptionWhoseQuotaDoesNotAllowItIsNotOfferedCancelImmediately()
+        {
+            var server = _site.Server;
+            server.Answers["/esAuth/Login"] = "{\"Result\":0}";
+            server.Answers["/esUsers/GetUserByUsername"] = "{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}";
+            server.Answers["/esEcommerce/GetEcSubscriptionCaption"] = "\"Web hosting\"";
+            server.Answers["/esEcommerce/GetEcSubscription"] = "{\"Id\":5,\"PackageId\":3,\"NextBillingAt\":\"2026-12-20T00:00:00\"}";
+            server.Answers["/esPackages/GetPackageContext"] =
+                "{\"QuotasArray\":[{\"QuotaName\":\"Ec.SubscriptionsImmediateCancelAllowed\",\"QuotaAllocatedValue\":0}]}";
+            server.Answers["/esUsers/GetUserSettings"] = "{}";
+            var host = _site.Host.NewVisit();
+            var signIn = host.Request("pid=Login");
+            host.Request("pid=Login", Form(signIn[1], ("$txtUsername", "ann"), ("$txtPassword", "secret"), ("$btnLogin", "Sign in")));
+
+            var page = host.Request("pid=Ecommerce&ctl=subscriptions_cancel&UserID=7&RecordId=5");
+
+            Assert.True(page[0] == "200", page[1]);
+            Assert.Contains("rbCancelAtEndOfPeriod", page[1]);
+            Assert.DoesNotContain("rbCancelImmediately", page[1]);
+        }
     }
 }
