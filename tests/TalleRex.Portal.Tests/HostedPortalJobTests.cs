@@ -173,23 +173,29 @@ namespace TalleRex.Portal.Tests
         [Fact]
         public void ASubscriptionWhoseQuotaDoesNotAllowItIsNotOfferedCancelImmediately()
         {
+            // A peer whose role opens the row: the package's quota alone decides.
             var server = _site.Server;
             server.Answers["/esAuth/Login"] = "{\"Result\":0}";
-            server.Answers["/esUsers/GetUserByUsername"] = "{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}";
+            server.Answers["/esUsers/GetUserByUsername"] = "{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":3,\"Role\":3,\"StatusId\":1,\"IsPeer\":true,\"PeerRoleId\":2}";
+            server.Answers["/esUsers/GetPeerRoleModules"] = "[{\"Page\":\"ecommerce\",\"Control\":\"rowcancelimmediately\",\"AccessType\":83}]";
             server.Answers["/esEcommerce/GetEcSubscriptionCaption"] = "\"Web hosting\"";
             server.Answers["/esEcommerce/GetEcSubscription"] = "{\"Id\":5,\"PackageId\":3,\"NextBillingAt\":\"2026-12-20T00:00:00\"}";
-            server.Answers["/esPackages/GetPackageContext"] =
-                "{\"QuotasArray\":[{\"QuotaName\":\"Ec.SubscriptionsImmediateCancelAllowed\",\"QuotaAllocatedValue\":0}]}";
             server.Answers["/esUsers/GetUserSettings"] = "{}";
             var host = _site.Host.NewVisit();
             var signIn = host.Request("pid=Login");
             host.Request("pid=Login", Form(signIn[1], ("$txtUsername", "ann"), ("$txtPassword", "secret"), ("$btnLogin", "Sign in")));
+            string Page(int allowed)
+            {
+                server.Answers["/esPackages/GetPackageContext"] =
+                    "{\"QuotasArray\":[{\"QuotaName\":\"Ec.SubscriptionsImmediateCancelAllowed\",\"QuotaAllocatedValue\":" + allowed + "}]}";
+                var page = host.Request("pid=Ecommerce&ctl=subscriptions_cancel&UserID=7&RecordId=5");
+                Assert.True(page[0] == "200", page[1]);
+                Assert.Contains("rbCancelAtEndOfPeriod", page[1]);
+                return page[1];
+            }
 
-            var page = host.Request("pid=Ecommerce&ctl=subscriptions_cancel&UserID=7&RecordId=5");
-
-            Assert.True(page[0] == "200", page[1]);
-            Assert.Contains("rbCancelAtEndOfPeriod", page[1]);
-            Assert.DoesNotContain("rbCancelImmediately", page[1]);
+            Assert.DoesNotContain("rbCancelImmediately", Page(0));
+            Assert.Contains("rbCancelImmediately", Page(1));
         }
     }
 }

@@ -10,9 +10,15 @@
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <tr:BootstrapDropDownList ID="ddlTransactionsFilter" runat="server" OnSelectedIndexChanged="ddlTransactionsFilter_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0">All</asp:ListItem><asp:ListItem Value="1">Open invoices</asp:ListItem></tr:BootstrapDropDownList>
 <tr:BootstrapDropDownList ID="ddlItemsPerPage" runat="server" OnSelectedIndexChanged="ddlItemsPerPage_SelectedIndexChanged" AutoPostBack="true" />
-<asp:GridView ID="gvItems" DataSourceID="odsItems" AllowPaging="true" AllowSorting="true" OnRowDataBound="gvItems_OnRowDataBound" OnDataBound="gvItems_OnDataBound" runat="server">
+<asp:GridView ID="gvItems" DataSourceID="odsItems" AllowPaging="true" AllowSorting="true" OnRowDataBound="gvItems_OnRowDataBound" OnDataBound="gvItems_OnDataBound" runat="server" AutoGenerateColumns="false">
   <Columns>
-    <asp:BoundField DataField="Comment" HeaderText="Comment" />
+    <asp:BoundField DataField="CreatedAt" HeaderText="Date" SortExpression="CreatedAt" />
+    <asp:BoundField DataField="TransactionTypeName" HeaderText="Type" SortExpression="TransactionTypeName" />
+    <asp:BoundField DataField="ProductName" HeaderText="Product" SortExpression="ProductName" />
+    <asp:BoundField DataField="PaymentProfileName" HeaderText="Payment Profile" />
+    <asp:BoundField DataField="Amount" HeaderText="Amount" SortExpression="Amount" />
+    <asp:BoundField DataField="Balance" HeaderText="Balance" />
+    <asp:TemplateField HeaderText="Comment"><ItemTemplate><%# HttpUtility.HtmlEncode(FormattedComment(Eval("Comment") as string ?? "")) %></ItemTemplate></asp:TemplateField>
     <asp:TemplateField HeaderText="Attachments"><ItemTemplate><asp:Repeater ID="repAttachments" runat="server"><ItemTemplate><%# Container.DataItem %> </ItemTemplate></asp:Repeater></ItemTemplate></asp:TemplateField>
   </Columns>
 </asp:GridView>
