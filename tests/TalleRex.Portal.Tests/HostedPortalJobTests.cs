@@ -108,7 +108,7 @@ namespace TalleRex.Portal.Tests
         }
     }
 
-    /// <summary>Screens of the hosted portal: an editor that holds HTML, and a result code shown as its sentence.</summary>
+    /// <summary>Screens of the hosted portal: an editor that holds HTML, a result code shown as its sentence, and the subscriptions screens.</summary>
     public class HostedPortalJobTests : IClassFixture<HostedPortal>
     {
         private readonly HostedPortal _site;
@@ -196,6 +196,31 @@ namespace TalleRex.Portal.Tests
 
             Assert.DoesNotContain("rbCancelImmediately", Page(0));
             Assert.Contains("rbCancelImmediately", Page(1));
+        }
+
+        [Fact]
+        public void TheSubscriptionsListOpenedFromItsTabIsSentOnceToItsAddressWithItsModuleAndShows()
+        {
+            var server = _site.Server;
+            server.Answers["/esAuth/Login"] = "{\"Result\":0}";
+            server.Answers["/esUsers/GetUserByUsername"] = "{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}";
+            server.Answers["/esUsers/GetUserById"] = server.Answers["/esUsers/GetUserByUsername"];
+            server.Answers["/esEcommerce/GetSubscriptionsDataSource"] = "[{\"Id\":5,\"Product\":\"Web hosting\",\"Term\":\"1 month\",\"Price\":10.0,\"CanceledAt\":null,\"NextBillingAt\":\"2026-12-20T00:00:00\"}]";
+            server.Answers["/esEcommerce/GetSubscriptionsBriefInfo"] = "{}";
+            server.Answers["/esPackages/GetPackage"] = "{\"PackageId\":3,\"UserId\":7}";
+            server.Answers["/esPackages/GetHostingPlanContext"] = "{\"QuotasArray\":[],\"GroupsArray\":[]}";
+            var host = _site.Host.NewVisit();
+            var signIn = host.Request("pid=Login");
+            host.Request("pid=Login", Form(signIn[1], ("$txtUsername", "ann"), ("$txtPassword", "secret"), ("$btnLogin", "Sign in")));
+
+            var tab = host.Request("pid=Ecommerce&ctl=subscriptions&UserID=7&moduleDefId=Ecommerce");
+            Assert.True(tab[0] == "302", tab[1]);
+            var address = HttpUtility.HtmlDecode(Regex.Match(tab[1], "href=\"[^\"]*\\?([^\"]+)\"").Groups[1].Value);
+            var list = host.Request(address);
+
+            Assert.Contains("mid=", address);
+            Assert.True(list[0] == "200", address + " " + list[1]);
+            Assert.Contains("Web hosting", list[1]);
         }
     }
 }
