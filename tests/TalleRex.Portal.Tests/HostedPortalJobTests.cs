@@ -129,22 +129,29 @@ namespace TalleRex.Portal.Tests
             return string.Join("&", fields.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value)));
         }
 
+        /// <summary>A new visitor signed in as ann through the Login screen; user is the account the server answers.</summary>
+        private PostHost SignedIn(string user)
+        {
+            _site.Server.Answers["/esAuth/Login"] = "{\"Result\":0}";
+            _site.Server.Answers["/esUsers/GetUserByUsername"] = user;
+            var host = _site.Host.NewVisit();
+            var signIn = host.Request("pid=Login");
+            var signedIn = host.Request("pid=Login", Form(signIn[1], ("$txtUsername", "ann"), ("$txtPassword", "secret"), ("$btnLogin", "Sign in")));
+            Assert.Equal("302", signedIn[0]);
+            return host;
+        }
+
         [Fact]
         public void AnAutomaticReplyWrittenAsHtmlIsSavedThroughItsScreen()
         {
             var server = _site.Server;
-            server.Answers["/esAuth/Login"] = "{\"Result\":0}";
-            server.Answers["/esUsers/GetUserByUsername"] = "{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}";
             server.Answers["/esExchangeServer/GetMailboxOutOfOffice"] =
                 "{\"StartTime\":\"2026-12-20T00:00:00\",\"EndTime\":\"2026-12-27T00:00:00\"}";
             server.Answers["/esExchangeServer/GetAccount"] = "{\"AccountId\":12,\"AccountName\":\"ann\"}";
             server.Answers["/esExchangeServer/SetMailboxOutOfOffice"] = "0";
-            var host = _site.Host.NewVisit();
 
             // Signed in through the Login screen, the user opens the mailbox's automatic replies and saves them.
-            var signIn = host.Request("pid=Login");
-            var signedIn = host.Request("pid=Login", Form(signIn[1], ("$txtUsername", "ann"), ("$txtPassword", "secret"), ("$btnLogin", "Sign in")));
-            Assert.Equal("302", signedIn[0]);
+            var host = SignedIn("{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}");
             const string screen = "pid=SpaceExchangeServer&ctl=mailbox_settings&ItemID=4&AccountID=12&SpaceID=3";
             var replies = host.Request(screen);
             var answer = host.Request(screen, Form(replies[1], ("$chkOooEnabled", "on"), ("$txtExternalMessage$txtNotes", "<p>Back on <b>Monday</b></p>"),
@@ -175,15 +182,11 @@ namespace TalleRex.Portal.Tests
         {
             // A peer whose role opens the row: the package's quota alone decides.
             var server = _site.Server;
-            server.Answers["/esAuth/Login"] = "{\"Result\":0}";
-            server.Answers["/esUsers/GetUserByUsername"] = "{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":3,\"Role\":3,\"StatusId\":1,\"IsPeer\":true,\"PeerRoleId\":2}";
             server.Answers["/esUsers/GetPeerRoleModules"] = "[{\"Page\":\"ecommerce\",\"Control\":\"rowcancelimmediately\",\"AccessType\":83}]";
             server.Answers["/esEcommerce/GetEcSubscriptionCaption"] = "\"Web hosting\"";
             server.Answers["/esEcommerce/GetEcSubscription"] = "{\"Id\":5,\"PackageId\":3,\"NextBillingAt\":\"2026-12-20T00:00:00\"}";
             server.Answers["/esUsers/GetUserSettings"] = "{}";
-            var host = _site.Host.NewVisit();
-            var signIn = host.Request("pid=Login");
-            host.Request("pid=Login", Form(signIn[1], ("$txtUsername", "ann"), ("$txtPassword", "secret"), ("$btnLogin", "Sign in")));
+            var host = SignedIn("{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":3,\"Role\":3,\"StatusId\":1,\"IsPeer\":true,\"PeerRoleId\":2}");
             string Page(int allowed)
             {
                 server.Answers["/esPackages/GetPackageContext"] =
@@ -202,16 +205,12 @@ namespace TalleRex.Portal.Tests
         public void TheSubscriptionsListOpenedFromItsTabIsSentOnceToItsAddressWithItsModuleAndShows()
         {
             var server = _site.Server;
-            server.Answers["/esAuth/Login"] = "{\"Result\":0}";
-            server.Answers["/esUsers/GetUserByUsername"] = "{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}";
-            server.Answers["/esUsers/GetUserById"] = server.Answers["/esUsers/GetUserByUsername"];
+            server.Answers["/esUsers/GetUserById"] = "{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}";
             server.Answers["/esEcommerce/GetSubscriptionsDataSource"] = "[{\"Id\":5,\"Product\":\"Web hosting\",\"Term\":\"1 month\",\"Price\":10.0,\"CanceledAt\":null,\"NextBillingAt\":\"2026-12-20T00:00:00\"}]";
             server.Answers["/esEcommerce/GetSubscriptionsBriefInfo"] = "{}";
             server.Answers["/esPackages/GetPackage"] = "{\"PackageId\":3,\"UserId\":7}";
             server.Answers["/esPackages/GetHostingPlanContext"] = "{\"QuotasArray\":[],\"GroupsArray\":[]}";
-            var host = _site.Host.NewVisit();
-            var signIn = host.Request("pid=Login");
-            host.Request("pid=Login", Form(signIn[1], ("$txtUsername", "ann"), ("$txtPassword", "secret"), ("$btnLogin", "Sign in")));
+            var host = SignedIn(server.Answers["/esUsers/GetUserById"]);
 
             var tab = host.Request("pid=Ecommerce&ctl=subscriptions&UserID=7&moduleDefId=Ecommerce");
             Assert.True(tab[0] == "302", tab[1]);
