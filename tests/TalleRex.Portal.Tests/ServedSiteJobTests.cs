@@ -261,22 +261,22 @@ namespace TalleRex.Portal.Tests
             var markup = Directory.GetFiles(root, "*.as?x", SearchOption.AllDirectories).Where(f => (f.EndsWith(".ascx") || f.EndsWith(".aspx")) && !f.Contains("/bin/") && !f.Contains("/obj/")).ToList();
             markupBuilt.UnionWith(markup.Where(f => f.EndsWith(".ascx")).Select(f => Regex.Match(File.ReadAllText(f), "Inherits=\"([\\w.]+)\"").Groups[1].Value));
             var faults = new System.Collections.Generic.SortedSet<string>();
-            var shared = System.Xml.Linq.XDocument.Load(Path.Combine(root, "App_GlobalResources/TalleRex_Shared.resx")).Root.Elements("data").Select(d => (string)d.Attribute("name")).ToList();
+            // Each .resx of the site, read once: the names it gives, in order.
+            var resources = Directory.GetFiles(root, "*.resx", SearchOption.AllDirectories).Where(f => !f.Contains("/bin/") && !f.Contains("/obj/"))
+                .ToDictionary(f => f, f => System.Xml.Linq.XDocument.Load(f).Root.Elements("data").Select(d => (string)d.Attribute("name")).ToList());
+            var shared = resources[Path.Combine(root, "App_GlobalResources/TalleRex_Shared.resx")];
             foreach (var pair in code)
                 foreach (var key in KeysPassed(pair.Value, "(?:DefaultPage\\.)?(?:GetLocalizedModuleTitle|ModuleTitleName)", modules.GetType(pair.Key)))
                     if (!shared.Contains("ModuleTitle." + key)) faults.Add("App_GlobalResources: no resource ModuleTitle." + key + " (" + pair.Key + ")");
-            foreach (var file in Directory.GetFiles(root, "*.resx", SearchOption.AllDirectories).Where(f => !f.Contains("/bin/") && !f.Contains("/obj/")))
-            {
-                var names = System.Xml.Linq.XDocument.Load(file).Root.Elements("data").Select(d => (string)d.Attribute("name")).ToList();
-                foreach (var twice in names.Where((n, i) => names.IndexOf(n) != i).Distinct())
-                    faults.Add(file.Substring(root.Length + 1) + ": " + twice + " twice");
-            }
+            foreach (var pair in resources)
+                foreach (var twice in pair.Value.Where((n, i) => pair.Value.IndexOf(n) != i).Distinct())
+                    faults.Add(pair.Key.Substring(root.Length + 1) + ": " + twice + " twice");
             foreach (var file in markup)
             {
                 var text = File.ReadAllText(file);
                 var name = file.Substring(root.Length + 1);
                 var resx = Path.Combine(Path.GetDirectoryName(file), "App_LocalResources", Path.GetFileName(file) + ".resx");
-                var held = File.Exists(resx) ? System.Xml.Linq.XDocument.Load(resx).Root.Elements("data").Select(d => (string)d.Attribute("name")).ToList() : new System.Collections.Generic.List<string>();
+                var held = resources.TryGetValue(resx, out var given) ? given : new System.Collections.Generic.List<string>();
                 var inherits = Regex.Match(text, "Inherits=\"([\\w.]+)\"");
                 var shownOrHidden = new System.Collections.Generic.HashSet<string>();
                 var filledByCode = new System.Collections.Generic.HashSet<string>();
