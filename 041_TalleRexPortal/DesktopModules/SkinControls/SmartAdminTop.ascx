@@ -5,7 +5,6 @@
 <img id="imgLogo" runat="server" alt="" />
 <div id="pullRight" runat="server">
 <asp:Image ID="imgUser" runat="server" />
-<asp:LinkButton ID="lnkSignOut" runat="server" OnClick="lnkSignOut_Click" />
-<asp:Localize ID="locSignOut" runat="server" Text="Sign Out" />
+<asp:LinkButton ID="lnkSignOut" runat="server" OnClick="lnkSignOut_Click"><asp:Localize ID="locSignOut" runat="server" Text="Sign Out" /></asp:LinkButton>
 <tr:BootstrapGlobalSearch ID="globalSearch" runat="server" />
 </div>

@@ -66,6 +66,7 @@ namespace TalleRex.Portal.SkinControls
 		protected void lnkSignOut_Click(object sender, EventArgs e)
 		{
 			PortalUtils.UserSignOut();
+			Response.Redirect(PortalUtils.LoginRedirectUrl);
 		}
 
 		private void BindUser()

@@ -12,9 +12,10 @@ namespace TalleRex.EnterpriseServer.Base.Users.PeerRoles
         Add = 22,
         Delete = 50,
 
-        // AllowAll and the portal's names of existing values (None: no restriction, NoAccess, Create).
+        // AllowAll and the portal's names of existing values (None and NoAccess: no access, as the menus that
+        // leave out an item whose access is None read it; Create).
         AllowAll = -1,
-        None = AllowAll,
+        None = DeniedAll,
         NoAccess = DeniedAll,
         Create = Add,
 

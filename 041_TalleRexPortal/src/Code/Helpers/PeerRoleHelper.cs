@@ -353,10 +353,10 @@ namespace TalleRex.Portal.Code.Helpers
             }
 
             var roleAccess = GetRoleAccess(page, ctl);
-            // None means no rule governs this page, so the peer is allowed. Otherwise the granted
+            // AllowAll means no rule governs this page, so the peer is allowed. Otherwise the granted
             // level must reach the requested one. This relies on the RoleAccessType values being
             // ordered by strength.
-            return roleAccess == RoleAccessType.None || roleAccess >= accessType;
+            return roleAccess == RoleAccessType.AllowAll || roleAccess >= accessType;
         }
 
 
@@ -368,11 +368,11 @@ namespace TalleRex.Portal.Code.Helpers
         public static RoleAccessType GetRoleAccess(string page, string control = "")
         {
             // Only logged-in peers with a positive role id are restricted. Everyone else gets
-            // None, which IsAccessibleOrAdmin treats as allowed.
+            // AllowAll, which IsAccessibleOrAdmin treats as allowed and the menus show.
             if (PanelSecurity.LoggedUser == null || !PanelSecurity.LoggedUser.IsPeer ||
                 PanelSecurity.LoggedUser.PeerRoleId <= 0)
             {
-                return RoleAccessType.None;
+                return RoleAccessType.AllowAll;
             }
 
             // These pages must always stay reachable, even for a peer with a restricted role, so
@@ -380,7 +380,7 @@ namespace TalleRex.Portal.Code.Helpers
             // before lowercasing.
             if (page == "MaintenanceModePage" || page == "Login" || page == "LoggedUserDetails")
             {
-                return RoleAccessType.None;
+                return RoleAccessType.AllowAll;
             }
 
             // Null becomes an empty string, so a missing control matches page-only rules.
@@ -397,12 +397,12 @@ namespace TalleRex.Portal.Code.Helpers
                 .ToArray();
             // When several stored modules match, the lowest access level wins. A page-only entry
             // and a page-plus-control entry can both apply, and the stricter one is used. With no
-            // match the result is None, meaning no rule exists, which differs from NoAccess.
-            var result = currentPageModules.Length > 0 ? (RoleAccessType)currentPageModules.Min(m => m.AccessType) : RoleAccessType.None;
+            // match the result is AllowAll, meaning no rule exists, which differs from NoAccess.
+            var result = currentPageModules.Length > 0 ? (RoleAccessType)currentPageModules.Min(m => m.AccessType) : RoleAccessType.AllowAll;
             // A page or control that has no stored rule but does appear in the grantable list is
-            // reported as NoAccess. Pages that were never grantable stay None, so callers leave
+            // reported as NoAccess. Pages that were never grantable stay AllowAll, so callers leave
             // them open.
-            if (result == RoleAccessType.None)
+            if (result == RoleAccessType.AllowAll)
             {
                 var currentModule = new PeerRoleModuleModel
                 {
