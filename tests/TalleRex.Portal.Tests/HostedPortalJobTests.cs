@@ -221,5 +221,36 @@ namespace TalleRex.Portal.Tests
             Assert.True(list[0] == "200", address + " " + list[1]);
             Assert.Contains("Web hosting", list[1]);
         }
+
+        [Fact]
+        public void HomeShowsTheMenuWhoseLinkOpensItsScreenAndSignOutEndsTheVisit()
+        {
+            var server = _site.Server;
+            var admin = "{\"UserId\":1,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}";
+            server.Answers["/esUsers/GetUserById"] = admin;
+            server.Answers["/esUsers/GetUserSettings"] = "{}";
+            server.Answers["/esServers/CheckServiceExists"] = "false";
+            server.Answers["/esEcommerce/AllowUpdateCustomerProfile"] = "true";
+            server.Answers["/esEcommerce/IsEcommerceOwner"] = "false";
+            server.Answers["/esServers/GetServersWithServices"] = "[]";
+            server.Answers["/esCynedexStorageSpaces/GetStorageVolumesSupportedServices"] = "[]";
+            server.Answers["/esExchangeServer/GetOrganizationStatisticsByOrganization"] = "{}";
+            var host = SignedIn(admin);
+
+            var home = host.Request("pid=Home");
+            Assert.True(home[0] == "200", home[1]);
+            var menu = Regex.Match(home[1], "(?s)<aside>.*</aside>").Value;
+            Assert.Contains(">Account Home</span>", menu);
+            var plans = HttpUtility.HtmlDecode(Regex.Match(menu, "href=\"Default\\.aspx\\?(pid=HostingPlans[^\"]*)\"").Groups[1].Value);
+            var screen = host.Request(plans);
+            Assert.True(screen[0] == "200", plans + " " + screen[1]);
+            Assert.Contains("GetRawHostingPlans", screen[1]);
+
+            var signOut = Regex.Match(home[1], "__doPostBack\\(&#39;([^&]+lnkSignOut)&#39;").Groups[1].Value;
+            var signedOut = host.Request("pid=Home", Form(home[1], ("_EVENTTARGET", signOut)));
+            Assert.True(signedOut[0] == "302" && signedOut[1].Contains("pid=Login"), signedOut[1]);
+            var next = host.Request("pid=Home");
+            Assert.True(next[0] == "302" && next[1].Contains("pid=Login"), next[1]);
+        }
     }
 }

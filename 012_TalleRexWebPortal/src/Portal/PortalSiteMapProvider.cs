@@ -5,8 +5,8 @@ namespace TalleRex.WebPortal
     /// <summary>
     /// The site map (web.config's siteMap provider) of the portal's pages (App_Data/Pages.config), which the top
     /// menu walks under its root: a node per page that is not hidden, keyed by the page's name, titled with its
-    /// localized name, with its roles and its sub-pages as child nodes; a page with content links to itself, one
-    /// without (a menu of sub-pages) links nowhere.
+    /// localized name, with its roles (also as viewRoles) and its sub-pages as child nodes; a page with content
+    /// links to itself, one without (a menu of sub-pages) links nowhere.
     /// </summary>
     public class PortalSiteMapProvider : StaticSiteMapProvider
     {
@@ -31,7 +31,10 @@ namespace TalleRex.WebPortal
         {
             if (page.Hidden) return;
             var url = page.ContentPanes.Count > 0 ? TalleRex.Portal.PortalUtils.NavigatePageURL(page.Name) : null;
-            var node = new SiteMapNode(this, page.Name, url, TalleRex.Portal.PortalUtils.GetLocalizedPageName(page.Name), null, page.Roles, null, null, null);
+            // The page's roles are also the node's viewRoles, which the menu matches against the selected user's role.
+            var attributes = page.Roles.Count == 0 || page.Roles.Contains("*") ? null
+                : new System.Collections.Specialized.NameValueCollection { { "viewRoles", string.Join(",", page.Roles) } };
+            var node = new SiteMapNode(this, page.Name, url, TalleRex.Portal.PortalUtils.GetLocalizedPageName(page.Name), null, page.Roles, attributes, null, null);
             AddNode(node, parent);
             foreach (var child in page.Pages)
                 AddPage(child, node);
