@@ -47,7 +47,6 @@ namespace TalleRex.Portal
             return string.IsNullOrEmpty(value) ? new string[0] : value.Split(separators, StringSplitOptions.RemoveEmptyEntries);
         }
 
-        /// <summary>The organization the page is about (ItemID of the request), also handed out.</summary>
         /// <summary>
         /// The choices of a list parameter as the schedule task editors keep them in its default value:
         /// "text=value" pairs separated by ';' (a choice without '=' is its own value).
@@ -64,10 +63,14 @@ namespace TalleRex.Portal
             return result;
         }
 
-        public static int GetCurrentOrgId(out int itemId)
+        /// <summary>
+        /// The organization the page is about (ItemID of the request); its space (the SpaceID that the organization's
+        /// links carry) is handed out, as the top menu takes it for the organization menu's links.
+        /// </summary>
+        public static int GetCurrentOrgId(out int packageId)
         {
-            itemId = PanelRequest.ItemID;
-            return itemId;
+            packageId = PanelSecurity.PackageId;
+            return PanelRequest.ItemID;
         }
 
         public static int GetCurrentPackageId() => PanelSecurity.PackageId;
