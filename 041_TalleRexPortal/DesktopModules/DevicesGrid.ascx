@@ -27,7 +27,7 @@
   <cdt:Column ID="ColumnUpdates" DisplayName="Updates" />
   <cdt:Column ID="ColumnScreenConnect" DisplayName="ScreenConnect" />
 </uc:CynedexDataTable>
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Devices" />
 <tr:SimpleButton ID="btnMissingUpdatesReport" OnClick="btnMissingUpdatesReport_OnClick" runat="server" Text="Missing Updates Report" />
 <uc:DownloadAgentLink ID="hypDownloadAgent" runat="server" />
 <div id="devicesGridFilters">

@@ -17,7 +17,7 @@
   <cdt:Column ID="ColumnRegenerateAndSend" />
   <cdt:Column ID="ColumnDelete" />
 </uc:CynedexDataTable>
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Peers Invitations" />
 <div id="peersInvitationsFilters">
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server"><asp:ListItem Value="UserName" Text="Account Name" /><asp:ListItem Value="CustomerName" Text="Customer" /></tr:BootstrapDropDownList>
 </div>

@@ -22,7 +22,7 @@
   <cdt:Column ID="ColumnRegenerateAndSend" />
   <cdt:Column ID="ColumnReject" />
 </uc:CynedexDataTable>
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Users Invitations" />
 <div id="usersInvitationsFilters">
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server"><asp:ListItem Value="UserName" Text="Account Name" /></tr:BootstrapDropDownList>
 </div>

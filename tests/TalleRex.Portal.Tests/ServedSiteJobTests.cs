@@ -240,7 +240,8 @@ namespace TalleRex.Portal.Tests
             // gives an attribute twice, and a .resx that gives a name twice. A control whose children its markup
             // builds (an .ascx inherits it, or a designer part declares them) has them only when placed by its .ascx
             // (Register Src), not by its namespace. A container that the code shows or hides holds its controls, unless
-            // the code fills it (Controls.Add, InnerText, InnerHtml).
+            // the code fills it (Controls.Add, InnerText, InnerHtml). A screen's heading (locTitle) reads its words,
+            // not "Title", from its Text or from the resource that gives it.
             var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal"));
             var modules = typeof(TalleRex.Portal.UserControls.PasswordControl).Assembly;
             var code = new System.Collections.Generic.Dictionary<string, string>();
@@ -261,9 +262,10 @@ namespace TalleRex.Portal.Tests
             var markup = Directory.GetFiles(root, "*.as?x", SearchOption.AllDirectories).Where(f => (f.EndsWith(".ascx") || f.EndsWith(".aspx")) && !f.Contains("/bin/") && !f.Contains("/obj/")).ToList();
             markupBuilt.UnionWith(markup.Where(f => f.EndsWith(".ascx")).Select(f => Regex.Match(File.ReadAllText(f), "Inherits=\"([\\w.]+)\"").Groups[1].Value));
             var faults = new System.Collections.Generic.SortedSet<string>();
-            // Each .resx of the site, read once: the names it gives, in order.
-            var resources = Directory.GetFiles(root, "*.resx", SearchOption.AllDirectories).Where(f => !f.Contains("/bin/") && !f.Contains("/obj/"))
-                .ToDictionary(f => f, f => System.Xml.Linq.XDocument.Load(f).Root.Elements("data").Select(d => (string)d.Attribute("name")).ToList());
+            // Each .resx of the site, read once: its entries and the names they give, in order.
+            var entries = Directory.GetFiles(root, "*.resx", SearchOption.AllDirectories).Where(f => !f.Contains("/bin/") && !f.Contains("/obj/"))
+                .ToDictionary(f => f, f => System.Xml.Linq.XDocument.Load(f).Root.Elements("data").ToList());
+            var resources = entries.ToDictionary(p => p.Key, p => p.Value.Select(d => (string)d.Attribute("name")).ToList());
             var shared = resources[Path.Combine(root, "App_GlobalResources/TalleRex_Shared.resx")];
             foreach (var pair in code)
                 foreach (var key in KeysPassed(pair.Value, "(?:DefaultPage\\.)?(?:GetLocalizedModuleTitle|ModuleTitleName)", modules.GetType(pair.Key)))
@@ -298,6 +300,13 @@ namespace TalleRex.Portal.Tests
                     var inside = box.Groups[2].Value.EndsWith("/") ? "" : rest.Substring(0, close?.Index ?? rest.Length);
                     if (!Regex.IsMatch(inside, "runat=|<%|<\\w+:") && Regex.Replace(inside, "<[^>]*>", "").Trim() == "")
                         faults.Add(name + ":" + (text.Take(box.Index).Count(c => c == '\n') + 1) + " " + id + " is shown or hidden by its code but holds nothing");
+                }
+                foreach (Match title in Regex.Matches(text, "<asp:Localize [^>]*?\\bID=\"locTitle\"[^>]*>"))
+                {
+                    var key = Regex.Match(title.Value, "meta:resourcekey=\"(\\w+)\"").Groups[1].Value;
+                    var resource = entries.TryGetValue(resx, out var items) ? items.FirstOrDefault(d => (string)d.Attribute("name") == (key == "" ? "locTitle" : key) + ".Text") : null;
+                    if (title.Value.Contains(" Text=\"Title\"") || (string)resource?.Element("value") == "Title")
+                        faults.Add(name + ":" + (text.Take(title.Index).Count(c => c == '\n') + 1) + " locTitle reads \"Title\"");
                 }
                 foreach (Match key in Regex.Matches(text, "meta:resourcekey=\"(\\w+)\""))
                     if (!held.Any(k => k.StartsWith(key.Groups[1].Value + "."))) faults.Add(name + ": no resource " + key.Groups[1].Value + ".*");

@@ -49,7 +49,7 @@
   <cdt:Column ID="ColumnEmailAddress" DisplayName="E-mail Address" />
   <cdt:Column ID="ColumnDelete" />
 </uc:CynedexDataTable>
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Guest Users" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <script type="text/javascript">
     // The guest users table's edit and delete links: posted back to the panel and the "delete" target that Page_Load reads.

@@ -5,7 +5,7 @@
 <%@ Register TagPrefix="uc" TagName="EoMailFlow" Src="~/DesktopModules/ExchangeOnline/UserControls/EoMailFlow.ascx" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Contact Mail Flow" />
 <asp:Literal ID="litDisplayName" runat="server" Text="Display Name" />
 <uc:EoContactsTabs ID="tabs" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />

@@ -5,7 +5,7 @@
 <%@ Register TagPrefix="uc" TagName="ExchangeOnlineAccountList" Src="~/DesktopModules/ExchangeOnline/UserControls/ExchangeOnlineAccountList.ascx" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Distribution List Member Of" />
 <asp:Literal ID="litDisplayName" runat="server" Text="Display Name" />
 <uc:EoDistributionListTabs ID="tabs" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />

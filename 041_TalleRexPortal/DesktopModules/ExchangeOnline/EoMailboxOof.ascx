@@ -6,7 +6,7 @@
 <%@ Register TagPrefix="uc" TagName="CynedexCKEditor" Src="~/DesktopModules/SkinControls/CynedexCKEditor.ascx" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Mailbox Out of Office" />
 <asp:Literal ID="litDisplayName" runat="server" Text="Display Name" />
 <asp:Image ID="imgVipUser" runat="server" />
 <uc:ExchangeOnlineMailboxTabs ID="tabs" runat="server" />

@@ -4,7 +4,7 @@
 <%@ Register TagPrefix="uc" TagName="EoRetentionPolicyEdit" Src="~/DesktopModules/ExchangeOnline/UserControls/EoRetentionPolicyEdit.ascx" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Edit Retention Policy" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <uc:EoRetentionPolicyEdit ID="policyEdit" runat="server" />
 <tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="ButtonSave_Click" OnSaveExitClick="ButtonSaveExit_Click" runat="server" />

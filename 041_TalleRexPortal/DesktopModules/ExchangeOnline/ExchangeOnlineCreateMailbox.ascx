@@ -10,7 +10,7 @@
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <div id="divWrapper" runat="server"></div>
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Create Mailbox" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:UpdatePanel ID="GeneralUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <div id="NewUserDiv" runat="server"></div>

@@ -5,7 +5,7 @@
 <%@ Register TagPrefix="uc" TagName="EoEmailAddressesList" Src="~/DesktopModules/ExchangeOnline/DistributionGroups/UserControls/EoEmailAddressesList.ascx" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Mailbox Email Addresses" />
 <asp:Literal ID="litDisplayName" runat="server" Text="Display Name" />
 <uc:ExchangeOnlineMailboxTabs ID="tabs" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />

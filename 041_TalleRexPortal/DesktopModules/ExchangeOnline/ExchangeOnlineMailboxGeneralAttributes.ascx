@@ -5,7 +5,7 @@
 <%@ Register TagPrefix="uc" TagName="ExchangeOnlineTextBoxList" Src="~/DesktopModules/ExchangeOnline/UserControls/ExchangeOnlineTextBoxList.ascx" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Mailbox General Attributes" />
 <asp:Literal ID="litDisplayName" runat="server" Text="Display Name" />
 <asp:Image ID="imgVipUser" runat="server" />
 <asp:Label ID="litServiceLevel" runat="server" Text="Service Level" />

@@ -5,7 +5,7 @@
 <%@ Register TagPrefix="uc" TagName="ExchangeOnlineComboBoxEditableTable" Src="~/DesktopModules/ExchangeOnline/UserControls/ExchangeOnlineComboBoxEditableTable.ascx" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Mailbox Member Of" />
 <asp:Literal ID="litDisplayName" runat="server" Text="Display Name" />
 <asp:Image ID="imgVipUser" runat="server" />
 <asp:Label ID="litServiceLevel" runat="server" Text="Service Level" />

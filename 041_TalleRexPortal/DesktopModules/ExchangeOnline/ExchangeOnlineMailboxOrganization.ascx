@@ -6,7 +6,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Mailbox Organization" />
 <asp:Literal ID="litDisplayName" runat="server" Text="Display Name" />
 <asp:Image ID="imgVipUser" runat="server" />
 <asp:Label ID="litServiceLevel" runat="server" Text="Service Level" />

@@ -4,7 +4,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Exchange Online Storage Usage" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Localize ID="locUsedSize" runat="server" Text="Used Size" />
 <asp:LinkButton ID="btnUsedSize" runat="server" OnClick="btnUsedSize_Click" />

@@ -11,7 +11,7 @@
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <div id="divTitle" runat="server"></div>
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="New transport rule" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <tr:CollapsiblePanel ID="secGeneral" runat="server" />
 <asp:Panel ID="pnlGeneral" runat="server" />

@@ -6,7 +6,7 @@
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <div id="divTitle" runat="server">
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Backup Report Event" />
 </div>
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <uc:BackupReportEvent_Job ID="job" runat="server" Visible="false" />

@@ -4,7 +4,7 @@
 <%@ Register TagPrefix="uc" TagName="SettingsBackupReportPolicy" Src="~/DesktopModules/ExchangeServer/SettingsBackupReportPolicy.ascx" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Backup Settings" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <uc:SettingsBackupReportPolicy ID="settings" runat="server" />
 <tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="btnCancel_Click" OnSaveExitClick="btnSaveExit_Click" OnSaveClick="btnSave_Click" runat="server" />

@@ -9,7 +9,7 @@
 <%@ Register TagPrefix="sk" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Device Details" />
 <asp:Literal ID="litSeparator" runat="server" Text="Separator" />
 <asp:Literal ID="litDisplayName" runat="server" Text="Display Name" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />

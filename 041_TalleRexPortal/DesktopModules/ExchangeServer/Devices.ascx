@@ -28,7 +28,7 @@
   <cdt:Column ID="ColumnUpdates" DisplayName="Updates" />
   <cdt:Column ID="ColumnRemoteSupport" DisplayName="Remote Support" />
 </uc:CynedexDataTable>
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Devices" />
 <tr:BootstrapDropDownList ID="DownloadReports" runat="server" OnSelectedIndexChanged="DownloadReports_SelectedIndexChanged" AutoPostBack="true" />
 <tr:SimpleButton ID="btnShowKey" runat="server" Text="Show Key" />
 <uc:DownloadAgentLink ID="hypDownloadAgent" runat="server" />

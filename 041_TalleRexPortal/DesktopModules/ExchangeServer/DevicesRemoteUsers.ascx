@@ -7,7 +7,7 @@
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Devices Remote Users" />
 <asp:Localize ID="locSyncDirection" runat="server" Text="Sync Direction" />
 <asp:HyperLink ID="lnkSyncDirection" runat="server" />
 <asp:Label ID="lblEmptyDevices" runat="server" Text="Empty Devices" />

@@ -7,7 +7,7 @@
 <div id="divContent" runat="server"></div>
 <div id="divTitle" runat="server"></div>
 <asp:Image ID="Image" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Edit Email Signature" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:HiddenField ID="hfEmailSignatureId" runat="server" />
 <asp:Label ID="lblSignatureName" runat="server" Text="Signature Name" />

@@ -6,7 +6,7 @@
 <div id="divContent" runat="server"></div>
 <div id="divTitle" runat="server"></div>
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Email Signature Management" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <tr:CollapsiblePanel ID="colSignatureSettings" runat="server" />
 <asp:Panel ID="panelSignatureSettings" runat="server" />

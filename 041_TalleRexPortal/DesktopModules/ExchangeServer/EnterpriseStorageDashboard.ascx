@@ -6,7 +6,7 @@
 <%@ Register TagPrefix="uc" TagName="Chart" Src="~/DesktopModules/SkinControls/Chart.ascx" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Enterprise Storage Dashboard" />
 <asp:Literal ID="litOrganizationName" runat="server" Text="Organization Name" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:HiddenField ID="hdnItemId" runat="server" />

@@ -8,7 +8,7 @@
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <div id="divWrapper" runat="server"></div>
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="New dynamic distribution group" />
 <div id="editTabsSection" runat="server">
 <uc:ExchangeDynamicDistributionGroupEditTabs ID="editTabs" runat="server" />
 </div>

@@ -5,7 +5,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Mail tip of {0}" />
 <div id="editTabsSection" runat="server"></div>
 <uc:ExchangeDynamicDistributionGroupEditTabs ID="editTabs" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />

@@ -8,7 +8,7 @@
 <uc:JQueryLockScreenMessage ID="lockScreenMessage" runat="server" />
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Message approval of {0}" />
 <div id="editTabsSection" runat="server"></div>
 <uc:ExchangeDynamicDistributionGroupEditTabs ID="editTabs" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />

@@ -3,7 +3,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Journal Settings" />
 <asp:Literal ID="litDisplayName" runat="server" Text="Display Name" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Label ID="lblAddSmtp" runat="server" Text="Add Smtp" />

@@ -6,7 +6,7 @@
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <uc:JQueryLockScreenMessage ID="lockScreenMessage" runat="server" />
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Delete Mailbox {0}" />
 <asp:UpdatePanel ID="updPanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Localize ID="locDeleteWarningMailBox" runat="server" Text="Delete Warning Mail Box" />

@@ -5,7 +5,7 @@
 <%@ Register TagPrefix="uc" TagName="Chart" Src="~/DesktopModules/SkinControls/Chart.ascx" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Organization Azure Dashboard" />
 <asp:Literal ID="litOrganizationName" runat="server" Text="Organization Name" />
 <tr:BootstrapDropDownList ID="ddlPeriods" OnSelectedIndexChanged="ddlPeriods_OnSelectedIndexChanged" AutoPostBack="true" OnDataBinding="ddlPeriods_DataBinding" runat="server" />
 <uc:Chosen ID="chResourceGroups" runat="server" />

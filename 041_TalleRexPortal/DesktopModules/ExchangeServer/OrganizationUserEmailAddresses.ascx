@@ -4,7 +4,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="User Email Addresses" />
 <asp:Literal ID="litDisplayName" runat="server" Text="Display Name" />
 <tr:UserTabs ID="tabs" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />

@@ -13,7 +13,7 @@
 <uc:JQueryLockScreenMessage ID="lockScreenMessage" runat="server" />
 <div id="divWrapper" runat="server"></div>
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Create User" />
 <asp:UpdatePanel ID="CreateUserUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Localize ID="locFirstName" runat="server" Text="First Name" />

@@ -19,7 +19,7 @@
   <cdt:Column ID="ColumnPrimaryEmailAddress" DisplayName="E-mail Address" PropertyName="PrimaryEmailAddress" Sorted="true" />
   <cdt:Column ID="ColumnFeatures" />
 </uc:CynedexDataTable>
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Users" />
 <div id="organizationUsersFilters">
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:BootstrapDropDownList ID="UserStatus" OnLoad="UserStatus_OnLoad" runat="server"><asp:ListItem Value="0" Text="All Users" /><asp:ListItem Value="3" Text="Users with Office 365" /><asp:ListItem Value="4" Text="Users without Office 365" /><asp:ListItem Value="5" Text="Users with RDS" /><asp:ListItem Value="10" Text="Users without RDS" /><asp:ListItem Value="6" Text="Users without Service Level" /></tr:BootstrapDropDownList>

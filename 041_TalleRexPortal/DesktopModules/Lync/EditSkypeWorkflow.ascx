@@ -5,7 +5,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.Lync.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Edit Skype Workflow" />
 <asp:Literal ID="litDisplayName" runat="server" Text="Display Name" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:UpdatePanel ID="EditUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>

@@ -7,7 +7,7 @@
 <uc:JQueryLockScreenMessage ID="lockScreenMessage" runat="server" />
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Change Office 365 Users Licenses" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Repeater ID="repUsers" runat="server" OnItemDataBound="repUsers_OnItemDataBound"><ItemTemplate>
 <asp:Literal ID="litUserName" runat="server" Text='<%# Eval("Account.DisplayName") %>' /><asp:HiddenField ID="hdAccountId" runat="server" Value='<%# Eval("Account.AccountId") %>' />

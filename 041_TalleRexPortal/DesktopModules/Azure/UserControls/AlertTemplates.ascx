@@ -129,7 +129,7 @@
   <cdt:Column ID="ColumnActivate" />
   <cdt:Column ID="ColumnDelete" />
 </uc:CynedexDataTable>
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Alert Templates" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <script type="text/javascript">
     // The templates table's links, posted back to the targets that Page_Load reads: edit, delete, and the rule for

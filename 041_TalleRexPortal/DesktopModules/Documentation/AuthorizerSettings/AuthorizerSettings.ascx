@@ -4,7 +4,7 @@
 <%@ Register TagPrefix="uc" TagName="TagSelector" Src="~/DesktopModules/Documentation/Tags/TagSelector.ascx" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Authorizer Settings" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Panel ID="Settings" runat="server" />
 <asp:Label ID="lblAuthorizerPeer" runat="server" Text="Authorizer Peer" />

@@ -25,7 +25,7 @@
   <cdt:Column ID="ColumnExpires" DisplayName="Expires" PropertyName="Expires" Sorted="true" />
   <cdt:Column ID="ColumnActions" DisplayName="Actions" />
 </uc:CynedexDataTable>
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Certificates" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:SimpleButton ID="btnAddCertificate" OnClick="btnAddCertificate_OnClick" runat="server" Text="Add Certificate" />
 <uc:TagSelector ID="peerAccessMain" runat="server" TagType="PeerAccess" />

@@ -14,7 +14,7 @@
   <cdt:Column ID="ColumnExpires" DisplayName="Expiration Date" PropertyName="Expires" Sorted="true" />
   <cdt:Column ID="ColumnShow" DisplayName="" />
 </uc:CynedexDataTable>
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Certificates History" />
 <asp:Label ID="lblCertificate" runat="server" Text="Certificate" />
 <asp:TextBox ID="txtCertificate" runat="server" />
 <script type="text/javascript">

@@ -11,5 +11,5 @@
   <cdt:Column ID="ColumnCreatedDate" DisplayName="Date" PropertyName="N.CreatedDate" Sorted="true" IsDefaultSortColumn="true" />
   <cdt:Column ID="ColumnComment" DisplayName="Comment" />
 </uc:CynedexDataTable>
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Certificates Log" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />

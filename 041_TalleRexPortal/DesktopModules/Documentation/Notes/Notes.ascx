@@ -21,7 +21,7 @@
   <cdt:Column ID="ColumnIsPrivate" DisplayName="Private" PropertyName="N.IsPrivate" Sorted="true" />
   <cdt:Column ID="ColumnActions" DisplayName="Actions" />
 </uc:CynedexDataTable>
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Notes" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:SimpleButton ID="btnAddNote" OnClick="btnAddNote_OnClick" runat="server" Text="Add Note" />
 <uc:TagSelector ID="peerAccessMain" runat="server" TagType="PeerAccess" />

@@ -14,7 +14,7 @@
   <cdt:Column ID="ColumnExpires" DisplayName="Expiration Date" PropertyName="Expires" Sorted="true" />
   <cdt:Column ID="ColumnShow" DisplayName="" />
 </uc:CynedexDataTable>
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Passwords History" />
 <asp:Label ID="lblPassword" runat="server" Text="Password" />
 <asp:TextBox ID="txtPassword" runat="server" />
 <script type="text/javascript">

@@ -19,7 +19,7 @@
   <cdt:Column ID="ColumnIsDisabled" DisplayName="Disabled" PropertyName="DeletedAt" Sorted="true" />
   <cdt:Column ID="ColumnActions" DisplayName="Actions" />
 </uc:CynedexDataTable>
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Passwords" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:SimpleButton ID="btnAddPassword" OnClick="btnAddPassword_OnClick" runat="server" Text="Add Password" />
 <uc:DocActions ID="actions" runat="server" />

@@ -12,6 +12,6 @@
   <cdt:Column ID="ColumnLastSeen" DisplayName="Last Seen" PropertyName="LastSeen" Sorted="true" />
   <cdt:Column ID="ColumnAssociatedDevices" DisplayName="Associated Devices" PropertyName="AssociatedDevices" Sorted="true" />
 </uc:CynedexDataTable>
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="Unallocated IP Address Comments" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:SimpleButton ID="btnBackToLocationsIPAddresses" runat="server" Text="Back to Locations IP Addresses" OnClick="btnBackToLocationsIPAddresses_Click" />

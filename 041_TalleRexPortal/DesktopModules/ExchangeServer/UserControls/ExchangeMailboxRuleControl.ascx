@@ -8,7 +8,7 @@
 <uc:JQueryLockScreenMessage ID="lockScreenMessage" runat="server" />
 <div id="divTitle" runat="server">
 <asp:Image ID="Image1" runat="server" />
-<asp:Localize ID="locTitle" runat="server" Text="Title" />
+<asp:Localize ID="locTitle" runat="server" Text="New mailbox rule" />
 </div>
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <cp:CollapsiblePanel ID="secGeneral" runat="server" />
