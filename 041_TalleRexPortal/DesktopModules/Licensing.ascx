@@ -3,7 +3,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <tr:CollapsiblePanel ID="secGetLicense" runat="server" />
-<asp:Panel ID="panGetLicense" runat="server">
+<asp:Panel ID="panGetLicense" runat="server" Visible="false">
 <asp:Localize ID="locMachineSID" runat="server" Text="Machine SID" />
 <tr:SimpleButton ID="btnGetLicense" runat="server" Text="Get License" OnClick="btnGetLicense_Click" />
 </asp:Panel>

@@ -28,7 +28,7 @@
 <uc:LocationSelector ID="locationSelector" runat="server" />
 <tr:SimpleButton ID="btnLocationOk" runat="server" Text="OK" OnClick="btnModalOk_Click" />
 <tr:SimpleButton ID="btnLocationCancel" runat="server" Text="Cancel" OnClick="btnModalCancel_OnClick" CausesValidation="false" />
-<asp:Panel ID="PasswordResetNotificationPanel" runat="server">
+<asp:Panel ID="PasswordResetNotificationPanel" runat="server" Visible="false">
 <asp:Localize ID="headerPasswordResetSendBySms" runat="server" />
 <asp:Literal ID="litAccountsWithoutPhone" runat="server" Text="Accounts Without Phone" />
 <asp:Repeater ID="repAccountsWithoutPhone" runat="server" />

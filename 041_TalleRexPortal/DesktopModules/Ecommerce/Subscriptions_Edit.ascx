@@ -54,7 +54,7 @@
 <asp:LinkButton ID="linkOverridePriceCancel" OnClick="linkOverridePriceCancel_OnClick" runat="server" />
 <asp:LinkButton ID="linkOverridePriceReset" OnClick="linkOverridePriceReset_OnClick" runat="server" />
 </div>
-<div id="rowTotalRevenue" runat="server">
+<div id="rowTotalRevenue" runat="server" visible="false">
 <asp:Label ID="lblTotalRevenue" runat="server" Text="Total Revenue" />
 <asp:Label ID="lblTotalRevenueValue" runat="server" Text="Total Revenue Value" />
 </div>

@@ -4,8 +4,8 @@
 <tr:PageTitleControl ID="locationAllocateExternalIPAddressPageTitle" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:ValidationSummary ID="validatorsSummary" runat="server" />
-<div id="ErrorMessagesList" runat="server">
-<div id="EmptyAddressesMessage" runat="server">
+<div id="ErrorMessagesList" runat="server" visible="false">
+<div id="EmptyAddressesMessage" runat="server" visible="false">
 <asp:Localize ID="locNotEnoughAddresses" runat="server" Text="Not Enough Addresses" />
 </div>
 </div>

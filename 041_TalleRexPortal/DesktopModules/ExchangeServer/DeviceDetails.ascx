@@ -141,7 +141,7 @@
 <asp:RegularExpressionValidator ID="valRegexMinCopiesCount" runat="server" ControlToValidate="txtVeeamMinCopiesCount" ValidationExpression="\d+" ErrorMessage="Enter a valid minimum number of copies" />
 </div>
 </div>
-<div id="fieldsetLowDriveSpaceAlert" runat="server">
+<div id="fieldsetLowDriveSpaceAlert" runat="server" visible="false">
 <sk:SimpleCheckBoxList ID="cblLowDriveSpaceAlertDisks1" runat="server" />
 </div>
 <div id="fieldsetAzureIoT" runat="server"></div>

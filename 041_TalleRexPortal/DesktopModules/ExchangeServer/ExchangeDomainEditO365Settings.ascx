@@ -14,12 +14,12 @@
 <asp:Localize ID="O365Section" runat="server" />
 <asp:Localize ID="locMosDomainType" runat="server" Text="Mos Domain Type" />
 <tr:BootstrapDropDownList ID="ddlMosDomainTypes" OnSelectedIndexChanged="ddlMosDomainTypes_Changed" AutoPostBack="true" runat="server" />
-<table><tr id="verifyStatusBlock" runat="server"><td>
+<table><tr id="verifyStatusBlock" runat="server" visible="false"><td>
 <asp:Localize ID="locVerifyStatus" runat="server" Text="Verify Status" />
 </td><td>
 <asp:Label ID="lblVerifyStatus" runat="server" Text="Verify Status" />
 </td></tr></table>
-<div id="o365DomainVerification" runat="server">
+<div id="o365DomainVerification" runat="server" visible="false">
 <asp:Localize ID="loco365DomainVerification" runat="server" Text="o365Domain Verification" />
 <asp:Localize ID="locAddTxt" runat="server" Text="Add Txt" />
 <asp:Localize ID="locNote" runat="server" Text="Note" />
@@ -30,7 +30,7 @@
 <asp:Label ID="lblTtl" runat="server" Text="Ttl" />
 <asp:Localize ID="locCantAdd" runat="server" Text="Cant Add" />
 </div>
-<div id="o365DomainVerificationNotLoaded" runat="server">
+<div id="o365DomainVerificationNotLoaded" runat="server" visible="false">
 <asp:Localize ID="Localize1" runat="server" />
 <asp:Localize ID="locDomainVerificationPleaseWait" runat="server" Text="Domain Verification Please Wait" />
 </div>

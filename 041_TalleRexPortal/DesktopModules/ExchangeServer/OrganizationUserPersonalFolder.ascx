@@ -56,11 +56,11 @@
 <asp:Localize ID="locUncPath" runat="server" Text="Unc Path" />
 <asp:Label ID="lblUncPath" runat="server" Text="Unc Path" />
 </div>
-<div id="abeRow" runat="server">
+<div id="abeRow" runat="server" visible="false">
 <asp:Localize ID="locABE" runat="server" Text="ABE" />
 <tr:SimpleCheckBox ID="chkAbe" runat="server" />
 </div>
-<div id="edaRow" runat="server">
+<div id="edaRow" runat="server" visible="false">
 <asp:Localize ID="locEda" runat="server" Text="Eda" />
 <tr:SimpleCheckBox ID="chkEda" runat="server" />
 </div>

@@ -140,10 +140,10 @@
 <tr:SimpleButton ID="updateStep_nextBtn" runat="server" Text="Next" />
 </asp:WizardStep>
 <asp:WizardStep ID="updateStep" runat="server">
-<div id="isLatest" runat="server">
+<div id="isLatest" runat="server" visible="false">
 <asp:Localize ID="locIsLatest" runat="server" Text="The latest version is installed." />
 </div>
-<div id="canUpdate" runat="server">
+<div id="canUpdate" runat="server" visible="false">
 <tr:SimpleButton ID="btnUpgradeLicense" runat="server" Text="Upgrade License" OnClick="UpgradeLicense_Click" />
 <tr:SimpleButton ID="btnUpdateVirsion" runat="server" Text="Update Version" OnClick="btnUpdateVirsion_Click" />
 </div>

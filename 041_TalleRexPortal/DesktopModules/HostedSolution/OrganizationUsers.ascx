@@ -31,7 +31,7 @@
 <tr:SimpleButton ID="btnCancelPendingState" runat="server" Text="Cancel Pending State" OnClick="btnCancelPendingState_Click" />
 <asp:Localize ID="locQuota" runat="server" Text="Quota" />
 <tr:QuotaViewer ID="usersQuota" runat="server" />
-<div id="o365UsersQuotaRow" runat="server">
+<div id="o365UsersQuotaRow" runat="server" visible="false">
 <asp:Localize ID="loco365UsersQuota" runat="server" Text="o365Users Quota" />
 <tr:QuotaViewer ID="o365UsersQuota" runat="server" />
 </div>

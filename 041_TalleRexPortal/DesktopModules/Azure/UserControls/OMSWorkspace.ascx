@@ -4,7 +4,7 @@
 <tr:CollapsiblePanel ID="colOMSWorkspace" runat="server" />
 <asp:Panel ID="panelOMSWorkspace" runat="server" />
 <asp:HiddenField ID="hdSelectedLocation" runat="server" />
-<div id="fgWorkspaces" runat="server">
+<div id="fgWorkspaces" runat="server" visible="false">
 <asp:Label ID="lblWorkspaces" runat="server" Text="Workspaces" />
 <asp:DropDownList ID="ddlWorkspaces" OnSelectedIndexChanged="ddlWorkspaces_OnSelectedIndexChanged" AutoPostBack="true" runat="server" DataTextField="Text" DataValueField="Value" />
 </div>

@@ -16,19 +16,19 @@
 <asp:Label ID="lblLinkedItemTypeText" runat="server" Text="Linked Item Type Text" />
 <asp:Label ID="lblItemValueLabel" runat="server" Text="Item Value Label" />
 <asp:Label ID="lblItemValue" runat="server" Text="Item Value" />
-<div id="rowCertSubject" runat="server">
+<div id="rowCertSubject" runat="server" visible="false">
 <asp:Label ID="lblSubject" runat="server" Text="Subject" />
 <asp:Label ID="lblSubjectValue" runat="server" Text="Subject Value" />
 </div>
-<div id="rowCertSubjectAlternativeName" runat="server">
+<div id="rowCertSubjectAlternativeName" runat="server" visible="false">
 <asp:Label ID="lblSubjectAlternativeNames" runat="server" Text="Subject Alternative Names" />
 <asp:Label ID="lblSubjectAlternativeNamesValue" runat="server" Text="Subject Alternative Names Value" />
 </div>
-<div id="rowCertificate" runat="server">
+<div id="rowCertificate" runat="server" visible="false">
 <asp:Label ID="lblCertificate" runat="server" Text="Certificate" />
 <asp:LinkButton ID="lbShowCertificate" runat="server" OnClick="lbShowCertificate_Click" />
 </div>
-<div id="rowPassword" runat="server">
+<div id="rowPassword" runat="server" visible="false">
 <asp:Label ID="lblPassword" runat="server" Text="Password" />
 <asp:Label ID="lblPasswordValue" runat="server" Text="Password Value" />
 <asp:LinkButton ID="lbShowPassword" runat="server" OnClick="lbShowPassword_Click" />
@@ -49,7 +49,7 @@
 <asp:Label ID="lblDevicesTag" runat="server" Text="Devices Tag" />
 <asp:Label ID="lblDevicesTagValue" runat="server" Text="Devices Tag Value" />
 </div>
-<div id="rowCertExpires" runat="server">
+<div id="rowCertExpires" runat="server" visible="false">
 <asp:Label ID="lblCertExpires" runat="server" Text="Cert Expires" />
 <asp:Label ID="lblCertExpiresValue" runat="server" Text="Cert Expires Value" />
 </div>

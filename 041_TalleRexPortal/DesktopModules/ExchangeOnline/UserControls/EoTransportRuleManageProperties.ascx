@@ -3,7 +3,7 @@
 <asp:UpdatePanel ID="PropertiesUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:Label ID="lblProperties" runat="server" Text="Properties" />
 <tr:BootstrapDropDownList ID="ddlProperties" runat="server" DataTextField="Name" DataValueField="Value" />
-<table><tr id="customPropertyRow" runat="server">
+<table><tr id="customPropertyRow" runat="server" visible="false">
 <td><asp:Label ID="lblCustomProperty" runat="server" Text="Custom Property" /></td>
 <td><asp:TextBox ID="txtCustomProperty" runat="server" /></td>
 </tr></table>
