@@ -221,5 +221,40 @@ namespace TalleRex.Portal.Tests
             Assert.True(list[0] == "200", address + " " + list[1]);
             Assert.Contains("Web hosting", list[1]);
         }
+
+        [Fact]
+        public void ADomainsOffice365SettingsShowItsStatusAndTheTxtRecordOnlyWhileItIsUnverified()
+        {
+            var server = _site.Server;
+            var answers = new Dictionary<string, string>
+            {
+                ["/esPackages/GetPackageContext"] = "{\"QuotasArray\":[],\"GroupsArray\":[{\"GroupId\":60,\"GroupName\":\"MicrosoftOnlineServices\"}]}",
+                ["/esOrganizations/GetOrganizationStatisticsByOrganization"] = "{\"AllocatedO365Domains\":-1}",
+                ["/esOrganizations/GetOrganizationO365Settings"] = "{\"TenantId\":\"11111111-1111-1111-1111-111111111111\",\"TenantApplicationClientId\":\"22222222-2222-2222-2222-222222222222\"}",
+                ["/esMicrosoftOnlineServices/AutoVerifyO365Domain"] = "{\"IsSuccess\":false}",
+                ["/esMicrosoftOnlineServices/GetO365DomainVerificationDns"] = "{\"Value\":\"abc123\",\"Ttl\":\"3600\"}",
+                ["/esServers/GetDomain"] = "{\"DomainId\":10,\"ZoneItemId\":0}",
+            };
+            foreach (var answer in answers) server.Answers[answer.Key] = answer.Value;
+            var host = SignedIn("{\"UserId\":1,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}");
+            string Page(bool verified)
+            {
+                server.Answers["/esOrganizations/GetOrganizationDomain"] = "{\"DomainId\":10,\"ItemId\":4,\"DomainName\":\"example.com\",\"MosDomainType\":4,\"MosIsVerified\":" + (verified ? "true" : "false") + "}";
+                var page = host.Request("pid=SpaceExchangeServer&ctl=o365_domain_settings&ItemID=4&SpaceID=3&DomainID=10");
+                Assert.True(page[0] == "200", page[1]);
+                return page[1];
+            }
+
+            // A verified domain shows its status alone; an unverified one, whose record the service gives, shows the
+            // TXT record to add, and no "please wait" beside it.
+            var verified = Page(true);
+            var unverified = Page(false);
+            foreach (var path in answers.Keys.Concat(new[] { "/esOrganizations/GetOrganizationDomain" })) server.Answers.Remove(path);
+            Assert.Matches("_lblVerifyStatus\">Verified<", verified);
+            Assert.DoesNotContain("_o365DomainVerification", verified);
+            Assert.Matches("_lblVerifyStatus\">Not verified<", unverified);
+            Assert.Contains("MS=abc123", unverified);
+            Assert.DoesNotContain("_o365DomainVerificationNotLoaded", unverified);
+        }
     }
 }

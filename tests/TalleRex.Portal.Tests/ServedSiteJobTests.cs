@@ -240,7 +240,8 @@ namespace TalleRex.Portal.Tests
             // gives an attribute twice, and a .resx that gives a name twice. A control whose children its markup
             // builds (an .ascx inherits it, or a designer part declares them) has them only when placed by its .ascx
             // (Register Src), not by its namespace. A container that the code shows or hides holds its controls, unless
-            // the code fills it (Controls.Add, InnerText, InnerHtml).
+            // the code fills it (Controls.Add, InnerText, InnerHtml). A container that the code only ever shows
+            // (each X.Visible it sets, alone or in a chain, is "= true") starts hidden, or it shows on every path.
             var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal"));
             var modules = typeof(TalleRex.Portal.UserControls.PasswordControl).Assembly;
             var code = new System.Collections.Generic.Dictionary<string, string>();
@@ -280,18 +281,23 @@ namespace TalleRex.Portal.Tests
                 var inherits = Regex.Match(text, "Inherits=\"([\\w.]+)\"");
                 var shownOrHidden = new System.Collections.Generic.HashSet<string>();
                 var filledByCode = new System.Collections.Generic.HashSet<string>();
+                var hiddenByCode = new System.Collections.Generic.HashSet<string>();
                 for (var type = inherits.Success ? modules.GetType(inherits.Groups[1].Value) : null; type != null && type.Assembly == modules; type = type.BaseType)
                 {
                     var body = code.TryGetValue(type.FullName, out var found) ? found : "";
                     foreach (var key in KeysPassed(body, "(?:GetLocalizedString|GetLocalResourceObject)", type))
                         if (!held.Contains(key)) faults.Add(name + ": no resource " + key + " (" + type.Name + ")");
                     shownOrHidden.UnionWith(Regex.Matches(body, "(?<![\\w.])(?:this\\.)?(\\w+)\\.Visible\\s*=(?!=)").Cast<Match>().Select(m => m.Groups[1].Value));
+                    hiddenByCode.UnionWith(Regex.Matches(body, "(?<![\\w.])(?:this\\.)?(\\w+)\\.Visible\\s*=(?!=)(?!(?:\\s*(?:this\\.)?\\w+\\.Visible\\s*=(?!=))*\\s*true\\s*;)").Cast<Match>().Select(m => m.Groups[1].Value));
                     filledByCode.UnionWith(Regex.Matches(body, "(?<![\\w.])(?:this\\.)?(\\w+)\\.(?:Controls\\.Add|InnerText\\s*=|InnerHtml\\s*=)").Cast<Match>().Select(m => m.Groups[1].Value));
                 }
                 foreach (Match box in Regex.Matches(text, "<(div|tr|asp:Panel|asp:PlaceHolder)(?=[\\s/>])((?:[^>\"']|\"[^\"]*\"|'[^']*')*)>", RegexOptions.IgnoreCase))
                 {
                     var id = Regex.Match(box.Groups[2].Value, "\\bid=\"(\\w+)\"", RegexOptions.IgnoreCase).Groups[1].Value;
-                    if (!shownOrHidden.Contains(id) || filledByCode.Contains(id) || !Regex.IsMatch(box.Groups[2].Value, "runat=\"server\"", RegexOptions.IgnoreCase)) continue;
+                    if (!shownOrHidden.Contains(id) || !Regex.IsMatch(box.Groups[2].Value, "runat=\"server\"", RegexOptions.IgnoreCase)) continue;
+                    if (!hiddenByCode.Contains(id) && !Regex.IsMatch(box.Groups[2].Value, "\\bvisible=(?!\"true\")", RegexOptions.IgnoreCase))
+                        faults.Add(name + ":" + (text.Take(box.Index).Count(c => c == '\n') + 1) + " " + id + " is only ever shown by its code but starts visible");
+                    if (filledByCode.Contains(id)) continue;
                     var rest = text.Substring(box.Index + box.Length);
                     var depth = 1;
                     var close = Regex.Matches(rest, "<(/?)" + box.Groups[1].Value + "(?=[\\s/>])", RegexOptions.IgnoreCase).Cast<Match>().FirstOrDefault(m => (depth += m.Groups[1].Length > 0 ? -1 : 1) == 0);
