@@ -15,8 +15,7 @@
 <tr:SimpleButton ID="btnBuyLicense" runat="server" Text="Buy License" OnClick="btnBuyLicense_Click" />
 <asp:Localize ID="lblBuyLicense" runat="server" Text="Buy License" />
 <tr:SimpleButton ID="btnUpgradeLicense" runat="server" Text="Upgrade License" OnClick="btnUpgradeLicense_Click" />
-<asp:Localize ID="lblUpgradeLicense" runat="server" Text="Upgrade License" />
-<asp:LinkButton ID="lnkUpgradeLicense" runat="server" OnClick="lnkUpgradeLicense_Click" />
+<asp:LinkButton ID="lnkUpgradeLicense" runat="server" OnClick="lnkUpgradeLicense_Click"><asp:Localize ID="lblUpgradeLicense" runat="server" Text="Upgrade License" /></asp:LinkButton>
 <tr:CollapsiblePanel ID="secUploadLicense" runat="server" />
 <asp:Panel ID="panUploadLicense" runat="server" />
 <asp:FileUpload ID="LicenseFileUpload" runat="server" />

@@ -185,10 +185,13 @@ namespace TalleRex.Portal.Tests
             // the value to validate (a ValidationProperty), else the page stops with "cannot be validated". The
             // validator's ErrorMessage is what it and the ValidationSummary show, and a pattern's expression refuses
             // something; a shown button, check box or radio button carries its text; a tag picker names the tag type
-            // it lists.
+            // it lists. A link or button that posts or leads somewhere (OnClick, NavigateUrl, or a URL its code sets)
+            // shows words: its text, icon, resource or content, or a text its code sets (hidden popup and file-dialog
+            // targets aside).
             var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal"));
             var modules = typeof(TalleRex.Portal.UserControls.PasswordControl).Assembly;
             var faults = new System.Collections.Generic.List<string>();
+            var sources = Directory.GetFiles(Path.Combine(root, "src"), "*.cs", SearchOption.AllDirectories).Select(File.ReadAllText).ToList();
             foreach (var file in Directory.GetFiles(Path.Combine(root, "DesktopModules"), "*.ascx", SearchOption.AllDirectories))
             {
                 var text = File.ReadAllText(file);
@@ -225,6 +228,16 @@ namespace TalleRex.Portal.Tests
                     if (!Regex.IsMatch(b.Value, "\\bText=(\"[^\"]+\"|'[^']+')|\\bVisible=\"false\"")) faults.Add(Path.GetFileName(file) + ": no label: " + b.Value);
                 foreach (Match t in Regex.Matches(text, "<uc:TagSelector [^>]*>"))
                     if (!t.Value.Contains(" TagType=\"")) faults.Add(Path.GetFileName(file) + ": no tag type: " + t.Value);
+                var ownCode = codeBehind == null ? "" : string.Concat(sources.Where(s => s.Contains("namespace " + codeBehind.Namespace) && Regex.IsMatch(s, "\\bclass " + codeBehind.Name + "\\b")));
+                foreach (Match c in Regex.Matches(text, "<(asp:LinkButton|asp:Button|\\w+:SimpleButton|asp:HyperLink) ((?:[^>\"']|\"[^\"]*\"|'[^']*')*?)(?:/>|>([\\s\\S]*?)</\\1>)"))
+                {
+                    var id = Regex.Match(c.Groups[2].Value, "\\bID=\"(\\w+)\"").Groups[1].Value;
+                    Func<string, bool> codeSets = property => id != "" && Regex.IsMatch(ownCode, "(?<![\\w.])(?:this\\.)?" + id + "\\." + property + "\\s*=(?!=)");
+                    if (Regex.IsMatch(c.Groups[2].Value, "\\b(?:OnClick|NavigateUrl)=\"[^\"]") || codeSets("NavigateUrl"))
+                        if (!Regex.IsMatch(c.Groups[2].Value, "\\b(?:Text|Icon|ImageUrl)=\"[^\"]|meta:resourcekey=") && c.Groups[3].Value.Trim() == "" && !codeSets("Text")
+                            && !Regex.IsMatch(id, "^(?:updateModal|imageUpload1|offerImportFile1|FakeModalPopupTarget)$|Fake$|_fake$"))
+                            faults.Add(Path.GetFileName(file) + ":" + (text.Take(c.Index).Count(ch => ch == '\n') + 1) + " says nothing: " + id);
+                }
             }
             Assert.Empty(faults);
         }

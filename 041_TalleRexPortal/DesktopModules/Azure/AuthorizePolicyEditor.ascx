@@ -22,7 +22,7 @@
 <asp:Literal ID="litRefreshTokenIsFailed" runat="server" Text="Refresh Token Is Failed" />
 <asp:Literal ID="litRefreshTokenNotExists" runat="server" Text="Refresh Token Not Exists" />
 <div id="divRequestPartnerCenterRefreshToken" runat="server">
-<asp:LinkButton ID="lnkRequestPartnerCenterRefreshToken" OnClick="lnkRequestPartnerCenterRefreshToken_OnClick" runat="server" />
+<asp:LinkButton ID="lnkRequestPartnerCenterRefreshToken" OnClick="lnkRequestPartnerCenterRefreshToken_OnClick" runat="server" Text="Request Partner Center refresh token" />
 </div>
 <div id="divUseRefreshToken" runat="server">
 <asp:Label ID="lblUseRefreshToken" runat="server" Text="Use Refresh Token" />

@@ -12,7 +12,7 @@
 <asp:LinkButton ID="btnEditNameServers" runat="server" />
 <asp:Label ID="lblAuthCode" runat="server" Text="Auth Code" />
 <asp:Label ID="lblAuthCodeVal" runat="server" Text="Auth Code Val" />
-<asp:LinkButton ID="btnShowAuthCode" OnClick="btnShowAuthCode_OnClick" runat="server" />
+<asp:LinkButton ID="btnShowAuthCode" OnClick="btnShowAuthCode_OnClick" runat="server" Text="Show auth code" />
 <asp:Localize ID="locEditNameServers" runat="server" Text="Edit Name Servers" />
 <tr:EditDomainsList ID="nameServers" runat="server" />
 <tr:SimpleButton ID="btnSaveNameServers" runat="server" Text="Save Name Servers" OnClick="btnSaveNameServers_Click" />

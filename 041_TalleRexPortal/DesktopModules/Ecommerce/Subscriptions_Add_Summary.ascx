@@ -22,7 +22,7 @@
 <asp:DropDownList ID="ddlPaymentProfile" runat="server" DataTextField="Title" DataValueField="Value" />
 <a id="lnkPaymentProfileEdit" runat="server"></a>
 <a id="lnkPaymentProfileCreate" runat="server"></a>
-<asp:LinkButton ID="lnkPaymentProfileRefresh" OnClick="lnkPaymentProfileRefresh_OnClick" runat="server" />
+<asp:LinkButton ID="lnkPaymentProfileRefresh" OnClick="lnkPaymentProfileRefresh_OnClick" runat="server" Text="Refresh payment profiles" />
 </div>
 <asp:Label ID="lblOneTimePayment" runat="server" Text="One Time Payment" />
 <asp:Label ID="lblOneTimePaymentValue" runat="server" Text="One Time Payment Value" />

@@ -24,35 +24,35 @@
 <asp:Label ID="lblProductDescription" runat="server" Text="Product Description" />
 <asp:Label ID="lblTerm" runat="server" Text="Term" />
 <asp:Label ID="lblTermValue" runat="server" Text="Term Value" />
-<asp:LinkButton ID="btnChangeTerm" OnClick="btnChangeTerm_OnClick" runat="server" />
+<asp:LinkButton ID="btnChangeTerm" OnClick="btnChangeTerm_OnClick" runat="server" Text="Change term" />
 <div id="rowQuantity" runat="server">
 <asp:Label ID="lblQuantity" runat="server" Text="Quantity" />
 <asp:Label ID="lblQuantityValue" runat="server" Text="Quantity Value" />
-<asp:LinkButton ID="btnChangeQuantity" OnClick="btnChangeQuantity_OnClick" runat="server" />
+<asp:LinkButton ID="btnChangeQuantity" OnClick="btnChangeQuantity_OnClick" runat="server" Text="Change quantity" />
 </div>
 <div id="rowUnitPrice" runat="server" visible="false">
 <asp:Label ID="lblUnitPrice" runat="server" Text="Unit Price" />
 <div id="divUnitPriceReadonly" runat="server">
 <asp:Label ID="lblUnitPriceValue" runat="server" Text="Unit Price Value" />
-<asp:LinkButton ID="linkOverrideUnitPrice" OnClick="linkOverrideUnitPrice_OnClick" runat="server" />
+<asp:LinkButton ID="linkOverrideUnitPrice" OnClick="linkOverrideUnitPrice_OnClick" runat="server" Text="Override unit price" />
 </div>
 <div id="divUnitPriceEditable" runat="server" visible="false">
 <asp:TextBox ID="txtOverriddenUnitPrice" runat="server" />
-<asp:LinkButton ID="linkOverrideUnitPriceOk" OnClick="linkOverrideUnitPriceOk_OnClick" runat="server" />
-<asp:LinkButton ID="linkOverrideUnitPriceCancel" OnClick="linkOverrideUnitPriceCancel_OnClick" runat="server" />
-<asp:LinkButton ID="linkOverrideUnitPriceReset" OnClick="linkOverrideUnitPriceReset_OnClick" runat="server" />
+<asp:LinkButton ID="linkOverrideUnitPriceOk" OnClick="linkOverrideUnitPriceOk_OnClick" runat="server" Text="OK" />
+<asp:LinkButton ID="linkOverrideUnitPriceCancel" OnClick="linkOverrideUnitPriceCancel_OnClick" runat="server" Text="Cancel" />
+<asp:LinkButton ID="linkOverrideUnitPriceReset" OnClick="linkOverrideUnitPriceReset_OnClick" runat="server" Text="Reset" />
 </div>
 </div>
 <asp:Label ID="lblPrice" runat="server" Text="Price" />
 <div id="divPriceReadonly" runat="server">
 <asp:Label ID="lblPriceValue" runat="server" Text="Price Value" />
-<asp:LinkButton ID="linkOverridePrice" OnClick="linkOverridePrice_OnClick" runat="server" />
+<asp:LinkButton ID="linkOverridePrice" OnClick="linkOverridePrice_OnClick" runat="server" Text="Override price" />
 </div>
 <div id="divPriceEditable" runat="server" visible="false">
 <asp:TextBox ID="txtOverriddenPrice" runat="server" />
-<asp:LinkButton ID="linkOverridePriceOk" OnClick="linkOverridePriceOk_OnClick" runat="server" />
-<asp:LinkButton ID="linkOverridePriceCancel" OnClick="linkOverridePriceCancel_OnClick" runat="server" />
-<asp:LinkButton ID="linkOverridePriceReset" OnClick="linkOverridePriceReset_OnClick" runat="server" />
+<asp:LinkButton ID="linkOverridePriceOk" OnClick="linkOverridePriceOk_OnClick" runat="server" Text="OK" />
+<asp:LinkButton ID="linkOverridePriceCancel" OnClick="linkOverridePriceCancel_OnClick" runat="server" Text="Cancel" />
+<asp:LinkButton ID="linkOverridePriceReset" OnClick="linkOverridePriceReset_OnClick" runat="server" Text="Reset" />
 </div>
 <div id="rowTotalRevenue" runat="server">
 <asp:Label ID="lblTotalRevenue" runat="server" Text="Total Revenue" />
@@ -74,7 +74,7 @@
 </div>
 <div id="rowCanceled" runat="server">
 <asp:Label ID="lblCanceledValue" runat="server" Text="Canceled Value" />
-<asp:LinkButton ID="btnDoNotCancel" runat="server" OnClick="btnDoNotCancel_Click" />
+<asp:LinkButton ID="btnDoNotCancel" runat="server" OnClick="btnDoNotCancel_Click" Text="Do not cancel" />
 </div>
 <tr:CollapsiblePanel ID="secBillingAddress" runat="server" />
 <asp:Panel ID="pnlBillingAddress" runat="server">

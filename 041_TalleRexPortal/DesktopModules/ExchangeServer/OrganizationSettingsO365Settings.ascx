@@ -39,13 +39,13 @@
 <asp:Label ID="lblO365TenantId" runat="server" Text="O365Tenant Id" />
 <asp:Label ID="lblO365TenantIdValue" runat="server" Text="O365Tenant Id Value" />
 <div id="divUnbindCustomerId" runat="server">
-<asp:LinkButton ID="lnkUnbindCustomerId" runat="server" OnClick="lnkUnbindCustomerId_OnClick" />
+<asp:LinkButton ID="lnkUnbindCustomerId" runat="server" OnClick="lnkUnbindCustomerId_OnClick" Text="Unbind customer ID" />
 </div>
-<div id="RegisterApi" runat="server">
-<asp:LinkButton ID="lnkRegisterApi" runat="server" OnClick="lnkRegisterApi_OnClick" />
+<div id="RegisterApi" runat="server" visible="false">
+<asp:LinkButton ID="lnkRegisterApi" runat="server" OnClick="lnkRegisterApi_OnClick" Text="Register API" />
 </div>
 <div id="divRegenerateApiCred" runat="server">
-<asp:LinkButton ID="lnkRegenerateApiCred" runat="server" OnClick="lnkRegenerateApiCred_OnClick" />
+<asp:LinkButton ID="lnkRegenerateApiCred" runat="server" OnClick="lnkRegenerateApiCred_OnClick" Text="Regenerate API credentials" />
 </div>
 <asp:Label ID="lblO365PasswordSync" runat="server" Text="O365Password Sync" />
 <tr:SimpleCheckBox ID="chkO365PasswordSync" runat="server" />
@@ -58,7 +58,7 @@
 <asp:Label ID="Label1" runat="server" />
 <asp:Label ID="lblO365AdminUserNameValue" runat="server" Text="O365Admin User Name Value" />
 <div id="divChangeAdmin" runat="server">
-<asp:LinkButton ID="lnkChangeAdmin" runat="server" OnClick="lnkChangeAdmin_OnClick" />
+<asp:LinkButton ID="lnkChangeAdmin" runat="server" OnClick="lnkChangeAdmin_OnClick" Text="Change admin" />
 </div>
 </div>
 <div id="O365CredentialTable" runat="server"></div>

@@ -59,7 +59,7 @@
 <asp:Label ID="Label13" runat="server" />
 <asp:Localize ID="lblMachineSID" runat="server" Text="Machine SID" />
 <asp:Button ID="btnGetFreeLicense" runat="server" Text="Get Free License" OnClick="btnGetFreeLicense_Click" />
-<asp:HyperLink ID="hlFreeLicenseLimit" runat="server" />
+<asp:HyperLink ID="hlFreeLicenseLimit" runat="server" Text="Free license limits" />
 </asp:Panel>
 <tr:CollapsiblePanel ID="secLicenseQuotas" runat="server" />
 <asp:Panel ID="panLicenseQuotas" runat="server">

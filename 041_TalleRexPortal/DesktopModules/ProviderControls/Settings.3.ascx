@@ -51,4 +51,4 @@
 <asp:Panel ID="pnlTestSettings" runat="server" />
 <tr:SimpleButton ID="btnTestSettings" runat="server" Text="Test Settings" />
 <asp:Localize ID="locPolicySettingRequired" runat="server" Text="Policy Setting Required" />
-<asp:LinkButton ID="lnkGoToPolicy" OnClick="lnkGoToPolicy_OnClick" runat="server" />
+<asp:LinkButton ID="lnkGoToPolicy" OnClick="lnkGoToPolicy_OnClick" runat="server" Text="Go to Azure policy" />

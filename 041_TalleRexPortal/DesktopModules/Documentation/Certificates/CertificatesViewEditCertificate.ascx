@@ -16,10 +16,10 @@
 <asp:Label ID="lblSubjectAlternativeNamesValue" runat="server" Text="Subject Alternative Names Value" />
 <asp:Label ID="lblCertificate" runat="server" Text="Certificate" />
 <asp:FileUpload ID="uploadCert" runat="server" />
-<asp:LinkButton ID="lbShowCertificate" runat="server" OnClick="lbShowCertificate_Click" />
+<asp:LinkButton ID="lbShowCertificate" runat="server" OnClick="lbShowCertificate_Click" Text="Download certificate" />
 <asp:Label ID="lblPassword" runat="server" Text="Password" />
 <tr:PasswordControl ID="txtPassword" runat="server" />
-<asp:LinkButton ID="lbShowPassword" runat="server" OnClick="lbShowPassword_Click" />
+<asp:LinkButton ID="lbShowPassword" runat="server" OnClick="lbShowPassword_Click" Text="Show password" />
 <div id="peerAccessMainBlock" runat="server">
 <asp:Label ID="lblCertificatePeersTag" runat="server" Text="Certificate Peers Tag" />
 <uc:TagSelector ID="peerAccessMain" runat="server" TagType="PeerAccess" />

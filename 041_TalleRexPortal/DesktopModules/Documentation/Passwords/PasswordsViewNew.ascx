@@ -10,7 +10,7 @@
 <asp:TextBox ID="txtDescription" runat="server" />
 <asp:Label ID="lblPassword" runat="server" Text="Password" />
 <tr:PasswordControl ID="txtPassword" runat="server" />
-<asp:LinkButton ID="lbShowPassword" runat="server" OnClick="lbShowPassword_Click" />
+<asp:LinkButton ID="lbShowPassword" runat="server" OnClick="lbShowPassword_Click" Text="Show password" />
 <div id="peerAccessMainBlock" runat="server">
 <asp:Label ID="lblPasswordPeersTag" runat="server" Text="Password Peers Tag" />
 <uc:TagSelector ID="peerAccessMain" runat="server" TagType="PeerAccess" />

@@ -26,12 +26,12 @@
 </div>
 <div id="rowCertificate" runat="server">
 <asp:Label ID="lblCertificate" runat="server" Text="Certificate" />
-<asp:LinkButton ID="lbShowCertificate" runat="server" OnClick="lbShowCertificate_Click" />
+<asp:LinkButton ID="lbShowCertificate" runat="server" OnClick="lbShowCertificate_Click" Text="Download certificate" />
 </div>
 <div id="rowPassword" runat="server">
 <asp:Label ID="lblPassword" runat="server" Text="Password" />
 <asp:Label ID="lblPasswordValue" runat="server" Text="Password Value" />
-<asp:LinkButton ID="lbShowPassword" runat="server" OnClick="lbShowPassword_Click" />
+<asp:LinkButton ID="lbShowPassword" runat="server" OnClick="lbShowPassword_Click" Text="Show password" />
 </div>
 <asp:Label ID="lblCreatedBy" runat="server" Text="Created By" />
 <asp:Label ID="lblCreatedByValue" runat="server" Text="Created By Value" />

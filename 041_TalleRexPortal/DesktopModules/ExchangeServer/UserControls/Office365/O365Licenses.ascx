@@ -13,7 +13,7 @@
 <asp:Label ID="lblO365User" runat="server" Text="O365User" />
 <tr:SimpleCheckBox ID="chkO365User" runat="server" OnCheckedChanged="chkO365User_CheckedChanged" AutoPostBack="true" />
 <asp:Literal ID="litRecreateO365User" runat="server" Text="Recreate O365User" />
-<asp:LinkButton ID="lnkRecreateO365User" runat="server" OnClick="lnkRecreateO365User_Click" />
+<asp:LinkButton ID="lnkRecreateO365User" runat="server" OnClick="lnkRecreateO365User_Click" Text="Recreate Office 365 user" />
 <asp:Panel ID="panelO365EnabledUser" runat="server">
 <asp:Label ID="lblAzureObjectIdTitle" runat="server" Text="Azure Object Id Title" />
 <asp:Label ID="lblAzureObjectId" runat="server" Text="Azure Object Id" />
