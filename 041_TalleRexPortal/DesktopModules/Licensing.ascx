@@ -37,7 +37,7 @@
 <asp:Localize ID="txtEmail" runat="server" />
 <asp:Localize ID="txtWebSite" runat="server" />
 <asp:Localize ID="txtAddress" runat="server" />
-<asp:Repeater ID="dlGroups" runat="server" />
+<asp:Repeater ID="dlGroups" runat="server"><ItemTemplate><h4><%# Eval("GroupName") %></h4><asp:Repeater ID="rptQuotas" runat="server" DataSource='<%# GetGroupQuotas((int)Eval("GroupId")) %>'><ItemTemplate><div><%# Eval("QuotaDescription") %> <tr:QuotaViewer ID="quota" runat="server" QuotaValue='<%# Eval("QuotaValue") %>' QuotaUsedValue='<%# Eval("QuotaUsedValue") %>' QuotaAvailable='<%# Eval("QuotaAvailable") %>' /></div></ItemTemplate></asp:Repeater></ItemTemplate></asp:Repeater>
 <tr:CollapsiblePanel ID="secClearLicense" runat="server" />
 <asp:Panel ID="panClearLicense" runat="server" />
 <tr:SimpleButton ID="btnClearLicense" runat="server" Text="Clear License" OnClick="btnClearLicense_Click" />

@@ -4,7 +4,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
 <asp:BulletedList ID="blLog" runat="server" />
 <asp:Panel ID="pnlEdit" runat="server" />
-<uc:PeerEditTabs ID="tabs" runat="server" />
+<uc:PeerEditTabs ID="tabs" runat="server" SelectedTab="edit_peer_locations" />
 <tr:SimpleCheckBox ID="chkAllLocations" runat="server" />
 <asp:Label ID="lblAddLocation" runat="server" Text="Add Location" />
 <table id="pnlAdd" runat="server"></table>

@@ -31,7 +31,7 @@
 <asp:Panel ID="PasswordResetNotificationPanel" runat="server">
 <asp:Localize ID="headerPasswordResetSendBySms" runat="server" />
 <asp:Literal ID="litAccountsWithoutPhone" runat="server" Text="Accounts Without Phone" />
-<asp:Repeater ID="repAccountsWithoutPhone" runat="server" />
+<asp:Repeater ID="repAccountsWithoutPhone" runat="server"><ItemTemplate><div><%# Eval("DisplayName") %> (<%# Eval("UserPrincipalName") %>)</div></ItemTemplate></asp:Repeater>
 <tr:SimpleButton ID="btnPasswordResetNotificationSend" runat="server" Text="Send" />
 <tr:SimpleButton ID="btnPasswordResetNotificationSendCancel" runat="server" Text="Cancel" />
 </asp:Panel>

@@ -240,7 +240,8 @@ namespace TalleRex.Portal.Tests
             // gives an attribute twice, and a .resx that gives a name twice. A control whose children its markup
             // builds (an .ascx inherits it, or a designer part declares them) has them only when placed by its .ascx
             // (Register Src), not by its namespace. A container that the code shows or hides holds its controls, unless
-            // the code fills it (Controls.Add, InnerText, InnerHtml).
+            // the code fills it (Controls.Add, InnerText, InnerHtml). A Repeater or DataList that the code binds (DataSource,
+            // DataBind) has an ItemTemplate, else it renders nothing.
             var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal"));
             var modules = typeof(TalleRex.Portal.UserControls.PasswordControl).Assembly;
             var code = new System.Collections.Generic.Dictionary<string, string>();
@@ -280,6 +281,7 @@ namespace TalleRex.Portal.Tests
                 var inherits = Regex.Match(text, "Inherits=\"([\\w.]+)\"");
                 var shownOrHidden = new System.Collections.Generic.HashSet<string>();
                 var filledByCode = new System.Collections.Generic.HashSet<string>();
+                var bound = new System.Collections.Generic.HashSet<string>();
                 for (var type = inherits.Success ? modules.GetType(inherits.Groups[1].Value) : null; type != null && type.Assembly == modules; type = type.BaseType)
                 {
                     var body = code.TryGetValue(type.FullName, out var found) ? found : "";
@@ -287,6 +289,7 @@ namespace TalleRex.Portal.Tests
                         if (!held.Contains(key)) faults.Add(name + ": no resource " + key + " (" + type.Name + ")");
                     shownOrHidden.UnionWith(Regex.Matches(body, "(?<![\\w.])(?:this\\.)?(\\w+)\\.Visible\\s*=(?!=)").Cast<Match>().Select(m => m.Groups[1].Value));
                     filledByCode.UnionWith(Regex.Matches(body, "(?<![\\w.])(?:this\\.)?(\\w+)\\.(?:Controls\\.Add|InnerText\\s*=|InnerHtml\\s*=)").Cast<Match>().Select(m => m.Groups[1].Value));
+                    bound.UnionWith(Regex.Matches(body, "(?<![\\w.])(?:this\\.)?(\\w+)\\.(?:DataSource\\s*=(?!=)|DataBind\\(\\))").Cast<Match>().Select(m => m.Groups[1].Value));
                 }
                 foreach (Match box in Regex.Matches(text, "<(div|tr|asp:Panel|asp:PlaceHolder)(?=[\\s/>])((?:[^>\"']|\"[^\"]*\"|'[^']*')*)>", RegexOptions.IgnoreCase))
                 {
@@ -298,6 +301,14 @@ namespace TalleRex.Portal.Tests
                     var inside = box.Groups[2].Value.EndsWith("/") ? "" : rest.Substring(0, close?.Index ?? rest.Length);
                     if (!Regex.IsMatch(inside, "runat=|<%|<\\w+:") && Regex.Replace(inside, "<[^>]*>", "").Trim() == "")
                         faults.Add(name + ":" + (text.Take(box.Index).Count(c => c == '\n') + 1) + " " + id + " is shown or hidden by its code but holds nothing");
+                }
+                foreach (Match list in Regex.Matches(text, "<asp:(Repeater|DataList)\\b((?:[^>\"']|\"[^\"]*\"|'[^']*')*)>"))
+                {
+                    var id = Regex.Match(list.Groups[2].Value, "\\bID=\"(\\w+)\"").Groups[1].Value;
+                    var depth = 1;
+                    var close = list.Groups[2].Value.EndsWith("/") ? null : Regex.Matches(text.Substring(list.Index + list.Length), "<(/?)asp:" + list.Groups[1].Value + "\\b").Cast<Match>().FirstOrDefault(m => (depth += m.Groups[1].Length > 0 ? -1 : 1) == 0);
+                    if (bound.Contains(id) && (close == null || !text.Substring(list.Index, list.Length + close.Index).Contains("<ItemTemplate>")))
+                        faults.Add(name + ":" + (text.Take(list.Index).Count(c => c == '\n') + 1) + " " + id + " is bound by its code but has no ItemTemplate");
                 }
                 foreach (Match key in Regex.Matches(text, "meta:resourcekey=\"(\\w+)\""))
                     if (!held.Any(k => k.StartsWith(key.Groups[1].Value + "."))) faults.Add(name + ": no resource " + key.Groups[1].Value + ".*");

@@ -7,7 +7,7 @@
 <%@ Register TagPrefix="uc" TagName="PaymentProfile" Src="~/DesktopModules/Ecommerce/UserControls/PaymentProfile.ascx" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <uc:ShoppingCartIcon ID="ShoppingCartIcon" runat="server" />
-<uc:PaymentProfileTab ID="paymentProfileTab" runat="server" />
+<uc:PaymentProfileTab ID="paymentProfileTab" runat="server" SelectedTab="payment_profiles_edit" />
 <tr:SmartAdminMenu ID="menu" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <tr:CollapsiblePanel ID="secGeneral" runat="server" />

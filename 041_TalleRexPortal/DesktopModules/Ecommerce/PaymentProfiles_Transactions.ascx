@@ -4,7 +4,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
-<uc:PaymentProfileTab ID="paymentProfileTab" runat="server" />
+<uc:PaymentProfileTab ID="paymentProfileTab" runat="server" SelectedTab="payment_profiles_transactions" />
 <asp:Label ID="lblCaption" runat="server" Text="Caption" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <tr:BootstrapDropDownList ID="ddlItemsPerPage" runat="server" OnSelectedIndexChanged="ddlItemsPerPage_SelectedIndexChanged" AutoPostBack="true" />

@@ -45,7 +45,7 @@
 <asp:Label ID="lblQuantity" runat="server" Text="Quantity" />
 <asp:Label ID="NextBilling" runat="server" />
 <asp:Label ID="lblSubtotal" runat="server" Text="Subtotal" />
-<asp:Repeater ID="repeaterCart" runat="server" />
+<asp:Repeater ID="repeaterCart" runat="server"><ItemTemplate><div><span><%# Eval("Name") %></span> <span><%# Eval("TermValue") %></span> <span><%# Eval("CurCh") %></span> <span><%# Eval("SubtotalVal") %></span> <span><%# Eval("Quantity") %></span> <span><%# ((DateTime)Eval("NextBilling")).ToShortDateString() %></span> <span><%# Eval("Subtotal") %></span></div></ItemTemplate></asp:Repeater>
 </asp:WizardStep>
 </WizardSteps>
 </asp:Wizard>

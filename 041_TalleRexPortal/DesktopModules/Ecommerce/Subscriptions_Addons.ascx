@@ -8,7 +8,7 @@
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <uc:ShoppingCartIcon ID="ShoppingCartIcon" runat="server" />
 <uc:SubscriptionsBriefInfo ID="briefInfo" runat="server" />
-<uc:SubscriptionTab ID="subscripitonTab" runat="server" />
+<uc:SubscriptionTab ID="subscripitonTab" runat="server" SelectedTab="subscriptions_addons" />
 <asp:Label ID="lblCaption" runat="server" Text="Caption" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <tr:SimpleButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />

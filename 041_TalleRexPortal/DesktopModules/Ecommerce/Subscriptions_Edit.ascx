@@ -9,7 +9,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls.Locations" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <uc:SubscriptionsBriefInfo ID="briefInfo" runat="server" />
-<uc:SubscriptionTab ID="subscripitonTab" runat="server" />
+<uc:SubscriptionTab ID="subscripitonTab" runat="server" SelectedTab="subscriptions_edit" />
 <asp:Label ID="lblCaption" runat="server" Text="Caption" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <tr:SimpleButton ID="btnOfflinePayment" runat="server" Text="Offline Payment" OnClick="btnOfflinePayment_Click" />

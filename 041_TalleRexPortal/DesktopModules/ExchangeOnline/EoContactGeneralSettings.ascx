@@ -9,7 +9,7 @@
 <asp:Image ID="Image1" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <asp:Literal ID="litDisplayName" runat="server" Text="Display Name" />
-<uc:EoContactsTabs ID="tabs" runat="server" />
+<uc:EoContactsTabs ID="tabs" runat="server" SelectedTab="eo_contact_general_settings" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Localize ID="locDisplayName" runat="server" Text="Display Name" />
 <asp:TextBox ID="txtDisplayName" runat="server" />

@@ -7,7 +7,7 @@
 <asp:Image ID="Image1" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <asp:Literal ID="litDisplayName" runat="server" Text="Display Name" />
-<uc:EoContactsTabs ID="tabs" runat="server" />
+<uc:EoContactsTabs ID="tabs" runat="server" SelectedTab="eo_contact_mail_flow" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <uc:EoMailFlow ID="eoMailFlow" runat="server" />
 <tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="ButtonSave_Click" OnSaveExitClick="ButtonSaveExit_Click" runat="server" />

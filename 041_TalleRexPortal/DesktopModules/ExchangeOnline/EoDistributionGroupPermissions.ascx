@@ -7,7 +7,7 @@
 <asp:Image ID="Image1" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <asp:Literal ID="litDisplayName" runat="server" Text="Display Name" />
-<uc:EoDistributionListTabs ID="tabs" runat="server" />
+<uc:EoDistributionListTabs ID="tabs" runat="server" SelectedTab="eo_dlist_permissions" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:UpdatePanel ID="GeneralUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:Panel ID="panelSendAsPermission" runat="server" />

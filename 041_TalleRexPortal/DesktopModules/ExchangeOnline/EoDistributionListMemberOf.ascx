@@ -7,7 +7,7 @@
 <asp:Image ID="Image1" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <asp:Literal ID="litDisplayName" runat="server" Text="Display Name" />
-<uc:EoDistributionListTabs ID="tabs" runat="server" />
+<uc:EoDistributionListTabs ID="tabs" runat="server" SelectedTab="eo_dlist_memberof" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <tr:CollapsiblePanel ID="secGroups" runat="server" />
 <asp:Panel ID="GroupsPanel" runat="server" />

@@ -9,7 +9,7 @@
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <asp:Literal ID="litDisplayName" runat="server" Text="Display Name" />
 <asp:Image ID="imgVipUser" runat="server" />
-<uc:ExchangeOnlineMailboxTabs ID="tabs" runat="server" />
+<uc:ExchangeOnlineMailboxTabs ID="tabs" runat="server" SelectedTab="eo_mailbox_outofoffice" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Panel ID="General" runat="server" />
 <tr:SimpleCheckBox ID="chkOooEnabled" runat="server" />

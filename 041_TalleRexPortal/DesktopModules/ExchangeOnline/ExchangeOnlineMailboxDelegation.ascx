@@ -12,7 +12,7 @@
 <asp:Literal ID="litDisplayName" runat="server" Text="Display Name" />
 <asp:Image ID="imgVipUser" runat="server" />
 <asp:Label ID="litServiceLevel" runat="server" Text="Service Level" />
-<uc:ExchangeOnlineMailboxTabs ID="tabs" runat="server" />
+<uc:ExchangeOnlineMailboxTabs ID="tabs" runat="server" SelectedTab="eo_mailbox_edit_delegation" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:UpdatePanel ID="GeneralUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <tr:CollapsiblePanel ID="secSendAs" runat="server" />

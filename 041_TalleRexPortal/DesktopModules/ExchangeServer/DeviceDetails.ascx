@@ -13,7 +13,7 @@
 <asp:Literal ID="litSeparator" runat="server" Text="Separator" />
 <asp:Literal ID="litDisplayName" runat="server" Text="Display Name" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:DocumentationTabs ID="tabs" runat="server" />
+<uc:DocumentationTabs ID="tabs" runat="server" SelectedTab="device_details" />
 <asp:Repeater ID="rptUsers" runat="server"><ItemTemplate><%# Eval("AccountDisplayName") %> (<%# Eval("Name") %>)<br /></ItemTemplate></asp:Repeater>
 <asp:Label ID="AntivirusLabel" runat="server" />
 <asp:Label ID="ConnectedToWsusServerLabel" runat="server" />

@@ -12,7 +12,9 @@
 <asp:HyperLink ID="lnkSyncDirection" runat="server" />
 <asp:Label ID="lblEmptyDevices" runat="server" Text="Empty Devices" />
 <div id="divTabs" runat="server">
-<asp:Repeater ID="deviceTabsRepeater" runat="server" />
+<ul class="nav nav-tabs">
+<asp:Repeater ID="deviceTabsRepeater" runat="server"><ItemTemplate><li class='<%# (int)Eval("ID") == SelectedDeviceId ? "active" : "" %>'><a href='<%# ResolveUrl(GetRemoteDeviceUrl(Eval("ID"))) %>' title='<%# GetDeviceStatusTitle((TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceInfo)Container.DataItem) %>'><span class='<%# GetDeviceStatus((TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceInfo)Container.DataItem) %>'></span> <%# Eval("Name") %></a></li></ItemTemplate></asp:Repeater>
+</ul>
 </div>
 <div id="divTabContent" runat="server">
 <uc:RemoteAdImport ID="RemoteImport" runat="server" />
@@ -25,7 +27,7 @@
     <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" Text="Select" runat="server" /></ItemTemplate></asp:TemplateField>
     <asp:BoundField DataField="DisplayName" HeaderText="Display Name" SortExpression="DisplayName" />
     <asp:BoundField DataField="UserPrincipalName" HeaderText="User Principal Name" SortExpression="UserPrincipalName" />
-    <asp:TemplateField HeaderText="Mapped Account"><ItemTemplate><uc:OrganizationUserSelectorField ID="MappedAccountSelector" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="Mapped Account"><ItemTemplate><uc:OrganizationUserSelectorField ID="MappedAccountSelector" runat="server" SelectedAccountId='<%# Eval("MappedAccountId") %>' /><asp:HyperLink ID="lnkMappedUser" runat="server" NavigateUrl='<%# GetUserUrl(Eval("MappedAccountId")) %>' Text='<%# Eval("MappedAccount") %>' Visible='<%# (int)Eval("MappedAccountId") > 0 %>' /><asp:HyperLink ID="lnkNewUser" runat="server" NavigateUrl='<%# GetNewUserUrl(Eval("Id")) %>' Text='<%# GetString("lnkNewUser.Text") %>' Visible='<%# (int)Eval("MappedAccountId") == 0 %>' /></ItemTemplate></asp:TemplateField>
   </Columns>
 </asp:GridView>
 <asp:ObjectDataSource ID="odsRemoteUsers" runat="server" TypeName="TalleRex.Portal.WindowsAgentHelper" SelectMethod="GetRemoteAdUsersPaged" SelectCountMethod="GetRemoteAdUsersPagedCount" EnablePaging="true" SortParameterName="sortColumn" MaximumRowsParameterName="maximumRows" StartRowIndexParameterName="startRowIndex">

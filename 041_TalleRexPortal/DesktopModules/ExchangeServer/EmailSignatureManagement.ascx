@@ -16,5 +16,5 @@
 <tr:ItemButtonPanel ID="buttonPanel" OnSaveExitClick="buttonPanel_SaveExitClick" OnSaveClick="buttonPanel_SaveClick" runat="server" />
 <tr:CollapsiblePanel ID="colSignatures" runat="server" />
 <asp:Panel ID="panelSignatures" runat="server" />
-<asp:Repeater ID="rptSignatures" runat="server" />
+<asp:Repeater ID="rptSignatures" runat="server"><ItemTemplate><div><asp:HyperLink ID="lnkEditSignature" runat="server" NavigateUrl='<%# GetEmailSignatureEditUrl(Eval("ID").ToString()) %>' Text='<%# Eval("Name") %>' /></div></ItemTemplate></asp:Repeater>
 <tr:SimpleButton ID="btnAddSignature" runat="server" Text="Add Signature" OnClick="btnAddSignature_Click" />

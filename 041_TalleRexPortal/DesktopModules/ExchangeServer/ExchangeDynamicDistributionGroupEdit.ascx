@@ -10,7 +10,7 @@
 <asp:Image ID="Image1" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <div id="editTabsSection" runat="server">
-<uc:ExchangeDynamicDistributionGroupEditTabs ID="editTabs" runat="server" />
+<uc:ExchangeDynamicDistributionGroupEditTabs ID="editTabs" runat="server" SelectedTab="dynamic_distribution_lists_edit" />
 </div>
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Localize ID="locDisplayName" runat="server" Text="Display Name" />

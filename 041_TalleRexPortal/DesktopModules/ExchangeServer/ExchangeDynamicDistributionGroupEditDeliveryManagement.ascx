@@ -10,7 +10,7 @@
 <asp:Image ID="Image1" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <div id="editTabsSection" runat="server"></div>
-<uc:ExchangeDynamicDistributionGroupEditTabs ID="editTabs" runat="server" />
+<uc:ExchangeDynamicDistributionGroupEditTabs ID="editTabs" runat="server" SelectedTab="dynamic_distribution_lists_edit_delivery_management" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <tr:CollapsiblePanel ID="sectionSenders" runat="server" />
 <asp:Panel ID="SendersPanel" runat="server" />

@@ -10,7 +10,7 @@
 <asp:Image ID="Image1" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <div id="editTabsSection" runat="server"></div>
-<uc:ExchangeDynamicDistributionGroupEditTabs ID="editTabs" runat="server" />
+<uc:ExchangeDynamicDistributionGroupEditTabs ID="editTabs" runat="server" SelectedTab="dynamic_distribution_lists_edit_email_options" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:UpdatePanel ID="GeneralUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <uc:ExchangeEmailAddressesList ID="exchangeAddresses" runat="server" />

@@ -7,7 +7,7 @@
 <asp:Image ID="Image1" runat="server" />
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <div id="editTabsSection" runat="server"></div>
-<uc:ExchangeDynamicDistributionGroupEditTabs ID="editTabs" runat="server" />
+<uc:ExchangeDynamicDistributionGroupEditTabs ID="editTabs" runat="server" SelectedTab="dynamic_distribution_lists_edit_mailtip" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <asp:Localize ID="locMailtipInfo" runat="server" Text="Mailtip Info" />
 <asp:Localize ID="locMailtip" runat="server" Text="Mailtip" />

@@ -6,7 +6,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:PageTitleControl ID="locationExternalIPAddressesPageTitle" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:DocumentationTabs ID="tabs" runat="server" />
+<uc:DocumentationTabs ID="tabs" runat="server" SelectedTab="locations_ip_addresses" />
 <uc:CynedexDataTable ID="TableIPAddresses" runat="server" ApiUrl="/api/LocationIPAddresses/GetOrganizationLocationIpAddresses">
   <cdt:CustomFilters FiltersBlockId="locationIPAddressesFilters" />
   <cdt:Column ID="ColumnSelect" Checked="true" CheckedPropertyName="chkSelect" />

@@ -76,7 +76,7 @@
 <asp:Localize ID="txtEmailInfo" runat="server" />
 <asp:Localize ID="txtWebSiteInfo" runat="server" />
 <asp:Localize ID="txtAddressInfo" runat="server" />
-<asp:Repeater ID="dlGroups" runat="server" />
+<asp:Repeater ID="dlGroups" runat="server"><ItemTemplate><h4><%# Eval("GroupName") %></h4><asp:Repeater ID="rptQuotas" runat="server" DataSource='<%# GetGroupQuotas((int)Eval("GroupId")) %>'><ItemTemplate><div><%# Eval("QuotaDescription") %> <tr:QuotaViewer ID="quota" runat="server" QuotaValue='<%# Eval("QuotaValue") %>' QuotaUsedValue='<%# Eval("QuotaUsedValue") %>' QuotaAvailable='<%# Eval("QuotaAvailable") %>' /></div></ItemTemplate></asp:Repeater></ItemTemplate></asp:Repeater>
 </asp:Panel>
 <tr:CollapsiblePanel ID="secUploadLicense" runat="server" />
 <asp:Panel ID="panUploadLicense" runat="server" />

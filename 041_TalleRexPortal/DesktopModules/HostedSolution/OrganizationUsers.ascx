@@ -35,6 +35,6 @@
 <asp:Localize ID="loco365UsersQuota" runat="server" Text="o365Users Quota" />
 <tr:QuotaViewer ID="o365UsersQuota" runat="server" />
 </div>
-<asp:Repeater ID="dlServiceLevelQuotas" runat="server" />
-<asp:Repeater ID="repO365Offers" runat="server" />
+<asp:Repeater ID="dlServiceLevelQuotas" runat="server"><ItemTemplate><div><%# Eval("QuotaDescription") %> <tr:QuotaViewer ID="serviceLevelQuota" runat="server" QuotaValue='<%# Eval("QuotaValue") %>' QuotaUsedValue='<%# Eval("QuotaUsedValue") %>' QuotaUsedOthersValue='<%# Eval("QuotaUsedOthersValue") %>' QuotaAvailable='<%# Eval("QuotaAvailable") %>' /></div></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="repO365Offers" runat="server"><ItemTemplate><div><%# Eval("QuotaDescription") %> <tr:QuotaViewer ID="offerQuota" runat="server" QuotaValue='<%# Eval("QuotaValue") %>' QuotaUsedValue='<%# Eval("QuotaUsedValue") %>' QuotaAvailable='<%# Eval("QuotaAvailable") %>' /></div></ItemTemplate></asp:Repeater>
 <asp:Label ID="test" runat="server" />

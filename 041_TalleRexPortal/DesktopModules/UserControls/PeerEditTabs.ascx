@@ -1,2 +1,4 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.UserControls.PeerEditTabs" %>
-<asp:Repeater ID="dlTabs" runat="server" />
+<ul class="nav nav-tabs">
+<asp:Repeater ID="dlTabs" runat="server"><ItemTemplate><li class='<%# (string)Eval("Id") == SelectedTab ? "active" : "" %>'><a href='<%# ResolveUrl((string)Eval("Url")) %>'><%# Eval("Name") %></a></li></ItemTemplate></asp:Repeater>
+</ul>

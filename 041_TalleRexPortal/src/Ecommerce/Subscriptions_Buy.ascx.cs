@@ -751,6 +751,10 @@ namespace TalleRex.Portal.Ecommerce
                         SelectedSubscriptionSpaceId = int.Parse(ddlUserSpaces.Items[0].Value);
                 }
             }
+
+            // A second subscription is offered only where the selected space's quota allows it.
+            if (!CartData.IsNewSubscriptionMode && !EnableMoreThanOneSubscription())
+                ddlUserSpaces.Items.Remove(ddlUserSpaces.Items.FindByValue("-1"));
         }
 
         protected void ddlUserSpaces_OnSelectedIndexChanged(object sender, EventArgs e)

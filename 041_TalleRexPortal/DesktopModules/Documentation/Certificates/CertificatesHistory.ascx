@@ -5,7 +5,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
-<uc:CertificatesLogTabs ID="tabs" runat="server" />
+<uc:CertificatesLogTabs ID="tabs" runat="server" SelectedTab="linked_item_history" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <uc:CynedexDataTable ID="CertificatesHistoryDataTable" runat="server">
   <cdt:Column ID="ColumnVersion" DisplayName="Version" PropertyName="Version" Sorted="true" />

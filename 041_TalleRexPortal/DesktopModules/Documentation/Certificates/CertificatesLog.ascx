@@ -4,7 +4,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
-<uc:CertificatesLogTabs ID="tabs" runat="server" />
+<uc:CertificatesLogTabs ID="tabs" runat="server" SelectedTab="linked_item_log" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <uc:CynedexDataTable ID="CertificatesLogDataTable" runat="server">
   <cdt:Column ID="ColumnUserName" DisplayName="User" PropertyName="U.UserName" Sorted="true" />

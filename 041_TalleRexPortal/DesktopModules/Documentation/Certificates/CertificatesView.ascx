@@ -4,5 +4,5 @@
 <%@ Register TagPrefix="uc" TagName="CertificatesViewGrid" Src="~/DesktopModules/Documentation/Certificates/CertificatesViewGrid.ascx" %>
 <tr:PageTitleControl ID="certificatesPageTitle" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:DocumentationTabs ID="tabs" runat="server" />
+<uc:DocumentationTabs ID="tabs" runat="server" SelectedTab="view_certificates" />
 <uc:CertificatesViewGrid ID="certificatesViewGrid" runat="server" />

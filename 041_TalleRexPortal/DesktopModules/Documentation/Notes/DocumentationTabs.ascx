@@ -1,4 +1,6 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Documentation.Notes.DocumentationTabs" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<asp:Repeater ID="dlTabs" runat="server" />
+<ul class="nav nav-tabs">
+<asp:Repeater ID="dlTabs" runat="server"><ItemTemplate><li class='<%# (string)Eval("Id") == SelectedTab ? "active" : "" %>'><a href='<%# Eval("Url") %>'><%# Eval("Name") %></a></li></ItemTemplate></asp:Repeater>
+</ul>

@@ -4,5 +4,5 @@
 <%@ Register TagPrefix="uc" TagName="NotesViewGrid" Src="~/DesktopModules/Documentation/Notes/NotesViewGrid.ascx" %>
 <tr:PageTitleControl ID="notesPageTitle" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:DocumentationTabs ID="tabs" runat="server" />
+<uc:DocumentationTabs ID="tabs" runat="server" SelectedTab="view_notes" />
 <uc:NotesViewGrid ID="notesViewGrid" runat="server" />

@@ -5,7 +5,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="CynedexDataTable" Src="~/DesktopModules/SkinControls/CynedexDataTable.ascx" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
-<uc:PasswordsLogTabs ID="tabs" runat="server" />
+<uc:PasswordsLogTabs ID="tabs" runat="server" SelectedTab="linked_item_history" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <uc:CynedexDataTable ID="PasswordsHistoryDataTable" runat="server">
   <cdt:Column ID="ColumnVersion" DisplayName="Version" PropertyName="Version" Sorted="true" />

@@ -4,5 +4,5 @@
 <%@ Register TagPrefix="uc" TagName="PasswordsViewGrid" Src="~/DesktopModules/Documentation/Passwords/PasswordsViewGrid.ascx" %>
 <tr:PageTitleControl ID="passwordsPageTitle" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:DocumentationTabs ID="tabs" runat="server" />
+<uc:DocumentationTabs ID="tabs" runat="server" SelectedTab="view_passwords" />
 <uc:PasswordsViewGrid ID="passwordsViewGrid" runat="server" />

@@ -4,5 +4,5 @@
 <%@ Register TagPrefix="uc" TagName="PhotoGallery" Src="~/DesktopModules/Documentation/PhotoGallery/PhotoGallery.ascx" %>
 <tr:PageTitleControl ID="notesPageTitle" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:DocumentationTabs ID="tabs" runat="server" />
+<uc:DocumentationTabs ID="tabs" runat="server" SelectedTab="view_photo_gallery" />
 <uc:PhotoGallery ID="phtGallery" runat="server" />

@@ -6,9 +6,9 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="AccessItemsEditor" Src="~/DesktopModules/Documentation/AccessItemsEditor.ascx" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
-<uc:NotesLogTabs ID="tabsNotes" runat="server" />
-<uc:PasswordsLogTabs ID="tabsPasswords" runat="server" />
-<uc:CertificatesLogTabs ID="tabCertificates" runat="server" />
+<uc:NotesLogTabs ID="tabsNotes" runat="server" SelectedTab="linked_item_view" Visible="false" />
+<uc:PasswordsLogTabs ID="tabsPasswords" runat="server" SelectedTab="linked_item_view" Visible="false" />
+<uc:CertificatesLogTabs ID="tabCertificates" runat="server" SelectedTab="linked_item_view" Visible="false" />
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <asp:Localize ID="titlePage" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />

@@ -3,5 +3,5 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <asp:Panel ID="MainPanel" runat="server" />
 <uc:ExchangeOnlineModelComboBox ID="ComboBox" runat="server" />
-<tr:SimpleButton ID="AddEmailButton" runat="server" Text="Add" />
-<asp:Repeater ID="Rep" runat="server" />
+<tr:SimpleButton ID="AddEmailButton" runat="server" Text="Add" OnClick="AddValueById" />
+<asp:Repeater ID="Rep" runat="server"><ItemTemplate><div><%# Eval("Text") %> <tr:SimpleButton ID="RemoveButton" runat="server" Text='<%# Eval("RemoveButtonName") ?? "Remove" %>' CommandArgument='<%# Eval("Id") %>' OnClick="RemoveValueById" /></div></ItemTemplate></asp:Repeater>

@@ -12,8 +12,8 @@ namespace TalleRex.Portal.Documentation.Passwords
     public partial class PasswordsLogTabs : TalleRexControlBase
     {
         /// <summary>
-        /// Set by the hosting page. Nothing in this control reads it, so setting it does not change
-        /// which tabs are bound.
+        /// Set by the hosting page: the markup marks the tab of this id as the selected one; it does
+        /// not change which tabs are bound.
         /// </summary>
         public string SelectedTab
         {
