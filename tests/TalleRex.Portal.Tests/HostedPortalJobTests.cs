@@ -221,5 +221,39 @@ namespace TalleRex.Portal.Tests
             Assert.True(list[0] == "200", address + " " + list[1]);
             Assert.Contains("Web hosting", list[1]);
         }
+
+        [Fact]
+        public void TheExchangeOnlineMailboxEditorShowsItsTabsAndItsSettingsTabOpensTheFeaturesScreen()
+        {
+            var server = _site.Server;
+            server.Answers["/esUsers/GetUserById"] = "{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}";
+            server.Answers["/esExchangeServer/GetOrganizationStatisticsByOrganization"] = "{}";
+            server.Answers["/esExchangeOnline/GetExchangeOnlineMaiboxGeneralData"] = "{\"DisplayName\":\"Ann Lee\",\"Alias\":\"ann\"}";
+            server.Answers["/esExchangeOnline/GetMailboxFeatures"] = "{\"RoleAssignmentPolicies\":[\"Default Role Assignment Policy\"],\"CurrentRoleAssignmentPolicy\":\"Default Role Assignment Policy\"," +
+                "\"RetentionPolicies\":[\"\"],\"CurrentRetentionPolicy\":\"\",\"AddressBookPolices\":[\"\"],\"CurrentAddressBookPolicy\":\"\",\"UmMailboxPolicies\":[]}";
+            server.Answers["/esExchangeOnline/GetAccountById"] = "{\"AccountId\":12,\"AccountName\":\"ann\",\"DisplayName\":\"Ann Lee\",\"AccountType\":1}";
+            server.Answers["/esPackages/GetPackageContext"] = "{\"QuotasArray\":[],\"GroupsArray\":[]}";
+            server.Answers["/esOrganizations/GetOrganizationEmailSignatures"] = "[]";
+            server.Answers["/esExchangeServer/GetExchangeAccountEmailSignatureSettings"] = "{\"SignatureId\":0}";
+            var host = SignedIn(server.Answers["/esUsers/GetUserById"]);
+            (string Active, string Name, string Query)[] Tabs(string page) => Regex.Matches(page, "<li class='(\\w*)'[^>]*><a href='[^']*\\?([^']+)'>([^<]+)</a></li>").Cast<Match>()
+                .Select(m => (m.Groups[1].Value, m.Groups[3].Value, m.Groups[2].Value)).ToArray();
+
+            // The mailbox editor opens on its General tab; its tab bar leads to each of the mailbox's screens.
+            var editor = host.Request("pid=SpaceExchangeServer&ctl=eo_mailbox_edit_general&ItemID=4&Name=ann&AccountId=12&SpaceID=3&Context=EO");
+            Assert.True(editor[0] == "200", editor[1]);
+            var tabs = Tabs(editor[1]);
+            Assert.Equal(new[] { "General", "Settings", "Rules", "Organization", "E-mail Addresses", "Mail Flow", "Permissions", "Automatic Replies", "Usage", "MailTip", "Mobile", "Member Of", "User" },
+                tabs.Select(t => t.Name));
+            Assert.Equal("General", tabs.Single(t => t.Active == "active").Name);
+
+            var settings = tabs.Single(t => t.Name == "Settings");
+            var features = host.Request(settings.Query);
+            Assert.True(features[0] == "200", features[1]);
+            Assert.Contains("ctl=eo_mailbox_edit_features&", settings.Query);
+            Assert.Contains("ItemID=4", settings.Query);
+            Assert.Contains(">Default Role Assignment Policy</option>", features[1]);
+            Assert.Equal("Settings", Tabs(features[1]).Single(t => t.Active == "active").Name);
+        }
     }
 }
