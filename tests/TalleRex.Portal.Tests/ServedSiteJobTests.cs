@@ -256,6 +256,7 @@ namespace TalleRex.Portal.Tests
             // the code fills it (Controls.Add, InnerText, InnerHtml). A screen's heading (locTitle) reads its words,
             // not "Title", from its Text or from the resource that gives it. A container that the code only ever shows
             // (each X.Visible it sets, alone or in a chain, is "= true") starts hidden, or it shows on every path.
+            // A Repeater or DataList that the code binds (DataSource, DataBind) has an ItemTemplate, else it renders nothing.
             var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal"));
             var modules = typeof(TalleRex.Portal.UserControls.PasswordControl).Assembly;
             var code = new System.Collections.Generic.Dictionary<string, string>();
@@ -297,6 +298,7 @@ namespace TalleRex.Portal.Tests
                 var shownOrHidden = new System.Collections.Generic.HashSet<string>();
                 var filledByCode = new System.Collections.Generic.HashSet<string>();
                 var hiddenByCode = new System.Collections.Generic.HashSet<string>();
+                var bound = new System.Collections.Generic.HashSet<string>();
                 for (var type = inherits.Success ? modules.GetType(inherits.Groups[1].Value) : null; type != null && type.Assembly == modules; type = type.BaseType)
                 {
                     var body = code.TryGetValue(type.FullName, out var found) ? found : "";
@@ -305,6 +307,7 @@ namespace TalleRex.Portal.Tests
                     shownOrHidden.UnionWith(Regex.Matches(body, "(?<![\\w.])(?:this\\.)?(\\w+)\\.Visible\\s*=(?!=)").Cast<Match>().Select(m => m.Groups[1].Value));
                     hiddenByCode.UnionWith(Regex.Matches(body, "(?<![\\w.])(?:this\\.)?(\\w+)\\.Visible\\s*=(?!=)(?!(?:\\s*(?:this\\.)?\\w+\\.Visible\\s*=(?!=))*\\s*true\\s*;)").Cast<Match>().Select(m => m.Groups[1].Value));
                     filledByCode.UnionWith(Regex.Matches(body, "(?<![\\w.])(?:this\\.)?(\\w+)\\.(?:Controls\\.Add|InnerText\\s*=|InnerHtml\\s*=)").Cast<Match>().Select(m => m.Groups[1].Value));
+                    bound.UnionWith(Regex.Matches(body, "(?<![\\w.])(?:this\\.)?(\\w+)\\.(?:DataSource\\s*=(?!=)|DataBind\\(\\))").Cast<Match>().Select(m => m.Groups[1].Value));
                 }
                 foreach (Match box in Regex.Matches(text, "<(div|tr|asp:Panel|asp:PlaceHolder)(?=[\\s/>])((?:[^>\"']|\"[^\"]*\"|'[^']*')*)>", RegexOptions.IgnoreCase))
                 {
@@ -326,6 +329,14 @@ namespace TalleRex.Portal.Tests
                     var resource = entries.TryGetValue(resx, out var items) ? items.FirstOrDefault(d => (string)d.Attribute("name") == (key == "" ? "locTitle" : key) + ".Text") : null;
                     if (title.Value.Contains(" Text=\"Title\"") || (string)resource?.Element("value") == "Title")
                         faults.Add(name + ":" + (text.Take(title.Index).Count(c => c == '\n') + 1) + " locTitle reads \"Title\"");
+                }
+                foreach (Match list in Regex.Matches(text, "<asp:(Repeater|DataList)\\b((?:[^>\"']|\"[^\"]*\"|'[^']*')*)>"))
+                {
+                    var id = Regex.Match(list.Groups[2].Value, "\\bID=\"(\\w+)\"").Groups[1].Value;
+                    var depth = 1;
+                    var close = list.Groups[2].Value.EndsWith("/") ? null : Regex.Matches(text.Substring(list.Index + list.Length), "<(/?)asp:" + list.Groups[1].Value + "\\b").Cast<Match>().FirstOrDefault(m => (depth += m.Groups[1].Length > 0 ? -1 : 1) == 0);
+                    if (bound.Contains(id) && (close == null || !text.Substring(list.Index, list.Length + close.Index).Contains("<ItemTemplate>")))
+                        faults.Add(name + ":" + (text.Take(list.Index).Count(c => c == '\n') + 1) + " " + id + " is bound by its code but has no ItemTemplate");
                 }
                 foreach (Match key in Regex.Matches(text, "meta:resourcekey=\"(\\w+)\""))
                     if (!held.Any(k => k.StartsWith(key.Groups[1].Value + "."))) faults.Add(name + ": no resource " + key.Groups[1].Value + ".*");
