@@ -4,7 +4,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <asp:HiddenField ID="YesSelectedID" runat="server" />
 <asp:HiddenField ID="NonSelectedID" runat="server" />
-<uc:CynedexDataTable ID="TablePeerRoles" runat="server" ApiUrl="/api/PeerRoles/GetPeerRoles">
+<uc:CynedexDataTable ID="TablePeerRoles" runat="server" OnRowCommand="rolesList_OnRowCommand" ApiUrl="/api/PeerRoles/GetPeerRoles">
   <cdt:Actions ID="ActionBtnSetInheritance" Visible="false" />
   <cdt:Column ID="ColumnRolesListName" DisplayName="Name" PropertyName="Name" Sorted="true" IsDefaultSortColumn="true" />
   <cdt:Column ID="ColumnRolesListUsersCount" DisplayName="Users" />

@@ -221,5 +221,81 @@ namespace TalleRex.Portal.Tests
             Assert.True(list[0] == "200", address + " " + list[1]);
             Assert.Contains("Web hosting", list[1]);
         }
+
+        [Fact]
+        public void TheUsersListOffersCreateUserWhichOpensTheCreateUserForm()
+        {
+            var server = _site.Server;
+            foreach (var (path, json) in new[] {
+                ("/esPackages/GetPackageContext", "{\"QuotasArray\":[],\"GroupsArray\":[]}"),
+                ("/esOrganizations/GetSupportServiceLevels", "[]"),
+                ("/esOrganizations/GetOrganizationO365Settings", "{}"),
+                ("/esOrganizations/CheckIsServiceLevelRequired", "false"),
+                ("/esOrganizations/GetOrganizationLocationsFromDb", "[]"),
+                ("/esOrganizations/GetOrganizationStatisticsByOrganization", "{\"AllocatedUsers\":10,\"CreatedUsers\":2,\"ServiceLevels\":[],\"O365Offers\":[]}"),
+                ("/esUsers/GetUserSettings", "{}"),
+                ("/esMicrosoftOnlineServices/ExcludeOfferAddonsAndNotAvailableIds", "[]"),
+                ("/esExchangeServer/GetExchangeMailboxPlans", "[]"),
+                ("/esOrganizations/GetOrganizationPasswordSettings", "{\"MinimumLength\":8,\"MaximumLength\":30}"),
+                ("/esOrganizations/GetOrganizationGeneralSettings", "{}"),
+                ("/esOrganizations/GetOrganizationUserSummuryLetter", "{}"),
+                ("/esOrganizations/SearchAccounts", "[]"),
+                ("/esRegionalData/GetAllCountries", "[]"),
+                ("/esRegionalData/GetStatesByCountryCode", "[]"),
+                ("/esOrganizations/GetOrganizationUserDateProperty", "null"),
+                ("/esOrganizations/GetOrganizationLocation", "{}"),
+                ("/esOrganizations/CheckRequiredManager", "false"),
+                ("/esOrganizations/GetTwoFactorRequired", "false"),
+                ("/esOrganizations/GetOrganizationEmailSignatures", "[]"),
+                ("/esExchangeServer/GetExchangeAccountEmailSignatureSettings", "{}"),
+                ("/esOrganizations/GetOrganizationDomains", "[]"),
+                ("/esWindowsAgent/GetAdSyncEnabledDevices", "[]"),
+                ("/esWindowsAgent/GetWinAgentSettingsDataSource", "[]"),
+                ("/esWindowsAgent/GetDevicesPaged", "{\"Count\":0,\"Items\":[]}"),
+                ("/esExchangeServer/SearchAccountsByTypes", "[]"),
+                ("/esRemoteDesktopServices/GetRdsCollectionsPaged", "{}") })
+                server.Answers[path] = json;
+            var host = SignedIn("{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}");
+
+            const string screen = "pid=SpaceExchangeServer&ctl=users&ItemID=4&SpaceID=3";
+            var list = host.Request(screen);
+            Assert.True(list[0] == "200", list[1]);
+            Assert.Contains("Create User</button>", list[1]);
+            // As a browser posts it: with the checked radio button of the user actions' quota type.
+            var pressed = host.Request(screen, Form(list[1], ("$btnCreateUser", ""), ("$QuotaType", "rbtnQuotaHard")));
+            Assert.True(pressed[0] == "302", pressed[1]);
+            var address = HttpUtility.HtmlDecode(Regex.Match(pressed[1], "href=\"[^\"]*\\?([^\"]+)\"").Groups[1].Value);
+            Assert.Contains("ctl=create_user", address);
+            var form = host.Request(address);
+
+            Assert.True(form[0] == "200", form[1]);
+            Assert.Contains("txtFirstName", form[1]);
+            Assert.Contains("btnCreate", form[1]);
+        }
+
+        [Fact]
+        public void CopyOnThePeerRolesListSendsTheCopyToTheServer()
+        {
+            var server = _site.Server;
+            server.Answers["/esUsers/GetUserById"] = "{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}";
+            server.Answers["/esUsers/GetPeerRole"] = "{\"Id\":5,\"OwnerUserId\":7,\"Name\":\"Helpdesk\"}";
+            server.Answers["/esUsers/GetPeerRoles"] = "[{\"Id\":5,\"OwnerUserId\":7,\"Name\":\"Helpdesk\"}]";
+            server.Answers["/esUsers/AddPeerRole"] = "9";
+            server.Answers["/esUsers/GetPeerRoleModules"] = "[{\"Id\":1,\"PeerRoleId\":5,\"Page\":\"SpaceExchangeServer\",\"Control\":\"users\",\"AccessType\":1}]";
+            server.Answers["/esUsers/AddPeerRoleModule"] = "1";
+            var host = SignedIn(server.Answers["/esUsers/GetUserById"]);
+
+            // The table's row command is posted in its command field, as its script does on Copy.
+            const string screen = "pid=PeerRoles&UserID=7";
+            var list = host.Request(screen);
+            Assert.True(list[0] == "200", list[1]);
+            var copied = host.Request(screen, Form(list[1], ("$CynedexDataTableComand", "Comand=Copy;Argument=5")));
+
+            Assert.True(copied[0] == "200", copied[1]);
+            var added = server.Paths.LastIndexOf("/esUsers/AddPeerRole");
+            Assert.True(added >= 0, string.Join(" ", server.Paths));
+            Assert.Contains("\"Name\":\"Helpdesk (copy)\"", server.Bodies[added]);
+            Assert.Contains("\"PeerRoleId\":9", server.Bodies[server.Paths.LastIndexOf("/esUsers/AddPeerRoleModule")]);
+        }
     }
 }

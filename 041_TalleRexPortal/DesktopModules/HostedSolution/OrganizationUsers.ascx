@@ -12,11 +12,14 @@
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <uc:CynedexDataTable ID="UsersDataTable" OnPreRender="UsersDataTable_OnPreRender" OnRowCommand="gvUsers_RowCommand" runat="server" ApiUrl="/api/OrganizationUsers/GetOrganizationUsersPage">
   <cdt:Actions ID="importO365Users" />
+  <cdt:Actions ID="ActionCreateUser"><Content><tr:SimpleButton ID="btnCreateUser" runat="server" Text="Create User" OnClick="btnCreateUser_Click" /></Content></cdt:Actions>
+  <cdt:Actions ID="ActionExportUsers"><Content><tr:SimpleButton ID="btnExportUsers" runat="server" Text="Export Users" OnClick="btnExportUsers_Click" /></Content></cdt:Actions>
+  <cdt:Actions ID="ActionCancelPendingState"><Content><tr:SimpleButton ID="btnCancelPendingState" runat="server" Text="Cancel Pending State" OnClick="btnCancelPendingState_Click" /></Content></cdt:Actions>
   <cdt:CustomFilters FiltersBlockId="organizationUsersFilters" />
   <cdt:Column ID="ColumnSelect" Checked="true" CheckedPropertyName="SelectedUsersIds" />
   <cdt:Column ID="ColumnDisplayName" DisplayName="Display Name" PropertyName="DisplayName" Sorted="true" IsDefaultSortColumn="true" />
   <cdt:Column ID="ColumnUserPrincipalName" DisplayName="User Principal Name" PropertyName="UserPrincipalName" Sorted="true" />
-  <cdt:Column ID="ColumnPrimaryEmailAddress" DisplayName="E-mail Address" PropertyName="PrimaryEmailAddress" Sorted="true" />
+  <cdt:Column ID="ColumnPrimaryEmailAddress" DisplayName="E-mail Address" PropertyName="PrimaryEmailAddress" Sorted="true"><Content><asp:Label ID="UsersEmailLabel" runat="server" OnLoad="UsersEmailLabel_Load" /></Content></cdt:Column>
   <cdt:Column ID="ColumnFeatures" />
 </uc:CynedexDataTable>
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
@@ -28,7 +31,6 @@
 <uc:ExchangeImport ID="ExchangeImport1" OnImportFinished="ExchangeImport1_OnImportFinished" runat="server" />
 <uc:LocationSelector ID="OrganizationLocationId" OnLoad="OrganizationLocationId_OnLoad" runat="server" />
 <uc:UserActions ID="UsersAction" OnActionFinished="UsersAction_OnActionFinished" runat="server" CheckboxesName="SelectedUsersIds" ShowActiveUsersActions="true" />
-<tr:SimpleButton ID="btnCancelPendingState" runat="server" Text="Cancel Pending State" OnClick="btnCancelPendingState_Click" />
 <asp:Localize ID="locQuota" runat="server" Text="Quota" />
 <tr:QuotaViewer ID="usersQuota" runat="server" />
 <div id="o365UsersQuotaRow" runat="server">

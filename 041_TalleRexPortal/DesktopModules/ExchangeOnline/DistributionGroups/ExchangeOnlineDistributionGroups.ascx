@@ -8,6 +8,7 @@
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <uc:CynedexDataTable ID="Table" runat="server" OnRowCommand="gvLists_RowCommand" ApiUrl="/api/EoDistributionGroups/GetDistributionGroupsPaged">
+  <cdt:Actions ID="ActionExport"><Content><tr:SimpleButton ID="btnExport" runat="server" Text="Export to Excel" OnClick="ExportToExcel_OnClick" /></Content></cdt:Actions>
   <cdt:CustomFilters FiltersBlockId="eoDistributionGroupsFilters" />
   <cdt:Column ID="ColumnDisplayName" DisplayName="Display Name" PropertyName="DisplayName" Sorted="true" IsDefaultSortColumn="true" />
   <cdt:Column ID="ColumnEmailAddress" DisplayName="E-mail Address" PropertyName="EmailAddress" Sorted="true" />
