@@ -13,7 +13,15 @@
 <tr:BootstrapDropDownList ID="ddlAvailableHours" OnDataBinding="ddlAvailableHours_OnDataBinding" runat="server" />
 <tr:CollapsiblePanel ID="secSystemAlbums" runat="server" />
 <asp:Panel ID="SystemAlbums" runat="server" />
-<asp:GridView ID="gvServiceLevels" runat="server" OnRowCommand="gvServiceLevels_RowCommand" />
+<asp:GridView ID="gvServiceLevels" runat="server" OnRowCommand="gvServiceLevels_RowCommand" AutoGenerateColumns="false">
+  <Columns>
+    <asp:BoundField DataField="Value" HeaderText="System Album" />
+    <asp:TemplateField><ItemTemplate>
+      <asp:LinkButton ID="cmdEdit" runat="server" CommandName="EditItem" CommandArgument='<%# Eval("Key") %>' CausesValidation="false" Text="Edit" />
+      <asp:LinkButton ID="cmdDelete" runat="server" CommandName="DeleteItem" CommandArgument='<%# Eval("Key") %>' CausesValidation="false" Text="Delete" />
+    </ItemTemplate></asp:TemplateField>
+  </Columns>
+</asp:GridView>
 <asp:Label ID="lblsystemAlbumName" runat="server" Text="system Album Name" />
 <asp:TextBox ID="txtSystemAlbumName" runat="server" />
 <asp:RequiredFieldValidator ID="valRequireSystemAlbumName" runat="server" ControlToValidate="txtSystemAlbumName" ErrorMessage="Enter the system album name" />

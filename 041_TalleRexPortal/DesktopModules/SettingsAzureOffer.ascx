@@ -1,7 +1,14 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.SettingsAzureOffer" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
-<asp:GridView ID="gvAzureOffers" runat="server" OnRowCommand="gvAzureOffers_RowCommand" />
+<asp:GridView ID="gvAzureOffers" runat="server" OnRowCommand="gvAzureOffers_RowCommand" AutoGenerateColumns="false">
+  <Columns>
+    <asp:BoundField DataField="DisplayName" HeaderText="Display Name" />
+    <asp:BoundField DataField="OfferId" HeaderText="Offer Id" />
+    <asp:BoundField DataField="OfferUrl" HeaderText="Offer Url" />
+    <asp:TemplateField><ItemTemplate><asp:LinkButton ID="cmdEdit" runat="server" CommandName="EditItem" CommandArgument='<%# Eval("OfferId") %>' CausesValidation="false" Text="Edit" /></ItemTemplate></asp:TemplateField>
+  </Columns>
+</asp:GridView>
 <tr:CollapsiblePanel ID="secOffer" runat="server" />
 <asp:Panel ID="OfferPanel" runat="server">
 <asp:HiddenField ID="hdOfferIdBefore" runat="server" />

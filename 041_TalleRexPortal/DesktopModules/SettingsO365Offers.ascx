@@ -6,7 +6,18 @@
 <%@ Register TagPrefix="uc" TagName="O365OfferResourceGroupsEditor" Src="~/DesktopModules/UserControls/O365OfferResourceGroupsEditor.ascx" %>
 <%@ Register TagPrefix="ajax" Namespace="AjaxControlToolkit" Assembly="AjaxControlToolkit" %>
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<asp:GridView ID="gvO365Offers" runat="server" OnRowCommand="gvO365Offers_RowCommand" />
+<asp:GridView ID="gvO365Offers" runat="server" OnRowCommand="gvO365Offers_RowCommand" AutoGenerateColumns="false">
+  <Columns>
+    <asp:BoundField DataField="DisplayName" HeaderText="Display Name" />
+    <asp:BoundField DataField="OfferId" HeaderText="Offer Id" />
+    <asp:BoundField DataField="LicenseAgreementType" HeaderText="License Agreement Type" />
+    <asp:TemplateField><ItemTemplate>
+      <asp:LinkButton ID="cmdEdit" runat="server" CommandName="EditItem" CommandArgument='<%# Eval("OfferId") %>' CausesValidation="false" Text="Edit" />
+      <asp:LinkButton ID="cmdUpgradeTo" runat="server" CommandName="UpgradeTo" CommandArgument='<%# Eval("OfferId") %>' CausesValidation="false" Text="Upgrade To" />
+      <asp:LinkButton ID="cmdDelete" runat="server" CommandName="DeleteItem" CommandArgument='<%# Eval("OfferId") %>' CausesValidation="false" Text="Delete" />
+    </ItemTemplate></asp:TemplateField>
+  </Columns>
+</asp:GridView>
 <tr:CollapsiblePanel ID="secOffer" runat="server" />
 <asp:Panel ID="OfferPanel" runat="server" />
 <asp:Label ID="lblOfferId" runat="server" Text="Offer Id" />

@@ -11,4 +11,10 @@
 <uc:GeneralTab ID="tabs" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <tr:SimpleButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
-<asp:GridView ID="gvItems" runat="server" OnRowCommand="gvItems_RowCommand" />
+<asp:GridView ID="gvItems" runat="server" OnRowCommand="gvItems_RowCommand" AutoGenerateColumns="false">
+  <Columns>
+    <asp:TemplateField HeaderText="Payment Profile"><ItemTemplate><a href='<%# ResolveUrl(GetDisplayUrl(Eval("Id").ToString())) %>'><%# Eval("Caption") %></a></ItemTemplate></asp:TemplateField>
+    <asp:BoundField DataField="PaymentType" HeaderText="Payment Type" />
+    <asp:TemplateField><ItemTemplate><asp:LinkButton ID="cmdDelete" runat="server" CommandName="DeleteItem" CommandArgument='<%# Eval("Id") %>' Text="Delete" /></ItemTemplate></asp:TemplateField>
+  </Columns>
+</asp:GridView>

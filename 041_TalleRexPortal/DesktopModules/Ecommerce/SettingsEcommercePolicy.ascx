@@ -65,7 +65,19 @@
 <div id="divNexusAddresses" runat="server">
 <asp:UpdatePanel ID="updPanelNexus" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<asp:GridView ID="gvItems" runat="server" OnRowCommand="gvItems_RowCommand" />
+<asp:GridView ID="gvItems" runat="server" OnRowCommand="gvItems_RowCommand" AutoGenerateColumns="false">
+  <Columns>
+    <asp:BoundField DataField="Street" HeaderText="Street" />
+    <asp:BoundField DataField="City" HeaderText="City" />
+    <asp:BoundField DataField="State" HeaderText="State" />
+    <asp:BoundField DataField="Country" HeaderText="Country" />
+    <asp:BoundField DataField="Zip" HeaderText="Zip" />
+    <asp:TemplateField><ItemTemplate>
+      <asp:LinkButton ID="cmdEdit" runat="server" CommandName="EditItem" CommandArgument='<%# Eval("Id") %>' CausesValidation="false" Text="Edit" />
+      <asp:LinkButton ID="cmdDelete" runat="server" CommandName="DeleteItem" CommandArgument='<%# Eval("Id") %>' CausesValidation="false" Text="Delete" />
+    </ItemTemplate></asp:TemplateField>
+  </Columns>
+</asp:GridView>
 <tr:CollapsiblePanel ID="secNexusAddress" runat="server" />
 <asp:Panel ID="pnlNexusAddress" runat="server" />
 <tr:LocationAddress ID="nexusAddress" runat="server" />

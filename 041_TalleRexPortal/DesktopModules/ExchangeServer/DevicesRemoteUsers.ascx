@@ -26,6 +26,7 @@
     <asp:BoundField DataField="DisplayName" HeaderText="Display Name" SortExpression="DisplayName" />
     <asp:BoundField DataField="UserPrincipalName" HeaderText="User Principal Name" SortExpression="UserPrincipalName" />
     <asp:TemplateField HeaderText="Mapped Account"><ItemTemplate><uc:OrganizationUserSelectorField ID="MappedAccountSelector" runat="server" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField><ItemTemplate><asp:LinkButton ID="cmdDetach" runat="server" CommandName="DetachItem" CommandArgument='<%# Eval("Id") %>' Text="Detach" /></ItemTemplate></asp:TemplateField>
   </Columns>
 </asp:GridView>
 <asp:ObjectDataSource ID="odsRemoteUsers" runat="server" TypeName="TalleRex.Portal.WindowsAgentHelper" SelectMethod="GetRemoteAdUsersPaged" SelectCountMethod="GetRemoteAdUsersPagedCount" EnablePaging="true" SortParameterName="sortColumn" MaximumRowsParameterName="maximumRows" StartRowIndexParameterName="startRowIndex">
