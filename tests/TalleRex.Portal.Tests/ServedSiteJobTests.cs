@@ -240,7 +240,9 @@ namespace TalleRex.Portal.Tests
             // gives an attribute twice, and a .resx that gives a name twice. A control whose children its markup
             // builds (an .ascx inherits it, or a designer part declares them) has them only when placed by its .ascx
             // (Register Src), not by its namespace. A container that the code shows or hides holds its controls, unless
-            // the code fills it (Controls.Add, InnerText, InnerHtml).
+            // the code fills it (Controls.Add, InnerText, InnerHtml). A command that a grid's RowCommand handler in the
+            // code takes (CommandName == "X", case "X":) is sent by a control of its markup (CommandName="X"), or the
+            // handler is the row command of a data table there, whose rows carry their commands.
             var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal"));
             var modules = typeof(TalleRex.Portal.UserControls.PasswordControl).Assembly;
             var code = new System.Collections.Generic.Dictionary<string, string>();
@@ -280,6 +282,7 @@ namespace TalleRex.Portal.Tests
                 var inherits = Regex.Match(text, "Inherits=\"([\\w.]+)\"");
                 var shownOrHidden = new System.Collections.Generic.HashSet<string>();
                 var filledByCode = new System.Collections.Generic.HashSet<string>();
+                var commands = new System.Collections.Generic.List<(string Handler, string Name)>();
                 for (var type = inherits.Success ? modules.GetType(inherits.Groups[1].Value) : null; type != null && type.Assembly == modules; type = type.BaseType)
                 {
                     var body = code.TryGetValue(type.FullName, out var found) ? found : "";
@@ -287,7 +290,17 @@ namespace TalleRex.Portal.Tests
                         if (!held.Contains(key)) faults.Add(name + ": no resource " + key + " (" + type.Name + ")");
                     shownOrHidden.UnionWith(Regex.Matches(body, "(?<![\\w.])(?:this\\.)?(\\w+)\\.Visible\\s*=(?!=)").Cast<Match>().Select(m => m.Groups[1].Value));
                     filledByCode.UnionWith(Regex.Matches(body, "(?<![\\w.])(?:this\\.)?(\\w+)\\.(?:Controls\\.Add|InnerText\\s*=|InnerHtml\\s*=)").Cast<Match>().Select(m => m.Groups[1].Value));
+                    foreach (Match handler in Regex.Matches(body, "\\bvoid\\s+(\\w*RowCommand)\\s*\\((?![^)]*(?:Repeater|DataList)CommandEventArgs)[^)]*\\)\\s*\\{"))
+                    {
+                        var end = handler.Index + handler.Length;
+                        for (var depth = 1; depth > 0 && end < body.Length; end++) depth += body[end] == '{' ? 1 : body[end] == '}' ? -1 : 0;
+                        commands.AddRange(Regex.Matches(body.Substring(handler.Index, end - handler.Index), "CommandName\\s*[!=]=\\s*@?\"(\\w+)\"|case\\s+\"(\\w+)\"\\s*:").Cast<Match>()
+                            .Select(m => (handler.Groups[1].Value, m.Groups[1].Value + m.Groups[2].Value)));
+                    }
                 }
+                foreach (var command in commands.Distinct())
+                    if (!text.Contains("CommandName=\"" + command.Name + "\"") && !Regex.IsMatch(text, "<uc:CynedexDataTable [^>]*\\bOnRowCommand=\"" + command.Handler + "\""))
+                        faults.Add(name + ": " + command.Handler + " takes " + command.Name + ", which no control of its markup sends");
                 foreach (Match box in Regex.Matches(text, "<(div|tr|asp:Panel|asp:PlaceHolder)(?=[\\s/>])((?:[^>\"']|\"[^\"]*\"|'[^']*')*)>", RegexOptions.IgnoreCase))
                 {
                     var id = Regex.Match(box.Groups[2].Value, "\\bid=\"(\\w+)\"", RegexOptions.IgnoreCase).Groups[1].Value;
