@@ -221,5 +221,24 @@ namespace TalleRex.Portal.Tests
             Assert.True(list[0] == "200", address + " " + list[1]);
             Assert.Contains("Web hosting", list[1]);
         }
+
+        [Fact]
+        public void ALinkOnTheMailTemplatesPageOpensTheEditorOnItsTemplate()
+        {
+            var server = _site.Server;
+            server.Answers["/esUsers/GetMailTemplate"] = "{\"Name\":\"PeerPasswordExpirationLetter\",\"Enable\":true,\"Subject\":\"Your password expires soon\",\"Priority\":\"Normal\",\"NoitificationDays\":5}";
+            server.Answers["/esUsers/GetUserSettings"] = "{}";
+            var host = SignedIn("{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}");
+
+            var page = host.Request("pid=UserAccountMailTemplateSettings&UserID=7");
+            Assert.True(page[0] == "200", page[1]);
+            var link = HttpUtility.HtmlDecode(Regex.Match(page[1], "href=\"[^\"]*\\?([^\"]+)\">Peer Password Expiration Letter<").Groups[1].Value);
+            var editor = host.Request(link);
+
+            Assert.True(editor[0] == "200", link + " " + editor[1]);
+            Assert.Contains("\"name\":\"PeerPasswordExpirationLetter\"", server.Bodies[server.Paths.LastIndexOf("/esUsers/GetMailTemplate")]);
+            Assert.Contains("value=\"Your password expires soon\"", editor[1]);
+            Assert.Contains("value=\"5\"", editor[1]);
+        }
     }
 }
