@@ -234,7 +234,7 @@ namespace TalleRex.Portal.Tests
                     var id = Regex.Match(c.Groups[2].Value, "\\bID=\"(\\w+)\"").Groups[1].Value;
                     Func<string, bool> codeSets = property => id != "" && Regex.IsMatch(ownCode, "(?<![\\w.])(?:this\\.)?" + id + "\\." + property + "\\s*=(?!=)");
                     if (Regex.IsMatch(c.Groups[2].Value, "\\b(?:OnClick|NavigateUrl)=\"[^\"]") || codeSets("NavigateUrl"))
-                        if (!Regex.IsMatch(c.Groups[2].Value, "\\b(?:Text|Icon|ImageUrl)=\"[^\"]|meta:resourcekey=") && c.Groups[3].Value.Trim() == "" && !codeSets("Text")
+                        if (!Regex.IsMatch(c.Groups[2].Value, "\\b(?:Text|Icon|ImageUrl)=(?:\"[^\"]|'[^'])|meta:resourcekey=") && c.Groups[3].Value.Trim() == "" && !codeSets("Text")
                             && !Regex.IsMatch(id, "^(?:updateModal|imageUpload1|offerImportFile1|FakeModalPopupTarget)$|Fake$|_fake$"))
                             faults.Add(Path.GetFileName(file) + ":" + (text.Take(c.Index).Count(ch => ch == '\n') + 1) + " says nothing: " + id);
                 }
