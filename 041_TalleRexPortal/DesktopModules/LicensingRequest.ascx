@@ -19,4 +19,4 @@
 <asp:HyperLink ID="hlFreeLicenseLimit" runat="server" />
 <asp:Button ID="btnGetPremiumLicense" runat="server" Text="Get Premium License" OnClick="btnGetPremiumLicense_Click" />
 <asp:HyperLink ID="hlPremiumLicenseLimit" runat="server" />
-<asp:Button ID="Button1" runat="server" Visible="false" />
+<asp:Button ID="Button1" runat="server" Text="Cancel" OnClick="btnCancel_Click" />

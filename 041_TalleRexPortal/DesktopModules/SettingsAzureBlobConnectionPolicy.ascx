@@ -16,6 +16,6 @@
 <asp:GridView ID="gvServiceLevels" runat="server" OnRowCommand="gvServiceLevels_RowCommand" />
 <asp:Label ID="lblsystemAlbumName" runat="server" Text="system Album Name" />
 <asp:TextBox ID="txtSystemAlbumName" runat="server" />
-<asp:RequiredFieldValidator ID="valRequireSystemAlbumName" runat="server" ControlToValidate="txtSystemAlbumName" ErrorMessage="Enter the system album name" />
-<tr:SimpleButton ID="btnAddSystemAlbum" runat="server" Text="Add System Album" />
-<tr:SimpleButton ID="btnUpdateSystemAlbum" runat="server" Text="Update System Album" />
+<asp:RequiredFieldValidator ID="valRequireSystemAlbumName" runat="server" ControlToValidate="txtSystemAlbumName" ValidationGroup="CreateSystemAlbums" ErrorMessage="Enter the system album name" />
+<tr:SimpleButton ID="btnAddSystemAlbum" runat="server" Text="Add System Album" OnClick="btnAddServiceLevel_Click" ValidationGroup="CreateSystemAlbums" />
+<tr:SimpleButton ID="btnUpdateSystemAlbum" runat="server" Text="Update System Album" OnClick="btnUpdateServiceLevel_Click" ValidationGroup="CreateSystemAlbums" />

@@ -185,7 +185,9 @@ namespace TalleRex.Portal.Tests
             // the value to validate (a ValidationProperty), else the page stops with "cannot be validated". The
             // validator's ErrorMessage is what it and the ValidationSummary show, and a pattern's expression refuses
             // something; a shown button, check box or radio button carries its text; a tag picker names the tag type
-            // it lists.
+            // it lists. A code-behind handler (object, EventArgs) named after an unwired control of the markup (its ID,
+            // or the ID's type prefix with its first or last word: btnAddSmartHost_Click for btnAddSmtp) runs only when
+            // an attribute or a += of the code names it.
             var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal"));
             var modules = typeof(TalleRex.Portal.UserControls.PasswordControl).Assembly;
             var faults = new System.Collections.Generic.List<string>();
@@ -225,6 +227,22 @@ namespace TalleRex.Portal.Tests
                     if (!Regex.IsMatch(b.Value, "\\bText=(\"[^\"]+\"|'[^']+')|\\bVisible=\"false\"")) faults.Add(Path.GetFileName(file) + ": no label: " + b.Value);
                 foreach (Match t in Regex.Matches(text, "<uc:TagSelector [^>]*>"))
                     if (!t.Value.Contains(" TagType=\"")) faults.Add(Path.GetFileName(file) + ": no tag type: " + t.Value);
+                // ldftn (FE 06) takes a method's address for a delegate, as "x.Click += Handler" compiles.
+                var classes = codeBehind == null ? new Type[0] : new[] { codeBehind }.Concat(codeBehind.GetNestedTypes(System.Reflection.BindingFlags.NonPublic)).ToArray();
+                var methods = classes.SelectMany(c => c.GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)).ToList();
+                var delegated = methods.Where(m => m.DeclaringType.Assembly == modules).Select(m => m.GetMethodBody()?.GetILAsByteArray()).Where(il => il != null).SelectMany(il => Enumerable.Range(0, Math.Max(0, il.Length - 5)).Where(i => il[i] == 0xFE && il[i + 1] == 0x06)
+                    .Select(i => { try { return modules.ManifestModule.ResolveMethod(BitConverter.ToInt32(il, i + 2)).Name; } catch (Exception) { return null; } })).ToList();
+                Func<string, string[]> words = name => Regex.Matches(name, "^[a-z]+|[A-Z]?[a-z]+|[A-Z]+(?![a-z])|\\d+").Cast<Match>().Select(w => w.Value.ToLowerInvariant()).ToArray();
+                var unwired = Regex.Matches(text, "<\\w+:\\w+ (?:[^>\"']|\"[^\"]*\"|'[^']*')*>").Cast<Match>().Where(c => !Regex.IsMatch(c.Value, "\\bOn\\w+=\"")).Select(c => Regex.Match(c.Value, "\\bID=\"(\\w+)\"").Groups[1].Value).Where(id => id != "").ToList();
+                foreach (var handler in methods.Where(m => m.ReturnType == typeof(void) && m.Name.Contains("_") && m.GetParameters().Length == 2 && m.GetParameters()[0].ParameterType == typeof(object)
+                    && typeof(EventArgs).IsAssignableFrom(m.GetParameters()[1].ParameterType) && m.GetMethodBody()?.GetILAsByteArray().Length > 2 && !text.Contains("=\"" + m.Name + "\"") && !delegated.Contains(m.Name)))
+                {
+                    var named = handler.Name.Substring(0, handler.Name.LastIndexOf('_'));
+                    var a = words(named);
+                    foreach (var id in unwired.Where(id => id.Equals(named, StringComparison.OrdinalIgnoreCase) || char.IsLower(named[0]) && char.IsLower(id[0])
+                        && words(id) is var b && a.Length > 1 && b.Length > 1 && a[0] == b[0] && (a[1] == b[1] || a.Last() == b.Last())))
+                        faults.Add(Path.GetFileName(file) + ": " + handler.Name + " is wired to nothing, while " + id + " has no handler");
+                }
             }
             Assert.Empty(faults);
         }

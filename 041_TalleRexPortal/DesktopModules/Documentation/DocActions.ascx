@@ -24,3 +24,4 @@
 <asp:Localize ID="locDeleteLocationsTags" runat="server" Text="Delete Locations Tags" />
 <asp:Literal ID="lblLocationsTags" runat="server" Text="Locations Tags" />
 <uc:TagSelector ID="tagLocationsTag" runat="server" TagType="Location" />
+<tr:SimpleButton ID="btnModalOk" runat="server" Text="OK" OnClick="btnModalOk_Click" />

@@ -4,8 +4,8 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls.Locations" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<asp:Wizard ID="wizard" runat="server" DisplaySideBar="false" OnNextButtonClick="wizard_NextButtonClick" OnFinishButtonClick="wizard_FinishButtonClick">
-<FinishNavigationTemplate><asp:Button ID="btnPrevious" runat="server" CommandName="MovePrevious" Text="Previous" CausesValidation="false" /><asp:Button ID="btnFinish" runat="server" CommandName="MoveComplete" Text="Finish" /></FinishNavigationTemplate>
+<asp:Wizard ID="wizard" runat="server" DisplaySideBar="false" DisplayCancelButton="true" OnNextButtonClick="wizard_NextButtonClick" OnFinishButtonClick="wizard_FinishButtonClick" OnCancelButtonClick="btnCancel_OnClick">
+<FinishNavigationTemplate><asp:Button ID="btnPrevious" runat="server" CommandName="MovePrevious" Text="Previous" CausesValidation="false" /><asp:Button ID="btnFinish" runat="server" CommandName="MoveComplete" Text="Finish" /><asp:Button ID="btnCancel" runat="server" Text="Cancel" CausesValidation="false" OnClick="btnCancel_OnClick" /></FinishNavigationTemplate>
 <WizardSteps>
 <asp:WizardStep ID="stepBillingAddress" runat="server">
 <tr:CollapsiblePanel ID="secBillingAddress" runat="server" />

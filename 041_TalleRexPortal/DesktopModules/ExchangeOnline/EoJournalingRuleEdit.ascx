@@ -10,7 +10,7 @@
 <asp:Label ID="lblAddSmtp" runat="server" Text="Add Smtp" />
 <asp:Localize ID="locSmtp" runat="server" Text="Smtp" />
 <asp:TextBox ID="smartHost" runat="server" />
-<tr:SimpleButton ID="btnAddSmtp" runat="server" Text="Add SMTP Address" />
+<tr:SimpleButton ID="btnAddSmtp" runat="server" Text="Add SMTP Address" OnClick="btnAddSmartHost_Click" />
 <asp:RequiredFieldValidator ID="valRequireSmartHost" runat="server" ControlToValidate="smartHost" ErrorMessage="Enter the smart host" />
 <tr:CollapsiblePanel ID="secExistingAddresses" runat="server" />
 <asp:Panel ID="ExistingAddresses" runat="server" />
@@ -22,4 +22,4 @@
 </asp:GridView>
 <asp:Localize ID="locTotal" runat="server" Text="Total" />
 <asp:Label ID="lblTotal" runat="server" Text="Total" />
-<tr:SimpleButton ID="btnDeleteAddresses" runat="server" Text="Delete Addresses" />
+<tr:SimpleButton ID="btnDeleteAddresses" runat="server" Text="Delete Addresses" OnClick="btnDeleteSmartHost_Click" />

@@ -33,7 +33,7 @@
 </div>
 <div id="dailyJournalEmailRow" runat="server">
 <asp:Label ID="lblDailyJournalEmail" runat="server" Text="Daily Journal Email" />
-<tr:SimpleCheckBox ID="cbDailyJournalEmail" runat="server" />
+<tr:SimpleCheckBox ID="cbDailyJournalEmail" runat="server" OnCheckedChanged="cbEnableDailyJournalEmail_CheckedChanged" AutoPostBack="true" />
 </div>
 <div id="rowEmailProtectionReportFrequency" runat="server">
 <asp:Label ID="locEmailProtectionReportFrequency" runat="server" Text="Email Protection Report Frequency" />

@@ -20,6 +20,7 @@
 <asp:Panel ID="MainPanel" runat="server" />
 <asp:Label ID="lblHideFromAdressBook" runat="server" Text="Hide From Adress Book" />
 <asp:CheckBox ID="chkHideFromAdressBook" Text="Hide From Address Book" runat="server" />
+<asp:Button ID="EditAttributesTableButton" runat="server" Text="Edit Attributes" OnClick="EditAttributesTableButton_Click" />
 <tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="ButtonSave_Click" OnSaveExitClick="ButtonSaveExit_Click" runat="server" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />

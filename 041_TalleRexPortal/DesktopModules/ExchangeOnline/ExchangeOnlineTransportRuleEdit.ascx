@@ -396,6 +396,6 @@
 <tr:SimpleCheckBox ID="cbRuleErrorAction" runat="server" />
 <asp:Label ID="lblSenderAddressLocation" runat="server" Text="Sender Address Location" />
 <tr:BootstrapDropDownList ID="ddlSenderAddressLocation" runat="server" />
-<tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="buttonPanel_CancelClick" OnSaveExitClick="btnSaveExit_Click" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnCancelClick="buttonPanel_CancelClick" OnSaveClick="btnAdd_Click" OnSaveExitClick="btnSaveExit_Click" runat="server" />
 <tr:SimpleButton ID="btnClose" runat="server" Text="Close" OnClick="btnClose_Click" />
 <asp:ValidationSummary ID="ValidationSummary1" runat="server" />

@@ -37,4 +37,4 @@
 <asp:Timer ID="verifyTimer" runat="server" OnTick="verifyTimer_Tick" />
 <asp:Button ID="btnApplyO365Settings" OnClick="btnApplyO365Settings_OnClick" runat="server" Text="Apply Office 365 Settings" />
 <asp:Button ID="btnVerifyO365Domain" OnClick="btnVerifyO365Domain_OnClick" runat="server" Text="Verify Office 365 Domain" />
-<asp:Button ID="btnDelete" runat="server" Text="Delete" />
+<asp:Button ID="btnDelete" runat="server" Text="Cancel" OnClick="btnCancel_Click" />

@@ -25,4 +25,4 @@
 <asp:Localize ID="locTotal" runat="server" Text="Total" />
 <asp:Label ID="lblTotal" runat="server" Text="Total" />
 <tr:SimpleButton ID="btnDeleteAddresses" runat="server" Text="Delete Addresses" OnClick="btnDeleteAddresses_Click" />
-<tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="btnSave_Click" runat="server" />
+<tr:ItemButtonPanel ID="buttonPanel" OnSaveClick="btnSave_Click" OnSaveExitClick="btnExit_Click" runat="server" />

@@ -75,5 +75,5 @@
 <asp:Localize ID="headerFolerRemoving" runat="server" />
 <asp:Localize ID="locDelete" runat="server" Text="Delete" />
 <tr:SimpleCheckBox ID="cbDelete" runat="server" />
-<tr:SimpleButton ID="btnDeleteOk" runat="server" Text="OK" />
+<tr:SimpleButton ID="btnDeleteOk" runat="server" Text="OK" OnClick="btnRemoveExit_Click" />
 <tr:SimpleButton ID="btnDeleteCancel" runat="server" Text="Cancel" />

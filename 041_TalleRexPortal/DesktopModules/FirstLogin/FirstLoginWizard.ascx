@@ -30,7 +30,7 @@
 <asp:Label ID="lblDisabledProxy" runat="server" Text="Disabled Proxy" />
 </asp:WizardStep>
 <asp:WizardStep ID="licensingStep" runat="server">
-<asp:Button ID="LicenseNextButton" runat="server" Text="Next" />
+<asp:Button ID="LicenseNextButton" runat="server" Text="Get License" OnClick="btnGetLicense_Click" />
 <tr:CollapsiblePanel ID="secGetLicense" runat="server" />
 <asp:Panel ID="panGetLicense" runat="server">
 <asp:Label ID="Label1" runat="server" />
@@ -101,7 +101,7 @@
 </div>
 </asp:WizardStep>
 <asp:WizardStep ID="accountDetailsStep" runat="server">
-<asp:Button ID="accountDetailsNextBtn" runat="server" Text="Next" />
+<asp:Button ID="accountDetailsNextBtn" runat="server" Text="Next" OnClick="btnUpdate_Click" />
 <asp:Panel ID="pnlEdit" runat="server" />
 <asp:Panel ID="pnlAccount" runat="server" />
 <div id="rowUsernameReadonly" runat="server"></div>
@@ -137,7 +137,7 @@
 <tr:BootstrapDropDownList ID="DdlItemsPerPage" runat="server" />
 <asp:RequiredFieldValidator ID="valRequireGridItems" runat="server" ControlToValidate="DdlItemsPerPage" ErrorMessage="Select the number of items per page" />
 <asp:RegularExpressionValidator ID="valCorrectGridItems" runat="server" ControlToValidate="DdlItemsPerPage" ValidationExpression="\d+" ErrorMessage="Select a valid number of items per page" />
-<tr:SimpleButton ID="updateStep_nextBtn" runat="server" Text="Next" />
+<tr:SimpleButton ID="updateStep_nextBtn" runat="server" Text="Next" OnClick="WizardGoToUpdateStep" />
 </asp:WizardStep>
 <asp:WizardStep ID="updateStep" runat="server">
 <div id="isLatest" runat="server">
@@ -147,13 +147,13 @@
 <tr:SimpleButton ID="btnUpgradeLicense" runat="server" Text="Upgrade License" OnClick="UpgradeLicense_Click" />
 <tr:SimpleButton ID="btnUpdateVirsion" runat="server" Text="Update Version" OnClick="btnUpdateVirsion_Click" />
 </div>
-<tr:SimpleButton ID="btnNext" runat="server" Text="Next" />
+<tr:SimpleButton ID="btnNext" runat="server" Text="Next" OnClick="WizardSetFinishStep" />
 </asp:WizardStep>
 <asp:WizardStep ID="PasswordsStep" runat="server">
 <asp:Localize ID="locPasswordSalt" runat="server" Text="Password Salt" />
 <asp:Label ID="Labelpwds" runat="server" />
 <tr:SimpleButton ID="btnSaltPasswords" runat="server" Text="Salt Passwords" OnClick="btnSaltPasswords_OnClick" />
-<tr:SimpleButton ID="btnPwdsNext" runat="server" Text="Next" />
+<tr:SimpleButton ID="btnPwdsNext" runat="server" Text="Next" OnClick="WizardSetFinishStep" />
 </asp:WizardStep>
 <asp:WizardStep ID="FinishStep" runat="server">
 </asp:WizardStep>

@@ -57,7 +57,7 @@
 <tr:SimpleCheckBox ID="chkMailboxUser" runat="server" OnCheckedChanged="chkMailboxUser_CheckedChanged" AutoPostBack="true" />
 <div id="MailboxPlanRow" runat="server">
 <asp:Localize ID="locMailboxplanName" runat="server" Text="Mailboxplan Name" />
-<tr:MailboxPlanSelector ID="mailboxPlanSelector" runat="server" />
+<tr:MailboxPlanSelector ID="mailboxPlanSelector" runat="server" OnChanged="mailboxPlanSelector_Change" />
 </div>
 <div id="RetentionPolicyMailboxRow" runat="server">
 <asp:Localize ID="locRetentionPolicyName" runat="server" Text="Retention Policy Name" />

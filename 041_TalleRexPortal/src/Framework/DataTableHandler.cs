@@ -10,8 +10,8 @@ namespace TalleRex.Portal
     /// <summary>
     /// DataTableHandler.ashx: the address of the data tables whose rows come from a module's own data source
     /// ("DataTableHandler.ashx?callMethod=NAME&amp;..."): answers the signed-in user with the PageDataTableModel of the
-    /// source NAME names, or the value a module's row link shows (a password's, a certificate's), as JSON; an unknown
-    /// name answers 404.
+    /// source NAME names, or the value a module's row link shows (a password's, a certificate's, a backup object's last
+    /// history record), as JSON; an unknown name answers 404.
     /// </summary>
     public class DataTableHandler : IHttpHandler, IRequiresSessionState
     {
@@ -31,6 +31,7 @@ namespace TalleRex.Portal
                 ["BackupReport.Events.VM.GetObjectHistoryDataSource"] = ExchangeServer.UserControls.BackupReportEvent_VM.GetObjectHistoryDataSource,
                 ["BackupReport.Events.VM.GetObjectBriefHistoryDataSource"] = ExchangeServer.UserControls.BackupReportEvent_VM.GetObjectBriefHistoryDataSource,
                 ["BackupReport.Events.VM.GetRestorePointsDataSource"] = ExchangeServer.UserControls.BackupReportEvent_VM.GetRestorePointsDataSource,
+                ["BackupReport.Events.VM.GetLastObjectHistoryItem"] = ExchangeServer.UserControls.BackupReportEvent_VM.GetLastObjectHistoryItem,
                 ["BackupReport.GetMetricDetailsDataSource"] = ExchangeServer.BackupReport.GetMetricDetailsDataSource,
                 ["WinAgent.Settings.GetWinAgentSettingsDataSource"] = ExchangeServer.UserControls.WinAgentSettings.GetWinAgentSettingsDataSource,
                 ["WinAgent.Settings.GetDevicesDataSource"] = ValreLor.Portal.ExchangeServer.UserControls.WinAgentSettingsEdit.GetDevicesDataSource,

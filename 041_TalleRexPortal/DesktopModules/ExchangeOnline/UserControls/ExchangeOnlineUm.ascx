@@ -3,7 +3,7 @@
 <asp:ScriptManagerProxy ID="scriptManagerProxy" runat="server" />
 <asp:Panel ID="MainPanel" runat="server" />
 <asp:Label ID="ModelLabelText" runat="server" />
-<tr:BootstrapDropDownList ID="ddlUmPolicies" runat="server" />
+<tr:BootstrapDropDownList ID="ddlUmPolicies" runat="server" OnSelectedIndexChanged="ModelList_SelectedIndexChanged" AutoPostBack="true" />
 <div id="rowExtensionNumber" runat="server">
 <asp:Label ID="lblExtensionNumber" runat="server" Text="Extension Number" />
 <asp:TextBox ID="txtExtensionNumber" runat="server" />

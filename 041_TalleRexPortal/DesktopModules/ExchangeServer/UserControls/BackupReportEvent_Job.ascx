@@ -7,13 +7,14 @@
 <asp:TextBox ID="txtResult" runat="server" />
 <asp:TextBox ID="txtProgress" runat="server" />
 <asp:TextBox ID="txtReason" runat="server" />
+<asp:LinkButton ID="lnkDownloadLog" runat="server" Text="Download Log" OnClick="lnkDownloadLog_OnClick" />
 <asp:TextBox ID="txtFilePath" runat="server" />
 <asp:TextBox ID="txtDataSize" runat="server" />
 <asp:TextBox ID="txtBackupSize" runat="server" />
 <asp:TextBox ID="txtDedupRatio" runat="server" />
 <asp:TextBox ID="txtCompressRatio" runat="server" />
 <asp:TextBox ID="txtBackupCreationTime" runat="server" />
-<uc:CynedexDataTable ID="tableRestorePoints" runat="server" ApiUrl="DataTableHandler.ashx?callMethod=BackupReport.Events.Job.GetRestorePointsDataSource">
+<uc:CynedexDataTable ID="tableRestorePoints" runat="server" ApiUrl='<%# RestorePointsDataSourceUrl %>'>
   <cdt:Column ID="ColumnObjectName" DisplayName="Object" PropertyName="ObjectName" Sorted="true" />
   <cdt:Column ID="ColumnDate" DisplayName="Date" PropertyName="Date" Sorted="true" IsDefaultSortColumn="true" />
   <cdt:Column ID="ColumnType" DisplayName="Type" PropertyName="Type" Sorted="true" />

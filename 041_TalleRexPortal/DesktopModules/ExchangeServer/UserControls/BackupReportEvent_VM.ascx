@@ -105,7 +105,8 @@
 <html:HtmlIframe ID="iframeScreenConnect" runat="server" />
 <script type="text/javascript">
     // The objects' and copies' links: each loads its table with the row's id, the Id its data source reads;
-    // the edit link puts the id in the field that btnUpdateHistoryRecord_OnClick reads.
+    // the edit link puts the id in the field that btnUpdateHistoryRecord_OnClick reads and fills the form with the
+    // object's last history record (GetLastObjectHistoryItem).
     function showTable(name, id) {
         var table = document.querySelector('[data-mspctable="' + name + '"]');
         table.reload(table.getAttribute('data-mspctable-apiurl').replace(/&Id=.*$/, '') + '&Id=' + encodeURIComponent(id));
@@ -114,7 +115,20 @@
     function showHistory(id) { showTable('tableObjectHistory', id); }
     function showBriefHistory(id) { showTable('dtObjectBriefHistory', id); }
     function showRestorePoints(id) { showTable('tableRestorePoints', id); }
-    function showEditPopup(id) { document.getElementById('<%= hdnCurrentId.ClientID %>').value = id; }
+    function showEditPopup(id) {
+        document.getElementById('<%= hdnCurrentId.ClientID %>').value = id;
+        fetch('DataTableHandler.ashx?callMethod=BackupReport.Events.VM.GetLastObjectHistoryItem&Id=' + encodeURIComponent(id), { credentials: 'same-origin' })
+            .then(function (response) { return response.json(); })
+            .then(function (item) {
+                document.getElementById('<%= ddlReason.ClientID %>').value = item.ReasonCode == null ? '' : item.ReasonCode;
+                document.getElementById('<%= ddlStatus.ClientID %>').value = item.StatusCode == null ? '' : item.StatusCode;
+                document.getElementById('<%= txtNotes.ClientID %>').value = item.Notes || '';
+                document.getElementById('<%= chkIsArchived.ClientID %>').checked = item.IsArchived;
+                document.getElementById('<%= txtVeeamMaxLastSeenDaysCount.ClientID %>').value = item.MaxLastSeenDaysCount == null ? '' : item.MaxLastSeenDaysCount;
+                document.getElementById('<%= txtVeeamMinRestorePointsCount.ClientID %>').value = item.MinRestorePointsCount == null ? '' : item.MinRestorePointsCount;
+                document.getElementById('<%= txtVeeamMinCopiesCount.ClientID %>').value = item.MinCopiesCount == null ? '' : item.MinCopiesCount;
+            });
+    }
     function screenConnectJoin(deviceGuid, itemId) {
         document.getElementById('<%= iframeScreenConnect.ClientID %>').src = '<%= ResolveUrl(EditUrl("device_screen_connect", "SpaceID=" + TalleRex.Portal.PanelRequest.SpaceID)) %>&Id=' + deviceGuid + '&ItemID=' + itemId;
         return false;

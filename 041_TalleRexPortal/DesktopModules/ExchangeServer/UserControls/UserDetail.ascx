@@ -30,7 +30,7 @@
 <cp:CollapsiblePanel ID="secLocation" runat="server" />
 <asp:Panel ID="LocationPanel" runat="server">
 <asp:Label ID="locLocation" runat="server" Text="Location" />
-<uc:LocationSelector ID="locationSelector" runat="server" />
+<uc:LocationSelector ID="locationSelector" runat="server" OnChanged="LocationFilter_SelectedIndexChanged" />
 </asp:Panel>
 <cp:CollapsiblePanel ID="secAddressInfo" runat="server" />
 <asp:Panel ID="AddressInfo" runat="server" />

@@ -5,9 +5,10 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
     using System.Web.UI.WebControls;
 
     /// <summary>
-    /// The mailbox plan picker of the group actions (SetMailboxPlan): the organization's plans
+    /// The mailbox plan picker of the group actions (SetMailboxPlan) and the create-user form: the organization's plans
     /// (esExchangeServer.GetExchangeMailboxPlans, not the archiving ones), the default plan chosen first;
     /// MailboxPlanId is the chosen plan's id as text. Disabled greys it out where the mailbox actions are hidden.
+    /// Changed is raised when another plan is picked; the list posts back on a change only when Changed has a handler.
     /// </summary>
     public class MailboxPlanSelector : TalleRexControlBase
     {
@@ -25,10 +26,19 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
             set { ddlMailboxPlan.SelectedValue = value; }
         }
 
+        public event EventHandler Changed;
+
         protected override void OnInit(EventArgs e)
         {
             base.OnInit(e);
+            ddlMailboxPlan.SelectedIndexChanged += (sender, args) => Changed?.Invoke(this, args);
             Controls.Add(ddlMailboxPlan);
+        }
+
+        protected override void OnPreRender(EventArgs e)
+        {
+            base.OnPreRender(e);
+            ddlMailboxPlan.AutoPostBack = Changed != null;
         }
 
         protected override void OnLoad(EventArgs e)

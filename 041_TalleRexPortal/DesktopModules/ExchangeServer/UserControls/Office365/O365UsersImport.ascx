@@ -17,8 +17,8 @@
 </div>
 <asp:GridView ID="gvO365UsersImport" runat="server" DataKeyNames="UserPrincipalName" AutoGenerateColumns="false">
   <Columns>
-    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" Text="Select" runat="server" /></ItemTemplate></asp:TemplateField>
-    <asp:TemplateField HeaderText="Display Name"><ItemTemplate><asp:Literal ID="litDisplayName" runat="server" Text='<%# Eval("DisplayName") %>' /><asp:HiddenField ID="hdnCountry" runat="server" Value='<%# Eval("Country") %>' /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" Text="Select" runat="server" Visible='<%# AbleForCheck((string)Eval("AlternateEmailAddress")) %>' /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="Display Name"><ItemTemplate><asp:Literal ID="litDisplayName" runat="server" Text='<%# Eval("DisplayName") %>' /><%# ExternalAddresses((string)Eval("AlternateEmailAddress")) %><asp:HiddenField ID="hdnCountry" runat="server" Value='<%# Eval("Country") %>' /></ItemTemplate></asp:TemplateField>
     <asp:BoundField DataField="UserPrincipalName" HeaderText="User Principal Name" />
   </Columns>
 </asp:GridView>
