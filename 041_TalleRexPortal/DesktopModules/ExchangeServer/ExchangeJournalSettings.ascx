@@ -9,8 +9,8 @@
 <asp:Label ID="lblAddSmtp" runat="server" Text="Add Smtp" />
 <asp:Localize ID="locSmtp" runat="server" Text="Smtp" />
 <asp:TextBox ID="smartHost" runat="server" />
-<tr:SimpleButton ID="btnAddSmtp" runat="server" Text="Add SMTP Address" OnClick="btnAddSmtp_Click" />
-<asp:RequiredFieldValidator ID="valRequireSmartHost" runat="server" ControlToValidate="smartHost" ErrorMessage="Enter the smart host" />
+<tr:SimpleButton ID="btnAddSmtp" runat="server" Text="Add SMTP Address" OnClick="btnAddSmtp_Click" ValidationGroup="SmartHost" />
+<asp:RequiredFieldValidator ID="valRequireSmartHost" runat="server" ControlToValidate="smartHost" ValidationGroup="SmartHost" ErrorMessage="Enter the smart host" />
 <asp:Localize ID="locMaxMessageSize" runat="server" Text="Max Message Size" />
 <asp:TextBox ID="txtMaxMessageSize" runat="server" />
 <tr:SimpleCheckBox ID="chkMaxMessageSizeUnlimited" runat="server" />
