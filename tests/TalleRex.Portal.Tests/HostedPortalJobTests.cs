@@ -221,5 +221,29 @@ namespace TalleRex.Portal.Tests
             Assert.True(list[0] == "200", address + " " + list[1]);
             Assert.Contains("Web hosting", list[1]);
         }
+
+        [Fact]
+        public void ANewExchangeOnlineTransportRuleIsCreatedByItsAddButton()
+        {
+            var server = _site.Server;
+            foreach (var list in new[] { "GetExchangeOnlineMessageClassification", "GetOutboundConnectorList", "GetRMSTemplate", "GetOMEConfiguration", "GetDataClassification" })
+                server.Answers["/esExchangeOnline/" + list] = "[]";
+            foreach (var paged in new[] { "GetExchangeOnlineMailboxes", "GetExchangeOnlineDistributionGroups", "GetMailContactsPaged" })
+                server.Answers["/esExchangeOnline/" + paged] = "{\"Items\":[]}";
+            server.Answers["/esExchangeServer/GetTransportRulesMinMaxPriority"] = "{\"MinPriority\":0,\"MaxPriority\":2}";
+            server.Answers["/esExchangeOnline/GetTransportRule"] = "null";
+            server.Answers["/esExchangeOnline/CreateTransportRule"] = "\"7d3f\"";
+            var host = SignedIn("{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}");
+
+            // A new rule (no TransportRuleId) offers Add, the panel's Save button, which creates it and returns to the list.
+            const string screen = "pid=SpaceExchangeServer&ctl=eo_transport_rules_edit&ItemID=4&SpaceID=3";
+            var form = host.Request(screen);
+            var answer = host.Request(screen, Form(form[1], ("$txtName", "Block spam"), ("$tbApplyIfSenderAddressIncludeWords", "casino"),
+                ("$cbActionDeleteMessage", "on"), ("$Mode", "rbMode_Enforce"), ("$buttonPanel$btnSave", "Add rule")));
+
+            Assert.True(answer[0] == "302", answer[1]);
+            Assert.Contains("ctl=eo_transport_rules&", answer[1]);
+            Assert.Contains("\"Name\":\"Block spam\"", server.Bodies[server.Paths.LastIndexOf("/esExchangeOnline/CreateTransportRule")]);
+        }
     }
 }
