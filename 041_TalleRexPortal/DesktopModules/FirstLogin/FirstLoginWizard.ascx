@@ -101,7 +101,7 @@
 </div>
 </asp:WizardStep>
 <asp:WizardStep ID="accountDetailsStep" runat="server">
-<asp:Button ID="accountDetailsNextBtn" runat="server" Text="Next" OnClick="btnUpdate_Click" />
+<asp:Button ID="accountDetailsNextBtn" runat="server" Text="Next" OnClick="WizardGoToUpdateStep" />
 <asp:Panel ID="pnlEdit" runat="server" />
 <asp:Panel ID="pnlAccount" runat="server" />
 <div id="rowUsernameReadonly" runat="server"></div>
@@ -137,7 +137,7 @@
 <tr:BootstrapDropDownList ID="DdlItemsPerPage" runat="server" />
 <asp:RequiredFieldValidator ID="valRequireGridItems" runat="server" ControlToValidate="DdlItemsPerPage" ErrorMessage="Select the number of items per page" />
 <asp:RegularExpressionValidator ID="valCorrectGridItems" runat="server" ControlToValidate="DdlItemsPerPage" ValidationExpression="\d+" ErrorMessage="Select a valid number of items per page" />
-<tr:SimpleButton ID="updateStep_nextBtn" runat="server" Text="Next" OnClick="WizardGoToUpdateStep" />
+<tr:SimpleButton ID="updateStep_nextBtn" runat="server" Text="Next" OnClick="btnUpdate_Click" />
 </asp:WizardStep>
 <asp:WizardStep ID="updateStep" runat="server">
 <div id="isLatest" runat="server">
