@@ -1,7 +1,7 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Documentation.DocActions" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="uc" TagName="TagSelector" Src="~/DesktopModules/Documentation/Tags/TagSelector.ascx" %>
-<tr:BootstrapDropDownList ID="ddlActions" runat="server" />
+<tr:BootstrapDropDownList ID="ddlActions" runat="server"><asp:ListItem Value="None" Text="Select an Action" /><asp:ListItem Value="SetRequiresAuthorization" Text="Set Requires Authorization" /><asp:ListItem Value="AddPeersWithAccess" Text="Add Peers With Access" /><asp:ListItem Value="DeletePeersWithAccess" Text="Delete Peers With Access" /><asp:ListItem Value="AddUsersTag" Text="Add Users Tag" /><asp:ListItem Value="DeleteUsersTag" Text="Delete Users Tag" /><asp:ListItem Value="AddLocationsTag" Text="Add Locations Tag" /><asp:ListItem Value="DeleteLocationsTag" Text="Delete Locations Tag" /><asp:ListItem Value="AddDevicesTag" Text="Add Devices Tag" /><asp:ListItem Value="DeleteDevicesTag" Text="Delete Devices Tag" /></tr:BootstrapDropDownList>
 <tr:SimpleButton ID="btnApply" runat="server" Text="Apply" OnClick="btnApply_Click" />
 <asp:Localize ID="locSetRequiresAuthorization" runat="server" Text="Set Requires Authorization" />
 <asp:Literal ID="litSetRequiresAuthorization" runat="server" Text="Set Requires Authorization" />

@@ -24,5 +24,5 @@
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:SimpleButton ID="btnAddCertificate" OnClick="btnAddCertificate_OnClick" runat="server" Text="Add Certificate" />
-<uc:DocActions ID="actions" runat="server" />
+<uc:DocActions ID="actions" runat="server" CheckboxesName="SelectedVmIds" MessageBoxId="messageBox" LinkedItemType="Certificate" />
 <tr:SimpleCheckBox ID="ShowDeleted" runat="server" />

@@ -21,4 +21,4 @@
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:SimpleButton ID="btnAddNote" OnClick="btnAddNote_OnClick" runat="server" Text="Add Note" />
-<uc:DocActions ID="actions" runat="server" />
+<uc:DocActions ID="actions" runat="server" CheckboxesName="SelectedVmIds" MessageBoxId="messageBox" LinkedItemType="Note" />

@@ -29,5 +29,5 @@
 <uc:TagSelector ID="usersPeersFilter" runat="server" TagType="User" />
 <uc:TagSelector ID="locationsFilter" runat="server" TagType="Location" />
 <uc:TagSelector ID="devicesFilter" runat="server" TagType="Device" />
-<uc:DocActions ID="actions" runat="server" />
+<uc:DocActions ID="actions" runat="server" CheckboxesName="SelectedVmIds" MessageBoxId="messageBox" LinkedItemType="Password" />
 <tr:SimpleCheckBox ID="ShowDeleted" runat="server" />

@@ -22,5 +22,5 @@
 <asp:Localize ID="locTitle" runat="server" Text="Title" />
 <tr:BootstrapDropDownList ID="FilterColumn" runat="server" />
 <tr:SimpleButton ID="btnAddPassword" OnClick="btnAddPassword_OnClick" runat="server" Text="Add Password" />
-<uc:DocActions ID="actions" runat="server" />
+<uc:DocActions ID="actions" runat="server" CheckboxesName="SelectedVmIds" MessageBoxId="messageBox" LinkedItemType="Password" />
 <tr:SimpleCheckBox ID="ShowDeleted" runat="server" />
