@@ -14,7 +14,7 @@
 <asp:TextBox ID="txtDedupRatio" runat="server" />
 <asp:TextBox ID="txtCompressRatio" runat="server" />
 <asp:TextBox ID="txtBackupCreationTime" runat="server" />
-<uc:CynedexDataTable ID="tableRestorePoints" runat="server" ApiUrl='<%# RestorePointsDataSourceUrl %>'>
+<uc:CynedexDataTable ID="tableRestorePoints" runat="server" ApiUrl="DataTableHandler.ashx?callMethod=BackupReport.Events.Job.GetRestorePointsDataSource">
   <cdt:Column ID="ColumnObjectName" DisplayName="Object" PropertyName="ObjectName" Sorted="true" />
   <cdt:Column ID="ColumnDate" DisplayName="Date" PropertyName="Date" Sorted="true" IsDefaultSortColumn="true" />
   <cdt:Column ID="ColumnType" DisplayName="Type" PropertyName="Type" Sorted="true" />
