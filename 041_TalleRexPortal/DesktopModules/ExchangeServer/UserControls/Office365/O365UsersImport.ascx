@@ -3,7 +3,7 @@
 <%@ Register TagPrefix="uc" TagName="LocationSelector" Src="~/DesktopModules/ExchangeServer/UserControls/LocationSelector.ascx" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:SimpleButton ID="updateModal" runat="server" Visible="false" />
-<tr:SimpleButton ID="btImportFromAAD" runat="server" Text="Import from AAD" />
+<tr:SimpleButton ID="btImportFromAAD" runat="server" Text="Import from AAD" OnClientClick="__doPostBack('', 'import_users_from_aad'); return false;" />
 <tr:SimpleButton ID="btCancelImportFromAADPending" OnClick="btCancelImportFromAADPending_OnClick" runat="server" Text="Cancel Import" />
 <asp:HiddenField ID="hdUpdateError" runat="server" />
 <asp:Localize ID="headerImportO365Users" runat="server" />
