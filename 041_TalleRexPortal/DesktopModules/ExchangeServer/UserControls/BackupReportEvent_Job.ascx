@@ -7,6 +7,7 @@
 <asp:TextBox ID="txtResult" runat="server" />
 <asp:TextBox ID="txtProgress" runat="server" />
 <asp:TextBox ID="txtReason" runat="server" />
+<asp:LinkButton ID="lnkDownloadLog" runat="server" Text="Download Log" OnClick="lnkDownloadLog_OnClick" />
 <asp:TextBox ID="txtFilePath" runat="server" />
 <asp:TextBox ID="txtDataSize" runat="server" />
 <asp:TextBox ID="txtBackupSize" runat="server" />

@@ -3,7 +3,7 @@
 <%@ Register TagPrefix="uc" TagName="LocationSelector" Src="~/DesktopModules/ExchangeServer/UserControls/LocationSelector.ascx" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ExchangeServer.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:SimpleButton ID="updateModal" runat="server" Visible="false" />
-<tr:SimpleButton ID="btImportFromAAD" runat="server" Text="Import from AAD" />
+<tr:SimpleButton ID="btImportFromAAD" runat="server" Text="Import from AAD" OnClientClick="__doPostBack('', 'import_users_from_aad'); return false;" />
 <tr:SimpleButton ID="btCancelImportFromAADPending" OnClick="btCancelImportFromAADPending_OnClick" runat="server" Text="Cancel Import" />
 <asp:HiddenField ID="hdUpdateError" runat="server" />
 <asp:Localize ID="headerImportO365Users" runat="server" />
@@ -17,8 +17,8 @@
 </div>
 <asp:GridView ID="gvO365UsersImport" runat="server" DataKeyNames="UserPrincipalName" AutoGenerateColumns="false">
   <Columns>
-    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" Text="Select" runat="server" /></ItemTemplate></asp:TemplateField>
-    <asp:TemplateField HeaderText="Display Name"><ItemTemplate><asp:Literal ID="litDisplayName" runat="server" Text='<%# Eval("DisplayName") %>' /><asp:HiddenField ID="hdnCountry" runat="server" Value='<%# Eval("Country") %>' /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" Text="Select" runat="server" Visible='<%# AbleForCheck((string)Eval("AlternateEmailAddress")) %>' /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="Display Name"><ItemTemplate><asp:Literal ID="litDisplayName" runat="server" Text='<%# Eval("DisplayName") %>' /><%# ExternalAddresses((string)Eval("AlternateEmailAddress")) %><asp:HiddenField ID="hdnCountry" runat="server" Value='<%# Eval("Country") %>' /></ItemTemplate></asp:TemplateField>
     <asp:BoundField DataField="UserPrincipalName" HeaderText="User Principal Name" />
   </Columns>
 </asp:GridView>
