@@ -2,7 +2,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.UserControls" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal" Assembly="TalleRex.Portal.Modules" %>
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
-<%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.ScheduleTaskControls" Assembly="TalleRex.Portal.Modules" %>
+<%@ Register TagPrefix="tr" TagName="UpdateDashboardScheduleTime" Src="~/DesktopModules/ScheduleTaskControls/UpdateDashboardScheduleTime.ascx" %>
 <div id="divUpdateScript" runat="server"></div>
 <asp:UpdatePanel ID="schedulesUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:HiddenField ID="hdnMaintenanceTimerEnabled" runat="server" />

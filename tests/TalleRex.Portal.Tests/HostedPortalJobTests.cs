@@ -440,5 +440,22 @@ namespace TalleRex.Portal.Tests
             Assert.Contains("ctl=eo_transport_rules&", answer[1]);
             Assert.Contains("\"Name\":\"Block spam\"", server.Bodies[server.Paths.LastIndexOf("/esExchangeOnline/CreateTransportRule")]);
         }
+
+        [Fact]
+        public void TheUpdatesScreenOpensWithItsAutoUpdateScheduleForm()
+        {
+            var server = _site.Server;
+            server.Answers["/esUsers/GetUserById"] = "{\"UserId\":1,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}";
+            server.Answers["/esUsers/GetUserSettings"] = "{}";
+            server.Answers["/esServers/ResetCache"] = null;
+            server.Answers["/esSystem/GetServerMachines"] = "[]";
+            var host = SignedIn(server.Answers["/esUsers/GetUserById"]);
+
+            // The schedule panel is built by its own markup, with the schedule types its code picks by position.
+            var page = host.Request("pid=UpdateDashboard");
+            Assert.True(page[0] == "200", page[1]);
+            Assert.Matches("_ddlSchedule\"[^>]*>\\s*<option [^>]*>Daily</option>\\s*<option [^>]*>Weekly</option>\\s*<option [^>]*>Monthly</option>", page[1]);
+            Assert.Contains("Create Auto-Update Schedule", page[1]);
+        }
     }
 }
