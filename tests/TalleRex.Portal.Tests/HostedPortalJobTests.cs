@@ -29,7 +29,11 @@ namespace TalleRex.Portal.Tests
         {
             var output = new StringWriter();
             var request = new FormPost(query, form, string.Join("; ", _cookies.Select(c => c.Key + "=" + c.Value)), output);
-            HttpRuntime.ProcessRequest(request);
+            // On a thread of its own: a Response.End aborts the thread that runs the request, and under Mono a test
+            // that fails on an aborted thread never reports.
+            var worker = new System.Threading.Thread(() => HttpRuntime.ProcessRequest(request));
+            worker.Start();
+            worker.Join();
             foreach (var pair in request.Cookies.Select(c => c.Split(';')[0].Split(new[] { '=' }, 2)))
                 _cookies[pair[0]] = pair[1];
             return new[] { request.Status.ToString(), output.ToString() };
@@ -456,6 +460,14 @@ namespace TalleRex.Portal.Tests
             Assert.True(page[0] == "200", page[1]);
             Assert.Matches("_ddlSchedule\"[^>]*>\\s*<option [^>]*>Daily</option>\\s*<option [^>]*>Weekly</option>\\s*<option [^>]*>Monthly</option>", page[1]);
             Assert.Contains("Create Auto-Update Schedule", page[1]);
+
+            // A weekly schedule is saved with the week day typed in its own box.
+            server.Answers["/esScheduler/AddScheduleWithNoRestrictions"] = "9";
+            server.Answers["/esUsers/UpdateUserSettings"] = "0";
+            var weekly = host.Request("pid=UpdateDashboard", Form(page[1], ("_EVENTTARGET", Regex.Match(page[1], "name=\"([^\"]+\\$ddlSchedule)\"").Groups[1].Value), ("$ddlSchedule", "Weekly")));
+            host.Request("pid=UpdateDashboard", Form(weekly[1], ("$ddlSchedule", "Weekly"), ("$txtWeekDay", "3"), ("$txtMail", "ann@contoso.test"), ("$btnCreateOrUpdateSchedule", "")));
+            var saved = server.Bodies[server.Paths.LastIndexOf("/esScheduler/AddScheduleWithNoRestrictions")];
+            Assert.Equal("Weekly 3", Regex.Match(saved, "\"ScheduleTypeId\":\"(\\w+)\"").Groups[1].Value + " " + Regex.Match(saved, "\"WeekMonthDay\":(\\d+)").Groups[1].Value);
         }
     }
 }

@@ -25,13 +25,13 @@
 <tr:ScheduleTime ID="timeStartTime" runat="server" />
 <div id="tblWeekly" runat="server">
 <asp:Label ID="lblWeekDay" runat="server" Text="Week Day" />
-<asp:TextBox ID="txtWeekDay" runat="server" />
+<asp:TextBox ID="txtWeekDay" runat="server" Text="1" />
 <asp:RequiredFieldValidator ID="RequiredFieldValidator3" runat="server" ControlToValidate="txtWeekDay" ErrorMessage="Enter the day of the week" />
 <asp:RangeValidator ID="RangeValidatorWeekDay" runat="server" ControlToValidate="txtWeekDay" MinimumValue="1" MaximumValue="7" Type="Integer" ErrorMessage="Day of the week must be a whole number from 1 to 7" />
 </div>
 <div id="tblMonthly" runat="server">
 <asp:Label ID="lblMonthDay" runat="server" Text="Month Day" />
-<asp:TextBox ID="txtMonthDay" runat="server" />
+<asp:TextBox ID="txtMonthDay" runat="server" Text="1" />
 <asp:RequiredFieldValidator ID="RequiredFieldValidator4" runat="server" ControlToValidate="txtMonthDay" ErrorMessage="Enter the day of the month" />
 </div>
 </asp:Panel>

@@ -407,7 +407,7 @@ namespace TalleRex.Portal.ScheduleTaskControls
                 MaxExecutionTime = 7200,
                 PriorityId = "Normal",
                 Enabled = true,
-                WeekMonthDay = int.Parse(txtMonthDay.Text),
+                WeekMonthDay = int.Parse(ddlSchedule.SelectedIndex == 1 ? txtWeekDay.Text : txtMonthDay.Text),
                 HistoriesNumber = 0,
                 ScheduleId = (!string.IsNullOrEmpty(scheduleId.Value)) ? Convert.ToInt32(scheduleId.Value) : 0
 
