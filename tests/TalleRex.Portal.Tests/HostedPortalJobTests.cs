@@ -440,5 +440,37 @@ namespace TalleRex.Portal.Tests
             Assert.Contains("ctl=eo_transport_rules&", answer[1]);
             Assert.Contains("\"Name\":\"Block spam\"", server.Bodies[server.Paths.LastIndexOf("/esExchangeOnline/CreateTransportRule")]);
         }
+
+        [Fact]
+        public void ASubscriptionIsSavedFromItsScreenWhileThePaymentProfilePopupIsEmpty()
+        {
+            var server = _site.Server;
+            var admin = "{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}";
+            server.Answers["/esUsers/GetUserById"] = admin;
+            server.Answers["/esUsers/GetUserSettings"] = "{}";
+            server.Answers["/esEcommerce/GetEcSubscription"] = "{\"Id\":5,\"UserId\":7,\"PackageId\":3,\"PriceId\":11,\"NextBillingAt\":\"2026-12-20T00:00:00\",\"PaymentProfileId\":9}";
+            server.Answers["/esEcommerce/GetProductPrice"] = "{\"PriceId\":11,\"PlanId\":3,\"Price\":10.0,\"Name\":\"1 month\"}";
+            server.Answers["/esEcommerce/GetProductPrices"] = "[{\"PriceId\":11,\"PlanId\":3,\"Price\":10.0,\"Name\":\"1 month\"}]";
+            server.Answers["/esEcommerce/GetOverriddenPrice"] = null;
+            server.Answers["/esEcommerce/GetCustomerPaymentProfiles"] = "[{\"Id\":9,\"CustomerType\":1,\"FirstName\":\"Ann\",\"CreditAccount\":{\"CreditAccountName\":\"Main\"}}]";
+            foreach (var (path, answer) in new[] { ("GetSubscriptionBalance", "0"), ("GetSubscriptionRevenue", "0"), ("GetEcProduct", "{\"PlanId\":3}"),
+                ("IsTaxJarEnabled", "false"), ("GetEcSubscriptionCaption", "\"Web hosting\""), ("AllowChangeQuantity", "false"), ("GetSubscriptionBriefInfo", "{}"),
+                ("GetPaymentProfileBalance", "0"), ("UpdateEcSubscription", null) })
+                server.Answers["/esEcommerce/" + path] = answer;
+            server.Answers["/esRegionalData/GetAllCountries"] = "[]";
+            var host = SignedIn(admin);
+
+            // The payment profile popup's form stands on the screen with its fields empty; Save validates the screen's own fields only.
+            const string screen = "pid=Ecommerce&ctl=subscriptions_edit&UserID=7&RecordId=5";
+            var page = host.Request(screen);
+            Assert.True(page[0] == "200", page[1]);
+            var saved = host.Request(screen, Form(page[1], ("$ddlPaymentProfile", "9"), ("$buttonPanel$btnSave", "Save")));
+
+            Assert.True(saved[0] == "200", saved[1]);
+            var update = server.Paths.LastIndexOf("/esEcommerce/UpdateEcSubscription");
+            Assert.True(update >= 0, string.Join(" ", server.Paths));
+            Assert.Contains("\"Id\":5,", server.Bodies[update]);
+            Assert.Contains("\"PaymentProfileId\":9,", server.Bodies[update]);
+        }
     }
 }

@@ -11,6 +11,6 @@
 <asp:UpdatePanel ID="panelProfile" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:Localize ID="headerEditPaymentProfile" runat="server" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
-<uc:PaymentProfile ID="paymentProfile" runat="server" />
-<tr:SimpleButton ID="btnModalUpdate" runat="server" Text="Update" OnClick="btnModalUpdate_Click" />
+<uc:PaymentProfile ID="paymentProfile" runat="server" ValidationGroup="PaymentProfile" />
+<tr:SimpleButton ID="btnModalUpdate" runat="server" Text="Update" OnClick="btnModalUpdate_Click" ValidationGroup="PaymentProfile" />
 <tr:SimpleButton ID="btnModalCancel" runat="server" Text="Cancel" />

@@ -62,8 +62,8 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
    
 		public bool Save()
 		{
-			// Validates the default group, the empty string, only.
-			Page.Validate("");
+			// Validates the popup's own group, which its profile form and Update button share.
+			Page.Validate(paymentProfile.ValidationGroup);
 			if (!Page.IsValid)
 				return false;
 
