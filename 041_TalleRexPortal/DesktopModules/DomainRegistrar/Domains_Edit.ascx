@@ -11,11 +11,11 @@
 <asp:Label ID="lblNameServersVal" runat="server" Text="Name Servers Val" />
 <asp:LinkButton ID="btnEditNameServers" runat="server" />
 <asp:Label ID="lblAuthCode" runat="server" Text="Auth Code" />
-<asp:Label ID="lblAuthCodeVal" runat="server" Text="Auth Code Val" />
-<asp:LinkButton ID="btnShowAuthCode" OnClick="btnShowAuthCode_OnClick" runat="server" Text="Show auth code" />
+<asp:Label ID="lblAuthCodeVal" runat="server" Text="Auth Code Val" Visible="false" />
+<asp:LinkButton ID="btnShowAuthCode" OnClick="btnShowAuthCode_OnClick" runat="server" Text="Show auth code" CausesValidation="false" />
 <asp:Localize ID="locEditNameServers" runat="server" Text="Edit Name Servers" />
 <tr:EditDomainsList ID="nameServers" runat="server" />
-<tr:SimpleButton ID="btnSaveNameServers" runat="server" Text="Save Name Servers" OnClick="btnSaveNameServers_Click" />
+<tr:SimpleButton ID="btnSaveNameServers" runat="server" Text="Save Name Servers" OnClick="btnSaveNameServers_Click" CausesValidation="false" />
 <tr:CollapsiblePanel ID="secRegistrantContact" runat="server" />
 <asp:Panel ID="pnlRegistrantContact" runat="server" />
 <uc:Contact ID="contactRegistrantContact" runat="server" />
