@@ -84,5 +84,19 @@ namespace TalleRex.Portal.Tests
             Assert.Equal(-1, totals.SpaceAvailable.QuotaValue);
             Assert.Equal(0, totals.Folders.QuotaAvailable);
         }
+
+        [Fact]
+        public void ANewApiClientsIdAndSecretReachTheOffice365SettingsThatRegisterIt()
+        {
+            // As the enterprise server writes the result (camel-cased names); the settings page stores the two values.
+            _server.Answers["/esMicrosoftOnlineServices/O365RegisterNewApiClient"] =
+                "{\"clientId\":\"99999999-8888-7777-6666-555555555555\",\"clientSecret\":\"s3cret\",\"isSuccess\":true,\"errorCodes\":[],\"infoMessages\":[]}";
+
+            var result = ES.Services.MicrosoftOnline.O365RegisterNewApiClient(5);
+
+            Assert.True(result.IsSuccess);
+            Assert.Equal(new Guid("99999999-8888-7777-6666-555555555555"), result.ClientId);
+            Assert.Equal("s3cret", result.ClientSecret);
+        }
     }
 }
