@@ -54,6 +54,7 @@ namespace TalleRex.Portal
                 }
             }
             response.Flush();
+            response.SuppressContent = true;
             response.End();
         }
 
@@ -65,6 +66,7 @@ namespace TalleRex.Portal
             response.SetCookie(new HttpCookie(cookieNameForDetection, "true"));
             response.BinaryWrite(fileData);
             response.Flush();
+            response.SuppressContent = true;
             response.End();
         }
     }

@@ -30,7 +30,8 @@ namespace TalleRex.Portal.Code.Helpers
             }
             while (buffer.Length == bufferSize);
 
-            // End stops any further page output after the file.
+            // End stops any further page output after the file, and none is sent even where the end is caught.
+            response.SuppressContent = true;
             response.End();
         }
 
@@ -40,6 +41,8 @@ namespace TalleRex.Portal.Code.Helpers
             response.AddHeader("Content-Disposition", "attachment; filename=" + fileName);
             response.ContentType = contentType;
             response.Write(content);
+            response.Flush();
+            response.SuppressContent = true;
             response.End();
         }
     }

@@ -300,6 +300,7 @@ namespace TalleRex.Portal.Documentation.Certificates
                 Response.BufferOutput = true;
                 Response.OutputStream.Write(certificateValue, 0, certificateValue.Length);
                 Response.Flush();
+                Response.SuppressContent = true;
                 Response.End();
             }
             catch (Exception ex)

@@ -305,6 +305,7 @@ namespace TalleRex.Portal.Documentation.Certificates
                 Response.BufferOutput = true;
                 Response.OutputStream.Write(arrayVell, 0, arrayVell.Length);
                 Response.Flush();
+                Response.SuppressContent = true;
                 Response.End();
             }
             catch (Exception exc)

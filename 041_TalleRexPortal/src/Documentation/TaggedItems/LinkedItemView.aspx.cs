@@ -318,7 +318,8 @@ Response.AddHeader("content-disposition", "attachment; filename=cert.pfx");
                 Response.BufferOutput = true;
 Response.OutputStream.Write(item, 0 , item.Length);
 Response.Flush();
-// This ends the request so no page markup is appended after the certificate bytes.
+// This ends the request, and no page markup is sent after the certificate bytes even where the end is caught.
+Response.SuppressContent = true;
 Response.End(); 
              }
             catch (Exception ex)
