@@ -44,7 +44,7 @@
 <asp:RegularExpressionValidator ID="validateEmail" runat="server" ControlToValidate="txtAdministratorEmail" ValidationExpression="\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*" ErrorMessage="Enter a valid administrator e-mail address" />
 <asp:Localize ID="locQuotaType" runat="server" Text="Quota Type" />
 <asp:RadioButton ID="rbtnQuotaSoft" Text="Soft Quota" runat="server" GroupName="QuotaType" />
-<asp:RadioButton ID="rbtnQuotaHard" Text="Hard Quota" runat="server" GroupName="QuotaType" />
+<asp:RadioButton ID="rbtnQuotaHard" Text="Hard Quota" runat="server" GroupName="QuotaType" Checked="true" />
 <asp:Localize ID="locOfficeWebAppEditing" runat="server" Text="Office Web App Editing" />
 <tr:SimpleCheckBox ID="cbOfficeWebAppEditing" runat="server" />
 <asp:Localize ID="locDriveLetter" runat="server" Text="Drive Letter" />

@@ -395,11 +395,12 @@ namespace TalleRex.Portal.ExchangeServer
 					txtFolderSize.Text = Math.Round(folder.FRSMQuotaMB / (decimal)OneGb, 2).ToString();
 				}
 
-				// Any other quota type leaves both radio buttons as they were.
+				// Any other quota type leaves the radio buttons as they were (hard quota when the page opens).
 				switch (folder.FsrmQuotaType)
 				{
 					case Providers.Base.OS.QuotaType.Soft:
 						rbtnQuotaSoft.Checked = true;
+						rbtnQuotaHard.Checked = false;
 						break;
 
 					case Providers.Base.OS.QuotaType.Hard:
