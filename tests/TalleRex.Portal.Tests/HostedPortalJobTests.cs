@@ -501,5 +501,45 @@ namespace TalleRex.Portal.Tests
             Assert.Contains("\"Id\":5,", server.Bodies[update]);
             Assert.Contains("\"PaymentProfileId\":9,", server.Bodies[update]);
         }
+
+        [Fact]
+        public void WithAnOrganizationSelectedTheMenuNamesItsUsersItemWhoseLinkOpensTheUsersList()
+        {
+            var server = _site.Server;
+            var user = "{\"UserId\":8,\"Username\":\"ann\",\"RoleId\":3,\"Role\":3,\"StatusId\":1,\"OwnerId\":1}";
+            foreach (var (path, json) in new[] {
+                ("/esUsers/GetUserById", user),
+                ("/esPackages/GetPackageContext", "{\"GroupsArray\":[{\"GroupId\":1,\"GroupName\":\"Hosted Organizations\"}]," +
+                    "\"QuotasArray\":[{\"QuotaName\":\"HostedSolution.Organizations\",\"QuotaAllocatedValue\":1},{\"QuotaName\":\"HostedSolution.Users\",\"QuotaAllocatedValue\":-1}]}"),
+                ("/esUsers/GetUserSettings", "{}"),
+                ("/esServers/CheckServiceExists", "false"),
+                ("/esEcommerce/AllowUpdateCustomerProfile", "false"),
+                ("/esServers/GetServersWithServices", "[]"),
+                ("/esCynedexStorageSpaces/GetStorageVolumesSupportedServices", "[]"),
+                ("/esExchangeServer/GetOrganizationStatisticsByOrganization", "{}"),
+                ("/esOrganizations/GetOrganizationStatisticsByOrganization", "{\"AllocatedUsers\":10,\"CreatedUsers\":2,\"ServiceLevels\":[],\"O365Offers\":[]}"),
+                ("/esOrganizations/GetSupportServiceLevels", "[]"),
+                ("/esOrganizations/GetOrganizationO365Settings", "{}"),
+                ("/esOrganizations/CheckIsServiceLevelRequired", "false"),
+                ("/esOrganizations/GetOrganizationLocationsFromDb", "[]"),
+                ("/esMicrosoftOnlineServices/ExcludeOfferAddonsAndNotAvailableIds", "[]"),
+                ("/esExchangeServer/GetExchangeMailboxPlans", "[]"),
+                ("/esWindowsAgent/GetAdSyncEnabledDevices", "[]"),
+                ("/esRemoteDesktopServices/GetRdsCollectionsPaged", "{}") })
+                server.Answers[path] = json;
+            var host = SignedIn(user);
+
+            // A screen of organization 9 in space 9: the menu's organization group names its items and links them to the organization.
+            var page = host.Request("pid=SpaceExchangeServer&ctl=jrules&ItemID=9&SpaceID=9");
+            Assert.True(page[0] == "200", page[1]);
+            var menu = Regex.Match(page[1], "(?s)<aside>.*</aside>").Value;
+            var users = Regex.Match(menu, "href=\"Default\\.aspx\\?([^\"]*ctl=users&amp;[^\"]*)\"[^>]*>(?:<[^>]+>)*([^<]*)<");
+            Assert.True(users.Groups[2].Value == "Users", menu + string.Join(" ", server.Paths.Where(p => !server.Answers.ContainsKey(p)).Distinct()));
+            var list = host.Request(HttpUtility.HtmlDecode(users.Groups[1].Value));
+
+            Assert.True(list[0] == "200", list[1]);
+            Assert.Contains("ItemID=9&", HttpUtility.HtmlDecode(users.Groups[1].Value));
+            Assert.Contains("Create User</button>", list[1]);
+        }
     }
 }
