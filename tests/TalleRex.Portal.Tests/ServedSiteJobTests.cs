@@ -151,6 +151,32 @@ namespace TalleRex.Portal.Tests
         }
 
         /// <summary>
+        /// The code of each class of the portal's src (namespace.Name: its parts in all files, each up to the next
+        /// class of its file); the classes that a designer part declares are added to designed.
+        /// </summary>
+        private static System.Collections.Generic.Dictionary<string, string> CodeByClass(string root, System.Collections.Generic.ISet<string> designed)
+        {
+            var code = new System.Collections.Generic.Dictionary<string, string>();
+            foreach (var file in Directory.GetFiles(Path.Combine(root, "src"), "*.cs", SearchOption.AllDirectories))
+            {
+                var text = File.ReadAllText(file);
+                var classes = Regex.Matches(text, "^(?: {4}|\\t)?(?:(?:public|internal|abstract|sealed|static|partial)\\s+)*class\\s+(\\w+)", RegexOptions.Multiline).Cast<Match>().ToList();
+                for (var i = 0; i < classes.Count; i++)
+                {
+                    var ns = Regex.Matches(text.Substring(0, classes[i].Index), "^\\s*namespace\\s+([\\w.]+)", RegexOptions.Multiline).Cast<Match>().LastOrDefault();
+                    var name = ns?.Groups[1].Value + "." + classes[i].Groups[1].Value;
+                    var body = text.Substring(classes[i].Index, (i + 1 < classes.Count ? classes[i + 1].Index : text.Length) - classes[i].Index);
+                    code[name] = (code.TryGetValue(name, out var other) ? other : "") + body;
+                    if (file.EndsWith(".designer.cs", StringComparison.OrdinalIgnoreCase)) designed.Add(name);
+                }
+            }
+            return code;
+        }
+
+        /// <summary>The line (from 1) of a text on which the index stands.</summary>
+        private static int LineOf(string text, int index) => text.Take(index).Count(c => c == '\n') + 1;
+
+        /// <summary>
         /// The keys that each one-argument call of method in body passes, but not where "??" gives a fallback: each
         /// whole literal of the argument (not one joined with "+" or inside a call), and each interpolated one whose
         /// holes are enum members of type, with each of their names.
@@ -194,7 +220,7 @@ namespace TalleRex.Portal.Tests
             var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal"));
             var modules = typeof(TalleRex.Portal.UserControls.PasswordControl).Assembly;
             var faults = new System.Collections.Generic.List<string>();
-            var sources = Directory.GetFiles(Path.Combine(root, "src"), "*.cs", SearchOption.AllDirectories).Select(File.ReadAllText).ToList();
+            var code = CodeByClass(root, new System.Collections.Generic.HashSet<string>());
             foreach (var file in Directory.GetFiles(Path.Combine(root, "DesktopModules"), "*.ascx", SearchOption.AllDirectories))
             {
                 var text = File.ReadAllText(file);
@@ -231,7 +257,7 @@ namespace TalleRex.Portal.Tests
                     if (!Regex.IsMatch(b.Value, "\\bText=(\"[^\"]+\"|'[^']+')|\\bVisible=\"false\"")) faults.Add(Path.GetFileName(file) + ": no label: " + b.Value);
                 foreach (Match t in Regex.Matches(text, "<uc:TagSelector [^>]*>"))
                     if (!t.Value.Contains(" TagType=\"")) faults.Add(Path.GetFileName(file) + ": no tag type: " + t.Value);
-                var ownCode = codeBehind == null ? "" : string.Concat(sources.Where(s => s.Contains("namespace " + codeBehind.Namespace) && Regex.IsMatch(s, "\\bclass " + codeBehind.Name + "\\b")));
+                var ownCode = codeBehind != null && code.TryGetValue(codeBehind.FullName, out var own) ? own : "";
                 foreach (Match c in Regex.Matches(text, "<(asp:LinkButton|asp:Button|\\w+:SimpleButton|asp:HyperLink) ((?:[^>\"']|\"[^\"]*\"|'[^']*')*?)(?:/>|>([\\s\\S]*?)</\\1>)"))
                 {
                     var id = Regex.Match(c.Groups[2].Value, "\\bID=\"(\\w+)\"").Groups[1].Value;
@@ -239,7 +265,7 @@ namespace TalleRex.Portal.Tests
                     if (Regex.IsMatch(c.Groups[2].Value, "\\b(?:OnClick|NavigateUrl)=\"[^\"]") || codeSets("NavigateUrl"))
                         if (!Regex.IsMatch(c.Groups[2].Value, "\\b(?:Text|Icon|ImageUrl)=(?:\"[^\"]|'[^'])|meta:resourcekey=") && c.Groups[3].Value.Trim() == "" && !codeSets("Text")
                             && !Regex.IsMatch(id, "^(?:updateModal|imageUpload1|offerImportFile1|FakeModalPopupTarget)$|Fake$|_fake$"))
-                            faults.Add(Path.GetFileName(file) + ":" + (text.Take(c.Index).Count(ch => ch == '\n') + 1) + " says nothing: " + id);
+                            faults.Add(Path.GetFileName(file) + ":" + LineOf(text, c.Index) + " says nothing: " + id);
                 }
                 // ldftn (FE 06) takes a method's address for a delegate, as "x.Click += Handler" compiles.
                 var classes = codeBehind == null ? new Type[0] : new[] { codeBehind }.Concat(codeBehind.GetNestedTypes(System.Reflection.BindingFlags.NonPublic)).ToArray();
@@ -281,21 +307,8 @@ namespace TalleRex.Portal.Tests
             // rows carry their commands.
             var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal"));
             var modules = typeof(TalleRex.Portal.UserControls.PasswordControl).Assembly;
-            var code = new System.Collections.Generic.Dictionary<string, string>();
             var markupBuilt = new System.Collections.Generic.HashSet<string>();
-            foreach (var file in Directory.GetFiles(Path.Combine(root, "src"), "*.cs", SearchOption.AllDirectories))
-            {
-                var text = File.ReadAllText(file);
-                var classes = Regex.Matches(text, "^(?: {4}|\\t)?(?:(?:public|internal|abstract|sealed|static|partial)\\s+)*class\\s+(\\w+)", RegexOptions.Multiline).Cast<Match>().ToList();
-                for (var i = 0; i < classes.Count; i++)
-                {
-                    var ns = Regex.Matches(text.Substring(0, classes[i].Index), "^\\s*namespace\\s+([\\w.]+)", RegexOptions.Multiline).Cast<Match>().LastOrDefault();
-                    var name = ns?.Groups[1].Value + "." + classes[i].Groups[1].Value;
-                    var body = text.Substring(classes[i].Index, (i + 1 < classes.Count ? classes[i + 1].Index : text.Length) - classes[i].Index);
-                    code[name] = (code.TryGetValue(name, out var other) ? other : "") + body;
-                    if (file.EndsWith(".designer.cs", StringComparison.OrdinalIgnoreCase)) markupBuilt.Add(name);
-                }
-            }
+            var code = CodeByClass(root, markupBuilt);
             var markup = Directory.GetFiles(root, "*.as?x", SearchOption.AllDirectories).Where(f => (f.EndsWith(".ascx") || f.EndsWith(".aspx")) && !f.Contains("/bin/") && !f.Contains("/obj/")).ToList();
             markupBuilt.UnionWith(markup.Where(f => f.EndsWith(".ascx")).Select(f => Regex.Match(File.ReadAllText(f), "Inherits=\"([\\w.]+)\"").Groups[1].Value));
             var faults = new System.Collections.Generic.SortedSet<string>();
@@ -347,21 +360,21 @@ namespace TalleRex.Portal.Tests
                     var id = Regex.Match(box.Groups[2].Value, "\\bid=\"(\\w+)\"", RegexOptions.IgnoreCase).Groups[1].Value;
                     if (!shownOrHidden.Contains(id) || !Regex.IsMatch(box.Groups[2].Value, "runat=\"server\"", RegexOptions.IgnoreCase)) continue;
                     if (!hiddenByCode.Contains(id) && !Regex.IsMatch(box.Groups[2].Value, "\\bvisible=(?!\"true\")", RegexOptions.IgnoreCase))
-                        faults.Add(name + ":" + (text.Take(box.Index).Count(c => c == '\n') + 1) + " " + id + " is only ever shown by its code but starts visible");
+                        faults.Add(name + ":" + LineOf(text, box.Index) + " " + id + " is only ever shown by its code but starts visible");
                     if (filledByCode.Contains(id)) continue;
                     var rest = text.Substring(box.Index + box.Length);
                     var depth = 1;
                     var close = Regex.Matches(rest, "<(/?)" + box.Groups[1].Value + "(?=[\\s/>])", RegexOptions.IgnoreCase).Cast<Match>().FirstOrDefault(m => (depth += m.Groups[1].Length > 0 ? -1 : 1) == 0);
                     var inside = box.Groups[2].Value.EndsWith("/") ? "" : rest.Substring(0, close?.Index ?? rest.Length);
                     if (!Regex.IsMatch(inside, "runat=|<%|<\\w+:") && Regex.Replace(inside, "<[^>]*>", "").Trim() == "")
-                        faults.Add(name + ":" + (text.Take(box.Index).Count(c => c == '\n') + 1) + " " + id + " is shown or hidden by its code but holds nothing");
+                        faults.Add(name + ":" + LineOf(text, box.Index) + " " + id + " is shown or hidden by its code but holds nothing");
                 }
                 foreach (Match title in Regex.Matches(text, "<asp:Localize [^>]*?\\bID=\"locTitle\"[^>]*>"))
                 {
                     var key = Regex.Match(title.Value, "meta:resourcekey=\"(\\w+)\"").Groups[1].Value;
                     var resource = entries.TryGetValue(resx, out var items) ? items.FirstOrDefault(d => (string)d.Attribute("name") == (key == "" ? "locTitle" : key) + ".Text") : null;
                     if (title.Value.Contains(" Text=\"Title\"") || (string)resource?.Element("value") == "Title")
-                        faults.Add(name + ":" + (text.Take(title.Index).Count(c => c == '\n') + 1) + " locTitle reads \"Title\"");
+                        faults.Add(name + ":" + LineOf(text, title.Index) + " locTitle reads \"Title\"");
                 }
                 foreach (Match list in Regex.Matches(text, "<asp:(Repeater|DataList)\\b((?:[^>\"']|\"[^\"]*\"|'[^']*')*)>"))
                 {
@@ -369,7 +382,7 @@ namespace TalleRex.Portal.Tests
                     var depth = 1;
                     var close = list.Groups[2].Value.EndsWith("/") ? null : Regex.Matches(text.Substring(list.Index + list.Length), "<(/?)asp:" + list.Groups[1].Value + "\\b").Cast<Match>().FirstOrDefault(m => (depth += m.Groups[1].Length > 0 ? -1 : 1) == 0);
                     if (bound.Contains(id) && (close == null || !text.Substring(list.Index, list.Length + close.Index).Contains("<ItemTemplate>")))
-                        faults.Add(name + ":" + (text.Take(list.Index).Count(c => c == '\n') + 1) + " " + id + " is bound by its code but has no ItemTemplate");
+                        faults.Add(name + ":" + LineOf(text, list.Index) + " " + id + " is bound by its code but has no ItemTemplate");
                 }
                 foreach (Match key in Regex.Matches(text, "meta:resourcekey=\"(\\w+)\""))
                     if (!held.Any(k => k.StartsWith(key.Groups[1].Value + "."))) faults.Add(name + ": no resource " + key.Groups[1].Value + ".*");
