@@ -326,20 +326,25 @@ namespace TalleRex.Portal.Tests
             Assert.Equal("Settings", Tabs(features[1]).Single(t => t.Active == "active").Name);
         }
 
+        /// <summary>What an organization's users list asks the enterprise server, for an organization of 2 users of 10.</summary>
+        private static readonly (string Path, string Json)[] UsersListAnswers = {
+            ("/esOrganizations/GetSupportServiceLevels", "[]"),
+            ("/esOrganizations/GetOrganizationO365Settings", "{}"),
+            ("/esOrganizations/CheckIsServiceLevelRequired", "false"),
+            ("/esOrganizations/GetOrganizationLocationsFromDb", "[]"),
+            ("/esOrganizations/GetOrganizationStatisticsByOrganization", "{\"AllocatedUsers\":10,\"CreatedUsers\":2,\"ServiceLevels\":[],\"O365Offers\":[]}"),
+            ("/esUsers/GetUserSettings", "{}"),
+            ("/esMicrosoftOnlineServices/ExcludeOfferAddonsAndNotAvailableIds", "[]"),
+            ("/esExchangeServer/GetExchangeMailboxPlans", "[]"),
+            ("/esWindowsAgent/GetAdSyncEnabledDevices", "[]"),
+            ("/esRemoteDesktopServices/GetRdsCollectionsPaged", "{}") };
+
         [Fact]
         public void TheUsersListOffersCreateUserWhichOpensTheCreateUserForm()
         {
             var server = _site.Server;
-            foreach (var (path, json) in new[] {
+            foreach (var (path, json) in UsersListAnswers.Concat(new[] {
                 ("/esPackages/GetPackageContext", "{\"QuotasArray\":[],\"GroupsArray\":[]}"),
-                ("/esOrganizations/GetSupportServiceLevels", "[]"),
-                ("/esOrganizations/GetOrganizationO365Settings", "{}"),
-                ("/esOrganizations/CheckIsServiceLevelRequired", "false"),
-                ("/esOrganizations/GetOrganizationLocationsFromDb", "[]"),
-                ("/esOrganizations/GetOrganizationStatisticsByOrganization", "{\"AllocatedUsers\":10,\"CreatedUsers\":2,\"ServiceLevels\":[],\"O365Offers\":[]}"),
-                ("/esUsers/GetUserSettings", "{}"),
-                ("/esMicrosoftOnlineServices/ExcludeOfferAddonsAndNotAvailableIds", "[]"),
-                ("/esExchangeServer/GetExchangeMailboxPlans", "[]"),
                 ("/esOrganizations/GetOrganizationPasswordSettings", "{\"MinimumLength\":8,\"MaximumLength\":30}"),
                 ("/esOrganizations/GetOrganizationGeneralSettings", "{}"),
                 ("/esOrganizations/GetOrganizationUserSummuryLetter", "{}"),
@@ -353,11 +358,9 @@ namespace TalleRex.Portal.Tests
                 ("/esOrganizations/GetOrganizationEmailSignatures", "[]"),
                 ("/esExchangeServer/GetExchangeAccountEmailSignatureSettings", "{}"),
                 ("/esOrganizations/GetOrganizationDomains", "[]"),
-                ("/esWindowsAgent/GetAdSyncEnabledDevices", "[]"),
                 ("/esWindowsAgent/GetWinAgentSettingsDataSource", "[]"),
                 ("/esWindowsAgent/GetDevicesPaged", "{\"Count\":0,\"Items\":[]}"),
-                ("/esExchangeServer/SearchAccountsByTypes", "[]"),
-                ("/esRemoteDesktopServices/GetRdsCollectionsPaged", "{}") })
+                ("/esExchangeServer/SearchAccountsByTypes", "[]") }))
                 server.Answers[path] = json;
             var host = SignedIn("{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}");
 
@@ -507,25 +510,15 @@ namespace TalleRex.Portal.Tests
         {
             var server = _site.Server;
             var user = "{\"UserId\":8,\"Username\":\"ann\",\"RoleId\":3,\"Role\":3,\"StatusId\":1,\"OwnerId\":1}";
-            foreach (var (path, json) in new[] {
+            foreach (var (path, json) in UsersListAnswers.Concat(new[] {
                 ("/esUsers/GetUserById", user),
                 ("/esPackages/GetPackageContext", "{\"GroupsArray\":[{\"GroupId\":1,\"GroupName\":\"Hosted Organizations\"}]," +
                     "\"QuotasArray\":[{\"QuotaName\":\"HostedSolution.Organizations\",\"QuotaAllocatedValue\":1},{\"QuotaName\":\"HostedSolution.Users\",\"QuotaAllocatedValue\":-1}]}"),
-                ("/esUsers/GetUserSettings", "{}"),
                 ("/esServers/CheckServiceExists", "false"),
                 ("/esEcommerce/AllowUpdateCustomerProfile", "false"),
                 ("/esServers/GetServersWithServices", "[]"),
                 ("/esCynedexStorageSpaces/GetStorageVolumesSupportedServices", "[]"),
-                ("/esExchangeServer/GetOrganizationStatisticsByOrganization", "{}"),
-                ("/esOrganizations/GetOrganizationStatisticsByOrganization", "{\"AllocatedUsers\":10,\"CreatedUsers\":2,\"ServiceLevels\":[],\"O365Offers\":[]}"),
-                ("/esOrganizations/GetSupportServiceLevels", "[]"),
-                ("/esOrganizations/GetOrganizationO365Settings", "{}"),
-                ("/esOrganizations/CheckIsServiceLevelRequired", "false"),
-                ("/esOrganizations/GetOrganizationLocationsFromDb", "[]"),
-                ("/esMicrosoftOnlineServices/ExcludeOfferAddonsAndNotAvailableIds", "[]"),
-                ("/esExchangeServer/GetExchangeMailboxPlans", "[]"),
-                ("/esWindowsAgent/GetAdSyncEnabledDevices", "[]"),
-                ("/esRemoteDesktopServices/GetRdsCollectionsPaged", "{}") })
+                ("/esExchangeServer/GetOrganizationStatisticsByOrganization", "{}") }))
                 server.Answers[path] = json;
             var host = SignedIn(user);
 
@@ -534,7 +527,7 @@ namespace TalleRex.Portal.Tests
             Assert.True(page[0] == "200", page[1]);
             var menu = Regex.Match(page[1], "(?s)<aside>.*</aside>").Value;
             var users = Regex.Match(menu, "href=\"Default\\.aspx\\?([^\"]*ctl=users&amp;[^\"]*)\"[^>]*>(?:<[^>]+>)*([^<]*)<");
-            Assert.True(users.Groups[2].Value == "Users", menu + string.Join(" ", server.Paths.Where(p => !server.Answers.ContainsKey(p)).Distinct()));
+            Assert.True(users.Groups[2].Value == "Users", menu);
             var list = host.Request(HttpUtility.HtmlDecode(users.Groups[1].Value));
 
             Assert.True(list[0] == "200", list[1]);
