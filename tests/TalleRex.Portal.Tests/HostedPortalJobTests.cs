@@ -224,6 +224,7 @@ namespace TalleRex.Portal.Tests
             Assert.Contains("mid=", address);
             Assert.True(list[0] == "200", address + " " + list[1]);
             Assert.Contains("Web hosting", list[1]);
+            Assert.Contains("<li id='tab_subscriptions' class='active'>", list[1]);
         }
 
         [Fact]

@@ -8,7 +8,7 @@
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <uc:ShoppingCartIcon ID="ShoppingCartIcon" runat="server" />
 <uc:SubscriptionsBriefInfo ID="briefInfo" runat="server" />
-<uc:GeneralTab ID="tabs" runat="server" />
+<uc:GeneralTab ID="tabs" runat="server" SelectedTab="payment_profiles" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <tr:SimpleButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <asp:GridView ID="gvItems" runat="server" OnRowCommand="gvItems_RowCommand" AutoGenerateColumns="false">

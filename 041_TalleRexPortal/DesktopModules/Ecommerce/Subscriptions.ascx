@@ -8,7 +8,7 @@
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <uc:ShoppingCartIcon ID="ShoppingCartIcon" runat="server" />
 <uc:SubscriptionsBriefInfo ID="briefInfo" runat="server" />
-<uc:GeneralTab ID="tabs" runat="server" />
+<uc:GeneralTab ID="tabs" runat="server" SelectedTab="subscriptions" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <tr:SimpleButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <tr:BootstrapDropDownList ID="ddlStatus" runat="server" OnSelectedIndexChanged="ddlStatus_SelectedIndexChanged" AutoPostBack="true" />

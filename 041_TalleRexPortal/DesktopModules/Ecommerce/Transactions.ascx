@@ -6,7 +6,7 @@
 <%@ Register TagPrefix="tr" Namespace="TalleRex.Portal.SkinControls" Assembly="TalleRex.Portal.Modules" %>
 <tr:EnableAsyncTasksSupport ID="asyncTasks" runat="server" />
 <uc:SubscriptionsBriefInfo ID="briefInfo" runat="server" />
-<uc:GeneralTab ID="tabs" runat="server" />
+<uc:GeneralTab ID="tabs" runat="server" SelectedTab="transactions" />
 <tr:SimpleMessageBox ID="messageBox" runat="server" />
 <tr:BootstrapDropDownList ID="ddlTransactionsFilter" runat="server" OnSelectedIndexChanged="ddlTransactionsFilter_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0">All</asp:ListItem><asp:ListItem Value="1">Open invoices</asp:ListItem></tr:BootstrapDropDownList>
 <tr:BootstrapDropDownList ID="ddlItemsPerPage" runat="server" OnSelectedIndexChanged="ddlItemsPerPage_SelectedIndexChanged" AutoPostBack="true" />

@@ -1,4 +1,4 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.Ecommerce.UserControls.GeneralTab" %>
 <ul class="nav nav-tabs">
-<asp:Repeater ID="dlTabs" runat="server"><ItemTemplate><li id='tab_<%# Eval("Id") %>'><a href='<%# ResolveUrl((string)Eval("Url")) %>'><%# Eval("Name") %></a></li></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="dlTabs" runat="server"><ItemTemplate><li id='tab_<%# Eval("Id") %>' class='<%# (string)Eval("Id") == SelectedTab ? "active" : "" %>'><a href='<%# ResolveUrl((string)Eval("Url")) %>'><%# Eval("Name") %></a></li></ItemTemplate></asp:Repeater>
 </ul>
