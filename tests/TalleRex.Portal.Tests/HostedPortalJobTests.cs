@@ -534,5 +534,34 @@ namespace TalleRex.Portal.Tests
             Assert.Contains("ItemID=9&", HttpUtility.HtmlDecode(users.Groups[1].Value));
             Assert.Contains("Create User</button>", list[1]);
         }
+
+        [Fact]
+        public void TheUpdatesScreenOpensOnItsScheduleWithTheScheduledMachinesSelectedAndSavesThem()
+        {
+            var server = _site.Server;
+            server.Answers["/esUsers/GetUserById"] = "{\"UserId\":1,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}";
+            server.Answers["/esUsers/GetUserSettings"] = "{}";
+            server.Answers["/esServers/ResetCache"] = null;
+            server.Answers["/esSystem/GetServerMachines"] = "[{\"PrimaryServerId\":0,\"Guid\":\"00000000-0000-0000-0000-00000000000a\",\"Components\":[{\"Name\":\"Enterprise Server\"}]}," +
+                "{\"PrimaryServerId\":3,\"Guid\":\"00000000-0000-0000-0000-00000000000b\",\"Components\":[{\"Name\":\"Portal\"},{\"Id\":3,\"Name\":\"Web\"}]}]";
+            server.Answers["/esScheduler/GetSchedulesByTask"] = "[{\"ScheduleId\":6,\"ScheduleTypeId\":\"Daily\"}]";
+            server.Answers["/esScheduler/GetScheduleParameters"] = "[{\"ParameterId\":\"SERVER_MACHINES_ID\",\"ParameterValue\":\"0,3\"}]";
+            var host = SignedIn(server.Answers["/esUsers/GetUserById"]);
+
+            // The schedule's two machines, one holding two components, are both shown selected.
+            var page = host.Request("pid=UpdateDashboard");
+            server.Answers.Remove("/esScheduler/GetSchedulesByTask");
+            server.Answers.Remove("/esScheduler/GetScheduleParameters");
+            Assert.True(page[0] == "200", page[1]);
+            var list = Regex.Match(page[1], "name=\"([^\"]+\\$ddlServerMachines)\"[^>]*>(.*?)</select>", RegexOptions.Singleline);
+            Assert.Equal(2, Regex.Matches(list.Groups[2].Value, "<option selected=\"selected\"").Count);
+
+            // Saving posts both machines back to the schedule.
+            server.Answers["/esScheduler/UpdateScheduleWithNoRestrictions"] = "0";
+            server.Answers["/esUsers/UpdateUserSettings"] = "0";
+            var machines = "&" + HttpUtility.UrlEncode(list.Groups[1].Value) + "=";
+            host.Request("pid=UpdateDashboard", Form(page[1], ("$txtMail", "ann@contoso.test"), ("$btnCreateOrUpdateSchedule", "")) + machines + "0" + machines + "3");
+            Assert.Contains("\"ParameterValue\":\"0,3\"", server.Bodies[server.Paths.LastIndexOf("/esScheduler/UpdateScheduleWithNoRestrictions")]);
+        }
     }
 }
