@@ -239,16 +239,26 @@ namespace TalleRex.Portal.Tests
             server.Answers["/esServers/GetServersWithServices"] = "[]";
             server.Answers["/esCynedexStorageSpaces/GetStorageVolumesSupportedServices"] = "[]";
             server.Answers["/esExchangeServer/GetOrganizationStatisticsByOrganization"] = "{}";
+            server.Answers["/esPackages/GetPackage"] = "{\"PackageId\":1,\"UserId\":1}";
+            server.Answers["/esOrganizations/GetOrganizations"] = "[]";
+            server.Answers["/esMicrosoftOnlineServices/GetAzureUtilizationRecordsLastTime"] = "null";
+            // An expired licence, verified and not renewed automatically: the top bar's notice icon links to the licensing page.
+            server.Answers["/esSystem/GetCurrentLicense"] = "\"<LicenseFile><ExpirationDate>2020-01-01T00:00:00</ExpirationDate></LicenseFile>\"";
+            server.Answers["/esSystem/GetLicenseCommonSettings"] = "{\"AutoRenew\":false}";
+            server.Answers["/esSystem/VerifyLicense"] = "0";
             var host = SignedIn(admin);
 
             var home = host.Request("pid=Home");
             Assert.True(home[0] == "200", home[1]);
+            Assert.Matches("data-content=\"[^\"]*pid=Licensing", Regex.Match(home[1], "(?s)<header>.*</header>").Value);
             var menu = Regex.Match(home[1], "(?s)<aside>.*</aside>").Value;
             Assert.Contains(">Account Home</span>", menu);
-            var plans = HttpUtility.HtmlDecode(Regex.Match(menu, "href=\"Default\\.aspx\\?(pid=HostingPlans[^\"]*)\"").Groups[1].Value);
-            var screen = host.Request(plans);
-            Assert.True(screen[0] == "200", plans + " " + screen[1]);
-            Assert.Contains("GetRawHostingPlans", screen[1]);
+            foreach (var (pid, shows) in new[] { ("HostingPlans", "GetRawHostingPlans"), ("PeerRoles", "/api/PeerRoles/GetPeerRoles"), ("DashboardReport", "_ddlPeriods") })
+            {
+                var link = HttpUtility.HtmlDecode(Regex.Match(menu, "href=\"Default\\.aspx\\?(pid=" + pid + "[^\"]*)\"").Groups[1].Value);
+                var screen = host.Request(link);
+                Assert.True(screen[0] == "200" && screen[1].Contains(shows), pid + ": " + link + " " + screen[1]);
+            }
 
             var signOut = Regex.Match(home[1], "__doPostBack\\(&#39;([^&]+lnkSignOut)&#39;").Groups[1].Value;
             var signedOut = host.Request("pid=Home", Form(home[1], ("_EVENTTARGET", signOut)));
