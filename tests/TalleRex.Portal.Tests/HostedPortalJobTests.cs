@@ -242,7 +242,7 @@ namespace TalleRex.Portal.Tests
             server.Answers["/esPackages/GetPackage"] = "{\"PackageId\":1,\"UserId\":1}";
             server.Answers["/esOrganizations/GetOrganizations"] = "[]";
             server.Answers["/esMicrosoftOnlineServices/GetAzureUtilizationRecordsLastTime"] = "null";
-            // An expired licence, verified and not renewed automatically: the top bar's notice icon links to the licensing page.
+            // An expired licence, verified and not renewed automatically: the top bar's notice icon says so and links to the licensing page.
             server.Answers["/esSystem/GetCurrentLicense"] = "\"<LicenseFile><ExpirationDate>2020-01-01T00:00:00</ExpirationDate></LicenseFile>\"";
             server.Answers["/esSystem/GetLicenseCommonSettings"] = "{\"AutoRenew\":false}";
             server.Answers["/esSystem/VerifyLicense"] = "0";
@@ -250,7 +250,7 @@ namespace TalleRex.Portal.Tests
 
             var home = host.Request("pid=Home");
             Assert.True(home[0] == "200", home[1]);
-            Assert.Matches("data-content=\"[^\"]*pid=Licensing", Regex.Match(home[1], "(?s)<header>.*</header>").Value);
+            Assert.Matches("data-content=\"[^\"]*pid=Licensing[^\"]*The license has expired", Regex.Match(home[1], "(?s)<header>.*</header>").Value);
             var menu = Regex.Match(home[1], "(?s)<aside>.*</aside>").Value;
             Assert.Contains(">Account Home</span>", menu);
             foreach (var (pid, shows) in new[] { ("HostingPlans", "GetRawHostingPlans"), ("PeerRoles", "/api/PeerRoles/GetPeerRoles"), ("DashboardReport", "_ddlPeriods") })
