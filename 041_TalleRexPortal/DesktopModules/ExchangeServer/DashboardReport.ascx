@@ -10,8 +10,8 @@
 <tr:SimpleButton ID="btnSetGroups" runat="server" Text="Set Groups" OnClick="btnSetGroups_OnClick" />
 <a id="anchorConsumptionReport" runat="server"></a>
 <tr:SimpleButton ID="btnDownloadReport" runat="server" Text="Download Report" OnClick="btnDownloadReport_OnClick" />
-<asp:Localize ID="locCostByResourcesTitle" runat="server" Text="Cost By Resources Title" />
-<asp:Localize ID="locBurnRateTitle" runat="server" Text="Burn Rate Title" />
+<asp:Localize ID="locCostByResourcesTitle" runat="server" Text="Cost By Resources" />
+<asp:Localize ID="locBurnRateTitle" runat="server" Text="Burn Rate" />
 <asp:Localize ID="Localize2" runat="server" />
 <uc:Chart ID="chartCostByResources" runat="server" />
 <div id="chartPerOrgsTitle" runat="server">
