@@ -1186,8 +1186,7 @@ namespace TalleRex.Portal
 			// For example, ids 3, 7 and 12 become "3,7,12". No O365 accounts gives an empty list.
 			var ids = accountIds.Aggregate("", (s, i) => s + i.ToString() + ",").TrimEnd(',');
 
-			// int.Parse throws when the "mid" query value is missing or not numeric.
-			var redirectUrl = PortalControlBase.EditUrlStat(Request["pid"], int.Parse(Request["mid"]), "ItemID",
+			var redirectUrl = PortalControlBase.EditUrlStat(Request["pid"], HostModule.ModuleID, "ItemID",
 				PanelRequest.ItemID.ToString(), control, "SpaceID=" + PanelRequest.SpaceID.ToString(),
 				"AccountIds=" + ids);
 

@@ -392,6 +392,31 @@ namespace TalleRex.Portal.Tests
         }
 
         [Fact]
+        public void ChangeOffice365LicensesOnTheUsersListOpensTheLicenceLinesWithTheExternalLicenceMarked()
+        {
+            var server = _site.Server;
+            var bob = "{\"AccountId\":21,\"DisplayName\":\"Bob Brown\",\"IsO365Account\":true}";
+            foreach (var (path, json) in UsersListAnswers.Concat(new[] {
+                ("/esPackages/GetPackageContext", "{\"QuotasArray\":[],\"GroupsArray\":[]}"),
+                ("/esExchangeServer/GetAccount", bob),
+                ("/esMicrosoftOnlineServices/GetUserO365Licenses", "[{\"Id\":31,\"AccountId\":21,\"Name\":\"Business Premium\",\"OfferId\":\"bp\",\"IsExternal\":true}]"),
+                ("/esMicrosoftOnlineServices/GetOfferReferences", "[]") }))
+                server.Answers[path] = json;
+            var host = SignedIn("{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}");
+
+            // The list as the menu opens it (no mid), Bob's row checked as its script posts it.
+            const string screen = "pid=SpaceExchangeServer&ctl=users&ItemID=4&SpaceID=3&moduleDefId=exchangeserver";
+            var list = host.Request(screen);
+            var applied = host.Request(screen, Form(list[1], ("$ddlUserActions", "ChangeO365UsersLicenses"), ("$btnApply", "Apply"), ("$QuotaType", "rbtnQuotaHard")) + "&SelectedUsersIds=21");
+            Assert.True(applied[0] == "302", applied[1]);
+            var lines = host.Request(HttpUtility.HtmlDecode(Regex.Match(applied[1], "href=\"[^\"]*\\?([^\"]+)\"").Groups[1].Value));
+
+            Assert.True(lines[0] == "200", lines[1]);
+            Assert.Contains("Business Premium", lines[1]);
+            Assert.Matches("externalLicense[^>]*>External license</a>", lines[1]);
+        }
+
+        [Fact]
         public void CopyOnThePeerRolesListSendsTheCopyToTheServer()
         {
             var server = _site.Server;
