@@ -337,8 +337,9 @@ namespace TalleRex.Portal.Tests
             Assert.Equal("Settings", Tabs(features[1]).Single(t => t.Active == "active").Name);
         }
 
-        /// <summary>What an organization's users list asks the enterprise server, for an organization of 2 users of 10.</summary>
+        /// <summary>What an organization's users list asks the enterprise server, for an organization of 2 users of 10 in a space with no quotas.</summary>
         private static readonly (string Path, string Json)[] UsersListAnswers = {
+            ("/esPackages/GetPackageContext", "{\"QuotasArray\":[],\"GroupsArray\":[]}"),
             ("/esOrganizations/GetSupportServiceLevels", "[]"),
             ("/esOrganizations/GetOrganizationO365Settings", "{}"),
             ("/esOrganizations/CheckIsServiceLevelRequired", "false"),
@@ -355,7 +356,6 @@ namespace TalleRex.Portal.Tests
         {
             var server = _site.Server;
             foreach (var (path, json) in UsersListAnswers.Concat(new[] {
-                ("/esPackages/GetPackageContext", "{\"QuotasArray\":[],\"GroupsArray\":[]}"),
                 ("/esOrganizations/GetOrganizationPasswordSettings", "{\"MinimumLength\":8,\"MaximumLength\":30}"),
                 ("/esOrganizations/GetOrganizationGeneralSettings", "{}"),
                 ("/esOrganizations/GetOrganizationUserSummuryLetter", "{}"),
@@ -397,7 +397,6 @@ namespace TalleRex.Portal.Tests
             var server = _site.Server;
             var bob = "{\"AccountId\":21,\"DisplayName\":\"Bob Brown\",\"IsO365Account\":true}";
             foreach (var (path, json) in UsersListAnswers.Concat(new[] {
-                ("/esPackages/GetPackageContext", "{\"QuotasArray\":[],\"GroupsArray\":[]}"),
                 ("/esExchangeServer/GetAccount", bob),
                 ("/esMicrosoftOnlineServices/GetUserO365Licenses", "[{\"Id\":31,\"AccountId\":21,\"Name\":\"Business Premium\",\"OfferId\":\"bp\",\"IsExternal\":true}]"),
                 ("/esMicrosoftOnlineServices/GetOfferReferences", "[]") }))
