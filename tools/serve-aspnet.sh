@@ -1,7 +1,8 @@
 #!/usr/bin/env bash
 # Serves a net48 ASP.NET application folder (the server agent 044, the portal 041) under Mono:
-# fastcgi-mono-server4 behind nginx, on 127.0.0.1:PORT. Build the application first: the FastCGI server
-# stops when a build rewrites its bin folder. Needs mono-fastcgi-server4 and nginx-light (apt-get install).
+# fastcgi-mono-server4 behind nginx, on 127.0.0.1:PORT. Build the application first. Mono's file watcher is off (it
+# would take every inotify instance of the user): a rebuilt bin, an edited web.config or page is taken only after
+# stop and start. Needs mono-fastcgi-server4 and nginx-light (apt-get install).
 # Usage: tools/serve-aspnet.sh APP_FOLDER PORT      (stop: tools/serve-aspnet.sh stop PORT)
 set -euo pipefail
 run=/tmp/tallerex-serve-$2
@@ -35,7 +36,7 @@ http {
   }
 }
 CONF
-MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$app" /socket=tcp:127.0.0.1:$fcgi > "$run/logs/fcgi.log" 2>&1 &
+MONO_IOMAP=all MONO_MANAGED_WATCHER=disabled nohup fastcgi-mono-server4 /applications=/:"$app" /socket=tcp:127.0.0.1:$fcgi > "$run/logs/fcgi.log" 2>&1 &
 echo $! > "$run/fcgi.pid"
 nginx -c "$run/nginx.conf"
 echo "serving $app on http://127.0.0.1:$port/ (logs in $run/logs)"
