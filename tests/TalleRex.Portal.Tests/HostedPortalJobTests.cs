@@ -251,7 +251,7 @@ namespace TalleRex.Portal.Tests
 
             var home = host.Request("pid=Home");
             Assert.True(home[0] == "200", home[1]);
-            Assert.Matches("data-content=\"[^\"]*pid=Licensing[^\"]*The license has expired", Regex.Match(home[1], "(?s)<header>.*</header>").Value);
+            Assert.Matches("data-content=\"[^\"]*pid=Licensing[^\"]*The license has expired[^\"]*\"[^>]*>Notices</a>", Regex.Match(home[1], "(?s)<header>.*</header>").Value);
             var menu = Regex.Match(home[1], "(?s)<aside>.*</aside>").Value;
             Assert.Contains(">Account Home</span>", menu);
             foreach (var (pid, shows) in new[] { ("HostingPlans", "GetRawHostingPlans"), ("PeerRoles", "/api/PeerRoles/GetPeerRoles"), ("DashboardReport", "_ddlPeriods") })

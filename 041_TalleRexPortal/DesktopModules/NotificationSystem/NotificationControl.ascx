@@ -1,2 +1,3 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.NotificationSystem.NotificationControl" %>
-<a id="NotificationIcon" runat="server"></a>
+<%-- The text is the icon's mark, as the theme's images are missing; Scripts/notification/SmartNotification.min.js shows its notices. --%>
+<a id="NotificationIcon" runat="server">Notices</a>
