@@ -254,11 +254,11 @@ namespace TalleRex.Portal.Tests
             Assert.Matches("data-content=\"[^\"]*pid=Licensing[^\"]*The license has expired", Regex.Match(home[1], "(?s)<header>.*</header>").Value);
             var menu = Regex.Match(home[1], "(?s)<aside>.*</aside>").Value;
             Assert.Contains(">Account Home</span>", menu);
-            foreach (var (pid, shows) in new[] { ("HostingPlans", "GetRawHostingPlans"), ("PeerRoles", "/api/PeerRoles/GetPeerRoles"), ("DashboardReport", "_ddlPeriods") })
+            foreach (var (pid, shows) in new[] { ("HostingPlans", "GetRawHostingPlans"), ("PeerRoles", "/api/PeerRoles/GetPeerRoles"), ("DashboardReport", "(?s)(?=.*_ddlPeriods)(?=.*'api/AzureBurnRateTotalChart/0\\?)(?=.*'api/PerDaysChart/ByOrganizations\\?month=)") })
             {
                 var link = HttpUtility.HtmlDecode(Regex.Match(menu, "href=\"Default\\.aspx\\?(pid=" + pid + "[^\"]*)\"").Groups[1].Value);
                 var screen = host.Request(link);
-                Assert.True(screen[0] == "200" && screen[1].Contains(shows), pid + ": " + link + " " + screen[1]);
+                Assert.True(screen[0] == "200" && Regex.IsMatch(screen[1], shows), pid + ": " + link + " " + screen[1]);
             }
 
             var signOut = Regex.Match(home[1], "__doPostBack\\(&#39;([^&]+lnkSignOut)&#39;").Groups[1].Value;

@@ -17,10 +17,10 @@
 <div id="chartPerOrgsTitle" runat="server">
 <asp:Localize ID="locPerDaysPerOrgs" runat="server" Text="Per Days Per Orgs" />
 </div>
-<uc:Chart ID="chartPerDaysPerOrgs" runat="server" />
+<uc:Chart ID="chartPerDaysPerOrgs" runat="server" ChartDataUrl="api/PerDaysChart/ByOrganizations" />
 <div id="chartPerResourcesTitle" runat="server">
 <asp:Localize ID="locPerDaysPerResources" runat="server" Text="Per Days Per Resources" />
 </div>
 <uc:Chart ID="chartPerDaysPerResources" runat="server" />
 <asp:Localize ID="Localize1" runat="server" />
-<uc:Chart ID="chartBurnRate" runat="server" />
+<uc:Chart ID="chartBurnRate" runat="server" ChartDataUrl="api/AzureBurnRateTotalChart/" />

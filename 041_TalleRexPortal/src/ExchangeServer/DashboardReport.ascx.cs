@@ -38,7 +38,7 @@ namespace TalleRex.Portal.ExchangeServer
             chartPerResourcesTitle.Visible = chartPerDaysPerResources.Visible = ddlCustomers.SelectedValue != "0";
 
 			chartPerDaysPerOrgs.ChartDataUrl += $"?month={ddlPeriods.SelectedValue}";
-			chartPerDaysPerResources.ChartDataUrl = $"api/PerDaysChart/ByOrganizations?orgItemId={ddlCustomers.SelectedValue}&month={ddlPeriods.SelectedValue}&rgroups={grp}&isAdminReport=true";
+			chartPerDaysPerResources.ChartDataUrl = $"api/PerDaysChart/ByResources?orgItemId={ddlCustomers.SelectedValue}&month={ddlPeriods.SelectedValue}&rgroups={grp}&isAdminReport=true";
 
 			// Resource groups exist per organization, so the picker and its button are hidden for
 			// the "all" entry.
@@ -178,7 +178,7 @@ namespace TalleRex.Portal.ExchangeServer
             var grp = GetSelectedGroups() ?? "";
             chartBurnRate.ChartDataUrl = $"api/AzureBurnRateTotalChart/{ddlCustomers.SelectedValue}?month={ddlPeriods.SelectedValue}&rgroups={grp}";
             chartCostByResources.ChartDataUrl = $"api/AzureCostByResourcesTotalChart/{ddlCustomers.SelectedValue}?month={ddlPeriods.SelectedValue}&rgroups={grp}";
-            chartPerDaysPerResources.ChartDataUrl = $"api/PerDaysChart/ByOrganizations?orgItemId={ddlCustomers.SelectedValue}&month={ddlPeriods.SelectedValue}&rgroups={grp}&isAdminReport=true";
+            chartPerDaysPerResources.ChartDataUrl = $"api/PerDaysChart/ByResources?orgItemId={ddlCustomers.SelectedValue}&month={ddlPeriods.SelectedValue}&rgroups={grp}&isAdminReport=true";
 
 			chartPerDaysPerResources.BindData();
             chartCostByResources.BindData();

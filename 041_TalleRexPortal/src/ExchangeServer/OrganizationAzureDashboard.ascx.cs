@@ -199,7 +199,7 @@ namespace TalleRex.Portal.ExchangeServer
             var rg = (GetSelectedGroups() ?? "");
             chartBurnRate.ChartDataUrl = $"api/AzureBurnRateChart/{PanelRequest.ItemID}?month={ddlPeriods.SelectedValue}&rgroups={rg}";
             chartCostByResources.ChartDataUrl = $"api/AzureCostByResourcesChart/{PanelRequest.ItemID}?month={ddlPeriods.SelectedValue}&rgroups={rg}";
-            chartPerDaysPerResources.ChartDataUrl = $"api/PerDaysChart/ByOrganizations?orgItemId={PanelRequest.ItemID}&month={ddlPeriods.SelectedValue}&rgroups={rg}&isAdminReport=false";
+            chartPerDaysPerResources.ChartDataUrl = $"api/PerDaysChart/ByResources?orgItemId={PanelRequest.ItemID}&month={ddlPeriods.SelectedValue}&rgroups={rg}&isAdminReport=false";
 
             // BindData is called only after all three URLs are set.
             chartPerDaysPerResources.BindData();

@@ -64,7 +64,7 @@ namespace TalleRex.WebPortal.Controllers.AzureDashboards {
                                        }
                                    }
                                  };
-                var result = new { Config = config, Title = "", Client = BuildChartTitle(needForecast, chartData, id) };
+                var result = new { config, Title = "", chartTitle = BuildChartTitle(needForecast, chartData, id) };
                 return result;
             } catch (Exception exception) {
                 var result = new { Config = "", Title = exception.Message, Client = "" };

@@ -57,7 +57,7 @@ namespace TalleRex.WebPortal.Controllers.AzureDashboards
 
         return new
         {
-          chartConfig = config,
+          config,
           water,
           legend,
           chartTitle
@@ -66,7 +66,7 @@ namespace TalleRex.WebPortal.Controllers.AzureDashboards
       catch (Exception ex)
       {
         // On failure the exception message goes to the client as the water text; this result has
-        // no chartConfig member at all.
+        // no config member at all.
         return new
         {
           legend = "",

@@ -29,7 +29,7 @@ namespace TalleRex.WebPortal.Controllers.AzureDashboards
 
                 var config = GetChartConfig("Per Days per Organizations");
                 var id = "";
-                return new {Config = config, Id = id, Title = "", Client = ""};
+                return new {config, Id = id, Title = "", Client = ""};
             } catch (Exception exception) {
                 return new { Config = "", Title = exception.Message, Client = "" };
             }
@@ -51,7 +51,7 @@ namespace TalleRex.WebPortal.Controllers.AzureDashboards
 
                 var config = GetChartConfig("Per Days per Resource Categories");
                 var id = "";
-                return new { Config = config, Id = id, Title = "", Client = "" };
+                return new { config, Id = id, Title = "", Client = "" };
             } catch (Exception exception) {
                 return new { Config = "", Title = exception.Message, Client = "" };
             }
