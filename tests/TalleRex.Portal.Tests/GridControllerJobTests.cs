@@ -13,9 +13,10 @@ using Xunit;
 namespace TalleRex.Portal.Tests
 {
     /// <summary>
-    /// A grid's JSON endpoint as the portal routes it (its attribute route, else api/{controller}/{action}/{id}, Global.asax):
+    /// A grid's JSON endpoint as the portal routes it (its attribute route, else api/{controller}/{id} or api/{controller}/{action}/{id}, Global.asax):
     /// the guest users grid's ApiUrl reaches its controller, which hands the filter to the grid's data class through the
-    /// adapter; the three Skype response group screens' ApiUrls reach their data tables through one controller.
+    /// adapter; the three Skype response group screens' ApiUrls reach their data tables through one controller; the Dashboard
+    /// Report's chart addresses answer what the chart control draws.
     /// </summary>
     [Collection("HttpContext")]
     public class GridControllerJobTests : IDisposable
@@ -55,10 +56,11 @@ namespace TalleRex.Portal.Tests
             }
         }
 
-        private static HttpResponseMessage Get(string url, bool signedIn)
+        private static HttpResponseMessage Get(string url, bool signedIn, HttpMethod method = null)
         {
             var config = new HttpConfiguration();
             config.MapHttpAttributeRoutes();
+            config.Routes.MapHttpRoute("VerbApi", "api/{controller}/{id}", new { id = RouteParameter.Optional }, new { id = @"\d*" });
             config.Routes.MapHttpRoute("DefaultApi", "api/{controller}/{action}/{id}", new { id = RouteParameter.Optional });
             config.IncludeErrorDetailPolicy = IncludeErrorDetailPolicy.Always;
             if (signedIn)
@@ -67,7 +69,7 @@ namespace TalleRex.Portal.Tests
             }
             using (var client = new HttpClient(new HttpServer(config)))
             {
-                return client.GetAsync("http://localhost" + url).GetAwaiter().GetResult();
+                return client.SendAsync(new HttpRequestMessage(method ?? HttpMethod.Get, "http://localhost" + url)).GetAwaiter().GetResult();
             }
         }
 
@@ -102,6 +104,25 @@ namespace TalleRex.Portal.Tests
             Get("/api/SkypeWorkflows/GetRgsWorkflows?ItemID=4", true);
 
             Assert.Equal(new[] { "/esLync/GetRgsAgentGroups", "/esLync/GetRgsQueues", "/esLync/GetRgsWorkflows" }, _server.Paths);
+        }
+
+        [Fact]
+        public void DashboardReportChartsAnswerTheServersFiguresUnderTheNamesTheChartControlDraws()
+        {
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            HttpContext.Current = new HttpContext(new HttpRequest("Default.aspx", "http://localhost/Default.aspx?pid=DashboardReport", "pid=DashboardReport"), new HttpResponse(new StringWriter()));
+            _server.Answers["/esMicrosoftOnlineServices/GetAzureBurnRateData"] = "{\"BillingPeriodStartDate\":\"2026-11-01T00:00:00\",\"MonthToDateValues\":[4.2,63],"
+                + "\"MonthToDateMargins\":[1,12.6],\"ExtCostMargins\":[5,75.6],\"ForecastValues\":[],\"Budget\":150,\"Currency\":\"EUR\",\"SystemwideLimit\":200}";
+            _server.Answers["/esMicrosoftOnlineServices/GetAzurePerDayPerOrganizationData"] =
+                "{\"BillingPeriodStartDate\":\"2026-11-01T00:00:00\",\"Currency\":\"EUR\",\"DataSets\":[{\"StackName\":\"Contoso\",\"Data\":[2.5]}]}";
+
+            // The chart control draws data.config and shows data.chartTitle of the answer.
+            var burnRate = Get("/api/AzureBurnRateTotalChart/0?month=2026-11&rgroups=", true, HttpMethod.Post).Content.ReadAsStringAsync().Result;
+            var perOrgs = Get("/api/PerDaysChart/ByOrganizations?month=2026-11", true, HttpMethod.Post).Content.ReadAsStringAsync().Result;
+
+            Assert.Matches("\"config\":\\{\"type\":\"line\",\"data\":\\{\"labels\":\\[\"\",\"11/1\"[^]]*\\],\"datasets\":\\[\\{\"label\":\"Cost, EUR\"[^]]*\"data\":\\[4.2,63.0", burnRate);
+            Assert.Matches("\"chartTitle\":\"[^\"]*SYSTEM-LIMIT[^\"]*63.00", burnRate);
+            Assert.Matches("\"config\":\\{\"type\":\"bar\".*\"label\":\"Contoso, EUR\"", perOrgs);
         }
     }
 }
