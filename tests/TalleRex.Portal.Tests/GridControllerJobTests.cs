@@ -16,7 +16,7 @@ namespace TalleRex.Portal.Tests
     /// A grid's JSON endpoint as the portal routes it (its attribute route, else api/{controller}/{id} or api/{controller}/{action}/{id}, Global.asax):
     /// the guest users grid's ApiUrl reaches its controller, which hands the filter to the grid's data class through the
     /// adapter; the three Skype response group screens' ApiUrls reach their data tables through one controller; the Dashboard
-    /// Report's chart addresses answer what the chart control draws.
+    /// Report's and the organization Azure dashboard's chart addresses answer what the chart control draws.
     /// </summary>
     [Collection("HttpContext")]
     public class GridControllerJobTests : IDisposable
@@ -123,6 +123,20 @@ namespace TalleRex.Portal.Tests
             Assert.Matches("\"config\":\\{\"type\":\"line\",\"data\":\\{\"labels\":\\[\"\",\"11/1\"[^]]*\\],\"datasets\":\\[\\{\"label\":\"Cost, EUR\"[^]]*\"data\":\\[4.2,63.0", burnRate);
             Assert.Matches("\"chartTitle\":\"[^\"]*SYSTEM-LIMIT[^\"]*63.00", burnRate);
             Assert.Matches("\"config\":\\{\"type\":\"bar\".*\"label\":\"Contoso, EUR\"", perOrgs);
+
+            // The pie's legend links drill down (the chart's address plus &Category=..&Group=); no cost data gives the warning text.
+            foreach (var chart in new[] { "/api/AzureCostByResourcesTotalChart/0?month=2026-11", "/api/AzureCostByResourcesChart/4?month=2026-11" })
+            {
+                _server.Answers["/esMicrosoftOnlineServices/GetAzureCostByResourcesData"] = "{\"Dimension\":\"EUR\",\"Items\":[{\"ResourceCategory\":\"Storage\",\"ResourceGroup\":\"web\",\"Resource\":\"disk1\",\"Value\":12.5}]}";
+                var pie = Get(chart, true, HttpMethod.Post).Content.ReadAsStringAsync().Result;
+                _server.Answers["/esMicrosoftOnlineServices/GetAzureCostByResourcesData"] = "{\"Dimension\":\"EUR\",\"Items\":[]}";
+                var none = Get(chart, true, HttpMethod.Post).Content.ReadAsStringAsync().Result;
+
+                Assert.Matches("\"config\":\\{\"type\":\"pie\".*\"chartLegend\":\"<table>.*<a href='&Category=Storage&Group='>Storage <b>12.50</b> EUR</a>", pie);
+                Assert.Contains("\"warningMessage\":\"<p>No Consumption Reported during period</p>\"", none);
+            }
+            var lines = Get("/api/AzureBurnRateChart/4?month=2026-11", true, HttpMethod.Post).Content.ReadAsStringAsync().Result;
+            Assert.Matches("\"config\":\\{\"type\":\"line\"", lines);
         }
     }
 }

@@ -571,6 +571,35 @@ namespace TalleRex.Portal.Tests
         }
 
         [Fact]
+        public void TheOrganizationsAzureDashboardOpenedFromItsMenuPostsItsChartsToTheirControllers()
+        {
+            var server = _site.Server;
+            var user = "{\"UserId\":6,\"Username\":\"ann\",\"RoleId\":3,\"Role\":3,\"StatusId\":1,\"OwnerId\":1}";
+            foreach (var (path, json) in UsersListAnswers.Concat(new[] {
+                ("/esUsers/GetUserById", user),
+                ("/esPackages/GetPackageContext", "{\"GroupsArray\":[{\"GroupId\":1,\"GroupName\":\"Hosted Organizations\"},{\"GroupId\":2,\"GroupName\":\"MicrosoftOnlineServices\"}]," +
+                    "\"QuotasArray\":[{\"QuotaName\":\"HostedSolution.Organizations\",\"QuotaAllocatedValue\":1},{\"QuotaName\":\"Mos.EnableAzureSubscriptions\",\"QuotaAllocatedValue\":1}]}"),
+                ("/esOrganizations/GetOrganizationO365Settings", "{\"TenantId\":\"6f0c1c9e-0000-4000-8000-000000000009\",\"OrganizationAzureSettings\":{\"SubscriptionId\":\"s1\"}}"),
+                ("/esOrganizations/GetOrganization", "{\"Id\":6,\"OrganizationId\":\"contoso\"}"),
+                ("/esMicrosoftOnlineServices/GetAzureCostByResourcesData", "{\"Items\":[]}"),
+                ("/esMicrosoftOnlineServices/GetAzureUtilizationRecordsLastTime", "null"),
+                ("/esServers/CheckServiceExists", "false"),
+                ("/esEcommerce/AllowUpdateCustomerProfile", "false"),
+                ("/esServers/GetServersWithServices", "[]"),
+                ("/esCynedexStorageSpaces/GetStorageVolumesSupportedServices", "[]"),
+                ("/esExchangeServer/GetOrganizationStatisticsByOrganization", "{}") }))
+                server.Answers[path] = json;
+            var host = SignedIn(user);
+
+            // The organization's menu leads to its Azure dashboard, whose three charts post to their controllers.
+            var menu = Regex.Match(host.Request("pid=SpaceExchangeServer&ctl=jrules&ItemID=6&SpaceID=6")[1], "(?s)<aside>.*</aside>").Value;
+            var link = Regex.Match(menu, "href=\"Default\\.aspx\\?([^\"]*ctl=organization_azure_dashboard[^\"]*)\"").Groups[1].Value;
+            var page = host.Request(HttpUtility.HtmlDecode(link));
+            Assert.True(page[0] == "200" && Regex.IsMatch(page[1], "(?s)(?=.*'api/AzureCostByResourcesChart/6\\?month=)(?=.*'api/AzureBurnRateChart/6\\?month=)" +
+                "(?=.*'api/PerDaysChart/ByResources\\?orgItemId=6&month=)"), link + " " + page[1]);
+        }
+
+        [Fact]
         public void TheUpdatesScreenOpensOnItsScheduleWithTheScheduledMachinesSelectedAndSavesThem()
         {
             var server = _site.Server;

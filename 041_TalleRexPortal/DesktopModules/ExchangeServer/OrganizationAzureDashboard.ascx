@@ -13,10 +13,10 @@
 <a id="anchorAzurePortal" runat="server"></a>
 <a id="anchorConsumptionReport" runat="server"></a>
 <tr:SimpleButton ID="btnDownloadReport" OnClick="btnDownloadReport_OnClick" runat="server" Text="Download Report" />
-<asp:Localize ID="locCostByResourcesTitle" runat="server" Text="Cost By Resources Title" />
-<uc:Chart ID="chartCostByResources" runat="server" />
+<asp:Localize ID="locCostByResourcesTitle" runat="server" Text="Cost By Resources" />
+<uc:Chart ID="chartCostByResources" runat="server" ChartDataUrl="api/AzureCostByResourcesChart/" />
 <div id="chartPerResourcesTitle" runat="server"></div>
 <asp:Localize ID="locPerDaysPerResources" runat="server" Text="Per Days Per Resources" />
-<uc:Chart ID="chartPerDaysPerResources" runat="server" />
-<asp:Localize ID="locBurnRateTitle" runat="server" Text="Burn Rate Title" />
-<uc:Chart ID="chartBurnRate" runat="server" />
+<uc:Chart ID="chartPerDaysPerResources" runat="server" ChartDataUrl="api/PerDaysChart/ByResources" />
+<asp:Localize ID="locBurnRateTitle" runat="server" Text="Burn Rate" />
+<uc:Chart ID="chartBurnRate" runat="server" ChartDataUrl="api/AzureBurnRateChart/" />

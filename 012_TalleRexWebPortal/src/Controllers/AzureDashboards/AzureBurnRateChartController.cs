@@ -172,10 +172,10 @@ namespace TalleRex.WebPortal.Controllers.AzureDashboards
 
       return new
       {
-        chartConfig = config,
-        legend,
+        config,
+        chartLegend = legend,
         chartTitle,
-        water
+        warningMessage = water
       };
     }
 

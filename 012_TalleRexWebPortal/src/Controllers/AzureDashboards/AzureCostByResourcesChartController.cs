@@ -52,21 +52,21 @@ namespace TalleRex.WebPortal.Controllers.AzureDashboards
 
         return new
         {
-          chartConfig = config,
-          water,
-          legend,
+          config,
+          warningMessage = water,
+          chartLegend = legend,
           chartTitle
         };
       }
       catch (Exception ex)
       {
-        // Any failure returns the exception message as water with empty strings for the other
+        // Any failure returns the exception message as warningMessage with empty strings for the other
         // members, so the client sees the same member names as on success.
         return new
         {
-          chartConfig = "",
-          water = ex.Message,
-          legend = "" ,
+          config = "",
+          warningMessage = ex.Message,
+          chartLegend = "" ,
           chartTitle = ""
         };
       }

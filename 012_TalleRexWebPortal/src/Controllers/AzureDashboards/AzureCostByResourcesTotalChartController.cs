@@ -58,19 +58,19 @@ namespace TalleRex.WebPortal.Controllers.AzureDashboards
         return new
         {
           config,
-          water,
-          legend,
+          warningMessage = water,
+          chartLegend = legend,
           chartTitle
         };
       }
       catch (Exception ex)
       {
-        // On failure the exception message goes to the client as the water text; this result has
+        // On failure the exception message goes to the client as the warningMessage text; this result has
         // no config member at all.
         return new
         {
-          legend = "",
-          water = ex.Message,
+          chartLegend = "",
+          warningMessage = ex.Message,
           chartTitle = ""
         };
       }

@@ -44,11 +44,11 @@ namespace TalleRex.WebPortal.Controllers.CloudFolders
                     legend = "";
                 }
 
-                return new {config, serviceMessage, legend, chartTitle };
+                return new {config, warningMessage = serviceMessage, chartLegend = legend, chartTitle };
             }
             catch (Exception ex)
             {
-                return new {config="", serviceMessage=ex.Message, legend="", chartTitle=""};
+                return new {config="", warningMessage=ex.Message, chartLegend="", chartTitle=""};
             }
         }
         protected override string BuildChartLegend(List<ResourcesDatasetChart> datasets)
