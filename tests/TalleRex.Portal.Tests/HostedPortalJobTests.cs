@@ -254,7 +254,7 @@ namespace TalleRex.Portal.Tests
             Assert.Matches("data-content=\"[^\"]*pid=Licensing[^\"]*The license has expired[^\"]*\"[^>]*>Notices</a>", Regex.Match(home[1], "(?s)<header>.*</header>").Value);
             var menu = Regex.Match(home[1], "(?s)<aside>.*</aside>").Value;
             Assert.Contains(">Account Home</span>", menu);
-            foreach (var (pid, shows) in new[] { ("HostingPlans", "GetRawHostingPlans"), ("PeerRoles", "/api/PeerRoles/GetPeerRoles"), ("DashboardReport", "(?s)(?=.*_ddlPeriods)(?=.*'api/AzureBurnRateTotalChart/0\\?)(?=.*'api/PerDaysChart/ByOrganizations\\?month=)") })
+            foreach (var (pid, shows) in new[] { ("HostingPlans", "GetRawHostingPlans"), ("PeerRoles", "/api/PeerRoles/GetPeerRoles"), ("DashboardReport", "(?s)\\A(?!.*Download Report)(?=.*_ddlPeriods)(?=.*'api/AzureBurnRateTotalChart/0\\?)(?=.*'api/PerDaysChart/ByOrganizations\\?month=)") })
             {
                 var link = HttpUtility.HtmlDecode(Regex.Match(menu, "href=\"Default\\.aspx\\?(pid=" + pid + "[^\"]*)\"").Groups[1].Value);
                 var screen = host.Request(link);

@@ -41,8 +41,8 @@ namespace TalleRex.Portal.ExchangeServer
 			chartPerDaysPerResources.ChartDataUrl = $"api/PerDaysChart/ByResources?orgItemId={ddlCustomers.SelectedValue}&month={ddlPeriods.SelectedValue}&rgroups={grp}&isAdminReport=true";
 
 			// Resource groups exist per organization, so the picker and its button are hidden for
-			// the "all" entry.
-			chResourceGroups.Visible = btnSetGroups.Visible = !string.IsNullOrEmpty(ddlCustomers.SelectedValue) && ddlCustomers.SelectedValue != "0";
+			// the "all" entry, as are the report download and the consumption-report link.
+			chResourceGroups.Visible = btnSetGroups.Visible = btnDownloadReport.Visible = anchorConsumptionReport.Visible = !string.IsNullOrEmpty(ddlCustomers.SelectedValue) && ddlCustomers.SelectedValue != "0";
 
 			int orgId = int.Parse(ddlCustomers.SelectedValue);
 			var lastDataTime = ES.Services.MicrosoftOnline.GetAzureUtilizationRecordsLastTime(orgId);
