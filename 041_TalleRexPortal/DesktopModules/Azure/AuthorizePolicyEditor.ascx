@@ -16,7 +16,7 @@
 <asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txtApplicationDisplayName" ErrorMessage="Enter the application display name" />
 <asp:Label ID="lblReplyUrl" runat="server" Text="Reply Url" />
 <asp:TextBox ID="txtReplyUrl" runat="server" />
-<asp:Label ID="lblPartnerCenterApiRefreshTokenTitle" runat="server" Text="Partner Center Api Refresh Token Title" />
+<asp:Label ID="lblPartnerCenterApiRefreshTokenTitle" runat="server" Text="Partner Center API Refresh Token" />
 <asp:TextBox ID="txtPartnerCenterApiRefreshToken" runat="server" />
 <asp:Literal ID="litRefreshTokenIsCorrect" runat="server" Text="Refresh Token Is Correct" />
 <asp:Literal ID="litRefreshTokenIsFailed" runat="server" Text="Refresh Token Is Failed" />

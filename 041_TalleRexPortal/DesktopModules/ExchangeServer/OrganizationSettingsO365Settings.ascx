@@ -137,7 +137,7 @@
 </div>
 </div>
 <div id="trSubscriptionId" runat="server">
-<asp:Label ID="lblSubscriptionIdTitle" runat="server" Text="Subscription Id Title" />
+<asp:Label ID="lblSubscriptionIdTitle" runat="server" Text="Subscription ID" />
 <asp:Label ID="lblSubscriptionId" runat="server" Text="Subscription Id" />
 </div>
 <div id="trSubscriptionStatus" runat="server">
@@ -146,15 +146,15 @@
 <asp:RadioButton ID="rbSuspended" Text="Suspended" runat="server" GroupName="SubscriptionState" OnCheckedChanged="rbSubscriptionState_OnCheckedChanged" AutoPostBack="true" />
 </div>
 <div id="trSubscriptionName" runat="server">
-<asp:Label ID="lblSubscriptionNameTitle" runat="server" Text="Subscription Name Title" />
+<asp:Label ID="lblSubscriptionNameTitle" runat="server" Text="Subscription Name" />
 <asp:Label ID="lblSubscriptionName" runat="server" Text="Subscription Name" />
 </div>
 <div id="trCreateDate" runat="server">
-<asp:Label ID="lblCreateDateTitle" runat="server" Text="Create Date Title" />
+<asp:Label ID="lblCreateDateTitle" runat="server" Text="Create Date" />
 <asp:Label ID="lblCreateDate" runat="server" Text="Create Date" />
 </div>
 <div id="trSuspendDate" runat="server">
-<asp:Label ID="lblSuspendDateTitle" runat="server" Text="Suspend Date Title" />
+<asp:Label ID="lblSuspendDateTitle" runat="server" Text="Suspend Date" />
 <asp:Label ID="lblSuspendDate" runat="server" Text="Suspend Date" />
 </div>
 <div id="trSecurityContactEmai" runat="server">

@@ -1,6 +1,6 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="TalleRex.Portal.SkinControls.Chart" %>
 <div id="chartTitle" runat="server"></div>
-<asp:Label ID="lblExternalText" runat="server" Text="External Text" />
+<asp:Label ID="lblExternalText" runat="server" />
 <div id="chartIsEmpty" runat="server"></div>
 <div id="warningMessage" runat="server"></div>
 <div id="loading" runat="server"></div>

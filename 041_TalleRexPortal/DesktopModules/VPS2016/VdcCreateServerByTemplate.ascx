@@ -9,7 +9,7 @@
 <asp:Wizard ID="wizard" runat="server" DisplaySideBar="false" OnNextButtonClick="wizard_NextButtonClick" OnFinishButtonClick="wizard_FinishButtonClick" OnActiveStepChanged="wizard_ActiveStepChanged" OnSideBarButtonClick="wizard_SideBarButtonClick">
 <WizardSteps>
 <asp:WizardStep ID="stepName" runat="server" Title="Name">
-<asp:Localize ID="locNameStepTitle" runat="server" Text="Name Step Title" />
+<asp:Localize ID="locNameStepTitle" runat="server" Text="Name" />
 <div id="rowServer" runat="server">
 <asp:Localize ID="locServer" runat="server" Text="Server" />
 <tr:BootstrapDropDownList ID="ddlServer" runat="server" DataTextField="Text" DataValueField="Value" />
@@ -30,7 +30,7 @@
 <asp:RequiredFieldValidator ID="SummaryEmailValidator" runat="server" ControlToValidate="txtSummaryEmail" ErrorMessage="Enter the e-mail address for the summary" />
 </asp:WizardStep>
 <asp:WizardStep ID="stepConfig" runat="server" Title="Configuration">
-<asp:Localize ID="locConfigStepTitle" runat="server" Text="Config Step Title" />
+<asp:Localize ID="locConfigStepTitle" runat="server" Text="Configuration" />
 <tr:Generation ID="GenerationSetting" runat="server" Mode="Edit" />
 <div id="HeaderResourcesPanel" runat="server"></div>
 <asp:Localize ID="secResources" runat="server" />
@@ -50,7 +50,7 @@
 <div id="HeaderQOSPanel" runat="server"></div>
 <asp:Localize ID="secQOS" runat="server" />
 <asp:Panel ID="QOSPanel" runat="server" />
-<asp:Localize ID="locIOPSSubTitle" runat="server" Text="IOPSSub Title" />
+<asp:Localize ID="locIOPSSubTitle" runat="server" Text="HDD IOPS" />
 <asp:Label ID="lbltxtHddIOPSmin" runat="server" Text="txt Hdd IOPSmin" />
 <asp:TextBox ID="txtHddIOPSmin" runat="server" />
 <asp:Localize ID="locIOPSmin" runat="server" Text="IOPSmin" />
@@ -123,7 +123,7 @@
 </asp:WizardStep>
 <asp:WizardStep ID="stepSummary" runat="server" Title="Summary" StepType="Finish">
 <asp:Localize ID="locSummary" runat="server" Text="Summary" />
-<asp:Localize ID="locNameStepTitle2" runat="server" Text="Name Step Title2" />
+<asp:Localize ID="locNameStepTitle2" runat="server" Text="Name" />
 <asp:Localize ID="Localize1" runat="server" />
 <asp:Literal ID="litHostname" runat="server" Text="Hostname" />
 <asp:Localize ID="Localize2" runat="server" />

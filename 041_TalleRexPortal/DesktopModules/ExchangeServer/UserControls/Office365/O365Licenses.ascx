@@ -15,7 +15,7 @@
 <asp:Literal ID="litRecreateO365User" runat="server" Text="Recreate O365User" />
 <asp:LinkButton ID="lnkRecreateO365User" runat="server" OnClick="lnkRecreateO365User_Click" Text="Recreate Office 365 user" />
 <asp:Panel ID="panelO365EnabledUser" runat="server">
-<asp:Label ID="lblAzureObjectIdTitle" runat="server" Text="Azure Object Id Title" />
+<asp:Label ID="lblAzureObjectIdTitle" runat="server" Text="Azure Object ID" />
 <asp:Label ID="lblAzureObjectId" runat="server" Text="Azure Object Id" />
 <asp:TextBox ID="txtAzureObjectId" runat="server" />
 <tr:SimpleButton ID="btnAttachAzureObjectId" OnClick="btnAttachAzureObjectId_OnClick" runat="server" Text="Attach Azure Object ID" />
