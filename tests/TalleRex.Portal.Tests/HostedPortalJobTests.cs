@@ -269,6 +269,41 @@ namespace TalleRex.Portal.Tests
         }
 
         [Fact]
+        public void TheCloudFolderDashboardsPostTheirChartToItsControllerAndTheMenuLeadsToTheCloudFoldersOneWhileAnEnterpriseStorageServiceExists()
+        {
+            var server = _site.Server;
+            var admin = "{\"UserId\":1,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}";
+            foreach (var (path, json) in new[] { ("/esUsers/GetUserById", admin), ("/esUsers/GetUserSettings", "{}"), ("/esServers/CheckServiceExists", "false"),
+                ("/esEcommerce/AllowUpdateCustomerProfile", "false"), ("/esCynedexStorageSpaces/GetStorageVolumesSupportedServices", "[]"),
+                ("/esOrganizations/GetOrganization", "{\"Id\":4,\"OrganizationId\":\"contoso\"}"), ("/esCynedexCloudFolders/CheckUsersDomainExists", "true"),
+                ("/esCynedexCloudFolders/GetStatisticsByOrganization", "{}"), ("/esUsers/GetUsers", "[]"),
+                ("/esOrganizations/GetCloudFoldersOrganizationsByUserId", "[{\"Id\":4,\"Name\":\"Contoso\"},{\"Id\":5,\"Name\":\"Fabrikam\"}]") })
+                server.Answers[path] = json;
+            var host = SignedIn(admin);
+            string Menu(string servers)
+            {
+                server.Answers["/esServers/GetServersWithServices"] = servers;
+                var home = host.Request("pid=Home");
+                Assert.True(home[0] == "200", home[1]);
+                return Regex.Match(home[1], "(?s)<aside>.*</aside>").Value;
+            }
+
+            // The organization's Enterprise Storage dashboard posts its chart for the organization.
+            var storage = host.Request("pid=SpaceExchangeServer&ctl=enterprisestorage_dashboard&ItemID=4&SpaceID=3");
+            Assert.True(storage[0] == "200" && storage[1].Contains("$.post('api/CloudFoldersChart/4',"), storage[1]);
+
+            // The menu leads to the Cloud Folders dashboard only while a server has an enterprise storage service; it posts its chart for the
+            // customer it opens on, then for the one picked.
+            Assert.DoesNotContain("pid=CloudFoldersDashboard", Menu("[]"));
+            var menu = Menu("[{\"ServerId\":1,\"ServiceInfos\":[{\"ServiceName\":\"Enterprise Storage\",\"ProviderName\":\"EnterpriseStorage2012\"}]}]");
+            var link = HttpUtility.HtmlDecode(Regex.Match(menu, "href=\"Default\\.aspx\\?(pid=CloudFoldersDashboard[^\"]*)\"[^>]*>(?:<[^>]+>)*Cloud Folders Dashboard<").Groups[1].Value);
+            var dashboard = host.Request(link);
+            Assert.True(dashboard[0] == "200" && dashboard[1].Contains("$.post('api/CloudFoldersChart/4',"), link + " " + dashboard[1]);
+            var picked = host.Request(link, Form(dashboard[1], ("_EVENTTARGET", Regex.Match(dashboard[1], "name=\"([^\"]+\\$ddlCustomers)\"").Groups[1].Value), ("$ddlCustomers", "5")));
+            Assert.True(picked[0] == "200" && picked[1].Contains("$.post('api/CloudFoldersChart/5',"), picked[1]);
+        }
+
+        [Fact]
         public void ADomainsOffice365SettingsShowItsStatusAndTheTxtRecordOnlyWhileItIsUnverified()
         {
             var server = _site.Server;

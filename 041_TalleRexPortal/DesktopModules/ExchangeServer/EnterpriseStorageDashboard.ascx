@@ -17,7 +17,7 @@
   <cdt:Column ID="ColumnFolderMapping" DisplayName="Drive Mapping" />
 </uc:CynedexDataTable>
 <asp:Localize ID="Localize1" runat="server" />
-<uc:Chart ID="chartCostByResources" runat="server" />
+<uc:Chart ID="chartCostByResources" runat="server" ChartDataUrl="api/CloudFoldersChart/" />
 <asp:Localize ID="locQuotaFolders" runat="server" Text="Quota Folders" />
 <tr:QuotaViewer ID="foldersQuota" runat="server" />
 <asp:Localize ID="locQuotaAvailableSpace" runat="server" Text="Quota Available Space" />

@@ -66,8 +66,10 @@ namespace TalleRex.Portal.CloudFolders
                         messageBox.ShowWarningMessage("WEB_SITE_IS_NOT_CREATED");
                         return;
                     }
-                    // The selected id is appended to the chart's data URL.
+                    // The selected id is appended to the chart's data URL, and the chart bound again: by
+                    // itself it binds only on a first load, so a customer picked later would draw nothing.
                     chartCostByResources.ChartDataUrl += ddlCustomers.SelectedValue;
+                    chartCostByResources.BindData();
                     BindSharedFoldersStats();
                     hdnItemId.Value = ddlCustomers.SelectedValue;
                 }
