@@ -124,7 +124,7 @@ namespace TalleRex.Portal.Tests
 
             Assert.Contains("\"itemId\":5", _server.Bodies[_server.Paths.IndexOf("/esCynedexCloudFolders/GetResourcesData")]);
             Assert.Contains("Total: 25 GB", answer);
-            Assert.Contains("\"serviceMessage\":\"\"", answer);
+            Assert.Contains("\"warningMessage\":\"\"", answer);
             Assert.Contains("Personal", answer);
 
             _server.Answers["/esCynedexCloudFolders/GetResourcesData"] = "{\"Dimension\":\"GB\",\"Items\":[]}";
