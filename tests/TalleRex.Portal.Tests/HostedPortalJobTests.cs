@@ -509,7 +509,7 @@ namespace TalleRex.Portal.Tests
         }
 
         [Fact]
-        public void ASubscriptionIsSavedFromItsScreenWhileThePaymentProfilePopupIsEmpty()
+        public void ASubscriptionIsSavedFromItsScreenWhileThePaymentProfilePopupIsEmptyAndItsTermChangeLinksItsPaymentProfiles()
         {
             var server = _site.Server;
             var admin = "{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}";
@@ -522,7 +522,7 @@ namespace TalleRex.Portal.Tests
             server.Answers["/esEcommerce/GetCustomerPaymentProfiles"] = "[{\"Id\":9,\"CustomerType\":1,\"FirstName\":\"Ann\",\"CreditAccount\":{\"CreditAccountName\":\"Main\"}}]";
             foreach (var (path, answer) in new[] { ("GetSubscriptionBalance", "0"), ("GetSubscriptionRevenue", "0"), ("GetEcProduct", "{\"PlanId\":3}"),
                 ("IsTaxJarEnabled", "false"), ("GetEcSubscriptionCaption", "\"Web hosting\""), ("AllowChangeQuantity", "false"), ("GetSubscriptionBriefInfo", "{}"),
-                ("GetPaymentProfileBalance", "0"), ("UpdateEcSubscription", null) })
+                ("GetPaymentProfileBalance", "0"), ("UpdateEcSubscription", null), ("GetSubscriptionSurcharge", "0") })
                 server.Answers["/esEcommerce/" + path] = answer;
             server.Answers["/esRegionalData/GetAllCountries"] = "[]";
             var host = SignedIn(admin);
@@ -538,6 +538,10 @@ namespace TalleRex.Portal.Tests
             Assert.True(update >= 0, string.Join(" ", server.Paths));
             Assert.Contains("\"Id\":5,", server.Bodies[update]);
             Assert.Contains("\"PaymentProfileId\":9,", server.Bodies[update]);
+
+            // The term change screen links the chosen profile's editor and a new profile's, each by its text.
+            var term = host.Request("pid=Ecommerce&ctl=subscriptions_change_term&UserID=7&RecordId=5");
+            Assert.Matches("ctl=payment_profiles_edit&amp;RecordId=9\"[^>]*>Edit payment profile</a>\\s*<a [^>]*ctl=payment_profiles_edit\"[^>]*>Create payment profile</a>", term[1]);
         }
 
         [Fact]

@@ -16,8 +16,8 @@
 <div id="rowPaymentProfile" runat="server"></div>
 <asp:Label ID="lblPaymentProfile" runat="server" Text="Payment Profile" />
 <asp:DropDownList ID="ddlPaymentProfile" runat="server" DataTextField="Key" DataValueField="Value" />
-<a id="lnkPaymentProfileEdit" runat="server"></a>
-<a id="lnkPaymentProfileCreate" runat="server"></a>
+<a id="lnkPaymentProfileEdit" runat="server" target="_blank">Edit payment profile</a>
+<a id="lnkPaymentProfileCreate" runat="server" target="_blank">Create payment profile</a>
 <asp:LinkButton ID="lnkPaymentProfileRefresh" OnClick="lnkPaymentProfileRefresh_OnClick" runat="server" Text="Refresh payment profiles" />
 <asp:Label ID="lblOneTimePayment" runat="server" Text="One Time Payment" />
 <asp:Label ID="lblOneTimePaymentValue" runat="server" Text="One Time Payment Value" />

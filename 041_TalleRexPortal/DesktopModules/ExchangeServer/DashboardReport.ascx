@@ -8,7 +8,7 @@
 <tr:BootstrapDropDownList ID="ddlCustomers" runat="server" AutoPostBack="true" OnDataBinding="ddlCustomers_DataBinding" OnSelectedIndexChanged="ddlCustomers_OnSelectedIndexChanged" />
 <uc:Chosen ID="chResourceGroups" runat="server" />
 <tr:SimpleButton ID="btnSetGroups" runat="server" Text="Set Groups" OnClick="btnSetGroups_OnClick" />
-<a id="anchorConsumptionReport" runat="server"></a>
+<a id="anchorConsumptionReport" runat="server">Consumption Report</a>
 <tr:SimpleButton ID="btnDownloadReport" runat="server" Text="Download Report" OnClick="btnDownloadReport_OnClick" />
 <asp:Localize ID="locCostByResourcesTitle" runat="server" Text="Cost By Resources" />
 <asp:Localize ID="locBurnRateTitle" runat="server" Text="Burn Rate" />

@@ -38,15 +38,15 @@
 <uc:Telemetry ID="telemetryMemory" runat="server" />
 </div>
 <div id="updatesDropdown" runat="server">
-<a id="criticalUpdatesLink" runat="server"></a>
-<a id="definitionUpdatesLink" runat="server"></a>
-<a id="driversLink" runat="server"></a>
-<a id="featurePacksLink" runat="server"></a>
-<a id="securityUpdatesLink" runat="server"></a>
-<a id="servicePacksLink" runat="server"></a>
-<a id="toolsLink" runat="server"></a>
-<a id="updateRollupsLink" runat="server"></a>
-<a id="updatesLink" runat="server"></a>
+<a id="criticalUpdatesLink" runat="server" href="#criticalUpdates">Critical Updates</a>
+<a id="definitionUpdatesLink" runat="server" href="#definitionUpdates">Definition Updates</a>
+<a id="driversLink" runat="server" href="#drivers">Drivers</a>
+<a id="featurePacksLink" runat="server" href="#featurePacks">Feature Packs</a>
+<a id="securityUpdatesLink" runat="server" href="#securityUpdates">Security Updates</a>
+<a id="servicePacksLink" runat="server" href="#servicePacks">Service Packs</a>
+<a id="toolsLink" runat="server" href="#tools">Tools</a>
+<a id="updateRollupsLink" runat="server" href="#updateRollups">Update Rollups</a>
+<a id="updatesLink" runat="server" href="#updates">Updates</a>
 </div>
 <div id="liLocation" runat="server">
 <uc:Telemetry ID="telemetryLocation" runat="server" />
@@ -78,15 +78,15 @@
 <asp:CheckBox ID="PublicNetworksCheckbox" Text="Public Networks" runat="server" OnCheckedChanged="PublicNetworksCheckbox_CheckedChanged" AutoPostBack="true" />
 <asp:Label ID="EnablingPublicLabel" runat="server" />
 <asp:Label ID="DisablingPublicLabel" runat="server" />
-<asp:Repeater ID="rptCriticalUpdates" runat="server"><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
-<asp:Repeater ID="rptDefinitionUpdates" runat="server"><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
-<asp:Repeater ID="rptDrivers" runat="server"><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
-<asp:Repeater ID="rptFeaturePacks" runat="server"><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
-<asp:Repeater ID="rptSecurityUpdates" runat="server"><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
-<asp:Repeater ID="rptServicePacks" runat="server"><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
-<asp:Repeater ID="rptTools" runat="server"><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
-<asp:Repeater ID="rptUpdateRollups" runat="server"><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
-<asp:Repeater ID="rptUpdates" runat="server"><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptCriticalUpdates" runat="server"><HeaderTemplate><div id="criticalUpdates"></div></HeaderTemplate><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptDefinitionUpdates" runat="server"><HeaderTemplate><div id="definitionUpdates"></div></HeaderTemplate><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptDrivers" runat="server"><HeaderTemplate><div id="drivers"></div></HeaderTemplate><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptFeaturePacks" runat="server"><HeaderTemplate><div id="featurePacks"></div></HeaderTemplate><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptSecurityUpdates" runat="server"><HeaderTemplate><div id="securityUpdates"></div></HeaderTemplate><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptServicePacks" runat="server"><HeaderTemplate><div id="servicePacks"></div></HeaderTemplate><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptTools" runat="server"><HeaderTemplate><div id="tools"></div></HeaderTemplate><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptUpdateRollups" runat="server"><HeaderTemplate><div id="updateRollups"></div></HeaderTemplate><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptUpdates" runat="server"><HeaderTemplate><div id="updates"></div></HeaderTemplate><ItemTemplate><asp:Repeater ID="rptProperties" runat="server" DataSource='<%# Container.DataItem %>'><ItemTemplate><%# GetName(Container.DataItem) %>: <%# GetValue(Container.DataItem) %><br /></ItemTemplate></asp:Repeater><hr /></ItemTemplate></asp:Repeater>
 <asp:UpdatePanel ID="UpdatePanel1" runat="server" UpdateMode="Conditional"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <tr:SimpleMessageBox ID="messageBoxSettings" runat="server" />
 <div id="rowRemoteAdSsl" runat="server">

@@ -10,8 +10,8 @@
 <tr:BootstrapDropDownList ID="ddlPeriods" OnSelectedIndexChanged="ddlPeriods_OnSelectedIndexChanged" AutoPostBack="true" OnDataBinding="ddlPeriods_DataBinding" runat="server" />
 <uc:Chosen ID="chResourceGroups" runat="server" />
 <tr:SimpleButton ID="btnSetGroups" OnClick="btnSetGroups_OnClick" runat="server" Text="Set Groups" />
-<a id="anchorAzurePortal" runat="server"></a>
-<a id="anchorConsumptionReport" runat="server"></a>
+<a id="anchorAzurePortal" runat="server">Azure Portal</a>
+<a id="anchorConsumptionReport" runat="server">Consumption Report</a>
 <tr:SimpleButton ID="btnDownloadReport" OnClick="btnDownloadReport_OnClick" runat="server" Text="Download Report" />
 <asp:Localize ID="locCostByResourcesTitle" runat="server" Text="Cost By Resources Title" />
 <uc:Chart ID="chartCostByResources" runat="server" />

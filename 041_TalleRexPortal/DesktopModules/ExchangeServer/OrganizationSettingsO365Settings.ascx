@@ -31,7 +31,7 @@
 <div id="tableAdminServices" runat="server">
 <asp:Localize ID="locAdminServices" runat="server" Text="Admin Services" />
 <a id="anchorO365Portal" runat="server"></a>
-<a id="anchorAzurePortal" runat="server"></a>
+<a id="anchorAzurePortal" runat="server">Azure Portal</a>
 </div>
 <tr:CollapsiblePanel ID="colO365Settings" runat="server" />
 <asp:Panel ID="panelO365Settings" runat="server" />

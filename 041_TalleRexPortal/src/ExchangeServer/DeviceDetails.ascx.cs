@@ -734,6 +734,10 @@ namespace TalleRex.Portal.ExchangeServer
                 return;
             }
 
+            // Each link leads to its kind's list on this page; a bare "#list" would be resolved against this control's folder.
+            foreach (var link in updatesDropdown.Controls.OfType<System.Web.UI.HtmlControls.HtmlAnchor>())
+                link.HRef = Request.RawUrl + link.HRef;
+
             if (updatesObj.CriticalUpdates.Count == 0)
             {
                 criticalUpdatesLink.Visible = false;

@@ -19,7 +19,7 @@
 <asp:Label ID="lblAzureObjectId" runat="server" Text="Azure Object Id" />
 <asp:TextBox ID="txtAzureObjectId" runat="server" />
 <tr:SimpleButton ID="btnAttachAzureObjectId" OnClick="btnAttachAzureObjectId_OnClick" runat="server" Text="Attach Azure Object ID" />
-<a id="anchorAzurePortal" runat="server"></a>
+<a id="anchorAzurePortal" runat="server">Azure Portal</a>
 <asp:Label ID="lblLicenses" runat="server" Text="Licenses" />
 <tr:BootstrapDropDownList ID="ddlLiceneses" OnSelectedIndexChanged="ddlLiceneses_OnSelectedIndexChanged" AutoPostBack="true" runat="server" />
 <tr:SimpleButton ID="btnAddLicense" OnClick="btnAddLicense_OnClick" runat="server" Text="Add License" />
