@@ -735,8 +735,9 @@ namespace TalleRex.Portal.ExchangeServer
             }
 
             // Each link leads to its kind's list on this page; a bare "#list" would be resolved against this control's folder.
+            // The fragment is taken from the link, whose address view state keeps, so a rebind after a command gives the same address.
             foreach (var link in updatesDropdown.Controls.OfType<System.Web.UI.HtmlControls.HtmlAnchor>())
-                link.HRef = Request.RawUrl + link.HRef;
+                link.HRef = Request.RawUrl + link.HRef.Substring(link.HRef.IndexOf('#'));
 
             if (updatesObj.CriticalUpdates.Count == 0)
             {
