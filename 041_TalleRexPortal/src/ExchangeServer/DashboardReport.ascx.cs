@@ -188,8 +188,6 @@ namespace TalleRex.Portal.ExchangeServer
 
         protected void ddlCustomers_OnSelectedIndexChanged(object sender, EventArgs e)
         {
-            btnDownloadReport.Visible = !string.IsNullOrEmpty(ddlCustomers.SelectedValue) && ddlCustomers.SelectedValue != "0";
-            anchorConsumptionReport.Visible = !string.IsNullOrEmpty(ddlCustomers.SelectedValue) && ddlCustomers.SelectedValue != "0";
             // No restoreState here: the old checks belong to another organization's groups.
             ResourceGroupsDataBind();
             BindChartData();
