@@ -30,7 +30,7 @@
 </div>
 <div id="tableAdminServices" runat="server">
 <asp:Localize ID="locAdminServices" runat="server" Text="Admin Services" />
-<a id="anchorO365Portal" runat="server"></a>
+<a id="anchorO365Portal" runat="server">Office 365 Portal</a>
 <a id="anchorAzurePortal" runat="server">Azure Portal</a>
 </div>
 <tr:CollapsiblePanel ID="colO365Settings" runat="server" />
