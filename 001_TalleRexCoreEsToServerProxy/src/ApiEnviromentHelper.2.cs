@@ -1290,12 +1290,12 @@ namespace TalleRex.CoreEsToServerProxy
         }
 
         /// <summary>
-        /// This address uses the GetRgsWorkflows segment, the same one as the listing method above.
+        /// This address uses the GetRgsWorkflow segment, not the listing method's segment above.
         /// It places the name where the listing method places the name prefix.
         /// </summary>
         public Uri GetRgsWorkflow(string organizationId, string name)
         {
-            return new Uri(_baseUri, String.Format("LyncServer/GetRgsWorkflows/{0}/{1}/", PrepareParam(organizationId), PrepareParam(name)));
+            return new Uri(_baseUri, String.Format("LyncServer/GetRgsWorkflow/{0}/{1}/", PrepareParam(organizationId), PrepareParam(name)));
         }
 
         public Uri SetRgsWorkflow
