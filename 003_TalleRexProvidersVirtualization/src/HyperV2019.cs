@@ -138,12 +138,13 @@ namespace TalleRex.Providers.Virtualization.HyperV
             base.OnVmUpdated(vm, isNew);
 
             // New VMs swallow errors, while updates call SetAvailabilitySet directly, so an update
-            // failure reaches the caller.
+            // failure reaches the caller. Null sets are unknown (GetVmAvailabilitySets gives null
+            // when it cannot read them) and leave the VM's sets as they are; an empty list clears them.
             if (isNew)
             {
                 SetAvailibilitySetsForNewVm(vm);
             }
-            else
+            else if (vm.AvailabilitySets != null)
             {
                 SetAvailabilitySet(vm.Name, vm.AvailabilitySets);
             }
