@@ -237,6 +237,7 @@ namespace TalleRex.Providers.Virtualization.HyperV
 
                     // Runs only after a pass that found no match.
                     RefreshAllHosts();
+                    throw new Exception("Can't find sever by VM ID " + vmId);
                 }));
 
                 // Thrown when every attempt found no match.
