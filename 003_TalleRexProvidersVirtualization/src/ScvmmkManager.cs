@@ -70,7 +70,7 @@ namespace TalleRex.Providers.Virtualization.HyperV
         /// </summary>
         public void SetCustomerSubnets(string customer, string portProfileId, SubnetVlan[] subnets)
         {
-            if (string.IsNullOrEmpty(portProfileId))
+            if (string.IsNullOrEmpty(portProfileId) || subnets == null)
             {
                 return;
             }
