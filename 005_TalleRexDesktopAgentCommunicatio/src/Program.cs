@@ -30,9 +30,9 @@ namespace TalleRex.Desktop.Agent.Communication
                 var content = args.Length > 2 ? args[2]?.Replace("&quot;", "\"") : null;
 
                 Log.Info("-----------------------------------------------------------------------------------------");
-                // Content is cut by Ellipsis to 10 so the log does not hold the full value, which
-                // for SetMigrationCredentials includes the password.
-                Log.Info("Communication app started with arg0: " + args[0] + ", command: " + arg + ", content: " + (content == null ? null : Common.Log.Ellipsis(content, 10)));
+                // Content is cut by Ellipsis to 10 so the log does not hold the full value, and it is
+                // left out for SetMigrationCredentials, whose content includes the password.
+                Log.Info("Communication app started with arg0: " + args[0] + ", command: " + arg + ", content: " + (content == null || arg == "SetMigrationCredentials" ? null : Common.Log.Ellipsis(content, 10)));
 
                 switch (arg)
                 {
@@ -95,7 +95,7 @@ namespace TalleRex.Desktop.Agent.Communication
                         break;
                 }
 
-                Log.Info("Communication app executed. (command: " + arg + ", content: " + (content == null ? null : Common.Log.Ellipsis(content, 10)) + ")");
+                Log.Info("Communication app executed. (command: " + arg + ", content: " + (content == null || arg == "SetMigrationCredentials" ? null : Common.Log.Ellipsis(content, 10)) + ")");
             }
             catch (Exception ex)
             {
