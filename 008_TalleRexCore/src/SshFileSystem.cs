@@ -19,6 +19,23 @@ namespace TalleRex.Core
 
         protected override void DeleteDirectory(string dir, bool recursive)
         {
+            if (recursive)
+                DeleteRecursive(dir);
+            else
+                Sftp.DeleteDirectory(dir);
+        }
+
+        private void DeleteRecursive(string dir)
+        {
+            foreach (var entry in Sftp.ListDirectory(dir))
+            {
+                if (entry.Name == "." || entry.Name == "..")
+                    continue;
+                if (entry.IsDirectory)
+                    DeleteRecursive(entry.FullName);
+                else
+                    Sftp.DeleteFile(entry.FullName);
+            }
             Sftp.DeleteDirectory(dir);
         }
 
