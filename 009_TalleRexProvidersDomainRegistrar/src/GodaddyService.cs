@@ -54,7 +54,7 @@ namespace TalleRex.Providers.DomainRegistrar.Godaddy
                 {
                     agreementKeys = GetAgreements(domain, privacy, false).Select(o => o.AgreementKey).ToArray(),
                     agreedBy = $"{registrant.FirstName} {registrant.LastName}",
-                    agreedAt = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss.000000Z"),
+                    agreedAt = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.000000Z"),
                 },
                 period = periodYears,
                 nameServers = _settings.NameServers,
@@ -152,7 +152,7 @@ namespace TalleRex.Providers.DomainRegistrar.Godaddy
                 {
                     agreementKeys = GetAgreements(domain, privacy, false).Select(o => o.AgreementKey).ToArray(),
                     agreedBy = $"{registrant.FirstName} {registrant.LastName}",
-                    agreedAt = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss.000000Z"),
+                    agreedAt = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.000000Z"),
                 },
                 period = periodYears,
                 nameServers = _settings.NameServers,
@@ -236,7 +236,7 @@ namespace TalleRex.Providers.DomainRegistrar.Godaddy
                 {
                     agreementKeys = GetAgreements(domain, privacy, true).Select(o => o.AgreementKey).ToArray(),
                     agreedBy = reigstratorName,
-                    agreedAt = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss.000000Z"),
+                    agreedAt = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.000000Z"),
                 },
                 period = period,
                 renewAuto = renewAuto,
@@ -255,7 +255,7 @@ namespace TalleRex.Providers.DomainRegistrar.Godaddy
                 {
                     agreementKeys = GetAgreements(domain, true, false).Select(o => o.AgreementKey).ToArray(),
                     agreedBy = registratorName,
-                    agreedAt = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss.000000Z"),
+                    agreedAt = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.000000Z"),
                 }
             }, $"/v1/domains/{domain}/privacy/purchase", new NameValueCollection() { { "X-Shopper-Id", shopperId } });
 
