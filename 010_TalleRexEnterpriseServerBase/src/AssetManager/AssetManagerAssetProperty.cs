@@ -39,12 +39,11 @@ public class AssetManagerAssetTypeProperty
     }
 
     /// <summary>
-    /// Gives null when Type does not match; a matching type with null MetaData is handed straight
-    /// to the deserializer.
+    /// Gives null when Type does not match or when no MetaData is stored yet.
     /// </summary>
     private T GetMetaData<T>(AssetManagerDataType type)
     {
-        if (Type != type)
+        if (Type != type || MetaData == null)
         {
             return default;
         }
