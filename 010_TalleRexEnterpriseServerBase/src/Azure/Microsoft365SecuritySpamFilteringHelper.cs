@@ -41,7 +41,7 @@ namespace TalleRex.EnterpriseServer.Base.Azure
         /// recasing this list does not change validation results, but adding or removing an entry
         /// does.
         /// </summary>
-        static readonly string[] MalwareFilterPolicy_FileTypes = new[] { "ani", "apk", "app", "appx", "arj", "bat", "cab", "cmd", "com", "deb", "dex", "dll", "docm", "elf", "exe", "hta", "img", "iso", "jar", "jnlp", "kext", "lha", "lib", "library", "lnk", "lzh", "macho", "msc", "msi", "msix", "brilalin", "mst", "pif", "ppa", "ppam", "reg", "rev", "scf", "scr", "sct", "sys", "uif", "vb", "vbe", "vbs", "vxd", "wsc", "wsf", "wsh", "xll", "xz", "z", "ace" };
+        static readonly string[] MalwareFilterPolicy_FileTypes = new[] { "ani", "apk", "app", "appx", "arj", "bat", "cab", "cmd", "com", "deb", "dex", "dll", "docm", "elf", "exe", "hta", "img", "iso", "jar", "jnlp", "kext", "lha", "lib", "library", "lnk", "lzh", "macho", "msc", "msi", "msix", "msp", "mst", "pif", "ppa", "ppam", "reg", "rev", "scf", "scr", "sct", "sys", "uif", "vb", "vbe", "vbs", "vxd", "wsc", "wsf", "wsh", "xll", "xz", "z", "ace" };
 
         /// <summary>
         /// The shape the service uses out of the box, used to detect an untouched default policy.
