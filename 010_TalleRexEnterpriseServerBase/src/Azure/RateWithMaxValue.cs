@@ -18,7 +18,11 @@ namespace TalleRex.EnterpriseServer.Base.Azure
         /// 11.5.
         /// </summary>
         [DataMember]
-        public double PriceWithMargin => Price * (100 + MarginPercent) / 100;
+        public double PriceWithMargin
+        {
+            get => Price * (100 + MarginPercent) / 100;
+            private set { }
+        }
 
         public RateWithMaxValue()
         {
