@@ -293,9 +293,9 @@ namespace TalleRex.EnterpriseServer.Base.Common
                         {
                             // Keep the stored value — or, when there is none to keep, drop the placeholder.
                             var storedChild = storedObj?[property.Name];
-                            // Only a stored string is copied back; a missing, null or non-string
+                            // Only a stored string or number is copied back; a missing, null or other
                             // stored value leaves an empty string, so the mask is never saved.
-                            property.Value = storedChild != null && storedChild.Type == JTokenType.String
+                            property.Value = IsRestorable(storedChild)
                                 ? storedChild.DeepClone()
                                 : JValue.CreateString(string.Empty);
                         }
@@ -313,11 +313,25 @@ namespace TalleRex.EnterpriseServer.Base.Common
                     {
                         // Arrays are matched by index; items past the stored length have nothing
                         // to restore.
-                        ResolveToken(arr[i], storedArr != null && i < storedArr.Count ? storedArr[i] : null);
+                        var storedItem = storedArr != null && i < storedArr.Count ? storedArr[i] : null;
+                        if (arr[i].Type == JTokenType.String && IsMask(arr[i].Value<string>()))
+                        {
+                            arr[i] = IsRestorable(storedItem)
+                                ? storedItem.DeepClone()
+                                : JValue.CreateString(string.Empty);
+                        }
+                        else
+                        {
+                            ResolveToken(arr[i], storedItem);
+                        }
                     }
 
                     break;
             }
         }
+
+        private static bool IsRestorable(JToken stored) =>
+            stored != null && (stored.Type == JTokenType.String || stored.Type == JTokenType.Integer ||
+                               stored.Type == JTokenType.Float);
     }
 }
