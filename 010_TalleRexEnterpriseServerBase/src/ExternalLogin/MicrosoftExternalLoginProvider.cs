@@ -135,7 +135,7 @@ namespace TalleRex.EnterpriseServer.Base.ExternalLogin
                 throw new Exception($"MS login error - {error}: {errorDesc}");
             }
             // A mismatch stops here, before any token request is sent.
-            if ((string)httpContext.Session[MicrosoftexternalloginproviderStatemarker] != state)
+            if (string.IsNullOrEmpty(state) || (string)httpContext.Session[MicrosoftexternalloginproviderStatemarker] != state)
             {
                 throw new Exception("State marker is not valid");
             }
