@@ -58,7 +58,7 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
 
 		/// <summary>
 		/// Statuses compare the site's current storage space and service with the target ones;
-		/// Correct means the site already uses the target.
+		/// SameStorageSpace and SameService mean the site already uses the target.
 		/// </summary>
 		public SpaceMigrationWebsite(WebSite site, int storageSpaceId, int serviceId)
 		{
@@ -69,8 +69,8 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
 			LogsPath = site.LogsPath;
 			DataPath = site.DataPath;
 			PackageId = site.PackageId;
-			StorageStatus = site.StorageSpaceId == storageSpaceId ? WebsiteMigrationStorageStatus.Correct : WebsiteMigrationStorageStatus.Outdated;
-			ServiceStatus = site.ServiceId == serviceId ? WebsiteMigrationServiceStatus.Correct : WebsiteMigrationServiceStatus.Outdated;
+			StorageStatus = site.StorageSpaceId == storageSpaceId ? WebsiteMigrationStorageStatus.SameStorageSpace : WebsiteMigrationStorageStatus.DifferentStorageSpace;
+			ServiceStatus = site.ServiceId == serviceId ? WebsiteMigrationServiceStatus.SameService : WebsiteMigrationServiceStatus.DifferentService;
 		}
 
 		public int PackageId { get; set; }
