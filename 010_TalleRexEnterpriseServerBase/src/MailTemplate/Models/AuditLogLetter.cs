@@ -45,7 +45,7 @@ namespace TalleRex.EnterpriseServer.Base.MailTemplate.Models
                     Date = $"{l.Date:s} ({l.Date - startLogTime:g})",
                     Severity = l.Severity,
                     Text = isHtml
-                        ? (l.Text + "\n" + l.ExceptionStackTrace).Replace("\n", "<br />")
+                        ? global::System.Net.WebUtility.HtmlEncode(l.Text + "\n" + l.ExceptionStackTrace).Replace("\n", "<br />")
                         : (l.Text + "\n" + l.ExceptionStackTrace),
                 }).OrderBy(item => item.Date).ToList()
             };

@@ -46,7 +46,7 @@ namespace TalleRex.EnterpriseServer.MailTemplate.Models
 					{
 						Date = String.Format("{0:s} ({1:g})", l.Date, l.Date - startLogTime),
 						Severity = l.Severity,
-						Text = isHtml ? (l.Text + "\n" + l.ExceptionStackTrace).Replace("\n", "<br />") : l.Text + "\n" + l.ExceptionStackTrace
+						Text = isHtml ? global::System.Net.WebUtility.HtmlEncode(l.Text + "\n" + l.ExceptionStackTrace).Replace("\n", "<br />") : l.Text + "\n" + l.ExceptionStackTrace
 					})
 					.OrderBy(item => item.Date)
 					.ToList()
