@@ -90,7 +90,7 @@ namespace TalleRex.EnterpriseServer.Base.StorageSpaces
         {
             get
             {
-                if (DriveLetter?.Length == 1) return DriveLetter += @":\";
+                if (DriveLetter?.Length == 1) return DriveLetter + @":\";
                 return DriveLetter;
             }
         }

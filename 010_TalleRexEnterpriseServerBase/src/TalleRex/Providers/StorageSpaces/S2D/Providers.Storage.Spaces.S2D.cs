@@ -17,10 +17,9 @@ namespace TalleRex.Providers.StorageSpaces.S2D
         {
             get
             {
-                // A one-character letter such as "E" becomes "E:\" and is written back to
-                // DriveLetter, so later reads return it unchanged. Null yields null, and longer
-                // values pass through as they are.
-                return (this.DriveLetter ?? "").Length == 1 ? (this.DriveLetter = String.Concat(this.DriveLetter, ":\\")) : this.DriveLetter;
+                // A one-character letter such as "E" gives "E:\"; DriveLetter stays as it is. Null
+                // yields null, and longer values pass through as they are.
+                return (this.DriveLetter ?? "").Length == 1 ? String.Concat(this.DriveLetter, ":\\") : this.DriveLetter;
             }
         }
         public Int64 SizeBytesPerformance { get; set; }
