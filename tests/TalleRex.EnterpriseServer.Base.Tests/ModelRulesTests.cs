@@ -32,6 +32,19 @@ namespace TalleRex.EnterpriseServer.Base.Tests
         }
 
         [Fact]
+        public void ThePackageSummaryLetterOffersTheAddressKeysOfItsItemsTable()
+        {
+            var letter = new PackageSummaryLetter();
+
+            var statements = letter.GetStatements(letter).ToList();
+
+            // The sending code adds each Items key to the template's values (PackageSummaryLetterExtension).
+            Assert.Contains(statements, s => s.PropertyName == "MySQLAddress" && s.Type == "string");
+            Assert.Contains(statements, s => s.PropertyName == "MsSqlServerExternalAddress");
+            Assert.DoesNotContain(statements, s => s.PropertyName == "Items");
+        }
+
+        [Fact]
         public void TheDeviceReportOffersOnlyItsChecksNotItsSettingKeys()
         {
             var values = DevicesReportParametersTaskValues.GetParametersValues;

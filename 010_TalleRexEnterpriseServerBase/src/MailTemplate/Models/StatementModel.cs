@@ -134,10 +134,10 @@ namespace TalleRex.EnterpriseServer.Base.MailTemplate.Models
                 if (attrs.Any(attr => attr is IgnoreStatementAttribute))
                     continue;
 
-                // A property named "Hashtable" is listed by its keys rather than as itself. To
-                // read the keys, the declaring type must have a parameterless constructor and a
-                // non-null Hashtable.
-                if (prop.Name == typeof(Hashtable).Name)
+                // A Hashtable property (e.g. PackageSummaryLetter's "Items") is listed by its keys
+                // rather than as itself. To read the keys, the declaring type must have a
+                // parameterless constructor and a non-null Hashtable.
+                if (prop.PropertyType == typeof(Hashtable))
                 {
                     var modelInstance = Activator.CreateInstance(type);
                     var hashtable = (Hashtable)prop.GetValue(modelInstance);

@@ -582,10 +582,9 @@ namespace TalleRex.EnterpriseServer.MailTemplate.Models
                 if (attrs.Any(attr => attr is IgnoreStatementAttribute))
                     continue;
 
-                // Matches by property name, not type: only a property named exactly "Hashtable"
-                // takes this path. PackageSummaryLetter's property is named "Items", so it does
-                // not.
-                if (prop.Name == typeof(System.Collections.Hashtable).Name)
+                // Matches by property type, so any Hashtable property takes this path, e.g.
+                // PackageSummaryLetter's "Items".
+                if (prop.PropertyType == typeof(System.Collections.Hashtable))
                 {
                     // Needs a public parameterless constructor that fills the table; each key's
                     // type comes from its default value, so a null value throws here.
