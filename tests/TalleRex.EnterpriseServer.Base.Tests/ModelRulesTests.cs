@@ -45,6 +45,16 @@ namespace TalleRex.EnterpriseServer.Base.Tests
         }
 
         [Fact]
+        public void TheEarliestRequiredUpdateIsFoundWhenTheAgentSendsNoListForACategory()
+        {
+            var agent = Newtonsoft.Json.JsonConvert.DeserializeObject<TalleRex.EnterpriseServer.Base.WindowsAgent.Base.AgentInfo>(
+                "{\"SystemInfo\":{\"Updates\":{\"CriticalUpdates\":[{\"Title\":\"KB1\",\"LastDeploymentChangeTime\":\"2024-03-01T00:00:00\"}]," +
+                "\"SecurityUpdates\":null,\"ServicePacks\":null,\"UpdateRollups\":null,\"Updates\":null}}}");
+
+            Assert.Equal(new DateTime(2024, 3, 1), agent.GetCriticalUpdatesEarliestDate());
+        }
+
+        [Fact]
         public void TheDeviceReportOffersOnlyItsChecksNotItsSettingKeys()
         {
             var values = DevicesReportParametersTaskValues.GetParametersValues;

@@ -197,11 +197,11 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Base
 
             // Takes the earliest deployment time across the required categories, leaving out
             // optional updates, timeout entries and dates before 2000.
-            var list = updates.CriticalUpdates
-                .Concat(updates.SecurityUpdates)
-                .Concat(updates.ServicePacks)
-                .Concat(updates.UpdateRollups)
-                .Concat(updates.Updates.Where(x => x.IsOptional == false))
+            var list = (updates.CriticalUpdates ?? Enumerable.Empty<DeviceInfo_Update>())
+                .Concat(updates.SecurityUpdates ?? Enumerable.Empty<DeviceInfo_Update>())
+                .Concat(updates.ServicePacks ?? Enumerable.Empty<DeviceInfo_Update>())
+                .Concat(updates.UpdateRollups ?? Enumerable.Empty<DeviceInfo_Update>())
+                .Concat((updates.Updates ?? Enumerable.Empty<DeviceInfo_Update>()).Where(x => x.IsOptional == false))
                 .Where(x => IsRealUpdate(x) && x.LastDeploymentChangeTime >= MinValidDeploymentDate)
                 .ToArray();
 
