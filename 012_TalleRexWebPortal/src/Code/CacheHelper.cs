@@ -164,7 +164,11 @@ namespace TalleRex.WebPortal.Code
       var value = ctx.Cache.Get(key);
       if (value == null)
       {
-        ctx.Cache.Insert(key, value = getter(), null, DateTime.Now.Add(timeOut), System.Web.Caching.Cache.NoSlidingExpiration);
+        value = getter();
+        if (value != null)
+        {
+          ctx.Cache.Insert(key, value, null, DateTime.Now.Add(timeOut), System.Web.Caching.Cache.NoSlidingExpiration);
+        }
       }
       return (T)value;
     }
