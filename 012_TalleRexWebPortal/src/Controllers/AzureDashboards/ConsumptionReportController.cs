@@ -19,6 +19,9 @@ namespace TalleRex.WebPortal.Controllers.AzureDashboards {
             var authManager = new Code.NetIdentity.TwoFactor.TwoFactorAuthManager();
             if(!authManager.IsAuthenticated())
                 return GetDefaultResult();
+            var ui = PortalUtils.GetCurrentUser();
+            if(ui.Role != UserRole.Administrator && isAdmin)
+                return GetDefaultResult();
             
             var service = new esMicrosoftOnlineServices();
             PortalUtils.ConfigureEnterpriseServerProxy(service);
