@@ -14,6 +14,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables
         }
         
         [HttpGet]
+        [Authorize]
         public AuditModalExecutionLogRecord GetInfo(string recordid)
         {
             return _recordManager.GetExecutionLogRecord(recordid);
