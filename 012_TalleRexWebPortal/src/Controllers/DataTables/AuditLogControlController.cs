@@ -52,6 +52,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables
             }
         }
 
+        [Authorize]
         [HttpGet]
         public AuditModalLogRecord GetInfo(string recordid)
         {
