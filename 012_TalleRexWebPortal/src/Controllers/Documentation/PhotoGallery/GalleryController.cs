@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
 using System.Threading.Tasks;
 using System.Web;
 using System.Web.Http;
@@ -459,7 +460,8 @@ namespace TalleRex.WebPortal.Controllers.Documentation.PhotoGallery
             try
             {
                 if (!Uri.TryCreate(image.FileUrl, UriKind.Absolute, out Uri fileUri)
-                    || (fileUri.Scheme != Uri.UriSchemeHttp && fileUri.Scheme != Uri.UriSchemeHttps))
+                    || (fileUri.Scheme != Uri.UriSchemeHttp && fileUri.Scheme != Uri.UriSchemeHttps)
+                    || !IsPublicHost(fileUri.DnsSafeHost))
                     throw new ArgumentException("Invalid file URL");
 
                 using (var client = new WebClient())
@@ -525,6 +527,31 @@ namespace TalleRex.WebPortal.Controllers.Documentation.PhotoGallery
             if (!Uri.TryCreate(url, UriKind.Absolute, out uri))
                 uri = new Uri(new Uri("http://canbeanything"), url);
             return Path.GetFileName(uri.LocalPath);
+        }
+
+        private static bool IsPublicHost(string host)
+        {
+            IPAddress[] addresses;
+            try { addresses = Dns.GetHostAddresses(host); }
+            catch (Exception) { return false; }
+            return addresses.Length > 0 && addresses.All(IsPublicAddress);
+        }
+
+        private static bool IsPublicAddress(IPAddress address)
+        {
+            if (address.IsIPv4MappedToIPv6)
+                address = address.MapToIPv4();
+            if (IPAddress.IsLoopback(address) || address.IsIPv6LinkLocal || address.IsIPv6SiteLocal
+                || address.Equals(IPAddress.Any) || address.Equals(IPAddress.IPv6Any))
+                return false;
+            var b = address.GetAddressBytes();
+            if (address.AddressFamily == AddressFamily.InterNetwork)
+                return !(b[0] == 0 || b[0] == 10 || b[0] == 127
+                    || (b[0] == 172 && b[1] >= 16 && b[1] <= 31)
+                    || (b[0] == 192 && b[1] == 168)
+                    || (b[0] == 169 && b[1] == 254)
+                    || (b[0] == 100 && b[1] >= 64 && b[1] <= 127));
+            return (b[0] & 0xFE) != 0xFC;
         }
     }
 }
