@@ -16,9 +16,9 @@ namespace TalleRex.WebPortal.Models.Filters.UserControls
         {
             get
             {
-                if(FilterColumn.ToLower() == "customername")
+                if(FilterColumn != null && FilterColumn.ToLower() == "customername")
                     FilterColumn = "ud.Username";
-                if(FilterColumn.ToLower() == "username")
+                if(FilterColumn != null && FilterColumn.ToLower() == "username")
                     FilterColumn = "u.Username";
                 return FilterColumn;
             }
@@ -30,9 +30,9 @@ namespace TalleRex.WebPortal.Models.Filters.UserControls
         {
             get
             {
-                if(SortColumn.ToLower() == "customername")
+                if(SortColumn != null && SortColumn.ToLower() == "customername")
                     SortColumn = "ud.Username";
-                if(SortColumn.ToLower() == "username")
+                if(SortColumn != null && SortColumn.ToLower() == "username")
                     SortColumn = "u.Username";
                 return SortColumnWay;
             }
