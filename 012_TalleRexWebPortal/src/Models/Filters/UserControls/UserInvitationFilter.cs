@@ -14,7 +14,7 @@ namespace TalleRex.WebPortal.Models.Filters.UserControls
         {
             get
             {
-                if(FilterColumn.ToLower() == "username")
+                if(FilterColumn != null && FilterColumn.ToLower() == "username")
                     FilterColumn = "u.Username";
                 return FilterColumn;
             }
@@ -24,7 +24,7 @@ namespace TalleRex.WebPortal.Models.Filters.UserControls
         {
             get
             {
-                if(SortColumn.ToLower() == "username")
+                if(SortColumn != null && SortColumn.ToLower() == "username")
                     SortColumn = "u.Username";
                 return SortColumnWay;
             }
