@@ -128,9 +128,9 @@ namespace TalleRex.WebPortal.Models
             // SortColumn must be an exact public property name of T; otherwise pi is null and
             // sorting throws.
             var pi = typeof(T).GetProperty(filter.SortColumn);
-            // Here only DESC sorts descending, unlike SortColumnWay; a null SortWay with a
-            // SortColumn set throws.
-            return filter.SortWay.ToUpper() == "DESC" ? items.OrderByDescending(o => pi.GetValue(o)) : items.OrderBy(o => pi.GetValue(o));
+            // Here only DESC sorts descending, unlike SortColumnWay; a null SortWay sorts
+            // ascending.
+            return (filter.SortWay ?? string.Empty).ToUpper() == "DESC" ? items.OrderByDescending(o => pi.GetValue(o)) : items.OrderBy(o => pi.GetValue(o));
         }
 
         public static IEnumerable<DataRow> ApplySort(this IEnumerable<DataRow> items, SortedPageDataTableFilter filter)
@@ -142,7 +142,7 @@ namespace TalleRex.WebPortal.Models
 
             // SortColumn must be a column of the rows' table, or the indexer throws when the sort
             // runs.
-            return filter.SortWay.ToUpper() == "DESC" ? items.OrderByDescending(o => o[filter.SortColumn]) : items.OrderBy(o => o[filter.SortColumn]);
+            return (filter.SortWay ?? string.Empty).ToUpper() == "DESC" ? items.OrderByDescending(o => o[filter.SortColumn]) : items.OrderBy(o => o[filter.SortColumn]);
         }
 
         /// <summary>

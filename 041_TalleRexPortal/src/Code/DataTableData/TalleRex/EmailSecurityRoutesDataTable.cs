@@ -154,17 +154,17 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
 
         private void SortData(ref List<EmailSecurityRoute> data, EmailSecurityRoutesFilter filter)
         {
-            // SortColumn and SortWay are lowercased here, so a null value throws; any way other
-            // than "desc" sorts ascending.
-            switch (filter.SortColumn.ToLower())
+            // No SortColumn leaves the order unchanged; any way other than "desc", none included,
+            // sorts ascending.
+            switch ((filter.SortColumn ?? string.Empty).ToLower())
             {
                 case "name":
-                    data = filter.SortWay.ToLower() == "desc"
+                    data = (filter.SortWay ?? string.Empty).ToLower() == "desc"
                         ? data.OrderByDescending(x => x.Name).ToList()
                         : data.OrderBy(x => x.Name).ToList();
                     break;
                 case "displayname":
-                    data = filter.SortWay.ToLower() == "desc"
+                    data = (filter.SortWay ?? string.Empty).ToLower() == "desc"
                         ? data.OrderByDescending(x => x.DisplayName).ToList()
                         : data.OrderBy(x => x.DisplayName).ToList();
                     break;
