@@ -3,7 +3,7 @@ using System.Reflection;
 
 namespace TalleRex.Providers.Base.Common.LogExtension.Attributes
 {
-    [AttributeUsage(AttributeTargets.Struct, AllowMultiple = true)]
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct, AllowMultiple = true)]
     public class LogParentPropertyAttribute : LogPropertyAttribute
     {
         public LogParentPropertyAttribute(string name) : base(null)
