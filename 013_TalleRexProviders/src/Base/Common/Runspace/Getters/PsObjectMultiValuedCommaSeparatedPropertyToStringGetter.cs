@@ -12,7 +12,7 @@ namespace TalleRex.Providers.Base.Common.Runspace.Getters
         public object Get(PSObject item, string propertyName)
         {
             var member = item.Members.FirstOrDefault(x => x.Name == propertyName);
-            if (member == null)
+            if (member == null || member.Value == null)
                 return null;
 
 
