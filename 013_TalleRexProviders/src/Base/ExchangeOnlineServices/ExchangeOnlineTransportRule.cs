@@ -615,6 +615,8 @@ public class ExchangeOnlineTransportRule()
 
         if (ApplyIfAttachmentPropertyContainsWords != null && ApplyIfAttachmentPropertyContainsWords.Count > 0) return true;
 
+        if (ApplyIfMessageContainsDataClassifications != null && ApplyIfMessageContainsDataClassifications.Count > 0) return true;
+
         if (!string.IsNullOrWhiteSpace(ApplyIfAnyOfRecipientAddressContainsWords)) return true;
 
         if (!string.IsNullOrWhiteSpace(ApplyIfAnyOfRecipientAddressMatchesPatterns)) return true;
@@ -716,6 +718,8 @@ public class ExchangeOnlineTransportRule()
         if (ExceptIfAttachmentIsPasswordProtected) return true;
 
         if (ExceptIfAttachmentPropertyContainsWords != null && ExceptIfAttachmentPropertyContainsWords.Count > 0) return true;
+
+        if (ExceptIfMessageContainsDataClassifications != null && ExceptIfMessageContainsDataClassifications.Count > 0) return true;
 
         if (!string.IsNullOrWhiteSpace(ExceptIfAnyOfRecipientAddressContainsWords)) return true;
 
