@@ -10,7 +10,7 @@ namespace TalleRex.Providers.HostedSolution.Configuration
         /// <summary>
         ///     Settings.
         /// </summary>
-        public Exchange Settings = new Exchange();
+        public static Exchange Settings = new Exchange();
 
         /// <summary>
         ///     Clear Query BaseDN.

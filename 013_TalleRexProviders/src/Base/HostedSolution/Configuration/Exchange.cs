@@ -22,6 +22,6 @@ namespace TalleRex.Providers.Base.HostedSolution.Configuration
             set { this["EnableSP2Abp"] = value; }
         }
 
-        public Exchange Settings = new Exchange();
+        public static Exchange Settings = new Exchange();
     }
 }
