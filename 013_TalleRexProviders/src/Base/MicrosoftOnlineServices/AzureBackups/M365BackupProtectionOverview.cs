@@ -492,7 +492,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups
                     // "And did not come down between checks" rather than "is still there": a
                     // falling count is the queue draining, which is the opposite of stuck.
                     // Equal or rising is the finding.
-                    if (before != null && before.ProtectRequestedUnitCount >= policy.ProtectRequestedUnitCount)
+                    if (before != null && before.ProtectRequestedUnitCount <= policy.ProtectRequestedUnitCount)
                     {
                         // Added on every check that passes the test, so a queue that stays stuck
                         // keeps the same Key from one check to the next.
