@@ -95,6 +95,7 @@ namespace TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline
             {
                 return GetPlanName(EnableOutsideVoice, EnableMobility);
             }
+            private set { }
         }
         [DataMember]
         public bool AllowIPVideo { get; set; }
@@ -108,6 +109,7 @@ namespace TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline
             {
                 return GetPlanName(AllowIPVideo);
             }
+            private set { }
         }
 
         [DataMember]
@@ -124,6 +126,7 @@ namespace TalleRex.Providers.MicrosoftOnlineServices.Skype4BOnline
             {
                 return GetPlanName(EnableFederationAccess, EnableOutsideAccess);
             }
+            private set { }
         }
 
         #region Obsolete (deprecated properties for backward compatibility)
