@@ -156,6 +156,8 @@ namespace TalleRex.Providers.StorageSpaces
                         return; // 1 disk
                     }
                 }
+
+                throw new Exception($"Can't find a drive letter for Volume. Please remove unnecessary drives on server {RemoteServer}.");
             }
             finally
             {
@@ -377,16 +379,23 @@ namespace TalleRex.Providers.StorageSpaces
         public override string GetClusterStoragePath()
         {
             var runs = OpenRunspace();
-            // This runspace is not closed here.
-            var shareProps = GetSmbShare("ClusterStorage$", runs);
-            var path = GetPSObjectProperty(shareProps, "Path")?.ToString();
-            if (string.IsNullOrEmpty(path))
+            // This runspace is closed on every path.
+            try
             {
-                // Falls back to the default path when the share is missing or has no Path.
-                return "C:\\ClusterStorage";
-            }
+                var shareProps = GetSmbShare("ClusterStorage$", runs);
+                var path = GetPSObjectProperty(shareProps, "Path")?.ToString();
+                if (string.IsNullOrEmpty(path))
+                {
+                    // Falls back to the default path when the share is missing or has no Path.
+                    return "C:\\ClusterStorage";
+                }
 
-            return path;
+                return path;
+            }
+            finally
+            {
+                CloseRunspace(runs);
+            }
         }
 
         public override bool IsClusterSharedVolume(string volumeName)

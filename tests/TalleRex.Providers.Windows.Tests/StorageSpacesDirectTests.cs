@@ -105,6 +105,20 @@ namespace TalleRex.Providers.Windows.Tests
         }
 
         [Fact]
+        public void AVolumeThatNoFreeLetterTakesIsReportedAsNotCreated()
+        {
+            var provider = new RecordedS2D
+            {
+                Errors = c => c.CommandText == "New-Volume" ? new object[] { Error("StorageWMI 42002,New-Volume") } : new object[0]
+            };
+
+            var ex = Assert.Throws<Exception>(() => provider.CreateVolume("data", false, "NTFS", "pool", "50GB", "Mirror"));
+
+            Assert.StartsWith("Can't find a drive letter", ex.Message);
+            Assert.Equal(23, provider.Commands.Count(c => c.CommandText == "New-Volume"));
+        }
+
+        [Fact]
         public void VolumesAreListedWithTheFileSystemNamesGetVolumeReports()
         {
             var provider = new RecordedS2D
