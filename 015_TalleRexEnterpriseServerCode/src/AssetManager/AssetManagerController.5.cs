@@ -204,6 +204,6 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
         /// <param name="propertyId">The property ID to filter by.</param>
         private IQueryable<AssetManagerAssetPropertiesEntity> GetUsedAssetPropertiesQuery(EnterpriseServerContext dbContext, int propertyId) =>
             dbContext.AssetManagerAssetProperties
-                .Where(x => propertyId == x.PropertyId && (!string.IsNullOrEmpty(x.Value) || string.Equals("False", x.Value)));
+                .Where(x => propertyId == x.PropertyId && (!string.IsNullOrEmpty(x.Value) && !string.Equals("False", x.Value)));
     }
 }
