@@ -1,6 +1,10 @@
 using System;
+using System.Linq;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.DependencyInjection;
+using TalleRex.EnterpriseServer.Base.Auth;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Auth;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Tasks;
@@ -43,6 +47,32 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             var ex = Assert.ThrowsAny<Exception>(() => service.SetAuthOtpSetup(1, "ABCDEFGH", "123456"));
 
             Assert.Contains("minimum of the secret length is 48", ex.Message);
+        }
+
+        // The password check opens a context but reads nothing from it.
+        private class NoDatabase : IDbContextFactory
+        {
+            public Data.Entity.EnterpriseServerContext Create() => new Data.Entity.EnterpriseServerContext(null, () => "Server=127.0.0.1,1;Database=none");
+        }
+
+        [Fact]
+        public void AJwtSignInWithoutACodeSendsTheEmailCodeItThenAsksFor()
+        {
+            var user = new UserInfoInternal { UserId = 5, Username = "ann", Password = "pw", Status = UserStatus.Active, TwoFactorProvider = "Email" };
+            var users = global::System.Reflection.DispatchProxy.Create<IUserController, SchedulerTasks2Tests.Answering>();
+            var calls = (SchedulerTasks2Tests.Answering)(object)users;
+            calls.Answer = (name, _) => name == nameof(IUserController.GetUserByUsernameInternally) ? user : null;
+            var jwt = global::System.Reflection.DispatchProxy.Create<IJwtTokenService, SchedulerTasks2Tests.Answering>();
+            ((SchedulerTasks2Tests.Answering)(object)jwt).Answer = (name, _) => name == "get_IsEnabled" ? true : null;
+            var auth = new AuthController(TaskManager(), null, users, new MemoryCache(new MemoryCacheOptions()), new NoDatabase(),
+                null, null, null, null, null, null, null, jwt, null);
+
+            var response = auth.IssueJwtToken(new JwtTokenRequest { Username = "ann", Password = "pw" }, "10.0.0.5");
+
+            Assert.Equal(JwtAuthResultCode.TwoFactorRequired, response.Result);
+            var stored = (string)calls.Calls.Single(c => c.Name == nameof(IUserController.ChangeUserTwoFactorToken)).Args[1];
+            var sent = calls.Calls.Single(c => c.Name == nameof(IUserController.SendPeerTwoFactorEmail));
+            Assert.Equal(stored, sent.Args[2]);
         }
     }
 }

@@ -301,6 +301,7 @@ namespace TalleRex.EnterpriseServer.Code.Auth
                 {
                     if (string.IsNullOrEmpty(request.TwoFactorCode))
                     {
+                        SendTwoFactorCode(user, user.GetTwoFactorProviderTyped());
                         _taskManager.Write("Two factor code required");
                         return new JwtTokenResponse
                         {
