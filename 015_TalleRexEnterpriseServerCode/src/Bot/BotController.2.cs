@@ -133,7 +133,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         {
             if (string.IsNullOrWhiteSpace(aadObjectId))
             {
-                return;
+                throw new ArgumentException("An Azure AD object id of a user in the organization is required.", nameof(aadObjectId));
             }
 
             var account = _exchServerController.GetAccountByAzureObjectId(aadObjectId);
