@@ -530,7 +530,7 @@ public partial class BotController : IBotController
             TicketDuplicateDetectionIgnoreCompanies =
                 botPolicy[UserSettings.TICKET_DUPLICATE_DETECTION_IGNORE_COMPANIES] ?? string.Empty,
             TicketDuplicateDetectionIgnoreTicketsFromTemplates = botPolicy.GetBoolOrDefault(UserSettings
-                                                                      .TICKET_DUPLICATE_DETECTION_SEND_MESSAGE,
+                                                                      .TICKET_DUPLICATE_DETECTION_IGNORE_TEMPLATES,
                                                                   false),
             TicketServiceBoardSelectorAgentModelId = GetValidAgentModelId(botPolicy,
                                                                           UserSettings
