@@ -508,8 +508,10 @@ namespace TalleRex.EnterpriseServer.Code.Bot
             OrganizationO365Settings settings)
         {
             // Lower-casing makes UPNs that differ only in case share one cache entry and one
-            // semaphore. A null UPN maps to the empty key, so all such accounts share one entry.
-            var emailKey = (dbAccount.UserPrincipalName ?? string.Empty).ToLowerInvariant();
+            // semaphore. An account without a UPN is keyed by its own ids instead.
+            var emailKey = dbAccount.UserPrincipalName.IsNullOrEmpty()
+                ? $"account:{dbAccount.ItemId}:{dbAccount.AccountId}"
+                : dbAccount.UserPrincipalName.ToLowerInvariant();
             var cacheKey = $"UserLogsEmailData:{emailKey}";
 
             if (pma.TryGetValue(cacheKey, out UserLogsEmailData cached))
