@@ -422,7 +422,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                     DisableUser = user?.Disabled.ToString(),
                     AccountIsLockedOutOnPremise = user?.Locked.ToString(),
                     PasswordNeverExpiresOnPremise = user?.RealPasswordNeverExpires.ToString(),
-                    PasswordExpirationDate = user?.RealPasswordExpirationDateTime == default
+                    PasswordExpirationDate = user == null || user.RealPasswordExpirationDateTime == default(DateTime)
                         ? null
                         : user.RealPasswordExpirationDateTime.ToString("yyyy-MM-dd HH:mm:ss"),
                 };
