@@ -33,10 +33,10 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                     .ToList();
 
                 int? customerId = childRequests.FirstOrDefault()?.Request.UserId;
-                var encryptedUser = db.UsersDecrypted.FirstOrDefault(x => x.UserID == customerId.Value);
+                var encryptedUser = customerId == null ? null : db.UsersDecrypted.FirstOrDefault(x => x.UserID == customerId.Value);
                 var userData = new DecryptedRequestData()
                 {
-                    Users = new UsersDecryptedEntity()
+                    Users = encryptedUser == null ? null : new UsersDecryptedEntity()
                     {
                         UserID = encryptedUser.UserID,
                         UserFirstName = !string.IsNullOrEmpty(encryptedUser.UserFirstName) ? db.CYNEDEXDecryptString(encryptedUser.UserFirstName) : string.Empty,
@@ -106,10 +106,10 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 var groupIds = childRequests.Select(g => g.Id).ToList();
                 var allChildTimesheetRequests = db.CheckInApprovalRequests
                     .AsNoTracking()
-                    .Where(x => x.DailyGroupId != null && groupIds.Contains((int)x.DailyGroupId)
+                    .Where(x => x.WeeklyGroupId != null && groupIds.Contains((int)x.WeeklyGroupId)
                              && x.TimeEntryPointId != null && x.UserId != null && x.CustomerId != null)
                     .ToList()
-                    .GroupBy(x => (int)x.DailyGroupId)
+                    .GroupBy(x => (int)x.WeeklyGroupId)
                     .ToDictionary(g => g.Key, g => (IReadOnlyList<CheckInApprovalRequestsEntity>)g.ToList());
 
                 var detailRequests = childRequests
