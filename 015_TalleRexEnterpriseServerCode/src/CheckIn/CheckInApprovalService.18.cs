@@ -63,11 +63,10 @@ public partial class CheckInApprovalService : ICheckInApprovalService
 				if (pjk.ResendAllApprovalsForTimeEntryPoint)
 				{
 					List<DecryptedChildRequestData> list = new List<DecryptedChildRequestData>();
-					// The filter needs TimeEntryPointId to have a value, but the head lookup above
-					// only accepts rows where it is null. With the same id, this query finds a row
-					// only if that row differs from the one loaded as headRequest.
+					// The filter needs TimeEntryPointId to have a value. The head row has none, so
+					// the points come from the head row and its child requests.
 					var timeEntries = from point in (from request in db.CheckInApprovalRequests.Include(r => r.TimeEntryPoint).ThenInclude(p => p.TimeEntryLinks)
-							where request.Id == headRequestId && request.TimeEntryPointId.HasValue
+							where (request.Id == headRequestId || request.ParentId == headRequestId) && request.TimeEntryPointId.HasValue
 							select request.TimeEntryPoint).AsEnumerable()
 						where point != null
 						select point.TimeEntry into timeEntry
@@ -188,10 +187,10 @@ public partial class CheckInApprovalService : ICheckInApprovalService
 					{
 						TimeForApproval = GetHoursFormatted(timeEntryPoint?.TimeEntry, timeEntryPoint?.Date),
 						Customer = companyName,
-						Site = ((TimeEntrySite)timeEntryPoint?.Site).ToString(),
+						Site = ((TimeEntrySite?)timeEntryPoint?.Site)?.ToString() ?? string.Empty,
 						Tickets = ((tickets != null && tickets.Any()) ? string.Join(", ", tickets) : string.Empty),
 						Reason = companyName,
-						Comment = (timeEntryPoint.Comment ?? string.Empty)
+						Comment = (timeEntryPoint?.Comment ?? string.Empty)
 					});
 				}
 				// If one part of the name is empty, Trim removes the space that the concatenation
