@@ -187,7 +187,7 @@ public partial class CheckInApprovalService : ICheckInApprovalService
                                       NewTotalHours = newHours.ToString("F2"),
                                       LinkToApproveTime = string.Empty,
                                       HeadRequestIds = new List<int> { headRequestId },
-                                      CheckIns = checkIns
+                                      CheckIns = new List<CheckInEntryInfo>(checkIns)
                                   };
                 authorizersList[user.AccountID] = authorizerEntry;
             }
