@@ -102,14 +102,14 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 var req = item.Request;
                 
                 // The approver id is set but the navigation did not load, so the name comes from
-                // the separate Users lookup. Only FirstName is filled in this case. Any id set
-                // without a loaded navigation must have been put in approverNameDict above.
+                // the separate Users lookup. Only FirstName is filled in this case. An id missing
+                // from approverNameDict gets an empty first name.
                 if (req.ApprovedById.HasValue && !item.ApproverExists)
                 {
                     // Approver was soft-deleted but we have historical data
                     req.ApprovedBy = new UsersEntity
                     {
-                        FirstName = approverNameDict[req.ApprovedById.Value]
+                        FirstName = approverNameDict.TryGetValue(req.ApprovedById.Value, out var approverName) ? approverName : string.Empty
                     };
                 }
                 else if (!string.IsNullOrEmpty(item.ApprovedByFirstName) || !string.IsNullOrEmpty(item.ApprovedByLastName))
@@ -506,12 +506,13 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             using var db = dbContextFactory.Create();
             var (weekStart, weekEnd) = db.OpenCryptoKey(() =>
             {
+                var parentIds = headRequestIds.Cast<int?>().ToArray();
                 var firstRequest = db.CheckInApprovalRequests
                     .AsNoTracking()
                     .Include(x => x.TimeEntryPoint!)
                     .ThenInclude(tep => tep.TimeEntry!)
                     .ThenInclude(te => te.Account)
-                    .FirstOrDefault(x => headRequestIds.Contains(x.Id) && x.TimeEntryPoint != null && x.TimeEntryPoint.TimeEntry != null);
+                    .FirstOrDefault(x => (headRequestIds.Contains(x.Id) || parentIds.Contains(x.DailyGroupId) || parentIds.Contains(x.WeeklyGroupId)) && x.TimeEntryPoint != null && x.TimeEntryPoint.TimeEntry != null);
 
                 if (firstRequest?.TimeEntryPoint?.TimeEntry?.StartDate == null)
                 {
@@ -609,12 +610,13 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             using var db = dbContextFactory.Create();
             var (weekStart, weekEnd, targetUserId) = db.OpenCryptoKey(() =>
             {
+                var parentIds = headRequestIds.Cast<int?>().ToArray();
                 var firstRequest = db.CheckInApprovalRequests
                     .AsNoTracking()
                     .Include(x => x.TimeEntryPoint!)
                     .ThenInclude(tep => tep.TimeEntry!)
                     .ThenInclude(te => te.Account)
-                    .FirstOrDefault(x => headRequestIds.Contains(x.Id) && x.TimeEntryPoint != null && x.TimeEntryPoint.TimeEntry != null);
+                    .FirstOrDefault(x => (headRequestIds.Contains(x.Id) || parentIds.Contains(x.DailyGroupId) || parentIds.Contains(x.WeeklyGroupId)) && x.TimeEntryPoint != null && x.TimeEntryPoint.TimeEntry != null);
 
                 // In the fallback the target user is 0, and the current week is used.
                 if (firstRequest?.TimeEntryPoint?.TimeEntry?.AccountId == null)
