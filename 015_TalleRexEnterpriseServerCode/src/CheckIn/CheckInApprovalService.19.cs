@@ -93,7 +93,7 @@ public partial class CheckInApprovalService : ICheckInApprovalService
             }
 
             var request = requests.First();
-            var user = request.TimeEntryPoint?.TimeEntry.Account;
+            var user = request.TimeEntryPoint?.TimeEntry?.Account;
             if (user == null)
             {
                 continue;

@@ -88,7 +88,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 
                 // The person named in the summary is the account on the first child's time entry.
                 // Every child in the group is taken to belong to that same account.
-                var userEntity = childRequests.First().TimeEntryPoint?.TimeEntry.Account;
+                var userEntity = childRequests.First().TimeEntryPoint?.TimeEntry?.Account;
                 if (userEntity is null)
                     continue;
 
