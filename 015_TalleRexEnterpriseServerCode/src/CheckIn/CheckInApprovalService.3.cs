@@ -116,6 +116,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                             LastName = x.Account!.Users.LastName ?? "",
                             FirstName = x.Account!.Users.FirstName ?? ""
                         })
+                        .Distinct()
                         .ToDictionary(x => x.UserId);
 
                     foreach (var requestOwner in requestOwners.Values)
@@ -214,13 +215,14 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             var requestOwners = db.CheckInApprovalRequests
                 .Include(x => x.Account)
                 .ThenInclude(x => x.Users)
-                .Where(x => headRequestIds.Contains(x.Id))
+                .Where(x => headRequestIds.Contains(x.Id) && x.AccountId != null)
                 .Select(x => new
                 {
                     UserId = (int)x.Account!.Users.UserId!,
                     LastName = x.Account!.Users.LastName ?? "",
                     FirstName = x.Account!.Users.FirstName ?? ""
                 })
+                .Distinct()
                 .ToDictionary(x => x.UserId);
 
             // Get managers with their email addresses
@@ -339,13 +341,14 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                     var requestOwners = db.CheckInApprovalRequests
                         .Include(x => x.Account)
                         .ThenInclude(x => x.Users)
-                        .Where(x => headRequestIds.Contains(x.Id))
+                        .Where(x => headRequestIds.Contains(x.Id) && x.AccountId != null)
                         .Select(x => new
                         {
                             UserId = (int)x.Account!.Users.UserId!,
                             LastName = x.Account!.Users.LastName ?? "",
                             FirstName = x.Account!.Users.FirstName ?? ""
                         })
+                        .Distinct()
                         .ToDictionary(x => x.UserId);
 
                     foreach (var requestOwner in requestOwners.Values)
