@@ -15,10 +15,11 @@ public partial class CheckInApprovalService : ICheckInApprovalService
 
         await using var db = new EnterpriseServerContext(databaseServerFetcher: null);
 
-        // Bulk update that goes straight to the database. It only changes Pending members, so a
-        // request that was already approved, denied or invalid keeps its status and approver.
+        // Bulk update that goes straight to the database. It only changes Pending members whose
+        // point is not linked, so a request that was already approved, denied or invalid keeps its
+        // status and approver.
         await db.CheckInApprovalRequests
-            .Where(x => (x.DailyGroupId == headRequestId || x.WeeklyGroupId == headRequestId) && x.Status == "Pending")
+            .Where(x => (x.DailyGroupId == headRequestId || x.WeeklyGroupId == headRequestId) && x.Status == "Pending" && x.TimeEntryPoint.IsLinked != true)
             .ExecuteUpdateAsync(n => n
             .SetProperty(x => x.Status, "Approved")
             .SetProperty(x => x.ApprovedById, userContext.User.UserId)
@@ -52,11 +53,24 @@ public partial class CheckInApprovalService : ICheckInApprovalService
             .Select(x => x.Id)
             .ToListAsync();
 
-        // Each child runs its own head check against the database, so the head's status is set by
-        // whichever child sees all its siblings approved.
+        // Each child runs its own handling, so pending members with a linked point become Invalid.
+        // The head's status is then recalculated from all members.
         foreach (var childRequestId in childRequests)
         {
             await HandleChildApprovalAsync(childRequestId);
+        }
+
+        if (childRequests.Any())
+        {
+            string newHeadStatus = await CalculateHeadStatusAsync(headRequestId);
+
+            await db.CheckInApprovalRequests
+                .Where(x => x.Id == headRequestId)
+                .ExecuteUpdateAsync(n => n
+                    .SetProperty(x => x.Status, newHeadStatus)
+                    .SetProperty(x => x.ApprovedById, userContext.User.UserId)
+                    .SetProperty(x => x.ApprovalDate, DateTime.Now)
+                    .SetProperty(x => x.UpdatedAt, DateTime.Now));
         }
 
         return results;
@@ -80,14 +94,17 @@ public partial class CheckInApprovalService : ICheckInApprovalService
             return;
         }
 
-        // A standalone request gets its status set here, but this method does not save it. Grouped
-        // requests only update their head.
+        // A standalone request gets its status set and saved here. Grouped requests are saved
+        // as approved and then update their head.
         if (request.DailyGroupId == null && request.WeeklyGroupId == null)
         {
             request.Status = CheckInStatus.Approved;
+            await db.DbSaveChangesAsync();
         }
         else
         {
+            request.Status = CheckInStatus.Approved;
+            await db.DbSaveChangesAsync();
             // When both ids are set, the daily group takes precedence over the weekly group.
             int? headRequestId = request.DailyGroupId ?? request.WeeklyGroupId;
             await HandleHeadRequestOnChildApprovalAsync(requestId, headRequestId);
@@ -300,6 +317,9 @@ public partial class CheckInApprovalService : ICheckInApprovalService
     public async Task<List<TimeEntrySummaryData>> GetPendingSummaryDataAsync(int headRequestId)
     {
         var query = db.CheckInApprovalRequests
+            .Include(x => x.TimeEntryPoint)
+            .ThenInclude(x => x.TimeEntry)
+            .ThenInclude(x => x.Account)
             .Where(x => x.DailyGroupId == headRequestId || x.WeeklyGroupId == headRequestId);
 
         var results = await query
