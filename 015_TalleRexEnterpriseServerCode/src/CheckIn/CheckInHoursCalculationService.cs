@@ -558,7 +558,7 @@ public class CheckInHoursCalculationService : ICheckInHoursCalculationService
         foreach (TimeEntryPointsEntity point in requestPoints.Where(p => p.Type == POINT_TYPE_CHECK_OUT || p.Type == POINT_TYPE_MEAL_BREAK))
         {
             // Check if this check-out has a matching check-in within requestPoints
-            bool hasMatchingCheckIn = requestPoints.Any(p => p.Type == POINT_TYPE_CHECK_IN && p.Date < point.Date);
+            bool hasMatchingCheckIn = requestPoints.Where(p => p.Date < point.Date).OrderByDescending(p => p.Date).FirstOrDefault()?.Type == POINT_TYPE_CHECK_IN;
 
             if (!hasMatchingCheckIn)
             {
