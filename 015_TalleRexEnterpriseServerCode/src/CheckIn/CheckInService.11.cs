@@ -92,7 +92,12 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 newHistoryEntity.DurationBefore = (int)GetTimeEntryDuration(checkIn).TotalSeconds;
 
                 // Id 0 marks a new point; any positive Id updates the existing row.
-                var dbPoint = pointEntity.Id > 0 ? db.TimeEntryPoints.Update(pointEntity) : db.TimeEntryPoints.Add(pointEntity);
+                var trackedPoint = pointEntity.Id > 0 ? db.TimeEntryPoints.Local.FirstOrDefault(p => p.Id == pointEntity.Id) : null;
+                if (trackedPoint != null)
+                {
+                    db.Entry(trackedPoint).CurrentValues.SetValues(pointEntity);
+                }
+                var dbPoint = trackedPoint != null ? db.Entry(trackedPoint) : pointEntity.Id > 0 ? db.TimeEntryPoints.Update(pointEntity) : db.TimeEntryPoints.Add(pointEntity);
                 newHistoryEntity.DurationAfter = (int)GetTimeEntryDuration(checkIn).TotalSeconds;
                 await db.CheckInHistory.AddAsync(newHistoryEntity);
 
