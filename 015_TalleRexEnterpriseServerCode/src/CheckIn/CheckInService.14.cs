@@ -350,7 +350,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 
                         // Find time entries with broken lunch (not exactly 1 LunchStart + 1 LunchEnd)
                         var lunchBrokenTimeEntries = allTimeEntries.Where(x =>
-                            x.TimeEntryPoints.Count(y => y.Type == CheckInType.LunchStart && x.Date.Date == y.Date.Date) != 1 &&
+                            x.TimeEntryPoints.Count(y => y.Type == CheckInType.LunchStart && x.Date.Date == y.Date.Date) != 1 ||
                             x.TimeEntryPoints.Count(y => y.Type == CheckInType.LunchEnd && x.Date.Date == y.Date.Date) != 1)
                             .ToArray();
 
@@ -385,7 +385,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                                 {
                                     // LI → LI: missing both LunchEnd and LunchOut
                                     var lunchBreakOfThirtyMinutes = timeEntry.GetHours().Hours * 60 / 2;
-                                    checkOutDate = timeEntry.Date.AddHours(lunchBreakOfThirtyMinutes).AddMinutes(1);
+                                    checkOutDate = timeEntry.Date.AddMinutes(lunchBreakOfThirtyMinutes).AddMinutes(1);
                                 }
                             }
                             else
@@ -398,7 +398,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                                 {
                                     // Calculate lunch end based on middle of daily hours
                                     var lunchBreakOfThirtyMinutes = (timeEntry.GetHours()).Hours * 60 / 2;
-                                    checkOutDate = timeEntry.Date.AddHours(lunchBreakOfThirtyMinutes).AddMinutes(1);
+                                    checkOutDate = timeEntry.Date.AddMinutes(lunchBreakOfThirtyMinutes).AddMinutes(1);
                                 }
                                 else
                                 {
@@ -424,7 +424,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 
                             var offsetDateFromEmployeePerspective = EmployeeHelper.GetDateWithConnectWiseTimeZoneOffsetApplied(checkOutDate);
 
-                            var cwEntry = allCwTimeEntries.First();
+                            var cwEntry = allCwTimeEntries.FirstOrDefault();
 
                             Console.WriteLine($"Timeentry Date: {timeEntry.Date.ToLocalTime()} - Start Date: {timeEntry}");
 
@@ -445,7 +445,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 
                         // Find time entries with broken lunch (not exactly 1 LunchStart + 1 LunchEnd)
                         var lunchBrokenTimeEntriesClockInFix = allTimeEntries.Where(x =>
-                            x.TimeEntryPoints.Count(y => y.Type == CheckInType.LunchStart && x.Date.Date == y.Date.Date) != 1 &&
+                            x.TimeEntryPoints.Count(y => y.Type == CheckInType.LunchStart && x.Date.Date == y.Date.Date) != 1 ||
                             x.TimeEntryPoints.Count(y => y.Type == CheckInType.LunchEnd && x.Date.Date == y.Date.Date) != 1)
                             .ToArray();
 
@@ -460,7 +460,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                             var checkOutDate = timeEntry.Date.AddMinutes(1);
                             var offsetDateFromEmployeePerspective = EmployeeHelper.GetDateWithConnectWiseTimeZoneOffsetApplied(checkOutDate);
 
-                            var cwEntry = allCwTimeEntries.First();
+                            var cwEntry = allCwTimeEntries.FirstOrDefault();
 
                             Console.WriteLine($"Timeentry Date: {timeEntry.Date.ToLocalTime()} - Start Date: {timeEntry}");
 
@@ -483,6 +483,12 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                             var lunchEnd = mendTimeEntry.TimeEntryPoints.FirstOrDefault(x => x.Type == CheckInType.LunchEnd && x.Date.Date == mendTimeEntry.Date.Date);
                             var lunchOut = mendTimeEntry.TimeEntryPoints.FirstOrDefault(x => lunchEnd != null && x.Date > lunchEnd.Date &&
                                 x.Type == CheckInType.LunchStart && x.Date.Date == mendTimeEntry.Date.Date);
+
+                            if (lunchEnd != null)
+                            {
+                                // LunchEnd already recorded for this day.
+                                continue;
+                            }
 
                             if (mendTimeEntry.Date.Date != lunchStart.Date.Date)
                             {
@@ -546,7 +552,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                                     lunchBreakOfThirtyMinutes = totalHoursWithoutPto * 60 / 2;
                                 }
                             }
-                            var findDateWithLessThanTargetHours = timeEntry.Start.ToLocalTime().AddHours(lunchBreakOfThirtyMinutes);
+                            var findDateWithLessThanTargetHours = timeEntry.Start.ToLocalTime().AddMinutes(lunchBreakOfThirtyMinutes);
                             var findDateWithOffsetAppliedFromConnectWise = EmployeeHelper.GetDateWithConnectWiseTimeZoneOffsetApplied(findDateWithLessThanTargetHours);
 
                             var mendEntry = mendTimeEntries.FirstOrDefault(x => x.Date.Date == timeEntry.Start.Date);
@@ -572,7 +578,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 
                                 findoffsetDate = findoffsetDate.AddMinutes(offsetMinutes);
 
-                                var checkIfAlreadyExists = mendEntry.TimeEntryPoints.FirstOrDefault(x => x.Date.Subtract(findoffsetDate).TotalSeconds <= 1);
+                                var checkIfAlreadyExists = mendEntry.TimeEntryPoints.FirstOrDefault(x => Math.Abs(x.Date.Subtract(findoffsetDate).TotalSeconds) <= 1);
                                 if (checkIfAlreadyExists == null)
                                 {
                                     mendComments.Add($"Mended Date: {findoffsetDate.Date} Time: {findoffsetDate.ToLocalTime():HH:mm:ss.FFFFFF} - Lunch Start");
@@ -625,7 +631,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                                     if (!entryPoints.Any(x => x.Date == findDateWithOffsetAppliedFromConnectWise))
                                     {
                                         // Ensure the new slot is bounded by ClockIn and ClockOut points
-                                        isValidLunchStartTime = entryPoints
+                                        isValidLunchStartTime = !entryPoints.Any(x => x.Type == CheckInType.ClockIn || x.Type == CheckInType.ClockOut) || entryPoints
                                             .Where(x => x.Type == CheckInType.ClockIn || x.Type == CheckInType.ClockOut)
                                             .OrderBy(x => x.Date).TakeLast(2)
                                             .Min(x => x.Date) <= findDateWithOffsetAppliedFromConnectWise;
@@ -635,14 +641,14 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                                     if (!entryPoints.Any(x => x.Date == findoffsetDate))
                                     {
                                         // Calculate the max date to apply to lunch end point
-                                        var timeEntryMaxPointInDb = entryPoints.OrderBy(x => x.Date).Last().Date;
+                                        var timeEntryMaxPointInDb = entryPoints.OrderBy(x => x.Date).LastOrDefault()?.Date;
                                         var timeEntryMinPointInCw = EmployeeHelper.GetDateWithConnectWiseTimeZoneOffsetApplied(timeEntry.Start);
 
                                         // If the time exceeds it assign the max to the point otherwise apply the point
                                         findoffsetDate = timeEntryMinPointInCw.ToLocalTime() >= findoffsetDate ? timeEntryMinPointInCw : findoffsetDate;
 
                                         // Ensure the new slot is bounded by ClockIn and ClockOut points
-                                        isValidLunchEndTime = entryPoints
+                                        isValidLunchEndTime = !entryPoints.Any(x => x.Type == CheckInType.ClockIn || x.Type == CheckInType.ClockOut) || entryPoints
                                             .Where(x => x.Type == CheckInType.ClockIn || x.Type == CheckInType.ClockOut)
                                             .OrderBy(x => x.Date).TakeLast(2)
                                             .Max(x => x.Date) >= findoffsetDate;
@@ -700,7 +706,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                                         clockOut = (DateTimeOffset?)null,
                                     }));
                         }
-                        var groupCompactEntries = compactEntries.GroupBy(x => x.clockIn.HasValue ? x.clockIn.Value.Date : x.lunchStart.Value.Date)
+                        var groupCompactEntries = compactEntries.GroupBy(x => (x.clockIn ?? x.clockOut ?? x.lunchStart)?.Date)
                             .Select(x => new
                             {
                                 accountId,
@@ -751,6 +757,10 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                                             .FirstOrDefault(x => lunchEnd != null && x.Date > lunchEnd.Date &&
                                             x.Type == CheckInType.LunchOut && x.Date.Date == mendEntry.Date.Date);
 
+                                        if (mendEntry.Date.Date != date)
+                                        {
+                                            continue;
+                                        }
                                         if (mendEntry.Date.Date != lunchStart.Date.Date)
                                         {
                                             // There is a ClockIn two days prior, that never ended.
@@ -902,7 +912,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             var token = SecurityContextHelper.GetJwtTokenString();
             using (var dbEfContext = new EnterpriseServerContext())
             {
-                var currentEmployeeLocation = await dbEfContext.CheckInEmployeeLocations.Where(x => SecurityContextHelper.SecurityTokenCanAccessEntityWithAccountId(token, x.SubjectId)).FirstOrDefaultAsync();
+                var currentEmployeeLocation = (await dbEfContext.CheckInEmployeeLocations.ToListAsync()).FirstOrDefault(x => SecurityContextHelper.SecurityTokenCanAccessEntityWithAccountId(token, x.SubjectId));
                 if (currentEmployeeLocation != null)
                 {
                     currentEmployeeLocation.LastHeartbeat = DateTimeOffset.UtcNow;
@@ -919,7 +929,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             var securityToken = SecurityContextHelper.DecodeSecurityToken(token);
             using (var dbEfContext = new EnterpriseServerContext())
             {
-                var currentEmployeeLocation = await dbEfContext.CheckInEmployeeLocations.Where(x => SecurityContextHelper.SecurityTokenCanAccessEntityWithAccountId(token, x.SubjectId)).FirstOrDefaultAsync();
+                var currentEmployeeLocation = (await dbEfContext.CheckInEmployeeLocations.ToListAsync()).FirstOrDefault(x => SecurityContextHelper.SecurityTokenCanAccessEntityWithAccountId(token, x.SubjectId));
                 if (currentEmployeeLocation == null)
                 {
                     currentEmployeeLocation = new CheckInEmployeeLocationEntity
