@@ -85,6 +85,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
         {
             try
             {
+                CheckInSecurity.MakeSureIsAdmin();
                 CheckInSecurity.MakeSureDateRangeCorrect(startDate, endDate, maxDaysTotal: 365);
 
                 var connectWiseTimeEntries = await connectWiseController.GetConnectWiseApiClient().GetTimeEntries(identifier, startDate, endDate);
