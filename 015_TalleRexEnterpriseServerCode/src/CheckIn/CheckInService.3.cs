@@ -98,6 +98,14 @@ public partial class CheckInService : ICheckInService
                     await _overtimeService.HandleOvertimeCheckOnCheckIn(pointId, checkIn.StartDate, calledFromEditMode: true);
                 }
 
+                var existingTimeEntryId = existingTimeEntry.Id;
+                existingTimeEntry = await db.TimeEntries
+                    .AsNoTracking()
+                    .Include(x => x.TimeEntryPoints)
+                        .ThenInclude(p => p.CheckInApprovalRequests)
+                    .FilterDeclinedTimeEntryPointsQuery()
+                    .FirstAsync(t => t.Id == existingTimeEntryId);
+
                 return await ToTimeEntry(existingTimeEntry);
             }
 
