@@ -104,6 +104,8 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                     .Include(p => p.TimeEntryLinks).FirstOrDefaultAsync(p => p.Id == id);
                 if (dbPoint == null)
                     throw new InvalidOperationException($"Can't find Time Entry Point with Id {id}");
+                if (!await CheckIfWeekIsUnlocked(dbPoint.TimeEntry.AccountId, dbPoint.TimeEntry.StartDate.DateTime))
+                    throw new InvalidOperationException($"Date {dbPoint.TimeEntry.StartDate.DateTime} is locked for user.");
                 dbPoint.WriteObject(pkd);
 
                 // Access is checked against the owning account before anything is loaded or
@@ -143,8 +145,9 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 };
 
                 // DurationAfter is computed right after this Remove and before SaveChangesAsync,
-                // so the point is still in the loaded collection when it is measured.
+                // so the point is also taken out of the loaded collection before it is measured.
                 db.TimeEntryPoints.Remove(dbPoint);
+                dbTimeEntry.TimeEntryPoints.Remove(dbPoint);
 
                 dbHistory.DurationAfter = dbPoint.Type == (int)TimeEntryPointType.Lunch ? (int)(GetLunchDuration(dbTimeEntry).TotalSeconds) : (int)(GetTimeEntryDuration(dbTimeEntry).TotalSeconds);
                 await db.CheckInHistory.AddAsync(dbHistory);
