@@ -321,7 +321,7 @@ public partial class CheckInService : ICheckInService
         var accountIdSecurely = await _checkInSecurity.GetAccountIdSecurely(accountId);
         // A single account is looked up with weeks starting on Monday. FirstOrDefault returns that
         // one entry.
-        return (await GetLockedWeekStatusForEmployees([accountIdSecurely], weekDate, DayOfWeek.Monday)).FirstOrDefault();
+        return !(await GetLockedWeekStatusForEmployees([accountIdSecurely], weekDate, DayOfWeek.Monday)).FirstOrDefault();
     }
 
     public async Task<int> GetPastDueUnlockedWeeksCountAsync(int? accountId, DateTime excludeWeekStart)
