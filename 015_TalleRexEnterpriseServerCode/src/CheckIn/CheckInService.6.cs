@@ -56,7 +56,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                         Type = checkIn.Site.ToString(),
                         Reason = customer.CompanyName,
                         Comment = checkIn.Comment,
-                        SinceTime = $"{timeSinceLast.Hours:D2}:{timeSinceLast.Minutes:D2}:{timeSinceLast.Seconds:D2}",
+                        SinceTime = $"{(int)timeSinceLast.TotalHours:D2}:{timeSinceLast.Minutes:D2}:{timeSinceLast.Seconds:D2}",
                         LastTime = lastActionDate ?? checkIn.StartDate,
                         LastReason = lastActionComment,
                         Location = FormatLocationString(geoLocation)
@@ -158,7 +158,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                         MapImage = geoLocation?.MapImage
                     };
                
-                    letter.CheckOut.SinceTime = $"{timeSinceLast.Hours:D2}:{timeSinceLast.Minutes:D2}:{timeSinceLast.Seconds:D2}";
+                    letter.CheckOut.SinceTime = $"{(int)timeSinceLast.TotalHours:D2}:{timeSinceLast.Minutes:D2}:{timeSinceLast.Seconds:D2}";
                     letter.CheckOut.Time = checkoutPoint.Date;
                     
                     // A name appears only when both the entry and this point have an editor. The
@@ -227,7 +227,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                             Type = ((TimeEntrySite)lunchPoint.Site).ToString(),
                             Reason = "Lunch",
                             Comment = lunchPoint.Comment,
-                            SinceTime = $"{timeSinceLast.Hours:D2}:{timeSinceLast.Minutes:D2}:{timeSinceLast.Seconds:D2}",
+                            SinceTime = $"{(int)timeSinceLast.TotalHours:D2}:{timeSinceLast.Minutes:D2}:{timeSinceLast.Seconds:D2}",
                             LastTime = lastActionDate ?? lunchPoint.Date,
                             LastReason = lastActionComment,
                             Location = FormatLocationString(geoLocation)
