@@ -88,9 +88,9 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             employees = employees
                 .Select(a =>
                 {
-                    // This assumes UserPrincipalName is not null. Unlike the loop below, there is
-                    // no null-conditional here.
-                    systemMembersByEmail.TryGetValue(a.UserPrincipalName.ToLowerInvariant(), out var member);
+                    // A missing UserPrincipalName is looked up as an empty key, which never
+                    // matches because blank emails are dropped above.
+                    systemMembersByEmail.TryGetValue(a.UserPrincipalName?.ToLowerInvariant() ?? string.Empty, out var member);
                     return new { A = a, M = member };
                 })
                 .OrderBy(x => $"{x.A.LastName} {x.A.FirstName}")
@@ -118,7 +118,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 // Employees without a matching member get no ticketing time or ticketing leave
                 // entries. Their name falls back to the display name, then the UPN, then "User
                 // {id}".
-                systemMembersByEmail.TryGetValue(empUpn, out var m);
+                systemMembersByEmail.TryGetValue(empUpn ?? string.Empty, out var m);
                 var cwIdentifier = m?.Identifier;
                 
                 var empPeerId = employee.PeerId ?? pkf.GetLinkedPeerIdByOrgUserAccountId(empAccountId);
