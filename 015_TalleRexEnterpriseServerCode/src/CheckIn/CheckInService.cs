@@ -94,10 +94,11 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 					// is null.
 					Base.ConnectWise.ConnectWiseSystemMember employee = await _connectWiseController.GetSystemMemberByExchangeAccountId(accountIdSecurely);
 					IEnumerable<Base.ConnectWise.Api.ConnectWiseApiTicketTimeEntry> connectWiseTimeEntries = ((employee == null) ? null : (await _connectWiseController.GetConnectWiseApiClient().GetTimeEntries(employee.Identifier, startDate, endDate)));
+					int? linkedPeerIdByOrgUserAccountId = _userController.GetLinkedPeerIdByOrgUserAccountId(accountIdSecurely);
 					string rateType = string.Empty;
-					// The rate setting is read for the signed-in user, not for the employee whose
-					// entries are returned.
-					Base.Users.UserSettings userSettings = _userController.GetUserSettings(_securityContext.User.UserId, Base.Users.UserSettings.RATE_TYPE);
+					// The rate setting is read for the employee whose entries are returned, through
+					// the linked peer. With no linked peer, no setting is read.
+					Base.Users.UserSettings userSettings = linkedPeerIdByOrgUserAccountId.HasValue ? _userController.GetUserSettings(linkedPeerIdByOrgUserAccountId.Value, Base.Users.UserSettings.RATE_TYPE) : null;
 					// The rate is "Hourly" only when the setting exists and its value is null.
 					// With no settings array, rateType stays empty and IsEmployeeHourlyRateType is
 					// false.
@@ -111,7 +112,6 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 					string[] workTypes = new string[3] { "Personal", "Vacation", "Holiday" };
 					// Local approved leave is keyed by the linked peer id. An account with no
 					// linked peer gets an empty array, never null.
-					int? linkedPeerIdByOrgUserAccountId = _userController.GetLinkedPeerIdByOrgUserAccountId(accountIdSecurely);
 					Base.CheckIn.ApprovedPtoSpan[] approvedPtoSpans;
 					if (linkedPeerIdByOrgUserAccountId.HasValue)
 					{
