@@ -221,27 +221,56 @@ public class LunchService : ILunchService
             _taskManager.Write("forceAdd=true: bypassing ConnectWise calendar overlap only; group capacity/window still enforced");
         }
         
+        // Keep existing reserves so they can be restored if the new one can't be created
+        var existingReserves = await GetLunchReservesInternal(employee.Identifier!, lunchStart.LocalDateTime);
+
         // Delete existing reserves
         await DeleteLunchReserves(accountId, lunchStart.LocalDateTime);
         
-        // Create schedule in ConnectWise
-        var res = await _connectWiseController.AddSchedule(new CwScheduleEntry
+        try
         {
-            Name = "Lunch",
-            DateStart = lunchStart,
-            DateEnd = lunchEnd,
-            Type = new CwScheduleTypeReference
+            // Create schedule in ConnectWise
+            var res = await _connectWiseController.AddSchedule(new CwScheduleEntry
             {
-                Identifier = GetLunchScheduleTypeId()
-            },
-            Member = new ConnectWiseMemberReference
-            {
-                Identifier = employee.Identifier
-            },
-            Hours = duration / 60d
-        }, forceAdd);
+                Name = "Lunch",
+                DateStart = lunchStart,
+                DateEnd = lunchEnd,
+                Type = new CwScheduleTypeReference
+                {
+                    Identifier = GetLunchScheduleTypeId()
+                },
+                Member = new ConnectWiseMemberReference
+                {
+                    Identifier = employee.Identifier
+                },
+                Hours = duration / 60d
+            }, forceAdd);
 
-        return res.ToLunchReserve();
+            return res.ToLunchReserve();
+        }
+        catch
+        {
+            // Restore the reserves that existed before this attempt
+            foreach (var r in existingReserves)
+            {
+                await _connectWiseController.AddSchedule(new CwScheduleEntry
+                {
+                    Name = "Lunch",
+                    DateStart = r.StartDate,
+                    DateEnd = r.EndDate,
+                    Type = new CwScheduleTypeReference
+                    {
+                        Identifier = GetLunchScheduleTypeId()
+                    },
+                    Member = new ConnectWiseMemberReference
+                    {
+                        Identifier = employee.Identifier
+                    },
+                    Hours = (r.EndDate - r.StartDate).TotalHours
+                }, true);
+            }
+            throw;
+        }
     }
 
     public async Task DeleteLunchReserves(int? accountId, DateTime day)
