@@ -631,7 +631,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                         // Get PTO request with user data
                         var requests = context.OpenCryptoKey(() =>
                         {
-                            var query = from request in context.PtoRequests
+                            var query = from request in context.PtoRequests.Include(x => x.User)
                                         join user in context.Users on request.UserId equals user.UserID
                                         where ids.Contains(request.Id)
                                         select new
@@ -728,7 +728,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                         // Get PTO request with the request user's data
                         var requests = context.OpenCryptoKey(() =>
                         {
-                            var query = from request in context.PtoRequests
+                            var query = from request in context.PtoRequests.Include(x => x.User)
                                         join user in context.Users on request.UserId equals user.UserID
                                         where ids.Contains(request.Id)
                                         select new
