@@ -76,10 +76,10 @@ public class TimeEntryService(IDbContextFactory dbContextFactory, Tasks.ITaskMan
       {
         entries.ForEach(OrderPoints);
 
-        // Entries without a user name are grouped under the empty key; keys are lower-cased after
-        // grouping, so two names differing only in case would collide in ToDictionary and throw.
-        return entries.GroupBy(x => x.UserPrincipalName ?? string.Empty)
-          .ToDictionary(g => g.Key.ToLowerInvariant(), g => g.ToList());
+        // Entries without a user name are grouped under the empty key; keys are lower-cased before
+        // grouping, so names differing only in case share one group.
+        return entries.GroupBy(x => (x.UserPrincipalName ?? string.Empty).ToLowerInvariant())
+          .ToDictionary(g => g.Key, g => g.ToList());
       }
 
       return new Dictionary<string, List<TimeEntry>>();
