@@ -8,35 +8,45 @@ public class CmdUtils
     private const int DefalutSleepInterval = 2000;
 
     private static IList<string>? result;
+    private static readonly object syncRoot = new();
 
     public static IList<string> Execute(string cmd, string args)
     {
-        result = [];
-
-        var startInfo = new ProcessStartInfo(cmd, args)
+        lock (syncRoot)
         {
-            WindowStyle = ProcessWindowStyle.Hidden,
-            RedirectStandardOutput = true,
-            UseShellExecute = false,
-            CreateNoWindow = true
-        };
+            result = [];
 
-        var proc = new Process()
-        {
-            StartInfo = startInfo
-        };
+            var startInfo = new ProcessStartInfo(cmd, args)
+            {
+                WindowStyle = ProcessWindowStyle.Hidden,
+                RedirectStandardOutput = true,
+                UseShellExecute = false,
+                CreateNoWindow = true
+            };
 
-        proc.OutputDataReceived += OutputHandler;
+            var proc = new Process()
+            {
+                StartInfo = startInfo
+            };
 
-        proc.Start();
-        proc.BeginOutputReadLine();
-        proc.WaitForExit();
-        proc.Close();
+            proc.OutputDataReceived += OutputHandler;
 
-        return result;
+            proc.Start();
+            proc.BeginOutputReadLine();
+            proc.WaitForExit();
+            proc.Close();
+
+            return result;
+        }
     }
 
-    private static void OutputHandler(object sendingProcess, DataReceivedEventArgs outLine) => result?.Add(outLine.Data);
+    private static void OutputHandler(object sendingProcess, DataReceivedEventArgs outLine)
+    {
+        if (outLine.Data != null)
+        {
+            result?.Add(outLine.Data);
+        }
+    }
 
     public static void DoSeveralAttempts(Action act, Action<Exception, int, int>? logError = null, int? attemptCount = null, int? sleepInterval = null, bool continueOnError = false)
     {
