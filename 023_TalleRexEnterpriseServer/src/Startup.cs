@@ -134,7 +134,7 @@ public class Startup
 
 				options.AddPolicy("per-user", httpContext =>
 				{
-					var userName = httpContext.User?.Identity?.Name;
+					var userName = httpContext.User?.Identity?.IsAuthenticated == true ? httpContext.User.Identity.Name : null;
 					if (!string.IsNullOrEmpty(userName))
 					{
 						// Each user name gets its own bucket, created on first use. Example:
@@ -172,7 +172,7 @@ public class Startup
 						// The "mcp-" prefix keeps these partitions apart from the per-user ones
 						// for the same name. A user name takes precedence over the address, and
 						// unlike per-user, an empty name is used as the key as is.
-						var partitionKey = "mcp-" + (httpContext.User?.Identity?.Name ?? httpContext.Connection.RemoteIpAddress?.ToString() ?? "unknown");
+						var partitionKey = "mcp-" + ((httpContext.User?.Identity?.IsAuthenticated == true ? httpContext.User.Identity.Name : null) ?? httpContext.Connection.RemoteIpAddress?.ToString() ?? "unknown");
 						return RateLimitPartition.GetTokenBucketLimiter(partitionKey, _ => new TokenBucketRateLimiterOptions
 						{
 							TokenLimit = rateLimitingOptions.Mcp.TokenLimit,

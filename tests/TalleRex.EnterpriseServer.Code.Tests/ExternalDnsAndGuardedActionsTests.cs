@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Microsoft.AspNetCore.Http;
 using Nager.PublicSuffix;
 using TalleRex.EnterpriseServer.Base.DnsServers;
+using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.DnsServers;
 using TalleRex.EnterpriseServer.Code.DnsServers.External;
@@ -103,6 +105,20 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.False(due(Row(31, 1, 5)));
             Assert.True(due(Row(31, 1, -1)));
             Assert.False(due(Row(29, 3, -1)));
+        }
+
+        // The caller an execution row and an approval request are bound to carries the signed-in user's name, as
+        // does a copy of the principal.
+        [Fact]
+        public void TheCallerCarriesTheSignedInUsersName()
+        {
+            var security = new SecurityContext(new HttpContextAccessor(), null, null, null, null, null);
+            security.Initialize(userId: SecurityContext.AdminId);
+
+            var caller = new SecurityContextGuardedActionIdentity(security, new HttpContextAccessor()).GetCaller();
+
+            Assert.Equal(SecurityContext.AdminId.ToString(), caller.Name);
+            Assert.Equal(caller.Name, security.User.DeepClone().Identity.Name);
         }
     }
 }

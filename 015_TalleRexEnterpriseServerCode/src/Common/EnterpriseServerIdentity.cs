@@ -10,5 +10,5 @@ public class EnterpriseServerIdentity : ClaimsIdentity
 
     public bool IsAuthenticated => true;
 
-    public string? Name { get; }
+    public override string? Name { get; }
 }
