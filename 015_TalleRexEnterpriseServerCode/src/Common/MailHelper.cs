@@ -305,7 +305,7 @@ public class MailHelper : IMailHelper
 
             if (messageOptions.Attachments != null && messageOptions.Attachments.Length > 0)
             {
-                foreach (Attachment attachment in messageOptions.Attachments)
+                foreach (Attachment attachment in ProtectedAttachments(messageOptions.To, messageOptions.Cc, messageOptions.Bcc, messageOptions.Attachments, messageOptions.AipProtect))
                 {
                     using var msAttachmentStream = new MemoryStream();
                     attachment.ContentStream.CopyTo(msAttachmentStream);
@@ -387,7 +387,8 @@ public class MailHelper : IMailHelper
         MailMessage? mailMessage = null;
         try
         {
-            mailMessage = new MailMessage(options.From, options.To);
+            // System.Net.Mail takes a list separated by commas only, so semicolons become commas.
+            mailMessage = new MailMessage(options.From, options.To?.Replace(';', ','));
 
             mailMessage.Body = options.Body;
             mailMessage.BodyEncoding = Encoding.UTF8;
@@ -396,12 +397,12 @@ public class MailHelper : IMailHelper
             mailMessage.SubjectEncoding = Encoding.UTF8;
             if (!string.IsNullOrEmpty(options.Cc))
             {
-                mailMessage.CC.Add(options.Cc);
+                mailMessage.CC.Add(options.Cc.Replace(';', ','));
             }
 
             if (!string.IsNullOrEmpty(options.Bcc))
             {
-                mailMessage.Bcc.Add(options.Bcc);
+                mailMessage.Bcc.Add(options.Bcc.Replace(';', ','));
             }
 
             mailMessage.Priority = options.Priority;
@@ -477,7 +478,7 @@ public class MailHelper : IMailHelper
         
         if(messageOptions.Attachments is { Length: > 0 })
         {
-            foreach (Attachment attachment in messageOptions.Attachments)
+            foreach (Attachment attachment in ProtectedAttachments(messageOptions.To, messageOptions.Cc, messageOptions.Bcc, messageOptions.Attachments, messageOptions.AipProtect))
             {
                 mail.AddAttachment(attachment.Name, 
                     Convert.ToBase64String(attachment.ContentStream.ReadBytes()), 
@@ -518,12 +519,18 @@ public class MailHelper : IMailHelper
 
             if (!string.IsNullOrEmpty(messageOptions.Cc))
             {
-                message.Cc.Add(new MailboxAddress("", messageOptions.Cc));
+                foreach (string ccAddress in messageOptions.Cc.Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+                {
+                    message.Cc.Add(new MailboxAddress("", ccAddress));
+                }
             }
 
             if (!string.IsNullOrEmpty(messageOptions.Bcc))
             {
-                message.Bcc.Add(new MailboxAddress("", messageOptions.Bcc));
+                foreach (string bccAddress in messageOptions.Bcc.Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+                {
+                    message.Bcc.Add(new MailboxAddress("", bccAddress));
+                }
             }
 
             if (messageOptions.Attachments != null)
@@ -688,9 +695,13 @@ public class MailHelper : IMailHelper
         {
             _taskManager.WriteError(exc,
 				$"Error while protecting attachments (UserId={_securityContext.User.UserId}, " +
-				$"attachments={attachments?.Length ?? 0}, aipProtect='{aipProtect}'). " +
-				$"Sending attachments UNPROTECTED as a fallback.");
-            return attachments;
+				$"attachments={attachments?.Length ?? 0}, aipProtect='{aipProtect}').");
+            if (string.IsNullOrEmpty(aipProtect))
+            {
+                return attachments;
+            }
+
+            throw;
         }
     }
 
