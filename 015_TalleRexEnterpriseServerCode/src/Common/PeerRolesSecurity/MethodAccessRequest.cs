@@ -1,3 +1,4 @@
+using System;
 using System.Web;
 
 namespace TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity
@@ -47,10 +48,11 @@ namespace TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity
             // Method name
             // request.ContentType = 'text/xml; charset=utf-8;SOAPAction=".../DeleteOrganization"'
 
+            var actionPosition = request.ContentType.IndexOf("action=", StringComparison.OrdinalIgnoreCase);
             var position = request.ContentType.LastIndexOf('/');
-            // With no slash in the content type the method name is unknown, so the request stays
-            // unloaded.
-            if (position == -1)
+            // With no action part, or no slash inside it, the method name is unknown, so the
+            // request stays unloaded.
+            if (actionPosition == -1 || position < actionPosition)
             {
                 return;
             }
