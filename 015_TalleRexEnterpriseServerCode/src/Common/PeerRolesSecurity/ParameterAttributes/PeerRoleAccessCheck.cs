@@ -54,9 +54,9 @@ public class PeerRoleAccessCheck : IParametersAccess
             return accessType == RoleAccessType.Add;
         }
 
-        // On Edit the owner sent in the argument must match the stored owner, so an edit cannot
+        // On Edit or AddEdit the owner sent in the argument must match the stored owner, so an edit cannot
         // move a role to another owner. A bare id (owner null) always fails this.
-        if (accessType == RoleAccessType.Edit && rolesEntity.OwnerUserId != ownerId)
+        if ((accessType == RoleAccessType.Edit || accessType == RoleAccessType.AddEdit) && rolesEntity.OwnerUserId != ownerId)
         {
             throw new ArgumentException("Peer role owner doesn't match with the owner of the parameter");
         }
