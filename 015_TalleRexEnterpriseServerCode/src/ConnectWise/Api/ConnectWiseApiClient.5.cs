@@ -87,7 +87,7 @@ public partial class ConnectWiseApiClient
             { ConnectWiseApiTicketScores.TicketsCreatedToday, ticketsCreatedTotal },
             { ConnectWiseApiTicketScores.TicketsResolvedToday, ticketsResolvedTotal },
             { ConnectWiseApiTicketScores.TicketsResolvedTodayUnassigned, ticketsResolvedTodayUnassigned },
-            { ConnectWiseApiTicketScores.UnclosedTickets, ticketsResolvedTotal - ticketsCreatedTotal },
+            { ConnectWiseApiTicketScores.UnclosedTickets, ticketsCreatedTotal - ticketsResolvedTotal },
             { ConnectWiseApiTicketScores.TicketsUnassigned, tickets.Count(x=>x.Resources == null) },
             {
                 ConnectWiseApiTicketScores.TicketsProjected,

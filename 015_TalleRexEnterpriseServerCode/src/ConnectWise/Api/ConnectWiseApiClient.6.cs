@@ -89,7 +89,7 @@ public partial class ConnectWiseApiClient
             { ConnectWiseApiTicketScores.STATUS_CREATED, ticketsCreatedToday },
             { ConnectWiseApiTicketScores.STATUS_RESOLVED, ticketsResolvedToday },
             { ConnectWiseApiTicketScores.STATUS_NOT_ASSIGNED, ticketsNotAssigned.Count },
-            { ConnectWiseApiTicketScores.STATUS_LAST_DAY, ticketsResolvedToday - ticketsCreatedToday },
+            { ConnectWiseApiTicketScores.STATUS_LAST_DAY, ticketsCreatedToday - ticketsResolvedToday },
             { ConnectWiseApiTicketScores.SHEDULED, scheduledTicketsCount > 0 ? Convert.ToInt32(Math.Round(scheduledTicketsCount / (decimal)tickets.Count * TicketSummaryMaxLength, 0)) : 0 },
             { ConnectWiseApiTicketScores.AVERAGE_TIME_SPENT_EVERY_TICKET_LAST_WEEK, averageTimeSpentOnTicket > 0 ? Math.Round(averageTimeSpentOnTicket, 2) : 0 },
             { ConnectWiseApiTicketScores.AVERAGE_TICKETS_BY_DAY_LAST_MONTH, ticketsLastMonth.Count > 0 ? Math.Round(ticketsLastMonth.Count / (double)month * 2, 2) : 0 },
