@@ -38,7 +38,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api
 
                 // The conditions string is passed before either search runs, so both the service
                 // and project queries below see the same filter for this batch.
-                GetConditionStatuses(policy, conditions);
+                conditions = GetConditionStatuses(policy, conditions);
                 var tickets = await GetTicketsAsync(conditions, fields);
                 // The same ID filter is also run against project tickets, and their results are
                 // mapped into Ticket. IDs that are not found in either search are simply absent,
@@ -203,9 +203,9 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api
         /// <returns>Status information if found</returns>
         public ConnectWiseApiBoardStatusInfo GetBoardStatus(int statusId, int boardId)
         {
-            // The cache key is (statusId, boardId), but the request receives Item1 first, which is
-            // the status ID. That value goes into the parameter slot the board-scoped endpoint
-            // uses for the parent. A null response is cached as null too, so it is not retried.
+            // The cache key is (statusId, boardId). The endpoint takes the status id first and the
+            // board id second, as its parent (service/boards/{boardId}/statuses/{statusId}). A
+            // null response is cached as null too, so it is not retried.
             return _boardStatusCache.GetOrAdd((statusId, boardId), key =>
                 ConvertBoardStatus(Task.Run(async () => await _connectwiseApi.GetServiceBoardsByParentIdStatusesByIdAsync(key.Item1, key.Item2, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, 1, 1, default, _clientId)).Result));
         }
