@@ -147,7 +147,8 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api
             Ticket[] tickets = RequestHelper.GetAllPages((int page, int pageSize) =>
             {
                 return _connectwiseApi.GetServiceTicketsAsync(conditions, string.Empty, string.Empty, string.Empty, string.Empty, page, pageSize, null, _clientId).GetAwaiter().GetResult();
-            }).Where(t => ConvertToOffset(t.EscalationStartDateUTC).Date >= startDate.Date
+            }).Where(t => !string.IsNullOrEmpty(t.EscalationStartDateUTC)
+                && ConvertToOffset(t.EscalationStartDateUTC).Date >= startDate.Date
                 && ConvertToOffset(t.EscalationStartDateUTC).Date <= endDate.Date
                 && t.Sla != null).ToArray();
 
