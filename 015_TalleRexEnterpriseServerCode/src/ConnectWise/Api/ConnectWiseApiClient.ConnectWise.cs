@@ -286,7 +286,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api
             var conditions = $"company/id={companyId} AND contact/id={contactId}";
             if (!string.IsNullOrWhiteSpace(extraConditions))
             {
-                conditions += " AND " + extraConditions;
+                conditions += " AND (" + extraConditions + ")";
             }
 
             return conditions;
