@@ -311,7 +311,7 @@ public partial class ConnectWiseApiClient
         oldData.InactiveFlag = newData.InactiveFlag;
 
         // Update communication items
-        var itemsList = new List<ContactCommunicationItem>(oldData.CommunicationItems);
+        var itemsList = new List<ContactCommunicationItem>(oldData.CommunicationItems ?? Enumerable.Empty<ContactCommunicationItem>());
         foreach (var item in newData.CommunicationItems)
         {
             // Items are matched by type name, trimmed and case-insensitive; only the first stored
