@@ -151,7 +151,8 @@ public partial class ConnectWiseController : IConnectWiseController
         if (member is null) return null;
         // Unlike the other lookups, this comparison uses plain equality, not a case-insensitive
         // one.
-        var account = db.ExchangeAccountsDecrypted.FirstOrDefault(a => a.UserPrincipalName == member.Email);
+        var account = db.OpenCryptoKey(context =>
+            context.ExchangeAccountsDecrypted.FirstOrDefault(a => a.UserPrincipalName == member.Email));
         return account?.AccountID;
     }
 
