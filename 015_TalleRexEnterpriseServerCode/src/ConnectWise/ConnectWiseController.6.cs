@@ -513,10 +513,10 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
                 try
                 {
                     await using var db = _dbContextFactory.Create();
-                    // A stub entity holding only the keys is attached and deleted, saving a read;
-                    // if no row has that Id, SaveChangesAsync throws a concurrency exception.
-                    // ItemId is not used as a filter for the delete.
-                    db.ConnectWiseOrganizationLocation.Remove(new ConnectWiseOrganizationLocationEntity { Id = id, ItemId = itemId });
+                    // The row is loaded by both Id and ItemId before it is deleted; if no row
+                    // matches for that organization, SingleAsync throws.
+                    var connectWiseOrganizationLocationEntity = await db.ConnectWiseOrganizationLocation.SingleAsync(o => o.Id == id && o.ItemId == itemId);
+                    db.ConnectWiseOrganizationLocation.Remove(connectWiseOrganizationLocationEntity);
                     await db.SaveChangesAsync();
                 }
                 catch (Exception ex)
