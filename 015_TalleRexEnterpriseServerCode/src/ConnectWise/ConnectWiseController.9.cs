@@ -162,15 +162,14 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
                             if (schedule == null) return false;
 
                             // Entries are shifted into the same Eastern zone as effectiveCheckTime
-                            // before their times of day are compared with it.
+                            // before their dates and times are compared with it.
                             var scheduleStart = TimeZoneInfo.ConvertTime(schedule.DateStart, userTimeZone);
                             var scheduleEnd = TimeZoneInfo.ConvertTime(schedule.DateEnd, userTimeZone);
 
-                            // Compares times of day only, both ends inclusive, so an entry running
-                            // past midnight or spanning several days is judged by its clock times
-                            // alone. A 22:00–02:00 entry never matches, because no time is at or
-                            // after 22:00 and also at or before 02:00.
-                            return currentTime >= scheduleStart.TimeOfDay && currentTime <= scheduleEnd.TimeOfDay;
+                            // Compares full date and time, both ends inclusive, so an entry running
+                            // past midnight or spanning several days matches any time inside it.
+                            return effectiveCheckTime >= scheduleStart.Date + scheduleStart.TimeOfDay
+                                && effectiveCheckTime <= scheduleEnd.Date + scheduleEnd.TimeOfDay;
                         });
 
                         if (!hasConflict)
