@@ -44,6 +44,22 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.Equal(1, calls);
         }
 
+        // A page function may answer null, as its signature allows: that ends the paging as an empty page does.
+        [Fact]
+        public async Task ANullPageEndsThePaging()
+        {
+            var calls = 0;
+
+            var all = await RequestHelper.GetAllPagesAsync<int>((page, size) =>
+            {
+                calls++;
+                return Task.FromResult<ICollection<int>>(page == 1 ? Enumerable.Range(0, size).ToList() : null);
+            });
+
+            Assert.Equal(1000, all.Count);
+            Assert.Equal(2, calls);
+        }
+
         [Fact]
         public async Task TelemetryEndpointFromAnEventHubsConnectionStringGetsTheDefaultEntityPath()
         {

@@ -73,7 +73,10 @@ public static class RequestHelper
                     var response = await requestFunc(page, MaxPageSize);
                     // Items are added before the end check, so if a later page fails after its
                     // retries, earlier pages are discarded along with the exception.
-                    allResults.AddRange(response);
+                    if (response != null)
+                    {
+                        allResults.AddRange(response);
+                    }
 
                     // If we got fewer results than requested, we've reached the end
                     if (response == null || !response.Any() || response.Count < MaxPageSize)
