@@ -432,10 +432,9 @@ public class TicketIndex
 	public double? SlaScore { get; set; }
 
 	/// <summary>
-	/// Declared searchable although it is a bool; full-text search applies only to strings, so a
-	/// schema built from this type may be rejected.
+	/// Declared as a simple field because it is a bool; full-text search applies only to strings.
 	/// </summary>
-	[SearchableField(IsFilterable = true, IsSortable = true, IsFacetable = true)]
+	[SimpleField(IsFilterable = true, IsSortable = true, IsFacetable = true)]
 	public bool? TelrivanSkipAfterHours { get; set; }
 
 	/// <summary>
