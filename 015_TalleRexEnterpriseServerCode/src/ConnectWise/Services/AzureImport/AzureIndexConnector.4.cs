@@ -129,9 +129,8 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
                 Select = { "Id", "Summary", "ClosedDate", "Company", "Owner", "Contact", "ContactName", "ContactEmailAddress", "Sentiment" }
             };
 
-            // Fetched in a single search call with no Size or Skip, unlike GetAllTickets, so this
-            // returns only what one request gives back.
-            var tickets = await GetTickets<TicketIndexWithAltInfo>("*", pen.GetClient(), options, cancellationToken);
+            // Fetched through GetAllTickets paging, so every matching ticket is returned.
+            var tickets = await GetAllTickets<TicketIndexWithAltInfo>(filter, options.Select, null, cancellationToken);
             // Active-employee filtering runs before the sentiment checks. Only tickets leaning
             // negative are returned, most negative first, then most recently closed.
             return (await FilterByActiveEmployeesAsync(tickets))
@@ -146,11 +145,10 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
         private static string BuildSentimentTicketsFilter(DateTimeOffset startDate, DateTimeOffset endDate, string? company)
         {
             // Field names come from nameof so they follow property renames. Both ends of the range
-            // are inclusive, and dates are written with a literal Z after formatting in each
-            // value's own offset.
+            // are inclusive, and dates are converted to UTC and written with a literal Z.
             var filter = $"{nameof(TicketIndexWithAltInfo.ClosedFlag)} eq true" +
-                $" and {nameof(TicketIndexWithAltInfo.ClosedDate)} ge '{startDate.ToString("yyyy-MM-ddTHH:mm:ssZ")}'" +
-                $" and {nameof(TicketIndexWithAltInfo.ClosedDate)} le '{endDate.ToString("yyyy-MM-ddTHH:mm:ssZ")}'" +
+                $" and {nameof(TicketIndexWithAltInfo.ClosedDate)} ge '{startDate.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ssZ")}'" +
+                $" and {nameof(TicketIndexWithAltInfo.ClosedDate)} le '{endDate.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ssZ")}'" +
                 " and Sentiment/Result ne null";
             // Surrounding whitespace is trimmed and quotes escaped before the company goes into
             // the OData literal. A null or empty company applies no company filter.
