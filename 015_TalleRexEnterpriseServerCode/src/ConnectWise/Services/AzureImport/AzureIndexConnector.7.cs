@@ -90,10 +90,10 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
 
             var now = DateTimeOffset.UtcNow;
 
-            // Here the offsets of the caller's from and to are not converted, so the literal Z is
-            // accurate only when both are passed with a zero offset.
-            var fromDate = from.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
-            var toDate = to.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
+            // The caller's from and to are converted to UTC first, so the literal Z is accurate
+            // whatever offset they are passed with.
+            var fromDate = from.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
+            var toDate = to.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
 
             var filter = $"{boardQuery} and {nameof(TicketIndex.DateEntered)} ge '{AzureSearchFilter.Escape(fromDate)}' and {nameof(TicketIndex.DateEntered)} le '{AzureSearchFilter.Escape(toDate)}'" +
                          $" and ClosedFlag eq false";
