@@ -60,9 +60,11 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                 var emailSecurityAlertsToAdd = new List<SecurityAlert>();
                 foreach (var emailSecurityAlert in emailSecurityAlerts)
                 {
-                    // Every alert is checked against the stored links one at a time, resolved
-                    // alerts included. So a resolved alert that was never ticketed still gets a
-                    // new ticket, and an alert found by both sources is added twice.
+                    // An alert already queued by the other source is skipped; every other alert,
+                    // resolved ones included, is checked against the stored links one at a time.
+                    if (emailSecurityAlertsToAdd.Any(x => x.Id == emailSecurityAlert.Id))
+                        continue;
+
                     if (!_connectWiseController.Value.ConnectWiseEmailSecurityAlertExists(orgId, emailSecurityAlert.Id))
                     {
                         emailSecurityAlertsToAdd.Add(emailSecurityAlert);
