@@ -150,15 +150,14 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
 									{
 										_taskManager.Write($"Auto-Ticket Creation for All Security Recommendations Disabled. Package id:'{organization.PackageId}'. Org id:'{organization.Id}'.");
 									}
+									else if (complianceSettings == null)
+									{
+										_taskManager.WriteWarning("Security Compliance Policy doesn't setup. That's required to start syncing of reommendations.");
+									}
 									else
 									{
 										// Compliance settings are loaded once per run, before the
 										// customer loop, and are shared by every organization.
-										if (complianceSettings == null)
-										{
-											_taskManager.WriteWarning("Security Compliance Policy doesn't setup. That's required to start syncing of reommendations.");
-											continue;
-										}
 										// A threshold is only required for a severity level whose
 										// ticket creation is enabled. Missing thresholds for
 										// enabled levels produce warnings and do not stop the
@@ -187,9 +186,11 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
 										if (!complianceSettings.RecommendationsSeverityHighThreshold.HasValue && !complianceSettings.RecommendationsSeverityMediumThreshold.HasValue && !complianceSettings.RecommendationsSeverityLowThreshold.HasValue)
 										{
 											//no recommendations can sync
-											continue;
 										}
-										reportDataItem.SecurityRecommendationsReportData = RunSecurityRecommendationsSyncForOrganization(organization.Id, customer.ConnectWiseCompanyId, connectWiseApiClient, orgConnectWiseSettings, azureSecuritySettings, orgServiceLevel, complianceSettings, inputData);
+										else
+										{
+											reportDataItem.SecurityRecommendationsReportData = RunSecurityRecommendationsSyncForOrganization(organization.Id, customer.ConnectWiseCompanyId, connectWiseApiClient, orgConnectWiseSettings, azureSecuritySettings, orgServiceLevel, complianceSettings, inputData);
+										}
 									}
 								}
 
@@ -409,6 +410,11 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
 						var o365Settings = _organizationController.Value.GetOrganizationO365Settings(org.Id);
 
 						SyncRiskySignIns(inputData, azureSecuritySettings, orgServiceLevel, orgConnectWiseSettings, org, o365Settings, reportDataItem, orgUser, connectWiseApiClient);
+
+						lock (result)
+						{
+							result.Add(reportDataItem);
+						}
 					});
 				}
 				catch (Exception e)
