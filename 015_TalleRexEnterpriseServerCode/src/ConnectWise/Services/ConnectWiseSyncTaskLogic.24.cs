@@ -339,6 +339,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
             {
                 dbTicket.ItemId = item?.OrgItemId;
                 dbTicket.ExchangeAccountId = item?.ExchangeAccountId;
+                dbTicket.IsO365Account = item?.IsO365Account ?? dbTicket.IsO365Account;
                 dbTicket.ResolvedDate = GetCwTicketResolvedDate(existingTicket);
                 dbTicket.IsTicketClosed = true;
             }
