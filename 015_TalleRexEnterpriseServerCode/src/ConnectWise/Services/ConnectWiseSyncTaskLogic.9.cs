@@ -279,8 +279,8 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
 
                 // Built from every organization of the customer, covering both active and deleted
                 // users. A contact only counts as matched if it matches someone in any of them.
-                // The default comparer is case-sensitive, and null addresses can enter the set.
-                var emailSet = new HashSet<string>();
+                // The comparer ignores case, and null addresses can enter the set.
+                var emailSet = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
                 foreach (var orgId in orgIds)
                 {
@@ -350,7 +350,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                 .Where(x => !string.IsNullOrWhiteSpace(x) && x.Contains('@'))
                 .Select(x => x.Split('@')[1]);
 
-            if (!emailDomainSet.Contains(contactEmailDomain))
+            if (!emailDomainSet.Contains(contactEmailDomain, StringComparer.OrdinalIgnoreCase))
                 return;
 
             // A contact with no AllEmails is reported as unmatched but never deactivated.
