@@ -116,7 +116,7 @@ public sealed class ConnectorAuthHealthService : IConnectorAuthHealthService
                     ErrorMessage = failure
                 });
             }
-            catch (OperationCanceledException)
+            catch (OperationCanceledException) when (ct.IsCancellationRequested)
             {
                 // The task itself is being interrupted: let it propagate promptly.
                 throw;
