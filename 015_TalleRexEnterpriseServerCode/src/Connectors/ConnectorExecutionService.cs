@@ -132,9 +132,9 @@ public sealed class ConnectorExecutionService : IConnectorExecutionService
             {
                 _taskManager.WriteError(
                     e, $"Failed to read Key Vault key '{vaultKey}' for connector connection {entity.Id} ('{entity.DisplayName}').");
-                // Rethrown after logging, so one unreadable vault entry fails the whole
-                // enabled-connections list, not only this connection.
-                throw;
+                // Logged only; the connection is still built with empty secrets, so one unreadable
+                // vault entry does not fail the whole enabled-connections list.
+                secrets = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             }
         }
 
