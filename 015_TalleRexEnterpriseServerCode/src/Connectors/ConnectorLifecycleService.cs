@@ -189,7 +189,8 @@ namespace TalleRex.EnterpriseServer.Code.Connectors
                     }
 
                     var skus = skusByConnection.TryGetValue(connectionId, out var list) ? list : [];
-                    var result = await connector.SuspendUserAsync(connection, externalUserId!, skus, ct);
+                    var target = string.IsNullOrEmpty(externalUserId) ? ResolveEmail(accountId) : externalUserId;
+                    var result = await connector.SuspendUserAsync(connection, target, skus, ct);
 
                     if (result.Success)
                     {
