@@ -1214,7 +1214,7 @@ exec dbo.CloseCYNEDEXKey;"
 
     public void SetBackupNotificationSettings(int userId, BackupReportNotificationSettings settings)
     {
-        new SqlCommandBuilder().AddParameters(new { userId, settings.Email, settings.Enabled, ResultFlag = (int)settings.ResultFlag })
+        new SqlCommandBuilder().AddParameters(new { userId, AzureBackupReportNotificationEmail = settings.Email, AzureBackupReportNotificationEnabled = settings.Enabled, AzureBackupReportResultFlag = (int)settings.ResultFlag })
             .GetUpdateCommand("Users", "UserId")
             .ExecuteNonQuery(ConnectionString);
     }
@@ -1436,8 +1436,8 @@ exec dbo.CloseCYNEDEXKey;";
             // variant is filled in only for type 0.
             row["RestorePointsCountStr"] =(int)row["Type"] == 0 || (int)row["Type"] == 1 || (int)row["Type"] == 2 ? String.Format(dic["BackupReport.RestorePointsCountStrFormat"], row["RestorePointsCount"], row["MinRestorePointsCount"]) : null;
             row["DiskRestorePointsCountStr"] = (int)row["Type"] == 0 ? String.Format(dic["BackupReport.RestorePointsCountStrFormat"], row["DiskRestorePointsCount"], row["MinDiskRestorePointsCount"]) : null;
-            row["DpmDiskStorageUsedStr"] = row["DpmDiskStorageUsedInBytes"] != DBNull.Value ? (((long)row["DpmDiskStorageUsedInBytes"]) / 1048576).ToString("n2") + " GB" : DBNull.Value;
-            row["DpmTotalDiskStorageSizeStr"] = row["DpmTotalDiskStorageSizeInBytes"] != DBNull.Value ? (((long)row["DpmTotalDiskStorageSizeInBytes"]) / 1048576).ToString("n2") + " GB" : DBNull.Value;
+            row["DpmDiskStorageUsedStr"] = row["DpmDiskStorageUsedInBytes"] != DBNull.Value ? (((long)row["DpmDiskStorageUsedInBytes"]) / 1073741824d).ToString("n2") + " GB" : DBNull.Value;
+            row["DpmTotalDiskStorageSizeStr"] = row["DpmTotalDiskStorageSizeInBytes"] != DBNull.Value ? (((long)row["DpmTotalDiskStorageSizeInBytes"]) / 1073741824d).ToString("n2") + " GB" : DBNull.Value;
             row["VmLastBackupStatusStr"] = row["VmLastBackupStatus"] == DBNull.Value ? "" : ((AzureBackupStatus)(int)row["VmLastBackupStatus"]).ToString();
             row["BackupAgentLastBackupStatusStr"] = row["BackupAgentLastBackupStatus"] == DBNull.Value ? "" : ((AzureBackupStatus)(int)row["BackupAgentLastBackupStatus"]).ToString();
             row["ReplicationItemReplicationHealthStr"] = row["ReplicationItemReplicationHealth"] == DBNull.Value ? "" : ((AzureBackupReplicationHealth)(int)row["ReplicationItemReplicationHealth"]).ToString();
