@@ -156,7 +156,7 @@ public class PowerBiDataProvider(IConfiguration configuration) : DataProviderBas
                              SELECT Packages.PackageID as Id, Packages.PackageName as Name, Packages.UserID as CustomerId, HostingPlans.PlanName as HostingPlanName, PurchaseDate
                              FROM Packages
                              JOIN UsersTree(@actorId, 1) UsersTree ON UsersTree.UserId=Packages.UserId
-                             JOIN HostingPlans ON HostingPlans.PlanID = Packages.PackageID
+                             JOIN HostingPlans ON HostingPlans.PlanID = Packages.PlanID
                                  
                              """;
         var builder = new SqlCommandBuilder()
@@ -181,7 +181,7 @@ public class PowerBiDataProvider(IConfiguration configuration) : DataProviderBas
                              FROM PackageAddons
                              JOIN Packages ON Packages.PackageID = PackageAddons.PackageID
                              JOIN UsersTree(@actorId, 1) UsersTree ON UsersTree.UserId=Packages.UserId
-                             JOIN HostingPlans ON HostingPlans.PlanID = PackageAddons.PackageID
+                             JOIN HostingPlans ON HostingPlans.PlanID = PackageAddons.PlanID
                              """;
         var builder = new SqlCommandBuilder()
             .AddObject(inputs);
