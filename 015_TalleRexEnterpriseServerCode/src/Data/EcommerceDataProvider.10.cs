@@ -70,8 +70,8 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
         public List<EcInvoiceExtended> GetNotPaidInvoices()
         {
-            // An invoice is returned when it has no subscription or still has an unpaid amount, so
-            // standalone invoices show up even when fully paid. SubscriptionId is reported as the
+            // An invoice is returned when it still has an unpaid amount, or has no subscription and
+            // no unpaid amount recorded; fully paid invoices are left out. SubscriptionId is reported as the
             // parent subscription when one exists, so child subscriptions group under their
             // parent.
             var sql = @"
@@ -80,7 +80,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 	            EcInvoices.CreatedAt, EcInvoices.IsAzure, EcInvoices.Amount, EcInvoices.UnpaidAmount, EcInvoices.Comment
             FROM EcInvoices
 	            left outer join EcSubscriptions on EcInvoices.SubscriptionId = EcSubscriptions.Id
-            WHERE SubscriptionId IS NULL
+            WHERE (SubscriptionId IS NULL AND UnpaidAmount IS NULL)
 	            OR UnpaidAmount > 0
             ";
 
