@@ -51,7 +51,8 @@ SELECT * FROM (
                 });
             // Replaces the comma-joined Attachments value with one computed from a separate query.
             // This assumes the Id matched a row, because indexing row 0 of an empty table throws.
-            dt.Columns.Add("Attachments");
+            if (!dt.Columns.Contains("Attachments"))
+                dt.Columns.Add("Attachments");
             dt.Rows[0]["Attachments"] = string.Join(",", attachments);
             return dt;
         }
@@ -516,9 +517,9 @@ WHERE
                             }
                             exception = e;
                         }
-                        // This also runs after a failed payment. A package already at the inactive
-                        // status is then still set back to Active.
-                        if (!isCanceled && packageStatuses == inactivePackageStatus)
+                        // Runs only after a successful payment. A package at the inactive status
+                        // is then set back to Active.
+                        if (exception == null && !isCanceled && packageStatuses == inactivePackageStatus)
                         {
                             if (subscription.PackageId != null)
                             {
