@@ -125,6 +125,7 @@ WHERE PackageID=@packageId AND PackageAddonId IS NULL AND ArchivedAt IS NULL AND
                 .GetCommand(@"SELECT s.Id
                     FROM EcSubscriptions s
                     WHERE s.PackageAddonId=@packageAddonId
+                    ORDER BY CASE WHEN s.ArchivedAt IS NULL THEN 0 ELSE 1 END, s.Id DESC
                     ")
                 .ExecuteScalar<int>(ConnectionString);
 
