@@ -112,7 +112,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
                         Quantity = quantity
                     }).
                     GetCommand("UPDATE EcSubscriptionsPackageData SET PackageAddonQuantity=@Quantity WHERE SubscriptionId=@SubscriptionId").
-                    ExecuteNonQuery(ConnectionString);
+                    ExecuteNonQuery(transaction);
 
                 // The quota check runs against the parent package after the new quantity is
                 // written. The exceeding quotas then reflect the change.
@@ -164,14 +164,13 @@ namespace TalleRex.EnterpriseServer.Code.Data
                     {
                         // The child's surcharge is charged at its current price before the child
                         // is moved to the new price.
-                        ProcessSubscriptionSurcharge(false, sub, GetPackageAddonQuantity(sub.PackageAddonId.Value, transaction), GetPackageAddonPrivateDomainsQuantity(sub.PackageAddonId.Value, transaction), activeStatus, null, GetOverriddenPrice(sub.UserId, sub.Id, transaction), transaction);
+                        ProcessSubscriptionSurcharge(false, sub, null, null, activeStatus, null, GetOverriddenPrice(sub.UserId, sub.Id, transaction), transaction);
                         var price = GetProductPrice(sub.PriceId);
                         // This picks the price of the child's own plan that has the same interval
                         // and unit as the parent's new price.
                         var newPriceInAplicableCycle = new SqlCommandBuilder().
                             AddObject(new
                             {
-                                newPrice.PriceId,
                                 newPrice.Interval,
                                 newPrice.IntervalUnit,
                                 price.PlanId
