@@ -41,7 +41,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
                                {
                                    subscription.ParentId
                                })
-                           .GetCommand(@"SELECT * FROM EcSubscriptions WHERE Id=@Id AND  ArchivedAt IS NULL AND (CancelAtEndOfPeriod = 1 OR CanceledAt IS NOT NULL)")
+                           .GetCommand(@"SELECT * FROM EcSubscriptions WHERE Id=@ParentId AND  ArchivedAt IS NULL AND (CancelAtEndOfPeriod = 1 OR CanceledAt IS NOT NULL)")
                            .Any(transaction))
                     {
                         throw BusinessErrorCodes.Exception(-4113);
@@ -335,13 +335,17 @@ namespace TalleRex.EnterpriseServer.Code.Data
                     var esTransactionId = paymentProfileId != null && !offlineMode
                         ? ecommerceController.CreateTransaction(esTransaction)
                         : CreateTransaction(esTransaction, transaction);
+                    var currentInvoices = invoiceAmount
+                        .Select(p => p.InvoiceId)
+                        .Distinct()
+                        .ToDictionary(invoiceId => invoiceId, invoiceId => GetEcInvoice(userId, invoiceId));
                     // With an empty invoice list, only the payment transaction is recorded and no
                     // invoice changes.
                     foreach (var invoicePayment in invoiceAmount)
                     {
-                        // The new unpaid amount is derived from the invoice as read here. For
+                        // The unpaid amount is reduced by the payment in the stored row. For
                         // example, unpaid 100 with a payment of 40 stores 60.
-                        var currentInvoice = GetEcInvoice(userId, invoicePayment.InvoiceId);
+                        var currentInvoice = currentInvoices[invoicePayment.InvoiceId];
 
                         // Insert EcInvoicePayments
                         new SqlCommandBuilder()
@@ -360,11 +364,9 @@ namespace TalleRex.EnterpriseServer.Code.Data
                             .AddObject(new
                             {
                                 id = currentInvoice.Id,
-                                unpaidAmount =
-                                    currentInvoice.UnpaidAmount - invoicePayment.Amount
+                                amount = invoicePayment.Amount
                             })
-                            .GetUpdateCommand("EcInvoices",
-                                nameof(currentInvoice.Id))
+                            .GetCommand(@"UPDATE EcInvoices SET UnpaidAmount = UnpaidAmount - @amount WHERE Id = @id")
                             .ExecuteNonQuery(ConnectionString, transaction);
                     }
 
