@@ -312,7 +312,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
                 new SqlCommandBuilder()
                     .AddObject(new
                     {
-                        id
+                        SubscriptionId = id
                     })
                     .GetDeleteCommand("EcSubscriptionsPackageData")
                     .ExecuteNonQuery(ConnectionString, null);
@@ -531,7 +531,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
                     {
                         FileId = id,
                         Name = reader["Name"].ToString(),
-                        Size = (int)reader["Size"]
+                        Size = Convert.ToInt32(reader["Size"])
                     };
                 }
                 return null;
