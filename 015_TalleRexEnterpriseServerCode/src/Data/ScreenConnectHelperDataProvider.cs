@@ -147,7 +147,7 @@ WHERE
         InstanceId=@instanceId AND
         AccessTokenExpirationDate >= @date;
     ")
-				.ExecuteScalar(ConnectionString).ToString()!;
+				.ExecuteScalar(ConnectionString)?.ToString()!;
 		}
 
 		/// <summary>
