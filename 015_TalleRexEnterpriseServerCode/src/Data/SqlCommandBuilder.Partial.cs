@@ -99,11 +99,11 @@ namespace TalleRex.EnterpriseServer.Code.Data
 		{
 			Command command = new Command(CommandTimeout);
 			command.CommandText = string.Format("UPDATE {0} SET {1}", DataHelper.VerifySqlName(table),
-				string.Join("\r\n,", Parameters.Where(o => !keys.Contains(o.ParameterName.Replace("@", ""), StringComparer.InvariantCultureIgnoreCase)).Select(o => o.ParameterName).Select(o => "[" + o.Replace("@", "") + "]=" + o)) +
+				string.Join("\r\n,", Parameters.Where(o => o.Value != DBNotNull.Value).Where(o => !keys.Contains(o.ParameterName.Replace("@", ""), StringComparer.InvariantCultureIgnoreCase)).Select(o => o.ParameterName).Select(o => "[" + o.Replace("@", "") + "]=" + o)) +
 				GetWhere(Parameters.Where(o => keys.Contains(o.ParameterName.Replace("@", ""), StringComparer.InvariantCultureIgnoreCase)).ToArray())
 			);
-			// Unlike insert, the SET list keeps DBNotNull parameters, so "[col]=@col" is written
-			// for them while the parameter itself is left off the command; key columns appear only
+			// As for insert, the SET list leaves out DBNotNull parameters, and the parameter itself
+			// is left off the command; key columns appear only
 			// in the WHERE clause.
 			command.Parameters.AddRange(Parameters.Where(o => o.Value != DBNotNull.Value).ToArray());
 			return command;
@@ -322,7 +322,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 				// property mapping.
 				if (!typeof(T).IsClass || typeof(T) == typeof(string) || (typeof(T).IsGenericType && typeof(T).GetGenericTypeDefinition() == typeof(Nullable<>)))
 				{
-					var val = ChangeValueType(typeof(T), rdr[0]);
+					var val = ChangeValueType(typeof(T), rdr[0] == DBNull.Value ? null : rdr[0]);
 					if (val == null)
 						return default;
 					if (val.GetType() == typeof(T) || val is T)
