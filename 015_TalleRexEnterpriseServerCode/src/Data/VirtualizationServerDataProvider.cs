@@ -257,7 +257,7 @@ fetch next {maximumRows} rows only";
         public Dictionary<int, string> GetServiceVmNetworks()
         {
             return new SqlCommandBuilder()
-                .AddObject( new { providerName = UserSettings.SCVMM, settingsName = "VmNetworkName", propertyName = "HyperVSCVMM"})
+                .AddObject( new { providerName = "HyperVSCVMM", settingsName = UserSettings.SCVMM, propertyName = "VmNetworkName"})
                 .GetCommand(@"
 SELECT DISTINCT s.ServiceID, CAST(us.PropertyValue as VARCHAR(128)) as PropertyValue
 FROM Services s
