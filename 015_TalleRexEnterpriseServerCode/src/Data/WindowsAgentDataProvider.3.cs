@@ -310,17 +310,19 @@ WHERE Device.Guid =@guid ORDER BY Device.LastHeartbeat DESC")
 
 		/// <summary>
 		/// Named mutex that serialises backup syncs for one device across processes on this
-		/// machine. WaitOne blocks with no timeout. Any exception yields null, and the caller then
-		/// proceeds without the lock.
+		/// machine. WaitOne blocks with no timeout. An abandoned mutex is owned and returned. Any
+		/// other exception yields null, and the caller then proceeds without the lock.
 		/// </summary>
 		private Mutex TryOpenMutex(string key)
 		{
+			Mutex mutex = null;
 			try
 			{
-				var mutex = new Mutex(false, key);
+				mutex = new Mutex(false, key);
 				mutex.WaitOne();
 				return mutex;
 			}
+			catch (AbandonedMutexException) { return mutex; }
 			catch { }
 
 			return null;
