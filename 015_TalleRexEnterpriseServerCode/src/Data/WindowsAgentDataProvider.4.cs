@@ -403,7 +403,7 @@ JOIN Device d ON t.DeviceId = d.ID
 JOIN ServiceItems items ON items.ItemID = d.ItemID
 JOIN Packages p ON p.PackageID = items.PackageID
 JOIN Users u ON u.UserID = p.UserID
-JOIN DeviceBackupObject o ON obj.ObjectId = o.Id
+JOIN DeviceBackupObject o ON obj.ObjectId = o.Id and obj.DeviceId=o.DeviceId
 LEFT JOIN 
 (
 	SELECT h1.* 
