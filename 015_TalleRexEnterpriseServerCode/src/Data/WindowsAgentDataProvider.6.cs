@@ -290,9 +290,9 @@ exec dbo.CloseCYNEDEXKey;")
                 .AddObject(new
                 {
                     userId,
-                    Email = settings.Email,
-                    Enabled = settings.Enabled,
-                    ResultFlag = (int)settings.ResultFlag
+                    DeviceBackupReportNotificationEmail = settings.Email,
+                    DeviceBackupReportNotificationEnabled = settings.Enabled,
+                    DeviceBackupReportResultFlag = (int)settings.ResultFlag
                 })
                 .GetUpdateCommand("Users", "UserId")
                 .ExecuteNonQuery(ConnectionString);
