@@ -84,6 +84,26 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.Equal(DnssecState.SignedAndValidated, (await validated.GetDnssecStatusAsync("example.com")).State);
             Assert.Equal(DnssecState.Unsigned, (await unsigned.GetDnssecStatusAsync("example.com")).State);
         }
+
+        // Two resolvers that name the same SRV target on different ports give different answers.
+        [Fact]
+        public async Task ComparedResolversDifferOnTheSrvPort()
+        {
+            var name = DomainName.Parse("_sip._tcp.example.com");
+            var target = DomainName.Parse("sip.example.com");
+            var transport = new Transport
+            {
+                Answer = (server, type, cd) => Message(ReturnCode.NoError, false,
+                    new SrvRecord(name, 300, 10, 5, (ushort)(server.Address == "8.8.8.8" ? 5060 : 5061), target))
+            };
+            var resolver = new ExternalDnsResolver(transport, new Settings());
+
+            ExternalDnsLookupResult result = await resolver.ResolveAsync("_sip._tcp.example.com", DnsRecordType.SRV, new ExternalDnsLookupOptions { CompareFirstTwo = true });
+
+            Assert.True(result.Success);
+            Assert.Equal("Resolvers 8.8.8.8 and 9.9.9.9 give different answers.", result.Error);
+        }
+
         // Disabling a user resets the password to one that meets the organization's policy: its length and at least its
         // counts of upper-case letters, digits and symbols; no policy (maximum length 0) or a policy no password can meet
         // gives none.

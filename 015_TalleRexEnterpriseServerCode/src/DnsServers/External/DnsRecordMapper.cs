@@ -165,8 +165,8 @@ public static class DnsRecordMapper
     internal static bool SameAnswer(IEnumerable<DnsRecord> left, IEnumerable<DnsRecord> right)
     {
         // TTL is left out of the key so responses with different remaining TTLs compare equal. SRV
-        // and CAA fields beyond RecordData are also not compared.
-        static string Key(DnsRecord record) => $"{record.RecordType}|{record.MxPriority}|{record.RecordData}";
+        // priority, weight and port are compared; CAA fields beyond RecordData are not.
+        static string Key(DnsRecord record) => $"{record.RecordType}|{record.MxPriority}|{record.SrvPriority}|{record.SrvWeight}|{record.SrvPort}|{record.RecordData}";
 
         // Both sides are sorted, so order does not matter, but duplicates count: a record repeated
         // on one side only makes the answers differ.
