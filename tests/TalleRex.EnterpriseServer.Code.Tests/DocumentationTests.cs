@@ -2,6 +2,9 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Spreadsheet;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Base.AssetManager;
 using TalleRex.EnterpriseServer.Code.AssetManager;
@@ -68,6 +71,26 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             // broken .docx is read as empty instead of failing the batch.
             Assert.Equal(string.Empty, await extractor.ExtractTextAsync(new byte[] { 1, 2, 3 }, null, "old.doc"));
             Assert.Equal(string.Empty, await extractor.ExtractTextAsync(new byte[] { 1, 2, 3 }, null, "broken.docx"));
+        }
+
+        [Fact]
+        public async Task ContentExtractorReadsInlineStringCells()
+        {
+            using var stream = new global::System.IO.MemoryStream();
+            using (var document = SpreadsheetDocument.Create(stream, SpreadsheetDocumentType.Workbook))
+            {
+                var workbookPart = document.AddWorkbookPart();
+                workbookPart.Workbook = new Workbook();
+                var worksheetPart = workbookPart.AddNewPart<WorksheetPart>();
+                worksheetPart.Worksheet = new Worksheet(new SheetData(new Row(
+                    new Cell { DataType = CellValues.InlineString, InlineString = new InlineString(new Text("Quarterly")) },
+                    new Cell { CellValue = new CellValue("42") })));
+                workbookPart.Workbook.AppendChild(new Sheets(new Sheet { Id = workbookPart.GetIdOfPart(worksheetPart), SheetId = 1, Name = "Report" }));
+            }
+
+            var text = await new DocumentContentExtractor().ExtractTextAsync(stream.ToArray(), null, "report.xlsx");
+
+            Assert.Equal("Quarterly | 42", text.Trim());
         }
     }
 }

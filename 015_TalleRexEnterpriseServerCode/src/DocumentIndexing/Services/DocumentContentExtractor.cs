@@ -298,6 +298,7 @@ namespace TalleRex.EnterpriseServer.Code.DocumentIndexing.Services
         /// </summary>
         private static string GetCellValue(DocumentFormat.OpenXml.Spreadsheet.Cell cell, DocumentFormat.OpenXml.Spreadsheet.SharedStringTable? sharedStrings)
         {
+            if (cell.DataType != null && cell.DataType.Value == DocumentFormat.OpenXml.Spreadsheet.CellValues.InlineString && cell.InlineString != null) return cell.InlineString.InnerText;
             if (cell.CellValue == null) return string.Empty;
 
             var value = cell.CellValue.InnerText;
