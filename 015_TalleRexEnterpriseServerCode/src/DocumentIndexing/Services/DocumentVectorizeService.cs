@@ -80,7 +80,8 @@ namespace TalleRex.EnterpriseServer.Code.DocumentIndexing.Services
                         chunkDocument.ChunkIndex = i;
                         chunkDocument.TotalChunks = totalChunks;
                         chunkDocument.ParentDocumentId = parentDocumentId;
-                        chunkDocument.Id = i == 0 ? document.Id : $"{parentDocumentId}_{i}";
+                        var chunkId = $"{parentDocumentId}_{i}";
+                        chunkDocument.Id = i == 0 ? document.Id : (chunkId == document.Id ? $"{parentDocumentId}_0" : chunkId);
                         chunkDocument.ExtractedContent = chunkContent;
 
                         // A failed chunk is still returned, flagged as not vectorized, so the
