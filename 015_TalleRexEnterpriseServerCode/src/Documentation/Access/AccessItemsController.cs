@@ -1425,6 +1425,13 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Access
                     case LinkedItemType.Asset:
                         itemValue = (await _assetManagerController.Value.GetAsset(id)).Name;
                         break;
+                    case LinkedItemType.Gallery:
+                        itemValue = ObjectUtils.FillObjectFromDataReader<GalleryAlbumViewModel>(_documentationDataProvider.GetGalleryAlbumById(id))?.Name;
+                        break;
+                    case LinkedItemType.Document:
+                    case LinkedItemType.Runbook:
+                        itemValue = linkedItemType.ToString();
+                        break;
                     default: //note
                         itemValue = _notesController.Value.GetNoteById(id).NoteText;
                         break;
