@@ -308,7 +308,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Certificate
                     // Rows written before the attributes were cached, or whose refresh failed,
                     // have no expiry or subject. These are fetched from the vault once and written
                     // back, so a later read skips this call.
-                    if (result.Expires == null || result.Subject == null) {
+                    if ((result.Expires == null || result.Subject == null) && !string.IsNullOrEmpty(result.ObjectName)) {
                         var keyResult = UpdateCertificateAttrs(id, result.ObjectName);
                         result.Expires = keyResult.Expires;
                         result.Subject = keyResult.Subject;
@@ -413,6 +413,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Certificate
                     else if (!string.IsNullOrEmpty(cm.PasswordName))
                     {
                         DeletePasswordFromVault(cm.PasswordName);
+                        _dataProvider.SetCertificatePasswordName(certificateId, null);
                     }
                     // The version written here is the new one when a file was uploaded. Otherwise
                     // it is the unchanged stored version.
@@ -727,6 +728,11 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Certificate
 
         private string DeleteCertificateFromVault(string key, string version, bool physical)
         {
+            // A row without a vault object name has nothing in the vault to disable or delete.
+            if (string.IsNullOrEmpty(key))
+            {
+                return physical ? null : version;
+            }
             var client = GetCertKeyVaultClient(out string baseUrl);
             if (physical)
             {

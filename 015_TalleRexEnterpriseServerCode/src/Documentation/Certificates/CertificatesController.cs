@@ -269,7 +269,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Certificates
                 // Rows saved before their attributes were cached get them filled from the vault on
                 // first read, which also writes them to the database, so later reads skip the
                 // vault call.
-                if (result.Expires == null || result.Subject == null)
+                if ((result.Expires == null || result.Subject == null) && !string.IsNullOrEmpty(result.ObjectName))
                 {
                     var nwa = UpdateCertificateAttrs(id, result.ObjectName);
                     result.Expires = nwa.Expires;
