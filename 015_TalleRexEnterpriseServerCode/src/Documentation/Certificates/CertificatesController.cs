@@ -379,6 +379,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Certificates
                 else if (!string.IsNullOrEmpty(certificateLazy.Value.PasswordName))
                 {
                     DeletePasswordFromVault(certificateLazy.Value.PasswordName);
+                    DataProvider.SetCertificatePasswordName(certificateId, null);
                 }
 
                 DataProvider.UpdateCertificate(certificateId, description, isPrivate, userId, createdDate, updatedDate, updatedBy, version);
