@@ -175,12 +175,11 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Documents
                 var db = _dbContextFactory.Create();
                 try
                 {
-                    // Matches any account under the hierarchy check whose stored team id is
-                    // non-empty; the team id is passed where the parent user id goes, and
+                    // Matches the account whose stored team id equals teamId;
                     // SingleOrDefaultAsync throws if more than one row matches.
                     var dbUser = await db.UserSettings.FromSqlRaw(@"SELECT s.UserID, s.SettingsName, s.PropertyName, s.PropertyValue 
 FROM UserSettings s 
-WHERE s.SettingsName = {0} AND s.PropertyName = {1} AND dbo.CheckUserParent({2}, s.UserID) = 1 AND s.PropertyValue IS NOT NULL AND DATALENGTH(s.PropertyValue) > 0", UserSettings.DOCUMENTS_USER_SETTINGS, UserSettings.DOCUMENTS_USER_TEAM_ID, teamId)
+WHERE s.SettingsName = {0} AND s.PropertyName = {1} AND CAST(s.PropertyValue AS nvarchar(max)) = {2}", UserSettings.DOCUMENTS_USER_SETTINGS, UserSettings.DOCUMENTS_USER_TEAM_ID, teamId)
                         .AsNoTracking()
                         .SingleOrDefaultAsync();
 
@@ -944,8 +943,6 @@ WHERE s.SettingsName = {0} AND s.PropertyName = {1} AND dbo.CheckUserParent({2},
                     d => d.Id,
                     (t, d) => new { t, d })
                 .Where(x => deletedDocumentIds_0.Contains(x.d.Id) 
-                            && x.t.TagTypeId == 8
-                            && x.t.TagType == 8
                             && x.t.LinkedItemType == 8
                             && x.t.UserId == userId
                             && x.d.UserId == userId
@@ -963,8 +960,6 @@ WHERE s.SettingsName = {0} AND s.PropertyName = {1} AND dbo.CheckUserParent({2},
                     d => d.Id,
                     (t, d) => new { t, d })
                 .Where(x => deletedDocumentIds_0.Contains(x.d.Id)
-                            && x.t.TagTypeId == 8
-                            && x.t.TagType == 8
                             && x.t.LinkedItemType == 8
                             && x.t.UserId == userId
                             && x.d.UserId == userId
@@ -982,9 +977,8 @@ WHERE s.SettingsName = {0} AND s.PropertyName = {1} AND dbo.CheckUserParent({2},
                     sb.Append($"\n{++index}) {(doc.IsFolder ? "Folder" : "Document")} id: {doc.Id}, DriveItemId: {doc.DriveItemId}...");
                 }
                 sb.Append($"...were deleted by the user: {callingUser.Identity.Name} user id: {callingUser.UserId}");
-                // The summary is saved and then its document row is bulk-deleted, so whether the
-                // summary survives depends on how the foreign key behaves on delete.
-                db.DocumentsLog.Add(new DocumentsLogEntity { DocumentId = deletedDocumentIds_0[0], UserId = callingUser.UserId, CreatedDate = _clock.GetCurrentInstant().ToDateTimeOffset(), Comment = sb.ToString() });
+                // The summary goes to the task log, since the document rows are bulk-deleted next.
+                _taskManager.Write(sb.ToString());
                 await db.SaveChangesAsync();
 
                 await db.Documents.Where(d => deletedDocumentIds_0.Contains(d.Id)).ExecuteDeleteAsync(); // base level deletion
@@ -1017,8 +1011,6 @@ WHERE s.SettingsName = {0} AND s.PropertyName = {1} AND dbo.CheckUserParent({2},
                             d => d.Id,
                             (t, d) => new { t, d })
                         .Where(x => deletedDocumentsIds_1_1.Contains(x.d.Id) 
-                                    && x.t.TagTypeId == 8
-                                    && x.t.TagType == 8
                                     && x.t.LinkedItemType == 8
                                     && x.t.UserId == userId
                                     && x.d.UserId == userId
@@ -1038,8 +1030,6 @@ WHERE s.SettingsName = {0} AND s.PropertyName = {1} AND dbo.CheckUserParent({2},
                             d => d.Id,
                             (t, d) => new { t, d })
                         .Where(x => deletedDocumentsIds_1_1.Contains(x.d.Id)
-                                    && x.t.TagTypeId == 8
-                                    && x.t.TagType == 8
                                     && x.t.LinkedItemType == 8
                                     && x.t.UserId == userId
                                     && x.d.UserId == userId
@@ -1055,7 +1045,7 @@ WHERE s.SettingsName = {0} AND s.PropertyName = {1} AND dbo.CheckUserParent({2},
                         sb.Append($"\n{++index}) {(doc.IsFolder ? "Folder" : "Document")} id: {doc.Id}, DriveItemId: {doc.DriveItemId}...");
                     }
                     sb.Append($"...were deleted by the user: {callingUser.Identity.Name} user id: {callingUser.UserId}");
-                    db.DocumentsLog.Add(new DocumentsLogEntity { DocumentId = deletedDocumentsIds_1_1[0], UserId = callingUser.UserId, CreatedDate = _clock.GetCurrentInstant().ToDateTimeOffset(), Comment = sb.ToString() });
+                    _taskManager.Write(sb.ToString());
                     await db.SaveChangesAsync();
 
                     // Next level's folders are taken before this level's rows are deleted, since
@@ -1527,9 +1517,7 @@ WHERE s.SettingsName = {0} AND s.PropertyName = {1} AND dbo.CheckUserParent({2},
 
             // Get tags
             var tagsDocIds = await db.TaggedItems
-                .Where(d => d.TagTypeId == 8
-                            && d.TagType == 8
-                            && d.LinkedItemType == 8
+                .Where(d => d.LinkedItemType == 8
                             && d.UserId == userId
                 )
                 .ToListAsync();
