@@ -1062,16 +1062,16 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Gallery;
                         using (var ms = new MemoryStream(await httpClient.GetByteArrayAsync(image.ExternalPath)))
                         {
                             var propertyName = GetPropertyName(imageId);
-                            _blobService.DeleteFile(propertyName, image.IdDocument, image.Name, album.Name);
                             externalPath = _blobService.UpLoadFile(propertyName, ms, newId, image.Name,
                                 newAlbum.Name, null);
+                            _blobService.DeleteFile(propertyName, image.IdDocument, image.Name, album.Name);
                         }
 
                         image.ExternalPath = externalPath;
                         image.IdDocument = newId;
                         image.AlbumId = newAlbumId;
                         _documentationDataProvider.UpdateGalleryImageInfo(image.Id, newAlbumId, image.IdDocument,
-                            image.ExternalPath, image.Name, DateTime.Now, image.Title, image.Hashtags, userId,
+                            image.ExternalPath, image.Name, DateTime.Parse(image.DateOfCreation), image.Title, image.Hashtags, userId,
                             image.IsMainImage);
                     }
                 }
