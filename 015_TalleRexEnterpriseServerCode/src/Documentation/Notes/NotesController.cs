@@ -404,7 +404,13 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Notes
 
         public Note GetNoteById(int id)
         {
-            return GetNoteByIdAndActorId(id, _securityContext.User.UserId);
+            var note = GetNoteByIdAndActorId(id, _securityContext.User.UserId);
+
+            // Only the open path of the signed-in user withholds: a read on behalf of the owner
+            // (the access request letter) keeps the text.
+            WithholdPrivateNoteText(new[] { note }, false);
+
+            return note;
         }
 
         public Note GetNoteByIdAndActorId(int id, int actorId)
