@@ -269,14 +269,29 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Passwords
 							// Match exactly the pattern, then extract device ID
 							const string deviceIdPattern = @"^BitLocker Recovery Key - Device \(ID: (\d+)\)$";
 
-							// Only descriptions of the exact form "BitLocker Recovery Key - Device
-							// (ID: 42)" count, which yields device 42. Descriptions in the
-							// per-drive format written by SaveBitLockerRecoveryKeys do not match
-							// this pattern.
+							// Descriptions of the form "BitLocker Recovery Key - Device (ID: 42)"
+							// yield device 42. Descriptions in the per-drive format written by
+							// SaveBitLockerRecoveryKeys are resolved through their Device tags.
 							var deviceIdMatch = Regex.Match(decryptedDescription, deviceIdPattern);
 
 							if (!deviceIdMatch.Success)
+							{
+								if (!Regex.IsMatch(decryptedDescription, @"^BitLocker Recovery Key - .+ \(ID: [^)]+\)$"))
+									continue;
+
+								var taggedDeviceIds = context.TaggedItems
+									.Where(t => t.LinkedItemId == password.ID
+										&& t.LinkedItemType == (int)LinkedItemType.Password
+										&& t.TagType == (int)TagType.Device)
+									.Select(t => (int)t.TagTypeId)
+									.ToList();
+
+								foreach (var taggedDeviceId in taggedDeviceIds)
+									if (deviceIds.Contains(taggedDeviceId))
+										result.Add(taggedDeviceId);
+
 								continue;
+							}
 
 							var deviceId = int.Parse(deviceIdMatch.Groups[1].Value);
 
