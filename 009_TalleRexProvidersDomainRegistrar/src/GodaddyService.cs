@@ -281,11 +281,9 @@ namespace TalleRex.Providers.DomainRegistrar.Godaddy
 
         public DnsRecord[] GetDnsRecords(string shopperId, string domain, DnsRecordType? type, string name, int? offset, int? limit)
         {
-            // Unlike the other record calls, this request sends no X-Shopper-Id header, so
-            // shopperId is never used here. Limit and offset are passed as query values, and null
-            // means they are left unset.
+            // Limit and offset are passed as query values, and null means they are left unset.
             var resp = GetRequest<List<RegistrarDnsRecordResponse>>(
-                $"/v1/domains/{domain}/records" + (type.HasValue ? $"/{type}" : "") + (string.IsNullOrEmpty(name) ? "" : $"/{name}"), null, new
+                $"/v1/domains/{domain}/records" + (type.HasValue ? $"/{type}" : "") + (string.IsNullOrEmpty(name) ? "" : $"/{name}"), new NameValueCollection() { { "X-Shopper-Id", shopperId } }, new
                 {
                     limit = limit,
                     offset = offset
@@ -392,9 +390,8 @@ namespace TalleRex.Providers.DomainRegistrar.Godaddy
             }
 
             // PUT replaces the domain's whole record set with the list built above. An empty input
-            // array sends a null body instead of an empty array. shopperId is not sent on this
-            // call.
-            Request(Method.PUT, recs.Count == 0 ? null : recs.ToArray(), $"/v1/domains/{domain}/records");
+            // array sends a null body instead of an empty array.
+            Request(Method.PUT, recs.Count == 0 ? null : recs.ToArray(), $"/v1/domains/{domain}/records", new NameValueCollection() { { "X-Shopper-Id", shopperId } });
         }
 
         public void UpdateDnsRecords(string shopperId, string domain, DnsRecordType type, string name, DnsRecord[] records)
@@ -453,7 +450,7 @@ namespace TalleRex.Providers.DomainRegistrar.Godaddy
 
             // This replaces only the records at this type and name. An empty filtered list sends a
             // null body.
-            Request(Method.PUT, recs.Count == 0 ? null : recs.ToArray(), $"/v1/domains/{domain}/records/{type}/{name}");
+            Request(Method.PUT, recs.Count == 0 ? null : recs.ToArray(), $"/v1/domains/{domain}/records/{type}/{name}", new NameValueCollection() { { "X-Shopper-Id", shopperId } });
         }
 
         public void UpdateDnsRecordsByType(string shopperId, string domain, DnsRecordType type, DnsRecord[] records)
@@ -513,7 +510,7 @@ namespace TalleRex.Providers.DomainRegistrar.Godaddy
             }
 
             // This replaces all records of this one type. If nothing matches, a null body is sent.
-            Request(Method.PUT, recs.Count == 0 ? null : recs.ToArray(), $"/v1/domains/{domain}/records/{type}");
+            Request(Method.PUT, recs.Count == 0 ? null : recs.ToArray(), $"/v1/domains/{domain}/records/{type}", new NameValueCollection() { { "X-Shopper-Id", shopperId } });
         }
 
         public string[] Suggest(string shopperId, string query, string country, string city, string[] tlds, int? count)

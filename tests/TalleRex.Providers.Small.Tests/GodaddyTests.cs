@@ -77,5 +77,20 @@ namespace TalleRex.Providers.Small.Tests
             Assert.Equal("/v1/domains/example.com/records/MX", request.PathAndQuery);
             Assert.Equal("[{\"name\":\"@\",\"data\":\"mail.example.com\",\"priority\":10}]", request.Body);
         }
+
+        [Fact]
+        public void RecordsOfASubAccountsDomainAreReadAndReplacedInThatAccount()
+        {
+            replies.Enqueue((200, "[]"));
+            replies.Enqueue((200, ""));
+
+            provider.GetDnsRecords("s1", "example.com", DnsRecordType.MX, null, null, null);
+            provider.UpdateDnsRecordsByType("s1", "example.com", DnsRecordType.MX, new[]
+            {
+                new TalleRex.Providers.DNS.DnsRecord { RecordType = DnsRecordType.MX, RecordName = "@", RecordData = "mail.example.com", MxPriority = 10 }
+            });
+
+            Assert.Equal(new[] { "s1", "s1" }, registrar.Requests.Select(r => r.Headers["X-Shopper-Id"]).ToArray());
+        }
     }
 }

@@ -49,7 +49,7 @@ namespace TalleRex.EnterpriseServer.Code.DomainRegistrar.ApiClient
 				{
 					agreementKeys = GetAgreements(domain, privacy, false).Select(o => o.AgreementKey).ToArray(),
 					agreedBy = registrant.FirstName + " " + registrant.LastName,
-					agreedAt = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss.000000Z")
+					agreedAt = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.000000Z")
 				},
 				period = periodYears,
 				nameServers = Settings.NameServers,
@@ -150,7 +150,7 @@ namespace TalleRex.EnterpriseServer.Code.DomainRegistrar.ApiClient
 				{
 					agreementKeys = GetAgreements(domain, privacy, false).Select(o => o.AgreementKey).ToArray(),
 					agreedBy = registrant.FirstName + " " + registrant.LastName,
-					agreedAt = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss.000000Z")
+					agreedAt = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.000000Z")
 				},
 				period = periodYears,
 				nameServers = Settings.NameServers,
@@ -242,7 +242,7 @@ namespace TalleRex.EnterpriseServer.Code.DomainRegistrar.ApiClient
 				{
 					agreementKeys = GetAgreements(domain, privacy, true).Select(o => o.AgreementKey).ToArray(),
 					agreedBy = reigstratorName,
-					agreedAt = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss.000000Z")
+					agreedAt = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.000000Z")
 				},
 				period = period,
 				renewAuto = renewAuto,
@@ -259,7 +259,7 @@ namespace TalleRex.EnterpriseServer.Code.DomainRegistrar.ApiClient
 				{
 					agreementKeys = GetAgreements(domain, true, false).Select(o => o.AgreementKey).ToArray(),
 					agreedBy = registratorName,
-					agreedAt = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss.000000Z")
+					agreedAt = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.000000Z")
 				}
 			}, "/v1/domains/" + domain + "/privacy/purchase", new NameValueCollection() { { "X-Shopper-Id", shopperId } }).OrderId;
 		}
@@ -284,7 +284,7 @@ namespace TalleRex.EnterpriseServer.Code.DomainRegistrar.ApiClient
 			// parsed by name into DnsRecordType, which throws if the service returns a type the
 			// enum does not define.
 			return GetRequest<List<RegistrarDnsRecordResponse>>($"/v1/domains/{domain}/records{(type.HasValue ? $"/{type}" : "")}{(string.IsNullOrEmpty(name) ? "" : "/" + name)}",
-				null, new { limit = limit, offset = offset })
+				new NameValueCollection() { { "X-Shopper-Id", shopperId } }, new { limit = limit, offset = offset })
 				.Select(o => o.Type.ToLower() != DnsRecordType.SOA.ToString().ToLower() ? new DnsRecord()
 				{
 					RecordName = o.Name,
@@ -364,7 +364,8 @@ namespace TalleRex.EnterpriseServer.Code.DomainRegistrar.ApiClient
 
 			// An empty record list is sent as a null body rather than an empty array. This PUT
 			// replaces the domain's full record set.
-			Request(Method.PUT, r.Count == 0 ? null : r.ToArray(), "/v1/domains/" + domain + "/records");
+			Request(Method.PUT, r.Count == 0 ? null : r.ToArray(), "/v1/domains/" + domain + "/records",
+				new NameValueCollection() { { "X-Shopper-Id", shopperId } });
 		}
 
 		public void UpdateDnsRecords(string shopperId, string domain, DnsRecordType type, string name, DnsRecord[] records)
@@ -408,7 +409,8 @@ namespace TalleRex.EnterpriseServer.Code.DomainRegistrar.ApiClient
 				else r.Add(new { data = rec.RecordData });
 			}
 
-			Request(Method.PUT, r.Count == 0 ? null : r.ToArray(), $"/v1/domains/{domain}/records/{type}/{name}");
+			Request(Method.PUT, r.Count == 0 ? null : r.ToArray(), $"/v1/domains/{domain}/records/{type}/{name}",
+				new NameValueCollection() { { "X-Shopper-Id", shopperId } });
 		}
 
 		public void UpdateDnsRecordsByType(string shopperId, string domain, DnsRecordType type, DnsRecord[] records)
@@ -459,7 +461,8 @@ namespace TalleRex.EnterpriseServer.Code.DomainRegistrar.ApiClient
 				});
 			}
 
-			Request(Method.PUT, r.Count == 0 ? null : r.ToArray(), $"/v1/domains/{domain}/records/{type}");
+			Request(Method.PUT, r.Count == 0 ? null : r.ToArray(), $"/v1/domains/{domain}/records/{type}",
+				new NameValueCollection() { { "X-Shopper-Id", shopperId } });
 		}
 
 		public string[] Suggest(string shopperId, string query, string country, string city, string[] tlds, int? count)
