@@ -713,7 +713,7 @@ namespace TalleRex.EnterpriseServer.Code.DomainRegistrar
 			// type or name, both the old and the new type/name sets are written, so the old set is
 			// emptied.
 			var recordType = (DnsRecordType)Enum.Parse(typeof(DnsRecordType), id.Split('_')[0]);
-			var recordName = id.Split('_')[1];
+			var recordName = id.Split(new[] { '_' }, 2)[1];
 			UpdateRecords(packageId, shopperId, domain.Name, recordType, recordName, items);
 			if (recordType != record.RecordType || recordName != record.RecordName)
 				UpdateRecords(packageId, shopperId, domain.Name, record.RecordType, record.RecordName, items);
