@@ -700,9 +700,11 @@ namespace TalleRex.EnterpriseServer.Code.DomainsReport
             if (string.IsNullOrWhiteSpace(dmarcBaseline?.Trim()))
                 return;
 
-            // No DMARC record at all: the baseline is added as _dmarc TXT. If the TXT read failed,
-            // DomainTxtDmarcRecords may be null and this line throws, which is caught by the
-            // caller for this domain.
+            // If the TXT read failed, DomainTxtDmarcRecords is null and nothing is corrected.
+            if (dmarcRecords == null)
+                return;
+
+            // No DMARC record at all: the baseline is added as _dmarc TXT.
             if (dmarcRecords.Count == 0)
             {
                 if (_testMode)
