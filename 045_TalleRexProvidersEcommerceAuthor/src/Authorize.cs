@@ -270,7 +270,9 @@ namespace TalleRex.Providers.Ecommerce.Authorize
         {
             var profileType = new T()
             {
-                customerType = paymentProfile.CustomerType,
+                customerType = paymentProfile.CustomerType == CustomerPaymentProfileType.Individual
+                    ? AuthorizeNet.Api.Contracts.V1.customerTypeEnum.individual
+                    : AuthorizeNet.Api.Contracts.V1.customerTypeEnum.business,
                 defaultPaymentProfile = false,
                 billTo = new AuthorizeNet.Api.Contracts.V1.customerAddressType
                 {

@@ -242,7 +242,8 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce.ApiClients
 								State = pp.billTo.state,
 								Country = pp.billTo.country,
 								Phone = pp.billTo.phoneNumber,
-								Fax = pp.billTo.faxNumber
+								Fax = pp.billTo.faxNumber,
+								Zip = pp.billTo.zip
 							};
 						}).ToArray()
 			};
@@ -391,7 +392,9 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce.ApiClients
 		{
 			var profile = new T()
 			{
-				customerType = paymentProfile.CustomerType,
+				customerType = paymentProfile.CustomerType == CustomerPaymentProfileType.Individual
+					? customerTypeEnum.individual
+					: customerTypeEnum.business,
 				defaultPaymentProfile = false,
 				billTo = new customerAddressType()
 				{
