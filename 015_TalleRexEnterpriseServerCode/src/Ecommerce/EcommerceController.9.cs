@@ -348,7 +348,7 @@ public partial class EcommerceController : IEcommerceController
         if (user.TaxJarEnabled())
         {
             var nexusAddresses = _ecommerceDataProvider.GetEcNexusAddresses();
-            var result = user.Owner.GetTaxJarClient(service =>
+            var result = (user.Owner ?? user).GetTaxJarClient(service =>
                 service.GetTaxForOrder(orderItems, customerAddress, nexusAddresses));
             result.OrderItems = orderItems;
             return result;
