@@ -294,7 +294,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
 
 					foreach (var item in intervals)
 					{
-						if (intervals.Any(o => item.start < o.start && item.start > o.end))
+						if (intervals.Any(o => !ReferenceEquals(o, item) && item.start >= o.start && item.start <= o.end))
 						{
 							throw BusinessErrorCodes.Exception(-4110);
 						}
@@ -413,7 +413,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
 		public decimal GetSubscriptionSurcharge(Subscription subscription, int? quantity)
 		{
 			return _ecommerceDataProvider.GetSubscriptionSurcharge(subscription.Id == 0 && ((subscription.PackageId ?? 0) == 0 || subscription.IsAddon() && (subscription.PackageAddonId ?? 0) == 0), subscription, quantity,
-																   subscription.IsAddon() ? _ecommerceDataProvider.GetPackageAddonPrivateDomainsQuantity(subscription.PackageAddonId.Value) : null,
+																   subscription.IsAddon() && subscription.PackageAddonId.HasValue ? _ecommerceDataProvider.GetPackageAddonPrivateDomainsQuantity(subscription.PackageAddonId.Value) : null,
 																   GetActivePackageStatus(subscription.UserId), _ecommerceDataProvider.GetOverriddenPrice(subscription.UserId, subscription.Id));
 		}
 	}
