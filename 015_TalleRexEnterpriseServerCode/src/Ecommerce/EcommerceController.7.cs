@@ -478,7 +478,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
 									_taskManager.Write(
 										$"SubscriptionAddPayment (subscriptionId: {subscription.Id}, " +
 										$"UserId: {subscription.UserId})");
-									result = SubscriptionAddPayment(subscriptionIdsForChargeOnBuyPayment, subscription);
+									result |= SubscriptionAddPayment(subscriptionIdsForChargeOnBuyPayment, subscription);
 								}
 								else if (successfulChargeInvoices.Any())
 								{
