@@ -80,6 +80,20 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.False(result.Spf.Authenticated);
         }
 
+        // A domain on a route with its own MX hosts: MX records all among the hosts are valid, no MX records are not.
+        [Fact]
+        public void ADomainWithoutMxRecordsIsNotValidForARouteWithMxHosts()
+        {
+            var controller = new EmailSecurityController(null, null, null, null, null, null, null, null, null, null, null);
+            var route = new TalleRex.EnterpriseServer.Base.EmailSecurity.EmailSecurityRoute { MxHosts = "mx1.gw.test, mx2.gw.test" };
+            var hosts = new TalleRex.EnterpriseServer.Base.EmailSecurity.ExternalFQDN();
+
+            Assert.True(controller.CheckDomainMx(new TalleRex.EnterpriseServer.Base.EmailSecurity.ExternalFQDN("mx2.gw.test"), route, hosts).Item1);
+            var (valid, message) = controller.CheckDomainMx(new TalleRex.EnterpriseServer.Base.EmailSecurity.ExternalFQDN(), route, hosts);
+            Assert.False(valid);
+            Assert.Equal(" should be mx1.gw.test, mx2.gw.test", message);
+        }
+
         private sealed class FakeResolver : IExternalDnsResolver
         {
             private readonly Dictionary<(string, DnsRecordType), List<DnsRecord>> _records = new();

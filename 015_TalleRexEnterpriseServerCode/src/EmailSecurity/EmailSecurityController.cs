@@ -135,7 +135,7 @@ public class EmailSecurityController : IEmailSecurityController
         {
             var mxHosts = new ExternalFQDN(attachedEmailRoute.MxHosts);
 
-            if (mxHosts.Count == 0 || domainMx.Items.All(x => mxHosts.Items.Any(h => x == h)))
+            if (mxHosts.Count == 0 || (domainMx.Count > 0 && domainMx.Items.All(x => mxHosts.Items.Any(h => x == h))))
             {
                 valid = true;
             }
@@ -1064,6 +1064,11 @@ public class EmailSecurityController : IEmailSecurityController
     {
         if (route.ID == 0)
         {
+            if (route.UserId == 0 && !_securityContext.User.IsInRole("Administrator"))
+            {
+                return -107;
+            }
+
             // Create seeds from nothing, so a leftover placeholder can never be stored.
             SecretFields.KeepExisting(route, default(EmailSecurityRoute));
             return _dataProvider.AddEmailSecurityRoute(route);
