@@ -242,9 +242,13 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
 
                             result.Add(reportData);
                         }
-                        catch
+                        catch (OperationCanceledException)
                         {
-                            _taskManager.Write($"Error on generation report data for organization id:{org.Id}");
+                            throw;
+                        }
+                        catch (Exception ex)
+                        {
+                            _taskManager.WriteError(ex, $"Error on generation report data for organization id:{org.Id}");
                         }
                     }
                 }
@@ -290,6 +294,10 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                             _taskManager.Write($"Organization id:{org.Id} doesn't exists in report data.");
                         }
                     });
+                }
+                catch (OperationCanceledException)
+                {
+                    throw;
                 }
                 catch (Exception ex)
                 {
