@@ -52,7 +52,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                 RiskDetectionRiskEventTypeEnum.Generic => "Generic",
                 RiskDetectionRiskEventTypeEnum.AdminConfirmedUserCompromised => "Admin confirmed user compromised",
                 RiskDetectionRiskEventTypeEnum.PasswordSpray => "Password Spray",
-                RiskDetectionRiskEventTypeEnum.AttemptedPrivilegedAccess => "None",
+                RiskDetectionRiskEventTypeEnum.AttemptedPrivilegedAccess => "Attempted privileged access",
                 _ => value.ToString()
             };
         }
