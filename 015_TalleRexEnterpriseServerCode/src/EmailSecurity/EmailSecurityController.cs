@@ -1687,7 +1687,9 @@ public class EmailSecurityController : IEmailSecurityController
 
             var server = GetServer(serviceId);
 
-            var domains = aliases.Select(x => x.Split('@')[1]).Distinct().ToList();
+            // The domains of the primary address and of removed aliases count too, so the last
+            // alias of a domain is still removed there.
+            var domains = aliases.Concat(aliasToRemove ?? new List<string>()).Append(primaryEmail).Select(x => x.Split('@')[1]).Distinct(StringComparer.OrdinalIgnoreCase).ToList();
 
             var accounts = server.GetUsers(EmailSecurityUserRole.Domain, null, domains.ToArray())?.ToList();
 

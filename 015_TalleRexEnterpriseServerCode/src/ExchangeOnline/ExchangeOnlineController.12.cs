@@ -68,9 +68,9 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
                         .Select(x => x.EmailAddress?.Trim()?.ToLowerInvariant()?.Replace("smtp:", ""))
                         .ToList();
 
-                    // With no aliases the email security sync is skipped entirely, so
-                    // aliasToRemove is not applied in that case.
-                    if (emailAddresses.Count == 0)
+                    // With no aliases and nothing to remove, the email security sync is skipped
+                    // entirely.
+                    if (emailAddresses.Count == 0 && (aliasToRemove == null || aliasToRemove.Count == 0))
                     {
                         _taskManager.Write($"No aliases for account id: '{account.Id}'. Primary Email:'{account.PrimaryEmailAddress}'");
                         return;
