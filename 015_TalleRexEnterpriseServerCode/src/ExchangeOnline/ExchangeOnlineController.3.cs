@@ -114,10 +114,10 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
 			var filteredGroups = ReflectionFilter.ApplyFilter(list, filterColumn, filterValue, "DisplayName", nameof(ExchangeOnlineDistributionGroupTableItem.EmailAddress));
 			var sortedGroups = SortDistributionGroups(filteredGroups, sortColumn);
 
-			// TotalCount is taken from the merged list before filtering, so with a filter applied
-			// it can exceed the number of rows that match. For example, 40 merged groups with 3
-			// matches gives TotalCount 40 and at most 3 items.
-			result.TotalCount = list.Count();
+			// TotalCount is taken from the filtered list, so it equals the number of rows that
+			// match. For example, 40 merged groups with 3
+			// matches gives TotalCount 3 and at most 3 items.
+			result.TotalCount = filteredGroups.Count();
 			// startRow is zero-based. Skip past the end yields an empty page rather than an error.
 			result.Items = sortedGroups.Skip(startRow).Take(maximumRows).ToList();
 		}
