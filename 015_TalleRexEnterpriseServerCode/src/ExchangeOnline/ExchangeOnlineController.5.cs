@@ -185,9 +185,9 @@ public partial class ExchangeOnlineController : IExchangeOnlineController
                 features.PrevRetentionPolicy = features.CurrentRetentionPolicy;
                 return features;
             }
-            catch
+            catch (Exception ex)
             {
-                return new ExchangeOnlineMailoboxFeatures();
+                throw _taskManager.WriteError(ex);
             }
         }
     }
@@ -335,12 +335,12 @@ public partial class ExchangeOnlineController : IExchangeOnlineController
         var contacts = GetExchangeOnlineServer(GetMosServiceId(org.PackageId), itemId).GetMailContacts(cred);
 
         var pagedContacts = new ExchangeOnlineContactsPaged();
-        // TotalCount counts every contact before filtering, so it does not equal the number of
-        // filtered rows the pages are drawn from.
-        pagedContacts.TotalCount = contacts.Count();
         // Filtering applies only to DisplayName and PrimaryEmailAddress. sortColumn is accepted
         // but unused, so the pages follow the server's order.
-        pagedContacts.Items = contacts.ApplyFilter(filterColumn, filterValue, "DisplayName", "PrimaryEmailAddress")
+        var filteredContacts = contacts.ApplyFilter(filterColumn, filterValue, "DisplayName", "PrimaryEmailAddress").ToList();
+        // TotalCount counts the filtered rows the pages are drawn from.
+        pagedContacts.TotalCount = filteredContacts.Count;
+        pagedContacts.Items = filteredContacts
             .Skip(startRow).Take(maximumRows).ToList();
 
         return pagedContacts;
