@@ -338,11 +338,10 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
                             // Makes one data-provider read per account, and one more write for
                             // each account that matches.
                             var signatureId = _dataProvider.GetExchangeAccountEmailSignatureId(account.AccountId);
-                            // Only accounts whose stored id equals the organization's setting are
-                            // rewritten, and the value written is the signature fetched for that
-                            // same id. Accounts with any other signature are left alone.
-                            // isSetupToDefault is not read.
-                            if (signatureId != setting.SignatureId)
+                            // With isSetupToDefault, accounts without a signature get the
+                            // organization's signature; otherwise accounts already on it are
+                            // refreshed. Accounts with any other signature are left alone.
+                            if (isSetupToDefault ? signatureId > 0 : signatureId != setting.SignatureId)
                                 continue;
 
                             _dataProvider.SetExchangeAccountEmailSignatureId(account.AccountId, signature.ID);
