@@ -258,8 +258,7 @@ public partial class ExchangeOnlineController : IExchangeOnlineController
                     fallbackToDb = true;
                 }
 
-                // Materialised once because the list is used twice: for TotalCount and as the
-                // input to filtering and sorting.
+                // Materialised once as the input to filtering and sorting.
                 var mailboxesWithInfo = AddInfoFromPremisesAccounts(itemId, mailboxes, fallbackToDb).ToList();
                 _taskManager.Write($"Exchange Online Request {stopWatch.ElapsedMilliseconds:N0}ms");
                 stopWatch.Restart();
@@ -268,7 +267,7 @@ public partial class ExchangeOnlineController : IExchangeOnlineController
                 var sortedMailboxes = SortMailboxes(filteredMailboxes, sortColumn).ToList();
                 var mailboxPaged = new ExchangeOnlineMailboxesPaged
                 {
-                    TotalCount = mailboxesWithInfo.Count,
+                    TotalCount = sortedMailboxes.Count,
                     Items = sortedMailboxes.Skip(startRow).Take(maximumRows).ToList()
                 };
 
@@ -410,10 +409,11 @@ public partial class ExchangeOnlineController : IExchangeOnlineController
                 var onlineCredentials = GetExchangeOnlineCredentials(organization);
                 var publicFolders = GetExchangeOnlineServer(GetMosServiceId(organization.PackageId), itemId).GetExchangeOnlinePublicFolders(onlineCredentials);
 
+                var filteredFolders = ReflectionFilter.ApplyFilter(publicFolders, filterColumn, filterValue, new string[]{"Name"}).ToList();
                 var publicFoldersPaged = new ExchangeOnlinePublicFoldersPaged
                 {
-                    TotalCount = publicFolders.Length,
-                    Items = ReflectionFilter.ApplyFilter(publicFolders, filterColumn, filterValue, new string[]{"Name"}).Skip(startRow).Take(maximumRows).ToList()
+                    TotalCount = filteredFolders.Count,
+                    Items = filteredFolders.Skip(startRow).Take(maximumRows).ToList()
                 };
 
                 return publicFoldersPaged;

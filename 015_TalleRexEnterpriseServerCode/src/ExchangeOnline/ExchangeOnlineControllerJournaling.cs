@@ -78,14 +78,13 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
 			var orgTags = GetExchangeOnlineServer(GetMosServiceId(org.PackageId), itemId)
 				.GetRetentionPolicyTags(credentials);
 
-			// TotalCount is the number of tags returned by the server, before the filter runs.
-			// Items is the filtered set after skipping startRow entries and taking at most
-			// maximumRows.
+			// TotalCount is the number of tags that pass the filter. Items is the filtered set
+			// after skipping startRow entries and taking at most maximumRows.
+			var filteredTags = ReflectionFilter.ApplyFilter(orgTags, filterColumn, filterValue, "Name").ToList();
 			var tagsPaged = new ExchangeOnlineRetentionPolicyTagsPaged
 			{
-				TotalCount = orgTags.Count(),
-				Items = ReflectionFilter.ApplyFilter(orgTags, filterColumn, filterValue, "Name").Skip(startRow)
-					.Take(maximumRows).ToList()
+				TotalCount = filteredTags.Count,
+				Items = filteredTags.Skip(startRow).Take(maximumRows).ToList()
 			};
 			return tagsPaged;
 		}
@@ -164,13 +163,13 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
 			var orgRules = GetExchangeOnlineServer(GetMosServiceId(org.PackageId), itemId)
 				.GetRetentionPolicies(credentials);
 
-			// Same paging shape as the tag list. TotalCount is the unfiltered count of policies,
+			// Same paging shape as the tag list. TotalCount is the filtered count of policies,
 			// and Items is the filtered page.
+			var filteredPolicies = ReflectionFilter.ApplyFilter(orgRules, filterColumn, filterValue, "Name").ToList();
 			var policiesPaged = new ExchangeOnlineRetentionPoliciesPaged
 			{
-				TotalCount = orgRules.Count(),
-				Items = ReflectionFilter.ApplyFilter(orgRules, filterColumn, filterValue, "Name").Skip(startRow)
-					.Take(maximumRows).ToList()
+				TotalCount = filteredPolicies.Count,
+				Items = filteredPolicies.Skip(startRow).Take(maximumRows).ToList()
 			};
 			return policiesPaged;
 		}
@@ -320,12 +319,13 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
 			// Journaling rules are read as mail contacts, using the same call and argument as
 			// GetJournalingRules, so the paged and unpaged lists come from one source.
 			var result = exchangeOnlineProxy.GetMailContacts(credentials, 3);
-			// TotalCount is the number of contacts before the filter and paging are applied. Items
+			// TotalCount is the number of contacts that pass the filter, before paging. Items
 			// holds only the filtered page, mapped to rule name and primary address.
+			var filteredContacts = ReflectionFilter.ApplyFilter(result, filterColumn, filterValue, "DisplayName").ToList();
 			var rules = new ExchangeOnlineJournalingRulesPaged
 			{
-				TotalCount = result.Count(),
-				Items = ReflectionFilter.ApplyFilter(result, filterColumn, filterValue, "DisplayName").Skip(startRow)
+				TotalCount = filteredContacts.Count,
+				Items = filteredContacts.Skip(startRow)
 					.Take(maximumRows).Select(c => new ExchangeOnlineJournalingRule
 					{
 						JournalEmailAddress = c.PrimaryEmailAddress,
