@@ -294,6 +294,8 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices
         public bool SystemReleased { get; set; }
 
         public List<string> QuarantinedUser { get; set; }
+
+        public List<string> DeletedForRecipients { get; set; }
     }
 }
 

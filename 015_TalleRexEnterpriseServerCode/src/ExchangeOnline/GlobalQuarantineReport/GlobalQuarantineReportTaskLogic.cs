@@ -491,7 +491,7 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline.GlobalQuarantineReport
                             RecipientCount = orgQuarantineMessage.RecipientCount.ToString(),
                             QuarantineTypes = orgQuarantineMessage.QuarantineTypes ?? string.Empty,
                             Expires = orgQuarantineMessage.Expires.ToString("G"),
-                            DeletedForRecipients = FormatExcelData_ListOfValues(orgQuarantineMessage.RecipientAddress),
+                            DeletedForRecipients = FormatExcelData_ListOfValues(orgQuarantineMessage.DeletedForRecipients),
                             QuarantinedUser = FormatExcelData_ListOfValues(orgQuarantineMessage.QuarantinedUser),
                             ReleasedUser = FormatExcelData_ListOfValues(orgQuarantineMessage.ReleasedUser),
                             Direction = orgQuarantineMessage.Direction ?? string.Empty,
