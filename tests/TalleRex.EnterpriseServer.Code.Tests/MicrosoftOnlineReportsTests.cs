@@ -44,6 +44,37 @@ namespace TalleRex.EnterpriseServer.Code.Tests
         }
 
         [Fact]
+        public void AnOrganizationWithoutFoldersGetsARowWithoutTheFoldersOfTheOrganizationBeforeIt()
+        {
+            var report = new List<CloudFoldersReport>
+            {
+                new CloudFoldersReport
+                {
+                    CustomerName = "Contoso",
+                    CustomerEmail = "admin@contoso.test",
+                    Organizations = new List<CloudFoldersReportItemOrganization>
+                    {
+                        new CloudFoldersReportItemOrganization
+                        {
+                            OrganizationName = "Contoso Ltd",
+                            CloudFolders = new List<CloudFoldersReportItemFolder>
+                            {
+                                new CloudFoldersReportItemFolder { Name = "Finance", Quota = 10m, Size = 2.5m, SizeUnits = "GB", UsagePercentage = 25, FilesCount = 12 },
+                            }
+                        },
+                        new CloudFoldersReportItemOrganization { OrganizationName = "Contoso Labs", CloudFolders = new List<CloudFoldersReportItemFolder>() },
+                    }
+                }
+            };
+
+            var columns = new CloudFoldersReportManager(report, null).GenerateReportExcelData().ToDictionary(c => c.Name);
+
+            Assert.Equal(new[] { "Contoso Ltd", "Contoso Labs" }, columns["Organization Name"].Values);
+            Assert.Equal("Finance", columns["Folder Name"].Values[0]);
+            Assert.True(string.IsNullOrEmpty(columns["Folder Name"].Values[1]));
+        }
+
+        [Fact]
         public void SharePointStorageTicketsOpenAtTheQuotaAndCloseOnlyBelowAValidAutoCloseThreshold()
         {
             Assert.True(SharePointOnlineStorageTicketRules.ReachedLimit(true, 100));

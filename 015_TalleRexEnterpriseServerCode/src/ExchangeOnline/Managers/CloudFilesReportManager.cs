@@ -105,8 +105,8 @@ public class CloudFoldersReportManager : ReportManager
         {
             try
             {
-                // One item is made per customer. Organization and folder fields are assigned onto
-                // it for each row, and a dictionary is taken after every assignment.
+                // One item is made per customer and again per organization. Folder fields are
+                // assigned onto it for each row, and a dictionary is taken after every assignment.
                 var item = new CloudFoldersExcelReport { CustomerName = customerFoldersReport.CustomerName, CustomerEmail = customerFoldersReport.CustomerEmail } ;
 
                 // A customer without organizations still shows up as a row holding only name and
@@ -120,7 +120,7 @@ public class CloudFoldersReportManager : ReportManager
 
                 foreach (var organization in customerFoldersReport.Organizations)
                 {
-                    item.OrganizationName = organization.OrganizationName;
+                    item = new CloudFoldersExcelReport { CustomerName = customerFoldersReport.CustomerName, CustomerEmail = customerFoldersReport.CustomerEmail, OrganizationName = organization.OrganizationName };
 
                   // An organization without folders still gets one row, with customer and
                   // organization names filled in.
