@@ -184,6 +184,8 @@ namespace TalleRex.EnterpriseServer.Code.ExternalLogin
                 throw new ExternalLoginNeedRedirectionException("State marker is not valid or expired. Please try again.", customRedirectUrl);
             }
 
+            _memoryCache.Remove(GetStateMarkerMemoryCacheKey(state));
+
             string grantType = "authorization_code";
 
             string content = string.Format(
