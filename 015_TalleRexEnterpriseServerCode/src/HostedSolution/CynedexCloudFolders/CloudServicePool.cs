@@ -144,7 +144,7 @@ public class CloudServicePool
         var servicesInGoodHealth = _serviceIds.Where(i => !IsErrorService(i)).ToList();
         // When every service is marked down, all are tried again rather than failing with no
         // attempt.
-        if (!servicesInGoodHealth.Any()) return _serviceIds; // never return an empty list.
+        if (!servicesInGoodHealth.Any()) return _serviceIds.ToList(); // never return an empty list.
 
         return servicesInGoodHealth;
     }
