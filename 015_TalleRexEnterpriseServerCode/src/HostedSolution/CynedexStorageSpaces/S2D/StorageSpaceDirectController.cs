@@ -298,6 +298,8 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexStorageSpaces.S2D
         {
             using (_taskManager.StartTask("STORAGE_SPACES", "ImportStorageVolumes"))
             {
+                _securityContext.CheckAccessAdmin();
+
                 _taskManager.WriteParameter("serviceId", serviceId);
 
                 var failedVolumes = new List<string>();
