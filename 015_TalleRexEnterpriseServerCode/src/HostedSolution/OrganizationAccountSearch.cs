@@ -46,8 +46,8 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution
         /// resolved against the allow-list (friendlier aliases accepted) and returned as its DB
         /// LIKE fragment; the filter value defaults to a contains match; the sort column is either
         /// portal shorthand resolved to the allow-listed table.column form, or fragment-shaped
-        /// (table-qualified, or containing a space) and passed through validated. Anything else
-        /// is rejected.
+        /// (table-qualified, or containing a space), each of its entries resolved through the
+        /// allow-list with its direction kept. Anything else is rejected.
         /// </summary>
         /// <exception cref="ArgumentException">An invalid column — translated to a caller-facing 400 by the endpoint, never leaked as 500.</exception>
         public static Search Normalize(string filterColumn, string filterValue, string sortColumn)
@@ -69,14 +69,24 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution
             result.FilterValue = filter.Length == 0 ? string.Empty : value;
             var requested = (sortColumn ?? string.Empty).Trim();
             // A bare word such as "Email" is shorthand and resolves through the allow-list to
-            // "EA.PrimaryEmailAddress"; anything with a space or dot must match SortFragment
-            // instead.
+            // "EA.PrimaryEmailAddress"; anything with a space or dot must match SortFragment,
+            // and each of its entries must name an allow-listed column.
             if (requested.Length > 0 && requested.IndexOf(' ') < 0 && requested.IndexOf('.') < 0)
                 requested = "EA." + Column(requested, nameof(sortColumn));
             else if (requested.Length > 0 && !SortFragment.IsMatch(requested))
                 throw new ArgumentException($"{nameof(sortColumn)} '{requested}' is not a valid sort expression.").Mark(400);
+            else if (requested.Length > 0)
+                requested = string.Join(", ", requested.Split(',').Select(SortEntry));
             result.SortColumn = requested;
             return result;
+        }
+
+        /// <summary>Resolves one fragment sort entry through the allow-list, keeping its direction.</summary>
+        private static string SortEntry(string entry)
+        {
+            var parts = entry.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            var column = "EA." + Column(parts[0].Replace("[", string.Empty).Replace("]", string.Empty), "sortColumn");
+            return parts.Length > 1 ? $"{column} {parts[1].ToUpperInvariant()}" : column;
         }
 
         /// <summary>
