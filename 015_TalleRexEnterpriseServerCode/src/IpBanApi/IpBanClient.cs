@@ -104,7 +104,7 @@ namespace TalleRex.EnterpriseServer.Code.IpBanApi
         public async Task UnbanIpAddress(string ipAddress, string note, int whitelistDurationDays)
         {
             using var _ = _taskManager.StartTask(nameof(IpBanClient), nameof(UnbanIpAddress));
-            var url = $"/api/unbanipaddresses?ipAddresses={ipAddress}&whitelist=true&whitelistDurationDays={whitelistDurationDays}&notes={note}";
+            var url = $"/api/unbanipaddresses?ipAddresses={ipAddress}&whitelist=true&whitelistDurationDays={whitelistDurationDays}&notes={Uri.EscapeDataString(note ?? string.Empty)}";
             await SendRequest(url);
 
             // Appends only to a list that is already cached, and does so even if the request
