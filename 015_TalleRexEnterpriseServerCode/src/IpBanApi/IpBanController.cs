@@ -257,9 +257,9 @@ namespace TalleRex.EnterpriseServer.Code.IpBanApi
                 };
             }).ToList();
 
-            // Every unallocated comment row is loaded, not only those for the requested addresses,
-            // so this can add entries outside the request.
-            foreach (var unallocated in dbContext.UnallocatedIPAddressComment.ToList())
+            // Unallocated comment rows are loaded and then limited to the requested addresses.
+            foreach (var unallocated in dbContext.UnallocatedIPAddressComment.ToList()
+                .Where(u => ipAddresses.Any(a => a?.Trim() == u.ExternalIP?.Trim())))
             {
                 // Match ignores surrounding whitespace, but the new entry stores ExternalIP
                 // untrimmed.
