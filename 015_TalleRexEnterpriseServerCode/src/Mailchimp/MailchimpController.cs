@@ -76,7 +76,7 @@ namespace TalleRex.EnterpriseServer.Code.Mailchimp
                 var user = _microsoftOnlineServiceUtils.Value.GetUser(userId);
                 var packages = _packageController.Value.GetMyPackages(user.Id);
                 var organizationIds = CollectOrganizations(packages);
-                var allCynedexUsers = GetAllCynedexUsers(organizationIds);
+                var allCynedexUsers = GetAllCynedexUsers(organizationIds, out var allOrganizationsLoaded);
                 // Excluded users are dropped before any list is processed. Because the delete pass
                 // compares against this filtered set, an excluded user who is already subscribed
                 // will be deleted.
@@ -102,8 +102,13 @@ namespace TalleRex.EnterpriseServer.Code.Mailchimp
                     AddOrUpdateMailchimpMembers(allCynedexUsers, allMailchimpMembers, mergeFieldsManager, mailchimpClient, result, listId);
                     // Deletion runs after add/update for the same list. A member is deleted only
                     // if no synced user shares its address, so users who are excluded from sync or
-                    // who fail to sync still have their subscriptions removed.
-                    DeleteMailchimpMembers(mailchimpClient, allCynedexUsers, allMailchimpMembers, result, listId);
+                    // who fail to sync still have their subscriptions removed. It is skipped when
+                    // an organization's users could not be loaded, as their members would then
+                    // look orphaned.
+                    if (allOrganizationsLoaded)
+                        DeleteMailchimpMembers(mailchimpClient, allCynedexUsers, allMailchimpMembers, result, listId);
+                    else
+                        _taskManager.WriteWarning($"Delete skipped for listId={listId}: not every organization's users were loaded.");
                 }
             }, false);
             return result;
@@ -199,9 +204,10 @@ namespace TalleRex.EnterpriseServer.Code.Mailchimp
             }
         }
 
-        private List<OrganizationUserExtra> GetAllCynedexUsers(List<int> organizationItemIds)
+        private List<OrganizationUserExtra> GetAllCynedexUsers(List<int> organizationItemIds, out bool allOrganizationsLoaded)
         {
             var allCynedexUsers = new List<OrganizationUserExtra>();
+            allOrganizationsLoaded = true;
             foreach (var orgItemId in organizationItemIds)
             {
                 try
@@ -209,8 +215,8 @@ namespace TalleRex.EnterpriseServer.Code.Mailchimp
 
                     // Users without a primary email address are skipped, because matching and
                     // deletion both rely on it. A failure in one organization is logged and does
-                    // not stop the others, but that organization's subscribers will then appear
-                    // orphaned and be deleted.
+                    // not stop the others; the delete pass is then skipped, so that
+                    // organization's subscribers are not treated as orphaned.
                     foreach (var user in GetOrganizationUsers(orgItemId).Where(u => !string.IsNullOrEmpty(u.PrimaryEmailAddress)))
                     {
                         allCynedexUsers.Add(user);
@@ -220,6 +226,7 @@ namespace TalleRex.EnterpriseServer.Code.Mailchimp
                 catch (Exception ex)
                 {
                     _taskManager.WriteError(ex, $"ItemId = {orgItemId}");
+                    allOrganizationsLoaded = false;
                 }
             }
 
@@ -342,7 +349,7 @@ namespace TalleRex.EnterpriseServer.Code.Mailchimp
             // any letter case.
             initialUserDatas = GetMailboxesOnly(
                 itemId,
-                initialUserDatas.Where(u => !u.User.PrimaryEmailAddress.Contains(OnMicrosoftCom, StringComparison.InvariantCultureIgnoreCase)).ToList());
+                initialUserDatas.Where(u => !string.IsNullOrEmpty(u.User.PrimaryEmailAddress) && !u.User.PrimaryEmailAddress.Contains(OnMicrosoftCom, StringComparison.InvariantCultureIgnoreCase)).ToList());
             var organizationUsers = Array.Empty<OrganizationUserExtra>();
             // With no users left there is nothing to query. This also protects the [0] indexing
             // below.
