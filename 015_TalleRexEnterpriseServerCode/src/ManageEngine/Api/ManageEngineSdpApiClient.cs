@@ -128,6 +128,7 @@ namespace TalleRex.EnterpriseServer.Code.ManageEngine.Api
                 Priority = response.Request.Priority?.Name,
                 Item = response.Request.Item?.Name,
                 EmailIdsToNotify = response.Request.EmailIdsToNotify,
+                UpdateReason = response.Request.UpdateReason,
                 Urgency = response.Request.Urgency?.Name,
                 HasNotes = response.Request.HasNotes,
                 Resolution = response.Request.Resolution?.Content,

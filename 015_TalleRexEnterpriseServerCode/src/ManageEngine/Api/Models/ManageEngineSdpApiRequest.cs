@@ -23,11 +23,11 @@ public class ManageEngineSdpApiRequest
     [JsonProperty("impact_details")]
     public string ImpactDetails { get; set; }
 
-    [JsonProperty("email_ids_to_notify ")]
+    [JsonProperty("email_ids_to_notify")]
     public string[] EmailIdsToNotify { get; set; }
 
-    [JsonProperty("update_reason ")]
-    public string[] UpdateReason { get; set; }
+    [JsonProperty("update_reason")]
+    public string UpdateReason { get; set; }
     
     /// <summary>
     /// Time fields hold milliseconds. ConvertTimestamp turns them into DateTime and treats zero or
