@@ -1259,7 +1259,7 @@ namespace TalleRex.EnterpriseServer.Code.ManageEngine
                         // When the Service Desk note cannot be updated the link row is dropped, so
                         // on the next run the ConnectWise note counts as new and is added again as
                         // a fresh request note.
-                        await _manageEngineSdpController.Value.RemoveManageEngineSdpConnectWiseTicketNote(manageEngineSdpConnectWiseTicket.Id, noteToUpdate.Id);
+                        await _manageEngineSdpController.Value.RemoveManageEngineSdpConnectWiseTicketNote(manageEngineSdpConnectWiseTicket.Id, manageEngineSdpConnectWiseTicketNote.Id);
                     }
                 }
 
@@ -1382,7 +1382,7 @@ namespace TalleRex.EnterpriseServer.Code.ManageEngine
                     catch (Exception exNoteUpdate)
                     {
                         _taskManager.WriteWarning($"Failed to update request note. Maybe it doesn't exist anymore. '{manageEngineSdpConnectWiseTicketNote.RequestNoteId}'. Exception:'{exNoteUpdate}'.");
-                        await _manageEngineSdpController.Value.RemoveManageEngineSdpConnectWiseTicketNote(manageEngineSdpConnectWiseTicket.Id, noteToUpdate.Id);
+                        await _manageEngineSdpController.Value.RemoveManageEngineSdpConnectWiseTicketNote(manageEngineSdpConnectWiseTicket.Id, manageEngineSdpConnectWiseTicketNote.Id);
                     }
                 }
 
