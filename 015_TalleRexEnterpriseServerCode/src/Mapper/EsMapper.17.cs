@@ -10,11 +10,11 @@ namespace TalleRex.EnterpriseServer.Code.Mapper;
 public static partial class EsMapper
 {
     /// <summary>
-    /// nameof keeps only the last identifier, so these attributes pass the plain strings "Code",
-    /// "Status" and "PublicIpAddress" to Mapperly. They bind only because DeviceEntity has members
-    /// with those names, not through MachineEntity.Company.
+    /// nameof keeps only the last identifier, so the company code is given as a path of two names,
+    /// Company then Code. The other attributes pass the plain strings "Status" and "PublicIpAddress"
+    /// to Mapperly. They bind only because DeviceEntity has members with those names.
     /// </summary>
-    [MapProperty(nameof(MachineEntity.Company.Code), nameof(DeviceInfo.Company))]
+    [MapProperty(new[] { nameof(MachineEntity.Company), nameof(MachineEntity.Company.Code) }, nameof(DeviceInfo.Company))]
     [MapProperty(nameof(MachineEntity.Status), nameof(DeviceInfo.Online))]
     [MapProperty(nameof(MachineEntity.PublicIpAddress), nameof(DeviceInfo.RemoteIpAddress))]
     private static partial DeviceInfo[] MapToDeviceInfoArray(ICollection<DeviceEntity> source);
