@@ -43,9 +43,10 @@ public static partial class EsMapper
     private static partial AssetManagerArchivedAssetsEntity? ToAssetManagerArchivedAssetsEntityCore(AssetManagerAssetsEntity? source);
     
     /// <summary>
-    /// Restoring maps Id through, unlike archiving, and moves the archived properties and logs back
-    /// into the live collections.
+    /// Id is ignored, as in archiving, so the archive row's key is not reused for the live asset.
+    /// Restoring moves the archived properties and logs back into the live collections.
     /// </summary>
+    [MapperIgnoreTarget(nameof(AssetManagerAssetsEntity.Id))]
     [MapProperty(nameof(AssetManagerArchivedAssetsEntity.AssetManagerArchivedAssetProperties), nameof(AssetManagerAssetsEntity.AssetManagerAssetProperties))]
     [MapProperty(nameof(AssetManagerArchivedAssetsEntity.AssetManagerArchivedAssetLogs), nameof(AssetManagerAssetsEntity.AssetsLog))]
     public static partial AssetManagerAssetsEntity? ToAssetManagerAssetsEntity(AssetManagerArchivedAssetsEntity? source);
