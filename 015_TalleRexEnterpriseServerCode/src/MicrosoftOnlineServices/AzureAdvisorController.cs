@@ -74,10 +74,9 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             string tenantId = settings.TenantId?.ToString("D", CultureInfo.InvariantCulture);
             string subscriptionId = settings.OrganizationAzureSettings?.FirstSubscriptionId;
 
-            // Admin mode collects every organization, even one that has not opted in. A null
-            // OrganizationAzureSettings counts as not opted in here, but in admin mode the next
-            // line reads AzurePlanId through it without a null guard.
-            if (adminModeOn || (settings.OrganizationAzureSettings?.IsSendAzureAdvisorReportToCustomer ?? false))
+            // Admin mode collects every organization, even one that has not opted in. An
+            // organization with no OrganizationAzureSettings has no plan to look up and is skipped.
+            if (settings.OrganizationAzureSettings != null && (adminModeOn || settings.OrganizationAzureSettings.IsSendAzureAdvisorReportToCustomer))
             {
                 PartnerSubscription microsoftSubscription = _azureSubscriptionsController.GetCustomerAzurePlanSubscriptionsById(org.Id, settings.OrganizationAzureSettings.AzurePlanId)
                     .FirstOrDefault();
