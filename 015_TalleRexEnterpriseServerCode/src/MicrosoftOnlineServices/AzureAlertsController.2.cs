@@ -44,16 +44,16 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         }
 
         /// <summary>
-        /// Loads every template that has at least one activity log, metric or log alert action
-        /// child; userId is not used in the queries. Distinct removes a template found by more than
+        /// Loads every template owned by userId that has at least one activity log, metric or log
+        /// alert action child. Distinct removes a template found by more than
         /// one of the three queries, relying on the context returning the same tracked instance for
         /// the same row.
         /// </summary>
         internal static List<TalleRex.EnterpriseServer.Code.Data.Entity.Entities.AlertsTemplatesEntity> LoadTemplatesWithRecipients(TalleRex.EnterpriseServer.Code.Data.Entity.EnterpriseServerContext db, int userId)
         {
-            var activityLogTemplates = db.AlertsTemplates.Where(template => template.AlertsActivityLogAlertTemplates.Any()).ToList();
-            var metricAlertTemplates = db.AlertsTemplates.Where(template => template.AlertsMetricAlertTemplates.Any()).ToList();
-            var logAlertActionTemplates = db.AlertsTemplates.Where(template => template.AlertsLogAlertActionTemplates.Any()).ToList();
+            var activityLogTemplates = db.AlertsTemplates.Where(template => template.UserId == userId && template.AlertsActivityLogAlertTemplates.Any()).ToList();
+            var metricAlertTemplates = db.AlertsTemplates.Where(template => template.UserId == userId && template.AlertsMetricAlertTemplates.Any()).ToList();
+            var logAlertActionTemplates = db.AlertsTemplates.Where(template => template.UserId == userId && template.AlertsLogAlertActionTemplates.Any()).ToList();
 
             return activityLogTemplates.Concat(metricAlertTemplates).Concat(logAlertActionTemplates).Distinct().ToList();
         }
@@ -162,7 +162,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     // The resource group is the fifth '/'-separated part of ResourceId:
                     // "/subscriptions/s/resourceGroups/rg/..." splits to "", "subscriptions", "s",
                     // "resourceGroups", "rg", so index 4 is "rg".
-                    result.ResourceGroup = template.ResourceId?.Split('/')[4];
+                    result.ResourceGroup = template.ResourceId?.Split('/').ElementAtOrDefault(4);
                 }
 
                 return result;   
@@ -318,7 +318,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         }
                         else
                         {
-                            alertTemplateEntity = db.AlertsActivityLogAlertTemplates.Include(t => t.AlertTemplate).Include(t=>t.SavedSearchEntity).SingleOrDefault(t => t.Id == templateId);
+                            alertTemplateEntity = db.AlertsActivityLogAlertTemplates.Include(t => t.AlertTemplate).Include(t=>t.SavedSearchEntity).SingleOrDefault(t => t.AlertTemplate.Id == templateId);
 
                             if (alertTemplateEntity == null)
                                 throw new ApplicationException($"There is no AlertTemplate with id {templateId} in Database");

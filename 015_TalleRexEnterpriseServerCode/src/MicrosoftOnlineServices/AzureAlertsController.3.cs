@@ -60,7 +60,7 @@ public partial class AzureAlertsController : IAzureAlertsController
                         .Include(t => t.AlertTemplate.ActionGroupEntity)
                         .Include(t => t.AlertsMetricCriterias)
                         .Include(t => t.SavedSearchEntity)
-                        .SingleOrDefault(t => t.Id == templateId);
+                        .SingleOrDefault(t => t.AlertTemplate.Id == templateId);
 
                     if (data == null)
                         throw new ApplicationException($"There is no AlertTemplate with id {templateId} in Database");
@@ -177,7 +177,7 @@ public partial class AzureAlertsController : IAzureAlertsController
                     data = cntx.AlertsLogAlertActionTemplates
                         .Include(t => t.AlertTemplate.ActionGroupEntity)
                         .Include(t => t.SavedSearchEntity)
-                        .SingleOrDefault(t => t.Id == templateId);
+                        .SingleOrDefault(t => t.AlertTemplate.Id == templateId);
 
                     if (data == null)
                         throw new ApplicationException($"There is no AlertTemplate with id {templateId} in Database");
