@@ -259,8 +259,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     else
                     {
                         // The log alert takes its location from the workspace rather than
-                        // locationForNewResourceGroup. Enabled is read from the log template's own
-                        // AlertTemplate.
+                        // locationForNewResourceGroup. Enabled is read from the resolved template.
                         mos.CreateOrUpdateAzureLogAlertAction(o365Settings, new LogAlertRuleRequest
                         {
                             WorkspaceResourceId = log.Id,
@@ -280,7 +279,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                             ScheduleQueryTimeSpan = logAlertTemplate.QueryTimeSpan,
                             NumberOfEvaluationPeriods = logAlertTemplate.NumberOfEvaluationPeriods,
                             MinFailingPeriodsToAlert = logAlertTemplate.MinFailingPeriodsToAlert,
-                            Enabled = logAlertTemplate.AlertTemplate.Enabled
+                            Enabled = alertTemplate.Enabled
                         });
                     }
                 }
