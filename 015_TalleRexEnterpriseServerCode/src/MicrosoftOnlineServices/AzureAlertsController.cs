@@ -73,7 +73,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 {
                     var items = db.AlertsTemplates
                         .Include(template => template.ActionGroupEntity.AlertsEmailReceivers)
-                        .Where(template => template.UserId == user.Id && template.AlertsActivityLogAlertTemplates.Any())
+                        .Where(template => template.UserId == user.Id)
                         .ToList();
 
                     result.AddRange(items.ToArray(EsMapper.ToAlertTemplate));
