@@ -180,8 +180,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
                 var sentTo = NotifyApprovers(ownerUser, orgName, request, approverPeerIds, contactEmail, scheduleId);
                 // The reminder clock only starts when at least one recipient was reached. A
-                // request that nobody was notified about is never re-sent by the loop below,
-                // because its LastReminderSentUtc stays null.
+                // request that nobody was notified about keeps LastReminderSentUtc null and is
+                // sent again by the loop below on a later pass.
                 if (sentTo > 0)
                 {
                     request.LastReminderSentUtc = now;
@@ -232,7 +232,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 }
 
                 // Still waiting - nag the approvers again if the resend interval has elapsed.
-                if (request.LastReminderSentUtc.HasValue &&
+                if (!request.LastReminderSentUtc.HasValue ||
                     request.LastReminderSentUtc.Value.AddDays(resendAfterDays) < now)
                 {
                     if (NotifyApprovers(ownerUser, orgName, request, approverPeerIds, contactEmail, scheduleId) > 0)
