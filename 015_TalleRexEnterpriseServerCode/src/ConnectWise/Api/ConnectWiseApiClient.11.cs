@@ -180,7 +180,6 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api
             // invoice id. This call is outside the try, so a failed header post leaves nothing to
             // delete.
             var resulInvoice = Task.Run(async () => await _connectwiseApi.PostFinanceInvoicesAsync(_clientId, invoice)).Result;
-            var invoiceDeleted = false;
 
             try
             {
@@ -214,20 +213,16 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api
                 // against 100.02 the invoice is rejected.
                 if (!productsTotal.HasValue || Math.Abs(productsTotal.Value - (double)invoiceTotal) > 0.01)
                 {
-                    // The invoice is deleted here and the exception thrown below. The catch
-                    // further down does not delete the same id a second time.
-                    Task.Run(async () => await _connectwiseApi.DeleteFinanceInvoicesByIdAsync(resulInvoice.Id, _clientId)).Wait();
-                    invoiceDeleted = true;
+                    // The catch further down deletes the invoice, once.
                     throw new BasePanelException($"Source Invoice summa is not equal to Result Invoices summa. " +
                                                      $"Result Invoice summa: {productsTotal}, Source Invoice summa: {invoiceTotal}");
                 }
             }
-            catch (Exception) when (!invoiceDeleted)
+            catch (Exception)
             {
                 // Any failure after the header was posted removes the created invoice, so no
-                // partial invoice is left behind. This includes a failed product post or a failed
-                // total check; the mismatch above has already deleted it. The original exception
-                // is rethrown.
+                // partial invoice is left behind. This includes a failed product post, a failed
+                // total check or the mismatch above. The original exception is rethrown.
                 DeleteInvoice(resulInvoice.Id);
                 throw;
             }
