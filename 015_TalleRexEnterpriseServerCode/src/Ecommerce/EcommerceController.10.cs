@@ -44,8 +44,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
 			var invoice = _ecommerceDataProvider.GetEcInvoice(userId, invoiceId);
 			// The transaction goes through the owner's tax client; a user with OwnerId 0 has a
 			// null Owner and uses its own tax client.
-			if (ecommerceUser.Owner != null) ecommerceUser.Owner.GetTaxJarClient(service => service.CreateTaxJarOrderTransaction(invoiceId, invoice.Date, customerAddress, orderItems, taxesAmount));
-			else ecommerceUser.GetTaxJarClient(service => service.CreateTaxJarOrderTransaction(invoiceId, invoice.Date, customerAddress, orderItems, taxesAmount));
+			(ecommerceUser.Owner ?? ecommerceUser).GetTaxJarClient(service => service.CreateTaxJarOrderTransaction(invoiceId, invoice.Date, customerAddress, orderItems, taxesAmount));
 		}
 
 		/// <summary>
