@@ -227,24 +227,26 @@ public class LunchService : ILunchService
         // Delete existing reserves
         await DeleteLunchReserves(accountId, lunchStart.LocalDateTime);
         
+        CwScheduleEntry LunchSchedule(DateTimeOffset start, DateTimeOffset end, double hours) => new CwScheduleEntry
+        {
+            Name = "Lunch",
+            DateStart = start,
+            DateEnd = end,
+            Type = new CwScheduleTypeReference
+            {
+                Identifier = GetLunchScheduleTypeId()
+            },
+            Member = new ConnectWiseMemberReference
+            {
+                Identifier = employee.Identifier
+            },
+            Hours = hours
+        };
+
         try
         {
             // Create schedule in ConnectWise
-            var res = await _connectWiseController.AddSchedule(new CwScheduleEntry
-            {
-                Name = "Lunch",
-                DateStart = lunchStart,
-                DateEnd = lunchEnd,
-                Type = new CwScheduleTypeReference
-                {
-                    Identifier = GetLunchScheduleTypeId()
-                },
-                Member = new ConnectWiseMemberReference
-                {
-                    Identifier = employee.Identifier
-                },
-                Hours = duration / 60d
-            }, forceAdd);
+            var res = await _connectWiseController.AddSchedule(LunchSchedule(lunchStart, lunchEnd, duration / 60d), forceAdd);
 
             return res.ToLunchReserve();
         }
@@ -253,21 +255,7 @@ public class LunchService : ILunchService
             // Restore the reserves that existed before this attempt
             foreach (var r in existingReserves)
             {
-                await _connectWiseController.AddSchedule(new CwScheduleEntry
-                {
-                    Name = "Lunch",
-                    DateStart = r.StartDate,
-                    DateEnd = r.EndDate,
-                    Type = new CwScheduleTypeReference
-                    {
-                        Identifier = GetLunchScheduleTypeId()
-                    },
-                    Member = new ConnectWiseMemberReference
-                    {
-                        Identifier = employee.Identifier
-                    },
-                    Hours = (r.EndDate - r.StartDate).TotalHours
-                }, true);
+                await _connectWiseController.AddSchedule(LunchSchedule(r.StartDate, r.EndDate, (r.EndDate - r.StartDate).TotalHours), true);
             }
             throw;
         }
