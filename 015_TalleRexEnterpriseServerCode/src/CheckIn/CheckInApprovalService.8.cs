@@ -62,15 +62,7 @@ public partial class CheckInApprovalService : ICheckInApprovalService
 
         if (childRequests.Any())
         {
-            string newHeadStatus = await CalculateHeadStatusAsync(headRequestId);
-
-            await db.CheckInApprovalRequests
-                .Where(x => x.Id == headRequestId)
-                .ExecuteUpdateAsync(n => n
-                    .SetProperty(x => x.Status, newHeadStatus)
-                    .SetProperty(x => x.ApprovedById, userContext.User.UserId)
-                    .SetProperty(x => x.ApprovalDate, DateTime.Now)
-                    .SetProperty(x => x.UpdatedAt, DateTime.Now));
+            await UpdateHeadStatusAsync(headRequestId);
         }
 
         return results;
@@ -94,21 +86,12 @@ public partial class CheckInApprovalService : ICheckInApprovalService
             return;
         }
 
-        // A standalone request gets its status set and saved here. Grouped requests are saved
-        // as approved and then update their head.
-        if (request.DailyGroupId == null && request.WeeklyGroupId == null)
-        {
-            request.Status = CheckInStatus.Approved;
-            await db.DbSaveChangesAsync();
-        }
-        else
-        {
-            request.Status = CheckInStatus.Approved;
-            await db.DbSaveChangesAsync();
-            // When both ids are set, the daily group takes precedence over the weekly group.
-            int? headRequestId = request.DailyGroupId ?? request.WeeklyGroupId;
-            await HandleHeadRequestOnChildApprovalAsync(requestId, headRequestId);
-        }
+        // The request is saved as approved. A grouped one then updates its head; a standalone
+        // one has no head id, so the head handling returns straight away.
+        request.Status = CheckInStatus.Approved;
+        await db.DbSaveChangesAsync();
+        // When both ids are set, the daily group takes precedence over the weekly group.
+        await HandleHeadRequestOnChildApprovalAsync(requestId, request.DailyGroupId ?? request.WeeklyGroupId);
     }
 
     private async Task HandleChildApprovalAsync(int childRequestId)
@@ -159,16 +142,22 @@ public partial class CheckInApprovalService : ICheckInApprovalService
             // Runs after the other members are confirmed approved, so any Rejected or Denied
             // status it finds belongs to the child being settled and decides the head's final
             // status.
-            string newHeadStatus = await CalculateHeadStatusAsync((int)headRequestId);
-
-            await db.CheckInApprovalRequests
-                .Where(x => x.Id == headRequestId)
-                .ExecuteUpdateAsync(n => n
-                    .SetProperty(x => x.Status, newHeadStatus)
-                    .SetProperty(x => x.ApprovedById, userContext.User.UserId)
-                    .SetProperty(x => x.ApprovalDate, DateTime.Now)
-                    .SetProperty(x => x.UpdatedAt, DateTime.Now));
+            await UpdateHeadStatusAsync((int)headRequestId);
         }
+    }
+
+    /// <summary>Sets the head's status from its members, with the current user as approver.</summary>
+    private async Task UpdateHeadStatusAsync(int headRequestId)
+    {
+        string newHeadStatus = await CalculateHeadStatusAsync(headRequestId);
+
+        await db.CheckInApprovalRequests
+            .Where(x => x.Id == headRequestId)
+            .ExecuteUpdateAsync(n => n
+                .SetProperty(x => x.Status, newHeadStatus)
+                .SetProperty(x => x.ApprovedById, userContext.User.UserId)
+                .SetProperty(x => x.ApprovalDate, DateTime.Now)
+                .SetProperty(x => x.UpdatedAt, DateTime.Now));
     }
 
     /// <summary>
