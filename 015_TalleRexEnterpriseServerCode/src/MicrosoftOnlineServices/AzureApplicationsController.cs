@@ -383,9 +383,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
                 string newRequestedJson = SerializeOrNull(signal.RequestedPermissions);
 
-                // A signal repeated for the same app only finds a link that existed before this
-                // call. Links added below are not put in linkByCatalogId, so a repeat adds a
-                // second new link.
+                // A signal repeated for the same app finds either a link that existed before this
+                // call or one added below, because new links are put in linkByCatalogId too.
                 if (linkByCatalogId.TryGetValue(catalog.Id, out AzureApplicationTenantLinkEntity link))
                 {
                     bool changed = false;
@@ -412,7 +411,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 else
                 {
                     // No link yet — create one carrying the signal.
-                    db.AzureApplicationTenantLink.Add(new AzureApplicationTenantLinkEntity
+                    var newLink = new AzureApplicationTenantLinkEntity
                     {
                         ApplicationId = catalog.Id,
                         ItemId = orgItemId,
@@ -422,7 +421,9 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         Status = signal.RequiresAdminConsent ? (byte)AzureApplicationStatus.AdminConsentRequired : (byte)AzureApplicationStatus.Active,
                         FirstSeenUtc = utcNow,
                         LastSeenUtc = utcNow
-                    });
+                    };
+                    db.AzureApplicationTenantLink.Add(newLink);
+                    linkByCatalogId[catalog.Id] = newLink;
                 }
             }
             db.SaveChanges();
