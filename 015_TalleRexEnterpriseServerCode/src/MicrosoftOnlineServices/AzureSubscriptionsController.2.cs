@@ -300,7 +300,10 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			orgO365Settings.ChangingAzureSubscriptionFriendlyNameInProgress = true;
 			_organizationController.Value.UpdateOrganizationO365Settings(itemId, orgO365Settings);
 
-			var res = _schedulerController.Value.CreateOneTimeTask(org.PackageId, "SCHEDULE_TASK_CHANGE_AZURE_SUBSCRIPTION_FRIENDLY_NAME", "Change Azure Subscription Name. '" + org.Name + "'",
+			int res = -1;
+			try
+			{
+			res = _schedulerController.Value.CreateOneTimeTask(org.PackageId, "SCHEDULE_TASK_CHANGE_AZURE_SUBSCRIPTION_FRIENDLY_NAME", "Change Azure Subscription Name. '" + org.Name + "'",
 				[
 					new()
 					{
@@ -321,12 +324,16 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 						ParameterValue = _userController.Value.GetUserInternally(_securityContext.User.UserId)!.Email
 					}
 				], int.MaxValue);
-			// A negative result means no task was queued, so the flag is reset to let a later call
-			// try again. Any other result leaves it set.
+			}
+			finally
+			{
+			// A negative result or a throw means no task was queued, so the flag is reset to let a
+			// later call try again. Any other result leaves it set.
 			if (res < 0)
 			{
 				orgO365Settings.ChangingAzureSubscriptionFriendlyNameInProgress = false;
 				_organizationController.Value.UpdateOrganizationO365Settings(itemId, orgO365Settings);
+			}
 			}
 			return res;
 		}
