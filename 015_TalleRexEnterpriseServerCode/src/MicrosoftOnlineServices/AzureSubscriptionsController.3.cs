@@ -74,12 +74,13 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 }
             }
             // ReSharper disable once LocalizableElement
-            _taskManager.Write("AzurePlanSubscriptionIds = '" + string.Join(";", azurePlanSubscriptions?.Select(s => s.Id)) + "'");
+            var subscriptionIds = azurePlanSubscriptions?.Select(s => s.Id).ToArray() ?? Array.Empty<string>();
+            _taskManager.Write("AzurePlanSubscriptionIds = '" + string.Join(";", subscriptionIds) + "'");
             // Saving the ids to the organization settings is what lets later calls take the cached
             // path without contacting the provider.
-            o365Settings.OrganizationAzureSettings.SubscriptionsIds = azurePlanSubscriptions.Select(s => s.Id).ToArray();
+            o365Settings.OrganizationAzureSettings.SubscriptionsIds = subscriptionIds;
             _organizationController.Value.UpdateOrganizationO365Settings(itemId, o365Settings);
-            return azurePlanSubscriptions.Select(s => s.Id).ToArray();
+            return subscriptionIds.ToArray();
         }
 
         public bool SubscriptionIsAzurePlan(int itemId, string subscriptionId)
