@@ -497,10 +497,11 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         {
 		    public int Compare(string x, string y)
 		    {
-		        // The check on x runs first, so when both names are special roles the result is 1
-		        // whichever way round they are passed.
-		        if (_specRoles.Any(r => r == x)) return 1;
-		        if (_specRoles.Any(r => r == y)) return -1;
+		        // A special role sorts after any other role. Two special roles, or two other roles,
+		        // are ordered by name.
+		        var xSpec = _specRoles.Any(r => r == x);
+		        var ySpec = _specRoles.Any(r => r == y);
+		        if (xSpec != ySpec) return xSpec ? 1 : -1;
 		        
 		        // Ordinal comparison is case-sensitive and culture-independent.
 		        return String.Compare(x, y, StringComparison.Ordinal);

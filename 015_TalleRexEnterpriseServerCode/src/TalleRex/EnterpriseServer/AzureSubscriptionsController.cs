@@ -2700,8 +2700,9 @@ namespace TalleRex.EnterpriseServer
 
             public int Compare(string x, string y)
             {
-                if (_specRoles.Any(r => r == x)) return 1;
-                if (_specRoles.Any(r => r == y)) return -1;
+                var xSpec = _specRoles.Any(r => r == x);
+                var ySpec = _specRoles.Any(r => r == y);
+                if (xSpec != ySpec) return xSpec ? 1 : -1;
                 return string.Compare(x, y, StringComparison.Ordinal);
             }
         }
