@@ -311,10 +311,11 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
         private void AttachAzureSubscription(int itemId, string subscriptionId, MosSubscription[] subscriptions, MicrosoftOnlineServicesProxy mos, OrganizationO365Settings o365Settings, O365Offer o365Offer, int defaultBudget)
         {
-            // Runs only when every listed subscription whose Id equals subscriptionId is
-            // Suspended. All() is true on an empty sequence, so an id with no match also enters
-            // this branch. Guid.Parse throws FormatException if subscriptionId is not a GUID.
-            if (subscriptions.Where(x => x.Id == Guid.Parse(subscriptionId))
+            // Runs only when at least one listed subscription has an Id equal to subscriptionId
+            // and every such subscription is Suspended. Guid.Parse throws FormatException if
+            // subscriptionId is not a GUID.
+            if (subscriptions.Any(x => x.Id == Guid.Parse(subscriptionId))
+                && subscriptions.Where(x => x.Id == Guid.Parse(subscriptionId))
                              .All(x => x.State == MosSubscriptionState.Suspended))
             {
                 _taskManager.Write("Removing suspension");
@@ -431,9 +432,10 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 return Array.Exists(mosSubscriptions, s => s.State == MosSubscriptionState.Pending);
             });
 
-            // The first listed subscription is taken even if it is not the Pending one found while
-            // polling. If the polling gave up, this can be any subscription or nothing.
-            var containAzureSubscription = mosSubscriptions.FirstOrDefault();
+            // The first Pending subscription found while polling is taken. If the polling gave up,
+            // this falls back to the first listed subscription, which can be any or nothing.
+            var containAzureSubscription = mosSubscriptions.FirstOrDefault(s => s.State == MosSubscriptionState.Pending)
+                                           ?? mosSubscriptions.FirstOrDefault();
             if (containAzureSubscription != null)
             {
                 o365Settings.OrganizationAzureSettings = new OrganizationAzureSettings
