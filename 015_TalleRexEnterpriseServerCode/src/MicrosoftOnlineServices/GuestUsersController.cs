@@ -112,16 +112,16 @@ public class GuestUsersController : IGuestUsersController
             // Filtering happens first, then sorting, then paging. Skip/Take only give stable pages
             // because the sort is applied before them. For example, startRow 20 with maximumRows
             // 10 returns the 21st to 30th rows of the sorted result.
-            GuestUser[] page = SortGuestUsers(FilterGuestUsers(guestUsers, filterColumn, filterValue)
+            guestUsers = FilterGuestUsers(guestUsers, filterColumn, filterValue).ToList();
+            GuestUser[] page = SortGuestUsers(guestUsers
                     .AsQueryable(), sortColumn)
                 .Skip(startRow)
                 .Take(maximumRows)
                 .ToArray();
 
             result.GuestUsersPage = page.ToArray();
-            // RecordsCount is taken from the no-login-filtered list before the column filter is
-            // applied. A text search therefore still reports the larger total, and the page can
-            // hold fewer rows than the count suggests.
+            // RecordsCount is taken from the list after both the no-login filter and the column
+            // filter are applied, so it matches the rows that paging draws from.
             result.RecordsCount = guestUsers.Count;
 
             using EnterpriseServerContext dbContext = _dbContextFactory.Create();
