@@ -154,10 +154,11 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Intune
                 {
                     throw new InvalidOperationException($"SyncActiveIntuneAppsForOrgInAzure syncs only active Intune Apps, but {orgApp.IntuneApp.Name} is deleted ({orgContext.OrgName}).");
                 }
-                // The app is skipped only when it already exists in Azure and the catalogue row is
-                // older than the last org sync. A new or lost app (AppId empty) is always
+                // The app is skipped only when it already exists in Azure, needs no extra update and
+                // the catalogue row is older than the last org sync. A new or lost app (AppId empty) is always
                 // processed, even in skip mode.
-                if (orgContext.SkipNotChangedApps && (orgApp.IntuneApp.LastUpdated < orgApp.LastUpdated) && orgApp.AppId != Guid.Empty)
+                if (orgContext.SkipNotChangedApps && (orgApp.IntuneApp.LastUpdated < orgApp.LastUpdated) && orgApp.AppId != Guid.Empty
+                    && apps.Any(a => a.AppId == orgApp.AppId) && !appExecutorFactory.Create(orgApp.IntuneApp).RequireExtraUpdate(orgContext))
                 {
                     taskManager.Write($"Skip updating app {orgApp.IntuneApp.Name} (id {orgApp.AppId}) for org {orgContext.OrgName} because IntuneApp.LastUpdated {orgApp.IntuneApp.LastUpdated.ToLocalString()} and orgApp.LastUpdated {orgApp.LastUpdated.ToLocalString()}");
                     continue;
