@@ -122,14 +122,23 @@ public class MicrosoftGraphApiClientMail : MicrosoftGraphApiClientBase
 
     public async Task<ICollection<Calendar>> GetCalendarsAsync(string mailboxAddress)
     {
+        var calendars = new List<Calendar>();
+
         var calendarsResponse = await Client.Users[mailboxAddress].Calendars.GetAsync(config =>
         {
             config.Options = RequestOptions;
         });
 
-        // Only the first page of calendars is returned; no further pages are requested. A null
-        // response yields an empty list.
-        return calendarsResponse?.Value ?? new List<Calendar>();
+        // Every page of calendars is collected before returning.
+        var pageIterator = PageIterator<Calendar, CalendarCollectionResponse>.CreatePageIterator(Client, calendarsResponse, (calendar) =>
+        {
+            calendars.Add(calendar);
+            return true;
+        });
+
+        await pageIterator.IterateAsync();
+
+        return calendars;
     }
 
     public async Task<ICollection<Event>> GetCalendarEventsAsync(string mailboxAddress, string calendarId)
@@ -321,13 +330,23 @@ public class MicrosoftGraphApiClientMail : MicrosoftGraphApiClientBase
 
     public async Task<ICollection<ContactFolder>> GetChildContactFolderAsync(string mailboxAddress, string folderId)
     {
+        var folders = new List<ContactFolder>();
+
         var foldersResponse = await Client.Users[mailboxAddress].ContactFolders[folderId].ChildFolders.GetAsync(config =>
         {
             config.Options = RequestOptions;
         });
 
-        // Only the first page of child folders is returned, without following next links.
-        return foldersResponse?.Value ?? new List<ContactFolder>();
+        // Every page of child folders is collected, following next links.
+        var pageIterator = PageIterator<ContactFolder, ContactFolderCollectionResponse>.CreatePageIterator(Client, foldersResponse, (folder) =>
+        {
+            folders.Add(folder);
+            return true;
+        });
+
+        await pageIterator.IterateAsync();
+
+        return folders;
     }
 
     public async Task<ICollection<Contact>> GetContactsAsync(string mailboxAddress)
@@ -354,14 +373,23 @@ public class MicrosoftGraphApiClientMail : MicrosoftGraphApiClientBase
 
     public async Task<ICollection<Contact>> GetContactsAsync(string mailboxAddress, string folderId)
     {
+        var contacts = new List<Contact>();
+
         var contactsResponse = await Client.Users[mailboxAddress].ContactFolders[folderId].Contacts.GetAsync(config =>
         {
             config.Options = RequestOptions;
         });
 
-        // Only the first page of contacts in the folder is returned, unlike the mailbox-wide
-        // overload.
-        return contactsResponse?.Value ?? new List<Contact>();
+        // Every page of contacts in the folder is collected, as in the mailbox-wide overload.
+        var pageIterator = PageIterator<Contact, ContactCollectionResponse>.CreatePageIterator(Client, contactsResponse, (contact) =>
+        {
+            contacts.Add(contact);
+            return true;
+        });
+
+        await pageIterator.IterateAsync();
+
+        return contacts;
     }
 
     public async Task<string> GetDefaultContactFolderIdAsync(string mailboxAddress)
