@@ -7,6 +7,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Intune;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Intune.Executors;
+using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.MailboxArchiving.FastTransfer;
 using TalleRex.Providers.Base.Intune.Base;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP;
 using Xunit;
@@ -71,6 +72,24 @@ namespace TalleRex.EnterpriseServer.Code.Tests
                 .Where(p => p.Id == "SPE_E3").ToQueryString();
             Assert.Contains("[MicrosoftProductsServicePlans]", plans);
             Assert.Contains("[MicrosoftServicePlan]", plans);
+        }
+
+        [Fact]
+        public void FtsReaderReadsAStringInACodePageThatSetsTheTypesPrefixBit()
+        {
+            // PR_SUBJECT in code page 28591 (0x6FAF): type 0x8000 | 0x6FAF, then PR_IMPORTANCE as Int32 1.
+            var data = new List<byte>();
+            data.AddRange(BitConverter.GetBytes(0x0037EFAFu));
+            data.AddRange(BitConverter.GetBytes(4));
+            data.AddRange(new byte[] { 0x43, 0x61, 0x66, 0xE9 });
+            data.AddRange(BitConverter.GetBytes(0x00170003u));
+            data.AddRange(BitConverter.GetBytes(1));
+
+            var properties = new FtsReader(data.ToArray()).ReadAll().Select(e => e.Property).ToArray();
+
+            Assert.Equal("Caf\u00E9", properties[0].Value);
+            Assert.Null(properties[0].Prefix);
+            Assert.Equal(1, properties[1].Value);
         }
 
         [Fact]

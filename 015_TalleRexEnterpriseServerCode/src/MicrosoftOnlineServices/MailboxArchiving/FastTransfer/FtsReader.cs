@@ -326,7 +326,7 @@ public sealed class FtsReader
         }
 
         ushort? prefix = null;
-        if ((type & 0x4000) != 0)
+        if ((type & 0xC000) == 0x4000)
         {
             prefix = BitConverter.ToUInt16(ReadBytes(2));
             // The 0x4000 bit is removed before ReadValue, so the stored Type and the fixed-size
