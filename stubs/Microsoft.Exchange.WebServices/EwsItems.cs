@@ -107,6 +107,7 @@ namespace Microsoft.Exchange.WebServices.Data
     {
         public static readonly PropertyDefinition Organizer = new PropertyDefinition("Organizer");
         public static readonly PropertyDefinition Recurrence = new PropertyDefinition("Recurrence");
+        public static readonly PropertyDefinition RequiredAttendees = new PropertyDefinition("RequiredAttendees");
     }
 
     public enum BodyType

@@ -739,12 +739,11 @@ public class MailboxArchiveServiceEws
                                     LogActionSeverity.Info);
                             }
                         }
-                        // The cursor advances by the configured page size, not by the number of
-                        // items actually returned, so a page that lost errored items still counts
-                        // as fully covered. When the TimeoutException branch halves
-                        // _loadItemsPageSize and returns false, this line is not reached, and the
-                        // same window is retried with the smaller size.
-                        processedItems += _loadItemsPageSize;
+                        // LoadPropertiesForNextItemsPage advances the cursor by the size of the
+                        // window it took, not by the number of items actually returned, so a page
+                        // that lost errored items still counts as fully covered. When the
+                        // TimeoutException branch halves _loadItemsPageSize and returns false, the
+                        // cursor is not advanced, and the same window is retried with the smaller size.
                     }
                 } while (findResults.Items.Count > processedItems);
 
@@ -766,9 +765,10 @@ public class MailboxArchiveServiceEws
         out Item[] pageItems, ref int processedItems, ref int ewsExceptionCounter)
     {
         pageItems = findResults.Items.Skip(processedItems).Take(_loadItemsPageSize).ToArray();
+        var windowLength = pageItems.Length;
         // If every item in the window is already recorded in the process-state file from an
         // earlier run, no server request is made. The counters move forward here and false is
-        // returned, so the caller skips its own increment. This is how a resumed export skips
+        // returned, so they are not advanced a second time. This is how a resumed export skips
         // finished pages cheaply.
         if (Array.TrueForAll(pageItems, item => _processStateHash.Contains(item.Id.UniqueId)))
         {
@@ -830,6 +830,7 @@ public class MailboxArchiveServiceEws
             return false;
         }
 
+        processedItems += windowLength;
         return true;
     }
 
@@ -1146,7 +1147,7 @@ public class MailboxArchiveServiceEws
             DelayThreadIfServerBusy(logAction);
             return Item.Bind(service, item.Id,
                 new PropertySet(BasePropertySet.IdOnly, ItemSchema.MimeContent, AppointmentSchema.Organizer, AppointmentSchema.Recurrence, ItemSchema.Attachments,
-                    ItemSchema.HasAttachments));
+                    ItemSchema.HasAttachments, AppointmentSchema.RequiredAttendees));
         });
 
         using var mapiCalendar = GetMapiCalendar(calendarSourceItem.MimeContent.Content, calendarSourceItem as Appointment);
@@ -1367,7 +1368,7 @@ public class MailboxArchiveServiceEws
             var calendarPattern = new MapiCalendarMonthlyRecurrencePattern
             {
                 StartDate = yearlyPattern.StartDate,
-                Period = (uint)yearlyPattern.Month,
+                Period = 12,
                 PatternType = MapiCalendarRecurrencePatternType.Month,
                 Day = (uint)yearlyPattern.DayOfMonth
             };
@@ -1381,7 +1382,7 @@ public class MailboxArchiveServiceEws
             var calendarPattern = new MapiCalendarMonthlyNthRecurrencePattern
             {
                 StartDate = relativeYearlyPattern.StartDate,
-                Period = (uint)relativeYearlyPattern.Month,
+                Period = 12,
                 PatternType = MapiCalendarRecurrencePatternType.MonthNth,
                 DayOfWeek = GetMapiCalendarDayOfWeek(relativeYearlyPattern.DayOfTheWeek),
                 Position = (DayPosition)(relativeYearlyPattern.DayOfTheWeekIndex + 1)
