@@ -1472,7 +1472,11 @@ public class MailboxArchiveServiceEws
         mapiCalendar.SetProperty(new MapiProperty(MapiPropertyTag.PR_SENT_REPRESENTING_NAME_W, Encoding.Unicode.GetBytes(appointment.Organizer.Name)));
         mapiCalendar.SetProperty(new MapiProperty(MapiPropertyTag.PR_SENT_REPRESENTING_EMAIL_ADDRESS_W, Encoding.Unicode.GetBytes(appointment.Organizer.Address)));
         mapiCalendar.SetProperty(new MapiProperty(MapiPropertyTag.PR_CREATOR_NAME_W, Encoding.Unicode.GetBytes(appointment.Organizer.Name)));
-        mapiCalendar.Recurrence = new MapiCalendarEventRecurrence {RecurrencePattern = CreateMapiRecurrence(appointment.Recurrence)};
+        var recurrencePattern = CreateMapiRecurrence(appointment.Recurrence);
+        if (recurrencePattern != null)
+        {
+            mapiCalendar.Recurrence = new MapiCalendarEventRecurrence {RecurrencePattern = recurrencePattern};
+        }
 
         return mapiCalendar;
     }

@@ -172,11 +172,15 @@ public partial class MailboxArchiveServiceGraph
 		SetEventProperties(calendarEvent, mapiCalendarEvent);
 		LoadAttachments(calendarEvent, mapiCalendarEvent);
 
-		// The recurrence object is always set; for a single event its pattern is null.
-		mapiCalendarEvent.Recurrence = new MapiCalendarEventRecurrence
+		// The recurrence object is set only when the event has a recurrence pattern.
+		var recurrencePattern = CreateMapiRecurrence(calendarEvent.Recurrence);
+		if (recurrencePattern != null)
 		{
-			RecurrencePattern = CreateMapiRecurrence(calendarEvent.Recurrence),
-		};
+			mapiCalendarEvent.Recurrence = new MapiCalendarEventRecurrence
+			{
+				RecurrencePattern = recurrencePattern,
+			};
+		}
 
 		return mapiCalendarEvent;
 	}

@@ -1065,7 +1065,9 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
                     Encoding.Unicode.GetBytes(appointment.Organizer.Address)));
                 item.SetProperty(new MapiProperty(MapiPropertyTag.PR_CREATOR_NAME_W,
                     Encoding.Unicode.GetBytes(appointment.Organizer.Name)));
-                item.Recurrence = new MapiCalendarEventRecurrence { RecurrencePattern = CreateMapiRecurrence(appointment.Recurrence) };
+                var recurrencePattern = CreateMapiRecurrence(appointment.Recurrence);
+                if (recurrencePattern != null)
+                    item.Recurrence = new MapiCalendarEventRecurrence { RecurrencePattern = recurrencePattern };
 
                 return item;
             }
