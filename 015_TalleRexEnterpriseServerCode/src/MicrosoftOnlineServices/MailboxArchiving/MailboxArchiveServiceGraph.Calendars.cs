@@ -113,7 +113,7 @@ public partial class MailboxArchiveServiceGraph
 		{
 			_taskManager.InterruptionPoint(folderName);
 
-			if (!_processStateHash.Contains($"{CalendarEventIdPrefix}{calendarEvent.Id}"))
+			if (!_processStateHash.Contains(calendarEvent.Id))
 			{
 				SaveCalendarEventToPst(folderIdFromPst, calendarEvent);
 			}

@@ -151,7 +151,7 @@ public partial class MailboxArchiveServiceGraph
 		{
 			_taskManager.InterruptionPoint(folderName);
 
-			if (!_processStateHash.Contains($"{ContactIdPrefix}{contact.Id}"))
+			if (!_processStateHash.Contains(contact.Id))
 			{
 				SaveContactToPst(folderIdFromPst, contact);
 			}

@@ -45,12 +45,9 @@ public partial class MailboxArchiveServiceGraph
 	/// Prefixes keep ids of different item kinds apart in the process state set, so a folder id and
 	/// a message id with equal text cannot collide.
 	/// </summary>
-	private const string TaskIdPrefix = "Task:";
 	private const string MailFolderIdPrefix = "Folder#";
 	private const string TasksListIdPrefix = "TasksList:";
-	private const string CalendarEventIdPrefix = "Event:";
 	private const string CalendarIdPrefix = "Calendar:";
-	private const string ContactIdPrefix = "Contact:";
 	private const string ContactFolderIdPrefix = "Contacts:";
 	private const string PrimaryPstMailboxFolder = "Primary Mailbox";
 	private const string MailFolderClass = "IPF.Note";
@@ -333,14 +330,14 @@ public partial class MailboxArchiveServiceGraph
 		var tasks = new List<Thread>();
 		foreach (var folder in folders.Take(oneThreadCount))
 		{
-			// _badItemsNumber is updated from several threads without a lock.
-			StartThreadForProcess(tasks, () => _badItemsNumber += ProcessFoldersCollection(new[] { folder }, MessageItemClass));
+			// _badItemsNumber is updated from several threads, so the addition is atomic.
+			StartThreadForProcess(tasks, () => Interlocked.Add(ref _badItemsNumber, ProcessFoldersCollection(new[] { folder }, MessageItemClass)));
 		}
 
 		var otherFolders = folders.Skip(oneThreadCount).ToArray();
 		if (otherFolders.Length > 0)
 		{
-			StartThreadForProcess(tasks, () => _badItemsNumber += ProcessFoldersCollection(otherFolders, MessageItemClass));
+			StartThreadForProcess(tasks, () => Interlocked.Add(ref _badItemsNumber, ProcessFoldersCollection(otherFolders, MessageItemClass)));
 		}
 
 		return tasks;
@@ -756,9 +753,9 @@ public partial class MailboxArchiveServiceGraph
 		var result = new MapiCalendarMonthlyNthRecurrencePattern
 		{
 			StartDate = recurrence.Range.StartDate!.Value.DateTime,
-			Period = (uint)(recurrence.Pattern?.Interval ?? 1),
+			Period = (uint)((recurrence.Pattern?.Interval ?? 1) * 12),
 			PatternType = MapiCalendarRecurrencePatternType.MonthNth,
-			Position = (DayPosition)(recurrence.Pattern?.Month ?? 0),
+			Position = GetDayPosition(recurrence.Pattern?.Index),
 			DayOfWeek = GetDaysOfWeek(recurrence),
 		};
 		SetRecurrenceEnd(recurrence, result);
@@ -771,7 +768,7 @@ public partial class MailboxArchiveServiceGraph
 		{
 			StartDate = recurrence.Range.StartDate!.Value.DateTime,
 			PatternType = MapiCalendarRecurrencePatternType.Month,
-			Period = (uint)(recurrence.Pattern?.Month ?? 1),
+			Period = (uint)((recurrence.Pattern?.Interval ?? 1) * 12),
 			Day = (uint)(recurrence.Pattern?.DayOfMonth ?? 0),
 		};
 		SetRecurrenceEnd(recurrence, result);
@@ -785,11 +782,23 @@ public partial class MailboxArchiveServiceGraph
 			StartDate = recurrence.Range.StartDate!.Value.DateTime,
 			PatternType = MapiCalendarRecurrencePatternType.MonthNth,
 			Period = (uint)(recurrence.Pattern?.Interval ?? 1),
-			Position = (DayPosition)(recurrence.Pattern?.DayOfMonth ?? 0),
+			Position = GetDayPosition(recurrence.Pattern?.Index),
 			DayOfWeek = GetDaysOfWeek(recurrence),
 		};
 		SetRecurrenceEnd(recurrence, result);
 		return result;
+	}
+
+	private static DayPosition GetDayPosition(WeekIndex? index)
+	{
+		return index switch
+		{
+			WeekIndex.Second => DayPosition.Second,
+			WeekIndex.Third => DayPosition.Third,
+			WeekIndex.Fourth => DayPosition.Fourth,
+			WeekIndex.Last => DayPosition.Last,
+			_ => DayPosition.First,
+		};
 	}
 
 	private static MapiCalendarRecurrencePattern SetAbsoluteMonthlyRecurrence(PatternedRecurrence recurrence)
@@ -1255,7 +1264,7 @@ public partial class MailboxArchiveServiceGraph
 		{
 			_taskManager.InterruptionPoint(folderName);
 
-			if (!_processStateHash.Contains($"{TaskIdPrefix}{task.Id}"))
+			if (!_processStateHash.Contains(task.Id))
 			{
 				SaveTaskToPst(folderIdFromPst, task, tasksList.Id);
 			}
