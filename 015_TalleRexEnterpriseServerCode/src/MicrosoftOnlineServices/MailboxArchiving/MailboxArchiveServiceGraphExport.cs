@@ -69,6 +69,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.MailboxArchivin
 		private List<GraphMailboxFolder> _folders = new List<GraphMailboxFolder>();
 		private EwsFolderChange[] _allFoldersForPst = [];
 		private bool _exceptionInProcess;
+		private Exception? _threadException;
 		private OperationCanceledException? _operationCanceledException;
 		private DateTime? _timeOfCancelation;
 		private int _totalItemsNumber;
@@ -230,6 +231,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.MailboxArchivin
 			}
 
 			_exceptionInProcess = false;
+			_threadException = null;
 			_operationCanceledException = null;
 
 			var mailbox = Run(() => _graph.GetMailboxAsync(_mailboxSmtpAddress, _mailboxType));
@@ -265,6 +267,11 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.MailboxArchivin
 				if (_operationCanceledException != null)
 				{
 					throw _operationCanceledException;
+				}
+
+				if (_threadException != null)
+				{
+					throw _threadException;
 				}
 
 				throw new MailboxArchivingException(
@@ -491,9 +498,10 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.MailboxArchivin
 					_operationCanceledException = e;
 					_timeOfCancelation = DateTime.Now;
 				}
-				catch (Exception)
+				catch (Exception e)
 				{
 					_exceptionInProcess = true;
+					_threadException = e;
 				}
 
 				// Runs after either catch, so the counter always drops and the waiting loop can
