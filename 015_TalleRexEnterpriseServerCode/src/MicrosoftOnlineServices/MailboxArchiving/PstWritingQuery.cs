@@ -224,6 +224,11 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.MailboxArchivin
                 attemptsTimeoutInMilliseconds: 10000,
                 iterationMessage: ItIsBeingUsedByAnotherProcessMessage,
                 action: () => _mos.AddItemsToPst(_pstFileName, messagesForSavingToPst));
+            if (Messages.Exists(m => !m.SendingState))
+            {
+                return;
+            }
+
             Utils.RepeatingRunAttempts(
                 maxRunAttempts: 5,
                 attemptsTimeoutInMilliseconds: 10000,
