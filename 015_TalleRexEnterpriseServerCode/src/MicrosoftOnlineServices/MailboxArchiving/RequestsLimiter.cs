@@ -57,6 +57,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.MailboxArchivin
             lock (_lockObject)
             {
                 UpdateEwsCredentialsIfExpired();
+                PreRequestProcessing();
                 // Blocks on the async request while still holding the lock, so concurrent callers
                 // are serialized.
                 var result = Task.Run(async () => await requestAction()).Result;
@@ -76,6 +77,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.MailboxArchivin
                     return;
                 }
 
+                PreRequestProcessing();
                 requestAction();
             }
         }
