@@ -45,7 +45,10 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
                     Messages.Add(message);
                 // Nothing is batched until the bytes not yet handed to a writer reach
                 // PstWriteBatchSize (20 MB); until then the message only waits in the queue.
-                if (Messages.Where(m => !m.SendingState).Sum(m => m.Length) < PstWriteBatchSize)
+                bool belowBatchSize;
+                lock (_lockObject)
+                    belowBatchSize = Messages.Where(m => !m.SendingState).Sum(m => m.Length) < PstWriteBatchSize;
+                if (belowBatchSize)
                     return;
                 // This unlocked check is a fast exit. The same flag is checked again under the
                 // lock below, so two callers cannot both start a writer.
@@ -134,6 +137,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
                 {
                     Thread.Sleep(5000);
                 }
+                if (_writePstException != null)
+                    throw new WritePstException(_writePstException);
 
                 // Each pass marks and writes one batch of about 20 MB. The loop ends when no
                 // message remains unmarked.
@@ -285,6 +290,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
                     // Waits 3 × 60,000 = 180,000 ms before the next pass. Every later pass
                     // resumes, not restarts.
                     Thread.Sleep(3 * DelayIfGetEwsException);
+                    _pstWritingQuery = new PstWritingQuery(_mos, pstFileName);
                     processState = ProcessState.ContinuedProcess;
                 }
             }
@@ -876,7 +882,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
 
         /// <summary>
         /// Maps each EWS recurrence to the matching calendar pattern. Yearly patterns are written
-        /// as monthly patterns whose period is the month number. Returns null for any other type,
+        /// as monthly patterns with a 12-month period. Returns null for any other type,
         /// including null.
         /// </summary>
         private static MapiCalendarRecurrencePattern CreateMapiRecurrence(Microsoft.Exchange.WebServices.Data.Recurrence recurrence)
@@ -952,7 +958,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
                 var result = new MapiCalendarMonthlyRecurrencePattern
                 {
                     StartDate = yearlyPattern.StartDate,
-                    Period = (uint)yearlyPattern.Month,
+                    Period = 12,
                     PatternType = MapiCalendarRecurrencePatternType.Month,
                     Day = (uint)yearlyPattern.DayOfMonth
                 };
@@ -967,7 +973,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
                 var result = new MapiCalendarMonthlyNthRecurrencePattern
                 {
                     StartDate = yearlyWeekDayPattern.StartDate,
-                    Period = (uint)yearlyWeekDayPattern.Month,
+                    Period = 12,
                     PatternType = MapiCalendarRecurrencePatternType.MonthNth,
                     DayOfWeek = GetMapiCalendarDayOfWeek(yearlyWeekDayPattern.DayOfTheWeek),
                     Position = (DayPosition)((int)yearlyWeekDayPattern.DayOfTheWeekIndex + 1)
