@@ -10,8 +10,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
     }
 
     /// <summary>
-    /// Only RemoveThread takes the lock; AddThread increments without it, so the count is exact
-    /// only when additions never race with each other or with removals.
+    /// AddThread and RemoveThread both take the lock, so the count stays exact
+    /// when additions and removals run concurrently.
     /// </summary>
     public class ThreadsCounter
     {
@@ -19,7 +19,10 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
 
         public void AddThread ()
         {
-            ThreadsCount++;
+            lock (_lockObject)
+            {
+                ThreadsCount++;
+            }
         }
 
         public void RemoveThread ()
