@@ -490,8 +490,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     }
 
                     // The quota is checked before anything is created in the tenant, so a full
-                    // package never adds a domain. The result still reports IsSuccess = true here,
-                    // with an error attached.
+                    // package never adds a domain. AddError marks the result failed, with the
+                    // error attached.
                     if (_packageController.Value.GetPackageQuota(org.PackageId, "Mos.Office365Domains").QuotaExhausted)
                     {
                         result.AddError("Office 365 domains quota has been reached", null);
