@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using TalleRex.EnterpriseServer.Code.EmsComplianceReport;
+using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP;
 using Xunit;
 
@@ -32,6 +33,31 @@ namespace TalleRex.EnterpriseServer.Code.Tests
 
             report.Recommendations = null;
             Assert.Equal(0, report.UnresolvedRecommendationsCount);
+        }
+
+        [Fact]
+        public void AnImpactFromTheLowThresholdUpToMediumIsLow()
+        {
+            var controller = new MicrosoftOnlineServicesController(null, null, null, null, null, null, null, null, null, null,
+                null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+                null, null, null, null, null, null, null, null, null, null, null, null);
+            var thresholds = new EMSSecurityRecommendationsSeverityThresholds { High = 7, Medium = 4, Low = 2 };
+
+            var built = controller.BuildEMSSecurityRecommendations(new List<WindowsDefenderRecommendation>
+            {
+                new WindowsDefenderRecommendation { Id = "a", ExposureImpact = 8 },
+                new WindowsDefenderRecommendation { Id = "b", ExposureImpact = 5 },
+                new WindowsDefenderRecommendation { Id = "c", ExposureImpact = 3 },
+                new WindowsDefenderRecommendation { Id = "d", ExposureImpact = 2 },
+                new WindowsDefenderRecommendation { Id = "e", ExposureImpact = 1 },
+            }, thresholds);
+
+            Assert.Equal(new[]
+            {
+                EMSSecurityRecommendationSeverityEnum.High, EMSSecurityRecommendationSeverityEnum.Medium,
+                EMSSecurityRecommendationSeverityEnum.Low, EMSSecurityRecommendationSeverityEnum.Low,
+                EMSSecurityRecommendationSeverityEnum.Unknown,
+            }, built.ConvertAll(r => r.Severity));
         }
     }
 }

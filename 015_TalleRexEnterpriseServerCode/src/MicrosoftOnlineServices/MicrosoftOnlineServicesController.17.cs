@@ -241,9 +241,9 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 return EMSSecurityRecommendationSeverityEnum.Medium;
             }
 
-            // Low uses "below" rather than "at or above". With Low=2 and Medium=4, impact 1 gives
-            // Low, while impact 3 reaches none of the branches and gives Unknown.
-            if (securityRecommendationsSeverityThresholds.Low != null && recommendation.ExposureImpact < securityRecommendationsSeverityThresholds.Low)
+            // Low uses "at or above" like the other levels. With Low=2 and Medium=4, impact 3 gives
+            // Low, while impact 1 reaches none of the branches and gives Unknown.
+            if (securityRecommendationsSeverityThresholds.Low != null && recommendation.ExposureImpact >= securityRecommendationsSeverityThresholds.Low)
             {
                 return EMSSecurityRecommendationSeverityEnum.Low;
             }
