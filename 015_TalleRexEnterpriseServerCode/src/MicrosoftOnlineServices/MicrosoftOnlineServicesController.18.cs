@@ -236,7 +236,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         // organization linked even if password storage or relationship setup
                         // fails.
                         settings.TenantId = createCustomerResult.TenantId;
-                        settings.Username = $"admin@{profile.Domain}.onmicrosoft.com";
+                        settings.Username = $"{profile.UserName}@{profile.Domain}.onmicrosoft.com";
                         settings.SyncImmutableId = true;
                         settings.SyncPasswords = true;
 
@@ -304,7 +304,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         {
             var package = _packageController.Value.GetPackage(org.PackageId);
             // This description must equal settings.Username for CreateCustomerPostProcessing to
-            // find the password again. It matches only when profile.UserName is "admin".
+            // find the password again. Both are built from profile.UserName and profile.Domain.
             var description = $"{profile.UserName}@{profile.Domain}.onmicrosoft.com";
             var tags = new TagItemModel[] {};
 
