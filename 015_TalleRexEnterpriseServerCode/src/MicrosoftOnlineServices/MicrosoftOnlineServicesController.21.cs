@@ -193,7 +193,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
         // A device is added when its ownership matches and its operating system text contains the
         // profile platform's enum name, case ignored.
         var ids = devices
-            .Where(d => CheckOwnership(profile, d.Ownership) &&
+            .Where(d => !string.IsNullOrEmpty(d.DeviceId) && CheckOwnership(profile, d.Ownership) &&
                         d.OperatingSystem.Contains(profile.Platform.ToString(), StringComparison.InvariantCultureIgnoreCase))
             .Select(d => d.DeviceId.ToString())
             .ToArray();
