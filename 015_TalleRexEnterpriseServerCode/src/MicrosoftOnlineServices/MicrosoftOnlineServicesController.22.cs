@@ -166,12 +166,12 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
                     {
                         // A null option slot is stepped over, so the next non-null option is
                         // paired with this user setting instead.
-                        if (setting.Options[index] == null)
+                        if (index < setting.Options.Length && setting.Options[index] == null)
                         {
                             index++;
                         }
 
-                        var option = setting.Options?[index];
+                        var option = index < setting.Options.Length ? setting.Options[index] : null;
 
                         if (option is null)
                         {
