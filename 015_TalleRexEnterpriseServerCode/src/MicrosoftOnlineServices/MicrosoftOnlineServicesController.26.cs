@@ -211,13 +211,16 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         }
 
         /// <summary>
-        /// Display names are compared ignoring case; every other compared field must be exactly
-        /// equal.
+        /// Display names and app Ids are compared ignoring case, app Ids also ignoring order, and
+        /// a null text is treated as empty; every other compared field must be exactly equal.
         /// </summary>
         private bool DoesEspProfileMatchTemplate(IntuneEnrollmentStatusPage profile, IntuneEspProfileEntity template)
         {
             string expectedDisplayName = EspCynedexPrefix + template.DisplayName;
             return string.Equals(profile.DisplayName, expectedDisplayName, StringComparison.OrdinalIgnoreCase)
+                && string.Equals(profile.Description ?? string.Empty, template.Description ?? string.Empty, StringComparison.Ordinal)
+                && string.Equals(profile.CustomErrorMessage ?? string.Empty, template.CustomErrorMessage ?? string.Empty, StringComparison.Ordinal)
+                && EspAppIdsMatch(profile.SelectedMobileAppIds, template.SelectedMobileAppIds)
                 && profile.ShowInstallationProgress == template.ShowInstallationProgress
                 && profile.BlockDeviceSetupRetryByUser == template.BlockDeviceSetupRetryByUser
                 && profile.AllowDeviceResetOnInstallFailure == template.AllowDeviceResetOnInstallFailure
@@ -228,6 +231,14 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 && profile.InstallQualityUpdates == template.InstallQualityUpdates
                 && profile.TrackInstallProgressForAutopilotOnly == template.TrackInstallProgressForAutopilotOnly
                 && profile.DisableUserStatusTrackingAfterFirstUser == template.DisableUserStatusTrackingAfterFirstUser;
+        }
+
+        private static bool EspAppIdsMatch(IEnumerable<string> profileAppIds, string templateAppIdsJson)
+        {
+            string[] templateAppIds = string.IsNullOrEmpty(templateAppIdsJson)
+                ? new string[0]
+                : JsonConvert.DeserializeObject<string[]>(templateAppIdsJson) ?? new string[0];
+            return new HashSet<string>(profileAppIds ?? new string[0], StringComparer.OrdinalIgnoreCase).SetEquals(templateAppIds);
         }
 
         /// <summary>
