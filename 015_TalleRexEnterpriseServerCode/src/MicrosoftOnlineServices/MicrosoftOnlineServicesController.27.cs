@@ -56,7 +56,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			// The result PST is written into the organization's PST library space
 			var resultFolder = _organizationController.Value.GetOrCreateSpaceFolder(organization, null,
 				FolderType.PstLibrary, null);
-			var resultFileName = BuildResultFileName(request.AccountId);
+			// The name depends on the request only, so a resumed request keeps writing into the same result
+			var resultFileName = $"EDiscovery-{request.AccountId}-{searchRequestId}.pst";
 			var resultPstPathInShell = Path.Combine(resultFolder.UncPath, GetEDiscoveryPolicyResultFolderName(),
 				resultFileName);
 
@@ -419,13 +420,6 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			// URL-safe random token; it has to resist guessing
 			return Convert.ToBase64String(RandomNumberGenerator.GetBytes(192))
 				.Replace('+', '-').Replace('/', '-').Replace('=', '-');
-		}
-
-		private string BuildResultFileName(int accountId)
-		{
-			var stamp = _clock.GetCurrentInstant().ToDateTimeUtc().ToString("yyyyMMdd-HHmmss",
-				CultureInfo.InvariantCulture);
-			return $"EDiscovery-{accountId}-{stamp}.pst";
 		}
 
 		// A context is opened per update only, never held across a whole search
