@@ -509,7 +509,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			}
 			catch (Exception ex)
 			{
-				_taskManager.WriteError(ex);
+				throw _taskManager.WriteError(ex);
 			}
 			_taskManager.Write("SetIntuneAgentlessDevicesProfileSettings Completed");
 		}
@@ -529,7 +529,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			}
 			catch (Exception ex)
             {
-                _taskManager.WriteError(ex);
+                throw _taskManager.WriteError(ex);
             }
 
             _taskManager.Write($"DeleteComplianceAgentlessProfile Completed");
