@@ -47,9 +47,9 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
 
     public void ImportSoftwareOffers(byte[] softwareCsvData)
     {
-        // Drops the first three bytes before decoding, so the file is expected to start with a
-        // UTF-8 byte order mark; a file without one loses its first three characters.
-        using var sr = new StringReader(Encoding.UTF8.GetString(softwareCsvData.Skip(3).ToArray()));
+        // Drops a leading UTF-8 byte order mark, when present, before decoding.
+        int bomLength = softwareCsvData.Length >= 3 && softwareCsvData[0] == 0xEF && softwareCsvData[1] == 0xBB && softwareCsvData[2] == 0xBF ? 3 : 0;
+        using var sr = new StringReader(Encoding.UTF8.GetString(softwareCsvData, bomLength, softwareCsvData.Length - bomLength));
         var config = new CsvConfiguration(CultureInfo.InvariantCulture)
         {
             Encoding = Encoding.UTF8
