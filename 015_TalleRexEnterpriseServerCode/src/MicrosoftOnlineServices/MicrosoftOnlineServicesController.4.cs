@@ -244,6 +244,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 catch (Exception ex)
                 {
                     tran.Rollback();
+                    db.ChangeTracker.Clear();
                     failed++;
                     _taskManager.WriteError(ex, "Error saving invoice " + invoice.Id + " to DB: " + ex.Message);
                 }
@@ -448,16 +449,16 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
                 _taskManager.Write(message);
 
-                // A tenant that Partner Center no longer knows is only dropped from the pending
-                // list.
-                if (!mos.CustomerExist(pendingForDelete.TenantId).Value)
-                {
-                    DeleteCustomerFromDb(pendingForDelete, result, db, tenant);
-                    continue;
-                }
-
                 try
                 {
+                    // A tenant that Partner Center no longer knows is only dropped from the pending
+                    // list.
+                    if (!mos.CustomerExist(pendingForDelete.TenantId).Value)
+                    {
+                        DeleteCustomerFromDb(pendingForDelete, result, db, tenant);
+                        continue;
+                    }
+
                     var subscriptions = mos
                         .GetMosSubscriptionsSimplify(new OrganizationO365Settings {TenantId = pendingForDelete.TenantId}, false)
                         .ToList();
