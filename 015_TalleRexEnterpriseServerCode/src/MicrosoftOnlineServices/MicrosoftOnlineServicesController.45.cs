@@ -178,7 +178,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
                     SubTypeName = cwSettings.TicketRiskDetectionSubTypeName,
                     PriorityName = cwSettings.TicketIncidentPriorityMedium,
                     BudgetHours = cwSettings.TicketRiskDetectionBudgetHours,
-                    ContactEmailAddress = settings.ConnectWiseTicketContactEmailAddress
+                    ContactEmailAddress = settings?.ConnectWiseTicketContactEmailAddress
                 };
 
                 var userLogonName = account.AzureObjectId;
