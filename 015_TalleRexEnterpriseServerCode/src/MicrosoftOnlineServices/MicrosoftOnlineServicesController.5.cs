@@ -362,9 +362,13 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                                     result.AddError("User Not Found", ex);
                                     break;
                                 }
-                                // After the last failed try the loop just ends. result then holds
-                                // the last failed response from SetO365UserPassword, or the errors
-                                // added by earlier tries.
+                                // After the last failed try the loop ends, and the error of that
+                                // try is added to result, so it is never left as a success.
+                                if (i == 9)
+                                {
+                                    result.IsSuccess = false;
+                                    result.AddError("MICROSOFT_ONLINE_SERVICES_SET_O365_CUSTOMER_PASSWORD", ex);
+                                }
                                 Thread.Sleep(10000);
                             }
                         }
@@ -424,6 +428,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 }
                 catch (Exception ex)
                 {
+                    result.IsSuccess = false;
+                    result.AddError("MICROSOFT_ONLINE_SERVICES_SET_O365_CUSTOMER_PASSWORD_NEVER_EXPIRES", ex);
                     _taskManager.WriteError(ex);
                 }
 
