@@ -256,8 +256,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                                 {
                                     if (deviceInfoEntity.WindowsAutopilotId != null && !string.IsNullOrEmpty(deviceInfoEntity.WindowsAutopilotState))
                                     {
-                                        // Skip update if device is already processing
-                                        if (!deviceInfoEntity.WindowsAutopilotState.Equals("Enrolled", StringComparison.InvariantCultureIgnoreCase))
+                                        // Skip update if device is already enrolled
+                                        if (deviceInfoEntity.WindowsAutopilotState.Equals("Enrolled", StringComparison.InvariantCultureIgnoreCase))
                                         {
                                             message = "Enrolled";
                                         }

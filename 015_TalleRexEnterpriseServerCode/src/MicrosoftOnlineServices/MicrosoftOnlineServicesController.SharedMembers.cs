@@ -99,7 +99,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         }
 
         // The Windows Autopilot state stored on the device (DeviceInfo.WindowsAutopilotState): a completed import
-        // is "Enrolled" (SyncDeviceWindowsAutopilot re-checks only such devices), any other import state its name.
+        // is "Enrolled" (SyncDeviceWindowsAutopilot skips such devices), any other import state its name.
         private static string GetDeviceImportStatus(AutopilotDeviceImportStatus status) =>
             status == AutopilotDeviceImportStatus.Complete ? "Enrolled" : status.ToString();
 
