@@ -509,11 +509,12 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         {
             OrganizationDomainName domain = _organizationController.Value.GetOrganizationDomain(itemId, domainId);
 
-            // A missing domain is only logged here; execution continues to the type check below.
+            // A missing domain is logged here and reported as -3110, like an unknown domain type.
             if (domain == null)
             {
                 _taskManager.Write($"ItemId: {itemId}, DomainId: {domainId}");
                 _taskManager.WriteWarning("Domain not found");
+                return -3110;
             }
 
             //domain type should be defined

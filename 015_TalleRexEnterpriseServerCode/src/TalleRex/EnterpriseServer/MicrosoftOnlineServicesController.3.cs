@@ -676,6 +676,7 @@ namespace TalleRex.EnterpriseServer
             if (domain == null)
             {
                 TaskManager.WriteWarning("Domain not found");
+                return -3110;
             }
 
             // Domains not assigned to Microsoft Online return -3110.
