@@ -45,6 +45,10 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
 					var syncDeleteNonMatchedUsers = !settings.AppPermissionsReadOnly && deleteUnmatchedUsers;
 					var syncInfo = mos.SynchronizeO365Users(settings, syncedUsers.ToArray(), syncDeleteNonMatchedUsers);
 					result = syncInfo.Result;
+					if (!result.IsSuccess)
+					{
+						return result;
+					}
 
 					// A local user counts as missing only if no returned tenant user matches it by
 					// object ID or by UPN, both compared case-insensitively. A match on either one

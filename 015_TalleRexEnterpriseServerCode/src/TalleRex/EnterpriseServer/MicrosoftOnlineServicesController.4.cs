@@ -311,6 +311,10 @@ namespace TalleRex.EnterpriseServer
                 // become what the finally block uses to complete the task.
                 var users = mos.SynchronizeO365Users(settings, accounts.ToArray(), deleteUnmatchedUsers);
                 result = users.Result;
+                if (!result.IsSuccess)
+                {
+                    return result;
+                }
 
                 // An account counts as missing only when neither its AzureObjectId nor its
                 // UserPrincipalName matches any returned cloud user, so an account whose object id
