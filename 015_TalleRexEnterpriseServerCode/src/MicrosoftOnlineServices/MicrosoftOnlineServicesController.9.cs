@@ -266,11 +266,10 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         // The account is enabled only when the cloud user is not disabled.
                         // userAadValue comes from GetO365OrgUsersForImport, which leaves out users
                         // that are already synced. A listed account that is missing from that set
-                        // gives null here, and the dereference throws into the outer catch, which
-                        // ends the whole batch.
+                        // gives null here, and it is then created enabled.
                         result.Value = _organizationController.Value.CreateUser(itemId, account.DisplayName, userName,
                             domainName, generatedPassword, userName,
-                            !userAadValue.Disabled, false,
+                            userAadValue is null || !userAadValue.Disabled, false,
                             null, ref error, true, null, null,
                             null, null, false, userGeneratedMailboxName);
 
