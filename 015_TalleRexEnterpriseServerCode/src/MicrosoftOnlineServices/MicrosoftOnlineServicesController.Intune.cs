@@ -141,6 +141,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     if (rowCount >= pageSize)
                         break;
 
+                    KeepVisibleEspOrgProfiles(item);
                     results.Add(EsMapper.ToIntuneEspProfile(item));
                     rowCount++;
                 }
@@ -288,17 +289,17 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     // Remove the ESP profile from the cloud configuration of all
                     // organizations it is deployed to. Deleting the local row alone would
                     // leave the enrollment status page behind in Intune.
-                    if (entity.OrgItemId.HasValue)
+                    if (entity.IntuneEspOrganizationProfile != null)
                     {
                         foreach (var orgProfile in entity.IntuneEspOrganizationProfile)
                         {
-                            if (!string.IsNullOrEmpty(orgProfile.GraphId))
+                            if (!string.IsNullOrEmpty(orgProfile.GraphId) && (orgProfile.OrgItemId ?? entity.OrgItemId).HasValue)
                             {
                                 try
                                 {
                                     OrganizationO365Settings settings;
                                     await _microsoftOnlineServiceUtils.Value.GetMicrosoftOnlineService(
-                                            out settings, entity.OrgItemId.Value)
+                                            out settings, (orgProfile.OrgItemId ?? entity.OrgItemId).Value)
                                         .DeleteEnrollmentStatusPageAsync(settings, orgProfile.GraphId);
                                 }
                                 catch (Exception undeployEx)
