@@ -44,14 +44,15 @@ public class MicrosoftProductsController : IMicrosoftProductsController
     public void ImportMicrosoftProductsFromInternet()
     {
         using var db = _dbContextFactory.Create();
+        using var transaction = db.Database.BeginTransaction();
 
         // Join rows go first so no product or service plan is deleted while a join row still
         // references it; products and plans follow.
         db.MicrosoftProductsServicePlans.RemoveRange(db.MicrosoftProductsServicePlans);
         db.MicrosoftProducts.RemoveRange(db.MicrosoftProducts);
         db.MicrosoftServicePlan.RemoveRange(db.MicrosoftServicePlan);
-        // The old catalogue is committed as deleted before the fetch below runs, so a failed fetch
-        // leaves the tables empty.
+        // The old catalogue is deleted inside the transaction before the fetch below runs, so a
+        // failed fetch rolls the deletion back.
         db.SaveChanges();
 
         // This query is lazy: each enumeration below calls the fetch again and maps fresh objects.
@@ -98,5 +99,6 @@ public class MicrosoftProductsController : IMicrosoftProductsController
         db.MicrosoftProductsServicePlans.AddRange(serviceplans);
 
         db.SaveChanges();
+        transaction.Commit();
     }
 }
