@@ -128,8 +128,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             if (!user.IsO365Account)
                 return BusinessErrorCodes.GetName(-3120);
 
-            // For deletion
-            if (actionType == ActionType.Delete)
+            // For adding
+            if (actionType != ActionType.DELETE)
             {
                 var userLicensesList = ObjectUtils.CreateListFromDataReader<O365UserLicense>(_dataProvider.GetO365UserLicenses(user.AccountId));
                 var existLicense = userLicensesList.Find(l => l.OfferId == license.OfferId);
