@@ -677,7 +677,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
                 // The indexer throws if the location's unit is missing from the map; the caller
                 // logs that per user.
-                if (administrativeUnitsWithUsers[locationIdUserBelong].All(objectId => !objectId.EqualsCI(user.AzureObjectId)))
+                if (administrativeUnitsWithUsers[locationIdUserBelong].All(objectId => !objectId.EqualsCI(user.AzureObjectId) && !objectId.EqualsCI(user.UserPrincipalName)))
                 {
                     mos.AddAdministrativeUnitMember(tenantId, locationIdUserBelong, user.UserPrincipalName, user.AzureObjectId);
 
@@ -691,7 +691,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             // one unit only.
             var unitsToLeave = administrativeUnitsWithUsers
                 .Where(pair => !pair.Key.EqualsCI(locationIdUserBelong))
-                .Where(pair => pair.Value.Any(upn => upn.EqualsCI(user.UserPrincipalName)))
+                .Where(pair => pair.Value.Any(upn => upn.EqualsCI(user.UserPrincipalName) || upn.EqualsCI(user.AzureObjectId)))
                 .Select(pair => pair.Key)
                 .ToList();
 
@@ -965,6 +965,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                                     {
                                         var unionEmails = localEmailAddresses.Union(remoteEmails).ToList();
                                         UpdateRemoteEmails(itemId, account, unionEmails);
+                                        remoteEmails = unionEmails;
                                     }
 
                                     var managedDomains = _organizationController.Value.GetOrganizationDomains(itemId, true).Where(d =>
@@ -1004,8 +1005,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                                 }
 
                                 // The remote list is rewritten without the addresses being
-                                // deleted. The remote list was read before the union above was
-                                // saved, so addresses pushed there are not included.
+                                // deleted. The remote list includes any addresses pushed by the
+                                // union above.
                                 if (emailsForDelete != null)
                                 {
                                     var emailsForRemoving = remoteEmails
@@ -2123,7 +2124,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             }
             catch (Exception)
             {
-                // ignored
+                _taskManager.WriteWarning($"Saving mailbox addresses failed for '{account.UserPrincipalName}'");
+                throw;
             }
         }
 

@@ -232,6 +232,7 @@ namespace TalleRex.EnterpriseServer
                                 // dropped.
                                 var newEmails = mosEmails.Union(remoteEmails).ToList();
                                 UpdateRemoteEmails(itemId, account, newEmails);
+                                remoteEmails = newEmails;
                             }
 
                             var organizationManagedDomains = OrganizationController.GetOrganizationDomains(itemId, true).Where(d => d.MosDomainType == MosDomainTypes.Managed);
@@ -326,7 +327,8 @@ namespace TalleRex.EnterpriseServer
             }
             catch (Exception)
             {
-                // Exceptions while trying to update remote emails
+                TaskManager.WriteWarning($"Saving mailbox addresses failed for '{account.UserPrincipalName}'");
+                throw;
             }
         }
 
