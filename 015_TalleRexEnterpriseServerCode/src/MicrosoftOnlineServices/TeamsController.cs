@@ -351,12 +351,12 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
                     using (var db = _dbContextFactory.Create())
                     {
-                        db.TeamsUserPlans.Add(plan.ToTeamsUserPlansEntity());
+                        var planEntity = plan.ToTeamsUserPlansEntity();
+                        db.TeamsUserPlans.Add(planEntity);
                         db.SaveChanges();
 
-                        // Returns plan.Id from the caller's object, not the id generated for the
-                        // saved entity.
-                        return plan.Id;
+                        // Returns the id generated for the saved entity.
+                        return planEntity.Id;
                     }
                 }
                 catch (Exception ex)
@@ -804,9 +804,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
             TeamsUsersPagedResult usersResult = await GetTeamsUsers(itemId);
 
-            // Users without a plan have a null TeamsUserPlan, so this filter depends on every
-            // listed user carrying a plan.
-            return usersResult.Value.PageUsers.Where(user => user.TeamsUserPlan.Id == planId).ToList();
+            // Users without a plan have a null TeamsUserPlan and are left out by this filter.
+            return usersResult.Value.PageUsers.Where(user => user.TeamsUserPlan?.Id == planId).ToList();
         }
 
         public bool AssignTeamsUserPlanIfNeed(string offerId, int itemId, int accountId)
@@ -1066,13 +1065,13 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                             : sortColumn == "SipAddress"
                                 ? user.SipAddress
                                 : user.TeamsUserPlan?.PlanName)
-                    .Skip(startRow).Take(count).ToArray();
+                    .ToArray();
 
-                // RecordsCount is the length of the page after Skip/Take, not the number of
-                // filtered users, so a pager reading it sees at most count records.
+                // RecordsCount is the number of filtered users, while PageUsers holds only the
+                // requested page after Skip/Take.
                 result.Value = new TeamsUsersPaged
                 {
-                    PageUsers = emailAddresses,
+                    PageUsers = emailAddresses.Skip(startRow).Take(count).ToArray(),
                     RecordsCount = emailAddresses.Length
                 };
             }
@@ -1093,11 +1092,11 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                             : sortColumn == "SipAddress"
                                 ? user.SipAddress
                                 : user.TeamsUserPlan?.PlanName)
-                    .Skip(startRow).Take(count).ToArray();
+                    .ToArray();
 
                 result.Value = new TeamsUsersPaged
                 {
-                    PageUsers = emailAddresses,
+                    PageUsers = emailAddresses.Skip(startRow).Take(count).ToArray(),
                     RecordsCount = emailAddresses.Length
                 };
             }
@@ -1123,7 +1122,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     List<TeamsUserPlansEntity> planEntities = db.TeamsUserPlans
                         .Where(p => p.ItemId == itemId && p.CustomerId == customer.Id)
                         .Select(p => p)
-                        .Include(p => p.TeamsEmergencyCallingPolicies)
+                        .Include(p => p.TeamsCallingPolicies)
                         .Include(p => p.TeamsChannelsPolicies)
                         .Include(p => p.TeamsMeetingPolicies)
                         .Include(p => p.TeamsMessagingPolicies)
