@@ -277,9 +277,12 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     using (var ctx = _dbContextFactory.Create())
                     {
                         // Only issuance rows are removed. Presentation rows and recorded
-                        // verifications for the account are left in place. itemId is not used in
-                        // the filter.
-                        var rows = ctx.VerifiedIdCredentials.Where(x => x.AccountId == accountId).ToList();
+                        // verifications for the account are left in place. The join on
+                        // ExchangeAccounts limits the rows to accounts of this organization.
+                        var rows = (from v in ctx.VerifiedIdCredentials
+                                    join a in ctx.ExchangeAccounts on v.AccountId equals a.AccountID
+                                    where a.AccountID == accountId && a.ItemID == itemId
+                                    select v).ToList();
                         if (rows.Count > 0)
                         {
                             ctx.VerifiedIdCredentials.RemoveRange(rows);
