@@ -152,9 +152,9 @@ namespace TalleRex.EnterpriseServer.Code.ObjectAuditLog
 						return new ObjectAuditLogGridRow
 							{
 								Id = row.Id,
-								HasChanges = !isDecryptable || (row.PrevId == null && row.ActionTypeId != (int)ObjectAuditLogActionType.Delete),
+								HasChanges = !isDecryptable || (row.PrevId != null && row.ActionTypeId != (int)ObjectAuditLogActionType.Delete),
 								ContentType = isDecryptable,
-								Message = !isDecryptable ? "null" : row.Message,
+								Message = row.Message,
 								ActionTypeId = row.ActionTypeId,
 								CreateDateUtc = row.CreateDateUtc,
 								ActorId = row.ActorId,
