@@ -256,7 +256,7 @@ namespace TalleRex.EnterpriseServer.Code.Packages.Reports
                             Customer = data.Customer,
                             CustomerUsername = data.Customer.UserName,
                             CustomerName = (data.Customer.FirstName ?? string.Empty) + " " + (data.Customer.LastName ?? string.Empty),
-                            History = allChanges.OrderBy(x => x.SpaceName).ThenByDescending(x => x.ModifiedDate).ToList()
+                            History = allChanges.OrderBy(x => x.SpaceName).ThenByDescending(x => DateTime.Parse(x.ModifiedDate)).ToList()
                         });
                     }
                 }
