@@ -130,10 +130,9 @@ namespace TalleRex.EnterpriseServer.Code.RemoteDesktopServices
 		    List<ChocoPackage> packages = new List<ChocoPackage>();
 
 		    const int page = 30;
-		    // The starting page is start/30, rounded down, so a start that isn't a multiple of 30
-		    // begins at the top of its page. With count 50, two pages are fetched and up to 60
-		    // packages are returned, because the result isn't cut down to count.
-		    for (int pageIndex = start/30, loaded = 0; loaded < count; pageIndex++, loaded += page)
+		    // The starting page is start/30, rounded down; the entries before start on that page
+		    // are dropped and the result is cut down to count.
+		    for (int pageIndex = start/30, loaded = 0; loaded < start % page + count; pageIndex++, loaded += page)
 		    {
 			    IList<ChocoPackage> part = ParsePackagesFromLimitOutput(
 				    CmdUtils.Execute(
@@ -148,7 +147,7 @@ namespace TalleRex.EnterpriseServer.Code.RemoteDesktopServices
 			    packages.AddRange(part);
 		    }
 
-		    return packages;
+		    return packages.Skip(start % page).Take(count).ToList();
 	    }
 
 	    private static IList<ChocoPackage> GetPackagesNuGetV3(string serviceIndexUrl, int start, int count)
