@@ -489,7 +489,7 @@ public class RemoteDesktopServicesHelpers : IRemoteDesktopServicesHelpers
             var hostId = -1;
             if (existingSessionHost == null)
             {
-                var hostName = sessionHost.Replace(domainName, "");
+                var hostName = domainName.Length > 1 ? sessionHost.Replace(domainName, "") : sessionHost.Split('.')[0];
 
                 var netBiosName = "";
                 // A failed NetBIOS lookup leaves the name empty rather than stopping the
