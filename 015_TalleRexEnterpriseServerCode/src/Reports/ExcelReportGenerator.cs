@@ -5,6 +5,7 @@ using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Base.Reports;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -235,7 +236,7 @@ namespace TalleRex.EnterpriseServer.Code.Reports
                     {
                         valType = column.CellType.Value;
                     }
-                    else if (double.TryParse(val, out _))
+                    else if (double.TryParse(val, NumberStyles.Float, CultureInfo.InvariantCulture, out _))
                     {
                         valType = CellValues.Number;
                     }

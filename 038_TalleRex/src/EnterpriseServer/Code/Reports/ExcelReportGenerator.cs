@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -170,7 +171,7 @@ namespace TalleRex.EnterpriseServer.Code.Reports
                                                       }
 
                                                       // An explicit column type takes priority. Otherwise
-                                                      // any text that parses as a double under the current
+                                                      // any text that parses as a double under the invariant
                                                       // culture is stored as a number.
                                                       CellValues type = CellValues.String;
 
@@ -182,7 +183,7 @@ namespace TalleRex.EnterpriseServer.Code.Reports
                                                       {
                                                           double number;
 
-                                                          if (double.TryParse(value, out number))
+                                                          if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
                                                           {
                                                               type = CellValues.Number;
                                                           }
