@@ -42,7 +42,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                 _taskManager.Write("Start " + GetType().Name);
 
                 var topTask = _taskManager.TopTask;
-                var daysToExpire = int.Parse(_taskManager.TopTask.GetParamValue("DAYS_TO_EXPIRE").ToString() ?? "0",
+                var daysToExpire = int.Parse(_taskManager.TopTask.GetParamValue("DAYS_TO_EXPIRE")?.ToString() ?? "0",
                     global::System.Globalization.CultureInfo.InvariantCulture);
                 emailToSend = _taskManager.TopTask.GetParamValue("EMAIL_ADDRESS_TO_NOTIFY").ToString();
                 // A missing TEST_MODE parameter counts as test mode, not live.
@@ -50,7 +50,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                 // Separators are ';', ',' and newline. Entries are trimmed and a trailing '\r' is
                 // removed, so CRLF-pasted lists give clean names. For example, "a, b\r\nc" becomes
                 // ["a", "b", "c"].
-                var whiteList = (_taskManager.TopTask.GetParamValue("WHITE_LIST").ToString() ?? "")
+                var whiteList = (_taskManager.TopTask.GetParamValue("WHITE_LIST")?.ToString() ?? "")
                     .Split([';', ',', '\n'], StringSplitOptions.RemoveEmptyEntries).Select(s => s.Trim().TrimEnd('\r')).ToArray();
                 var notEscalateAfterHours = Helpers.ScheduleTaskParametersHelper.GetBoolParameter(topTask, "NOT_ESCALATE_AFTER_HOURS", _taskManager, false);
                 organizationId = int.Parse(topTask.GetParamValue("ORGANIZATION_ITEM_ID")?.ToString() ?? "0",
