@@ -49,7 +49,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
             var fileName = "powershell.exe";
             // For each server with the RDS-RD-SERVER role, the script lists folders under the C$
             // share's Users folder and deletes only those with no child items.
-            var arguments = "Import-Module RemoteDesktop; Get-RDServer -Role \"RDS-RD-SERVER\" | ForEach-Object { Get-ChildItem -Path \"\\\\$($_.Server)\\c$\\Users\" | ForEach-Object { if (![bool](Get-ChildItem $_.FullName)) {Remove-Item -Path $_.FullName -Force -Recurse -Verbose} } }";
+            var arguments = "Import-Module RemoteDesktop; Get-RDServer -Role \"RDS-RD-SERVER\" | ForEach-Object { Get-ChildItem -Path \"\\\\$($_.Server)\\c$\\Users\" | ForEach-Object { if (![bool](Get-ChildItem $_.FullName -Force)) {Remove-Item -Path $_.FullName -Force -Recurse -Verbose} } }";
 
             if (string.IsNullOrEmpty(serviceName))
             {
