@@ -95,10 +95,10 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                 _taskManager.WriteError(ex);
 
                 // Account id comes from the ACCOUNT_ID parameter, not the payload, so this works
-                // even when DATA failed to parse. 80 is passed as the helper's last argument.
-                int accountId = ScheduleTaskParametersHelper.GetIntParameter(topTask, "ACCOUNT_ID", _taskManager, 80);
+                // even when DATA failed to parse. 0 is passed as the helper's last argument.
+                int accountId = ScheduleTaskParametersHelper.GetIntParameter(topTask, "ACCOUNT_ID", _taskManager, 0);
                 // Org id 0 is passed; the lookup here relies on the account id alone.
-                ExchangeAccount account = _exchangeServerController.Value.GetAccount(0, accountId);
+                ExchangeAccount account = accountId > 0 ? _exchangeServerController.Value.GetAccount(0, accountId) : null;
                 // Only an account that was found gets its status set to Error.
                 if (account != null)
                 {

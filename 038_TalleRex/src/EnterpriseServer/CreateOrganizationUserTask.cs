@@ -50,12 +50,15 @@ namespace TalleRex.EnterpriseServer
             }
             catch (Exception exception)
             {
-                // Falls back to 80 when ACCOUNT_ID is absent. If this lookup or update throws, the
-                // original exception is never written to the task log.
-                int accountId = ScheduleTaskParametersHelper.GetIntParameter(topTask, "ACCOUNT_ID", _taskManager, 80);
-                ExchangeAccount account = _exchangeServerController.Value.GetAccount(0, accountId, true);
-                account.AccountStatus = ExchangeAccountStatus.CreationFailed;
-                _organizationController.Value.UpdateAccount(account);
+                // Falls back to 0, and marks no account, when ACCOUNT_ID is absent. If this lookup
+                // or update throws, the original exception is never written to the task log.
+                int accountId = ScheduleTaskParametersHelper.GetIntParameter(topTask, "ACCOUNT_ID", _taskManager, 0);
+                if (accountId > 0)
+                {
+                    ExchangeAccount account = _exchangeServerController.Value.GetAccount(0, accountId, true);
+                    account.AccountStatus = ExchangeAccountStatus.CreationFailed;
+                    _organizationController.Value.UpdateAccount(account);
+                }
                 _taskManager.Value.WriteError(exception);
             }
             finally
