@@ -137,9 +137,9 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                     {
                         // Resize charges only the difference from the current quota; shrinking
                         // frees space. Example: 100 to 300 MB needs 200 MB, while 300 to 100 adds
-                        // 200 MB back. A free folder slot is still required here though the count
-                        // is not decremented.
-                        if ((availableSpace - (folderSize - folder.FRSMQuotaMB)) >= 0 && availableNumberFolders > 0)
+                        // 200 MB back. No free folder slot is needed here, and the count is not
+                        // decremented.
+                        if ((availableSpace - (folderSize - folder.FRSMQuotaMB)) >= 0)
                         {
                             _enterpriseStorageController.Value.SetESGeneralSettings(itemId, folder, false, folderSize, quotaType, driveLetter);
                             availableSpace -= (folderSize - folder.FRSMQuotaMB);

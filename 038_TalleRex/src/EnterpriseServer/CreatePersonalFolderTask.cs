@@ -111,7 +111,7 @@ namespace TalleRex.EnterpriseServer
                             _taskManager.Value.WriteError(errorMessage);
                         }
                     }
-                    else if ((availableFreeSpace - (folderSize - systemFile.FRSMQuotaMB)) >= 0 && availableFolderQuota > 0)
+                    else if ((availableFreeSpace - (folderSize - systemFile.FRSMQuotaMB)) >= 0)
                     {
                         _enterpriseStorageController.Value.SetESGeneralSettings(organizationId, systemFile, false, folderSize, folderQuotaType, driveLetter);
                         availableFreeSpace -= (folderSize - systemFile.FRSMQuotaMB);
