@@ -59,11 +59,14 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
             catch (Exception ex)
             {
                 // Cleanup uses the COLLECTION_ID parameter because the payload may not have
-                // loaded; 80 is the helper's last argument.
-                var collectionId = ScheduleTaskParametersHelper.GetIntParameter(topTask, "COLLECTION_ID", _taskManager, 80);
+                // loaded; it is skipped when that parameter is missing.
+                var collectionId = ScheduleTaskParametersHelper.GetIntParameter(topTask, "COLLECTION_ID", _taskManager, 0);
                 // Cleanup runs before the error is logged, so if it throws, the original exception
                 // is not written.
-                _remoteDesktopServicesController.Value.CleanupRdsCollectionTaskExecute(collectionId);
+                if (collectionId > 0)
+                {
+                    _remoteDesktopServicesController.Value.CleanupRdsCollectionTaskExecute(collectionId);
+                }
                 _taskManager.WriteError(ex);
             }
             finally
