@@ -4,13 +4,24 @@ using System.Net.Mail;
 using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Base.Defer;
+using TalleRex.EnterpriseServer.Base.MailTemplate;
+using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.ExchangeOnline;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
+using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.Notifications;
+using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.SchedulerTasks;
+using TalleRex.EnterpriseServer.Code.SmileBack;
+using TalleRex.EnterpriseServer.Code.Users;
+using TalleRex.EnterpriseServer.Code.WindowsAgent;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.CustomerSnapshotReport;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using Xunit;
@@ -130,6 +141,63 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.Equal(9, calls[1].Args[0]);
             Assert.Equal(3, Assert.Single((List<ExchangeOnlineAssociateMailboxRuleModel>)calls[1].Args[1]).MailboxRuleId);
             Assert.Contains(schedules.Calls, c => c.Name == nameof(ISchedulerController.DeleteSchedule));
+        }
+
+        [Fact]
+        public async Task CustomerSnapshotReport_dispatcher_mails_each_organization_to_its_own_schedules_recipients()
+        {
+            string today = DateTimeOffset.UtcNow.Day.ToString(global::System.Globalization.CultureInfo.InvariantCulture);
+            var organizationSchedule = new ScheduleInfo
+            {
+                ScheduleId = 8,
+                Parameters = new[]
+                {
+                    new ScheduleTaskParameterInfo { ParameterId = "ORGANIZATION_ID", ParameterValue = "7" },
+                    new ScheduleTaskParameterInfo { ParameterId = "RECIPIENTS", ParameterValue = "own@x.test" },
+                    new ScheduleTaskParameterInfo { ParameterId = "DAY_OF_MONTH", ParameterValue = today }
+                }
+            };
+            var (scheduler, _) = Fake<ISchedulerController>((name, _) => name switch
+            {
+                nameof(ISchedulerController.GetSchedule) => new ScheduleInfo { ScheduleId = 5, ScheduleType = ScheduleType.Daily },
+                nameof(ISchedulerController.GetSchedulesByTask) => new List<ScheduleInfo> { organizationSchedule },
+                _ => null
+            });
+            var (organizations, _) = Fake<IOrganizationController>((name, _) =>
+                name == nameof(IOrganizationController.GetOrganizationById) ? new Organization { Id = 7, PackageId = 3 } : null);
+            var (packages, _) = Fake<IPackageController>((name, _) =>
+                name == nameof(IPackageController.GetPackageOwner) ? new UserInfo { UserId = 2 } : null);
+            var (users, _) = Fake<IUserController>((name, _) => name switch
+            {
+                nameof(IUserController.GetUserSettings) => new UserSettings(),
+                nameof(IUserController.GetMailTemplate) => new MailTemplateItem { HtmlBody = "report" },
+                _ => null
+            });
+            var (online, _) = Fake<IMicrosoftOnlineServicesController>((name, _) =>
+                name == nameof(IMicrosoftOnlineServicesController.GetMicrosoftDefenderIncidentsCount) ? new IncidentsCountModel() : null);
+            var (mail, sent) = Fake<IMailHelper>((_, _) => null);
+
+            var services = new ServiceCollection();
+            services.AddSingleton<ITaskInterruptionSingleton, TaskInterruptionSingleton>();
+            services.AddScoped<ITaskManager, TaskManager>();
+            var taskManager = services.BuildServiceProvider().CreateScope().ServiceProvider.GetRequiredService<ITaskManager>();
+            taskManager.InitAsyncLocalGuid(true);
+            using (taskManager.StartTask("SCHEDULER", "RUN_SCHEDULE"))
+            {
+                taskManager.TopTask.ScheduleId = 5;
+                taskManager.TopTask.PackageId = 3;
+                // The dispatcher's own schedule names no organization.
+                taskManager.WriteParameter("RECIPIENTS", "dispatcher@x.test");
+                await new CustomerSnapshotReportTask(taskManager, new Defer<IMicrosoftOnlineServicesController>(() => online),
+                    new Defer<ISmileBackController>(() => null), new Defer<IConnectWiseController>(() => null),
+                    new Defer<IOrganizationController>(() => organizations), new Defer<IUserController>(() => users),
+                    new Defer<IPackageController>(() => packages), new Defer<IMailHelper>(() => mail),
+                    new Defer<ISchedulerController>(() => scheduler), new Defer<IAzureIndexConnector>(() => null),
+                    new Defer<IWindowsAgentController>(() => null), new Defer<INotificationGroupProcessor>(() => null)).DoWorkAsync();
+            }
+
+            var recipients = sent.Calls.FindAll(c => c.Name == nameof(IMailHelper.SendMessage)).ConvertAll(c => (string)c.Args[1]);
+            Assert.Equal(new[] { "own@x.test" }, recipients);
         }
     }
 }

@@ -177,7 +177,9 @@ public class CustomerSnapshotReportTask : SchedulerTask
         ScheduleTaskParameterInfo organizationId = GetParameterByName(task, ScheduleTaskParamters.CustomerSnapshotReportTask.OrganizationID);
         if (organizationId != null && !string.IsNullOrEmpty(organizationId.ParameterValue))
         {
-            await ProcessOrganization(organizationId.ParameterValue, recipients, task.ScheduleId);
+            ScheduleTaskParameterInfo scheduleRecipients = GetParameterByName(task, ScheduleTaskParamters.CustomerSnapshotReportTask.Recipients);
+            string organizationRecipients = scheduleRecipients != null && !string.IsNullOrEmpty(scheduleRecipients.ParameterValue) ? scheduleRecipients.ParameterValue : recipients;
+            await ProcessOrganization(organizationId.ParameterValue, organizationRecipients, task.ScheduleId);
         }
     }
 
