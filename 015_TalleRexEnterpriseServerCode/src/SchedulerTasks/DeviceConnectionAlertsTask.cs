@@ -282,8 +282,9 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                 }
                 catch (Exception ex)
                 {
-                    // A hub that throws does not lower newSyncTime, so the events it never read
-                    // are not retried by the next run.
+                    // A hub that throws lowers newSyncTime to the window start, so the events it
+                    // never read are retried by the next run.
+                    newSyncTime = startDate;
                     _taskManager.WriteWarning($"CollectIotEvents failed for connection string: {ex}");
                 }
             }
