@@ -314,17 +314,16 @@ public class DomainExpirationTask : SchedulerTask
                     if (!domain.ExcludeFromCheckResults)
                     {
                         // A threshold of 1 means the domain expires in less than one whole day, or
-                        // has already expired. Such domains get a forced re-lookup instead of
-                        // going into the expiring list, so they never reach expiredDomains in this
-                        // branch.
+                        // has already expired. Such domains get a forced re-lookup before the
+                        // expiring-list check below.
                         if (CheckDomainExpiration(domain.ExpirationDate, 1))
                         {
-                            // && binds tighter than ||, so the condition reads (forced lookup
-                            // enabled and expiring today) or (expired no more than
-                            // forcedLookupPeriodDays ago). With a period of 0, an expiration date
-                            // of yesterday fails the second part and is not looked up again.
-                            if (enableExpiredForcedLookup && domain.ExpirationDate.Value.Date == DateTime.Today ||
-                                domain.ExpirationDate >= DateTime.Today.Date.AddDays(-forcedLookupPeriodDays))
+                            // The condition reads forced lookup enabled and (expiring today or
+                            // expired no more than forcedLookupPeriodDays ago). With a period of
+                            // 0, an expiration date of yesterday fails the second part and is not
+                            // looked up again.
+                            if (enableExpiredForcedLookup && (domain.ExpirationDate.Value.Date == DateTime.Today ||
+                                domain.ExpirationDate >= DateTime.Today.Date.AddDays(-forcedLookupPeriodDays)))
                             {
                                 var registration = isARegisteredDomain != null
                                     ? _domainRegistrarController.Value.RefreshDomainInfoByName(domain.PackageId, domain.DomainName)?.Expires
@@ -343,7 +342,7 @@ public class DomainExpirationTask : SchedulerTask
                                 }
                             }
                         }
-                        else if (CheckDomainExpiration(domain.ExpirationDate, daysBeforeNotify))
+                        if (CheckDomainExpiration(domain.ExpirationDate, daysBeforeNotify))
                         {
                             expiredDomains.Add(domain);
                         }
