@@ -820,11 +820,11 @@ public class EmsComplianceReportTask : SchedulerTask
 
                         if (sendReportToCustomer)
                         {
-                            // A one-time schedule mails the customer only on the organization's
+                            // A recurring schedule mails the customer only on the organization's
                             // own send day, falling back to the policy day when that is unset. For
                             // example, a day of 1 sends only when the run falls on a Monday.
-                            // Recurring schedules send on every run.
-                            if (schedule.ScheduleType == ScheduleType.OneTime)
+                            // One-time schedules send on every run.
+                            if (schedule.ScheduleType != ScheduleType.OneTime)
                             {
                                 if (reportData.AzureSecuritySettings.EmsSettingsSendReportToCustomerAtDayOfWeek
                                         .GetValueOrDefault(
