@@ -69,7 +69,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
             {
                 var task = _taskManager.TopTask;
                 var organizationId = task.GetParamValue(ScheduleTaskParamters.CustomerSnapshotReportTask.OrganizationID);
-                var emailAddressesString = task.GetParamValue("EMAIL_ADDRESS_TO_NOTIFY").ToString();
+                var emailAddressesString = task.GetParamValue("EMAIL_ADDRESS_TO_NOTIFY")?.ToString();
                 var recipients = emailAddressesString?.Split(',').Select(s => s.Trim()) ?? [];
                 var user = _userController.Value.GetUser(task.EffectiveUserId);
 
