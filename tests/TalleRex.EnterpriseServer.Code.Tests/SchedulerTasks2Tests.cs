@@ -16,6 +16,7 @@ using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.Notifications;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.SchedulerTasks;
+using TalleRex.EnterpriseServer.Code.SchedulerTasks.Helpers;
 using TalleRex.EnterpriseServer.Code.SmileBack;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.EnterpriseServer.Code.WindowsAgent;
@@ -198,6 +199,35 @@ namespace TalleRex.EnterpriseServer.Code.Tests
 
             var recipients = sent.Calls.FindAll(c => c.Name == nameof(IMailHelper.SendMessage)).ConvertAll(c => (string)c.Args[1]);
             Assert.Equal(new[] { "own@x.test" }, recipients);
+        }
+
+        [Fact]
+        public async Task A_report_whose_mail_template_is_disabled_is_mailed_to_nobody()
+        {
+            var (users, _) = Fake<IUserController>((name, _) => name switch
+            {
+                nameof(IUserController.GetMailTemplate) => new MailTemplateItem { Enable = false, From = "from@x.test", HtmlBody = "report", TextBody = "report" },
+                nameof(IUserController.GetUserGlobalMailFooterSettings) => ((string)null, (string)null),
+                _ => null
+            });
+            var (mail, sent) = Fake<IMailHelper>((_, _) => null);
+            var (groups, grouped) = Fake<INotificationGroupProcessor>((_, _) => null);
+            var (packages, _) = Fake<IPackageController>((_, _) => null);
+            var (organizations, _) = Fake<IOrganizationController>((_, _) => null);
+
+            var services = new ServiceCollection();
+            services.AddSingleton<ITaskInterruptionSingleton, TaskInterruptionSingleton>();
+            services.AddScoped<ITaskManager, TaskManager>();
+            var taskManager = services.BuildServiceProvider().CreateScope().ServiceProvider.GetRequiredService<ITaskManager>();
+            taskManager.InitAsyncLocalGuid(true);
+            using (taskManager.StartTask("SCHEDULER", "RUN_SCHEDULE"))
+            {
+                await new ReportEmailHelper(packages, mail, organizations, users, taskManager, groups)
+                    .SendMessageWithAttachedReportAsync(new UserInfo { UserId = 2 }, "a@x.test", new byte[] { 1 }, "Org", "UsersReportLetter", "Users", 5);
+            }
+
+            Assert.DoesNotContain(sent.Calls, c => c.Name == nameof(IMailHelper.SendMessage));
+            Assert.DoesNotContain(grouped.Calls, c => c.Name == nameof(INotificationGroupProcessor.SendMessage));
         }
     }
 }

@@ -214,6 +214,12 @@ public class ReportEmailHelper
         List<byte[]> reportsData, List<string> attachmentNames, int scheduleId)
     {
         MailTemplateItem settings = _userController.GetMailTemplate(user.UserId, mailTemplate);
+        if (settings is null || !settings.Enable)
+        {
+            _taskManager.Write($"Mail template '{mailTemplate}' is disabled - no message sent");
+            return;
+        }
+
         string from = settings.From;
         string cc = settings.CC;
         string subj = settings.Subject;
