@@ -61,7 +61,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 
                 var organizationItemId =
                     ScheduleTaskParametersHelper.GetIntParameter(topTask,
-                        "ORGANIZATION_ITEM_ID", _taskManager, 80);
+                        "ORGANIZATION_ITEM_ID", _taskManager, 0);
 
                 var includeAllIpAddresses =
                     ScheduleTaskParametersHelper.GetBoolParameter(topTask, "INCLUDE_ALL_IP_ADDRESSES", _taskManager, false);
