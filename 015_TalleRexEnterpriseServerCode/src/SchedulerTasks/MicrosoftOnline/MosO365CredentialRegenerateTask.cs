@@ -59,11 +59,11 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks.MicrosoftOnline
                 var schedule = taskManager.TopTask;
 
                 // execution parameters
-                _notifyEmail = schedule.GetParamValue("NOTIFY_EMAIL").ToString();
+                _notifyEmail = schedule.GetParamValue("NOTIFY_EMAIL")?.ToString();
                 // Like the other flags, a missing value falls back to false, but a non-boolean
                 // string makes bool.Parse throw into the catch below.
-                _notifyOnFail = bool.Parse(schedule.GetParamValue("NOTIFY_ON_FAIL").ToString() ?? "false");
-                _notifyOnSuccess = bool.Parse(schedule.GetParamValue("NOTIFY_ON_SUCCESS").ToString() ?? "false");
+                _notifyOnFail = bool.Parse(schedule.GetParamValue("NOTIFY_ON_FAIL")?.ToString() ?? "false");
+                _notifyOnSuccess = bool.Parse(schedule.GetParamValue("NOTIFY_ON_SUCCESS")?.ToString() ?? "false");
 
                 _userId = taskManager.TopTask.EffectiveUserId;
 
