@@ -441,7 +441,7 @@ public class MosO365UserSyncTask : SchedulerTask
 
         // External tenants do not use partner-center GDAP relationships — skip the partner-center-derived
         // sync gate entirely (customer-GDAP denial, Policy Match relationship check).
-        if (organizationO365Settings.IsExternalTenantBool)
+        if (organizationO365Settings is not null && organizationO365Settings.IsExternalTenantBool)
             return true;
 
         if (organizationO365Settings is null || !organizationO365Settings.TenantId.HasValue || organizationO365Settings.CustomerDeniesGdap)
