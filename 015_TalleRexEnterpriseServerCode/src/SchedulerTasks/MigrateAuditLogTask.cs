@@ -130,6 +130,16 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                 // run.
                 _isRetryAttempt = true;
 
+                // Once the AuditLog synonym is installed, only the post-synonym cutover steps remain.
+                if (ExecuteScalar<int>(
+                        "SELECT COUNT(*) FROM sys.synonyms WHERE name = 'AuditLog'", _dataProvider.ConnectionString) > 0)
+                {
+                    state.State = "Cutover";
+                    _dataProvider.UpdateAuditLogMigrationState(state);
+                    await PerformCutoverAsync(state);
+                    return;
+                }
+
                 // Reset state to allow re-initialisation / resume from InProgress
                 state.State = string.IsNullOrEmpty(state.AuditLogDbName)
                     ? "NotStarted"
