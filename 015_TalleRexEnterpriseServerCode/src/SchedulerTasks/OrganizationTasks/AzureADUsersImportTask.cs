@@ -181,6 +181,7 @@ public class AzureADUsersImportTask : global::TalleRex.EnterpriseServer.Base.Sch
     {
         var owner = _packageController.Value.GetPackageOwner(_taskManager.TopTask.PackageId);
         var isHtmlMail = owner.HtmlMail;
+        customer ??= owner;
 
         var letter = _userController.Value.GetMailTemplate(customer.UserId, "AADUsersImportLetter");
         var from = letter.From;
