@@ -55,6 +55,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks.OrganizationTasks
             DisableUserOptions options = null;
             OrganizationUser account = null;
             List<BusinessError> errors = new List<BusinessError>();
+            bool hasException = false;
 
             try
             {
@@ -97,6 +98,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks.OrganizationTasks
             }
             catch (Exception ex)
             {
+                hasException = true;
                 _taskManager.WriteError(ex);
             }
             finally
@@ -110,9 +112,9 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks.OrganizationTasks
                         _taskManager.WriteError(errorItem.Code + ": " + errorItem.Message);
                     }
 
-                    // The letter counts as failed only when the controller reported errors; an
-                    // exception thrown before that leaves the list empty and is not reflected.
-                    var isFail = errors.Count != 0;
+                    // The letter counts as failed when the controller reported errors or an
+                    // exception was thrown while applying the options.
+                    var isFail = errors.Count != 0 || hasException;
 
                     SendNotifyMessage(isFail, customer, initiatorEmail, options, account, errors);
                 }
