@@ -229,5 +229,39 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.DoesNotContain(sent.Calls, c => c.Name == nameof(IMailHelper.SendMessage));
             Assert.DoesNotContain(grouped.Calls, c => c.Name == nameof(INotificationGroupProcessor.SendMessage));
         }
+
+        [Fact]
+        public async Task UnprotectedDomainsReport_without_an_organization_reports_on_the_package_and_not_on_another_organization()
+        {
+            var (reportLogic, logic) = Fake<Code.DomainsReport.IUnprotectedDomainsReportLogic>((name, _) =>
+                name == nameof(Code.DomainsReport.IUnprotectedDomainsReportLogic.GenerateReportExcel) ? new byte[] { 1 } : null);
+            var (packages, _) = Fake<Code.Packages.IPackageController>((name, _) =>
+                name == nameof(Code.Packages.IPackageController.GetPackageOwner) ? new TalleRex.EnterpriseServer.Base.Users.UserInfo { UserId = 2, Username = "owner" } : null);
+
+            var services = new ServiceCollection();
+            services.AddSingleton<ITaskInterruptionSingleton, TaskInterruptionSingleton>();
+            services.AddScoped<ITaskManager, TaskManager>();
+            var taskManager = services.BuildServiceProvider().CreateScope().ServiceProvider.GetRequiredService<ITaskManager>();
+            taskManager.InitAsyncLocalGuid(true);
+            using (taskManager.StartTask("SCHEDULER", "RUN_SCHEDULE"))
+            {
+                taskManager.WriteParameter("EMAIL_ADDRESS_TO_NOTIFY", "ops@x.test");
+                // The organization field left empty.
+                taskManager.WriteParameter("ORGANIZATION_ID", "");
+                await new UnprotectedDomainsReportTask(taskManager,
+                    new Defer<Code.MicrosoftOnlineServices.IAzureSubscriptionsController>(() => Fake<Code.MicrosoftOnlineServices.IAzureSubscriptionsController>((_, _) => null).Item1),
+                    new Defer<Code.Users.IUserController>(() => Fake<Code.Users.IUserController>((_, _) => null).Item1),
+                    new Defer<Code.Common.IMailHelper>(() => Fake<Code.Common.IMailHelper>((_, _) => null).Item1),
+                    new Defer<Code.Packages.IPackageController>(() => packages),
+                    new Defer<IOrganizationController>(() => Fake<IOrganizationController>((_, _) => null).Item1),
+                    new Defer<ITaskController>(() => Fake<ITaskController>((_, _) => null).Item1),
+                    new Defer<Code.DomainsReport.IUnprotectedDomainsReportLogic>(() => reportLogic),
+                    new Defer<Code.Reports.IReportBlobService>(() => Fake<Code.Reports.IReportBlobService>((_, _) => null).Item1)).DoWorkAsync();
+            }
+
+            // Organization id 0 reports on every package under the task's package.
+            var generated = Assert.Single(logic.Calls, c => c.Name == nameof(Code.DomainsReport.IUnprotectedDomainsReportLogic.GenerateReportExcel));
+            Assert.Equal(0, generated.Args[6]);
+        }
     }
 }

@@ -62,8 +62,9 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                 task.ItemName.SetItemName(_taskManager);
 
                 var emailToNotify = task.GetStringParameter("EMAIL_ADDRESS_TO_NOTIFY", _taskManager);
-                // Falls back to organization 80 when the parameter is not set.
-                var organizationId = task.GetIntParameter("ORGANIZATION_ID", _taskManager, 80);
+                // A value that does not parse yields 0, the stored default, which reports on every
+                // package under the task's package rather than on one organization.
+                var organizationId = task.GetIntParameter("ORGANIZATION_ID", _taskManager, 0);
                 var dmarcRecordAutoCorrection = task.GetBoolParameter("ENABLE_DMARC_RECORD_AUTO_CORRECTION", _taskManager);
                 var mxRecordsMismatchTicketCreation = task.GetBoolParameter("ENABLE_MX_RECORDS_MISMATCH_TICKET_CREATION", _taskManager);
                 var rejectListMisconfigTicketCreation = task.GetBoolParameter("ENABLE_REJECT_LIST_MISCONFIG_TICKET_CREATION", _taskManager);
