@@ -490,9 +490,10 @@ public class UserPasswordExpirationNotificationTask : SchedulerTask
 
             // A peer is notified only while its password age lies strictly between the two day
             // counts; for example, with 80 and 90, a password changed 85 days ago gets the letter
-            // and one changed 95 days ago does not. PasswordChanged is read with .Value, so a peer
-            // without a date throws and ends the loop for the remaining peers.
-            if (user.PasswordChanged.Value.AddDays(daysAfterWhichNotify) < DateTime.Now &&
+            // and one changed 95 days ago does not. A peer without a PasswordChanged date is
+            // skipped.
+            if (user.PasswordChanged.HasValue &&
+                user.PasswordChanged.Value.AddDays(daysAfterWhichNotify) < DateTime.Now &&
                 user.PasswordChanged.Value.AddDays(daysAfterWhichDoNotNotify) > DateTime.Now)
             {
                 _userController.Value.SendPeerPasswordExpirationEmail(user, passwordAge);
