@@ -704,11 +704,11 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 
                         _taskManager.Write($"Validated {validRecipients.Count} users out of {notCheckedInUsers.Count} for TelriVan notifications");
 
-                        // All validated users share one batch call, so a single false result or
-                        // exception means none of them are logged as sent.
+                        // Validated users are sent one batch call per tenant, so a single false
+                        // result or exception means none of them are logged as sent.
                         if (validRecipients.Any())
                         {
-                            // Send to all validated users in one batch
+                            // Send to the validated users, one batch per tenant
                             try
                             {
                                 // Create custom message for missed check-in
@@ -722,15 +722,19 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                                 // keeps the offset, e.g. 2000-01-01T08:45:00.0000000+00:00.
                                 var variables = new Dictionary<string, string> { { "checkDateTime", checkDateTime.ToString("o") } };
 
-                                bool success = await _botController.Value.SendTeamsMessagesBatchAsync(
-                                    _securityContext.User.UserId,
-                                    azureTenant,
-                                    validRecipients.Select(s => s.azureObjectId).ToList(),
-                                    notificationMessage,
-                                    true,
-                                    allowEmojiReaction,
-                                    TelriVanMessageType.MissedCheckIn,
-                                    variables);
+                                bool success = true;
+                                foreach (var tenantGroup in validRecipients.GroupBy(r => r.azureTenant))
+                                {
+                                    success &= await _botController.Value.SendTeamsMessagesBatchAsync(
+                                        _securityContext.User.UserId,
+                                        tenantGroup.Key,
+                                        tenantGroup.Select(s => s.azureObjectId).ToList(),
+                                        notificationMessage,
+                                        true,
+                                        allowEmojiReaction,
+                                        TelriVanMessageType.MissedCheckIn,
+                                        variables);
+                                }
 
                                 if (success)
                                 {
