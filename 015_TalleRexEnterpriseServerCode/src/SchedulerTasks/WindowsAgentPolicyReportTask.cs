@@ -90,7 +90,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                 // An empty ORGANIZATION_ID means all organizations. The letter then shows "All
                 // Organizations".
                 var organizationId = topTask.GetParamValue("ORGANIZATION_ID")?.ToString() ?? string.Empty;
-                var emails = topTask.GetParamValue("EMAIL_ADDRESS_TO_NOTIFY").ToString()?.Split(',').Select(s => s.Trim())
+                var emails = topTask.GetParamValue("EMAIL_ADDRESS_TO_NOTIFY")?.ToString()?.Split(',').Select(s => s.Trim())
                     ?? Array.Empty<string>();
 
                 var owner = _userController.Value.GetUser(topTask.EffectiveUserId);
