@@ -238,6 +238,7 @@ public sealed class Scheduler
     /// </summary>
     public IEnumerable<Thread> ScheduleTasks()
     {
+        _manualTasksStarted = false;
         return ScheduleTasks([]);
     }
 
@@ -262,7 +263,11 @@ public sealed class Scheduler
         {
             case MaintenanceMode.Off:
                 // Manual tasks get their own threads, which are not returned to the caller.
-                RunManualTasks();
+                if (!_manualTasksStarted)
+                {
+                    _manualTasksStarted = true;
+                    RunManualTasks();
+                }
                 lock (_lockObject)
                 {
                     var recursive = false;
@@ -286,15 +291,15 @@ public sealed class Scheduler
                                     // The database count can lag behind threads started moments
                                     // ago. The in-memory counter adds them. For example, with a
                                     // limit of 3 and 1 active in the database, the first grab
-                                    // stores 1, runs and raises it to 2. The next grab sees 1 + 2
-                                    // = 3, which is not below 3, so it is excluded.
+                                    // stores 0, runs and raises it to 1. The next grab sees 1 + 1
+                                    // = 2, which is below 3, so it runs.
                                     if (_runningTasksTemporaryCounters.TryGetValue(NextSchedule.Task.TaskId, out int innerCount))
                                     {
                                         runningTasksCount += innerCount;
                                     }
                                     else
                                     {
-                                        _runningTasksTemporaryCounters[NextSchedule.Task.TaskId] = runningTasksCount;
+                                        _runningTasksTemporaryCounters[NextSchedule.Task.TaskId] = 0;
                                     }
                                 }
 
@@ -920,6 +925,7 @@ public sealed class Scheduler
     public SchedulerJob NextSchedule;
     private bool _isStopping;
     private bool _isUnitTestScheduler;
+    private bool _manualTasksStarted;
     private bool _databaseReady;
     private DateTimeOffset _serviceStartTime = DateTimeOffset.UtcNow;
     private bool _coldStartCompleted;
