@@ -44,10 +44,9 @@ namespace TalleRex.EnterpriseServer.Code.SharePointOnline
                     }
 
                     // Users come from direct permissions and from the members of permission
-                    // entries. Union and Distinct give each UPN once. Group members are not
-                    // filtered for null, so a null UPN can reach the ToDictionary call below and
-                    // throw.
-                    var userPrincipalNames = permissions.Where(x => x.UserPrincipalName != null).Select(x => x.UserPrincipalName).Union(permissions.Where(x => x.Users != null).SelectMany(x => x.Users).Select(y => y.UserPrincipalName)).Distinct();
+                    // entries. Union and Distinct give each UPN once. Members with a null UPN
+                    // are skipped, as a null key would make the ToDictionary call below throw.
+                    var userPrincipalNames = permissions.Where(x => x.UserPrincipalName != null).Select(x => x.UserPrincipalName).Union(permissions.Where(x => x.Users != null).SelectMany(x => x.Users).Select(y => y.UserPrincipalName).Where(y => y != null)).Distinct();
 
                     using (var db = _dbContextFactory.Create())
                     {
@@ -155,6 +154,9 @@ namespace TalleRex.EnterpriseServer.Code.SharePointOnline
                                             }
                                             catch
                                             {
+                                                // Removing the unsaved entity stops it being tracked as added, so
+                                                // later saves in this context do not retry it.
+                                                db.Remove<SharepointOnlineOneDriveShortcutUsersEntity>(userShortcutSettings);
                                                 _taskManager.Write($"[Site: {siteUrl}, List: {listName}, UPN: {upn}] Failed to persist DriveItemId '{driveItemId}' for shortcut \"{toBeShortcutName}\"; deleting the OneDrive shortcut to avoid a ghost 409. [src: {SourceMarker()}]");
                                                 try
                                                 {
