@@ -257,11 +257,10 @@ namespace TalleRex.EnterpriseServer.Code.SharePointOnline
                                     // permission entry of that user; the comparison ignores case.
                                     if (!string.IsNullOrWhiteSpace(override1.UserPrincipalName) && !perm.UserPrincipalName.EqualsCI(override1.UserPrincipalName))
                                         continue;
-                                    // The override value is JSON whose lower-case booleans are
-                                    // turned into "False"/"True" before deserialising. An override
+                                    // The override value is JSON that is deserialised as stored. An override
                                     // with a blank principal name applies to every permission
                                     // entry, so it is written once per permission.
-                                    DataProvider.UpdateSharepointOnlineOneDriveShortcutUsers(listId, (SharepointOnlineOneDriveShortcutUsersEntity[])JsonConvert.DeserializeObject(override1.OverrideValue.Replace("false", "False").Replace("true", "True"), typeof(SharepointOnlineOneDriveShortcutUsersEntity[])));
+                                    DataProvider.UpdateSharepointOnlineOneDriveShortcutUsers(listId, (SharepointOnlineOneDriveShortcutUsersEntity[])JsonConvert.DeserializeObject(override1.OverrideValue, typeof(SharepointOnlineOneDriveShortcutUsersEntity[])));
                                 }
                             }
                         }
@@ -321,7 +320,7 @@ namespace TalleRex.EnterpriseServer.Code.SharePointOnline
                                     // so it goes through the per-site lock and gets its own task
                                     // scope and log; the shared lock dictionary is passed down so
                                     // parallel sites see each other's locks.
-                                    var log = UpdateSharepointOnlineOneDriveShortcuts(orgItemId, site.Key, list.ListId, list.ListName, true, findErrorsOnly, false, lockedOneDrives);
+                                    var log = UpdateSharepointOnlineOneDriveShortcuts(orgItemId, site.Key, list.ListId, list.ListName, true, findErrorsOnly, noSync, lockedOneDrives);
                                     // Several site tasks append to the same record list, so the
                                     // append is serialised on the result object.
                                     lock (result)
@@ -490,7 +489,7 @@ namespace TalleRex.EnterpriseServer.Code.SharePointOnline
                             || !string.IsNullOrWhiteSpace(exc.ExceptionMessage)
                         )
                         {
-                            var items = exc.ExceptionMessage.Split('\n');
+                            var items = (exc.ExceptionMessage ?? "").Split('\n');
                             if (items.Length > 1)
                             {
                                 var sb1 = new StringBuilder();
@@ -520,14 +519,14 @@ namespace TalleRex.EnterpriseServer.Code.SharePointOnline
                         if (!string.IsNullOrEmpty(exc.SourceMessageMediaType)
                             && !string.IsNullOrEmpty(exc.SourceMessageBase64))
                         {
-                            var fullText = Encoding.UTF8.GetString(Convert.FromBase64String(exc.SourceMessageBase64ToString()));
+                            var fullText = exc.SourceMessageBase64ToString();
                             var parts = fullText.Split("Message:", StringSplitOptions.RemoveEmptyEntries);
                             if (parts.Length > 1)
                             {
                                 var error = parts[1].Split("Return value:").First().Trim();
                                 // Strips leading bracketed prefixes one by one, e.g. "[a] [b]
                                 // text" becomes "text".
-                                while (error.StartsWith("["))
+                                while (error.StartsWith("[") && error.IndexOf("]") > 0)
                                 {
                                     error = error.Substring(error.IndexOf("]") + 1).Trim();
                                 }
