@@ -191,8 +191,9 @@ namespace TalleRex.EnterpriseServer.Code.SharePointOnline
 
                         totalWatch.Stop();
                         _taskManager.Write($"GeneratePermissionsReport: total time elapsed: {totalWatch.Elapsed}");
-                        // ToArray is taken after Save, while the document and stream are still
-                        // open, so the bytes include the saved workbook.
+                        // ToArray is taken after the document is closed, while the stream is still
+                        // open, so the bytes include the complete saved workbook.
+                        document.Dispose();
                         return stream.ToArray();
                     }
                     catch (Exception ex)
