@@ -92,11 +92,11 @@ namespace TalleRex.EnterpriseServer.Code.SharePointOnline
             }
 
             // Paging and filtering run in memory over the full list fetched above.
-            var query = allSites.AsQueryable().ApplyDataQueryOptions(dataQueryOptions, out _);
+            var query = allSites.AsQueryable().ApplyDataQueryOptions(dataQueryOptions, out var filteredSites);
 
-            // TotalRowCount counts every site before query options are applied, so it may exceed
+            // TotalRowCount counts the sites matching the query options, so it may exceed
             // the returned page.
-            result.TotalRowCount = allSites.Length;
+            result.TotalRowCount = filteredSites.Count();
             result.SiteCollections = query.ToList();
 
             return result;
