@@ -80,6 +80,9 @@ public class SmileBackController : ISmileBackController
         // Use GetOrAdd to atomically check if a task exists for this cache key
         // This ensures only one task is created even when multiple requests arrive simultaneously
         var fetchTask = _activeDataFetchTasks.GetOrAdd(cacheKey, _ => ExecuteDataFetchTask(startDate, endDate, company, cacheKey));
+        // A task that finished before it was stored could not remove its own entry
+        if (fetchTask.IsCompleted)
+            ((ICollection<KeyValuePair<string, Task<SmileBackReportData>>>)_activeDataFetchTasks).Remove(new KeyValuePair<string, Task<SmileBackReportData>>(cacheKey, fetchTask));
         
         // Track task count and log task information
         if (_activeDataFetchTasks.Count > 1)
@@ -482,13 +485,31 @@ public class SmileBackController : ISmileBackController
         var reportData = new SmileBackReportData();
         var isDataComplete = false;
         var reviews = default(SmileBackReview[]);
+
+        // Deletes the placeholder record; true when it was still there.
+        async Task<bool> RemovePlaceholderAsync()
+        {
+            using var db = _dbContextFactory.Create();
+            var recordToRemove = await db.SmileBackDataHistory.FindAsync(placeholderId);
+            if (recordToRemove == null)
+                return false;
+            db.SmileBackDataHistory.Remove(recordToRemove);
+            await db.SaveChangesAsync();
+            return true;
+        }
         
         if (!smileBackSettings.IntegrationEnabled || string.IsNullOrEmpty(smileBackSettings.ClientId) || string.IsNullOrEmpty(smileBackSettings.ClientSecret))
         {
             _taskManager.WriteWarning("SmileBack integration is disabled or not configured.");
-            // In this branch the placeholder is not removed, and the caller gets all zeros. The
-            // incomplete row stays until the 30-minute stale sweep clears it. Until then, requests
-            // for this range get null from the existence check.
+            // In this branch the placeholder is removed, and the caller gets all zeros.
+            try
+            {
+                await RemovePlaceholderAsync();
+            }
+            catch (Exception cleanupEx)
+            {
+                _taskManager.WriteError(cleanupEx, "Error deleting placeholder record");
+            }
             return reportData; // Return empty report data
         }
         try
@@ -529,16 +550,8 @@ public class SmileBackController : ISmileBackController
             // On error, delete the placeholder record since we only want complete data
             try
             {
-                using (var db = _dbContextFactory.Create())
-                {
-                    var recordToRemove = await db.SmileBackDataHistory.FindAsync(placeholderId);
-                    if (recordToRemove != null)
-                    {
-                        db.SmileBackDataHistory.Remove(recordToRemove);
-                        await db.SaveChangesAsync();
-                        _taskManager.Write($"Deleted placeholder record {placeholderId} due to API error");
-                    }
-                }
+                if (await RemovePlaceholderAsync())
+                    _taskManager.Write($"Deleted placeholder record {placeholderId} due to API error");
             }
             catch (Exception cleanupEx)
             {
