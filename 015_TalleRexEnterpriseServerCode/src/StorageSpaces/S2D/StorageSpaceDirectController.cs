@@ -185,6 +185,8 @@ namespace TalleRex.EnterpriseServer.Code.StorageSpaces.S2D
 
         public static StringResultObject ImportStorageVolumes(int serviceId, string[] volumeNames)
         {
+            SecurityContext.CheckAccessAdmin();
+
             TaskManager.StartTask("STORAGE_SPACES", "ImportStorageVolumes");
             TaskManager.WriteParameter("serviceId", serviceId);
 
