@@ -5,6 +5,7 @@ using System.Linq;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Base.Configuration;
 using TalleRex.Base.Defer;
 using TalleRex.Base.Upgrade;
@@ -13,6 +14,7 @@ using TalleRex.EnterpriseServer.Code.Cryptography;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Scheduling;
+using TalleRex.EnterpriseServer.Code.Tasks;
 using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
@@ -107,6 +109,55 @@ namespace TalleRex.EnterpriseServer.Code.Tests
 
             Assert.Equal("app-secret", parameters.Single(p => p.ParameterId == "APP_SECRET").ParameterValue);
             Assert.Equal("12", parameters.Single(p => p.ParameterId == "ORG_ID").ParameterValue);
+        }
+
+        // Answers each call of the interface it stands for through Answer.
+        public class Answering : global::System.Reflection.DispatchProxy
+        {
+            public Func<string, object[], object> Answer = (_, _) => null;
+
+            protected override object Invoke(global::System.Reflection.MethodInfo method, object[] args) => Answer(method.Name, args);
+        }
+
+        [Fact]
+        public void An_smtp_client_secret_the_store_accepts_is_used_after_an_earlier_secret_the_store_refused()
+        {
+            var smtpSettings = new TalleRex.EnterpriseServer.Base.System.SystemSettings();
+            smtpSettings[TalleRex.EnterpriseServer.Base.System.SystemSettings.SmtpAppClientId] = "app";
+            var system = global::System.Reflection.DispatchProxy.Create<Code.System.ISystemController, Answering>();
+            ((Answering)(object)system).Answer = (name, args) =>
+            {
+                if (name == nameof(Code.System.ISystemController.SetSystemSettings))
+                    smtpSettings = (TalleRex.EnterpriseServer.Base.System.SystemSettings)args[1];
+                return name == nameof(Code.System.ISystemController.GetSystemSettings) ? smtpSettings : 0;
+            };
+            var store = new Dictionary<string, string>();
+            var storeAccepts = false;
+            var passwords = global::System.Reflection.DispatchProxy.Create<Code.Documentation.Passwords.IPasswordsController, Answering>();
+            ((Answering)(object)passwords).Answer = (name, args) =>
+            {
+                if (name == nameof(Code.Documentation.Passwords.IPasswordsController.SaveApplicationSecret))
+                {
+                    if (!storeAccepts) throw new InvalidOperationException("The secret store is not reachable.");
+                    store[(string)args[1]] = (string)args[2];
+                }
+                return name == nameof(Code.Documentation.Passwords.IPasswordsController.GetApplicationSecret) && store.TryGetValue((string)args[1], out var secret) ? secret : null;
+            };
+            var services = new ServiceCollection();
+            services.AddSingleton<ITaskInterruptionSingleton, TaskInterruptionSingleton>();
+            services.AddScoped<ITaskManager, TaskManager>();
+            var taskManager = services.BuildServiceProvider().CreateScope().ServiceProvider.GetRequiredService<ITaskManager>();
+            taskManager.InitAsyncLocalGuid(true);
+            var smtp = new Code.System.SmtpSettingsController(passwords, taskManager, system, null);
+
+            // The store refuses the first secret, so it is kept in the settings instead.
+            smtp.SaveAppClientSecret("first-secret", "app");
+            Assert.Equal("first-secret", smtp.GetAppClientSecret());
+
+            // The secret saved once the store is back is the one sent with.
+            storeAccepts = true;
+            smtp.SaveAppClientSecret("second-secret", "app");
+            Assert.Equal("second-secret", smtp.GetAppClientSecret());
         }
     }
 }

@@ -137,6 +137,16 @@ public class SmtpSettingsController : ISmtpSettingsController
             try
             {
                 _passwordsController.SaveApplicationSecret(0, clientId, secret);
+
+                // A fallback copy left in settings by an earlier rejected save would be read before
+                // the store, so it is removed. Saving rewrites the whole settings set, so it is
+                // left while another value cannot be read.
+                var storedSettings = _systemController.GetSystemSettings(SmtpSettingsName);
+                if (!string.IsNullOrEmpty(storedSettings[SystemSettings.SmtpAppClientSecret]) && !storedSettings.UnreadableKeys.Any())
+                {
+                    storedSettings[SystemSettings.SmtpAppClientSecret] = string.Empty;
+                    _systemController.SetSystemSettings(SmtpSettingsName, storedSettings);
+                }
             }
             catch (Exception)
             {
@@ -165,8 +175,9 @@ public class SmtpSettingsController : ISmtpSettingsController
         smtpSettings ??= _systemController.GetSystemSettings(SmtpSettingsName);
         var clientId = smtpSettings[SystemSettings.SmtpAppClientId];
         var settingsValue = smtpSettings[SystemSettings.SmtpAppClientSecret];
-        // A secret held in settings takes precedence over the one in the secret store, so a
-        // fallback copy hides any value saved later to the store.
+        // A secret held in settings takes precedence over the one in the secret store. It is the
+        // fallback copy of a save the store rejected, and SaveAppClientSecret removes it once the
+        // store accepts a secret.
         if (!string.IsNullOrEmpty(settingsValue))
         {
             return settingsValue;
