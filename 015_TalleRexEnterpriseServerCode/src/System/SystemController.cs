@@ -2251,6 +2251,9 @@ namespace TalleRex.EnterpriseServer.Code.System
 
                     // log each shared password and save the share history in one go
                     var passwordsShareHistory = new List<PasswordsShareHistoryEntity>();
+                    var shareExpirationDate = expirationHours != null
+                        ? DateTime.Now.AddHours(expirationHours.Value)
+                        : GetGeneralAccessTokenExpiration(GeneralAccessTokenTypeEnum.PasswordsListViewPublic).ToLocalTime();
                     foreach (var passwordId in passwordsIds)
                     {
                         _passwordsLogController.Value.AddPasswordLog(
@@ -2259,7 +2262,7 @@ namespace TalleRex.EnterpriseServer.Code.System
                             DateTime.UtcNow,
                             $"Password with passwordId {passwordId} was sent to the email {sentToEmail}. " +
                             $"Start date: {(DateTime.Now):yyyy-MM-dd HH:mm:ss}. " +
-                            $"Expiration date: {(DateTime.Now.AddHours(expirationHours!.Value)):yyyy-MM-dd HH:mm:ss}"
+                            $"Expiration date: {shareExpirationDate:yyyy-MM-dd HH:mm:ss}"
                         );
 
                         var passwordsShareHistoryEntry = new PasswordsShareHistoryEntity
@@ -2267,7 +2270,7 @@ namespace TalleRex.EnterpriseServer.Code.System
                             PasswordId = passwordId,
                             UserId = userId,
                             Date = DateTime.UtcNow,
-                            ExpirationDate = DateTime.Now.AddHours(expirationHours.Value),
+                            ExpirationDate = shareExpirationDate,
                             SentToEmail = sentToEmail
                         };
 
