@@ -97,9 +97,10 @@ namespace TalleRex.EnterpriseServer
                 // If the import never ran, importResult is the default instance, and its IsSuccess
                 // value decides the reported outcome.
                 var isFailed = !importResult.IsSuccess;
-                // Mail is sent even when parsing failed; a null customer then throws at the
-                // template lookup inside the finally.
-                SendNotifyMessage(importResult.InfoMessages, isFailed, customer, initiatorEmail);
+                // Mail is sent even when the import failed, as long as the package owner was
+                // loaded; without it there is no template to send from.
+                if (customer != null)
+                    SendNotifyMessage(importResult.InfoMessages, isFailed, customer, initiatorEmail);
 
                 DataProvider.DeleteSchedule(SecurityContext.User.UserId, TaskManager.TopTask.ScheduleId);
             }
