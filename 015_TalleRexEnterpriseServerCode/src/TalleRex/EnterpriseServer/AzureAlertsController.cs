@@ -284,7 +284,7 @@ namespace TalleRex.EnterpriseServer
                             sortColumn).Skip(startRow).Take(maximumRows).ToArray();
 
                     result.AlertTemplatesPage = pagedTemplates.ToArray();
-                    result.RecordsCount = alrertGroups.Count;
+                    result.RecordsCount = filteredTemplates.Count;
                 }
             }
             catch (Exception ex)
@@ -542,8 +542,8 @@ namespace TalleRex.EnterpriseServer
                     foreach (var org in orgs)
                     {
                         var settings = OrganizationController.GetOrganizationO365Settings(org.Id);
-                        var subscritionId = settings.OrganizationAzureSettings?.SubscriptionId;
-                        if (settings.TenantId != null && !string.IsNullOrEmpty(subscritionId))
+                        var subscritionId = settings?.OrganizationAzureSettings?.SubscriptionId;
+                        if (settings != null && settings.TenantId != null && !string.IsNullOrEmpty(subscritionId))
                         {
                             tenants.Add(string.Format("{0}|{1}", org.Id, org.Name));
                         }
@@ -1032,7 +1032,7 @@ namespace TalleRex.EnterpriseServer
                                 userAlertTemplate.Name + "-" + resource.NameNormalized, userAlertTemplate.Description,
                                 entity.ThresholdOperator, entity.ThresholdValue, actionGroupEntity.ResourceId, entity.CustomEmailSubject, entity.Severity,
                                 entity.SavedSearchEntity.Id, entity.SavedSearchEntity.Query,
-                                entity.Interval, entity.QueryTimeSpan, entity.AlertTemplate.Enabled);
+                                entity.Interval, entity.QueryTimeSpan, userAlertTemplate.Enabled);
                         }
                     }
                 }
