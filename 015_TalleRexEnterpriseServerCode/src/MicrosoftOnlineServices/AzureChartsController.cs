@@ -267,9 +267,9 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     var userPackages = _packageController.Value.GetMyPackages(userId);
                     var showPartnerCost = ShowsPartnerCost(isSystemLevelMode);
 
-                    // result.Items is replaced on each package pass, and BillingPeriodStartUtc and
-                    // Dimension are overwritten too, so the last package that has reports decides
-                    // the result.
+                    // Each package's items are appended to result.Items, while BillingPeriodStartUtc
+                    // and Dimension are overwritten, so the last package that has reports decides
+                    // those two.
                     foreach (var userPackage in userPackages.Select(p => p.PackageId))
                     {
                         var organizations = _organizationController.Value.GetOrganizations(userPackage, true);
@@ -311,8 +311,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                             .OrderBy(r => r.ResourceCategory)
                             .ToList();
 
-                        result.Items = resourceCategories
-                            .Select(r => new ResourcesItemChart(r.ResourceCategory, r.ResourceGroup, r.Resource, (decimal)r.Value))
+                        result.Items = (result.Items ?? new List<ResourcesItemChart>()).Concat(resourceCategories
+                            .Select(r => new ResourcesItemChart(r.ResourceCategory, r.ResourceGroup, r.Resource, (decimal)r.Value)))
                             .ToList();
                     }
 
@@ -671,8 +671,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 return reportSummarizes;
 
             // Checking the cache, recalculating and updating it run in one RepeatableRead unit of
-            // work. Any exception rolls it back and is swallowed, so the caller gets whatever days
-            // were collected before the failure, possibly an empty list.
+            // work. Any exception rolls it back and is rethrown to the caller.
             using (var uow = new UnitOfWork(_azureDataProvider.ConnectionString, IsolationLevel.RepeatableRead))
             {
                 try
@@ -725,6 +724,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 catch (Exception)
                 {
                     uow.Rollback();
+                    throw;
                 }
             }
 
@@ -889,8 +889,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             var rateCard = rateCards.Find(r => r.Currency == currency && r.Region == region);
             if (rateCard is not null)
             {
-                // Any exception inside this unit of work is rolled back and not rethrown; the
-                // method then returns the days gathered so far.
+                // Any exception inside this unit of work is rolled back and rethrown.
                 using (var uow = new UnitOfWork(_azureDataProvider.ConnectionString, IsolationLevel.RepeatableRead))
                 {
                     try
@@ -953,6 +952,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     catch (Exception)
                     {
                         uow.Rollback();
+                        throw;
                     }
                 }
             }

@@ -244,6 +244,7 @@ namespace TalleRex.EnterpriseServer
                     catch (Exception)
                     {
                         unitOfWork.Rollback();
+                        throw;
                     }
                 }
             }
@@ -328,8 +329,8 @@ namespace TalleRex.EnterpriseServer
                 foreach (var resellerPackage in myPackages)
                 {
                     var organizations = OrganizationController.GetOrganizations(resellerPackage.PackageId, recursive: true);
-                    // Runs once per package, so reports are not merged across packages: each
-                    // package that has reports overwrites Items, start date and currency.
+                    // Runs once per package: each package's items are appended to Items, while
+                    // each package that has reports overwrites start date and currency.
                     var azureConsumedReports = GetReportsForAllOrganizationsOrOne(organizationItemId != 0
                         ? (int?)organizationItemId : null, billingYear, billingMonth, currentDay, organizations, userId);
                     
@@ -360,8 +361,8 @@ namespace TalleRex.EnterpriseServer
                             }).Where(r => resourceGroups.Length == 0 || resourceGroups.Any(rc => r.ResourceGroup.Equals(rc, StringComparison.OrdinalIgnoreCase)))
                             .OrderBy(r => r.ResourceCategory).Where(r => r.Value > 0).ToList();
 
-                        resourceCostChart.Items = resourceCosts
-                            .Select(r => new ResourcesItemChart(r.ResourceCategory, r.ResourceGroup, r.Resource, (decimal)r.Value)).ToList();
+                        resourceCostChart.Items = (resourceCostChart.Items ?? new List<ResourcesItemChart>()).Concat(resourceCosts
+                            .Select(r => new ResourcesItemChart(r.ResourceCategory, r.ResourceGroup, r.Resource, (decimal)r.Value))).ToList();
                     }
                 }
 
@@ -730,6 +731,7 @@ namespace TalleRex.EnterpriseServer
                     catch (Exception)
                     {
                         unitOfWork.Rollback();
+                        throw;
                     }
                 }
             }
