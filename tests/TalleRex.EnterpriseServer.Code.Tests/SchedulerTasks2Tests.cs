@@ -26,6 +26,9 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.CustomerSnapshotReport;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using Xunit;
+using System.IO;
+using TalleRex.EnterpriseServer.Base.Azure;
+using TalleRex.EnterpriseServer.Code.Reports;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
@@ -262,6 +265,64 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             // Organization id 0 reports on every package under the task's package.
             var generated = Assert.Single(logic.Calls, c => c.Name == nameof(Code.DomainsReport.IUnprotectedDomainsReportLogic.GenerateReportExcel));
             Assert.Equal(0, generated.Args[6]);
+        }
+
+        private static ConsumedReport Report(int organizationItemId, string customerEmail) => new ConsumedReport
+        {
+            OrganizationItemId = organizationItemId,
+            NeedSendReportToCustomer = true,
+            CustomerEmail = customerEmail,
+            ReportItems = new List<ConsumedReportItem>
+            {
+                new ConsumedReportItem { Consumed = 10, RatesWithMaxValue = new List<RateWithMaxValue> { new RateWithMaxValue(0, null, 1) } }
+            }
+        };
+
+        [Fact]
+        public async Task AzureConsumedReport_customer_mail_carries_only_its_own_organizations_reports()
+        {
+            // Organization 1 has a report for the last period only; organization 2 for both.
+            var (subscriptions, _) = Fake<IAzureSubscriptionsController>((name, args) => name switch
+            {
+                nameof(IAzureSubscriptionsController.GetAzureConsumedReports) => (int)args[1] == DateTime.Now.Month
+                    ? new List<ConsumedReport> { Report(2, "two@x.test") }
+                    : new List<ConsumedReport> { Report(1, "one@x.test"), Report(2, "two@x.test") },
+                nameof(IAzureSubscriptionsController.GetOrganizationsAzureConsumedReportExcelData) => new MemoryStream(new byte[] { 1 }),
+                _ => null
+            });
+            var (packages, _) = Fake<IPackageController>((name, _) =>
+                name == nameof(IPackageController.GetPackageOwner) ? new UserInfo { UserId = 7, Username = "reseller" } : null);
+            var (users, _) = Fake<IUserController>((name, _) => name switch
+            {
+                nameof(IUserController.GetUserSettings) => new UserSettings { [UserSettings.AZURE_BILLING_POLICY] = "1" },
+                nameof(IUserController.GetMailTemplate) => new MailTemplateItem(),
+                _ => null
+            });
+            var (charts, _) = Fake<IAzureChartsController>((name, _) => name == nameof(IAzureChartsController.GetAzureBurnRateData) ? new BurnRateData() : null);
+            var (mail, mails) = Fake<IMailHelper>((_, _) => null);
+            var (organizations, _) = Fake<IOrganizationController>((_, _) => null);
+            var (blobs, _) = Fake<IReportBlobService>((_, _) => null);
+
+            var services = new ServiceCollection();
+            services.AddSingleton<ITaskInterruptionSingleton, TaskInterruptionSingleton>();
+            services.AddScoped<ITaskManager, TaskManager>();
+            var taskManager = services.BuildServiceProvider().CreateScope().ServiceProvider.GetRequiredService<ITaskManager>();
+            taskManager.InitAsyncLocalGuid(true);
+            using (taskManager.StartTask("SCHEDULER", "RUN_SCHEDULE"))
+            {
+                taskManager.WriteParameter("EMAIL", "admin@x.test");
+                taskManager.WriteParameter("CUSTOMER_ITEM_ID", "0");
+                taskManager.WriteParameter("INCLUDE_CURRENT_PERIOD", "true");
+                taskManager.WriteParameter("INCLUDE_LAST_PERIOD", "true");
+                await new AzureConsumedReportTask(new Defer<IPackageController>(() => packages), new Defer<IUserController>(() => users),
+                    new Defer<IAzureSubscriptionsController>(() => subscriptions), new Defer<IAzureChartsController>(() => charts), taskManager,
+                    new Defer<IMailHelper>(() => mail), new Defer<IOrganizationController>(() => organizations),
+                    new Defer<IReportBlobService>(() => blobs)).DoWorkAsync();
+            }
+
+            var sent = mails.Calls.FindAll(c => c.Name == nameof(IMailHelper.SendMessage))
+                .ConvertAll(c => ((string)c.Args[1], ((Attachment[])c.Args[8]).Length));
+            Assert.Equal(new[] { ("admin@x.test", 2), ("two@x.test", 2), ("one@x.test", 1) }, sent);
         }
     }
 }

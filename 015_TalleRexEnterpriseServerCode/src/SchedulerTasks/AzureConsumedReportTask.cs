@@ -172,13 +172,14 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 
         private async Task SendCustomerMessageAsync(List<Tuple<ConsumedReport, byte[]>> reportsCurrent, List<Tuple<ConsumedReport, byte[]>> reportsLast, UserInfo user)
         {
-            // Customer reports are paired by index, not by organisation: both lists are sorted by
-            // OrganizationItemId, so index i lines up the same organisation only when each
-            // organisation has a report in both periods or in neither.
-            for (int i = 0; i < Math.Max(reportsCurrent.Count, reportsLast.Count); i++)
+            // Customer reports are paired by OrganizationItemId: one mail per organisation found in
+            // either list, with a null report for a period the organisation has none in.
+            var organizationIds = reportsCurrent.Select(r => r.Item1.OrganizationItemId)
+                .Union(reportsLast.Select(r => r.Item1.OrganizationItemId)).ToList();
+            foreach (var organizationId in organizationIds)
             {
-                var reportCurrent = i < reportsCurrent.Count ? reportsCurrent[i] : null;
-                var reportLast = i < reportsLast.Count ? reportsLast[i] : null;
+                var reportCurrent = reportsCurrent.FirstOrDefault(r => r.Item1.OrganizationItemId == organizationId);
+                var reportLast = reportsLast.FirstOrDefault(r => r.Item1.OrganizationItemId == organizationId);
 
                 var attachments = new List<Attachment>();
                 string messageTitle = "";

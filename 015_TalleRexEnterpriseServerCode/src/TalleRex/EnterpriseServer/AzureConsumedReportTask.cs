@@ -73,8 +73,8 @@ namespace TalleRex.EnterpriseServer
                 var reportCurrent = reportsCurrent.Select(r => r.Item2).ToList();
                 var reportLast = reportsLast.Select(r => r.Item2).ToList();
                 
-                // Sorted by OrganizationItemId because SendCustomerMessage pairs current and last
-                // reports by list position, so both lists need the same order.
+                // Sorted by OrganizationItemId. SendCustomerMessage pairs current and last reports
+                // by OrganizationItemId.
                 var reportsCurrentCustomer = reportsCurrent.Where(r => r.Item2.NeedSendReportToCustomer && !string.IsNullOrEmpty(r.Item2.CustomerEmail))
                     .OrderBy(r => r.Item2.OrganizationItemId)
                     .Select(r => new Tuple<ConsumedReport, byte[]>(r.Item2, r.Item3)).ToList();
@@ -121,17 +121,21 @@ namespace TalleRex.EnterpriseServer
 
         private void SendCustomerMessage(List<Tuple<ConsumedReport, byte[]>> reportsCurrent, List<Tuple<ConsumedReport, byte[]>> reportsLast, UserInfo user)
         {
-            // Runs to the longer list. The i < Count checks below skip positions the shorter list
-            // lacks.
-            for (int i = 0; i < Math.Max(reportsCurrent.Count, reportsLast.Count); i++)
+            // Runs once per organization found in either list. The null checks below skip a period
+            // the organization has no report in.
+            var organizationIds = reportsCurrent.Select(r => r.Item1.OrganizationItemId)
+                .Union(reportsLast.Select(r => r.Item1.OrganizationItemId)).ToList();
+            foreach (var organizationId in organizationIds)
             {
+                var currentReport = reportsCurrent.FirstOrDefault(r => r.Item1.OrganizationItemId == organizationId);
+                var lastReport = reportsLast.FirstOrDefault(r => r.Item1.OrganizationItemId == organizationId);
                 var attachments = new List<Attachment>();
                 string period = "";
                 string billingEmail = "";
 
-                if (_includeCurrentPeriod && i < reportsCurrent.Count)
+                if (_includeCurrentPeriod && currentReport != null)
                 {
-                    var report = reportsCurrent[i];
+                    var report = currentReport;
                     // Zero-cost reports get no attachment. If neither period has cost, the
                     // attachment list stays empty and no mail goes out.
                     if (report.Item1.ConsumedCost > 0)
@@ -142,9 +146,9 @@ namespace TalleRex.EnterpriseServer
                         billingEmail = report.Item1.CustomerEmail;
                     }
                 }
-                if (_includeLastPeriod && i < reportsLast.Count)
+                if (_includeLastPeriod && lastReport != null)
                 {
-                    var report = reportsLast[i];
+                    var report = lastReport;
                     if (report.Item1.ConsumedCost > 0)
                     {
                         var periodTitle = GetPeriodTitle(_azureBillingPeriodStartDay, -1);
@@ -159,8 +163,8 @@ namespace TalleRex.EnterpriseServer
                 if (attachments.Count > 0)
                 {
                     SendMessage(user, billingEmail, period.Trim().TrimEnd(';'), attachments, true,
-                        (_includeCurrentPeriod && i < reportsCurrent.Count ? reportsCurrent[i].Item1 : null),
-                        (_includeLastPeriod && i < reportsLast.Count ? reportsLast[i].Item1 : null));
+                        (_includeCurrentPeriod && currentReport != null ? currentReport.Item1 : null),
+                        (_includeLastPeriod && lastReport != null ? lastReport.Item1 : null));
                 }
             }
         }
