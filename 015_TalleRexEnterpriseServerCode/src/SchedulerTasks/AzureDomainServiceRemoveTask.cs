@@ -108,7 +108,8 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
             }
             catch (Exception ex)
             {
-                // Without a known email the failure is dropped silently.
+                // The failure is logged; a mail goes out only once the owner's email is known.
+                _taskManager.WriteError(ex);
                 if (!string.IsNullOrEmpty(email))
                 {
                     var orgName = _organizationController.Value

@@ -59,6 +59,7 @@ namespace TalleRex.EnterpriseServer
             {
                 // An exception mail is sent only once the owner's email has been loaded. Earlier
                 // failures are only logged.
+                TaskManager.WriteError(ex.ToString());
                 if (!String.IsNullOrEmpty(email))
                     SendMessage(user, email, organization.Name, managedDomain, ex.Message);
             }
