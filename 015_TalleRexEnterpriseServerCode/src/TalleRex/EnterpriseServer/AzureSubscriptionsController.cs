@@ -212,7 +212,7 @@ namespace TalleRex.EnterpriseServer
 
                     TaskManager.Write("Azure Subscription order created");
 
-                    var subscription = mosSubscriptions.FirstOrDefault();
+                    var subscription = mosSubscriptions.FirstOrDefault(s => s.State == MosSubscriptionState.Succeeded);
                     if (subscription != null)
                     {
                         o365Settings.OrganizationAzureSettings = new OrganizationAzureSettings
