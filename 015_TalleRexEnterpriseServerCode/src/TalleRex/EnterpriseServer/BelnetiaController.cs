@@ -84,7 +84,7 @@ namespace TalleRex.EnterpriseServer
             {
                 var Items = GetCustomerSites(packageId, maximumRows, false, false);
                 var Result = new GsmSitesPaged();
-                Result.TotalCount = Items.Count();
+                Result.TotalCount = Items.ApplyFilter(filterColumn, filterValue).Count();
                 Result.Items = Items
                     .ApplyFilter(filterColumn, filterValue)
                     .OrderBy(x => x.SiteName)
@@ -186,6 +186,7 @@ namespace TalleRex.EnterpriseServer
             catch (Exception exception)
             {
                 TaskManager.WriteError(exception);
+                throw exception;
             }
             finally
             {
@@ -205,6 +206,7 @@ namespace TalleRex.EnterpriseServer
             catch (Exception exception)
             {
                 TaskManager.WriteError(exception);
+                throw exception;
             }
             finally
             {
