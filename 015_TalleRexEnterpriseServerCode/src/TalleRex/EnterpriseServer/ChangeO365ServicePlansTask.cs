@@ -96,12 +96,12 @@ namespace TalleRex.EnterpriseServer
         private void SendNotifyMessage(List<ChangeO365LicenseResultObject> changeServicePlansResult, bool isFail, UserInfo customer, string initiatorEmail)
         {
             // Format and fallback recipient come from the task's user, while the template comes
-            // from the customer.
+            // from the customer, or from the task's user when no customer was loaded.
             UserInfo user = UserController.GetUser(TaskManager.TopTask.UserId);
 
             bool isHtml = user.HtmlMail;
 
-            MailTemplateItem mailTemplate = UserController.GetMailTemplate(customer.UserId, "ChangeO365ServicePlansLetter");
+            MailTemplateItem mailTemplate = UserController.GetMailTemplate((customer ?? user).UserId, "ChangeO365ServicePlansLetter");
 
             string from = mailTemplate.From;
             string cc = mailTemplate.CC;
