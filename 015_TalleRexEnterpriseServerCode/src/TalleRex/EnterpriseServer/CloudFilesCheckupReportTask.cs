@@ -60,7 +60,7 @@ namespace TalleRex.EnterpriseServer
 
 				bool sendGlobalReport;
 				// A missing or unparsable value leaves this false, so no global report is sent.
-				bool.TryParse(topTask.GetParamValue(SendGlobalReport).ToString(), out sendGlobalReport);
+				bool.TryParse(Convert.ToString(topTask.GetParamValue(SendGlobalReport)), out sendGlobalReport);
 
 				TaskManager.WriteParameter("email", email);
 				TaskManager.WriteParameter("itemId", itemId);
