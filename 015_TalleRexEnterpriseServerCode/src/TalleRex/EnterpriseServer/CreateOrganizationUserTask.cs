@@ -6,7 +6,7 @@ using TalleRex.EnterpriseServer.Extensions;
 namespace TalleRex.EnterpriseServer
 {
     /// <summary>
-    /// Creates an organization user from the JSON in DATA. On any failure the account is suspended.
+    /// Creates an organization user from the JSON in DATA. On any failure the account given by ACCOUNT_ID, if set, is suspended.
     /// </summary>
     public class CreateOrganizationUserTask : SchedulerTask
     {
@@ -34,11 +34,14 @@ namespace TalleRex.EnterpriseServer
             {
                 // Any exception, including a JSON parse error, suspends the account given by
                 // ACCOUNT_ID. A failure while suspending is not caught here.
-                var accountId = task.GetIntParameter("ACCOUNT_ID", 80);
+                var accountId = task.GetIntParameter("ACCOUNT_ID", 0);
 
-                var account = ExchangeServerController.GetAccount(0, accountId, true);
-                account.AccountStatus = ExchangeAccountStatus.Suspended;
-                OrganizationController.UpdateAccount(account);
+                if (accountId > 0)
+                {
+                    var account = ExchangeServerController.GetAccount(0, accountId, true);
+                    account.AccountStatus = ExchangeAccountStatus.Suspended;
+                    OrganizationController.UpdateAccount(account);
+                }
 
                 TaskManager.WriteError(ex);
             }
