@@ -95,9 +95,9 @@ namespace TalleRex.EnterpriseServer
                     {
                         // An existing folder is charged only the difference from its current
                         // quota. Example: quota 200, new size 300, space 1000 needs 100 and leaves
-                        // 900. Shrinking gives space back. This branch also needs a free slot, but
-                        // it does not use one.
-                        if (availableSpace - (folderSize - personalFolder.FRSMQuotaMB) >= 0 && availableNumberFolders > 0)
+                        // 900. Shrinking gives space back. This branch neither needs nor uses a
+                        // free slot.
+                        if (availableSpace - (folderSize - personalFolder.FRSMQuotaMB) >= 0)
                         {
                             EnterpriseStorageController.SetESGeneralSettings(itemId, personalFolder, false, folderSize, quotaType, driveLetter);
                             availableSpace = availableSpace - (folderSize - personalFolder.FRSMQuotaMB);
