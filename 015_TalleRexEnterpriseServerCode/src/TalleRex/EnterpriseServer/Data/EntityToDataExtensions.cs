@@ -63,7 +63,7 @@ namespace TalleRex.EnterpriseServer.Data {
         public static DataTable ToDataTable<T>(this IEnumerable<T> query) {
             var table = DataTable<T>();
             foreach (var row in query) {
-                table.NewRow(row);
+                table.Rows.Add(table.NewRow(row));
             }
 
             return table;
@@ -254,7 +254,19 @@ namespace TalleRex.EnterpriseServer.Data {
             return this.Fields.OrdinalIndexOf(name);
         }
         public DataTable GetSchemaTable() {
-            return this.Query.ToDataTable();
+            var schema = new DataTable("SchemaTable");
+            schema.Columns.Add("ColumnName", typeof(string));
+            schema.Columns.Add("ColumnOrdinal", typeof(int));
+            schema.Columns.Add("ColumnSize", typeof(int));
+            schema.Columns.Add("DataType", typeof(Type));
+            schema.Columns.Add("AllowDBNull", typeof(bool));
+            for (int i = 0; i < this.Fields.Count; i++) {
+                var type = this.Fields[i].PropertyType;
+                var underlying = Nullable.GetUnderlyingType(type);
+                schema.Rows.Add(this.Fields[i].Name, i, -1, underlying ?? type, !type.IsValueType || underlying != null);
+            }
+
+            return schema;
         }
         public string GetString(int i) {
             return (string)this[i];
