@@ -143,6 +143,10 @@ namespace TalleRex.EnterpriseServer.Data {
             if (dbtypeMath.Success) {
                 conntype = dbtypeMath.Groups[1].Value;
                 connstring = connstring.Replace(dbtypeMath.Value, "");
+                if (Enum.TryParse(conntype, true, out DbType dbtype)) {
+                    builder.UseDb(connstring, dbtype);
+                    return;
+                }
             }
             else {
                 // A value that names a configured connection string is resolved through that entry
@@ -154,14 +158,14 @@ namespace TalleRex.EnterpriseServer.Data {
 
                 // The patterns are checked in this order, and the first one that matches decides
                 // the provider.
-                if (Regex.IsMatch(connstring, @"Trusted_Connection|User Id|\", RegexOptions.IgnoreCase))
+                if (Regex.IsMatch(connstring, @"Trusted_Connection|User Id", RegexOptions.IgnoreCase))
                     conntype = SqlServerProvider;
                 else if (Regex.IsMatch(connstring, @"Uid|Pwd", RegexOptions.IgnoreCase))
                     conntype = MySqlProvider;
-                else if (Regex.IsMatch(connstring, @"(?=.*Data Source)(?!.*(?:User Id|Integrated Security))", RegexOptions.IgnoreCase))
-                    conntype = SQLiteProvider;
                 else if (Regex.IsMatch(connstring, @"(?!.*User Id)(?!.*Trusted_Connection)(?=.*Data Source\s*=\s*[^;$]+.sdf)", RegexOptions.IgnoreCase))
                     conntype = SqlServerProvider;
+                else if (Regex.IsMatch(connstring, @"(?=.*Data Source)(?!.*(?:User Id|Integrated Security))", RegexOptions.IgnoreCase))
+                    conntype = SQLiteProvider;
                 else throw new NotSupportedException("You must specify a DbType in the connection string.");
             }
 
