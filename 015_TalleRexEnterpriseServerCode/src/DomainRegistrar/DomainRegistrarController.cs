@@ -612,7 +612,7 @@ namespace TalleRex.EnterpriseServer.Code.DomainRegistrar
 		}
 
 		/// <summary>
-		/// Errors are logged and not rethrown, so callers are not told when this method fails.
+		/// Errors are logged and rethrown, so callers are told when this method fails.
 		/// </summary>
 		public void SetDomainDnsIsLocal(int packageId, int domainId, bool dnsIsLocal)
 		{
@@ -667,6 +667,7 @@ namespace TalleRex.EnterpriseServer.Code.DomainRegistrar
 				catch (Exception e)
 				{
 					_taskManager.WriteError(e, $"SetDomainDnsIsLocal Error: packageId={packageId}, Domain={domainId}, IsLocal: {dnsIsLocal}.");
+					throw;
 				}
 			}
 		}

@@ -798,6 +798,7 @@ namespace TalleRex.EnterpriseServer
 			catch (Exception ex)
 			{
 				TaskManager.WriteError(ex, string.Format("SetDomainDnsIsLocal Error: packageId={0}, Domain={1}, IsLocal: {2}.", packageId, domainId, dnsIsLocal));
+				throw;
 			}
 			finally
 			{
