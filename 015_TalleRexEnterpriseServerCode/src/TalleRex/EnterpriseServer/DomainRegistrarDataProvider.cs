@@ -156,8 +156,8 @@ namespace TalleRex.EnterpriseServer
             {
                 cmd = new SqlCommandBuilder().AddObject(new
                 {
-                    cynedexDomain.CynedexDomainId,
-                    domain.Expires
+                    DomainID = cynedexDomain.CynedexDomainId,
+                    ExpirationDate = domain.Expires
                 }).GetUpdateCommand("Domains", new[] { "DomainID" });
                 cmd.ExecuteNonQuery(ConnectionString);
             }
