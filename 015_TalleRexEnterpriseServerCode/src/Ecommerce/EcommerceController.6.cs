@@ -95,9 +95,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
 							packageId = _ecommerceDataProvider.GetEcSubscription(userId, subscriptionId.Value).PackageId.Value;
 						}
 
-						// addons is not null-checked here, so a null array throws inside the try
-						// block and triggers rollback.
-						foreach(var addon in addons)
+						foreach(var addon in addons ?? [])
 						{
 							if (allowAttachSpaceAddon && addon.ExistingPackageAddonId > 0)
 							{

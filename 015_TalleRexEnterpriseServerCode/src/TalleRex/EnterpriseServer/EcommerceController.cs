@@ -925,7 +925,7 @@ namespace TalleRex.EnterpriseServer
                             packageId = EcommerceDataProvider.Inst.GetEcSubscription(userId, (int)subscriptionId).PackageId.Value;
                         }
 
-                        foreach (var addon in addons)
+                        foreach (var addon in addons ?? new EcAddonInfo[0])
                         {
                             if (!allowAttachSpace || addon.ExistingPackageAddonId <= 0)
                             {
