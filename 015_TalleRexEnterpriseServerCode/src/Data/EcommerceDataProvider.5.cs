@@ -171,10 +171,11 @@ WHERE EcSubscriptions.ParentId IS NULL
                         }
                         ProcessSubscriptionSetCanceled(userid, subscription, packageInactiveStatus, transaction);
                         transaction.Commit();
+                        // The notification is sent after the commit, only when the cancellation
+                        // took place.
+                        ecommerceController.SendSubscriptionCancelledNotification(userid, id);
                     }
                 }
-                // The notification is sent even when the cancellation branch did not run.
-                ecommerceController.SendSubscriptionCancelledNotification(userid, id);
                 
             }
         }
@@ -268,13 +269,13 @@ AND ISNULL(S.ParentId, S.Id)=@subscriptionId) T ON T.InvoiceId = EcInvoices.Id")
 
         public void AddInvoiceTaxesAmount(int userId, int invoiceId, int subscriptionId, decimal taxesAmount)
         {
-            using (var uow = new UnitOfWork(ConnectionString))
+            using (var uow = new UnitOfWork(ConnectionString, IsolationLevel.RepeatableRead))
             {
                 var conn = uow.Connection;
                 var transaction = uow.Transaction;
-                // The invoice is read outside the transaction. Amount and UnpaidAmount are raised
+                // The invoice is read inside the transaction. Amount and UnpaidAmount are raised
                 // by the tax, while TaxAmount is set to it rather than added.
-                var invoice = GetEcInvoice(userId, invoiceId);
+                var invoice = GetEcInvoice(userId, invoiceId, transaction);
                 new SqlCommandBuilder().AddObject(new { Id = invoiceId, UserId = userId, Amount = invoice.Amount + taxesAmount , UnpaidAmount = invoice.UnpaidAmount + taxesAmount, TaxAmount = taxesAmount }).GetUpdateCommand("EcInvoices", "Id", "UserId").ExecuteNonQuery(transaction);
                 var subs = GetEcSubscription(userId, subscriptionId, transaction);
                 // The same tax amount is also booked as a charge on the subscription, so the

@@ -303,11 +303,12 @@ WHERE EcSubscriptions.ParentId IS NULL
 						ProcessSubscriptionSetCanceled(userid, item, packageInactiveStatus, trans);
 
 						trans.Commit();
+
+						// The notification is sent after the commit, only when the cancellation
+						// took place.
+						Singleton<EcommerceController>.Inst.SendSubscriptionCancelledNotification(userid, id);
 					}
 				}
-				// The notification is sent after the transaction block ends, including when
-				// endOfPeriod skipped the cancellation.
-				Singleton<EcommerceController>.Inst.SendSubscriptionCancelledNotification(userid, id);
 			}
 		}
 
@@ -436,7 +437,10 @@ AND ISNULL(S.ParentId, S.Id)=@subscriptionId) T ON T.InvoiceId = EcInvoices.Id")
 					 // Taxes are added to both the total and the unpaid amount. An invoice of 100
 					 // with 40 unpaid and taxes of 8.25 becomes 108.25 with 48.25 unpaid. The same
 					 // taxes are also charged to the subscription balance.
-					 var invoice = GetEcInvoice(userId, invoiceId);
+					 var invoice = new SqlCommandBuilder()
+						 .AddObject(new { invoiceId, userId })
+						 .GetSelectCommand("EcInvoices")
+						 .First<EcInvoice>(trans, null);
 					 new SqlCommandBuilder()
 					 .AddObject(new
 					 {
