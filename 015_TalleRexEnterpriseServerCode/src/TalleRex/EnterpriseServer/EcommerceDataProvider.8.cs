@@ -276,7 +276,8 @@ string q = @"
 		}
         public List<EcInvoiceExtended> GetNotPaidInvoices()
         {
-            // Subscription-less invoices are returned even when fully paid, because of the OR.
+            // Invoices with an unpaid amount above 0 are returned, and subscription-less invoices
+            // whose unpaid amount is not set.
             // Invoices of a child subscription report the parent's id as SubscriptionId, so
             // callers matching on SubscriptionId group add-ons under their parent.
             string sqlQuery = @"
@@ -285,7 +286,7 @@ string q = @"
 	            EcInvoices.CreatedAt, EcInvoices.IsAzure, EcInvoices.Amount, EcInvoices.UnpaidAmount, EcInvoices.Comment
             FROM EcInvoices
 	            left outer join EcSubscriptions on EcInvoices.SubscriptionId = EcSubscriptions.Id
-            WHERE SubscriptionId IS NULL
+            WHERE (SubscriptionId IS NULL AND UnpaidAmount IS NULL)
 	            OR UnpaidAmount > 0
             ";
 
