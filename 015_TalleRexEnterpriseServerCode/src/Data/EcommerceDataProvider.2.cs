@@ -66,12 +66,12 @@ WHERE t.UserId = @userId AND t.PaymentProfileId=@paymentProfileId {filter}").Exe
 
     public void AdjustPaymentProfileBalance(int userId, int id, decimal amount, string comment, int[] attachmentId)
     {
-        using var uow = new UnitOfWork(ConnectionString, IsolationLevel.RepeatableRead);
+        using var uow = new UnitOfWork(ConnectionString, IsolationLevel.Serializable);
         var conn = uow.Connection;
         using var trans = uow.Transaction;
-        // The starting balance is read inside the RepeatableRead transaction, so the rows it
-        // summed cannot change before commit. For example, start 100 and amount -30 give
-        // EndBalance 70.
+        // The starting balance is read inside the Serializable transaction, so no row it summed
+        // can change and none can be added before commit. For example, start 100 and amount -30
+        // give EndBalance 70.
         var start = GetPaymentProfileTransactionsSum(userId, id, trans);
         var item = new PaymentProfileTransaction()
         {
@@ -116,7 +116,7 @@ WHERE t.UserId = @userId AND t.PaymentProfileId=@paymentProfileId {filter}").Exe
 
     public void ProcessPaymentProfileOfflinePayment(int userId, int id, int? paymentProfileId, decimal amount, string comment, int[] attachmentId)
     {
-        using var uow = new UnitOfWork(ConnectionString, IsolationLevel.RepeatableRead);
+        using var uow = new UnitOfWork(ConnectionString, IsolationLevel.Serializable);
         var conn = uow.Connection;
         using var trans = uow.Transaction;
         var start = GetPaymentProfileTransactionsSum(userId, id, trans);
@@ -142,7 +142,7 @@ WHERE t.UserId = @userId AND t.PaymentProfileId=@paymentProfileId {filter}").Exe
 
     public void ProcessPaymentProfilePayment(int userId, int id, int paymentProfileId, decimal amount, string comment, Func<int, SqlTransaction, string> act)
     {
-        using var uow = new UnitOfWork(ConnectionString, IsolationLevel.RepeatableRead);
+        using var uow = new UnitOfWork(ConnectionString, IsolationLevel.Serializable);
         var conn = uow.Connection;
         using var trans = uow.Transaction;
         var start = GetPaymentProfileTransactionsSum(userId, id, trans);

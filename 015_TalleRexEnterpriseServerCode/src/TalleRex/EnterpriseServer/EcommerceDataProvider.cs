@@ -452,7 +452,7 @@ WHERE transactions.UserId=@userId AND (@paymentProfileId IS NULL OR transactions
 
             DataTable table = cmd.FillDataTable(ConnectionString);
             var attachments = new SqlCommandBuilder()
-                .AddObject(new { id = transactionId, userId })
+                .AddObject(new { TransactionId = transactionId, userId })
                 .GetSelectCommand("EcPaymentProfileTransactionAttachments")
                 .Execute(ConnectionString, null, command =>
                 {
@@ -493,9 +493,9 @@ WHERE t.UserId = @userId AND t.PaymentProfileId=@paymentProfileId " + types_str)
             using (var conn = new SqlConnection(ConnectionString))
             {
                 conn.Open();
-                // RepeatableRead keeps shared locks on the rows read for the balance until commit,
-                // so those rows cannot change between reading the sum and writing the new row.
-                using (var trans = conn.BeginTransaction(IsolationLevel.RepeatableRead))
+                // Serializable keeps range locks on the rows read for the balance until commit,
+                // so no row can change or be added between reading the sum and writing the new row.
+                using (var trans = conn.BeginTransaction(IsolationLevel.Serializable))
                 {
                     decimal curentBalance = GetPaymentProfileTransactionsSum(userId, id, trans);
                     // EndBalance is StartBalance plus amount. For example, a balance of 100 and an
@@ -556,7 +556,7 @@ WHERE t.UserId = @userId AND t.PaymentProfileId=@paymentProfileId " + types_str)
             using (var conn = new SqlConnection(ConnectionString))
             {
                 conn.Open();
-                using (var trans = conn.BeginTransaction(IsolationLevel.RepeatableRead))
+                using (var trans = conn.BeginTransaction(IsolationLevel.Serializable))
                 {
                     // The balance is read from the profile id, while TransactionPaymentProfileId
                     // records the profile that paid and may be null.
@@ -588,7 +588,7 @@ WHERE t.UserId = @userId AND t.PaymentProfileId=@paymentProfileId " + types_str)
             using (var conn = new SqlConnection(ConnectionString))
             {
                 conn.Open();
-                using (var trans = conn.BeginTransaction(IsolationLevel.RepeatableRead))
+                using (var trans = conn.BeginTransaction(IsolationLevel.Serializable))
                 {
                     decimal curentBalance = GetPaymentProfileTransactionsSum(userId, id, trans);
                     int tranId = CratePaymentProfileTransaction(new PaymentProfileTransaction
