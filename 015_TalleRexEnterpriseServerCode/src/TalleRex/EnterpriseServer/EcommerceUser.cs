@@ -48,7 +48,9 @@ namespace TalleRex.EnterpriseServer
 		public T GetEcommerceService<T>(Func<Ecommerce, T> func, int customerId)
 		{
 			// Must be set before Settings is first read, since the test-environment flag uses it;
-			// settings cached earlier keep the old customer's flag.
+			// settings cached for another customer are dropped.
+			if (_customerId != customerId)
+				_settings = null;
 			_customerId = customerId;
 			int? serviceId = GetFirstServiceId();
 			if (serviceId == null)
