@@ -623,7 +623,7 @@ namespace TalleRex.EnterpriseServer
 			}
 			else
 			{
-				if (EmailSecurityController.GetEmailSecurityRoute(route.ID).UserID == 0 && !SecurityContext.User.IsInRole("Administrator"))
+				if (!EmailSecurityController.CanManageRouteOwner(EmailSecurityController.GetEmailSecurityRoute(route.ID).UserID) || !EmailSecurityController.CanManageRouteOwner(route.UserID))
 				{
 					return -107;
 				}
@@ -828,6 +828,10 @@ namespace TalleRex.EnterpriseServer
 				{
 					throw new Exception("You can't edit System Level route");
 				}
+				if (!EmailSecurityController.CanManageRouteOwner(EmailSecurityController.GetEmailSecurityRoute(id).UserID))
+				{
+					throw new Exception("You can't edit this route");
+				}
 				EmailSecurityResult emailSecurityResult = EmailSecurityController.CheckUseEmailSecurityRoute(id);
 				if (emailSecurityResult.Status != EmailSecurityStatus.success)
 				{
@@ -842,6 +846,24 @@ namespace TalleRex.EnterpriseServer
 					};
 				}
 			}
+		}
+
+		private static bool CanManageRouteOwner(int userId)
+		{
+			if (SecurityContext.User.IsInRole("Administrator"))
+			{
+				return true;
+			}
+			if (userId == 0)
+			{
+				return false;
+			}
+			if (userId == SecurityContext.User.UserId)
+			{
+				return true;
+			}
+			// GetUser returns the account only to itself, to one of its owners or to their peers.
+			return UserController.GetUser(userId) != null;
 		}
 
 		internal static EmailSecurityRoute GetEmailSecurityRouteInternal(int id)
