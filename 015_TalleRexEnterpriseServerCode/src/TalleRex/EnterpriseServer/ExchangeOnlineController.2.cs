@@ -228,9 +228,9 @@ namespace TalleRex.EnterpriseServer
 				var filteredDistributionGroups = SortDistributionGroups(ReflectionFilter.ApplyFilter(distributionGroups, filterColumn,
 					filterValue), sortColumn);
 
-				// TotalCount is the size of the unfiltered list, not of the filtered one, so
-				// paging controls see every group even when a filter narrows the items.
-				resultObj.TotalCount = distributionGroups.Count();
+				// TotalCount is the size of the filtered list, so paging controls match the
+				// items that the filter keeps.
+				resultObj.TotalCount = filteredDistributionGroups.Count();
 				// Skip and Take run after filtering and sorting, so startRow is an offset into the
 				// sorted filtered sequence; a startRow past the end yields an empty page.
 				resultObj.Items = filteredDistributionGroups
