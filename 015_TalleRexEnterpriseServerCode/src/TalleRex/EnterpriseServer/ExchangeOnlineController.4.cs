@@ -89,7 +89,7 @@ namespace TalleRex.EnterpriseServer
 
             return new ExchangeOnlineContactsPaged
             {
-                TotalCount = allEntries.Count(),
+                TotalCount = allEntries.ApplyFilter(filterColumn, filterValue).Count(),
                 Items = allEntries.ApplyFilter(filterColumn, filterValue).Skip(startRow).Take(maximumRows).ToList()
             };
         }
@@ -228,7 +228,7 @@ namespace TalleRex.EnterpriseServer
             var allEntries = exchangeOnlineService.GetRetentionPolicyTags(credentials);
             return new ExchangeOnlineRetentionPolicyTagsPaged
             {
-                TotalCount = allEntries.Count(),
+                TotalCount = allEntries.ApplyFilter(filterColumn, filterValue).Count(),
                 Items = allEntries.ApplyFilter(filterColumn, filterValue).Skip(startRow).Take(maximumRows).ToList()
             };
         }
@@ -336,7 +336,7 @@ namespace TalleRex.EnterpriseServer
             var allEntries = exchangeOnlineService.GetRetentionPolicies(credentials);
             return new ExchangeOnlineRetentionPoliciesPaged
             {
-                TotalCount = allEntries.Count(),
+                TotalCount = allEntries.ApplyFilter(filterColumn, filterValue).Count(),
                 Items = allEntries.ApplyFilter(filterColumn, filterValue).Skip(startRow).Take(maximumRows).ToList()
             };
         }
@@ -523,7 +523,7 @@ namespace TalleRex.EnterpriseServer
 
             return new ExchangeOnlineJournalingRulesPaged
             {
-                TotalCount = allContacts.Count(),
+                TotalCount = allContacts.ApplyFilter(filterColumn, filterValue).Count(),
                 Items = allContacts.ApplyFilter(filterColumn, filterValue).Skip(startRow).Take(maximumRows).Select(c => new ExchangeOnlineJournalingRule
                 {
                     JournalEmailAddress = c.WindowsEmailAddress,
