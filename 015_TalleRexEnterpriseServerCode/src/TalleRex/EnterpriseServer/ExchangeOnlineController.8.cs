@@ -364,9 +364,9 @@ namespace TalleRex.EnterpriseServer
             // User could have both standard and room or equipment types
             // Need to return standard type
             var accounts = ObjectUtils.CreateListFromDataReader<ExchangeAccount>(DataProvider.GetExchangeAccountByUserPrincipalName(upn, itemId));
-            // An account that is not Equipment is preferred. If only Equipment rows exist, the
+            // An account that is neither Room nor Equipment is preferred. If only such rows exist, the
             // first row is returned anyway; null comes back only when no rows exist.
-            return accounts.FirstOrDefault(account => account.AccountType != ExchangeAccountType.Equipment) ?? accounts.FirstOrDefault();
+            return accounts.FirstOrDefault(account => account.AccountType != ExchangeAccountType.Equipment && account.AccountType != ExchangeAccountType.Room) ?? accounts.FirstOrDefault();
         }
 
         public static int AddAccountToDB(int itemId, ExchangeAccountType accountType, string accountName, string displayName, string primaryEmailAddress,
