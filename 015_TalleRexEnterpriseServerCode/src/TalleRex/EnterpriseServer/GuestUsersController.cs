@@ -30,10 +30,9 @@ namespace TalleRex.EnterpriseServer
 					.ToArray();
 
 				output.GuestUsersPage = usersPage.ToArray();
-				// RecordsCount is the size of the whole unfiltered list, not the filtered count,
-				// so a filter can shrink the page without changing the total reported to the
-				// pager.
-				output.RecordsCount = users.Count;
+				// RecordsCount is the size of the filtered list, so the total reported to the
+				// pager follows the applied filter.
+				output.RecordsCount = filteredUsers.Count();
 			}
 			catch (Exception ex)
 			{
