@@ -188,6 +188,8 @@ namespace TalleRex.EnterpriseServer
             var inactiveUsers = GetInactiveUsers(false);
             foreach (var org in inactiveUsers)
             {
+                if (string.IsNullOrEmpty(org.MailTo)) continue;
+
                 var model = org.GetModel();
                 model.User = user;
                 var hashtable = model.GetTemplateHashtable();
