@@ -829,10 +829,11 @@ public class MicrosoftCloudAgreementController : IMicrosoftCloudAgreementControl
             // drops any fraction.
             acceptance.PeriodOfDisplayingInSec += (int)now.Subtract(acceptance.LastDispayTime).TotalSeconds;
             acceptance.LastDispayTime = now.ToUniversalTime();
-            // Both limits apply only while the accumulated display time is positive and within the
-            // configured window. Once the window is exceeded, or the total is not positive, the
-            // counters restart from zero below.
-            if (acceptance.PeriodOfDisplayingInSec > 0 &&
+            // Both limits apply only while the accumulated display time is not negative and within
+            // the configured window; a display whose elapsed time rounds down to zero still counts.
+            // Once the window is exceeded, or the total is negative, the counters restart from zero
+            // below.
+            if (acceptance.PeriodOfDisplayingInSec >= 0 &&
                 acceptance.PeriodOfDisplayingInSec <= int.Parse(limitOfShowTime, CultureInfo.InvariantCulture))
             {
                 // The limit counts the display that was just added. With a setting of 3, the third

@@ -245,10 +245,9 @@ namespace TalleRex.EnterpriseServer
                     acceptance.PeriodOfDisplayingInSec +=
                         (int) DateTime.Now.ToUniversalTime().Subtract(acceptance.LastDispayTime).TotalSeconds;
                     acceptance.LastDispayTime = DateTime.Now.ToUniversalTime();
-                    // The total must be strictly positive to count as inside the window, so the
-                    // very first display, or one whose elapsed time rounds down to zero, falls
-                    // into the reset branch.
-                    if (acceptance.PeriodOfDisplayingInSec > 0 && acceptance.PeriodOfDisplayingInSec <=
+                    // The total must not be negative to count as inside the window; a display
+                    // whose elapsed time rounds down to zero still counts.
+                    if (acceptance.PeriodOfDisplayingInSec >= 0 && acceptance.PeriodOfDisplayingInSec <=
                         int.Parse(periodLimit))
                     {
                         // With a quantity limit of 3, the third display inside the window returns
