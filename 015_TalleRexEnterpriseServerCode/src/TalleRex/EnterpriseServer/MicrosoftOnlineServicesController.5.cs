@@ -44,9 +44,8 @@ namespace TalleRex.EnterpriseServer
 			// name, case-insensitively. One match on either key hides the user from import.
 			users = users.Where(x => syncedUsers.All(z => z.AzureObjectId != x.AzureObjectId && z.UserPrincipalName.ToLower() != x.UserPrincipalName.ToLower())).ToList();
 
-			// Drops every principal name that has "EXT" anywhere in it, in any case. This also
-			// hides ordinary names that merely contain those letters.
-			users = users.Where(x => !x.UserPrincipalName.ToUpper().Contains("EXT")).ToList();
+			// Drops every principal name that has the "#EXT#" guest marker in it, in any case.
+			users = users.Where(x => !x.UserPrincipalName.ToUpper().Contains("#EXT#")).ToList();
 
 			var organizationDomains = OrganizationController.GetOrganizationDomains(itemId, true);
 			// A failed mailbox lookup for one account leaves its alternate address unset and lets
