@@ -293,6 +293,7 @@ namespace TalleRex.EnterpriseServer
                         }
                         catch (Exception ex)
                         {
+                            result.IsSuccess = false;
                             TaskManager.WriteWarning(ex.Message);
                             // For an existing customer a "User Not Found" error is final, so the
                             // loop stops at once. For a new customer it is retried, because the
@@ -374,6 +375,7 @@ namespace TalleRex.EnterpriseServer
             }
             catch (Exception ex)
             {
+                result.AddError("MICROSOFT_ONLINE_SERVICES_SET_O365_CUSTOMER_PASSWORD_AS_EXPIRED", ex);
                 TaskManager.WriteError(ex);
             }
             finally
@@ -476,6 +478,10 @@ namespace TalleRex.EnterpriseServer
                             TaskManager.Indent();
                             mos.AddOdataServicePrincipalIfNotYet(settings, adminObjectId);
                             TaskManager.Unindent();
+                        }
+                        else
+                        {
+                            throw new Exception($"Tenant admin was not changed. UserPrincipalName: {upn}");
                         }
                     }
                 });              
