@@ -348,9 +348,9 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                 subject = this.packageController.Value.EvaluateTemplate(subjectTemplate, hashtable);
                 body = this.packageController.Value.EvaluateTemplate(bodyTemplate, hashtable);
 
-                // The tenant's address list is ';'-separated as well. An empty value after
-                // trimming means the tenant gets no mail, and no report is uploaded for it.
-                var to = orgUsers.MailTo.Trim();
+                // The tenant's address list is ';'-separated as well. A missing value, or one empty
+                // after trimming, means the tenant gets no mail, and no report is uploaded for it.
+                var to = orgUsers.MailTo?.Trim();
                 if (!string.IsNullOrEmpty(to))
                 {
                     var reportData = new List<Tuple<string, List<InactiveOrganizationUsers>>>

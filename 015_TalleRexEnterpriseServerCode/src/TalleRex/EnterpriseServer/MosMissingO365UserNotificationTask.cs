@@ -267,9 +267,9 @@ namespace TalleRex.EnterpriseServer
                 var orgSubject = PackageController.EvaluateTemplate(subject, templateItems);
                 var orgBody = PackageController.EvaluateTemplate(body, templateItems);
 
-                // Trim is called before the empty check, so a null mail-to value here would throw
-                // and stop mails to the remaining organisations.
-                string to = org.MailTo.Trim();
+                // A null mail-to value stays null and is skipped by the empty check, so mails to
+                // the remaining organisations still go out.
+                string to = org.MailTo?.Trim();
                 if (!string.IsNullOrEmpty(to))
                 {
                     var emailAddressesArray = to.ToString().Split(';').Select(m => m.Trim()).ToArray();
