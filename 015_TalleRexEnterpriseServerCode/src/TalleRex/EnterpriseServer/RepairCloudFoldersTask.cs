@@ -146,7 +146,7 @@ namespace TalleRex.EnterpriseServer
                     bool permissionsGood = true;
                     // Only user entries are checked against NTFS; group entries are kept as they
                     // are.
-                    if (perm.UserAccointId.HasValue)
+                    if (perm.UserAccointId.HasValue && perm.UserAccointId.Value != -1)
                     {
                         try
                         {
