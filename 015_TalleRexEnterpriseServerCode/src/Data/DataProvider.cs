@@ -355,8 +355,7 @@ public class ScheduleDataProvider(IConfiguration configuration) : DataProviderBa
                 .SelectScopeIdentity(SqlDbType.Int);
 
         // If the insert fails, for example because another process inserted the same pair first,
-        // the lookup is retried. The retry has no limit, so a persistent insert failure recurses
-        // without end.
+        // the lookup runs once more; when it still finds no row, the insert's error is thrown.
         try
         {
             instanceId = insert.ExecuteScalar<int>(ConnectionString);
@@ -364,7 +363,10 @@ public class ScheduleDataProvider(IConfiguration configuration) : DataProviderBa
         }
         catch
         {
-            return GetSchedulerInstanceId(machineName, servicePath);
+            instanceId = query.ExecuteScalar<int>(ConnectionString);
+            if (instanceId > 0)
+                return instanceId;
+            throw;
         }
     }
 

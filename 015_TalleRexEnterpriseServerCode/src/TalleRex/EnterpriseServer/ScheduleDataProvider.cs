@@ -35,7 +35,11 @@ namespace TalleRex.EnterpriseServer
 			{
 				// possible concurrency issue
 				// try to get instance id again
-				return GetSchedulerInstanceId(machineName, servicePath);
+				id = new SqlCommandBuilder().AddObject(new { machineName, servicePath })
+					.GetCommand("SELECT TOP 1 Id FROM SchedulerInstances WHERE MachineName=@machineName AND ServicePath=@servicePath")
+					.ExecuteScalar<int>(ConnectionString);
+				if (id > 0) return id;
+				throw;
 			}
 		}
 
