@@ -20,6 +20,9 @@ namespace TalleRex.EnterpriseServer
         public const string SERIALIZED_CONTENT = "SERIALIZED_CONTENT";
         public const string DEVICES_COUNT = "DEVICES_COUNT";
 
+        // Count left when the latest call to Send returned.
+        private int? remainingTop;
+
         public override void DoWork()
         {
             TaskManager.Write("Start SendDeviceCommandTask");
@@ -86,7 +89,8 @@ namespace TalleRex.EnterpriseServer
 
         /// <summary>
         /// top is passed by value. Each child package starts from the count left after this
-        /// package's own items. Reaching zero here returns before any child package is visited.
+        /// package's own items and earlier child packages. Reaching zero returns before any
+        /// further package is visited.
         /// </summary>
         private void Send(int packageId, ScheduleType scheduleType, object command, int? top)
         {
@@ -121,7 +125,10 @@ namespace TalleRex.EnterpriseServer
                     }
 
                     if (top.HasValue && top == 0)
+                    {
+                        remainingTop = top;
                         return;
+                    }
                 }
             }
 
@@ -137,7 +144,12 @@ namespace TalleRex.EnterpriseServer
                 }
 
                 Send(childPackage.PackageId, scheduleType, command, top);
+                top = remainingTop;
+                if (top.HasValue && top == 0)
+                    return;
             }
+
+            remainingTop = top;
         }
     }
 }
