@@ -30,7 +30,7 @@ namespace TalleRex.EnterpriseServer
             SharePointOnlineSiteCollectionListPaged result = new SharePointOnlineSiteCollectionListPaged();
 
             SharePointOnlineSiteCollection[] items = GetAllSharePointOnlineSiteCollections(organizationId, withDetails) ?? new SharePointOnlineSiteCollection[0];
-            var list = maximumRows > 0 && maximumRows >= startRow ? items.Skip(startRow).Take(maximumRows).ToList() : items.ToList();
+            var list = maximumRows > 0 ? items.Skip(startRow).Take(maximumRows).ToList() : items.ToList();
 
             result.TotalRowCount = items.Count();
 
@@ -149,6 +149,7 @@ namespace TalleRex.EnterpriseServer
             var settings = MicrosoftOnlineServiceUtils.GetO365SettingsWithDecryptedPassword(itemId);
             if (settings.TenantId == null)
             {
+                TaskManager.CompleteTask();
                 return new SharePointOnlineSiteCollection();
             }
             try
@@ -222,7 +223,11 @@ namespace TalleRex.EnterpriseServer
             Organization org = OrganizationController.GetOrganization(itemId);
             int mosId = MicrosoftOnlineServicesController.GetMosServiceId(org.PackageId);
 
-            if (mosId == 0) return new int[] { };
+            if (mosId == 0)
+            {
+                TaskManager.CompleteTask();
+                return new int[] { };
+            }
             try
             {
                 return MicrosoftOnlineServicesController.GetMicrosoftOnlineServices(mosId, 0).GetSharePointOnlineSupportedLanguages(settings);
