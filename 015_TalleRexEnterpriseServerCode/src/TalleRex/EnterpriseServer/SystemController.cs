@@ -120,7 +120,7 @@ namespace TalleRex.EnterpriseServer
 
 		public static bool GetSystemSetupMode()
 		{
-			var settings  = GetSystemSettings("SetupSettings");
+			var settings  = GetSystemSettingsInternal("SetupSettings", false);
 
 			return !string.IsNullOrEmpty(settings["EnabledSCPA"]);
 		}
