@@ -20,6 +20,7 @@ namespace TalleRex.EnterpriseServer
         public override void DoWork()
         {
             bool removeScheduler = true;
+            bool maintenanceOn = false;
             var emails = new List<string>();
             var owner = new UserInfo();
             try
@@ -62,6 +63,7 @@ namespace TalleRex.EnterpriseServer
 
                 TaskManager.Write("Maintenance Mode - On");
                 SystemController.SetMaintenanceMode(MaintenanceMode.On);
+                maintenanceOn = true;
 
 
                 SystemController.SetIsSchedulerUpdating("0");
@@ -74,7 +76,7 @@ namespace TalleRex.EnterpriseServer
 
                 // "-1" means every upgradable machine; otherwise a comma list such as "3,7" keeps
                 // only machines whose PrimaryServerId is 3 or 7. A non-numeric entry throws
-                // FormatException and skips to the outer catch with maintenance left on.
+                // FormatException and skips to the outer catch, which turns maintenance off.
                 if (id != "-1")
                 {
                     var servers = id.Split(',').Select(s => Convert.ToInt32(s)).ToList();
@@ -163,6 +165,7 @@ namespace TalleRex.EnterpriseServer
 
                 TaskManager.Write("Maintenance Mode - Off");
                 SystemController.SetMaintenanceMode(MaintenanceMode.Off);
+                maintenanceOn = false;
 
                 SystemController.SetNeedUpdateDashboard("1");
             }
@@ -170,6 +173,25 @@ namespace TalleRex.EnterpriseServer
             {
                 TaskManager.Write("Error UpgradeServerByScheduledTimeTask:");
                 TaskManager.WriteError(ex);
+
+                if (maintenanceOn)
+                {
+                    TaskManager.Write("Maintenance Mode - Off");
+                    SystemController.SetMaintenanceMode(MaintenanceMode.Off);
+                    SystemController.SetNeedUpdateDashboard("1");
+
+                    if (removeScheduler)
+                    {
+                        TaskManager.Write("Delete scheduler");
+                        SchedulerController.DeleteSchedule(TaskManager.TopTask.ScheduleId);
+                    }
+
+                    if (SystemController.GetIsCompleteEmailSent() == "0")
+                    {
+                        EmailManager.SendMessageByEmails(owner, emails, "SettingsSystemGoesOutMaintenanceModeLetter");
+                        SystemController.SetIsCompleteEmailSent("1");
+                    }
+                }
             }
             finally
             {
