@@ -2472,6 +2472,7 @@ namespace TalleRex.EnterpriseServer
                 {
                     TaskManager.WriteWarning("Your invitation code expired. Please contact with Administrator.");
                     result = BusinessErrorCodes.WARN_USER_INVITATION_IS_EXPIRED;
+                    return;
                 }
 
                 var changePasswordResult = ChangeUserPassword(user.UserId, newPassword, 1);
@@ -2479,6 +2480,7 @@ namespace TalleRex.EnterpriseServer
                 {
                     TaskManager.WriteWarning($"Changing peer password finished with error. Error code: {changePasswordResult}");
                     result = changePasswordResult;
+                    return;
                 }
 
                 UpdateUserInvitedSetting(user.UserId, null);
@@ -2894,7 +2896,7 @@ namespace TalleRex.EnterpriseServer
 				peerInvitation.CreatedCode = DateTime.UtcNow.Date;
 				peerInvitation.ExpiredCode = peerInvitation.CreatedCode.AddHours(validity);
 
-				SendPeerInvitationLetter(peer, userId, peer.Password, url);
+				SendPeerInvitationLetter(peer, userId, randomPassword, url);
 				UpdatePeerInvitation(peerInvitation);
 			}
 			catch (Exception ex)
