@@ -341,7 +341,7 @@ exec dbo.CloseCYNEDEXKey;")
                             new SqlCommandBuilder()
                                 .AddObject(new
                                 {
-                                    template.Id,
+                                    TemplateId = template.Id,
                                     keyId = key,
                                     value = val.Value,
                                     val.AllowUserControl
@@ -365,7 +365,7 @@ exec dbo.CloseCYNEDEXKey;
                             new SqlCommandBuilder()
                                 .AddObject(new
                                 {
-                                    template.Id,
+                                    TemplateId = template.Id,
                                     keyId = key
                                 })
                                 .GetCommand("DELETE FROM VmTemplateValues WHERE TemplateId=@templateId AND KeyId=@KeyId")
