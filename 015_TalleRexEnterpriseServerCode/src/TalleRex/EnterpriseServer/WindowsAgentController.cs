@@ -205,7 +205,11 @@ namespace TalleRex.EnterpriseServer
                 var device = GetDevice(deviceGuid, false);
                 if (device == null)
                 {
-                    return true;
+                    return false;
+                }
+                if (device.ApiKey != apiKey)
+                {
+                    return false;
                 }
                 if (!GetDeviceUsers(device.ID, 0).Any(du => du.UserPrincipalName.Equals(login, StringComparison.InvariantCultureIgnoreCase)))
                 {
