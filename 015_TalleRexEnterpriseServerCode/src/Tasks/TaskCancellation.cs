@@ -10,6 +10,7 @@ public class TaskCancellation : IDisposable
     public TaskCancellation(Thread thread, TaskCancellation previous = null)
     {
         TaskMainThread = thread;
+        previous?.EnsureTokenSource();
         _tokenSource = previous?._tokenSource;
     }
 
