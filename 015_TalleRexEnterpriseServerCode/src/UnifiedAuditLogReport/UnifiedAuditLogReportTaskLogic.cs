@@ -161,7 +161,7 @@ public class UnifiedAuditLogReportTaskLogic : IUnifiedAuditLogReportTaskLogic
 
                     var unifiedAuditLogs = GetUnifiedAuditLogs(o.Id, unifiedAuditLogEnabled, inputData);
 
-                    reportData.Add(new UnifiedAuditLogReportData()
+                    lock (reportData) reportData.Add(new UnifiedAuditLogReportData()
                     {
                         LogVersion = logVersion,
                         PackageOwner = customerInfo,
@@ -176,7 +176,7 @@ public class UnifiedAuditLogReportTaskLogic : IUnifiedAuditLogReportTaskLogic
                 {
                     var auditLogRecords = GetGraphApiAuditLogs(o.Id, inputData);
 
-                    reportData.Add(new UnifiedAuditLogReportData()
+                    lock (reportData) reportData.Add(new UnifiedAuditLogReportData()
                     {
                         LogVersion = logVersion,
                         PackageOwner = customerInfo,
