@@ -162,14 +162,7 @@ namespace TalleRex.EnterpriseServer.Code.Users
 
         private bool UserExists(string username)
         {
-            try
-            {
-                return _userController.UserExists(username);
-            }
-            catch
-            {
-                return false;
-            }
+            return _userController.UserExists(username);
         }
     }
 }
