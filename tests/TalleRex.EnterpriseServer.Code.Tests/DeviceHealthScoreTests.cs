@@ -51,5 +51,22 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.Equal(0, result.Overall);
             Assert.True(result.NoDataReasons.HasFlag(DexReason.Cpu | DexReason.DiskCapacity | DexReason.DiskPerformance));
         }
+
+        [Fact]
+        public void ASampleWithAnEmptyCpuEntryIsStillAddedAndAveragesTheCoresItHas()
+        {
+            var series = new DeviceTelemetrySeries();
+
+            series.Add(new TelemetryInfo
+            {
+                Date = Start,
+                Cpu = new[] { null, new TelemetryInfo.CpuInfo { Name = "0", PercentUssage = 40 } },
+                Memory = new TelemetryInfo.MemoryInfo { TotalMb = 16384, InUseMb = 4096 }
+            });
+
+            Assert.Equal(new[] { 40d }, series.CpuPercent);
+            Assert.Equal(new[] { 40d }, series.CpuCorePercent["0"]);
+            Assert.Equal(new[] { 25d }, series.MemoryUsedPercent);
+        }
     }
 }

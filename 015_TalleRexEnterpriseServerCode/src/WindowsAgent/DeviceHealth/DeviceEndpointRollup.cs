@@ -83,11 +83,11 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.DeviceHealth
                 return;
             }
 
-            // The overall CPU point averages every entry, including ones skipped below for a
+            // The overall CPU point averages every non-null entry, including ones skipped below for a
             // missing name, so it can differ from the mean of the per-core series.
-            if (sample.Cpu.Length > 0)
+            if (sample.Cpu.Any(c => c != null))
             {
-                CpuPercent.Add((double)sample.Cpu.Average(c => c.PercentUssage));
+                CpuPercent.Add((double)sample.Cpu.Where(c => c != null).Average(c => c.PercentUssage));
             }
 
             foreach (var core in sample.Cpu)
