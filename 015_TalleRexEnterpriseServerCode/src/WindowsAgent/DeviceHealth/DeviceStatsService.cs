@@ -898,7 +898,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.DeviceHealth
 			using var db = _dbContextFactory.Create();
 
 			// The query runs inside OpenCryptoKey. No decrypted setting values are read here. The
-			// orphan threshold join below runs after this call returns.
+			// orphan threshold join below opens the key again for its own read.
 			var rows = db.OpenCryptoKey(() =>
 			{
 				return db.Device
@@ -931,10 +931,10 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.DeviceHealth
 
 			// Every mapping is loaded into memory and then grouped. A device with several mappings
 			// takes the first threshold found, and which one comes first is not specified.
-			var orphanThresholdByDeviceId = db.DeviceSettingsMapping
+			var orphanThresholdByDeviceId = db.OpenCryptoKey(() => db.DeviceSettingsMapping
 					.Join(db.WinAgentSettingsValuesExpandedDecrypted, m => m.SettingId,
 							s => s.SettingId, (m, s) => new { m.ID, s.NumberOfDaysBeforeOrphaned })
-					.ToList()
+					.ToList())
 					.GroupBy(x => x.ID)
 					.ToDictionary(g => g.Key, g => g.First().NumberOfDaysBeforeOrphaned);
 
