@@ -279,7 +279,8 @@ public sealed class DiagnosisDigestIndex
 
         // Only a finding whose identity is known in both collections can be said to have been
         // re-rated: the same failure at another severity.
-        foreach (var pair in now.Where(p => before.ContainsKey(p.Key)).Take(MaxChangesPerKind))
+        var reRated = 0;
+        foreach (var pair in now.Where(p => before.ContainsKey(p.Key)))
         {
             // Each side's identity comes from its own index, because the identity map is keyed by
             // per-collection ids.
@@ -287,7 +288,8 @@ public sealed class DiagnosisDigestIndex
             var is_ = Identity(pair.Value);
             // A finding whose identity is unknown on either side (for example one keyed only by
             // its masked label) is never reported as re-rated.
-            if (was != null && is_ != null && !string.Equals(was.Severity, is_.Severity, StringComparison.OrdinalIgnoreCase))
+            if (was != null && is_ != null && !string.Equals(was.Severity, is_.Severity, StringComparison.OrdinalIgnoreCase)
+                && reRated++ < MaxChangesPerKind)
                 Note($"RE-RATED from {was.Severity ?? "unrated"} to {is_.Severity ?? "unrated"}" +
                      (AgentUpdated ? " by the updated agent" : string.Empty) +
                      $": {pair.Value.Label}", pair.Value);
