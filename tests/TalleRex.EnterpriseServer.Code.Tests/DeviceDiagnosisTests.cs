@@ -69,6 +69,22 @@ namespace TalleRex.EnterpriseServer.Code.Tests
         }
 
         [Fact]
+        public void A_cause_whose_rank_is_not_a_number_is_rejected()
+        {
+            var digest = Digest();
+            var driver = digest.Findings.Single(f => f.Label.Contains("Driver")).Id;
+            var answer = @"{ ""summary"": ""The Wi-Fi driver keeps crashing."",
+                ""causes"": [
+                  { ""rank"": ""first"", ""title"": ""Wi-Fi driver crashes"", ""evidence"": [ { ""id"": """ + driver + @""" } ] }
+                ] }";
+
+            var validation = DiagnosisValidator.Validate(answer, digest);
+
+            Assert.False(validation.Accepted);
+            Assert.Contains("rank", validation.RejectionReason);
+        }
+
+        [Fact]
         public void The_update_dashboard_rates_a_device_by_its_worse_dimension_with_inclusive_day_limits()
         {
             Assert.Equal(WindowsUpdateDashboardStatus.Compliant, WindowsUpdateDashboardRules.GetQualityStatus(30, 30, 60));

@@ -122,6 +122,16 @@ public static class DiagnosisValidator
         // its own urgency, supports it - at that point sorting here would only be redone.
         foreach (var c in causes.Take(MaxCauses))
         {
+            if (c is not JObject)
+            {
+                return DiagnosisValidation.Reject("A cause was returned that is not an object.");
+            }
+
+            if (!TryReadInt(c["rank"], out var rank) || !TryReadInt(c["confidence"], out var confidence))
+            {
+                return DiagnosisValidation.Reject("A cause gave its rank or confidence as something other than a number.");
+            }
+
             var title = Clean((string?)c["title"]);
             if (string.IsNullOrWhiteSpace(title))
             {
@@ -130,8 +140,8 @@ public static class DiagnosisValidator
 
             var cause = new DiagnosisCause
             {
-                Rank = (int?)c["rank"] ?? 0,
-                Confidence = Clamp((int?)c["confidence"] ?? 0),
+                Rank = rank ?? 0,
+                Confidence = Clamp(confidence ?? 0),
                 Title = title!,
                 Explanation = TruncateWords(Clean((string?)c["explanation"]), MaxCauseExplanationWords),
                 Component = Clean((string?)c["component"]),
@@ -861,6 +871,20 @@ public static class DiagnosisValidator
             : DiagnosisComponentKind.Unknown;
 
     private static int Clamp(int value) => Math.Max(0, Math.Min(100, value));
+
+    private static bool TryReadInt(JToken? token, out int? value)
+    {
+        try
+        {
+            value = (int?)token;
+            return true;
+        }
+        catch (Exception error) when (error is FormatException or OverflowException or ArgumentException or InvalidCastException)
+        {
+            value = null;
+            return false;
+        }
+    }
 
     private static string? Clean(string? value) =>
         string.IsNullOrWhiteSpace(value) ? null : value.Trim();
