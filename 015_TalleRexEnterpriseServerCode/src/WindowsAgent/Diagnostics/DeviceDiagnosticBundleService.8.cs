@@ -65,10 +65,10 @@ public partial class DeviceDiagnosticBundleService : IDeviceDiagnosticBundleServ
 			devices.TryGetValue(r.DeviceId, out var d);
 			orgs.TryGetValue(r.OrgItemId ?? 0, out var org);
 
-			// DeviceGuid holds DeviceId, not Device.Guid.
+			// DeviceGuid holds Device.Guid.
 			return new DiagnosticSignatureFleetDevice
 			{
-				DeviceGuid = r.DeviceId.ToString(),
+				DeviceGuid = d?.Guid.ToString(),
 				DeviceName = d?.FriendlyName ?? d?.Name,
 				OrgItemId = r.OrgItemId ?? 0,
 				OrgName = org?.ItemName,
