@@ -34,7 +34,7 @@ public class AzureIoTHubItem
     {
         _connectionString = IoTConnectionString.Parse(connectionString);
         _windowsAgentDataProvider = windowsAgentDataProvider;
-        _eventHubConsumer = BuildEventHubConsumer(_connectionString);
+        _eventHubConsumer = IsNull ? null : BuildEventHubConsumer(_connectionString);
     }
 
     public bool IsNull => _connectionString == null || string.IsNullOrEmpty(_connectionString.IotHub);
@@ -187,13 +187,13 @@ public class AzureIoTHubItem
         }).ToList();
         foreach (var yearFolder in yearFolders)
         {
-            var currentDate = date1;
+            var currentDate = date1.Date.AddHours(date1.Hour);
             while (currentDate <= date2)
             {
                 folders.Add(new { 
                     Folder = $"{yearFolder.Prefix}{currentDate.ToString("yyyy/MM/dd/HH/", CultureInfo.InvariantCulture)}",
                     IsFirstHour = currentDate <= date1,
-                    IsLastHour = currentDate >= date2 
+                    IsLastHour = currentDate.AddHours(1) > date2 
                 });
                 currentDate = currentDate.AddHours(1);
             }
@@ -231,7 +231,7 @@ public class AzureIoTHubItem
                 {
                     if (folder.IsFirstHour || folder.IsLastHour)
                     {
-                        return ((folder.IsFirstHour && o.Minute >= date1.Minute) || (folder.IsLastHour && o.Minute <= date2.Minute));
+                        return ((!folder.IsFirstHour || o.Minute >= date1.Minute) && (!folder.IsLastHour || o.Minute <= date2.Minute));
                     }
                     return true;
                 })
@@ -275,14 +275,14 @@ public class AzureIoTHubItem
         }).ToList();
         foreach (var yearFolder in yearFolders)
         {
-            var currentDate = date1;
+            var currentDate = date1.Date.AddHours(date1.Hour);
             while (currentDate <= date2)
             {
                 folders.Add(new
                 {
                     Folder = $"{yearFolder.Prefix}{currentDate.ToString("yyyy/MM/dd/HH/", CultureInfo.InvariantCulture)}",
                     IsFirstHour = currentDate <= date1,
-                    IsLastHour = currentDate >= date2
+                    IsLastHour = currentDate.AddHours(1) > date2
                 });
                 currentDate = currentDate.AddHours(1);
             }
@@ -318,7 +318,7 @@ public class AzureIoTHubItem
                 {
                     if (folder.IsFirstHour || folder.IsLastHour)
                     {
-                        return ((folder.IsFirstHour && o.Minute >= date1.Minute) || (folder.IsLastHour && o.Minute <= date2.Minute));
+                        return ((!folder.IsFirstHour || o.Minute >= date1.Minute) && (!folder.IsLastHour || o.Minute <= date2.Minute));
                     }
                     return true;
                 })
@@ -846,10 +846,13 @@ public class AzureIoTHubItem
         {
             RegistryManager registryManager = RegistryManager.CreateFromConnectionString(GetConnectionString());
             await registryManager.OpenAsync();
-            // One query page of at most maxCount twins is read. The devices carry only their ids,
-            // with no keys or status.
-            var twins = await registryManager.CreateQuery($"select * from devices", maxCount).GetNextAsTwinAsync();
-            var devices = twins.Select(twin => new Device(twin.DeviceId));
+            // Query pages are read until none remain or maxCount twins are collected. The devices
+            // carry only their ids, with no keys or status.
+            var query = registryManager.CreateQuery($"select * from devices", maxCount);
+            var twins = new List<Twin>();
+            while (query.HasMoreResults && twins.Count < maxCount)
+                twins.AddRange(await query.GetNextAsTwinAsync());
+            var devices = twins.Take(maxCount).Select(twin => new Device(twin.DeviceId));
             await registryManager.CloseAsync();
             return devices;
         }
@@ -1066,15 +1069,15 @@ public class AzureIoTHubItem
         var folders = new List<(string Folder, bool IsFirstHour, bool IsLastHour)>();
         foreach (var yearFolder in yearFolders)
         {
-            var currentDate = date1;
-            // The step keeps date1's minutes, so a folder is added only while date1 plus whole
-            // hours is still within date2.
+            var currentDate = date1.Date.AddHours(date1.Hour);
+            // The step starts at date1's whole hour, so every hour touched by the window up to
+            // date2's hour gets a folder.
             while (currentDate <= date2)
             {
                 folders.Add((
                     $"{yearFolder.Prefix}{currentDate.ToString("yyyy/MM/dd/HH/", CultureInfo.InvariantCulture)}",
                     currentDate <= date1,
-                    currentDate >= date2));
+                    currentDate.AddHours(1) > date2));
                 currentDate = currentDate.AddHours(1);
             }
         }
@@ -1110,7 +1113,7 @@ public class AzureIoTHubItem
                         // In the first hour only blobs at or after date1's minute are kept, and in
                         // the last hour only those at or before date2's minute. Hours in between
                         // are kept whole.
-                        return (folder.IsFirstHour && o.Minute >= date1.Minute) || (folder.IsLastHour && o.Minute <= date2.Minute);
+                        return (!folder.IsFirstHour || o.Minute >= date1.Minute) && (!folder.IsLastHour || o.Minute <= date2.Minute);
                     }
                     return true;
                 })
