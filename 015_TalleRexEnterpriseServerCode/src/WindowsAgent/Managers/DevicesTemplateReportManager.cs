@@ -172,10 +172,9 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Managers
 
             foreach (var policy in policies)
             {
-                // This toggles between the category name and empty. The first category gets its
-                // name, the next gets an empty string, and the third gets its name again. With
-                // categories A, B and C, the section cells read "A", "" and "C".
-                category = string.IsNullOrEmpty(category) ? policy.Key : string.Empty;
+                // Every row of a category carries that category's name. With categories A, B and
+                // C, the section cells read "A", "B" and "C".
+                category = policy.Key;
 
                 foreach (var setting in policy.GroupBy(s => s.RootDefinitionId).ToArray())
                 {
