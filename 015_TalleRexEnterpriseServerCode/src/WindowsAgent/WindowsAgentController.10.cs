@@ -59,7 +59,7 @@ GetDevice(Guid guid, bool withInfo = false, int? orgItemId = null)
         _securityContext.CheckAccess(result.ItemID);
         if (withInfo)
         {
-            var dbContext = _dbContextFactory.Create();
+            using var dbContext = _dbContextFactory.Create();
             var applicationEntity = dbContext.Device
                 .Include(d => d.NotificationGroup)
                 .Include(d => d.DeviceLocalUser)
@@ -339,6 +339,7 @@ GetDevice(Guid guid, bool withInfo = false, int? orgItemId = null)
         {
             using var da = _dbContextFactory.Create();
             var dataRow = da.Device.First(x => x.ID == deviceId);
+            _securityContext.CheckDeviceOrganizationAccess(dataRow.ItemID ?? 0);
             dataRow.DisableIpBasedLocation = disableIpBasedLocation;
             da.SaveChanges();
         }
@@ -358,6 +359,7 @@ GetDevice(Guid guid, bool withInfo = false, int? orgItemId = null)
         new { deviceId, organizationLocationId, byWho }.WriteVariables(_taskManager);
         try
         {
+            _securityContext.CheckDeviceOrganizationAccess(GetDeviceLite(deviceId).ItemId);
             if (organizationLocationId > 0)
             {
                 var deviceInfo = GetDeviceLite(deviceId);
@@ -401,7 +403,7 @@ GetDevice(Guid guid, bool withInfo = false, int? orgItemId = null)
                 return false;
             var users = GetDeviceUsers(device.Id, 0);
             if (!users.Any(du =>
-               du.UserPrincipalName.Equals(login, StringComparison.InvariantCultureIgnoreCase)))
+               du.UserPrincipalName?.Equals(login, StringComparison.InvariantCultureIgnoreCase) == true))
                 return false;
             return true;
         }
