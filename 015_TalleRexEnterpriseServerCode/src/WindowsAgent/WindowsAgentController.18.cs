@@ -121,7 +121,9 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                             {
                                 PackageId = objectItem["PackageId"] is int id
                                     ? id
-                                    : Convert.ToInt32(objectItem["PackageId"]),
+                                    : objectItem["PackageId"] == DBNull.Value
+                                        ? 0
+                                        : Convert.ToInt32(objectItem["PackageId"]),
                                 ObjectName = objectItem["ObjectName"].ToString(),
                                 ObjectType = "VM",
                                 Reason = string.IsNullOrEmpty(objectItem["ReasonStr"].ToString())
