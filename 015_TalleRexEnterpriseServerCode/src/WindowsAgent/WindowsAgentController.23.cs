@@ -389,6 +389,10 @@ public partial class WindowsAgentController : IWindowsAgentController
             foreach (var adLocalAccountName in onlineAzureAdLocalAccounts)
             {
                 var localAccountName = adLocalAccountName.Split('\\').Last();
+                if (currentUsers.Any(x => x.SID == "-" && x.Name == localAccountName))
+                {
+                    continue;
+                }
 
                 var deviceLocalUser = new DeviceLocalUser
                 {
