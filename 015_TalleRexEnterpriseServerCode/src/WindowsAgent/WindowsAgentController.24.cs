@@ -157,6 +157,8 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             {
                 try
                 {
+                    _securityContext.CheckAccess(itemId);
+
                     using (var db = _dbContextFactory.Create())
                     {
                         return db.AzureLogAnalyticsWorkspaces
