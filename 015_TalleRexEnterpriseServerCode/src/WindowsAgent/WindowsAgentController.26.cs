@@ -115,7 +115,7 @@ public partial class WindowsAgentController : IWindowsAgentController
             // The location list is comma-separated integers; a non-numeric entry makes int.Parse
             // throw. An empty or missing list means every location is allowed.
             var locations = settings[WinAgentSettingsKey.IntuneAutoEnrollDeviceLocations].StringValue?
-                .Split(",")
+                .Split(",", StringSplitOptions.RemoveEmptyEntries)
                 ?.Select(int.Parse)
                 .ToArray();
             if (locations != null && locations.Length > 0)
