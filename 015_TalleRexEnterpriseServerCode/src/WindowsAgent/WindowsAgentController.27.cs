@@ -103,7 +103,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             _securityContext.CheckDeviceAccess(deviceGuid);
             var session = GetScreenConnectSession(deviceGuid, sessionId);
 
-            if (session.Details?.Connections != null)
+            if (session?.Details?.Connections != null)
             {
                 return session.Details.Connections
                     .SelectMany(
