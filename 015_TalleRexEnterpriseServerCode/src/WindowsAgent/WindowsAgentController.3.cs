@@ -239,14 +239,14 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                     // This delegate turns one application entity and an optional device name into
                     // an ApplicationInfo. It is built differently depending on whether device
                     // names are wanted.
-                    var funcOneAppAndInfo = default(Func<ApplicationsEntity, string, ApplicationInfo>);
+                    var funcOneAppAndInfo = default(Func<ApplicationInfo, ApplicationsEntity, string, ApplicationInfo>);
                     // Device names are joined in only when an organisation is given, because the
                     // join filters devices by that organisation's item id.
                     if (includeDevices && orgItemId.HasValue)
                     {
-                        funcOneAppAndInfo = (a, deviceName) =>
+                        funcOneAppAndInfo = (acc, a, deviceName) =>
                         {
-                            var appInfo = a.ToApplicationInfo();
+                            var appInfo = acc ?? a.ToApplicationInfo();
                             // ShouldUpdate is set here on every row, so with several rows the last
                             // one processed decides the value unless the branch below overrides
                             // it.
@@ -330,7 +330,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                                                     Id = group.First().appEntity.Id,
                                                     Name = group.First().appEntity.Name
                                                 },
-                                                (acc, row) => funcOneAppAndInfo(row.appEntity, row.deviceName));
+                                                (acc, row) => funcOneAppAndInfo(acc, row.appEntity, row.deviceName));
                             apps.Add(appInfo);
                         }
 
@@ -344,13 +344,13 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                     }
                     else
                     {
-                        funcOneAppAndInfo = (a, deviceName) => a.ToApplicationInfo();
+                        funcOneAppAndInfo = (acc, a, deviceName) => a.ToApplicationInfo();
 
                         var list = await pagedQuery.ToArrayAsync();
 
                         return new PagedData<ApplicationInfo>
                         {
-                            Data = list.Select(a => funcOneAppAndInfo(a, null)).ToArray(),
+                            Data = list.Select(a => funcOneAppAndInfo(null, a, null)).ToArray(),
                             TotalCount = totalCount,
                             PageIndex = pageIndex,
                             PageSize = pageSize
