@@ -130,9 +130,10 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
         /// </summary>
         public async Task<DeviceStatsRollup?> GetDeviceStats(int deviceId)
         {
-            // This method has no explicit access check, unlike the summary, rollup issue and
-            // aggregation methods.
+            // The access check runs before any stats are read, as in the summary, rollup issue
+            // and aggregation methods.
             var device = GetDeviceLite(deviceId);
+            _securityContext.CheckDeviceOrganizationAccess(device.ItemId);
             try
             {
                 var result = await _deviceStatsService.Value.GetLatestAsync(device.Guid);
@@ -190,6 +191,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
         public async Task<DeviceStatsYearlySummary?> GetDeviceStatsYearly(int deviceId)
         {
             var device = GetDeviceLite(deviceId);
+            _securityContext.CheckDeviceOrganizationAccess(device.ItemId);
             try
             {
                 var result = await _deviceStatsService.Value.GetYearlyAsync(device.Guid);
