@@ -109,7 +109,7 @@ public partial class WindowsAgentController : IWindowsAgentController
         return status switch
         {
             DeviceFilterStatus.OnlineDevices =>
-                d.LastHeartbeat < onlineDate && d.LastHeartbeat >= orphanedDate,
+                d.LastHeartbeat >= onlineDate && d.LastHeartbeat >= orphanedDate,
 
             DeviceFilterStatus.OfflineDevices =>
                 d.LastHeartbeat < orphanedDate,
@@ -128,8 +128,8 @@ public partial class WindowsAgentController : IWindowsAgentController
 
             // A critical update that is known but not yet late surfaces here, in the optional-update bucket.
             DeviceFilterStatus.ForOsVersionWithUpdateRequiredOrAvailable =>
-                (!updatesPending && !osBelowSla && d.HasOptionalUpdate == true) ||
-                (d.CriticalUpdatesEarliestDate is not null && !criticalLate),
+                !updatesPending && !osBelowSla &&
+                (d.HasOptionalUpdate == true || (d.CriticalUpdatesEarliestDate is not null && !criticalLate)),
 
             _ => false,
         };
