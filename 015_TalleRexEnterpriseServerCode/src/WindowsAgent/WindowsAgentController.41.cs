@@ -209,14 +209,14 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 
             try
             {
-                await SetIntuneComplianceProfile(profile);
+                return await SetIntuneComplianceProfile(profile);
             }
             catch (Exception ex)
             {
                 _taskManager.WriteError(ex);
             }
 
-            // Always returns 0, whatever the inner call produced or whether it failed.
+            // Returns 0 when the inner call failed.
             return 0;
         }
 
@@ -338,6 +338,15 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                 {
                     var data = await CreateProfile(profile, db);
                     profile.Id = data.Id;
+                }
+                else
+                {
+                    var data = await db.IntuneComplianceAgentlessProfile.FindAsync(profile.Id);
+                    if (data != null)
+                    {
+                        data.Name = profile.Name;
+                        await db.SaveChangesAsync();
+                    }
                 }
 
                 // Same wholesale replacement as for device profiles: old settings are removed and
