@@ -191,9 +191,8 @@ namespace TalleRex.EnterpriseServer.Code.SharePointOnline
 
                         totalWatch.Stop();
                         _taskManager.Write($"GeneratePermissionsReport: total time elapsed: {totalWatch.Elapsed}");
-                        // ToArray is taken after the document is closed, while the stream is still
-                        // open, so the bytes include the complete saved workbook.
-                        document.Dispose();
+                        // ToArray is taken after Save, while the document and stream are still
+                        // open, so the bytes include the saved workbook.
                         return stream.ToArray();
                     }
                     catch (Exception ex)

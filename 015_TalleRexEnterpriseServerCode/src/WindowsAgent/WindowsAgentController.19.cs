@@ -269,7 +269,6 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 					#endregion
 
 					document.Save();
-					document.Dispose();
 
 					// A workbook with only header rows on both sheets gives null, not an empty
 					// attachment. The bytes are copied into a new stream because memoryStream is
