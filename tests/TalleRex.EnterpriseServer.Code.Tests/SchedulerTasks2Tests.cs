@@ -55,11 +55,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
 
         private static (NotificationGroupProcessor, RecordingSender) Processor()
         {
-            var services = new ServiceCollection();
-            services.AddSingleton<ITaskInterruptionSingleton, TaskInterruptionSingleton>();
-            services.AddScoped<ITaskManager, TaskManager>();
-            var taskManager = services.BuildServiceProvider().CreateScope().ServiceProvider.GetRequiredService<ITaskManager>();
-            taskManager.InitAsyncLocalGuid(true);
+            var taskManager = NewTaskManager();
             var sender = new RecordingSender();
             var scheduler = global::System.Reflection.DispatchProxy.Create<ISchedulerController, NoGroupsScheduler>();
             var processor = new NotificationGroupProcessor(new Defer<IEnumerable<INotificationGroupSender>>(() => new[] { sender }),
@@ -122,11 +118,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
                 name == nameof(IOrganizationController.GetAccountByUserPrincipalName) ? new OrganizationUser { AccountId = 9 } : null);
             var (scheduler, schedules) = Fake<ISchedulerController>((_, _) => null);
 
-            var services = new ServiceCollection();
-            services.AddSingleton<ITaskInterruptionSingleton, TaskInterruptionSingleton>();
-            services.AddScoped<ITaskManager, TaskManager>();
-            var taskManager = services.BuildServiceProvider().CreateScope().ServiceProvider.GetRequiredService<ITaskManager>();
-            taskManager.InitAsyncLocalGuid(true);
+            var taskManager = NewTaskManager();
             using (taskManager.StartTask("SCHEDULER", "RUN_SCHEDULE"))
             {
                 taskManager.WriteParameter("RULE_ID", "3");
@@ -181,11 +173,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
                 name == nameof(IMicrosoftOnlineServicesController.GetMicrosoftDefenderIncidentsCount) ? new IncidentsCountModel() : null);
             var (mail, sent) = Fake<IMailHelper>((_, _) => null);
 
-            var services = new ServiceCollection();
-            services.AddSingleton<ITaskInterruptionSingleton, TaskInterruptionSingleton>();
-            services.AddScoped<ITaskManager, TaskManager>();
-            var taskManager = services.BuildServiceProvider().CreateScope().ServiceProvider.GetRequiredService<ITaskManager>();
-            taskManager.InitAsyncLocalGuid(true);
+            var taskManager = NewTaskManager();
             using (taskManager.StartTask("SCHEDULER", "RUN_SCHEDULE"))
             {
                 taskManager.TopTask.ScheduleId = 5;
@@ -218,11 +206,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             var (packages, _) = Fake<IPackageController>((_, _) => null);
             var (organizations, _) = Fake<IOrganizationController>((_, _) => null);
 
-            var services = new ServiceCollection();
-            services.AddSingleton<ITaskInterruptionSingleton, TaskInterruptionSingleton>();
-            services.AddScoped<ITaskManager, TaskManager>();
-            var taskManager = services.BuildServiceProvider().CreateScope().ServiceProvider.GetRequiredService<ITaskManager>();
-            taskManager.InitAsyncLocalGuid(true);
+            var taskManager = NewTaskManager();
             using (taskManager.StartTask("SCHEDULER", "RUN_SCHEDULE"))
             {
                 await new ReportEmailHelper(packages, mail, organizations, users, taskManager, groups)
@@ -241,11 +225,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             var (packages, _) = Fake<Code.Packages.IPackageController>((name, _) =>
                 name == nameof(Code.Packages.IPackageController.GetPackageOwner) ? new TalleRex.EnterpriseServer.Base.Users.UserInfo { UserId = 2, Username = "owner" } : null);
 
-            var services = new ServiceCollection();
-            services.AddSingleton<ITaskInterruptionSingleton, TaskInterruptionSingleton>();
-            services.AddScoped<ITaskManager, TaskManager>();
-            var taskManager = services.BuildServiceProvider().CreateScope().ServiceProvider.GetRequiredService<ITaskManager>();
-            taskManager.InitAsyncLocalGuid(true);
+            var taskManager = NewTaskManager();
             using (taskManager.StartTask("SCHEDULER", "RUN_SCHEDULE"))
             {
                 taskManager.WriteParameter("EMAIL_ADDRESS_TO_NOTIFY", "ops@x.test");
@@ -303,11 +283,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             var (organizations, _) = Fake<IOrganizationController>((_, _) => null);
             var (blobs, _) = Fake<IReportBlobService>((_, _) => null);
 
-            var services = new ServiceCollection();
-            services.AddSingleton<ITaskInterruptionSingleton, TaskInterruptionSingleton>();
-            services.AddScoped<ITaskManager, TaskManager>();
-            var taskManager = services.BuildServiceProvider().CreateScope().ServiceProvider.GetRequiredService<ITaskManager>();
-            taskManager.InitAsyncLocalGuid(true);
+            var taskManager = NewTaskManager();
             using (taskManager.StartTask("SCHEDULER", "RUN_SCHEDULE"))
             {
                 taskManager.WriteParameter("EMAIL", "admin@x.test");
@@ -323,6 +299,17 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             var sent = mails.Calls.FindAll(c => c.Name == nameof(IMailHelper.SendMessage))
                 .ConvertAll(c => ((string)c.Args[1], ((Attachment[])c.Args[8]).Length));
             Assert.Equal(new[] { ("admin@x.test", 2), ("two@x.test", 2), ("one@x.test", 1) }, sent);
+        }
+
+        // A task manager as the scheduler's scope gives one, with its own task context.
+        private static ITaskManager NewTaskManager()
+        {
+            var services = new ServiceCollection();
+            services.AddSingleton<ITaskInterruptionSingleton, TaskInterruptionSingleton>();
+            services.AddScoped<ITaskManager, TaskManager>();
+            var taskManager = services.BuildServiceProvider().CreateScope().ServiceProvider.GetRequiredService<ITaskManager>();
+            taskManager.InitAsyncLocalGuid(true);
+            return taskManager;
         }
     }
 }
