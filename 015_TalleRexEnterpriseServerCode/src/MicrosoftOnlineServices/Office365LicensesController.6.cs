@@ -128,7 +128,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             if (!user.IsO365Account)
                 return BusinessErrorCodes.GetName(-3120);
 
-            // For adding
+            // For adding or changing
             if (actionType != ActionType.DELETE)
             {
                 var userLicensesList = ObjectUtils.CreateListFromDataReader<O365UserLicense>(_dataProvider.GetO365UserLicenses(user.AccountId));
