@@ -228,6 +228,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             db.IntuneDeviceTemplate.Add(templateEntity);
             await db.SaveChangesAsync();
 
+            template.Id = templateEntity.Id;
             await SetIntuneDeviceTemplateSettings(template, db);
 
             return templateEntity.Id;
@@ -236,14 +237,24 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
         public async Task<PagedData<IntuneAgentlessDeviceProfile>> GetIntuneDeviceAgentlessProfiles(string filterValue, string orderBy, int pageSize, int pageIndex, IntuneSettingsPlatformType[] platforms, int orgItemId)
         {
             // query procedures and compare to platforms, and filter
+            _securityContext.CheckAccess(orgItemId);
             await using EnterpriseServerContext db = _dbContextFactory.Create();
 
             //get records
-            var filteredEntities = db.IntuneAgentlessDeviceProfile.Where(t => platforms.Any(p => p == (IntuneSettingsPlatformType)t.PlatformType));
+            var filteredEntities = db.IntuneAgentlessDeviceProfile.Where(t => t.OrgItemId == orgItemId && platforms.Any(p => p == (IntuneSettingsPlatformType)t.PlatformType));
+            if (!string.IsNullOrEmpty(filterValue))
+            {
+                filteredEntities = filteredEntities.Where(t => t.Name.Contains(filterValue));
+            }
             //get total records
             var totalCount = await filteredEntities.CountAsync();
+            bool descending = !string.IsNullOrEmpty(orderBy) && orderBy.TrimEnd().EndsWith("DESC", StringComparison.OrdinalIgnoreCase);
+            bool byName = !string.IsNullOrEmpty(orderBy) && orderBy.TrimStart().StartsWith("Name", StringComparison.OrdinalIgnoreCase);
+            var orderedEntities = byName
+                ? (descending ? filteredEntities.OrderByDescending(t => t.Name).ThenBy(t => t.Id) : filteredEntities.OrderBy(t => t.Name).ThenBy(t => t.Id))
+                : (descending ? filteredEntities.OrderByDescending(t => t.Id) : filteredEntities.OrderBy(t => t.Id));
             //filter data
-            var result = await filteredEntities
+            var result = await orderedEntities
                 .Skip(pageIndex * pageSize).Take(pageSize)
                 .ToListAsync();
 
@@ -319,13 +330,15 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 
         public async Task<int> CreateIntuneAgentlessDeviceProfile(IntuneAgentlessDeviceProfile profile)
         {
+            _securityContext.CheckAccess(profile.OrgItemId);
             await using EnterpriseServerContext db = _dbContextFactory.Create();
 
             IntuneAgentlessDeviceProfileEntity templateEntity = new IntuneAgentlessDeviceProfileEntity
             {
                 Name = profile.Name,
                 PlatformType = (int)profile.Platform,
-                OwnershipType = (int)profile.OwnershipType
+                OwnershipType = (int)profile.OwnershipType,
+                OrgItemId = profile.OrgItemId
             };
 
             db.IntuneAgentlessDeviceProfile.Add(templateEntity);
