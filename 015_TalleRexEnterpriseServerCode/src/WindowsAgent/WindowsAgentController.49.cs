@@ -162,6 +162,8 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 
         public async Task DeleteUnmanagedDevices(int orgItemId, string[] devicesIds)
 		{
+			_securityContext.CheckAccess(orgItemId);
+
 			EnterpriseServerContext dbContext = _dbContextFactory.Create();
 			await using (dbContext)
 			{
