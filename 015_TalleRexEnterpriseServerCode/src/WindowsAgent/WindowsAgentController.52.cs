@@ -81,6 +81,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             // runs in memory and cannot be translated to SQL.
             result.Applications = (await dbContext.Applications
                 .AsNoTracking()
+                .Include(a => a.WinAgentSettingsKey)
                 .Where(a => a.DeviceOrgItemId == result.OrgItemId && a.DeviceSettingsId == result.SettingId)
                 .ToArrayAsync())
                 .Select(a => MapApplicationInfo(a, intuneApps))
