@@ -215,19 +215,18 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                 .Where(a => a.DeviceId == deviceId)
                 .ToList();
 
-            // A null name counts as the empty string in the removal test.
+            // A null name counts as the empty string in the key lookup below.
             var appNames = applications.Data
                 .Select(a => a.Name ?? "")
                 .ToList();
 
-            // An installed app is dropped when its name is gone from the report, or when the
-            // report lists the same name with a different vendor or version. The name test here is
-            // case-sensitive, but the add test below ignores case, so a name that differs only in
-            // case can be removed and then added again in the same save.
+            // An installed app is dropped when no reported app matches its name, vendor and
+            // version, ignoring case, the same test the add step below uses.
             var appsToRemove = existingApps
-                .Where(d => !appNames.Contains(d.Name)
-                    || applications.Data.Any(a => a.Name == d.Name
-                    && (a.Vendor != d.Vendor || a.Version != d.Version)))
+                .Where(d => !applications.Data.Any(a =>
+                    string.Equals(d.Name, a.Name, StringComparison.OrdinalIgnoreCase) &&
+                    string.Equals(d.Vendor, a.Vendor, StringComparison.OrdinalIgnoreCase) &&
+                    string.Equals(d.Version, a.Version, StringComparison.OrdinalIgnoreCase)))
                 .ToList();
 
             // An app is added when no stored row matches name, vendor and version, ignoring case.
@@ -424,7 +423,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                     ) x
                 ),
                 AliasMatches AS (
-                    SELECT m.Id AS OrganizationExchangeEmailId
+                    SELECT m.OrganizationExchangeEmailId AS OrganizationExchangeEmailId
                     FROM dbo.ExchangeAccountsDecrypted d
                     CROSS APPLY (
                         SELECT LEFT(d.UserPrincipalName, LEN(d.UserPrincipalName) - 10) AS addr
@@ -439,7 +438,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                         JOIN dbo.ExchangeAilasesRelationsDev x
                             ON x.OrganizationEmailIdAlias = p.Id
                     ) m
-                    ON m.addr = (
+                    ON t.addr = (
                         SELECT TOP (1) e.EmailAddress
                         FROM dbo.ExchangeEmailsDev e
                         WHERE e.Id = m.MainId
@@ -483,7 +482,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                             JOIN ExchangeAilasesRelationsDev r
                                 ON r.OrganizationEmailIdAlias = p.Id
                         ) m
-                            ON m.addr = (
+                            ON t.addr = (
                                 SELECT TOP (1) e.EmailAddress
                                 FROM ExchangeEmailsDev e
                                 WHERE e.Id = m.MainId
@@ -492,6 +491,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                           AND ([Group] = 1)
                           AND m.OrganizationExchangeEmailId = p.Id
                     )
+                FROM dbo.ExchangeEmailsDev p
                 WHERE p.Id IN (SELECT OrganizationExchangeEmailId FROM Matched);
                 ", itemId);
         }
@@ -581,13 +581,12 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             if (orgId > 0)
             {
                 // The policy is allowed if either the all-settings row or the password-compliance
-                // row of this organization has UsePasswordPolicy set to true. Max over an empty
-                // set throws in Entity Framework, so an organization with neither row raises an
-                // exception.
+                // row of this organization has UsePasswordPolicy set to true. An organization with
+                // neither row is not allowed.
                 usePolicy = dbContext.OrganizationSettings
                         .Where(o => o.ItemID == orgId &&
                         (o.SettingsName == TalleRex.EnterpriseServer.Code.WindowsAgent.Constants.OrganizzationAllSetting || o.SettingsName == TalleRex.EnterpriseServer.Code.WindowsAgent.Constants.OrgPasswordComplianceSettings))
-                         .Max(o => o.UsePasswordPolicy == true ? 1 : 0) == 1 ? true : false;
+                         .Max(o => (int?)(o.UsePasswordPolicy == true ? 1 : 0)) == 1 ? true : false;
             }
             else if (orgId < 0)
             {
