@@ -99,7 +99,7 @@ public partial class WindowsAgentController : IWindowsAgentController
 
             // Version strings cannot be compared in SQL, so the rows are loaded and parsed in
             // memory. Strings that fail to parse are treated as not outdated.
-            var outdatedAgentDevicesQuery = dbContext.Device
+            var outdatedAgentDevicesQuery = filtered
                 .Where(d => d.Active && !string.IsNullOrEmpty(d.AgentVersion))
                 .ToList()
                 .Select(d => new
@@ -468,10 +468,9 @@ public partial class WindowsAgentController : IWindowsAgentController
             if (filter != null)
             {
                 // Filtering runs in memory because the decrypted profile values are only available
-                // through the dictionary. A row is kept only when its SettingId is found in that
-                // dictionary, so with a filter present, devices without a profile (SettingId 0)
-                // drop out unless a profile keyed 0 exists.
-                query = query.Where(d => profiles.TryGetValue(d.SettingId, out var p) && MatchesSettingsStatus(filter, d, p, onlineDate, now));
+                // through the dictionary. Rows whose SettingId is not found in that dictionary,
+                // such as devices without a profile (SettingId 0), are matched with a null profile.
+                query = query.Where(d => MatchesSettingsStatus(filter, d, profiles.TryGetValue(d.SettingId, out var p) ? p : null, onlineDate, now));
             }
 
             // The default order by LastOnline applies first, and ApplySortAndPage may reorder it
@@ -706,14 +705,15 @@ public partial class WindowsAgentController : IWindowsAgentController
 
         foreach (var p in settings.ProfilesWithIds)
         {
-            // A null Id is mapped to -1 before the switch, so such entries reach the general case.
-            switch (p.Id ?? -1)
+            // A null Id is mapped to int.MaxValue before the switch, so the "(all)" entry reaches
+            // the all-devices case.
+            switch (p.Id ?? int.MaxValue)
             {
                 case int pid when pid == int.MaxValue:
                     {
                         p.Stat = new WindowsAgentSettingsFilterOptionsResult.SettingStat
                         {
-                            ProfileFirstLoginNotOnlineCountHint = devices.Count(d => (d.ProfileSetting.SettingsId == null || pid == 0 || d.ProfileSetting.SettingsId == pid) && d.LastOnline < onlineDate && d.ProfileSetting.AssignmentType == ProfileSettingAssignmentType.FirstLogin),
+                            ProfileFirstLoginNotOnlineCountHint = devices.Count(d => (d.ProfileSetting.SettingsId == null || pid == int.MaxValue || d.ProfileSetting.SettingsId == pid) && d.LastOnline < onlineDate && d.ProfileSetting.AssignmentType == ProfileSettingAssignmentType.FirstLogin),
 
                             OsVersions = devices.Select(d => d.Os.GetOsFamily()).Distinct().OrderBy(x => x).ToList(),
 
@@ -907,15 +907,20 @@ public partial class WindowsAgentController : IWindowsAgentController
         }
 
         // A null search term is treated as empty, and an empty term matches every row. The term
-        // itself is not lower-cased, while device names are, so mixed-case terms can miss names.
-        var loginStr = string.IsNullOrEmpty(filter.SearchTerm) ? "" : filter.SearchTerm;
+        // is lower-cased, as are the device names it is compared with.
+        var loginStr = string.IsNullOrEmpty(filter.SearchTerm) ? "" : filter.SearchTerm.ToLower();
         bool loginOk;
 
-        // Only called for rows that passed the dictionary lookup, so profile is non-null here. The
-        // search term is matched as given against the lower-cased name, the literal word "profile"
-        // and the ID. A term like "pro" therefore matches every profile.
+        // A row without a profile never matches here. The lower-cased search term is matched
+        // against the lower-cased name, the literal word "profile" and the ID. A term like "pro"
+        // therefore matches every profile.
         bool matchProfileNameConstraint()
         {
+            if (profile == null)
+            {
+                return false;
+            }
+
             return new[]
                 {
                     profile.Name?.ToLower() ?? "",
