@@ -50,6 +50,9 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                 filtered = filtered.Where(d => d.Name!.Contains(deviceName));
             if (osCaption != null)
                 filtered = filtered.Where(d => d.OsCaption!.Contains(osCaption) || d.OsBuildNumber!.Contains(osCaption));
+            if (locationName != null)
+                filtered = filtered.Where(d => this.dbContext.Device.Any(x => x.ID == d.ID && x.OrganizationLocationId != null
+                    && this.dbContext.OrganizationLocations.Any(l => l.ID == x.OrganizationLocationId && l.LocationName!.Contains(locationName))));
 
             // Ordering by ID keeps Skip/Take pages stable, so consecutive offsets neither repeat
             // nor miss devices.
@@ -224,11 +227,9 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             // Post-filter by locationName (applied after DeviceId resolution)
             if (locationName != null && result.Items != null)
             {
-                // This filter runs after paging, so it only trims the current page. Count then
-                // becomes the number of matches on this page (for example, 3 of 50), not across
-                // all pages.
+                // The query above already applies the location filter before paging, so Count
+                // stays the total across all pages; this only re-checks the current page.
                 var filteredItems = result.Items.Where(item => item.LocationName != null && item.LocationName.Contains(locationName)).ToList();
-                result.Count = filteredItems.Count;
                 result.Items = filteredItems;
             }
 
