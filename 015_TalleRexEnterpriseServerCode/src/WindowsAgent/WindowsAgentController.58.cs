@@ -175,6 +175,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                     throw new Exception($"Device not found for device id: {deviceId}");
 
                 ProviderInfoMs365 providerInfo = null;
+                _securityContext.CheckAccess(dbDevice.OrgItemId);
 
                 int dispatcherId = (await _dispatceService.Value.GetClientDispatcher(deviceId)).ClientDispatcherId;
                 BaseDispatcherClient client = _behaviourDispatcher.Get(dispatcherId);
