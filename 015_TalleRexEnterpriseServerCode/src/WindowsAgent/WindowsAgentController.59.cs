@@ -148,15 +148,17 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             // The interpolated values are sent as SQL parameters. A device is included when the
             // application name appears for it in either the installed view or the uninstalled
             // view, and UNION removes duplicate rows.
-            var query =
-                from di in deviceInfos
-                where ctx.Database.SqlQuery<int>(@$"
+            var appDeviceIds = await ctx.Database.SqlQuery<int>(@$"
                     SELECT vdai.DeviceId FROM dbo.ViewDeviceApp_INSTALLED AS vdai
-                    WHERE vdai.ApplicationName = {application.Name} AND vdai.DeviceId = {di.Id}
+                    WHERE vdai.ApplicationName = {application.Name}
                     UNION
                     SELECT vdau.DeviceId FROM dbo.ViewDeviceApp_UNINSTALLED AS vdau
-                    WHERE vdau.ApplicationName = {application.Name} AND vdau.DeviceId = {di.Id}")
-                .Any()
+                    WHERE vdau.ApplicationName = {application.Name}")
+                .ToListAsync();
+
+            var query =
+                from di in deviceInfos
+                where appDeviceIds.Contains(di.Id)
                 select new
                 {
                     di.Id,
