@@ -173,6 +173,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                     LastLogin = lastLogin,
                     State = state,
                     StateReason = stateReason,
+                    MonitoredStateOnline = e.MonitoredStateOnline,
                     DeviceIconData = e.DeviceIconData,
                     Type = (int)e.DeviceType,
                     CustomGreenScreenOfDeathColor = e.CustomGreenScreenOfDeathColor,
