@@ -172,19 +172,19 @@ public partial class WindowsAgentController : IWindowsAgentController
 					TelemetryInfo last = telemetryReadings[i];
 					TelemetryInfo next = telemetryReadings[i + 1];
 
-					// A gap of exactly 15 minutes counts; at the hub's resolution that is already
-					// one missing reading. Example: readings at 10:00 and 10:45 get zero samples
+					// A gap of exactly 15 minutes is the hub's normal resolution and does not count.
+					// Example: readings at 10:00 and 10:45 get zero samples
 					// at 10:05 and 10:40.
-					if (next.Date - last.Date >= olderThan)
+					if (next.Date - last.Date > olderThan)
 					{
 						gapSamples.Add(GapSample(last, last.Date + intoGap));
 						gapSamples.Add(GapSample(last, next.Date - intoGap));
 					}
 				}
 			}
-			// Union also drops duplicate readings, and the gap samples are appended after the
-			// sorted readings rather than merged in date order.
-			return telemetryReadings.Union(gapSamples).ToArray();
+			// Union also drops duplicate readings, and the result is ordered by date so the gap
+			// samples fall between the readings.
+			return telemetryReadings.Union(gapSamples).OrderBy(o => o.Date).ToArray();
 		}
 		catch (Exception ex)
 		{
