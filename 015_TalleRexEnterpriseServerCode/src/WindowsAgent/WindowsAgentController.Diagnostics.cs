@@ -311,7 +311,8 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             if (notice.IsPartial)
             {
                 html += "<p><strong>This bundle is incomplete</strong>, so anything concluded from"
-                    + " it rests on less than the whole picture: " + notice.FailedCollectors + "</p>";
+                    + " it rests on less than the whole picture: "
+                    + global::System.Net.WebUtility.HtmlEncode(notice.FailedCollectors) + "</p>";
             }
 
             return html;
