@@ -41,6 +41,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             {
                 OrgItemId  = filter.OrgItemId > 0 ? filter.OrgItemId : null,
                 UserId     = filter.UserId    > 0 ? filter.UserId    : null,
+                SettingId  = filter.SettingId,
                 Deleted    = false,
                 OrderBy    = filter.OrderBy,
                 FilterColumn = !string.IsNullOrWhiteSpace(filter.NameSearch) ? "name" : null,
