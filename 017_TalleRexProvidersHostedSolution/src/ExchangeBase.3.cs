@@ -162,9 +162,10 @@ namespace TalleRex.Providers.HostedSolution
         {
             // Any exception, including a "not found" error from Get-Recipient, is swallowed and
             // read as false. A lookup failure cannot be told apart from an absent recipient.
+            Runspace runspace = null;
             try
             {
-                var runspace = OpenRunspace();
+                runspace = OpenRunspace();
 
                 var cmd = new Command("Get-Recipient");
                 cmd.Parameters.Add("Identity", identity);
@@ -175,6 +176,10 @@ namespace TalleRex.Providers.HostedSolution
             }
             catch
             {
+            }
+            finally
+            {
+                CloseRunspace(runspace);
             }
             return false;
         }
@@ -187,9 +192,10 @@ namespace TalleRex.Providers.HostedSolution
         {
             ExchangeLog.LogStart("Get Exchange Dynamic Distribution Groups. Organization id:'" + organizationId + "'");
             List<ExchangeDynamicDistributionGroup> ddgs = new List<ExchangeDynamicDistributionGroup>();
+            Runspace runspace = null;
             try
             {
-                Runspace runspace = OpenRunspace();
+                runspace = OpenRunspace();
 
                 Command cmd = new Command("Get-DynamicDistributionGroup");
                 if (!string.IsNullOrEmpty(identity))
@@ -265,6 +271,7 @@ namespace TalleRex.Providers.HostedSolution
             }
             finally
             {
+                CloseRunspace(runspace);
                 ExchangeLog.LogEnd("Get Exchange Dynamic Distribution Groups. Organization id:'" + organizationId + "'");
             }
             return ddgs.ToArray();
@@ -277,9 +284,10 @@ namespace TalleRex.Providers.HostedSolution
         public virtual string CreateDynamicDistributionGroup(string organizationId, string organizationDistinguishedName, ExchangeDynamicDistributionGroup group)
         {
             ExchangeLog.LogStart("Create Exchange Dynamic Distribution Groups. Organization id:'" + organizationId + "'");
+            Runspace runspace = null;
             try
             {
-                Runspace runspace = OpenRunspace();
+                runspace = OpenRunspace();
                 Command cmd = BuildDynamicDistributionGroupCreateUpdateCommand(organizationId, organizationDistinguishedName, group, false);
                 // An empty string means no group object was returned or creation failed; otherwise
                 // the new group's Guid string is returned.
@@ -300,6 +308,7 @@ namespace TalleRex.Providers.HostedSolution
             }
             finally
             {
+                CloseRunspace(runspace);
                 ExchangeLog.LogEnd("Create Exchange Dynamic Distribution Groups. Organization id:'" + organizationId + "'");
             }
             return string.Empty;
@@ -308,9 +317,10 @@ namespace TalleRex.Providers.HostedSolution
         public virtual bool UpdateDynamicDistributionGroup(string organizationId, string organizationDistinguishedName, ExchangeDynamicDistributionGroup group)
         {
             ExchangeLog.LogStart("Update Exchange Dynamic Distribution Groups. Organization id:'" + organizationId + "'");
+            Runspace runspace = null;
             try
             {
-                Runspace runspace = OpenRunspace();
+                runspace = OpenRunspace();
                 // Passing true makes the builder produce the update form of the command instead of
                 // the create form.
                 Command cmd = BuildDynamicDistributionGroupCreateUpdateCommand(organizationId, organizationDistinguishedName, group, true);
@@ -325,6 +335,7 @@ namespace TalleRex.Providers.HostedSolution
             }
             finally
             {
+                CloseRunspace(runspace);
                 ExchangeLog.LogEnd("Update Exchange Dynamic Distribution Groups. Organization id:'" + organizationId + "'");
             }
             return false;
@@ -333,9 +344,10 @@ namespace TalleRex.Providers.HostedSolution
         public virtual bool RemoveDynamicDistributionGroup(string organizationId, string identity)
         {
             ExchangeLog.LogStart("Remove Dynamic Distribution Group. Organization id:'" + organizationId + "'");
+            Runspace runspace = null;
             try
             {
-                Runspace runspace = OpenRunspace();
+                runspace = OpenRunspace();
                 Command cmd = new Command("Remove-DynamicDistributionGroup");
                 cmd.Parameters.Add("Identity", identity);
                 // Confirm is set to false so removal never waits on an interactive prompt in the
@@ -350,6 +362,7 @@ namespace TalleRex.Providers.HostedSolution
             }
             finally
             {
+                CloseRunspace(runspace);
                 ExchangeLog.LogEnd("Remove Dynamic Distribution Group. Organization id:'" + organizationId + "'");
             }
             return false;
@@ -503,10 +516,10 @@ namespace TalleRex.Providers.HostedSolution
             catch (Exception ex)
             {
                 ExchangeLog.LogError("UpdateDynamicDistributionGroupDeliveryManagement. Error on updating dynamic distibution group. Message:'" + ex.ToString() + "'", ex);
-                CloseRunspace(runspace);
             }
             finally
             {
+                CloseRunspace(runspace);
                 ExchangeLog.LogEnd("Update Exchange Dynamic Distribution Group DeliveryManagement");
             }
             return false;
@@ -654,10 +667,10 @@ namespace TalleRex.Providers.HostedSolution
             catch (Exception ex)
             {
                 ExchangeLog.LogError("UpdateDynamicDistributionGroupMessageApproval. Error on updating dynamic distibution group. Message:'" + ex.ToString() + "'", ex);
-                CloseRunspace(runspace);
             }
             finally
             {
+                CloseRunspace(runspace);
                 ExchangeLog.LogEnd("Update Exchange Dynamic Distribution Group MessageApproval");
             }
             return false;

@@ -22,9 +22,10 @@ namespace TalleRex.Providers.HostedSolution
         public List<ExchangeRMSTemplate> GetRMSTemplate()
         {
             var retval = new List<ExchangeRMSTemplate>();
+            Runspace path = null;
             try
             {
-                var path = OpenRunspace();
+                path = OpenRunspace();
                 // create command
                 var cmd = new Command("Get-RMSTemplate");
                 // run command
@@ -47,6 +48,10 @@ namespace TalleRex.Providers.HostedSolution
                 ExchangeLog.LogError(string.Format(
                      "GetRMSTemplate. Message:'{0}'", ex), ex);
             }
+            finally
+            {
+                CloseRunspace(path);
+            }
             return retval;
         }
 
@@ -57,9 +62,10 @@ namespace TalleRex.Providers.HostedSolution
         public List<ExchangeOMEConfiguration> GetOMEConfiguration()
         {
             var retval = new List<ExchangeOMEConfiguration>();
+            Runspace path = null;
             try
             {
-                var path = OpenRunspace();
+                path = OpenRunspace();
                 // create command
                 var cmd = new Command("Get-OMEConfiguration");
                 // run command
@@ -81,6 +87,10 @@ namespace TalleRex.Providers.HostedSolution
                 ExchangeLog.LogError(string.Format(
                         "GetOMEConfiguration. Message:'{0}'", ex), ex);
             }
+            finally
+            {
+                CloseRunspace(path);
+            }
             return retval;
         }
 
@@ -91,9 +101,10 @@ namespace TalleRex.Providers.HostedSolution
         public List<ExchangeDataClassification> GetDataClassification()
         {
             var retval = new List<ExchangeDataClassification>();
+            Runspace path = null;
             try
             {
-                var path = OpenRunspace();
+                path = OpenRunspace();
                 // create command
                 var cmd = new Command("Get-DataClassification");
                 // run command
@@ -115,6 +126,10 @@ namespace TalleRex.Providers.HostedSolution
                 ExchangeLog.LogError(string.Format(
                         "GetDataClassification. Message:'{0}'", ex), ex);
             }
+            finally
+            {
+                CloseRunspace(path);
+            }
             return retval;
         }
         #endregion
@@ -127,9 +142,10 @@ namespace TalleRex.Providers.HostedSolution
         public List<ExchangeOutboundConnector> GetOutboundConnector()
         {
             var retval = new List<ExchangeOutboundConnector>();
+            Runspace path = null;
             try
             {
-                var path = OpenRunspace();
+                path = OpenRunspace();
                 // create command
                 var cmd = new Command("Get-OutboundConnector");
                 // run command
@@ -151,6 +167,10 @@ namespace TalleRex.Providers.HostedSolution
                 ExchangeLog.LogError(string.Format(
                         "GetOutboundConnector. Message:'{0}'", ex), ex);
             }
+            finally
+            {
+                CloseRunspace(path);
+            }
             return retval;
         }
         #endregion
@@ -167,10 +187,11 @@ namespace TalleRex.Providers.HostedSolution
             // The shell cmdlets take the organizational unit as a canonical name, so the directory
             // path is converted once and reused by both commands.
             var organizationDistinguishedNameForPS = ConvertADPathToCanonicalName(organizationDistinguishedName);
+            Runspace path = null;
             try
             {
                 // open runspace
-                var path = OpenRunspace();
+                path = OpenRunspace();
                 // create command
                 var cmd = new Command("Get-DynamicDistributionGroup");
                 // add parameters
@@ -189,13 +210,17 @@ namespace TalleRex.Providers.HostedSolution
                         "AddCommonDynamicDistributionGroupForTransportRulesIfNotExist. Organization id:'{0}'. Message:'{1}'",
                         organizationId, ex), ex);
             }
+            finally
+            {
+                CloseRunspace(path);
+            }
 
             // Reached whenever the lookup found nothing or threw, so a failed lookup still leads
             // to a create attempt.
             try
             {
                 // open runspace
-                var path = OpenRunspace();
+                path = OpenRunspace();
                 // create command
                 var cmd = new Command("New-DynamicDistributionGroup");
                 // add parameters
@@ -219,6 +244,10 @@ namespace TalleRex.Providers.HostedSolution
                 ExchangeLog.LogError(string.Format(
                         "AddCommonDynamicDistributionGroupForTransportRulesIfNotExist. Organization id:'{0}'. Message:'{1}'",
                         organizationId, ex), ex);
+            }
+            finally
+            {
+                CloseRunspace(path);
             }
         }
         #endregion
