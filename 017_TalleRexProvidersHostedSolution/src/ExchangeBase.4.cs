@@ -148,6 +148,7 @@ namespace TalleRex.Providers.HostedSolution
 			finally
 			{
 				ExchangeLog.LogEnd("Update Exchange Dynamic Distribution Group EmailOptions");
+				CloseRunspace(runSpace);
 			}
 			// Any exception gives false, even one from the second command after the address list
 			// was already replaced. The group can therefore be left partly updated.
@@ -162,9 +163,10 @@ namespace TalleRex.Providers.HostedSolution
 		private void AddAdditionalParametersOnCreationOfDynamicDistributionGroup(string organizationId, string identity, ExchangeDynamicDistributionGroup group)
 		{
 			//New-DynamicDistributionGroup does not support all parameters for creation..
+			Runspace runSpace = null;
 			try
 			{
-				Runspace runSpace = OpenRunspace();
+				runSpace = OpenRunspace();
 
 				//Update notes, managedby
 				Command cmd = new Command("Set-DynamicDistributionGroup");
@@ -179,6 +181,10 @@ namespace TalleRex.Providers.HostedSolution
 			catch (Exception ex)
 			{
 				ExchangeLog.LogError("UpdateAdditionalParametersOnCreationOfDynamicDistributionGroup. Error on updating dynamic distibution group. Organization id:'" + organizationId + "'. Message:'" + ex.ToString() + "'", ex);
+			}
+			finally
+			{
+				CloseRunspace(runSpace);
 			}
 		}
 
@@ -276,11 +282,12 @@ namespace TalleRex.Providers.HostedSolution
 			// A partly filled result is returned even on error. Fields whose lookup found nothing
 			// or failed stay unset, but MailboxName is always set.
 			ExchangeMailboxUsageLimitOnly mailboxUsageAndLimit = new ExchangeMailboxUsageLimitOnly();
+			Runspace runSpace = null;
 			try
 			{
 				mailboxUsageAndLimit.MailboxName = mailboxName; //Store the name for future reference
 
-				Runspace runSpace = OpenRunspace();
+				runSpace = OpenRunspace();
 				//Retrieve the limit
 				Command cmdLimit = new Command("Get-Mailbox");
 				cmdLimit.Parameters.Add("Identity", mailboxName);
@@ -315,6 +322,7 @@ namespace TalleRex.Providers.HostedSolution
 			finally
 			{
 				ExchangeLog.LogEnd("Get Exchange Mailbox Usage And Limit Only");
+				CloseRunspace(runSpace);
 			}
 			return mailboxUsageAndLimit;
 		}
