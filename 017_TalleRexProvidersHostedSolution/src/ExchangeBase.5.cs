@@ -24,9 +24,10 @@ namespace TalleRex.Providers.HostedSolution
 			ExchangeLog.LogStart("Get Transport Rules. Organization id:'" + organizationId + "'.");
 			List<ExchangeTransportRule> transportRules = new List<ExchangeTransportRule>();
 
+			Runspace runspace = null;
 			try
 			{
-				Runspace runspace = OpenRunspace();
+				runspace = OpenRunspace();
 				Command cmd = new Command("Get-TransportRule");
 				// With no identity the command is run without a filter and returns every rule the
 				// shell can see.
@@ -289,6 +290,7 @@ namespace TalleRex.Providers.HostedSolution
 			}
 			finally
 			{
+				CloseRunspace(runspace);
 				ExchangeLog.LogEnd("GetTransportRules");
 			}
 
@@ -304,9 +306,10 @@ namespace TalleRex.Providers.HostedSolution
 		public string CreateTransportRule(string organizationId, string organizationDistinguishedName, ExchangeTransportRule rule)
 		{
 			ExchangeLog.LogStart("Create Transport Rule");
+			Runspace runspace = null;
 			try
 			{
-				Runspace runspace = OpenRunspace();
+				runspace = OpenRunspace();
 
 				object[] errors;
 				// false selects the create form of the shared command builder. The same builder
@@ -332,6 +335,7 @@ namespace TalleRex.Providers.HostedSolution
 			}
 			finally
 			{
+				CloseRunspace(runspace);
 				ExchangeLog.LogEnd("Create Transport Rule");
 			}
 		}
@@ -343,9 +347,10 @@ namespace TalleRex.Providers.HostedSolution
 		public bool UpdateTransportRule(string organizationId, string organizationDistinguishedName, ExchangeTransportRule rule)
 		{
 			ExchangeLog.LogStart("Update Transport Rule");
+			Runspace runspace = null;
 			try
 			{
-				Runspace runspace = OpenRunspace();
+				runspace = OpenRunspace();
 				object[] errors;
 				// The command output is not needed here; only the error list decides the outcome.
 				ExecuteShellCommand(runspace, CreateUpdateTransportRuleCommand(organizationId, organizationDistinguishedName, rule, true), out errors);
@@ -367,6 +372,7 @@ namespace TalleRex.Providers.HostedSolution
 			}
 			finally
 			{
+				CloseRunspace(runspace);
 				ExchangeLog.LogEnd("Update Transport Rule");
 			}
 		}
