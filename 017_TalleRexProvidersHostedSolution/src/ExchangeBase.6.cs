@@ -60,6 +60,8 @@ namespace TalleRex.Providers.HostedSolution
 			}
 			finally
 			{
+				CloseRunspace(executor);
+
 				ExchangeLog.LogEnd("Remove Transport Rule");
 			}
 		}
@@ -99,6 +101,8 @@ namespace TalleRex.Providers.HostedSolution
 			}
 			finally
 			{
+				CloseRunspace(executor);
+
 				ExchangeLog.LogEnd("Enable Transport Rule");
 			}
 		}
@@ -137,6 +141,8 @@ namespace TalleRex.Providers.HostedSolution
 			}
 			finally
 			{
+				CloseRunspace(executor);
+
 				ExchangeLog.LogEnd("Disable Transport Rule");
 			}
 		}
@@ -183,6 +189,8 @@ namespace TalleRex.Providers.HostedSolution
 			}
 			finally
 			{
+				CloseRunspace(executor);
+
 				ExchangeLog.LogEnd("Update Transport Rule Priority");
 			}
 		}
