@@ -421,7 +421,7 @@ namespace TalleRex.Providers.HostedSolution
         }
 
         /// <summary>
-        /// Failures are logged and not rethrown, so the caller cannot detect that the reply
+        /// Failures are logged and rethrown, so the caller can detect that the reply
         /// settings were not applied.
         /// </summary>
         public virtual void SetOOO(string accountName, ExchangeOOO exchangeOoo)
@@ -450,6 +450,7 @@ namespace TalleRex.Providers.HostedSolution
             catch (Exception ex)
             {
                 ExchangeLog.LogError(ex);
+                throw;
             }
             finally
             {
@@ -746,9 +747,9 @@ namespace TalleRex.Providers.HostedSolution
         }
 
         /// <summary>
-        /// Three outcomes are possible. Null means no rule exists. A populated rule is returned
-        /// when the rule is found. After a logged failure the method returns a rule whose Scope is
-        /// left at its default, which looks the same as a found rule.
+        /// Two results are possible. Null means no rule exists. A populated rule is returned
+        /// when the rule is found. A failure is logged and rethrown to the caller, so it is
+        /// never mistaken for a found rule.
         /// </summary>
         public virtual JournalingEmailRule GetJournalingRule(string email)
         {
@@ -776,6 +777,7 @@ namespace TalleRex.Providers.HostedSolution
             catch (Exception ex)
             {
                 ExchangeLog.LogError(ex);
+                throw;
             }
             finally
             {
