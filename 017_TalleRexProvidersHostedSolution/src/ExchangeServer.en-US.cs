@@ -144,8 +144,8 @@ namespace TalleRex.Providers.HostedSolution
                 result.Parameters.Add("MarkImportance", !rule.MarkImportance.HasValue ? null : Enum.GetName(typeof(MailboxrRuleImportance), rule.MarkImportance.Value));
             if (updateMode || rule.MessageTypeMatches.HasValue)
                 result.Parameters.Add("MessageTypeMatches", !rule.MessageTypeMatches.HasValue ? null : Enum.GetName(typeof(MailboxrRuleMessageType), rule.MessageTypeMatches.Value));
-            // This is added only when a folder name is given, whether creating or updating.
-            if (!string.IsNullOrEmpty(rule.MoveToFolder))
+            // This is always added in update mode, and in create mode only when a folder name is given.
+            if (updateMode || !string.IsNullOrEmpty(rule.MoveToFolder))
                 result.Parameters.Add("MoveToFolder", string.IsNullOrEmpty(rule.MoveToFolder) ? null : GetMailboxFolderId(accountName, rule.MoveToFolder));
             if (updateMode || rule.MyNameInCcBox)
                 result.Parameters.Add("MyNameInCcBox", rule.MyNameInCcBox);

@@ -103,9 +103,9 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
             if (isForUpdate || rule.MarkAsRead) ret.AddParameter("MarkAsRead", rule.MarkAsRead);
             if (isForUpdate || rule.MarkImportance != null) ret.AddParameter("MarkImportance", rule.MarkImportance == null ? null : Enum.GetName(typeof(ExchangeOnlineMailboxRuleImportance), rule.MarkImportance));
             if (isForUpdate || rule.MessageTypeMatches != null) ret.AddParameter("MessageTypeMatches", rule.MessageTypeMatches == null ? null : Enum.GetName(typeof(ExchangeOnlineMailboxRuleMessageType), rule.MessageTypeMatches));
-            // Unlike CopyToFolder, this is sent only when a folder is set, even on update. An
-            // existing move action is therefore left unchanged when the field is empty.
-            if (!string.IsNullOrEmpty(rule.MoveToFolder)) ret.AddParameter("MoveToFolder", string.IsNullOrEmpty(rule.MoveToFolder) ? null : GetMailboxFolderId(accountName, rule.MoveToFolder));
+            // As with CopyToFolder, null is sent on update when there is no folder, which clears
+            // the move action.
+            if (isForUpdate || !string.IsNullOrEmpty(rule.MoveToFolder)) ret.AddParameter("MoveToFolder", string.IsNullOrEmpty(rule.MoveToFolder) ? null : GetMailboxFolderId(accountName, rule.MoveToFolder));
             if (isForUpdate || rule.MyNameInCcBox) ret.AddParameter("MyNameInCcBox", rule.MyNameInCcBox);
             if (isForUpdate || rule.MyNameInToBox) ret.AddParameter("MyNameInToBox", rule.MyNameInToBox);
             if (isForUpdate || rule.MyNameInToOrCcBox) ret.AddParameter("MyNameInToOrCcBox", rule.MyNameInToOrCcBox);
