@@ -21,9 +21,9 @@ namespace TalleRex.EnterpriseServer.DataBase
                 // query.
                 if (((string)com.ExecuteScalar())?.Contains("Express") == true)
                     return false;
-                // The cast to bit lets ExecuteScalar be unboxed directly as bool.
+                // The cast to bit lets ExecuteScalar be matched as bool; a NULL property reports no support.
                 com.CommandText = "SELECT CAST(DatabasePropertyEx(DB_Name(), 'IsXTPSupported') as bit)";
-                return (bool)com.ExecuteScalar();
+                return com.ExecuteScalar() is bool supported && supported;
             }
         }
     }
