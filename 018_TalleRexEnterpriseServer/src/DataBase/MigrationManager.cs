@@ -273,8 +273,8 @@ namespace TalleRex.EnterpriseServer.DataBase
                                     BEGIN
                                         ALTER TABLE [Versions] ADD [Version] BIGINT NULL;
                                         -- Set initial version to 0 for existing records
-                                        UPDATE [Versions] SET [Version] = 0 WHERE [Version] IS NULL;
-                                        ALTER TABLE [Versions] ALTER COLUMN [Version] BIGINT NOT NULL;
+                                        EXEC('UPDATE [Versions] SET [Version] = 0 WHERE [Version] IS NULL;');
+                                        EXEC('ALTER TABLE [Versions] ALTER COLUMN [Version] BIGINT NOT NULL;');
                                     END
                                     
                                     IF COL_LENGTH('Versions', 'BuildDate') IS NULL
