@@ -115,10 +115,10 @@ namespace TalleRex.Portal.ExchangeServer
                 int quota = context.Quotas["Exchange2013.MailboxRulesCount"].QuotaAllocatedValue;
 
                 int usedCount = ES.Services.ExchangeServer.GetExchangeMailboxOrgRulesCount(ItemId);
-                // Passing null counts rules across all organizations, so the others' share is the
-                // total minus this organization's count; for example 7 total and 3 here gives 4
-                // used by others.
-                int totalCount = ES.Services.ExchangeServer.GetExchangeMailboxOrgRulesCount(null);
+                // The space's usage counts the rules of every organization in it, so the others'
+                // share is that total minus this organization's count; for example 7 total and 3
+                // here gives 4 used by others.
+                int totalCount = context.Quotas["Exchange2013.MailboxRulesCount"].QuotaUsedValue;
 
 
                 rulesQuota.QuotaUsedValue = usedCount;

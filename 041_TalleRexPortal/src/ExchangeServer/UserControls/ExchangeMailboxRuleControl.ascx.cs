@@ -468,7 +468,7 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
 					var packageContext = PackagesHelper.GetCachedPackageContext(PanelSecurity.PackageId);
 					var quota = packageContext.Quotas["Exchange2013.MailboxRulesCount"];
 					var quotaValue = quota.QuotaAllocatedValue;
-					if (quotaValue != -1 && ES.Services.ExchangeServer.GetExchangeMailboxOrgRulesCount(null) >= quotaValue)
+					if (quotaValue != -1 && quota.QuotaUsedValue >= quotaValue)
 					{
 						OnMessage(MessageBoxType.Warning, "EXCHANGE_MAILBOX_RULE_QUOTA_REACHED");
 						return false;
