@@ -264,7 +264,11 @@ WHERE ItemID = @ItemID
 
 
 IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
-RAISERROR('You are not allowed to access this package', 16, 1)
+BEGIN
+	RAISERROR('You are not allowed to access this package', 16, 1)
+	EXEC CloseCYNEDEXKey
+	RETURN
+END
 
 IF @AccountTypes IS NULL OR @AccountTypes LIKE '%[^0-9, ]%'
 BEGIN
@@ -273,7 +277,7 @@ BEGIN
 	RETURN
 END
 
-IF REPLACE(REPLACE(ISNULL(@FilterColumn, ''), '[', ''), ']', '') LIKE '%[^A-Za-z0-9_. ]%'
+IF REPLACE(REPLACE(ISNULL(@FilterColumn, ''), '[', ''), ']', '') LIKE '%[^A-Za-z0-9_.]%'
 BEGIN
 	RAISERROR('Invalid filter column', 16, 1)
 	EXEC CloseCYNEDEXKey
