@@ -411,7 +411,7 @@ GO
         Execute.Sql(@"
 ALTER PROCEDURE [dbo].[GetExchangeMailboxesStatistics]
 (
-	@ItemId int = 9
+	@ItemId int
 )
 AS
 BEGIN
