@@ -12,9 +12,9 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
 	{
 		public override void Up()
 		{
-			// Renumbers rows whose DatabaseVersion is '0' to -1, -2, … newest BuildDate first, so
-			// three such rows become -1, -2 and -3. Each UPDATE matches by value and hits every
-			// remaining '0' row, so later passes may find nothing left to change.
+			// Renumbers rows whose Version is 0 (the rows of an older schema) to -1, -2, … newest
+			// BuildDate first, so three such rows become -1, -2 and -3 and the key below can be put
+			// on Version.
 			Execute.Sql(@"	DECLARE @CNT INT
 
             DECLARE @VAL VARCHAR(50)
@@ -30,7 +30,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
 
                 FOR
 
-            SELECT [DatabaseVersion] FROM [Versions] WHERE [DatabaseVersion] = '0' ORDER BY [BuildDate] DESC
+            SELECT [DatabaseVersion] FROM [Versions] WHERE [Version] = 0 ORDER BY [BuildDate] DESC
 
                 OPEN @CURSOR
 
@@ -40,7 +40,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
 
             BEGIN
 
-            UPDATE [Versions] SET [DatabaseVersion] = CAST(@CNT AS VARCHAR(1024)) WHERE [DatabaseVersion] = @VAL
+            UPDATE [Versions] SET [Version] = @CNT WHERE [DatabaseVersion] = @VAL
 
             SET @CNT = @CNT - 1
 
