@@ -151,7 +151,8 @@ SELECT
 	Settings=ISNULL(dbo.CYNEDEXDecryptString(d.Settings),d.Settings),
 	D.UpdateInProcess
 ' +	@fromSql +'
-	JOIN @Items I ON I.ID = D.ID'
+	JOIN @Items I ON I.ID = D.ID
+	ORDER BY ' + @OrderBy
 
 print @sql
 	
@@ -167,7 +168,7 @@ GO
 			// Grid variant joins each device to its owning package and user. This makes Username
 			// available to the default filter and to the output. OrganizationLocationId 0 matches
 			// devices with no location (NULL or 0), a positive value matches exactly, and a
-			// negative value adds no location filter. Unlike GetDevicesPaged, the page is
+			// negative value adds no location filter. As in GetDevicesPaged, the page is
 			// re-sorted by the same ORDER BY, since the join to @Items does not preserve row
 			// order.
 			this.Execute.Sql(@"
