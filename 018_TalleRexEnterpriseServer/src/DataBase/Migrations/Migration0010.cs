@@ -126,7 +126,8 @@ SELECT
 	Settings=ISNULL(dbo.CYNEDEXDecryptString(d.Settings),d.Settings),
 	D.UpdateInProcess
 ' +	@fromSql +'
-	JOIN @Items I ON I.ID = D.ID'
+	JOIN @Items I ON I.ID = D.ID
+	ORDER BY ' + @orderBy
 
 print @sql
 	

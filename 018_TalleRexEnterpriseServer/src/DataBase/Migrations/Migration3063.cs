@@ -418,7 +418,8 @@ SELECT
 	u.FullName AS ExclusionReasonUpdatedByFullName,
 	D.IpGeolocationDataId
 ' +	@fromSql +'
-	JOIN @Items I ON I.ID = D.ID'
+	JOIN @Items I ON I.ID = D.ID
+	ORDER BY ' + @orderBy
 
 exec sp_executesql @sql, N'@WithInfo bit, @Deleted bit, @ItemID int, @StartRow int, @MaximumRows int, @FilterValue nvarchar(50)',
 @WithInfo, @Deleted, @ItemID, @StartRow, @MaximumRows, @FilterValue
