@@ -700,7 +700,7 @@ BEGIN
     UPDATE EcInvoiceItems
     SET InvoiceId = @InvoiceId,
         Name = dbo.NewFieldEncrypt(EcProducts.Name),
-	    Description = dbo.NewFieldEncrypt(COALESCE(EcInvoiceItems.Description + ' ', '') + COALESCE(EcProducts.Description, ''))
+	    Description = dbo.NewFieldEncrypt(COALESCE(dbo.NewFieldDecrypt(EcInvoiceItems.Description) + ' ', '') + COALESCE(EcProducts.Description, ''))
     FROM EcTransactions
 		JOIN EcInvoiceItems ON EcInvoiceItems.TransactionId=EcTransactions.Id AND EcInvoiceItems.UserId=EcTransactions.UserId 
 		JOIN EcSubscriptions ON EcSubscriptions.Id = EcTransactions.SubscriptionId AND EcSubscriptions.UserId = EcTransactions.UserId
