@@ -67,7 +67,10 @@ SELECT @PackageID = PackageID FROM HostingPlans
 WHERE PlanID = @PlanID
 
 IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+BEGIN
 RAISERROR('You are not allowed to access this package', 16, 1)
+RETURN
+END
 
 -- check if some packages uses this plan
 IF EXISTS (SELECT PackageID FROM Packages WHERE PlanID = @PlanID)
