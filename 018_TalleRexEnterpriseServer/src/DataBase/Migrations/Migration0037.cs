@@ -12,7 +12,7 @@ public class Migration0037 : Migration
     public override void Up()
     {
         // Id is an nvarchar(256) primary key, and OrganizationId is indexed for lookups by
-        // organization. Ip allows 15 characters, which fits dotted IPv4 text. Every block checks
+        // organization. Ip allows 45 characters, which fits IPv4 and IPv6 text. Every block checks
         // for existing rows first, so the script can be rerun. The task is registered with RoleID
         // 1, and WEB_PORTAL_URL has no default.
         Execute.Sql(@"
@@ -26,7 +26,7 @@ BEGIN
 		[LastName] nvarchar(50) NULL,
 		[Email] nvarchar(256) NULL,
 		[Phone] nvarchar(20) NULL,
-		[Ip] nvarchar(15) NULL,
+		[Ip] nvarchar(45) NULL,
 		[AntiForgeryKey] nvarchar(256) NULL,
 		[AgreementUrl] nvarchar(256) NULL
 	)
