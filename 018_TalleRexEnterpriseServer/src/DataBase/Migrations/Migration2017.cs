@@ -96,6 +96,7 @@ namespace TalleRex.EnterpriseServer.Database.Migrations
             SET @SortColumn = 'UsagePercentage DESC'
 
             IF @SortColumn LIKE '%[^A-Za-z0-9_., ]%'
+            OR REPLACE(REPLACE(REPLACE(@SortColumn + ',', ' ASC,', ','), ' DESC,', ','), ', ', ',') LIKE '% %'
             SET @SortColumn = 'UsagePercentage DESC'
 
             SET @sql = @sql + ' ORDER BY ' + @SortColumn + ' '

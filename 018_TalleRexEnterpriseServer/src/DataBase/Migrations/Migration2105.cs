@@ -223,6 +223,7 @@ WHERE (@PackageID = -1 AND P.UserID = @UserID) OR
 IF @SortColumn = '' OR @SortColumn IS NULL
 SET @SortColumn = 'UsagePercentage DESC'
 IF @SortColumn LIKE '%[^a-zA-Z0-9_., ]%'
+OR REPLACE(REPLACE(REPLACE(@SortColumn + ',', ' ASC,', ','), ' DESC,', ','), ', ', ',') LIKE '% %'
 SET @SortColumn = 'UsagePercentage DESC'
 
 SET @sql = @sql + ' ORDER BY ' + @SortColumn + ' '
