@@ -170,13 +170,15 @@ AS
 			DECLARE @SharepoitSpace int =dbo.GetPackageAllocatedQuota(@PackageID,208) -- SharePoint Server
 			DECLARE @HostedSharePointEnterprise int=dbo.GetPackageAllocatedQuota(@PackageID,551) -- HostedSharePointEnterprise.MaxStorage
 
+			SET @Result=0
+
 			IF(@ExchangeDiskSpace>0)
 				SET @Result =@Result + @ExchangeDiskSpace
 
-			IF(@ExchangeDiskSpace>0)
+			IF(@SharepoitSpace>0)
 				SET @Result =@Result + @SharepoitSpace
 
-			IF(@ExchangeDiskSpace>0)
+			IF(@HostedSharePointEnterprise>0)
 				SET @Result =@Result + @HostedSharePointEnterprise
 		END
 		
@@ -239,7 +241,7 @@ AS
 
 		ELSE IF @ResourceGroupId=33 -- VPS2012
 		BEGIN
-			SET @Result=dbo.GetPackageAllocatedQuota(@PackageID,559)*1024 -- VPS2012.Hdd (Hard Drive size, GB) 
+			SET @Result=dbo.GetPackageAllocatedQuota(@PackageID,559) -- VPS2012.Hdd (Hard Drive size, GB) 
 		
 			IF @Result>0
 			SET @Result=@Result*1024 --convert to megabytes
@@ -247,7 +249,7 @@ AS
 
 		ELSE IF @ResourceGroupId=34 -- VPS2016
 		BEGIN
-			SET @Result=dbo.GetPackageAllocatedQuota(@PackageID,775)*1024 -- VPS2016.Hdd (Hard Drive size, GB) 
+			SET @Result=dbo.GetPackageAllocatedQuota(@PackageID,775) -- VPS2016.Hdd (Hard Drive size, GB) 
 		
 			IF @Result>0
 			SET @Result=@Result*1024 --convert to megabytes
@@ -255,7 +257,7 @@ AS
 
 		ELSE IF @ResourceGroupId=40 -- VPSForPC
 		BEGIN
-			SET @Result=dbo.GetPackageAllocatedQuota(@PackageID,351)*1024 -- VPSForPC.Hdd(Hard Drive size, GB) 
+			SET @Result=dbo.GetPackageAllocatedQuota(@PackageID,351) -- VPSForPC.Hdd(Hard Drive size, GB) 
 		
 			IF @Result>0
 			SET @Result=@Result*1024 --convert to megabytes
@@ -393,13 +395,17 @@ CREATE PROCEDURE [dbo].[GetPackagesDiskspacePaged]
     EXEC OpenCYNEDEXKey
 
     IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+    BEGIN
     RAISERROR('You are not allowed to access this package', 16, 1)
+    EXEC CloseCYNEDEXKey
+    RETURN
+    END
 
     DECLARE @sql nvarchar(4000)
 
     SET @sql = '
     DECLARE @EndRow int
-    SET @EndRow = @StartRow + @MaximumRows
+    SET @EndRow = @StartRow + @MaximumRows - 1
 
     DECLARE @Report TABLE
     (
@@ -455,6 +461,10 @@ CREATE PROCEDURE [dbo].[GetPackagesDiskspacePaged]
     SET @SortColumn = 'UsagePercentage DESC'
 
     IF @SortColumn LIKE '%[^a-zA-Z0-9_., ]%'
+    SET @SortColumn = 'UsagePercentage DESC'
+
+    IF CHARINDEX(' ', @SortColumn) > 0
+	    AND SUBSTRING(@SortColumn, CHARINDEX(' ', @SortColumn), 50) NOT IN (' ASC', ' DESC')
     SET @SortColumn = 'UsagePercentage DESC'
 
     SET @sql = @sql + ' ORDER BY ' + @SortColumn + ' '

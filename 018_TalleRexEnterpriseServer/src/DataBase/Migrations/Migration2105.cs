@@ -154,7 +154,7 @@ DECLARE @sql nvarchar(4000)
 
 SET @sql = '
 DECLARE @EndRow int
-SET @EndRow = @StartRow + @MaximumRows
+SET @EndRow = @StartRow + @MaximumRows - 1
 
 DECLARE @Report TABLE
 (
