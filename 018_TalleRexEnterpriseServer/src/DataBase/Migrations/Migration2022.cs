@@ -181,7 +181,10 @@ CREATE PROCEDURE [dbo].[GetHostingPlanQuotas]
 AS
 
 IF dbo.CheckActorParentPackageRights(@ActorID, @PackageID) = 0
+BEGIN
 RAISERROR('You are not allowed to access this package', 16, 1)
+RETURN
+END
 
 DECLARE @IsAddon bit
 
