@@ -26,7 +26,10 @@ AS
 
 
 IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+BEGIN
 RAISERROR('You are not allowed to access this package', 16, 1)
+RETURN
+END
 
 DECLARE @PlanID int, @ParentPackageID int
 SELECT @PlanID = PlanID, @ParentPackageID = ParentPackageID FROM Packages
