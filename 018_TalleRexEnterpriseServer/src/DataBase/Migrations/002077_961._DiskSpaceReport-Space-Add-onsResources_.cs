@@ -28,7 +28,10 @@ CREATE PROCEDURE [dbo].[GetPackageDiskspace]
 AS
 
 IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+BEGIN
 RAISERROR('You are not allowed to access this package', 16, 1)
+RETURN
+END
 
 SELECT
 	RG.GroupID,
@@ -91,13 +94,17 @@ AS
 EXEC OpenCYNEDEXKey
 
 IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+BEGIN
 RAISERROR('You are not allowed to access this package', 16, 1)
+EXEC CloseCYNEDEXKey
+RETURN
+END
 
 DECLARE @sql nvarchar(4000)
 
 SET @sql = '
 DECLARE @EndRow int
-SET @EndRow = @StartRow + @MaximumRows
+SET @EndRow = @StartRow + @MaximumRows - 1
 
 DECLARE @Report TABLE
 (

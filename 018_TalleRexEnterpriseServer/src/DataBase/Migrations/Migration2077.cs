@@ -28,7 +28,7 @@ namespace TalleRex.EnterpriseServer.Database.Migrations
             // is accepted only when, after an ASC or DESC suffix is stripped, it contains nothing
             // but letters, digits, underscore and dot; any other value falls back to
             // UsagePercentage DESC. Rows are numbered from 0, and the BETWEEN test includes both
-            // ends, so each page returns rows StartRow through StartRow + MaximumRows.
+            // ends, so each page returns rows StartRow through StartRow + MaximumRows - 1.
             Execute.Sql(@"IF EXISTS (SELECT * FROM sys.objects WHERE type = 'P' AND name = 'GetPackageDiskspace')
 DROP PROCEDURE GetPackageDiskspace
 GO
@@ -45,7 +45,10 @@ CREATE PROCEDURE [dbo].[GetPackageDiskspace]
 AS
 
 IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+BEGIN
 RAISERROR('You are not allowed to access this package', 16, 1)
+RETURN
+END
 
 SELECT
 	RG.GroupID,
@@ -108,13 +111,17 @@ AS
 EXEC OpenCYNEDEXKey
 
 IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+BEGIN
 RAISERROR('You are not allowed to access this package', 16, 1)
+EXEC CloseCYNEDEXKey
+RETURN
+END
 
 DECLARE @sql nvarchar(4000)
 
 SET @sql = '
 DECLARE @EndRow int
-SET @EndRow = @StartRow + @MaximumRows
+SET @EndRow = @StartRow + @MaximumRows - 1
 
 DECLARE @Report TABLE
 (
