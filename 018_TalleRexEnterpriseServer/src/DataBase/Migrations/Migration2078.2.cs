@@ -220,7 +220,7 @@ BEGIN
 
 	ELSE IF @ResourceGroupId=33 -- VPS2012
 	BEGIN
-		SET @Result=dbo.GetPackageAllocatedQuota(@PackageID,559)*1024 -- VPS2012.Hdd (Hard Drive size, GB) 
+		SET @Result=dbo.GetPackageAllocatedQuota(@PackageID,559) -- VPS2012.Hdd (Hard Drive size, GB) 
 		
 		IF @Result>0
 		SET @Result=@Result*1024 --convert to megabytes
@@ -228,7 +228,7 @@ BEGIN
 
 	ELSE IF @ResourceGroupId=34 -- VPS2016
 	BEGIN
-		SET @Result=dbo.GetPackageAllocatedQuota(@PackageID,775)*1024 -- VPS2016.Hdd (Hard Drive size, GB) 
+		SET @Result=dbo.GetPackageAllocatedQuota(@PackageID,775) -- VPS2016.Hdd (Hard Drive size, GB) 
 		
 		IF @Result>0
 		SET @Result=@Result*1024 --convert to megabytes
@@ -236,7 +236,7 @@ BEGIN
 
 	ELSE IF @ResourceGroupId=40 -- VPSForPC
 	BEGIN
-		SET @Result=dbo.GetPackageAllocatedQuota(@PackageID,351)*1024 -- VPSForPC.Hdd(Hard Drive size, GB) 
+		SET @Result=dbo.GetPackageAllocatedQuota(@PackageID,351) -- VPSForPC.Hdd(Hard Drive size, GB) 
 		
 		IF @Result>0
 		SET @Result=@Result*1024 --convert to megabytes
