@@ -384,10 +384,10 @@ BEGIN
 		IF(@ExchangeDiskSpace>0)
 			SET @Result =@Result + @ExchangeDiskSpace
 
-		IF(@ExchangeDiskSpace>0)
+		IF(@SharepoitSpace>0)
 			SET @Result =@Result + @SharepoitSpace
 
-		IF(@ExchangeDiskSpace>0)
+		IF(@HostedSharePointEnterprise>0)
 			SET @Result =@Result + @HostedSharePointEnterprise
 	END
 		
@@ -450,7 +450,7 @@ BEGIN
 
 	ELSE IF @ResourceGroupId=33 -- VPS2012
 	BEGIN
-		SET @Result=dbo.GetPackageAllocatedQuota(@PackageID,559)*1024 -- VPS2012.Hdd (Hard Drive size, GB) 
+		SET @Result=dbo.GetPackageAllocatedQuota(@PackageID,559) -- VPS2012.Hdd (Hard Drive size, GB) 
 		
 		IF @Result>0
 		SET @Result=@Result*1024 --convert to megabytes
@@ -458,7 +458,7 @@ BEGIN
 
 	ELSE IF @ResourceGroupId=34 -- VPS2016
 	BEGIN
-		SET @Result=dbo.GetPackageAllocatedQuota(@PackageID,775)*1024 -- VPS2016.Hdd (Hard Drive size, GB) 
+		SET @Result=dbo.GetPackageAllocatedQuota(@PackageID,775) -- VPS2016.Hdd (Hard Drive size, GB) 
 		
 		IF @Result>0
 		SET @Result=@Result*1024 --convert to megabytes
@@ -466,7 +466,7 @@ BEGIN
 
 	ELSE IF @ResourceGroupId=40 -- VPSForPC
 	BEGIN
-		SET @Result=dbo.GetPackageAllocatedQuota(@PackageID,351)*1024 -- VPSForPC.Hdd(Hard Drive size, GB) 
+		SET @Result=dbo.GetPackageAllocatedQuota(@PackageID,351) -- VPSForPC.Hdd(Hard Drive size, GB) 
 		
 		IF @Result>0
 		SET @Result=@Result*1024 --convert to megabytes
