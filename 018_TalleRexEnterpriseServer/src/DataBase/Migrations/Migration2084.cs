@@ -378,13 +378,15 @@ BEGIN
 		DECLARE @SharepoitSpace int =dbo.GetPackageAllocatedQuota(@PackageID,208) -- SharePoint Server
 		DECLARE @HostedSharePointEnterprise int=dbo.GetPackageAllocatedQuota(@PackageID,551) -- HostedSharePointEnterprise.MaxStorage
 
+		SET @Result = 0
+
 		IF(@ExchangeDiskSpace>0)
 			SET @Result =@Result + @ExchangeDiskSpace
 
-		IF(@ExchangeDiskSpace>0)
+		IF(@SharepoitSpace>0)
 			SET @Result =@Result + @SharepoitSpace
 
-		IF(@ExchangeDiskSpace>0)
+		IF(@HostedSharePointEnterprise>0)
 			SET @Result =@Result + @HostedSharePointEnterprise
 	END
 		
@@ -447,7 +449,7 @@ BEGIN
 
 	ELSE IF @ResourceGroupId=33 -- VPS2012
 	BEGIN
-		SET @Result=dbo.GetPackageAllocatedQuota(@PackageID,559)*1024 -- VPS2012.Hdd (Hard Drive size, GB) 
+		SET @Result=dbo.GetPackageAllocatedQuota(@PackageID,559) -- VPS2012.Hdd (Hard Drive size, GB) 
 		
 		IF @Result>0
 		SET @Result=@Result*1024 --convert to megabytes
@@ -455,7 +457,7 @@ BEGIN
 
 	ELSE IF @ResourceGroupId=34 -- VPS2016
 	BEGIN
-		SET @Result=dbo.GetPackageAllocatedQuota(@PackageID,775)*1024 -- VPS2016.Hdd (Hard Drive size, GB) 
+		SET @Result=dbo.GetPackageAllocatedQuota(@PackageID,775) -- VPS2016.Hdd (Hard Drive size, GB) 
 		
 		IF @Result>0
 		SET @Result=@Result*1024 --convert to megabytes
@@ -463,7 +465,7 @@ BEGIN
 
 	ELSE IF @ResourceGroupId=40 -- VPSForPC
 	BEGIN
-		SET @Result=dbo.GetPackageAllocatedQuota(@PackageID,351)*1024 -- VPSForPC.Hdd(Hard Drive size, GB) 
+		SET @Result=dbo.GetPackageAllocatedQuota(@PackageID,351) -- VPSForPC.Hdd(Hard Drive size, GB) 
 		
 		IF @Result>0
 		SET @Result=@Result*1024 --convert to megabytes

@@ -530,13 +530,15 @@ BEGIN
         DECLARE @SharepoitSpace             int = dbo.GetPackageAllocatedQuota(@PackageID, 208) -- SharePoint Server
         DECLARE @HostedSharePointEnterprise int = dbo.GetPackageAllocatedQuota(@PackageID, 551) -- HostedSharePointEnterprise.MaxStorage
 
+        SET @Result = 0
+
         IF (@ExchangeDiskSpace > 0)
             SET @Result = @Result + @ExchangeDiskSpace
 
-        IF (@ExchangeDiskSpace > 0)
+        IF (@SharepoitSpace > 0)
             SET @Result = @Result + @SharepoitSpace
 
-        IF (@ExchangeDiskSpace > 0)
+        IF (@HostedSharePointEnterprise > 0)
             SET @Result = @Result + @HostedSharePointEnterprise
     END
 
