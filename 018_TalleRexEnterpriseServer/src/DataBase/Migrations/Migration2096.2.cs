@@ -246,6 +246,15 @@ WHERE ItemID = @ItemID
 IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
 RAISERROR('You are not allowed to access this package', 16, 1)
 
+IF @AccountTypes LIKE '%[^0-9, ]%'
+OR @FilterColumn LIKE '%[^a-zA-Z0-9_.]%'
+OR @SortColumn LIKE '%[^a-zA-Z0-9_., ]%'
+BEGIN
+	RAISERROR('Invalid parameter value', 16, 1)
+	EXEC CloseCYNEDEXKey
+	RETURN
+END
+
 
 DECLARE @condition nvarchar(700)
 SET @condition = '
