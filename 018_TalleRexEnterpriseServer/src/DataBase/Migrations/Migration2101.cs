@@ -96,7 +96,15 @@ ALTER PROCEDURE [dbo].[GetVirtualMachinesPaged2016]
 AS
 -- check rights
 IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+BEGIN
 RAISERROR('You are not allowed to access this package', 16, 1)
+RETURN
+END
+IF @FilterColumn LIKE '%[^a-zA-Z0-9_.]%'
+BEGIN
+RAISERROR('Invalid filter column', 16, 1)
+RETURN
+END
 -- start
 DECLARE @condition nvarchar(700)
 SET @condition = '
@@ -118,6 +126,11 @@ BEGIN
 END
 IF @SortColumn IS NULL OR @SortColumn = ''
 SET @SortColumn = 'SI.ItemName ASC'
+IF @SortColumn LIKE '%[^a-zA-Z0-9_., ]%'
+BEGIN
+RAISERROR('Invalid sort column', 16, 1)
+RETURN
+END
 DECLARE @sql nvarchar(3500)
 set @sql = '
 SELECT COUNT(SI.ItemID) FROM Packages AS P

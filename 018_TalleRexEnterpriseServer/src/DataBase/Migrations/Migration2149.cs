@@ -44,6 +44,11 @@ BEGIN
 END
 IF @SortColumn IS NULL OR @SortColumn = ''
 SET @SortColumn = 'SI.ItemName ASC'
+IF @FilterColumn LIKE '%[^a-zA-Z0-9_.]%' OR @SortColumn LIKE '%[^a-zA-Z0-9_., ]%'
+BEGIN
+RAISERROR('Invalid filter or sort column', 16, 1)
+RETURN
+END
 DECLARE @sql nvarchar(3500)
 set @sql = '
 SELECT COUNT(SI.ItemID) FROM Packages AS P
