@@ -79,7 +79,7 @@ SELECT
 		, 0) 
 FROM @StorageVolumes AS C
 INNER JOIN StorageVolumes AS SV ON C.SpaceId = SV.ID
-WHERE C.ItemPosition BETWEEN @StartRow AND @EndRow'
+WHERE C.ItemPosition >= @StartRow AND C.ItemPosition < @EndRow'
 
 exec sp_executesql @sql, N'@StartRow int, @MaximumRows int,  @FilterValue nvarchar(50)',
 @StartRow, @MaximumRows,  @FilterValue
@@ -246,7 +246,7 @@ SELECT
 	CR.IsCSV
 FROM @SSLevels AS C
 INNER JOIN StorageSpaceLevels AS CR ON C.SSLevelId = CR.ID
-WHERE C.ItemPosition BETWEEN @StartRow AND @EndRow'
+WHERE C.ItemPosition >= @StartRow AND C.ItemPosition < @EndRow'
 
 exec sp_executesql @sql, N'@StartRow int, @MaximumRows int,  @FilterValue nvarchar(50)',
 @StartRow, @MaximumRows,  @FilterValue
