@@ -15,7 +15,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
         {
             // The delete matches ParameterID exactly as written here.
             Execute.Sql(@"
-                    delete from ScheduleTaskParameters where TaskID='SCHEDULE_TASK_ORGANIZATION_USERS_REPORT' and ParameterID='PasswordNeverExpires'
+                    delete from ScheduleTaskParameters where TaskID='SCHEDULE_TASK_ORGANIZATION_USERS_REPORT' and ParameterID='PASSWORD_NEVER_EXPIRES'
                 ");
         }
     }
