@@ -186,7 +186,10 @@ AS
 
 -- check rights
 IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+BEGIN
 RAISERROR('You are not allowed to access this package', 16, 1)
+RETURN
+END
 
 SET @ServiceID = 0
 
