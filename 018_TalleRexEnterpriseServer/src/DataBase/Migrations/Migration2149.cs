@@ -22,7 +22,10 @@ ALTER PROCEDURE [dbo].[GetVirtualMachinesPaged2016]
 AS
 
 IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+BEGIN
 RAISERROR('You are not allowed to access this package', 16, 1)
+RETURN
+END
 
 DECLARE @condition nvarchar(700)
 SET @condition = '
@@ -211,7 +214,7 @@ SELECT TOP 1
 		ISNULL((SELECT SUM(SSF.FsrmQuotaSizeBytes) FROM StorageSpaceFolders AS SSF WHERE SSF.StorageSpaceId = SS.ID), 0) UsedSizeBytes
 FROM StorageSpaces AS SS
 	Join [Services] as S on S.ServiceID = SS.ServiceId
-WHERE S.ServerId = @ServerId AND SS.Path = @Path
+WHERE S.ServerId = @ServerId AND dbo.NewFieldDecrypt(SS.Path) = @Path
 
 EXEC CloseCYNEDEXKey
 GO
