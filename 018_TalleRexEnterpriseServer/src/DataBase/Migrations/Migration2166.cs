@@ -34,7 +34,7 @@ BEGIN
 
 	 DELETE FROM [dbo].[AccessItems]
 	 WHERE LinkedItemId = @Id
-	 AND LinkedItemType = 1 
+	 AND LinkedItemType = 2 
 
 	 DELETE FROM [dbo].[PasswordsLog]
 	 WHERE PasswordId = @Id
