@@ -66,15 +66,22 @@ SET @condition = '(@UserId = 0 OR N.UserId = @UserId)'
 IF @FilterValue <> '' AND @FilterValue IS NOT NULL
 BEGIN
 	IF @FilterColumn <> '' AND @FilterColumn IS NOT NULL
-		SET @condition = @condition + ' AND N.' + @FilterColumn + ' LIKE @FilterValue'
+		SET @condition = @condition + ' AND N.' + QUOTENAME(@FilterColumn) + ' LIKE @FilterValue'
 	ELSE
 		SET @condition = @condition + ' AND ' + '(dbo.NewFieldDecrypt(N.Description) LIKE @FilterValue )'
 END
 
 IF @SortColumn IS NULL OR @SortColumn = ''
-SET @SortColumn = 'N.CreatedDate DESC'
+SET @SortColumn = 'CreatedDate DESC'
 
 SET @OrderSortColumn = @SortColumn
+
+IF @SortColumn LIKE '%[^A-Za-z0-9_. ]%' OR @SortColumn LIKE '% % %' OR (@SortColumn LIKE '% %' AND @SortColumn NOT LIKE '% ASC' AND @SortColumn NOT LIKE '% DESC')
+BEGIN
+	EXEC CloseCYNEDEXKey
+	RAISERROR('Invalid column', 16, 1)
+	RETURN
+END
 
 DECLARE @fromSql nvarchar(700)
 SET @fromSql = '
@@ -164,6 +171,14 @@ SET @SortColumn = 'N.CreatedDate DESC'
 
 SET @OrderSortColumn = @SortColumn
 
+IF @SortColumn LIKE '%[^A-Za-z0-9_. ]%' OR @SortColumn LIKE '% % %' OR (@SortColumn LIKE '% %' AND @SortColumn NOT LIKE '% ASC' AND @SortColumn NOT LIKE '% DESC')
+	OR (@FilterValue <> '' AND @FilterColumn LIKE '%[^A-Za-z0-9_.]%')
+BEGIN
+	EXEC CloseCYNEDEXKey
+	RAISERROR('Invalid column', 16, 1)
+	RETURN
+END
+
 DECLARE @fromSql nvarchar(700)
 SET @fromSql = '
 FROM PasswordsLog N
@@ -236,7 +251,7 @@ BEGIN
 	 N.UpdatedBy
 	 FROM [dbo].[Passwords] n
 	 LEFT OUTER JOIN [dbo].[TaggedItems] ti
-	 ON n.ID = ti.LinkedItemId
+	 ON n.ID = ti.LinkedItemId AND ti.LinkedItemType = 2
 	 INNER JOIN UsersDecrypted U 
 	 ON U.UserID = n.UserId
 	 WHERE n.ID = @Id
@@ -281,11 +296,11 @@ AS
 BEGIN
  	 DELETE FROM [dbo].[TaggedItems]
 	 WHERE LinkedItemId = @Id
-	 AND LinkedItemType = 1 
+	 AND LinkedItemType = 2 
 
 	 DELETE FROM [dbo].[AccessItems]
 	 WHERE LinkedItemId = @Id
-	 AND LinkedItemType = 1 
+	 AND LinkedItemType = 2 
 
 	 DELETE FROM [dbo].[PasswordsLog]
 	 WHERE PasswordId = @Id
