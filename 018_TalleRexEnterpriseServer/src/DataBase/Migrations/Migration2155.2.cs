@@ -12,8 +12,8 @@ namespace TalleRex.EnterpriseServer.Database.Migrations
         /// <summary>
         /// The parameter row is inserted only when missing, so a rerun adds no duplicate.
         /// AddSchedule inserts the schedule and its XML parameters in one transaction, and clears
-        /// any rows for the new id before the insert. The rights check raises an error without
-        /// returning, so the insert still goes ahead after it.
+        /// any rows for the new id before the insert. The rights check raises an error and
+        /// returns, so no insert follows it.
         /// </summary>
         public override void Up()
         {
@@ -63,7 +63,10 @@ AS
 
 
 IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+BEGIN
 RAISERROR('You are not allowed to access this package', 16, 1)
+RETURN
+END
 
 
 BEGIN TRAN
