@@ -15,7 +15,7 @@ namespace TalleRex.EnterpriseServer.Database.Migrations
         /// constraint name is looked up first because it is system-generated. Each drop runs only
         /// when the column still exists, so a rerun is a no-op. In the paged procedures
         /// ItemPosition starts at 0 and the range is inclusive, so StartRow 0 with MaximumRows 10
-        /// returns positions 0 to 10, which is eleven rows. The filter is added only when both the
+        /// returns positions 0 to 9, which is ten rows. The filter is added only when both the
         /// column and the value are non-empty, and the ordering only when the sort column is set.
         /// UsedSizeBytes sums the quotas of the spaces on a volume and reports 0 when there are
         /// none. OccupiedByHyperV is 'True' when a space on the volume has a level linked to
@@ -74,7 +74,7 @@ DECLARE @sql nvarchar(2000)
 SET @sql = '
 
 DECLARE @EndRow int
-SET @EndRow = @StartRow + @MaximumRows
+SET @EndRow = @StartRow + @MaximumRows - 1
 DECLARE @SSLevels TABLE
 (
 	ItemPosition int IDENTITY(0,1),
@@ -223,7 +223,7 @@ DECLARE @sql nvarchar(2500)
 SET @sql = '
 
 DECLARE @EndRow int
-SET @EndRow = @StartRow + @MaximumRows
+SET @EndRow = @StartRow + @MaximumRows - 1
 DECLARE @StorageVolumes TABLE
 (
 	ItemPosition int IDENTITY(0,1),
