@@ -46,7 +46,7 @@ DECLARE @sql nvarchar(2000)
 SET @sql = '
 
 DECLARE @EndRow int
-SET @EndRow = @StartRow + @MaximumRows
+SET @EndRow = @StartRow + @MaximumRows - 1
 DECLARE @SSLevels TABLE
 (
 	ItemPosition int IDENTITY(0,1),
@@ -184,7 +184,7 @@ DECLARE @sql nvarchar(2500)
 SET @sql = '
 
 DECLARE @EndRow int
-SET @EndRow = @StartRow + @MaximumRows
+SET @EndRow = @StartRow + @MaximumRows - 1
 DECLARE @StorageVolumes TABLE
 (
 	ItemPosition int IDENTITY(0,1),
