@@ -145,6 +145,16 @@ ALTER PROCEDURE [dbo].[GetPasswordsPaged]
 )
 AS
 BEGIN
+DECLARE @SortName nvarchar(50)
+SET @SortName = @SortColumn
+IF @SortName LIKE '% DESC' SET @SortName = LEFT(@SortName, LEN(@SortName) - 5)
+ELSE IF @SortName LIKE '% ASC' SET @SortName = LEFT(@SortName, LEN(@SortName) - 4)
+IF @SortName LIKE '%[^a-zA-Z0-9_.]%' OR @FilterColumn LIKE '%[^a-zA-Z0-9_.]%'
+BEGIN
+	RAISERROR('Invalid column name.', 16, 1)
+	RETURN
+END
+
 EXEC OpenCYNEDEXKey
 
 DECLARE @condition nvarchar(700)
@@ -233,6 +243,16 @@ ALTER PROCEDURE [dbo].[GetPasswordsLogPaged]
 )
 AS
 BEGIN
+DECLARE @SortName nvarchar(50)
+SET @SortName = @SortColumn
+IF @SortName LIKE '% DESC' SET @SortName = LEFT(@SortName, LEN(@SortName) - 5)
+ELSE IF @SortName LIKE '% ASC' SET @SortName = LEFT(@SortName, LEN(@SortName) - 4)
+IF @SortName LIKE '%[^a-zA-Z0-9_.]%' OR @FilterColumn LIKE '%[^a-zA-Z0-9_.]%'
+BEGIN
+	RAISERROR('Invalid column name.', 16, 1)
+	RETURN
+END
+
 EXEC OpenCYNEDEXKey
 
 DECLARE @condition nvarchar(700)
