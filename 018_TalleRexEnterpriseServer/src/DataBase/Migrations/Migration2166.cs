@@ -30,7 +30,7 @@ AS
 BEGIN
  	 DELETE FROM [dbo].[TaggedItems]
 	 WHERE LinkedItemId = @Id
-	 AND LinkedItemType = 1 
+	 AND LinkedItemType = 2 
 
 	 DELETE FROM [dbo].[AccessItems]
 	 WHERE LinkedItemId = @Id
