@@ -378,10 +378,6 @@ CREATE PROCEDURE [dbo].[GetLocationIPAddressByAddress]
 AS
 BEGIN
 	
-	SELECT * 
-	FROM LocationExternalIPAddresses 
-	WHERE IPAddress = @IPAddress
-
     SELECT TOP 1
 		LA.LocationAddressID,
 		LA.AddressID,
