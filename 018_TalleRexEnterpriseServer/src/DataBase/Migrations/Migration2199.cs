@@ -349,7 +349,8 @@ INNER JOIN
 LEFT JOIN 
 	ServiceItems SI ON PA.ItemID = SI.ItemID
 WHERE
-	(@PoolID = 0 OR @PoolID <> 0 AND IP.PoolID = @PoolID)
+	PA.PackageID = @PackageID
+AND (@PoolID = 0 OR @PoolID <> 0 AND IP.PoolID = @PoolID)
 AND (@OrgID = 0 OR @OrgID <> 0 AND PA.OrgID = @OrgID)
 AND (@LocationID = 0 OR @LocationID <> 0 AND PA.LocationID = @LocationID)
 
