@@ -300,7 +300,11 @@ EXEC OpenCYNEDEXKey
 
 
 IF dbo.CheckActorUserRights(@ActorID, @UserID) = 0
+BEGIN
 RAISERROR('You are not allowed to access this account', 16, 1)
+EXEC CloseCYNEDEXKey
+RETURN
+END
 
 DECLARE @OrganizationItemTypeID int
 SELECT @OrganizationItemTypeID = ISNULL(ItemTypeID, -1) FROM ServiceItemTypes WHERE DisplayName = 'Organization'
