@@ -262,7 +262,11 @@ WHERE ItemID = @ItemID
 
 
 IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+BEGIN
 RAISERROR('You are not allowed to access this package', 16, 1)
+EXEC CloseCYNEDEXKey
+RETURN
+END
 
 
 DECLARE @condition nvarchar(700)
@@ -284,6 +288,12 @@ BEGIN
 	END
 	ELSE
 	BEGIN		
+		IF @FilterColumn LIKE '%[^a-zA-Z0-9_.]%'
+		BEGIN
+			RAISERROR('Invalid filter column', 16, 1)
+			EXEC CloseCYNEDEXKey
+			RETURN
+		END
 		SET @condition = @condition + ' AND ' + @FilterColumn + ' LIKE @FilterValue'
 	END
 END
@@ -304,6 +314,13 @@ END
 	
 IF @SortColumn IS NULL OR @SortColumn = ''
 SET @SortColumn = 'EA.DisplayName ASC'
+
+IF @SortColumn LIKE '%[^a-zA-Z0-9_., ]%'
+BEGIN
+RAISERROR('Invalid sort column', 16, 1)
+EXEC CloseCYNEDEXKey
+RETURN
+END
 
 DECLARE @joincondition nvarchar(700)
 	SET @joincondition = ', isnull(SSL.Color, ''FFFFFF'') AS Color, CASE WHEN SSF.ID IS NULL THEN ''FALSE'' ELSE ''TRUE'' END AS IsExistFolder
