@@ -96,7 +96,7 @@ BEGIN
 			[LitigationSizeInBytes] = @LitigationSizeInBytes,
 			[ArchiveDatabase] = @ArchiveDatabase,
 			[ArchiveSizeInBytes] = @ArchiveSizeInBytes,
-			[LimitSizeInBytes] = LimitSizeInBytes
+			[LimitSizeInBytes] = @LimitSizeInBytes
 		WHERE [ExchangeAccountId] = @ExchangeAccountId
 	END
 END
