@@ -13,8 +13,8 @@ namespace TalleRex.EnterpriseServer.Database.Migrations
 		/// <summary>
 		/// In the existence check, a row with a NULL type counts as a match, so the first update
 		/// after this migration fills in the type on that row instead of inserting a duplicate. The
-		/// UPDATE filters on ExchangeAccountId alone, so it rewrites every row of that account,
-		/// including a row of the other type.
+		/// UPDATE rewrites only the account's row of the given type, or its NULL-type row when no
+		/// row of that type exists yet.
 		/// </summary>
 		public override void Up()
 		{
@@ -116,6 +116,9 @@ BEGIN
 			[LimitSizeInBytes] = @LimitSizeInBytes,
 			[IsO365Account] = @IsO365Account
 		WHERE [ExchangeAccountId] = @ExchangeAccountId
+			AND (IsO365Account = @IsO365Account
+				OR (IsO365Account is null AND NOT EXISTS (SELECT 1 FROM [dbo].[ExchangeMailboxesStatistics]
+					WHERE [ExchangeAccountId] = @ExchangeAccountId AND IsO365Account = @IsO365Account)))
 	END
 END
 GO
