@@ -47,6 +47,12 @@ BEGIN
 	SET @FilterValue = ''
 END
 
+IF @FilterColumn LIKE '%[^A-Za-z0-9_.]%'
+BEGIN
+	RAISERROR('Invalid filter column', 16, 1)
+	RETURN
+END
+
 IF @FilterValue <> '' AND @FilterValue IS NOT NULL
 BEGIN
 	IF @FilterColumn <> '' AND @FilterColumn IS NOT NULL
@@ -64,6 +70,12 @@ END
 
 IF @SortColumn IS NULL OR @SortColumn = '' OR @SortColumn = 'ServerName'
 SET @SortColumn = 'IP.ExternalIP ASC'
+
+IF @SortColumn LIKE '%[^A-Za-z0-9_., ]%'
+BEGIN
+	RAISERROR('Invalid sort column', 16, 1)
+	RETURN
+END
 
 DECLARE @sql nvarchar(3500)
 
