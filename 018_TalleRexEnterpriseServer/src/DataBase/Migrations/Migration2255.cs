@@ -34,7 +34,11 @@ WHERE ItemID = @ItemID
 
 
 IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+BEGIN
 RAISERROR('You are not allowed to access this package', 16, 1)
+EXEC CloseCYNEDEXKey
+RETURN
+END
 
 DECLARE @condition nvarchar(700)
 SET @condition = 'EA.ItemID = @ItemID AND EA.AccountType IN (' + @AccountTypes + ')'
@@ -51,12 +55,25 @@ BEGIN
 	END
 	ELSE
 	BEGIN		
+		IF @FilterColumn LIKE '%[^a-zA-Z0-9_.]%'
+		BEGIN
+			RAISERROR('Invalid filter column', 16, 1)
+			EXEC CloseCYNEDEXKey
+			RETURN
+		END
 		SET @condition = @condition + ' AND ' + @FilterColumn + ' LIKE @FilterValue'
 	END
 END
 
 IF @SortColumn IS NULL OR @SortColumn = ''
 SET @SortColumn = 'EA.DisplayName ASC'
+
+IF @SortColumn LIKE '%[^a-zA-Z0-9_. ]%'
+BEGIN
+	RAISERROR('Invalid sort column', 16, 1)
+	EXEC CloseCYNEDEXKey
+	RETURN
+END
 
 DECLARE @sql nvarchar(3500)
 SET @sql = '
