@@ -16,7 +16,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
             // Drop-then-create keeps the step re-runnable. The GO separators only split batches if
             // the runner handles them, since SQL Server itself does not accept GO. Zero for the
             // zone, web site or mail domain id is stored as NULL. RAISERROR at severity 16 does
-            // not stop the procedure, so the UPDATE still runs after the rights check fails.
+            // not stop the procedure, so an explicit RETURN follows it when the rights check fails.
             Execute.Sql("IF EXISTS (SELECT * FROM sys.objects WHERE type = 'P' AND name = 'UpdateDomain')\r\n" +
 						"DROP PROCEDURE [dbo].[UpdateDomain]\r\n" +
                         "GO\r\n\r\n" +
@@ -41,7 +41,10 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
 						"SELECT @PackageID = PackageID FROM Domains\r\n" +
 						"WHERE DomainID = @DomainID\r\n\r\n" +
 						"IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0\r\n" +
-						"RAISERROR('You are not allowed to access this package', 16, 1)\r\n\r\n" +
+						"BEGIN\r\n" +
+						"RAISERROR('You are not allowed to access this package', 16, 1)\r\n" +
+						"RETURN\r\n" +
+						"END\r\n\r\n" +
 						"IF @ZoneItemID = 0 SET @ZoneItemID = NULL\r\n" +
 						"IF @WebSiteID = 0 SET @WebSiteID = NULL\r\n" +
 						"IF @MailDomainID = 0 SET @MailDomainID = NULL\r\n\r\n\r\n" +

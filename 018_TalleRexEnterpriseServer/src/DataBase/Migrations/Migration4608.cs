@@ -187,7 +187,10 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
 				WHERE DomainID = @DomainID
 
 				IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+				BEGIN
 				RAISERROR('You are not allowed to access this package', 16, 1)
+				RETURN
+				END
 
 				IF @ZoneItemID = 0 SET @ZoneItemID = NULL
 				IF @WebSiteID = 0 SET @WebSiteID = NULL
