@@ -503,6 +503,8 @@ CREATE PROCEDURE [dbo].[GetExchangeAccountByAzureObjectId]
 	@AzureObjectId nvarchar(max)
 )
 AS
+EXEC OpenCYNEDEXKey
+
 SELECT
 	E.AccountID,
 	E.ItemID,
@@ -531,6 +533,8 @@ FROM
 	LEFT OUTER JOIN ExchangeMailboxPlans AS AP ON E.ArchivingMailboxPlanID = AP.MailboxPlanId
 WHERE
 	E.AzureObjectId = @AzureObjectId
+
+EXEC CloseCYNEDEXKey
 RETURN
 GO
 
@@ -739,7 +743,10 @@ WHERE ItemID = @ItemID
 
 
 IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
-RAISERROR('You are not allowed to access this package', 16, 1)
+BEGIN
+	RAISERROR('You are not allowed to access this package', 16, 1)
+	RETURN
+END
 
 IF @AccountTypes IS NULL OR @AccountTypes LIKE '%[^0-9, ]%'
 BEGIN
