@@ -162,7 +162,7 @@ BEGIN
 	 N.SubjectAlternativeNames
 	 FROM [dbo].[Certificates] n
 	 LEFT OUTER JOIN [dbo].[TaggedItems] ti
-	 ON n.ID = ti.LinkedItemId
+	 ON n.ID = ti.LinkedItemId AND ti.LinkedItemType = 5
 	 INNER JOIN UsersDecrypted U 
 	 ON U.UserID = n.UserId
 	 WHERE n.ID = @Id
