@@ -9,8 +9,8 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
 	public class Migration3040 : Migration
 	{
 		/// <summary>
-		/// The column is NOT NULL with no default. It can be added only while the table has no
-		/// rows.
+		/// The column is NOT NULL with a default of 0, so existing rows are filled when it is
+		/// added.
 		/// </summary>
 		public override void Up()
 		{
@@ -18,7 +18,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
 @"IF NOT EXISTS(SELECT * FROM sys.columns 
         WHERE [name] = N'RestorePointsCount' AND [object_id] = OBJECT_ID(N'AzureBackupsProtectedItems'))
 BEGIN
-	ALTER TABLE [dbo].[AzureBackupsProtectedItems] ADD [RestorePointsCount] int NOT NULL;
+	ALTER TABLE [dbo].[AzureBackupsProtectedItems] ADD [RestorePointsCount] int NOT NULL DEFAULT 0;
 END
 GO
 ");
