@@ -90,6 +90,12 @@ AND (@PoolID = 0 OR @PoolID <> 0 AND IP.PoolID = @PoolID)
 AND (@OrgID = 0 OR @OrgID <> 0 AND PA.OrgID = @OrgID)
 AND (@LocationID = 0 OR @LocationID <> 0 AND PA.LocationID = @LocationID)
 '
+IF @FilterColumn LIKE '%[^A-Za-z0-9_.]%' OR @SortColumn LIKE '%[^A-Za-z0-9_., ]%'
+BEGIN
+	RAISERROR('Invalid filter or sort column', 16, 1)
+	RETURN
+END
+
 IF @FilterColumn = 'ServerName'
 BEGIN
 	SET @FilterColumn = ''
@@ -222,6 +228,12 @@ SET @condition = '
 AND (@PoolID = 0 OR @PoolID <> 0 AND IP.PoolID = @PoolID)
 AND (@ServerID = 0 OR @ServerID <> 0 AND IP.ServerID = @ServerID)
 '
+
+IF @FilterColumn LIKE '%[^A-Za-z0-9_.]%' OR @SortColumn LIKE '%[^A-Za-z0-9_., ]%'
+BEGIN
+	RAISERROR('Invalid filter or sort column', 16, 1)
+	RETURN
+END
 
 IF @FilterValue <> '' AND @FilterValue IS NOT NULL
 BEGIN

@@ -160,6 +160,12 @@ BEGIN
 			OR ISNULL(Username,'''') LIKE @FilterValue)'
 END
 
+IF @SortColumn LIKE '%[^A-Za-z0-9_., ]%'
+BEGIN
+	RAISERROR('Invalid sort column', 16, 1)
+	RETURN
+END
+
 IF (@SortColumn IS NULL OR @SortColumn = '' OR @SortColumn = 'ServerName' OR @SortColumn = 'ExternalIP' OR @SortColumn = 'ExternalIP ASC')
 BEGIN
 	SET @SortColumn = 'dbo.GetHexToInt(PARSENAME(REPLACE(IP.ExternalIP, '':'', ''.''), 4)) ASC, dbo.GetHexToInt(PARSENAME(REPLACE(IP.ExternalIP, '':'', ''.''), 3)) ASC, dbo.GetHexToInt(PARSENAME(REPLACE(IP.ExternalIP, '':'', ''.''), 2)) ASC, dbo.GetHexToInt(PARSENAME(REPLACE(IP.ExternalIP, '':'', ''.''), 1)) ASC'
