@@ -76,7 +76,8 @@ SELECT COUNT(D.ID) ' + @fromSql + ' WHERE ' + @condition + '
 
 DECLARE @Items AS TABLE
 (
-	ID int
+	ID int,
+	RowNum int
 );
 
 WITH TempItems AS (
@@ -85,7 +86,7 @@ WITH TempItems AS (
 )
 
 INSERT INTO @Items
-SELECT ID FROM TempItems
+SELECT ID, Row FROM TempItems
 WHERE TempItems.Row BETWEEN @StartRow + 1 and @StartRow + @MaximumRows
 
 SELECT
@@ -119,7 +120,8 @@ SELECT
 	D.ExclusionReasonUpdatedOn,
 	u.FullName AS ExclusionReasonUpdatedByFullName
 ' +	@fromSql +'
-	JOIN @Items I ON I.ID = D.ID'
+	JOIN @Items I ON I.ID = D.ID
+	ORDER BY I.RowNum'
 
 print @sql
 	
