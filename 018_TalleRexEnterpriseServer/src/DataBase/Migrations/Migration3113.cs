@@ -149,7 +149,7 @@ SELECT
 	CSP.*
 FROM @ChocoPackages AS CP
 INNER JOIN [dbo].[ChocoSourcePackages] AS CSP ON CSP.ID = CP.ID
-WHERE CP.Position BETWEEN @StartRow AND @EndRow'
+WHERE CP.Position >= @StartRow AND CP.Position < @EndRow'
 
 EXEC SP_EXECUTESQL @sql, N'@ItemID INT, @StartRow INT, @MaximumRows INT, @FilterValue NVARCHAR(50), @Status INT',
 @ItemID, @StartRow, @MaximumRows, @FilterValue, @Status
@@ -189,7 +189,11 @@ WHERE ItemID = @ItemID
 
 
 IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+BEGIN
 RAISERROR('You are not allowed to access this package', 16, 1)
+EXEC CloseCYNEDEXKey
+RETURN
+END
 
 
 DECLARE @condition nvarchar(700)
