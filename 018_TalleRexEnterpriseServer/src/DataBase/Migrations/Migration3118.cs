@@ -148,7 +148,7 @@ END
 IF @FilterValue <> '' AND @FilterValue IS NOT NULL
 BEGIN
 	IF @FilterColumn <> '' AND @FilterColumn IS NOT NULL
-		SET @condition = @condition + ' AND ' + ' ISNULL('+@FilterColumn+','''')' + ' LIKE @FilterValue'
+		SET @condition = @condition + ' AND ' + ' ISNULL('+QUOTENAME(@FilterColumn)+','''')' + ' LIKE @FilterValue'
 	ELSE
 		SET @condition = @condition + '
 			AND (ISNULL(ExternalIP,'''') LIKE @FilterValue
