@@ -509,7 +509,11 @@ WHERE ItemID = @ItemID
 
 
 IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
-RAISERROR('You are not allowed to access this package', 16, 1)
+BEGIN
+	RAISERROR('You are not allowed to access this package', 16, 1)
+	EXEC CloseCYNEDEXKey
+	RETURN
+END
 
 
 DECLARE @condition nvarchar(700)
