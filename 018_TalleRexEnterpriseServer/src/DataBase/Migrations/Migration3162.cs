@@ -13,7 +13,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
         /// <summary>
         /// PropertyValue is copied as-is and is not passed through NewFieldEncrypt, so
         /// GetServicePAMShadowGroup decrypts it as it was stored. The NOT EXISTS guard looks for a
-        /// 'Main Group' row under any service, so once one exists, no service gets a new copy. The
+        /// 'Main Group' row under the same service, so a service that already has one gets no new copy. The
         /// delete then runs anyway.
         /// </summary>
         public override void Up()
@@ -38,6 +38,7 @@ BEGIN
 	(
 		SELECT * FROM [dbo].[ServicePAMShadowGroup] 
         WHERE [dbo].[ServicePAMShadowGroup].[DisplayName] = 'Main Group'
+		AND [dbo].[ServicePAMShadowGroup].[ServiceId] = [dbo].[ServiceProperties].[ServiceID]
 	)
 
 	DELETE FROM ServiceProperties
