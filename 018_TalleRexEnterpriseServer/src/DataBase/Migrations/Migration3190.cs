@@ -41,7 +41,10 @@ WHERE RG.GroupName = @GroupName AND P.PackageID = @PackageID
 
 If @IsClusterGroup = 1 OR (@ForceTreatAsCluster = 1 AND @ServerID > 0) BEGIN
 	IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
-	RAISERROR('You are not allowed to access this package', 16, 1)
+	BEGIN
+		RAISERROR('You are not allowed to access this package', 16, 1)
+		RETURN
+	END
 
 	SELECT VS.ServiceID
 	FROM VirtualServices AS VS
