@@ -51,7 +51,7 @@ DECLARE @sql nvarchar(2500)
 SET @sql = '
 
 DECLARE @EndRow int
-SET @EndRow = @StartRow + @MaximumRows
+SET @EndRow = @StartRow + @MaximumRows - 1
 DECLARE @Spaces TABLE
 (
 	ItemPosition int IDENTITY(0,1),
