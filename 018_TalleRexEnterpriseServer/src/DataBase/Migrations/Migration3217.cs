@@ -163,6 +163,7 @@ BEGIN
 										  WHERE BS.GroupID = @GroupID 
 										  ORDER BY CASE WHEN @DistributionType = 1 THEN ItemsNumber ELSE RandomNumber END)
 			
+			IF @BestServiceId IS NOT NULL
 			INSERT INTO PackageServices (PackageID, ServiceID, ClusterServiceId)
 			VALUES (@PackageID, @BestServiceId, NULL)
 		END
