@@ -15,7 +15,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
         /// with QUOTENAME before going into dynamic SQL; the filter value travels as a parameter. A
         /// trailing ' DESC' or ' ASC' on the sort column is split off first. Paging uses
         /// ItemPosition from 0, and BETWEEN is inclusive, so StartRow 0 with MaximumRows 10 returns
-        /// positions 0 through 10, eleven rows. The first result set is the total count. On an
+        /// positions 0 through 9, ten rows. The first result set is the total count. On an
         /// invalid name CloseCYNEDEXKey runs before RETURN so the key is not left open.
         /// </summary>
         public override void Up()
@@ -49,7 +49,7 @@ DECLARE @sql nvarchar(2500)
 SET @sql = '
 
 DECLARE @EndRow int
-SET @EndRow = @StartRow + @MaximumRows
+SET @EndRow = @StartRow + @MaximumRows - 1
 DECLARE @Spaces TABLE
 (
 	ItemPosition int IDENTITY(0,1),
