@@ -25,7 +25,21 @@ WHERE ItemID = @ItemID
 
 
 IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+BEGIN
 RAISERROR('You are not allowed to access this package', 16, 1)
+EXEC CloseCYNEDEXKey
+RETURN
+END
+
+IF @AccountTypes LIKE '%[^0-9, ]%'
+OR ISNULL(@FilterColumn, '') LIKE '%[^A-Za-z0-9_.]%'
+OR ISNULL(@SortColumn, '') LIKE '%[^A-Za-z0-9_., ]%'
+OR REPLACE(REPLACE(REPLACE(RTRIM(ISNULL(@SortColumn, '')) + ',', ' ASC,', ','), ' DESC,', ','), ', ', ',') LIKE '% %'
+BEGIN
+RAISERROR('Invalid parameter value', 16, 1)
+EXEC CloseCYNEDEXKey
+RETURN
+END
 
 DECLARE @condition nvarchar(700)
 SET @condition = 'EA.ItemID = @ItemID AND EA.AccountType IN (' + @AccountTypes + ')'
