@@ -33,7 +33,11 @@ SELECT @PackageID = PackageID FROM ServiceItems
 WHERE ItemID = @ItemID
 
 IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
-RAISERROR('You are not allowed to access this package', 16, 1)
+BEGIN
+	RAISERROR('You are not allowed to access this package', 16, 1)
+	EXEC CloseCYNEDEXKey
+	RETURN
+END
 
 IF CHARINDEX('Username',@FilterColumn) > 0
 BEGIN
