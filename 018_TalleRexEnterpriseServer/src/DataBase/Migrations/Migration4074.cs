@@ -20,6 +20,7 @@ BEGIN
 	INSERT [dbo].[ResourceGroups] ([GroupID], [GroupName], [GroupOrder], [GroupController], [ShowGroup])
 	VALUES (@NextResourceGroupId, {"'Account Management'"}, @NextResourceGroupOrder, NULL, 0)
 END
+SET @NextResourceGroupId = (SELECT [GroupID] FROM [dbo].[ResourceGroups] WHERE [GroupName] = {"'Account Management'"})
 
 IF NOT EXISTS (SELECT * FROM [dbo].[Quotas] WHERE [QuotaName] = {"'AccountManagement.Technicians'"})
 BEGIN
@@ -88,8 +89,8 @@ DECLARE @NewQuotas TABLE
 )
 
 INSERT INTO @NewQuotas (QuotaID, QuotaValue)
-SELECT TOP 3 QuotaID, (CASE WHEN QuotaName = {"'AccountManagement.Technicians'"} OR QuotaName = {"'AccountManagement.Customers'"} THEN -1 ELSE 1 END)
-FROM [dbo].[Quotas] ORDER BY QuotaID DESC
+SELECT QuotaID, (CASE WHEN QuotaName = {"'AccountManagement.Technicians'"} OR QuotaName = {"'AccountManagement.Customers'"} THEN -1 ELSE 1 END)
+FROM [dbo].[Quotas] WHERE QuotaName IN ({"'AccountManagement.Technicians'"}, {"'AccountManagement.Resellers'"}, {"'AccountManagement.Customers'"})
 
 DECLARE @PlanId INT
 
