@@ -36,7 +36,11 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
             IF NOT(dbo.CheckActorPackageRights(@ActorID, @PackageID) = 1
 	            OR @UserID = @ActorID
 	            OR EXISTS(SELECT UserID FROM Users WHERE UserID = @ActorID AND OwnerID = @UserID AND IsPeer = 1))
-            RAISERROR('You are not allowed to access this package', 16, 1);
+            BEGIN
+	            RAISERROR('You are not allowed to access this package', 16, 1);
+	            EXEC CloseCYNEDEXKey;
+	            RETURN;
+            END
 
             DELETE FROM [dbo].[PackageServices]
             WHERE PackageID = @PackageID
