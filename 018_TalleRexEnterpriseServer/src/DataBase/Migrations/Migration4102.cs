@@ -225,7 +225,10 @@ AS
                 INNER JOIN PackagesTreeCache PT ON si.PackageID = PT.PackageID
                 WHERE PT.ParentPackageID = @PackageID AND  EA.IsO365Account = 1 AND EA.AccountType IN (8, 9))
         ELSE IF @QuotaID = 100000 
-            SET @Result = (SELECT COUNT(*) FROM ExchangeMailboxRules WHERE ItemID IS NOT NULL)
+            SET @Result = (SELECT COUNT(*) FROM ExchangeMailboxRules emr
+                INNER JOIN ServiceItems  si ON emr.ItemID = si.ItemID
+                INNER JOIN PackagesTreeCache PT ON si.PackageID = PT.PackageID
+                WHERE PT.ParentPackageID = @PackageID AND emr.ItemID IS NOT NULL)
         ELSE IF @QuotaID = 102210 
             SET @Result = (SELECT COUNT(*) FROM DomainRegistrarDomains WHERE PackageId=@PackageID)
         ELSE IF @QuotaID = 102222 
