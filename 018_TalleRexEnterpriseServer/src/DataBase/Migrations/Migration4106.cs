@@ -30,7 +30,11 @@ SELECT @PackageID = PackageID FROM ServiceItems
 WHERE ItemID = @ItemID
 
 IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
-RAISERROR('You are not allowed to access this package', 16, 1)
+BEGIN
+	EXEC CloseCYNEDEXKey
+	RAISERROR('You are not allowed to access this package', 16, 1)
+	RETURN
+END
 
 IF CHARINDEX('Username',@SortColumn) > 0
 BEGIN
