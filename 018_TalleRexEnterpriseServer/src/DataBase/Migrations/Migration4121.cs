@@ -13,8 +13,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
         {
             // The server is reached through zone item, then service, then server, all with outer
             // joins. A domain without a zone still appears, with ServerId 0 and an empty
-            // ServerName. A failed rights check raises error 16, yet the SELECT still runs because
-            // nothing returns after the RAISERROR.
+            // ServerName. A failed rights check raises error 16 and returns before the SELECT runs.
             this.Execute.Sql(@"IF EXISTS (SELECT * FROM sys.objects WHERE type = 'P' AND name = 'GetDomains')
 DROP PROCEDURE [dbo].[GetDomains]
 GO
@@ -32,7 +31,10 @@ CREATE PROCEDURE [dbo].[GetDomains]
 AS
 
 IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+BEGIN
 RAISERROR('You are not allowed to access this package', 16, 1)
+RETURN
+END
 
 SELECT
 	D.DomainID,

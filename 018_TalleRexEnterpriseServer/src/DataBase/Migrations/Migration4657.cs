@@ -25,7 +25,10 @@ CREATE PROCEDURE [dbo].[GetDomains]
 				AS
 
 				IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+				BEGIN
 				RAISERROR('You are not allowed to access this package', 16, 1)
+				RETURN
+				END
 
 				SELECT
 					D.DomainID,
