@@ -82,7 +82,10 @@ public class Migration4555 : Migration
 				BEGIN
 					DECLARE @LinkedItemTypePassword int = 2;
 					if [dbo].[HasDocumentationAccess](@ActorId, @LinkedItemTypePassword, @Id) = 0
+					BEGIN
 					RAISERROR('You are not allowed to access this password', 16, 1);
+					RETURN;
+					END
 
 					exec dbo.OpenCYNEDEXKey;
  					SELECT
