@@ -12,8 +12,8 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
 		public override void Up()
 		{
 			// An ID of 0 for the zone, web site or mail domain is stored as NULL. The RAISERROR at
-			// severity 16 does not stop the batch by itself, so the insert still runs unless the
-			// caller treats the error as fatal.
+			// severity 16 is followed by a RETURN, so the insert does not run when the actor
+			// has no rights to the package.
 			Execute.Sql(@"
 ALTER PROCEDURE [dbo].[AddDomain]
 (
@@ -37,7 +37,10 @@ AS
 
 
 IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+BEGIN
 RAISERROR('You are not allowed to access this package', 16, 1)
+RETURN
+END
 
 IF @ZoneItemID = 0 SET @ZoneItemID = NULL
 IF @WebSiteID = 0 SET @WebSiteID = NULL

@@ -102,7 +102,10 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
 
 
 				IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+				BEGIN
 				RAISERROR('You are not allowed to access this package', 16, 1)
+				RETURN
+				END
 
 				IF @ZoneItemID = 0 SET @ZoneItemID = NULL
 				IF @WebSiteID = 0 SET @WebSiteID = NULL
