@@ -35,7 +35,10 @@ AS
 
 -- check rights
 IF dbo.CheckActorUserRights(@ActorID, @UserID) = 0
+BEGIN
 RAISERROR('You are not allowed to access this account', 16, 1)
+RETURN
+END
 
 -- find which parent package has overriden NS
 DECLARE @ParentUserID int, @TmpUserID int
