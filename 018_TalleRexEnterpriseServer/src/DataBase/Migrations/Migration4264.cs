@@ -20,7 +20,10 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
 
                 -- check rights
                 IF dbo.CheckActorUserRights(@ActorID, @UserID) = 0
+                BEGIN
                 RAISERROR('You are not allowed to access this account', 16, 1)
+                RETURN
+                END
 
                 -- delete old properties
                 BEGIN TRAN
