@@ -38,7 +38,11 @@ EXEC OpenCYNEDEXKey
 
 
 IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
-RAISERROR('You are not allowed to access this package', 16, 1)
+BEGIN
+	RAISERROR('You are not allowed to access this package', 16, 1)
+	EXEC CloseCYNEDEXKey
+	RETURN
+END
 
 DECLARE @condition nvarchar(400)
 SET @condition = ' 1 = 1 '

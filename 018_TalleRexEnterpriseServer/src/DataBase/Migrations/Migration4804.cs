@@ -28,7 +28,11 @@ BEGIN
     EXEC OpenCYNEDEXKey
 
     IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+    BEGIN
         RAISERROR('You are not allowed to access this package', 16, 1)
+        EXEC CloseCYNEDEXKey
+        RETURN
+    END
 
     DECLARE @condition nvarchar(MAX)
     SET @condition = '1 = 1'
