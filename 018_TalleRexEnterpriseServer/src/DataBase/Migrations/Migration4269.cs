@@ -17,7 +17,10 @@ ALTER PROCEDURE [dbo].[DeletePackage]
 AS
 BEGIN
 	IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+	BEGIN
 	RAISERROR('You are not allowed to access this package', 16, 1)
+	RETURN
+	END
 
 	BEGIN TRAN
 	
