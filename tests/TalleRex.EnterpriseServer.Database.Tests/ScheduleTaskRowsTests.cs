@@ -57,5 +57,17 @@ namespace TalleRex.EnterpriseServer.Database.Tests
 
             Assert.True(report.Length == 0, report.ToString());
         }
+
+        [Fact]
+        public void TheOrganizationUsersReportKeepsNoPasswordNeverExpiresParameterAfterItsRevert()
+        {
+            var rows = new ScheduleTaskRows();
+            foreach (var statement in MigrationSql.Collect())
+                rows.Run(statement.Migration, statement.Sql);
+
+            Assert.Contains(rows.Parameters, p => ScheduleTaskRows.Same(p["TaskID"], "SCHEDULE_TASK_ORGANIZATION_USERS_REPORT"));
+            Assert.DoesNotContain(rows.Parameters, p => ScheduleTaskRows.Same(p["TaskID"], "SCHEDULE_TASK_ORGANIZATION_USERS_REPORT")
+                && ScheduleTaskRows.Same(p["ParameterID"], "PASSWORD_NEVER_EXPIRES"));
+        }
     }
 }
