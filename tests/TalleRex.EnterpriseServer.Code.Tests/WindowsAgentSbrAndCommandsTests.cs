@@ -6,8 +6,12 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base.Servers;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Commands;
+using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
+using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Servers;
@@ -19,7 +23,8 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    // The transport agent's SBR address lookup, the IoT command path and the device problem report.
+    // The transport agent's SBR address lookup, the IoT command path, the device problem report and the access check of
+    // the organization's device and profile calls.
     public class WindowsAgentSbrAndCommandsTests
     {
         // Two Exchange services on the same server URL: service 1 with another key, service 2 with the caller's key.
@@ -128,6 +133,47 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.False(foreign.TicketCreated);
             Assert.Null(foreign.TicketId);
             Assert.StartsWith("This computer is not registered with your organization", foreign.Message);
+        }
+
+        // No database runs here: opening one fails the call.
+        private class NoDatabase : IDbContextFactory
+        {
+            public Data.Entity.EnterpriseServerContext Create() => throw new InvalidOperationException("database opened");
+        }
+
+        [Fact]
+        public async Task Device_and_profile_calls_for_an_organization_of_another_customer_are_refused_before_the_database_is_opened()
+        {
+            // Organization 7 lies in package 3, which customer 5 has no access to.
+            var data = global::System.Reflection.DispatchProxy.Create<IDataProvider, SchedulerTasks2Tests.Answering>();
+            ((SchedulerTasks2Tests.Answering)(object)data).Answer = (name, args) =>
+            {
+                if (name == nameof(IDataProvider.GetUserPackageAccess))
+                    return false;
+                if (name != nameof(IDataProvider.GetServiceItem))
+                    return null;
+                var table = new DataTable();
+                table.Columns.Add("PackageID", typeof(int));
+                table.Columns.Add("ItemName", typeof(string));
+                table.Rows.Add(3, "acme");
+                var set = new DataSet();
+                set.Tables.Add(table);
+                return set;
+            };
+            var security = new SecurityContext(new HttpContextAccessor(), data, null, null, null, null);
+            security.Initialize(user: new UserInfo { UserId = 5, Role = UserRole.User, Status = UserStatus.Active });
+            var controller = new WindowsAgentController(security, null, null, null, null, null, null, null, null, null, null, null, null,
+                TaskManager(), null, null, null, new NoDatabase(), data, null, null, null, null, null, null, null, null, null, null, null,
+                null, null, null, null);
+
+            var deleted = await Assert.ThrowsAnyAsync<Exception>(() => controller.DeleteUnmanagedDevices(7, new[] { Guid.NewGuid().ToString() }));
+            Assert.StartsWith("User Id 5", deleted.Message);
+            var listed = await Assert.ThrowsAnyAsync<Exception>(() =>
+                controller.GetIntuneDeviceAgentlessProfiles("", "", 10, 0, new[] { IntuneSettingsPlatformType.Windows }, 7));
+            Assert.StartsWith("User Id 5", listed.Message);
+            var created = await Assert.ThrowsAnyAsync<Exception>(() =>
+                controller.CreateIntuneAgentlessDeviceProfile(new IntuneAgentlessDeviceProfile { Name = "Laptops", OrgItemId = 7 }));
+            Assert.StartsWith("User Id 5", created.Message);
         }
     }
 }
