@@ -179,66 +179,10 @@ public class AzureIoTHubItem
         {
             throw new InvalidOperationException($"Azure Blob Storage container '{containerName}' is empty. Make sure you created in Azure > IoT Hub > Message Routing new Route 'telemetry' with custom Storage endpoint pointed to your StorageContainer from Policy > Agent Settings > Server\\Workstation\\Default > IoT Connection String.");
         }
-        var yearFolders = container.GetBlobsByHierarchy(delimiter: "/", prefix: prefix.Prefix).Where(o => o.IsPrefix);
-        var folders = Enumerable.Range(0, 0).Select(o => new { 
-            Folder = "", 
-            IsFirstHour = false, 
-            IsLastHour = false,
-        }).ToList();
-        foreach (var yearFolder in yearFolders)
-        {
-            var currentDate = date1.Date.AddHours(date1.Hour);
-            while (currentDate <= date2)
-            {
-                folders.Add(new { 
-                    Folder = $"{yearFolder.Prefix}{currentDate.ToString("yyyy/MM/dd/HH/", CultureInfo.InvariantCulture)}",
-                    IsFirstHour = currentDate <= date1,
-                    IsLastHour = currentDate.AddHours(1) > date2 
-                });
-                currentDate = currentDate.AddHours(1);
-            }
-        }
-        // The PLINQ result is unordered and lazy, so blobs are downloaded only when the caller
-        // enumerates it, and records come back in no fixed order.
-        return folders.AsParallel().SelectMany(folder =>
-        {
-            var files = container.GetBlobsByHierarchy(delimiter: "/", prefix: folder.Folder)
-                .Where(o => o.IsBlob)
-                .Select(o =>
-                {
-                    int? minute = default(int?);
-                    if (folder.IsFirstHour || folder.IsLastHour)
-                    {
-                        // Same minute rule as EnumerateWindowFiles: the leading number of the file
-                        // name, with null dropped in boundary hours.
-                        if (!int.TryParse(o.Blob.Name.Split(['/']).Last().Split(['_'])
-                            .First().Split(['.']).First().Split(['-']).First(), out int minuteInBlob))
-                        {
-                            minute = default(int?);
-                        }
-                        else
-                        {
-                            minute = minuteInBlob;
-                        }
-                    }
-                    else
-                    {
-                        minute = 0;
-                    }
-                    return new { Item = o.Blob, Minute = minute };
-                })
-                .Where(o =>
-                {
-                    if (folder.IsFirstHour || folder.IsLastHour)
-                    {
-                        return ((!folder.IsFirstHour || o.Minute >= date1.Minute) && (!folder.IsLastHour || o.Minute <= date2.Minute));
-                    }
-                    return true;
-                })
-                .Select(o => o.Item)
-                .ToArray();
-            return files.AsParallel().SelectMany(file => ReadTelemetryFromBlob(container, file, deviceId));
-        });
+        // The window's blobs are listed here; the PLINQ read is unordered and lazy, so blobs are
+        // downloaded only when the caller enumerates it, and records come back in no fixed order.
+        return EnumerateWindowFiles(container, prefix.Prefix, date1, date2)
+            .AsParallel().SelectMany(file => ReadTelemetryFromBlob(container, file, deviceId));
     }
 
     public IEnumerable<DeviceDexEventReportItem> GetDexEvents(string ioTName, DateTime startDate, DateTime endTime)
@@ -266,66 +210,10 @@ public class AzureIoTHubItem
         {
             throw new InvalidOperationException($"Azure Blob Storage container '{containerName}' is empty. Make sure you created in Azure > IoT Hub > Message Routing new Route 'telemetry' with custom Storage endpoint pointed to your StorageContainer from Policy > Agent Settings > Server\\Workstation\\Default > IoT Connection String.");
         }
-        var yearFolders = container.GetBlobsByHierarchy(delimiter: "/", prefix: prefix.Prefix).Where(o => o.IsPrefix);
-        var folders = Enumerable.Range(0, 0).Select(o => new
-        {
-            Folder = "",
-            IsFirstHour = false,
-            IsLastHour = false,
-        }).ToList();
-        foreach (var yearFolder in yearFolders)
-        {
-            var currentDate = date1.Date.AddHours(date1.Hour);
-            while (currentDate <= date2)
-            {
-                folders.Add(new
-                {
-                    Folder = $"{yearFolder.Prefix}{currentDate.ToString("yyyy/MM/dd/HH/", CultureInfo.InvariantCulture)}",
-                    IsFirstHour = currentDate <= date1,
-                    IsLastHour = currentDate.AddHours(1) > date2
-                });
-                currentDate = currentDate.AddHours(1);
-            }
-        }
         // Same hour-folder walk and unordered, lazy read as GetTelemetry, over the events
         // container.
-        return folders.AsParallel().SelectMany(folder =>
-        {
-            var files = container.GetBlobsByHierarchy(delimiter: "/", prefix: folder.Folder)
-                .Where(o => o.IsBlob)
-                .Select(o =>
-                {
-                    int? minute = default(int?);
-                    if (folder.IsFirstHour || folder.IsLastHour)
-                    {
-                        if (!int.TryParse(o.Blob.Name.Split(['/']).Last().Split(['_'])
-                            .First().Split(['.']).First().Split(['-']).First(), out int minuteInBlob))
-                        {
-                            minute = default(int?);
-                        }
-                        else
-                        {
-                            minute = minuteInBlob;
-                        }
-                    }
-                    else
-                    {
-                        minute = 0;
-                    }
-                    return new { Item = o.Blob, Minute = minute };
-                })
-                .Where(o =>
-                {
-                    if (folder.IsFirstHour || folder.IsLastHour)
-                    {
-                        return ((!folder.IsFirstHour || o.Minute >= date1.Minute) && (!folder.IsLastHour || o.Minute <= date2.Minute));
-                    }
-                    return true;
-                })
-                .Select(o => o.Item)
-                .ToArray();
-            return files.AsParallel().SelectMany(file => ReadDexEventsFromBlob(container, file, deviceId));
-        });
+        return EnumerateWindowFiles(container, prefix.Prefix, date1, date2)
+            .AsParallel().SelectMany(file => ReadDexEventsFromBlob(container, file, deviceId));
     }
 
     // Connects to the IoT Hub built-in endpoint via the AMQP EventHubConsumerClient and reads
@@ -1063,9 +951,13 @@ public class AzureIoTHubItem
     private static List<BlobItem> EnumerateWindowFiles(BlobContainerClient container, DateTime date1, DateTime date2)
     {
         var prefix = container.GetBlobsByHierarchy(delimiter: "/").FirstOrDefault(o => o.IsPrefix);
-        if (prefix == null)
-            return new List<BlobItem>();
-        var yearFolders = container.GetBlobsByHierarchy(delimiter: "/", prefix: prefix.Prefix).Where(o => o.IsPrefix);
+        return prefix == null ? new List<BlobItem>() : EnumerateWindowFiles(container, prefix.Prefix, date1, date2);
+    }
+
+    /// <summary>The hour folders of the window under each year folder of the root, and the blobs in them.</summary>
+    private static List<BlobItem> EnumerateWindowFiles(BlobContainerClient container, string rootPrefix, DateTime date1, DateTime date2)
+    {
+        var yearFolders = container.GetBlobsByHierarchy(delimiter: "/", prefix: rootPrefix).Where(o => o.IsPrefix);
         var folders = new List<(string Folder, bool IsFirstHour, bool IsLastHour)>();
         foreach (var yearFolder in yearFolders)
         {
