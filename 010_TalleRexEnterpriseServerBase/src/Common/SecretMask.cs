@@ -295,9 +295,7 @@ namespace TalleRex.EnterpriseServer.Base.Common
                             var storedChild = storedObj?[property.Name];
                             // Only a stored string or number is copied back; a missing, null or other
                             // stored value leaves an empty string, so the mask is never saved.
-                            property.Value = IsRestorable(storedChild)
-                                ? storedChild.DeepClone()
-                                : JValue.CreateString(string.Empty);
+                            property.Value = Restored(storedChild);
                         }
                         else
                         {
@@ -316,9 +314,7 @@ namespace TalleRex.EnterpriseServer.Base.Common
                         var storedItem = storedArr != null && i < storedArr.Count ? storedArr[i] : null;
                         if (arr[i].Type == JTokenType.String && IsMask(arr[i].Value<string>()))
                         {
-                            arr[i] = IsRestorable(storedItem)
-                                ? storedItem.DeepClone()
-                                : JValue.CreateString(string.Empty);
+                            arr[i] = Restored(storedItem);
                         }
                         else
                         {
@@ -330,8 +326,11 @@ namespace TalleRex.EnterpriseServer.Base.Common
             }
         }
 
-        private static bool IsRestorable(JToken stored) =>
+        /// <summary>A copy of a stored string or number, or an empty string for anything else.</summary>
+        private static JToken Restored(JToken stored) =>
             stored != null && (stored.Type == JTokenType.String || stored.Type == JTokenType.Integer ||
-                               stored.Type == JTokenType.Float);
+                               stored.Type == JTokenType.Float)
+                ? stored.DeepClone()
+                : JValue.CreateString(string.Empty);
     }
 }
