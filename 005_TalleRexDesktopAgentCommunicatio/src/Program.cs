@@ -32,7 +32,8 @@ namespace TalleRex.Desktop.Agent.Communication
                 Log.Info("-----------------------------------------------------------------------------------------");
                 // Content is cut by Ellipsis to 10 so the log does not hold the full value, and it is
                 // left out for SetMigrationCredentials, whose content includes the password.
-                Log.Info("Communication app started with arg0: " + args[0] + ", command: " + arg + ", content: " + (content == null || arg == "SetMigrationCredentials" ? null : Common.Log.Ellipsis(content, 10)));
+                var loggedContent = content == null || arg == "SetMigrationCredentials" ? null : Common.Log.Ellipsis(content, 10);
+                Log.Info("Communication app started with arg0: " + args[0] + ", command: " + arg + ", content: " + loggedContent);
 
                 switch (arg)
                 {
@@ -95,7 +96,7 @@ namespace TalleRex.Desktop.Agent.Communication
                         break;
                 }
 
-                Log.Info("Communication app executed. (command: " + arg + ", content: " + (content == null || arg == "SetMigrationCredentials" ? null : Common.Log.Ellipsis(content, 10)) + ")");
+                Log.Info("Communication app executed. (command: " + arg + ", content: " + loggedContent + ")");
             }
             catch (Exception ex)
             {
