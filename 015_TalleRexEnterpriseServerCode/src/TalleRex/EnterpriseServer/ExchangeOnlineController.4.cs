@@ -87,10 +87,12 @@ namespace TalleRex.EnterpriseServer
             // 3 further down.
             var allEntries = exchangeOnlineService.GetMailContacts(credentials,2);
 
+            var filtered = allEntries.ApplyFilter(filterColumn, filterValue).ToList();
+
             return new ExchangeOnlineContactsPaged
             {
-                TotalCount = allEntries.ApplyFilter(filterColumn, filterValue).Count(),
-                Items = allEntries.ApplyFilter(filterColumn, filterValue).Skip(startRow).Take(maximumRows).ToList()
+                TotalCount = filtered.Count,
+                Items = filtered.Skip(startRow).Take(maximumRows).ToList()
             };
         }
 
@@ -226,10 +228,11 @@ namespace TalleRex.EnterpriseServer
             var exchangeOnlineService = GetExchangeOnlineServer(GetMosServiceId(org.PackageId), itemId);
             // The whole tag list is fetched on each call and paged in memory.
             var allEntries = exchangeOnlineService.GetRetentionPolicyTags(credentials);
+            var filtered = allEntries.ApplyFilter(filterColumn, filterValue).ToList();
             return new ExchangeOnlineRetentionPolicyTagsPaged
             {
-                TotalCount = allEntries.ApplyFilter(filterColumn, filterValue).Count(),
-                Items = allEntries.ApplyFilter(filterColumn, filterValue).Skip(startRow).Take(maximumRows).ToList()
+                TotalCount = filtered.Count,
+                Items = filtered.Skip(startRow).Take(maximumRows).ToList()
             };
         }
 
@@ -334,10 +337,11 @@ namespace TalleRex.EnterpriseServer
             var exchangeOnlineService = GetExchangeOnlineServer(GetMosServiceId(org.PackageId), itemId);
             // Policies are fetched in full and paged in memory; sortColumn is ignored.
             var allEntries = exchangeOnlineService.GetRetentionPolicies(credentials);
+            var filtered = allEntries.ApplyFilter(filterColumn, filterValue).ToList();
             return new ExchangeOnlineRetentionPoliciesPaged
             {
-                TotalCount = allEntries.ApplyFilter(filterColumn, filterValue).Count(),
-                Items = allEntries.ApplyFilter(filterColumn, filterValue).Skip(startRow).Take(maximumRows).ToList()
+                TotalCount = filtered.Count,
+                Items = filtered.Skip(startRow).Take(maximumRows).ToList()
             };
         }
 
@@ -521,10 +525,12 @@ namespace TalleRex.EnterpriseServer
             //mail contact
             var allContacts = exchangeOnlineService.GetMailContacts(credentials, 3);
 
+            var filtered = allContacts.ApplyFilter(filterColumn, filterValue).ToList();
+
             return new ExchangeOnlineJournalingRulesPaged
             {
-                TotalCount = allContacts.ApplyFilter(filterColumn, filterValue).Count(),
-                Items = allContacts.ApplyFilter(filterColumn, filterValue).Skip(startRow).Take(maximumRows).Select(c => new ExchangeOnlineJournalingRule
+                TotalCount = filtered.Count,
+                Items = filtered.Skip(startRow).Take(maximumRows).Select(c => new ExchangeOnlineJournalingRule
                 {
                     JournalEmailAddress = c.WindowsEmailAddress,
                     Name = c.DisplayName
