@@ -19,6 +19,7 @@ ALTER PROCEDURE [dbo].[DeleteDevice]
 	@Id int
 )
 AS
+SET XACT_ABORT ON
 BEGIN TRANSACTION
 
 DELETE FROM DeviceBackupReportObjectCopyRestorePoint WHERE DeviceId=@Id
