@@ -16,7 +16,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
 IF NOT EXISTS (SELECT * FROM information_schema.columns WHERE TABLE_NAME = 'O365SubscriptionOpportunities' and COLUMN_NAME = 'OrgItemId')
 BEGIN
 	ALTER TABLE [dbo].[O365SubscriptionOpportunities] ADD OrgItemId int NOT NULL DEFAULT 0
-	ALTER TABLE [dbo].[O365SubscriptionOpportunities] WITH CHECK ADD  CONSTRAINT [FK_O365SubscriptionOpportunities_Orgs] FOREIGN KEY([OrgItemId])
+	ALTER TABLE [dbo].[O365SubscriptionOpportunities] WITH NOCHECK ADD  CONSTRAINT [FK_O365SubscriptionOpportunities_Orgs] FOREIGN KEY([OrgItemId])
 		REFERENCES [dbo].[ExchangeOrganizations] ([ItemID])
 		ON DELETE CASCADE
 END
