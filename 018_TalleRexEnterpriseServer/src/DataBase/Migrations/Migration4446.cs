@@ -361,7 +361,11 @@ EXEC OpenCYNEDEXKey
 
 
 IF dbo.CheckActorUserRights(@ActorID, @UserID) = 0
+BEGIN
 RAISERROR('You are not allowed to access this account', 16, 1)
+EXEC CloseCYNEDEXKey
+RETURN
+END
 
 SELECT
 	U.UserID,
