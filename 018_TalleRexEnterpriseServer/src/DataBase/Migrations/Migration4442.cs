@@ -13,8 +13,8 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
         /// Each step is guarded, so the script can run on databases in any partial state.
         /// SkillCertifications is created first because both assignment tables reference it. If the
         /// CertificationId column block adds the foreign key, the later guarded block sees that it
-        /// exists and skips, so ON DELETE SET NULL is applied only when the column already existed
-        /// without the key. Deleting a certification cascades to UserSkillCertificationAssignments.
+        /// exists and skips; either way the key is created with ON DELETE SET NULL.
+        /// Deleting a certification cascades to UserSkillCertificationAssignments.
         /// The final step drops the unique index on UserID, UserIdentifier and
         /// SkillsetDefinitionId, so the same skillset can then appear more than once per user, for
         /// example once from manual entry and once from a certification.
@@ -97,7 +97,8 @@ BEGIN
     -- Add foreign key constraint to Certifications table
     ALTER TABLE [dbo].[UserSkillAssignments]
     ADD CONSTRAINT [FK_UserSkillAssignments_SkillCertifications] FOREIGN KEY([CertificationId])
-        REFERENCES [dbo].[SkillCertifications] ([CertificationId]);
+        REFERENCES [dbo].[SkillCertifications] ([CertificationId])
+        ON DELETE SET NULL;
 END
 GO
 
