@@ -19,7 +19,10 @@ AS
 BEGIN
 
 	IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+	BEGIN
 	RAISERROR('You are not allowed to access this package', 16, 1)
+	RETURN
+	END
 
 	BEGIN TRAN
 
@@ -30,11 +33,17 @@ BEGIN
 	WHERE
 		PackageID = @PackageID
 
+	DECLARE @Subtree TABLE (PackageID int)
+	INSERT INTO @Subtree (PackageID)
+	SELECT PackageID FROM PackagesTreeCache WHERE ParentPackageID = @PackageID
+	UNION SELECT @PackageID
+
 	DELETE FROM PackagesTreeCache
-	WHERE ParentPackageID = @PackageID OR PackageID = @PackageID
+	WHERE PackageID IN (SELECT PackageID FROM @Subtree)
 
 	INSERT INTO PackagesTreeCache (ParentPackageID, PackageID)
-	SELECT PackageID, @PackageID FROM dbo.PackageParents(@PackageID)
+	SELECT P.PackageID, S.PackageID FROM @Subtree AS S
+	CROSS APPLY dbo.PackageParents(S.PackageID) AS P
 
 	COMMIT TRAN
 END
