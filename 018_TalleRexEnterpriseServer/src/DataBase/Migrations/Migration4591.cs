@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using FluentMigrator;
@@ -42,9 +43,19 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
                             cmd.Parameters.Add(newParameter(cmd, "@SettingsName", item.Settings));
                             cmd.Parameters.Add(newParameter(cmd, "@PropertyName", item.Prop));
 
-                            var value = cmd.ExecuteScalar() as string;
-                            if (value == null)
-                                continue;
+                            var values = new List<string>();
+                            using (var reader = cmd.ExecuteReader())
+                            {
+                                while (reader.Read())
+                                {
+                                    var read = reader.GetValue(0) as string;
+                                    if (read != null)
+                                        values.Add(read);
+                                }
+                            }
+
+                            foreach (var value in values.Distinct())
+                            {
 
                             // Only the 26-field layout is migrated; other lengths, including
                             // already-migrated 25-field values, are skipped, which makes
@@ -76,19 +87,22 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
                             using (var cmd2 = connection.CreateCommand())
                             {
                                 cmd2.Transaction = transaction;
-                                // Updates every row with this settings/property pair, not just the
-                                // row read above.
+                                // Updates only the rows with this settings/property pair whose
+                                // stored value equals the one converted here.
                                 cmd2.CommandText = @"
                             UPDATE dbo.UserSettings
                             SET PropertyValue = @PropertyValue
                             WHERE SettingsName = @SettingsName
-                              AND PropertyName = @PropertyName";
+                              AND PropertyName = @PropertyName
+                              AND CAST(PropertyValue AS nvarchar(max)) = @OldValue";
 
                                 cmd2.Parameters.Add(newParameter(cmd2, "@PropertyValue", newValue));
                                 cmd2.Parameters.Add(newParameter(cmd2, "@SettingsName", item.Settings));
                                 cmd2.Parameters.Add(newParameter(cmd2, "@PropertyName", item.Prop));
+                                cmd2.Parameters.Add(newParameter(cmd2, "@OldValue", value));
 
                                 cmd2.ExecuteNonQuery();
+                            }
                             }
                         }
                     }
