@@ -25,6 +25,18 @@ ALTER PROCEDURE [dbo].[GetSchedulesPaged]
 AS
 BEGIN
 
+    IF @FilterColumn LIKE '%[^A-Za-z0-9_.]%'
+    BEGIN
+        RAISERROR('Invalid filter column', 16, 1)
+        RETURN
+    END
+
+    IF REPLACE(REPLACE(@SortColumn, ' DESC', ''), ' ASC', '') LIKE '%[^A-Za-z0-9_.]%'
+    BEGIN
+        RAISERROR('Invalid sort column', 16, 1)
+        RETURN
+    END
+
     EXEC OpenCYNEDEXKey
 
     IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
