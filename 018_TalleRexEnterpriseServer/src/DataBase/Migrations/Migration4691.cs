@@ -276,8 +276,7 @@ END
 
 		/// <summary>
 		/// Writes the decision letter using the same MERGE-then-upsert pattern. The subject line
-		/// uses #Status#, while both bodies use #RequestStatus#, so a caller has to provide both
-		/// names for the letter to render fully. Text inside an ad:if block appears only when its
+		/// and both bodies use #RequestStatus#. Text inside an ad:if block appears only when its
 		/// test placeholder resolves true: the rejection reason depends on #IsRejected#, and the
 		/// property table depends on #ShowUserProperties#. The HTML comments above those blocks are
 		/// sent in the mail as ordinary markup.
@@ -295,7 +294,7 @@ USING (VALUES
 (1,N'AutomationActiveUserRequestDecisionNotificationLetter',N'ResellerReport',N'False'),
 (1,N'AutomationActiveUserRequestDecisionNotificationLetter',N'Priority',N'Normal'),
 (1,N'AutomationActiveUserRequestDecisionNotificationLetter',N'AipLabelId',N''),
-(1,N'AutomationActiveUserRequestDecisionNotificationLetter',N'Subject',N'Your #RequestType# request has been #Status# by #AuthorizerFullName#')
+(1,N'AutomationActiveUserRequestDecisionNotificationLetter',N'Subject',N'Your #RequestType# request has been #RequestStatus# by #AuthorizerFullName#')
 ) AS source(UserID,SettingsName,PropertyName,PropertyValue)
 
 ON target.UserID = source.UserID
@@ -527,7 +526,7 @@ END
 		/// <summary>
 		/// Writes the outcome letter using the same pattern. Its table labels #AuthorizerFullName#
 		/// as Submitted By, while its text body labels the same value Authorized By. The subject
-		/// uses #Status#, as the decision letter's does.
+		/// uses #RequestStatus#, as the bodies do.
 		/// </summary>
 		private void AddAutomationActiveUserRequestOutcomeNotificationLetterTemplate()
 		{
@@ -541,7 +540,7 @@ USING (VALUES
 (1,N'AutomationActiveUserRequestOutcomeNotificationLetter',N'ResellerReport',N'False'),
 (1,N'AutomationActiveUserRequestOutcomeNotificationLetter',N'Priority',N'Normal'),
 (1,N'AutomationActiveUserRequestOutcomeNotificationLetter',N'AipLabelId',N''),
-(1,N'AutomationActiveUserRequestOutcomeNotificationLetter',N'Subject',N'Your #RequestType# request has been #Status#')
+(1,N'AutomationActiveUserRequestOutcomeNotificationLetter',N'Subject',N'Your #RequestType# request has been #RequestStatus#')
 ) AS source(UserID,SettingsName,PropertyName,PropertyValue)
 
 ON target.UserID = source.UserID
