@@ -26,7 +26,11 @@ WHERE ItemID = @ItemID
 
 -- check rights
 IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+BEGIN
 RAISERROR('You are not allowed to access this package', 16, 1)
+EXEC CloseCYNEDEXKey
+RETURN
+END
 
 -- start
 DECLARE @condition nvarchar(700)
