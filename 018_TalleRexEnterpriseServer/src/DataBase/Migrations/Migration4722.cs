@@ -147,6 +147,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
                         FROM UsersDecrypted AS C
                         INNER JOIN RecursiveUsers P ON C.OwnerID = P.UserID
                         WHERE @IncludeChildCustomers = 1
+                        AND @Recursive = 0
                         AND (@IncludePeers = 1 OR C.IsPeer = 0)
                     )
                     SELECT *
