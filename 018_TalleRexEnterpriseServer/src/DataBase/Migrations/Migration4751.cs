@@ -312,6 +312,10 @@ UPDATE [dbo].[PackagesBandwidth] SET [GroupID] = 141 WHERE [GroupID] = 54;
 UPDATE [dbo].[Servers] SET [PrimaryGroupID] = 140 WHERE [PrimaryGroupID] = 51;
 UPDATE [dbo].[Servers] SET [PrimaryGroupID] = 141 WHERE [PrimaryGroupID] = 54;
 
+-- Move ResourceGroupDnsRecords templates to the new GroupIDs in place.
+UPDATE [dbo].[ResourceGroupDnsRecords] SET [GroupID] = 140 WHERE [GroupID] = 51;
+UPDATE [dbo].[ResourceGroupDnsRecords] SET [GroupID] = 141 WHERE [GroupID] = 54;
+
 -- -------------------------------------------------------------------------
 -- 9. Remap ServiceItems from old ItemTypeIDs to new (392/393/394/395).
 --    Linux IDs 51/52 are the originals; 376/377 are what Migration2043 consolidated
@@ -388,7 +392,7 @@ DELETE FROM [dbo].[PackagesDiskspace] WHERE [GroupID] IN (51, 54);
 -- -------------------------------------------------------------------------
 -- 18. Delete old ResourceGroups 51 and 54.  All non-cascading FK references
 --     have been cleared or redirected above.  Quotas and ResourceGroupDnsRecords
---     have ON DELETE CASCADE and are handled automatically.
+--     have ON DELETE CASCADE; ResourceGroupDnsRecords were moved to 140/141 above.
 -- -------------------------------------------------------------------------
 DELETE FROM [dbo].[ResourceGroups] WHERE [GroupID] IN (51, 54);
 ");
