@@ -49,7 +49,10 @@ SELECT @PackageID = PackageID FROM Schedule
 WHERE ScheduleID = @ScheduleID
 
 IF dbo.CheckActorPackageRights(@ActorID, @PackageID) = 0
+BEGIN
 RAISERROR('You are not allowed to access this package', 16, 1)
+RETURN
+END
 
 -- Defensive guard for Bug #14492 class. Changing TaskID of an existing
 -- Schedule row in place produces a corrupted record: the parameter schema
@@ -61,9 +64,12 @@ DECLARE @ExistingTaskID nvarchar(100)
 SELECT @ExistingTaskID = TaskID FROM Schedule WHERE ScheduleID = @ScheduleID
 
 IF @ExistingTaskID IS NOT NULL AND @ExistingTaskID <> @TaskID
+BEGIN
     RAISERROR(
         'UpdateSchedule refused to change TaskID for ScheduleID=%d (existing=%s, requested=%s). Delete and re-create the schedule instead. See Bug #14492.',
         16, 1, @ScheduleID, @ExistingTaskID, @TaskID)
+    RETURN
+END
 
 BEGIN TRAN
 
