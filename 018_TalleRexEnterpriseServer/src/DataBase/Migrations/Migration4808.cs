@@ -244,12 +244,11 @@ END
 DECLARE @TextBody nvarchar(MAX)
 Set @TextBody = N'Hello #AuthorizerFirstName#,
 
-Your **#RequestType#** request submitted via external automation **#RequestSource#** has been **#RequestStatus#**.
+A new **#RequestType#** request has been submitted via external automation **#RequestSource#** and requires your approval.
 
 Requested User: #RequestedFullName# (#RequestedEmail#)
 Organization: #OrganizationName#
 Date Submitted: #SubmittedDate#
-Authorized By: #AuthorizerFullName#
 <ad:if test=""#HasActivationDate#"">
 Activation Date: #ActivationDate#
 </ad:if>
