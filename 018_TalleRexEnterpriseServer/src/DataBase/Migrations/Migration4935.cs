@@ -91,7 +91,7 @@ BEGIN
 			RAISERROR('You are not allowed to access this package', 16, 1)
 END
 -- start
-DECLARE @condition nvarchar(700)
+DECLARE @condition nvarchar(MAX)
 SET @condition = '
 ((@IncludeMailboxes = 1 AND EA.AccountType = 1)
 OR (@IncludeSharedMailboxes = 1 AND EA.AccountType = 10)
