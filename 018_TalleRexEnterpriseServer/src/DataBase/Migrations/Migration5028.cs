@@ -656,6 +656,7 @@ UPDATE [dbo].[Users] SET [PeerRoleId] = 0
 WHERE [PeerRoleId] IN (SELECT [ID] FROM [dbo].[PeerRoles] WHERE [SystemRole] IN (1, 2));
 
 DELETE FROM [dbo].[PeerRoleReshares] WHERE [PeerRoleId] IN (SELECT [ID] FROM [dbo].[PeerRoles] WHERE [SystemRole] IN (1, 2));
+DELETE FROM [dbo].[PeerRoleModules] WHERE [PeerRoleId] IN (SELECT [ID] FROM [dbo].[PeerRoles] WHERE [SystemRole] IN (1, 2));
 DELETE FROM [dbo].[PeerRoles] WHERE [SystemRole] IN (1, 2);
 UPDATE [dbo].[PeerRoles] SET [SystemRole] = NULL WHERE [SystemRole] IS NOT NULL;
 GO
