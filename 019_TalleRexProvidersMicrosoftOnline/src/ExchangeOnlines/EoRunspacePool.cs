@@ -57,10 +57,9 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
 
         private void RemoveCallback(string key, object value, CacheItemRemovedReason reason)
         {
-            object o;
-            // Drops the per-key lock when its entry expires or is replaced. The next call gets a
-            // fresh lock object from GetOrAdd.
-            _locks.TryRemove(key, out o);
+            // Takes the per-key lock, which is kept for the life of the pool, so a runspace is
+            // never closed while a command is still running on it.
+            var keyLock = _locks.GetOrAdd(key, new object());
 
             var cr = value as CachedRunspace;
             if (cr == null)
@@ -68,6 +67,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
                 return;
             }
 
+            lock (keyLock)
             try
             {
                 // The remote session is removed before the local runspace is closed. Failures are
