@@ -391,10 +391,10 @@ namespace TalleRex.Providers.HostedSolution
 					{
 						try
 						{
-							// Expects "Name:Value". Text after a second ':' is dropped, so "a:b:c"
-							// gives Name "a" and Value "b". With no ':' at all, arItem[1] throws
-							// and the entry is skipped and logged.
-							var arItem = linkText.Split(':');
+							// Expects "Name:Value". Only the first ':' splits, so "a:b:c" gives
+							// Name "a" and Value "b:c". With no ':' at all, arItem[1] throws and
+							// the entry is skipped and logged.
+							var arItem = linkText.Split(new char[] { ':' }, 2);
 
 							var cp = new ExchangeTransportRulePropertyParameter();
 							// Ids are numbered 1, 2, 3... only for entries that pass the
@@ -434,8 +434,8 @@ namespace TalleRex.Providers.HostedSolution
 				foreach (var el in data)
 				{
 					// This produces the same "Name:Value" form that
-					// GetTransportRulePropertiesListParameter parses, so a Name or Value
-					// containing ':' will not round-trip.
+					// GetTransportRulePropertiesListParameter parses, so a Name containing ':'
+					// will not round-trip.
 					result.Add(el.Name + ":" + el.Value);
 				}
 			}

@@ -366,11 +366,11 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
 					{
 						try
 						{
-							// Only the text before the first colon and between the first and
-							// second colon is kept. For "X-Tag:a:b" the pair is Name "X-Tag",
-							// Value "a". An entry without a colon throws on kv[1] and is logged
+							// The text before the first colon is the name and everything after
+							// it is the value. For "X-Tag:a:b" the pair is Name "X-Tag",
+							// Value "a:b". An entry without a colon throws on kv[1] and is logged
 							// and skipped.
-							string[] kv = c.Split(':');
+							string[] kv = c.Split(new char[] { ':' }, 2);
 							properties.Add(
 								new ExchangeOnlineTransportRulePropertyParameter()
 								{
