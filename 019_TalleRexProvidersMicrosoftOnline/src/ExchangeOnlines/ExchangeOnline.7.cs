@@ -329,15 +329,15 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
                 IRunspaceExecutor powershellExecutor = GetRunspaceExecutor(credentials);
 
                 // Confirm is passed as a false switch so the command runs without an interactive
-                // prompt, which a remote runspace cannot answer. Errors are swallowed, so callers
-                // get no sign of failure.
+                // prompt, which a remote runspace cannot answer. Errors are passed on to the
+                // caller.
                 IRunspaceCommandBuilder<object> builder = new EoRunspaceCommand("Clear-ActiveSyncDevice").AddIdentity(id).AddParameter("Confirm", new SwitchParameter(false));
 
                 powershellExecutor.Execute(builder);
             }
             catch
             {
-
+                throw;
             }
         }
 
