@@ -23,24 +23,10 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
                 pipelineSource.Add(string.Format("Get-Mailbox -Identity '{0}' | Get-User | select Manager, Name, Company, Department, Title, DirectReports", EscapePowerShellSingleQuoted(mailboxName)));
                 var users = EoRunspacePool.Instance.ExecuteShellCommandsWithCatchErrors(credentials, pipelineSource).ToList();
 
-                var items = new Dictionary<string, MaiboxShellResult>();
-
-                // Keys each mailbox by its Name so the Get-User rows can be matched to it. Two
-                // mailboxes returned with the same Name would make Add throw.
-                mailboxes.ForEach(
-                    mailbox => items.Add(
-                        GetFieldStringValue(mailbox, "Name"),
-                        new MaiboxShellResult
-                        {
-                            Mailbox = mailbox
-                        })
-                    );
-
-                // The indexer throws if a user row's Name has no matching mailbox entry. The
-                // pairing relies on both queries reporting the same Name.
-                users.ForEach(
-                    user => items[GetFieldStringValue(user, "Name")].User = user
-                    );
+                // Keys each mailbox by its Name so the Get-User rows can be matched to it, in any
+                // case or with an underscore suffix. Two mailboxes returned with the same Name would
+                // make Add throw.
+                var items = PairMailboxesWithUsers(mailboxes, users);
 
                 // Only the first entry is used. If Get-Mailbox returned nothing, FirstOrDefault
                 // gives null, and setting ManagerCandidates below would then throw.

@@ -65,6 +65,27 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
             return (T)Convert.ChangeType(this.GetPSObjectProperty(item, fieldName), typeof(T));
         }
 
+        // Keys each mailbox by its Name in lower case and gives it the Get-User row of the same name,
+        // or of the name before an underscore suffix.
+        private Dictionary<string, MaiboxShellResult> PairMailboxesWithUsers(List<PSObject> mailboxes, List<PSObject> users)
+        {
+            Dictionary<string, MaiboxShellResult> allResult = new Dictionary<string, MaiboxShellResult>();
+            mailboxes.ForEach(mailbox => allResult.Add(GetFieldStringValue(mailbox, "Name").ToLower(), new MaiboxShellResult() { Mailbox = mailbox }));
+            users.ForEach(user =>
+            {
+                string name = (GetFieldStringValue(user, "Name")?.ToLower() ?? "");
+                if (allResult.ContainsKey(name))
+                    allResult[name].User = user;
+                else
+                {
+                    name = name.Split('_').First();
+                    if (allResult.ContainsKey(name))
+                        allResult[name].User = user;
+                }
+            });
+            return allResult;
+        }
+
         private ExchangeOnlineCredentials GetExchangeOnlineCredentials(ExchangeOnlineCredentials credentials)
         {
             return new ExchangeOnlineCredentials
@@ -169,20 +190,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
             cmd.Add("Get-Mailbox -Identity '" + EscapeSingleQuoted(mailboxName) + "' | Get-User");
             List<PSObject> users = EoRunspacePool.Instance.ExecuteShellCommandsWithCatchErrors(credentials, cmd).ToList();
 
-            Dictionary<string, MaiboxShellResult> allResult = new Dictionary<string, MaiboxShellResult>();
-            recipients.ForEach(mailbox => allResult.Add(GetFieldStringValue(mailbox, "Name").ToLower(), new MaiboxShellResult() { Mailbox = mailbox }));
-            users.ForEach(user =>
-            {
-                string name = (GetFieldStringValue(user, "Name")?.ToLower() ?? "");
-                if (allResult.ContainsKey(name))
-                    allResult[name].User = user;
-                else
-                {
-                    name = name.Split('_').First();
-                    if (allResult.ContainsKey(name))
-                        allResult[name].User = user;
-                }
-            });
+            Dictionary<string, MaiboxShellResult> allResult = PairMailboxesWithUsers(recipients, users);
 
             return allResult.Values.Select(item => new ExchangeOnlineMailboxGeneral
             {
@@ -241,9 +249,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
             cmd.Add(string.Format("Get-Mailbox -Identity '{0}' | Get-User", EscapeSingleQuoted(mailboxName)));
             List<PSObject> users = EoRunspacePool.Instance.ExecuteShellCommandsWithCatchErrors(credentials, cmd).ToList();
 
-            Dictionary<string, MaiboxShellResult> allResult = new Dictionary<string, MaiboxShellResult>();
-            recipients.ForEach(mailbox => allResult.Add(GetFieldStringValue(mailbox, "Name"), new MaiboxShellResult() { Mailbox = mailbox }));
-            users.ForEach(user => allResult[GetFieldStringValue(user, "Name")].User = user);
+            Dictionary<string, MaiboxShellResult> allResult = PairMailboxesWithUsers(recipients, users);
             
             return allResult.Values.Select(item => new ExchangeOnlineMailboxContactInformation
             {
