@@ -327,7 +327,7 @@ namespace TalleRex.Providers.MicrosoftOnline
             var group = graphClient.GetGroup(AdministratorGroup);
             if (group == null)
                 graphClient.CreateGroup(AdministratorGroup, AdministratorGroupDescription, AdministratorGroupMailNikname,
-                    securityEnabled: false, mailEnabled: true);
+                    securityEnabled: true, mailEnabled: false);
             // The group is read again so that a newly created group can be passed to
             // AddUserToGroup.
             group = graphClient.GetGroup(AdministratorGroup);
