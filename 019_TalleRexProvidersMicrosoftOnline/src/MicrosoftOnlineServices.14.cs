@@ -246,10 +246,10 @@ namespace TalleRex.Providers.MicrosoftOnline
             {
                 return value.Split(new[] { ",\r\n", "\r\n" }, StringSplitOptions.RemoveEmptyEntries).Select(s =>
                 {
-                    // Splitting on every colon keeps only the first two pieces, so for a value
-                    // such as a time "10:30", only "10" is kept. An entry without a colon throws
+                    // Splitting on the first colon only, so a value such as a time "10:30" is kept
+                    // whole. An entry without a colon throws
                     // on kvArray[1].
-                    var kvArray = s.Trim().Split(':');
+                    var kvArray = s.Trim().Split(new[] { ':' }, 2);
                     return new[] { kvArray[0].Trim().TrimStart('"').TrimEnd('"'), kvArray[1].Trim().TrimStart('"').TrimEnd('"') };
                 }).ToList();
             }
