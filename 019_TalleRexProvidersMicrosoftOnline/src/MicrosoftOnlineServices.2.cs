@@ -496,6 +496,8 @@ namespace TalleRex.Providers.MicrosoftOnline
                 if (folderChangeParent != null)
                 {
                     psParentFolder = GetPstFolderWithPath(psRootFolder, folderChangeParent.Folder, foldersChanges);
+                    if (psParentFolder == null)
+                        return null;
                 }
                 var psFolder = GetPstExistingSubFolder(psParentFolder ?? psRootFolder, fcFolder.DisplayName);
                 return psFolder?.EntryIdString;
@@ -507,9 +509,10 @@ namespace TalleRex.Providers.MicrosoftOnline
             var folder = psRootFolder;
             foreach (var parentFolder in parentFolders)
             {
-                // If any ancestor is missing, folder becomes null and the next lookup throws
-                // instead of returning null.
+                // If any ancestor is missing, the walk stops and null is returned.
                 folder = GetPstExistingSubFolder(folder, parentFolder.DisplayName);
+                if (folder == null)
+                    return null;
             }
             return folder;
         }
