@@ -383,6 +383,7 @@ namespace TalleRex.Providers.MicrosoftOnline
                 {
                     var cmd = new Command("Get-MsolUser");
                     cmd.Parameters.Add("TenantId", settings.TenantId.Value);
+                    cmd.Parameters.Add("All");
                     var users = _runspaceHelper.ExecuteShellCommand(runspace, cmd, false, out errors);
                     if (errors.Any())
                     {
@@ -437,6 +438,7 @@ namespace TalleRex.Providers.MicrosoftOnline
                 {
                     var cmd = new Command("Get-MsolUser");
                     cmd.Parameters.Add("TenantId", settings.TenantId.Value);
+                    cmd.Parameters.Add("All");
                     var users = _runspaceHelper.ExecuteShellCommand(runspace, cmd, false, out errors);
                     if (errors.Any())
                     {
@@ -587,6 +589,10 @@ namespace TalleRex.Providers.MicrosoftOnline
                     }
                 }
             }, nameof(RemoveGuestUser));
+            if (settings.TenantId == null)
+            {
+                return;
+            }
             // Waits until the removal is visible by polling once a second until the lookup throws;
             // there is no upper limit on the wait.
             while (true)
