@@ -260,13 +260,14 @@ namespace TalleRex.Providers.MicrosoftOnline
 
         public Dictionary<Guid, Guid> GetSubscriptionIdsForSkuIds(Guid tenantId)
         {
+            Runspace runspace = null;
             try
             {
                 object[] errors;
 
                 // Runs Get-MsolSubscription in a PowerShell runspace, separate from the partner
                 // API used by the other members.
-                var runspace = _runspaceHelper.OpenRunspace();
+                runspace = _runspaceHelper.OpenRunspace();
 
                 _runspaceHelper.ConnectToMsol(runspace, PartnerUserName, PartnerPassword, out errors, TalleRexApplicationClientId, TalleRexApplicationClientSecret, ApiAuthRefreshToken, UseRefreshTokenForApiAuth);
                 
@@ -280,6 +281,13 @@ namespace TalleRex.Providers.MicrosoftOnline
             }
             catch (Exception)
             {              
+            }
+            finally
+            {
+                if (runspace != null)
+                {
+                    runspace.Dispose();
+                }
             }
             // Any failure returns an empty map instead of throwing, so callers cannot tell an
             // error from a tenant with no subscriptions.
