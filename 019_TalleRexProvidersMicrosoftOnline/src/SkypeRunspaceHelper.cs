@@ -71,6 +71,7 @@ namespace TalleRex.Providers.MicrosoftOnline
 
             if (errors.Any())
             {
+                _runspace.Close();
                 throw new ApplicationException(errors[0].ToString());
             }
 
@@ -83,6 +84,7 @@ namespace TalleRex.Providers.MicrosoftOnline
             ExecuteShellCommand(command, errors);
             if (errors.Any())
             {
+                _runspace.Close();
                 throw new ApplicationException(errors[0].ToString());
             }
         }
@@ -211,10 +213,13 @@ namespace TalleRex.Providers.MicrosoftOnline
 
             ExecuteShellCommand(command, errors);
 
-            // A failed session removal throws before the runspace is closed, so the close below
-            // runs only when removal reported no errors.
+            // A failed session removal still closes the runspace before it throws.
             if (errors.Any())
             {
+                if (_runspace != null && _runspace.RunspaceStateInfo.State == RunspaceState.Opened)
+                {
+                    _runspace.Close();
+                }
                 throw new ApplicationException(errors[0].ToString());
             }
 
