@@ -61,10 +61,11 @@ namespace TalleRex.Providers.o365.Api {
           return await OAuth2Utils.GetAADTokenFromRefreshToken(_tenantId, ResourceUrl, _cspApplicationId, _cspApplicationSecret, _refreshToken);
         }).Result;
 
-        // expires_on is parsed with int.Parse, so a missing or non-numeric value throws here.
+        // expires_on is an absolute Unix time in seconds, so a missing or non-numeric value
+        // throws here.
         _token = new AuthorizationToken {
           Token = authResult["access_token"].ToString(),
-          ExpiresIn = int.Parse(authResult["expires_on"].ToString())
+          ExpiresIn = (int)(long.Parse(authResult["expires_on"].ToString()) - DateTimeOffset.UtcNow.ToUnixTimeSeconds())
         };
 
         return _token;
