@@ -551,11 +551,11 @@ namespace TalleRex.Providers.o365.Api
             // is not compared, so an existing schedule keeps its own enabled state. Otherwise a
             // new schedule is created.
             var scheduleId = existingSchedule?.ScheduleId ??
-                             CreateSchedule(workspaceResourceGroup, workspaceName, savedSearchName, scheduleInterval,
+                             CreateSchedule(workspaceResourceGroup, workspaceName, savedSearch.Name, scheduleInterval,
                                  scheduleQueryTimeSpan, enabled);
 
             // Check if alert rule already exits and retrieve it, otherwise create a new one.
-            var existingAlertAction = GetLogAlertActions(workspaceResourceGroup, workspaceName, savedSearchName,
+            var existingAlertAction = GetLogAlertActions(workspaceResourceGroup, workspaceName, savedSearch.Name,
                 scheduleId).FirstOrDefault(a => a.Properties.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
 
             // The threshold and notification settings are sent in full on every call, so an update
@@ -614,7 +614,7 @@ namespace TalleRex.Providers.o365.Api
                                                                                        "/providers/Microsoft.OperationalInsights/workspaces/" +
                                                                                        workspaceName +
                                                                                        "/savedSearches/" +
-                                                                                       savedSearchName + "/schedules/" +
+                                                                                       savedSearch.Name + "/schedules/" +
                                                                                        scheduleId + "/actions/" +
                                                                                        actionId + "?api-version=" +
                                                                                        ApiVersionMonitor,
