@@ -47,6 +47,21 @@ namespace TalleRex.Providers.o365.Api.Tests
         }
 
         [Fact]
+        public async Task FailedReply_CarriesTheServiceErrorCode()
+        {
+            using (var service = new HttpStandIn(r =>
+                (409, "{\"error\":{\"code\":\"ResourceGroupBeingDeleted\",\"message\":\"The resource group is being deleted.\"}}")))
+            {
+                var manager = new AzureRestApiRequestManager(new Uri(service.Url));
+
+                var error = await Assert.ThrowsAsync<AzureRestApiException>(() =>
+                    manager.Get<ResourceListResult>("subscriptions/s1/resourceGroups/rg1/resources", "application/json", new HeaderParameters()));
+
+                Assert.Equal("ResourceGroupBeingDeleted", error.ErrorCode);
+            }
+        }
+
+        [Fact]
         public async Task GetStatusCode_ReportsAMissingResourceWithoutThrowing()
         {
             using (var service = new HttpStandIn(r => (404, "")))

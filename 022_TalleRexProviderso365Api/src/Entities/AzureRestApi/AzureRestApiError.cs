@@ -14,10 +14,10 @@ namespace TalleRex.Providers.o365.Api.Entities.AzureRestApi
     public class AzureRestApiError
     {
         /// <summary>
-        /// Bound to the JSON key "AuthenticationFailed", so Code is filled only when the payload
+        /// Bound to the JSON key "code", so Code is filled only when the payload
         /// has a member with that name.
         /// </summary>
-        [JsonProperty("AuthenticationFailed")]
+        [JsonProperty("code")]
         public string Code { get; set; }
 
         [JsonProperty("message")]
