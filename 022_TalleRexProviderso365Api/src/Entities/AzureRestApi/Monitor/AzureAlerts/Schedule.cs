@@ -19,10 +19,11 @@ namespace TalleRex.Providers.o365.Api.Entities.AzureRestApi.Monitor.AzureAlerts
         public ScheduleProperties Properties { get; set; }
 
         /// <summary>
-        /// Takes segment 9 of the id split on '/'. A leading '/' makes segment 0 empty. A null id
-        /// gives null, but an id with fewer than ten segments throws IndexOutOfRangeException.
+        /// Takes segment 9 of the id split on '/', empty segments left out, so an id with or
+        /// without a leading '/' gives the saved search name. A null id gives null, but an id with
+        /// fewer than ten segments throws IndexOutOfRangeException.
         /// </summary>
-        public string SavedSearchName => Id?.Split('/')[9];
+        public string SavedSearchName => Id?.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries)[9];
         /// <summary>
         /// Takes the last path segment, or null when Id is null.
         /// </summary>
