@@ -516,10 +516,10 @@ namespace TalleRex.Providers.o365.Api
             graphUser.FacsimileTelephoneNumber = !String.IsNullOrEmpty(orgUser.Fax) ? orgUser.Fax : null;
             graphUser.AccountEnabled = !orgUser.Disabled;
 
-            if (syncImmutableId)
+            if (syncImmutableId && (adUser != null || String.IsNullOrEmpty(graphUser.ImmutableId)))
             {
-                // A null adUser or a missing Guid gives a random ImmutableId, which replaces any
-                // existing one on every call with syncImmutableId set.
+                // A null adUser gives a random ImmutableId only while none is set yet. A missing
+                // Guid gives a random ImmutableId, which replaces any existing one.
                 graphUser.ImmutableId = adUser == null ? GetImmutableId(Guid.NewGuid()) : GetImmutableId(adUser.Guid ?? Guid.NewGuid());
             }
             
