@@ -85,7 +85,7 @@ namespace TalleRex.Providers.o365.Api {
       // The existing consent is deleted before the new one is posted, so a repeat run replaces the
       // grant list instead of colliding with it. Both calls block until complete, and the post
       // always runs after the delete finishes.
-      ApiCalls.DeleteAsync(token.Token, PartnerCenterUrl + "/customers/" + _tenantId + "/applicationconsents/" + _cspApplicationId).Wait();
+      Task.Run(() => ApiCalls.DeleteAsync(token.Token, PartnerCenterUrl + "/customers/" + _tenantId + "/applicationconsents/" + _cspApplicationId)).Wait();
       Task.Run(async () => {
         return await ApiCalls.PostAsync(token.Token, PartnerCenterUrl + "/customers/" + _tenantId + "/applicationconsents", contents.ToString());
       }).Wait();
