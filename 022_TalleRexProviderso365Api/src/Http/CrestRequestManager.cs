@@ -14,7 +14,20 @@ namespace TalleRex.Providers.o365.Api.Http
 
 		protected override void HandleErrorResponse(HttpResponseMessage response)
 		{
-			var errorResult = Task.Run(async () => await response.Content.ReadAsAsync<CrestErrorObject>()).Result;
+			CrestErrorObject errorResult;
+
+			try
+			{
+				errorResult = Task.Run(async () => await response.Content.ReadAsAsync<CrestErrorObject>()).Result;
+			}
+			catch (AggregateException)
+			{
+				errorResult = new CrestErrorObject
+				{
+					Message = response.StatusCode + ". " +
+							  response.ReasonPhrase
+				};
+			}
 
 			if (errorResult == null)
 			{
