@@ -95,7 +95,7 @@ namespace TalleRex.Providers.o365.Api
                     startTime = item.UsageStartTime.UtcDateTime;
                     maxEndTime = item.UsageEndTime.UtcDateTime;
                     var key = new Tuple<string, DateTime, DateTime, string>(item.Resource.Id, item.UsageStartTime.UtcDateTime,
-                        item.UsageEndTime.UtcDateTime, item.InstanceData.ResourceUri.ToString());
+                        item.UsageEndTime.UtcDateTime, GetResourceUri(item));
                     if (agregatedRecordCheck.ContainsKey(key))
                         continue;
 
@@ -287,8 +287,10 @@ namespace TalleRex.Providers.o365.Api
         public Subscription GetCustomerSubscription(string customerId, string subscriptionId)
         {
             // All of the customer's subscriptions are fetched and the id is matched without regard
-            // to case. When nothing matches, null is passed to Convert.
+            // to case. When nothing matches, an exception reports that the subscription was not found.
             var subscription = UserPartnerOperations.Customers.ById(customerId).Subscriptions.Get().Items.FirstOrDefault(s => s.Id.EqualsCI(subscriptionId));
+            if (subscription == null)
+                throw new System.ApplicationException($@"Subscription '{subscriptionId}' is not found for customer '{customerId}'.");
             return Convert(subscription);
         }
 
