@@ -116,9 +116,9 @@ namespace TalleRex.Providers.o365.Api
             var result = await OAuth2Utils.GetAADTokenFromRefreshToken(tenantId, _resourceUrl, _cspApplicationId,
                 _cspApplicationSecret, refreshToken);
 
-            // expires_on is parsed as ticks and added to the current UTC time. For example,
-            // 36000000000 ticks gives one hour from now.
-            return new Tuple<string, DateTimeOffset>(result["access_token"].ToString(), DateTimeOffset.UtcNow + TimeSpan.FromTicks(long.Parse(result["expires_on"].ToString())));
+            // expires_on is parsed as absolute Unix epoch seconds (UTC). For example,
+            // 3600 seconds past the current epoch time gives one hour from now.
+            return new Tuple<string, DateTimeOffset>(result["access_token"].ToString(), DateTimeOffset.FromUnixTimeSeconds(long.Parse(result["expires_on"].ToString())));
         }
     }
 }
