@@ -209,13 +209,16 @@ namespace TalleRex.Providers.o365.Api
             {
                 result.AddError(ex.Message,ex);
 
-                // This assumes the exception carries a ServiceErrorPayload with ErrorData. The
+                // These lines run only when the exception carries a ServiceErrorPayload. The
                 // error text is already recorded by AddError, so these lines add only the
                 // service's detail messages.
-                result.InfoMessages.Add(ex.ServiceErrorPayload.ErrorMessage);
-                foreach (var errData in ex.ServiceErrorPayload.ErrorData)
+                if (ex.ServiceErrorPayload != null)
                 {
-                    result.InfoMessages.Add(errData.ToString());
+                    result.InfoMessages.Add(ex.ServiceErrorPayload.ErrorMessage);
+                    foreach (var errData in ex.ServiceErrorPayload.ErrorData)
+                    {
+                        result.InfoMessages.Add(errData.ToString());
+                    }
                 }
                 return result;
             }
