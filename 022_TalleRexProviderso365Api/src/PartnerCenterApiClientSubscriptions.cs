@@ -163,7 +163,7 @@ namespace TalleRex.Providers.o365.Api
 
             // The query is deferred and is evaluated against the subscriptions list when the
             // caller enumerates it.
-            return result;
+            return result?.Select(r => subscriptions.First(s => s.Id == r.Id));
         }
 
         private string GetPartnerCountry()
