@@ -333,12 +333,12 @@ namespace TalleRex.Providers.o365.Api
 
         public bool VerifySharePointOnlineSiteAvailability()
         {
-            // ExecuteQuery runs outside the try, so a failed connection throws here instead of
-            // returning false; the try only covers reading the loaded Id.
-            _siteContext.Load(_siteContext.Site);
-            _siteContext.ExecuteQuery();
+            // Loading and reading the site run inside the try, so a failed connection returns
+            // false instead of throwing.
             try
             {
+                _siteContext.Load(_siteContext.Site);
+                _siteContext.ExecuteQuery();
                 var siteId = _siteContext.Site.Id;
             }
             catch (Exception ex)
