@@ -48,8 +48,9 @@ public static class SecretMaskingServiceCollectionExtensions
                 SecretMaskingContractResolver resolver = SecretMaskingContractResolver.ForHttp(accessor);
                 // Keeps the naming strategy already configured, such as camel case, so property
                 // names in the output do not change when the resolver is swapped.
-                resolver.NamingStrategy = (option.SerializerSettings.ContractResolver as DefaultContractResolver)?.NamingStrategy
-                    ?? new CamelCaseNamingStrategy();
+                resolver.NamingStrategy = option.SerializerSettings.ContractResolver is DefaultContractResolver existingResolver
+                    ? existingResolver.NamingStrategy
+                    : new CamelCaseNamingStrategy();
                 option.SerializerSettings.ContractResolver = resolver;
                 // Must run after the resolver is set, because it binds to that resolver's
                 // MaskForAi decision.
