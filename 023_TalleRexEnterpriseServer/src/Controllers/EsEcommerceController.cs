@@ -532,7 +532,10 @@ namespace TalleRex.EnterpriseServer.Controllers
 		[Access(PeerPerm.Ecommerce, PeerRoles.RoleAccessType.Read)]
 		public List<EcPriceRowUsage> GetEcPriceRowUsage(int planId)
 		{
-			return _ecommerceController.GetEcPriceRowUsage(planId);
+			// Without read access an empty list is returned rather than null.
+			return _securityContext.GetProductReadAccess(planId) != SecurityContext.ProductReadAccess.None
+				? _ecommerceController.GetEcPriceRowUsage(planId)
+				: new List<EcPriceRowUsage>();
 		}
 
 		/// <summary>
