@@ -611,7 +611,7 @@ namespace TalleRex.EnterpriseServer.Controllers
                     .ToList();
                 var avgTicks = resultsInTicks.Sum() / resultsInTicks.Count;
                 TimeSpan lagSpan = new TimeSpan(avgTicks);
-                result.Lag = $"{lagSpan.Hours}h {lagSpan.Minutes}m";
+                result.Lag = $"{(int)lagSpan.TotalHours}h {lagSpan.Minutes}m";
             }
 
             return result;
