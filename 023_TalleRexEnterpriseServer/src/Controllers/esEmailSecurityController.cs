@@ -96,6 +96,8 @@ namespace TalleRex.EnterpriseServer.Controllers
         [PeerRolesSecurity.Access(PeerPerm.EM_SECURITY_EDIT, RoleAccessType.BelongIndirect)]
         public Providers.Base.EmailSecurity.EmailSecurityResult CheckUseEmailSecurityRoute(int id)
         {
+            if (IsForeignRoute(id))
+                return new Providers.Base.EmailSecurity.EmailSecurityResult(Providers.Base.EmailSecurity.EmailSecurityStatus.Error, (-107).ToString());
             return _emailSecurityController.CheckUseEmailSecurityRoute(id);
         }
 
