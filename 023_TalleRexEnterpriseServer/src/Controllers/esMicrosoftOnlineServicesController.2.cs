@@ -381,7 +381,10 @@ namespace TalleRex.EnterpriseServer.Controllers
         public DataTable GetAzureBackupMetrics([UserId(AllowZero = true)] int? userId)
         {
             // AllowZero on the UserId attribute lets a 0 or null user id through here. No actor id
-            // is passed on this call.
+            // is passed on this call, so for a non-administrator an empty user id is narrowed to
+            // the caller's effective user id.
+            if (userId.GetValueOrDefault() == 0 && BackupReportActorId != null)
+                userId = BackupReportActorId;
             return _microsoftOnlineServicesController.GetAzureBackupMetrics(userId);
         }
 
