@@ -302,11 +302,11 @@ public partial class esMicrosoftOnlineServicesController : ControllerBase
     }
 
     /// <summary>
-    /// Associates a data collection rule for the device but is gated by Read on subscriptions,
-    /// while removing an association needs Write.
+    /// Associates a data collection rule for the device and is gated by Write on subscriptions,
+    /// the same level that removing an association needs.
     /// </summary>
     [HttpPost]
-    [Access(PeerPerm.EntAMicrosoftAzureSubscriptions, RoleAccessType.Read)]
+    [Access(PeerPerm.EntAMicrosoftAzureSubscriptions, RoleAccessType.Write)]
     public async Task<AssociateDataCollectionRuleResponse> AssociateDataCollectionRule(
         [DeviceGuid]
         Guid deviceGuid)
@@ -422,11 +422,11 @@ public partial class esMicrosoftOnlineServicesController : ControllerBase
     }
 
     /// <summary>
-    /// Deletes the Autopilot record while requiring only Read access on Windows enrollment, the
-    /// same level as the sync action above.
+    /// Deletes the Autopilot record and requires Write access on Windows enrollment, above the
+    /// Read level of the sync action above.
     /// </summary>
     [HttpPost]
-    [Access(PeerPerm.EntIntuneWindowsEnrollment, RoleAccessType.Read)]
+    [Access(PeerPerm.EntIntuneWindowsEnrollment, RoleAccessType.Write)]
     public async Task DeleteAutopilotDevice(
         [DeviceGuid]
         Guid deviceGuid)
