@@ -168,7 +168,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         }
 
         [HttpPost]
-        [Access(PeerPerm.IntuneEnrollmentStatusPageView, RoleAccessType.Read)]
+        [Access(PeerPerm.IntuneEnrollmentStatusPageView, RoleAccessType.Create)]
         public async Task<IntuneEspOrganizationProfile> DeployEspProfile([OrgItemId]Int32 orgItemId, Int32 espProfileId)
         {
             // Returns the organization-level profile created from the ESP profile. Its id is the
