@@ -173,18 +173,26 @@ public partial class esOrganizationsController : ControllerBase
 		=> _organizationController.GetOrganization(itemId);
 
 	/// <summary>
-	/// The ids in the array are not marked OrgItemId; only the AddEditItems permission guards this
-	/// call.
+	/// The ids in the array are not marked OrgItemId; for a non-administrator the ids of
+	/// organizations the caller cannot access are left out.
 	/// </summary>
 	[Access(PeerPerm.AddEditItems), HttpPost, AiExposed]
 	public Organization[] GetOrganizationsByIds(int[] itemIds)
-		=> _organizationController.GetOrganizationsByIds(itemIds);
+		=> _organizationController.GetOrganizationsByIds(AccessibleOrgIds(itemIds));
 
 	/// <summary>
-	/// The item ids here carry no OrgItemId check; access is the AddEditItems permission alone.
+	/// The item ids here carry no OrgItemId check; they are narrowed as in GetOrganizationsByIds.
 	/// </summary>
 	[Access(PeerPerm.AddEditItems), HttpPost, AiExposed]
-	public OrganizationStatisticsByOrg[] GetOrganizationStatisticsByOrgs(int[] itemIds) => _organizationController.GetOrganizationStatisticsByOrgs(itemIds);
+	public OrganizationStatisticsByOrg[] GetOrganizationStatisticsByOrgs(int[] itemIds) => _organizationController.GetOrganizationStatisticsByOrgs(AccessibleOrgIds(itemIds));
+
+	private int[] AccessibleOrgIds(int[] itemIds)
+	{
+		if (_securityContext.IsAdministrator)
+			return itemIds;
+		var canAccess = _securityContext.CreateOrgAccessFilter();
+		return itemIds?.Where(id => canAccess(id)).ToArray();
+	}
 
 	/// <summary>
 	/// Open to any role as long as the caller may reach the organization given by itemId.

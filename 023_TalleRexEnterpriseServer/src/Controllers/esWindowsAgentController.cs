@@ -75,7 +75,11 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public OrgEntities[] GetAllOrgDevices(int[] orgItemIds)
         {
-            return _windowsAgentController.GetAllOrgDevices(orgItemIds);
+            OrgEntities[] result = _windowsAgentController.GetAllOrgDevices(orgItemIds);
+            if (_securityContext.IsAdministrator)
+                return result;
+            Func<int, bool> canAccess = _securityContext.CreateOrgAccessFilter();
+            return result.Where(o => canAccess(o.OrgItemId)).ToArray();
         }
 
         [HttpPost]
