@@ -494,10 +494,10 @@ namespace TalleRex.EnterpriseServer.Controllers
         [Access(PeerPerm.UserVerification, RoleAccessType.Write)]
         public void DeleteUserVerificationAccessToken(Guid accessToken)
         {
-            // Deletes only a token of type UserVerification; a token of type
-            // UserVerificationWithoutHelpDesk is not matched by this call, although the lookups
-            // above accept both types.
+            // Deletes a token of type UserVerification or UserVerificationWithoutHelpDesk, matching
+            // the lookups above, which accept both types.
             _organizationController.DeleteAccessToken(accessToken, AccessTokenTypes.UserVerification);
+            _organizationController.DeleteAccessToken(accessToken, AccessTokenTypes.UserVerificationWithoutHelpDesk);
         }
 
         [HttpPost]
