@@ -116,7 +116,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 
         // http://localhost/esSystem/SendMail
         [HttpPost]
-        [PeerRolesSecurity.Access(PeerPerm.SystemSettings, RoleAccessType.Read)]
+        [PeerRolesSecurity.Access(PeerPerm.SystemSettings, RoleAccessType.Write)]
         public int SendMail(string from, string to, string subject, string body, bool isHtml, EmailAttachment[] attachments)
         {
             return _systemController.SendMail(from, to, subject, body, isHtml, attachments);
