@@ -245,7 +245,7 @@
 
       [HttpPost]
       [Access(MigrationOperation, Read)]
-      public Task<CloudUpdateRingConfirmation> ConfirmCloudUpdateRing([DeviceGuid] Guid deviceGuid, [OrgItemId] int? orgItemId = null)
+      public Task<CloudUpdateRingConfirmation> ConfirmCloudUpdateRing([DeviceGuid] Guid deviceGuid, [OrgItemId(AllowZero = true)] int? orgItemId = null)
       {
         return _windowsAgentController.ConfirmCloudUpdateRing(deviceGuid, orgItemId);
       }
