@@ -26,7 +26,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 
 		[WebMethod]
 		[OperationContract]
-		[WebGet]
+		[WebInvoke(Method = "POST")]
 		[HttpPost]
 		[MethodAccess("SpaceApplicationsInstaller", RoleAccessType.ManageWrite)]
 		public int InstallApplication([FromBody] InstallationInfo inst)

@@ -48,11 +48,11 @@ namespace TalleRex.EnterpriseServer.WebServices
         /// <param name="serviceId">The service id.</param>
         /// <param name="settings">The settings.</param>
         [WebMethod]
-        [OperationContract, WebGet]
+        [OperationContract, WebInvoke(Method = "POST")]
         public void BelnetiaTestSettings(int serviceId, BelnetiaSettings settings)
         {
-            // Declared as WebGet, so over the WCF web binding this is reached with GET even though
-            // a complex BelnetiaSettings object is passed in. Nothing is returned, so a caller
+            // Bound to POST over the WCF web binding, so the complex BelnetiaSettings object
+            // travels in the body. Nothing is returned, so a caller
             // learns that the test failed only through whatever the controller throws.
             Singleton<BelnetiaController>.Inst.BelnetiaTestSettings(serviceId, settings);
         }
@@ -134,12 +134,11 @@ namespace TalleRex.EnterpriseServer.WebServices
         /// <param name="siteId">Site Identifier</param>
         /// <param name="admins">The list of selected Site Administrators</param>
         [WebMethod]
-        [OperationContract, WebGet]
+        [OperationContract, WebInvoke(Method = "POST")]
         public void ChangeSiteAdminAccessLevel(int packageId, string siteId, GsmSiteAdminEditEntry[] admins)
         {
-            // Declared as WebGet although it changes the access level of site administrators.
-            // Under WCF only CreateBelnetiaGSMSite, CreateSiteGroup and DeleteSiteGroup declare a
-            // non-GET verb, so this method is still mapped to GET.
+            // Changes the access level of site administrators, so under WCF it is bound to POST,
+            // with the admins array in the body.
             Singleton<BelnetiaController>.Inst.ChangeSiteAdminAccessLevel(packageId, siteId, admins);
         }
 
@@ -164,12 +163,10 @@ namespace TalleRex.EnterpriseServer.WebServices
         /// <param name="packageId">The package id.</param>
         /// <param name="site">The site.</param>
         [WebMethod]
-        [OperationContract, WebGet]
+        [OperationContract, WebInvoke(Method = "POST")]
         public void EditBelnetiaGSMSite(int packageId, GsmSite site)
         {
-            // Declared as WebGet although it modifies an existing site, unlike
-            // CreateBelnetiaGSMSite which is bound to POST. Changing the verb alters how WCF web
-            // clients must call it.
+            // Modifies an existing site, and is bound to POST like CreateBelnetiaGSMSite.
             Singleton<BelnetiaController>.Inst.EditBelnetiaGSMSite(packageId, site);
         }
 
@@ -195,7 +192,7 @@ namespace TalleRex.EnterpriseServer.WebServices
         /// <param name="sites">Sites available from web portal</param>
         /// <returns></returns>
         [WebMethod]
-        [OperationContract, WebGet]
+        [OperationContract, WebInvoke(Method = "POST")]
         public int ImportBelnetiaSites(int packageId, List<GsmSite> sites)
         {
             // Returns the controller's integer result as is. This method does not check
@@ -251,10 +248,10 @@ namespace TalleRex.EnterpriseServer.WebServices
         /// <param name="agentIDs">The agent i ds.</param>
         /// <returns>Returns true when function success</returns>
         [WebMethod]
-        [OperationContract, WebGet]
+        [OperationContract, WebInvoke(Method = "POST")]
         public bool DeactivateAgents(int packageId, string siteId, string[] agentIDs)
         {
-            // Declared as WebGet although it deactivates agents. The agent id array is forwarded
+            // Bound to POST, as it deactivates agents. The agent id array is forwarded
             // without checks for null, empty or duplicate entries.
             return Singleton<BelnetiaController>.Inst.DeactivateAgents(packageId, siteId, agentIDs);
         }
@@ -328,11 +325,11 @@ namespace TalleRex.EnterpriseServer.WebServices
         /// <param name="group">The group.</param>
         /// <param name="inheritance">The inheritance.</param>
         [WebMethod]
-        [OperationContract, WebGet]
+        [OperationContract, WebInvoke(Method = "POST")]
         public void EditSiteGroup(int packageId, string siteId, SiteGroup group, int inheritance)
         {
             // The inheritance argument is a plain int forwarded unchanged; its meaning and range
-            // are defined by the controller. Declared as WebGet although it modifies a group.
+            // are defined by the controller. Bound to POST like CreateSiteGroup, as it modifies a group.
             Singleton<BelnetiaController>.Inst.EditSiteGroup(packageId, siteId, group, inheritance);
         }
 

@@ -34,7 +34,7 @@ namespace TalleRex.EnterpriseServer.WebServices
         /// A new method should follow the same pattern and carry both the WebMethod and
         /// OperationContract attributes, or it will be missing from one of the two endpoints.
         /// </summary>
-        [WebMethod, OperationContract(), WebGet]
+        [WebMethod, OperationContract(), WebInvoke(Method = "POST")]
         public void TestSettings(int serviceId, DomainRegistrarEnv env, GodaddySettings settings)
         {
             // Passes the settings through before the service uses them, so a maintainer can check
@@ -118,12 +118,11 @@ namespace TalleRex.EnterpriseServer.WebServices
         }
 
         /// <summary>
-        /// Declared WebGet even though this places an order. Over the REST binding a plain GET with
-        /// these query values triggers a registration, so changing the verb alters how existing
-        /// clients must call it. The same holds for OrderPrivacy, OrderRenewal, OrderDomainTransfer
-        /// and RefreshDomainDnsRecords.
+        /// Places an order, and is bound to POST over the REST binding, with the contact in the
+        /// body. OrderPrivacy, OrderRenewal, OrderDomainTransfer and RefreshDomainDnsRecords are
+        /// declared WebGet, so over that binding a plain GET with their query values places the order.
         /// </summary>
-        [WebMethod, OperationContract(), WebGet]
+        [WebMethod, OperationContract(), WebInvoke(Method = "POST")]
         public void RegisterDomain(int packageId, string domain, bool autoRenew, int periodYears, bool privacy, Contact contact, bool enableLocalDns, int subscriptionId)
         {
             // The arguments are forwarded unchanged. Range rules for periodYears and the contact,

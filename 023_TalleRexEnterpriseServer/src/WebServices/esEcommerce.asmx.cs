@@ -433,7 +433,7 @@ namespace TalleRex.EnterpriseServer.WebServices
         }
 
         [WebMethod, OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "POST")]
         public void ProcessPaymentProfileOfflinePayment(int userId, int id, int? paymentProfileId, decimal amount, string comment, int[] attachmentId)
         {
             // paymentProfileId is nullable and forwards as null when omitted. attachmentId may
@@ -443,7 +443,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 
 
         [WebMethod, OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "POST")]
         public void AdjustPaymentProfileBalance(int userId, int id, decimal amount, string comment, int[] attachmentId)
         {
             // The attachment ids refer to files stored through AddFile. The amount is not checked
@@ -569,7 +569,7 @@ namespace TalleRex.EnterpriseServer.WebServices
         }
         
         [WebMethod, OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "POST")]
         public decimal GetSubscriptionSurcharge(Subscription subscription, int? quantity)
         {
             return Code.Common.Singleton<EcommerceController>.Inst.GetSubscriptionSurcharge(subscription, quantity);
@@ -601,7 +601,7 @@ namespace TalleRex.EnterpriseServer.WebServices
         }
 
         [WebMethod, OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "POST")]
         public void ProcessEcSubscriptionOfflinePayment(int userId, int id, int? paymentProfileId, decimal amount, List<EcInvoicePayments> invoiceAmount, String comment, int[] attachmentId, EsTransactionType transactionType, string checkNumber, bool offlineMode)
         {
             // Carries both a total amount and a per-invoice list. This layer does not compare the
@@ -611,14 +611,14 @@ namespace TalleRex.EnterpriseServer.WebServices
         }
 
         [WebMethod, OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "POST")]
         public void AdjustSubscriptionBalance(int userId, int id, decimal amount, string comment, int[] attachmentId)
         {
             Code.Common.Singleton<EcommerceController>.Inst.AdjustSubscriptionBalance(userId, id, amount, comment, attachmentId);
         }
 
         [WebMethod, OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "POST")]
         public TaxJarOrderPrice GetNewSubscriptionPrice(int userId, int planId, int priceId, ProductOverriddenPrice overridenPrice, EcAddonInfo[] addons, int? subscriptionId, TaxJarAddress address)
         {
             // Returns a quote only. The overridden price, add-ons and address are forwarded for
@@ -628,7 +628,7 @@ namespace TalleRex.EnterpriseServer.WebServices
         }
 
         [WebMethod, OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "POST")]
         public TaxJarOrderPrice GetNewSubscriptionSurcharge(int userId, int planId, int priceId, ProductOverriddenPrice overridenPrice, DateTime nextBillingAt, int packageId, EcAddonInfo[] addons, int? subscriptionId, TaxJarAddress address)
         {
             // Same inputs as GetNewSubscriptionPrice plus nextBillingAt and packageId. Keep them
@@ -805,7 +805,7 @@ namespace TalleRex.EnterpriseServer.WebServices
         }
 
         [WebMethod, OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "POST")]
         public bool VerifyTaxJarSettings(string apiToken, TaxJarAddress address)
         {
             // Checks the supplied token against the given address. Nothing is stored by this
@@ -814,7 +814,7 @@ namespace TalleRex.EnterpriseServer.WebServices
         }
 
         [WebMethod, OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "POST")]
         public TaxJarAddress VerifyTaxJarAddress(int userId, TaxJarAddress address)
         {
             return Code.Common.Singleton<EcommerceController>.Inst.VerifyTaxJarAddress(userId, address);

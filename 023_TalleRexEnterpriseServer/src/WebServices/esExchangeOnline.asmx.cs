@@ -164,7 +164,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 
         [WebMethod]
         [OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "PATCH")]
         public void SaveExchangeOnlineMailboxGeneralData(int itemId, string mailboxName, ExchangeOnlineMailboxGeneral generalInfo)
         {
             ExchangeOnlineController.SaveExchangeOnlineMailboxGeneralData(itemId, mailboxName, generalInfo);
@@ -172,7 +172,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 
         [WebMethod]
         [OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "PATCH")]
         public void SaveExchangeOnlineMailboxCustomAttributes(int itemId, string mailboxName, ExchangeOnlineMailBoxCustomAttributes attributes)
         {
             ExchangeOnlineController.SaveExchangeOnlineMailboxCustomAttributes(itemId, mailboxName, attributes);
@@ -180,7 +180,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 
         [WebMethod]
         [OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "PATCH")]
         public void SaveExchangeOnlineMailboxContactInformation(int itemId, string mailboxName, ExchangeOnlineMailboxContactInformation contact)
         {
             ExchangeOnlineController.SaveExchangeOnlineMailboxContactInformation(itemId, mailboxName, contact);
@@ -188,7 +188,7 @@ namespace TalleRex.EnterpriseServer.WebServices
         
         [WebMethod]
         [OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "PATCH")]
         public void SaveExchangeOnlineMailboxTip(int itemId, string mailboxName, ExchangeOnlineMailboxMailTips tip)
         {
             ExchangeOnlineController.SaveExchangeOnlineMailboxTip(itemId, mailboxName, tip);
@@ -196,7 +196,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 
         [WebMethod]
         [OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "PATCH")]
         public void SaveMailBoxAddresses(int itemId, string mailboxName, List<ExchangeOnlineEmailAddress> addresses, int accountId)
         {
             // accountId is forwarded alongside the mailbox name, and the controller receives both.
@@ -205,7 +205,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 
         [WebMethod]
         [OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "PATCH")]
         public void SaveMailboxOrganization(int itemId, string mailboxName, ExchangeOnlineMailboxOrganizationUpdate organization)
         {
             ExchangeOnlineController.SaveMailboxOrganization(itemId, mailboxName, organization);
@@ -213,7 +213,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 
         [WebMethod]
         [OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "PATCH")]
         public void SaveMailboxDelegation(int itemId, string mailboxName, ExchangeOnlineMailboxDelegationUpdate delegation)
         {
             ExchangeOnlineController.SaveMailboxDelegation(itemId, mailboxName, delegation);
@@ -229,7 +229,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 
         [WebMethod]
         [OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "PATCH")]
         public void SaveMailboxMemberOf(int itemId, string mailboxName, ExchangeOnlineMailboxMemberOfUpdate memberOfList)
         {
             ExchangeOnlineController.SaveMailboxMemberOf(itemId, mailboxName, memberOfList);
@@ -245,7 +245,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 
         [WebMethod]
         [OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "PATCH")]
         public void SaveMailboxFeatures(int itemId, string mailboxName, ExchangeOnlineMailoboxFeatures features)
         {
             ExchangeOnlineController.SaveMailboxFeatures(itemId, mailboxName, features);
@@ -269,7 +269,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 
         [WebMethod]
         [OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "POST")]
         public void ImportDistributionGroupsFromExchange(int itemId, ExchangeAccount[] groupsForImport)
         {
             // The array from the caller is forwarded as is. An empty or null array reaches the
@@ -339,7 +339,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 
         [WebMethod]
         [OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "POST")]
         public bool CheckEmailAdressesAvailability(int itemId, ExchangeOnlineEmailAddress address)
         {
             return ExchangeOnlineController.CheckEmailAdressesAvailability(itemId, address);
@@ -851,7 +851,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 
         [WebMethod]
         [OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "POST")]
         public int AssociateExchangeOnlineMailboxRules(int accountId, List<ExchangeOnlineAssociateMailboxRuleModel> rules)
         {
             // The third argument is always true from this endpoint; callers cannot choose it.
@@ -860,7 +860,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 
         [WebMethod]
         [OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "POST")]
         public int DissociateExchangeOnlineMailboxRules(int accountId, List<ExchangeOnlineDissociateMailboxRuleModel> rules)
         {
             return ExchangeOnlineController.DissociateExchangeOnlineMailboxRules(accountId, rules);

@@ -33,7 +33,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 			return Singleton<MicrosoftCloudAgreementController>.Inst.GetCloudAgreementPdf(0, id);
 		}
 
-		[WebMethod, OperationContract, WebGet]
+		[WebMethod, OperationContract, WebInvoke(Method = "POST")]
 		public byte[] AcceptCloudAgreement(CloudAgreementAcceptance acceptance)
 		{
 			return Singleton<MicrosoftCloudAgreementController>.Inst.AcceptCloudAgreement(acceptance);

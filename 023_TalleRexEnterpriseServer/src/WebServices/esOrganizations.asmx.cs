@@ -232,7 +232,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 
 		[WebMethod]
 		[OperationContract]
-		[WebGet]
+		[WebInvoke(Method = "POST")]
 		public List<Organization> GetCloudFoldersOrganizationsByUsers(List<UserInfo> users)
 		{
 			return OrganizationController.GetCloudFoldersOrganizationsByUsers(users);
@@ -633,7 +633,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 		/// <returns>Returns organization users</returns>
 		[WebMethod]
 		[OperationContract]
-		[WebGet]
+		[WebInvoke(Method = "POST")]
 		public OrganizationUsersPaged GetOrganizationUsersPaged(int itemId, string filterColumn, string filterValue, string sortColumn,
 													int startRow, int maximumRows, int organizationLocationId, int userStatus,
 													string[] organizationUsers, string userStatusParam)
@@ -647,7 +647,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 
 		[WebMethod]
 		[OperationContract]
-		[WebGet]
+		[WebInvoke(Method = "POST")]
 		public OrganizationUsersPaged GetOrganizationUsersPagedWithOneDriveInfo(int itemId, string filterColumn, string filterValue, string sortColumn,
 																					int startRow, int maximumRows, int organizationLocationId, int userStatus,
 																					string[] organizationUsers)
@@ -1511,7 +1511,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 
 		[WebMethod]
 		[OperationContract]
-		[WebGet]
+		[WebInvoke(Method = "POST")]
 		[MethodAccess("SpaceExchangeServer", "users", RoleAccessType.Edit)]
 		public int ImportDirectoryEntries(int itemId, List<DirectoryEntryForImport> entries, int locationId, int serviceLevelId)
 		{
@@ -1556,11 +1556,11 @@ namespace TalleRex.EnterpriseServer.WebServices
 
 		[WebMethod]
 		[OperationContract]
-		[WebGet]
+		[WebInvoke(Method = "POST")]
 		public void RewriteArchiveFolderPaths(int spaceId, int[] orgIds)
 		{
-			// This takes the same space and organization arguments as CreateNewArchiveFolders, but
-			// it is exposed as a GET.
+			// This takes the same space and organization arguments as CreateNewArchiveFolders, and
+			// like it is exposed as a POST.
 			OrganizationController.RewriteArchiveFolderPaths(spaceId, orgIds);			
 		}
 

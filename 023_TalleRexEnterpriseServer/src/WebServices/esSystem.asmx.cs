@@ -126,7 +126,7 @@ namespace TalleRex.EnterpriseServer.WebServices
         [WebMethod]
         [ServiceModel.OperationContract]
         [MethodAccess("Licensing", RoleAccessType.Modify)]
-        [WebGet]
+        [WebInvoke(Method = "POST")]
         public string RequestFreeLicense(LicenseFile licenseFile)
         {
             return SystemController.RequestFreeLicense(licenseFile);
@@ -135,7 +135,7 @@ namespace TalleRex.EnterpriseServer.WebServices
         [WebMethod]
         [ServiceModel.OperationContract]
         [MethodAccess("Licensing", RoleAccessType.Modify)]
-        [WebGet]
+        [WebInvoke(Method = "POST")]
         public string RequestPremiumLicense(LicenseFile licenseFile)
         {
             return SystemController.RequestPremiumLicense(licenseFile);
@@ -210,7 +210,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 
         [WebMethod]
         [ServiceModel.OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "POST")]
         public ServerMachine[] GetServerMachines(ServerMachine portal)
         {
             return SystemController.GetServerMachinesWithDb(portal, MigrationManager.GetLastVersionNumber());
@@ -311,7 +311,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 
         [WebMethod]
         [ServiceModel.OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "POST")]
         public int SendMail(string from, string to, string subject, string body, bool isHtml, EmailAttachment[] attachments)
         {
             return SystemController.SendMail(from, to, subject, body, isHtml, attachments);

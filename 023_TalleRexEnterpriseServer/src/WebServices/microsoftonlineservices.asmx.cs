@@ -71,13 +71,13 @@ namespace TalleRex.EnterpriseServer.WebServices
             // bool.
             return MicrosoftOnlineServicesController.O365CustomerExist(itemId, tenantId);
         }
-        [WebMethod, OperationContract, WebGet]
+        [WebMethod, OperationContract, WebInvoke(Method = "POST")]
         public O365CustomerCreateResult O365CreateCustomer(int itemId, O365CreateCustomer profile)
         {
             // The profile object is forwarded unchanged.
             return MicrosoftOnlineServicesController.O365CreateCustomer(itemId, profile);
         }
-        [WebMethod, OperationContract, WebGet]
+        [WebMethod, OperationContract, WebInvoke(Method = "POST")]
         [MethodAccess("SpaceExchangeServer", "organization_settings_o365_settings", TalleRex.Providers.Common.RoleAccessType.Manage)]
         public Providers.Common.ResultObject O365UpdateProfile(int itemId, Guid tenantId, O365Profile profile)
         {
@@ -263,7 +263,7 @@ namespace TalleRex.EnterpriseServer.WebServices
             return AzureSubscriptionsController.UpdateAzureOffer(offer, offerIdBefore);
         }
 
-        [WebMethod, OperationContract, WebGet]
+        [WebMethod, OperationContract, WebInvoke(Method = "POST")]
         public Providers.Common.ResultObject ImportO365Offers(TalleRex.Providers.MicrosoftOnlineServices.Office365.O365Offer[] offers)
         {
             // The offers array is forwarded whole.
@@ -284,7 +284,7 @@ namespace TalleRex.EnterpriseServer.WebServices
             return MicrosoftOnlineServicesController.GetO365OfferAddons(offerId);
         }
 
-        [WebMethod, OperationContract, WebGet]
+        [WebMethod, OperationContract, WebInvoke(Method = "POST")]
         public string[] ExcludeOfferAddonsAndNotAvailableIds(string[] offersIds)
         {
             // The filtered id array is returned.
@@ -350,7 +350,7 @@ namespace TalleRex.EnterpriseServer.WebServices
             return Office365LicensesController.AddO365LicenseToUsers(license, accountIds, selectedUser);
         }
 
-        [WebMethod, OperationContract, WebGet]
+        [WebMethod, OperationContract, WebInvoke(Method = "POST")]
         public int RunAssignO365LicenseTask(int itemId, O365UserLicense license, int[] accountIds, UserInfo selectedUser)
         {
             // This returns an int, not a result object. The license assignment is started as a
@@ -358,7 +358,7 @@ namespace TalleRex.EnterpriseServer.WebServices
             return Office365LicensesController.RunAssignO365LicenseTask(itemId, license, accountIds, selectedUser);
         }
 
-        [WebMethod, OperationContract, WebGet]
+        [WebMethod, OperationContract, WebInvoke(Method = "POST")]
         public int RunChangeO365ServicePlansTask(int itemId, string[] actionsData)
         {
             // actionsData is an array of strings that the controller interprets. This layer
@@ -366,7 +366,7 @@ namespace TalleRex.EnterpriseServer.WebServices
             return Office365LicensesController.RunChangeO365ServicePlansTask(itemId, actionsData);
         }
 
-        [WebMethod, OperationContract, WebGet]
+        [WebMethod, OperationContract, WebInvoke(Method = "POST")]
         public int RunSyncUsersWithO365Task(int itemId, int[] accountIds, bool syncStatus)
         {
             // This starts the sync as a task for the given accounts and returns its int id.
@@ -404,7 +404,7 @@ namespace TalleRex.EnterpriseServer.WebServices
             return Office365SyncController.Inst.UpdateAzureADUserMobilePhone(itemId, accountId, mobilePhone);
         }
 
-        [WebMethod, OperationContract, WebGet]
+        [WebMethod, OperationContract, WebInvoke(Method = "POST")]
         public ResultObject ChangeUserO365License(O365UserLicense licenseToAdd, int licenseToRemoveId)
         {
             // This adds one license and removes another by id.
@@ -505,14 +505,14 @@ namespace TalleRex.EnterpriseServer.WebServices
             return Office365SyncController.Inst.GetO365GroupsForImport(itemId);
         }
 
-        [WebMethod, OperationContract, WebGet]
+        [WebMethod, OperationContract, WebInvoke(Method = "POST")]
         public IntResult ImportO365Users(int itemId, List<ExchangeAccount> accounts, int locationId, int serviceLevelId, UserInfo selectedUser)
         {
             // The location and service level apply to the imported users.
             return MicrosoftOnlineServicesController.ImportO365Users(itemId, accounts, locationId, serviceLevelId, selectedUser);
         }
 
-        [WebMethod, OperationContract, WebGet]
+        [WebMethod, OperationContract, WebInvoke(Method = "POST")]
         public int RunImportAADUsersTask(int itemId, List<ExchangeAccount> accounts, int locationId, int serviceLevelId, UserInfo selectedUser)
         {
             // This is the task-based counterpart of ImportO365Users and takes the same arguments.
@@ -520,14 +520,14 @@ namespace TalleRex.EnterpriseServer.WebServices
             return MicrosoftOnlineServicesController.RunImportAADUsersTask(itemId, accounts, locationId, serviceLevelId, selectedUser);
         }
 
-        [WebMethod, OperationContract, WebGet]
+        [WebMethod, OperationContract, WebInvoke(Method = "POST")]
         public IntResult ImportO365Groups(int itemId, List<ExchangeAccount> accounts, int locationId)
         {
             // The groups are imported to the given location.
             return Office365SyncController.Inst.ImportO365Groups(itemId, accounts, locationId);
         }
 
-        [WebMethod, OperationContract, WebGet]
+        [WebMethod, OperationContract, WebInvoke(Method = "POST")]
         public ResultObject SyncGroupWithO365(int itemId, int accountId, List<ExchangeAccount> usersToDelete)
         {
             // The last argument is fixed to false. Only the account, group and list of users to
@@ -542,7 +542,7 @@ namespace TalleRex.EnterpriseServer.WebServices
             return MicrosoftOnlineServicesController.UnSyncGroupWithO365(itemId, accountId);
         }
 
-        [WebMethod, OperationContract, WebGet]
+        [WebMethod, OperationContract, WebInvoke(Method = "POST")]
         public ResultObject SyncDomainsWithAAD(int itemId, string[] domainsForImportOrNull)
         {
             // The singleton is reached through the generic Singleton helper here, while other
@@ -596,14 +596,14 @@ namespace TalleRex.EnterpriseServer.WebServices
             return MicrosoftOnlineServicesController.GetO365OfferResourceGroups(offerId);
         }
 
-        [WebMethod, OperationContract, WebGet]
+        [WebMethod, OperationContract, WebInvoke(Method = "POST")]
         public void SaveO365ResourceGroups(string offerId, List<O365ResourceGroup> groups)
         {
             // The groups are saved for the offer.
             MicrosoftOnlineServicesController.SaveO365ResourceGroups(offerId, groups);
         }
 
-        [WebMethod, OperationContract, WebGet]
+        [WebMethod, OperationContract, WebInvoke(Method = "POST")]
         public bool CheckMosOfferResourceGroup(string resourceGroup, List<string> offerIds)
         {
             // This checks the group against the offer ids.
@@ -636,7 +636,7 @@ namespace TalleRex.EnterpriseServer.WebServices
         #endregion
 
         #region One Drive for Business
-        [WebMethod, OperationContract, WebGet]
+        [WebMethod, OperationContract, WebInvoke(Method = "POST")]
         public List<O365OneDriveInfo> GetO365OneDrivesInfo(int itemId, string[] usersPrincipalNames)
         {
             // The user principal names are passed as an array and forwarded whole.
@@ -854,7 +854,7 @@ namespace TalleRex.EnterpriseServer.WebServices
             return AzureSubscriptionsController.GetAzureRateCards();
         }
 
-        [WebMethod, OperationContract, WebGet]
+        [WebMethod, OperationContract, WebInvoke(Method = "POST")]
         public TalleRex.EnterpriseServer.Base.Azure.BurnRateData GetAzureBurnRateData(int organizationItemId, int billingYear, int billingMonth, int currentDay, bool isSystemLevelMode, string[] resourceGroups)
         {
             // The trailing false is fixed. The other arguments are forwarded unchanged, including
@@ -862,7 +862,7 @@ namespace TalleRex.EnterpriseServer.WebServices
             return AzureChartsController.GetAzureBurnRateData(organizationItemId, billingYear, billingMonth, currentDay, isSystemLevelMode, resourceGroups, false);
         }
 
-        [WebMethod, OperationContract, WebGet]
+        [WebMethod, OperationContract, WebInvoke(Method = "POST")]
         public AzureResourcesDataChart GetAzureCostByResourcesData(int organizationItemId, int billingYear, int billingMonth, int currentDay, string resourceCategory, string resourceGroup, bool isSystemLevelMode, string[] resourceGroups)
         {
             // The category and the single resourceGroup narrow the data. The resourceGroups array
@@ -902,7 +902,7 @@ namespace TalleRex.EnterpriseServer.WebServices
             return AzureChartsController.GetAzurePerDayPerOrganizationData(billingYear, billingMonth, currentDay, false);
         }
 
-        [WebMethod, OperationContract, WebGet]
+        [WebMethod, OperationContract, WebInvoke(Method = "POST")]
         public PerDayStackData GetAzurePerDayPerResourceData(int organizationItemId, int billingYear, int billingMonth, int currentDay, bool isAdminReport, string[] resourceGroups)
         {
             // The trailing false is fixed, as in the burn-rate and per-organization chart
@@ -1014,7 +1014,7 @@ namespace TalleRex.EnterpriseServer.WebServices
             return MicrosoftOnlineServicesController.CleanUpO365LocalOnly(itemId);
         }
 
-        [WebMethod, OperationContract, WebGet]
+        [WebMethod, OperationContract, WebInvoke(Method = "POST")]
         public ChangeO365LicenseResultObject[] ChangeO365UsersLicenses(string[] actionsData, UserInfo selectedUser)
         {
             // The controller returns a list, and ToArray turns it into an array for the service
@@ -1022,7 +1022,7 @@ namespace TalleRex.EnterpriseServer.WebServices
             return Office365LicensesController.Inst.ChangeO365UsersLicenses(actionsData, selectedUser).ToArray();
         }
 
-        [WebMethod, OperationContract, WebGet]
+        [WebMethod, OperationContract, WebInvoke(Method = "POST")]
         public int RunChangeO365LicensesTask(int itemId, string[] actionsData, UserInfo selectedUser)
         {
             // This is the task-based counterpart of ChangeO365UsersLicenses. It also takes the
@@ -1030,7 +1030,7 @@ namespace TalleRex.EnterpriseServer.WebServices
             return Office365LicensesController.Inst.RunChangeO365LicensesTask(itemId, actionsData, selectedUser);
         }
 
-        [WebMethod, OperationContract, WebGet]
+        [WebMethod, OperationContract, WebInvoke(Method = "POST")]
         public ChangeO365LicenseResultObject[] ChangeO365UsersServicePlans(string[] actionsData)
         {
             // The second argument is fixed at 0 for this synchronous endpoint. The result list is
@@ -1180,7 +1180,7 @@ namespace TalleRex.EnterpriseServer.WebServices
             return SkypeOnlineController.Inst.GetSkypeOnlineUsersByPlanId(itemId, planId);
         }
 
-        [WebMethod, OperationContract, WebGet]
+        [WebMethod, OperationContract, WebInvoke(Method = "POST")]
         public bool AssignSkypeOnlineUserPlanIfNeed(string offerId, int itemId, int accountId, UserInfo selectedUser)
         {
             // An offer id drives whether a plan is assigned, per the method name.
@@ -1574,7 +1574,7 @@ namespace TalleRex.EnterpriseServer.WebServices
         /// </summary>
         /// <param name="acceptance">Cloud agreement acceptance</param>
         /// <returns>PDF cloud agreement document</returns>
-        [WebMethod, OperationContract, WebGet]
+        [WebMethod, OperationContract, WebInvoke(Method = "POST")]
         public byte[] AcceptCloudAgreement(CloudAgreementAcceptance acceptance)
         {
             // The acceptance record is sent in, and the controller's bytes come back. Per the
