@@ -251,21 +251,21 @@ namespace TalleRex.EnterpriseServer.WebServices
 		/// The DKIM methods receive a whole MailDomain rather than an itemId and hand it straight
 		/// to the controller.
 		/// </summary>
-		[WebMethod, OperationContract, WebGet]
+		[WebMethod, OperationContract, WebInvoke(Method = "POST")]
 		[MethodAccess("SpaceMailDomains", RoleAccessType.Self)]
 		public string GetDKIMCert(MailDomain item)
 		{
 			return MailServerController.GetDKIMCert(item);
 		}
 
-		[WebMethod, OperationContract, WebGet]
+		[WebMethod, OperationContract, WebInvoke(Method = "POST")]
 		[MethodAccess("SpaceMailDomains", RoleAccessType.Self)]
 		public string GenerateDKIMCert(MailDomain item)
 		{
 			return MailServerController.GenerateDKIMCert(item);
 		}
 
-		[WebMethod, OperationContract, WebGet]
+		[WebMethod, OperationContract, WebInvoke(Method = "POST")]
 		[MethodAccess("SpaceMailDomains", RoleAccessType.Self)]
 		public bool EnableDKIMSigning(MailDomain item)
 		{
