@@ -53,6 +53,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 
         [HttpPost]
         [Route("GetOCSUsersPaged")]
+        [MethodAccess(ServerController = "SpaceExchangeServer", ResourceGroup = "ocs_users", UserAccess = RoleAccessType.Read)]
         public  OCSUsersPagedResult GetOCSUsersPaged([FromBody] GetOCSUsersPagedArgs body)
         {
           return _service.GetOCSUsersPaged(
@@ -68,6 +69,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 
         [HttpPost]
         [Route("GetOCSUserCount/{itemId}/{name}")]
+        [MethodAccess(ServerController = "SpaceExchangeServer", ResourceGroup = "ocs_users", UserAccess = RoleAccessType.Read)]
         public  IntResult GetOCSUserCount(int itemId, string name, [FromBody]string email)
         {
           return _service.GetOCSUserCount(itemId, name, email);

@@ -31,24 +31,24 @@ namespace TalleRex.EnterpriseServer.WebServices
         }
 
         /// <summary>
-        /// Deleting a user requires Write access, while creating one requires AddEditDelete.
+        /// Deleting a user requires AddEditDelete access, the same as creating one.
         /// </summary>
         [WebMethod]
         [OperationContract]
         [WebInvoke(Method = "DELETE")]
-        [MethodAccess("SpaceExchangeServer", "ocs_users", RoleAccessType.Write)]
+        [MethodAccess("SpaceExchangeServer", "ocs_users", RoleAccessType.AddEditDelete)]
         public ResultObject DeleteOCSUser(int itemId, string instanceId)
         {
             return OCSController.DeleteOCSUser(itemId, instanceId);
         }
 
         /// <summary>
-        /// The paged list and the count carry no MethodAccess check, unlike reading or changing a
-        /// single user.
+        /// The paged list and the count require Read access, like reading a single user.
         /// </summary>
         [WebMethod]
         [OperationContract]
         [WebGet]
+        [MethodAccess("SpaceExchangeServer", "ocs_users", RoleAccessType.Read)]
         public OCSUsersPagedResult GetOCSUsersPaged(int itemId, string sortColumn, string sortDirection, 
             string name, string email, int startRow, int maximumRows)
         {
@@ -58,6 +58,7 @@ namespace TalleRex.EnterpriseServer.WebServices
         [WebMethod]
         [OperationContract]
         [WebGet]
+        [MethodAccess("SpaceExchangeServer", "ocs_users", RoleAccessType.Read)]
         public IntResult GetOCSUserCount(int itemId, string name, string email)
         {
             return OCSController.GetOCSUsersCount(itemId, name, email);
@@ -73,12 +74,12 @@ namespace TalleRex.EnterpriseServer.WebServices
         }
 
         /// <summary>
-        /// Changing a user's settings requires Delete access, while reading them requires Read.
+        /// Changing a user's settings requires Write access, while reading them requires Read.
         /// </summary>
         [WebMethod]
         [OperationContract]
         [WebInvoke(Method = "PATCH")]
-        [MethodAccess("SpaceExchangeServer", "ocs_users", RoleAccessType.Delete)]
+        [MethodAccess("SpaceExchangeServer", "ocs_users", RoleAccessType.Write)]
         public void SetUserGeneralSettings(
             int itemId,
             string instanceId,
