@@ -449,7 +449,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 		}
 
 		[OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "POST")]
 		[WebMethod]
 		[MethodAccessAttribute("SpaceExchangeServer", "devices", RoleAccessType.ChangeExecute)]
 		public void ImportRemoteAdUsers(int deviceId, List<int> userIds)
@@ -458,7 +458,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 		}
 
 		[OperationContract]
-        [WebGet]
+        [WebInvoke(Method = "POST")]
 		[WebMethod]
 		[MethodAccessAttribute("SpaceExchangeServer", "devices", RoleAccessType.ChangeExecute)]
 		public void DetachRemoteAdUsers(int deviceId, List<int> userIds)
@@ -550,7 +550,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 		[OperationContract]
 		[WebMethod]
 		[MethodAccessAttribute("SpaceExchangeServer", "devices", RoleAccessType.ChangeExecute)]
-		[WebGet]
+		[WebInvoke(Method = "POST")]
 		public void SyncBackups(Guid deviceGuid, BackupPackage package)
 		{
 			WindowsAgentController.SyncBackups(deviceGuid, package);
