@@ -267,8 +267,8 @@ namespace TalleRex.Desktop.Agent.Common.Helpers
         /// <returns>Пользователь.</returns>
         private static OrganizationUser GetUserData(DirectoryEntry entry, string domain)
         {
-            // AccountDisabled and IsAccountLocked are unboxed straight to bool. The UPN comes
-            // through InvokeGet and may be null, which GetAdUsersInternal filters out.
+            // AccountDisabled and IsAccountLocked are unboxed straight to bool. The UPN is read as
+            // a string property and may be empty, which GetAdUsersInternal filters out.
             return new OrganizationUser
             {
                 FirstName = ActiveDirectoryUtils.GetADObjectStringProperty(entry, "givenName"),
@@ -297,7 +297,7 @@ namespace TalleRex.Desktop.Agent.Common.Helpers
                 SamAccountName = ActiveDirectoryUtils.GetADObjectStringProperty(entry, "sAMAccountName"),
                 DistinguishedName = ActiveDirectoryUtils.GetADObjectStringProperty(entry, "distinguishedName"),
                 Locked = (bool)entry.InvokeGet("IsAccountLocked"),
-                UserPrincipalName = (string)entry.InvokeGet("UserPrincipalName"),
+                UserPrincipalName = ActiveDirectoryUtils.GetADObjectStringProperty(entry, "userPrincipalName"),
                 UserMustChangePassword = GetUserMustChangePassword(entry),
                 PasswordNeverExpires = GetUserPasswordNeverExpires(entry)
             };
