@@ -260,7 +260,7 @@ namespace TalleRex.Desktop.Agent.Common.Helpers
         private static void CreateConnection()
         {
             string wcxFilePath = AppDomain.CurrentDomain.BaseDirectory + "RemoteAppsConfig.wcx";
-            string arguments = SetUpRemoteAppConnectionCommand + wcxFilePath;
+            string arguments = SetUpRemoteAppConnectionCommand + "\"" + wcxFilePath + "\"";
             ProcessHelper.StartProcess(CmdFileName, arguments, ProcessWindowStyle.Hidden, CreateNoWindow, UseShellExecute, RedirectStandardOutput);
         }
 
