@@ -80,7 +80,10 @@ namespace TalleRex.Desktop.Agent.Common.Services
                     TimeSpan.FromSeconds(Math.Pow(2, attempt - 1)) +
                     TimeSpan.FromMilliseconds(new Random().Next(0, 500)),
                 onRetry: (ex, delay, attempt, ctx) =>
-                    Log.Warn($"HttpRetryPolicy — attempt {attempt}, retrying in {delay.TotalSeconds:F1}s: {ex.Message}"));
+                {
+                    Log.Warn($"HttpRetryPolicy — attempt {attempt}, retrying in {delay.TotalSeconds:F1}s: {ex.Message}");
+                    (ex as WebException)?.Response?.Close();
+                });
 
         /// <summary>
         /// One retry on 401/403 after calling the optional "ResetToken" Action from the Polly
@@ -94,6 +97,7 @@ namespace TalleRex.Desktop.Agent.Common.Services
                 onRetry: (ex, retryCount, ctx) =>
                 {
                     Log.Info($"HttpAuthRetryPolicy — 401/403 detected, refreshing token (attempt {retryCount})");
+                    (ex as WebException)?.Response?.Close();
                     if (ctx.TryGetValue("ResetToken", out var actionObj) && actionObj is Action resetAction)
                         resetAction();
                 })
