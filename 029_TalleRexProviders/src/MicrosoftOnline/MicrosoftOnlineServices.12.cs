@@ -24,7 +24,7 @@ namespace TalleRex.Providers.MicrosoftOnline {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.ComponentModel.ToolboxItem(false)]
     [TalleRex.Core.Web.SecurityPolicyAttribute("ServerPolicy")]
-    public class MicrosoftOnlineServices : HostingServiceProviderWebServiceProxy, IMicrosoftOnlineServicesContract {
+    public partial class MicrosoftOnlineServices : HostingServiceProviderWebServiceProxy, IMicrosoftOnlineServicesContract {
         
         [System.Diagnostics.DebuggerStepThroughAttribute()]
         public System.Threading.Tasks.Task<ExchangeOnlineMailboxStorageUsageDetailed> GetMailboxStorageUsageDetailedAsync(ExchangeOnlineCredentials credentials, string mailboxName, string archiveDatabase, bool litigationHoldEnabled) {

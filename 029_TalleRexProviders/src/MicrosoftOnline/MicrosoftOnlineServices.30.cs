@@ -22,7 +22,7 @@ namespace TalleRex.Providers.MicrosoftOnline
 [DesignerCategory("code")]
 [WebServiceBinding(Name = "MicrosoftOnlineServicesSoap", Namespace = "http://elvilio/TalleRex/server/")]
 [ToolboxItem(false)]
-public class MicrosoftOnlineServices : HostingServiceProviderWebServiceProxy, IMicrosoftOnlineServicesContract
+public partial class MicrosoftOnlineServices : HostingServiceProviderWebServiceProxy, IMicrosoftOnlineServicesContract
     {
         public async Task<string[]> GetAllTenantUsers(string tenantId)
         {

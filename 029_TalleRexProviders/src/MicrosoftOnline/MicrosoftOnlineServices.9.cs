@@ -14,7 +14,7 @@ namespace TalleRex.Providers.MicrosoftOnline
     [DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("TalleRex", "2.0.0.2586")]
     [DesignerCategoryAttribute("code")]
-    public class MicrosoftOnlineServices : HostingServiceProviderWebServiceProxy, IMicrosoftOnlineServicesContract
+    public partial class MicrosoftOnlineServices : HostingServiceProviderWebServiceProxy, IMicrosoftOnlineServicesContract
     {
         [SoapDocumentMethod("http://elvilio/TalleRex/server/GetMailboxOrganization", RequestNamespace = "http://elvilio/TalleRex/server/", ResponseNamespace = "http://elvilio/TalleRex/server/", Use = System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle = System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         [SoapHeader("Settings")]
