@@ -51,7 +51,9 @@ namespace TalleRex.Core.Web {
 
 		IAsyncResult IBeginEndServiceProxy.BeginInvoke(string methodName, object[] parameters ,AsyncCallback callback, object asyncState) {
 			Cancel = new CancellationTokenSource();
-			return Do.Later(() => Invoke(methodName, parameters), Cancel.Token);
+			var task = Task.Factory.StartNew(s => Invoke(methodName, parameters), asyncState, Cancel.Token, TaskCreationOptions.None, TaskScheduler.Default);
+			if (callback != null) task.ContinueWith(t => callback(t));
+			return task;
 		}
 
 		object[] IBeginEndServiceProxy.EndInvoke(IAsyncResult asyncResult) {
@@ -120,12 +122,13 @@ namespace TalleRex.Core.Web {
 						if (SoapHeaders[h] is PropertyInfo) ((PropertyInfo)SoapHeaders[h]).SetValue(Service, po, noIndex);
 						else ((FieldInfo)SoapHeaders[h]).SetValue(Service, po);
 					}
-					var oldPath = HttpContext.Current.Request.Url.AbsolutePath;
+					var context = HttpContext.Current;
+					var oldPath = context?.Request.Url.AbsolutePath;
 					// The request path is switched to the service Url for the duration of the call
 					// and then set back; an exception from Invoke skips the restore.
-					HttpContext.Current.RewritePath(Url);
+					context?.RewritePath(Url);
 					var result = serviceHandler.Invoke(Service, parameters);
-					HttpContext.Current.RewritePath(oldPath);
+					context?.RewritePath(oldPath);
 					// By-ref and out arguments were written back into parameters by
 					// MethodInfo.Invoke, so they are read from there in declaration order.
 					var outParams = from op in serviceHandler.GetParameters()
