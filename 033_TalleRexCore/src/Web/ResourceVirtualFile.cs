@@ -147,9 +147,10 @@ namespace TalleRex.Core.Web
           }
 					return content;
         }
-        catch ( Exception x ) {
-          Debugger.Break();
-          throw x;
+        catch ( Exception ) {
+          if ( Debugger.IsAttached )
+            Debugger.Break();
+          throw;
         }
 	    }
 
@@ -217,7 +218,7 @@ namespace TalleRex.Core.Web
         /// For the reading only! But we write it.
         /// </summary>
         public FileStreamWrapper(string path = null, bool ownsStream = true)
-          : base(CreatePath(path), FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite, 1024)
+          : base(CreatePath(path), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite, 1024)
         {
           OwnsStream = ownsStream;
         }
@@ -225,8 +226,7 @@ namespace TalleRex.Core.Web
         public FileStreamWrapper(Stream baseStream, string path = null, bool ownsStream = true)
           : this(path, ownsStream)
         {
-          // Copying into this stream only works where the stream allows writing, even though the
-          // access mode is Read.
+          // Copying into this stream relies on the ReadWrite access mode.
           baseStream.CopyTo(this);
           Seek(0, SeekOrigin.Begin);
         }
