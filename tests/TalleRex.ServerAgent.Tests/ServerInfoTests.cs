@@ -207,5 +207,14 @@ namespace TalleRex.ServerAgent.Tests
             Assert.Equal(a.Hash, b.Hash);
             Assert.NotEqual(a.Hash, c.Hash);
         }
+
+        [Fact]
+        public void ReadingTheHashKeepsAPendingChangeToFlush()
+        {
+            var record = new ServerConnectionInfoInstance("http://agent.test:9003/") { ServerName = "agent1", Dirty = true };
+
+            Assert.NotNull(record.Hash);
+            Assert.True(record.Dirty);
+        }
     }
 }

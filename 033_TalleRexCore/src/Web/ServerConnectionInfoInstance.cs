@@ -117,11 +117,12 @@ namespace TalleRex.Core.Web
         public ServerConnectionInfoInstance Clone()
         {
             M.SetLength(0);
+            var dirty = Dirty;
             Save(W);
+            Dirty = dirty;
             M.Position = 0;
 
-            var info = new ServerConnectionInfoInstance();
-            info.Read(R);
+            var info = Load(R) ?? new ServerConnectionInfoInstance();
             return info;
         }
 
