@@ -77,7 +77,7 @@ namespace TalleRex.Core.Web
                 WSE3 = (BindingsNotWorking & (Bindings.ASMX | Bindings.SoapX509 | Bindings.SoapE | Bindings.WSSoapPlaintext)) == 0;
                 CustomEncryption = (BindingsNotWorking & (Bindings.ASMX | Bindings.SoapX509 | Bindings.SoapE | Bindings.WSSoapPlaintext)) == 0;
                 
-                ClientApi = Ok(string.Format("{0}/api/{1}/tallerex-server.js", Url, Info));
+                ClientApi = Ok(string.Format("{0}/api/{1}/tallerex-server.js", Url, Info.Version));
                 // With Info.Version 2.3 the probed path is "/swagger/docs/2.3"; a null Info or
                 // Version throws and is swallowed by the catch below.
                 Swashbuckle = Ok(string.Format("{0}/swagger/docs/{1}.{2}", Url, Info.Version.Major, Info.Version.Minor));
