@@ -116,7 +116,7 @@ namespace TalleRex.Core.Web
                 }
                 // Runs last, so the config can adjust a proxy that already carries the values
                 // copied above.
-                config.Configure(this);
+                if (!(config is ServiceProxy)) config.Configure(this);
             }
         }
 
@@ -457,6 +457,7 @@ namespace TalleRex.Core.Web
                 // Clears the chosen binding so that the next Binding read picks one again.
                 this.Binding = 0;
                 this.manualBindings = value;
+                this.bindings = 0;
             }
         }
 
@@ -878,16 +879,18 @@ namespace TalleRex.Core.Web
         {
             this.OnInvoke(methodName);
             LogBeginInvoke?.Invoke(this, methodName, parameters);
-            return new InvokeAsyncResult
+            var result = new InvokeAsyncResult
             {
-                Base = ((IBeginEndServiceProxy)this.Service).BeginInvoke(methodName, parameters, ares => {
-                    if (ares == null) throw new NotSupportedException();
-                    LogEndInvoke?.Invoke(this, methodName, parameters, null);
-                    callback?.Invoke(ares);
-                }, asyncState),
                 MethodName = methodName,
                 Parameters = parameters
             };
+            result.Base = ((IBeginEndServiceProxy)this.Service).BeginInvoke(methodName, parameters, ares => {
+                    if (ares == null) throw new NotSupportedException();
+                    LogEndInvoke?.Invoke(this, methodName, parameters, null);
+                    result.Base = ares;
+                    callback?.Invoke(result);
+                }, asyncState);
+            return result;
         }
         /// <summary>
         /// Keeps the method name and arguments so that EndInvoke can fall back to a synchronous
@@ -1096,6 +1099,7 @@ namespace TalleRex.Core.Web
             Debug.WriteLine("Web Invoke Async: " + this.GetType().Name + "." + methodName);
             // A task-based transport is preferred. Begin/End transports are wrapped with
             // FromAsync. Event-based transports are rejected.
+            this.OnInvoke(methodName);
             if (Service is IAsyncServiceProxy)
             {
                 return ((IAsyncServiceProxy)Service).InvokeTaskAsync(methodName, parameters);
