@@ -108,6 +108,17 @@ namespace TalleRex.Core.Web
 
             var ct = response.ContentType;
 
+            return CheckServerInfoHash(request, response);
+        }
+
+        protected override WebResponse GetWebResponse(WebRequest request, IAsyncResult result)
+        {
+            // Async responses get the same server info hash check as synchronous ones.
+            return CheckServerInfoHash(request, base.GetWebResponse(request, result));
+        }
+
+        private WebResponse CheckServerInfoHash(WebRequest request, WebResponse response)
+        {
             string hash = response.Headers[Soap.ServerInfoHashHeader];
             // A response without the header means the server saw no mismatch, or no hash was sent.
             if (hash != null)
@@ -124,13 +135,6 @@ namespace TalleRex.Core.Web
             }
 
             return response;
-        }
-
-        protected override WebResponse GetWebResponse(WebRequest request, IAsyncResult result)
-        {
-            // Async responses go through the synchronous override so the hash check runs for them
-            // too.
-            return GetWebResponse(request);
         }
 
         protected override XmlReader GetReaderForMessage(SoapClientMessage message, int bufferSize)
