@@ -24,7 +24,7 @@ namespace TalleRex.Core.Web {
     public Stream BaseStream { get; set; }
 
     public SoapLogger(Stream baseStream, bool binary, Hosts? host = null, bool ownsStream = true) : base(ownsStream) {
-      binary = true;
+      this.Binary = binary;
       this.Host = host;
       this.BaseStream = baseStream;
       this.M = null;
