@@ -33,7 +33,7 @@ namespace TalleRex.Core.Web
             // as an XML parse error.
             if (message.Stream.Length == 0)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 throw new ArgumentException("Input stream is empty.");
             }
                 
