@@ -6,7 +6,7 @@ namespace TalleRex.Core.Web {
       get { return true; }
     }
 
-    private const string Prefix = "static.axd/";
+    private const string Prefix = "~/static.axd/";
 
     public void ProcessRequest(HttpContext context) {
       var path = context.Request.AppRelativeCurrentExecutionFilePath;
