@@ -17,8 +17,8 @@ namespace TalleRex.Core.Web {
     public void AddSvgzHeaders(object sender, System.EventArgs args) {
       var context = ((HttpApplication)sender).Context;
 
-      if (context.Response.ContentType.StartsWith("image/svg+xml") 
-        || (Runtime.IsMono && context.Response.ContentType.StartsWith("application/octet-stream") && Paths.Extension(context.Request.AppRelativeCurrentExecutionFilePath) == "svgz")) {
+      if ((context.Response.ContentType.StartsWith("image/svg+xml") 
+        || (Runtime.IsMono && context.Response.ContentType.StartsWith("application/octet-stream"))) && Paths.Extension(context.Request.AppRelativeCurrentExecutionFilePath) == "svgz") {
         context.Response.ContentType = "image/svg+xml";
         context.Response.Headers["Content-Encoding"] = "gzip";
       }
