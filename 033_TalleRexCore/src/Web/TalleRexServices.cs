@@ -35,7 +35,6 @@ namespace TalleRex.Core.Web {
     public static bool ValidCertificate;
     public static Action<object> OnWebApiSetup;
 
-    private static bool? requireSSL = null, requireEncryption = null;
     [ThreadStatic]
     public static ServerTypes ClientType = ServerTypes.Unknown;
 
@@ -43,13 +42,13 @@ namespace TalleRex.Core.Web {
 
     public static bool RequireSSLOnPublicNetwork => Settings.Security.RequireSSL;
 
-    public static bool RequireSSL => requireSSL ?? (requireSSL = ((!IsOnMachine && IsOnLAN) ? RequireSSLOnLAN : RequireSSLOnPublicNetwork)).Value;
+    public static bool RequireSSL => (!IsOnMachine && IsOnLAN) ? RequireSSLOnLAN : RequireSSLOnPublicNetwork;
 
     public static bool RequireEncryptionOnLAN => Settings.Security.RequireEncryptionOnLAN;
 
     public static bool RequireEncrpytionOnPublicNetwork => Settings.Security.RequireEncryption;
 
-    public static bool RequireEncryption => requireEncryption ?? (requireEncryption = ((!IsOnMachine && IsOnLAN) ? RequireEncryptionOnLAN : RequireEncrpytionOnPublicNetwork)).Value;
+    public static bool RequireEncryption => (!IsOnMachine && IsOnLAN) ? RequireEncryptionOnLAN : RequireEncrpytionOnPublicNetwork;
 
     public static string HttpsCertificate {
       get => Settings.Security.HttpsCertificate;
@@ -73,14 +72,13 @@ namespace TalleRex.Core.Web {
 
     public static bool IsHostOnLAN(string host) {
       bool OnLAN = IsHostOnMachine(host) || host.StartsWith("192.168.") || host.StartsWith("172.16.") || host.StartsWith("10.");
-      isOnLAN = OnLAN;
       return OnLAN;
     }
 
     public static string RemoteIP =>
-      HttpContext.Current.Request.Headers["REMOTE_ADDR"] ?? (HttpContext.Current.Request.Headers["HTTP_X_FORWARDED_FOR"]?.Split(',').FirstOrDefault()) ?? HttpContext.Current.Request.Headers["HTTP_CLIENT_IP"]
-                ?? HttpContext.Current.Request.Headers["HTTP_X_FORWARDED"] ?? HttpContext.Current.Request.Headers["HTTP_X_CLUSTER_CLIENT_IP"] ?? HttpContext.Current.Request.Headers["HTTP_FORWARDED_FOR"]
-                ?? HttpContext.Current.Request.Headers["HTTP_FORWARDED"];
+      HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"] ?? (HttpContext.Current.Request.ServerVariables["HTTP_X_FORWARDED_FOR"]?.Split(',').FirstOrDefault()) ?? HttpContext.Current.Request.ServerVariables["HTTP_CLIENT_IP"]
+                ?? HttpContext.Current.Request.ServerVariables["HTTP_X_FORWARDED"] ?? HttpContext.Current.Request.ServerVariables["HTTP_X_CLUSTER_CLIENT_IP"] ?? HttpContext.Current.Request.ServerVariables["HTTP_FORWARDED_FOR"]
+                ?? HttpContext.Current.Request.ServerVariables["HTTP_FORWARDED"];
 
     public static bool IsOnLAN {
       get {
@@ -108,7 +106,7 @@ namespace TalleRex.Core.Web {
       get {
         try {
           var context = HttpContext.Current;
-          return true;
+          return context != null;
         } catch {
           return false;
         }
@@ -129,7 +127,7 @@ namespace TalleRex.Core.Web {
 
     public static bool IsSSL => (RequestUri?.Scheme == "https") || (RequestUri?.AbsolutePath.Contains("/ssl/") ?? false);
 
-    public static bool IsSecure => IsSSL || (RequestUri?.AbsolutePath.Contains("/aes/") ?? false) || (RequestUri?.Query.StartsWith("aes") ?? false);
+    public static bool IsSecure => IsSSL || (RequestUri?.AbsolutePath.Contains("/aes/") ?? false) || (RequestUri?.Query.StartsWith("?aes") ?? false);
 
     public static bool IsHttp => RequestUri?.Scheme == Uri.UriSchemeHttp;
 
