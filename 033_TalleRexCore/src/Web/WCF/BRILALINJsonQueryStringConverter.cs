@@ -52,6 +52,9 @@ namespace TalleRex.Core.Web.WCF
             if (c != null)
                 return c.ConvertFromString(parameter);
 
+            if (parameter == null)
+                return parameterType.IsValueType ? Activator.CreateInstance(parameterType) : null;
+
             // Input must be JSON: "42" gives 42, and a string parameter needs quotes, as
             // "\"abc\"".
             return JsonConvert.DeserializeObject(parameter, parameterType);
