@@ -118,6 +118,8 @@ namespace TalleRex.Core.Web.WCF
             foreach (OperationDescription op in contractDescription.Operations)
             {
                 // Only attributes on the synchronous method are read.
+                if (op.SyncMethod == null)
+                    continue;
                 SoapHeaderAttribute[] attrs = (SoapHeaderAttribute[])op.SyncMethod.GetCustomAttributes(typeof(SoapHeaderAttribute), false);
                 if (attrs.Length > 0)
                 {
