@@ -281,6 +281,7 @@ namespace TalleRex.Core.Web.WCF
                               {
                                   Name = "basicHttps",
                                   AllowCookies = true, MessageEncoding = WSMessageEncoding.Text,
+                                  MaxBufferSize = int.MaxValue,
                                   MaxReceivedMessageSize = int.MaxValue,
                                   TextEncoding = System.Text.Encoding.UTF8,
                                   ReceiveTimeout = ReceiveTimeout, SendTimeout = SendTimeout, OpenTimeout = OpenTimeout,
@@ -295,7 +296,7 @@ namespace TalleRex.Core.Web.WCF
                               };
 
 
-            // Only MaxReceivedMessageSize is raised here, while the transfer mode stays buffered.
+            // MaxBufferSize and MaxReceivedMessageSize are raised together, while the transfer mode stays buffered.
             WCFBindings.BasicSSLBinding = BasicSSLBinding;
 //===============================================
 
