@@ -120,7 +120,7 @@ namespace TalleRex.Core.Web
         public object[] EndInvoke(IAsyncResult asyncResult)
         {
             AsyncResult res = (AsyncResult)asyncResult;
-            var response = res.Request.EndGetResponse(res);
+            var response = res.Request.EndGetResponse(res.Async);
             return Result(response, res.OutTypes[0]);
         }
 
@@ -220,8 +220,10 @@ namespace TalleRex.Core.Web
 
         private object[] Result(WebResponse response, Type outType)
         {
-            var stream = new StreamReader(response.GetResponseStream());
-            var data = stream.ReadToEnd();
+            string data;
+            using (response)
+            using (var stream = new StreamReader(response.GetResponseStream()))
+                data = stream.ReadToEnd();
             // Void gives an empty array; a string return is the raw body, not JSON-decoded.
             if (outType == typeof(void))
                 return new object[] { };
