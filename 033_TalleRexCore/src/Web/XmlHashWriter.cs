@@ -185,7 +185,7 @@ namespace TalleRex.Core.Web
 
 		public override void WriteFullEndElement()
 		{
-			state = WriteState.Element;
+			WriteEndElement();
 		}
 
 		public override void WriteProcessingInstruction(string name, string text)
