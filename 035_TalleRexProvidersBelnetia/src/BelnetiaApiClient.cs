@@ -19,8 +19,8 @@ namespace TalleRex.Providers.Belnetia
     public class BelnetiaApiClient 
     {
         /// <summary>
-        /// Shared by every instance in the process and keyed by client id plus source id; entries
-        /// are never removed.
+        /// Shared by every instance in the process and keyed by client id, source id, API URL,
+        /// credentials and scopes; entries are never removed.
         /// </summary>
         private static ConcurrentDictionary<string, UnityAPISDKClient> clients = new ConcurrentDictionary<string, UnityAPISDKClient>();
 
@@ -293,10 +293,9 @@ namespace TalleRex.Providers.Belnetia
             // AssemblyFileVersionAttribute.
             var version = System.Reflection.Assembly.GetExecutingAssembly().GetCustomAttributes(typeof(System.Reflection.AssemblyFileVersionAttribute), true).OfType<System.Reflection.AssemblyFileVersionAttribute>().First().Version.ToString();
             var sourceId = string.Format("TalleRex/{0}", version);
-            // The cache key joins the client id and source id only. Username, password, scopes and
-            // API URL are not part of it, so a second instance with the same client id reuses the
-            // first authenticated client whatever scopes it asked for.
-            string sdkClientKey = credentials.ClientId + sourceId;
+            // The cache key joins the client id, source id, API URL, credentials and scopes, so an
+            // instance only reuses a client authenticated with the same settings.
+            string sdkClientKey = string.Join("|", credentials.ClientId, sourceId, credentials.ApiUrl, credentials.ClientSecret, credentials.UserName, credentials.Password, string.Join(",", scopes ?? new string[0]));
             UnityAPISDKClient sdkClient = null;
             // On a miss, authentication runs before the new client is stored. Two threads missing
             // together may both authenticate; TryAdd keeps the first and the other thread still
@@ -606,8 +605,9 @@ namespace TalleRex.Providers.Belnetia
                 throw task.Exception;
             }
 
-            // i only reaches 10 when the task was still running on the last check.
-            if (i == requestTryCount)
+            // i only reaches 10 when the task was still running on the last check; a request that
+            // has since finished is not reported as late.
+            if (i == requestTryCount && !task.IsCompleted)
             {
                 throw new Exception($"Request {task.Result.ResponseMetadata.RequestId} is taking longer that expected. Please check later.");
             }
