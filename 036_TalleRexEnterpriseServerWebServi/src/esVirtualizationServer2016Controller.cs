@@ -623,7 +623,7 @@ namespace TalleRex.EnterpriseServer.WebServices
         }
 
         [HttpPost, Route("DeleteVirtualMachine")]
-        [MethodAccess("SpaceVPS2016", RoleAccessType.UserRestart)]
+        [MethodAccess("SpaceVPS2016", RoleAccessType.UserFull)]
         public ResultObject DeleteVirtualMachine([FromBody]DeleteVirtualMachineArgs body)
         {
             return _service.DeleteVirtualMachine(body.itemId, body.saveFiles, body.exportVps, body.exportPath);
