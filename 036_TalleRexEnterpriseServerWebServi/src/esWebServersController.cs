@@ -262,7 +262,7 @@ namespace TalleRex.EnterpriseServer.WebServices
           
         [System.Web.Http.RouteAttribute("RestoreSiteContentFolder/{siteItemId}")]
         [System.Web.Http.HttpGetAttribute()]
-        [MethodAccess("SpaceWebSites", RoleAccessType.ReadOnly)]
+        [MethodAccess("SpaceWebSites", RoleAccessType.Full)]
         public System.String RestoreSiteContentFolder(int siteItemId) 
         {
          return  _service.RestoreSiteContentFolder(siteItemId);
