@@ -384,7 +384,7 @@ namespace TalleRex.EnterpriseServer.WebServices
 		}
 		[System.Web.Http.Route("DeleteDeviceCommand/{id}")]
 		[System.Web.Http.HttpDelete]
-		[MethodAccess("SpaceExchangeServer", "devices", RoleAccessType.Read)]
+		[MethodAccess("SpaceExchangeServer", "devices", RoleAccessType.Delete)]
 		public void DeleteDeviceCommand (int id) {
 			this._service.DeleteDeviceCommand(id);
 		}
