@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Threading;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.EnterpriseServer;
@@ -27,19 +28,26 @@ namespace TalleRex.CoreEnterpriseServer.Code.Background
             // start process
             ThreadPool.QueueUserWorkItem(state =>
             {
-                // Each job gets its own DI scope, so scoped services are not shared with the
-                // finished request.
-                using (var scope = _scopeFactory.CreateScope())
+                try
                 {
-                    // get handler instance in another instance of container
-                    var handler = scope.ServiceProvider.GetService<T>();
+                    // Each job gets its own DI scope, so scoped services are not shared with the
+                    // finished request.
+                    using (var scope = _scopeFactory.CreateScope())
+                    {
+                        // get handler instance in another instance of container
+                        var handler = scope.ServiceProvider.GetService<T>();
 
-                    // propagate security context to another thread
-                    scope.ServiceProvider.GetService<SecurityContext>().SetThreadPrincipal(user, true);
+                        // propagate security context to another thread
+                        scope.ServiceProvider.GetService<SecurityContext>().SetThreadPrincipal(user, true);
 
-                    // Exceptions thrown here escape on a pool thread and are not returned to the
-                    // caller.
-                    action(handler);
+                        // Exceptions thrown here are caught on the pool thread and are not returned
+                        // to the caller.
+                        action(handler);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Trace.TraceError("Background job failed: {0}", ex);
                 }
             });
         }
