@@ -49,13 +49,12 @@ namespace TalleRex.CoreEnterpriseServer.Code.Common.OfflineDocuments
         }
 
         /// <summary>
-        /// This constructor sets no controllers, so the TemplateHashtable in GetDocumentData
-        /// receives null controllers.
+        /// The controllers fill the TemplateHashtable in GetDocumentData and look up the logo.
         /// </summary>
-        public DomainExpirationMessageGenerator(string message, int? customerId = null)
+        public DomainExpirationMessageGenerator(Lazy<IUserController> userController, Lazy<IOrganizationController> organizationController, string message, int? customerId = null)
+            : this(userController, organizationController)
         {
             _message = message;
-            _documentHtmlTemplate = BaseNameSpace + ".Templates.DomainExpirationMessage.html";
             _customerId = customerId;
         }
     }
