@@ -22,9 +22,9 @@ namespace TalleRex.CoreEnterpriseServer.Code.Common
             pwdChars.Insert(rd.Next(0, pwdChars.Count), chars[1][rd.Next(0, chars[1].Length)]);
             pwdChars.Insert(rd.Next(0, pwdChars.Count), chars[2][rd.Next(0, chars[2].Length)]);
             pwdChars.Insert(rd.Next(0, pwdChars.Count), chars[3][rd.Next(0, chars[3].Length)]);
-            // The loop runs until the length is reached and the count of distinct characters is at
+            // The loop runs until the length is reached and the count of non-alphanumeric characters is at
             // least numberOfNonAlphanumericCharacters; a length below 4 still yields 4 characters.
-            for (int i = pwdChars.Count; i < length || pwdChars.Distinct().Count() < numberOfNonAlphanumericCharacters; i++)
+            for (int i = pwdChars.Count; i < length || pwdChars.Count(c => chars[3].IndexOf(c) >= 0) < numberOfNonAlphanumericCharacters; i++)
             {
                 string rcs = chars[rd.Next(0, chars.Length)];
                 // The insert index is drawn from 0 to Count - 1, so a new character is never
