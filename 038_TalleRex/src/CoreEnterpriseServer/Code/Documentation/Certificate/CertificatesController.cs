@@ -361,6 +361,7 @@ namespace TalleRex.CoreEnterpriseServer.Code.Documentation.Certificate
                 else if (!string.IsNullOrEmpty(currentCertificate.Value.PasswordName))
                 {
                     DeletePasswordFromVault(currentCertificate.Value.PasswordName);
+                    _dataProvider.Value.SetCertificatePasswordName(certificateId, null);
                 }
                 
                 _dataProvider.Value.UpdateCertificate(certificateId, description, isPrivate, userId, createdDate, updatedDate, updatedBy, version);
