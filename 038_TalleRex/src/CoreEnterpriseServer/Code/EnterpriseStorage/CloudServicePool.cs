@@ -198,7 +198,7 @@ namespace TalleRex.CoreEnterpriseServer.Code.EnterpriseStorage
             var workingServiceIds = _serviceIds.Where(i => !IsErrorService(i)).ToList();
             // When every service is marked down, the full list is used, so calls are still
             // attempted rather than refused outright.
-            return !workingServiceIds.Any() ? _serviceIds : workingServiceIds;
+            return !workingServiceIds.Any() ? _serviceIds.ToList() : workingServiceIds;
         }
 
         private bool IsErrorService(int serviceId)
