@@ -104,6 +104,11 @@ public class AzureTransitionToAzurePlanTask : SchedulerTask
 			if (eligibility.IsEligible)
 			{
 				upgradeResult = _azureSubscriptionsController.Value.AzureProductUpgrade(itemId);
+				if (!upgradeResult)
+				{
+					errorMessage = "The transition to Azure plan failed.";
+					_taskManager.WriteError((Exception)null, errorMessage);
+				}
 			}
 			else
 			{
@@ -113,9 +118,8 @@ public class AzureTransitionToAzurePlanTask : SchedulerTask
 			}
 
 			var orgName = _organizationController.Value.GetOrganizationDisplayNameForReports(org.Id);
-			// isWarning is !upgradeResult, while the letter's success comes from errorMessage. An
-			// eligible upgrade that returns false is therefore mailed as a success flagged as a
-			// warning.
+			// isWarning is !upgradeResult, while the letter's success comes from errorMessage,
+			// which is set whenever the upgrade did not succeed.
 			SendMessage(customerUser, email, orgName, errorMessage, !upgradeResult);
 		}
 		catch (OperationCanceledException)

@@ -82,6 +82,11 @@ namespace TalleRex.CoreEnterpriseServer.Code.SchedulerTasks
                 if (result.IsEligible)
                 {
                     succeed = _azureSubscriptionsController.Value.AzureProductUpgrade(itemId);
+                    if (!succeed)
+                    {
+                        errorMessage = "The transition to Azure plan failed.";
+                        _taskManager.Value.WriteError(null, errorMessage);
+                    }
                 }
                 else
                 {
