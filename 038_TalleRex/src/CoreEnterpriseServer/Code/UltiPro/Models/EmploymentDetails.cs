@@ -28,20 +28,18 @@ namespace TalleRex.CoreEnterpriseServer.Code.UltiPro.Models
         public string WorkPhoneNumber { get; set; }
 
         /// <summary>
-        /// The key keeps its trailing space, so it matches only a JSON name with that same space;
-        /// otherwise the value is found through the case-insensitive fallback on the exact name, if
-        /// at all.
+        /// The key matches the JSON name exactly, or through the case-insensitive fallback.
         /// </summary>
-        [JsonProperty("supervisorID ")]
+        [JsonProperty("supervisorID")]
         public string SupervisorId { get; set; }
 
         [JsonProperty("supervisorFirstName")]
         public string SupervisorFirstName { get; set; }
 
         /// <summary>
-        /// Same trailing space as supervisorID; a mismatch leaves the name null instead of failing.
+        /// Matched like supervisorID; a missing key leaves the name null instead of failing.
         /// </summary>
-        [JsonProperty("supervisorLastName ")]
+        [JsonProperty("supervisorLastName")]
         public string SupervisorLastName { get; set; }
 
         /// <summary>
