@@ -3,7 +3,7 @@ using Newtonsoft.Json;
 namespace TalleRex.CoreEnterpriseServer.Code.UltiPro.Models
 {
     /// <summary>
-    /// Several keys below end in one or two spaces; each is matched only as written or through
+    /// Each key below is matched only as written or through
     /// Json.NET's case-insensitive fallback, and an unmatched key leaves the property null.
     /// </summary>
     public class PersonDetails
@@ -16,27 +16,27 @@ namespace TalleRex.CoreEnterpriseServer.Code.UltiPro.Models
         ///<summary>
         ///Company Identifier
         ///</summary>
-        [JsonProperty("companyId ")]
+        [JsonProperty("companyId")]
         public string CompanyId { get; set; }
         ///<summary>
         ///Identifier for a person. 
         ///</summary>
-        [JsonProperty("personId  ")]
+        [JsonProperty("personId")]
         public string PersonId { get; set; }
         ///<summary>
         ///Email address for the employee. Maximum of 150 characters. 
         ///</summary>
-        [JsonProperty("emailAddress ")]
+        [JsonProperty("emailAddress")]
         public string EmailAddress { get; set; }
         ///<summary>
         ///Additional Email address for the employee. Maximum of 150 characters. 
         ///</summary>
-        [JsonProperty("emailAddressAlternate ")]
+        [JsonProperty("emailAddressAlternate")]
         public string EmailAddressAlternate { get; set; }
         ///<summary>
         ///Date of birth of the employee. 
         ///</summary>
-        [JsonProperty("dateOfBirth  ")]
+        [JsonProperty("dateOfBirth")]
         public string DateOfBirth { get; set; }        
     }
 }
