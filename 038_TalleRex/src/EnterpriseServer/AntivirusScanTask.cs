@@ -144,11 +144,12 @@ namespace TalleRex.EnterpriseServer
             }
 
             if (bHtmlMail)
-                sites = sites.Replace(Environment.NewLine, "<br/>");
+                sites = System.Net.WebUtility.HtmlEncode(sites).Replace(Environment.NewLine, "<br/>");
 
-            // The placeholders are replaced before template evaluation, so the evaluated body can
-            // use both the prebuilt text and ScanResults.
-            body = body.Replace("#sites.Name#", sites);
+            // The site list stands in as a marker during template evaluation and is inserted
+            // afterwards, so the evaluated body can use both the prebuilt text and ScanResults.
+            var sitesMarker = Guid.NewGuid().ToString("N");
+            body = body.Replace("#sites.Name#", sitesMarker);
             body = body.Replace("#user.FirstName#", user.FirstName);
 
             string bodyFooter = body;
@@ -165,7 +166,7 @@ namespace TalleRex.EnterpriseServer
                 {
                     ["ScanResults"] = scanResultsList
                 };
-            body = _packageController.Value.EvaluateTemplate(bodyFooter, templateHashtable);
+            body = _packageController.Value.EvaluateTemplate(bodyFooter, templateHashtable).Replace(sitesMarker, sites);
 
             _taskManager.Value.WriteParameter("from", from);
             _taskManager.Value.WriteParameter("email", user.Email);
