@@ -125,9 +125,10 @@ namespace TalleRex.EnterpriseServer
                 _taskManager.Value.Write("End AzureADUsersImportTask");
                 var isFail = !result.IsSuccess;
 
-                // If an exception happened before owner was set, owner is null here and the mail
-                // template lookup dereferences it.
-                SendNotifyMessage(result.InfoMessages, isFail, owner, initiatorEmail);
+                // If an exception happened before owner was set, owner is null here and no mail
+                // is sent, since the mail template lookup needs it.
+                if (owner != null)
+                    SendNotifyMessage(result.InfoMessages, isFail, owner, initiatorEmail);
                 // Deleting the schedule makes this a one-time task, and it still runs whether the
                 // import succeeded or not.
                 _dataProvider.Value.DeleteSchedule(_securityContext.Value.User.UserId, _taskManager.Value.TopTask.ScheduleId);
