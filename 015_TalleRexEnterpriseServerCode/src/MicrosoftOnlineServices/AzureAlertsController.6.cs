@@ -130,12 +130,13 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
                 if (alertTemplate.AlertType == AlertType.ActivityLog)
                 {
-                    // The type-specific row is keyed by alertTemplateId, the id this call was
-                    // given. A missing row ends the call without creating anything.
+                    // The type-specific row is keyed by the resolved template's id, the
+                    // organization's own row in a run across organizations. A missing row ends
+                    // the call without creating anything.
                     activityLogAlertTemplate = db.AlertsActivityLogAlertTemplates
                         .Include(t => t.SavedSearchEntity)
                         .Include(t => t.AlertTemplate)
-                        .FirstOrDefault(t => t.AlertTemplate.Id == alertTemplateId).ToActivityLogAlertTemplate();
+                        .FirstOrDefault(t => t.AlertTemplate.Id == alertTemplate.Id).ToActivityLogAlertTemplate();
 
                     if (activityLogAlertTemplate == null)
                     {
@@ -152,7 +153,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         .Include(t => t.AlertTemplate)
                         .Include(t => t.AlertsMetricCriterias)
                         .Include(t => t.SavedSearchEntity)
-                        .FirstOrDefault(t => t.AlertTemplate.Id == alertTemplateId).ToMetricAlertTemplate();
+                        .FirstOrDefault(t => t.AlertTemplate.Id == alertTemplate.Id).ToMetricAlertTemplate();
 
                     if (metricAlertTemplate == null)
                     {
@@ -174,7 +175,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     logAlertTemplate = db.AlertsLogAlertActionTemplates
                         .Include(t => t.SavedSearchEntity)
                         .Include(t => t.AlertTemplate)
-                        .FirstOrDefault(t => t.AlertTemplate.Id == alertTemplateId);
+                        .FirstOrDefault(t => t.AlertTemplate.Id == alertTemplate.Id);
 
                     if (logAlertTemplate == null)
                     {

@@ -323,7 +323,7 @@ namespace TalleRex.EnterpriseServer
                     sortedAndFilteredTamplates = SortAlertTemplated(filteredTemplates.AsQueryable(), sortColumn).Skip(startRow).Take(maximumRows);
 
                     paged.AlertTemplatesPage = sortedAndFilteredTamplates.ToArray();
-                    paged.RecordsCount = all.Count();
+                    paged.RecordsCount = filteredTemplates.Count;
 
                 }
             }
@@ -590,8 +590,8 @@ namespace TalleRex.EnterpriseServer
                     foreach (var org in orgs)
                     {
                         var settings = _organizationController.Value.GetOrganizationO365Settings(org.Id);
-                        var subscriptionId = settings.OrganizationAzureSettings?.SubscriptionId;
-                        if (settings.TenantId != null && !string.IsNullOrEmpty(subscriptionId))
+                        var subscriptionId = settings?.OrganizationAzureSettings?.SubscriptionId;
+                        if (settings != null && settings.TenantId != null && !string.IsNullOrEmpty(subscriptionId))
                         {
                             list.Add($"{org.Id}|{org.Name}");
                         }
@@ -1042,7 +1042,7 @@ namespace TalleRex.EnterpriseServer
                     if (alertTemplate.AlertType == AlertType.ActivityLog)
                     {
                         var activityLogAlertTemplate = db.ActivityLogAlertTemplates.Include(t => t.AlertTemplate)
-                            .FirstOrDefault(t => t.AlertTemplate.Id == alertTemplateId);
+                            .FirstOrDefault(t => t.AlertTemplate.Id == alertTemplate.Id);
                         if (activityLogAlertTemplate != null)
                         {
                             microsoftOnlineServices.CreateOrUpdateAzureActivityLogAlert(settings, alertTemplate.ResourceGroup, locationForNewResourceGroup,
@@ -1063,7 +1063,7 @@ namespace TalleRex.EnterpriseServer
                         var metricAlertTemplate =
                                 db.MetricAlertTemplates
                                 .Include(t => t.Criterias)
-                                .Include(t => t.AlertTemplate).FirstOrDefault(t => t.AlertTemplate.Id == alertTemplateId);
+                                .Include(t => t.AlertTemplate).FirstOrDefault(t => t.AlertTemplate.Id == alertTemplate.Id);
                         if (metricAlertTemplate != null)
                         {
                             microsoftOnlineServices.CreateOrUpdateAzureMetricAlert(settings, alertTemplate.ResourceGroup, locationForNewResourceGroup,
@@ -1094,7 +1094,7 @@ namespace TalleRex.EnterpriseServer
                         var logAlertsTemplate =
                                 db.LogAlertActionTemplates
                                 .Include(t => t.SavedSearchEntity)
-                                .Include(t => t.AlertTemplate).FirstOrDefault(t => t.AlertTemplate.Id == alertTemplateId);
+                                .Include(t => t.AlertTemplate).FirstOrDefault(t => t.AlertTemplate.Id == alertTemplate.Id);
                         if (logAlertsTemplate != null)
                         {
                             microsoftOnlineServices.CreateOrUpdateAzureLogAlertAction(settings, resource.Id,
