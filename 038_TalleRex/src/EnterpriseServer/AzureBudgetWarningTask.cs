@@ -112,8 +112,7 @@ namespace TalleRex.EnterpriseServer
 				return azurePolicy.Length <= 7 || azurePolicy[7] == "1";
 			}
 
-			return organizationSettings.OrganizationAzureSettings.SendBudgetWarningAlert == AlertSetting.Off
-				|| organizationSettings.OrganizationAzureSettings.SendBudgetWarningAlert == AlertSetting.On;
+			return organizationSettings.OrganizationAzureSettings.SendBudgetWarningAlert == AlertSetting.On;
 		}
 
 		protected List<Tuple<ConsumedReport, byte[]>> GenerateReports(int azureBillingPeriodStartDay, int packageId, int customerItemId)
