@@ -286,9 +286,10 @@ namespace TalleRex.EnterpriseServer
 					}
 					catch (Exception)
 					{
-						// On any failure the cache writes are rolled back and the exception is not
-						// rethrown. The days gathered before the failure are still returned.
+						// On any failure the cache writes are rolled back and the exception is
+						// passed on to the caller.
 						uow.Rollback();
+						throw;
 					}
 				}
 			}
@@ -405,9 +406,9 @@ namespace TalleRex.EnterpriseServer
 							.OrderBy(r => r.ResourceCategory)
 							.Where(r => r.Value > 0);
 
-						// Items is set again for each package that returns reports.
-						resourceDataChart.Items = items
-							.Select(r => new ResourcesItemChart(r.ResourceCategory, r.ResourceGroup, r.Resource, (decimal)r.Value))
+						// Items of each package that returns reports are added to those already collected.
+						resourceDataChart.Items = (resourceDataChart.Items ?? Enumerable.Empty<ResourcesItemChart>())
+							.Concat(items.Select(r => new ResourcesItemChart(r.ResourceCategory, r.ResourceGroup, r.Resource, (decimal)r.Value)))
 							.ToList();
 					}
 				}
@@ -770,6 +771,7 @@ namespace TalleRex.EnterpriseServer
 					catch (Exception)
 					{
 						uow.Rollback();
+						throw;
 					}
 				}
 			}
