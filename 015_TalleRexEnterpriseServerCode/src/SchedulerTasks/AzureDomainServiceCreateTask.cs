@@ -134,8 +134,9 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
             }
             catch (Exception ex)
             {
-                // Failures before the owner's email is read produce no message; the error itself
-                // is not logged here.
+                // The failure is logged; failures before the owner's email is read produce no
+                // message.
+                _taskManager.WriteError(ex);
                 if (!string.IsNullOrEmpty(email))
                 {
                     // This lookup is not guarded, so an exception from it escapes the catch; the

@@ -125,6 +125,7 @@ namespace TalleRex.EnterpriseServer
                 // Failure mail carries the exception message. Nothing is sent if the failure came
                 // before the owner's email was read. An exception from the success mail also ends
                 // up here, so the owner then gets a failure mail with that message.
+                _taskManager.Value.WriteError("AzureDomainServiceCreateTask error ", "error", ex.ToString());
                 if (!string.IsNullOrEmpty(email))
                     SendMessage(user, email, org.Name, managedDomain, ex.Message);
             }
