@@ -87,6 +87,7 @@ namespace TalleRex.EnterpriseServer
             }
             catch (Exception ex)
             {
+                _taskManager.Value.WriteError("AzureDomainServiceRemoveTask error ", "error", ex.ToString());
                 // Email is only set after org and user are known, so user is non-null whenever a
                 // mail is sent from here.
                 if (!string.IsNullOrEmpty(email))
