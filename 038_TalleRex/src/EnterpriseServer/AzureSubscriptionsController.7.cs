@@ -50,17 +50,17 @@ namespace TalleRex.EnterpriseServer
             private readonly string[] _specRoles = { "Owner", "Contributor", "Reader" };
 
             /// <summary>
-            /// Any name in _specRoles compares greater than the other name, so Owner, Contributor
-            /// and Reader sort after custom roles. All other names compare ordinally, which is
+            /// Any name in _specRoles compares greater than a name not in it, so Owner, Contributor
+            /// and Reader sort after custom roles. Two names of the same kind compare ordinally, which is
             /// case-sensitive.
             /// </summary>
             public int Compare(string x, string y)
 
             {
-                // x is checked before y, so when x is a built-in role the result is 1 whatever y
-                // is.
-                if (_specRoles.Any(r => r == x)) return 1;
-                if (_specRoles.Any(r => r == y)) return -1;
+                // When only one of x and y is a built-in role, that one compares greater.
+                var xSpec = _specRoles.Any(r => r == x);
+                var ySpec = _specRoles.Any(r => r == y);
+                if (xSpec != ySpec) return xSpec ? 1 : -1;
 
                 return string.Compare(x, y, StringComparison.Ordinal);
             }
