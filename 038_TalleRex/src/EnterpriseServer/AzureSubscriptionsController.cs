@@ -239,9 +239,9 @@ namespace TalleRex.EnterpriseServer
 
                         });
                     _taskManager.Value.Write("Azure Subscription order created");
-                    // Takes the first subscription returned, not necessarily the Enabled one the
-                    // poll waited for; when the list is empty the method fails with "not added".
-                    var mosSubscription = subResults.FirstOrDefault();
+                    // Takes the first Enabled subscription returned; when there is none the
+                    // method fails with "not added".
+                    var mosSubscription = subResults.FirstOrDefault(s => s.State == MosSubscriptionState.Enabled);
                     if (mosSubscription != null)
                     {
                         o365Settings.OrganizationAzureSettings = new OrganizationAzureSettings
