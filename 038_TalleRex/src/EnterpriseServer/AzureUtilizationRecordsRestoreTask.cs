@@ -66,7 +66,7 @@ namespace TalleRex.EnterpriseServer
 
                 // The window ends no later than two hours before now.
                 DateTime now = DateTime.Now.AddHours(-2);
-                var dateFrom = DateTime.Now.AddMonths(-monthFromCurrent);
+                var dateFrom = now.AddMonths(-monthFromCurrent);
                 // The window starts on the first of the month MONTH_FROM_CURRENT months back and
                 // runs to the first of the next month, but not past the whole hour two hours ago.
                 // Example: now is 15 March 10:40. A value of 0 gives 1 March 00:00 to 15 March
