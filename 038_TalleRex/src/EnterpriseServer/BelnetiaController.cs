@@ -120,7 +120,7 @@ namespace TalleRex.EnterpriseServer
 
                 return new GsmSitesPaged
                 {
-                    TotalCount = allSites.Count(),
+                    TotalCount = allSites.ApplyFilter(filterColumn, filterValue).Count(),
                     Items = allSites.ApplyFilter(filterColumn, filterValue).OrderBy(x => x.SiteName).Skip(startRow).Take(maximumRows).ToList()
                 };
             }
@@ -226,6 +226,7 @@ namespace TalleRex.EnterpriseServer
             catch (Exception ex)
             {
                 _taskManager.Value.WriteError(ex);
+                throw;
             }
             finally
             {
@@ -245,6 +246,7 @@ namespace TalleRex.EnterpriseServer
             catch (Exception ex)
             {
                 _taskManager.Value.WriteError(ex);
+                throw;
             }
             finally
             {
@@ -308,7 +310,7 @@ namespace TalleRex.EnterpriseServer
 
         private IEnumerable<Agent> GetEndpoints(int packageId, string siteId, bool dispayNoContact, bool displayDeactivated)
         {
-            return GetBelnetiaAgentsBySite(packageId, siteId, string.Empty, null, null, 1, 10000, dispayNoContact, displayDeactivated).Agents;
+            return GetBelnetiaAgentsBySite(packageId, siteId, string.Empty, null, null, 1, 10000, dispayNoContact, displayDeactivated)?.Agents ?? Enumerable.Empty<Agent>();
         }
 
         public AgentsList GetBelnetiaAgentsBySite(int packageId, string siteId, string filterColumn, string filterValue,
