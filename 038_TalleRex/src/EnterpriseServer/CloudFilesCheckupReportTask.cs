@@ -326,10 +326,10 @@ namespace TalleRex.EnterpriseServer
                 }
 
                 // With UncPath "\\srv\share\Org" and full name "\\srv\share\Org\A\b.txt", urlPath
-                // is "/A/b.txt". UrlEncode then encodes the slashes too, giving "<folder
-                // url>/%2fA%2fb.txt", and the length check measures this encoded form.
-                var urlPath = invalidFile.File.FullName.Replace(folder.UncPath, "").Replace("\\", "/");
-                var url = $"{folder.Url}/{HttpUtility.UrlEncode(urlPath)}";
+                // is "A/b.txt". Each segment is then encoded on its own, giving "<folder
+                // url>/A/b.txt", and the length check measures this encoded form.
+                var urlPath = invalidFile.File.FullName.Replace(folder.UncPath, "").Replace("\\", "/").TrimStart('/');
+                var url = $"{folder.Url}/{string.Join("/", urlPath.Split('/').Select(Uri.EscapeDataString))}";
 
                 if (!exceedMaximumLength)
                     exceedMaximumLength = ExceedMaximumLength(url, MAX_DEFINED_LENGTH);
