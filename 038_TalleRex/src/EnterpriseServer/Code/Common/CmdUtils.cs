@@ -6,14 +6,13 @@ using System.Threading;
 namespace TalleRex.EnterpriseServer.Code.Common
 {
     /// <summary>
-    /// Runs external commands and retries actions. Because the output buffer is static, concurrent
-    /// calls to Execute share one list.
+    /// Runs external commands and retries actions. Each call to Execute collects its output in a
+    /// list of its own.
     /// </summary>
     public class CmdUtils
     {
         /// <summary>
-        /// This holds the lines collected for the current Execute call. Each call replaces it with
-        /// a new list before the process starts.
+        /// This is not used by Execute, which collects the lines of each call in a local list.
         /// </summary>
         private static IList<string> result;
         private const int DefaultAttemptCount = 30;
@@ -25,7 +24,7 @@ namespace TalleRex.EnterpriseServer.Code.Common
         /// </summary>
         public static IList<string> Execute(string cmd, string args)
         {
-            result = new List<string>();
+            var lines = new List<string>();
             var startInfo = new ProcessStartInfo(cmd, args)
             {
                 WindowStyle = ProcessWindowStyle.Hidden,
@@ -35,7 +34,7 @@ namespace TalleRex.EnterpriseServer.Code.Common
             };
 
             var process = new Process();
-            process.OutputDataReceived += OutputHandler;
+            process.OutputDataReceived += (sendingProcess, outLine) => { lock (lines) { lines.Add(outLine.Data); } };
             process.StartInfo = startInfo;
             process.Start();
             // Output is read asynchronously so that a full pipe cannot block the child process
@@ -47,7 +46,7 @@ namespace TalleRex.EnterpriseServer.Code.Common
             process.WaitForExit();
             process.Close();
 
-            return result;
+            return lines;
         }
 
         private static void OutputHandler(object sendingProcess, DataReceivedEventArgs outLine)
