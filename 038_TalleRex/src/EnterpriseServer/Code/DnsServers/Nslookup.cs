@@ -41,7 +41,7 @@ namespace TalleRex.EnterpriseServer.Code.DnsServers
         public IEnumerable<DnsRecordInfo> GetDomainDnsRecords(string domain, DnsRecordType recordType, string dnsServer = null)
         {
             var command = "nslookup";
-            var arguments = $"-type{recordType.ToString()} {SanitizeArgument(domain)} {SanitizeArgument(dnsServer)}".Trim();
+            var arguments = $"-type={recordType.ToString()} {SanitizeArgument(domain)} {SanitizeArgument(dnsServer)}".Trim();
 
             var result = string.Empty;
             var retryIndex = 0;
