@@ -409,13 +409,19 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Access
                     throw new ObjectNotFoundException(string.Format("Owner User with id {0} not found.", album.UserId));
                 }
 
-                var authSettings = _userController.Value.GetUserSettings(1, selectedUserId, "AuthorizerPolicy") ?? _userController.Value.GetUserSettings(1, 1, "AuthorizerPolicy");
-                if (authSettings == null || string.IsNullOrEmpty(authSettings["DocumentationAuthorizerPeer"]))
+                var usrSettings = _userController.Value.GetUserSettings(1, selectedUserId, "AuthorizerPolicy");
+                var authSettings = _userController.Value.GetUserSettings(1, 1, "AuthorizerPolicy");
+
+                var authorizePeer = !string.IsNullOrEmpty(usrSettings?["DocumentationAuthorizerPeer"])
+                    ? usrSettings?["DocumentationAuthorizerPeer"]
+                    : authSettings?["DocumentationAuthorizerPeer"];
+
+                if (string.IsNullOrEmpty(authorizePeer))
                 {
                     throw new AccessItemException("Authorize users not setted.");
                 }
 
-                var authorizePeers = authSettings["DocumentationAuthorizerPeer"].Split(',').Where(o => !string.IsNullOrEmpty(o)).Select(i => Convert.ToInt32(i));
+                var authorizePeers = authorizePeer.Split(',').Where(o => !string.IsNullOrEmpty(o)).Select(i => Convert.ToInt32(i));
                 var allAuthorizePeers = new List<UserInfoInternal>();
                 foreach (var authorizeId in authorizePeers)
                 {
