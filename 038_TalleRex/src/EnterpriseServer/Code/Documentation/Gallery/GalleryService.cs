@@ -1022,13 +1022,14 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Gallery
                     using (WebClient wc = new WebClient())
                     {
                         var stream = new MemoryStream(wc.DownloadData(image.ExternalPath));
-                        _blobService.DeleteFile(GetPropertyName(organization), image.IdDocument, image.Name, currentAlbum.Name);
                         newExternalpath = _blobService.UpLoadFile(GetPropertyName(organization), stream, newIdDocument, image.Name, album.Name);
+                        _blobService.DeleteFile(GetPropertyName(organization), image.IdDocument, image.Name, currentAlbum.Name);
                     }
                     image.ExternalPath = newExternalpath;
                     image.IdDocument = newIdDocument;
                     image.AlbumId = albumId;
-                    _documentationDataProvider.UpdateGalleryImageInfo(image.Id, albumId, image.IdDocument, image.ExternalPath, image.Name, DateTime.Now, image.Title, image.Hashtags, userId, image.IsMainImage);
+                    var dateOfCreation = DateTime.Parse(image.DateOfCreation);
+                    _documentationDataProvider.UpdateGalleryImageInfo(image.Id, albumId, image.IdDocument, image.ExternalPath, image.Name, dateOfCreation, image.Title, image.Hashtags, userId, image.IsMainImage);
 
                 }
             }
