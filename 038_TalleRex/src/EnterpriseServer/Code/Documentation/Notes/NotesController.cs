@@ -184,10 +184,14 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Notes
                     UpdatedBy = noteTag.UpdatedBy,
                     TagItemModels = new List<TaggedItem>()
                 };
-                // Each row becomes one tag link; the nullable casts below throw if a row has no
-                // tag columns.
+                // Each row becomes one tag link; a row with no tag columns (an untagged note) is
+                // skipped.
                 foreach (var item in noteTagList)
                 {
+                    if (item.TaggedItemId == null)
+                    {
+                        continue;
+                    }
                     note.TagItemModels.Add(
                         new TaggedItem
                         {
@@ -286,8 +290,8 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Notes
                 }
                 string commentValue = string.Format("Text: {0}, Is Private: {1}, Tag Types: {2}",
                     note, isPrivate, string.Join(", ", selectedTags.Select(t => t.Text)));
-                // The log entry passes the note's original creation date, not the update time.
-                _notesLogController.Value.AddNoteLog(updatedBy, noteId, existingNote.CreatedDate,
+                // The log entry passes the update time.
+                _notesLogController.Value.AddNoteLog(updatedBy, noteId, utcDateTime,
                     string.Format(NOTE_UPDATED, noteId, commentValue));
             }
             catch (Exception ex)
