@@ -528,7 +528,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.TaggedItems
                             Id = device.ID,
                             Text = device.Name,
                             TagType = CoreEnterpriseServer.Base.Documentation.Tags.TagType.Devices,
-                            OwnerName = organizationById.Name,
+                            OwnerName = organizationById?.Name,
                             ItemId = device.ItemID
                         });
                     }
