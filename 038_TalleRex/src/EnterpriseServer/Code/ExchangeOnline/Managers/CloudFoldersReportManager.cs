@@ -62,9 +62,9 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline.Managers
             return Columns.Select(c => c.Value).ToList();
         }        
         /// <summary>
-        /// A single row object is created per customer and is mutated for each organization and
-        /// folder. A dictionary snapshot is taken at every emit point, and the sheet is built from
-        /// those snapshots.
+        /// A row object is created per customer and again per organization, and is mutated for
+        /// each folder. A dictionary snapshot is taken at every emit point, and the sheet is built
+        /// from those snapshots.
         /// </summary>
         protected override void MapReportToDictionary()
         {
@@ -89,7 +89,12 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline.Managers
 
                     foreach (var organization in cloudFoldersReport.Organizations)
                     {
-                        cloudFoldersExcelReport.OrganizationName = organization.OrganizationName;
+                        cloudFoldersExcelReport = new CloudFoldersExcelReport
+                        {
+                            CustomerName = cloudFoldersReport.CustomerName,
+                            CustomerEmail = cloudFoldersReport.CustomerEmail,
+                            OrganizationName = organization.OrganizationName
+                        };
 
                         if (organization.CloudFolders.Count == 0)
                         {
