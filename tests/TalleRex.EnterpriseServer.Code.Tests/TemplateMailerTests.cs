@@ -43,5 +43,15 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.Equal(MailPriority.High, args[6]);
             Assert.Equal(true, args[7]);
         }
+
+        [Fact]
+        public void GetTemplateHashtable_gives_an_empty_lookup_for_a_letter_without_spaces()
+        {
+            var letter = new Base.MailTemplate.Models.AccountSummaryLetter { Spaces = null };
+
+            var table = MailTemplate.Extensions.StatementModelExtension.GetTemplateHashtable(letter, null, null);
+
+            Assert.Empty((global::System.Collections.Hashtable)table["Plans"]);
+        }
     }
 }

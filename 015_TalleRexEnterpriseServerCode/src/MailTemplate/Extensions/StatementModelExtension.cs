@@ -46,7 +46,9 @@ namespace TalleRex.EnterpriseServer.Code.MailTemplate.Extensions
                     if (dependencyStatement.PropertyType.GetInterface(nameof(IEnumerable)) != null)
                     {
                         var renderedValues = new Hashtable();
-                        var dependencyEnumerable = dependencyStatement.PropertyValue as IEnumerable<object>;
+                        // Value-type collections are boxed item by item; a null value gives an
+                        // empty sequence.
+                        var dependencyEnumerable = (dependencyStatement.PropertyValue as IEnumerable)?.Cast<object>() ?? Enumerable.Empty<object>();
                         var statementEnumerable = statement.PropertyValue as IEnumerable<object>;
                         foreach (var t in dependencyEnumerable)
                         {

@@ -40,9 +40,9 @@ namespace TalleRex.EnterpriseServer.Code.MailTemplate.Extensions
                     if (dependencyStatement.PropertyType.GetInterface("IEnumerable") != null)
                     {
                         var dict = new Hashtable();
-                        // as IEnumerable<object> is null for collections of value types, which
-                        // would then throw in the loop.
-                        var dependencyEnumerable = dependencyStatement.PropertyValue as IEnumerable<object>;
+                        // Value-type collections are boxed item by item; a null value gives an
+                        // empty sequence.
+                        var dependencyEnumerable = (dependencyStatement.PropertyValue as IEnumerable)?.Cast<object>() ?? Enumerable.Empty<object>();
                         var innerCollection = statement.PropertyValue as IEnumerable<object>;
                         //наружное перечисление
                         foreach (var dependency in dependencyEnumerable)
