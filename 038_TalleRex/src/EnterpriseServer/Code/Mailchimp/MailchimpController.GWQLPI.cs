@@ -85,7 +85,7 @@ namespace TalleRex.EnterpriseServer.Code.Mailchimp
 
             var packages = _packageController.Value.GetMyPackages(user.Id);
             var organizationItemIds = CollectOrganizations(packages);
-            var allCynedexUsers = GetAllCynedexUsers(organizationItemIds);
+            var allCynedexUsers = GetAllCynedexUsers(organizationItemIds, out var allOrganizationsLoaded);
 
             // Opted-out users are dropped before syncing, so any of them still subscribed in
             // Mailchimp fall into the delete set for every list.
@@ -116,8 +116,12 @@ namespace TalleRex.EnterpriseServer.Code.Mailchimp
                 AddOrUpdateMailchimpMembers(allCynedexUsers, allMailchimpMembers, mergeFieldsManager, mailchimpClient, result, listId);
                 // Deletion runs after add/update and uses the member list fetched before it, so
                 // members added in this pass are not in that list and cannot be picked up for
-                // deletion.
-                DeleteMailchimpMembers(mailchimpClient, allCynedexUsers, allMailchimpMembers, result, listId);
+                // deletion. It is skipped when an organisation's users could not be loaded, as
+                // their members would then look orphaned.
+                if (allOrganizationsLoaded)
+                    DeleteMailchimpMembers(mailchimpClient, allCynedexUsers, allMailchimpMembers, result, listId);
+                else
+                    _taskManager.Value.WriteWarning($"Delete skipped for listId={listId}: not every organisation's users were loaded.");
             }
         });
 
@@ -130,8 +134,7 @@ namespace TalleRex.EnterpriseServer.Code.Mailchimp
         // left untouched, so this pass only removes active subscribers.
         var mailchimpSubscribedUsers = allMailchimpMembers.Where(m => m.Value<string>("status").EqualsCI("subscribed"));
         // A subscribed member is deleted only when no collected user has that primary address,
-        // compared case-insensitively; if every organisation failed to load, the user list is
-        // empty and every subscribed member of the list qualifies for deletion.
+        // compared case-insensitively.
         var mailchimpUsersForDelete = mailchimpSubscribedUsers.Where(m => allCynedexUsers.All(u => !u.PrimaryEmailAddress.EqualsCI(m.Value<string>("email_address"))));
 
         foreach (var mailchimpUserForDelete in mailchimpUsersForDelete)
@@ -156,9 +159,10 @@ namespace TalleRex.EnterpriseServer.Code.Mailchimp
         }
     }
 
-    private List<OrganizationUserExtra> GetAllCynedexUsers(List<int> organizationItemIds)
+    private List<OrganizationUserExtra> GetAllCynedexUsers(List<int> organizationItemIds, out bool allOrganizationsLoaded)
     {
         var result = new List<OrganizationUserExtra>();
+        allOrganizationsLoaded = true;
         foreach (var itemId in organizationItemIds)
         {
             OrganizationUserExtra[] orgUsers;
@@ -172,9 +176,10 @@ namespace TalleRex.EnterpriseServer.Code.Mailchimp
             }
             catch (Exception ex)
             {
-                // A failing organisation is logged and skipped so the others still sync; its users
-                // are then absent from the list and their subscribers become delete candidates.
+                // A failing organisation is logged and skipped so the others still sync; the
+                // delete pass is then skipped, so its subscribers are not taken for orphans.
                 _taskManager.Value.WriteError(ex, $"ItemId = {itemId}");
+                allOrganizationsLoaded = false;
             }
         }
 
@@ -315,7 +320,8 @@ namespace TalleRex.EnterpriseServer.Code.Mailchimp
             }
             catch (Exception)
             {
-                // ignored
+                // passed on so the caller reports the organisation as failed
+                throw;
             }
         }
 
