@@ -153,16 +153,16 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureServices
         }
 
         /// <summary>
-        /// Deletes by full URI using no credentials from the connection string, so the URI itself
-        /// must grant access.
+        /// Only the container and blob names are taken from the URI; the blob is then deleted
+        /// through the configured storage account.
         /// </summary>
         public bool DeleteFile(string externalPath)
         {
             using var cts = new CancellationTokenSource(OperationTimeout);
             try
             {
-                var uri = new Uri(externalPath);
-                var blobClient = new BlobClient(uri, _blobClientOptions);
+                var builder = new BlobUriBuilder(new Uri(externalPath));
+                var blobClient = new BlobClient(_storageConnectionString, builder.BlobContainerName, builder.BlobName, _blobClientOptions);
                 blobClient.Delete(cancellationToken: cts.Token);
                 return true;
             }

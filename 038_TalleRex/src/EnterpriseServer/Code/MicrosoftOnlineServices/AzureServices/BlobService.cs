@@ -92,7 +92,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureServices
         {
             try
             {
-                var blockBlob = new CloudBlockBlob(new Uri(externalPath));
+                var blockBlob = new CloudBlockBlob(new Uri(externalPath), _storageAccount.Credentials);
                 AsyncHelpers.RunSync(() => blockBlob.DeleteAsync());
                 return true;
             }
