@@ -37,8 +37,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
 
             double count = initData.Length - 1;
             // Average daily rise from first to last point, e.g. [2,5,8] gives 3 and a forecast of
-            // 11, 14.
-            var linePerDay = (lastData - firstData) / count;
+            // 11, 14; one point gives no rise.
+            var linePerDay = count > 0 ? (lastData - firstData) / count : 0;
             for (var i = 0; i < horizon; i++) result[i] = lastData + (i + 1) * linePerDay;
 
             return result;

@@ -85,8 +85,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
             var firstData = initData.First();
             var lastData = initData.Last();
             var len = initData.Length - 1;
-            // Example: 0 to 30 over 4 values gives 10 per step; one value divides by zero.
-            var incrementData = (lastData - firstData) / len;
+            // Example: 0 to 30 over 4 values gives 10 per step; one value gives no step.
+            var incrementData = len > 0 ? (lastData - firstData) / len : 0;
 
             for (int i = 0; i < horizon; ++i)
             {
