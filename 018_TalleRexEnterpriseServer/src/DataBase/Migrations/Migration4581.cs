@@ -176,7 +176,10 @@ CREATE PROCEDURE [dbo].[DeleteAuditLogArchiveRecords]
 AS
 
 IF dbo.CheckActorUserRights(@ActorID, @UserID) = 0
-RAISERROR('You are not allowed to access this account', 16, 1)
+BEGIN
+    RAISERROR('You are not allowed to access this account', 16, 1)
+    RETURN
+END
 
 DECLARE @IsAdmin bit
 SET @IsAdmin = 0
