@@ -415,7 +415,7 @@ DELETE FROM [dbo].[ResourceGroups] WHERE [GroupID] IN (11, 53);
             // If either quota is -1 the result is -1, and a zero in either gives 0. For groups 140
             // and 141 the log size is added to each database first: (100 + 50) × 3 = 450. For
             // group 30 the quota is read as GB and converted only when positive, so 20 becomes
-            // 20480 and -1 stays -1. For group 44, -1 together with 0 gives -1. Otherwise the two
+            // 20480 and -1 stays -1. For group 44, -1 in either gives -1. Otherwise the two
             // storage quotas are added: 200 + 300 = 500. The -1 check comes before ISNULL so that
             // "unlimited" is returned untouched and never folded into 0.
             Execute.Sql(@"CREATE FUNCTION [dbo].[GetPackageGroupAllocatedQuota]
@@ -638,7 +638,7 @@ BEGIN
         DECLARE @EnterpriseStorage     int = dbo.GetPackageAllocatedQuota(@PackageID, 430)  --  EnterpriseStorage.DiskStorageSpace
         DECLARE @EnterpriseStorage2016 int = dbo.GetPackageAllocatedQuota(@PackageID, 432)  --  EnterpriseStorage2016.DiskStorageSpace
 
-        IF ((@EnterpriseStorage = -1 AND @EnterpriseStorage2016 = 0) OR (@EnterpriseStorage = 0 AND @EnterpriseStorage2016 = -1))
+        IF (@EnterpriseStorage = -1 OR @EnterpriseStorage2016 = -1)
         SET @Result = -1 --unlimited
         ELSE
         SET @Result = @EnterpriseStorage + @EnterpriseStorage2016
