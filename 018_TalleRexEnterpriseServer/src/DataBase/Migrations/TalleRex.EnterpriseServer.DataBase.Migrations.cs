@@ -291,10 +291,12 @@ public class Migration4555 : Migration
 				BEGIN
  					DECLARE @Passwordid int
 					DECLARE @idoc int
+					exec dbo.OpenCYNEDEXKey;
 					INSERT INTO [dbo].[Passwords]
 				           ([UserId],[Description],[CreatedDate],[IsPrivate],[UpdatedDate],[CreatedBy],[UpdatedBy], [NotifyOnAccess], [ContainsMfaSecretKey])
 				    VALUES
 				           (@UserId,ISNULL(dbo.CYNEDEXEncryptString(@Description), @Description),@CreatedDate,@IsPrivate,@UpdatedDate,@CreatedBy,@UpdatedBy,@NotifyOnAccess,@ContainsMfaSecretKey)
+					exec dbo.CloseCYNEDEXKey;
 
 					SELECT @Passwordid = SCOPE_IDENTITY()
 					EXEC sp_xml_preparedocument @idoc OUTPUT, @LinkedTypesXml
