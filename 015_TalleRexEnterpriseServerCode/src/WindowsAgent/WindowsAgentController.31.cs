@@ -130,10 +130,9 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
         /// </summary>
         public async Task<DeviceStatsRollup?> GetDeviceStats(int deviceId)
         {
-            // The access check runs before any stats are read, as in the summary, rollup issue
-            // and aggregation methods.
+            // GetDeviceLite checks access to the device's organization before any stats are read,
+            // as the summary, rollup issue and aggregation methods check it.
             var device = GetDeviceLite(deviceId);
-            _securityContext.CheckDeviceOrganizationAccess(device.ItemId);
             try
             {
                 var result = await _deviceStatsService.Value.GetLatestAsync(device.Guid);
@@ -191,7 +190,6 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
         public async Task<DeviceStatsYearlySummary?> GetDeviceStatsYearly(int deviceId)
         {
             var device = GetDeviceLite(deviceId);
-            _securityContext.CheckDeviceOrganizationAccess(device.ItemId);
             try
             {
                 var result = await _deviceStatsService.Value.GetYearlyAsync(device.Guid);
