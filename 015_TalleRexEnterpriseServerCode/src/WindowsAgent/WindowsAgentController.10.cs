@@ -359,10 +359,10 @@ GetDevice(Guid guid, bool withInfo = false, int? orgItemId = null)
         new { deviceId, organizationLocationId, byWho }.WriteVariables(_taskManager);
         try
         {
-            _securityContext.CheckDeviceOrganizationAccess(GetDeviceLite(deviceId).ItemId);
+            // GetDeviceLite checks access to the device's organization.
+            var deviceInfo = GetDeviceLite(deviceId);
             if (organizationLocationId > 0)
             {
-                var deviceInfo = GetDeviceLite(deviceId);
                 var location = _organizationController.Value.GetOrganizationLocationFast(organizationLocationId.Value);
 
                 if (deviceInfo.ItemId != location.ItemId)
