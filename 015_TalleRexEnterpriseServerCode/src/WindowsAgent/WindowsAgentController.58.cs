@@ -181,7 +181,6 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                 BaseDispatcherClient client = _behaviourDispatcher.Get(dispatcherId);
                 if (dbDevice.InstalledWindowsAgentType == (int)WindowsAgentControllerType.IntuneDevice)
                 {
-                    _securityContext.CheckAccess(dbDevice.OrgItemId);
                     var device = await dbContext.Device.Include(d => d.Org.OrgProperty).SingleOrDefaultAsync(d => d.Id == deviceId);
                     if (dbDevice.IntuneAgentlessDeviceProfileId != null)
                     {
