@@ -51,8 +51,8 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             if (osCaption != null)
                 filtered = filtered.Where(d => d.OsCaption!.Contains(osCaption) || d.OsBuildNumber!.Contains(osCaption));
             if (locationName != null)
-                filtered = filtered.Where(d => this.dbContext.Device.Any(x => x.ID == d.ID && x.OrganizationLocationId != null
-                    && this.dbContext.OrganizationLocations.Any(l => l.ID == x.OrganizationLocationId && l.LocationName!.Contains(locationName))));
+                filtered = filtered.Where(d => d.OrganizationLocationId != null
+                    && this.dbContext.OrganizationLocations.Any(l => l.ID == d.OrganizationLocationId && l.LocationName!.Contains(locationName)));
 
             // Ordering by ID keeps Skip/Take pages stable, so consecutive offsets neither repeat
             // nor miss devices.
