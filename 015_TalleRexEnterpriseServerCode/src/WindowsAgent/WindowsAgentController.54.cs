@@ -713,7 +713,7 @@ public partial class WindowsAgentController : IWindowsAgentController
                     {
                         p.Stat = new WindowsAgentSettingsFilterOptionsResult.SettingStat
                         {
-                            ProfileFirstLoginNotOnlineCountHint = devices.Count(d => (d.ProfileSetting.SettingsId == null || pid == int.MaxValue || d.ProfileSetting.SettingsId == pid) && d.LastOnline < onlineDate && d.ProfileSetting.AssignmentType == ProfileSettingAssignmentType.FirstLogin),
+                            ProfileFirstLoginNotOnlineCountHint = devices.Count(d => d.LastOnline < onlineDate && d.ProfileSetting.AssignmentType == ProfileSettingAssignmentType.FirstLogin),
 
                             OsVersions = devices.Select(d => d.Os.GetOsFamily()).Distinct().OrderBy(x => x).ToList(),
 
