@@ -41,15 +41,14 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
             {
                 if (_writePstException != null)
                     throw new WritePstException(_writePstException);
-                lock (_lockObject)
-                    Messages.Add(message);
                 // Nothing is batched until the bytes not yet handed to a writer reach
                 // PstWriteBatchSize (20 MB); until then the message only waits in the queue.
-                bool belowBatchSize;
                 lock (_lockObject)
-                    belowBatchSize = Messages.Where(m => !m.SendingState).Sum(m => m.Length) < PstWriteBatchSize;
-                if (belowBatchSize)
-                    return;
+                {
+                    Messages.Add(message);
+                    if (Messages.Where(m => !m.SendingState).Sum(m => m.Length) < PstWriteBatchSize)
+                        return;
+                }
                 // This unlocked check is a fast exit. The same flag is checked again under the
                 // lock below, so two callers cannot both start a writer.
                 if (_isWritingState)
