@@ -227,7 +227,6 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
             string processInfoFileName = null)
         {
             _pstFileName = pstFileName;
-            _pstWritingQuery = new PstWritingQuery(_mos, pstFileName);
             _processInfoFileName = processInfoFileName ?? _pstFileName + ".process";
             logAction?.Invoke("Start ExportMailboxToPst. adminPrincipalName: " + adminPrincipalName +
                       "; mailboxSmtpAddress: " + mailboxSmtpAddress
@@ -245,13 +244,14 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
             if (!_mos.FileExists(new FileNameContainer(_processInfoFileName)))
                 _mos.FileCreate(new FileNameContainer(_processInfoFileName));
 
-            // Each pass builds a new service connection and restarts folder processing. Items
-            // already recorded in the progress file are skipped, so a repeated pass resumes rather
-            // than duplicates.
+            // Each pass builds a new service connection and a new write queue, so nothing queued by
+            // a failed pass is written later, and restarts folder processing. Items already recorded
+            // in the progress file are skipped, so a repeated pass resumes rather than duplicates.
             while (true)
             {
                 try
                 {
+                    _pstWritingQuery = new PstWritingQuery(_mos, pstFileName);
                     var service = new ExchangeService(ExchangeVersion.Exchange2013_SP1);
                     service.Credentials = new WebCredentials(
                         adminPrincipalName,
@@ -289,7 +289,6 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
                     // Waits 3 × 60,000 = 180,000 ms before the next pass. Every later pass
                     // resumes, not restarts.
                     Thread.Sleep(3 * DelayIfGetEwsException);
-                    _pstWritingQuery = new PstWritingQuery(_mos, pstFileName);
                     processState = ProcessState.ContinuedProcess;
                 }
             }
