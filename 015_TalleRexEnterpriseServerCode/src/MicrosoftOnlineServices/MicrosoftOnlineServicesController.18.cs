@@ -236,14 +236,15 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         // organization linked even if password storage or relationship setup
                         // fails.
                         settings.TenantId = createCustomerResult.TenantId;
-                        settings.Username = $"{profile.UserName}@{profile.Domain}.onmicrosoft.com";
+                        var adminUserName = $"{profile.UserName}@{profile.Domain}.onmicrosoft.com";
+                        settings.Username = adminUserName;
                         settings.SyncImmutableId = true;
                         settings.SyncPasswords = true;
 
                         _organizationController.Value.UpdateOrganizationO365Settings(itemId, settings);
 
                         // Save admin password in password store
-                        SaveAdminPasswordToStore(profile, org, createCustomerResult);
+                        SaveAdminPasswordToStore(adminUserName, org, createCustomerResult);
 
                         // The "D" format gives the hyphenated, lowercase 36-character form, for
                         // example "3f2504e0-4f89-11d3-9a0c-0305e82c3301", to match the partner
@@ -300,12 +301,12 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             }
         }
 
-        private void SaveAdminPasswordToStore(O365CreateCustomer profile, ServiceProviderItem org, O365CustomerCreateResult createCustomerResult)
+        private void SaveAdminPasswordToStore(string adminUserName, ServiceProviderItem org, O365CustomerCreateResult createCustomerResult)
         {
             var package = _packageController.Value.GetPackage(org.PackageId);
-            // This description must equal settings.Username for CreateCustomerPostProcessing to
-            // find the password again. Both are built from profile.UserName and profile.Domain.
-            var description = $"{profile.UserName}@{profile.Domain}.onmicrosoft.com";
+            // The description is the admin user name saved as settings.Username, which is how
+            // CreateCustomerPostProcessing finds the password again.
+            var description = adminUserName;
             var tags = new TagItemModel[] {};
 
             var isAuthorizationRequired = _userController.Value.GetRequireAuthorizationForNewTenantAdminPasswords(package.UserId);
