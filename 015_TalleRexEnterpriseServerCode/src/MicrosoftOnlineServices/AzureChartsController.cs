@@ -311,9 +311,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                             .OrderBy(r => r.ResourceCategory)
                             .ToList();
 
-                        result.Items = (result.Items ?? new List<ResourcesItemChart>()).Concat(resourceCategories
-                            .Select(r => new ResourcesItemChart(r.ResourceCategory, r.ResourceGroup, r.Resource, (decimal)r.Value)))
-                            .ToList();
+                        result.Items.AddRange(resourceCategories
+                            .Select(r => new ResourcesItemChart(r.ResourceCategory, r.ResourceGroup, r.Resource, (decimal)r.Value)));
                     }
 
                     var settings = _organizationController.Value.GetOrganizationO365Settings(organizationItemId);
