@@ -286,12 +286,9 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Intune
                 // state is unknown.
                 adoptedByName = true;
             }
-            else if (orgContext.SkipNotChangedApps && orgApp.IntuneApp.LastUpdated < orgApp.LastUpdated && !appExecutor.RequireExtraUpdate(orgContext))
-            {
-                taskManager.Write($"Skip updating app {orgApp.IntuneApp.Name} for org {orgApp.OrgItemId} because IntuneApp.LastUpdated {orgApp.IntuneApp.LastUpdated.ToLocalString()} and orgApp.LastUpdated {orgApp.LastUpdated.ToLocalString()}");
-                return;
-            }
 
+            // An app that skip mode leaves alone never gets here: the loop in
+            // SyncActiveIntuneAppsForOrgInAzure has already passed over it.
             taskManager.Write($"Update app {orgApp.IntuneApp.Name} ({orgApp.AppId}) in Azure for org {orgApp.OrgItemId}");
             appExecutor.AppInfo.AppId = orgApp.AppId;
             try
