@@ -73,8 +73,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     _taskManager.WriteWarning("GetAzurePlanSubscriptions is not return SubscriptionsIds. ReSave subscriptions settings after same time.");
                 }
             }
-            // ReSharper disable once LocalizableElement
             var subscriptionIds = azurePlanSubscriptions?.Select(s => s.Id).ToArray() ?? Array.Empty<string>();
+            // ReSharper disable once LocalizableElement
             _taskManager.Write("AzurePlanSubscriptionIds = '" + string.Join(";", subscriptionIds) + "'");
             // Saving the ids to the organization settings is what lets later calls take the cached
             // path without contacting the provider.
