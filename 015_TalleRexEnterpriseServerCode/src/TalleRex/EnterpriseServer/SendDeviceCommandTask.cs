@@ -20,9 +20,6 @@ namespace TalleRex.EnterpriseServer
         public const string SERIALIZED_CONTENT = "SERIALIZED_CONTENT";
         public const string DEVICES_COUNT = "DEVICES_COUNT";
 
-        // Count left when the latest call to Send returned.
-        private int? remainingTop;
-
         public override void DoWork()
         {
             TaskManager.Write("Start SendDeviceCommandTask");
@@ -90,9 +87,9 @@ namespace TalleRex.EnterpriseServer
         /// <summary>
         /// top is passed by value. Each child package starts from the count left after this
         /// package's own items and earlier child packages. Reaching zero returns before any
-        /// further package is visited.
+        /// further package is visited. Returns the count left.
         /// </summary>
-        private void Send(int packageId, ScheduleType scheduleType, object command, int? top)
+        private int? Send(int packageId, ScheduleType scheduleType, object command, int? top)
         {
             TaskManager.Write($"packageId: {packageId}, commandType: {command.GetType()}, scheduleType: {scheduleType}");
 
@@ -125,10 +122,7 @@ namespace TalleRex.EnterpriseServer
                     }
 
                     if (top.HasValue && top == 0)
-                    {
-                        remainingTop = top;
-                        return;
-                    }
+                        return top;
                 }
             }
 
@@ -143,13 +137,12 @@ namespace TalleRex.EnterpriseServer
                     continue;
                 }
 
-                Send(childPackage.PackageId, scheduleType, command, top);
-                top = remainingTop;
+                top = Send(childPackage.PackageId, scheduleType, command, top);
                 if (top.HasValue && top == 0)
-                    return;
+                    return top;
             }
 
-            remainingTop = top;
+            return top;
         }
     }
 }
