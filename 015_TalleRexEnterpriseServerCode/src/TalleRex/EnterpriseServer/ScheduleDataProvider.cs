@@ -16,9 +16,7 @@ namespace TalleRex.EnterpriseServer
 		/// </summary>
 		public int GetSchedulerInstanceId(string machineName, string servicePath)
 		{
-			int id = new SqlCommandBuilder().AddObject(new { machineName, servicePath })
-				.GetCommand("SELECT TOP 1 Id FROM SchedulerInstances WHERE MachineName=@machineName AND ServicePath=@servicePath")
-				.ExecuteScalar<int>(ConnectionString);
+			int id = FindSchedulerInstanceId(machineName, servicePath);
 			// Only a positive id counts as an existing row.
 			if (id > 0) return id;
 
@@ -35,12 +33,17 @@ namespace TalleRex.EnterpriseServer
 			{
 				// possible concurrency issue
 				// try to get instance id again
-				id = new SqlCommandBuilder().AddObject(new { machineName, servicePath })
-					.GetCommand("SELECT TOP 1 Id FROM SchedulerInstances WHERE MachineName=@machineName AND ServicePath=@servicePath")
-					.ExecuteScalar<int>(ConnectionString);
+				id = FindSchedulerInstanceId(machineName, servicePath);
 				if (id > 0) return id;
 				throw;
 			}
+		}
+
+		private int FindSchedulerInstanceId(string machineName, string servicePath)
+		{
+			return new SqlCommandBuilder().AddObject(new { machineName, servicePath })
+				.GetCommand("SELECT TOP 1 Id FROM SchedulerInstances WHERE MachineName=@machineName AND ServicePath=@servicePath")
+				.ExecuteScalar<int>(ConnectionString);
 		}
 
 		#endregion
