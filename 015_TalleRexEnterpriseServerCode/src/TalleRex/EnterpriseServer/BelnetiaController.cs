@@ -83,10 +83,10 @@ namespace TalleRex.EnterpriseServer
             try
             {
                 var Items = GetCustomerSites(packageId, maximumRows, false, false);
+                var Filtered = Items.ApplyFilter(filterColumn, filterValue).ToList();
                 var Result = new GsmSitesPaged();
-                Result.TotalCount = Items.ApplyFilter(filterColumn, filterValue).Count();
-                Result.Items = Items
-                    .ApplyFilter(filterColumn, filterValue)
+                Result.TotalCount = Filtered.Count;
+                Result.Items = Filtered
                     .OrderBy(x => x.SiteName)
                     .Skip(startRow)
                     .Take(maximumRows)
