@@ -21,7 +21,7 @@ namespace TalleRex.EnterpriseServer
 			try
 			{
 				List<GuestUser> users = GetGuestUsers(itemId).ToList();
-				IEnumerable<GuestUser> filteredUsers = FilterGuestUsers(users, filterColumn, filterValue);
+				List<GuestUser> filteredUsers = FilterGuestUsers(users, filterColumn, filterValue).ToList();
 				// Sorting happens before Skip/Take so paging follows the requested order; startRow
 				// and maximumRows are applied to the filtered set.
 				GuestUser[] usersPage = SortGuestUsers(filteredUsers.AsQueryable(), sortColumn)
@@ -32,7 +32,7 @@ namespace TalleRex.EnterpriseServer
 				output.GuestUsersPage = usersPage.ToArray();
 				// RecordsCount is the size of the filtered list, so the total reported to the
 				// pager follows the applied filter.
-				output.RecordsCount = filteredUsers.Count();
+				output.RecordsCount = filteredUsers.Count;
 			}
 			catch (Exception ex)
 			{
