@@ -221,11 +221,8 @@ public class LunchService : ILunchService
             _taskManager.Write("forceAdd=true: bypassing ConnectWise calendar overlap only; group capacity/window still enforced");
         }
         
-        // Keep existing reserves so they can be restored if the new one can't be created
-        var existingReserves = await GetLunchReservesInternal(employee.Identifier!, lunchStart.LocalDateTime);
-
-        // Delete existing reserves
-        await DeleteLunchReserves(accountId, lunchStart.LocalDateTime);
+        // Delete existing reserves, keeping them so they can be restored if the new one can't be created
+        var existingReserves = await DeleteLunchReservesInternal(accountId, lunchStart.LocalDateTime);
         
         CwScheduleEntry LunchSchedule(DateTimeOffset start, DateTimeOffset end, double hours) => new CwScheduleEntry
         {
@@ -263,6 +260,12 @@ public class LunchService : ILunchService
 
     public async Task DeleteLunchReserves(int? accountId, DateTime day)
     {
+        await DeleteLunchReservesInternal(accountId, day);
+    }
+
+    /// <summary>Deletes the day's reserves and returns the ones it deleted.</summary>
+    private async Task<List<LunchReserve>> DeleteLunchReservesInternal(int? accountId, DateTime day)
+    {
         using var task = _taskManager.StartTask("CHECK_IN", "RemoveLunchReserves", _securityContext.User.Identity?.Name);
         try
         {
@@ -272,7 +275,7 @@ public class LunchService : ILunchService
             {
                 _taskManager.Write($"Can't find system member for user id {accountIdSecurely}");
                 // With no system member there is nothing to delete, so this returns quietly.
-                return;
+                return new List<LunchReserve>();
             }
 
             var reserves = await GetLunchReservesInternal(employeeIdentifier.Identifier!, day);
@@ -283,6 +286,8 @@ public class LunchService : ILunchService
                 // already removed.
                 await _connectWiseController.DeleteSchedule(r.Id);
             }
+
+            return reserves;
         }
         catch (Exception e)
         {
