@@ -660,7 +660,6 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                     {
                         // Pre-validate users and create list of valid recipients with their Azure info
                         var validRecipients = new List<(UsersNotCheckedInReportLetter userInfo, string azureObjectId, string azureTenant)>();
-                        string? azureTenant = string.Empty;
 
                         _taskManager.Write("Validating users for TelriVan notifications...");
                         foreach (var userInfo in notCheckedInUsers)
@@ -683,7 +682,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                                 }
 
                                 // Get tenant ID from user's organization
-                                azureTenant = _organizationController.Value.GetOrganizationO365Settings(mailboxItem.ItemID).TenantId?.ToString("D");
+                                var azureTenant = _organizationController.Value.GetOrganizationO365Settings(mailboxItem.ItemID).TenantId?.ToString("D");
                                 if (string.IsNullOrWhiteSpace(azureTenant))
                                 {
                                     _taskManager.WriteWarning($"User {userInfo.User.Email} organization does not have Azure Tenant configured - skipping TelriVan notification");
