@@ -131,8 +131,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                 _isRetryAttempt = true;
 
                 // Once the AuditLog synonym is installed, only the post-synonym cutover steps remain.
-                if (ExecuteScalar<int>(
-                        "SELECT COUNT(*) FROM sys.synonyms WHERE name = 'AuditLog'", _dataProvider.ConnectionString) > 0)
+                if (AuditLogSynonymExists(_dataProvider.ConnectionString))
                 {
                     state.State = "Cutover";
                     _dataProvider.UpdateAuditLogMigrationState(state);
@@ -385,8 +384,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
 
                 // ---- Final straggler sweep before rename ----
                 // Only while the AuditLog synonym has not been installed yet.
-                if (!(ExecuteScalar<int>(
-                        "SELECT COUNT(*) FROM sys.synonyms WHERE name = 'AuditLog'", sourceConnStr) > 0))
+                if (!AuditLogSynonymExists(sourceConnStr))
                 {
                     // int.MaxValue removes the TOP limit, so every row still above the checkpoint
                     // is copied in one pass, however many there are.
@@ -615,6 +613,12 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
             if (result == null || result == DBNull.Value)
                 return default(T);
             return (T)Convert.ChangeType(result, typeof(T));
+        }
+
+        private static bool AuditLogSynonymExists(string connStr)
+        {
+            return ExecuteScalar<int>(
+                "SELECT COUNT(*) FROM sys.synonyms WHERE name = 'AuditLog'", connStr) > 0;
         }
 
         // =====================================================================
