@@ -824,11 +824,12 @@ namespace TalleRex.EnterpriseServer
 			}
 			else
 			{
-				if (EmailSecurityController.GetEmailSecurityRoute(id).UserID == 0 && !SecurityContext.User.IsInRole("Administrator"))
+				int routeOwnerId = EmailSecurityController.GetEmailSecurityRoute(id).UserID;
+				if (routeOwnerId == 0 && !SecurityContext.User.IsInRole("Administrator"))
 				{
 					throw new Exception("You can't edit System Level route");
 				}
-				if (!EmailSecurityController.CanManageRouteOwner(EmailSecurityController.GetEmailSecurityRoute(id).UserID))
+				if (!EmailSecurityController.CanManageRouteOwner(routeOwnerId))
 				{
 					throw new Exception("You can't edit this route");
 				}
