@@ -223,13 +223,9 @@ namespace TalleRex.EnterpriseServer
             Organization org = OrganizationController.GetOrganization(itemId);
             int mosId = MicrosoftOnlineServicesController.GetMosServiceId(org.PackageId);
 
-            if (mosId == 0)
-            {
-                TaskManager.CompleteTask();
-                return new int[] { };
-            }
             try
             {
+                if (mosId == 0) return new int[] { };
                 return MicrosoftOnlineServicesController.GetMicrosoftOnlineServices(mosId, 0).GetSharePointOnlineSupportedLanguages(settings);
             }
             catch (Exception ex)
