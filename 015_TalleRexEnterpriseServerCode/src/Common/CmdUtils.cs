@@ -7,45 +7,38 @@ public class CmdUtils
     private const int DefaultAttemptCount = 30;
     private const int DefalutSleepInterval = 2000;
 
-    private static IList<string>? result;
-    private static readonly object syncRoot = new();
-
     public static IList<string> Execute(string cmd, string args)
     {
-        lock (syncRoot)
+        // Each run collects into its own list, so runs on different threads do not share output.
+        var result = new List<string>();
+
+        var startInfo = new ProcessStartInfo(cmd, args)
         {
-            result = [];
+            WindowStyle = ProcessWindowStyle.Hidden,
+            RedirectStandardOutput = true,
+            UseShellExecute = false,
+            CreateNoWindow = true
+        };
 
-            var startInfo = new ProcessStartInfo(cmd, args)
-            {
-                WindowStyle = ProcessWindowStyle.Hidden,
-                RedirectStandardOutput = true,
-                UseShellExecute = false,
-                CreateNoWindow = true
-            };
-
-            var proc = new Process()
-            {
-                StartInfo = startInfo
-            };
-
-            proc.OutputDataReceived += OutputHandler;
-
-            proc.Start();
-            proc.BeginOutputReadLine();
-            proc.WaitForExit();
-            proc.Close();
-
-            return result;
-        }
-    }
-
-    private static void OutputHandler(object sendingProcess, DataReceivedEventArgs outLine)
-    {
-        if (outLine.Data != null)
+        var proc = new Process()
         {
-            result?.Add(outLine.Data);
-        }
+            StartInfo = startInfo
+        };
+
+        proc.OutputDataReceived += (_, outLine) =>
+        {
+            if (outLine.Data != null)
+            {
+                result.Add(outLine.Data);
+            }
+        };
+
+        proc.Start();
+        proc.BeginOutputReadLine();
+        proc.WaitForExit();
+        proc.Close();
+
+        return result;
     }
 
     public static void DoSeveralAttempts(Action act, Action<Exception, int, int>? logError = null, int? attemptCount = null, int? sleepInterval = null, bool continueOnError = false)
