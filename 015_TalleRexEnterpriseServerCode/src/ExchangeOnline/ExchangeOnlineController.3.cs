@@ -111,13 +111,13 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
 			// one dropped. Database rows with a null email address are compared like any other
 			// key.
 			var list = onlineGroups.UnionBy(groupsFromDb, g => g.EmailAddress, StringComparer.OrdinalIgnoreCase).ToList();
-			var filteredGroups = ReflectionFilter.ApplyFilter(list, filterColumn, filterValue, "DisplayName", nameof(ExchangeOnlineDistributionGroupTableItem.EmailAddress));
+			var filteredGroups = ReflectionFilter.ApplyFilter(list, filterColumn, filterValue, "DisplayName", nameof(ExchangeOnlineDistributionGroupTableItem.EmailAddress)).ToList();
 			var sortedGroups = SortDistributionGroups(filteredGroups, sortColumn);
 
 			// TotalCount is taken from the filtered list, so it equals the number of rows that
 			// match. For example, 40 merged groups with 3
 			// matches gives TotalCount 3 and at most 3 items.
-			result.TotalCount = filteredGroups.Count();
+			result.TotalCount = filteredGroups.Count;
 			// startRow is zero-based. Skip past the end yields an empty page rather than an error.
 			result.Items = sortedGroups.Skip(startRow).Take(maximumRows).ToList();
 		}
