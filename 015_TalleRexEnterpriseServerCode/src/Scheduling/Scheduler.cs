@@ -238,16 +238,16 @@ public sealed class Scheduler
     /// </summary>
     public IEnumerable<Thread> ScheduleTasks()
     {
-        _manualTasksStarted = false;
-        return ScheduleTasks([]);
+        return ScheduleTasks([], true);
     }
 
     /// <summary>
     /// Iterator that grabs one due schedule at a time and recurses until nothing more can be
     /// started. The lock is held across each yield and through the recursion. Monitor is reentrant,
-    /// so the recursive call on the same thread takes it again without blocking.
+    /// so the recursive call on the same thread takes it again without blocking. Manual tasks are
+    /// started by the first call of a cycle only, not by its recursive calls.
     /// </summary>
-    private IEnumerable<Thread> ScheduleTasks(int[] excludedSchedules)
+    private IEnumerable<Thread> ScheduleTasks(int[] excludedSchedules, bool runManualTasks)
     {
         if (_isStopping)
         {
@@ -263,9 +263,8 @@ public sealed class Scheduler
         {
             case MaintenanceMode.Off:
                 // Manual tasks get their own threads, which are not returned to the caller.
-                if (!_manualTasksStarted)
+                if (runManualTasks)
                 {
-                    _manualTasksStarted = true;
                     RunManualTasks();
                 }
                 lock (_lockObject)
@@ -343,7 +342,7 @@ public sealed class Scheduler
                     {
                         // Recursion stops when no schedule is grabbed, none is due, or the run
                         // returned no thread.
-                        foreach (var thread in ScheduleTasks(excludedSchedules))
+                        foreach (var thread in ScheduleTasks(excludedSchedules, false))
                         {
                             yield return thread;
                         }
@@ -925,7 +924,6 @@ public sealed class Scheduler
     public SchedulerJob NextSchedule;
     private bool _isStopping;
     private bool _isUnitTestScheduler;
-    private bool _manualTasksStarted;
     private bool _databaseReady;
     private DateTimeOffset _serviceStartTime = DateTimeOffset.UtcNow;
     private bool _coldStartCompleted;
