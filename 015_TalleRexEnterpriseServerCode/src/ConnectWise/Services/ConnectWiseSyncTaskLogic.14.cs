@@ -58,13 +58,10 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                 var existingConnectWiseEmailSecurityAlerts = _connectWiseController.Value.GetConnectWiseEmailSecurityAlerts(orgId, false);
 
                 var emailSecurityAlertsToAdd = new List<SecurityAlert>();
-                foreach (var emailSecurityAlert in emailSecurityAlerts)
+                // An alert found by both sources is taken once; every alert, resolved ones
+                // included, is checked against the stored links one at a time.
+                foreach (var emailSecurityAlert in emailSecurityAlerts.DistinctBy(x => x.Id))
                 {
-                    // An alert already queued by the other source is skipped; every other alert,
-                    // resolved ones included, is checked against the stored links one at a time.
-                    if (emailSecurityAlertsToAdd.Any(x => x.Id == emailSecurityAlert.Id))
-                        continue;
-
                     if (!_connectWiseController.Value.ConnectWiseEmailSecurityAlertExists(orgId, emailSecurityAlert.Id))
                     {
                         emailSecurityAlertsToAdd.Add(emailSecurityAlert);
