@@ -82,7 +82,7 @@ public class SmileBackController : ISmileBackController
         var fetchTask = _activeDataFetchTasks.GetOrAdd(cacheKey, _ => ExecuteDataFetchTask(startDate, endDate, company, cacheKey));
         // A task that finished before it was stored could not remove its own entry
         if (fetchTask.IsCompleted)
-            ((ICollection<KeyValuePair<string, Task<SmileBackReportData>>>)_activeDataFetchTasks).Remove(new KeyValuePair<string, Task<SmileBackReportData>>(cacheKey, fetchTask));
+            _activeDataFetchTasks.TryRemove(KeyValuePair.Create(cacheKey, fetchTask));
         
         // Track task count and log task information
         if (_activeDataFetchTasks.Count > 1)
