@@ -260,6 +260,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Passwords
 							.ToList();
 
 						HashSet<int> result = new HashSet<int>();
+						List<int> perDrivePasswordIds = new List<int>();
 
 						// Filter in memory for accurate decrypted description match and device ID
 						foreach (PasswordsEntity password in potentialPasswords)
@@ -271,24 +272,14 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Passwords
 
 							// Descriptions of the form "BitLocker Recovery Key - Device (ID: 42)"
 							// yield device 42. Descriptions in the per-drive format written by
-							// SaveBitLockerRecoveryKeys are resolved through their Device tags.
+							// SaveBitLockerRecoveryKeys are resolved through their Device tags,
+							// read below for all of them at once.
 							var deviceIdMatch = Regex.Match(decryptedDescription, deviceIdPattern);
 
 							if (!deviceIdMatch.Success)
 							{
-								if (!Regex.IsMatch(decryptedDescription, @"^BitLocker Recovery Key - .+ \(ID: [^)]+\)$"))
-									continue;
-
-								var taggedDeviceIds = context.TaggedItems
-									.Where(t => t.LinkedItemId == password.ID
-										&& t.LinkedItemType == (int)LinkedItemType.Password
-										&& t.TagType == (int)TagType.Device)
-									.Select(t => (int)t.TagTypeId)
-									.ToList();
-
-								foreach (var taggedDeviceId in taggedDeviceIds)
-									if (deviceIds.Contains(taggedDeviceId))
-										result.Add(taggedDeviceId);
+								if (Regex.IsMatch(decryptedDescription, @"^BitLocker Recovery Key - .+ \(ID: [^)]+\)$"))
+									perDrivePasswordIds.Add(password.ID);
 
 								continue;
 							}
@@ -297,6 +288,20 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Passwords
 
 							if (deviceIds.Contains(deviceId))
 								result.Add(deviceId);
+						}
+
+						if (perDrivePasswordIds.Count > 0)
+						{
+							var taggedDeviceIds = context.TaggedItems
+								.Where(t => perDrivePasswordIds.Contains(t.LinkedItemId)
+									&& t.LinkedItemType == (int)LinkedItemType.Password
+									&& t.TagType == (int)TagType.Device)
+								.Select(t => t.TagTypeId)
+								.ToList();
+
+							foreach (var taggedDeviceId in taggedDeviceIds)
+								if (deviceIds.Contains(taggedDeviceId))
+									result.Add(taggedDeviceId);
 						}
 
 						return result;
