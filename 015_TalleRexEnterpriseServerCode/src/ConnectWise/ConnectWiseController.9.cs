@@ -168,8 +168,8 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
 
                             // Compares full date and time, both ends inclusive, so an entry running
                             // past midnight or spanning several days matches any time inside it.
-                            return effectiveCheckTime >= scheduleStart.Date + scheduleStart.TimeOfDay
-                                && effectiveCheckTime <= scheduleEnd.Date + scheduleEnd.TimeOfDay;
+                            return effectiveCheckTime >= scheduleStart.DateTime
+                                && effectiveCheckTime <= scheduleEnd.DateTime;
                         });
 
                         if (!hasConflict)
