@@ -979,7 +979,6 @@ WHERE s.SettingsName = {0} AND s.PropertyName = {1} AND dbo.CheckUserParent({2},
                 sb.Append($"...were deleted by the user: {callingUser.Identity.Name} user id: {callingUser.UserId}");
                 // The summary goes to the task log, since the document rows are bulk-deleted next.
                 _taskManager.Write(sb.ToString());
-                await db.SaveChangesAsync();
 
                 await db.Documents.Where(d => deletedDocumentIds_0.Contains(d.Id)).ExecuteDeleteAsync(); // base level deletion
 
@@ -1046,7 +1045,6 @@ WHERE s.SettingsName = {0} AND s.PropertyName = {1} AND dbo.CheckUserParent({2},
                     }
                     sb.Append($"...were deleted by the user: {callingUser.Identity.Name} user id: {callingUser.UserId}");
                     _taskManager.Write(sb.ToString());
-                    await db.SaveChangesAsync();
 
                     // Next level's folders are taken before this level's rows are deleted, since
                     // the rows already in memory still carry the folder ids.
