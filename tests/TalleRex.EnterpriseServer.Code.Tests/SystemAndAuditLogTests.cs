@@ -111,21 +111,13 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.Equal("12", parameters.Single(p => p.ParameterId == "ORG_ID").ParameterValue);
         }
 
-        // Answers each call of the interface it stands for through Answer.
-        public class Answering : global::System.Reflection.DispatchProxy
-        {
-            public Func<string, object[], object> Answer = (_, _) => null;
-
-            protected override object Invoke(global::System.Reflection.MethodInfo method, object[] args) => Answer(method.Name, args);
-        }
-
         [Fact]
         public void An_smtp_client_secret_the_store_accepts_is_used_after_an_earlier_secret_the_store_refused()
         {
             var smtpSettings = new TalleRex.EnterpriseServer.Base.System.SystemSettings();
             smtpSettings[TalleRex.EnterpriseServer.Base.System.SystemSettings.SmtpAppClientId] = "app";
-            var system = global::System.Reflection.DispatchProxy.Create<Code.System.ISystemController, Answering>();
-            ((Answering)(object)system).Answer = (name, args) =>
+            var system = global::System.Reflection.DispatchProxy.Create<Code.System.ISystemController, SchedulerTasks2Tests.Answering>();
+            ((SchedulerTasks2Tests.Answering)(object)system).Answer = (name, args) =>
             {
                 if (name == nameof(Code.System.ISystemController.SetSystemSettings))
                     smtpSettings = (TalleRex.EnterpriseServer.Base.System.SystemSettings)args[1];
@@ -133,8 +125,8 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             };
             var store = new Dictionary<string, string>();
             var storeAccepts = false;
-            var passwords = global::System.Reflection.DispatchProxy.Create<Code.Documentation.Passwords.IPasswordsController, Answering>();
-            ((Answering)(object)passwords).Answer = (name, args) =>
+            var passwords = global::System.Reflection.DispatchProxy.Create<Code.Documentation.Passwords.IPasswordsController, SchedulerTasks2Tests.Answering>();
+            ((SchedulerTasks2Tests.Answering)(object)passwords).Answer = (name, args) =>
             {
                 if (name == nameof(Code.Documentation.Passwords.IPasswordsController.SaveApplicationSecret))
                 {
