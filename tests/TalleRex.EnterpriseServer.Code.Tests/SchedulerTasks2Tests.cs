@@ -302,7 +302,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
         }
 
         // A task manager as the scheduler's scope gives one, with its own task context.
-        private static ITaskManager NewTaskManager()
+        internal static ITaskManager NewTaskManager()
         {
             var services = new ServiceCollection();
             services.AddSingleton<ITaskInterruptionSingleton, TaskInterruptionSingleton>();

@@ -5,7 +5,6 @@ using System.Linq;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
-using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Base.Configuration;
 using TalleRex.Base.Defer;
 using TalleRex.Base.Upgrade;
@@ -14,7 +13,6 @@ using TalleRex.EnterpriseServer.Code.Cryptography;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Scheduling;
-using TalleRex.EnterpriseServer.Code.Tasks;
 using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
@@ -135,12 +133,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
                 }
                 return name == nameof(Code.Documentation.Passwords.IPasswordsController.GetApplicationSecret) && store.TryGetValue((string)args[1], out var secret) ? secret : null;
             };
-            var services = new ServiceCollection();
-            services.AddSingleton<ITaskInterruptionSingleton, TaskInterruptionSingleton>();
-            services.AddScoped<ITaskManager, TaskManager>();
-            var taskManager = services.BuildServiceProvider().CreateScope().ServiceProvider.GetRequiredService<ITaskManager>();
-            taskManager.InitAsyncLocalGuid(true);
-            var smtp = new Code.System.SmtpSettingsController(passwords, taskManager, system, null);
+            var smtp = new Code.System.SmtpSettingsController(passwords, SchedulerTasks2Tests.NewTaskManager(), system, null);
 
             // The store refuses the first secret, so it is kept in the settings instead.
             smtp.SaveAppClientSecret("first-secret", "app");
