@@ -394,13 +394,8 @@ namespace TalleRex.EnterpriseServer.Controllers
         public async Task<OrganizationUserSummariesPaged> GetOrganizationUserSummariesAcrossOrgs(
             int[] orgItemIds, UserAdvancedCriteria criteria, int startRow, int maximumRows)
         {
-            if (!_securityContext.IsAdministrator)
-            {
-                var canAccess = _securityContext.CreateOrgAccessFilter();
-                orgItemIds = orgItemIds?.Where(id => canAccess(id)).ToArray();
-            }
             var result = await _organizationController.GetOrganizationUserSummariesAcrossOrgs(
-                orgItemIds, criteria, startRow, maximumRows);
+                AccessibleOrgIds(orgItemIds), criteria, startRow, maximumRows);
             return result;
         }
 
@@ -420,12 +415,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         public async Task<UserSearchResult> SearchUsers(int[] orgItemIds, UserAdvancedCriteria criteria,
             string[] fields, string[] include, string sort, string cursor, int pageSize)
         {
-            if (!_securityContext.IsAdministrator)
-            {
-                var canAccess = _securityContext.CreateOrgAccessFilter();
-                orgItemIds = orgItemIds?.Where(id => canAccess(id)).ToArray();
-            }
-            var result = await _organizationController.SearchUsers(orgItemIds, criteria, fields, include, sort, cursor, pageSize);
+            var result = await _organizationController.SearchUsers(AccessibleOrgIds(orgItemIds), criteria, fields, include, sort, cursor, pageSize);
             return result;
         }
 
