@@ -11,10 +11,6 @@ namespace TalleRex.EnterpriseServer.Code.Common
     /// </summary>
     public class CmdUtils
     {
-        /// <summary>
-        /// This is not used by Execute, which collects the lines of each call in a local list.
-        /// </summary>
-        private static IList<string> result;
         private const int DefaultAttemptCount = 30;
         private const int DefalutSleepInterval = 2000;
 
@@ -47,11 +43,6 @@ namespace TalleRex.EnterpriseServer.Code.Common
             process.Close();
 
             return lines;
-        }
-
-        private static void OutputHandler(object sendingProcess, DataReceivedEventArgs outLine)
-        {
-            result.Add(outLine.Data);
         }
 
         /// <summary>
