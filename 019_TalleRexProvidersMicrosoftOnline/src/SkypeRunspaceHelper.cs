@@ -214,18 +214,14 @@ namespace TalleRex.Providers.MicrosoftOnline
             ExecuteShellCommand(command, errors);
 
             // A failed session removal still closes the runspace before it throws.
-            if (errors.Any())
-            {
-                if (_runspace != null && _runspace.RunspaceStateInfo.State == RunspaceState.Opened)
-                {
-                    _runspace.Close();
-                }
-                throw new ApplicationException(errors[0].ToString());
-            }
-
             if (_runspace != null && _runspace.RunspaceStateInfo.State == RunspaceState.Opened)
             {
                 _runspace.Close();
+            }
+
+            if (errors.Any())
+            {
+                throw new ApplicationException(errors[0].ToString());
             }
         }
     }
