@@ -284,10 +284,7 @@ namespace TalleRex.Providers.MicrosoftOnline
             }
             finally
             {
-                if (runspace != null)
-                {
-                    runspace.Dispose();
-                }
+                _runspaceHelper.CloseRunspace(runspace);
             }
             // Any failure returns an empty map instead of throwing, so callers cannot tell an
             // error from a tenant with no subscriptions.
