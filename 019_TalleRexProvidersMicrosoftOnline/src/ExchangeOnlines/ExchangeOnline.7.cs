@@ -324,21 +324,14 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
 
         public void WipeDataFromDevice(ExchangeOnlineCredentials credentials, string id)
         {
-            try
-            {
-                IRunspaceExecutor powershellExecutor = GetRunspaceExecutor(credentials);
+            IRunspaceExecutor powershellExecutor = GetRunspaceExecutor(credentials);
 
-                // Confirm is passed as a false switch so the command runs without an interactive
-                // prompt, which a remote runspace cannot answer. Errors are passed on to the
-                // caller.
-                IRunspaceCommandBuilder<object> builder = new EoRunspaceCommand("Clear-ActiveSyncDevice").AddIdentity(id).AddParameter("Confirm", new SwitchParameter(false));
+            // Confirm is passed as a false switch so the command runs without an interactive
+            // prompt, which a remote runspace cannot answer. Errors are passed on to the
+            // caller.
+            IRunspaceCommandBuilder<object> builder = new EoRunspaceCommand("Clear-ActiveSyncDevice").AddIdentity(id).AddParameter("Confirm", new SwitchParameter(false));
 
-                powershellExecutor.Execute(builder);
-            }
-            catch
-            {
-                throw;
-            }
+            powershellExecutor.Execute(builder);
         }
 
         public void CancelRemoteWipeRequest(ExchangeOnlineCredentials credentials, string id)
