@@ -313,16 +313,9 @@ namespace TalleRex.EnterpriseServer.Code.Mailchimp
         // stays empty.
         if (organizationO365Settings?.TenantId != null)
         {
-            try
-            {
-                // Page from 0 to int.MaxValue requests every mailbox in one call.
-                onlineMailboxes = _exchangeOnlineController.Value.GetExchangeOnlineMailboxes(itemId, null, null, null, null, 0, int.MaxValue, false, false, false).Items;
-            }
-            catch (Exception)
-            {
-                // passed on so the caller reports the organisation as failed
-                throw;
-            }
+            // Page from 0 to int.MaxValue requests every mailbox in one call. An error is passed
+            // on so the caller reports the organisation as failed.
+            onlineMailboxes = _exchangeOnlineController.Value.GetExchangeOnlineMailboxes(itemId, null, null, null, null, 0, int.MaxValue, false, false, false).Items;
         }
 
         // Non-User account types are always kept; a User account is kept only if it is an O365
