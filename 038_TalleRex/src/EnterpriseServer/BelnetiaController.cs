@@ -117,11 +117,12 @@ namespace TalleRex.EnterpriseServer
             {
 
                 var allSites = GetCustomerSites(packageId, maximumRows, dispayNoContact: false, displayDeactivated: false);
+                var filteredSites = allSites.ApplyFilter(filterColumn, filterValue).ToList();
 
                 return new GsmSitesPaged
                 {
-                    TotalCount = allSites.ApplyFilter(filterColumn, filterValue).Count(),
-                    Items = allSites.ApplyFilter(filterColumn, filterValue).OrderBy(x => x.SiteName).Skip(startRow).Take(maximumRows).ToList()
+                    TotalCount = filteredSites.Count,
+                    Items = filteredSites.OrderBy(x => x.SiteName).Skip(startRow).Take(maximumRows).ToList()
                 };
             }
             catch (BelnetiaClientAPIException e)
