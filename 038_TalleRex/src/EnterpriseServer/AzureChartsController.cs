@@ -407,9 +407,8 @@ namespace TalleRex.EnterpriseServer
 							.Where(r => r.Value > 0);
 
 						// Items of each package that returns reports are added to those already collected.
-						resourceDataChart.Items = (resourceDataChart.Items ?? Enumerable.Empty<ResourcesItemChart>())
-							.Concat(items.Select(r => new ResourcesItemChart(r.ResourceCategory, r.ResourceGroup, r.Resource, (decimal)r.Value)))
-							.ToList();
+						resourceDataChart.Items.AddRange(items
+							.Select(r => new ResourcesItemChart(r.ResourceCategory, r.ResourceGroup, r.Resource, (decimal)r.Value)));
 					}
 				}
 				return resourceDataChart;
