@@ -64,7 +64,7 @@ namespace TalleRex.Core.Web {
 
     public static bool HasTcpCertificate => !string.IsNullOrEmpty(TcpCertificate);
 
-    private static bool? isOnLAN = null, isOnMachine = null;
+    private static bool? isOnMachine = null;
 
     public static bool IsHostOnMachine(string host) {
       return host == "localhost" || host == "127.0.0.1" || (System.Net.IPAddress.TryParse(host, out System.Net.IPAddress address) && address.IsIPv6LinkLocal);
@@ -82,7 +82,6 @@ namespace TalleRex.Core.Web {
 
     public static bool IsOnLAN {
       get {
-        if (isOnLAN.HasValue) return isOnLAN.Value;
         try {
           return IsHostOnLAN(Host);
         } catch {
