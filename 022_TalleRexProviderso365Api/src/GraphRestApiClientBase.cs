@@ -63,10 +63,7 @@ namespace TalleRex.Providers.o365.Api {
 
         // expires_on is an absolute Unix time in seconds, so a missing or non-numeric value
         // throws here.
-        _token = new AuthorizationToken {
-          Token = authResult["access_token"].ToString(),
-          ExpiresIn = (int)(long.Parse(authResult["expires_on"].ToString()) - DateTimeOffset.UtcNow.ToUnixTimeSeconds())
-        };
+        _token = AuthorizationToken.FromExpiresOn(authResult);
 
         return _token;
       }

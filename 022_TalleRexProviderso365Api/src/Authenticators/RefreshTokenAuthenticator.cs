@@ -41,7 +41,7 @@ namespace TalleRex.Providers.o365.Api.Authenticators
                        _refreshToken)).Result;
 
                    // expires_on is an absolute Unix time in seconds. A missing field throws.
-                   _token = new AuthorizationToken() { Token = response["access_token"].ToString(), ExpiresIn = (int)(long.Parse(response["expires_on"].ToString()) - DateTimeOffset.UtcNow.ToUnixTimeSeconds()) };
+                   _token = AuthorizationToken.FromExpiresOn(response);
                 }
 
                 return _token;

@@ -1,5 +1,6 @@
 using System;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace TalleRex.Providers.o365.Api.Authenticators.Entities
 {
@@ -30,6 +31,19 @@ namespace TalleRex.Providers.o365.Api.Authenticators.Entities
         public AuthorizationToken()
         {
             _createDateTime = DateTimeOffset.Now;
+        }
+
+        /// <summary>
+        /// Builds a token from an Azure AD token reply. Its expires_on is an absolute Unix time in
+        /// seconds, so ExpiresIn gets the seconds left from now. A missing field throws.
+        /// </summary>
+        public static AuthorizationToken FromExpiresOn(JObject response)
+        {
+            return new AuthorizationToken
+            {
+                Token = response["access_token"].ToString(),
+                ExpiresIn = (int)(long.Parse(response["expires_on"].ToString()) - DateTimeOffset.UtcNow.ToUnixTimeSeconds())
+            };
         }
     }
 }
