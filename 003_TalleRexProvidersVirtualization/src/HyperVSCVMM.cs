@@ -240,8 +240,6 @@ namespace TalleRex.Providers.Virtualization.HyperV
                     throw new Exception("Can't find sever by VM ID " + vmId);
                 }));
 
-                // Thrown when every attempt found no match.
-                if(server == null) throw new Exception("Can't find sever by VM ID " + vmId);
                 return server;
 			}
 		}
