@@ -141,13 +141,10 @@ namespace TalleRex.Providers.StorageSpaces
                 }
 
                 var freeLetters = GetFreeDriveLetters();
-                if (!freeLetters.Any())
-                { 
-                    throw new Exception($"Can't find a drive letter for Volume. Please remove unnecessary drives on server {RemoteServer}."); 
-                }
 
                 // Letters are tried in turn; only a StorageWMI 42002 error moves on to the next
-                // one, and any other error throws at once.
+                // one, and any other error throws at once. No free letter, or none that worked,
+                // ends in the same error.
                 foreach (var cur in freeLetters)
                 {
                     var success = CreateVolumeInternal(name, fileSystem, storagePool, size, resiliencyOrTiers, cur, true, runs);
