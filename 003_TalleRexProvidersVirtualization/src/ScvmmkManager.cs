@@ -74,7 +74,7 @@ namespace TalleRex.Providers.Virtualization.HyperV
             {
                 return;
             }
-            if (subnets != null && subnets.Length == 0)
+            if (subnets.Length == 0)
             {
                 RemoveCustomerNetworks(portProfileId, customer);
                 return;
