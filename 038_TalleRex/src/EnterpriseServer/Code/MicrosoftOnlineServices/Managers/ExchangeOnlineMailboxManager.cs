@@ -430,7 +430,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
                         folderSize = ProcessFolderItems(folderIdFromPst, ewsFolder, service, logAction,
                             out ewsFolderProcessedItems, nextItemsNumber);
                         // A folder is marked done only after all of its items were handed to the
-                        // queue. The marker reaches the process file with the next batch write.
+                        // queue. The marker reaches the process file with a later batch write that
+                        // leaves no item queued.
                         _pstWritingQuery.AddProcessedFolder("Folder#" + ewsFolder.Id.UniqueId);
                     }
                     else
@@ -918,7 +919,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
 
         /// <summary>
         /// Maps an EWS recurrence to a MAPI pattern. It returns null for an absent or unsupported
-        /// pattern. Yearly patterns become monthly ones with the month number used as the period.
+        /// pattern. Yearly patterns become monthly ones with a period of 12 months.
         /// </summary>
         private static MapiCalendarRecurrencePattern CreateMapiRecurrence(Microsoft.Exchange.WebServices.Data.Recurrence recurrence)
         {
@@ -978,7 +979,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
                 var result = new MapiCalendarMonthlyRecurrencePattern
                 {
                     StartDate = yearlyPattern.StartDate,
-                    Period = (uint)yearlyPattern.Month,
+                    Period = 12,
                     PatternType = MapiCalendarRecurrencePatternType.Monthly,
                     Day = (uint)yearlyPattern.DayOfMonth
                 };
@@ -990,7 +991,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
                 var result = new MapiCalendarMonthlyNthRecurrencePattern
                 {
                     StartDate = relativeYearlyPattern.StartDate,
-                    Period = (uint)relativeYearlyPattern.Month,
+                    Period = 12,
                     PatternType = MapiCalendarRecurrencePatternType.MonthlyNth,
                     DayOfWeek = GetMapiCalendarDayOfWeek(relativeYearlyPattern.DayOfTheWeek),
                     Position = (Aspose.Email.Calendar.Recurrences.DayPosition)(((int)relativeYearlyPattern.DayOfTheWeekIndex) + 1)
@@ -1342,8 +1343,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
                             lock (pstLockObject)
                             {
                                 _mos.AddItemsToPst(_pstFileName, _messagesForSavingToPst);
-                                // Folders added since the last write are saved with this batch,
-                                // even if some of their items are still queued for a later batch.
+                                // Folders added since the last write are saved with this batch
+                                // only if no item is still queued for a later batch.
                                 SaveProcessedFoldersToStore();
                             }
                             sw.Stop();
@@ -1410,16 +1411,23 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
             }
 
             /// <summary>
-            /// Callers hold the manager's lock or call from the single finishing thread, because
-            /// the list is read here without _lockObject.
+            /// The list is read and cleared under _lockObject. Markers wait while any queued
+            /// message is not yet written.
             /// </summary>
             private void SaveProcessedFoldersToStore()
             {
-                foreach (var f in _processedFolders)
+                string[] processedFolders;
+                lock (_lockObject)
+                {
+                    if (!Messages.All(m => m.SendingState))
+                        return;
+                    processedFolders = _processedFolders.ToArray();
+                    _processedFolders.Clear();
+                }
+                foreach (var f in processedFolders)
                 {
                     _mos.WriteExportMailboxProcessItem(_processedFileName, f);
                 }
-                _processedFolders.Clear();
             }
         }
 
