@@ -13,7 +13,6 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
         private static string _resourceTitle = "Resource";
         private static string _consumedTitle = "Consumed";
         private static string _billableTitle = "Billable";
-        private static string _extPriceTitle = "Ext Price (=3+4)";
         private static string _extCostTitle = "Ext Cost (=1*2)";
         private static string _marginTitle = "Margin";
         private static string _rateTitle = "Rate";
@@ -23,10 +22,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
         /// </summary>
         public static IEnumerable<ExcelSheetColumn> GenerateConsumedReportExcelData(IEnumerable<ConsumedReport> consumedReports, bool isAdminFormat = true)
         {
-            // This writes a static field, so the price header chosen here stays in place for every
-            // later call until another call resets it; concurrent calls with different formats can
-            // see each other's header.
-            _extPriceTitle = isAdminFormat ? "Ext Price (=3+4)" : "Cost (=1*2)";
+            // The price header depends on the format and is kept local to this call.
+            var extPriceTitle = isAdminFormat ? "Ext Price (=3+4)" : "Cost (=1*2)";
 
             // Materialise once so the input is enumerated only a single time, even though it is
             // checked, read for its first item and looped over.
@@ -56,7 +53,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
             var currencyCol = new ExcelSheetColumn { Name = "Currency", Width = 10, Values = new List<string>() };
             var extCostCol = new ExcelSheetColumn { Name = _extCostTitle, Width = 15, Values = new List<string>() };
             var marginCol = new ExcelSheetColumn { Name = _marginTitle, Width = 15, Values = new List<string>() };
-            var extPriceCol = new ExcelSheetColumn { Name = _extPriceTitle, Width = 15, Values = new List<string>() };
+            var extPriceCol = new ExcelSheetColumn { Name = extPriceTitle, Width = 15, Values = new List<string>() };
 
 
             // Column order is the sheet order; the numbered headers "(=1*2)" and "(=3+4)" refer to
@@ -103,11 +100,11 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
             {
                 SetColumnLastValue(columns, _extCostTitle, ExcelReportGenerator.ColumnNumber + "3");
                 SetColumnLastValue(columns, _marginTitle, ExcelReportGenerator.ColumnNumber + "4");
-                SetColumnLastValue(columns, _extPriceTitle, ExcelReportGenerator.ColumnNumber + "5");
+                SetColumnLastValue(columns, extPriceTitle, ExcelReportGenerator.ColumnNumber + "5");
             }
             else
             {
-                SetColumnLastValue(columns, _extPriceTitle, ExcelReportGenerator.ColumnNumber + "3");
+                SetColumnLastValue(columns, extPriceTitle, ExcelReportGenerator.ColumnNumber + "3");
             }
 
             // The billing period heading comes from the first report only, so all reports are
@@ -207,7 +204,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
                         SetColumnLastValue(columns, _extCostTitle, ExcelReportGenerator.Number4 + price.ToString(CultureInfo.InvariantCulture));
                         SetColumnLastValue(columns, _marginTitle, ExcelReportGenerator.Number4 + margin.ToString(CultureInfo.InvariantCulture));
                     }
-                    SetColumnLastValue(columns, _extPriceTitle, ExcelReportGenerator.Number4 + externalPrice.ToString(CultureInfo.InvariantCulture));
+                    SetColumnLastValue(columns, extPriceTitle, ExcelReportGenerator.Number4 + externalPrice.ToString(CultureInfo.InvariantCulture));
 
                     totalPrice += price;
                     totalMargin += margin;
@@ -228,7 +225,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
                 SetColumnLastValue(columns, _extCostTitle, ExcelReportGenerator.Number4 + totalPrice.ToString(CultureInfo.InvariantCulture));
                 SetColumnLastValue(columns, _marginTitle, ExcelReportGenerator.Number4 + totalMargin.ToString(CultureInfo.InvariantCulture));
             }
-            SetColumnLastValue(columns, _extPriceTitle, ExcelReportGenerator.Number4 + totalExternalPrice.ToString(CultureInfo.InvariantCulture));
+            SetColumnLastValue(columns, extPriceTitle, ExcelReportGenerator.Number4 + totalExternalPrice.ToString(CultureInfo.InvariantCulture));
 
             // With a non-empty input Start Time always has rows by here, so null is only a guard.
             return startTimeCol.Values.Any() ? columns : null;
