@@ -280,6 +280,8 @@ public class StorageSpaceDirectController : IStorageSpaceDirectController, ICont
     /// <returns>Identity of added object or negative and not zero value if not successful.</returns>
     public StringResultObject ImportStorageVolumes(int serviceId, string[] volumeNames)
     {
+        _securityContext.Value.CheckAccessAdmin();
+
         _taskManager.Value.StartTask("STORAGE_SPACES", "ImportStorageVolumes");
         _taskManager.Value.WriteParameter("serviceId", serviceId);
 
@@ -733,7 +735,7 @@ public class StorageSpaceDirectController : IStorageSpaceDirectController, ICont
                 var idParameters = metric.MetricId.Split(new[] {",Cluster="}, StringSplitOptions.None);
 
                 var poolName = "";
-                if (poolName.Length == 2)
+                if (idParameters.Length == 2)
                     poolName = idParameters[1];
 
                 if (!dic.ContainsKey(poolName))
