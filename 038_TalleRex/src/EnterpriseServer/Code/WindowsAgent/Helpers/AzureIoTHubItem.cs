@@ -102,7 +102,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers
 
             foreach (var item in items.Results)
             {
-                var chHour = startDate;
+                var chHour = startDate.Date.AddHours(startDate.Hour);
                 // Takes the second '/'-separated segment of each sub-directory prefix, so every
                 // prefix must contain at least one '/' or indexing throws.
                 var prefix = ((CloudBlobDirectory)item).Prefix.Split('/')[1];
@@ -114,7 +114,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers
                     {
                         Folder = string.Format("{0}/{1:yyyy/MM/dd/HH}", prefix, chHour),
                         IsFirstHour = (chHour <= startDate),
-                        IsLastHour = (chHour >= endTime)
+                        IsLastHour = (chHour.AddHours(1) > endTime)
                     });
                     chHour = chHour.AddHours(1);
                 }
@@ -140,11 +140,10 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers
                   {
                       // Middle hours keep every file. The first hour keeps minutes at or after
                       // startDate.Minute and the last hour keeps minutes at or before
-                      // endTime.Minute. When both fall in one hour, a file passes if either test
-                      // holds, so e.g. a 10:20 to 10:40 range does not trim that hour.
-                      return (!folder.IsFirstHour && !folder.IsLastHour) ||
-                             (folder.IsFirstHour && o.Minute >= startDate.Minute) ||
-                             (folder.IsLastHour && o.Minute <= endTime.Minute);
+                      // endTime.Minute. When both fall in one hour, a file must pass both tests,
+                      // so e.g. a 10:20 to 10:40 range keeps only minutes 20 to 40 of that hour.
+                      return (!folder.IsFirstHour || o.Minute >= startDate.Minute) &&
+                             (!folder.IsLastHour || o.Minute <= endTime.Minute);
                   })
                   .Select(o => o.Item)
                   .ToArray()
