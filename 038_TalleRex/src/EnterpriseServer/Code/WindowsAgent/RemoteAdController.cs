@@ -744,6 +744,11 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                         null,
                         true);
 
+                        if (newUserId < 0)
+                        {
+                            throw new Exception($"CreateUser returned error code: {newUserId}");
+                        }
+
                         // The mapping is stored right after creation, before email and settings,
                         // so a failure in those later steps still leaves the new account linked.
                         RemoteAdDataProvider.MapRemoteAdUser(remoteUser.Id, newUserId);
