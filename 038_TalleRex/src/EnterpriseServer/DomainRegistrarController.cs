@@ -851,6 +851,7 @@ namespace TalleRex.EnterpriseServer
 			catch (Exception ex)
 			{
 				_taskManager.Value.WriteError(ex, $"SetDomainDnsIsLocal Error: packageId={packageId}, Domain={domainId}, IsLocal: {dnsIsLocal}.");
+				throw;
 			}
 			finally
 			{
