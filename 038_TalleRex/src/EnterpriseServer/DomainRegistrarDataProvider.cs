@@ -164,7 +164,7 @@ namespace TalleRex.EnterpriseServer
         }
 
         /// <summary>
-        /// The update is keyed on Id, while this object supplies DomainId.
+        /// The update is keyed on Id, which this object supplies.
         /// </summary>
         public void SetDomainPrivacyOrder(int packageId, int domainId, string orderid)
         {
@@ -172,7 +172,7 @@ namespace TalleRex.EnterpriseServer
                 .AddObject(new
                 {
                     PackageId = packageId,
-                    DomainId = domainId,
+                    Id = domainId,
                 })
                 .AddObject(new
                 {
@@ -183,7 +183,7 @@ namespace TalleRex.EnterpriseServer
         }
 
         /// <summary>
-        /// The update is keyed on Id, while this object supplies DomainId.
+        /// The update is keyed on Id, which this object supplies.
         /// </summary>
         public void UpdateDomainDnsRefreshed(int packageId, int domainId, bool value)
         {
@@ -191,7 +191,7 @@ namespace TalleRex.EnterpriseServer
                 .AddObject(new
                 {
                     PackageId = packageId,
-                    DomainId = domainId,
+                    Id = domainId,
                 })
                 .AddObject(new
                 {
@@ -222,7 +222,7 @@ namespace TalleRex.EnterpriseServer
                 new SqlCommandBuilder()
                     .AddObject(new
                     {
-                        CynedexDomainId = existingDomain.CynedexDomainId,
+                        DomainID = existingDomain.CynedexDomainId,
                         ExpirationDate = domain.Expires,
                     })
                     .GetUpdateCommand("Domains", "DomainID")
@@ -495,7 +495,7 @@ WHERE
         {
             return new SqlCommandBuilder()
                .AddObject(new { DomainName = domain, PackageId = packageId })
-               .GetCommand("SELECT DomainId FROM Domains WHERE PackageId=@packageId AND DomainName=@domain")
+               .GetCommand("SELECT DomainId FROM Domains WHERE PackageId=@packageId AND DomainName=@domainName")
                .First<int?>();
         }
 
