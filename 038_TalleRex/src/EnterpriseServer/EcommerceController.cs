@@ -709,7 +709,7 @@ namespace TalleRex.EnterpriseServer
         public decimal GetSubscriptionSurcharge(Subscription subscription, int? quantity)
         {
             return Singleton<EcommerceDataProvider>.Inst.GetSubscriptionSurcharge(subscription.Id == 0 && ((subscription.PackageId ?? 0) == 0 || subscription.IsAddon() && (subscription.PackageAddonId ?? 0) == 0), subscription, quantity,
-                subscription.IsAddon() ? (int?)Singleton<EcommerceDataProvider>.Inst.GetPackageAddonPrivateDomainsQuantity(subscription.PackageAddonId.Value) : null,
+                subscription.IsAddon() ? (int?)(subscription.PackageAddonId.HasValue ? Singleton<EcommerceDataProvider>.Inst.GetPackageAddonPrivateDomainsQuantity(subscription.PackageAddonId.Value) : 0) : null,
                 GetActivePackageStatus(subscription.UserId),
                 Singleton<EcommerceDataProvider>.Inst.GetOverriddenPrice(subscription.UserId, subscription.Id));
         }
@@ -913,7 +913,7 @@ namespace TalleRex.EnterpriseServer
                             packageId = (int)Singleton<EcommerceDataProvider>.Inst.GetEcSubscription(userId, subscriptionId.Value).PackageId;
                         }
 
-                        foreach (var addon in addons)
+                        foreach (var addon in addons ?? new EcAddonInfo[0])
                         {
                             if (!allowAttachSpace || addon.ExistingPackageAddonId <= 0)
                             {
@@ -941,7 +941,7 @@ namespace TalleRex.EnterpriseServer
                         addonsChangedList.ToArray(), packageId, createdPackageId > 0, 
                         packageAddons.ToArray(), createdPackageAddons.ToArray(), activeStatus, 
                         subscriptionId, address, _taskManager, _securityContext, 
-                        savedSubscripts => ChargeAndRegisterDomains(userId, planId, priceId, overriddenPrice, paymentProfileId, nextBillingAt, packageId, addons, subscriptionId, address, savedSubscripts));
+                        savedSubscripts => ChargeAndRegisterDomains(userId, planId, priceId, overriddenPrice, paymentProfileId, nextBillingAt, packageId, addons ?? new EcAddonInfo[0], subscriptionId, address, savedSubscripts));
                 }
                 catch (Exception ex)
                 {
@@ -1358,6 +1358,7 @@ namespace TalleRex.EnterpriseServer
                 }
 
                 var invoices = new List<int>();
+                var invoiceUsers = new Dictionary<int, int>();
 
                 // we must charge usage subscriptions before we create invoice for it
                 foreach (var ainvoice in Singleton<EcommerceDataProvider>.Inst.GetNeedChargeAzureInvoices())
@@ -1372,6 +1373,7 @@ namespace TalleRex.EnterpriseServer
                         CreateTaxTransactionForOrder(ainvoice.UserId, (int) ainvoice.SubscriptionId, ainvoice.Id);
                     }
                     invoices.Add(ainvoice.Id);
+                    invoiceUsers[ainvoice.Id] = ainvoice.UserId;
                 }
 
                 foreach (var i in Singleton<EcommerceDataProvider>.Inst.GetNeedInvoiceSubscriptions())
@@ -1383,6 +1385,7 @@ namespace TalleRex.EnterpriseServer
                         if (invoiceId != null)
                         {
                             invoices.Add((int) invoiceId);
+                            invoiceUsers[(int) invoiceId] = i.UserId;
 
                             // validate tax
                             CreateTaxTransactionForOrder(i.UserId, i.Id, (int)invoiceId);
@@ -1421,10 +1424,10 @@ namespace TalleRex.EnterpriseServer
                                         }
                                     });
                             }
-                            else if(invoices.Any())
+                            else if(invoices.Any(invId => invoiceUsers[invId] == ps.UserId))
                             {
-                                AddTaskSendEmailPaymentNotification(ps.UserId, ps.Id, PaymentNotificationType.InvoicesOnly, 0, "", null, invoices.Distinct().ToArray());
-                                invoices.Clear();
+                                AddTaskSendEmailPaymentNotification(ps.UserId, ps.Id, PaymentNotificationType.InvoicesOnly, 0, "", null, invoices.Where(invId => invoiceUsers[invId] == ps.UserId).Distinct().ToArray());
+                                invoices.RemoveAll(invId => invoiceUsers[invId] == ps.UserId);
                             }
                         }
                         catch (Exception ex)
