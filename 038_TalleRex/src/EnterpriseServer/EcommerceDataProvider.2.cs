@@ -20,11 +20,11 @@ namespace TalleRex.EnterpriseServer
             {
                 connection.Open();
 
-                using (var trans = connection.BeginTransaction(IsolationLevel.RepeatableRead))
+                using (var trans = connection.BeginTransaction(IsolationLevel.Serializable))
                 {
-                    // The balance is read inside a RepeatableRead transaction, so the rows it
-                    // summed stay locked until commit. StartBalance and EndBalance then match the
-                    // sum this charge is based on.
+                    // The balance is read inside a Serializable transaction, so the rows it
+                    // summed and their key range stay locked until commit. StartBalance and
+                    // EndBalance then match the sum this charge is based on.
                     var balance = GetPaymentProfileTransactionsSum(userId, id, trans);
 
                     int t = CratePaymentProfileTransaction(new PaymentProfileTransaction()
@@ -131,8 +131,8 @@ namespace TalleRex.EnterpriseServer
                 using (var trans = connection.BeginTransaction(IsolationLevel.RepeatableRead))
                 {
                     // The delete is refused when a row in the same table holds this id as
-                    // CategoryId.
-                    if (new SqlCommandBuilder().AddObject(new { CategoryId = id }).GetSelectCommand("EcProductCategories").Any(trans))
+                    // ParentId.
+                    if (new SqlCommandBuilder().AddObject(new { ParentId = id }).GetSelectCommand("EcProductCategories").Any(trans))
                     {
                         throw BusinessErrorCodes.Throw(BusinessErrorCodes.ERROR_PLAN_CATEGORY_INTERNAL_ERROR);
                     }
