@@ -133,7 +133,7 @@ WHERE HostingPlans.IsAddon=1 AND ParentEcProductPrices.PlanId = @planId
 
         /// <summary>
         /// Adds a transaction and keeps the running balance in step. The balance is read and the
-        /// row is written inside one RepeatableRead transaction, so the sum used for StartBalance
+        /// row is written inside one Serializable transaction, so the sum used for StartBalance
         /// is held until commit.
         /// </summary>
         public void CreateTransaction(EsTransaction trans, Func<int, SqlTransaction, string> action = null)
@@ -141,7 +141,7 @@ WHERE HostingPlans.IsAddon=1 AND ParentEcProductPrices.PlanId = @planId
             using (SqlConnection connection = new SqlConnection(ConnectionString))
             {
                 connection.Open();
-                using (var transaction = connection.BeginTransaction(IsolationLevel.RepeatableRead))
+                using (var transaction = connection.BeginTransaction(IsolationLevel.Serializable))
                 {
                     var balance = GetTransactionsSum(trans.UserId, trans.SubscriptionId, true, transaction);
                     trans.StartBalance = balance;
@@ -337,7 +337,7 @@ SELECT * FROM  (SELECT ROW_NUMBER() OVER (ORDER BY  {sortColumn}) as RowN, T.*  
                 PaymentProfile = dr["PaymentProfileName"].ToString(),
                 Comment = dr["Comment"].ToString(),
                 Amount = Convert.ToDecimal(dr["Amount"]?.ToString() ?? "0"),
-                Unpaid = Convert.ToDecimal(dr["Balance"]?.ToString() ?? "0")
+                Unpaid = dr["Balance"] == DBNull.Value ? 0m : Convert.ToDecimal(dr["Balance"])
             });
 
             return items.ToList();
