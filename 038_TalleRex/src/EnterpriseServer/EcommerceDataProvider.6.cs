@@ -132,7 +132,7 @@ namespace TalleRex.EnterpriseServer
 								// First throws if the addon's plan has no price with a matching
 								// interval, and that rolls back the whole update.
 								var newPrice = new SqlCommandBuilder()
-									.AddObject(new { oldProductPrice.PriceId, oldProductPrice.Interval, oldProductPrice.IntervalUnit, productPrice.PlanId })
+									.AddObject(new { oldProductPrice.Interval, oldProductPrice.IntervalUnit, productPrice.PlanId })
 									.GetSelectCommand("EcProductPrices")
 									.First<ProductPrice>(ConnectionString, transaction);
 								new SqlCommandBuilder().AddObject(new
