@@ -92,7 +92,7 @@ namespace TalleRex.EnterpriseServer
 			using (var conn = new SqlConnection(ConnectionString))
 			{
 				conn.Open();
-				using (var transaction = conn.BeginTransaction(IsolationLevel.RepeatableRead))
+				using (var transaction = conn.BeginTransaction(IsolationLevel.Serializable))
 				{
 					var balance = this.GetTransactionsSum(userId, subscriptionId, true, transaction);
 
@@ -400,7 +400,7 @@ namespace TalleRex.EnterpriseServer
 				new SqlCommandBuilder()
 					.AddObject(new
 					{
-						id = id
+						SubscriptionId = id
 					})
 					.GetDeleteCommand("EcSubscriptionsPackageData")
 					.ExecuteNonQuery(ConnectionString);
