@@ -342,9 +342,8 @@ namespace TalleRex.EnterpriseServer
                 var groups = ReflectionFilter.ApplyFilter(list, filterColumn, filterValue);
                 var sortedGroups = SortDistributionGroups(groups, sortColumn);
 
-                // TotalCount is taken from the list returned by the service, before
-                // ReflectionFilter is applied.
-                ret.TotalCount = list.Count();
+                // TotalCount is taken from the list after ReflectionFilter is applied.
+                ret.TotalCount = groups.Count();
                 // Paging runs after filtering and sorting. For example, startRow 20 with
                 // maximumRows 10 returns sorted items 21 to 30, or fewer at the end of the list.
                 ret.Items = sortedGroups
