@@ -154,7 +154,7 @@ namespace TalleRex.EnterpriseServer
 
                 var returnAccounts = new ExchangeOnlineMailboxesPaged
                 {
-                    TotalCount = mailboxes.Count,
+                    TotalCount = orderedMailBoxes.Count,
                     Items = orderedMailBoxes.Skip(startRow).Take(maximumRows).ToList()
                 };
 
@@ -253,10 +253,11 @@ namespace TalleRex.EnterpriseServer
                 var result = exchange.GetExchangeOnlinePublicFolders(credentials);
 
                 //Perform server-side filtering and paging here
+                var filteredFolders = ReflectionFilter.ApplyFilter(result, filterColumn, filterValue).ToList();
                 return new ExchangeOnlinePublicFoldersPaged
                 {
-                    TotalCount = result.Length,
-                    Items = ReflectionFilter.ApplyFilter(result, filterColumn, filterValue).Skip(startRow).Take(maximumRows).ToList()
+                    TotalCount = filteredFolders.Count,
+                    Items = filteredFolders.Skip(startRow).Take(maximumRows).ToList()
                 };
 
             }
