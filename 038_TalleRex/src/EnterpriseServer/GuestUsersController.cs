@@ -50,9 +50,9 @@ namespace TalleRex.EnterpriseServer
         }
 
         /// <summary>
-        /// RecordsCount is the count before filtering and paging, so with a filter it can exceed
-        /// the number of matching guests. Example: 40 guests, 5 match, page of 10 gives 5 rows and
-        /// RecordsCount 40.
+        /// RecordsCount is the count after filtering and before paging, so it equals the number of
+        /// matching guests. Example: 40 guests, 5 match, page of 10 gives 5 rows and
+        /// RecordsCount 5.
         /// </summary>
         public GuestUsersPaged GetGuestUsersPaged(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows)
         {
@@ -66,7 +66,7 @@ namespace TalleRex.EnterpriseServer
                 var users = SortGuestUsers(filteredUsers.AsQueryable(), sortColumn).Skip(startRow).Take(maximumRows).ToArray();
 
                 result.GuestUsersPage = users.ToArray();
-                result.RecordsCount = guestUsersList.Count;
+                result.RecordsCount = filteredUsers.Count();
             }
             catch (Exception ex)
             {
