@@ -109,6 +109,10 @@ namespace TalleRex.EnterpriseServer
 
                 var organization = _organizationController.Value.GetOrganization(itemId);
                 var organizationSettings = _organizationController.Value.GetOrganizationO365Settings(itemId);
+                if (organizationSettings == null)
+                {
+                    return null;
+                }
 
                 var microsoftOnlineServices = 
                     _microsoftOnlineServicesController.Value.GetMicrosoftOnlineServices(
