@@ -288,9 +288,13 @@ namespace TalleRex.EnterpriseServer
                 throw new ApplicationException("Organization not found");
             }
 
-            // The settings are read without a null check, so an organization with no O365 settings
-            // fails on the next line.
+            // An organization with no O365 settings is reported the same way as a missing
+            // organization.
             o365Settings = _organizationController.Value.GetOrganizationO365Settings(itemId);
+            if (o365Settings == null)
+            {
+                throw new ApplicationException("Organization O365 settings not found");
+            }
 
             // The password is decrypted in place on the object handed back through the out
             // parameter.
