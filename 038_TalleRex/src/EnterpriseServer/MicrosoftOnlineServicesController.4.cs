@@ -102,8 +102,9 @@ namespace TalleRex.EnterpriseServer
 		}
 
 		/// <summary>
-		/// Returns 0 when the domain may be used with the tenant, -3110 when its type is Unknown,
-		/// and -3111 when it is neither an onmicrosoft domain nor verified in the tenant.
+		/// Returns 0 when the domain may be used with the tenant, -3110 when it is not found or its
+		/// type is Unknown, and -3111 when it is neither an onmicrosoft domain nor verified in the
+		/// tenant.
 		/// </summary>
 		public int IsO365Domain(int itemId, int domainId)
 		{
@@ -112,6 +113,7 @@ namespace TalleRex.EnterpriseServer
 			if (organizationDomain == null)
 			{
 				_taskManager.Value.WriteWarning("Domain not found");
+				return -3110;
 			}
 			if (organizationDomain.MosDomainType == MosDomainTypes.Unknown)
 			{
