@@ -329,6 +329,8 @@ namespace TalleRex.EnterpriseServer
                                 result.AddError("User Not Found", ex);
                                 break;
                             }
+                            else if (count1 == 9)
+                                result.AddError("MICROSOFT_ONLINE_SERVICES_SET_O365_CUSTOMER_PASSWORD", ex);
                             else
                                 Thread.Sleep(10000);
                         }
@@ -398,8 +400,8 @@ namespace TalleRex.EnterpriseServer
             }
             catch (Exception ex)
             {
-                // Exceptions here are logged but not added to result, so a failure can still
-                // complete the task as successful.
+                // Exceptions here are logged and added to result, so the task completes as failed.
+                result.AddError("MICROSOFT_ONLINE_SERVICES_SET_O365_CUSTOMER_PASSWORD_AS_EXPIRED", ex);
                 _taskManager.Value.WriteError(ex);
             }
             finally
