@@ -282,9 +282,8 @@ namespace TalleRex.EnterpriseServer
 				var orgSubject = _packageController.Value.EvaluateTemplate(subject, templateData);
 				var orgBody = _packageController.Value.EvaluateTemplate(body, templateData);
 
-				// MailTo is trimmed without a null check, so a null MailTo throws and stops the
-				// remaining organizations.
-				var addresses = missingUsers.MailTo.Trim();
+				// MailTo is trimmed, and a null or empty MailTo skips this organization.
+				var addresses = missingUsers.MailTo?.Trim();
 
 				if (!string.IsNullOrEmpty(addresses))
 				{
