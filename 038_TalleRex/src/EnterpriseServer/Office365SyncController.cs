@@ -613,7 +613,7 @@ namespace TalleRex.EnterpriseServer
 
 				// Organizations without a tenant id are not linked to a cloud tenant, so there is
 				// nothing to compare and they are skipped.
-				if (organizationSettings.TenantId == null)
+				if (organizationSettings?.TenantId == null)
 					continue;
 
 				// Customer reports honour the organization's notification opt-in, while admin
