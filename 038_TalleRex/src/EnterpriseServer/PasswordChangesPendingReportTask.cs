@@ -107,7 +107,10 @@ namespace TalleRex.EnterpriseServer
                                         {
                                             SendMessage(user, mailTo!, orgAttachments, orgModel, "OrganizationPasswordChangesPandingReportLetter");
                                         }
-                                        catch { }
+                                        catch (Exception ex)
+                                        {
+                                            _taskManager.Value.WriteError(ex);
+                                        }
                                     });
                                     sendTask.Start();
 
