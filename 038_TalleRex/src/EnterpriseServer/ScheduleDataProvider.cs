@@ -24,8 +24,8 @@ namespace TalleRex.EnterpriseServer
                 return id;
             }
             // If the insert fails, usually because another process inserted the same pair at the
-            // same time, the lookup is retried; a persistent insert failure makes this recurse
-            // without limit.
+            // same time, the lookup is retried once; if it still finds no row, the insert error
+            // is rethrown.
             try
             {
                 return new SqlCommandBuilder(new { machineName, servicePath }).GetInsertCommand("SchedulerInstances", new[] { "Id" }).SelectScopeIdentity(SqlDbType.Int)
@@ -33,7 +33,12 @@ namespace TalleRex.EnterpriseServer
             }
             catch
             {
-                return GetSchedulerInstanceId(machineName, servicePath);
+                id = new SqlCommandBuilder(new { machineName, servicePath }).GetCommand("SELECT TOP 1 Id FROM SchedulerInstances WHERE MachineName=@machineName AND ServicePath=@servicePath").ExecuteScalar<int>(ConnectionString);
+                if (id > 0)
+                {
+                    return id;
+                }
+                throw;
             }
         }
         #endregion
