@@ -46,7 +46,7 @@ namespace TalleRex.EnterpriseServer
             SharePointOnlineSiteCollectionListPaged result = new SharePointOnlineSiteCollectionListPaged();
 
             var spAll = (GetAllSharePointOnlineSiteCollections(organizationId, withDetails) ?? new SharePointOnlineSiteCollection[] { });
-            List<SharePointOnlineSiteCollection> sharePointOnlineSiteCollections = ((maximumRows > 0) && (maximumRows >= startRow)) ? spAll.Skip(startRow).Take(maximumRows).ToList() : spAll.ToList();
+            List<SharePointOnlineSiteCollection> sharePointOnlineSiteCollections = (maximumRows > 0) ? spAll.Skip(startRow).Take(maximumRows).ToList() : spAll.ToList();
 
             result.TotalRowCount = spAll.Count();
 
