@@ -102,9 +102,9 @@ namespace TalleRex.EnterpriseServer
         public Command GetUpdateCommand(string table, params string[] keys)
         {
             var command = new Command(CommandTimeout);
-            // Every non-key parameter becomes a SET item and every key parameter a WHERE
-            // condition; with no keys GetWhere still appends a bare WHERE.
-            command.CommandText = $"UPDATE {table} SET {string.Join("\r\n,", Parameters.Where(o => !keys.Contains(o.ParameterName.Replace("@", ""), StringComparer.InvariantCultureIgnoreCase)).Select(o => o.ParameterName).Select(o => "[" + o.Replace("@", "") + "]=" + o))}" + GetWhere(Parameters.Where(o => keys.Contains(o.ParameterName.Replace("@", ""), StringComparer.InvariantCultureIgnoreCase)).ToArray());
+            // Every non-key parameter but a DBNotNull marker becomes a SET item and every key
+            // parameter a WHERE condition; with no keys GetWhere still appends a bare WHERE.
+            command.CommandText = $"UPDATE {table} SET {string.Join("\r\n,", Parameters.Where(o => o.Value != DBNotNull.Value).Where(o => !keys.Contains(o.ParameterName.Replace("@", ""), StringComparer.InvariantCultureIgnoreCase)).Select(o => o.ParameterName).Select(o => "[" + o.Replace("@", "") + "]=" + o))}" + GetWhere(Parameters.Where(o => keys.Contains(o.ParameterName.Replace("@", ""), StringComparer.InvariantCultureIgnoreCase)).ToArray());
             // DBNotNull parameters are only used as IS NOT NULL conditions in the text, so they
             // are not passed to the server.
             command.Parameters.AddRange(Parameters.Where(o => o.Value != DBNotNull.Value));
@@ -360,7 +360,7 @@ AND ", parameters.Select(o => "[" + o.ParameterName.Replace("@", "") + "]" + (o.
                 // Scalar-like targets are read from the first column only.
                 if (!typeof(T).IsClass || typeof(T) == typeof(string) || typeof(T).IsGenericType && typeof(T).GetGenericTypeDefinition() == typeof(Nullable<>))
                 {
-                    var v = ChangeValueType(typeof(T), rdr[0]);
+                    var v = ChangeValueType(typeof(T), rdr[0] == DBNull.Value && typeof(T).IsGenericType ? null : rdr[0]);
                     if (v == null)
                     {
                         return default(T);
