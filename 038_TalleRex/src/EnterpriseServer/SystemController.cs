@@ -137,7 +137,7 @@ namespace TalleRex.EnterpriseServer {
         }
 
         public bool GetSystemSetupMode() {
-            var setupSettings = GetSystemSettings("SetupSettings");
+            var setupSettings = GetSystemSettingsInternal("SetupSettings", true);
             return !string.IsNullOrEmpty(setupSettings["EnabledSCPA"]);
         }
 
