@@ -40,6 +40,7 @@ namespace TalleRex.EnterpriseServer
         public override void DoWork()
         {
             var isNeedToRemoveSchedule = true;
+            var isMaintenanceModeSet = false;
             var emails = new List<string>();
             var ownerOfPackage = new UserInfo();
             try
@@ -67,6 +68,7 @@ namespace TalleRex.EnterpriseServer
                 EmailManager.SendMessageByEmails(ownerOfPackage, emails, "SettingsSystemGoesIntoMaintenanceModeLetter", _taskManager, _userController, _mailHelper);
 
                 _taskManager.Value.Write("Maintenance Mode - Starting");
+                isMaintenanceModeSet = true;
                 _systemController.Value.SetMaintenanceMode(MaintenanceMode.Starting);
 
                 // Second wait, after Starting, drains tasks that began before the mode changed, so
@@ -84,7 +86,7 @@ namespace TalleRex.EnterpriseServer
                     .Where(m => !m.UpdateUnavailable).ToArray();
                 // A value of "-1" keeps every machine that reports an available update; any other
                 // value must be a comma list of integers, and a non-numeric entry throws
-                // FormatException, which the outer catch logs, leaving maintenance mode On.
+                // FormatException, which the outer catch logs before setting maintenance mode Off.
                 if (idMachines != "-1")
                 {
                     var serverIds = idMachines.Split(',').Select(s => Convert.ToInt32(s)).ToList();
@@ -171,6 +173,11 @@ namespace TalleRex.EnterpriseServer
             {
                 _taskManager.Value.Write("Error UpgradeServerByScheduledTimeTask:");
                 _taskManager.Value.WriteError(ex);
+                if (isMaintenanceModeSet)
+                {
+                    _taskManager.Value.Write("Maintenance Mode - Off");
+                    _systemController.Value.SetMaintenanceMode(MaintenanceMode.Off);
+                }
             }
             finally
             {
