@@ -340,7 +340,16 @@ namespace TalleRex.EnterpriseServer
                             {
                                 foreach (var tmp in restrictionsSplit)
                                 {
-                                    var cidrObj = IPNetwork.Parse(dCheckIP(tmp));
+                                    IPNetwork cidrObj;
+                                    try
+                                    {
+                                        cidrObj = IPNetwork.Parse(dCheckIP(tmp));
+                                    }
+                                    catch (Exception)
+                                    {
+                                        // invalid entries in the restriction list are ignored
+                                        continue;
+                                    }
 
                                     ipmatched = IPNetwork.Contains(cidrObj, remoteIPObj);
                                     if (ipmatched)
@@ -410,7 +419,7 @@ namespace TalleRex.EnterpriseServer
                 }
 
                 string[] parsedCredentials = credentials.Split('&');
-                int validationResult = AuthenticateUser(parsedCredentials[0], parsedCredentials[1], ip);
+                int validationResult = AuthenticateUser(parsedCredentials[0], parsedCredentials[1], ip, twoFactorWasCorrect);
 
                 UserAuth userAuth = new UserAuth { AuthResult = validationResult, Username = parsedCredentials[0], Password = parsedCredentials[1] };
 
@@ -1493,7 +1502,7 @@ namespace TalleRex.EnterpriseServer
                 int passwordHistoryCount = 0;
                 if (user.HasEnforcedPolicy)
                 {
-                    passwordHistoryCount = GetPasswordHistoryCount(actorId.Value);
+                    passwordHistoryCount = GetPasswordHistoryCount(userId);
                     if (passwordHistoryCount > 0)
                     {
                         var passwordLatestChanges = _dataProvider.Value.GetUserPasswordsHistory(actorId.Value, userId, passwordHistoryCount);
@@ -2325,7 +2334,7 @@ namespace TalleRex.EnterpriseServer
             {
                 UserInfo user = GetUserByUsername(username, ip);
 
-                if (user.IsPeer && PeerInvitationIsExpired(user.UserId))
+                if (user != null && user.IsPeer && PeerInvitationIsExpired(user.UserId))
                 {
                     _taskManager.Value.WriteWarning("Your invitation code expired. Please contact with Administrator.");
                     return BusinessErrorCodes.ERROR_PEER_INVITATION_EXPIRED;
@@ -2995,7 +3004,7 @@ namespace TalleRex.EnterpriseServer
                 currentPeerInvitation.ExpiredCode = currentPeerInvitation.CreatedCode.AddHours(peerInvitationLifetime);
 
 
-                SendPeerInvitationLetter(user, userId, user.Password, inviteUrl);
+                SendPeerInvitationLetter(user, userId, password, inviteUrl);
                 UpdatePeerInvitation(currentPeerInvitation);
 
             }
@@ -3089,6 +3098,7 @@ namespace TalleRex.EnterpriseServer
                             {
                                 invitation.CreatedCode = createdDate;
                                 invitation.ExpiredCode = expDate;
+                                invitation.InviteCode = inviteCode;
                                 inviteUrl = baseUrl + HttpUtility.UrlEncode(invitation.InviteCode);
                             }
                             db.SaveChanges();
@@ -3112,7 +3122,7 @@ namespace TalleRex.EnterpriseServer
                     else
                     {
                         if (isPeer)
-                            SendPeerInvitationLetter(user, userId, user.Password, inviteUrl);
+                            SendPeerInvitationLetter(user, userId, password, inviteUrl);
                     }
                 });
         }
