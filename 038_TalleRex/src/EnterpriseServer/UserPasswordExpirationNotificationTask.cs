@@ -204,7 +204,7 @@ namespace TalleRex.EnterpriseServer
                 // Together with the next check, this keeps a strict window: changed +
                 // notifyAfterDays < now < changed + stopNotifyingAfterDays. With 75 and 90, a
                 // password changed 80 days ago is notified; one changed 95 days ago is not.
-                if (user.PasswordChanged.Value.AddDays(notifyAfterDays) >= DateTime.Now)
+                if (!user.PasswordChanged.HasValue || user.PasswordChanged.Value.AddDays(notifyAfterDays) >= DateTime.Now)
                     continue;
 
                 if (user.PasswordChanged.Value.AddDays(stopNotifyingAfterDays) <= DateTime.Now)
