@@ -195,8 +195,8 @@ where @packageId is null OR (@packageId is not null and wn.PackageId=@packageId)
 		public Dictionary<int, String> GetServiceVmNetworks()
 		{
 			// Maps each SCVMM service to the VmNetworkName setting of the users whose packages use
-			// it. ToDictionary throws if one service maps to two different values, because
-			// DISTINCT only removes pairs that are exactly the same.
+			// it. If one service maps to two different values, the first row returned for it is
+			// used, because DISTINCT only removes pairs that are exactly the same.
 			return
 				new SqlCommandBuilder()
 				.AddObject(new { providerName = "SCVMM", settingsName = "VmNetworkName", propertyName = "HyperVSCVMM" })
@@ -211,9 +211,10 @@ JOIN UserSettings us  ON us.UserID= pk.UserID AND us.SettingsName = @settingsNam
 
 ")
 					.FillDataTable(ConnectionString).Rows.Cast<DataRow>()
+				.GroupBy(o => (int)o["ServiceID"])
 				.ToDictionary(
-						o => (int)o["ServiceID"],
-						o => (string)o["PropertyValue"]);
+						g => g.Key,
+						g => (string)g.First()["PropertyValue"]);
 		}
 
 		/// <summary>
