@@ -196,7 +196,7 @@ namespace TalleRex.EnterpriseServer
                                 PagingFile = new TelemetryInfo.MemoryInfo
                                 {
                                     InUseMb = 0,
-                                    TotalMb = item1.Memory.TotalMb,
+                                    TotalMb = item1.PagingFile?.TotalMb ?? item1.Memory.TotalMb,
                                 },
                                 Location = item1.Location
                             });
@@ -232,7 +232,7 @@ namespace TalleRex.EnterpriseServer
                                 PagingFile = new TelemetryInfo.MemoryInfo
                                 {
                                     InUseMb = 0,
-                                    TotalMb = item1.Memory.TotalMb,
+                                    TotalMb = item1.PagingFile?.TotalMb ?? item1.Memory.TotalMb,
                                 },
                                 Location = item1.Location
                             });
@@ -240,9 +240,9 @@ namespace TalleRex.EnterpriseServer
                     }
                 }
 
-                // Union removes duplicates by the TelemetryInfo equality rules, and the filler
-                // points are appended after all real samples, so the result is not in date order.
-                var result = resultTmp.Union(interpolationData).ToArray();
+                // Union removes duplicates by the TelemetryInfo equality rules, and the combined
+                // series is then sorted by date.
+                var result = resultTmp.Union(interpolationData).OrderBy(o => o.Date).ToArray();
                 return result;
             }
             catch (Exception ex)
