@@ -252,7 +252,7 @@ public partial class WindowsAgentController : IWindowsAgentController
 			DeviceInfo device = GetDevice(deviceGuid, false);
 			if (device == null)
 			{
-				return true;
+				return false;
 			}
 			if (!LIGHT_CHECK_ACCESS && device.ApiKey != apiKey)
 			{
@@ -382,7 +382,7 @@ public partial class WindowsAgentController : IWindowsAgentController
 			DeviceInfo device = GetDevice(deviceGuid, false);
 			if (device == null)
 			{
-				return true;
+				return false;
 			}
 			if (deviceCommandById.DeviceId != device.ID)
 			{
