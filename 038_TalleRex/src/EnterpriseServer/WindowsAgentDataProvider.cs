@@ -637,15 +637,21 @@ WHERE Device.Guid =@guid")
 
         /// <summary>
         /// The mutex is named and therefore shared by all processes on the machine. WaitOne blocks
-        /// with no timeout. An abandoned mutex throws AbandonedMutexException, and in that case
-        /// null is returned.
+        /// with no timeout. An abandoned mutex throws AbandonedMutexException, but the thread then
+        /// owns it, so the mutex is still returned.
         /// </summary>
         private Mutex TryOpenMutex(string key)
         {
             try
             {
                 var mutex = new Mutex(false, key);
-                mutex.WaitOne();
+                try
+                {
+                    mutex.WaitOne();
+                }
+                catch (AbandonedMutexException)
+                {
+                }
                 return mutex;
             }
             catch
@@ -1247,7 +1253,7 @@ JOIN Device d ON t.DeviceId = d.ID
 JOIN ServiceItems items ON items.ItemID = d.ItemID
 JOIN Packages p ON p.PackageID = items.PackageID
 JOIN Users u ON u.UserID = p.UserID
-JOIN DeviceBackupObject o ON obj.ObjectId = o.Id
+JOIN DeviceBackupObject o ON obj.ObjectId = o.Id and obj.DeviceId=o.DeviceId
 LEFT JOIN 
 (
 	SELECT h1.* 
