@@ -66,10 +66,10 @@ namespace TalleRex.Providers.RootServers
         }
 
         /// <summary>
-        /// Filters the static All set, not this instance, and is evaluated again on every
+        /// Filters this instance's own providers and is evaluated again on every
         /// enumeration. Settings.Disabled set at run time takes effect on the next call.
         /// </summary>
-        public IEnumerable<Base.RootServers.IRootServerProvider> Enabled => All.Where(p => !p.Settings.Disabled);
+        public IEnumerable<Base.RootServers.IRootServerProvider> Enabled => this.Where(p => !p.Settings.Disabled);
 
         private static void LoadAssembly (Assembly a) {
             // Each attribute-listed type produces a fresh instance on every scan of its assembly.
