@@ -69,5 +69,21 @@ namespace TalleRex.ClientLibraries.Tests
             await Assert.ThrowsAsync<UnityAPISDKTokenExpiredException>(() =>
                 console.GetGSMSitesAsync(new GetGSMSitesRequest { GsmKey = "GSM-KEY" }));
         }
+
+        [Fact]
+        public async Task SignsInWithoutScopes()
+        {
+            using var server = new HttpStandIn(request => (200, TokenJson));
+
+            // The Belnetia provider passes its scopes through, and they may be left unset.
+            var credentials = await UnityAPISDKCredentials.CreateFromPasswordAuthenticationAsync(
+                server.BaseUrl + "/AUTH/", server.BaseUrl + "/SERVICE/", "client-1", "secret-1",
+                "partner@example.test", "pw", null, "TalleRex/1.0");
+
+            var sent = server.Requests.Single();
+            Assert.Contains("grant_type=password", sent.Body);
+            Assert.Contains("scope=", sent.Body);
+            Assert.Equal("tok-9", credentials.AccessToken);
+        }
     }
 }

@@ -130,14 +130,18 @@ namespace Belnetia.UnityAPI.SDK.Client.HttpClient
         }
 
         /// <summary>
-        /// Unlike the other verbs, the token argument is never attached, so no Authorization header
-        /// is sent from this method.
+        /// As with the other verbs, a non-null token is attached as a Bearer Authorization header.
         /// </summary>
         public async Task<TResponse> PostContentAsync<TResponse>(string uri, HttpContent content, string token = null, CancellationToken cancellationToken = default(CancellationToken))
             where TResponse : UnityAPIResponse, new()
         {
             UnityAPISDKEventSource.Log.UnityHttpClient_Request(uri);
-            var response = await _httpClient.PostAsync(uri, content, cancellationToken);
+            var httpMessage = new HttpRequestMessage(HttpMethod.Post, uri) { Content = content };
+            if (token != null)
+            {
+                httpMessage.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
+            }
+            var response = await _httpClient.SendAsync(httpMessage, cancellationToken);
             if (response.IsSuccessStatusCode)
             {
                 return await HandleSuccessResponseAsync<TResponse>(uri, response);
@@ -208,7 +212,7 @@ namespace Belnetia.UnityAPI.SDK.Client.HttpClient
                         string[] value = (string[])pi.GetValue(request);
                         string tempValue = string.Empty;
 
-                        foreach (string v in value)
+                        foreach (string v in value ?? new string[0])
                             tempValue = tempValue + " " + v.ToString();
 
                         formInput.Add(
