@@ -42,7 +42,7 @@ namespace TalleRex.Portal.Azure
                 }
                 try
                 {
-                    string[] values = value.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] values = value.Split(new char[] { ';' }, StringSplitOptions.None);
                     if (values.Length > 0)
                     {
                         txtStartBillingDay.Text = values[0];
