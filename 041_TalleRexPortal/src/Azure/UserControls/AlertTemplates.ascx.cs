@@ -642,7 +642,7 @@ using TalleRex.Extensions;
         {
             // If no metric matches, every list below ends up empty and the unit blank, instead of
             // failing.
-            var selectedMetric = Metrics.FirstOrDefault(m => m.Name.Value == ddlMetric.SelectedValue.Split('|')[1]);
+            var selectedMetric = Metrics.FirstOrDefault(m => m.Name.Value == ddlMetric.SelectedValue.Split('|').ElementAtOrDefault(1));
 
             ddlAggregationType.DataSource = selectedMetric?.SupportedAggregationTypes.Select(a => new ListItem { Value = a, Text = a }) ?? new List<ListItem>();
             ddlAggregationType.DataBind();
