@@ -79,6 +79,7 @@ namespace TalleRex.Portal.Azure.UserControls
                             }
                         );
                         // Rebinds so the panel switches to the saved workspace in update mode.
+                        _selectedWorkspace = txtWorkspaceName.Text;
                         BindOMSWorkspaceControls();
                     }
                     else
