@@ -25,7 +25,7 @@ namespace TalleRex.Portal.Code.DataTableData
         /// Whole-day threshold for the red last-seen highlight. TimeSpan.Days truncates, so with 3
         /// a contact 3 days 23 hours ago stays plain, and one 4 days ago turns red.
         /// </summary>
-        private int noContactDays;
+        private int noContactDays = 3;
 
         public PageDataTableModel GetBelnetiaAgentsPaged(BelnetiaAgentsFilter filter)
         {
