@@ -88,6 +88,22 @@ namespace TalleRex.Portal.Tests
         }
 
         [Fact]
+        public void AbandonedDriveMapsGridTakesTheTotalFromTheAbandonedMapsOnly()
+        {
+            Request("pid=SpaceExchangeServer&SpaceID=5&ItemID=4");
+            _server.Answers["/esCynedexCloudFolders/GetDriveMapsPaged"] =
+                "{\"RecordsCount\":14,\"PageItems\":[{\"DriveLetter\":\"Z\",\"LabelAs\":\"Docs\",\"Path\":\"//fs/Docs\"}]}";
+            _server.Answers["/esCynedexCloudFolders/GetEnterpriseAbandonedDriveMapsPaged"] =
+                "{\"RecordsCount\":1,\"PageItems\":[{\"DriveLetter\":\"Y\",\"LabelAs\":\"Old\",\"Path\":\"//fs/Old\"}]}";
+            var filter = new TalleRex.WebPortal.Models.Filters.EnterpriseStorageFoldersFilter { ItemID = 4 };
+
+            var grid = new TalleRex.Portal.Code.DataTableData.EnterpriseAbandonedDriveMapsDataTable().GetEnterpriseAbandonedDriveMapsPaged(filter);
+
+            Assert.Equal(1, grid.Paging.TotalItems);
+            Assert.Contains("//fs/Old", JsonConvert.SerializeObject(Assert.Single(grid.Rows)));
+        }
+
+        [Fact]
         public void DataTableHandlerAnswersTheSignedInUserWithTheNamedDataSourceAndAnUnknownNameWith404()
         {
             _server.Answers["/esVirtualizationServer/GetVmTemplates"] = "[{\"Id\":3,\"Name\":\"Web server\"},{\"Id\":4,\"Name\":\"Mail\"}]";

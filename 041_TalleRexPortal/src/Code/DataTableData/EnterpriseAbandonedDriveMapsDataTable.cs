@@ -35,7 +35,8 @@ namespace TalleRex.Portal.Code.DataTableData
 
             // The total is counted with the same item and query as the page, so the pager matches
             // the filtered rows.
-            var itemsCount = _helper.GetEnterpriseDriveMapsPagedCount(filter.ItemID, filter.Query);
+            var itemsCount = _helper.GetEnterpriseAbandonedDriveMapsPaged(filter.ItemID,
+                filter.Query, int.MaxValue, 0, filter.SortColumnWay).Count();
 
             var mappedItems = list.ToList().Select(x => this.Map(x)).ToList();
 
