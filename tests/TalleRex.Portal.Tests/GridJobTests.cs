@@ -104,6 +104,24 @@ namespace TalleRex.Portal.Tests
         }
 
         [Fact]
+        public void FoldersGridDeleteClickKeepsAFolderNameWithAnApostropheInItsString()
+        {
+            Request("pid=SpaceExchangeServer&SpaceID=5&ItemID=4");
+            _server.Answers["/esCynedexCloudFolders/GetEnterpriseFoldersPaged"] =
+                "{\"RecordsCount\":1,\"PageItems\":[{\"Id\":3,\"Name\":\"O'Brien files\",\"Url\":\"https://fs/O'Brien files\"}]}";
+            var filter = new TalleRex.WebPortal.Models.Filters.EnterpriseStorageFoldersFilter { ItemID = 4 };
+
+            var grid = new TalleRex.WebPortal.Code.PortalModules.EnterpriseStorageFoldersPortalModulesData().GetEnterpriseFoldersPaged(filter);
+
+            var onClick = Newtonsoft.Json.Linq.JToken.FromObject(Assert.Single(grid.Rows)).SelectTokens("$..OnClick")
+                .Select(t => (string)t).Single(t => t != null && t.StartsWith("removeFolder("));
+            Assert.EndsWith("')", onClick);
+            var argument = onClick.Substring("removeFolder('".Length, onClick.Length - "removeFolder('".Length - 2);
+            Assert.DoesNotMatch(@"(?<!\\)'", argument);
+            Assert.Equal("O'Brien files", System.Text.RegularExpressions.Regex.Unescape(argument));
+        }
+
+        [Fact]
         public void DataTableHandlerAnswersTheSignedInUserWithTheNamedDataSourceAndAnUnknownNameWith404()
         {
             _server.Answers["/esVirtualizationServer/GetVmTemplates"] = "[{\"Id\":3,\"Name\":\"Web server\"},{\"Id\":4,\"Name\":\"Mail\"}]";

@@ -129,7 +129,7 @@ namespace TalleRex.Portal.Code.DataTableData
             // The folder name is passed to the client-side removeFolder call, so this delete uses
             // no row command.
             var settingsCell = new DataTableHelper()
-                               .AddImage(OrganizationUsersHelper.GetThemedImage("Exchange/delete.gif"), x => x.OnClick("removeFolder('" + model.Name + "')").WithCssClass("pointer"))
+                               .AddImage(OrganizationUsersHelper.GetThemedImage("Exchange/delete.gif"), x => x.OnClick("removeFolder('" + HttpUtility.JavaScriptStringEncode(model.Name) + "')").WithCssClass("pointer"))
                                .Build();
             result.Cells.Add(settingsCell);
 
