@@ -18,7 +18,7 @@ namespace TalleRex.Portal.Code.DataTableData
            ExchangeDisclaimer[] table =
                 ES.Services.ExchangeServer.GetExchangeDisclaimers(PanelRequest.ItemID);
 
-            var count = table.Length;
+            var count = table == null ? 0 : table.Length;
 
             var exchangeDisclaimers = Map(table);
 
