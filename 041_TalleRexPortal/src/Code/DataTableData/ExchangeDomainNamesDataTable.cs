@@ -35,8 +35,8 @@ namespace TalleRex.Portal.Code.DataTableData
             return GetDomainNames(MapOrganizationDomains);
         }
         /// <summary>
-        /// The map decides the columns; both maps return an empty list for a null array, but the
-        /// count taken from items.Length is read first.
+        /// The map decides the columns; both maps return an empty list for a null array, and the
+        /// count is zero for it.
         /// </summary>
         private PageDataTableModel GetDomainNames(Func<OrganizationDomainName[], IEnumerable<PageDataTableRowModel>> map)
         {
@@ -47,7 +47,7 @@ namespace TalleRex.Portal.Code.DataTableData
             var items = ES.Services.Organizations.GetOrganizationDomains(PanelRequest.ItemID);
             // PageSize equals the item count so one page holds every domain; with three domains
             // the model reads TotalItems 3, Page 1, PageSize 3.
-            var rowsCount = items.Length;
+            var rowsCount = items?.Length ?? 0;
             var rows = map(items);
 
             return new PageDataTableModel(new PageDataTabelPagingModel
