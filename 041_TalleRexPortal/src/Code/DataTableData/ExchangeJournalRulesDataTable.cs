@@ -28,12 +28,11 @@ namespace TalleRex.Portal.Code.DataTableData
             var orgId = PanelSecurity.SelectedUserId;
             // Sets the page size on the filter itself, and later code reads PageSize.Value.
             filter.PageSize = UserPageSize(filter.PageSize);
-            // The account list is asked for with type "12", while the count below uses
-            // filter.AccountType, so the two may count different sets.
+            // The account list and the count below are both asked for with type "12".
             var mailboxes = _helper.GetExchangeAccountsPaged(filter.ItemID, "12", filter.FilterColumn, filter.Query,
                filter.PageSize.Value, filter.StartRowIndex, filter.SortColumnWay, false, filter.DdlLocation, false);
 
-            var rowsCount = _helper.GetExchangeAccountsPagedCount(filter.ItemID, filter.AccountType, filter.FilterColumn, filter.Query);
+            var rowsCount = _helper.GetExchangeAccountsPagedCount(filter.ItemID, "12", filter.FilterColumn, filter.Query);
             //map each mailbox into table row
             var accounts = mailboxes.Select(x => Map(x, filter)).ToList();
 
