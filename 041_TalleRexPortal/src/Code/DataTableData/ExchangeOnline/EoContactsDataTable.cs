@@ -58,7 +58,7 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
             var rowModel = new PageDataTableRowModel();
             PageDataTableCellModel accountName = new DataTableHelper()
                 .AddLink(VirtualPathUtility.ToAbsolute(filter.EditUrlValue + account.Id),
-                x => x.WithText(account.DisplayName))
+                x => x.WithText(HttpUtility.HtmlEncode(account.DisplayName)))
                 .Build();
 
             PageDataTableCellModel account2 = new DataTableHelper()
