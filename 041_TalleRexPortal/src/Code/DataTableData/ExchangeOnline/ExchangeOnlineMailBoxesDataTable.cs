@@ -184,11 +184,11 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
                 row.Cells.Add(activateHelper.Build());
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                // On failure the row shows the exception text and is padded with empty cells up to
+                // On failure the row shows a generic error text and is padded with empty cells up to
                 // five, matching the column count of a normal row.
-                row.Cells.Add(new DataTableHelper().AddText(ex.ToString()).Build());
+                row.Cells.Add(new DataTableHelper().AddText("Error loading mailbox").Build());
                 while (row.Cells.Count < 5)
                 {
                     row.Cells.Add(new DataTableHelper().AddText("").Build());
