@@ -24,7 +24,6 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeServer
             filter.PageSize = UserPageSize(filter.PageSize);
 
             var dataSource = ES.Services.ExchangeServer.GetTransportRules(PanelRequest.ItemID, true);
-            var totalItems = dataSource.Length;
 
             // Priority is taken from each rule's position in the returned array, so rule 0 is
             // first. This must run before filtering and sorting, or the shown numbers would change
@@ -38,12 +37,13 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeServer
 
             //filter data
             this.FilterData(ref dataSource, filter);
+            var totalItems = dataSource.Length;
 
             //sort data
             this.SortData(ref dataSource, filter);
 
-            // Paging runs after filtering, but totalItems was counted before it, so the pager
-            // still reports every rule even when a filter removes some.
+            // Paging runs after filtering, and totalItems is counted after filtering, so the pager
+            // reports only the rules that match the filter.
             dataSource = dataSource.Skip(filter.StartRowIndex).Take((int)filter.PageSize).ToArray();
 
             var mappedModel = this.Map(dataSource);
