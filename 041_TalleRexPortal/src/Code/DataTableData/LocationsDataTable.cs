@@ -19,7 +19,7 @@ namespace TalleRex.Portal.Code.DataTableData
         {
             var data = ES.Services.Organizations.GetOrganizationLocations(PanelRequest.ItemID);
 
-            var count = data.Length;
+            var count = data == null ? 0 : data.Length;
 
             var rows = Map(data, filter);
 
