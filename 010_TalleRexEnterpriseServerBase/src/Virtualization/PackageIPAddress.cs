@@ -13,6 +13,7 @@ public class PackageIPAddress
     public int PackageId { get; set; }
     public int ItemId { get; set; }
     public string ItemName { get; set; }
+    public string PackageName { get; set; }
     public string UserName { get; set; }
     public string LocationName { get; set; }
     public string ExternalIP { get; set; }

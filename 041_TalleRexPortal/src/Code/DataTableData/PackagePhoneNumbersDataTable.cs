@@ -41,7 +41,7 @@ namespace TalleRex.Portal.Code.DataTableData
 
             // TotalItems comes from a separate count call, not from the length of the returned
             // page.
-            var count = _helper.GetPackageIPAddressesCount(filter.SpaceID, IPAddressPool.PhoneNumbers, filter.FilterColumn, filter.Query);
+            var count = _helper.GetPackageIPAddressesCount(filter.SpaceID, IPAddressPool.PhoneNumbers, filter.FilterColumn, $"%{filter.Query}%");
 
             var rows = list.Select(x => Map(x, filter)).ToList();
 
@@ -104,7 +104,7 @@ namespace TalleRex.Portal.Code.DataTableData
             {
                 var cellSpaceName = new DataTableHelper().AddLink(
                     VirtualPathUtility.ToAbsolute(GetSpaceHomeUrl(address.PackageId.ToString(), filter.Ctl, filter.Pid, filter.Mid)), 
-                    x => x.WithText(address.ItemName ?? string.Empty)).Build();
+                    x => x.WithText(address.PackageName ?? string.Empty)).Build();
                 row.Cells.Add(cellSpaceName);
 
                 var cellUserName = new DataTableHelper().AddText(address.UserName ?? string.Empty).Build();
