@@ -6,7 +6,6 @@ using TalleRex.WebPortal.Models;
 using TalleRex.WebPortal.Models.Filters;
 using System.Collections.Generic;
 using System.Linq;
-using System.Web;
 
 namespace TalleRex.Portal.Code.DataTableData
 {
@@ -49,12 +48,10 @@ namespace TalleRex.Portal.Code.DataTableData
         private PageDataTableRowModel Map(RdsUserSession rdsUserSession, SettingsRDSUsersFilter filter)
         {
             var model = new PageDataTableRowModel();
-            // Read once for each row. A missing session value becomes an empty string.
-            var sortStringBox = (string)HttpContext.Current.Session["RDSUserSessionsSort"] ?? "";
 
-            // An empty user name shows only the placeholder, without the session suffix.
+            // An empty user name shows only the placeholder.
             var userNameCell = new DataTableHelper().AddImage(this.GetAccountImage(rdsUserSession.IsVip))
-                .AddText(string.IsNullOrEmpty(rdsUserSession.UserName) ? "NO_USER_NAME" : rdsUserSession.UserName + " " + sortStringBox).Build();
+                .AddText(string.IsNullOrEmpty(rdsUserSession.UserName) ? "NO_USER_NAME" : rdsUserSession.UserName).Build();
 
             var hoatNameCell = new DataTableHelper().AddText(string.IsNullOrEmpty(rdsUserSession.HostServer) ? "NO_HOSTSERVER_NAME" : rdsUserSession.HostServer).Build();
             var sessionState = new DataTableHelper().AddText(string.IsNullOrEmpty(rdsUserSession.SessionState) ? "NO_SESSIONSTATE" : rdsUserSession.SessionState).Build();
