@@ -48,9 +48,8 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
             }
 
             var data = _helper.GetFiles(path);
-            // The length is read before the null check below, so a null result throws here rather
-            // than giving an empty table.
-            var count = data.Length;
+            // A null result counts as zero items and gives an empty table.
+            var count = data != null ? data.Length : 0;
 
             var rows = new List<PageDataTableRowModel>();
 
