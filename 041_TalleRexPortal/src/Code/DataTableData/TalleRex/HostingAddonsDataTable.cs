@@ -48,7 +48,7 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
                 // Rows are sorted by the string form of the chosen column, so numbers sort as text
                 // ("10" before "9"). Only an exact "asc" sorts ascending, and a column missing
                 // from the table throws.
-                IEnumerable<DataRow> Addon = (filter.SortWay == "asc") ? Addons.AsEnumerable().OrderBy(row => row.Field<object>(filter.SortColumn).ToString()) : Addons.AsEnumerable().OrderByDescending(order => order.Field<object>(filter.SortColumn).ToString()); ;
+                IEnumerable<DataRow> Addon = (filter.SortWay == "asc") ? Addons.AsEnumerable().OrderBy(row => Convert.ToString(row.Field<object>(filter.SortColumn))) : Addons.AsEnumerable().OrderByDescending(order => Convert.ToString(order.Field<object>(filter.SortColumn))); ;
                 foreach (var row in Addon)
                 {
                     rows.Add(Map(row, filter));
