@@ -41,7 +41,7 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
                 // Values are compared as strings, so numbers sort as text: "10" comes before "9".
                 // SortColumn must name a column of the first table. Any SortWay other than "asc"
                 // sorts descending.
-                foreach (DataRow row in filter.SortWay == "asc" ? dt.AsEnumerable().OrderBy(row=>row.Field<object>(filter.SortColumn).ToString()).AsEnumerable() : dt.AsEnumerable().OrderByDescending(row => row.Field<object>(filter.SortColumn).ToString()).AsEnumerable())
+                foreach (DataRow row in filter.SortWay == "asc" ? dt.AsEnumerable().OrderBy(row=>row.Field<object>(filter.SortColumn)?.ToString()).AsEnumerable() : dt.AsEnumerable().OrderByDescending(row => row.Field<object>(filter.SortColumn)?.ToString()).AsEnumerable())
                 {
                     resultRows.Add(Map(row, filter));
                 }
