@@ -48,7 +48,7 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
 			if (userPeersDs != null)
 			{
 				DataTable table = userPeersDs.Tables[0];
-				totalItems = table.Rows.Count;
+				totalItems = GetFilteredData(table, (filter.Query ?? "").ToLower()).Count();
 
 				// A null query becomes empty, which matches every row because every string
 				// contains the empty string.
@@ -60,13 +60,13 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
 				{
 					items2 =
 						GetFilteredData(table, filter.Query.ToLower()).OrderByDescending(
-							row => row.Field<object>(filter.SortColumn).ToString()).Skip(start).Take(filter.PageSize.Value);
+							row => row.Field<object>(filter.SortColumn)?.ToString()).Skip(start).Take(filter.PageSize.Value);
 					// Any sort way other than "asc" keeps the descending order.
 					if (filter.SortWay == "asc")
 					{
 						items2 =
 							GetFilteredData(table, filter.Query.ToLower()).OrderBy(
-								row => row.Field<object>(filter.SortColumn).ToString()).Skip(start).Take(filter.PageSize.Value);
+								row => row.Field<object>(filter.SortColumn)?.ToString()).Skip(start).Take(filter.PageSize.Value);
 					}
 				}
 				else
