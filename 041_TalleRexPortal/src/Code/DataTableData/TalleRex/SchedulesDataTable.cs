@@ -29,12 +29,12 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
         public PageDataTableModel GetSchedulesPaged(SchedulesFilter filter)
         {
             filter.PageSize = UserPageSize(filter.PageSize);
-            // One row more than the page size is requested, so a page of 10 asks for 11 rows;
-            // every row returned is mapped, including the extra one.
-            var limit = filter.PageSize.Value + 1;
+            // Exactly the page size is requested, so a page of 10 asks for 10 rows;
+            // every row returned is mapped.
+            var limit = filter.PageSize.Value;
 
-            // The query is wrapped in percent signs for a LIKE match, but the count call below
-            // gets it unwrapped.
+            // The query is wrapped in percent signs for a LIKE match, and the count call below
+            // gets it wrapped the same way.
             var dt = _helper.GetSchedulesPaged(limit, filter.StartRowIndex, filter.SortColumnWay, filter.IsRecursive,
                  filter.FilterColumn, "%" + filter.Query + "%");
 
@@ -44,7 +44,7 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
             int totalRowsCount = _helper.GetSchedulesPagedCount(
                                                                  filter.IsRecursive,
                                                                  filter.FilterColumn,
-                                                                 filter.Query);
+                                                                 "%" + filter.Query + "%");
 
             var data = new List<PageDataTableRowModel>();
 
@@ -77,9 +77,9 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
             string taskId = model.FieldString("ScheduleTypeID", "");
             string strName = model.FieldString("ScheduleName", "");
             int intName = 0;
-            // A name that does not parse as a positive integer, such as "Backup" or "0", leaves
+            // A schedule id that does not parse as a positive integer leaves
             // intName at 0, which disables the name link below.
-            Int32.TryParse(strName, out intName);
+            Int32.TryParse(scheduleId, out intName);
             DateTime? oNextRun = model.FieldDateTime("NextRun");
             String strNextRun = String.Empty;
             try
