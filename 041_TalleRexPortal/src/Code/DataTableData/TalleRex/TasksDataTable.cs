@@ -26,7 +26,7 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
             // The normalised page size is used both for Take and for the paging model sent back.
             filter.PageSize = UserPageSize(filter.PageSize);
             BackgroundTask[] tasks = this._helper.GetRunningTasks();
-            var totalItems = tasks.Length;
+            var totalItems = 0;
             var model = new List<WebPortal.Models.PageDataTableRowModel>();
 
             if (tasks != null)
@@ -35,6 +35,7 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
                 // paging counts only rows that pass the filter.
                 this.FilterData(ref tasks, filter);
                 this.SortData(ref tasks, filter);
+                totalItems = tasks.Length;
 
                 // Skip and Take return a shorter or empty array, rather than throwing, when the
                 // offset runs past the end.
