@@ -26,7 +26,7 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
 
             // When no pointer carries the site's own name, that name is added as a first row
             // marked as an instant alias, so it gets no delete command.
-            if (!domains.Any(o => o.DomainName == webSite.Name))
+            if (domains == null || !domains.Any(o => o.DomainName == webSite.Name))
             {
                 var pointerModel = new EnterpriseServer.Base.Servers.DomainInfo
                 {
