@@ -16,7 +16,7 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
         public PageDataTableModel GetVirtualDirectories(WebSitesEditSiteVirtualDirectoriesFilter filter)
         {
             var virtualDirectories = ES.Services.WebServers.GetVirtualDirectories(PanelRequest.ItemID);
-            var totalItems = virtualDirectories.Length;
+            var totalItems = virtualDirectories?.Length ?? 0;
             var tableBodyModel = new List<PageDataTableRowModel>();
 
             if (virtualDirectories != null)
