@@ -39,7 +39,7 @@ namespace TalleRex.Portal.Code.DataTableData.UserControls
 
             int totalItems = _helper.GetPackageIPAddressesCount(filter.SpaceID, (IPAddressPool) filter.PoolValue,
                 filter.FilterColumn,
-                filter.Query);
+                $"%{filter.Query}%");
 
             var rows = items.Select(x => Map(x, filter)).ToList();
 
@@ -119,7 +119,7 @@ namespace TalleRex.Portal.Code.DataTableData.UserControls
             {
                 PageDataTableCellModel packageLinkModel = new DataTableHelper().AddLink(VirtualPathUtility.ToAbsolute(GetSpaceHomeUrl(address.PackageId.ToString(), filter.SpaceHomeControlValue, filter.Pid, filter.Mid)), x =>
                 {
-                    x.WithText(address.ItemName ?? string.Empty);
+                    x.WithText(address.PackageName ?? string.Empty);
                 }).Build();
                 result.Cells.Add(packageLinkModel);
 
