@@ -40,9 +40,9 @@ namespace TalleRex.Portal.Code.Helpers
                 context.Response.Write(sResult);
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {               
-                sResult = JsonConvert.SerializeObject(new { hasError = true, errorText = ex });
+                sResult = JsonConvert.SerializeObject(new { hasError = true, errorText = "Unable to load locations." });
                 context.Response.Write(sResult);
             }
         }
