@@ -122,6 +122,19 @@ namespace TalleRex.Portal.Tests
         }
 
         [Fact]
+        public void PeerInvitationsSecondPageShowsTheRowsTheServerPaged()
+        {
+            Request("pid=Home&UserID=1");
+            _server.Answers["/esUsers/GetPeersInvitationsPaged"] =
+                "{\"Count\":12,\"Items\":[{\"Id\":11,\"UserName\":\"ann\"},{\"Id\":12,\"UserName\":\"bob\"}]}";
+
+            var items = new TalleRex.Portal.Code.Helpers.PeersInvitationsHelper().GetPeersInvitationsPaged(1, null, null, null, 10, 10);
+
+            Assert.Equal(new[] { 11, 12 }, items.Select(i => i.Id));
+            Assert.Contains("\"startRow\":10", _server.Bodies[_server.Paths.IndexOf("/esUsers/GetPeersInvitationsPaged")]);
+        }
+
+        [Fact]
         public void DataTableHandlerAnswersTheSignedInUserWithTheNamedDataSourceAndAnUnknownNameWith404()
         {
             _server.Answers["/esVirtualizationServer/GetVmTemplates"] = "[{\"Id\":3,\"Name\":\"Web server\"},{\"Id\":4,\"Name\":\"Mail\"}]";

@@ -26,9 +26,9 @@ namespace TalleRex.Portal.Code.Helpers
             _peerInvitationsPaged = ES.Services.Users.GetPeersInvitationsPaged(userId, filterColumn, filterValue, sortColumn, startRowIndex,
                 maximumRows);
 
-            // Paging is applied again locally on the returned items; the count method relies on
+            // The returned items are already paged by the server; the count method relies on
             // this call having run first on the same instance.
-            return _peerInvitationsPaged.Items.Skip(startRowIndex).Take(maximumRows).ToArray();
+            return _peerInvitationsPaged.Items.Take(maximumRows).ToArray();
         }
 
         public int GetPeersInvitationsPagedCount()
