@@ -135,6 +135,19 @@ namespace TalleRex.Portal.Tests
         }
 
         [Fact]
+        public void UserInvitationsSecondPageShowsTheRowsTheServerPaged()
+        {
+            Request("pid=Home&UserID=1");
+            _server.Answers["/esUsers/GetUsersForApprovingPaged"] =
+                "{\"Count\":12,\"Items\":[{\"UserId\":21,\"Username\":\"ann\"},{\"UserId\":22,\"Username\":\"bob\"}]}";
+
+            var items = new TalleRex.Portal.Code.Helpers.UsersInvitationsHelper().GetUsersInvitationsPaged(1, null, null, null, 10, 10);
+
+            Assert.Equal(new[] { 21, 22 }, items.Select(i => i.UserId));
+            Assert.Contains("\"startRow\":10", _server.Bodies[_server.Paths.IndexOf("/esUsers/GetUsersForApprovingPaged")]);
+        }
+
+        [Fact]
         public void DataTableHandlerAnswersTheSignedInUserWithTheNamedDataSourceAndAnUnknownNameWith404()
         {
             _server.Answers["/esVirtualizationServer/GetVmTemplates"] = "[{\"Id\":3,\"Name\":\"Web server\"},{\"Id\":4,\"Name\":\"Mail\"}]";

@@ -25,9 +25,9 @@ namespace TalleRex.Portal.Code.Helpers
 
             this._userForApprovingPaged = ES.Services.Users.GetUsersForApprovingPaged(userId, filterColumn, filterValue, sortColumn, startRowIndex, maximumRows);
 
-            // The start index is passed to the service and applied again by Skip. The count method
+            // The start index is passed to the service, which returns the requested page. The count method
             // is valid only after this call, because it reads the cached result.
-            return this._userForApprovingPaged.Items.Skip(startRowIndex).Take(maximumRows).ToArray();
+            return this._userForApprovingPaged.Items.Take(maximumRows).ToArray();
         }
 
         public int GetUsersInvitationsPagedCount()
