@@ -33,6 +33,7 @@ namespace TalleRex.Portal.Code.Logic
         private MenuItem selectedItem;
         private bool? selectedItemFromCookies;
         private string currentParentGeneralKey;
+        private readonly bool _organizationMenuRootFromCaller;
         
         public MenuItem OrganizationMenuRoot { get; private set; }
 
@@ -82,6 +83,7 @@ namespace TalleRex.Portal.Code.Logic
             _createMenuItemFunc = createMenuItemFunc ?? CreateMenuItemSimple;
             _localizedStringFunc = localizedStringFunc ?? GetSharedLocalizedString;
             OrganizationMenuRoot = organizationMenuRoot;
+            _organizationMenuRootFromCaller = organizationMenuRoot != null;
             ExchangeMenuRoot = exchangeMenuRoot;
             PutBlackBerryInExchange = putBlackBerryInExchange;
             AddOrgHome = addOrgHome;
@@ -224,7 +226,7 @@ namespace TalleRex.Portal.Code.Logic
             // Offer ids come from quotas named "Mos.O." plus an id, counted only when both
             // allocated and used values are nonzero. Example: "Mos.O.X1" with allocated 1 and used
             // 1 yields "X1". Either value at zero drops it.
-            var offerIds = Cntxs.SelectMany(x => x.Quotas)
+            var offerIds = Cntxs.Where(x => x?.Quotas != null).SelectMany(x => x.Quotas)
                 .Where(x => x.Value.QuotaAllocatedValue != 0 && x.Value.QuotaUsedValue != 0 && x.Value.QuotaName.StartsWith("Mos.O."))
                 .Select(x => x.Value.QuotaName.Replace("Mos.O.", string.Empty)).ToArray();
 
@@ -259,7 +261,7 @@ namespace TalleRex.Portal.Code.Logic
                 MenuItem organizationMenuRoot;
                 // A caller-supplied root is filled in place and not added to items. Its placement
                 // stays with the caller.
-                if (OrganizationMenuRoot != null)
+                if (_organizationMenuRootFromCaller)
                 {
                     organizationMenuRoot = OrganizationMenuRoot;
                 }
@@ -270,7 +272,7 @@ namespace TalleRex.Portal.Code.Logic
 
                 organizationMenuRoot.Selectable = false;
 
-                if (OrganizationMenuRoot == null)
+                if (!_organizationMenuRootFromCaller)
                 {
                     items.Add(organizationMenuRoot);
                 }
