@@ -41,8 +41,8 @@ namespace TalleRex.Portal.Code.OAuth2
 
         /// <summary>
         /// Returns true only when the ID token validates against the tenant's published keys,
-        /// issuer and this app as audience, and carries an "amr" claim equal to "mfa". A token that
-        /// fails validation throws instead of returning false.
+        /// issuer and this app as audience, carries the given nonce, and carries an "amr" claim
+        /// equal to "mfa". A token that fails validation throws instead of returning false.
         /// </summary>
         public static bool ValidateIdToken(string idToken, string tenantId, string appClientId, string nonce)
         {
@@ -65,6 +65,11 @@ namespace TalleRex.Portal.Code.OAuth2
             var jwtHandler = new JwtSecurityTokenHandler();
                   
             jwtHandler.ValidateToken(idToken, validationParams, out var validatedToken);
+
+            if (!string.Equals(((JwtSecurityToken)validatedToken).Payload.Nonce, nonce, StringComparison.Ordinal))
+            {
+                throw new SecurityTokenValidationException("The token nonce does not match the expected value.");
+            }
 
             // Several amr values may be present; any single "mfa" entry is enough.
             var result = ((JwtSecurityToken)validatedToken)
