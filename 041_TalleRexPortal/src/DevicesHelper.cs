@@ -208,6 +208,7 @@ namespace TalleRex.Portal
 							select x).ToArray();
 						break;
 					}
+					_allDevices.Count = _notDeletedDevices.Length;
 				}
 			}
 			return _notDeletedDevices.Skip(startRowIndex).Take(maximumRows).ToArray();
