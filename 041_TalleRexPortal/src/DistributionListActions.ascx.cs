@@ -31,9 +31,9 @@ namespace TalleRex.Portal
             else
             {
                 // On an async postback, the action is read back from the posted form key that
-                // contains both name fragments. The action is reapplied so its panel reopens, and
+                // matches the dropdown's unique id. The action is reapplied so its panel reopens, and
                 // then tblActions is refreshed.
-                var postData = Request.Form.AllKeys.FirstOrDefault(x => x.Contains("ddlUserActions") && x.Contains("SelectedValue"));
+                var postData = Request.Form.AllKeys.FirstOrDefault(x => x == ddlUserActions.UniqueID);
                 if (!string.IsNullOrEmpty(postData))
                 {
                     this.ddlUserActions.SelectedValue = Request.Form[postData];
