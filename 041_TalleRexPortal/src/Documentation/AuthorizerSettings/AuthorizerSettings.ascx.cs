@@ -22,10 +22,10 @@ namespace TalleRex.Portal.Documentation.AuthorizerSettings
 
                     BindSettings();
 
-                    // Loading for admin is switched on here only for the user with id 1;
+                    // Loading for admin is switched on here for the user with id 1;
                     // BindSettings, called just above, may already have switched it on for an
-                    // Administrator role, and this line overwrites that.
-                    authorizerPeer.IsLoadForAdmin = PanelSecurity.LoggedUserId == 1 ? true : false;
+                    // Administrator role, and this line keeps that.
+                    authorizerPeer.IsLoadForAdmin = authorizerPeer.IsLoadForAdmin || PanelSecurity.LoggedUserId == 1;
 
                     // The selected user's AuthorizerPolicy is used when present; otherwise the
                     // effective user's is read.
