@@ -75,7 +75,10 @@ namespace TalleRex.Portal.Documentation.Certificates
                     var locationsTags = currentItem.TagItemModels.Where(ti => ti.TagType == TagType.Location).ToList();
                     var devicesTags = currentItem.TagItemModels.Where(ti => ti.TagType == TagType.Device).ToList();
 
-                    usersTag.SelectedTagItemModels = usersTags.Select(u => u.TagTypeId.ToString()).ToList();
+                    if (IsSelectedUserServerAdmin)
+                        peerAccessMain.SelectedTagItemModels = usersTags.Select(u => u.TagTypeId.ToString()).ToList();
+                    else
+                        usersTag.SelectedTagItemModels = usersTags.Select(u => u.TagTypeId.ToString()).ToList();
                     locationsTag.SelectedTagItemModels = locationsTags.Select(u => u.TagTypeId.ToString()).ToList();
                     devicesTag.SelectedTagItemModels = devicesTags.Select(u => u.TagTypeId.ToString()).ToList();
 
