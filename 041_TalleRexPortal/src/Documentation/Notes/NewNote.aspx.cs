@@ -151,6 +151,13 @@ namespace TalleRex.Portal.Documentation.Notes
         /// </summary>
         private int Save()
         {
+            string accessResult = CheckAvailableAccess();
+            if (!string.IsNullOrEmpty(accessResult))
+            {
+                messageBox.ShowErrorMessage(accessResult);
+                return 0;
+            }
+
             Page.Validate("ValGroup");
             if (!Page.IsValid)
             {
