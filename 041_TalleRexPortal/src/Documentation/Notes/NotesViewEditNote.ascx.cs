@@ -96,6 +96,7 @@ namespace TalleRex.Portal.Documentation.Notes
                     var locationModels = note.TagItemModels.Where(ti => ti.TagType == TagType.Location).ToList();
                     var deviceModels = note.TagItemModels.Where(ti => ti.TagType == TagType.Device).ToList();
                     usersTag.SelectedTagItemModels = usersModels.Select(u => u.TagTypeId.ToString()).ToList();
+                    peerAccessMain.SelectedTagItemModels = usersModels.Select(u => u.TagTypeId.ToString()).ToList();
                     locationsTag.SelectedTagItemModels = locationModels.Select(u => u.TagTypeId.ToString()).ToList();
                     devicesTag.SelectedTagItemModels = deviceModels.Select(u => u.TagTypeId.ToString()).ToList();
 
