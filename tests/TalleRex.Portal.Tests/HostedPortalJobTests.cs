@@ -495,6 +495,25 @@ namespace TalleRex.Portal.Tests
         }
 
         [Fact]
+        public void APasswordIsNotAddedThroughTheNewPasswordScreenWhileTheNotesPolicyKeepsItClosed()
+        {
+            var server = _site.Server;
+            // No NotesPolicy value: DocumentationEnableNotes reads as off.
+            server.Answers["/esUsers/GetUserSettings"] = "{}";
+            var host = SignedIn("{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":3,\"Role\":3,\"StatusId\":1}");
+            const string screen = "pid=DocumentationPasswords&ctl=add_password&UserID=7";
+            var page = host.Request(screen);
+            Assert.True(page[0] == "200", page[1]);
+            Assert.Contains("This page is not available. Please enable it on Notes Policy", page[1]);
+
+            var answer = host.Request(screen, Form(page[1], ("$txtDescription", "Office router"), ("$buttonPanel$btnSave", "Save")));
+
+            Assert.True(answer[0] == "200", answer[1]);
+            Assert.DoesNotContain("/esPasswords/AddPassword", server.Paths);
+            Assert.Contains("This page is not available. Please enable it on Notes Policy", answer[1]);
+        }
+
+        [Fact]
         public void ANewExchangeOnlineTransportRuleIsCreatedByItsAddButton()
         {
             var server = _site.Server;

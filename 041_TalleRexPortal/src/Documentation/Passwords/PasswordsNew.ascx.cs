@@ -15,8 +15,8 @@ namespace TalleRex.Portal.Documentation.Passwords
     public partial class PasswordsNew : TalleRexDocumentationModule
     {
         /// <summary>
-        /// Stops with the access message before any control is configured, so a denied user gets no
-        /// form.
+        /// Stops with the access message before any control is configured; the form still renders,
+        /// so btnSave_Click checks access again.
         /// </summary>
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -111,6 +111,13 @@ namespace TalleRex.Portal.Documentation.Passwords
 
         protected void btnSave_Click(object sender, EventArgs e)
         {
+            string accessMessage = CheckAvailableAccess();
+            if (!String.IsNullOrEmpty(accessMessage))
+            {
+                messageBox.ShowErrorMessage(accessMessage);
+                return;
+            }
+
             // Blank or whitespace-only descriptions are rejected before validators and the service
             // call run.
             if (String.IsNullOrEmpty(txtDescription.Text.Trim()))
