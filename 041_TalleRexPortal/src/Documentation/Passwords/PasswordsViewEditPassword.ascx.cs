@@ -67,7 +67,14 @@ namespace TalleRex.Portal.Documentation.Passwords
                     var deviceTags = password.TagItemModels.Where(ti => ti.TagType == TagType.Device).ToList();
                     var notesTags = password.TagItemModels.Where(ti => ti.TagType == TagType.Note).ToList();
 
-                    usersTag.SelectedTagItemModels = userTags.Select(u => u.TagTypeId.ToString()).ToList();
+                    if (IsSelectedUserServerAdmin)
+                    {
+                        peerAccessMain.SelectedTagItemModels = userTags.Select(u => u.TagTypeId.ToString()).ToList();
+                    }
+                    else
+                    {
+                        usersTag.SelectedTagItemModels = userTags.Select(u => u.TagTypeId.ToString()).ToList();
+                    }
                     locationsTag.SelectedTagItemModels = locationsTags.Select(u => u.TagTypeId.ToString()).ToList();
                     devicesTag.SelectedTagItemModels = deviceTags.Select(u => u.TagTypeId.ToString()).ToList();
                     notesTag.SelectedTagItemModels = notesTags.Select(u => u.TagTypeId.ToString()).ToList();
