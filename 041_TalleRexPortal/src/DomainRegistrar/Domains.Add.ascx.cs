@@ -57,7 +57,7 @@ namespace TalleRex.Portal.DomainRegistrar
             rowExistingDomain.Visible = Type == DialogType.TransferExisting;
             if (Type == DialogType.TransferExisting)
             {
-                lblExistingDomainValue.Text = SearchQuery;
+                lblExistingDomainValue.Text = HttpUtility.HtmlEncode(SearchQuery);
             }
             Page.DataBind();
         }
