@@ -84,6 +84,7 @@ namespace TalleRex.Portal.Ecommerce
         {
             // With credit disabled the whole invoice terms row is hidden, which also keeps
             // SaveSettings from sending a term.
+            rowInvoiceTerms.Visible = true;
             if (!chkEnableCredit.Checked)
             {
                 rowInvoiceTerms.Visible = false;
