@@ -202,6 +202,15 @@ namespace TalleRex.Portal.Ecommerce
         private void BindCartItems()
         {
             EnterpriseServer.Base.Ecommerce.ProductPrice price = Price;
+            // Without a term there are no prices to show, so the cart is cleared.
+            if (price == null)
+            {
+                repeaterCart.DataSource = null;
+                repeaterCart.DataBind();
+                divCart.Visible = false;
+                btnProceed.Visible = false;
+                return;
+            }
             // The main plan row is added only when there is no parent subscription. Otherwise the
             // entry is null and is removed by the Where below. Both sides must have the same
             // anonymous shape for Union to compile.
