@@ -76,11 +76,11 @@ namespace TalleRex.Portal.Ecommerce
 			Product[] packages = ES.Services.Ecommerce.GetCustomerProducts(PanelSecurity.SelectedUserId, false);
 			ddlDefaultHostingPlan.Items.Clear();
 			// A blank "no default plan" entry heads the list, followed by the user's products
-			// keyed by PlanId. A stored plan that is no longer present makes the SelectedValue
-			// assignment throw.
+			// keyed by PlanId. A stored plan that is no longer present falls back to the blank
+			// entry.
 			ddlDefaultHostingPlan.DataSource = new List<System.Web.UI.WebControls.ListItem>() { new System.Web.UI.WebControls.ListItem("There is no Default Plan", "") }.Union(packages.Select(p => new System.Web.UI.WebControls.ListItem(p.Name, p.PlanId.ToString())));
 			ddlDefaultHostingPlan.DataBind();
-			ddlDefaultHostingPlan.SelectedValue = defHostingPlan ?? "";
+			ddlDefaultHostingPlan.SelectedValue = ddlDefaultHostingPlan.Items.FindByValue(defHostingPlan ?? "")?.Value ?? "";
 			RefreshUi();
 		}
 
