@@ -476,8 +476,8 @@ namespace TalleRex.Portal.Ecommerce
             }
             else
             {
-                // Single throws when no product group, or more than one, has this name.
-                rpAddonCards.DataSource = prodsByCats.Single(x => x.CategoryName == subcategoryName).Items;
+                // A subcategory with no product group of its own shows no cards.
+                rpAddonCards.DataSource = prodsByCats.SingleOrDefault(x => x.CategoryName == subcategoryName).Items;
             }
             rpAddonCards.DataBind();
             hdnAddonsCurrentSubcategory.Value = subcategoryName;
@@ -486,14 +486,15 @@ namespace TalleRex.Portal.Ecommerce
         private static ProductCategory[] GetProductCategories()
         {
             ProductCategory[] categories = ES.Services.Ecommerce.GetEcProductCategories(PanelSecurity.EffectiveUserId);
-            categories.ForEach(cat =>
-            {
-                // Strip HTML tags and &nbsp; from the category name, trim it and remove runs of whitespace.
-                string transformatedString = Regex.Replace(cat.Name, @"<[^>]+>|&nbsp;", "").Trim();
-                transformatedString = Regex.Replace(transformatedString, @"\s{2,}", "");
-                cat.Name = transformatedString;
-            });
+            categories.ForEach(cat => cat.Name = CleanCategoryName(cat.Name));
             return categories;
+        }
+
+        private static string CleanCategoryName(string name)
+        {
+            // Strip HTML tags and &nbsp; from the category name, trim it and remove runs of whitespace.
+            string transformatedString = Regex.Replace(name, @"<[^>]+>|&nbsp;", "").Trim();
+            return Regex.Replace(transformatedString, @"\s{2,}", "");
         }
 
         private List<AddonProductCategory> GetProductsByCategories(Product[] products)
@@ -522,7 +523,7 @@ namespace TalleRex.Portal.Ecommerce
                 .Select(o => new AddonProductCategory
                 {
                     CategoryName = o.Key.HasValue
-                            ? ES.Services.Ecommerce.GetEcProductCategory(o.Key.Value).Name
+                            ? CleanCategoryName(ES.Services.Ecommerce.GetEcProductCategory(o.Key.Value).Name)
                             : string.Empty,
                     ProductsCount = o.Count(),
                     Items = o.Zip(Enumerable.Range(0, o.Count()), (s, r) =>
@@ -629,17 +630,18 @@ namespace TalleRex.Portal.Ecommerce
 
         protected void btnCancel_Click(object sender, EventArgs e)
         {
+            int? parentSubscriptionId = CartData.ParentSubscriptionId;
             CartData.Clear(CartDataType.General);
 
             // After clearing the cart, the user returns to the subscription list, or to the parent
             // subscription's add-ons when there is one.
-            if (!CartData.ParentSubscriptionId.HasValue)
+            if (!parentSubscriptionId.HasValue)
             {
                 Response.Redirect(EditUrl("UserID", PanelSecurity.SelectedUserId.ToString(), "subscriptions"));
             }
             else
             {
-                Response.Redirect(EditUrl("UserID", PanelSecurity.SelectedUserId.ToString(), "subscriptions_addons", "RecordId=" + CartData.ParentSubscriptionId.ToString()));
+                Response.Redirect(EditUrl("UserID", PanelSecurity.SelectedUserId.ToString(), "subscriptions_addons", "RecordId=" + parentSubscriptionId.ToString()));
             }
         }
 
