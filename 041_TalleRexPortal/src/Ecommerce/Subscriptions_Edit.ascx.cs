@@ -102,6 +102,7 @@ namespace TalleRex.Portal.Ecommerce
                 }
 
                 ddlPaymentProfile.SelectedValue = Subscription.PaymentProfileId?.ToString();
+                paymentProfilePopup.PaymentProfileId = ddlPaymentProfile.SelectedValue;
 
                 lblNextBillingAtValue.Text = Subscription.NextBillingAt.ToString();
                 lblCurrentBalanceValue.Text =
@@ -680,7 +681,7 @@ namespace TalleRex.Portal.Ecommerce
         {
             try
             {
-                ES.Services.Ecommerce.SetOverriddenPriceValue(Subscription.UserId, Subscription.Id, price, ProductPriceValueType.TotalPrice);
+                ES.Services.Ecommerce.SetOverriddenPriceValue(Subscription.UserId, Subscription.Id, price * (Quantity ?? 1), ProductPriceValueType.TotalPrice);
 
                 RefreshPrice();
 
