@@ -117,8 +117,7 @@ namespace TalleRex.Portal.Ecommerce
                     int.TryParse(row.Cells[1].Text, out invoiceId);
 
                     // A row whose amount or invoice id fails to parse, or is zero or negative,
-                    // gets an error message but does not stop the loop, and the save still goes
-                    // ahead with the rows that did parse.
+                    // gets an error message and nothing is saved.
                     if (invoiceId > 0 && paymentAmount > 0)
                     {
                         payments.Add(new EcInvoicePayments
@@ -131,6 +130,7 @@ namespace TalleRex.Portal.Ecommerce
                     else
                     {
                         ShowErrorMessage("Error processing invoices payments.");
+                        return;
                     }
                 }
 
