@@ -206,6 +206,33 @@ namespace TalleRex.Portal.Tests
         }
 
         [Fact]
+        public void PaymentCommentsAreShownToAPeerWhoseRoleGrantsThemAtLeastReadAndToNoOtherPeer()
+        {
+            var server = _site.Server;
+            server.Answers["/esUsers/GetUserById"] = "{\"UserId\":7,\"Username\":\"owner\",\"RoleId\":2,\"Role\":2,\"StatusId\":1}";
+            server.Answers["/esEcommerce/GetTransactionsDataSource"] = "[{\"CreatedAt\":\"2026-12-01T00:00:00\",\"TransactionTypeName\":\"Payment\",\"ProductName\":\"Web hosting\"," +
+                "\"PaymentProfileName\":\"Card\",\"Amount\":10.0,\"Balance\":0.0,\"Comment\":\"paid by check 1042\",\"Attachments\":\"\"}]";
+            server.Answers["/esEcommerce/GetTransactionsDataSourceCount"] = "1";
+            server.Answers["/esEcommerce/GetSubscriptionsBriefInfo"] = "{}";
+            server.Answers["/esPackages/GetPackage"] = "{\"PackageId\":3,\"UserId\":7}";
+            server.Answers["/esPackages/GetHostingPlanContext"] = "{\"QuotasArray\":[],\"GroupsArray\":[]}";
+            // Each role its own id: the portal keeps a role's modules for half an hour.
+            string Page(int peerRoleId, int access)
+            {
+                server.Answers["/esUsers/GetPeerRoleModules"] = "[{\"Page\":\"Ecommerce\",\"Control\":\"rowCommentPayment\",\"AccessType\":" + access + "}]";
+                var host = SignedIn("{\"UserId\":8,\"Username\":\"ann\",\"RoleId\":3,\"Role\":3,\"StatusId\":1,\"IsPeer\":true,\"PeerRoleId\":" + peerRoleId + ",\"OwnerId\":7}");
+                var page = host.Request("pid=Ecommerce&ctl=transactions&UserID=7");
+                Assert.True(page[0] == "200", page[1]);
+                Assert.Contains("Web hosting", page[1]);
+                return page[1];
+            }
+
+            Assert.DoesNotContain("paid by check 1042", Page(21, 0));
+            Assert.Contains("paid by check 1042", Page(22, 1));
+            Assert.Contains("paid by check 1042", Page(23, 50));
+        }
+
+        [Fact]
         public void TheSubscriptionsListOpenedFromItsTabIsSentOnceToItsAddressWithItsModuleAndShows()
         {
             var server = _site.Server;
