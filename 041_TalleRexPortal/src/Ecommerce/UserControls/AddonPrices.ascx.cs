@@ -117,9 +117,9 @@ namespace TalleRex.Portal.Ecommerce.UserControls
             }
             base.Page_Load(sender, e);
             productSelectorField.SetDisabledProducts(this.GetItems(SelectedState.All).ToArray());
-            // This runs after the Disabled check, so it can show the delete button again whenever
-            // the grid has rows.
-            btnDelete.Visible = GetGridViewItems(SelectedState.All).Any();
+            // This runs after the Disabled check, so it shows the delete button only while the
+            // control is enabled and the grid has rows.
+            btnDelete.Visible = !Disabled && GetGridViewItems(SelectedState.All).Any();
         }
 
         protected void btnAdd_Click(object sender, EventArgs e)
