@@ -125,15 +125,13 @@ namespace TalleRex.Portal.Ecommerce.UserControls
                 var creditCardEnabled = EcommercePolicy["CreditCardEnabled"] == true.ToString() || EcommercePolicy["CreditCardEnabled"] == null;
                 var bankAccountEnabled = EcommercePolicy["BankAccountEnabled"] == true.ToString() || EcommercePolicy["BankAccountEnabled"] == null;
 
-                // The requested value is unioned in before filtering, but CreditAccount is always
-                // dropped and CreditCard or BankAccount is dropped when its policy is off, so the
-                // value may be absent from the list and the SelectedValue assignment below can
-                // fail.
+                // The requested value is unioned in and always kept; of the other types only
+                // CreditCard and BankAccount are listed, each when its policy is on.
                 ddlPaymentType.DataSource = ES.Services.Ecommerce.GetPaymentProfileTypes(PanelRequest.UserID)
                     .Union(new PaymentProfileType[] { value })
                     .ToArray()
-                    .Where(paymentProfileType => paymentProfileType != PaymentProfileType.CreditAccount)
-                    .Where(p => (p == PaymentProfileType.CreditCard) && creditCardEnabled ||
+                    .Where(p => p == value ||
+                                (p == PaymentProfileType.CreditCard) && creditCardEnabled ||
                                 (p == PaymentProfileType.BankAccount) && bankAccountEnabled)
                     .Select(o => new { DisplayTitle = GetSharedLocalizedString("PaymentType." + o), ValueField = o.ToString() })
                     .ToArray();
