@@ -111,9 +111,9 @@ namespace TalleRex.Portal.Ecommerce.UserControls
                         var planId = p.ParentPlanId ?? ES.Services.Ecommerce.GetProductPrice(p.ParentPriceId.GetValueOrDefault()).PlanId;
                         var plan = items.Where(x => x.PlanId == planId).SingleOrDefault();
                         // Each parent plan is listed once even when it has several prices.
-                        if (!addons.Any(x => x.PlanId == planId))
+                        if (plan != null && !addons.Any(x => x.PlanId == planId))
                             addons.Add(plan);
-                        p.ParentPlanName = plan.Name;
+                        p.ParentPlanName = plan?.Name;
                     }
                     Prices = prices.ToArray();
                     addonPrices.SetProducts(addons.ToArray());
