@@ -80,7 +80,7 @@ namespace TalleRex.Portal.Ecommerce.UserControls
 
 		public void SetSelectedItems(ListItem[] items)
 		{
-			if (SelectionMode != ListSelectionMode.Multiple)
+			if (SelectionMode == ListSelectionMode.Multiple)
 				foreach (var item in items)
 					SetSelectedItem(item);
 		}
