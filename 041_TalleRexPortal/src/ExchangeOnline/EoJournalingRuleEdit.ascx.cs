@@ -68,8 +68,9 @@ namespace TalleRex.Portal.ExchangeOnline
                 }
             }
 
-            // Equal counts mean no row was checked, so no service call is made.
-            if (remainingSmartHosts.Count == gvSmartHosts.Rows.Count)
+            // Equal counts mean no row was checked, and an empty list would remove the last
+            // host, so in either case no service call is made.
+            if (remainingSmartHosts.Count == gvSmartHosts.Rows.Count || remainingSmartHosts.Count == 0)
             {
                 messageBox.ShowWarningMessage("JOURNALING_SELECT_SMARTHOSTS_TO_DELETE");
                 return;
