@@ -484,7 +484,7 @@ namespace TalleRex.Portal.ExchangeOnline
 					var quotaType = rbtnCreateQuotaSoft.Checked ? QuotaType.Soft : QuotaType.Hard;
 					result = ES.Services.CloudFolders.CreatePersonalFolder(PanelRequest.ItemID, accountId, folderName, createFolderSize, quotaType);
 
-					if (!string.IsNullOrEmpty(createDriveLetter.DriveLetter))
+					if (result.IsSuccess && !string.IsNullOrEmpty(createDriveLetter.DriveLetter))
 					{
 						result = ES.Services.CloudFolders.CreateMappedDrive(PanelRequest.ItemID, createDriveLetter.DriveLetter, folderName, folderName);
 					}
