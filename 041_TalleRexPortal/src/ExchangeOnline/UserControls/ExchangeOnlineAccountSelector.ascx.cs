@@ -383,7 +383,7 @@ namespace TalleRex.Portal.ExchangeOnline.UserControls
 				accounts.AddRange(res.Select(x => new ExchangeOnlineAccount
 				{
 					Id = x.MailRecipientGuid,
-					PrimaryEmailAddress = "-",
+					PrimaryEmailAddress = String.Empty,
 					DisplayName = x.Name,
 					SelectorGroupType = ExchangeOnlineAccountSelectorGroupType.PublicFolder
 				}));
