@@ -100,6 +100,11 @@ namespace TalleRex.Portal.ExchangeOnline.UserControls
             if (string.IsNullOrWhiteSpace(ComboBox.GetCurrentName()))
                 return;
             var currentList = (List<MailValue>)ViewState["CurrentData"];
+            if (currentList == null)
+            {
+                currentList = new List<MailValue>();
+                ViewState["CurrentData"] = currentList;
+            }
             // The new Id is one past the largest, not Count + 1, so Ids stay unique after
             // removals: Ids 1 and 3 give 4.
             var newId = currentList.Any()
