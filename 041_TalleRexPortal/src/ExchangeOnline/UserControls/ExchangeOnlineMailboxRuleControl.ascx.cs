@@ -395,14 +395,16 @@ namespace TalleRex.Portal.ExchangeOnline.UserControls
                 // The stored list is saved as values joined by "\r\n", so splitting on '\r' leaves
                 // a leading '\n' on every value but the first, and Trim removes it. For example,
                 // "A\r\nB" splits into "A" and "\nB", which trim to "A" and "B". Blank entries are
-                // dropped, so a null or empty list selects nothing. This loop only ever sets
-                // Selected to true; it never clears an item.
+                // dropped, so a null or empty list selects nothing. Earlier selections are cleared
+                // first, then this loop sets Selected to true for each stored value.
+                chkListApplySystemCategory.ClearSelection();
                 foreach (ListItem item in chkListApplySystemCategory.Items.Cast<ListItem>().Where(o => (rule.ApplySystemCategory ?? "").Split('\r').Select(o1 => o1.Trim()).Where(o1 => !string.IsNullOrEmpty(o1)).ToArray().Contains(o.Value)))
                 {
                     item.Selected = true;
                 }
                 tbCopyToFolder.Text = rule.CopyToFolder;
                 chkDeleteMessage.Checked = rule.DeleteMessage;
+                chkListDeleteSystemCategory.ClearSelection();
                 foreach (ListItem item in chkListDeleteSystemCategory.Items.Cast<ListItem>().Where(o => (rule.DeleteSystemCategory ?? "").Split('\r').Select(o1 => o1.Trim()).Where(o1 => !string.IsNullOrEmpty(o1)).ToArray().Contains(o.Value)))
                 {
                     item.Selected = true;
