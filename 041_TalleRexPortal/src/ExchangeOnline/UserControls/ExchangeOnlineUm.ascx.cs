@@ -13,14 +13,14 @@ namespace TalleRex.Portal.ExchangeOnline.UserControls
         private const string PoliciesKey = "PoliciesKey";
 
         /// <summary>
-        /// The triple braces let string.Format keep literal braces; Digits = 5 gives ^[\s\S]{5}$,
-        /// exactly five characters of any kind, not only digits.
+        /// The triple braces let string.Format keep literal braces; Digits = 5 gives ^\d{5}$,
+        /// exactly five digits.
         /// </summary>
-        private const string ExtensionNumberRegex = @"^[\s\S]{{{0}}}$";
+        private const string ExtensionNumberRegex = @"^\d{{{0}}}$";
         /// <summary>
-        /// A plus sign followed by 1 to 15 characters of any kind.
+        /// A plus sign followed by 1 to 15 digits.
         /// </summary>
-        private const string E164Regex = @"^\+[\s\S]{1,15}$";
+        private const string E164Regex = @"^\+\d{1,15}$";
         private const string SipRegex = @"^[\w!#$%&'*+\-/=?\^_`{|}~]+(\.[\w!#$%&'*+\-/=?\^_`{|}~]+)*@((([\-\w]+\.)+[a-zA-Z]{2,4})|(([0-9]{1,3}\.){3}[0-9]{1,3}))$";
 
         #region Properties
