@@ -19,7 +19,7 @@ namespace TalleRex.Portal.ExchangeOnline.UserControls.Tools.Filters
         {
             var smtpList = (items.Where(x => x.EmailAddress.ToLowerInvariant().Contains(SmtpProtocol))).ToList();
             // Addresses with no protocol prefix are kept as they are.
-            var list = items.Where(x => !x.EmailAddress.Contains(":"));
+            var list = items.Where(x => !x.EmailAddress.Contains(":")).ToList();
             smtpList.ForEach(x => x.EmailAddress = x.EmailAddress.Substring(SmtpProtocol.Length));
             smtpList.AddRange(list);
 
