@@ -183,6 +183,7 @@ namespace TalleRex.Portal.ExchangeServer.AllLocations
 					if (CurrentLocationId != SelectedLocationId)
 					{
 						DeallocateFromCurrentLocationAndAssignToNew();
+						return;
 					}
 
 					RedirectBack();
@@ -227,6 +228,17 @@ namespace TalleRex.Portal.ExchangeServer.AllLocations
 			if (result.IsSuccess)
 			{
 				helper.UpdateDeviceOrgLocationForIPAddresses(ips.ToArray(), SelectedLocationId);
+				RedirectBack();
+			}
+			else
+			{
+				if (CurrentLocationId > 0)
+				{
+					ES.Services.Servers.AllocateLocationPackageIPAddresses(
+						PanelSecurity.PackageId, PanelRequest.ItemID, ResourceGroup, Pool, addressIds.ToArray(), CurrentLocationId);
+				}
+
+				messageBox.ShowMessage(result, "IP_UPDATE_IP", "IP");
 			}
 		}
 
