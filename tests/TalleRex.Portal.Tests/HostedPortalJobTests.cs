@@ -268,6 +268,7 @@ namespace TalleRex.Portal.Tests
             server.Answers["/esCynedexStorageSpaces/GetStorageVolumesSupportedServices"] = "[]";
             server.Answers["/esExchangeServer/GetOrganizationStatisticsByOrganization"] = "{}";
             server.Answers["/esPackages/GetPackage"] = "{\"PackageId\":1,\"UserId\":1}";
+            server.Answers["/esPackages/GetMyPackages"] = "[{\"PackageId\":1,\"UserId\":1}]";
             server.Answers["/esOrganizations/GetOrganizations"] = "[]";
             server.Answers["/esMicrosoftOnlineServices/GetAzureUtilizationRecordsLastTime"] = "null";
             // An expired licence, verified and not renewed automatically: the top bar's notice icon says so and links to the licensing page.
@@ -293,6 +294,28 @@ namespace TalleRex.Portal.Tests
             Assert.True(signedOut[0] == "302" && signedOut[1].Contains("pid=Login"), signedOut[1]);
             var next = host.Request("pid=Home");
             Assert.True(next[0] == "302" && next[1].Contains("pid=Login"), next[1]);
+        }
+
+        [Fact]
+        public void TheDashboardReportListsTheOrganizationsOfTheAdministratorsOwnSpaces()
+        {
+            var server = _site.Server;
+            var admin = "{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}";
+            foreach (var (path, json) in new[] { ("/esUsers/GetUserById", admin), ("/esUsers/GetUserSettings", "{}"), ("/esServers/CheckServiceExists", "false"),
+                ("/esEcommerce/AllowUpdateCustomerProfile", "false"), ("/esServers/GetServersWithServices", "[]"),
+                ("/esCynedexStorageSpaces/GetStorageVolumesSupportedServices", "[]"), ("/esMicrosoftOnlineServices/GetAzureUtilizationRecordsLastTime", "null"),
+                ("/esPackages/GetPackage", "{\"PackageId\":1,\"UserId\":1}"), ("/esPackages/GetMyPackages", "[{\"PackageId\":5,\"UserId\":7}]"),
+                ("/esOrganizations/GetOrganizations", "[{\"Id\":4,\"Name\":\"Contoso\"}]"),
+                ("/esOrganizations/GetOrganizationO365Settings", "{\"TenantId\":\"6f0c1c9e-0000-4000-8000-000000000004\",\"OrganizationAzureSettings\":{\"SubscriptionId\":\"s1\"}}") })
+                server.Answers[path] = json;
+            var host = SignedIn(admin);
+
+            // Asked for as the menu links it, with no space in the address: the customers are the organizations under the administrator's spaces.
+            var page = host.Request("pid=DashboardReport");
+
+            Assert.True(page[0] == "200", page[1]);
+            Assert.Contains("<option value=\"4\">Contoso</option>", page[1]);
+            Assert.Contains("\"packageId\":5", server.Bodies[server.Paths.LastIndexOf("/esOrganizations/GetOrganizations")]);
         }
 
         [Fact]

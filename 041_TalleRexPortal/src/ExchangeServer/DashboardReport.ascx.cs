@@ -79,8 +79,7 @@ namespace TalleRex.Portal.ExchangeServer
         {
             var ctrl = (BootstrapDropDownList)sender;
             int userId = PanelSecurity.EffectiveUserId;
-            var package = ES.Services.Packages.GetPackage(userId);
-            var orgs = ES.Services.Organizations.GetOrganizations(package.PackageId, true);
+            var orgs = ES.Services.Packages.GetMyPackages(userId).SelectMany(p => ES.Services.Organizations.GetOrganizations(p.PackageId, true));
             ctrl.Items.Add(new ListItem { Value = "0", Text = (string)GetLocalResourceObject("AllHostedOrgs") });
 
             foreach (var org in orgs.OrderBy(o => o.Name))
