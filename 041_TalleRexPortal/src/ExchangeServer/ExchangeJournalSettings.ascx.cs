@@ -14,6 +14,8 @@ namespace TalleRex.Portal.ExchangeServer
 {
     public partial class ExchangeJournalSettings : TalleRexModuleBase
     {
+        private bool settingsSaved;
+
         #region agModel
         /// <summary>
         /// Wraps each smart host string in an object with an Item property, so the grid can bind
@@ -127,6 +129,11 @@ namespace TalleRex.Portal.ExchangeServer
             {
                 messageBox.ShowWarningMessage("JOURNALING_SELECT_SMARTHOSTS_TO_DELETE");
             }
+            if (newSmartHosts.Count == 0)
+            {
+                messageBox.ShowErrorMessage("EXCHANGE_JOURNALING_PLEASE_ADD_SMARTHOST");
+                return;
+            }
             try
             {
                 int result = ES.Services.ExchangeServer.SetSendConnector(PanelRequest.ItemID, PanelRequest.AccountID, newSmartHosts.ToArray(), GetCurrentMaxMessageSize());
@@ -170,6 +177,8 @@ namespace TalleRex.Portal.ExchangeServer
         protected void btnExit_Click(object sender, EventArgs e)
         {
             SaveMaxMessageSize();
+            if (!settingsSaved)
+                return;
             Response.Redirect(PortalUtils.EditUrl("ItemID", PanelRequest.ItemID.ToString(),
                "jrules",
                "SpaceID=" + PanelSecurity.PackageId.ToString()));
@@ -213,6 +222,8 @@ namespace TalleRex.Portal.ExchangeServer
                 int result = ES.Services.ExchangeServer.SetSendConnector(PanelRequest.ItemID, PanelRequest.AccountID, newSmartHosts.ToArray(), messageSize);
                 if (result < 0)
                     messageBox.ShowResultMessage(result);
+                else
+                    settingsSaved = true;
             }
             catch (Exception ex)
             {
