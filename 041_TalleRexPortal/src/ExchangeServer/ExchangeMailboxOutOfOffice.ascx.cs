@@ -12,6 +12,7 @@ namespace TalleRex.Portal.ExchangeServer
     public class ExchangeMailboxOutOfOffice : TalleRexModuleBase
     {
         private PackageContext cntx;
+        private bool settingsSaved;
         protected EnableAsyncTasksSupport asyncTasks;
         protected MailboxTitle MailboxTitle;
         protected MailboxTabs tabs;
@@ -124,6 +125,7 @@ namespace TalleRex.Portal.ExchangeServer
                     return;
                 }
 
+                settingsSaved = true;
                 messageBox.ShowSuccessMessage("EXCHANGE_UPDATE_MAILBOX_OOO");
                 // Reloads from the server so the form shows what was actually stored.
                 BindSettings();
@@ -142,6 +144,8 @@ namespace TalleRex.Portal.ExchangeServer
         protected void btnSaveExit_Click(object sender, EventArgs e)
         {
             SaveSettings();
+            if (!settingsSaved)
+                return;
             Response.Redirect(PortalUtils.EditUrl("ItemID", PanelRequest.ItemID.ToString(), "mailboxes",
                 "SpaceID=" + PanelSecurity.PackageId));
         }
