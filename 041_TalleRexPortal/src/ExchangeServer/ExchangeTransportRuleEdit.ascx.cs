@@ -451,7 +451,7 @@ namespace TalleRex.Portal.ExchangeServer
                 this.RedirectToRules();
                 return;
             }
-            OnMessage(MessageBoxType.Information, "EXCHANGE_UPDATE_TRANSPORT_RULE", null);
+            OnMessage(MessageBoxType.Success, "EXCHANGE_UPDATE_TRANSPORT_RULE", null);
         }
         protected void btnSaveExit_Click(object sender, EventArgs e)
         {
