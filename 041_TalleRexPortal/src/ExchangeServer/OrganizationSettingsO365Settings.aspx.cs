@@ -141,6 +141,7 @@ namespace TalleRex.Portal.ExchangeServer
             // The OAuth error keys are cleared at the end of every load, after
             // ProcessCallBackOAuthRequest has shown them. An error is therefore displayed once and
             // does not come back on the next postback.
+            Session[OauthErrorExceptionSessionKey] = "";
             Session[OauthErrorSessionKey] = "";
             Session[OauthErrorDescriptionSessionKey] = "";
         }
@@ -394,9 +395,9 @@ namespace TalleRex.Portal.ExchangeServer
             {
                 tableAdminServices.Visible = true;
 
-                // The stored username must contain '@'. The part after it forms the Azure portal
+                // The part of the stored username after '@', if any, forms the Azure portal
                 // link.
-                string domain = settings.Username.Split('@')[1];
+                string domain = settings.Username != null && settings.Username.Contains("@") ? settings.Username.Split('@')[1] : "";
                 anchorAzurePortal.HRef = "https://portal.azure.com/" + domain;
                 anchorO365Portal.HRef = String.Format("https://portal.office.com/Partner/BeginClientSession.aspx?CTID={0}&CSDEST=o365admincenter", settings.TenantId);
 
@@ -589,7 +590,7 @@ namespace TalleRex.Portal.ExchangeServer
                                 {
                                     // With "##.00", a budget of 0 shows as ".00" and 5 shows as
                                     // "5.00".
-                                    txtAzureBudget.Text = budget.Value.ToString("##.00", CultureInfo.InvariantCulture);
+                                    txtAzureBudget.Text = budget.Value.ToString("##.00", CultureInfo.CurrentCulture);
                                 }
 
                                 chEnableSendingConsumedReport.Checked = settings.OrganizationAzureSettings.SendConsumptionReport;
@@ -636,7 +637,7 @@ namespace TalleRex.Portal.ExchangeServer
         private void BindAzureSubscriptionsList(string subscriptionId)
         {
             var azureSubscriptions = ES.Services.MicrosoftOnline.GetExistingAzureSubscriptions(PanelRequest.ItemID)
-                .Where(s => s.State == MosSubscriptionState.Active)
+                .Where(s => s.State == MosSubscriptionState.Active || s.Id.ToString("D").ToLower() == subscriptionId)
                 .Select(s => new ListItem { Value = s.Id.ToString("D").ToLower(), Text = s.FriendlyName })
                 .ToList();
 
@@ -844,8 +845,8 @@ namespace TalleRex.Portal.ExchangeServer
                     if (decimal.TryParse(txtAzureBudget.Text, out tmpBudjet))
                     {
                         // The budget is stored as a whole number, so the fraction is cut off. For
-                        // example, 120.75 becomes 120. Parsing uses the current culture, while the
-                        // field is filled with the invariant culture.
+                        // example, 120.75 becomes 120. Parsing uses the current culture, as does
+                        // filling the field.
                         settings.OrganizationAzureSettings.Budget = (int)tmpBudjet;
 
                         try
