@@ -157,6 +157,7 @@ namespace TalleRex.Portal.ExchangeServer
 				// A missing destination, or a password that is blank or only whitespace, returns
 				// with no message.
 				if (destinationItemID < 1
+				    || destinationItemID == PanelRequest.ItemID
 				    || string.IsNullOrWhiteSpace(pass))
 				{
 					return;
