@@ -217,8 +217,8 @@ namespace TalleRex.Portal.ExchangeServer
 			var quotaType = isSoft ? Providers.Base.OS.QuotaType.Soft : Providers.Base.OS.QuotaType.Hard;
 
 			result = ES.Services.CloudFolders.CreatePersonalFolder(PanelRequest.ItemID, accountId, folderName, folderSize, quotaType);
-			// The created folder's URL comes back in AdditionalInfo and is needed for the drive
-			// mapping and the web-editing list.
+			// The created folder's URL comes back in AdditionalInfo and is needed for the
+			// web-editing list.
 			var folderUrl = (result as Providers.Base.ResultObjects.ResultObject)?.AdditionalInfo;
 			if (!result.IsSuccess)
 			{
@@ -228,7 +228,7 @@ namespace TalleRex.Portal.ExchangeServer
 			// An empty drive letter skips the mapping.
 			if (!string.IsNullOrEmpty(driveLetter))
 			{
-				result = ES.Services.CloudFolders.CreateMappedDrive(PanelRequest.ItemID, driveLetter, folderName, folderUrl);
+				result = ES.Services.CloudFolders.CreateMappedDrive(PanelRequest.ItemID, driveLetter, folderName, folderName);
 				if (!result.IsSuccess)
 				{
 					return result;
@@ -237,7 +237,7 @@ namespace TalleRex.Portal.ExchangeServer
 
 			// Web editing is passed as off for a new folder, so the user is not in its editing
 			// list.
-			result = UpdateOwaAccount(folderUrl, string.Empty, false);
+			result = UpdateOwaAccount(folderName, folderUrl, false);
 
 			return result;
 		}
