@@ -194,7 +194,7 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
 
 		public void SetSelectedItems(ExchangeAccount[] items)
 		{
-			if (SelectionMode != ListSelectionMode.Multiple)
+			if (SelectionMode == ListSelectionMode.Multiple)
 			{
 				foreach (ExchangeAccount item in items)
 				{
