@@ -36,7 +36,10 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
             // carry over.
             hdUpdateError.Value = "";
 
-            LoadImportDialog();
+            if (!Page.IsPostBack)
+            {
+                LoadImportDialog();
+            }
         }
 
         private void LoadImportDialog()
