@@ -81,7 +81,7 @@ function BootstrapMenuListSelect(link)
 
                 // Location and online-only come from other naming containers, so posted keys are
                 // matched by substring. The first match wins.
-                var suffix = Request.Form.AllKeys.FirstOrDefault(x => x.Contains("OrganizationLocationId") && x.Contains("ddlLocation") && x.Contains("SelectedValue"));
+                var suffix = Request.Form.AllKeys.FirstOrDefault(x => x.Contains("OrganizationLocationId") && x.Contains("ddlLocation"));
                 if (!string.IsNullOrEmpty(suffix))
                 {
                     string rawLocId = Request.Form[suffix];
@@ -111,11 +111,11 @@ function BootstrapMenuListSelect(link)
                     tblDeviceProperties.Update();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Failures are reported through the uiError hidden field instead of failing the
                 // page.
-                uiError.Value = "Filter failed. Error " + ex.Message + ", " + ex.InnerException?.Message + ". Stack: " + ex.StackTrace;
+                uiError.Value = "Filter failed.";
             }
         }
 
