@@ -83,6 +83,7 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
                 // "".
                 if (LocationIdInt > 0)
                 {
+                    BindVariables();
                     return ES.Services.Organizations.GetOrganizationLocation(_orgId, LocationIdInt).LocationId;
                 }
                 return "";
@@ -93,6 +94,7 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
         {
             get
             {
+                BindVariables();
                 return PackagesHelper.IsQuotaEnabled(_packageId, "HostedSolution.Locations");
             }
         }
