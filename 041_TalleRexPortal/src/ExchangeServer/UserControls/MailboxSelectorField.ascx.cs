@@ -325,7 +325,7 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
                 PanelRequest.ItemID,
                 PanelRequest.UserID,
                 MailboxesEnabled,
-                MailboxesEnabled,
+                SharedMailboxesEnabled,
                 ContactsEnabled,
                 DistributionListsEnabled,
                 true,
