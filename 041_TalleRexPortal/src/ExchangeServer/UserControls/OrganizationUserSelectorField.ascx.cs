@@ -250,9 +250,8 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
 
         public void SetSelectedItems(OrganizationUser[] items)
         {
-            // Does nothing when SelectionMode is Multiple; otherwise each item is selected in
-            // turn.
-            if (SelectionMode != ListSelectionMode.Multiple)
+            // Does nothing unless SelectionMode is Multiple; then each item is selected in turn.
+            if (SelectionMode == ListSelectionMode.Multiple)
             {
                 foreach (OrganizationUser item in items)
                 {
