@@ -123,9 +123,9 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
 			}
 
 			// A cached wider period already holds every needed sample, so it is only filtered;
-			// e.g. cached 1w, requested 6h keeps the last 6 hours. The filter uses local time
-			// while the fetch uses UTC.
-			return deviceResult.Item2.Where(o => o.Date > DateTime.Now - period);
+			// e.g. cached 1w, requested 6h keeps the last 6 hours. The filter and the fetch
+			// both use UTC.
+			return deviceResult.Item2.Where(o => o.Date > DateTime.UtcNow - period);
 		}
 
 		private static Tuple<TimeSpan, TelemetryInfo[]> GetTelemtryFromCache(string key, int deviceId, TimeSpan period)
@@ -205,8 +205,8 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
 				// period, in the same per-1024 units as the plotted points.
 				area.AxisY.Maximum = data.Max(o =>
 				{
-					var sentBytesPerSec = (double)(o.Value.FirstOrDefault(o1 => o1.Name == network.Name)?.SentBytesPerSec / 1024);
-					var recievedBytesPerSec = (double)(o.Value.FirstOrDefault(o1 => o1.Name == network.Name)?.ReceivedBytesPerSec / 1024);
+					var sentBytesPerSec = (double)((o.Value.FirstOrDefault(o1 => o1.Name == network.Name)?.SentBytesPerSec / 1024) ?? 0);
+					var recievedBytesPerSec = (double)((o.Value.FirstOrDefault(o1 => o1.Name == network.Name)?.ReceivedBytesPerSec / 1024) ?? 0);
 					return Math.Max(sentBytesPerSec, recievedBytesPerSec);
 				});
 
@@ -230,14 +230,14 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
 
 				recievedSeries.Points.DataBind(
 					data.Select(o => new { o.Key, Value = o.Value.FirstOrDefault(o1 => o1.Name == network.Name) })
-					.Select(o => new { o.Key, o.Value.ReceivedBytesPerSec })
+					.Select(o => new { o.Key, ReceivedBytesPerSec = o.Value?.ReceivedBytesPerSec })
 					.Select(o => new { o.Key, Value = o.ReceivedBytesPerSec / 1024 })
 					.ToArray(),
 					"Key", "Value", string.Empty);
 
 				sentSeries.Points.DataBind(
 					data.Select(o => new { o.Key, Value = o.Value.FirstOrDefault(o1 => o1.Name == network.Name) })
-					.Select(o => new { o.Key, o.Value.SentBytesPerSec })
+					.Select(o => new { o.Key, SentBytesPerSec = o.Value?.SentBytesPerSec })
 					.Select(o => new { o.Key, Value = o.SentBytesPerSec / 1024 })
 					.ToArray(),
 					"Key", "Value", string.Empty);
