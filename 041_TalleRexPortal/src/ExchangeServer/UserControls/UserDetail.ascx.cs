@@ -357,7 +357,7 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
 				// ServiceLevel reads 0.
 				if (ddlServiceLevels.Items.FindByValue(slItem.LevelId.ToString()) != null)
 				{
-					ddlServiceLevels.Items.FindByValue("0").Selected = false;
+					ddlServiceLevels.ClearSelection();
 					ddlServiceLevels.Items.FindByValue(slItem.LevelId.ToString()).Selected = true;
 				}
 
