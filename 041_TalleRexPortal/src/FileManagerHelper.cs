@@ -15,7 +15,7 @@ namespace TalleRex.Portal
         public static void DownloadFile(HttpResponse response, int packageId, string filePath, string cookieNameForDetection = "file_manager_helper_downloaded")
         {
             response.Clear();
-            response.AddHeader("Content-Disposition", "attachment; filename=" + System.IO.Path.GetFileName(filePath));
+            response.AddHeader("Content-Disposition", "attachment; filename=\"" + System.IO.Path.GetFileName(filePath) + "\"");
             response.ContentType = "application/octet-stream";
             // Sets a cookie that lets the page tell a download response has arrived. The name can
             // be overridden.
@@ -61,7 +61,7 @@ namespace TalleRex.Portal
         public static void DownloadFile(HttpResponse response, string fileName, byte[] fileData, string cookieNameForDetection = "file_manager_helper_downloaded")
         {
             response.Clear();
-            response.AddHeader("Content-Disposition", "attachment; filename=" + fileName);
+            response.AddHeader("Content-Disposition", "attachment; filename=\"" + fileName + "\"");
             response.ContentType = "application/octet-stream";
             response.SetCookie(new HttpCookie(cookieNameForDetection, "true"));
             response.BinaryWrite(fileData);
