@@ -18,8 +18,9 @@ namespace TalleRex.Portal.Lync
     public partial class EditSkypeWorkflow : TalleRexModuleBase
     {
         /// <summary>
-        /// Kept in view state so it survives postbacks. It is set only when an existing workflow is
-        /// loaded and stays null for a new one. Save sends it as the workflow identity.
+        /// Kept in view state so it survives postbacks. It is set when an existing workflow is
+        /// loaded, and for a new one stays null until its first save. Save sends it as the workflow
+        /// identity.
         /// </summary>
         private string IdentityName
         {
@@ -430,9 +431,9 @@ namespace TalleRex.Portal.Lync
 
                 if (saveResult)
                 {
-                    // Later saves from this page send this value as the identity. The primary URI
-                    // is locked, as in edit mode.
-                    IdentityName = rgs.Name;
+                    // Later saves from this page send the kept identity, or this name after a
+                    // new workflow is first saved. The primary URI is locked, as in edit mode.
+                    if (IdentityName == null) IdentityName = rgs.Name;
                     txtPrimaryUri.Enabled = false;
                     messageBox.ShowSuccessMessage("UPDATE_LYNC_RGSWORKFLOW");
                 }
