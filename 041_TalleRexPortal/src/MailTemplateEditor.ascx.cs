@@ -186,7 +186,7 @@ namespace TalleRex.Portal
             ddlAipLabel.DataBind();
             // The template's saved label id is selected only after DataBind, because selection
             // needs the items to exist.
-            ddlAipLabel.SelectedValue = mailTemplate.AipLabelId;
+            Utils.SelectListItem(ddlAipLabel, mailTemplate.AipLabelId);
         }
 
         private void SaveSettings()
