@@ -121,6 +121,8 @@ namespace TalleRex.Portal
 			offer.OfferId = txtOfferId.Text.Trim();
 			offer.DisplayName = txtDisplayName.Text;
 			offer.OfferUrl = txtOfferUrl.Text;
+			offer.IsAddOn = chkIsAddon.Checked;
+			offer.UnitType = txtUnitType.Text;
 			offer.LicenseAgreementType = (O365AgreementType)Enum.Parse(typeof(O365AgreementType), ddlLicenseAgreementType.SelectedValue);
 			offer.Prices = priceControl.GetPrices(offer.OfferId);
 			offer.ResourceGroups = resourceGroupsEditor.GetSelectedItems().ToList();
