@@ -211,11 +211,19 @@ namespace TalleRex.Portal.ProviderControls
                     settings["PartnerPassword"] = txtPartnerPassword.Text;
                 }
 
-                // A fresh client id and key are made on every save, whatever the checkbox says;
-                // the checkbox only sets RegisterResellerClient to "True" or "False". The "n"
+                // A fresh client id and key are made on save unless the checkbox keeps the stored
+                // ones; the checkbox also sets RegisterResellerClient to "True" or "False". The "n"
                 // format gives 32 hex digits without hyphens.
-                settings["ResellerClientId"] = Guid.NewGuid().ToString("n");
-                settings["ResellerClientSecret"] = MosProviderHelper.GenerateAes256BitKey();
+                if (chkUseExistingResellerClient.Checked)
+                {
+                    settings["ResellerClientId"] = settingsDictionary["ResellerClientId"];
+                    settings["ResellerClientSecret"] = settingsDictionary["ResellerClientSecret"];
+                }
+                else
+                {
+                    settings["ResellerClientId"] = Guid.NewGuid().ToString("n");
+                    settings["ResellerClientSecret"] = MosProviderHelper.GenerateAes256BitKey();
+                }
                 settings["RegisterResellerClient"] = (!chkUseExistingResellerClient.Checked).ToString();
                 settings["AzureRegion"] = txtAzureRegion.Text;
                 settings["AzureCurrency"] = txtAzureCurrency.Text;
