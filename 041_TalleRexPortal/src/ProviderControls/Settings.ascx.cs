@@ -22,6 +22,7 @@ namespace TalleRex.Portal.ProviderControls
 
 		protected void Page_Load(object sender, EventArgs e)
 		{
+			Page.RegisterRequiresViewStateEncryption();
 		}
 
 		public void BindSettings(StringDictionary settings)
@@ -29,7 +30,7 @@ namespace TalleRex.Portal.ProviderControls
 			txtServiceUrl.Text = settings["ServiceUrl"];
 			txtUsername.Text = settings["AdminUsername"];
 
-			// The stored password is kept in view state across postbacks so SaveSettings can reuse
+			// The stored password is kept in encrypted view state across postbacks so SaveSettings can reuse
 			// it; the row showing it is hidden when it is empty.
 			ViewState["PWD"] = settings["AdminPassword"];
 			rowPassword.Visible = (string)ViewState["PWD"] != "";
