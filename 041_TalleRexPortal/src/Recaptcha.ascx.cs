@@ -52,7 +52,7 @@ namespace TalleRex.Portal
             {
                 this.MessageBox.ShowErrorMessage(string.Empty, ex);
 
-                return RecaptchaVerificationResult.Success;
+                return RecaptchaVerificationResult.UnknownError;
             }
         }
     }

@@ -56,6 +56,27 @@ namespace TalleRex.Portal.Tests
             Assert.Equal(new[] { "ann", "bob" }, attempts.LastUsernames.ToArray());
         }
 
+        private class Captcha : TalleRex.Portal.Recaptcha
+        {
+            public Captcha()
+            {
+                MessageBox = new TalleRex.Portal.UserControls.SimpleMessageBox();
+            }
+        }
+
+        [Fact]
+        public void CaptchaIsNotPassedWhenItsSettingsCannotBeRead()
+        {
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            HttpContext.Current = new HttpContext(new HttpRequest("Default.aspx", "http://localhost/Default.aspx?pid=Login&ctl=restore_password_code", "pid=Login&ctl=restore_password_code"), new HttpResponse(new StringWriter()));
+            // The stand-in has no answer for /esAuth/GetRecaptchaSettings, so the settings cannot be read.
+
+            var result = new Captcha().Result();
+
+            Assert.Equal(new[] { "/esAuth/GetRecaptchaSettings" }, _server.Paths.ToArray());
+            Assert.NotEqual(TalleRex.EnterpriseServer.Base.Common.WebPortal.Recaptcha.RecaptchaVerificationResult.Success, result);
+        }
+
         [Fact]
         public void ResentCodeIsSixDigitsKeptByTheServerAndSentAsKept()
         {
