@@ -31,8 +31,9 @@ namespace TalleRex.Portal.ScheduleTaskControls
             this.SetParameter(chkSendToAdmin, NOTIFY_ON_ADMIN);
             this.SetParameter(txtCustomerItemId, CUSTOMER_ITEM_ID);
             this.SetParameter(txtEmail, ADMIN_EMAIL_ADDRESSES_TO_NOTIFY);
-            // If the stored id is not among the listed items, setting SelectedValue can throw.
-            ddlCustomerItemId.SelectedValue = txtCustomerItemId.Text;
+            // SelectedValue is set only when the stored id is among the listed items.
+            if (ddlCustomerItemId.Items.FindByValue(txtCustomerItemId.Text) != null)
+                ddlCustomerItemId.SelectedValue = txtCustomerItemId.Text;
         }
 
         public override ScheduleTaskParameterInfo[] GetParameters()
