@@ -52,7 +52,8 @@ namespace TalleRex.Portal.ScheduleTaskControls
             SetParameter(txtEmail, ADMIN_EMAIL_ADDRESSES_TO_NOTIFY);
             // The saved id passes through the text box into the drop-down. GetParameters reads the
             // drop-down, not the text box.
-            ddlCustomerItemId.SelectedValue = txtCustomerItemId.Text;
+            if (ddlCustomerItemId.Items.FindByValue(txtCustomerItemId.Text) != null)
+                ddlCustomerItemId.SelectedValue = txtCustomerItemId.Text;
         }
 
         public override ScheduleTaskParameterInfo[] GetParameters()
