@@ -53,7 +53,8 @@ namespace TalleRex.Portal.ScheduleTaskControls
             SetParameter(txtEmail, EMAIL);
             // The saved id is copied through txtCustomerItemId into the drop-down. GetParameters
             // reads the drop-down, so the text box is never written back.
-            ddlCustomerItemId.SelectedValue = txtCustomerItemId.Text;
+            if (ddlCustomerItemId.Items.FindByValue(txtCustomerItemId.Text) != null)
+                ddlCustomerItemId.SelectedValue = txtCustomerItemId.Text;
         }
 
         public override ScheduleTaskParameterInfo[] GetParameters()
