@@ -269,6 +269,35 @@ namespace TalleRex.Portal.Tests
             Assert.Equal(CleanAuditLog.NumberOfDaysParam, saved.ParameterId);
             Assert.Equal("90", saved.ParameterValue);
         }
+
+        private class OverageReportEditor : CloudFoldersOverageReport
+        {
+            public OverageReportEditor(bool postBack)
+            {
+                txtEmail = new TextBox();
+                txtOrganizationId = new TextBox();
+                chkIncludeSharedFolders = new TalleRex.Portal.SkinControls.SimpleCheckBox();
+                chkIncludePersonalFolders = new TalleRex.Portal.SkinControls.SimpleCheckBox();
+                // A page outside a hosted application, made without its constructor; Mono's Page keeps IsPostBack in
+                // this field.
+                Page = (System.Web.UI.Page)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(System.Web.UI.Page));
+                typeof(System.Web.UI.Page).GetField("isPostBack", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(Page, postBack);
+            }
+
+            public TextBox Organization => txtOrganizationId;
+            public void Load() => Page_Load(this, EventArgs.Empty);
+        }
+
+        [Fact]
+        public void ScheduleTaskEditorSavesTheOrganizationTypedBeforeThePostBackThatSavesIt()
+        {
+            var editor = new OverageReportEditor(true);
+            editor.Organization.Text = "org1";
+
+            editor.Load();
+
+            Assert.Equal("org1", editor.GetParameters().Single(p => p.ParameterId == "ORGANIZATION_ID").ParameterValue);
+        }
     }
 
     /// <summary>

@@ -13,9 +13,10 @@ namespace TalleRex.Portal.ScheduleTaskControls
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            // Cleared on every load, postbacks included, so any ORGANIZATION_ID it held is dropped
+            // Cleared on the first load only, so a value entered by the user survives the postback
             // unless SetParameters fills it again later.
-            txtOrganizationId.Text = "";
+            if (!Page.IsPostBack)
+                txtOrganizationId.Text = "";
         }
 
         public override void SetParameters(ScheduleTaskParameterInfo[] parameters)
