@@ -28,12 +28,13 @@ namespace TalleRex.Portal.ScheduleTaskControls
 		readonly string WINDOWS_IS_NOT_ACTIVATED = "WINDOWS_IS_NOT_ACTIVATED";
 
 		/// <summary>
-		/// Clears the organisation text box on each load; GetParameters saves this text box, so
+		/// Clears the organisation text box on the initial load only; GetParameters saves this text box, so
 		/// ORGANIZATION_ID is saved as whatever it holds at that point.
 		/// </summary>
 		protected void Page_Load(object sender, EventArgs e)
 		{
-			txtOrganizationId.Text = "";
+			if (!Page.IsPostBack)
+				txtOrganizationId.Text = "";
 		}
 
 		/// <summary>
