@@ -51,10 +51,12 @@ namespace TalleRex.Portal.ScheduleTaskControls
 
 			// The organization must be selected before MailboxSmtpAddressBind runs, because that
 			// method parses this value to load the mailboxes.
-			ddlOrganizationId.SelectedValue = txtOrganizationId.Text;
-			ddlMailboxSmtpAddress.SelectedValue = txtMailboxSmtpAddress.Text;
+			if (ddlOrganizationId.Items.FindByValue(txtOrganizationId.Text) != null)
+				ddlOrganizationId.SelectedValue = txtOrganizationId.Text;
 			SetParameter(cbRemoveScheduleAfterExecution, REMOVE_SCHEDULE_AFTER_EXECUTION);
 			MailboxSmtpAddressBind();
+			if (ddlMailboxSmtpAddress.Items.FindByValue(txtMailboxSmtpAddress.Text) != null)
+				ddlMailboxSmtpAddress.SelectedValue = txtMailboxSmtpAddress.Text;
 		}
 
 		public override ScheduleTaskParameterInfo[] GetParameters()
