@@ -7,7 +7,8 @@ namespace TalleRex.Portal.ScheduleTaskControls
 		protected void Page_Load(object sender, EventArgs e)
 		{
 			string currentUrl = Request.Url.AbsoluteUri;
-			txtPortalUrl.Text = currentUrl.Substring(0, currentUrl.IndexOf("default.aspx", StringComparison.OrdinalIgnoreCase) - 1) ?? "";
+			int pageIndex = currentUrl.IndexOf("default.aspx", StringComparison.OrdinalIgnoreCase);
+			txtPortalUrl.Text = (pageIndex > 0 ? currentUrl.Substring(0, pageIndex - 1) : Request.Url.GetLeftPart(UriPartial.Path).TrimEnd('/')) ?? "";
 		}
 
 		public override void SetParameters(ScheduleTaskParameterInfo[] parameters)
