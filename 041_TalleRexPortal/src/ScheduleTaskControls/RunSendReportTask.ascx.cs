@@ -318,7 +318,12 @@ namespace TalleRex.Portal.ScheduleTaskControls
                 // returned by the add is kept for later saves.
                 if (info.ScheduleId == 0)
                 {
-                    scheduleId.Value = ES.Services.Scheduler.AddScheduleWithNoRestrictions(info).ToString();
+                    var result = ES.Services.Scheduler.AddScheduleWithNoRestrictions(info);
+                    if (result < 0)
+                    {
+                        throw new Exception(GetSharedLocalizedString("Error." + (-result)));
+                    }
+                    scheduleId.Value = result.ToString();
                 }
                 else
                 {
@@ -332,6 +337,10 @@ namespace TalleRex.Portal.ScheduleTaskControls
             }
             catch (Exception ex)
             {
+                if (e == null)
+                {
+                    throw;
+                }
                 MessageHelper.RenderMessage(MessageBoxType.Error, "Save Schedule", ex.Message, ex);
             }
         }
