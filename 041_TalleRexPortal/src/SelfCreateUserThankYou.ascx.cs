@@ -16,7 +16,7 @@ namespace TalleRex.Portal
 				UserSettings webPortalSettings = ES.Services.UsersNoSecure.GetUserSettings(1, "SelfCreatedCustomersPolicy");
 				// Each "##" in the stored text becomes a single "#", e.g. "No. ##5" shows as "No.
 				// #5".
-				ThankYou = webPortalSettings["SelfCreatedCustomersThankYou"].Replace("##", "#");
+				ThankYou = (webPortalSettings["SelfCreatedCustomersThankYou"] ?? string.Empty).Replace("##", "#");
 			}
 		}
 	}
