@@ -199,9 +199,9 @@ namespace TalleRex.Portal
                 listItem.Attributes.Add("PrimaryServerId", serverMachine.PrimaryServerId.ToString());
                 listItem.Attributes.Add("data-category", "Server Machines");
                 
-                // Every machine starts out selected; SetSelectedServerMachines clears this when
-                // specific selections are given.
-                listItem.Selected = true;
+                // In multiple selection every machine starts out selected; SetSelectedServerMachines
+                // clears this when specific selections are given.
+                listItem.Selected = SelectionMode != ListSelectionMode.Single;
 
                 listItems.Add(listItem);
             }
