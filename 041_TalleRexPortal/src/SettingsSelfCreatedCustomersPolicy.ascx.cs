@@ -12,12 +12,13 @@ namespace TalleRex.Portal
     public partial class SettingsSelfCreatedCustomersPolicy : TalleRexControlBase, IUserSettingsEditorControl
     {
         /// <summary>
-        /// Reloads the stored text on every render, so the editor always shows the saved value
-        /// after a postback.
+        /// Loads the stored text on the first render, so the editor shows the saved value
+        /// without discarding input entered before a postback.
         /// </summary>
         protected void Page_PreRender(object sender, EventArgs e)
         {
-            RestoreSettingsFromDb();
+            if (!IsPostBack)
+                RestoreSettingsFromDb();
         }
 
         public void BindSettings(UserSettings settings)
