@@ -22,6 +22,7 @@ namespace TalleRex.Portal.SkinControls.Bootstrap
         /// </summary>
         public override void RenderControl(HtmlTextWriter writer)
         {
+            if (!Visible) return;
             BuildItems(writer, Items, true);
         }
 
