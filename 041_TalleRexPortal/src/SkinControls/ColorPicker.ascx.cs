@@ -18,8 +18,8 @@ namespace TalleRex.Portal.SkinControls
             {
                 string hex = this.colorSelector.Value;
                 this.colorSelector.Attributes.CssStyle["background-color"] = this.colorSelector.Value;
-                // An empty input makes Substring(1) throw.
-                return hex.Substring(1);
+                // An empty input has no leading "#" to strip.
+                return string.IsNullOrEmpty(hex) ? hex : hex.Substring(1);
             }
             set
             {
