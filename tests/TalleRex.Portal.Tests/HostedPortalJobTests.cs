@@ -564,6 +564,27 @@ namespace TalleRex.Portal.Tests
         }
 
         [Fact]
+        public void ATemplateSavedThroughTheEditorKeepsItsPlaceholdersAndDoublesOnlyTheHashesOfItsStyles()
+        {
+            var server = _site.Server;
+            server.Answers["/esUsers/GetMailTemplate"] = "{\"Name\":\"PeerPasswordExpirationLetter\",\"Enable\":true,\"Subject\":\"Your password expires soon\",\"Priority\":\"Normal\",\"NoitificationDays\":5}";
+            server.Answers["/esUsers/GetUserSettings"] = "{}";
+            server.Answers["/esUsers/SetMailTemplate"] = "0";
+            var host = SignedIn("{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}");
+            var page = host.Request("pid=UserAccountMailTemplateSettings&UserID=7");
+            var link = HttpUtility.HtmlDecode(Regex.Match(page[1], "href=\"[^\"]*\\?([^\"]+)\">Peer Password Expiration Letter<").Groups[1].Value);
+            var editor = host.Request(link);
+
+            // A placeholder and a literal "##" in the text, before an element with an inline style on the same line.
+            var saved = host.Request(link, Form(editor[1], ("$ckEditor$txtNotes", "<p>Dear #user.FirstName#, order ##5 <span style=\"color:#f00\">expires</span></p>"),
+                ("$btnSave", "Save")));
+
+            Assert.True(saved[0] == "302", saved[1]);
+            var body = server.Bodies[server.Paths.LastIndexOf("/esUsers/SetMailTemplate")];
+            Assert.Contains("\"HtmlBody\":\"<p>Dear #user.FirstName#, order ##5 <span style=\\\"color:##f00\\\">expires</span></p>\"", body);
+        }
+
+        [Fact]
         public void ANewExchangeOnlineTransportRuleIsCreatedByItsAddButton()
         {
             var server = _site.Server;

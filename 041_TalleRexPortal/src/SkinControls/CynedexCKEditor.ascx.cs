@@ -45,14 +45,14 @@ namespace TalleRex.Portal.SkinControls
 		private string AddDoubleSSInStyle(string text)
 		{
 			text = Regex.Replace(text, @"<style((.|\n)*?)</style>", m => m.Value.Replace("#", "##"), RegexOptions.IgnoreCase);
-			text = Regex.Replace(text, "<.*?style=\"(.*?)\".*?>", m => m.Value.Replace("#", "##"), RegexOptions.IgnoreCase);
+			text = Regex.Replace(text, "<[^<>]*?style=\"([^\"]*)\"[^<>]*?>", m => m.Value.Replace("#", "##"), RegexOptions.IgnoreCase);
 			return text;
 		}
 
 		private string RemoveDoubleSSInStyle(string text)
 		{
 			text = Regex.Replace(text, @"<style((.|\n)*?)</style>", m => m.Value.Replace("##", "#"), RegexOptions.IgnoreCase);
-			text = Regex.Replace(text, "<.*?style=\"(.*?)\".*?>", m => m.Value.Replace("##", "#"), RegexOptions.IgnoreCase);
+			text = Regex.Replace(text, "<[^<>]*?style=\"([^\"]*)\"[^<>]*?>", m => m.Value.Replace("##", "#"), RegexOptions.IgnoreCase);
 			return text;
 		}
 
