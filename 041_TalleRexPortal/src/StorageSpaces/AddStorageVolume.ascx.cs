@@ -171,11 +171,12 @@ namespace TalleRex.Portal.StorageSpaces
         protected void ddlStorageService_OnSelectedIndexChanged(object sender, EventArgs e)
         {
             var selectedServiceId = Utils.ParseInt(ddlStorageService.SelectedValue);
-            // Skips refreshing when no service is selected. The gauges are not refreshed on a
-            // change, so they keep showing the service first loaded.
+            // Skips refreshing when no service is selected. The gauges and size limits are
+            // refreshed on a change, so they show the newly selected service.
             if (selectedServiceId > 0)
             {
                 RefreshSizeBlock(selectedServiceId);
+                RefreshGauges(selectedServiceId);
             }
         }
 
