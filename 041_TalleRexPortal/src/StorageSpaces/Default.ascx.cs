@@ -143,8 +143,8 @@ namespace TalleRex.Portal.StorageSpaces
             }
 
             // Update the storage space size if it's changed
-            var newCapacitySizeBytes = GetSizeInBytes(txtCapacitySize.Text);
-            var newPerformanceSizeBytes = GetSizeInBytes(txtPerformanceSize.Text);
+            var newCapacitySizeBytes = decimal.Parse(txtCapacitySize.Text) == ConvertBytesToGB(volume.SizeBytesCapacity) ? volume.SizeBytesCapacity : GetSizeInBytes(txtCapacitySize.Text);
+            var newPerformanceSizeBytes = decimal.Parse(txtPerformanceSize.Text) == ConvertBytesToGB(volume.SizeBytesPerformance) ? volume.SizeBytesPerformance : GetSizeInBytes(txtPerformanceSize.Text);
             if (volume.SizeBytesCapacity != newCapacitySizeBytes || volume.SizeBytesPerformance != newPerformanceSizeBytes)
             {
                 // The performance size comes before the capacity size in this call.
