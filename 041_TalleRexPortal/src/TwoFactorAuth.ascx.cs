@@ -137,7 +137,7 @@ namespace TalleRex.Portal
             }
 
             var userRequired = ES.Services.Authentication.GetTwoFactorRequiredProvider(PanelSecurity.SelectedUserId);
-            FillProviders(userRequired);
+            FillProviders(string.IsNullOrEmpty(userRequired) ? null : userRequired);
             // This undoes the lock that FillProviders applies when a required provider was
             // preselected.
             ddlProviders.Enabled = true;
