@@ -148,9 +148,11 @@ namespace TalleRex.Portal
 		{
 			if (ShowMailboxActions)
 			{
-				// Mailbox rules are rebound on every request.
+				// Mailbox rules are rebound on every request; the chosen rule is kept.
+				var selectedRule = ddlRules.SelectedValue;
 				ddlRules.DataSource = ES.Services.ExchangeServer.GetExchangeMailboxRules(PanelRequest.ItemID);
 				ddlRules.DataBind();
+				Utils.SelectListItem(ddlRules, selectedRule);
 			}
 
 			if(ShowActiveUsersActions)
@@ -580,10 +582,12 @@ namespace TalleRex.Portal
 			// returns, so the placeholder survives only if "" comes back among those ids.
 			offers.Insert(0, new ListItem() { Value = "", Text = "Select from List" });
 			offers = RemoveAddons(offers);
+			var selectedLicense = ddNewLicense.SelectedValue;
 			ddNewLicense.DataSource = offers;
 			ddNewLicense.DataValueField = "Value";
 			ddNewLicense.DataTextField = "Text";
 			ddNewLicense.DataBind();
+			Utils.SelectListItem(ddNewLicense, selectedLicense);
 			btnAssign.Enabled = ddNewLicense.Items.Count > 0;
 			return 0;
 		}
@@ -1048,7 +1052,7 @@ namespace TalleRex.Portal
 				return true; // -1: unlimited
 			}
 			var users = userIds.Select(id => ES.Services.Organizations.GetUserGeneralSettings(PanelRequest.ItemID, id)).ToList();
-			var additionalItems = users.Count - users.Count(x => !x.IsO365Account);
+			var additionalItems = users.Count - users.Count(x => x.IsO365Account);
 			return packageStatistics.AllocatedO365Users >= packageStatistics.O365Users + additionalItems;
 		}
 
@@ -1161,6 +1165,8 @@ namespace TalleRex.Portal
 		{
 			var disclaimers = ES.Services.ExchangeServer.GetExchangeDisclaimers(PanelRequest.ItemID);
 
+			var selectedDisclaimer = ddlDisclaimers.SelectedValue;
+
 			// Cleared first because this runs on every request and would otherwise add duplicate
 			// items.
 			ddlDisclaimers.Items.Clear();
@@ -1170,6 +1176,8 @@ namespace TalleRex.Portal
 				ddlDisclaimers.Items.Add(new ListItem(disclaimer.DisclaimerName,
 					disclaimer.ExchangeDisclaimerId.ToString()));
 			}
+
+			Utils.SelectListItem(ddlDisclaimers, selectedDisclaimer);
 		}
 
 		private void SetChangeO365UsersLicenses(string control)

@@ -501,6 +501,34 @@ namespace TalleRex.Portal.Tests
         }
 
         [Fact]
+        public void SyncWithOffice365IsRefusedWhenTheUsersNotYetSyncedExceedTheFreeOffice365Seats()
+        {
+            var server = _site.Server;
+            foreach (var (path, json) in UsersListAnswers.Concat(new[] {
+                ("/esPackages/GetPackageContext", "{\"QuotasArray\":[],\"GroupsArray\":[{\"GroupId\":60,\"GroupName\":\"MicrosoftOnlineServices\"}]}"),
+                ("/esOrganizations/GetUserGeneralSettings", "{\"AccountId\":21,\"DisplayName\":\"Bob Brown\",\"IsO365Account\":false}"),
+                ("/esMicrosoftOnlineServices/RunSyncUsersWithO365Task", "0") }))
+                server.Answers[path] = json;
+            var host = SignedIn("{\"UserId\":7,\"Username\":\"ann\",\"RoleId\":1,\"Role\":1,\"StatusId\":1}");
+
+            // Bob, not yet an Office 365 user, is checked and synced while 1 of the allocated seats is in use.
+            const string screen = "pid=SpaceExchangeServer&ctl=users&ItemID=4&SpaceID=3&moduleDefId=exchangeserver";
+            (string[] Page, int Tasks) Sync(int allocated)
+            {
+                server.Answers["/esOrganizations/GetOrganizationStatistics"] = "{\"AllocatedO365Users\":" + allocated + ",\"O365Users\":1}";
+                var list = host.Request(screen);
+                var before = server.Paths.Count(p => p == "/esMicrosoftOnlineServices/RunSyncUsersWithO365Task");
+                var page = host.Request(screen, Form(list[1], ("$ddlUserActions", "SyncO365"), ("$btnApply", "Apply"), ("$QuotaType", "rbtnQuotaHard")) + "&SelectedUsersIds=21");
+                return (page, server.Paths.Count(p => p == "/esMicrosoftOnlineServices/RunSyncUsersWithO365Task") - before);
+            }
+            var full = Sync(1);
+            var free = Sync(2);
+
+            Assert.True(full.Page[0] == "200" && full.Tasks == 0, full.Page[1]);
+            Assert.True(free.Page[0] == "302" && free.Tasks == 1, free.Page[1]);
+        }
+
+        [Fact]
         public void CopyOnThePeerRolesListSendsTheCopyToTheServer()
         {
             var server = _site.Server;
