@@ -97,6 +97,8 @@ try{{
                 var values = JSON.parse($('#' + viewStateId).val());
                 for(var series in values)
                     for(var val = values[series].data.length-1; val>=0; val--){{
+                        if (data[series].data.some(function(p){{return p[0] === values[series].data[val][0];}}))
+                            continue;
                         data[series].data.unshift(values[series].data[val]);
                         options.yaxis.max=Math.max(options.yaxis.max, values[series].data[val][1]);
                         options.yaxis.min=Math.min(options.yaxis.min, values[series].data[val][1]);
