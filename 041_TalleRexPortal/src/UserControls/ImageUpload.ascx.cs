@@ -160,6 +160,7 @@ namespace TalleRex.Portal.UserControls
                 {
                     // The image is read from the buffered copy because the input stream has
                     // already been read to its end.
+                    ms.Position = 0;
                     Bitmap image = new Bitmap(ms);
                     // Images within 48 by 48 keep their size; larger ones are cropped and scaled
                     // to exactly 48 by 48.
