@@ -339,9 +339,9 @@ namespace TalleRex.Portal.VPS2016
 
                 // The request uses the domain's value, while the summary shows its display text.
                 string hostname = string.Format("{0}.{1}", txtHostname.Text.Trim(), listDomains.SelectedValue);
-                // The password comes from ViewState, where it was stored on leaving the first
+                // The password comes from the session, where it was stored on leaving the first
                 // step, not from the password control.
-                string password = (string)ViewState["Password"];
+                string password = (string)Session["VdcCreateServerByTemplate.Password"];
 
                 var selectedIpAddresses = ipAddressesSelector.SelectedItems.Select(x => Utils.ParseInt(x.AddressId)).ToList();
 
@@ -410,7 +410,7 @@ namespace TalleRex.Portal.VPS2016
             // return before this point.
             if (wizard.ActiveStepIndex == 0)
             {
-                ViewState["Password"] = password.Password;
+                Session["VdcCreateServerByTemplate.Password"] = password.Password;
             }
 
             Page.Validate("Vps");
@@ -434,7 +434,7 @@ namespace TalleRex.Portal.VPS2016
 
             if (wizard.ActiveStepIndex == 0)
             {
-                ViewState["Password"] = password.Password;
+                Session["VdcCreateServerByTemplate.Password"] = password.Password;
 
                 // Generation is changed only when the template supplies a value. The empty check
                 // keeps int.Parse away from a missing value.
