@@ -653,7 +653,7 @@ namespace ValreLor.Portal.ExchangeServer.UserControls
 
             settings[WinAgentSettingsKey.TsPrinterUrl].StringValue = txtTSPrinterUrl.Text;
             settings[WinAgentSettingsKey.TsScanUrl].StringValue = txtTSScanUrl.Text;
-            settings[WinAgentSettingsKey.MaxUploadSize].IntValue = int.Parse(txtMaxUploadSize.Text);
+            settings[WinAgentSettingsKey.MaxUploadSize].IntValue = !string.IsNullOrEmpty(txtMaxUploadSize.Text) ? int.Parse(txtMaxUploadSize.Text) : (int?)null;
             settings[WinAgentSettingsKey.WsusServerUrl].StringValue = txtWsusServer.Text;
             settings[WinAgentSettingsKey.LowSpaceAlert].IntValue = int.Parse(txtLowSpaceAlert.Text);
             settings[WinAgentSettingsKey.NumberOfDaysBeforeOrphaned].IntValue = int.Parse(txtNumberOfDaysBeforeOrphaned.Text);
@@ -692,7 +692,7 @@ namespace ValreLor.Portal.ExchangeServer.UserControls
             {
                 settings[WinAgentSettingsKey.ScreenConnectPassword].StringValue = txtScreenConnetPassword.Text;
             }
-            settings[WinAgentSettingsKey.UploadTimeout].IntValue = int.Parse(txtUploadTime.Text);
+            settings[WinAgentSettingsKey.UploadTimeout].IntValue = !string.IsNullOrEmpty(txtUploadTime.Text) ? int.Parse(txtUploadTime.Text) : (int?)null;
             settings[WinAgentSettingsKey.WarrantyInfoHpApiKey].StringValue = txtWarrantyInfoHpApiKey.Text;
             if (txtWarrantyInfoHpApiSecret.Text != PasswordTemplate)
             {
