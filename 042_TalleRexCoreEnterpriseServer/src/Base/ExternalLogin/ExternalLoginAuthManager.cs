@@ -117,6 +117,7 @@ namespace TalleRex.CoreEnterpriseServer.Base.ExternalLogin
             context.Session.SetInt32(SessionExternalLoginDest, (int)dest);
             // Reset to "false" so a new sign-in does not inherit the flag from an earlier attempt.
             context.Session.SetString(SessionExternalLoginCredentialsAsked, "false");
+            context.Session.SetString(SessionExternalLoginCallback, "true");
 
             GetProvider(dest, type, httpContextAccessor).Challange(LoginPrompt.SelectAccount);
         }
@@ -136,15 +137,19 @@ namespace TalleRex.CoreEnterpriseServer.Base.ExternalLogin
 
             var context = httpContextAccessor.HttpContext;
 
-            // The null-conditional covers a missing context or session, but Response is then
-            // dereferenced anyway.
-            if (context?.Session?.GetString(SessionExternalLoginDest) == null
+            if (context == null)
+            {
+                return;
+            }
+
+            // The null-conditional covers a missing session before Response is used.
+            if (context.Session?.GetString(SessionExternalLoginDest) == null
                 || context.Session.GetString(SessionExternalLoginType) == null
                 || context.Session.GetString(SessionExternalLoginCallback) == null)
             {
-                // Redirects to the scheme plus "://" with no host; execution continues past this
-                // point.
-                context.Response.Redirect(context.Request.Scheme + System.Uri.SchemeDelimiter);
+                // Redirects to the site root and stops processing.
+                context.Response.Redirect(context.Request.Scheme + System.Uri.SchemeDelimiter + context.Request.Host);
+                return;
             }
 
             // GetInt32 returns int?, and the cast throws if the value is absent.
@@ -181,10 +186,10 @@ namespace TalleRex.CoreEnterpriseServer.Base.ExternalLogin
         {
             if (context != null && context.Session != null)
             {
-                context.Session.SetString(SessionExternalLoginType, null);
-                context.Session.SetString(SessionExternalLoginCallback, null);
-                context.Session.SetString(SessionExternalLoginDest, null);
-                context.Session.SetString(SessionExternalLoginCredentialsAsked, null);
+                context.Session.Remove(SessionExternalLoginType);
+                context.Session.Remove(SessionExternalLoginCallback);
+                context.Session.Remove(SessionExternalLoginDest);
+                context.Session.Remove(SessionExternalLoginCredentialsAsked);
             }
         }
     }
