@@ -48,8 +48,8 @@ namespace TalleRex.CoreEnterpriseServer.Base.ExternalLogin
             httpContext.Session.SetString(MicrosoftexternalloginproviderStatemarker, state);
 
             const string responseType = "code";
-            // The "query" mode is requested, yet the callback reads the code, error and state from
-            // the posted form, so both must agree for sign-in to succeed.
+            // The "query" mode is requested, and the callback reads the code, error and state from
+            // the query string, so both must agree for sign-in to succeed.
             const string responseMode = "query";
 
             string authorizationUri = $"https://login.microsoftonline.com/{Uri.EscapeDataString(Tenant)}/oauth2/v2.0/authorize?" +
@@ -92,13 +92,13 @@ namespace TalleRex.CoreEnterpriseServer.Base.ExternalLogin
         }
 
         /// <summary>
-        /// Reads the posted form, so it is only valid on the callback request carrying form data.
+        /// Reads the query string, so it is only valid on the callback request carrying the reply.
         /// </summary>
         public bool IsInteractionRequired =>
-              _httpContextAccessor.HttpContext.Request.Form["error"]=="interaction_required"; 
+              _httpContextAccessor.HttpContext.Request.Query["error"]=="interaction_required"; 
         
               public bool IsConsentRequired =>
-              _httpContextAccessor.HttpContext.Request.Form["error"]=="consent_required"; 
+              _httpContextAccessor.HttpContext.Request.Query["error"]=="consent_required"; 
         
         
         /// <summary>
@@ -108,10 +108,10 @@ namespace TalleRex.CoreEnterpriseServer.Base.ExternalLogin
         public string GerExternalLoginIdentity()
         {
             HttpContext httpContext = _httpContextAccessor.HttpContext;
-            StringValues oAuthCode = httpContext.Request.Form["code"];
-            StringValues error = httpContext.Request.Form["error"];
-            StringValues errorDescription = httpContext.Request.Form["error_description"];
-            StringValues state = httpContext.Request.Form["state"];
+            StringValues oAuthCode = httpContext.Request.Query["code"];
+            StringValues error = httpContext.Request.Query["error"];
+            StringValues errorDescription = httpContext.Request.Query["error_description"];
+            StringValues state = httpContext.Request.Query["state"];
 
             // Error returned from authorization server            
             if (!string.IsNullOrEmpty(error))
