@@ -43,11 +43,11 @@ namespace TalleRex.Portal.Code.Helpers
 
                 serializedResult = js.Serialize(tags);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                // Failures are still serialized into a body, which includes the full exception
-                // text, so the client always receives a result.
-                serializedResult = js.Serialize(new Result<string>($"Error: {ex.Message} - {ex}"));
+                // Failures are still serialized into a body, with a generic error text, so the
+                // client always receives a result.
+                serializedResult = js.Serialize(new Result<string>("Unable to load tags."));
             }
 
             context.Response.ContentType = "text/plain";
