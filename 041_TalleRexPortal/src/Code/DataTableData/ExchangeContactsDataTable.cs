@@ -74,7 +74,7 @@ namespace TalleRex.Portal.Code.DataTableData
 
             // ToAbsolute throws unless the edit URL is app-relative or rooted.
             var nameCell = new DataTableHelper()
-                           .AddLink(VirtualPathUtility.ToAbsolute(GetContactEditUrl(account.AccountId.ToString(), filter.Pid, filter.Mid)), x => x.WithText(account.DisplayName))
+                           .AddLink(VirtualPathUtility.ToAbsolute(GetContactEditUrl(account.AccountId.ToString(), filter.Pid, filter.Mid)), x => x.WithText(HttpUtility.HtmlEncode(account.DisplayName)))
                            .Build();
 
             var emailCell = new DataTableHelper()
