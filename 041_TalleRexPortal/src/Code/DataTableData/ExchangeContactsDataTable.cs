@@ -48,7 +48,7 @@ namespace TalleRex.Portal.Code.DataTableData
 
             var totalItems = _helper.GetExchangeAccountsPagedCount(
                 filter.ItemID, 
-                filter.AccountTypes,
+                "2",
                 filter.FilterColumn,
                 filter.Query
                 );
