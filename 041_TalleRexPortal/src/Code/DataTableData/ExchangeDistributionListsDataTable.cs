@@ -31,7 +31,7 @@ namespace TalleRex.Portal.Code.DataTableData
 
             // The pager total comes from a separate count query, not from the number of rows on
             // this page.
-            var count = _helper.GetExchangeAccountsPagedCount(filter.ItemID, filter.AccountType, filter.FilterColumn, filter.Query);
+            var count = _helper.GetExchangeAccountsPagedCount(filter.ItemID, "3", filter.FilterColumn, filter.Query);
 
             var users = table.Select(x => Map(x, filter)).ToList();
 
