@@ -43,7 +43,7 @@ namespace TalleRex.Portal.Code.DataTableData.VPS2016
             // only this page.
             int total = _helper.GetPackagePrivateIPAddressesCount(filter.SpaceID,
                 filter.FilterColumn,
-                filter.Query);
+                "%" + filter.Query + "%");
 
             var mappedItems = items.Select(x => Map(x, filter)).ToList();
             return new PageDataTableModel(new PageDataTabelPagingModel() { TotalItems = total, Page = filter.Page, PageSize = filter.PageSize.Value }, mappedItems);
