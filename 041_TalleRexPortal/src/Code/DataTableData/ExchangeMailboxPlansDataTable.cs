@@ -20,7 +20,7 @@ namespace TalleRex.Portal.Code.DataTableData
         {
             var data = ES.Services.ExchangeServer.GetExchangeMailboxPlans(PanelRequest.ItemID, RetentionPolicy);
 
-            var count = data.Length;
+            var count = data == null ? 0 : data.Length;
 
             var rows = Map(data);
 
