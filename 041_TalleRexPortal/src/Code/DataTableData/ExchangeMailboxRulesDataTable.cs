@@ -17,7 +17,7 @@ namespace TalleRex.Portal.Code.DataTableData
         {
             var data = ES.Services.ExchangeServer.GetExchangeMailboxRules(ItemId);
 
-            var count = data.Length;
+            var count = data == null ? 0 : data.Length;
 
             var rows = Map(data);
 
