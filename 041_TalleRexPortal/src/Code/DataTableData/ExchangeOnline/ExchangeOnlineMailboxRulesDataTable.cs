@@ -16,7 +16,7 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
             // The service returns every mailbox rule for the current item in one call, so the
             // table is shown as a single page sized to the whole list.
             var rules = ES.Services.ExchangeOnline.GetExchangeOnlineMailboxRules(PanelRequest.ItemID);
-            var totalRows = rules.Length;
+            var totalRows = rules == null ? 0 : rules.Length;
             var rows = this.Map(rules);
 
             var pageModel = new PageDataTableModel(
