@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Web;
 using TalleRex.WebPortal.Code;
 using TalleRex.WebPortal.Models;
 using TalleRex.WebPortal.Models.Filters;
@@ -75,10 +74,6 @@ namespace TalleRex.Portal.Code.DataTableData
         {
             var row = new PageDataTableRowModel();
 
-            // A missing sort key in session state becomes an empty string, so the account cell
-            // then shows the user name followed by a space.
-            var sortedby = (string)(HttpContext.Current.Session["RDSUserSessionsSort"] ?? "");
-
             // Empty user names, host names and states show placeholder text instead of a blank
             // cell.
             var accountColumn = new DataTableHelper()
@@ -86,7 +81,7 @@ namespace TalleRex.Portal.Code.DataTableData
                 .AddText(
                    string.IsNullOrEmpty(rdsUserSession.UserName)
                         ? "NO_USER_NAME"
-                        : rdsUserSession.UserName + " " + sortedby).Build();
+                        : rdsUserSession.UserName).Build();
 
             var hostServerColumn = new DataTableHelper()
                 .AddText(
