@@ -41,7 +41,7 @@ namespace TalleRex.Portal.Tests
         }
 
         [Fact]
-        public void TransportRulesGridCountsEveryRuleButShowsTheSearchedOnesInTheRequestedOrder()
+        public void TransportRulesGridCountsAndShowsTheSearchedRulesInTheRequestedOrder()
         {
             AppDomain.CurrentDomain.SetData(".appVPath", "/");
             HttpContext.Current = new HttpContext(new HttpRequest("Default.aspx", "http://localhost/Default.aspx?pid=SpaceExchangeServer&SpaceID=5&ItemID=4", "pid=SpaceExchangeServer&SpaceID=5&ItemID=4"), new HttpResponse(new StringWriter()));
@@ -54,7 +54,7 @@ namespace TalleRex.Portal.Tests
 
             var grid = new TalleRex.WebPortal.Code.PortalModules.ExchangeOnline.ExchangeOnlineTransportRulesPortalModulesData().GetExchangeOnlineTransportRules(filter);
 
-            Assert.Equal(3, grid.Paging.TotalItems);
+            Assert.Equal(2, grid.Paging.TotalItems);
             var rows = grid.Rows.Select(r => JsonConvert.SerializeObject(r)).ToList();
             Assert.Equal(2, rows.Count);
             Assert.Contains("Block zip", rows[0]);

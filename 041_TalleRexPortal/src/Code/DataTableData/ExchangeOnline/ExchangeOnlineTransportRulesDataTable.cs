@@ -17,13 +17,13 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
             filter.PageSize = this.UserPageSize(filter.PageSize);
 
             ExchangeOnlineTransportRule[] data = ES.Services.ExchangeOnline.GetTransportRules(PanelRequest.ItemID, true);
-            // The total is taken before filtering, so TotalItems counts every rule even when a
-            // query narrows the rows shown.
-            var totalRows = data.Length;
             // Filtering runs before sorting and both before paging, so Skip and Take act on the
             // filtered, ordered set. For example, with a page size of 10 and StartRowIndex 20,
             // rows 21 to 30 of that set are shown.
             this.FilterData(ref data, filter);
+            // The total is taken after filtering, so TotalItems counts only the rules that match
+            // the query.
+            var totalRows = data.Length;
             this.SortData(ref data, filter);
 
             data = data
