@@ -48,7 +48,7 @@ namespace TalleRex.Portal.Tests
         }
 
         [Fact]
-        public void UnallocatedAddressesGridJoinsEachReportedAddressWithItsStoredCommentAndCountsBeforeTheSearch()
+        public void UnallocatedAddressesGridJoinsEachReportedAddressWithItsStoredCommentAndCountsAfterTheSearch()
         {
             Request("pid=SpaceExchangeServer&SpaceID=5&ItemID=4");
             _server.Answers["/esServers/GetUnallocatedIPAddressesComments"] = "[{\"ID\":9,\"ExternalIP\":\"1.2.3.4\",\"Comments\":\"Office uplink\"}]";
@@ -58,7 +58,7 @@ namespace TalleRex.Portal.Tests
 
             var grid = new TalleRex.WebPortal.Code.PortalModules.ExchangeServer.UnallocatedIPAddressesCommentsModuleData().GetUnallocatedIPAddresses(filter);
 
-            Assert.Equal(2, grid.Paging.TotalItems);
+            Assert.Equal(1, grid.Paging.TotalItems);
             var row = Assert.Single(grid.Rows);
             var json = JsonConvert.SerializeObject(row);
             Assert.Contains("AddressID=9", json);

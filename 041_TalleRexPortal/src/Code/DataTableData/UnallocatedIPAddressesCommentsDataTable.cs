@@ -31,10 +31,10 @@ namespace TalleRex.Portal.Code.DataTableData
             filter.PageSize = UserPageSize(filter.PageSize);
 
             var ds = _helper.GetUnallocatedIPAddressComments(filter.SpaceID, filter.ItemID);
-            // The total is counted before filtering, so TotalItems reports every loaded row, not
-            // only the rows that match the query.
-            var expTotalCount = ds.Length;
             FilterData(ref ds, filter);
+            // The total is counted after filtering, so TotalItems reports only the rows that
+            // match the query.
+            var expTotalCount = ds.Length;
 
             // Filter and sort run before Skip/Take, so the page is cut from the filtered and
             // ordered rows rather than from the raw load order.
