@@ -22,11 +22,10 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeServer
             filter.PageSize = UserPageSize(filter.PageSize);
 
             var accounts = ES.Services.ExchangeServer.GetDynamicDistributionGroups(PanelRequest.ItemID);
-            // Count is taken before filtering, so TotalItems stays the unfiltered total even when
-            // a query narrows the rows.
-            var count = accounts.Length;
-
             FilterData(ref accounts, filter);
+            // Count is taken after filtering, so TotalItems is the number of groups that match
+            // the query.
+            var count = accounts.Length;
             SortData(ref accounts, filter);
 
             // Paging must follow filtering and sorting so each page is a slice of the ordered
