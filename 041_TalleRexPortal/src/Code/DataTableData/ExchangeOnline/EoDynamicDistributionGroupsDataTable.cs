@@ -16,13 +16,13 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
 
             var data = ES.Services.ExchangeOnline.GetExchangeOnlineDynamicDistributionGroups(PanelRequest.ItemID);
 
-            // Counted before filtering, so TotalItems is the unfiltered total, e.g. 50 groups with
-            // 3 matching the query still report 50.
-            int totalItemsCount = data.Length;
-
             // Order matters: filter, then sort, then page, so that sorting covers the whole
             // filtered set and not only the current page.
             FilterData(ref data, filter);
+
+            // Counted after filtering, so TotalItems is the filtered total, e.g. 50 groups with
+            // 3 matching the query report 3.
+            int totalItemsCount = data.Length;
             SortData(ref data, filter);
 
             // get paged data
