@@ -140,6 +140,7 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
 				// Stored system categories are separated by '\r'. Splitting on '\r' and trimming
 				// also removes the '\n' that saving adds with "\r\n". For example, "A\r\nB" yields
 				// "A" and "B". Blank entries are dropped, and a null value selects nothing.
+				chkListApplySystemCategory.ClearSelection();
 				foreach (var item in chkListApplySystemCategory.Items.Cast<ListItem>()
 						.Where(o => ((rule.ApplySystemCategory ?? "")
 								.Split('\r').Select(o1 => o1.Trim()).Where(o1 => !string.IsNullOrEmpty(o1)).ToArray())
@@ -149,6 +150,7 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
 				tbCopyToFolder.Text = rule.CopyToFolder;
 
 				chkDeleteMessage.Checked = rule.DeleteMessage;
+				chkListDeleteSystemCategory.ClearSelection();
 				foreach (var item in chkListDeleteSystemCategory.Items.Cast<ListItem>()
 						.Where(o => ((rule.DeleteSystemCategory ?? "")
 								.Split('\r').Select(o1 => o1.Trim()).Where(o1 => !string.IsNullOrEmpty(o1)).ToArray())
