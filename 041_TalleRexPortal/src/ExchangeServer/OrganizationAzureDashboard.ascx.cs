@@ -134,8 +134,8 @@ namespace TalleRex.Portal.ExchangeServer
             {
                 return;
             }
-            // Uses the text after the first '@', so the username must contain one.
-            string domainName = settings.Username.Split('@')[1];
+            // Uses the text after the first '@'; a username without one gives an empty domain.
+            string domainName = settings.Username.Contains("@") ? settings.Username.Split('@')[1] : "";
             anchorAzurePortal.HRef = "https://portal.azure.com/" + domainName;
         }
 
