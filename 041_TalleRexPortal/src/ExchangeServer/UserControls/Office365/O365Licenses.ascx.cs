@@ -221,9 +221,8 @@ namespace TalleRex.Portal.ExchangeServer.UserControls.Office365
 								btnAttachAzureObjectId.Visible = true;
 
 								// The portal link uses the part after '@' in the service login. A
-								// login with no '@' throws here, and the catch below reports it as
-								// a settings error.
-								var o365Company = ES.Services.Organizations.GetOrganizationO365Settings(PanelRequest.ItemID).Username.Split(new[] { '@' })[1];
+								// login with no '@' gives an empty part.
+								var o365Company = o365Login.Split(new[] { '@' }).ElementAtOrDefault(1);
 								anchorAzurePortal.HRef = "https://portal.azure.com/" + o365Company;
 							}
 							else
