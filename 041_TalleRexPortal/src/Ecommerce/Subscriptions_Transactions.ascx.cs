@@ -74,7 +74,7 @@ namespace TalleRex.Portal.Ecommerce
 		{
 			RoleAccessType access = PeerRoleHelper.GetRoleAccess("Ecommerce", "rowCommentPayment");
 
-			return RoleAccessType.Deny == access || RoleAccessType.Write == access;
+			return access >= RoleAccessType.Read;
 		}
 
 		protected void gvItems_OnDataBound(object sender, EventArgs e)
