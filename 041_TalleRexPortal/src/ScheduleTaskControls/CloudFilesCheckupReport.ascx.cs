@@ -40,11 +40,12 @@ namespace TalleRex.Portal.ScheduleTaskControls
 
             SetParameter(txtEmail, EMAIL);
 
-            // The text box only stages the saved id, and the drop-down selection is set from it.
-            // The id must match an item value.
+            // The text box only stages the saved id, and the drop-down selection is set from it
+            // when the id matches an item value.
             SetParameter(txtCustomerItemId, OrganizationItemId);
             SetParameter(chkSendGlobalReport, SendGlobalReport);
-            ddlCustomerItemId.SelectedValue = txtCustomerItemId.Text;
+            if (ddlCustomerItemId.Items.FindByValue(txtCustomerItemId.Text) != null)
+                ddlCustomerItemId.SelectedValue = txtCustomerItemId.Text;
         }
 
         public override ScheduleTaskParameterInfo[] GetParameters()
