@@ -31,10 +31,11 @@ namespace TalleRex.Portal.ScheduleTaskControls
         {
             base.SetParameters(parameters);
 
-            // The saved id goes through the text box into the drop-down selection, so it must
-            // match an item value.
+            // The saved id goes through the text box into the drop-down selection when it
+            // matches an item value.
             SetParameter(txtCustomerItemId, "SELECTED_ITEM_ID");
-            ddlCustomerItemId.SelectedValue = txtCustomerItemId.Text;
+            if (ddlCustomerItemId.Items.FindByValue(txtCustomerItemId.Text) != null)
+                ddlCustomerItemId.SelectedValue = txtCustomerItemId.Text;
         }
 
         public override EnterpriseServer
