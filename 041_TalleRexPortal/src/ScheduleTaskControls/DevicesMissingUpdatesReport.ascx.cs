@@ -34,7 +34,8 @@ namespace TalleRex.Portal.ScheduleTaskControls
 			SetParameter(txtOrganizationId, ORGANIZATION_ID);
 			// The stored organisation id is copied into the text box first, then used to select
 			// the matching drop-down item.
-			ddlOrganizationId.SelectedValue = txtOrganizationId.Text;
+			if (ddlOrganizationId.Items.FindByValue(txtOrganizationId.Text) != null)
+				ddlOrganizationId.SelectedValue = txtOrganizationId.Text;
 		}
 
 		public override ScheduleTaskParameterInfo[] GetParameters()
