@@ -38,8 +38,9 @@ namespace TalleRex.Portal.ScheduleTaskControls
 
             SetParameter(txtEmail, EMAIL);
             SetParameter(txtOrganizationId, ORGANIZATION_ID);
-            // The saved id must be one of the listed values, or setting SelectedValue throws.
-            ddlOrganizationId.SelectedValue = txtOrganizationId.Text;
+            // SelectedValue is set only when the saved id is one of the listed values.
+            if (ddlOrganizationId.Items.FindByValue(txtOrganizationId.Text) != null)
+                ddlOrganizationId.SelectedValue = txtOrganizationId.Text;
         }
 
         public override ScheduleTaskParameterInfo[] GetParameters()
