@@ -45,7 +45,8 @@ namespace TalleRex.Portal.ScheduleTaskControls
 
 			SetParameter(txtOrganizationId, ORGANIZATION_ID);
 
-			ddlOrganizationId.SelectedValue = txtOrganizationId.Text;
+			if (ddlOrganizationId.Items.FindByValue(txtOrganizationId.Text) != null)
+				ddlOrganizationId.SelectedValue = txtOrganizationId.Text;
 
 			
 			SetParameter(txtLocationId, LOCATION_ID);
