@@ -46,7 +46,8 @@ namespace TalleRex.Portal.ScheduleTaskControls
 
 			// The saved value passes through txtOrganizationId into the drop-down, and
 			// GetParameters reads the drop-down.
-			ddlOrganizationId.SelectedValue = txtOrganizationId.Text;
+			if (ddlOrganizationId.Items.FindByValue(txtOrganizationId.Text) != null)
+				ddlOrganizationId.SelectedValue = txtOrganizationId.Text;
 			SetParameter(cbRemoveScheduleAfterExecution, REMOVE_SCHEDULE_AFTER_EXECUTION);
 		}
 
