@@ -327,7 +327,12 @@ namespace TalleRex.Portal.ScheduleTaskControls
                 // added and its returned id is stored in the field.
                 if (createSchedule.ScheduleId == 0)
                 {
-                    scheduleId.Value = ES.Services.Scheduler.AddScheduleWithNoRestrictions(createSchedule).ToString();
+                    var result = ES.Services.Scheduler.AddScheduleWithNoRestrictions(createSchedule);
+                    if (result < 0)
+                    {
+                        throw new Exception(GetSharedLocalizedString("Error." + (-result)));
+                    }
+                    scheduleId.Value = result.ToString();
                 }
                 else
                 {
