@@ -11,7 +11,7 @@ namespace TalleRex.Portal.Code.Helpers
         public static void Download(this HttpResponse response, string fileName, System.Func<long, int, byte[]> func)
         {
             response.Clear();
-            response.AddHeader("Content-Disposition", "attachment; filename=" + fileName);
+            response.AddHeader("Content-Disposition", "attachment; filename=\"" + fileName + "\"");
             response.ContentType = "application/octet-stream";
 
             var bufferSize = 5000000;
@@ -38,7 +38,7 @@ namespace TalleRex.Portal.Code.Helpers
         public static void Download(this HttpResponse response, string fileName, string contentType, string content)
         {
             response.Clear();
-            response.AddHeader("Content-Disposition", "attachment; filename=" + fileName);
+            response.AddHeader("Content-Disposition", "attachment; filename=\"" + fileName + "\"");
             response.ContentType = contentType;
             response.Write(content);
             response.Flush();
