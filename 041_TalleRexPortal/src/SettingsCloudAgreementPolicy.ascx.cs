@@ -34,12 +34,15 @@ namespace TalleRex.Portal
         }
 
         /// <summary>
-        /// Runs after BindSettings and overwrites the controls with stored values, so the page
-        /// always shows what is saved.
+        /// Runs after BindSettings and fills the controls with stored values on the first render,
+        /// without discarding input entered before a postback.
         /// </summary>
         protected void Page_PreRender(object sender, EventArgs e)
         {
-            RestoreSettingsFromDb();
+            if (!IsPostBack)
+            {
+                RestoreSettingsFromDb();
+            }
         }
 
         public void BindSettings(UserSettings settings)
@@ -105,8 +108,7 @@ namespace TalleRex.Portal
 
       
         /// <summary>
-        /// Reloads from the service on every render rather than using the settings object given to
-        /// BindSettings.
+        /// Reloads from the service rather than using the settings object given to BindSettings.
         /// </summary>
         private void RestoreSettingsFromDb()
         {
