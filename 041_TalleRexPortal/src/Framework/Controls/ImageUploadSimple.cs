@@ -51,6 +51,7 @@ namespace TalleRex.Portal.UserControls
             {
                 upload.PostedFile.InputStream.CopyTo(data);
                 photo = data.ToArray();
+                data.Position = 0;
                 using (var source = new Bitmap(data))
                 {
                     var scale = Math.Min(1.0, (double)MAX_THUMBNAILPHOTO_SIZE / Math.Max(source.Width, source.Height));
