@@ -104,6 +104,13 @@ namespace TalleRex.Portal.Documentation.Certificates
 
         bool Save()
         {
+            string accessMessage = CheckAvailableAccess();
+            if (!string.IsNullOrEmpty(accessMessage))
+            {
+                messageBox.ShowErrorMessage(accessMessage);
+                return false;
+            }
+
             Page.Validate("ValGroup");
 
             if (!Page.IsValid)
