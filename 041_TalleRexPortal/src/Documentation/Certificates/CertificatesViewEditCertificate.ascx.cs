@@ -223,6 +223,13 @@ namespace TalleRex.Portal.Documentation.Certificates
 
         private bool Update()
         {
+            string accessMessage = CheckAvailableAccess();
+            if (!string.IsNullOrEmpty(accessMessage))
+            {
+                messageBox.ShowErrorMessage(accessMessage);
+                return false;
+            }
+
             Page.Validate("ValGroup");
             if (!Page.IsValid)
             {
