@@ -169,6 +169,13 @@ namespace TalleRex.Portal.Documentation.Certificates
         /// </summary>
         private bool Save()
         {
+            string accessMessage = CheckAvailableAccess();
+            if (!string.IsNullOrEmpty(accessMessage))
+            {
+                messageBox.ShowErrorMessage(accessMessage);
+                return false;
+            }
+
             // Validation group "ValGroup" runs first; an invalid page returns false without a
             // message from this method.
             Page.Validate("ValGroup");
