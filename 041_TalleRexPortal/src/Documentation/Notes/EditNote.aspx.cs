@@ -258,6 +258,13 @@ namespace TalleRex.Portal.Documentation.Notes
         /// </summary>
         private bool Update()
         {
+            string accessMessage = CheckAvailableAccess();
+            if (!string.IsNullOrEmpty(accessMessage))
+            {
+                messageBox.ShowErrorMessage(accessMessage);
+                return false;
+            }
+
             // Access is checked again on every save, not only at load, because rights may change
             // between requests.
             if (!CanView())
