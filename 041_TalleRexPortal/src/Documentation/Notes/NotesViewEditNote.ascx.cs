@@ -222,6 +222,13 @@ namespace TalleRex.Portal.Documentation.Notes
 
         private bool Update()
         {
+            string accessMessage = CheckAvailableAccess();
+            if (!string.IsNullOrEmpty(accessMessage))
+            {
+                messageBox.ShowErrorMessage(accessMessage);
+                return false;
+            }
+
             Page.Validate("ValGroup");
             if (!Page.IsValid)
             {
