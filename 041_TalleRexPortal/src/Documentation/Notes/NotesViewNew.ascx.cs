@@ -142,6 +142,13 @@ namespace TalleRex.Portal.Documentation.Notes
 
         private bool Save()
         {
+            string accessMessage = CheckAvailableAccess();
+            if (!string.IsNullOrEmpty(accessMessage))
+            {
+                messageBox.ShowErrorMessage(accessMessage);
+                return false;
+            }
+
             Page.Validate("ValGroup");
             if (!Page.IsValid)
             {
