@@ -233,6 +233,13 @@ namespace TalleRex.Portal.Documentation.Passwords
 
         private bool Update()
         {
+            string accessMessage = CheckAvailableAccess();
+            if (!string.IsNullOrEmpty(accessMessage))
+            {
+                messageBox.ShowErrorMessage(accessMessage);
+                return false;
+            }
+
             Page.Validate("ValGroup");
             if (!Page.IsValid)
                 return false;
