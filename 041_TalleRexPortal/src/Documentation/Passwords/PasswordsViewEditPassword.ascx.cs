@@ -208,6 +208,13 @@ namespace TalleRex.Portal.Documentation.Passwords
         
         private bool Update()
         {
+            string accessMessage = CheckAvailableAccess();
+            if (!string.IsNullOrEmpty(accessMessage))
+            {
+                messageBox.ShowErrorMessage(accessMessage);
+                return false;
+            }
+
             Page.Validate("ValGroup");
 
             if (!Page.IsValid)
