@@ -175,6 +175,13 @@ namespace TalleRex.Portal.Documentation.Passwords
         /// </summary>
         private bool Save()
         {
+            string accessMessage = CheckAvailableAccess();
+            if (!string.IsNullOrEmpty(accessMessage))
+            {
+                messageBox.ShowErrorMessage(accessMessage);
+                return false;
+            }
+
             Page.Validate("ValGroup");
             if (!Page.IsValid)
             {
