@@ -32,6 +32,17 @@ namespace TalleRex.EnterpriseServer.Base.Tests
         }
 
         [Fact]
+        public void ABillingPolicyFieldIsReadAtItsPlaceWhenAnEarlierOneIsLeftEmpty()
+        {
+            // As the Azure billing policy editor writes it, with the default budget (field 1) left empty.
+            var settings = new UserSettings { [UserSettings.AZURE_BILLING_POLICY] = "1;;1;500;80;;1;1;0;False;0;30;" };
+
+            Assert.Equal(0, settings.GetIntArrayElementOrZero(UserSettings.AZURE_BILLING_POLICY, ';', 1));
+            Assert.Equal(500, settings.GetIntArrayElementOrZero(UserSettings.AZURE_BILLING_POLICY, ';', 3));
+            Assert.Equal(80, settings.GetIntArrayElementOrZero(UserSettings.AZURE_BILLING_POLICY, ';', 4));
+        }
+
+        [Fact]
         public void ThePackageSummaryLetterOffersTheAddressKeysOfItsItemsTable()
         {
             var letter = new PackageSummaryLetter();

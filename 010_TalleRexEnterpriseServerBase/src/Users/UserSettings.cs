@@ -260,9 +260,9 @@ namespace TalleRex.EnterpriseServer.Base.Users
 		}
 
 		public int GetIntArrayElementOrZero(string settingName, char separator, int index) {
-			// Empty entries are dropped and unparsable ones read as 0. "3,,x" at index 1 gives 0,
-			// and an index past the end also gives 0.
-			var vals = (this.Settings[settingName] ?? "").Split(new char[] {separator}, StringSplitOptions.RemoveEmptyEntries).Select(v => { int i; int.TryParse(v, out i); return i; }).ToArray();
+			// Empty entries keep their place and, like unparsable ones, read as 0. "3,,x" at index 1
+			// gives 0, and an index past the end also gives 0.
+			var vals = (this.Settings[settingName] ?? "").Split(new char[] {separator}, StringSplitOptions.None).Select(v => { int i; int.TryParse(v, out i); return i; }).ToArray();
 			if (vals.Length < index + 1)
 				return 0;
 			else
