@@ -275,9 +275,9 @@ WHERE PackageAddons.PlanID = @planId AND PackageAddons.PackageId=@packageId AND 
         }
 
         /// <summary>
-        /// Adds a pro-rated charge for the whole product when isNew is set, then, for add-ons, a
-        /// pro-rated charge for any quantity increase. Add-on callers must pass a quantity, since
-        /// quantity.Value is read for them.
+        /// Adds a pro-rated charge for the whole product when isNew is set, then, for add-ons that
+        /// have a package addon, a pro-rated charge for any quantity increase. Such callers must
+        /// pass a quantity, since quantity.Value is read for them.
         /// </summary>
         public decimal GetSubscriptionSurcharge(bool isNew, Subscription subscription, int? quantity, int? privateDomainsQuantity, int activeStatus, ProductOverriddenPrice overriddenPrice, SqlTransaction transaction)
         {
@@ -300,7 +300,7 @@ WHERE PackageAddons.PlanID = @planId AND PackageAddons.PackageId=@packageId AND 
                 surcharge += (decimal)(Math.Round(newSubscriptionSurcharge, 2) > 0 ? Math.Round(newSubscriptionSurcharge, 2) : 0);
             }
 
-            if (subscription.IsAddon())
+            if (subscription.IsAddon() && subscription.PackageAddonId.HasValue)
             {
                 // A subscription not yet stored (Id 0) uses its own NextBillingAt; a stored one
                 // re-reads NextBillingAt from the table, so a value set on the object beforehand
