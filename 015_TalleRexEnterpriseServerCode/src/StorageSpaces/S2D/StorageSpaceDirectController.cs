@@ -592,7 +592,7 @@ namespace TalleRex.EnterpriseServer.Code.StorageSpaces.S2D
                     // A metric id may carry a ",Cluster=" suffix. Index 0 is the metric name.
                     var sepMetric = item.MetricId.Split(new string[] { ",Cluster=" }, StringSplitOptions.None);
                     var clusterName = "";
-                    if (clusterName.Length == 2)
+                    if (sepMetric.Length == 2)
                     {
                         clusterName = sepMetric[1];
                     }
