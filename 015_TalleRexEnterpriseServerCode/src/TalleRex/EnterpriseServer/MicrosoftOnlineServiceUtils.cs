@@ -259,8 +259,12 @@ namespace TalleRex.EnterpriseServer
             }
 
             o365Settings = OrganizationController.GetOrganizationO365Settings(itemId);
-            // Unlike GetO365SettingsWithDecryptedPassword, there is no null check here, so an
-            // organization without O365 settings fails on this line rather than returning null.
+            // An organization without O365 settings is reported the same way as a missing
+            // organization.
+            if (o365Settings == null)
+            {
+                throw new ApplicationException("Organization O365 settings not found");
+            }
             o365Settings.Password = CryptoUtils.Decrypt(o365Settings.Password);
             var msolServiceId = MicrosoftOnlineServicesController.GetMosServiceId(organization.PackageId);
             return msolServiceId > 0 ? MicrosoftOnlineServicesController.GetMicrosoftOnlineServices(msolServiceId, itemId) : null;
