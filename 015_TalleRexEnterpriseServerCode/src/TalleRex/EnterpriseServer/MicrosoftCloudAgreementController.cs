@@ -70,6 +70,10 @@ namespace TalleRex.EnterpriseServer
                 var org = OrganizationController.GetOrganization(itemId);
 
                 var organizationSettings = OrganizationController.GetOrganizationO365Settings(itemId);
+                if (organizationSettings is null)
+                {
+                    return null;
+                }
                 var service = MicrosoftOnlineServicesController.GetMicrosoftOnlineServices(MicrosoftOnlineServicesController.GetMosServiceId(org.PackageId), 0);
                 if (organizationSettings.TenantId.HasValue)
                 {
