@@ -97,15 +97,15 @@ namespace TalleRex.EnterpriseServer
 
 			    requestStopwatch.Restart();
 
-			    // TotalCount below is the count before filterColumn/filterValue are applied, while
+			    // TotalCount below is the count after filterColumn/filterValue are applied, and
 			    // Items is the page taken from the filtered and sorted list. For example, 50
-			    // mailboxes with 12 matching, startRow 10 and maximumRows 5 give TotalCount 50 and
+			    // mailboxes with 12 matching, startRow 10 and maximumRows 5 give TotalCount 12 and
 			    // items 11 to 15 of the matches.
 			    var filteredMailboxes = SortMailboxes(allMailboxes.ApplyFilter(filterColumn, filterValue), sortColumn).ToList();
 
 			    var mPaged = new ExchangeOnlineMailboxesPaged
 			    {
-			        TotalCount = allMailboxes.Count,
+			        TotalCount = filteredMailboxes.Count,
 			        Items = filteredMailboxes.Skip(startRow).Take(maximumRows).ToList()
 			    };
 
@@ -199,12 +199,13 @@ namespace TalleRex.EnterpriseServer
 
 				var publicFolders = GetExchangeOnlineServer(GetMosServiceId(org.PackageId), itemId).GetExchangeOnlinePublicFolders(credentials);
 
-				// TotalCount here is also the count before the filter, while Items holds the
+				// TotalCount here is also the count after the filter, and Items holds the
 				// filtered page.
+				var filteredFolders = publicFolders.ApplyFilter(filterColumn, filterValue).ToList();
 				var result = new ExchangeOnlinePublicFoldersPaged()
 				{
-					TotalCount = publicFolders.Length,
-                    Items = publicFolders.ApplyFilter(filterColumn, filterValue).Skip(startRow).Take(maximumRows).ToList()
+					TotalCount = filteredFolders.Count,
+                    Items = filteredFolders.Skip(startRow).Take(maximumRows).ToList()
 				};
 
 				return result;
