@@ -712,7 +712,7 @@ namespace TalleRex.EnterpriseServer
         public decimal GetSubscriptionSurcharge(Subscription subscription, int? quantity)
         {
             // Prorate				
-            return EcommerceDataProvider.Inst.GetSubscriptionSurcharge(subscription.Id == 0 && ((subscription.PackageId ?? 0) == 0 || (subscription.IsAddon() && (subscription.PackageAddonId ?? 0) == 0)), subscription, quantity, subscription.IsAddon() ? EcommerceDataProvider.Inst.GetPackageAddonPrivateDomainsQuantity((int)subscription.PackageAddonId) : (int?)null, GetActivePackageStatus(subscription.UserId), EcommerceDataProvider.Inst.GetOverriddenPrice(subscription.UserId, subscription.Id));
+            return EcommerceDataProvider.Inst.GetSubscriptionSurcharge(subscription.Id == 0 && ((subscription.PackageId ?? 0) == 0 || (subscription.IsAddon() && (subscription.PackageAddonId ?? 0) == 0)), subscription, quantity, subscription.IsAddon() && subscription.PackageAddonId.HasValue ? EcommerceDataProvider.Inst.GetPackageAddonPrivateDomainsQuantity(subscription.PackageAddonId.Value) : (int?)null, GetActivePackageStatus(subscription.UserId), EcommerceDataProvider.Inst.GetOverriddenPrice(subscription.UserId, subscription.Id));
         }
 
         public int GetPackageAddonPrivateDomainsQuantity(int packageAddonId)
@@ -955,7 +955,7 @@ namespace TalleRex.EnterpriseServer
                         savedSubscripts =>
                         {
                             return ChargeAndRegisterDomains(userId, planId, priceId, overriddenPrice, paymentProfileId,
-                                nextBillingAt, packageId, addons, subscriptionId, address, savedSubscripts);
+                                nextBillingAt, packageId, addons ?? new EcAddonInfo[0], subscriptionId, address, savedSubscripts);
                         });
                 }
                 catch (Exception ex)
@@ -1440,6 +1440,7 @@ namespace TalleRex.EnterpriseServer
 
                     // Check NotPaidInvoices
                     var azureInvoiceIds = new List<int>();
+                    var azureInvoiceUsers = new Dictionary<int, int>();
 
                     foreach (var item in EcommerceDataProvider.Inst.GetNeedChargeAzureInvoices())
                     {
@@ -1453,6 +1454,7 @@ namespace TalleRex.EnterpriseServer
                             CreateTaxTransactionForOrder(item.UserId, item.SubscriptionId.Value, item.Id);
                         }
                         azureInvoiceIds.Add(item.Id);
+                        azureInvoiceUsers[item.Id] = item.UserId;
                     }
 
                     foreach (var item in EcommerceDataProvider.Inst.GetNeedInvoiceSubscriptions())
@@ -1464,6 +1466,7 @@ namespace TalleRex.EnterpriseServer
                             if (invoiceId != null)
                             {
                                 azureInvoiceIds.Add(invoiceId.Value);
+                                azureInvoiceUsers[invoiceId.Value] = item.UserId;
                                 CreateTaxTransactionForOrder(item.UserId, item.Id, invoiceId.Value);
                             }
                         }
@@ -1504,10 +1507,11 @@ namespace TalleRex.EnterpriseServer
                                 }
                                 else
                                 {
-                                    if (azureInvoiceIds.Any())
+                                    var userInvoiceIds = azureInvoiceIds.Where(invId => azureInvoiceUsers[invId] == item.UserId).Distinct().ToArray();
+                                    if (userInvoiceIds.Any())
                                     {
-                                        AddTaskSendEmailPaymentNotification(item.UserId, item.Id, PaymentNotificationType.InvoicesOnly, 0, "", null, azureInvoiceIds.Distinct().ToArray());
-                                        azureInvoiceIds.Clear();
+                                        AddTaskSendEmailPaymentNotification(item.UserId, item.Id, PaymentNotificationType.InvoicesOnly, 0, "", null, userInvoiceIds);
+                                        azureInvoiceIds.RemoveAll(invId => userInvoiceIds.Contains(invId));
                                     }                                    
                                 }
                             }
