@@ -164,7 +164,7 @@ WHERE PackageAddons.PlanID = @planId AND PackageAddons.PackageId=@packageId AND 
                 surcharge += sub > 0 ? (decimal)sub : 0;
             }
 
-            if (subscription.IsAddon())
+            if (subscription.IsAddon() && subscription.PackageAddonId.HasValue)
             {
                 DateTime nextBillingAt;
                 // An Id of 0 means the row is not stored yet, so the in-memory date is used.
@@ -399,7 +399,7 @@ WHERE PackageAddons.PlanID = @planId AND PackageAddons.PackageId=@packageId AND 
                                 var addonProductPrice = this.GetProductPrice(addon.PriceId, null);
                                 ProductPrice addonSamePrice =
                                     new SqlCommandBuilder()
-                                    .AddObject(new { productPrice.PriceId, productPrice.Interval, productPrice.IntervalUnit, addonProductPrice.PlanId })
+                                    .AddObject(new { productPrice.Interval, productPrice.IntervalUnit, addonProductPrice.PlanId })
                                     .GetSelectCommand("EcProductPrices")
                                     .First<ProductPrice>(ConnectionString, tran, null);
                                 new SqlCommandBuilder()
