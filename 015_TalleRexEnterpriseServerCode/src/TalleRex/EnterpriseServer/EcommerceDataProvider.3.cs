@@ -39,15 +39,15 @@ namespace TalleRex.EnterpriseServer
 
         /// <summary>
         /// Adds a transaction and keeps the running balance consistent. The balance read, the
-        /// insert and the optional follow-up all run in one RepeatableRead transaction, so no other
-        /// writer can change the rows just summed before the commit.
+        /// insert and the optional follow-up all run in one Serializable transaction, so no other
+        /// writer can change or add to the rows just summed before the commit.
         /// </summary>
         public void CreateTransaction(EsTransaction trans, Func<int, SqlTransaction, string> action = null)
         {
             using (var con = new SqlConnection(ConnectionString))
             {
                 con.Open();
-                using (var transaction = con.BeginTransaction(IsolationLevel.RepeatableRead))
+                using (var transaction = con.BeginTransaction(IsolationLevel.Serializable))
                 {
                     // The start balance is the current sum for this user and subscription. The end
                     // balance adds this amount to it. For example, a start of 100.00 with an
