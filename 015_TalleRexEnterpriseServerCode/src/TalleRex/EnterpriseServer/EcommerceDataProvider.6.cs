@@ -412,7 +412,7 @@ namespace TalleRex.EnterpriseServer
             using (var conn = new SqlConnection(ConnectionString))
             {
                 conn.Open();
-                using (var transaction = conn.BeginTransaction(System.Data.IsolationLevel.RepeatableRead))
+                using (var transaction = conn.BeginTransaction(System.Data.IsolationLevel.Serializable))
                 {
 
                     var previousBalance = GetTransactionsSum(userId, subscriptionId, true, transaction);
