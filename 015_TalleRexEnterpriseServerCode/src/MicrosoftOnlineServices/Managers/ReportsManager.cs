@@ -139,12 +139,6 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
             ArgumentNullException.ThrowIfNull(organizationController);
             ArgumentNullException.ThrowIfNull(azureSubscriptionsController);
 
-            // This is a static field, so the admin flag chosen here changes the Ext Price header
-            // for every later call, and concurrent calls with different flags can see each other's
-            // header. SetColumnLastValue finds columns by this header, so it must be set before
-            // the columns are built.
-            _extPriceTitle = isAdminFormat ? _extPriceAdminTitle : "Cost";
-
             var consumedReportsArray = consumedReports as ConsumedReport[] ?? consumedReports.ToArray();
             if (!consumedReportsArray.Any())
             {
@@ -274,7 +268,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
 
             var colExternalPrice = new ExcelSheetColumn
             {
-                Name = _extPriceTitle,
+                Name = ExtPriceTitle(isAdminFormat),
                 Width = 15,
                 Values = [],
             };
@@ -328,11 +322,11 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
             {
                 SetColumnLastValue(result, _extCostTitle, $"{ExcelReportGenerator.ColumnNumber}3");
                 SetColumnLastValue(result, _marginTitle, $"{ExcelReportGenerator.ColumnNumber}4");
-                SetColumnLastValue(result, _extPriceTitle, $"{ExcelReportGenerator.ColumnNumber}5");
+                SetColumnLastValue(result, ExtPriceTitle(isAdminFormat), $"{ExcelReportGenerator.ColumnNumber}5");
             }
             else
             {
-                SetColumnLastValue(result, _extPriceTitle, $"{ExcelReportGenerator.ColumnNumber}3");
+                SetColumnLastValue(result, ExtPriceTitle(isAdminFormat), $"{ExcelReportGenerator.ColumnNumber}3");
             }
             // The billing period title is taken from the first report only, so all reports passed
             // in are expected to share one period.
@@ -453,7 +447,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
                 SetColumnLastValue(columns, _extCostTitle, ExcelReportGenerator.Number4 + totalExternalCost.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
                 SetColumnLastValue(columns, _marginTitle, ExcelReportGenerator.Number4 + totalMargin.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
             }
-            SetColumnLastValue(columns, _extPriceTitle, ExcelReportGenerator.Number4 + totalExternalPrice.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
+            SetColumnLastValue(columns, ExtPriceTitle(isAdminFormat), ExcelReportGenerator.Number4 + totalExternalPrice.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
         }
 
         private static void AddSubscriptionSubTotal(
@@ -481,7 +475,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
                     SetColumnLastValue(columns, _extCostTitle, ExcelReportGenerator.Number4 + subExternalCost.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
                     SetColumnLastValue(columns, _marginTitle, ExcelReportGenerator.Number4 + subMargin.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
                 }
-                SetColumnLastValue(columns, _extPriceTitle, ExcelReportGenerator.Number4 + subExternalPrice.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
+                SetColumnLastValue(columns, ExtPriceTitle(isAdminFormat), ExcelReportGenerator.Number4 + subExternalPrice.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
 
                 // Each subscription's sums are added both to the running organization total and to
                 // the grand total, so both are built in one pass.
@@ -711,7 +705,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
         private static readonly string _resourceTitle = "Resource";
         private static readonly string _consumedTitle = "Consumed";
         private static readonly string _billableTitle = "Billable";
-        private static string _extPriceTitle = _extPriceAdminTitle;
+        private static string ExtPriceTitle(bool isAdminFormat) => isAdminFormat ? _extPriceAdminTitle : "Cost";
         private static readonly string _extCostTitle = "Ext Cost (=1*2)";
         private static readonly string _marginTitle = "Margin";
         private static readonly string _rateTitle = "Rate";
