@@ -515,6 +515,10 @@ public class RemoteAdController : IRemoteAdController
 
                     var createUserResult = _organizationController.Value.CreateUser(device.ItemId, orgUser.DisplayName,
                         orgUser.SamAccountName, domainName, password, orgUser.SamAccountName, true, false, null, ref accountName, false, null, null, orgUser.AlternateEmailAddress);
+                    if (createUserResult < 0)
+                    {
+                        throw new Exception($"CreateUser returned error code: {createUserResult}");
+                    }
                     // Mapping happens right after creation and before the email and settings
                     // steps, so a later failure still leaves the account linked.
                     _remoteAdDataProvider.MapRemoteAdUser(user.Id, createUserResult);
