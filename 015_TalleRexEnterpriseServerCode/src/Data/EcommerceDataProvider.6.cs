@@ -322,7 +322,7 @@ WHERE PackageAddons.PlanID = @planId AND PackageAddons.PackageId=@packageId AND 
                 res = (decimal)(value > 0 ? value : 0);
             }
             //addon surcharge
-            if (subscription.IsAddon())
+            if (subscription.IsAddon() && subscription.PackageAddonId.HasValue)
             {
                 //BIZ-3418: Use cached NextBillingAt while creating subscription
                 DateTime nextBillingAt = subscription.Id == 0
