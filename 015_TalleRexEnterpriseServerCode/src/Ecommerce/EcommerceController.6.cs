@@ -139,7 +139,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
 						address,
 						_taskManager,
 						_securityContext,
-						(savedSubscripts) => ChargeAndRegisterDomains(userId, planId, priceId, overriddenPrice, paymentProfileId, startBillingAt, packageId, addons, subscriptionId, address, savedSubscripts)
+						(savedSubscripts) => ChargeAndRegisterDomains(userId, planId, priceId, overriddenPrice, paymentProfileId, startBillingAt, packageId, addons ?? [], subscriptionId, address, savedSubscripts)
 					);
 				}
 				catch (Exception ex)
