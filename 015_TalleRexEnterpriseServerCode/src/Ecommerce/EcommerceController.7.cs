@@ -410,6 +410,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
 					// for this code but we need some Azure dependencies there 
 					// and from 'TalleRex.EnterpriseServer.Code' they are inaccessible.
 					var successfulChargeInvoices = new List<int>();
+					var successfulChargeInvoiceUsers = new Dictionary<int, int>();
 
 					var needChargeAzureInvoices = _ecommerceDataProvider.GetNeedChargeAzureInvoices();
 
@@ -436,6 +437,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
 							}
 
 							successfulChargeInvoices.Add(invoice.Id);
+							successfulChargeInvoiceUsers[invoice.Id] = invoice.UserId;
 						}
 						catch (Exception e)
 						{
@@ -460,6 +462,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
 							if (invoiceId != null)
 							{
 								successfulChargeInvoices.Add(invoiceId.Value);
+								successfulChargeInvoiceUsers[invoiceId.Value] = subscription.UserId;
 								CreateTaxTransactionForOrder(subscription.UserId, subscription.Id, invoiceId.Value);
 							}
 						}
@@ -480,12 +483,12 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
 										$"UserId: {subscription.UserId})");
 									result |= SubscriptionAddPayment(subscriptionIdsForChargeOnBuyPayment, subscription);
 								}
-								else if (successfulChargeInvoices.Any())
+								else if (successfulChargeInvoices.Any(id => successfulChargeInvoiceUsers[id] == subscription.UserId))
 								{
 									AddTaskSendEmailPaymentNotification(subscription.UserId,
 										subscription.Id, PaymentNotificationType.InvoicesOnly, 0, "",
-										null, successfulChargeInvoices.Distinct().ToArray());
-									successfulChargeInvoices.Clear();
+										null, successfulChargeInvoices.Where(id => successfulChargeInvoiceUsers[id] == subscription.UserId).Distinct().ToArray());
+									successfulChargeInvoices.RemoveAll(id => successfulChargeInvoiceUsers[id] == subscription.UserId);
 								}
 							}
 							catch (PaymentApiException e)
