@@ -520,7 +520,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
 
         public void CreateTransaction(EsTransaction trans, Func<int, SqlTransaction, string> action = null)
         {
-            using (var unitOfWork = new UnitOfWork(ConnectionString, IsolationLevel.RepeatableRead))
+            using (var unitOfWork = new UnitOfWork(ConnectionString, IsolationLevel.Serializable))
             {
                 // Get the next connection to the database to be used by all the updates.
                 var con = unitOfWork.Connection;
