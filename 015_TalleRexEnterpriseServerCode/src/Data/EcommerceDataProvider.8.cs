@@ -383,7 +383,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
         public void AdjustSubscriptionBalance(int userId, int subscriptionId, decimal amount, string comment,
             int[] attachmentId)
         {
-            using (var unitOfWork = new UnitOfWork(ConnectionString, IsolationLevel.RepeatableRead))
+            using (var unitOfWork = new UnitOfWork(ConnectionString, IsolationLevel.Serializable))
             {
                 var connection = unitOfWork.Connection;
                 using (var transaction = unitOfWork.Transaction)
