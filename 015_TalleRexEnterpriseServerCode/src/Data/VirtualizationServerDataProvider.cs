@@ -251,10 +251,10 @@ fetch next {maximumRows} rows only";
         }
 
         /// <summary>
-        /// ToDictionary throws on a duplicate ServiceID, so DISTINCT only holds this together while
-        /// each service maps to a single setting value.
+        /// Each service maps to every distinct setting value of its users, so a service whose users
+        /// hold different networks lists them all.
         /// </summary>
-        public Dictionary<int, string> GetServiceVmNetworks()
+        public ILookup<int, string> GetServiceVmNetworks()
         {
             return new SqlCommandBuilder()
                 .AddObject( new { providerName = "HyperVSCVMM", settingsName = UserSettings.SCVMM, propertyName = "VmNetworkName"})
@@ -270,7 +270,7 @@ JOIN UserSettings us  ON us.UserID= pk.UserID AND us.SettingsName = @settingsNam
 ")
                 .FillDataTable(ConnectionString).Rows
                 .Cast<global::System.Data.DataRow>()
-                .ToDictionary(o => (int) o["ServiceID"], o=> (string) o["PropertyValue"]);
+                .ToLookup(o => (int) o["ServiceID"], o=> (string) o["PropertyValue"]);
         }
 
         /// <summary>

@@ -524,9 +524,9 @@ public partial class VirtualizationServerController
     /// <summary>The SCVMM networks that no customer of their service uses yet (VirtualizationServerDataProvider.GetServiceVmNetworks).</summary>
     public ServiceVirtualNetworkSubnets[] GetAvailableForImportVirtualNetworkSubnets()
     {
-        Dictionary<int, string> used = _virtualizationDataProvider.GetServiceVmNetworks();
+        ILookup<int, string> used = _virtualizationDataProvider.GetServiceVmNetworks();
         return GetAllVirtualNetworkSubnets()
-            .Where(network => !used.TryGetValue(network.ServiceId, out string name) || !string.Equals(name, network.Name, StringComparison.OrdinalIgnoreCase))
+            .Where(network => !used[network.ServiceId].Contains(network.Name, StringComparer.OrdinalIgnoreCase))
             .ToArray();
     }
 
