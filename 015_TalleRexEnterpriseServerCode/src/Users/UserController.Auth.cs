@@ -852,8 +852,8 @@ public partial class UserController
         try
         {
             IPAddress ip = IPAddress.Parse(remoteIP);
-            // An entry without a prefix length is one address.
-            return ipAddresses.Any(entry => IPNetwork.Parse(entry.Contains('/') ? entry.Trim() : entry.Trim() + (entry.Contains(':') ? "/128" : "/32")).Contains(ip));
+            // An entry without a prefix length is one address; an entry that does not parse is skipped.
+            return ipAddresses.Any(entry => IPNetwork.TryParse(entry.Contains('/') ? entry.Trim() : entry.Trim() + (entry.Contains(':') ? "/128" : "/32"), out IPNetwork network) && network.Contains(ip));
         }
         catch (Exception)
         {
