@@ -306,7 +306,17 @@ namespace TalleRex.EnterpriseServer
                             {
                                 foreach (string ipaddress in ipAddresses)
                                 {
-                                    ipMatchesRestriction = System.Net.IPNetwork.Parse(dCheckIP(ipaddress)).Contains(ip);
+                                    System.Net.IPNetwork network;
+                                    try
+                                    {
+                                        network = System.Net.IPNetwork.Parse(dCheckIP(ipaddress));
+                                    }
+                                    catch (Exception)
+                                    {
+                                        //IP Address invalid, ignore this entry
+                                        continue;
+                                    }
+                                    ipMatchesRestriction = network.Contains(ip);
                                     if (ipMatchesRestriction)
                                     {
                                         break;
@@ -370,7 +380,7 @@ namespace TalleRex.EnterpriseServer
                 string username = credentials[0];
                 string password = credentials[1];
 
-                var result = AuthenticateUser(username, password, ip, null);
+                var result = AuthenticateUser(username, password, ip, twoFactorWasCorrect);
                 return new TalleRex.EnterpriseServer.Base.Users.UserAuth
                 {
 	                AuthResult = result,
@@ -1519,7 +1529,7 @@ namespace TalleRex.EnterpriseServer
 				if (user.HasEnforcedPolicy)
 				{
 					// check if password was used
-					pwdHistoryCount = GetPasswordHistoryCount(actorId.Value);
+					pwdHistoryCount = GetPasswordHistoryCount(userId);
 					if (pwdHistoryCount > 0)
 					{
 						var pwdHistory = DataProvider.GetUserPasswordsHistory(actorId.Value, userId, pwdHistoryCount);
@@ -2280,7 +2290,7 @@ namespace TalleRex.EnterpriseServer
             try
             {
 	            var user = GetUserByUsername(username, ip);
-	            if (user.IsPeer && PeerInvitationIsExpired(user.UserId))
+	            if (user != null && user.IsPeer && PeerInvitationIsExpired(user.UserId))
 	            {
 		            TaskManager.WriteWarning("Your invitation code expired. Please contact with Administrator.");
 		            return BusinessErrorCodes.WARN_PEER_INVITATION_IS_EXPIRED;
@@ -2989,6 +2999,7 @@ namespace TalleRex.EnterpriseServer
                         {
                             invitation.CreatedCode = createdCodeDate;
                             invitation.ExpiredCode = expiredCodeDate;
+                            invitation.InviteCode = inviteCode;
                             url = baseUrl + HttpUtility.UrlEncode(invitation.InviteCode);
                         }
                         db.SaveChanges();
@@ -3008,7 +3019,7 @@ namespace TalleRex.EnterpriseServer
                 }
                 else if (isPeer)
                 {
-	                SendPeerInvitationLetter(user, userId, user.Password, url);
+	                SendPeerInvitationLetter(user, userId, randomPassword, url);
                 }
                 return;
             });
