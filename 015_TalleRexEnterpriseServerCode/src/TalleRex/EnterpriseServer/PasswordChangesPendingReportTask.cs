@@ -75,7 +75,7 @@ namespace TalleRex.EnterpriseServer
                                             resetStateExcelData);
 
                                         var model = PasswordChangesPandingReportLetterExtension.GetModel(user, org.Name, orgReportData);
-                                        // Each send runs in its own task and swallows its
+                                        // Each send runs in its own task and logs its
                                         // exceptions, so one failed organization neither stops the
                                         // others nor makes WaitAll throw.
                                         Task task = new Task(() =>
@@ -85,8 +85,9 @@ namespace TalleRex.EnterpriseServer
                                                 this.SendMessage(user, orgMailTo, attachments, model,
                                                     "OrganizationPasswordChangesPandingReportLetter");
                                             }
-                                            catch
+                                            catch (Exception ex)
                                             {
+                                                TaskManager.WriteError(ex);
                                             }
                                         });
                                         // Started here and collected so the total report below
