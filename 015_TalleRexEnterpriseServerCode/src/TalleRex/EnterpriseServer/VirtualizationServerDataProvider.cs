@@ -162,8 +162,8 @@ where @packageId is null OR (@packageId is not null and wn.PackageId=@packageId)
         public Dictionary<int, string> GetServiceVmNetworks()
         {
             // Maps each SCVMM service to the VM network name found in the user settings of
-            // packages on it. DISTINCT only removes repeated pairs, so ToDictionary throws when
-            // one service has two different names.
+            // packages on it. DISTINCT only removes repeated pairs, so when one service has two
+            // different names the first row returned for it is used.
             return new SqlCommandBuilder()
                 .AddObject(new { providerName = "SCVMM", settingsName="VmNetworkName", propertyName="HyperVSCVMM" })
                 .GetCommand($@"
@@ -178,7 +178,8 @@ JOIN UserSettings us  ON us.UserID= pk.UserID AND us.SettingsName = @settingsNam
 ")
                 .FillDataTable(DataProviderBase<VirtualizationServerDataProvider>.ConnectionString)
                 .Rows.Cast<DataRow>()
-                .ToDictionary(o => (int)o["ServiceID"], o => (string)o["PropertyValue"]);
+                .GroupBy(o => (int)o["ServiceID"])
+                .ToDictionary(g => g.Key, g => (string)g.First()["PropertyValue"]);
         }
 
         public UserInfo[] GetUsersForImportNetwork(int serviceId)
