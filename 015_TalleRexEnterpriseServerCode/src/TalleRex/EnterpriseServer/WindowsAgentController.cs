@@ -2895,7 +2895,7 @@ namespace TalleRex.EnterpriseServer
                                 Drive = o.Drive.Select(d => new TelemetryInfo.DriveInfo { Name = d.Name, InUseMb = d.InUseMb, TotalMb = d.TotalMb }).ToArray(),
                                 Memory = new TelemetryInfo.MemoryInfo { InUseMb = 0, TotalMb = o.Memory.TotalMb },
                                 Network = o.Network.Select(d => new TelemetryInfo.NetworkInfo { Name = d.Name, PercentUssage = 0, Bandwidth = d.Bandwidth, ReceivedBytesPerSec = 0, SentBytesPerSec = 0 }).ToArray(),
-                                PagingFile = new TelemetryInfo.MemoryInfo { InUseMb = 0, TotalMb = o.Memory.TotalMb },
+                                PagingFile = new TelemetryInfo.MemoryInfo { InUseMb = 0, TotalMb = o.PagingFile?.TotalMb ?? o.Memory.TotalMb },
                                 Location = o.Location
                             });
                             additionalData.Add(new TelemetryInfo // the final display point
@@ -2905,13 +2905,13 @@ namespace TalleRex.EnterpriseServer
                                 Drive = o.Drive.Select(d => new TelemetryInfo.DriveInfo { Name = d.Name, InUseMb = d.InUseMb, TotalMb = d.TotalMb }).ToArray(),
                                 Memory = new TelemetryInfo.MemoryInfo { InUseMb = 0, TotalMb = o.Memory.TotalMb },
                                 Network = o.Network.Select(d => new TelemetryInfo.NetworkInfo { Name = d.Name, PercentUssage = 0, Bandwidth = d.Bandwidth, ReceivedBytesPerSec = 0, SentBytesPerSec = 0 }).ToArray(),
-                                PagingFile = new TelemetryInfo.MemoryInfo { InUseMb = 0, TotalMb = o.Memory.TotalMb },
+                                PagingFile = new TelemetryInfo.MemoryInfo { InUseMb = 0, TotalMb = o.PagingFile?.TotalMb ?? o.Memory.TotalMb },
                                 Location = o.Location
                             });
                         }
                     }
                 }
-                return data.Union(additionalData).ToArray();
+                return data.Union(additionalData).OrderBy(o => o.Date).ToArray();
             }
             catch (Exception ex)
             {
