@@ -685,15 +685,22 @@ WHERE Device.Guid =@guid")
         }
 
 		/// <summary>
-		/// Opens a named system mutex and blocks with no timeout until it is acquired. On any
-		/// exception it returns null, and callers then carry on without the lock.
+		/// Opens a named system mutex and blocks with no timeout until it is acquired. An abandoned
+		/// mutex is still owned and returned; on any other exception it returns null, and callers
+		/// then carry on without the lock.
 		/// </summary>
 		private Mutex TryOpenMutex(string key)
 		{
 			try
 			{
 				var mutex = new Mutex(false, key);
-				mutex.WaitOne();
+				try
+				{
+					mutex.WaitOne();
+				}
+				catch (AbandonedMutexException)
+				{
+				}
                 return mutex;
             }
 			catch
@@ -1274,7 +1281,7 @@ JOIN Device d ON t.DeviceId = d.ID
 JOIN ServiceItems items ON items.ItemID = d.ItemID
 JOIN Packages p ON p.PackageID = items.PackageID
 JOIN Users u ON u.UserID = p.UserID
-JOIN DeviceBackupObject o ON obj.ObjectId = o.Id
+JOIN DeviceBackupObject o ON obj.ObjectId = o.Id and obj.DeviceId=o.DeviceId
 LEFT JOIN 
 (
 	SELECT h1.* 
