@@ -542,7 +542,7 @@ namespace TalleRex.EnterpriseServer
                 var organizationSettings = OrganizationController.GetOrganizationO365Settings(organization.Id);
                 // Organizations without a tenant are never reported. The admin report honours the
                 // exclusion flag, and the customer report honours the notification flag.
-                if (!organizationSettings.TenantId.HasValue ||
+                if (organizationSettings?.TenantId == null ||
                     (!forAdmin && !organizationSettings.EnableMissingUsersNotifications) ||
                     (forAdmin && organizationSettings.ExcludeFromServerAdminReport))
                 {
