@@ -366,7 +366,6 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                                 // try is added to result, so it is never left as a success.
                                 if (i == 9)
                                 {
-                                    result.IsSuccess = false;
                                     result.AddError("MICROSOFT_ONLINE_SERVICES_SET_O365_CUSTOMER_PASSWORD", ex);
                                 }
                                 Thread.Sleep(10000);
@@ -428,7 +427,6 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 }
                 catch (Exception ex)
                 {
-                    result.IsSuccess = false;
                     result.AddError("MICROSOFT_ONLINE_SERVICES_SET_O365_CUSTOMER_PASSWORD_NEVER_EXPIRES", ex);
                     _taskManager.WriteError(ex);
                 }
