@@ -293,13 +293,13 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                     {
                         foreach (var orgProfile in entity.IntuneEspOrganizationProfile)
                         {
-                            if (!string.IsNullOrEmpty(orgProfile.GraphId) && (orgProfile.OrgItemId ?? entity.OrgItemId).HasValue)
+                            if (!string.IsNullOrEmpty(orgProfile.GraphId) && (orgProfile.OrgItemId ?? entity.OrgItemId) is int owningOrgId)
                             {
                                 try
                                 {
                                     OrganizationO365Settings settings;
                                     await _microsoftOnlineServiceUtils.Value.GetMicrosoftOnlineService(
-                                            out settings, (orgProfile.OrgItemId ?? entity.OrgItemId).Value)
+                                            out settings, owningOrgId)
                                         .DeleteEnrollmentStatusPageAsync(settings, orgProfile.GraphId);
                                 }
                                 catch (Exception undeployEx)
