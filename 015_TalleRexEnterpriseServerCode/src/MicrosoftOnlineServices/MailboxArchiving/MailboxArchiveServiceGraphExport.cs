@@ -68,7 +68,6 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.MailboxArchivin
 		private ThreadsCounter _threadsCounter = new ThreadsCounter();
 		private List<GraphMailboxFolder> _folders = new List<GraphMailboxFolder>();
 		private EwsFolderChange[] _allFoldersForPst = [];
-		private bool _exceptionInProcess;
 		private Exception? _threadException;
 		private OperationCanceledException? _operationCanceledException;
 		private DateTime? _timeOfCancelation;
@@ -230,7 +229,6 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.MailboxArchivin
 				_processStateHash = new HashSet<string>();
 			}
 
-			_exceptionInProcess = false;
 			_threadException = null;
 			_operationCanceledException = null;
 
@@ -262,20 +260,14 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.MailboxArchivin
 			// are raised, so finished work survives a retry.
 			_pstWritingQuery!.FinishWriteToPst(_logAction);
 			_pstWritingQuery.SaveProcessedFolders();
-			if (_exceptionInProcess)
+			if (_operationCanceledException != null)
 			{
-				if (_operationCanceledException != null)
-				{
-					throw _operationCanceledException;
-				}
+				throw _operationCanceledException;
+			}
 
-				if (_threadException != null)
-				{
-					throw _threadException;
-				}
-
-				throw new MailboxArchivingException(
-					"One of Threads failed by exception. Look log for details.");
+			if (_threadException != null)
+			{
+				throw _threadException;
 			}
 
 			return ReconcileWithMailbox();
@@ -494,13 +486,11 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.MailboxArchivin
 				{
 					// Sub-thread failures are not rethrown here. They are recorded in flags that
 					// ProcessMailbox checks after every thread has ended and the PST is flushed.
-					_exceptionInProcess = true;
 					_operationCanceledException = e;
 					_timeOfCancelation = DateTime.Now;
 				}
 				catch (Exception e)
 				{
-					_exceptionInProcess = true;
 					_threadException = e;
 				}
 
