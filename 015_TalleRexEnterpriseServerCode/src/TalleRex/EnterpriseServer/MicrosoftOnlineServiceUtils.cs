@@ -258,14 +258,13 @@ namespace TalleRex.EnterpriseServer
                 throw new ApplicationException("Organization not found");
             }
 
-            o365Settings = OrganizationController.GetOrganizationO365Settings(itemId);
+            o365Settings = GetO365SettingsWithDecryptedPassword(itemId);
             // An organization without O365 settings is reported the same way as a missing
             // organization.
             if (o365Settings == null)
             {
                 throw new ApplicationException("Organization O365 settings not found");
             }
-            o365Settings.Password = CryptoUtils.Decrypt(o365Settings.Password);
             var msolServiceId = MicrosoftOnlineServicesController.GetMosServiceId(organization.PackageId);
             return msolServiceId > 0 ? MicrosoftOnlineServicesController.GetMicrosoftOnlineServices(msolServiceId, itemId) : null;
         }
