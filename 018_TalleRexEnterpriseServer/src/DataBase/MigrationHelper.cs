@@ -23,7 +23,7 @@ namespace TalleRex.EnterpriseServer.DataBase
                     return false;
                 // The cast to bit lets ExecuteScalar be matched as bool; a NULL property reports no support.
                 com.CommandText = "SELECT CAST(DatabasePropertyEx(DB_Name(), 'IsXTPSupported') as bit)";
-                return com.ExecuteScalar() is bool supported && supported;
+                return com.ExecuteScalar() is true;
             }
         }
     }
