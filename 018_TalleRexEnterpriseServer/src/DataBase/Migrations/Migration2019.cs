@@ -461,10 +461,8 @@ CREATE PROCEDURE [dbo].[GetPackagesDiskspacePaged]
     SET @SortColumn = 'UsagePercentage DESC'
 
     IF @SortColumn LIKE '%[^a-zA-Z0-9_., ]%'
-    SET @SortColumn = 'UsagePercentage DESC'
-
-    IF CHARINDEX(' ', @SortColumn) > 0
-	    AND SUBSTRING(@SortColumn, CHARINDEX(' ', @SortColumn), 50) NOT IN (' ASC', ' DESC')
+    OR (CHARINDEX(' ', @SortColumn) > 0
+	    AND SUBSTRING(@SortColumn, CHARINDEX(' ', @SortColumn), 50) NOT IN (' ASC', ' DESC'))
     SET @SortColumn = 'UsagePercentage DESC'
 
     SET @sql = @sql + ' ORDER BY ' + @SortColumn + ' '
