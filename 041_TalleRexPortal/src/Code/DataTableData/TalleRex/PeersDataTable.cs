@@ -48,11 +48,11 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
 			if (userPeersDs != null)
 			{
 				DataTable table = userPeersDs.Tables[0];
-				totalItems = GetFilteredData(table, (filter.Query ?? "").ToLower()).Count();
 
 				// A null query becomes empty, which matches every row because every string
 				// contains the empty string.
 				filter.Query = filter.Query ?? "";
+				totalItems = GetFilteredData(table, filter.Query.ToLower()).Count();
 				IEnumerable<DataRow> items2;
 				// Other columns sort on their ToString text, so numbers order by digit, e.g. "10"
 				// before "9". Two-factor sorts on the raw string and last login on its date text.
