@@ -1052,7 +1052,7 @@ namespace TalleRex.Portal
 				return true; // -1: unlimited
 			}
 			var users = userIds.Select(id => ES.Services.Organizations.GetUserGeneralSettings(PanelRequest.ItemID, id)).ToList();
-			var additionalItems = users.Count - users.Count(x => x.IsO365Account);
+			var additionalItems = users.Count(x => !x.IsO365Account);
 			return packageStatistics.AllocatedO365Users >= packageStatistics.O365Users + additionalItems;
 		}
 
