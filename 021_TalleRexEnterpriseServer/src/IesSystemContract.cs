@@ -3,7 +3,6 @@ namespace TalleRex.EnterpriseServer {
     using System.ServiceModel;
     using System.CodeDom.Compiler;
     using System.Xml.Serialization;
-    using EsBase = TalleRex.EnterpriseServer.Base;
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("TalleRex", "2.0.0.2586")]
     [System.ServiceModel.ServiceContractAttribute(Namespace="http://smbsaas/TalleRex/enterpriseserver/", Name="esSystem")]
