@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Mail;
 using System.Threading.Tasks;
-using System.Web;
 using TalleRex.Core.Common.HostedSolution;
 using TalleRex.Core.Common.Providers.Base.OS;
 using TalleRex.CoreEnterpriseServer;
