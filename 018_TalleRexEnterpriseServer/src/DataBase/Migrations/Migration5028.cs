@@ -634,8 +634,8 @@ PRINT 'Peers moved from the default role to a system role: ' + CAST(@Moved AS NV
             // First, the users recorded in the snapshot get back their stored PeerRoleId, NULL or
             // 0, and the snapshot table is dropped. When the table does not exist, this step is
             // skipped. Next, any user still on the Admin or Reseller role is set to 0, including
-            // users who were given those roles after Up ran. Reshare rows for those roles are
-            // deleted before the roles themselves. Only roles with SystemRole 1 or 2 are deleted.
+            // users who were given those roles after Up ran. Reshare and module rows for those
+            // roles are deleted before the roles. Only roles with SystemRole 1 or 2 are deleted.
             // The Customer role only has its mark cleared, because it may be a 'Customer Admin
             // Peer' role that existed before Up. It therefore stays with its permission rows and
             // its users, whether Up found it or created it. The GO before the index step puts the
