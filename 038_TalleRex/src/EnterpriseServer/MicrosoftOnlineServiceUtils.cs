@@ -289,16 +289,13 @@ namespace TalleRex.EnterpriseServer
             }
 
             // An organization with no O365 settings is reported the same way as a missing
-            // organization.
-            o365Settings = _organizationController.Value.GetOrganizationO365Settings(itemId);
+            // organization. The object handed back through the out parameter carries the
+            // decrypted password.
+            o365Settings = GetO365SettingsWithDecryptedPassword(itemId);
             if (o365Settings == null)
             {
                 throw new ApplicationException("Organization O365 settings not found");
             }
-
-            // The password is decrypted in place on the object handed back through the out
-            // parameter.
-            o365Settings.Password = CryptoUtils.Decrypt(o365Settings.Password, _systemController);
 
             // The out parameter is filled even when no service is found and null is returned.
             var msolServiceId = _microsoftOnlineServicesController.Value.GetMosServiceId(organization.PackageId);
