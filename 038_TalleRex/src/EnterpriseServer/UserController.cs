@@ -3099,7 +3099,6 @@ namespace TalleRex.EnterpriseServer
                                 invitation.CreatedCode = createdDate;
                                 invitation.ExpiredCode = expDate;
                                 invitation.InviteCode = inviteCode;
-                                inviteUrl = baseUrl + HttpUtility.UrlEncode(invitation.InviteCode);
                             }
                             db.SaveChanges();
                         }
