@@ -17,7 +17,7 @@ namespace TalleRex.EnterpriseServer
         /// </summary>
         public int GetSchedulerInstanceId(string machineName, string servicePath)
         {
-            int id = new SqlCommandBuilder(new { machineName, servicePath }).GetCommand("SELECT TOP 1 Id FROM SchedulerInstances WHERE MachineName=@machineName AND ServicePath=@servicePath").ExecuteScalar<int>(ConnectionString);
+            int id = FindSchedulerInstanceId(machineName, servicePath);
 
             if (id > 0)
             {
@@ -33,13 +33,18 @@ namespace TalleRex.EnterpriseServer
             }
             catch
             {
-                id = new SqlCommandBuilder(new { machineName, servicePath }).GetCommand("SELECT TOP 1 Id FROM SchedulerInstances WHERE MachineName=@machineName AND ServicePath=@servicePath").ExecuteScalar<int>(ConnectionString);
+                id = FindSchedulerInstanceId(machineName, servicePath);
                 if (id > 0)
                 {
                     return id;
                 }
                 throw;
             }
+        }
+
+        private int FindSchedulerInstanceId(string machineName, string servicePath)
+        {
+            return new SqlCommandBuilder(new { machineName, servicePath }).GetCommand("SELECT TOP 1 Id FROM SchedulerInstances WHERE MachineName=@machineName AND ServicePath=@servicePath").ExecuteScalar<int>(ConnectionString);
         }
         #endregion
 
