@@ -60,13 +60,13 @@ namespace TalleRex.EnterpriseServer
             try
             {
                 var guestUsersList = GetGuestUsers(itemId).ToList();
-                var filteredUsers = FilterGuestUsers(guestUsersList, filterColumn, filterValue);
+                var filteredUsers = FilterGuestUsers(guestUsersList, filterColumn, filterValue).ToList();
                 // Paging happens after sorting; startRow is a zero-based offset, so startRow 20
                 // with maximumRows 10 returns the 21st to 30th rows.
                 var users = SortGuestUsers(filteredUsers.AsQueryable(), sortColumn).Skip(startRow).Take(maximumRows).ToArray();
 
                 result.GuestUsersPage = users.ToArray();
-                result.RecordsCount = filteredUsers.Count();
+                result.RecordsCount = filteredUsers.Count;
             }
             catch (Exception ex)
             {
