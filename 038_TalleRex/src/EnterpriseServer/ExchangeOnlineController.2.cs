@@ -339,11 +339,11 @@ namespace TalleRex.EnterpriseServer
             _taskManager.Value.RunActionInsideTask("EXCHANGE_ONLINE", "GetExchangeOnlineDistributionGroups", (Action)(() =>
             {
                 var list = exchangeOnline.GetExchangeOnlineDistributionGroups(credentials);
-                var groups = ReflectionFilter.ApplyFilter(list, filterColumn, filterValue);
+                var groups = ReflectionFilter.ApplyFilter(list, filterColumn, filterValue).ToList();
                 var sortedGroups = SortDistributionGroups(groups, sortColumn);
 
                 // TotalCount is taken from the list after ReflectionFilter is applied.
-                ret.TotalCount = groups.Count();
+                ret.TotalCount = groups.Count;
                 // Paging runs after filtering and sorting. For example, startRow 20 with
                 // maximumRows 10 returns sorted items 21 to 30, or fewer at the end of the list.
                 ret.Items = sortedGroups
