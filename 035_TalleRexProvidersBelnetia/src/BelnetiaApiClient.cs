@@ -604,13 +604,6 @@ namespace TalleRex.Providers.Belnetia
             {
                 throw task.Exception;
             }
-
-            // i only reaches 10 when the task was still running on the last check; a request that
-            // has since finished is not reported as late.
-            if (i == requestTryCount && !task.IsCompleted)
-            {
-                throw new Exception($"Request {task.Result.ResponseMetadata.RequestId} is taking longer that expected. Please check later.");
-            }
         }
 
         /// <summary>
