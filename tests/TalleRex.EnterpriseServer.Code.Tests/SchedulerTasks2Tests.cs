@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Net.Mail;
 using System.Threading.Tasks;
-using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base.MailTemplate;
 using TalleRex.EnterpriseServer.Base.Scheduling;
@@ -55,7 +54,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
 
         private static (NotificationGroupProcessor, RecordingSender) Processor()
         {
-            var taskManager = NewTaskManager();
+            var taskManager = WindowsAgentSbrAndCommandsTests.TaskManager();
             var sender = new RecordingSender();
             var scheduler = global::System.Reflection.DispatchProxy.Create<ISchedulerController, NoGroupsScheduler>();
             var processor = new NotificationGroupProcessor(new Defer<IEnumerable<INotificationGroupSender>>(() => new[] { sender }),
@@ -118,7 +117,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
                 name == nameof(IOrganizationController.GetAccountByUserPrincipalName) ? new OrganizationUser { AccountId = 9 } : null);
             var (scheduler, schedules) = Fake<ISchedulerController>((_, _) => null);
 
-            var taskManager = NewTaskManager();
+            var taskManager = WindowsAgentSbrAndCommandsTests.TaskManager();
             using (taskManager.StartTask("SCHEDULER", "RUN_SCHEDULE"))
             {
                 taskManager.WriteParameter("RULE_ID", "3");
@@ -173,7 +172,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
                 name == nameof(IMicrosoftOnlineServicesController.GetMicrosoftDefenderIncidentsCount) ? new IncidentsCountModel() : null);
             var (mail, sent) = Fake<IMailHelper>((_, _) => null);
 
-            var taskManager = NewTaskManager();
+            var taskManager = WindowsAgentSbrAndCommandsTests.TaskManager();
             using (taskManager.StartTask("SCHEDULER", "RUN_SCHEDULE"))
             {
                 taskManager.TopTask.ScheduleId = 5;
@@ -206,7 +205,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             var (packages, _) = Fake<IPackageController>((_, _) => null);
             var (organizations, _) = Fake<IOrganizationController>((_, _) => null);
 
-            var taskManager = NewTaskManager();
+            var taskManager = WindowsAgentSbrAndCommandsTests.TaskManager();
             using (taskManager.StartTask("SCHEDULER", "RUN_SCHEDULE"))
             {
                 await new ReportEmailHelper(packages, mail, organizations, users, taskManager, groups)
@@ -225,7 +224,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             var (packages, _) = Fake<Code.Packages.IPackageController>((name, _) =>
                 name == nameof(Code.Packages.IPackageController.GetPackageOwner) ? new TalleRex.EnterpriseServer.Base.Users.UserInfo { UserId = 2, Username = "owner" } : null);
 
-            var taskManager = NewTaskManager();
+            var taskManager = WindowsAgentSbrAndCommandsTests.TaskManager();
             using (taskManager.StartTask("SCHEDULER", "RUN_SCHEDULE"))
             {
                 taskManager.WriteParameter("EMAIL_ADDRESS_TO_NOTIFY", "ops@x.test");
@@ -283,7 +282,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             var (organizations, _) = Fake<IOrganizationController>((_, _) => null);
             var (blobs, _) = Fake<IReportBlobService>((_, _) => null);
 
-            var taskManager = NewTaskManager();
+            var taskManager = WindowsAgentSbrAndCommandsTests.TaskManager();
             using (taskManager.StartTask("SCHEDULER", "RUN_SCHEDULE"))
             {
                 taskManager.WriteParameter("EMAIL", "admin@x.test");
@@ -299,17 +298,6 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             var sent = mails.Calls.FindAll(c => c.Name == nameof(IMailHelper.SendMessage))
                 .ConvertAll(c => ((string)c.Args[1], ((Attachment[])c.Args[8]).Length));
             Assert.Equal(new[] { ("admin@x.test", 2), ("two@x.test", 2), ("one@x.test", 1) }, sent);
-        }
-
-        // A task manager as the scheduler's scope gives one, with its own task context.
-        internal static ITaskManager NewTaskManager()
-        {
-            var services = new ServiceCollection();
-            services.AddSingleton<ITaskInterruptionSingleton, TaskInterruptionSingleton>();
-            services.AddScoped<ITaskManager, TaskManager>();
-            var taskManager = services.BuildServiceProvider().CreateScope().ServiceProvider.GetRequiredService<ITaskManager>();
-            taskManager.InitAsyncLocalGuid(true);
-            return taskManager;
         }
     }
 }

@@ -133,7 +133,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
                 }
                 return name == nameof(Code.Documentation.Passwords.IPasswordsController.GetApplicationSecret) && store.TryGetValue((string)args[1], out var secret) ? secret : null;
             };
-            var smtp = new Code.System.SmtpSettingsController(passwords, SchedulerTasks2Tests.NewTaskManager(), system, null);
+            var smtp = new Code.System.SmtpSettingsController(passwords, WindowsAgentSbrAndCommandsTests.TaskManager(), system, null);
 
             // The store refuses the first secret, so it is kept in the settings instead.
             smtp.SaveAppClientSecret("first-secret", "app");

@@ -66,7 +66,8 @@ namespace TalleRex.EnterpriseServer.Code.Tests
                 method.Name == nameof(IWindowsAgentController.GetDeviceLiteForOrg) ? null : throw new InvalidOperationException(method.Name);
         }
 
-        private static ITaskManager TaskManager()
+        // A task manager as the scheduler's scope gives one, with its own task context.
+        internal static ITaskManager TaskManager()
         {
             var services = new ServiceCollection();
             services.AddSingleton<ITaskInterruptionSingleton, TaskInterruptionSingleton>();
