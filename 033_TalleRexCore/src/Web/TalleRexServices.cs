@@ -64,15 +64,12 @@ namespace TalleRex.Core.Web {
 
     public static bool HasTcpCertificate => !string.IsNullOrEmpty(TcpCertificate);
 
-    private static bool? isOnMachine = null;
-
     public static bool IsHostOnMachine(string host) {
       return host == "localhost" || host == "127.0.0.1" || (System.Net.IPAddress.TryParse(host, out System.Net.IPAddress address) && address.IsIPv6LinkLocal);
     }
 
     public static bool IsHostOnLAN(string host) {
-      bool OnLAN = IsHostOnMachine(host) || host.StartsWith("192.168.") || host.StartsWith("172.16.") || host.StartsWith("10.");
-      return OnLAN;
+      return IsHostOnMachine(host) || host.StartsWith("192.168.") || host.StartsWith("172.16.") || host.StartsWith("10.");
     }
 
     public static string RemoteIP =>
@@ -92,7 +89,6 @@ namespace TalleRex.Core.Web {
 
     public static bool IsOnMachine {
       get {
-        if (isOnMachine.HasValue) return isOnMachine.Value;
         try {
           return IsHostOnMachine(Host);
         } catch {
