@@ -104,11 +104,7 @@ namespace TalleRex.Core.Web
 
         protected override WebResponse GetWebResponse(WebRequest request)
         {
-            WebResponse response = base.GetWebResponse(request);
-
-            var ct = response.ContentType;
-
-            return CheckServerInfoHash(request, response);
+            return CheckServerInfoHash(request, base.GetWebResponse(request));
         }
 
         protected override WebResponse GetWebResponse(WebRequest request, IAsyncResult result)
