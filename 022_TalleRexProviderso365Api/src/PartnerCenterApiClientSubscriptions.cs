@@ -126,7 +126,7 @@ namespace TalleRex.Providers.o365.Api
         /// <summary>
         /// This starts with the subscriptions of offerInput. Each following offer joins the current
         /// rows (by their ParentSubscriptionId) to subscriptions of that offer (by Id). Each joined
-        /// row keeps the child's fields but takes the parent's ParentSubscriptionId, so the next
+        /// row keeps the child's Id but takes the parent's ParentSubscriptionId, so the next
         /// offer is matched one level higher. Example: offerInput A and parents [B, C] yield A
         /// subscriptions whose parent is a B subscription whose parent is a C subscription.
         /// </summary>
@@ -146,23 +146,12 @@ namespace TalleRex.Providers.o365.Api
                     : result.Join(subscriptionsByOffer, rs => rs.ParentSubscriptionId, ns => ns.Id, (rs, ns) => new Subscription
                     {
                         ParentSubscriptionId = ns.ParentSubscriptionId,
-                        OfferId = rs.OfferId,
-                        Id = rs.Id,
-                        UnitType = rs.UnitType,
-                        OfferName = rs.OfferName,
-                        OrderId = rs.OrderId,
-                        PartnerId = rs.PartnerId,
-                        Quantity = rs.Quantity,
-                        Status = rs.Status,
-                        SuspensionReasons = rs.SuspensionReasons,
-                        EffectiveStartDate = rs.EffectiveStartDate,
-                        CommitmentEndDate = rs.CommitmentEndDate,
-                        Links = rs.Links
+                        Id = rs.Id
                     });
             }
 
-            // The query is deferred and is evaluated against the subscriptions list when the
-            // caller enumerates it.
+            // Each row is mapped back by Id to the child's own subscription. The query is deferred
+            // and is evaluated against the subscriptions list when the caller enumerates it.
             return result?.Select(r => subscriptions.First(s => s.Id == r.Id));
         }
 
