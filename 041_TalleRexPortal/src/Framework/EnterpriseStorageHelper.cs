@@ -7,9 +7,9 @@ using TalleRex.WebPortal.Code;
 namespace TalleRex.Portal
 {
     /// <summary>
-    /// The cloud folders' grids of an organization: its shared folders and their drive maps (and the drive maps
-    /// whose folder is gone), paged by the enterprise server (esCynedexCloudFolders). Filtered by a user's login,
-    /// the folders grid keeps the folders that user reaches and pages them here.
+    /// The cloud folders' grids of an organization: its shared folders and their drive maps, paged by the enterprise
+    /// server (esCynedexCloudFolders). Filtered by a user's login, the folders grid keeps the folders that user
+    /// reaches and pages them here.
     /// </summary>
     public class EnterpriseStorageHelper
     {
@@ -32,12 +32,6 @@ namespace TalleRex.Portal
         public int GetEnterpriseDriveMapsPagedCount(int itemId, string filterValue)
         {
             return ES.Services.CloudFolders.GetDriveMapsPaged(itemId, filterValue, null, 0, 0).RecordsCount;
-        }
-
-        public MappedDrive[] GetEnterpriseAbandonedDriveMapsPaged(int itemId, string filterValue, int maximumRows, int startRowIndex, string sortColumn)
-        {
-            return ES.Services.CloudFolders.GetEnterpriseAbandonedDriveMapsPaged(itemId, filterValue, sortColumn, startRowIndex, maximumRows).PageItems
-                ?? new MappedDrive[0];
         }
 
         public IEnumerable<SharedFolderViewMModel> GetEnterpriseFoldersPaged(int itemId, string filterValue, string userLogin, int maximumRows,

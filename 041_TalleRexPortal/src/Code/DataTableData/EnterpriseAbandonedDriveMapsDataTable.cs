@@ -16,27 +16,19 @@ namespace TalleRex.Portal.Code.DataTableData
     /// </summary>
     public class EnterpriseAbandonedDriveMapsDataTable : PageControlDataTable
     {
-        private readonly EnterpriseStorageHelper _helper;
-
-        public EnterpriseAbandonedDriveMapsDataTable()
-        {
-            _helper = new EnterpriseStorageHelper();
-        }
-
         public PageDataTableModel GetEnterpriseAbandonedDriveMapsPaged(EnterpriseStorageFoldersFilter filter)
         {
             // The page size is normalised first because the value is used unboxed in the query and
             // the paging model.
             filter.PageSize = UserPageSize(filter.PageSize);
 
-            var list = _helper.GetEnterpriseAbandonedDriveMapsPaged(filter.ItemID,
-                filter.Query, filter.PageSize.Value, filter.StartRowIndex, filter.SortColumnWay);
+            var paged = ES.Services.CloudFolders.GetEnterpriseAbandonedDriveMapsPaged(filter.ItemID,
+                filter.Query, filter.SortColumnWay, filter.StartRowIndex, filter.PageSize.Value);
+            var list = paged.PageItems ?? new MappedDrive[0];
 
-
-            // The total is counted with the same item and query as the page, so the pager matches
-            // the filtered rows.
-            var itemsCount = _helper.GetEnterpriseAbandonedDriveMapsPaged(filter.ItemID,
-                filter.Query, int.MaxValue, 0, filter.SortColumnWay).Count();
+            // The total is the server's count of the abandoned maps matching the same item and
+            // query as the page, so the pager matches the filtered rows.
+            var itemsCount = paged.RecordsCount;
 
             var mappedItems = list.ToList().Select(x => this.Map(x)).ToList();
 
