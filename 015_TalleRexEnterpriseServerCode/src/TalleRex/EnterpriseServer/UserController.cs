@@ -3000,7 +3000,6 @@ namespace TalleRex.EnterpriseServer
                             invitation.CreatedCode = createdCodeDate;
                             invitation.ExpiredCode = expiredCodeDate;
                             invitation.InviteCode = inviteCode;
-                            url = baseUrl + HttpUtility.UrlEncode(invitation.InviteCode);
                         }
                         db.SaveChanges();
                     }
