@@ -21,11 +21,11 @@ namespace TalleRex.CoreEnterpriseServer.Base.HostedSolution
             LogsPath = site.LogsPath;
             DataPath = site.DataPath;
             PackageId = site.PackageId;
-            // InProgress when the site already sits on the target storage space, otherwise
-            // Waiting.
-            StorageStatus = site.StorageSpaceId == storageSpaceId ? WebsiteMigrationStorageStatus.InProgress : WebsiteMigrationStorageStatus.Waiting;
+            // SameStorageSpace when the site already sits on the target storage space, otherwise
+            // DifferentStorageSpace.
+            StorageStatus = site.StorageSpaceId == storageSpaceId ? WebsiteMigrationStorageStatus.SameStorageSpace : WebsiteMigrationStorageStatus.DifferentStorageSpace;
             // Same rule as StorageStatus, applied to the service instead of the storage space.
-            ServiceStatus = site.ServiceId == serviceId ? WebsiteMigrationServiceStatus.InProgress : WebsiteMigrationServiceStatus.Waiting;
+            ServiceStatus = site.ServiceId == serviceId ? WebsiteMigrationServiceStatus.SameService : WebsiteMigrationServiceStatus.DifferentService;
         }
 
         public int PackageId { get; set; }
