@@ -79,7 +79,11 @@ namespace TalleRex.CoreEnterpriseServer.MailTemplate.Models
             {
                 // For generic collections the nested fields are described from the first type
                 // argument, e.g. List<UserLogInfo> yields the UserLogInfo properties.
-                if (prop.PropertyType.IsGenericType && IsCollection(prop.PropertyType))
+                if (prop.PropertyType.IsArray)
+                {
+                    attr.Items = GetStatements(prop.PropertyType.GetElementType()).ToList();
+                }
+                else if (prop.PropertyType.IsGenericType && IsCollection(prop.PropertyType))
                 {
                     var ptype = prop.PropertyType.GenericTypeArguments.First();
                     attr.Items = GetStatements(ptype).ToList();
