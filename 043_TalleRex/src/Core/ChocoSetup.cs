@@ -38,15 +38,15 @@ namespace TalleRex.Core
         protected virtual string ParameterFormat => " /{0} {1}";
 
         /// <summary>
-        /// Bool settings contribute only the key when true and nothing when false. Other settings
+        /// Bool settings contribute " /key" when true and nothing when false. Other settings
         /// become " /key value" with underscores in the key turned into dashes. Example: { Force =
-        /// true, log_file = "a.txt" } gives "Force /log-file a.txt". A null non-bool value throws
+        /// true, log_file = "a.txt" } gives " /Force /log-file a.txt". A null non-bool value throws
         /// from ToString.
         /// </summary>
         public override string NativeId => 
             String.Join("",
                 Settings.Select(s => s.Value is bool
-                    ? ((bool)s.Value ? s.Key : "")
+                    ? ((bool)s.Value ? " /" + s.Key : "")
                     : string.Format(ParameterFormat, s.Key.Replace("_", "-"), s.Value.ToString())));
     }
 
