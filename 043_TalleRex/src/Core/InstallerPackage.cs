@@ -34,7 +34,7 @@ namespace TalleRex.Core
             DownloadedLocation = p.DownloadedLocation;
             EulaUrl = p.EulaUrl;
             FileSize = p.FileSize;
-            Installer = Installer;
+            Installer = p.Installer;
             IsInstalled = p.IsInstalled;
             IsUpgrade = p.IsUpgrade;
             Link = p.Link;
