@@ -113,6 +113,7 @@ namespace TalleRex.Core
                     var latest = Choco.Info(Package)
                         .OrderByDescending(info => new Version(info.Version))
                         .FirstOrDefault();
+                    if (latest == null) return latestVersion;
                     latestVersion = new TalleRexVersion() {
                         Version = new Version(latest.Version),
                         BuildDate = latest.Published,
