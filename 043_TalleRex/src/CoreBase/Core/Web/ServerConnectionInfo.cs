@@ -390,6 +390,7 @@ namespace TalleRex.CoreBase.Core.Web
         {
             if (Contains(info.Url))
             {
+                info = base[info.Url];
                 base.Remove(info);
 
                 if (info is ServerConnectionInfoWrapper)
@@ -412,6 +413,9 @@ namespace TalleRex.CoreBase.Core.Web
         /// </summary>
         public void Update(ServerConnectionInfoInstance info)
         {
+            if (info is ServerConnectionInfoWrapper)
+                info = info.Original;
+
             Remove(info);
             Add(info);
 
@@ -454,7 +458,7 @@ namespace TalleRex.CoreBase.Core.Web
                 Save();
             }
             else
-                foreach (var Info in this)
+                foreach (var Info in this.ToList())
                     if (!Info.IsCachedKey)
                         if (Info.HasHttps)
                             Refresh(Info.HttpsUrl);
