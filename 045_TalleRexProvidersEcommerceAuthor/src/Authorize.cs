@@ -22,9 +22,9 @@ namespace TalleRex.Providers.Ecommerce.Authorize
             {
                 return new AuthorizeNet.Api.Contracts.V1.merchantAuthenticationType
                 {
-                    name = ProviderSettings["Environment"] == SandboxEnvironment || (bool.TryParse(ProviderSettings["UseTestEnvironment"], out var t) && t) ? ProviderSettings["ApiLoginIDForTest"] : ProviderSettings["ApiLoginID"],
+                    name = Environment == AuthorizeNet.Environment.SANDBOX ? ProviderSettings["ApiLoginIDForTest"] : ProviderSettings["ApiLoginID"],
                     ItemElementName = AuthorizeNet.Api.Contracts.V1.ItemChoiceType.transactionKey,
-                    Item = ProviderSettings["Environment"] == SandboxEnvironment || (bool.TryParse(ProviderSettings["UseTestEnvironment"], out var b) && b) ? ProviderSettings["ApiTransactionKeyForTest"] : ProviderSettings["ApiTransactionKey"]
+                    Item = Environment == AuthorizeNet.Environment.SANDBOX ? ProviderSettings["ApiTransactionKeyForTest"] : ProviderSettings["ApiTransactionKey"]
                 };
             }
         }

@@ -20,6 +20,14 @@ namespace TalleRex.Providers.Small.Tests
         }
 
         [Fact]
+        public void WithNoEnvironmentSetTheSandboxCredentialsAreSent()
+        {
+            var provider = new Authorize { ProviderSettings = new ServiceProviderSettings(new[] { "ApiLoginID=live", "ApiLoginIDForTest=login" }) };
+
+            Assert.Equal("login", provider.Settings.name);
+        }
+
+        [Fact]
         public void ATransactionTheGatewayDoesNotApproveThrowsItsMessage()
         {
             var ex = Assert.ThrowsAny<Exception>(() => Provider().CreateTransaction("c1",
