@@ -491,7 +491,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Model
                                 Name = Convert.ToString(info.Properties["Name"].Value),
                                 SystemType = Convert.ToString(info.Properties["SystemType"].Value),
                                 TotalPhysicalMemory = totalPhysicalMemory,
-                                TotalPhysicalMemoryGB = Math.Round(Convert.ToDouble(totalPhysicalMemory / (1024 * 1024 * 1024)), 2),
+                                TotalPhysicalMemoryGB = Math.Round(Convert.ToDouble(totalPhysicalMemory) / (1024 * 1024 * 1024), 2),
                                 CurrentUserName = userName != "" ? userName : Environment.UserName,
                                 ComputerDnsName = Dns.GetHostName(),
                                 Workgroup = Convert.ToString(info.Properties["Workgroup"].Value),
