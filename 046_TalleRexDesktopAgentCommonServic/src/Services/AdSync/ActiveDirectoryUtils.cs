@@ -62,11 +62,15 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services.AdSync
             {
                 if (name == "telephoneNumber" || name == "facsimileTelephoneNumber" || name == "homePhone" || name == "mobile")
                 {
-                    // The empty phone mask becomes "", which is then written as an empty value
-                    // rather than removing the attribute.
+                    // The empty phone mask is treated like an empty value and removes the first
+                    // existing value.
                     if (value == "(___)___-____")
                     {
-                        value = "";
+                        if (oDE.Properties.Contains(name))
+                        {
+                            oDE.Properties[name].Remove(oDE.Properties[name][0]);
+                        }
+                        return;
                     }
                 }
                 if (oDE.Properties.Contains(name))
