@@ -836,6 +836,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services.AdSync
                     user.DisplayName = ActiveDirectoryUtils.GetADObjectStringProperty(managerEntry, "displayName");
                     user.UserPrincipalName = (string)managerEntry.InvokeGet("UserPrincipalName");
                     user.AccountName = ActiveDirectoryUtils.GetADObjectStringProperty(managerEntry, "Name");
+                    user.SamAccountName = ActiveDirectoryUtils.GetADObjectStringProperty(managerEntry, "sAMAccountName");
                 }
                 else
                 {
