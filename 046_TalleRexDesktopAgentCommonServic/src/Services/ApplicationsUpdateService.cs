@@ -225,14 +225,14 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
                 {
                     // The block list from settings is always replaced by the one fetched from the
                     // API.
-                    settings.BlockList = Singleton<SystemApiService>.Inst.GetFromApi<string[]>(accessModel, "/api/v2/setting/GetUpdateBlockedApps"); 
+                    settings.BlockList = Singleton<SystemApiService>.Inst.GetFromApi<string[]>(accessModel, "/api/v2/setting/GetUpdateBlockedApps", true); 
                 }
 
                 Log.Info("Settings winget Redistry.");
 
-                // A null block list from the API falls back to empty only if ToArray did not
-                // already throw.
-                SetRegistry((settings != null ? settings.BlockList.ToArray() : null) ?? new string[0], settings?.AutoRebootWithLoggedUsers ?? true);
+                // A null block list from the API falls back to empty; a failed call throws above
+                // and leaves the stored values as they were.
+                SetRegistry((settings != null ? settings.BlockList?.ToArray() : null) ?? new string[0], settings?.AutoRebootWithLoggedUsers ?? true);
 
                 Log.Info("Settings winget Redistry - success.");
             }
@@ -383,7 +383,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
                         builder.AppendLine(GetUserSchedulerTaskAction());
                         builder.AppendLine(GetSchedulerTaskSettings());
                         builder.AppendLine(GetUserSchedulerTaskPrincipal(userName));
-                        builder.AppendLine($"Register-ScheduledTask -User {QuoteForPowerShell(userName)} -TaskName {QuoteForPowerShell(taskName)} -RunLevel Highest -Description \"{_taskDescription}\" -Action $action -Settings $settings");
+                        builder.AppendLine($"Register-ScheduledTask -TaskName {QuoteForPowerShell(taskName)} -Description \"{_taskDescription}\" -Action $action -Settings $settings -Principal $principal");
 
                         powerShell.AddScript(builder.ToString());
 
@@ -674,10 +674,16 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
                     var builder = new StringBuilder();
                     builder.AppendLine(GetSystemSchedulerTaskActions(tasks, settings));
                     builder.AppendLine(GetSchedulerTaskSettings());
-                    // Dereferences settings.TaskSchedule; a null schedule throws here and is only
-                    // logged.
-                    builder.AppendLine(GetSchedulerTaskTrigger(settings.TaskSchedule));
-                    builder.AppendLine($"Set-ScheduledTask -TaskName \"{_taskName}\" -Trigger $trigger -Action $actions -Settings $settings");
+                    // Without a schedule, no trigger is applied.
+                    if (settings.TaskSchedule != null)
+                    {
+                        builder.AppendLine(GetSchedulerTaskTrigger(settings.TaskSchedule));
+                        builder.AppendLine($"Set-ScheduledTask -TaskName \"{_taskName}\" -Trigger $trigger -Action $actions -Settings $settings");
+                    }
+                    else
+                    {
+                        builder.AppendLine($"Set-ScheduledTask -TaskName \"{_taskName}\" -Action $actions -Settings $settings");
+                    }
 
                     powerShell.AddScript(builder.ToString());
 
@@ -685,9 +691,10 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
 
                     Log.Info($"Scheduler task {_taskName} has been updated successfully.");
 
-                    // Set-ScheduledTask always applies a trigger, so when AutoRun is off it is
-                    // removed afterwards through the COM API.
-                    if (!settings.TaskSchedule.AutoRun)
+                    // Set-ScheduledTask leaves a trigger on the task (the new one, or the old one
+                    // when there is no schedule), so when there is no schedule or AutoRun is off
+                    // it is removed afterwards through the COM API.
+                    if (settings.TaskSchedule == null || !settings.TaskSchedule.AutoRun)
                     {
                         RemoveTrigger(powerShell);
                     }
