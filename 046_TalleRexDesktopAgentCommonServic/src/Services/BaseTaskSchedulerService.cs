@@ -58,15 +58,19 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
 
         private DateTime GetMonthlyNextStartDate( int dayOfMonth, DateTime startTime )
         {
-            // This throws if dayOfMonth is past the end of the current month, for example 31 in
-            // April. If the date has already passed this month, it moves one month on, so 5th at
+            // If dayOfMonth is past the end of the month, for example 31 in April, the last day of
+            // that month is used. If the date has already passed this month, it moves one month on, so 5th at
             // 09:00 seen on the 10th becomes the 5th of next month.
             var nextDateTime = new DateTime( DateTimeOffset.Now.Year, DateTimeOffset.Now.Month,
-                dayOfMonth, startTime.Hour, startTime.Minute, startTime.Second );
+                Math.Min( dayOfMonth, DateTime.DaysInMonth( DateTimeOffset.Now.Year, DateTimeOffset.Now.Month ) ),
+                startTime.Hour, startTime.Minute, startTime.Second );
 
             if ( nextDateTime < DateTime.Now )
             {
-                nextDateTime = nextDateTime.AddMonths( 1 );
+                var nextMonth = nextDateTime.AddMonths( 1 );
+                nextDateTime = new DateTime( nextMonth.Year, nextMonth.Month,
+                    Math.Min( dayOfMonth, DateTime.DaysInMonth( nextMonth.Year, nextMonth.Month ) ),
+                    startTime.Hour, startTime.Minute, startTime.Second );
             }
             return nextDateTime;
         }
