@@ -216,6 +216,20 @@ namespace TalleRex.DesktopAgent.Tests
         }
 
         [Fact]
+        public void TwoCredentialChangesForOneUserAreBothReleasedByThePickup()
+        {
+            var waiters = new[] { "First-1", "Second-2" }.Select(password => new System.Threading.Thread(() =>
+                ChangeCredentialsService.Inst.ChangeCredentials(new ChangeCredentialsCommand { UserName = "Anna", Password = password }))
+            { IsBackground = true }).ToArray();
+            foreach (var waiter in waiters) waiter.Start();
+            for (int i = 0; i < 500 && waiters.Any(w => !w.ThreadState.HasFlag(System.Threading.ThreadState.WaitSleepJoin)); i++) System.Threading.Thread.Sleep(10);
+            System.Threading.Thread.Sleep(200);
+
+            Assert.NotNull(ChangeCredentialsService.Inst.GetCredentialsForChange("anna"));
+            Assert.All(waiters, w => Assert.True(w.Join(TimeSpan.FromSeconds(5))));
+        }
+
+        [Fact]
         public void CommandWithoutRunnerIsReportedAsFailed()
         {
             var command = new AgentCommand { Id = 6, CommandType = "Some.Namespace.UnknownCommand, Some.Assembly", SerializedContent = "{}" };

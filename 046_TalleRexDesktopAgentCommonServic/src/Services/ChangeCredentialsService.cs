@@ -52,9 +52,9 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
                     }
                     finally
                     {
-                        // The waiter disposes the shared event after waking. A second waiter on
-                        // the same user may then find it already disposed.
-                        val.Item2.Dispose();
+                        // The waiter sets the shared event again after waking, so the next waiter
+                        // on the same user is released by the same pickup.
+                        val.Item2.Set();
                     }
                 }
             }
