@@ -103,9 +103,9 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services.Intall
             }
             try
             {
-                // Commands are not cleared first, so this Invoke runs the release lookup script
-                // again before the local version script. Index [0] therefore reads the first
-                // script's output.
+                // Commands are cleared first, so this Invoke runs only the local version script.
+                // Index [0] therefore reads that script's output.
+                powershell.Commands.Clear();
                 scriptBuilder = new StringBuilder();
                 // Several installed package versions can match the wildcard. Sorting by
                 // FileVersionRaw and taking [-1] picks the newest winget.exe.
