@@ -387,7 +387,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
                     var wowStatus = wowRoot.GetValue(StatusValue) as string;
                     if (!string.IsNullOrEmpty(wowStatus))
                     {
-                        using (var native = NativeHklm.OpenSubKey(MigrationKeyPath, writable: true))
+                        using (var native = NativeHklm.CreateSubKey(MigrationKeyPath))
                         {
                             if (native != null && native.GetValue(StatusValue) == null)
                             {
@@ -428,11 +428,12 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
         /// <summary>
         /// Migra i valori noti da una subkey WOW6432Node a quella nativa a 64 bit:
         /// ogni valore presente nella WOW viene copiato nella nativa solo se li'
-        /// manca ancora. Al termine cancella la subkey WOW.
+        /// manca ancora. Al termine cancella la subkey WOW se nessuna copia e' fallita.
         /// </summary>
         private static void MigrateWow64Sid(Microsoft.Win32.RegistryKey wowRoot, string sid)
         {
             string sidName = sid;
+            bool copyFailed = false;
 
             using (var wowSidKey = wowRoot.OpenSubKey(sidName, writable: true))
             {
@@ -466,6 +467,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
                         }
                         catch (Exception valEx)
                         {
+                            copyFailed = true;
                             Log.Warn(valEx,
                                 $"MigrationRegistry.MigrateFromWow64: failed to copy '{valueName}' for SID {sid}.");
                         }
@@ -481,7 +483,8 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
             }
 
             // Rimuove completamente la subkey WOW
-            try { wowRoot.DeleteSubKey(sidName, throwOnMissingSubKey: false); } catch { /* best effort */ }
+            if (!copyFailed)
+                try { wowRoot.DeleteSubKey(sidName, throwOnMissingSubKey: false); } catch { /* best effort */ }
         }
 
         // ------------------------------------------------------------------
