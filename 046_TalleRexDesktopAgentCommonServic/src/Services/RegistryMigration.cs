@@ -176,8 +176,14 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
                 MigrateHkcuValues();
 
                 // The flag is set even if MigrateHklmValuesFrom or MigrateHkcuValues logged
-                // errors, because both catch their own exceptions; only a failure in the flag
-                // check or the flag write itself leads to a retry here.
+                // errors, because both catch their own exceptions; only a device identifier left
+                // at the source but missing at the new path, or a failure in the flag check or
+                // the flag write itself, leads to a retry here.
+                if (SourceStillHoldsDeviceGuid(NativeHklm, @"SYSTEM\CurrentControlSet\Services\WebClient\Parameters"))
+                {
+                    Log.Error("RegistryMigration: TalleRexDeviceGuid not migrated from legacy WebClient\\Parameters — will retry on next service start");
+                    return;
+                }
                 SetMigrationFlag(LegacyMigrationFlag);
 
                 // Once native DeviceSettings holds the device identifier, the 32-bit copy is
@@ -212,6 +218,11 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
                     @"SOFTWARE\TalleRex\DeviceSettings",
                     "WOW6432Node DeviceSettings");
 
+                if (SourceStillHoldsDeviceGuid(Wow64Hklm, @"SOFTWARE\TalleRex\DeviceSettings"))
+                {
+                    Log.Error("RegistryMigration: TalleRexDeviceGuid not migrated from WOW6432Node DeviceSettings — will retry on next service start");
+                    return;
+                }
                 SetMigrationFlag(Wow64MigrationFlag);
 
                 Log.Info("RegistryMigration: WOW6432Node migration completed successfully.");
@@ -241,6 +252,15 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
                 // runs again on the next start.
                 if (dsKey == null) return;
                 dsKey.SetValue(flagName, 1, RegistryValueKind.DWord);
+            }
+        }
+
+        private static bool SourceStillHoldsDeviceGuid(RegistryKey sourceHklm, string sourceSubKey)
+        {
+            if (NativeDeviceSettingsHasData()) return false;
+            using (var srcKey = sourceHklm.OpenSubKey(sourceSubKey, false))
+            {
+                return srcKey?.GetValue("TalleRexDeviceGuid") != null;
             }
         }
 
