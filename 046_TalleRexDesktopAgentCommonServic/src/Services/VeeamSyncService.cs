@@ -94,7 +94,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
             var nextTimeMark = GetNextTimeMark(connString);
             Log.Info(string.Format("NextTimeMark: {0}", nextTimeMark));
             // A null mark makes every time-filtered query below return the full history.
-            var timeMark = GetTimeMark(accessModel);
+            var timeMark = GetTimeMark(accessModel) ?? new BackupTimeMark();
             Log.Info(string.Format("LastSessionTime: {0}, LastStorageTime: {1}", timeMark?.LastSessionTime, timeMark?.LastStorageTime));
             var jobSessions = GetJobSessions(accessModel, connString, timeMark);
 
