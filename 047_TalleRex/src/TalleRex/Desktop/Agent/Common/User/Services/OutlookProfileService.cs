@@ -120,7 +120,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
                 {
                     var accountName = provider.ProfSect[PrDisplayNameW];
                     var accountEmail = provider.ProfSect[PrProfileUserSmtpEmailAddressW]?.ToString();
-                    if (accountEmail != null && ((string)accountName == email || accountEmail.Contains(email)))
+                    if (accountEmail != null && ((string)accountName == email || string.Equals(accountEmail, email, StringComparison.OrdinalIgnoreCase)))
                     {
 
                         Log.Info($@"Service {index} - {service.DisplayName} ({service.UID}) will be deleted.");
