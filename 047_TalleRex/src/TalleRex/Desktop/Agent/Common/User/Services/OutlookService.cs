@@ -141,9 +141,9 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
             try
             {
                 var objectForIunknown = Marshal.GetActiveObject("Outlook.Application") as Microsoft.Office.Interop.Outlook.Application;
-                // Reports success only when more than one explorer window is open, even though the
-                // first one is closed regardless.
-                var result = objectForIunknown?.Explorers.Count > 1;
+                // Reports success only when exactly one explorer window is open, since closing it
+                // closes the client; the first one is closed regardless.
+                var result = objectForIunknown?.Explorers.Count == 1;
                 objectForIunknown?.Explorers[1].Close();
                 return result;
             }
