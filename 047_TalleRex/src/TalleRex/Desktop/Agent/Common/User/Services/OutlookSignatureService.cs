@@ -100,7 +100,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
                 // IsEmailSignatureUpdated decodes on the next run.
                 var uTF8 = new UTF8Encoding(false);
 
-                if (IsEmailSignatureUpdated(htmlSignature, htmlFile))
+                if (htmlSignature != null && IsEmailSignatureUpdated(htmlSignature, htmlFile))
                 {
                     Log.Info("Update html signature: " + htmlFile);
                     File.WriteAllText(htmlFile, htmlSignature, uTF8);
@@ -108,7 +108,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
                 }
 
 
-                if (IsEmailSignatureUpdated(textSignature, textFile))
+                if (textSignature != null && IsEmailSignatureUpdated(textSignature, textFile))
                 {
                     Log.Info("Update text signature: " + textFile);
                     File.WriteAllText(textFile, textSignature, uTF8);
@@ -307,8 +307,6 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
                 var currentSignature = Encoding.UTF8.GetString(file, 0, file.Length);
                 Log.Info($"Current signature: {currentSignature}");
 
-                // A null api value differs from any file text, so it reports a change and
-                // WriteAllText then writes an empty file.
                 var isUpdated = emailSignatureText != currentSignature;
                 Log.Info($"Is signature updated: {isUpdated}");
 
