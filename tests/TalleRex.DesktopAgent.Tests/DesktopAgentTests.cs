@@ -10,9 +10,11 @@ using TalleRex.Desktop.Agent.Common.Service.Services;
 using TalleRex.Desktop.Agent.Common.Service.Setting;
 using TalleRex.Desktop.Agent.Common.Services;
 using TalleRex.Desktop.Agent.Common.Settings;
+using TalleRex.Desktop.Agent.Common.User.Services;
 using TalleRex.EnterpriseServer.Base.PasswordFilter;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Commands;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteApps;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -190,6 +192,33 @@ namespace TalleRex.DesktopAgent.Tests
 
         private static string CredentialServiceStandInFile => Path.Combine(
             Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "TalleRex", "credentials.json");
+
+        [Fact]
+        public void RemoteAppWithoutNameOrLocalFileKeepsNoHashes()
+        {
+            var folder = "Test-" + Guid.NewGuid().ToString("N");
+            var root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TalleRex");
+            try
+            {
+                // An app the portal sends without a name, beside a named one.
+                RdpFileService.Inst.ProvisionRemoteApps(new UserRemoteAppsResult { Apps = {
+                    new UserRemoteApp { DisplayName = "Mail", RdpFileContent = "full address:s:rds.example.com\r\n", RdpHash = "h1" },
+                    new UserRemoteApp { RdpFileContent = "full address:s:rds.example.com\r\n", RdpHash = "h2" } } }, folder);
+                Assert.Equal("h1", RdpFileService.Inst.BuildHashRequest(folder).RdpHashes["Mail"]);
+
+                // The user deletes Mail.rdp; the portal, sent its hash, answers without content.
+                File.Delete(Path.Combine(root, "RDSIcons", folder, "Mail.rdp"));
+                RdpFileService.Inst.ProvisionRemoteApps(new UserRemoteAppsResult { Apps = { new UserRemoteApp { DisplayName = "Mail", RdpHash = "h1" } } }, folder);
+
+                // No hash is sent any more, so the next answer carries Mail in full.
+                Assert.Null(RdpFileService.Inst.BuildHashRequest(folder));
+            }
+            finally
+            {
+                Directory.Delete(Path.Combine(root, "RDSIcons", folder), true);
+                Directory.Delete(Path.Combine(root, "RDSLinks", folder), true);
+            }
+        }
 
         [Fact]
         public void ReturnedCommandIsDispatchedToItsRunner()

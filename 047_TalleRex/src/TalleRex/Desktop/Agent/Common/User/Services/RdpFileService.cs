@@ -209,9 +209,6 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
                         safeName = $"{safeName} ({suffix})";
                     }
 
-                    // Track this app name for cleanup
-                    activeAppNames.Add(app.DisplayName);
-
                     // Determine icon — icon sent by the portal, or else an existing local icon.
                     string iconPath = null;
                     // Kept separately so an app whose icon hash is unchanged, and so arrives
@@ -281,14 +278,17 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
 
                     activeLnkFiles.Add(linkFileName);
 
+                    // Track this app name for cleanup
+                    activeAppNames.Add(app.DisplayName);
+
                     // Save hashes to manifest for future runs
-                    if (!manifest.ContainsKey(app.DisplayName))
+                    if (app.DisplayName != null && !manifest.ContainsKey(app.DisplayName))
                         manifest[app.DisplayName] = new AppHashes();
 
-                    if (!string.IsNullOrEmpty(app.RdpHash))
+                    if (app.DisplayName != null && !string.IsNullOrEmpty(app.RdpHash))
                         manifest[app.DisplayName].RdpHash = app.RdpHash;
 
-                    if (!string.IsNullOrEmpty(app.IconHash))
+                    if (app.DisplayName != null && !string.IsNullOrEmpty(app.IconHash))
                         manifest[app.DisplayName].IconHash = app.IconHash;
                 }
             }
