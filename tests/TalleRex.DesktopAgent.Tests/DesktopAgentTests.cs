@@ -221,6 +221,22 @@ namespace TalleRex.DesktopAgent.Tests
         }
 
         [Fact]
+        public void TrustedSiteWithPortIsWrittenUnderItsHostsDomain()
+        {
+            var domain = TrustedSitesService.TrustedSitesRegistryPath + "example.org";
+            try
+            {
+                TrustedSitesService.Inst.AddOrUpdateTrustedSites(new[] { new TrustedSite { Url = "https://portal.example.org:8443/", Zone = TrustedSiteZone.Trusted } });
+
+                Assert.Equal(2, Microsoft.Win32.Registry.CurrentUser.OpenSubKey(domain + "\\\\portal")?.GetValue("https"));
+            }
+            finally
+            {
+                Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(domain, false);
+            }
+        }
+
+        [Fact]
         public void ReturnedCommandIsDispatchedToItsRunner()
         {
             var memory = new MemoryTarget { Layout = "${logger}|${level}|${message}" };

@@ -73,7 +73,8 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
                 var trustedSitesForRemovingCheck = localTalleRexTrustedSites.Where(o => 
                     talleRexTrustedSitesFromApi.All(o1 => o1.Url != o.Url)).ToList();
                 var trustedSitesForAddingCheck = talleRexTrustedSitesFromApi.Where(o =>
-                    localTalleRexTrustedSites.All(o1 => o1.Url != o.Url || o1.Url == o.Url && o1.Zone != o.Zone)).ToList();
+                    localTalleRexTrustedSites.All(o1 => o1.Url != o.Url || o1.Url == o.Url && o1.Zone != o.Zone)
+                    || trustedSitesForRemovingCheck.Any(r => this.GetDomainName(r.Url) == this.GetDomainName(o.Url))).ToList();
                 this.Log.Info($"Removed trusted sites:");
                 trustedSitesForRemovingCheck.ForEach(it => this.Log.Info(it));
                 this.Log.Info("New (or Updated) trusted sites:");
@@ -292,10 +293,10 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
             {
                 // Needs a "//" in the URL and at least two dot-separated labels; otherwise
                 // indexing throws and the exception is rethrown.
-                var parts = Regex.Split(trustedSite, "//")[1].Split('.');
+                var parts = Regex.Split(trustedSite, "//")[1].Split('/', ':')[0].Split('.');
                 int len = parts.Length;
                 // The last two labels only, e.g. "a.b.example.com" gives "example.com"; a port or
-                // path stays attached to the last label.
+                // path is dropped first; the "@SSL" of a WebDAV entry stays on the last label.
                 var domainName = parts[len - 2] + "." + parts[len - 1];
                 this.Log.Info("Domain name " + domainName);
                 return domainName;
@@ -312,7 +313,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
             this.Log.Info("Get third level domain name for site " + trustedSite + "...");
             try
             {
-                var shortTrustedSitesPath = Regex.Split(trustedSite, "//")[1].Split('.').ToList();
+                var shortTrustedSitesPath = Regex.Split(trustedSite, "//")[1].Split('/', ':')[0].Split('.').ToList();
                 // Drops the last two labels; a URL with fewer than two labels throws here.
                 shortTrustedSitesPath.RemoveRange(shortTrustedSitesPath.Count - 2, 2);
                 // Returns an empty string for a bare second-level domain, which callers treat as
