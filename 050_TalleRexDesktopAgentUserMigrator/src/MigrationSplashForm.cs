@@ -125,7 +125,8 @@ namespace TalleRex.Desktop.Agent.UserMigrator
                 string resourceName = "TalleRex.Desktop.Agent.UserMigrator.Resources.sytera-logo.png";
                 using (var stream = assembly.GetManifestResourceStream(resourceName)) {
                     if (stream != null)
-                        return Image.FromStream(stream);
+                        using (var source = Image.FromStream(stream))
+                            return new Bitmap(source);
                 }
             }
             catch {
