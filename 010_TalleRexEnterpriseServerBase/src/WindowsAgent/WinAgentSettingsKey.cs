@@ -90,10 +90,10 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public static readonly WinAgentSettingsKey MicrosoftTeamsUrl = new WinAgentSettingsKey("MicrosoftTeamsUrl", false, false, "https://aka.ms/teams32bitmsi");
         public static readonly WinAgentSettingsKey MicrosoftTeamsUrlX64 = new WinAgentSettingsKey("MicrosoftTeamsUrlX64", false, false, "https://aka.ms/teams64bitmsi");
         public static readonly WinAgentSettingsKey GoogleChromeEnabled = new WinAgentSettingsKey("GoogleChromeEnabled", true, true, bool.FalseString);
-        public static readonly WinAgentSettingsKey GoogleChromeUrl = new WinAgentSettingsKey("GoogleChromeUrl", false, false, "http://dl.google.com/chrome/install/375.126/chrome_installer.exe");
+        public static readonly WinAgentSettingsKey GoogleChromeUrl = new WinAgentSettingsKey("GoogleChromeUrl", false, false, "https://dl.google.com/chrome/install/375.126/chrome_installer.exe");
 
         public static readonly WinAgentSettingsKey AcrobatReaderEnabled = new WinAgentSettingsKey("AcrobatReaderEnabled", true, true, bool.FalseString);
-        public static readonly WinAgentSettingsKey AcrobatReaderUrl = new WinAgentSettingsKey("AcrobatReaderUrl", false, false, "http://ardownload.adobe.com/pub/adobe/reader/win/AcrobatDC/1901020098/AcroRdrDC1901020098_en_US.exe");
+        public static readonly WinAgentSettingsKey AcrobatReaderUrl = new WinAgentSettingsKey("AcrobatReaderUrl", false, false, "https://ardownload.adobe.com/pub/adobe/reader/win/AcrobatDC/1901020098/AcroRdrDC1901020098_en_US.exe");
 
         public static readonly WinAgentSettingsKey WindowsUpdateSettings = new WinAgentSettingsKey("WindowsUpdateSettings", true, false, null);
         public static readonly WinAgentSettingsKey InternetZoneSettings = new WinAgentSettingsKey("InternetZoneSettings", true, false, null);
