@@ -97,9 +97,11 @@ namespace TalleRex.EnterpriseServer.Base.MailTemplate.Models
             // by type only, so child values are never read.
             if (!IsSimple(prop.PropertyType))
             {
-                // For generic collections the element type is listed, so List<T> shows T's fields.
-                // Arrays are not generic, so the array type's own properties are listed instead.
-                if (prop.PropertyType.IsGenericType && IsCollection(prop.PropertyType))
+                // For arrays and generic collections the element type is listed, so T[] and List<T>
+                // show T's fields.
+                if (prop.PropertyType.IsArray)
+                    statement.Items = GetStatements(prop.PropertyType.GetElementType()).ToList();
+                else if (prop.PropertyType.IsGenericType && IsCollection(prop.PropertyType))
                     statement.Items = GetStatements(prop.PropertyType.GenericTypeArguments.First()).ToList();
                 else
                     statement.Items = GetStatements(prop.PropertyType).ToList();
