@@ -6,6 +6,7 @@ using TalleRex.EnterpriseServer.Base.o365;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using Xunit;
+using Older = TalleRex.EnterpriseServer.MailTemplate.Models;
 
 namespace TalleRex.EnterpriseServer.Base.Tests
 {
@@ -29,6 +30,17 @@ namespace TalleRex.EnterpriseServer.Base.Tests
             Assert.Equal("Old Term", oldTerm.DisplayName);
             Assert.Equal("string", oldTerm.Type);
             Assert.Equal("Monthly", oldTerm.PropertyValue);
+        }
+
+        [Fact]
+        public void AnArrayOfReportItemsOffersTheItemsFields()
+        {
+            var logItems = Assert.Single(new StatementModel().GetStatements(typeof(RemoveExpiredGuestUsersLetter)), s => s.PropertyName == "LogItems");
+            Assert.Contains(logItems.Items, s => s.PropertyName == "ErrorMessage");
+            Assert.DoesNotContain(logItems.Items, s => s.PropertyName == "Length");
+
+            var older = new Older.StatementModel().GetStatements(typeof(Older.RemoveExpiredGuestUsersLetter));
+            Assert.Contains(Assert.Single(older, s => s.PropertyName == "LogItems").Items, s => s.PropertyName == "ErrorMessage");
         }
 
         [Fact]

@@ -517,11 +517,14 @@ namespace TalleRex.EnterpriseServer.MailTemplate.Models
                 statement.PropertyValue = prop.GetValue(model);
 
             // Every non-simple type is walked for child statements, including DateTime, decimal
-            // and arrays. For arrays the element type is not used, so the array type's own
-            // properties are listed.
+            // and arrays. Arrays are described by their element type.
             if (!IsSimple(prop.PropertyType))
             {
-                if (prop.PropertyType.IsGenericType && IsCollection(prop.PropertyType))
+                if (prop.PropertyType.IsArray)
+                {
+                    statement.Items = GetStatements(prop.PropertyType.GetElementType()).ToList();
+                }
+                else if (prop.PropertyType.IsGenericType && IsCollection(prop.PropertyType))
                 {
                     // Generic collections are described by their first type argument, e.g.
                     // List<UserLogInfo> by UserLogInfo's properties.
