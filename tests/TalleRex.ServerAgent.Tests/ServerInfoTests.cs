@@ -198,6 +198,19 @@ namespace TalleRex.ServerAgent.Tests
         }
 
         [Fact]
+        public void UpdatingARecordReachedByItsOtherAddressKeepsTheRecord()
+        {
+            var cache = new ServerConnectionInfoCache();
+            var record = new ServerConnectionInfoInstance("http://agent.test:9003/") { HttpsUrl = "https://agent.test:9004" };
+            cache.Add(record);
+
+            cache.Update(cache.Single(i => i is ServerConnectionInfoWrapper));
+
+            Assert.Contains(record, cache);
+            Assert.Equal(2, cache.Count);
+        }
+
+        [Fact]
         public void HashDependsOnTheServerAndNotOnItsAddressOrKey()
         {
             var a = new ServerConnectionInfoInstance("http://agent.test:9003/") { ServerName = "agent1", SymmetricKey = new byte[] { 1 } };

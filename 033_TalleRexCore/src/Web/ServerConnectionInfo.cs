@@ -242,6 +242,8 @@ namespace TalleRex.Core.Web
 
         public void Update(ServerConnectionInfoInstance info)
         {
+            if (info is ServerConnectionInfoWrapper)
+                info = info.Original;
             Remove(info);
             Add(info);
             Save();
