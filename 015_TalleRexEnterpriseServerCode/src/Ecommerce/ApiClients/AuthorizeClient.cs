@@ -52,11 +52,11 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce.ApiClients
 					// instead based on the USE TEST ENVIRONMENT FOR AUTHORIZE policy.
 					var settings = new merchantAuthenticationType
 					{
-						name = ecommercePolicy.AuthorizeEnvironment == SandboxEnvironment || policy.UseTestEnvironmentForAuthorize
+						name = GetEnvironment(ecommercePolicy.AuthorizeEnvironment) == AuthorizeNet.Environment.SANDBOX || policy.UseTestEnvironmentForAuthorize
 							? ecommercePolicy.AuthorizeApiLoginIDForTest
 							: ecommercePolicy.AuthorizeApiLoginID,
 						ItemElementName = ItemChoiceType.transactionKey,
-						Item = ecommercePolicy.AuthorizeEnvironment == SandboxEnvironment || policy.UseTestEnvironmentForAuthorize
+						Item = GetEnvironment(ecommercePolicy.AuthorizeEnvironment) == AuthorizeNet.Environment.SANDBOX || policy.UseTestEnvironmentForAuthorize
 							? ecommercePolicy.AuthorizeApiTransactionKeyForTest
 							: ecommercePolicy.AuthorizeApiTransactionKey
 					};
