@@ -214,7 +214,7 @@ namespace TalleRex.Desktop.Agent.Common.Helpers
                         {
                             var displayName = provider.ProfSect[PrDisplayNameW];
                             var providerEmail = provider.ProfSect[PrProfileUserSmtpEmailAddressW]?.ToString();
-                            if (providerEmail != null && ((string)displayName == email || providerEmail.Contains(email)))
+                            if (providerEmail != null && ((string)displayName == email || string.Equals(providerEmail, email, StringComparison.OrdinalIgnoreCase)))
                             {
                                 Log.For(typeof(OutlookHelper)).Info("2016 account exist.");
                                 return true;
