@@ -122,6 +122,7 @@ namespace TalleRex.Desktop.Agent.ApplicationsUpdater
             // Getting WinGet version
             try
             {
+                powershell.Commands.Clear();
                 script = new StringBuilder();
                 script.AppendLine("$WingetInfo = (Get-Item \"$env:ProgramFiles\\WindowsApps\\Microsoft.DesktopAppInstaller_*_8wekyb3d8bbwe\\winget.exe\").VersionInfo | Sort-Object -Property FileVersionRaw");
                 script.AppendLine("$WingetCmd = $WingetInfo[-1].FileName");
@@ -311,6 +312,7 @@ namespace TalleRex.Desktop.Agent.ApplicationsUpdater
                 pendingReboot.AppendLine("}");
                 pendingReboot.AppendLine("$PendingReboot");
 
+                powerShell.Commands.Clear();
                 powerShell.AddScript(pendingReboot.ToString());
                 var result = powerShell.Invoke();
                 if (result != null && result.Any())
