@@ -58,21 +58,17 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services.AdSync
         /// </summary>
         public static void SetADObjectProperty(DirectoryEntry oDE, string name, string value)
         {
+            if (name == "telephoneNumber" || name == "facsimileTelephoneNumber" || name == "homePhone" || name == "mobile")
+            {
+                // The empty phone mask is treated like an empty value and removes the first
+                // existing value.
+                if (value == "(___)___-____")
+                {
+                    value = "";
+                }
+            }
             if (!String.IsNullOrEmpty(value))
             {
-                if (name == "telephoneNumber" || name == "facsimileTelephoneNumber" || name == "homePhone" || name == "mobile")
-                {
-                    // The empty phone mask is treated like an empty value and removes the first
-                    // existing value.
-                    if (value == "(___)___-____")
-                    {
-                        if (oDE.Properties.Contains(name))
-                        {
-                            oDE.Properties[name].Remove(oDE.Properties[name][0]);
-                        }
-                        return;
-                    }
-                }
                 if (oDE.Properties.Contains(name))
                 {
                     oDE.Properties[name][0] = value;
