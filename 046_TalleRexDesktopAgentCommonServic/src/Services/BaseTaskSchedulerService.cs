@@ -61,16 +61,15 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
             // If dayOfMonth is past the end of the month, for example 31 in April, the last day of
             // that month is used. If the date has already passed this month, it moves one month on, so 5th at
             // 09:00 seen on the 10th becomes the 5th of next month.
-            var nextDateTime = new DateTime( DateTimeOffset.Now.Year, DateTimeOffset.Now.Month,
-                Math.Min( dayOfMonth, DateTime.DaysInMonth( DateTimeOffset.Now.Year, DateTimeOffset.Now.Month ) ),
+            DateTime StartInMonthOf( DateTime month ) => new DateTime( month.Year, month.Month,
+                Math.Min( dayOfMonth, DateTime.DaysInMonth( month.Year, month.Month ) ),
                 startTime.Hour, startTime.Minute, startTime.Second );
+
+            var nextDateTime = StartInMonthOf( DateTimeOffset.Now.DateTime );
 
             if ( nextDateTime < DateTime.Now )
             {
-                var nextMonth = nextDateTime.AddMonths( 1 );
-                nextDateTime = new DateTime( nextMonth.Year, nextMonth.Month,
-                    Math.Min( dayOfMonth, DateTime.DaysInMonth( nextMonth.Year, nextMonth.Month ) ),
-                    startTime.Hour, startTime.Minute, startTime.Second );
+                nextDateTime = StartInMonthOf( nextDateTime.AddMonths( 1 ) );
             }
             return nextDateTime;
         }
