@@ -282,14 +282,17 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
                     activeAppNames.Add(app.DisplayName);
 
                     // Save hashes to manifest for future runs
-                    if (app.DisplayName != null && !manifest.ContainsKey(app.DisplayName))
-                        manifest[app.DisplayName] = new AppHashes();
+                    if (app.DisplayName != null)
+                    {
+                        if (!manifest.ContainsKey(app.DisplayName))
+                            manifest[app.DisplayName] = new AppHashes();
 
-                    if (app.DisplayName != null && !string.IsNullOrEmpty(app.RdpHash))
-                        manifest[app.DisplayName].RdpHash = app.RdpHash;
+                        if (!string.IsNullOrEmpty(app.RdpHash))
+                            manifest[app.DisplayName].RdpHash = app.RdpHash;
 
-                    if (app.DisplayName != null && !string.IsNullOrEmpty(app.IconHash))
-                        manifest[app.DisplayName].IconHash = app.IconHash;
+                        if (!string.IsNullOrEmpty(app.IconHash))
+                            manifest[app.DisplayName].IconHash = app.IconHash;
+                    }
                 }
             }
 
