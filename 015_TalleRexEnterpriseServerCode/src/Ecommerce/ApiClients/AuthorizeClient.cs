@@ -50,13 +50,14 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce.ApiClients
 
 					// Determine the correct API not based on a specific user, but
 					// instead based on the USE TEST ENVIRONMENT FOR AUTHORIZE policy.
+					var sandbox = GetEnvironment(ecommercePolicy.AuthorizeEnvironment) == AuthorizeNet.Environment.SANDBOX || policy.UseTestEnvironmentForAuthorize;
 					var settings = new merchantAuthenticationType
 					{
-						name = GetEnvironment(ecommercePolicy.AuthorizeEnvironment) == AuthorizeNet.Environment.SANDBOX || policy.UseTestEnvironmentForAuthorize
+						name = sandbox
 							? ecommercePolicy.AuthorizeApiLoginIDForTest
 							: ecommercePolicy.AuthorizeApiLoginID,
 						ItemElementName = ItemChoiceType.transactionKey,
-						Item = GetEnvironment(ecommercePolicy.AuthorizeEnvironment) == AuthorizeNet.Environment.SANDBOX || policy.UseTestEnvironmentForAuthorize
+						Item = sandbox
 							? ecommercePolicy.AuthorizeApiTransactionKeyForTest
 							: ecommercePolicy.AuthorizeApiTransactionKey
 					};
