@@ -93,9 +93,10 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
             // is picked up once it leaves state 5.
             var nextTimeMark = GetNextTimeMark(connString);
             Log.Info(string.Format("NextTimeMark: {0}", nextTimeMark));
-            // A null mark makes every time-filtered query below return the full history.
+            // Without a stored mark an empty one is used, whose null times make every
+            // time-filtered query below return the full history.
             var timeMark = GetTimeMark(accessModel) ?? new BackupTimeMark();
-            Log.Info(string.Format("LastSessionTime: {0}, LastStorageTime: {1}", timeMark?.LastSessionTime, timeMark?.LastStorageTime));
+            Log.Info(string.Format("LastSessionTime: {0}, LastStorageTime: {1}", timeMark.LastSessionTime, timeMark.LastStorageTime));
             var jobSessions = GetJobSessions(accessModel, connString, timeMark);
 
             var runningJobs = GetRunningJobs(connString);            
