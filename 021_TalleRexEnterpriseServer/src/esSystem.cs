@@ -416,8 +416,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("GetSystemSettings", inObjects);
             object [] results = await task;
-            var outValue = (SystemSettings)(results[0]);
-            return outValue;
+            return (SystemSettings)(results[0]);
         }
 
         public async Task<SystemSettings> GetSystemSettingsActiveAsync(string settingsName, bool decrypt) {
@@ -427,8 +426,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("GetSystemSettingsActive", inObjects);
             object [] results = await task;
-            var outValue = (SystemSettings)(results[0]);
-            return outValue;
+            return (SystemSettings)(results[0]);
         }
         
         public async Task<bool> CheckIsTwilioEnabledAsync() {
@@ -437,8 +435,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("CheckIsTwilioEnabled", inObjects);
             object [] results = await task;
-            var outValue = (bool)(results[0]);
-            return outValue;
+            return (bool)(results[0]);
         }
 
         public async Task<int> SetSystemSettingsAsync(string settingsName, SystemSettings settings) {
@@ -448,8 +445,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("SetSystemSettings", inObjects);
             object [] results = await task;
-            var outValue = (int)(results[0]);
-            return outValue;
+            return (int)(results[0]);
         }
         
         public async Task<QuotaInfo[]> GetQuotasAsync() {
@@ -458,8 +454,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("GetQuotas", inObjects);
             object [] results = await task;
-            var outValue = (QuotaInfo[])(results[0]);
-            return outValue;
+            return (QuotaInfo[])(results[0]);
         }
         
         public async Task<string> GetCurrentLicenseAsync() {
@@ -468,8 +463,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("GetCurrentLicense", inObjects);
             object [] results = await task;
-            var outValue = (string)(results[0]);
-            return outValue;
+            return (string)(results[0]);
         }
         
         public async Task<string> GetMachineSIDAsync() {
@@ -478,8 +472,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("GetMachineSID", inObjects);
             object [] results = await task;
-            var outValue = (string)(results[0]);
-            return outValue;
+            return (string)(results[0]);
         }
         
         public async Task<int> SetLicenseAsync(string licenseXml) {
@@ -488,8 +481,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("SetLicense", inObjects);
             object [] results = await task;
-            var outValue = (int)(results[0]);
-            return outValue;
+            return (int)(results[0]);
         }
         
         public async Task<int> DeleteLicenseAsync() {
@@ -498,8 +490,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("DeleteLicense", inObjects);
             object [] results = await task;
-            var outValue = (int)(results[0]);
-            return outValue;
+            return (int)(results[0]);
         }
         
         public async Task<LicenseCommonSettings> GetLicenseCommonSettingsAsync() {
@@ -508,8 +499,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("GetLicenseCommonSettings", inObjects);
             object [] results = await task;
-            var outValue = (LicenseCommonSettings)(results[0]);
-            return outValue;
+            return (LicenseCommonSettings)(results[0]);
         }
 
         public async Task<int> SetLicenseCommonSettingsAsync(LicenseCommonSettings commonSettings) {
@@ -518,8 +508,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("SetLicenseCommonSettings", inObjects);
             object [] results = await task;
-            var outValue = (int)(results[0]);
-            return outValue;
+            return (int)(results[0]);
         }
 
         public async Task<int> VerifyLicenseAsync(string licenseXml) {
@@ -528,8 +517,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("VerifyLicense", inObjects);
             object [] results = await task;
-            var outValue = (int)(results[0]);
-            return outValue;
+            return (int)(results[0]);
         }
         
         public async Task<string> RequestFreeLicenseAsync(LicenseFile licenseFile) {
@@ -538,8 +526,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("RequestFreeLicense", inObjects);
             object [] results = await task;
-            var outValue = (string)(results[0]);
-            return outValue;
+            return (string)(results[0]);
         }
         
         public async Task<string> RequestPremiumLicenseAsync(LicenseFile licenseFile) {
@@ -548,8 +535,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("RequestPremiumLicense", inObjects);
             object [] results = await task;
-            var outValue = (string)(results[0]);
-            return outValue;
+            return (string)(results[0]);
         }
         
         public async Task<string> UpdateLicenseAsync() {
@@ -558,8 +544,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("UpdateLicense", inObjects);
             object [] results = await task;
-            var outValue = (string)(results[0]);
-            return outValue;
+            return (string)(results[0]);
         }
         
         public async Task<string> GetExistedAsync() {
@@ -568,8 +553,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("GetExisted", inObjects);
             object [] results = await task;
-            var outValue = (string)(results[0]);
-            return outValue;
+            return (string)(results[0]);
         }
 
         public async Task<string> GetBillingUrlAsync(string sid) {
@@ -578,8 +562,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("GetBillingUrl", inObjects);
             object [] results = await task;
-            var outValue = (string)(results[0]);
-            return outValue;
+            return (string)(results[0]);
         }
 
         public async Task<string> GetLatestVersionNumberAsync() {
@@ -588,8 +571,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("GetLatestVersionNumber", inObjects);
             object [] results = await task;
-            var outValue = (string)(results[0]);
-            return outValue;
+            return (string)(results[0]);
         }
 
         public async Task<bool> AnyComponentDifferentVersionAsync() {
@@ -598,8 +580,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("AnyComponentDifferentVersion", inObjects);
             object [] results = await task;
-            var outValue = (bool)(results[0]);
-            return outValue;
+            return (bool)(results[0]);
         }
 
         [return: System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
@@ -609,8 +590,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("GetBuildDate", inObjects);
             object [] results = await task;
-            var outValue = (System.Nullable<System.DateTime>)(results[0]);
-            return outValue;
+            return (System.Nullable<System.DateTime>)(results[0]);
         }
         
         public async Task<string> GetDatabaseVersionNumberAsync() {
@@ -619,8 +599,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("GetDatabaseVersionNumber", inObjects);
             object [] results = await task;
-            var outValue = (string)(results[0]);
-            return outValue;
+            return (string)(results[0]);
         }
 
         public async Task<System.DateTime> GetCurrentBuildDateAsync() {
@@ -629,8 +608,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("GetCurrentBuildDate", inObjects);
             object [] results = await task;
-            var outValue = (System.DateTime)(results[0]);
-            return outValue;
+            return (System.DateTime)(results[0]);
         }
 
         public async Task<ServerMachine[]> GetServerMachinesAsync(ServerMachine portal) {
@@ -639,8 +617,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("GetServerMachines", inObjects);
             object [] results = await task;
-            var outValue = (ServerMachine[])(results[0]);
-            return outValue;
+            return (ServerMachine[])(results[0]);
         }
 
         public async Task UpgradeAsync(string serverIds, bool autoDisableMaintenance) {
@@ -666,8 +643,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("GetLastUpdateLog", inObjects);
             object [] results = await task;
-            var outValue = (TaskLogDetails[])(results[0]);
-            return outValue;
+            return (TaskLogDetails[])(results[0]);
         }
 
         public async Task<string> GetInstallationLogAsync(int serverId) {
@@ -676,8 +652,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("GetInstallationLog", inObjects);
             object [] results = await task;
-            var outValue = (string)(results[0]);
-            return outValue;
+            return (string)(results[0]);
         }
 
         public async Task<MaintenanceMode> GetMaintenanceModeAsync() {
@@ -686,8 +661,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("GetMaintenanceMode", inObjects);
             object [] results = await task;
-            var outValue = (MaintenanceMode)(results[0]);
-            return outValue;
+            return (MaintenanceMode)(results[0]);
         }
 
         public async Task<int> SetMaintenanceModeAsync(MaintenanceMode mode) {
@@ -696,8 +670,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("SetMaintenanceMode", inObjects);
             object [] results = await task;
-            var outValue = (int)(results[0]);
-            return outValue;
+            return (int)(results[0]);
         }
 
         public async Task<string> GetNeedUpdateDashboardAsync() {
@@ -706,8 +679,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("GetNeedUpdateDashboard", inObjects);
             object [] results = await task;
-            var outValue = (string)(results[0]);
-            return outValue;
+            return (string)(results[0]);
         }
 
         public async Task<int> SetNeedUpdateDashboardAsync(string needUpdate) {
@@ -716,8 +688,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("SetNeedUpdateDashboard", inObjects);
             object [] results = await task;
-            var outValue = (int)(results[0]);
-            return outValue;
+            return (int)(results[0]);
         }
 
         public async Task<bool> CheckHasCryptoKeyForUpgradeAsync() {
@@ -726,8 +697,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("CheckHasCryptoKeyForUpgrade", inObjects);
             object [] results = await task;
-            var outValue = (bool)(results[0]);
-            return outValue;
+            return (bool)(results[0]);
         }
         
         public async Task<ProxySettings> GetProxySettingsAsync() {
@@ -736,8 +706,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("GetProxySettings", inObjects);
             object [] results = await task;
-            var outValue = (ProxySettings)(results[0]);
-            return outValue;
+            return (ProxySettings)(results[0]);
         }
 
         public async Task<int> SetProxySettingsAsync(ProxySettings proxySettings) {
@@ -746,8 +715,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("SetProxySettings", inObjects);
             object [] results = await task;
-            var outValue = (int)(results[0]);
-            return outValue;
+            return (int)(results[0]);
         }
         
         public async Task<int> SendMailAsync(string from, string to, string subject, string body, bool isHtml, EmailAttachment[] attachments) {
@@ -761,8 +729,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("SendMail", inObjects);
             object [] results = await task;
-            var outValue = (int)(results[0]);
-            return outValue;
+            return (int)(results[0]);
         }
 
         public async Task<string> GetDefaultCountryAsync() {
@@ -771,8 +738,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("GetDefaultCountry", inObjects);
             object [] results = await task;
-            var outValue = (string)(results[0]);
-            return outValue;
+            return (string)(results[0]);
         }
 
         public async Task<string> GetDefaultCultureAsync() {
@@ -781,8 +747,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("GetDefaultCulture", inObjects);
             object [] results = await task;
-            var outValue = (string)(results[0]);
-            return outValue;
+            return (string)(results[0]);
         }
         
         public async Task<string> GetDefaultLanguageAsync() {
@@ -791,8 +756,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("GetDefaultLanguage", inObjects);
             object [] results = await task;
-            var outValue = (string)(results[0]);
-            return outValue;
+            return (string)(results[0]);
         }
 
         public async Task<bool> MasterKeyExistsAsync() {
@@ -801,8 +765,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("MasterKeyExists", inObjects);
             object [] results = await task;
-            var outValue = (bool)(results[0]);
-            return outValue;
+            return (bool)(results[0]);
         }
 
         public async Task<bool> IsMasterKeyEncryptedByServerAsync() {
@@ -811,8 +774,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("IsMasterKeyEncryptedByServer", inObjects);
             object [] results = await task;
-            var outValue = (bool)(results[0]);
-            return outValue;
+            return (bool)(results[0]);
         }
 
         public async Task<bool> IsSQLEncryptionConvertedAsync() {
@@ -821,8 +783,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("IsSQLEncryptionConverted", inObjects);
             object [] results = await task;
-            var outValue = (bool)(results[0]);
-            return outValue;
+            return (bool)(results[0]);
         }
         
         public async Task CreateMasterKeyAsync(string password) {
@@ -883,8 +844,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("IsMoreFieldsEncrypted", inObjects);
             object [] results = await task;
-            var outValue = (bool)(results[0]);
-            return outValue;
+            return (bool)(results[0]);
         }
         
         public async Task EncryptMoreFieldsAsync() {
@@ -901,8 +861,7 @@ namespace TalleRex.EnterpriseServer {
             };
             Task<object[]> task = this.InvokeTaskAsync("AreAllPasswordsSalted", inObjects);
             object [] results = await task;
-            var outValue = (bool)(results[0]);
-            return outValue;
+            return (bool)(results[0]);
         }
 
         public async Task SaltAllPasswordsAsync() {
