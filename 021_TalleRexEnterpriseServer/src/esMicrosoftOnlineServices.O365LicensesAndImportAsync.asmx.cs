@@ -10,11 +10,10 @@ using TalleRex.Providers.HostedSolution;
 using TalleRex.Providers.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.ResultObjects;
 using TalleRex.Providers.MicrosoftOnlineServices;
-using mspesctl = TalleRex.EnterpriseServer;
 
 namespace TalleRex.EnterpriseServer
 {
-    public partial class esMicrosoftOnlineServices : TalleRex.Core.Web.ServiceProxy, mspesctl.IesMicrosoftOnlineServicesContract
+    public partial class esMicrosoftOnlineServices : TalleRex.Core.Web.ServiceProxy, IesMicrosoftOnlineServicesContract
     {
         #region Offers
 
