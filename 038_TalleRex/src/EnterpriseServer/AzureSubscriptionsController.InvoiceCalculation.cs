@@ -38,8 +38,7 @@ namespace TalleRex.EnterpriseServer
             var consumptionReport = Singleton<AzureDataProvider>.Inst.GetOrganizationAzureConsumedReport(_systemController, dataForCalc.OrganizationItemId, dataForCalc.RateCardId, period.Year, period.Month, billingPeriodStartDay, 0, (double)dataForCalc.MarginPercent, unitOfWork, minUsageStartTimeUtc, forAzurePlan);
             var newInvoiceItems = Singleton<AzureDataProvider>.Inst.GetInvoiceItemsForPeriod(dataForCalc.OrganizationItemId, period.Year,
                 period.Month, billingPeriodStartDay, unitOfWork, minUsageStartTimeUtc, forAzurePlan);
-            var invoiceItems = CalcNewInvoiceItemsUsingConsumptionReport(consumptionReport, newInvoiceItems);
-            return invoiceItems;
+            return CalcNewInvoiceItemsUsingConsumptionReport(consumptionReport, newInvoiceItems);
         }
 
         /// <summary>

@@ -105,8 +105,7 @@ namespace TalleRex.EnterpriseServer
             var allSites = GetAllBelnetiaGSMSites(packageId);
             var customerSites = Singleton<BelnetiaDataProvider>.Inst.GetSites();
 
-            var resultSites = allSites.Where(u => !customerSites.Any(n => n.SiteId == u.SiteId) && u.Deactivated == false).ToArray();
-            return resultSites;
+            return allSites.Where(u => !customerSites.Any(n => n.SiteId == u.SiteId) && u.Deactivated == false).ToArray();
         }
 
         public GsmSitesPaged GetBelnetiaGSMSites(int packageId, string filterColumn, string filterValue,

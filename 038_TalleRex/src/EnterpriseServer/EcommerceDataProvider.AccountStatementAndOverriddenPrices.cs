@@ -143,8 +143,7 @@ namespace TalleRex.EnterpriseServer
         public string GetSubscriptonProductNameSuffix(int subscriptionId)
         {
             var command = new SqlCommandBuilder(new { subscriptionId }).GetCommand("SELECT dbo.GetSubscriptonProductNameSuffix(@subscriptionId)");
-            string name = command.ExecuteScalar<string>(ConnectionString);
-            return name;
+            return command.ExecuteScalar<string>(ConnectionString);
         }
 
 

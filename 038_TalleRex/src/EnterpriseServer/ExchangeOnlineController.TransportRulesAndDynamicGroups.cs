@@ -503,8 +503,7 @@ namespace TalleRex.EnterpriseServer
 
                 var credentials = new ExchangeOnlineCredentials { TenantPrincipalName = org.DefaultDomain };
                 // The mail tip settings are returned exactly as the service gives them.
-                var result = GetExchangeOnlineServer(GetMosServiceId(org.PackageId), itemId).GetDynamicDistributionGroupMailTip(credentials, identity);
-                return result;
+                return GetExchangeOnlineServer(GetMosServiceId(org.PackageId), itemId).GetDynamicDistributionGroupMailTip(credentials, identity);
             }
             catch (Exception ex)
             {

@@ -85,8 +85,7 @@ namespace TalleRex.EnterpriseServer
 
                 var generator = new MSCloudAgreementFormGenerator(customer, agreenemtAcceptance, _userController,
                     _organizationController, message);
-                var result = generator.GenerateDocument(_packageController);
-                return result;
+                return generator.GenerateDocument(_packageController);
             }
         }
 
@@ -272,8 +271,7 @@ namespace TalleRex.EnterpriseServer
 
             var generator = new MSCloudAgreementMessageGenerator(customer, _userController, _organizationController,
                 thankYouMessage);
-            var result = generator.GenerateDocument(_packageController);
-            return result;
+            return generator.GenerateDocument(_packageController);
         }
 
         public byte[] GetCloudAgreementPdf(int userId, string forgeryId = null)

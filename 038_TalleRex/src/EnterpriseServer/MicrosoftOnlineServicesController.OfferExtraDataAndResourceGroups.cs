@@ -242,8 +242,7 @@ namespace TalleRex.EnterpriseServer
 			{
 				if (current.TaskId == taskId)
 				{
-					bool result = true;
-					return result;
+					return true;
 				}
 			}
 			return false;
@@ -286,8 +285,7 @@ namespace TalleRex.EnterpriseServer
 			{
 				if (this.GetO365OfferResourceGroups(current).Any((TalleRex.Core.Common.Providers.Base.MicrosoftOnlineServices.Office365.O365ResourceGroup x) => x.Name == resourceGroup))
 				{
-					bool result = true;
-					return result;
+					return true;
 				}
 			}
 			return false;

@@ -100,8 +100,7 @@ namespace TalleRex.EnterpriseServer
 
                 var service = GetMosServiceId(organization.PackageId);
                 var proxy = GetMicrosoftOnlineServices(service);
-                bool result = proxy.IsAssignApiAppWithRoleToSubscription(organizationSettings, role);
-                return result;
+                return proxy.IsAssignApiAppWithRoleToSubscription(organizationSettings, role);
             }
             catch (Exception ex)
             {

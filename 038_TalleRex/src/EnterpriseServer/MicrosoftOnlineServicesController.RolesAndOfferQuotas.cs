@@ -207,8 +207,7 @@ namespace TalleRex.EnterpriseServer
 		{
 			// Returns null when the organization has no allocated quota named "Mos.O." plus the
 			// offer id.
-			var quota = stats.O365Offers.FirstOrDefault(x => x.QuotaName.Equals("Mos.O." + offerId, StringComparison.InvariantCultureIgnoreCase));
-			return quota;
+			return stats.O365Offers.FirstOrDefault(x => x.QuotaName.Equals("Mos.O." + offerId, StringComparison.InvariantCultureIgnoreCase));
 		}
 
 		public O365LicenseStatistics GetO365LicenseStatistics(int itemId, bool withLog = true)

@@ -153,8 +153,7 @@ namespace TalleRex.EnterpriseServer
                 Organization organization = _organizationController.Value.GetOrganization(itemId);
                 int serviceId = _microsoftOnlineServicesController.Value.GetMosServiceId(organization.PackageId);
                 var microsoftOnlineServices = _microsoftOnlineServicesController.Value.GetMicrosoftOnlineServices(serviceId);
-                SharePointOnlineSiteCollection[] result = microsoftOnlineServices.GetAllSharePointOnlineSiteCollections(settings, withDetails);
-                return result;                
+                return microsoftOnlineServices.GetAllSharePointOnlineSiteCollections(settings, withDetails);
             }
             catch (Exception ex)
             {
@@ -180,8 +179,7 @@ namespace TalleRex.EnterpriseServer
                 Organization organization = _organizationController.Value.GetOrganization(itemId);
                 int serviceId = _microsoftOnlineServicesController.Value.GetMosServiceId(organization.PackageId);
                 var microsoftOnlineServices = _microsoftOnlineServicesController.Value.GetMicrosoftOnlineServices(serviceId);
-                SharePointOnlineSiteCollection result = microsoftOnlineServices.GetSiteCollecion(siteId, settings);
-                return result;
+                return microsoftOnlineServices.GetSiteCollecion(siteId, settings);
             }
             catch (Exception ex)
             {
@@ -253,8 +251,7 @@ namespace TalleRex.EnterpriseServer
                 //call service
                 var msProxi = _microsoftOnlineServicesController.Value.GetMicrosoftOnlineServices(serviceId);
 
-                int[] languages = msProxi.GetSharePointOnlineSupportedLanguages(settings);
-                return languages;
+                return msProxi.GetSharePointOnlineSupportedLanguages(settings);
             }
             catch (Exception ex)
             {

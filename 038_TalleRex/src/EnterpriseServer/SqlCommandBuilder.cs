@@ -351,8 +351,7 @@ AND ", parameters.Select(o => "[" + o.ParameterName.Replace("@", "") + "]" + (o.
                 var rows = rdr.GetSchemaTable().Rows.Cast<DataRow>();
                 // Matches each public property to a result column by name, ignoring case; column 0
                 // of the schema table holds the column name.
-                var properties = typeof(T).GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.SetProperty).Where(o => rows.Any(o1 => o1[0].ToString().Equals(o.Name, StringComparison.InvariantCultureIgnoreCase))).ToArray();
-                return properties;
+                return typeof(T).GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.SetProperty).Where(o => rows.Any(o1 => o1[0].ToString().Equals(o.Name, StringComparison.InvariantCultureIgnoreCase))).ToArray();
             }
 
             public T GetInstanceFromReader<T>(SqlDataReader rdr, ref PropertyInfo[] properties, Action<Command, SqlDataReader, T> act)

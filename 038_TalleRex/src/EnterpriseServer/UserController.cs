@@ -144,8 +144,7 @@ namespace TalleRex.EnterpriseServer
 
         public string GetLogotypeImageData()
         {
-            var result = this.GetUserSettings(systemPackageId, UserSettings.BRANDING_POLICY)[UserSettings.LOGOTYPE_IMAGE_DATA];
-            return result;
+            return this.GetUserSettings(systemPackageId, UserSettings.BRANDING_POLICY)[UserSettings.LOGOTYPE_IMAGE_DATA];
         }
 
         public int AuthenticateUser(string username, string password, string ip, bool? twoFactorWasCorrect = null)
@@ -903,8 +902,7 @@ namespace TalleRex.EnterpriseServer
         public int GetPasswordAge(int userId)
         {
             var parts = GetCynedexPolicyParts(userId);
-            var result = Utils.GetPartsValueSafe(parts, 13, 0);
-            return result;
+            return Utils.GetPartsValueSafe(parts, 13, 0);
         }
 
         public int GetDaysAfterWhichNotify(int userId, int mailTemplateNotificationDays = -1)
@@ -956,22 +954,19 @@ namespace TalleRex.EnterpriseServer
         public int GetPasswordHistoryCount(int userId)
         {
             var parts = GetCynedexPolicyParts(userId);
-            var result = Utils.GetPartsValueSafe(parts, 8, -1);
-            return result;
+            return Utils.GetPartsValueSafe(parts, 8, -1);
         }
 
         public int GetResetCodeLifeSpan(int userId)
         {
             var parts = GetCynedexPolicyParts(userId);
-            var result = Utils.GetPartsValueSafe(parts, 18, OrganizationDefaultPasswordSettings.ResetCodeLifeSpan);
-            return result;
+            return Utils.GetPartsValueSafe(parts, 18, OrganizationDefaultPasswordSettings.ResetCodeLifeSpan);
         }
 
         public bool GetOverideSMSTwoFormIfUserHasMicrosoftMFA(int userId)
         {
             var parts = GetCynedexPolicyParts(userId);
-            var result = Utils.GetPartsValueSafe(parts, 21, OrganizationDefaultPasswordSettings.OverideSMSTwoFormIfUserHasMicrosoftMFA);
-            return result;
+            return Utils.GetPartsValueSafe(parts, 21, OrganizationDefaultPasswordSettings.OverideSMSTwoFormIfUserHasMicrosoftMFA);
         }
 
         private string[] GetCynedexPolicyParts(int userId)
@@ -2000,8 +1995,7 @@ namespace TalleRex.EnterpriseServer
         public PeerRole GetPeerRole(int id)
         {
             IDataReader reader = _dataProvider.Value.GetPeerRole(id);
-            PeerRole role = ObjectUtils.FillObjectFromDataReader<PeerRole>(reader);
-            return role;
+            return ObjectUtils.FillObjectFromDataReader<PeerRole>(reader);
         }
 
         public int GetPeerRoleUsers(int id)

@@ -242,8 +242,7 @@ namespace TalleRex.EnterpriseServer
 
                 // Union removes duplicates by the TelemetryInfo equality rules, and the combined
                 // series is then sorted by date.
-                var result = resultTmp.Union(interpolationData).OrderBy(o => o.Date).ToArray();
-                return result;
+                return resultTmp.Union(interpolationData).OrderBy(o => o.Date).ToArray();
             }
             catch (Exception ex)
             {

@@ -362,8 +362,7 @@ namespace TalleRex.EnterpriseServer
 
 		public WinAgentSettings GetWinAgentSettingsDefault()
 		{
-			var result = WindowsAgentDataProvider.Inst.GetWinAgentSettingsDefault(_systemController);
-			return result;
+			return WindowsAgentDataProvider.Inst.GetWinAgentSettingsDefault(_systemController);
 		}
 
 		public int CreateOrUpdateWinAgentSettings(WinAgentSettings settings)

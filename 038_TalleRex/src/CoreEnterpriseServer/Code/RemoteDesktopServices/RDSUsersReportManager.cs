@@ -40,8 +40,7 @@ namespace TalleRex.CoreEnterpriseServer.Code.RemoteDesktopServices
             if (!_usersReport.Any())
             {
                 var x = CreateExcelSheetColumn("User reports data not available", 20);
-                var exceptionCommandColumns = new List<ExcelSheetColumn> { x };
-                return exceptionCommandColumns;
+                return new List<ExcelSheetColumn> { x };
             }
 
             // Order matters. Entries are mapped first, columns come from a blank RDSUsersReport,

@@ -175,8 +175,7 @@ namespace TalleRex.CoreEnterpriseServer.Code.Servers
         public byte[] GenerateLocationsIPAddressesShedulerTaskReportExcel(bool includeAllIPAddresses)
         {
             var reportData = LocationsIPAddressesShedulerTaskReportData(includeAllIPAddresses);
-            var result = GenerateLocationsIPAddressesReportExcelGeneral(reportData, true);
-            return result;
+            return GenerateLocationsIPAddressesReportExcelGeneral(reportData, true);
         }
 
         private List<LocationsIPAddressesReportItem> LocationsIPAddressesShedulerTaskReportData(bool includeAllIPAddresses)

@@ -305,8 +305,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             // The payload is always JSON. Null content is sent as an empty object "{}" rather than
             // "null".
             var contentStr = content != null ? JsonConvert.SerializeObject(content) : "{}";
-            var result = Inst[WindowsAgentDataProvider.Inst.GetAzureIotConnectionString(deviceId)].InvokeMethod(iotDeviceName, methodName, _taskManager, contentStr).Result;
-            return result;
+            return Inst[WindowsAgentDataProvider.Inst.GetAzureIotConnectionString(deviceId)].InvokeMethod(iotDeviceName, methodName, _taskManager, contentStr).Result;
         }
 
         /// <summary>

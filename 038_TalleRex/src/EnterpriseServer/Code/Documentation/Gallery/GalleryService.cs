@@ -403,8 +403,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Gallery
         private int GetAvailableHours(int userId)
         {
             var userSettings = _userController.Value.GetUserSettings(userId, "AzureBlobConnectionPolicy");
-            int availableHours = Convert.ToInt32(userSettings["DocumentationPhotosAvailableHours"]);
-            return availableHours;
+            return Convert.ToInt32(userSettings["DocumentationPhotosAvailableHours"]);
         }
 
         public GalleryAlbumViewModel GetAlbumById(long id)
@@ -417,8 +416,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Gallery
             LogWriteParameter("ALBUM_ID", id);
             try
             {
-                var album = ObjectUtils.FillObjectFromDataReader<GalleryAlbumViewModel>(_documentationDataProvider.GetGalleryAlbumById(id));
-                return album;
+                return ObjectUtils.FillObjectFromDataReader<GalleryAlbumViewModel>(_documentationDataProvider.GetGalleryAlbumById(id));
             }
             catch (Exception ex)
             {

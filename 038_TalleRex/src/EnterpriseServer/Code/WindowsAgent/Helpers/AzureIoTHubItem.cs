@@ -330,8 +330,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Helpers
                 RegistryManager.CreateFromConnectionString(GetConnectionString());
                 // A missing device returns null instead of throwing, so callers can test for
                 // absence.
-                Device item = await _registryManager.GetDeviceAsync(deviceName);
-                return item;
+                return await _registryManager.GetDeviceAsync(deviceName);
             }
             catch (DeviceNotFoundException e)
             {

@@ -288,8 +288,7 @@ public class WindowsAgentService : IWindowsAgentService
         // Access to the item is checked before any user data is read. The check is expected to
         // throw on denial.
         _securityContext.Value.CheckAccess(itemId);
-        var users = WindowsAgentDataProvider.GetDeviceUsers(deviceId, itemId);
-        return users;
+        return WindowsAgentDataProvider.GetDeviceUsers(deviceId, itemId);
     }
 
     #endregion
