@@ -1946,10 +1946,10 @@ namespace TalleRex.EnterpriseServer
         private AccountStatementViewModel GetAccountStatementForUser(DateTime onDate, int userId, int? subscriptionId = null, string productName = null)
         {
             const int daysBefore = -60;
-            var allt = Singleton<EcommerceDataProvider>.Inst.GetTransactionsDataSourceFromDate(userId, subscriptionId, false, null);
+            var allTransactions = Singleton<EcommerceDataProvider>.Inst.GetTransactionsDataSourceFromDate(userId, subscriptionId, false, null);
             var paymentsBefore = Singleton<EcommerceDataProvider>.Inst.GetTransactionsDataSourceFromDate(userId, subscriptionId, true, null).Where(i => i.Date < onDate.AddDays(daysBefore)).ToList();
-            var payments = allt.Where(t => t.Type !="Invoice" && (t.Date >= onDate.AddDays(daysBefore) || t.Unpaid > 0)).OrderByDescending(i => i.Id).ToList();
-            var invoices = allt.Where(t => t.Type == "Invoice" && t.Date >= onDate.AddDays(daysBefore)).Union(paymentsBefore).OrderBy(i => i.Id).ToList();
+            var payments = allTransactions.Where(t => t.Type !="Invoice" && (t.Date >= onDate.AddDays(daysBefore) || t.Unpaid > 0)).OrderByDescending(i => i.Id).ToList();
+            var invoices = allTransactions.Where(t => t.Type == "Invoice" && t.Date >= onDate.AddDays(daysBefore)).Union(paymentsBefore).OrderBy(i => i.Id).ToList();
             AccountStatementViewModel result = null;
             if (invoices.Any() || payments.Any())
             {

@@ -171,14 +171,14 @@ namespace TalleRex.EnterpriseServer
 
                 var syncedUsers = _organizationController.Value.GetOrganizationO365Users(itemId);
                 var orgSettings = _organizationController.Value.GetOrganizationO365Settings(itemId);
-                var moservid = this.GetMosServiceId(organization.PackageId);
+                var mosServiceId = this.GetMosServiceId(organization.PackageId);
 
 
-                if (moservid != 0 && orgSettings != null)
+                if (mosServiceId != 0 && orgSettings != null)
                 {
                     if (orgSettings.TenantId != null)
                     {
-                        var sp = this.GetMicrosoftOnlineServices(moservid);
+                        var sp = this.GetMicrosoftOnlineServices(mosServiceId);
                         var azureUsers = sp.SynchronizeO365Users(orgSettings, syncedUsers.ToArray(), deleteUnmatchedUsers);
                         result = azureUsers.Result;
 
@@ -366,9 +366,9 @@ namespace TalleRex.EnterpriseServer
 
             var syncedUsers = _organizationController.Value.GetOrganizationO365Users(itemId);
             var orgSettings = _organizationController.Value.GetOrganizationO365Settings(itemId);
-            var moservid = this.GetMosServiceId(organization.PackageId);
+            var mosServiceId = this.GetMosServiceId(organization.PackageId);
 
-            var azureUsers = GetMicrosoftOnlineServices(moservid).GetAllO365Users(orgSettings).ToList();
+            var azureUsers = GetMicrosoftOnlineServices(mosServiceId).GetAllO365Users(orgSettings).ToList();
 
             // A cloud user can be imported only when no synced user has the same object id or the
             // same UPN, the UPN compared in lower case.

@@ -742,9 +742,9 @@ namespace TalleRex.EnterpriseServer
 
             var res = new List<BulkAssignResultItem>();
 
-            var stopway1 = new Stopwatch();
+            var stopwatch1 = new Stopwatch();
             var stopwatch2 = new Stopwatch();
-            stopway1.Start();
+            stopwatch1.Start();
 
             try
             {
@@ -981,8 +981,8 @@ namespace TalleRex.EnterpriseServer
                     var sum = prepareTime + getSubscriptionsTime + updateSubscriptionQuantityTime + checkFailCasesWithLicensesTime +
                         assignO365LicensesTime + disableExchangeOnlineServicePlanTime + assignSkypeOnlineUserPlanIfNeedTime;
 
-                    stopway1.Stop();
-                    var totalTime = stopway1.ElapsedMilliseconds;
+                    stopwatch1.Stop();
+                    var totalTime = stopwatch1.ElapsedMilliseconds;
 
                     var timeStr =
                         $"totalTime={totalTime:N0}ms " +
@@ -1008,7 +1008,7 @@ namespace TalleRex.EnterpriseServer
             finally
             {
                 stopwatch2.Reset();
-                stopway1.Reset();
+                stopwatch1.Reset();
                 if (!result.IsSuccess)
                     _taskManager.Value.CompleteResultTask(result);
                 else

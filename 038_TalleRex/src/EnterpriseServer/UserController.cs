@@ -387,19 +387,19 @@ namespace TalleRex.EnterpriseServer
 
         private string dCheckIP(String ipaddress)
         {
-            string checkapthmask = ipaddress;
-            if (!checkapthmask.Contains("/"))
+            string result = ipaddress;
+            if (!result.Contains("/"))
             {
-                if (checkapthmask.Contains(@"."))
+                if (result.Contains(@"."))
                 {
-                    checkapthmask = ipaddress + @"/32";
+                    result = ipaddress + @"/32";
                 }
-                else if (checkapthmask.Contains(":"))
+                else if (result.Contains(":"))
                 {
-                    checkapthmask = ipaddress + @"/128";
+                    result = ipaddress + @"/128";
                 }
             }
-            return checkapthmask;
+            return result;
         }
 
 

@@ -183,10 +183,10 @@ namespace TalleRex.EnterpriseServer.MailTemplate
                 {
                     // Only the first DNS record of the FTP service is used. Its ExternalIP is
                     // preferred, and RecordData is the fallback when that is empty.
-                    var fircd = ftpDnsRecords[0];
-                    var ftpIp = fircd.ExternalIP;
+                    var firstRecord = ftpDnsRecords[0];
+                    var ftpIp = firstRecord.ExternalIP;
                     if (string.IsNullOrEmpty(ftpIp))
-                        ftpIp = fircd.RecordData;
+                        ftpIp = firstRecord.RecordData;
                     model.FtpIP = ftpIp;
                 }
             }

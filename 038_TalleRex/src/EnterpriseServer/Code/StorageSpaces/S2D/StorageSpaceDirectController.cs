@@ -497,8 +497,8 @@ public class StorageSpaceDirectController : IStorageSpaceDirectController, ICont
     /// <returns>Drive Letter or empty string if none is suitable.</returns>
     private string GetSuitableFileServer(int serviceId)
     {
-        var sss = _serverController.Value.GetServiceSettings(serviceId);
-        var fileservers = sss["FileServers"]?.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+        var serviceSettings = _serverController.Value.GetServiceSettings(serviceId);
+        var fileservers = serviceSettings["FileServers"]?.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 
         if (fileservers is null || !fileservers.Any()) //don't use, probably no file servers
             return null;
@@ -506,7 +506,7 @@ public class StorageSpaceDirectController : IStorageSpaceDirectController, ICont
         //find suitable one, least used to spread usage.
         //apply max size so all volumes are shown
         var usedVolumes = GetStorageVolumesPaged("", "", "", 0, int.MaxValue, false);
-        var fincalDic = fileservers
+        var leastUsedFileServer = fileservers
             .GroupJoin(usedVolumes.Volumes, 
                 f => f,
                 v => v.FileServer,
@@ -515,7 +515,7 @@ public class StorageSpaceDirectController : IStorageSpaceDirectController, ICont
             .OrderBy(p => p.Value)
             .First();
 
-        return fincalDic.Key;
+        return leastUsedFileServer.Key;
     }
 
     /// <summary>
@@ -886,8 +886,8 @@ public class StorageSpaceDirectController : IStorageSpaceDirectController, ICont
     /// <returns>PoolName service setting.</returns>
     private string GetPoolName(int serviceId)
     {
-        var sss = _serverController.Value.GetServiceSettings(serviceId);
-        return sss["StoragePoolName"];
+        var serviceSettings = _serverController.Value.GetServiceSettings(serviceId);
+        return serviceSettings["StoragePoolName"];
     }
 
     /// <summary>
