@@ -11,7 +11,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Commands
 	{
 		public int UserId { get; set; }
 
-		/// <summary>Carries MailRequestGuid for agents that predate it (#18311). Remove when no agent in the field reads it.</summary>
+		/// <summary>Carries MailRequestGuid for agents that predate it. Remove when no agent in the field reads it.</summary>
 		[Obsolete("Carries MailRequestGuid for agents that predate it (#18311). Remove when no agent in the field reads it.")]
 		public string Email { get; set; }
 

@@ -2,7 +2,7 @@ using FluentMigrator;
 
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
-    // #392 - overrridden price
+    // Overrridden price
     [Migration(2026, " #392 - overrridden price")]
     public class Migration2026 : Migration
     {

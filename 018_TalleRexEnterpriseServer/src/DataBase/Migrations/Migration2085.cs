@@ -3,7 +3,7 @@ using FluentMigrator;
 
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
-    // #1012 Detect Unsigned Drivers
+    // Detect Unsigned Drivers
     [Migration(2085, "#1012 Detect Unsigned Drivers")]
     public class Migration2085: Migration
     {

@@ -3,7 +3,7 @@ using FluentMigrator;
 
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
-    // #1012 Detect Unsigned Drivers - fixes
+    // Detect Unsigned Drivers - fixes
     [Migration(2086, "#1012 Detect Unsigned Drivers - fixes")]
     public class Migration2086 : Migration
     {

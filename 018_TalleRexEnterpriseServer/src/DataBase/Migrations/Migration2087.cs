@@ -3,7 +3,7 @@ using FluentMigrator;
 
 namespace TalleRex.EnterpriseServer.DataBase.Migrations;
 
-// #960 Remove unnecessary quotas
+// Remove unnecessary quotas
 [Migration(2087, "#960 Remove unnecessary quotas")]
 public class Migration2087 : Migration
 {

@@ -3,7 +3,7 @@ using FluentMigrator;
 
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
-    // #311. Add support Exchange Online Mailboxes Rules
+    // Add support Exchange Online Mailboxes Rules
     [Migration(2091, "#311. Add support Exchange Online Mailboxes Rules")]
     public class Migration2091 : Migration
     {

@@ -14,7 +14,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
 
         public override void Up()
         {
-            //#1549 Modifications to Add/Edit Location IP address
+            // Modifications to Add/Edit Location IP address
             Execute.Sql(@"IF EXISTS (SELECT * FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_NAME = N'LocationExternalIPAddresses')
                         BEGIN
 	                        ALTER TABLE [dbo].[LocationExternalIPAddresses] DROP CONSTRAINT [FK_LocationExternalIPAddresses_OrganizationLocations]

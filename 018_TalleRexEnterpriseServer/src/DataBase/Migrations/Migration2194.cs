@@ -23,7 +23,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
         /// </summary>
         public override void Up()
         {
-            //#1549 Add Column for Location
+            // Add Column for Location
             Execute.Sql(@"SET ANSI_NULLS ON
 GO
 SET QUOTED_IDENTIFIER ON

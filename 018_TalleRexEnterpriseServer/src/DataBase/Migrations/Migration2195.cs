@@ -13,7 +13,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
 
         public override void Up()
         {
-            //#1549 Fix GetLocationIPAddressByAddress
+            // Fix GetLocationIPAddressByAddress
             Execute.Sql(@"
 IF EXISTS (SELECT * FROM sys.objects WHERE type = 'P' AND name = 'GetLocationIPAddressByAddress')
 	DROP PROCEDURE [dbo].[GetLocationIPAddressByAddress]

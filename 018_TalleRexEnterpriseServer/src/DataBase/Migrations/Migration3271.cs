@@ -4,7 +4,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #7089: Security Compliance Report - Move Recommendations Severity to policy.
+    /// Security Compliance Report - Move Recommendations Severity to policy.
     /// </summary>
     [Migration(3271, "#7089: Security Compliance Report - Move Recommendations Severity to policy.")]
     public class Migration3271 : Migration

@@ -4,7 +4,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #7036: Devices - constrait error on removing user
+    /// Devices - constrait error on removing user
     /// </summary>
     [Migration(3272, "#7036: Devices - constrait error on removing user")]
     public class Migration3272 : Migration

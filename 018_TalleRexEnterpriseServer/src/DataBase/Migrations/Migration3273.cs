@@ -4,7 +4,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #7087: AssetManagers: categories management, section management
+    /// AssetManagers: categories management, section management
     /// </summary>
     [Migration(3273, "#7087: AssetManagers: categories management, section management")]
     public class Migration3273 : Migration

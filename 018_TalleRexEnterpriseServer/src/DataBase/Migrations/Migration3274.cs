@@ -4,7 +4,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #7091: Reseller - strict access to root
+    /// Reseller - strict access to root
     /// </summary>
     [Migration(3274, "#7091: Reseller - strict access to root")]
     public class Migration3274 : Migration

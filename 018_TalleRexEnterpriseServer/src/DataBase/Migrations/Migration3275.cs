@@ -4,7 +4,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #7185: Priveleged Access History - show active users + fixes
+    /// Priveleged Access History - show active users + fixes
     /// </summary>
     [Migration(3275, "#7185: Priveleged Access History - show active users + fixes")]
     public class Migration3275 : Migration

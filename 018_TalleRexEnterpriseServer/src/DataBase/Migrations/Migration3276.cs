@@ -4,7 +4,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #7091: Reseller - strict access to root - revert
+    /// Reseller - strict access to root - revert
     /// </summary>
     [Migration(3276, "#7091: Reseller - strict access to root - revert")]
     public class Migration3276 : Migration

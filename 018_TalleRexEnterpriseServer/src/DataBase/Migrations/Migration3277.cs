@@ -4,7 +4,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #7091: Reseller - strict access to root - new simple version
+    /// Reseller - strict access to root - new simple version
     /// </summary>
     [Migration(3277, "#7091: Reseller - strict access to root - new simple version")]
     public class Migration3277 : Migration

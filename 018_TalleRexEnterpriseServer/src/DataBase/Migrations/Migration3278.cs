@@ -4,7 +4,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #7245: Security Compliance - Auto-Enforce MFA Changes
+    /// Security Compliance - Auto-Enforce MFA Changes
     /// </summary>
     [Migration(3278, "#7245: Security Compliance - Auto-Enforce MFA Changes")]
     public class Migration3278 : Migration

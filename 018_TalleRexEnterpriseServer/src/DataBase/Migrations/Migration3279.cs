@@ -4,7 +4,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #7259: Customer deletion issue
+    /// Customer deletion issue
     /// </summary>
     [Migration(3279, "#7259: Customer deletion issue")]
     public class Migration3279 : Migration

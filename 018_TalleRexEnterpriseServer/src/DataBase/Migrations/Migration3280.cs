@@ -4,7 +4,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #7339: Security Compliance - New MFA Rules (Part 1)
+    /// Security Compliance - New MFA Rules (Part 1)
     /// </summary>
     [Migration(3280, "#7339: Security Compliance - New MFA Rules (Part 1)")]
     public class Migration3280 : Migration

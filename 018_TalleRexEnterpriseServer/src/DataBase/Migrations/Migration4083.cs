@@ -770,7 +770,7 @@ GO
 ";
         #endregion
 
-        //"#11258: [Organization -> Deleted Users] Global Search No Longer Finding Deleted Users"
+        //"[Organization -> Deleted Users] Global Search No Longer Finding Deleted Users"
         public override void Up()
         {
             // The whole script runs here. It drops the procedure only if it exists and then

@@ -3,7 +3,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
 	/// <summary>
-	/// #13558: [ScreenConnect] Remove "Show ScreenConnect icons in WebDav" checkbox — control access via
+	/// [ScreenConnect] Remove "Show ScreenConnect icons in WebDav" checkbox — control access via
 	/// the Device Remote Access tab instead.
 	///
 	/// Drops the now-obsolete <c>ScreenConnectAllowed</c> column from <c>ExchangeAccounts</c> after redefining
@@ -12,7 +12,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
 	[Migration(4568, "#13558: [ScreenConnect] Remove “Show ScreenConnect icons in WebDav” checkbox — control access via Device Remote Access tab")]
 	public class Migration4568 : Migration
 	{
-		/// <summary>Updates the database (see #13558).</summary>
+		/// <summary>Updates the database.</summary>
 		public override void Up()
 		{
 			Execute.Sql(@"

@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
 	/// <summary>
-	/// #13574: TimeSheet - Locked weeks – Email reminder
+	/// TimeSheet - Locked weeks – Email reminder
 	/// Adds new Timesheet Lock Reminder email templates
 	/// </summary>
 	[FluentMigrator.Migration(4569, "[#13574] Add new Timesheet Lock Reminder email templates for Weekly Timesheet Lock Reminder scheduled task")]

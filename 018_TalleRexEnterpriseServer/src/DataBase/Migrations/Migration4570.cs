@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
 	/// <summary>
-	/// #13574: TimeSheet - Locked weeks – Email reminder
+	/// TimeSheet - Locked weeks – Email reminder
 	/// Registers the Weekly Timesheet Lock Reminder scheduled task
 	/// </summary>
 	[FluentMigrator.Migration(4570, "[#13574] Register Weekly Timesheet Lock Reminder scheduled task")]

@@ -3,7 +3,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
     using FluentMigrator;
 
     /// <summary>
-    /// #12962: [Remoting] Password and network issue on CloudServer for WebSites 
+    /// [Remoting] Password and network issue on CloudServer for WebSites 
     /// FIX: PeerId 507 was incorrectly recorded as deleted; removes it from DeletedPeers.
     /// </summary>
     [Migration(4571, "[#12962] Remove incorrectly marked deleted peer with PeerId 507")]

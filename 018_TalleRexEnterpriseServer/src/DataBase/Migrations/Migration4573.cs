@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
 	/// <summary>
-	/// #13047: TimeSheet Alert - Add WorkMode variable for Test 2
+	/// TimeSheet Alert - Add WorkMode variable for Test 2
 	/// Updates the NoCheckoutSummaryOverNHours email template to display the WorkMode filter used for the test
 	/// </summary>
 	[FluentMigrator.Migration(4573, "[#13047] Add WorkMode variable to NoCheckoutSummaryOverNHours mail template")]

@@ -3,7 +3,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
 	using FluentMigrator;
 
 	/// <summary>
-	/// #13558: [ScreenConnect] Remove “Show ScreenConnect icons in WebDav” checkbox
+	/// [ScreenConnect] Remove “Show ScreenConnect icons in WebDav” checkbox
 	/// This migration updates the 'GetFullExchangeAccountById' stored procedure to remove 
 	/// 'ScreenConnectUserKey' column.
 	/// </summary>

@@ -4,7 +4,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
 	using System;
 
 	/// <summary>
-	/// #13488: [SharePoint Online  > SharePoint Online Sites] SharePoint Online Sites – Send Site Collection Permissions Report by Email
+	/// [SharePoint Online  > SharePoint Online Sites] SharePoint Online Sites – Send Site Collection Permissions Report by Email
 	/// </summary>
 	[Migration(4575, "#13488: [SharePoint Online  > SharePoint Online Sites] SharePoint Online Sites – Send Site Collection Permissions Report by Email")]
 	public class Migration4575 : Migration

@@ -4,7 +4,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #13347: Add MigrationDestinationUpn column to ExchangeAccounts.
+    /// Add MigrationDestinationUpn column to ExchangeAccounts.
     /// </summary>
     [Migration(4679, "Add MigrationDestinationUpn column to ExchangeAccounts for tenant-to-tenant migration")]
     public class Migration4679 : Migration

@@ -3,7 +3,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #13840: Add mailbox delegation tables to User Creation Rules:
+    /// Add mailbox delegation tables to User Creation Rules:
     ///   CreateUserRuleFullAccessUsers  — Full Access mailbox delegates
     ///   CreateUserRuleSendAsUsers      — Send As delegates
     ///   CreateUserRuleSendOnBehalfUsers — Send on Behalf delegates

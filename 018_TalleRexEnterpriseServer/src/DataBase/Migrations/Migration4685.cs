@@ -3,7 +3,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #13339: Add HR separator between users in BulkWeeklyOvertimeApprovalEmailForAuthorizer HTML template.
+    /// Add HR separator between users in BulkWeeklyOvertimeApprovalEmailForAuthorizer HTML template.
     /// </summary>
     [Migration(4685, "[#13339] Add HR separator between users in BulkWeeklyOvertimeApprovalEmailForAuthorizer HTML template")]
     public class Migration4685 : Migration

@@ -3,7 +3,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #13339: Fix BulkChangeRequestApprovalEmailForAuthorizer template:
+    /// Fix BulkChangeRequestApprovalEmailForAuthorizer template:
     /// - Use #entry.Username# instead of #entry.FullName# (property does not exist on the bulk change request approval entry)
     /// - Use bulk template in SendDailyApprovalResultForAuthorizersAsync for consolidated notifications
     /// </summary>

@@ -3,7 +3,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #13154: Reseller-level re-inheritance of peer roles. A row in PeerRoleReshares links a
+    /// Reseller-level re-inheritance of peer roles. A row in PeerRoleReshares links a
     /// peer role to a reseller that re-shares it; each pair is unique and the row is deleted
     /// together with its peer role or reseller.
     /// </summary>

@@ -3,7 +3,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// Ticket #12353: Privileged Access History enhancements
+    /// Privileged Access History enhancements
     /// - Adds CurrentAccessStatus column to track actual state (Pending/Approved/Active/Declined/Expired)
     /// - Updates GetPAMRequestsPaged: adds CurrentAccessStatus, adds date range filter,
     ///   supports sorting by all server-side columns, and adds Access Status and Current Access Status filtering

@@ -3,7 +3,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// SaaS Connectors (Phase 8) - per-connector settings and suspended-licence record.
+    /// SaaS Connectors - per-connector settings and suspended-licence record.
     ///
     /// 1) <c>ConnectorConnections.SettingsJson</c> - the admin's saved key/value settings for a
     ///    connector connection, validated on save against the adapter's field catalogue.

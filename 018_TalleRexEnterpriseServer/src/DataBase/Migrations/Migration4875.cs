@@ -3,7 +3,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #15229: Add RESTORED_ACCOUNT_LINK to SCHEDULE_TASK_RESTORE_USER (Restore User epic #15211, decision D2).
+    /// Add RESTORED_ACCOUNT_LINK to SCHEDULE_TASK_RESTORE_USER.
     ///
     /// The peer restores a user atomically on their system and ships the new account
     /// history-link back via the archive callback. The enterprise-system copy of the Restore
@@ -13,7 +13,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
     /// enterprise-side restore legs.
     ///
     /// Fresh installs get the parameter from MSSettings.sql; this migration adds it on
-    /// existing installs, idempotent like the #14567 default change.
+    /// existing installs, idempotent like the earlier default change.
     /// </summary>
     [Migration(4875, "#15229: Add RESTORED_ACCOUNT_LINK parameter to SCHEDULE_TASK_RESTORE_USER (Restore User epic #15211, D2)")]
     public class Migration4875 : Migration

@@ -3,10 +3,10 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #15405: Add third-party connector offboarding parameters to SCHEDULE_TASK_DELETE_USER.
+    /// Add third-party connector offboarding parameters to SCHEDULE_TASK_DELETE_USER.
     ///
     /// Fresh installs get the parameters from MSSettings.sql; this migration adds them on
-    /// existing installs, idempotent like the #15229 RESTORED_ACCOUNT_LINK migration.
+    /// existing installs, idempotent like the RESTORED_ACCOUNT_LINK migration (Migration4875).
     /// </summary>
     [Migration(4876, "#15405: Add third-party connector offboarding parameters to SCHEDULE_TASK_DELETE_USER")]
     public class Migration4876 : Migration

@@ -3,11 +3,11 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #15117: Add AlertsTemplates.AzureRuleId and AzureTargetResourceId.
+    /// Add AlertsTemplates.AzureRuleId and AzureTargetResourceId.
     ///
     /// Azure Alert Rules imported from an Azure Monitor alert-rule filter are
     /// original-owned rules carrying the Azure rule's ARM ID (the correlation key
-    /// for the #15206 ongoing sync, the fields are spec-matching - see
+    /// for the ongoing sync, the fields are spec-matching - see
     /// docs/SPECS.md 4.10) and the Azure target resource ID (the monitored resource
     /// the agent-side Azure Metric collector watches, AlertSource="AzureMetric").
     /// Both are NULL for every other alert source. Fresh installs get the columns

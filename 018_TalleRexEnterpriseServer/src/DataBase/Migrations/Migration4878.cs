@@ -3,7 +3,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #15206: Add Azure Alert Rules Sync scheduled task.
+    /// Add Azure Alert Rules Sync scheduled task.
     ///
     /// The task itself is registered as an empty shell at server startup
     /// (SchedulerTasksInitializer.CreateShellScheduleTasksForNewServer runs on every

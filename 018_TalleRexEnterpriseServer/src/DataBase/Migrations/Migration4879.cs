@@ -3,7 +3,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #15430: Grant customer-scoped Disk Space Dashboard permission to existing peer roles.
+    /// Grant customer-scoped Disk Space Dashboard permission to existing peer roles.
     ///
     /// The DiskspaceReport page is scope-gated (ScopeType.Customer) so it can be granted
     /// singly per role/customer, but the existing ScopeType.None grants must convert so

@@ -3,7 +3,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #15431: Grant customer-scoped Bandwidth Dashboard permission to existing peer roles.
+    /// Grant customer-scoped Bandwidth Dashboard permission to existing peer roles.
     ///
     /// Copied from migration 4879 (the 15430 Disk Space Dashboard) for the add-on module's
     /// own Bandwidth Dashboard page: copy the ScopeType.None grants to scope 'customer',

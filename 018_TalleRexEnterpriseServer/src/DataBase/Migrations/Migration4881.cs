@@ -4,7 +4,7 @@ using Microsoft.Data.SqlClient;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #15338: add DeviceInfo.ConnectionType (derived connection type) and re-create the
+    /// Add DeviceInfo.ConnectionType (derived connection type) and re-create the
     /// DeviceFull view with a denormalized ConnectionType column.
     ///
     /// The per-adapter ConnectionType already rides in DeviceInfo.SystemInfo (WI 13771),

@@ -2,7 +2,7 @@ using FluentMigrator;
 
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
-    // SERVER-1091 / #15395-D1: Add-on schedules are named per task only, so two
+    // Add-on schedules are named per task only, so two
     // customers' Connector Sync rows both read "Integrations Connector Sync" and the
     // scheduler's Configure(said) cannot tell them apart. Name each connector sync
     // schedule per customer - same per-package pattern the Online Backup schedules use

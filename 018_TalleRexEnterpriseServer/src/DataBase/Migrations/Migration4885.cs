@@ -3,7 +3,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// Service Watch (#15123): seed the default ConnectWise status names for the
+    /// Service Watch: seed the default ConnectWise status names for the
     /// Missed Appointment / Follow Up review incident kinds.
     ///
     /// The Connectwise status names are user-settable (plugin page, add and remove) so

@@ -2,7 +2,7 @@ using FluentMigrator;
 
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
-    /// <summary>#15206: reset the stored AzureAlertRulesSyncTaskLetter body so the new columnar default applies.</summary>
+    /// <summary>Reset the stored AzureAlertRulesSyncTaskLetter body so the new columnar default applies.</summary>
     [Migration(4930, "#15206 Reset the Azure Alert Rules Sync letter body to the columnar default")]
     public class Migration4930 : Migration
     {

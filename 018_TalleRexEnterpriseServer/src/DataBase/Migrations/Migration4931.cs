@@ -2,7 +2,7 @@ using FluentMigrator;
 
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
-    /// <summary>#15116: scheduledQueryRules parity — evaluation period window + count-of-evaluation-periods aggregation per template.</summary>
+    /// <summary>scheduledQueryRules parity — evaluation period window + count-of-evaluation-periods aggregation per template.</summary>
     [Migration(4931, "#15116 Add scheduledQueryRules fields to AlertsLogAlertActionTemplates")]
     public class Migration4931 : Migration
     {

@@ -4,7 +4,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations;
 
 /// <summary>
-/// #16208: removes the Exchange Online user mailboxes sync task together with
+/// Removes the Exchange Online user mailboxes sync task together with
 /// its schedules and parameters.
 /// </summary>
 [Migration(4963, "#16208: Remove the Exchange Online user mailboxes sync task")]

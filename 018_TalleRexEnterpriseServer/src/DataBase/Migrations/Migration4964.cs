@@ -4,7 +4,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations;
 
 /// <summary>
-/// #17122: registers the one-time bundle diagnosis scheduler task and its
+/// Registers the one-time bundle diagnosis scheduler task and its
 /// parameter; the rows are only added when missing.
 /// </summary>
 [Migration(4964, "#17122 Register the one-time bundle diagnosis scheduler task")]

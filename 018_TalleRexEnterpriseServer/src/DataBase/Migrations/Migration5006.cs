@@ -3,7 +3,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations;
 
 /// <summary>
-/// #14501 - Cascade password history, log and share history on password delete.
+/// Cascade password history, log and share history on password delete.
 /// Purges orphaned rows left over from before the CASCADE rule, then switches the three
 /// Passwords child FKs to ON DELETE CASCADE.
 /// </summary>

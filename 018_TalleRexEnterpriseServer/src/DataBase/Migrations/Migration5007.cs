@@ -3,7 +3,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations;
 
 /// <summary>
-/// #17767: Adds the PeerPerm.SpaceExchangeServerAllLocationsIpAddressesManage permission.
+/// Adds the PeerPerm.SpaceExchangeServerAllLocationsIpAddressesManage permission.
 /// Backfills every existing role, granting it to roles that already have IPAddresses
 /// access of level 22 or higher.
 /// </summary>

@@ -3,7 +3,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations;
 
 /// <summary>
-/// #18006 - Redefines OpenCYNEDEXKey so that, when the symmetric key exists, it is opened
+/// Redefines OpenCYNEDEXKey so that, when the symmetric key exists, it is opened
 /// through EXEC instead of inline.
 /// </summary>
 [Migration(5014, "#18006 OpenCYNEDEXKey: run OPEN SYMMETRIC KEY through EXEC so the procedure is plan-cached")]

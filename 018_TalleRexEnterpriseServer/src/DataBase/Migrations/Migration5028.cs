@@ -3,7 +3,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #12779: system peer roles. A peer role may carry a fixed SystemRole (1 Admin, 2 Reseller, 3 Customer) for a
+    /// System peer roles. A peer role may carry a fixed SystemRole (1 Admin, 2 Reseller, 3 Customer) for a
     /// permission set the panel owns.
     /// </summary>
     [Migration(5028, "#12779: system peer roles Admin, Reseller and Customer")]

@@ -3,7 +3,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #15401: DeviceInfo gets a TopIssueText column with the readable top
+    /// DeviceInfo gets a TopIssueText column with the readable top
     /// issue, and the DeviceFull view returns it.
     /// </summary>
     [Migration(5033, "#15401: Add DeviceInfo.TopIssueText (readable top issue) + DeviceFull view")]

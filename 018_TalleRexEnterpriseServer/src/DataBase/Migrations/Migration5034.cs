@@ -3,7 +3,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #18367: the PeerSetTempPassword setting is removed from accounts that
+    /// The PeerSetTempPassword setting is removed from accounts that
     /// are not peers.
     /// </summary>
     [Migration(5034, "#18367: Remove the PeerSetTempPassword setting from accounts that are not peers")]

@@ -3,7 +3,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #18385: the asset history of deleted users is kept: every foreign key
+    /// The asset history of deleted users is kept: every foreign key
     /// from AssetsLog.UserId to Users is dropped, the UserId column keeps
     /// holding the same id.
     /// </summary>

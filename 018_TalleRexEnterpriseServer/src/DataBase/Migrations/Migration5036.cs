@@ -3,7 +3,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #18384: the "Self-Assess Skillsets" permission rows and the
+    /// The "Self-Assess Skillsets" permission rows and the
     /// "Exclude From Skillset Self-Assessment Reminder" setting are removed.
     /// </summary>
     [Migration(5036, "#18384: Retire the Self-Assess Skillsets permission and the Exclude From Skillset Self-Assessment Reminder setting")]

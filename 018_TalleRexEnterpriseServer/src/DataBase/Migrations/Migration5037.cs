@@ -3,7 +3,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #18388: deleting a user must not take the records of who did things with
+    /// Deleting a user must not take the records of who did things with
     /// it. The foreign keys to Users are dropped, the columns keep the same
     /// user id.
     /// </summary>

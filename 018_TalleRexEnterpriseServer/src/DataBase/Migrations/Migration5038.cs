@@ -3,7 +3,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
-    /// #18389: the EmailSignatureAccounts table lists the accounts of a
+    /// The EmailSignatureAccounts table lists the accounts of a
     /// signature. It is filled from the New/Reply defaults in ExchangeAccounts
     /// that point at signatures without an owning account.
     /// </summary>

@@ -3,7 +3,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
 	/// <summary>
-	/// #16820 - GetArchiveWizardOrgs no longer builds its filter and sort expression as a string.
+	/// GetArchiveWizardOrgs no longer builds its filter and sort expression as a string.
 	/// The filter is matched as a parameter and the sort column is checked against the columns
 	/// the result holds, falling back to OrganizationName. The rest of the procedure is unchanged.
 	/// </summary>

@@ -4,7 +4,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
 	/// <summary>
-	/// #16974 Defect 1.A: GetPackageAddon, DeletePackageAddon, UpdatePackageAddon and
+	/// GetPackageAddon, DeletePackageAddon, UpdatePackageAddon and
 	/// DeleteAuditLogRecords raised their "not allowed" error and then carried on.
 	/// Every body reads the owning package or a dbo.Users row, so
 	/// a caller the check rejected still received a response. Each body now stops

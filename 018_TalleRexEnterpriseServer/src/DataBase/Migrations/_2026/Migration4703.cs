@@ -5,7 +5,7 @@ using FluentMigrator;
 namespace TalleRex.EnterpriseServer.DataBase.Migrations._2026
 {
     /// <summary>
-    /// Issue #14091: Database cleanup. Removes leftover Lync stored procedures.
+    /// Database cleanup. Removes leftover Lync stored procedures.
     /// </summary>
     [Migration(4703, "#14091 Database cleanup: remove leftover Lync stored procedures")]
     public class Migration4703 : Migration
