@@ -4,7 +4,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 
 // Effective process-ring snapshot for one device — what the shipped agent binds to and
 // the management UI surfaces. ResolvedMode/RingSize are the deterministic assignment for
-// the device's bucket under the resolved mode; HealthBandThreshold is metadata only (INV-11).
+// the device's bucket under the resolved mode; HealthBandThreshold is metadata only.
 public class DeviceProcessRingInfo
 {
     /// <summary>

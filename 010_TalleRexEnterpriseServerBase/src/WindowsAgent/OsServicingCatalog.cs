@@ -1,10 +1,10 @@
 namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 
-// Wire contracts for the OS-Servicing aggregated .audit/v1 read RPCs
-// (PLAN-OS-SERVICING-V1 §7.3): GetServicingCatalog (install selector),
+// Wire contracts for the OS-Servicing aggregated .audit/v1 read RPCs:
+// GetServicingCatalog (install selector),
 // ListOsServicingFamilies (slice 8 tile + grid), GetDashboardFacets. These are the stored
 // OsServicingLifecycle* lookup tables folded over the fleet's distinct OS captions — not a
-// per-OS or per-device dump (PLAN-WINDOWS-MGMT-V2 §11.8.4).
+// per-OS or per-device dump.
 
 // One Server OS family available to install, in the shape entry/editor dropdowns consume.
 public class OsServicingFamilyInfo
@@ -18,7 +18,7 @@ public class OsServicingFamilyInfo
     public global::System.DateTime? EndOfServicingConsumer { get; set; }
     public global::System.DateTime? EndOfServicingEnterprise { get; set; }
     public global::System.DateTime? EndOfServicingLtsc { get; set; }
-    // Fleet size of this family (consumed by the §5.3 "end of servicing (N devices)" caption).
+    // Fleet size of this family (consumed by the "end of servicing (N devices)" caption).
     public int DeviceCount { get; set; }
 };
 

@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 // One agent-settings value change. `Value` is used when Inherit is false (scalar-serialized
 // by the caller); `Inherit` clears the override back to the parent-scope value; a text key
 // sends its text in `Value` (text keys are single overrides). AllowUserControl is the optional
-// §11.7.15 policy-key flag (agent environment-settings.cs:485/500/532).
+// policy-key flag (agent environment-settings.cs:485/500/532).
 public class WinAgentSettingsValueChange
 {
     public string Key { get; set; }
@@ -30,16 +30,16 @@ public class WinAgentSettingsKeyInfo
     public string Type { get; set; }          // "Boolean" | "Integer" | "Text"
     public bool IsInheritable { get; set; }
     public string DefaultValue { get; set; }
-    // AI-settings-assistant v1 (PLAN-AI-SETTINGS-ASSISTANT v1.7, FM-1 R4): AI disclosure.
+    // AI settings assistant: AI disclosure.
     // NO default value is disclosed for credential keys (PropertyKey.cs:24 — a secret's
     // default IS its value); allowlisted (non-credential) keys may set EditableByAi.
     public bool EditableByAi { get; set; }
-    // Non-editable keys return their reason constant (PLAN §11.8 vocabulary); a value-type
+    // Non-editable keys return their reason constant; a value-type
     // boundary rejection in an AI batch uses the distinct reason "not-editable-by-ai-type".
     public string NotEditableReason { get; set; }
 };
 
-// One individually edited Intune setting (GP Extension Settings Extract sub-editor entry, G-07).
+// One individually edited Intune setting (GP Extension Settings Extract sub-editor entry).
 // `Value` is used when Remove is false. A list/dictionary element definition carries the FULL
 // value patch set (every GP sub-key of its kind); a policy (Boolean Enabled/Disabled) setting
 // patches its GP sub-keys with this same model (Name Value / Text / Boolean to the agent).
@@ -53,7 +53,7 @@ public class IntuneSettingValueChange
     public bool Remove { get; set; }
 };
 
-// Outcome of the profile-settings sub-editors (§11.7.19.a-e, the wire scalar ProfileResult):
+// Outcome of the profile-settings sub-editors (the wire scalar ProfileResult):
 // which GP extension settings changed, which the operator asked for but the profile shape /
 // data model cannot express (the "could not be applied" lines), and the non-error notes. Id is
 // the edited profile id.
@@ -81,7 +81,7 @@ public class ProfileSettingNotApplied
     public string Reason { get; set; }
 };
 
-// "Edit device settings" composite (§4.2.40, §11.7.14 items 1/3/6/10 — one REST dialog instead
+// "Edit device settings" composite (one REST dialog instead
 // of five per-field RPCs): Id is the device (except BatchUpdate, where it is the org item id).
 // All fields optional; explicit nulls inside strings are normalized to "" by the caller.
 public class DeviceSettingsEdit

@@ -57,7 +57,7 @@ public class UpdateDashboardAggregates
     public int OverallExposed { get; set; }
     public int OverallCurrent { get; set; }
     public int OverallUnknown { get; set; }
-    // Cloud-update readiness buckets (PLAN-AZURE-PASSWORD-SYNC P5, §11.7.5a step C): the
+    // Cloud-update readiness buckets: the
     // device counts per WindowsActiveCloudUpdateStatus ordinal (0..12) that back the cloud
     // readiness donut; ordinals absent from the map (BatchUpdate org scope) count as zero.
     public int CloudUpdateNotEvaluated { get; set; }
@@ -82,7 +82,7 @@ public class UpdateDashboardAggregates
     public string[] LocationOptions { get; set; } = new string[0];
 };
 
-// Dashboard quality-segment thresholds (§11.8.3, §11.8.8): the agent-fixed default for a
+// Dashboard quality-segment thresholds: the agent-fixed default for a
 // Quality=Current scope (no Quality settings row); CurrentMaxDays/ExposedMaxDays default
 // to UpdateDashboardFilter.QualityCurrentMaxDaysDefault/ExposedMaxDaysDefault.
 public class UpdateDashboardQualityThresholds

@@ -5,7 +5,7 @@ using System.Globalization;
 namespace TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth
 {
 	/// <summary>
-	/// 107 §2.2 — the per-Organization "Automate Deep Dive" policy: which <c>DexBand</c>
+	/// The per-Organization "Automate Deep Dive" policy: which <c>DexBand</c>
 	/// thresholds may trigger an automatic Diagnostics request, plus the rate-control
 	/// settings that go with it. Nothing here talks to SQL.
 	///
@@ -16,18 +16,18 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth
 	/// </summary>
 	public class DeviceAutoDeepDivePolicy
 	{
-		// 107 §1.3 / §2.3 providers_params defaults.
-		public const bool DefaultEnabled = false;               // 107 §1.3
-		public const bool DefaultOnDegraded = true;             // 107 §1.3
-		public const bool DefaultOnCritical = true;             // 107 §1.3
-		public const bool DefaultOnCaution = false;             // 107 §1.3
-		public const int DefaultHysteresisMinutes = 20;         // 107 §2.3
-		public const int DefaultCooldownHours = 24;             // 107 §2.3
-		public const int DefaultMaxPerHourPerOrganization = 20; // 107 §2.3
-		public const int DefaultMaxPerHourPlatform = 100;       // 107 §2.3
-		public const int DefaultMaxConcurrentPerOrganization = 5; // 107 §2.3
-		public const int DefaultMaxConcurrentPlatform = 25;     // 107 §2.3
-		public const int DefaultReuseBundleHours = 6;           // 107 §2.3
+		// providers_params defaults.
+		public const bool DefaultEnabled = false;
+		public const bool DefaultOnDegraded = true;
+		public const bool DefaultOnCritical = true;
+		public const bool DefaultOnCaution = false;
+		public const int DefaultHysteresisMinutes = 20;
+		public const int DefaultCooldownHours = 24;
+		public const int DefaultMaxPerHourPerOrganization = 20;
+		public const int DefaultMaxPerHourPlatform = 100;
+		public const int DefaultMaxConcurrentPerOrganization = 5;
+		public const int DefaultMaxConcurrentPlatform = 25;
+		public const int DefaultReuseBundleHours = 6;
 
 		/// <summary>Master switch: with this off, no trigger is ever requested even if the band crosses a threshold.</summary>
 		public bool Enabled { get; set; }
@@ -41,40 +41,40 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth
 		/// <summary>Fire when a device's band is <c>Critical</c>.</summary>
 		public bool OnCritical { get; set; }
 
-		/// <summary>107 §2.3 — a device must stay at or above the threshold this long before the auto-trigger fires (avoids firing on a momentary dip).</summary>
+		/// <summary>A device must stay at or above the threshold this long before the auto-trigger fires (avoids firing on a momentary dip).</summary>
 		public int HysteresisMinutes { get; set; }
 
-		/// <summary>107 §2.3 — minimum gap between two successful auto-triggers for the same device.</summary>
+		/// <summary>Minimum gap between two successful auto-triggers for the same device.</summary>
 		public int CooldownHours { get; set; }
 
-		/// <summary>107 §2.3 — per-Organization cap on auto-triggers created in a rolling one-hour window.</summary>
+		/// <summary>Per-Organization cap on auto-triggers created in a rolling one-hour window.</summary>
 		public int MaxPerHourPerOrganization { get; set; }
 
-		/// <summary>107 §2.3 — platform-wide cap on auto-triggers created in a rolling one-hour window, across every Organization.</summary>
+		/// <summary>Platform-wide cap on auto-triggers created in a rolling one-hour window, across every Organization.</summary>
 		public int MaxPerHourPlatform { get; set; }
 
-		/// <summary>107 §2.3 — per-Organization cap on auto-generated requests currently sitting in <c>Queued</c> (waiting to be dispatched) at any moment.</summary>
+		/// <summary>Per-Organization cap on auto-generated requests currently sitting in <c>Queued</c> (waiting to be dispatched) at any moment.</summary>
 		public int MaxConcurrentPerOrganization { get; set; }
 
-		/// <summary>107 §2.3 — platform-wide cap on auto-generated requests currently sitting in <c>Queued</c>, across every Organization.</summary>
+		/// <summary>Platform-wide cap on auto-generated requests currently sitting in <c>Queued</c>, across every Organization.</summary>
 		public int MaxConcurrentPlatform { get; set; }
 
-		/// <summary>107 §2.3 — a same-device, same-type request created within this window is reused rather than spawning a duplicate.</summary>
+		/// <summary>A same-device, same-type request created within this window is reused rather than spawning a duplicate.</summary>
 		public int ReuseBundleHours { get; set; }
 
 		/// <summary>
-		/// 107 §1.4 — the ServiceLevel ids the feature may run on. Parsed from the
+		/// The ServiceLevel ids the feature may run on. Parsed from the
 		/// comma-separated <c>ServiceLevels_Ids</c> <c>providers_params</c> value.
 		/// </summary>
 		public List<int> CoveredServiceLevelIds { get; set; }
 
 		/// <summary>
-		/// 107 §1.5 — whether this device's ServiceLevel is covered; null when not known.
+		/// Whether this device's ServiceLevel is covered; null when not known.
 		/// </summary>
 		public bool? ServiceLevelCovered { get; set; }
 
 		/// <summary>
-		/// 107 §1.5 — the ServiceLevel's display name; display-only.
+		/// The ServiceLevel's display name; display-only.
 		/// </summary>
 		public string ServiceLevelName { get; set; }
 
@@ -91,7 +91,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth
 		}
 
 		/// <summary>
-		/// Parses the 107 §2.3 <c>ServiceLevels_Ids</c> storage format (comma-separated
+		/// Parses the <c>ServiceLevels_Ids</c> storage format (comma-separated
 		/// integers) back to a list, skipping malformed, non-positive and duplicate segments
 		/// rather than throwing.
 		/// </summary>
@@ -120,7 +120,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth
 			return result;
 		}
 
-		/// <summary>The 107 §1.3 / §2.3 shipped defaults, via the existing constants above rather than re-typed literals.</summary>
+		/// <summary>The shipped defaults, via the existing constants above rather than re-typed literals.</summary>
 		public static DeviceAutoDeepDivePolicy Default()
 		{
 			// CoveredServiceLevelIds starts empty, so Covers is false for every id until levels
@@ -208,11 +208,11 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth
 	}
 
 	/// <summary>
-	/// 107 §2.1's <c>DexScoreResult.Overall</c>→<c>DexBand</c> mapping.
+	/// The <c>DexScoreResult.Overall</c>→<c>DexBand</c> mapping.
 	/// </summary>
 	public static class DexBandExtensions
 	{
-		/// <summary>107 §2.1: 80–100 Healthy, 60–79 Caution, 40–59 Degraded, 0–39 Critical.</summary>
+		/// <summary>80–100 Healthy, 60–79 Caution, 40–59 Degraded, 0–39 Critical.</summary>
 		public static DexBand ToDexBand(this int overall)
 		{
 			// The thresholds are checked from the top down, so each test only needs a lower bound.

@@ -87,7 +87,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth
 	{
 		public DexReason Reason { get; set; }
 
-		/// <summary>106 §3.1 — one self-contained sentence, with any live values already substituted in.</summary>
+		/// <summary>One self-contained sentence, with any live values already substituted in.</summary>
 		public string Text { get; set; }
 
 		/// <summary>
@@ -236,7 +236,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth
 	}
 
 	/// <summary>
-	/// 105 P-7: already sanitized server-side before storage.
+	/// Already sanitized server-side before storage.
 	/// </summary>
 	public class DexCriticalEvent
 	{

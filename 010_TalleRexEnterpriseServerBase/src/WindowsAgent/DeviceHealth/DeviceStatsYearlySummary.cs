@@ -2,7 +2,7 @@ using System;
 
 namespace TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth
 {
-	// 105 §7.3 — the yearly device stats payload (day-level points plus monthly aggregates).
+	// The yearly device stats payload (day-level points plus monthly aggregates).
 	// Deliberately not a superset of DeviceStatsRollup — the two shapes stay separate.
 	public class DeviceStatsYearlySummary
 	{
@@ -16,13 +16,12 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth
 		/// </summary>
 		public DeviceStatsMonthlyPoint[] ByMonth { get; set; }
 
-		/// <summary>105 §7.3 item 3: Critical events across the 365-day window, already sanitized server-side (P-7) — see DexCriticalEvent.</summary>
+		/// <summary>Critical events across the 365-day window, already sanitized server-side — see DexCriticalEvent.</summary>
 		public DexCriticalEvent[] CriticalIncidents365d { get; set; }
 	}
 
 	/// <summary>
-	/// One day of the rolling 365-day window. Suppressed days still appear here (105
-	/// §7.3 item 1).
+	/// One day of the rolling 365-day window. Suppressed days still appear here.
 	/// </summary>
 	public class DeviceStatsDailyPoint
 	{
@@ -36,10 +35,10 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth
 		public double CpuAvgPercent { get; set; }
 		public double CpuP95Percent { get; set; }
 
-		/// <summary>105 §7.3 item 1: memory usage P95 for the day.</summary>
+		/// <summary>Memory usage P95 for the day.</summary>
 		public double MemoryP95UsedPercent { get; set; }
 
-		/// <summary>105 §7.3 item 1: "worst" drive on the day = lowest free-space percent across the device's whole drive set for that day.</summary>
+		/// <summary>"worst" drive on the day = lowest free-space percent across the device's whole drive set for that day.</summary>
 		public double? WorstDriveFreePercent { get; set; }
 
 		public double DiskQueueP95Length { get; set; }
@@ -50,7 +49,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth
 		public double GapRatio { get; set; }
 	}
 
-	/// <summary>One calendar month of the rolling 365-day window (105 §7.3 item 2).</summary>
+	/// <summary>One calendar month of the rolling 365-day window.</summary>
 	public class DeviceStatsMonthlyPoint
 	{
 		public int Year { get; set; }
@@ -72,10 +71,10 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth
 		public DexBand WorstBand { get; set; }
 		public double AvgCpuP95Percent { get; set; }
 
-		/// <summary>105 §7.3 item 2: per-day memory P95, then averaged across the month's days (same shape as AvgCpuP95Percent).</summary>
+		/// <summary>Per-day memory P95, then averaged across the month's days (same shape as AvgCpuP95Percent).</summary>
 		public double AvgMemoryP95UsedPercent { get; set; }
 
-		/// <summary>105 §7.3 item 2: lowest per-day worst-drive free percent across the month's days (null when every one of this month's covered days had no drive data at all).</summary>
+		/// <summary>Lowest per-day worst-drive free percent across the month's days (null when every one of this month's covered days had no drive data at all).</summary>
 		public double? MinDriveFreePercent { get; set; }
 
 		public int DexTotalEvents { get; set; }

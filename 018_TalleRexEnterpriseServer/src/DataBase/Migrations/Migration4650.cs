@@ -11,7 +11,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
         /// </summary>
         public override void Up()
         {
-            // US-13980: [Intune Apps] Company Portal - Add CompanyPortalGroupId to IntuneAppsOrgs for Company Portal visibility
+            // [Intune Apps] Company Portal - Add CompanyPortalGroupId to IntuneAppsOrgs for Company Portal visibility
             // Add CompanyPortalGroupId column to IntuneAppsOrgs table
             Execute.Sql(@"
 IF NOT EXISTS (SELECT * FROM sys.columns WHERE object_id = OBJECT_ID('IntuneAppsOrgs') AND name = 'CompanyPortalGroupId')
