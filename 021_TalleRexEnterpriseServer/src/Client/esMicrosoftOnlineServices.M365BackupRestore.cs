@@ -45,7 +45,7 @@ namespace TalleRex.EnterpriseServer.Client
 			// The bare itemId is boxed and posted as the whole body, not wrapped in an object with
 			// an itemId field. The endpoint must accept a lone integer, and adding a second
 			// argument would change the body's shape.
-			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<M365BackupTakeoverResult, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/ResumeM365BackupTakeover"), (object)itemId));
+			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<M365BackupTakeoverResult, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/ResumeM365BackupTakeover"), itemId));
 
 			if (!result.IsSuccess)
 				throw result.GetException();
@@ -57,7 +57,7 @@ namespace TalleRex.EnterpriseServer.Client
 		{
 			// The body is the bare integer, the same as in the blocking overload. Both overloads
 			// must keep sending the same shape.
-			var result = await SendPostRequestAsync<M365BackupTakeoverResult, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/ResumeM365BackupTakeover"), (object)itemId);
+			var result = await SendPostRequestAsync<M365BackupTakeoverResult, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/ResumeM365BackupTakeover"), itemId);
 
 			if (!result.IsSuccess)
 				throw result.GetException();
@@ -102,7 +102,7 @@ namespace TalleRex.EnterpriseServer.Client
 		public M365BackupOnboardingResult EnableM365BackupBillingService(int itemId)
 		{
 			// The itemId goes alone as the boxed body, the same as in ResumeM365BackupTakeover.
-			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<M365BackupOnboardingResult, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/EnableM365BackupBillingService"), (object)itemId));
+			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<M365BackupOnboardingResult, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/EnableM365BackupBillingService"), itemId));
 
 			if (!result.IsSuccess)
 				throw result.GetException();
@@ -112,7 +112,7 @@ namespace TalleRex.EnterpriseServer.Client
 
 		public async Task<M365BackupOnboardingResult> EnableM365BackupBillingServiceAsync(int itemId)
 		{
-			var result = await SendPostRequestAsync<M365BackupOnboardingResult, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/EnableM365BackupBillingService"), (object)itemId);
+			var result = await SendPostRequestAsync<M365BackupOnboardingResult, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/EnableM365BackupBillingService"), itemId);
 
 			if (!result.IsSuccess)
 				throw result.GetException();
@@ -123,7 +123,7 @@ namespace TalleRex.EnterpriseServer.Client
 		public M365BackupOnboardingResult ReactivateM365BackupPolicies(int itemId)
 		{
 			// The body shape matches the async overload. Both must change together.
-			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<M365BackupOnboardingResult, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/ReactivateM365BackupPolicies"), (object)itemId));
+			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<M365BackupOnboardingResult, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/ReactivateM365BackupPolicies"), itemId));
 
 			if (!result.IsSuccess)
 				throw result.GetException();
@@ -133,7 +133,7 @@ namespace TalleRex.EnterpriseServer.Client
 
 		public async Task<M365BackupOnboardingResult> ReactivateM365BackupPoliciesAsync(int itemId)
 		{
-			var result = await SendPostRequestAsync<M365BackupOnboardingResult, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/ReactivateM365BackupPolicies"), (object)itemId);
+			var result = await SendPostRequestAsync<M365BackupOnboardingResult, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/ReactivateM365BackupPolicies"), itemId);
 
 			if (!result.IsSuccess)
 				throw result.GetException();
@@ -321,7 +321,7 @@ namespace TalleRex.EnterpriseServer.Client
 		public M365BackupRestoreSessionList GetM365BackupRestoreSessions(int itemId)
 		{
 			// The boxed itemId is the whole body here as well.
-			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<M365BackupRestoreSessionList, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetM365BackupRestoreSessions"), (object)itemId));
+			var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<M365BackupRestoreSessionList, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetM365BackupRestoreSessions"), itemId));
 
 			if (!result.IsSuccess)
 				throw result.GetException();
@@ -331,7 +331,7 @@ namespace TalleRex.EnterpriseServer.Client
 
 		public async Task<M365BackupRestoreSessionList> GetM365BackupRestoreSessionsAsync(int itemId)
 		{
-			var result = await SendPostRequestAsync<M365BackupRestoreSessionList, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetM365BackupRestoreSessions"), (object)itemId);
+			var result = await SendPostRequestAsync<M365BackupRestoreSessionList, object>(EnviromentHelper.GetUri("esMicrosoftOnlineServices/GetM365BackupRestoreSessions"), itemId);
 
 			if (!result.IsSuccess)
 				throw result.GetException();

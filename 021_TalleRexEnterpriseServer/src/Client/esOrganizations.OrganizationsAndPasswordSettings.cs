@@ -138,7 +138,7 @@ namespace TalleRex.EnterpriseServer.Client
     {
       // The cast to object keeps the empty anonymous body on the non-generic payload overload, so
       // an empty object is posted rather than no body at all.
-      ApiResponse<SystemSettings> response = TalleRex.Base.BaseProxy.Helpers.AsyncHelpers.RunSync(() => SendPostRequestAsync<SystemSettings>(EnviromentHelper.GetUri("esOrganizations/GetWebDavSystemSettings"), (object)new { }, RunTransaction: true));
+      ApiResponse<SystemSettings> response = TalleRex.Base.BaseProxy.Helpers.AsyncHelpers.RunSync(() => SendPostRequestAsync<SystemSettings>(EnviromentHelper.GetUri("esOrganizations/GetWebDavSystemSettings"), new { }, RunTransaction: true));
       if (!response.IsSuccess)
       {
         throw response.GetException();
@@ -148,7 +148,7 @@ namespace TalleRex.EnterpriseServer.Client
 
     public async Task<SystemSettings> GetWebDavSystemSettingsAsync()
     {
-      var response = await SendPostRequestAsync<SystemSettings>(EnviromentHelper.GetUri("esOrganizations/GetWebDavSystemSettings"), (object)new { }, RunTransaction: true);
+      var response = await SendPostRequestAsync<SystemSettings>(EnviromentHelper.GetUri("esOrganizations/GetWebDavSystemSettings"), new { }, RunTransaction: true);
       if (!response.IsSuccess)
       {
         throw response.GetException();
@@ -160,7 +160,7 @@ namespace TalleRex.EnterpriseServer.Client
     {
       // Takes no arguments and returns a string array from the server; the call posts an empty
       // body, so which organizations are touched is decided entirely on the server side.
-      ApiResponse<string[]> response = TalleRex.Base.BaseProxy.Helpers.AsyncHelpers.RunSync(() => SendPostRequestAsync<string[]>(EnviromentHelper.GetUri("esOrganizations/RepairOrganizationsPasswordSettings"), (object)new { }, RunTransaction: true));
+      ApiResponse<string[]> response = TalleRex.Base.BaseProxy.Helpers.AsyncHelpers.RunSync(() => SendPostRequestAsync<string[]>(EnviromentHelper.GetUri("esOrganizations/RepairOrganizationsPasswordSettings"), new { }, RunTransaction: true));
       if (!response.IsSuccess)
       {
         throw response.GetException();
@@ -170,7 +170,7 @@ namespace TalleRex.EnterpriseServer.Client
 
     public async Task<string[]> RepairOrganizationsPasswordSettingsAsync()
     {
-      var response = await SendPostRequestAsync<string[]>(EnviromentHelper.GetUri("esOrganizations/RepairOrganizationsPasswordSettings"), (object)new { }, RunTransaction: true);
+      var response = await SendPostRequestAsync<string[]>(EnviromentHelper.GetUri("esOrganizations/RepairOrganizationsPasswordSettings"), new { }, RunTransaction: true);
       if (!response.IsSuccess)
       {
         throw response.GetException();
@@ -333,7 +333,7 @@ namespace TalleRex.EnterpriseServer.Client
 
     public Organization[] GetOrganizationsDevices()
     {
-      ApiResponse<Organization[]> response = TalleRex.Base.BaseProxy.Helpers.AsyncHelpers.RunSync(() => SendPostRequestAsync<Organization[]>(EnviromentHelper.GetUri("esOrganizations/GetOrganizationsDevices"), (object)new { }, RunTransaction: true));
+      ApiResponse<Organization[]> response = TalleRex.Base.BaseProxy.Helpers.AsyncHelpers.RunSync(() => SendPostRequestAsync<Organization[]>(EnviromentHelper.GetUri("esOrganizations/GetOrganizationsDevices"), new { }, RunTransaction: true));
       if (!response.IsSuccess)
       {
         throw response.GetException();
@@ -343,7 +343,7 @@ namespace TalleRex.EnterpriseServer.Client
 
     public async Task<Organization[]> GetOrganizationsDevicesAsync()
     {
-      var response = await SendPostRequestAsync<Organization[]>(EnviromentHelper.GetUri("esOrganizations/GetOrganizationsDevices"), (object)new { }, RunTransaction: true);
+      var response = await SendPostRequestAsync<Organization[]>(EnviromentHelper.GetUri("esOrganizations/GetOrganizationsDevices"), new { }, RunTransaction: true);
       if (!response.IsSuccess)
       {
         throw response.GetException();

@@ -20,14 +20,12 @@ public partial class esOrganizations : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	/// </summary>
 	public async Task<EmailSignatureGroup> GetSignatureGroupAsync(int groupId)
 	{
-		var response = await SendPostRequestAsync<EmailSignatureGroup, object>(EnviromentHelper.GetUri("esOrganizations/GetSignatureGroup"), (object)groupId);
+		var response = await SendPostRequestAsync<EmailSignatureGroup, object>(EnviromentHelper.GetUri("esOrganizations/GetSignatureGroup"), groupId);
 	    if (!response.IsSuccess)
 	    {
 	        throw response.GetException();
 	    }
-		// The "as" cast yields null, rather than throwing, when Data is not an
-		// EmailSignatureGroup. Callers should allow for a null result.
-		return (response.Data as EmailSignatureGroup);
+		return response.Data;
 	}
 	/// <summary>
 	/// Blocking twin of CreateSignatureGroupAsync. RunSync waits on the same POST, so both versions
@@ -37,7 +35,7 @@ public partial class esOrganizations : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	{
 		// The route segment after "esOrganizations/" must match the server action name exactly.
 		// The sync and async versions share it, so rename both together.
-		var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esOrganizations/CreateSignatureGroup"), (object)group));
+		var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esOrganizations/CreateSignatureGroup"), group));
 	    if (!response.IsSuccess)
 	    {
 	        // A failed response is always turned into an exception here, so a default Data value
@@ -50,7 +48,7 @@ public partial class esOrganizations : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	}
 	public async Task<int> CreateSignatureGroupAsync(EmailSignatureGroup group)
 	{
-		var response = await SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esOrganizations/CreateSignatureGroup"), (object)group);
+		var response = await SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esOrganizations/CreateSignatureGroup"), group);
 	    if (!response.IsSuccess)
 	    {
 	        throw response.GetException();
@@ -103,7 +101,7 @@ public partial class esOrganizations : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	/// </summary>
 	public DirectoryEntryForImport[] GetOrgDirectoryEntriesForImport(int itemId, int locationId, DirectoryEntryForImportFilter filter)
 	{
-		var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<DirectoryEntryForImport[], object>(EnviromentHelper.GetUri("esOrganizations/GetOrgDirectoryEntriesForImport"), (object)new
+		var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<DirectoryEntryForImport[], object>(EnviromentHelper.GetUri("esOrganizations/GetOrgDirectoryEntriesForImport"), new
 		{
 			itemId = itemId, 
 			locationId = locationId, 
@@ -117,7 +115,7 @@ public partial class esOrganizations : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	}
 	public async Task<DirectoryEntryForImport[]> GetOrgDirectoryEntriesForImportAsync(int itemId, int locationId, DirectoryEntryForImportFilter filter)
 	{
-		var response = await SendPostRequestAsync<DirectoryEntryForImport[], object>(EnviromentHelper.GetUri("esOrganizations/GetOrgDirectoryEntriesForImport"), (object)new
+		var response = await SendPostRequestAsync<DirectoryEntryForImport[], object>(EnviromentHelper.GetUri("esOrganizations/GetOrgDirectoryEntriesForImport"), new
 		{
 			itemId = itemId, 
 			locationId = locationId, 
@@ -135,7 +133,7 @@ public partial class esOrganizations : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	/// </summary>
 	public DirectoryEntryForImport[] GetAllDirectoryEntriesForImport(int itemId, DirectoryEntryForImportFilter filter)
 	{
-		var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<DirectoryEntryForImport[], object>(EnviromentHelper.GetUri("esOrganizations/GetAllDirectoryEntriesForImport"), (object)new
+		var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<DirectoryEntryForImport[], object>(EnviromentHelper.GetUri("esOrganizations/GetAllDirectoryEntriesForImport"), new
 		{
 			itemId = itemId, 
 			filter = filter
@@ -148,7 +146,7 @@ public partial class esOrganizations : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	}
 	public async Task<DirectoryEntryForImport[]> GetAllDirectoryEntriesForImportAsync(int itemId, DirectoryEntryForImportFilter filter)
 	{
-		var response = await SendPostRequestAsync<DirectoryEntryForImport[], object>(EnviromentHelper.GetUri("esOrganizations/GetAllDirectoryEntriesForImport"), (object)new
+		var response = await SendPostRequestAsync<DirectoryEntryForImport[], object>(EnviromentHelper.GetUri("esOrganizations/GetAllDirectoryEntriesForImport"), new
 		{
 			itemId = itemId, 
 			filter = filter
@@ -165,7 +163,7 @@ public partial class esOrganizations : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	/// </summary>
 	public int ImportDirectoryEntries(int itemId, DirectoryEntryForImport[] entries, int locationId, int serviceLevelId)
 	{
-		var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esOrganizations/ImportDirectoryEntries"), (object)new
+		var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esOrganizations/ImportDirectoryEntries"), new
 		{
 			// The field names here must match the server parameters one to one. Keep the sync and
 			// async payloads identical.
@@ -182,7 +180,7 @@ public partial class esOrganizations : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	}
 	public async Task<int> ImportDirectoryEntriesAsync(int itemId, DirectoryEntryForImport[] entries, int locationId, int serviceLevelId)
 	{
-		var response = await SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esOrganizations/ImportDirectoryEntries"), (object)new
+		var response = await SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esOrganizations/ImportDirectoryEntries"), new
 		{
 			itemId = itemId, 
 			entries = entries, 
@@ -201,7 +199,7 @@ public partial class esOrganizations : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	/// </summary>
 	public ExchangeAccountArchive[] GetExchangeAccountArchives(int itemId, int accountId)
 	{
-		var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeAccountArchive[], object>(EnviromentHelper.GetUri("esOrganizations/GetExchangeAccountArchives"), (object)new
+		var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeAccountArchive[], object>(EnviromentHelper.GetUri("esOrganizations/GetExchangeAccountArchives"), new
 		{
 			itemId = itemId, 
 			accountId = accountId
@@ -214,7 +212,7 @@ public partial class esOrganizations : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	}
 	public async Task<ExchangeAccountArchive[]> GetExchangeAccountArchivesAsync(int itemId, int accountId)
 	{
-		var response = await SendPostRequestAsync<ExchangeAccountArchive[], object>(EnviromentHelper.GetUri("esOrganizations/GetExchangeAccountArchives"), (object)new
+		var response = await SendPostRequestAsync<ExchangeAccountArchive[], object>(EnviromentHelper.GetUri("esOrganizations/GetExchangeAccountArchives"), new
 		{
 			itemId = itemId, 
 			accountId = accountId
@@ -230,7 +228,7 @@ public partial class esOrganizations : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	/// </summary>
 	public ExchangeAccountArchive GetExchangeAccountArchivesById(int accountId, int archiveId)
 	{
-		var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeAccountArchive, object>(EnviromentHelper.GetUri("esOrganizations/GetExchangeAccountArchivesById"), (object)new
+		var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeAccountArchive, object>(EnviromentHelper.GetUri("esOrganizations/GetExchangeAccountArchivesById"), new
 		{
 			accountId = accountId, 
 			archiveId = archiveId
@@ -243,7 +241,7 @@ public partial class esOrganizations : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	}
 	public async Task<ExchangeAccountArchive> GetExchangeAccountArchivesByIdAsync(int accountId, int archiveId)
 	{
-		var response = await SendPostRequestAsync<ExchangeAccountArchive, object>(EnviromentHelper.GetUri("esOrganizations/GetExchangeAccountArchivesById"), (object)new
+		var response = await SendPostRequestAsync<ExchangeAccountArchive, object>(EnviromentHelper.GetUri("esOrganizations/GetExchangeAccountArchivesById"), new
 		{
 			accountId = accountId, 
 			archiveId = archiveId
@@ -260,7 +258,7 @@ public partial class esOrganizations : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	/// </summary>
 	public ArchiveWizardOrg[] GetOrgsWithArchiving(int storageSpaceId, string filter, string sort)
 	{
-		var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ArchiveWizardOrg[], object>(EnviromentHelper.GetUri("esOrganizations/GetOrgsWithArchiving"), (object)new
+		var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ArchiveWizardOrg[], object>(EnviromentHelper.GetUri("esOrganizations/GetOrgsWithArchiving"), new
 		{
 			storageSpaceId = storageSpaceId, 
 			filter = filter, 
@@ -274,7 +272,7 @@ public partial class esOrganizations : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	}
 	public async Task<ArchiveWizardOrg[]> GetOrgsWithArchivingAsync(int storageSpaceId, string filter, string sort)
 	{
-		var response = await SendPostRequestAsync<ArchiveWizardOrg[], object>(EnviromentHelper.GetUri("esOrganizations/GetOrgsWithArchiving"), (object)new
+		var response = await SendPostRequestAsync<ArchiveWizardOrg[], object>(EnviromentHelper.GetUri("esOrganizations/GetOrgsWithArchiving"), new
 		{
 			storageSpaceId = storageSpaceId, 
 			filter = filter, 
@@ -287,7 +285,7 @@ public partial class esOrganizations : TalleRex.Base.BaseProxy.Base.ServiceProxy
 		return response.Data;
 	}
 	/// <summary>
-	/// No (object) cast here, so the non-generic overload infers the anonymous type. The call
+	/// Posts through the non-generic overload, which has no result type. The call
 	/// returns only success or failure.
 	/// </summary>
 	public void CreateNewArchiveFolders(int spaceId, int[] orgIds)
@@ -347,7 +345,7 @@ public partial class esOrganizations : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	/// </summary>
 	public AclTestResult[] CheckServiceAclIssues(int serviceId)
 	{
-		var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<AclTestResult[], object>(EnviromentHelper.GetUri("esOrganizations/CheckServiceAclIssues"), (object)serviceId));
+		var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<AclTestResult[], object>(EnviromentHelper.GetUri("esOrganizations/CheckServiceAclIssues"), serviceId));
 	    if (!response.IsSuccess)
 	    {
 	        throw response.GetException();
@@ -356,7 +354,7 @@ public partial class esOrganizations : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	}
 	public async Task<AclTestResult[]> CheckServiceAclIssuesAsync(int serviceId)
 	{
-		var response = await SendPostRequestAsync<AclTestResult[], object>(EnviromentHelper.GetUri("esOrganizations/CheckServiceAclIssues"), (object)serviceId);
+		var response = await SendPostRequestAsync<AclTestResult[], object>(EnviromentHelper.GetUri("esOrganizations/CheckServiceAclIssues"), serviceId);
 	    if (!response.IsSuccess)
 	    {
 	        throw response.GetException();
@@ -396,7 +394,7 @@ public partial class esOrganizations : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	/// </summary>
 	public AclTestResult CheckAclIssues(int itemId)
 	{
-		var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<AclTestResult, object>(EnviromentHelper.GetUri("esOrganizations/CheckAclIssues"), (object)itemId));
+		var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<AclTestResult, object>(EnviromentHelper.GetUri("esOrganizations/CheckAclIssues"), itemId));
 	    if (!response.IsSuccess)
 	    {
 	        throw response.GetException();
@@ -405,7 +403,7 @@ public partial class esOrganizations : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	}
 	public async Task<AclTestResult> CheckAclIssuesAsync(int itemId)
 	{
-		var response = await SendPostRequestAsync<AclTestResult, object>(EnviromentHelper.GetUri("esOrganizations/CheckAclIssues"), (object)itemId);
+		var response = await SendPostRequestAsync<AclTestResult, object>(EnviromentHelper.GetUri("esOrganizations/CheckAclIssues"), itemId);
 	    if (!response.IsSuccess)
 	    {
 	        throw response.GetException();
@@ -437,7 +435,7 @@ public partial class esOrganizations : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	/// </summary>
 	public bool CheckIfLicenseWithEMSResourceGroupExistForAccount(int itemId, int accountId)
 	{
-		var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(EnviromentHelper.GetUri("esOrganizations/CheckIfLicenseWithEMSResourceGroupExistForAccount"), (object)new
+		var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<bool, object>(EnviromentHelper.GetUri("esOrganizations/CheckIfLicenseWithEMSResourceGroupExistForAccount"), new
 		{
 			itemId = itemId, 
 			accountId = accountId
@@ -450,7 +448,7 @@ public partial class esOrganizations : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	}
 	public async Task<bool> CheckIfLicenseWithEMSResourceGroupExistForAccountAsync(int itemId, int accountId)
 	{
-		var response = await SendPostRequestAsync<bool, object>(EnviromentHelper.GetUri("esOrganizations/CheckIfLicenseWithEMSResourceGroupExistForAccount"), (object)new
+		var response = await SendPostRequestAsync<bool, object>(EnviromentHelper.GetUri("esOrganizations/CheckIfLicenseWithEMSResourceGroupExistForAccount"), new
 		{
 			itemId = itemId, 
 			accountId = accountId
@@ -466,7 +464,7 @@ public partial class esOrganizations : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	/// </summary>
 	public ExchangeAccount[] GetOrganizationGlobalAdministratorUsers(int itemId)
 	{
-		var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeAccount[], object>(EnviromentHelper.GetUri("esOrganizations/GetOrganizationGlobalAdministratorUsers"), (object)itemId));
+		var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeAccount[], object>(EnviromentHelper.GetUri("esOrganizations/GetOrganizationGlobalAdministratorUsers"), itemId));
 	    if (!response.IsSuccess)
 	    {
 	        throw response.GetException();
@@ -475,7 +473,7 @@ public partial class esOrganizations : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	}
 	public async Task<ExchangeAccount[]> GetOrganizationGlobalAdministratorUsersAsync(int itemId)
 	{
-		var response = await SendPostRequestAsync<ExchangeAccount[], object>(EnviromentHelper.GetUri("esOrganizations/GetOrganizationGlobalAdministratorUsers"), (object)itemId);
+		var response = await SendPostRequestAsync<ExchangeAccount[], object>(EnviromentHelper.GetUri("esOrganizations/GetOrganizationGlobalAdministratorUsers"), itemId);
 	    if (!response.IsSuccess)
 	    {
 	        throw response.GetException();
@@ -488,7 +486,7 @@ public partial class esOrganizations : TalleRex.Base.BaseProxy.Base.ServiceProxy
 	/// </summary>
 	public Organization[] GetOrganizationsWithO365Settings(int userId)
 	{
-		var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<Organization[], object>(EnviromentHelper.GetUri("esOrganizations/GetOrganizationsWithO365Settings"), (object)userId));
+		var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<Organization[], object>(EnviromentHelper.GetUri("esOrganizations/GetOrganizationsWithO365Settings"), userId));
 	    if (!response.IsSuccess)
 	    {
 	        throw response.GetException();

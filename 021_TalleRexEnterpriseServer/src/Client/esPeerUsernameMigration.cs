@@ -23,7 +23,7 @@ namespace TalleRex.EnterpriseServer.Client
 		{
 			// The flag is posted as a bare boolean body rather than wrapped in an object, so the
 			// server must read the body as a plain value.
-			ApiResponse<PeerUsernameMigrationResult> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<PeerUsernameMigrationResult, object>(EnviromentHelper.GetUri("esPeerUsernameMigration/MigratePeerUsernames"), (object)dryRun));
+			ApiResponse<PeerUsernameMigrationResult> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<PeerUsernameMigrationResult, object>(EnviromentHelper.GetUri("esPeerUsernameMigration/MigratePeerUsernames"), dryRun));
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();
@@ -38,7 +38,7 @@ namespace TalleRex.EnterpriseServer.Client
 			bool dryRun = false
 			)
 		{
-			ApiResponse<PeerUsernameMigrationResult> response = await SendPostRequestAsync<PeerUsernameMigrationResult, object>(EnviromentHelper.GetUri("esPeerUsernameMigration/MigratePeerUsernames"), (object)dryRun);
+			ApiResponse<PeerUsernameMigrationResult> response = await SendPostRequestAsync<PeerUsernameMigrationResult, object>(EnviromentHelper.GetUri("esPeerUsernameMigration/MigratePeerUsernames"), dryRun);
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();

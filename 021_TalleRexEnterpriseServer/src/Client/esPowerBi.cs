@@ -34,7 +34,7 @@ namespace TalleRex.EnterpriseServer.Client
 		{
 			// RunSync blocks the calling thread until the post completes; prefer the Async
 			// overload where the caller can await.
-			ApiResponse<PackageAddon[]> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<PackageAddon[], object>(EnviromentHelper.GetUri("esPowerBi/GetPackageAddons"), (object)(new {})));
+			ApiResponse<PackageAddon[]> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<PackageAddon[], object>(EnviromentHelper.GetUri("esPowerBi/GetPackageAddons"), new {}));
 			if (!response.IsSuccess)
 			{
 				// A failed response is raised as an exception, so callers never receive a null
@@ -46,7 +46,7 @@ namespace TalleRex.EnterpriseServer.Client
 
 		public async Task<PackageAddon[]> GetPackageAddonsAsync()
 		{
-			ApiResponse<PackageAddon[]> response = await SendPostRequestAsync<PackageAddon[], object>(EnviromentHelper.GetUri("esPowerBi/GetPackageAddons"), (object)(new {}));
+			ApiResponse<PackageAddon[]> response = await SendPostRequestAsync<PackageAddon[], object>(EnviromentHelper.GetUri("esPowerBi/GetPackageAddons"), new {});
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();
@@ -56,7 +56,7 @@ namespace TalleRex.EnterpriseServer.Client
 
 		public Package[] GetPackages()
 		{
-			ApiResponse<Package[]> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<Package[], object>(EnviromentHelper.GetUri("esPowerBi/GetPackages"), (object)(new {})));
+			ApiResponse<Package[]> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<Package[], object>(EnviromentHelper.GetUri("esPowerBi/GetPackages"), new {}));
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();
@@ -66,7 +66,7 @@ namespace TalleRex.EnterpriseServer.Client
 
 		public async Task<Package[]> GetPackagesAsync()
 		{
-			ApiResponse<Package[]> response = await SendPostRequestAsync<Package[], object>(EnviromentHelper.GetUri("esPowerBi/GetPackages"), (object)(new {}));
+			ApiResponse<Package[]> response = await SendPostRequestAsync<Package[], object>(EnviromentHelper.GetUri("esPowerBi/GetPackages"), new {});
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();
@@ -76,7 +76,7 @@ namespace TalleRex.EnterpriseServer.Client
 
 		public Customer[] GetCustomers()
 		{
-			ApiResponse<Customer[]> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<Customer[], object>(EnviromentHelper.GetUri("esPowerBi/GetCustomers"), (object)(new {})));
+			ApiResponse<Customer[]> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<Customer[], object>(EnviromentHelper.GetUri("esPowerBi/GetCustomers"), new {}));
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();
@@ -86,7 +86,7 @@ namespace TalleRex.EnterpriseServer.Client
 
 		public async Task<Customer[]> GetCustomersAsync()
 		{
-			ApiResponse<Customer[]> response = await SendPostRequestAsync<Customer[], object>(EnviromentHelper.GetUri("esPowerBi/GetCustomers"), (object)(new {}));
+			ApiResponse<Customer[]> response = await SendPostRequestAsync<Customer[], object>(EnviromentHelper.GetUri("esPowerBi/GetCustomers"), new {});
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();
@@ -100,7 +100,7 @@ namespace TalleRex.EnterpriseServer.Client
 		/// </summary>
 		public DeviceReportBase[] GetDevices()
 		{
-			ApiResponse<DeviceReportBase[]> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<DeviceReportBase[], object>(EnviromentHelper.GetUri("esPowerBi/GetDevices"), (object)(new {})));
+			ApiResponse<DeviceReportBase[]> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<DeviceReportBase[], object>(EnviromentHelper.GetUri("esPowerBi/GetDevices"), new {}));
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();
@@ -110,7 +110,7 @@ namespace TalleRex.EnterpriseServer.Client
 
 		public async Task<DeviceReportBase[]> GetDevicesAsync()
 		{
-			ApiResponse<DeviceReportBase[]> response = await SendPostRequestAsync<DeviceReportBase[], object>(EnviromentHelper.GetUri("esPowerBi/GetDevices"), (object)(new {}));
+			ApiResponse<DeviceReportBase[]> response = await SendPostRequestAsync<DeviceReportBase[], object>(EnviromentHelper.GetUri("esPowerBi/GetDevices"), new {});
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();
@@ -120,7 +120,7 @@ namespace TalleRex.EnterpriseServer.Client
 
 		public OrganizationUserExtra[] GetOrgUsers()
 		{
-			ApiResponse<OrganizationUserExtra[]> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<OrganizationUserExtra[], object>(EnviromentHelper.GetUri("esPowerBi/GetOrgUsers"), (object)(new {})));
+			ApiResponse<OrganizationUserExtra[]> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<OrganizationUserExtra[], object>(EnviromentHelper.GetUri("esPowerBi/GetOrgUsers"), new {}));
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();
@@ -130,7 +130,7 @@ namespace TalleRex.EnterpriseServer.Client
 
 		public async Task<OrganizationUserExtra[]> GetOrgUsersAsync()
 		{
-			ApiResponse<OrganizationUserExtra[]> response = await SendPostRequestAsync<OrganizationUserExtra[], object>(EnviromentHelper.GetUri("esPowerBi/GetOrgUsers"), (object)(new {}));
+			ApiResponse<OrganizationUserExtra[]> response = await SendPostRequestAsync<OrganizationUserExtra[], object>(EnviromentHelper.GetUri("esPowerBi/GetOrgUsers"), new {});
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();
@@ -144,7 +144,7 @@ namespace TalleRex.EnterpriseServer.Client
 		/// </summary>
 		public CustomersQuotasReportItem[] GetCustomersQuotasReport()
 		{
-			ApiResponse<CustomersQuotasReportItem[]> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<CustomersQuotasReportItem[], object>(EnviromentHelper.GetUri("esPowerBi/GetCustomersQuotasReport"), (object)(new {})));
+			ApiResponse<CustomersQuotasReportItem[]> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<CustomersQuotasReportItem[], object>(EnviromentHelper.GetUri("esPowerBi/GetCustomersQuotasReport"), new {}));
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();
@@ -154,7 +154,7 @@ namespace TalleRex.EnterpriseServer.Client
 
 		public async Task<CustomersQuotasReportItem[]> GetCustomersQuotasReportAsync()
 		{
-			ApiResponse<CustomersQuotasReportItem[]> response = await SendPostRequestAsync<CustomersQuotasReportItem[], object>(EnviromentHelper.GetUri("esPowerBi/GetCustomersQuotasReport"), (object)(new {}));
+			ApiResponse<CustomersQuotasReportItem[]> response = await SendPostRequestAsync<CustomersQuotasReportItem[], object>(EnviromentHelper.GetUri("esPowerBi/GetCustomersQuotasReport"), new {});
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();

@@ -32,7 +32,7 @@ namespace TalleRex.EnterpriseServer.Client
 		{
 			// Renaming either anonymous property changes the JSON field name and breaks the
 			// binding on the server.
-			ApiResponse<PublicLinkTypeResponse> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<PublicLinkTypeResponse, object>(EnviromentHelper.GetUri("esPublicLinks/GetPublicLinkType"), (object)(new { link = link, ipAddress = ipAddress })));
+			ApiResponse<PublicLinkTypeResponse> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<PublicLinkTypeResponse, object>(EnviromentHelper.GetUri("esPublicLinks/GetPublicLinkType"), new { link = link, ipAddress = ipAddress }));
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();
@@ -45,7 +45,7 @@ namespace TalleRex.EnterpriseServer.Client
 		/// </summary>
 		public async Task<PublicLinkTypeResponse> GetPublicLinkTypeAsync(string link, string ipAddress)
 		{
-			ApiResponse<PublicLinkTypeResponse> response = await SendPostRequestAsync<PublicLinkTypeResponse, object>(EnviromentHelper.GetUri("esPublicLinks/GetPublicLinkType"), (object)(new { link = link, ipAddress = ipAddress }));
+			ApiResponse<PublicLinkTypeResponse> response = await SendPostRequestAsync<PublicLinkTypeResponse, object>(EnviromentHelper.GetUri("esPublicLinks/GetPublicLinkType"), new { link = link, ipAddress = ipAddress });
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();

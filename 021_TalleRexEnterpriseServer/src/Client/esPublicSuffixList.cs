@@ -29,7 +29,7 @@ namespace TalleRex.EnterpriseServer.Client
 	{
 		public PublicSuffixListInfo GetPublicSuffixListInfo()
 		{
-			ApiResponse<PublicSuffixListInfo> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<PublicSuffixListInfo, object>(EnviromentHelper.GetUri("esPublicSuffixList/GetPublicSuffixListInfo"), (object)(new {})));
+			ApiResponse<PublicSuffixListInfo> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<PublicSuffixListInfo, object>(EnviromentHelper.GetUri("esPublicSuffixList/GetPublicSuffixListInfo"), new {}));
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();
@@ -39,7 +39,7 @@ namespace TalleRex.EnterpriseServer.Client
 
 		public async Task<PublicSuffixListInfo> GetPublicSuffixListInfoAsync()
 		{
-			ApiResponse<PublicSuffixListInfo> response = await SendPostRequestAsync<PublicSuffixListInfo, object>(EnviromentHelper.GetUri("esPublicSuffixList/GetPublicSuffixListInfo"), (object)(new {}));
+			ApiResponse<PublicSuffixListInfo> response = await SendPostRequestAsync<PublicSuffixListInfo, object>(EnviromentHelper.GetUri("esPublicSuffixList/GetPublicSuffixListInfo"), new {});
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();
@@ -55,7 +55,7 @@ namespace TalleRex.EnterpriseServer.Client
 		{
 			// A null additions value is still posted, so how a null body is handled depends on the
 			// serializer and the server.
-			ApiResponse<string[]> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string[], object>(EnviromentHelper.GetUri("esPublicSuffixList/ValidatePublicSuffixLocalAdditions"), (object)(additions)));
+			ApiResponse<string[]> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string[], object>(EnviromentHelper.GetUri("esPublicSuffixList/ValidatePublicSuffixLocalAdditions"), additions));
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();
@@ -65,7 +65,7 @@ namespace TalleRex.EnterpriseServer.Client
 
 		public async Task<string[]> ValidatePublicSuffixLocalAdditionsAsync(string additions)
 		{
-			ApiResponse<string[]> response = await SendPostRequestAsync<string[], object>(EnviromentHelper.GetUri("esPublicSuffixList/ValidatePublicSuffixLocalAdditions"), (object)(additions));
+			ApiResponse<string[]> response = await SendPostRequestAsync<string[], object>(EnviromentHelper.GetUri("esPublicSuffixList/ValidatePublicSuffixLocalAdditions"), additions);
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();
@@ -79,7 +79,7 @@ namespace TalleRex.EnterpriseServer.Client
 		/// </summary>
 		public PublicSuffixSyncResult SyncPublicSuffixList()
 		{
-			ApiResponse<PublicSuffixSyncResult> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<PublicSuffixSyncResult, object>(EnviromentHelper.GetUri("esPublicSuffixList/SyncPublicSuffixList"), (object)(new {})));
+			ApiResponse<PublicSuffixSyncResult> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<PublicSuffixSyncResult, object>(EnviromentHelper.GetUri("esPublicSuffixList/SyncPublicSuffixList"), new {}));
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();
@@ -89,7 +89,7 @@ namespace TalleRex.EnterpriseServer.Client
 
 		public async Task<PublicSuffixSyncResult> SyncPublicSuffixListAsync()
 		{
-			ApiResponse<PublicSuffixSyncResult> response = await SendPostRequestAsync<PublicSuffixSyncResult, object>(EnviromentHelper.GetUri("esPublicSuffixList/SyncPublicSuffixList"), (object)(new {}));
+			ApiResponse<PublicSuffixSyncResult> response = await SendPostRequestAsync<PublicSuffixSyncResult, object>(EnviromentHelper.GetUri("esPublicSuffixList/SyncPublicSuffixList"), new {});
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();

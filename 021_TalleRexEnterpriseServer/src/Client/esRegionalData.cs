@@ -31,7 +31,7 @@ namespace TalleRex.EnterpriseServer.Client
 		/// </summary>
 		public Country[] GetAllCountries()
 		{
-			ApiResponse<Country[]> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<Country[], object>(EnviromentHelper.GetUri("esRegionalData/GetAllCountries"), (object)(new {})));
+			ApiResponse<Country[]> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<Country[], object>(EnviromentHelper.GetUri("esRegionalData/GetAllCountries"), new {}));
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();
@@ -41,7 +41,7 @@ namespace TalleRex.EnterpriseServer.Client
 
 		public async Task<Country[]> GetAllCountriesAsync()
 		{
-			ApiResponse<Country[]> response = await SendPostRequestAsync<Country[], object>(EnviromentHelper.GetUri("esRegionalData/GetAllCountries"), (object)(new {}));
+			ApiResponse<Country[]> response = await SendPostRequestAsync<Country[], object>(EnviromentHelper.GetUri("esRegionalData/GetAllCountries"), new {});
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();
@@ -53,7 +53,7 @@ namespace TalleRex.EnterpriseServer.Client
 		{
 			// The id is posted as a bare integer body, so an id of zero or a negative value is
 			// sent unchanged and left to the server.
-			ApiResponse<State[]> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<State[], object>(EnviromentHelper.GetUri("esRegionalData/GetStatesByCountryId"), (object)(countryId)));
+			ApiResponse<State[]> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<State[], object>(EnviromentHelper.GetUri("esRegionalData/GetStatesByCountryId"), countryId));
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();
@@ -63,7 +63,7 @@ namespace TalleRex.EnterpriseServer.Client
 
 		public async Task<State[]> GetStatesByCountryIdAsync(int countryId)
 		{
-			ApiResponse<State[]> response = await SendPostRequestAsync<State[], object>(EnviromentHelper.GetUri("esRegionalData/GetStatesByCountryId"), (object)(countryId));
+			ApiResponse<State[]> response = await SendPostRequestAsync<State[], object>(EnviromentHelper.GetUri("esRegionalData/GetStatesByCountryId"), countryId);
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();
@@ -75,7 +75,7 @@ namespace TalleRex.EnterpriseServer.Client
 		{
 			// The code is posted as a bare string body; its case and format are passed through
 			// without checks.
-			ApiResponse<State[]> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<State[], object>(EnviromentHelper.GetUri("esRegionalData/GetStatesByCountryCode"), (object)(countryCode)));
+			ApiResponse<State[]> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<State[], object>(EnviromentHelper.GetUri("esRegionalData/GetStatesByCountryCode"), countryCode));
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();
@@ -85,7 +85,7 @@ namespace TalleRex.EnterpriseServer.Client
 
 		public async Task<State[]> GetStatesByCountryCodeAsync(string countryCode)
 		{
-			ApiResponse<State[]> response = await SendPostRequestAsync<State[], object>(EnviromentHelper.GetUri("esRegionalData/GetStatesByCountryCode"), (object)(countryCode));
+			ApiResponse<State[]> response = await SendPostRequestAsync<State[], object>(EnviromentHelper.GetUri("esRegionalData/GetStatesByCountryCode"), countryCode);
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();
@@ -99,7 +99,7 @@ namespace TalleRex.EnterpriseServer.Client
 		/// </summary>
 		public string GetDefaultCountry()
 		{
-			ApiResponse<string> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.GetUri("esRegionalData/GetDefaultCountry"), (object)(new {})));
+			ApiResponse<string> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(EnviromentHelper.GetUri("esRegionalData/GetDefaultCountry"), new {}));
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();
@@ -109,7 +109,7 @@ namespace TalleRex.EnterpriseServer.Client
 
 		public async Task<string> GetDefaultCountryAsync()
 		{
-			ApiResponse<string> response = await SendPostRequestAsync<string, object>(EnviromentHelper.GetUri("esRegionalData/GetDefaultCountry"), (object)(new {}));
+			ApiResponse<string> response = await SendPostRequestAsync<string, object>(EnviromentHelper.GetUri("esRegionalData/GetDefaultCountry"), new {});
 			if (!response.IsSuccess)
 			{
 				throw response.GetException();
