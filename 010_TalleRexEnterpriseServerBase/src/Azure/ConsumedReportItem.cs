@@ -104,7 +104,7 @@ namespace TalleRex.EnterpriseServer.Base.Azure
                     // Billable gets 0.
                     _billableItems = _ratesWithMaxValue.Select(r =>
                     {
-                        var item = new BillableItem
+                        return new BillableItem
                         {
                             MinimumValue = r.MinimumValue,
                             MaximumValue = r.MaximumValue,
@@ -117,8 +117,6 @@ namespace TalleRex.EnterpriseServer.Base.Azure
                                         ? r.MaximumValue.Value - r.MinimumValue
                                         : Math.Max(Billable - r.MinimumValue, 0)
                         };
-
-                        return item;
                     }).ToList();
                 }
 

@@ -185,9 +185,7 @@ namespace TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices
 			// An entry with a null AuthenticationMethod throws here, because Equals is called on
 			// that entry's own value.
 			var passwordAuthenticationDetails = authenticationDetails.ToList().Find(x => x.AuthenticationMethod.Equals("Password", global::System.StringComparison.InvariantCultureIgnoreCase));
-            var authenticationMethodDetail = passwordAuthenticationDetails?.AuthenticationMethodDetail;
-
-			return authenticationMethodDetail;
+            return passwordAuthenticationDetails?.AuthenticationMethodDetail;
     }
 
     /// <summary>
@@ -203,9 +201,7 @@ namespace TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices
 
             // As above, a null AuthenticationMethod on any entry that is checked throws.
             var passwordAuthenticationDetails = authenticationDetails.ToList().Find(x => x.AuthenticationMethod.Equals("Password", global::System.StringComparison.InvariantCultureIgnoreCase));
-            var authenticationStepResultDetail = passwordAuthenticationDetails?.AuthenticationStepResultDetail;
-
-            return authenticationStepResultDetail;
+            return passwordAuthenticationDetails?.AuthenticationStepResultDetail;
         }
 
         /// <summary>

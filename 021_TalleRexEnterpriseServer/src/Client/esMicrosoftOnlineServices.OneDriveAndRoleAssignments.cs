@@ -54,8 +54,7 @@ namespace TalleRex.EnterpriseServer.Client
 
         public SiteUser[] GetOneDriveOwners(int itemId, string userPrincipalName)
         {
-            var response = AsyncHelpers.RunSync(() => GetOneDriveOwnersAsync(itemId, userPrincipalName));
-            return response;
+            return AsyncHelpers.RunSync(() => GetOneDriveOwnersAsync(itemId, userPrincipalName));
         }
 
         public async Task<SiteUser[]> GetOneDriveOwnersAsync(int itemId, string userPrincipalName)
@@ -74,8 +73,7 @@ namespace TalleRex.EnterpriseServer.Client
 
         public string GetLinkToOneDrive(int itemId, string userPrincipalName)
         {
-            var response = AsyncHelpers.RunSync(() => GetLinkToOneDriveAsync(itemId, userPrincipalName));
-            return response;
+            return AsyncHelpers.RunSync(() => GetLinkToOneDriveAsync(itemId, userPrincipalName));
         }
 
         public async Task<string> GetLinkToOneDriveAsync(int itemId, string userPrincipalName)
@@ -94,8 +92,7 @@ namespace TalleRex.EnterpriseServer.Client
 
         public OrganizationUser[] GetO365UserPrincipalNamesWithOneDriveLicenses(int itemId)
         {
-            var response = AsyncHelpers.RunSync(() => GetO365UserPrincipalNamesWithOneDriveLicensesAsync(itemId));
-            return response;
+            return AsyncHelpers.RunSync(() => GetO365UserPrincipalNamesWithOneDriveLicensesAsync(itemId));
         }
 
         public async Task<OrganizationUser[]> GetO365UserPrincipalNamesWithOneDriveLicensesAsync(int itemId)
@@ -122,8 +119,7 @@ namespace TalleRex.EnterpriseServer.Client
         #region  EntraRoleAssignment
         public EntraRoleAssignment[] GetRoleAssignmentInstances(int itemId, string userPrincipalId)
         {
-            var response = AsyncHelpers.RunSync(() => GetRoleAssignmentInstancesAsync(itemId, userPrincipalId));
-            return response;
+            return AsyncHelpers.RunSync(() => GetRoleAssignmentInstancesAsync(itemId, userPrincipalId));
         }
 
         /// <summary>
@@ -143,8 +139,7 @@ namespace TalleRex.EnterpriseServer.Client
 
         public EntraRoleAssignment[] GetRoleEligibilityInstances(int itemId, string userPrincipalId)
         {
-            var response = AsyncHelpers.RunSync(() => GetRoleEligibilityInstancesAsync(itemId, userPrincipalId));
-            return response;
+            return AsyncHelpers.RunSync(() => GetRoleEligibilityInstancesAsync(itemId, userPrincipalId));
         }
 
         /// <summary>
@@ -236,8 +231,7 @@ namespace TalleRex.EnterpriseServer.Client
 
         public DirectoryRole[] GetDirectoryRoleTemplates(int itemId)
         {
-            var response = AsyncHelpers.RunSync(() => GetDirectoryRoleTemplatesAsync(itemId));
-            return response;
+            return AsyncHelpers.RunSync(() => GetDirectoryRoleTemplatesAsync(itemId));
         }
 
         public async Task<DirectoryRole[]> GetDirectoryRoleTemplatesAsync(int itemId)
@@ -255,8 +249,7 @@ namespace TalleRex.EnterpriseServer.Client
 
         public EntraRoleAssignment[] GetExpiredRoleAssignments(int itemId, string userPrincipalId)
         {
-            var response = AsyncHelpers.RunSync(() => GetExpiredRoleAssignmentsAsync(itemId, userPrincipalId));
-            return response;
+            return AsyncHelpers.RunSync(() => GetExpiredRoleAssignmentsAsync(itemId, userPrincipalId));
         }
 
         public async Task<EntraRoleAssignment[]> GetExpiredRoleAssignmentsAsync(int itemId, string userPrincipalId)

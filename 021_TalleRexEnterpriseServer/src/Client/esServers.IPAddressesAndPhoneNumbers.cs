@@ -17,8 +17,7 @@ namespace TalleRex.EnterpriseServer.Client
         {
             // RunSync blocks the calling thread until the async call completes. Exceptions thrown
             // by the async version, including the server's error, surface here as well.
-            var response = AsyncHelpers.RunSync(() => DeleteLocationIPAddressesAsync(packageId, orgId, addressIds));
-            return response;
+            return AsyncHelpers.RunSync(() => DeleteLocationIPAddressesAsync(packageId, orgId, addressIds));
         }
 
         #endregion
@@ -61,8 +60,7 @@ namespace TalleRex.EnterpriseServer.Client
         /// </summary>
         public ResultObject UpdateCustomerIPAddress(int packageId, int orgId, int addressId, IPAddressPool pool, int serverId, string externalIP, string internalIP, string subnetMask, string defaultGateway, string comments)
         {
-            var response = AsyncHelpers.RunSync(() => UpdateCustomerIPAddressAsync(packageId, orgId, addressId, pool, serverId, externalIP, internalIP, subnetMask, defaultGateway, comments));
-            return response;
+            return AsyncHelpers.RunSync(() => UpdateCustomerIPAddressAsync(packageId, orgId, addressId, pool, serverId, externalIP, internalIP, subnetMask, defaultGateway, comments));
         }
 
         #endregion
@@ -104,8 +102,7 @@ namespace TalleRex.EnterpriseServer.Client
 
         public ResultObject UpdateIPAddress(int addressId, IPAddressPool pool, int serverId, string externalIP, string internalIP, string subnetMask, string defaultGateway, string comments)
         {
-            var response = AsyncHelpers.RunSync(() => UpdateIPAddressAsync(addressId, pool, serverId, externalIP, internalIP, subnetMask, defaultGateway, comments));
-            return response;
+            return AsyncHelpers.RunSync(() => UpdateIPAddressAsync(addressId, pool, serverId, externalIP, internalIP, subnetMask, defaultGateway, comments));
         }
 
         #endregion
@@ -147,8 +144,7 @@ namespace TalleRex.EnterpriseServer.Client
         /// </summary>
         public ResultObject UpdateIPAddresses(int[] addresses, IPAddressPool pool, int serverId, string subnetMask, string defaultGateway, string comments)
         {
-            var response = AsyncHelpers.RunSync(() => UpdateIPAddressesAsync(addresses, pool, serverId, subnetMask, defaultGateway, comments));
-            return response;
+            return AsyncHelpers.RunSync(() => UpdateIPAddressesAsync(addresses, pool, serverId, subnetMask, defaultGateway, comments));
         }
 
         #endregion
@@ -184,8 +180,7 @@ namespace TalleRex.EnterpriseServer.Client
 
         public ResultObject DeleteIPAddress(int addressId)
         {
-            var response = AsyncHelpers.RunSync(() => DeleteIPAddressAsync(addressId));
-            return response;
+            return AsyncHelpers.RunSync(() => DeleteIPAddressAsync(addressId));
         }
 
         #endregion
@@ -221,8 +216,7 @@ namespace TalleRex.EnterpriseServer.Client
         /// </summary>
         public IntResult AddPhoneNumber(IPAddressPool pool, int serverId, string externalIP, string internalIP, string subnetMask, string defaultGateway, string comments)
         {
-            var response = AsyncHelpers.RunSync(() => AddPhoneNumberAsync(pool, serverId, externalIP, internalIP, subnetMask, defaultGateway, comments));
-            return response;
+            return AsyncHelpers.RunSync(() => AddPhoneNumberAsync(pool, serverId, externalIP, internalIP, subnetMask, defaultGateway, comments));
         }
 
         #endregion
@@ -261,8 +255,7 @@ namespace TalleRex.EnterpriseServer.Client
 
         public ResultObject DeleteIPAddresses(int[] addresses)
         {
-            var response = AsyncHelpers.RunSync(() => DeleteIPAddressesAsync(addresses));
-            return response;
+            return AsyncHelpers.RunSync(() => DeleteIPAddressesAsync(addresses));
         }
 
         #endregion
@@ -297,8 +290,7 @@ namespace TalleRex.EnterpriseServer.Client
         /// </summary>
         public ResultObject AddPhoneNumbersRange(IPAddressPool pool, int serverId, string externalIP, string endIP, string internalIP, string subnetMask, string defaultGateway, string comments)
         {
-            var response = AsyncHelpers.RunSync(() => AddPhoneNumbersRangeAsync(pool, serverId, externalIP, endIP, internalIP, subnetMask, defaultGateway, comments));
-            return response;
+            return AsyncHelpers.RunSync(() => AddPhoneNumbersRangeAsync(pool, serverId, externalIP, endIP, internalIP, subnetMask, defaultGateway, comments));
         }
 
         #endregion
@@ -340,8 +332,7 @@ namespace TalleRex.EnterpriseServer.Client
 
         public ResultObject UpdatePhoneNumber(int addressId, IPAddressPool pool, int serverId, string externalIP, string internalIP, string subnetMask, string defaultGateway, string comments)
         {
-            var response = AsyncHelpers.RunSync(() => UpdatePhoneNumberAsync(addressId, pool, serverId, externalIP, internalIP, subnetMask, defaultGateway, comments));
-            return response;
+            return AsyncHelpers.RunSync(() => UpdatePhoneNumberAsync(addressId, pool, serverId, externalIP, internalIP, subnetMask, defaultGateway, comments));
         }
 
         #endregion
@@ -383,8 +374,7 @@ namespace TalleRex.EnterpriseServer.Client
         /// </summary>
         public ResultObject UpdatePhoneNumbers(int[] addresses, IPAddressPool pool, int serverId, string subnetMask, string defaultGateway, string comments)
         {
-            var response = AsyncHelpers.RunSync(() => UpdatePhoneNumbersAsync(addresses, pool, serverId, subnetMask, defaultGateway, comments));
-            return response;
+            return AsyncHelpers.RunSync(() => UpdatePhoneNumbersAsync(addresses, pool, serverId, subnetMask, defaultGateway, comments));
         }
 
         #endregion
@@ -420,8 +410,7 @@ namespace TalleRex.EnterpriseServer.Client
 
         public ResultObject DeletePhoneNumber(int addressId)
         {
-            var response = AsyncHelpers.RunSync(() => DeletePhoneNumberAsync(addressId));
-            return response;
+            return AsyncHelpers.RunSync(() => DeletePhoneNumberAsync(addressId));
         }
 
         #endregion
@@ -451,8 +440,7 @@ namespace TalleRex.EnterpriseServer.Client
 
         public ResultObject DeletePhoneNumbers(int[] addresses)
         {
-            var response = AsyncHelpers.RunSync(() => DeletePhoneNumbersAsync(addresses));
-            return response;
+            return AsyncHelpers.RunSync(() => DeletePhoneNumbersAsync(addresses));
         }
 
         #endregion
@@ -486,8 +474,7 @@ namespace TalleRex.EnterpriseServer.Client
         /// </summary>
         public IPAddressInfo[] GetUnallottedIPAddresses(int packageId, string groupName, IPAddressPool pool, int orgId = 0)
         {
-            var response = AsyncHelpers.RunSync(() => GetUnallottedIPAddressesAsync(packageId, groupName, pool, orgId));
-            return response;
+            return AsyncHelpers.RunSync(() => GetUnallottedIPAddressesAsync(packageId, groupName, pool, orgId));
         }
 
         #endregion

@@ -38,10 +38,8 @@ namespace TalleRex.EnterpriseServer.Base.MailTemplate.Models
                     uniqueActions.Add(action, 1);
 
             // Lines appear in the order each action is first seen.
-            var dataForTasksResultNotification = uniqueActions
+            return uniqueActions
                 .Select(action => $"{action.Key}: {action.Value}").ToArray();
-
-            return dataForTasksResultNotification;
         }
     }
 }
