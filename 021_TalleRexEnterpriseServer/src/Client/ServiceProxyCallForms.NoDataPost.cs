@@ -5,8 +5,8 @@ using TalleRex.Base.BaseProxy.Base.Models;
 
 namespace TalleRex.EnterpriseServer.Client
 {
-    // The post whose answer carries no data, in the forms of esWindowsAgent.5 (SendPostRequestAsync<int>(uri, deviceId))
-    // and esMicrosoftOnlineServices.23 (with appendApiKey and a cancellation token, always given): the type argument
+    // The post whose answer carries no data, in the forms of esWindowsAgent.DeviceCommands (SendPostRequestAsync<int>(uri, deviceId))
+    // and esMicrosoftOnlineServices.GroupsGuestsAndIntunePolicies (with appendApiKey and a cancellation token, always given): the type argument
     // names the body, and only IsSuccess is read.
     public partial class esWindowsAgent
     {

@@ -22,7 +22,7 @@ namespace TalleRex.EnterpriseServer.Client
             bool useJsonSerialization = true, bool RunTransaction = false)
             => base.SendPostRequestAsync(uri, args);
 
-        // The cancellation token stands fourth, as in the base's form: esMicrosoftOnlineServices.23 passes (uri, body, true, default).
+        // The cancellation token stands fourth, as in the base's form: esMicrosoftOnlineServices.GroupsGuestsAndIntunePolicies passes (uri, body, true, default).
         protected Task<ApiResponse<TResult>> SendPostRequestAsync<TResult, TBody>(Uri uri, TBody args, bool withCredentials = false,
             System.Threading.CancellationToken cancellationToken = default, bool useJsonSerialization = true, bool RunTransaction = false)
             => base.SendPostRequestAsync<TResult, TBody>(uri, args, cancellationToken: cancellationToken, useJsonSerialization: useJsonSerialization);

@@ -6,7 +6,7 @@ using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteAd;
 namespace TalleRex.EnterpriseServer.Client
 {
     /// <summary>
-    /// The shorter device-list forms of the portal (the paged remote AD users are esWindowsAgent.6's).
+    /// The shorter device-list forms of the portal (the paged remote AD users are esWindowsAgent.DrivesAndRemoteAdUsers's).
     /// </summary>
     public partial class esWindowsAgent : ServiceProxy
     {

@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Client
 {
     /// <summary>
     /// The device group actions of the portal (DeviceActions): send a device's logs (its unmap and remap
-    /// drives calls are esWindowsAgent.6's), posted to the enterprise server's esWindowsAgent action of that name.
+    /// drives calls are esWindowsAgent.DrivesAndRemoteAdUsers's), posted to the enterprise server's esWindowsAgent action of that name.
     /// </summary>
     public partial class esWindowsAgent : ServiceProxy
     {

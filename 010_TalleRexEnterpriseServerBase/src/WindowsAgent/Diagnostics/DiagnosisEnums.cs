@@ -119,7 +119,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics
         Full = 2,
         /// <summary>The profile that the server's SendLogs uses by default.</summary>
         Screenshot = 3,
-        // The names 021's esWindowsAgent.6 gives the profiles: Complete is Full (as 023 reads it); Quick, the lighter
+        // The names 021's esWindowsAgent.DrivesAndRemoteAdUsers gives the profiles: Complete is Full (as 023 reads it); Quick, the lighter
         // diagnostics request, is Standard.
         Complete = Full,
         Quick = Standard
