@@ -1,5 +1,5 @@
-// The request bodies that esEcommerce.2, esMicrosoftOnlineServices.23 and esWindowsAgent.5 build
-// as new i(), new ii<,>(...), new azd<,,,,>(...) and the like, where every other proxy writes an anonymous object
+// The request bodies that esEcommerce.InvoiceTermsAndProducts, esMicrosoftOnlineServices.GroupsGuestsAndIntunePolicies and esWindowsAgent.DeviceCommands build
+// as new EmptyBody(), new SubscriptionBillingAddressBody<,>(...), new ScreenConnectFrameUrlBody<,,,,>(...) and the like, where every other proxy writes an anonymous object
 // (new { }, new { userId, subscriptionId }). Each member takes the name of the argument it is built from, as an
 // anonymous object's would; those are the parameter names of the enterprise server's actions (023, e.g.
 // EsEcommerceController.GetEcSubscriptionBillingAddress(userId, subscriptionId),
@@ -7,13 +7,13 @@
 namespace TalleRex.EnterpriseServer.Client
 {
     /// <summary>An empty body: the action takes no parameter.</summary>
-    internal sealed class i
+    internal sealed class EmptyBody
     {
     }
 
-    internal sealed class azc<TGuid, TFlag>
+    internal sealed class HeartbeatCommandFlagBody<TGuid, TFlag>
     {
-        public azc(TGuid guid, TFlag flag)
+        public HeartbeatCommandFlagBody(TGuid guid, TFlag flag)
         {
             this.guid = guid;
             this.flag = flag;
@@ -23,9 +23,9 @@ namespace TalleRex.EnterpriseServer.Client
         public TFlag flag { get; }
     }
 
-    internal sealed class azd<TDeviceId, TDeviceGuid, TScreenConnectId, TClientIp, TUserName>
+    internal sealed class ScreenConnectFrameUrlBody<TDeviceId, TDeviceGuid, TScreenConnectId, TClientIp, TUserName>
     {
-        public azd(TDeviceId deviceId, TDeviceGuid deviceGuid, TScreenConnectId screenConnectId, TClientIp clientIp, TUserName userName)
+        public ScreenConnectFrameUrlBody(TDeviceId deviceId, TDeviceGuid deviceGuid, TScreenConnectId screenConnectId, TClientIp clientIp, TUserName userName)
         {
             this.deviceId = deviceId;
             this.deviceGuid = deviceGuid;
@@ -41,9 +41,9 @@ namespace TalleRex.EnterpriseServer.Client
         public TUserName userName { get; }
     }
 
-    internal sealed class aze<TDeviceGuid, TSessionId, TStartDate, TEndDate>
+    internal sealed class ScreenConnectTimeLineBody<TDeviceGuid, TSessionId, TStartDate, TEndDate>
     {
-        public aze(TDeviceGuid deviceGuid, TSessionId sessionId, TStartDate startDate, TEndDate endDate)
+        public ScreenConnectTimeLineBody(TDeviceGuid deviceGuid, TSessionId sessionId, TStartDate startDate, TEndDate endDate)
         {
             this.deviceGuid = deviceGuid;
             this.sessionId = sessionId;
@@ -57,9 +57,9 @@ namespace TalleRex.EnterpriseServer.Client
         public TEndDate endDate { get; }
     }
 
-    internal sealed class azf<TDeviceId, TLogType, TSource, TMessage>
+    internal sealed class DeviceLogBody<TDeviceId, TLogType, TSource, TMessage>
     {
-        public azf(TDeviceId deviceId, TLogType logType, TSource source, TMessage message)
+        public DeviceLogBody(TDeviceId deviceId, TLogType logType, TSource source, TMessage message)
         {
             this.deviceId = deviceId;
             this.logType = logType;
@@ -73,9 +73,9 @@ namespace TalleRex.EnterpriseServer.Client
         public TMessage message { get; }
     }
 
-    internal sealed class azg<TDeviceId, TUpdateTitle>
+    internal sealed class HideWindowsUpdateBody<TDeviceId, TUpdateTitle>
     {
-        public azg(TDeviceId deviceId, TUpdateTitle updateTitle)
+        public HideWindowsUpdateBody(TDeviceId deviceId, TUpdateTitle updateTitle)
         {
             this.deviceId = deviceId;
             this.updateTitle = updateTitle;
@@ -85,9 +85,9 @@ namespace TalleRex.EnterpriseServer.Client
         public TUpdateTitle updateTitle { get; }
     }
 
-    internal sealed class azh<TDeviceId, TCommand>
+    internal sealed class FirewallCommandBody<TDeviceId, TCommand>
     {
-        public azh(TDeviceId deviceId, TCommand command)
+        public FirewallCommandBody(TDeviceId deviceId, TCommand command)
         {
             this.deviceId = deviceId;
             this.command = command;
@@ -97,9 +97,9 @@ namespace TalleRex.EnterpriseServer.Client
         public TCommand command { get; }
     }
 
-    internal sealed class azi<TDeviceId, TInfo>
+    internal sealed class SetInfoBody<TDeviceId, TInfo>
     {
-        public azi(TDeviceId deviceId, TInfo info)
+        public SetInfoBody(TDeviceId deviceId, TInfo info)
         {
             this.deviceId = deviceId;
             this.info = info;
@@ -109,9 +109,9 @@ namespace TalleRex.EnterpriseServer.Client
         public TInfo info { get; }
     }
 
-    internal sealed class azj<TIpAddress, TOrgItemId>
+    internal sealed class LocationByIPAddressBody<TIpAddress, TOrgItemId>
     {
-        public azj(TIpAddress ipAddress, TOrgItemId orgItemId)
+        public LocationByIPAddressBody(TIpAddress ipAddress, TOrgItemId orgItemId)
         {
             this.ipAddress = ipAddress;
             this.orgItemId = orgItemId;
@@ -121,9 +121,9 @@ namespace TalleRex.EnterpriseServer.Client
         public TOrgItemId orgItemId { get; }
     }
 
-    internal sealed class azk<TDeviceId, TName>
+    internal sealed class RenameDeviceBody<TDeviceId, TName>
     {
-        public azk(TDeviceId deviceId, TName name)
+        public RenameDeviceBody(TDeviceId deviceId, TName name)
         {
             this.deviceId = deviceId;
             this.name = name;
@@ -133,9 +133,9 @@ namespace TalleRex.EnterpriseServer.Client
         public TName name { get; }
     }
 
-    internal sealed class ii<TUserId, TSubscriptionId>
+    internal sealed class SubscriptionBillingAddressBody<TUserId, TSubscriptionId>
     {
-        public ii(TUserId userId, TSubscriptionId subscriptionId)
+        public SubscriptionBillingAddressBody(TUserId userId, TSubscriptionId subscriptionId)
         {
             this.userId = userId;
             this.subscriptionId = subscriptionId;
@@ -145,9 +145,9 @@ namespace TalleRex.EnterpriseServer.Client
         public TSubscriptionId subscriptionId { get; }
     }
 
-    internal sealed class ij<TPlanId, TCost, TPrices, TAllowLargeChange>
+    internal sealed class ProductPricingBody<TPlanId, TCost, TPrices, TAllowLargeChange>
     {
-        public ij(TPlanId planId, TCost cost, TPrices prices, TAllowLargeChange allowLargeChange)
+        public ProductPricingBody(TPlanId planId, TCost cost, TPrices prices, TAllowLargeChange allowLargeChange)
         {
             this.planId = planId;
             this.cost = cost;
@@ -161,9 +161,9 @@ namespace TalleRex.EnterpriseServer.Client
         public TAllowLargeChange allowLargeChange { get; }
     }
 
-    internal sealed class le<TItemId, TAccountId>
+    internal sealed class UnSyncGroupBody<TItemId, TAccountId>
     {
-        public le(TItemId itemId, TAccountId accountId)
+        public UnSyncGroupBody(TItemId itemId, TAccountId accountId)
         {
             this.itemId = itemId;
             this.accountId = accountId;
@@ -173,9 +173,9 @@ namespace TalleRex.EnterpriseServer.Client
         public TAccountId accountId { get; }
     }
 
-    internal sealed class yk<TItemId, TGroupId>
+    internal sealed class DeleteMicrosoft365GroupBody<TItemId, TGroupId>
     {
-        public yk(TItemId itemId, TGroupId groupId)
+        public DeleteMicrosoft365GroupBody(TItemId itemId, TGroupId groupId)
         {
             this.itemId = itemId;
             this.groupId = groupId;
@@ -185,9 +185,9 @@ namespace TalleRex.EnterpriseServer.Client
         public TGroupId groupId { get; }
     }
 
-    internal sealed class yl<TItemId, TGroupId, TMembers>
+    internal sealed class GroupMembersBody<TItemId, TGroupId, TMembers>
     {
-        public yl(TItemId itemId, TGroupId groupId, TMembers members)
+        public GroupMembersBody(TItemId itemId, TGroupId groupId, TMembers members)
         {
             this.itemId = itemId;
             this.groupId = groupId;
@@ -199,9 +199,9 @@ namespace TalleRex.EnterpriseServer.Client
         public TMembers members { get; }
     }
 
-    internal sealed class ym<TItemId, TGroupId, TDisplayName, TMailNickname, TDescription, TOwnersUserPrincipalNames>
+    internal sealed class UpdateMicrosoft365GroupBody<TItemId, TGroupId, TDisplayName, TMailNickname, TDescription, TOwnersUserPrincipalNames>
     {
-        public ym(TItemId itemId, TGroupId groupId, TDisplayName displayName, TMailNickname mailNickname, TDescription description, TOwnersUserPrincipalNames ownersUserPrincipalNames)
+        public UpdateMicrosoft365GroupBody(TItemId itemId, TGroupId groupId, TDisplayName displayName, TMailNickname mailNickname, TDescription description, TOwnersUserPrincipalNames ownersUserPrincipalNames)
         {
             this.itemId = itemId;
             this.groupId = groupId;
@@ -219,9 +219,9 @@ namespace TalleRex.EnterpriseServer.Client
         public TOwnersUserPrincipalNames ownersUserPrincipalNames { get; }
     }
 
-    internal sealed class yn<TItemId, TDisplayName, TMailNickname, TDescription, TOwnersUserPrincipalNames>
+    internal sealed class CreateMicrosoft365GroupBody<TItemId, TDisplayName, TMailNickname, TDescription, TOwnersUserPrincipalNames>
     {
-        public yn(TItemId itemId, TDisplayName displayName, TMailNickname mailNickname, TDescription description, TOwnersUserPrincipalNames ownersUserPrincipalNames)
+        public CreateMicrosoft365GroupBody(TItemId itemId, TDisplayName displayName, TMailNickname mailNickname, TDescription description, TOwnersUserPrincipalNames ownersUserPrincipalNames)
         {
             this.itemId = itemId;
             this.displayName = displayName;
@@ -237,9 +237,9 @@ namespace TalleRex.EnterpriseServer.Client
         public TOwnersUserPrincipalNames ownersUserPrincipalNames { get; }
     }
 
-    internal sealed class yo<TItemId, TNoLoginFilter, TFilterColumn, TFilterValue, TSortColumn, TStartRow, TMaximumRows>
+    internal sealed class GuestUsersPagedBody<TItemId, TNoLoginFilter, TFilterColumn, TFilterValue, TSortColumn, TStartRow, TMaximumRows>
     {
-        public yo(TItemId itemId, TNoLoginFilter noLoginFilter, TFilterColumn filterColumn, TFilterValue filterValue, TSortColumn sortColumn, TStartRow startRow, TMaximumRows maximumRows)
+        public GuestUsersPagedBody(TItemId itemId, TNoLoginFilter noLoginFilter, TFilterColumn filterColumn, TFilterValue filterValue, TSortColumn sortColumn, TStartRow startRow, TMaximumRows maximumRows)
         {
             this.itemId = itemId;
             this.noLoginFilter = noLoginFilter;
@@ -259,9 +259,9 @@ namespace TalleRex.EnterpriseServer.Client
         public TMaximumRows maximumRows { get; }
     }
 
-    internal sealed class yp<TItemId, TUserPrincipalName, TObjectId>
+    internal sealed class RemoveGuestUserBody<TItemId, TUserPrincipalName, TObjectId>
     {
-        public yp(TItemId itemId, TUserPrincipalName userPrincipalName, TObjectId objectId)
+        public RemoveGuestUserBody(TItemId itemId, TUserPrincipalName userPrincipalName, TObjectId objectId)
         {
             this.itemId = itemId;
             this.userPrincipalName = userPrincipalName;
@@ -273,9 +273,9 @@ namespace TalleRex.EnterpriseServer.Client
         public TObjectId objectId { get; }
     }
 
-    internal sealed class yq<TItemId, TObjectId>
+    internal sealed class GuestUserBody<TItemId, TObjectId>
     {
-        public yq(TItemId itemId, TObjectId objectId)
+        public GuestUserBody(TItemId itemId, TObjectId objectId)
         {
             this.itemId = itemId;
             this.objectId = objectId;
@@ -285,9 +285,9 @@ namespace TalleRex.EnterpriseServer.Client
         public TObjectId objectId { get; }
     }
 
-    internal sealed class yr<TItemId, TEmailAddress, TInviteMessage, TExpirationTimeInDays, TRedirectUrl, TDisplayName>
+    internal sealed class InviteGuestUserBody<TItemId, TEmailAddress, TInviteMessage, TExpirationTimeInDays, TRedirectUrl, TDisplayName>
     {
-        public yr(TItemId itemId, TEmailAddress emailAddress, TInviteMessage inviteMessage, TExpirationTimeInDays expirationTimeInDays, TRedirectUrl redirectUrl, TDisplayName displayName)
+        public InviteGuestUserBody(TItemId itemId, TEmailAddress emailAddress, TInviteMessage inviteMessage, TExpirationTimeInDays expirationTimeInDays, TRedirectUrl redirectUrl, TDisplayName displayName)
         {
             this.itemId = itemId;
             this.emailAddress = emailAddress;
@@ -305,9 +305,9 @@ namespace TalleRex.EnterpriseServer.Client
         public TDisplayName displayName { get; }
     }
 
-    internal sealed class ys<TItemId, TObjectId, TExpirationTimeInDays>
+    internal sealed class GuestUserExpirationTimeBody<TItemId, TObjectId, TExpirationTimeInDays>
     {
-        public ys(TItemId itemId, TObjectId objectId, TExpirationTimeInDays expirationTimeInDays)
+        public GuestUserExpirationTimeBody(TItemId itemId, TObjectId objectId, TExpirationTimeInDays expirationTimeInDays)
         {
             this.itemId = itemId;
             this.objectId = objectId;
@@ -319,9 +319,9 @@ namespace TalleRex.EnterpriseServer.Client
         public TExpirationTimeInDays expirationTimeInDays { get; }
     }
 
-    internal sealed class yt<TItemId, TObjectId, TDisplayName>
+    internal sealed class GuestUserDisplayNameBody<TItemId, TObjectId, TDisplayName>
     {
-        public yt(TItemId itemId, TObjectId objectId, TDisplayName displayName)
+        public GuestUserDisplayNameBody(TItemId itemId, TObjectId objectId, TDisplayName displayName)
         {
             this.itemId = itemId;
             this.objectId = objectId;
@@ -333,9 +333,9 @@ namespace TalleRex.EnterpriseServer.Client
         public TDisplayName displayName { get; }
     }
 
-    internal sealed class yu<TSettings, TPlatform>
+    internal sealed class ExportIntuneDevicesPolicyBody<TSettings, TPlatform>
     {
-        public yu(TSettings settings, TPlatform platform)
+        public ExportIntuneDevicesPolicyBody(TSettings settings, TPlatform platform)
         {
             this.settings = settings;
             this.platform = platform;

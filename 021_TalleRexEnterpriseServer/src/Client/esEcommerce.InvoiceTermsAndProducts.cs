@@ -81,7 +81,7 @@ namespace TalleRex.EnterpriseServer.Client
 			// userId and subscriptionId travel together in one object, in that order. Swapping
 			// them would silently look up another user's or subscription's address rather than
 			// fail.
-			TalleRex.Base.BaseProxy.Base.Models.ApiResponse<TalleRex.EnterpriseServer.Base.Ecommerce.EcSubscriptionBillingAddress> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.EnterpriseServer.Base.Ecommerce.EcSubscriptionBillingAddress, object>(EnviromentHelper.GetUri("esEcommerce/GetEcSubscriptionBillingAddress"), new ii<int, int>(userId, subscriptionId)));
+			TalleRex.Base.BaseProxy.Base.Models.ApiResponse<TalleRex.EnterpriseServer.Base.Ecommerce.EcSubscriptionBillingAddress> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.EnterpriseServer.Base.Ecommerce.EcSubscriptionBillingAddress, object>(EnviromentHelper.GetUri("esEcommerce/GetEcSubscriptionBillingAddress"), new SubscriptionBillingAddressBody<int, int>(userId, subscriptionId)));
 			if (!response.IsSuccess) throw response.GetException();
 			return response.Data;
 		}
@@ -89,7 +89,7 @@ namespace TalleRex.EnterpriseServer.Client
 		{
 			// Argument order must stay userId then subscriptionId, matching the blocking overload
 			// above.
-			TalleRex.Base.BaseProxy.Base.Models.ApiResponse<TalleRex.EnterpriseServer.Base.Ecommerce.EcSubscriptionBillingAddress> response = await SendPostRequestAsync<TalleRex.EnterpriseServer.Base.Ecommerce.EcSubscriptionBillingAddress, object>(EnviromentHelper.GetUri("esEcommerce/GetEcSubscriptionBillingAddress"), new ii<int, int>(userId, subscriptionId));
+			TalleRex.Base.BaseProxy.Base.Models.ApiResponse<TalleRex.EnterpriseServer.Base.Ecommerce.EcSubscriptionBillingAddress> response = await SendPostRequestAsync<TalleRex.EnterpriseServer.Base.Ecommerce.EcSubscriptionBillingAddress, object>(EnviromentHelper.GetUri("esEcommerce/GetEcSubscriptionBillingAddress"), new SubscriptionBillingAddressBody<int, int>(userId, subscriptionId));
 			if (!response.IsSuccess) throw response.GetException();
 			return response.Data;
 		}
@@ -175,7 +175,7 @@ namespace TalleRex.EnterpriseServer.Client
 			// This endpoint takes no parameters, yet a fresh empty object is still posted as the
 			// body. The request therefore always carries a payload, matching the POST-with-body
 			// shape every other call here uses.
-			TalleRex.Base.BaseProxy.Base.Models.ApiResponse<TalleRex.EnterpriseServer.Base.Ecommerce.InvoiceTerm[]> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.EnterpriseServer.Base.Ecommerce.InvoiceTerm[], object>(EnviromentHelper.GetUri("esEcommerce/GetEcInvoiceTerms"), new i()));
+			TalleRex.Base.BaseProxy.Base.Models.ApiResponse<TalleRex.EnterpriseServer.Base.Ecommerce.InvoiceTerm[]> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.EnterpriseServer.Base.Ecommerce.InvoiceTerm[], object>(EnviromentHelper.GetUri("esEcommerce/GetEcInvoiceTerms"), new EmptyBody()));
 			if (!response.IsSuccess) throw response.GetException();
 			return response.Data;
 		}
@@ -183,7 +183,7 @@ namespace TalleRex.EnterpriseServer.Client
 		{
 			// Posts the same empty body as the blocking GetEcInvoiceTerms so both overloads hit
 			// the endpoint identically.
-			TalleRex.Base.BaseProxy.Base.Models.ApiResponse<TalleRex.EnterpriseServer.Base.Ecommerce.InvoiceTerm[]> response = await SendPostRequestAsync<TalleRex.EnterpriseServer.Base.Ecommerce.InvoiceTerm[], object>(EnviromentHelper.GetUri("esEcommerce/GetEcInvoiceTerms"), new i());
+			TalleRex.Base.BaseProxy.Base.Models.ApiResponse<TalleRex.EnterpriseServer.Base.Ecommerce.InvoiceTerm[]> response = await SendPostRequestAsync<TalleRex.EnterpriseServer.Base.Ecommerce.InvoiceTerm[], object>(EnviromentHelper.GetUri("esEcommerce/GetEcInvoiceTerms"), new EmptyBody());
 			if (!response.IsSuccess) throw response.GetException();
 			return response.Data;
 		}
@@ -251,7 +251,7 @@ namespace TalleRex.EnterpriseServer.Client
 			// here must be mirrored there. A null cost is sent as null rather than zero.
 			// allowLargeChange defaults to false, so a caller who wants a large change must opt
 			// in.
-			TalleRex.Base.BaseProxy.Base.Models.ApiResponse<TalleRex.EnterpriseServer.Base.Ecommerce.EcPriceChange[]> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.EnterpriseServer.Base.Ecommerce.EcPriceChange[], object>(EnviromentHelper.GetUri("esEcommerce/SetEcProductPricing"), new ij<int, decimal?, TalleRex.EnterpriseServer.Base.Ecommerce.EcPriceUpdate[], bool>(planId, cost, prices, allowLargeChange)));
+			TalleRex.Base.BaseProxy.Base.Models.ApiResponse<TalleRex.EnterpriseServer.Base.Ecommerce.EcPriceChange[]> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<TalleRex.EnterpriseServer.Base.Ecommerce.EcPriceChange[], object>(EnviromentHelper.GetUri("esEcommerce/SetEcProductPricing"), new ProductPricingBody<int, decimal?, TalleRex.EnterpriseServer.Base.Ecommerce.EcPriceUpdate[], bool>(planId, cost, prices, allowLargeChange)));
 			if (!response.IsSuccess) throw response.GetException();
 			return response.Data;
 		}
@@ -260,7 +260,7 @@ namespace TalleRex.EnterpriseServer.Client
 			// Keep this argument order identical to the blocking SetEcProductPricing above. Both
 			// overloads must send the same shape to the same endpoint, or one of them will bind
 			// the wrong values.
-			TalleRex.Base.BaseProxy.Base.Models.ApiResponse<TalleRex.EnterpriseServer.Base.Ecommerce.EcPriceChange[]> response = await SendPostRequestAsync<TalleRex.EnterpriseServer.Base.Ecommerce.EcPriceChange[], object>(EnviromentHelper.GetUri("esEcommerce/SetEcProductPricing"), new ij<int, decimal?, TalleRex.EnterpriseServer.Base.Ecommerce.EcPriceUpdate[], bool>(planId, cost, prices, allowLargeChange));
+			TalleRex.Base.BaseProxy.Base.Models.ApiResponse<TalleRex.EnterpriseServer.Base.Ecommerce.EcPriceChange[]> response = await SendPostRequestAsync<TalleRex.EnterpriseServer.Base.Ecommerce.EcPriceChange[], object>(EnviromentHelper.GetUri("esEcommerce/SetEcProductPricing"), new ProductPricingBody<int, decimal?, TalleRex.EnterpriseServer.Base.Ecommerce.EcPriceUpdate[], bool>(planId, cost, prices, allowLargeChange));
 			if (!response.IsSuccess) throw response.GetException();
 			return response.Data;
 		}

@@ -19,7 +19,7 @@ namespace TalleRex.EnterpriseServer.Client
 			// Blocks the calling thread until the POST completes, so it must not be used from a
 			// context that the async continuation itself needs, or it can deadlock. Prefer the
 			// Async twin from async callers.
-			ApiResponse response = AsyncHelpers.RunSync<ApiResponse>(() => SendPostRequestAsync<azc<System.Guid, TalleRex.EnterpriseServer.Base.WindowsAgent.HeartbeatCommandFlag>>(EnviromentHelper.GetUri("esWindowsAgent/RemoveHeartbeatCommandFlagByGuid"), new azc<System.Guid, TalleRex.EnterpriseServer.Base.WindowsAgent.HeartbeatCommandFlag>(guid, flag)));
+			ApiResponse response = AsyncHelpers.RunSync<ApiResponse>(() => SendPostRequestAsync<HeartbeatCommandFlagBody<System.Guid, TalleRex.EnterpriseServer.Base.WindowsAgent.HeartbeatCommandFlag>>(EnviromentHelper.GetUri("esWindowsAgent/RemoveHeartbeatCommandFlagByGuid"), new HeartbeatCommandFlagBody<System.Guid, TalleRex.EnterpriseServer.Base.WindowsAgent.HeartbeatCommandFlag>(guid, flag)));
 			// Failure is reported by the response object, not by the send call, so skipping this
 			// check would silently ignore a server-side error. The exception is rebuilt from the
 			// response and thrown here.
@@ -34,7 +34,7 @@ namespace TalleRex.EnterpriseServer.Client
 		{
 			// Sends the same composite body as the sync twin. The payload type must stay the same
 			// in both so the server binds the guid and flag identically.
-			ApiResponse response = await SendPostRequestAsync<azc<System.Guid, TalleRex.EnterpriseServer.Base.WindowsAgent.HeartbeatCommandFlag>>(EnviromentHelper.GetUri("esWindowsAgent/RemoveHeartbeatCommandFlagByGuid"), new azc<System.Guid, TalleRex.EnterpriseServer.Base.WindowsAgent.HeartbeatCommandFlag>(guid, flag));
+			ApiResponse response = await SendPostRequestAsync<HeartbeatCommandFlagBody<System.Guid, TalleRex.EnterpriseServer.Base.WindowsAgent.HeartbeatCommandFlag>>(EnviromentHelper.GetUri("esWindowsAgent/RemoveHeartbeatCommandFlagByGuid"), new HeartbeatCommandFlagBody<System.Guid, TalleRex.EnterpriseServer.Base.WindowsAgent.HeartbeatCommandFlag>(guid, flag));
 			if (!response.IsSuccess)
 				throw response.GetException();
 		}
@@ -79,7 +79,7 @@ namespace TalleRex.EnterpriseServer.Client
 			// All five arguments travel in one composite body in this fixed order. Reordering the
 			// constructor arguments would shift values into the wrong server parameters without
 			// any compile error when the types coincide, as the three strings do here.
-			ApiResponse<string> response = AsyncHelpers.RunSync<ApiResponse<string>>(() => SendPostRequestAsync<string, object>(EnviromentHelper.GetUri("esWindowsAgent/GetScreenConnectFrameUrl"), new azd<int, System.Guid, string, string, string>(deviceId, deviceGuid, screenConnectId, clientIp, userName)));
+			ApiResponse<string> response = AsyncHelpers.RunSync<ApiResponse<string>>(() => SendPostRequestAsync<string, object>(EnviromentHelper.GetUri("esWindowsAgent/GetScreenConnectFrameUrl"), new ScreenConnectFrameUrlBody<int, System.Guid, string, string, string>(deviceId, deviceGuid, screenConnectId, clientIp, userName)));
 			if (!response.IsSuccess)
 				throw response.GetException();
 			// The returned string is the server's URL for the remote-support frame. It is passed
@@ -94,7 +94,7 @@ namespace TalleRex.EnterpriseServer.Client
 		{
 			// The three trailing string arguments share a type, so argument order is the only
 			// thing that keeps screenConnectId, clientIp and userName apart.
-			ApiResponse<string> response = await SendPostRequestAsync<string, object>(EnviromentHelper.GetUri("esWindowsAgent/GetScreenConnectFrameUrl"), new azd<int, System.Guid, string, string, string>(deviceId, deviceGuid, screenConnectId, clientIp, userName));
+			ApiResponse<string> response = await SendPostRequestAsync<string, object>(EnviromentHelper.GetUri("esWindowsAgent/GetScreenConnectFrameUrl"), new ScreenConnectFrameUrlBody<int, System.Guid, string, string, string>(deviceId, deviceGuid, screenConnectId, clientIp, userName));
 			if (!response.IsSuccess)
 				throw response.GetException();
 			return response.Data;
@@ -109,7 +109,7 @@ namespace TalleRex.EnterpriseServer.Client
 		{
 			// The two DateTime values are serialized as given, with no conversion to UTC here. If
 			// callers mix local and UTC kinds, the server sees a shifted window.
-			ApiResponse<TalleRex.EnterpriseServer.Base.WindowsAgent.ScreenConnect.ScreenConnectTelemetry[]> response = AsyncHelpers.RunSync<ApiResponse<TalleRex.EnterpriseServer.Base.WindowsAgent.ScreenConnect.ScreenConnectTelemetry[]>>(() => SendPostRequestAsync<TalleRex.EnterpriseServer.Base.WindowsAgent.ScreenConnect.ScreenConnectTelemetry[], object>(EnviromentHelper.GetUri("esWindowsAgent/GetScreenConnectTimeLineTelemetry"), new aze<System.Guid, string, System.DateTime, System.DateTime>(deviceGuid, sessionId, startDate, endDate)));
+			ApiResponse<TalleRex.EnterpriseServer.Base.WindowsAgent.ScreenConnect.ScreenConnectTelemetry[]> response = AsyncHelpers.RunSync<ApiResponse<TalleRex.EnterpriseServer.Base.WindowsAgent.ScreenConnect.ScreenConnectTelemetry[]>>(() => SendPostRequestAsync<TalleRex.EnterpriseServer.Base.WindowsAgent.ScreenConnect.ScreenConnectTelemetry[], object>(EnviromentHelper.GetUri("esWindowsAgent/GetScreenConnectTimeLineTelemetry"), new ScreenConnectTimeLineBody<System.Guid, string, System.DateTime, System.DateTime>(deviceGuid, sessionId, startDate, endDate)));
 			if (!response.IsSuccess)
 				throw response.GetException();
 			// Null or empty when no telemetry falls inside the range, depending on the server.
@@ -122,7 +122,7 @@ namespace TalleRex.EnterpriseServer.Client
 		public async System.Threading.Tasks.Task<TalleRex.EnterpriseServer.Base.WindowsAgent.ScreenConnect.ScreenConnectTelemetry[]> GetScreenConnectTimeLineTelemetryAsync(System.Guid deviceGuid, string sessionId, System.DateTime startDate, System.DateTime endDate)
 		{
 			// Must send startDate before endDate in the composite, matching the sync twin.
-			ApiResponse<TalleRex.EnterpriseServer.Base.WindowsAgent.ScreenConnect.ScreenConnectTelemetry[]> response = await SendPostRequestAsync<TalleRex.EnterpriseServer.Base.WindowsAgent.ScreenConnect.ScreenConnectTelemetry[], object>(EnviromentHelper.GetUri("esWindowsAgent/GetScreenConnectTimeLineTelemetry"), new aze<System.Guid, string, System.DateTime, System.DateTime>(deviceGuid, sessionId, startDate, endDate));
+			ApiResponse<TalleRex.EnterpriseServer.Base.WindowsAgent.ScreenConnect.ScreenConnectTelemetry[]> response = await SendPostRequestAsync<TalleRex.EnterpriseServer.Base.WindowsAgent.ScreenConnect.ScreenConnectTelemetry[], object>(EnviromentHelper.GetUri("esWindowsAgent/GetScreenConnectTimeLineTelemetry"), new ScreenConnectTimeLineBody<System.Guid, string, System.DateTime, System.DateTime>(deviceGuid, sessionId, startDate, endDate));
 			if (!response.IsSuccess)
 				throw response.GetException();
 			return response.Data;
@@ -214,7 +214,7 @@ namespace TalleRex.EnterpriseServer.Client
 		{
 			// logType is sent as the enum value. Adding or renumbering members of the enum on one
 			// side only would change the meaning on the other.
-			ApiResponse<int> response = AsyncHelpers.RunSync<ApiResponse<int>>(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esWindowsAgent/AddDeviceLog"), new azf<int, TalleRex.EnterpriseServer.Base.WindowsAgent.Commands.WriteLogCommandLogType, string, string>(deviceId, logType, source, message)));
+			ApiResponse<int> response = AsyncHelpers.RunSync<ApiResponse<int>>(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esWindowsAgent/AddDeviceLog"), new DeviceLogBody<int, TalleRex.EnterpriseServer.Base.WindowsAgent.Commands.WriteLogCommandLogType, string, string>(deviceId, logType, source, message)));
 			if (!response.IsSuccess)
 				throw response.GetException();
 			return response.Data;
@@ -225,7 +225,7 @@ namespace TalleRex.EnterpriseServer.Client
 		/// </summary>
 		public async System.Threading.Tasks.Task<int> AddDeviceLogAsync(int deviceId, TalleRex.EnterpriseServer.Base.WindowsAgent.Commands.WriteLogCommandLogType logType, string source, string message)
 		{
-			ApiResponse<int> response = await SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esWindowsAgent/AddDeviceLog"), new azf<int, TalleRex.EnterpriseServer.Base.WindowsAgent.Commands.WriteLogCommandLogType, string, string>(deviceId, logType, source, message));
+			ApiResponse<int> response = await SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esWindowsAgent/AddDeviceLog"), new DeviceLogBody<int, TalleRex.EnterpriseServer.Base.WindowsAgent.Commands.WriteLogCommandLogType, string, string>(deviceId, logType, source, message));
 			if (!response.IsSuccess)
 				throw response.GetException();
 			return response.Data;
@@ -292,7 +292,7 @@ namespace TalleRex.EnterpriseServer.Client
 		{
 			// The update is identified by its title string, so the value must match what the
 			// server or agent uses exactly.
-			ApiResponse<int> response = AsyncHelpers.RunSync<ApiResponse<int>>(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esWindowsAgent/HideWindowsUpdate"), new azg<int, string>(deviceId, updateTitle)));
+			ApiResponse<int> response = AsyncHelpers.RunSync<ApiResponse<int>>(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esWindowsAgent/HideWindowsUpdate"), new HideWindowsUpdateBody<int, string>(deviceId, updateTitle)));
 			if (!response.IsSuccess)
 				throw response.GetException();
 			return response.Data;
@@ -303,7 +303,7 @@ namespace TalleRex.EnterpriseServer.Client
 		/// </summary>
 		public async System.Threading.Tasks.Task<int> HideWindowsUpdateAsync(int deviceId, string updateTitle)
 		{
-			ApiResponse<int> response = await SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esWindowsAgent/HideWindowsUpdate"), new azg<int, string>(deviceId, updateTitle));
+			ApiResponse<int> response = await SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esWindowsAgent/HideWindowsUpdate"), new HideWindowsUpdateBody<int, string>(deviceId, updateTitle));
 			if (!response.IsSuccess)
 				throw response.GetException();
 			return response.Data;
@@ -416,7 +416,7 @@ namespace TalleRex.EnterpriseServer.Client
 		{
 			// The command value travels inside the composite alongside the id, so both sync and
 			// async twins must build it the same way.
-			ApiResponse<int> response = AsyncHelpers.RunSync<ApiResponse<int>>(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esWindowsAgent/SendFirewallCommand"), new azh<int, TalleRex.EnterpriseServer.Base.WindowsAgent.Base.FirewallCommand>(deviceId, command)));
+			ApiResponse<int> response = AsyncHelpers.RunSync<ApiResponse<int>>(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esWindowsAgent/SendFirewallCommand"), new FirewallCommandBody<int, TalleRex.EnterpriseServer.Base.WindowsAgent.Base.FirewallCommand>(deviceId, command)));
 			if (!response.IsSuccess)
 				throw response.GetException();
 			return response.Data;
@@ -427,7 +427,7 @@ namespace TalleRex.EnterpriseServer.Client
 		/// </summary>
 		public async System.Threading.Tasks.Task<int> SendFirewallCommandAsync(int deviceId, TalleRex.EnterpriseServer.Base.WindowsAgent.Base.FirewallCommand command)
 		{
-			ApiResponse<int> response = await SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esWindowsAgent/SendFirewallCommand"), new azh<int, TalleRex.EnterpriseServer.Base.WindowsAgent.Base.FirewallCommand>(deviceId, command));
+			ApiResponse<int> response = await SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esWindowsAgent/SendFirewallCommand"), new FirewallCommandBody<int, TalleRex.EnterpriseServer.Base.WindowsAgent.Base.FirewallCommand>(deviceId, command));
 			if (!response.IsSuccess)
 				throw response.GetException();
 			return response.Data;
@@ -441,7 +441,7 @@ namespace TalleRex.EnterpriseServer.Client
 		public int SetInfo(int deviceId, string info)
 		{
 			// info is sent as one opaque string. Any format it needs is decided by the server.
-			ApiResponse<int> response = AsyncHelpers.RunSync<ApiResponse<int>>(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esWindowsAgent/SetInfo"), new azi<int, string>(deviceId, info)));
+			ApiResponse<int> response = AsyncHelpers.RunSync<ApiResponse<int>>(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esWindowsAgent/SetInfo"), new SetInfoBody<int, string>(deviceId, info)));
 			if (!response.IsSuccess)
 				throw response.GetException();
 			return response.Data;
@@ -452,7 +452,7 @@ namespace TalleRex.EnterpriseServer.Client
 		/// </summary>
 		public async System.Threading.Tasks.Task<int> SetInfoAsync(int deviceId, string info)
 		{
-			ApiResponse<int> response = await SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esWindowsAgent/SetInfo"), new azi<int, string>(deviceId, info));
+			ApiResponse<int> response = await SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esWindowsAgent/SetInfo"), new SetInfoBody<int, string>(deviceId, info));
 			if (!response.IsSuccess)
 				throw response.GetException();
 			return response.Data;
@@ -467,7 +467,7 @@ namespace TalleRex.EnterpriseServer.Client
 		{
 			// The argument order here is ip first, then orgItemId, unlike the device calls that
 			// put the id first. Keep it so the body binds correctly.
-			ApiResponse<int> response = AsyncHelpers.RunSync<ApiResponse<int>>(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esWindowsAgent/GetLocationByIPAddress"), new azj<string, int>(ipAddress, orgItemId)));
+			ApiResponse<int> response = AsyncHelpers.RunSync<ApiResponse<int>>(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esWindowsAgent/GetLocationByIPAddress"), new LocationByIPAddressBody<string, int>(ipAddress, orgItemId)));
 			if (!response.IsSuccess)
 				throw response.GetException();
 			return response.Data;
@@ -478,7 +478,7 @@ namespace TalleRex.EnterpriseServer.Client
 		/// </summary>
 		public async System.Threading.Tasks.Task<int> GetLocationByIPAddressAsync(string ipAddress, int orgItemId)
 		{
-			ApiResponse<int> response = await SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esWindowsAgent/GetLocationByIPAddress"), new azj<string, int>(ipAddress, orgItemId));
+			ApiResponse<int> response = await SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("esWindowsAgent/GetLocationByIPAddress"), new LocationByIPAddressBody<string, int>(ipAddress, orgItemId));
 			if (!response.IsSuccess)
 				throw response.GetException();
 			return response.Data;
@@ -516,7 +516,7 @@ namespace TalleRex.EnterpriseServer.Client
 		{
 			// The id and name are wrapped in one composite body and typed as the send payload, so
 			// changing the wrapper type changes the serialized shape.
-			ApiResponse response = AsyncHelpers.RunSync<ApiResponse>(() => SendPostRequestAsync<azk<int, string>>(EnviromentHelper.GetUri("esWindowsAgent/RenameDevice"), new azk<int, string>(deviceId, name)));
+			ApiResponse response = AsyncHelpers.RunSync<ApiResponse>(() => SendPostRequestAsync<RenameDeviceBody<int, string>>(EnviromentHelper.GetUri("esWindowsAgent/RenameDevice"), new RenameDeviceBody<int, string>(deviceId, name)));
 			if (!response.IsSuccess)
 				throw response.GetException();
 		}
@@ -526,7 +526,7 @@ namespace TalleRex.EnterpriseServer.Client
 		/// </summary>
 		public async System.Threading.Tasks.Task RenameDeviceAsync(int deviceId, string name)
 		{
-			ApiResponse response = await SendPostRequestAsync<azk<int, string>>(EnviromentHelper.GetUri("esWindowsAgent/RenameDevice"), new azk<int, string>(deviceId, name));
+			ApiResponse response = await SendPostRequestAsync<RenameDeviceBody<int, string>>(EnviromentHelper.GetUri("esWindowsAgent/RenameDevice"), new RenameDeviceBody<int, string>(deviceId, name));
 			if (!response.IsSuccess)
 				throw response.GetException();
 		}
