@@ -4,7 +4,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
 
     [Migration(4566, "#13569: Expand User Creation Rules to Support Additional User Fields")]
-    public class Migration45656 : Migration
+    public class Migration4566 : Migration
     {
 
         /// <summary>
