@@ -7,8 +7,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
     ///
     /// Azure Alert Rules imported from an Azure Monitor alert-rule filter are
     /// original-owned rules carrying the Azure rule's ARM ID (the correlation key
-    /// for the ongoing sync, the fields are spec-matching - see
-    /// docs/SPECS.md 4.10) and the Azure target resource ID (the monitored resource
+    /// for the ongoing sync) and the Azure target resource ID (the monitored resource
     /// the agent-side Azure Metric collector watches, AlertSource="AzureMetric").
     /// Both are NULL for every other alert source. Fresh installs get the columns
     /// from MS.sql; this migration adds them on existing installs. Matches the

@@ -2,7 +2,7 @@ using FluentMigrator;
 
 namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
-    // Epic 18292 S6: the retired telemetry Internal API key is removed from SystemSettings.
+    // The retired telemetry Internal API key is removed from SystemSettings.
     [Migration(5026, "Epic 18292 S6: remove the retired telemetry Internal API key")]
     public class Migration5026 : Migration
     {
