@@ -2,7 +2,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 
 // Wire contracts for the OS-Servicing aggregated .audit/v1 read RPCs:
 // GetServicingCatalog (install selector),
-// ListOsServicingFamilies (slice 8 tile + grid), GetDashboardFacets. These are the stored
+// ListOsServicingFamilies (tile + grid), GetDashboardFacets. These are the stored
 // OsServicingLifecycle* lookup tables folded over the fleet's distinct OS captions — not a
 // per-OS or per-device dump.
 

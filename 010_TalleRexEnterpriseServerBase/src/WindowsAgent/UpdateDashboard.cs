@@ -1,6 +1,6 @@
 namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 
-// Wire contracts for the .audit/v1 update dashboard (slice 7). Classification rides as ints
+// Wire contracts for the .audit/v1 update dashboard. Classification rides as ints
 // where legality matters (the proto enums) and as plain strings where the browser only
 // round-trips the display values.
 
