@@ -245,7 +245,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
                 return null;
             }
 
-            // SEC-015: reset rate-limit timestamp when passing the rate limit check under lock,
+            // Reset rate-limit timestamp when passing the rate limit check under lock,
             // not before it — otherwise a rate-limited call stamps _lastJwtRequestTime,
             // extending the lockout window for every caller on the service thread.
             return ExecuteLocked(() =>
@@ -364,7 +364,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
             }
         }
 
-        // SEC-008: Refresh-token flow for MFA users who have no stored password.
+        // Refresh-token flow for MFA users who have no stored password.
         private JwtCynedexToken RefreshAgentToken()
         {
             try
@@ -456,7 +456,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
             {
                 ["ResetToken"] = (Action)(() =>
                 {
-                    // SEC-004: If a refresh token is stored, clear only the access token and its Expiration so the
+                    // If a refresh token is stored, clear only the access token and its Expiration so the
                     // existing refresh token survives — clearing it would strand MFA users
                     // whose only recovery path is the refresh-token flow in RefreshAgentToken().
                     // Clearing the whole vault entry is correct only when no
@@ -552,7 +552,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
         /// </summary>
         public void ResetUserToken()
         {
-            // SEC-014: Also clear _lastJwtRequestTime so the service thread can retry
+            // Also clear _lastJwtRequestTime so the service thread can retry
             // immediately after a 401/403 instead of being blocked by the 5-minute floor.
             _lastJwtRequestTime = DateTime.MinValue;
             SaveUserLevelTokenToVault(null);
