@@ -60,7 +60,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
             try
             {
                 this.Log.Info("Remap started");
-                if (!SettingsHelper.Get<bool>((ICommonSettings)CommonSettings.Inst, CommonSettingKeys.MapDrivesEnabled))
+                if (!SettingsHelper.Get<bool>(CommonSettings.Inst, CommonSettingKeys.MapDrivesEnabled))
                 {
                     this.Log.Info("Drive mapping disabled.");
                     this.Unmap();
@@ -98,7 +98,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
             try
             {
                 this.Log.Info("Sync started");
-                if (!SettingsHelper.Get<bool>((ICommonSettings)CommonSettings.Inst, CommonSettingKeys.MapDrivesEnabled))
+                if (!SettingsHelper.Get<bool>(CommonSettings.Inst, CommonSettingKeys.MapDrivesEnabled))
                 {
                     this.Log.Info("Drive mapping disabled.");
                     this.Unmap();
@@ -129,11 +129,11 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
           ClientDrive[] mappedDrives,
           ref Exception lastException)
         {
-            List<ClientDrive> list = new List<ClientDrive>((IEnumerable<ClientDrive>)mappedDrives);
+            List<ClientDrive> list = new List<ClientDrive>(mappedDrives);
             try
             {
                 // A snapshot with ToArray lets list be changed inside the loop.
-                foreach (ClientDrive clientDrive in ((IEnumerable<ClientDrive>)list.Where<ClientDrive>((Func<ClientDrive, bool>)(x => x.Type == driveType))).ToArray<ClientDrive>())
+                foreach (ClientDrive clientDrive in list.Where<ClientDrive>(x => x.Type == driveType).ToArray<ClientDrive>())
                 {
                     try
                     {
@@ -163,19 +163,19 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
           ClientDrive[] mappedDrives,
           ref Exception lastException)
         {
-            List<ClientDrive> result = new List<ClientDrive>((IEnumerable<ClientDrive>)mappedDrives);
+            List<ClientDrive> result = new List<ClientDrive>(mappedDrives);
             List<string> outOfDriveLetters = new List<string>();
             try
             {
                 // Unmapped first: cloud-folder drives whose UNC path matches no folder the server
                 // still assigns, so their letters free up before new folders pick letters.
-                ClientDrive[] array = ((IEnumerable<ClientDrive>)result.Where<ClientDrive>((Func<ClientDrive, bool>)(drive => drive.Type == driveType && !((IEnumerable<UserDrive>)cloudFolders).Any<UserDrive>((Func<UserDrive, bool>)(folder => MapDriveServiceHelper.EqualsUrl(folder.Url, drive.UncPath)))))).ToArray<ClientDrive>();
+                ClientDrive[] array = result.Where<ClientDrive>(drive => drive.Type == driveType && !cloudFolders.Any<UserDrive>(folder => MapDriveServiceHelper.EqualsUrl(folder.Url, drive.UncPath))).ToArray<ClientDrive>();
                 // Folders already mapped but on a letter other than the one the server asks for;
                 // these are moved last, after stale drives are gone and new folders are mapped.
-                var list = ((IEnumerable<UserDrive>)cloudFolders).Select(folder => new
+                var list = cloudFolders.Select(folder => new
                 {
                     Folder = folder,
-                    Drive = ((IEnumerable<ClientDrive>)result).FirstOrDefault<ClientDrive>((Func<ClientDrive, bool>)(drive => MapDriveServiceHelper.EqualsUrl(folder.Url, drive.UncPath)))
+                    Drive = result.FirstOrDefault<ClientDrive>(drive => MapDriveServiceHelper.EqualsUrl(folder.Url, drive.UncPath))
                 }).Where(x =>
                 {
                     if (x.Drive != null)
@@ -185,7 +185,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
                 // Folders with no mapped drive at all. The query is lazy and reads result when the
                 // loop below enumerates it, so it sees the result as it stands after the stale
                 // drives are removed.
-                IEnumerable<UserDrive> userDrives = ((IEnumerable<UserDrive>)cloudFolders).Where<UserDrive>((Func<UserDrive, bool>)(folder => !((IEnumerable<ClientDrive>)result).Any<ClientDrive>((Func<ClientDrive, bool>)(drive => MapDriveServiceHelper.EqualsUrl(drive.UncPath, folder.Url)))));
+                IEnumerable<UserDrive> userDrives = cloudFolders.Where<UserDrive>(folder => !result.Any<ClientDrive>(drive => MapDriveServiceHelper.EqualsUrl(drive.UncPath, folder.Url)));
                 foreach (ClientDrive clientDrive in array)
                 {
                     try
@@ -236,7 +236,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
                         // A drive is moved only if the requested letter is neither in result nor
                         // held by any system drive; otherwise it stays on its current letter and
                         // no error is raised.
-                        if (!((IEnumerable<string>)((IEnumerable<string>)result.Select<ClientDrive, string>((Func<ClientDrive, string>)(x => MapDriveServiceHelper.NormalDriveLetter(x.Letter))).Union<string>(((IEnumerable<DriveInfo>)DriveInfo.GetDrives()).Select<DriveInfo, string>((Func<DriveInfo, string>)(x => MapDriveServiceHelper.NormalDriveLetter(x.Name)))).Distinct<string>()).ToArray<string>()).Contains<string>(moved.Folder.DriveLetter))
+                        if (!result.Select<ClientDrive, string>(x => MapDriveServiceHelper.NormalDriveLetter(x.Letter)).Union<string>(DriveInfo.GetDrives().Select<DriveInfo, string>(x => MapDriveServiceHelper.NormalDriveLetter(x.Name))).Distinct<string>().ToArray<string>().Contains<string>(moved.Folder.DriveLetter))
                         {
                             // Unmap, then map, with no rollback: if MapDrive throws, the folder is
                             // left unmapped until the next run finds it among the new folders.
@@ -266,7 +266,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
             // The out-of-letters error is raised only when nothing else failed, so an earlier
             // exception is rethrown in its place.
             if (lastException == null && outOfDriveLetters.Count > 0)
-                lastException = new Exception(string.Format(Resources.AllDrivesOccupiedError, (object)string.Join(", ", (IEnumerable<string>)outOfDriveLetters)));
+                lastException = new Exception(string.Format(Resources.AllDrivesOccupiedError, string.Join(", ", outOfDriveLetters)));
             return result.ToArray();
         }
 
@@ -275,24 +275,24 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
             try
             {
                 string normalDriveLetter = MapDriveServiceHelper.NormalDriveLetter(folder.DriveLetter);
-                IEnumerable<string> enumerable = ((IEnumerable<DriveInfo>)DriveInfo.GetDrives()).Select<DriveInfo, string>((Func<DriveInfo, string>)(x => MapDriveServiceHelper.NormalDriveLetter(x.Name)));
-                Log.Error("SystemDrives: " + JsonConvert.SerializeObject((object)enumerable));
+                IEnumerable<string> enumerable = DriveInfo.GetDrives().Select<DriveInfo, string>(x => MapDriveServiceHelper.NormalDriveLetter(x.Name));
+                Log.Error("SystemDrives: " + JsonConvert.SerializeObject(enumerable));
                 // Letters that count as taken: every drive in the working list plus every drive
                 // Windows reports, mapped or local.
-                string[] array = ((IEnumerable<string>)mappedDrives.Select<ClientDrive, string>((Func<ClientDrive, string>)(x => MapDriveServiceHelper.NormalDriveLetter(x.Letter))).Union<string>((IEnumerable<string>)enumerable).Distinct<string>()).ToArray<string>();
+                string[] array = mappedDrives.Select<ClientDrive, string>(x => MapDriveServiceHelper.NormalDriveLetter(x.Letter)).Union<string>(enumerable).Distinct<string>().ToArray<string>();
                 // The requested letter is kept when free. Otherwise the highest free letter from D
                 // to Z is chosen; for example, with D, E, Y and Z taken, X is returned. A, B and C
                 // are never chosen.
-                if (((IEnumerable<string>)array).Contains<string>(normalDriveLetter))
+                if (array.Contains<string>(normalDriveLetter))
                 {
                     List<string> source = new List<string>();
                     for (char ch = 'D'; ch <= 'Z'; ++ch)
                         source.Add(ch.ToString());
                     // LastOrDefault gives null when every letter from D to Z is taken; callers
                     // check with IsNullOrEmpty.
-                    normalDriveLetter = ((IEnumerable<string>)((IEnumerable<string>)source).Except<string>((IEnumerable<string>)array)).LastOrDefault<string>();
+                    normalDriveLetter = source.Except<string>(array).LastOrDefault<string>();
                     if (string.IsNullOrEmpty(normalDriveLetter))
-                        this.Log.Error(string.Format("There are no free letters for shared folder {0} - {1}", (object)normalDriveLetter, (object)folder.Url));
+                        this.Log.Error(string.Format("There are no free letters for shared folder {0} - {1}", normalDriveLetter, folder.Url));
                 }
                 return normalDriveLetter;
             }
@@ -312,7 +312,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
         {
             try
             {
-                this.Log.Info(string.Format("MapDrive ('{0}', '{1}', '{2}', '{3}') started", (object)driveType, (object)driveName, (object)url, (object)credentials.Username));
+                this.Log.Info(string.Format("MapDrive ('{0}', '{1}', '{2}', '{3}') started", driveType, driveName, url, credentials.Username));
                 NetResource lpNetResource = new NetResource()
                 {
                     dwType = 1U,
@@ -331,9 +331,9 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
                 {
                     this.Log.Warn("MapDrive: Error 1219 (credential conflict) for " + url + ". Clearing and retrying.");
                     int num2 = WNetCancelConnection2(url, 0, true);
-                    this.Log.Info(string.Format("WNetCancelConnection2('{0}') returned {1}", (object)url, (object)num2));
+                    this.Log.Info(string.Format("WNetCancelConnection2('{0}') returned {1}", url, num2));
                     num2 = WNetCancelConnection2(driveName + ":", 0, true);
-                    this.Log.Info(string.Format("WNetCancelConnection2('{0}:') returned {1}", (object)driveName, (object)num2));
+                    this.Log.Info(string.Format("WNetCancelConnection2('{0}:') returned {1}", driveName, num2));
                     num = WNetAddConnection2(ref lpNetResource, credentials.Password, credentials.Username, 0U);
                 }
                 if (num == 0U)
@@ -345,7 +345,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
                     this.Log.Info("Drive " + lpNetResource.lpLocalName + " is now connected to " + lpNetResource.lpRemoteName);
                 }
                 else
-                    throw new Exception(string.Format(Resources.MappingFailedErrorCodeFormat, (object)num));
+                    throw new Exception(string.Format(Resources.MappingFailedErrorCodeFormat, num));
             }
             catch (Exception ex)
             {
@@ -358,7 +358,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
         {
             try
             {
-                this.Log.Info(string.Format("UnmapDrive ('{0}', '{1}', '{2}') started", (object)driveType, (object)driveName, (object)url));
+                this.Log.Info(string.Format("UnmapDrive ('{0}', '{1}', '{2}') started", driveType, driveName, url));
                 // WNetCancelConnection2 needs the "X:" form; both "X" and "X:" are accepted here.
                 string name = driveName.Last<char>() == ':' ? driveName : driveName + ":";
                 int num = WNetCancelConnection2(name, 0, true);
@@ -367,7 +367,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
                 // unmapped.
                 if (num != 0)
                 {
-                    this.Log.Warn(string.Format("WNetCancelConnection2('{0}') returned error {1}", (object)name, (object)num));
+                    this.Log.Warn(string.Format("WNetCancelConnection2('{0}') returned error {1}", name, num));
                 }
                 Singleton<MapDriveCahceService>.Inst.DeleteMappedDrive(driveType, url);
                 Singleton<MapDriveCahceService>.Inst.RemoveObsolete(driveName);
@@ -391,7 +391,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
                 // exclusion setting. Including cached hosts lets drives from folders the server no
                 // longer returns still be found and unmapped. A cached or returned URL that is not
                 // absolute makes new Uri throw, and the whole call fails.
-                string[] array = ((IEnumerable<string>)((IEnumerable<string>)((IEnumerable<string>)((IEnumerable<string>)((IEnumerable<UserDrive>)(userDrives.CloudFoldersDrives ?? Array.Empty<UserDrive>())).Select<UserDrive, string>((Func<UserDrive, string>)(x => x.Url)).Union<string>(((IEnumerable<UserDrive>)Singleton<MapDriveCahceService>.Inst.GetMappedDrives(ClientDriveType.CloudFolder)).Select<UserDrive, string>((Func<UserDrive, string>)(x => x.Url))).Distinct<string>()).Select<string, string>((Func<string, string>)(x => new Uri(x).Host)).Union<string>((IEnumerable<string>)(SettingsHelper.Get<string[]>((ICommonSettings)CommonSettings.Inst, CommonSettingKeys.ExcludedCloudFoldersProviders) ?? new string[0]))).Select<string, string>((Func<string, string>)(x => MapDriveServiceHelper.NormalUrl(x)))).Distinct<string>()).ToArray<string>();
+                string[] array = (userDrives.CloudFoldersDrives ?? Array.Empty<UserDrive>()).Select<UserDrive, string>(x => x.Url).Union<string>(Singleton<MapDriveCahceService>.Inst.GetMappedDrives(ClientDriveType.CloudFolder).Select<UserDrive, string>(x => x.Url)).Distinct<string>().Select<string, string>(x => new Uri(x).Host).Union<string>(SettingsHelper.Get<string[]>(CommonSettings.Inst, CommonSettingKeys.ExcludedCloudFoldersProviders) ?? new string[0]).Select<string, string>(x => MapDriveServiceHelper.NormalUrl(x)).Distinct<string>().ToArray<string>();
                 this.Log.Info("CloudFoldersProviders: " + string.Join(", ", array));
                 List<ClientDrive> clientDriveList = new List<ClientDrive>();
                 using (ManagementObjectSearcher brilalinLogicalDiskSearcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_MappedLogicalDisk"))
@@ -407,7 +407,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
                         }
                     }
                 }
-                this.Log.Info("GetMappedLogicalDisks: " + JsonConvert.SerializeObject((object)clientDriveList));
+                this.Log.Info("GetMappedLogicalDisks: " + JsonConvert.SerializeObject(clientDriveList));
                 return clientDriveList.ToArray();
             }
             catch (Exception ex)
@@ -442,7 +442,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
                     this.Log.Info("GetCloudFolders: result is null");
                     return result;
                 }
-                this.Log.Info("GetCloudFolders: " + JsonConvert.SerializeObject((object)fromApi));
+                this.Log.Info("GetCloudFolders: " + JsonConvert.SerializeObject(fromApi));
                 // These errors throw, so the caller never goes on to unmap drives because of a
                 // reply that is incomplete or unauthorized.
                 if ((fromApi.Error & UserDrivesError.NetworkError) == UserDrivesError.NetworkError)
