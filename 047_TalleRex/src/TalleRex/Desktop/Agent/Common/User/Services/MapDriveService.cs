@@ -322,21 +322,21 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
                 };
                 // dwType 1 asks for a disk resource. A null provider lets Windows choose the
                 // network provider.
-                uint num = WNetAddConnection2(ref lpNetResource, credentials.Password, credentials.Username, 0U);
+                uint addResult = WNetAddConnection2(ref lpNetResource, credentials.Password, credentials.Username, 0U);
                 // 1219 is ERROR_SESSION_CREDENTIAL_CONFLICT: a connection to the same server
                 // already exists under other credentials. Both the UNC connection and the letter
                 // are force-cancelled, then the add is tried once more. The return codes of the
                 // cancels are only logged.
-                if (num == 1219U)
+                if (addResult == ERROR_SESSION_CREDENTIAL_CONFLICT)
                 {
                     this.Log.Warn("MapDrive: Error 1219 (credential conflict) for " + url + ". Clearing and retrying.");
-                    int num2 = WNetCancelConnection2(url, 0, true);
-                    this.Log.Info(string.Format("WNetCancelConnection2('{0}') returned {1}", url, num2));
-                    num2 = WNetCancelConnection2(driveName + ":", 0, true);
-                    this.Log.Info(string.Format("WNetCancelConnection2('{0}:') returned {1}", driveName, num2));
-                    num = WNetAddConnection2(ref lpNetResource, credentials.Password, credentials.Username, 0U);
+                    int cancelResult = WNetCancelConnection2(url, 0, true);
+                    this.Log.Info(string.Format("WNetCancelConnection2('{0}') returned {1}", url, cancelResult));
+                    cancelResult = WNetCancelConnection2(driveName + ":", 0, true);
+                    this.Log.Info(string.Format("WNetCancelConnection2('{0}:') returned {1}", driveName, cancelResult));
+                    addResult = WNetAddConnection2(ref lpNetResource, credentials.Password, credentials.Username, 0U);
                 }
-                if (num == 0U)
+                if (addResult == 0U)
                 {
                     // The cache and the trusted-locations list are updated only after Windows
                     // accepts the mapping, so a failed map leaves no record behind.
@@ -345,7 +345,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
                     this.Log.Info("Drive " + lpNetResource.lpLocalName + " is now connected to " + lpNetResource.lpRemoteName);
                 }
                 else
-                    throw new Exception(string.Format(Resources.MappingFailedErrorCodeFormat, num));
+                    throw new Exception(string.Format(Resources.MappingFailedErrorCodeFormat, addResult));
             }
             catch (Exception ex)
             {
@@ -361,13 +361,13 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
                 this.Log.Info(string.Format("UnmapDrive ('{0}', '{1}', '{2}') started", driveType, driveName, url));
                 // WNetCancelConnection2 needs the "X:" form; both "X" and "X:" are accepted here.
                 string name = driveName.Last<char>() == ':' ? driveName : driveName + ":";
-                int num = WNetCancelConnection2(name, 0, true);
+                int cancelResult = WNetCancelConnection2(name, 0, true);
                 // A failed cancel is only logged. The cache and trusted-location entries are
                 // removed anyway, and callers drop the drive from their list as if it were
                 // unmapped.
-                if (num != 0)
+                if (cancelResult != 0)
                 {
-                    this.Log.Warn(string.Format("WNetCancelConnection2('{0}') returned error {1}", name, num));
+                    this.Log.Warn(string.Format("WNetCancelConnection2('{0}') returned error {1}", name, cancelResult));
                 }
                 Singleton<MapDriveCahceService>.Inst.DeleteMappedDrive(driveType, url);
                 Singleton<MapDriveCahceService>.Inst.RemoveObsolete(driveName);
