@@ -410,7 +410,7 @@ namespace TalleRex.Desktop.Agent.Common.Helpers
         /// <param name="passwordNeverExpires">свойство</param>
         private static void SetUserPasswordNeverExpires(DirectoryEntry user, bool passwordNeverExpires)
         {
-            int val;
+            int flags;
 
             // When UserAccountControl has no value the flags are left as they are, and the caller
             // still commits its other changes.
@@ -418,7 +418,7 @@ namespace TalleRex.Desktop.Agent.Common.Helpers
             {
                 if (user.Properties["UserAccountControl"].Value != null)
                 {
-                    val = (int)user.Properties["UserAccountControl"].Value;
+                    flags = (int)user.Properties["UserAccountControl"].Value;
                 }
                 else
                 {
@@ -434,11 +434,11 @@ namespace TalleRex.Desktop.Agent.Common.Helpers
             {
                 // Sets bit 0x10000 and keeps every other flag, so 0x200 becomes 0x10200; the
                 // branch below turns 0x10200 back into 0x200.
-                user.Properties["UserAccountControl"].Value = val | 0x10000;
+                user.Properties["UserAccountControl"].Value = flags | 0x10000;
             }
             else
             {
-                user.Properties["UserAccountControl"].Value = val & ~0x10000;
+                user.Properties["UserAccountControl"].Value = flags & ~0x10000;
             }
         }
 
@@ -488,7 +488,7 @@ namespace TalleRex.Desktop.Agent.Common.Helpers
         /// <returns>свойство</returns>
         private static bool GetUserMustChangePassword(DirectoryEntry user)
         {
-            long val;
+            long pwdLastSetValue;
 
             if (user.Properties["pwdLastSet"] != null)
             {
@@ -496,7 +496,7 @@ namespace TalleRex.Desktop.Agent.Common.Helpers
                 {
                     // pwdLastSet comes back as a COM large integer rather than a long, so its
                     // halves are read by reflection.
-                    val = ConvertADSLargeIntegerToInt64(user.Properties["pwdLastSet"].Value);
+                    pwdLastSetValue = ConvertADSLargeIntegerToInt64(user.Properties["pwdLastSet"].Value);
                 }
                 else
                 {
@@ -508,13 +508,13 @@ namespace TalleRex.Desktop.Agent.Common.Helpers
                 return false;
             }
 
-            int val2;
+            int flags;
 
             if (user.Properties["UserAccountControl"] != null)
             {
                 if (user.Properties["UserAccountControl"].Value != null)
                 {
-                    val2 = (int)user.Properties["UserAccountControl"].Value;
+                    flags = (int)user.Properties["UserAccountControl"].Value;
                 }
                 else
                 {
@@ -528,7 +528,7 @@ namespace TalleRex.Desktop.Agent.Common.Helpers
 
             // Must-change is reported only when pwdLastSet is zero and the never-expires bit
             // 0x10000 is clear; with that bit set the result is false even if pwdLastSet is zero.
-            return val == 0 && (val2 & 0x10000) == 0;
+            return pwdLastSetValue == 0 && (flags & 0x10000) == 0;
         }
 
         /// <summary>
@@ -538,13 +538,13 @@ namespace TalleRex.Desktop.Agent.Common.Helpers
         /// <returns>свойство</returns>
         private static bool GetUserPasswordNeverExpires(DirectoryEntry user)
         {
-            int val;
+            int flags;
 
             if (user.Properties["UserAccountControl"] != null)
             {
                 if (user.Properties["UserAccountControl"].Value != null)
                 {
-                    val = (int)user.Properties["UserAccountControl"].Value;
+                    flags = (int)user.Properties["UserAccountControl"].Value;
                 }
                 else
                 {
@@ -557,7 +557,7 @@ namespace TalleRex.Desktop.Agent.Common.Helpers
             }
 
             // Reads the same bit that SetUserPasswordNeverExpires writes.
-            return (val & 0x10000) == 0x10000;
+            return (flags & 0x10000) == 0x10000;
         }
 
         private static long ConvertADSLargeIntegerToInt64(object adsLargeInteger)
