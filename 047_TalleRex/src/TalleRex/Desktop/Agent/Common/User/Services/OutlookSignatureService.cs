@@ -98,12 +98,12 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
                 var RecreateEmailProfileOutlookNeeded = false;
                 // UTF-8 without a byte order mark, so the written bytes match what
                 // IsEmailSignatureUpdated decodes on the next run.
-                var uTF8 = new UTF8Encoding(false);
+                var utf8WithoutBom = new UTF8Encoding(false);
 
                 if (htmlSignature != null && IsEmailSignatureUpdated(htmlSignature, htmlFile))
                 {
                     Log.Info("Update html signature: " + htmlFile);
-                    File.WriteAllText(htmlFile, htmlSignature, uTF8);
+                    File.WriteAllText(htmlFile, htmlSignature, utf8WithoutBom);
                     RecreateEmailProfileOutlookNeeded = true;
                 }
 
@@ -111,7 +111,7 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
                 if (textSignature != null && IsEmailSignatureUpdated(textSignature, textFile))
                 {
                     Log.Info("Update text signature: " + textFile);
-                    File.WriteAllText(textFile, textSignature, uTF8);
+                    File.WriteAllText(textFile, textSignature, utf8WithoutBom);
                     RecreateEmailProfileOutlookNeeded = true;
                 }
 
