@@ -106,8 +106,7 @@ namespace TalleRex.SbrAgent
         {
             // The cast throws when the member's value is not a T; a null value gives null for
             // reference types.
-            var result = (T)obj.Members[name].Value;
-            return result;
+            return (T)obj.Members[name].Value;
         }
 
         public static string GetString(PSObject obj, string name, string defaultValue = "")
@@ -123,8 +122,7 @@ namespace TalleRex.SbrAgent
         {
             // Convert.ToBoolean maps null to false, so a connector with no Enabled value counts as
             // disabled.
-            var result = Convert.ToBoolean(obj.Members[name].Value);
-            return result;
+            return Convert.ToBoolean(obj.Members[name].Value);
         }
 
         /// <summary>

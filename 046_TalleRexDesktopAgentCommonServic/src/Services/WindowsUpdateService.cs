@@ -57,8 +57,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
             {
                 // validOnly is true, so only certificates whose chain validates are returned. An
                 // untrusted match is not found and so is not deleted.
-                var x509Certificate2Collection = x509Store.Certificates.Find(x509FindType, serialNumber, true);
-                return x509Certificate2Collection;
+                return x509Store.Certificates.Find(x509FindType, serialNumber, true);
             }
             finally
             { 

@@ -70,8 +70,7 @@ namespace TalleRex.Desktop.Agent.Common.Helpers
 
             // Last() throws InvalidOperationException when every letter from D to Z is taken.
             // Example: with C, D and E in use and newLetters {Z}, the result is "Y".
-            var lastDriveLetter = letters.Except(driveLetters).Last().ToString(CultureInfo.InvariantCulture);
-            return lastDriveLetter;
+            return letters.Except(driveLetters).Last().ToString(CultureInfo.InvariantCulture);
         }
 
         internal static List<RootFolderModel> GetCloudFolders(string username, string password)
