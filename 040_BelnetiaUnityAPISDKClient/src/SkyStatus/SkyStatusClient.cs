@@ -553,7 +553,7 @@ namespace Belnetia.UnityAPI.SDK.Client.SkyStatus
             if (value is DateTime?)
             {
                 // always UTC
-                var tmp = (DateTime?)(value as DateTime?);
+                var tmp = value as DateTime?;
                 DateTime toConvert = tmp.Value;
                 // A local time is converted to UTC before formatting. For example, 10:00 at +02:00
                 // becomes "2020-01-01T08:00:00.0000000Z", and the colons are then percent-encoded.

@@ -253,7 +253,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
                 // The scheduled day and time are kept only in AutoDownloadAndSchedule mode. In
                 // every other mode, or when no value is given, 0 is written.
                 Singleton<RegistryService>.Inst.SetHklmKey(AutoUpdateRegistryPath, "ScheduledInstallDay", settings.ScheduledInstallDay.HasValue && settings.AuOptions == WindowsUpdateOptions.AutomaticallyDownloadAndInstall ? (int)settings.ScheduledInstallDay.Value : 0, RegistryValueKind.DWord);
-                Singleton<RegistryService>.Inst.SetHklmKey(AutoUpdateRegistryPath, "ScheduledInstallTime", settings.ScheduledInstallTime.HasValue && settings.AuOptions == WindowsUpdateOptions.AutomaticallyDownloadAndInstall ? (int)settings.ScheduledInstallTime.Value : 0, RegistryValueKind.DWord);
+                Singleton<RegistryService>.Inst.SetHklmKey(AutoUpdateRegistryPath, "ScheduledInstallTime", settings.ScheduledInstallTime.HasValue && settings.AuOptions == WindowsUpdateOptions.AutomaticallyDownloadAndInstall ? settings.ScheduledInstallTime.Value : 0, RegistryValueKind.DWord);
 
                 // A given NoAutoRebootWithLoggedOnUsers value is honoured only in
                 // AutoDownloadAndSchedule mode. In every other case 1 is written.

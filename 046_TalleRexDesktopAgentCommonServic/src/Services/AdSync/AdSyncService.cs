@@ -899,7 +899,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services.AdSync
 
             // The value is high * 2^32 + low, with low taken as signed. For example, high 1 and
             // low 5 give 4294967301.
-            return (long)highPart * (long)0x100000000 + (long)lowPart;
+            return (long)highPart * 0x100000000 + (long)lowPart;
         }
 
         private class ConnectResult

@@ -38,12 +38,12 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
                         // the first yields no path.
                         var keyName = @"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\OUTLOOK.EXE";
                         var keyName2 = @"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\App Paths\OUTLOOK.EXE";
-                        var path = Registry.LocalMachine.OpenSubKey(keyName)?.GetValue(string.Empty, (object)string.Empty).ToString();
+                        var path = Registry.LocalMachine.OpenSubKey(keyName)?.GetValue(string.Empty, string.Empty).ToString();
 
                         if (string.IsNullOrEmpty(path))
                         {
                             path = Registry.LocalMachine.OpenSubKey(keyName2)
-                                ?.GetValue(string.Empty, (object)string.Empty).ToString();
+                                ?.GetValue(string.Empty, string.Empty).ToString();
                         }
 
                         // The registry path is used only if the file still exists, so a stale App
