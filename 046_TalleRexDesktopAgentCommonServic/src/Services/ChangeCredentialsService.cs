@@ -16,7 +16,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
     /// </summary>
     public class ChangeCredentialsService : Singleton<ChangeCredentialsService>
     {
-        private static readonly ConcurrentDictionary<string, Tuple<ChangeCredentialsCommand, AutoResetEvent>> _dic = new ConcurrentDictionary<string, Tuple<ChangeCredentialsCommand, AutoResetEvent>>();
+        private static readonly ConcurrentDictionary<string, Tuple<ChangeCredentialsCommand, AutoResetEvent>> _pendingChanges = new ConcurrentDictionary<string, Tuple<ChangeCredentialsCommand, AutoResetEvent>>();
 
         public void ChangeCredentials( ChangeCredentialsCommand cmd )
         {
@@ -25,7 +25,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
                 Log.Info( "ChangeCredentials - UserName: " + cmd.UserName + "." );
                 // The key is the lowercased user name. A repeat request swaps in the new command
                 // but keeps the existing event, so every waiter is released by the same pickup.
-                _dic.AddOrUpdate( cmd.UserName.ToLower(), userName => new Tuple<ChangeCredentialsCommand, AutoResetEvent>( cmd, new AutoResetEvent( false ) ), ( userName, item ) => new Tuple<ChangeCredentialsCommand, AutoResetEvent>( cmd, item.Item2 ) );
+                _pendingChanges.AddOrUpdate( cmd.UserName.ToLower(), userName => new Tuple<ChangeCredentialsCommand, AutoResetEvent>( cmd, new AutoResetEvent( false ) ), ( userName, item ) => new Tuple<ChangeCredentialsCommand, AutoResetEvent>( cmd, item.Item2 ) );
 
                 foreach ( var process in ProcessService.Inst.GetProcessesByName( ConfigurationManager.AppSettings["ConfigurationProcessName"] ) )
                 {
@@ -42,19 +42,19 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
                     }
                 }
 
-                if ( _dic.TryGetValue( cmd.UserName.ToLower(), out var val ) )
+                if ( _pendingChanges.TryGetValue( cmd.UserName.ToLower(), out var pending ) )
                 {
                     try
                     {
                         // This waits with no timeout. If no configuration process ever collects
                         // the entry, the call never returns.
-                        val.Item2.WaitOne();
+                        pending.Item2.WaitOne();
                     }
                     finally
                     {
                         // The waiter sets the shared event again after waking, so the next waiter
                         // on the same user is released by the same pickup.
-                        val.Item2.Set();
+                        pending.Item2.Set();
                     }
                 }
             }
@@ -75,11 +75,11 @@ namespace TalleRex.Desktop.Agent.Common.Service.Services
                 Log.Info( "GetCredentialsForChange - UserName: " + username + "." );
                 // Removing the entry ensures the credentials are handed out at most once. Setting
                 // the event then releases the waiting ChangeCredentials call.
-                if ( _dic.TryRemove( username.ToLower(), out var val ) )
+                if ( _pendingChanges.TryRemove( username.ToLower(), out var pending ) )
                 {
                     Log.Info( "GetCredentialsForChange - found." );
-                    val.Item2.Set();
-                    return new CredentialModel( val.Item1.UserName, val.Item1.Password );
+                    pending.Item2.Set();
+                    return new CredentialModel( pending.Item1.UserName, pending.Item1.Password );
                 }
                 Log.Info( "GetCredentialsForChange - not found." );
                 return null;
