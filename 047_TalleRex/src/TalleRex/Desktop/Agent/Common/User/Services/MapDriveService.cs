@@ -68,17 +68,17 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
                 else
                 {
                     CredentialModel credentials = UserSettingsHelper.GetCredentials(UserSettings.Inst, UserSettingKeys.TalleRexCredentias);
-                    UserDrivesResult cloudFolders1 = this.GetCloudFolders(credentials);
-                    ClientDrive[] clientDriveArray = this.GetMappedLogicalDisks(cloudFolders1);
+                    UserDrivesResult cloudFolders = this.GetCloudFolders(credentials);
+                    ClientDrive[] clientDriveArray = this.GetMappedLogicalDisks(cloudFolders);
                     // A server error leaves the drives untouched, so an outage does not unmap
                     // folders the user still has.
-                    if ((cloudFolders1.Error & UserDrivesError.InternalErrorCloudFolders) != UserDrivesError.InternalErrorCloudFolders)
+                    if ((cloudFolders.Error & UserDrivesError.InternalErrorCloudFolders) != UserDrivesError.InternalErrorCloudFolders)
                     {
                         // Remap first unmaps every cloud-folder drive, then maps again from an
                         // empty set. A drive that failed to unmap stays in the list and counts as
                         // mapped.
-                        ClientDrive[] cloudFolders2 = this.TryUnmap(ClientDriveType.CloudFolder, clientDriveArray, ref lastException);
-                        this.TryMergeDrives(ClientDriveType.CloudFolder, credentials, cloudFolders1.CloudFoldersDrives, cloudFolders2, ref lastException);
+                        ClientDrive[] remainingDrives = this.TryUnmap(ClientDriveType.CloudFolder, clientDriveArray, ref lastException);
+                        this.TryMergeDrives(ClientDriveType.CloudFolder, credentials, cloudFolders.CloudFoldersDrives, remainingDrives, ref lastException);
                     }
                 }
             }
