@@ -249,11 +249,11 @@ namespace TalleRex.Desktop.Agent.Common.Service.Model
                             {
                                 using (ManagementObjectCollection resultsVideoAdapter = getVideoAdapter.Get())
                                 {
-                                    foreach (ManagementObject info1 in resultsVideoAdapter)
+                                    foreach (ManagementObject videoAdapter in resultsVideoAdapter)
                                     {
-                                        using (info1)
+                                        using (videoAdapter)
                                         {
-                                            deviceInfoMonitor.VideoAdapterName = info1.Properties["Name"].Value?.ToString();
+                                            deviceInfoMonitor.VideoAdapterName = videoAdapter.Properties["Name"].Value?.ToString();
                                             break;
                                         }
                                     }
@@ -923,9 +923,9 @@ namespace TalleRex.Desktop.Agent.Common.Service.Model
                 {
                     using (ManagementObjectCollection results = searcher.Get())
                     {
-                        foreach (ManagementObject result1 in results)
+                        foreach (ManagementObject activation in results)
                         {
-                            var val = result1.Properties["ActivationRequired"].Value;
+                            var val = activation.Properties["ActivationRequired"].Value;
 
                             if (val != null && int.TryParse(val.ToString(), out var activationRequired))
                             {
