@@ -153,7 +153,7 @@ namespace Belnetia.UnityAPI.SDK.Client
 
         internal UnityAPISDKCredentials CopyCredentials(UnityAPISDKCredentials source)
         {
-            var copiedCredentials = UnityAPISDKCredentials.CreateFromCredentials(
+            return UnityAPISDKCredentials.CreateFromCredentials(
                 source.AuthServerBaseUri,
                 source.ApiServerBaseUri,
                 source.ClientId,
@@ -164,8 +164,6 @@ namespace Belnetia.UnityAPI.SDK.Client
                 source.Scopes,
                 source.UserAgentInformation
             );
-
-            return copiedCredentials;
         }
 
         /// <summary>

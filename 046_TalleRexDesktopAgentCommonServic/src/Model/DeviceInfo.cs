@@ -1528,14 +1528,12 @@ namespace TalleRex.Desktop.Agent.Common.Service.Model
                     isInDomain = false;
                 }
 
-                var result = new DeviceInfo_Firewall
+                return new DeviceInfo_Firewall
                 {
                     IsDomainNetworksEnabled = isInDomain ? (bool?)firewallPolicy[NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_DOMAIN] : null,
                     IsHomeOrWorkNetworksEnabled = firewallPolicy[NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PRIVATE],
                     IsPublicNetworksEnabled = firewallPolicy[NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PUBLIC]
                 };
-
-                return result;
             }
             catch (Exception exc)
             {

@@ -36,9 +36,7 @@ namespace TalleRex.Desktop.Agent.Common.Helpers
                 var context = new PrincipalContext(ContextType.Domain, domainName);
                 // A wrong password returns false without an exception; only failures such as an
                 // unreachable domain reach the catch block.
-                var result = context.ValidateCredentials(username, password);
-
-                return result;
+                return context.ValidateCredentials(username, password);
             }
             catch (Exception e)
             {

@@ -427,11 +427,10 @@ namespace TalleRex.Desktop.Agent.Common.User.Services
             // password are null.
             CredentialModel credential = withCredential ? UserSettingsHelper.GetCredentials(UserSettings.Inst, UserSettingKeys.TalleRexCredentias) : null;
 
-            UriCredentialModel uriCredential = new UriCredentialModel(
+            return new UriCredentialModel(
                 GetApiFromRegistry(),
                 credential?.Username,
                 credential?.Password);
-            return uriCredential;
         }
 
         public UserRemoteAppsResult GetUserRemoteApps(GetUserRemoteAppsRequest request = null)
