@@ -19,7 +19,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Setting
             get
             {
                 var value = AzureIoTService.Inst.GetReportedProperty(GetReportedPropertyName(key));
-                if (IsEncyrpted(key)) 
+                if (IsEncrypted(key)) 
                 {
                     value = CryptoService.Inst.Decrypt(value);
                 }
@@ -28,7 +28,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Setting
             }
             set
             {
-                if (IsEncyrpted(key))
+                if (IsEncrypted(key))
                 {
                     value = CryptoService.Inst.Encrypt(value);
                 }
@@ -55,7 +55,7 @@ namespace TalleRex.Desktop.Agent.Common.Service.Setting
         /// Looks up the enum member by name; First() throws if the key is not a named member, such
         /// as a combined or cast value.
         /// </summary>
-        private static bool IsEncyrpted(T key)
+        private static bool IsEncrypted(T key)
         {
             return typeof(T).GetMember(key.ToString()).First().GetCustomAttribute<EncryptedAttribute>() != null;
         }
