@@ -1,8 +1,0 @@
-using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
-
-namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
-{
-    public partial class ConnectWiseSyncTaskLogic : IConnectWiseSyncTaskLogic
-    {
-    }
-}

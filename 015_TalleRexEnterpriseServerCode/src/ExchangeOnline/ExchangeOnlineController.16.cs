@@ -1,5 +1,0 @@
-namespace TalleRex.EnterpriseServer.Code.ExchangeOnline;
-
-public partial class ExchangeOnlineController : IExchangeOnlineController
-{
-}
