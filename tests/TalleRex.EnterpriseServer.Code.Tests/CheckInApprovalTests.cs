@@ -14,7 +14,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
         {
             using var db = new EnterpriseServerContext(databaseServerFetcher: () => "Server=localhost;Database=EnterpriseServer;User ID=es;Password=es;TrustServerCertificate=true");
 
-            // As CheckInApprovalService.3 reads the owners of the head requests it mails about.
+            // As CheckInApprovalService.BulkAndOvertimeMails reads the owners of the head requests it mails about.
             var sql = db.CheckInApprovalRequests
                 .Include(x => x.Account)
                 .ThenInclude(x => x.Users)
@@ -34,7 +34,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
         {
             using var db = new EnterpriseServerContext(databaseServerFetcher: () => "Server=localhost;Database=EnterpriseServer;User ID=es;Password=es;TrustServerCertificate=true");
 
-            // As CheckInApprovalService.3 reads the managers of the head requests' accounts.
+            // As CheckInApprovalService.BulkAndOvertimeMails reads the managers of the head requests' accounts.
             var sql = db.AccountUsersDecrypted
                 .Where(x => db.CheckInApprovalRequests.Where(y => new[] { 7 }.Contains(y.Id) && y.AccountId != null).Select(y => y.AccountId!.Value).Contains(x.AccountId) && x.UserId != 3)
                 .GroupBy(x => new { x.UserId, x.Email, x.Language }, (key, grp) => new { key.UserId, Email = EnterpriseServerContext.CYNEDEXDecryptString(key.Email) })

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    // The bulk approval mails' mailer (CheckInApprovalService.3): the stored template rendered from the param sets.
+    // The bulk approval mails' mailer (CheckInApprovalService.BulkAndOvertimeMails): the stored template rendered from the param sets.
     public class TemplateMailerTests
     {
         [Fact]

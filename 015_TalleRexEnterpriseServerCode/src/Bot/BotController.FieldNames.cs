@@ -17,7 +17,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot;
 
 /// <summary>
 /// The names under which BotController's parts read the constructor's fields (BotController.cs): short
-/// names in the order .cs declares them, and the parameter names BotController.6 used.
+/// names in the order .cs declares them, and the parameter names BotController.SignInAndHuntingReports used.
 /// </summary>
 public partial class BotController
 {

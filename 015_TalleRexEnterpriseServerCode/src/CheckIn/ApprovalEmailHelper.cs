@@ -10,7 +10,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 namespace TalleRex.EnterpriseServer.Code.CheckIn;
 
 /// <summary>
-/// The bulk approval mails' entry lists (CheckInApprovalService.3): per head request one entry of its employee (the
+/// The bulk approval mails' entry lists (CheckInApprovalService.BulkAndOvertimeMails): per head request one entry of its employee (the
 /// account of its check-ins) with the hours and the check-ins, IsApproved when every head request is approved, and the
 /// param set's sender (the acting user) under the name the template reads. Texts are HTML-encoded here, as the lists'
 /// members are not encoded by the mailer.

@@ -4,7 +4,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn;
 
-// The constructor's fields under the names CheckInApprovalService.16 reads them.
+// The constructor's fields under the names CheckInApprovalService.ApprovalRequestDetail reads them.
 public partial class CheckInApprovalService
 {
     private IDbContextFactory pja => _dbContext;

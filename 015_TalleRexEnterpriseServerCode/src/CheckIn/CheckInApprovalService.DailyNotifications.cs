@@ -13,7 +13,7 @@ using TalleRex.EnterpriseServer.Code.Tasks;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn;
 
-// The helpers CheckInApprovalService.2's two daily notifications call.
+// The helpers CheckInApprovalService.HeadRequestsAndDailyMails's two daily notifications call.
 public partial class CheckInApprovalService
 {
     /// <summary>The organization's time zone: no 018 column holds one, so none is known and dates stay as stored (UTC).</summary>

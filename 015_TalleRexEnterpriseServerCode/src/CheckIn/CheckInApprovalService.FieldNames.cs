@@ -3,7 +3,7 @@ using TalleRex.EnterpriseServer.Code.Data;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn;
 
-// The constructor's fields under the names CheckInApprovalService.14 reads them.
+// The constructor's fields under the names CheckInApprovalService.SupervisorApprove reads them.
 public partial class CheckInApprovalService
 {
     private IDbContextFactory _dbFactory => _dbContext;

@@ -121,7 +121,7 @@ public partial class CheckInApprovalService : ICheckInApprovalService
         };
     }
 
-    // Another copy of this member; the fuller one in CheckInApprovalService.16.cs is built (one copy of each member).
+    // Another copy of this member; the fuller one in CheckInApprovalService.ApprovalRequestDetail.cs is built (one copy of each member).
 #if CHECKIN_APPROVAL_OTHER_COPIES
     public async Task<CheckInApprovalRequestDetail> GetApprovalRequestDetailAsync(int headRequestId)
     {

@@ -1,4 +1,4 @@
-// CheckInService.15 takes its paging, filter and sort options under this name; they are DataQueryOptions' members.
+// CheckInService.CheckInHistory takes its paging, filter and sort options under this name; they are DataQueryOptions' members.
 global using SortedGridQueryOptions = TalleRex.EnterpriseServer.Base.Common.DataQueryOptions;
 
 using System;

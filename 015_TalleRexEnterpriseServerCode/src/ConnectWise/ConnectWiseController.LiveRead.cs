@@ -9,7 +9,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise
 {
-    // Helpers of the live ticket reads that GetAllDiagnosisTicketsAsync (.13) and GetTicketStatusAndPriority (.12) make.
+    // Helpers of the live ticket reads that GetAllDiagnosisTicketsAsync (.DiagnosisTickets) and GetTicketStatusAndPriority (.AccountAndCompanyLookup) make.
     public partial class ConnectWiseController
     {
         // One gate per device for EnsureDeviceDiagnosisTicketAsync, kept for the life of the process.
@@ -19,7 +19,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
         private static readonly TimeSpan DocumentUploadTimeout = TimeSpan.FromSeconds(60);
 
         // The body EnsureDeviceDiagnosisTicketAsync runs under the device's gate: append to the
-        // device's open diagnosis ticket or create one (.11).
+        // device's open diagnosis ticket or create one (.TicketForAnalysis).
         private Task<DeviceDiagnosisTicketOutcome> EnsureDeviceDiagnosisTicketLockedAsync(DeviceDiagnosisTicketRequest request)
             => AppendOrCreateTicketForAnalysisAsync(request);
 

@@ -11,7 +11,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api;
 // Client calls ConnectWiseController makes that no other part declares.
 public partial class ConnectWiseApiClient
 {
-    // The same call as CreateSalesOpportunityFromTicket, under the name ConnectWiseController.8 uses.
+    // The same call as CreateSalesOpportunityFromTicket, under the name ConnectWiseController.DiagnosisRefreshAndSchedules uses.
     public Task<int> AddTicketOpportunity(ConnectWiseApiAddOpportunityModel opportunity)
         => CreateSalesOpportunityFromTicket(opportunity);
 

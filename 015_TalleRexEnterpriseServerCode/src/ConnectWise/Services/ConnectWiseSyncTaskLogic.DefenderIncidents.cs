@@ -5,7 +5,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.MicrosoftThreatProtectionA
 
 namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
 {
-    // The member ConnectWiseSyncTaskLogic.4's incident auto-close calls.
+    // The member ConnectWiseSyncTaskLogic.IncidentAutoClose's incident auto-close calls.
     public partial class ConnectWiseSyncTaskLogic : IConnectWiseSyncTaskLogic
     {
         /// <summary>

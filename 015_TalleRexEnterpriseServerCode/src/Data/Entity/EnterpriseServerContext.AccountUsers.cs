@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
 {
     public partial class EnterpriseServerContext
     {
-        /// <summary>Account managers with their e-mail (CheckInApprovalService.3): the view AccountUsersDecrypted (018 Migration5050).</summary>
+        /// <summary>Account managers with their e-mail (CheckInApprovalService.BulkAndOvertimeMails): the view AccountUsersDecrypted (018 Migration5050).</summary>
         public DbSet<AccountUsersDecryptedEntity> AccountUsersDecrypted { get; set; }
     }
 }

@@ -33,7 +33,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         [ForeignKey(nameof(ApprovedById))]
         public virtual UsersEntity ApprovedBy { get; set; }
 
-        /// <summary>The account of a head request (AccountId, the UserId column), as CheckInApprovalService.3 reads it.</summary>
+        /// <summary>The account of a head request (AccountId, the UserId column), as CheckInApprovalService.BulkAndOvertimeMails reads it.</summary>
         [ForeignKey(nameof(AccountId))]
         public virtual ExchangeAccountsEntity Account { get; set; }
     }

@@ -40,7 +40,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public virtual ICollection<CheckInHistoryTicketsEntity> CheckInHistoryTickets { get; set; } = new List<CheckInHistoryTicketsEntity>();
 
         /// <summary>
-        /// The change kinds CheckInService.11 records for a point: a new or changed point as a check-in
+        /// The change kinds CheckInService.TimeEntryPointUpdates records for a point: a new or changed point as a check-in
         /// added or changed; notes have no CheckInType and take the next free numbers.
         /// </summary>
         public static class CheckInHistoryChangeType

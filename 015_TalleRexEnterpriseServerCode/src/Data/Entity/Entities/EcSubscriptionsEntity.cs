@@ -13,7 +13,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         [Column("id")]
         public int Id { get; set; }
         public int UserId { get; set; }
-        // EcSubscriptions columns EcommerceDataProvider.8 reads (018: PriceId int, ParentId int NULL, CanceledAt/ArchivedAt datetime NULL).
+        // EcSubscriptions columns EcommerceDataProvider.ReactivationAndOfferPrices reads (018: PriceId int, ParentId int NULL, CanceledAt/ArchivedAt datetime NULL).
         public int PriceId { get; set; }
         public global::System.DateTime? CanceledAt { get; set; }
         public global::System.DateTime? ArchivedAt { get; set; }

@@ -4,7 +4,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
     {
         /// <summary>
         /// The panel user the account is linked to (PeerId, 018 Migration4046's FK to Users), read through the UsersDecrypted
-        /// view, as CheckInApprovalService.3 reads a request owner's names.
+        /// view, as CheckInApprovalService.BulkAndOvertimeMails reads a request owner's names.
         /// </summary>
         [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(PeerId))]
         public UsersDecryptedEntity Users { get; set; }

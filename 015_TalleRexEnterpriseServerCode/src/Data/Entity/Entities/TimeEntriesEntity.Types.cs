@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
     public partial class TimeEntriesEntity
     {
         /// <summary>
-        /// The Type values CheckInService.11 names: the part split off at a Check Out ends there
+        /// The Type values CheckInService.TimeEntryPointUpdates names: the part split off at a Check Out ends there
         /// (UpdateTimeEntryTypeAndDates sets the type again right after the split).
         /// </summary>
         public static class TimeEntryType
@@ -18,7 +18,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
     public partial class TimeEntryPointsEntity
     {
         /// <summary>
-        /// The Type values CheckInService.11 names; the rows hold 0 (check-in), 1 (check-out) and 2 (meal
+        /// The Type values CheckInService.TimeEntryPointUpdates names; the rows hold 0 (check-in), 1 (check-out) and 2 (meal
         /// break); the notes take the next free numbers.
         /// </summary>
         public static class TimeEntryPointType

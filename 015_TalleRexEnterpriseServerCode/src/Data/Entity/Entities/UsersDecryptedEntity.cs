@@ -11,7 +11,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public int UserID { get; set; }
         public string ConnectWiseCompanyId { get; set; }
 
-        // Columns of the view (018 Migration4704) that CheckInApprovalService (.2/.3/.12) reads.
+        // Columns of the view (018 Migration4704) that CheckInApprovalService (.HeadRequestsAndDailyMails/.BulkAndOvertimeMails/.ChildRequests) reads.
         public string Username { get; set; }
         public string FirstName { get; set; }
         public string LastName { get; set; }
