@@ -168,7 +168,7 @@ public static class ServiceCollectionHelper
         services.AddScoped<IMinidumpTriage, MinidumpTriage>();
         services.AddScoped<IDeviceDiagnosticAnalysisService, DeviceDiagnosticAnalysisService>();
         services.AddScoped<IDeviceAutoDeepDiveService, DeviceAutoDeepDiveService>();
-        // Plan 26: universal deep-dive ticket engine. Sits between the CW
+        // Universal deep-dive ticket engine. Sits between the CW
         // ticket-create call sites and the per-device
         // IDeviceAutoDeepDiveService; resolves configuration from
         // IDeviceDiagnosisTicketController.ListBindings (which keys off
@@ -255,7 +255,7 @@ public static class ServiceCollectionHelper
         services.AddScoped<IEmailSubmissionService, EmailSubmissionService>();
         services.AddScoped<IQuarantineActionService, QuarantineActionService>();
         services.AddScoped<ITenantAllowBlockListService, TenantAllowBlockListService>();
-        // Scoped (was Singleton pre-D.7) since Plan 17: its GraphServiceClient
+        // Scoped: its GraphServiceClient
         // consumer (IExchangeOnlineController) is Scoped, so Singleton here
         // would fail DI validation.
         services.AddScoped<ISpamExpertsTriageService, SpamExpertsTriageService>();
@@ -376,7 +376,7 @@ public static class ServiceCollectionHelper
         services.AddScoped<IAzureMapsSasTokenProvider, AzureMapsSasTokenProvider>();
         services.AddScoped<ITelemetryHubTokenService, TelemetryHubTokenService>();
 
-        // Plan 23 Phase 1: two parallel consumers on every event-hub partition,
+        // Two parallel consumers on every event-hub partition,
         // each with its own Location.SetupStatus index so partial-failure
         // recovery is safe (re-process the part of the subscriber that
         // succeeded; retry the part that threw). The relay holds the hub list
@@ -481,18 +481,18 @@ public static class ServiceCollectionHelper
         // flips it on one request and the SchedulerHeartbeatTask
         // must observe it on a later request on a different thread.
         services.AddSingleton<Tasks.ITaskInterruptionSingleton, Tasks.TaskInterruptionSingleton>();
-        // Singleton (third item of OnSiteSecurity_Plan3_Scheduler P2): the
+        // Singleton: the
         // circuit breaker's state must persist across the per-tick
         // SchedulerHeartbeatTask scope. A scoped instance would reset to
-        // Closed on every heartbeat and defeat the cooldown gate (auth
-        // hardening F3 / Plan 3 AF-4 — singleton because health is cross-tick
+        // Closed on every heartbeat and defeat the cooldown gate (singleton
+        // because health is cross-tick
         // state, not per-request state).
         services.AddSingleton<Scheduling.SchedulerCircuitBreaker>();
-        // Scoped (fourth item of OnSiteSecurity_Plan3_Scheduler P5): one
+        // Scoped: one
         // heartbeat instance per request. The orchestrator
         // (SchedulerHeartbeatTask) injects it PLUS the two singletons above;
         // ASP.NET Core forbids injecting scoped into singleton, so the wiring
-        // forces this to Scoped (mirrors the Plan 1.5 P1 lesson).
+        // forces this to Scoped.
         services.AddScoped<Scheduling.SchedulerHeartbeat>();
 
         // ConnectWise, Azure Services

@@ -324,7 +324,7 @@ WHERE PackageAddons.PlanID = @planId AND PackageAddons.PackageId=@packageId AND 
             //addon surcharge
             if (subscription.IsAddon() && subscription.PackageAddonId.HasValue)
             {
-                //BIZ-3418: Use cached NextBillingAt while creating subscription
+                //Use cached NextBillingAt while creating subscription
                 DateTime nextBillingAt = subscription.Id == 0
                     ? subscription.NextBillingAt
                     : new SqlCommandBuilder().AddObject(new { subscription.Id, subscription.UserId }).GetCommand("SELECT NextBillingAt FROM EcSubscriptions WHERE Id=@Id AND UserId=@UserId").ExecuteScalar<DateTime>(ConnectionString, transaction);
