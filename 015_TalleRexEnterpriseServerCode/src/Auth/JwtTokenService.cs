@@ -189,8 +189,7 @@ namespace TalleRex.EnterpriseServer.Code.Auth
                 ClockSkew = TimeSpan.Zero // No tolerance for token expiration
             };
 
-            var principal = _tokenHandler.ValidateToken(token, validationParameters, out _);
-            return principal;
+            return _tokenHandler.ValidateToken(token, validationParameters, out _);
         }
 
         /// <summary>

@@ -68,8 +68,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             }
             // Tickets come from every point of the last entry, so an Id listed on several points
             // appears more than once in the result.
-            var ticketIds = lastTimeEntry?.TimeEntryPoints.SelectMany(x => x.Tickets).Select(x => x.Id).ToArray() ?? Array.Empty<string>();
-            return ticketIds;
+            return lastTimeEntry?.TimeEntryPoints.SelectMany(x => x.Tickets).Select(x => x.Id).ToArray() ?? Array.Empty<string>();
         }
 
         #endregion

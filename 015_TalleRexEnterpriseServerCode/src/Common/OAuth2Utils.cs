@@ -183,7 +183,6 @@ public class OAuth2Utils
 
     private async Task<string> ProcessErrorResponseAsync(HttpResponseMessage response)
     {
-        var data = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-        return data;
+        return await response.Content.ReadAsStringAsync().ConfigureAwait(false);
     }
 }

@@ -464,8 +464,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
         public async Task<Models.OpportunitiesReport.OpportunitiesReport> GetOpportunityAsync(int opportunityId)
         {
             ConnectWiseApiClient client = GetConnectWiseApiClient();
-            var opportunity = await client.GetOpportunityAsync(opportunityId);
-            return opportunity;
+            return await client.GetOpportunityAsync(opportunityId);
         }
 
         /// <summary>

@@ -239,8 +239,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
 
             try
             {
-                var cwMemberIdentifier = await GetConnectWiseApiClient().GetOpenedTicketsCountByOwnersBatchAsync(ownerIdentifiersIds, boardsToRestrict, boardsToAllow);
-                return cwMemberIdentifier;
+                return await GetConnectWiseApiClient().GetOpenedTicketsCountByOwnersBatchAsync(ownerIdentifiersIds, boardsToRestrict, boardsToAllow);
             }
             catch (Exception ex)
             {
@@ -259,8 +258,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
             _taskManager.WriteParameter("contactEmail", contactEmail);
             try
             {
-                var ticketCounts = await GetConnectWiseApiClient().GetTicketCountsForMembersByContactEmailBatchAsync(ownerIdentifiersIds, contactEmail);
-                return ticketCounts;
+                return await GetConnectWiseApiClient().GetTicketCountsForMembersByContactEmailBatchAsync(ownerIdentifiersIds, contactEmail);
             }
             catch (Exception ex)
             {
@@ -277,8 +275,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
             _taskManager.WriteParameter("contactEmail", contactEmail);
             try
             {
-                var ticketCounts = await GetConnectWiseApiClient().GetOpenedTicketsForMemberByContactEmailAsync(ownerIdentifier, contactEmail);
-                return ticketCounts;
+                return await GetConnectWiseApiClient().GetOpenedTicketsForMemberByContactEmailAsync(ownerIdentifier, contactEmail);
             }
             catch (Exception ex)
             {

@@ -188,8 +188,7 @@ public partial class ConnectWiseController : IConnectWiseController
                 TicketId = ticketId,
                 Text = text
             };
-            var noteId = GetConnectWiseApiClient().AddTicketTask(model);
-            return noteId;
+            return GetConnectWiseApiClient().AddTicketTask(model);
         }
         catch (Exception exception)
         {
@@ -363,8 +362,7 @@ public partial class ConnectWiseController : IConnectWiseController
         {
             try
             {
-                var status = GetConnectWiseApiClient().GetBoardStatus(statusId, boardId);
-                return status;
+                return GetConnectWiseApiClient().GetBoardStatus(statusId, boardId);
             }
             catch (Exception exception)
             {

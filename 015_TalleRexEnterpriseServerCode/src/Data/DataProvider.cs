@@ -47,8 +47,7 @@ public class PowerBiDataProvider(IConfiguration configuration) : DataProviderBas
         var command = builder.GetCommand(query);
 
         // Returns one row per non-deleted device whose package owner is inside the actor's tree.
-        var result = command.All<Base.PowerBi.Device>(ConnectionString);
-        return result;
+        return command.All<Base.PowerBi.Device>(ConnectionString);
     }
 
     public List<Base.WindowsAgent.DeviceInfo> GetDeviceInfos(int actorId)
@@ -113,8 +112,7 @@ public class PowerBiDataProvider(IConfiguration configuration) : DataProviderBas
         var command =
             builder.GetCommand(query);
 
-        var result = command.All<Base.WindowsAgent.DeviceInfo>(ConnectionString);
-        return result;
+        return command.All<Base.WindowsAgent.DeviceInfo>(ConnectionString);
     }
 
     public List<Base.PowerBi.OrgUser> GetOrgUsers(int actorId)
@@ -140,8 +138,7 @@ public class PowerBiDataProvider(IConfiguration configuration) : DataProviderBas
         var command =
             builder.GetCommand(query);
 
-        var result = command.All<Base.PowerBi.OrgUser>(ConnectionString);
-        return result;
+        return command.All<Base.PowerBi.OrgUser>(ConnectionString);
     }
 
     public List<Base.PowerBi.Package> GetPackages(int actorId)
@@ -165,8 +162,7 @@ public class PowerBiDataProvider(IConfiguration configuration) : DataProviderBas
         var command =
             builder.GetCommand(query);
 
-        var result = command.All<Base.PowerBi.Package>(ConnectionString);
-        return result;
+        return command.All<Base.PowerBi.Package>(ConnectionString);
     }
 
     public List<Base.PowerBi.PackageAddon> GetPackageAddons(int actorId)
@@ -189,8 +185,7 @@ public class PowerBiDataProvider(IConfiguration configuration) : DataProviderBas
         var command =
             builder.GetCommand(query);
 
-        var result = command.All<Base.PowerBi.PackageAddon>(ConnectionString);
-        return result;
+        return command.All<Base.PowerBi.PackageAddon>(ConnectionString);
     }
 
     public List<Base.PowerBi.Customer> GetCustomers(int actorId)
@@ -217,8 +212,7 @@ public class PowerBiDataProvider(IConfiguration configuration) : DataProviderBas
         var command =
             builder.GetCommand(query);
 
-        var result = command.All<Base.PowerBi.Customer>(ConnectionString);
-        return result;
+        return command.All<Base.PowerBi.Customer>(ConnectionString);
     }
 }
 

@@ -1352,8 +1352,7 @@ public class EmailSecurityController : IEmailSecurityController
             return null;
         }
 
-        var route = GetEmailSecurityRouteInternal(routeId);
-        return route;
+        return GetEmailSecurityRouteInternal(routeId);
     }
 
     public List<EmailSecurityRoute> GetEmailSecurityRoutesByPackageId(int packageId)

@@ -182,8 +182,7 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
 
             var credentials = GetExchangeOnlineCredentials(org);
             var exosProxy = GetExchangeOnlineServer(GetMosServiceId(org.PackageId), itemId);
-            var result = exosProxy.GetMailboxStatistics(credentials, identity);
-            return result;
+            return exosProxy.GetMailboxStatistics(credentials, identity);
         }
 
         public List<ExchangeAccount> GetExchangeOnlineAccounts(int itemId, string accountTypes = "")

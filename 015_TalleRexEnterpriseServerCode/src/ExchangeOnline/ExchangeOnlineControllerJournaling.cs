@@ -246,8 +246,7 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
 			var org = GetOrganizationOrException(itemId);
 			var credentials = GetExchangeOnlineCredentials(org);
 
-			var result = GetExchangeOnlineServer(GetMosServiceId(org.PackageId), itemId).GetTransportConfig(credentials);
-			return result;
+			return GetExchangeOnlineServer(GetMosServiceId(org.PackageId), itemId).GetTransportConfig(credentials);
 		}
 
 		/// <summary>

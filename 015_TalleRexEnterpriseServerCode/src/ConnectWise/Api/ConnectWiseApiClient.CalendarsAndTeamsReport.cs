@@ -89,8 +89,7 @@ public partial class ConnectWiseApiClient
             // A location without a calendar returns null, the same result as a failed lookup.
             if (location?.Calendar?.Id != null)
             {
-                var calendar = await _connectwiseApi.GetScheduleCalendarsByIdAsync(location.Calendar.Id.Value, null, null, null, null, null, null, null, null, _clientId);
-                return calendar;
+                return await _connectwiseApi.GetScheduleCalendarsByIdAsync(location.Calendar.Id.Value, null, null, null, null, null, null, null, null, _clientId);
             }
         }
         catch (Exception ex)

@@ -298,8 +298,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api
             // % makes it a prefix match. Only open top-level tickets match, because
             // parentTicketId=null excludes child tickets.
             var conditions = $"company/identifier='{ConnectWiseCondition.SingleQuoted(companyIdentifier)}' AND closedFlag=false AND summary like '{ConnectWiseCondition.SingleQuoted(summaryPrefix)}%' AND parentTicketId=null";
-            var result = await GetTicketsAsync(conditions, "id,summary,status");
-            return result;
+            return await GetTicketsAsync(conditions, "id,summary,status");
         }
 
         public void UpdateTicketContact(int ticketId, int? contactId)

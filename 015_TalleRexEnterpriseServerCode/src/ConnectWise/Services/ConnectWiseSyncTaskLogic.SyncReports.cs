@@ -100,8 +100,7 @@ public partial class ConnectWiseSyncTaskLogic : IConnectWiseSyncTaskLogic
                 excelData.Where(x => x.ItemType == duplicateType), DuplicateColumns)
         };
 
-        var file = _exchangeServerController.Value.GenerateExcelReportGeneral(sheets);
-        return file;
+        return _exchangeServerController.Value.GenerateExcelReportGeneral(sheets);
     }
 
     private GenerateExcelReportGeneralSheetModel BuildContactsSyncReportSheet(
@@ -232,7 +231,6 @@ public partial class ConnectWiseSyncTaskLogic : IConnectWiseSyncTaskLogic
             rows.Add(row);
         }
 
-        var file = _exchangeServerController.Value.GenerateExcelReportGeneral("Tickets Sync Report", rowHeader, rows.ToArray(), columnInfo);
-        return file;
+        return _exchangeServerController.Value.GenerateExcelReportGeneral("Tickets Sync Report", rowHeader, rows.ToArray(), columnInfo);
     }
 }

@@ -147,8 +147,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
             // Decoding them back can change the text slightly at the cut point.
             var tokens = tikToken.Encode(text, null, null).Take(Threshold).ToList();
 
-            var result = tikToken.Decode(tokens);
-            return result;
+            return tikToken.Decode(tokens);
         }
 
         public int GetTokensLength(string text)

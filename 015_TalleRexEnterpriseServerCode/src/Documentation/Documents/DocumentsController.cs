@@ -361,8 +361,7 @@ WHERE s.SettingsName = {0} AND s.PropertyName = {1} AND dbo.CheckUserParent({2},
             var name = GetUserName(userId);
             var line = "Create Team And Channel for " + name;
             // Create Task
-            var key = CreateOneTimeTaskWithUserIdParam(userId, 1800, line, "CREATE_TEAM_AND_CHANNEL_TASK", "SCHEDULE_TASK_CREATE_TEAM_AND_CHANNEL", "USER_ID");
-            return key;
+            return CreateOneTimeTaskWithUserIdParam(userId, 1800, line, "CREATE_TEAM_AND_CHANNEL_TASK", "SCHEDULE_TASK_CREATE_TEAM_AND_CHANNEL", "USER_ID");
         }
 
         private int CreateOneTimeTaskWithUserIdParam(int userId, int maximumExecutionTimeInSec, string scheduleName, string taskName, string taskId, string parameterId)
@@ -1324,8 +1323,7 @@ WHERE s.SettingsName = {0} AND s.PropertyName = {1} AND dbo.CheckUserParent({2},
             if (string.IsNullOrWhiteSpace(partnerOrgId))
                 throw new DocumentsException("Serveradmin Partner Organization is not specified.");
 
-            var partnerOrgItemId = this._dataProvider.GetItemIdByOrganizationId(partnerOrgId);
-            return partnerOrgItemId;
+            return this._dataProvider.GetItemIdByOrganizationId(partnerOrgId);
         }
         
         /// <summary>

@@ -63,8 +63,7 @@ public abstract class HtmlGeneratorTemplate
 
         var resultDocument = packageController.Value.EvaluateTemplate(document, values);
 
-        var htmlBytes =  Encoding.UTF8.GetBytes(resultDocument);
-        return htmlBytes;
+        return Encoding.UTF8.GetBytes(resultDocument);
     }
 
     protected abstract Hashtable GetDocumentData();

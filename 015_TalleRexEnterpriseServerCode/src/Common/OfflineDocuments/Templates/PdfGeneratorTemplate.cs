@@ -68,8 +68,7 @@ public abstract class PdfGeneratorTemplate
         var resultDocument = packageController.Value.EvaluateTemplate(document, values);
         var baseUrl = "file:///" + GetSmartAdminFilesPath().Replace("\\", "/").TrimEnd('/') + "/";
 
-        var pdfBytes = ConvertHtmlToPdf(resultDocument, baseUrl);
-        return pdfBytes;
+        return ConvertHtmlToPdf(resultDocument, baseUrl);
     }
 
     /// <summary>

@@ -177,8 +177,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce.ApiClients.Http
 
 		private static async Task<string> ProcessErrorResponseAsync(HttpResponseMessage response)
 		{
-			var stringResult = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-			return stringResult;
+			return await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 		}
 	}
 }
