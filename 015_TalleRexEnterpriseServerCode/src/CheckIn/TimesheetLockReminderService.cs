@@ -278,7 +278,7 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
             }
             else
             {
-                List<NotLockedWeekUserEntry> list = allEmployeesWithUnlockedWeeks.Select<EmployeeUnlockedWeeksInfo, NotLockedWeekUserEntry>((Func<EmployeeUnlockedWeeksInfo, NotLockedWeekUserEntry>)(e => new NotLockedWeekUserEntry()
+                List<NotLockedWeekUserEntry> list = allEmployeesWithUnlockedWeeks.Select<EmployeeUnlockedWeeksInfo, NotLockedWeekUserEntry>(e => new NotLockedWeekUserEntry()
                 {
                     User = new UserBasicInfo()
                     {
@@ -288,7 +288,7 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
                         UserName = e.Employee.AccountName
                     },
                     UnlockedWeeks = e.UnlockedWeeks
-                })).ToList<NotLockedWeekUserEntry>();
+                }).ToList<NotLockedWeekUserEntry>();
 
                 // Build template data once, shared between direct recipients and notification groups
                 TemplateHashtable templateData = new TimesheetLockSummaryWeeklyLetter()
@@ -309,14 +309,14 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
                 // The footer is put in the template data and also passed to SendMessage below. The
                 // template data is built once and shared by the direct and group sends, so both
                 // get the same subject and body.
-                templateData["GlobalFooter"] = (object)htmlFooter;
+                templateData["GlobalFooter"] = htmlFooter;
 
                 string subject = plh.Value.EvaluateTemplate(template.Subject, templateData);
                 string htmlBody = plh.Value.EvaluateTemplate(template.HtmlBody, templateData);
 
                 // Managers who already got a digest are removed, so they are not mailed twice. The
                 // set uses OrdinalIgnoreCase, so the match ignores case.
-                List<string> filteredRecipients = adminEmailRecipients.Where<string>((Func<string, bool>)(email => !excludeEmails.Contains(email))).ToList<string>();
+                List<string> filteredRecipients = adminEmailRecipients.Where<string>(email => !excludeEmails.Contains(email)).ToList<string>();
 
                 string fromAddress = ResolveFromAddress(template.From, "TimesheetLockSummaryWeekly");
 
@@ -398,7 +398,7 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
 
         // Load page footer and set HTML footer in the template
         (string htmlFooter, string textFooter) = plf.Value.GetUserGlobalMailFooterSettings(1);
-        templateData["GlobalFooter"] = (object)htmlFooter;
+        templateData["GlobalFooter"] = htmlFooter;
 
         string evaluatedSubject = plh.Value.EvaluateTemplate(template.Subject, templateData);
         string evaluatedBody = plh.Value.EvaluateTemplate(template.HtmlBody, templateData);
@@ -419,7 +419,7 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
 
     private bool SendManagerDigestEmail(OrganizationUser manager, List<EmployeeUnlockedWeeksInfo> employees, MailTemplateItem template, string fromAddress)
     {
-        List<NotLockedWeekUserEntry> list = employees.Select<EmployeeUnlockedWeeksInfo, NotLockedWeekUserEntry>((Func<EmployeeUnlockedWeeksInfo, NotLockedWeekUserEntry>)(e => new NotLockedWeekUserEntry()
+        List<NotLockedWeekUserEntry> list = employees.Select<EmployeeUnlockedWeeksInfo, NotLockedWeekUserEntry>(e => new NotLockedWeekUserEntry()
         {
             User = new UserBasicInfo()
             {
@@ -429,7 +429,7 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
                 UserName = e.Employee.AccountName
             },
             UnlockedWeeks = e.UnlockedWeeks
-        })).ToList<NotLockedWeekUserEntry>();
+        }).ToList<NotLockedWeekUserEntry>();
 
         TemplateHashtable templateData = new TimesheetLockSummaryWeeklyLetter()
         {
@@ -446,7 +446,7 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
 
         // Load page footer and set HTML footer in the template
         (string htmlFooter, string textFooter) = plf.Value.GetUserGlobalMailFooterSettings(1);
-        templateData["GlobalFooter"] = (object)htmlFooter;
+        templateData["GlobalFooter"] = htmlFooter;
 
         string evaluatedSubject = plh.Value.EvaluateTemplate(template.Subject, templateData);
         string evaluatedBody = plh.Value.EvaluateTemplate(template.HtmlBody, templateData);

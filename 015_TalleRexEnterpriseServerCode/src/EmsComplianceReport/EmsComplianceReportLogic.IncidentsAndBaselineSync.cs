@@ -153,7 +153,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                     // A missing first or last name becomes empty, so a customer with neither name
                     // shows a single space.
                     var customerName = (item.PackageOwner.FirstName ?? string.Empty) + " " + (item.PackageOwner.LastName ?? string.Empty);
-                    var organizationName = _organizationController.Value.GetOrganizationDisplayNameForReports((int)item.Organization.Id);
+                    var organizationName = _organizationController.Value.GetOrganizationDisplayNameForReports(item.Organization.Id);
 
                     foreach (var incident in incidents)
                     {
@@ -364,7 +364,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
 
             try
             {
-                var existingSettings = _organizationController.Value.GetSecurityComplianceBaselinePolicySettingsState((int)reportData.Organization.Id);
+                var existingSettings = _organizationController.Value.GetSecurityComplianceBaselinePolicySettingsState(reportData.Organization.Id);
 
                 // When the tenant overrides the global policy, the first group of flags falls back
                 // to false when unset. The second group falls back to the global policy value
@@ -434,7 +434,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
 
                 // The last argument is always false here, because this setting is compared but
                 // never changed.
-                StoreBaselinePolicySettingState((int)reportData.Organization.Id, SecurityComplianceBaselinePolicySetting.SafeLinksEnabled, existingSettings, isDeviationToBaseline, false);
+                StoreBaselinePolicySettingState(reportData.Organization.Id, SecurityComplianceBaselinePolicySetting.SafeLinksEnabled, existingSettings, isDeviationToBaseline, false);
 
             }
             catch (Exception ex)
@@ -451,7 +451,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                 var isBaselineSettingEnabled = baselinePolicySettings.BaselineMfaEnforcedByConditionalAccess;
                 var isDeviationToBaseline = isEmsSettingEnabled == isBaselineSettingEnabled;
 
-                StoreBaselinePolicySettingState((int)reportData.Organization.Id, SecurityComplianceBaselinePolicySetting.MfaEnforcedByConditionalAccess, existingSettings, isDeviationToBaseline, false);
+                StoreBaselinePolicySettingState(reportData.Organization.Id, SecurityComplianceBaselinePolicySetting.MfaEnforcedByConditionalAccess, existingSettings, isDeviationToBaseline, false);
 
             }
             catch (Exception ex)
@@ -468,7 +468,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                 var isBaselineSettingEnabled = baselinePolicySettings.BaselineDiagnosticSettingsEnabled;
                 var isDeviationToBaseline = isEmsSettingEnabled == isBaselineSettingEnabled;
 
-                StoreBaselinePolicySettingState((int)reportData.Organization.Id, SecurityComplianceBaselinePolicySetting.DiagnosticSettingsEnabled, existingSettings, isDeviationToBaseline, false);
+                StoreBaselinePolicySettingState(reportData.Organization.Id, SecurityComplianceBaselinePolicySetting.DiagnosticSettingsEnabled, existingSettings, isDeviationToBaseline, false);
             }
             catch (Exception ex)
             {
@@ -527,7 +527,7 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                 }
                 // The result is stored even when remediation was skipped or failed, so the
                 // recorded state reflects this run.
-                StoreBaselinePolicySettingState((int)reportData.Organization.Id, SecurityComplianceBaselinePolicySetting.UsersCanRegisterApplications, existingSettings, emsSettingMatchesBaseline, wasRemediated);
+                StoreBaselinePolicySettingState(reportData.Organization.Id, SecurityComplianceBaselinePolicySetting.UsersCanRegisterApplications, existingSettings, emsSettingMatchesBaseline, wasRemediated);
             }
             catch (Exception ex)
             {

@@ -140,7 +140,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api
                 };
             }
 
-            if (ticketData.BudgetHours.HasValue) existedTicket.BudgetHours = (double?)ticketData.BudgetHours;
+            if (ticketData.BudgetHours.HasValue) existedTicket.BudgetHours = ticketData.BudgetHours;
 
             // Only an active member with an exactly matching identifier can become owner;
             // otherwise the update stops before anything is written.

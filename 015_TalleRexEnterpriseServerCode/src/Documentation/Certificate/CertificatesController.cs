@@ -162,7 +162,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Certificate
                     // rethrown.
                     try
                     {
-                        var user = ((UserInfo)_userController.Value.GetUser(userId)).UserName;
+                        var user = _userController.Value.GetUser(userId).UserName;
                         key = GetVaultKey(result, user);
                         version = SetCertificateToVault(key, cert, null, password);
                         if (!string.IsNullOrEmpty(password))
@@ -403,7 +403,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Certificate
                             }
                             else
                             {
-                                var user = ((UserInfo)_userController.Value.GetUser(userId)).UserName;
+                                var user = _userController.Value.GetUser(userId).UserName;
                                 var key = GetVaultPasswordKey(certificateId, user);
                                 SetPasswordToVault(key, password);
                                 _dataProvider.SetCertificatePasswordName(certificateId, key);
@@ -623,7 +623,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Certificate
             var cert = GetCertKeyVaultClient(out _).GetCertificate(key).Value;
             // The expiry is taken from the vault's DateTimeOffset through DateTime, which drops
             // the offset.
-            var expiresDateTime = (DateTime?)cert?.Properties?.ExpiresOn?.DateTime;
+            var expiresDateTime = cert?.Properties?.ExpiresOn?.DateTime;
             var subject = cert.Policy?.Subject;
             // Only DNS names are kept from the subject alternative names, joined with ", ". When
             // there are none, the result is an empty string, not null.

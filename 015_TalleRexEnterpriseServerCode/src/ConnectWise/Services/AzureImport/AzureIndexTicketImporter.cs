@@ -290,7 +290,7 @@ public class AzureIndexTicketImporter : IAzureIndexTicketImporter
 
         // The primary index copy takes precedence. The alternative copy is used only when the
         // primary has no document with that id.
-        TicketIndexWithHistory? originalTicket = originalTickets.FirstOrDefault(o => o.Id == ticket.Id) ?? (TicketIndexWithHistory?)altOriginalTickets.FirstOrDefault(o => o.Id == ticket.Id);
+        TicketIndexWithHistory? originalTicket = originalTickets.FirstOrDefault(o => o.Id == ticket.Id) ?? altOriginalTickets.FirstOrDefault(o => o.Id == ticket.Id);
         if (originalTicket == null) return;
 
         _taskManager.Write("Copy Fields that CW doesn't have and only Azure Index have (PlanTemplateName) for Ticket #" + ticket.Id + ".");
