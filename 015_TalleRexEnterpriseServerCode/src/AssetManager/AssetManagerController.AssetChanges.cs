@@ -23,7 +23,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
         public async Task<List<AssetManagerTinySection>> GetTinyAssetsSections()
         {
             // Each call creates and disposes its own context.
-            await using var dbContext = pmx.Create();
+            await using var dbContext = _dbContextFactory.Create();
 
             return await dbContext.AssetManagerSections
                     .Include(x => x.AssetManagerCategories)
@@ -39,7 +39,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
 
         private async Task WriteAssetLog(int assetId, string message)
         {
-            await using var dbContext = pmx.Create();
+            await using var dbContext = _dbContextFactory.Create();
             // Runs on its own context, so the log entry is saved apart from any change pending in
             // a caller's context.
             AssetManagerAssetsEntity? itemToUpdate = dbContext.AssetManagerAssets.Include(x => x.AssetsLog).FirstOrDefault(x => x.Id == assetId);
@@ -47,10 +47,10 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
             if (itemToUpdate != null)
             {
                 // Access is checked against the asset owner before any log entry is added.
-                pmy.CheckAccessToUserId(itemToUpdate.UserId);
+                _securityContext.CheckAccessToUserId(itemToUpdate.UserId);
                 itemToUpdate.AssetsLog.Add(new AssetsLogEntity()
                 {
-                    UserId = pmy.User.UserId,
+                    UserId = _securityContext.User.UserId,
                     ModifiedDate = DateTime.Now,
                     Comment = message
                 });
@@ -98,7 +98,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
 
             assetEntity.AssetsLog.Add(new AssetsLogEntity()
             {
-                UserId = pmy.User.UserId,
+                UserId = _securityContext.User.UserId,
                 ModifiedDate = DateTime.Now,
                 Comment = GetAddLogMessage(dbContext, assetEntity, asset.Tags, false)
             });
@@ -107,9 +107,9 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
             // and access rows below all need.
             await dbContext.SaveChangesAsync();
 
-            var asOfDate = pna.GetCurrentInstant().ToDateTimeUtc();
+            var asOfDate = _clock.GetCurrentInstant().ToDateTimeUtc();
 
-            var defDbContext = new Defer<IDbContextFactory>(() => pmx);
+            var defDbContext = new Defer<IDbContextFactory>(() => _dbContextFactory);
 
             foreach (var tag in asset.Tags)
             {
@@ -238,7 +238,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
                 {
                     assetEntity.AssetsLog.Add(new AssetsLogEntity()
                     {
-                        UserId = pmy.User.UserId,
+                        UserId = _securityContext.User.UserId,
                         ModifiedDate = DateTime.Now,
                         Comment = "Updated " + logMessageForEditedFields + logMessage
                     });
@@ -254,7 +254,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
 
                 assetEntity.AssetsLog.Add(new AssetsLogEntity()
                 {
-                    UserId = pmy.User.UserId,
+                    UserId = _securityContext.User.UserId,
                     ModifiedDate = DateTime.Now,
                     Comment = GetAddLogMessage(dbContext, assetEntity, asset.Tags, true)
                 });
@@ -297,7 +297,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
                 dbContext.Remove(tag);
             }
 
-            var defDbContext = new Defer<IDbContextFactory>(() => pmx);
+            var defDbContext = new Defer<IDbContextFactory>(() => _dbContextFactory);
 
             // Only incoming tags with no stored match under the new owner are validated and
             // inserted; ValidateTagWrite runs for each before its row is added.
@@ -322,7 +322,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
                     TagType = (int)tag.TagType,
                     TagTypeId = tag.TagTypeId,
                     TagTypeName = tag.TagTypeName,
-                    CreatedDate = pna.GetCurrentInstant().ToDateTimeUtc()
+                    CreatedDate = _clock.GetCurrentInstant().ToDateTimeUtc()
                 };
 
                 dbContext.TaggedItems.Add(tagEntity);

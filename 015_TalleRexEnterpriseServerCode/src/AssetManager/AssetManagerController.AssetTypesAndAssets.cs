@@ -14,7 +14,7 @@ public partial class AssetManagerController : IAssetManagerController
 
     public async Task<AssetManagerAssetType> GetAssetType(int id)
     {
-        await using var dbContext = pmx.Create();
+        await using var dbContext = _dbContextFactory.Create();
         var assetType = await dbContext.AssetManagerAssetTypes
             .Include(o => o.AssetManagerAssetTypeProperties)
             .FirstAsync(o => o.Id == id);
@@ -31,7 +31,7 @@ public partial class AssetManagerController : IAssetManagerController
 
     public async Task<AssetManagerAssetTypeProperty> GetAssetTypeProperty(int id)
     {
-        await using var dbContext = pmx.Create();
+        await using var dbContext = _dbContextFactory.Create();
         var assetTypeProperty = await dbContext.AssetManagerAssetTypeProperties.FirstAsync(o =>
             o.Id == id);
         return assetTypeProperty.ToAssetManagerAssetTypeProperty();
@@ -40,7 +40,7 @@ public partial class AssetManagerController : IAssetManagerController
     public async Task<int> AddAssetType(AssetManagerAssetType asset)
     {
         ArgumentNullException.ThrowIfNull(asset);
-        await using var dbContext = pmx.Create();
+        await using var dbContext = _dbContextFactory.Create();
         var entity = asset.ToAssetManagerAssetTypesEntity();
         
         dbContext.AssetManagerAssetTypes.Add(entity);
@@ -51,7 +51,7 @@ public partial class AssetManagerController : IAssetManagerController
     public async Task UpdateAssetType(AssetManagerAssetType asset)
     {
         ArgumentNullException.ThrowIfNull(asset);
-        await using var dbContext = pmx.Create();
+        await using var dbContext = _dbContextFactory.Create();
         var assetType = asset.ToAssetManagerAssetTypesEntity();
 
         // Existing property rows are read untracked, so each one passed to Remove is attached as
@@ -70,7 +70,7 @@ public partial class AssetManagerController : IAssetManagerController
 
     public async Task DeleteAssetType(int id)
     {
-        await using var dbContext = pmx.Create();
+        await using var dbContext = _dbContextFactory.Create();
         // Refuses to delete a type that still has assets, so the stub remove below is only reached
         // for unused types.
         if (await dbContext.AssetManagerAssets.AnyAsync(x => x.AssetTypeId == id)) throw new InvalidOperationException("Can not remove this Asset Type. Please, remove all Organization Assets from the Asset Type");
@@ -84,7 +84,7 @@ public partial class AssetManagerController : IAssetManagerController
 
     public async Task<TinyAssetManagerAsset[]> GetAllTinyAssetsByUserTagTypeId(int orgUserId)
     {
-        await using var dbContext = pmx.Create();
+        await using var dbContext = _dbContextFactory.Create();
         return await GetAllAssetsByUserTagTypeIdQuery(dbContext, orgUserId)
             .Select(x => new TinyAssetManagerAsset
             {
@@ -111,7 +111,7 @@ public partial class AssetManagerController : IAssetManagerController
 
     public async Task<AssetManagerAsset[]> GetAssets(int userId, bool? isActive, bool fillUserAccess = false)
     {
-        await using var dbContext = pmx.Create();
+        await using var dbContext = _dbContextFactory.Create();
         var query = dbContext.AssetManagerAssets
             .Include(x => x.AssetType)
             .Where(x => x.UserId == userId);
@@ -128,7 +128,7 @@ public partial class AssetManagerController : IAssetManagerController
 
     public async Task<int> GetActiveAssetsCountByUserId(int userId)
     {
-        await using var dbContext = pmx.Create();
+        await using var dbContext = _dbContextFactory.Create();
         var count = await dbContext.AssetManagerAssets
             .Where(x => x.UserId == userId)
             .Where(x => x.IsActive == true)
@@ -138,7 +138,7 @@ public partial class AssetManagerController : IAssetManagerController
 
     public async Task<AssetManagerAsset[]> GetAssetsWithTags(int userId, bool? isActive, TagTypeFilter[] filterByTags, AssetFilter assetTypesFilter, bool fillUserAccess = false)
     {
-        await using var dbContext = pmx.Create();
+        await using var dbContext = _dbContextFactory.Create();
         var query = dbContext.AssetManagerAssets
             .Include(x => x.AssetType)
             .Where(x => x.UserId == userId);
@@ -169,7 +169,7 @@ public partial class AssetManagerController : IAssetManagerController
 
     public AssetManagerAsset[] GetUsersAssets(List<int> userIds)
     {
-        using var dbContext = pmx.Create();
+        using var dbContext = _dbContextFactory.Create();
         // userIds must be non-null; an empty list produces an empty result.
         var query = dbContext.AssetManagerAssets.Where(x => userIds.Contains(x.UserId));
 
@@ -178,7 +178,7 @@ public partial class AssetManagerController : IAssetManagerController
 
     public async Task<AssetManagerAsset> GetAsset(int id)
     {
-        await using var dbContext = pmx.Create();
+        await using var dbContext = _dbContextFactory.Create();
         var assetEntity = await dbContext.AssetManagerAssets.Include(x => x.AssetType)
             .Include(o => o.AssetManagerAssetProperties)
             .ThenInclude(o => o.Property)
@@ -200,7 +200,7 @@ public partial class AssetManagerController : IAssetManagerController
     {
         ArgumentNullException.ThrowIfNull(asset);
 
-        await using var dbContext = pmx.Create();
+        await using var dbContext = _dbContextFactory.Create();
 
         // The serial number check runs before the transaction opens, so it is not atomic with the
         // insert.
@@ -233,7 +233,7 @@ public partial class AssetManagerController : IAssetManagerController
 
     public async Task UpdateAsset(AssetManagerAsset asset)
     {
-        await using var dbContext = pmx.Create();
+        await using var dbContext = _dbContextFactory.Create();
 
         await CheckUniqueAssetSerialNumber(asset, dbContext);
         
@@ -242,7 +242,7 @@ public partial class AssetManagerController : IAssetManagerController
 
     public async Task DeleteAsset(int id)
     {
-        await using var dbContext = pmx.Create();
+        await using var dbContext = _dbContextFactory.Create();
         // Properties and tags are removed before the asset row, and everything is committed in one
         // SaveChangesAsync call.
         var properties = dbContext.AssetManagerAssetProperties.AsNoTracking().Where(o => o.AssetId == id);
@@ -263,7 +263,7 @@ public partial class AssetManagerController : IAssetManagerController
 
     public AssetManagerAssetPredecessor[] GetAssetPredecessors(int assetId)
     {
-        using var dbContext = pmx.Create();
+        using var dbContext = _dbContextFactory.Create();
         // An asset with no predecessors yields an empty array.
         return dbContext.AssetManagerAssetPredecessors.Where(x => x.AssetId == assetId).ToArray(EsMapper.ToAssetManagerAssetPredecessor);
     }

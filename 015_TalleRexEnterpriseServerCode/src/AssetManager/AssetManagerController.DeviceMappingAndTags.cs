@@ -51,7 +51,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
         /// <returns>The stored mapping, or an empty mapping for the device type when none exists in the database.</returns>
         public AssetManagerDeviceMapping GetAssetManagerDeviceMapping(DeviceType deviceType)
         {
-            using EnterpriseServerContext dbContext = pmx.Create();
+            using EnterpriseServerContext dbContext = _dbContextFactory.Create();
 
             // The property translations and their asset type properties are loaded eagerly so the
             // mapper can read them after the context is disposed.
@@ -74,7 +74,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
         /// <remarks>All the property translations configured for the specified device type will be deleted and replaced by the translations carried in the mapping object. When the mapping has no asset type, the existing mapping is only deleted.</remarks>
         public void SetAssetManagerDeviceMapping(AssetManagerDeviceMapping mapping)
         {
-            using EnterpriseServerContext dbContext = pmx.Create();
+            using EnterpriseServerContext dbContext = _dbContextFactory.Create();
 
             //Get existing mapping to delete
             var existing = dbContext.AssetManagerDeviceMapping
@@ -118,7 +118,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
         /// <returns>Device type enum value, or <c>null</c> if not found.</returns>
         public DeviceType? GetAssetManagerDeviceMappingDeviceType(int assetTypeId)
         {
-            using EnterpriseServerContext dbContext = pmx.Create();
+            using EnterpriseServerContext dbContext = _dbContextFactory.Create();
 
             // If several device types map to the same asset type, the first row found is used. No
             // ordering is applied, so which row that is cannot be relied on.

@@ -17,7 +17,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
         /// </summary>
         public AssetManagerAssetPredecessor GetAssetPredecessor(int predecessorId)
         {
-            using var _dbContext = pmx.Create();
+            using var _dbContext = _dbContextFactory.Create();
 
             var predecessor = _dbContext.AssetManagerAssetPredecessors
                 .Include(x => x.AssetManagerAssetPredecessorProperties)
@@ -32,7 +32,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
         /// </summary>
         public async Task ReplaceCurrentAssetWithPredecessor(int predecessorId)
         {
-            var dbContext = pmx.Create();
+            var dbContext = _dbContextFactory.Create();
 
             try
             {
@@ -68,7 +68,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
 
         public AssetManagerAsset[] GetAssetsBySectionId(int userId, int sectionId)
         {
-            using var _dbContext = pmx.Create();
+            using var _dbContext = _dbContextFactory.Create();
 
             // Filters by both user and section, so assets of other users in the same section are
             // never returned.
@@ -83,7 +83,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
 
         public AssetManagerAsset[] GetAssetsByCategoryId(int userId, int categoryId)
         {
-            using var _dbContext = pmx.Create();
+            using var _dbContext = _dbContextFactory.Create();
 
             var assets = _dbContext.AssetManagerAssets
                 .Where(x => x.UserId == userId && x.AssetType.CategoryId == categoryId)
@@ -96,7 +96,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
 
         public AssetManagerAsset[] GetAssetsByTypeId(int userId, int typeId)
         {
-            using var _dbContext = pmx.Create();
+            using var _dbContext = _dbContextFactory.Create();
 
             var assets = _dbContext.AssetManagerAssets
                 .Where(x => x.UserId == userId && x.AssetTypeId == typeId)
@@ -113,7 +113,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
         /// </summary>
         public async Task UpdateDeletedUserAssets(int orgUserId, int[] collectedAssets)
         {
-            var dbContext = pmx.Create();
+            var dbContext = _dbContextFactory.Create();
             try
             {
                 var allUserPlatformIdAssets = await GetAllAssetsByUserTagTypeIdQuery(dbContext, orgUserId).ToListAsync();
@@ -145,7 +145,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
         /// </summary>
         public void SetInactiveAsset(int assetId, AssetDispositionStatus status)
         {
-            using var _dbContext = pmx.Create();
+            using var _dbContext = _dbContextFactory.Create();
 
             var item = _dbContext.AssetManagerAssets.First(x => x.Id == assetId);
             item.IsActive = false;
@@ -159,7 +159,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
         {
             AssetUsage[] results;
 
-            using (var _dbContext = pmx.Create())
+            using (var _dbContext = _dbContextFactory.Create())
             {
                 // Usernames are projected in the query itself, so the Include calls do not change
                 // which rows come back; access is then checked per row because it is not part of
@@ -178,7 +178,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
 
 
                 foreach (var item in results)
-                    item.HasAccess = pmy.HasAccessToUserId(item.UserId);
+                    item.HasAccess = _securityContext.HasAccessToUserId(item.UserId);
             }
 
 
@@ -187,7 +187,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
 
         public AssetUsage[] GetAssetUsageByCategory(int categoryId)
         {
-            using var _dbContext = pmx.Create();
+            using var _dbContext = _dbContextFactory.Create();
 
             // Unlike the per-property usage, these results carry no asset or user ids and no
             // access flag, only the names needed for the export.
@@ -207,7 +207,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
 
         public AssetUsage[] GetAssetUsageBySection(int sectionId)
         {
-            using var _dbContext = pmx.Create();
+            using var _dbContext = _dbContextFactory.Create();
 
             var assets = _dbContext.AssetManagerAssets
                 .Include(x => x.AssetType)
@@ -226,7 +226,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
 
         public AssetUsage[] GetAssetUsageByType(int assetTypeId)
         {
-            using var _dbContext = pmx.Create();
+            using var _dbContext = _dbContextFactory.Create();
 
             var assets = _dbContext.AssetManagerAssets
                 .Where(x => x.AssetTypeId == assetTypeId)
@@ -251,15 +251,15 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
             if (assets.Length == 0)
                 return Array.Empty<Byte>();
 
-            var g = pmz.GetSimpleGraphics();
-            var font = pmz.GetSimpleFont();
+            var g = _exchangeServerController.GetSimpleGraphics();
+            var font = _exchangeServerController.GetSimpleFont();
 
             var titleList = new List<String>() { "Customer Name", "Asset Name" };
             UInt32 rowId = 1;
 
             // Row ids start at 1 for the header, so with three assets the data rows get ids 2, 3
             // and 4.
-            var titleRow = pmz.SingleRow(g, font, out var columnSizeList, rowId++, titleList.ToArray());
+            var titleRow = _exchangeServerController.SingleRow(g, font, out var columnSizeList, rowId++, titleList.ToArray());
 
             var rowList = new List<DocumentFormat.OpenXml.Spreadsheet.Row>();
 
@@ -268,16 +268,16 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
                 var propertyList = new List<String>(){ asset.CustomerName
                     , asset.AssetName };
 
-                var dataRow = pmz.SingleRowMultiLineCellValues(g, font, out var listCellSize, rowId++, propertyList.ToArray());
+                var dataRow = _exchangeServerController.SingleRowMultiLineCellValues(g, font, out var listCellSize, rowId++, propertyList.ToArray());
 
                 // Column widths are widened to fit each data row, so the final sizes cover the
                 // longest value in every column.
-                pmz.MergeColumnInfo(columnSizeList, listCellSize);
+                _exchangeServerController.MergeColumnInfo(columnSizeList, listCellSize);
 
                 rowList.Add(dataRow);
             }
 
-            return pmz.GenerateExcelReportGeneral(caption, titleRow, rowList.ToArray(), columnSizeList);
+            return _exchangeServerController.GenerateExcelReportGeneral(caption, titleRow, rowList.ToArray(), columnSizeList);
         }
 
         /// <summary>
@@ -289,7 +289,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
             if (String.IsNullOrEmpty(qrCodeSerialNumber))
                 return null;
 
-            var dbContext = pmx.Create();
+            var dbContext = _dbContextFactory.Create();
 
             try
             {
@@ -330,7 +330,7 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
             if (data.Count == 0)
                 return;
 
-            var dbContext = pmx.Create();
+            var dbContext = _dbContextFactory.Create();
 
             try
             {

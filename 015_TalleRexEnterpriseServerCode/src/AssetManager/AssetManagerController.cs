@@ -20,12 +20,6 @@ namespace TalleRex.EnterpriseServer.Code.AssetManager
         private readonly IExchangeServerController _exchangeServerController;
         private readonly IClock _clock;
 
-        // The other parts of this class name the same services pmx, pmy, pmz and pna.
-        private IDbContextFactory pmx => _dbContextFactory;
-        private SecurityContext pmy => _securityContext;
-        private IExchangeServerController pmz => _exchangeServerController;
-        private IClock pna => _clock;
-
         public AssetManagerController(
             IDbContextFactory dbContextFactory,
             SecurityContext securityContext,
