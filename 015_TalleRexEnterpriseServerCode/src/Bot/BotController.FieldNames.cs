@@ -16,27 +16,11 @@ using TalleRex.EnterpriseServer.Code.WindowsAgent;
 namespace TalleRex.EnterpriseServer.Code.Bot;
 
 /// <summary>
-/// The names under which BotController's parts read the constructor's fields (BotController.cs): short
-/// names in the order .cs declares them, and the parameter names BotController.SignInAndHuntingReports used.
+/// The names under which BotController's parts read the constructor's fields (BotController.cs): the
+/// parameter names BotController.SignInAndHuntingReports used.
 /// </summary>
 public partial class BotController
 {
-    private HostedSolution.IOrganizationController plo => _organizationController;
-    private ExchangeServer.IExchangeServerController plp => _exchangeServerController;
-    private IWindowsAgentController plq => _windowsAgentController;
-    private IMicrosoftOnlineServicesController plr => _microsoftOnlineServicesController;
-    private IPackageController pls => _packageController;
-    private IUserController plt => _userController;
-    private IExchangeOnlineController plu => _exchangeOnlineController;
-    private IConnectWiseController plv => _connectWiseController;
-    private ITaskManager plz => _taskManager;
-    private IMemoryCache pma => _memoryCache;
-    private IAgentModelsController pmb => _agentModelsController;
-    private IMicrosoftOnlineServiceUtils pme => _microsoftOnlineServiceUtils;
-    private IUnifiedAuditLogReportTaskLogic pmf => _auditLogReportTaskLogic;
-    private IConnectwiseTicketBoardRoutingController pmh => _connectWiseTicketBoardRoutingController;
-    private SchedulingInvitations.ISchedulingInvitationsController pmk => _schedulingInvitationsController;
-    private Common.SecurityContext pmo => _securityContext;
     private IMicrosoftOnlineServicesController mosController => _microsoftOnlineServicesController;
     private ExchangeServer.IExchangeServerController exchangeServerController => _exchangeServerController;
     private IExchangeOnlineController exchangeOnlineController => _exchangeOnlineController;

@@ -23,10 +23,10 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         public byte[] GetMailboxRulesReport(List<ExchangeOnlineMailboxRuleInstance> rules)
         {
             // Create cell formatter
-            var cf = plp.GetSimpleGraphics(GraphicsUnit.Pixel);
+            var cf = _exchangeServerController.GetSimpleGraphics(GraphicsUnit.Pixel);
             // The graphics and font are only used to measure text so column widths can be sized;
             // they are passed to every row builder below.
-            var sf = plp.GetSimpleFont();
+            var sf = _exchangeServerController.GetSimpleFont();
 
             // Create headers row
             var columnsHeaders = new List<string>
@@ -67,7 +67,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
 
             // The header row produces the initial column widths; every data row's widths are
             // merged into this same list so the final widths fit the widest cell in each column.
-            Row headerRow = plp.SingleRow(cf, sf, out List<double> widths, rowIndex++,
+            Row headerRow = _exchangeServerController.SingleRow(cf, sf, out List<double> widths, rowIndex++,
                 columnsHeaders.ToArray());
 
             // Create rows
@@ -169,19 +169,19 @@ namespace TalleRex.EnterpriseServer.Code.Bot
 
                 // Cells are built as multi-line values, so a row can be taller than one line when
                 // a field holds several entries.
-                Row transportRuleRow = plp.SingleRowMultiLineCellValues(
+                Row transportRuleRow = _exchangeServerController.SingleRowMultiLineCellValues(
                     cf, sf, out List<double> rowWidths, rowIndex++,
                     rowValues.ToArray());
 
                 // Widths grow only; each merge keeps the larger width per column across the header
                 // and all rows seen so far.
-                plp.MergeColumnInfo(widths, rowWidths);
+                _exchangeServerController.MergeColumnInfo(widths, rowWidths);
 
                 excelRows.Add(transportRuleRow);
             }
 
             // The same widths list that was merged across all rows sizes the sheet's columns.
-            return plp.GenerateExcelReportGeneral("Mailbox Rules", headerRow, excelRows.ToArray(), widths);
+            return _exchangeServerController.GenerateExcelReportGeneral("Mailbox Rules", headerRow, excelRows.ToArray(), widths);
         }
         #endregion
 
@@ -198,46 +198,46 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         {
             // The task scope is disposed when the method returns or throws, closing the log entry
             // for every exit path.
-            using var _ = plz.StartTask("BOT", "GetTeamsAppInstallationStatus", itemId);
+            using var _ = _taskManager.StartTask("BOT", "GetTeamsAppInstallationStatus", itemId);
 
-            var org = plo.GetOrganization(itemId);
+            var org = _organizationController.GetOrganization(itemId);
 
-            var orgMso = plo.GetOrganizationO365Settings(itemId);
+            var orgMso = _organizationController.GetOrganizationO365Settings(itemId);
 
             // The bot policy is read from the organization owner's user settings; a missing
             // policy, manifest id or uploaded manifest version is a configuration error and is
             // reported by throwing rather than by returning an empty status.
-            var us = plt.GetUserSettings(org.UserId, UserSettings.BOT_POLICY);
+            var us = _userController.GetUserSettings(org.UserId, UserSettings.BOT_POLICY);
             if (us == null)
             {
-                plz.Write($"Bot Policy Settings: Not Found.");
+                _taskManager.Write($"Bot Policy Settings: Not Found.");
                 throw new InvalidOperationException("Please enable Settings -> Policies -> Bot policy");
             }
 
             var manifestId = us[UserSettings.BOT_POLICY_APP_MANIFEST_ID];
             if (string.IsNullOrWhiteSpace(manifestId))
             {
-                plz.Write($"Get Manifest Id: Not Found.");
+                _taskManager.Write($"Get Manifest Id: Not Found.");
                 throw new InvalidOperationException("Please put Manifest Id Settings -> Policies -> Bot policy");
             }
 
             var localVer = us[UserSettings.BOT_POLICY_APP_MANIFEST_VERSION];
             if (string.IsNullOrWhiteSpace(localVer))
             {
-                plz.Write($"Get Manifest Version: Not Found.");
+                _taskManager.Write($"Get Manifest Version: Not Found.");
                 throw new InvalidOperationException("Please upload Manifest file -> Policies -> Bot policy");
             }
 
             // A service id of zero means the package has no online services provider; this is
             // treated as "not installed" and returns an empty status instead of throwing.
-            var serviceId = plr.GetMosServiceId(org.PackageId);
+            var serviceId = _microsoftOnlineServicesController.GetMosServiceId(org.PackageId);
             if (serviceId == 0)
             {
-                plz.WriteWarning($"Microsoft Online Services Service is not installed.");
+                _taskManager.WriteWarning($"Microsoft Online Services Service is not installed.");
                 return new TeamsAppInstallationStatus();
             }
 
-            var h = plr.GetMicrosoftOnlineServices(serviceId, itemId);
+            var h = _microsoftOnlineServicesController.GetMicrosoftOnlineServices(serviceId, itemId);
 
             TeamsAppInstallationStatus res;
 
@@ -271,7 +271,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                     if (cmp == 0)
                     {
                         res.NeedUpdate = false;
-                        plz.Write($"The Teams app is up to date in tenant {tenantId}.");
+                        _taskManager.Write($"The Teams app is up to date in tenant {tenantId}.");
                     }
                     else
                     {
@@ -280,7 +280,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                         if (cmp < 0)
                         {
                             res.NeedUpdate = true;
-                            plz.Write($"The installed version is older than the manifest version in Tenant {tenantId}.");
+                            _taskManager.Write($"The installed version is older than the manifest version in Tenant {tenantId}.");
                         }
                     }
                 }

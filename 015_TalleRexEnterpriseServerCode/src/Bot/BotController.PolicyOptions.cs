@@ -24,7 +24,7 @@ public partial class BotController : IBotController
         // models are fetched for 1 as well. All three sources therefore come from the same
         // account, and changing one of the ids without the others would mix settings from
         // different accounts.
-        UserSettings botPolicy = plt.GetUserSettingsBehalfOfUser(1, UserSettings.BOT_POLICY);
+        UserSettings botPolicy = _userController.GetUserSettingsBehalfOfUser(1, UserSettings.BOT_POLICY);
 
         // No stored bot policy means the bot has never been configured. The method returns early
         // before any ConnectWise or agent model lookup.
@@ -39,7 +39,7 @@ public partial class BotController : IBotController
         // The ConnectWise settings are read only after the bot policy is known to exist. The
         // result is indexed directly with no null check, so this path expects these settings to be
         // present once the bot policy is.
-        var connectWisePolicy = plt.GetUserSettingsBehalfOfUser(1, UserSettings.CONNECT_WISE_POLICY);
+        var connectWisePolicy = _userController.GetUserSettingsBehalfOfUser(1, UserSettings.CONNECT_WISE_POLICY);
         // This indexer returns null when the key is unset, and the null check below relies on
         // that.
         string cwBaseUrl = connectWisePolicy[UserSettings.CONNECT_WISE_POLICY_API_URL];
@@ -62,7 +62,7 @@ public partial class BotController : IBotController
         // The agent model list is fetched once and shared by every GetValidAgentModelId call in
         // the initializer, so all feature model ids are checked against the same snapshot. This
         // await is the only asynchronous step in the method.
-        List<AgentModelSettingsExt> agentModels = await pmb.GetAgentModels(1, AgentModelType.Completion);
+        List<AgentModelSettingsExt> agentModels = await _agentModelsController.GetAgentModels(1, AgentModelType.Completion);
 
         var botPolicyOptions = new BotPolicyOptions()
         {

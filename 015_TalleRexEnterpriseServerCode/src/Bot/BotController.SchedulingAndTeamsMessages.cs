@@ -31,13 +31,13 @@ public partial class BotController : IBotController
     {
         // The task scope wraps the whole run, including the guard and the HTTP call, so every log
         // line below is attributed to this ticket.
-        using var task = plz.StartTask("BOT", "TriggerAutoSchedulingForTicket", ticketId.ToString());
+        using var task = _taskManager.StartTask("BOT", "TriggerAutoSchedulingForTicket", ticketId.ToString());
 
         // Get Bot Policy Settings
-        var botPolicySettings = plt.GetUserSettings(userId, UserSettings.BOT_POLICY);
+        var botPolicySettings = _userController.GetUserSettings(userId, UserSettings.BOT_POLICY);
         if (botPolicySettings is null)
         {
-            plz.Write("Bot Policy Settings: Not Found.");
+            _taskManager.Write("Bot Policy Settings: Not Found.");
             throw new InvalidOperationException("Please enable Settings -> Policies -> Bot policy");
         }
 
@@ -45,7 +45,7 @@ public partial class BotController : IBotController
         var apiKey = botPolicySettings[UserSettings.BOT_POLICY_GET_HISTORY_API_KEY];
         if (string.IsNullOrWhiteSpace(apiKey))
         {
-            plz.Write("Refresh API Key: Not Found.");
+            _taskManager.Write("Refresh API Key: Not Found.");
             throw new InvalidOperationException("Please put Refresh API Key in Settings -> Policies -> Bot policy");
         }
 
@@ -54,14 +54,14 @@ public partial class BotController : IBotController
         var apiEndpoint = botPolicySettings[UserSettings.BOT_POLICY_GET_HISTORY_API_ENDPOINT];
         if (string.IsNullOrWhiteSpace(apiEndpoint))
         {
-            plz.Write("Refresh API Endpoint: Not Found.");
+            _taskManager.Write("Refresh API Endpoint: Not Found.");
             throw new InvalidOperationException("Please put Refresh API Endpoint in Settings -> Policies -> Bot policy");
         }
 
         // API URL - TalleRex proxy route, authenticated with X-API-Key
         var url = $"{apiEndpoint}/api/schedulinggroup-test/process/{ticketId}?useSkillsetOverride={useSkillsetOverride}&scheduleExecute={scheduleExecute}";
 
-        plz.Write($"Triggering auto-scheduling for ticket - UseSkillsetOverride: {useSkillsetOverride}, ScheduleExecute: {scheduleExecute}");
+        _taskManager.Write($"Triggering auto-scheduling for ticket - UseSkillsetOverride: {useSkillsetOverride}, ScheduleExecute: {scheduleExecute}");
 
         // Enforce the run guard before the external call. When a run would actually book, the
         // ticket must not already carry an invitation or an appointment; otherwise a retry would
@@ -101,18 +101,18 @@ public partial class BotController : IBotController
             }
             catch (JsonException jsonEx)
             {
-                plz.WriteError(jsonEx, $"Scheduling API response could not be read: {responseContent}");
+                _taskManager.WriteError(jsonEx, $"Scheduling API response could not be read: {responseContent}");
                 throw new InvalidOperationException(
                     $"Scheduling API returned a response that could not be read ({jsonEx.Path}). See the audit log for the full response.");
             }
 
-            plz.Write("Scheduling Results : " + global::System.Text.Json.JsonSerializer.Serialize(schedulingResult));
+            _taskManager.Write("Scheduling Results : " + global::System.Text.Json.JsonSerializer.Serialize(schedulingResult));
 
             // A body of the literal JSON null deserializes without error to null, so this check is
             // still needed after a successful parse.
             if (schedulingResult is null)
             {
-                plz.WriteError("Scheduling API returned null response");
+                _taskManager.WriteError("Scheduling API returned null response");
                 throw new InvalidOperationException("Scheduling API returned an invalid response");
             }
 
@@ -120,19 +120,19 @@ public partial class BotController : IBotController
             // service's own message rather than a missing-field error.
             if (!schedulingResult.Success)
             {
-                plz.WriteError("Scheduling failed: " + schedulingResult.Message);
+                _taskManager.WriteError("Scheduling failed: " + schedulingResult.Message);
                 throw new InvalidOperationException($"Scheduling failed: {schedulingResult.Message}");
             }
 
             if (schedulingResult.SchedulingInfo is null)
             {
-                plz.WriteError("Scheduling API response missing SchedulingInfo: " + schedulingResult.Message);
+                _taskManager.WriteError("Scheduling API response missing SchedulingInfo: " + schedulingResult.Message);
                 throw new InvalidOperationException($"Ticket was not scheduled: {schedulingResult.Message}");
             }
 
             if (schedulingResult.SchedulingDetails is null)
             {
-                plz.WriteError("Scheduling API response missing SchedulingDetails: " + schedulingResult.Message);
+                _taskManager.WriteError("Scheduling API response missing SchedulingDetails: " + schedulingResult.Message);
                 throw new InvalidOperationException($"Ticket was not scheduled: {schedulingResult.Message}");
             }
 
@@ -142,11 +142,11 @@ public partial class BotController : IBotController
             if (!schedulingResult.SchedulingInfo.StartTime.HasValue || !schedulingResult.SchedulingInfo.EndTime.HasValue)
             {
                 var reason = SchedulingRunGuard.FailureReason(schedulingResult);
-                plz.WriteError("Scheduling API response missing StartTime or EndTime: " + reason);
+                _taskManager.WriteError("Scheduling API response missing StartTime or EndTime: " + reason);
                 throw new InvalidOperationException($"No time slot was chosen: {reason}");
             }
 
-            var invitationToken = pmk.GenerateSecureInvitationToken();
+            var invitationToken = _schedulingInvitationsController.GenerateSecureInvitationToken();
 
             // The returned invitation is built here but not persisted in this method; the caller
             // owns storing it. ScheduledTime prefers the details' chosen start and falls back to
@@ -168,7 +168,7 @@ public partial class BotController : IBotController
         }
         catch (HttpRequestException ex)
         {
-            plz.WriteError(ex);
+            _taskManager.WriteError(ex);
             throw;
         }
     }
@@ -182,7 +182,7 @@ public partial class BotController : IBotController
     /// <param name="ticketId">The ConnectWise ticket id.</param>
     private async Task EnsureTicketNotAlreadyScheduled(int userId, int ticketId)
     {
-        var invitations = pmk.GetSchedulingInvitations(userId);
+        var invitations = _schedulingInvitationsController.GetSchedulingInvitations(userId);
         // The current UTC time is passed in so the guard can ignore invitations that no longer
         // block, such as expired ones, without reading the clock itself.
         var existing = SchedulingRunGuard.FindBlockingInvitation(invitations, ticketId, DateTime.UtcNow);
@@ -192,19 +192,19 @@ public partial class BotController : IBotController
             var message = $"Ticket {ticketId} already has a {existing.Status} scheduling invitation " +
                 $"(#{existing.SchedulingInvitationId}) with {existing.AssignedTechnicianMemberId} at " +
                 $"{existing.ScheduledTime:u}. Cancel it before scheduling the ticket again.";
-            plz.WriteWarning(message);
+            _taskManager.WriteWarning(message);
             throw new InvalidOperationException(message);
         }
 
         // The invitations table can be empty when bookings are made outside this run, so the
         // appointments on the ticket are consulted as well.
-        var appointment = SchedulingRunGuard.FindBlockingAppointment(await plv.GetTicketScheduleEntries(ticketId), DateTimeOffset.UtcNow);
+        var appointment = SchedulingRunGuard.FindBlockingAppointment(await _connectWiseController.GetTicketScheduleEntries(ticketId), DateTimeOffset.UtcNow);
 
         if (appointment is not null)
         {
             var message = $"Ticket {ticketId} already has an appointment with {appointment.MemberIdentifier} at " +
                 $"{appointment.DateStart:u} (schedule entry {appointment.Id}). Remove it before scheduling the ticket again.";
-            plz.WriteWarning(message);
+            _taskManager.WriteWarning(message);
             throw new InvalidOperationException(message);
         }
     }
@@ -222,15 +222,15 @@ public partial class BotController : IBotController
     /// <returns>True if the message was sent successfully, otherwise false</returns>
     public async Task<bool> SendTeamsMessageAsync(int userId, string tenantId, string aadUserId, string message, bool saveToHistory = true, bool allowEmojiReaction = false, TelriVanMessageType messageType = TelriVanMessageType.DirectMessage, Dictionary<string, string>? metadata = null)
     {
-        using var task = plz.StartTask("BOT", "SendTeamsMessage");
+        using var task = _taskManager.StartTask("BOT", "SendTeamsMessage");
 
         try
         {
             // Get Bot Policy Settings
-            var botPolicySettings = plt.GetUserSettings(userId, UserSettings.BOT_POLICY);
+            var botPolicySettings = _userController.GetUserSettings(userId, UserSettings.BOT_POLICY);
             if (botPolicySettings is null)
             {
-                plz.WriteWarning("Bot Policy Settings: Not Found. Cannot send Teams message.");
+                _taskManager.WriteWarning("Bot Policy Settings: Not Found. Cannot send Teams message.");
                 return false;
             }
 
@@ -238,7 +238,7 @@ public partial class BotController : IBotController
             var apiKey = botPolicySettings[UserSettings.BOT_POLICY_GET_HISTORY_API_KEY];
             if (string.IsNullOrWhiteSpace(apiKey))
             {
-                plz.WriteWarning("API Key: Not Found in Bot Policy. Cannot send Teams message.");
+                _taskManager.WriteWarning("API Key: Not Found in Bot Policy. Cannot send Teams message.");
                 return false;
             }
 
@@ -246,11 +246,11 @@ public partial class BotController : IBotController
             var apiEndpoint = botPolicySettings[UserSettings.BOT_POLICY_GET_HISTORY_API_ENDPOINT];
             if (string.IsNullOrWhiteSpace(apiEndpoint))
             {
-                plz.WriteWarning("API Endpoint: Not Found in Bot Policy. Cannot send Teams message.");
+                _taskManager.WriteWarning("API Endpoint: Not Found in Bot Policy. Cannot send Teams message.");
                 return false;
             }
 
-            plz.Write($"Sending Teams message to AAD User: {aadUserId}, Tenant: {tenantId}, MessageType: {messageType}, AllowEmojiReaction: {allowEmojiReaction}");
+            _taskManager.Write($"Sending Teams message to AAD User: {aadUserId}, Tenant: {tenantId}, MessageType: {messageType}, AllowEmojiReaction: {allowEmojiReaction}");
 
             // API URL
             var url = $"{apiEndpoint}/api/teams-message/send" +
@@ -286,24 +286,24 @@ public partial class BotController : IBotController
             // callers can tell only sent from not sent.
             if (response.IsSuccessStatusCode)
             {
-                plz.Write("Teams message sent successfully to " + aadUserId);
+                _taskManager.Write("Teams message sent successfully to " + aadUserId);
                 return true;
             }
             else
             {
                 var errorContent = await response.Content.ReadAsStringAsync();
-                plz.WriteWarning($"Failed to send Teams message. Status: {response.StatusCode}, Error: {errorContent}");
+                _taskManager.WriteWarning($"Failed to send Teams message. Status: {response.StatusCode}, Error: {errorContent}");
                 return false;
             }
         }
         catch (HttpRequestException ex)
         {
-            plz.WriteWarning("HTTP error sending Teams message: " + ex.Message);
+            _taskManager.WriteWarning("HTTP error sending Teams message: " + ex.Message);
             return false;
         }
         catch (Exception ex)
         {
-            plz.WriteWarning("Error sending Teams message: " + ex.Message);
+            _taskManager.WriteWarning("Error sending Teams message: " + ex.Message);
             return false;
         }
     }
@@ -321,15 +321,15 @@ public partial class BotController : IBotController
     /// <returns>True if all messages were sent successfully, otherwise false</returns>
     public async Task<bool> SendTeamsMessagesBatchAsync(int userId, string tenantId, List<string> aadUserIds, string message, bool saveToHistory = true, bool allowEmojiReaction = false, TelriVanMessageType messageType = TelriVanMessageType.DirectMessage, Dictionary<string, string>? metadata = null)
     {
-        using var task = plz.StartTask("BOT", "SendTeamsMessagesBatch");
+        using var task = _taskManager.StartTask("BOT", "SendTeamsMessagesBatch");
 
         try
         {
             // Get Bot Policy Settings
-            var botPolicySettings = plt.GetUserSettings(userId, UserSettings.BOT_POLICY);
+            var botPolicySettings = _userController.GetUserSettings(userId, UserSettings.BOT_POLICY);
             if (botPolicySettings is null)
             {
-                plz.WriteWarning("Bot Policy Settings: Not Found. Cannot send Teams message.");
+                _taskManager.WriteWarning("Bot Policy Settings: Not Found. Cannot send Teams message.");
                 return false;
             }
 
@@ -337,7 +337,7 @@ public partial class BotController : IBotController
             var apiKey = botPolicySettings[UserSettings.BOT_POLICY_GET_HISTORY_API_KEY];
             if (string.IsNullOrWhiteSpace(apiKey))
             {
-                plz.WriteWarning("API Key: Not Found in Bot Policy. Cannot send Teams message.");
+                _taskManager.WriteWarning("API Key: Not Found in Bot Policy. Cannot send Teams message.");
                 return false;
             }
 
@@ -345,11 +345,11 @@ public partial class BotController : IBotController
             var apiEndpoint = botPolicySettings[UserSettings.BOT_POLICY_GET_HISTORY_API_ENDPOINT];
             if (string.IsNullOrWhiteSpace(apiEndpoint))
             {
-                plz.WriteWarning("API Endpoint: Not Found in Bot Policy. Cannot send Teams message.");
+                _taskManager.WriteWarning("API Endpoint: Not Found in Bot Policy. Cannot send Teams message.");
                 return false;
             }
 
-            plz.Write($"Sending Teams message to AAD Users: {(aadUserIds is null ? string.Empty : string.Join(", ", aadUserIds))}, Tenant: {tenantId}, MessageType: {messageType}, AllowEmojiReaction: {allowEmojiReaction}");
+            _taskManager.Write($"Sending Teams message to AAD Users: {(aadUserIds is null ? string.Empty : string.Join(", ", aadUserIds))}, Tenant: {tenantId}, MessageType: {messageType}, AllowEmojiReaction: {allowEmojiReaction}");
 
             // API URL
             var url = $"{apiEndpoint}/api/teams-message/send/batch?userId={userId}" +
@@ -387,24 +387,24 @@ public partial class BotController : IBotController
             // in the response body is not read.
             if (response.IsSuccessStatusCode)
             {
-                plz.Write("Teams message sent successfully to all users");
+                _taskManager.Write("Teams message sent successfully to all users");
                 return true;
             }
             else
             {
                 var errorContent = await response.Content.ReadAsStringAsync();
-                plz.WriteWarning($"Failed to send Teams message. Status: {response.StatusCode}, Error: {errorContent}");
+                _taskManager.WriteWarning($"Failed to send Teams message. Status: {response.StatusCode}, Error: {errorContent}");
                 return false;
             }
         }
         catch (HttpRequestException ex)
         {
-            plz.WriteWarning("HTTP error sending Teams message: " + ex.Message);
+            _taskManager.WriteWarning("HTTP error sending Teams message: " + ex.Message);
             return false;
         }
         catch (Exception ex)
         {
-            plz.WriteWarning("Error sending Teams message: " + ex.Message);
+            _taskManager.WriteWarning("Error sending Teams message: " + ex.Message);
             return false;
         }
     }
@@ -416,13 +416,13 @@ public partial class BotController : IBotController
     /// <returns>The API response.</returns>
     public async Task<string> RefreshBotConfiguration(int userId)
     {
-        using var task = plz.StartTask("BOT", "RefreshBotConfiguration", userId);
+        using var task = _taskManager.StartTask("BOT", "RefreshBotConfiguration", userId);
 
         // Get Bot Policy Settings
-        var botPolicySettings = plt.GetUserSettings(userId, UserSettings.BOT_POLICY);
+        var botPolicySettings = _userController.GetUserSettings(userId, UserSettings.BOT_POLICY);
         if (botPolicySettings is null)
         {
-            plz.Write("Bot Policy Settings: Not Found.");
+            _taskManager.Write("Bot Policy Settings: Not Found.");
             throw new InvalidOperationException("Please enable Settings -> Policies -> Bot policy");
         }
 
@@ -430,18 +430,18 @@ public partial class BotController : IBotController
         var apiKey = botPolicySettings[UserSettings.BOT_POLICY_GET_HISTORY_API_KEY];
         if (string.IsNullOrWhiteSpace(apiKey))
         {
-            plz.Write("Refresh API Key: Not Found.");
+            _taskManager.Write("Refresh API Key: Not Found.");
             throw new InvalidOperationException("Please put Refresh API Key in Settings -> Policies -> Bot policy");
         }
 
         var apiEndpoint = botPolicySettings[UserSettings.BOT_POLICY_GET_HISTORY_API_ENDPOINT];
         if (string.IsNullOrWhiteSpace(apiEndpoint))
         {
-            plz.Write("Refresh API Endpoint: Not Found.");
+            _taskManager.Write("Refresh API Endpoint: Not Found.");
             throw new InvalidOperationException("Please put Refresh API Endpoint in Settings -> Policies -> Bot policy");
         }
 
-        plz.Write("Initiating Refresh of Bot Configuration");
+        _taskManager.Write("Initiating Refresh of Bot Configuration");
 
         // API URL
         var url = apiEndpoint + "/api/endpoint/configuration/refresh";
@@ -457,17 +457,17 @@ public partial class BotController : IBotController
             var response = await httpClient.SendAsync(httpRequest);
             response.EnsureSuccessStatusCode();
 
-            plz.Write("Bot Configuration Refresh Successful");
+            _taskManager.Write("Bot Configuration Refresh Successful");
             return await response.Content.ReadAsStringAsync();
         }
         catch (HttpRequestException ex)
         {
-            plz.WriteError(ex);
+            _taskManager.WriteError(ex);
             throw;
         }
         catch (TaskCanceledException)
         {
-            plz.Write("Bot Configuration Refresh Request Timed Out");
+            _taskManager.Write("Bot Configuration Refresh Request Timed Out");
             throw;
         }
     }
@@ -476,30 +476,30 @@ public partial class BotController : IBotController
     {
         try
         {
-            using var task = plz.StartTask("BOT", "IsBotEnabledForTenant", tenantId);
+            using var task = _taskManager.StartTask("BOT", "IsBotEnabledForTenant", tenantId);
 
-            plz.Write("Fetching All Organization Settings");
+            _taskManager.Write("Fetching All Organization Settings");
             // Tenant ids are compared in the hyphenated "D" format, case-insensitively, so stored
             // values differing only in letter case still match; settings without a tenant id are
             // skipped first.
-            var settings = plo
+            var settings = _organizationController
                 .GetAllOrganizationSettingsWithOrgId<OrganizationO365Settings>("O365Settings")
                 .Where(s => s.Item2.TenantId.HasValue)
                 .FirstOrDefault(s => s.Item2.TenantId!.Value.ToString("D").EqualsCI(tenantId.ToString("D")));
 
             if (settings is null)
             {
-                plz.Write($"Settings with tenant {tenantId} not found.");
+                _taskManager.Write($"Settings with tenant {tenantId} not found.");
                 return false;
             }
             else
             {
-                plz.Write($"Setting with tenant {tenantId} found.");
+                _taskManager.Write($"Setting with tenant {tenantId} found.");
             }
 
             var orgId = settings.Item1;
-            plz.Write("Fetching Organization");
-            var org = plo.GetOrganization(orgId);
+            _taskManager.Write("Fetching Organization");
+            var org = _organizationController.GetOrganization(orgId);
 
             // An organization without a positive owner or package cannot have package settings, so
             // the bot is treated as disabled rather than looked up.
@@ -508,19 +508,19 @@ public partial class BotController : IBotController
                 return false;
             }
 
-            var context = pls.GetPackageContext(org.PackageId);
+            var context = _packageController.GetPackageContext(org.PackageId);
 
             // This quota result is only logged; it does not affect the returned value.
             var botManagmentQuotaEnabled = context.HasQuota("Bot.*");
-            plz.Write($"botManagmentQuotaEnabled : {botManagmentQuotaEnabled}");
+            _taskManager.Write($"botManagmentQuotaEnabled : {botManagmentQuotaEnabled}");
 
-            var po = pls.GetPackageSettingsRecord(org.UserId, org.PackageId, "Telrivan");
+            var po = _packageController.GetPackageSettingsRecord(org.UserId, org.PackageId, "Telrivan");
             bool isBotEnabledCustomerLevel = false;
 
             if (po is not null)
             {
                 isBotEnabledCustomerLevel = po.GetBool("Telrivan");
-                plz.Write($"isBotEnabledCustomerLevel : {isBotEnabledCustomerLevel}");
+                _taskManager.Write($"isBotEnabledCustomerLevel : {isBotEnabledCustomerLevel}");
             }
 
             // The bot is enabled only when both the customer-level package setting and the owner's
@@ -528,17 +528,17 @@ public partial class BotController : IBotController
             // disabled.
             if (isBotEnabledCustomerLevel)
             {
-                UserSettings? botPolicySettings = plt.GetUserSettings(org.UserId, UserSettings.BOT_POLICY);
+                UserSettings? botPolicySettings = _userController.GetUserSettings(org.UserId, UserSettings.BOT_POLICY);
                 if (botPolicySettings is null)
                 {
-                    plz.Write("Bot Policy Settings: Not Found.");
+                    _taskManager.Write("Bot Policy Settings: Not Found.");
                     return false;
                 }
                 // The policy flag must read "True" in any letter case; any other text, including
                 // "1" or "yes", disables the bot.
                 if (!botPolicySettings[UserSettings.BOT_POLICY_ENABLED].Equals(bool.TrueString, StringComparison.InvariantCultureIgnoreCase))
                 {
-                    plz.Write("Bot Policy disabled");
+                    _taskManager.Write("Bot Policy disabled");
                     return false;
                 }
                 return true;
@@ -549,7 +549,7 @@ public partial class BotController : IBotController
         }
         catch (Exception ex)
         {
-            plz.WriteError(ex);
+            _taskManager.WriteError(ex);
             throw;
         }
     }
@@ -557,13 +557,13 @@ public partial class BotController : IBotController
     {
 
         // Agent models are always read for user 1, independent of any caller.
-        return await pmb.GetAgentModels(1, modelType);
+        return await _agentModelsController.GetAgentModels(1, modelType);
     }
     public bool IsAzureTicketSearchConfigured()
     {
         // Search configuration is read from user 1's bot policy, so this check applies one setting
         // set globally rather than per reseller.
-        var botPolicy = plt.GetUserSettingsBehalfOfUser(1, UserSettings.BOT_POLICY);
+        var botPolicy = _userController.GetUserSettingsBehalfOfUser(1, UserSettings.BOT_POLICY);
 
         // Check if bot is globally enabled
         if (!bool.TryParse(botPolicy[UserSettings.BOT_POLICY_ENABLED], out var isEnabled) || !isEnabled)

@@ -37,19 +37,19 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         public async Task AddTeamsAppForOrganizationUsers(int itemId)
         {
 
-            using var runningTask = plz.StartTask("BOT", "AddTeamsAppForOrganizationUsers", itemId);
+            using var runningTask = _taskManager.StartTask("BOT", "AddTeamsAppForOrganizationUsers", itemId);
 
-            var organization = plo.GetOrganization(itemId);
+            var organization = _organizationController.GetOrganization(itemId);
 
-            var organizationO365Settings = plo.GetOrganizationO365Settings(itemId);
+            var organizationO365Settings = _organizationController.GetOrganizationO365Settings(itemId);
 
-            var userSettings = plt.GetUserSettings(organization.UserId, UserSettings.BOT_POLICY);
+            var userSettings = _userController.GetUserSettings(organization.UserId, UserSettings.BOT_POLICY);
 
             // No bot policy for the organization's owner means there is no manifest to work with.
             // The method stops with an error that names the setting to enable.
             if (userSettings == null)
             {
-                plz.Write("Bot Policy Settings: Not Found.");
+                _taskManager.Write("Bot Policy Settings: Not Found.");
                 throw new InvalidOperationException("Please enable Settings -> Policies -> Bot policy");
             }
 
@@ -57,7 +57,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
 
             if (string.IsNullOrWhiteSpace(teamsAppManifestId))
             {
-                plz.Write("Get Manifest Id: Not Found.");
+                _taskManager.Write("Get Manifest Id: Not Found.");
                 throw new InvalidOperationException("Please put Manifest Id Settings -> Policies -> Bot policy");
             }
 
@@ -67,13 +67,13 @@ namespace TalleRex.EnterpriseServer.Code.Bot
 
             if (string.IsNullOrWhiteSpace(manifestVersion))
             {
-                plz.Write("Get Manifest Version: Not Found.");
+                _taskManager.Write("Get Manifest Version: Not Found.");
                 throw new InvalidOperationException("Please upload Manifest file -> Policies -> Bot policy");
             }
 
-            var serviceId = plr.GetMosServiceId(organization.PackageId);
+            var serviceId = _microsoftOnlineServicesController.GetMosServiceId(organization.PackageId);
 
-            var mos = plr.GetMicrosoftOnlineServices(serviceId, itemId);
+            var mos = _microsoftOnlineServicesController.GetMicrosoftOnlineServices(serviceId, itemId);
 
             // Policy and manifest problems above are thrown to the caller. Anything that fails
             // from here on is only logged, so the method returns normally.
@@ -93,12 +93,12 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                     var teamsAppPermisionResult = await mos.AddOrUpdateTeamsAppApplicationPermisionForOrganizationAsync(tenantId, teamsAppManifestId);
                     if (teamsAppPermisionResult is not null && !teamsAppPermisionResult.IsSuccess)
                     {
-                        plz.WriteError($"Failed to add application permissions for tenant {tenantId}. " +
+                        _taskManager.WriteError($"Failed to add application permissions for tenant {tenantId}. " +
                                                     $"Message:'{(teamsAppPermisionResult.ErrorCodes is null ? string.Empty : string.Join(",", teamsAppPermisionResult.ErrorCodes))}'");
                     }
                 }
 
-                    var arrUsers = await plo.GetOrganizationAllUsers(itemId);
+                    var arrUsers = await _organizationController.GetOrganizationAllUsers(itemId);
 
 
 
@@ -114,7 +114,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                     // and skipped without taking a semaphore slot.
                     if (string.IsNullOrWhiteSpace(user.AzureObjectId))
                     {
-                        plz.Write($"Skiping Teams App Instalation: AzureobjectId for user {user.FirstName} {user.LastName} is null Skiping.");
+                        _taskManager.Write($"Skiping Teams App Instalation: AzureobjectId for user {user.FirstName} {user.LastName} is null Skiping.");
                         continue;
                     }
 
@@ -136,18 +136,18 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                             {
                                 if (installationResult.IsSuccess)
                                 {
-                                    plz.Write($"Installed for tenant {tenantId}.");
+                                    _taskManager.Write($"Installed for tenant {tenantId}.");
                                 }
                                 else
                                 {
-                                    plz.WriteError($"Failed to install app for tenant {tenantId}, User {user.AzureObjectId}. " +
+                                    _taskManager.WriteError($"Failed to install app for tenant {tenantId}, User {user.AzureObjectId}. " +
                                                                 $"Message:'{(installationResult.ErrorCodes is null ? string.Empty : string.Join(",", installationResult.ErrorCodes))}'");
                                 }
                             }
                         }
                         catch (Exception ex)
                         {
-                            plz.WriteError(ex, $"Failed to install app for tenant {tenantId}, User {user.AzureObjectId}.");
+                            _taskManager.WriteError(ex, $"Failed to install app for tenant {tenantId}, User {user.AzureObjectId}.");
                         }
                         finally
                         {
@@ -165,7 +165,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
             }
             catch (Exception ex)
             {
-                plz.WriteError(ex);
+                _taskManager.WriteError(ex);
             }
         }
 
@@ -175,17 +175,17 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         /// </summary>
         public async Task AddOrUpdateTeamsAppConsentForOrganizationUsers(int itemId)
         {
-            using var runningTask = plz.StartTask("BOT", "AddOrUpdateTeamsAppConsentForOrganizationUsers", itemId);
+            using var runningTask = _taskManager.StartTask("BOT", "AddOrUpdateTeamsAppConsentForOrganizationUsers", itemId);
 
-            var organization = plo.GetOrganization(itemId);
+            var organization = _organizationController.GetOrganization(itemId);
 
-            var organizationO365Settings = plo.GetOrganizationO365Settings(itemId);
+            var organizationO365Settings = _organizationController.GetOrganizationO365Settings(itemId);
 
-            var userSettings = plt.GetUserSettings(organization.UserId, UserSettings.BOT_POLICY);
+            var userSettings = _userController.GetUserSettings(organization.UserId, UserSettings.BOT_POLICY);
 
             if (userSettings == null)
             {
-                plz.Write("Bot Policy Settings: Not Found.");
+                _taskManager.Write("Bot Policy Settings: Not Found.");
                 throw new InvalidOperationException("Please enable Settings -> Policies -> Bot policy");
             }
 
@@ -193,7 +193,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
 
             if (string.IsNullOrWhiteSpace(teamsAppManifestId))
             {
-                plz.Write("Get Manifest Id: Not Found.");
+                _taskManager.Write("Get Manifest Id: Not Found.");
                 throw new InvalidOperationException("Please put Manifest Id Settings -> Policies -> Bot policy");
             }
 
@@ -201,13 +201,13 @@ namespace TalleRex.EnterpriseServer.Code.Bot
 
             if (string.IsNullOrWhiteSpace(manifestVersion))
             {
-                plz.Write("Get Manifest Version: Not Found.");
+                _taskManager.Write("Get Manifest Version: Not Found.");
                 throw new InvalidOperationException("Please upload Manifest file -> Policies -> Bot policy");
             }
 
-            var serviceId = plr.GetMosServiceId(organization.PackageId);
+            var serviceId = _microsoftOnlineServicesController.GetMosServiceId(organization.PackageId);
 
-            var mos = plr.GetMicrosoftOnlineServices(serviceId, itemId);
+            var mos = _microsoftOnlineServicesController.GetMicrosoftOnlineServices(serviceId, itemId);
 
             try
             {
@@ -221,12 +221,12 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                     var teamsAppPermisionResult = await mos.AddOrUpdateTeamsAppApplicationPermisionForOrganizationAsync(tenantId, teamsAppManifestId);
                     if (teamsAppPermisionResult is not null && !teamsAppPermisionResult.IsSuccess)
                     {
-                        plz.WriteError($"Failed to add application permissions for tenant {tenantId}. " +
+                        _taskManager.WriteError($"Failed to add application permissions for tenant {tenantId}. " +
                                                     $"Message:'{(teamsAppPermisionResult.ErrorCodes is null ? string.Empty : string.Join(",", teamsAppPermisionResult.ErrorCodes))}'");
                     }
                 }
 
-                var arrUsers = await plo.GetOrganizationAllUsers(itemId);
+                var arrUsers = await _organizationController.GetOrganizationAllUsers(itemId);
 
                 var semaphore = new SemaphoreSlim(5, 5);
                 var tasks = new List<Task>();
@@ -235,7 +235,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                 {
                     if (string.IsNullOrWhiteSpace(user.AzureObjectId))
                     {
-                        plz.Write($"Skiping Teams App Permsions Consent: AzureobjectId for user {user.FirstName} {user.LastName} is null Skiping.");
+                        _taskManager.Write($"Skiping Teams App Permsions Consent: AzureobjectId for user {user.FirstName} {user.LastName} is null Skiping.");
                         continue;
                     }
 
@@ -254,11 +254,11 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                             {
                                 if (consentResult.IsSuccess)
                                 {
-                                    plz.Write($"Message:'{(consentResult.InfoMessages is null ? string.Empty : string.Join(",", consentResult.InfoMessages))}'");
+                                    _taskManager.Write($"Message:'{(consentResult.InfoMessages is null ? string.Empty : string.Join(",", consentResult.InfoMessages))}'");
                                 }
                                 else
                                 {
-                                    plz.WriteError($"Failed to consent app for tenant {tenantId}, User {user.AzureObjectId}. " +
+                                    _taskManager.WriteError($"Failed to consent app for tenant {tenantId}, User {user.AzureObjectId}. " +
                                                                 $"Message:'{(consentResult.ErrorCodes is null ? string.Empty : string.Join(",", consentResult.ErrorCodes))}'");
                                 }
                             }
@@ -266,7 +266,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                         }
                         catch (Exception ex)
                         {
-                            plz.WriteError($"Failed to consent app for tenant {tenantId}, User {user.AzureObjectId}. " +
+                            _taskManager.WriteError($"Failed to consent app for tenant {tenantId}, User {user.AzureObjectId}. " +
                                                                 $"Message:'{(ex.Message, ex.StackTrace)}'");
                         }
                         finally
@@ -284,7 +284,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
             }
             catch (Exception ex)
             {
-                plz.WriteError(ex);
+                _taskManager.WriteError(ex);
             }
 
         }
@@ -296,17 +296,17 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         public async Task AddOrUpdateTeamsAppConsentForOrganizationUser(int itemId, int accountId)
         {
 
-            using var runningTask = plz.StartTask("BOT", "AddOrUpdateTeamsAppConsentForOrganizationUser", itemId);
+            using var runningTask = _taskManager.StartTask("BOT", "AddOrUpdateTeamsAppConsentForOrganizationUser", itemId);
 
-            var organization = plo.GetOrganization(itemId);
+            var organization = _organizationController.GetOrganization(itemId);
 
-            var organizationO365Settings = plo.GetOrganizationO365Settings(itemId);
+            var organizationO365Settings = _organizationController.GetOrganizationO365Settings(itemId);
 
-            var userSettings = plt.GetUserSettings(organization.UserId, UserSettings.BOT_POLICY);
+            var userSettings = _userController.GetUserSettings(organization.UserId, UserSettings.BOT_POLICY);
 
             if (userSettings == null)
             {
-                plz.Write("Bot Policy Settings: Not Found.");
+                _taskManager.Write("Bot Policy Settings: Not Found.");
                 throw new InvalidOperationException("Please enable Settings -> Policies -> Bot policy");
             }
 
@@ -314,7 +314,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
 
             if (string.IsNullOrWhiteSpace(teamsAppManifestId))
             {
-                plz.Write("Get Manifest Id: Not Found.");
+                _taskManager.Write("Get Manifest Id: Not Found.");
                 throw new InvalidOperationException("Please put Manifest Id Settings -> Policies -> Bot policy");
             }
 
@@ -322,13 +322,13 @@ namespace TalleRex.EnterpriseServer.Code.Bot
 
             if (string.IsNullOrWhiteSpace(manifestVersion))
             {
-                plz.Write("Get Manifest Version: Not Found.");
+                _taskManager.Write("Get Manifest Version: Not Found.");
                 throw new InvalidOperationException("Please upload Manifest file -> Policies -> Bot policy");
             }
 
-            var serviceId = plr.GetMosServiceId(organization.PackageId);
+            var serviceId = _microsoftOnlineServicesController.GetMosServiceId(organization.PackageId);
 
-            var mos = plr.GetMicrosoftOnlineServices(serviceId, itemId);
+            var mos = _microsoftOnlineServicesController.GetMicrosoftOnlineServices(serviceId, itemId);
 
             try
             {
@@ -339,12 +339,12 @@ namespace TalleRex.EnterpriseServer.Code.Bot
 
                 if (teamsAppInstalationStatus.IsInstalled)
                 {
-                    var currentUser = plo.GetUserGeneralSettings(itemId, accountId);
+                    var currentUser = _organizationController.GetUserGeneralSettings(itemId, accountId);
 
                     var teamsAppPermisionResult = await mos.AddOrUpdateTeamsAppConsentForUserAsync (tenantId, currentUser.AzureObjectId, teamsAppManifestId);
                     if (teamsAppPermisionResult is not null && !teamsAppPermisionResult.IsSuccess)
                     {
-                        plz.WriteError($"Failed to add application permissions for tenant {tenantId}. user {accountId}" +
+                        _taskManager.WriteError($"Failed to add application permissions for tenant {tenantId}. user {accountId}" +
                                                     $"Message:'{(teamsAppPermisionResult.ErrorCodes is null ? string.Empty : string.Join(",", teamsAppPermisionResult.ErrorCodes))}'");
                     }
                 }
@@ -352,7 +352,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
             }
             catch (Exception ex)
             {
-                plz.WriteError(ex);
+                _taskManager.WriteError(ex);
             }
 
         }
@@ -365,15 +365,15 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         public async Task AddTeamsAppForOrganizationUserIfNeeded(int itemId, int accountId)
         {
 
-            using var runningTask = plz.StartTask("BOT", "AddTeamsAppForOrganizationUserIfNeeded", itemId);
+            using var runningTask = _taskManager.StartTask("BOT", "AddTeamsAppForOrganizationUserIfNeeded", itemId);
 
-            var organization = plo.GetOrganization(itemId);
+            var organization = _organizationController.GetOrganization(itemId);
 
-            var userSettings = plt.GetUserSettings(organization.UserId, UserSettings.BOT_POLICY);
+            var userSettings = _userController.GetUserSettings(organization.UserId, UserSettings.BOT_POLICY);
 
             if (userSettings == null)
             {
-                plz.Write("Bot Policy Settings: Not Found.");
+                _taskManager.Write("Bot Policy Settings: Not Found.");
                 return; 
             }
 
@@ -381,7 +381,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
 
             if (string.IsNullOrWhiteSpace(teamsAppManifestId))
             {
-                plz.Write("Get Manifest Id: Not Found.");
+                _taskManager.Write("Get Manifest Id: Not Found.");
                 return;
             }
 
@@ -389,15 +389,15 @@ namespace TalleRex.EnterpriseServer.Code.Bot
 
             if (string.IsNullOrWhiteSpace(manifestVersion))
             {
-                plz.Write("Get Manifest Version: Not Found.");
+                _taskManager.Write("Get Manifest Version: Not Found.");
                 return;
             }
 
-            var serviceId = plr.GetMosServiceId(organization.PackageId);
+            var serviceId = _microsoftOnlineServicesController.GetMosServiceId(organization.PackageId);
 
-            var mos = plr.GetMicrosoftOnlineServices(serviceId, itemId);
+            var mos = _microsoftOnlineServicesController.GetMicrosoftOnlineServices(serviceId, itemId);
 
-            var organizationO365Settings = plo.GetOrganizationO365Settings(itemId);
+            var organizationO365Settings = _organizationController.GetOrganizationO365Settings(itemId);
             var tenantId = organizationO365Settings.TenantId?.ToString("D");
 
 
@@ -409,12 +409,12 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                 // Otherwise nothing happens and nothing is logged.
                 if (teamsAppInstalationStatus.IsInstalled)
                 {
-                    var currentUser = plo.GetAccount(itemId, accountId, false);
+                    var currentUser = _organizationController.GetAccount(itemId, accountId, false);
 
                     // An account without an Azure object id ends the method here.
                     if (string.IsNullOrWhiteSpace(currentUser.AzureObjectId))
                     {
-                        plz.Write($"Skiping Teams App Instalation: AzureobjectId for user {currentUser.FirstName} {currentUser.LastName} is null Skiping.");
+                        _taskManager.Write($"Skiping Teams App Instalation: AzureobjectId for user {currentUser.FirstName} {currentUser.LastName} is null Skiping.");
                         return;
                     }
 
@@ -424,11 +424,11 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                     {
                         if (installationResult.IsSuccess)
                         {
-                            plz.Write($"Installed for tenant {tenantId}. user {currentUser.AzureObjectId}");
+                            _taskManager.Write($"Installed for tenant {tenantId}. user {currentUser.AzureObjectId}");
                         }
                         else
                         {
-                            plz.WriteError($"Failed to install app for tenant {tenantId}, User {currentUser.AzureObjectId}. " +
+                            _taskManager.WriteError($"Failed to install app for tenant {tenantId}, User {currentUser.AzureObjectId}. " +
                                                         $"Message:'{(installationResult.ErrorCodes is null ? string.Empty : string.Join(",", installationResult.ErrorCodes))}'");
                         }
                     }
@@ -437,7 +437,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
             }
             catch (Exception ex)
             {
-                plz.WriteError(ex, $"Failed to install app for tenant {tenantId}.");
+                _taskManager.WriteError(ex, $"Failed to install app for tenant {tenantId}.");
             }
 
         }
@@ -449,10 +449,10 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         /// </summary>
         public UserPermissions GetUserPermissions(string email)
         {
-            using var task = plz.StartTask("BOT", "GetUserPermissions", email);
+            using var task = _taskManager.StartTask("BOT", "GetUserPermissions", email);
             try
             {
-                var orgUser = plo.GetAccountByEmail(email);
+                var orgUser = _organizationController.GetAccountByEmail(email);
 
                 // A missing account, an account id of zero or below, or an organization the caller
                 // cannot reach all give the same error. The caller cannot tell these cases apart.
@@ -461,8 +461,8 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                     throw new ArgumentException($"User {email} don't have access to the system");
                 }
 
-                var fullUser = plo.GetAccount(orgUser.ItemId, orgUser.AccountId, false);
-                plz.Write($"Bot flags for {email}: IsBotAdmin={fullUser?.IsBotAdmin}, IsBotDebugEnabled={fullUser?.IsBotDebugEnabled}");
+                var fullUser = _organizationController.GetAccount(orgUser.ItemId, orgUser.AccountId, false);
+                _taskManager.Write($"Bot flags for {email}: IsBotAdmin={fullUser?.IsBotAdmin}, IsBotDebugEnabled={fullUser?.IsBotDebugEnabled}");
 
                 var partnerOrg = GetPartnerOrg();
 
@@ -482,7 +482,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                     }
                 };
 
-                var userPeerToOrgUserId = plt.GetLinkedPeerIdByOrgUserAccountId(orgUser.AccountId);
+                var userPeerToOrgUserId = _userController.GetLinkedPeerIdByOrgUserAccountId(orgUser.AccountId);
 
                 // This covers both a missing link and an id of zero or below. Without a peer, only
                 // bot admins get a scope, and everyone else is returned with Peer left null.
@@ -490,23 +490,23 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                 {
                     if (result.OrgUser.IsAdmin)
                     {
-                        plz.Write($"User {email} is Bot Admin with no peer — granting org-level scope");
+                        _taskManager.Write($"User {email} is Bot Admin with no peer — granting org-level scope");
                         result.Peer = BuildBotAdminPeer(orgUser.ItemId);
                     }
                     return result;
                 }
 
-                var user = plt.GetUser(userPeerToOrgUserId.Value);
+                var user = _userController.GetUser(userPeerToOrgUserId.Value);
                 // A user whose OwnerId is zero or below is treated as its own owner. The same user
                 // is then checked twice below.
-                var peerOwner = user.OwnerId > 0 ? plt.GetUser(user.OwnerId) : user;
+                var peerOwner = user.OwnerId > 0 ? _userController.GetUser(user.OwnerId) : user;
                 // The peer and its owner must both be active. An inactive one denies access,
                 // unless the account is a bot admin, who falls back to organization-level scope.
                 if (user.Status != UserStatus.Active || peerOwner.Status != UserStatus.Active)
                 {
                     if (result.OrgUser.IsAdmin)
                     {
-                        plz.Write($"User {email} is Bot Admin with inactive peer — granting org-level scope");
+                        _taskManager.Write($"User {email} is Bot Admin with inactive peer — granting org-level scope");
                         result.Peer = BuildBotAdminPeer(orgUser.ItemId);
                         return result;
                     }
@@ -524,13 +524,13 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                 };
 
                 // The whole result is written to the task log as JSON.
-                plz.Write(JsonSerializer.Serialize(result));
+                _taskManager.Write(JsonSerializer.Serialize(result));
 
                 return result;
             }
             catch (Exception ex)
             {
-                plz.WriteError(ex);
+                _taskManager.WriteError(ex);
                 // The exception is logged and then rethrown, so callers still see the access
                 // error.
                 throw;
@@ -544,18 +544,18 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         /// </summary>
         public DeviceUserInfo GetDeviceUser(Guid azureAdId, string username)
         {
-            using var task = plz.StartTask("BOT", "GetDeviceUser", azureAdId);
+            using var task = _taskManager.StartTask("BOT", "GetDeviceUser", azureAdId);
             try
             {
-                plz.Write("Fetching dbAccount");
+                _taskManager.Write("Fetching dbAccount");
 
-                var dbAccount = plq.FindDeviceUserByAzureAdIdAndUsername(azureAdId, username);
+                var dbAccount = _windowsAgentController.FindDeviceUserByAzureAdIdAndUsername(azureAdId, username);
 
                 // A user outside the caller's reach is reported the same way as a missing one, so
                 // the result does not reveal whether such a user exists.
                 if (dbAccount is null || LacksAccessToOrganization(dbAccount.ItemID))
                 {
-                    plz.WriteWarning($"No Device User found for azureAdId: {azureAdId} username: {username}");
+                    _taskManager.WriteWarning($"No Device User found for azureAdId: {azureAdId} username: {username}");
                     return null;
                 }
 
@@ -563,7 +563,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
             }
             catch (Exception ex)
             {
-                plz.WriteError(ex);
+                _taskManager.WriteError(ex);
                 throw;
             }
         }
@@ -574,38 +574,38 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         /// </summary>
         public ServiceLevel GetUserServiceLevel(string email)
         {
-            using var task = plz.StartTask("BOT", "GetUserServiceLevel", email);
+            using var task = _taskManager.StartTask("BOT", "GetUserServiceLevel", email);
             try
             {
-                plz.Write("Fetching dbAccount");
+                _taskManager.Write("Fetching dbAccount");
 
-                var dbAccount = plo.GetAccountByEmail(email);
+                var dbAccount = _organizationController.GetAccountByEmail(email);
 
                 if (dbAccount is null || LacksAccessToOrganization(dbAccount.ItemId))
                 {
-                    plz.WriteWarning($"No Active User found for email: {email}");
+                    _taskManager.WriteWarning($"No Active User found for email: {email}");
                     return null;
                 }
 
-                plz.Write("Fetching organization");
+                _taskManager.Write("Fetching organization");
 
-                var org = plo.GetOrganization(dbAccount.ItemId);
+                var org = _organizationController.GetOrganization(dbAccount.ItemId);
 
-                plz.Write("Fetching Support Service Levels");
+                _taskManager.Write("Fetching Support Service Levels");
 
-                var serviceLevels = plo.GetSupportServiceLevels();
+                var serviceLevels = _organizationController.GetSupportServiceLevels();
                 // The package context of the account's organization is passed along with every
                 // defined level. The level chosen depends on both.
-                var packageContext = pls.GetPackageContext(org.PackageId, false);
+                var packageContext = _packageController.GetPackageContext(org.PackageId, false);
 
-                plz.Write("Fetching User Service Level");
-                var serviceLevel = plo.GetUserServiceLevel(dbAccount, serviceLevels, packageContext);
+                _taskManager.Write("Fetching User Service Level");
+                var serviceLevel = _organizationController.GetUserServiceLevel(dbAccount, serviceLevels, packageContext);
 
                 return serviceLevel;
             }
             catch (Exception ex)
             {
-                plz.WriteError(ex);
+                _taskManager.WriteError(ex);
                 throw;
             }
         }
@@ -617,10 +617,10 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         {
             List<CustomerOrganizationInfo> customers;
 
-            if (pmo.User.IsInRole("Administrator"))
+            if (_securityContext.User.IsInRole("Administrator"))
             {
                 customers = [];
-                foreach (var user in plt.GetUsers(pmo.User.UserId, true, false, false))
+                foreach (var user in _userController.GetUsers(_securityContext.User.UserId, true, false, false))
                 {
                     var item = GetCustomerOrganizationInfo(user);
                     customers.Add(item);
@@ -628,7 +628,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
             }
             else
             {
-                var user = plt.GetUser(pmo.User.UserId);
+                var user = _userController.GetUser(_securityContext.User.UserId);
 
                 customers = [GetCustomerOrganizationInfo(user)];
             }
@@ -651,21 +651,21 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         /// </summary>
         public List<RdsCollection> GetAccessibleRdsCollections(int accountId)
         {
-            using var task = plz.StartTask("BOT", "GetAccessibleRdsCollections", accountId);
+            using var task = _taskManager.StartTask("BOT", "GetAccessibleRdsCollections", accountId);
             try
             {
-                if (pmo.User.IsInRole("Administrator"))
+                if (_securityContext.User.IsInRole("Administrator"))
                 {
-                    plz.Write("User is server admin, fetching all accessible RDS collections");
+                    _taskManager.Write("User is server admin, fetching all accessible RDS collections");
                     return GetAllCustomersRdsCollections();
                 }
 
-                plz.Write("User is not server admin, fetching RDS collections for user's organization");
+                _taskManager.Write("User is not server admin, fetching RDS collections for user's organization");
                 return GetUserOrganizationRdsCollections(accountId);
             }
             catch (Exception ex)
             {
-                plz.WriteError(ex);
+                _taskManager.WriteError(ex);
                 throw;
             }
         }

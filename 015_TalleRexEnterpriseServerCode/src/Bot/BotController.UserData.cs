@@ -37,7 +37,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         /// </summary>
         public async Task<UserReportModel> GetUserDetailedDataByEmail(string email)
         {
-            using var task = plz.StartTask("BOT", "GetUserDetailedDataByEmail", email);
+            using var task = _taskManager.StartTask("BOT", "GetUserDetailedDataByEmail", email);
             try
             {
                 var bundle = await GetUserReportBundleAsync(email);
@@ -88,7 +88,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
             }
             catch (Exception ex)
             {
-                plz.WriteError(ex);
+                _taskManager.WriteError(ex);
                 throw;
             }
         }
@@ -108,9 +108,9 @@ namespace TalleRex.EnterpriseServer.Code.Bot
             }
 
             string cacheKey = "BotUserReportBundle:" + email.ToLowerInvariant();
-            if (pma.TryGetValue(cacheKey, out UserReportBundle cached))
+            if (_memoryCache.TryGetValue(cacheKey, out UserReportBundle cached))
             {
-                plz.Write($"GetUserReportBundle: cache hit for {email}.");
+                _taskManager.Write($"GetUserReportBundle: cache hit for {email}.");
                 // A cached bundle may have been built for a caller with different rights. Access
                 // to its organization is therefore re-checked on every hit, and a caller without
                 // access gets null, the same as if no account existed.
@@ -118,20 +118,20 @@ namespace TalleRex.EnterpriseServer.Code.Bot
             }
 
             var sem = UserReportSemaphores.GetOrAdd(email, _ => new SemaphoreSlim(1, 1));
-            plz.Write($"GetUserReportBundle: waiting for slot for {email}.");
+            _taskManager.Write($"GetUserReportBundle: waiting for slot for {email}.");
             await sem.WaitAsync();
             try
             {
                 // This second check is what makes the gate worthwhile. A waiter that blocked while
                 // another request built the bundle finds it here and returns it, instead of
                 // building it again.
-                if (pma.TryGetValue(cacheKey, out cached))
+                if (_memoryCache.TryGetValue(cacheKey, out cached))
                 {
-                    plz.Write($"GetUserReportBundle: cache hit (after wait) for {email}.");
+                    _taskManager.Write($"GetUserReportBundle: cache hit (after wait) for {email}.");
                     return LacksAccessToOrganization(cached.ItemId) ? null : cached;
                 }
 
-                plz.Write($"GetUserReportBundle: computing for {email}.");
+                _taskManager.Write($"GetUserReportBundle: computing for {email}.");
                 var bundle = await BuildUserReportBundleAsync(email);
                 // Cache whenever a bundle was built; caller access is checked per request on cache hits.
                 // Lookups that find no accessible account or organization return null and aren't cached.
@@ -139,7 +139,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                 {
                     // Only non-null bundles are stored. A failed or denied lookup is retried on
                     // the next call rather than remembered for the whole cache lifetime.
-                    pma.Set(cacheKey, bundle, UserReportCacheTtl);
+                    _memoryCache.Set(cacheKey, bundle, UserReportCacheTtl);
                 }
                 return bundle;
             }
@@ -154,31 +154,31 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         private async Task<UserReportBundle> BuildUserReportBundleAsync(string email)
         {
             // Find the user account in the database
-            plz.Write("Fetching dbAccount");
+            _taskManager.Write("Fetching dbAccount");
             // The user principal name is tried first, and the e-mail address only when no account
             // has that UPN. An address that is a UPN for one account and a mailbox address for
             // another resolves to the UPN owner.
-            OrganizationUser dbAccount = plo.GetAccountByUserPrincipalName(email) ?? plo.GetAccountByEmail(email);
+            OrganizationUser dbAccount = _organizationController.GetAccountByUserPrincipalName(email) ?? _organizationController.GetAccountByEmail(email);
             // Denied access and a missing account both return null. A caller cannot tell whether
             // the account exists in an organization it may not see.
             if (dbAccount == null || LacksAccessToOrganization(dbAccount.ItemId))
             {
-                plz.WriteWarning($"No Active User found for upn/email: {email}");
+                _taskManager.WriteWarning($"No Active User found for upn/email: {email}");
                 return null;
             }
 
-            plz.Write($"Fetching organization for account id {dbAccount.AccountId}");
-            var org = plo.GetOrganization(dbAccount.ItemId);
+            _taskManager.Write($"Fetching organization for account id {dbAccount.AccountId}");
+            var org = _organizationController.GetOrganization(dbAccount.ItemId);
             if (org == null)
             {
-                plz.Write($"No organization found for account with ItemId: {dbAccount.ItemId}");
+                _taskManager.Write($"No organization found for account with ItemId: {dbAccount.ItemId}");
                 return null;
             }
 
-            var o365 = plo.GetOrganizationO365Settings(dbAccount.ItemId);
+            var o365 = _organizationController.GetOrganizationO365Settings(dbAccount.ItemId);
             if (o365 == null)
             {
-                plz.Write($"No O365 settings found for ItemId: {dbAccount.ItemId}");
+                _taskManager.Write($"No O365 settings found for ItemId: {dbAccount.ItemId}");
             }
 
             // General settings are optional: if GetUserGeneralSettings fails, log it and still return
@@ -190,11 +190,11 @@ namespace TalleRex.EnterpriseServer.Code.Bot
             {
                 try
                 {
-                    user = plo.GetUserGeneralSettings(dbAccount.ItemId, dbAccount.AccountId);
+                    user = _organizationController.GetUserGeneralSettings(dbAccount.ItemId, dbAccount.AccountId);
                 }
                 catch (Exception gsEx)
                 {
-                    plz.WriteWarning($"GetUserGeneralSettings failed for AccountId {dbAccount.AccountId} (AccountType={dbAccount.AccountType}); continuing without user general settings: {gsEx.Message}");
+                    _taskManager.WriteWarning($"GetUserGeneralSettings failed for AccountId {dbAccount.AccountId} (AccountType={dbAccount.AccountType}); continuing without user general settings: {gsEx.Message}");
                 }
             }
             // Group-like types skip the folder-stat phase further down, through the flag passed to
@@ -203,12 +203,12 @@ namespace TalleRex.EnterpriseServer.Code.Bot
 
             if (isGroupLikeAccount)
             {
-                plz.Write($"AccountType={dbAccount.AccountType} is group-like; skipping folder-stat phase for this lookup.");
+                _taskManager.Write($"AccountType={dbAccount.AccountType} is group-like; skipping folder-stat phase for this lookup.");
             }
 
             //prepare initialData
-            int organizationServiceId = pls.GetPackageServiceId(org.PackageId, "Hosted Organizations");
-            int exchangeServiceId = pls.GetPackageServiceId(org.PackageId, "Exchange");
+            int organizationServiceId = _packageController.GetPackageServiceId(org.PackageId, "Hosted Organizations");
+            int exchangeServiceId = _packageController.GetPackageServiceId(org.PackageId, "Exchange");
 
             var initialData = new List<InitialUserData>()
             {
@@ -237,22 +237,22 @@ namespace TalleRex.EnterpriseServer.Code.Bot
             };
 
             //get report data
-            plz.Write("Fetching organization users");
-            OrganizationUserExtra[] orgUsersExtra = plo.GetOrganizationUsersExtraOptimized(exchangeServiceId, organizationServiceId, initialData, initialOrganizationData, new LockingOperations(), true);
+            _taskManager.Write("Fetching organization users");
+            OrganizationUserExtra[] orgUsersExtra = _organizationController.GetOrganizationUsersExtraOptimized(exchangeServiceId, organizationServiceId, initialData, initialOrganizationData, new LockingOperations(), true);
             // The report is built from the first row only. If the query returns no users,
             // orgUserExtra is null and is passed on as null.
             OrganizationUserExtra orgUserExtra = orgUsersExtra.FirstOrDefault();
             // UPN of the single matched user, used for logging.
             string initialUserNameHere = orgUsersExtra.Length == 1 ? orgUsersExtra.Select(x => x.UserPrincipalName).FirstOrDefault() : null;
 
-            plz.Write("Generating report data for " + initialUserNameHere);
+            _taskManager.Write("Generating report data for " + initialUserNameHere);
             // For group-like accounts (shared/distribution/security/dynamic-distribution), skip the
             // expensive per-user folder-stat phase.
-            OrganizationUsersReportData report = await plo.GetUsersListReportData(org.Id, initialData, initialOrganizationData, orgUsersExtra, isGroupLikeAccount, false);
+            OrganizationUsersReportData report = await _organizationController.GetUsersListReportData(org.Id, initialData, initialOrganizationData, orgUsersExtra, isGroupLikeAccount, false);
 
             //devices
-            plz.Write("Fetching account devices");
-            DeviceInfo[] devices = plq.GetDevicesByAccountId(dbAccount.AccountId);
+            _taskManager.Write("Fetching account devices");
+            DeviceInfo[] devices = _windowsAgentController.GetDevicesByAccountId(dbAccount.AccountId);
 
             // These null report collections are replaced with empty ones, presumably so the header
             // and data generators below can enumerate them.
@@ -267,30 +267,30 @@ namespace TalleRex.EnterpriseServer.Code.Bot
             // two entries with the same key.
             report.DevicesUsers = devices.Select(d => new KeyValuePair<string, int[]>(d.Name, [dbAccount.AccountId])).ToArray();
 
-            plz.Write("Fetching O365 licenses");
-            Dictionary<int, string> o365Licenses = plp.GetOffice365LicensesForUsers(orgUsersExtra);
+            _taskManager.Write("Fetching O365 licenses");
+            Dictionary<int, string> o365Licenses = _exchangeServerController.GetOffice365LicensesForUsers(orgUsersExtra);
 
-            plz.Write("Fetching integration licenses");
-            var integrationLicenses = plp.GetConnectorLicensesForUsers(orgUsersExtra);
+            _taskManager.Write("Fetching integration licenses");
+            var integrationLicenses = _exchangeServerController.GetConnectorLicensesForUsers(orgUsersExtra);
 
-            plz.Write("Fetching package context");
-            PackageContext context = pls.GetPackageContext(org.PackageId, false);
+            _taskManager.Write("Fetching package context");
+            PackageContext context = _packageController.GetPackageContext(org.PackageId, false);
             bool isExchangeOrg = context.Groups.ContainsKey("Exchange");
 
             // An organization counts as O365 only if its package has the MicrosoftOnlineServices
             // group and it has a resource group named like O365ResourceGroups.Core, compared
             // case-insensitively. Both flags change which columns the header and data contain.
             bool isO365Org = context.Groups.ContainsKey("MicrosoftOnlineServices")
-                && plr.GetOrgUsersO365ResourceGroups(org.Id).ToList()
+                && _microsoftOnlineServicesController.GetOrgUsersO365ResourceGroups(org.Id).ToList()
                 .Exists(r => r.Name.EqualsCI("Core"));
 
-            plz.Write("Generating report header");
+            _taskManager.Write("Generating report header");
             // Header and data are generated with the same flags, which keeps their columns aligned
             // index for index.
-            var columns = plp.GenerateUserReportHeaderData(org.Id, false, isExchangeOrg, isO365Org, report.ExtraOnlinePropertiesExists);
+            var columns = _exchangeServerController.GenerateUserReportHeaderData(org.Id, false, isExchangeOrg, isO365Org, report.ExtraOnlinePropertiesExists);
 
-            plz.Write("Generating report data");
-            var data = plp.GenerateUserReportData(orgUserExtra, report, o365Licenses, baseReportStatistics: null, isExchangeOrg, isO365Org, report.ExtraOnlinePropertiesExists, integrationLicenses);
+            _taskManager.Write("Generating report data");
+            var data = _exchangeServerController.GenerateUserReportData(orgUserExtra, report, o365Licenses, baseReportStatistics: null, isExchangeOrg, isO365Org, report.ExtraOnlinePropertiesExists, integrationLicenses);
 
             return new UserReportBundle { ItemId = dbAccount.ItemId, User = user, HeaderData = columns, UserData = data };
         }
@@ -319,9 +319,9 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         public BotUserLite GetUserDataLiteByEmail(string email)
         {
             var result = new BotUserLite();
-            using var task = plz.StartTask("BOT", "GetUserByEmail", email);
+            using var task = _taskManager.StartTask("BOT", "GetUserByEmail", email);
             // Find the user account in the database
-            var dbAccount = plo.GetAccountByEmail(email);
+            var dbAccount = _organizationController.GetAccountByEmail(email);
             if (dbAccount == null || LacksAccessToOrganization(dbAccount.ItemId))
             {
                 // Here a missing or inaccessible account throws instead of returning null. The bot
@@ -329,13 +329,13 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                 throw new Exception($"No account found for email: {email}");
             }
 
-            var org = plo.GetOrganization(dbAccount.ItemId);
+            var org = _organizationController.GetOrganization(dbAccount.ItemId);
             if (org == null)
             {
                 throw new Exception($"No organization found for account with ItemId: {dbAccount.ItemId}");
             }
 
-            var o365 = plo.GetOrganizationO365Settings(dbAccount.ItemId);
+            var o365 = _organizationController.GetOrganizationO365Settings(dbAccount.ItemId);
             if (o365 == null)
             {
                 throw new Exception($"No O365 settings found for ItemId: {dbAccount.ItemId}");
@@ -345,7 +345,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
             // id is unset.
             result.TenantId = o365.TenantId?.ToString("D");
 
-            var user = plo.GetUserGeneralSettings(dbAccount.ItemId, dbAccount.AccountId);
+            var user = _organizationController.GetUserGeneralSettings(dbAccount.ItemId, dbAccount.AccountId);
             if (user == null)
             {
                 throw new Exception($"No user general settings found for AccountId: {dbAccount.AccountId}");
@@ -371,37 +371,37 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         /// </summary>
         public BotUserByEmailLite GetUserByEmailLite(string email)
         {
-            using var task = plz.StartTask("BOT", "GetUserByEmailLite", email);
+            using var task = _taskManager.StartTask("BOT", "GetUserByEmailLite", email);
 
             // Unlike the bundle cache, this one has no per-email gate. Concurrent misses each
             // build and overwrite the same entry, and a null email throws at ToLowerInvariant.
             string cacheKey = "BotUserByEmailLite2:" + email.ToLowerInvariant();
             // The cached value holds the organization ItemId with the data, so access can be
             // re-checked on each hit without another lookup.
-            if (pma.TryGetValue(cacheKey, out (int ItemId, BotUserByEmailLite Data) cached))
+            if (_memoryCache.TryGetValue(cacheKey, out (int ItemId, BotUserByEmailLite Data) cached))
             {
-                plz.Write("Cache hit — returning cached lite profile.");
+                _taskManager.Write("Cache hit — returning cached lite profile.");
                 return LacksAccessToOrganization(cached.ItemId) ? null : cached.Data;
             }
 
             try
             {
-                plz.Write("Fetching dbAccount");
-                OrganizationUser dbAccount = plo.GetAccountByUserPrincipalName(email) ?? plo.GetAccountByEmail(email);
+                _taskManager.Write("Fetching dbAccount");
+                OrganizationUser dbAccount = _organizationController.GetAccountByUserPrincipalName(email) ?? _organizationController.GetAccountByEmail(email);
                 if (dbAccount == null || LacksAccessToOrganization(dbAccount.ItemId))
                 {
-                    plz.WriteWarning($"No Active User found for upn/email: {email}");
+                    _taskManager.WriteWarning($"No Active User found for upn/email: {email}");
                     return null;
                 }
 
                 OrganizationUser user = null;
                 try
                 {
-                    user = plo.GetUserGeneralSettings(dbAccount.ItemId, dbAccount.AccountId);
+                    user = _organizationController.GetUserGeneralSettings(dbAccount.ItemId, dbAccount.AccountId);
                 }
                 catch (Exception gsEx)
                 {
-                    plz.WriteWarning($"GetUserGeneralSettings failed for AccountId {dbAccount.AccountId}: {gsEx.Message}");
+                    _taskManager.WriteWarning($"GetUserGeneralSettings failed for AccountId {dbAccount.AccountId}: {gsEx.Message}");
                 }
                 var result = new BotUserByEmailLite
                 {
@@ -429,13 +429,13 @@ namespace TalleRex.EnterpriseServer.Code.Bot
 
                 // The entry is cached even when user is null. In that case the profile fields stay
                 // null for the whole 15 minutes.
-                pma.Set(cacheKey, (dbAccount.ItemId, result), TimeSpan.FromMinutes(15));
-                plz.Write($"Lite profile built and cached for {result.Email}.");
+                _memoryCache.Set(cacheKey, (dbAccount.ItemId, result), TimeSpan.FromMinutes(15));
+                _taskManager.Write($"Lite profile built and cached for {result.Email}.");
                 return result;
             }
             catch (Exception ex)
             {
-                plz.WriteError(ex);
+                _taskManager.WriteError(ex);
                 throw;
             }
         }
@@ -443,22 +443,22 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         public BotUserLite GetUserDataLiteByAadId(string aadId)
         {
             var result = new BotUserLite();
-            using var task = plz.StartTask("BOT", "LookupEmailFromAadId", aadId);
+            using var task = _taskManager.StartTask("BOT", "LookupEmailFromAadId", aadId);
             try
             {
-                plz.Write($"Fetching dbAccount by Azure AD Object ID {aadId}");
-                ExchangeAccount dbAccount = plp.GetAccountByAzureObjectId(aadId);
+                _taskManager.Write($"Fetching dbAccount by Azure AD Object ID {aadId}");
+                ExchangeAccount dbAccount = _exchangeServerController.GetAccountByAzureObjectId(aadId);
                 if (dbAccount == null || LacksAccessToOrganization(dbAccount.ItemId))
                 {
-                    plz.WriteWarning($"No Active User found for Azure AD Object ID: {aadId}");
+                    _taskManager.WriteWarning($"No Active User found for Azure AD Object ID: {aadId}");
                     return null;
                 }
                 else if (!dbAccount.IsO365Account)
                 {
-                    plz.Write($"Account {dbAccount.AccountId} ({dbAccount.UserPrincipalName}) for Azure AD ID {aadId} is not O365 Account");
+                    _taskManager.Write($"Account {dbAccount.AccountId} ({dbAccount.UserPrincipalName}) for Azure AD ID {aadId} is not O365 Account");
                     return null;
                 }
-                var o365 = plo.GetOrganizationO365Settings(dbAccount.ItemId);
+                var o365 = _organizationController.GetOrganizationO365Settings(dbAccount.ItemId);
                 if (o365 == null)
                 {
                     throw new Exception($"No O365 settings found for ItemId: {dbAccount.ItemId}");
@@ -466,7 +466,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
 
                 result.TenantId = o365.TenantId?.ToString("D");
 
-                var user = plo.GetUserGeneralSettings(dbAccount.ItemId, dbAccount.AccountId);
+                var user = _organizationController.GetUserGeneralSettings(dbAccount.ItemId, dbAccount.AccountId);
                 if (user == null)
                 {
                     throw new Exception($"No user general settings found for AccountId: {dbAccount.AccountId}");
@@ -484,7 +484,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
             }
             catch (Exception ex)
             {
-                plz.WriteError(ex);
+                _taskManager.WriteError(ex);
                 throw;
             }
         }
@@ -493,9 +493,9 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         {
             try
             {
-                using var task = plz.StartTask("BOT", "GetUserDevices", email);
+                using var task = _taskManager.StartTask("BOT", "GetUserDevices", email);
                 // Find the user account in the database
-                var dbAccount = plo.GetAccountByUserPrincipalName(email) ?? plo.GetAccountByEmail(email);
+                var dbAccount = _organizationController.GetAccountByUserPrincipalName(email) ?? _organizationController.GetAccountByEmail(email);
                 if (dbAccount == null || LacksAccessToOrganization(dbAccount.ItemId))
                 {
                     // A missing or inaccessible account gives an empty array, not null. The device
@@ -503,22 +503,22 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                     return [];
                 }
 
-                plz.Write($"Fetching account {dbAccount.AccountId} devices");
-                var devices = plq.GetDevicesByAccountId(dbAccount.AccountId);
-                plz.Write($"Found {devices?.Length ?? 0} devices: " + string.Join(", ", (devices ?? []).Select(d => $"{d.ID} ({d.Name})")));
+                _taskManager.Write($"Fetching account {dbAccount.AccountId} devices");
+                var devices = _windowsAgentController.GetDevicesByAccountId(dbAccount.AccountId);
+                _taskManager.Write($"Found {devices?.Length ?? 0} devices: " + string.Join(", ", (devices ?? []).Select(d => $"{d.ID} ({d.Name})")));
 
                 return devices;
             }
             catch (Exception ex)
             {
-                plz.WriteError(ex);
+                _taskManager.WriteError(ex);
                 throw;
             }
         }
 
         public async Task<List<Dictionary<string, string>>> GetUserByEmail(string email)
         {
-            using var task = plz.StartTask("BOT", "GetUserByEmail", email);
+            using var task = _taskManager.StartTask("BOT", "GetUserByEmail", email);
             try
             {
                 // Reuses the same 30-minute memory-cached, per-email-deduplicated warm slot as
@@ -530,7 +530,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                     return null;
                 }
 
-                plz.Write("Transforming final data");
+                _taskManager.Write("Transforming final data");
                 // Use the human-readable field mapping here (vs. the UserReportModel property-name
                 // mapping the other BOT tool uses).
                 List<Dictionary<string, string>> result = new List<Dictionary<string, string>>(bundle.HeaderData.Length);
@@ -551,7 +551,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
             }
             catch (Exception ex)
             {
-                plz.WriteError(ex);
+                _taskManager.WriteError(ex);
                 throw;
             }
         }

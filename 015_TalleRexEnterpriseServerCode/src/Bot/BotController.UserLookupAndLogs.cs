@@ -56,8 +56,8 @@ namespace TalleRex.EnterpriseServer.Code.Bot
 
         public async Task<List<RoutingRuleExt>> GetBoardRoutingSettings(int userId)
         {
-            var boards = plv.GetBoards();
-            var boardRoutingSettings = await pmh.GetBoardRoutingSettings(userId);
+            var boards = _connectWiseController.GetBoards();
+            var boardRoutingSettings = await _connectWiseTicketBoardRoutingController.GetBoardRoutingSettings(userId);
             
             // DestinationBoard is null when its id matches no board. Source board ids without a
             // matching board are silently dropped.
@@ -80,7 +80,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         /// <returns>CheckInTelriVanSettings with default values for any unset properties</returns>
         public CheckInTelriVanSettings GetCheckInTelriVanSettings(int userId)
         {
-            UserSettings policy = plt.GetUserSettings(userId, UserSettings.CHECK_IN_POLICY);
+            UserSettings policy = _userController.GetUserSettings(userId, UserSettings.CHECK_IN_POLICY);
 
             if (policy == null)
             {
@@ -114,7 +114,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
 
         private bool LacksAccessToOrganization(int itemId)
         {
-            return !pmo.HasAccessToOrganization(itemId);
+            return !_securityContext.HasAccessToOrganization(itemId);
         }
 
         /// <summary>
@@ -124,40 +124,40 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         /// <returns>User's UserPrincipalName (email) or null if not found</returns>
         public string LookupEmailFromAadId(string aadId)
         {
-            using (plz.StartTask("BOT", "LookupEmailFromAadId", aadId))
+            using (_taskManager.StartTask("BOT", "LookupEmailFromAadId", aadId))
             {
                 try
                 {
-                    plz.Write("Fetching dbAccount by Azure AD Object ID " + aadId);
+                    _taskManager.Write("Fetching dbAccount by Azure AD Object ID " + aadId);
                     // Lookup user by Azure AD Object ID
-                    ExchangeAccount dbAccount = plp.GetAccountByAzureObjectId(aadId);
+                    ExchangeAccount dbAccount = _exchangeServerController.GetAccountByAzureObjectId(aadId);
                     // An account outside the caller's accessible organizations yields null,
                     // exactly like an unknown id.
                     if (dbAccount == null || LacksAccessToOrganization(dbAccount.ItemId))
                     {
-                        plz.WriteWarning("No Active User found for Azure AD Object ID: " + aadId);
+                        _taskManager.WriteWarning("No Active User found for Azure AD Object ID: " + aadId);
                         return null;
                     }
 
                     if (!dbAccount.IsO365Account)
                     {
-                        plz.Write($"Account {dbAccount.AccountId} ({dbAccount.UserPrincipalName}) for Azure AD ID {aadId} is not O365 Account");
+                        _taskManager.Write($"Account {dbAccount.AccountId} ({dbAccount.UserPrincipalName}) for Azure AD ID {aadId} is not O365 Account");
                         return null;
                     }
 
                     var email = dbAccount.UserPrincipalName;
                     if (email.IsNullOrEmpty()) 
                     {
-                        plz.WriteWarning("Account " + dbAccount.AccountId + " has no UserPrincipalName");
+                        _taskManager.WriteWarning("Account " + dbAccount.AccountId + " has no UserPrincipalName");
                         return null;
                     }
                     
-                    plz.Write("Found email: " + email + " for Azure AD Object ID: " + aadId);
+                    _taskManager.Write("Found email: " + email + " for Azure AD Object ID: " + aadId);
                     return email;
                 }
                 catch (Exception exc)
                 {
-                    plz.WriteError(exc);
+                    _taskManager.WriteError(exc);
                     throw;
                 }
             }
@@ -170,18 +170,18 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         /// <returns>User's UserPrincipalName (email) or null if not found</returns>
         public string LookupEmailFromAccountName(string accountName)
         {
-            using (plz.StartTask("BOT", "LookupEmailFromAccountName", accountName))
+            using (_taskManager.StartTask("BOT", "LookupEmailFromAccountName", accountName))
             {
                 try
                 {
                     string samAccountName = SamAccountNameOf(accountName);
 
-                    plz.Write("Fetching dbAccount by Account Name " + samAccountName);
+                    _taskManager.Write("Fetching dbAccount by Account Name " + samAccountName);
                     // Lookup user by Account Name
-                    ExchangeAccount dbAccount = plp.GetAccountByAccountNameWoId(samAccountName);
+                    ExchangeAccount dbAccount = _exchangeServerController.GetAccountByAccountNameWoId(samAccountName);
                     if (dbAccount == null)
                     {
-                        plz.WriteWarning("No Active User found for Account Name: " + samAccountName);
+                        _taskManager.WriteWarning("No Active User found for Account Name: " + samAccountName);
                         return null;
                     }
 
@@ -189,7 +189,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                     // callers cannot tell a missing account from one they may not access.
                     if (LacksAccessToOrganization(dbAccount.ItemId))
                     {
-                        plz.WriteWarning("No Active User found for account name: " + accountName);
+                        _taskManager.WriteWarning("No Active User found for account name: " + accountName);
                         return null;
                     }
 
@@ -197,7 +197,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                 }
                 catch (Exception exc)
                 {
-                    plz.WriteError(exc);
+                    _taskManager.WriteError(exc);
                     throw;
                 }
             }
@@ -208,14 +208,14 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         /// </summary>
         public string LookupEmailFromAccountNameByOrg(int orgItemId, string accountName)
         {
-            using (plz.StartTask("BOT", "LookupEmailFromAccountNameByOrg", accountName, orgItemId))
+            using (_taskManager.StartTask("BOT", "LookupEmailFromAccountNameByOrg", accountName, orgItemId))
             {
                 try
                 {
                     // Non-positive ids are rejected before the access check is made.
                     if (orgItemId <= 0 || LacksAccessToOrganization(orgItemId))
                     {
-                        plz.WriteWarning($"No access to organization {orgItemId}; not looking up account name {accountName}");
+                        _taskManager.WriteWarning($"No access to organization {orgItemId}; not looking up account name {accountName}");
                         return null;
                     }
 
@@ -226,11 +226,11 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                         return null;
                     }
 
-                    plz.Write($"Fetching dbAccount by Account Name {samAccountName} in organization {orgItemId}");
-                    ExchangeAccount dbAccount = plp.GetAccountByAccountNameInOrg(orgItemId, samAccountName);
+                    _taskManager.Write($"Fetching dbAccount by Account Name {samAccountName} in organization {orgItemId}");
+                    ExchangeAccount dbAccount = _exchangeServerController.GetAccountByAccountNameInOrg(orgItemId, samAccountName);
                     if (dbAccount == null)
                     {
-                        plz.WriteWarning($"No Active User found for Account Name: {samAccountName} in organization {orgItemId}");
+                        _taskManager.WriteWarning($"No Active User found for Account Name: {samAccountName} in organization {orgItemId}");
                         return null;
                     }
 
@@ -238,7 +238,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                 }
                 catch (Exception exc)
                 {
-                    plz.WriteError(exc);
+                    _taskManager.WriteError(exc);
                     throw;
                 }
             }
@@ -251,7 +251,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                 var parts = accountName.Split('\\');
                 if (parts.Length == 2)
                 {
-                    plz.Write("Extracted SAM account name: " + parts[1] + " from " + accountName);
+                    _taskManager.Write("Extracted SAM account name: " + parts[1] + " from " + accountName);
                     return parts[1];
                 }
             }
@@ -267,18 +267,18 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         {
             if (!dbAccount.IsO365Account)
             {
-                plz.Write($"Account {dbAccount.AccountId} ({dbAccount.UserPrincipalName}) for Account Name {samAccountName} is not O365 Account");
+                _taskManager.Write($"Account {dbAccount.AccountId} ({dbAccount.UserPrincipalName}) for Account Name {samAccountName} is not O365 Account");
                 return null;
             }
 
             var email = dbAccount.UserPrincipalName;
             if (email.IsNullOrEmpty())
             {
-                plz.WriteWarning("Account " + dbAccount.AccountId + " has no UserPrincipalName");
+                _taskManager.WriteWarning("Account " + dbAccount.AccountId + " has no UserPrincipalName");
                 return null;
             }
 
-            plz.Write("Found email: " + email + " for Account Name: " + samAccountName);
+            _taskManager.Write("Found email: " + email + " for Account Name: " + samAccountName);
             return email;
         }
 
@@ -287,29 +287,29 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         /// </summary>
         public async Task<SyncAadUserToCynedexModel> SyncAadUserToCynedex(string email)
         {
-            using var task = plz.StartTask("BOT", "SyncAzureUserToCynedex", email);
+            using var task = _taskManager.StartTask("BOT", "SyncAzureUserToCynedex", email);
             try
             {
                 var result = new SyncAadUserToCynedexModel();
                 
-                plz.Write("Fetching dbAccount by email " + email);
-                var dbAccount = plo.GetAccountByUserPrincipalName(email)
-                    ?? plo.GetAccountByEmail(email);
+                _taskManager.Write("Fetching dbAccount by email " + email);
+                var dbAccount = _organizationController.GetAccountByUserPrincipalName(email)
+                    ?? _organizationController.GetAccountByEmail(email);
 
                 if (dbAccount == null || LacksAccessToOrganization(dbAccount.ItemId))
                 {
-                    plz.WriteWarning("No Active User found for upn/email: " + email);
+                    _taskManager.WriteWarning("No Active User found for upn/email: " + email);
                     return result;
                 }
                 if (!dbAccount.IsO365Account)
                 {
-                    plz.Write($"Account {dbAccount.AccountId} ({dbAccount.UserPrincipalName}) for {email} is not 0365 Account");
+                    _taskManager.Write($"Account {dbAccount.AccountId} ({dbAccount.UserPrincipalName}) for {email} is not 0365 Account");
                     return result;
                 }
 
-                plz.Write($"Fetching AAD User for account id {dbAccount.AccountId} ({dbAccount.UserPrincipalName}) from org {dbAccount.ItemId}");
+                _taskManager.Write($"Fetching AAD User for account id {dbAccount.AccountId} ({dbAccount.UserPrincipalName}) from org {dbAccount.ItemId}");
                 result.UserFoundInAad = true; // At this point the user exists in AAD which confirms the flag.
-                var mos = pme.GetMicrosoftOnlineService(out var settings, dbAccount.ItemId);
+                var mos = _microsoftOnlineServiceUtils.GetMicrosoftOnlineService(out var settings, dbAccount.ItemId);
                 // The directory object id is preferred, and the UPN is used when no object id is
                 // stored.
                 var userIdentifier = (dbAccount.AzureObjectId.IsNullOrEmpty()) ? dbAccount.UserPrincipalName : dbAccount.AzureObjectId;
@@ -320,19 +320,19 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                     throw new InvalidOperationException($"Can't find AAD User by identifier " + userIdentifier);
                 }
 
-                plz.Write($"AAD User Id {azureAdUser.Id} has AccountEnabled = {azureAdUser.AccountEnabled}.");
+                _taskManager.Write($"AAD User Id {azureAdUser.Id} has AccountEnabled = {azureAdUser.AccountEnabled}.");
                 result.DisabledInAad = !azureAdUser.AccountEnabled;
-                var cynedexUser = plo.GetUserGeneralSettings(dbAccount.ItemId, dbAccount.AccountId);
-                plz.Write($"Cynedex user Disabled = {cynedexUser.Disabled}.");
+                var cynedexUser = _organizationController.GetUserGeneralSettings(dbAccount.ItemId, dbAccount.AccountId);
+                _taskManager.Write($"Cynedex user Disabled = {cynedexUser.Disabled}.");
                 result.DisabledInCynedex = cynedexUser.Disabled;
                 // This only disables the local account. An account that is enabled in the cloud
                 // but disabled locally is left unchanged.
                 if (!azureAdUser.AccountEnabled && !cynedexUser.Disabled)
                 {
-                    plz.Write($"Disabling user {dbAccount.AccountId}.");
+                    _taskManager.Write($"Disabling user {dbAccount.AccountId}.");
                     // DisableUser is keyed by AccountName, whereas the settings read above are
                     // keyed by AccountId.
-                    plo.DisableUser(dbAccount.ItemId, dbAccount.AccountName);
+                    _organizationController.DisableUser(dbAccount.ItemId, dbAccount.AccountName);
                     result.ForceDisabledInCynedex = true;
                 }
 
@@ -340,7 +340,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
             }
             catch (Exception exc)
             {
-                plz.WriteError(exc);
+                _taskManager.WriteError(exc);
                 throw;
             }
         }
@@ -350,27 +350,27 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         /// </summary>
         public string UploadUserLogsInBackground(int ticketId, string email)
         {
-            using (plz.StartTask("BOT", "UploadUserLogs", email))
+            using (_taskManager.StartTask("BOT", "UploadUserLogs", email))
             {
                 // The task id is generated before the lookup. When the lookup fails, null is
                 // returned and nothing is cached under this id.
                 var userLogs = new UserLogs { TaskId = Guid.NewGuid().ToString() };
-                plz.Write("Background task " + userLogs.TaskId + " will be started for " + email);
-                plz.Write("Fetching dbAccount by email " + email);
+                _taskManager.Write("Background task " + userLogs.TaskId + " will be started for " + email);
+                _taskManager.Write("Fetching dbAccount by email " + email);
                 // Lookup by UPN is tried first, and the email address is used only when that finds
                 // nothing.
-                var dbAccount = plo.GetAccountByUserPrincipalName(email)
-                    ?? plo.GetAccountByEmail(email);
+                var dbAccount = _organizationController.GetAccountByUserPrincipalName(email)
+                    ?? _organizationController.GetAccountByEmail(email);
 
                 // An organization without access is reported the same way as a missing account.
                 if (dbAccount == null || LacksAccessToOrganization(dbAccount.ItemId))
                 {
-                    plz.WriteWarning("No Active User found for upn/email: " + email);
+                    _taskManager.WriteWarning("No Active User found for upn/email: " + email);
                     return null;
                 }
                 if (!dbAccount.IsO365Account)
                 {
-                    plz.Write($"Account {dbAccount.AccountId} ({dbAccount.UserPrincipalName}) for {email} is not 0365 Account");
+                    _taskManager.Write($"Account {dbAccount.AccountId} ({dbAccount.UserPrincipalName}) for {email} is not 0365 Account");
                     return null;
                 }
 
@@ -381,12 +381,12 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                 // after this call finds an incomplete entry rather than nothing. The same key is
                 // set again on success and on failure, which restarts the 24-hour lifetime from
                 // that moment.
-                pma.Set(cacheKey, userLogs, cacheLife);
+                _memoryCache.Set(cacheKey, userLogs, cacheLife);
 
                 // The service and the API client are resolved here on the calling thread, before
                 // the background task starts.
-                var mos = pme.GetMicrosoftOnlineService(out var settings, dbAccount.ItemId);
-                var client = plv.GetConnectWiseApiClient();
+                var mos = _microsoftOnlineServiceUtils.GetMicrosoftOnlineService(out var settings, dbAccount.ItemId);
+                var client = _connectWiseController.GetConnectWiseApiClient();
                 // Fire-and-forget. The caller gets the task id at once and polls
                 // GetUserLogsStatus. Every exception is caught inside and stored on the cached
                 // UserLogs, so nothing escapes the discarded task.
@@ -394,60 +394,60 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                 {
                     try
                     {
-                        using var task = plz.StartTask("BOT", "UploadUserLogsBackground", email);
-                        plz.Write("Background task " + userLogs.TaskId + " started for email " + email);
+                        using var task = _taskManager.StartTask("BOT", "UploadUserLogsBackground", email);
+                        _taskManager.Write("Background task " + userLogs.TaskId + " started for email " + email);
 
                         var emailData = await GetOrFetchUserLogsEmailDataAsync(dbAccount, mos, settings);
                         userLogs.SignInLogs = emailData.SignInLogs;
 
                         userLogs.AuditLogRecords = emailData.AuditLogRecords;
                         userLogs.MailboxRules = GetExchangeOnlineMailboxAssociatedRules(dbAccount);
-                        plz.Write($"Using {userLogs.SignInLogs?.Length ?? 0} sign-in logs and {userLogs.AuditLogRecords?.Count ?? 0} audit log records for ticketId {ticketId}.");
-                        plz.Write($"Fetched {userLogs.MailboxRules?.Count ?? 0} mailbox rules");
+                        _taskManager.Write($"Using {userLogs.SignInLogs?.Length ?? 0} sign-in logs and {userLogs.AuditLogRecords?.Count ?? 0} audit log records for ticketId {ticketId}.");
+                        _taskManager.Write($"Fetched {userLogs.MailboxRules?.Count ?? 0} mailbox rules");
                         
-                        plz.Write($"Generating 3 excel reports for ticketId: {ticketId}");
+                        _taskManager.Write($"Generating 3 excel reports for ticketId: {ticketId}");
                         // ToArray throws if AuditLogRecords is null. The catch below records that
                         // as the task's Error.
                         var auditData = new List<UnifiedAuditLogReportData> { new UnifiedAuditLogReportData { AuditLogRecords = userLogs.AuditLogRecords.ToArray() } };
                         var versionType = LogVersion.GraphApi;
-                        var file = pmf.GenerateReport(auditData, false, versionType);
+                        var file = _auditLogReportTaskLogic.GenerateReport(auditData, false, versionType);
                         var fileName = $"UnifiedAuditLogs-{email}-{ticketId}.xlsx";
-                        plz.Write($"Uploading {fileName} ({file.Length} bytes) to ticketId: {ticketId}");
-                        await plv.UploadDocument(ticketId, file, fileName,
+                        _taskManager.Write($"Uploading {fileName} ({file.Length} bytes) to ticketId: {ticketId}");
+                        await _connectWiseController.UploadDocument(ticketId, file, fileName,
                             "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", client);
                             
                         byte[] signInLogsExcel = GetSignInReport(userLogs.SignInLogs);
                         var signInLogsExcelName = $"SignInLogs-{email}-{ticketId}.xlsx";
-                        plz.Write($"Uploading {signInLogsExcelName} ({signInLogsExcel.Length} bytes) to ticketId: {ticketId}");
-                        await plv.UploadDocument(ticketId, signInLogsExcel, signInLogsExcelName,
+                        _taskManager.Write($"Uploading {signInLogsExcelName} ({signInLogsExcel.Length} bytes) to ticketId: {ticketId}");
+                        await _connectWiseController.UploadDocument(ticketId, signInLogsExcel, signInLogsExcelName,
                             "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", client);
                             
                         var mailboxRulesExcel = GetMailboxRulesReport(userLogs.MailboxRules);
                         var mailboxRulesName = $"MailboxRules-{email}-{ticketId}.xlsx";
-                        plz.Write($"Uploading {mailboxRulesName} ({mailboxRulesExcel.Length} bytes) to ticketId: {ticketId}");
-                        await plv.UploadDocument(ticketId, mailboxRulesExcel, mailboxRulesName,
+                        _taskManager.Write($"Uploading {mailboxRulesName} ({mailboxRulesExcel.Length} bytes) to ticketId: {ticketId}");
+                        await _connectWiseController.UploadDocument(ticketId, mailboxRulesExcel, mailboxRulesName,
                             "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", client);
                             
-                        plz.Write($"Successfully uploaded 3 documents for ticketId: {ticketId}");
+                        _taskManager.Write($"Successfully uploaded 3 documents for ticketId: {ticketId}");
 
-                        plz.Write("Chunking log data for AI analysis (max 800000 chars per chunk)");
+                        _taskManager.Write("Chunking log data for AI analysis (max 800000 chars per chunk)");
                         // This runs after the uploads, so chunking failures still leave the three
                         // documents attached to the ticket.
                         ChunkResult(userLogs);
 
                         userLogs.IsCompleted = true;
-                        pma.Set(cacheKey, userLogs, cacheLife);
-                        plz.Write($"Background task {userLogs.TaskId} completed successfully. Cached with key {cacheKey} (TTL: {cacheLife})");
+                        _memoryCache.Set(cacheKey, userLogs, cacheLife);
+                        _taskManager.Write($"Background task {userLogs.TaskId} completed successfully. Cached with key {cacheKey} (TTL: {cacheLife})");
                     }
                     catch (Exception exc)
                     {
-                        plz.WriteError(exc, $"UploadUserLogs error for task {userLogs.TaskId}, email {email}, ticketId {ticketId}");
+                        _taskManager.WriteError(exc, $"UploadUserLogs error for task {userLogs.TaskId}, email {email}, ticketId {ticketId}");
                         // IsCompleted is set on failure too. Callers must check Error to tell
                         // success from failure.
                         userLogs.IsCompleted = true;
                         userLogs.Error = exc;
-                        pma.Set(cacheKey, userLogs, cacheLife);
-                        plz.Write("Background task " + userLogs.TaskId + " failed. Error cached with key " + cacheKey);
+                        _memoryCache.Set(cacheKey, userLogs, cacheLife);
+                        _taskManager.Write("Background task " + userLogs.TaskId + " failed. Error cached with key " + cacheKey);
                     }
                 });
                 return userLogs.TaskId;
@@ -461,11 +461,11 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         {
             try
             {
-                using (plz.StartTask("BOT", "UploadThreadHuntingQueryData", ticketId))
+                using (_taskManager.StartTask("BOT", "UploadThreadHuntingQueryData", ticketId))
                 {
-                    plz.Write("Generating excel report");
+                    _taskManager.Write("Generating excel report");
                     byte[] file = GetHuntingQueryReport(data);
-                    plz.Write("Generated excel report");
+                    _taskManager.Write("Generated excel report");
 
                     // Long query names are cut to 50 characters to keep the file name bounded. A
                     // null name leaves an empty segment in the name.
@@ -473,15 +473,15 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                         ? data.QueryName.Substring(0, 50)
                         : data.QueryName;
                         
-                    await plv.UploadDocument(ticketId, file, $"HuntingQuery-{trimmedQueryName}-{ticketId}.xlsx",
+                    await _connectWiseController.UploadDocument(ticketId, file, $"HuntingQuery-{trimmedQueryName}-{ticketId}.xlsx",
                         "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", null);
 
-                    plz.Write($"Successfully uploaded Hunting Query Results to document for ticketId: {ticketId}");
+                    _taskManager.Write($"Successfully uploaded Hunting Query Results to document for ticketId: {ticketId}");
                 }
             }
             catch (Exception e)
             {
-                plz.WriteError(e, "UploadThreadHuntingQueryData error");
+                _taskManager.WriteError(e, "UploadThreadHuntingQueryData error");
                 throw;
             }
         }
@@ -491,7 +491,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         /// </summary>
         public UserLogs GetUserLogsStatus(string taskId)
         {
-            UserLogs userLogs = pma.Get<UserLogs>("UserLogs_" + taskId);
+            UserLogs userLogs = _memoryCache.Get<UserLogs>("UserLogs_" + taskId);
             // Access is checked again on read, so a task id alone does not expose another
             // organization's logs.
             if (userLogs != null && !LacksAccessToOrganization(userLogs.ItemId))
@@ -514,9 +514,9 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                 : dbAccount.UserPrincipalName.ToLowerInvariant();
             var cacheKey = $"UserLogsEmailData:{emailKey}";
 
-            if (pma.TryGetValue(cacheKey, out UserLogsEmailData cached))
+            if (_memoryCache.TryGetValue(cacheKey, out UserLogsEmailData cached))
             {
-                plz.Write($"UserLogsEmailData: cache hit for {emailKey}, reusing fetched data.");
+                _taskManager.Write($"UserLogsEmailData: cache hit for {emailKey}, reusing fetched data.");
                 return cached;
             }
 
@@ -525,31 +525,31 @@ namespace TalleRex.EnterpriseServer.Code.Bot
             // removed here.
             var semaphore = UserLogsDataSemaphores.GetOrAdd(emailKey, _ => new SemaphoreSlim(1, 1));
 
-            plz.Write($"UserLogsEmailData: waiting for slot for {emailKey}.");
+            _taskManager.Write($"UserLogsEmailData: waiting for slot for {emailKey}.");
             await semaphore.WaitAsync();
             try
             {
                 // Re-check cache after acquiring the lock; another request may have fetched while we waited.
-                if (pma.TryGetValue(cacheKey, out UserLogsEmailData cachedAfterWait))
+                if (_memoryCache.TryGetValue(cacheKey, out UserLogsEmailData cachedAfterWait))
                 {
-                    plz.Write($"UserLogsEmailData: cache hit (after wait) for {emailKey}, reusing fetched data.");
+                    _taskManager.Write($"UserLogsEmailData: cache hit (after wait) for {emailKey}, reusing fetched data.");
                     return cachedAfterWait;
                 }
 
                 var emailData = new UserLogsEmailData();
 
-                plz.Write($"Fetching SignInLogs for account id {dbAccount.AccountId} ({dbAccount.UserPrincipalName}) from org {dbAccount.ItemId}");
+                _taskManager.Write($"Fetching SignInLogs for account id {dbAccount.AccountId} ({dbAccount.UserPrincipalName}) from org {dbAccount.ItemId}");
                 emailData.SignInLogs = await GetSignInLogsAsync(mos, dbAccount, settings);
-                plz.Write($"Fetched {emailData.SignInLogs?.Length ?? 0} sign-in logs");
+                _taskManager.Write($"Fetched {emailData.SignInLogs?.Length ?? 0} sign-in logs");
 
-                plz.Write($"Fetching AuditLogRecords for account id {dbAccount.AccountId} ({dbAccount.UserPrincipalName}) from org {dbAccount.ItemId}");
+                _taskManager.Write($"Fetching AuditLogRecords for account id {dbAccount.AccountId} ({dbAccount.UserPrincipalName}) from org {dbAccount.ItemId}");
                 emailData.AuditLogRecords = GetAuditLogRecords(mos, dbAccount, settings);
-                plz.Write($"Fetched {emailData.AuditLogRecords?.Count ?? 0} audit log records");
+                _taskManager.Write($"Fetched {emailData.AuditLogRecords?.Count ?? 0} audit log records");
 
                 // Only a completed fetch is cached. Sign-in failures are already turned into an
                 // empty array by GetSignInLogsAsync, so that empty result is cached for
                 // UserLogsDataCacheTtl as well.
-                pma.Set(cacheKey, emailData, UserLogsDataCacheTtl);
+                _memoryCache.Set(cacheKey, emailData, UserLogsDataCacheTtl);
                 return emailData;
             }
             finally
@@ -578,7 +578,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
             }
             catch (Exception exc)
             {
-                plz.WriteError(exc, "GetSignInLogsAsync error");
+                _taskManager.WriteError(exc, "GetSignInLogsAsync error");
                 // Returns an empty array instead of throwing, so the reports are still produced
                 // with no sign-in rows.
                 return Array.Empty<SignInLogModel>();
@@ -596,12 +596,12 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                     UserIds = new List<string> { dbAccount.AzureObjectId, dbAccount.UserPrincipalName }
                 };
 
-                List<ExchangeOnlineUnifiedAuditLog> unifiedAuditLogs = plu.GetUnifiedAuditLogs(dbAccount.ItemId, req).OrderByDescending(l => l.CreationDate).ToList();
+                List<ExchangeOnlineUnifiedAuditLog> unifiedAuditLogs = _exchangeOnlineController.GetUnifiedAuditLogs(dbAccount.ItemId, req).OrderByDescending(l => l.CreationDate).ToList();
                 return unifiedAuditLogs;
             }
             catch (Exception exc)
             {
-                plz.WriteError(exc, "GetUnifiedAuditLogs error");
+                _taskManager.WriteError(exc, "GetUnifiedAuditLogs error");
                 return new List<ExchangeOnlineUnifiedAuditLog>();
             }
         }
