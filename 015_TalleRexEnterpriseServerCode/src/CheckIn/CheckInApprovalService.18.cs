@@ -46,7 +46,7 @@ public partial class CheckInApprovalService : ICheckInApprovalService
 			pjh.Write("SendDailyApprovalResultForUserAsync: Mail template is disabled, exiting");
 			return;
 		}
-		await using var db = pja.Create();
+		await using var db = _dbContext.Create();
 		foreach (int headRequestId in headRequestIds)
 		{
 			CheckInApprovalRequestsEntity headRequest = await db.CheckInApprovalRequests.FirstOrDefaultAsync(x => x.Id == headRequestId && x.TimeEntryPointId == null);
@@ -154,7 +154,7 @@ public partial class CheckInApprovalService : ICheckInApprovalService
 				}
 				// The hour totals come from the head request, so every account's mail shows the
 				// same before and after numbers.
-				var (totalHoursBefore, totalHoursAfter) = pji.CalculateHoursRange(db, headRequest);
+				var (totalHoursBefore, totalHoursAfter) = _hoursCalculationService.CalculateHoursRange(db, headRequest);
 				DayEntryApprovalInfo dayEntry = new DayEntryApprovalInfo();
 				foreach (DecryptedChildRequestData childRequest in accountGroup)
 				{

@@ -4,12 +4,8 @@ using TalleRex.EnterpriseServer.Code.Data.Entity;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn;
 
-// The constructor's fields under the names CheckInApprovalService.ApprovalRequestDetail reads them.
 public partial class CheckInApprovalService
 {
-    private IDbContextFactory pja => _dbContext;
-    private ICheckInHoursCalculationService pji => _hoursCalculationService;
-
     /// <summary>The account's display name, decrypted (GetApprovalHistoryItems' employee name); null without an account.</summary>
     private static string GetAccountDisplayName(EnterpriseServerContext db, int? accountId) =>
         accountId == null ? null : db.OpenCryptoKey(() => db.ExchangeAccounts.Where(a => a.AccountID == accountId)

@@ -14,7 +14,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
     {
         public async Task<CheckInApprovalRequestDetail?> GetApprovalRequestDetailAsync(int headRequestId)
         {
-            await using var db = pja.Create();
+            await using var db = _dbContext.Create();
 
             // A head request is one with no time entry point. Its children point back to it
             // through DailyGroupId or WeeklyGroupId.
@@ -78,7 +78,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             }
             else
             {
-                (hoursFrom, hoursTo) = pji.CalculateHoursRange(db, head);
+                (hoursFrom, hoursTo) = _hoursCalculationService.CalculateHoursRange(db, head);
             }
 
             var approvedBy = string.Empty;
@@ -192,7 +192,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             var accountId = representative.AccountId;
             if (accountId > 0)
             {
-                var dailyBreakdown = pji.CalculateDailyHoursBreakdown(db, accountId, rangeStart2, rangeEnd2);
+                var dailyBreakdown = _hoursCalculationService.CalculateDailyHoursBreakdown(db, accountId, rangeStart2, rangeEnd2);
 
                 // Group entry points by date
                 var epByDate = entryPoints

@@ -16,7 +16,7 @@ public partial class CheckInService : ICheckInService
     {
         // The context is created per call and disposed in finally, so every exit path, including
         // the early returns, releases it.
-        EnterpriseServerContext db = pjw.Create();
+        EnterpriseServerContext db = _dbContextFactory.Create();
         try
         {
             // First, check if this TimeEntry has points that cross day boundaries
@@ -51,15 +51,15 @@ public partial class CheckInService : ICheckInService
 
                 if (totalDays == 0)
                 {
-                    pkd.Write("All points are within single day - skipping cross-day split check");
+                    _taskManager.Write("All points are within single day - skipping cross-day split check");
                     return; // All points within same day, no split needed
                 }
 
-                pkd.Write($"Points span {totalDays} day(s) - checking for cross-day entries to split");
+                _taskManager.Write($"Points span {totalDays} day(s) - checking for cross-day entries to split");
             }
 
             // Only entries of accounts with a linked peer are split
-            int? linkedPeerId = pkf.GetLinkedPeerIdByOrgUserAccountId(timeEntry.AccountId);
+            int? linkedPeerId = _userController.GetLinkedPeerIdByOrgUserAccountId(timeEntry.AccountId);
             // Accounts without a linked peer are never split, even when their points cross
             // midnight.
             if (linkedPeerId == null)
@@ -101,21 +101,21 @@ public partial class CheckInService : ICheckInService
                 if (daysDifference == 0)
                     continue; // Same day, no split needed
                 
-                pkd.Write($"Found cross-day entry spanning {daysDifference} day(s): CheckIn {checkInPoint.Date.ToLocalString()} -> CheckOut {checkOutPoint.Date.ToLocalString()}");
+                _taskManager.Write($"Found cross-day entry spanning {daysDifference} day(s): CheckIn {checkInPoint.Date.ToLocalString()} -> CheckOut {checkOutPoint.Date.ToLocalString()}");
 
                 // Check if original entry has approval requests that need overtime checking
                 bool originalHasApprovalRequest = checkInPoint.CheckInApprovalRequests != null;
                 
                 if(originalHasApprovalRequest)
                 {
-                    pkd.Write($"Original CheckIn point has approval request - will create approval requests for auto-split points");
+                    _taskManager.Write($"Original CheckIn point has approval request - will create approval requests for auto-split points");
                 }
 
                 bool checkOutHasApprovalRequest = checkOutPoint.CheckInApprovalRequests != null;
 
                 if (checkOutHasApprovalRequest)
                 {
-                    pkd.Write("Original CheckOut point has approval request - will create approval request for moved CheckOut");
+                    _taskManager.Write("Original CheckOut point has approval request - will create approval request for moved CheckOut");
                 }
 
                 // Get checkIn links before splitting
@@ -164,8 +164,8 @@ public partial class CheckInService : ICheckInService
                     {
                         // Approvals are re-checked only when the original CheckIn carried an
                         // approval request. The auto CheckOut has none of its own.
-                        await pkl.HandlePendingApprovalAndOvertimeRequests(currentTimeEntryId, endOfDayCheckOut.Id, endOfDayCheckOut.Date);
-                        pkd.Write($"Handled overtime check for auto CheckOut point {endOfDayCheckOut.Id}");
+                        await _checkInOvertimeService.HandlePendingApprovalAndOvertimeRequests(currentTimeEntryId, endOfDayCheckOut.Id, endOfDayCheckOut.Date);
+                        _taskManager.Write($"Handled overtime check for auto CheckOut point {endOfDayCheckOut.Id}");
                     }
 
                     // Update current time entry to END at end of current day
@@ -181,7 +181,7 @@ public partial class CheckInService : ICheckInService
                         await db.SaveChangesAsync();
                     }
 
-                    pkd.Write($"Added auto CheckOut at {endOfDayCheckOut.Date.ToLocalString()} to TimeEntry {currentTimeEntryId}");
+                    _taskManager.Write($"Added auto CheckOut at {endOfDayCheckOut.Date.ToLocalString()} to TimeEntry {currentTimeEntryId}");
 
                     // Create new TimeEntry for next day
                     currentDate = currentDate.AddDays(1);
@@ -204,7 +204,7 @@ public partial class CheckInService : ICheckInService
                     await db.SaveChangesAsync();
                     
                     currentTimeEntryId = newTimeEntry.Id;
-                    pkd.Write($"Created new TimeEntry {currentTimeEntryId} for {startOfNextDay.ToLocalString()}");
+                    _taskManager.Write($"Created new TimeEntry {currentTimeEntryId} for {startOfNextDay.ToLocalString()}");
 
                     // Create auto CheckIn at start of next day
                     TimeEntryPointsEntity nextDayCheckIn = new TimeEntryPointsEntity()
@@ -224,13 +224,13 @@ public partial class CheckInService : ICheckInService
                     // and used as the TimeEntryId of the copied links.
                     await db.SaveChangesAsync();
                     
-                    pkd.Write($"Added auto CheckIn at {nextDayCheckIn.Date.ToLocalString()} to TimeEntry {currentTimeEntryId}");
+                    _taskManager.Write($"Added auto CheckIn at {nextDayCheckIn.Date.ToLocalString()} to TimeEntry {currentTimeEntryId}");
 
                     // Handle overtime for auto-split check-in point
                     if (originalHasApprovalRequest)
                     {
-                        await pkl.HandleOvertimeCheckOnCheckIn(nextDayCheckIn.Id, nextDayCheckIn.Date, true);
-                        pkd.Write($"Handled overtime check for auto CheckIn point {nextDayCheckIn.Id}");
+                        await _checkInOvertimeService.HandleOvertimeCheckOnCheckIn(nextDayCheckIn.Id, nextDayCheckIn.Date, true);
+                        _taskManager.Write($"Handled overtime check for auto CheckIn point {nextDayCheckIn.Id}");
                     }
 
                     // Copy links to new CheckIn
@@ -249,7 +249,7 @@ public partial class CheckInService : ICheckInService
                     }
                     await db.SaveChangesAsync();
                     
-                    pkd.Write($"Copied {checkInLinks.Count} customer/ticket link(s) to new CheckIn");
+                    _taskManager.Write($"Copied {checkInLinks.Count} customer/ticket link(s) to new CheckIn");
                 }
 
                 // The original CheckOut stays in the last TimeEntry we created
@@ -263,15 +263,15 @@ public partial class CheckInService : ICheckInService
                     db.TimeEntryPoints.Update(checkOutPoint);
                     await db.SaveChangesAsync();
                     
-                    pkd.Write($"Moved original CheckOut to TimeEntry {currentTimeEntryId}");
+                    _taskManager.Write($"Moved original CheckOut to TimeEntry {currentTimeEntryId}");
                     
                     // Handle approval requests for the moved CheckOut point
                     if (checkOutHasApprovalRequest)
                     {
                         // The moved CheckOut's approval is re-evaluated against its new entry,
                         // since its owning entry has changed.
-                        await pkl.HandlePendingApprovalAndOvertimeRequests(currentTimeEntryId, checkOutPoint.Id, checkOutPoint.Date);
-                        pkd.Write($"Handled overtime check for moved CheckOut point {checkOutPoint.Id}");
+                        await _checkInOvertimeService.HandlePendingApprovalAndOvertimeRequests(currentTimeEntryId, checkOutPoint.Id, checkOutPoint.Date);
+                        _taskManager.Write($"Handled overtime check for moved CheckOut point {checkOutPoint.Id}");
                     }
                 }
 
@@ -289,7 +289,7 @@ public partial class CheckInService : ICheckInService
                 }
 
                 // A crossing of N days produces N + 1 entries in total, counting the original.
-                pkd.Write($"Successfully split cross-day entry into {daysDifference + 1} separate TimeEntry records");
+                _taskManager.Write($"Successfully split cross-day entry into {daysDifference + 1} separate TimeEntry records");
             }
         }
         finally
@@ -305,7 +305,7 @@ public partial class CheckInService : ICheckInService
     /// </summary>
     private async Task UpdateTimeEntryTypeAndDates(int id, int? pointEditorId)
     {
-        EnterpriseServerContext db = pjw.Create();
+        EnterpriseServerContext db = _dbContextFactory.Create();
         try
         {
             //load up the DB version of the TimeEntry
@@ -323,7 +323,7 @@ public partial class CheckInService : ICheckInService
             // A null pointEditorId leaves the current editor unchanged.
             if (pointEditorId != null && dbTimeEntry.EditorId != pointEditorId)
             {
-                pkd.Write($"Change Time Entry Editor Id from {dbTimeEntry.EditorId} to {pointEditorId}.");
+                _taskManager.Write($"Change Time Entry Editor Id from {dbTimeEntry.EditorId} to {pointEditorId}.");
                 dbTimeEntry.EditorId = pointEditorId;
             }
 
@@ -356,7 +356,7 @@ public partial class CheckInService : ICheckInService
 
         if (earliestPoint != null && earliestPoint.Date != dbTimeEntry.StartDate)
         {
-            pkd.Write("Changing Time Entry start date from " + dbTimeEntry.StartDate.ToLocalString() + " to " + earliestPoint.Date.ToLocalString());
+            _taskManager.Write("Changing Time Entry start date from " + dbTimeEntry.StartDate.ToLocalString() + " to " + earliestPoint.Date.ToLocalString());
             dbTimeEntry.StartDate = earliestPoint.Date;
         }
     }
@@ -409,12 +409,12 @@ public partial class CheckInService : ICheckInService
     {
         if (dbTimeEntry.EndDate != null)
         {
-            pkd.Write("Changing Time Entry end date to null because " + reason);
+            _taskManager.Write("Changing Time Entry end date to null because " + reason);
             dbTimeEntry.EndDate = null;
         }
         if (dbTimeEntry.Type != TimeEntriesService.CheckInType)
         {
-            pkd.Write("Changing Time Entry type to CheckIn because " + reason);
+            _taskManager.Write("Changing Time Entry type to CheckIn because " + reason);
             dbTimeEntry.Type = TimeEntriesService.CheckInType;
         }
     }

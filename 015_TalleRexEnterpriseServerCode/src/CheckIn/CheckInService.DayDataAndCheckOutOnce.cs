@@ -71,7 +71,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
         
         private async Task<TimeEntriesEntity?> CheckOutOnce(int accountId, DateTimeOffset? checkOutTime = null)
         {
-            await using var db = pjw.Create();
+            await using var db = _dbContextFactory.Create();
             
             var checkIn = await db.TimeEntries
                 .Include(x => x.TimeEntryPoints)
@@ -85,14 +85,14 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             
             if (checkIn == null)
             {
-                pkd.Write($"User {accountId} haven't Checked In, so can't Check Out");
+                _taskManager.Write($"User {accountId} haven't Checked In, so can't Check Out");
                 return null;
             }
             
             // Without an explicit time the check-out is stamped with the current server time.
             var timeEntryDate = checkOutTime ?? DateTimeOffset.Now;
             
-            pkd.Write($"User {accountId} will be Checked Out at {timeEntryDate.ToLocalString()}" +
+            _taskManager.Write($"User {accountId} will be Checked Out at {timeEntryDate.ToLocalString()}" +
                       $" from TimeEntry {checkIn.Id}, {checkIn.StartDate.ToLocalString()}, {checkIn.Type}");
             
             // An explicit check-out time means someone sets it on the user's behalf, so the
@@ -103,8 +103,8 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             {
                 TimeEntryId = checkIn.Id,
                 Date = timeEntryDate,
-                EditorId = needAgentId ? pkc.User.UserId : (int?)null,
-                EditorName = needAgentId ? await GetEditorName(pkc.User.UserId) : null,
+                EditorId = needAgentId ? _securityContext.User.UserId : (int?)null,
+                EditorName = needAgentId ? await GetEditorName(_securityContext.User.UserId) : null,
                 Type = TimeEntryPointType.CheckOut
             };
             
@@ -129,23 +129,23 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             // Navigation cleared so only EditorId is written and no Editor entity is tracked and
             // saved along with the entry.
             timeEntryEntity.Editor = null!;
-            timeEntryEntity.EditorId = pkc.User.UserId;
+            timeEntryEntity.EditorId = _securityContext.User.UserId;
             timeEntryEntity.LastUpdated = DateTimeOffset.Now;
             
             if (timeEntry.TimeEntryPoints?.Any() == true)
             {
-                pkd.WriteWarning("Skip adding Time Entry Point, use AddOrUpdateTimeEntryPoint method to do it.");
+                _taskManager.WriteWarning("Skip adding Time Entry Point, use AddOrUpdateTimeEntryPoint method to do it.");
                 timeEntry.TimeEntryPoints = null;
             }
             
-            pkd.Write($"Adding or updating Time Entry {timeEntry.Id}");
+            _taskManager.Write($"Adding or updating Time Entry {timeEntry.Id}");
             
-            await using var db = pjw.Create();
+            await using var db = _dbContextFactory.Create();
             // A positive Id means an existing row to update; zero or less inserts a new one.
             var dbTimeEntry = timeEntryEntity.Id > 0 ? db.TimeEntries.Update(timeEntryEntity) : db.TimeEntries.Add(timeEntryEntity);
             await db.SaveChangesAsync();
             
-            pkd.Write($"Added or updated Time Entry {dbTimeEntry.Entity.Id}");
+            _taskManager.Write($"Added or updated Time Entry {dbTimeEntry.Entity.Id}");
             // For inserts the database-generated Id is returned.
             return dbTimeEntry.Entity.Id;
         }

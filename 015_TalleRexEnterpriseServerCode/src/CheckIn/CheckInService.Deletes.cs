@@ -22,11 +22,11 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
     {
         public async Task DeleteTimeEntry(int id)
         {
-            using var t = pkd.StartTask("CHECK_IN", nameof(DeleteTimeEntry), pkc.User.Identity?.Name + " - " + id);
+            using var t = _taskManager.StartTask("CHECK_IN", nameof(DeleteTimeEntry), _securityContext.User.Identity?.Name + " - " + id);
             try
             {
-                pkd.Write($"id = {id}");
-                await using var db = pjw.Create();
+                _taskManager.Write($"id = {id}");
+                await using var db = _dbContextFactory.Create();
 
                 var dbTimeEntry = await db.TimeEntries
                     .Include(p => p.TimeEntryPoints).ThenInclude(p => p.CheckInApprovalRequests)
@@ -40,11 +40,11 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 // account.
                 if (!await CheckIfWeekIsUnlocked(dbTimeEntry.AccountId, dbTimeEntry.StartDate.DateTime))
                     throw new InvalidOperationException($"Date {dbTimeEntry.StartDate.DateTime} is locked for user.");
-                dbTimeEntry.WriteObject(pkd);
+                dbTimeEntry.WriteObject(_taskManager);
 
                 // Access is checked before any removal is tracked, so a refused call leaves the
                 // context without pending changes.
-                await pjx.MakeSureHasAccessToUser(dbTimeEntry.AccountId);
+                await _checkInSecurity.MakeSureHasAccessToUser(dbTimeEntry.AccountId);
 
                 // Points without an approval request are skipped so RemoveRange gets no nulls; the
                 // requests are removed explicitly along with the entry.
@@ -88,17 +88,17 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             catch (Exception ex)
             {
                 // Every failure is passed to WriteError and rethrown as whatever it returns.
-                throw pkd.WriteError(ex);
+                throw _taskManager.WriteError(ex);
             }
         }
 
         public async Task DeleteTimeEntryPoint(int id)
         {
-            using var t = pkd.StartTask("CHECK_IN", nameof(DeleteTimeEntryPoint), pkc.User.Identity?.Name + " - " + id);
+            using var t = _taskManager.StartTask("CHECK_IN", nameof(DeleteTimeEntryPoint), _securityContext.User.Identity?.Name + " - " + id);
             try
             {
-                pkd.Write($"id = {id}");
-                await using var db = pjw.Create();
+                _taskManager.Write($"id = {id}");
+                await using var db = _dbContextFactory.Create();
 
                 var dbPoint = await db.TimeEntryPoints.Include(p => p.TimeEntry)
                     .Include(p => p.TimeEntryLinks).FirstOrDefaultAsync(p => p.Id == id);
@@ -106,11 +106,11 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                     throw new InvalidOperationException($"Can't find Time Entry Point with Id {id}");
                 if (!await CheckIfWeekIsUnlocked(dbPoint.TimeEntry.AccountId, dbPoint.TimeEntry.StartDate.DateTime))
                     throw new InvalidOperationException($"Date {dbPoint.TimeEntry.StartDate.DateTime} is locked for user.");
-                dbPoint.WriteObject(pkd);
+                dbPoint.WriteObject(_taskManager);
 
                 // Access is checked against the owning account before anything is loaded or
                 // changed for the entry.
-                await pjx.MakeSureHasAccessToUser(dbPoint.TimeEntry.AccountId);
+                await _checkInSecurity.MakeSureHasAccessToUser(dbPoint.TimeEntry.AccountId);
 
                 // The entry is loaded again with every point, its editor and its links, because
                 // the durations are calculated over all the points of the entry.
@@ -162,14 +162,14 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 
                 await db.SaveChangesAsync();
 
-                pkd.Write("Update Time Entry Type and Dates if required");
+                _taskManager.Write("Update Time Entry Type and Dates if required");
                 // Runs after the save so it works on the stored state without the deleted point;
                 // dbPoint is only read here for its ids.
                 await UpdateTimeEntryTypeAndDates(dbPoint.TimeEntryId, dbPoint.EditorId);
             }
             catch (Exception ex)
             {
-                throw pkd.WriteError(ex);
+                throw _taskManager.WriteError(ex);
             }
         }
 

@@ -22,20 +22,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
     /// </summary>
     public partial class CheckInService
     {
-        // The parts read the constructor's fields (CheckInService.cs) under these names too: short names
-        // in the order .cs declares them, and the names other parts use.
-        private Data.IDbContextFactory pjw => _dbContextFactory;
-        private ICheckInSecurity pjx => _checkInSecurity;
-        private ConnectWise.Interfaces.IAzureIndexConnector pjz => _azureIndexConnector;
-        private System.ISystemController pka => _systemController;
-        private ConnectWise.Interfaces.IConnectWiseController pkb => _connectWiseController;
-        private Common.SecurityContext pkc => _securityContext;
-        private Tasks.ITaskManager pkd => _taskManager;
-        private Users.IUserController pkf => _userController;
-        private HostedSolution.IOrganizationController pkh => _organizationController;
-        private ExchangeServer.IExchangeServerController pki => _exchangeServerController;
-        private Servers.IServerController pkj => _serverController;
-        private ICheckInOvertimeService pkl => _checkInOvertimeService;
+        // The parts read the constructor's fields (CheckInService.cs) under these names too.
         private Data.IDbContextFactory dbContextFactory => _dbContextFactory;
         private Data.IDbContextFactory _dbFactory => _dbContextFactory;
         private Data.IDbContextFactory _contextFactory => _dbContextFactory;

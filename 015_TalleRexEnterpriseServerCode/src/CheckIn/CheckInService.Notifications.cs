@@ -23,21 +23,21 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
     {
         public async Task SendCheckInNotificationMessageAsync(int? accountId, AddCheckIn checkIn)
         {
-            using var _ = pkd.StartTask("CHECK_IN", "SendCheckInNotificationMessage", pkc.User.Identity?.Name);
+            using var _ = _taskManager.StartTask("CHECK_IN", "SendCheckInNotificationMessage", _securityContext.User.Identity?.Name);
             // The account id is resolved first so that the catch block can log it.
-            var accountIdSecurely = await pjx.GetAccountIdSecurely(accountId);
-            pkd.Write($"User id: {accountIdSecurely}");
+            var accountIdSecurely = await _checkInSecurity.GetAccountIdSecurely(accountId);
+            _taskManager.Write($"User id: {accountIdSecurely}");
             try
             {
                 // Only the first customer is used for the mail's Reason field; any further
                 // customers are not shown.
                 var customerId = checkIn.Customers.FirstOrDefault();
-                pkd.Write($"Customer id: {customerId}");
+                _taskManager.Write($"Customer id: {customerId}");
                 
-                var customer = pkf.GetUserInternally(customerId) 
+                var customer = _userController.GetUserInternally(customerId) 
                                ?? throw new InvalidOperationException("Customer not found.");
 
-                var mailTemplate = pkf.GetMailTemplate(1, "UserCheckedIn") 
+                var mailTemplate = _userController.GetMailTemplate(1, "UserCheckedIn") 
                                    ?? throw new InvalidOperationException("Mail template for user check-in not found.");
                                    
                 var (lastActionDate, lastActionComment) = await GetLastActionDetailsAsync(accountIdSecurely, checkIn.StartDate);
@@ -45,7 +45,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 // LastTime falls back to this check-in's own time.
                 var timeSinceLast = lastActionDate.HasValue ? checkIn.StartDate.Subtract(lastActionDate.Value) : TimeSpan.Zero;
 
-                var geoLocation = pkj.GetIPGelocationDataForMailTemplate(checkIn.IpAddress);
+                var geoLocation = _serverController.GetIPGelocationDataForMailTemplate(checkIn.IpAddress);
 
                 var letter = new UserCheckedInLetter
                 {
@@ -66,18 +66,18 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                    
                 if (checkIn.EditorId.HasValue)
                 {
-                    var editor = pkf.GetUser(checkIn.EditorId.Value);
+                    var editor = _userController.GetUser(checkIn.EditorId.Value);
                     letter.CheckIn.ByUser = editor.GetFullName();
                 }
 
-                var hashTable = letter.GetTemplateHashtable(pkf, pkh);
+                var hashTable = letter.GetTemplateHashtable(_userController, _organizationController);
                 
                 SendMessageWithCCAndMapAttachment(hashTable, mailTemplate.Subject, mailTemplate.HtmlBody, mailTemplate.From,
                     mailTemplate.CC, mailTemplate.Priority, geoLocation);
             }
             catch (Exception ex)
             {
-                pkd.WriteError(ex, "Error sending notification", $"UserId: {accountIdSecurely}, CheckIn: {checkIn}");
+                _taskManager.WriteError(ex, "Error sending notification", $"UserId: {accountIdSecurely}, CheckIn: {checkIn}");
                 // Check-in failures are logged and then rethrown, so the caller sees them, while
                 // the check-out and lunch senders only log.
                 throw;
@@ -108,16 +108,16 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
         {
             // The task label uses the given account id when there is one, and the caller's name
             // otherwise.
-            using (pkd.StartTask("CHECK_IN", "SendCheckOutNotificationMessage", accountId?.ToString() ?? pkc.User.Identity?.Name))
+            using (_taskManager.StartTask("CHECK_IN", "SendCheckOutNotificationMessage", accountId?.ToString() ?? _securityContext.User.Identity?.Name))
             {
                 try
                 {
-                    var mailTemplate = pkf.GetMailTemplate(1, "UserCheckedOut")
+                    var mailTemplate = _userController.GetMailTemplate(1, "UserCheckedOut")
                                        ?? throw new InvalidOperationException("Mail template for user check-out not found.");
                     
-                    var accountIdSecurely = await pjx.GetAccountIdSecurely(accountId);
+                    var accountIdSecurely = await _checkInSecurity.GetAccountIdSecurely(accountId);
                     
-                    await using var db = pjw.Create();
+                    await using var db = _dbContextFactory.Create();
                     
                     // The entry's points and their links are loaded together so the check-in IP
                     // can be found without another query.
@@ -130,7 +130,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                     
                     if (checkoutPoint == null)
                     {
-                        pkd.WriteError($"Could not find TimeEntryPoint with ID {timeEntryPointId}.");
+                        _taskManager.WriteError($"Could not find TimeEntryPoint with ID {timeEntryPointId}.");
                         // A missing point ends the call quietly after logging, so no mail goes out
                         // and nothing is thrown.
                         return; 
@@ -143,7 +143,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                     // which is the check-in side of the entry, not the check-out point.
                     var checkInIpAddress = timeEntry.TimeEntryPoints.FirstOrDefault(x => !string.IsNullOrEmpty(x.IpAddress))?.IpAddress;
 
-                    var geoLocation = pkj.GetIPGelocationDataForMailTemplate(checkInIpAddress);
+                    var geoLocation = _serverController.GetIPGelocationDataForMailTemplate(checkInIpAddress);
                         
                     var letter = new UserCheckedOutLetter
                     {
@@ -167,34 +167,34 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                     {
                         if (checkoutPoint.EditorId != null)
                         {
-                            var editor = pkf.GetUser(timeEntry.EditorId.Value);
+                            var editor = _userController.GetUser(timeEntry.EditorId.Value);
                             letter.CheckOut.ByUser = editor.GetFullName();
                         }
                     }
                     
-                    var hashTable = letter.GetTemplateHashtable(pkf, pkh);
+                    var hashTable = letter.GetTemplateHashtable(_userController, _organizationController);
 
                     SendMessageWithCCAndMapAttachment(hashTable, mailTemplate.Subject, mailTemplate.HtmlBody, mailTemplate.From,
                         mailTemplate.CC, mailTemplate.Priority, geoLocation);
                 }
                 catch (Exception ex)
                 {
-                    pkd.WriteError(ex, "Error sending notification");
+                    _taskManager.WriteError(ex, "Error sending notification");
                 }
             }
         }
 
         public async Task SendLunchNotificationMessageAsync(int timeEntryPointId)
         {
-            using (pkd.StartTask("CHECK_IN", "SendLunchNotificationMessage", pkc.User.Identity?.Name))
+            using (_taskManager.StartTask("CHECK_IN", "SendLunchNotificationMessage", _securityContext.User.Identity?.Name))
             {
                 try
                 {
                     // Null resolves to the current caller's account, because a lunch is always
                     // recorded for the user making the request.
-                    var accountIdSecurely = await pjx.GetAccountIdSecurely(null);
+                    var accountIdSecurely = await _checkInSecurity.GetAccountIdSecurely(null);
                     
-                    await using var db = pjw.Create();
+                    await using var db = _dbContextFactory.Create();
                     var lunchPoint = await db.TimeEntryPoints
                         .Include(p => p.TimeEntry)
                         .Include(p => p.Editor)
@@ -203,15 +203,15 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 
                     if (lunchPoint == null)
                     {
-                        pkd.WriteError($"Could not find TimeEntryPoint with ID {timeEntryPointId} for lunch notification.");
+                        _taskManager.WriteError($"Could not find TimeEntryPoint with ID {timeEntryPointId} for lunch notification.");
                         return;
                     }
                     
-                    var geoLocation = pkj.GetIPGelocationDataForMailTemplate(lunchPoint.IpAddress);
+                    var geoLocation = _serverController.GetIPGelocationDataForMailTemplate(lunchPoint.IpAddress);
 
                     // Lunch reuses the check-in template, and the "Lunch" reason is what tells the
                     // two apart.
-                    var mailTemplate = pkf.GetMailTemplate(1, "UserCheckedIn") 
+                    var mailTemplate = _userController.GetMailTemplate(1, "UserCheckedIn") 
                                        ?? throw new InvalidOperationException("Mail template for user check-in (used for lunch) not found.");
                     var timeEntry = lunchPoint.TimeEntry;
                     
@@ -236,11 +236,11 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                     // The editor comes from the time entry, not from the lunch point itself.
                     if(timeEntry.EditorId != null)
                 {
-                        var editor = pkf.GetUser(timeEntry.EditorId.Value);
+                        var editor = _userController.GetUser(timeEntry.EditorId.Value);
                         letter.CheckIn.ByUser = editor.GetFullName();
                     }
 
-                    var hashTable = letter.GetTemplateHashtable(pkf, pkh);
+                    var hashTable = letter.GetTemplateHashtable(_userController, _organizationController);
 
                     SendMessageWithCCAndMapAttachment(hashTable, mailTemplate.Subject, mailTemplate.HtmlBody,
                         mailTemplate.From,
@@ -248,24 +248,24 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 }
                 catch (Exception ex)
                 {
-                    pkd.WriteError(ex, "Error sending notification");
+                    _taskManager.WriteError(ex, "Error sending notification");
                 }
             }
         }
 
         public Task UpdateTicketStatusToInProgress(AddCheckIn checkIn)
         {
-            using (pkd.StartTask("CHECK_IN", "UpdateTicketStatusToInProgress", pkc.User.Identity?.Name))
+            using (_taskManager.StartTask("CHECK_IN", "UpdateTicketStatusToInProgress", _securityContext.User.Identity?.Name))
             {
                 // With no tickets, no ConnectWise client is created and the method returns at
                 // once.
                 if (!checkIn.Tickets.Any())
                 {
-                    pkd.Write($"Check in tickets count - {checkIn.Tickets.Count}");
+                    _taskManager.Write($"Check in tickets count - {checkIn.Tickets.Count}");
                     return Task.CompletedTask;
                 }
                 
-                var connectWiseApiClient = pkb.GetConnectWiseApiClient();
+                var connectWiseApiClient = _connectWiseController.GetConnectWiseApiClient();
 
                 try
                 {
@@ -276,11 +276,11 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                         connectWiseApiClient.UpdateTicketStatusToNamedStatus(ticketId, "In Progress");
                     }
 
-                    pkd.Write("Ticket status update to IN_PROGRESS has been processed.");
+                    _taskManager.Write("Ticket status update to IN_PROGRESS has been processed.");
                 }
                 catch (Exception ex)
                 {
-                    pkd.WriteError(ex, "Error updating the ticket () status.");
+                    _taskManager.WriteError(ex, "Error updating the ticket () status.");
                 }
 
                 return Task.CompletedTask;
@@ -313,10 +313,10 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                     {
                         foreach (var customerId in latestCheckInPoint.Customers)
                         {
-                            var customer = pkf.GetUser(customerId.Id);
+                            var customer = _userController.GetUser(customerId.Id);
                             if (customer != null)
                             {
-                                var companyName = CryptoUtils.Decrypt(customer.CompanyName, pka);
+                                var companyName = CryptoUtils.Decrypt(customer.CompanyName, _systemController);
                                 // When the decrypted company name is empty, the username is shown
                                 // so the customer still appears in the list.
                                 customerNames.Add(string.IsNullOrEmpty(companyName)
@@ -345,7 +345,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 
                     if (latestPointWithIp != null)
                     {
-                        var geoLocation = pkj.GetIPGelocationDataForMailTemplate(latestPointWithIp.IpAddress);
+                        var geoLocation = _serverController.GetIPGelocationDataForMailTemplate(latestPointWithIp.IpAddress);
                         var locationString = FormatLocationString(geoLocation);
 
                         // The placeholder text for an unknown location is left out of the status,

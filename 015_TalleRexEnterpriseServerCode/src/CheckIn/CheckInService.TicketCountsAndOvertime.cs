@@ -24,11 +24,11 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
         {
             try
             {
-                var accountIdSecurely = await pjx.GetAccountIdSecurely(accountId);
+                var accountIdSecurely = await _checkInSecurity.GetAccountIdSecurely(accountId);
                 // The requested range is validated against a 365-day limit before the database is
                 // opened.
-                pjx.MakeSureDateRangeCorrect(startDate, endDate, 365);
-                await using var db = pjw.Create();
+                _checkInSecurity.MakeSureDateRangeCorrect(startDate, endDate, 365);
+                await using var db = _dbContextFactory.Create();
                 // Only the first matching entry whose start falls in the inclusive range is
                 // returned. Declined points are filtered out first.
                 var timeEntry = await db.TimeEntries.Include(t => t.Editor)
@@ -44,15 +44,15 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             catch (Exception e)
             {
                 // The error is logged under a task scope and then rethrown to the caller.
-                using (pkd.StartTask("CHECK_IN", "GetTimeEntries", pkc.User.Identity?.Name))
-                    throw pkd.WriteError(e);
+                using (_taskManager.StartTask("CHECK_IN", "GetTimeEntries", _securityContext.User.Identity?.Name))
+                    throw _taskManager.WriteError(e);
             }
         }
 
         public async Task UpdateTicketCounts(IEnumerable<ConnectWiseSystemMember> members, DateTimeOffset dateFrom, DateTimeOffset dateTo, string? owner = null)
         {
-            var employeesTicketsCounts = await pkb.GetEmployeeTicketCountsAsync(dateFrom, dateTo);
-            var allTickets = await pjz
+            var employeesTicketsCounts = await _connectWiseController.GetEmployeeTicketCountsAsync(dateFrom, dateTo);
+            var allTickets = await _azureIndexConnector
                 .GetSlaTicketsDataAsync(dateFrom, dateTo, owner);
             // Resources is a comma-separated list of member identifiers. Each ticket is grouped
             // under every trimmed, non-empty identifier, so one ticket can count toward several
@@ -95,7 +95,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
         {
             try
             {
-                using (pkd.StartTask("CHECK_IN", "GetTimeEntries", pkc.User.Identity?.Name))
+                using (_taskManager.StartTask("CHECK_IN", "GetTimeEntries", _securityContext.User.Identity?.Name))
                 {
                     var dbTimeEntries = await GetTotalTimeEntriesByPeriod(dateFrom, dateTo);
                     var portalTimeEntriesByAccountId = dbTimeEntries?.SelectMany(x => x.Value)
@@ -110,7 +110,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                     // the utilization rate. The match is ordinal, so it is case-sensitive.
                     string[] ptoWorkTypes = { "Personal", "Vacation", "Holiday" };
 
-                    var member = (await pkb.GetConnectWiseApiClient().GetTimeEntries(null, dateFrom, endDateToChange))?
+                    var member = (await _connectWiseController.GetConnectWiseApiClient().GetTimeEntries(null, dateFrom, endDateToChange))?
                         .Where(x => !ptoWorkTypes.Contains(x.WorkType, StringComparison.Ordinal)).ToList() 
                                 ?? new List<ConnectWiseApiTicketTimeEntry>();
 
@@ -134,10 +134,10 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                             try
                             {
                                 // A member with no AccountId is looked up as account 0.
-                                var smuId = pkf.GetLinkedPeerIdByOrgUserAccountId(memberInfo.AccountId ?? 0);
+                                var smuId = _userController.GetLinkedPeerIdByOrgUserAccountId(memberInfo.AccountId ?? 0);
                                 if (smuId != null)
                                 {
-                                    var settings = pkf.GetUserSettings(smuId.Value,
+                                    var settings = _userController.GetUserSettings(smuId.Value,
                                         UserSettings.CALCULATE_CHECK_IN_UTILIZATION_RATE);
                                     if (settings?.SettingsArray != null)
                                         enableCalculateUR = settings[UserSettings.CALCULATE_CHECK_IN_UTILIZATION_RATE] == "True";
@@ -154,7 +154,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                         }
                         catch (Exception ex)
                         {
-                            pkd.WriteError(ex, $"Error of calculating UR for user {memberInfo.Identifier}: {ex.Message}");
+                            _taskManager.WriteError(ex, $"Error of calculating UR for user {memberInfo.Identifier}: {ex.Message}");
                             memberInfo.UtilizationRate = "0%";
                         }
                     }
@@ -162,7 +162,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             }
             catch (Exception ex)
             {
-                pkd.WriteError(ex, $"Error of updating UR data: {ex.Message}");
+                _taskManager.WriteError(ex, $"Error of updating UR data: {ex.Message}");
                 // If anything outside the per-member loop fails, every member is set to "0%",
                 // including members that were already processed.
                 foreach (var m in members)
@@ -243,11 +243,11 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             headerRow2Values.Add("");
 
             // Row indexes 1 and 2 place these headers on the first two sheet rows.
-            var headerRow1 = pki.SingleRow(g, f, out columnInfo, 1U, headerValues.ToArray());
-            var headerRow2 = pki.SingleRow(g, f, out var columnInfo2, 2U, headerRow2Values.ToArray());
+            var headerRow1 = _exchangeServerController.SingleRow(g, f, out columnInfo, 1U, headerValues.ToArray());
+            var headerRow2 = _exchangeServerController.SingleRow(g, f, out var columnInfo2, 2U, headerRow2Values.ToArray());
             // The column widths from both rows are combined into columnInfo, which the caller
             // receives.
-            pki.MergeColumnInfo(columnInfo, columnInfo2);
+            _exchangeServerController.MergeColumnInfo(columnInfo, columnInfo2);
 
             return (headerRow1, headerRow2);
         }

@@ -37,8 +37,8 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             if (totalData.TimeEntries != null)
                 totalData.TimeEntries = totalData.TimeEntries.Select(x => x.FilterDeclinedPoints()).ToArray();
 
-            var g = pki.GetSimpleGraphics(global::System.Drawing.GraphicsUnit.Pixel);
-            var f = pki.GetSimpleFont();
+            var g = _exchangeServerController.GetSimpleGraphics(global::System.Drawing.GraphicsUnit.Pixel);
+            var f = _exchangeServerController.GetSimpleFont();
 
             // Both ends of the range are inclusive. For example, Mon 1st to Sun 7th gives (7 - 1)
             // + 1 = 7 days, so 7 dates.
@@ -46,8 +46,8 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             var dates = Enumerable.Range(0, totalDays).Select(i => startDate.AddDays(i)).ToList();
 
             // Fetch employee accounts
-            var employeesFromSettings = await pkf.GetEmployeesIncludedInEmployeeReportFromPartnerOrg();
-            var systemMembersList = await pkb.GetSystemMembers(null, null);
+            var employeesFromSettings = await _userController.GetEmployeesIncludedInEmployeeReportFromPartnerOrg();
+            var systemMembersList = await _connectWiseController.GetSystemMembers(null, null);
             // Emails are lower-cased and grouped, so when two members share an address only the
             // first is kept. Members with blank emails are dropped, so those employees never match
             // a ticketing identity.
@@ -69,7 +69,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
 
             if (missingAccountIds.Any())
             {
-                await using (var context = pjw.Create())
+                await using (var context = _dbContextFactory.Create())
                 {
                     // These accounts are read through the decrypted view inside OpenCryptoKey,
                     // which is why the context is created here rather than reused.
@@ -121,7 +121,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 systemMembersByEmail.TryGetValue(empUpn ?? string.Empty, out var m);
                 var cwIdentifier = m?.Identifier;
                 
-                var empPeerId = employee.PeerId ?? pkf.GetLinkedPeerIdByOrgUserAccountId(empAccountId);
+                var empPeerId = employee.PeerId ?? _userController.GetLinkedPeerIdByOrgUserAccountId(empAccountId);
                 
 
                 // Each source is filtered down to this employee. Local entries and local leave are
@@ -158,7 +158,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 {
                     if (empPeerId != null)
                     {
-                        var employeeSettings = pkf.GetUserSettings(empPeerId.Value,
+                        var employeeSettings = _userController.GetUserSettings(empPeerId.Value,
                             UserSettings.RATE_TYPE);
                         if (employeeSettings?.SettingsArray != null)
                             employeeType = employeeSettings[UserSettings.RATE_TYPE] ?? "Hourly";
@@ -174,7 +174,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 {
                     if (approvalInfo.ApprovedBy != null)
                     {
-                        var approverAccount = pkf.GetUser(approvalInfo.ApprovedBy.Value);
+                        var approverAccount = _userController.GetUser(approvalInfo.ApprovedBy.Value);
                         approvedBy = approverAccount == null ? string.Empty : approverAccount.FirstName + " " + approverAccount.LastName;
                     }
                     if (approvalInfo.ApprovedDate != null)
@@ -207,7 +207,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 {
                     if (empPeerId != null)
                     {
-                        var userSettings = pkf.GetUserSettings(empPeerId.Value,
+                        var userSettings = _userController.GetUserSettings(empPeerId.Value,
                             UserSettings.CALCULATE_CHECK_IN_UTILIZATION_RATE);
                         if (userSettings?.SettingsArray != null)
                             isUrEnabled = userSettings[UserSettings.CALCULATE_CHECK_IN_UTILIZATION_RATE] ==
@@ -230,14 +230,14 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                 rowValues.Add(CalculateOvertimeHours(employeeType, totalDays, startDate, totalIn));
                 rowValues.Add(approvedBy);
                 rowValues.Add(approvedDate);
-                contentRows.Add(pki.SingleRowMultiLineCellValues(g, f, out var rowHeights,
+                contentRows.Add(_exchangeServerController.SingleRowMultiLineCellValues(g, f, out var rowHeights,
                     rowIndex++, rowValues.ToArray()));
                 // Row heights computed for this row are merged into the shared column groups used
                 // when the sheet is generated.
-                pki.MergeColumnInfo(columnGroups, rowHeights);
+                _exchangeServerController.MergeColumnInfo(columnGroups, rowHeights);
             }
 
-            return pki.GenerateExcelReportGeneral("Time Tracking Report", headerRow1,
+            return _exchangeServerController.GenerateExcelReportGeneral("Time Tracking Report", headerRow1,
                 contentRows.ToArray(), columnGroups, headerRow2);
         }
     }

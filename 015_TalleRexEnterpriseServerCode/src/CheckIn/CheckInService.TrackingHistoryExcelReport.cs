@@ -85,8 +85,8 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
         public async Task<byte[]> GetCheckInTrackingHistoryExcelReport()
         {
             var data = await GetCheckInTrackingHistory(new DataQueryOptions());
-            var graphics = pki.GetSimpleGraphics();
-            var font = pki.GetSimpleFont();
+            var graphics = _exchangeServerController.GetSimpleGraphics();
+            var font = _exchangeServerController.GetSimpleFont();
             List<string> listValues = new List<string>
             {
                 "Check In User",
@@ -106,7 +106,7 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
             uint number = 1;
             // The header takes row index 1, so data rows start at 2; the post-increment keeps each
             // row index unique and in order.
-            var headerRow = pki.SingleRow(graphics, font, out List<double> lengths, number++, listValues.ToArray());
+            var headerRow = _exchangeServerController.SingleRow(graphics, font, out List<double> lengths, number++, listValues.ToArray());
             List<Row> rows = new();
             foreach (var item in data.Data)
             {
@@ -149,15 +149,15 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn
                     date,
                     editor
                 };
-                var row = pki.SingleRowMultiLineCellValues(graphics, font, out List<double> lengths2, number++, listValues2.ToArray());
+                var row = _exchangeServerController.SingleRowMultiLineCellValues(graphics, font, out List<double> lengths2, number++, listValues2.ToArray());
                 // Merging after each row lets the final widths fit the widest value seen in any
                 // row, header included.
-                pki.MergeColumnInfo(lengths, lengths2);
+                _exchangeServerController.MergeColumnInfo(lengths, lengths2);
                 rows.Add(row);
             }
             // The same lengths list passed to the header is passed here, so it must hold the
             // merged widths of all rows by this point.
-            return pki.GenerateExcelReportGeneral("Check In History", headerRow, rows.ToArray(), lengths);
+            return _exchangeServerController.GenerateExcelReportGeneral("Check In History", headerRow, rows.ToArray(), lengths);
         }
         #endregion
     }
