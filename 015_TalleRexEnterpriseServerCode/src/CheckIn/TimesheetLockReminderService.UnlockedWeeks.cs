@@ -20,8 +20,8 @@ public partial class TimesheetLockReminderService
         DateTimeOffset scanStartOffset = new DateTimeOffset(scanStart);
         DateTimeOffset currentWeekStartOffset = new DateTimeOffset(currentWeekStart);
 
-        List<ExchangeAccount> employees = await plf.Value.GetEmployeesIncludedInEmployeeReportFromPartnerOrg();
-        await using EnterpriseServerContext db = plj.Value.Create();
+        List<ExchangeAccount> employees = await _userController.Value.GetEmployeesIncludedInEmployeeReportFromPartnerOrg();
+        await using EnterpriseServerContext db = _dbContextFactory.Value.Create();
         List<EmployeeUnlockedWeeksInfo> result = new List<EmployeeUnlockedWeeksInfo>();
 
         foreach (ExchangeAccount employee in employees)
@@ -59,8 +59,8 @@ public partial class TimesheetLockReminderService
                 continue;
 
             // The account's general settings carry its manager, whom the digests group by.
-            OrganizationUser user = plg.Value.GetUserGeneralSettings(employee.ItemId, employee.AccountId);
-            user.PeerId = plf.Value.GetLinkedPeerIdByOrgUserAccountId(employee.AccountId);
+            OrganizationUser user = _organizationController.Value.GetUserGeneralSettings(employee.ItemId, employee.AccountId);
+            user.PeerId = _userController.Value.GetLinkedPeerIdByOrgUserAccountId(employee.AccountId);
             result.Add(new EmployeeUnlockedWeeksInfo { Employee = user, UnlockedWeeks = unlockedWeeks });
         }
 

@@ -23,14 +23,14 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn;
 
 public partial class TimesheetLockReminderService : ITimesheetLockReminderService
 {
-    private Defer<IUserController> plf;
-    private Defer<IOrganizationController> plg;
-    private Defer<IPackageController> plh;
-    private Defer<IMailHelper> pli;
-    private Defer<IDbContextFactory> plj;
-    private Defer<INotificationGroupProcessor> plk;
-    private Defer<ISystemController> pll;
-    private ITaskManager plm;
+    private Defer<IUserController> _userController;
+    private Defer<IOrganizationController> _organizationController;
+    private Defer<IPackageController> _packageController;
+    private Defer<IMailHelper> _mailHelper;
+    private Defer<IDbContextFactory> _dbContextFactory;
+    private Defer<INotificationGroupProcessor> _notificationGroupProcessor;
+    private Defer<ISystemController> _systemController;
+    private ITaskManager _taskManager;
     private const int TIMESHEET_LOCK_SCAN_MONTHS = 4;
     private const string DEFAULT_PLACEHOLDER_DOMAIN = "HostingCompany.com";
 
@@ -44,19 +44,19 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
       Defer<ISystemController> systemController,
       ITaskManager taskManager)
     {
-        this.plf = userController;
-        this.plg = organizationController;
-        this.plh = packageController;
-        this.pli = mailHelper;
-        this.plj = dbContextFactory;
-        this.plk = notificationGroupProcessor;
-        this.pll = systemController;
-        this.plm = taskManager;
+        this._userController = userController;
+        this._organizationController = organizationController;
+        this._packageController = packageController;
+        this._mailHelper = mailHelper;
+        this._dbContextFactory = dbContextFactory;
+        this._notificationGroupProcessor = notificationGroupProcessor;
+        this._systemController = systemController;
+        this._taskManager = taskManager;
     }
 
     public async Task ExecuteWeeklyReminderAsync(List<string> recipients, int scheduleId)
     {
-        using RunningBackgroundTask mainTask = plm.StartTask("CHECK_IN", "ExecuteWeeklyTimesheetLockReminder");
+        using RunningBackgroundTask mainTask = _taskManager.StartTask("CHECK_IN", "ExecuteWeeklyTimesheetLockReminder");
         try
         {
             DateTime today = DateTime.Today;
@@ -65,18 +65,18 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
             // back, the previous Monday.
             int currentDayOfWeek = ((int)today.DayOfWeek + 6) % 7;
             DateTime currentWeekStart = today.AddDays(-currentDayOfWeek);
-            plm.Write($"Processing timesheet lock reminders for week starting: {currentWeekStart:yyyy-MM-dd}");
+            _taskManager.Write($"Processing timesheet lock reminders for week starting: {currentWeekStart:yyyy-MM-dd}");
 
             List<EmployeeUnlockedWeeksInfo> employeesWithUnlockedWeeks = await GetEmployeesWithUnlockedWeeksAsync(currentWeekStart);
             // An empty result ends the run early. No digest and no summary is sent, not even one
             // saying there is nothing to report.
             if (!employeesWithUnlockedWeeks.Any())
             {
-                plm.Write("No employees with unlocked weeks found");
+                _taskManager.Write("No employees with unlocked weeks found");
                 return;
             }
 
-            plm.Write($"Found {employeesWithUnlockedWeeks.Count} employees with unlocked weeks");
+            _taskManager.Write($"Found {employeesWithUnlockedWeeks.Count} employees with unlocked weeks");
 
             // The employee reminder runs first. Its failures are caught per person and never stop
             // the manager digests or the summary.
@@ -89,13 +89,13 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
             if (recipients.Any())
                 await SendSummaryEmailAsync(employeesWithUnlockedWeeks, recipients, emailedManagers, scheduleId);
             else
-                plm.Write("No admin recipients configured - skipping summary email");
+                _taskManager.Write("No admin recipients configured - skipping summary email");
 
-            plm.Write("Weekly timesheet lock reminder completed successfully");
+            _taskManager.Write("Weekly timesheet lock reminder completed successfully");
         }
         catch (Exception ex)
         {
-            plm.WriteError(ex, "Error executing weekly timesheet lock reminder");
+            _taskManager.WriteError(ex, "Error executing weekly timesheet lock reminder");
             // The error is logged inside this task's scope, then rethrown so the scheduler still
             // sees the failure.
             throw;
@@ -125,24 +125,24 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
 
     private void SendEmployeeReminders(List<EmployeeUnlockedWeeksInfo> employeesWithUnlockedWeeks)
     {
-        using (plm.StartTask("CHECK_IN", "SendEmployeeReminders"))
+        using (_taskManager.StartTask("CHECK_IN", "SendEmployeeReminders"))
         {
-            MailTemplateItem template = plf.Value.GetMailTemplate(1, "TimesheetLockReminderEmployee");
+            MailTemplateItem template = _userController.Value.GetMailTemplate(1, "TimesheetLockReminderEmployee");
             if (template == null)
             {
-                plm.WriteWarning("Mail template 'TimesheetLockReminderEmployee' not found - skipping all employee reminders");
+                _taskManager.WriteWarning("Mail template 'TimesheetLockReminderEmployee' not found - skipping all employee reminders");
                 return;
             }
 
             if (!template.Enable)
             {
-                plm.WriteWarning("Mail template 'TimesheetLockReminderEmployee' is disabled - skipping all employee reminders");
+                _taskManager.WriteWarning("Mail template 'TimesheetLockReminderEmployee' is disabled - skipping all employee reminders");
                 return;
             }
 
             string templateFromAddress = ResolveFromAddress(template.From, "TimesheetLockReminderEmployee");
 
-            plm.Write($"Starting individual reminders processing for {employeesWithUnlockedWeeks.Count} candidates. From='{templateFromAddress}'");
+            _taskManager.Write($"Starting individual reminders processing for {employeesWithUnlockedWeeks.Count} candidates. From='{templateFromAddress}'");
 
             int num1 = 0;
             int num2 = 0;
@@ -151,16 +151,16 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
             foreach (EmployeeUnlockedWeeksInfo employeesWithUnlockedWeek in employeesWithUnlockedWeeks)
             {
                 string userPrincipalName = employeesWithUnlockedWeek.Employee.UserPrincipalName;
-                plm.Write($"Processing candidate: {employeesWithUnlockedWeek.Employee.DisplayName} ({userPrincipalName})");
+                _taskManager.Write($"Processing candidate: {employeesWithUnlockedWeek.Employee.DisplayName} ({userPrincipalName})");
 
                 if (string.IsNullOrWhiteSpace(userPrincipalName))
                 {
-                    plm.WriteWarning("Employee " + employeesWithUnlockedWeek.Employee.DisplayName + " has no email address - skipping");
+                    _taskManager.WriteWarning("Employee " + employeesWithUnlockedWeek.Employee.DisplayName + " has no email address - skipping");
                     ++num2;
                 }
                 else if (sentEmployeeEmails.Contains(userPrincipalName.ToLower()))
                 {
-                    plm.Write("Email already sent to " + userPrincipalName + " - skipping duplicate");
+                    _taskManager.Write("Email already sent to " + userPrincipalName + " - skipping duplicate");
                 }
                 else
                 {
@@ -175,11 +175,11 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
                         if (employeeReminderEmail)
                         {
                             ++num1;
-                            plm.WriteParameter("Employee reminder sent to", userPrincipalName);
+                            _taskManager.WriteParameter("Employee reminder sent to", userPrincipalName);
                         }
                         else
                         {
-                            plm.Write("Reminder NOT sent to " + userPrincipalName + " (SendEmployeeReminderEmail returned false)");
+                            _taskManager.Write("Reminder NOT sent to " + userPrincipalName + " (SendEmployeeReminderEmail returned false)");
                             ++num2;
                         }
                     }
@@ -187,31 +187,31 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
                     {
                         // A failure for one employee is logged without bumping either counter, and
                         // the loop moves on to the rest.
-                        plm.WriteError(ex, "Failed to send reminder to " + userPrincipalName);
+                        _taskManager.WriteError(ex, "Failed to send reminder to " + userPrincipalName);
                     }
                 }
             }
 
-            plm.Write($"Employee reminders: Sent {num1}, Skipped {num2} (template disabled/not found or no email)");
+            _taskManager.Write($"Employee reminders: Sent {num1}, Skipped {num2} (template disabled/not found or no email)");
         }
     }
 
     private HashSet<string> SendManagerDigests(List<EmployeeUnlockedWeeksInfo> employeesWithUnlockedWeeks)
     {
-        using (plm.StartTask("CHECK_IN", "SendManagerDigests"))
+        using (_taskManager.StartTask("CHECK_IN", "SendManagerDigests"))
         {
-            MailTemplateItem template = plf.Value.GetMailTemplate(1, "TimesheetLockSummaryWeekly");
+            MailTemplateItem template = _userController.Value.GetMailTemplate(1, "TimesheetLockSummaryWeekly");
             HashSet<string> emailedManagers = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
             if (template == null)
             {
-                plm.WriteWarning("Mail template 'TimesheetLockSummaryWeekly' not found - skipping all manager digests");
+                _taskManager.WriteWarning("Mail template 'TimesheetLockSummaryWeekly' not found - skipping all manager digests");
                 return emailedManagers;
             }
 
             if (!template.Enable)
             {
-                plm.WriteWarning("Mail template 'TimesheetLockSummaryWeekly' is disabled - skipping all manager digests");
+                _taskManager.WriteWarning("Mail template 'TimesheetLockSummaryWeekly' is disabled - skipping all manager digests");
                 return emailedManagers;
             }
 
@@ -240,7 +240,7 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
                             // set. Managers whose send failed can still receive the admin summary.
                             emailedManagers.Add(manager.UserPrincipalName);
                             ++num1;
-                            plm.WriteParameter("Manager digest sent to", manager.UserPrincipalName);
+                            _taskManager.WriteParameter("Manager digest sent to", manager.UserPrincipalName);
                         }
                         else
                         {
@@ -249,12 +249,12 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
                     }
                     catch (Exception ex)
                     {
-                        plm.WriteError(ex, "Failed to send manager digest to " + manager.UserPrincipalName);
+                        _taskManager.WriteError(ex, "Failed to send manager digest to " + manager.UserPrincipalName);
                     }
                 }
             }
 
-            plm.Write($"Manager digests: Sent {num1}, Skipped {num2} (template disabled/not found or no email)");
+            _taskManager.Write($"Manager digests: Sent {num1}, Skipped {num2} (template disabled/not found or no email)");
 
             return emailedManagers;
         }
@@ -262,19 +262,19 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
 
     private async Task SendSummaryEmailAsync(List<EmployeeUnlockedWeeksInfo> allEmployeesWithUnlockedWeeks, List<string> adminEmailRecipients, HashSet<string> excludeEmails, int scheduleId)
     {
-        using RunningBackgroundTask task = plm.StartTask("CHECK_IN", "SendSummaryEmail");
+        using RunningBackgroundTask task = _taskManager.StartTask("CHECK_IN", "SendSummaryEmail");
         // The weekly summary template is shared with the manager digests. Disabling it turns off
         // both the digests and the admin summary.
-        MailTemplateItem template = plf.Value.GetMailTemplate(1, "TimesheetLockSummaryWeekly");
+        MailTemplateItem template = _userController.Value.GetMailTemplate(1, "TimesheetLockSummaryWeekly");
         if (template == null)
         {
-            plm.WriteWarning("Mail template 'TimesheetLockSummaryWeekly' not found - skipping summary email");
+            _taskManager.WriteWarning("Mail template 'TimesheetLockSummaryWeekly' not found - skipping summary email");
         }
         else
         {
             if (!template.Enable)
             {
-                plm.WriteWarning("Mail template 'TimesheetLockSummaryWeekly' is disabled - skipping summary email");
+                _taskManager.WriteWarning("Mail template 'TimesheetLockSummaryWeekly' is disabled - skipping summary email");
             }
             else
             {
@@ -302,17 +302,17 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
                     RunDate = DateTime.Now.ToString("MM/dd/yyyy"),
                     NotLockedWeekUsers = list,
                     HasUnlockedWeeks = list.Any<NotLockedWeekUserEntry>()
-                }.GetTemplateHashtable(plf.Value, plg.Value);
+                }.GetTemplateHashtable(_userController.Value, _organizationController.Value);
 
                 // Load page footer and set HTML footer in the template
-                (string htmlFooter, string textFooter) = plf.Value.GetUserGlobalMailFooterSettings(1);
+                (string htmlFooter, string textFooter) = _userController.Value.GetUserGlobalMailFooterSettings(1);
                 // The footer is put in the template data and also passed to SendMessage below. The
                 // template data is built once and shared by the direct and group sends, so both
                 // get the same subject and body.
                 templateData["GlobalFooter"] = htmlFooter;
 
-                string subject = plh.Value.EvaluateTemplate(template.Subject, templateData);
-                string htmlBody = plh.Value.EvaluateTemplate(template.HtmlBody, templateData);
+                string subject = _packageController.Value.EvaluateTemplate(template.Subject, templateData);
+                string htmlBody = _packageController.Value.EvaluateTemplate(template.HtmlBody, templateData);
 
                 // Managers who already got a digest are removed, so they are not mailed twice. The
                 // set uses OrdinalIgnoreCase, so the match ignores case.
@@ -323,42 +323,42 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
                 if (filteredRecipients.Any<string>())
                 {
                     string mailTo = string.Join(";", (IEnumerable<string>)filteredRecipients);
-                    plm.Write($"Preparing to send summary email to {mailTo} with From='{fromAddress}'");
-                    int result = pli.Value.SendMessage(fromAddress, mailTo, template.CC, subject, htmlBody, string.Empty, template.Priority, true, (Attachment[])null, template.AipLabelId,
+                    _taskManager.Write($"Preparing to send summary email to {mailTo} with From='{fromAddress}'");
+                    int result = _mailHelper.Value.SendMessage(fromAddress, mailTo, template.CC, subject, htmlBody, string.Empty, template.Priority, true, (Attachment[])null, template.AipLabelId,
                         htmlFooter,  // htmlFooter
                         textFooter);    // textFooter
 
                     if (result != 0)
                     {
-                        plm.WriteWarning($"Failed to send summary email to {mailTo} (error code {result}). Verify that the From address '{fromAddress}' is a verified sender identity in your email provider.");
+                        _taskManager.WriteWarning($"Failed to send summary email to {mailTo} (error code {result}). Verify that the From address '{fromAddress}' is a verified sender identity in your email provider.");
                     }
                     else
                     {
-                        plm.Write("Summary email sent to: " + mailTo);
+                        _taskManager.Write("Summary email sent to: " + mailTo);
                     }
                 }
                 else
-                    plm.Write("All direct recipients already received manager digest - skipping duplicate");
+                    _taskManager.Write("All direct recipients already received manager digest - skipping duplicate");
 
                 // Group delivery runs even if the direct send above returned an error code. Its
                 // own exceptions are logged and swallowed, so a group failure never fails the job.
-                if (await plk.Value.HasNotificationGroups(scheduleId))
+                if (await _notificationGroupProcessor.Value.HasNotificationGroups(scheduleId))
                 {
                     try
                     {
                         // Notification groups are still notified when every direct recipient was
                         // filtered out. In that case null is passed instead of an empty array for
                         // the recipient list.
-                        await plk.Value.SendMessage(scheduleId, fromAddress, template.CC, string.Empty, subject, htmlBody, string.Empty, template.Priority, true, (Attachment[])null, template.AipLabelId,
+                        await _notificationGroupProcessor.Value.SendMessage(scheduleId, fromAddress, template.CC, string.Empty, subject, htmlBody, string.Empty, template.Priority, true, (Attachment[])null, template.AipLabelId,
                             filteredRecipients.Any<string>() ? filteredRecipients.ToArray() : null,
                             htmlFooter,   // htmlFooter
                             textFooter);  // textFooter
-                        plm.Write("Summary email sent to notification groups");
+                        _taskManager.Write("Summary email sent to notification groups");
                     }
                     catch (Exception ex)
                     {
-                        plm.WriteWarning("Failed to send summary email to notification groups. Verify that the From address '" + fromAddress + "' is a verified sender identity in your email provider.");
-                        plm.WriteError(ex, "Notification group send failed");
+                        _taskManager.WriteWarning("Failed to send summary email to notification groups. Verify that the From address '" + fromAddress + "' is a verified sender identity in your email provider.");
+                        _taskManager.WriteError(ex, "Notification group send failed");
                     }
                 }
             }
@@ -376,7 +376,7 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
         {
             if (employeeInfo.Employee.PeerId.HasValue)
             {
-                UserInfoInternal userInfoInternal = plf.Value.GetUserInternally(employeeInfo.Employee.PeerId.Value);
+                UserInfoInternal userInfoInternal = _userController.Value.GetUserInternally(employeeInfo.Employee.PeerId.Value);
                 if (userInfoInternal != null)
                 {
                     firstName = userInfoInternal.FirstName;
@@ -394,23 +394,23 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
                 Email = employeeInfo.Employee.UserPrincipalName
             },
             UnlockedWeeks = employeeInfo.UnlockedWeeks
-        }.GetTemplateHashtable(plf.Value, plg.Value);
+        }.GetTemplateHashtable(_userController.Value, _organizationController.Value);
 
         // Load page footer and set HTML footer in the template
-        (string htmlFooter, string textFooter) = plf.Value.GetUserGlobalMailFooterSettings(1);
+        (string htmlFooter, string textFooter) = _userController.Value.GetUserGlobalMailFooterSettings(1);
         templateData["GlobalFooter"] = htmlFooter;
 
-        string evaluatedSubject = plh.Value.EvaluateTemplate(template.Subject, templateData);
-        string evaluatedBody = plh.Value.EvaluateTemplate(template.HtmlBody, templateData);
+        string evaluatedSubject = _packageController.Value.EvaluateTemplate(template.Subject, templateData);
+        string evaluatedBody = _packageController.Value.EvaluateTemplate(template.HtmlBody, templateData);
 
-        int result = pli.Value.SendMessage(fromAddress, employeeInfo.Employee.UserPrincipalName, template.CC, evaluatedSubject, evaluatedBody, string.Empty, template.Priority, true,
+        int result = _mailHelper.Value.SendMessage(fromAddress, employeeInfo.Employee.UserPrincipalName, template.CC, evaluatedSubject, evaluatedBody, string.Empty, template.Priority, true,
          (Attachment[])null, template.AipLabelId,
             htmlFooter,  // htmlFooter
             textFooter);    // textFooter
 
         if (result != 0)
         {
-            plm.WriteWarning($"Failed to send employee reminder to {employeeInfo.Employee.UserPrincipalName} (error code {result}). Verify that the From address '{fromAddress}' is a verified sender identity in your email provider.");
+            _taskManager.WriteWarning($"Failed to send employee reminder to {employeeInfo.Employee.UserPrincipalName} (error code {result}). Verify that the From address '{fromAddress}' is a verified sender identity in your email provider.");
             return false;
         }
 
@@ -442,23 +442,23 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
             RunDate = DateTime.Now.ToString("MM/dd/yyyy"),
             NotLockedWeekUsers = list,
             HasUnlockedWeeks = list.Any<NotLockedWeekUserEntry>()
-        }.GetTemplateHashtable(plf.Value, plg.Value);
+        }.GetTemplateHashtable(_userController.Value, _organizationController.Value);
 
         // Load page footer and set HTML footer in the template
-        (string htmlFooter, string textFooter) = plf.Value.GetUserGlobalMailFooterSettings(1);
+        (string htmlFooter, string textFooter) = _userController.Value.GetUserGlobalMailFooterSettings(1);
         templateData["GlobalFooter"] = htmlFooter;
 
-        string evaluatedSubject = plh.Value.EvaluateTemplate(template.Subject, templateData);
-        string evaluatedBody = plh.Value.EvaluateTemplate(template.HtmlBody, templateData);
+        string evaluatedSubject = _packageController.Value.EvaluateTemplate(template.Subject, templateData);
+        string evaluatedBody = _packageController.Value.EvaluateTemplate(template.HtmlBody, templateData);
 
-        int result = pli.Value.SendMessage(fromAddress, manager.UserPrincipalName, template.CC, evaluatedSubject, evaluatedBody, string.Empty, template.Priority, true,
+        int result = _mailHelper.Value.SendMessage(fromAddress, manager.UserPrincipalName, template.CC, evaluatedSubject, evaluatedBody, string.Empty, template.Priority, true,
           (Attachment[])null, template.AipLabelId,
              htmlFooter,  // htmlFooter
              textFooter);    // textFooter
 
         if (result != 0)
         {
-            plm.WriteWarning($"Failed to send manager digest to {manager.UserPrincipalName} (error code {result}). Verify that the From address '{fromAddress}' is a verified sender identity in your email provider.");
+            _taskManager.WriteWarning($"Failed to send manager digest to {manager.UserPrincipalName} (error code {result}). Verify that the From address '{fromAddress}' is a verified sender identity in your email provider.");
             return false;
         }
 
@@ -475,10 +475,10 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
 
         // Reached when the template From address is blank or a placeholder. The SMTP mailbox
         // setting takes priority over keeping the placeholder.
-        string systemMailboxAddress = pll.Value.GetSystemSettingsInternal("SmtpSettings", true)[SystemSettings.SmtpMailboxEmailAddress];
+        string systemMailboxAddress = _systemController.Value.GetSystemSettingsInternal("SmtpSettings", true)[SystemSettings.SmtpMailboxEmailAddress];
         if (!string.IsNullOrWhiteSpace(systemMailboxAddress))
         {
-            plm.WriteWarning($"Template '{templateName}' has From='{templateFrom}' which is empty or a default placeholder. " +
+            _taskManager.WriteWarning($"Template '{templateName}' has From='{templateFrom}' which is empty or a default placeholder. " +
                              $"Falling back to SMTP system mailbox address '{systemMailboxAddress}'. " +
                              "Update the template From address in the Mail Templates settings to avoid this warning.");
             return systemMailboxAddress;
@@ -488,12 +488,12 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
         // than blank. A blank From address is only ever returned when both sources are empty.
         if (!string.IsNullOrWhiteSpace(templateFrom))
         {
-            plm.WriteWarning($"Template '{templateName}' has From='{templateFrom}' which appears to be a default placeholder, " +
+            _taskManager.WriteWarning($"Template '{templateName}' has From='{templateFrom}' which appears to be a default placeholder, " +
                              "and no SMTP system mailbox address is configured. This will likely fail with email providers that require a verified sender identity (e.g. SendGrid).");
             return templateFrom;
         }
 
-        plm.WriteWarning("Template '" + templateName + "' has no From address configured and no SMTP system mailbox address is set. Email delivery will depend on the email provider's default behavior.");
+        _taskManager.WriteWarning("Template '" + templateName + "' has no From address configured and no SMTP system mailbox address is set. Email delivery will depend on the email provider's default behavior.");
         return string.Empty;
     }
 
