@@ -21,15 +21,10 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
     {
         private readonly Common.SecurityContext _securityContext;
 
-        private IAzureIndexClient pen => _index;
         private IAzureIndexClient _client => _index;
-        private IUserController peo => _userController;
         private IUserController _userSettingsService => _userController;
         private IUserController _userDataConnector => _userController;
-        private IEmbeddingService pep => _embeddingService;
-        private ITaskManager peq => _taskManager;
         private ITaskManager _logger => _taskManager;
-        private IConnectWiseController pes => _connectWiseController;
         private IConnectWiseController _dbConnector => _connectWiseController;
 
         private Task<List<TicketIndexWithAltInfo>> FilterByActiveEmployeesAsync(List<TicketIndexWithAltInfo> tickets) =>

@@ -34,7 +34,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
         public async Task<List<SearchResult<TicketIndex>>> SingleVectorSearch(string query, int topNItems)
         {
             var results = new List<SearchResult<TicketIndex>>();
-            var queryEmbeddings = await pep.GenerateEmbeddings(query);
+            var queryEmbeddings = await _embeddingService.GenerateEmbeddings(query);
             var options = new SearchOptions
             {
                 VectorSearch = new()
@@ -48,7 +48,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
 
             // Null search text makes this a pure vector query ranked only by similarity to the
             // query embedding.
-            Response<SearchResults<TicketIndex>> searchResult = await pen.GetClient().SearchAsync<TicketIndex>(null, options);
+            Response<SearchResults<TicketIndex>> searchResult = await _index.GetClient().SearchAsync<TicketIndex>(null, options);
             await foreach (SearchResult<TicketIndex> item in searchResult.Value.GetResultsAsync())
             {
                 results.Add(item);
@@ -66,7 +66,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
 
             try
             {
-                var queryEmbeddings = await pep.GenerateEmbeddings(query);
+                var queryEmbeddings = await _embeddingService.GenerateEmbeddings(query);
                 var options = new SearchOptions
                 {
                     VectorSearch = new()
@@ -88,7 +88,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
 
                 // The same query text drives both the keyword/semantic ranking and the embedding,
                 // which makes the search hybrid.
-                Response<SearchResults<TicketIndex>> searchResult = await pen.GetClient().SearchAsync<TicketIndex>(query, options);
+                Response<SearchResults<TicketIndex>> searchResult = await _index.GetClient().SearchAsync<TicketIndex>(query, options);
                 await foreach (SearchResult<TicketIndex> item in searchResult.Value.GetResultsAsync())
                 {
                     results.Add(item);
@@ -124,7 +124,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
                 Select = { "Id", "Summary", "InitialDescription", "Company", "DateEntered" },
             };
 
-            Response<SearchResults<TicketIndex>> searchResult = await pen.GetClient().SearchAsync<TicketIndex>(query, options);
+            Response<SearchResults<TicketIndex>> searchResult = await _index.GetClient().SearchAsync<TicketIndex>(query, options);
 
             await foreach (SearchResult<TicketIndex> item in searchResult.Value.GetResultsAsync())
             {
@@ -286,14 +286,14 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
         /// </summary>
         private async Task<List<TicketIndex>> GetClosedSlaTicketsAsync(DateTimeOffset startDate, DateTimeOffset? endDate, string? company = null, CancellationToken cancellationToken = default)
         {
-            if (!pen.IsConfigured())
+            if (!_index.IsConfigured())
             {
                 // An unconfigured search client yields an empty list.
                 return new List<TicketIndex>();
             }
 
             // These settings are always read for user id 1 and company 1, whoever is calling.
-            var userSettings = peo.GetUserSettings(1, 1, UserSettings.CONNECT_WISE_POLICY);
+            var userSettings = _userController.GetUserSettings(1, 1, UserSettings.CONNECT_WISE_POLICY);
             // A missing setting becomes an empty string. Split then yields one empty element,
             // NonEmpty drops it, and no board or status condition is added.
             var boards = userSettings[UserSettings.CONNECT_WISE_POLICY_CURRENT_TICKET_COUNT_BOARD] ?? string.Empty;
@@ -314,7 +314,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
 
             // "*" matches all documents, so the filter alone decides the result set. All pages of
             // SlaQueryPageSize are fetched.
-            return await GetTickets<TicketIndex>("*", pen.GetClient(), options, cancellationToken);
+            return await GetTickets<TicketIndex>("*", _index.GetClient(), options, cancellationToken);
         }
 
         /// <summary>
@@ -334,7 +334,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
             bool closedTicketsOnly = false,
             CancellationToken cancellationToken = default)
         {
-            if (!pen.IsConfigured())
+            if (!_index.IsConfigured())
             {
                 // An unconfigured search client yields an empty list with a count of 0 rather than
                 // an error.
@@ -343,7 +343,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
 
             // Boards and closed statuses come from the logged-in user's policy settings, so
             // results differ per user.
-            var userSettings = peo.GetUserSettings(_securityContext.User.UserId, _securityContext.User.UserId, UserSettings.CONNECT_WISE_POLICY);
+            var userSettings = _userController.GetUserSettings(_securityContext.User.UserId, _securityContext.User.UserId, UserSettings.CONNECT_WISE_POLICY);
             var boards = userSettings[UserSettings.CONNECT_WISE_POLICY_CURRENT_TICKET_COUNT_BOARD] ?? string.Empty;
             var closedStatuses = userSettings[UserSettings.CONNECT_WISE_POLICY_CLOSED_TICKET_STATUSES] ?? string.Empty;
 
@@ -393,7 +393,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
                 options.Select.Add(nameof(TicketIndex.ClosedDate));
                 options.Select.Add(nameof(TicketIndex.Company));
 
-                var selectedTickets = await GetTickets<TicketIndex>("*", pen.GetClient(), options, cancellationToken);
+                var selectedTickets = await GetTickets<TicketIndex>("*", _index.GetClient(), options, cancellationToken);
                 // Here the count is the number of tickets returned, not the index TotalCount used
                 // in the other branch.
                 return (selectedTickets, selectedTickets.Count);
@@ -431,7 +431,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
                     options.Select.Add(nameof(TicketIndex.Times));
                 }
 
-                Response<SearchResults<TicketIndex>> searchResult = await pen.GetClient().SearchAsync<TicketIndex>(null, options, cancellationToken);
+                Response<SearchResults<TicketIndex>> searchResult = await _index.GetClient().SearchAsync<TicketIndex>(null, options, cancellationToken);
                 // TotalCount covers every document matching the filter, independent of Skip and
                 // Size, so it can be larger than the tickets returned.
                 long? totalCount = searchResult.Value.TotalCount;

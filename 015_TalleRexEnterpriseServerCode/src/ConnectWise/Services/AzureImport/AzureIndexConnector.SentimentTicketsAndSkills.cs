@@ -269,7 +269,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
                     var cap = new InvalidOperationException(
                         $"GetAllTickets: filter matched more than {skip} documents, exceeding Azure AI Search's " +
                         $"paging ceiling ($skip <= {MaxTicketDrainSkip}). Truncating.");
-                    peq.WriteWarning(cap, $"GetAllTickets: result set exceeded Azure Search's paging ceiling. Filter: {filter}", Array.Empty<string>());
+                    _taskManager.WriteWarning(cap, $"GetAllTickets: result set exceeded Azure Search's paging ceiling. Filter: {filter}", Array.Empty<string>());
                     break;
                 }
                 var options = new SearchOptions
@@ -283,7 +283,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
                 // one, paging relies on the index's default order.
                 if (!string.IsNullOrEmpty(orderBy)) options.OrderBy.Add(orderBy);
 
-                var page = await GetTickets<T>("*", pen.GetClient(), options, cancellationToken);
+                var page = await GetTickets<T>("*", _index.GetClient(), options, cancellationToken);
                 all.AddRange(page);
 
                 // A short page means the index has no more matches. An exactly full last page

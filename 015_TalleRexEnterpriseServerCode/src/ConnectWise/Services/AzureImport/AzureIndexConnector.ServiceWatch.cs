@@ -12,10 +12,10 @@ public partial class AzureIndexConnector
 {
     public async Task<ServiceWatchData> GetServiceWatchDataAsync(DateTimeOffset from, DateTimeOffset to, ServiceWatchThresholds thresholds, CancellationToken cancellationToken)
     {
-        using var task = peq.StartTask("CONNECT_WISE", "GET_SERVICE_WATCH_DATA");
+        using var task = _taskManager.StartTask("CONNECT_WISE", "GET_SERVICE_WATCH_DATA");
 
-        peq.WriteParameter("from", from);
-        peq.WriteParameter("to", to);
+        _taskManager.WriteParameter("from", from);
+        _taskManager.WriteParameter("to", to);
 
         try
         {
@@ -25,17 +25,17 @@ public partial class AzureIndexConnector
 
             // 1) Touchpoints
             var touchpoints = await GetTouchpointMetricsAsync(from, to, cancellationToken);
-            peq.Write($"GetTouchpointMetricsAsync took {metricStopwatch.ElapsedMilliseconds}ms.");
+            _taskManager.Write($"GetTouchpointMetricsAsync took {metricStopwatch.ElapsedMilliseconds}ms.");
             // Each stage is timed on its own, so the stopwatch is restarted after every log line.
             metricStopwatch.Restart();
             var oldTickets = await GetOldTicketMetricsAsync(from, to, thresholds.OldTicketAgeDays, cancellationToken);
-            peq.Write($"GetOldTicketMetricsAsync took {metricStopwatch.ElapsedMilliseconds}ms.");
+            _taskManager.Write($"GetOldTicketMetricsAsync took {metricStopwatch.ElapsedMilliseconds}ms.");
             metricStopwatch.Restart();
             var transitions = await GetStatusTransitionMetricsAsync(from, to, thresholds.FollowUpThreshold, cancellationToken);
-            peq.Write($"GetStatusTransitionMetricsAsync took {metricStopwatch.ElapsedMilliseconds}ms.");
+            _taskManager.Write($"GetStatusTransitionMetricsAsync took {metricStopwatch.ElapsedMilliseconds}ms.");
             var systemMembers = new Dictionary<string, ConnectWiseSystemMember>(StringComparer.OrdinalIgnoreCase);
 
-            foreach (var member in await pes.GetSystemMembers())
+            foreach (var member in await _connectWiseController.GetSystemMembers())
             {
                 // Members with an empty identifier are skipped. With duplicate identifiers, the
                 // last member wins.
@@ -107,7 +107,7 @@ public partial class AzureIndexConnector
                 row.Escalations = e.Count;
             }
 
-            var includedUserIdList = await peo.GetUserIdsIncludedInServiceWatch();
+            var includedUserIdList = await _userController.GetUserIdsIncludedInServiceWatch();
             var includedUserIds = includedUserIdList.ToHashSet();
 
             ServiceWatchTechnicianMetrics GetOrCreateRow(string identifier)
@@ -151,7 +151,7 @@ public partial class AzureIndexConnector
         }
         catch (Exception e)
         {
-            peq.WriteError(e);
+            _taskManager.WriteError(e);
             throw;
         }
     }
@@ -178,21 +178,21 @@ public partial class AzureIndexConnector
         ServiceWatchThresholds thresholds,
         CancellationToken cancellationToken)
     {
-        using var task = peq.StartTask("CONNECT_WISE", "GET_SERVICE_WATCH_TICKET_DETAILS");
+        using var task = _taskManager.StartTask("CONNECT_WISE", "GET_SERVICE_WATCH_TICKET_DETAILS");
 
-        peq.WriteParameter("metric", metric.ToString());
-        peq.WriteParameter("page", page);
-        peq.WriteParameter("pageSize", pageSize);
-        peq.WriteParameter("owner", owner);
-        peq.WriteParameter("from", from);
-        peq.WriteParameter("to", to);
+        _taskManager.WriteParameter("metric", metric.ToString());
+        _taskManager.WriteParameter("page", page);
+        _taskManager.WriteParameter("pageSize", pageSize);
+        _taskManager.WriteParameter("owner", owner);
+        _taskManager.WriteParameter("from", from);
+        _taskManager.WriteParameter("to", to);
         var stopwatch = Stopwatch.StartNew();
 
         try
         {
             // Without a configured index there is nothing to query, so the method returns an empty
             // page and a zero total.
-            if (!pen.IsConfigured())
+            if (!_index.IsConfigured())
             {
                 return (Array.Empty<TicketIndex>(), 0);
             }
@@ -207,7 +207,7 @@ public partial class AzureIndexConnector
                 case ServiceWatchDetailMetric.Missed:
                 case ServiceWatchDetailMetric.FollowUps:
                 {
-                    var policy = peo.GetUserSettings(1, 1, UserSettings.CONNECT_WISE_POLICY);
+                    var policy = _userController.GetUserSettings(1, 1, UserSettings.CONNECT_WISE_POLICY);
                     var statusConfig = ServiceWatchStatusConfig.FromPolicy(
                         policy?[UserSettings.CONNECT_WISE_POLICY_MISSED_APPOINTMENT_STATUSES],
                         policy?[UserSettings.CONNECT_WISE_POLICY_FOLLOW_UP_STATUSES],
@@ -261,7 +261,7 @@ public partial class AzureIndexConnector
 
             // 3) Fetch display fields for only this page's IDs.
             var filter = ServiceWatchQueryHelper.GetServiceWatchConditions(
-                peo.GetUserSettings(1, 1, UserSettings.CONNECT_WISE_POLICY)?[UserSettings.CONNECT_WISE_POLICY_CURRENT_TICKET_COUNT_BOARD]?.Split(',') ?? [],
+                _userController.GetUserSettings(1, 1, UserSettings.CONNECT_WISE_POLICY)?[UserSettings.CONNECT_WISE_POLICY_CURRENT_TICKET_COUNT_BOARD]?.Split(',') ?? [],
                 pageIds);
 
             var options = new global::Azure.Search.Documents.SearchOptions
@@ -278,7 +278,7 @@ public partial class AzureIndexConnector
             options.Select.Add("Board");
             options.Select.Add("DateEntered");
 
-            var fetched = await GetTickets<TicketIndex>("*", pen.GetClient(), options, cancellationToken);
+            var fetched = await GetTickets<TicketIndex>("*", _index.GetClient(), options, cancellationToken);
             // ToDictionary throws if the index returns the same Id twice.
             var byId = fetched.ToDictionary(t => t.Id);
 
@@ -293,14 +293,14 @@ public partial class AzureIndexConnector
         }
         catch (Exception e)
         {
-            peq.WriteError(e);
+            _taskManager.WriteError(e);
             throw;
         }
         finally
         {
             // This runs in finally, so the elapsed time is logged on early returns and on
             // exceptions too.
-            peq.Write($"GetServiceWatchTicketDetailsAsync took {stopwatch.ElapsedMilliseconds}ms.");
+            _taskManager.Write($"GetServiceWatchTicketDetailsAsync took {stopwatch.ElapsedMilliseconds}ms.");
         }
     }
 
@@ -327,7 +327,7 @@ public partial class AzureIndexConnector
         {
             MemberIdentifier = kv.Key,
             MemberName = kv.Key,
-            UserId = peo.GetUserByUsernameInternally(kv.Key)?.Id,
+            UserId = _userController.GetUserByUsernameInternally(kv.Key)?.Id,
             Count = kv.Value
         }).ToList();
     }

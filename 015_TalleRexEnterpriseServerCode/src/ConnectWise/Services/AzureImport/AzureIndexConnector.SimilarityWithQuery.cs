@@ -43,7 +43,7 @@ public partial class AzureIndexConnector : IAzureIndexConnector
 
             // Matching runs against the whole index, but only the five selected fields are filled
             // on each returned TicketIndex.
-            SearchResults<TicketIndex> searchResults = await pen.GetClient().SearchAsync<TicketIndex>(query, searchOptions);
+            SearchResults<TicketIndex> searchResults = await _index.GetClient().SearchAsync<TicketIndex>(query, searchOptions);
             // Results are read through the async pager and copied into the list, so the list holds
             // every returned match.
             await foreach (SearchResult<TicketIndex> item in searchResults.GetResultsAsync())

@@ -15,12 +15,12 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
         public async Task<IReadOnlyList<MemberTouchpointMetric>> GetTouchpointMetricsAsync(DateTimeOffset from, DateTimeOffset to, CancellationToken cancellationToken = default)
         {
             // Without a configured connection, an empty result is returned rather than an error.
-            if (!pen.IsConfigured())
+            if (!_index.IsConfigured())
                 return [];
 
             // A missing policy or board setting yields an empty board list rather than null, which
             // is what the condition helper is given.
-            string[]? currentTicketBoards = peo.GetUserSettings(1, 1, UserSettings.CONNECT_WISE_POLICY)?[UserSettings.CONNECT_WISE_POLICY_CURRENT_TICKET_COUNT_BOARD]?.Split(',');
+            string[]? currentTicketBoards = _userController.GetUserSettings(1, 1, UserSettings.CONNECT_WISE_POLICY)?[UserSettings.CONNECT_WISE_POLICY_CURRENT_TICKET_COUNT_BOARD]?.Split(',');
             currentTicketBoards ??= Array.Empty<string>();
 
             // Both bounds are sent to the index as UTC in the invariant culture so the filter text
@@ -60,7 +60,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
                     // Ticket ids are compared case-insensitively; for example 10 time entries over
                     // 4 tickets give an average of 2.5 touchpoints.
                     int distinct = g.Select(x => x.TicketId).Distinct(StringComparer.OrdinalIgnoreCase).Count();
-                    UserInfoInternal? user = peo.GetUserByUsernameInternally(g.Key);
+                    UserInfoInternal? user = _userController.GetUserByUsernameInternally(g.Key);
                     return new MemberTouchpointMetric
                     {
                         MemberIdentifier = g.Key,
@@ -76,7 +76,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
 
         public async Task<OldTicketMetrics> GetOldTicketMetricsAsync(DateTimeOffset from, DateTimeOffset to, int oldTicketAgeDays, CancellationToken cancellationToken = default)
         {
-            if (!pen.IsConfigured())
+            if (!_index.IsConfigured())
             {
                 return new OldTicketMetrics();
             }
@@ -86,7 +86,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
             // Only the backlog count query is timed and written out.
             Stopwatch stopwatch = Stopwatch.StartNew();
             int backlogCount = await GetOldTicketBacklogCountAsync(oldTicketAgeDays, cancellationToken);
-            peq.Write($"GetOldTicketBacklogCountAsync took {stopwatch.ElapsedMilliseconds}ms.");
+            _taskManager.Write($"GetOldTicketBacklogCountAsync took {stopwatch.ElapsedMilliseconds}ms.");
 
             return new OldTicketMetrics
             {
@@ -100,12 +100,12 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
 
         public async Task<StatusTransitionMetrics> GetStatusTransitionMetricsAsync(DateTimeOffset from, DateTimeOffset to, int followUpThreshold, CancellationToken cancellationToken = default)
         {
-            if (!pen.IsConfigured())
+            if (!_index.IsConfigured())
             {
                 return new StatusTransitionMetrics();
             }
 
-            UserSettings? userSettings = peo.GetUserSettings(1, 1, UserSettings.CONNECT_WISE_POLICY);
+            UserSettings? userSettings = _userController.GetUserSettings(1, 1, UserSettings.CONNECT_WISE_POLICY);
             ServiceWatchStatusConfig statusConfig = ServiceWatchStatusConfig.FromPolicy(
                 userSettings?[UserSettings.CONNECT_WISE_POLICY_MISSED_APPOINTMENT_STATUSES],
                 userSettings?[UserSettings.CONNECT_WISE_POLICY_FOLLOW_UP_STATUSES],
@@ -161,7 +161,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
                     {
                         MemberIdentifier = kv.Key,
                         MemberName = kv.Key,
-                        UserId = peo.GetUserByUsernameInternally(kv.Key)?.Id,
+                        UserId = _userController.GetUserByUsernameInternally(kv.Key)?.Id,
                         Count = kv.Value,
                     })
                     .ToList(),
@@ -170,7 +170,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
 
         private async Task<List<(TicketIndexWithHistory Ticket, List<ServiceWatchStatusTransition> Transitions)>> GetInRangeTransitionsAsync(DateTimeOffset from, DateTimeOffset to, string? owner, CancellationToken cancellationToken)
         {
-            string[]? currentTicketBoards = peo.GetUserSettings(1, 1, UserSettings.CONNECT_WISE_POLICY)?[UserSettings.CONNECT_WISE_POLICY_CURRENT_TICKET_COUNT_BOARD]?.Split(',');
+            string[]? currentTicketBoards = _userController.GetUserSettings(1, 1, UserSettings.CONNECT_WISE_POLICY)?[UserSettings.CONNECT_WISE_POLICY_CURRENT_TICKET_COUNT_BOARD]?.Split(',');
             currentTicketBoards ??= Array.Empty<string>();
 
             string fromString = from.UtcDateTime.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
