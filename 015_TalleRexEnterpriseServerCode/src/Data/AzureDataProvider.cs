@@ -15,10 +15,10 @@ namespace TalleRex.EnterpriseServer.Code.Data;
 /// ConnectionString.
 /// </summary>
 public class AzureDataProvider : DataProviderBase{
-    IDbContextFactory pdo;
+    IDbContextFactory _dbContextFactory;
     public AzureDataProvider(Microsoft.Extensions.Configuration.IConfiguration configuration, IDbContextFactory dbContextFactory)
         : base(configuration){
-        this.pdo = dbContextFactory;
+        this._dbContextFactory = dbContextFactory;
     }
     public DataSet GetAzureRateCadrMetersPaged(string filterColumn, string filterValue, string filterAdditionalExpression, int maximumRows, int startRowIndex, string sortColumn){
         return SqlHelper.ExecuteDataset(ConnectionString, CommandType.StoredProcedure, "GetAzureRateCardMetersPaged", new SqlParameter[]{
@@ -218,7 +218,7 @@ public class AzureDataProvider : DataProviderBase{
 
     public ConsumedReportItem[] GetPartnerInvoiceItems(OrganizationO365Settings settings, DateTime billingPeriodStartDate, DateTime billingPeriodEndDate)
     {
-        using var ctx = pdo.Create();
+        using var ctx = _dbContextFactory.Create();
 
         return GetAllPartnerInvoiceItems(settings, true, ctx)
             .Where(p =>
@@ -253,7 +253,7 @@ public class AzureDataProvider : DataProviderBase{
 
     public void MarkBilledPartnerInvoices(Func<string, OrganizationO365Settings> settingsByTenantIdFunc)
     {
-        using var ctx = pdo.Create();
+        using var ctx = _dbContextFactory.Create();
 
         // Loads every unbilled invoice and its items into memory, then marks an invoice billed
         // when each of its billable items already carries an AzureEcInvoiceId. All() returns true
