@@ -144,8 +144,8 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
 
             _taskManager.Write($"Starting individual reminders processing for {employeesWithUnlockedWeeks.Count} candidates. From='{templateFromAddress}'");
 
-            int num1 = 0;
-            int num2 = 0;
+            int sentCount = 0;
+            int skippedCount = 0;
             HashSet<string> sentEmployeeEmails = new HashSet<string>();
 
             foreach (EmployeeUnlockedWeeksInfo employeesWithUnlockedWeek in employeesWithUnlockedWeeks)
@@ -156,7 +156,7 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
                 if (string.IsNullOrWhiteSpace(userPrincipalName))
                 {
                     _taskManager.WriteWarning("Employee " + employeesWithUnlockedWeek.Employee.DisplayName + " has no email address - skipping");
-                    ++num2;
+                    ++skippedCount;
                 }
                 else if (sentEmployeeEmails.Contains(userPrincipalName.ToLower()))
                 {
@@ -174,13 +174,13 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
                         sentEmployeeEmails.Add(userPrincipalName.ToLower());
                         if (employeeReminderEmail)
                         {
-                            ++num1;
+                            ++sentCount;
                             _taskManager.WriteParameter("Employee reminder sent to", userPrincipalName);
                         }
                         else
                         {
                             _taskManager.Write("Reminder NOT sent to " + userPrincipalName + " (SendEmployeeReminderEmail returned false)");
-                            ++num2;
+                            ++skippedCount;
                         }
                     }
                     catch (Exception ex)
@@ -192,7 +192,7 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
                 }
             }
 
-            _taskManager.Write($"Employee reminders: Sent {num1}, Skipped {num2} (template disabled/not found or no email)");
+            _taskManager.Write($"Employee reminders: Sent {sentCount}, Skipped {skippedCount} (template disabled/not found or no email)");
         }
     }
 
@@ -219,8 +219,8 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
 
             Dictionary<string, (OrganizationUser Manager, List<EmployeeUnlockedWeeksInfo> Employees)> managerGroups = GroupEmployeesByManager(employeesWithUnlockedWeeks);
 
-            int num1 = 0;
-            int num2 = 0;
+            int sentCount = 0;
+            int skippedCount = 0;
 
             foreach ((OrganizationUser manager, List<EmployeeUnlockedWeeksInfo> employees) in managerGroups.Values)
             {
@@ -228,7 +228,7 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
                 // that case.
                 if (string.IsNullOrWhiteSpace(manager.UserPrincipalName))
                 {
-                    ++num2;
+                    ++skippedCount;
                 }
                 else
                 {
@@ -239,12 +239,12 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
                             // Only managers whose digest was actually sent go into the exclusion
                             // set. Managers whose send failed can still receive the admin summary.
                             emailedManagers.Add(manager.UserPrincipalName);
-                            ++num1;
+                            ++sentCount;
                             _taskManager.WriteParameter("Manager digest sent to", manager.UserPrincipalName);
                         }
                         else
                         {
-                            ++num2;
+                            ++skippedCount;
                         }
                     }
                     catch (Exception ex)
@@ -254,7 +254,7 @@ public partial class TimesheetLockReminderService : ITimesheetLockReminderServic
                 }
             }
 
-            _taskManager.Write($"Manager digests: Sent {num1}, Skipped {num2} (template disabled/not found or no email)");
+            _taskManager.Write($"Manager digests: Sent {sentCount}, Skipped {skippedCount} (template disabled/not found or no email)");
 
             return emailedManagers;
         }

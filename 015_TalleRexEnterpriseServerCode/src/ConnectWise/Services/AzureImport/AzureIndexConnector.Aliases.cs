@@ -23,9 +23,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services.AzureImport
 
         private IAzureIndexClient _client => _index;
         private IUserController _userSettingsService => _userController;
-        private IUserController _userDataConnector => _userController;
         private ITaskManager _logger => _taskManager;
-        private IConnectWiseController _dbConnector => _connectWiseController;
 
         private Task<List<TicketIndexWithAltInfo>> FilterByActiveEmployeesAsync(List<TicketIndexWithAltInfo> tickets) =>
             ExcludedNonEmployeeWatchQueueOwner(tickets);

@@ -13,7 +13,7 @@ public partial class AzureIndexConnector : IAzureIndexConnector
 	private async Task<List<TicketIndexWithAltInfo>> ExcludedNonEmployeeWatchQueueOwner(List<TicketIndexWithAltInfo> tickets)
 	{
 		// Pull system members included in the employee report and keep only those linked to an active, local user.
-		var systemMembers = await _dbConnector.GetSystemMembersIncludedInEmployeeReportAsync();
+		var systemMembers = await _connectWiseController.GetSystemMembersIncludedInEmployeeReportAsync();
 
 		// Matching ignores case, so an owner identifier differing only in letter case from a
 		// member's still counts.
@@ -21,13 +21,13 @@ public partial class AzureIndexConnector : IAzureIndexConnector
 
 		foreach (var e in systemMembers.Where(e => e.IsActive && e.AccountId is > 0 && !string.IsNullOrWhiteSpace(e.Identifier)))
 		{
-			var userId = _userDataConnector.GetLinkedPeerIdByOrgUserAccountId(e.AccountId!.Value);
+			var userId = _userController.GetLinkedPeerIdByOrgUserAccountId(e.AccountId!.Value);
 			if (userId == null)
 			{
 				continue;
 			}
 
-			var user = _userDataConnector.GetUser(userId.Value);
+			var user = _userController.GetUser(userId.Value);
 			// Members whose linked user is missing, inactive or not locally signed in are left
 			// out, so their tickets are dropped.
 			if (user == null || user.Status != UserStatus.Active || user.LoginStatus != UserLoginStatus.Enabled)
