@@ -596,8 +596,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
                     UserIds = new List<string> { dbAccount.AzureObjectId, dbAccount.UserPrincipalName }
                 };
 
-                List<ExchangeOnlineUnifiedAuditLog> unifiedAuditLogs = _exchangeOnlineController.GetUnifiedAuditLogs(dbAccount.ItemId, req).OrderByDescending(l => l.CreationDate).ToList();
-                return unifiedAuditLogs;
+                return _exchangeOnlineController.GetUnifiedAuditLogs(dbAccount.ItemId, req).OrderByDescending(l => l.CreationDate).ToList();
             }
             catch (Exception exc)
             {

@@ -398,8 +398,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
                 };
 
                 ConnectWiseApiClient connectWiseApiClient = GetConnectWiseApiClient();
-                int result = await connectWiseApiClient.AddTicketOpportunity(model);
-                return result;
+                return await connectWiseApiClient.AddTicketOpportunity(model);
             }
             catch (Exception ex)
             {
@@ -443,8 +442,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
                 _taskManager.WriteParameter("opportunityOptions", JsonConvert.SerializeObject(opportunityOptions));
 
                 ConnectWiseApiClient connectWiseApiClient = GetConnectWiseApiClient();
-                int result = await connectWiseApiClient.CreateOpportunityAsync(opportunityOptions, companyId);
-                return result;
+                return await connectWiseApiClient.CreateOpportunityAsync(opportunityOptions, companyId);
             }
             catch (NoDefaultContactException)
             {
@@ -481,46 +479,40 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise
         {
             ConnectWiseApiClient client = GetConnectWiseApiClient();
             IEnumerable<ScheduleEntry> schedules = await client.GetSchedules(user, startDate, endDate);
-            IEnumerable<CwScheduleEntry> cwSchedules = EsMapper.ToList(schedules, EsMapper.ToCwScheduleEntry);
-            return cwSchedules;
+            return EsMapper.ToList(schedules, EsMapper.ToCwScheduleEntry);
         }
 
         public async Task<IEnumerable<CwScheduleEntry>> GetSchedulesByType(string user, string type, DateTimeOffset startDate, DateTimeOffset endDate)
         {
             ConnectWiseApiClient client = GetConnectWiseApiClient();
             IEnumerable<ScheduleEntry> schedules = await client.GetSchedulesByType(user, type, startDate, endDate);
-            IEnumerable<CwScheduleEntry> cwSchedules = EsMapper.ToList(schedules, EsMapper.ToCwScheduleEntry);
-            return cwSchedules;
+            return EsMapper.ToList(schedules, EsMapper.ToCwScheduleEntry);
         }
 
         public async Task<IEnumerable<CwScheduleEntry>> GetDailySchedules(string user, DateTime day)
         {
             ConnectWiseApiClient client = GetConnectWiseApiClient();
             IEnumerable<ScheduleEntry> schedules = await client.GetSchedules(user, day.GetDayStart(), day.GetDayEnd());
-            IEnumerable<CwScheduleEntry> cwSchedules = EsMapper.ToList(schedules, EsMapper.ToCwScheduleEntry);
-            return cwSchedules;
+            return EsMapper.ToList(schedules, EsMapper.ToCwScheduleEntry);
         }
 
         public async Task<CwScheduleEntry> GetNextFreeSchedule(string user)
         {
             ConnectWiseApiClient client = GetConnectWiseApiClient();
-            CwScheduleEntry? schedule = await client.GetNextFreeSchedule(user);
-            return schedule;
+            return await client.GetNextFreeSchedule(user);
         }
 
         public async Task<IEnumerable<CwScheduleEntry>> GetNextFreeScheduleIntervals(string user)
         {
             ConnectWiseApiClient client = GetConnectWiseApiClient();
             // Asks for at most 20 intervals.
-            IEnumerable<CwScheduleEntry> schedules = await client.GetNextFreeScheduleIntervals(user, 20);
-            return schedules;
+            return await client.GetNextFreeScheduleIntervals(user, 20);
         }
 
         public async Task<IEnumerable<CwScheduleEntry>> GetNextFreeScheduleIntervalsTimeZoneAware(string user, int bufferTimeBetweenAppointments = 120, int sizeOfAppointmentSlots = 15, int maxDaysToSchedule = 14, int count = 20, int maxAppointmentsPerDayPercent = 0, int blockLengthMinutes = 0)
         {
             ConnectWiseApiClient client = GetConnectWiseApiClient();
-            IEnumerable<CwScheduleEntry> schedules = await client.GetNextFreeScheduleIntervalsTimeZoneAware(user, bufferTimeBetweenAppointments, sizeOfAppointmentSlots, maxDaysToSchedule, count, maxAppointmentsPerDayPercent, blockLengthMinutes);
-            return schedules;
+            return await client.GetNextFreeScheduleIntervalsTimeZoneAware(user, bufferTimeBetweenAppointments, sizeOfAppointmentSlots, maxDaysToSchedule, count, maxAppointmentsPerDayPercent, blockLengthMinutes);
         }
 
         /// <summary>
