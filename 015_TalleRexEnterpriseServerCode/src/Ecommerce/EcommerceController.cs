@@ -159,7 +159,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
       // the effective user and the reason all go into the task log.
       using (RunningBackgroundTask runningBackgroundTask =
         _taskManager.StartTask("ECOMMERCE", "SET_AZURE_BILLING_START_DATE",
-          (object)organization.Name, itemId))
+          organization.Name, itemId))
       {
         try
         {
@@ -362,7 +362,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
     {
       // Runs as user 1 so the scan can see every customer. User 1 is also the one whose email
       // receives a copy of each suspension notice.
-      this._securityContext.ExecuteBehalf(1, (Action)(() =>
+      this._securityContext.ExecuteBehalf(1, () =>
       {
         var userInfo = this._userController.Value.GetUser(1);
         // Skips accounts with role 1, so those users are never checked or suspended.
@@ -449,7 +449,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
             }
           }
         }
-      }));
+      });
     }
 
     public bool AllowChangeQuantity(int userId, int subscriptionId)
