@@ -129,11 +129,10 @@ public partial class AssetManagerController : IAssetManagerController
     public async Task<int> GetActiveAssetsCountByUserId(int userId)
     {
         await using var dbContext = _dbContextFactory.Create();
-        var count = await dbContext.AssetManagerAssets
+        return await dbContext.AssetManagerAssets
             .Where(x => x.UserId == userId)
             .Where(x => x.IsActive == true)
             .CountAsync();
-        return count;
     }
 
     public async Task<AssetManagerAsset[]> GetAssetsWithTags(int userId, bool? isActive, TagTypeFilter[] filterByTags, AssetFilter assetTypesFilter, bool fillUserAccess = false)

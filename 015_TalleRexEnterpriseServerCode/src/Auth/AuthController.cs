@@ -499,7 +499,7 @@ namespace TalleRex.EnterpriseServer.Code.Auth
 
                 _taskManager.Write("JWT token refreshed successfully");
 
-                var response = new JwtTokenResponse
+                return new JwtTokenResponse
                 {
                     Result = JwtAuthResultCode.Success,
                     AccessToken = newAccess,
@@ -515,7 +515,6 @@ namespace TalleRex.EnterpriseServer.Code.Auth
                     PeerRoleId = user.PeerRoleId,
                     EffectiveUserId = user.IsPeer ? user.OwnerId : user.UserId
                 };
-                return response;
             }
         }
 

@@ -159,7 +159,7 @@ public partial class ConnectWiseController : IConnectWiseController
     public List<ConnectWiseBoard> GetBoards()
     {
         var connectWiseApiBoardInfos = GetConnectWiseApiClient().GetBoards();
-        var boards = connectWiseApiBoardInfos
+        return connectWiseApiBoardInfos
             .Select(x =>
                 new ConnectWiseBoard
                 {
@@ -168,7 +168,6 @@ public partial class ConnectWiseController : IConnectWiseController
                     IsProjectBoard = x.IsProjectBoard
                 })
             .ToList();
-        return boards;
     }
 
     public async Task<IList<int>> GetMergedChildTicketsIds(int ticketId)

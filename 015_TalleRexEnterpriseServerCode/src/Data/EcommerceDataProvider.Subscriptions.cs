@@ -137,7 +137,7 @@ WHERE PackageID=@packageId AND PackageAddonId IS NULL AND ArchivedAt IS NULL AND
         /// </summary>
         public bool HasActiveSubscriptionForPackageAddon(int packageAddonId)
         {
-            var s = new SqlCmd()
+            return new SqlCmd()
                 .AddObject(new { packageAddonId })
                 .GetCommand(@"SELECT s.Id
                     FROM EcSubscriptions s
@@ -146,27 +146,24 @@ WHERE PackageID=@packageId AND PackageAddonId IS NULL AND ArchivedAt IS NULL AND
                       AND s.CanceledAt IS NULL
                     ")
                 .Any(ConnectionString);
-            return s;
         }
 
         public Subscription[] GetEcSubscriptionsByUserId(int userId, int? parentId = null)
         {
-            var s = new SqlCmd()
+            return new SqlCmd()
                 .AddObject(new { userId, parentId })
                 .GetSelectCommand("EcSubscriptions")
                 .All<Subscription>(ConnectionString)
                 .ToArray();
-            return s;
         }
 
         public Subscription[] GetEcSubscriptions(int userId, int packageId)
         {
-            var s = new SqlCmd()
+            return new SqlCmd()
                 .AddObject(new { userId, packageId })
                 .GetSelectCommand("EcSubscriptions")
                 .All<Subscription>(ConnectionString)
                 .ToArray();
-            return s;
         }
 
         /// <summary>
@@ -233,7 +230,7 @@ WHERE Packages.PlanID = @planid AND Packages.UserId=@userId AND EcSubscriptions.
 
         public int[] GetHostingPlanIdsWithEnabledBooleanQuota(string quotaName)
         {
-            var subscriotions = new SqlCmd()
+            return new SqlCmd()
                 .AddObject(new { quotaName })
                 .GetCommand(@"
                     SELECT hpq.PlanID 
@@ -245,7 +242,6 @@ WHERE Packages.PlanID = @planid AND Packages.UserId=@userId AND EcSubscriptions.
                 ")
                 .All<int>(ConnectionString)
                 .ToArray();
-            return subscriotions;
         }
 
         /// <summary>
@@ -253,7 +249,7 @@ WHERE Packages.PlanID = @planid AND Packages.UserId=@userId AND EcSubscriptions.
         /// </summary>
         public PackageAddonInfo[] GetPackageAddonsWithoutSubscriptions(int packageId, int planId)
         {
-            var addons = new SqlCmd()
+            return new SqlCmd()
                 .AddObject(new { planId, packageId })
                 .GetCommand(@"SELECT PackageAddons.*, HostingPlans.PlanName, HostingPlans.PlanDescription 
 FROM PackageAddons
@@ -262,7 +258,6 @@ LEFT JOIN EcSubscriptions ON EcSubscriptions.PackageAddonId = PackageAddons.Pack
 WHERE PackageAddons.PlanID = @planId AND PackageAddons.PackageId=@packageId AND EcSubscriptions.PackageAddonId IS NULL ")
                 .All<PackageAddonInfo>(ConnectionString)
                 .ToArray();
-            return addons;
         }
 
         /// <summary>
@@ -271,7 +266,7 @@ WHERE PackageAddons.PlanID = @planId AND PackageAddons.PackageId=@packageId AND 
         /// </summary>
         public PackageAddonInfo[] GetPackageAddonsWithSubscriptions(int packageId, int planId)
         {
-            var addons = new SqlCmd()
+            return new SqlCmd()
                 .AddObject(new { planId, packageId })
                 .GetCommand(@"SELECT PackageAddons.*, HostingPlans.PlanName, HostingPlans.PlanDescription 
 FROM PackageAddons
@@ -280,7 +275,6 @@ LEFT JOIN EcSubscriptions ON EcSubscriptions.PackageAddonId = PackageAddons.Pack
 WHERE PackageAddons.PlanID = @planId AND PackageAddons.PackageId=@packageId AND EcSubscriptions.PackageAddonId IS NOT NULL ")
                 .All<PackageAddonInfo>(ConnectionString)
                 .ToArray();
-            return addons;
         }
 
         public decimal GetReactivationSurcharge(int userId, int subscriptionId, int priceId, DateTime nextBillingAt, int activeStatus, Microsoft.Data.SqlClient.SqlTransaction transaction = null)

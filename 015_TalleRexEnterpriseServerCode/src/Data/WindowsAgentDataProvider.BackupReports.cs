@@ -457,7 +457,7 @@ ORDER BY CreationTime DESC";
         /// </summary>
         public BackupRestorePoint[] GetBackupReportCopyRestorePoints(int deviceId, int copyId)
         {
-            var points = new SqlCommandBuilder()
+            return new SqlCommandBuilder()
                 .AddObject(new { deviceId, copyId })
                 .GetCommand(@"SELECT reportPoint.*
     FROM DeviceBackupReportObjectCopyRestorePoint reportPoint 
@@ -465,7 +465,6 @@ WHERE reportPoint.CopyId = @copyId AND reportPoint.DeviceId=@deviceId
 ORDER BY reportPoint.CreationTime DESC")
                 .All<BackupRestorePoint>(ConnectionString)
                 .ToArray();
-            return points;
         }
 
         /// <summary>

@@ -423,7 +423,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
                 throw new ArgumentNullException(nameof(ecInvoice));
 
             var policy = new ECommercePolicy(customer.UserId, _userController);
-            var document = new Invoice
+            return new Invoice
             {
                 IsAzureInvoice = false,
                 InvoiceMessage = _userController.Value.GetUserSettings(customer.UserId, UserSettings.ECOMMERCE_POLICY)[UserSettings.ECOMMERCE_POLICY_InvoiceMessage],
@@ -436,7 +436,6 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce
                 TaxesAmount = ecInvoice.TaxesAmount ?? 0,
                 PreBillDays = policy.PreBillDays
             };
-            return document;
         }
 
         public void SendCreditLimitExceedNotification(UserInfo user, bool notifyToAdmin, string adminEmailAddresses)

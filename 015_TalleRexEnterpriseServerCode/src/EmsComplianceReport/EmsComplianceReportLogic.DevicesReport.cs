@@ -349,9 +349,8 @@ public partial class EmsComplianceReportLogic : IEmsComplianceReportLogic
         var deviceStatusFiltered = new DevicesStatusFiltered();
         deviceStatusFiltered.Devices.Add(deviceFilter, joinedToAzureAd);
 
-        var result = _windowsAgentController.Value.GenerateDevicesReportExcelData(deviceStatusFiltered,
+        return _windowsAgentController.Value.GenerateDevicesReportExcelData(deviceStatusFiltered,
             [deviceFilter], false, true, true).ToArray();
-        return result;
     }
 
     /// <summary>

@@ -133,14 +133,13 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                 dataRows.Add(dataRow);
             }
 
-            var sheetModel = new GenerateExcelReportGeneralSheetModel()
+            return new GenerateExcelReportGeneralSheetModel()
             {
                 SheetName = "Risk Detections",
                 HeaderRow = headerRow,
                 DataRows = dataRows.ToArray(),
                 ColumnInfo = columnInfo
             };
-            return sheetModel;
         }
         /// <summary>
         /// Produces one row per risk detection, with customer and organization columns repeated on
@@ -245,14 +244,13 @@ namespace TalleRex.EnterpriseServer.Code.EmsComplianceReport
                 dataRows.Add(dataRow);
             }
 
-            var sheetModel = new GenerateExcelReportGeneralSheetModel()
+            return new GenerateExcelReportGeneralSheetModel()
             {
                 SheetName = "Risky Sign-Ins",
                 HeaderRow = headerRow,
                 DataRows = dataRows.ToArray(),
                 ColumnInfo = columnInfo
             };
-            return sheetModel;
         }
         /// <summary>
         /// Produces one row per risky sign-in. MfaResult is taken from the sign-in status's

@@ -81,12 +81,11 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
 			// TotalCount is the number of tags that pass the filter. Items is the filtered set
 			// after skipping startRow entries and taking at most maximumRows.
 			var filteredTags = ReflectionFilter.ApplyFilter(orgTags, filterColumn, filterValue, "Name").ToList();
-			var tagsPaged = new ExchangeOnlineRetentionPolicyTagsPaged
+			return new ExchangeOnlineRetentionPolicyTagsPaged
 			{
 				TotalCount = filteredTags.Count,
 				Items = filteredTags.Skip(startRow).Take(maximumRows).ToList()
 			};
-			return tagsPaged;
 		}
 
 		public ExchangeOnlineRetentionPolicyTag GetRetentionPolicyTag(int itemId, string identity)
@@ -166,12 +165,11 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
 			// Same paging shape as the tag list. TotalCount is the filtered count of policies,
 			// and Items is the filtered page.
 			var filteredPolicies = ReflectionFilter.ApplyFilter(orgRules, filterColumn, filterValue, "Name").ToList();
-			var policiesPaged = new ExchangeOnlineRetentionPoliciesPaged
+			return new ExchangeOnlineRetentionPoliciesPaged
 			{
 				TotalCount = filteredPolicies.Count,
 				Items = filteredPolicies.Skip(startRow).Take(maximumRows).ToList()
 			};
-			return policiesPaged;
 		}
 
 		public ExchangeOnlineRetentionPolicy GetRetentionPolicy(int itemId, string identity)
@@ -321,7 +319,7 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
 			// TotalCount is the number of contacts that pass the filter, before paging. Items
 			// holds only the filtered page, mapped to rule name and primary address.
 			var filteredContacts = ReflectionFilter.ApplyFilter(result, filterColumn, filterValue, "DisplayName").ToList();
-			var rules = new ExchangeOnlineJournalingRulesPaged
+			return new ExchangeOnlineJournalingRulesPaged
 			{
 				TotalCount = filteredContacts.Count,
 				Items = filteredContacts.Skip(startRow)
@@ -331,7 +329,6 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline
 						Name = c.DisplayName,
 					}).ToList()
 			};
-			return rules;
 		}
 
 		public List<ExchangeOnlineJournalingRule> GetJournalingRules(int itemId)

@@ -311,9 +311,8 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Api
         private async Task<ICollection<Ticket>> GetTicketsAsync(string conditions)
         {
             var fields = "id,owner";
-            var coll = await _connectwiseApi.GetServiceTicketsAsync(conditions,
+            return await _connectwiseApi.GetServiceTicketsAsync(conditions,
                 string.Empty, string.Empty, string.Empty, fields, null, null, null, _clientId);
-            return coll;
         }
 
         /// <summary>

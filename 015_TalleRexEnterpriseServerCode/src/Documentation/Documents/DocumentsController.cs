@@ -523,7 +523,7 @@ WHERE s.SettingsName = {0} AND s.PropertyName = {1} AND dbo.CheckUserParent({2},
             // name, prefix and permission keys.
             var isServerAdmin = 1 == userId;
 
-            var documentsPolicy = new DocumentsPolicy
+            return new DocumentsPolicy
             {
                 DocumentsEnabled = DocumentsPolicyHelper.GetValueOrDefaultDocumentsEnabled(policy[UserSettings.DOCUMENTS_POLICY_DOCUMENTS_ENABLED]),
                 HideNewTeamFromAddressLists = DocumentsPolicyHelper.GetValueOrDefaultHideNewTeamFromAddressLists(policy[UserSettings.DOCUMENTS_POLICY_HIDE_NEW_TEAM_FROM_ADDRESS_LISTS]),
@@ -537,7 +537,6 @@ WHERE s.SettingsName = {0} AND s.PropertyName = {1} AND dbo.CheckUserParent({2},
                  DocumentsPolicyHelper.GetValueOrDefaultNewTeamTypePermission(policy[UserSettings.DOCUMENTS_POLICY_NEW_TEAM_TYPE_PERMISSION_SERVERADMIN]) :
                  DocumentsPolicyHelper.GetValueOrDefaultNewTeamTypePermission(policy[UserSettings.DOCUMENTS_POLICY_NEW_TEAM_TYPE_PERMISSION])
             };
-            return documentsPolicy;
         }
 
         private delegate string GetDocumentsLogComment(TeamChannelDocument doc);

@@ -594,14 +594,13 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Gallery;
                                 (int) LinkedItemType.Gallery, (int) imageId, DateTime.Now, tgInfo[2]);
                         }
 
-                        var gridView = new GalleryAlbumImageViewModel
+                        return new GalleryAlbumImageViewModel
                         {
                             AlbumId = albumId,
                             Id = imageId,
                             DateOfCreation = dateOfCreation.ToString("G"),
                             Name = fileName
                         };
-                        return gridView;
                     }
                 }
                 catch (Exception ex)
@@ -1138,9 +1137,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Gallery;
                             }
                         }
                         _blobService = new BlobService(connectionString, _taskManager);
-                        var externalPath =
-                            _blobService.UploadHtmlEditorImage(ms, userInfo.UserName, org);
-                        return externalPath;
+                        return _blobService.UploadHtmlEditorImage(ms, userInfo.UserName, org);
                     }
                 }
                 catch (Exception ex)
