@@ -17,7 +17,8 @@ using Newtonsoft.Json;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn;
 
-// The parts HeadRequestsAndDailyMails, BulkAndOvertimeMails and OvertimeHours read the constructor's fields and the request types under their older names.
+// The parts HeadRequestsAndDailyMails, BulkAndOvertimeMails and OvertimeHours read the constructor's fields and the
+// request types under their older names.
 public partial class CheckInApprovalService
 {
     private IDbContextFactory dbContextFactory => _dbContext;
