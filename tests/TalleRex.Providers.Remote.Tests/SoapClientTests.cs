@@ -59,7 +59,7 @@ namespace TalleRex.Providers.Remote.Tests
         [Fact]
         public void MailServerListsSystemAdminsAsynchronously()
         {
-            // svcServerAdmin.2.cs ends after the two-argument ListSystemAdminsAsync; the call runs through the
+            // svcServerAdmin.AccessLists.cs ends after the two-argument ListSystemAdminsAsync; the call runs through the
             // overload and completion handler that finish it.
             using (var server = new HttpStandIn(r => Soap(
                 "<ListSystemAdminsResponse xmlns=\"http://tempuri.org/\"><ListSystemAdminsResult /></ListSystemAdminsResponse>")))

@@ -3,7 +3,7 @@
 namespace TalleRex.Mail.SM15.ServerAdmin {
     using System.Xml.Serialization;
     
-    // svcServerAdmin.2.cs ends after the first ListSystemAdminsAsync overload, which calls this one.
+    // svcServerAdmin.AccessLists.cs ends after the first ListSystemAdminsAsync overload, which calls this one.
     public partial class svcServerAdmin {
         
         /// <remarks/>
